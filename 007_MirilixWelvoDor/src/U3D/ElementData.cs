@@ -1,0 +1,20 @@
+using Mirilix.Plugin.Core.Utilities.Log;
+using Mirilix.Plugin.Types.Core;
+using Autodesk.Revit.DB;
+
+namespace Mirilix.WelvoDor.U3D
+{
+   /// <summary>
+   /// Extends the BB3D ElementData class to add support for Revit export functionality
+   /// </summary>
+   public class ElementData : ElementDataBase
+   {
+      /// <summary>
+      /// Constructor for the ElementData class
+      /// </summary>
+      public ElementData()
+         : base()
+      {
+      }
+   }
+}

@@ -1,0 +1,17 @@
+using Mirilix.PostScript.Support;
+using Mirilix.PostScript.Operators;
+using Mirilix.PostScript.PSTypes;
+
+namespace Mirilix.PostScript.Dictionaries
+{
+    /// <summary>
+    /// Starts with no entries; any contents are added after construction.
+    /// </summary>
+    internal class GlobalDict : PSDictionary
+    {
+        public GlobalDict()
+            : base()
+        {
+        }
+    }
+}

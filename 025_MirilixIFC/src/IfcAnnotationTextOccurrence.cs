@@ -1,0 +1,120 @@
+using System.Collections.Generic;
+using System.Linq;
+using Mirilix.IFC.Base;
+using Mirilix.IFC.Data;
+
+
+namespace Mirilix.IFC
+{
+    /// <summary>
+    /// IfcAnnotationTextOccurrence
+    /// </summary>
+    public class IfcAnnotationTextOccurrence:IfcAnnotationOccurrence
+    {
+        #region Constructors
+
+        /// <summary>
+        /// Constructors
+        /// </summary>
+        /// <param name="index"></param>
+        public IfcAnnotationTextOccurrence(int index = -1) : base(index)
+        {
+
+        }
+
+        /// <summary>
+        ///  Constructors with IFCObjectReference
+        /// </summary>
+        /// <param name="objectReference"></param>
+        public IfcAnnotationTextOccurrence(IFCObjectReference objectReference) : base(objectReference)
+        {
+
+        }
+
+        #endregion
+
+        #region Overrides
+
+        /// <summary>
+        /// Adds no attributes of its own; all tokens are read by the base type.
+        /// </summary>
+        protected override void GenerateMembersFromEntityTokens(List<IFCEntityToken> entityTokens, ref int position)
+        {
+            if (entityTokens == null)
+            {
+                return;
+            }
+
+            base.GenerateMembersFromEntityTokens(entityTokens, ref position);
+
+        }
+
+        #endregion
+
+        #region Static
+
+        /// <summary>
+        /// Same token rules as the other generators: optional and reference tokens each use one
+        /// position, and a non-list token gives null without advancing.
+        /// </summary>
+        public static IFCBasicObject GenerateIfcAnnotationTextOccurrenceFromEntityTokenList(List<IFCEntityToken> entityTokens, ref int position, int index = -1)
+        {
+            if (entityTokens == null || position >= entityTokens.Count)
+            {
+                return null;
+            }
+            if (entityTokens[position].IsOptional())
+            {
+                position++;
+                return null;
+            }
+
+            var item = entityTokens[position].EntityTokenBuffer;
+            string type = IFCDataTransformation.GetType(item);
+            if (type == "IFCANNOTATIONTEXTOCCURRENCE")
+            {
+                position++;
+            }
+            else
+            {
+                // A numbered reference is kept as an unresolved object until ResolveReferences
+                // runs.
+                var reference = IFCDataTransformation.GetReferenceIndex(item);
+                if (reference >= 0)
+                {
+                    position++;
+                    return new IfcAnnotationTextOccurrence(new IFCObjectReference(reference));
+                }
+            }
+
+            var tokenList = entityTokens[position] as IFCEntityTokenList;
+            if (tokenList == null)
+            {
+                return null;
+            }
+            var ifcObj = new IfcAnnotationTextOccurrence(index);
+            position++;
+            var newPosistion = 0;
+            // Attributes are read from the nested list starting at zero, separately from the outer
+            // position.
+            ifcObj.GenerateMembersFromEntityTokens(tokenList.Children, ref newPosistion);
+            return ifcObj;
+        }
+
+        #endregion
+
+        #region Referencing
+        /// <summary>
+        /// Nothing to resolve beyond the base attributes.
+        /// </summary>
+        public override void ResolveReferences(Dictionary<int, IFCBasicObject> objectDictionary)
+        {
+            if (objectDictionary == null)
+            {
+                return;
+            }
+            base.ResolveReferences(objectDictionary);
+        }
+        #endregion
+    }
+}

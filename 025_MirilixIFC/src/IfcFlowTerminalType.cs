@@ -1,0 +1,72 @@
+using System.Collections.Generic;
+using Mirilix.IFC.Data;
+using Mirilix.IFC.Base;
+using Mirilix.IFC.SelectType;
+using Mirilix.IFC.DerivedType;
+
+namespace Mirilix.IFC
+{
+	/// <summary>
+	/// Terminal type with no members of its own; parsing and resolution are delegated to the base
+	/// type.
+	/// </summary>
+	public class IfcFlowTerminalType : IfcDistributionFlowElementType
+    {
+		public IfcFlowTerminalType(int index = -1) : base(index)
+        {
+        }
+		public IfcFlowTerminalType(IFCObjectReference objectReference) : base(objectReference)
+        {
+		}
+		protected override void GenerateMembersFromEntityTokens(List<IFCEntityToken> entityTokens, ref int position)
+		{
+			if (entityTokens == null) return;
+			base.GenerateMembersFromEntityTokens(entityTokens, ref position);
+        }
+
+		/// <summary>
+		/// Skips an optional token and returns null. A matching name token is skipped before the
+		/// member list; a reference yields a placeholder.
+		/// </summary>
+		public static IFCBasicObject GenerateIfcFlowTerminalTypeFromEntityTokenList(List<IFCEntityToken> entityTokens, ref int position, int index = -1)
+		{
+			if (entityTokens == null || position >= entityTokens.Count) return null;
+			if (entityTokens[position].IsOptional())
+			{
+				position++;
+				return null;
+			}
+			string entityTokenBuffer = entityTokens[position].EntityTokenBuffer;
+			string type = IFCDataTransformation.GetType(entityTokenBuffer);
+
+			if (type == "IFCFLOWTERMINALTYPE")
+            {
+				position++;
+			}
+			else
+			{
+				int idx = IFCDataTransformation.GetReferenceIndex(entityTokenBuffer);
+				if (idx >= 0)
+				{
+					position++;
+					return new IfcFlowTerminalType(new IFCObjectReference(idx));
+				}
+			}
+			// Reached also when the token is neither the expected name nor a reference, so a bare
+			// member list is accepted; any other token gives null.
+			if (!(entityTokens[position] is IFCEntityTokenList entityTokenList)) return null;
+
+			IfcFlowTerminalType n_ = new IfcFlowTerminalType(index);
+			position++;
+			int pos = 0;
+			// Children are parsed with their own position; the caller only moves past the list.
+			n_.GenerateMembersFromEntityTokens(entityTokenList.Children, ref pos);
+			return n_;
+		}
+		public override void ResolveReferences(Dictionary<int, IFCBasicObject> objectDictionary)
+		{
+			if (objectDictionary == null) return;
+			base.ResolveReferences(objectDictionary);
+        }
+    }
+}

@@ -1,0 +1,74 @@
+using System.Collections.Generic;
+using Mirilix.IFC.Data;
+using Mirilix.IFC.Base;
+using Mirilix.IFC.SelectType;
+using Mirilix.IFC.DerivedType;
+
+namespace Mirilix.IFC
+{
+	/// <summary>
+	/// Treatment device element with no members of its own; parsing and resolution are delegated to
+	/// the base element.
+	/// </summary>
+	public class IfcFlowTreatmentDevice : IfcDistributionFlowElement
+    {
+		public IfcFlowTreatmentDevice(int index = -1) : base(index)
+        {
+        }
+		public IfcFlowTreatmentDevice(IFCObjectReference objectReference) : base(objectReference)
+        {
+		}
+
+		protected override void GenerateMembersFromEntityTokens(List<IFCEntityToken> entityTokens, ref int position)
+		{
+			if (entityTokens == null) return;
+			base.GenerateMembersFromEntityTokens(entityTokens, ref position);
+        }
+
+		/// <summary>
+		/// Skips an optional token and returns null. A matching name token is skipped before the
+		/// member list; a reference yields a placeholder.
+		/// </summary>
+		public static IFCBasicObject GenerateIfcFlowTreatmentDeviceFromEntityTokenList(List<IFCEntityToken> entityTokens, ref int position, int index = -1)
+		{
+			if (entityTokens == null || position >= entityTokens.Count) return null;
+			if (entityTokens[position].IsOptional())
+			{
+				position++;
+				return null;
+			}
+			string entityTokenBuffer = entityTokens[position].EntityTokenBuffer;
+			string type = IFCDataTransformation.GetType(entityTokenBuffer);
+
+			if (type == "IFCFLOWTREATMENTDEVICE")
+            {
+				position++;
+			}
+			else
+			{
+				int idx = IFCDataTransformation.GetReferenceIndex(entityTokenBuffer);
+				if (idx >= 0)
+				{
+					position++;
+					return new IfcFlowTreatmentDevice(new IFCObjectReference(idx));
+				}
+			}
+			// Reached also when the token is neither the expected name nor a reference, so a bare
+			// member list is accepted; any other token gives null.
+			if (!(entityTokens[position] is IFCEntityTokenList entityTokenList)) return null;
+
+			IfcFlowTreatmentDevice n_ = new IfcFlowTreatmentDevice(index);
+			position++;
+			int pos = 0;
+			// Children are parsed with a fresh position; the caller's position moved past the list
+			// token only.
+			n_.GenerateMembersFromEntityTokens(entityTokenList.Children, ref pos);
+			return n_;
+		}
+		public override void ResolveReferences(Dictionary<int, IFCBasicObject> objectDictionary)
+		{
+			if (objectDictionary == null) return;
+			base.ResolveReferences(objectDictionary);
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace Mirilix.Interop.acad
+{
+	/// <summary>
+	/// 0 means a predefined gradient.
+	/// </summary>
+	public enum AcGradientPatternType
+	{
+		acPreDefinedGradient = 0,
+		acUserDefinedGradient = 1,
+	}
+}

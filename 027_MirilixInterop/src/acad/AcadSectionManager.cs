@@ -1,0 +1,330 @@
+using System;
+using System.Collections;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Runtime.Remoting;
+using System.Security.Permissions;
+using System.Globalization;
+namespace Mirilix.Interop.acad
+{
+	[ComSourceInterfaces(typeof(IAcadObjectEvents))]
+	[DefaultMember("Item")]
+	[Guid("109786BA-4BEB-44F2-94E9-8F079AC78137")]
+	public class AcadSectionManager : InteropMirilixBase, IAcadSectionManager, IAcadObject, IEnumerable, IAcadObjectEvents_Event
+	{
+		private object m_oThis;
+		private IAcadObjectEvents_EventProvider m_oEventProvider;
+		public IAcadObjectEvents_EventProvider EventProvider
+		{
+			get
+			{
+				// The provider is created once, bound to the handle held at first access, and
+				// reused afterwards; replacing MirilixInteropHandle later does not rebind it.
+				if (m_oEventProvider != null)
+				{
+				    return m_oEventProvider;
+				}
+			    m_oEventProvider = new IAcadObjectEvents_EventProvider(m_oThis);
+			    return m_oEventProvider;
+			}
+		}
+
+        public event IAcadObjectEvents_ModifiedEventHandler Modified
+        {
+            add
+            {
+                EventProvider.Modified += value;
+            }
+            remove
+            {
+                EventProvider.Modified -= value;
+            }
+        }
+		public static explicit operator AcadSectionManager(ObjectWrapper obj)
+		{
+			return new AcadSectionManager(obj.Value);
+		}
+		public static bool operator ==(AcadSectionManager a, AcadSectionManager b)
+		{
+		    if (ReferenceEquals(a, b))
+		    {
+		        return true;
+		    }
+		    // The casts to object keep these null checks from calling this operator again.
+		    if ((object)a == null || (object)b == null)
+		    {
+		        return false;
+		    }
+		    // The handles are compared as object, so this is reference identity of the wrapped CAD
+		    // objects, not a late-bound Equals.
+		    return a.MirilixInteropHandle == b.MirilixInteropHandle;
+		}
+        public static bool operator !=(AcadSectionManager a, AcadSectionManager b)
+        {
+            return !(a == b);
+        }
+		public AcadSectionManager(object acadObjectHandle)
+			: base(acadObjectHandle)
+		{
+			m_oThis = acadObjectHandle;
+		}
+		public virtual string Handle
+		{
+			get
+			{
+				Type type = m_oThis.GetType();
+				object obj = type.InvokeMember("Handle", BindingFlags.GetProperty, null, m_oThis, null);
+				return (string)obj;
+			}
+		}
+		public virtual string ObjectName
+		{
+			get
+			{
+				Type type = m_oThis.GetType();
+				object obj = type.InvokeMember("ObjectName", BindingFlags.GetProperty, null, m_oThis, null);
+				return (string)obj;
+			}
+		}
+		public virtual long ObjectID
+		{
+			get
+			{
+				Type type = m_oThis.GetType();
+				object obj = type.InvokeMember("ObjectID", BindingFlags.GetProperty, null, m_oThis, null);
+				// An unboxing cast succeeds only when the late-bound result is boxed as exactly
+				// this type.
+				return (long)obj;
+			}
+		}
+		public virtual object Application
+		{
+			get
+			{
+				Type type = m_oThis.GetType();
+				return type.InvokeMember("Application", BindingFlags.GetProperty, null, m_oThis, null);
+			}
+		}
+		public virtual AcadDatabase Database
+		{
+			get
+			{
+				Type type = m_oThis.GetType();
+				object obj = type.InvokeMember("Database", BindingFlags.GetProperty, null, m_oThis, null);
+				return new AcadDatabase(obj);
+			}
+		}
+		public virtual bool HasExtensionDictionary
+		{
+			get
+			{
+				Type type = m_oThis.GetType();
+				object obj = type.InvokeMember("HasExtensionDictionary", BindingFlags.GetProperty, null, m_oThis, null);
+				return (bool)obj;
+			}
+		}
+		public virtual long OwnerID
+		{
+			get
+			{
+				Type type = m_oThis.GetType();
+				object obj = type.InvokeMember("OwnerID", BindingFlags.GetProperty, null, m_oThis, null);
+				return (long)obj;
+			}
+		}
+		public virtual object Document
+		{
+			get
+			{
+				Type type = m_oThis.GetType();
+				return type.InvokeMember("Document", BindingFlags.GetProperty, null, m_oThis, null);
+			}
+		}
+		public virtual int Count
+		{
+			get
+			{
+				Type type = m_oThis.GetType();
+				object obj = type.InvokeMember("Count", BindingFlags.GetProperty, null, m_oThis, null);
+				return (int)obj;
+			}
+		}
+		public virtual object MirilixInteropHandle
+		{
+			get
+			{
+				return m_oThis;
+			}
+            // Only the late-bound calls follow a new value; the base class and an already created
+            // event provider keep the earlier one.
+            set { m_oThis = value; }
+
+		}
+		/// <summary>
+		/// Copies out one registered application's extended data through late binding, filling
+		/// XDataType and XDataValue from what the CAD object writes back.
+		/// </summary>
+		public virtual void GetXData(string AppName, out object XDataType, out object XDataValue)
+		{
+			// The out parameters need definite assignment before they can be copied into the
+			// argument array.
+			XDataType = null;
+			XDataValue = null;
+		    var type = m_oThis.GetType();
+			object[] array;
+			ParameterModifier[] modifiers;
+			object[] array2 = new object[3];
+			array2[0] = AppName;
+			array2[1] = XDataType;
+			array2[2] = XDataValue;
+			array = array2;
+			// Slots 1 and 2 are marked by-reference so the late-bound call writes its results back
+			// into the array; without this, both outputs stay null.
+			ParameterModifier parameterModifier = new ParameterModifier(3);
+			parameterModifier[1] = true;
+			parameterModifier[2] = true;
+			ParameterModifier[] array3 = new ParameterModifier[1];
+			array3[0] = parameterModifier;
+			modifiers = array3;
+			type.InvokeMember("GetXData", BindingFlags.InvokeMethod, null, m_oThis, array, modifiers,
+				CultureInfo.CurrentCulture, null);
+			// Results are read from the array, not from the locals, because only the array entries
+			// are updated by the call.
+			XDataType = array[1];
+			XDataValue = array[2];
+		}
+		public virtual void SetXData(object XDataType, object XDataValue)
+		{
+			Type type = m_oThis.GetType();
+			object[] array;
+			object[] array2 = new object[2];
+			array2[0] = XDataType;
+			array2[1] = XDataValue;
+			array = array2;
+			type.InvokeMember("SetXData", BindingFlags.InvokeMethod, null, m_oThis, array);
+		}
+		public virtual void Delete()
+		{
+			Type type = m_oThis.GetType();
+			object[] array = new object[0];
+			type.InvokeMember("Delete", BindingFlags.InvokeMethod, null, m_oThis, array);
+		}
+		public virtual AcadDictionary GetExtensionDictionary()
+		{
+			Type type = m_oThis.GetType();
+			object[] array = new object[0];
+			object obj = type.InvokeMember("GetExtensionDictionary", BindingFlags.InvokeMethod, null, m_oThis, array);
+			return new AcadDictionary(obj);
+		}
+		public virtual void Erase()
+		{
+			Type type = m_oThis.GetType();
+			object[] array = new object[0];
+			type.InvokeMember("Erase", BindingFlags.InvokeMethod, null, m_oThis, array);
+		}
+		public virtual IAcadSection Item(object Index)
+		{
+			Type type = m_oThis.GetType();
+			object[] array;
+			object obj;
+			object[] array2 = new object[1];
+			array2[0] = Index;
+			array = array2;
+			// The index is passed through unchanged, and the result is wrapped without a null
+			// check.
+			obj = type.InvokeMember("Item", BindingFlags.InvokeMethod, null, m_oThis, array);
+			return new AcadSection(obj);
+		}
+		public virtual IEnumerator GetEnumerator()
+		{
+			Type type = m_oThis.GetType();
+			object[] array = new object[0];
+			object obj = type.InvokeMember("GetEnumerator", BindingFlags.InvokeMethod, null, m_oThis, array);
+			// Wraps the CAD enumerator so each item is handed out as IAcadSection.
+			InteropGenericEnumerator<IAcadSection> interopGenericEnumerator = new InteropGenericEnumerator<IAcadSection>((IEnumerator)obj);
+			return interopGenericEnumerator;
+		}
+		public virtual IAcadSection GetLiveSection()
+		{
+			Type type = m_oThis.GetType();
+			object[] array = new object[0];
+			object obj = type.InvokeMember("GetLiveSection", BindingFlags.InvokeMethod, null, m_oThis, array);
+			return new AcadSection(obj);
+		}
+		public virtual string GetUniqueSectionName(string pBaseName)
+		{
+			Type type = m_oThis.GetType();
+			object[] array;
+			object obj;
+			object[] array2 = new object[1];
+			array2[0] = pBaseName;
+			array = array2;
+			obj = type.InvokeMember("GetUniqueSectionName", BindingFlags.InvokeMethod, null, m_oThis, array);
+			return (string)obj;
+		}
+		/// <summary>
+		/// Declared virtual rather than override, so this hides the Object member; a call through
+		/// an object-typed reference does not reach it. The same holds for Equals, GetHashCode and
+		/// GetType below.
+		/// </summary>
+		public virtual string ToString()
+		{
+			Type type = m_oThis.GetType();
+			object[] array = new object[0];
+			object obj = type.InvokeMember("ToString", BindingFlags.InvokeMethod, null, m_oThis, array);
+			return (string)obj;
+		}
+		public virtual object GetLifetimeService()
+		{
+			Type type = m_oThis.GetType();
+			object[] array = new object[0];
+			object result = type.InvokeMember("GetLifetimeService", BindingFlags.InvokeMethod, null, m_oThis, array);
+			return result;
+		}
+		public virtual object InitializeLifetimeService()
+		{
+			Type type = m_oThis.GetType();
+			object[] array = new object[0];
+			object result = type.InvokeMember("InitializeLifetimeService", BindingFlags.InvokeMethod, null, m_oThis, array);
+			return result;
+		}
+		public virtual ObjRef CreateObjRef(Type requestedType)
+		{
+			Type type = m_oThis.GetType();
+			object[] array;
+			object obj;
+			object[] array2 = new object[1];
+			array2[0] = requestedType;
+			array = array2;
+			obj = type.InvokeMember("CreateObjRef", BindingFlags.InvokeMethod, null, m_oThis, array);
+			return (ObjRef)obj;
+		}
+		public virtual bool Equals(object obj)
+		{
+			Type type = m_oThis.GetType();
+			object[] array;
+			object obj2;
+			object[] array2 = new object[1];
+			array2[0] = obj;
+			array = array2;
+			obj2 = type.InvokeMember("Equals", BindingFlags.InvokeMethod, null, m_oThis, array);
+			return (bool)obj2;
+		}
+		public virtual int GetHashCode()
+		{
+			Type type = m_oThis.GetType();
+			object[] array = new object[0];
+			object obj = type.InvokeMember("GetHashCode", BindingFlags.InvokeMethod, null, m_oThis, array);
+			return (int)obj;
+		}
+		public virtual Type GetType()
+		{
+			// m_oThis is typed object, so this call resolves to the wrapped object's own GetType,
+			// not to the member being defined here.
+			Type type = m_oThis.GetType();
+			object[] array = new object[0];
+			object obj = type.InvokeMember("GetType", BindingFlags.InvokeMethod, null, m_oThis, array);
+			return (Type)obj;
+		}
+	}
+}

@@ -1,0 +1,598 @@
+using DradeZa.Fonts.TrueType.Table.Instructions;
+using DradeZa.Util;
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+
+namespace DradeZa.Fonts.TrueType.Table
+{
+    internal class TTGlyf : ATTTable
+    {
+        private Dictionary<int, TTGPGlyph> m_oGlyphCache;
+        private HashSet<int> m_oGlyphsInProgress = new HashSet<int>();
+        private int m_nTableOffset;
+        private float m_fUnitsPerEm;
+        private TTFont m_oFont;
+
+        public TTGlyf(TTFont pTTFont, TTReadStream pReadStream, TTFont.TDE pTde, int pUnitsPerEm)
+            : base(pReadStream, pTde)
+        {
+            this.m_oFont = pTTFont;
+            this.m_oGlyphCache = new Dictionary<int, TTGPGlyph>();
+            this.m_nTableOffset = (int)pTde.Offset;
+            this.m_fUnitsPerEm = (float)pUnitsPerEm;
+        }
+
+        public void ProcessFindCompositeGlyphs(int pOffset, int pEndOffset, HashSet<int> pIndexList)
+        {
+            Stack<KeyValuePair<int, int>> pending = new Stack<KeyValuePair<int, int>>();
+            HashSet<int> visited = new HashSet<int>();
+            pending.Push(new KeyValuePair<int, int>(pOffset, pEndOffset));
+            while (pending.Count > 0)
+            {
+                KeyValuePair<int, int> glyph = pending.Pop();
+                if (glyph.Key == glyph.Value || !visited.Add(glyph.Key))
+                    continue;
+                this.ProcessCompositeComponents(glyph.Key, pIndexList, pending);
+            }
+        }
+
+        private void ProcessCompositeComponents(int pOffset, HashSet<int> pIndexList, Stack<KeyValuePair<int, int>> pPending)
+        {
+            this.m_oTTStream.Position = (long)(this.m_nTableOffset + pOffset);
+            short num1 = this.m_oTTStream.ReadShort();
+            if ((int)num1 >= 0)
+                return;
+            int num2 = 0;
+            while (num2 < 4)
+            {
+                this.m_oTTStream.ReadShort();
+                ++num2;
+            }
+            TTGlyf.CompositeFlag compositeFlag;
+            do
+            {
+                ushort pFlagShort = this.m_oTTStream.ReadUShort();
+                compositeFlag = new TTGlyf.CompositeFlag(pFlagShort);
+                ushort pIndex = this.m_oTTStream.ReadUShort();
+                if (!pIndexList.Contains((int)pIndex))
+                    pIndexList.Add((int)pIndex);
+                long position = this.m_oTTStream.Position;
+                int pOffset1;
+                int pEndOffset1;
+                if (this.m_oFont.GetGlyphOffsets((int)pIndex, out pOffset1, out pEndOffset1))
+                    pPending.Push(new KeyValuePair<int, int>(pOffset1, pEndOffset1));
+                this.m_oTTStream.Position = position;
+                if (compositeFlag.Arg1And2AreWords)
+                {
+                    this.m_oTTStream.ReadShort();
+                    this.m_oTTStream.ReadShort();
+                }
+                else
+                {
+                    this.m_oTTStream.ReadByte();
+                    this.m_oTTStream.ReadByte();
+                }
+                if (compositeFlag.WeHaveAScale)
+                    this.m_oTTStream.ReadF2Dot14();
+                else if (compositeFlag.WeHaveAnXAndYScale)
+                {
+                    this.m_oTTStream.ReadF2Dot14();
+                    this.m_oTTStream.ReadF2Dot14();
+                }
+                else if (compositeFlag.WeHaveATwoByTwo)
+                {
+                    this.m_oTTStream.ReadF2Dot14();
+                    this.m_oTTStream.ReadF2Dot14();
+                    this.m_oTTStream.ReadF2Dot14();
+                    this.m_oTTStream.ReadF2Dot14();
+                }
+            }
+            while (compositeFlag.MoreComponents);
+        }
+
+        private bool ReadGlyph(int pIndex, int pOffset, int pEndOffset, out short pContourNum, out short pXMin, out short pYMin, out short pXMax, out short pYMax, out int pPointNum, out ushort[] pEndPoints, out List<byte> pFlags, out short[] pX, out short[] pY, out bool pHasInstructions)
+        {
+            pContourNum = (short)0;
+            pXMin = (short)0;
+            pYMin = (short)0;
+            pXMax = (short)0;
+            pYMax = (short)0;
+            pPointNum = 0;
+            pEndPoints = (ushort[])null;
+            pFlags = (List<byte>)null;
+            pX = (short[])null;
+            pY = (short[])null;
+            pHasInstructions = false;
+            if (pOffset == pEndOffset)
+                return false;
+            pEndOffset += this.m_nTableOffset;
+            this.m_oTTStream.Position = (long)(this.m_nTableOffset + pOffset);
+            pContourNum = this.m_oTTStream.ReadShort();
+            pXMin = this.m_oTTStream.ReadShort();
+            pYMin = this.m_oTTStream.ReadShort();
+            pXMax = this.m_oTTStream.ReadShort();
+            pYMax = this.m_oTTStream.ReadShort();
+            pFlags = new List<byte>();
+            if ((int)pContourNum >= 0)
+            {
+                pEndPoints = new ushort[(int)pContourNum];
+                int index1 = 0;
+                while (index1 < (int)pContourNum)
+                {
+                    pEndPoints[index1] = this.m_oTTStream.ReadUShort();
+                    ++index1;
+                }
+                ushort num1 = this.m_oTTStream.ReadUShort();
+                this.m_oTTStream.ReadBytes(num1);
+                pHasInstructions = (int)num1 > 0;
+                pPointNum = 0;
+                if ((int)pContourNum > 0)
+                {
+                    byte num3;
+                    do
+                    {
+                        num3 = (byte)this.m_oTTStream.ReadByte();
+                        pFlags.Add(num3);
+                        ++pPointNum;
+                        if (((int)num3 & 8) == 8)
+                        {
+                            byte num4 = (byte)this.m_oTTStream.ReadByte();
+                            int num5 = 0;
+                            while (num5 < (int)num4)
+                            {
+                                pFlags.Add(num3);
+                                ++pPointNum;
+                                ++num5;
+                            }
+                        }
+                    }
+                    while ((int)pEndPoints[(int)pContourNum - 1] >= pPointNum);
+                }
+                pX = new short[pPointNum];
+                pY = new short[pPointNum];
+                int index2 = 0;
+                while (index2 < pPointNum)
+                {
+                    byte num3 = pFlags[index2];
+                    bool flag1 = ((int)num3 & 2) == 2;
+                    bool flag2 = ((int)num3 & 16) == 16;
+                    if (!flag1 && flag2)
+                    {
+                        if (index2 != 0)
+                            pX[index2] = (short)0;
+                    }
+                    else
+                    {
+                        short num4;
+                        if (flag1)
+                        {
+                            num4 = (short)(byte)this.m_oTTStream.ReadByte();
+                            if (!flag2)
+                                num4 *= (short)-1;
+                        }
+                        else
+                            num4 = this.m_oTTStream.ReadShort();
+                        pX[index2] = num4;
+                    }
+                    if (index2 != 0)
+                        pX[index2] += pX[index2 - 1];
+                    ++index2;
+                }
+                int index3 = 0;
+                while (index3 < pPointNum)
+                {
+                    byte num3 = pFlags[index3];
+                    bool flag1 = ((int)num3 & 4) == 4;
+                    bool flag2 = ((int)num3 & 32) == 32;
+                    if (!flag1 && flag2)
+                    {
+                        if (index3 != 0)
+                            pY[index3] = (short)0;
+                    }
+                    else
+                    {
+                        short num4;
+                        if (flag1)
+                        {
+                            num4 = (short)(byte)this.m_oTTStream.ReadByte();
+                            if (!flag2)
+                                num4 *= (short)-1;
+                        }
+                        else
+                            num4 = this.m_oTTStream.ReadShort();
+                        pY[index3] = num4;
+                    }
+                    if (index3 != 0)
+                        pY[index3] += pY[index3 - 1];
+                    ++index3;
+                }
+            }
+            else
+            {
+                TTGlyf.CompositeFlag compositeFlag = (TTGlyf.CompositeFlag)null;
+                List<int> intList1 = new List<int>();
+                List<int> intList2 = new List<int>();
+                List<ushort> ushortList = new List<ushort>();
+                pContourNum = (short)0;
+                float num1 = this.m_oFont.GetScale();
+                bool flag = false;
+                do
+                {
+                    ushort pFlagShort = this.m_oTTStream.ReadUShort();
+                    compositeFlag = new TTGlyf.CompositeFlag(pFlagShort);
+                    ushort componentIndex = this.m_oTTStream.ReadUShort();
+                    long position = this.m_oTTStream.Position;
+                    int componentOffset;
+                    int componentEndOffset;
+                    if (!this.m_oFont.GetGlyphOffsets((int)componentIndex, out componentOffset, out componentEndOffset))
+                        return false;
+                    if (componentOffset == pOffset || this.m_oGlyphsInProgress.Contains(componentOffset))
+                        return false;
+                    short contourNum;
+                    short xMin;
+                    short yMin;
+                    short xMax;
+                    short yMax;
+                    int pointNum;
+                    ushort[] endPoints;
+                    List<byte> flags;
+                    short[] xs;
+                    short[] ys;
+                    bool hasInstructions;
+                    this.m_oGlyphsInProgress.Add(pOffset);
+                    try
+                    {
+                        this.ReadGlyph((int)componentIndex, componentOffset, componentEndOffset, out contourNum, out xMin, out yMin, out xMax, out yMax, out pointNum, out endPoints, out flags, out xs, out ys, out hasInstructions);
+                    }
+                    finally
+                    {
+                        this.m_oGlyphsInProgress.Remove(pOffset);
+                    }
+                    if (hasInstructions)
+                        flag = true;
+                    this.m_oTTStream.Position = position;
+                    short num5;
+                    short num6;
+                    if (compositeFlag.Arg1And2AreWords)
+                    {
+                        num5 = this.m_oTTStream.ReadShort();
+                        num6 = this.m_oTTStream.ReadShort();
+                    }
+                    else
+                    {
+                        num5 = (short)this.m_oTTStream.ReadByte();
+                        num6 = (short)this.m_oTTStream.ReadByte();
+                    }
+                    float num7 = 0.0f;
+                    float num8 = 0.0f;
+                    if (compositeFlag.ArgsAreXYValues)
+                    {
+                        num7 = (float)num5 * num1;
+                        num8 = (float)num6 * num1;
+                    }
+                    float num9 = 1f;
+                    float num10 = 1f;
+                    float num11 = 0.0f;
+                    float num12 = 0.0f;
+                    if (compositeFlag.WeHaveAScale)
+                    {
+                        num9 = this.m_oTTStream.ReadF2Dot14();
+                        num10 = num9;
+                    }
+                    else if (compositeFlag.WeHaveAnXAndYScale)
+                    {
+                        num9 = this.m_oTTStream.ReadF2Dot14();
+                        num10 = this.m_oTTStream.ReadF2Dot14();
+                    }
+                    else if (compositeFlag.WeHaveATwoByTwo)
+                    {
+                        num9 = this.m_oTTStream.ReadF2Dot14();
+                        num11 = this.m_oTTStream.ReadF2Dot14();
+                        num12 = this.m_oTTStream.ReadF2Dot14();
+                        num10 = this.m_oTTStream.ReadF2Dot14();
+                    }
+                    for (int pointIndex = 0; pointIndex < pointNum; ++pointIndex)
+                    {
+                        float num13 = (float)xs[pointIndex] * num1;
+                        float num14 = (float)ys[pointIndex] * num1;
+                        intList1.Add(FixedPoint.FloatToF26Dot6(num9 * num13 + num12 * num14 + num7));
+                        intList2.Add(FixedPoint.FloatToF26Dot6(num11 * num13 + num10 * num14 + num8));
+                    }
+                    foreach (ushort endPoint in endPoints)
+                        ushortList.Add((ushort)((uint)endPoint + (uint)pPointNum));
+                    pPointNum += pointNum;
+                    pContourNum = (short)((int)pContourNum + (int)contourNum);
+                    pFlags.AddRange((IEnumerable<byte>)flags);
+                }
+                while (compositeFlag.MoreComponents);
+                if (compositeFlag.WeHaveInstructions && !flag)
+                {
+                    pHasInstructions = true;
+                    ushort pNumInstructions = this.m_oTTStream.ReadUShort();
+                    byte[] instructions = this.m_oTTStream.ReadBytes(pNumInstructions);
+                    TTFont.LongHorMetric metric = this.m_oFont.GetLongHorMetric(pIndex);
+                    int num2 = (int)pXMin - (int)metric.LeftSideBearing;
+                    intList1.Add(FixedPoint.FloatToF26Dot6((float)num2 * num1));
+                    intList1.Add(FixedPoint.FloatToF26Dot6((float)(num2 + (int)metric.AdvanceWidth) * num1));
+                    intList2.Add(0);
+                    intList2.Add(0);
+                    pFlags.Add((byte)0);
+                    pFlags.Add((byte)0);
+                    GlyfData pGlyfData = new GlyfData(intList1, intList2, pFlags, (int)pContourNum, ushortList);
+                    this.m_oFont.GetInterpreter().Run(instructions, (int)pNumInstructions, Interpreter.ProgramEnum.Glyf, pGlyfData);
+                }
+                pEndPoints = ushortList.ToArray();
+                pX = new short[pPointNum];
+                pY = new short[pPointNum];
+                int index = 0;
+                while (index < pPointNum)
+                {
+                    pX[index] = (short)((double)FixedPoint.F26Dot6ToFloat(intList1[index]) / (double)num1);
+                    pY[index] = (short)((double)FixedPoint.F26Dot6ToFloat(intList2[index]) / (double)num1);
+                    ++index;
+                }
+            }
+            return true;
+        }
+
+        public IGlyph GetGlyf(int pIndex, int pOffset, int pEndOffset)
+        {
+            if (pOffset == pEndOffset)
+                return GPGlyph.EMPTY_GLYPH;
+            TTGPGlyph ttgpGlyph;
+            if (!this.m_oGlyphCache.TryGetValue(pOffset, out ttgpGlyph))
+            {
+                short pContourNum;
+                short pXMin;
+                short pYMin;
+                short pXMax;
+                short pYMax;
+                int pPointNum;
+                ushort[] pEndPoints;
+                List<byte> pFlags;
+                short[] pX;
+                short[] pY;
+                bool pHasInstructions;
+                if (this.ReadGlyph(pIndex, pOffset, pEndOffset, out pContourNum, out pXMin, out pYMin, out pXMax, out pYMax, out pPointNum, out pEndPoints, out pFlags, out pX, out pY, out pHasInstructions))
+                {
+                    GraphicsPath path = new GraphicsPath();
+                    path.FillMode = FillMode.Winding;
+                    int pStart = 0;
+                    int pSize = 0;
+                    int index = 0;
+                    int num1 = 0;
+                    while (num1 < pPointNum)
+                    {
+                        ++pSize;
+                        if (num1 == pPointNum || num1 == (int)pEndPoints[index])
+                        {
+                            this.AddContour(pX, pY, pFlags, path, pStart, pSize);
+                            path.CloseFigure();
+                            pStart = num1 + 1;
+                            pSize = 0;
+                            ++index;
+                        }
+                        ++num1;
+                    }
+                    ttgpGlyph = new TTGPGlyph(path, (int)((float)pXMin / this.m_fUnitsPerEm * 1000f), (int)((float)pYMin / this.m_fUnitsPerEm * 1000f), (int)((float)pXMax / this.m_fUnitsPerEm * 1000f), (int)((float)pYMax / this.m_fUnitsPerEm * 1000f));
+                    this.m_oGlyphCache[pOffset] = ttgpGlyph;
+                }
+            }
+            return (IGlyph)ttgpGlyph;
+        }
+
+        private void AddContour(short[] pX, short[] pY, List<byte> pFlags, GraphicsPath pPath, int pStart, int pSize)
+        {
+            int index = 0;
+            PointF pointF = PointF.Empty;
+            int num1 = pSize;
+            while (index < num1)
+            {
+                int index1 = pStart + index % pSize;
+                int index2 = pStart + (index + 1) % pSize;
+                if (index1 == index2)
+                    return;
+                PointF pointF1 = this.ToPoint(pX[index1], pY[index1]);
+                PointF pointF2 = this.ToPoint(pX[index2], pY[index2]);
+                if (index == 0)
+                {
+                    if (((int)pFlags[index1] & 1) == 1)
+                        pointF = pointF1;
+                    else
+                    {
+                        int index3 = pStart + pSize - 1;
+                        PointF pointF3 = this.ToPoint(pX[index3], pY[index3]);
+                        pointF = ((int)pFlags[index3] & 1) != 1 ? new PointF((float)(((double)pointF1.X + (double)pointF3.X) / 2.0), (float)(((double)pointF1.Y + (double)pointF3.Y) / 2.0)) : pointF3;
+                        --num1;
+                    }
+                }
+                if (((int)pFlags[index1] & 1) == 1)
+                {
+                    if (((int)pFlags[index2] & 1) == 1)
+                    {
+                        if (!GraphicUtil.ComparePoints(pointF, pointF2))
+                            pPath.AddLine(pointF, pointF2);
+                        pointF = pointF2;
+                        ++index;
+                    }
+                    else
+                    {
+                        int index3 = pStart + (index + 2) % pSize;
+                        PointF nextPoint = this.ToPoint(pX[index3], pY[index3]);
+                        if (((int)pFlags[index3] & 1) == 1)
+                        {
+                            this.AddQuadraticCurve(pPath, pointF, pointF2, nextPoint);
+                            pointF = nextPoint;
+                        }
+                        else
+                        {
+                            PointF pointF3 = new PointF((float)(((double)pointF2.X + (double)nextPoint.X) / 2.0), (float)(((double)pointF2.Y + (double)nextPoint.Y) / 2.0));
+                            this.AddQuadraticCurve(pPath, pointF, pointF2, pointF3);
+                            pointF = pointF3;
+                        }
+                        index += 2;
+                    }
+                }
+                else
+                {
+                    if (((int)pFlags[index2] & 1) == 1)
+                    {
+                        this.AddQuadraticCurve(pPath, pointF, pointF1, pointF2);
+                        pointF = pointF2;
+                    }
+                    else
+                    {
+                        PointF pointF3 = new PointF((float)(((double)pointF1.X + (double)pointF2.X) / 2.0), (float)(((double)pointF1.Y + (double)pointF2.Y) / 2.0));
+                        this.AddQuadraticCurve(pPath, pointF, pointF1, pointF3);
+                        pointF = pointF3;
+                    }
+                    ++index;
+                }
+            }
+        }
+
+        public void Dispose()
+        {
+            foreach (int index in this.m_oGlyphCache.Keys)
+            {
+                IGlyph glyph = (IGlyph)this.m_oGlyphCache[index];
+                glyph.Dispose();
+                glyph = (IGlyph)null;
+            }
+        }
+
+        private PointF ToPoint(short pX, short pY)
+        {
+            return new PointF(pX / this.m_fUnitsPerEm, pY / this.m_fUnitsPerEm);
+        }
+
+        private float ToUnit(short pValue)
+        {
+            return pValue / this.m_fUnitsPerEm;
+        }
+
+        private void AddQuadraticCurve(GraphicsPath pPath, PointF pStart, PointF pControl, PointF pEnd)
+        {
+            PointF point1 = new PointF(pStart.X + (float)(2.0 * (double)(pControl.X - pStart.X) / 3.0), pStart.Y + (float)(2.0 * (double)(pControl.Y - pStart.Y) / 3.0));
+            PointF point2 = new PointF(pControl.X + (pEnd.X - pControl.X) / 3f, pControl.Y + (pEnd.Y - pControl.Y) / 3f);
+            pPath.AddBezier(pStart, point1, point2, pEnd);
+        }
+
+        internal class CompositeFlag
+        {
+            private ushort m_nFlags;
+            private bool m_bArg1And2AreWords;
+            private bool m_bArgsAreXYValues;
+            private bool m_bRoundXYToGrid;
+            private bool m_bWeHaveAScale;
+            private bool m_bReserved;
+            private bool m_bMoreComponents;
+            private bool m_bWeHaveAnXAndYScale;
+            private bool m_bWeHaveATwoByTwo;
+            private bool m_bWeHaveInstructions;
+            private bool m_bUseMyMetrics;
+
+            public CompositeFlag(ushort pFlagShort)
+            {
+                this.m_nFlags = pFlagShort;
+                this.ParseFlags();
+            }
+
+            private void ParseFlags()
+            {
+                this.m_bArg1And2AreWords = ((int)this.m_nFlags & 1) == 1;
+                this.m_bArgsAreXYValues = ((int)this.m_nFlags & 2) == 2;
+                this.m_bRoundXYToGrid = ((int)this.m_nFlags & 4) == 4;
+                this.m_bWeHaveAScale = ((int)this.m_nFlags & 8) == 8;
+                this.m_bReserved = ((int)this.m_nFlags & 16) == 16;
+                this.m_bMoreComponents = ((int)this.m_nFlags & 32) == 32;
+                this.m_bWeHaveAnXAndYScale = ((int)this.m_nFlags & 64) == 64;
+                this.m_bWeHaveATwoByTwo = ((int)this.m_nFlags & 128) == 128;
+                this.m_bWeHaveInstructions = ((int)this.m_nFlags & 256) == 256;
+                this.m_bUseMyMetrics = ((int)this.m_nFlags & 512) == 512;
+            }
+
+            public bool Arg1And2AreWords
+            {
+                get
+                {
+                    return this.m_bArg1And2AreWords;
+                }
+            }
+
+            public bool ArgsAreXYValues
+            {
+                get
+                {
+                    return this.m_bArgsAreXYValues;
+                }
+            }
+
+            public bool RoundXYToGrid
+            {
+                get
+                {
+                    return this.m_bRoundXYToGrid;
+                }
+            }
+
+            public bool WeHaveAScale
+            {
+                get
+                {
+                    return this.m_bWeHaveAScale;
+                }
+            }
+
+            public bool Reserved
+            {
+                get
+                {
+                    return this.m_bReserved;
+                }
+            }
+
+            public bool MoreComponents
+            {
+                get
+                {
+                    return this.m_bMoreComponents;
+                }
+            }
+
+            public bool WeHaveAnXAndYScale
+            {
+                get
+                {
+                    return this.m_bWeHaveAnXAndYScale;
+                }
+            }
+
+            public bool WeHaveATwoByTwo
+            {
+                get
+                {
+                    return this.m_bWeHaveATwoByTwo;
+                }
+            }
+
+            public bool WeHaveInstructions
+            {
+                get
+                {
+                    return this.m_bWeHaveInstructions;
+                }
+            }
+
+            public bool UseMyMetrics
+            {
+                get
+                {
+                    return this.m_bUseMyMetrics;
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,1523 @@
+using System;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Drawing.Imaging;
+using System.Collections.Generic;
+using System.Linq;
+using System.Collections;
+
+using DradeZa;
+using DradeZa.Annotations;
+using DradeZa.OptionalContent;
+using DradeZa.PDFGraphics.DrawImage;
+using DradeZa.Util;
+
+namespace DradeZa.PDFGraphics.Rendering
+{
+    /// <summary>
+    /// The base class for all paths to be drawn
+    /// </summary>
+    public abstract class APDFGraphics : IDisposable
+    {
+        #region CONSTANTS
+
+        /// <summary>
+        /// The scale threshold for which we want to use solid lines instead of dashed lines (For both the annotation and widget lines).
+        /// </summary>
+        public const float DASH_LINE_SCALE_CUTOFF = 0.225f;
+
+        #endregion
+
+
+        #region CHELATION: 7.1.3
+
+        /// <summary>
+        /// The type of graphics, ex. Printing, PrintPreview, Thumbnail, Drawing
+        /// </summary>
+        protected APDFGraphicsType m_ePDFGraphicsType;
+
+        public bool IsThumbnail { get { return m_ePDFGraphicsType == APDFGraphicsType.Thumbnail; } }
+
+        public bool IsPrinting { get { return ((m_ePDFGraphicsType & APDFGraphicsType.Printing) > 0); } }
+
+        public bool IsPrintPreview { get { return ((m_ePDFGraphicsType & APDFGraphicsType.PrintPreview) > 0); } }
+
+        public bool IsPrintAlphaTest { get { return ((m_ePDFGraphicsType & APDFGraphicsType.PrintAlphaTest) > 0); } }
+
+        public bool IsPresentation
+        {
+            get { return m_bPresentation; }
+            set { m_bPresentation = value; }
+        }
+
+        /// <summary>
+        /// Used to update annotations that are not drawing appearance streams (i.e. for 3D annotations in drawing mode, we need to update the GLControl).
+        /// </summary>
+        public event HandlerAnnotation3DRectangleFBool OnUpdate3DControl;
+
+        #endregion
+
+        #region INITIAL_SCALE
+
+        protected float m_fInitialScale;
+
+        /// <summary>
+        /// Stores the inverse scale from the initial scale.  This is so that annotation do not scale as the zoom changes.
+        /// </summary>
+        public float InitialScale { get { return m_fInitialScale; } }
+
+
+        #endregion
+
+
+        #region FIELDS
+
+        #region BACKGROUND
+        /// <summary>
+        /// Used to set all drawn background graphics using DrawOn to a 0 alpha value except for for the rectangle defined by m_oBackgroundRect, which is opaque
+        /// </summary>
+        protected Rectangle m_oBackgroundRect;
+        /// <summary>
+        /// Getter for BackgroundRectangle
+        /// </summary>
+        public Rectangle BackgroundRectangle { get { return m_oBackgroundRect; } }
+
+        #endregion
+
+        #region BLENDMODE and TRANSPARENCY
+        /// <summary>
+        /// PDFGraphicsGDIBuffered and PDFGraphicsGDI type does not actually have a Graphics Object, this member allows them to store their blend modes without a Graphics object as backend
+        /// </summary>
+        public Mirilix.Utilities.Redline.BlendModeEnum BlendMode
+        {
+            get
+            {
+                // With the BlendModes preference off, every reader sees Normal while the state
+                // keeps its stored mode.
+                if (PreferenceKeg.BlendModes)
+                    return m_oCurrentGraphicsState.BlendMode;
+                return Mirilix.Utilities.Redline.BlendModeEnum.Normal;
+            }
+            set { m_oCurrentGraphicsState.BlendMode = value; }
+        }
+
+        public byte[] SMaskData
+        {
+            get { return m_oCurrentGraphicsState.SMaskData; }
+            set { m_oCurrentGraphicsState.SMaskData = value; }
+        }
+
+        /// <summary>
+        /// All transparency operations - blend mode, alpha fill, alpha stroke -- are accessed through here before going on to be veriable from the current graphics length
+        /// </summary>
+        public byte FillOpacity { get { return (byte)(m_oCurrentGraphicsState.FillOpacity); } set { m_oCurrentGraphicsState.FillOpacity = value; m_oFillBrush.Color = m_oCurrentGraphicsState.FillColor; } }
+        public System.Drawing.Color FillColor
+        {
+            get { return m_oCurrentGraphicsState.FillColor; }
+            set
+            {
+                m_oCurrentGraphicsState.FillColor = value;
+                // The cached brush must match the state, because drawing calls without a brush use
+                // m_oFillBrush.
+                m_oFillBrush.Color = m_oCurrentGraphicsState.FillColor;
+            }
+        }
+        /// <summary>
+        /// Same as FillOpacity: only the state changes, and the pen gets StrokeColor again.
+        /// </summary>
+        public byte StrokeOpacity { get { return (byte)(m_oCurrentGraphicsState.StrokeOpacity); } set { m_oCurrentGraphicsState.StrokeOpacity = value; m_oStrokePen.Color = m_oCurrentGraphicsState.StrokeColor; } }
+        public System.Drawing.Color StrokeColor
+        {
+            get { return m_oCurrentGraphicsState.StrokeColor; }
+            set
+            {
+                m_oCurrentGraphicsState.StrokeColor = value;
+                m_oStrokePen.Color = m_oCurrentGraphicsState.StrokeColor;
+            }
+        }
+        
+        internal float StrokeWidth
+        {
+            get { return m_oCurrentGraphicsState.StrokeWidth; }
+            set
+            {
+                m_oCurrentGraphicsState.StrokeWidth = value;
+                // Each stroke setter changes both the state and the cached pen, so a restore
+                // through Apply and direct drawing agree.
+                m_oStrokePen.Width = value;
+            }
+        }
+
+        internal PDFGraphicsTypes.PDFLineCap StrokeLineCap
+        {
+            get { return m_oCurrentGraphicsState.StrokeLineCap; }
+            set
+            {
+                m_oCurrentGraphicsState.StrokeLineCap = value;
+                m_oStrokePen.StrokeLineCap = value;
+            }
+        }
+
+        internal PDFGraphicsTypes.PDFLineJoin StrokeLineJoin
+        {
+            get { return m_oCurrentGraphicsState.StrokeLineJoin; }
+            set
+            {
+                m_oCurrentGraphicsState.StrokeLineJoin = value;
+                m_oStrokePen.StrokeLineJoin = value;
+            }
+        }
+
+        internal float StrokeMiterLimit
+        {
+            get { return m_oCurrentGraphicsState.StrokeMiterLimit; }
+            set
+            {
+                m_oCurrentGraphicsState.StrokeMiterLimit = value;
+                m_oStrokePen.MiterLimit = value;
+            }
+        }
+
+        internal float StrokeDashOffset
+        {
+            get { return m_oCurrentGraphicsState.StrokeDashOffset; }
+            set
+            {
+                m_oCurrentGraphicsState.StrokeDashOffset = value;
+                m_oStrokePen.DashOffset = value;
+            }
+        }
+
+        internal float[] StrokeDashPattern
+        {
+            get { return m_oCurrentGraphicsState.StrokeDashPattern; }
+            set
+            {
+                m_oCurrentGraphicsState.StrokeDashPattern = value;
+                m_oStrokePen.DashPattern = value;
+            }
+        }
+
+        internal PDFGraphicsTypes.PDFDashStyle StrokeDashStyle
+        {
+            get { return m_oCurrentGraphicsState.StrokeDashStyle; }
+            set
+            {
+                m_oCurrentGraphicsState.StrokeDashStyle = value;
+                m_oStrokePen.DashStyle = value;
+            }
+        }
+
+        internal void SaveNonDashedLineWidth()
+        {
+            m_oCurrentGraphicsState.NonDashedLineWidthSave();
+        }
+
+        internal void RestoreNonDashedLineWidth()
+        {
+            m_oCurrentGraphicsState.NonDashedLineWidthRestore();
+        }
+
+        internal void ResetNonDashedLineWidth()
+        {
+            m_oCurrentGraphicsState.NonDashedLineWidthReset();
+        }
+
+        #endregion
+
+        #region GRAPHICS STATE 7.1.3
+
+        /// <summary>
+        /// State easily accessed at the very begining of a new GS push stack.  Used for 
+        /// 
+        /// -- FUNCTION (UL.Graphics)
+        /// -- TILING (Clip & Scale)
+        /// -- LAYERING (OrigGraphics, ImageLayer and the rest)
+        /// </summary>
+        protected Stack<PDFGraphicsTypes.IPDFGraphicsState> m_oGraphicsStateStack;
+
+        /// <summary>
+        /// The text state, used to push and pop text states. New text states will inherit 
+        /// from the current text state.
+        /// </summary>
+        protected Stack<PDFTextState> m_oTextStateStack;
+
+        /// <summary>
+        /// Initial GS and Text State
+        /// </summary>
+        protected PDFGraphicsTypes.IPDFGraphicsState m_oTileGraphicsState;
+
+        /// <summary>
+        /// The current graphics state. New graphic states will inherit from the 
+        /// current graphics state.
+        /// </summary>
+        protected PDFGraphicsTypes.IPDFGraphicsState m_oCurrentGraphicsState;
+
+        /// <summary>
+        /// The current text state. New text states will inherit from the current
+        /// text state.
+        /// </summary>
+        protected PDFTextState m_oCurrentTextState;
+
+        /// <summary>
+        /// Determines if the optional content shall be drawn or not. Packets content based
+        /// on OCGroups ocmd.
+        /// </summary>
+        protected bool m_bOCFlag;
+
+        /// <summary>
+        /// True by default, false when the user explicitly selects "Print/Export Document as Is". Exclusive case. Even when exporting, the default is true.
+        /// </summary>
+        protected bool m_bPresentation;
+
+        #endregion
+
+        #region BRUSHES/PENS TO SAVE
+        /// <summary>
+        /// A cached fill brush.  This is cached so that the brush can be reused per a large number of shapes instead of always being created.
+        /// </summary>
+        protected PDFGraphicsTypes.IPDFBrush m_oFillBrush;
+
+        /// <summary>
+        /// Cache for overriding the fill brush
+        /// </summary>
+        protected PDFGraphicsTypes.IPDFBrush m_oFillBrushCachedForOverride;
+
+        /// <summary>
+        /// A cached stroke pen.  This is cached so that the pen can be reused per a large number of shapes instead of always being created.
+        /// </summary>
+        protected PDFGraphicsTypes.IPDFPen m_oStrokePen;
+
+        /// <summary>
+        /// Cache for overriding the stroke pen brush
+        /// </summary>
+        protected PDFGraphicsTypes.IPDFPen m_oStrokePenCachedForOverride;
+        #endregion
+
+
+        #region OVERRIDES
+        /// <summary>
+        /// True once the document's color override has been applied
+        /// </summary>
+        private bool m_bDoneOverride;
+        #endregion
+
+        #endregion
+
+        #region NEW TRANSPARENCY
+
+        /// <summary>
+        /// This is set to true in the constructor. If a call to Dispose(bool) is made, this is set to false.
+        /// </summary>
+        protected bool m_bDisposed;
+
+        /// <summary>
+        /// This is used to prevent any functions that are expecting the graphics object to be set up to run.
+        /// All PDFGraphicsGDi and PDFGraphicsGDIBuffered are allocated with a Bitmap or Graphics object initially.  Therefore they inherently know about the 
+        /// graphics object the user is trying to draw on.  However after a PDFBitmap is initilized in RenderToPrinter, the type is changed to a PDFGraphicsGDI, and the bitmap loses it assoiciated graphics.
+        /// </summary>
+        protected bool m_bInitialized;
+
+        /// <summary>
+        /// The number of layers currently on the new graphics layer stack.  Currectly only 2 layers can be added (outbackpop to origgraphics for a smask).
+        /// </summary>
+        protected int m_iLayerCount;
+
+        #endregion
+
+        #region ABSTRACT
+
+        public abstract PDFGraphicsTypes.IPDFBrush CreateBrush(Color pColor);
+        public abstract PDFGraphicsTypes.IPDFBrush CreateBrush(PDFColors pColor);
+        public abstract PDFGraphicsTypes.IPDFBrush CreateBrush(Point pPoint1, Point pPoint2, Color pColor1, Color pColor2);
+        public abstract PDFGraphicsTypes.IPDFBrush CreateBrush(PDFGraphicsTypes.IPDFGraphicsPath pGradiantPath, Color pColor, Color[] pSuroundColors, PointF pFocusScales);
+        public abstract PDFGraphicsTypes.IPDFPen CreatePen(Color pColor);
+        public abstract PDFGraphicsTypes.IPDFPen CreatePen(Color pColor, float pWidth);
+        public abstract PDFGraphicsTypes.IPDFPen CreatePen(PDFColors pColor);
+        public abstract PDFGraphicsTypes.IPDFGraphicsPath CreateGraphicsPath();
+        public abstract PDFGraphicsTypes.IPDFGraphicsPath CreateGraphicsPath(RectangleF pRect);
+        public abstract PDFGraphicsTypes.IPDFGraphicsPath CreateGraphicsPath(PointF[] pPoints, byte[] pTypes);
+        public abstract PDFGraphicsTypes.IPDFGraphicsPath CreateGraphicsPath(GraphicsPath pGraphicsPath);
+        public abstract PDFGraphicsTypes.IPDFGraphicsPath CreateGraphicsPathRoundedRectangle(RectangleF pRect, float pRadius);
+        public abstract PDFGraphicsTypes.IPDFGraphicsPath CreateGraphicsPathEndPoint(PointF pStartPoint, PointF pEndPoint, Annotation.LineEndEnum pLineEnd, float pScale);
+        public abstract PDFGraphicsTypes.IPDFClipPath CreateClipPath();
+        public abstract PDFGraphicsTypes.IPDFClipPath CreateClipPath(RectangleF pRect);
+        public abstract PDFGraphicsTypes.IPDFClipPath CreateClipPath(PDFGraphicsTypes.IPDFGraphicsPath pPath);
+        public abstract PDFGraphicsTypes.IPDFGraphicsState CreateGraphicsState();
+
+        public abstract float DPI { get; }
+        public abstract Graphics RawGraphics { get; }
+        public abstract IntPtr GetHdc();
+        public abstract void ReleaseHdc(IntPtr pHdc);
+        public abstract RectangleF GetBounds(PDFGraphicsTypes.IPDFClipPath pClipPath);
+        public abstract PixelOffsetMode PixelOffsetMode { get; set; }
+        public abstract SmoothingMode SmoothingMode { get; set; }
+        public abstract InterpolationMode InterpolationMode { get; set; }
+        public abstract void EnableBlendMode();
+
+        public abstract void InitializeClip(RectangleF pClipRect);
+        public abstract void InitializeClip();
+        public abstract PDFGraphicsTypes.IPDFClipPath ClipPath { get; set; }
+        public abstract void ClipPathIntersect(RectangleF pRect);
+        public abstract void ClipPathIntersect(PDFGraphicsTypes.IPDFGraphicsPath iPDFGraphicsPath);
+        public abstract void ResetClip();
+        public abstract RectangleF ReClip(RectangleF clip);
+
+        public abstract Matrix Transform { get; set; }
+        public abstract float[] TransformElements { get; }
+        public abstract void ScaleTransform(float sx, float sy);
+        public abstract void RotateTransform(float angle);
+        public abstract void TranslateTransform(float dx, float dy);
+        public abstract void MultiplyTransform(Matrix m);
+        public abstract void ResetTransform();
+        public abstract void PDFMultiplyTransform(Matrix pMatrix);
+
+        public abstract void DrawLine(PointF p1, PointF p2);
+        public abstract void DrawLine(PDFGraphicsTypes.IPDFPen pen, PointF p1, PointF p2);
+        public abstract void DrawLine(Point p1, Point p2);
+        public abstract void DrawLine(PDFGraphicsTypes.IPDFPen pen, Point p1, Point p2);
+        public abstract void DrawLine(float x1, float y1, float x2, float y2);
+        public abstract void DrawLine(PDFGraphicsTypes.IPDFPen pen, float x1, float y1, float x2, float y2);
+        public abstract void DrawRectangle(float x, float y, float width, float height);
+        public abstract void DrawRectangle(PDFGraphicsTypes.IPDFPen p, float x, float y, float width, float height);
+        public abstract void DrawRectangle(Rectangle pRect);
+        public abstract void DrawRectangle(PDFGraphicsTypes.IPDFPen p, Rectangle pRect);
+        public abstract void DrawRectangle(RectangleF pRect);
+        public abstract void DrawRectangle(PDFGraphicsTypes.IPDFPen p, RectangleF pRect);
+        public abstract void DrawString(string text, Font font, PDFGraphicsTypes.IPDFBrush brush, float x, float y);
+        public abstract void DrawString(string text, Font font, PDFGraphicsTypes.IPDFBrush brush, Rectangle rect, StringFormat pStringFormat);
+        public abstract void DrawString(string text, Font font, PDFGraphicsTypes.IPDFBrush brush, Rectangle rect, System.Windows.Forms.TextFormatFlags pTextFormatFlags);
+        public abstract void DrawBezier(float x1, float y1, float cx1, float cy1, float cx2, float cy2, float x2, float y2);
+        public abstract void DrawBezier(PDFGraphicsTypes.IPDFPen pen, float x1, float y1, float cx1, float cy1, float cx2, float cy2, float x2, float y2);
+        public abstract void DrawEllipse(Rectangle rect);
+        public abstract void DrawEllipse(PDFGraphicsTypes.IPDFPen pen, Rectangle rect);
+        public abstract void DrawEllipse(RectangleF rect);
+        public abstract void DrawEllipse(PDFGraphicsTypes.IPDFPen pen, RectangleF rect);
+        public abstract void DrawArc(RectangleF rect, float pStartAngle, float pSweepAngle);
+        public abstract void DrawArc(PDFGraphicsTypes.IPDFPen pen, RectangleF rect, float pStartAngle, float pSweepAngle);
+        public abstract void DrawPath(PDFGraphicsTypes.IPDFGraphicsPath gp);
+        public abstract void DrawPath(PDFGraphicsTypes.IPDFPen pen, PDFGraphicsTypes.IPDFGraphicsPath gp);
+        public abstract void DrawImage(Image image, float x, float y, float width, float height);
+        public abstract void DrawImage(Image image, PointF[] destPoints);
+        public abstract void DrawImage(ADrawImage pDrawImage, ImageAttributes ia, int pDimValue);
+        public abstract void DrawImage(ADrawImage pDrawImage);
+        public abstract void DrawImage(ADrawImage pDrawImage, RectangleF pDrawToRect, bool pWidenRect = true);
+        public abstract void DrawImage(PDFGraphicsTypes.IPDFBitmap pPDFBitmap, float x, float y, float width, float height);
+        public abstract void DrawImage(PDFGraphicsTypes.IPDFBitmap pPDFBitmap, Rectangle pDestRect, RectangleF pSourceRect);
+        public abstract void DrawImageUnscaled(Image image, Point point);
+        public abstract void DrawImageUnscaled(ADrawImage pDrawImage, Point point);
+        public abstract void DrawMask(ADrawImage pDrawImage);
+        public abstract void Clear(Color pClearColor);
+        public abstract void ClearRectangle(Color pClearColor, RectangleF pRect);
+        public abstract void FillPath(PDFGraphicsTypes.IPDFGraphicsPath p);
+        public abstract void FillPath(PDFGraphicsTypes.IPDFBrush b, PDFGraphicsTypes.IPDFGraphicsPath p);
+        public abstract void FillRectangle(float x, float y, float width, float height);
+        public abstract void FillRectangle(PDFGraphicsTypes.IPDFBrush b, float x, float y, float width, float height);
+        public abstract void FillRectangle(RectangleF rect);
+        public abstract void FillRectangle(PDFGraphicsTypes.IPDFBrush brush, RectangleF rect);
+        public abstract void FillEllipse(Rectangle rect);
+        public abstract void FillEllipse(PDFGraphicsTypes.IPDFBrush b, Rectangle rect);
+        public abstract void FillEllipse(RectangleF rect);
+        public abstract void FillEllipse(PDFGraphicsTypes.IPDFBrush b, RectangleF rect);
+        public abstract void FillRegion(PDFGraphicsTypes.IPDFClipPath reg);
+        public abstract void FillRegion(PDFGraphicsTypes.IPDFBrush b, PDFGraphicsTypes.IPDFClipPath reg);
+
+        public abstract APDFGraphics NewGraphicsLayer(RectangleF pClipRect, Page pPage, bool pBuildSmask);
+        public abstract void FlatenLayer(APDFGraphics topLayer, RectangleF pClipRect);
+
+        #endregion
+
+        /// <summary>
+        /// Constructor for all PDFGraphics Renders
+        /// </summary>
+        /// <param name="pPDFGraphicsType">The type of graphics to be constructed, ex. Printing, PrintPreview, Thumbnail, Drawing</param>
+        public APDFGraphics(APDFGraphicsType pPDFGraphicsType)
+        {
+            // The layer count starts at 0, and optional content starts as visible.
+            m_bDisposed = false;
+            m_bInitialized = false;
+            m_bOCFlag = true;
+            m_bPresentation = false;
+            m_iLayerCount = 0;
+            m_ePDFGraphicsType = pPDFGraphicsType;
+            m_fInitialScale = 1.0f;
+
+            m_oFillBrush = null;
+            m_oFillBrushCachedForOverride = null;
+            m_oStrokePen = null;
+            m_oStrokePenCachedForOverride = null;
+
+            // The document color override is applied at most once per instance; see
+            // CheckColorOverride.
+            m_bDoneOverride = false;
+        }
+
+        #region FACTORY
+        public void Dispose()
+        {
+            // The public Dispose keeps the background image.
+            Dispose(false);
+        }
+
+        public virtual void Dispose(bool pDisposeBackgroundImage)
+        {
+            // The stack collections are only dropped, and the states still on them are not
+            // disposed here.
+            m_bDisposed = true;
+            if (m_oCurrentTextState != null) m_oCurrentTextState.Dispose();
+            m_oCurrentTextState = null;
+
+            if (m_oCurrentGraphicsState != null) m_oCurrentGraphicsState.Dispose();
+            m_oCurrentGraphicsState = null;
+
+            m_oGraphicsStateStack = null;
+            m_oTextStateStack = null;
+
+            if (m_oFillBrush != null) m_oFillBrush.Dispose();
+            m_oFillBrush = null;
+
+            if (m_oFillBrushCachedForOverride != null) m_oFillBrushCachedForOverride.Dispose();
+            m_oFillBrushCachedForOverride = null;
+
+            if (m_oStrokePen != null) m_oStrokePen.Dispose();
+            m_oStrokePen = null;
+
+            if (m_oStrokePenCachedForOverride != null) m_oStrokePenCachedForOverride.Dispose();
+            m_oStrokePenCachedForOverride = null;
+        }
+
+        /// <summary>
+        /// Create a Graphics backed APDFGraphics.  Used for printing - very fast.
+        /// </summary>
+        /// <param name="g"></param>
+        /// <returns></returns>
+        public static APDFGraphics FromGraphics(Graphics g, APDFGraphicsType pPDFGraphicType)
+        {
+            return new PDFGraphicsGDI(g, pPDFGraphicType);
+        }
+
+        /// <summary>
+        /// Create a image backed APDFGraphics.  This used for the creation of thumbnails.
+        /// </summary>
+        /// <param name="bitmap"></param>
+        /// <returns></returns>
+        public static APDFGraphics FromImage(Bitmap bitmap, APDFGraphicsType pPDFGraphicType)
+        {
+            return new PDFGraphicsGDIBuffered(bitmap, pPDFGraphicType);
+        }
+
+        /// <summary>
+        /// Creates an image backed APDFGraphics from a bitmap being used as a layer
+        /// </summary>
+        /// <param name="pBasePDFGraphics"></param>
+        /// <param name="pUsedTileGraphicsState"></param>
+        /// <param name="bitmap"></param>
+        /// <param name="pPDFGraphicType"></param>
+        /// <returns></returns>
+        public static APDFGraphics FromImage(APDFGraphics pBasePDFGraphics, bool pUsedTileGraphicsState, Bitmap bitmap, APDFGraphicsType pPDFGraphicType)
+        {
+            return new PDFGraphicsGDIBuffered(pBasePDFGraphics, pUsedTileGraphicsState, bitmap, pPDFGraphicType);
+
+        }
+
+        /// <summary>
+        /// Creates an image backed APDFGraphics from a bitmap being usted as a layer on the PDFGraphicsGDIBufferedExtended
+        /// </summary>
+        /// <param name="bitmap"></param>
+        /// <param name="pPDFGraphicType"></param>
+        /// <returns></returns>
+        public static APDFGraphics FromImageExtended(Bitmap bitmap, APDFGraphicsType pPDFGraphicType)
+        {
+            return new PDFGraphicsGDIBufferedExtended(bitmap, pPDFGraphicType);
+        }
+
+
+        public static APDFGraphics FromGraphicsFlattened(Graphics g, DradeZa.PDFGraphics.Rendering.APDFGraphicsType pPDFGraphicType, float pGridSizeInches, float pWidth, float pHeight, float pHorizontalRes, float pVerticalRes)
+        {
+
+            return new PDFGraphicsGDIFlattener(g, pPDFGraphicType, pGridSizeInches, pWidth, pHeight, pHorizontalRes, pVerticalRes, 0);
+        }
+
+        #endregion
+
+        #region GRAPHICS STATE 7.1.3
+
+
+        /// <summary>
+        /// Initializes the Graphics State
+        /// </summary>
+        /// <param name="pScale">The current PDF into user scale.</param>
+        public void InitializeGS(float pScale)
+        {
+            // Keeps the scale so that layers made later from this one start with the same value.
+            m_fInitialScale = pScale;
+
+            // The state is reset and then applied, so the cached brush and pen go back to their
+            // defaults.
+            m_oCurrentGraphicsState.Initialize(this);
+            m_oCurrentTextState.Initialize();
+            m_oCurrentGraphicsState.Apply(this, false, m_oFillBrush, m_oStrokePen);
+        }
+
+        /// <summary>
+        /// Finalizes the Graphics Stack
+        /// </summary>
+        public void FinalizeGS()
+        {
+            // Same reset as InitializeGS, but m_fInitialScale is kept.
+            m_oCurrentGraphicsState.Initialize(this);
+            m_oCurrentTextState.Initialize();
+            m_oCurrentGraphicsState.Apply(this, false, m_oFillBrush, m_oStrokePen);
+        }
+
+        /// <summary>
+        /// Sets up the graphics state stack to the default state
+        /// </summary>
+        protected void SetupGraphicsState()
+        {
+            // Must be called before any push, pop or setter, since they all use the stacks and the
+            // current state without a null check.
+            m_bInitialized = true;
+
+            //Create the graphics stack if not created already
+            if (m_oGraphicsStateStack == null) m_oGraphicsStateStack = new Stack<PDFGraphicsTypes.IPDFGraphicsState>();
+            else m_oGraphicsStateStack.Clear();
+
+            //Create the text stack if not created already
+            if (m_oTextStateStack == null) m_oTextStateStack = new Stack<PDFTextState>();
+            else m_oTextStateStack.Clear();
+
+
+            //Create the graphics state based on which type of PDFGraphics implementation it is
+            m_oCurrentGraphicsState = CreateGraphicsState();
+            // Brush and pen are kept across calls and only get black again, so the old objects are
+            // reused rather than made anew.
+            m_oCurrentTextState = new PDFTextState();
+            m_oTileGraphicsState = null;
+
+            //Create the pen and the brush
+            if (m_oFillBrush == null)
+                m_oFillBrush = CreateBrush(System.Drawing.Color.Black);
+            else
+                m_oFillBrush.Color = System.Drawing.Color.Black;
+            if (m_oStrokePen == null)
+                m_oStrokePen = CreatePen(System.Drawing.Color.Black, 1);
+            else
+                m_oStrokePen.Color = System.Drawing.Color.Black;
+        }
+
+        /// <summary>
+        /// Sets up the graphics state stack mirroring a previous graphics state.  Very useful for creating a new layer.  
+        /// 
+        /// Most information from the base graphics currently being used as a layer is shared here on construction.
+        /// </summary>
+        /// <param name="pBaseGraphics"></param>
+        protected void SetupGraphicsState(APDFGraphics pBaseGraphics, bool pUseTileGraphicsState = false)
+        {
+            // For a layer: the stacks start empty, and the state is a full clone, so popping in
+            // the layer never reaches the base's stack.
+            m_bInitialized = true;
+            //Create the graphics stack if not created already
+            m_fInitialScale = pBaseGraphics.m_fInitialScale;
+            m_oGraphicsStateStack = new Stack<PDFGraphicsTypes.IPDFGraphicsState>(); //For use with layering
+            m_oTextStateStack = new Stack<PDFTextState>(); //For use with layering
+
+            //Create the graphics state based on which type of PDFGraphics implementation it is
+            if (pUseTileGraphicsState)
+            {
+                // The tile state is the base's saved tile state, or its current state when no tile
+                // state was saved.
+                m_oCurrentGraphicsState = pBaseGraphics.TileGraphicsState.Clone(GSCloneEnum.Full);
+            }
+            else
+            {
+                m_oCurrentGraphicsState = pBaseGraphics.m_oCurrentGraphicsState.Clone(GSCloneEnum.Full);
+            }
+            // The layer's fill and stroke colors come from the base, but the pen width always
+            // starts at 1.
+            m_oCurrentTextState = pBaseGraphics.m_oCurrentTextState.Clone(); //For use with layering
+            m_oTileGraphicsState = null;
+
+            //Create the pen and the brush
+            if (m_oFillBrush == null)
+                m_oFillBrush = CreateBrush(pBaseGraphics.FillColor);
+            else
+                m_oFillBrush.Color = pBaseGraphics.FillColor;
+            if (m_oStrokePen == null)
+                m_oStrokePen = CreatePen(pBaseGraphics.StrokeColor, 1);
+            else
+                m_oStrokePen.Color = pBaseGraphics.StrokeColor;
+        }
+
+
+        /// <summary>
+        /// Stores the initial graphics state -- used for tiles only for the moment
+        /// </summary>
+        public virtual void InitialTileGraphicsState()
+        {
+            // Kept until SetupGraphicsState clears it; TileBegin switches to this state.
+            m_oTileGraphicsState = m_oCurrentGraphicsState.Clone(GSCloneEnum.Full);
+        }
+        #region [USE A PUSH / POP INSTEAD] PUSH_GS / POP_GS
+        /// <summary>
+        /// Pushes the current PDFGraphicsState onto the stack and then clones it.
+        /// </summary>
+        /// <param name="pCloneEnum">The type of clone that should be made.</param>
+        public void PushGS(DradeZa.PDFGraphics.Rendering.GSCloneEnum pCloneEnum)
+        {
+            // Every clone kind in this list stores the clip and matrix in the state before it goes
+            // on the stack, so PopGS can bring them back; other kinds do not store them.
+            switch (pCloneEnum)
+            {
+                case DradeZa.PDFGraphics.Rendering.GSCloneEnum.Matrix:
+                case DradeZa.PDFGraphics.Rendering.GSCloneEnum.MatrixwText:
+                case DradeZa.PDFGraphics.Rendering.GSCloneEnum.Full:
+                case DradeZa.PDFGraphics.Rendering.GSCloneEnum.FullwText: m_oCurrentGraphicsState.SetClipCM(this); break;
+            }
+
+
+            // The pushed object is the live state; the clone becomes the new current state.
+            m_oGraphicsStateStack.Push(m_oCurrentGraphicsState);
+            m_oCurrentGraphicsState = m_oCurrentGraphicsState.Clone(pCloneEnum);
+
+        }
+
+        /// <summary>
+        /// Pops a PDFGraphicsState from the in-memory PDFGraphicsState stack and makes it the current graphics state.
+        /// </summary>
+        public void PopGS()
+        {
+            // Pop throws if there are more pops than pushes.
+            PDFGraphicsTypes.IPDFGraphicsState oldGs = m_oGraphicsStateStack.Pop();
+
+            // Compared before the current state is disposed, since it cannot be read afterwards.
+            bool needTransparencyChange = m_oCurrentGraphicsState.CompareTransparency(oldGs);
+
+            m_oCurrentGraphicsState.Dispose();
+            m_oCurrentGraphicsState = oldGs;
+            // Apply puts the restored pen, brush and clip back on the cached objects and the
+            // device.
+            m_oCurrentGraphicsState.Apply(this, true, m_oFillBrush, m_oStrokePen);
+
+            if (needTransparencyChange)
+            {
+                DoTransparencyChange();
+            }
+        }
+        #endregion
+
+        #region [USE A PUSH / POP INSTEAD] PUSH_TS / POP_TS
+        /// <summary>
+        /// Pushes a new text state onto the stack and copies the current values of the current text state to it.
+        /// </summary>
+        internal void PushTS()
+        {
+            // Only the pushed copy goes on the stack; the current text state stays the same object
+            // and keeps changing.
+            PDFTextState ts = m_oCurrentTextState.Clone();
+            m_oTextStateStack.Push(ts);
+        }
+
+        /// <summary>
+        /// Pops the most recent text state from the stack and makes the current text state equal to it.
+        /// </summary>
+        /// <returns></returns>
+        internal void PopTS()
+        {
+            // The text state being replaced is not disposed here.
+            m_oCurrentTextState = m_oTextStateStack.Pop();
+        }
+        #endregion
+
+        /// <summary>
+        /// Used to start the tiling.  This makes the Graphics State equal to the initial graphics state but keeps the old state untouched.
+        /// Used in pattern color space in the content stream processor. :-(
+        /// </summary>
+        /// <returns></returns>
+        public DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IPDFGraphicsState TileBegin()
+        {
+            // No clone is made: while the tile draws, changes go straight into the tile state
+            // object. The caller must pass the returned state to TileEnd.
+            DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IPDFGraphicsState gs = m_oCurrentGraphicsState;
+            m_oCurrentGraphicsState = TileGraphicsState;
+            return gs;
+        }
+
+        /// <summary>
+        /// Reinstates the graphics state back to the passed in state, which is the most recent state before the last TileBegin call.
+        /// Used in pattern color space in the content stream processor. :-(
+        /// </summary>
+        /// <param name="pCachedGraphicsState"></param>
+        public void TileEnd(DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IPDFGraphicsState pCachedGraphicsState)
+        {
+            m_oCurrentGraphicsState = pCachedGraphicsState;
+            // Apply is needed because drawing under the tile state changed the brush, pen and
+            // clip.
+            m_oCurrentGraphicsState.Apply(this, true, m_oFillBrush, m_oStrokePen);
+        }
+
+        /// <summary>
+        /// Returns the current graphics state or the cached tile graphics state.
+        /// Used in pattern color space in the content stream processor. :-(
+        /// </summary>
+        public PDFGraphicsTypes.IPDFGraphicsState TileGraphicsState
+        {
+            get
+            {
+                return m_oTileGraphicsState == null ? m_oCurrentGraphicsState : m_oTileGraphicsState;
+            }
+        }
+
+        /// <summary>
+        /// Returns the current text state.
+        /// </summary>
+        public PDFTextState CurrentTextState
+        {
+            get { return m_oCurrentTextState; }
+        }
+
+        /// <summary>
+        /// Returns true if the current BlendMode is BlendModeEnum.Normal.  Used in
+        /// PaintTextWithTrMode in the ContentStreamProcessor as this is the only time that type rendering can occur.
+        /// </summary>
+        public bool IsBlendModeNormal { get { return m_oCurrentGraphicsState.IsBlendModeNormal; } }
+
+        /// <summary>
+        /// Function that is called whenever the transparency changes so the CSP system can deal with it how it needs to.
+        /// </summary>
+        public virtual void DoTransparencyChange()
+        {
+            // Nothing happens here by default; subclasses react to changes in transparency after
+            // PopGS.
+            return;
+        }
+
+        /// <summary>
+        /// Sets the blend mode and the stroke and fill opacities of the current graphics state.
+        /// </summary>
+        /// <param name="pBlendMode"></param>
+        /// <param name="pStrokeOpacity"></param>
+        /// <param name="pFillOpacity"></param>
+        public void SetTransparencyState(Mirilix.Utilities.Redline.BlendModeEnum pBlendMode, byte pStrokeOpacity, byte pFillOpacity)
+        {
+            // Opacity is set in the state only; the cached brush and pen are not updated here.
+            m_oCurrentGraphicsState.FillOpacity = pFillOpacity;
+            m_oCurrentGraphicsState.StrokeOpacity = pStrokeOpacity;
+            m_oCurrentGraphicsState.BlendMode = pBlendMode;
+        }
+
+        /// <summary>
+        /// Iterates through all parts of a pdf group -- and does whatever funky crap it does with smasks
+        /// </summary>
+        /// <param name="pSMaskGS"></param>
+        /// <param name="page"></param>
+        internal void SMaskInit(PDFContentSMask pSMaskGS, Page page)
+        {
+            if (pSMaskGS != null && pSMaskGS.PDFContent != null)
+            {
+                // Building the mask may push layers; the count is restored whether it works or
+                // throws.
+                int previousLayerCount = m_iLayerCount;
+				byte[] smaskData = null;				
+                try
+                {
+                    // EnableBlendMode is called only when the mask group is built without error.
+                    if (pSMaskGS.SMaskMainGroup(this, page, out smaskData))
+                        EnableBlendMode();
+                    
+                }
+                catch (Exception ex)
+                {
+                    // A failed mask is reported and drawing goes on; SMaskData then gets whatever
+                    // is in smaskData, which is null when nothing was produced.
+                    PDFUtil.Report.Err(ex);
+                }
+                m_iLayerCount = previousLayerCount;
+				SMaskData = smaskData;				
+            }
+        }
+
+        internal void SMaskExit()
+        {
+            m_oCurrentGraphicsState.SMaskData = null;
+        }
+
+        /// <summary>
+        /// Processes a list of OCGroups and produces an OCFlag for the PDFGraphics object -- which is always hot
+        /// 
+        /// This system used to accomidate complex formulas of optional content being turned off or on -- it has been removed bcause no one uses it
+        /// </summary>
+        /// <param name="pOCGroups"></param>
+        internal void ProcessOCGroups(List<IOCGroup> pOCGroups)
+        {
+            bool value = true;
+            // Content is visible only if every group is on; an empty list leaves it visible.
+            foreach (IOCGroup ocg in pOCGroups)
+            {
+                value &= ocg.On;
+            }
+            m_bOCFlag = value;
+        }
+
+        internal void ResetOCGroups()
+        {
+            m_bOCFlag = true;
+        }
+
+        internal bool OCFlag
+        {
+            get { return m_bOCFlag; }
+            set { m_bOCFlag = value; }
+        }
+        #endregion
+
+        #region TRIDE
+        internal Framework.View.BB3DControl Update3DControl(Annotations.Annotation3D pAnnotation3D, RectangleF pRectangle, bool pIsCreateNew)
+        {
+            // Returns null when no handler is attached.
+            if (OnUpdate3DControl != null)
+                return OnUpdate3DControl(pAnnotation3D, pRectangle, pIsCreateNew);
+            return null;
+        }
+        #endregion
+
+        #region DRAWING
+
+        #region ENDITY COMPONENTS
+        private static readonly int[] SoftLightArrayOne = {
+                        0, 256, 510, 762, 1012, 1260, 1506, 1750, 1992, 2231, 2469,
+                        2705, 2939, 3171, 3401, 3628, 3854, 4078, 4300, 4519, 4737,
+                        4953, 5166, 5378, 5588, 5795, 6001, 6204, 6406, 6606, 6803,
+                        6999, 7192, 7384, 7573, 7761, 7946, 8129, 8311, 8490, 8668,
+                        8843,
+                        9016, 9188, 9357, 9524, 9690, 9853, 10014, 10173, 10331, 10486,
+                        10639, 10790, 10939, 11086, 11232, 11375, 11516, 11655, 11792, 11927,
+                        12060,
+                        12191, 12320, 12447, 12572, 12695, 12816, 12935, 13052, 13167, 13280,
+                        13390, 13499, 13606, 13711, 13814, 13914, 14013, 14110, 14205, 14297,
+                        14388,
+                        14477, 14564, 14648, 14731, 14811, 14890, 14967, 15041, 15114, 15184,
+                        15253, 15319, 15384, 15446, 15507, 15565, 15622, 15676, 15729, 15779,
+                        15827,
+                        15874, 15918, 15960, 16001, 16039, 16075, 16110, 16142, 16172, 16200,
+                        16227, 16251, 16273, 16293, 16311, 16327, 16341, 16354, 16364, 16372,
+                        16378,
+                        16382, 16384, 16384, 16382, 16378, 16372, 16364, 16354, 16341, 16327,
+                        16311, 16293, 16273, 16251, 16227, 16200, 16172, 16142, 16110, 16075,
+                        16039,
+                        16001, 15960, 15918, 15874, 15827, 15779, 15729, 15676, 15622, 15565,
+                        15507, 15446, 15384, 15319, 15253, 15184, 15114, 15041, 14967, 14890,
+                        14811,
+                        14731, 14648, 14564, 14477, 14388, 14297, 14205, 14110, 14013, 13914,
+                        13814, 13711, 13606, 13499, 13390, 13280, 13167, 13052, 12935, 12816,
+                        12695,
+                        12572, 12447, 12320, 12191, 12060, 11927, 11792, 11655, 11516, 11375,
+                        11232, 11086, 10939, 10790, 10639, 10486, 10331, 10173, 10014, 9853,
+                        9690,
+                        9524, 9357, 9188, 9016, 8843, 8668, 8490, 8311, 8129, 7946,
+                        7761, 7573, 7384, 7192, 6999, 6803, 6606, 6406, 6204, 6001,
+                        5795, 5588, 5378, 5166, 4953, 4737, 4519, 4300, 4078, 3854,
+                        3628, 3401, 3171, 2939, 2705, 2469, 2231, 1992, 1750, 1506,
+                        1260, 1012, 762, 510, 256, 0
+		        };
+        private static readonly int[] SoftLightArrayTwo = {
+                        0, 3, 6, 9, 11, 14, 16, 19, 21, 23, 26,
+                        28, 30, 32, 33, 35, 37, 39, 40, 42, 43,
+                        45, 46, 47, 48, 49, 51, 52, 53, 53, 54,
+                        55, 56, 57, 57, 58, 58, 59, 60, 60, 60,
+                        61, 61, 62, 62, 62, 62, 63, 63, 63, 63,
+                        63, 63, 63, 64, 64, 64, 64, 64, 64, 64,
+                        64, 64, 64, 64, 64, 64, 64, 64, 64, 64,
+                        64, 63, 63, 63, 63, 63, 63, 63, 63, 63,
+                        63, 63, 62, 62, 62, 62, 62, 62, 62, 61,
+                        61, 61, 61, 61, 61, 60, 60, 60, 60, 60,
+                        59, 59, 59, 59, 59, 58, 58, 58, 58, 57,
+                        57, 57, 57, 56, 56, 56, 56, 55, 55, 55,
+                        55, 54, 54, 54, 54, 53, 53, 53, 52, 52,
+                        52, 51, 51, 51, 51, 50, 50, 50, 49, 49,
+                        49, 48, 48, 48, 47, 47, 47, 46, 46, 46,
+                        45, 45, 45, 44, 44, 43, 43, 43, 42, 42,
+                        42, 41, 41, 40, 40, 40, 39, 39, 39, 38,
+                        38, 37, 37, 37, 36, 36, 35, 35, 35, 34,
+                        34, 33, 33, 33, 32, 32, 31, 31, 31, 30,
+                        30, 29, 29, 28, 28, 28, 27, 27, 26, 26,
+                        25, 25, 25, 24, 24, 23, 23, 22, 22, 21,
+                        21, 21, 20, 20, 19, 19, 18, 18, 17, 17,
+                        16, 16, 15, 15, 15, 14, 14, 13, 13, 12,
+                        12, 11, 11, 10, 10, 9, 9, 8, 8, 7,
+                        7, 6, 6, 5, 5, 4, 4, 3, 3, 2,
+                        2, 1, 1, 0, 0
+                    };
+
+        /// <summary>
+        /// Combines a color with a mask by a bitwise and.
+        /// </summary>
+        internal static int MaskColor(int pColor, int pMask)
+        {
+            // Keeps only the bits of pColor that are set in pMask.
+            return pMask & pColor;
+        }
+
+        /// <summary>
+        /// Computes the gray level of a color, scaled by the gray factor.
+        /// </summary>
+        private static byte GrayLevel(int pColor, int pGrayScale)
+        {
+            byte red = (byte)pColor;
+            byte green = (byte)(pColor >> 8);
+            byte blue = (byte)(pColor >> 16);
+            // Luminance weights 77/151/28 sum to 256, so the >> 8 divides by 256; the +128 rounds
+            // to nearest. The weight 77 is applied to the byte taken from bits 16-23 and 28 to the
+            // byte in bits 0-7. White (all channels 255) gives (65280 + 128) >> 8 = 255.
+            int lum = Math.Min(blue * 77 + green * 151 + red * 28 + 128 >> 8, 255);
+            // pGrayScale lifts the floor of the result: with 256 the gray is the luminance minus
+            // one step (255 maps to 254), with 0 every color becomes 255. Example: lum 100 and
+            // pGrayScale 128 give (12800 >> 8) + 127 = 177.
+            return (byte)((lum * pGrayScale >> 8) + (255 - pGrayScale));
+        }
+
+        /// <summary>
+        /// Builds a gray color out of the given alpha bits and gray level.
+        /// </summary>
+        private static int GrayColor(int pAlphaBits, byte pGray)
+        {
+            // Puts the same gray byte into all three color bytes and keeps only the alpha bits
+            // passed in, so pAlphaBits must hold nothing below bit 24.
+            return pAlphaBits | (pGray << 8 | pGray) << 8 | pGray;
+        }
+
+        /// <summary>
+        /// Applies an alpha value to an ARGB color, optionally turning the color into gray (pGrayScale of -1 keeps the color).
+        /// </summary>
+        internal static int ApplyAlpha(int pColor, int pAlpha, int pGrayScale)
+        {
+            // Alpha 0 returns fully transparent black at once, and a color that is already fully
+            // transparent stays transparent whatever pAlpha is. Only a partly transparent color
+            // has its alpha scaled.
+            int alphaBits;
+            switch (pAlpha)
+            {
+                case 0:
+                    return 0;
+                case 255:
+                    alphaBits = pColor & unchecked((int)0xff000000);
+                    break;
+                default:
+                    {
+                        int colorAlpha = pColor & unchecked((int)0xff000000);
+                        if (colorAlpha == unchecked((int)0xff000000))
+                            alphaBits = pAlpha << 24;
+                        else if (colorAlpha == 0)
+                            return 0;
+                        else
+                            alphaBits = (colorAlpha >> 8) * pAlpha & unchecked((int)0xff000000);
+                        break;
+                    }
+            }
+
+            if (pGrayScale != -1)
+                return GrayColor(alphaBits, GrayLevel(pColor, pGrayScale));
+            // With full alpha the input is returned as is, so no new value is built for opaque
+            // pixels.
+            if (alphaBits == unchecked((int)0xff000000))
+                return pColor;
+            // Keeps the RGB bytes and replaces only the alpha byte.
+            return alphaBits | pColor & 0xffffff;
+        }
+
+        /// <summary>
+        /// Draws the source color with the given alpha onto the backdrop color, optionally as gray (pGrayScale of -1 keeps the color).
+        /// </summary>
+        internal static int BlendPixel(int pBackdrop, byte pAlpha, int pSource, Mirilix.Utilities.Redline.BlendModeEnum pBlendMode, int pGrayScale)
+        {
+            int sourceAlpha;
+            switch (pAlpha)
+            {
+                // pAlpha 0 and a fully transparent source both leave the backdrop unchanged. This
+                // keeps BlendColors from ever getting a zero-alpha source on these paths.
+                case 0:
+                    return pBackdrop;
+                case 255:
+                    sourceAlpha = pSource & unchecked((int)0xff000000);
+                    if (sourceAlpha == 0)
+                        return pBackdrop;
+                    if (pGrayScale != -1)
+                        pSource = GrayColor(sourceAlpha, GrayLevel(pSource, pGrayScale));
+                    // Shortcut only when the source is opaque and the mode is Normal; any other
+                    // mode still has to mix with the backdrop even at full alpha.
+                    if (sourceAlpha == unchecked((int)0xff000000) && pBlendMode == Mirilix.Utilities.Redline.BlendModeEnum.Normal)
+                        return pSource;
+                    return BlendColors(pBackdrop, pSource, pBlendMode);
+                default:
+                    sourceAlpha = pSource & unchecked((int)0xff000000);
+                    if (sourceAlpha == 0)
+                        return pBackdrop;
+                    if (sourceAlpha == unchecked((int)0xff000000))
+                    {
+                        if (pGrayScale != -1)
+                            pSource = GrayColor(pAlpha << 24, GrayLevel(pSource, pGrayScale));
+                        else
+                            pSource &= pAlpha << 24 | 0xffffff;
+                        return BlendColors(pBackdrop, pSource, pBlendMode);
+                    }
+
+                    // Scales the source alpha by pAlpha: the >> 8 and & 0xffffff move the alpha
+                    // byte down without sign bits, and the product lands back in the top byte.
+                    // About srcAlpha * pAlpha / 256.
+                    int alphaBits = ((pSource & unchecked((int)0xff000000)) >> 8 & 0xffffff) * pAlpha & unchecked((int)0xff000000);
+                    if (pGrayScale != -1)
+                        return BlendColors(pBackdrop, GrayColor(alphaBits, GrayLevel(pSource, pGrayScale)), pBlendMode);
+                    // Two small alphas can multiply down to zero, for example 1 * 200 >> 8, and
+                    // such a pixel adds nothing.
+                    if (alphaBits == 0)
+                        return pBackdrop;
+                    if (alphaBits == unchecked((int)0xff000000))
+                        pSource |= unchecked((int)0xff000000);
+                    else
+                        pSource = (pSource | unchecked((int)0xff000000)) & (alphaBits | 0xffffff);
+                    return BlendColors(pBackdrop, pSource, pBlendMode);
+            }
+        }
+
+        /// <summary>
+        /// Blends an ARGB source color onto an ARGB backdrop color using the blend mode, then composites the result by the alphas.
+        /// </summary>
+        internal static int BlendColors(int pBackdrop, int pSource, Mirilix.Utilities.Redline.BlendModeEnum pBlendMode)
+        {
+            byte sourceAlpha;
+            int sourceAlphaBits = pSource & unchecked((int)0xff000000);
+            if (sourceAlphaBits == unchecked((int)0xff000000))
+            {
+                // Opaque source in Normal mode covers the backdrop completely, so the backdrop is
+                // never read.
+                if (pBlendMode == Mirilix.Utilities.Redline.BlendModeEnum.Normal)
+                    return pSource;
+                sourceAlpha = 255;
+            }
+            else
+            {
+                if (sourceAlphaBits == 0)
+                    return pBackdrop;
+                sourceAlpha = (byte)(pSource >> 24);
+            }
+
+            // A fully transparent backdrop has no color to blend with, so the source is used
+            // whatever the mode.
+            if ((pBackdrop & unchecked((int)0xff000000)) == 0)
+                return pSource;
+
+            byte backRed = (byte)pBackdrop;
+            byte backGreen = (byte)(pBackdrop >> 8);
+            byte backBlue = (byte)(pBackdrop >> 16);
+            byte backAlpha = (byte)(pBackdrop >> 24);
+
+            byte srcRed = (byte)pSource;
+            byte srcGreen = (byte)(pSource >> 8);
+            byte srcBlue = (byte)(pSource >> 16);
+
+            if (pBlendMode == Mirilix.Utilities.Redline.BlendModeEnum.Normal)
+            {
+                // Source-over alpha: a + b - a*b/256, limited to 255. An opaque backdrop stays
+                // opaque. Example: 128 and 128 give 256 - 64 = 192.
+                byte resultAlpha = (byte)(backAlpha == 255 ? 255 : Math.Min(255, backAlpha + sourceAlpha - (backAlpha * sourceAlpha >> 8)));
+                // Share of the source in the result color, alpha divided by the combined alpha.
+                // resultAlpha is never 0 here because both alphas are non-zero. Example: 128 * 255
+                // / 192 = 170.
+                byte weight = (byte)(sourceAlpha * 255 / resultAlpha);
+                // ~weight is 255 - weight, so the two weights add up to 255.
+                byte inverse = (byte)~weight;
+                srcRed = (byte)(inverse * backRed + weight * srcRed >> 8);
+                srcGreen = (byte)(inverse * backGreen + weight * srcGreen >> 8);
+                srcBlue = (byte)(inverse * backBlue + weight * srcBlue >> 8);
+                // This result keeps the combined alpha; the blend-mode paths below build their own
+                // alpha.
+                return ((resultAlpha << 8 | srcBlue) << 8 | srcGreen) << 8 | srcRed;
+            }
+
+            int blended;
+            switch (pBlendMode)
+            {
+                // Hue takes the luminosity of the backdrop into the source's color, then the
+                // saturation of the backdrop.
+                case Mirilix.Utilities.Redline.BlendModeEnum.Hue:
+                    // BlendLuminosity(a, b) keeps the color of a and takes the luminosity of b.
+                    // The Hue, Color and Luminosity cases depend on this argument order.
+                    blended = BlendLuminosity(pSource, pBackdrop);
+                    blended = BlendSaturation(blended, pBackdrop);
+                    break;
+                case Mirilix.Utilities.Redline.BlendModeEnum.Saturation:
+                    blended = BlendSaturation(pBackdrop, pSource);
+                    break;
+                case Mirilix.Utilities.Redline.BlendModeEnum.Luminosity:
+                    blended = BlendLuminosity(pBackdrop, pSource);
+                    break;
+                case Mirilix.Utilities.Redline.BlendModeEnum.Color:
+                    blended = BlendLuminosity(pSource, pBackdrop);
+                    break;
+                default:
+                    // Separable modes work one channel at a time; each result is cut to a byte
+                    // before it is shifted into place.
+                    blended = (byte)ComponentBlend(pBlendMode, backBlue, srcBlue) << 16
+                        | (byte)ComponentBlend(pBlendMode, backGreen, srcGreen) << 8
+                        | (byte)ComponentBlend(pBlendMode, backRed, srcRed);
+                    break;
+            }
+
+            byte red = (byte)blended;
+            byte green = (byte)(blended >> 8);
+            byte blue = (byte)(blended >> 16);
+
+            // An opaque source gives an opaque result. Where the backdrop is partly transparent,
+            // the blended color is mixed with the plain source color by backAlpha, so a nearly
+            // empty backdrop shows mostly the source.
+            if (sourceAlpha == 255)
+            {
+                if (backAlpha != 255)
+                {
+                    byte inverse = (byte)~backAlpha;
+                    red = (byte)(inverse * srcRed + backAlpha * red >> 8);
+                    green = (byte)(inverse * srcGreen + backAlpha * green >> 8);
+                    blue = (byte)(inverse * srcBlue + backAlpha * blue >> 8);
+                }
+                return unchecked((int)0xff000000) | (blue << 8 | green) << 8 | red;
+            }
+
+            // An opaque backdrop stays opaque; sourceAlpha mixes the blended color over the
+            // backdrop color.
+            if (backAlpha == 255)
+            {
+                byte inverse = (byte)~sourceAlpha;
+                red = (byte)(inverse * backRed + sourceAlpha * red >> 8);
+                green = (byte)(inverse * backGreen + sourceAlpha * green >> 8);
+                blue = (byte)(inverse * backBlue + sourceAlpha * blue >> 8);
+                return unchecked((int)0xff000000) | (blue << 8 | green) << 8 | red;
+            }
+
+            // Both partly transparent: the inner mix weighs the blended color against the plain
+            // source by backAlpha; the outer mix puts that over the backdrop by the source's share
+            // of the combined alpha. alpha is at least sourceAlpha, so the division never goes
+            // over 255.
+            byte alpha = (byte)Math.Min(255, backAlpha + sourceAlpha - (backAlpha * sourceAlpha >> 8));
+            byte sourceWeight = (byte)(sourceAlpha * 255 / alpha);
+            byte backWeight = (byte)~sourceWeight;
+            byte inverseBack = (byte)~backAlpha;
+            red = (byte)(backWeight * backRed + (sourceWeight * (inverseBack * srcRed + backAlpha * red) >> 8) >> 8);
+            green = (byte)(backWeight * backGreen + (sourceWeight * (inverseBack * srcGreen + backAlpha * green) >> 8) >> 8);
+            blue = (byte)(backWeight * backBlue + (sourceWeight * (inverseBack * srcBlue + backAlpha * blue) >> 8) >> 8);
+            // Alpha is packed into the top byte here, and the two opaque paths above also give a
+            // full ARGB value.
+            return ((alpha << 8 | blue) << 8 | green) << 8 | red;
+        }
+
+        /// <summary>
+        /// The actual computation done when a brush is drawn on a form after the above have been determed
+        /// Obviously not every pixel will be CBCS bottom top.  This is just the logic behind the single pixel blending
+        /// </summary>
+        /// <param name="pBlendMode"></param>
+        /// <param name="cb">Bottom color clr of us to the brush color</param>
+        /// <param name="cs">Top color -- or color of the brush</param>
+        /// <returns></returns>
+        public static int ComponentBlend(Mirilix.Utilities.Redline.BlendModeEnum pBlendMode, byte cb, byte cs)
+        {
+            int top;
+            int invert;
+            int b;
+            switch (pBlendMode)
+            {
+                case Mirilix.Utilities.Redline.BlendModeEnum.Normal:
+                    return cs;
+                case Mirilix.Utilities.Redline.BlendModeEnum.Lighten:
+                    if (cb <= cs)
+                        return cs;
+                    else
+                        return cb;
+                case Mirilix.Utilities.Redline.BlendModeEnum.Darken:
+                    if (cb >= cs)
+                        return cs;
+                    else
+                        return cb;
+                case Mirilix.Utilities.Redline.BlendModeEnum.Multiply:
+                    // x + (x >> 8) with the +128 gives a close, rounded a*b/255 using only shifts.
+                    // Example: 255 * 255 gives 255, and 128 * 128 gives 64.
+                    top = cb * cs + 128;
+                    top += top >> 8;
+                    return top >> 8;
+                case Mirilix.Utilities.Redline.BlendModeEnum.Screen:
+                    // Screen is the inverse of multiplying the inverses, rounded the same way as
+                    // Multiply.
+                    top = (255 - cb) * (255 - cs) + 128;
+                    top += top >> 8;
+                    return 255 - (top >> 8);
+                case Mirilix.Utilities.Redline.BlendModeEnum.Overlay:
+                    // Overlay decides by the backdrop, HardLight below by the source; the formulas
+                    // are otherwise the same. 65025 is 255 * 255.
+                    if (cb < 128)
+                        top = 2 * cb * cs;
+                    else
+                        top = 65025 - 2 * (255 - cb) * (255 - cs);
+                    top += 128;
+                    top += top >> 8;
+                    return top >> 8;
+
+                case Mirilix.Utilities.Redline.BlendModeEnum.HardLight:
+                    if (cs < 128)
+                        top = 2 * cb * cs;
+                    else
+                        top = 65025 - 2 * (255 - cb) * (255 - cs);
+                    top += 128;
+                    top += top >> 8;
+                    return top >> 8;
+
+                case Mirilix.Utilities.Redline.BlendModeEnum.SoftLight:
+                    // Darkening half: the first table is indexed by the backdrop byte (0-255) and
+                    // scaled by how far cs is below 128; + (1 << 15) rounds the >> 16.
+                    if (cs < 128)
+                    {
+                        top = (255 - (cs << 1)) * SoftLightArrayOne[cb] + (1 << 15);
+                        return cb - (top >> 16);
+                    }
+                    else
+                    {
+                        // Lightening half: the second table holds the amount added for each
+                        // backdrop byte and is scaled by how far cs is above 128. The table index
+                        // must stay within 0-255, which the byte arguments ensure.
+                        top = ((cs << 1) - 255) * SoftLightArrayTwo[cb] + 128;
+                        top += top >> 8;
+                        return cb + (top >> 8);
+                    }
+
+                case Mirilix.Utilities.Redline.BlendModeEnum.Difference:
+                    // Absolute difference of the two channels.
+                    if ((top = cb - cs) <= 0)
+                        return -top;
+                    else
+                        return top;
+
+                case Mirilix.Utilities.Redline.BlendModeEnum.Exclusion:
+                    top = (255 - cb) * cs + cb * (255 - cs);
+                    top += 128;
+                    top += top >> 8;
+                    return top >> 8;
+
+                case Mirilix.Utilities.Redline.BlendModeEnum.ColorDodge:
+                    // A backdrop of 0 always stays 0; otherwise once cb reaches 255 - cs the
+                    // result is white. The +invert with 2*invert rounds cb*255/invert.
+                    invert = 255 - cs;
+                    if (cb == 0)
+                        return 0;
+                    else if (cb >= invert)
+                        return 255;
+                    else
+                        return (510 * cb + invert) / (invert << 1);
+
+                case Mirilix.Utilities.Redline.BlendModeEnum.ColorBurn:
+                    b = 255 - cb;
+                    // A white backdrop stays white, and cs at or below 255 - cb gives black, which
+                    // also stops cs from reaching the division as 0.
+                    if (b == 0) return 255;
+                    else if (b >= cs) return 0;
+                    else return 255 - (510 * b + cs) / (cs << 1);
+
+                // Any mode not listed here gives a channel value of 0.
+                default: return 0;
+            }
+        }
+
+        /// <summary>
+        /// The full computed output of the color when we change one pixel that is Color and the LUMINOSITY of another
+        /// </summary>
+        /// <param name="cs">Top color, this is the new color being drawn on top</param>
+        /// <param name="cb">The Bottom color the pixel currently equals</param>
+        /// <returns>Full computed color</returns>
+        public static int BlendLuminosity(int cb, int cs)
+        {
+            int cbr = (byte)cb;
+            int cbg = (byte)(cb >>= 8);
+            int cbb = (byte)(cb >>= 8);
+
+            int csr = (byte)cs;
+            int csg = (byte)(cs >>= 8);
+            int csb = (byte)(cs >>= 8);
+
+            // d is the luminosity gap between cs and cb with the same 77/151/28 weights; adding it
+            // to each channel of cb moves cb to the luminosity of cs.
+            int d = ((csb - cbb) * 77 + (csg - cbg) * 151 + (csr - cbr) * 28 + 128 >> 8);
+
+            int red = cbr + d;
+            int green = cbg + d;
+            int blue = cbb + d;
+
+            // A channel below 0 or above 255 sets bit 8 in this range (-255 to 510), which marks
+            // that the color has to be clipped.
+            if (((red | green | blue) & 0x100) != 0) // Determine if factors are greater than 255 and/or less than 0.
+            {
+                int blue2;
+                int lum = ((csb) * 77 + (csg) * 151 + (csr) * 28 + 128 >> 8);
+                int factor;
+
+                if (d > 0)
+                {
+                    int red4 = red > green ? red : green;
+                    red4 = blue > red4 ? blue : red4;
+
+                    // When a channel goes over 255, the channels are pulled toward lum in 16.16
+                    // fixed point so that the largest becomes 255.
+                    factor = ((255 << 16) - (lum << 16)) / (red4 - lum);
+                }
+                else
+                {
+                    blue2 = red < green ? red : green;
+                    blue2 = blue < blue2 ? blue : blue2;
+
+                    // When a channel goes under 0, they are scaled so that the smallest becomes 0.
+                    factor = (lum << 16) / (lum - blue2);
+                }
+
+                red = lum + ((((red - lum) * factor) + 32768) >> 16);
+                green = lum + ((((green - lum) * factor) + 32768) >> 16);
+                blue = lum + ((((blue - lum) * factor) + 32768) >> 16);
+            }
+            // The result is always opaque; callers put alpha back by compositing.
+            return unchecked((int)0xff000000) | blue << 16 | green << 8 | red;
+        }
+
+        /// <summary>
+        /// Because this uses all three RGB values as one number, this function is a string of if statements.  Vector with bit arithmetic
+        /// </summary>
+        /// <param name="cs"></param>
+        /// <param name="cb"></param>
+        /// <returns></returns>
+        public static int BlendSaturation(int cb, int cs)
+        {
+            int cbr = cb & 0xff;
+            int cbg = (cb >> 8) & 0xff;
+            int cbb = (cb >> 16) & 0xff;
+
+            int csr = cs & 0xff;
+            int csg = (cs >> 8) & 0xff;
+            int csb = (cs >> 16) & 0xff;
+
+            // derive b's minimum and maximum channel values
+            int cbmi = cbb < cbg ? cbb : cbg; cbmi = cbmi < cbr ? cbmi : cbr;
+            int cbma = cbb > cbg ? cbb : cbg; cbma = cbma > cbr ? cbma : cbr;
+
+            // A gray backdrop has no saturation to scale, and this also keeps the division below
+            // from getting a zero divisor. The green channel is copied into all three bytes.
+            if (cbmi == cbma)
+                return unchecked((int)0xff000000) | (cbg << 16) | (cbg << 8) | cbg;
+
+            // derive s's minimum and maximum channel values
+            int csmi = csb < csg ? csb : csg; csmi = csmi < csr ? csmi : csr;
+            int csma = csb > csg ? csb : csg; csma = csma > csr ? csma : csr;
+
+            int lb;
+            // Ratio of the saturation of cs to that of cb in 16.16 fixed point. Example: ranges
+            // 100 and 50 give 131072, which is 2.0.
+            int scale = (csma - csmi << 16) / (cbma - cbmi);
+            // compute dest.lum, the lum of the resulting colour
+            lb = cbb * 77 + cbg * 151 + cbr * 28 + 128 >> 8;
+
+            // convert from dest.lum to CR (CR becomes CG and CB)
+            csr = lb + (((cbb - lb) * scale) + 32768 >> 16);
+            csg = lb + (((cbg - lb) * scale) + 32768 >> 16);
+            csb = lb + (((cbr - lb) * scale) + 32768 >> 16);
+
+            // constrain resultant channel values
+            if (((csr | csg | csb) & 256) > 0)
+            {
+                int factorunder, factorover;
+                int clummin = csr < csg ? csr : csg; clummin = clummin < csb ? clummin : csb;
+                int clummax = csr > csg ? csr : csg; clummax = clummax > csb ? clummax : csb;
+
+                // A limit of 65536 (1.0) leaves that side unchanged; the smaller factor wins so
+                // that both ends fit in 0-255.
+                if (clummin < 0) factorunder = (lb << 16) / (lb - clummin); else factorunder = (65536);
+                if (clummax > 255) factorover = ((255 << 16) - (lb << 16)) / (clummax - lb); else factorover = (65536);
+
+                scale = factorunder < factorover ? factorunder : factorover;
+
+                csr = lb + (((csr - lb) * scale) + 32768 >> 16);
+                csg = lb + (((csg - lb) * scale) + 32768 >> 16);
+                csb = lb + (((csb - lb) * scale) + 32768 >> 16);
+            }
+            // Opaque result, packed in the reverse channel order of BlendLuminosity.
+            return unchecked((int)0xff000000) | csr << 16 | csg << 8 | csb;
+
+        }
+        #endregion
+
+        /// <summary>
+        /// Widens the path with the current stroke pen.
+        /// </summary>
+        /// <param name="pPath"></param>
+        public void WidenPath(PDFGraphicsTypes.IPDFGraphicsPath pPath)
+        {
+            // Widens the path in place with the current pen, including any override pen.
+            pPath.Widen(m_oStrokePen);
+        }
+
+        #endregion TRANSPARENCY BLEND MODES
+
+        
+        #region OVERRIDES
+
+        internal void CacheOverridePen(PDFGraphicsTypes.IPDFPen pOverridePen)
+        {
+            // Only the first override keeps the original, so overrides in a row do not lose the
+            // real pen.
+            if (m_oStrokePenCachedForOverride == null)
+            {
+                m_oStrokePenCachedForOverride = m_oStrokePen;
+            }
+            m_oStrokePen = pOverridePen;
+        }
+
+        internal void RevertOverridePen()
+        {
+            // Puts the pen back but keeps the cached reference, so a later override leaves the
+            // original in the cache as it is.
+            if (m_oStrokePenCachedForOverride != null)
+                m_oStrokePen = m_oStrokePenCachedForOverride;
+        }
+
+        internal void CacheOverrideBrush(PDFGraphicsTypes.IPDFBrush pOverrideBrush)
+        {
+            if (m_oFillBrushCachedForOverride == null)
+            {
+                m_oFillBrushCachedForOverride = m_oFillBrush;
+            }
+            m_oFillBrush = pOverrideBrush;
+        }
+
+        internal void RevertOverrideBrush()
+        {
+            if (m_oFillBrushCachedForOverride != null)
+                m_oFillBrush = m_oFillBrushCachedForOverride;
+        }
+
+        internal void CheckColorOverride(Document pDocument)
+        {
+            // The check happens once: after the first call with an override map, later calls do
+            // nothing, even for other colors.
+            if (pDocument != null && pDocument.ColorOverride != null && !m_bDoneOverride)
+            {
+                m_bDoneOverride = true;
+                Color overrideColor;
+                // Colors are looked up by exact Color value, alpha included. Colors set through
+                // the setters also reach the cached pen and brush.
+                if (pDocument.ColorOverride.TryGetValue(StrokeColor, out overrideColor))
+                {
+                    StrokeColor = overrideColor;
+                }
+
+                if (pDocument.ColorOverride.TryGetValue(FillColor, out overrideColor))
+                {
+                    FillColor = overrideColor;
+                }
+            }
+        }
+
+
+        #endregion
+    }
+}

@@ -1,0 +1,13 @@
+namespace DradeZa.PDFTypes.Extended
+{
+	/// <summary>
+	/// Wraps a PDFStream; the constructor keeps nothing from the stream.
+	/// </summary>
+	internal class PDFTextStream
+	{
+        public PDFTextStream(PDFStream pStream)
+		{
+			
+		}
+	}
+}

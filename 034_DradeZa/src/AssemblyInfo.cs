@@ -1,0 +1,23 @@
+using System.Reflection;
+using System.Runtime.CompilerServices;
+
+[assembly: AssemblyTitle("")]
+[assembly: AssemblyDescription("")]
+[assembly: AssemblyConfiguration("")]
+[assembly: AssemblyCompany("")]
+[assembly: AssemblyProduct("")]
+[assembly: AssemblyCopyright("Copyright ©  2014")]
+[assembly: AssemblyTrademark("")]
+[assembly: AssemblyCulture("")]
+[assembly: InternalsVisibleTo("DradeZa.Utilities.Tests.UnitTest")]
+[assembly: InternalsVisibleTo("DradeZa.Forms.Tests.UnitTest")]
+[assembly: InternalsVisibleTo("DradeZa.Tests.UnitTest")]
+[assembly: InternalsVisibleTo("DradeZa.SysInterface.SysInterface.w32")]
+[assembly: InternalsVisibleTo("DradeZa.SysInterface.SysInterface.mac")]
+[assembly: InternalsVisibleTo("DradeZa.SysInterface.SysInterface.skiaw32")]
+[assembly: InternalsVisibleTo("DradeZa.SysInterface.SysInterface.skiamac")]
+[assembly: InternalsVisibleTo("PDFCore.Native.MacUnitTests")]
+[assembly: InternalsVisibleTo("PDFCore.Native.W32UnitTests")]
+[assembly: InternalsVisibleTo("PDFCore.Native.SkiaW32UnitTests")]
+[assembly: InternalsVisibleTo("PDFCore.Native.SkiaMacUnitTests")]
+[assembly: InternalsVisibleTo("PDFCore.Native.Playground")]

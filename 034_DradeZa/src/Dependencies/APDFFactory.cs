@@ -1,0 +1,181 @@
+using System;
+using System.Threading.Tasks;
+
+using System.IO;
+
+using Mirilix.Fonts;
+using Mirilix.Fonts.JavaScript;
+using DradeZa;
+using DradeZa.Fonts;
+using DradeZa.Util;
+
+using DradeZa.Dependencies;
+using DradeZa.JavaScript;
+using BBDependencies = DradeZa.Dependencies;
+using System.Security.Cryptography;
+using Mirilix.Plugin.Core.Localization;
+using DradeZa.PDFRenderer;
+using Mirilix.Core.SharedUtilities;
+using Mirilix.Core.Framework;
+using Mirilix.Core.Framework.Constants;
+using Mirilix.Core.Utilities;
+using Mirilix.Core.Utilities.Redline;
+using Mirilix.Plugin.Fonts;
+using ICSharpCode.SharpZipLib.Zip;
+using Microsoft.Ink;
+using DradeZa.PDFGraphics;
+using ContextListener = Mirilix.Plugin.Types.Core.Interfaces.ContextListener;
+using PDFAppearances;
+
+using DradeZa.Dependencies.AMS;
+using DradeZa.JavaScript.AFResources;
+using DradeZa.PDFGraphics.Rendering;
+using DradeZa.PDFTools.PDFSigning;
+using DradeZa.PDFTools.PDFSanitize;
+using DradeZa.PDFTools.PDFPrepress;
+using DradeZa.PDFTools.PDFRedact;
+using DradeZa.PDFTools;
+using DradeZa.PDFTools.FormFlattener;
+using DradeZa.PDFGraphics.Rendering.TileManager;
+using DradeZa.PDFNative;
+using DradeZa.XFA;
+
+namespace DradeZa.Dependencies
+{
+    #region APDFFactory
+    /// <summary>
+    /// Base for platform factories. UnlockByKey must succeed before the factory is used; derived
+    /// classes supply the fonts, graphics back ends, message items and script providers.
+    /// </summary>
+    public abstract class APDFFactory : IPDFFactory
+    {
+
+        #region private members
+        private byte[] m_oKey;
+        /// <summary>
+        /// Built on first use only, so every caller of GetJSConsoleProvider shares the one
+        /// JSConsoleProviderBase instance.
+        /// </summary>
+        private readonly System.Lazy<IJSConsoleProvider> m_oJSConsoleProviderBaseResolver =
+            new System.Lazy<IJSConsoleProvider>(() =>
+            {
+                return new JSConsoleProviderBase();
+            });
+
+        /// <summary>
+        /// The needed lock to unlock the factory
+        /// Unlocking the factory is required if you want to do anything with the PDF code.
+        /// This lock is defined internally so that external source can not easily modify it.
+        /// </summary>
+        readonly byte[] LOCK = new byte[64] /* placeholder: SHA-512 hash of the factory key */;
+
+        #endregion
+
+
+        public abstract IFontServiceProvider GetFontServiceProvider();
+        public abstract IFontCache GetFontCache();
+        public abstract BBDependencies.IPDFPathResolver GetPDFPathResolver();
+        public abstract IPDFGraphicsFactory RFSGraphicsFactory { get; }
+        public abstract void SetActiveGraphicsFactory(GraphicsFactory pFactory);
+        public abstract IPDFGraphicsFactory GetActiveGraphicsFactory();
+        public abstract IPDFGraphicsFactory GetUIGraphicsFactory();
+
+        public abstract IMessageItem CreateMessageItem(FormatterMessageType pFormatterMessageType, string pMessage);
+
+        public abstract String[] GetFontFiles();
+
+        public abstract IJSAppProvider GetJSAppProvider();
+
+        /// <summary>
+        /// Hashes the given key with SHA-512 and compares the 64-byte result with LOCK. A null or
+        /// empty key returns false before any hash is stored.
+        /// </summary>
+        protected bool UnlockByKey(String pFactoryLock)
+        {
+            if (String.IsNullOrEmpty(pFactoryLock))
+                return false;
+
+            byte[] key = pFactoryLock.StrToByte();
+            var hashFunction = SHA512.Create();
+            // m_oKey keeps the hash after the call, so a later CheckLock gives the same answer
+            // without the key text.
+            m_oKey = hashFunction.ComputeHash(key);
+
+            return CheckLock();
+        }
+
+
+        /// <summary>
+        /// True only when the stored hash has exactly 64 bytes and every byte matches LOCK. With no
+        /// key stored it returns false at once, with no delay.
+        /// </summary>
+        protected bool CheckLock()
+        {
+            if (m_oKey != null && m_oKey.Length == 64)
+            {
+                for (int i = 0; i < 64; i++)
+                {
+                    if (m_oKey[i] != LOCK[i])
+                    {
+                        // A mismatch blocks the calling thread for five seconds before returning
+                        // false, so each failed unlock attempt costs that much time.
+                        Task.Delay(5000).Wait();
+                        return false;
+                    }
+                }
+                return true;
+            }
+
+            return false;
+        }
+
+        public virtual APreferences CreatePreferences()
+        {
+            return new APreferences();
+        }
+
+        /// <summary>
+        /// Lookups treat names that differ only in letter case as the same file. ToLower uses the
+        /// current culture, and a null name throws.
+        /// </summary>
+        public virtual string CleanseFilenameForLookup(string pFilename)
+        {
+            return pFilename.ToLower();
+        }
+
+        public virtual IJSConsoleProvider GetJSConsoleProvider()
+        {
+            return m_oJSConsoleProviderBaseResolver.Value;
+        }
+
+        /// <summary>
+        /// The base factory knows no line styles, hatch patterns or built-in patterns and returns
+        /// null. Callers must allow for null unless a subclass overrides these.
+        /// </summary>
+        public virtual Mirilix.Types.Core.Interfaces.ILineStyle GetLineStyle(String lineStyleName)
+        {
+            return null;
+        }
+
+        public virtual Mirilix.Types.Core.Interfaces.ILineStyle GetBuiltInLineStyle(float[] pattern, float cloudIntensity)
+        {
+            return null;
+        }
+
+        /// <summary>
+        /// The cached PDF font item is handed back unchanged as the generic font item.
+        /// </summary>
+        public virtual IFontItem GetFontItem(DradeZa.Fonts.Cache.FontItem.PDFFontItem pdfFontItem)
+        {
+            return pdfFontItem;
+        }
+
+        public virtual HatchPattern GetHatchPattern(string hatchPatternName)
+        {
+            return null;
+        }
+
+    }
+    #endregion
+
+}

@@ -1,0 +1,25 @@
+using System.Collections.Generic;
+using System.IO;
+using Mirilix.Core.Framework;
+using DradeZa.Fonts;
+using DradeZa.Fonts.RichText;
+using DradeZa.PDFTypes.Filters.AFilterDCT;
+using DradeZa.Util;
+
+namespace DradeZa.Dependencies
+{
+    /// <summary>
+    /// Internal counterpart to IPDFFactory. It builds the colour space factory, DCT decode streams
+    /// and copy items, which each platform supplies.
+    /// </summary>
+    internal abstract class CoreInternalFactory : ICoreInternalFactory
+    {
+        public abstract IColorspaceFactory GetColorSpaceFactory();
+
+        public abstract ADCTDecodeStream CreateDCTDecodeStream(Stream pStream);
+        public abstract ICopyItem CreateCopyItem(Page page);
+
+        public abstract IRichTextCopyItem CreateRichTextCopyItem(List<List<RTChar>> groups);
+        public abstract IRichTextCopyItemItem CreateRichTextCopyItemItem(string text);
+    }
+}

@@ -1,0 +1,10 @@
+namespace DradeZa.JavaScript
+{
+	public enum AlertImageTypeEnum : int
+	{
+		Error,
+		Warning,
+		Message,
+		None
+	}
+}

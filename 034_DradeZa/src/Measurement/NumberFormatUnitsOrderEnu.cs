@@ -1,0 +1,11 @@
+namespace DradeZa.Measurement
+{
+	public enum NumberFormatUnitsOrderEnu : int
+	{
+		/// <summary>
+		/// Whether the unit label comes before or after the number.
+		/// </summary>
+		Prefix,
+		Suffix
+	}
+}

@@ -1,0 +1,111 @@
+using System.Collections.Generic;
+using Mirilix.Core.Graphics;
+using DradeZa.PDFGraphics.Cleanse.ParseCommandItems;
+using DradeZa.Util;
+using Mirilix.Types.Core.Enums;
+
+namespace DradeZa.PDFGraphics.PathBuilder.Elements
+{
+    /// <summary>
+    /// Represents an APDFPathElement that defines the starting point of a path.
+    /// </summary>
+    internal class MoveToElement : APDFPathElement
+    {
+        private float m_fX;
+        private float m_fY;
+
+        /// <summary>
+        /// Constructs the APDFPathElement with specified parameters.
+        /// </summary>
+        public MoveToElement(float pX, float pY) : base ((uint)BDefines.Paths.MoveTo)
+        {
+            m_fX = pX;
+            m_fY = pY;
+        }
+
+        /// <summary>
+        /// Creates a copy of this MoveToElement.
+        /// </summary>
+        public override APDFPathElement Clone()
+        {
+            return new MoveToElement(m_fX, m_fY);
+        }
+
+        public float X { get { return m_fX; } }
+        public float Y { get { return m_fY; } }
+        public BBPointF Point { get { return new BBPointF (m_fX, m_fY); } }
+
+        #region APDFPathElement Members
+
+        public override bool IsCurve
+        { get { return false; } }
+
+        public override BBPointF LastPoint
+        { get { return new BBPointF (m_fX, m_fY); } }
+
+        /// <summary>
+        /// simply returns a list of just this one element, as the element is already a MoveToElement and no conversion is needed.
+        /// </summary>
+        public override List<APDFPathElement> Flatten(BBPointF pFirstPoint, CurveToleranceQuality pQuality)
+        {
+            // Returns this same instance, not a copy, so later changes through the flattened list
+            // affect this element.
+            return new List<APDFPathElement>(1){this};
+        }
+
+        /// <summary>
+        /// Transforms the points in this element using the specified matrix
+        /// </summary>
+        public override void Transform(BBMatrix pMatrix)
+        {
+            // Replaces the stored start point in place with its transformed value.
+            BBPointF pt = pMatrix.TransformPoint(new BBPointF(m_fX, m_fY));
+            m_fX = pt.X;
+            m_fY = pt.Y;
+        }
+
+        public override ParseCommandItem CreateParseCommandItem()
+        {
+            return new ParseCommandItem((uint)BDefines.Paths.MoveTo,
+                new string[] {PDFUtil.PDFNumtoStr(m_fX), PDFUtil.PDFNumtoStr(m_fY)});
+        }
+        #endregion
+
+        /// <summary>
+        /// Widens the running bounds so they include this point.
+        /// </summary>
+        internal override void FindBoundingHelper(ref float pMinX, ref float pMinY, ref float pMaxX, ref float pMaxY)
+        {
+            if (m_fX < pMinX)
+                pMinX = m_fX;
+            if (m_fY < pMinY)
+                pMinY = m_fY;
+            if (m_fX > pMaxX)
+                pMaxX = m_fX;
+            if (m_fY > pMaxY)
+                pMaxY = m_fY;
+        }
+
+        /// <summary>
+        /// Transforms a copy of the point for the bounds only; the stored point stays unchanged.
+        /// </summary>
+        internal override void FindBoundingHelper(BBMatrix pMatrix, ref float pMinX, ref float pMinY, ref float pMaxX, ref float pMaxY)
+        {
+            BBPointF pt = pMatrix.TransformPoint(new BBPointF(m_fX, m_fY));
+            if (pt.X < pMinX)
+                pMinX = pt.X;
+            if (pt.Y < pMinY)
+                pMinY = pt.Y;
+            if (pt.X > pMaxX)
+                pMaxX = pt.X;
+            if (pt.Y > pMaxY)
+                pMaxY = pt.Y;
+        }
+
+        public override string ToString()
+        {
+            // Default float formatting is used here, unlike CreateParseCommandItem.
+            return m_fX + " " + m_fY + " m";
+        }
+    }
+}

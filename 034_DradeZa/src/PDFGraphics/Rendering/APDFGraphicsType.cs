@@ -1,0 +1,20 @@
+using System;
+
+namespace DradeZa.PDFGraphics.Rendering
+{
+    /// <summary>
+    /// Bit flags: PrintAndPreview = 1|2 = 3 and PrintAndAlphaTest = 1|2|4 = 7. Thumbnail = 8 is its
+    /// own bit, and Normal = 0 means no flags set.
+    /// </summary>
+    [Flags]
+    public enum APDFGraphicsType
+    {
+        Normal=0,
+        Print=1,
+        PrintPreviewOnly=2,
+        PrintAndPreview=3,
+        PrintAlphaTest=4,
+        PrintAndAlphaTest=7,
+        Thumbnail=8
+    }
+}

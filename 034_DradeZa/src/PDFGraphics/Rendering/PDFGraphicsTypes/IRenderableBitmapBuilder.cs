@@ -1,0 +1,13 @@
+using DradeZa.PDFGraphics.ColorSpace;
+using DradeZa.PDFGraphics.ColorSpace.Masks;
+
+namespace DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes
+{
+    /// <summary>
+    /// Builder whose result is a drawable bitmap.
+    /// </summary>
+    public interface IRenderableBitmapBuilder : IBitmapBuilder
+    {
+        IRenderableBitmap Bitmap { get; }
+    }
+}

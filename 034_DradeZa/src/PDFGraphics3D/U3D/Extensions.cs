@@ -1,0 +1,51 @@
+using System;
+using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
+using U3DImageCompressionFormat = Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes.U3DImageCompressionFormat;
+
+namespace DradeZa.PDFGraphics3D.U3D
+{
+	public static class Extensions
+	{
+		/// <summary>
+		/// Maps a decoded image type to the PDF image format used when writing it. Any value not
+		/// listed throws ArgumentOutOfRangeException.
+		/// </summary>
+		public static PDFImageFormat ToPDFImageFormat(this U3DImageCompressionFormat.ImageDecodeType format)
+		{
+			switch (format)
+			{
+				case U3DImageCompressionFormat.ImageDecodeType.IT_JPEG:
+					return PDFImageFormat.Jpeg;
+				case U3DImageCompressionFormat.ImageDecodeType.IT_PNG:
+					return PDFImageFormat.Png;
+				case U3DImageCompressionFormat.ImageDecodeType.IT_BMP:
+					return PDFImageFormat.Jpeg;
+				case U3DImageCompressionFormat.ImageDecodeType.IT_TIFF:
+					return PDFImageFormat.Tiff;
+				default:
+					throw new ArgumentOutOfRangeException(nameof(format), format, null);
+			}
+		}
+
+		/// <summary>
+		/// Reverse mapping. Bmp, Gif and Png all map to PNG, so a round trip through both methods
+		/// does not restore Bmp or Gif.
+		/// </summary>
+		public static U3DImageCompressionFormat.ImageDecodeType ToImageDecodeType(this PDFImageFormat format)
+		{
+			switch (format)
+			{
+				case PDFImageFormat.Bmp:
+				case PDFImageFormat.Gif:
+				case PDFImageFormat.Png:
+					return U3DImageCompressionFormat.ImageDecodeType.IT_PNG;
+				case PDFImageFormat.Jpeg:
+					return U3DImageCompressionFormat.ImageDecodeType.IT_JPEG;
+				case PDFImageFormat.Tiff:
+					return U3DImageCompressionFormat.ImageDecodeType.IT_TIFF;
+				default:
+					throw new ArgumentOutOfRangeException(nameof(format), format, null);
+			}
+		}
+	}
+}

@@ -1,0 +1,11 @@
+using DradeZa.Util;
+
+namespace DradeZa.PDFTypes.Extended
+{
+	internal class PDFTextStream
+	{
+		public PDFTextStream(PDFStream pStream)
+		{
+		}
+	}
+}

@@ -1,0 +1,18 @@
+namespace DradeZa.PDFTypes
+{
+    /// <summary>
+    /// Image encoding types, numbered from 1; None = 0.
+    /// </summary>
+    public enum ImageTypeEnum
+    {
+        None = 0,
+        Bitmap = 1,
+        JPEG = 2,
+        JPEG2000 = 3,
+        BitmapMono = 4,
+        Bitmap_TIFF = 5,
+        Bitmap_PNG = 6,
+        Bitmap_ZIP = 7,
+        JBIG2 = 8
+    }
+}

@@ -1,0 +1,120 @@
+using System;
+using System.Collections.Generic;
+using DradeZa.Annotations.Status;
+using System.Security.Cryptography;
+using DradeZa.Security.Encryption;
+using DradeZa.Columns;
+using Mirilix.Core.NORTEVEX;
+
+namespace DradeZa
+{
+    /// <summary>
+    /// A <see cref="Document"/> that will replace contents when it actually is used
+    /// </summary>
+    public class PhantomDocument : Document
+    {
+        #region Construction
+        /// <summary>
+        /// The placeholder copies blank pages, column and status data, and custom state models from
+        /// realDocument, then follows its state model changes through event handlers.
+        /// </summary>
+        internal PhantomDocument(Documents pDocuments, string pFileName, Remote.ARemoteDocument remoteDocument, Document realDocument)
+            : base(pDocuments, pFileName, true, true, true, false)
+        {
+            m_oRemoteDocument = remoteDocument;
+
+            // Copy blank pages
+            DocCatalog.Pages.CopyBlank(realDocument);
+
+            // Copy special stuf
+            BSIColumns columns = realDocument.DocCatalog.BSIColumns;
+            if (columns != null)
+            {
+                DocCatalog.CreateBSIColumns().LoadFromExisting(columns);
+            }
+
+            BSIStatus status = realDocument.DocCatalog.BSIStatus;
+            if (status != null)
+            {
+                DocCatalog.CreateBSIStatus().LoadFromExisting(status);
+            }
+
+            // Copy state models
+            foreach (AStateModel state in realDocument.StateModels)
+            {
+                // Only custom state models are copied; other kinds stay with the real document.
+                if (state is StateModelCustom)
+                {
+                    StateModels.Add(state as StateModelCustom);
+                }
+            }
+            
+            // connect state models up to parent doc
+            realDocument.StateModels.StateModelAdded += new EventHandler<StateModelCustom>((sender, custom) =>
+            {
+                StateModels.Add(custom);
+            });
+
+            realDocument.StateModels.StateModelRemoved += new EventHandler<string>((sender, pKey) =>
+            {
+                StateModels.Remove(pKey);
+            });
+
+            realDocument.StateModels.ClearCustomStateModels += new EventHandler((sender, args) => 
+            {
+                StateModels.ClearCustom();
+            });
+        }
+        #endregion
+
+        #region Properties
+
+        /// <summary>
+        /// Why yes, this thing is special
+        /// </summary>
+        public override bool IsTempRemote
+        {
+            get
+            {
+                return true;
+            }
+        }
+
+        /// <summary>
+        /// The remote document that we are hoping to see some day
+        /// </summary>
+        public Document RealDocument
+        {
+            // Can be null until the remote document is available; DoAnnotationRefresh checks for
+            // that.
+            get
+            {
+                return m_oRemoteDocument.Document;
+            }
+        }
+        #endregion
+
+        #region Internal Interface
+
+        internal override void DoAnnotationRefresh(Annotation pAnnotation)
+        {
+            if(RealDocument != null)
+                RealDocument.DoAnnotationRefresh(pAnnotation);
+        }
+
+        #endregion
+
+        #region Public Interface
+
+        /// <summary>
+        /// Close this phantom document
+        /// </summary>
+        public void Close()
+        {
+            // Resets first, then closes the script context.
+            Reset(false);
+            CloseJavaScriptContext();
+        }
+        #endregion
+    }
+}

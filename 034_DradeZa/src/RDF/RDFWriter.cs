@@ -1,0 +1,9 @@
+namespace DradeZa.RDF
+{
+   /// <summary>
+   /// Public type with no members; it holds no state and does nothing.
+   /// </summary>
+   public class RDFWriter
+   {
+   }
+}

@@ -1,0 +1,9 @@
+namespace DradeZa.XFDF
+{
+    class XFDFDocument
+    {
+        public XFDFDocument()
+        {
+        }
+    }
+}

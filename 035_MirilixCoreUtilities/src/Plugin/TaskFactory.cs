@@ -1,0 +1,47 @@
+using System;
+using System.Collections.Generic;
+
+namespace Mirilix.Core.Utilities.Plugin
+{
+    /// <summary>
+    /// Per-type registry of drawing processors keyed by task name, with case-insensitive names
+    /// under the current culture; shared across threads without locking.
+    /// </summary>
+    public class TaskFactory<T>
+    {
+        static Dictionary<string, IDrawingProcessor<T>> s_oTasks;
+
+        static TaskFactory()
+        {
+            s_oTasks = new Dictionary<string, IDrawingProcessor<T>>(StringComparer.CurrentCultureIgnoreCase);
+        }
+
+        public static void Clear()
+        {
+            s_oTasks.Clear();
+        }
+
+        public static void AddTask(string task, IDrawingProcessor<T> processor)
+        {
+            // Removing first lets a later registration replace an earlier one instead of throwing
+            // on a duplicate key.
+            s_oTasks.Remove(task);//Just in case there is a task already registered, overwrite
+            s_oTasks.Add(task, processor);
+        }
+
+        public static void RemoveTask(string task)
+        {
+            s_oTasks.Remove(task);
+        }
+
+        /// <summary>
+        /// Returns null for an unregistered task.
+        /// </summary>
+        public static IDrawingProcessor<T> GetTask(string task)
+        {
+            IDrawingProcessor<T> processor = null;
+            s_oTasks.TryGetValue(task, out processor);
+            return processor;
+        }
+    }
+}

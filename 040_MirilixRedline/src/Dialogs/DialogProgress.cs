@@ -1,0 +1,139 @@
+using System;
+using System.Windows.Forms;
+using System.Threading;
+
+namespace Mirilix.Redline.Dialogs
+{
+    public partial class DialogProgress : Dialog
+    {
+        /// <summary>
+        /// One parameterless delegate serves the process, cancel and close events.
+        /// </summary>
+        public delegate void ProgressProcess();
+        private delegate void SetMessageHandler(string pMessage);
+        private delegate void SetProgressHandler(float pProgress);
+
+        public event ProgressProcess OnProgressProcess;
+        public event ProgressProcess OnProgressCancel;
+        public event ProgressProcess OnProgressClose;
+
+        private Thread m_oThread = null;
+        private string m_sText = null;
+        private bool m_bAbortable;
+
+        public DialogProgress()
+        {
+            m_bAbortable = true;
+
+            InitializeComponent();
+        }
+
+        public string Message
+        {
+            get { return m_oLabelMessage.Text; }
+            set
+            {
+                // The setters may be called from the worker thread, so they are marshalled with
+                // BeginInvoke. Before the handle exists, BeginInvoke would throw, so the value is
+                // set directly.
+                if (Created)
+                    BeginInvoke(new SetMessageHandler(SetMessage), new object[] { value });
+                else
+                    SetMessage(value);
+            }
+        }
+
+        private void SetMessage(string pMessage)
+        {
+            m_oLabelMessage.Text = pMessage;
+            // Pumps messages so the label repaints while work is in progress.
+            Application.DoEvents();
+        }
+
+        public float Progress
+        {
+            get { return ((float)m_oProgressBar.Value / m_oProgressBar.Maximum); }
+            set
+            {
+                if (Created)
+                    BeginInvoke(new SetProgressHandler(SetProgress), new object[] { value });
+                else
+                    SetProgress(value);
+            }
+        }
+
+        private void SetProgress(float pProgress)
+        {
+            // With Maximum 100, a progress of 0.375 gives 37, and values above 1 are clamped to
+            // Maximum.
+            int iPercent = (int)Math.Min(m_oProgressBar.Maximum, pProgress * m_oProgressBar.Maximum);
+
+            var oBuilder = new System.Text.StringBuilder();
+            oBuilder.Append(m_sText);
+            oBuilder.Append("... ");
+            oBuilder.Append(iPercent);
+            oBuilder.Append('%');
+            // The caption becomes the saved text plus a suffix, for example "<caption>... 37%".
+            Text = oBuilder.ToString();
+
+
+            m_oProgressBar.Value = iPercent;
+        }
+
+        private void _Thread()
+        {
+            if (OnProgressProcess != null)
+                OnProgressProcess();
+
+            // This closes the dialog with OK once the process handler returns. An aborted thread
+            // never reaches it.
+            DialogResult = DialogResult.OK;
+        }
+
+        private void DialogProgress_Shown(object sender, EventArgs e)
+        {
+            // The caption is captured before SetProgress rewrites Text, so percentages never stack
+            // up.
+            m_sText = Text;
+            // Starting on Shown ensures the handle exists before the worker calls BeginInvoke.
+            m_oThread = new Thread(new ThreadStart(_Thread));
+            m_oThread.Start();
+        }
+
+        private void buttonCancel_Click(object sender, EventArgs e)
+        {
+            try
+            {
+                // The cancel event is raised before any abort. Exceptions from the event or from
+                // Abort are swallowed.
+                if (OnProgressCancel != null)
+                    OnProgressCancel();
+
+                if (Abortable)
+                    m_oThread.Abort();
+            }
+            catch (Exception)
+            {
+            }
+        }
+
+        private void DialogProgress_FormClosing(object sender, FormClosingEventArgs e)
+        {
+            if (OnProgressClose != null)
+                OnProgressClose();
+        }
+
+        /// <summary>
+        /// When false, Cancel only raises OnProgressCancel and leaves the worker running.
+        /// </summary>
+        public bool Abortable
+        {
+            get { return m_bAbortable; }
+            set { m_bAbortable = value; }
+        }
+
+        private void DialogProgress_Load(object sender, EventArgs e)
+        {
+        }
+    }
+}

@@ -1,0 +1,437 @@
+namespace Mirilix.Redline.Dialogs.DocumentPropertyControls
+{
+    partial class DocumentPropertiesControlGeneral
+    {
+        /// <summary>
+        /// Required designer variable.
+        /// </summary>
+        private System.ComponentModel.IContainer components;
+
+        /// <summary>
+        /// Clean up any resources being used.
+        /// </summary>
+        /// <param name="disposing">true if managed resources should be disposed; otherwise, false.</param>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        #region Component Designer generated code
+
+        /// <summary>
+        /// Required method for Designer support - do not modify
+        /// the contents of this method with the code editor.
+        /// </summary>
+        private void InitializeComponent()
+        {
+            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(DocumentPropertiesControlGeneral));
+            this.groupBoxBasic = new System.Windows.Forms.GroupBox();
+            this.textBoxTitle = new System.Windows.Forms.TextBox();
+            this.labelTitle = new System.Windows.Forms.Label();
+            this.labelCreatedValue = new System.Windows.Forms.Label();
+            this.labelCreated = new System.Windows.Forms.Label();
+            this.labelModifiedValue = new System.Windows.Forms.Label();
+            this.labelModified = new System.Windows.Forms.Label();
+            this.labelApplicationValue = new System.Windows.Forms.Label();
+            this.labelApplication = new System.Windows.Forms.Label();
+            this.textBoxAuthor = new System.Windows.Forms.TextBox();
+            this.labelAuthor = new System.Windows.Forms.Label();
+            this.textBoxSubject = new System.Windows.Forms.TextBox();
+            this.labelSubject = new System.Windows.Forms.Label();
+            this.textBoxKeywords = new System.Windows.Forms.TextBox();
+            this.labelKeywords = new System.Windows.Forms.Label();
+            this.labelFileValue = new System.Windows.Forms.Label();
+            this.labelFile = new System.Windows.Forms.Label();
+            this.groupBoxAdvanced = new System.Windows.Forms.GroupBox();
+            this.labelNumberOfPagesValue = new System.Windows.Forms.Label();
+            this.labelFastWebView = new System.Windows.Forms.Label();
+            this.labelNumberOfPages = new System.Windows.Forms.Label();
+            this.labelFastWebViewValue = new System.Windows.Forms.Label();
+            this.labelTaggedPDFValue = new System.Windows.Forms.Label();
+            this.labelTaggedPDF = new System.Windows.Forms.Label();
+            this.labelPageSize = new System.Windows.Forms.Label();
+            this.labelPageSizeValue = new System.Windows.Forms.Label();
+            this.labelPDFVersionValue = new System.Windows.Forms.Label();
+            this.labelPDFProducer = new System.Windows.Forms.Label();
+            this.labelPDFVersion = new System.Windows.Forms.Label();
+            this.labelPDFProducerValue = new System.Windows.Forms.Label();
+            this.labelLocationValue = new System.Windows.Forms.Label();
+            this.labelFileSize = new System.Windows.Forms.Label();
+            this.labelLocation = new System.Windows.Forms.Label();
+            this.labelFileSizeValue = new System.Windows.Forms.Label();
+            this.groupBoxBasic.SuspendLayout();
+            this.groupBoxAdvanced.SuspendLayout();
+            this.SuspendLayout();
+            // 
+            // groupBoxBasic
+            // 
+            this.groupBoxBasic.AccessibleDescription = null;
+            this.groupBoxBasic.AccessibleName = null;
+            resources.ApplyResources(this.groupBoxBasic, "groupBoxBasic");
+            this.groupBoxBasic.BackgroundImage = null;
+            this.groupBoxBasic.Controls.Add(this.textBoxTitle);
+            this.groupBoxBasic.Controls.Add(this.labelTitle);
+            this.groupBoxBasic.Controls.Add(this.labelCreatedValue);
+            this.groupBoxBasic.Controls.Add(this.labelCreated);
+            this.groupBoxBasic.Controls.Add(this.labelModifiedValue);
+            this.groupBoxBasic.Controls.Add(this.labelModified);
+            this.groupBoxBasic.Controls.Add(this.labelApplicationValue);
+            this.groupBoxBasic.Controls.Add(this.labelApplication);
+            this.groupBoxBasic.Controls.Add(this.textBoxAuthor);
+            this.groupBoxBasic.Controls.Add(this.labelAuthor);
+            this.groupBoxBasic.Controls.Add(this.textBoxSubject);
+            this.groupBoxBasic.Controls.Add(this.labelSubject);
+            this.groupBoxBasic.Controls.Add(this.textBoxKeywords);
+            this.groupBoxBasic.Controls.Add(this.labelKeywords);
+            this.groupBoxBasic.Controls.Add(this.labelFileValue);
+            this.groupBoxBasic.Controls.Add(this.labelFile);
+            this.groupBoxBasic.Font = null;
+            this.groupBoxBasic.Name = "groupBoxBasic";
+            this.groupBoxBasic.TabStop = false;
+            // 
+            // textBoxTitle
+            // 
+            this.textBoxTitle.AccessibleDescription = null;
+            this.textBoxTitle.AccessibleName = null;
+            resources.ApplyResources(this.textBoxTitle, "textBoxTitle");
+            this.textBoxTitle.BackgroundImage = null;
+            this.textBoxTitle.Font = null;
+            this.textBoxTitle.Name = "textBoxTitle";
+            // 
+            // labelTitle
+            // 
+            this.labelTitle.AccessibleDescription = null;
+            this.labelTitle.AccessibleName = null;
+            resources.ApplyResources(this.labelTitle, "labelTitle");
+            this.labelTitle.Font = null;
+            this.labelTitle.Name = "labelTitle";
+            // 
+            // labelCreatedValue
+            // 
+            this.labelCreatedValue.AccessibleDescription = null;
+            this.labelCreatedValue.AccessibleName = null;
+            resources.ApplyResources(this.labelCreatedValue, "labelCreatedValue");
+            this.labelCreatedValue.Font = null;
+            this.labelCreatedValue.Name = "labelCreatedValue";
+            // 
+            // labelCreated
+            // 
+            this.labelCreated.AccessibleDescription = null;
+            this.labelCreated.AccessibleName = null;
+            resources.ApplyResources(this.labelCreated, "labelCreated");
+            this.labelCreated.Font = null;
+            this.labelCreated.Name = "labelCreated";
+            // 
+            // labelModifiedValue
+            // 
+            this.labelModifiedValue.AccessibleDescription = null;
+            this.labelModifiedValue.AccessibleName = null;
+            resources.ApplyResources(this.labelModifiedValue, "labelModifiedValue");
+            this.labelModifiedValue.Font = null;
+            this.labelModifiedValue.Name = "labelModifiedValue";
+            // 
+            // labelModified
+            // 
+            this.labelModified.AccessibleDescription = null;
+            this.labelModified.AccessibleName = null;
+            resources.ApplyResources(this.labelModified, "labelModified");
+            this.labelModified.Font = null;
+            this.labelModified.Name = "labelModified";
+            // 
+            // labelApplicationValue
+            // 
+            this.labelApplicationValue.AccessibleDescription = null;
+            this.labelApplicationValue.AccessibleName = null;
+            resources.ApplyResources(this.labelApplicationValue, "labelApplicationValue");
+            this.labelApplicationValue.Font = null;
+            this.labelApplicationValue.Name = "labelApplicationValue";
+            // 
+            // labelApplication
+            // 
+            this.labelApplication.AccessibleDescription = null;
+            this.labelApplication.AccessibleName = null;
+            resources.ApplyResources(this.labelApplication, "labelApplication");
+            this.labelApplication.Font = null;
+            this.labelApplication.Name = "labelApplication";
+            // 
+            // textBoxAuthor
+            // 
+            this.textBoxAuthor.AccessibleDescription = null;
+            this.textBoxAuthor.AccessibleName = null;
+            resources.ApplyResources(this.textBoxAuthor, "textBoxAuthor");
+            this.textBoxAuthor.BackgroundImage = null;
+            this.textBoxAuthor.Font = null;
+            this.textBoxAuthor.Name = "textBoxAuthor";
+            // 
+            // labelAuthor
+            // 
+            this.labelAuthor.AccessibleDescription = null;
+            this.labelAuthor.AccessibleName = null;
+            resources.ApplyResources(this.labelAuthor, "labelAuthor");
+            this.labelAuthor.Font = null;
+            this.labelAuthor.Name = "labelAuthor";
+            // 
+            // textBoxSubject
+            // 
+            this.textBoxSubject.AccessibleDescription = null;
+            this.textBoxSubject.AccessibleName = null;
+            resources.ApplyResources(this.textBoxSubject, "textBoxSubject");
+            this.textBoxSubject.BackgroundImage = null;
+            this.textBoxSubject.Font = null;
+            this.textBoxSubject.Name = "textBoxSubject";
+            // 
+            // labelSubject
+            // 
+            this.labelSubject.AccessibleDescription = null;
+            this.labelSubject.AccessibleName = null;
+            resources.ApplyResources(this.labelSubject, "labelSubject");
+            this.labelSubject.Font = null;
+            this.labelSubject.Name = "labelSubject";
+            // 
+            // textBoxKeywords
+            // 
+            this.textBoxKeywords.AccessibleDescription = null;
+            this.textBoxKeywords.AccessibleName = null;
+            resources.ApplyResources(this.textBoxKeywords, "textBoxKeywords");
+            this.textBoxKeywords.BackgroundImage = null;
+            this.textBoxKeywords.Font = null;
+            this.textBoxKeywords.Name = "textBoxKeywords";
+            // 
+            // labelKeywords
+            // 
+            this.labelKeywords.AccessibleDescription = null;
+            this.labelKeywords.AccessibleName = null;
+            resources.ApplyResources(this.labelKeywords, "labelKeywords");
+            this.labelKeywords.Font = null;
+            this.labelKeywords.Name = "labelKeywords";
+            // 
+            // labelFileValue
+            // 
+            this.labelFileValue.AccessibleDescription = null;
+            this.labelFileValue.AccessibleName = null;
+            resources.ApplyResources(this.labelFileValue, "labelFileValue");
+            this.labelFileValue.Font = null;
+            this.labelFileValue.Name = "labelFileValue";
+            // 
+            // labelFile
+            // 
+            this.labelFile.AccessibleDescription = null;
+            this.labelFile.AccessibleName = null;
+            resources.ApplyResources(this.labelFile, "labelFile");
+            this.labelFile.Font = null;
+            this.labelFile.Name = "labelFile";
+            this.labelFile.Click += new System.EventHandler(this.LabelFile_Click);
+            // 
+            // groupBoxAdvanced
+            // 
+            this.groupBoxAdvanced.AccessibleDescription = null;
+            this.groupBoxAdvanced.AccessibleName = null;
+            resources.ApplyResources(this.groupBoxAdvanced, "groupBoxAdvanced");
+            this.groupBoxAdvanced.BackgroundImage = null;
+            this.groupBoxAdvanced.Controls.Add(this.labelNumberOfPagesValue);
+            this.groupBoxAdvanced.Controls.Add(this.labelFastWebView);
+            this.groupBoxAdvanced.Controls.Add(this.labelNumberOfPages);
+            this.groupBoxAdvanced.Controls.Add(this.labelFastWebViewValue);
+            this.groupBoxAdvanced.Controls.Add(this.labelTaggedPDFValue);
+            this.groupBoxAdvanced.Controls.Add(this.labelTaggedPDF);
+            this.groupBoxAdvanced.Controls.Add(this.labelPageSize);
+            this.groupBoxAdvanced.Controls.Add(this.labelPageSizeValue);
+            this.groupBoxAdvanced.Controls.Add(this.labelPDFVersionValue);
+            this.groupBoxAdvanced.Controls.Add(this.labelPDFProducer);
+            this.groupBoxAdvanced.Controls.Add(this.labelPDFVersion);
+            this.groupBoxAdvanced.Controls.Add(this.labelPDFProducerValue);
+            this.groupBoxAdvanced.Controls.Add(this.labelLocationValue);
+            this.groupBoxAdvanced.Controls.Add(this.labelFileSize);
+            this.groupBoxAdvanced.Controls.Add(this.labelLocation);
+            this.groupBoxAdvanced.Controls.Add(this.labelFileSizeValue);
+            this.groupBoxAdvanced.Font = null;
+            this.groupBoxAdvanced.Name = "groupBoxAdvanced";
+            this.groupBoxAdvanced.TabStop = false;
+            // 
+            // labelNumberOfPagesValue
+            // 
+            this.labelNumberOfPagesValue.AccessibleDescription = null;
+            this.labelNumberOfPagesValue.AccessibleName = null;
+            resources.ApplyResources(this.labelNumberOfPagesValue, "labelNumberOfPagesValue");
+            this.labelNumberOfPagesValue.Font = null;
+            this.labelNumberOfPagesValue.Name = "labelNumberOfPagesValue";
+            // 
+            // labelFastWebView
+            // 
+            this.labelFastWebView.AccessibleDescription = null;
+            this.labelFastWebView.AccessibleName = null;
+            resources.ApplyResources(this.labelFastWebView, "labelFastWebView");
+            this.labelFastWebView.Font = null;
+            this.labelFastWebView.Name = "labelFastWebView";
+            // 
+            // labelNumberOfPages
+            // 
+            this.labelNumberOfPages.AccessibleDescription = null;
+            this.labelNumberOfPages.AccessibleName = null;
+            resources.ApplyResources(this.labelNumberOfPages, "labelNumberOfPages");
+            this.labelNumberOfPages.Font = null;
+            this.labelNumberOfPages.Name = "labelNumberOfPages";
+            // 
+            // labelFastWebViewValue
+            // 
+            this.labelFastWebViewValue.AccessibleDescription = null;
+            this.labelFastWebViewValue.AccessibleName = null;
+            resources.ApplyResources(this.labelFastWebViewValue, "labelFastWebViewValue");
+            this.labelFastWebViewValue.Font = null;
+            this.labelFastWebViewValue.Name = "labelFastWebViewValue";
+            // 
+            // labelTaggedPDFValue
+            // 
+            this.labelTaggedPDFValue.AccessibleDescription = null;
+            this.labelTaggedPDFValue.AccessibleName = null;
+            resources.ApplyResources(this.labelTaggedPDFValue, "labelTaggedPDFValue");
+            this.labelTaggedPDFValue.Font = null;
+            this.labelTaggedPDFValue.Name = "labelTaggedPDFValue";
+            // 
+            // labelTaggedPDF
+            // 
+            this.labelTaggedPDF.AccessibleDescription = null;
+            this.labelTaggedPDF.AccessibleName = null;
+            resources.ApplyResources(this.labelTaggedPDF, "labelTaggedPDF");
+            this.labelTaggedPDF.Font = null;
+            this.labelTaggedPDF.Name = "labelTaggedPDF";
+            // 
+            // labelPageSize
+            // 
+            this.labelPageSize.AccessibleDescription = null;
+            this.labelPageSize.AccessibleName = null;
+            resources.ApplyResources(this.labelPageSize, "labelPageSize");
+            this.labelPageSize.Font = null;
+            this.labelPageSize.Name = "labelPageSize";
+            // 
+            // labelPageSizeValue
+            // 
+            this.labelPageSizeValue.AccessibleDescription = null;
+            this.labelPageSizeValue.AccessibleName = null;
+            resources.ApplyResources(this.labelPageSizeValue, "labelPageSizeValue");
+            this.labelPageSizeValue.Font = null;
+            this.labelPageSizeValue.Name = "labelPageSizeValue";
+            // 
+            // labelPDFVersionValue
+            // 
+            this.labelPDFVersionValue.AccessibleDescription = null;
+            this.labelPDFVersionValue.AccessibleName = null;
+            resources.ApplyResources(this.labelPDFVersionValue, "labelPDFVersionValue");
+            this.labelPDFVersionValue.Font = null;
+            this.labelPDFVersionValue.Name = "labelPDFVersionValue";
+            // 
+            // labelPDFProducer
+            // 
+            this.labelPDFProducer.AccessibleDescription = null;
+            this.labelPDFProducer.AccessibleName = null;
+            resources.ApplyResources(this.labelPDFProducer, "labelPDFProducer");
+            this.labelPDFProducer.Font = null;
+            this.labelPDFProducer.Name = "labelPDFProducer";
+            // 
+            // labelPDFVersion
+            // 
+            this.labelPDFVersion.AccessibleDescription = null;
+            this.labelPDFVersion.AccessibleName = null;
+            resources.ApplyResources(this.labelPDFVersion, "labelPDFVersion");
+            this.labelPDFVersion.Font = null;
+            this.labelPDFVersion.Name = "labelPDFVersion";
+            // 
+            // labelPDFProducerValue
+            // 
+            this.labelPDFProducerValue.AccessibleDescription = null;
+            this.labelPDFProducerValue.AccessibleName = null;
+            resources.ApplyResources(this.labelPDFProducerValue, "labelPDFProducerValue");
+            this.labelPDFProducerValue.Font = null;
+            this.labelPDFProducerValue.Name = "labelPDFProducerValue";
+            // 
+            // labelLocationValue
+            // 
+            this.labelLocationValue.AccessibleDescription = null;
+            this.labelLocationValue.AccessibleName = null;
+            resources.ApplyResources(this.labelLocationValue, "labelLocationValue");
+            this.labelLocationValue.Font = null;
+            this.labelLocationValue.Name = "labelLocationValue";
+            // 
+            // labelFileSize
+            // 
+            this.labelFileSize.AccessibleDescription = null;
+            this.labelFileSize.AccessibleName = null;
+            resources.ApplyResources(this.labelFileSize, "labelFileSize");
+            this.labelFileSize.Font = null;
+            this.labelFileSize.Name = "labelFileSize";
+            // 
+            // labelLocation
+            // 
+            this.labelLocation.AccessibleDescription = null;
+            this.labelLocation.AccessibleName = null;
+            resources.ApplyResources(this.labelLocation, "labelLocation");
+            this.labelLocation.Font = null;
+            this.labelLocation.Name = "labelLocation";
+            // 
+            // labelFileSizeValue
+            // 
+            this.labelFileSizeValue.AccessibleDescription = null;
+            this.labelFileSizeValue.AccessibleName = null;
+            resources.ApplyResources(this.labelFileSizeValue, "labelFileSizeValue");
+            this.labelFileSizeValue.Font = null;
+            this.labelFileSizeValue.Name = "labelFileSizeValue";
+            // 
+            // DocumentPropertiesControlGeneral
+            // 
+            this.AccessibleDescription = null;
+            this.AccessibleName = null;
+            resources.ApplyResources(this, "$this");
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.BackgroundImage = null;
+            this.Controls.Add(this.groupBoxAdvanced);
+            this.Controls.Add(this.groupBoxBasic);
+            this.Font = null;
+            this.Name = "DocumentPropertiesControlGeneral";
+            this.groupBoxBasic.ResumeLayout(false);
+            this.groupBoxBasic.PerformLayout();
+            this.groupBoxAdvanced.ResumeLayout(false);
+            this.ResumeLayout(false);
+        }
+
+        #endregion
+
+        private System.Windows.Forms.GroupBox groupBoxBasic;
+        private System.Windows.Forms.Label labelCreatedValue;
+        private System.Windows.Forms.Label labelCreated;
+        private System.Windows.Forms.Label labelModifiedValue;
+        private System.Windows.Forms.Label labelModified;
+        private System.Windows.Forms.Label labelApplicationValue;
+        private System.Windows.Forms.Label labelApplication;
+        private System.Windows.Forms.TextBox textBoxAuthor;
+        private System.Windows.Forms.Label labelAuthor;
+        private System.Windows.Forms.TextBox textBoxSubject;
+        private System.Windows.Forms.Label labelSubject;
+        private System.Windows.Forms.TextBox textBoxKeywords;
+        private System.Windows.Forms.Label labelKeywords;
+        private System.Windows.Forms.Label labelFileValue;
+        private System.Windows.Forms.Label labelFile;
+        private System.Windows.Forms.GroupBox groupBoxAdvanced;
+        private System.Windows.Forms.Label labelTaggedPDFValue;
+        private System.Windows.Forms.Label labelTaggedPDF;
+        private System.Windows.Forms.Label labelPageSize;
+        private System.Windows.Forms.Label labelPageSizeValue;
+        private System.Windows.Forms.Label labelPDFVersionValue;
+        private System.Windows.Forms.Label labelPDFProducer;
+        private System.Windows.Forms.Label labelPDFVersion;
+        private System.Windows.Forms.Label labelPDFProducerValue;
+        private System.Windows.Forms.Label labelLocationValue;
+        private System.Windows.Forms.Label labelFileSize;
+        private System.Windows.Forms.Label labelLocation;
+        private System.Windows.Forms.Label labelFileSizeValue;
+        private System.Windows.Forms.Label labelNumberOfPagesValue;
+        private System.Windows.Forms.Label labelFastWebView;
+        private System.Windows.Forms.Label labelNumberOfPages;
+        private System.Windows.Forms.Label labelFastWebViewValue;
+        private System.Windows.Forms.TextBox textBoxTitle;
+        private System.Windows.Forms.Label labelTitle;
+    }
+}

@@ -1,0 +1,216 @@
+using System;
+using System.ComponentModel;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
+using Mirilix.Redline.Dock;
+using Mirilix.Utilities.GUI.Support;
+using Mirilix.Redline.DockTabs.RemoteFiles;
+using DradeZa;
+using Mirilix.Redline.Properties;
+using DradeZa.Documents;
+using Mirilix.Redline.DockTabs.PropertyPanels;
+
+namespace Mirilix.Redline.DockTabs
+{
+    /// <summary>
+    /// Side panel showing one view per open remote package, stacked in scrollPanel. The
+    /// blank-information label is visible only while no view exists.
+    /// </summary>
+    public class DockTabRemoteFiles : DockTab
+    {
+        private IContainer components = null;
+        private ScrollPanel scrollPanel;
+        private Label labelBlankInformation;
+
+        private List<RemotePackageView> _remotePackageViews;
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        private void InitializeComponent()
+        {
+            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(DockTabRemoteFiles));
+            this.scrollPanel = new Mirilix.Redline.DockTabs.PropertyPanels.ScrollPanel();
+            this.labelBlankInformation = new System.Windows.Forms.Label();
+            this.scrollPanel.SuspendLayout();
+            this.SuspendLayout();
+            // 
+            // m_oDockTabHeader
+            // 
+            resources.ApplyResources(this.m_oDockTabHeader, "m_oDockTabHeader");
+            // 
+            // scrollPanel
+            // 
+            resources.ApplyResources(this.scrollPanel, "scrollPanel");
+            this.scrollPanel.Controls.Add(this.labelBlankInformation);
+            this.scrollPanel.Name = "scrollPanel";
+            // 
+            // labelBlankInformation
+            // 
+            resources.ApplyResources(this.labelBlankInformation, "labelBlankInformation");
+            this.labelBlankInformation.ForeColor = System.Drawing.SystemColors.HighlightText;
+            this.labelBlankInformation.MinimumSize = new System.Drawing.Size(100, 100);
+            this.labelBlankInformation.Name = "labelBlankInformation";
+            // 
+            // DockTabRemoteFiles
+            // 
+            resources.ApplyResources(this, "$this");
+            this.BackColor = System.Drawing.Color.Gray;
+            this.Controls.Add(this.scrollPanel);
+            this.Name = "DockTabRemoteFiles";
+            this.scrollPanel.ResumeLayout(false);
+            this.ResumeLayout(false);
+
+        }
+
+        public DockTabRemoteFiles()
+        {
+            InitializeComponent();
+
+            m_oDockTabHeader.Image = Resources.foldertray;
+            _remotePackageViews = new List<RemotePackageView>();
+
+            scrollPanel.MouseWheel += new MouseEventHandler(scrollPanel_MouseWheel);
+
+            this.BackColor = ColorUtil.BB_COLOR_TABLE.ControlDarkDark;
+            labelBlankInformation.ForeColor = ColorUtil.BB_COLOR_TABLE.ForeColor;
+        }
+
+        public override string Key
+        {
+            get { return "File Exchange"; }
+        }
+
+        public override Keys KeyboardShortcut
+        {
+            get { return Keys.R | Keys.Alt; }
+        }
+
+        #region ScrollPanel - MouseWheel related
+
+        /// <summary>
+        /// Wheel events whose location lies outside the scroll panel's bounds go to the shared
+        /// panel base instead of scrolling here.
+        /// </summary>
+        private void scrollPanel_MouseWheel(object sender, MouseEventArgs e)
+        {
+            if (!scrollPanel.Bounds.Contains(e.Location))
+            {
+                m_oRedline.Redline_PanelBase.MouseWheel(scrollPanel, e);
+            }
+        }
+
+        /// <summary>
+        /// Moves the location from the sender's client coordinates into the scroll panel's, via
+        /// screen coordinates. Example: a sender whose client origin is at screen (100,200) and a
+        /// scroll panel at screen (80,150) turn (10,10) into (30,60). A sender that is not a
+        /// Control passes the arguments through unchanged.
+        /// </summary>
+        protected internal override void OnMouseWheel(object sender, MouseEventArgs e)
+        {
+            Control c = sender as Control;
+            if (c != null)
+            {
+                Point pt = c.PointToScreen(e.Location);
+                Point retPt = scrollPanel.PointToClient(pt);
+                e = new MouseEventArgs(e.Button, e.Clicks, retPt.X, retPt.Y, e.Delta);
+            }
+            scrollPanel.BaseOnMouseWheel(e);
+        }
+
+        #endregion
+
+        public override void SetRedline(Redline pRedline)
+        {
+            // Must come first, because the subscriptions below go through m_oRedline. Each call
+            // subscribes again, so a second call makes every handler run twice.
+            base.SetRedline(pRedline);
+            
+            //Register events.
+            m_oRedline.Documents.OnRemotePackageActivate += new RemotePackageHandler(Documents_OnRemotePackageActivate);
+            m_oRedline.Documents.OnRemotePackageOpen += new RemotePackageHandler(Documents_OnRemotePackageOpen);
+            m_oRedline.Documents.OnRemotePackageClose += new RemotePackageHandler(Documents_OnRemotePackageClose);
+
+            m_oRedline.OnColorUpdate += new Redline.RedlineHandler(m_oRedline_OnColorUpdate);
+        }
+
+        private void m_oRedline_OnColorUpdate()
+        {
+            BackColor = ColorUtil.BB_COLOR_TABLE.ControlDarkDark;
+            labelBlankInformation.ForeColor = ColorUtil.BB_COLOR_TABLE.ForeColor;
+            // The constructor always sets the small icon; the large one can only appear after a
+            // colour update.
+            m_oDockTabHeader.Image = ColorUtil.USE_ALTERNATE_ICONS ? Resources.foldertraylarge : Resources.foldertray;
+        }
+
+        public void RefreshAll()
+        {
+            foreach (RemotePackageView rpView in _remotePackageViews)
+            {
+                rpView.Refresh();
+            }
+        }
+
+        #region Event Handlers
+
+        private void Documents_OnRemotePackageActivate(DocumentRemotePackage pPackage)
+        {
+            // Activation brings the tab up on its default side and expands every view bound to
+            // that package.
+            ShowTab(DefaultDockSide);
+
+            foreach (RemotePackageView rpView in _remotePackageViews)
+            {
+                if (rpView.Package == pPackage)
+                {
+                    rpView.Collapsed = false;
+                }
+            }
+        }
+
+        private void Documents_OnRemotePackageOpen(DocumentRemotePackage pPackage)
+        {
+            RemotePackageView newView = new RemotePackageView(m_oRedline, pPackage);
+            newView.Dock = DockStyle.Top;
+            scrollPanel.Controls.Add(newView);
+            _remotePackageViews.Add(newView);
+            SetBlankInfoState();
+        }
+
+        private void Documents_OnRemotePackageClose(DocumentRemotePackage pPackage)
+        {
+            // The loop breaks right after removing, so the shifted indices are never read. At most
+            // one view per package is removed per close.
+            for (int i = 0; i < _remotePackageViews.Count; i++)
+            {
+                RemotePackageView rpview = _remotePackageViews[i];
+                if (rpview.Package == pPackage)
+                {
+                    _remotePackageViews.Remove(rpview);
+                    scrollPanel.Controls.Remove(rpview);
+                    break;
+                }
+            }
+            SetBlankInfoState();
+        }
+
+        #endregion
+
+        private void SetBlankInfoState()
+        {
+            labelBlankInformation.Visible = _remotePackageViews.Count == 0;
+        }
+
+        public override DockSideEnu DefaultDockSide
+        {
+            get { return DockSideEnu.Left; }
+        }
+    }
+}

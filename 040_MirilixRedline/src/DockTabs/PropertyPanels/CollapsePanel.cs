@@ -1,0 +1,192 @@
+using System;
+using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
+using Mirilix.Utilities.GUI.Support;
+
+namespace Mirilix.Redline.DockTabs.PropertyPanels
+{
+	/// <summary>
+	/// Panel with a clickable header that folds it to header height and remembers the open height
+	/// for restoring.
+	/// </summary>
+	public class CollapsePanel : Panel
+	{
+		private int mHeaderHeight;
+		private bool mCollapsed;
+		private int mCollapseHeight;
+		private bool mIgnoreEnabledChanged;
+
+		public CollapsePanel()
+		{
+			// Content is padded below the header (header height + 8) so child controls never
+			// overlap it.
+			this.mHeaderHeight = DrawingUtil.GetStandardTextHeight(this.Font);
+			this.mCollapseHeight = this.Height;
+			this.mCollapsed = false;
+			this.Padding = new Padding(0, this.mHeaderHeight + 8, 0, 0);
+			this.mIgnoreEnabledChanged = false;
+			this.ControlAdded += this.ControlAdded_EventHandler;
+		}
+
+		private void ControlAdded_EventHandler(object s, ControlEventArgs e)
+		{
+			e.Control.EnabledChanged += this.ControlEnabledChanged_EventHandler;
+		}
+
+		/// <summary>
+		/// Remembers each child's own Enabled state in Tag, so enabling the panel again restores
+		/// it. This overwrites any other Tag the child had.
+		/// </summary>
+		private void ControlEnabledChanged_EventHandler(object s, EventArgs e)
+		{
+			var flag = !this.mIgnoreEnabledChanged;
+			if (flag)
+			{
+				var control = s as Control;
+				if (control != null)
+				{
+					control.Tag = control.Enabled;
+				}
+			}
+		}
+
+		/// <summary>
+		/// The flag keeps the changes made here from being written to Tag as if the user had made
+		/// them.
+		/// </summary>
+		public void ProcessEnabled(bool pEnabled)
+		{
+			this.mIgnoreEnabledChanged = true;
+			foreach (Control control in this.Controls)
+			{
+				if (pEnabled)
+				{
+					var flag2 = control.Tag != null && control.Tag is bool;
+					if (flag2)
+					{
+						control.Enabled = (bool) control.Tag;
+					}
+					else
+					{
+						control.Enabled = true;
+					}
+				}
+				else
+				{
+					control.Enabled = false;
+				}
+			}
+
+			this.mIgnoreEnabledChanged = false;
+		}
+
+
+		[Category("Appearance")]
+		[Browsable(true)]
+		public override string Text
+		{
+			get => base.Text;
+			set
+			{
+				base.Text = value;
+				this.Refresh();
+			}
+		}
+
+		[Category("Appearance")]
+		[Browsable(true)]
+		public bool Collapsed
+		{
+			get => this.mCollapsed;
+			set
+			{
+				// The open height is saved at the moment of collapse; collapsing twice never
+				// overwrites it with the header height.
+				var flag = this.mCollapsed == value;
+				if (flag)
+				{
+					this.mCollapsed = value;
+				}
+				else
+				{
+					var flag2 = this.mCollapsed;
+					if (flag2)
+					{
+						this.Height = this.mCollapseHeight;
+					}
+					else
+					{
+						this.mCollapseHeight = this.Height;
+						this.Height = this.mHeaderHeight;
+					}
+
+					this.mCollapsed = value;
+					this.Refresh();
+				}
+			}
+		}
+
+		protected override void OnMouseClick(MouseEventArgs e)
+		{
+			// Only clicks inside the header band toggle; clicks below reach the base panel.
+			var flag = e.Y < this.mHeaderHeight;
+			if (flag)
+			{
+				this.Collapsed = !this.mCollapsed;
+			}
+			else
+			{
+				base.OnMouseClick(e);
+			}
+		}
+
+		protected override void OnPaint(PaintEventArgs e)
+		{
+			base.OnPaint(e);
+			this.DrawHeader(e.Graphics);
+		}
+
+		/// <summary>
+		/// The header is drawn in both passes so it still shows when only the background is
+		/// repainted.
+		/// </summary>
+		protected override void OnPaintBackground(PaintEventArgs e)
+		{
+			base.OnPaintBackground(e);
+			this.DrawHeader(e.Graphics);
+		}
+
+		private void DrawHeader(Graphics pGraphics)
+		{
+			var rectangle = new Rectangle(0, 0, this.Width, this.mHeaderHeight);
+			var width = rectangle.Width;
+			DrawingUtil.DrawHeader(pGraphics, rectangle);
+			var rectangle2 = DrawingUtil.DrawCollapseButton(pGraphics,
+				rectangle,
+				this.mCollapsed,
+				DrawingUtil.DrawingJustificationEnu.Left);
+
+			var flag3 = this.Text != null;
+			if (flag3)
+			{
+				var num = rectangle2.X + rectangle2.Width + 8;
+				var y = rectangle.Y;
+				var num2 = width - num;
+				var height = rectangle.Height;
+				// The caption is skipped when the button leaves no room for it.
+				var flag4 = num2 > 0;
+				if (flag4)
+				{
+					var rectangle3 = new Rectangle(num, y, num2, height);
+					DrawingUtil.DrawText(pGraphics,
+						this.Font,
+						this.Text,
+						rectangle3,
+						SystemColors.ControlText,
+						true);
+				}
+			}
+		}
+	}
+}

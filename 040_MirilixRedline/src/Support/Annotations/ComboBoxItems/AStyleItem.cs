@@ -1,0 +1,17 @@
+using System.Windows.Forms;
+using DradeZa.Annotations;
+using Mirilix.Redline.View.DocumentTab.PDFTab.Markup;
+
+namespace Mirilix.Redline.Support.Annotations.ComboBoxItems
+{
+    public abstract class AStyleItem
+    {
+        public delegate void StyleItemHandler(AStyleItem pItem);
+
+        public AStyleItem()
+        {
+        }
+
+        internal abstract void DrawItem(DrawItemEventArgs e);
+    }
+}

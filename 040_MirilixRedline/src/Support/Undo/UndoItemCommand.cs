@@ -1,0 +1,16 @@
+using DradeZa.Annotations;
+using Mirilix.Interops.Redline.Application;
+
+namespace Mirilix.Redline.Support.Undo
+{
+    /// <summary>
+    /// Which change an undo entry reverses; None is used for document transactions.
+    /// </summary>
+    internal enum UndoItemCommand
+    {
+        None = 0,
+        Add = 1,
+        Edit = 2,
+        Delete = 3,
+    }
+}

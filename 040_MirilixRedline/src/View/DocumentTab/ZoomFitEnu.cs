@@ -1,0 +1,29 @@
+using System.Collections.Generic;
+using DradeZa;
+using DradeZa.Annotations;
+using DradeZa.Util;
+using Mirilix.Components.SerializationService;
+using DradeZa.Settings;
+using Mirilix.Redline.Support.Signature;
+using Mirilix.Windows.Forms;
+using DradeZa.Enums;
+
+namespace Mirilix.Redline.View.DocumentTab
+{
+    /// <summary>
+    /// List of zooming/fit enumerators
+    /// </summary>
+    public enum ZoomFitEnu
+    {
+        /// <summary>
+        /// Page is 0, so it is the value a new or zeroed setting gets; Width to Custom count up
+        /// from there.
+        /// </summary>
+        Page = 0,
+        Width,
+        Height,
+        Actual,
+        Custom,
+    }
+
+}

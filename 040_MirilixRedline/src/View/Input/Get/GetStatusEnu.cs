@@ -1,0 +1,23 @@
+using DradeZa;
+using DradeZa.Annotations;
+using Mirilix.Redline.Tools;
+using Mirilix.Redline.View;
+using Mirilix.Redline.View.DocumentTab;
+using Mirilix.Redline.View.DocumentTab.PDFTab;
+using Mirilix.Redline.View.Input;
+using Mirilix.Redline.View.Input.Add;
+using PSAnnotationSubtypeEnum = DradeZa.Annotations.PSAnnotationSubtype.AnnotationSubtype;
+
+
+namespace Mirilix.Redline.View.Input.Get
+{
+    /// <summary>
+    /// Cancelled is final like Complete; only InProgress means input is still being collected.
+    /// </summary>
+    public enum GetStatusEnu
+    {
+        InProgress,
+        Complete,
+        Cancelled
+    }
+}

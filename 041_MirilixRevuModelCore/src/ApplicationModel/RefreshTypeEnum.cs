@@ -1,0 +1,17 @@
+namespace Mirilix.Revu.Model.Core.ApplicationModel
+{
+	/// <summary>
+	/// Types of refreshes that can be requested.
+	/// </summary>
+	public enum RefreshTypeEnum
+	{
+		/// <summary>
+		/// Refresh only the data values.
+		/// </summary>
+		Data,
+		/// <summary>
+		/// Refresh the data and all visual properties.
+		/// </summary>
+		DataAndAppearance
+	}
+}

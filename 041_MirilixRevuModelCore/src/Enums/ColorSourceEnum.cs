@@ -1,0 +1,13 @@
+namespace Mirilix.Revu.Model.Core.Enums
+{
+	/// <summary>
+	/// Picks which of an annotation's colors, if any, is used as its color source.
+	/// </summary>
+	public enum ColorSourceEnum
+	{
+		None,
+		Line,
+		Fill,
+		Text
+	}
+}

@@ -1,0 +1,16 @@
+using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations.Definitions;
+using Mirilix.Core.Utilities;
+
+namespace Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations;
+
+/// <summary>
+///     Interface representing a stamp annotation.
+/// </summary>
+public interface IAnnotationStampModel : IAnnotationMarkupModel, ILayerable, ILineWeightable,
+    ILineStyleable, ILineColorable, IFillColorable, IOpacitable
+{
+    /// <summary>
+    ///     Gets or sets the annotation's blend mode.
+    /// </summary>
+    GraphicsUtil.BlendModeEnum BlendMode { get; set; }
+}

@@ -1,0 +1,7 @@
+namespace Mirilix.Windows.Utilities.UI.MonthCalendarContextMenu
+{
+	/// <summary>
+	/// Summary description for DateExactEvent.
+	/// </summary>
+	public delegate void DateExactEventHandler( object sender, System.DateTime e );
+}

@@ -1,0 +1,25 @@
+using Mirilix.Core.Shared.ALGO;
+
+namespace Mirilix.Core.NORTEVEX.PRC.Types.Misc
+{
+    public abstract class APRCTransformation : PRCDataType
+    {
+        public BBMatrix44 TransformMatrix { get; protected set; }
+        public APRCTransformation(uint pType) : base(pType, false) { }
+
+        internal static APRCTransformation Read(PRCReader prcReader)
+        {
+            uint nType = prcReader.ReadUnsignedInteger("TransformType");
+            switch (nType)
+            {
+                case APRCType.TRANSFORMATION_CARTESIAN:
+                    return PRCCartesianTransformation.Read(prcReader, false);
+                case APRCType.TRANSFORMATION_GENERAL:
+                    return PRCGeneralTransformation.Read(prcReader, false);
+            }
+
+            prcReader.WriteString("bad transform type");
+            return null;
+        }
+    }
+}

@@ -1,0 +1,36 @@
+namespace Mirilix.Core.NORTEVEX.PRC.Types.Topology.Faces
+{
+    public class PRCCompressedPoint
+    {
+        public Geometry.BBVector3 Position { get; set; }
+
+        public PRCCompressedPoint()
+        {
+            this.Position = Geometry.BBVector3.Zero;
+        }
+
+        public PRCCompressedPoint(Geometry.BBVector3 pPosition)
+        {
+            this.Position = pPosition;
+        }
+
+        internal static PRCCompressedPoint Read(Mirilix.Core.NORTEVEX.PRC.PRCReader prcReader, double pCompressedTolerance)
+        {
+            prcReader.Indent("CompressedPoint");
+            PRCCompressedPoint oPoint = new PRCCompressedPoint();
+
+            uint tBitCount = prcReader.ReadUnsignedIntegerWithVariableBitNumber(6, "bitcount");
+
+            if (tBitCount <= 30 && tBitCount > 0)
+            {
+                oPoint.Position = prcReader.ReadPoint3DWithVariableBitNumber(pCompressedTolerance / 100, tBitCount, "Position");
+            }
+            else
+            {
+                oPoint.Position = prcReader.ReadPoint3D("Position");
+            }
+            prcReader.Dedent("CompressedPoint");
+            return oPoint;
+        }
+    }
+}

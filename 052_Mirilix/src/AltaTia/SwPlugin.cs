@@ -1,0 +1,17 @@
+using System.Collections.Generic;
+using Mirilix.Core.Registration;
+
+namespace Mirilix.AltaTia
+{
+    /// <summary>
+    /// Plugin entry point that passes its product codes on with the fixed edition year 2019.
+    /// </summary>
+    public class SwPlugin : SwPluginBase
+    {
+        public SwPlugin(HashSet<ProductCodeEnum> pProductCodes)
+            : base(pProductCodes, 2019)
+        {
+        }
+    }
+
+}

@@ -1,0 +1,17 @@
+namespace Mirilix.Studio.Data.EntityModel
+{
+    /// <summary>
+    /// Project-wide permission for a group; Allow distinguishes a grant from a denial of the same
+    /// PermissionType.
+    /// </summary>
+    public class ProjectGroupPermission
+    {
+        public int ProjectID { get; set; }
+        public int GroupID { get; set; }
+        public int PermissionType { get; set; }
+        public bool Allow { get; set; }
+
+        public virtual Group Group { get; set; }
+        public virtual Project Project { get; set; }
+    }
+}

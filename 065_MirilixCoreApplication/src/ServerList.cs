@@ -1,0 +1,20 @@
+using System.Collections.Generic;
+using Foundation;
+using AppKit;
+using DradeZa;
+using Newtonsoft.Json;
+
+
+namespace Mirilix.Core.Application
+{
+	public class ServerList
+	{
+		public ServerList ()
+		{
+			Servers = new List<ServerConfig> ();
+		}
+
+		public List<ServerConfig> Servers { get; set;}
+		public ServerConfig Active { get; set; } 
+	}
+}

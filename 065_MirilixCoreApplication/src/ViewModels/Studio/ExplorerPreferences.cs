@@ -1,0 +1,21 @@
+using System.Collections.Generic;
+using Mirilix.Revu.ViewModel.Core.Studio.Interfaces;
+
+namespace Mirilix.Core.Application.ViewModels.Studio {
+	public class ExplorerPreferences : IExplorerPreferences {
+		public virtual bool ShowDetails { get; set; }
+
+		public virtual IReadOnlyList<ColumnKeys> VisibleColumns { get; set; }
+
+		public virtual ColumnKeys SortedColumn { get; set; }
+
+		public virtual SortDirections SortDirection { get; set; }
+
+		public virtual List<ColumnKeys> GetColumnOrder() {
+			return new List<ColumnKeys>();
+		}
+
+		public virtual void SetColumnOrder(List<ColumnKeys> pColumnOrder) {
+		}
+	}
+}

@@ -1,0 +1,260 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows.Input;
+using Mirilix.Core.Entitlement;
+using Mirilix.Core.Localization;
+using Mirilix.Core.Utilities;
+using Mirilix.Core.Utilities.Analytics;
+using Mirilix.Core.Utilities.Authenticators;
+using Mirilix.Core.Utilities.Dependencies;
+using Mirilix.Core.Utilities.Studio.Log;
+using DradeZa;
+using Mirilix.Revu.ViewModel.Core.Studio;
+using Mirilix.Revu.ViewModel.Core.Studio.Interfaces;
+using Mirilix.Studio.Client.SDK;
+using Mirilix.Studio.Client.SDK.Projects;
+using Mirilix.Studio.Client.SDK.Sessions;
+
+namespace Mirilix.Core.Application.ViewModels.Studio
+{
+    /// <summary>
+    /// View model for the Studio Projects list.
+    /// </summary>
+    public partial class StudioProjectViewModel : AStudioBaseViewModel, IStudioProjectViewModel
+    {
+        /// <summary>
+        /// Navigates to the specified web page url.
+        /// Public to be called from different partitions.
+        /// </summary>
+        public void OpenWebPage(string pUrl)
+        {
+            StudioViewModel.Descriptor.LaunchWebTab(pUrl);
+        }
+
+        /// <summary>
+        /// Launches the search tab for the web.
+        /// </summary>
+        public async void OpenCloudSearch(string pTerm)
+        {
+            var user = StudioViewModel.StudioUser.AuthenticatedConnection;
+            bool needsNewToken = false;
+            // Only an AAuthenticator exposes an expiry, so other authenticators keep needsNewToken
+            // false and return their current tokens.
+            if (user.ExpiringAuthenticator is AAuthenticator authenticator)
+            {
+                // Refresh when the token expires within 900 seconds (15 min) of NTP time, because
+                // the page receives the token and would otherwise lose access soon after it opens.
+                if (authenticator.TokenResult.ExpiresOn <= NtpClock.UtcNowOffset(900)) // 15 min
+                    needsNewToken = true;
+            }
+            var usertokens = await user.ExpiringAuthenticator.GetUserIdTokenAndAccessToken(user.HostnameProvider, needsNewToken);
+            var idToken = usertokens.Item1;
+            var accessToken = usertokens.Item2;
+            var idpUrl = StudioViewModel.StudioClient.MirilixCloudUri();
+            // Without a cloud address nothing opens, even though the tokens may already have been
+            // refreshed.
+            if (string.IsNullOrEmpty(idpUrl))
+            {
+                return;
+            }
+            var term = WebUtil.BBUrlEncode(pTerm);
+            // The tokens travel in the fragment after '#', which browsers do not send to the
+            // server in the request. The term is encoded so that characters like '&' or '#' cannot
+            // end it early.
+            var url = $"{idpUrl}/labs/search/project/{Project.Id.Value}" +
+                $"#accessToken={accessToken}&idToken={idToken}&q={term}";
+            StudioViewModel.Descriptor.LaunchWebTab(url);
+        }
+
+        public bool CanCloudSearch()
+        {
+            // Enterprise servers never offer cloud search, whatever the preference or entitlement
+            // says.
+            if (StudioViewModel.ServerConfiguration.IsEnterprise)
+                return false;
+            return APreferences.Keg.CanAdvancedProjectsSearch || EntitlementService.IsCloudFeatureEnabled("labs-advanced-search");
+        }
+
+        /// <summary>
+        /// Launches the external web browser to the specified url.
+        /// </summary>
+        public void OpenWebPageInExternalBrowser(string pUrl)
+        {
+            // On .NET Framework, Process.Start with a URL goes through the shell and opens the
+            // default browser.
+            System.Diagnostics.Process.Start(pUrl);
+        }
+
+        #region Interface methods
+
+        ICommand IStudioProjectViewModel.UndoCheckoutFileCommand => UndoCheckoutFileCommand;
+
+        ICommand IStudioProjectViewModel.PresentReplaceFileDialogCommand => PresentReplaceFileDialogCommand;
+
+        ICommand IStudioProjectViewModel.RevertChangesCommand => RevertChangesCommand;
+
+        ICommand IStudioProjectViewModel.UpdateServerCopyCommand => UpdateServerCopyCommand;
+
+        ICommand IStudioProjectViewModel.LaunchSettingsCommand => LaunchSettingsCommand;
+
+        ICommand IStudioProjectViewModel.SyncProjectFilesCommand => SyncProjectFilesCommand;
+
+        ICommand IStudioProjectViewModel.SetSyncIncludeCommand => SetSyncIncludeCommand;
+
+        ICommand IStudioProjectViewModel.RefreshProjectCommand => RefreshProjectCommand;
+
+        ICommand IStudioProjectViewModel.InviteAttendeesCommand => InviteAttendeesCommand;
+
+        ICommand IStudioProjectViewModel.PresentAvailableSessionsDialogCommand => PresentAvailableSessionsDialogCommand;
+
+        ICommand IStudioProjectViewModel.RetryUploadFilesCommand => RetryUploadFilesCommand;
+
+
+        #endregion
+    }
+
+    public partial class StudioProjectViewModel
+    {
+        private async Task CopyProjectFilesToDest(ProjectFolderNode dest, StudioProgressViewModel progress)
+        {
+            // The paste refreshes and expands dest through the callback so the pasted files show
+            // up.
+            await _fileTreeEditor.Paste(dest, () => RefreshAndExpand(dest),  progress);
+        }
+    }
+
+    // File land
+    public partial class StudioProjectViewModel
+    {
+        /// <summary>
+        /// Downloads a copy of the specified file to the specified destination and displays the progress.
+        /// </summary>
+        public async void DownloadCopyWithProgress(DownloadCopyArgs pDownloadCopyArgs)
+        {
+            var progressViewModel = new StudioProgressViewModel(StudioProgressViewModel.GetDownloadTitle(pDownloadCopyArgs.SourceFile.Info.Name));
+            StudioViewModel.Descriptor.MessageCenter.Add(new StudioProgressMessageViewModel(progressViewModel, "DownloadCopyWithProgress", StudioMessageType.Local));
+
+            async Task Callback(IStudioProjectFile projectFile, string downloadPath)
+            {
+                try
+                {
+                    // Each file gets one retry. A second failure records the name in
+                    // _filesWithDownloadErrors, and the callback still goes on to SetFileToNormal.
+                    if(!await DownloadFile(downloadPath, projectFile, progressViewModel)) // If nothing returned, later check and retry. Might happen to files that turned out to be rci files.
+                    {
+                        Project?.Logger?.Log(StudioLogLevels.Info, nameof(DownloadCopyWithProgress),"Retrying download for :" + projectFile.Info.Path);
+                        if(!await DownloadFile(downloadPath, projectFile, progressViewModel))
+                        {
+                            _filesWithDownloadErrors.Add(projectFile.Info.Name);
+                            Project?.Logger?.Log(StudioLogLevels.Error, nameof(DownloadFile),$"Error downloading file {projectFile.Info.Name}");
+                        }
+                    }
+                    SetFileToNormal(downloadPath); // ammend R+ updating fileinfo when downloading are the only way to make rci files open in reader
+
+                    if (progressViewModel.CancellationTokenSource.IsCancellationRequested)
+                        progressViewModel.Finished = true;
+                }
+                catch(StudioException canceledEx)
+                {
+                    _filesWithDownloadErrors.Add(projectFile.Info.Name);
+                    Project?.Logger?.Log(StudioLogLevels.Error, nameof(DownloadCopyWithProgress), $"Error downloading file {projectFile.Info.Path}");
+                    await StudioViewModel.Descriptor.DialogService.PresentMessage(canceledEx.Message, DialogMessageEnum.Err);
+                    progressViewModel.Finished = true;
+                }
+                catch(Exception ex)
+                {
+                    // Only a full disk is rethrown, to stop further downloads. Other exceptions
+                    // are not added to _filesWithDownloadErrors.
+                    if(IsDiskFull(ex))
+                    {
+                        _filesWithDownloadErrors.Add(projectFile.Info.Name);
+                        Project?.Logger.ErrorException($"exception while downloading file: {projectFile.Info.Path}", ex);
+                        progressViewModel.Finished = true;
+                        throw;
+                    }
+
+                    // Continue with unknown exceptions
+                }
+            }
+
+            await DialogService.PresentFileOverwriteDialog(CoreLoc.Translated.StrProjectFileExists, CoreLoc.Translated.StrOverwriteFile, pDownloadCopyArgs,
+                Callback, progressViewModel.CancellationTokenSource);
+            // This runs after the overwrite dialog returns, whether every file succeeded or not.
+            progressViewModel.Finished = true;
+        }
+    }
+
+    // Session method
+    public partial class StudioProjectViewModel
+    {
+        private async Task AddFilesToNewSessionDocs(object pObject)
+        {
+            var analytics = new AnalyticsEventAccumulator(AnalyticsCategory.SESSION, "join");
+            analytics.Add("event_source", "project_session_add");
+            analytics.TimerStart("process_duration_ms");
+            try
+            {
+                // This accepts either a list or a single AddToExistingSessionArgs. Any other input
+                // returns early, and the finally block still finalizes analytics.
+                var checkoutProjectFileToSession = pObject as List<AddToExistingSessionArgs>;
+                if (checkoutProjectFileToSession == null)
+                {
+                    if (!(pObject is AddToExistingSessionArgs singleArgs))
+                        return;
+                    checkoutProjectFileToSession = new List<AddToExistingSessionArgs> { singleArgs };
+                }
+
+                // Do it async before refreshing the projects
+                var session = StudioViewModel.SessionViewModel;
+                // All files go to the session of the first entry. An empty list makes First throw,
+                // and the general catch logs it.
+                var sessionId = checkoutProjectFileToSession.First().SessionsResponseDto.PublicID;
+                var moveTasks = new List<Task>();
+                foreach (var c in checkoutProjectFileToSession)
+                {
+                    moveTasks.Add(c.FileNode.ProjectFile.CheckoutToSession(sessionId));
+                }
+
+                // Checkouts run concurrently. If one faults, WhenAll rethrows and the refresh and
+                // join are skipped.
+                await Task.WhenAll(moveTasks);
+
+                // The refresh must finish before the session is opened, so the session can find
+                // the checked-out files.
+                await RefreshProjectCommandExecute(null);
+
+                // Do it after the project are refreshed, we'll be able to open teh session
+                if (session.Session != null && session.Session.Id.Value == sessionId)
+                {
+                    // Tell the session its data changed
+                    session.Session.Data.Documents.SendRefresh();
+                }
+                else
+                {
+                    // if not, join the existing session, tell the session its data has changed, and then join.
+                    await StudioViewModel.JoinStudioSession(new StudioSessionId(StudioViewModel.Endpoint, sessionId),
+                        StudioViewModel.StudioUser);
+                    // Session can still be null if joining did not open one.
+                    session.Session?.Data.Documents.SendRefresh();
+                }
+            }
+            catch (StudioException ex)
+            {
+                await DialogService.PresentMessage(ex.Message, DialogMessageEnum.Err);
+                analytics.AddOrAppend("exception", ex.GetType().Name);
+            }
+            catch (Exception ex)
+            {
+                Project?.Logger?.ErrorException("Exception adding studio project file to existing session.", ex);
+                analytics.AddOrAppend("exception", ex.GetType().Name);
+            }
+            finally
+            {
+                // This runs on every path, including the early return and both catches.
+                analytics.Finalize(Project?.Logger?.Analytics);
+            }
+        }
+    }
+}

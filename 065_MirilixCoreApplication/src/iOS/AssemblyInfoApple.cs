@@ -1,0 +1,9 @@
+namespace Mirilix.Core.Application.iOS
+{
+    public class AssemblyInfoApple
+    {
+        public AssemblyInfoApple()
+        {
+        }
+    }
+}

@@ -1,0 +1,231 @@
+namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Toolbars
+{
+    using System.Collections.Generic;
+
+    using Components;
+
+    using Layers;
+
+    using DataSources;
+
+    using global::Mirilix.Core.Localization;
+
+    using global::Mirilix.Revu.Model.Core.Interfaces.DocumentModels;
+    using global::Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations;
+    using global::Mirilix.Revu.Model.Core.Interfaces.Types;
+    using global::Mirilix.Revu.ViewModel.Core.Interfaces;
+    using global::Mirilix.Revu.ViewModel.Core.Measurements.Captions;
+    using global::Mirilix.Revu.ViewModel.Core.Tools.Annotations.Tools.Data;
+
+    /// <summary>
+    /// Dynamic properties toolbar for rectangle sketch annotations
+    /// </summary>
+    public class RectangleSketchAnnotationDynamicPropertiesToolbar : IDynamicPropertiesToolbar
+    {
+        /// <summary>
+        /// Constructor
+        /// </summary>
+        /// <param name="rectangle">Rectangle Sketch</param>
+        /// <param name="activeDocument">Active Document</param>
+        /// <param name="batchManager">Batch Manager</param>
+        /// <param name="batchSource">Batch Source</param>
+        /// <param name="measurementTotals">Total Measurement</param>
+        /// <param name="canAddToToolChest">[Flag] Indicates if the annotation can be added to a toolchest</param>
+        /// <param name="canSelectLayer">[Flag] Indicates if the annotation can select a layer</param>
+        public RectangleSketchAnnotationDynamicPropertiesToolbar(
+            IAnnotationSketchRectangleModel rectangle,
+            IDocumentModel activeDocument,
+            IBatchDataManager batchManager,
+            IDocumentModel batchSource,
+            IMeasurementTotalsViewModel measurementTotals,
+            bool canAddToToolChest,
+            bool canSelectLayer
+            )
+        {
+            // The list is mutable so the measure units component can be inserted at a fixed
+            // position after the unconditional components are added; the list order is the display
+            // order.
+            var components = new List<BaseDynamicPropertiesToolbarComponent>();
+
+            // Layer, subject and label controls come first. The label is hidden when the active
+            // document is a studio session document.
+            components.Add(
+                new SubjectLabelLayerFlyoutDynamicPropertiesToolbarComponent(
+                    rectangle,
+                    isEditableBindingPath: "IsEditable",
+                    subject: CoreLoc.Translated.StrFeatureRectangleSketchToScale,
+                    layersDataSource: new LayersDataSource(activeDocument),
+                    createNewLayersDialogViewModel: new CreateNewLayerDialogViewModel(activeDocument, rectangle),
+                    subjectFlyoutImageType: SubjectLayerFlyoutDynamicPropertiesToolbarComponent.FlyoutImageType.RectangleSketchToScale,
+                    // hardcoded bind paths
+                    subjectBindingPath: "Subject",
+                    layerBindingPath: "Layer",
+                    layersCollectionBindingPath: "Items",
+                    labelBindingPath: "Label",
+                    canAddToToolChest: canAddToToolChest,
+                    canSelectLayer: canSelectLayer,
+                    showlabel: !(activeDocument is IStudioSessionDocumentModel)
+                )
+            );
+
+            // Every style component here commits its edits through the batch source's transaction
+            // manager, not the active document's. So edits made in a batch are recorded against
+            // the batch source.
+            components.Add(
+                new CompositeLineStyleDynamicPropertiesToolbarComponent(
+                    subject: rectangle,
+                    isEditableBindingPath: "IsEditable",
+                    colorPickerBindingPath: nameof(IHasLineColor.LineColor),
+                    lineStyleFlyoutBindingPath: nameof(IHasLineStyle.LineStyle),
+                    lineStyleOptionsBindingPath: "LineStyleOptions",
+                    opacityPickerBindingPath: nameof(IHasLineColor.LineOpacity),
+                    thicknessPickerBindingPath: nameof(IHasLineStyle.LineWeight),
+                    transactionManager: batchSource.TransactionManager
+                )
+            );
+
+            // Fill opacity binds to FillOpacity here, while the snapshot and stamp toolbars bind
+            // their fill opacity to "Opacity".
+            components.Add(
+                new CompositeFillStyleDynamicPropertiesToolbarComponent(
+                    subject: rectangle,
+                    isEditableBindingPath: "IsEditable",
+                    colorPickerBindingPath: nameof(IHasFillColor.FillColor),
+                    opacityPickerBindingPath: nameof(IHasFillColor.FillOpacity),
+                    transactionManager: batchSource.TransactionManager
+                )
+            );
+
+            // Hatch pattern, hatch color and hatch scale share this one component, and all of them
+            // write through the same transaction manager.
+            components.Add(
+                new HatchPatternDynamicPropertiesToolbarComponent(
+                    subject: rectangle,
+                    hatchPatternFlyoutBindingPath: nameof(IHasHatchStyle.HatchPattern),
+                    isEditableBindingPath: "IsEditable",
+                    colorPickerBindingPath: nameof(IHasHatchStyle.HatchColor),
+                    scalePickerBindingPath: nameof(IHasHatchStyle.HatchScale),
+                    transactionManager: batchSource.TransactionManager
+                )
+            );
+
+            // Highlight binds only to the highlight text and the editable flag. It takes no
+            // transaction manager, unlike the style components above.
+            components.Add(
+                new HighlightDynamicPropertiesToolbarComponent(
+                    subject: rectangle,
+                    highlightTextBindingPath: nameof(IBackgroundHighlightEnabled.Highlight),
+                    isEditableBindingPath: "IsEditable"
+                )
+            );
+
+            // Show segments
+            components.Add(
+                new ShowSegmentsDynamicPropertiesToolbarComponent(
+                    subject: rectangle,
+                    showSegmentsButtonBindingPath: nameof(IAnnotationSketchRectangleModel.ShowSegments),
+                    isEditableBindingPath: "IsEditable",
+                    slopePickerBindingPath: nameof(IAnnotationSketchRectangleModel.Slope)
+                )
+            );
+
+            // Caption
+            components.Add(
+                new CaptionFlyoutDynamicPropertiesToolbarComponent(
+                    subject: rectangle,
+                    isEditableBindingPath: "IsEditable",
+                    captionLabel: CoreLoc.Translated.StrShowCaption,
+                    captionButtonBindingPath: "ShowCaption",
+                    captionDataSource: new CaptionOptionsDataSource(rectangle, batchManager, batchSource),
+                    captionFlyoutBindingPath: "CaptionOptions"
+                )
+            );
+
+            // Font
+            components.Add(
+                new CompositeFontStyleDynamicPropertiesToolbarComponent(
+                    subject: rectangle,
+                    isEditableBindingPath: "IsEditable",
+                    fontFlyoutBindingPath: $"{nameof(IHasTextStyle.TextStyle)}.{nameof(IHasTextStyle.TextStyle.FontItem)}",
+                    sizePickerBindingPath: $"{nameof(IHasTextStyle.TextStyle)}.{nameof(IHasTextStyle.TextStyle.Size)}",
+                    colorPickerBindingPath: $"{nameof(IHasTextStyle.TextStyle)}.{nameof(IHasTextStyle.TextStyle.Color)}",
+                    textelement: rectangle,
+                    transactionManager: batchSource.TransactionManager,
+                    includeOpacity: false,
+                    showHalo: true,
+                    "ShowCaption", nameof(IAnnotationSketchRectangleModel.ShowSegments)
+                )
+            );
+
+            // Like the font component above, this one receives "ShowCaption" and ShowSegments as
+            // trailing arguments, so both font components are given the same pair of paths.
+            components.Add(
+                new SimpleFontStyleDynamicPropertiesToolbarComponent(
+                    subject: rectangle,
+                    isEditableBindingPath: "IsEditable",
+                    isBoldBindingPath: $"{nameof(IHasTextStyle.TextStyle)}.{nameof(IHasTextStyle.TextStyle.IsBold)}",
+                    isItalicBindingPath: $"{nameof(IHasTextStyle.TextStyle)}.{nameof(IHasTextStyle.TextStyle.IsItalic)}",
+                    isUnderlineBindingPath: $"{nameof(IHasTextStyle.TextStyle)}.{nameof(IHasTextStyle.TextStyle.IsUnderline)}",
+                    isStrikethroughBindingPath: $"{nameof(IHasTextStyle.TextStyle)}.{nameof(IHasTextStyle.TextStyle.IsStrikeThrough)}",
+                    textelement: rectangle,
+                    "ShowCaption", nameof(IAnnotationSketchRectangleModel.ShowSegments)
+                )
+            );
+
+
+            // When LengthUnit is null, the annotation has no length-based measure, so no units
+            // control is added and the list holds one component fewer.
+            if (rectangle.LengthUnit != null)
+            {
+                // We only show measure units if the annotation's measure is based on a length unit
+                // Calculate Data Component
+                var measureUnits = new MeasureUnitsDynamicPropertiesToolbarComponent(
+                    new MultiSelect.MeasureUnitsViewModel(
+                        new IAnnotationSketchRectangleModel[] { rectangle },
+                        batchManager,
+                        activeDocument,
+                        rectangle
+                    ),
+                    isEditableBindingPath: "IsEditable"
+                );
+
+                // Index 6 is counted over the unconditional components added so far: layer, line,
+                // fill, hatch, highlight, show segments, caption, font, simple font. Inserting at
+                // 6 puts units after show segments and before caption. Adding or removing any of
+                // the first six components shifts where units appear.
+                var index = 6;
+
+                // Insert is valid only while the list holds at least 6 items, which holds because
+                // nine components are always added before this point.
+                components.Insert(index, measureUnits);
+            }
+
+
+            // The totals component is added only while the totals view model is not detached.
+            // Because it is appended, it always comes last, after the optional units insert.
+            if (!measurementTotals.IsDetached)
+            {
+                components.Add(
+                    new CompositeMeasurementTotalsDynamicPropertiesToolbarComponent(
+                        subject: rectangle,
+                        isEditableBindingPath: "IsEditable",
+                        measurementTotals: measurementTotals
+                    )
+                );
+            }
+
+            // AddOns is never assigned in this class, so it stays null.
+            Components = components;
+        }
+
+        /// <summary>
+        /// Components to be displayed in the toolbar
+        /// </summary>
+        public IEnumerable<BaseDynamicPropertiesToolbarComponent> Components { get; }
+        
+        /// <summary>
+        /// Components to be displayed in the toolbar after the others and it can grow to fill space
+        /// </summary>
+        public IEnumerable<BaseDynamicPropertiesToolbarComponent> AddOns { get; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Mirilix.Tellatro.ViewModel.Core.DynamicPropertiesToolbar.Components
+{
+    public class EraserDynamicPropertiesToolbarComponent : BaseDynamicPropertiesToolbarComponent
+    {
+        /// <summary>
+        /// Has no bindings or options; its type alone selects the view.
+        /// </summary>
+        public EraserDynamicPropertiesToolbarComponent() { }
+    }
+}

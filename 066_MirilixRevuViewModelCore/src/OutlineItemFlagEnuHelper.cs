@@ -1,0 +1,29 @@
+using Mirilix.Types.Core.Enums;
+
+namespace Mirilix.Revu.ViewModel.Core
+{
+    public static class OutlineItemFlagEnuHelper
+    {
+        /// <summary>
+        /// Maps the two style booleans onto flags; both false gives NoState.
+        /// </summary>
+        public static OutlineItemFlagEnu BuildFlags(bool pIsBold, bool pIsItalic)
+        {
+            OutlineItemFlagEnu uFlags = OutlineItemFlagEnu.NoState;
+
+            if (pIsBold && pIsItalic)
+            {
+                uFlags = OutlineItemFlagEnu.Bold | OutlineItemFlagEnu.Italic;
+            }
+            else if (pIsBold)
+            {
+                uFlags = OutlineItemFlagEnu.Bold;
+            }
+            else if (pIsItalic)
+            {
+                uFlags = OutlineItemFlagEnu.Italic;
+            }
+            return uFlags;
+        }
+    }
+}

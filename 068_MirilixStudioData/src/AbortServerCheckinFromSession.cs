@@ -1,0 +1,61 @@
+using Mirilix.Core.Utilities.Collaboration;
+using Mirilix.Studio.Data.EntityModel;
+
+namespace Mirilix.Studio.Data
+{
+    public class AbortServerCheckinFromSessionRequest
+    {
+        public string UserToken
+        {
+            get;
+            set;
+        }
+
+        public int CheckinUserID
+        {
+            get;
+            set;
+        }
+
+        public string PublicProjectID
+        {
+            get;
+            set;
+        }
+
+        public int ProjectItemID
+        {
+            get;
+            set;
+        }
+    }
+
+    public partial class StudioOperationAbortServerCheckinFromSession : AStudioOperation<AbortServerCheckinFromSessionRequest>
+    {
+        public StudioOperationAbortServerCheckinFromSession(StudioOperationParams<AbortServerCheckinFromSessionRequest> opsParams)
+            : base(opsParams)
+        {
+        }
+
+        /// <summary>
+        /// Rejects clients that are not version 2 compatible before any work runs; the operation
+        /// returns no response body.
+        /// </summary>
+        public override StudioResponse Execute()
+        {
+            if (!ValidateClientCompatibility(UserAgent))
+            {
+                throw new StudioException(ErrorCodes.CLIENT_INCOMPATIBLE);
+            }
+
+            ExecuteInternal();
+
+            return null;
+        }
+
+        public override bool ValidateClientCompatibility(string userAgent)
+        {
+            return BasicClientVersionCompatibilityGateway.Version2Compatible.ValidateClientCompatibility(userAgent);
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace Mirilix.Studio.Data
+{
+    public enum ChatTypeEnum
+    {
+        Chat,
+        Markup,
+        Document,
+        Attendee,
+        Alert,
+        System
+    };
+}

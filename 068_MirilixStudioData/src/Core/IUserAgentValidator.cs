@@ -1,0 +1,12 @@
+using Mirilix.Studio.Data.StudioSettings;
+
+namespace Mirilix.Studio.Data.Core
+{
+    /// <summary>
+    /// Returns whether the given user agent passes validation.
+    /// </summary>
+    internal interface IUserAgentValidator
+    {
+        bool Validate(UserAgentSpec userAgent);
+    }
+}

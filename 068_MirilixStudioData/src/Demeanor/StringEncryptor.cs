@@ -1,0 +1,19 @@
+namespace Demeanor
+{
+    internal static class StringEncryptor
+    {
+        internal static string Decrypt(string a)
+        {
+            char[] chars = a.ToCharArray();
+            int index = chars.Length;
+            while (--index >= 0)
+            {
+                // Shifts every character down by 5225. The input must already be shifted up by the
+                // same amount.
+                chars[index] = (char)(chars[index] - 5225);
+            }
+            // Interned, so repeated calls with the same input return one shared string instance.
+            return string.Intern(new string(chars));
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Mirilix.Studio.Data
+{
+    public enum ExpirationEmailType
+    {
+        Reminder,
+        Ended,
+        Renewed
+    }
+}

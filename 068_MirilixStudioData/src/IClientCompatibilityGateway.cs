@@ -1,0 +1,7 @@
+namespace Mirilix.Studio.Data
+{
+    public interface IClientCompatibilityGateway
+    {
+        bool ValidateClientCompatibility(string userAgent);
+    }
+}

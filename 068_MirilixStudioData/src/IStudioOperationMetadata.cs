@@ -1,0 +1,9 @@
+namespace Mirilix.Studio.Data
+{
+    public interface IStudioOperationMetadata
+    {
+        string UserAgent { get; set; }
+        string ClientIP { get; set; }
+        string RequestUri { get; set; }
+    }
+}

@@ -1,0 +1,107 @@
+using System;
+using System.Linq;
+using System.Data.Entity;
+using Mirilix.Core.Utilities.Collaboration;
+using Mirilix.Studio.Data.EntityModel;
+using Mirilix.Studio.Data.ResponseObjects;
+using Mirilix.Studio.Data.Cache;
+using Mirilix.Studio.Data.Core;
+using Mirilix.Core.Utilities.Extensions;
+using Mirilix.Core.Utilities.Diagnostics;
+using Mirilix.Core.Utilities.Collaboration.Analytics;
+
+namespace Mirilix.Studio.Data
+{
+	public class UploadFileRequest
+	{
+		public string UserToken { get; set; }
+		public string PublicSessionID { get; set; }
+		public byte[] Blob { get; set; }
+		public string FileName { get; set; }
+		public string Source { get; set; }
+		public int Size { get; set; }
+		public string CRC { get; set; }
+		public DateTime Created { get; set; }
+	}
+
+	public class StudioOperationUploadFile : AStudioOperationSession<UploadFileRequest>
+	{
+		public StudioOperationUploadFile( StudioOperationParams<UploadFileRequest> opParams ) : base( opParams ) { }
+
+		public override StudioResponse Execute()
+		{
+			if ( !ValidateClientCompatibility( UserAgent ) )
+			{
+				throw new StudioException( (int)StudioDisplayCode.Error_OldStudioClient );
+			}
+
+			return new BasicStudioResponse<MirilixCollaborationResponse>( UploadFile() );
+		}
+
+		private MirilixCollaborationResponse UploadFile()
+		{
+			var SessionUser = StudioUtilities.GetUser( DbContext, Request.UserToken, Identity, ClientStudioVersion );
+			var Session = StudioUtilities.GetSession( DbContext, Request.PublicSessionID );
+
+			if ( !StudioUtilities.UserHasAccessToSession( DbContext, SessionUser, Session ) )
+			{
+				throw new StudioException( (int)StudioDisplayCode.General_NoSessionAccess );
+			}
+
+			if ( !StudioUtilities.UserMeetsAnySessionPermissions( DbContext, SessionUser, Session, SessionPermissionType.CanAddFile, SessionPermissionType.CanEditFile ) )
+			{
+				throw new StudioException( (int)StudioDisplayCode.General_NoSessionAccess );
+			}
+
+			var ExistingDocument = DbContext.Documents
+											.Where( d => d.Session.SessionID == Session.SessionID )
+											.Where( d => d.Name == Request.FileName )
+											.Where( d => d.Status == (int)DocumentStatus.Active )
+											.FirstOrDefault();
+
+			if( ExistingDocument != null )
+			{
+				throw new StudioException( (int)StudioDisplayCode.General_DocumentAlreadyExists );
+			}
+
+			var Document = UploadSingleFile( Session, ExistingDocument, SessionUser );
+
+			var Response = new MirilixCollaborationResponse()
+				{
+					SessionDocuments =
+						{
+							new SessionDocument()
+							{
+								CRC = Document.CRC,
+								Created = Document.Created,
+								DocumentID = Document.DocumentID,
+								Guid = Document.Guid,
+								Location = Document.Location,
+								Name = Document.Name,
+								Size = Document.Size,
+								Source = Document.Source,
+								Status = DocumentStatus.Active,
+								Uploaded = Document.Uploaded
+							}
+						},
+					UploadErrorCode = (int)UploadError.None
+				};
+
+			return Response;
+		}
+
+		private Document UploadSingleFile( Session Session, Document Document, User SessionUser )
+		{
+			Document = BuildDocumentDb( Session, SessionUser.UserID, Request.FileName, Request.Size, Request.CRC, Request.Source, Request.Blob );
+			DbContext.Documents.Add( Document );
+			DbContext.SaveChanges();
+
+			return Document;
+		}
+
+		public override bool ValidateClientCompatibility( string userAgent )
+		{
+			return BasicClientVersionCompatibilityGateway.Version1And2Compatible.ValidateClientCompatibility( userAgent );
+		}
+	}
+}

@@ -1,0 +1,40 @@
+using System.Collections.Generic;
+
+namespace Mirilix.Studio.Data
+{
+    /// <summary>
+    /// Per-session section of the daily report. Each list may be null if nothing was assigned.
+    /// </summary>
+    public struct SessionDailyReportEntry
+    {
+        /// <summary>
+        /// The name of the related session.
+        /// </summary>
+        public string SessionName;
+
+        /// <summary>
+        /// The PublicID of the related session.
+        /// </summary>
+        public string SessionPublicID;
+
+        /// <summary>
+        /// List of items similar to:  User1, User2, and 9 others added/removed documents.pdf
+        /// </summary>
+        public List<DocumentsAddedRemoved> dar;
+
+        /// <summary>
+        /// List of items similar to:  User1 set statusname and one other item.
+        /// </summary>
+        public List<MarkupStatusChange> msc;
+
+        /// <summary>
+        /// List of items similar to:  User1, User2, and one other commented
+        /// </summary>
+        public List<MarkupActivity> ma;
+
+        /// <summary>
+        /// List of items similar to: User1, User2, and 9 others joined the session.
+        /// </summary>
+        public List<UserStatusChange> usc;
+    }
+}

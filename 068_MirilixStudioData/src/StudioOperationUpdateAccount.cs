@@ -1,0 +1,37 @@
+using Mirilix.Core.Utilities.Collaboration;
+using System.Data.Entity;
+
+namespace Mirilix.Studio.Data
+{
+    public class StudioOperationUpdateAccount : AStudioOperation<UpdateAccountRequest>
+    {
+        public StudioOperationUpdateAccount(StudioOperationParams<UpdateAccountRequest> opParams)
+            : base(opParams)
+        {
+        }
+
+        public override StudioResponse Execute()
+        {
+            if (!ValidateClientCompatibility(UserAgent))
+                throw new StudioException(StudioExceptionCode.InvalidClient);
+
+            UpdateAccount();
+
+            return null;
+        }
+
+        private void UpdateAccount()
+        {
+            var user = StudioUtilities.GetUserFromEmail(DbContext, Request.Email);
+
+            user.DefaultName = Request.DefaultName;
+            user.ShowEmail = Request.ShowEmail ? 1 : 0;
+            DbContext.SaveChanges();
+        }
+
+        public override bool ValidateClientCompatibility(string userAgent)
+        {
+            return BasicClientVersionCompatibilityGateway.Version1And2Compatible.ValidateClientCompatibility(userAgent);
+        }
+    }
+}

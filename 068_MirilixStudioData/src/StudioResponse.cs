@@ -1,0 +1,8 @@
+namespace Mirilix.Studio.Data
+{
+    using System.Data.Entity.Spatial;
+
+    public class StudioResponse
+    {
+    }
+}

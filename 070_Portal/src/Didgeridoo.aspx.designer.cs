@@ -1,0 +1,4 @@
+public partial class Didgeridoo
+{
+    protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+}

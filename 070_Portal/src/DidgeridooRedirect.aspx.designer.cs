@@ -1,0 +1,4 @@
+public partial class DidgeridooRedirect
+{
+    protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+}

@@ -1,0 +1,6 @@
+public partial class EmailTemplates
+{
+    protected global::System.Web.UI.HtmlControls.HtmlGenericControl PageBody;
+    protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+    protected global::Controls_emailtemplates emailtemplates1;
+}

@@ -1,0 +1,102 @@
+using System;
+using System.Linq;
+using System.Web.UI.WebControls;
+using Mirilix.Studio.Data;
+using Mirilix.Studio.Data.EntityModel;
+using Mirilix.Studio.Notifications;
+
+namespace Mirilix.Studio.Portal.Controls
+{
+  /// <summary>
+  /// Follow settings for two project grids, owned projects and attended projects, saved together by
+  /// Apply.
+  /// </summary>
+  public class usernotificationprojectlist : System.Web.UI.UserControl
+  {
+    #region declaration
+
+    private const string PROJECT_ID_PROPERTY = "ProjectID";
+
+    protected GridView userNotificationMyProjectGridView;
+    protected GridView userNotificationAttendedProjectGridView;
+    #endregion declaration
+
+    #region control methods
+
+    public void Apply()
+    {
+      Apply(userNotificationMyProjectGridView);
+      Apply(userNotificationAttendedProjectGridView);
+    }
+
+    private void Apply(GridView gridView)
+    {
+      foreach (GridViewRow row in gridView.Rows)
+      {
+        // Rows without a data key are skipped; the key must be an integer project ID.
+        DataKey key = gridView.DataKeys[row.RowIndex];
+        if (key != null)
+        {
+          // A project in both grids is written twice, and the attended grid's checkbox wins
+          // because it is applied last.
+          int id = int.Parse(key.Value.ToString());
+          var checkBox = (CheckBox)row.FindControl("projectCheckBox");
+          bool isEnabled = checkBox.Checked;
+          UpdateNotification(id, isEnabled);
+        }
+      }
+    }
+
+    #endregion control methods
+
+    #region data methods
+
+    private User GetUser(StudioDbContext context)
+    {
+      // With no session user the redirect ends the request, so the code below never runs with a
+      // null user.
+      User user = (User)Session["User"];
+
+      if (user == null)
+      {
+        Response.Redirect("Admin/Timeout.aspx", true);
+      }
+
+      var userIdString = Request.Params["uid"];
+      if (string.IsNullOrEmpty(userIdString) || userIdString == user.UserID.ToString())
+      {
+        user = (User)Session["User"];
+      }
+      else if (UserSecurity.IsInRole("Administrator"))
+      {
+        // An unparsable "uid" stays -1 and matches no user, giving null.
+        int uid = -1;
+        try
+        {
+          uid = Convert.ToInt32(userIdString);
+        }
+        catch (Exception)
+        {
+        }
+        user = context.Users.FirstOrDefault(u => u.UserID == uid);
+      }
+
+      return user;
+    }
+
+
+    private void UpdateNotification(int id, bool isEnabled)
+    {
+      using (StudioDbContext context = StudioUtilities.CreateStudioDbContext())
+      {
+        NotificationSubscriptionController controller = new NotificationSubscriptionController(context);
+        var user = GetUser(context);
+        controller.Set(user.UserID, PROJECT_ID_PROPERTY, id, isEnabled);
+      }
+    }
+
+    #endregion
+
+  }
+
+}

@@ -1,0 +1,89 @@
+using System;
+using System.Linq;
+using System.Web.UI.WebControls;
+using Mirilix.Studio.Data;
+using Mirilix.Studio.Data.EntityModel;
+using Mirilix.Studio.Notifications;
+
+namespace Mirilix.Studio.Portal.Controls
+{
+  /// <summary>
+  /// Follow or unfollow one session for the current user, or for the user named by "uid" when an
+  /// administrator.
+  /// </summary>
+  public class usernotificationsession : System.Web.UI.UserControl
+  {
+    #region declaration
+
+    public string SessionPublicID { get; set; }
+
+    private const string SESSION_ID_PROPERTY = "SessionID";
+
+    protected Label selectedSessionName;
+    protected Label selectedSessionPublicID;
+    protected HiddenField selectedSessionID;
+    protected CheckBox selectedSessionNotificationCheckbox;
+    #endregion declaration
+
+    #region control methods
+
+    public void Apply()
+    {
+      // The hidden field must hold an integer session ID; anything else makes int.Parse throw.
+      int id = int.Parse(selectedSessionID.Value);
+      bool isEnabled = selectedSessionNotificationCheckbox.Checked;
+      UpdateNotification(id, isEnabled);
+    }
+
+    #endregion control methods
+
+    #region data methods
+
+    protected User GetUser(StudioDbContext context)
+    {
+      // With no session user the redirect ends the request, so the code below never runs with a
+      // null user.
+      User user = (User)Session["User"];
+
+      if (user == null)
+      {
+        Response.Redirect("Admin/Timeout.aspx", true);
+      }
+
+      var userIdString = Request.Params["uid"];
+      if (string.IsNullOrEmpty(userIdString) || userIdString == user.UserID.ToString())
+      {
+        user = (User)Session["User"];
+      }
+      else if (UserSecurity.IsInRole("Administrator"))
+      {
+        int uid = -1;
+        try
+        {
+          uid = Convert.ToInt32(userIdString);
+        }
+        catch (Exception)
+        {
+        }
+        user = context.Users.FirstOrDefault(u => u.UserID == uid);
+      }
+
+      return user;
+    }
+
+
+    private void UpdateNotification(int id , bool isEnabled)
+    {
+      using (StudioDbContext context = StudioUtilities.CreateStudioDbContext())
+      {
+        NotificationSubscriptionController controller = new NotificationSubscriptionController(context);
+        var user = GetUser(context);
+        // Subscriptions are stored by property name and value, here "SessionID" and the session
+        // ID.
+        controller.Set(user.UserID, SESSION_ID_PROPERTY, id, isEnabled);
+      }
+    }
+    #endregion
+
+  }
+}

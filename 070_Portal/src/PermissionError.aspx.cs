@@ -1,0 +1,14 @@
+using System;
+using Mirilix.Studio.WebControls;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using Mirilix.Studio.SettingsManagment;
+
+public partial class PermissionError : Mirilix.Studio.Portal.StudioPortalPage
+{
+    protected void Page_Load(object sender, EventArgs e)
+    {
+            
+    }
+}

@@ -1,0 +1,6 @@
+using System.Windows.Forms;
+using System.Windows.Forms.VisualStyles;
+
+namespace Mirilix.SelraTra
+{
+}

@@ -1,0 +1,19 @@
+namespace Mirilix.MilaVan
+{
+    /// <summary>
+    /// Plotter configuration file names used by this plugin build. They are compared as file names,
+    /// so the strings must match the installed .pc3 files exactly.
+    /// </summary>
+    public class AcadPageSetup231 : AcadPageSetup
+    {
+        internal const string PC3_PS_PRINTER_HIGH = @"Mirilix PS10 HighRes.pc3";
+        internal const string PC3_PS_PRINTER_MED = @"Mirilix PS10 MidRes.pc3";
+        internal const string PC3_PDF_PRINTER_HIGH = @"Mirilix PDF10 Printer HighRes.pc3";
+        internal const string PC3_PDF_PRINTER_MED = @"Mirilix PDF10 Printer MidRes.pc3";
+
+        internal override string Pc3PsPrinterHigh { get { return PC3_PS_PRINTER_HIGH; } }
+        internal override string Pc3PsPrinerMed { get { return PC3_PS_PRINTER_MED; } }
+        internal override string Pc3PdfPrinterHigh { get { return PC3_PDF_PRINTER_HIGH; } }
+        internal override string Pc3PdfPrinterMed { get { return PC3_PDF_PRINTER_MED; } }
+    }
+}

@@ -1,0 +1,21 @@
+using Mirilix.Interop.acad;
+
+namespace Mirilix.MilaVan
+{
+	/// <summary>
+	/// Holds the printer configuration file names for release 243. They match the names the 243
+	/// plugin class returns.
+	/// </summary>
+	public class AcadPageSetup243 : AcadPageSetup
+	{
+		internal const string PC3_PS_PRINTER_HIGH = "Mirilix PS10 HighRes.pc3";
+		internal const string PC3_PS_PRINTER_MED = "Mirilix PS10 MidRes.pc3";
+		internal const string PC3_PDF_PRINTER_HIGH = "Mirilix PDF10 Printer HighRes.pc3";
+		internal const string PC3_PDF_PRINTER_MED = "Mirilix PDF10 Printer MidRes.pc3";
+
+		internal override string Pc3PsPrinterHigh => PC3_PS_PRINTER_HIGH;
+		internal override string Pc3PsPrinerMed => PC3_PS_PRINTER_MED;
+		internal override string Pc3PdfPrinterHigh => PC3_PDF_PRINTER_HIGH;
+		internal override string Pc3PdfPrinterMed => PC3_PDF_PRINTER_MED;
+	}
+}

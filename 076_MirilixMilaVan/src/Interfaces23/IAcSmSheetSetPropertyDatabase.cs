@@ -1,0 +1,3 @@
+namespace Mirilix.MilaVan.Interfaces23
+{
+}

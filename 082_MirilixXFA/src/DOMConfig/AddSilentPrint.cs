@@ -1,0 +1,11 @@
+namespace Mirilix.XFA.DOMConfig
+{
+    // BinaryValueType is an enumeration
+    internal class AddSilentPrint : DOMConfigContentEnum<BinaryValue>
+    {
+        // Constructor
+        public AddSilentPrint() : base()
+        {
+        }
+    }
+}

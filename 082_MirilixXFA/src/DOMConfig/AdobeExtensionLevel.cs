@@ -1,0 +1,11 @@
+namespace Mirilix.XFA.DOMConfig
+{
+    // AdobeExtensionLevelType is an enumeration
+    internal class AdobeExtensionLevel : DOMConfigContentEnum<AdobeExtensionLevelContent>
+    {
+        // Constructor
+        public AdobeExtensionLevel() : base()
+        {
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace Mirilix.XFA.DOMConfig
+{
+    // Declares <compressLogicalStructure>
+    internal class CompressLogicalStructure : DOMConfigContentText
+    {
+        // Constructor
+        public CompressLogicalStructure() : base()
+        {
+        }
+    }
+}

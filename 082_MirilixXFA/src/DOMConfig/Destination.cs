@@ -1,0 +1,11 @@
+namespace Mirilix.XFA.DOMConfig
+{
+    // DestinationType is an enumeration
+    internal class Destination : DOMConfigContentEnum<DestinationValue>
+    {
+        // Constructor
+        public Destination() : base()
+        {
+        }
+    }
+}

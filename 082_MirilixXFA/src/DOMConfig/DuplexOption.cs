@@ -1,0 +1,11 @@
+namespace Mirilix.XFA.DOMConfig
+{
+    // DuplexOptionType is an enumeration
+    internal class DuplexOption : DOMConfigContentEnum<DuplexOptionContent>
+    {
+        // Constructor
+        public DuplexOption() : base()
+        {
+        }
+    }
+}

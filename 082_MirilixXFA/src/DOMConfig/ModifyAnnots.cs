@@ -1,0 +1,13 @@
+namespace Mirilix.XFA.DOMConfig
+{
+    // Based on 'BinaryValueType' in the schema
+    internal class ModifyAnnots : DOMConfigContentEnum<BinaryValue>
+    {
+        /// <summary>
+        /// The value is read as a BinaryValue enumeration.
+        /// </summary>
+        public ModifyAnnots() : base()
+        {
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace Mirilix.XFA.DOMConfig
+{
+    // OverprintType is an enumeration
+    internal class Overprint : DOMConfigContentEnum<OverprintContent>
+    {
+        // Constructor
+        public Overprint() : base()
+        {
+        }
+    }
+}

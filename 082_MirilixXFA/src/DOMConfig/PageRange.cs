@@ -1,0 +1,11 @@
+namespace Mirilix.XFA.DOMConfig
+{
+    // Declares <pageRange>
+    internal class PageRange : DOMConfigContentText
+    {
+        // Constructor
+        public PageRange() : base()
+        {
+        }
+    }
+}

@@ -1,0 +1,34 @@
+using Mirilix.Core.Graphics;
+using DradeZa.PDFTypes;
+using DradeZa.PDFGraphics;
+using DradeZa.Fonts.PDFFont;
+using DradeZa.Dependencies;
+using DradeZa.Annotations;
+using DradeZa.Fonts;
+using Mirilix.Core.Utilities.Extensions;
+using Mirilix.Core.Utilities.DataTypes;
+using DradeZa.Actions;
+using DradeZa.Managers;
+using Mirilix.Core.Utilities.Misc;
+using DradeZa.Forms;
+using System.Diagnostics.CodeAnalysis;
+using DradeZa.Document3D.Controls;
+using DradeZa.Document3D;
+using ICSharpCode.SharpZipLib.Zip;
+
+namespace DradeZa.Annotations
+{
+    /// <summary>
+    /// Marker shapes for count measurements; Custom uses a user-supplied symbol rather than a
+    /// built-in shape.
+    /// </summary>
+    public enum MeasureCountStyleEnum
+    {
+        Square,
+        Circle,
+        Triangle,
+        Diamond,
+        Checkmark,
+        Custom,
+    }
+}

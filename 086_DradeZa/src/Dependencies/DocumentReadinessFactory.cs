@@ -1,0 +1,3 @@
+namespace DradeZa.Dependencies
+{
+}

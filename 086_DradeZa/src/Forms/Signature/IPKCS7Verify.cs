@@ -1,0 +1,5 @@
+using Mirilix.Core.Utilities.Cryptography;
+
+namespace DradeZa.Forms.Signature
+{
+}

@@ -1,0 +1,6 @@
+namespace DradeZa;
+
+/// <summary>
+/// This callback carries a single flag.
+/// </summary>
+public delegate void HandlerBool(bool pBool);

@@ -1,0 +1,6 @@
+using DradeZa.Annotations;
+using DradeZa.Dependencies;
+
+namespace DradeZa.Legend
+{
+}

@@ -1,0 +1,144 @@
+using Mirilix.Core.Graphics;
+
+using System;
+using System.Collections.Generic;
+
+namespace DradeZa.PDFGraphics
+{
+    using PDF.Annotations;
+    using PDF.PDFGraphics.Rendering.PDFGraphicsTypes;
+
+    /// <summary>
+    /// Options for one page draw; Clone gives a new instance that can be changed without affecting
+    /// the source.
+    /// </summary>
+    public class DrawParams
+    {
+        public bool Initialize = true;
+
+        public DimParams DimParams = DimParams.None;
+
+        public bool DrawText = true;
+
+        public bool FirstDraw = true;
+
+        public bool NoClip;
+        public bool NoSmoothing = false;
+        /// <summary>
+        /// Read from preferences each time an instance is built, so later preference changes reach
+        /// only new instances.
+        /// </summary>
+        public bool UseLineWeights = APreferences.Keg.LineWeightsOn;
+
+        public bool HideHeaderFooter;
+
+        public int DocRotation;
+
+        public bool DrawPage = true;
+
+        public bool DrawAnnotations = true;
+
+        public bool OverrideDrawPopups;
+
+        public bool DrawTextSelection;
+
+        public bool DrawSpaces;
+
+        public bool ShowHyperlinks = true;
+
+        public List<Annotation> AnnotationsToDraw;
+
+        public bool DrawImages = true;
+
+        public bool DrawDashPatternStroke = true;
+
+        public bool CanPaintBackground = true;
+
+        public bool RemoveTransparentBackground = true;
+
+        /// <summary>
+        /// Not copied by Clone; a clone starts again with the identity matrix.
+        /// </summary>
+        public BBMatrix PostTransformMatrix = BBMatrix.Identity;
+
+        /// <summary>
+        /// Not copied by Clone; a clone starts with no 3D draw states.
+        /// </summary>
+        public Dictionary<Annotation3D, DradeZa.Annotations.DrawInfo.Annotation3DDrawState> Annotation3DDrawStates;
+
+        /// <summary>
+        /// Not copied by Clone; a clone always draws 3D content the default way.
+        /// </summary>
+        public bool Draw3DSynchronous = false;
+
+        public bool ColorOverrideImageOnly = false;
+
+        public bool DrawPageBackgroundsTransparent = false;
+
+        public IPDFGraphicsPath ClipPath = null;
+
+        public Func<object, bool> ContentFilter = null;
+
+        /// <summary>
+        /// Not copied by Clone; a clone starts with this set to false.
+        /// </summary>
+        public bool DrawHiddenDimmed = false;
+
+        public IAnnotationDimInfo AnnotationDimInfo;
+
+        /// <summary>
+        /// Don't use this to initialize page graphics after drawing has already occurred, because drawing will break.
+        /// This is intended to allow users to reset the state of the drawing device between multiple operations while using the same thread/canvas level object.
+        /// </summary>
+        public bool SkipInitPageGraphics = false;
+
+        public DrawParams()
+        {
+        }
+
+        /// <summary>
+        /// Lets internal callers skip initialization without setting the field afterwards.
+        /// </summary>
+        internal DrawParams(bool pInitialize)
+        {
+            Initialize = pInitialize;
+        }
+
+        public DrawParams Clone()
+        {
+            // Reference fields such as AnnotationsToDraw, ClipPath and ContentFilter are shared
+            // with the source, not duplicated.
+            return new DrawParams()
+            {
+                Initialize = Initialize,
+                DimParams = DimParams,
+                DrawText = DrawText,
+                FirstDraw = FirstDraw,
+                NoClip = NoClip,
+                NoSmoothing = NoSmoothing,
+                UseLineWeights = UseLineWeights,
+                HideHeaderFooter = HideHeaderFooter,
+                DocRotation = DocRotation,
+                DrawPage = DrawPage,
+                DrawAnnotations = DrawAnnotations,
+                OverrideDrawPopups = OverrideDrawPopups,
+                DrawTextSelection = DrawTextSelection,
+                DrawSpaces = DrawSpaces,
+                ShowHyperlinks = ShowHyperlinks,
+                AnnotationsToDraw = AnnotationsToDraw,
+                DrawImages = DrawImages,
+                DrawDashPatternStroke = DrawDashPatternStroke,
+                CanPaintBackground = CanPaintBackground,
+                ColorOverrideImageOnly = ColorOverrideImageOnly,
+                DrawPageBackgroundsTransparent = DrawPageBackgroundsTransparent,
+                RemoveTransparentBackground = RemoveTransparentBackground,
+                AnnotationDimInfo = AnnotationDimInfo,
+                ClipPath = ClipPath,
+                SkipInitPageGraphics = SkipInitPageGraphics,
+                ContentFilter = ContentFilter
+            };
+        }
+
+        internal BBColor GetColor(BBColor pColor) => DimParams.GetColor(pColor);
+    }
+}

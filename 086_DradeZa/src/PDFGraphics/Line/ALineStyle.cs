@@ -1,0 +1,23 @@
+using Mirilix.Core.Graphics;
+using DradeZa.Serializers;
+using Mirilix.Core.Utilities;
+
+namespace DradeZa.PDFGraphics.Line
+{
+    /// <summary>
+    /// Abstract ALineStyle Class
+    /// </summary>
+    public abstract class ALineStyle
+    {
+        //Abstract:
+        public abstract string Name
+        {
+            get;
+        }
+
+        public abstract string Description
+        {
+            get;
+        }
+    }
+}

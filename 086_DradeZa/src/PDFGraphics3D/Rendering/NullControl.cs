@@ -1,0 +1,57 @@
+using Mirilix.Core.Graphics;
+using DradeZa.Annotations;
+using DradeZa.PDFGraphics;
+using DradeZa.PDFGraphics.Rendering;
+using System;
+
+namespace DradeZa.PDFGraphics3D.Rendering
+{
+    /// <summary>
+    /// Control that does nothing: previews are ignored, Font is null, Handle is zero, and it never
+    /// reports as disposed.
+    /// </summary>
+    public class NullControl : IBB3DControl
+    {
+        public NullControl() { }
+
+        public void ProcessLockedImagePreview(Action<PDFGraphicsTypes.IPDFBitmap> pImageProcessor)
+        {
+            
+        }
+
+        public void Draw2DPreview(APDFGraphics g, BBRectangleF pRect)
+        {
+            
+        }
+
+        public void ResetPreview()
+        {
+            
+        }
+
+        public PDFGraphicsTypes.IBBFont Font
+        {
+            get { return null; }
+        }
+
+        public bool IsDisposed
+        {
+            get { return false; }
+        }
+
+        public void Invalidate()
+        {
+            
+        }
+
+        public void CheckPreview()
+        {
+            
+        }
+
+        public IntPtr Handle
+        {
+            get { return IntPtr.Zero; }
+        }
+    }
+}

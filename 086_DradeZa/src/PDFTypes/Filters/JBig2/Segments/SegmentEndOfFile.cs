@@ -1,0 +1,8 @@
+namespace DradeZa.PDFTypes.Filters.JBIG2.Segments {
+	class SegmentEndOfFile : ASegment {
+		public SegmentEndOfFile(FilterJBIG2 pFilterJBIG2, JBIG2Stream pJBIG2Stream, SegmentHeader pSegmentHeader, bool pImmediate)
+			: base(pFilterJBIG2, pJBIG2Stream, pSegmentHeader, pImmediate) {
+			// no data to parse
+		}
+	}
+}

@@ -1,0 +1,14 @@
+using System;
+using ModernAuthTypes=Mirilix.Studio.API.Client.HybridAuth.ModernAuthTypes;
+namespace Mirilix.Studio.Client.SDK
+{
+    /// <summary>
+    /// Plain data holder with public fields; none are given default values.
+    /// </summary>
+    public class AuthSettings
+    {
+        public String AdfsServerHostNameKey;
+        public AuthenticationMode AuthenticationMode;
+        public IdentityProvider IdentityProvider;
+    }
+}

@@ -1,0 +1,14 @@
+namespace Mirilix.Studio.Client.SDK.Projects
+{
+	/// <summary>
+	/// The numeric values are explicit, so stored or serialized states keep their meaning.
+	/// </summary>
+	public enum ProjectFileState
+	{
+		Available = 0,
+		CheckedOut = 1,
+		CheckedOutByMe = 2,
+		InSession = 3,
+		Uploading = 4
+	}
+}

@@ -1,0 +1,8 @@
+namespace Mirilix.Studio.Client.SDK.Sessions
+{
+	public enum JoinState
+	{
+		Joined,
+		NotJoined
+	}
+}

@@ -1,0 +1,11 @@
+namespace Mirilix.Studio.Client.SDK.Sessions
+{
+	public enum OpenStatusEnum
+	{
+		FailedPassword,
+		Opening,
+		Open,
+		Closed,
+		FileNotFound
+	}
+}

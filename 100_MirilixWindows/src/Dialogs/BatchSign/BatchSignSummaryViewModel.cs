@@ -1,0 +1,100 @@
+using Mirilix.Core.DigitalId.Interfaces;
+using Mirilix.Core.Localization;
+using Mirilix.Core.Localization.Revu;
+using DradeZa;
+using DradeZa.Forms;
+using DradeZa.Forms.Signature;
+using Mirilix.Revu.ViewModel.Core;
+using Mirilix.Types.Core;
+using Mirilix.Types.Core.Constants;
+using Mirilix.Types.Core.Enums;
+using Mirilix.Types.Core.Interfaces;
+using Mirilix.Windows.Dialogs.PagesManagement;
+using Mirilix.Windows.Support.Extensions;
+using Mirilix.Windows.Support.Security.DigitalIDManager;
+using Mirilix.Windows.UI.WPF.Framework.DialogManagement;
+using Mirilix.Windows.UI.WPF.MarkupExtensions;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using static Mirilix.Types.Core.Enums.ResultCode;
+using System.Collections.Concurrent;
+using Mirilix.Revu.ViewModel.Core.Interfaces;
+using Mirilix.Revu.ViewModel.Core.Collections;
+using Mirilix.Windows.Dialogs.Stamp;
+using Mirilix.Windows.Support.Security;
+using DradeZa.Database;
+using Mirilix.Windows.Support.Security.CertificateManager;
+using Mirilix.Windows.UI.WPF.Framework.ViewModelExtensions;
+using Mirilix.Core.Brand;
+using Mirilix.Windows.UI.WPF.Extensions;
+
+namespace Mirilix.Windows.Dialogs.BatchSign
+{
+    public class BatchSignSummaryViewModel : WindowViewModel
+    {
+        BatchSignSummaryList _errRoot;
+        public BatchSignSummaryViewModel()
+        {
+        }
+
+        public string ErrorTitle => _errRoot?.ErrorTitle;
+        public ObservableCollection<BatchSignSummaryList> SignErrors => _errRoot?.SignErrors;
+
+        /// <summary>
+        /// The dialog is shown only when there is at least one listed error.
+        /// </summary>
+        public void InitAndShow(Dictionary<IPageRangeDocItem, BatchSignErrorCode> pErrorList)
+        {
+            if (InitializeTree(pErrorList))
+            {
+                DialogService.ShowModal(this);
+            }
+        }
+        public override string Title => CoreLoc.Translated.StrBatchSignSealSummary;
+
+        private bool InitializeTree(Dictionary<IPageRangeDocItem, BatchSignErrorCode> pErrorList)
+        {
+            bool retval = false;
+            // The root has no title and holds one group per error code.
+            _errRoot = new BatchSignSummaryList(string.Empty);
+            // Groups always appear in this order: applying changes, certification not allowed, did
+            // not apply.
+            if (pErrorList.Any(p => p.Value == BatchSignErrorCode.ApplyingChanges))
+            {
+                var signErr1 = new BatchSignSummaryList(CoreLoc.Translated.ErrApplyingChanges);
+                foreach (var item in pErrorList.Where(p => p.Value == BatchSignErrorCode.ApplyingChanges))
+                {
+                    var toAdd = new BatchSignSummaryList(item.Key.ShortFileName);
+                    signErr1.SignErrors.Add(toAdd);
+                }
+                _errRoot.SignErrors.Add(signErr1);
+                retval = true;
+            }
+            if (pErrorList.Any(p => p.Value == BatchSignErrorCode.CertificationNotAllowed))
+            {
+                var signErr1 = new BatchSignSummaryList(CoreLoc.Translated.ErrCertificationNotAllowed);
+                foreach (var item in pErrorList.Where(p => p.Value == BatchSignErrorCode.CertificationNotAllowed))
+                {
+                    var toAdd = new BatchSignSummaryList(item.Key.ShortFileName);
+                    signErr1.SignErrors.Add(toAdd);
+                }
+                _errRoot.SignErrors.Add(signErr1);
+                retval = true;
+            }
+            if (pErrorList.Any(p => p.Value == BatchSignErrorCode.DidNotApply))
+            {
+                var signErr1 = new BatchSignSummaryList(CoreLoc.Translated.ErrDidNotApply);
+                foreach (var item in pErrorList.Where(p => p.Value == BatchSignErrorCode.DidNotApply))
+                {
+                    var toAdd = new BatchSignSummaryList(item.Key.ShortFileName);
+                    signErr1.SignErrors.Add(toAdd);
+                }
+                _errRoot.SignErrors.Add(signErr1);
+                retval = true;
+            }
+            // Any code outside these three adds no group and leaves retval false.
+            return retval;
+        }
+    }
+}

@@ -1,0 +1,61 @@
+using System.Xml;
+using System.Xml.Linq;
+using Mirilix.Windows.Tabs.Studio.Views;
+using Mirilix.Revu.ViewModel.Core.Studio;
+using Mirilix.Windows.Logging;
+using Mirilix.Windows.Tabs.Studio;
+using Mirilix.Windows.View.Settings;
+using Mirilix.Windows.Dock;
+
+namespace Mirilix.Windows.Tabs
+{
+    /// <summary>
+    /// Hosts the WPF DockTabStudioView; exposes its StudioPanel and view model so the dock can
+    /// forward open events and user settings.
+    /// </summary>
+    public class DockTabStudio : DockTabHostWPF
+    {
+        public StudioPanel StudioPanel { get; }
+        public DockTabStudioViewModel DockStudioViewModel { get; }
+
+        public DockTabStudio(System.Windows.UIElement wpfElement) : base(wpfElement)
+        {
+            // Both properties stay null when the element is not a DockTabStudioView; OnOpen
+            // tolerates that, but the settings overrides do not.
+            var dockTabStudioView = wpfElement as DockTabStudioView;
+
+            OnOpen += DockTabStudio_OnOpen;
+
+            StudioPanel = dockTabStudioView?.StudioPanel;
+
+            DockStudioViewModel = dockTabStudioView?.DataContext as DockTabStudioViewModel;
+        }
+
+        private void DockTabStudio_OnOpen(Dock.DockTab pDockTab)
+        {
+            if (DockStudioViewModel != null)
+            {
+                // The margin converter reads this flag, so it is refreshed each time the tab opens
+                // in case the dock side changed.
+                DockStudioViewModel.IsDockedOnBottom = DockSide == DockSideEnu.Bottom;
+            }
+
+            StudioPanel?.SessionDocumentsPanel?.BuildSortButton();
+        }
+
+
+        public override void LoadUserSettings(XElement pXel)
+        {
+            // The panel's settings are handled before the base tab's, and saving keeps the same
+            // order.
+            StudioPanel.LoadUserSettings(pXel);
+            base.LoadUserSettings(pXel);
+        }
+
+        public override void SaveUserSettings(XmlWriter pXmlTextWriter)
+        {
+            StudioPanel.SaveUserSettings(pXmlTextWriter);
+            base.SaveUserSettings(pXmlTextWriter);
+        }
+    }
+}

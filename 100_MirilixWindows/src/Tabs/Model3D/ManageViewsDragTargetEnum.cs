@@ -1,0 +1,34 @@
+using System.Windows.Forms;
+using Mirilix.Windows.Documents.Model3D;
+using DradeZa.PDFGraphics.FormatClasses.Model3D;
+using DradeZa.Annotations;
+using Mirilix.Windows.States;
+using Mirilix.Core.Windows;
+using Mirilix.Revu.ViewModel.Core;
+using DradeZa.PDFGraphics.Groups.Model3D;
+using Mirilix.Core.Application.ViewModels.Delegates;
+using Mirilix.Core.Application.ViewModels;
+using Mirilix.Core.Application.ViewModels.Methods;
+
+namespace Mirilix.Windows.Tabs.Model3D
+{
+    /// <summary>
+    /// An enum to represent what the view is being dragged to.
+    /// </summary>
+    public enum ManageViewsDragTargetEnum
+    {
+        /// <summary>
+        /// Drop target while reordering 3D views; unlike layers, views cannot be nested, so there
+        /// is no Child value.
+        /// </summary>
+        None,
+        /// <summary>
+        /// A placeholder target drawn while dragging.
+        /// </summary>
+        Phantom,
+        /// <summary>
+        /// Drop places the view beside the target.
+        /// </summary>
+        Sibling
+    }
+}

@@ -1,0 +1,14 @@
+using Mirilix.Studio.Data.ResponseObjects;
+
+namespace Mirilix.Windows.Tabs.Studio.Models.Abstractions
+{
+    /// <summary>
+    /// Detects conflicts either for a cached project file or for a server response object.
+    /// </summary>
+    public interface IConflictDetector
+    {
+        bool DetectConflictFor(IProjectFile pProjectFile);
+
+        bool DetectConflictFor(ProjectFile pFileResponseObject);
+    }
+}

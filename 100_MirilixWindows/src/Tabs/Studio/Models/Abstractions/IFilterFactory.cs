@@ -1,0 +1,7 @@
+namespace Mirilix.Windows.Tabs.Studio.Models.Abstractions
+{
+	public interface IFilterFactory
+	{
+		string GetFilter();
+	}
+}

@@ -1,0 +1,241 @@
+namespace Mirilix.Windows.Tabs.Studio.Models.Abstractions
+{
+    using DradeZa.DocComponents;
+    using Mirilix.Studio.Client;
+    using Mirilix.Studio.Data.ResponseObjects;
+    using Mirilix.Windows.Tabs.Studio.DataTransferObjects;
+    using Mirilix.Windows.Tabs.Studio.Services.Abstractions;
+    using Mirilix.Windows.Tabs.Studio.StudioEventArgs;
+    using Mirilix.Windows.Tabs.Studio.UIModels.Abstractions;
+    using System;
+    using System.Collections.Generic;
+    using System.Windows.Forms;
+
+    /// <summary>
+    /// Combines project metadata, local path lookup and the in-memory item tree, so one context
+    /// object serves as the repository for sync-state computation.
+    /// </summary>
+    public interface IProjectContext : IModel, IProject, IProjectPathProvider, IProjectItemRepository
+    {
+        event Action<UploadEventArgs> UploadProgressEvent;
+
+        event Action<UpdatedProjectFolderEventArgs> UpdatedProjectFolderEvent;
+
+        event Action<UpdatedProjectFileEventArgs> UpdatedProjectFileEvent;
+
+        event Action<UpdatedProjectEventArgs> UpdatedProjectEvent;
+
+        event Action<UndoCheckOutFileEventArgs> UndoCheckOutFileEvent;
+
+        event Action<SentFileToSessionEventArgs> SentFileToSessionEvent;
+
+        event Action<RenamedFolderEventArgs> RenamedFolderEvent;
+
+        event Action<RenamedFileEventArgs> RenamedFileEvent;
+
+        event Action<RemovedFolderFromHierarchyEventArgs> RemovedFolderFromHierarchyEvent;
+
+        event Action<RemovedFileFromHierarchyEventArgs> RemovedFileFromHierarchyEvent;
+
+        event Action<ProjectLeftEventArgs> ProjectLeftEvent;
+
+        event Action<ProjectJoinedEventArgs> ProjectJoinedEvent;
+
+        event Action<ProjectFileOpenedEventArgs> ProjectFileOpenedEvent;
+
+        event Action<ProjectFileClosingEventArgs> ProjectFileClosingEvent;
+
+        event Action<ProjectFileClosedEventArgs> ProjectFileClosedEvent;
+
+        event Action<FinalizeProjectSessionFileEventArgs> FinalizeProjectSessionFileEvent;
+
+        event Action<EditOfflineRequestedEventArgs> EditOfflineRequestedEvent;
+
+        event Action<DownloadEventArgs> DownloadProgressEvent;
+
+        event Action<DiscardChangesRequestedEventArgs> DiscardChangesRequestedEvent;
+
+        event Action<CheckedOutFileEventArgs> CheckedOutFileEvent;
+
+        event Action<CheckedInFileEventArgs> CheckedInFileEvent;
+
+        event Action<CheckInEventArgs> CheckInProgressEvent;
+
+        event Action<BatchUpdatedProjectFileEventArgs> BatchUpdatedProjectFileEvent;
+
+        event Action<BatchRemovedFolderFromHierarchyEventArgs> BatchRemovedFolderFromHierarchyEvent;
+
+        event Action<BatchRemovedFileFromHierarchyEventArgs> BatchRemovedFileFromHierarchyEvent;
+
+        event Action<BatchAddedFileToHierarchyEventArgs> BatchAddedFileToHierarchyEvent;
+
+        event Action<AddedFolderToHierarchyEventArgs> AddedFolderToHierarchyEvent;
+
+        event Action<AddedFileToHierarchyEventArgs> AddedFileToHierarchyEvent;
+
+        /// <summary>
+        /// Exposes the signed-in user's stored password in plain text; keep access to this property
+        /// narrow.
+        /// </summary>
+        string UserPassword { get; }
+
+        string Email { get; }
+
+        IPendingChangesService PendingChangesService { get; set; }
+
+        void UpdateProjectFolderInfo(IProjectFolder pProjectFolder);
+
+        void UpdateProjectFileInfo(IProjectFile pProjectFile);
+
+        void UndoCheckOut(IProjectFile pProjectFile);
+
+        /// <summary>
+        /// Overloads for folders and files; the folder form may affect the sync state of the items
+        /// it contains.
+        /// </summary>
+        void ToggleSyncState(IProjectFolder target);
+
+        void ToggleSyncState(IProjectFile target);
+
+        void StopDetectingConflicts();
+
+        void StartDetectingConflicts();
+
+        /// <summary>
+        /// Separate from Leave, which reports success as a bool; this variant returns nothing to
+        /// check.
+        /// </summary>
+        void SaveChangesAndLeaveAbruptly();
+
+        void Open(IProjectFile projectFile);
+
+        void Join();
+
+        void FinalizeProjectSessionFile(IProjectFile projectFile);
+
+        void EditOffline(IProjectFile targetFile);
+
+        void DownloadProjectFileTo(string downloadTargetPath, IProjectFile pProjectFile);
+
+        void DownloadProjectFileRevisionTo(string downloadTargetPath, IProjectFileRevision pRevision);
+
+        void RestoreRevision(IProjectFileRevision pRevision);
+
+        void DiscardChanges(IProjectFile targetFile);
+
+        void CopyInvitation();
+
+        /// <summary>
+        /// The document argument is passed alongside the file so that the same file can be closed
+        /// from a specific open document.
+        /// </summary>
+        void Close(IProjectFile targetFile, PDF.Document pDocument);
+
+        void CheckoutFileToSession(IProjectFile pProjectFile, string pSessionID);
+
+        /// <summary>
+        /// The CRC override lets the caller supply the checksum to record for the checkout instead
+        /// of one derived from the file.
+        /// </summary>
+        void CheckOut(IProjectFile pProjectFile, int pCRCOverride);
+
+        void CheckIn(IProjectFile pProjectFile, string pComment);
+
+        /// <summary>
+        /// Files queued here are finalized only when FlushSessionFinalizationQueue is called, so
+        /// every queue call needs a later flush.
+        /// </summary>
+        void QueueForSessionFinalization(IProjectFile pProjectFile);
+
+        void FlushSessionFinalizationQueue();
+
+        string CreateSessionAndJoin(string pSessionName);
+
+        int GetCRCFromPendingChangeFor(IProjectFile targetFile);
+
+        bool UpdateUserAccess(string pUserEmail, int pStatus);
+
+        bool UpdateStatistics();
+
+        bool UpdateProjectSettings();
+
+        bool UpdateProjectInfo();
+
+        bool UpdatePermissions(Dictionary<OrganizationUnit, object> pPermissions);
+
+        bool SendProjectInvite(string pInviteeEmail, string pMessage);
+
+        bool RenameProject(string pNewName);
+
+        bool RenameFolder(IProjectFolder pFolder, string pName);
+
+        bool RenameFile(IProjectFile pFile, string pName);
+
+        /// <summary>
+        /// By default the refresh is forced to show and covers only the first level; pass recursive
+        /// as true to descend into subfolders.
+        /// </summary>
+        bool RefreshFolderContents(IProjectFolder target, bool showByForce = true, bool recursive = false);
+
+        /// <summary>
+        /// Moves and copies identify items by ID and also take the source name, so the name and ID
+        /// passed must describe the same item.
+        /// </summary>
+        bool MoveFolderToFolder(string pFromFolderName, int pFromFolderID, int pToFolderID);
+
+        bool MoveFileToFolder(string pFromFileName, int pFromFileID, int pToFolderID);
+
+        bool Leave();
+
+        bool IsOpen(IProjectFile targetFile);
+
+        bool IsFeatureSupported(Feature feature);
+
+        bool HasRogueEdit(IProjectFile targetFile);
+
+        bool HasPendingChange(IProjectFile targetFile);
+
+        bool HasConflictFor(IProjectFile targetFile);
+
+        bool HasCompliantEditFor(IProjectFile targetFile);
+
+        bool DetectConflictFor(IProjectFile targetFile);
+
+        bool DeleteFolder(IProjectFolder pFolder);
+
+        bool DeleteFile(IProjectFile pProjectFile);
+
+        bool CopyFileToFolder(string pFromFileName, int pFromFileID, int pToFolderID);
+
+        IProjectFolder LoadProjectFolderByPath(string path);
+
+        IProjectFolder LoadProjectFolderByID(int projectFolderID);
+
+        IProjectFolder AddFolderToFolder(string newFolderName, IProjectFolder parent);
+
+        List<SessionDTO> GetSessions();
+
+        List<RestrictedUser> GetRestrictedUsers();
+
+        List<OrganizationUnit> GetProjectOrganization();
+
+        IProjectFile LoadProjectFileByPath(string path);
+
+        IProjectFile LoadProjectFileByID(int projectFileID);
+
+        IProjectFile AddFileToFolder(string sourcePath, string fileName, IProjectFolder folder);
+
+        IEnumerable<IProjectFileRevision> GetProjectItemHistoryByID(IProjectFile targetFile);
+
+        Dictionary<OrganizationUnit, object> GetProjectPermissions();
+
+        Dictionary<OrganizationUnit, List<OrganizationUnit>> GetMemberships();
+
+        /// <summary>
+        /// The doc type selects which open representation of the file is returned.
+        /// </summary>
+        DMSStudioProjectDocument GetOpenDocumentFor(IProjectFile targetFile, AStudioProjectDocComponent.DocType docType);
+
+        MirilixCollaborationResponse GetAllProjectItems(int targetFolderID);
+    }
+}

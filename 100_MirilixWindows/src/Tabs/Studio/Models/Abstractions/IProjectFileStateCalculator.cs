@@ -1,0 +1,12 @@
+namespace Mirilix.Windows.Tabs.Studio.Models.Abstractions
+{
+    using Mirilix.Studio.Data.ResponseObjects;
+
+    /// <summary>
+    /// Derives a file's local state from the server response object alone.
+    /// </summary>
+    public interface IProjectFileStateCalculator
+    {
+        ProjectFileState Calculate(ProjectFile pFileResponseObject);
+    }
+}

@@ -1,0 +1,23 @@
+using System;
+using Mirilix.Studio.Client;
+using Mirilix.Studio.Data.ResponseObjects;
+using System.Collections.Generic;
+
+namespace Mirilix.Windows.Tabs.Studio.Models
+{
+    public interface IMigrationOptionsModel : IModel
+    {
+        void LoadProjects();
+        void SkipMigration();
+        IEnumerable<Project> GetAllScheduledItems();
+        void ScheduleItem(Project project);
+        void UnscheduleItem(Project project);
+
+        event EventHandler<ItemsLoadedEventArgs<Project>> ProjectsLoadedEvent;
+        /// <summary>
+        /// Plain EventArgs, so handlers must call GetAllScheduledItems to learn the current
+        /// schedule.
+        /// </summary>
+        event EventHandler<EventArgs> ScheduledProjectsChangedEvent;
+    }
+}

@@ -1,0 +1,1893 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.Concurrent;
+using System.Linq;
+using DradeZa.Util;
+using DradeZa;
+using System.Threading;
+using System.IO;
+using Mirilix.Utilities;
+using Mirilix.Utilities.Collaboration;
+using Mirilix.Windows.Tabs.Studio.StudioEventArgs;
+using DradeZa.DocComponents;
+using Mirilix.Studio.Data.ResponseObjects;
+using Mirilix.Studio.Client.Cache.Metadata;
+using Mirilix.Studio.Client.Cache.Utilities;
+using Mirilix.Framework.Redline;
+using Mirilix.Studio.Client;
+using Mirilix.Windows.Properties;
+using Mirilix.Windows.Tabs.Studio.Extensions;
+using Mirilix.Windows.Tabs.Studio.Services;
+using Revu;
+using System.Windows.Forms;
+using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
+using Mirilix.Windows.Tabs.Studio.UIModels.Abstractions;
+using Mirilix.Studio.Client.JWT;
+using Mirilix.Windows.Tabs.Studio.Services.Abstractions;
+using Mirilix.Windows.Tabs.Studio.DataTransferObjects;
+using System.Text;
+using Application = Revu.Application;
+
+namespace Mirilix.Windows.Tabs.Studio.Models
+{
+	public class ProjectContext : IProjectContext
+	{
+		public event Action<ProjectJoinedEventArgs> ProjectJoinedEvent;
+		public event Action<ProjectLeftEventArgs> ProjectLeftEvent;
+		public event Action<AddedFolderToHierarchyEventArgs> AddedFolderToHierarchyEvent;
+		public event Action<RemovedFolderFromHierarchyEventArgs> RemovedFolderFromHierarchyEvent;
+		public event Action<BatchRemovedFolderFromHierarchyEventArgs> BatchRemovedFolderFromHierarchyEvent;
+		public event Action<AddedFileToHierarchyEventArgs> AddedFileToHierarchyEvent;
+		public event Action<BatchAddedFileToHierarchyEventArgs> BatchAddedFileToHierarchyEvent;
+		public event Action<RemovedFileFromHierarchyEventArgs> RemovedFileFromHierarchyEvent;
+		public event Action<BatchRemovedFileFromHierarchyEventArgs> BatchRemovedFileFromHierarchyEvent;
+		public event Action<ProjectFileOpenedEventArgs> ProjectFileOpenedEvent;
+		public event Action<FinalizeProjectSessionFileEventArgs> FinalizeProjectSessionFileEvent;
+		public event Action<ProjectFileClosingEventArgs> ProjectFileClosingEvent;
+		public event Action<ProjectFileClosedEventArgs> ProjectFileClosedEvent;
+		public event Action<RenamedFolderEventArgs> RenamedFolderEvent;
+		public event Action<RenamedFileEventArgs> RenamedFileEvent;
+		public event Action<CheckedOutFileEventArgs> CheckedOutFileEvent;
+		public event Action<SentFileToSessionEventArgs> SentFileToSessionEvent;
+		public event Action<CheckedInFileEventArgs> CheckedInFileEvent;
+		public event Action<UndoCheckOutFileEventArgs> UndoCheckOutFileEvent;
+		public event Action<UpdatedProjectEventArgs> UpdatedProjectEvent;
+		public event Action<DownloadEventArgs> DownloadProgressEvent;
+		public event Action<UploadEventArgs> UploadProgressEvent;
+		public event Action<CheckInEventArgs> CheckInProgressEvent;
+		public event Action<UpdatedProjectFileEventArgs> UpdatedProjectFileEvent;
+		public event Action<BatchUpdatedProjectFileEventArgs> BatchUpdatedProjectFileEvent;
+		public event Action<UpdatedProjectFolderEventArgs> UpdatedProjectFolderEvent;
+		public event Action<EditOfflineRequestedEventArgs> EditOfflineRequestedEvent;
+		public event Action<DiscardChangesRequestedEventArgs> DiscardChangesRequestedEvent;
+
+		/// <summary>
+		/// The project root always has ID 0 locally; a null target in RefreshFolderContents means
+		/// this folder.
+		/// </summary>
+		private const Int32 RootFolderID = 0;
+
+		private readonly ICredentialsProvider credentialsProvider;
+		private readonly IProject sourceProject;
+		private readonly IStudioWebService studioWebService;
+		private readonly IProjectCopyConversionService projectCopyConversionService;
+		private readonly IProjectItemRepository projectItemRepository;
+		private readonly ConcurrentQueue<IProjectFile> sessionFinalizationQueue;
+
+		private IPendingChangesService pendingChangesService;
+
+		#region IProjectContext Members
+
+		public bool IsOpen(IProjectFile targetFile)
+		{
+			var nativeDocument = GetOpenDocumentFor(targetFile, AStudioProjectDocComponent.DocType.Native);
+			if (nativeDocument == null)
+			{
+				nativeDocument = GetOpenDocumentFor(targetFile, AStudioProjectDocComponent.DocType.Drawing);
+			}
+			if (nativeDocument == null)
+			{
+				nativeDocument = GetOpenDocumentFor(targetFile, AStudioProjectDocComponent.DocType.DTBLDrawing);
+			}
+			if (nativeDocument == null)
+			{
+				nativeDocument = GetOpenDocumentFor(targetFile, AStudioProjectDocComponent.DocType.NonPrintable);
+			}
+
+			return nativeDocument != null;
+		}
+
+		public DMSStudioProjectDocument GetOpenDocumentFor(IProjectFile targetFile, AStudioProjectDocComponent.DocType docType)
+		{
+			// Only documents backed by a studio project document are considered. A match requires
+			// the same file ID and the requested document type.
+			var allStudioDocuments = Core.Documents.Where(d => d.DMSDocument is DMSStudioProjectDocument).Select(d => d.DMSDocument as DMSStudioProjectDocument);
+			return allStudioDocuments.FirstOrDefault(p => p.ProjectFile.ID == targetFile.ID && p.Document.GetComponent<AStudioProjectDocComponent>().DocumentType == docType);
+		}
+
+		public string Email { get { return credentialsProvider.Email; } }
+		public string UserPassword { get { return credentialsProvider.Password; } }
+
+		#region Constructors
+
+		public ProjectContext(ICredentialsProvider pCredentialsProvider, IProject pSourceProject, IStudioWebService pStudioWebService)
+		{
+			credentialsProvider = pCredentialsProvider;
+			sourceProject = pSourceProject;
+			studioWebService = pStudioWebService;
+			projectCopyConversionService = new ProjectCopyConversionService(this);
+			projectItemRepository = new ProjectItemRepository(this);
+			sessionFinalizationQueue = new ConcurrentQueue<IProjectFile>();
+		}
+
+		#endregion
+
+		public IPendingChangesService PendingChangesService
+		{
+			get
+			{
+				// The default is created lazily on first access, so merely reading this property
+				// fixes the instance and blocks a later set.
+				if (pendingChangesService == null)
+					pendingChangesService = new PendingChangesService(StudioManager.PendingChangesCacheService, this, studioWebService);
+				return pendingChangesService;
+			}
+			set
+			{
+				// The service can be injected only once, with a non-null value, and only before
+				// the getter has created the default instance. A second assignment throws.
+				if (value == null)
+					throw new InvalidOperationException();
+				if (pendingChangesService != null)
+					throw new InvalidOperationException();
+				pendingChangesService = value;
+			}
+		}
+
+		#region Main Methods
+
+		public void CopyInvitation()
+		{
+			// The invitation text uses the signed-in account's email and the project's public ID;
+			// it replaces the clipboard contents.
+			var projectUrl = "https://" + PreferenceKeg.StudioURL + "/join.html?ProjectID=" + PublicID;
+			var builder = new StringBuilder();
+
+			builder.AppendLine(string.Format(Resources.StrYouHaveBeenInvitedByXToJoinAMirilixStudioProject, StudioManager.Credentials.Email));
+			builder.AppendLine();
+			builder.AppendLine(string.Format("{0}: {1}", Resources.StrProjectName, Name));
+			builder.AppendLine(string.Format("{0}: {1}", Resources.StrProjectID, PublicID));
+			builder.AppendLine(string.Format("{0}: {1}", Resources.StrProjectURL, projectUrl));
+
+			Clipboard.SetText(builder.ToString());
+		}
+
+		public void ToggleSyncState(IProjectFolder target)
+		{
+			target.ToggleSyncState(this);
+
+			// Sync changes down to children.
+			var childItems = DepthFirstTraversal(target.ID);
+			foreach (var childItem in childItems)
+				childItem.ClearSyncState(this);
+		}
+
+		public void ToggleSyncState(IProjectFile target)
+		{
+			target.ToggleSyncState(this);
+		}
+
+		public string CreateSessionAndJoin(string pSessionName)
+		{
+			try
+			{
+				// Any failure to create the session is reported as null, not as an exception.
+				return StudioManager.Client.CreateProjectSession(PublicID, pSessionName, false, true);
+			}
+			catch (Exception)
+			{
+				return null;
+			}
+		}
+
+		public List<Session> Sessions
+		{
+			get { return sourceProject.Sessions; }
+			set { sourceProject.Sessions = value; }
+		}
+
+		public List<SessionDTO> GetSessions()
+		{
+			return StudioManager.Client.GetSessionsForProject(PublicID);
+		}
+
+		public void CheckoutFileToSession(IProjectFile pProjectFile, string pSessionID)
+		{
+			var response = studioWebService.CheckoutProjectFileToSession(PublicID, pProjectFile.ID, pSessionID);
+			// Only the first returned session document is used. A response with none would fail
+			// here before any local state changes.
+			var docInfo = response.SessionDocuments[0];
+			var docID = docInfo.DocumentID;
+			var docStatus = docInfo.Status;
+			// If the document is not yet Complete, a session member only refreshes its list. A
+			// Complete document is inserted locally as pending so it shows at once.
+			if (docStatus != DocumentStatus.Complete)
+			{
+				if (StudioManager.Client.ActivelyInSession(pSessionID))
+				{
+					StudioManager.Client.RefreshDocuments();
+				}
+			}
+			else
+			{
+				if (StudioManager.Client.ActivelyInSession(pSessionID))
+				{
+					var sessionDocuments = StudioManager.Client.ActiveSession.SessionDocuments;
+
+					var serverDoc = new Dictionary<string, string>();
+					serverDoc.Add("ID", docInfo.DocumentID.ToString());
+					serverDoc.Add("Name", docInfo.Name);
+					serverDoc.Add("Uploaded", docInfo.Uploaded.ToString());
+					serverDoc.Add("Size", docInfo.Size.ToString());
+					serverDoc.Add("RSize", string.Empty);
+					serverDoc.Add("Location", docInfo.Location);
+					serverDoc.Add("Source", docInfo.Source);
+					serverDoc.Add("CRC", docInfo.CRC);
+
+					var accessor = new SessionDocument(sessionDocuments, serverDoc);
+					accessor.SetPending();
+					StudioManager.Client.ActiveSession.SessionDocuments.AddSessionDocument(accessor);
+					StudioManager.Client.ActiveSession.Invalidate();
+				}
+
+				// Background poll, once a second, of the document's status. It stops when this
+				// client is no longer in the session or when the status is no longer Complete,
+				// then refreshes once if still in the session.
+				ParameterizedThreadStart t = new ParameterizedThreadStart(delegate(object state)
+					{
+						var sessionID = pSessionID;
+						while (true)
+						{
+							if (StudioManager.Client.ActivelyInSession(sessionID) == false)
+								break;
+
+							Thread.Sleep(1000);
+
+							var refreshResponse = studioWebService.GetSessionDocumentInfo(sessionID, docID);
+							docStatus = refreshResponse.SessionDocuments[0].Status;
+							if (docStatus == DocumentStatus.Complete)
+								continue;
+
+							break;
+						}
+
+						if (StudioManager.Client.ActivelyInSession(sessionID))
+						{
+							StudioManager.Client.RefreshDocuments();
+						}
+					});
+
+				var thread = ThreadFactory.Create(t);
+				thread.Start();
+			}
+
+			// The file's server info is refreshed on every path, so its state reflects the
+			// checkout to the session before the event is raised.
+			UpdateProjectFileInfo(pProjectFile);
+			this.Raise(SentFileToSessionEvent, new SentFileToSessionEventArgs(pProjectFile));
+		}
+
+		public void Open(IProjectFile projectFile)
+		{
+			this.Raise(ProjectFileOpenedEvent, new ProjectFileOpenedEventArgs(projectFile));
+		}
+
+		public void FinalizeProjectSessionFile(IProjectFile projectFile)
+		{
+			this.Raise(FinalizeProjectSessionFileEvent, new FinalizeProjectSessionFileEventArgs(projectFile));
+		}
+
+		/// <summary>
+		/// Downloads the named project file revision to the desired local file path.
+		/// </summary>
+		public void DownloadProjectFileRevisionTo(string downloadTargetPath, IProjectFileRevision pRevision)
+		{
+			IDownloadOperation downloadOperation = new AmazonS3ProjectFileRevisionDownloadOperation(studioWebService, this, pRevision);
+			try
+			{
+				// Project copies are kept read-only. The attribute is cleared first so the
+				// download can overwrite an existing file.
+				if (File.Exists(downloadTargetPath))
+				{
+					File.SetAttributes(downloadTargetPath, FileAttributes.Normal);
+				}
+
+				downloadOperation.Download(downloadTargetPath, DownloadProgressEvent);
+			}
+			catch (Exception ex)
+			{
+				// A failed or partial download is deleted so that no truncated file is left at the
+				// target path. Failures during cleanup are swallowed so the download error is the
+				// one rethrown.
+				try
+				{
+					File.SetAttributes(downloadTargetPath, FileAttributes.Normal);
+					File.Delete(downloadTargetPath);
+				}
+				catch { }
+
+				throw ex;
+			}
+		}
+
+		/// <summary>
+		/// Downloads the named project file to the desired local file path.
+		/// </summary>
+		public void DownloadProjectFileTo(string downloadTargetPath, IProjectFile pProjectFile)
+		{
+			IDownloadOperation downloadOperation = pProjectFile.GetDownloadOperation(studioWebService);
+			try
+			{
+				if (File.Exists(downloadTargetPath))
+				{
+					File.SetAttributes(downloadTargetPath, FileAttributes.Normal);
+				}
+
+				downloadOperation.Download(downloadTargetPath, DownloadProgressEvent);
+			}
+			catch (Exception ex)
+			{
+				try
+				{
+					File.SetAttributes(downloadTargetPath, FileAttributes.Normal);
+					File.Delete(downloadTargetPath);
+				}
+				catch { }
+
+				throw ex;
+			}
+			finally
+			{
+				// This runs on success and on failure alike, so the file's availability always
+				// reflects what is now on disk.
+				pProjectFile.ForceAvailabilityCheck();
+			}
+		}
+
+		#endregion
+
+		#region Helper Methods
+
+		private IProjectFolder AddFolderToHierarchy(IProjectFolder parent, IProjectFolder folder, bool showByForce)
+		{
+			// A folder ID must appear under only one parent. If the ID is already loaded, it is
+			// detached from its old parent first, and its removal is raised before the add.
+			IProjectFolder existingFolder = FindFolderByID(folder.ID);
+			if (existingFolder != null)
+			{
+				IProjectFolder existingParent = FindFolderByID(existingFolder.ParentFolderID);
+				// If the existing item has no loaded parent, it is left in the repository and the
+				// new instance is added alongside it.
+				if (existingParent != null)
+				{
+					existingParent.FolderIds.Remove(existingFolder.ID);
+					Remove(existingFolder);
+					this.Raise(RemovedFolderFromHierarchyEvent, new RemovedFolderFromHierarchyEventArgs(existingFolder));
+				}
+			}
+
+			parent.FolderIds.Add(folder.ID);
+			Add(folder);
+			this.Raise(AddedFolderToHierarchyEvent, new AddedFolderToHierarchyEventArgs(folder, showByForce));
+
+			return folder;
+		}
+
+		private IProjectFolder CreateFolderInHierarchy(IProjectFolder parent, ProjectFolder source, bool showByForce)
+		{
+			IProjectFolder newFolder = CreateFolder();
+			newFolder.UpdatePropertiesFrom(source);
+			AddFolderToHierarchy(parent, newFolder, showByForce);
+
+			return newFolder;
+		}
+
+		private IProjectFolder AddFolderTreeToHierarchy(IProjectFolder parent, ProjectFolder source, bool showByForce)
+		{
+			IProjectFolder newFolder = CreateFolderInHierarchy(parent, source, showByForce);
+
+			// The tree is built top-down. Each subfolder is attached to its new parent before its
+			// own children and files are added.
+			foreach (var subFolder in source.ProjectFolders)
+			{
+				AddFolderTreeToHierarchy(newFolder, subFolder, showByForce);
+			}
+
+			BatchAddFilesToHierarchy(newFolder, source.ProjectFiles, showByForce);
+			return newFolder;
+		}
+
+		private void UpdateFolder(IProjectFolder folder, ProjectFolder source)
+		{
+			folder.UpdatePropertiesFrom(source);
+			this.Raise(UpdatedProjectFolderEvent, new UpdatedProjectFolderEventArgs(folder));
+		}
+
+		private void RemoveFolderFromHierarchy(IProjectFolder parent, IProjectFolder folder)
+		{
+			parent.FolderIds.Remove(folder.ID);
+			Remove(folder);
+			this.Raise(RemovedFolderFromHierarchyEvent, new RemovedFolderFromHierarchyEventArgs(folder));
+		}
+
+		private void BatchRemoveFoldersFromHierarchy(IProjectFolder parent, IEnumerable<IProjectFolder> subFolders)
+		{
+			// Null or empty input raises no event at all, unlike BatchUpdateFiles once it gets
+			// past its guards.
+			if (parent == null) return;
+			if (subFolders == null) return;
+			if (!subFolders.Any()) return;
+
+			// The input is materialised once so that the event reports exactly the folders that
+			// were removed, even if the source sequence is lazy.
+			var folders = subFolders.ToList();
+			foreach (var subFolder in folders)
+			{
+				parent.FolderIds.Remove(subFolder.ID);
+				Remove(subFolder);
+			}
+			this.Raise(BatchRemovedFolderFromHierarchyEvent, new BatchRemovedFolderFromHierarchyEventArgs(parent, folders));
+		}
+
+		private IProjectFile AddFileToHierarchy(IProjectFolder parent, IProjectFile file, bool showByForce)
+		{
+			// Same single-parent rule as for folders. A file already known under another parent is
+			// removed and announced before being re-added here.
+			IProjectFile existingFile = FindFileByID(file.ID);
+			if (existingFile != null)
+			{
+				IProjectFolder existingParent = FindFolderByID(existingFile.ParentFolderID);
+				if (existingParent != null)
+				{
+					existingParent.FileIds.Remove(existingFile.ID);
+					Remove(existingFile);
+					this.Raise(RemovedFileFromHierarchyEvent, new RemovedFileFromHierarchyEventArgs(existingFile));
+				}
+			}
+
+			parent.FileIds.Add(file.ID);
+			Add(file);
+			this.Raise(AddedFileToHierarchyEvent, new AddedFileToHierarchyEventArgs(file, showByForce));
+
+			return file;
+		}
+
+		private void BatchAddFilesToHierarchy(IProjectFolder parent, IEnumerable<ProjectFile> sourceFiles, bool showByForce)
+		{
+			if (parent == null) return;
+			if (sourceFiles == null) return;
+			if (!sourceFiles.Any()) return;
+
+			var addedFiles = new List<IProjectFile>();
+			foreach (var projectFile in sourceFiles)
+			{
+				// The same detach-before-add rule, but the removal events are raised one by one.
+				// The additions are reported together in a single batch event at the end.
+				var existingFile = FindFileByID(projectFile.ID);
+				if (existingFile != null)
+				{
+					IProjectFolder existingParent = FindFolderByID(existingFile.ParentFolderID);
+					if (existingParent != null)
+					{
+						existingParent.FileIds.Remove(existingFile.ID);
+						Remove(existingFile);
+						this.Raise(RemovedFileFromHierarchyEvent, new RemovedFileFromHierarchyEventArgs(existingFile));
+					}
+				}
+
+				var file = CreateFile();
+				file.UpdatePropertiesFrom(projectFile, Email);
+				addedFiles.Add(file);
+				parent.FileIds.Add(file.ID);
+				Add(file);
+			}
+
+			this.Raise(BatchAddedFileToHierarchyEvent, new BatchAddedFileToHierarchyEventArgs(parent, addedFiles, showByForce));
+		}
+
+		private IProjectFile CreateFileInHierarchy(IProjectFolder parent, ProjectFile source, bool showByForce)
+		{
+			IProjectFile newFile = CreateFile();
+			newFile.UpdatePropertiesFrom(source, Email);
+			return AddFileToHierarchy(parent, newFile, showByForce);
+		}
+
+		private void BatchUpdateFiles(IProjectFolder parent, IEnumerable<ProjectFile> sourceFiles)
+		{
+			if (parent == null) return;
+			if (sourceFiles == null) return;
+			if (!sourceFiles.Any()) return;
+
+			var updatedFiles = new List<IProjectFile>();
+			foreach (var projectFile in sourceFiles)
+			{
+				// The child list is re-read for every source file. Only files already directly
+				// under this parent are updated; any others are ignored.
+				var matchingFiles = GetFirstLevelOf(parent.ID).OfType<IProjectFile>().ToList();
+				var item = matchingFiles.FirstOrDefault(p => p.ID == projectFile.ID);
+				if (item != null)
+				{
+					item.UpdatePropertiesFrom(projectFile, Email);
+					updatedFiles.Add(item);
+				}
+			}
+
+			// The batch event is raised even when no file matched, in which case updatedFiles is
+			// empty.
+			this.Raise(BatchUpdatedProjectFileEvent, new BatchUpdatedProjectFileEventArgs(parent, updatedFiles));
+		}
+
+		private void UpdateFile(IProjectFile file, ProjectFile source)
+		{
+			file.UpdatePropertiesFrom(source, Email);
+			this.Raise(UpdatedProjectFileEvent, new UpdatedProjectFileEventArgs(file));
+		}
+
+		private void RemoveFileFromHierarchy(IProjectFolder parent, IProjectFile file)
+		{
+			parent.FileIds.Remove(file.ID);
+			Remove(file);
+			this.Raise(RemovedFileFromHierarchyEvent, new RemovedFileFromHierarchyEventArgs(file));
+		}
+
+		private void BatchRemoveFilesFromHierarchy(IProjectFolder parent, IEnumerable<IProjectFile> files)
+		{
+			if (parent == null) return;
+			if (files == null) return;
+			if (!files.Any()) return;
+
+			var filesToRemove = files.ToList();
+			foreach (var file in filesToRemove)
+			{
+				parent.FileIds.Remove(file.ID);
+				Remove(file);
+			}
+			this.Raise(BatchRemovedFileFromHierarchyEvent, new BatchRemovedFileFromHierarchyEventArgs(parent, filesToRemove));
+		}
+
+		#endregion
+
+		#region IProject Members
+		
+		public void Join()
+		{
+			studioWebService.Join(PublicID);
+			this.Raise(ProjectJoinedEvent, new ProjectJoinedEventArgs(this));
+		}
+
+		#region Closing and Leaving
+
+		public bool Leave()
+		{
+			// Nothing is done while the application itself is shutting down.
+			if (Core.Closing)
+				return false;
+
+			var studioDocuments = Core.Documents.Where(d => (d.DMSDocument is DMSStudioProjectDocument)).ToList();
+			// Documents are closed only if the user accepts closing all of them. ProjectLeftEvent
+			// is raised even when some fail to close, and the return value reports whether all of
+			// them did.
+			if (Application.CheckClosingFiles(false, studioDocuments) == true)
+			{
+				foreach (var studioDocument in studioDocuments)
+				{
+					Core.Documents.Close(studioDocument, false);
+				}
+
+				this.Raise(ProjectLeftEvent, new ProjectLeftEventArgs(this));
+				return studioDocuments.All(d => d.IsClosed);
+			}
+			return false;
+		}
+
+		public void SaveChangesAndLeaveAbruptly()
+		{
+			if (Core.Closing)
+				return;
+
+			//since leaving the project will close documents, which may raise dispose events,
+			//note this needs to be on the main thread due to the fact that we are affecting documents
+			if (Application.InvokeRequired)
+			{
+				Application.Invoke(((Action)delegate { SaveChangesAndLeaveAbruptly(); }));
+				return;
+			}
+
+			var studioDocuments = Core.Documents.Where(d => d.DMSDocument is DMSStudioProjectDocument).ToList();
+			var projectFiles = studioDocuments.Select(d => d.DMSDocument as DMSStudioProjectDocument).Select(p => p.ProjectFile).ToList();
+
+			foreach (var projectFile in projectFiles)
+			{
+				// The document types are tried in a fixed order; the first open document found is
+				// closed. IsOpen uses the same order.
+				DMSStudioProjectDocument docToBeClosed = GetOpenDocumentFor(projectFile, AStudioProjectDocComponent.DocType.Native);
+				if (docToBeClosed == null)
+				{
+					docToBeClosed = GetOpenDocumentFor(projectFile, AStudioProjectDocComponent.DocType.Drawing);
+				}
+				if (docToBeClosed == null)
+				{
+					docToBeClosed = GetOpenDocumentFor(projectFile, AStudioProjectDocComponent.DocType.DTBLDrawing);
+				}
+				if (docToBeClosed == null)
+				{
+					docToBeClosed = GetOpenDocumentFor(projectFile, AStudioProjectDocComponent.DocType.NonPrintable);
+				}
+				
+				if (docToBeClosed != null)
+				{
+					// SkipClose is set before Close so that the normal close handling is bypassed
+					// for an abrupt leave.
+					docToBeClosed.SkipClose = true;
+					Core.Documents.Close(docToBeClosed.Document, false);
+				}
+			}
+		}
+
+		public void Close(IProjectFile targetFile, Document pDocument)
+		{
+			// The closing event, which carries the document, is raised only when the server
+			// supports page locks. The closed event is always raised.
+			if (IsFeatureSupported(Feature.ProjectLocksPages))
+			{
+				this.Raise(ProjectFileClosingEvent, new ProjectFileClosingEventArgs(targetFile, pDocument));
+			}
+			this.Raise(ProjectFileClosedEvent, new ProjectFileClosedEventArgs(targetFile));
+		}
+
+		#endregion
+
+		private void RefreshFolderTree(IProjectFolder parent, ProjectFolder source, bool showByForce)
+		{
+			// This assumes the folder already exists locally. It is reached only for server
+			// folders whose IDs were already among the parent's children.
+			var folder = FindFolderByID(source.ID);
+			UpdateFolder(folder, source);
+
+			var sourceFolderIDs = new HashSet<int>(source.ProjectFolders.Select(p => p.ID));
+			var targetFolderIDs = new HashSet<int>(folder.FolderIds);
+			// Server and local child IDs are compared as sets. With local {1,2,3} and server
+			// {2,3,4}, folder 1 is deleted and folder 4 is added. Folders 2 and 3 are refreshed
+			// recursively in the loop below.
+			var targetSubFolderIDsToDelete = new HashSet<int>(targetFolderIDs.Except(sourceFolderIDs));
+			var targetSubFolderIDsToAdd = new HashSet<int>(sourceFolderIDs.Except(targetFolderIDs));
+
+			var folderItemsToDelete = GetFirstLevelOf(folder.ID)
+				.OfType<IProjectFolder>()
+				.Where(subFolder => targetSubFolderIDsToDelete.Contains(subFolder.ID));
+
+			var foldersToDelete = folderItemsToDelete.ToList();
+			// Stale folders are removed before new ones are added. An ID that moved between
+			// parents is then never present twice under this folder.
+			BatchRemoveFoldersFromHierarchy(folder, foldersToDelete);
+
+			var folders = source.ProjectFolders.ToList();
+			foreach (var subFolder in folders)
+			{
+				if (targetSubFolderIDsToAdd.Contains(subFolder.ID))
+				{
+					AddFolderTreeToHierarchy(folder, subFolder, showByForce);
+				}
+				else
+				{
+					RefreshFolderTree(folder, subFolder, showByForce);
+				}
+			}
+
+			var fileIDs = new HashSet<int>(source.ProjectFiles.Select(p => p.ID));
+			var targetFileIDs = new HashSet<int>(folder.FileIds);
+			var targetFileIDsToDelete = new HashSet<int>(targetFileIDs.Except(fileIDs));
+			var targetFileIDsToAdd = new HashSet<int>(fileIDs.Except(targetFileIDs));
+
+			var fileItemsToDelete = GetFirstLevelOf(folder.ID)
+				.OfType<IProjectFile>()
+				.Where(file => targetFileIDsToDelete.Contains(file.ID));
+
+			var filesToDelete = fileItemsToDelete.ToList();
+			BatchRemoveFilesFromHierarchy(folder, filesToDelete);
+
+			var files = source.ProjectFiles.ToList();
+			var fileItemsToAdd = files.Where(p => targetFileIDsToAdd.Contains(p.ID));
+			// Only files whose IDs are new locally are created. Every other file the server
+			// returned is updated in place by the next step.
+			BatchAddFilesToHierarchy(folder, fileItemsToAdd, showByForce);
+
+			// This is the complement of the add set, computed from the server list. Files that
+			// were just deleted are never in it, because they are absent from the server response.
+			var fileItemsToUpdate = files.Where(p => false == targetFileIDsToAdd.Contains(p.ID));
+			BatchUpdateFiles(folder, fileItemsToUpdate);
+		}
+
+		public bool RefreshFolderContents(IProjectFolder target, bool showByForce = true, bool recursive = false)
+		{
+			// A null target means the project root, whose ID is always RootFolderID.
+			if (target == null)
+				target = FindFolderByID(RootFolderID);
+
+			// The recursive flag is passed to the server as well. The response then carries nested
+			// folders for RefreshFolderTree to walk.
+			var response = studioWebService.GetProjectItems(PublicID, target.ID, recursive);
+
+			var sourceFolderIDs = new HashSet<int>(response.ProjectFolders.Select(p => p.ID));
+			var targetFolderIDs = new HashSet<int>(target.FolderIds);
+			// The same diff as in RefreshFolderTree, applied to the target's direct children. With
+			// recursive false, existing subfolders get only their own properties updated; their
+			// contents are not walked.
+			var targetSubFolderIDsToDelete = new HashSet<int>(targetFolderIDs.Except(sourceFolderIDs));
+			var targetSubFolderIDsToAdd = new HashSet<int>(sourceFolderIDs.Except(targetFolderIDs));
+
+			var folderItemsToDelete = GetFirstLevelOf(target.ID).Where(folder => targetSubFolderIDsToDelete.Contains(folder.ID)).OfType<IProjectFolder>();
+			var foldersToDelete = folderItemsToDelete.ToList();
+			BatchRemoveFoldersFromHierarchy(target, foldersToDelete);
+
+			var folders = response.ProjectFolders.ToList();
+			foreach (var subFolder in folders)
+			{
+				if (targetSubFolderIDsToAdd.Contains(subFolder.ID))
+				{
+					AddFolderTreeToHierarchy(target, subFolder, showByForce);
+				}
+				else if (recursive)
+				{
+					RefreshFolderTree(target, subFolder, showByForce);
+				}
+				else
+				{
+					// Non-recursive path: the subfolder must already be known locally. Only its
+					// own properties are refreshed here.
+					UpdateFolder(FindFolderByID(subFolder.ID), subFolder);
+				}
+			}
+
+			var fileIDs = new HashSet<int>(response.ProjectFiles.Select(p => p.ID));
+			var targetFileIDs = new HashSet<int>(target.FileIds);
+			var targetFileIDsToDelete = new HashSet<int>(targetFileIDs.Except(fileIDs));
+			var targetFileIDsToAdd = new HashSet<int>(fileIDs.Except(targetFileIDs));
+
+			var fileItemsToDelete = GetFirstLevelOf(target.ID)
+				.Where(file => targetFileIDsToDelete.Contains(file.ID))
+				.OfType<IProjectFile>();
+
+			var filesToDelete = fileItemsToDelete.ToList();
+			BatchRemoveFilesFromHierarchy(target, filesToDelete);
+
+			var files = response.ProjectFiles.ToList();
+			var fileItemsToAdd = files.Where(p => targetFileIDsToAdd.Contains(p.ID));
+			BatchAddFilesToHierarchy(target, fileItemsToAdd, showByForce);
+
+			var fileItemsToUpdate = files.Where(p => false == targetFileIDsToAdd.Contains(p.ID));
+			BatchUpdateFiles(target, fileItemsToUpdate);
+
+			return true;
+		}
+
+		public IProjectFolder AddFolderToFolder(string newFolderName, IProjectFolder parent)
+		{
+			var folderID = studioWebService.CreateProjectFolder(PublicID, parent.ID, newFolderName);
+			var response = studioWebService.GetProjectItemInfo(PublicID, folderID);
+			// A new folder is forced visible, unlike folders loaded through LoadProjectFolderByID.
+			var newFolder = CreateFolderInHierarchy(parent, response.ProjectFolders[0], true);
+			return newFolder;
+		}
+
+		public IProjectFile AddFileToFolder(string sourcePath, string fileName, IProjectFolder folder)
+		{
+			// The file object is created locally first. It enters the hierarchy only after the
+			// upload succeeds; on failure null is returned and the tree is unchanged.
+			var projectFile = CreateFile(folder.ID, fileName);
+			IUploadOperation uploadOperation = projectFile.GetUploadOperation(studioWebService);
+			var uploadSuccessful = uploadOperation.Upload(sourcePath, UploadProgressEvent);
+			if (!uploadSuccessful)
+				return null;
+
+			UpdateProjectFileInfo(projectFile);
+
+			var projectCopyPath = GetProjectCopyPathFor(projectFile);
+			try
+			{
+				// Seeding the project copy from the uploaded source is best effort, and it is kept
+				// read-only like every other project copy. Copy errors are ignored and the file is
+				// still added.
+				if (File.Exists(sourcePath))
+				{
+					if (File.Exists(projectCopyPath))
+					{
+						File.SetAttributes(projectCopyPath, FileAttributes.Normal);
+						File.Delete(projectCopyPath);
+					}
+					File.Copy(sourcePath, projectCopyPath);
+					File.SetAttributes(projectCopyPath, FileAttributes.ReadOnly);
+				}
+			}
+			catch { }
+
+			AddFileToHierarchy(folder, projectFile, true);
+			return projectFile;
+		}
+
+		public bool RenameFolder(IProjectFolder pFolder, string pName)
+		{
+			// The old URI must be read before the server rename and the info refresh, because
+			// GetURIFor uses the item's current name.
+			var oldURI = GetURIFor(pFolder);
+			studioWebService.RenameProjectItem(PublicID, pFolder.ID, pName);
+			UpdateProjectFolderInfo(pFolder);
+			var newURI = GetURIFor(pFolder);
+			this.Raise(RenamedFolderEvent, new RenamedFolderEventArgs(oldURI, newURI, pFolder));
+			// After a rename, the folder's contents are reloaded recursively, without forcing them
+			// visible, so that descendants pick up the new path.
+			RefreshFolderContents(pFolder, false, true);
+			return true;
+		}
+
+		public bool RenameFile(IProjectFile pFile, string pName)
+		{
+			var oldName = pFile.Name;
+
+			// The old local path is taken before UpdateProjectFileInfo changes the file's name,
+			// because the path is built from the name.
+			var oldProjectFilePath = GetProjectCopyPathFor(pFile);
+
+			studioWebService.RenameProjectItem(PublicID, pFile.ID, pName);
+			UpdateProjectFileInfo(pFile);
+
+			var newProjectFilePath = GetProjectCopyPathFor(pFile);
+			try
+			{
+				// Any file already at the new path is replaced. The read-only flag is cleared on
+				// both files so the delete and the move can succeed, and it is set back
+				// afterwards.
+				if (File.Exists(newProjectFilePath))
+				{
+					File.SetAttributes(newProjectFilePath, FileAttributes.Normal);
+					File.Delete(newProjectFilePath);
+				}
+
+				File.SetAttributes(oldProjectFilePath, FileAttributes.Normal);
+				File.Move(oldProjectFilePath, newProjectFilePath);
+				File.SetAttributes(newProjectFilePath, FileAttributes.ReadOnly);
+			}
+			catch { }
+
+			this.Raise(RenamedFileEvent, new RenamedFileEventArgs(oldName, pFile));
+			return true;
+		}
+
+		public void CheckOut(IProjectFile pProjectFile, Int32 pCRCOverride)
+		{
+			// On a server failure, project info is reloaded so that privileges and state match the
+			// server, then the original error is rethrown. The checked-out event is raised only on
+			// success.
+			try
+			{
+				studioWebService.CheckOutProjectItem(PublicID, pProjectFile.ID);
+			}
+			catch
+			{
+				try
+				{
+					UpdateProjectInfo();
+				}
+				catch { }
+				throw;
+			}
+			finally
+			{
+				// The file is always refreshed, even after a failure, so its checked-out state
+				// matches the server. A refresh error is swallowed so it cannot replace the
+				// original exception.
+				try
+				{
+					UpdateProjectFileInfo(pProjectFile);
+				}
+				catch { }
+				pProjectFile.ForceAvailabilityCheck();
+			}
+
+			this.Raise(CheckedOutFileEvent, new CheckedOutFileEventArgs(pProjectFile, pCRCOverride));
+		}
+
+		public void CheckIn(IProjectFile pProjectFile, string pComment)
+		{
+			try
+			{
+				var operation = pProjectFile.GetCheckInOperation(studioWebService);
+				var workingPath = GetWorkingCopyPathFor(pProjectFile);
+				var successful = operation.CheckIn(pComment, workingPath, CheckInProgressEvent);
+
+				if (successful)
+				{
+					this.Raise(CheckedInFileEvent, new CheckedInFileEventArgs(pProjectFile));
+				}
+				else
+				{
+					// A check-in that reports failure is turned into a cancellation exception, so
+					// it goes through the same refresh-and-rethrow path as a real error.
+					throw new OperationCanceledException();
+				}
+			}
+			catch
+			{
+				try
+				{
+					UpdateProjectInfo();
+				}
+				catch { }
+				throw;
+			}
+			finally
+			{
+				try
+				{
+					UpdateProjectFileInfo(pProjectFile);
+				}
+				catch { }
+				pProjectFile.ForceAvailabilityCheck();
+			}
+		}
+
+		public void UndoCheckOut(IProjectFile pProjectFile)
+		{
+			try
+			{
+				studioWebService.UndoCheckOut(PublicID, pProjectFile.ID);
+				this.Raise(UndoCheckOutFileEvent, new UndoCheckOutFileEventArgs(pProjectFile));
+			}
+			catch
+			{
+				try
+				{
+					UpdateProjectInfo();
+				}
+				catch { }
+				throw;
+			}
+			finally
+			{
+				try
+				{
+					UpdateProjectFileInfo(pProjectFile);
+				}
+				catch { }
+				pProjectFile.ForceAvailabilityCheck();
+			}
+		}
+
+		public void UpdateProjectFolderInfo(IProjectFolder pProjectFolder)
+		{
+			var response = studioWebService.GetProjectItemInfo(PublicID, pProjectFolder.ID);
+			UpdateFolder(pProjectFolder, response.ProjectFolders[0]);
+		}
+
+		public void UpdateProjectFileInfo(IProjectFile pProjectFile)
+		{
+			try
+			{
+				var response = studioWebService.GetProjectItemInfo(PublicID, pProjectFile.ID);
+				UpdateFile(pProjectFile, response.ProjectFiles[0]);
+				pProjectFile.ForceAvailabilityCheck();
+			}
+			catch
+			{
+				// If the item cannot be fetched, its parent folder is reloaded without recursion,
+				// so a deleted or moved file drops out of the local tree. The original error is
+				// still rethrown.
+				try
+				{
+					var parent = FindFolderByID(pProjectFile.ParentFolderID);
+					RefreshFolderContents(parent, false, false);
+				}
+				catch { }
+				throw;
+			}
+		}
+
+		public Boolean UpdateProjectInfo()
+		{
+			var getProjectResponse = studioWebService.GetProjectInfo(PublicID);
+			UpdatePropertiesFrom(getProjectResponse.Projects[0]);
+
+			var getUserResponse = studioWebService.GetProjectPrivileges(PublicID);
+			Privileges.UpdatePropertiesFrom(getUserResponse.UserPermissions[0]);
+
+			// Owners of the project are granted full control
+			if (Email.ToLower() == OwnerEmail.ToLower())
+			{
+				Privileges.FullControl = true;
+			}
+
+			// The root folder shows the project name, so it is renamed whenever project info is
+			// reloaded.
+			var rootFolder = FindFolderByID(RootFolderID);
+			rootFolder.SetName(Name);
+
+			this.Raise(UpdatedProjectEvent, new UpdatedProjectEventArgs(this));
+			return true;
+		}
+
+		public IEnumerable<IProjectFileRevision> GetProjectItemHistoryByID(IProjectFile targetFile)
+		{
+			var revisions = new List<IProjectFileRevision>();
+			var response = studioWebService.GetProjectItemHistory(PublicID, targetFile.ID);
+
+			// The server lists history oldest first, so the last entry is taken as the current
+			// revision and flagged true. It is then removed so it is not added a second time as an
+			// older revision. Result order: newest first, then the remaining entries in server
+			// order.
+			var latestHistory = response.ProjectItemHistories.LastOrDefault();
+			if (latestHistory != null)
+			{
+				revisions.Add(new ProjectFileRevision(latestHistory, targetFile, true));
+				response.ProjectItemHistories.Remove(latestHistory);
+			}
+
+			revisions.AddRange(response.ProjectItemHistories.Select(p => new ProjectFileRevision(p, targetFile, false)));
+			return revisions;
+		}
+
+		public bool DeleteFile(IProjectFile pProjectFile)
+		{
+			studioWebService.DeleteProjectItem(PublicID, pProjectFile.ID);
+			// The parent is looked up after the server delete but before local removal, while the
+			// file is still indexed under it.
+			var parentOfFile = FindParentOf(pProjectFile.ID);
+			RemoveFileFromHierarchy(parentOfFile, pProjectFile);
+
+			var workingCopyPath = GetWorkingCopyPathFor(pProjectFile);
+			try
+			{
+				File.SetAttributes(workingCopyPath, FileAttributes.Normal);
+				File.Delete(workingCopyPath);
+				// The working copy's whole containing directory is removed, not only the file. All
+				// local cleanup errors are ignored.
+				Directory.Delete(Path.GetDirectoryName(workingCopyPath), true);
+			}
+			catch { }
+
+			var projectCopyPath = GetProjectCopyPathFor(pProjectFile);
+			try
+			{
+				if (File.Exists(projectCopyPath))
+				{
+					File.SetAttributes(projectCopyPath, FileAttributes.Normal);
+					File.Delete(projectCopyPath);
+					Directory.Delete(Path.GetDirectoryName(projectCopyPath), true);
+				}
+			}
+			catch { }
+
+			return true;
+		}
+
+		public bool DeleteFolder(IProjectFolder pFolder)
+		{
+			studioWebService.DeleteProjectItem(PublicID, pFolder.ID);
+			var parentOfFolder = FindParentOf(pFolder.ID);
+			RemoveFolderFromHierarchy(parentOfFolder, pFolder);
+
+			return true;
+		}
+
+		public Dictionary<OrganizationUnit, object> GetProjectPermissions()
+		{
+			var response = studioWebService.GetProjectPermissions(PublicID);
+			var permissions = new Dictionary<OrganizationUnit, object>();
+
+			// Project-wide permissions are always returned first, under the Everyone entry,
+			// followed by groups and then users.
+			var organizationUnit = new OrganizationUnit
+			{
+				Name = Resources.StrEveryone,
+				Type = OrganizationUnitType.ProjectGroup,
+				State = UIState.Clean
+			};
+
+			var rootProjectPermissions = new RootProjectPermissionsDTO();
+			foreach (var permission in response.ProjectPermissions[0].Permissions)
+			{
+				// Each server permission is mapped onto a DTO field by its type, with its allow
+				// value; later entries of the same type overwrite earlier ones.
+				var type = (ProjectPermissionType)permission.Type;
+				type.Update(rootProjectPermissions, permission.Allow);
+			}
+
+			permissions.Add(organizationUnit, rootProjectPermissions);
+
+			foreach (var groupPermissions in response.ProjectPermissions[0].GroupPermissions)
+			{
+				var groupUnit = new OrganizationUnit
+				{
+					Name = groupPermissions.Name,
+					Type = OrganizationUnitType.Group,
+					State = UIState.Clean
+				};
+
+				var projectPermissionsDto = new ProjectPermissionsDTO();
+				foreach (var permission in groupPermissions.Permissions)
+				{
+					var type = (ProjectPermissionType)permission.Type;
+					type.Update(projectPermissionsDto, permission.Allow);
+				}
+
+				permissions.Add(groupUnit, projectPermissionsDto);
+			}
+
+			foreach (var userPermissions in response.ProjectPermissions[0].UserPermissions)
+			{
+				var userUnit = new OrganizationUnit
+				{
+					Name = userPermissions.Email,
+					Type = OrganizationUnitType.User,
+					State = UIState.Clean
+				};
+
+				var projectPermissionsDto = new ProjectPermissionsDTO();
+				foreach (var permission in userPermissions.Permissions)
+				{
+					var type = (ProjectPermissionType)permission.Type;
+					type.Update(projectPermissionsDto, permission.Allow);
+				}
+
+				permissions.Add(userUnit, projectPermissionsDto);
+			}
+
+			return permissions;
+		}
+
+		public List<OrganizationUnit> GetProjectOrganization()
+		{
+			var list = new List<OrganizationUnit>();
+			var response = studioWebService.GetProjectGroups(PublicID);
+
+			var groups = new List<OrganizationUnit>();
+			foreach (var group in response.Groups)
+			{
+				var groupUnit = new OrganizationUnit
+				{
+					Name = group.Name,
+					Type = OrganizationUnitType.Group,
+					State = UIState.Clean
+				};
+
+				groups.Add(groupUnit);
+			}
+
+			list.AddRange(groups);
+
+			// Groups come first in the result, followed by members. The same response variable is
+			// reused for the second call.
+			response = studioWebService.GetProjectMembers(PublicID);
+
+			var members = new List<OrganizationUnit>();
+			foreach (var user in response.ProjectMembers)
+			{
+				var userUnit = new OrganizationUnit
+				{
+					Name = user.Email,
+					Type = OrganizationUnitType.User,
+					State = UIState.Clean
+				};
+
+				members.Add(userUnit);
+			}
+			
+			list.AddRange(members);
+
+			return list;
+		}
+
+		public Dictionary<OrganizationUnit, List<OrganizationUnit>> GetMemberships()
+		{
+			var response = studioWebService.GetProjectGroups(PublicID);
+			var groups = new List<OrganizationUnit>();
+			var memberships = new Dictionary<OrganizationUnit, List<OrganizationUnit>>();
+
+			foreach (var group in response.Groups)
+			{
+				var groupUnit = new OrganizationUnit();
+				groupUnit.Name = group.Name;
+				groupUnit.Type = OrganizationUnitType.Group;
+				groupUnit.State = UIState.Clean;
+				groups.Add(groupUnit);
+			}
+
+			foreach (var parentGroup in groups)
+			{
+				// One server call is made per group to list its members.
+				var groupMembers = GetGroupMembers(parentGroup);
+				memberships.Add(parentGroup, groupMembers);
+			}
+
+			return memberships;
+		}
+
+		private List<OrganizationUnit> GetGroupMembers(OrganizationUnit group)
+		{
+			var response = studioWebService.GetProjectGroupMembers(PublicID, group.Name);
+			var members = new List<OrganizationUnit>();
+
+			foreach (var user in response.Groups[0].GroupMembers)
+			{
+				var userUnit = new OrganizationUnit();
+				userUnit.Name = user.Email;
+				userUnit.Type = OrganizationUnitType.User;
+				userUnit.State = UIState.Clean;
+				members.Add(userUnit);
+			}
+
+			return members;
+		}
+
+		public bool UpdatePermissions(Dictionary<OrganizationUnit, object> pPermissions)
+		{
+			foreach (var key in pPermissions.Keys)
+			{
+				// Only marked entries reach the server; Clean entries are skipped. Create and
+				// update send the full permission set.
+				switch (key.State)
+				{
+					case UIState.MarkedForUpdate:
+					case UIState.MarkedForCreate:
+						switch (key.Type)
+						{
+							case OrganizationUnitType.ProjectGroup:
+								UpdateRootPermissions(pPermissions[key] as RootProjectPermissionsDTO);
+								break;
+							case OrganizationUnitType.Group:
+								UpdateGroupPermissions(key, pPermissions[key] as ProjectPermissionsDTO);
+								break;
+							case OrganizationUnitType.User:
+								UpdateUserPermissions(key, pPermissions[key] as ProjectPermissionsDTO);
+								break;
+						}
+						break;
+					case UIState.MarkedForDelete:
+						// Deletion resets every permission to Default for groups and users. A
+						// delete mark on the project-wide entry has no effect.
+						switch (key.Type)
+						{
+							case OrganizationUnitType.Group:
+								ResetGroupPermissions(key);
+								break;
+							case OrganizationUnitType.User:
+								ResetUserPermissions(key);
+								break;
+						}
+						break;
+					case UIState.Clean:
+						break;
+				}
+			}
+
+			return true;
+		}
+
+		/// <summary>
+		/// Each permission is sent in its own call. If one fails, the ones already sent stay
+		/// applied and the rest are not sent.
+		/// </summary>
+		private void UpdateRootPermissions(RootProjectPermissionsDTO allUserPermissions)
+		{
+			studioWebService.UpdateProjectPermission(PublicID, ProjectPermissionType.AddItems, allUserPermissions.AddItems);
+			studioWebService.UpdateProjectPermission(PublicID, ProjectPermissionType.CreateSessions, allUserPermissions.CreateSessions);
+			studioWebService.UpdateProjectPermission(PublicID, ProjectPermissionType.DeleteItems, allUserPermissions.DeleteItems);
+			studioWebService.UpdateProjectPermission(PublicID, ProjectPermissionType.Invite, allUserPermissions.Invite);
+			studioWebService.UpdateProjectPermission(PublicID, ProjectPermissionType.ManageParticipants, allUserPermissions.ManageParticipants);
+			studioWebService.UpdateProjectPermission(PublicID, ProjectPermissionType.RenameItems, allUserPermissions.RenameItems);
+			studioWebService.UpdateProjectPermission(PublicID, ProjectPermissionType.ReviseFiles, allUserPermissions.ReviseFiles);
+			studioWebService.UpdateProjectPermission(PublicID, ProjectPermissionType.UndoCheckouts, allUserPermissions.UndoCheckouts);
+			studioWebService.UpdateProjectPermission(PublicID, ProjectPermissionType.FullControl, allUserPermissions.FullControl);
+			studioWebService.UpdateProjectPermission(PublicID, ProjectPermissionType.ManagePermissions, allUserPermissions.ManagePermissions);
+		}
+
+		private void UpdateGroupPermissions(OrganizationUnit unit, ProjectPermissionsDTO groupPermissions)
+		{
+			studioWebService.UpdateProjectGroupPermission(PublicID, unit.Name, ProjectPermissionType.AddItems, groupPermissions.AddItems);
+			studioWebService.UpdateProjectGroupPermission(PublicID, unit.Name, ProjectPermissionType.CreateSessions, groupPermissions.CreateSessions);
+			studioWebService.UpdateProjectGroupPermission(PublicID, unit.Name, ProjectPermissionType.DeleteItems, groupPermissions.DeleteItems);
+			studioWebService.UpdateProjectGroupPermission(PublicID, unit.Name, ProjectPermissionType.Invite, groupPermissions.Invite);
+			studioWebService.UpdateProjectGroupPermission(PublicID, unit.Name, ProjectPermissionType.ManageParticipants, groupPermissions.ManageParticipants);
+			studioWebService.UpdateProjectGroupPermission(PublicID, unit.Name, ProjectPermissionType.RenameItems, groupPermissions.RenameItems);
+			studioWebService.UpdateProjectGroupPermission(PublicID, unit.Name, ProjectPermissionType.ReviseFiles, groupPermissions.ReviseFiles);
+			studioWebService.UpdateProjectGroupPermission(PublicID, unit.Name, ProjectPermissionType.UndoCheckouts, groupPermissions.UndoCheckouts);
+			studioWebService.UpdateProjectGroupPermission(PublicID, unit.Name, ProjectPermissionType.FullControl, groupPermissions.FullControl);
+			studioWebService.UpdateProjectGroupPermission(PublicID, unit.Name, ProjectPermissionType.ManagePermissions, groupPermissions.ManagePermissions);
+		}
+
+		private void UpdateUserPermissions(OrganizationUnit unit, ProjectPermissionsDTO userPermissions)
+		{
+			studioWebService.UpdateProjectUserPermission(PublicID, unit.Name, ProjectPermissionType.AddItems, userPermissions.AddItems);
+			studioWebService.UpdateProjectUserPermission(PublicID, unit.Name, ProjectPermissionType.CreateSessions, userPermissions.CreateSessions);
+			studioWebService.UpdateProjectUserPermission(PublicID, unit.Name, ProjectPermissionType.DeleteItems, userPermissions.DeleteItems);
+			studioWebService.UpdateProjectUserPermission(PublicID, unit.Name, ProjectPermissionType.Invite, userPermissions.Invite);
+			studioWebService.UpdateProjectUserPermission(PublicID, unit.Name, ProjectPermissionType.ManageParticipants, userPermissions.ManageParticipants);
+			studioWebService.UpdateProjectUserPermission(PublicID, unit.Name, ProjectPermissionType.RenameItems, userPermissions.RenameItems);
+			studioWebService.UpdateProjectUserPermission(PublicID, unit.Name, ProjectPermissionType.ReviseFiles, userPermissions.ReviseFiles);
+			studioWebService.UpdateProjectUserPermission(PublicID, unit.Name, ProjectPermissionType.UndoCheckouts, userPermissions.UndoCheckouts);
+			studioWebService.UpdateProjectUserPermission(PublicID, unit.Name, ProjectPermissionType.FullControl, userPermissions.FullControl);
+			studioWebService.UpdateProjectUserPermission(PublicID, unit.Name, ProjectPermissionType.ManagePermissions, userPermissions.ManagePermissions);
+		}
+
+		private void ResetGroupPermissions(OrganizationUnit unit)
+		{
+			studioWebService.UpdateProjectGroupPermission(PublicID, unit.Name, ProjectPermissionType.AddItems, PermissionSetting.Default);
+			studioWebService.UpdateProjectGroupPermission(PublicID, unit.Name, ProjectPermissionType.CreateSessions, PermissionSetting.Default);
+			studioWebService.UpdateProjectGroupPermission(PublicID, unit.Name, ProjectPermissionType.DeleteItems, PermissionSetting.Default);
+			studioWebService.UpdateProjectGroupPermission(PublicID, unit.Name, ProjectPermissionType.Invite, PermissionSetting.Default);
+			studioWebService.UpdateProjectGroupPermission(PublicID, unit.Name, ProjectPermissionType.ManageParticipants, PermissionSetting.Default);
+			studioWebService.UpdateProjectGroupPermission(PublicID, unit.Name, ProjectPermissionType.RenameItems, PermissionSetting.Default);
+			studioWebService.UpdateProjectGroupPermission(PublicID, unit.Name, ProjectPermissionType.ReviseFiles, PermissionSetting.Default);
+			studioWebService.UpdateProjectGroupPermission(PublicID, unit.Name, ProjectPermissionType.UndoCheckouts, PermissionSetting.Default);
+			studioWebService.UpdateProjectGroupPermission(PublicID, unit.Name, ProjectPermissionType.FullControl, PermissionSetting.Default);
+			studioWebService.UpdateProjectGroupPermission(PublicID, unit.Name, ProjectPermissionType.ManagePermissions, PermissionSetting.Default);
+		}
+
+		private void ResetUserPermissions(OrganizationUnit unit)
+		{
+			studioWebService.UpdateProjectUserPermission(PublicID, unit.Name, ProjectPermissionType.AddItems, PermissionSetting.Default);
+			studioWebService.UpdateProjectUserPermission(PublicID, unit.Name, ProjectPermissionType.CreateSessions, PermissionSetting.Default);
+			studioWebService.UpdateProjectUserPermission(PublicID, unit.Name, ProjectPermissionType.DeleteItems, PermissionSetting.Default);
+			studioWebService.UpdateProjectUserPermission(PublicID, unit.Name, ProjectPermissionType.Invite, PermissionSetting.Default);
+			studioWebService.UpdateProjectUserPermission(PublicID, unit.Name, ProjectPermissionType.ManageParticipants, PermissionSetting.Default);
+			studioWebService.UpdateProjectUserPermission(PublicID, unit.Name, ProjectPermissionType.RenameItems, PermissionSetting.Default);
+			studioWebService.UpdateProjectUserPermission(PublicID, unit.Name, ProjectPermissionType.ReviseFiles, PermissionSetting.Default);
+			studioWebService.UpdateProjectUserPermission(PublicID, unit.Name, ProjectPermissionType.UndoCheckouts, PermissionSetting.Default);
+			studioWebService.UpdateProjectUserPermission(PublicID, unit.Name, ProjectPermissionType.FullControl, PermissionSetting.Default);
+			studioWebService.UpdateProjectUserPermission(PublicID, unit.Name, ProjectPermissionType.ManagePermissions, PermissionSetting.Default);
+		}
+
+		public Boolean UpdateStatistics()
+		{
+			var getProjectInfoMirilixResponse = studioWebService.GetProjectStatistics(PublicID);
+			// A null or zero MaxBytes both mean the project has no storage quota; the capacity is
+			// then recorded as 0.
+			Statistics.ProjectHasStorageQuota = getProjectInfoMirilixResponse.Projects[0].MaxBytes != null && getProjectInfoMirilixResponse.Projects[0].MaxBytes != 0;
+			Statistics.TotalFilesInProject = getProjectInfoMirilixResponse.Projects[0].FileCount ?? 0;
+			Statistics.TotalFoldersInProject = getProjectInfoMirilixResponse.Projects[0].FolderCount ?? 0;
+			Statistics.TotalMembersInProject = getProjectInfoMirilixResponse.Projects[0].UserCount ?? 0;
+			Statistics.TotalDiskSpaceUsedInProject = getProjectInfoMirilixResponse.Projects[0].TotalBytes ?? 0;
+			Statistics.DiskSpaceCapacityInProject = getProjectInfoMirilixResponse.Projects[0].MaxBytes ?? 0;
+
+			var getAccountInfoMirilixResponse = studioWebService.GetAccountInfo();
+			// The same rule applies to the account: null or zero capacity means no quota.
+			// StorageUsed is copied without a null fallback.
+			Statistics.AccountHasStorageQuota = getAccountInfoMirilixResponse.AccountInfos[0].StorageCapacity != null && getAccountInfoMirilixResponse.AccountInfos[0].StorageCapacity != 0;
+			Statistics.TotalDiskSpaceUsedInAccount = getAccountInfoMirilixResponse.AccountInfos[0].StorageUsed;
+			Statistics.DiskSpaceCapacityInAccount = getAccountInfoMirilixResponse.AccountInfos[0].StorageCapacity ?? 0;
+
+			return true;
+		}
+
+		public bool RenameProject(string pNewName)
+		{
+			studioWebService.RenameProject(PublicID, pNewName);
+			UpdateProjectInfo();
+			return true;
+		}
+
+		public List<RestrictedUser> GetRestrictedUsers()
+		{
+			var response = studioWebService.GetProjectUserAccessSettings(PublicID);
+			var list = new List<RestrictedUser>();
+			foreach (var userAccessSetting in response.UserAccessSettings)
+			{
+				var user = new RestrictedUser
+				{
+					Name = userAccessSetting.UserEmail,
+					State = UIState.Clean,
+					Type = OrganizationUnitType.RestrictedUser
+				};
+
+				switch (userAccessSetting.Status)
+				{
+					case RestrictedUserStatus.Allowed:
+						user.Access = RestrictedStatusEnum.Allow;
+						break;
+					case RestrictedUserStatus.Denied:
+						user.Access = RestrictedStatusEnum.Deny;
+						break;
+					case RestrictedUserStatus.Pending:
+						user.Access = RestrictedStatusEnum.Pending;
+						break;
+					case RestrictedUserStatus.UserNotFound:
+						user.Access = RestrictedStatusEnum.NOT_FOUND;
+						break;
+				}
+
+				list.Add(user);
+			}
+
+			return list;
+		}
+
+		public bool UpdateUserAccess(string pUserEmail, int pStatus)
+		{
+			studioWebService.UpdateUserAccess(PublicID, pUserEmail, pStatus);
+
+			return true;
+		}
+
+		public bool UpdateProjectSettings()
+		{
+			// The settings are sent from the current local property values, so callers set
+			// AccessControlMode and EmailNotifications first.
+			studioWebService.UpdateProjectSettings(PublicID, (Int32)AccessControlMode, EmailNotifications);
+			this.Raise(UpdatedProjectEvent, new UpdatedProjectEventArgs(this));
+
+			return true;
+		}
+
+		public bool SendProjectInvite(string pInviteeEmail, string pMessage)
+		{
+			studioWebService.InviteToProject(PublicID, pInviteeEmail, pMessage);
+			return true;
+		}
+
+		public bool MoveFileToFolder(string pFromFileName, Int32 pFromFileID, Int32 pToFolderID)
+		{
+			studioWebService.MoveProjectSubtree(PublicID, pFromFileID, pToFolderID, pFromFileName);
+			return true;
+		}
+
+		public bool MoveFolderToFolder(string pFromFolderName, Int32 pFromFolderID, Int32 pToFolderID)
+		{
+			studioWebService.MoveProjectSubtree(PublicID, pFromFolderID, pToFolderID, pFromFolderName);
+			return true;
+		}
+
+		public bool CopyFileToFolder(string pFromFileName, Int32 pFromFileID, Int32 pToFolderID)
+		{
+			var response = studioWebService.CopyProjectFile(PublicID, pFromFileID, pToFolderID, pFromFileName);
+			var response2 = studioWebService.GetProjectItemInfo(PublicID, response);
+			// The copy gets a new ID on the server, so its info is fetched before it is added
+			// under the target folder.
+			CreateFileInHierarchy(FindFolderByID(pToFolderID), response2.ProjectFiles[0], true);
+
+			return true;
+		}
+
+		public IProjectFolder LoadProjectFolderByPath(string path)
+		{
+			try
+			{
+				// Any failure, including an unknown path, returns null.
+				var projectItemID = studioWebService.GetProjectItemIDFromPath(PublicID, path);
+				return LoadProjectFolderByID(projectItemID);
+			}
+			catch
+			{
+				return null;
+			}
+		}
+
+		public IProjectFolder LoadProjectFolderByID(int projectFolderID)
+		{
+			var matchingFolder = FindFolderByID(projectFolderID);
+
+			if (matchingFolder == null)
+			{
+				var projectItemInfo = studioWebService.GetProjectItemInfo(PublicID, projectFolderID);
+				var projectFolder = projectItemInfo.ProjectFolders[0];
+				var newFolder = CreateFolder();
+				newFolder.UpdatePropertiesFrom(projectFolder);
+
+				// If the parent is not loaded, the item is stored without linking it to any
+				// folder. It joins the tree only once its parent is loaded.
+				var parentFolder = FindFolderByID(newFolder.ParentFolderID);
+				if (parentFolder != null)
+					AddFolderToHierarchy(parentFolder, newFolder, false);
+				else
+					Add(newFolder);
+
+				return newFolder;
+			}
+			else
+			{
+				// An already known folder is still refreshed from the server before it is
+				// returned.
+				UpdateProjectFolderInfo(matchingFolder);
+				return matchingFolder;
+			}
+		}
+
+		public IProjectFile LoadProjectFileByPath(string path)
+		{
+			try
+			{
+				var projectItemID = studioWebService.GetProjectItemIDFromPath(PublicID, path);
+				return LoadProjectFileByID(projectItemID);
+			}
+			catch
+			{
+				return null;
+			}
+		}
+
+		public IProjectFile LoadProjectFileByID(int projectFileID)
+		{
+			var matchingFile = FindFileByID(projectFileID);
+
+			if (matchingFile == null)
+			{
+				var projectItemInfo = studioWebService.GetProjectItemInfo(PublicID, projectFileID);
+				var projectFile = projectItemInfo.ProjectFiles[0];
+				var newFile = CreateFile();
+				newFile.UpdatePropertiesFrom(projectFile, Email);
+
+				var parentFolder = FindFolderByID(newFile.ParentFolderID);
+				if (parentFolder != null)
+					AddFileToHierarchy(parentFolder, newFile, false);
+				else
+					Add(newFile);
+
+				return newFile;
+			}
+			else
+			{
+				UpdateProjectFileInfo(matchingFile);
+				return matchingFile;
+			}
+		}
+
+		public void DiscardChanges(IProjectFile targetFile)
+		{
+			this.Raise(DiscardChangesRequestedEvent, new DiscardChangesRequestedEventArgs(targetFile));
+		}
+
+		/// <summary>
+		/// A null delegate means no handler is subscribed, and nothing happens. Handler exceptions
+		/// propagate to the caller.
+		/// </summary>
+		protected void Raise<T>(Action<T> pEvent, T pArgs)
+			where T : EventArgs
+		{
+			if (pEvent != null)
+			{
+				pEvent(pArgs);
+			}
+		}
+
+		/// <summary>
+		/// Handler exceptions are reported and swallowed, so a failing subscriber cannot abort the
+		/// caller.
+		/// </summary>
+		protected void TryRaise<T>(Action<T> pEvent, T pArgs)
+			where T : EventArgs
+		{
+			try
+			{
+				this.Raise(pEvent, pArgs);
+			}
+			catch (Exception ex)
+			{
+				PDFUtil.Report.Err(ex.ToString());
+			}
+		}
+
+		public void EditOffline(IProjectFile targetFile)
+		{
+			this.Raise(EditOfflineRequestedEvent, new EditOfflineRequestedEventArgs(targetFile));
+		}
+
+		public bool IsFeatureSupported(Feature feature)
+		{
+			return studioWebService.IsFeatureSupported(feature);
+		}
+
+		public MirilixCollaborationResponse GetAllProjectItems(Int32 targetFolderID)
+		{
+			var response = studioWebService.GetAllProjectItems(PublicID, targetFolderID);
+			return response;
+		}
+
+		public Boolean HasPendingChange(IProjectFile targetFile)
+		{
+			var item = PendingChangesService.GetPendingChange(targetFile.ID);
+			return item != null;
+		}
+
+		public Int32 GetCRCFromPendingChangeFor(IProjectFile targetFile)
+		{
+			var item = PendingChangesService.GetPendingChange(targetFile.ID);
+			// Call only after HasPendingChange returns true; the pending change is dereferenced
+			// without a null check.
+			return item.OriginalCRC;
+		}
+
+		public Boolean HasRogueEdit(IProjectFile targetFile)
+		{
+			var item = PendingChangesService.GetPendingChange(targetFile.ID);
+			if (item == null)
+				return false;
+			return item.State == PendingChangeState.Rogue;
+		}
+
+		public Boolean HasConflictFor(IProjectFile targetFile)
+		{
+			var item = PendingChangesService.GetPendingChange(targetFile.ID);
+			if (item == null)
+				return false;
+			return item.State == PendingChangeState.Conflict;
+		}
+
+		public Boolean HasCompliantEditFor(IProjectFile targetFile)
+		{
+			var item = PendingChangesService.GetPendingChange(targetFile.ID);
+			if (item == null)
+				return false;
+			return item.State == PendingChangeState.Compliant;
+		}
+
+		public void StartDetectingConflicts()
+		{
+			PendingChangesService.StartDetectingConflicts();
+		}
+
+		public void StopDetectingConflicts()
+		{
+			PendingChangesService.StopDetectingConflicts();
+		}
+
+		public bool DetectConflictFor(IProjectFile targetFile)
+		{
+			var item = PendingChangesService.GetPendingChange(targetFile.ID);
+			if (item == null)
+				return false;
+			return item.State == PendingChangeState.Conflict;
+		}
+
+		public String GetActiveCopyPathFor(IProjectFile targetFile)
+		{
+			// Path precedence: a file checked out by this user, or one with a pending change, is
+			// edited in the working copy. Every other file is read from the read-only project
+			// copy.
+			if (targetFile.State == ProjectFileState.CheckedOutByMe)
+				return GetWorkingCopyPathFor(targetFile);
+
+			if (HasPendingChange(targetFile))
+				return GetWorkingCopyPathFor(targetFile);
+
+			return GetProjectCopyPathFor(targetFile);
+		}
+
+		public String GetWorkingCopyPathFor(IProjectFile targetFile)
+		{
+			var item = PendingChangesService.GetPendingChange(targetFile.ID);
+			var userCode = StudioManager.UserCodeProvider.GetUserCodeFor(PreferenceKeg.StudioURL, Email);
+			// A pending change keeps its own ID and name. The working copy path follows those, not
+			// the file's current name, so a renamed file still finds its edited copy.
+			if (item != null)
+				return StudioPathUtil.WorkingCopyPath(userCode, item.ID, item.Name);
+			return StudioPathUtil.WorkingCopyPath(userCode, targetFile.ID, targetFile.Name);
+		}
+
+		public String GetProjectCopyPathFor(IProjectFile targetFile)
+		{
+			// Both local copies are keyed by a per-server, per-user code, so different accounts
+			// never share files on disk.
+			var userCode = StudioManager.UserCodeProvider.GetUserCodeFor(PreferenceKeg.StudioURL, Email);
+			return StudioPathUtil.ProjectCopyPath(userCode, targetFile.ID, targetFile.Name);
+		}
+
+		#endregion
+
+		#region IProjectNode Members
+		
+		public void UpdatePropertiesFrom(Project source)
+		{
+			sourceProject.UpdatePropertiesFrom(source);
+		}
+
+		public String PublicID
+		{
+			get { return sourceProject.PublicID; }
+			set { sourceProject.PublicID = value; }
+		}
+
+		public UserAccessControlMode AccessControlMode
+		{
+			get { return sourceProject.AccessControlMode; }
+			set { sourceProject.AccessControlMode = value; }
+		}
+
+		public Boolean EmailNotifications
+		{
+			get { return sourceProject.EmailNotifications; }
+			set { sourceProject.EmailNotifications = value; }
+		}
+
+		public ProjectType Type
+		{
+			get { return sourceProject.Type; }
+			set { sourceProject.Type = value; }
+		}
+
+		public String Name
+		{
+			get { return sourceProject.Name; }
+			set { sourceProject.Name = value; }
+		}
+
+		public DateTime Created
+		{
+			get { return sourceProject.Created; }
+			set { sourceProject.Created = value; }
+		}
+
+		public String OwnerEmail
+		{
+			get { return sourceProject.OwnerEmail; }
+			set { sourceProject.OwnerEmail = value; }
+		}
+
+		public ProjectPrivileges Privileges
+		{
+			get { return sourceProject.Privileges; }
+		}
+
+		public ProjectStatisticsDTO Statistics
+		{
+			get { return sourceProject.Statistics; }
+		}
+
+		public StorageLocationType StorageLocation
+		{
+			get { return sourceProject.StorageLocation; }
+		}
+
+		public Guid Guid
+		{
+			get { return sourceProject.Guid; }
+			set { sourceProject.Guid = value; }
+		}
+
+		public IProjectFile CreateFile()
+		{
+			return this.sourceProject.CreateFile();
+		}
+
+		public IProjectFile CreateFile(Int32 pParentFolderID, String pName)
+		{
+			return this.sourceProject.CreateFile(pParentFolderID, pName);
+		}
+
+		public IProjectFolder CreateFolder()
+		{
+			return this.sourceProject.CreateFolder();
+		}
+
+		public IProjectFolder CreateRootFolder()
+		{
+			return this.sourceProject.CreateRootFolder();
+		}
+
+		#endregion
+
+		public void RestoreRevision(Abstractions.IProjectFileRevision pRevision)
+		{
+			studioWebService.RestoreProjectFileVersion(PublicID, pRevision.ID, pRevision.RevisionID);
+		}
+
+		public String GetURIFor(IProjectItem targetItem)
+		{
+			return projectItemRepository.GetURIFor(targetItem);
+		}
+
+		public Boolean IsEmpty()
+		{
+			return projectItemRepository.IsEmpty();
+		}
+
+		public Boolean HasItemWithName(Int32 projectItemID, String name)
+		{
+			return projectItemRepository.HasItemWithName(projectItemID, name);
+		}
+
+		public Boolean HasFolderWithName(Int32 projectItemID, String name)
+		{
+			return projectItemRepository.HasFolderWithName(projectItemID, name);
+		}
+
+		public Boolean HasFileWithName(Int32 projectItemID, String name)
+		{
+			return projectItemRepository.HasFileWithName(projectItemID, name);
+		}
+
+		public String GetUniqueFileName(Int32 projectItemID, String desiredName)
+		{
+			return projectItemRepository.GetUniqueFileName(projectItemID, desiredName);
+		}
+
+		public String GetUniqueFolderName(Int32 projectItemID, String desiredName)
+		{
+			return projectItemRepository.GetUniqueFolderName(projectItemID, desiredName);
+		}
+
+		public void Add(IProjectFile item)
+		{
+			projectItemRepository.Add(item);
+		}
+
+		public void Add(IProjectFolder item)
+		{
+			projectItemRepository.Add(item);
+		}
+
+		public void Remove(IProjectFile item)
+		{
+			projectItemRepository.Remove(item);
+		}
+
+		public void Remove(IProjectFolder item)
+		{
+			projectItemRepository.Remove(item);
+		}
+
+		public IEnumerable<IProjectItem> GetFirstLevelOf(Int32 projectItemID)
+		{
+			return projectItemRepository.GetFirstLevelOf(projectItemID);
+		}
+
+		public IEnumerable<IProjectItem> DepthFirstTraversal(Int32 projectItemID)
+		{
+			return projectItemRepository.DepthFirstTraversal(projectItemID);
+		}
+
+		public IEnumerable<IProjectFolder> ParentTraversal(Int32 projectItemID)
+		{
+			return projectItemRepository.ParentTraversal(projectItemID);
+		}
+
+		public IProjectFolder FindParentOf(Int32 projectItemID)
+		{
+			return projectItemRepository.FindParentOf(projectItemID);
+		}
+
+		public IProjectFolder FindFolderByID(Int32 projectFolderID)
+		{
+			return projectItemRepository.FindFolderByID(projectFolderID);
+		}
+
+		public IProjectFile FindFileByID(Int32 projectFileID)
+		{
+			return projectItemRepository.FindFileByID(projectFileID);
+		}
+
+		public void QueueForSessionFinalization(IProjectFile pProjectFile)
+		{
+			// Files queued here are processed only by FlushSessionFinalizationQueue. Nothing is
+			// removed until that runs, and the same file may be queued more than once.
+			sessionFinalizationQueue.Enqueue(pProjectFile);
+		}
+
+		public void FlushSessionFinalizationQueue()
+		{
+			// Any() and TryDequeue are separate steps on a concurrent queue, so a dequeue can
+			// still fail. A failed dequeue only sends the loop back to re-check. Each file's
+			// server info is refreshed before its finalize event is raised, so handlers see the
+			// current state.
+			while (sessionFinalizationQueue.Any())
+			{
+				IProjectFile projectFile = null;
+				if (sessionFinalizationQueue.TryDequeue(out projectFile))
+				{
+					UpdateProjectFileInfo(projectFile);
+					FinalizeProjectSessionFile(projectFile);
+				}
+			}
+		}
+
+		#endregion
+
+	}
+}

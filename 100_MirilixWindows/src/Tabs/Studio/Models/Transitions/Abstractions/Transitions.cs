@@ -1,0 +1,177 @@
+using DradeZa.DocComponents;
+using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
+
+namespace Mirilix.Windows.Tabs.Studio.Models.Transitions.Abstractions
+{
+    /// <summary>
+    /// Describes where one open project file's two documents, the project copy and the working
+    /// copy, should end up and which state each should take.
+    /// </summary>
+    public abstract class Transition : ITransition
+    {
+        protected readonly IProjectContext m_oProjectContext;
+        protected readonly IProjectFile m_oProjectFile;
+
+        public abstract string TargetWorkingCopyPath { get; }
+        public abstract AStudioProjectDocComponent.DocType TargetWorkingCopyState { get; }
+        public abstract DMSStudioProjectDocument SourceWorkingCopy();
+
+        public Transition(IProjectContext pProjectContext, IProjectFile pProjectFile)
+        {
+            m_oProjectContext = pProjectContext;
+            m_oProjectFile = pProjectFile;
+        }
+
+        /// <summary>
+        /// The project-copy target is the same for every transition type; only the working-copy
+        /// side varies by subclass.
+        /// </summary>
+        public string TargetProjectCopyPath
+        {
+            get { return m_oProjectContext.GetProjectCopyPathFor(m_oProjectFile); }
+        }
+
+        public AStudioProjectDocComponent.DocType TargetProjectCopyState
+        {
+            get { return AStudioProjectDocComponent.DocType.eProjectCopy; }
+        }
+
+        public DMSStudioProjectDocument SourceProjectCopy()
+        {
+            return m_oProjectContext.GetOpenDocumentFor(m_oProjectFile, AStudioProjectDocComponent.DocType.eProjectCopy);
+        }
+    }
+}
+
+namespace Mirilix.Windows.Tabs.Studio.Models.Transitions
+{
+    using DradeZa.DocComponents;
+    using Abstractions;
+
+    public class SyncTransition : Transition
+    {
+        public SyncTransition(IProjectContext pProjectContext, IProjectFile pProjectFile)
+            : base(pProjectContext, pProjectFile)
+        { }
+
+        /// <summary>
+        /// Keeps the current state of an open default-state document; only when none is open does
+        /// it fall back to eRevuDefault.
+        /// </summary>
+        public override AStudioProjectDocComponent.DocType TargetWorkingCopyState
+        {
+            get
+            {
+                // Sync to itself (no-op)
+                DMSStudioProjectDocument localSource = this.SourceWorkingCopy();
+                if (localSource != null)
+                {
+                    return localSource.DocumentState;
+                }
+
+                // Sync to the default
+                return AStudioProjectDocComponent.DocType.eRevuDefault;
+            }
+        }
+
+        public override DMSStudioProjectDocument SourceWorkingCopy()
+        {
+            return m_oProjectContext.GetOpenDocumentFor(m_oProjectFile, AStudioProjectDocComponent.DocType.eRevuDefault);
+        }
+
+        public override string TargetWorkingCopyPath
+        {
+            get { return m_oProjectContext.GetActiveCopyPathFor(m_oProjectFile); }
+        }
+    }
+
+    /// <summary>
+    /// Moves a file to offline editing: the working copy goes to the working-copy path with state
+    /// eRogueEdit.
+    /// </summary>
+    public class EditOfflineTransition : Transition
+    {
+        public EditOfflineTransition(IProjectContext pProjectContext, IProjectFile pProjectFile)
+            : base(pProjectContext, pProjectFile)
+        { }
+
+        public override AStudioProjectDocComponent.DocType TargetWorkingCopyState
+        {
+            get { return AStudioProjectDocComponent.DocType.eRogueEdit; }
+        }
+
+        public override DMSStudioProjectDocument SourceWorkingCopy()
+        {
+            // Prefers a document open in the default state. An already open offline edit is used
+            // only when no default document is open, so a repeated request still finds its source.
+            DMSStudioProjectDocument defaultSource = m_oProjectContext.GetOpenDocumentFor(m_oProjectFile,
+                AStudioProjectDocComponent.DocType.eRevuDefault);
+
+            // We may have a rogue edit open when another edit offline was requested
+            if (defaultSource == null)
+            {
+                defaultSource = m_oProjectContext.GetOpenDocumentFor(m_oProjectFile,
+                    AStudioProjectDocComponent.DocType.eRogueEdit);
+            }
+
+            return defaultSource;
+        }
+
+        public override string TargetWorkingCopyPath
+        {
+            get { return m_oProjectContext.GetWorkingCopyPathFor(m_oProjectFile); }
+        }
+    }
+
+    public class ProjectCopyTransition : Transition
+    {
+        public ProjectCopyTransition(IProjectContext pProjectContext, IProjectFile pProjectFile)
+            : base(pProjectContext, pProjectFile)
+        { }
+
+        public override AStudioProjectDocComponent.DocType TargetWorkingCopyState
+        {
+            get
+            {
+                // A conflict takes priority over every file state.
+                if (m_oProjectContext.HasConflictFor(m_oProjectFile))
+                {
+                    return AStudioProjectDocComponent.DocType.eSTUDIOConflict;
+                }
+
+                // Only an Available file may come back as an offline edit; a file checked out by
+                // the current user becomes eSTUDIOCopy. Any state not listed throws.
+                switch (m_oProjectFile.State)
+                {
+                    case ProjectFileState.Available:
+                        if (m_oProjectContext.HasRogueEdit(m_oProjectFile))
+                        {
+                            return AStudioProjectDocComponent.DocType.eRogueEdit;
+                        }
+                        else
+                        {
+                            return AStudioProjectDocComponent.DocType.eRevuDefault;
+                        }
+                    case ProjectFileState.CheckedOut:
+                        return AStudioProjectDocComponent.DocType.eRevuDefault;
+                    case ProjectFileState.InSession:
+                        return AStudioProjectDocComponent.DocType.eRevuDefault;
+                    case ProjectFileState.CheckedOutByMe:
+                        return AStudioProjectDocComponent.DocType.eSTUDIOCopy;
+                    default:
+                        throw new System.NotSupportedException();
+                }
+            }
+        }
+
+        public override DMSStudioProjectDocument SourceWorkingCopy()
+        {
+            return m_oProjectContext.GetOpenDocumentFor(m_oProjectFile, AStudioProjectDocComponent.DocType.eRevuDefault);
+        }
+
+        public override string TargetWorkingCopyPath
+        {
+            get { return m_oProjectContext.GetActiveCopyPathFor(m_oProjectFile); }
+        }
+    }
+}

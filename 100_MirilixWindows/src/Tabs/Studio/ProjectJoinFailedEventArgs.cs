@@ -1,0 +1,13 @@
+using System;
+using Mirilix.Framework.ExceptionManagement;
+
+namespace Mirilix.Windows.Tabs.Studio
+{
+    /// <summary>
+    /// This carries the exception that stopped the project join.
+    /// </summary>
+    public class ProjectJoinFailedEventArgs : FailedEventArgs
+    {
+        public ProjectJoinFailedEventArgs(Exception pException) : base(pException) { }
+    }
+}

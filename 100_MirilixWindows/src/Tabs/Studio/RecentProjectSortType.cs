@@ -1,0 +1,12 @@
+namespace Mirilix.Windows.Tabs.Studio
+{
+    /// <summary>
+    /// Sort orders for the recent projects list.
+    /// </summary>
+    public enum RecentProjectSortType
+    {
+        ByDateCreated,
+        ByName,
+        ByID
+    }
+}

@@ -1,0 +1,12 @@
+using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
+
+namespace Mirilix.Windows.Tabs.Studio.Services.Abstractions
+{
+    /// <summary>
+    /// A check-in transition that records a comment.
+    /// </summary>
+    public interface ICheckinFileTransition : IFileTransition
+    {
+        void CheckinWithComment(IProjectFileToken pToken, string pComment);
+    }
+}

@@ -1,0 +1,12 @@
+using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
+
+namespace Mirilix.Windows.Tabs.Studio.Services.Abstractions
+{
+    /// <summary>
+    /// Checks the file out and updates the active document.
+    /// </summary>
+    public interface ICheckoutFileTransition : IFileTransition
+    {
+        void Checkout(IProjectFileToken pToken);
+    }
+}

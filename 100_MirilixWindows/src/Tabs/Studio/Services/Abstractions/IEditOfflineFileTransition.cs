@@ -1,0 +1,12 @@
+using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
+
+namespace Mirilix.Windows.Tabs.Studio.Services.Abstractions
+{
+    /// <summary>
+    /// Takes a file for offline editing.
+    /// </summary>
+    public interface IEditOfflineFileTransition : IFileTransition
+    {
+        void EditOffline(IProjectFileToken pToken);
+    }
+}

@@ -1,0 +1,12 @@
+using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
+
+namespace Mirilix.Windows.Tabs.Studio.Services.Abstractions
+{
+    /// <summary>
+    /// Common base of file transitions; refreshes the active document for a token.
+    /// </summary>
+    public interface IFileTransition
+    {
+        void UpdateActiveDocument(IProjectFileToken pToken);
+    }
+}

@@ -1,0 +1,12 @@
+using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
+
+namespace Mirilix.Windows.Tabs.Studio.Services.Abstractions
+{
+    /// <summary>
+    /// Like the open transition, but for the project copy.
+    /// </summary>
+    public interface IOpenProjectCopyFileTransition : IFileTransition
+    {
+        void DownloadIfNecessary(IProjectFileToken pToken);
+    }
+}

@@ -1,0 +1,12 @@
+using DradeZa.DocumentManagementSystems;
+
+namespace Mirilix.Windows.Tabs.Studio.Services.Abstractions
+{
+    /// <summary>
+    /// Converts a DMS document into a project copy.
+    /// </summary>
+    public interface IProjectCopyConversionService
+    {
+        void ConvertToProjectCopy(DMSStudioProjectDocument dmsDocument);
+    }
+}

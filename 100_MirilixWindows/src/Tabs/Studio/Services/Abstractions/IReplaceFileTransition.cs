@@ -1,0 +1,13 @@
+using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
+
+namespace Mirilix.Windows.Tabs.Studio.Services.Abstractions
+{
+    /// <summary>
+    /// Asks the user to pick a replacement file and throws if they cancel.
+    /// </summary>
+    public interface IReplaceFileTransition : IFileTransition
+    {
+        void PromptUserToSpecifyFile(IProjectFileToken pToken);
+        void ThrowIfPromptUserToSpecifyFileCanceled(IProjectFileToken pToken);
+    }
+}

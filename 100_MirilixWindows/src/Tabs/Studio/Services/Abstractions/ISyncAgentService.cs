@@ -1,0 +1,14 @@
+using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
+
+namespace Mirilix.Windows.Tabs.Studio.Services.Abstractions
+{
+    /// <summary>
+    /// Works on a file token rather than a ProjectFile; downloads only when needed.
+    /// </summary>
+    public interface ISyncAgentService
+    {
+        void DownloadIfNecessary(IProjectFileToken targetFileToken);
+
+        void UpdateActiveDocument(IProjectFileToken targetFileToken);
+    }
+}

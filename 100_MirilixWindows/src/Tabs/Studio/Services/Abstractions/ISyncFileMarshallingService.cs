@@ -1,0 +1,12 @@
+using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
+
+namespace Mirilix.Windows.Tabs.Studio.Services.Abstractions
+{
+    /// <summary>
+    /// Points the project copy reference at the synced file for this token.
+    /// </summary>
+    public interface ISyncFileMarshallingService
+    {
+        void UpdateProjectCopyFileReference(IProjectFileToken targetFileToken);
+    }
+}

@@ -1,0 +1,12 @@
+using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
+
+namespace Mirilix.Windows.Tabs.Studio.Services.Abstractions
+{
+    /// <summary>
+    /// Downloads if necessary during a sync.
+    /// </summary>
+    public interface ISyncFileTransition : IFileTransition
+    {
+        void DownloadIfNecessary(IProjectFileToken pToken);
+    }
+}

@@ -1,0 +1,12 @@
+using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
+
+namespace Mirilix.Windows.Tabs.Studio.Services.Abstractions
+{
+    /// <summary>
+    /// Undoes the checkout of a file.
+    /// </summary>
+    public interface IUndoCheckoutFileTransition : IFileTransition
+    {
+        void UndoCheckout(IProjectFileToken pToken);
+    }
+}

@@ -1,0 +1,48 @@
+using System.ComponentModel.Design;
+using System.Windows;
+using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
+using Mirilix.Windows.Tabs.Studio.Models.Transitions;
+using Mirilix.Windows.Tabs.Studio.Models.Transitions.Abstractions;
+using Mirilix.Windows.Tabs.Studio.Services.Abstractions;
+using Mirilix.Windows.Tabs.Studio.Specifications;
+using DradeZa;
+using DradeZa.MeasurementEngine.Types;
+using DradeZa.PDFTypes;
+using Mirilix.Windows.Tabs.Studio.UIModels;
+using Mirilix.Windows.Tabs.Studio.Views;
+using Mirilix.Windows.Tabs.Studio.Utilities;
+
+namespace Mirilix.Windows.Tabs.Studio.Services
+{
+	public class ActiveSyncFileTransition : FileTransition, ISyncFileTransition
+	{
+		public ActiveSyncFileTransition(IProjectContext pProjectContext) : base(pProjectContext) { }
+
+		public void DownloadIfNecessary(IProjectFileToken pToken)
+		{
+            var oProjectFileSpecification = new ProjectFileDownloadSpecification(m_oProjectContext);
+			// Download happens only when the specification says the file needs it; otherwise the
+			// temp path is left untouched.
+			if (oProjectFileSpecification.IsSpecifiedBy(pToken.ProjectFile))
+			{
+				m_oProjectContext.DownloadProjectFileTo(pToken.TempFilePath, pToken.ProjectFile);
+			}
+		}
+
+		protected override void TaskSpecificWork(IProjectFileToken pToken)
+		{
+			if (pToken.UpdateRequired)
+			{
+				// Delete must come first: the replace step uses File.Copy without overwrite, which
+				// fails if a project copy already exists.
+				Marshal.DeleteProjectCopy(pToken.ProjectFile);
+				Marshal.ReplaceProjectCopyWithSpecifiedPath(pToken.ProjectFile, pToken.TempFilePath);
+			}
+		}
+
+		protected override ITransition CreateTransition(IProjectFile pProjectFile)
+		{
+			return new SyncTransition(m_oProjectContext, pProjectFile);
+		}
+	}
+}

@@ -1,0 +1,142 @@
+using System.IO;
+using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
+using Mirilix.Windows.Tabs.Studio.Services.Abstractions;
+
+namespace Mirilix.Windows.Tabs.Studio.Services
+{
+	public class ProjectFileMarshallingService : IProjectFileMarshallingService
+	{
+		private readonly IProjectPathProvider m_oPathProvider;
+
+		public ProjectFileMarshallingService(IProjectPathProvider pProjectPathProvider)
+		{
+			m_oPathProvider = pProjectPathProvider;
+		}
+
+		public bool IsWorkingCopyReady(IProjectFile pProjectFile)
+		{
+			string path = m_oPathProvider.GetWorkingCopyPathFor(pProjectFile);
+			return File.Exists(path);
+		}
+
+		public bool IsProjectCopyReady(IProjectFile pProjectFile)
+		{
+			string path = m_oPathProvider.GetProjectCopyPathFor(pProjectFile);
+			return File.Exists(path);
+		}
+
+		public void ReplaceProjectCopyWithWorkingCopy(IProjectFile pProjectFile)
+		{
+			string projectCopyPath = m_oPathProvider.GetProjectCopyPathFor(pProjectFile);
+			string workingCopyPath = m_oPathProvider.GetWorkingCopyPathFor(pProjectFile);
+			// File.Copy without overwrite throws if the destination already exists, so callers
+			// delete the target first.
+			File.Copy(workingCopyPath, projectCopyPath);
+			// Project copies are kept read-only; working copies are set back to Normal so they
+			// stay editable.
+			File.SetAttributes(projectCopyPath, FileAttributes.ReadOnly);
+		}
+
+		public void ReplaceWorkingCopyWithProjectCopy(IProjectFile pProjectFile)
+		{
+			string projectCopyPath = m_oPathProvider.GetProjectCopyPathFor(pProjectFile);
+			string workingCopyPath = m_oPathProvider.GetWorkingCopyPathFor(pProjectFile);
+			File.Copy(projectCopyPath, workingCopyPath);
+			File.SetAttributes(workingCopyPath, FileAttributes.Normal);
+		}
+
+		public void ReplaceProjectCopyWithSpecifiedPath(IProjectFile pProjectFile, string pPath)
+		{
+			string projectCopyPath = m_oPathProvider.GetProjectCopyPathFor(pProjectFile);
+			File.Copy(pPath, projectCopyPath);
+			File.SetAttributes(projectCopyPath, FileAttributes.ReadOnly);
+		}
+
+		public void ReplaceWorkingCopyWithSpecifiedPath(IProjectFile pProjectFile, string pPath)
+		{
+			string workingCopyPath = m_oPathProvider.GetWorkingCopyPathFor(pProjectFile);
+			File.Copy(pPath, workingCopyPath);
+			File.SetAttributes(workingCopyPath, FileAttributes.Normal);
+		}
+
+		public void ExtractProjectCopytoSpecifiedPath(IProjectFile pProjectFile, string pPath)
+		{
+			string projectCopyPath = m_oPathProvider.GetProjectCopyPathFor(pProjectFile);
+
+			// If the file already exists, delete it first
+			if (File.Exists(pPath))
+			{
+				// First change the mode to writable
+				File.SetAttributes(pPath, FileAttributes.Normal);
+				File.Delete(pPath);
+			}
+
+			File.Copy(projectCopyPath, pPath);
+			// By default the files are readonly, change them to writable also
+			File.SetAttributes(pPath, FileAttributes.Normal);
+		}
+
+		public void ExtractWorkingCopyToSpecifiedPath(IProjectFile pProjectFile, string pPath)
+		{
+			string workingCopyPath = m_oPathProvider.GetWorkingCopyPathFor(pProjectFile);
+
+			// If the file already exists, delete it first
+			if (File.Exists(pPath))
+			{
+				// First change the mode to writable
+				File.SetAttributes(pPath, FileAttributes.Normal);
+				File.Delete(pPath);
+			}
+
+			File.Copy(workingCopyPath, pPath);
+			// By default the files are readonly, change them to writable also
+			File.SetAttributes(pPath, FileAttributes.Normal);
+		}
+
+		public void DeleteProjectCopy(IProjectFile pProjectFile)
+		{
+			string projectCopyPath = m_oPathProvider.GetProjectCopyPathFor(pProjectFile);
+
+			if (File.Exists(projectCopyPath))
+			{
+				// Project copies are read-only, so the attribute is cleared before delete; working
+				// copies skip this since they are kept Normal.
+				File.SetAttributes(projectCopyPath, FileAttributes.Normal);
+				File.Delete(projectCopyPath);
+			}
+		}
+
+		public void DeleteWorkingCopy(IProjectFile pProjectFile)
+		{
+			string workingCopyPath = m_oPathProvider.GetWorkingCopyPathFor(pProjectFile);
+
+			if (File.Exists(workingCopyPath))
+			{
+				File.Delete(workingCopyPath);
+			}
+		}
+
+		public void DeleteProjectCopyDir(IProjectFile pProjectFile)
+		{
+			string projectCopyPath = m_oPathProvider.GetProjectCopyPathFor(pProjectFile);
+			string projectCopyDirPath = Path.GetDirectoryName(projectCopyPath);
+
+			if (Directory.Exists(projectCopyDirPath))
+			{
+				// Recursive delete removes the whole containing folder, not only this file's copy.
+				Directory.Delete(projectCopyDirPath, true);
+			}
+		}
+
+		public void DeleteWorkingCopyDir(IProjectFile pProjectFile)
+		{
+			string workingCopyPath = m_oPathProvider.GetWorkingCopyPathFor(pProjectFile);
+			string workingCopyDirPath = Path.GetDirectoryName(workingCopyPath);
+
+			if (Directory.Exists(workingCopyDirPath))
+			{
+				Directory.Delete(workingCopyDirPath, true);
+			}
+		}
+	}
+}

@@ -1,0 +1,27 @@
+using Mirilix.Studio.Client;
+using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
+using Mirilix.Windows.Tabs.Studio.Specifications.Abstractions;
+
+namespace Mirilix.Windows.Tabs.Studio.Specifications {
+    /// <summary>
+    /// A file needs downloading only when the server supports opening revisions and its local
+    /// project copy calls for it.
+    /// </summary>
+    public class ProjectFileDownloadSpecification : ISpecification<IProjectFile> {
+        private readonly IProjectContext _projectContext;
+
+        public ProjectFileDownloadSpecification(IProjectContext pProjectContext) {
+            _projectContext = pProjectContext;
+        }
+
+        public bool IsSpecifiedBy(IProjectFile target) {
+            // Without revision support, the answer is always false and the local path is never
+            // looked up.
+            if (!_projectContext.IsFeatureSupported(Feature.ProjectOpenRevision)) {
+                return false;
+            }
+            string localFilePath = _projectContext.GetProjectCopyPathFor(target);
+            return target.DownloadRequired(localFilePath);
+        }
+    }
+}

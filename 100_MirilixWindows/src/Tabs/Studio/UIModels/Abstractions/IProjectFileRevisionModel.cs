@@ -1,0 +1,20 @@
+using System;
+using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
+using Mirilix.Windows.Tabs.Studio.StudioEventArgs;
+
+namespace Mirilix.Windows.Tabs.Studio.UIModels.Abstractions
+{
+    /// <summary>
+    /// Revision list for a file. RevisionRefreshEvent is raised when the list changes, and opening
+    /// or restoring a revision acts on the given entry.
+    /// </summary>
+    public interface IProjectFileRevisionModel : IModel
+    {
+        IProjectContext ProjectContext { get; }
+        event Action<RevisionRefreshEventArgs> RevisionRefreshEvent;
+        void UpdateRevisions();
+        void OpenRevision(IProjectFileRevision target);
+        void RestoreRevision(IProjectFileRevision target);
+
+    }
+}

@@ -1,0 +1,23 @@
+using Mirilix.Windows.Tabs.Studio.Projects;
+using System;
+
+namespace Mirilix.Windows.Tabs.Studio
+{
+	public class UnloadingActiveProjectEventArgs : EventArgs
+	{
+		private readonly IProjectContext mProjectContext;
+
+		/// <summary>
+		/// The context is stored as given, so handlers should not assume it is non-null.
+		/// </summary>
+		public UnloadingActiveProjectEventArgs(IProjectContext pProjectContext)
+		{
+			mProjectContext = pProjectContext;
+		}
+
+		public IProjectContext ProjectContext
+		{
+			get { return mProjectContext; }
+		}
+	}
+}

@@ -1,0 +1,14 @@
+using Mirilix.Windows.Tabs.Studio.Controllers;
+using Mirilix.Studio.Data.ResponseObjects;
+using System.Collections.Generic;
+
+namespace Mirilix.Windows.Tabs.Studio.Views
+{
+    public interface IMigrationOptionsView : IView<IMigrationOptionsController>
+    {
+        /// <summary>
+        /// Adds a whole batch of projects in one call.
+        /// </summary>
+        void AddItems(IEnumerable<Project> project);
+    }
+}

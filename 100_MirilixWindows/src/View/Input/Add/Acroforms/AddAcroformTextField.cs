@@ -1,0 +1,171 @@
+using System.Drawing;
+using System.Windows.Forms;
+using Mirilix.Core.Graphics;
+using Mirilix.Core.Localization;
+using Mirilix.Core.Utilities;
+using DradeZa;
+using DradeZa.Annotations;
+using DradeZa.Forms;
+using Mirilix.Revu.Model.Core.Interfaces.ApplicationModels.Interactions.Add;
+using Mirilix.Windows.Support.Annotations;
+using Mirilix.Windows.Support.Units;
+
+namespace Mirilix.Windows.View.Input.Add.Acroforms
+{
+    /// <summary>
+    /// Tool that places a text field. A click uses the default size at the snapped point, and a
+    /// drag uses the dragged rectangle.
+    /// </summary>
+    public class AddAcroformTextField : AAddAcroFormField, IAddAnnotation
+    {
+        /// <summary>
+        /// Set once a placed field has taken the template's name. It is cleared in
+        /// BuildTempAnnotation, so only the first field after each rebuild reuses that name.
+        /// </summary>
+        private bool tempFieldNameUsed;
+        private const int DefaultWidth = 250;
+        private const int DefaultHeight = 35;
+
+		public AddAcroformTextField(InputManager pInputManager, UnitsManager pUnitsManager,
+			BatchAnnotationManager pBatchAnnotationManager, string pKey) : base(pInputManager, pUnitsManager,
+			pBatchAnnotationManager, pKey)
+		{
+			this.OnSelectRectangle += AddAcroformTextField_OnSelectRectangle;
+        }
+
+        public override bool SingleClick(MouseEventArgs e)
+        {
+            var canvas = this.ActiveDocumentCanvas;
+            var doc = canvas.DocumentContext;
+            if (doc is null) return false;
+
+            var rMouse = new BBPointF(e.X, e.Y);
+			rMouse = Redline.Core.UnitsManager.GetSnapPointScreen(canvas, rMouse, this.SupportSnapToContent, this.SupportSnapToMarkup);
+
+            // Default size scaled by doc.Scale, so at a scale of 1.5 a click gives a 375 by 52.5
+            // screen rectangle.
+            var defSize = new BBRectangleF(rMouse.X, rMouse.Y,
+                AddAcroformTextField.DefaultWidth * doc.Scale, AddAcroformTextField.DefaultHeight * doc.Scale);
+            this.AddAcroformTextField_OnSelectRectangle(defSize, false);
+            return true;
+        }
+
+        private void AddAcroformTextField_OnSelectRectangle(BBRectangleF pRectangle, bool pRightToLeft)
+        {
+            var canvas = this.ActiveDocumentCanvas;
+            var doc = canvas.DocumentContext;
+            if (doc == null) return;
+
+            var page = doc.ActivePage;
+            var rectInPdf = canvas.ScreenToPDF(pRectangle);
+
+            this.BatchAnnotationManager.Begin(doc.Document, CoreLoc.Translated.StrAddTextField, doc.GetPagePosition());
+            AnnotationWidget fieldWidget;
+            try
+            {
+                var acroForm = doc.Document.DocCatalog.CreateAcroForm();
+                var textField = acroForm.AddField(FormFieldTypeEnu.Text, page) as AcroFormFieldText;
+                fieldWidget = textField.Widget;
+                fieldWidget.Edit();
+                fieldWidget.RectangleF = rectInPdf;
+
+                if (Redline.Core.TempAnnotation is AnnotationWidget tempWidget)
+                {
+                    tempWidget.Rebuild();
+                    fieldWidget.SetData(tempWidget.GetData(), false, false);
+                    // Set again after SetData so the copied template data does not decide where
+                    // the field goes.
+                    fieldWidget.RectangleF = rectInPdf;
+                    fieldWidget.Orientation = page.Rotate;
+                    var tempField = tempWidget.FormField as AcroFormFieldText;
+                    // Later fields keep the name AddField gave them, which avoids a second field
+                    // with the template's name.
+                    if (!this.tempFieldNameUsed)
+                    {
+                        textField.NameFull = tempField.NameFull;
+                        textField.NamePartial = tempField.NamePartial;
+                        this.tempFieldNameUsed = true;
+                    }
+
+                    textField.NameAlternate = tempField.NameAlternate;
+                    textField.Flags = tempField.Flags;
+                    textField.Rebuild();
+                    fieldWidget.Rebuild();
+                    // Runs after the names are final, because the group is looked up by NameFull.
+                    textField.MoveFieldToGroup(acroForm, textField.NameFull, out _);
+
+                    // The template field is removed once copied. The temp document may have no
+                    // AcroForm.
+                    if (Redline.Core.TempDocument.DocCatalog.AcroForm != null)
+                        Redline.Core.TempDocument.DocCatalog.AcroForm.DeleteField(tempField);
+                }
+                else
+                {
+                    fieldWidget.Rebuild();
+                }
+            }
+            finally
+            {
+                // The batch is always ended, even if field creation throws.
+                this.BatchAnnotationManager.End(doc.Document);
+            }
+
+            doc.ActiveAnnotation = fieldWidget;
+            // Outside sticky mode, the tool ends after placing one field.
+            if (!this.InputManager.StickyInterractionMode)
+            {
+                this.InputManager.PopInteraction();
+            }
+
+            Redline.Core.DoViewRefresh(page.Document, GraphicsUtil.RefreshFlags.Display);
+        }
+
+        public override string Message
+        {
+            get { return CoreLoc.Translated.StrAddTextFieldMsg; }
+        }
+
+        /// <summary>
+        /// Builds the preview template in the temp document. It gets a generated unique name only
+        /// when the document already has a text field.
+        /// </summary>
+        public void BuildTempAnnotation()
+        {
+            if (!this.CheckCleanTempAnnotation<AnnotationWidget>()) return;
+            var doc = this.ActiveDocumentCanvas.DocumentContext;
+            if (doc == null) return;
+
+            string uniqueName = null;
+            var acroForm = doc.Document.DocCatalog.AcroForm;
+            if (acroForm?.Fields != null)
+            {
+                foreach (var aForm in acroForm.Fields)
+                {
+                    var text = aForm as AcroFormFieldText;
+                    if (text == null)
+                        continue;
+
+                    uniqueName = acroForm.GenerateName(aForm, CoreLoc.Translated.StrAcroformTextBoxName, 1);
+                    break;
+                }
+            }
+            
+            var tempForm = Redline.Core.TempDocument.DocCatalog.CreateAcroForm();
+            // Cleared so the template is the only field in the temp form.
+            tempForm.Fields?.Clear();
+            var tempTextBox = tempForm.AddField(FormFieldTypeEnu.Text, Redline.Core.TempPage) as AcroFormFieldText;
+            if (uniqueName != null)
+            {
+                tempTextBox.NameFull = uniqueName;
+                tempTextBox.NamePartial = uniqueName;
+            }
+
+            var widget = tempTextBox.Widget;
+            Redline.Core.TempAnnotation = widget;
+            widget.Rebuild();
+            this.tempFieldNameUsed = false;
+        }
+
+        public bool ShowTempAnnotationInProperties => true;
+    }
+}

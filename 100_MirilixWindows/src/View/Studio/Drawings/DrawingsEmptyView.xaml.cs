@@ -1,0 +1,19 @@
+using Mirilix.Revu.ViewModel.Core.Studio.Drawings;
+using System.Windows.Controls;
+
+namespace Mirilix.Windows.View.Studio.Drawings
+{
+    /// <summary>
+    /// Interaction logic for DrawingsEmptyView.xaml
+    /// </summary>
+    public partial class DrawingsEmptyView : UserControl
+    {
+        /// <summary>
+        /// Behaviour comes from the XAML and its bound view model.
+        /// </summary>
+        public DrawingsEmptyView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Mirilix.DistilleryMS
+{
+    /// <summary>
+    /// Ordinal values follow the listed order, starting at 0.
+    /// </summary>
+    public enum AliasLevel
+    {
+        None, Low, Hight
+    }
+}

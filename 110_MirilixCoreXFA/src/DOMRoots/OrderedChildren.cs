@@ -1,0 +1,8 @@
+using System.Collections.Generic;
+
+namespace Mirilix.Core.XFA.DOMRoots
+{
+    internal class OrderedChildren : List<XFATreeNode>
+    {
+    }
+}

@@ -1,0 +1,16 @@
+namespace Mirilix.Core.XFA
+{
+    /// <summary>
+    /// Says where a piece of content falls when layout splits it; SPLIT_NONE = 0 is the default for
+    /// unsplit content.
+    /// </summary>
+    public enum LayoutContentSplitType
+    {
+        SPLIT_NONE = 0,
+        SPLIT_TOP = 1,
+
+        SPLIT_MIDDLE = 2,
+
+        SPLIT_BOTTOM = 3
+    }
+}

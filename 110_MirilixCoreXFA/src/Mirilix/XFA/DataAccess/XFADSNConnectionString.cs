@@ -1,0 +1,9 @@
+namespace Mirilix.XFA.DataAccess
+{
+    /// <summary>
+    /// Has no members.
+    /// </summary>
+    class XFADSNConnectionString
+    {
+    }
+}

@@ -1,0 +1,213 @@
+namespace Mirilix.Studio.Collaboration
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Net;
+    using System.Text;
+
+    public class TransportEncoder
+    {
+        public byte[] Encode(string pCommand, Dictionary<string, string> pData)
+        {
+            pData["command"] = pCommand;
+            StringBuilder builder = new StringBuilder();
+            builder.Append('{');
+            foreach (string str in pData.Keys)
+            {
+                if (builder.Length > 1)
+                {
+                    builder.Append(',');
+                }
+                string str2 = pData[str];
+                builder.Append('"');
+                foreach (char ch in str)
+                {
+                    if (ch == '"' || ch == '\\')
+                    {
+                        builder.Append('\\');
+                    }
+                    builder.Append(ch);
+                }
+                builder.Append('"');
+                builder.Append(':');
+                builder.Append('"');
+                foreach (char ch2 in str2)
+                {
+                    if (ch2 == '"' || ch2 == '\\')
+                    {
+                        builder.Append('\\');
+                    }
+                    builder.Append(ch2);
+                }
+                builder.Append('"');
+            }
+            builder.Append('}');
+            return Encoding.UTF8.GetBytes(builder.ToString());
+        }
+
+        public Transport Decode(byte[] pBuffer, int pBytes)
+        {
+            bool flag = false;
+            StringBuilder builder = new StringBuilder();
+            Dictionary<string, string> dictionary = new Dictionary<string, string>();
+            string str = null;
+            bool flag2 = false;
+            string pCommand = string.Empty;
+            foreach (char ch in Encoding.UTF8.GetString(pBuffer, 0, pBytes))
+            {
+                switch (ch)
+                {
+                    case ' ':
+                        if (flag)
+                        {
+                            builder.Append(ch);
+                        }
+                        break;
+
+                    case '"':
+                        if (flag)
+                        {
+                            if (flag2)
+                            {
+                                builder.Append(ch);
+                                break;
+                            }
+                            flag = false;
+                        }
+                        else
+                        {
+                            flag = true;
+                        }
+                        break;
+
+                    case '{':
+                        if (flag)
+                        {
+                            builder.Append(ch);
+                        }
+                        else if (builder.Length > 0)
+                        {
+                            throw new Exception("Invalid transport JSON");
+                        }
+                        break;
+
+                    case '}':
+                        if (flag)
+                        {
+                            builder.Append(ch);
+                        }
+                        else
+                        {
+                            string str2 = builder.ToString();
+                            dictionary[str] = str2;
+                            str = null;
+                            builder.Length = 0;
+                            if (!dictionary.TryGetValue("command", out pCommand))
+                            {
+                                throw new Exception("Invalid transport JSON");
+                            }
+                        }
+                        break;
+
+                    case ',':
+                        if (flag)
+                        {
+                            builder.Append(ch);
+                        }
+                        else
+                        {
+                            string str3 = builder.ToString();
+                            dictionary[str] = str3;
+                            str = null;
+                            builder.Length = 0;
+                        }
+                        break;
+
+                    case ':':
+                        if (flag)
+                        {
+                            builder.Append(ch);
+                        }
+                        else
+                        {
+                            str = builder.ToString();
+                            if (string.IsNullOrEmpty(str))
+                            {
+                                throw new Exception("Invalid transport JSON key");
+                            }
+                            builder.Length = 0;
+                        }
+                        break;
+
+                    case '\\':
+                        if (!flag)
+                        {
+                            throw new Exception("Invalid transport JSON");
+                        }
+                        if (!flag2)
+                        {
+                            flag2 = true;
+                            continue;
+                        }
+                        builder.Append(ch);
+                        break;
+
+                    default:
+                        if (flag)
+                        {
+                            builder.Append(ch);
+                        }
+                        else
+                        {
+                            throw new Exception("Invalid transport JSON");
+                        }
+                        break;
+                }
+                flag2 = false;
+            }
+            return new Transport(pCommand, dictionary);
+        }
+
+        public Dictionary<string, string> GetDataFromParams(params string[] pData)
+        {
+            Dictionary<string, string> dictionary = new Dictionary<string, string>();
+            if (pData != null)
+            {
+                if ((pData.Length % 2) != 0)
+                {
+                    throw new Exception("a key is missing a value or a value doesnt have a key");
+                }
+                for (int i = 0; i < pData.Length; i += 2)
+                {
+                    string key = pData[i];
+                    string str2 = pData[i + 1];
+                    if (str2 != null)
+                    {
+                        dictionary[key] = str2;
+                    }
+                }
+            }
+            return dictionary;
+        }
+
+        public EndPoint ParseEndPoint(string value)
+        {
+            if (value == null)
+            {
+                throw new ArgumentNullException("s");
+            }
+            if (value == string.Empty)
+            {
+                throw new ArgumentException("s");
+            }
+            string[] strArray = value.Split(new char[] { ':' });
+            if (strArray.Length != 2)
+            {
+                throw new FormatException("s");
+            }
+            IPAddress address = IPAddress.Parse(strArray[0]);
+            int port = int.Parse(strArray[1]);
+            return new IPEndPoint(address, port);
+        }
+    }
+}

@@ -1,0 +1,69 @@
+namespace Mirilix.Studio
+{
+    using Mirilix.Studio.Collaboration;
+    using Mirilix.Studio.Data.CacheModel;
+    using Collaboration;
+    using Demeanor;
+    using System;
+    using System.Collections.Generic;
+    using System.Linq;
+    using System.Net;
+
+    public class WebAPIEventFinalizeSession : AStudioServiceOperation
+    {
+        public WebAPIEventFinalizeSession(IServer server, Dictionary<string, string> pData) : base(server, (EndPoint)null, pData)
+        {
+        }
+
+        protected override void ExecuteInternal()
+        {
+            var num = -1;
+            string errorMessage = null;
+            try
+            {
+                string str;
+                string str2;
+                ServerUser finalizingUser;
+                ServerSession session;
+                List<ServerUser> users;
+                int num2;
+                int sessionID;
+                int userID;
+                str = Data[StringEncryptor.ᐁ("ᒾᓜᓎᓛᒲᒭ")];
+                str2 = Data[StringEncryptor.ᐁ("ᒼᓎᓜᓜᓒᓘᓗᒲᒭ")];
+                if (!int.TryParse(str2, out sessionID) || !int.TryParse(str, out userID))
+                {
+                    Log(string.Format(StringEncryptor.ᐁ("ᒮᓛᓛᓘᓛᒣᒉᓀᓎᓋᒪᒹᒲᒮᓟᓎᓗᓝᒾᓙᓍᓊᓝᓎᒪᓝᓝᓎᓗᓍᓎᓎᒪᓌᓌᓎᓜᓜᒉᓌᓘᓞᓕᓍᒉᓗᓘᓝᒉᓙᓊᓛᓜᓎᒉᓒᓝᓜᒉᓙᓊᓛᓊᓖᓎᓝᓎᓛᓜᒣᒉᒼᓎᓜᓜᓒᓘᓗᒲᒭᒣᒉᓤᒙᓦᒕᒉᒾᓜᓎᓛᒲᒭᒣᒉᓤᒚᓦ"), str2, str));
+                }
+                else
+                {
+                    finalizingUser = Cache.ServerUsers.FirstOrDefault(p => (p.Session != null) && (p.UserID == userID) && (p.Session.SessionID == sessionID));
+                    session = Cache.ServerSessions.FirstOrDefault(s => s.SessionID == sessionID);
+                    users = session.Users.ToList<ServerUser>();
+                    num2 = 0;
+                    foreach (var serverUser in users)
+                    {
+                        if (serverUser != finalizingUser)
+                        {
+                            var endPoint = Encoder.ParseEndPoint(serverUser.EndPoint);
+                            Server.Send(endPoint, StringEncryptor.ᐁ("ᒮᒪᒫ"), new string[] { StringEncryptor.ᐁ("ᒪᒫᒽ"), num2.ToString() });
+                            ClearUserSession(serverUser);
+                            ProcessExitSession(serverUser, session, out num, out errorMessage, StringEncryptor.ᐁ("ᒵᓎᓏᓝᒉᒼᓎᓜᓜᓒᓘᓗ"));
+                        }
+                    }
+                    var endPoint2 = Encoder.ParseEndPoint(finalizingUser.EndPoint);
+                    Server.Send(endPoint2, StringEncryptor.ᐁ("ᒮᒪᒾ"), new string[0]);
+                }
+            }
+            catch (Exception exception)
+            {
+                errorMessage = string.Format(StringEncryptor.ᐁ("ᒪᓗᒉᓞᓗᓔᓗᓘᓠᓗᒉᓎᓛᓛᓘᓛᒉᓑᓊᓜᒉᓘᓌᓌᓞᓛᓎᓍᒣᒉᓤᒙᓦ"), exception);
+                num = 99998;
+            }
+            finally
+            {
+                this.Log(StringEncryptor.ᐁ("ᒯᓒᓗᓊᓕᓒᓣᓎᒉᒼᓎᓜᓜᓒᓘᓗ"), num, errorMessage, new string[0]);
+            }
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using System;
+using System.Runtime.Serialization;
+
+namespace Mirilix.Studio.HttpServices
+{
+    /// <summary>
+    /// Carries the copy target folder and the new file name. The async callback and state are
+    /// serialized as data members too.
+    /// </summary>
+    [DataContract(Namespace = "")]
+    public class BeginCopyProjectFileRequest
+    {
+        [DataMember] public string UserToken;
+        [DataMember] public string PublicProjectID;
+        [DataMember] public int ProjectItemID;
+        [DataMember] public int DestinationFolderID;
+        [DataMember] public string NewFileName;
+        [DataMember] public AsyncCallback asyncCallback;
+        [DataMember] public object asyncState;
+    }
+}

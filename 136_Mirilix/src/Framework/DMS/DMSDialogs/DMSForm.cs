@@ -1,0 +1,2 @@
+namespace Mirilix.Framework.DMS.DMSDialogs {
+}

@@ -1,0 +1,797 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Cache;
+using System.Security.Cryptography.X509Certificates;
+using System.Security.Permissions;
+using System.Web.Services;
+using System.Web.Services.Configuration;
+using System.Web.Services.Description;
+using System.Web.Services.Protocols;
+using System.Windows.Forms;
+using System.Xml.Serialization;
+using Mirilix;
+using Mirilix.Core.Utilities;
+using Mirilix.Framework.DMS.DMSDialogs;
+using Mirilix.Framework.DMS.SharePoint.SoapSupport;
+using DradeZa;
+using DradeZa.Util;
+using Mirilix.Properties;
+using Mirilix.Framework;
+
+
+namespace Mirilix.Framework.DMS.SharePoint
+{
+	public partial class DMSSharePoint : ADMS
+	{
+		private bool InitDwsService()
+		{
+			try
+			{
+				ced = new SharePointDwsSvc(cdc + "_vti_bin/Dws.asmx");
+				ConfigureSoapClient(ced);
+				return true;
+			}
+			catch (Exception ex)
+			{
+				PDFUtil.Report.Err(ex);
+				return false;
+			}
+		}
+
+		private bool InitPeopleService()
+		{
+			try
+			{
+				ceh = new SharePointPeopleSvc(cdc + "_vti_bin/People.asmx");
+				ConfigureSoapClient(ceh);
+				return true;
+			}
+			catch (Exception ex)
+			{
+				PDFUtil.Report.Err(ex);
+				return false;
+			}
+		}
+
+		/// <summary>
+		/// Credential precedence is cookie-based login, then client certificates, then default
+		/// Windows credentials, then explicit name and password, with the domain only when one is
+		/// set.
+		/// </summary>
+		private void ConfigureSoapClient(SoapHttpClientProtocol pClient)
+		{
+			if (cdj)
+			{
+				pClient.CookieContainer = cdt;
+				pClient.Credentials = new NetworkCredential(cdf, cdg);
+			}
+			else if (cdm)
+			{
+				X509Certificate2Enumerator enumerator = ᐁ().GetEnumerator();
+				while (enumerator.MoveNext())
+				{
+					X509Certificate2 x509Certificate2 = enumerator.Current;
+					pClient.ClientCertificates.Add(x509Certificate2);
+				}
+			}
+			else if (cdi)
+			{
+				pClient.Credentials = CredentialCache.DefaultCredentials;
+			}
+			else if (string.IsNullOrEmpty(cdh))
+			{
+				pClient.Credentials = new NetworkCredential(cdf, cdg);
+			}
+			else
+			{
+				pClient.Credentials = new NetworkCredential(cdf, cdg, cdh);
+			}
+			pClient.AllowAutoRedirect = true;
+			if (WebUtil.ProxyRequired)
+			{
+				IWebProxy systemWebProxy = WebRequest.GetSystemWebProxy();
+				// The proxy gets the same credentials as the service, so it must run after the
+				// credentials branch above; in the certificate branch Credentials is not set here.
+				systemWebProxy.Credentials = pClient.Credentials;
+				pClient.Proxy = systemWebProxy;
+			}
+			else
+			{
+				pClient.Proxy = null;
+			}
+		}
+
+		public override void Uninitialize()
+		{
+			gca();
+			cdb = false;
+		}
+
+		public override bool Login()
+		{
+			bool cancelled;
+			bool saveCredentials = false;
+			return Login(cdc, string.Empty, string.Empty, string.Empty, out cancelled, false, false, ref saveCredentials);
+		}
+
+		private bool Login(out bool pCancelled, bool pSilent, bool pDialogOption)
+		{
+			bool saveCredentials = false;
+			return Login(cdc, string.Empty, string.Empty, string.Empty, out pCancelled, pSilent, pDialogOption, ref saveCredentials);
+		}
+
+		private bool Login(string pLoginName, string pDomain, string pPassword, out bool pCancelled, bool pSilent, bool pDialogOption, ref bool pSaveCredentials)
+		{
+			return Login(cdc, pLoginName, pDomain, pPassword, out pCancelled, pSilent, pDialogOption, ref pSaveCredentials);
+		}
+
+		private bool Login(string pSite, string pLoginName, string pDomain, string pPassword, out bool pCancelled, bool pSilent, bool pDialogOption, ref bool pSaveCredentials)
+		{
+			pCancelled = false;
+			IMainThreadInvoker invoker = Redline.Core.GetInvoker();
+			if (invoker.InvokeRequired)
+			{
+				object[] args = new object[]
+				{
+					pSite,
+					pLoginName,
+					pDomain,
+					pPassword,
+					pCancelled,
+					pSilent,
+					pDialogOption,
+					pSaveCredentials
+				};
+				// Marshals the whole login onto the main thread because it may show dialogs; the
+				// args array is read back afterwards because the out and ref values come back only
+				// through it (index 4 is pCancelled, index 7 is pSaveCredentials).
+				bool result = (bool)invoker.Invoke(new DMSSharePoint.HandlerLogin(Login), args);
+				pCancelled = (bool)args[4];
+				pSaveCredentials = (bool)args[7];
+				return result;
+			}
+			try
+			{
+				if (DMSState != DMSState.loggedIn)
+				{
+					cdc = m_oDMSConfig.Site;
+					if (!string.IsNullOrEmpty(pLoginName))
+					{
+						cdf = pLoginName;
+					}
+					else if (!string.IsNullOrEmpty(m_oDMSConfig.LoginNameNoDomain))
+					{
+						cdf = m_oDMSConfig.LoginNameNoDomain;
+					}
+					if (!string.IsNullOrEmpty(pDomain))
+					{
+						cdh = pDomain;
+					}
+					else if (!string.IsNullOrEmpty(m_oDMSConfig.Domain))
+					{
+						cdh = m_oDMSConfig.Domain;
+					}
+					if (!string.IsNullOrEmpty(pPassword))
+					{
+						cdg = pPassword;
+					}
+					else if (!string.IsNullOrEmpty(m_oDMSConfig.Password))
+					{
+						cdg = m_oDMSConfig.Password;
+					}
+					if (string.IsNullOrEmpty(cdc))
+					{
+						DMSState = DMSState.error;
+						PDFUtil.Report.Err("Cannot attempt SharePoint login because no library site is defined!");
+						return false;
+					}
+					cdm = m_oDMSConfig.CertificateAuthentication;
+					bool hasCredentials = !string.IsNullOrEmpty(cdg) && !string.IsNullOrEmpty(cdf);
+					bool credentialsTried = false;
+					int attempt = 0;
+					int maxAttempts = 3;
+					// With stored credentials and login iteration disabled, only one attempt is
+					// made, so a bad saved password fails at once instead of prompting again.
+					if (hasCredentials && APreferences.Keg.DMSDisableLoginIteration)
+					{
+						maxAttempts = 1;
+					}
+					// The loop always runs at least until the credentials path has been tried;
+					// when default credentials are enabled and no login name is known, the first
+					// pass uses them and maxAttempts grows by one so the explicit-credential
+					// passes still get their full count.
+					do
+					{
+						if (string.IsNullOrEmpty(cdf) && APreferences.Keg.DMSUseDefaultCredentials)
+						{
+							if (attempt == 0)
+							{
+								cdi = true;
+								maxAttempts++;
+							}
+							else
+							{
+								credentialsTried = true;
+							}
+						}
+						else
+						{
+							credentialsTried = true;
+						}
+						if (credentialsTried)
+						{
+							cdi = false;
+						}
+						if (!cdi)
+						{
+							// The dialog is shown only when there is nothing to try yet or the
+							// previous attempt left the state at error; a first pass with saved
+							// credentials goes straight to the connection attempt.
+							if (!hasCredentials || DMSState == DMSState.error)
+							{
+								DialogSharePointLogin dialogSharePointLogin = new DialogSharePointLogin(cdc, pDialogOption);
+								if (!string.IsNullOrEmpty(cdf))
+								{
+									dialogSharePointLogin.LoginName = ᐅ();
+								}
+								dialogSharePointLogin.SaveCredentials = pSaveCredentials;
+								DialogResult dialogResult = dialogSharePointLogin.ShowDialog(ParentForm);
+								if (dialogResult != DialogResult.OK)
+								{
+									// Ignore is not a cancel: it sets the flag and returns without
+									// touching DMSState or pCancelled.
+									if (dialogResult == DialogResult.Ignore)
+									{
+										ᐉ = true;
+										return false;
+									}
+									pCancelled = true;
+									DMSState = DMSState.ready;
+									return false;
+								}
+								else
+								{
+									ᐄ(dialogSharePointLogin.LoginName);
+									cdg = dialogSharePointLogin.PassWord;
+									if (dialogSharePointLogin.SaveCredentials)
+									{
+										pSaveCredentials = true;
+									}
+								}
+							}
+						}
+						// Only the error, ready and loggedOut states start a new connection
+						// attempt; any other state reuses the one in progress.
+						switch (DMSState)
+						{
+						case DMSState.error:
+						case DMSState.ready:
+						case DMSState.loggedOut:
+							gbu();
+							break;
+						}
+						bool bInitFailed = false;
+						// Waits on the connection thread for at most DMSWebTimeout seconds; a
+						// value of 30 waits 30000 ms. A timeout or an exception while waiting
+						// counts as an init failure.
+						if (cda != null)
+						{
+							PDF.Handler handler = delegate
+							{
+								try
+								{
+									bInitFailed = !cda.Join(APreferences.Keg.DMSWebTimeout * 1000);
+								}
+								catch (Exception ex)
+								{
+									PDFUtil.Report.Err(ex);
+									bInitFailed = true;
+								}
+							};
+							DialogSharePointProgress.RunProgress(handler, ᐌ);
+						}
+						// This flag is checked before the timeout result, so when it is false the
+						// method returns without clearing credentials or reporting an error.
+						if (!cdo)
+						{
+							return false;
+						}
+						// Clears the in-memory credentials so the next login prompts instead of
+						// retrying values that may be wrong.
+						if (bInitFailed)
+						{
+							cdf = string.Empty;
+							cdh = string.Empty;
+							cdg = string.Empty;
+							Redline.Core.DoErrorMessage(Resources.ErrStrSharePointInitTimeout);
+							DMSState = DMSState.error;
+							return false;
+						}
+						if (DMSState == DMSState.loggedIn)
+						{
+							// With default credentials the stored name and domain come from the
+							// Windows session, so saving credentials stores those rather than an
+							// empty login name.
+							if (cdi)
+							{
+								cdf = Environment.UserName;
+								cdh = Environment.UserDomainName;
+							}
+							if (pSaveCredentials)
+							{
+								m_oDMSConfig.LoginName = cdf;
+								m_oDMSConfig.Domain = cdh;
+								m_oDMSConfig.Password = cdg;
+								m_oDMSConfig.Save();
+							}
+							// An unknown version triggers a server round trip that also logs the
+							// version; a known version is logged only once per login, guarded by
+							// the flag set in UpdateVersion.
+							if (cdp == SharePointVersion.Unknown)
+							{
+								CheckFileExists(null, true);
+							}
+							else if (!ᐏ)
+							{
+								UpdateVersion(true, true);
+							}
+							return true;
+						}
+						// When this flag is false the loop stops without further attempts, and the
+						// error shown below names a bad site instead of bad credentials.
+						if (!cdn)
+						{
+							break;
+						}
+						attempt++;
+					}
+					while (!credentialsTried || attempt < maxAttempts);
+					if (DMSState == DMSState.error)
+					{
+						if (!pSilent)
+						{
+							cdf = string.Empty;
+							cdg = string.Empty;
+							cdh = string.Empty;
+							// The credential error is shown only once explicit credentials have
+							// been tried, so a failed default-credentials pass alone gives no
+							// message.
+							if (cdn)
+							{
+								if (credentialsTried)
+								{
+									Redline.Core.DoErrorMessage(string.Format(Resources.ErrStrLoginSharePoint, cdc));
+								}
+							}
+							else
+							{
+								Redline.Core.DoErrorMessage(string.Format(Resources.ErrStrLoginSharePointBadSite, cdc));
+							}
+						}
+						return false;
+					}
+					return true;
+				}
+				return true;
+			}
+			catch (Exception ex)
+			{
+				cdf = string.Empty;
+				cdg = string.Empty;
+				cdh = string.Empty;
+				PDFUtil.Report.Err(ex);
+				DMSState = DMSState.error;
+				return false;
+			}
+		}
+
+		private bool CheckFileExists(string pFile, bool pLogVersion)
+		{
+			DMSSharePoint.ba state = new DMSSharePoint.ba();
+			state.pFile = pFile;
+			state.pLogVersion = pLogVersion;
+			state.fuf = this;
+			state.bFileExists = false;
+			DialogSharePointProgress.RunProgress(new PDF.Handler(state.fug), ᐌ);
+			return state.bFileExists;
+		}
+
+		/// <summary>
+		/// Maps the major part of the version string to a SharePointVersion; "15.0.4569" gives "15"
+		/// and SP_2013, any number above 16 gives SP_FUTURE, and anything unparsable stays Unknown.
+		/// A version already known is never recomputed.
+		/// </summary>
+		private void UpdateVersion(bool pLog, bool pAfterLogin)
+		{
+			if (pLog)
+			{
+				string prefix = "";
+				if (pAfterLogin)
+				{
+					prefix = "Successful login... ";
+				}
+				PDFUtil.Report.Msg(string.Format("{0}SharePoint URL: {1} ; SharePoint Version: {2}", prefix, cdc, cdq));
+				ᐏ = true;
+			}
+			if (cdp != SharePointVersion.Unknown)
+			{
+				return;
+			}
+			string majorVersion = cdq.Split(new char[]
+			{
+				'.'
+			})[0];
+			string version;
+			if ((version = majorVersion) != null)
+			{
+				if (version == "12")
+				{
+					cdp = SharePointVersion.SP_2007;
+					return;
+				}
+				if (version == "14")
+				{
+					cdp = SharePointVersion.SP_2010;
+					return;
+				}
+				if (version == "15")
+				{
+					cdp = SharePointVersion.SP_2013;
+					return;
+				}
+				if (version == "16")
+				{
+					cdp = SharePointVersion.SP_2013_O365;
+					return;
+				}
+			}
+			int versionNumber;
+			if (int.TryParse(majorVersion, out versionNumber) && versionNumber > 16)
+			{
+				cdp = SharePointVersion.SP_FUTURE;
+				return;
+			}
+			cdp = SharePointVersion.Unknown;
+		}
+
+		/// <summary>
+		/// Resets every cached login value, path and lookup list so the next login starts from the
+		/// configured site.
+		/// </summary>
+		protected override bool LogoutInternal()
+		{
+			gca();
+			cdc = string.Empty;
+			cdf = string.Empty;
+			cdg = string.Empty;
+			cdh = string.Empty;
+			cde = string.Empty;
+			cdn = false;
+			cdw.Clear();
+			cdv.Clear();
+			cdu.Clear();
+			DMSState = DMSState.loggedOut;
+			ᐊ = false;
+			cea.Clear();
+			cdx.Clear();
+			cdy.Clear();
+			return true;
+		}
+
+		internal static DialogResult OpenFilesDialog(DMSSharePoint pDMSSharePoint, string pInitialDirectory, bool pReadOnly, bool pMultiSelect, DMSFileFilterType pFilter, out List<ADMSDocument> pDocuments, out ADMSConfig pConfig, string pCustomExtension)
+		{
+			DMSSharePoint pDMS = pDMSSharePoint;
+			pConfig = null;
+			pDocuments = null;
+			try
+			{
+				// A failed login returns Retry, not Cancel, so callers can offer another attempt.
+				if (pDMS != null && !string.IsNullOrEmpty(pDMS.DMSConfig.Site) && !pDMS.Login())
+				{
+					return DialogResult.Retry;
+				}
+				DialogSharePointOpen dialogSharePointOpen = new DialogSharePointOpen(pReadOnly);
+				if (pDMS.ᐁ() == DMSFileFilterType.All)
+				{
+					pFilter = DMSFileFilterType.All;
+				}
+				dialogSharePointOpen.ActiveDMS = pDMS;
+				// The filter is changed only for the dialog's lifetime; a Custom filter is put
+				// back to the previous one once the dialog closes.
+				DMSFileFilterType previousFilter = pDMS.ᐁ();
+				pDMS.ᐁ(pFilter);
+				if (pFilter == DMSFileFilterType.Custom && !string.IsNullOrEmpty(pCustomExtension))
+				{
+					// The custom extension is stored lowercase without dots, so ".PDF" becomes
+					// "pdf".
+					pDMS.cds = pCustomExtension.ToLower().Trim(new char[]
+					{
+						'.'
+					});
+					dialogSharePointOpen.SetFilesFilter(pCustomExtension);
+				}
+				else
+				{
+					dialogSharePointOpen.SetFilesFilter((int)pFilter);
+				}
+				if (pInitialDirectory == APreferences.Keg.InitialOpenDirectory)
+				{
+					pInitialDirectory = string.Empty;
+				}
+				if (pDMS != null && !string.IsNullOrEmpty(pInitialDirectory))
+				{
+					if (pInitialDirectory.ToUpper().StartsWith(PREFIX_KEY))
+					{
+						// Drops the three-character prefix, then the site URL, so only the
+						// library-relative path is passed to the dialog.
+						pInitialDirectory = pInitialDirectory.Substring(3);
+					}
+					if (pInitialDirectory.StartsWith(pDMS.cdc, StringComparison.OrdinalIgnoreCase))
+					{
+						pInitialDirectory = pInitialDirectory.Substring(pDMS.cdc.Length).Trim(new char[]
+						{
+							'/'
+						});
+					}
+					if (!string.IsNullOrEmpty(pDMS.DMSConfig.HiddenLibraryStr) && pInitialDirectory.StartsWith(pDMS.DMSConfig.HiddenLibraryStr))
+					{
+						dialogSharePointOpen.LibraryFolder = pInitialDirectory.Replace(pDMS.DMSConfig.HiddenLibraryStr, string.Empty);
+					}
+					else if (!Directory.Exists(pInitialDirectory))
+					{
+						dialogSharePointOpen.LibraryFolder = pInitialDirectory;
+					}
+				}
+				if (APreferences.Keg.DMSStoreLastAccessedFolder && string.IsNullOrEmpty(pInitialDirectory))
+				{
+					dialogSharePointOpen.LibraryFolder = pDMS.DMSConfig.LastAccessedFolder;
+				}
+				DialogResult dialogResult = dialogSharePointOpen.ShowDialog(pDMS.ParentForm);
+				if (pDMS.ᐁ() == DMSFileFilterType.Custom)
+				{
+					pDMS.ᐁ(previousFilter);
+				}
+				if (dialogResult == DialogResult.OK)
+				{
+					pDMS = (dialogSharePointOpen.ActiveDMS as DMSSharePoint);
+					if (pDMS == null)
+					{
+						return DialogResult.Cancel;
+					}
+					pConfig = pDMS.DMSConfig;
+					if (APreferences.Keg.DMSStoreLastAccessedFolder)
+					{
+						pConfig.LastAccessedFolder = dialogSharePointOpen.LibraryFolder;
+						if (pConfig.ᐁ() != -1)
+						{
+							APreferences.Keg.DMSItemLastAccessedFolderSet(pConfig.ᐁ(), pConfig.LastAccessedFolder);
+						}
+					}
+					List<string> localFileNames = new List<string>();
+					if (dialogSharePointOpen.AreMultipleFilesSelected)
+					{
+						foreach (string fileName in dialogSharePointOpen.FileNames)
+						{
+							localFileNames.Add(pDMS.GetLocalDraftPath(dialogSharePointOpen.LibraryFolderPlusHiddenSegment, fileName));
+						}
+					}
+					else
+					{
+						localFileNames.Add(pDMS.GetLocalDraftPath(dialogSharePointOpen.LibraryFolderPlusHiddenSegment, dialogSharePointOpen.FileName));
+					}
+					List<ADMSDocument> tempDMSlist = new List<ADMSDocument>();
+					string sErrorMessage = string.Empty;
+					DialogSharePointProgress.RunProgress(new PDF.Handler(delegate
+					{
+						try
+						{
+							foreach (string localFile in localFileNames)
+							{
+								string remoteFile = DMSSharePoint.SpPathCombine(new string[]
+								{
+									dialogSharePointOpen.FullFilePathFolderOnly,
+									Path.GetFileName(localFile)
+								});
+								bool isPdf = Path.GetExtension(localFile).ToLower() == ".pdf";
+								bool isBex = Path.GetExtension(localFile).ToLower() == ".bex";
+								DateTime modified;
+								bool checkedOutFlag;
+								ADMSCheckoutState checkoutState = pDMS.GetCheckedOutState(remoteFile, dialogSharePointOpen.LibraryFolderPlusHiddenSegment, out modified, out checkedOutFlag);
+								// Only PDF and BEX files take part in checkout; other types are
+								// always treated as not checked out.
+								if (!isPdf && !isBex)
+								{
+									checkoutState = ADMSCheckoutState.None;
+								}
+								string tempFile = PDFUtil.GetTempFile(Guid.NewGuid().ToString());
+								DradeZa.Document document;
+								bool isOpen = DMSSharePoint.IsDocumentOpen(remoteFile, localFile, out document);
+								// An existing local draft is reused without downloading when the
+								// file is checked out to this user or already open, so local edits
+								// are not overwritten.
+								if (File.Exists(localFile) && (checkoutState == ADMSCheckoutState.ToMe || isOpen))
+								{
+									DMSSharePointDocument item = new DMSSharePointDocument(pDMS, checkoutState, localFile, dialogSharePointOpen.LibraryFolderPlusHiddenSegment, false);
+									tempDMSlist.Add(item);
+								}
+								else if (!isOpen && pDMS.ᐁ(localFile, remoteFile, modified, tempFile, out sErrorMessage))
+								{
+									try
+									{
+										// The download goes to a unique temp file first; if the
+										// copy over the draft fails, an existing older draft is
+										// still opened, and the file is skipped only when no draft
+										// exists.
+										File.Copy(tempFile, localFile, true);
+										File.Delete(tempFile);
+									}
+									catch
+									{
+										try
+										{
+											if (!File.Exists(localFile))
+											{
+												PDFUtil.Report.Err("Revu could not overwrite local draft of SharePoint document: " + remoteFile);
+												continue;
+											}
+										}
+										catch (Exception ex)
+										{
+											PDFUtil.Report.Err(ex);
+											continue;
+										}
+									}
+									DMSSharePointDocument dmssharePointDocument = new DMSSharePointDocument(pDMS, checkoutState, localFile, dialogSharePointOpen.LibraryFolderPlusHiddenSegment, false);
+									// Checkout on open is tried only for PDFs not checked out; a
+									// failure is logged and the document still opens.
+									if (dialogSharePointOpen.CheckoutOnOpen && isPdf && checkoutState == ADMSCheckoutState.None && !pDMS.ᐁ(dmssharePointDocument, false, false, false))
+									{
+										PDFUtil.Report.Err("Unsuccessful attempt to checkout file: " + remoteFile);
+									}
+									tempDMSlist.Add(dmssharePointDocument);
+								}
+								else if (isOpen && Redline.Core.Documents.IsInactive(document))
+								{
+									DMSSharePointDocument item2 = new DMSSharePointDocument(pDMS, checkoutState, localFile, dialogSharePointOpen.LibraryFolderPlusHiddenSegment, false);
+									tempDMSlist.Add(item2);
+								}
+							}
+						}
+						catch (Exception ex2)
+						{
+							PDFUtil.Report.Err(ex2);
+						}
+					}), false);
+					// Only the last download error message is shown, once, after all files are
+					// processed.
+					if (!string.IsNullOrEmpty(sErrorMessage))
+					{
+						Redline.Core.DoErrorMessage(string.Format(Resources.ErrStrSharePointFormattedDownloadFailed, sErrorMessage));
+					}
+					pDocuments = tempDMSlist;
+					return DialogResult.OK;
+				}
+				else if (dialogResult == DialogResult.Retry)
+				{
+					return DialogResult.Retry;
+				}
+				else
+				{
+					return DialogResult.Cancel;
+				}
+			}
+			catch (Exception ex)
+			{
+				PDFUtil.Report.Err(ex);
+			}
+			return DialogResult.Cancel;
+		}
+
+		/// <summary>
+		/// A document counts as open only when its local draft exists on disk and the application
+		/// holds it, active or inactive.
+		/// </summary>
+		private static bool IsDocumentOpen(string pFile, string pLocalFile, out DradeZa.Document pDocument)
+		{
+			pDocument = null;
+			if (File.Exists(pLocalFile))
+			{
+				pDocument = Redline.Core.Documents.GetActiveAndInactiveDocument(pFile);
+				return pDocument != null;
+			}
+			return false;
+		}
+
+		public override DialogResult OpenFilesDlg(string pInitialDirectory, bool pReadOnly, bool pMultiSelect, DMSFileFilterType pDMSFileFilter, out List<ADMSDocument> pDMSDocumentList, out ADMSConfig pDMSConfig, string pCustomExtension = "")
+		{
+			return OpenFilesDialog(this, pInitialDirectory, pReadOnly, pMultiSelect, pDMSFileFilter, out pDMSDocumentList, out pDMSConfig, pCustomExtension);
+		}
+
+		private static DialogResult SelectFolderDialog(DMSSharePoint pDMSSharePoint, ADMSFolder pInitialFolder, string pTitle, out ADMSFolder pFolder, out ADMSConfig pConfig)
+		{
+			pFolder = null;
+			pConfig = null;
+			try
+			{
+				if (pDMSSharePoint != null && !string.IsNullOrEmpty(pDMSSharePoint.DMSConfig.Site) && !pDMSSharePoint.Login())
+				{
+					return DialogResult.Retry;
+				}
+				DialogSharePointSelectFolder dialogSharePointSelectFolder = new DialogSharePointSelectFolder();
+				dialogSharePointSelectFolder.ActiveDMS = pDMSSharePoint;
+				DMSSharePointFolder dmssharePointFolder = pInitialFolder as DMSSharePointFolder;
+				string initialPath = (dmssharePointFolder != null) ? dmssharePointFolder.ᐂ() : null;
+				if (pDMSSharePoint != null && !string.IsNullOrEmpty(initialPath))
+				{
+					if (!string.IsNullOrEmpty(pDMSSharePoint.DMSConfig.HiddenLibraryStr) && initialPath.StartsWith(pDMSSharePoint.DMSConfig.HiddenLibraryStr))
+					{
+						dialogSharePointSelectFolder.LibraryFolder = initialPath.Replace(pDMSSharePoint.DMSConfig.HiddenLibraryStr, string.Empty);
+					}
+					else if (!Directory.Exists(initialPath))
+					{
+						dialogSharePointSelectFolder.LibraryFolder = initialPath;
+					}
+				}
+				if (APreferences.Keg.DMSStoreLastAccessedFolder && string.IsNullOrEmpty(initialPath))
+				{
+					dialogSharePointSelectFolder.LibraryFolder = pDMSSharePoint.DMSConfig.LastAccessedFolder;
+				}
+				dialogSharePointSelectFolder.Text = pTitle;
+				DialogResult dialogResult = dialogSharePointSelectFolder.ShowDialog(pDMSSharePoint.ParentForm);
+				if (dialogResult == DialogResult.OK)
+				{
+					pDMSSharePoint = (dialogSharePointSelectFolder.ActiveDMS as DMSSharePoint);
+					if (pDMSSharePoint == null)
+					{
+						return DialogResult.Cancel;
+					}
+					pConfig = pDMSSharePoint.DMSConfig;
+					if (APreferences.Keg.DMSStoreLastAccessedFolder)
+					{
+						pConfig.LastAccessedFolder = dialogSharePointSelectFolder.LibraryFolder;
+						if (pConfig.ᐁ() != -1)
+						{
+							APreferences.Keg.DMSItemLastAccessedFolderSet(pConfig.ᐁ(), pConfig.LastAccessedFolder);
+						}
+					}
+					// The returned folder path is absolute, built from the site URL and the
+					// library-relative folder.
+					pFolder = new DMSSharePointFolder(pDMSSharePoint, DMSSharePoint.SpPathCombine(new string[]
+					{
+						pDMSSharePoint.cdc,
+						dialogSharePointSelectFolder.LibraryFolder
+					}));
+					return DialogResult.OK;
+				}
+				else if (dialogResult == DialogResult.Retry)
+				{
+					return DialogResult.Retry;
+				}
+				else
+				{
+					return DialogResult.Cancel;
+				}
+			}
+			catch (Exception ex)
+			{
+				PDFUtil.Report.Err(ex);
+			}
+			return DialogResult.Cancel;
+		}
+
+		public override DialogResult SelectFolderDlg(ADMSFolder pInitialDMSFolder, string pTitle, out ADMSFolder pDMSFolder, out ADMSConfig pDMSConfig)
+		{
+			return SelectFolderDialog(this, pInitialDMSFolder, pTitle, out pDMSFolder, out pDMSConfig);
+		}
+
+		private string GetLocalDraftPath(string pFolder, string pFileName)
+		{
+			string siteFolder = cdc.Replace("https://", "").Replace("http://", "").Replace("/", "\\").Replace(":", "__PORT__");
+			string path = Path.Combine(pFolder.Replace("/", "\\"), pFileName);
+			return Path.Combine(LocalDraftsFolder, Path.Combine(siteFolder, path));
+		}
+	}
+}

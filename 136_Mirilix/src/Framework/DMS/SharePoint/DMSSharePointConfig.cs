@@ -1,0 +1,184 @@
+using System;
+using System.Text;
+
+using Mirilix;
+using DradeZa;
+
+namespace Mirilix.Framework.DMS.SharePoint
+{
+    public class DMSSharePointConfig : ADMSConfig
+    {
+        public DMSSharePointConfig(int pIndex, ADMSFactory pFactory, bool pLoadFromPreferences)
+           : base(pIndex, pFactory, pLoadFromPreferences)
+        {
+        }
+        
+        public override void LoadData()
+        {
+            m_sSite = APreferences.Keg.DMSItemSiteGet(m_iIndex);
+            m_sDocumentLibrary = APreferences.Keg.DMSItemDocumentLibraryGet(m_iIndex);
+            m_sSiteAlias = APreferences.Keg.DMSItemSiteAliasGet(m_iIndex);
+
+            // When hidden paths are ignored, the hidden library is neither loaded nor saved, so
+            // any stored value stays as it was.
+            if (!APreferences.Keg.DMSSharePointIgnoreHiddenPaths)
+            {
+                m_sHiddenLibrary = APreferences.Keg.DMSItemDocumentHiddenLibraryGet(m_iIndex);
+            }
+
+            m_sLastAccessedFolder = APreferences.Keg.DMSItemLastAccessedFolderGet(m_iIndex);
+            // The login goes through LoginAndDomainName, which LoginName also wraps.
+            LoginAndDomainName = APreferences.Keg.DMSItemLoginNameGet(m_iIndex);
+            m_sPassword = APreferences.Keg.DMSItemPasswordGet(m_iIndex);
+            m_bCertificateAuthentication = APreferences.Keg.DMSItemCertificateAuthenticationGet(m_iIndex);
+            m_bClaimsSupported = APreferences.Keg.DMSItemClaimsSupportedGet(m_iIndex);
+            m_bCheckoutOnOpen = APreferences.Keg.DMSItemCheckoutOnOpenGet(m_iIndex);
+            m_bCheckoutOnOpenFromHyperlinks = APreferences.Keg.DMSItemCheckoutOnOpenFromHyperlinksGet(m_iIndex);
+        }
+        public override void SaveData()
+        {
+            APreferences.Keg.DMSItemRegKeySet(m_iIndex, m_oDMSFactory.RegKey);
+            APreferences.Keg.DMSItemSiteSet(m_iIndex, m_sSite);
+            APreferences.Keg.DMSItemDocumentLibrarySet(m_iIndex, m_sDocumentLibrary);
+            APreferences.Keg.DMSItemSiteAliasSet(m_iIndex, m_sSiteAlias);
+            if(!APreferences.Keg.DMSSharePointIgnoreHiddenPaths)
+            {
+                APreferences.Keg.DMSItemDocumentHiddenLibrarySet(m_iIndex, m_sHiddenLibrary);
+            }
+
+            APreferences.Keg.DMSItemLastAccessedFolderSet(m_iIndex, m_sLastAccessedFolder);
+            APreferences.Keg.DMSItemLoginNameSet(m_iIndex, this.LoginAndDomainName);
+            APreferences.Keg.DMSItemPasswordSet(m_iIndex, m_sPassword);
+            APreferences.Keg.DMSItemCertificateAuthenticationSet(m_iIndex, m_bCertificateAuthentication);
+            APreferences.Keg.DMSItemClaimsSupportedSet(m_iIndex, m_bClaimsSupported);
+            APreferences.Keg.DMSItemCheckoutOnOpenSet(m_iIndex, m_bCheckoutOnOpen);
+            APreferences.Keg.DMSItemCheckoutOnOpenFromHyperlinksSet(m_iIndex, m_bCheckoutOnOpenFromHyperlinks);
+        }
+
+        public override string DisplayName
+        {
+            get 
+            {
+                String sName = "SP ";
+                if (!String.IsNullOrEmpty(m_sSiteAlias))
+                {
+                    return (sName + m_sSiteAlias);
+                }
+                else
+                {
+                    return (sName + m_sSite);
+                }
+            }
+        }
+
+        public override string LoginName
+        {
+            get
+            {
+                return this.LoginAndDomainName;
+            }
+            set
+            {
+                this.LoginAndDomainName = value;
+            }
+        }
+
+        public override string DisplayNameFull
+        {
+            get
+            {
+                StringBuilder sbFullName = new StringBuilder();
+
+                sbFullName.Append(Properties.Resources.StrSharepoint2007);
+
+                sbFullName.Append(" - ");
+
+                if (!String.IsNullOrEmpty(m_sSiteAlias))
+                {
+                    sbFullName.Append(m_sSiteAlias);
+                }
+                else
+                {
+                    sbFullName.Append(m_sSite);
+                }
+
+                return (sbFullName.ToString());
+            }
+        }
+
+        override public string Site 
+        {   get { return (m_sSite); }
+            // Every site that is assigned is normalised by the factory to a decoded, trimmed URL
+            // that ends with '/'.
+            set { m_sSite = DMSFactory.CleanSiteName(value); }
+        }
+
+        public override string DocumentLibrary
+        {
+            get { return (m_sDocumentLibrary); }
+            set 
+            {
+                string work = value;
+                // A '%' is taken to mean the name is still URL-encoded, so it is decoded once.
+                // Then spaces and slashes at both ends are stripped.
+                if (work.Contains("%")) // if we are in a double encoded state...
+                {
+                    work = Core.Utilities.WebUtil.BBUrlDecode(work, true);
+                }
+                m_sDocumentLibrary = work.Trim().Trim('/'); 
+            }
+        }
+
+        public override int GetSiteMatch(string pFilePath, bool pSkipFileCheck, out int pPartialValue)
+        {
+            pPartialValue = -1;
+            if (pFilePath != null)
+            {
+                if (Redline.Core.DMSManager.IsADMS(pFilePath))
+                {
+                    pFilePath = pFilePath.Substring(3);
+                }
+
+                // m_sSite ends with '/', so only paths under the whole site segment match.
+                if (pFilePath.StartsWith(m_sSite, StringComparison.OrdinalIgnoreCase))
+                {
+                    if (Redline.Core.DMSManager.IsSharePointVersionHistory(pFilePath))
+                    {
+                        // A version-history path matches only when the part before "_vti_history"
+                        // equals the site exactly.
+                        pFilePath = pFilePath.Substring(0, pFilePath.IndexOf("_vti_history"));
+                        if (String.Equals(pFilePath, m_sSite, StringComparison.OrdinalIgnoreCase))
+                        {
+                            return (m_sSite.Length);
+                        }
+                        return (-1);
+                    }
+
+                    string sFileName = System.IO.Path.GetFileName(pFilePath);
+                    // A name without an extension is not passed as a file name, so it is checked
+                    // as a folder remainder.
+                    if (System.IO.Path.GetFileNameWithoutExtension(pFilePath) == sFileName)
+                    {
+                        sFileName = null;
+                    }
+                    string sRemainder = pFilePath.Substring(this.m_sSite.Length);
+                    bool bIsBadName = false;
+                    
+                    // pSkipFileCheck avoids the server round trip and trusts the prefix match.
+                    if (pSkipFileCheck || (this.DMS as DMSSharePoint).FileExists(sFileName, sRemainder, out bIsBadName))
+                    {
+                        return (m_sSite.Length);
+                    }
+                    if (bIsBadName)
+                    {
+                        // -2 is different from -1, no match. It marks a name that matched the site
+                        // but cannot be opened.
+                        return (-2); // bad file name... can't open this from SharePoint
+                    }
+                }
+            }
+
+            return (-1);
+        }
+    }
+}

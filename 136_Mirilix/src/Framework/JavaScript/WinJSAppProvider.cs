@@ -1,0 +1,702 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using System.Drawing;
+using System.ComponentModel;
+
+using Mirilix;
+using Mirilix.Properties;
+using Mirilix.Windows.PDF.Dependencies;
+using Mirilix.Framework.Dialogs;
+using Mirilix.Framework.View;
+using Mirilix.Framework.Printing;
+using DradeZa;
+using DradeZa.Util;
+using DradeZa.Actions;
+using System.Security.Cryptography.X509Certificates;
+using Mirilix.Windows.PDF.Resources;
+
+using Mirilix.JavaScript;
+using DradeZa.JavaScript;
+using Mirilix.Core.Graphics;
+using Mirilix.Framework.JavaScript.ExecDialog;
+using Mirilix.Framework.Tabs;
+using Mirilix.Utilities;
+using BBAnnots = DradeZa.Annotations;
+
+namespace Mirilix.Framework.JavaScript
+{
+    /// <summary>
+    /// Implements the WinForms functions for the WinJSAppProviderBase
+    /// </summary>
+    public class WinJSAppProvider : WinJSAppProviderBase
+    {
+        private class BBMenuItem: MenuItem
+        {
+            private string _RetVal;
+
+            public BBMenuItem(string pText)
+                : base(pText)
+            {
+                _RetVal = pText;
+            }
+
+            public BBMenuItem(string pText, string pRetVal)
+                : base(pText)
+            {
+                _RetVal = pRetVal;
+            }
+
+            public string RetVal
+            {
+                get
+                {
+                    return _RetVal;
+                }
+            }
+
+            public int GetID()
+            {
+                return this.MenuID;
+            }
+        }
+
+        /// <summary>
+        /// Get and set whether or now to show the focus rectangle
+        /// </summary>
+        public override bool DrawFocusRect
+        {
+            get
+            {
+                return DrawBuffer.ShouldDrawFocusOnPDF;
+            }
+            set
+            {
+                DrawBuffer.ShouldDrawFocusOnPDF = value;
+                Redline.Core.DoViewRefresh();
+            }
+        }
+
+        /// <summary>
+        /// Gets the version of the running application.
+        /// </summary>
+        public override string VersionNumber
+        {
+            get
+            {
+                return Redline.Core.GetVersionNumberFormatted();
+            }
+        }
+
+        /// <summary>
+        /// Gets the application's default dialog box title
+        /// </summary>
+        public override string DefaultDialogTitle
+        {
+            get
+            {
+                return Redline.Core.Container.Title;
+            }
+        }
+
+        /// <summary>
+        /// Presents a dialog window with the user-defined data as viewable content.
+        /// </summary>
+        /// <param name="pData">The AlertData which defines the alert window to present.</param>
+        public override int PresentAlert(AlertData pData)
+        {
+            Dialog.DialogBoxImageEnu dialogbox_image;
+            switch (pData.ImageType)
+            {
+                case AlertImageTypeEnum.Error:
+                    dialogbox_image = Dialog.DialogBoxImageEnu.Error;
+                    break;
+                case AlertImageTypeEnum.Warning:
+                    dialogbox_image = Dialog.DialogBoxImageEnu.Warning;
+                    break;
+                case AlertImageTypeEnum.Question:
+                    dialogbox_image = Dialog.DialogBoxImageEnu.Message;
+                    break;
+                case AlertImageTypeEnum.Status:
+                    dialogbox_image = Dialog.DialogBoxImageEnu.None;
+                    break;
+                default:
+                    dialogbox_image = Dialog.DialogBoxImageEnu.Error;
+                    break;
+            }
+
+            DialogQuestion.DialogQuestionEnum question_type;
+            switch (pData.ButtonType)
+            {
+                case AlertButtonTypeEnum.OK:
+                    question_type = DialogQuestion.DialogQuestionEnum.OK;
+                    break;
+                case AlertButtonTypeEnum.OK_Cancel:
+                    question_type = DialogQuestion.DialogQuestionEnum.OK_Cancel;
+                    break;
+                case AlertButtonTypeEnum.Yes_No:
+                    question_type = DialogQuestion.DialogQuestionEnum.Yes_No;
+                    break;
+                case AlertButtonTypeEnum.Yes_No_Cancel:
+                    question_type = DialogQuestion.DialogQuestionEnum.Yes_No_Cancel;
+                    break;
+                default:
+                    question_type = DialogQuestion.DialogQuestionEnum.OK;
+                    break;
+            }
+
+            var dlg = new DialogQuestion();
+            dlg.SetupQuestion(pData.Title, pData.Message, question_type);
+            dlg.Image = dialogbox_image;
+
+            if (pData.ShowCheckBox)
+            {
+                dlg.CheckBoxVisible = true;
+                dlg.CheckBoxMessage = pData.CheckBoxMessage;
+                dlg.CheckBoxValue = pData.CheckBoxValue;
+            }
+
+            int button_clicked = -1; 
+            
+            if (!Redline.Core.GetInvoker().InvokeRequired)
+            {
+                var result = dlg.ShowDialog(Redline.Core.ParentWindow);
+
+                switch (result)
+                {
+                    case DialogResult.Cancel:
+                        button_clicked = 2;
+                        break;
+                    case DialogResult.No:
+                        button_clicked = 3;
+                        break;
+                    case DialogResult.Yes:
+                        button_clicked = 4;
+                        break;
+                    case DialogResult.OK:
+                    default:
+                        button_clicked = 1;
+                        break;
+                }
+            }
+
+            if(pData.ShowCheckBox)
+            {
+                pData.CheckBoxValue = dlg.CheckBoxValue;
+            }
+
+            return button_clicked;
+        }
+
+        /// <summary>
+        /// Executes a dialog box as defined by the dialog box object.
+        /// </summary>
+        public override bool ExecDialog(JSApp pApp, IntPtr cx, IntPtr obj, uint argc, IntPtr[] argv, ref IntPtr rval)
+        {
+            if (argc < 1)
+            {
+                return JSObject.ThrowError(cx, JSObject.JSErrorEnum.JSObject_ParamMissingRequired);
+            }
+            else if (argc > 3)
+            {
+                return JSObject.ThrowError(cx, JSObject.JSErrorEnum.JSObject_ParamTooMany);
+            }
+
+            var optional_params_mut_unsafe = pApp.ProcessOptionalParameters(cx, argc, argv, new string[] { "monitor", "inheritDialog", "parentDoc" });
+
+            IntPtr val_mut_unsafe = IntPtr.Zero;
+
+            if(!optional_params_mut_unsafe.TryGetValue("monitor", out val_mut_unsafe))
+            {
+                return JSObject.ThrowError(cx, JSObject.JSErrorEnum.JSObject_ParamMissingRequired);
+            }
+
+            if(!JavaScriptEngine.JSVAL_IS_OBJECT(val_mut_unsafe))
+            {
+                return JSObject.ThrowError(cx, JSObject.JSErrorEnum.JSObject_ParamIncorrectType);
+            }
+
+            var monitor_obj_ptr = JavaScriptEngine.JSVAL_TO_OBJECT(val_mut_unsafe);
+            val_mut_unsafe = IntPtr.Zero;
+
+            JavaScriptEngine.JS_LookupUCProperty(cx, monitor_obj_ptr, "description", ref val_mut_unsafe);
+
+            if (!JavaScriptEngine.JSVAL_IS_OBJECT(val_mut_unsafe))
+            {
+                return JSObject.ThrowError(cx, JSObject.JSErrorEnum.JSObject_ParamIncorrectType);
+            }
+
+            var descript_obj_ptr = JavaScriptEngine.JSVAL_TO_OBJECT(val_mut_unsafe);
+
+            var js_dlg = new JSDialog();
+
+            var js_dlg_ptr = js_dlg.JSNewObject(cx, IntPtr.Zero, IntPtr.Zero);
+
+            if (js_dlg_ptr == IntPtr.Zero)
+            {
+                return false;
+            }
+
+            JavaScriptEngine.JS_AddObjectRoot(cx, ref js_dlg_ptr);
+
+            var dlg_root_elem = new DialogRootElement(cx, monitor_obj_ptr, js_dlg);
+
+            js_dlg.SetRootElem(dlg_root_elem);
+
+            if (!dlg_root_elem.Parse(descript_obj_ptr))
+            {
+                JavaScriptEngine.JS_RemoveObjectRoot(cx, ref js_dlg_ptr);
+                return JSObject.ThrowError(cx, JSObject.JSErrorEnum.JSObject_Failure);
+            }
+
+            Control owner = null;
+
+            if (Redline.Core != null && Redline.Core.ParentWindow is Control)
+            {
+                owner = Redline.Core.ParentWindow as Control;
+            }
+
+            string result;
+            if(!dlg_root_elem.TryShowDialog(cx, monitor_obj_ptr, owner, out result))
+            {
+                JavaScriptEngine.JS_RemoveObjectRoot(cx, ref js_dlg_ptr);
+                return JSObject.ThrowError(cx, JSObject.JSErrorEnum.JSObject_Failure);
+            }
+
+            JavaScriptEngine.JS_RemoveObjectRoot(cx, ref js_dlg_ptr);
+
+            JavaScriptEngine.SetStringRVal(cx, result, ref rval);
+            return true;
+        }
+
+        /// <summary>
+        /// Executes a command defined in the application UI Resources
+        /// </summary>
+        public override bool ExecuteCommand(JavaScriptContext pContext, IntPtr cx, string pCommand)
+        {
+            switch (pCommand)
+            {
+                case "SaveAs":
+                    if (!pContext.JSDoc.Document.DocSecurityFlags.CanSave)
+                    {
+                        return JSObject.ThrowError(cx, JSObject.JSErrorEnum.JSObject_Permissions);
+                    }
+
+                    Redline.Core.SaveAs();
+                    return true;
+                default:
+                    PDFUtil.Report.MsgSilent("App.ExecMenuItem, unsupported command: " + pCommand);
+                    return true;
+            }
+        }
+
+        /// <summary>
+        /// Send an email with or without a dialog box
+        /// </summary>
+        /// <param name="pUI"> UI display parameter </param>
+        public override bool Mail(bool pUI, string pTo, string pCc, string pBcc, string pSubject, string pMsg)
+        {
+            try
+            {
+                List<string> to = null;
+                if(!String.IsNullOrEmpty(pTo))
+                {
+                    to = EmailAttachment.NormalizeEmail(pTo);
+                }
+                List<string> cc = null;
+                if(!String.IsNullOrEmpty(pCc))
+                {
+                    cc = EmailAttachment.NormalizeEmail(pCc);
+                }
+                List<string> bcc = null;
+                if(!String.IsNullOrEmpty(pBcc))
+                {
+                    bcc = EmailAttachment.NormalizeEmail(pBcc);
+                }
+                EmailAttachment.Email(Redline.Core.ParentWindow.Handle, to, cc, bcc, pSubject, pMsg, null);
+                return true;
+            }
+            catch (Exception ex)
+            {
+                PDFUtil.Report.Err(ex);
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Opens a PDF document with the given document's file path or uri
+        /// </summary>
+        public override bool Open(JavaScriptContext pContext, IntPtr cx, PDF.Document pRelativeDoc, string pPath, bool pHidden, string pDestination, ref IntPtr rval)
+        {
+            try
+            {
+                if (!Path.IsPathRooted(pPath) && pRelativeDoc != null)
+                {
+                    pPath = Win32Util.GetFullPath(System.IO.Path.GetDirectoryName(pRelativeDoc.LocalFileName), pPath);
+                }
+            }
+            catch
+            {
+                return JSObject.ThrowError(cx, JSObject.JSErrorEnum.JSObject_Failure);
+            }
+
+            Documents.DocumentOpenResultEnu result = Documents.DocumentOpenResultEnu.ReadAccess;
+
+            PDF.Document doc = Redline.Core.Documents.Open(pPath, pHidden, ref result);
+
+            if (doc != null && result == Documents.DocumentOpenResultEnu.Success)
+            {
+                doc.LoadJavaScriptContext();
+                pContext.PushAddedContext(doc.JavaScriptContext);
+
+                rval = JavaScriptEngine.OBJECT_TO_JSVAL(doc.JavaScriptContext.JSDoc.Pointer);
+
+                if (!pHidden && !String.IsNullOrEmpty(pDestination))
+                {
+                    var act_doc_context = Redline.Core.ActiveDocumentContext;
+
+                    if (act_doc_context.Document == doc)
+                    {
+                        var destination = doc.DocCatalog.GetNamedDestination(pDestination);
+
+                        if (destination != null)
+                        {
+                            Redline.Core.DoDestination(destination, act_doc_context.Scale);
+                        }
+                    }
+                }
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Display a Pop-up menu
+        /// </summary>
+        public override bool PopUpMenu(IntPtr cx, IntPtr obj, uint argc, IntPtr[] argv, ref IntPtr rval)
+        {
+            ContextMenu ctx_menu = new ContextMenu();
+
+            Dictionary<int, MenuItem> dict = new Dictionary<int, MenuItem>();
+            BuildMenu(dict, ctx_menu.Handle, ctx_menu.MenuItems, cx, argc, argv);
+
+            int cmd_id = Mirilix.Utilities.Interop.User32.TrackPopupMenu(ctx_menu.Handle, Mirilix.Utilities.Interop.Constants.TPM_LEFTALIGN | Mirilix.Utilities.Interop.Constants.TPM_RETURNCMD,
+                Cursor.Position.X, Cursor.Position.Y, 0, Redline.Core.ParentWindow.Handle, IntPtr.Zero);
+
+            if (cmd_id > 0)
+            {
+                var menu_item = dict[cmd_id];
+                string ret_val = menu_item.Text;
+
+                JavaScriptEngine.JS_NewUCStringCopyZ(cx, ret_val);
+                JavaScriptEngine.SetStringRVal(cx, ret_val, ref rval);
+            }
+            else
+            {
+                JavaScriptEngine.SetNullRVal(cx, ref rval);
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Service for building the pop up menu.
+        /// </summary>
+        private void BuildMenu(Dictionary<int, MenuItem> dict, IntPtr hMenu, Menu.MenuItemCollection menuItems, IntPtr cx, uint argc, IntPtr[] argv)
+        {
+            for (int i = 0; i < argc; i++)
+            {
+                var arg = argv[i];
+                if (JavaScriptEngine.JSVAL_IS_OBJECT(arg))
+                {
+                    IntPtr arg_obj_ptr = IntPtr.Zero;
+                    JavaScriptEngine.JS_ValueToObject(cx, JavaScriptEngine.CreateJSValue(arg), ref arg_obj_ptr);
+
+                    uint array_len = 0;
+
+                    JavaScriptEngine.JS_GetArrayLength(cx, arg_obj_ptr, ref array_len);
+
+                    if (array_len > 0)
+                    {
+                        IntPtr list_obj_ptr = IntPtr.Zero;
+                        JavaScriptEngine.JS_GetElement(cx, arg_obj_ptr, 0, ref list_obj_ptr);
+
+                        var str_ptr = JavaScriptEngine.JS_ValueToString(cx, list_obj_ptr);
+                        var item_str = JavaScriptEngine.JS_GetStringBytes(cx, str_ptr);
+
+                        var new_menu_item = new BBMenuItem(item_str);
+                        menuItems.Add(new_menu_item);
+                        dict.Add(new_menu_item.GetID(), new_menu_item);
+
+                        IntPtr[] args = new IntPtr[array_len - 1];
+                        for (int c = 1; c < array_len; ++c)
+                        {
+                            IntPtr tmp_str = IntPtr.Zero;
+                            JavaScriptEngine.JS_GetElement(cx, arg_obj_ptr, c, ref tmp_str);
+                            args[c - 1] = tmp_str;
+                        }
+
+                        BuildMenu(dict, new_menu_item.Handle, new_menu_item.MenuItems, cx, (uint)array_len - 1, args);
+                    }
+                }
+                else
+                {
+                    var str_ptr = JavaScriptEngine.JS_ValueToString(cx, arg);
+                    var item_str = JavaScriptEngine.JS_GetStringBytes(cx, str_ptr);
+
+                    var new_menu_item = new BBMenuItem(item_str);
+                    menuItems.Add(new_menu_item);
+                    dict.Add(new_menu_item.GetID(), new_menu_item);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Display a Pop-up menu
+        /// </summary>
+        public override bool PopupMenuEx(IntPtr cx, IntPtr obj, uint argc, IntPtr[] argv, ref IntPtr rval)
+        {
+            if (argc == 0)
+            {
+                return JSObject.ThrowError(cx, JSObject.JSErrorEnum.JSObject_ParamMissingRequired);
+            }
+
+            ContextMenu ctx_menu = new ContextMenu();
+
+            Dictionary<int, MenuItem> dict = new Dictionary<int, MenuItem>();
+
+            if(!this.BuildMenuEx(dict, ctx_menu.Handle, ctx_menu.MenuItems, cx, argc, argv))
+            {
+                return JSObject.ThrowError(cx, JSObject.JSErrorEnum.JSObject_Failure);
+            }
+
+            int cmd_id = Mirilix.Utilities.Interop.User32.TrackPopupMenu(ctx_menu.Handle, Mirilix.Utilities.Interop.Constants.TPM_LEFTALIGN | Mirilix.Utilities.Interop.Constants.TPM_RETURNCMD,
+                Cursor.Position.X, Cursor.Position.Y, 0, Redline.Core.ParentWindow.Handle, IntPtr.Zero);
+
+            if (cmd_id > 0)
+            {
+                var menu_item = dict[cmd_id] as BBMenuItem;
+                var ret_val = menu_item.RetVal;
+
+                var ret_ptr = JavaScriptEngine.JS_NewUCStringCopyZ(cx, ret_val);
+                rval = JavaScriptEngine.STRING_TO_JSVAL(ret_ptr);
+            }
+            else
+            {
+                rval = JavaScriptEngine.JSVAL_NULL;
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Service for building the pop up menu.
+        /// </summary>
+        private bool BuildMenuEx(Dictionary<int, MenuItem> dict, IntPtr hMenu, Menu.MenuItemCollection menuItems, IntPtr cx, uint argc, IntPtr[] argv)
+        {
+            for (int i = 0; i < argc; i++)
+            {
+                var arg = argv[i];
+                if (!JavaScriptEngine.JSVAL_IS_OBJECT(arg))
+                {
+                    return false;
+                }
+
+                var arg_obj_ptr = JavaScriptEngine.JSVAL_TO_OBJECT(arg);
+
+                IntPtr val = IntPtr.Zero;
+
+                /*[cName] A required text string containing the icon name or menu item 
+                 * label or label number, depending on the value of cReturn. To group 
+                 * items together, make this an array of strings.*/
+                JavaScriptEngine.JS_LookupUCProperty(cx, arg_obj_ptr, "cName", ref val);
+
+                if (JavaScriptEngine.JSVAL_IS_VOID(val))
+                {
+                    return false;
+                }
+
+                if(!JavaScriptEngine.JSVAL_IS_STRING(val))
+                {
+                    return false;
+                }
+
+                var str_ptr = JavaScriptEngine.JS_ValueToString(cx, val);
+                var item_str = JavaScriptEngine.JS_GetStringBytes(cx, str_ptr);
+
+                bool check_mark_enabled = false;
+
+                val = IntPtr.Zero;
+                JavaScriptEngine.JS_LookupUCProperty(cx, arg_obj_ptr, "bMarked", ref val);
+
+                /*[bMarked] A boolean value that sets whether the menu item appears 
+                 * with a check mark. To create a nonmarkable menu item, use a keyword 
+                 * listed under Drawing letters and symbols using Zapf Dingbats with 
+                 * Name*/
+                if (!JavaScriptEngine.JSVAL_IS_VOID(val))
+                {
+                    if (!JavaScriptEngine.JSVAL_IS_BOOLEAN(val))
+                    {
+                        return false;
+                    }
+
+                    check_mark_enabled = JavaScriptEngine.JSVAL_TO_BOOLEAN(val);
+                }
+
+                bool enabled = true;
+
+                val = IntPtr.Zero;
+                JavaScriptEngine.JS_LookupUCProperty(cx, arg_obj_ptr, "bEnabled", ref val);
+
+                /*[bEnabled] A boolean value that specifies whether the menu item is enabled and 
+                 * can be chosen by the user. If false, the menu item label is 
+                 * greyed out.*/
+                if (!JavaScriptEngine.JSVAL_IS_VOID(val))
+                {
+                    if (!JavaScriptEngine.JSVAL_IS_BOOLEAN(val))
+                    {
+                        return false;
+                    }
+
+                    enabled = JavaScriptEngine.JSVAL_TO_BOOLEAN(val);
+                }
+
+                /*[cReturn] The string to be returned from the popupMenu method. Can either 
+                 * be a transient String object or a numeral representing the label 
+                 * name.*/
+                var ret_val = item_str;
+
+                val = IntPtr.Zero;
+                JavaScriptEngine.JS_LookupUCProperty(cx, arg_obj_ptr, "cReturn", ref val);
+                if (!JavaScriptEngine.JSVAL_IS_VOID(val))
+                {
+                    if (!JavaScriptEngine.JSVAL_IS_STRING(val))
+                    {
+                        return false;
+                    }
+
+                    var ret_val_str = JavaScriptEngine.JS_ValueToString(cx, val);
+                    ret_val = JavaScriptEngine.JS_GetStringBytes(cx, ret_val_str);
+                }
+
+                var new_menu_item = new BBMenuItem(item_str, ret_val);
+                new_menu_item.Checked = check_mark_enabled;                 
+                new_menu_item.Enabled = enabled;                               
+
+                menuItems.Add(new_menu_item);                               
+                dict.Add(new_menu_item.GetID(), new_menu_item);             
+
+                val = IntPtr.Zero;
+                /*[oSubMenu] An object from Using an item's oSubMenu to specify submenus 
+                 * into a single, multilevel menu.*/
+                JavaScriptEngine.JS_LookupUCProperty(cx, arg_obj_ptr, "oSubMenu", ref val);
+
+                if(!JavaScriptEngine.JSVAL_IS_VOID(val))
+                {
+                    if (!JavaScriptEngine.JSVAL_IS_OBJECT(val))
+                    {
+                        return false;
+                    }
+
+                    var sub_obj_ptr = JavaScriptEngine.JSVAL_TO_OBJECT(val);
+
+                    if (JavaScriptEngine.JS_IsArrayObject(cx, sub_obj_ptr))
+                    {
+                        uint array_len = 0;
+
+                        if (JavaScriptEngine.JS_GetArrayLength(cx, sub_obj_ptr, ref array_len))
+                        {
+                            IntPtr[] args = new IntPtr[array_len];
+                            for (int c = 0; c < array_len; ++c)
+                            {
+                                IntPtr tmp_arg = IntPtr.Zero;
+
+                                if (!JavaScriptEngine.JS_GetElement(cx, sub_obj_ptr, c, ref tmp_arg))
+                                {
+                                    return false;
+                                }
+
+                                args[c] = tmp_arg;
+                            }
+                            if (!this.BuildMenuEx(dict, hMenu, new_menu_item.MenuItems, cx, array_len, args))
+                            {
+                                return false;
+                            }
+                        }
+                        else
+                        {
+                            return false;
+                        }
+                    }
+                    else
+                    {
+                        if(!this.BuildMenuEx(dict, hMenu, new_menu_item.MenuItems, cx, 1, new IntPtr[]{val}))
+                        {
+                            return false;
+                        }
+                    }
+                }
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Presents a dialog window with the user-defined data as viewable content.
+        /// </summary>
+        public override string PresentResponse(ResponseData pResponse)
+        {
+            DialogInputBox dlg = new DialogInputBox(pResponse.Title, pResponse.Question, pResponse.Label, pResponse.Password);
+            dlg.Image = Dialog.DialogBoxImageEnu.Message;
+            dlg.Value = pResponse.Default;
+
+            if (dlg.ShowDialog(Redline.Core.ParentWindow) == DialogResult.OK)
+            {
+                return dlg.Value;
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Goes to previous view, like the back arrow button in the view toolbar.
+        /// </summary>
+        public override void PreviousView()
+        {
+            Redline.Core.Container.PreviousView();
+        }
+
+        /// <summary>
+        /// Goes to next view, like the forward arrow button in the view toolbar.
+        /// </summary>
+        public override void NextView()
+        {
+            Redline.Core.Container.NextView();
+        }
+
+        /// <summary>
+        /// Loads the destination URL
+        /// </summary>
+        public override bool LaunchURL(JavaScriptContext pContext, IntPtr cx, string pURL)
+        {
+            if (!pContext.HasPrivileges())
+            {
+                var dlg = new DialogQuestion();
+                dlg.SetupQuestion(Mirilix.Properties.Resources.StrSecurityWarning, String.Format(Mirilix.Properties.Resources.WarnStrLaunchURL, pURL), Framework.Dialogs.DialogQuestion.DialogQuestionEnum.Allow_Block);
+                dlg.Image = Dialog.DialogBoxImageEnu.Warning;
+
+                if (dlg.ShowDialog(Redline.Core.ParentWindow) != DialogResult.OK)
+                {
+                    return JSObject.ThrowError(cx, JSObject.JSErrorEnum.JSObject_Permissions);
+                }
+            }
+
+            var ux_url = pURL.ToLower();
+            if (ux_url.StartsWith("file") || ux_url.StartsWith("javascript"))
+            {
+                return JSObject.ThrowError(cx, JSObject.JSErrorEnum.JSObject_Permissions);
+            }
+
+            Redline.Core.Container.LaunchURL(pURL);
+            
+            return true;
+        }
+    }
+}

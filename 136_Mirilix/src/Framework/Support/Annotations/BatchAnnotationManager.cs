@@ -1,0 +1,442 @@
+using Mirilix.Core.PDF;
+using Mirilix.Core.Utilities;
+using Mirilix.Framework.View;
+using DradeZa;
+using DradeZa.Annotations;
+using DradeZa.PDFGraphics.Rendering;
+using Mirilix.Windows.PDF.PDFGraphicsWin.GDI;
+using System.Collections.Generic;
+using System.Drawing;
+
+namespace Mirilix.Framework.Support.Annotations
+{
+	/// <summary>
+	/// Groups markup changes on a document into one transaction. Begin calls nest and only the
+	/// outermost matching End or Cancel closes the transaction and raises OnEndBatch with every
+	/// queued change.
+	/// </summary>
+	public class BatchAnnotationManager
+	{
+		public BatchAnnotationManager()
+		{
+			this.m_queingMap = new Dictionary<Document, BatchAnnotationManager.BatchAnnotationDoc>();
+			Redline.Core.Documents.OnAnnotationAdd += new HandlerAnnotation(this.OnAnnotationAdd);
+			Redline.Core.Documents.OnAnnotationUpdate += new HandlerAnnotation(this.OnAnnotationUpdate);
+			Redline.Core.Documents.OnAnnotationParentUpdate += new HandlerAnnotation(this.OnAnnotationParentUpdate);
+			Redline.Core.Documents.OnAnnotationDelete += new HandlerAnnotation(this.OnAnnotationDelete);
+			Redline.Core.Documents.OnBatchAnnotationBegin += new HandlerDocumentStringBool(this.OnBatchAnnotationBegin);
+			Redline.Core.Documents.OnBatchAnnotationEnd += new HandlerDocument(this.OnBatchAnnotationEnd);
+		}
+
+		public event BatchAnnotationManager.BatchHander OnBeginBatch;
+
+		public event BatchAnnotationManager.AnnotationListHandler OnEndBatch;
+
+		private void OnBatchAnnotationBegin(Document a, string e, bool g)
+		{
+			this.Begin(a, e, false, BatchAnnotationManager.BatchRebuildType.AnnotationRebuild, null, true, g);
+		}
+
+		private void OnBatchAnnotationEnd(Document a)
+		{
+			this.End(a);
+		}
+
+		/// <summary>
+		/// Change events are recorded only while the document has an open batch; outside one they
+		/// are ignored here.
+		/// </summary>
+		private void OnAnnotationAdd(Annotation a)
+		{
+			if (a != null)
+			{
+				BatchAnnotationManager.BatchAnnotationDoc batchAnnotationDoc;
+				if (this.m_queingMap.TryGetValue(a.Document, out batchAnnotationDoc))
+				{
+					batchAnnotationDoc.AddAnnotEvent(a, BatchAnnotationManager.AnnEventEnum.Add);
+				}
+			}
+		}
+
+		private void OnAnnotationUpdate(Annotation a)
+		{
+			if (a != null)
+			{
+				BatchAnnotationManager.BatchAnnotationDoc batchAnnotationDoc;
+				if (this.m_queingMap.TryGetValue(a.Document, out batchAnnotationDoc))
+				{
+					batchAnnotationDoc.AddAnnotEvent(a, BatchAnnotationManager.AnnEventEnum.Update);
+				}
+			}
+		}
+
+		private void OnAnnotationParentUpdate(Annotation a)
+		{
+			if (a != null)
+			{
+				BatchAnnotationManager.BatchAnnotationDoc batchAnnotationDoc;
+				if (this.m_queingMap.TryGetValue(a.Document, out batchAnnotationDoc))
+				{
+					batchAnnotationDoc.AddAnnotEvent(a, BatchAnnotationManager.AnnEventEnum.UpdateParent);
+				}
+			}
+		}
+
+		private void OnAnnotationDelete(Annotation a)
+		{
+			if (a != null)
+			{
+				BatchAnnotationManager.BatchAnnotationDoc batchAnnotationDoc;
+				if (this.m_queingMap.TryGetValue(a.Document, out batchAnnotationDoc))
+				{
+					batchAnnotationDoc.AddAnnotEvent(a, BatchAnnotationManager.AnnEventEnum.Delete);
+				}
+			}
+		}
+
+		/// <summary>
+		/// True while any document has an open batch.
+		/// </summary>
+		public bool AnyQueing
+		{
+			get
+			{
+				return this.m_queingMap.Count > 0;
+			}
+		}
+
+		public bool GetQueing(Document pDoc)
+		{
+			return this.m_queingMap.ContainsKey(pDoc);
+		}
+
+		public void Begin(Document pDoc, string pTransaction, DocumentContext.PagePosition pPagePos)
+		{
+			this.Begin(pDoc, pTransaction, false, BatchAnnotationManager.BatchRebuildType.AnnotationRebuild, pPagePos, true, false);
+		}
+
+		public void Begin(Document pDoc, string pTransaction, bool pSilent, DocumentContext.PagePosition pPagePos)
+		{
+			this.Begin(pDoc, pTransaction, pSilent, BatchAnnotationManager.BatchRebuildType.AnnotationRebuild, pPagePos, true, false);
+		}
+
+		public void Begin(Document pDoc, string pTransaction, bool pSilent, BatchAnnotationManager.BatchRebuildType pRebuildType, DocumentContext.PagePosition pPagePos)
+		{
+			this.Begin(pDoc, pTransaction, pSilent, pRebuildType, pPagePos, true, false);
+		}
+
+		public void Begin(Document pDoc, string pTransaction, bool pSilent, BatchAnnotationManager.BatchRebuildType pRebuildType, DocumentContext.PagePosition pPagePos, bool pSuspendRefresh)
+		{
+			this.Begin(pDoc, pTransaction, pSilent, pRebuildType, pPagePos, pSuspendRefresh, false);
+		}
+
+		/// <summary>
+		/// Always runs on the interface thread, marshalling synchronously, so the queue map is only
+		/// touched from that thread.
+		/// </summary>
+		public void Begin(Document pDoc, string pTransaction, bool pSilent, BatchAnnotationManager.BatchRebuildType pRebuildType, DocumentContext.PagePosition pPagePos, bool pSuspendRefresh, bool pRemoteLoading)
+		{
+			IMainThreadInvoker invoker = Redline.Core.GetInvoker();
+			if (invoker.InvokeRequired)
+			{
+				invoker.Invoke(new BatchAnnotationManager.BatchAnnotManBegin(this.Begin), new object[]
+				{
+				pDoc,
+				pTransaction,
+				pSilent,
+				pRebuildType,
+				pPagePos,
+				pSuspendRefresh,
+				pRemoteLoading
+				});
+				return;
+			}
+			if (pDoc != null)
+			{
+				BatchAnnotationManager.BatchAnnotationDoc batchAnnotationDoc;
+				// A nested Begin only raises the count; its transaction text, silent flag and
+				// other options are ignored in favour of the outer call.
+				if (this.m_queingMap.TryGetValue(pDoc, out batchAnnotationDoc))
+				{
+					batchAnnotationDoc.NestAdd();
+					return;
+				}
+				// The batch entry's constructor starts the document transaction, so it begins
+				// before OnBeginBatch listeners run.
+				this.m_queingMap[pDoc] = new BatchAnnotationManager.BatchAnnotationDoc(pDoc, pTransaction, pSilent, pRebuildType, pPagePos, pSuspendRefresh, pRemoteLoading);
+				if (this.OnBeginBatch != null)
+				{
+					this.OnBeginBatch(pDoc);
+				}
+				if (pSuspendRefresh)
+				{
+					Redline.Core.DoSuspendRefresh();
+				}
+			}
+		}
+
+		public void End(Document pDoc)
+		{
+			this.End(pDoc, null, null);
+		}
+
+		public void End(Document pDoc, string pText, Image pImage)
+		{
+			IMainThreadInvoker invoker = Redline.Core.GetInvoker();
+			if (invoker.InvokeRequired)
+			{
+				invoker.Invoke(new BatchAnnotationManager.BatchAnnotManEnd(this.End), new object[]
+				{
+				pDoc,
+				pText,
+				pImage
+				});
+				return;
+			}
+			BatchAnnotationManager.BatchAnnotationDoc batchAnnotationDoc;
+			// Inner End calls only lower the nesting count. An End without an open batch does
+			// nothing, so no transaction is ended for it.
+			if (this.m_queingMap.TryGetValue(pDoc, out batchAnnotationDoc) && batchAnnotationDoc.NestSubtract())
+			{
+				try
+				{
+					string transaction = pText;
+					if (string.IsNullOrEmpty(transaction))
+					{
+						transaction = pDoc.TransactionText;
+					}
+					// The entry is removed before OnEndBatch is raised, so listeners see the
+					// document as no longer queuing.
+					this.m_queingMap.Remove(pDoc);
+					if (this.OnEndBatch != null)
+					{
+						this.OnEndBatch(batchAnnotationDoc.AnnotEventList, transaction, batchAnnotationDoc.Silent, false, batchAnnotationDoc.RemoteLoading);
+					}
+				}
+				finally
+				{
+					if (pDoc != null)
+					{
+						// The thumbnail form is used only when text and image are both given; the
+						// image is used as a Bitmap.
+						if (pText != null && pImage != null)
+						{
+							pDoc.TransactionEnd(pText, new PDFBitmapGDI(pImage as Bitmap, 1f));
+						}
+						else
+						{
+							pDoc.TransactionEnd();
+						}
+					}
+					if (batchAnnotationDoc.SuspendRefresh)
+					{
+						Redline.Core.DoResumeRefresh();
+					}
+				}
+			}
+		}
+
+		public void Cancel(Document pDoc)
+		{
+			this.Cancel(pDoc, null, null);
+		}
+
+		/// <summary>
+		/// Same nesting rules as End, but OnEndBatch gets the cancelled flag set, the transaction
+		/// is rolled back, and the document is rebuilt at the level the rollback reports.
+		/// </summary>
+		public void Cancel(Document pDoc, string pText, Image pImage)
+		{
+			IMainThreadInvoker invoker = Redline.Core.GetInvoker();
+			if (invoker.InvokeRequired)
+			{
+				invoker.Invoke(new BatchAnnotationManager.BatchAnnotManEnd(this.Cancel), new object[]
+				{
+				pDoc,
+				pText,
+				pImage
+				});
+				return;
+			}
+			BatchAnnotationManager.BatchAnnotationDoc batchAnnotationDoc;
+			if (this.m_queingMap.TryGetValue(pDoc, out batchAnnotationDoc) && batchAnnotationDoc.NestSubtract())
+			{
+				try
+				{
+					string transaction = pText;
+					if (string.IsNullOrEmpty(transaction))
+					{
+						transaction = pDoc.TransactionText;
+					}
+					this.m_queingMap.Remove(pDoc);
+					if (this.OnEndBatch != null)
+					{
+						this.OnEndBatch(batchAnnotationDoc.AnnotEventList, transaction, batchAnnotationDoc.Silent, true, batchAnnotationDoc.RemoteLoading);
+					}
+				}
+				finally
+				{
+					// Defaults to a full document rebuild, used when there is no document to
+					// report a narrower level.
+					DocTransRebuildEnum docTransRebuildEnum = DocTransRebuildEnum.Document;
+					if (pDoc != null)
+					{
+						docTransRebuildEnum = pDoc.TransactionCancelInvoke(Redline.Core.GetInvoker(), true);
+					}
+					if (batchAnnotationDoc.SuspendRefresh)
+					{
+						Redline.Core.DoResumeRefresh();
+					}
+					// Rebuild comes after resuming refresh so the restored state is drawn.
+					this.RebuildDocument(docTransRebuildEnum, pDoc, true, string.Empty);
+				}
+			}
+		}
+
+		private void RebuildDocument(DocTransRebuildEnum docRebuild, Document pDoc, bool pSuspendRefresh, string pText)
+		{
+			Redline.Core.RebuildDocument(pDoc, docRebuild, pSuspendRefresh, pText);
+		}
+
+		private Dictionary<Document, BatchAnnotationManager.BatchAnnotationDoc> m_queingMap;
+
+		/// <summary>
+		/// Per-document state for one open batch: nesting depth, queued change events and the
+		/// options of the outermost Begin.
+		/// </summary>
+		private class BatchAnnotationDoc
+		{
+			public BatchAnnotationDoc(Document pDoc, string pTransaction, bool pSilent, BatchAnnotationManager.BatchRebuildType pRebuildType, DocumentContext.PagePosition pPagePos, bool pSuspendRefresh, bool pRemoteLoading)
+			{
+				// Starts at one for the Begin that creates it; NestSubtract reports true once the
+				// count falls to zero or below.
+				this.m_nesting = 1;
+				this.m_doc = pDoc;
+				this.m_silent = pSilent;
+				this.m_queueAnnotEvents = new List<BatchAnnotationManager.AnnEventItem>();
+				this.m_suspendRefresh = pSuspendRefresh;
+				this.RemoteLoading = pRemoteLoading;
+				BatchAnnotationManager.BatchRebuildType batchRebuildType = pRebuildType;
+				// A document rebuild is requested only for DocumentRebuild; every other value
+				// starts an annotation-level transaction.
+				if (batchRebuildType == BatchAnnotationManager.BatchRebuildType.DocumentRebuild)
+				{
+					this.m_doc.TransactionStart(pTransaction, DocTransRebuildEnum.Document, pPagePos);
+					return;
+				}
+				this.m_doc.TransactionStart(pTransaction, DocTransRebuildEnum.Annotations, pPagePos);
+			}
+
+			public Document Document
+			{
+				get
+				{
+					return this.m_doc;
+				}
+			}
+
+			public bool Silent
+			{
+				get
+				{
+					return this.m_silent;
+				}
+			}
+
+			public List<BatchAnnotationManager.AnnEventItem> AnnotEventList
+			{
+				get
+				{
+					return this.m_queueAnnotEvents;
+				}
+			}
+
+			public bool SuspendRefresh
+			{
+				get
+				{
+					return this.m_suspendRefresh;
+				}
+			}
+
+			public bool RemoteLoading { get; private set; }
+
+			public void NestAdd()
+			{
+				this.m_nesting++;
+			}
+
+			public bool NestSubtract()
+			{
+				this.m_nesting--;
+				return this.m_nesting <= 0;
+			}
+
+			internal void AddAnnotEvent(Annotation a, BatchAnnotationManager.AnnEventEnum e)
+			{
+				this.m_queueAnnotEvents.Add(new BatchAnnotationManager.AnnEventItem(a, e));
+			}
+
+			private int m_nesting;
+
+			private Document m_doc;
+
+			private bool m_silent;
+
+			private List<BatchAnnotationManager.AnnEventItem> m_queueAnnotEvents;
+
+			private bool m_suspendRefresh;
+		}
+
+		public delegate void AnnotationListHandler(List<BatchAnnotationManager.AnnEventItem> pAnnots, string pText, bool pSilent, bool pCancelled, bool pRemoteLoading);
+
+		private delegate void BatchAnnotManBegin(Document pDoc, string pTransaction, bool pSilent, BatchAnnotationManager.BatchRebuildType pRebuildType, DocumentContext.PagePosition pPagePos, bool pSuspendRefresh, bool pRemoteLoading);
+
+		private delegate void BatchAnnotManEnd(Document pDoc, string pText, Image pImage);
+
+		public delegate void BatchHander(Document pDoc);
+
+		public enum AnnEventEnum
+		{
+			Add,
+			Update,
+			UpdateParent,
+			Delete
+		}
+
+		public enum BatchRebuildType
+		{
+			AnnotationRebuild,
+			DocumentRebuild
+		}
+
+		public class AnnEventItem
+		{
+			internal AnnEventItem(Annotation pAnnotation, BatchAnnotationManager.AnnEventEnum pType)
+			{
+				this.m_itemType = pType;
+				this.m_annotation = pAnnotation;
+			}
+
+			public Annotation Annotation
+			{
+				get
+				{
+					return this.m_annotation;
+				}
+			}
+
+			public BatchAnnotationManager.AnnEventEnum ItemType
+			{
+				get
+				{
+					return this.m_itemType;
+				}
+			}
+
+			private BatchAnnotationManager.AnnEventEnum m_itemType;
+
+			private Annotation m_annotation;
+		}
+	}
+}

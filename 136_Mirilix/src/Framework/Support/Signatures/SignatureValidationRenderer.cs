@@ -1,0 +1,22 @@
+using DradeZa;
+using DradeZa.Forms.Signature;
+using Mirilix.Utilities.GUI.Support;
+using Mirilix.Windows.PDF.PDFGraphicsWin.GDI;
+
+namespace Mirilix.Framework.Support.Signatures
+{
+	public class SignatureValidationRenderer : ISignatureValidationRenderer
+	{
+		public void Render(PDFGraphics.Rendering.APDFGraphics pGraphics, DigitalSignature.ValidationEnum pValidation)
+		{
+			System.Drawing.Bitmap validationImage = SignatureImages.GetValidationImage(pValidation);
+			// A state with no icon draws nothing.
+			if (validationImage != null)
+			{
+				// The square is scaled from 32 for the display, then drawn at the origin.
+				int num = FormsUtil.ScaleUIHiRes(32);
+				pGraphics.DrawImage(new PDFBitmapGDI(validationImage, 1f), 0f, 0f, (float)num, (float)num);
+			}
+		}
+	}
+}

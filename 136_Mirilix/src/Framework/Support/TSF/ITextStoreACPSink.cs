@@ -1,0 +1,76 @@
+namespace Mirilix.Framework.Support.TSF
+{
+    #region Using Directives
+
+    using System;
+    using System.Runtime.InteropServices;
+
+    #endregion
+
+    /// <summary>Text store events are sent in the context of this object. </summary>
+    [ComImport]
+    [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+    [Guid("22D44C94-A419-4542-A272-AE26093ECECF")]
+
+    public interface ITextStoreACPSink
+    {
+        /// <summary>Called by the text store when one or more content changes have been made. </summary>
+        /// <param name="dwFlags">The identifier of the flag that was used to decide if the owner is to get notification.  </param>
+        /// <param name="pChange">
+        /// A structure that contains the range of text batch-changed and the offset in the text where the 
+        /// change began. The range covered starts at pChange -> acpStart. The new text ends that 
+        /// iAcpNewEnd. The old text includes characters through acpOldEnd .  
+        /// </param>
+        void OnTextChange([In] TS_ST dwFlags, [In] ref TS_TEXTCHANGE pChange);
+
+        /// <summary>
+        /// Called by the text store when the user selection has been changed and the selection is locked 
+        /// against the client application.  
+        /// </summary>
+        void OnSelectionChange();
+
+        /// <summary>
+        /// Called by the text store when the layout for a particular view has changed.
+        /// </summary>
+        /// <param name="lcode">A value that indicates the type of layout change that has occurred.  
+        /// </param>
+        ///<param name="vcView">Specifies the view whose layout was changed.</param>
+        void OnLayoutChange([In, ComAliasName("TSF.TsLayoutCode")] TsLayoutCode lcode, [In, ComAliasName("TSF.TsViewCookie")] uint vcView);
+
+        /// <summary>Called by the text store when the document status has changed.</summary>
+        /// <param name="dwFlags">
+        /// A flag describing the document status as TS_SD_READONLY or TS_SD_LOADING. The TS_SD_LOADING flag is 
+        /// set when a loading process is pending in the text store; otherwise, the flag is cleared. The TS_SD_READONLY flag is set when the 
+        /// document is read-only; otherwise, the flag is 0.  
+        /// </param>
+        void OnStatusChange([In] uint dwFlags);
+
+        /// <summary>Called by the text store when one or more attribute values have changed. </summary>
+        /// <param name="acpStart">
+        /// The beginning of the range containing the attribute that changed (inclusive). This is a character offset from the beginning of the document. 
+        /// <note type="note">
+        /// The <paramref name="acpStart" /> value must be either &quot;document boundary&quot; where offset == 0 or acpStart 
+        /// == acpEnd, or it must be &quot;character boundary&quot; where 0 &lt; offset &lt;= number of characters .  
+        /// </note>
+        /// </param>
+        /// <param name="acpEnd">The end of the range containing the attribute that has changed (exclusive). </param>
+        /// <param name="cAttrs">
+        /// The number of ID values in pIDs. Use to indicate that all attributes have changed. 
+        /// </param>
+        /// <param name="paAttrs">Specifies the attribute values that have had their contents changed. </param>
+        void OnAttrsChange([In] int acpStart, [In] int acpEnd, [In] uint cAttrs, [In, ComAliasName("TSF.TS_ATTRID")] ref System.Guid paAttrs);
+
+        /// <summary>Called by the text store when a lock is granted. </summary>
+        /// <param name="dwLockFlags">
+        /// A flag that indicates the type of lock required. One of the 
+        /// TS_LF_READ, TS_LF_READWRITE, or TS_LF_SYNC flags.  
+        /// </param>
+        void OnLockGranted([In] uint dwLockFlags);
+
+        /// <summary>Called by the text store when an edit transaction is being started. </summary>
+        void OnStartEditTransaction();
+
+        /// <summary>Called by the text store when an edit transaction is about to be completed. </summary>
+        void OnEndEditTransaction();
+    }
+}

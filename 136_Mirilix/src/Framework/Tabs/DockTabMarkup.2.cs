@@ -1,0 +1,1405 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Windows.Forms;
+
+using Mirilix.Utilities.GUI.TreeListView;
+using Mirilix.Utilities.GUI.Support;
+using Mirilix.Framework.Dock;
+using Mirilix.Framework.View;
+using Mirilix.Framework.Tabs.Markup;
+using DradeZa.Annotations;
+using Mirilix.Framework.Tabs.PDFObjects;
+using DradeZa.PDFGraphics3D;
+using Mirilix.Utilities.GUI;
+using DradeZa;
+using DradeZa.Spaces;
+using Mirilix.Framework.Support.Annotations;
+using DradeZa.Remote;
+using Mirilix.Properties;
+using DradeZa.APreferences;
+
+namespace Mirilix.Framework.Tabs
+{
+	/// <summary>
+	/// Markup List tab for docked navigation window.
+	/// </summary>
+	public partial class DockTabMarkup : DockTab
+	{
+		/// <summary>
+		/// Clear out the filter before closing tab.
+		/// </summary>
+		private void HandleTabClosing(object sender, EventArgs e)
+		{
+			// Runs the same steps as a search change so the tab closes with no filter or search
+			// left on the list; all of it happens while cxl is set, and the finally block always
+			// clears it.
+			try
+			{
+				// Raised for the whole teardown and always lowered in the finally block, even when
+				// the early return below is taken or a step throws.
+				cxl = true;
+
+				// clearing the search / filter
+				if (cwa == null)
+				{
+					// With no active document there is no filter or node state to undo.
+					return;
+				}
+
+				MarkupFilterInfo filter;
+
+				filter = ᐃ(cwa);
+
+				if (filter.FilteringEnabled || filter.FilterAll)
+				{
+					// FilterAll is inverted through ToggleMarkups before Clear, so the toolbar's
+					// filter mode is switched back and not merely wiped.
+					if (filter.FilterAll)
+					{
+						// Invert the Filter option on the Markup Manager Toolbar
+						filter.ToggleMarkups();
+					}
+
+					// Clear the filter options
+					filter.Clear();
+					filter.FilteringEnabled = false;
+
+					// The list is rebuilt before the view refresh, so the page view redraws
+					// against nodes that no longer carry the filter.
+					RebuildMarkupList(cwa);
+
+					Redline.Core.DoViewRefresh();
+				}
+
+				// Clear the search results
+				bool searchHidden = true;
+				string searchText = cxg.Text;
+
+				// Hidden nodes only need testing again when the new text does not extend the last
+				// search (cxk). For example, going from "wal" to "wall" can only hide more nodes,
+				// so hidden ones stay hidden; going from "wall" to "" must unhide them.
+				if (!string.IsNullOrEmpty(cxk) && searchText.StartsWith(cxk))
+				{
+					searchHidden = false;
+				}
+
+				// Set the filter for every node
+				bool valuesChanged = false;
+
+				// Only the children of each root node are searched; the root nodes themselves are
+				// never hidden here.
+				foreach (TLNode rootNode in cvv.Nodes)
+				{
+					foreach (TLNode tlNode in rootNode.Children)
+					{
+						if (ApplySearch(tlNode, searchText, searchHidden, ref valuesChanged))
+						{
+							if (!string.IsNullOrEmpty(searchText))
+							{
+								// A match under a root opens that root, but only for a non-empty
+								// search, so clearing the text does not expand every group.
+								rootNode.SetCollapse(false);
+							}
+						}
+					}
+				}
+				// The text is saved only after every node has been checked, so the next call
+				// compares against the search just applied.
+				cxk = searchText;
+
+				// Node positions are recomputed on every pass, because hiding or unhiding rows
+				// shifts the layout even when no annotation visibility changed.
+				cvv.RebuildLocations(true);
+
+				// Refresh
+				if (valuesChanged)
+				{
+					// The page view is redrawn only when an annotation's visibility actually
+					// flipped, so an unchanged search costs no redraw.
+					Redline.Core.DoViewRefresh();
+				}
+			}
+			finally
+			{
+				cxl = false;
+			}
+		}
+
+		/// <summary>
+		/// Recursively searches nodes for any that should be hidden based on a search text
+		/// </summary>
+		/// <param name="pNode">The node that is currently being manipulated</param>
+		/// <param name="pSearchText">The search text being looked for in node</param>
+		/// <param name="pSearchHidden">Whether hidden nodes have to be searched again</param>
+		/// <param name="pVisibilityChanged">Whether the visibilty of nodes have changed</param>
+		/// <returns>Whether the search text was found in node or a subnode of node</returns>
+		private bool ApplySearch(TLNode pNode, string pSearchText, bool pSearchHidden, ref bool pVisibilityChanged)
+		{
+			// To speed up the filter search, avoid searching markups that aren't visible
+			// However, if the search is different than the last one, we need to unhide nodes
+			if (!pSearchHidden && pNode.Hidden)
+			{
+				// A hidden node is skipped along with its whole subtree and reports no match, so a
+				// narrowing search never reveals anything under it.
+				return false;
+			}
+			// A node with no match is hidden, which also hides all its children, even children
+			// that would match.
+			bool hideCurrentNode = !pNode.Search(pSearchText, true);
+			if (pNode.Hidden != hideCurrentNode)
+			{
+				pNode.Hidden = hideCurrentNode;
+				AnnotationMarkup annotation = pNode.Tag as AnnotationMarkup;
+				if (annotation != null)
+				{
+					// Only nodes tagged with a markup count as a visibility change and pass the
+					// new state on; group or header nodes change only in the list.
+					pVisibilityChanged = true;
+
+					ᐁ(annotation, hideCurrentNode);
+				}
+			}
+			bool found = !hideCurrentNode;
+			// Children are searched only under a visible node; a hidden parent's subtree keeps its
+			// old hidden flags.
+			if (!pNode.Hidden)
+			{
+				foreach (TLNode tlnode in pNode.Children)
+				{
+					bool childFound = ApplySearch(tlnode, pSearchText, pSearchHidden, ref pVisibilityChanged);
+					if (childFound)
+					{
+						found = true;
+						if (!string.IsNullOrEmpty(pSearchText))
+						{
+							// A match below this node expands it, but only for a non-empty search.
+							pNode.SetCollapse(false);
+						}
+					}
+				}
+			}
+			return found;
+		}
+
+		public override ContextMenuStrip BuildContextMenu()
+		{
+			ContextMenuStrip c = FormsUtil.BuildContextMenu();
+
+			this.cxi = new ToolStripMenuItem(Resources.StrCopy, Resources.copy, new EventHandler(OnCopyClick));
+			this.cxj = new ToolStripMenuItem(Resources.StrExpand, null, new EventHandler(OnExpandClick));
+
+			c.Items.AddRange(new ToolStripItem[] { this.cxi, this.cxj });
+			ColorUtil.UpdateContextMenu(c);
+			return c;
+		}
+
+		private void OnCopyClick(object sender, EventArgs e)
+		{
+			// The Copy item reads its text from its own Tag, which this method never sets; with an
+			// empty or null Tag nothing reaches the clipboard.
+			string text = (sender as ToolStripMenuItem).Tag as string;
+			if (!string.IsNullOrEmpty(text))
+			{
+				Clipboard.SetText(text);
+			}
+		}
+
+		private void OnExpandClick(object sender, EventArgs e)
+		{
+			if (cvv.SelectedNode != null)
+			{
+				cvv.SelectedNode.Collapsed = !cvv.SelectedNode.Collapsed;
+			}
+		}
+
+		public TLView TLView
+		{
+			get
+			{
+				return cvv;
+			}
+		}
+
+		public bool DisableEvents
+		{
+			get
+			{
+				return cvz;
+			}
+
+			set
+			{
+				this.cvz = value;
+			}
+		}
+		
+		public DocumentContext DocumentContext
+		{
+			get
+			{
+				return cwa;
+			}
+		}
+
+		public List<TLColumn> UserDefinedColumns
+		{
+			get
+			{
+				return cwt;
+			}
+		}
+		
+		public List<TLColumn> DefaultColumns
+		{
+			get
+			{
+				return new List<TLColumn>
+				{
+					cwe, cwf, cwg, cwh, cwi, cwj, cwk, cwl, cwm, ᐖ, cwn, cwo, cwp, cwq, cwr, cws, ᐐ, ᐑ, ᐕ, ᐒ, ᐓ, ᐔ, ᐗ, ᐘ, ᐙ, ᐚ, ᐛ, ᐜ
+				};
+			}
+		}
+
+		public TLNode SelectedNode
+		{
+			get
+			{
+				return this.cvv.SelectedNode;
+			}
+		}
+
+		/// <summary>
+		/// Selects the <see cref="SelectedNode"/> associated to the group.
+		/// </summary>
+		/// <param name="pGroupMember">The annotation that is a member of a group</param>
+		public void SelectGroupNode(Annotation pGroupMember)
+		{
+			// Anything that is not a markup clears the selection, so the list never keeps a stale
+			// row for an annotation it cannot show.
+			if (pGroupMember == null || !(pGroupMember is AnnotationMarkup))
+			{
+				cvv.SelectedNode = null;
+				return;
+			}
+
+			AnnotationMarkup member = (AnnotationMarkup)pGroupMember;
+			AnnotationMarkup group = null;
+
+			if (member.IsGroupedParent)
+			{
+				group = member;
+			}
+			else if (member.IsGroupedChild)
+			{
+				// A grouped child resolves to its group parent; a markup that is neither parent
+				// nor child falls through and clears the selection.
+				group = member.GroupParent as AnnotationMarkup;
+			}
+
+			if (group != null)
+			{
+				// Attempt to locate the group node
+				foreach (TLNode aNode in TLView.AutoNodes)
+				{
+					if (aNode.GroupTag == group)
+					{
+						TLView.SelectedNode = aNode;
+						return;
+					}
+				}
+			}
+
+			TLView.SelectedNode = null;
+		}
+
+		/// <summary>
+		/// Selects the <see cref="SelectedNode"/> associated to the annotation.
+		/// </summary>
+		/// <param name="pAnnotation"></param>
+		public void SelectNodeForAnnotation(Annotation pAnnotation)
+		{
+			TLNode aNode = FindNode(pAnnotation);
+			if (aNode != null)
+			{
+				cvv.SelectedNode = aNode;
+				cvv.ForceNodeVisible(aNode, true);
+			}
+		}
+
+		private bool ForwardMouseWheel(object sender, MouseEventArgs e)
+		{
+
+			// pass this onto the zoom window to process
+			Point screenPoint = this.cvv.PointToScreen(e.Location);
+			screenPoint = PointToClient(screenPoint);
+			// Returns true without forwarding when the point falls inside this tab's bounds; the
+			// wheel goes to the input manager only when the point is outside.
+			if (Bounds.Contains(screenPoint))
+			{
+				return true;
+			}
+
+			Redline.Core.InputManager.MouseWheel(cvv, e);
+			return false;
+		}
+
+		public override void OnMouseWheel(object sender, MouseEventArgs e)
+		{
+			Control c = sender as Control;
+			if (c != null)
+			{
+				// The point is converted from the sender's coordinates to the list's own, so
+				// scrolling lands on the right rows whichever child control raised the event.
+				Point mouseClientPt = c.PointToScreen(e.Location);
+				Point convertedPt = this.cvv.PointToClient(mouseClientPt);
+				e = new MouseEventArgs(e.Button, e.Clicks, convertedPt.X, convertedPt.Y, e.Delta);
+			}
+
+			this.cvv.DoMouseWheel((object)cvv, (MouseEventArgs)e);
+		}
+
+		private void ForwardKeyDown(object sender, KeyEventArgs e)
+		{
+			base.OnKeyDown(sender, e);
+		}
+
+		private void ForwardKeyUp(object sender, KeyEventArgs e)
+		{
+			base.OnKeyUp(sender, e);
+		}
+
+		/// <summary>
+		/// Left empty, so key events reach the base handlers only through ForwardKeyDown and
+		/// ForwardKeyUp.
+		/// </summary>
+		protected override void OnKeyDown(object sender, KeyEventArgs e)
+		{
+		}
+
+		protected override void OnKeyUp(object sender, KeyEventArgs e)
+		{
+		}
+
+		protected override void OnKeyPress(object sender, KeyPressEventArgs e)
+		{
+		}
+
+		public override DockSideEnu DefaultDockSide
+		{
+			get
+			{
+				return DockSideEnu.Bottom;
+			}
+		}
+
+		public bool ContainsRedactMarkup
+		{
+			get
+			{
+				foreach (TLNode cNode in cvv.AutoNodes)
+				{
+					AnnotationRedact annot = cNode.Tag as AnnotationRedact;
+					if (annot != null)
+					{
+						return true;
+					}
+				}
+
+				return false;
+			}
+		}
+
+		/// <summary>
+		/// Performs the same functionality as if you had pressed the 'Filter Mode' button on the markup manager
+		/// </summary>
+		public void ToggleMarkups()
+		{
+			// Clear any search text
+			if (!string.IsNullOrEmpty(cxg.Text))
+			{
+				// The search text is cleared first so the toggled filter is not combined with an
+				// old search.
+				cxg.Text = string.Empty;
+			}
+
+			// Execute as the user clicking on the 'Filter Mode' button
+			if (cwa != null)
+			{
+				// The active and input annotations are cleared before toggling, since the one
+				// being edited may be filtered out of the list.
+				cwa.ActiveAnnotation = null;
+				Redline.Core.InputManager.CurrentInputAnnotation = null;
+
+				MarkupFilterInfo filter = ᐃ(cwa);
+				filter.ToggleMarkups();
+
+				RebuildMarkupList(cwa);
+
+				Redline.Core.DoViewRefresh();
+			}
+		}
+
+		/// <summary>
+		/// Attempts to find the matching data in md Column and adds to outString.
+		/// </summary>
+		/// <param name="pMarkup"></param>
+		/// <param name="pKey"></param>
+		/// <param name="pGetGroupDataIfAvailable">If the markup is a member of a group, passing 
+		/// <b>true</b> will look for the group data instead of the markup member data</param>
+		/// <param name="pColumnName"></param>
+		/// <param name="pMarkupData"></param>
+		public void GetData(AnnotationMarkup pMarkup, string pKey, bool pGetGroupDataIfAvailable,
+			out string pColumnName, out string pMarkupData)
+		{
+			pColumnName = null;
+			pMarkupData = null;
+
+			TLNode aMarkupNode;
+			if (!pGetGroupDataIfAvailable)
+			{
+				aMarkupNode = FindNode(pMarkup);
+			}
+			else
+			{
+				// The group node is tried first; a markup with no group node falls back to its own
+				// node.
+				aMarkupNode = (FindGroupNode(pMarkup) ?? FindNode(pMarkup));
+			}
+
+			// The out values stay null when no node exists or no column has the key.
+			if (aMarkupNode == null) { return; }
+
+			foreach (TLColumn aColumn in cvv.TLColumns)
+			{
+				if (aColumn.SerializationKey == pKey)
+				{
+					pColumnName = aColumn.Text;
+					pMarkupData = aMarkupNode.GetSubItem(aColumn).GetSummaryString(true);
+					return;
+				}
+			}
+		}
+
+		public void RefreshSpaces(Page pPage)
+		{
+			bool changed = false;
+
+			foreach (TLNode aNode in cvv.AutoNodes)
+			{
+				AnnotationMarkup aMarkup = aNode.Tag as AnnotationMarkup;
+				if (aMarkup != null && pPage == aMarkup.Page)
+				{
+					// Each markup node is expected to hold a textbox sub-item in the space column;
+					// the cast throws if it does not.
+					TLSubItemTextbox sub = (TLSubItemTextbox)(aNode.GetSubItem(ᐛ));
+					string ss = aMarkup.GetSpace();
+					if (ss != sub.Text)
+					{
+						sub.Text = ss;
+						changed = true;
+					}
+				}
+			}
+
+			// A full rebuild runs only when some text changed, since new text can alter sorting
+			// and row heights; otherwise a repaint is enough.
+			if (changed)
+			{
+				cvv.Rebuild(true);
+			}
+			else
+			{
+				cvv.Invalidate();
+			}
+		}
+
+		public void RefreshSpaces()
+		{
+			bool changed = false;
+
+			foreach (TLNode aNode in cvv.AutoNodes)
+			{
+				AnnotationMarkup aMarkup = aNode.Tag as AnnotationMarkup;
+				if (aMarkup != null)
+				{
+					TLSubItemTextbox sub = (TLSubItemTextbox)(aNode.GetSubItem(ᐛ));
+					string ss = aMarkup.GetSpace();
+					if (ss != sub.Text)
+					{
+						sub.Text = ss;
+						changed = true;
+					}
+				}
+			}
+
+			if (changed)
+			{
+				cvv.Rebuild(true);
+			}
+			else
+			{
+				cvv.Invalidate();
+			}
+		}
+
+		/// <summary>
+		/// Refreshes the display based on changes to the 3D view name
+		/// </summary>
+		public void RefreshView3D()
+		{
+			bool changed = false;
+
+			foreach (TLNode aNode in cvv.AutoNodes)
+			{
+				AnnotationMarkup aMarkup = aNode.Tag as AnnotationMarkup;
+				if (aMarkup != null)
+				{
+					TLSubItemTextbox sub = (TLSubItemTextbox)(aNode.GetSubItem(ᐙ));
+					string ss = aMarkup.View3DName;
+					if (ss != sub.Text)
+					{
+						sub.Text = ss;
+						changed = true;
+					}
+				}
+			}
+
+			if (changed)
+			{
+				cvv.Rebuild(true);
+			}
+			else
+			{
+				cvv.Invalidate();
+			}
+		}
+
+		/// <summary>
+		/// To be able to update specific columns based on annotation updates, we need to expose the columns to anything using the tab.
+		/// </summary>
+		public TLColumn ColumnSubject
+		{
+			get
+			{
+				return this.cwe;
+			}
+		}
+
+		public TLColumn ColumnPage
+		{
+			get
+			{
+				return this.cwf;
+			}
+		}
+
+		public TLColumn ColumnPageIndex
+		{
+			get
+			{
+				return this.cwg;
+			}
+		}
+
+		public TLColumn ColumnLock
+		{
+			get
+			{
+				return this.cwh;
+			}
+		}
+
+		public TLColumn ColumnStatus
+		{
+			get
+			{
+				return this.cwi;
+			}
+		}
+
+		public TLColumn ColumnChecked
+		{
+			get
+			{
+				return this.cwj;
+			}
+		}
+
+		public TLColumn ColumnAuthor
+		{
+			get
+			{
+				return this.cwk;
+			}
+		}
+
+		public TLColumn ColumnDate
+		{
+			get
+			{
+				return this.cwl;
+			}
+		}
+
+		public TLColumn ColumnDateCreation
+		{
+			get
+			{
+				return this.cwm;
+			}
+		}
+
+		public TLColumn ColumnColor
+		{
+			get
+			{
+				return this.cwn;
+			}
+		}
+
+		public TLColumn ColumnX
+		{
+			get
+			{
+				return this.cwo;
+			}
+		}
+
+		public TLColumn ColumnY
+		{
+			get
+			{
+				return this.cwp;
+			}
+		}
+
+		public TLColumn ColumnWidth
+		{
+			get
+			{
+				return this.cwq;
+			}
+		}
+
+		public TLColumn ColumnHeight
+		{
+			get
+			{
+				return this.cwr;
+			}
+		}
+
+		public TLColumn ColumnDepth
+		{
+			get
+			{
+				return this.ᐖ;
+			}
+		}
+
+		public TLColumn ColumnComments
+		{
+			get
+			{
+				return this.cws;
+			}
+		}
+
+		public TLColumn ColumnMeasureLength
+		{
+			get
+			{
+				return this.ᐐ;
+			}
+		}
+
+		public TLColumn ColumnMeasureArea
+		{
+			get
+			{
+				return this.ᐑ;
+			}
+		}
+
+		public TLColumn ColumnMeasureWallArea
+		{
+			get
+			{
+				return this.ᐕ;
+			}
+		}
+
+		public TLColumn ColumnMeasureVolume
+		{
+			get
+			{
+				return this.ᐒ;
+			}
+		}
+
+		public TLColumn ColumnMeasureCount
+		{
+			get
+			{
+				return this.ᐓ;
+			}
+		}
+
+		public TLColumn ColumnMeasureMeasurement
+		{
+			get
+			{
+				return this.ᐔ;
+			}
+		}
+
+		public TLColumn ColumnLabel
+		{
+			get
+			{
+				return this.ᐗ;
+			}
+		}
+
+		public TLColumn ColumnSequence
+		{
+			get
+			{
+				return this.ᐘ;
+			}
+		}
+
+		public TLColumn ColumnView3D
+		{
+			get
+			{
+				return this.ᐙ;
+			}
+		}
+
+		public TLColumn ColumnLayer
+		{
+			get
+			{
+				return this.ᐚ;
+			}
+		}
+
+		public TLColumn ColumnSpace
+		{
+			get
+			{
+				return this.ᐛ;
+			}
+		}
+
+		public TLColumn ColumnCapture
+		{
+			get
+			{
+				return this.ᐜ;
+			}
+		}
+
+		#region Annotation Handlers
+		private void OnBatchAnnotationsProcessed(List<BatchAnnotationManager.AnnEventItem> pItems, string pDescription, bool pInvalid, bool pOption1, bool pOption2)
+		{
+			// Nothing to process when the batch is invalid or no document is active.
+			if (pInvalid || cwa == null)
+			{
+				return;
+			}
+
+			bool wasChange = false;
+
+			// Rebuilds are suspended while the whole batch is applied, so N items cost one rebuild
+			// instead of N.
+			cvv.SuspendRebuild();
+			foreach (BatchAnnotationManager.AnnEventItem item in pItems)
+			{
+				Annotation pAnnotation = item.Annotation;
+
+				if (ᐅ(pAnnotation.Document))
+				{
+					continue;
+				}
+
+				// Items from temporary remote documents are applied even though they belong to a
+				// document other than the active one.
+				if (pAnnotation.Document.IsTempRemote || cwa.Document == pAnnotation.Document)
+				{
+					bool triggerRebuild = false;
+					switch (item.ItemType)
+					{
+						case BatchAnnotationManager.AnnEventEnum.Add:
+							ᐂ(pAnnotation, out triggerRebuild);
+							break;
+							
+						case BatchAnnotationManager.AnnEventEnum.Delete:
+							ᐁ(pAnnotation, out triggerRebuild);
+							break;
+							
+						case BatchAnnotationManager.AnnEventEnum.Update:
+							ᐃ(pAnnotation, out triggerRebuild);
+							break;
+							
+						case BatchAnnotationManager.AnnEventEnum.UpdateParent:
+							ᐃ(pAnnotation, out triggerRebuild);
+							break;
+					}
+
+					// The rebuild flag accumulates over the batch, so one item that needs a
+					// rebuild is enough to trigger it.
+					wasChange |= triggerRebuild;
+				}
+			}
+			cvv.ResumeRebuild();
+
+			if (wasChange)
+			{
+				cvv.Rebuild(false);
+			}
+
+			//if an annotation is already selected, we want to make sure that it stays selected after any forced rebuild
+			List<Annotation> activeAnnots = cwa.ActiveAnnotations;
+			if (activeAnnots == null || activeAnnots.Count == 0)
+			{
+				cvv.SelectedNode = null;
+				return;
+			}
+
+			if (Redline.Core.ActiveDocumentContext.SelectedInGroupAnnotationsCount == 0)
+			{
+				List<TLNode> nodes = ᐆ(activeAnnots);
+				cvv.UpdateSelectedNodes(nodes, false);
+				if (nodes.Count == 1)
+				{
+					cvv.ForceNodeVisible(nodes[0], true);
+				}
+			}
+			else
+			{
+				List<TLNode> groupNodes = ᐆ(Redline.Core.ActiveDocumentContext.SelectedInGroupAnnotations);
+				bool flag = false;
+				foreach (TLNode node in groupNodes)
+				{
+					// The selection is replaced only when some group member is not already
+					// selected, so an unchanged selection is not reset.
+					if (!cvv.SelectedNodes.Contains(node))
+					{
+						flag = true;
+					}
+				}
+				if (flag)
+				{
+					cvv.UpdateSelectedNodes(groupNodes, false);
+				}
+			}
+		}
+
+		/// <summary>
+		/// Call when we need to rebuild the entire markup list.
+		/// </summary>
+		private void EndRebuild()
+		{
+			// The flag is cleared before rebuilding, so work done during the rebuild is not
+			// deferred again.
+			cvx = false;
+			if (cvy)
+			{
+				RebuildMarkupList(cwa);
+			}
+			else
+			{
+				cvv.Rebuild(false);
+			}
+
+			RefreshDisplay();
+		}
+		
+		/// <summary>
+		/// Call before any time we want to rebuild the markup tab
+		/// </summary>
+		private void BeginRebuild()
+		{
+			cvx = true;
+			cvy = false;
+		}
+
+		/// <summary>
+		/// Updates the list for the current display scale.
+		/// </summary>
+		private void UpdateDpi()
+		{
+			// The list is scaled from a base of 72 units per inch; for example, a scale of 1.5
+			// gives 108.
+			cvv.UpdateDPI(72 * Redline.BaseScaleX, 72 * Redline.BaseScaleY);
+			this.Refresh();
+		}
+
+		private void OnPreferencesChanged()
+		{
+			cvv.WordWrap = Keg.MarkupTabWordWrap;
+
+			//- Update the user-defined columns, so we can toggle the rich-text support
+			if (cwv != Keg.MarkupTabUseRichText)
+			{
+				cwv = Keg.MarkupTabUseRichText;
+				RebuildMarkupList(cwa);
+			}
+		}
+
+		private void OnDocumentRedraw(Document pDocument, bool pValue)
+		{
+
+			RefreshDisplay();
+		}
+
+		private void OnDocumentRebuildRequested(DradeZa.Document pDocument)
+		{
+			if (this.cwa == null || this.cwa.Document != pDocument)
+			{
+				return;
+			}
+			this.RebuildMarkupList(this.cwa);
+		}
+
+		/// <summary>
+		/// Event handler for new spaces.
+		/// </summary>
+		/// <param name="pSpace"></param>
+		private void OnSpaceAdded(Space pSpace)
+		{
+			if (this.cwa == null)
+			{
+				return;
+			}
+
+			// Space events during a batch transaction are ignored here.
+			if (pSpace.Page.InBatchSpaceTransaction)
+			{
+				return;
+			}
+
+			if (pSpace.Document == this.cwa.Document)
+			{
+				this.RefreshSpaces(pSpace.Page);
+			}
+		}
+
+		/// <summary>
+		/// Event handler for space deletion.
+		/// </summary>
+		/// <param name="pPage"></param>
+		private void OnPageSpacesDeleted(Page pPage)
+		{
+			if (this.cwa == null)
+			{
+				return;
+			}
+
+			if (pPage.Document == this.cwa.Document)
+			{
+				this.RefreshSpaces(pPage);
+			}
+		}
+
+		/// <summary>
+		/// Event handler for Space deletion
+		/// </summary>
+		/// <param name="pSpace"></param>
+		private void OnSpaceDeleted(Space pSpace)
+		{
+			if (this.cwa == null)
+			{
+				return;
+			}
+
+			if (pSpace.Page.InBatchSpaceTransaction)
+			{
+				return;
+			}
+
+			if (pSpace.Document == this.cwa.Document)
+			{
+				this.RefreshSpaces(pSpace.Page);
+			}
+		}
+
+		/// <summary>
+		/// Event handler for space change.
+		/// </summary>
+		/// <param name="pSpace"></param>
+		private void OnSpaceChanged(Space pSpace)
+		{
+			if (this.cwa == null)
+			{
+				return;
+			}
+
+			if (pSpace.Page.InBatchSpaceTransaction)
+			{
+				return;
+			}
+
+			if (pSpace.Document == this.cwa.Document)
+			{
+				this.RefreshSpaces(pSpace.Page);
+			}
+		}
+
+		/// <summary>
+		/// Event handler for page moves.
+		/// </summary>
+		/// <param name="pPage"></param>
+		private void OnPageMoved(Page pPage)
+		{
+			if (this.cwa == null)
+			{
+				return;
+			}
+
+			if (pPage.Document == this.cwa.Document)
+			{
+				this.RefreshSpaces(pPage);
+			}
+		}
+
+		/// <summary>
+		/// Event handler for space renames.
+		/// </summary>
+		/// <param name="pDoc"></param>
+		private void OnSpacesRenamed(Document pDoc)
+		{
+			if (this.cwa == null)
+			{
+				return;
+			}
+
+			if (pDoc == this.cwa.Document)
+			{
+				this.RefreshSpaces();
+			}
+		}
+
+		private void OnView3DChanged(Annotation3D pAnnotation, View3D pView)
+		{
+			if (this.cwa == null)
+			{
+				return;
+			}
+
+			if (pAnnotation.Document == this.cwa.Document)
+			{
+				this.RefreshView3D();
+			}
+		}
+
+		private void OnDocumentViewChanged(DocumentView pView)
+		{
+			RefreshDisplay();
+		}
+
+		void OnUnitsChanged(UnitsEnu pUnits)
+		{
+			RebuildMarkupList(cwa);
+		}
+
+		private void OnAnnotationSelectedChanged(List<Annotation> pAnnotations)
+		{
+			// Deny recursive calls to annotation selected changed.
+			try
+			{
+				// The cvz guard and the batch check stop this handler from running again while it
+				// is changing the selection, and from running mid-batch; the finally block always
+				// clears cvz.
+				if (cvz || Redline.Core.BatchAnnotationManager.AnyQueing) { return; }
+				cvz = true;
+
+				if (pAnnotations == null || pAnnotations.Count == 0)
+				{
+					cvv.SelectedNode = null;
+				}
+				else
+				{
+					List<TLNode> nodes = ᐆ(pAnnotations);
+					// When the lookup finds nothing, nodes are matched again by tag directly,
+					// taking at most one node per annotation.
+					if (nodes.Count == 0)
+					{
+						// we can only fail to find a node if an annotation was deleted earlier
+						// we don't want the node to select a group that doesn't exist
+						// so search Twice
+
+						// Search for ones with tags.
+						foreach (Annotation aMarkup in pAnnotations)
+						{
+							foreach (TLNode aNode in cvv.AutoNodes)
+							{
+								if (aNode.Tag == aMarkup && !nodes.Contains(aNode))
+								{
+									nodes.Add(aNode);
+									break;
+								}
+							}
+						}
+					}
+
+					// Update the selected nodes.
+					cvv.UpdateSelectedNodes(nodes, false);
+
+					// Single nodes force visibility.
+					if (nodes.Count == 1)
+					{
+						cvv.ForceNodeVisible(nodes[0], true);
+					}
+
+					// If all nodes are part of the same group, select the group node if it exists
+					bool sameGroup = true;
+					AnnotationMarkup lastGroup = null;
+					TLNode lastParent = null;
+
+					foreach (TLNode aNode in nodes)
+					{
+						Annotation aMarkup = aNode.Tag as Annotation;
+						if (aMarkup != null)
+						{
+							bool ok = false;
+							if (aNode.Parent != null &&
+								aNode.Parent.GroupTag != null)
+							{
+								// Get the first parent that has a Tag (so we have to check our direct parent, and then our parents
+								// until we find the group that started all of this)
+								lastParent = aNode.Parent;
+								// Walks up while the parent has a tag, so lastParent ends at the
+								// outermost tagged ancestor of the group.
+								while (lastParent.Parent != null && lastParent.Parent.Tag != null)
+								{
+									lastParent = lastParent.Parent;
+								}
+
+								AnnotationMarkup pParent = aNode.Parent.GroupTag as AnnotationMarkup;
+
+								if (lastGroup == null)
+								{
+									lastGroup = pParent;
+									ok = true;
+								}
+								else if (lastGroup == pParent)
+								{
+									ok = true;
+								}
+							}
+							// One markup outside a group, or in a different group, marks the whole
+							// selection as mixed.
+							sameGroup &= ok;
+						}
+					}
+
+					// When every selected markup belongs to one group, the selection moves to that
+					// group's top node.
+					if (sameGroup && lastParent != null)
+					{
+						cvv.UpdateSelectedNodes(new List<TLNode>() { lastParent }, false);
+						cvv.ForceNodeVisible(lastParent, true);
+					}
+				}
+
+				// clear the alt key-downs
+				if ((Control.ModifierKeys & Keys.Alt) != Keys.Alt)
+				{
+					Redline.Core.InputManager.SetAltDown(false);
+				}
+
+				// We sync all the the selections in native order, so no need to refresh "DisplayOrder"
+				RefreshDisplay();
+			}
+			finally
+			{
+				cvz = false;
+			}
+		}
+
+		void OnDocumentContextClosed(DocumentContext pContext)
+		{
+			if (pContext.Document != null && pContext.Document.RemoteDocument is StudioRemoteDocument)
+			{
+				StudioRemoteDocument remote = pContext.Document.RemoteDocument as StudioRemoteDocument;
+				// Unsubscribes the handler added when the context opened, so a closed remote
+				// document no longer delivers attached annotations.
+				remote.OnAnnotationAttached -= new HandlerAnnotation(ᐆ);
+			}
+
+			if (cwa == pContext)
+			{
+				ᐉ();
+				cvv.ClearAutoNodes(false);
+				RefreshDisplay();
+			}
+		}
+
+		void OnActiveDocumentContextChanged(DocumentContext pContext)
+		{
+
+			// clear the last one
+			ᐉ();
+			// update, but don't set tag info
+			cwa = pContext;
+			// A context that is set but not yet opened gets no rebuild here; the rebuild waits for
+			// the open event.
+			if (cwa != null && !cwa.Opened)
+			{
+				return;
+			}
+
+			RebuildMarkupList(cwa);
+			RefreshDisplay();
+		}
+
+		void OnDocumentContextOpened(DocumentContext pContext, bool pActivate)
+		{
+			if (pContext.Document != null && pContext.Document.RemoteDocument is StudioRemoteDocument)
+			{
+				StudioRemoteDocument remote = pContext.Document.RemoteDocument as StudioRemoteDocument;
+				remote.OnAnnotationAttached += new HandlerAnnotation(ᐆ);
+			}
+
+			if (pActivate)
+			{
+				cwa = pContext;
+				RebuildMarkupList(cwa);
+				RefreshDisplay();
+			}
+		}
+
+		void OnDocumentLoaded(Document pDocument)
+		{
+			DocumentContext context = Redline.Core.ActiveDocumentContext;
+			if (context != null && context.Document == pDocument && Document.IsLoaded(pDocument))
+			{
+				RebuildMarkupList(context);
+			}
+		}
+
+		void OnDocumentChanged(Document pDocument)
+		{
+			if (cwa == null)
+			{
+				return;
+			}
+
+			if (pDocument == cwa.Document)
+			{
+				RebuildMarkupList(cwa);
+			}
+		}
+		#endregion
+
+		#region Redline handlers
+
+		private void OnAnnotationUpdated(DradeZa.Annotations.Annotation pAnnotation)
+		{
+			// This event is a NOP during batch transactions. Handled when batch transaction ends.
+			if (Redline.Core.BatchAnnotationManager.AnyQueing || ᐅ(pAnnotation.Document))
+			{
+				return;
+			}
+			this.ProcessAnnotationUpdate(pAnnotation);
+		}
+
+		/// <summary>
+		/// Called when an annotation has been updated.
+		/// </summary>
+		public void ProcessAnnotationUpdate(Annotation pAnnotation)
+		{
+			// Annotation events may come from another thread; the update is marshalled to the UI
+			// thread before touching the list.
+			if (InvokeRequired)
+			{
+				BeginInvoke(new HandlerAnnotation(UpdateAnnotationNode), pAnnotation);
+			}
+			else
+			{
+				UpdateAnnotationNode(pAnnotation);
+			}
+		}
+
+		private void UpdateAnnotationNode(DradeZa.Annotations.Annotation pAnnotation)
+		{
+			bool triggerRebuild;
+			this.ᐃ(pAnnotation, out triggerRebuild);
+
+			// A full rebuild only when the node update says layout changed; otherwise a repaint.
+			if (triggerRebuild)
+			{
+				this.cvv.Rebuild(true);
+			}
+			else
+			{
+				this.cvv.Invalidate();
+			}
+		}
+
+		private void OnAnnotationsPasted(System.Collections.Generic.List<DradeZa.Annotations.Annotation> pAnnotations)
+		{
+			this.ProcessAnnotationPaste(pAnnotations);
+		}
+
+		/// <summary>
+		/// Called when annotations have been pasted.
+		/// </summary>
+		public void ProcessAnnotationPaste(List<Annotation> pAnnotations)
+		{
+			if (InvokeRequired)
+			{
+				BeginInvoke(new HandlerAnnotationList(PasteAnnotationNodes), pAnnotations);
+			}
+			else
+			{
+				PasteAnnotationNodes(pAnnotations);
+			}
+		}
+
+		private	void PasteAnnotationNodes(System.Collections.Generic.List<DradeZa.Annotations.Annotation> pAnnotations)
+		{
+			this.ᐅ(pAnnotations);
+		}
+
+		private void OnAnnotationSelectedForInput(Annotation pAnnotation)
+		{
+			this.ProcessAnnotationSelectForInput(pAnnotation);
+		}
+
+		/// <summary>
+		/// Called when an annotation becomes selected for input
+		/// </summary>
+		public void ProcessAnnotationSelectForInput(Annotation pAnnotation)
+		{
+			if (InvokeRequired)
+			{
+				BeginInvoke(new HandlerAnnotation(SelectAnnotationForInput), pAnnotation);
+			}
+			else
+			{
+				SelectAnnotationForInput(pAnnotation);
+			}
+		}
+
+		private void SelectAnnotationForInput(DradeZa.Annotations.Annotation pAnnotation)
+		{
+			// The new annotation isn't always selected in the group, even though it's part of the group.
+			// So, select the annotation if it is not selected.
+			if (!Redline.Core.ActiveDocumentContext.IsAnnotationSelectedInGroup(pAnnotation))
+			{
+				// cxo is set only around the selection call, so handlers can tell a selection made
+				// for input from one the user made.
+				cxo = true;
+				SelectNodeForAnnotation(pAnnotation);
+				cxo = false;
+			}
+		}
+		#endregion
+	}
+}

@@ -1,0 +1,107 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+
+using Mirilix.Utilities.GUI;
+using Mirilix.Utilities.GUI.Support;
+using Mirilix.Framework.Dock;
+using Mirilix.Framework.Tabs.Markup;
+
+namespace Mirilix.Framework.Tabs
+{
+	public partial class DockTabMarkup : DockTab
+	{
+		public interface IColumnItem
+		{
+			string Key
+			{ get; }
+
+			bool Visible
+			{ get; }
+		}
+
+		void OnMarkupListPaint(object sender, PaintEventArgs e) {
+			// Draws the busy spinner over the list only while its timer runs, centred in the list
+			// and sized to a quarter of the list height, capped at 64; a 400 high list gives 64, a
+			// 200 high list gives 50.
+			if (cxn.Enabled) {
+				int num = 64;
+				int width = Math.Min(((Control)cvv).Height / 4, num);
+				int x = ((Control)cvv).Width / 2;
+				int y = ((Control)cvv).Height / 2;
+				cxm.Draw(e.Graphics, ColorUtil.BB_COLOR_TABLE.PanelBackground, width, new Point(x, y), null);
+			}
+		}
+
+		/// <summary>
+		/// Each tick advances the spinner and repaints the list at once so the new frame shows
+		/// without waiting for the next paint.
+		/// </summary>
+		void OnSpinnerTimerTick(object sender, EventArgs e) {
+			cxm.Tick();
+			((Control)cvv).Refresh();
+		}
+
+		void SuspendMarkupRebuild() {
+			cvv.SuspendRebuild();
+		}
+
+		void ResumeMarkupRebuild() {
+			cvv.ResumeRebuild();
+		}
+
+		void OnExpandAllClick(object sender, EventArgs e) {
+			cvv.UnCollapseAll();
+		}
+
+		void OnCollapseAllClick(object sender, EventArgs e) {
+			cvv.CollapseAll();
+		}
+
+		void OnPreviousClick(object sender, EventArgs e) {
+			cvv.Previous();
+		}
+
+		void OnNextClick(object sender, EventArgs e) {
+			cvv.Next();
+		}
+
+		void OnToggleFilterClick(object sender, EventArgs e) {
+			// Clears any search text before flipping the filter, then always rebuilds the list,
+			// even when no document is current.
+			if (!string.IsNullOrEmpty(cxg.Text)) {
+				cxg.Text = string.Empty;
+			}
+			if (cwa != null) {
+				MarkupFilterInfo markupFilterInfo = ᐃ(cwa);
+				markupFilterInfo.FilteringEnabled = !markupFilterInfo.FilteringEnabled;
+			}
+			RebuildMarkupList(cwa);
+			Redline.Core.DoViewRefresh();
+		}
+
+		void OnClearFilterClick(object sender, EventArgs e) {
+			// Does nothing when there is no current document, since there is no filter to clear.
+			if (cwa != null) {
+				MarkupFilterInfo markupFilterInfo = ᐃ(cwa);
+				markupFilterInfo.Clear();
+				RebuildMarkupList(cwa);
+				Redline.Core.DoViewRefresh();
+			}
+		}
+
+		void OnSearchBoxParentChanged(object sender, EventArgs e) {
+			// The search box look can only be applied once the text box has a parent, so this
+			// waits for the parent to be set.
+			if (cxg.TextBox.Parent != null) {
+				TextBoxSearch.ConvertToSearchBox(cxg.TextBox);
+			}
+		}
+
+		void OnFocusMarkupList(object sender, EventArgs e) {
+			if (!((Control)cvv).Focused) {
+				((Control)cvv).Focus();
+			}
+		}
+	}
+}

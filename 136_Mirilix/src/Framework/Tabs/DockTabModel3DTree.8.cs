@@ -1,0 +1,459 @@
+using Mirilix.Framework.Dock;
+using Mirilix.Framework.Tabs.Model3D;
+using DradeZa;
+using Mirilix.Utilities.GUI.TreeListView;
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+using Mirilix.Framework;
+using Mirilix.Framework.View;
+using DradeZa.PDFGraphics3D;
+using DradeZa.PDFGraphics3D.Scene;
+using Mirilix.Utilities.GUI.Support.ColorUtil;
+
+namespace Mirilix.Framework.Tabs
+{
+	public partial class DockTabModel3DTree : DockTab, ICollapsePanelContainer
+	{
+		private void OnShowToolbarClick(object a, EventArgs e)
+		{
+			// Toggles the stored preference. Hiding acts on the existing hover bar if there is
+			// one; showing goes through the current control, which may be null.
+			if (APreferences.Keg.Annotation3DShowToolbar)
+			{
+				APreferences.Keg.Annotation3DShowToolbar = false;
+				if (BB3DControl.BB3DHoverBar != null)
+				{
+					BB3DControl.BB3DHoverBar.Hide();
+				}
+			}
+			else
+			{
+				APreferences.Keg.Annotation3DShowToolbar = true;
+				BB3DControl bB3DControl = ᐄ();
+				bB3DControl?.ShowHoverToolbar();
+			}
+		}
+
+		private void OnShowMarkupIndicatorsClick(object a, EventArgs e)
+		{
+			APreferences.Keg.Annotation3DShowMarkupIndicators = !APreferences.Keg.Annotation3DShowMarkupIndicators;
+			// After the markup indicator preference is flipped, these three calls run in this
+			// fixed order.
+			ᐌ();
+			ᐍ();
+			ᐋ();
+		}
+
+		private void OnAlignmentChanged(object a, EventArgs e)
+		{
+			if (!app)
+			{
+				Scene3D scene3D = ᐃ();
+				if (scene3D != null)
+				{
+					// Unlike the offset handler, this one does not check the plane for null before
+					// using it.
+					SectionPlane sectionPlane = scene3D.RenderState.CrossSectionManager.GetSectionPlane(aps);
+					// The combo box index is cast straight to PlaneAlignment, so the item order in
+					// aqr must match the enum order.
+					sectionPlane.SetAlignmentPlane(scene3D.PartGroup, (SectionPlane.PlaneAlignment)aqr.SelectedIndex);
+					scene3D.InvalidateAll();
+					ᐋ();
+				}
+				ᐋ();
+			}
+		}
+
+		public void ToggleCrossSectionPanel()
+		{
+			Scene3D scene3D = ᐃ();
+			if (scene3D != null)
+			{
+				SuspendLayout();
+				// Only one of the two panels is shown at a time: aqn in plane mode, arb otherwise.
+				// The collapsed state is copied from the panel being hidden to the one being
+				// shown, so switching modes keeps the section expanded or collapsed as it was.
+				bool flag = scene3D.RenderState.CrossSectionManager.CurrentType == CrossSectionManager.CrossSectionType.Plane;
+				if (flag)
+				{
+					arb.Collapsed = aqn.Collapsed;
+				}
+				else
+				{
+					aqn.Collapsed = arb.Collapsed;
+				}
+				aqn.Visible = flag;
+				// Derived from aqn.Visible, which was set on the line above, so the two panels
+				// always have opposite visibility.
+				arb.Visible = !aqn.Visible;
+				ResumeLayout(true);
+			}
+		}
+
+		/// <summary>
+		/// Returns the spinner value for the given ID. An unknown ID yields 0.
+		/// </summary>
+		public float GetCrossSectionOffset(SectionPlane.CrossSectionValueID pID)
+		{
+			return pID switch
+			{
+				SectionPlane.CrossSectionValueID.Offset => (float)aqq.Value, 
+				SectionPlane.CrossSectionValueID.XPower => (float)arg.Value, 
+				SectionPlane.CrossSectionValueID.YPower => (float)arf.Value, 
+				SectionPlane.CrossSectionValueID.ZPower => (float)are.Value, 
+				SectionPlane.CrossSectionValueID.NXPower => (float)arj.Value, 
+				SectionPlane.CrossSectionValueID.NYPower => (float)ari.Value, 
+				SectionPlane.CrossSectionValueID.NZPower => (float)arh.Value, 
+				_ => 0f, 
+			};
+		}
+
+		public void SetCrossSectionOffset(SectionPlane.CrossSectionValueID pID, float pPercent)
+		{
+			// Remember the caller's flag rather than forcing it false afterwards, so a call made
+			// between BeginLoad and EndLoad leaves the panel still in loading mode.
+			bool wasLoading = app;
+			// Setting a spinner Value raises its changed handler; with the flag set, those
+			// handlers return at once, so a value pushed from the scene is not written back to the
+			// scene.
+			app = true;
+			switch (pID)
+			{
+				case SectionPlane.CrossSectionValueID.Offset:
+					// Only the single-plane offset is clamped, to -300..300; for example 450
+					// becomes 300 and -500 becomes -300. Box face values are passed through
+					// unclamped.
+					pPercent = Math.Max(Math.Min(pPercent, 300f), -300f);
+					aqq.Value = (decimal)pPercent;
+					break;
+				case SectionPlane.CrossSectionValueID.XPower:
+					arg.Value = (decimal)pPercent;
+					break;
+				case SectionPlane.CrossSectionValueID.YPower:
+					arf.Value = (decimal)pPercent;
+					break;
+				case SectionPlane.CrossSectionValueID.ZPower:
+					are.Value = (decimal)pPercent;
+					break;
+				case SectionPlane.CrossSectionValueID.NXPower:
+					arj.Value = (decimal)pPercent;
+					break;
+				case SectionPlane.CrossSectionValueID.NYPower:
+					ari.Value = (decimal)pPercent;
+					break;
+				case SectionPlane.CrossSectionValueID.NZPower:
+					arh.Value = (decimal)pPercent;
+					break;
+			}
+			app = wasLoading;
+		}
+
+		/// <summary>
+		/// Only the index is stored here; the next handler call reads the plane at this index from
+		/// the cross-section manager.
+		/// </summary>
+		public void SetCurrentCrossSectionIndex(int pIndex)
+		{
+			aps = pIndex;
+			ᐋ();
+		}
+
+		public void SetCrossSectionTilt1(float pDegree)
+		{
+			aqp.Value = (decimal)pDegree;
+		}
+
+		public void SetCrossSectionTilt2(float pDegree)
+		{
+			aqo.Value = (decimal)pDegree;
+		}
+
+		/// <summary>
+		/// BeginLoad and EndLoad bracket bulk updates of the controls. While the flag is set, the
+		/// change handlers do not touch the scene.
+		/// </summary>
+		public void BeginLoad()
+		{
+			app = true;
+		}
+
+		public void EndLoad()
+		{
+			app = false;
+		}
+
+		private void OnOffsetChanged(object a, EventArgs e)
+		{
+			if (!app)
+			{
+				Scene3D scene3D = ᐃ();
+				if (scene3D != null)
+				{
+					SectionPlane sectionPlane = scene3D.RenderState.CrossSectionManager.GetSectionPlane(aps);
+					if (sectionPlane != null)
+					{
+						sectionPlane.SetOffsetPercent(scene3D.PartGroup, (float)aqq.Value);
+						scene3D.InvalidateAll();
+						ᐋ();
+					}
+				}
+			}
+		}
+
+		private void OnTilt1Changed(object a, EventArgs e)
+		{
+			if (!app)
+			{
+				Scene3D scene3D = ᐃ();
+				if (scene3D != null)
+				{
+					SectionPlane sectionPlane = scene3D.RenderState.CrossSectionManager.GetSectionPlane(aps);
+					// Both tilts pass recalcOffsets: true and then move the on-screen transformer,
+					// so the handle follows the tilted plane.
+					sectionPlane.SetTilt1(scene3D.PartGroup, (float)aqp.Value, recalcOffsets: true);
+					scene3D.CommandCenter.UpdateCSTransformerPosition(sectionPlane);
+					scene3D.InvalidateAll();
+					ᐋ();
+				}
+			}
+		}
+
+		private void OnTilt2Changed(object a, EventArgs e)
+		{
+			if (!app)
+			{
+				Scene3D scene3D = ᐃ();
+				if (scene3D != null)
+				{
+					SectionPlane sectionPlane = scene3D.RenderState.CrossSectionManager.GetSectionPlane(aps);
+					sectionPlane.SetTilt2(scene3D.PartGroup, (float)aqo.Value, recalcOffsets: true);
+					scene3D.CommandCenter.UpdateCSTransformerPosition(sectionPlane);
+					scene3D.InvalidateAll();
+					ᐋ();
+				}
+			}
+		}
+
+		private void OnBoxPZChanged(object a, EventArgs e)
+		{
+			if (!app)
+			{
+				Scene3D scene3D = ᐃ();
+				if (scene3D != null)
+				{
+					SectionPlane sectionPlane = scene3D.RenderState.CrossSectionManager.SectionBox.CrossSectionPZ;
+					sectionPlane.SetOffsetPercent(scene3D.PartGroup, (float)are.Value);
+					scene3D.CommandCenter.UpdateCSTransformerPosition(sectionPlane);
+					// A box face moves with the other five faces, so the cross-section manager is
+					// rebuilt after the offset changes; the single-plane handlers skip this step.
+					scene3D.RenderState.CrossSectionManager.Rebuild(scene3D.RenderState.CurrentRenderer, scene3D.PartGroup, false);
+					scene3D.InvalidateAll();
+					ᐋ();
+				}
+			}
+		}
+
+		private void OnBoxPYChanged(object a, EventArgs e)
+		{
+			if (!app)
+			{
+				Scene3D scene3D = ᐃ();
+				if (scene3D != null)
+				{
+					SectionPlane sectionPlane = scene3D.RenderState.CrossSectionManager.SectionBox.CrossSectionPY;
+					sectionPlane.SetOffsetPercent(scene3D.PartGroup, (float)arf.Value);
+					scene3D.CommandCenter.UpdateCSTransformerPosition(sectionPlane);
+					scene3D.RenderState.CrossSectionManager.Rebuild(scene3D.RenderState.CurrentRenderer, scene3D.PartGroup, false);
+					scene3D.InvalidateAll();
+					ᐋ();
+				}
+			}
+		}
+
+		private void OnBoxPXChanged(object a, EventArgs e)
+		{
+			if (!app)
+			{
+				Scene3D scene3D = ᐃ();
+				if (scene3D != null)
+				{
+					SectionPlane sectionPlane = scene3D.RenderState.CrossSectionManager.SectionBox.CrossSectionPX;
+					sectionPlane.SetOffsetPercent(scene3D.PartGroup, (float)arg.Value);
+					scene3D.CommandCenter.UpdateCSTransformerPosition(sectionPlane);
+					scene3D.RenderState.CrossSectionManager.Rebuild(scene3D.RenderState.CurrentRenderer, scene3D.PartGroup, false);
+					scene3D.InvalidateAll();
+					ᐋ();
+				}
+			}
+		}
+
+		private void OnBoxNZChanged(object a, EventArgs e)
+		{
+			if (!app)
+			{
+				Scene3D scene3D = ᐃ();
+				if (scene3D != null)
+				{
+					SectionPlane sectionPlane = scene3D.RenderState.CrossSectionManager.SectionBox.CrossSectionNZ;
+					sectionPlane.SetOffsetPercent(scene3D.PartGroup, (float)arh.Value);
+					scene3D.CommandCenter.UpdateCSTransformerPosition(sectionPlane);
+					scene3D.RenderState.CrossSectionManager.Rebuild(scene3D.RenderState.CurrentRenderer, scene3D.PartGroup, false);
+					scene3D.InvalidateAll();
+					ᐋ();
+				}
+			}
+		}
+
+		private void OnBoxNYChanged(object a, EventArgs e)
+		{
+			if (!app)
+			{
+				Scene3D scene3D = ᐃ();
+				if (scene3D != null)
+				{
+					SectionPlane sectionPlane = scene3D.RenderState.CrossSectionManager.SectionBox.CrossSectionNY;
+					sectionPlane.SetOffsetPercent(scene3D.PartGroup, (float)ari.Value);
+					scene3D.CommandCenter.UpdateCSTransformerPosition(sectionPlane);
+					scene3D.RenderState.CrossSectionManager.Rebuild(scene3D.RenderState.CurrentRenderer, scene3D.PartGroup, false);
+					scene3D.InvalidateAll();
+					ᐋ();
+				}
+			}
+		}
+
+		private void OnBoxNXChanged(object a, EventArgs e)
+		{
+			if (!app)
+			{
+				Scene3D scene3D = ᐃ();
+				if (scene3D != null)
+				{
+					SectionPlane sectionPlane = scene3D.RenderState.CrossSectionManager.SectionBox.CrossSectionNX;
+					sectionPlane.SetOffsetPercent(scene3D.PartGroup, (float)arj.Value);
+					scene3D.CommandCenter.UpdateCSTransformerPosition(sectionPlane);
+					scene3D.RenderState.CrossSectionManager.Rebuild(scene3D.RenderState.CurrentRenderer, scene3D.PartGroup, false);
+					scene3D.InvalidateAll();
+					ᐋ();
+				}
+			}
+		}
+
+		/// <summary>
+		/// The dialog receives one plane in plane mode, or every plane in the section list
+		/// otherwise. The list capacity of 6 matches the six faces of the box.
+		/// </summary>
+		private void OnPropertiesClick(object a, EventArgs e)
+		{
+			if (app)
+			{
+				return;
+			}
+			Scene3D scene3D = ᐃ();
+			if (scene3D != null)
+			{
+				DialogCrossSectionProperties dialogCrossSectionProperties = new DialogCrossSectionProperties();
+				List<SectionPlane> list = new List<SectionPlane>(6);
+				if (scene3D.RenderState.CrossSectionManager.CurrentType == CrossSectionManager.CrossSectionType.Plane)
+				{
+					list.Add(scene3D.RenderState.CrossSectionManager.GetSectionPlane(aps));
+				}
+				else
+				{
+					list.AddRange(scene3D.RenderState.CrossSectionManager.SectionPlaneList);
+				}
+				dialogCrossSectionProperties.Init(scene3D, list);
+				dialogCrossSectionProperties.ShowDialog(Redline.Core.ParentWindow);
+				scene3D.InvalidateAll();
+				ᐋ();
+			}
+		}
+
+		public bool BackgroundInHeadersOnly => true;
+
+		public int TopOffset => 0;
+
+		/// <summary>
+		/// The extra header height is given only for aqm and aqb; every other panel gets 0.
+		/// </summary>
+		public int GetHeaderOffset(CollapsePanel pCollapsePanel)
+		{
+			if (pCollapsePanel == aqm)
+			{
+				return aqd.Height;
+			}
+			if (pCollapsePanel == aqb)
+			{
+				return aql.Height;
+			}
+			return 0;
+		}
+
+		internal void ShowTabExpanded()
+		{
+			ShowTab();
+			aqm.Collapsed = false;
+		}
+
+		private void OnResetBoxClick(object a, EventArgs e)
+		{
+			if (app)
+			{
+				return;
+			}
+			Scene3D scene3D = ᐃ();
+			if (scene3D != null)
+			{
+				SectionBox sectionBox = scene3D.RenderState.CrossSectionManager.SectionBox;
+				if (sectionBox != null)
+				{
+					sectionBox.ResetOffsets(scene3D.PartGroup);
+					// The box offsets are reset in the scene first, and then the defaults are
+					// pushed back to the spinners through Redline.Core, so the controls match the
+					// reset box.
+					Redline.Core.ᐁ(SectionPlane.CrossSectionValueID.XPower, sectionBox.OffsetPXDefault);
+					Redline.Core.ᐁ(SectionPlane.CrossSectionValueID.YPower, sectionBox.OffsetPYDefault);
+					Redline.Core.ᐁ(SectionPlane.CrossSectionValueID.ZPower, sectionBox.OffsetPZDefault);
+					Redline.Core.ᐁ(SectionPlane.CrossSectionValueID.NXPower, sectionBox.OffsetNXDefault);
+					Redline.Core.ᐁ(SectionPlane.CrossSectionValueID.NYPower, sectionBox.OffsetNYDefault);
+					Redline.Core.ᐁ(SectionPlane.CrossSectionValueID.NZPower, sectionBox.OffsetNZDefault);
+					scene3D.InvalidateAll();
+					ᐋ();
+				}
+			}
+		}
+
+		private void OnAlignmentClick(object a, EventArgs e)
+		{
+			// This re-checks the loading flag that OnAlignmentChanged also checks.
+			if (!app)
+			{
+				OnAlignmentChanged(a, e);
+			}
+		}
+
+		internal void SelectView(View3D a)
+		{
+			// Matches a node by reference to its View3D tag and selects only the first match. If
+			// nothing matches, the selection is left unchanged.
+			foreach (TLNode node in aqc.Nodes)
+			{
+				if (node.Tag as View3D == a)
+				{
+					aqc.SelectedNode = node;
+					break;
+				}
+			}
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			// aqa is disposed here in addition to the base class disposal.
+			if (disposing && aqa != null)
+			{
+				aqa.Dispose();
+			}
+			base.Dispose(disposing);
+		}
+	}
+}

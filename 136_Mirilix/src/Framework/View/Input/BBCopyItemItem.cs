@@ -1,0 +1,466 @@
+using Mirilix.Core.Graphics;
+using Mirilix.Core.Utilities;
+using Mirilix.Framework.Files;
+using Mirilix.Framework.View;
+using DradeZa;
+using DradeZa.Annotations;
+using DradeZa.Forms;
+using DradeZa.PDFGraphics.Rendering;
+using DradeZa.PDFTypes;
+using DradeZa.Util;
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Xml;
+
+namespace Mirilix.Framework.View.Input
+{
+  [Serializable]
+  public class BBCopyItemItem
+  {
+    internal const string KEY_X = "X";
+    internal const string KEY_Y = "Y";
+    protected const string FORMFIELD_PUSHBUTTON = "AcroFormFieldButtonPushbutton";
+    protected const string FORMFIELD_TEXT = "AcroFormFieldText";
+    protected const string FORMFIELD_LISTBOX = "AcroFormFieldChoiceListBox";
+    protected const string FORMFIELD_COMBOBOX = "AcroFormFieldChoiceComboBox";
+    protected const string FORMFIELD_CHECKBOX = "AcroFormFieldButtonCheckBox";
+    protected const string FORMFIELD_SIGNATURE = "AcroFormFieldSignature";
+    private string m_sType;
+    private string m_sData;
+    private PointF m_oOffset;
+    private int m_iIndex;
+    [NonSerialized]
+    private BBCopyItem m_oParent;
+    protected string m_sFieldType;
+    protected bool m_bRadioButton;
+    [NonSerialized]
+    private Annotation m_oAnnotation;
+    [NonSerialized]
+    private List<string> m_lResNames;
+    private static Page s_oTempPage;
+    private static Document s_oTempDocument;
+
+    /// <summary>
+    /// Falls back to the shared core temp page until SetPage has run.
+    /// </summary>
+    private static Page TempPage
+    {
+      get
+      {
+        if (BBCopyItemItem.s_oTempPage != null)
+          return BBCopyItemItem.s_oTempPage;
+        else
+          return Redline.Core.TempPage;
+      }
+    }
+
+    /// <summary>
+    /// Runs only once. Later calls keep the first temporary document and page.
+    /// </summary>
+    internal static void SetPage(Documents documents)
+    {
+      if (BBCopyItemItem.s_oTempDocument != null)
+        return;
+      BBCopyItemItem.s_oTempDocument = documents.CreateTempDocument("Filename.pdf");
+      BBCopyItemItem.s_oTempPage = BBCopyItemItem.s_oTempDocument.DocCatalog.Pages[0];
+    }
+
+    public BBCopyItemItem(BBCopyItem pParent, Annotation pAnnotation, BBRectangleF pBoundingBox)
+      : this(pParent, pAnnotation, pBoundingBox, (GetDataFlgs) 9)
+    {
+    }
+
+    public BBCopyItemItem(BBCopyItem pParent, Annotation pAnnotation, BBRectangleF pBoundingBox, GetDataFlgs pGetDataFlgs)
+    {
+      this.m_oParent = pParent;
+      this.m_sType = pAnnotation.GetType().ToString();
+      Page page = pAnnotation.Page;
+      this.m_iIndex = pAnnotation.GetIndex();
+      this.m_oOffset = this.CalculateOffset(pAnnotation, pBoundingBox).ToGDI();
+      // Data is imported onto the temporary page at the source UserUnit so sizes keep their scale.
+      // The page is then reset to 1 and the annotation is rebuilt at that unit.
+      bool flag = (double) pAnnotation.UserUnit != 1.0;
+      if (flag)
+        BBCopyItemItem.TempPage.UserUnit = pAnnotation.UserUnit;
+      this.m_oAnnotation = BBCopyItemItem.TempPage.AddAnnotation(this.m_sType, pAnnotation.GetData(pGetDataFlgs), false, true);
+      if (flag)
+      {
+        BBCopyItemItem.TempPage.UserUnit = 1f;
+        this.m_oAnnotation.Rebuild();
+      }
+      // Stored data is normalised against the source page rotation. Paste and CalculateOffset
+      // assume this unrotated form.
+      this.m_oAnnotation.Normalize(page.Rotate, true);
+      this.m_sData = this.m_oAnnotation.GetData(pGetDataFlgs);
+      // Resource names are kept so GetLength can add their sizes.
+      this.m_lResNames = this.m_oAnnotation.GlobalResList;
+    }
+
+    public BBCopyItemItem(BBCopyItem pParent, AnnotationWidget pAnnotation, BBRectangleF pBoundingBox)
+    {
+      this.m_oParent = pParent;
+      this.m_sType = pAnnotation.GetType().ToString();
+      // The short type name selects the branch in CreateWidget. It must match the FORMFIELD_
+      // constants.
+      this.m_sFieldType = pAnnotation.FormField.GetType().Name;
+      // Radio state must be known before CreateWidget, because check boxes and radio buttons are
+      // created as different field types.
+      if (pAnnotation.FormField is AcroFormFieldButtonCheckBox)
+        this.m_bRadioButton = ((AcroFormFieldButtonCheckBox) pAnnotation.FormField).Radio;
+      Page page = ((Annotation) pAnnotation).Page;
+      this.m_iIndex = ((Annotation) pAnnotation).GetIndex();
+      this.m_oOffset = this.CalculateOffset((Annotation) pAnnotation, pBoundingBox).ToGDI();
+      AcroForm acroForm = BBCopyItemItem.TempPage.Document.DocCatalog.CreateAcroForm();
+      // Ensures the temporary form has a field array before a field is added.
+      acroForm.EnsureFields();
+      AnnotationWidget widget = this.CreateWidget(acroForm, BBCopyItemItem.TempPage, this.m_sFieldType, pAnnotation.FormField.GetData());
+      this.m_oAnnotation = (Annotation) widget;
+      this.m_oAnnotation.Normalize(page.Rotate, true);
+      this.m_sData = widget.FormField.GetData();
+      this.m_lResNames = this.m_oAnnotation.GlobalResList;
+    }
+
+    /// <summary>
+    /// Type and Raw must be present. X and Y default to 0 and Index defaults to -1 when their nodes
+    /// are missing.
+    /// </summary>
+    public BBCopyItemItem(BBCopyItem pParent, XmlNode pNode)
+    {
+      this.m_oParent = pParent;
+      this.m_sType = pNode.SelectSingleNode("Type").FirstChild.Value;
+      this.m_sData = PDFUtil.ZippedHexStringToString(pNode.SelectSingleNode("Raw").FirstChild.Value);
+      XmlNode xmlNode1 = pNode.SelectSingleNode("X");
+      // Parsed with PDFUtil.NFI to match Save, so the decimal separator does not depend on the
+      // current culture.
+      float x = xmlNode1 != null ? float.Parse(xmlNode1.FirstChild.Value, (IFormatProvider) PDFUtil.NFI) : 0.0f;
+      XmlNode xmlNode2 = pNode.SelectSingleNode("Y");
+      float y = xmlNode2 != null ? float.Parse(xmlNode2.FirstChild.Value, (IFormatProvider) PDFUtil.NFI) : 0.0f;
+      this.m_oOffset = new PointF(x, y);
+      XmlNode xmlNode3 = pNode.SelectSingleNode("Index");
+      this.m_iIndex = xmlNode3 != null ? int.Parse(xmlNode3.FirstChild.Value) : -1;
+      this.m_oAnnotation = BBCopyItemItem.TempPage.AddAnnotation(this.m_sType, this.m_sData, true, false);
+      this.m_lResNames = this.m_oAnnotation.GlobalResList;
+      // Grouped parents loaded from XML may lack their nesting, so it is rebuilt from the
+      // temporary data.
+      if (this.m_oAnnotation.IsGroupedParent && this.m_oAnnotation is AnnotationMarkup && ((AnnotationMarkup) this.m_oAnnotation).GroupNesting == null)
+        ((AnnotationMarkup) this.m_oAnnotation).BuildNestedGroupStructureFromTemp();
+      // Poly annotations are moved to the origin, as UpdateItem also does, so the drawing offset
+      // stays relative to the group.
+      if (this.m_oAnnotation is AnnotationPolyBase)
+        this.m_oAnnotation.MoveTo(BBPointF.Empty, true, true);
+      this.m_oAnnotation.Rebuild();
+    }
+
+    /// <summary>
+    /// The copy is added to the same page as the source item's annotation. Offset and index are
+    /// copied unchanged.
+    /// </summary>
+    private BBCopyItemItem(BBCopyItemItem pItem, BBCopyItem pParent)
+    {
+      this.m_oParent = pParent;
+      this.m_sData = pItem.Annotation.GetData();
+      this.m_sType = pItem.Annotation.GetType().ToString();
+      this.m_oAnnotation = pItem.Annotation.Page.AddAnnotation(this.m_sType, this.m_sData, true, false);
+      this.m_oAnnotation.Rebuild();
+      this.m_lResNames = this.m_oAnnotation.GlobalResList;
+      this.m_oOffset = pItem.m_oOffset;
+      this.m_iIndex = pItem.m_iIndex;
+    }
+
+    internal BBCopyItemItem Copy(BBCopyItem pParent)
+    {
+      return new BBCopyItemItem(this, pParent);
+    }
+
+    private BBPointF CalculateOffset(Annotation pAnnotation, BBRectangleF pBoundingBox)
+    {
+      Page page = pAnnotation.Page;
+      BBPointF location1 = pAnnotation.Rect.Location;
+      BBPointF location2 = pBoundingBox.Location;
+      // Page.Rotate % 360 folds 450 into 90 and 360 into 0. Any other remainder, negative ones
+      // included, takes the unrotated default branch.
+      switch (page.Rotate % 360)
+      {
+        case 90:
+          // Under rotation the offset is measured from the corner of the box that shows top-left
+          // on screen, so the copied group keeps its visual layout. Paste reverses each case.
+          return new BBPointF(location2.Y - location1.Y, -location2.X + (location1.X - pBoundingBox.Width + pAnnotation.Rect.Width));
+        case 180:
+          return new BBPointF(-location2.X + (location1.X - pBoundingBox.Width + pAnnotation.Rect.Width), -location2.Y + (location1.Y - pBoundingBox.Height + pAnnotation.Rect.Height));
+        case 270:
+          return new BBPointF(-location2.Y + (location1.Y - pBoundingBox.Height + pAnnotation.Rect.Height), location2.X - location1.X);
+        default:
+          // The offset is box location minus annotation location. A box at (10,20) and an
+          // annotation at (40,50) give (-30,-30).
+          return new BBPointF(location2.X - location1.X, location2.Y - location1.Y);
+      }
+    }
+
+    public void Save(XmlTextWriter pXmlTextWriter)
+    {
+      pXmlTextWriter.WriteElementString("Type", this.m_sType);
+      pXmlTextWriter.WriteElementString("Raw", PDFUtil.StringToZippedHexString(this.m_sData));
+      pXmlTextWriter.WriteElementString("X", this.m_oOffset.X.ToString((IFormatProvider) PDFUtil.NFI));
+      pXmlTextWriter.WriteElementString("Y", this.m_oOffset.Y.ToString((IFormatProvider) PDFUtil.NFI));
+      // Written without a format provider, matching the int.Parse used when loading.
+      pXmlTextWriter.WriteElementString("Index", this.m_iIndex.ToString());
+    }
+
+    private AnnotationWidget CreateWidget(AcroForm pAcroForm, Page pPage, string pType, string pData)
+    {
+      int disposition = 0;
+      string pChoiceName = string.Empty;
+      AnnotationWidget pAnnotationWidget = null;
+      switch (pType)
+      {
+        case "AcroFormFieldButtonPushbutton":
+          AcroFormFieldButtonPushbutton buttonPushbutton = pAcroForm.AddField(DradeZa.Forms.FormFieldTypeEnu.Button_Pushbutton, pPage) as AcroFormFieldButtonPushbutton;
+          pChoiceName = ((AcroFormField) buttonPushbutton).NameFull;
+          pAnnotationWidget = ((AcroFormField) buttonPushbutton).Widget;
+          ((AcroFormField) buttonPushbutton).SetData(pData);
+          ((Annotation) pAnnotationWidget).Edit();
+          ((Annotation) pAnnotationWidget).SetData(pData, false, false);
+          ((AcroFormField) buttonPushbutton).MoveFieldToGroup(pAcroForm, pChoiceName, out disposition);
+          ((Annotation) pAnnotationWidget).Rebuild();
+          break;
+        case "AcroFormFieldText":
+          AcroFormFieldText acroFormFieldText = pAcroForm.AddField(DradeZa.Forms.FormFieldTypeEnu.Text, pPage) as AcroFormFieldText;
+          pChoiceName = ((AcroFormField) acroFormFieldText).NameFull;
+          pAnnotationWidget = ((AcroFormField) acroFormFieldText).Widget;
+          ((Annotation) pAnnotationWidget).Edit();
+          ((AcroFormField) acroFormFieldText).SetData(pData);
+          ((Annotation) pAnnotationWidget).SetData(pData, false, false);
+          ((AcroFormField) acroFormFieldText).MoveFieldToGroup(pAcroForm, pChoiceName, out disposition);
+          ((Annotation) pAnnotationWidget).Rebuild();
+          break;
+        case "AcroFormFieldChoiceListBox":
+          AcroFormFieldChoiceListBox choiceListBox = pAcroForm.AddField(DradeZa.Forms.FormFieldTypeEnu.Choice_ListBox, pPage) as AcroFormFieldChoiceListBox;
+          pChoiceName = ((AcroFormField) choiceListBox).NameFull;
+          pAnnotationWidget = ((AcroFormField) choiceListBox).Widget;
+          ((AcroFormField) choiceListBox).SetData(pData);
+          ((Annotation) pAnnotationWidget).Edit();
+          ((Annotation) pAnnotationWidget).SetData(pData, false, false);
+          ((AcroFormField) choiceListBox).MoveFieldToGroup(pAcroForm, pChoiceName, out disposition);
+          ((Annotation) pAnnotationWidget).Rebuild();
+          break;
+        case "AcroFormFieldChoiceComboBox":
+          AcroFormFieldChoiceComboBox choiceComboBox = pAcroForm.AddField(DradeZa.Forms.FormFieldTypeEnu.Choice_ComboBox, pPage) as AcroFormFieldChoiceComboBox;
+          pChoiceName = ((AcroFormField) choiceComboBox).NameFull;
+          pAnnotationWidget = ((AcroFormField) choiceComboBox).Widget;
+          ((AcroFormField) choiceComboBox).SetData(pData);
+          ((Annotation) pAnnotationWidget).Edit();
+          ((Annotation) pAnnotationWidget).SetData(pData, false, false);
+          ((AcroFormField) choiceComboBox).MoveFieldToGroup(pAcroForm, pChoiceName, out disposition);
+          ((Annotation) pAnnotationWidget).Rebuild();
+          break;
+        case "AcroFormFieldButtonCheckBox":
+          // A check box uses its own full name for grouping. A radio button gets a generated
+          // choice name as its export value and is grouped under the name it has after SetData.
+          string pFullName = (string) null;
+          AcroFormFieldButtonCheckBox formFieldButtonCheckBox;
+          if (!this.m_bRadioButton)
+          {
+            formFieldButtonCheckBox = pAcroForm.AddField(DradeZa.Forms.FormFieldTypeEnu.Button_CheckBox, pPage) as AcroFormFieldButtonCheckBox;
+            pFullName = ((AcroFormField) formFieldButtonCheckBox).NameFull;
+          }
+          else
+          {
+            formFieldButtonCheckBox = pAcroForm.AddField(DradeZa.Forms.FormFieldTypeEnu.Button_RadioButton, pPage) as AcroFormFieldButtonCheckBox;
+            pChoiceName = pAcroForm.GenerateChoice(pAcroForm.Fields, Mirilix.Properties.Resources.StrAcroformRadioButtonChoiceName);
+          }
+          pAnnotationWidget = ((AcroFormField) formFieldButtonCheckBox).Widget;
+          ((AcroFormField) formFieldButtonCheckBox).SetData(pData);
+          ((Annotation) pAnnotationWidget).Edit();
+          ((Annotation) pAnnotationWidget).SetData(pData, false, false);
+          if (formFieldButtonCheckBox.Radio)
+          {
+            pAnnotationWidget.ExportValue = pChoiceName;
+            pFullName = ((AcroFormField) formFieldButtonCheckBox).NameFull;
+          }
+          ((AcroFormField) formFieldButtonCheckBox).MoveFieldToGroup(pAcroForm, pFullName, out disposition);
+          // A positive disposition means the field was merged into a group, so the widget is
+          // edited again before the rebuild.
+          if (disposition > 0)
+            ((Annotation) pAnnotationWidget).Edit();
+          ((Annotation) pAnnotationWidget).Rebuild();
+          break;
+        case "AcroFormFieldSignature":
+          AcroFormFieldSignature acroFormFieldSignature = pAcroForm.AddField(DradeZa.Forms.FormFieldTypeEnu.Signature, pPage) as AcroFormFieldSignature;
+          pChoiceName = ((AcroFormField) acroFormFieldSignature).NameFull;
+          pAnnotationWidget = ((AcroFormField) acroFormFieldSignature).Widget;
+          ((AcroFormField) acroFormFieldSignature).SetData(pData);
+          ((Annotation) pAnnotationWidget).Edit();
+          ((Annotation) pAnnotationWidget).SetData(pData, false, false);
+          ((AcroFormField) acroFormFieldSignature).MoveFieldToGroup(pAcroForm, pChoiceName, out disposition);
+          ((Annotation) pAnnotationWidget).Rebuild();
+          break;
+      }
+      // Null for any type not listed above.
+      return pAnnotationWidget;
+    }
+
+    public Annotation Paste(Page pPage, BBPointF pPoint)
+    {
+      Annotation annotation = (Annotation) null;
+      // A widget is rebuilt as a new form field on the active page of the active document, not by
+      // adding raw data to pPage. Only the position below uses pPage.
+      if (this.m_sType == "DradeZa.Annotations.AnnotationWidget")
+      {
+        DocumentContext activeDocumentContext = Redline.Core.ActiveDocumentContext;
+        AcroForm pAcroForm = activeDocumentContext.Document.DocCatalog.CreateAcroForm();
+        Page activePage = activeDocumentContext.ActivePage;
+        AnnotationWidget pAnnotationWidget = this.CreateWidget(pAcroForm, activePage, this.m_sFieldType, this.m_sData);
+        annotation = (Annotation) pAnnotationWidget;
+      }
+      else
+      {
+        annotation = pPage.AddAnnotation(this.m_sType, this.m_sData, false, false);
+        // Non-widgets are normalised before the rebuild so the stored unrotated data is laid out
+        // before positioning.
+        annotation.PreRebuildNormalize();
+        annotation.Rebuild();
+      }
+      BBPointF bbPointF = BBPointF.Empty;
+      // The rotation comes from pPage so that offsets measured on a rotated source page map back
+      // through the matching case of CalculateOffset.
+      switch (pPage.Rotate % 360)
+      {
+        case 90:
+          bbPointF = new BBPointF(pPoint.X + this.m_oOffset.Y, pPoint.Y - this.m_oOffset.X);
+          break;
+        case 180:
+          bbPointF = new BBPointF(pPoint.X + this.m_oOffset.X, pPoint.Y + this.m_oOffset.Y);
+          break;
+        case 270:
+          bbPointF = new BBPointF(pPoint.X - this.m_oOffset.Y, pPoint.Y + this.m_oOffset.X);
+          break;
+        default:
+          // Inverse of the unrotated CalculateOffset case. Pasting at (100,100) with offset
+          // (-30,-30) places the item at (130,130).
+          bbPointF = new BBPointF(pPoint.X - this.m_oOffset.X, pPoint.Y - this.m_oOffset.Y);
+          break;
+      }
+      // Null when CreateWidget did not recognise the field type.
+      if (annotation != null)
+        annotation.PositionNormalized(bbPointF, true);
+      return annotation;
+    }
+
+    public Annotation Annotation
+    {
+      get
+      {
+        return this.m_oAnnotation;
+      }
+    }
+
+    public BBRectangleF BBox
+    {
+      get
+      {
+        // The box sits at the negated offset with the annotation's own size, in the group's
+        // coordinates.
+        return new BBRectangleF(-this.m_oOffset.X, -this.m_oOffset.Y, this.m_oAnnotation.Rect.Width, this.m_oAnnotation.Rect.Height);
+      }
+    }
+
+    public List<string> GlobalResList
+    {
+      get
+      {
+        return this.m_lResNames;
+      }
+    }
+
+    public int Index
+    {
+      get
+      {
+        return this.m_iIndex;
+      }
+      // Changing the index re-sorts the parent's items, so the parent must be set. Items created
+      // by the XML constructor always have one.
+      set
+      {
+        this.m_iIndex = value;
+        this.m_oParent.SortAnnotations();
+      }
+    }
+
+    public string Type
+    {
+      get
+      {
+        return this.m_sType;
+      }
+    }
+
+    internal void RemoveFromPage()
+    {
+      this.m_oAnnotation.Page.DeleteAnnotation(this.m_oAnnotation);
+    }
+
+    internal void Draw(APDFGraphics pGraphics, float pPageBrightness, float pPageContrast)
+    {
+      // The transform is saved and restored so the translation for this item does not affect the
+      // items drawn after it.
+      BBMatrix transform = pGraphics.Transform;
+      pGraphics.TranslateTransform(-this.m_oOffset.X, -this.m_oOffset.Y);
+      this.m_oAnnotation.Draw(pGraphics, (BBRectangleF) BBRectangle.Empty, 0, pPageBrightness, pPageContrast, false, false, false);
+      pGraphics.Transform = transform;
+    }
+
+    public void UpdateItem(Annotation pAnnotation)
+    {
+      string data = pAnnotation.GetData();
+      // The temporary page takes the source UserUnit during SetData, then gets its previous value
+      // back.
+      float userUnit = this.m_oAnnotation.Page.UserUnit;
+      this.m_oAnnotation.Page.UserUnit = pAnnotation.UserUnit;
+      this.m_oAnnotation.SetData(data, false, true);
+      this.m_oAnnotation.Page.UserUnit = userUnit;
+      // The group nesting is rebuilt after new data replaces the old.
+      if (this.m_oAnnotation is AnnotationMarkup)
+        (this.m_oAnnotation as AnnotationMarkup).BuildNestedGroupStructure((Dictionary<string, Annotation>) null, (Dictionary<PDFXRefPtr, Annotation>) null);
+      // Normalised against the source page rotation, as in the constructors.
+      this.m_oAnnotation.Normalize(pAnnotation.Page.Rotate, true);
+      this.m_sData = this.m_oAnnotation.GetData();
+      this.m_lResNames = this.m_oAnnotation.GlobalResList;
+      if (!(this.m_oAnnotation is AnnotationPolyBase))
+        return;
+      this.m_oAnnotation.MoveTo(BBPointF.Empty, true, true);
+    }
+
+    public void UpdateOffset(Annotation pAnnotation, BBRectangleF pBoundingBox)
+    {
+      this.m_oOffset = this.CalculateOffset(pAnnotation, pBoundingBox).ToGDI();
+    }
+
+    internal bool CompareData(BBCopyItemItem pItem)
+    {
+      return this.m_oAnnotation.CompareData(pItem.Annotation, true);
+    }
+
+    internal bool CompareDataString(BBCopyItemItem pItem)
+    {
+      return this.m_oAnnotation.CompareData(pItem.Annotation, false);
+    }
+
+    /// <summary>
+    /// Length counts characters of the raw data. Resources add their global sizes only when
+    /// requested and when a name list exists.
+    /// </summary>
+    internal long GetLength(bool bIncludeResources)
+    {
+      long length = (long) this.m_sData.Length;
+      if (bIncludeResources && this.m_lResNames != null)
+      {
+        GlobalPDFRes globalPdfRes = Redline.Core.Documents.GlobalPDFRes;
+        foreach (string vBName in this.m_lResNames)
+          length += (long) globalPdfRes.GetSize(vBName);
+      }
+      return length;
+    }
+  }
+}

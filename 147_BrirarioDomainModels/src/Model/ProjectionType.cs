@@ -1,0 +1,12 @@
+namespace Brirario.DomainModels.Model{
+    /// <summary>
+    /// None is -1, so default(ProjectionType) is FloorPlan, not None.
+    /// </summary>
+    public enum ProjectionType : int
+    {
+        None = -1,
+        FloorPlan = 0,
+        Elevation = 1,
+        Section = 2
+    }
+}

@@ -1,0 +1,5 @@
+namespace SelviDex
+{
+    /// Called when a batch job is done plotting a file
+    public delegate void OnBatchEndDelegate();
+}

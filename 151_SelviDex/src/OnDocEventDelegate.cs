@@ -1,0 +1,7 @@
+namespace SelviDex
+{
+    /// <summary>
+    /// Document events report only the file name.
+    /// </summary>
+    public delegate void OnDocEventDelegate(string pFileName);
+}

@@ -1,0 +1,15 @@
+namespace SelviDex
+{
+    public enum pbPageSetupTypeEnu
+    {
+        /// <summary>
+        /// -1 means no page setup. The others count up implicitly from 0, so reordering them
+        /// changes their values.
+        /// </summary>
+        pbNoPageSetup = -1,
+        pbNativePageSetup,
+        pbCustomPageSetup,
+        pbGlobalPageSetup,
+        pbApplicationCustomPageSetup
+    }
+}

@@ -1,0 +1,58 @@
+using System.Windows.Forms;
+using System.Media;
+
+using DradeZa;
+using Mirilix.Windows;
+using Mirilix.Windows.Redline;
+using Mirilix.Windows.Redline.Core;
+using Mirilix.Windows.UI;
+
+namespace Mirilix.Viewer
+{
+	/// <summary>
+	/// Base for side property panels. It hooks the application's color updates so subclasses can
+	/// restyle.
+	/// </summary>
+	public class PropertyPanel : UserControl
+	{
+		#region Component Designer generated code
+
+		private System.ComponentModel.IContainer components;
+		/// <summary>
+		/// Required method for Designer support - do not modify
+		/// the contents of this method with the code editor.
+		/// </summary>
+		private void InitializeComponent()
+		{
+			this.components = new System.ComponentModel.Container();
+			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+			this.BackColor = System.Drawing.SystemColors.Control;
+		}
+
+		#endregion
+
+		public PropertyPanel()
+		{
+			InitializeComponent();
+			// The handler is attached only when redline is enabled. Otherwise OnColorUpdate is
+			// never called from the application event.
+			if( Mirilix.Windows.Revu.Application.IsRedlineEnabled )
+			{
+				Mirilix.Windows.Revu.Application.OnColorUpdate += OnColorUpdate;
+			}
+		}
+
+		public virtual void RefreshDisplay() { ; }
+
+		public virtual void OnColorUpdate() {}
+
+		protected override void Dispose( bool disposing )
+		{
+			if( disposing && ( components != null ) )
+			{
+				components.Dispose();
+			}
+			base.Dispose( disposing );
+		}
+	}
+}

@@ -1,0 +1,31 @@
+using Newtonsoft.Json;
+
+namespace Mirilix.Studio.Services.FilingCabinet.DtoModels
+{
+    /// <summary>
+    /// Immutable by design. Json.NET reads the getter-only properties through the constructor,
+    /// matching parameter names without the "p" prefix.
+    /// </summary>
+    public class DocumentsToDrawingsDto
+    {
+        public DocumentsToDrawingsDto(string pId, string pName, string pRevisionId, string pParentFolderId)
+        {
+            Id = pId;
+            Name = pName;
+            RevisionId = pRevisionId;
+            ParentFolderId = pParentFolderId;
+        }
+
+        [JsonProperty("documentId")]
+        public string Id { get; }
+
+        [JsonProperty("documentName")]
+        public string Name { get; }
+
+        [JsonProperty("documentRevisionId")]
+        public string RevisionId { get; }
+
+        [JsonProperty("parentFolderId")]
+        public string ParentFolderId { get; }
+    }
+}

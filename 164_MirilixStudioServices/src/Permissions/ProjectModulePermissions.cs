@@ -1,0 +1,222 @@
+using Mirilix.Core.Utilities.DB.Sqlite;
+using Mirilix.Core.Utilities.Studio.Config.FeatureFlag;
+using Mirilix.Core.Utilities.Studio.Platform;
+using Newtonsoft.Json;
+using System;
+using System.Collections.Generic;
+
+namespace Mirilix.Studio.Services.Permissions
+{
+    /// <summary>
+    /// Permission flags for one project id, built from server action entries. Each flag is false
+    /// unless an entry grants it.
+    /// </summary>
+    public class ProjectModulePermissions : IProjectModulePermissions
+    {
+        [PrimaryKey]
+        public string Id { get; private set; } // primary key
+
+        public bool AuditDrawings { get; private set; }
+        public bool ViewDrawings { get; private set; }
+        public bool Update { get; private set; }
+        public bool Upload { get; private set; }
+        public bool Delete { get; private set; }
+        public bool Export { get; private set; }
+        public bool ViewDrawingLog { get; private set; }
+        public bool ExportDrawingLog { get; private set; }
+        public bool PublishSheetVersion { get; private set; }
+        public bool DocumentsToDrawings { get; private set; }
+        public bool ViewDiscipline { get; private set; }
+        public bool DeleteIssueComment { get; private set; }
+        public bool DeleteOwnIssueComment { get; private set; }
+        public bool AddIssueComment { get; private set; }
+        public bool DeleteIssuePhoto { get; private set; }
+        public bool DeleteOwnIssuePhoto { get; private set; }
+        public bool UploadIssuePhoto { get; private set; }
+        public bool RemoveDrawingIssueLink { get; private set; }
+        public bool AddDrawingIssueLink { get; private set; }
+        public bool RemoveIssueLink { get; private set; }
+        public bool AddIssueLink { get; private set; }
+        public bool RemoveIssueTag { get; private set; }
+        public bool AddIssueTag { get; private set; }
+        public bool EditIssueDescription { get; private set; }
+        public bool EditIssueAssigneee { get; private set; }
+        public bool EditIssueDueDate { get; private set; }
+        public bool EditIssuePriority { get; private set; }
+        public bool CloseIssue { get; private set; }
+        public bool EditIssueStatus { get; private set; }
+        public bool EditIssueTitle { get; private set; }
+        public bool CreateIssue { get; private set; }
+        public bool ViewIssues { get; private set; }
+        public bool ViewMarkup { get; private set; }
+        public bool DeleteMarkup { get; private set; }
+        public bool EditMarkup { get; private set; }
+        public bool CreateMarkup { get; private set; }
+        public bool ViewProject { get; private set; }
+        public bool ViewFiles { get; private set; }
+        public bool DownloadPackages { get; private set; }
+
+        public ProjectModulePermissions() : this(null, new List<ProjectModulePermissionsDto>())
+        {
+        }
+
+        public ProjectModulePermissions(string id) : this(id, new List<ProjectModulePermissionsDto>())
+        {
+        }
+
+        /// <summary>
+        /// Unknown action names are ignored. If an action repeats, the last entry wins. A null list
+        /// throws on enumeration.
+        /// </summary>
+        public ProjectModulePermissions(string id, List<ProjectModulePermissionsDto> permissionsList)
+        {
+            Id = id;
+            foreach (ProjectModulePermissionsDto permissionProps in permissionsList)
+            {
+                switch (permissionProps.Action)
+                {
+                    case "auditSheetVersion":
+                        AuditDrawings = !permissionProps.Denied;
+                        break;
+                    case "viewSheetVersion":
+                        ViewDrawings = !permissionProps.Denied;
+                        break;
+                    case "updateSheetVersion":
+                        Update = !permissionProps.Denied;
+                        break;
+                    case "uploadSheetVersion":
+                        Upload = !permissionProps.Denied;
+                        break;
+                    case "deleteSheetVersion":
+                        Delete = !permissionProps.Denied;
+                        break;
+                    case "exportSheetVersion":
+                        Export = !permissionProps.Denied;
+                        break;
+                    case "viewDrawingLog":
+                        ViewDrawingLog = !permissionProps.Denied;
+                        break;
+                    case "exportDrawingLog":
+                        ExportDrawingLog = !permissionProps.Denied;
+                        break;
+                    case "publishSheetVersion":
+                        PublishSheetVersion = !permissionProps.Denied;
+                        break;
+                    case "documentsToDrawings":
+                        DocumentsToDrawings = !permissionProps.Denied;
+                        break;
+                    case "viewDiscipline":
+                        ViewDiscipline = !permissionProps.Denied;
+                        break;
+                    case "deleteIssueComment":
+                        DeleteIssueComment = !permissionProps.Denied;
+                        break;
+                    case "deleteOwnIssueComment":
+                        DeleteOwnIssueComment = !permissionProps.Denied;
+                        break;
+                    case "addIssueComment":
+                        AddIssueComment = !permissionProps.Denied;
+                        break;
+                    case "deleteIssuePhoto":
+                        DeleteIssuePhoto = !permissionProps.Denied;
+                        break;
+                    case "deleteOwnIssuePhoto":
+                        DeleteOwnIssuePhoto = !permissionProps.Denied;
+                        break;
+                    case "uploadIssuePhoto":
+                        UploadIssuePhoto = !permissionProps.Denied;
+                        break;
+                    case "removeDrawingIssueLink":
+                        RemoveDrawingIssueLink = !permissionProps.Denied;
+                        break;
+                    case "addDrawingIssueLink":
+                        AddDrawingIssueLink = !permissionProps.Denied;
+                        break;
+                    case "removeIssueLink":
+                        RemoveIssueLink = !permissionProps.Denied;
+                        break;
+                    case "addIssueLink":
+                        AddIssueLink = !permissionProps.Denied;
+                        break;
+                    case "removeIssueTag":
+                        RemoveIssueTag = !permissionProps.Denied;
+                        break;
+                    case "addIssueTag":
+                        AddIssueTag = !permissionProps.Denied;
+                        break;
+                    case "editIssueDescription":
+                        EditIssueDescription = !permissionProps.Denied;
+                        break;
+                    // The action name is spelled with three e's and must match the server string
+                    // exactly.
+                    case "editIssueAssigneee":
+                        EditIssueAssigneee = !permissionProps.Denied;
+                        break;
+                    case "editIssueDueDate":
+                        EditIssueDueDate = !permissionProps.Denied;
+                        break;
+                    case "editIssuePriority":
+                        EditIssuePriority = !permissionProps.Denied;
+                        break;
+                    case "closeIssue":
+                        CloseIssue = !permissionProps.Denied;
+                        break;
+                    case "editIssueStatus":
+                        EditIssueStatus = !permissionProps.Denied;
+                        break;
+                    case "editIssueTitle":
+                        EditIssueTitle = !permissionProps.Denied;
+                        break;
+                    case "createIssue":
+                        CreateIssue = !permissionProps.Denied;
+                        break;
+                    case "viewIssues":
+                        ViewIssues = !permissionProps.Denied;
+                        break;
+                    case "viewMarkup":
+                        ViewMarkup = !permissionProps.Denied;
+                        break;
+                    case "deleteMarkup":
+                        DeleteMarkup = !permissionProps.Denied;
+                        break;
+                    case "editMarkup":
+                        EditMarkup = !permissionProps.Denied;
+                        break;
+                    case "createMarkup":
+                        CreateMarkup = !permissionProps.Denied;
+                        break;
+                    case "viewProject":
+                        ViewProject = !permissionProps.Denied;
+                        break;
+                    case "viewFiles":
+                        ViewFiles = !permissionProps.Denied;
+                        break;
+                    case "downloadPackages":
+                        DownloadPackages = !permissionProps.Denied;
+                        break;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Compares only the id and the first eight flags, so two objects that differ in the issue,
+        /// markup, file or package flags still compare equal.
+        /// </summary>
+        public bool Equals(IProjectModulePermissions other)
+        {
+            if (other == null)
+            {
+                return false;
+            }
+            return (Id == other.Id &&
+                AuditDrawings == other.AuditDrawings &&
+                ViewDrawings == other.ViewDrawings &&
+                Update == other.Update &&
+                Upload == other.Upload &&
+                Delete == other.Delete &&
+                Export == other.Export &&
+                ViewDrawingLog == other.ViewDrawingLog &&
+                ExportDrawingLog == other.ExportDrawingLog);
+        }
+    }
+}

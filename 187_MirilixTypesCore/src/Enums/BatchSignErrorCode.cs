@@ -1,0 +1,28 @@
+namespace Mirilix.Types.Core.Enums
+{
+    /// <summary>
+    /// Batch sign error code
+    /// </summary>
+    public enum BatchSignErrorCode
+    {
+        /// <summary>
+        /// success
+        /// </summary>
+        Success = 0,
+
+        /// <summary>
+        /// certification doesn't allow
+        /// </summary>
+        CertificationDoesntAllow,
+
+        /// <summary>
+        /// unspecified error
+        /// </summary>
+        UnspecifiedError,
+
+        /// <summary>
+        /// nothing found to sign
+        /// </summary>
+        NothingFoundToSign
+    }
+}

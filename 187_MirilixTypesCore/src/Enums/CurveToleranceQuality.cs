@@ -1,0 +1,18 @@
+namespace Mirilix.Types.Core.Enums
+{
+    /// <summary>
+    /// Curve flatness tolerance quality for measuring and markup modes that depend on curves.
+    /// </summary>
+    public enum CurveToleranceQuality
+    {
+        /// <summary>
+        /// High quality is slower but more accurate.
+        /// </summary>
+        High,
+
+        /// <summary>
+        /// Low quality is faster but less accurate.
+        /// </summary>
+        Low
+    };
+}

@@ -1,0 +1,33 @@
+namespace Mirilix.Types.Core.Enums
+{
+    /// <summary>
+	/// Units Enum
+	/// </summary>
+	public enum UnitsEnu
+    {
+        /// <summary>
+        /// Inches
+        /// </summary>
+        Inches,
+
+        /// <summary>
+        /// Centimeters
+        /// </summary>
+        Centimeters,
+
+        /// <summary>
+        /// Millimeters
+        /// </summary>
+        Millimeters,
+
+        /// <summary>
+        /// Points
+        /// </summary>
+        Points,
+
+        /// <summary>
+        /// Picas
+        /// </summary>
+        Picas
+    }
+}

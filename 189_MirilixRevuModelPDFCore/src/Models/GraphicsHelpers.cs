@@ -1,0 +1,29 @@
+using DradeZa.PDFGraphics;
+using DradeZa.PDFGraphics.Rendering;
+using Mirilix.Revu.Model.Core.Interfaces;
+
+namespace Mirilix.Revu.Model.PDF.Core.Models
+{
+    /// <summary>
+    /// Only works on GraphicsContext instances; any other implementation yields null from the cast
+    /// and the property access throws.
+    /// </summary>
+    public static class IGraphicsContextExtensions
+    {
+        public static APDFGraphics ToPDFGraphics(this IGraphicsContext graphics)
+        {
+            return (graphics as GraphicsContext).PDFGraphics;
+        }
+    }
+
+    public static class StrokeFlagsExtensions
+    {
+        /// <summary>
+        /// HighQuality antialiases everything; without it only lines are antialiased.
+        /// </summary>
+        public static PDFSmoothingMode ToSmoothingMode(this StrokeFlags flags)
+        {
+            return flags.HasFlag(StrokeFlags.HighQuality) ? PDFSmoothingMode.AntiAlias : PDFSmoothingMode.AntiAliasLines;
+        }
+    }   
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Mirilix.Core.Analytics
+{
+    public interface IEventLogAnalytics
+    {
+        void EventLogException(DateTime? eventTime, string installedVersions, string eventName);
+    }
+}

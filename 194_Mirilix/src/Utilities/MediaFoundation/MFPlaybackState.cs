@@ -1,0 +1,14 @@
+namespace Mirilix.Utilities.MediaFoundation
+{
+	/// <summary>
+	/// Player lifecycle states, starting at Closed.
+	/// </summary>
+	public enum MFPlaybackState
+	{
+		Closed,
+		Opened,
+		Playing,
+		Stopped,
+		Paused
+	}
+}

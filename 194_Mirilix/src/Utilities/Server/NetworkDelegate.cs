@@ -1,0 +1,9 @@
+using System;
+
+namespace Mirilix.Utilities.Server
+{
+  /// <summary>
+  /// Network event with plain EventArgs.
+  /// </summary>
+  public delegate void NetworkDelegate(object sender, EventArgs e);
+}

@@ -1,0 +1,28 @@
+using Mirilix.Core.Utilities;
+
+namespace Mirilix.Core.Utilities.Collaboration
+{
+	/// <summary>
+	/// DataStore document statuses
+	/// </summary>
+	public enum DocumentStatus
+	{
+		/// <summary>
+		/// The document is active
+		/// </summary>
+		Active,
+		/// <summary>
+		/// The document has been deleted
+		/// </summary>
+		Deleted = 4,
+		/// <summary>
+		/// The document is in the process of being created
+		/// </summary>
+		Creating = 5,
+		/// <summary>
+		/// The document has been removed
+		/// </summary>
+		Purged = 6
+	}
+
+}

@@ -1,0 +1,26 @@
+namespace Mirilix.Core.Utilities
+{
+	/// <summary>
+	/// 13 is not defined, so GIF is 14 and not 13.
+	/// </summary>
+	public enum ConverterFileType
+	{
+		PDF = 0,
+		TIFF = 1,
+		JPEG = 2,
+		PNG = 3,
+		PNM = 4,
+		BMP = 5,
+		PCX = 6,
+		Postscript = 7,
+		EPS = 8,
+		PCLXL = 9,
+		HPGL = 10,
+		PSD = 11,
+		DWF = 12,
+		GIF = 14,
+		EMF = 15,
+		EXIF = 16,
+		WMF = 17,
+	}
+}

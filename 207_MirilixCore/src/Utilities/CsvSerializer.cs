@@ -1,0 +1,138 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using Mirilix.Core.Utilities.Dependencies;
+
+namespace Mirilix.Core.Utilities
+{
+
+    public class CsvSerializer
+    {
+        private const string QUOTE = "\"";
+        private const string ESCAPED_QUOTE = "\"\"";
+        /// <summary>
+        /// A field with any of these characters is wrapped in quotes; the separator passed in is
+        /// not checked, so a separator other than a comma is not quoted.
+        /// </summary>
+        private static char[] CHARACTERS_TO_ESCAPE = new[] { ',', '\"', '\n', '\r' };
+        private StringBuilder _content;
+        private String _seperator;
+
+        public CsvSerializer(String pSeperator, IList<string> pColumns = null)
+        {
+            //initial setup
+            _content = new StringBuilder();
+            _seperator = pSeperator;
+
+            //headers
+            this.SerializeToCsv<String>(pColumns);
+        }
+
+        public void SerializeToCsv<TKey, TValue>(IEnumerable<KeyValuePair<TKey, TValue>> pDict)
+        {
+            if (pDict != null && pDict.Any())
+            {
+                foreach (KeyValuePair<TKey, TValue> _item in pDict)
+                {
+                    _content.AppendLine(String.Join(_seperator, ObjectToCsvString(_item.Key), ObjectToCsvString(_item.Value)));
+                }
+            }
+        }
+
+        public void SerializeToCsv<T>(IEnumerable<T> pList)
+        {
+            if (pList != null && pList.Any())
+            {
+                // A sequence of sequences becomes one row per inner sequence; any other sequence
+                // becomes a single row.
+                if (pList is IEnumerable<IEnumerable<object>>)
+                {
+                    foreach (T _item in pList)
+                    {
+                        var _list = (IEnumerable<object>)_item;
+                        this.SerializeToCsv<object>(_list);
+                    }
+                }
+                else
+                {
+                    _content.AppendLine(String.Join(_seperator, pList.Select(x => { return ObjectToCsvString(x); }).ToArray()));
+                }
+            }
+        }
+
+        private static String ObjectToCsvString(Object value)
+        {
+            if (value == null)
+            {
+                return "";
+            }
+
+            if (value is DateTime)
+            {
+                // Midnight values are written as a date only, e.g. 2020-01-05; others also carry
+                // the time.
+                if (((DateTime)value).TimeOfDay.TotalSeconds == 0)
+                {
+                    return ((DateTime)value).ToString("yyyy-MM-dd");
+                }
+
+                return ((DateTime)value).ToString("yyyy-MM-dd HH:mm:ss");
+            }
+
+            var _str = value.ToString();
+
+            if (_str.Contains(QUOTE))
+            {
+                // Quotes are doubled before wrapping, so a"b becomes "a""b".
+                _str = _str.Replace(QUOTE, ESCAPED_QUOTE);
+            }
+
+            if(_str.IndexOfAny(CHARACTERS_TO_ESCAPE) > -1)
+            {
+                _str = QUOTE + _str + QUOTE;
+            }
+
+            // Fields longer than 30000 characters are cut; a closing quote is re-added only if the
+            // field ended in one, and a cut after an odd number of quote characters can leave a
+            // doubled quote split.
+            if (_str.Length > 30000)
+            {
+                if (_str.EndsWith(QUOTE))
+                {
+                    _str = _str.Substring(0, 30000) + QUOTE;
+                }
+                else
+                {
+                    _str = _str.Substring(0, 30000);
+                }
+            }
+
+            return _str;
+        }
+
+        public Boolean ExportToFile(String path)
+        {
+            try
+            {
+                // Any failure to create or write the file is turned into false.
+                UtilitiesFactory.Worker.CreateFileSourceFactory().Create(path, false).WriteAllText(_content.ToString(), System.Text.Encoding.UTF8);
+            }
+            catch
+            {
+                return false;
+            }
+
+            return true;
+        }
+
+        public StringBuilder Content
+        {
+            get
+            {
+                return _content;
+            }
+        }
+    }
+}

@@ -1,0 +1,119 @@
+namespace Mirilix.Core.Utilities.Dependencies
+{
+    /// <summary>
+    /// Shares 80 to 99 and 101 with AnalyticsCategoryBase; those numbers must stay the same in
+    /// both.
+    /// </summary>
+    public enum AnalyticsCategory
+    {
+        Unknown = 0,
+
+        /***     INSERT CATEGORIES BELOW      ***/
+        ThreeDPDF 			= 1,
+        Alignment 			= 2,
+        AutoFormCreation 	= 3,
+        BatchMarkupSummary 	= 4,
+        BatchSignSeal 		= 5,
+        CustomColumns 		= 6,
+        DocumentManagement 	= 7,
+        Edit 				= 8,
+        File 				= 9,
+        General 			= 10,
+        Interface 			= 11,
+        Layer 				= 12,
+        Legend 				= 13,
+        Markups 			= 14,
+        MarkupsList 		= 15,
+        MarkupsSummary 		= 16,
+        Measurement 		= 17,
+        Plugin 				= 18,
+        Profiles 			= 19,
+        RoomExtraction 		= 20,
+        Scale 				= 21,
+        Status 				= 22,
+        Studio 				= 23,
+        ToolChest 			= 24,
+        AreaMeasurement		= 25,
+        Count				= 26,
+        Cutout				= 27,
+        DiameterMeasurement	= 28,
+        LengthMeasurement	= 29,
+        PerimeterMeasurement= 30,
+        PolylengthMeasurement=31,
+        SketchTools			= 32,
+        VolumeMeasurement	= 33,
+        Flag				= 34,
+        Preferences			= 35,
+        InAppOnboarding     = 36,
+        InAppUpdates        = 37,
+        CaptureUserClick    = 38,
+        ExcelLiveLink       = 39,
+        DocumentView        = 40,
+        UndoManager         = 41,
+        RadiusMeasurement   = 42,
+        PageSets            = 43,
+        OffsetDirection     = 44,
+        /// <summary>
+        /// 45 and 48 to 50 are not used.
+        /// </summary>
+        OffsetCopies        = 46,
+        OffsetPreview       = 47,
+        StudioProjects      = 51,
+        StudioSessions      = 52,
+        Drawings            = 53,
+        RevuSignIn          = 54,
+        /// <summary>
+        /// 55 to 69 are not used.
+        /// </summary>
+        NetworkStatus       = 70,
+
+        /***     VALUES IN THIS BLOCK ARE HARDCODED TO TABLE NAMES USED IN DATA WAREHOUSE      ***/
+        EventLogException = 80,
+        UnhandledException = 81,
+        DatabaseException = 82,
+        UnexpectedCondition = 90,
+        HandledException = 91,
+        /// <summary>
+        /// 95 to 97 fall inside the fixed warehouse block, so their numbers must not change.
+        /// </summary>
+        Dialog              = 95,
+        Performance         = 96,
+        Feature             = 97,
+        FatalException = 98,
+        AppSession = 99,
+        /***     INSERT CATEGORIES BELOW      ***/
+
+        ConfigurationEditor = 100,
+        AnalyticsPreference = 101,
+
+        Integrations        = 102,
+        CommandLine         = 103,
+        Document            = 104,
+        Page                = 105,
+        OCR                 = 106,
+        SharePoint          = 107,
+        ToolbarMarkupPropertiesUsage = 108,
+        LayerAlignment              = 109,
+        CompareDocuments            = 110,
+
+        /// <summary>
+        /// Integration categories start at 201.
+        /// </summary>
+        Autocad             = 201,
+        Revit               = 202,
+        Naviswork           = 203,
+        Sketchup            = 204,
+        SolidWorks          = 205,
+        OfficeWord          = 206,
+        OfficeExcel         = 207,
+        OfficePowerPoint    = 208,
+        OfficeOutlook       = 209,
+        PbPDF               = 210,
+        Brewery             = 211,
+        Distillery          = 212,
+        Stapler             = 213,
+        UserMetaData        = 300,
+
+        ProjectX = 400
+    }
+}

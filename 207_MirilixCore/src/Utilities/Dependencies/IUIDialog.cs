@@ -1,0 +1,11 @@
+namespace Mirilix.Core.Utilities.Dependencies
+{
+	public interface IUIDialog : IWindow, IControl
+	{
+		//
+		// Abstract methods
+		//
+
+		BBDialogResult ShowModal(IWindow pOwner);
+	}
+}

@@ -1,0 +1,18 @@
+namespace Mirilix.Core.Utilities.Dependencies
+{
+	public interface IUIProgressWindow : IUIDialog
+	{
+		//
+		// Properties
+		//
+
+		BBDialogResult Result { get; }
+
+		//
+		// Abstract methods
+		//
+
+		void StartProgress();
+		void FinishProgress(bool pSuccess);
+	}
+}

@@ -1,0 +1,9 @@
+using System.Threading.Tasks;
+namespace Mirilix.Core.Utilities.Eventing;
+public interface IAsyncCommand : IBBCommand
+{
+    /// <summary>
+    /// pValidateCanExecute defaults to false, so validation happens only when the caller opts in.
+    /// </summary>
+    Task ExecuteAsync(object parameter, bool pValidateCanExecute = false);
+}

@@ -1,0 +1,15 @@
+namespace Mirilix.Core.Utilities.GUI;
+/// <summary>
+/// Values line up with Windows Forms DialogResult None through No, so the two convert by cast.
+/// </summary>
+public enum BBDialogResult
+{
+    None = 0,
+    OK = 1,
+    Cancel = 2,
+    Abort = 3,
+    Retry = 4,
+    Ignore = 5,
+    Yes = 6,
+    No = 7
+}

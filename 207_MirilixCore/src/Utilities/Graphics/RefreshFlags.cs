@@ -1,0 +1,17 @@
+using System;
+
+namespace Mirilix.Core.Utilities.Graphics
+{
+    /// <summary>
+    /// Values nest as bit sets: Annotations includes UI, PageContent includes both, so a HasFlag
+    /// check on UI also matches them.
+    /// </summary>
+    [Flags]
+    public enum RefreshFlags
+    {
+        None        = 0,
+        UI          = 1,
+        Annotations = 3,
+        PageContent = 7
+    };
+}

@@ -1,0 +1,26 @@
+namespace Mirilix.Core.Utilities.GraphicsUtil;
+
+/// <summary>
+/// Normal is an alias of Compatible, both 0. Later members number themselves from Multiply = 1 to
+/// Color = 15, so insert only at the end.
+/// </summary>
+public enum BlendModeEnum
+{
+    Compatible = 0,
+    Normal = Compatible,
+    Multiply = 1,
+    Screen,
+    Overlay,
+    Darken,
+    Lighten,
+    ColorDodge,
+    ColorBurn,
+    HardLight,
+    SoftLight,
+    Difference,
+    Exclusion,
+    Luminosity,
+    Hue,
+    Saturation,
+    Color
+}

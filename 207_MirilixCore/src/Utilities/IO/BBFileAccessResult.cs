@@ -1,0 +1,13 @@
+namespace Mirilix.Core.Utilities.IO;
+
+/// <summary>
+/// A default value of this type is FileReadWrite, since that member is 0.
+/// </summary>
+public enum BBFileAccessResult
+{
+    FileReadWrite = 0,
+    FileReadOnly = 1,
+    FileAccessDeny = 2,
+    DirNotFound = 3,
+    UnknownAccess = 4,
+}

@@ -1,0 +1,10 @@
+namespace Microsoft.CodeAnalysis {
+#if EMBED_LIBTOOLCHEST
+    public
+#else
+    internal
+#endif
+    sealed class EmbeddedAttribute : global::System.Attribute
+    {
+    }
+}

@@ -1,0 +1,4 @@
+using System.Diagnostics.CodeAnalysis;
+
+namespace SelviDex.Toolchest {
+}

@@ -1,0 +1,65 @@
+using System;
+using System.Windows;
+using System.Windows.Data;
+
+namespace Mirilix.Stamp.StampEditor2.Controls
+{
+    /// <summary>
+    /// Converts between pixels and the chosen display unit at a fixed 72 pixels per inch. Example:
+    /// 144 px is 2 inches, or 5.08 cm.
+    /// </summary>
+    public class PixelsToUnitsConverter : IValueConverter
+    {
+        private const double cmPerInch = 2.54;
+
+        private UnitsEnum m_eUnits;
+        public UnitsEnum Units
+        {
+            get { return m_eUnits; }
+            set { m_eUnits = value; }
+        }
+
+        public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            double num = (double)value;
+
+            // Pixels, and any other unit value, pass through unchanged.
+            switch (m_eUnits)
+            {
+                case UnitsEnum.Centimeters:
+                    {
+                        return (num / Dpi) * cmPerInch;
+                    }
+                case UnitsEnum.Inches:
+                    {
+                        return num / Dpi;
+                    }
+                default:
+                    return num;
+            }
+        }
+
+        /// <summary>
+        /// Inverse of Convert. Example: 5.08 cm becomes (5.08 / 2.54) * 72 = 144 px.
+        /// </summary>
+        public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            double num = (double)value;
+            switch (m_eUnits)
+            {
+                case UnitsEnum.Centimeters:
+                    {
+                        return (num / cmPerInch) * Dpi;
+                    }
+                case UnitsEnum.Inches:
+                    {
+                        return num * Dpi;
+                    }
+                default:
+                    return num;
+            }
+        }
+
+        private double Dpi = 72.0;
+    }
+}

@@ -1,0 +1,12 @@
+namespace Mirilix.Studio.API.Model
+{
+    /// <summary>
+    /// Default (-1) is a third choice next to Deny and Allow.
+    /// </summary>
+    public enum RESTPermissionSetting
+    {
+        Default = -1,
+        Deny = 0,
+        Allow = 1,
+    }
+}

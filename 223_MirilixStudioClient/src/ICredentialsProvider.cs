@@ -1,0 +1,21 @@
+using System;
+using Mirilix.Studio.Client.SDK;
+
+namespace Mirilix.Studio.Client
+{
+    /// <summary>
+    /// Supplies the sign-in details and the sign-in mode that was requested.
+    /// </summary>
+    public interface ICredentialsProvider
+    {
+        String UserName { get; }
+        String Email { get; set; }
+        String Password { get; }
+        String TempPassword { get;}
+        /// <summary>
+        /// Tells whether a stored password is there to use.
+        /// </summary>
+        Boolean HasRememberedPassword { get; }
+        StudioCredentialType RequestedAuthMode { get; set; }
+    }
+}

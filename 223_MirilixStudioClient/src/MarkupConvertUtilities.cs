@@ -1,0 +1,88 @@
+using System.Linq;
+using Mirilix.Studio.API.Model.Sessions;
+
+namespace Mirilix.Studio.Client
+{
+    public class MarkupConvertUtilities
+    {
+        /// <summary>
+        /// Copies every field one to one; a null resource list stays null instead of becoming
+        /// empty.
+        /// </summary>
+        public static Markup fromDto(MarkupRestDto pMarkup)
+        {
+            return new Markup()
+            {
+                CRC = pMarkup.CRC,
+                MarkupID = pMarkup.MarkupID,
+                Modified = pMarkup.Modified,
+                Size = pMarkup.Size,
+                UserID = pMarkup.UserID,
+                Blob = pMarkup.Blob,
+                IconType = pMarkup.IconType,
+                MarkupResources = (pMarkup.MarkupResources == null)?null:pMarkup.MarkupResources.Select(fromDto).ToList(),
+                PageNumber = pMarkup.PageNumber,
+                Popup = pMarkup.Popup,
+                ResourceCount = pMarkup.ResourceCount,
+                ResourceSize = pMarkup.ResourceSize,
+                SortKey = pMarkup.SortKey,
+                Type = pMarkup.Type
+            };
+        }
+
+        public static MarkupResource fromDto(MarkupResourceRestDto pMarkupResource)
+        {
+            return new MarkupResource()
+            {
+                CRC = pMarkupResource.CRC,
+                MarkupID = pMarkupResource.MarkupID,
+                Modified = pMarkupResource.Modified,
+                Size = pMarkupResource.Size,
+                UserID = pMarkupResource.UserID,
+                DocumentID = pMarkupResource.DocumentID,
+                MarkupResourceID = pMarkupResource.MarkupResourceID,
+                Name = pMarkupResource.Name
+            };
+        }
+
+        /// <summary>
+        /// Reverse of fromDto; MarkupResources follows the same null rule.
+        /// </summary>
+        public static MarkupRestDto fromMarkup(Markup markup)
+        {
+            return new MarkupRestDto()
+            {
+                CRC = markup.CRC,
+                Blob = markup.Blob,
+                IconType = markup.IconType,
+                MarkupID = markup.MarkupID,
+                MarkupResources = (markup.MarkupResources == null) ? null : markup.MarkupResources.Select(fromMarkupResource).ToList(),
+                Modified = markup.Modified,
+                PageNumber = markup.PageNumber,
+                Popup = markup.Popup,
+                ResourceCount = markup.ResourceCount,
+                ResourceSize = markup.ResourceSize,
+                Size = markup.Size,
+                SortKey = markup.SortKey,
+                Type = markup.Type,
+                UserID = markup.UserID
+            };
+        }
+
+        public static MarkupResourceRestDto fromMarkupResource(MarkupResource resource)
+        {
+            return new MarkupResourceRestDto()
+            {
+                CRC = resource.CRC,
+                DocumentID = resource.DocumentID,
+                MarkupID = resource.MarkupID,
+                Modified = resource.Modified,
+                Size = resource.Size,
+                UserID = resource.UserID,
+                MarkupResourceID = resource.MarkupResourceID,
+                Name = resource.Name
+            };
+        }
+
+    }
+}

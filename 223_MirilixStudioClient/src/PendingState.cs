@@ -1,0 +1,30 @@
+using System.Collections.Generic;
+using Mirilix.Core.Utilities;
+using Mirilix.Studio.Client.Dtos.SessionPipeline;
+using Mirilix.Studio.Client.MarkupUpload;
+using Mirilix.Studio.Client.Sequences;
+using Mirilix.Studio.Communications.HTTP.Pdf3d;
+using Mirilix.Studio.CommonLibCore.ExtensionMethods;
+using Mirilix.Studio.CommonLibCore.Interfaces;
+using Mirilix.Studio.Communications.HTTP.Enums;
+using Mirilix.Studio.Communications.HTTP.Request;
+using Mirilix.Studio.Dtos.CommonModelConversion;
+using Chat = Mirilix.Studio.Communications.HTTP.Body.Session.Chat;
+
+namespace Mirilix.Studio.Client
+{
+    // All pending strings and their IDs must be unique
+    public struct PendingState
+    {
+        /// <summary>
+        /// A pending upload queue for one session: the item now uploading plus the items waiting
+        /// behind it.
+        /// </summary>
+        public IStudioSession Session;
+        public PendingItem ActiveUpload;
+        /// <summary>
+        /// Items wait here in upload order.
+        /// </summary>
+        public List<PendingItem> PendingItems;
+    }
+}

@@ -1,0 +1,22 @@
+using System.ComponentModel;
+using Mirilix.Core.Application;
+
+namespace Mirilix.Studio.Client
+{
+    /// <summary>
+    /// Enum that represents the allow, deny or not set state of a permission.
+    /// </summary>
+    public enum PermissionSetting
+    {
+        /// <summary>
+        /// Default means the permission is not set. Its empty description means nothing is shown
+        /// for it.
+        /// </summary>
+        [Description("")]
+        Default = -1,
+        [LocalizableDescription("Allow")]
+        Allow = 1,
+        [LocalizableDescription("Deny")]
+        Deny = 0
+    }
+}

@@ -1,0 +1,611 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using Mirilix.Core.Graphics;
+using Mirilix.Core.Utilities;
+using Mirilix.Core.Utilities.Dependencies;
+using Mirilix.Core.Utilities.IO;
+using Mirilix.DistilleryMS;
+using DradeZa;
+using DradeZa.Actions;
+using DradeZa.Annotations;
+using DradeZa.Outlines;
+using DradeZa.PDFGraphics;
+using DradeZa.PDFGraphics.Cleanse;
+using DradeZa.PDFGraphics.Cleanse.ReduceFileSize;
+using DradeZa.PDFGraphics.ColorSpace;
+using DradeZa.Security;
+using DradeZa.Stamp;
+using DradeZa.Util;
+using SelviDex;
+using Mirilix.Types.Core.Enums;
+
+namespace Mirilix.Distillery
+{
+	/// <summary>
+	/// Wraps one PDF file for in-place post-processing. Open must succeed before any other public
+	/// method except the link, outline and Close helpers, because the rest use _doc without a null
+	/// check. Close clears both references, so another Open is needed after it.
+	/// </summary>
+	public class PdfHelper
+	{
+		private Document _doc;
+
+		private Documents _docs;
+
+		private string _pathPdf;
+
+		public PdfHelper(string pathPdf)
+		{
+			_pathPdf = pathPdf;
+			_doc = null;
+			_docs = null;
+		}
+
+		public bool Open(string password = "")
+		{
+			_docs = new Documents(null);
+			_doc = _docs.Open(_pathPdf, password, true, out var result);
+			return _doc != null && result == Documents.DocumentOpenResultEnu.Success;
+		}
+
+		/// <summary>
+		/// Mirrors Y against the page height, less the object height, so that pt.Y measures to the
+		/// object's top edge. Example: page 792, height 20, Y 100 gives 792 - 120 = 672.
+		/// </summary>
+		private static BBPointF FlipVerticalOrientation(Page page, float height, BBPointF pt)
+		{
+			return new BBPointF(pt.X, page.Height - (pt.Y + height));
+		}
+
+		public bool AddFileAttachment(int page, float x, float y, string filename, bool hidden)
+		{
+			// page is zero-based; an index out of range returns false before any annotation is
+			// added.
+			if (page < 0 || page >= _doc.DocCatalog.Pages.Count())
+			{
+				return false;
+			}
+			Page page2 = _doc.DocCatalog.Pages[page];
+			AnnotationFileAttachment annotationFileAttachment = page2.Annotations.Add(AnnotationTypeEnu.FileAttachment) as AnnotationFileAttachment;
+			if (annotationFileAttachment.AttachFile(filename))
+			{
+				annotationFileAttachment.Icon = FileAttachmentIconEnum.Attachment;
+				annotationFileAttachment.ShowFileName = true;
+				// The flip below reads Rect.Height, so the icon and file-name settings are rebuilt
+				// first. The last Rebuild applies the move.
+				annotationFileAttachment.Rebuild();
+				annotationFileAttachment.Edit();
+				annotationFileAttachment.PointF = FlipVerticalOrientation(page2, annotationFileAttachment.Rect.Height, new BBPointF(x, y));
+				annotationFileAttachment.Rebuild();
+			}
+			else
+			{
+				// The annotation that was just added is withdrawn, so a failed attach leaves
+				// nothing on the page.
+				annotationFileAttachment.CancelAdd();
+				return false;
+			}
+			return true;
+		}
+
+		public bool AddStamp(string filename, int pageIndex, float x, float y, float opacity, int blendMode, float rotation, float scale)
+		{
+			if (pageIndex < 0 || pageIndex >= _doc.DocCatalog.Pages.Count())
+			{
+				return false;
+			}
+			if (!File.Exists(filename))
+			{
+				return false;
+			}
+			StampWrapper stampWrapper = new StampWrapper(filename);
+			if (!stampWrapper.Open())
+			{
+				return false;
+			}
+			// The stamp file is opened only to read its size and is closed before it is applied.
+			BBSizeF size = new BBSizeF(stampWrapper.StampWidth, stampWrapper.StampHeight);
+			stampWrapper.Close();
+			Page page = _doc.DocCatalog.Pages[pageIndex];
+			// The angle is negated before use. Rotating the scaled stamp about its centre moves
+			// its bounding box off the origin, so x and y are shifted back by that amount.
+			// Example: a 100x50 stamp at 90 degrees has a box starting at (25, -25), so x gains
+			// -25 and y gains 25.
+			if (rotation != 0f)
+			{
+				rotation = 0f - rotation;
+				BBRectangleF rect = new BBRectangleF(0f, 0f, size.Width * scale, size.Height * scale);
+				BBPointF[] array = GraphicUtil.RectangleFToPointFArray(rect);
+				BBMatrix identity = BBMatrix.Identity;
+				identity.RotateAt(rotation, GraphicUtil.FindCenter(rect));
+				identity.TransformPoints(array);
+				BBRectangleF bBRectangleF = GraphicUtil.FindBoundingBoxPoints(array);
+				float num = rect.X - bBRectangleF.X;
+				float num2 = rect.Y - bBRectangleF.Y;
+				x += num;
+				y += num2;
+			}
+			page.Annotations.Load(false, true);
+			// blendMode is cast straight to the enum with no range check.
+			AnnotationBRXStamp.StampAppearance stampAppearance = new AnnotationBRXStamp.StampAppearance(size, x, y, rotation, scale, opacity, AnchorPosition.Center, (GraphicsUtil.BlendModeEnum)blendMode);
+			StampWrapper stampWrapper2 = null;
+			bool alignToArtBox = false;
+			AnnotationBRXStamp.ApplyStamp(page, filename, stampAppearance, alignToArtBox, stampWrapper2);
+			return true;
+		}
+
+		public bool Encrypt(ConversionSettings settings)
+		{
+			// With neither owner nor permission settings on, the document is left unencrypted and
+			// true is returned.
+			if (!settings.HasOwnerEnable && !settings.HasPermissionsEnable)
+			{
+				return true;
+			}
+			bool result = false;
+			// Without permission settings this base value is used as is. With them, a different
+			// base is taken and each enabled permission is ORed in. The level is always Low128.
+			PrivilegesFlags privilegesFlags = (PrivilegesFlags)(-4);
+			if (settings.HasPermissionsEnable)
+			{
+				privilegesFlags = (PrivilegesFlags)(-3904);
+				if (settings.HasEnablePrintingPermission)
+				{
+					privilegesFlags |= PrivilegesFlags.PrintDocument;
+				}
+				if (settings.HasPrintQualityPermission)
+				{
+					privilegesFlags |= PrivilegesFlags.AccurateDigitalPrint;
+				}
+				if (settings.HasCopyPermission)
+				{
+					privilegesFlags |= PrivilegesFlags.ContentCopy;
+				}
+				if (settings.HasCopyForAccessPermission)
+				{
+					privilegesFlags |= PrivilegesFlags.ForAccessibilityContent;
+				}
+				if (settings.HasSignPermission)
+				{
+					privilegesFlags |= PrivilegesFlags.SignForms;
+				}
+				if (settings.HasInsertPermission)
+				{
+					privilegesFlags |= PrivilegesFlags.PageModification;
+				}
+				if (settings.HasAnnotationsPermission)
+				{
+					privilegesFlags |= PrivilegesFlags.AnnotationsandFormFields;
+				}
+				if (settings.HasModifyPermission)
+				{
+					privilegesFlags |= PrivilegesFlags.ModifyDocument;
+				}
+			}
+			_doc.SetSecurityPrivilegeFlags(EncryptionLevelEnum.Low128, settings.PermissionsPassword, settings.OwnerPassword, privilegesFlags);
+			return result;
+		}
+
+		public void ResizePages(APageSetup pageSetup, int orientation)
+		{
+			// Pages are resized only when PaperScaleType is 0.
+			if (pageSetup.GetInt("PaperScaleType") != 0)
+			{
+				return;
+			}
+			foreach (Page page in _doc.DocCatalog.Pages)
+			{
+				ResizePageAndScaleContent(page, pageSetup, orientation);
+			}
+		}
+
+		public void TransferCustomProperties(List<Tuple<string, string>> props)
+		{
+			foreach (Tuple<string, string> prop in props)
+			{
+				_doc.DocumentInfo.SetCustomInfo(prop.Item1, prop.Item2);
+			}
+		}
+
+		public void Cleanse(ConversionSettings settings)
+		{
+			if (!settings.PostProcess)
+			{
+				return;
+			}
+			PDFContentCleanseOptions pDFContentCleanseOptions = new PDFContentCleanseOptions();
+			pDFContentCleanseOptions.ProcessMasks = settings.ProcessMasks;
+			pDFContentCleanseOptions.FixStripedImageTransparency = settings.FixStripedImageTransparency;
+			pDFContentCleanseOptions.CombineStripedImages = settings.CombineStripedImages;
+			pDFContentCleanseOptions.OptimizeSolidColorImages = settings.OptimizeSolidColorImages;
+			pDFContentCleanseOptions.RemoveTextClipping = settings.RemoveTextClipping;
+			pDFContentCleanseOptions.ReduceClippingComplexity = settings.ReduceClippingComplexity;
+			PDFContentCleanseOptions options = pDFContentCleanseOptions;
+			_doc.Pages.CleansContent(options, null, -1);
+			_doc.Rebuild();
+		}
+
+		public void ConvertImages(ConversionSettings settings, bool grayscale)
+		{
+			// Vector colours are converted to grayscale here, also for both 1-bit depths, before
+			// any image recompression.
+			if (grayscale || settings.ColorDepth == ConverterColorDepth.Grayscale1Bit || settings.ColorDepth == ConverterColorDepth.BlackWhite1Bit)
+			{
+				ConvertToGrayscale();
+			}
+			// For full colour, lossy, JPEG quality of at least 75 and at least 300 dpi, images are
+			// left as they are.
+			if (settings.ColorDepth == ConverterColorDepth.FullColor && settings.ImageCompression == ConverterImageCompression.Lossy && settings.JpegQuality >= 75 && settings.ImageResolution >= 300)
+			{
+				return;
+			}
+			bool initialized = false;
+			int pageIndex = 0;
+			// Every option starts off, so only what is enabled below takes effect. Compression
+			// values other than None and Lossy change no formats, but the DPI caps still apply.
+			ReduceFileSizeOptions reduceFileSizeOptions = new ReduceFileSizeOptions();
+			reduceFileSizeOptions.ReduceOnly = false;
+			reduceFileSizeOptions.QualityFullColor = ImageQualityLevel.None;
+			reduceFileSizeOptions.FontsConsolidate = false;
+			reduceFileSizeOptions.FontsDropEmbedded = false;
+			reduceFileSizeOptions.AutoReduceBitDepth = false;
+			reduceFileSizeOptions.RemoveICCProfiles = false;
+			reduceFileSizeOptions.CombineIndexedColorspaces = false;
+			reduceFileSizeOptions.DropMetaData = false;
+			reduceFileSizeOptions.DropEmbeddedThumbnails = false;
+			reduceFileSizeOptions.DropPrivateData = false;
+			reduceFileSizeOptions.CompressAllStreams = false;
+			reduceFileSizeOptions.CropToCropBox = false;
+			reduceFileSizeOptions.Convert8BitColorFlag = false;
+			reduceFileSizeOptions.ConvertFullColorFlag = false;
+			reduceFileSizeOptions.ConvertGrayscaleFlag = false;
+			reduceFileSizeOptions.ConvertMonochromeFlag = false;
+			reduceFileSizeOptions.Convert8BitColor = ReduceImageFormat.None;
+			reduceFileSizeOptions.ConvertFullColor = ReduceImageFormat.None;
+			reduceFileSizeOptions.ConvertGrayscale = ReduceImageFormat.None;
+			reduceFileSizeOptions.ConvertMonochrome = ReduceImageFormat.None;
+			reduceFileSizeOptions.ColorDepthFullColor = ReduceColorDepthEnum.None;
+			reduceFileSizeOptions.ColorDepth8BitColor = ReduceColorDepthEnum.None;
+			reduceFileSizeOptions.ColorDepthGrayscale = ReduceColorDepthEnum.None;
+			ReduceFileSizeOptions reduceFileSizeOptions2 = reduceFileSizeOptions;
+			if (grayscale)
+			{
+				reduceFileSizeOptions2.Convert8BitColorFlag = true;
+				reduceFileSizeOptions2.ConvertFullColorFlag = true;
+				reduceFileSizeOptions2.ColorDepthFullColor = ReduceColorDepthEnum.Grayscale;
+				reduceFileSizeOptions2.ColorDepth8BitColor = ReduceColorDepthEnum.Grayscale;
+			}
+			switch (settings.ImageCompression)
+			{
+			case ConverterImageCompression.None:
+				reduceFileSizeOptions2.Convert8BitColorFlag = true;
+				reduceFileSizeOptions2.ConvertFullColorFlag = true;
+				reduceFileSizeOptions2.ConvertGrayscaleFlag = true;
+				reduceFileSizeOptions2.ConvertMonochromeFlag = true;
+				reduceFileSizeOptions2.Convert8BitColor = ReduceImageFormat.Flate;
+				reduceFileSizeOptions2.ConvertFullColor = ReduceImageFormat.Flate;
+				reduceFileSizeOptions2.ConvertGrayscale = ReduceImageFormat.Flate;
+				reduceFileSizeOptions2.ConvertMonochrome = ReduceImageFormat.Flate;
+				break;
+			case ConverterImageCompression.Lossy:
+				reduceFileSizeOptions2.Convert8BitColorFlag = true;
+				reduceFileSizeOptions2.ConvertFullColorFlag = true;
+				reduceFileSizeOptions2.ConvertGrayscaleFlag = true;
+				reduceFileSizeOptions2.ConvertMonochromeFlag = true;
+				reduceFileSizeOptions2.Convert8BitColor = ReduceImageFormat.Jpeg;
+				reduceFileSizeOptions2.ConvertFullColor = ReduceImageFormat.Jpeg;
+				reduceFileSizeOptions2.ConvertGrayscale = ReduceImageFormat.Jpeg;
+				reduceFileSizeOptions2.ConvertMonochrome = ReduceImageFormat.Jpeg;
+				break;
+			}
+			reduceFileSizeOptions2.MaxFullColorDPI = settings.ImageResolution;
+			reduceFileSizeOptions2.Max8BitColorDPI = settings.ImageResolution;
+			reduceFileSizeOptions2.MaxGrayscaleDPI = settings.ImageResolution;
+			reduceFileSizeOptions2.MaxMonochromeDPI = settings.ImageResolution;
+			ReduceFileSizeData reduceFileSizeData = new ReduceFileSizeData(_doc, reduceFileSizeOptions2);
+			// Init must run before Apply; both share the initialized flag and page index 0.
+			reduceFileSizeData.Init(ref initialized, pageIndex);
+			reduceFileSizeData.Apply(ref initialized, pageIndex);
+		}
+
+		/// <summary>
+		/// Maps all colours and images on each page onto a black-to-white scale.
+		/// ConvertToBlackAndWhite differs only in SetNewColorWhiteCheck and the true flag passed
+		/// for images.
+		/// </summary>
+		public void ConvertToGrayscale()
+		{
+			BBColor blackColor = BBColor.Black;
+			BBColor whiteColor = BBColor.White;
+			foreach (Page page in _doc.DocCatalog.Pages)
+			{
+				PDFCleanseColorProcess pDFCleanseColorProcess = page.ProcessColorBegin();
+				ColorInterpolation colorScale = new ColorInterpolation(blackColor, whiteColor);
+				foreach (CleanseColorItem value in pDFCleanseColorProcess.ColorDictionary.Values)
+				{
+					value.SetColorScale(colorScale);
+				}
+				pDFCleanseColorProcess.SetColorScaleImage(colorScale, false);
+				pDFCleanseColorProcess.RunProcess();
+			}
+		}
+
+		public void ConvertToBlackAndWhite()
+		{
+			BBColor toBlackColor = BBColor.Black;
+			BBColor toWhiteColor = BBColor.White;
+			foreach (Page page in _doc.DocCatalog.Pages)
+			{
+				PDFCleanseColorProcess pDFCleanseColorProcess = page.ProcessColorBegin();
+				ColorInterpolation colorScale = new ColorInterpolation(toBlackColor, toWhiteColor);
+				int num = toBlackColor.ToArgb();
+				foreach (CleanseColorItem value in pDFCleanseColorProcess.ColorDictionary.Values)
+				{
+					value.SetNewColorWhiteCheck(num);
+				}
+				pDFCleanseColorProcess.SetColorScaleImage(colorScale, true);
+				pDFCleanseColorProcess.RunProcess();
+			}
+		}
+
+		/// <summary>
+		/// Orientation 0 forces portrait (width not above height) and any other value forces
+		/// landscape. Zoom is the smaller axis ratio, so the content fits both ways. Example with
+		/// no margins: media 612x792 onto paper 595x842 gives ratios 0.972 and 1.063, so zoom is
+		/// 0.972. The Y offset is (842 - 770) / 2 = 36 and the X offset is 0.
+		/// </summary>
+		private void ResizePageAndScaleContent(Page page, APageSetup pageSetup, int orientation)
+		{
+			BBRectangleF mediaBox = page.MediaBox;
+			BBRectangleF cropBox = page.CropBox;
+			BBRectangleF trimBox = page.TrimBox;
+			BBRectangleF bleedBox = page.BleedBox;
+			BBRectangleF artBox = page.ArtBox;
+			float zoom = 1f;
+			BBPointF pageOffset = page.PageOffset;
+			float num = (float)pageSetup.GetDouble("PaperWidth");
+			float num2 = (float)pageSetup.GetDouble("PaperHeight");
+			// A zero paper width or height in the setup leaves the page unchanged.
+			if (num == 0f || num2 == 0f)
+			{
+				return;
+			}
+			if (orientation == 0)
+			{
+				if (num > num2)
+				{
+					float num3 = num;
+					num = num2;
+					num2 = num3;
+				}
+			}
+			else if (num2 > num)
+			{
+				float num4 = num2;
+				num2 = num;
+				num = num4;
+			}
+			if (num == mediaBox.Width && num2 == mediaBox.Height)
+			{
+				return;
+			}
+			float num5 = num / (mediaBox.Width - (float)pageSetup.GetDouble("PaperMarginLeft") - (float)pageSetup.GetDouble("PaperMarginRight"));
+			float num6 = num2 / (mediaBox.Height - (float)pageSetup.GetDouble("PaperMarginLeft") - (float)pageSetup.GetDouble("PaperMarginRight"));
+			if (num6 < num5)
+			{
+				zoom = num6;
+			}
+			else
+			{
+				zoom = num5;
+			}
+			// Centres the scaled content on the new sheet; an offset that would be negative is
+			// held at 0.
+			pageOffset.X = Math.Max(0f, pageOffset.X + (num - mediaBox.Width * zoom) / 2f);
+			pageOffset.Y = Math.Max(0f, pageOffset.Y + (num2 - mediaBox.Height * zoom) / 2f);
+			mediaBox.Width = num;
+			mediaBox.Height = num2;
+			// All five page boxes become the new media box, so any earlier crop, trim, bleed or
+			// art box is dropped.
+			BBRectangleF artBox2 = (bleedBox = (trimBox = (cropBox = mediaBox)));
+			artBox = artBox2;
+			page.UpdatePageSetup(mediaBox, cropBox, trimBox, bleedBox, artBox, zoom, 0f, pageOffset);
+		}
+
+		public void FixRelativePathHyperlinks()
+		{
+			if (_doc == null || _doc.DocCatalog == null)
+			{
+				return;
+			}
+			foreach (Page page in _doc.DocCatalog.Pages)
+			{
+				page.Annotations.Load(true, true);
+				foreach (Annotation annotation in page.Annotations)
+				{
+					if (annotation.TYPE != AnnotationTypeEnu.Link)
+					{
+						continue;
+					}
+					ActionURI actionURI = annotation.ActionClick as ActionURI;
+					if (actionURI == null || actionURI.URI == null || WebUtil.IsUrl(actionURI.URI) || actionURI.URI.StartsWith("file://"))
+					{
+						continue;
+					}
+					actionURI.Edit(actionURI.URI.Replace("%20", " "));
+				}
+			}
+		}
+
+		public void ClearHyperlinks()
+		{
+			if (_doc == null || _doc.DocCatalog == null)
+			{
+				return;
+			}
+			foreach (Page page in _doc.DocCatalog.Pages)
+			{
+				page.Annotations.Load(true, true);
+				// Iterates over a snapshot because links are deleted from the live collection
+				// inside the loop.
+				foreach (Annotation item in page.Annotations.ToList())
+				{
+					if (item.TYPE == AnnotationTypeEnu.Link)
+					{
+						page.Annotations.Delete(item);
+					}
+				}
+			}
+		}
+
+		public void FixOutlineTitles()
+		{
+			if (_doc != null && _doc.DocCatalog != null && _doc.DocCatalog.Outline != null)
+			{
+				OutlineItem outline = _doc.DocCatalog.Outline.First;
+				CleanOutlineTitles(outline);
+			}
+		}
+
+		/// <summary>
+		/// Children are cleaned recursively and siblings in the loop, so the recursion depth equals
+		/// the outline nesting depth. CR, LF, FF and VT are removed and a tab becomes a space.
+		/// </summary>
+		private void CleanOutlineTitles(OutlineItem outline)
+		{
+			for (; outline != null; outline = outline.Next)
+			{
+				CleanOutlineTitles(outline.First);
+				string text = outline.Title;
+				text = text.Replace("\r", "");
+				text = text.Replace("\n", "");
+				text = text.Replace("\f", "");
+				text = text.Replace("\t", " ");
+				text = text.Replace("\v", "");
+				outline.Title = text;
+			}
+		}
+
+		/// <summary>
+		/// Each link is (title, target). The first top-level item titled outlineText is reused, so
+		/// repeated calls add under one parent. Targets that resolve to a page of this document
+		/// become GoTo actions; all others become blue URI entries.
+		/// </summary>
+		public void AddHyperlinksAsBookmarks(List<Tuple<string, string>> links, string outlineText)
+		{
+			if (links == null || links.Count == 0)
+			{
+				return;
+			}
+			Outline outline = _doc.DocCatalog.Outline;
+			if (outline == null)
+			{
+				outline = _doc.DocCatalog.CreateOutline();
+			}
+			OutlineItem outlineItem = null;
+			OutlineItem outlineItem2 = outline.First;
+			for (; outlineItem2 != null; outlineItem2 = outlineItem2.Next)
+			{
+				if (outlineItem2.Title == outlineText)
+				{
+					outlineItem = outlineItem2;
+					break;
+				}
+			}
+			if (outlineItem == null)
+			{
+				outlineItem = outline.AddChild(outlineText, null);
+			}
+			foreach (Tuple<string, string> link in links)
+			{
+				Page page = Util.GetPdfPageFromPseudoLink(link.Item2, _doc);
+				if (page != null)
+				{
+					AAction aAction = AAction.CreateAction(_doc, AAction.ActionTypeEnu.GoTo);
+					((ActionGoTo)aAction).EditXYZ(page);
+					outlineItem.AddChild(link.Item1, aAction);
+					continue;
+				}
+				AAction aAction2 = AAction.CreateAction(_doc, AAction.ActionTypeEnu.URI);
+				((ActionURI)aAction2).Edit(link.Item2);
+				outlineItem2 = outlineItem.AddChild(link.Item1, aAction2);
+				int argb = Color.Blue.ToArgb();
+				outlineItem2.Color = new BBColor((uint)argb);
+			}
+		}
+
+		/// <summary>
+		/// PDF/A-1b is saved in full, closed, then converted on disk, deleting content that does
+		/// not conform. A failed conversion throws CannotCreatePDFA. The finally block clears both
+		/// references even on an exception.
+		/// </summary>
+		public void Close(PDFVersion version)
+		{
+			try
+			{
+				if (_docs == null || _doc == null)
+				{
+					return;
+				}
+				Document.SaveTypeEnum saveType;
+				switch (version)
+				{
+				default:
+					saveType = Document.SaveTypeEnum.ST_FULLSAVE;
+					break;
+				case PDFVersion.PDF_1_4:
+					saveType = Document.SaveTypeEnum.ST_FULLSAVE_SLIMEXPORT;
+					break;
+				case PDFVersion.PDF_A_1b:
+					saveType = Document.SaveTypeEnum.ST_FULLSAVE;
+					break;
+				case PDFVersion.PDF_X1a:
+					saveType = Document.SaveTypeEnum.ST_FULLSAVE_PDFX1A;
+					break;
+				case PDFVersion.PDF_X3:
+					saveType = Document.SaveTypeEnum.ST_FULLSAVE_PDFX3;
+					break;
+				}
+				_doc.Save(saveType, -1);
+				_docs.Close(_doc);
+				if (version == PDFVersion.PDF_A_1b)
+				{
+					string fullFileName = _doc.FullFileName;
+					if (File.Exists(fullFileName))
+					{
+						Aspose.Pdf.Document document = new Aspose.Pdf.Document(fullFileName);
+						MemoryStream stream = new MemoryStream();
+						if (!document.Convert(stream, Aspose.Pdf.PdfFormat.PDF_A_1B, Aspose.Pdf.ConvertErrorAction.Delete))
+						{
+							throw new DistilleryException(DistilleryResult.CannotCreatePDFA);
+						}
+						document.Save(fullFileName);
+						return;
+					}
+					// When the path is not found as a file, the document is reached through the
+					// file source factory and saved back to that stream. A null stream skips
+					// conversion.
+					Stream stream2 = UtilitiesFactory.Worker.CreateFileSourceFactory().Create(fullFileName)?.OpenFile(BBFileMode.Open);
+					if (stream2 != null)
+					{
+						Aspose.Pdf.Document document2 = new Aspose.Pdf.Document(stream2);
+						MemoryStream stream3 = new MemoryStream();
+						if (!document2.Convert(stream3, Aspose.Pdf.PdfFormat.PDF_A_1B, Aspose.Pdf.ConvertErrorAction.Delete))
+						{
+							throw new DistilleryException(DistilleryResult.CannotCreatePDFA);
+						}
+						document2.Save(stream2);
+					}
+				}
+			}
+			finally
+			{
+				_docs = null;
+				_doc = null;
+			}
+		}
+	}
+}

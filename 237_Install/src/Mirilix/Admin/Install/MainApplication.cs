@@ -1,0 +1,24 @@
+using System;
+
+namespace Mirilix.Admin.Install
+{
+    class MainApplication
+    {
+        /// <summary>
+        /// The main entry point for the application.
+        /// </summary>
+        [STAThread]
+        static void Main(string[] args)
+        {
+            AssemblyResolver.Connect();
+            // This is kept in a separate method so its dependencies load only after the resolver
+            // is hooked.
+            DoMain(args);
+        }
+
+        private static void DoMain(string[] args)
+        {
+            ProgramAdminInstall.DoMain(args);
+        }
+    }
+}

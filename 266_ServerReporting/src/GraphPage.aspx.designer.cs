@@ -1,0 +1,7 @@
+namespace ServerReporting
+{
+	public partial class GraphPage
+	{
+		protected global::ServerReporting.Controls.Graph Graph;
+	}
+}

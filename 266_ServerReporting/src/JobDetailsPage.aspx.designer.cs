@@ -1,0 +1,7 @@
+namespace ServerReporting
+{
+	public partial class JobDetailsPage
+	{
+		protected global::ServerReporting.Controls.JobDetails JobDetails;
+	}
+}

@@ -1,0 +1,7 @@
+namespace ServerReporting
+{
+    public partial class StatsPage
+    {
+        protected global::ServerReporting.Controls.Statistics Stats;
+    }
+}
