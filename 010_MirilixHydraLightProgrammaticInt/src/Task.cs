@@ -136,6 +136,8 @@ namespace Mirilix.Hydra.LightProgrammaticInterface
 
 		private bool connected = false;
 		private bool m_bViewOnly = false;
+		// The task goes to the server by value; its own proxy to that server stays here (Mono's SOAP writer cannot write a proxy field).
+		[NonSerialized]
 		ITaskController controller = null;
 
 		/// <summary>
