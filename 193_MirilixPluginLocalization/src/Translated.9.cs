@@ -4,7 +4,7 @@ namespace Mirilix.Plugin.Localization
     /// <summary>
     /// A strongly-typed resource class, for looking up localized strings, etc.
     /// </summary>
-    public sealed class Translated
+    public sealed partial class Translated
     {
         /// <summary>
         /// Each property reads the resource again on every get; nothing is cached here. The culture
