@@ -34,6 +34,18 @@ namespace PrintUtil
             return new Size ((uint) Module1.GetDeviceCaps(_hDC, 88),
                 (uint) Module1.GetDeviceCaps(_hDC, 90));
         }
+        // Called by 091_PrintDWF; absent from the decompiled source, built on the StartDocW import.
+        public unsafe int StartDocW(string docName, string output)
+        {
+            fixed (char* name = docName, file = output)
+            {
+                _DOCINFOW docInfo = new _DOCINFOW ();
+                docInfo.cbSize = sizeof (_DOCINFOW);
+                docInfo.lpszDocName = name;
+                docInfo.lpszOutput = file;
+                return Module1.StartDocW (_hDC, &docInfo);
+            }
+        }
         public unsafe void EndDoc()
         {
             Module1.EndDoc (_hDC);
@@ -134,7 +146,7 @@ namespace PrintUtil
             Module1.wcscpy_s ((char*) driverBuffer, (uint) driverLength, driver);
             // Papers are queried once from name and port here; later changes to the installed
             // printer are not reflected.
-            _papers = Module1.CalcAvailablePapers (name, port);
+            _papers = Module1.PaperList (name, port);
         }
         public List papers()
         {
@@ -158,11 +170,11 @@ namespace PrintUtil
         }
         public unsafe int maxCopies()
         {
-            return Module1.GetPrinterMaxCopies (_ungcName, _ungcPort);
+            return Module1.MaxCopies (_ungcName, _ungcPort);
         }
         public unsafe bool supportCollate()
         {
-            return Module1.PrinterSupportCollate (_ungcName, _ungcPort);
+            return Module1.IsColor (_ungcName, _ungcPort);
         }
         /// <summary>
         /// The DC is built from the driver and printer name, with paper number and orientation

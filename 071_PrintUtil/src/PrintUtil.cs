@@ -120,7 +120,7 @@ internal partial class Module1
     [System.Security.SuppressUnmanagedCodeSecurity]
     public extern static unsafe int wcscpy_s (char* destination, uint size, char* source);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint="", SetLastError=true, CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl)]
+    [System.Runtime.InteropServices.DllImport("msvcrt.dll", EntryPoint="free", SetLastError=true, CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     public extern static unsafe void delete (void* memory);
@@ -130,7 +130,7 @@ internal partial class Module1
     [System.Security.SuppressUnmanagedCodeSecurity]
     public extern static unsafe int StartDocW (HDC__* hdc, _DOCINFOW* docInfo);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint="", SetLastError=true, CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl)]
+    [System.Runtime.InteropServices.DllImport("msvcrt.dll", EntryPoint="malloc", SetLastError=true, CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     public extern static unsafe void* @new (uint size);
@@ -178,37 +178,27 @@ internal partial class Module1
     [System.Security.SuppressUnmanagedCodeSecurity]
     public extern static void Sleep (uint milliseconds);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint="", SetLastError=true, CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl)]
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    public extern static void ReportLoadFailure (string message, System.Exception inner);
+    public static void ReportLoadFailure (string message, System.Exception inner) { throw new b.ModuleLoadException (message, inner); }
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint="", SetLastError=true, CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl)]
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    public extern static void ReportLoadFailure (string message);
+    public static void ReportLoadFailure (string message) { throw new b.ModuleLoadException (message, null); }
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint="", SetLastError=true, CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl)]
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    public extern static void ReportFailure ();
+    public static void ReportFailure () { throw new b.ModuleLoadException (null, null); }
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint="", SetLastError=true, CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl)]
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    public extern static void ReportNestedLoadFailure (System.Exception outer, System.Exception inner);
+    public static void ReportNestedLoadFailure (System.Exception outer, System.Exception inner) { throw new b.ModuleLoadException ("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", outer) { NestedException = inner }; }
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint="", SetLastError=true, CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl)]
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    public extern static void RegisterUnloadHandler (System.EventHandler handler);
+    public static void RegisterUnloadHandler (System.EventHandler handler) { System.AppDomain.CurrentDomain.DomainUnload += handler; System.AppDomain.CurrentDomain.ProcessExit += handler; }
 
     [System.Runtime.InteropServices.DllImport("msvcrt.dll", SetLastError=true, CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     public extern static void _cexit ();
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint="", SetLastError=true, CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl)]
+    [System.Runtime.InteropServices.DllImport("msvcrt.dll", SetLastError=true, CallingConvention=System.Runtime.InteropServices.CallingConvention.Cdecl)]
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
     [System.Security.SuppressUnmanagedCodeSecurity]
     public extern static unsafe int __FrameUnwindFilter (_EXCEPTION_POINTERS* pointers);
