@@ -1,3 +1,4 @@
+using Mirilix.Studio.API.Client.Common;
 using Mirilix.Studio.API.Model;
 #if ANDROID || IOS
 using Newtonsoft.Json;
