@@ -440,7 +440,7 @@ namespace Mirilix.JavaScript
                         return JavaScriptRuntime32.BUILD_JSVAL(JavaScriptRuntime32.JSValueTag.JSVAL_TAG_NULL, 0).Ptr;
 
                     case 8:
-                        return JavaScriptRuntime32.BUILD_JSVAL(JavaScriptRuntime64.JSValueTag.JSVAL_TAG_NULL, 0).Ptr;
+                        return JavaScriptRuntime64.BUILD_JSVAL(JavaScriptRuntime64.JSValueTag.JSVAL_TAG_NULL, 0).Ptr;
 
                     default:
                         throw new NotSupportedException();
@@ -458,7 +458,7 @@ namespace Mirilix.JavaScript
                         return JavaScriptRuntime32.BUILD_JSVAL(JavaScriptRuntime32.JSValueTag.JSVAL_TAG_INT32, 0).Ptr;
 
                     case 8:
-                        return JavaScriptRuntime32.BUILD_JSVAL(JavaScriptRuntime64.JSValueTag.JSVAL_TAG_INT32, 0).Ptr;
+                        return JavaScriptRuntime64.BUILD_JSVAL(JavaScriptRuntime64.JSValueTag.JSVAL_TAG_INT32, 0).Ptr;
 
                     default:
                         throw new NotSupportedException();
@@ -475,7 +475,7 @@ namespace Mirilix.JavaScript
                         return JavaScriptRuntime32.BUILD_JSVAL(JavaScriptRuntime32.JSValueTag.JSVAL_TAG_INT32, 1).Ptr;
 
                     case 8:
-                        return JavaScriptRuntime32.BUILD_JSVAL(JavaScriptRuntime64.JSValueTag.JSVAL_TAG_INT32, 1).Ptr;
+                        return JavaScriptRuntime64.BUILD_JSVAL(JavaScriptRuntime64.JSValueTag.JSVAL_TAG_INT32, 1).Ptr;
 
                     default:
                         throw new NotSupportedException();
@@ -496,7 +496,7 @@ namespace Mirilix.JavaScript
                         return JavaScriptRuntime32.BUILD_JSVAL(JavaScriptRuntime32.JSValueTag.JSVAL_TAG_BOOLEAN, Convert.ToUInt32(false)).Ptr;
 
                     case 8:
-                        return JavaScriptRuntime32.BUILD_JSVAL(JavaScriptRuntime64.JSValueTag.JSVAL_TAG_BOOLEAN, Convert.ToUInt32(false)).Ptr;
+                        return JavaScriptRuntime64.BUILD_JSVAL(JavaScriptRuntime64.JSValueTag.JSVAL_TAG_BOOLEAN, Convert.ToUInt32(false)).Ptr;
 
                     default:
                         throw new NotSupportedException();
@@ -513,7 +513,7 @@ namespace Mirilix.JavaScript
                         return JavaScriptRuntime32.BUILD_JSVAL(JavaScriptRuntime32.JSValueTag.JSVAL_TAG_BOOLEAN, Convert.ToUInt32(true)).Ptr;
 
                     case 8:
-                        return JavaScriptRuntime32.BUILD_JSVAL(JavaScriptRuntime64.JSValueTag.JSVAL_TAG_BOOLEAN, Convert.ToUInt32(true)).Ptr;
+                        return JavaScriptRuntime64.BUILD_JSVAL(JavaScriptRuntime64.JSValueTag.JSVAL_TAG_BOOLEAN, Convert.ToUInt32(true)).Ptr;
 
                     default:
                         throw new NotSupportedException();
@@ -530,7 +530,7 @@ namespace Mirilix.JavaScript
                         return JavaScriptRuntime32.BUILD_JSVAL(JavaScriptRuntime32.JSValueTag.JSVAL_TAG_UNDEFINED, 0).Ptr;
 
                     case 8:
-                        return JavaScriptRuntime32.BUILD_JSVAL(JavaScriptRuntime64.JSValueTag.JSVAL_TAG_UNDEFINED, 0).Ptr;
+                        return JavaScriptRuntime64.BUILD_JSVAL(JavaScriptRuntime64.JSValueTag.JSVAL_TAG_UNDEFINED, 0).Ptr;
 
                     default:
                         throw new NotSupportedException();

@@ -1,0 +1,22 @@
+// Written for the build: the Mirilix.JavaScript.Interfaces types stand nowhere in the tree.
+using System;
+
+namespace Mirilix.JavaScript.Interfaces
+{
+    public delegate void JSWatchFunctionHandler(IntPtr fun, bool pBefore);
+
+    public interface IJavaScriptObject
+    {
+        IntPtr Ptr { get; }
+    }
+
+    public interface IJavaScriptContext
+    {
+        IntPtr Ptr { get; }
+        IJavaScriptRuntime Runtime { get; }
+        IJavaScriptObject GlobalObject { get; }
+        void Destroy();
+        void WatchFunction(IntPtr fun, JSWatchFunctionHandler watcher);
+        bool FunctionCalled(IntPtr fun, bool pBefore);
+    }
+}
