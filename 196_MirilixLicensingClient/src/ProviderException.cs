@@ -6,7 +6,7 @@ namespace Mirilix.Licensing.Client
 {
     [SuppressMessage("Microsoft.Design", "CA1032:ImplementStandardExceptionConstructors")]
     [SuppressMessage("Microsoft.Design", "CA1028:EnumStorageShouldBeInt32", Justification = "Want to have fine grain control over these error codes")]
-    public class ProviderException : Exception
+    public partial class ProviderException : Exception
     {
         /// <summary>
         /// Sets only AuthErrorCode; ErrorCode stays null, so callers should check whichever field

@@ -2,7 +2,7 @@ using System.Net;
 
 namespace Mirilix.Licensing.Client.Helpers
 {
-    internal static class ApiHelper
+    internal static partial class ApiHelper
     {
         internal static ProviderStatusCode ToProviderStatusCode(this HttpStatusCode code)
         {

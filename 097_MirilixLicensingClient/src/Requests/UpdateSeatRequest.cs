@@ -9,5 +9,6 @@ namespace Mirilix.Licensing.Client.Requests
     {
         public string Token { get; set; }
         public DateTimeOffset? NewExpiration { get; set; }
+        public string ComputerName { get; set; }
     }
 }

@@ -21,5 +21,7 @@ namespace Mirilix.Licensing.Client.Responses
         public HttpError HttpError { get; set; }
 
         public T Content { get; set; }
+
+        public System.Net.Http.HttpResponseMessage HttpResponseMessage { get; set; }
     }
 }

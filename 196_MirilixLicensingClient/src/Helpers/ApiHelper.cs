@@ -3,7 +3,7 @@ using System.Net;
 
 namespace Mirilix.Licensing.Client.Helpers
 {
-    internal static class ApiHelper
+    internal static partial class ApiHelper
     {
         /// <summary>
         /// Any status with no matching ProviderStatusCode member maps to BadRequest, e.g. an

@@ -6,6 +6,7 @@ using System.Net.Http;
 using System.Security;
 using System.Text;
 using System.Threading.Tasks;
+using Mirilix.Licensing.Client.Helpers;
 using Mirilix.Licensing.Client.Requests;
 using Mirilix.Licensing.Client.Responses;
 using Newtonsoft.Json;
@@ -308,7 +309,7 @@ namespace Mirilix.Licensing.Client.WebApi
         {
             var result = new ProviderResponseMessage<T>
             {
-                StatusCode = response.StatusCode,
+                StatusCode = response.StatusCode.ConvertToLicenseProviderStatus(),
                 HttpResponseMessage = response
             };
 
