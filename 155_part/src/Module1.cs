@@ -106,7 +106,7 @@ internal unsafe partial class Module1
     /// </summary>
     internal static std.ep* CopyEpList(std.fz* source, std.ep* target, std.ep list)
     {
-        std.er copy = list;
+        std.ep copy = list;
         hks(source, target, copy);
         return target;
     }
@@ -251,7 +251,7 @@ internal unsafe partial class Module1
     /// </summary>
     internal static std.FacetHolder* CopyEtList(std.FloatBuffer* source, std.FacetHolder* target, std.FacetHolder list)
     {
-        std.ed copy = list;
+        std.FacetHolder copy = list;
         hlt(source, target, copy);
         return target;
     }
