@@ -7,7 +7,7 @@ namespace Mirilix.Core.Localization
 	/// <summary>
 	/// Translation for Revu
 	/// </summary>
-	public sealed class Translated
+	public sealed partial class Translated
 	{
 		#region Temporary Revenge of the Properties Folder
 
@@ -15,7 +15,8 @@ namespace Mirilix.Core.Localization
 		/// Mirilix helps improve our products by automatically sending usage data to us. 
 		/// Do you agree to participate?
 		/// </summary>
-		public string StrHelpMirilixImproveByAutomaticallySendingUsageData { get; } = $"{nameof(StrHelpMirilixImproveByAutomaticallySendingUsageData)} - Backport From Translation Package";
+		// Repeat: Translated.15.cs declares this member, reading the translated resource; built once there.
+		// public string StrHelpMirilixImproveByAutomaticallySendingUsageData { get; } = $"{nameof(StrHelpMirilixImproveByAutomaticallySendingUsageData)} - Backport From Translation Package";
 
 		/// <summary>
 		/// Search for a localized string similar to Publish As Flattened.

@@ -36,7 +36,7 @@ namespace Mirilix.Core.Entitlement
             {
                 // A timeout of -1 waits forever. WaitOne returns false only when a finite timeout
                 // runs out.
-                retValue = m_oMutex.WaitOne(timeoutMilliseconds) ? MutexState.Locked : MutexState.TimedOut;
+                retValue = m_oMutex.WaitOne(timeoutMilliseconds) ? MutexState.Locked : MutexState.Timedout;
             }
             catch (AbandonedMutexException)
             {
