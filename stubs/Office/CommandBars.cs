@@ -1,0 +1,34 @@
+// Stand-in for the office suite's API (office.dll, Microsoft.Office.Core): the command bar
+// collection, its bars and controls. Only the members the project's add-ins call; the host
+// (or a test playing the host) supplies the objects that implement them.
+using System.Runtime.InteropServices;
+
+namespace Microsoft.Office.Core
+{
+	public enum MsoControlType
+	{
+		msoControlPopup = 10
+	}
+
+	public interface CommandBars
+	{
+		// Read by the add-ins through late binding as the "Item" property.
+		CommandBar this[object Index] { get; }
+	}
+
+	public interface CommandBar
+	{
+		CommandBarControl FindControl([Optional] object Type, [Optional] object Id, [Optional] object Tag,
+			[Optional] object Visible, [Optional] object Recursive);
+		void Delete();
+	}
+
+	public interface CommandBarControl
+	{
+		void Delete([Optional] object Temporary);
+	}
+
+	public interface CommandBarPopup : CommandBarControl
+	{
+	}
+}
