@@ -102,8 +102,8 @@ namespace Mirilix.Core.Utilities
             Application.DoEvents();
             // Replaces the localized defaults with the real folder names, e.g. a Desktop path of
             // C:\Users\x\Desktop gives "Desktop".
-            STR_DESKTOP = Path.GetFileName(Environment.GetFolderPath(Environment.SpecialFolder.Desktop));
-            STR_MY_DOCUMENTS = Path.GetFileName(Environment.GetFolderPath(Environment.SpecialFolder.Personal));
+            STR_DESKTOP = System.IO.Path.GetFileName(Environment.GetFolderPath(Environment.SpecialFolder.Desktop));
+            STR_MY_DOCUMENTS = System.IO.Path.GetFileName(Environment.GetFolderPath(Environment.SpecialFolder.Personal));
                    
 
             Icons = new Iconinator();
@@ -294,7 +294,7 @@ namespace Mirilix.Core.Utilities
 				if (pFileExt.StartsWith(".")) 			// Its an extention
 					oFileExt = pFileExt.ToLower();
 				else											// Its a path
-					oFileExt = Path.GetExtension(pFileExt).ToLower();
+					oFileExt = System.IO.Path.GetExtension(pFileExt).ToLower();
 
                 // Normal files don't exist
                 uiAttribute = FILE_ATTRIBUTE_NORMAL;
@@ -319,7 +319,7 @@ namespace Mirilix.Core.Utilities
                 {
                     // For a missing path, a temp file named with the extension is used, e.g.
                     // ".pdf" becomes %TEMP%temp1.pdf; for a full path the whole path is appended.
-                    oRealFileExt = Path.GetTempPath() + "temp1" + pFileExt;
+                    oRealFileExt = System.IO.Path.GetTempPath() + "temp1" + pFileExt;
 
                     if (!File.Exists(oRealFileExt))
                     {
@@ -425,7 +425,7 @@ namespace Mirilix.Core.Utilities
 			// Folders count as plain folders unless they are a drive root or, outside the file
 			// system, do not end in '/'; those fall through to a per-item lookup.
 			if (pFolderItem.IsFolder && 
-				((pFolderItem.IsFileSystem && Path.GetPathRoot(file) != file) ||
+				((pFolderItem.IsFileSystem && System.IO.Path.GetPathRoot(file) != file) ||
 				(!pFolderItem.IsFileSystem && /* Detects if remote */ file[file.Length-1] == '/')) &&
 				!bNetHood)
 			{
@@ -439,7 +439,7 @@ namespace Mirilix.Core.Utilities
 					uiFlag = Interop.Shell32.SHGFI.SHGFI_LARGEICON;
 				}
 
-				oFileExt = Path.GetExtension(file).ToLower();
+				oFileExt = System.IO.Path.GetExtension(file).ToLower();
 				// Items whose icon depends on the file itself, or that have no extension, are
 				// keyed by full path instead of extension.
 				if (oFileExt == null || oFileExt.Length == 0 ||

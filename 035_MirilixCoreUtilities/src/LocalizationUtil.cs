@@ -143,8 +143,8 @@ namespace Mirilix.Core.Utilities
         /// </summary>
         public static string GetLocalePath( string directory )
         {
-            var path = IO.Path.Combine( directory, CurrentLanguage.ShortCode );
-            if ( !IO.Directory.Exists( path ) )
+            var path = System.IO.Path.Combine( directory, CurrentLanguage.ShortCode );
+            if ( !System.IO.Directory.Exists( path ) )
             {
                 return directory;
             }
@@ -157,10 +157,10 @@ namespace Mirilix.Core.Utilities
         /// </summary>
         public static string GetLocalePath( string directory, string fileName )
         {
-            var filePathInLocDir = IO.Path.Combine( directory, CurrentLanguage.ShortCode, fileName );
-            if ( !IO.File.Exists( filePathInLocDir ) )
+            var filePathInLocDir = System.IO.Path.Combine( directory, CurrentLanguage.ShortCode, fileName );
+            if ( !System.IO.File.Exists( filePathInLocDir ) )
             {
-                return IO.Path.Combine( directory, fileName );
+                return System.IO.Path.Combine( directory, fileName );
             }
 
             return filePathInLocDir;

@@ -278,10 +278,10 @@ namespace Mirilix.Core.Utilities
             // Looks for a file of the same name in a subfolder named after the current language
             // code next to the source; if the folder or file is missing, the source itself is
             // used.
-            string strLocalizedPath = Path.Combine(Path.GetDirectoryName(pSource), LocalizationUtil.GetLanguageCode());
+            string strLocalizedPath = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(pSource), LocalizationUtil.GetLanguageCode());
             if (Directory.Exists(strLocalizedPath))
             {
-                strLocalizedPath = Path.Combine(strLocalizedPath, Path.GetFileName(pSource));
+                strLocalizedPath = System.IO.Path.Combine(strLocalizedPath, System.IO.Path.GetFileName(pSource));
                 if (File.Exists(strLocalizedPath))
                 {
                     return strLocalizedPath;

@@ -73,7 +73,7 @@ namespace Mirilix.Core.Utilities
             }
             catch (Exception exception)
             {
-                MessageBox.Show(pOwner, CoreLoc.Translated.ErrMsgOpeningFile + " '" + Path.GetFileName(pPath) + "'\r\n" + exception.Message, CoreLoc.Translated.ErrMsgOpeningFile, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                MessageBox.Show(pOwner, CoreLoc.Translated.ErrMsgOpeningFile + " '" + System.IO.Path.GetFileName(pPath) + "'\r\n" + exception.Message, CoreLoc.Translated.ErrMsgOpeningFile, MessageBoxButtons.OK, MessageBoxIcon.Hand);
                 return false;
             }
         }

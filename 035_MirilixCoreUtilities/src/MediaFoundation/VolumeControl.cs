@@ -258,7 +258,7 @@ namespace Mirilix.Core.Utilities.MediaFoundation
 			}
 			return false;
 		}
-		public void Paint(Graphics g, Brush pShadeBrush, Font pFont)
+		public void Paint(System.Drawing.Graphics g, Brush pShadeBrush, Font pFont)
 		{
 			// draw the icon
 			g.DrawImage(m_oIcon, m_rLevelButtonBounds);

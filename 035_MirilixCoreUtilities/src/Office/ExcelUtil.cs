@@ -1,4 +1,4 @@
-using Mirilix.Core.SharedUtilities.IO;
+using Mirilix.Core.Utilities.IO;
 using Mirilix.Core.Utilities.IO;
 using Mirilix.Core.Utilities.Dependencies;
 using System;
@@ -116,7 +116,7 @@ namespace Mirilix.Core.Utilities.Office
 					{
 						foreach (string path in _pdfGUIDs.Keys)
 						{
-							LocalDirectorySource dirSource = new LocalDirectorySource(Path.GetDirectoryName(path));
+							LocalDirectorySource dirSource = new LocalDirectorySource(System.IO.Path.GetDirectoryName(path));
 							if (dirSource.IsPathLocal())
 							{
 								_pdfsOnNetwork.Add(path, false);
@@ -212,7 +212,7 @@ namespace Mirilix.Core.Utilities.Office
 			{
 				if (string.IsNullOrEmpty(_shadowExcelFolder))
 				{
-					_shadowExcelFolder = Path.Combine(LocalDirectorySource.GetSpecialFolderPath(BBFolders.AppData), LINKS_TEMP_XML_FOLDER);
+					_shadowExcelFolder = System.IO.Path.Combine(LocalDirectorySource.GetSpecialFolderPath(BBFolders.AppData), LINKS_TEMP_XML_FOLDER);
 				}
 				// The folder is checked on every access, so it is recreated if it is deleted at
 				// runtime.
@@ -233,12 +233,12 @@ namespace Mirilix.Core.Utilities.Office
 				{
 					// Preferences are stored per product year under ProgramData, so each year
 					// keeps its own file.
-					string directory = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), string.Format(PREFERENCES_FOLDER, UtilitiesFactory.Worker.GetBrand().ProductYear));
+					string directory = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), string.Format(PREFERENCES_FOLDER, UtilitiesFactory.Worker.GetBrand().ProductYear));
 					if (!Directory.Exists(directory))
 					{
 						Directory.CreateDirectory(directory);
 					}
-					_prefsXmlFile = Path.Combine(directory, PREFERENCES_FILE);
+					_prefsXmlFile = System.IO.Path.Combine(directory, PREFERENCES_FILE);
 				}
 				return _prefsXmlFile;
 			}
@@ -251,7 +251,7 @@ namespace Mirilix.Core.Utilities.Office
 		private static string GetLinksFileName(string pExcelFileName)
 		{
 			// we save a separate file for each Excel file, named after the Excel file without its extension
-			return Path.Combine(ShadowExcelFolder, string.Format("{0}_{1}.xml", LINKS_IDENTIFIER, Path.GetFileNameWithoutExtension(pExcelFileName)));
+			return System.IO.Path.Combine(ShadowExcelFolder, string.Format("{0}_{1}.xml", LINKS_IDENTIFIER, System.IO.Path.GetFileNameWithoutExtension(pExcelFileName)));
 		}
 
 		// Is there a main links XML (enough to scan for valid sheets and, if needed, create new links)
@@ -539,7 +539,7 @@ namespace Mirilix.Core.Utilities.Office
 				}
 				foreach (string validatedLinkPdfGuid in _validatedLinks[pLinkItem.LinkGUID])
 				{
-					string guidXmlFile = Path.Combine(ShadowExcelFolder, validatedLinkPdfGuid + ".xml");
+					string guidXmlFile = System.IO.Path.Combine(ShadowExcelFolder, validatedLinkPdfGuid + ".xml");
 					string pdfPath = GetPathFromGuid(validatedLinkPdfGuid);
 					XmlDocument doc = new XmlDocument();
 					if (LoadOrGenerateLinkDataXmlFile(doc, guidXmlFile, pdfPath, true))
@@ -659,7 +659,7 @@ namespace Mirilix.Core.Utilities.Office
 				// now that we have established the guids to use, collect the filter values in all the PDF guids
 				foreach (string validatedPdfGuid in relevantPdfGuids)
 				{
-					string guidXmlFile = Path.Combine(ShadowExcelFolder, validatedPdfGuid + ".xml");
+					string guidXmlFile = System.IO.Path.Combine(ShadowExcelFolder, validatedPdfGuid + ".xml");
 					// The guid-to-path map is built only on the slow path. On the fast path the
 					// path is looked up in reverse through _pdfGUIDs instead.
 					string pdfPath = defaultPdfPathsGuids==null? GetPathFromGuid(validatedPdfGuid) : defaultPdfPathsGuids[validatedPdfGuid];
@@ -958,7 +958,7 @@ namespace Mirilix.Core.Utilities.Office
 				guidAttribute.Value = pFilesetGuid;
 				nodeFileset.Attributes.Append(guidAttribute);
 				XmlAttribute nameAttribute = docLinks.CreateAttribute(NAME_ATTRIBUTE);
-				nameAttribute.Value = Path.GetFileNameWithoutExtension(pExcelFileName);
+				nameAttribute.Value = System.IO.Path.GetFileNameWithoutExtension(pExcelFileName);
 				nodeFileset.Attributes.Append(nameAttribute); // temp UI convenience - software doesn't know about this
 
 				if (pPdfPathsAndPages.Count > 0)
@@ -1466,7 +1466,7 @@ namespace Mirilix.Core.Utilities.Office
 				// GetFilesetDetails has mapped pPdfPath. The catch returns that as text.
 				foreach (string pdfGuid in _pdfGUIDsRevu[pPdfPath])
 				{
-					string guidXmlFile = Path.Combine(ShadowExcelFolder, pdfGuid + ".xml");
+					string guidXmlFile = System.IO.Path.Combine(ShadowExcelFolder, pdfGuid + ".xml");
 					XmlDocument doc = new XmlDocument();
 					// One locked data file stops the loop. Files already saved for earlier GUIDs
 					// keep their new filters.
@@ -1518,7 +1518,7 @@ namespace Mirilix.Core.Utilities.Office
 				if (pFromExcel)
 				{
 					// exceldata is full of link guids and not a guid from the other side - just get it done asap
-					guidXmlFile = Path.Combine(ShadowExcelFolder, _pdfGUIDs[pPdfPath] + ".xml");
+					guidXmlFile = System.IO.Path.Combine(ShadowExcelFolder, _pdfGUIDs[pPdfPath] + ".xml");
 
 					doc = new XmlDocument();
 					if (LoadOrGenerateLinkDataXmlFile(doc, guidXmlFile, pPdfPath, false))
@@ -1530,7 +1530,7 @@ namespace Mirilix.Core.Utilities.Office
 				{	// pdfpath is the index into the guids map
 					foreach (string pdfGuid in _pdfGUIDsRevu[pPdfPath])
 					{
-						guidXmlFile = Path.Combine(ShadowExcelFolder, pdfGuid + ".xml");
+						guidXmlFile = System.IO.Path.Combine(ShadowExcelFolder, pdfGuid + ".xml");
 						doc = new XmlDocument();
 						if (LoadOrGenerateLinkDataXmlFile(doc, guidXmlFile, pPdfPath, false))
 						{	// LoadOrGenerate will return false if we risk stepping on Revu's toes
@@ -1699,7 +1699,7 @@ namespace Mirilix.Core.Utilities.Office
 			{
 				// Creating or truncating the empty signal file only bumps its write time, which
 				// RevuSignaledComplete compares against.
-				FileStream crushFile = File.Create(Path.Combine(ShadowExcelFolder, SIGNAL_FILENAME));
+				FileStream crushFile = File.Create(System.IO.Path.Combine(ShadowExcelFolder, SIGNAL_FILENAME));
 				crushFile.Flush();
 				crushFile.Close();
 			}
@@ -1710,7 +1710,7 @@ namespace Mirilix.Core.Utilities.Office
 		{
 			try
 			{
-				string filename = Path.Combine(ShadowExcelFolder, SIGNAL_FILENAME);
+				string filename = System.IO.Path.Combine(ShadowExcelFolder, SIGNAL_FILENAME);
 				if (File.Exists(filename))
 				{
 					// This is true only when the signal file was written strictly after
@@ -1731,7 +1731,7 @@ namespace Mirilix.Core.Utilities.Office
 
 		public static bool GuidXmlFileExists(string pGuid)
 		{
-			return File.Exists(Path.Combine(ShadowExcelFolder, pGuid + ".xml"));
+			return File.Exists(System.IO.Path.Combine(ShadowExcelFolder, pGuid + ".xml"));
 		}
 
 		public static bool WasXmlModified()
@@ -1753,7 +1753,7 @@ namespace Mirilix.Core.Utilities.Office
 				}
 				foreach (string guid in _pdfGUIDs.Values)
 				{
-					string guidXmlFile = Path.Combine(ShadowExcelFolder, guid + ".xml");
+					string guidXmlFile = System.IO.Path.Combine(ShadowExcelFolder, guid + ".xml");
 					if (File.Exists(guidXmlFile))
 					{
 						DateTime lastWriteTime = File.GetLastWriteTime(guidXmlFile);
@@ -1875,7 +1875,7 @@ namespace Mirilix.Core.Utilities.Office
 			// Writes go to a temp file first and are then copied over the target, so a reader
 			// never sees a half-written target file. The copy itself is not atomic, and readers
 			// still retry on failure.
-			string tempFile = Path.GetTempFileName();
+			string tempFile = System.IO.Path.GetTempFileName();
 			// don't let small files slip thru the cracks - wait until the temp file has real content
 			for (int i = 0; i < 1000; i++)
 			{
@@ -1919,7 +1919,7 @@ namespace Mirilix.Core.Utilities.Office
 			// is deleted only when a copy succeeds.
 			if (File.Exists(xmlFile))
 			{
-				string tmpFile = Path.GetTempFileName();
+				string tmpFile = System.IO.Path.GetTempFileName();
 				File.WriteAllText(tmpFile, pContent, Encoding.UTF8);
 
 				for (int i = 0; i < 10; i++)
@@ -2009,8 +2009,8 @@ namespace Mirilix.Core.Utilities.Office
 		public static void SaveXmlToRecovery(string pExcelFileName)
 		{
 			string xmlFile = GetLinksFileName(pExcelFileName);
-			string recoveryFolder = Path.Combine(ShadowExcelFolder, "Recovery");
-			string recoveryFile = Path.Combine(recoveryFolder, Path.GetFileName(xmlFile));
+			string recoveryFolder = System.IO.Path.Combine(ShadowExcelFolder, "Recovery");
+			string recoveryFile = System.IO.Path.Combine(recoveryFolder, System.IO.Path.GetFileName(xmlFile));
 			if (!Directory.Exists(recoveryFolder))
 			{
 				Directory.CreateDirectory(recoveryFolder);
@@ -2021,7 +2021,7 @@ namespace Mirilix.Core.Utilities.Office
 			while (File.Exists(recoveryFile))
 			{	// add a suffix in brackets if the file already exists
 				recoveryFile = string.Format(@"{0}\{1}({2}).xml",
-					recoveryFolder, Path.GetFileNameWithoutExtension(xmlFile), i);
+					recoveryFolder, System.IO.Path.GetFileNameWithoutExtension(xmlFile), i);
 				++i;
 				if (i > 500)
 				{

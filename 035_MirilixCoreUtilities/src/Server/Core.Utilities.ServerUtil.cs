@@ -144,7 +144,7 @@ namespace Mirilix.Core.Utilities.Server
                     string strStartMenu = Environment.GetFolderPath(Environment.SpecialFolder.Programs);
                     // This takes the last two folders of the user's Programs path, usually "Start
                     // Menu\Programs", and places them under ALLUSERSPROFILE.
-                    string strFolders = System.IO.Path.GetFileName(System.IO.Path.GetDirectoryName(strStartMenu)) + @"\" + Path.GetFileName(strStartMenu);
+                    string strFolders = System.IO.Path.GetFileName(System.IO.Path.GetDirectoryName(strStartMenu)) + @"\" + System.IO.Path.GetFileName(strStartMenu);
                     sCommonProgramsPath = Environment.GetEnvironmentVariable(ALL_USERS_PROFILE) + @"\" + strFolders;
                 }
 
@@ -292,13 +292,13 @@ namespace Mirilix.Core.Utilities.Server
             {
                 // GetFileName can throw on invalid path characters in this framework. If it does,
                 // the full string is filtered instead.
-                sRawName = Path.GetFileName(sRawName);
+                sRawName = System.IO.Path.GetFileName(sRawName);
             }
             catch
             {
             }
 
-            List<char> characters = new List<char>(Path.GetInvalidFileNameChars());
+            List<char> characters = new List<char>(System.IO.Path.GetInvalidFileNameChars());
             for (int i = 0; i < sRawName.Length; ++i)
             {
                 if (!characters.Contains(sRawName[i]))
@@ -401,7 +401,7 @@ namespace Mirilix.Core.Utilities.Server
                             Directory.CreateDirectory(sXmlPath);
                         }
 
-                        m_sXmlServerListFile = Path.Combine(sXmlPath, SERVER_LIST_FILENAME);
+                        m_sXmlServerListFile = System.IO.Path.Combine(sXmlPath, SERVER_LIST_FILENAME);
                     }
                     catch (Exception)
                     {

@@ -173,7 +173,7 @@ namespace Mirilix.Core.Utilities.Text
 										break;
 
 									case "FileNoExt":
-										unitext = Path.GetFileNameWithoutExtension(pFileName);
+										unitext = System.IO.Path.GetFileNameWithoutExtension(pFileName);
 										break;
 
 									case "Path":

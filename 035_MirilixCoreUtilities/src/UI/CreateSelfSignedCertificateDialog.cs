@@ -6,7 +6,7 @@ using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using Mirilix.Core.Utilities.Cryptography;
-using Mirilix.Core.Utilities.Cryptography.DistinguishedName;
+using static Mirilix.Core.Utilities.Cryptography.DistinguishedName;
 
 namespace Mirilix.Core.Utilities.UI
 {

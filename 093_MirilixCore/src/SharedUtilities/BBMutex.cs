@@ -1,6 +1,7 @@
 namespace Mirilix.Core.SharedUtilities
 {
     using System;
+    using Mirilix.Core.Utilities;
     using System.Threading;
     using System.Collections.Generic;
 

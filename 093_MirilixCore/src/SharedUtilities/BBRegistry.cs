@@ -1,6 +1,7 @@
 namespace Mirilix.Core.SharedUtilities
 {
     using Microsoft.Win32;
+    using Mirilix.Core.Utilities;
 
     /// <summary>
     /// Base register class that wraps registry methods we need. 

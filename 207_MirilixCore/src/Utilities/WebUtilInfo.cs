@@ -118,9 +118,9 @@ namespace Mirilix.Core.Utilities
                         var path = new DirectoryInfo(pOriginalPath);
                         // For example, "Z:\Docs\a.pdf" with Z: mapped to "\\srv\share" gives trim
                         // "Docs\a.pdf" and the result "\\srv\share\Docs\a.pdf".
-                        string trim = Path.GetFullPath(pOriginalPath).Substring(Path.GetPathRoot(pOriginalPath).Length);
+                        string trim = System.IO.Path.GetFullPath(pOriginalPath).Substring(System.IO.Path.GetPathRoot(pOriginalPath).Length);
                         // Combine the base path with the trim
-                        return Path.Combine(sb.ToString().TrimEnd(), trim);
+                        return System.IO.Path.Combine(sb.ToString().TrimEnd(), trim);
                     }
 				}
 			}

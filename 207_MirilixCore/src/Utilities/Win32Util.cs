@@ -44,11 +44,11 @@ namespace Mirilix.Core.Utilities
 
 					if (IsQ())
 					{
-                        s_ProgramDataProductFolder = Path.Combine(strProgramDataFolder, @"Mirilix Software");
+                        s_ProgramDataProductFolder = System.IO.Path.Combine(strProgramDataFolder, @"Mirilix Software");
                     }
                     else
                     {
-						s_ProgramDataProductFolder = Path.Combine(strProgramDataFolder, string.Format(@"Mirilix Software\Mirilix Revu\{0}", UtilitiesFactory.Worker.GetBrand().ProductYear));
+						s_ProgramDataProductFolder = System.IO.Path.Combine(strProgramDataFolder, string.Format(@"Mirilix Software\Mirilix Revu\{0}", UtilitiesFactory.Worker.GetBrand().ProductYear));
 					}
                 }
                 return s_ProgramDataProductFolder;
@@ -150,7 +150,7 @@ namespace Mirilix.Core.Utilities
                 // Both paths get a trailing separator so that Uri treats them as folders. Without
                 // it, MakeRelativeUri would drop the last segment of the from-path. Example:
                 // "C:\a\b" to "C:\a\c\d" gives "..\c\d\".
-                string separator = new string(Path.DirectorySeparatorChar, 1);
+                string separator = new string(System.IO.Path.DirectorySeparatorChar, 1);
                 if (!pPathFrom.EndsWith(separator)) pPathFrom += separator;
                 if (!pPathTo.EndsWith(separator)) pPathTo += separator;
 
@@ -189,7 +189,7 @@ namespace Mirilix.Core.Utilities
             // These are file-name characters, so a path's '\', '/' and ':' are replaced too:
             // "C:\a?b" becomes "C__a_b". Returns true only if something changed. A null input
             // throws.
-            char[] invalidChars = Path.GetInvalidFileNameChars();
+            char[] invalidChars = System.IO.Path.GetInvalidFileNameChars();
             var original = pFilePath;
             pFilePath = new string(pFilePath.Select((c, i) => invalidChars.Contains(c) ? '_' : c).ToArray());
             return pFilePath!=original;
@@ -214,10 +214,10 @@ namespace Mirilix.Core.Utilities
         {
             // Returns null for null, empty or invalid-character input. A rooted pPath, including
             // "D:x", comes back unchanged.
-            if (string.IsNullOrEmpty(pPathFrom) || string.IsNullOrEmpty(pPath) || pPathFrom.IndexOfAny(Path.GetInvalidPathChars()) >= 0 || pPath.IndexOfAny(Path.GetInvalidPathChars()) >= 0)
+            if (string.IsNullOrEmpty(pPathFrom) || string.IsNullOrEmpty(pPath) || pPathFrom.IndexOfAny(System.IO.Path.GetInvalidPathChars()) >= 0 || pPath.IndexOfAny(System.IO.Path.GetInvalidPathChars()) >= 0)
                 return null;
 
-            if (Path.IsPathRooted(pPath)) return pPath;
+            if (System.IO.Path.IsPathRooted(pPath)) return pPath;
            
             lock (SYNC_ROOT)
             {
@@ -241,7 +241,7 @@ namespace Mirilix.Core.Utilities
                     // Path.GetFullPath resolves against the current directory, hence the temporary
                     // switch. A missing pPathFrom makes SetCurrentDirectory throw, and the catch
                     // then takes over.
-                    string strRes = Path.GetFullPath(path);
+                    string strRes = System.IO.Path.GetFullPath(path);
                     Directory.SetCurrentDirectory(strCurDir);
                     return strRes;
                 }
@@ -309,14 +309,14 @@ namespace Mirilix.Core.Utilities
             if (fullPath == null)
                 return null;
 
-            string fileName = Path.GetFileName(fullPath);
-            string dirName = Path.GetDirectoryName(fullPath);
+            string fileName = System.IO.Path.GetFileName(fullPath);
+            string dirName = System.IO.Path.GetDirectoryName(fullPath);
             string relativePath = PathRelativePathTo(pPathFrom, dirName);
             
             if (relativePath == null)
                 return null;
 
-            return Path.Combine(relativePath, fileName);
+            return System.IO.Path.Combine(relativePath, fileName);
         }
 
         /// <summary>
@@ -330,7 +330,7 @@ namespace Mirilix.Core.Utilities
             // Absolute URIs and unparsable text give false.
             if (string.IsNullOrEmpty(pFileName)) return false;
 
-            if (Path.IsPathRooted(pFileName))
+            if (System.IO.Path.IsPathRooted(pFileName))
             {
                 //The "D:hello.txt" case
                 if (pFileName.Length > 2 && pFileName[1] == ':' && pFileName[2] != '\\')
@@ -362,8 +362,8 @@ namespace Mirilix.Core.Utilities
                 return false;
             // Appending "x" makes "C:\a" and "C:\a\" compare equal. Case is ignored, but ".." and
             // '/' aren't normalised.
-            pPath1 = Path.Combine(pPath1.ToLower(), "x");
-            pPath2 = Path.Combine(pPath2.ToLower(), "x");
+            pPath1 = System.IO.Path.Combine(pPath1.ToLower(), "x");
+            pPath2 = System.IO.Path.Combine(pPath2.ToLower(), "x");
             return pPath1 == pPath2;
         }
 
@@ -386,7 +386,7 @@ namespace Mirilix.Core.Utilities
 
                 // This takes the first quote-delimited token as the program. For example,
                 // "\"C:\B\b.exe\" -- \"%1\"" gives "C:\B\b.exe", and the URL is the only argument.
-                Process.Start(new ProcessStartInfo(sCommand.Split('"', StringSplitOptions.RemoveEmptyEntries)[0], pURL) { UseShellExecute = true });
+                Process.Start(new ProcessStartInfo(sCommand.Split(new[] { '"' }, StringSplitOptions.RemoveEmptyEntries)[0], pURL) { UseShellExecute = true });
                 return true;
             }
             catch (Exception)
@@ -419,14 +419,14 @@ namespace Mirilix.Core.Utilities
                 // run time.
                 shellAppType = Activator.CreateInstance(Type.GetTypeFromProgID("WScript.Shell"));
 
-                string strDir = Path.GetDirectoryName(pShortcutLocation);
-                string strName = Path.GetFileName(pShortcutLocation);
+                string strDir = System.IO.Path.GetDirectoryName(pShortcutLocation);
+                string strName = System.IO.Path.GetFileName(pShortcutLocation);
                 // The name ends with exactly one ".lnk", whatever the case: "x.LNK" and "x" both
                 // give "x.lnk".
-                if (Path.GetExtension(strName).ToLower() == ".lnk")
-                    strName = Path.GetFileNameWithoutExtension(strName);
+                if (System.IO.Path.GetExtension(strName).ToLower() == ".lnk")
+                    strName = System.IO.Path.GetFileNameWithoutExtension(strName);
                 string strNameWithExt = strName + ".lnk";
-                string fullPath = Path.Combine(strDir, strNameWithExt);
+                string fullPath = System.IO.Path.Combine(strDir, strNameWithExt);
 
                 doesNotMatterObj = shellAppType.GetType().InvokeMember("CreateShortcut", BindingFlags.InvokeMethod, null, shellAppType, new object[] { fullPath });
                 doesNotMatterObj.GetType().InvokeMember("TargetPath", BindingFlags.SetProperty, null, doesNotMatterObj, new object[] { pShortcutTo });

@@ -8,7 +8,7 @@ namespace Mirilix.Core.Utilities
 	/// purpose is so we can provide an IWin32Window for an existing HWND
 	/// quickly and easily.
 	/// </summary>
-	public class WinWrapper : IWin32Window, Utilities.GUI.IWindow
+	public class WinWrapper : IWin32Window, GUI.IWindow
 	{
 		/// <summary>
 		/// The handle is stored as given. It is neither owned nor checked, and the window may be

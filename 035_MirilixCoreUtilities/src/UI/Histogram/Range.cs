@@ -32,7 +32,7 @@ namespace Mirilix.Core.Utilities.UI.Histogram
             return;
         }
 
-        public void Draw(Graphics g)
+        public void Draw(System.Drawing.Graphics g)
         {
             Pen pen = new Pen(this.Color);
             pen.DashStyle = System.Drawing.Drawing2D.DashStyle.Dash;

@@ -23,7 +23,7 @@ namespace Mirilix.Core.Utilities.UI.Histogram
             this.RightKnob = new SliderKnob(new Point(origin.X + this.Width, origin.Y));
         }
 
-        public void Draw(Graphics g)
+        public void Draw(System.Drawing.Graphics g)
         {
             Pen pen = new Pen(new SolidBrush(this.Color), 1);
             g.DrawLine(pen, this.Origin, new Point(this.Origin.X + this.Width, this.Origin.Y));

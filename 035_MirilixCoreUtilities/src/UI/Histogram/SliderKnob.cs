@@ -39,7 +39,7 @@ namespace Mirilix.Core.Utilities.UI.Histogram
         #endregion
 
         #region Draw
-        public void Draw(Graphics g)
+        public void Draw(System.Drawing.Graphics g)
         {
             SolidBrush brush = new SolidBrush(this.Color);
             Pen pen = new Pen(Color.DarkGray, 1);

@@ -1,4 +1,5 @@
 using System;
+using Mirilix.Core.SharedUtilities;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Drawing;
@@ -176,7 +177,7 @@ namespace Mirilix.Core.Utilities.Analytics
         {
             // Uses the desktop device context, because a zero handle is passed. Only the
             // horizontal DPI is reported, truncated to an int.
-            using (Graphics g = Graphics.FromHwnd(IntPtr.Zero))
+            using (System.Drawing.Graphics g = System.Drawing.Graphics.FromHwnd(IntPtr.Zero))
             {
                 return (int)g.DpiX;
             }

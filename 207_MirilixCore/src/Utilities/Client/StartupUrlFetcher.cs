@@ -40,7 +40,7 @@ namespace Mirilix.Core.Utilities.Client
 
         private IEnumerable<string> GetCachedStartupUrls()
         {
-            var cachedUrlFolder = Path.Combine(LocalDirectorySource.GetSpecialFolderPath(BBFolders.LocalApplicationDataMirilixRevuVersion), "Startup");
+            var cachedUrlFolder = System.IO.Path.Combine(LocalDirectorySource.GetSpecialFolderPath(BBFolders.LocalApplicationDataMirilixRevuVersion), "Startup");
 
             if (!Directory.Exists(cachedUrlFolder))
             {
@@ -62,7 +62,7 @@ namespace Mirilix.Core.Utilities.Client
             
             // The file name is the URL's string hash. Two URLs with the same hash share one file,
             // and the first one written is kept.
-            var startupUrlCachePath = Path.Combine(Path.Combine(LocalDirectorySource.GetSpecialFolderPath(BBFolders.LocalApplicationDataMirilixRevuVersion), "Startup"), url.GetHashCode().ToString());
+            var startupUrlCachePath = System.IO.Path.Combine(System.IO.Path.Combine(LocalDirectorySource.GetSpecialFolderPath(BBFolders.LocalApplicationDataMirilixRevuVersion), "Startup"), url.GetHashCode().ToString());
 
             if (!File.Exists(startupUrlCachePath))
             {
@@ -81,7 +81,7 @@ namespace Mirilix.Core.Utilities.Client
 
         private void UncacheStartupUrl(string url)
         {
-            var startupUrlCachePath = Path.Combine(Path.Combine(LocalDirectorySource.GetSpecialFolderPath(BBFolders.LocalApplicationDataMirilixRevuVersion), "Startup"), url.GetHashCode().ToString());
+            var startupUrlCachePath = System.IO.Path.Combine(System.IO.Path.Combine(LocalDirectorySource.GetSpecialFolderPath(BBFolders.LocalApplicationDataMirilixRevuVersion), "Startup"), url.GetHashCode().ToString());
 
             if (File.Exists(startupUrlCachePath))
             {

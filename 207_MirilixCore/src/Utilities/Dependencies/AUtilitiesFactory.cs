@@ -8,7 +8,6 @@ using Mirilix.Core.Utilities.Analytics;
 using Mirilix.Core.Utilities.Brand;
 using Mirilix.Core.Utilities.Client;
 using Mirilix.Core.Utilities.Client.Discovery.Services;
-using Mirilix.Core.Utilities.Configuration;
 using Mirilix.Core.Utilities.Extensions;
 using Mirilix.Core.Utilities.Interfaces;
 using Mirilix.Core.Utilities.IO;

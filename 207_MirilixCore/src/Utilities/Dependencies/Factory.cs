@@ -1,4 +1,5 @@
 using System.Reflection;
+using Mirilix.Core.Logger;
 
 using Mirilix.Core.Utilities.Path;
 

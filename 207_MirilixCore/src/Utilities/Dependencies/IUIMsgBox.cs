@@ -1,3 +1,5 @@
+using Mirilix.Core.Utilities.GUI;
+
 namespace Mirilix.Core.Utilities.Dependencies
 {
 	public interface IUIMsgBox : IWindow, IControl

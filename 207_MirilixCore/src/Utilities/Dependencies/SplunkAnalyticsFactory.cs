@@ -10,11 +10,9 @@ using Mirilix.Core.Utilities.Analytics.Splunk;
 using Mirilix.Core.Utilities.Client;
 using Mirilix.Core.Utilities.Client.Discovery.Services;
 using Mirilix.Core.Utilities.Collections;
-using Mirilix.Core.Utilities.Entitlement.Services;
 using Mirilix.Core.Utilities.Extensions;
 using Mirilix.Core.Utilities.Interfaces;
 using Mirilix.Core.Utilities.IO;
-using Mirilix.Core.Utilities.Reflection;
 
 namespace Mirilix.Core.Utilities.Dependencies
 {
@@ -43,7 +41,7 @@ namespace Mirilix.Core.Utilities.Dependencies
                 isApplication
                     ? directoryFactory.Create(LocalDirectorySource.GetSpecialFolderPath(BBFolders
                         .LocalApplicationDataMirilixRevuVersion))
-                    : directoryFactory.Create(Path.Combine(
+                    : directoryFactory.Create(System.IO.Path.Combine(
                         LocalDirectorySource.GetSpecialFolderPath(
                             BBFolders.LocalApplicationDataMirilixRevuVersion), "Plugins")), fileFactory, false);
 
@@ -157,7 +155,7 @@ namespace Mirilix.Core.Utilities.Dependencies
             string location;
             // This path does not depend on whether the caller is an application or a plug-in, so
             // both read and write one cache.
-            string cacheFileName = Path.Combine(LocalDirectorySource.GetSpecialFolderPath(BBFolders.BBProgramData),
+            string cacheFileName = System.IO.Path.Combine(LocalDirectorySource.GetSpecialFolderPath(BBFolders.BBProgramData),
                 "AnalyticsEnvironmentFieldCache.txt");
             var cachedEnvironmentFields = GetCachedEnvironmentFields(cacheFileName, logger);
 

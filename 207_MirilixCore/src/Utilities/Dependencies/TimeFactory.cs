@@ -1,5 +1,4 @@
 using Mirilix.Core.Utilities.Extensions;
-using Mirilix.Core.Utilities.Time;
 
 namespace Mirilix.Core.Utilities.Dependencies
 {

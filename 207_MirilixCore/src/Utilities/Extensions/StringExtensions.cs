@@ -118,7 +118,7 @@ namespace Mirilix.Core.Utilities.Extensions
         {
             // On Windows this set includes both slash characters and ':'. A full path passed in
             // therefore loses its separators.
-            char[] invalidChars = Path.GetInvalidFileNameChars();
+            char[] invalidChars = System.IO.Path.GetInvalidFileNameChars();
             return new string(pFilename.Where(ch => !invalidChars.Contains(ch)).ToArray());
         }
 
@@ -127,7 +127,7 @@ namespace Mirilix.Core.Utilities.Extensions
         /// </summary>
         public static bool IsLegalFilename(this string pFilename)
         {
-            char[] invalidChars = Path.GetInvalidFileNameChars();
+            char[] invalidChars = System.IO.Path.GetInvalidFileNameChars();
             // An empty string passes, because there is no character to reject.
             return !pFilename.Any(ch => invalidChars.Contains(ch));
         }
@@ -182,7 +182,7 @@ namespace Mirilix.Core.Utilities.Extensions
             // Any exception from the path API makes the path count as short.
             try
             {
-                var directory = Path.GetDirectoryName(filePath);
+                var directory = System.IO.Path.GetDirectoryName(filePath);
 
                 // Example: a 250-character folder plus a 5-character file name counts as long
                 // through the folder test alone. A null path gives false, because both lengths are
@@ -209,7 +209,7 @@ namespace Mirilix.Core.Utilities.Extensions
             // so ".EXE" matches but "a.exe.txt" does not.
             bool hasForbidden = false;
             if (file != null)
-                hasForbidden = ForbiddenFileTypes.Any(type => Path.GetExtension(file).ToLower().Contains(type));
+                hasForbidden = ForbiddenFileTypes.Any(type => System.IO.Path.GetExtension(file).ToLower().Contains(type));
 
             return hasForbidden;
         }
@@ -220,7 +220,7 @@ namespace Mirilix.Core.Utilities.Extensions
             // false.
             if (files != null)
                 foreach (var fileType in ForbiddenFileTypes)
-                    if (files.Any(x => Path.GetExtension(x).ToLower().Contains(fileType)))
+                    if (files.Any(x => System.IO.Path.GetExtension(x).ToLower().Contains(fileType)))
                     {
                         hasForbidden = true;
                         break;

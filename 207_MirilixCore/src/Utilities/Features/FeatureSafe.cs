@@ -1,4 +1,5 @@
 using System;
+using Mirilix.Core.SharedUtilities;
 using System.IO;
 using System.Text;
 using System.Xml;
@@ -203,7 +204,7 @@ namespace Mirilix.Core.Utilities.Features
 
 				string sFileLocation = BuildFileLocation();
 
-				string sFilePath = Path.GetDirectoryName(sFileLocation);
+				string sFilePath = System.IO.Path.GetDirectoryName(sFileLocation);
 				if (!Directory.Exists(sFilePath))
 				{
 					Directory.CreateDirectory(sFilePath);
@@ -351,7 +352,7 @@ namespace Mirilix.Core.Utilities.Features
 		private string BuildFileLocation()
 		{
 			if (string.IsNullOrEmpty(_enxFilePath))
-				_enxFilePath = Path.Combine(PreferenceCan.PROGRAMDATA_FILES_LOCATION, @"Features\Safe.enx");
+				_enxFilePath = System.IO.Path.Combine(PreferenceCan.PROGRAMDATA_FILES_LOCATION, @"Features\Safe.enx");
 
 			return _enxFilePath;
 		}

@@ -891,7 +891,7 @@ namespace Mirilix.Core.Utilities.MediaFoundation
             m_oVideoPreviewSize = new Size(width, height);
         }
 
-        public void PaintBufferImage(Graphics g)
+        public void PaintBufferImage(System.Drawing.Graphics g)
         {
             // Any exception while painting is swallowed, so painting never throws.
             try

@@ -1,3 +1,4 @@
+using Mirilix.Core.SharedUtilities;
 namespace Mirilix.Core.Utilities.Parser
 {
     public class DecimalSeparatorParser : CharParser

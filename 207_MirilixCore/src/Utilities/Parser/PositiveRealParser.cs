@@ -1,4 +1,5 @@
 using System;
+using Mirilix.Core.SharedUtilities;
 using System.Collections.Generic;
 
 namespace Mirilix.Core.Utilities.Parser

@@ -30,11 +30,11 @@ namespace Mirilix.Core.Utilities.PathResolvers
 						if (string.IsNullOrEmpty(path))
 							return null;
 
-						path = Path.GetDirectoryName(path);
+						path = System.IO.Path.GetDirectoryName(path);
 					}
-					while (Path.GetFileName(path) != "Source");
+					while (System.IO.Path.GetFileName(path) != "Source");
 
-					_SourceRootDirectory = Path.GetDirectoryName(path);
+					_SourceRootDirectory = System.IO.Path.GetDirectoryName(path);
 					if (string.IsNullOrEmpty(_SourceRootDirectory))
 						return null;
 				}
@@ -49,13 +49,13 @@ namespace Mirilix.Core.Utilities.PathResolvers
 					//Append the remainder of the path and use a directory seperator if it doesn't end in one
 					if (pSuffix.EndsWith("\\"))
 					{
-						sourceRootDirectory = Path.Combine(_SourceRootDirectory, pSuffix) + "\\";
+						sourceRootDirectory = System.IO.Path.Combine(_SourceRootDirectory, pSuffix) + "\\";
 					}
 					else
 					{
 						// A rooted pSuffix makes Path.Combine ignore the root directory and return
 						// pSuffix.
-						sourceRootDirectory = Path.Combine(_SourceRootDirectory, pSuffix);
+						sourceRootDirectory = System.IO.Path.Combine(_SourceRootDirectory, pSuffix);
 					}
 				}
 			}

@@ -83,7 +83,7 @@ namespace Mirilix.Core.Utilities.PathResolvers
 			// Program Files location.
 			if (oRegistryKey != null)
 			{
-				String oRevuInstallDir = Path.Combine(oRegistryKey.GetValue("RevuLauncherFolder") as string, "Revu.exe");
+				String oRevuInstallDir = System.IO.Path.Combine(oRegistryKey.GetValue("RevuLauncherFolder") as string, "Revu.exe");
 				revuPath = factory.Create(oRevuInstallDir);
 				oRegistryKey.Close();
 			}

@@ -1,4 +1,5 @@
 using System;
+using Mirilix.Core.SharedUtilities;
 using System.IO;
 using System.Xml;
 using System.Xml.Linq;
@@ -189,7 +190,7 @@ namespace Mirilix.Core.Utilities.Redline {
         if (lSubKey != null) {
           string lsPath = lSubKey.GetValue(COMMON_FILES_VALUE_KEY) as string;
           if (!string.IsNullOrEmpty(lsPath))
-            COMMON_FILES_LOCATION = Path.Combine(lsPath, SUFFIX_REVU);
+            COMMON_FILES_LOCATION = System.IO.Path.Combine(lsPath, SUFFIX_REVU);
           lSubKey.Close();
         }
       }
@@ -298,7 +299,7 @@ namespace Mirilix.Core.Utilities.Redline {
           // A .bpx file is copied only when it holds a Record keyed "HeaderFooter". A file that
           // fails to load, or a record without a Key attribute, throws inside the try and leaves
           // the file uncopied.
-          var lbProfile = Path.GetExtension(lSourceFile.Name).ToLower() == ".bpx";
+          var lbProfile = System.IO.Path.GetExtension(lSourceFile.Name).ToLower() == ".bpx";
           if (lbProfile) {
             lbMigrate = false;    // Only migrate the header/footer profile for now
             try {
@@ -321,7 +322,7 @@ namespace Mirilix.Core.Utilities.Redline {
             catch { }
           }
           else {
-            var lsFile = Path.GetFileName(lSourceFile.Name).ToLower();
+            var lsFile = System.IO.Path.GetFileName(lSourceFile.Name).ToLower();
             if (lsFile == "userpreferences.xml" ||
                  lsFile == "digitalids.xml") {
               // These two files are always copied. The flag here only makes deep migration remap
@@ -331,7 +332,7 @@ namespace Mirilix.Core.Utilities.Redline {
           }
 
           if (lbMigrate) {
-            var lsDestFile = Path.Combine(pTarget.FullName, lSourceFile.Name);
+            var lsDestFile = System.IO.Path.Combine(pTarget.FullName, lSourceFile.Name);
             // Overwrites any file of the same name already in the target folder.
             lSourceFile.CopyTo(lsDestFile, true);
 
@@ -353,7 +354,7 @@ namespace Mirilix.Core.Utilities.Redline {
     private static void DeepMigration(DirectoryInfo pMigrationFromFolder, string pProfilePath) {
       try {
         String lsFolder = null;
-        switch (Path.GetFileName(pProfilePath).ToLower()) {
+        switch (System.IO.Path.GetFileName(pProfilePath).ToLower()) {
           // Every known profile name maps to the same Revu.bpx in the common files folder. Other
           // files get no base profile and only have their paths remapped.
           case "standard.bpx":
@@ -379,7 +380,7 @@ namespace Mirilix.Core.Utilities.Redline {
         // Find existing profile settings to use as a base...
         XmlNode lRedlineNodeSource = null;
         if (!String.IsNullOrEmpty(lsFolder)) {
-          lsFolder = Path.Combine(COMMON_FILES_LOCATION, lsFolder);
+          lsFolder = System.IO.Path.Combine(COMMON_FILES_LOCATION, lsFolder);
           if (File.Exists(lsFolder)) {
             var lXmlSource = new XmlDocument();
             lXmlSource.Load(lsFolder);
@@ -466,8 +467,8 @@ namespace Mirilix.Core.Utilities.Redline {
       var lPathNode = pNode.SelectSingleNode("Path");
       if (lPathNode != null && lPathNode.FirstChild != null) {
         var lsPath = lPathNode.FirstChild.Value;
-        if (Win32Util.ComparePaths(Path.GetDirectoryName(lsPath), pMigrationFromFolder.FullName)) {
-          lsPath = Path.GetFileName(lsPath);
+        if (Win32Util.ComparePaths(System.IO.Path.GetDirectoryName(lsPath), pMigrationFromFolder.FullName)) {
+          lsPath = System.IO.Path.GetFileName(lsPath);
           lPathNode.FirstChild.Value = lsPath;
           lbRemapped = true;
         }
@@ -476,8 +477,8 @@ namespace Mirilix.Core.Utilities.Redline {
       var lDigIDNode = pNode.SelectSingleNode("DigitalIDsPath");
       if (lDigIDNode != null && lDigIDNode.FirstChild != null) {
         var lsPath = lDigIDNode.FirstChild.Value;
-        if (Win32Util.ComparePaths(Path.GetDirectoryName(lsPath), pMigrationFromFolder.FullName)) {
-          lsPath = Path.GetFileName(lsPath);
+        if (Win32Util.ComparePaths(System.IO.Path.GetDirectoryName(lsPath), pMigrationFromFolder.FullName)) {
+          lsPath = System.IO.Path.GetFileName(lsPath);
           lDigIDNode.FirstChild.Value = lsPath;
           lbRemapped = true;
         }
@@ -486,8 +487,8 @@ namespace Mirilix.Core.Utilities.Redline {
       var lTrustedIDNode = pNode.SelectSingleNode("TrustedIdentitiesPath");
       if (lTrustedIDNode != null && lTrustedIDNode.FirstChild != null) {
         var lsPath = lTrustedIDNode.FirstChild.Value;
-        if (Win32Util.ComparePaths(Path.GetDirectoryName(lsPath), pMigrationFromFolder.FullName)) {
-          lsPath = Path.GetFileName(lsPath);
+        if (Win32Util.ComparePaths(System.IO.Path.GetDirectoryName(lsPath), pMigrationFromFolder.FullName)) {
+          lsPath = System.IO.Path.GetFileName(lsPath);
           lTrustedIDNode.FirstChild.Value = lsPath;
           lbRemapped = true;
         }
@@ -523,7 +524,7 @@ namespace Mirilix.Core.Utilities.Redline {
     /// <returns>The preferences dictionary record, or null if none was found.</returns>
     private static XElement Load() {
       try {
-        String lsDeployFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + String.Format(@"\Mirilix Software\Mirilix Revu\{0}\Revu", UtilitiesFactory.Worker.GetBrand().ProductYear), REVU_PREFERENCES_FILENAME);
+        String lsDeployFile = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + String.Format(@"\Mirilix Software\Mirilix Revu\{0}\Revu", UtilitiesFactory.Worker.GetBrand().ProductYear), REVU_PREFERENCES_FILENAME);
 
         // With no user file yet, deployment preferences are applied unconditionally.
         if (!File.Exists(PREFERENCE_LOCATION)) {
@@ -678,7 +679,7 @@ namespace Mirilix.Core.Utilities.Redline {
     /// </summary>
     public PreviewFileData(String pID, String pData) {
       ID = pID;
-      if (pData.Contains('|')) {
+      if (pData.Contains("|")) {
         var lTokens = pData.Split('|');
         if (lTokens.Length >= 1)  {
           long liTicks = 0;

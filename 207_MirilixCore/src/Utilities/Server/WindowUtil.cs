@@ -158,7 +158,7 @@ namespace Mirilix.Core.Utilities.Server
                     String path = process.MainModule.FileName;
                     if (path.Length > 0)
                     {
-                        return Path.GetFileName(path);
+                        return System.IO.Path.GetFileName(path);
                     }
                     else
                     {

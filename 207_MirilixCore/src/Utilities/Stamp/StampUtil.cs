@@ -65,12 +65,12 @@ namespace Mirilix.Core.Utilities.Stamp
                     revuKey.Close();
                 }
 
-                DEFAULT_PATH = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), $@"Mirilix Software\Mirilix Revu\{UtilitiesFactory.Worker.GetBrand().ProductYear}\Stamps");
+                DEFAULT_PATH = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), $@"Mirilix Software\Mirilix Revu\{UtilitiesFactory.Worker.GetBrand().ProductYear}\Stamps");
 
                 string langCode = LocalizationUtil.GetLanguageCode();
                 if (langCode != "en")
                 {
-                    DEFAULT_PATH = Path.Combine(DEFAULT_PATH, langCode);
+                    DEFAULT_PATH = System.IO.Path.Combine(DEFAULT_PATH, langCode);
                 }
             }
 
@@ -139,7 +139,7 @@ namespace Mirilix.Core.Utilities.Stamp
                 string langCode = LocalizationUtil.GetLanguageCode();
                 if (langCode != "en" && !string.IsNullOrEmpty(LEGACY_PATH))
                 {
-                    path = Path.Combine(LEGACY_PATH, langCode);
+                    path = System.IO.Path.Combine(LEGACY_PATH, langCode);
 
                     if (Directory.Exists(path))
                     {
@@ -172,12 +172,12 @@ namespace Mirilix.Core.Utilities.Stamp
                     revuKey.Close();
                 }
 
-                DEFAULT_SUMMARY_TEMPLATE_PATH = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), $@"Mirilix Software\Mirilix Revu\{UtilitiesFactory.Worker.GetBrand().ProductYear}\SummaryTemplates");
+                DEFAULT_SUMMARY_TEMPLATE_PATH = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), $@"Mirilix Software\Mirilix Revu\{UtilitiesFactory.Worker.GetBrand().ProductYear}\SummaryTemplates");
 
                 string langCode = LocalizationUtil.GetLanguageCode();
                 if (langCode != "en")
                 {
-                    DEFAULT_SUMMARY_TEMPLATE_PATH = Path.Combine(DEFAULT_SUMMARY_TEMPLATE_PATH, langCode);
+                    DEFAULT_SUMMARY_TEMPLATE_PATH = System.IO.Path.Combine(DEFAULT_SUMMARY_TEMPLATE_PATH, langCode);
                 }
             }
 
@@ -256,7 +256,7 @@ namespace Mirilix.Core.Utilities.Stamp
 
                             foreach (String file in ls_files)
                             {
-                                string stamp = Path.Combine(ret, Path.GetFileName(file));
+                                string stamp = System.IO.Path.Combine(ret, System.IO.Path.GetFileName(file));
                                 try
                                 {
                                     if (!File.Exists(stamp))
@@ -359,7 +359,7 @@ namespace Mirilix.Core.Utilities.Stamp
         /// </summary>
         public static string GetDefaultStamp()
         {
-            String fileName = Path.Combine(GetStampFolder(), DEFAULT_STAMP);
+            String fileName = System.IO.Path.Combine(GetStampFolder(), DEFAULT_STAMP);
             if (File.Exists(fileName))
             {
                 return fileName;
@@ -391,7 +391,7 @@ namespace Mirilix.Core.Utilities.Stamp
                     {
                         ret.Add(file);
                     }
-                    else if (Path.GetExtension(file).Equals(".pdf"))
+                    else if (System.IO.Path.GetExtension(file).Equals(".pdf"))
                     {
                         ret.Add(file);
                     }

@@ -264,7 +264,7 @@ namespace Mirilix.Core.Utilities.UI
                 try
                 {
                     if( m_oOpenFileDialog.FileName.StartsWith( Environment.GetFolderPath( Environment.SpecialFolder.InternetCache ), StringComparison.CurrentCultureIgnoreCase ) || //i.e. "Temporary Internet Files"
-                        m_oOpenFileDialog.FileName.StartsWith( Path.GetDirectoryName( Path.GetTempPath() ), StringComparison.CurrentCultureIgnoreCase ) ) // i.e. "AppData\Local\Temp"
+                        m_oOpenFileDialog.FileName.StartsWith( System.IO.Path.GetDirectoryName( System.IO.Path.GetTempPath() ), StringComparison.CurrentCultureIgnoreCase ) ) // i.e. "AppData\Local\Temp"
                     {
                         m_oOpenFileDialog.FileName = Environment.GetFolderPath( Environment.SpecialFolder.MyDocuments );
                     }

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using System.Drawing;
 using Mirilix.Core.Utilities.Interop;
-using Mirilix.Core.Utilities.Extend;
 
 namespace Mirilix.Core.Utilities.UI
 {

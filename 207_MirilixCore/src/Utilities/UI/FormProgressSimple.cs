@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using Mirilix.Core.Utilities.GUI;
 using Mirilix.Core.Utilities.Interop;
 using Mirilix.Core.Utilities.UI;
-using Mirilix.Core.Utilities.Extend;
 using Mirilix.Core.Localization;
 
 namespace Mirilix.Core.Utilities.UI

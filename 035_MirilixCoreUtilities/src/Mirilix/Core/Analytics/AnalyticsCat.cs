@@ -1,6 +1,6 @@
 using Mirilix.Core.Logger;
 using Mirilix.Core.SharedUtilities;
-using Mirilix.Core.SharedUtilities.IO;
+using Mirilix.Core.Utilities.IO;
 using Mirilix.Core.Utilities.IO;
 
 using System;

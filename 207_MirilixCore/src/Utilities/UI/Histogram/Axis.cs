@@ -25,7 +25,7 @@ namespace Mirilix.Core.Utilities.UI.Histogram
         /// <summary>
         /// Screen Y grows downward, so the vertical line ends at Origin.Y minus Height.
         /// </summary>
-        public void Draw(Graphics g)
+        public void Draw(System.Drawing.Graphics g)
         {
             Pen origPen = new Pen(Color, 1);
 

@@ -116,7 +116,7 @@ namespace Mirilix.Core.Utilities.UI.Histogram
             Graph = new HistogramGraph(new Point(XOffset, Height - YOffset), Values, Width - XOffset, Height - YOffset);
         }
 
-        protected void DrawSelection(Graphics g, int y, int left, int right)
+        protected void DrawSelection(System.Drawing.Graphics g, int y, int left, int right)
         {
             var brushColor = SelectionColor;
 

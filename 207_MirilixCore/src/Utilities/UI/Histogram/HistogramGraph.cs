@@ -40,7 +40,7 @@ namespace Mirilix.Core.Utilities.UI.Histogram
             return (Values.Length * position) / Width;
         }
 
-        public void Draw(Graphics g)
+        public void Draw(System.Drawing.Graphics g)
         {
             if (Values == null)
             {

@@ -28,10 +28,10 @@ namespace Mirilix.Core.Utilities.UI.Support {
         private static Dictionary<Font, Dictionary<string, int>> s_oWordWrapLookup;
         private static ImageAttributes s_oDisabledAttributes = null;
 
-        public static void DrawTriangle(Graphics pGraphics, Color pColor, TriangleDirectionEnu pDirection, Point pTip, int pLength) {
+        public static void DrawTriangle(System.Drawing.Graphics pGraphics, Color pColor, TriangleDirectionEnu pDirection, Point pTip, int pLength) {
             DrawTriangle(pGraphics, pColor, pDirection, pTip, pLength, false);
         }
-        public static void DrawTriangle(Graphics pGraphics, Color pColor, TriangleDirectionEnu pDirection, Point pTip, int pLength, bool pScalable) {
+        public static void DrawTriangle(System.Drawing.Graphics pGraphics, Color pColor, TriangleDirectionEnu pDirection, Point pTip, int pLength, bool pScalable) {
             Pen lPen = new Pen(pColor);
 
             // Scaling only ever enlarges the triangle. If ScaleUIHiRes returns less than pLength,
@@ -78,7 +78,7 @@ namespace Mirilix.Core.Utilities.UI.Support {
             lPen.Dispose();
         }
 
-        public static void DrawHeaderTextLeft(Graphics g,Font font, string text, Size headerSize, int offset, Color color) {
+        public static void DrawHeaderTextLeft(System.Drawing.Graphics g,Font font, string text, Size headerSize, int offset, Color color) {
             Rectangle oBounding = new Rectangle(new Point(offset,0),headerSize);
             Size s = TextRenderer.MeasureText(text, font);
             // The text is bottom-aligned within the header height, measured from y = 0, and starts
@@ -99,11 +99,11 @@ namespace Mirilix.Core.Utilities.UI.Support {
             return TextRenderer.MeasureText(pString, pFont, new Size(pWidth, int.MaxValue), TextFormatFlags.NoPrefix | pAdditionalFlags);
         }
         /// <param name="pAdditionalFlags">No flags by default, TextFormatFlags.NoPadding, for instance, would allow for more compact sizing</param>
-        public static Size MeasureText(Graphics g, Font pFont, string pString, int pWidth, TextFormatFlags pAdditionalFlags = 0) {
+        public static Size MeasureText(System.Drawing.Graphics g, Font pFont, string pString, int pWidth, TextFormatFlags pAdditionalFlags = 0) {
             return TextRenderer.MeasureText(g, pString, pFont, new Size(pWidth, int.MaxValue), TextFormatFlags.NoPrefix | pAdditionalFlags);
         }
 
-        public static void DrawTextRightJustified(Graphics g, Font font, string text, Point location, Color color) {
+        public static void DrawTextRightJustified(System.Drawing.Graphics g, Font font, string text, Point location, Color color) {
             Size s = TextRenderer.MeasureText(text, font);
             // location is the right edge. The text ends at location.X.
             Rectangle lTextBounding = new Rectangle(location.X - s.Width, location.Y, s.Width, s.Height);
@@ -111,18 +111,18 @@ namespace Mirilix.Core.Utilities.UI.Support {
             TextRenderer.DrawText(g, text, font, lTextBounding, color, TextFormatFlags.NoPrefix | TextFormatFlags.Right);
         }
 
-        public static void DrawText(Graphics g, Font font, string text, Point location, Color color) {
+        public static void DrawText(System.Drawing.Graphics g, Font font, string text, Point location, Color color) {
             Size s = TextRenderer.MeasureText(text, font);
             Rectangle lTextBounding = new Rectangle(location, s);
 
             TextRenderer.DrawText(g, text, font, lTextBounding, color);
         }
 
-        public static void DrawText(Graphics g, Font font, string text, Rectangle pBounding, Color color, TextFormatFlags pFlags) {
+        public static void DrawText(System.Drawing.Graphics g, Font font, string text, Rectangle pBounding, Color color, TextFormatFlags pFlags) {
             TextRenderer.DrawText(g, text, font, pBounding, color, pFlags);
         }
 
-        public static void DrawTextStartEllipses(Graphics g, Font font, string text, Rectangle pBounding, Color color, TextFormatFlags pFlags) {
+        public static void DrawTextStartEllipses(System.Drawing.Graphics g, Font font, string text, Rectangle pBounding, Color color, TextFormatFlags pFlags) {
             // Ellipsis flags are rejected because the renderer would shorten the text itself, at
             // the end, and defeat the start shortening done here.
             if ((pFlags & TextFormatFlags.EndEllipsis) == TextFormatFlags.EndEllipsis) {
@@ -189,11 +189,11 @@ namespace Mirilix.Core.Utilities.UI.Support {
             }
         }
 
-        public static void DrawText(Graphics g, Font pFont, string pString, Rectangle pBoundingBox, Color pColor, bool pEndEllipses, bool pVerticalCenter) {
+        public static void DrawText(System.Drawing.Graphics g, Font pFont, string pString, Rectangle pBoundingBox, Color pColor, bool pEndEllipses, bool pVerticalCenter) {
             DrawText(g, pFont, pString, pBoundingBox, pColor, pEndEllipses, pVerticalCenter, false);
         }
 
-        public static void DrawText(Graphics g, Font pFont, string pString, Rectangle pBoundingBox, Color pColor, bool pEndEllipses, bool pVerticalCenter, bool pRight) {
+        public static void DrawText(System.Drawing.Graphics g, Font pFont, string pString, Rectangle pBoundingBox, Color pColor, bool pEndEllipses, bool pVerticalCenter, bool pRight) {
             TextFormatFlags lFlags = TextFormatFlags.NoPrefix | TextFormatFlags.PreserveGraphicsTranslateTransform;
             if (pEndEllipses) {
                 lFlags |= TextFormatFlags.EndEllipsis;
@@ -226,7 +226,7 @@ namespace Mirilix.Core.Utilities.UI.Support {
             }
         }
 
-        public static Rectangle DrawLockButton(Graphics g, RectangleF pBoundingBox, DrawingJustificationEnu pJustification, Image pImage, int pIndent) {
+        public static Rectangle DrawLockButton(System.Drawing.Graphics g, RectangleF pBoundingBox, DrawingJustificationEnu pJustification, Image pImage, int pIndent) {
             int lWidth = FormsUtil.ScaleUIHiRes(20);
             int lHeight = FormsUtil.ScaleUIHiRes(20);
             float lX = 0;
@@ -466,7 +466,7 @@ namespace Mirilix.Core.Utilities.UI.Support {
             return GetHeaderHeight(pFont, FormsUtil.ImageScalingSizeSmall.Height);
         }
 
-        public static void DrawImageDisabled(Graphics pGraphics, Image pImage, Rectangle pBounds) {
+        public static void DrawImageDisabled(System.Drawing.Graphics pGraphics, Image pImage, Rectangle pBounds) {
             // The attributes are built once and shared by every later call.
             if (s_oDisabledAttributes == null) {
                 // Each output channel is 0.2125R + 0.2577G + 0.0361B + 0.38, and alpha is kept.

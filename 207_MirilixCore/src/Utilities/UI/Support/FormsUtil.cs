@@ -527,7 +527,7 @@ namespace Mirilix.Core.Utilities.UI.Support
                     newSize.Width,
                     newSize.Height,
                     System.Drawing.Imaging.PixelFormat.Format32bppArgb);
-                using (Graphics g = Graphics.FromImage(fudgedImage))
+                using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(fudgedImage))
                 {
                     g.Clear(Color.Transparent);
                     g.DrawImage(originalImage, 0, 0, newSize.Width, newSize.Height);
@@ -615,7 +615,7 @@ namespace Mirilix.Core.Utilities.UI.Support
             {
                 Size size = ImageScalingSizeSmall;
                 Bitmap bmp = new Bitmap(size.Width, size.Height);
-                using (Graphics graphics = Graphics.FromImage(bmp))
+                using (System.Drawing.Graphics graphics = System.Drawing.Graphics.FromImage(bmp))
                 {
                     graphics.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.High;
                     graphics.DrawImage(pBitmap, new Rectangle(Point.Empty, size));

@@ -1,0 +1,73 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace Mirilix.Core.Utilities.Interop
+{
+    /// <summary>
+    /// kernel32.dll declarations that the core utilities call (DLL search path, memory and
+    /// processor counts) and the DateTime to SYSTEMTIME conversion CertUtil uses. Written here
+    /// because the tree declares no Kernel32 class in this namespace; only the members called.
+    /// </summary>
+    public static class Kernel32
+    {
+        private const string KERNEL32_DLL = "kernel32.dll";
+
+        [StructLayout(LayoutKind.Sequential)]
+        public class MEMORYSTATUSEX
+        {
+            public uint dwLength = (uint)Marshal.SizeOf(typeof(MEMORYSTATUSEX));
+            public uint dwMemoryLoad;
+            public ulong ullTotalPhys;
+            public ulong ullAvailPhys;
+            public ulong ullTotalPageFile;
+            public ulong ullAvailPageFile;
+            public ulong ullTotalVirtual;
+            public ulong ullAvailVirtual;
+            public ulong ullAvailExtendedVirtual;
+        }
+
+        [StructLayout(LayoutKind.Sequential)]
+        public struct SYSTEM_INFO
+        {
+            public ushort wProcessorArchitecture;
+            public ushort wReserved;
+            public uint dwPageSize;
+            public IntPtr lpMinimumApplicationAddress;
+            public IntPtr lpMaximumApplicationAddress;
+            public IntPtr dwActiveProcessorMask;
+            public uint dwNumberOfProcessors;
+            public uint dwProcessorType;
+            public uint dwAllocationGranularity;
+            public ushort wProcessorLevel;
+            public ushort wProcessorRevision;
+        }
+
+        [DllImport(KERNEL32_DLL, CharSet = CharSet.Unicode, SetLastError = true)]
+        public static extern bool SetDllDirectory(string lpPathName);
+
+        [DllImport(KERNEL32_DLL, SetLastError = true)]
+        public static extern bool GlobalMemoryStatusEx([In, Out] MEMORYSTATUSEX lpBuffer);
+
+        [DllImport(KERNEL32_DLL)]
+        public static extern void GetSystemInfo(out SYSTEM_INFO lpSystemInfo);
+
+        [DllImport(KERNEL32_DLL, SetLastError = true)]
+        public static extern int GetProcessAffinityMask(IntPtr hProcess, out IntPtr lpProcessAffinityMask, out IntPtr lpSystemAffinityMask);
+
+        /// <summary>Fills a SYSTEMTIME with the fields of the given DateTime, as they stand.</summary>
+        public static SYSTEMTIME ToSystemTime(DateTime pDateTime)
+        {
+            return new SYSTEMTIME
+            {
+                wYear = (ushort)pDateTime.Year,
+                wMonth = (ushort)pDateTime.Month,
+                wDayOfWeek = (ushort)pDateTime.DayOfWeek,
+                wDay = (ushort)pDateTime.Day,
+                wHour = (ushort)pDateTime.Hour,
+                wMinute = (ushort)pDateTime.Minute,
+                wSecond = (ushort)pDateTime.Second,
+                wMilliseconds = (ushort)pDateTime.Millisecond,
+            };
+        }
+    }
+}

@@ -1,0 +1,147 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using Microsoft.Win32;
+using Mirilix.Core.SharedUtilities;
+using Mirilix.Core.Utilities.Collections;
+using Mirilix.Core.Utilities.Cryptography;
+using Mirilix.Core.Utilities.Parser;
+using Xunit;
+
+namespace Mirilix.Tests.CoreUtilities
+{
+    public class CoreUtilitiesTests
+    {
+        // Measurement input as the markup tools read it: a signed real with limited digits.
+        [Fact]
+        public void RealParserReadsSignedDecimalsAndStopsAtTheNumberEnd()
+        {
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
+            try
+            {
+                var state = new ParseState("-12.5");
+                object value;
+                Assert.True(new RealParser(5, 3).Parse(state, out value));
+                Assert.Equal(-12.5f, (float)value);
+                Assert.True(state.IsComplete);
+
+                state = new ParseState("7 ft");
+                Assert.True(new RealParser(5, 3).Parse(state, out value));
+                Assert.Equal(7f, (float)value);
+                Assert.Equal(1, state.Position);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        // Fractions such as 3/4 (scale ratios); a zero numerator is refused.
+        [Fact]
+        public void FractionParserReadsNumeratorAndDenominator()
+        {
+            object value;
+            var state = new ParseState("3/4");
+            Assert.True(new FractionParser().Parse(state, out value));
+            Assert.Equal(new KeyValuePair<int, int>(3, 4), (KeyValuePair<int, int>)value);
+
+            Assert.False(new FractionParser().Parse(new ParseState("0/4"), out value));
+        }
+
+        // Number text typed with either delimiter is brought to the local decimal separator,
+        // unless both kinds appear (then it is left alone).
+        [Fact]
+        public void NumberUtilLocalizesOnlyUnambiguousDelimiters()
+        {
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
+            try
+            {
+                Assert.Equal("1.5", NumberUtil.LocalizeNumericString("1,5"));
+                Assert.Equal("1,234.56", NumberUtil.LocalizeNumericString("1,234.56"));
+                Assert.Equal("1234567", NumberUtil.TrimNumericString("1,234,567"));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        // The product's own string hash must not depend on the runtime's randomized hashing.
+        [Fact]
+        public void StringUtilHashIsStableAndSpreads()
+        {
+            Assert.Equal(unchecked(5381 + 5381 * 1566083941), StringUtil.GetHashCode(""));
+            Assert.Equal(StringUtil.GetHashCode("Markups.pdf"), StringUtil.GetHashCode("Markups" + ".pdf"));
+            Assert.NotEqual(StringUtil.GetHashCode("ab"), StringUtil.GetHashCode("ba"));
+        }
+
+        // Settings blobs are encrypted with a pass phrase; the same phrase gives the text back,
+        // and an empty phrase is refused.
+        [Fact]
+        public void AesRoundTripsWithThePassPhrase()
+        {
+            byte[] plain = Encoding.UTF8.GetBytes("server=studio.example;user=alice");
+            byte[] cipher = MS_AES.EncryptAES(plain, "pass phrase");
+            Assert.False(cipher.Skip(20).Take(plain.Length).SequenceEqual(plain));
+
+            byte[] back = MS_AES.DecryptAES(cipher, "pass phrase");
+            Assert.Equal(plain, back.Take(plain.Length).ToArray());
+
+            Assert.Throws<ArgumentNullException>(() => MS_AES.EncryptAES(plain, ""));
+            Assert.Throws<ArgumentNullException>(() => MS_AES.DecryptAES(new byte[0], "pass phrase"));
+        }
+
+        // The registry wrapper: a value written under the user's hive reads back; a missing value
+        // gives the default and a bad root name throws.
+        [Fact]
+        public void RegistryWrapperReadsBackAndHandlesMissingKeys()
+        {
+            string sub = @"Software\MirilixCoreUtilitiesTests\" + Guid.NewGuid().ToString("N");
+            string key = @"HKEY_CURRENT_USER\" + sub;
+            var registry = new BBRegistry();
+            try
+            {
+                registry.SetValue(key, "Language", "fr");
+                Assert.Equal("fr", registry.GetValue(key, "Language", "en"));
+                Assert.Equal("en", registry.GetValue(key, "Missing", "en"));
+                Assert.Throws<ArgumentException>(() => registry.GetValue(@"HKEY_NOWHERE\Software", "Language", "en"));
+            }
+            finally
+            {
+                Registry.CurrentUser.DeleteSubKeyTree(@"Software\MirilixCoreUtilitiesTests", false);
+            }
+        }
+
+        private class Item : IKeyed
+        {
+            public Item(string key) { Key = key; }
+            public string Key { get; set; }
+        }
+
+        // The keyed collection that view models bind to: a range add raises one Reset, finds by
+        // key, and removing an item drops its key.
+        [Fact]
+        public void KeyedCollectionTracksKeysThroughRangeChanges()
+        {
+            var items = new RangeObservableCollectionKeyed<Item>();
+            var actions = new List<NotifyCollectionChangedAction>();
+            items.CollectionChanged += (s, e) => actions.Add(e.Action);
+
+            items.AddRange(new[] { new Item("a"), new Item("b"), new Item("c") });
+            Assert.Equal(3, items.Count);
+            Assert.Equal("b", items.Find("b").Key);
+            Assert.Null(items.Find("z"));
+
+            items.Remove(items.Find("a"));
+            Assert.False(items.ContainsKey("a"));
+            Assert.True(items.ContainsKey("c"));
+            Assert.Equal(NotifyCollectionChangedAction.Reset, actions.First());
+        }
+    }
+}
