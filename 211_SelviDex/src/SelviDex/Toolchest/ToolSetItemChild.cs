@@ -247,6 +247,8 @@ public class ToolSetItemChild: IToolSetItemChild, IDisposable {
 
 }
 
+// Left out of the build: repeats IToolSetItemChild, built from toolchest.3.cs.
+#if SELVIDEX_DUPLICATE_COPY
 interface IToolSetItemChild {
     String Id();
     uint Index();
@@ -260,6 +262,7 @@ interface IToolSetItemChild {
     float X();
     float Y();
 }
+#endif
 
 
 
@@ -317,6 +320,14 @@ public class ToolSetItemChildInput: IToolSetItemChildInput, IDisposable {
     public ToolSetItemChildInput(IntPtr pointer) {
         this.pointer = pointer;
     }
+
+    // The callers build inputs with "new"; this is the library's toolsetitemchildinput_new.
+    public ToolSetItemChildInput(string raw, string toolType, float x, float y, uint index)
+        : this(_UniffiHelpers.RustCall((ref UniffiRustCallStatus _status) =>
+            _UniFFILib.uniffi_ctoolchest_fn_constructor_toolsetitemchildinput_new(
+                FfiConverterString.INSTANCE.Lower(raw), FfiConverterString.INSTANCE.Lower(toolType),
+                FfiConverterFloat.INSTANCE.Lower(x), FfiConverterFloat.INSTANCE.Lower(y),
+                FfiConverterUInt32.INSTANCE.Lower(index), ref _status))) {}
 
     ~ToolSetItemChildInput() {
         Destroy();
@@ -442,6 +453,22 @@ public class ToolSetItemInput: IToolSetItemInput, IDisposable {
     public ToolSetItemInput(IntPtr pointer) {
         this.pointer = pointer;
     }
+
+    // The callers build inputs with "new"; this is the library's toolsetiteminput_new. Sequence
+    // and action are optional.
+    public ToolSetItemInput(string raw, string toolType, float x, float y, uint index, float version, string name,
+        System.Collections.Generic.List<ToolSetItemChildInput> children, System.Collections.Generic.List<ToolResourceInput> resources, string mode, SequenceInput sequence, Action action)
+        : this(_UniffiHelpers.RustCall((ref UniffiRustCallStatus _status) =>
+            _UniFFILib.uniffi_ctoolchest_fn_constructor_toolsetiteminput_new(
+                FfiConverterString.INSTANCE.Lower(raw), FfiConverterString.INSTANCE.Lower(toolType),
+                FfiConverterFloat.INSTANCE.Lower(x), FfiConverterFloat.INSTANCE.Lower(y),
+                FfiConverterUInt32.INSTANCE.Lower(index), FfiConverterFloat.INSTANCE.Lower(version),
+                FfiConverterString.INSTANCE.Lower(name),
+                FfiConverterSequenceTypeToolSetItemChildInput.INSTANCE.Lower(children),
+                FfiConverterSequenceTypeToolResourceInput.INSTANCE.Lower(resources),
+                FfiConverterString.INSTANCE.Lower(mode),
+                FfiConverterOptionalTypeSequenceInput.INSTANCE.Lower(sequence),
+                FfiConverterOptionalTypeAction.INSTANCE.Lower(action), ref _status))) {}
 
     ~ToolSetItemInput() {
         Destroy();
@@ -695,11 +722,14 @@ public class UserConfigCollection: IUserConfigCollection, IDisposable {
         
 }
 
+// Left out of the build: repeats IUserConfigCollection, built from toolchest.3.cs.
+#if SELVIDEX_DUPLICATE_COPY
 interface IUserConfigCollection {
     
     Task<UserConfigHandle> Create(DocumentId @id, ToolChestConfig? @initial);
     Task<UserConfigHandle?> Find(DocumentId @id);
 }
+#endif
 
 
 

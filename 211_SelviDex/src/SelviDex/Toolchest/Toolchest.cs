@@ -619,6 +619,12 @@ public class ToolResourceInput: IToolResourceInput, IDisposable {
         this.pointer = pointer;
     }
 
+    // The callers build inputs with "new"; this is the library's toolresourceinput_new.
+    public ToolResourceInput(string id, string data)
+        : this(_UniffiHelpers.RustCall((ref UniffiRustCallStatus _status) =>
+            _UniFFILib.uniffi_ctoolchest_fn_constructor_toolresourceinput_new(
+                FfiConverterString.INSTANCE.Lower(id), FfiConverterString.INSTANCE.Lower(data), ref _status))) {}
+
     ~ToolResourceInput() {
         Destroy();
     }

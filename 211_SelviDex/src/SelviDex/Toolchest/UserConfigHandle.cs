@@ -4,6 +4,8 @@ using System.Threading.Tasks;
 using System.Diagnostics.CodeAnalysis;
 
 namespace SelviDex.Toolchest {
+// Left out of the build: repeats IUserConfigHandle, built from toolchest.3.cs.
+#if SELVIDEX_DUPLICATE_COPY
 public interface IUserConfigHandle {
     Task<ChangeEvent> Changed();
     void Commit(ToolChestConfig ts);
@@ -11,6 +13,7 @@ public interface IUserConfigHandle {
     ToolChestConfig CurrentState();
     Task<ToolChestConfig> CurrentStateAsync();
 }
+#endif
 
 /// <summary>
 /// Wraps one native reference to the user config object. Every method borrows it through

@@ -23,6 +23,14 @@ public class ToolSet : IToolSet, IDisposable {
         this.pointer = pointer;
     }
 
+    // The callers write "new ToolSet(...)" for what New(...) does.
+    public ToolSet(string title, float version, List<ToolSetItemInput> items, string? cloudId, string? baselineScale, bool? doScale)
+        : this(_UniffiHelpers.RustCall((ref UniffiRustCallStatus _status) =>
+            _UniFFILib.uniffi_ctoolchest_fn_constructor_toolset_new(
+                FfiConverterString.INSTANCE.Lower(title), FfiConverterFloat.INSTANCE.Lower(version),
+                FfiConverterSequenceTypeToolSetItemInput.INSTANCE.Lower(items), FfiConverterOptionalString.INSTANCE.Lower(cloudId),
+                FfiConverterOptionalString.INSTANCE.Lower(baselineScale), FfiConverterOptionalBoolean.INSTANCE.Lower(doScale), ref _status))) {}
+
     /// <summary>
     /// Covers wrappers that are never disposed. Destroy is idempotent, so this is harmless after
     /// Dispose.

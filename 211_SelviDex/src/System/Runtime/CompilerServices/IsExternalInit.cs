@@ -1,0 +1,5 @@
+// Written for the build: the records in ctoolchest.cs need this marker type, which net48 lacks.
+namespace System.Runtime.CompilerServices {
+    internal static class IsExternalInit {
+    }
+}
