@@ -475,7 +475,7 @@ namespace Mirilix.Studio.Installer.CustomBA.ViewModels
                 {
                     using (StreamWriter writer = new StreamWriter(fileStream))
                     {
-                        writer.Write(Resources.BlubeamStudioEULA);
+                        writer.Write(Resources.FensavioStudioEULA);
                     }
                 }
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Linq;
 using System.Security.Principal;
+using Mirilix.Core.Utilities.Collaboration.UserAgent;
 
 namespace Mirilix.Studio.Installer.CustomBA.ViewModels.Utilities
 {
