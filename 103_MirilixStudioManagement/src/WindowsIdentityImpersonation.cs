@@ -1,6 +1,6 @@
 using System;
 using System.Security.Principal;
-using static Mirilix.Studio.Management.Win32Extensions;
+using Mirilix.Studio.Management.Win32Extensions;
 
 namespace Mirilix.Studio.Management
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Mirilix.Studio.Discovery.Models;
-using Mirilix.Studio.Settings;
 
 namespace Mirilix.Studio.Discovery.Repository
 {
@@ -13,7 +12,7 @@ namespace Mirilix.Studio.Discovery.Repository
         /// </summary>
         protected Dictionary<string, Api> PopulateRepository()
         {
-            var rootUrl = Settings.Settings.GetFromCache().HostName;
+            var rootUrl = Settings.GetFromCache().HostName;
 
             var repo = new Dictionary<string, Api>();
 
