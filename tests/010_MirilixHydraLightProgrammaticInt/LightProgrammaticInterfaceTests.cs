@@ -12,6 +12,11 @@ using Xunit;
 
 namespace Mirilix.Tests.HydraLightProgrammaticInterface
 {
+    /// <summary>The echo answers within a second on the thread pool, so these run when nothing else does.</summary>
+    [CollectionDefinition("Remoting", DisableParallelization = true)]
+    public class RemotingCollection { }
+
+    [Collection("Remoting")]
     public class LightProgrammaticInterfaceTests
     {
         [Fact]

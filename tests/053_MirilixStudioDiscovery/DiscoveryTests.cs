@@ -29,6 +29,12 @@ namespace Mirilix.Tests.StudioDiscovery
         public void Dispose() { }
     }
 
+    /// <summary>The site's own assemblies, as the build manager lists them under ASP.NET.</summary>
+    internal sealed class SiteAssemblies : IAssembliesResolver
+    {
+        public ICollection<System.Reflection.Assembly> GetAssemblies() => new[] { typeof(RouteConfig).Assembly };
+    }
+
     public class DiscoveryTests : IDisposable
     {
         private readonly string _settingsPath = StudioSettings.GetSettingsXmlFilePath();
@@ -58,8 +64,8 @@ namespace Mirilix.Tests.StudioDiscovery
             RouteConfig.RegisterRoutes(RouteTable.Routes);
             var config = GlobalConfiguration.Configuration;
             config.DependencyResolver = new RepositoryResolver(new InMemoryApiRepository());
-            // Outside ASP.NET the build manager lists no assemblies; the loaded ones hold the controller.
-            config.Services.Replace(typeof(IAssembliesResolver), new DefaultAssembliesResolver());
+            // Outside ASP.NET the build manager lists no assemblies; the site's bin holds the controller.
+            config.Services.Replace(typeof(IAssembliesResolver), new SiteAssemblies());
             config.EnsureInitialized();
 
             using (var client = new HttpClient(new HttpServer(config)))
