@@ -8,6 +8,9 @@ namespace Mirilix.Core.RecentsDb
     {
         Folder,
         Category,
-        File
+        File,
+        // Written here: ClearPinnedItems reads None, which the enum did not declare. Last, so the
+        // stored numbers of the others stay.
+        None
     }
 }

@@ -1,4 +1,5 @@
 using Mirilix.Core.Utilities;
+using Mirilix.Core.SharedUtilities;
 
 namespace Mirilix.Types.Core.Measurements
 {
