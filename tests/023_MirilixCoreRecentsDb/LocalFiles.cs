@@ -44,7 +44,7 @@ namespace Mirilix.Tests.RecentsDb
         public Stream OpenFile(BBFileMode pFileMode, BBFileAccess pFileAccess, BBFileShare pFileShare) => File.Open(FilePath, Mode(pFileMode), Access(pFileAccess), (FileShare)pFileShare);
         public Stream OpenFileBuffered(BBFileMode pFileMode, BBFileAccess pFileAccess, BBFileShare pFileShare) => OpenFile(pFileMode, pFileAccess, pFileShare);
         public StreamReader OpenText() => File.OpenText(FilePath);
-        public StreamWriter CreateStreamWriter(bool pAppend = false, BBFileShare pFileShare = BBFileShare.None) => new StreamWriter(FilePath, pAppend);
+        public System.IO.StreamWriter CreateStreamWriter(bool pAppend = false, BBFileShare pFileShare = BBFileShare.None) => new System.IO.StreamWriter(FilePath, pAppend);
         public void WriteAllBytes(byte[] pBuffer) => File.WriteAllBytes(FilePath, pBuffer);
         public void WriteAllText(string pText, Encoding pEncoding) => File.WriteAllText(FilePath, pText, pEncoding);
         public byte[] ReadAllBytes() => File.ReadAllBytes(FilePath);
