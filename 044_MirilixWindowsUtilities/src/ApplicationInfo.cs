@@ -3,6 +3,7 @@
 using System;
 using Mirilix.Windows.Utilities.Interop;
 using Microsoft.Win32;
+using Mirilix.Core.Utilities.Interop;
 
 #endregion
 namespace Mirilix.Windows.Utilities

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO.Pipes;
 using System.Windows.Forms;
 
-using Mirilix.Common.Utilities;
+using Mirilix.Core.Utilities;
 
 namespace Mirilix.Windows.Utilities
 {

@@ -18,6 +18,7 @@ using System.Windows.Forms;
 using Mirilix.Core.Utilities;
 using Mirilix.Windows.Utilities.Interop;
 using Microsoft.Win32;
+using Mirilix.Core.Utilities.Interop;
 
 #endregion
 

@@ -1,4 +1,4 @@
-using System;
+using System; using Mirilix.Core.Logger;
 using System.Resources;
 using System.Drawing;
 using System.Reflection;
@@ -7,7 +7,8 @@ using System.Windows.Forms;
 using System.Text;
 using System.Runtime.InteropServices;
 using Mirilix.Core.Utilities;
-using Mirilix.Core.Utilities.Dependencies;
+using Strings = Mirilix.Core.Utilities.Properties.Resources;
+using Mirilix.Core.Utilities.Dependencies; using IWindow = Mirilix.Core.Utilities.GUI.IWindow; using IControl = Mirilix.Core.Utilities.GUI.IControl;
 
 namespace Mirilix.Windows.Utilities
 {
@@ -212,9 +213,9 @@ namespace Mirilix.Windows.Utilities
 				AdjustLayout();
 				
 				if (owner == null)
-					return this.ShowDialog();
+					return (BBDialogResult)this.ShowDialog();
 				else
-					return this.ShowDialog(owner);
+					return (BBDialogResult)this.ShowDialog(owner);
 			}
 
 			// Text without a '+' is not shown, and the caller gets the zero value.

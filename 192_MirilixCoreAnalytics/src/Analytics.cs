@@ -1,10 +1,10 @@
 using Mirilix.Core.Logger;
-using System;
+using System; using Mirilix.Core.Utilities.Interfaces;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 
-namespace Mirilix.Core.Analytics
+namespace Mirilix.Core.Utilities.Analytics
 {
     /// <summary>
     /// Writes session, preference and event records through the writer; events other than
@@ -62,7 +62,7 @@ namespace Mirilix.Core.Analytics
         /// Can be used to hash some of the fields before arriving to the core analytics
         /// </summary>
         public IAnalyticsHasher Hasher { get; }
-        public void Start(IEnumerable<KeyValuePair<string, string>> sessionFields = null)
+        public void Start(IEnumerable<KeyValuePair<string, string>> sessionFields = null, IEnumerable<KeyValuePair<string, string>> startEventFields = null)
         {
             // Only the first call ever runs; the count is never reset, so a Start after Stop is
             // also ignored.
@@ -95,6 +95,7 @@ namespace Mirilix.Core.Analytics
                 // Environment fields go out only with the session start event, not with every
                 // event.
                 tmp.AddRange(_environmentFields);
+                if (startEventFields != null) tmp.AddRange(startEventFields);
                 IReadOnlyList<KeyValuePair<string, string>> finalEntry = _eventFactory.CreateEvent(AnalyticsCategoryBase.AppSession, tmp.ToArray());
                 _writer.WriteEvent(DateTime.UtcNow, finalEntry);
                 // Upload is requested with the active log name so the file just written to is
@@ -276,6 +277,8 @@ namespace Mirilix.Core.Analytics
                 };
             });
         }
+
+        public void BetaException(Exception exception, string addText = null) => HandledException(exception, addText);
 
         private readonly HashSet<string> _unhandledExceptions = new();
         private const int MAX_UNHANDLED_EXCEPTIONS = 100;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using System.Linq;
 
-namespace Mirilix.Core.Analytics
+namespace Mirilix.Core.Utilities.Analytics
 {
     /// <summary>
     /// Builds the final field list: default fields, then session fields, then the category number,

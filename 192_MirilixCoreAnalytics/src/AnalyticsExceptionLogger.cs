@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.ExceptionServices;
 
-namespace Mirilix.Core.Analytics
+namespace Mirilix.Core.Utilities.Analytics
 {
     public static class AnalyticsExceptionLogger
     {

@@ -1,8 +1,8 @@
-using System;
+using System; using Mirilix.Core.Utilities.Interfaces;
 using System.Security.Cryptography;
 using System.Text;
 
-namespace Mirilix.Core.Analytics
+namespace Mirilix.Core.Utilities.Analytics
 {
     /// <summary>
     /// <para>Hasher of data for analytics. Always hashes to the same value if the same salt is provided to the constructor

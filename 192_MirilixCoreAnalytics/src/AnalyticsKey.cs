@@ -1,4 +1,4 @@
-namespace Mirilix.Core.Analytics
+namespace Mirilix.Core.Utilities.Analytics
 {
     /// <summary>
     /// Full list of keys which are used by analytics server

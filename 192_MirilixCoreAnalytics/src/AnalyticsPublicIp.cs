@@ -2,9 +2,9 @@ using System.IO;
 using System;
 using System.Net.Http;
 using System.Threading.Tasks;
-using Mirilix.Core.SharedUtilities.IO;
+using Mirilix.Core.Utilities.IO;
 
-namespace Mirilix.Core.Analytics
+namespace Mirilix.Core.Utilities.Analytics
 {
     /// <summary>
     /// Returns the public IP, preferring a cached anonymized value that is under 30 days old.
@@ -111,7 +111,7 @@ namespace Mirilix.Core.Analytics
             {
                 directory.CreateDirectory();
             }
-            _cacheFilePath = Path.Combine(directory.DirectoryPath, Cachefilename);
+            _cacheFilePath = System.IO.Path.Combine(directory.DirectoryPath, Cachefilename);
         }
 
         public PublicIpCache(string cachePath, IFileSourceFactory fileFactory)

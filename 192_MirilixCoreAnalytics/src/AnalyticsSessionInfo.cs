@@ -1,4 +1,4 @@
-namespace Mirilix.Core.Analytics
+namespace Mirilix.Core.Utilities.Analytics
 {
     public class AnalyticsSessionInfo
     {

@@ -6,9 +6,9 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using Mirilix.Core.Logger;
-using Mirilix.Core.SharedUtilities.IO;
+using Mirilix.Core.Utilities.IO;
 
-namespace Mirilix.Core.Analytics
+namespace Mirilix.Core.Utilities.Analytics
 {
     /// <summary>
     /// Appends one JSON line per event to a single open log file; write, open and close share

@@ -1,8 +1,8 @@
-using System;
+using System; using Mirilix.Core.Utilities.Interfaces;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace Mirilix.Core.Analytics
+namespace Mirilix.Core.Utilities.Analytics
 {
     /// <summary>
     /// IAnalytics used when the user has tracking turned off: it records no events except the
@@ -30,7 +30,7 @@ namespace Mirilix.Core.Analytics
 
         public IAnalyticsHasher Hasher { get; }
 
-        public void Start(IEnumerable<KeyValuePair<string, string>> sessionFields = null)
+        public void Start(IEnumerable<KeyValuePair<string, string>> sessionFields = null, IEnumerable<KeyValuePair<string, string>> startEventFields = null)
         {
             // Only the first Start call takes effect; nested calls just raise the counter.
             if (++_startCount > 1)
@@ -78,6 +78,10 @@ namespace Mirilix.Core.Analytics
         {
         }
 
+        public void BetaException(Exception exception, string addText = null)
+        {
+        }
+
         public virtual void UnhandledException(Exception exception, string eventSource)
         {
         }
@@ -100,7 +104,7 @@ namespace Mirilix.Core.Analytics
 
             try
             {
-                var fields = _eventFactory.CreateEvent(AnalyticsCategoryBase.AnalyticsPreference, new KeyValuePair<string, string>("evName", analyticsEnabled ? "Enabled" : "Disabled"));
+                var fields = _eventFactory.CreateEvent(AnalyticsCategoryBase.AnalyticsPreference, new[] { new KeyValuePair<string, string>("evName", analyticsEnabled ? "Enabled" : "Disabled") });
                 _writer.WriteEvent(DateTime.UtcNow, fields);
             }
             catch (Exception)

@@ -1,7 +1,7 @@
-using System;
+using System; using Mirilix.Core.Utilities.Interfaces;
 using System.Collections.Generic;
 
-namespace Mirilix.Core.Analytics
+namespace Mirilix.Core.Utilities.Analytics
 {
     /// <summary>
     /// Used as a null object to use for analytics calls if analytics are permanently disabled (like in revu 32bit)
@@ -18,7 +18,7 @@ namespace Mirilix.Core.Analytics
 
         public IAnalyticsHasher Hasher { get; }
 
-        public void Start(IEnumerable<KeyValuePair<string, string>> fields = null)
+        public void Start(IEnumerable<KeyValuePair<string, string>> fields = null, IEnumerable<KeyValuePair<string, string>> startEventFields = null)
         {
         }
 
@@ -47,6 +47,10 @@ namespace Mirilix.Core.Analytics
         }
 
         public void HandledException(Exception exception, string addText = null)
+        {
+        }
+
+        public void BetaException(Exception exception, string addText = null)
         {
         }
 

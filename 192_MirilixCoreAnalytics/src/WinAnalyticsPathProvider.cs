@@ -1,9 +1,9 @@
 using System;
 using System.IO;
 using System.Linq;
-using Mirilix.Core.SharedUtilities.IO;
+using Mirilix.Core.Utilities.IO;
 
-namespace Mirilix.Core.Analytics
+namespace Mirilix.Core.Utilities.Analytics
 {
     /// <summary>
     /// Provider for win analytics directories

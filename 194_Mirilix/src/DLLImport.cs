@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 using System.Security;
-using Mirilix.Utilities.SensorAPI;
+using Mirilix.Utilities.SensorAPI; using Mirilix.Windows.Utilities.SensorAPI;
 
 /// <summary>
 /// Field order and short widths must match the native timestamp layout, since it is filled by

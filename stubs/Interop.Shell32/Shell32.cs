@@ -49,11 +49,15 @@ namespace Interop.Shell32
     [ComImport, Guid("FAC32C80-CBE4-11CE-8350-444553540000"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface FolderItem
     {
-        string Name { get; }
+        string Name { get; set; }
         string Path { get; }
         object GetFolder { get; }
         bool IsFolder { get; }
         bool IsFileSystem { get; }
         bool IsBrowsable { get; }
+        // Added for 194_Mirilix (file explorer lists), members of the shell's FolderItem.
+        System.DateTime ModifyDate { get; set; }
+        int Size { get; }
+        string Type { get; }
     }
 }

@@ -8,6 +8,8 @@ using Xunit;
 
 namespace Mirilix.Tests.PluginLocalization
 {
+    using Utilities = Mirilix.Plugin.Localization.Utilities;
+
     public class PluginLocalizationTests
     {
         [Fact]

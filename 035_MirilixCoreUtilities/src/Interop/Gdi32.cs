@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 
 namespace Mirilix.Core.Utilities.Interop
 {
-	public static class GDI32
+	public static partial class GDI32
 	{
 		private const string GDI32_DLL = "gdi32.dll";
 

@@ -8,7 +8,7 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Mirilix.Core.Utilities.Interop;
 using Mirilix.Core.Utilities.Properties;
-using Mirilix.Core.Utilities.SensorAPI;
+using Mirilix.Windows.Utilities.SensorAPI;
 using Mirilix.Core.Utilities.UI.Support;
 
 namespace Mirilix.Core.Utilities.MediaFoundation
@@ -53,7 +53,7 @@ namespace Mirilix.Core.Utilities.MediaFoundation
             // Centers the mute button vertically inside the shade strip along the bottom edge; the
             // shade popup sits just above the strip.
             int btnY = this.Bottom - m_iShadeHeight / 2 - VolumeControl.VOLUME_BUTTON_SIZE / 2;
-            Graphics g = CreateGraphics();
+            System.Drawing.Graphics g = CreateGraphics();
             // Measures "100" so the level text box fits the widest percentage value.
             SizeF sizef = g.MeasureString("100", this.Font);
             int x = (int)Math.Round(sizef.Width);

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
+using Mirilix.Windows.Utilities.Plugin;
 
 namespace Mirilix.Core.Utilities.Plugin
 {

@@ -17,7 +17,7 @@ namespace Mirilix.Windows.Utilities.Extensions
                 case DialogResult.None:
                     return BBDialogResult.None;
                 case DialogResult.OK:
-                    return BBDialogResult.Ok;
+                    return BBDialogResult.OK;
                 case DialogResult.Cancel:
                     return BBDialogResult.Cancel;
                 case DialogResult.Abort:

@@ -1,4 +1,4 @@
-using System;
+using System; using Mirilix.Utilities.MediaFoundation;
 using System.Linq;
 using System.Timers;
 using System.Threading;
@@ -243,7 +243,7 @@ namespace Mirilix.Windows.Utilities.MediaFoundation
                     else
                     {
                         // Audio-only mode shows a fixed image in place of video.
-                        m_oBufferImage = Mirilix.Windows.Utilities.Properties.Resources.audio_preview_image;
+                        m_oBufferImage = Mirilix.Core.Utilities.Properties.Resources.audio_preview_image;
                         m_oPreviewControl.Invalidate();
                     }                    
 

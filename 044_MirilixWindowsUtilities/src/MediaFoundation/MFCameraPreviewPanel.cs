@@ -1,14 +1,15 @@
-using System;
+using System; using Mirilix.Utilities.MediaFoundation;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Mirilix.Windows.Utilities.Interop;
-using Mirilix.Windows.Utilities.Properties;
+using Mirilix.Core.Utilities.Properties;
 using Mirilix.Windows.Utilities.SensorAPI;
 using Mirilix.Windows.Utilities.UI.Support;
-using Mirilix.Windows.Utilities.Forms;
+using Mirilix.Core.Utilities.Interop;
+// using Mirilix.Windows.Utilities.Forms; -- that namespace stands nowhere
 
 namespace Mirilix.Windows.Utilities.MediaFoundation
 {

@@ -2,7 +2,7 @@
 
 namespace Mirilix.Windows.Utilities.Networking
 {
-  using System;
+  using System; using Mirilix.Core.Utilities.Networking;
   using System.Runtime.CompilerServices;
   using System.Runtime.InteropServices;
 

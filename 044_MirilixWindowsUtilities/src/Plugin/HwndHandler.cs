@@ -2,6 +2,7 @@ using System;
 using System.Text;
 using System.Reflection;
 using Mirilix.Windows.Utilities.Interop;
+using Mirilix.Core.Utilities.Interop;
 
 namespace Mirilix.Windows.Utilities.Plugin
 {

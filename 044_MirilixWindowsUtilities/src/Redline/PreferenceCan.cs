@@ -4,7 +4,7 @@ using System.IO;
 using System.Xml;
 
 using Mirilix.Core.Utilities;
-using Mirilix.Common.Utilities;
+using Mirilix.Core.SharedUtilities;
 
 using Microsoft.Win32;
 using System.Xml.Linq;

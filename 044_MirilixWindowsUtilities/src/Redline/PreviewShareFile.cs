@@ -137,7 +137,7 @@ namespace Mirilix.Windows.Utilities.Redline
         /// </summary>
         /// <param name="pID">ID of registry key to store</param>
         /// <param name="pFileSource">Source of the file to store</param>
-        public static void AddPreview(string pID, AFileSource pFileSource)
+        public static void AddPreview(string pID, IFileSource pFileSource)
         {
             try
             {
@@ -159,7 +159,7 @@ namespace Mirilix.Windows.Utilities.Redline
         /// </summary>
         /// <param name="pID">ID of registry key to clear</param>
         /// <param name="pFileSource">Source of the stored file</param>
-        public static void ClearPreview(string pID, AFileSource pFileSource)
+        public static void ClearPreview(string pID, IFileSource pFileSource)
         {
             try
             {

@@ -1,4 +1,4 @@
-using System;
+using System; using Mirilix.Utilities.SensorAPI;
 using System.Security;
 using System.Runtime.InteropServices;
 

@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
+using Mirilix.Utilities.SensorAPI;
 
 namespace Mirilix.Windows.Utilities.SensorAPI
 {

@@ -10,6 +10,7 @@ using System.Security.AccessControl;
 using System.Security.Principal;
 using System.Xml;
 using System.Text;
+using Mirilix.Core.Utilities.Interop;
 
 namespace Mirilix.Windows.Utilities.Server
 {

@@ -3,6 +3,7 @@ using System.Text;
 using System.Diagnostics;
 using Mirilix.Windows.Utilities.Interop;
 using System.IO;
+using Mirilix.Core.Utilities.Interop;
 
 namespace Mirilix.Windows.Utilities.Server
 {

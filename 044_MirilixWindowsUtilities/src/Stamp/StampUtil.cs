@@ -2,9 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Mirilix.Common.Utilities.IO;
+using Mirilix.Core.Utilities.IO;
 using Mirilix.Core.Localization;
 using Microsoft.Win32;
+using Mirilix.Core.Utilities;
 
 namespace Mirilix.Windows.Utilities.Stamp
 {

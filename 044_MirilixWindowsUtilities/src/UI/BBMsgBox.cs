@@ -1,8 +1,8 @@
-using System;
+using System; using Mirilix.Core.Logger;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Text;
-using Mirilix.Windows.Utilities.Properties;
+using Mirilix.Core.Utilities.Properties;
 using Mirilix.Core.Utilities.Dependencies;
 
 namespace Mirilix.Windows.Utilities.UI

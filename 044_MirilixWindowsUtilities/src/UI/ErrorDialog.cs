@@ -4,7 +4,7 @@ using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Text;
-using Mirilix.Windows.Utilities.Properties;
+using Mirilix.Core.Utilities.Properties;
 
 namespace Mirilix.Windows.Utilities.UI
 {

@@ -5,7 +5,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Threading;
-using Mirilix.Windows.Utilities.Properties;
+using Mirilix.Core.Utilities.Properties;
 
 namespace Mirilix.Windows.Utilities.UI
 {

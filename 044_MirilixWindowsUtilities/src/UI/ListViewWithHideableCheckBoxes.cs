@@ -1,4 +1,4 @@
-using System;
+using System; using Mirilix.Core.Utilities.UI;
 using System.Collections.Generic;
 using System.Windows.Forms;
 

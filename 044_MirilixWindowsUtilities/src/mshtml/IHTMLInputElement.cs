@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 using Microsoft.Win32.SafeHandles;
 using System;
 using System.Runtime.InteropServices.ComTypes;
-using Mirilix.Windows.Utilities.Web;
+using Mirilix.Core.Utilities.Web;
 
 namespace mshtml
 {

@@ -28,7 +28,7 @@ namespace Mirilix.Utilities
                             string pathRoot = Path.GetPathRoot(pFileName).Replace(@":\", "");
                             StringBuilder fullName = new StringBuilder(nLength); 
                             int ret = Mpr.WNetGetConnection(pathRoot, fullName, ref nLength);
-                            if (ret == Mpr.ERROR_CONNECTION_UNAVAILABLE)
+                            if (ret == Mpr.ERROR_CONNECTION_UNAVAIL)
                             {
                                 pFileName = pFileName.Replace(pathRoot, fullName.ToString());
                             }
@@ -55,7 +55,7 @@ namespace Mirilix.Utilities
                     // The read-only attribute is checked before trying to write, so a read-only
                     // file is reported without any write attempt.
                     if ((fInfo.Attributes & FileAttributes.ReadOnly) == FileAttributes.ReadOnly)
-                        return BBFileAccessEnum.ReadOnly;
+                        return BBFileAccessEnum.FileReadOnly;
                     else
                     {
                         try
@@ -67,7 +67,7 @@ namespace Mirilix.Utilities
                         }
                         catch (UnauthorizedAccessException)
                         {
-                            return BBFileAccessEnum.ReadOnly;
+                            return BBFileAccessEnum.FileReadOnly;
                         }
                     }
                 }
@@ -92,21 +92,21 @@ namespace Mirilix.Utilities
             }
             catch (DirectoryNotFoundException)
             {
-                return BBFileAccessEnum.DirectoryNotFound;
+                return BBFileAccessEnum.DirNotFound;
             }
             catch (UnauthorizedAccessException)
             {
                 // Access denied on the directory or the new file is reported as Invalid, not
                 // ReadOnly.
-                return BBFileAccessEnum.Invalid;
+                return BBFileAccessEnum.FileAccessDeny;
             }
             catch (Exception ex) 
             {
                 ex.ToString();
-                return BBFileAccessEnum.UnknownError;
+                return BBFileAccessEnum.UnknownAccess;
             }
 
-            return BBFileAccessEnum.ReadWrite;
+            return BBFileAccessEnum.FileReadWrite;
         }
 
         public static string GetDriveName(string pPath)
@@ -244,7 +244,7 @@ namespace Mirilix.Utilities
                     // available with no ping or existence check.
                     case Mpr.NO_ERROR:
                         return true;
-                    case Mpr.ERROR_CONNECTION_UNAVAILABLE:
+                    case Mpr.ERROR_CONNECTION_UNAVAIL:
                         // pFullPath is handed back to the caller, so callers get the resolved
                         // network path and not the drive-letter form.
                         pFullPath = pPath.Replace(pathRoot, fullName.ToString());

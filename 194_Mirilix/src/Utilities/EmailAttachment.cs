@@ -6,7 +6,7 @@ using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
 using Mirilix.Core.Utilities;
-using Mirilix.Utilities.Interop;
+using Mirilix.Utilities.Interop; using Mirilix.Core.Utilities.Interop;
 using Microsoft.Win32;
 using System.Windows.Forms;
 

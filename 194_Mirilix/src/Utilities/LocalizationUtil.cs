@@ -8,6 +8,7 @@ using System.Threading;
 using Microsoft.Win32;
 using System.IO.Compression;
 using Mirilix.Utilities.Interop;
+using Mirilix.Core.Utilities.Interop;
 
 namespace Mirilix.Utilities
 {

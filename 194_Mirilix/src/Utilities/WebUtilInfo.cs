@@ -58,7 +58,7 @@ public static class WebUtilInfo {
                 // If the 512-character buffer is too small or the drive is not a network drive,
                 // the call fails and the path is returned unchanged.
                 int error = Mirilix.Utilities.Interop.Mpr.WNetGetConnection(pOriginalPath.Substring(0, 2), sb, ref size);
-                if (error == Mirilix.Utilities.Interop.Mpr.ERROR_SUCCESS)
+                if (error == Mirilix.Utilities.Interop.Mpr.NO_ERROR)
                 {
                     DirectoryInfo di = new DirectoryInfo(pOriginalPath);
                     // GetFullPath resolves segments such as "..". Example: Z:\docs\a.pdf with Z:

@@ -1,6 +1,6 @@
 using System;
 using System.Windows.Forms;
-using Mirilix.Core.Utilities.Dependencies;
+using Mirilix.Core.Utilities.Dependencies; using Mirilix.Core.Utilities.GUI;
 
 namespace Mirilix.Utilities
 {

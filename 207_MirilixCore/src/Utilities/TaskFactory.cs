@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Mirilix.Windows.Utilities.Plugin;
 
 namespace Mirilix.Core.Utilities
 {

@@ -76,7 +76,7 @@ namespace Mirilix.Windows.Utilities.UI.Dialogs
         /// </summary>
         private string BuildFilterListFromExtensions(IEnumerable<string> pExtensions)
         {
-            var format = Properties.Resources.StrFileFilterFormat;
+            var format = Mirilix.Core.Utilities.Properties.Resources.StrFileFilterFormat;
             StringBuilder filterString = new StringBuilder();
             foreach (var ext in pExtensions)
             {

@@ -2,7 +2,7 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Drawing;
 using System.Windows.Forms;
-using Mirilix.Windows.Utilities.Properties;
+using Mirilix.Core.Utilities.Properties;
 using Mirilix.Windows.Utilities.UI.Support;
 
 

@@ -10,6 +10,7 @@ using System.Windows.Forms;
 using Mirilix.Windows.Utilities.Interop;
 using Control = System.Windows.Forms.Control;
 using Point = System.Drawing.Point;
+using Mirilix.Core.Utilities.Interop;
 
 namespace Mirilix.Windows.Utilities.UI.Support
 {

@@ -21,7 +21,7 @@ namespace Mirilix.Windows.Utilities.UI.Support
         /// </summary>
         static HighResResourceManager()
         {
-            Initialize(typeof(Properties.Resources), "Mirilix.Windows.Utilities.Properties.Resources");
+            Initialize(typeof(Mirilix.Core.Utilities.Properties.Resources), "Mirilix.Core.Utilities.Properties.Resources");
         }
 
         /// <summary>

@@ -8,14 +8,14 @@ using System.Threading;
 using System.Security.Cryptography.X509Certificates;
 
 
-namespace DradeZa.Util
+namespace Mirilix.Core.Utilities
 {
     /// <summary>
     /// Static helper for web reads, posts, uploads and downloads, address validation, URL encoding
     /// and decoding, drive-to-network path mapping and user agent strings. Every member is static,
     /// and the two regex fields are built lazily on first use.
     /// </summary>
-    public static class WebUtil
+    public static partial class WebUtil
     {
         /// <summary>
         /// Forms Key
@@ -188,6 +188,7 @@ namespace DradeZa.Util
             // throw, and any failure, including a missing key, gives false.
             get
             {
+                if (OnProxyRequiredCheck != null && OnProxyRequiredCheck()) return true;
                 try
                 {
                     using (RegistryKey key = Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Internet Settings"))
@@ -794,7 +795,7 @@ namespace DradeZa.Util
                             + @"(([0-9]{1,3}\.){3}[0-9]{1,3}" // IP addresses(IPv4) xxx.xxx.xxx.xxx allowed xxx has to be 1 - 3 digits in length and max of 255 or 999
                             + @"|" //matches either acceptable characters for an IP Address or a named IP Address
                             + @"([0-9a-z_!~*'()-]+\.)*" // domain name format for example www. that is at this point in the string
-                            + @"([0-9a-z][0-9a-z-]{0,61})?[0-9a-z]\.)" //number of sub domains allowed is 1 or more (corp. | com. |co.uk(2 separate sub domains together) .. etc
+                            + @"([0-9a-z][0-9a-z-]{0,61})?[0-9a-z]\." //number of sub domains allowed is 1 or more (corp. | com. |co.uk(2 separate sub domains together) .. etc
                             + @"[a-z]{2,6})" //min of 2 and max of 6 for tlds' country codes 
                             + @"(:[0-9]{1,4})?" //ports :8080 etc.
                             + @"((/?)|" //indicates end of url
@@ -1243,10 +1244,10 @@ namespace DradeZa.Util
                         DirectoryInfo tempFileInfo = new DirectoryInfo(pOriginalPath);
                         // Removes the root. For "Z:\docs\a.pdf" mapped to "\\server\share", this
                         // leaves "docs\a.pdf", and the result is "\\server\share\docs\a.pdf".
-                        String sTempRelPath = Path.GetFullPath(pOriginalPath).Substring(Path.GetPathRoot(pOriginalPath).Length);
+                        String sTempRelPath = System.IO.Path.GetFullPath(pOriginalPath).Substring(System.IO.Path.GetPathRoot(pOriginalPath).Length);
 
                         // combine UNC path and file path
-                        return Path.Combine(sb.ToString().TrimEnd(), sTempRelPath);
+                        return System.IO.Path.Combine(sb.ToString().TrimEnd(), sTempRelPath);
                     }
                 }
             }

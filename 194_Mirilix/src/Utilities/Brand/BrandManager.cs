@@ -10,7 +10,7 @@ namespace Mirilix.Utilities.Brand
 	/// <summary>
 	/// This is a new branding manager that is tied to the new resource bundle/strong-typed resources model.
 	/// </summary>
-	public static class BrandManager
+	public static partial class BrandManager
 	{
 		public enum BrandEnum
 		{

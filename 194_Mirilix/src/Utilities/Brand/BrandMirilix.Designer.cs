@@ -11,7 +11,7 @@ namespace Mirilix.Utilities.Brand {
     // with the /str option, or rebuild your VS project.
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "4.0.0.0")]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-    internal class BrandMirilix {
+    internal partial class BrandMirilix {
         
         private static global::System.Resources.ResourceManager resourceMan;
         

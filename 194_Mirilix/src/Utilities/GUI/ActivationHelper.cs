@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using Mirilix.Utilities.Interop;
+using Mirilix.Core.Utilities.Interop;
 
 namespace Mirilix.Utilities.GUI
 {

@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using System.Drawing;
 using Mirilix.Utilities.Interop;
+using Mirilix.Core.Utilities.Interop;
 
 namespace Mirilix.Utilities.GUI
 {
@@ -200,12 +201,12 @@ namespace Mirilix.Utilities.GUI
                         // Get the working area the combobox is in, instead of only this screen.
                         Rectangle workingArea = Screen.GetWorkingArea(_box);
 
-                        if (bounds.right > workingArea.Right)
+                        if (bounds.Right > workingArea.Right)
                         {
                             // Moves the list left by exactly its overflow and keeps its size. A
                             // right edge of 1100 against a working area ending at 1024 moves it 76
                             // pixels left.
-                            User32.MoveWindow(comboBoxListHandle, bounds.left - (bounds.right - workingArea.Right), bounds.top, bounds.right - bounds.left, bounds.bottom - bounds.top, true);
+                            User32.MoveWindow(comboBoxListHandle, bounds.Left - (bounds.Right - workingArea.Right), bounds.Top, bounds.Right - bounds.Left, bounds.Bottom - bounds.Top, true);
                         }
                     }
                 }

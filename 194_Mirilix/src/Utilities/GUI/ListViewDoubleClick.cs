@@ -46,7 +46,7 @@ namespace Mirilix.Utilities.GUI
     {
       if (!DoubleClickDoesCheck && CheckBoxes)
       {
-        Interop.User32.NMHDR notifyMessage = (Mirilix.Utilities.Interop.User32.NMHDR)Marshal.PtrToStructure(m.LParam, typeof(Mirilix.Utilities.Interop.User32.NMHDR));
+        Mirilix.Core.Utilities.Interop.User32.NMHDR notifyMessage = (Mirilix.Core.Utilities.Interop.User32.NMHDR)Marshal.PtrToStructure(m.LParam, typeof(Mirilix.Core.Utilities.Interop.User32.NMHDR));
         if (notifyMessage.code == NM_DBLCLK)
         {
           doingCheck = true;

@@ -1,6 +1,6 @@
 namespace Mirilix.Utilities.GUI
 {
-    using Mirilix.Utilities.Extensions;
+    using Mirilix.Core.Utilities.Extensions;
     using System.Drawing;
 
     /// <summary>

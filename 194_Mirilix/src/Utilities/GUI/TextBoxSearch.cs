@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using Mirilix.Utilities.Interop;
 using Mirilix.Utilities.GUI.Support;
 using Mirilix.Utilities.Properties;
+using Mirilix.Core.Utilities.Interop;
 
 namespace Mirilix.Utilities.GUI
 {

@@ -1,5 +1,5 @@
 using System;
-using System.Runtime.InteropServices;
+using System.Runtime.InteropServices; using Mirilix.Core.Utilities.Interop;
 
 namespace Mirilix.Utilities.Interop
 {

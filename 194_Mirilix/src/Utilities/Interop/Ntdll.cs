@@ -5,7 +5,7 @@ namespace Mirilix.Utilities.Interop
   /// <summary>
   /// Access to process information through the native process query call.
   /// </summary>
-  public static class Ntdll
+  public static partial class Ntdll
   {
     /// <summary>
     /// Fields are 32-bit ints, so this layout matches only a 32-bit process.

@@ -8,7 +8,7 @@ namespace Mirilix.Utilities.Properties {
     // with the /str option, or rebuild your VS project.
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "4.0.0.0")]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-    internal class Resources {
+    internal partial class Resources {
         
         /// <summary>
         /// Cached manager, created on first read of ResourceManager and kept for the life of the

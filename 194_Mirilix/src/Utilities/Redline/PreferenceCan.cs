@@ -7,7 +7,9 @@ using Mirilix.Utilities;
 using System.Security.Permissions;
 using Microsoft.Win32;
 using Mirilix.Utilities.Interop;
-using Mirilix.Utilities.Globalization;
+using Mirilix.Core.Utilities.Interop;
+using Mirilix.Core.SharedUtilities;
+// using Mirilix.Utilities.Globalization; -- that namespace stands nowhere
 
 namespace Mirilix.Utilities.Redline
 {

@@ -7,6 +7,7 @@ using System.Xml;
 using Microsoft.Win32;
 using System.Windows.Forms;
 using System.Diagnostics;
+using Mirilix.Core.Utilities.Interop;
 
 namespace Mirilix.Utilities.Server
 {

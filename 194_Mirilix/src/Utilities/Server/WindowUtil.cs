@@ -2,6 +2,7 @@ using System;
 using System.Text;
 using System.IO;
 using Mirilix.Utilities.Interop;
+using Mirilix.Core.Utilities.Interop;
 
 namespace Mirilix.Utilities.Server
 {

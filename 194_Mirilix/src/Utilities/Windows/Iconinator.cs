@@ -221,7 +221,7 @@ namespace Mirilix.Utilities.Windows
                 // ExtractIconEx fills the large-icon array before the small one. The names are
                 // swapped here: the large handle is read as "smallIcon" and the small handle as
                 // "largeIcon".
-                UInt32 i = Mirilix.Utilities.Interop.Shell32.ExtractIconEx(Environment.SystemDirectory+"\\shell32.dll",pID,smallIconPtr,largeIconPtr,1);
+                UInt32 i = Mirilix.Core.Utilities.Interop.Shell32.ExtractIconEx(Environment.SystemDirectory+"\\shell32.dll",pID,smallIconPtr,largeIconPtr,1);
 
                 if(largeIconPtr[0] == System.IntPtr.Zero) throw new System.Exception();
                 smallIcon = Icon.FromHandle(largeIconPtr[0]);
@@ -273,7 +273,7 @@ namespace Mirilix.Utilities.Windows
             // full path for .lnk files, because each shortcut can show its own icon.
             string fileExt =null;
             UInt32 dwFileAttributes;
-            Interop.Shell32.SHGFI flags = Interop.Shell32.SHGFI.SHGFI_USEFILEATTRIBUTES;
+            Mirilix.Core.Utilities.Interop.Shell32.SHGFI flags = Mirilix.Core.Utilities.Interop.Shell32.SHGFI.SHGFI_USEFILEATTRIBUTES;
 
             if(pIsFodler)
             {
@@ -330,16 +330,16 @@ namespace Mirilix.Utilities.Windows
 
                 //the icon is not in our cache so create a new entry for it
                 
-                Interop.Shell32.SHFILEINFO shfi = new Interop.Shell32.SHFILEINFO(true);
+                Mirilix.Core.Utilities.Interop.Shell32.SHFILEINFO shfi = new Mirilix.Core.Utilities.Interop.Shell32.SHFILEINFO(true);
                 int shfiSize = Marshal.SizeOf(shfi);
-                Interop.Shell32.SHGFI flagsLargeIcon;
+                Mirilix.Core.Utilities.Interop.Shell32.SHGFI flagsLargeIcon;
                 Icon smallIcon =null;
                 Icon largeIcon=null;
-                flagsLargeIcon   = flags | Interop.Shell32.SHGFI.SHGFI_ICON | Interop.Shell32.SHGFI.SHGFI_SMALLICON;
+                flagsLargeIcon   = flags | Mirilix.Core.Utilities.Interop.Shell32.SHGFI.SHGFI_ICON | Mirilix.Core.Utilities.Interop.Shell32.SHGFI.SHGFI_SMALLICON;
 
                 // SHGFI_USEFILEATTRIBUTES makes the shell choose the icon from the name and the
                 // attribute value without reading the file.
-                Interop.Shell32.SHGetFileInfo(path,dwFileAttributes,out shfi,(uint)shfiSize,flagsLargeIcon);
+                Mirilix.Core.Utilities.Interop.Shell32.SHGetFileInfo(path,dwFileAttributes,out shfi,(uint)shfiSize,flagsLargeIcon);
                 if( shfi.hIcon==System.IntPtr.Zero)
                     throw new System.Exception();
 
@@ -357,8 +357,8 @@ namespace Mirilix.Utilities.Windows
                 {
                     //try to extract a large icon - if the function returns no errors, add it to the
                     //large image list - else use the small icon for both types                    
-                    flagsLargeIcon   = flags | Interop.Shell32.SHGFI.SHGFI_ICON;
-                    Interop.Shell32.SHGetFileInfo(path,dwFileAttributes,out shfi,(uint)shfiSize,flagsLargeIcon);
+                    flagsLargeIcon   = flags | Mirilix.Core.Utilities.Interop.Shell32.SHGFI.SHGFI_ICON;
+                    Mirilix.Core.Utilities.Interop.Shell32.SHGetFileInfo(path,dwFileAttributes,out shfi,(uint)shfiSize,flagsLargeIcon);
                     if( shfi.hIcon==System.IntPtr.Zero)
                         throw new System.Exception();
 
@@ -415,7 +415,7 @@ namespace Mirilix.Utilities.Windows
             string fileExt=null;
             string path = pFolderItem.Path;
             UInt32 dwFileAttributes;
-            Interop.Shell32.SHGFI flags = Interop.Shell32.SHGFI.SHGFI_USEFILEATTRIBUTES;
+            Mirilix.Core.Utilities.Interop.Shell32.SHGFI flags = Mirilix.Core.Utilities.Interop.Shell32.SHGFI.SHGFI_USEFILEATTRIBUTES;
 
             // Any path that contains the network neighbourhood folder name is treated as a
             // shortcut and never gets the plain folder icon.
@@ -440,7 +440,7 @@ namespace Mirilix.Utilities.Windows
                 {
                     // For these items the USEFILEATTRIBUTES flag is dropped, so the shell reads
                     // the real item rather than guessing from its name.
-                    flags = Interop.Shell32.SHGFI.SHGFI_LARGEICON;
+                    flags = Mirilix.Core.Utilities.Interop.Shell32.SHGFI.SHGFI_LARGEICON;
                 }
 
                 fileExt = Path.GetExtension(path).ToLower();
@@ -464,14 +464,14 @@ namespace Mirilix.Utilities.Windows
 
                 //the icon is not in our cache so create a new entry for it
                 
-                Interop.Shell32.SHFILEINFO shfi = new Interop.Shell32.SHFILEINFO(true);
+                Mirilix.Core.Utilities.Interop.Shell32.SHFILEINFO shfi = new Mirilix.Core.Utilities.Interop.Shell32.SHFILEINFO(true);
                 int shfiSize = Marshal.SizeOf(shfi);
-                Interop.Shell32.SHGFI flagsLargeIcon;
+                Mirilix.Core.Utilities.Interop.Shell32.SHGFI flagsLargeIcon;
                 Icon smallIcon =null;
                 Icon largeIcon=null;
-                flagsLargeIcon   = flags | Interop.Shell32.SHGFI.SHGFI_ICON | Interop.Shell32.SHGFI.SHGFI_SMALLICON;
+                flagsLargeIcon   = flags | Mirilix.Core.Utilities.Interop.Shell32.SHGFI.SHGFI_ICON | Mirilix.Core.Utilities.Interop.Shell32.SHGFI.SHGFI_SMALLICON;
 
-                Interop.Shell32.SHGetFileInfo(path,dwFileAttributes,out shfi,(uint)shfiSize,flagsLargeIcon);
+                Mirilix.Core.Utilities.Interop.Shell32.SHGetFileInfo(path,dwFileAttributes,out shfi,(uint)shfiSize,flagsLargeIcon);
                 if( shfi.hIcon==System.IntPtr.Zero)
                     throw new System.Exception();
 
@@ -486,8 +486,8 @@ namespace Mirilix.Utilities.Windows
                 {
                     //try to extract a large icon - if the function returns no errors, add it to the
                     //large image list - else use the small icon for both types                    
-                    flagsLargeIcon   = flags | Interop.Shell32.SHGFI.SHGFI_ICON;
-                    Interop.Shell32.SHGetFileInfo(path,dwFileAttributes,out shfi,(uint)shfiSize,flagsLargeIcon);
+                    flagsLargeIcon   = flags | Mirilix.Core.Utilities.Interop.Shell32.SHGFI.SHGFI_ICON;
+                    Mirilix.Core.Utilities.Interop.Shell32.SHGetFileInfo(path,dwFileAttributes,out shfi,(uint)shfiSize,flagsLargeIcon);
                     if( shfi.hIcon==System.IntPtr.Zero)
                         throw new System.Exception();
 

@@ -70,7 +70,7 @@ namespace Mirilix.Utilities.Windows
 
         public bool Execute(string pVerb,string pPath, string pParams)
         {
-            Interop.Shell32.SHELLEXECUTEINFO info = new Interop.Shell32.SHELLEXECUTEINFO();
+            Mirilix.Core.Utilities.Interop.Shell32.SHELLEXECUTEINFO info = new Mirilix.Core.Utilities.Interop.Shell32.SHELLEXECUTEINFO();
             info.cbSize = Marshal.SizeOf(info);
             info.lpVerb = pVerb;
             // A value of 0x0C also takes in SEE_MASK_INVOKEIDLIST, so verbs such as "properties"
@@ -81,7 +81,7 @@ namespace Mirilix.Utilities.Windows
             info.lpDirectory = _WorkingFolder;
             info.lpParameters = pParams;
 
-            bool result = Interop.Shell32.ShellExecuteEx(info);
+            bool result = Mirilix.Core.Utilities.Interop.Shell32.ShellExecuteEx(info);
             return result;
             
         }

@@ -78,7 +78,7 @@ namespace Mirilix.Utilities.Windows
 
         public bool DoOperation(IntPtr pHwnd, FileOperations pFileOpt, string[] pSourceFiles, string[] pDestFiles, FileOperationFlags pFlags)
         {
-            Interop.Shell32.SHFILEOPSTRUCT fileOpStruct = new Interop.Shell32.SHFILEOPSTRUCT();
+            Mirilix.Core.Utilities.Interop.Shell32.SHFILEOPSTRUCT fileOpStruct = new Mirilix.Core.Utilities.Interop.Shell32.SHFILEOPSTRUCT();
             fileOpStruct.hwnd = pHwnd;
             fileOpStruct.wFunc = (uint)pFileOpt;
             string pFrom =CombineStringArray(pSourceFiles);
@@ -91,7 +91,7 @@ namespace Mirilix.Utilities.Windows
             fileOpStruct.fAnyOperationsAborted =0;
             fileOpStruct.hNameMappings = IntPtr.Zero;
             fileOpStruct.fFlags = (ushort)pFlags;
-            int returnVal = Interop.Shell32.SHFileOperation(ref fileOpStruct);
+            int returnVal = Mirilix.Core.Utilities.Interop.Shell32.SHFileOperation(ref fileOpStruct);
 
             // The unmanaged buffers are freed only after SHFileOperation returns, because the
             // shell reads them during the call.
@@ -100,7 +100,7 @@ namespace Mirilix.Utilities.Windows
 
             // This broadcasts a change to every shell event so that open views refresh, whether or
             // not the operation succeeded.
-            Interop.Shell32.SHChangeNotify(0x7FFFFFFF, 3, IntPtr.Zero, IntPtr.Zero); //SHCNE_ALLEVENTS, SHCNF_DWORD
+            Mirilix.Core.Utilities.Interop.Shell32.SHChangeNotify(0x7FFFFFFF, 3, IntPtr.Zero, IntPtr.Zero); //SHCNE_ALLEVENTS, SHCNF_DWORD
 
         if(returnVal != 0)
         {

@@ -9,7 +9,7 @@ namespace Mirilix.Core.Utilities.Interop
     /// input). Written here because the tree declares no User32 class in this namespace; only the
     /// members the callers use, each one the plain Win32 entry point or structure.
     /// </summary>
-    public static class User32
+    public static partial class User32
     {
         private const string USER32_DLL = "user32.dll";
 

@@ -9,7 +9,7 @@ using System.Drawing.Drawing2D;
 using System.Runtime.InteropServices;
 
 using Mirilix.Core.Logger;
-using Mirilix.Core.Utilities.SensorAPI;
+using Mirilix.Windows.Utilities.SensorAPI;
 using Mirilix.Core.Utilities.Dependencies;
 
 namespace Mirilix.Core.Utilities.MediaFoundation
@@ -667,7 +667,7 @@ namespace Mirilix.Core.Utilities.MediaFoundation
                     Bitmap smallBitmap = new Bitmap(newWidth, newHeight);
                     smallBitmap.SetResolution(bitmap.HorizontalResolution, bitmap.VerticalResolution);
 
-                    using (Graphics gr = Graphics.FromImage(smallBitmap))
+                    using (System.Drawing.Graphics gr = System.Drawing.Graphics.FromImage(smallBitmap))
                     {
                         gr.CompositingQuality = CompositingQuality.HighQuality;
                         gr.InterpolationMode = InterpolationMode.HighQualityBicubic;

@@ -1,6 +1,6 @@
 namespace Mirilix.Utilities.GUI.Bar
 {
-	using Mirilix.COM.Interfaces.Controls;
+	// using Mirilix.COM.Interfaces.Controls; -- that namespace stands nowhere
 	using Mirilix.Core.Utilities;
 	using Mirilix.Utilities.GUI.Support;
 

@@ -8,7 +8,7 @@ namespace Mirilix.Utilities.GUI.Bar
 	/// Button with a separate drop down area on its right side.
 	/// Clicking the arrow opens the drop down, clicking the rest acts as a normal button.
 	/// </summary>
-	public class ButtonSplit : ButtonDropDown
+	public partial class ButtonSplit : ButtonDropDown
 	{
 		#region Members
 

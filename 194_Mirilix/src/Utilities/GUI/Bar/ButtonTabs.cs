@@ -7,6 +7,7 @@ using Mirilix.Utilities.GUI.Support;
 using Mirilix.Utilities.Interop;
 using Mirilix.Utilities.Properties;
 using Microsoft.Win32;
+using Mirilix.Core.Utilities.Interop;
 
 namespace Mirilix.Utilities.GUI.Bar
 {

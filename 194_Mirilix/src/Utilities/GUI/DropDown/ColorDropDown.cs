@@ -5,6 +5,8 @@ using System.Drawing;
 using System.Windows.Forms;
 using Mirilix.Utilities.GUI.Support;
 using Mirilix.Utilities.Interop;
+using Mirilix.Core.Utilities.Interop;
+using Mirilix.Windows.Utilities.UI.DropDown;
 
 namespace Mirilix.Utilities.GUI.DropDown
 {
@@ -241,7 +243,7 @@ namespace Mirilix.Utilities.GUI.DropDown
 
          // This must run after OnProcessOpening so that custom colors and the active color set by
          // the handler are used for the preselection.
-         this.iControl.UpdateSelection();
+         this.iControl.ProcessOpening();
       }
 
       /// <summary> Keeps the dropdown open when focus moves back to the form that owns it. </summary>

@@ -27,8 +27,8 @@ namespace Mirilix.Utilities.GUI.Resolution
         public SizeF Create(float pWidth, float pHeight)
         {
             // Casting to int drops any fraction before scaling, so 10.7 is scaled as 10.
-            int newWidth = ((int)pWidth).ScaleUIHiRes();
-            int newHeight = ((int)pHeight).ScaleUIHiRes();
+            int newWidth = Support.FormsUtil.ScaleUIHiRes((int)pWidth);
+            int newHeight = Support.FormsUtil.ScaleUIHiRes((int)pHeight);
             // The result is an integer Size widened to SizeF, so every returned dimension is a
             // whole number.
             return new Size(newWidth, newHeight);

@@ -1,3 +1,4 @@
+using Mirilix.Core.Utilities.Interop;
 namespace Mirilix.Utilities.GUI.Support
 {
     using Mirilix.Utilities.Interop;

@@ -17,7 +17,7 @@ namespace Mirilix.Utilities.GUI.Support
         {
             // Each constructor scales the arrow section width after the base constructor runs, so
             // the width tracks the screen resolution whichever overload is used.
-            DropDownButtonWidth = DropDownButtonWidth.ScaleUIHiRes();
+            DropDownButtonWidth = FormsUtil.ScaleUIHiRes(DropDownButtonWidth);
         }
 
         /// <summary>
@@ -27,7 +27,7 @@ namespace Mirilix.Utilities.GUI.Support
         public NorraReltripSplitButton(Image pImage)
             : base(pImage)
         {
-            DropDownButtonWidth = DropDownButtonWidth.ScaleUIHiRes();
+            DropDownButtonWidth = FormsUtil.ScaleUIHiRes(DropDownButtonWidth);
         }
 
         /// <summary>
@@ -38,7 +38,7 @@ namespace Mirilix.Utilities.GUI.Support
         public NorraReltripSplitButton(string pText, Image pImage)
             : base(pText, pImage)
         {
-            DropDownButtonWidth = DropDownButtonWidth.ScaleUIHiRes();
+            DropDownButtonWidth = FormsUtil.ScaleUIHiRes(DropDownButtonWidth);
         }
 
         /// <summary>
@@ -50,7 +50,7 @@ namespace Mirilix.Utilities.GUI.Support
         public NorraReltripSplitButton(string pText, Image pImage, EventHandler pOnClick)
             : base(pText, pImage, pOnClick)
         {
-            DropDownButtonWidth = DropDownButtonWidth.ScaleUIHiRes();
+            DropDownButtonWidth = FormsUtil.ScaleUIHiRes(DropDownButtonWidth);
         }
 
         /// <summary>
@@ -62,7 +62,7 @@ namespace Mirilix.Utilities.GUI.Support
         public NorraReltripSplitButton(string pText, Image pImage, params ToolStripItem[] pItems)
             : base(pText, pImage, pItems)
         {
-            DropDownButtonWidth = DropDownButtonWidth.ScaleUIHiRes();
+            DropDownButtonWidth = FormsUtil.ScaleUIHiRes(DropDownButtonWidth);
         }
 
         /// <summary>

@@ -11,7 +11,7 @@ namespace Mirilix.Core.Utilities.Client.Handlers
         private readonly TimeSpan[] _waitTimes;
         private readonly int _retryCount;
 
-        public WaitAndRetryHandler(TimeSpan[] waitTimes)
+        public WaitAndRetryHandler(params TimeSpan[] waitTimes)
         {
             _waitTimes = waitTimes ?? throw new ArgumentNullException(nameof(waitTimes));
             // The number of retries equals the number of wait times. With two waits, the request

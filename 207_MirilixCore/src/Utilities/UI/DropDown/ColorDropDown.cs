@@ -7,6 +7,7 @@ using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 
 using UserWin32 = Mirilix.Core.Utilities.Interop.User32;
+using Mirilix.Windows.Utilities.UI.DropDown;
 
 namespace Mirilix.Core.Utilities.UI.DropDown
 {
@@ -270,7 +271,7 @@ namespace Mirilix.Core.Utilities.UI.DropDown
 				if (TRANSPARENT_BITMAP == null || TRANSPARENT_BITMAP.Width != width || TRANSPARENT_BITMAP.Height != height)
 				{
 					TRANSPARENT_BITMAP = new Bitmap(width, height);
-					var pGraphics = Graphics.FromImage(TRANSPARENT_BITMAP);
+					var pGraphics = System.Drawing.Graphics.FromImage(TRANSPARENT_BITMAP);
 					pGraphics.Clear(Color.Transparent);
 					pGraphics.SmoothingMode = SmoothingMode.AntiAlias;
 					var pPen = new Pen(Color.Red, 2);

@@ -1,0 +1,12 @@
+// Written for the build: WebUtilInfo (194 and 207) installs a proxy check through
+// WebUtil.OnProxyRequiredCheck / WebUtil.HandlerProxyRequired, which stand nowhere in the tree.
+// ProxyRequired asks the installed check first.
+namespace Mirilix.Core.Utilities
+{
+    public static partial class WebUtil
+    {
+        public delegate bool HandlerProxyRequired();
+
+        public static HandlerProxyRequired OnProxyRequiredCheck;
+    }
+}

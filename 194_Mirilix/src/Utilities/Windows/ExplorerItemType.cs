@@ -1,0 +1,7 @@
+// Written for the build: Interop.Shell32.cs names ExplorerItemType, which stands in this part nowhere
+// (239_MirilixWindows has the same internal enum for its own use).
+namespace Mirilix.Utilities.Windows
+{
+    // One of these is returned for each TreeView double-click
+    internal enum ExplorerItemType { FILE, FOLDER, SPECIAL };
+}
