@@ -1,4 +1,5 @@
 using Mirilix.Core.Analytics;
+using Mirilix.Core.Utilities.Interfaces;
 using Mirilix.Core.Utilities;
 using Mirilix.Windows.Deployment.Localization.Properties;
 using System;

@@ -1,4 +1,5 @@
 using Mirilix.Core.Analytics;
+using Mirilix.Core.Utilities.Interfaces;
 
 namespace Mirilix.Windows.Deployment.Models
 {
