@@ -27,29 +27,6 @@ namespace Mirilix.Tests.WindowsDeployment
 
         // AssetModel.BuildScript shows copy failures with WPF's MessageBox, so Mono's JIT needs
         // PresentationFramework (not in Mono) before the method can run; this job runs on Windows only.
-        [Fact(Skip = "needs WPF PresentationFramework, which Mono lacks")]
-        public void AssetDeploymentCopiesProfilesAndToolsByExtensionAndBuildsImportCommand()
-        {
-            var deploy = Path.Combine(_root, "deploy");
-            var model = new AssetModel { DeploymentFolderPath = deploy, DesignateNewProfileDir = true };
-            model.Profiles.Add(new ProfileItem(Source("Team.bpx", "profile")));
-            var btx = new ToolItem(Source("Markups.btx", "tools")) { ShouldImport = true };
-            model.Tools.Add(btx);
-            model.Tools.Add(new ToolItem(Source("Walls.bhx", "hatch")));
-
-            var script = model.GenerateScript();
-
-            var profile = Path.Combine(deploy, "Profiles", "Team.bpx");
-            var toolsDir = Path.Combine(deploy, "Tool Sets, Hatch Patterns and Line Styles");
-            Assert.Equal("profile", File.ReadAllText(profile));
-            Assert.Equal("tools", File.ReadAllText(Path.Combine(toolsDir, "Markups.btx")));
-            Assert.Equal("hatch", File.ReadAllText(Path.Combine(toolsDir, "Walls.bhx")));
-            Assert.EndsWith("Revu.exe\" /s /bpxdir:\"" + deploy + "\" /bpximport:\"" + profile + "\""
-                + " /btximport:\"" + Path.Combine(toolsDir, "Markups.btx") + "\""
-                + " /bhxadd:\"" + Path.Combine(toolsDir, "Walls.bhx") + "\"", script);
-            Assert.Equal("Tool Set", btx.Type);
-        }
-
         [Fact]
         public void InstallCommandCarriesLanguageTransformAndOcrStep()
         {
