@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Plugin;
+using ConvertFileEvent = Mirilix.Windows.Utilities.Plugin.ConvertFileEvent;
 
 namespace Mirilix.Brewery
 {
@@ -97,7 +98,7 @@ namespace Mirilix.Brewery
             m_oFileTypeDescMap.Add(ConverterFileType.PNG, Mirilix.Plugin.Localization.CoreLoc.Translated.FileTypeDescPNG);
             m_oFileTypeDescMap.Add(ConverterFileType.PNM, Mirilix.Plugin.Localization.CoreLoc.Translated.FileTypeDescPNM);
             m_oFileTypeDescMap.Add(ConverterFileType.PCX, Mirilix.Plugin.Localization.CoreLoc.Translated.FileTypeDescPCX);
-            m_oFileTypeDescMap.Add(ConverterFileType.PS, Mirilix.Plugin.Localization.CoreLoc.Translated.FileTypeDescPostscript);
+            m_oFileTypeDescMap.Add(ConverterFileType.Postscript, Mirilix.Plugin.Localization.CoreLoc.Translated.FileTypeDescPostscript);
             m_oFileTypeDescMap.Add(ConverterFileType.EPS, Mirilix.Plugin.Localization.CoreLoc.Translated.FileTypeDescEPS);
             m_oFileTypeDescMap.Add(ConverterFileType.DWF, Mirilix.Plugin.Localization.CoreLoc.Translated.FileTypeDescDWF);
             m_oFileTypeDescMap.Add(ConverterFileType.GIF, Mirilix.Plugin.Localization.CoreLoc.Translated.FileTypeDescGIF);
@@ -108,11 +109,11 @@ namespace Mirilix.Brewery
         {
             // Cleared first for the same reason: a second Add of a key throws ArgumentException.
             m_oColorDepthMap.Clear();
-            m_oColorDepthMap.Add(ConverterColorDepth.COLORDEPTH_AUTO, Mirilix.Plugin.Localization.CoreLoc.Translated.ColorSettingTrue);
-            m_oColorDepthMap.Add(ConverterColorDepth.COLORDEPTH_256COLORS, Mirilix.Plugin.Localization.CoreLoc.Translated.ColorDepthDesc256Color);
-            m_oColorDepthMap.Add(ConverterColorDepth.COLORDEPTH_16COLORS, Mirilix.Plugin.Localization.CoreLoc.Translated.ColorDepthDesc16Color);
-            m_oColorDepthMap.Add(ConverterColorDepth.COLORDEPTH_GRAY, Mirilix.Plugin.Localization.CoreLoc.Translated.ColorSettingGray);
-            m_oColorDepthMap.Add(ConverterColorDepth.COLORDEPTH_BLACKANDWHITE, Mirilix.Plugin.Localization.CoreLoc.Translated.ColorSettingMono);
+            m_oColorDepthMap.Add(ConverterColorDepth.c24BitColor, Mirilix.Plugin.Localization.CoreLoc.Translated.ColorSettingTrue);
+            m_oColorDepthMap.Add(ConverterColorDepth.c256Color, Mirilix.Plugin.Localization.CoreLoc.Translated.ColorDepthDesc256Color);
+            m_oColorDepthMap.Add(ConverterColorDepth.c16Color, Mirilix.Plugin.Localization.CoreLoc.Translated.ColorDepthDesc16Color);
+            m_oColorDepthMap.Add(ConverterColorDepth.cGrayScale, Mirilix.Plugin.Localization.CoreLoc.Translated.ColorSettingGray);
+            m_oColorDepthMap.Add(ConverterColorDepth.cMonochrome, Mirilix.Plugin.Localization.CoreLoc.Translated.ColorSettingMono);
         }
 
         internal AConverter()
@@ -138,7 +139,7 @@ namespace Mirilix.Brewery
             m_oFileExtMap.Add(ConverterFileType.PNG, ".png");
             m_oFileExtMap.Add(ConverterFileType.PNM, ".pnm");
             m_oFileExtMap.Add(ConverterFileType.PCX, ".pcx");
-            m_oFileExtMap.Add(ConverterFileType.PS, ".ps");
+            m_oFileExtMap.Add(ConverterFileType.Postscript, ".ps");
             m_oFileExtMap.Add(ConverterFileType.EPS, ".eps");
             m_oFileExtMap.Add(ConverterFileType.DWF, ".dwf");
             m_oFileExtMap.Add(ConverterFileType.GIF, ".gif");
@@ -161,7 +162,7 @@ namespace Mirilix.Brewery
             m_oFileTypeMap.Add(".png", ConverterFileType.PNG);
             m_oFileTypeMap.Add(".pnm", ConverterFileType.PNM);
             m_oFileTypeMap.Add(".pcx", ConverterFileType.PCX);
-            m_oFileTypeMap.Add(".ps", ConverterFileType.PS);
+            m_oFileTypeMap.Add(".ps", ConverterFileType.Postscript);
             m_oFileTypeMap.Add(".eps", ConverterFileType.EPS);
             m_oFileTypeMap.Add(".dwf", ConverterFileType.DWF);
             m_oFileTypeMap.Add(".gif", ConverterFileType.GIF);
@@ -249,7 +250,7 @@ namespace Mirilix.Brewery
                 Hashtable pSubCollection = new Hashtable();
                 // A newly added type offers only Auto at first, and callers add further depths to
                 // this inner table.
-                pSubCollection.Add(ConverterColorDepth.COLORDEPTH_AUTO, ""); // start with Auto and then let the client append more
+                pSubCollection.Add(ConverterColorDepth.c24BitColor, ""); // start with Auto and then let the client append more
                 m_oDriveFileTypeColorDepthMap.Add(pFileType, pSubCollection);
             }
         }

@@ -1,7 +1,6 @@
 #region Using Directives
 
 using Mirilix.Brewery;
-using Mirilix.Brewery.Forms;
 using Mirilix.Utilities;
 
 using System.Runtime.InteropServices;

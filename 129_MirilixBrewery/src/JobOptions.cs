@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using Mirilix;
 using Mirilix.Core.Utilities;
-using PsDoc;
 using Mirilix.Brewery.PDFMark;
 using System.Text;
 using System.Collections;
@@ -46,7 +45,7 @@ namespace Mirilix.Brewery
 		public const double							DEFAULT_WIDTH							= -1;
 		public const int							DEFAULT_IMAGE_RESOLUTION				= 72;
 		public const PbPsOrientationEnu				DEFAULT_ORIENTATION						= PbPsOrientationEnu.Default;
-		public const ConverterImageCompression		DEFAULT_IMAGE_COMPRESSION				= ConverterImageCompression.ccFlate;
+		public const ConverterImageCompression		DEFAULT_IMAGE_COMPRESSION				= ConverterImageCompression.Flate;
 		public const int							DEFAULT_JPEG_QUALITY					= 75;
 		public const int							DEFAULT_IMAGE_ALIAS_TEXT				= 2;
 		public const int							DEFAULT_IMAGE_ALIAS_GRAPHICS			= 2;
@@ -393,6 +392,8 @@ namespace Mirilix.Brewery
 		{
 			return (int)Orient;
 		}
+		// The rotation the user asked for (PageRotation.GhostScriptPageRotation sets it).
+		public int UserRotation { get; set; }
 		public PbPsOrientationEnu Orient
 		{
 			set
@@ -968,6 +969,8 @@ namespace Mirilix.Brewery
 				{
 					return false;
 				}
+				// Parse reads a value up to '\r': keep CRLF lines on every platform (Mono writes LF).
+				sw.NewLine = "\r\n";
 
 				sw.WriteLine(KEY_HEIGHT + " " + Utilities.STR(m_dHeight));
 				sw.WriteLine(KEY_WIDTH + " " + Utilities.STR(m_dWidth));
@@ -1120,13 +1123,13 @@ namespace Mirilix.Brewery
 				// resolution or orientation differs from its "off" value, so that a default file
 				// adds nothing after the copied options. Orientation Default and Auto both count
 				// here, but only values strictly between them reach setpagedevice.
-				if(m_eImageCompression > ConverterImageCompression.ccNone || m_iImageResolution > 0 || m_eOrient > PbPsOrientationEnu.Default)
+				if(m_eImageCompression > ConverterImageCompression.Default || m_iImageResolution > 0 || m_eOrient > PbPsOrientationEnu.Default)
 				{
 					TargetPsSW.WriteLine("");
 					TargetPsSW.WriteLine("%DistillerParameter Mods");
 					TargetPsSW.WriteLine("<<");
 
-					if (m_eImageCompression == ConverterImageCompression.ccFlate)
+					if (m_eImageCompression == ConverterImageCompression.Flate)
 					{
 						TargetPsSW.WriteLine("/EncodeColorImages true");
 						TargetPsSW.WriteLine("/AutoFilterColorImages false");
@@ -1143,7 +1146,7 @@ namespace Mirilix.Brewery
 						TargetPsSW.WriteLine("  /K -1");
 						TargetPsSW.WriteLine("  >>");
 					}
-					else if (m_eImageCompression == ConverterImageCompression.ccJpeg)
+					else if (m_eImageCompression == ConverterImageCompression.JPEG)
 					{
 						TargetPsSW.WriteLine("/EncodeColorImages true");
 						TargetPsSW.WriteLine("/AutoFilterColorImages false");

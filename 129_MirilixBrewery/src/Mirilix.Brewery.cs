@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using System.IO;
 using Mirilix.Core.Graphics;
-using Mirilix.Core.Utilities.Geometry;
 using Mirilix.Core.Utilities.IO;
 using Mirilix.Core.Logger;
 

@@ -39,7 +39,7 @@ namespace Mirilix.Brewery
 		/// <returns></returns>
 		public bool AppendJobOptionsPostScript(StreamWriter TargetPsSW)
 		{
-			if (m_JobOptions != null) return m_JobOptions.WriteJobOptionInlinePostScript(TargetPsSW);
+			if (m_JobOptions != null) return m_JobOptions.AppendPostScript(TargetPsSW);
 			return true;
 		}
 
@@ -79,7 +79,7 @@ namespace Mirilix.Brewery
 				}
 				if (m_JobOptions != null)
 				{
-					m_JobOptions.WriteJobOptions(TargetPsSW);
+					m_JobOptions.AppendTransparentcyPostScript(TargetPsSW);
 				}
 				if (line != null)
 				{
@@ -105,7 +105,7 @@ namespace Mirilix.Brewery
 			{
 				// catch any exception
 				// may be locked, whatever
-				PsDoc.log.Err("", null, ex);
+				PsDoc.Log.Err("", null, ex);
 			}
 
 			return false;

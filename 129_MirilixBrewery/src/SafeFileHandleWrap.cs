@@ -1,3 +1,4 @@
+using System;
 using System.Security.Permissions;
 using Microsoft.Win32.SafeHandles;
 

@@ -1,6 +1,5 @@
 namespace Mirilix.Brewery.GUI
 {
-    using Mirilix.Plugin.Core.PDF;
     using System;
     using System.Windows.Forms;
 

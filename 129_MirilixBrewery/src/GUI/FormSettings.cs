@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using Microsoft.Win32;
 using System.IO;
 using System.Text;
-using Mirilix.Interop.RegSteinV;
 using Mirilix.Utilities;
 namespace Mirilix.Brewery.GUI
 {
@@ -41,7 +40,7 @@ namespace Mirilix.Brewery.GUI
 		/// </summary>
 		private void InitializeComponent()
 		{
-			saveFileDialog = new SaveFileDialog();
+			saveFileDialog = new System.Windows.Forms.SaveFileDialog();
 			buttonContinue = new Button();
 			buttonCancel = new Button();
 			buttonHelp = new Button();
