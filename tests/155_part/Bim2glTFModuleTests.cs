@@ -1,7 +1,11 @@
+extern alias bim2gltf;
 using System;
 using System.IO;
 using System.Runtime.InteropServices;
 using Xunit;
+using Module1 = bim2gltf::Module1;
+using _iobuf = bim2gltf::_iobuf;
+using std = bim2gltf::std;
 
 namespace Mirilix.Tests.Bim2glTF
 {
@@ -88,7 +92,7 @@ namespace Mirilix.Tests.Bim2glTF
         [Fact]
         public void ExtensionOwnershipMovesAndReleases()
         {
-            Microsoft.glTF.Extension* extension = (Microsoft.glTF.Extension*)0x1000;
+            bim2gltf::Microsoft.glTF.Extension* extension = (bim2gltf::Microsoft.glTF.Extension*)0x1000;
             long first = 0, second = 0;
             Module1.StoreExtensionPointer((std.lv*)&first, extension, null);
             Module1.MoveExtensionOwnership((std.jb*)&second, (std.jb*)&first);
