@@ -1,7 +1,9 @@
 using System;
 using System.Collections;
 using System.Windows.Forms;
-using Shell32;
+using Interop.Shell32;
+using Mirilix.Utilities.Windows;
+using Shell32 = Interop.Shell32;
 
 namespace Mirilix.Windows
 {

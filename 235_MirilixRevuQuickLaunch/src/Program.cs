@@ -1,4 +1,4 @@
-using Mirilix.Windows.Utilities.Redline;
+using Mirilix.Utilities.Redline;
 using System;
 using System.Diagnostics;
 

@@ -5,10 +5,11 @@ using System.Drawing.Imaging;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Mirilix.Core.Utilities.UI.Support;
-using Mirilix.Plugins.UI.Themes.BBTheme;
+using Mirilix.Plugins.UI.Themes;
 
 namespace Mirilix.Plugins.UI.Utilities
 {
+    using Image = System.Drawing.Image; // Mirilix.Plugins.Image, a namespace, hides the type here
     /// <summary>
     /// Static class providing
     /// </summary>
@@ -454,13 +455,13 @@ namespace Mirilix.Plugins.UI.Utilities
                 // are swapped so the tip sits lower and more centred.
                 if (pCollapsed)
                 {
-                    DrawTriangleArrow(g, pColor, TriangleDirectionEnu.East,
+                    DrawTriangleArrow(g, pColor, TriangleDirectionEnu.Right,
                                       new Point((int) Math.Round(upperLeftX) + offsetX, (int) Math.Round(upperLeftY) + offsetY),
                                       FormsUtil.ScaleUIHiRes(4));
                 }
                 else
                 {
-                    DrawTriangleArrow(g, pColor, TriangleDirectionEnu.South,
+                    DrawTriangleArrow(g, pColor, TriangleDirectionEnu.Down,
                                       new Point((int) Math.Round(upperLeftX) + offsetY,
                                                 (int) Math.Round(upperLeftY) + offsetX), FormsUtil.ScaleUIHiRes(4));
                 }
@@ -471,7 +472,7 @@ namespace Mirilix.Plugins.UI.Utilities
                 // starts half a button-width in from the edge.
                 upperLeftX = upperLeftX - (width / 2);
                 
-                SquareCollapseStateEnu state = pCollapsed ? SquareCollapseStateEnu.Collapsed : SquareCollapseStateEnu.Expanded;
+                SquareCollapseStateEnu state = pCollapsed ? SquareCollapseStateEnu.Closed : SquareCollapseStateEnu.Opened;
 
                 DrawSquare(g, pColor, state, new Point((int) Math.Round(upperLeftX), (int) Math.Round(upperLeftY)), width, false);
             }
@@ -503,13 +504,13 @@ namespace Mirilix.Plugins.UI.Utilities
 
             switch (pState)
             {
-                case SquareCollapseStateEnu.Expanded:
+                case SquareCollapseStateEnu.Opened:
                     pGraphics.DrawRectangle(sqPen, pLoc.X, pLoc.Y, pLength, pLength);
                     // This is the minus sign for the expanded state. The Collapsed case adds a
                     // vertical stroke to make a plus.
                     pGraphics.DrawLine(sqPen, pLoc.X + offset, (pLoc.Y + pLength / 2), pLoc.X + pLength - offset, (pLoc.Y + pLength / 2));
                     break;
-                case SquareCollapseStateEnu.Collapsed:
+                case SquareCollapseStateEnu.Closed:
                     pGraphics.DrawRectangle(sqPen, pLoc.X, pLoc.Y, pLength, pLength);
                     pGraphics.DrawLine(sqPen, pLoc.X + offset, (pLoc.Y + pLength / 2), (pLoc.X + pLength - offset), (pLoc.Y + pLength / 2));
                     pGraphics.DrawLine(sqPen, pLoc.X + pLength / 2, (pLoc.Y + offset), (pLoc.X + pLength / 2), pLoc.Y + pLength - offset);
@@ -528,19 +529,19 @@ namespace Mirilix.Plugins.UI.Utilities
             
             switch (pDirection)
             {
-                case TriangleDirectionEnu.West:
+                case TriangleDirectionEnu.Left:
                     pGraphics.DrawLine(arrowPen, pTip.X, pTip.Y, pTip.X + pLength, pTip.Y - pLength);
                     pGraphics.DrawLine(arrowPen, pTip.X, pTip.Y, pTip.X + pLength, pTip.Y + pLength);
                     break;
-                case TriangleDirectionEnu.East:
+                case TriangleDirectionEnu.Right:
                     pGraphics.DrawLine(arrowPen, pTip.X, pTip.Y, pTip.X - pLength, pTip.Y - pLength);
                     pGraphics.DrawLine(arrowPen, pTip.X, pTip.Y, pTip.X - pLength, pTip.Y + pLength);
                     break;
-                case TriangleDirectionEnu.North:
+                case TriangleDirectionEnu.Up:
                     pGraphics.DrawLine(arrowPen, pTip.X, pTip.Y, pTip.X + pLength, pTip.Y + pLength);
                     pGraphics.DrawLine(arrowPen, pTip.X, pTip.Y, pTip.X - pLength, pTip.Y + pLength);
                     break;
-                case TriangleDirectionEnu.South:
+                case TriangleDirectionEnu.Down:
                     // The tip is the lowest point, and both legs rise pLength up and out, forming
                     // a V.
                     pGraphics.DrawLine(arrowPen, pTip.X, pTip.Y, pTip.X + pLength, pTip.Y - pLength);
@@ -548,7 +549,7 @@ namespace Mirilix.Plugins.UI.Utilities
                     break;
                 // The Small case draws only a corner, with one leg to the left of the tip and one
                 // leg above it.
-                case TriangleDirectionEnu.Small:
+                case TriangleDirectionEnu.DownRight:
                     pGraphics.DrawLine(arrowPen, pTip.X, pTip.Y, pTip.X - pLength, pTip.Y);
                     pGraphics.DrawLine(arrowPen, pTip.X, pTip.Y, pTip.X, pTip.Y - pLength);
                     break;

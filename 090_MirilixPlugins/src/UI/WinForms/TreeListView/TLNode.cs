@@ -7,6 +7,7 @@ using Mirilix.Plugins.UI.Utilities;
 using Mirilix.Core.Utilities.UI.Support;
 namespace Mirilix.Plugins.UI.WinForms.TreeListView
 {
+    using Image = System.Drawing.Image; // Mirilix.Plugins.Image, a namespace, hides the type here
     /// <summary>
     /// This is the base nude. In addition to tree function properties,
     /// each node has tags to identify the type of object

@@ -9,6 +9,7 @@ using Mirilix.Core.Utilities.UI.Support;
 
 namespace Mirilix.Plugins.UI.WinForms.TreeListView
 {
+    using Image = System.Drawing.Image; // Mirilix.Plugins.Image, a namespace, hides the type here
 	/// <summary>
 	/// Displays a checkbox (with optional check mark).
 	/// </summary>
