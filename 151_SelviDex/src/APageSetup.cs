@@ -7,13 +7,13 @@ using System.Text;
 using System.Xml;
 using Mirilix.Core;
 using Mirilix.Core.Brand;
-using Mirilix.Core.HotFolders.Common;
+// using Mirilix.Core.HotFolders.Common; -- that namespace stands nowhere
 using Mirilix.Core.SharedUtilities;
-using Mirilix.Core.SharedUtilities.IO;
+// using Mirilix.Core.SharedUtilities.IO; -- that namespace stands nowhere
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.IO;
-using Mirilix.Plugin.Core.PDF;
+// using Mirilix.Plugin.Core.PDF; -- that namespace stands nowhere
 using SelviDex.GUI;
 
 namespace SelviDex

@@ -10,19 +10,19 @@ using System.Runtime.InteropServices;
 using System.Management;
 using System.Security.Principal;
 using System.Windows.Forms;
-using Mirilix.Core.Globalization;
+// using Mirilix.Core.Globalization; -- that namespace stands nowhere
 using Mirilix.Core.Utilities;
 using Mirilix.Plugin.Localization;
-using DotNet = Brewery.DotNet;
+// using DotNet = Brewery.DotNet; -- that namespace stands nowhere, and nothing here names DotNet
 using System.Drawing;
 using System.Drawing.Printing;
 using System.Linq;
 using Mirilix.Core.Utilities.Interop;
 using System.Diagnostics;
 using Mirilix.Core.Utilities.Plugin;
-using ComplexFileData = Mirilix.Plugin.Core.Utilities.ComplexFileData;
-using IScaleConverter = Mirilix.Plugin.Core.Utilities.IScaleConverter;
-using DefaultScaleConverter = Mirilix.Plugin.Core.Utilities.DefaultScaleConverter;
+using ComplexFileData = SelviDex.ComplexFileData; // was Mirilix.Plugin.Core.Utilities.ComplexFileData, which stands nowhere; the class stands in this part
+using IScaleConverter = SelviDex.IScaleConverter; // was Mirilix.Plugin.Core.Utilities.IScaleConverter, which stands nowhere; the interface stands in this part
+using DefaultScaleConverter = SelviDex.DefaultScaleConverter; // was Mirilix.Plugin.Core.Utilities.DefaultScaleConverter, which stands nowhere; the class stands in this part
 using Mirilix.Core.Utilities.Dependencies;
 
 namespace SelviDex

@@ -6,7 +6,7 @@ namespace Mirilix.Core.SharedUtilities
     /// <summary>
     /// Base register class that wraps registry methods we need. 
     /// </summary>
-    public class BBRegistry : IBBRegistry
+    public class BBRegistry : Mirilix.Core.Utilities.IBBRegistry
     {
         /// <summary>
         /// DEPRECATED, BAD - BAD - BAD 

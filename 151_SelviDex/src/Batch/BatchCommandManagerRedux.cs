@@ -10,9 +10,9 @@ using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
-using Mirilix.Brewery.Utilities;
+// using Mirilix.Brewery.Utilities; -- that namespace stands nowhere
 using static SelviDex.Settings.SettingsModel;
-using Mirilix.Core.Utilities.PostProcessing;
+// using Mirilix.Core.Utilities.PostProcessing; -- that namespace stands nowhere
 using Mirilix.Core.Utilities.Plugin;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.Interfaces;

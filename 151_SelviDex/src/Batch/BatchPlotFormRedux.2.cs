@@ -1,6 +1,6 @@
-using Mirilix.Brewery.Logger;
-using Mirilix.Core.BatchPlot;
-using Mirilix.Core.PDFTech;
+// using Mirilix.Brewery.Logger; -- that namespace stands nowhere
+// using Mirilix.Core.BatchPlot; -- that namespace stands nowhere
+// using Mirilix.Core.PDFTech; -- that namespace stands nowhere
 using Mirilix.Core.Utilities.UI;
 using Mirilix.Plugins.UI.WinForms.TreeListView;
 using Microsoft.Win32;

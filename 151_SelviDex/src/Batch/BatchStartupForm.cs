@@ -6,9 +6,9 @@ using System.Windows.Forms;
 using System.IO;
 using System.Text;
 
-using Mirilix.Plugins.Batch;
-using Mirilix.PdfTools;
-using Mirilix.Software;
+// using Mirilix.Plugins.Batch; -- that namespace stands nowhere
+// using Mirilix.PdfTools; -- that namespace stands nowhere
+// using Mirilix.Software; -- that namespace stands nowhere
 
 
 namespace SelviDex.Batch

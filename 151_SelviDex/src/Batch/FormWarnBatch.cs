@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
-using Mirilix.Plugin.Localization;
+using Mirilix.Plugin.Localization; using Plugin = Mirilix.Plugin; // the names below start at Plugin.Localization
 
 namespace SelviDex.Batch
 {

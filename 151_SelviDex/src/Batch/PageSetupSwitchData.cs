@@ -1,4 +1,4 @@
-using Mirilix.Plugin.Core.Utilities.Native;
+// using Mirilix.Plugin.Core.Utilities.Native; -- that namespace stands nowhere
 
 namespace SelviDex.Batch
 {

@@ -6,7 +6,7 @@ using System.Drawing;
 using System.Linq;
 
 using Mirilix.Brewery.SaveFileDialog;
-using Mirilix.Core.Utilities.Helpers;
+// using Mirilix.Core.Utilities.Helpers; -- that namespace stands nowhere
 
 using Microsoft.Win32;
 
@@ -15,8 +15,8 @@ using SDK = SelviDex;
 using LocText = Mirilix.Plugin.Localization.CoreLoc;
 
 using Object = System.Object;
-using SupportedFileType = Mirilix.Core.Utilities.Distillery.FileTypeData.SupportedFileType;
-using SupporedColorDepth = Mirilix.Core.Utilities.Distillery.FileTypeData.SupporedColorDepth;
+using SupportedFileType = SelviDex.SupportedFileType; // was Mirilix.Core.Utilities.Distillery.FileTypeData.SupportedFileType, which stands nowhere; the class stands in this part (AConversionSettings.cs)
+using SupporedColorDepth = SelviDex.SupporedColorDepth; // was Mirilix.Core.Utilities.Distillery.FileTypeData.SupporedColorDepth, which stands nowhere; the class stands in this part (AConversionSettings.cs)
 #endregion
 
 namespace SelviDex.GUI

@@ -4,7 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Reflection; // used in LoadTabIn
 using Mirilix.Core.Utilities;
-using Mirilix.PbPlus_For_Excel;
+// using Mirilix.PbPlus_For_Excel; -- that namespace stands nowhere
 using Mirilix.Plugin.Localization;
 
 
@@ -475,7 +475,7 @@ namespace SelviDex.GUI
 		/// <summary>
 		/// Opens the SDK log file
 		/// </summary>
-        public static void ShowLog(Core.Logger.ILogger log)
+        public static void ShowLog(Mirilix.Core.Logger.ILogger log)
 		{
             // This returns before Begin, so nothing is logged and no Begin/End pair is opened when
             // there is no log file to show.

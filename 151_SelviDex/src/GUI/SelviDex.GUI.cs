@@ -1,4 +1,4 @@
-using Mirilix.Plugins.UI;
+// using Mirilix.Plugins.UI; -- stands only in 090_MirilixPlugins (not built yet); nothing of it is used here
 
 namespace SelviDex.GUI
 {

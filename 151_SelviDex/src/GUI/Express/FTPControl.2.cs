@@ -10,11 +10,11 @@ using System.Xml;
 using Mirilix.Core.SharedUtilities;
 using Mirilix.Core.Utilities.IO;
 using Mirilix.Core.Utilities.Dependencies;
-using Mirilix.Core.Utilities.Platform;
+// using Mirilix.Core.Utilities.Platform; -- that namespace stands nowhere
 using Mirilix.Core.Utilities.UI;
 using Mirilix.Plugin.Localization;
 
-using BbLog = Mirilix.Core.Logger.BBLog;
+// using BbLog = Mirilix.Core.Logger.BBLog; -- BBLog stands nowhere, and nothing here names BbLog
 using ILogger = Mirilix.Core.Logger.ILogger;
 using HWnd = System.IntPtr;
 

@@ -7,7 +7,7 @@ using System.Windows.Forms;
 using System.Xml;
 using System.IO;
 
-using Mirilix.Plugin.Security;
+// using Mirilix.Plugin.Security; -- that namespace stands nowhere
 using ICSharpCode.SharpZipLib.Zip;
 using Mirilix.Plugin.Localization;
 using Mirilix.Core.Utilities;
