@@ -54,6 +54,9 @@ namespace Mirilix.Core.Utilities.Interop
         [DllImport(USER32_DLL)]
         public static extern IntPtr GetForegroundWindow();
 
+        [DllImport(USER32_DLL, CharSet = CharSet.Auto)]
+        public static extern IntPtr LoadCursorFromFile(string lpFileName);
+
         [DllImport(USER32_DLL)]
         public static extern bool SetForegroundWindow(IntPtr hWnd);
 
