@@ -9,7 +9,6 @@ using System.Text;
 using System.Windows.Forms;
 using Mirilix.Utilities.Brand;
 
-using Demeanor = Mirilix.Multiplespace.Demeanor;
 using Microsoft.Win32;
 
 #endregion

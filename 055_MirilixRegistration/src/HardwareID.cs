@@ -95,7 +95,7 @@ namespace Mirilix.Registration
 				}
 				else
 				{
-					throw new InvalidOperationException(StringEncryptor.ᐁ("ᒰᓎᓝᒪᓍᓊᓙᓝᓎᓛᓜᒲᓗᓏᓘᒉᓏᓊᓒᓕᓎᓍᒣᒉ") + num2);
+					throw new InvalidOperationException(StringEncryptor.Decrypt("ᒰᓎᓝᒪᓍᓊᓙᓝᓎᓛᓜᒲᓗᓏᓘᒉᓏᓊᓒᓕᓎᓍᒣᒉ") + num2);
 				}
 			}
 			finally

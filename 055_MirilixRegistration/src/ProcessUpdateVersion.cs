@@ -3,6 +3,8 @@ using Mirilix.Core;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.GUI;
 using Mirilix.Utilities.GUI;
+using Mirilix.Windows.Utilities.UI;
+using IProgressCallback = Mirilix.Core.Utilities.GUI.IProgressCallback;
 
 using System.Text;
 using System.IO;

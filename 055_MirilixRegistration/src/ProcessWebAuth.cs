@@ -7,6 +7,8 @@ using System.Windows.Forms;
 using Mirilix.Core.Utilities.GUI;
 using Mirilix.Registration.Properties;
 using Mirilix.Utilities.GUI;
+using Mirilix.Windows.Utilities.UI;
+using IProgressCallback = Mirilix.Core.Utilities.GUI.IProgressCallback;
 using Mirilix.Core.Utilities;
 using Mirilix.Utilities;
 

@@ -4,7 +4,7 @@ using System.Text;
 using System.Xml.Serialization;
 using Mirilix.Core.Logger;
 using Mirilix.Core.Registration.Cryptography;
-using Mirilix.Licensing.Client.Provider;
+using static Mirilix.Licensing.Client.Provider;
 using System.Linq;
 using Mirilix.Core.Brand;
 

@@ -84,11 +84,11 @@ namespace Mirilix.Core.Registration
 
         #region CONSTRUCTOR METHODS
         Mirilix.Core.Utilities.Brand.IBrandManager _brand;
-        Mirilix.Core.SharedUtilities.IBBRegistry _registry;
+        Mirilix.Core.Utilities.IBBRegistry _registry;
         Mirilix.Core.Logger.ILogger _logger;
 
         internal DataLicense(bool pInit, Mirilix.Core.Logger.ILogger logger, 
-              Mirilix.Core.Utilities.Brand.IBrandManager brand, Mirilix.Core.SharedUtilities.IBBRegistry registry)
+              Mirilix.Core.Utilities.Brand.IBrandManager brand, Mirilix.Core.Utilities.IBBRegistry registry)
         {
             this._logger = logger;
             this._brand = brand;
@@ -448,7 +448,7 @@ namespace Mirilix.Core.Registration
         {
             bool success = true;
 
-            Mirilix.Core.SharedUtilities.IBBMutex regToLicCoreMutex = new Mirilix.Core.SharedUtilities.BBMutex(Mirilix.Core.SharedUtilities.BBMutex.RegistrationCoreMutexKey, true);
+            Mirilix.Core.Utilities.IBBMutex regToLicCoreMutex = new Mirilix.Core.Utilities.BBMutex(Mirilix.Core.Utilities.BBMutex.RegistrationCoreMutexKey, true);
             if (regToLicCoreMutex.WaitOne())
             {
                 try

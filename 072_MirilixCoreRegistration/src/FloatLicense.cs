@@ -3,11 +3,11 @@ using Mirilix.Core.Registration.Dependencies;
 using Mirilix.Core.Registration.Dialogs;
 using Mirilix.Core.Registration.Properties;
 using Mirilix.Core.SharedUtilities;
-using Mirilix.Core.SharedUtilities.IO;
+using Mirilix.Core.Utilities;
+using Mirilix.Core.Utilities.IO;
 using Mirilix.Licensing.Client;
 using Mirilix.Licensing.Client.Enums;
-using Mirilix.Licensing.Client.Licensing;
-using Mirilix.Licensing.Client.Provider;
+using static Mirilix.Licensing.Client.Provider;
 using Mirilix.Licensing.Client.Responses;
 using System;
 using System.Collections.Generic;
@@ -221,8 +221,8 @@ namespace Mirilix.Core.Registration
 				m_szSerialNo = pDataLicense.SerialNumber;
 
 				m_OfflineData4Release = new FLOfflineData(pDataLicense, szUserName,
-						DateTime.Now, ActionType.ACQUIRE_SEAT, "Seat Acquisition Suceeded",
-						szApplicationName, AppType, false, true, canReleaseOnline:false,
+						DateTime.Now, ActionType.AcquireSeat, "Seat Acquisition Suceeded",
+						szApplicationName, AppType, false, true, InetConnectRequired:false,
 						productVersion:ProductInformation.ProductVersion);
 
 				VerifyFLData();
@@ -368,7 +368,7 @@ namespace Mirilix.Core.Registration
 			{
 				LastStatusErrorMsg = "";
 
-				this._provider.UpdateSeat(m_szSerialNo, this.m_Seat.Token);
+				this._provider.UpdateSeat(m_szSerialNo, this.m_Seat.Token, null);
 				status = EnumFloatLicenseStatus.Verified;
 			}
 			catch (Exception e)
@@ -437,7 +437,7 @@ namespace Mirilix.Core.Registration
 						// put ACQUIRE_SEAT action to match up the release
 						dataList.Add(m_OfflineData4Release);
 					}
-					m_OfflineData4Release.m_ActionType = ActionType.RELEASE_SEAT;
+					m_OfflineData4Release.m_ActionType = ActionType.ReleaseSeat;
 					m_OfflineData4Release.m_ActionData = "Release Seat failed";
 					m_OfflineData4Release.m_ActionTimestamp = DateTime.Now;
 					dataList.Add(m_OfflineData4Release);
@@ -455,7 +455,7 @@ namespace Mirilix.Core.Registration
 			bool bToDo = true;
 			try
 			{
-				var oAlert = provider.Notify(NotificationType.IRREG_XAML_REVOKE, szSerialNum, szProductKey, szComputerID, szUserName);
+				var oAlert = provider.Notify(NotificationType.Revoking, szSerialNum, szProductKey, szComputerID, szUserName);
 				if (!oAlert.IsSuccessStatusCode)
 				{
 					bToDo = false;
@@ -485,7 +485,7 @@ namespace Mirilix.Core.Registration
 			bool bToDo = true;
 			try
 			{
-				var oAlert = provider.Notify(NotificationType.IRREG_XAML_REVOKED, szSerialNum, szProductKey, szComputerID, szUserName);
+				var oAlert = provider.Notify(NotificationType.Revoked, szSerialNum, szProductKey, szComputerID, szUserName);
 				if (!oAlert.IsSuccessStatusCode)
 				{
 					bToDo = false;
@@ -666,7 +666,7 @@ namespace Mirilix.Core.Registration
 				{
 					switch (Seat.HttpError.ErrorCode)
 					{
-						case AuthErrorCode.REVOKED:
+						case AuthErrorCode.DeviceRevoked:
 							status = EnumFloatLicenseStatus.Revoke;
 							msgHdr = "(Revoke)";
 							bOffline = false;
@@ -756,26 +756,26 @@ namespace Mirilix.Core.Registration
 
 		public static DeviceContextType MapAppType2LibDevType(ApplicationContextType appContext)
 		{
-			DeviceContextType appType = DeviceContextType.STAND_ALONE;
+			DeviceContextType appType = DeviceContextType.Revu;
 			switch (appContext)
 			{
 				case ApplicationContextType.eAppRevu:
-					appType = DeviceContextType.STAND_ALONE;
+					appType = DeviceContextType.Revu;
 					break;
 				case ApplicationContextType.eAppPlugin:
-					appType = DeviceContextType.CAD_PLUGIN;
+					appType = DeviceContextType.Plugins;
 					break;
 				case ApplicationContextType.eAppScript:
-					appType = DeviceContextType.SCRIPT;
+					appType = DeviceContextType.Script;
 					break;
 				case ApplicationContextType.eAppOther:
-					appType = DeviceContextType.SERVER_INSTALL;
+					appType = DeviceContextType.Other;
 					break;
 				case ApplicationContextType.eAppStapler:
-					appType = DeviceContextType.STAPLER;
+					appType = DeviceContextType.Stapler;
 					break;
 				default:
-					appType = DeviceContextType.STAND_ALONE;
+					appType = DeviceContextType.Revu;
 					break;
 			}
 			return appType;
@@ -789,7 +789,7 @@ namespace Mirilix.Core.Registration
 		{
 			if (FloatingLicenseStatus == EnumFloatLicenseStatus.Offline)
 			{
-				m_OfflineData4Release.m_ActionType = ActionType.RELEASE_SEAT;
+				m_OfflineData4Release.m_ActionType = ActionType.ReleaseSeat;
 				m_OfflineData4Release.m_ActionData = "Release: App was offline";
 				m_OfflineData4Release.m_ActionTimestamp = DateTime.Now;
 				List<FLOfflineData> dataList = new List<FLOfflineData>();

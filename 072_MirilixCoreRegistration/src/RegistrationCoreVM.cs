@@ -9,6 +9,10 @@ using Mirilix.Core.Registration.Dependencies;
 using Mirilix.Core.Registration.KeyCoder;
 using Mirilix.Core.Registration.WebAPI;
 using Mirilix.Core.Utilities.Dependencies;
+using Mirilix.Core.Utilities.GUI;
+using Mirilix.Core.Logger;
+using IUIMsgBox = Mirilix.Core.Utilities.Dependencies.IUIMsgBox;
+using BBDialogResult = Mirilix.Core.Utilities.Dependencies.BBDialogResult;
 
 
 namespace Mirilix.Core.Registration

@@ -68,7 +68,7 @@ namespace Mirilix.Core.Registration
 		}
 		public static string MsgThankYou
 		{
-			get { return Resources.MsgThankYou; }
+			get { return Resources.StrMsgThankYou; }
 		}
 		public static string MsgVersion
 		{
@@ -84,11 +84,11 @@ namespace Mirilix.Core.Registration
     }
     public static string RegErrorPrivileges
     {
-      get { return Resources.RegErrorPrivileges; }
+      get { return Resources.ERR_USER_PRIVILEGES; }
     }
     public static string RegErrorLicVersion
     {
-      get { return Resources.RegErrorLicVersion; }
+      get { return Resources.ERR_INVALID_VERSION; }
     }
 
     public static string ProductKeyMask

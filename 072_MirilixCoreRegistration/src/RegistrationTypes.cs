@@ -65,6 +65,7 @@ namespace Mirilix.Core.Registration
         OfflineTimedout,    // application has timed out
         Revoked,            // license has been revoked
         TrialExpired,       // license trial expired
+        Ready,              // read by PingCommandStatus.IsOK (Data.cs); nothing stores it
     }
 
     /// <summary>

@@ -14,19 +14,19 @@ namespace Mirilix.Core.Registration
         /// <summary>
         /// Gets MsgToAuthorize
         /// </summary>
-        public static string MsgToAuthorize { get { return Properties.Resources.To_authorize_the_software_or_to_get_the_offline_license_r; } }
+        public static string MsgToAuthorize { get { return Properties.Resources.MsgToAuthorize; } }
         /// <summary>
         /// Gets MsgAuthSuccessful
         /// </summary>
-        public static string MsgAuthSuccessful { get { return Properties.Resources.Authorization_was_Successful; } }
+        public static string MsgAuthSuccessful { get { return Properties.Resources.MsgAuthSuccessful; } }
         /// <summary>
         /// Gets Thank_you
         /// </summary>
-        public static string MsgThankYou { get { return Properties.Resources.Thank_you; } }
+        public static string MsgThankYou { get { return Properties.Resources.StrMsgThankYou; } }
         /// <summary>
         /// Gets Product version.
         /// </summary>
-        public static string MsgVersion { get { return Properties.Resources.Version; } }
+        public static string MsgVersion { get { return Properties.Resources.MsgVersion; } }
 
         /// <summary>
         /// Gets the registration dialog title format.
@@ -36,14 +36,14 @@ namespace Mirilix.Core.Registration
         /// <summary>
         /// Gets Message about disabled Registration UI
         /// </summary>
-        public static string MsgRegistration { get { return Properties.Resources.MsgReg; } }
+        public static string MsgRegistration { get { return Properties.Resources.MsgRegistration; } }
         /// <summary>
         /// Gets String which indicates that an user does not have administrator privileges.
         /// </summary>
-        public static string RegErrorPrivileges { get { return Properties.Resources.RegErrorPrivileges; } }
+        public static string RegErrorPrivileges { get { return Properties.Resources.ERR_USER_PRIVILEGES; } }
         /// <summary>
         /// Gets String which indicates that our license doesn't support the Offline License
         /// </summary>
-        public static string RegErrorLicVersion { get { return Properties.Resources.RegErrorLicVersion; } }
+        public static string RegErrorLicVersion { get { return Properties.Resources.ERR_INVALID_VERSION; } }
 	}
 }

@@ -9,6 +9,7 @@ namespace Mirilix.Windows.Registration {
     using Mirilix.Core.Registration;
     using Mirilix.Core.Registration.Dependencies;
     using Mirilix.Core.Utilities.Dependencies;
+    using IWindow = Mirilix.Core.Utilities.GUI.IWindow;
     using Mirilix.Utilities.Brand;
 
     /// <summary>

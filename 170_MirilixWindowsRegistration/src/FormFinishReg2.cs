@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using Mirilix.Core.Registration;
 using Mirilix.Core.Registration.Dependencies;
 using Mirilix.Core.Utilities.Dependencies;
+using IWindow = Mirilix.Core.Utilities.GUI.IWindow;
 
 
 namespace Mirilix.Windows.Registration

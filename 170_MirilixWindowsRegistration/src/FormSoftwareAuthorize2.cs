@@ -6,6 +6,7 @@ using System.Diagnostics;
 using Mirilix.Core.Registration;
 using Mirilix.Core.Registration.Dependencies;
 using Mirilix.Core.Utilities.Dependencies;
+using IWindow = Mirilix.Core.Utilities.GUI.IWindow;
 using Mirilix.Utilities.Brand;
 
 namespace Mirilix.Windows.Registration

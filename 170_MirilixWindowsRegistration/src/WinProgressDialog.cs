@@ -1,11 +1,12 @@
 using System.Threading;
 using Mirilix.Core.Utilities.Dependencies;
+using IWindow = Mirilix.Core.Utilities.GUI.IWindow;
 using Mirilix.Utilities.GUI;
 using System.Windows.Forms;
 
 namespace Mirilix.Windows.Registration
 {
-    public class WinProgressDialog : Utilities.GUI.FormProgress, IUIProgressWindow
+    public class WinProgressDialog : Mirilix.Windows.Utilities.UI.FormProgress, IUIProgressWindow
     {
 
         #region IUIDialog Members

@@ -243,7 +243,7 @@ namespace Mirilix.Registration.KeyCoder
 
 		internal void Encode(ComputerID pCID)
 		{
-			Encode((uint)(pCID.ᐂ()), pCID.ᐁ(), pCID.ᐁ(), pCID.ᐂ());
+			Encode((uint)(pCID.ProductCode), pCID.MinorVersion, pCID.Hashcode, pCID.Hashcode2);
 		}
 
 		//  Purpose   : Test if a key string passes or not.
@@ -262,9 +262,9 @@ namespace Mirilix.Registration.KeyCoder
 			s1 = pS.Substring(0,7);
 			s2 = pS.Substring(8,7);
 			s3 = pS.Substring(16,7);
-			l1 = Coder.ᐁ(s1);
-			l2 = Coder.ᐁ(s2);
-			l3 = Coder.ᐁ(s3);
+			l1 = Coder.StringToNumber(s1);
+			l2 = Coder.StringToNumber(s2);
+			l3 = Coder.StringToNumber(s3);
 			return (this.IsValid(l1, l2, l3));
 		}
 
@@ -280,7 +280,7 @@ namespace Mirilix.Registration.KeyCoder
 			l1 = BitConverter.ToUInt32(bs,0);
 			l2 = BitConverter.ToUInt32(bs,4);
 			l3 = BitConverter.ToUInt32(bs,8);
-			return (Coder.ᐁ(l1, 7) + Demeanor.StringEncryptor.ᐁ("ᒖ")  + Coder.ᐁ(l2, 7) + Demeanor.StringEncryptor.ᐁ("ᒖ") +  Coder.ᐁ(l3, 7));
+			return (Coder.NumberToString(l1, 7) + Demeanor.StringEncryptor.Decrypt("ᒖ")  + Coder.NumberToString(l2, 7) + Demeanor.StringEncryptor.Decrypt("ᒖ") +  Coder.NumberToString(l3, 7));
 		}
 
 		//  Purpose   : Compare ComputerID to a ComputerKeyData.
@@ -298,7 +298,7 @@ namespace Mirilix.Registration.KeyCoder
 			B = (uint)((this.keyData.idLow >> 10) + ((this.keyData.idHigh % 2048) << 6));
 			C = this.keyData.valueLow + (((uint)this.keyData.valueHigh) << 16);
 
-			if ((pCID.ᐂ() == A) && (pCID.ᐁ() == D) && (pCID.ᐁ() == C) && (pCID.ᐂ() == B))
+			if ((pCID.ProductCode == A) && (pCID.MinorVersion == D) && (pCID.Hashcode == C) && (pCID.Hashcode2 == B))
 				return (true);
 			return (false);	
 		}

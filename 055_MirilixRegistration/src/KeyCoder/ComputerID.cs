@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using Mirilix.Core.Utilities;
 using Demeanor;
+using Mirilix.Core.SharedUtilities;
 
 namespace Mirilix.Registration.KeyCoder
 {
@@ -50,7 +51,7 @@ namespace Mirilix.Registration.KeyCoder
 			string text = String.Empty;
 			if (pProductCode == ProductCodeEnum.Reader || pProductCode == ProductCodeEnum.ServerNode)
 			{
-				text = StringEncryptor.ᐁ("ᒫᒵᒾᒮᒫᒮᒪᒶ");
+				text = StringEncryptor.Decrypt("ᒫᒵᒾᒮᒫᒮᒪᒶ");
 			}
 			else
 			{
@@ -60,7 +61,7 @@ namespace Mirilix.Registration.KeyCoder
 			// then not reproducible.
 			if (text != null)
 			{
-				this.Initialize(pProductCode, pMinorVersion, (uint)StringUtil.GetHashCode(text), (uint)((ushort)StringUtil.GetHashCode(text + StringEncryptor.ᐁ("ᓥ"))));
+				this.Initialize(pProductCode, pMinorVersion, (uint)StringUtil.GetHashCode(text), (uint)((ushort)StringUtil.GetHashCode(text + StringEncryptor.Decrypt("ᓥ"))));
 				return;
 			}
 			Random random = new Random();
@@ -102,7 +103,7 @@ namespace Mirilix.Registration.KeyCoder
 		internal string GetDashedString()
 		{
 			// 7 base-35 digits cover every uint value, because 35^7 is greater than 2^32.
-			return Coder.NumberToString(this.m_loComputerID, 7) + StringEncryptor.ᐁ("ᒖ") + Coder.NumberToString(this.m_hiComputerID, 7);
+			return Coder.NumberToString(this.m_loComputerID, 7) + StringEncryptor.Decrypt("ᒖ") + Coder.NumberToString(this.m_hiComputerID, 7);
 		}
 
 		internal ushort MinorVersion

@@ -77,9 +77,9 @@ namespace Mirilix.Registration.KeyCoder
 			s1 = pS.Substring(0,5);
 			s2 = pS.Substring(6,2);
 			s3 = pS.Substring(8,5);
-			l1 = Coder.ᐁ(s1);
-			l2 = Coder.ᐁ(s2);
-			l3 = Coder.ᐁ(s3);
+			l1 = Coder.StringToNumber(s1);
+			l2 = Coder.StringToNumber(s2);
+			l3 = Coder.StringToNumber(s3);
 			return (this.Load(l1, l2, l3));
 		}
 
@@ -93,10 +93,10 @@ namespace Mirilix.Registration.KeyCoder
 			
 			head = seedCheck;				//  Upper byte = 16 bits of byte.
 			head = (head << 16) + seed;	//  Lower two bytes = 16 bits of ushort.
-		 	s1 = Coder.ᐁ(head, 5);				//  5-Char conversion.
-			s2 = Coder.ᐁ(code, 2);		//  2-Char conversion.
-			s3 = Coder.ᐁ(((dateValue * divisor) ^ head), 5);	//  5-Char conversion.
-			return (s1 + Demeanor.StringEncryptor.ᐁ("ᒖ") + s2 + s3);
+		 	s1 = Coder.NumberToString(head, 5);				//  5-Char conversion.
+			s2 = Coder.NumberToString(code, 2);		//  2-Char conversion.
+			s3 = Coder.NumberToString(((dateValue * divisor) ^ head), 5);	//  5-Char conversion.
+			return (s1 + Demeanor.StringEncryptor.Decrypt("ᒖ") + s2 + s3);
 		}
 		
 		internal uint Divisor

@@ -69,7 +69,7 @@ namespace Mirilix.Core.Registration.Dependencies
     /// <param name="pTitle"></param>
     /// <param name="pLogFile"></param>
     /// <returns></returns>
-    public abstract IUIMsgBox CreateMsgBox(string pResource, string pHelpFile, string pTitle, Core.Utilities.Dependencies.ILogger pLogFile);
+    public abstract IUIMsgBox CreateMsgBox(string pResource, string pHelpFile, string pTitle, Core.Logger.ILogger pLogFile);
 
     /// <summary>
     /// Last PING response from server

@@ -1,5 +1,6 @@
 using System;
 using Mirilix.Core.Utilities.Dependencies;
+using Mirilix.Core.Logger;
 
 namespace Mirilix.Core.Registration.Dependencies
 {

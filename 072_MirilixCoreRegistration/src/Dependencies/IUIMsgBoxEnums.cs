@@ -33,5 +33,11 @@ namespace Mirilix.Core.Registration.Dependencies
             WARNING      // same as EXCLAMATION
         };
 
+        // Help topic ids passed as iHelpID; AccessLicense (FormRegistration2) takes the default topic id 10.
+        public enum MsgBoxIDs
+        {
+            AccessLicense = 10
+        };
+
     }
 }

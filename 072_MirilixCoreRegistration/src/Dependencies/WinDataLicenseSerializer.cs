@@ -1,4 +1,6 @@
 using Mirilix.Core.SharedUtilities;
+using Mirilix.Core.Utilities;
+using IBBRegistry = Mirilix.Core.Utilities.IBBRegistry;
 using Microsoft.Win32;
 
 

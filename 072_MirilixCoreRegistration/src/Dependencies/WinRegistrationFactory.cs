@@ -1,9 +1,10 @@
 using System.Windows.Forms;
 using Mirilix.Core.Logger;
-using Mirilix.Core.SharedUtilities.IO;
+using Mirilix.Core.Utilities.IO;
 using Mirilix.Core.Utilities.Brand;
 using Mirilix.Licensing.Client;
 using Mirilix.Core.SharedUtilities;
+using IBBRegistry = Mirilix.Core.Utilities.IBBRegistry;
 
 namespace Mirilix.Core.Registration.Dependencies
 {

@@ -5,9 +5,7 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.ComponentModel;
 using System.Diagnostics;
-using Mirilix.Core.Logger.Dependencies;
 using Mirilix.Core.Registration.Dependencies;
-using Mirilix.Core.Registration.Helpers;
 using Mirilix.Core.Registration.Properties;
 using Mirilix.Core.Utilities.Brand;
 

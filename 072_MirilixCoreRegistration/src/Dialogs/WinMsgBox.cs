@@ -138,7 +138,7 @@ namespace Mirilix.Core.Registration.Dialogs
             if ( m_LogFile != null) {
                 switch ( m_mbi) {
                 case MessageBoxIcon.Hand:
-                    m_LogFile.Err( "SDK.Util.MsgBox()", textBoxMsg.Text);
+                    m_LogFile.Err( "SDK.Util.MsgBox()", textBoxMsg.Text, null);
                     break;
 
                 case MessageBoxIcon.None:
@@ -302,7 +302,7 @@ namespace Mirilix.Core.Registration.Dialogs
             int iLines = textBoxMsg.Lines.Length;
 
             // get the maximum width of the text area
-            Graphics g = Graphics.FromImage( new Bitmap(1, 1));
+            System.Drawing.Graphics g = System.Drawing.Graphics.FromImage( new Bitmap(1, 1));
             int     x = 368;
             SizeF   sz;
 

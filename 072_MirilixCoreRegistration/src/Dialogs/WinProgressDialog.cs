@@ -1,5 +1,5 @@
 using Mirilix.Core.Registration.Dependencies;
-using Mirilix.Core.SharedUtilities.GUI;
+using Mirilix.Windows.Utilities.UI;
 
 namespace Mirilix.Core.Registration.Dialogs
 {
@@ -15,7 +15,7 @@ namespace Mirilix.Core.Registration.Dialogs
     private const int   STEP_TO_END = STEP_TO_START + 30;
 
     public WinProgressDialog( string pTitle, string msgComplete)
-        : base(pTitle, msgComplete)
+        : base(pTitle)
     {
     }
 
@@ -33,7 +33,7 @@ namespace Mirilix.Core.Registration.Dialogs
     public void FinishProgress( bool bWasSuccessful, bool overrideFalseToRetry = false)
     {
       // Failure maps to Cancel unless the caller asks for Retry instead.
-      base.Result = bWasSuccessful ? System.Windows.Forms.DialogResult.OK : overrideFalseToRetry ? System.Windows.Forms.DialogResult.Retry : System.Windows.Forms.DialogResult.Cancel;
+      base.Result = (int)(bWasSuccessful ? System.Windows.Forms.DialogResult.OK : overrideFalseToRetry ? System.Windows.Forms.DialogResult.Retry : System.Windows.Forms.DialogResult.Cancel);
       StepTo(STEP_TO_END);
       // A short pause so the final step is drawn before the dialog closes.
       System.Threading.Thread.Sleep(100);

@@ -566,6 +566,13 @@ namespace Mirilix.Core.Registration.Properties {
             }
         }
         
+        // read by Strings / RegistrationStrings (title of the registration dialog: {0} company, {1} "Registration")
+        internal static string StrRegDialogTitleFormat {
+            get {
+                return ResourceManager.GetString("StrRegDialogTitleFormat", resourceCulture);
+            }
+        }
+        
         internal static string StrRequestAuthComputer {
             get {
                 return ResourceManager.GetString("StrRequestAuthComputer", resourceCulture);

@@ -178,10 +178,10 @@ namespace Mirilix.Core.Registration.WebAPI
 
             switch (httpError.ErrorCode)
             {
-                case Licensing.Client.Enums.AuthErrorCode.LicenceRevoked:
+                case Licensing.Client.Enums.AuthErrorCode.DeviceRevoked:
                     m_eStatus = WebCommandStatus.RevokeLicense;
                     break;
-                case Licensing.Client.Enums.AuthErrorCode.LicenseSeatsExhausted:
+                case Licensing.Client.Enums.AuthErrorCode.SeatsExhausted:
                     m_eStatus = WebCommandStatus.LicenseSeatsExhausted;
                     break;
                 default:

@@ -117,7 +117,7 @@ namespace Mirilix.Core.Registration.WebAPI
       }
       finally 
       {
-        Mirilix.Core.Registration.Dialogs.Util.SetPingResponse((int)pingResponse, _year );
+        Mirilix.Core.Registration.Util.SetPingResponse((int)pingResponse, _year );
       }
       return result;
     }

@@ -61,7 +61,7 @@ namespace Mirilix.Core.Registration.WebAPI
       Task task = null;
       try
       {
-        var response = (PingResponses)Mirilix.Core.Registration.Dialogs.Util.GetPrevPingResponse(_year);
+        var response = (PingResponses)Mirilix.Core.Registration.Util.GetPrevPingResponse(_year);
         if (PINGED || pDataLicense == null || pDataLicense.Authorized != "True")
         {
           if(pProgress != null)
@@ -80,8 +80,8 @@ namespace Mirilix.Core.Registration.WebAPI
         // A "97" serial pings only when m_bSaveOnly is set; a "98" serial always qualifies.
         if ((serialNumber.StartsWith(LICENCE_PREFIX_97) && m_bSaveOnly) || serialNumber.StartsWith(LICENCE_PREFIX_98))
         {
-          DateTime lastPing = Mirilix.Core.Registration.Dialogs.Util.GetLastPingTime(_year);
-          double period = Mirilix.Core.Registration.Dialogs.Util.GetPingPeriod(PING_WAIT_PERIOD_DEFAULT, _year);
+          DateTime lastPing = Mirilix.Core.Registration.Util.GetLastPingTime(_year);
+          double period = Mirilix.Core.Registration.Util.GetPingPeriod(PING_WAIT_PERIOD_DEFAULT, _year);
           if (period > PING_WAIT_PERIOD_MAX)
             period = PING_WAIT_PERIOD_MAX;
 
@@ -145,7 +145,7 @@ namespace Mirilix.Core.Registration.WebAPI
         {
           // The last ping time advances only on success, so a failed ping is retried at the next
           // opportunity.
-          Mirilix.Core.Registration.Dialogs.Util.SetLastPingTime(DateTime.Now, _year);
+          Mirilix.Core.Registration.Util.SetLastPingTime(DateTime.Now, _year);
           return true;
         }
       }
@@ -203,7 +203,7 @@ namespace Mirilix.Core.Registration.WebAPI
       }
       finally
       {
-        Mirilix.Core.Registration.Dialogs.Util.SetPingResponse((int)pingResponse, _year);
+        Mirilix.Core.Registration.Util.SetPingResponse((int)pingResponse, _year);
       }
       return result;
     }
