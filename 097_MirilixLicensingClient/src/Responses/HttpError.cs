@@ -30,5 +30,10 @@ namespace Mirilix.Licensing.Client.Responses
         /// Detailed message
         /// </summary>
         public string MessageDetail { get; set; }
+
+        /// <summary>
+        /// The service's error code; Unknown when the body carries none
+        /// </summary>
+        public Enums.AuthErrorCode ErrorCode { get; set; }
     }
 }
