@@ -1648,5 +1648,626 @@ namespace Mirilix.Core.Utilities.Properties {
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to A SQL error has occurred.
+        /// </summary>
+        internal static string Core_Utilities_Collaboration_CErrorCodes_ERROR_C_SQL {
+            get {
+                return ResourceManager.GetString("Core_Utilities_Collaboration_CErrorCodes_ERROR_C_SQL", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to An unknown error has occurred: {0}.
+        /// </summary>
+        internal static string Core_Utilities_Collaboration_CErrorCodes_ERROR_C_EXCEPTION {
+            get {
+                return ResourceManager.GetString("Core_Utilities_Collaboration_CErrorCodes_ERROR_C_EXCEPTION", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The requested operation failed.
+        /// </summary>
+        internal static string Core_Utilities_Collaboration_CErrorCodes_ERROR_C_OPERATION_FAILED {
+            get {
+                return ResourceManager.GetString("Core_Utilities_Collaboration_CErrorCodes_ERROR_C_OPERATION_FAILED", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to One or more of the request's arguments is invalid.
+        /// </summary>
+        internal static string Core_Utilities_Collaboration_CErrorCodes_ERROR_C_INVALID_ARGUMENT {
+            get {
+                return ResourceManager.GetString("Core_Utilities_Collaboration_CErrorCodes_ERROR_C_INVALID_ARGUMENT", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to This request is not permitted from this version of your client software.
+        /// </summary>
+        internal static string Core_Utilities_Collaboration_CErrorCodes_ERROR_C_INCOMPATIBLE_CLIENT {
+            get {
+                return ResourceManager.GetString("Core_Utilities_Collaboration_CErrorCodes_ERROR_C_INCOMPATIBLE_CLIENT", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Cannot perform Studio operation. The session already exists.
+        /// </summary>
+        internal static string Core_Utilities_Collaboration_CErrorCodes_ERROR_C_SESSION_EXISTS {
+            get {
+                return ResourceManager.GetString("Core_Utilities_Collaboration_CErrorCodes_ERROR_C_SESSION_EXISTS", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The host must grant you access before you may join the restricted session.
+        /// </summary>
+        internal static string Core_Utilities_Collaboration_CErrorCodes_ERROR_C_SESSION_USER_PENDING {
+            get {
+                return ResourceManager.GetString("Core_Utilities_Collaboration_CErrorCodes_ERROR_C_SESSION_USER_PENDING", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Cannot perform Studio operation. The session does not exist.
+        /// </summary>
+        internal static string Core_Utilities_Collaboration_CErrorCodes_ERROR_C_NOSESSION {
+            get {
+                return ResourceManager.GetString("Core_Utilities_Collaboration_CErrorCodes_ERROR_C_NOSESSION", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Cannot perform Studio operation. User is not the session host.
+        /// </summary>
+        internal static string Core_Utilities_Collaboration_CErrorCodes_ERROR_C_USER_NOSESSION_OWNERSHIP {
+            get {
+                return ResourceManager.GetString("Core_Utilities_Collaboration_CErrorCodes_ERROR_C_USER_NOSESSION_OWNERSHIP", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The host is finishing the session.
+        /// </summary>
+        internal static string Core_Utilities_Collaboration_CErrorCodes_ERROR_C_SESSION_FINISHING {
+            get {
+                return ResourceManager.GetString("Core_Utilities_Collaboration_CErrorCodes_ERROR_C_SESSION_FINISHING", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The session is inactive. The host must renew the session before you may join.
+        /// </summary>
+        internal static string Core_Utilities_Collaboration_CErrorCodes_ERROR_C_SESSION_ARCHIVED {
+            get {
+                return ResourceManager.GetString("Core_Utilities_Collaboration_CErrorCodes_ERROR_C_SESSION_ARCHIVED", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to You do not have access to join the session.
+        /// </summary>
+        internal static string Core_Utilities_Collaboration_CErrorCodes_ERROR_C_SESSION_USER_DENIED {
+            get {
+                return ResourceManager.GetString("Core_Utilities_Collaboration_CErrorCodes_ERROR_C_SESSION_USER_DENIED", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The maximum number of allowed attendees has been reached for the session.
+        /// </summary>
+        internal static string Core_Utilities_Collaboration_CErrorCodes_ERROR_C_SESSION_MAXATTENDEESLIMIT {
+            get {
+                return ResourceManager.GetString("Core_Utilities_Collaboration_CErrorCodes_ERROR_C_SESSION_MAXATTENDEESLIMIT", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The session no longer exists.
+        /// </summary>
+        internal static string Core_Utilities_Collaboration_CErrorCodes_ERROR_C_SESSION_DELETED {
+            get {
+                return ResourceManager.GetString("Core_Utilities_Collaboration_CErrorCodes_ERROR_C_SESSION_DELETED", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The session is invalid.
+        /// </summary>
+        internal static string Core_Utilities_Collaboration_CErrorCodes_ERROR_C_SESSION_INVALID {
+            get {
+                return ResourceManager.GetString("Core_Utilities_Collaboration_CErrorCodes_ERROR_C_SESSION_INVALID", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The session does not support the requested operation.
+        /// </summary>
+        internal static string Core_Utilities_Collaboration_CErrorCodes_ERROR_C_SESSION_INCOMPATIBLE {
+            get {
+                return ResourceManager.GetString("Core_Utilities_Collaboration_CErrorCodes_ERROR_C_SESSION_INCOMPATIBLE", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Cannot create account. The credentials are already in use.
+        /// </summary>
+        internal static string Core_Utilities_Collaboration_CErrorCodes_ERROR_C_USER_EXISTS {
+            get {
+                return ResourceManager.GetString("Core_Utilities_Collaboration_CErrorCodes_ERROR_C_USER_EXISTS", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Cannot recover an account that has not been closed.
+        /// </summary>
+        internal static string Core_Utilities_Collaboration_CErrorCodes_ERROR_C_USER_NOTCLOSED {
+            get {
+                return ResourceManager.GetString("Core_Utilities_Collaboration_CErrorCodes_ERROR_C_USER_NOTCLOSED", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The account does not exist.
+        /// </summary>
+        internal static string Core_Utilities_Collaboration_CErrorCodes_ERROR_C_NOUSER {
+            get {
+                return ResourceManager.GetString("Core_Utilities_Collaboration_CErrorCodes_ERROR_C_NOUSER", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The e-mail address or password provided is incorrect.
+        /// </summary>
+        internal static string Core_Utilities_Collaboration_CErrorCodes_ERROR_C_NOMATCH {
+            get {
+                return ResourceManager.GetString("Core_Utilities_Collaboration_CErrorCodes_ERROR_C_NOMATCH", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The attendee has already been restricted.
+        /// </summary>
+        internal static string Core_Utilities_Collaboration_CErrorCodes_ERROR_C_RESTRICTED_USER_EXISTS {
+            get {
+                return ResourceManager.GetString("Core_Utilities_Collaboration_CErrorCodes_ERROR_C_RESTRICTED_USER_EXISTS", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to A validated e-mail address is required to login. A new validation e-mail has been sent to '{0}'.
+        /// </summary>
+        internal static string Core_Utilities_Collaboration_CErrorCodes_ERROR_C_USER_EMAIL_VALIDATION_REQUIRED {
+            get {
+                return ResourceManager.GetString("Core_Utilities_Collaboration_CErrorCodes_ERROR_C_USER_EMAIL_VALIDATION_REQUIRED", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Cannot create account. The e-mail address is already in use.
+        /// </summary>
+        internal static string Core_Utilities_Collaboration_CErrorCodes_ERROR_C_USER_EMAILALREADYUSED {
+            get {
+                return ResourceManager.GetString("Core_Utilities_Collaboration_CErrorCodes_ERROR_C_USER_EMAILALREADYUSED", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to This account has been suspended.
+        /// </summary>
+        internal static string Core_Utilities_Collaboration_CErrorCodes_ERROR_C_USER_ACCOUNTSUSPENDED {
+            get {
+                return ResourceManager.GetString("Core_Utilities_Collaboration_CErrorCodes_ERROR_C_USER_ACCOUNTSUSPENDED", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to This account has been closed. An e-mail has been sent with instructions on how to recover the account.
+        /// </summary>
+        internal static string Core_Utilities_Collaboration_CErrorCodes_ERROR_C_USER_ACCOUNTCLOSED {
+            get {
+                return ResourceManager.GetString("Core_Utilities_Collaboration_CErrorCodes_ERROR_C_USER_ACCOUNTCLOSED", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Cannot follow someone who is already following you.
+        /// </summary>
+        internal static string Core_Utilities_Collaboration_CErrorCodes_ERROR_C_USER_FOLLOW_CIRCULAR_ERROR {
+            get {
+                return ResourceManager.GetString("Core_Utilities_Collaboration_CErrorCodes_ERROR_C_USER_FOLLOW_CIRCULAR_ERROR", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The credentials are invalid.
+        /// </summary>
+        internal static string Core_Utilities_Collaboration_CErrorCodes_ERROR_C_USER_INVALID_TOKEN {
+            get {
+                return ResourceManager.GetString("Core_Utilities_Collaboration_CErrorCodes_ERROR_C_USER_INVALID_TOKEN", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Access to your account is temporarily unavailable due to attempts to login with an incorrect password.
+        /// </summary>
+        internal static string Core_Utilities_Collaboration_CErrorCodes_ERROR_C_USER_ACCOUNT_TEMPORARILY_BLOCKED {
+            get {
+                return ResourceManager.GetString("Core_Utilities_Collaboration_CErrorCodes_ERROR_C_USER_ACCOUNT_TEMPORARILY_BLOCKED", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Invalid Password. Studio passwords must be between 8 and 32 characters and include a lowercase letter, an uppercase letter, one number and one special character (such as @, #, $, &amp;, /, +).
+        /// </summary>
+        internal static string Core_Utilities_Collaboration_CErrorCodes_ERROR_C_INVALID_PASSWORD {
+            get {
+                return ResourceManager.GetString("Core_Utilities_Collaboration_CErrorCodes_ERROR_C_INVALID_PASSWORD", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Invalid Password. Studio passwords must be 8 and 32 characters long.
+        /// </summary>
+        internal static string Core_Utilities_Collaboration_CErrorCodes_ERROR_C_INVALID_PASSWORD_RELAXED {
+            get {
+                return ResourceManager.GetString("Core_Utilities_Collaboration_CErrorCodes_ERROR_C_INVALID_PASSWORD_RELAXED", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to AD email address is empty. Please contact your Administrator.
+        /// </summary>
+        internal static string Core_Utilities_Collaboration_CErrorCodes_ERROR_C_MISSING_DOMAIN_EMAIL {
+            get {
+                return ResourceManager.GetString("Core_Utilities_Collaboration_CErrorCodes_ERROR_C_MISSING_DOMAIN_EMAIL", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to An attendee with the provided name already exists.
+        /// </summary>
+        internal static string Core_Utilities_Collaboration_CErrorCodes_ERROR_C_ATTENDEE_EXISTS {
+            get {
+                return ResourceManager.GetString("Core_Utilities_Collaboration_CErrorCodes_ERROR_C_ATTENDEE_EXISTS", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The attendee does not exist.
+        /// </summary>
+        internal static string Core_Utilities_Collaboration_CErrorCodes_ERROR_C_NOATTENDEE {
+            get {
+                return ResourceManager.GetString("Core_Utilities_Collaboration_CErrorCodes_ERROR_C_NOATTENDEE", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The document already exists.
+        /// </summary>
+        internal static string Core_Utilities_Collaboration_CErrorCodes_ERROR_C_DOCUMENT_EXISTS {
+            get {
+                return ResourceManager.GetString("Core_Utilities_Collaboration_CErrorCodes_ERROR_C_DOCUMENT_EXISTS", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The document does not exist.
+        /// </summary>
+        internal static string Core_Utilities_Collaboration_CErrorCodes_ERROR_C_NODOCUMENT {
+            get {
+                return ResourceManager.GetString("Core_Utilities_Collaboration_CErrorCodes_ERROR_C_NODOCUMENT", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The document does not belong to the session.
+        /// </summary>
+        internal static string Core_Utilities_Collaboration_CErrorCodes_ERROR_C_DOCUMENT_SESSION_NOMATCH {
+            get {
+                return ResourceManager.GetString("Core_Utilities_Collaboration_CErrorCodes_ERROR_C_DOCUMENT_SESSION_NOMATCH", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The markup does not exist.
+        /// </summary>
+        internal static string Core_Utilities_Collaboration_CErrorCodes_ERROR_C_NOMARKUP {
+            get {
+                return ResourceManager.GetString("Core_Utilities_Collaboration_CErrorCodes_ERROR_C_NOMARKUP", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The markup does not belong to the document.
+        /// </summary>
+        internal static string Core_Utilities_Collaboration_CErrorCodes_ERROR_C_MARKUP_NODOCUMENTOWNERSHIP {
+            get {
+                return ResourceManager.GetString("Core_Utilities_Collaboration_CErrorCodes_ERROR_C_MARKUP_NODOCUMENTOWNERSHIP", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The markup data is empty.
+        /// </summary>
+        internal static string Core_Utilities_Collaboration_CErrorCodes_ERROR_C_MARKUP_NODATA {
+            get {
+                return ResourceManager.GetString("Core_Utilities_Collaboration_CErrorCodes_ERROR_C_MARKUP_NODATA", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The markup does not belong to the attendee.
+        /// </summary>
+        internal static string Core_Utilities_Collaboration_CErrorCodes_ERROR_C_MARKUP_NOUSEROWNERSHIP {
+            get {
+                return ResourceManager.GetString("Core_Utilities_Collaboration_CErrorCodes_ERROR_C_MARKUP_NOUSEROWNERSHIP", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Permission denied.
+        /// </summary>
+        internal static string Core_Utilities_Collaboration_CErrorCodes_ERROR_C_PERMISSION_DENIED {
+            get {
+                return ResourceManager.GetString("Core_Utilities_Collaboration_CErrorCodes_ERROR_C_PERMISSION_DENIED", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The markup resource does not exist.
+        /// </summary>
+        internal static string Core_Utilities_Collaboration_CErrorCodes_ERROR_C_NOMARKUPRESOURCE {
+            get {
+                return ResourceManager.GetString("Core_Utilities_Collaboration_CErrorCodes_ERROR_C_NOMARKUPRESOURCE", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The markup resource data is empty.
+        /// </summary>
+        internal static string Core_Utilities_Collaboration_CErrorCodes_ERROR_C_MARKUPRESOURCE_NODATA {
+            get {
+                return ResourceManager.GetString("Core_Utilities_Collaboration_CErrorCodes_ERROR_C_MARKUPRESOURCE_NODATA", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The markup resource does not belong to attendee.
+        /// </summary>
+        internal static string Core_Utilities_Collaboration_CErrorCodes_ERROR_C_MARKUPRESOURCE_NOUSEROWNERSHIP {
+            get {
+                return ResourceManager.GetString("Core_Utilities_Collaboration_CErrorCodes_ERROR_C_MARKUPRESOURCE_NOUSEROWNERSHIP", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The markup resource does not belong to the markup.
+        /// </summary>
+        internal static string Core_Utilities_Collaboration_CErrorCodes_ERROR_C_MARKUPRESOURCE_NOMARKUPOWNERSHIP {
+            get {
+                return ResourceManager.GetString("Core_Utilities_Collaboration_CErrorCodes_ERROR_C_MARKUPRESOURCE_NOMARKUPOWNERSHIP", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The e-mail template does not exist.
+        /// </summary>
+        internal static string Core_Utilities_Collaboration_CErrorCodes_ERROR_C_NOEMAILTEMPLATE {
+            get {
+                return ResourceManager.GetString("Core_Utilities_Collaboration_CErrorCodes_ERROR_C_NOEMAILTEMPLATE", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The e-mail does not exist.
+        /// </summary>
+        internal static string Core_Utilities_Collaboration_CErrorCodes_ERROR_C_NOEMAIL {
+            get {
+                return ResourceManager.GetString("Core_Utilities_Collaboration_CErrorCodes_ERROR_C_NOEMAIL", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The sequence does not exist.
+        /// </summary>
+        internal static string Core_Utilities_Collaboration_CErrorCodes_ERROR_C_NOSEQUENCE {
+            get {
+                return ResourceManager.GetString("Core_Utilities_Collaboration_CErrorCodes_ERROR_C_NOSEQUENCE", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The sequence does not belong to the attendee.
+        /// </summary>
+        internal static string Core_Utilities_Collaboration_CErrorCodes_ERROR_C_SEQUENCE_NOUSEROWNERSHIP {
+            get {
+                return ResourceManager.GetString("Core_Utilities_Collaboration_CErrorCodes_ERROR_C_SEQUENCE_NOUSEROWNERSHIP", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The Mirilix Studio Server trial has expired.
+        /// </summary>
+        internal static string Core_Utilities_Collaboration_CErrorCodes_ERROR_C_TRIAL_EXPIRED {
+            get {
+                return ResourceManager.GetString("Core_Utilities_Collaboration_CErrorCodes_ERROR_C_TRIAL_EXPIRED", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The group does not exist.
+        /// </summary>
+        internal static string Core_Utilities_Collaboration_CErrorCodes_ERROR_C_NOGROUP {
+            get {
+                return ResourceManager.GetString("Core_Utilities_Collaboration_CErrorCodes_ERROR_C_NOGROUP", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to A group with that name already exists.
+        /// </summary>
+        internal static string Core_Utilities_Collaboration_CErrorCodes_ERROR_C_GROUP_EXISTS {
+            get {
+                return ResourceManager.GetString("Core_Utilities_Collaboration_CErrorCodes_ERROR_C_GROUP_EXISTS", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The project does not exist.
+        /// </summary>
+        internal static string Core_Utilities_Collaboration_CErrorCodes_ERROR_C_NOPROJECT {
+            get {
+                return ResourceManager.GetString("Core_Utilities_Collaboration_CErrorCodes_ERROR_C_NOPROJECT", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The project does not contain the specified folder.
+        /// </summary>
+        internal static string Core_Utilities_Collaboration_CErrorCodes_ERROR_C_PROJECT_INVALID_FOLDER {
+            get {
+                return ResourceManager.GetString("Core_Utilities_Collaboration_CErrorCodes_ERROR_C_PROJECT_INVALID_FOLDER", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to  The project does not contain the specified file.
+        /// </summary>
+        internal static string Core_Utilities_Collaboration_CErrorCodes_ERROR_C_PROJECT_INVALID_ITEM {
+            get {
+                return ResourceManager.GetString("Core_Utilities_Collaboration_CErrorCodes_ERROR_C_PROJECT_INVALID_ITEM", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The project file is currently locked for editing.
+        /// </summary>
+        internal static string Core_Utilities_Collaboration_CErrorCodes_ERROR_C_PROJECT_ITEM_LOCKED {
+            get {
+                return ResourceManager.GetString("Core_Utilities_Collaboration_CErrorCodes_ERROR_C_PROJECT_ITEM_LOCKED", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to You don't currently have this item checked-out.
+        /// </summary>
+        internal static string Core_Utilities_Collaboration_CErrorCodes_ERROR_C_PROJECT_NOT_ITEM_LOCK_OWNER {
+            get {
+                return ResourceManager.GetString("Core_Utilities_Collaboration_CErrorCodes_ERROR_C_PROJECT_NOT_ITEM_LOCK_OWNER", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to A project file or folder by that name already exists.
+        /// </summary>
+        internal static string Core_Utilities_Collaboration_CErrorCodes_ERROR_C_PROJECT_ITEM_DUPLICATE_NAME {
+            get {
+                return ResourceManager.GetString("Core_Utilities_Collaboration_CErrorCodes_ERROR_C_PROJECT_ITEM_DUPLICATE_NAME", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The project does not have enough remaining storage space to accommodate your request.
+        /// </summary>
+        internal static string Core_Utilities_Collaboration_CErrorCodes_ERROR_C_PROJECT_INSUFFICIENT_STORAGE {
+            get {
+                return ResourceManager.GetString("Core_Utilities_Collaboration_CErrorCodes_ERROR_C_PROJECT_INSUFFICIENT_STORAGE", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Request is not supported in offline mode.
+        /// </summary>
+        internal static string Core_Utilities_Collaboration_CErrorCodes_ERROR_C_NOT_SUPPORTED_IN_OFFLINE_MODE {
+            get {
+                return ResourceManager.GetString("Core_Utilities_Collaboration_CErrorCodes_ERROR_C_NOT_SUPPORTED_IN_OFFLINE_MODE", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to To work offline, you must first sign-in online.
+        /// </summary>
+        internal static string Core_Utilities_Collaboration_CErrorCodes_ERROR_C_FIRST_TIME_SIGNIN_REQUIRED {
+            get {
+                return ResourceManager.GetString("Core_Utilities_Collaboration_CErrorCodes_ERROR_C_FIRST_TIME_SIGNIN_REQUIRED", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The project file path is too long.
+        /// </summary>
+        internal static string Core_Utilities_Collaboration_CErrorCodes_ERROR_C_PROJECT_ITEM_PATH_TOO_LONG {
+            get {
+                return ResourceManager.GetString("Core_Utilities_Collaboration_CErrorCodes_ERROR_C_PROJECT_ITEM_PATH_TOO_LONG", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Access denied. Please check with your administrator to ensure you are part of the domain.
+        /// </summary>
+        internal static string Core_Utilities_Collaboration_CErrorCodes_ERROR_C_ACTIVE_DIRECTORY_USER_NOT_FOUND {
+            get {
+                return ResourceManager.GetString("Core_Utilities_Collaboration_CErrorCodes_ERROR_C_ACTIVE_DIRECTORY_USER_NOT_FOUND", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unable to reach Active Directory. Please contact your administrator or try again later.
+        /// </summary>
+        internal static string Core_Utilities_Collaboration_CErrorCodes_ERROR_C_ACTIVE_DIRECTORY_UNREACHABLE {
+            get {
+                return ResourceManager.GetString("Core_Utilities_Collaboration_CErrorCodes_ERROR_C_ACTIVE_DIRECTORY_UNREACHABLE", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The server you are connecting to is not compatible with the version of your client. Please contact the administrator for assistance.
+        /// </summary>
+        internal static string Core_Utilities_Collaboration_CErrorCodes_ERROR_C_SERVER_NOT_SUPPORTED_BY_CLIENT {
+            get {
+                return ResourceManager.GetString("Core_Utilities_Collaboration_CErrorCodes_ERROR_C_SERVER_NOT_SUPPORTED_BY_CLIENT", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The server returned an error that this client does not know.
+        /// </summary>
+        internal static string Core_Utilities_Collaboration_CErrorCodes_ERROR_C_UNMAPPED {
+            get {
+                return ResourceManager.GetString("Core_Utilities_Collaboration_CErrorCodes_ERROR_C_UNMAPPED", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The command data is empty.
+        /// </summary>
+        internal static string ErrorNullDictionary {
+            get {
+                return ResourceManager.GetString("ErrorNullDictionary", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Closing tag {0} does not match the open tag {1}.
+        /// </summary>
+        internal static string ErrStrMissMatchedTagsFound {
+            get {
+                return ResourceManager.GetString("ErrStrMissMatchedTagsFound", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Expected {0} but found {1}.
+        /// </summary>
+        internal static string ErrStrExpectedTypeFound {
+            get {
+                return ResourceManager.GetString("ErrStrExpectedTypeFound", resourceCulture);
+            }
+        }
     }
 }

@@ -178,7 +178,7 @@ namespace Mirilix.Core.SharedUtilities
                 var bStatus = m_oMutex.WaitOne(millisecondsTimeout: timeoutMilliseconds);
                 // A false result from a timed wait is reported as Recursed, meaning the timeout
                 // ran out without the mutex being acquired.
-                eState = (bStatus) ? MutexState.Succeeded : MutexState.Recursed;
+                eState = (bStatus) ? MutexState.Locked : MutexState.Timedout;
             }
             catch(AbandonedMutexException)
             {

@@ -134,7 +134,7 @@ namespace Mirilix.Core.Utilities
             var mutexState = MutexState.Disabled;
             try
             {
-                mutexState = (m_oMutex.WaitOne(timeoutMilliseconds) ? MutexState.Success : MutexState.Timeout);
+                mutexState = (m_oMutex.WaitOne(timeoutMilliseconds) ? MutexState.Locked : MutexState.Timedout);
             }
             catch (AbandonedMutexException)
             {

@@ -3,6 +3,7 @@ namespace Mirilix.Utilities.Collaboration
     using System;
     using System.Security;
     using System.Runtime.Serialization;
+    using Mirilix.Core.Utilities.Collaboration;
 
     [Serializable]
     public class StudioException : Exception

@@ -1,3 +1,4 @@
+using Mirilix.Brewery.V1;
 using System;
 using System.Xml;
 using System.Drawing;

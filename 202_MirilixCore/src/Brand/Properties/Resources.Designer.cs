@@ -467,5 +467,83 @@ namespace Mirilix.Core.Brand.Properties
                 return ResourceManager.GetString("SubProductSWPlugin", resourceCulture);
             }
         }
+
+        internal static string CompanyName {
+            get {
+                return ResourceManager.GetString("CompanyName", resourceCulture);
+            }
+        }
+
+        internal static string CompanyURL {
+            get {
+                return ResourceManager.GetString("CompanyURL", resourceCulture);
+            }
+        }
+
+        internal static string CompanyPhone {
+            get {
+                return ResourceManager.GetString("CompanyPhone", resourceCulture);
+            }
+        }
+
+        internal static string CompanyPhoneDescription {
+            get {
+                return ResourceManager.GetString("CompanyPhoneDescription", resourceCulture);
+            }
+        }
+
+        internal static string CompanyAddressLine1 {
+            get {
+                return ResourceManager.GetString("CompanyAddressLine1", resourceCulture);
+            }
+        }
+
+        internal static string CompanyAddressLine2 {
+            get {
+                return ResourceManager.GetString("CompanyAddressLine2", resourceCulture);
+            }
+        }
+
+        internal static string CompanyAddressCity {
+            get {
+                return ResourceManager.GetString("CompanyAddressCity", resourceCulture);
+            }
+        }
+
+        internal static string CompanyAddressStateZipCode {
+            get {
+                return ResourceManager.GetString("CompanyAddressStateZipCode", resourceCulture);
+            }
+        }
+
+        internal static string CompanyAddressCountry {
+            get {
+                return ResourceManager.GetString("CompanyAddressCountry", resourceCulture);
+            }
+        }
+
+        internal static string ProductNameFullMac {
+            get {
+                return ResourceManager.GetString("ProductNameFullMac", resourceCulture);
+            }
+        }
+
+        internal static string ProductNameFullWin {
+            get {
+                return ResourceManager.GetString("ProductNameFullWin", resourceCulture);
+            }
+        }
+
+        internal static string ProductNameShortMac {
+            get {
+                return ResourceManager.GetString("ProductNameShortMac", resourceCulture);
+            }
+        }
+
+        internal static string ProductNameShortWin {
+            get {
+                return ResourceManager.GetString("ProductNameShortWin", resourceCulture);
+            }
+        }
     }
 }

@@ -2,9 +2,7 @@ using System;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Threading.Tasks;
-using Mirilix.Authorization.RevuClientPcl;
 using Mirilix.Core.Utilities.Studio.User;
-using Mirilix.Core.Utilities.Logging;
 
 namespace Mirilix.Core.Utilities.Studio.FilingCabinet
 {

@@ -39,7 +39,7 @@ namespace Mirilix.Core.Utilities.Studio.Sessions.ServerState.SignalR
 		{
 			if (_expiringAuthenticator != null)
 			{
-				var token = await _expiringAuthenticator.GetUserToken(_hostNameProvider);
+				var token = (await _expiringAuthenticator.GetUserTokenAndEmail(_hostNameProvider, false))?.AccessToken;
 				_hubConnection.Headers["Authorization"] = "bearer " + token;
 			}
 		}

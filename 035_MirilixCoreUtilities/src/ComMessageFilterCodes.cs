@@ -1,0 +1,17 @@
+// Written for the build: SERVERCALL and PENDINGMSG (the COM message-filter return codes of
+// objidl.h) stand nowhere in the tree; RetryMessageFilter returns them. Only the values it uses.
+namespace Mirilix.Core.Utilities
+{
+    /// <summary>Answers of IMessageFilter.HandleInComingCall, and the reject type of RetryRejectedCall.</summary>
+    public enum SERVERCALL
+    {
+        SERVERCALL_ISHANDLED = 0,
+        SERVERCALL_RETRYLATER = 2
+    }
+
+    /// <summary>Answers of IMessageFilter.MessagePending.</summary>
+    public enum PENDINGMSG
+    {
+        PENDINGMSG_WAITNOPROCESS = 1
+    }
+}

@@ -1,0 +1,13 @@
+// Written for the build: Constants.Flags (CryptoAPI flag values) stands nowhere in the tree;
+// CertUtil.CreateCertificate passes CRYPT_EXPORTABLE to CryptGenKey. Only the value it uses.
+namespace Mirilix.Core.Utilities.Interop
+{
+    public static class Constants
+    {
+        public static class Flags
+        {
+            /// <summary>CryptGenKey: the key may be exported from its container (wincrypt.h).</summary>
+            public const uint CRYPT_EXPORTABLE = 0x00000001;
+        }
+    }
+}
