@@ -3,6 +3,8 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using Mirilix.Core.RecentsDb;
+using Mirilix.Core.Utilities;
+using Mirilix.Tests.CoreAnalytics;
 using Xunit;
 
 namespace Mirilix.Tests.RecentsDb
@@ -10,14 +12,13 @@ namespace Mirilix.Tests.RecentsDb
     public class RecentFilesDbTests : IDisposable
     {
         private readonly string _dir = Path.Combine(Path.GetTempPath(), "recents-" + Guid.NewGuid().ToString("N"));
-        private readonly ProcessMutex _mutex = new ProcessMutex();
+        private readonly BBMutex _mutex = new BBMutex("recents-" + Guid.NewGuid().ToString("N"), false);
         private readonly LocalFileSourceFactory _files = new LocalFileSourceFactory();
 
         public RecentFilesDbTests() { Directory.CreateDirectory(_dir); }
 
         public void Dispose()
         {
-            _mutex.Dispose();
             Directory.Delete(_dir, true);
         }
 

@@ -8,9 +8,9 @@ using Mirilix.Core.Utilities.IO;
 
 namespace Mirilix.Tests.CoreAnalytics
 {
-    // Test doubles for what the program's Windows layer hands the analytics writer: a folder and
-    // file sources over plain System.IO. Only what the writer and path provider use does work;
-    // the rest refuses.
+    // Test doubles for what the program's Windows layer hands the analytics writer and the recents
+    // database: folder and file sources over plain System.IO. Only what they use does work; the
+    // rest refuses.
     internal sealed class LocalDirectory : IDirectorySource
     {
         public LocalDirectory(string path) { DirectoryPath = path; }
@@ -82,7 +82,7 @@ namespace Mirilix.Tests.CoreAnalytics
         private static FileAccess Access(BBFileAccess access) =>
             access == BBFileAccess.Read ? FileAccess.Read : access == BBFileAccess.Write ? FileAccess.Write : FileAccess.ReadWrite;
 
-        private static Exception Unused() => new NotSupportedException("not used by the analytics writer");
+        private static Exception Unused() => new NotSupportedException("not used by these tests");
         public bool IsInInternetCache() => throw Unused();
         public BBFileAttributes GetAttributes() => throw Unused();
         public void SetAttributes(BBFileAttributes pFileAttributes) => throw Unused();
