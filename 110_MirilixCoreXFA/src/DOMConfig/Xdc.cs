@@ -17,8 +17,8 @@ namespace Mirilix.Core.XFA.DOMConfig
         /// Maps child element names to the classes built for them; each typed property below reads
         /// back one of these keys.
         /// </summary>
-        private static IReadOnlyDictionary<string, Type> _childPropertyClassKeys =
-           new Dictionary<string, Type>()
+        private static IReadOnlyDictionary<string, System.Type> _childPropertyClassKeys =
+           new Dictionary<string, System.Type>()
        {
             {"uri", typeof(Uri)},
             {"xsl", typeof(Xsl)}
@@ -26,7 +26,7 @@ namespace Mirilix.Core.XFA.DOMConfig
 
         protected override DOMRoots.XFAList _xfaList => nodes;
 
-        public override IReadOnlyDictionary<string, Type> ChildPropertyClassTypes => _childPropertyClassKeys;
+        public override IReadOnlyDictionary<string, System.Type> ChildPropertyClassTypes => _childPropertyClassKeys;
 
         /// <summary>
         /// Null when the child is missing or was built as some other type.

@@ -11,8 +11,8 @@ namespace Mirilix.Core.XFA.DOMConfig
     {
         public override string className => "xsl";
 
-        private static IReadOnlyDictionary<string, Type> _childPropertyClassKeys =
-         new Dictionary<string, Type>()
+        private static IReadOnlyDictionary<string, System.Type> _childPropertyClassKeys =
+         new Dictionary<string, System.Type>()
      {
             {"debug", typeof(Debug)},
             {"uri", typeof(Uri)}
@@ -22,7 +22,7 @@ namespace Mirilix.Core.XFA.DOMConfig
 
         protected override DOMRoots.XFAList _xfaList => nodes;
 
-        public override IReadOnlyDictionary<string, Type> ChildPropertyClassTypes => _childPropertyClassKeys;
+        public override IReadOnlyDictionary<string, System.Type> ChildPropertyClassTypes => _childPropertyClassKeys;
 
         /// <summary>
         /// Each accessor returns null when its child is absent.

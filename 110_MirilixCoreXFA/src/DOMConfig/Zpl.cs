@@ -15,8 +15,8 @@ namespace Mirilix.Core.XFA.DOMConfig
         /// Every key here must match the name passed to GetNode below, or that property will always
         /// return null.
         /// </summary>
-        private static IReadOnlyDictionary<string, Type> _childPropertyClassKeys =
-           new Dictionary<string, Type>()
+        private static IReadOnlyDictionary<string, System.Type> _childPropertyClassKeys =
+           new Dictionary<string, System.Type>()
        {
             {"batchOutput", typeof(BatchOutput)},
             {"flipLabel", typeof(FlipLabel)},
@@ -28,7 +28,7 @@ namespace Mirilix.Core.XFA.DOMConfig
 
         protected override DOMRoots.XFAList _xfaList => nodes;
 
-        public override IReadOnlyDictionary<string, Type> ChildPropertyClassTypes => _childPropertyClassKeys;
+        public override IReadOnlyDictionary<string, System.Type> ChildPropertyClassTypes => _childPropertyClassKeys;
 
         /// <summary>
         /// Each of these accessors returns null when its child is absent.

@@ -1,3 +1,4 @@
+using Type = System.Type;
 using Mirilix.Core.XFA.Common;
 using System;
 using System.Collections.Generic;

@@ -1,3 +1,4 @@
+using Type = System.Type;
 #region
 
 using System;

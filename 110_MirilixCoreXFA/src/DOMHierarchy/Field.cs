@@ -1,3 +1,4 @@
+using Type = System.Type;
 using Mirilix.Core.XFA.Common;
 using Mirilix.Core.XFA.DOMData;
 using Mirilix.Core.XFA.DOMForm;

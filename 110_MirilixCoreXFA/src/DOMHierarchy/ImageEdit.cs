@@ -10,6 +10,7 @@ namespace Mirilix.Core.XFA.DOMHierarchy
     using Mirilix.Core.XFA.DOMRoots;
     using Mirilix.Core.XFA.DOMRoots.Interfaces;
     using Mirilix.Core.XFA.DOMConfig;
+    using Type = System.Type;
 
     /// <summary>
     /// Node for image field editing settings; its data attribute is an ImageEditData and it may

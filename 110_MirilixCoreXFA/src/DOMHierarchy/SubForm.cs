@@ -1,3 +1,4 @@
+using Type = System.Type;
 using System.Xml.Linq;
 using System.Linq;
 using System.Collections.Generic;

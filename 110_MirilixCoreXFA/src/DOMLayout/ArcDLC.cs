@@ -3,6 +3,7 @@ using Mirilix.Core.XFA.DOMHierarchy;
 using Mirilix.Core.XFA.DOMLayout.Interfaces;
 using Mirilix.Core.XFA.Interfaces;
 using System.Collections.Generic;
+using Presence = Mirilix.Core.XFA.DOMHierarchy.Presence;
 
 namespace Mirilix.Core.XFA.DOMLayout
 {

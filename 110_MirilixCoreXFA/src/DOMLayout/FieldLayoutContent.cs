@@ -83,7 +83,7 @@ namespace Mirilix.Core.XFA.DOMLayout
             }
         }
 
-        public virtual Interfaces.IBorder WidgetBorder { get { return null; } }
+        public virtual Mirilix.Core.XFA.Interfaces.IBorder WidgetBorder { get { return null; } }
 
         public virtual bool PassValueToXFA(string pEnteredValue)
         {

@@ -104,7 +104,7 @@ namespace Mirilix.Core.XFA.DOMLayout
             }
         }
 
-        public override Interfaces.IBorder WidgetBorder { get { return _imageEditFDE.Border; } }
+        public override Mirilix.Core.XFA.Interfaces.IBorder WidgetBorder { get { return _imageEditFDE.Border; } }
 
         protected override float FIELD_MIN_HEIGHT_PTS
         {

@@ -15,7 +15,7 @@ namespace Mirilix.Core.XFA.DOMLayout
             _numericEditFDE = pField.Ui.OneOfChild as NumericEdit;
         }
 
-        public override Interfaces.IBorder WidgetBorder { get { return _numericEditFDE.Border; } }
+        public override Mirilix.Core.XFA.Interfaces.IBorder WidgetBorder { get { return _numericEditFDE.Border; } }
 
         /// <summary>
         /// Zero means no comb; otherwise the number of equal cells the value is spread across.

@@ -26,7 +26,7 @@ namespace Mirilix.Core.XFA.DOMLayout
 
         public override ScrollPolicy HScrollPolicy { get { return _passwordEditFDE.hScrollPolicy; } }
 
-        public override Interfaces.IBorder WidgetBorder { get { return _passwordEditFDE.Border; } }
+        public override Mirilix.Core.XFA.Interfaces.IBorder WidgetBorder { get { return _passwordEditFDE.Border; } }
 
         public override bool SupportsRichText { get { return false; } }
 

@@ -27,7 +27,7 @@ namespace Mirilix.Core.XFA.DOMLayout
 
         public override ScrollPolicy HScrollPolicy { get { return ScrollPolicy.off; } }
 
-        public override Interfaces.IBorder WidgetBorder { get { return _signatureFDE.Border; } }
+        public override Mirilix.Core.XFA.Interfaces.IBorder WidgetBorder { get { return _signatureFDE.Border; } }
 
         public override bool SupportsRichText { get { return false; } }
 

@@ -45,6 +45,6 @@ namespace Mirilix.Core.XFA.DOMLayout
             }
         }
 
-        public override Interfaces.IBorder WidgetBorder { get { return _textEditFDE.Border; } }
+        public override Mirilix.Core.XFA.Interfaces.IBorder WidgetBorder { get { return _textEditFDE.Border; } }
     }
 }

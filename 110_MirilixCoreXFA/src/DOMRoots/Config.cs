@@ -1,3 +1,4 @@
+using Type = System.Type;
 using System;
 using System.Collections.Generic;
 using System.Linq;
