@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Runtime.Remoting;
 using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Http;
@@ -126,7 +124,7 @@ namespace Mirilix.Tests.HydraLightProgrammaticInterface
         [Fact]
         public void RunDrivesTheServersControllerToTheEnd()
         {
-            int port = FreePort();
+            int port = Loopback.FreePort();
             var serverChannel = new HttpChannel(new Hashtable { { "port", port }, { "name", "test-server-" + port } },
                 new SoapClientFormatterSinkProvider(),
                 new SoapServerFormatterSinkProvider { TypeFilterLevel = System.Runtime.Serialization.Formatters.TypeFilterLevel.Full });
@@ -152,15 +150,6 @@ namespace Mirilix.Tests.HydraLightProgrammaticInterface
                 RemotingServices.Disconnect(server);
                 ChannelServices.UnregisterChannel(serverChannel);
             }
-        }
-
-        private static int FreePort()
-        {
-            var l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            int port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            return port;
         }
 
         private class RecordingProvider : IClientChannelSinkProvider

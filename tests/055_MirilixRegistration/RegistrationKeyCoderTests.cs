@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using System.Reflection;
 using Mirilix.Registration;
 using Xunit;
@@ -14,26 +13,16 @@ namespace Mirilix.Tests.Registration
 
         private static object New(string name)
         {
-            return Activator.CreateInstance(Reg.GetType("Mirilix.Registration.KeyCoder." + name, true), true);
+            return Internals.New(Reg, "Mirilix.Registration.KeyCoder." + name);
         }
 
-        private static object Call(object target, string name, params object[] args)
-        {
-            MethodInfo m = target.GetType()
-                .GetMethods(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
-                .First(x => x.Name == name && x.GetParameters().Length == args.Length
-                    && x.GetParameters().Select((p, i) => args[i] == null || p.ParameterType.IsByRef
-                        || p.ParameterType.IsInstanceOfType(args[i])).All(ok => ok));
-            try { return m.Invoke(target, args); }
-            catch (TargetInvocationException e) { throw e.InnerException; }
-        }
 
         [Fact]
         public void Product_key_text_is_refused_when_malformed_or_its_seed_check_fails()
         {
             object key = New("ProductKey");
-            Assert.False((bool)Call(key, "Load", "12345-67"));
-            Assert.False((bool)Call(key, "Load", "00000-0000000"));   // seed 0 does not carry check byte 0
+            Assert.False((bool)Internals.Call(key, "Load", "12345-67"));
+            Assert.False((bool)Internals.Call(key, "Load", "00000-0000000"));   // seed 0 does not carry check byte 0
         }
 
         [Fact]
@@ -41,29 +30,29 @@ namespace Mirilix.Tests.Registration
         {
             object key = New("ProductKey");
             object[] args = { ProductCodeEnum.Pro, (ushort)21, (ushort)0, "123456", true };
-            Assert.False((bool)Call(key, "Validate", args));               // date of six digits
+            Assert.False((bool)Internals.Call(key, "Validate", args));               // date of six digits
             args[3] = "1234567";
-            Assert.False((bool)Call(key, "Validate", args));               // code does not match Pro/21
+            Assert.False((bool)Internals.Call(key, "Validate", args));               // code does not match Pro/21
             Assert.True((bool)args[4]);                                     // and the caller may try other codes
             args[3] = "12x4567";
-            Assert.Throws<FormatException>(() => Call(key, "Validate", args));
+            Assert.Throws<FormatException>(() => Internals.Call(key, "Validate", args));
         }
 
         [Fact]
         public void Computer_key_is_refused_when_malformed_or_its_checksum_fails()
         {
             object ck = New("ComputerKey");
-            Assert.False((bool)Call(ck, "IsValid", "0000000-0000000"));
-            Assert.False((bool)Call(ck, "IsValid", "0000000-0000000-0000000"));
+            Assert.False((bool)Internals.Call(ck, "IsValid", "0000000-0000000"));
+            Assert.False((bool)Internals.Call(ck, "IsValid", "0000000-0000000-0000000"));
         }
 
         [Fact]
         public void Computer_id_text_reads_back_and_wrong_length_is_refused()
         {
             object id = New("ComputerID");
-            Assert.False((bool)Call(id, "FromString", "1230000-456000"));
-            Assert.True((bool)Call(id, "FromString", "1230000-4560000"));
-            Assert.Equal("1230000-4560000", (string)Call(id, "GetDashedString"));
+            Assert.False((bool)Internals.Call(id, "FromString", "1230000-456000"));
+            Assert.True((bool)Internals.Call(id, "FromString", "1230000-4560000"));
+            Assert.Equal("1230000-4560000", (string)Internals.Call(id, "GetDashedString"));
         }
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using System.Reflection;
 using Mirilix.Core.Registration;
 using Xunit;
@@ -14,28 +13,18 @@ namespace Mirilix.Tests.CoreRegistration
 
         private static object New(string name)
         {
-            return Activator.CreateInstance(Reg.GetType("Mirilix.Core.Registration.KeyCoder." + name, true), true);
+            return Internals.New(Reg, "Mirilix.Core.Registration.KeyCoder." + name);
         }
 
-        private static object Call(object target, string name, params object[] args)
-        {
-            MethodInfo m = target.GetType()
-                .GetMethods(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
-                .First(x => x.Name == name && x.GetParameters().Length == args.Length
-                    && x.GetParameters().Select((p, i) => args[i] == null || p.ParameterType.IsByRef
-                        || p.ParameterType.IsInstanceOfType(args[i])).All(ok => ok));
-            try { return m.Invoke(target, args); }
-            catch (TargetInvocationException e) { throw e.InnerException; }
-        }
 
         [Fact]
         public void ProductKey_refuses_wrong_length_and_bad_header_checksum()
         {
             object key = New("ProductKey");
-            Assert.False((bool)Call(key, "Set", "ABCDE-FG"));          // too short
-            Assert.False((bool)Call(key, "Set", "ABCDE-FGHJKLMN"));    // one too long
+            Assert.False((bool)Internals.Call(key, "Set", "ABCDE-FG"));          // too short
+            Assert.False((bool)Internals.Call(key, "Set", "ABCDE-FGHJKLMN"));    // one too long
             // 13 characters, but the first group decodes to 0 and its check byte (0) is not (0 >> 4) ^ 0xFFFF
-            Assert.False((bool)Call(key, "Set", "00000-0000000"));
+            Assert.False((bool)Internals.Call(key, "Set", "00000-0000000"));
         }
 
         [Fact]
@@ -43,34 +32,34 @@ namespace Mirilix.Tests.CoreRegistration
         {
             object key = New("ProductKey");
             object[] args = { ProductCodeEnum.Pro, (ushort)21, (ushort)0, "123456", false };
-            Assert.False((bool)Call(key, "Check", args));
+            Assert.False((bool)Internals.Call(key, "Check", args));
             args[4] = false; args[3] = "10000000";
-            Assert.False((bool)Call(key, "Check", args));
-            Assert.Equal(-1, (int)Call(key, "GetCode", 2100, "999999"));
+            Assert.False((bool)Internals.Call(key, "Check", args));
+            Assert.Equal(-1, (int)Internals.Call(key, "GetCode", 2100, "999999"));
             // a serial that is not a number is not taken: the conversion throws
             args[3] = "12AB567";
-            Assert.Throws<FormatException>(() => Call(key, "Check", args));
+            Assert.Throws<FormatException>(() => Internals.Call(key, "Check", args));
         }
 
         [Fact]
         public void ComputerKey_refuses_malformed_keys_and_keys_of_another_computer()
         {
             object ck = New("ComputerKey");
-            Assert.False((bool)Call(ck, "Set", "0000000-0000000"));            // wrong length
-            Assert.False((bool)Call(ck, "Set", "0000000-0000000-0000000"));    // checksum does not hold
+            Assert.False((bool)Internals.Call(ck, "Set", "0000000-0000000"));            // wrong length
+            Assert.False((bool)Internals.Call(ck, "Set", "0000000-0000000-0000000"));    // checksum does not hold
 
             object id = New("ComputerID");
-            Assert.True((bool)Call(id, "Set", "1230000-4560000"));
-            Assert.False((bool)Call(ck, "Check", id));                          // key does not belong to this id
+            Assert.True((bool)Internals.Call(id, "Set", "1230000-4560000"));
+            Assert.False((bool)Internals.Call(ck, "Check", id));                          // key does not belong to this id
         }
 
         [Fact]
         public void ComputerID_reads_back_the_id_it_was_given_and_refuses_wrong_length()
         {
             object id = New("ComputerID");
-            Assert.False((bool)Call(id, "Set", "1230000-456000"));
-            Assert.True((bool)Call(id, "Set", "1230000-4560000"));
-            Assert.Equal("1230000-4560000", (string)Call(id, "Get"));
+            Assert.False((bool)Internals.Call(id, "Set", "1230000-456000"));
+            Assert.True((bool)Internals.Call(id, "Set", "1230000-4560000"));
+            Assert.Equal("1230000-4560000", (string)Internals.Call(id, "Get"));
         }
     }
 }

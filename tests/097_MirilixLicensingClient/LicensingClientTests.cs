@@ -30,7 +30,7 @@ namespace Mirilix.Tests.LicensingClient
             return token;
         }
 
-        private static Provider NewProvider(RefusingLicenceServer server, bool withToken)
+        private static Provider NewProvider(RefusingServer server, bool withToken)
         {
             // The base address's path is dropped: requests go to the host root.
             var p = new Provider("authority", "client-1", "http://unused.invalid/", null, null, new Uri(server.BaseUri, "some/path"));
@@ -38,7 +38,7 @@ namespace Mirilix.Tests.LicensingClient
             return p;
         }
 
-        private static RecordedRequest Next(RefusingLicenceServer server)
+        private static RecordedRequest Next(RefusingServer server)
         {
             RecordedRequest r;
             Assert.True(server.Requests.TryDequeue(out r), "no request reached the server");
@@ -48,7 +48,7 @@ namespace Mirilix.Tests.LicensingClient
         [Fact]
         public void AuthorizeUnauthorizeAndImagedAuthorizeSendTheirRequestsAndReadTheRefusal()
         {
-            using (var server = new RefusingLicenceServer(403, Forbidden))
+            using (var server = new RefusingServer(403, Forbidden))
             using (var p = NewProvider(server, true))
             {
                 var res = p.Authorize("12345", "KEY-1", "PC-1", "Desk", "ann", "21.1");
@@ -89,7 +89,7 @@ namespace Mirilix.Tests.LicensingClient
         [Fact]
         public void PingNotifyLogAndUpdateSerialiseTheirFields()
         {
-            using (var server = new RefusingLicenceServer(403, Forbidden))
+            using (var server = new RefusingServer(403, Forbidden))
             using (var p = NewProvider(server, true))
             {
                 Assert.False(p.Ping("12345", "KEY-1", "PC-1", "21.1", "Desk", "ann", true).IsSuccessStatusCode);
@@ -127,7 +127,7 @@ namespace Mirilix.Tests.LicensingClient
         [Fact]
         public async Task SeatsAreAskedForReleasedAndUpdatedAndTheRefusalIsRead()
         {
-            using (var server = new RefusingLicenceServer(409, "{\"Message\":\"No seats left\"}"))
+            using (var server = new RefusingServer(409, "{\"Message\":\"No seats left\"}"))
             using (var p = NewProvider(server, true))
             {
                 var seat = p.AcquireSeat("12345", "KEY-1", "21.1", "PC-1", "ann", null, "Revu", Provider.DeviceContextType.Revu);
@@ -176,7 +176,7 @@ namespace Mirilix.Tests.LicensingClient
         [Fact]
         public void WithoutACachedTokenTheTokenServiceIsAskedAndItsRefusalStopsTheCall()
         {
-            using (var server = new RefusingLicenceServer(401, "{\"Message\":\"unknown client\"}"))
+            using (var server = new RefusingServer(401, "{\"Message\":\"unknown client\"}"))
             using (var p = NewProvider(server, false))
             {
                 var ex = Assert.Throws<ProviderException>(() => p.GetLicenseInfo("12345"));
@@ -220,7 +220,7 @@ namespace Mirilix.Tests.LicensingClient
             Assert.False(CachedToken("a", TimeSpan.FromMinutes(4)).IsTokenValid());
             Assert.False(CachedToken(" ", TimeSpan.FromHours(1)).IsTokenValid());
 
-            using (var server = new RefusingLicenceServer(401, "{\"Message\":\"unknown client\"}"))
+            using (var server = new RefusingServer(401, "{\"Message\":\"unknown client\"}"))
             using (var p = NewProvider(server, false))
             {
                 p.SetAuthToken(CachedToken("tok-abc", TimeSpan.FromMinutes(30)));
@@ -236,7 +236,7 @@ namespace Mirilix.Tests.LicensingClient
         [Fact]
         public void BadArgumentsAreRefusedBeforeAnythingIsSent()
         {
-            using (var server = new RefusingLicenceServer(403, Forbidden))
+            using (var server = new RefusingServer(403, Forbidden))
             using (var p = NewProvider(server, true))
             {
                 Assert.Equal("serial", Assert.Throws<ArgumentOutOfRangeException>(() => p.Authorize("12a", "K", "PC", "Desk", "ann", "1.0")).ParamName);
@@ -264,7 +264,7 @@ namespace Mirilix.Tests.LicensingClient
         [Fact]
         public void UnlistedStatusesAndNonJsonErrorBodiesStillReadAsRefusals()
         {
-            using (var server = new RefusingLicenceServer(418, "<html><body>proxy says no</body></html>", "text/html"))
+            using (var server = new RefusingServer(418, "<html><body>proxy says no</body></html>", "text/html"))
             using (var p = NewProvider(server, false))
             {
                 var res = p.GetUserInfo("user-tok");

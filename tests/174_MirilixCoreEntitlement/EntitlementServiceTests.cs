@@ -33,14 +33,14 @@ namespace Mirilix.Tests.CoreEntitlement
             using (var r = new StreamReader(fs)) return r.ReadToEnd();
         }
 
-        private static SeatRequest Next(RefusingEntitlementServer server)
+        private static RecordedRequest Next(RefusingServer server)
         {
-            SeatRequest r;
+            RecordedRequest r;
             Assert.True(server.Requests.TryDequeue(out r), "no request reached the server");
             return r;
         }
 
-        private static EntitlementEndpoints Endpoints(RefusingEntitlementServer server)
+        private static EntitlementEndpoints Endpoints(RefusingServer server)
         {
             return new EntitlementEndpoints
             {
@@ -59,7 +59,7 @@ namespace Mirilix.Tests.CoreEntitlement
         public void JwtServiceSendsTheSeatRequestAndKeepsTheRefusal()
         {
             const string refusal = "{\"error_message\":\"{\\\"error\\\":\\\"no_seat\\\",\\\"error_description\\\":\\\"All seats are taken\\\"}\",\"display_message\":true}";
-            using (var server = new RefusingEntitlementServer(403, refusal))
+            using (var server = new RefusingServer(403, refusal))
             {
                 var service = new EntitlementServiceJwt(_dir, _log, new NullMachineLicenseEntitlements());
                 service.Initialize();
@@ -112,7 +112,7 @@ namespace Mirilix.Tests.CoreEntitlement
             // A refusal that still carries an "Unpaid" package, every feature off.
             const string unpaid = "{\"error_message\":\"Subscription unpaid\",\"display_message\":false," +
                 "\"FeatureFlags\":{\"PackageName\":\"Unpaid\",\"SplashImage\":\"\",\"Features\":{\"Ocr\":false}}}";
-            using (var server = new RefusingEntitlementServer(402, unpaid))
+            using (var server = new RefusingServer(402, unpaid))
             {
                 var service = new LegacyEntitlementService(_dir, _log, new NullMachineLicenseEntitlements());
                 service.Initialize();
@@ -140,7 +140,7 @@ namespace Mirilix.Tests.CoreEntitlement
             }
 
             // A refusal body that is not JSON: the reason phrase is the message.
-            using (var server = new RefusingEntitlementServer(500, "<html>down</html>"))
+            using (var server = new RefusingServer(500, "<html>down</html>"))
             {
                 var service = new LegacyEntitlementService(_dir, _log, new NullMachineLicenseEntitlements());
                 service.Initialize();
@@ -162,7 +162,7 @@ namespace Mirilix.Tests.CoreEntitlement
             Assert.False(noEndpoint.Success);
             Assert.True(noEndpoint.IsOffline);
 
-            var closed = "http://127.0.0.1:" + RefusingEntitlementServer.FreePort() + "/seat/acquire";
+            var closed = "http://127.0.0.1:" + Loopback.FreePort() + "/seat/acquire";
             var noServer = service.FetchEntitlement("a", "b", "HW", "1", "en", new EntitlementEndpoints { AcquireSeat = closed }).Result;
             Assert.False(noServer.Success);
             Assert.True(noServer.IsOffline);
@@ -178,7 +178,7 @@ namespace Mirilix.Tests.CoreEntitlement
                 ",\"FeatureFlags\":{\"PackageName\":\"Complete\",\"SplashImage\":\"\",\"Features\":{\"Ocr\":true}}}";
             var forged = B64Url("{\"alg\":\"none\",\"typ\":\"JWT\"}") + "." + B64Url(payload) + ".";
             var file = Path.Combine(_dir, "entitlement_v2.dat");
-            using (var server = new RefusingEntitlementServer(404, "{}"))
+            using (var server = new RefusingServer(404, "{}"))
             {
                 File.WriteAllText(file, new JObject { ["JWT"] = forged, ["ReleaseSeatEndpoint"] = Endpoints(server).ReleaseSeat }.ToString());
                 var service = new EntitlementServiceJwt(_dir, _log, new NullMachineLicenseEntitlements());

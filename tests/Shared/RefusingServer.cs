@@ -1,17 +1,16 @@
-// Stand-in for the entitlement (seat) service, for tests only: it listens on 127.0.0.1, records
-// every request and answers each one with the refusal it was given (an HTTP error status and
-// body). It never hands out a seat, token or key.
+// Stand-in for the product's web services (licensing, entitlement), for tests only: it listens on
+// 127.0.0.1, records every request and refuses every one of them (an HTTP error status, or, for a
+// token route, a reply that holds only an error). It never issues a token, seat, key or licence.
 using System;
 using System.Collections.Concurrent;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 
-namespace Mirilix.Tests.CoreEntitlement
+namespace Mirilix.Tests
 {
-    public sealed class SeatRequest
+    public sealed class RecordedRequest
     {
         public string Method;
         public string Path;
@@ -23,40 +22,44 @@ namespace Mirilix.Tests.CoreEntitlement
         public string Body;
     }
 
-    public sealed class RefusingEntitlementServer : IDisposable
+    public sealed class RefusingServer : IDisposable
     {
         private readonly HttpListener _listener = new HttpListener();
         private readonly Thread _thread;
-        private readonly int _status;
-        private readonly string _body;
+        private volatile int _status;
+        private volatile string _body;
+        private volatile string _contentType;
 
-        public ConcurrentQueue<SeatRequest> Requests { get; } = new ConcurrentQueue<SeatRequest>();
+        public ConcurrentQueue<RecordedRequest> Requests { get; } = new ConcurrentQueue<RecordedRequest>();
         public Uri BaseUri { get; }
 
-        public RefusingEntitlementServer(int status, string body)
+        public RefusingServer(int status, string body, string contentType = "application/json")
         {
             if (status < 400) throw new ArgumentOutOfRangeException(nameof(status), "this server only refuses");
-            _status = status;
-            _body = body;
-            BaseUri = new Uri("http://127.0.0.1:" + FreePort() + "/");
+            Refuse(status, body, contentType);
+            BaseUri = new Uri("http://127.0.0.1:" + Loopback.FreePort() + "/");
             _listener.Prefixes.Add(BaseUri.ToString());
             _listener.Start();
             _thread = new Thread(Serve) { IsBackground = true };
             _thread.Start();
         }
 
-        public static int FreePort()
+        /// <summary>Changes the refusal; a success status is taken only with an error body.</summary>
+        public void Refuse(int status, string body, string contentType = "application/json")
         {
-            var l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            var port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            return port;
+            if (body != null && body.Contains("access_token"))
+                throw new ArgumentException("the stand-in never issues a token");
+            if (status < 400 && (body == null || !body.Contains("\"error\"")))
+                throw new ArgumentException("the stand-in only refuses");
+            _status = status;
+            _body = body;
+            _contentType = contentType;
         }
 
         private void Serve()
         {
-            while (_listener.IsListening)
+            // Bounded: at most 200 requests, then the stand-in stops answering.
+            for (int i = 0; i < 200 && _listener.IsListening; i++)
             {
                 HttpListenerContext ctx;
                 try { ctx = _listener.GetContext(); }
@@ -64,7 +67,7 @@ namespace Mirilix.Tests.CoreEntitlement
                 var req = ctx.Request;
                 string body;
                 using (var r = new StreamReader(req.InputStream, Encoding.UTF8)) body = r.ReadToEnd();
-                Requests.Enqueue(new SeatRequest
+                Requests.Enqueue(new RecordedRequest
                 {
                     Method = req.HttpMethod,
                     Path = req.Url.AbsolutePath,
@@ -73,14 +76,14 @@ namespace Mirilix.Tests.CoreEntitlement
                     AcceptLanguage = req.Headers["Accept-Language"],
                     RevuLanguage = req.Headers["Revu-Language"],
                     ContentType = req.ContentType,
-                    Body = body,
+                    Body = body
                 });
-                var bytes = Encoding.UTF8.GetBytes(_body ?? "");
                 ctx.Response.StatusCode = _status;
-                ctx.Response.ContentType = "application/json";
+                ctx.Response.ContentType = _contentType;
+                var bytes = Encoding.UTF8.GetBytes(_body ?? "");
                 ctx.Response.ContentLength64 = bytes.Length;
                 ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                ctx.Response.OutputStream.Close();
+                ctx.Response.Close();
             }
         }
 
