@@ -539,86 +539,86 @@ namespace Mirilix.Q.API.DataModel.Operations.Results
             // so changing a null field to "" is reported.
             if (this.Type != this.original.Type)
             {
-                changedProperties.Add(MarkupPropertyName.Type.ToString().ToLowerInvariant(), this.Type);
+                changedProperties.Add(MarkupPropertyName.Type, this.Type);
             }
 
             if (this.Page != this.original.Page)
             {
-                changedProperties.Add(MarkupPropertyName.Page.ToString().ToLowerInvariant(), this.Page.ToString());
+                changedProperties.Add(MarkupPropertyName.Page, this.Page.ToString());
             }
 
             if (this.Author != this.original.Author)
             {
-                changedProperties.Add(MarkupPropertyName.Author.ToString().ToLowerInvariant(), this.Author);
+                changedProperties.Add(MarkupPropertyName.Author, this.Author);
             }
 
             if (this.Subject != this.original.Subject)
             {
-                changedProperties.Add(MarkupPropertyName.Subject.ToString().ToLowerInvariant(), this.Subject);
+                changedProperties.Add(MarkupPropertyName.Subject, this.Subject);
             }
 
             if (this.Comment != this.original.Comment)
             {
-                changedProperties.Add(MarkupPropertyName.Comment.ToString().ToLowerInvariant(), this.Comment);
+                changedProperties.Add(MarkupPropertyName.Comment, this.Comment);
             }
 
             if (this.Color != this.original.Color)
             {
-                changedProperties.Add(MarkupPropertyName.Color.ToString().ToLowerInvariant(), this.Color);
+                changedProperties.Add(MarkupPropertyName.Color, this.Color);
             }
 
             if (this.ColorFill != this.original.ColorFill)
             {
-                changedProperties.Add(MarkupPropertyName.ColorFill.ToString().ToLowerInvariant(), this.ColorFill);
+                changedProperties.Add(MarkupPropertyName.ColorFill, this.ColorFill);
             }
 
             if (this.ColorText != this.original.ColorText)
             {
-                changedProperties.Add(MarkupPropertyName.ColorText.ToString().ToLowerInvariant(), this.ColorText);
+                changedProperties.Add(MarkupPropertyName.ColorText, this.ColorText);
             }
 
             // Float fields are compared exactly and written with the current culture. For example,
             // 0.5 becomes "0,5" under a culture that uses a comma as the decimal separator.
             if (this.Opacity != this.original.Opacity)
             {
-                changedProperties.Add(MarkupPropertyName.Opacity.ToString().ToLowerInvariant(), this.Opacity.ToString()); 
+                changedProperties.Add(MarkupPropertyName.Opacity, this.Opacity.ToString()); 
             }
 
             if (this.OpacityFill != this.original.OpacityFill)
             {
-                changedProperties.Add(MarkupPropertyName.OpacityFill.ToString().ToLowerInvariant(), this.OpacityFill.ToString()); 
+                changedProperties.Add(MarkupPropertyName.OpacityFill, this.OpacityFill.ToString()); 
             }
 
             if (this.Rotation != this.original.Rotation)
             {
-                changedProperties.Add(MarkupPropertyName.Rotation.ToString().ToLowerInvariant(), this.Rotation.ToString());
+                changedProperties.Add(MarkupPropertyName.Rotation, this.Rotation.ToString());
             }
 
             if (this.Parent != this.original.Parent)
             {
-                changedProperties.Add(MarkupPropertyName.Parent.ToString().ToLowerInvariant(), this.Parent); 
+                changedProperties.Add(MarkupPropertyName.Parent, this.Parent); 
             }
 
             if (this.Grouped != this.original.Grouped)
             {
                 // Boolean.ToString gives "True" or "False", which Boolean.TryParse in
                 // TransformMarkupProperty reads back.
-                changedProperties.Add(MarkupPropertyName.Grouped.ToString().ToLowerInvariant(), this.Grouped.ToString()); 
+                changedProperties.Add(MarkupPropertyName.Grouped, this.Grouped.ToString()); 
             }
             
             if (this.Status != this.original.Status)
             {
-                changedProperties.Add(MarkupPropertyName.Status.ToString().ToLowerInvariant(), this.Status);
+                changedProperties.Add(MarkupPropertyName.Status, this.Status);
             }
 
             if (this.Checked != this.original.Checked)
             {
-                changedProperties.Add(MarkupPropertyName.Checked.ToString().ToLowerInvariant(), this.Checked.ToString()); 
+                changedProperties.Add(MarkupPropertyName.Checked, this.Checked.ToString()); 
             }
 
             if (this.Locked != this.original.Locked)
             {
-                changedProperties.Add(MarkupPropertyName.Locked.ToString().ToLowerInvariant(), this.Locked.ToString()); 
+                changedProperties.Add(MarkupPropertyName.Locked, this.Locked.ToString()); 
             }
 
             // DateTime.ToString uses the current culture's general format, which drops fractional
@@ -626,52 +626,52 @@ namespace Mirilix.Q.API.DataModel.Operations.Results
             // sent.
             if (this.DateCreated != this.original.DateCreated)
             {
-                changedProperties.Add(MarkupPropertyName.DateCreated.ToString().ToLowerInvariant(), this.DateCreated.ToString());
+                changedProperties.Add(MarkupPropertyName.DateCreated, this.DateCreated.ToString());
             }
 
             if (this.DateModified != this.original.DateModified)
             {
-                changedProperties.Add(MarkupPropertyName.DateModified.ToString().ToLowerInvariant(), this.DateModified.ToString()); 
+                changedProperties.Add(MarkupPropertyName.DateModified, this.DateModified.ToString()); 
             }
 
             if (this.LineWidth != this.original.LineWidth)
             {
-                changedProperties.Add(MarkupPropertyName.LineWidth.ToString().ToLowerInvariant(), this.LineWidth.ToString()); 
+                changedProperties.Add(MarkupPropertyName.LineWidth, this.LineWidth.ToString()); 
             }
 
             if (this.LineStyle != this.original.LineStyle)
             {
-                changedProperties.Add(MarkupPropertyName.LineStyle.ToString().ToLowerInvariant(), this.LineStyle);
+                changedProperties.Add(MarkupPropertyName.LineStyle, this.LineStyle);
             }
 
             if (this.X != this.original.X)
             {
-                changedProperties.Add(MarkupPropertyName.X.ToString().ToLowerInvariant(), this.X.ToString());
+                changedProperties.Add(MarkupPropertyName.X, this.X.ToString());
             }
 
             if (this.Y != this.original.Y)
             {
-                changedProperties.Add(MarkupPropertyName.Y.ToString().ToLowerInvariant(), this.Y.ToString()); 
+                changedProperties.Add(MarkupPropertyName.Y, this.Y.ToString()); 
             }
 
             if (this.Width != this.original.Width)
             {
-                changedProperties.Add(MarkupPropertyName.Width.ToString().ToLowerInvariant(), this.Width.ToString()); 
+                changedProperties.Add(MarkupPropertyName.Width, this.Width.ToString()); 
             }
 
             if (this.Height != this.original.Height)
             {
-                changedProperties.Add(MarkupPropertyName.Height.ToString().ToLowerInvariant(), this.Height.ToString()); 
+                changedProperties.Add(MarkupPropertyName.Height, this.Height.ToString()); 
             }
 
             if (this.Space != this.original.Space)
             {
-                changedProperties.Add(MarkupPropertyName.Space.ToString().ToLowerInvariant(), this.Space); 
+                changedProperties.Add(MarkupPropertyName.Space, this.Space); 
             }
 
             if (this.Layer != this.original.Layer)
             {
-                changedProperties.Add(MarkupPropertyName.Layer.ToString().ToLowerInvariant(), this.Layer); 
+                changedProperties.Add(MarkupPropertyName.Layer, this.Layer); 
             }
 
             // Keys are copied with ToList first, because assigning through the indexer while
