@@ -31,7 +31,6 @@ using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Dependencies;
 using DradeZa.Annotations;
 using DradeZa.Annotations.Status;
-using Mirilix.Core.Extensions;
 
 namespace DradeZa
     {

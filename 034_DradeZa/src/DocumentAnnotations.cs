@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Xml;
 using System.Xml.Linq;
-using Mirilix.Core.SharedUtilities.IO;
 using Mirilix.Core.Utilities.Dependencies;
 using DradeZa.Actions;
 using DradeZa.Annotations;
@@ -15,8 +14,6 @@ using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFTypes;
 using DradeZa.Properties;
 using DradeZa.Sequences;
-using DradeZa.Settings;
-using DradeZa.Streams;
 using DradeZa.Util;
 
 namespace DradeZa

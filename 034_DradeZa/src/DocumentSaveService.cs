@@ -3,7 +3,6 @@ using System.Xml.Linq;
 using System.Linq;
 using System.IO;
 
-using Mirilix.Core.SharedUtilities.IO;
 using System.Collections.Generic;
 using Mirilix.Core.Utilities.IO;
 using DradeZa.Util;

@@ -13,7 +13,6 @@ using DradeZa.Dependencies;
 using Mirilix.Core.Utilities.Cryptography;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using Mirilix.Core.Utilities.Dependencies;
-using Mirilix.Core.SharedUtilities.IO;
 namespace DradeZa
 {
 	/// <summary> Enables the ability to manipulate document attachments.

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Mirilix.Core.Graphics;
 using DradeZa.PDFTypes;
 using DradeZa.PDFGraphics;
-using DradeZa.PDFGraphics.Clipping;
 using DradeZa.PDFTypes.Extended;
 using DradeZa.Util;
 

@@ -1,15 +1,9 @@
 using Mirilix.Plugin;
-using Mirilix.Plugin.Inheritance;
-using Mirilix.Plugin.Interfaces;
-using Mirilix.Core.Utilities.BB3D;
 using DradeZa.Annotations;
-using DradeZa.Documents;
 using DradeZa.Dependencies;
 using DradeZa.Forms;
 using DradeZa.Fonts.RichText;
-using DradeZa.Dependencies.Localization;
 using DradeZa.Measurement;
-using DradeZa.ObjectReferences;
 using DradeZa.OptionalContent;
 using DradeZa.PDFGraphics;
 using DradeZa.PDFGraphics3D;
@@ -17,26 +11,16 @@ using DradeZa.Pages;
 using DradeZa.PDFTypes;
 using DradeZa.PostScript;
 using DradeZa.Remote;
-using DradeZa.Resources;
-using DradeZa.Search;
 using DradeZa.Security;
 using DradeZa.Sequences;
-using DradeZa.SpaceManagement;
 using DradeZa.StudioDocumentController;
-using DradeZa.Subjects;
 using DradeZa.Tags;
-using DradeZa.Tags.MCSupport;
-using DradeZa.Transactions;
-using DradeZa.UserSpaceToDevice;
 using DradeZa.Util;
-using DradeZa.XFA.XFAContents;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Logger;
 using Mirilix.Core.PDF;
 using Mirilix.Core.Utilities.GraphicsUtil;
 using Mirilix.Core.Utilities.GUI;
-using Mirilix.Core.Utilities.PreviewGenerator;
-using Mirilix.Core.Dependencies;
 using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;
@@ -57,28 +41,19 @@ using PixelFormat = SharpDX.Direct2D1.PixelFormat;
 using DradeZa.PDFGraphics3D.Rendering;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.Annotations.DrawInfo;
-using DradeZa.Resources.BIG2Files;
 using DradeZa.PDFGraphics.ColorSpace;
-using DradeZa.PDFGraphics.Image;
-using DradeZa.PDFTypes.FormatReaders.OpenXPS;
-using DradeZa.PDFContent.Fonts.FreeType;
-using DradeZa.Resources.Optimized;
 using DradeZa.PDFTypes.Filters;
-using DradeZa.PDFTypes.WriteHandlers;
 using DradeZa.Fonts;
-using DradeZa.Cryptography;
 using System.Runtime.InteropServices.ComTypes;
 using DradeZa.XFA;
 using DradeZa.Fonts.TextData;
 using System.DirectoryServices;
 using System.Collections.Specialized;
-using DradeZa.PDFGraphics.ColorSpace.ICC;
 using DradeZa.PDFGraphics.ColorSpace.Patterns;
 using DradeZa.PDFGraphics.ColorSpace.Patterns.Shading;
 using DradeZa.PDFTypes.Filters.AFilterDCT;
 using static DradeZa.Dependencies.ARenderServiceLinkPage;
 using SkiaSharp;
-using DradeZa.Graphics.Implementations.SkiaSharp;
 using System.Windows.Forms;
 
 #region EXT STRUCT
@@ -86,22 +61,46 @@ using System.Windows.Forms;
 namespace DradeZa
 {
     // Non-Team //
+#if REPEATED_DECLARATION // type HandlerDocumentBoolStringRetBool repeats the copy kept in 086_DradeZa/src/HandlerDocumentBoolStringRetBool.cs
     public delegate bool HandlerDocumentBoolStringRetBool(Document pDocument, bool pBool, string pString);
+#endif // REPEATED_DECLARATION
+#if REPEATED_DECLARATION // type HandlerDocumentCollectionChanged repeats the copy kept in 086_DradeZa/src/HandlerDocumentCollectionChanged.cs
     public delegate void HandlerDocumentCollectionChanged(Document pDocument, object pSourceObject, NotifyCollectionChangedEventArgs pArgs);
+#endif // REPEATED_DECLARATION
+#if REPEATED_DECLARATION // type HandlerDocumentFloat repeats the copy kept in 086_DradeZa/src/HandlerDocumentFloat.cs
     public delegate void HandlerDocumentFloat(Document pDocument, float pFloat);
+#endif // REPEATED_DECLARATION
+#if REPEATED_DECLARATION // type HandlerDocumentInt repeats the copy kept in 086_DradeZa/src/HandlerDocumentInt.cs
     public delegate void HandlerDocumentInt(Document pDocument, int pInt);
+#endif // REPEATED_DECLARATION
+#if REPEATED_DECLARATION // type HandlerDocumentListInt repeats the copy kept in 086_DradeZa/src/HandlerDocumentListInt.cs
     public delegate void HandlerDocumentListInt(Document pDocument, List<int> pListInt);
+#endif // REPEATED_DECLARATION
+#if REPEATED_DECLARATION // type HandlerDocumentOCGChangeMode repeats the copy kept in 086_DradeZa/src/HandlerDocumentOCGChangeMode.cs
     public delegate void HandlerDocumentOCGChangeMode(Document pDocument, OptionalContent.OCChangedModeEnum pChangeMode);
+#endif // REPEATED_DECLARATION
+#if REPEATED_DECLARATION // type HandlerDocumentPassword repeats the copy kept in 086_DradeZa/src/HandlerDocumentPassword.cs
     public delegate void HandlerDocumentPassword(Document pDocument, PromptPasswordEventArgs e);
+#endif // REPEATED_DECLARATION
     /// <summary>
     /// pProgressID lets a listener tell apart reports from different operations running at the same
     /// time.
     /// </summary>
+#if REPEATED_DECLARATION // type HandlerDocumentProgress repeats the copy kept in 086_DradeZa/src/HandlerDocumentProgress.cs
     public delegate void HandlerDocumentProgress(Document pDocument, float pProgress, int pProgressID);
+#endif // REPEATED_DECLARATION
+#if REPEATED_DECLARATION // type HandlerDocumentProgressSubMessage repeats the copy kept in 086_DradeZa/src/HandlerDocumentProgressSubMessage.cs
     public delegate void HandlerDocumentProgressSubMessage(Document pDocument, float pProgress, string pSubMessage, int pProgressID);
+#endif // REPEATED_DECLARATION
+#if REPEATED_DECLARATION // type HandlerDocumentRetBool repeats the copy kept in 086_DradeZa/src/HandlerDocumentRetBool.cs
     public delegate bool HandlerDocumentRetBool(Document pDocument);
+#endif // REPEATED_DECLARATION
+#if REPEATED_DECLARATION // type HandlerDocumentString repeats the copy kept in 086_DradeZa/src/HandlerDocumentString.cs
     public delegate void HandlerDocumentString(Document pDocument, string pString);
+#endif // REPEATED_DECLARATION
+#if REPEATED_DECLARATION // type HandlerDocumentStringBool repeats the copy kept in 086_DradeZa/src/HandlerDocumentStringBool.cs
     public delegate void HandlerDocumentStringBool(Document pDocument, string pString, bool pBool);
+#endif // REPEATED_DECLARATION
     public delegate BBDialogResult HandlerDocumentStringBoolRetDialogResult(Document pDocument, string pMsg, bool pBool);
     public delegate bool HandlerDocumentStringRetBool(Document pDocument, string pString);
     public delegate BBDialogResult HandlerDocumentStringRetDialogResult(Document pDocument, string pMsg);

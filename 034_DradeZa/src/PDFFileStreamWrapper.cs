@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Timers;
 using System.Windows.Forms;
-using Mirilix.Core.SharedUtilities.IO;
 using Mirilix.Core.Utilities.Redline;
 using Mirilix.Core.Utilities.Threading;
 using DradeZa.PDFTypes;

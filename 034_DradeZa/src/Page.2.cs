@@ -7,20 +7,14 @@ using System.Security.Cryptography;
 using Mirilix.Core.Graphics;
 using DradeZa.Actions;
 using DradeZa.Annotations;
-using DradeZa.Annotations.Measure;
-using DradeZa.Content;
 using DradeZa.Fonts;
 using DradeZa.Fonts.TextData;
 using DradeZa.Forms.XFA.Primitives;
 using DradeZa.Measurement.Vector;
 using DradeZa.PDFGraphics;
 using DradeZa.PDFTypes;
-using DradeZa.PDFTypes.Account;
 using DradeZa.PDFTypes.Extended;
-using DradeZa.Reflow;
-using DradeZa.RenderData;
 using DradeZa.Util;
-using Mirilix.Plugin.JavaScript;
 
 #endregion
 

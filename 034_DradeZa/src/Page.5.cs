@@ -12,9 +12,7 @@ using DradeZa.Measurement;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using DradeZa.OptionalContent;
 using DradeZa.Util;
-using DradeZa.ContentEditor;
 using DradeZa.PDFTypes.Extended;
-using DradeZa.Comments;
 using DradeZa.Annotations;
 
 namespace DradeZa

@@ -8,16 +8,13 @@ using Mirilix.Core.Graphics;
 using Mirilix.Core.Utilities;
 
 using DradeZa;
-using DradeZa.Settings;
 using DradeZa.Util;
-using DradeZa.Logging;
 
 using DradeZa.Annotations;
 using DradeZa.Measurement;
 using DradeZa.PDFGraphics;
 using DradeZa.Spaces;
 using DradeZa.OptionalContent;
-using DradeZa.Customize;
 using DradeZa.PDFGraphics.Cleanse;
 using DradeZa.PDFTypes;
 using DradeZa.PDFTypes.Extended;

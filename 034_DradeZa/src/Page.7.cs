@@ -4,16 +4,12 @@ using System.Linq;
 using Mirilix.Core.NORTEVEX;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Logger;
-using Mirilix.Core.SharedUtilities.IO;
 using Mirilix.Core.Utilities.Dependencies;
 using DradeZa.Actions;
 using DradeZa.Annotations;
-using DradeZa.Extractors;
 using DradeZa.HeaderFooter;
 using DradeZa.OptionalContent;
 using DradeZa.PDFTypes;
-using DradeZa.Renderer.Flattening;
-using DradeZa.ResourceDictionaries;
 using DradeZa.Spaces;
 using DradeZa.Tags;
 

@@ -16,7 +16,6 @@ using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFTypes;
 using DradeZa.Sequences;
 using DradeZa.Util;
-using ExceptionHelper;
 using System;
 using System.Collections;
 using System.Collections.Generic;

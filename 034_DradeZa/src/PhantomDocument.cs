@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using DradeZa.Annotations.Status;
 using System.Security.Cryptography;
-using DradeZa.Security.Encryption;
 using DradeZa.Columns;
 using Mirilix.Core.NORTEVEX;
 

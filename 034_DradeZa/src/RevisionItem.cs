@@ -1,9 +1,6 @@
 using DradeZa.Annotations;
 using DradeZa.Dependencies;
-using DradeZa.Images;
 using Mirilix.Core.Graphics;
-using DradeZa.Cryptography;
-using DradeZa.Revisions;
 
 namespace DradeZa
 {

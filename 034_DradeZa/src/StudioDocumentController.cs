@@ -6,7 +6,6 @@ using System.Xml.Linq;
 using Mirilix.Core.Graphics;
 using DradeZa.Annotations;
 using DradeZa.Annotations.Status;
-using DradeZa.Enums;
 using DradeZa.PDFTypes;
 using DradeZa.Properties;
 using DradeZa.Util;

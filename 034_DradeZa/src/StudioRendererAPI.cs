@@ -1,5 +1,4 @@
 using DradeZa.Annotations;
-using DradeZa.Objects;
 using DradeZa.PDFTypes;
 using System;
 using System.Collections.Generic;

@@ -12,21 +12,15 @@ namespace DradeZa
 	using Mirilix.Core.Graphics;
 	using Mirilix.Core.Utilities;
 	using Mirilix.Fonts;
-	using DradeZa.Acrobat;
 	using DradeZa.Annotations;
 	using DradeZa.Security;
 	using DradeZa.Util;
 
 	using Newtonsoft.Json;
-	using Mirilix.Types.Extensions;
 	using Mirilix.Core.Utilities.Dependencies;
 	using Mirilix.Core.Utilities.Eventing.Weak;
-	using Mirilix.Core.Utilities.JSON;
-	using Mirilix.Core.Utilities.Security;
-	using DradeZa.Services;
 	using Mirilix.Types.Core.Enums;
 	using Mirilix.Types.Core.Interfaces;
-	using Services.DMS;
 
 	public partial class APreferences : WeakPropertyChangedNotifier, IFlagSettings, IBatchSignSettings, IDimmerSettings,
 	                            IAnnotationSettings, System.ComponentModel.INotifyPropertyChanged, ICompareReportSettings, IMeasurementSettings,
@@ -373,6 +367,7 @@ namespace DradeZa
 				pXmlTextWriter.WriteEndElement();
 		}
 
+#if REPEATED_DECLARATION // repeats M Import(string) kept in 086_DradeZa/src/APreferences.3.2.cs
 		public PreferenceImportResultEnu Import(string pFileName)
 		{
 			try
@@ -445,12 +440,14 @@ namespace DradeZa
 				return PreferenceImportResultEnu.ErrorException;
 			}
 		}
+#endif // REPEATED_DECLARATION
 
 		/// <summary>
 		/// Every occurrence of each server's email, password and user name is replaced in the raw
 		/// text, not just in its own field. Empty values are skipped because string.Replace throws
 		/// on an empty search string. A parse failure propagates to the caller.
 		/// </summary>
+#if REPEATED_DECLARATION // repeats M StripServerCacheData(string) kept in 086_DradeZa/src/APreferences.3.2.cs
 		private string StripServerCacheData(string studioServerCacheData)
 		{
 			var cachedJObj = JSONObject.ParseJSON(studioServerCacheData);
@@ -479,12 +476,14 @@ namespace DradeZa
 
 			return studioServerCacheData;
 		}
+#endif // REPEATED_DECLARATION
 
 		/// <summary>
 		/// Exports the current preferences to the given file
 		/// </summary>
 		/// <param name="pFileName"></param>
 		/// <returns>true on success</returns>
+#if REPEATED_DECLARATION // repeats M Export(string) kept in 086_DradeZa/src/APreferences.3.2.cs
 		public bool Export(string pFileName)
 		{
 			try
@@ -524,26 +523,35 @@ namespace DradeZa
 				return false;
 			}
 		}
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats M Contains(string) kept in 086_DradeZa/src/APreferences.3.2.cs
 		protected bool Contains(string pKey)
 		{
 			return s_oDictionary.ContainsKey(pKey);
 		}
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats M Remove(string) kept in 086_DradeZa/src/APreferences.3.2.cs
 		protected bool Remove(string pKey)
 		{
 			return s_oDictionary.Remove(pKey);
 		}
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats M Set(string,string) kept in 086_DradeZa/src/APreferences.3.2.cs
 		protected void Set(string pKey, string pValue)
 		{
 			s_oDictionary[pKey] = pValue;
 		}
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats M Set(string,int) kept in 086_DradeZa/src/APreferences.3.2.cs
 		protected void Set(string pKey, int pValue)
 		{
 			s_oDictionary[pKey] = pValue.ToString(PDFUtil.NFI);
 		}
+#endif // REPEATED_DECLARATION
 
 		protected void Set(string pKey, bool pValue)
 		{
@@ -551,48 +559,61 @@ namespace DradeZa
 			s_oDictionary[pKey] = pValue.ToString();
 		}
 
+#if REPEATED_DECLARATION // repeats M Set(string,float) kept in 086_DradeZa/src/APreferences.3.2.cs
 		protected void Set(string pKey, float pValue)
 		{
 			s_oDictionary[pKey] = pValue.ToString(PDFUtil.NFI);
 		}
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats M Get(string,string) kept in 086_DradeZa/src/APreferences.3.2.cs
 		protected string Get(string pKey, string pDefault)
 		{
 			string stValue;
 			return s_oDictionary.TryGetValue(pKey, out stValue) ? stValue : pDefault;
 		}
+#endif // REPEATED_DECLARATION
 
 		/// <summary>
 		/// A missing or unparseable value returns the default and never throws.
 		/// </summary>
+#if REPEATED_DECLARATION // repeats M Get(string,int) kept in 086_DradeZa/src/APreferences.3.2.cs
 		protected int Get(string pKey, int pDefault)
 		{
 			string stValue;
 			int iValue;
 			return s_oDictionary.TryGetValue(pKey, out stValue) && int.TryParse(stValue, out iValue) ? iValue : pDefault;
 		}
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats M GetNullable(string,int?) kept in 086_DradeZa/src/APreferences.3.2.cs
 		protected int? GetNullable(string pKey, int? pDefault)
 		{
 			string stValue;
 			int iValue;
 			return s_oDictionary.TryGetValue(pKey, out stValue) && int.TryParse(stValue, out iValue) ? iValue : pDefault;
 		}
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats M Get(string,short) kept in 086_DradeZa/src/APreferences.3.2.cs
 		protected short Get(string pKey, short pDefault)
 		{
 			string stValue;
 			short iValue;
 			return s_oDictionary.TryGetValue(pKey, out stValue) && short.TryParse(stValue, out iValue) ? iValue : pDefault;
 		}
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats M Get(string,bool) kept in 086_DradeZa/src/APreferences.3.2.cs
 		protected bool Get(string pKey, bool pDefault)
 		{
 			string stValue;
 			bool bValue;
 			return s_oDictionary.TryGetValue(pKey, out stValue) && bool.TryParse(stValue, out bValue) ? bValue : pDefault;
 		}
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats M Get(string,float) kept in 086_DradeZa/src/APreferences.3.2.cs
 		protected float Get(string pKey, float pDefault)
 		{
 			string stValue;
@@ -600,14 +621,17 @@ namespace DradeZa
 			// Floats are parsed with PDFUtil.NFI, the same format Set writes them with.
 			return s_oDictionary.TryGetValue(pKey, out stValue) && float.TryParse(stValue, System.Globalization.NumberStyles.Float, PDFUtil.NFI, out fValue) ? fValue : pDefault;
 		}
+#endif // REPEATED_DECLARATION
 
 		/// <summary>
 		/// Only the upper bound is checked. A value above pMax gives pDefault, and any value at or
 		/// below it passes unchanged.
 		/// </summary>
+#if REPEATED_DECLARATION // repeats M Limit(int,int,int) kept in 086_DradeZa/src/APreferences.3.2.cs
 		protected int Limit(int pVal, int pMax, int pDefault)
 		{
 			return (pVal <= pMax) ? pVal : pDefault;
 		}
+#endif // REPEATED_DECLARATION
 	}
 }

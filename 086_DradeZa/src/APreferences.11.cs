@@ -125,6 +125,7 @@ namespace DradeZa
 			}
 		}
 
+#if REPEATED_DECLARATION // repeats P FloorToolScale kept in 086_DradeZa/src/APreferences.3.2.cs
 		public float FloorToolScale
 		{
 			get
@@ -136,7 +137,9 @@ namespace DradeZa
 				Set(FLOOR_TOOL_SCALE, value);
 			}
 		}
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P FloorToolColor kept in 086_DradeZa/src/APreferences.3.2.cs
 		public BBColor FloorToolColor
 		{
 			get
@@ -148,7 +151,9 @@ namespace DradeZa
 				Set(FLOOR_TOOL_COLOR, value.ToArgb());
 			}
 		}
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P UseLooseEdgeSensitivity kept in 086_DradeZa/src/APreferences.3.2.cs
 		public APreferences.EdgeSensitivityEnum UseLooseEdgeSensitivity
 		{
 			get
@@ -163,20 +168,25 @@ namespace DradeZa
 				Set(USE_8CELL_NEIGHBORHOOD, ConvertEdgeSensitivityToBool(value));
 			}
 		}
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats M ConvertEdgeSensitivityToEnum(bool) kept in 086_DradeZa/src/APreferences.3.2.cs
 		private APreferences.EdgeSensitivityEnum ConvertEdgeSensitivityToEnum(bool edgeSensitivity)
 		{
 			return edgeSensitivity ? APreferences.EdgeSensitivityEnum.Low : APreferences.EdgeSensitivityEnum.High;
 		}
+#endif // REPEATED_DECLARATION
 
 		/// <summary>
 		/// Only Low maps to true. Every other member is saved as false and reads back as High, so a
 		/// third enum member cannot round-trip through this key.
 		/// </summary>
+#if REPEATED_DECLARATION // repeats M ConvertEdgeSensitivityToBool(APreferences.EdgeSensitivityEnum) kept in 086_DradeZa/src/APreferences.3.2.cs
 		private bool ConvertEdgeSensitivityToBool(APreferences.EdgeSensitivityEnum edgeSensitivity)
 		{
 			return edgeSensitivity == APreferences.EdgeSensitivityEnum.Low;
 		}
+#endif // REPEATED_DECLARATION
 
 		public float FillSpeed
 		{
@@ -218,6 +228,7 @@ namespace DradeZa
 
 		public APreferences.PhotoDragDropBehaviorEnu PhotoDragDropBehavior_Default => DEFAULT_TABLET_PHOTO_DRAGDROP_BEHAVIOR;
 
+#if REPEATED_DECLARATION // repeats P PhotoDragDropBehavior kept in 086_DradeZa/src/APreferences.3.2.cs
 		public APreferences.PhotoDragDropBehaviorEnu PhotoDragDropBehavior
 		{
 			get
@@ -236,6 +247,7 @@ namespace DradeZa
 				Set(KEY_TABLET_PHOTO_DRAGDROP_BEHAVIOR, value.ToString());
 			}
 		}
+#endif // REPEATED_DECLARATION
 
 		public APreferences.CameraToolResolutionEnu CameraToolResolution_Default => DEFAULT_TABLET_CAMERA_RESOLUTION;
 
@@ -260,6 +272,7 @@ namespace DradeZa
 
 		public APreferences.CameraToolResolutionEnu VideoToolResolution_Default => DEFAULT_TABLET_VIDEO_RESOLUTION;
 
+#if REPEATED_DECLARATION // repeats P VideoToolResolution kept in 086_DradeZa/src/APreferences.3.2.cs
 		public APreferences.CameraToolResolutionEnu VideoToolResolution
 		{
 			get
@@ -272,9 +285,11 @@ namespace DradeZa
 				Set(KEY_TABLET_VIDEO_RESOLUTION, value.ToString());
 			}
 		}
+#endif // REPEATED_DECLARATION
 
 		public APreferences.CameraToolResolutionEnu CaptureImageResolution_Default => DEFAULT_CAPTURE_IMAGE_RESOLUTION;
 
+#if REPEATED_DECLARATION // repeats P CaptureImageResolution kept in 086_DradeZa/src/APreferences.3.2.cs
 		public APreferences.CameraToolResolutionEnu CaptureImageResolution
 		{
 			get
@@ -287,6 +302,7 @@ namespace DradeZa
 				Set(KEY_CAPTURE_IMAGE_RESOLUTION, value.ToString());
 			}
 		}
+#endif // REPEATED_DECLARATION
 
 		public bool CameraToolReverseOnPortrait_Default => false;
 
@@ -458,6 +474,7 @@ namespace DradeZa
 
 		public string StudioSessionReportSessionID_Default => "";
 
+#if REPEATED_DECLARATION // repeats P StudioSessionReportSessionID kept in 086_DradeZa/src/APreferences.3.2.cs
 		public string StudioSessionReportSessionID
 		{
 			get
@@ -469,6 +486,7 @@ namespace DradeZa
 				Set(KEY_SESSION_REPORT_SESSION_ID, value);
 			}
 		}
+#endif // REPEATED_DECLARATION
 
 		public int StudioSessionReportReportType_Default => 0;
 
@@ -772,7 +790,9 @@ namespace DradeZa
 
 		private static bool s_bLoaded = false;
 
+#if REPEATED_DECLARATION // repeats P USER_DATA_FOLDER kept in 086_DradeZa/src/APreferences.3.2.cs
 		private static readonly string USER_DATA_FOLDER = LocalDirectorySource.GetSpecialFolderPath(BBFolders.AppData);
+#endif // REPEATED_DECLARATION
 
 		/// <summary>
 		/// Static field initializers run before this body in textual order. USER_DATA_FOLDER is
@@ -781,6 +801,7 @@ namespace DradeZa
 		/// summary title, the 3D bounding box flag, the maximum zoom and the invert background
 		/// colour.
 		/// </summary>
+#if REPEATED_DECLARATION // repeats M .cctor() kept in 086_DradeZa/src/APreferences.3.2.cs
 		static APreferences()
 		{
 			// The user name, culture and region are captured once, on first use of the type. Later
@@ -924,5 +945,6 @@ namespace DradeZa
 				OS_LABEL = "x64.";
 			}
 		}
+#endif // REPEATED_DECLARATION
 	}
 }

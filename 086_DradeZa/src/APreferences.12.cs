@@ -4,14 +4,9 @@ using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Eventing.Weak;
 using Mirilix.Fonts;
 using DradeZa.Dependencies;
-using DradeZa.Plugin;
-using DradeZa.Plugin.Interfaces;
-using DradeZa.Plugin.Report;
 using DradeZa.Util;
 using Mirilix.Types.Core;
-using Mirilix.Types.Core.DocFormat;
 using Mirilix.Types.Core.Interfaces;
-using Mirilix.Types.Core.Serializer;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -414,6 +409,7 @@ namespace DradeZa
         /// <summary>
         /// Size of the signature
         /// </summary>
+#if REPEATED_DECLARATION // repeats P SignSealSignatureSize kept in 086_DradeZa/src/APreferences.6.cs
         public BBSize SignSealSignatureSize
         {
             get
@@ -436,6 +432,7 @@ namespace DradeZa
                 this.Set(KEY_SIGN_SEAL_SIGNATURE_HEIGHT, value.Height);
             }
         }
+#endif // REPEATED_DECLARATION
 
         /// <summary>
         /// ID of the Digital Certificate
@@ -580,6 +577,7 @@ namespace DradeZa
         /// Gets the default font family for sign and seal, based on the language
         /// </summary>
         /// <returns>The font family first tested for from SignSealFontFamily</returns>
+#if REPEATED_DECLARATION // repeats M GetDefaultSignSealFontFamily() kept in 086_DradeZa/src/APreferences.6.cs
         public string GetDefaultSignSealFontFamily()
         {
             try
@@ -620,10 +618,12 @@ namespace DradeZa
                 return "Helvetica";
             }
         }
+#endif // REPEATED_DECLARATION
 
         /// <summary>
         /// Font family to be used in the signature stamp
         /// </summary>
+#if REPEATED_DECLARATION // repeats P SignSealFontFamily kept in 086_DradeZa/src/APreferences.6.cs
         public string SignSealFontFamily
         {
             // The default is computed before the lookup on every read, even when a value is
@@ -631,6 +631,7 @@ namespace DradeZa
             get { return this.Get<string>(KEY_SIGN_SEAL_FONT_FAMILY, GetDefaultSignSealFontFamily()); }
             set { this.Set(KEY_SIGN_SEAL_FONT_FAMILY, value); }
         }
+#endif // REPEATED_DECLARATION
 
         /// <summary>
         /// Position (top, left, right, or bottom of the signature stamp)
@@ -644,15 +645,18 @@ namespace DradeZa
         /// <summary>
         /// Size of the font in points, from GraphicsConstants.FONT_SIZE_PTS
         /// </summary>
+#if REPEATED_DECLARATION // repeats P SignSealFontSize kept in 086_DradeZa/src/APreferences.6.cs
         public float SignSealFontSize
         {
             get { return this.Get<float>(KEY_SIGN_SEAL_FONT_SIZE, DEFAULT_KEY_SIGN_SEAL_FONT_SIZE); }
             set { this.Set(KEY_SIGN_SEAL_FONT_SIZE, value); }
         }
+#endif // REPEATED_DECLARATION
 
         /// <summary>
         /// Color of the date text
         /// </summary>
+#if REPEATED_DECLARATION // repeats P SignSealDateColor kept in 086_DradeZa/src/APreferences.6.cs
         public BBColor SignSealDateColor
         {
             // The color is persisted as a packed ARGB integer and defaults to black when the key
@@ -660,6 +664,7 @@ namespace DradeZa
             get { return BBColor.FromArgb(this.Get<Int32>(KEY_SIGN_SEAL_DATE_COLOR, BBColor.BLACK.ToArgb())); }
             set { this.Set(KEY_SIGN_SEAL_DATE_COLOR, value.ToArgb()); }
         }
+#endif // REPEATED_DECLARATION
 
         /// <summary>
         /// Position (top, left, right, or bottom) of the date stamp
@@ -1056,7 +1061,9 @@ namespace DradeZa
             set { this.Set(KEY_COMPARE_SPLIT_SCREEN, value); }
         }
 
+#if REPEATED_DECLARATION // repeats P CompareForceDimmer_Default kept in 086_DradeZa/src/APreferences.7.cs
         public bool CompareForceDimmer_Default { get { return false; } }
+#endif // REPEATED_DECLARATION
 
         /// <summary>
         /// true if application should switch to dimmer screen mode  after generating a compare
@@ -1070,7 +1077,9 @@ namespace DradeZa
        /// <summary>
         /// The default value for CompareReportEnabled.
        /// </summary>
+#if REPEATED_DECLARATION // repeats P CompareReportEnabled_Default kept in 086_DradeZa/src/APreferences.7.cs
         public bool CompareReportEnabled_Default { get { return false; } }
+#endif // REPEATED_DECLARATION
 
        /// <summary>
        /// True if the compare report is enabled
@@ -1098,7 +1107,9 @@ namespace DradeZa
         /// <summary>
         /// The default value for CompareReportOpenFile
         /// </summary>
+#if REPEATED_DECLARATION // repeats P CompareReportOpenFile_Default kept in 086_DradeZa/src/APreferences.7.cs
         public bool CompareReportOpenFile_Default { get { return true; } }
+#endif // REPEATED_DECLARATION
 
         /// <summary>
         /// True if we should open the compare report file upon creation
@@ -1114,7 +1125,9 @@ namespace DradeZa
         /// <summary>
         /// The default value for CompareReportUseHeaders
         /// </summary>
+#if REPEATED_DECLARATION // repeats P CompareReportUseHeaders_Default kept in 086_DradeZa/src/APreferences.7.cs
         public bool CompareReportUseHeaders_Default { get { return true; } }
+#endif // REPEATED_DECLARATION
 
         /// <summary>
         /// True if compare report should include column header row in output
@@ -1128,7 +1141,9 @@ namespace DradeZa
         /// <summary>
         /// The default value for CompareReportFilename
         /// </summary>
+#if REPEATED_DECLARATION // repeats P CompareReportFilename_Default kept in 086_DradeZa/src/APreferences.7.cs
         public string CompareReportFilename_Default { get { return ""; } }
+#endif // REPEATED_DECLARATION
 
         /// <summary>
         /// The file name for the compare report
@@ -1143,7 +1158,9 @@ namespace DradeZa
         /// <summary>
         /// The default value for CompareReportCreateHyperlinks
         /// </summary>
+#if REPEATED_DECLARATION // repeats P CompareReportCreateHyperlinks_Default kept in 086_DradeZa/src/APreferences.7.cs
         public bool CompareReportCreateHyperlinks_Default { get { return true; } }
+#endif // REPEATED_DECLARATION
 
         /// <summary>
         /// True if compare report should create hyperlinks to compared pages
@@ -1157,7 +1174,9 @@ namespace DradeZa
         /// <summary>
         /// The default value for CompareReportCreateTimestamps
         /// </summary>
+#if REPEATED_DECLARATION // repeats P CompareReportCreateTimestamps_Default kept in 086_DradeZa/src/APreferences.7.cs
         public bool CompareReportCreateTimestamps_Default { get { return false; } }
+#endif // REPEATED_DECLARATION
 
         /// <summary>
         /// True if compare report should create the timestamps for compared pages
@@ -1171,7 +1190,9 @@ namespace DradeZa
         /// <summary>
         /// The default value for CompareReportCreateDatestamps
         /// </summary>
+#if REPEATED_DECLARATION // repeats P CompareReportCreateDatestamps_Default kept in 086_DradeZa/src/APreferences.7.cs
         public bool CompareReportCreateDatestamps_Default { get { return true; } }
+#endif // REPEATED_DECLARATION
 
         /// <summary>
         /// True if compare report should create the datestamps for compared pages
@@ -1185,7 +1206,9 @@ namespace DradeZa
         /// <summary>
         /// The default value for CompareReportAutoSave
         /// </summary>
+#if REPEATED_DECLARATION // repeats P CompareReportAutoSave_Default kept in 086_DradeZa/src/APreferences.7.cs
         public bool CompareReportAutoSave_Default { get { return true; } }
+#endif // REPEATED_DECLARATION
 
         #endregion
         #endregion

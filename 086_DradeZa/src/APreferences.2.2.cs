@@ -3,14 +3,10 @@ using System.Drawing.Printing;
 using System.Security.Cryptography;
 using System.Windows.Forms;
 
-using Mirilix.Core.Entitlement.Interfaces;
 
-using Mirilix.Core.Interfaces.Windows;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Logger;
 using Mirilix.Core.Utilities.Eventing.Weak;
-using DradeZa.OCR;
-using Mirilix.Types.Core.Enum;
 using Mirilix.Types.Core.Interfaces;
 
 using MRU = Mirilix.Core.Data.MostRecentlyUsedFileList;
@@ -23,7 +19,9 @@ namespace DradeZa
 
 		#region ADD PAGES preferences
 
+#if REPEATED_DECLARATION // repeats P DEFAULT_OVERLAY_PAGES_OFFSET_UNITS kept in 086_DradeZa/src/APreferences.cs
 		public const int DEFAULT_OVERLAY_PAGES_OFFSET_UNITS = 0;
+#endif // REPEATED_DECLARATION
 		public int OverlayPagesOffsetUnits
 		{
 			// Also serves as the default for LayerAddPagesOffsetUnits.
@@ -31,40 +29,60 @@ namespace DradeZa
 			set { Set(KEY_OVERLAY_PAGES_OFFSET_UNITS, value); }
 		}
 
+#if REPEATED_DECLARATION // repeats P DEFAULT_OVERLAY_PAGES_SCALE_RELATIVE kept in 086_DradeZa/src/APreferences.cs
 		public const int DEFAULT_OVERLAY_PAGES_SCALE_RELATIVE = 1;
+#endif // REPEATED_DECLARATION
+#if REPEATED_DECLARATION // repeats P OverlayPagesScaleRelative_Default kept in 086_DradeZa/src/APreferences.8.cs
 		public int OverlayPagesScaleRelative_Default { get { return DEFAULT_OVERLAY_PAGES_SCALE_RELATIVE; } }
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P OverlayPagesScaleRelative kept in 086_DradeZa/src/APreferences.8.cs
 		public int OverlayPagesScaleRelative
 		{
 			// Also serves as the default for LayerAddPagesScaleRelative.
 			get { return Get<int>(KEY_OVERLAY_PAGES_SCALE_RELATIVE, DEFAULT_OVERLAY_PAGES_SCALE_RELATIVE); }
 			set { Set(KEY_OVERLAY_PAGES_SCALE_RELATIVE, value); }
 		}
+#endif // REPEATED_DECLARATION
 
 
+#if REPEATED_DECLARATION // repeats P DEFAULT_OVERLAY_PAGES_OFFSET_X_FROM kept in 086_DradeZa/src/APreferences.cs
 		public const int DEFAULT_OVERLAY_PAGES_OFFSET_X_FROM = 1;
+#endif // REPEATED_DECLARATION
+#if REPEATED_DECLARATION // repeats P OverlayPagesOffsetXFrom_Default kept in 086_DradeZa/src/APreferences.8.cs
 		public int OverlayPagesOffsetXFrom_Default { get { return DEFAULT_OVERLAY_PAGES_OFFSET_X_FROM; } }
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P OverlayPagesOffsetXFrom kept in 086_DradeZa/src/APreferences.8.cs
 		public int OverlayPagesOffsetXFrom
 		{
 			// Also serves as the default for LayerAddPagesOffsetXFrom.
 			get { return Get<int>(KEY_OVERLAY_PAGES_OFFSET_X_FROM, DEFAULT_OVERLAY_PAGES_OFFSET_X_FROM); }
 			set { Set(KEY_OVERLAY_PAGES_OFFSET_X_FROM, value); }
 		}
+#endif // REPEATED_DECLARATION
 
 
+#if REPEATED_DECLARATION // repeats P DEFAULT_OVERLAY_PAGES_OFFSET_Y_FROM kept in 086_DradeZa/src/APreferences.cs
 		public const int DEFAULT_OVERLAY_PAGES_OFFSET_Y_FROM = 1;
+#endif // REPEATED_DECLARATION
+#if REPEATED_DECLARATION // repeats P OverlayPagesOffsetYFrom_Default kept in 086_DradeZa/src/APreferences.8.cs
 		public int OverlayPagesOffsetYFrom_Default { get { return DEFAULT_OVERLAY_PAGES_OFFSET_Y_FROM; } }
+#endif // REPEATED_DECLARATION
 
 
+#if REPEATED_DECLARATION // repeats P OverlayPagesOffsetYFrom kept in 086_DradeZa/src/APreferences.8.cs
 		public int OverlayPagesOffsetYFrom
 		{
 			// Also serves as the default for LayerAddPagesOffsetYFrom.
 			get { return Get<int>(KEY_OVERLAY_PAGES_OFFSET_Y_FROM, DEFAULT_OVERLAY_PAGES_OFFSET_Y_FROM); }
 			set { Set(KEY_OVERLAY_PAGES_OFFSET_Y_FROM, value); }
 		}
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P DEFAULT_OVERLAY_PAGES_INCLUDE_FLATTENED_MARKUPS kept in 086_DradeZa/src/APreferences.cs
 		public const bool DEFAULT_OVERLAY_PAGES_INCLUDE_FLATTENED_MARKUPS = false;
+#endif // REPEATED_DECLARATION
 		public bool OverlayPagesIncludeFlattenedMarkups_Default { get { return DEFAULT_OVERLAY_PAGES_INCLUDE_FLATTENED_MARKUPS; } }
 
 		public bool OverlayPagesIncludeFlattenedMarkups
@@ -73,7 +91,9 @@ namespace DradeZa
 			set { Set(KEY_OVERLAY_PAGES_INCLUDE_FLATTENED_MARKUPS, value); }
 		}
 
+#if REPEATED_DECLARATION // repeats P DEFAULT_OVERLAY_PAGES_ADVANCED_COLOR_SHADING kept in 086_DradeZa/src/APreferences.cs
 		public const bool DEFAULT_OVERLAY_PAGES_ADVANCED_COLOR_SHADING = true;
+#endif // REPEATED_DECLARATION
 		public bool OverlayPagesAdvancedColorShading_Default { get { return DEFAULT_OVERLAY_PAGES_ADVANCED_COLOR_SHADING; } }
 
 		public bool OverlayPagesAdvancedColorShading
@@ -83,24 +103,34 @@ namespace DradeZa
 		}
 
 
+#if REPEATED_DECLARATION // repeats P DEFAULT_SHOW_MANUAL_ALIGN_POINTS kept in 086_DradeZa/src/APreferences.cs
 		public const bool DEFAULT_SHOW_MANUAL_ALIGN_POINTS = true;
+#endif // REPEATED_DECLARATION
 		public bool ShowManualAlignPoints_Default { get { return DEFAULT_SHOW_MANUAL_ALIGN_POINTS; } }
 
+#if REPEATED_DECLARATION // repeats P ShowManualAlignPoints kept in 086_DradeZa/src/APreferences.8.cs
 		public bool ShowManualAlignPoints
 		{
 			get { return Get<bool>(KEY_SHOW_MANUAL_ALIGN_POINTS, DEFAULT_SHOW_MANUAL_ALIGN_POINTS); }
 			set { Set(KEY_SHOW_MANUAL_ALIGN_POINTS, value); }
 		}
+#endif // REPEATED_DECLARATION
 		
+#if REPEATED_DECLARATION // repeats P Offset_Preview_Default kept in 086_DradeZa/src/APreferences.8.cs
 		public bool Offset_Preview_Default { get { return DEFAULT_OFFSET_PREVIEW; } }
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P OffsetPreview kept in 086_DradeZa/src/APreferences.8.cs
 		public bool OffsetPreview
 		{
 			get { return Get<bool>(KEY_OFFSET_PREVIEW, DEFAULT_OFFSET_PREVIEW); }
 			set { Set(KEY_OFFSET_PREVIEW, value); }
 		}
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P Offset_Copies_Default kept in 086_DradeZa/src/APreferences.8.cs
 		public uint Offset_Copies_Default { get { return DEFAULT_OFFSET_COPIES; } }
+#endif // REPEATED_DECLARATION
 
 		public uint OffsetCopies
 		{
@@ -112,7 +142,9 @@ namespace DradeZa
 			set { Set(KEY_OFFSET_COPIES, (float)value); }
 		}
 
+#if REPEATED_DECLARATION // repeats P Offset_Distance_Default kept in 086_DradeZa/src/APreferences.8.cs
 		public float Offset_Distance_Default { get { return DEFAULT_OFFSET_DISTANCE; } }
+#endif // REPEATED_DECLARATION
 
 		public float OffsetDistance
 		{
@@ -124,100 +156,144 @@ namespace DradeZa
 		}
 
 		// Layer Add Pages colors
+#if REPEATED_DECLARATION // repeats P LayerAddPagesColor1_Default kept in 086_DradeZa/src/APreferences.8.cs
 		public int LayerAddPagesColor1_Default { get { return DEFAULT_LAYER_ADD_PAGES_COLOR1; } }
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P LayerAddPagesColor1 kept in 086_DradeZa/src/APreferences.8.cs
 		public int LayerAddPagesColor1
 		{
 			get { return Get<int>(KEY_LAYER_ADD_PAGES_COLOR1, DEFAULT_LAYER_ADD_PAGES_COLOR1); }
 			set { Set(KEY_LAYER_ADD_PAGES_COLOR1, value); }
 		}
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P LayerAddPagesColor2_Default kept in 086_DradeZa/src/APreferences.8.cs
 		public int LayerAddPagesColor2_Default { get { return DEFAULT_LAYER_ADD_PAGES_COLOR2; } }
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P LayerAddPagesColor2 kept in 086_DradeZa/src/APreferences.8.cs
 		public int LayerAddPagesColor2
 		{
 			get { return Get<int>(KEY_LAYER_ADD_PAGES_COLOR2, DEFAULT_LAYER_ADD_PAGES_COLOR2); }
 			set { Set(KEY_LAYER_ADD_PAGES_COLOR2, value); }
 		}
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P LayerAddPagesColor3_Default kept in 086_DradeZa/src/APreferences.8.cs
 		public int LayerAddPagesColor3_Default { get { return DEFAULT_LAYER_ADD_PAGES_COLOR3; } }
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P LayerAddPagesColor3 kept in 086_DradeZa/src/APreferences.8.cs
 		public int LayerAddPagesColor3
 		{
 			get { return Get<int>(KEY_LAYER_ADD_PAGES_COLOR3, DEFAULT_LAYER_ADD_PAGES_COLOR3); }
 			set { Set(KEY_LAYER_ADD_PAGES_COLOR3, value); }
 		}
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P LayerAddPagesColor4_Default kept in 086_DradeZa/src/APreferences.8.cs
 		public int LayerAddPagesColor4_Default { get { return DEFAULT_LAYER_ADD_PAGES_COLOR4; } }
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P LayerAddPagesColor4 kept in 086_DradeZa/src/APreferences.8.cs
 		public int LayerAddPagesColor4
 		{
 			get { return Get<int>(KEY_LAYER_ADD_PAGES_COLOR4, DEFAULT_LAYER_ADD_PAGES_COLOR4); }
 			set { Set(KEY_LAYER_ADD_PAGES_COLOR4, value); }
 		}
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P LayerAddPagesColor5_Default kept in 086_DradeZa/src/APreferences.8.cs
 		public int LayerAddPagesColor5_Default { get { return DEFAULT_LAYER_ADD_PAGES_COLOR5; } }
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P LayerAddPagesColor5 kept in 086_DradeZa/src/APreferences.8.cs
 		public int LayerAddPagesColor5
 		{
 			get { return Get<int>(KEY_LAYER_ADD_PAGES_COLOR5, DEFAULT_LAYER_ADD_PAGES_COLOR5); }
 			set { Set(KEY_LAYER_ADD_PAGES_COLOR5, value); }
 		}
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P LayerAddPagesColor6_Default kept in 086_DradeZa/src/APreferences.8.cs
 		public int LayerAddPagesColor6_Default { get { return DEFAULT_LAYER_ADD_PAGES_COLOR6; } }
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P LayerAddPagesColor6 kept in 086_DradeZa/src/APreferences.8.cs
 		public int LayerAddPagesColor6
 		{
 			get { return Get<int>(KEY_LAYER_ADD_PAGES_COLOR6, DEFAULT_LAYER_ADD_PAGES_COLOR6); }
 			set { Set(KEY_LAYER_ADD_PAGES_COLOR6, value); }
 		}
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P LayerAddPagesColor7_Default kept in 086_DradeZa/src/APreferences.8.cs
 		public int LayerAddPagesColor7_Default { get { return DEFAULT_LAYER_ADD_PAGES_COLOR7; } }
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P LayerAddPagesColor7 kept in 086_DradeZa/src/APreferences.8.cs
 		public int LayerAddPagesColor7
 		{
 			get { return Get<int>(KEY_LAYER_ADD_PAGES_COLOR7, DEFAULT_LAYER_ADD_PAGES_COLOR7); }
 			set { Set(KEY_LAYER_ADD_PAGES_COLOR7, value); }
 		}
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P LayerAddPagesColor8_Default kept in 086_DradeZa/src/APreferences.8.cs
 		public int LayerAddPagesColor8_Default { get { return DEFAULT_LAYER_ADD_PAGES_COLOR8; } }
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P LayerAddPagesColor8 kept in 086_DradeZa/src/APreferences.8.cs
 		public int LayerAddPagesColor8
 		{
 			get { return Get<int>(KEY_LAYER_ADD_PAGES_COLOR8, DEFAULT_LAYER_ADD_PAGES_COLOR8); }
 			set { Set(KEY_LAYER_ADD_PAGES_COLOR8, value); }
 		}
+#endif // REPEATED_DECLARATION
 
 		/// <summary>
 		/// Used both as the _Default value and as the getter's fallback, so the two stay in step.
 		/// </summary>
 		public const int DEFAULT_LAYER_ADD_PAGES_PAGE_RANGE = 2;
+#if REPEATED_DECLARATION // repeats P LayerAddPagesPageRangeType_Default kept in 086_DradeZa/src/APreferences.8.cs
 		public int LayerAddPagesPageRangeType_Default { get { return DEFAULT_LAYER_ADD_PAGES_PAGE_RANGE; } }
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P LayerAddPagesPageRangeType kept in 086_DradeZa/src/APreferences.8.cs
 		public int LayerAddPagesPageRangeType
 		{
 			get { return Get<int>(KEY_LAYER_ADD_PAGES_PAGE_RANGE_TYPE, DEFAULT_LAYER_ADD_PAGES_PAGE_RANGE); }
 			set { Set(KEY_LAYER_ADD_PAGES_PAGE_RANGE_TYPE, value); }
 		}
+#endif // REPEATED_DECLARATION
 
 
 		public const int DEFAULT_LAYER_ADD_PAGES_LAYER_NAME = 0;
+#if REPEATED_DECLARATION // repeats P LayerAddPagesLayerNameType_Default kept in 086_DradeZa/src/APreferences.8.cs
 		public int LayerAddPagesLayerNameType_Default { get { return DEFAULT_LAYER_ADD_PAGES_LAYER_NAME; } }
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P LayerAddPagesLayerNameType kept in 086_DradeZa/src/APreferences.8.cs
 		public int LayerAddPagesLayerNameType
 		{
 			get { return Get<int>(KEY_LAYER_ADD_PAGES_LAYER_NAME_TYPE, DEFAULT_LAYER_ADD_PAGES_LAYER_NAME); }
 			set { Set(KEY_LAYER_ADD_PAGES_LAYER_NAME_TYPE, value); }
 		}
+#endif // REPEATED_DECLARATION
 
 		// Layer Add Pages background color
+#if REPEATED_DECLARATION // repeats P LayerAddPagesBackgroundColor_Default kept in 086_DradeZa/src/APreferences.8.cs
 		public int LayerAddPagesBackgroundColor_Default { get { return DEFAULT_LAYER_ADD_PAGES_BACKGROUND_COLOR; } }
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P LayerAddPagesBackgroundColor kept in 086_DradeZa/src/APreferences.8.cs
 		public int LayerAddPagesBackgroundColor
 		{
 			get { return Get<int>(KEY_LAYER_ADD_PAGES_BACKGROUND_COLOR, DEFAULT_LAYER_ADD_PAGES_BACKGROUND_COLOR); }
 			set { Set(KEY_LAYER_ADD_PAGES_BACKGROUND_COLOR, value); }
 		}
+#endif // REPEATED_DECLARATION
 
 		// Force it as an int.
 		public const Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum DEFAULT_LAYER_ADD_PAGES_BLENDMODE =
@@ -252,16 +328,22 @@ namespace DradeZa
 		/// <summary>
 		/// 1.0f is full opacity and is the fallback when nothing is stored.
 		/// </summary>
+#if REPEATED_DECLARATION // repeats P DEFAULT_LAYER_ADD_PAGES_OPACITY kept in 086_DradeZa/src/APreferences.cs
 		public const float DEFAULT_LAYER_ADD_PAGES_OPACITY = 1.0f;
+#endif // REPEATED_DECLARATION
 		public float LayerAddPagesDefaultOpacity_Default { get { return DEFAULT_LAYER_ADD_PAGES_OPACITY; } }
 
+#if REPEATED_DECLARATION // repeats P LayerAddPagesDefaultOpacity kept in 086_DradeZa/src/APreferences.8.cs
 		public float LayerAddPagesDefaultOpacity
 		{
 			get { return Get<float>(KEY_LAYER_ADD_PAGES_OPACITY, DEFAULT_LAYER_ADD_PAGES_OPACITY); }
 			set { Set(KEY_LAYER_ADD_PAGES_OPACITY, value); }
 		}
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P DEFAULT_LAYER_ADD_PAGES_INCLUDE_FLATTENED_MARKUPS kept in 086_DradeZa/src/APreferences.cs
 		public const bool DEFAULT_LAYER_ADD_PAGES_INCLUDE_FLATTENED_MARKUPS = false;
+#endif // REPEATED_DECLARATION
 		public bool LayerAddPagesIncludeFlattenedMarkups_Default { get { return DEFAULT_LAYER_ADD_PAGES_INCLUDE_FLATTENED_MARKUPS; } }
 
 		public bool LayerAddPagesIncludeFlattenedMarkups
@@ -278,54 +360,74 @@ namespace DradeZa
 		/// The default is a literal rather than a named constant, so it must be kept in step with
 		/// the fallback in the getter below.
 		/// </summary>
+#if REPEATED_DECLARATION // repeats P LayerAddPagesRotation_Default kept in 086_DradeZa/src/APreferences.8.cs
 		public float LayerAddPagesRotation_Default { get { return 0.0f; } }
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P LayerAddPagesRotation kept in 086_DradeZa/src/APreferences.8.cs
 		public float LayerAddPagesRotation
 		{
 			get { return Get<float>(KEY_LAYER_ADD_PAGES_ROTATION, 0f); }
 			set { Set(KEY_LAYER_ADD_PAGES_ROTATION, value); }
 		}
+#endif // REPEATED_DECLARATION
 
 		/// <summary>
 		/// Must stay equal to the 1.0f fallback used in LayerAddPagesScale.
 		/// </summary>
+#if REPEATED_DECLARATION // repeats P LayerAddPagesScale_Default kept in 086_DradeZa/src/APreferences.8.cs
 		public float LayerAddPagesScale_Default { get { return 1.0f; } }
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P LayerAddPagesScale kept in 086_DradeZa/src/APreferences.8.cs
 		public float LayerAddPagesScale
 		{
 			get { return Get<float>(KEY_LAYER_ADD_PAGES_SCALE, 1.0f); }
 			set { Set(KEY_LAYER_ADD_PAGES_SCALE, value); }
 		}
+#endif // REPEATED_DECLARATION
 
 		/// <summary>
 		/// Must stay equal to the false fallback used in LayerAddPagesScaleAdjustment.
 		/// </summary>
+#if REPEATED_DECLARATION // repeats P LayerAddPagesScaleAdjustment_Default kept in 086_DradeZa/src/APreferences.8.cs
 		public bool LayerAddPagesScaleAdjustment_Default { get { return false; } }
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P LayerAddPagesScaleAdjustment kept in 086_DradeZa/src/APreferences.8.cs
 		public bool LayerAddPagesScaleAdjustment
 		{
 			get { return Get<bool>(KEY_LAYER_ADD_PAGES_SCALE_ADJUSTMENT, false); }
 			set { Set(KEY_LAYER_ADD_PAGES_SCALE_ADJUSTMENT, value); }
 		}
+#endif // REPEATED_DECLARATION
 
 		/// <summary>
 		/// Must stay equal to the 0.0f fallbacks used for both offset getters.
 		/// </summary>
+#if REPEATED_DECLARATION // repeats P LayerAddPagesOffsetX_Default kept in 086_DradeZa/src/APreferences.8.cs
 		public float LayerAddPagesOffsetX_Default { get { return 0.0f; } }
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P LayerAddPagesOffsetX kept in 086_DradeZa/src/APreferences.8.cs
 		public float LayerAddPagesOffsetX
 		{
 			get { return Get<float>(KEY_LAYER_ADD_PAGES_OFFSET_X, 0.0f); }
 			set { Set(KEY_LAYER_ADD_PAGES_OFFSET_X, value); }
 		}
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P LayerAddPagesOffsetY_Default kept in 086_DradeZa/src/APreferences.8.cs
 		public float LayerAddPagesOffsetY_Default { get { return 0.0f; } }
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P LayerAddPagesOffsetY kept in 086_DradeZa/src/APreferences.8.cs
 		public float LayerAddPagesOffsetY
 		{
 			get { return Get<float>(KEY_LAYER_ADD_PAGES_OFFSET_Y, 0.0f); }
 			set { Set(KEY_LAYER_ADD_PAGES_OFFSET_Y, value); }
 		}
+#endif // REPEATED_DECLARATION
 
 		/// <summary>
 		/// The Layer Add Pages offset and scale settings reuse the overlay defaults but keep their
@@ -340,41 +442,57 @@ namespace DradeZa
 			set { Set(KEY_LAYER_ADD_PAGES_OFFSET_UNITS, value); }
 		}
 
+#if REPEATED_DECLARATION // repeats P LayerAddPagesScaleRelative_Default kept in 086_DradeZa/src/APreferences.8.cs
 		public int LayerAddPagesScaleRelative_Default { get { return DEFAULT_OVERLAY_PAGES_SCALE_RELATIVE; } }
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P LayerAddPagesScaleRelative kept in 086_DradeZa/src/APreferences.8.cs
 		public int LayerAddPagesScaleRelative
 		{
 			get { return Get<int>(KEY_LAYER_ADD_PAGES_SCALE_RELATIVE, DEFAULT_OVERLAY_PAGES_SCALE_RELATIVE); }
 			set { Set(KEY_LAYER_ADD_PAGES_SCALE_RELATIVE, value); }
 		}
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P LayerAddPagesOffsetXFrom_Default kept in 086_DradeZa/src/APreferences.8.cs
 		public int LayerAddPagesOffsetXFrom_Default { get { return DEFAULT_OVERLAY_PAGES_OFFSET_X_FROM; } }
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P LayerAddPagesOffsetXFrom kept in 086_DradeZa/src/APreferences.8.cs
 		public int LayerAddPagesOffsetXFrom
 		{
 			get { return Get<int>(KEY_LAYER_ADD_PAGES_OFFSET_X_FROM, DEFAULT_OVERLAY_PAGES_OFFSET_X_FROM); }
 			set { Set(KEY_LAYER_ADD_PAGES_OFFSET_X_FROM, value); }
 		}
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P LayerAddPagesOffsetYFrom_Default kept in 086_DradeZa/src/APreferences.8.cs
 		public int LayerAddPagesOffsetYFrom_Default { get { return DEFAULT_OVERLAY_PAGES_OFFSET_Y_FROM; } }
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P LayerAddPagesOffsetYFrom kept in 086_DradeZa/src/APreferences.8.cs
 		public int LayerAddPagesOffsetYFrom
 		{
 			get { return Get<int>(KEY_LAYER_ADD_PAGES_OFFSET_Y_FROM, DEFAULT_OVERLAY_PAGES_OFFSET_Y_FROM); }
 			set { Set(KEY_LAYER_ADD_PAGES_OFFSET_Y_FROM, value); }
 		}
+#endif // REPEATED_DECLARATION
 
 		#endregion
 		#region Studio Configuration
 
+#if REPEATED_DECLARATION // repeats P DEFAULT_SHOW_STUDIO_AGREEMENT kept in 086_DradeZa/src/APreferences.cs
 		public const bool DEFAULT_SHOW_STUDIO_AGREEMENT = true;
+#endif // REPEATED_DECLARATION
 		public bool ShowStudioAgreement_Default { get { return DEFAULT_SHOW_STUDIO_AGREEMENT; } }
 
+#if REPEATED_DECLARATION // repeats P ShowStudioAgreement kept in 086_DradeZa/src/APreferences.8.cs
 		public bool ShowStudioAgreement
 		{
 			get { return Get<bool>(KEY_SHOW_STUDIO_AGREEMENT, DEFAULT_SHOW_STUDIO_AGREEMENT); }
 			set { Set(KEY_SHOW_STUDIO_AGREEMENT, value); }
 		}
+#endif // REPEATED_DECLARATION
 
 		/// <summary>
 		/// Holds the current Studio/Meeting/Session server.
@@ -399,8 +517,11 @@ namespace DradeZa
 		/// <summary>
 		/// Holds a delimited list of specific Studio servers.
 		/// </summary>
+#if REPEATED_DECLARATION // repeats P StudioIgnoredServersList_Default kept in 086_DradeZa/src/APreferences.8.cs
 		public string StudioIgnoredServersList_Default { get { return String.Empty; } }
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P StudioIgnoredServersList kept in 086_DradeZa/src/APreferences.8.cs
 		public string StudioIgnoredServersList
 		{
 			// An empty list is the default, so callers must handle an empty string meaning no
@@ -408,11 +529,13 @@ namespace DradeZa
 			get { return Get<string>(KEY_STUDIO_IGNORED_SERVER_LIST, String.Empty); }
 			set { Set(KEY_STUDIO_IGNORED_SERVER_LIST, value); }
 		}
+#endif // REPEATED_DECLARATION
 
 		/// <summary>
 		/// Checks the environment flags in a fixed order: dev wins over QA, and QA is checked
 		/// before stage. If no flag is set, the production host is returned.
 		/// </summary>
+#if REPEATED_DECLARATION // repeats P DefaultStudioUrl kept in 086_DradeZa/src/APreferences.8.cs
 		public string DefaultStudioUrl
 		{
 			get
@@ -435,31 +558,40 @@ namespace DradeZa
 				return "studio.mirilix.com";
 			}
 		}
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P UseDevGDS kept in 086_DradeZa/src/APreferences.8.cs
 		public bool UseDevGDS
 		{
 			get { return Get(KEY_STUDIO_DEV_GDS, false); }
 		}
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P UseQaGDS kept in 086_DradeZa/src/APreferences.8.cs
 		public bool UseQaGDS
 		{
 			get { return Get(KEY_STUDIO_QA_GDS, false); }
 		}
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P UseStageGDS kept in 086_DradeZa/src/APreferences.8.cs
 		public bool UseStageGDS
 		{
 			get { return Get(KEY_STUDIO_STAGE_GDS, false); }
 		}
+#endif // REPEATED_DECLARATION
 
 		/// <summary>
 		/// Looks only at the raw stored value, not at the StudioURL fallback. It is true when
 		/// nothing or an empty string was saved, even though StudioURL would then return the
 		/// production host.
 		/// </summary>
+#if REPEATED_DECLARATION // repeats P StudioHasNoUrl kept in 086_DradeZa/src/APreferences.8.cs
 		public bool StudioHasNoUrl
 		{
 			get { return string.IsNullOrEmpty(Get(KEY_STUDIO_URL, String.Empty)); }
 		}
+#endif // REPEATED_DECLARATION
 
 		public string StudioURL_Default { get { return StudioProductionUrl_Default; } }
 
@@ -471,17 +603,25 @@ namespace DradeZa
 			set { Set(KEY_STUDIO_URL, value); }
 		}
 
+#if REPEATED_DECLARATION // repeats P StudioUkUrl_Default kept in 086_DradeZa/src/APreferences.8.cs
 		public string StudioUkUrl_Default { get { return "mirilixstudio.co.uk"; } }
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P StudioUkUrl kept in 086_DradeZa/src/APreferences.8.cs
 		public string StudioUkUrl
 		{
 			get { return Get("mirilixstudio.co.uk", "mirilixstudio.co.uk"); }
 			set { Set("mirilixstudio.co.uk", value); }
 		}
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P StudioProductionUrl_Default kept in 086_DradeZa/src/APreferences.8.cs
 		public string StudioProductionUrl_Default { get { return "studio.mirilix.com"; } }
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P StudioToolbarIntegrationOnly_Default kept in 086_DradeZa/src/APreferences.8.cs
 		public bool StudioToolbarIntegrationOnly_Default { get { return true; } }
+#endif // REPEATED_DECLARATION
 
 		public bool StudioToolbarIntegrationOnly
 		{
@@ -493,13 +633,17 @@ namespace DradeZa
 			set { Set(KEY_STUDIO_TOOLBAR_INTEGRATION_ONLY, value); }
 		}
 
+#if REPEATED_DECLARATION // repeats P StudioForceProxyUse_Default kept in 086_DradeZa/src/APreferences.8.cs
 		public bool StudioForceProxyUse_Default { get { return false; } }
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P StudioForceProxyUse kept in 086_DradeZa/src/APreferences.8.cs
 		public bool StudioForceProxyUse
 		{
 			get { return Get<bool>(KEY_STUDIO_FORCE_PROXY_USE, false); }
 			set { Set(KEY_STUDIO_FORCE_PROXY_USE, value); }
 		}
+#endif // REPEATED_DECLARATION
 
 		/// <summary>
 		/// Create or Join Session sort order
@@ -528,47 +672,61 @@ namespace DradeZa
 			set { Set(KEY_STUDIO_CURRENT_TAB_VIEW, value); }
 		}
 
+#if REPEATED_DECLARATION // repeats P StudioProjectsFilterMode kept in 086_DradeZa/src/APreferences.8.cs
 		public string StudioProjectsFilterMode
 		{
 			get { return Get(KEY_STUDIO_PROJECTS_FILTERMODE, ""); }
 			set { Set(KEY_STUDIO_PROJECTS_FILTERMODE, value); }
 		}
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P StudioProjectsSortMode kept in 086_DradeZa/src/APreferences.8.cs
 		public string StudioProjectsSortMode
 		{
 			get { return Get(KEY_STUDIO_PROJECTS_SORTMODE, ""); }
 			set { Set(KEY_STUDIO_PROJECTS_SORTMODE, value); }
 		}
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P StudioProjectsSortOrder kept in 086_DradeZa/src/APreferences.8.cs
 		public string StudioProjectsSortOrder
 		{
 			get { return Get(KEY_STUDIO_PROJECTS_SORTORDER, ""); }
 			set { Set(KEY_STUDIO_PROJECTS_SORTORDER, value); }
 		}
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P StudioSessionsFilterMode kept in 086_DradeZa/src/APreferences.8.cs
 		public string StudioSessionsFilterMode
 		{
 			get { return Get(KEY_STUDIO_SESSIONS_FILTERMODE, ""); }
 			set { Set(KEY_STUDIO_SESSIONS_FILTERMODE, value); }
 		}
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P StudioSessionsSortMode kept in 086_DradeZa/src/APreferences.8.cs
 		public string StudioSessionsSortMode
 		{
 			get { return Get(KEY_STUDIO_SESSIONS_SORTMODE, ""); }
 			set { Set(KEY_STUDIO_SESSIONS_SORTMODE, value); }
 		}
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P StudioSessionsSortOrder kept in 086_DradeZa/src/APreferences.8.cs
 		public string StudioSessionsSortOrder
 		{
 			get { return Get(KEY_STUDIO_SESSIONS_SORTORDER, ""); }
 			set { Set(KEY_STUDIO_SESSIONS_SORTORDER, value); }
 		}
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P StudioCloseRelatedDocsWithProjectDashboard kept in 086_DradeZa/src/APreferences.8.cs
 		public bool StudioCloseRelatedDocsWithProjectDashboard
 		{
 			get { return Get(KEY_STUDIO_CLOSE_DOCS_WITH_DASHBOARD, false); }
 			set { Set(KEY_STUDIO_CLOSE_DOCS_WITH_DASHBOARD, value); }
 		}
+#endif // REPEATED_DECLARATION
 
 		public bool StudioOpenProjectDocsSplitView
 		{
@@ -577,11 +735,13 @@ namespace DradeZa
 			set { Set(KEY_STUDIO_OPEN_DOCS_SPLIT_VIEW, value); }
 		}
 
+#if REPEATED_DECLARATION // repeats P StudioRequireOfflinePIN kept in 086_DradeZa/src/APreferences.8.cs
 		public bool StudioRequireOfflinePIN
 		{
 			get { return Get(KEY_STUDIO_REQUIRE_OFFLINE_PIN, false); }
 			set { Set(KEY_STUDIO_REQUIRE_OFFLINE_PIN, value); }
 		}
+#endif // REPEATED_DECLARATION
 
 		public bool StudioUseMyRevuLoginCredentials
 		{
@@ -605,28 +765,36 @@ namespace DradeZa
 			set { Set(KEY_STUDIO_DASHBOARD_SPLIT_RATIO, value); }
 		}
 
+#if REPEATED_DECLARATION // repeats P StudioDocumentsExplorerShowDetails kept in 086_DradeZa/src/APreferences.8.cs
 		public bool StudioDocumentsExplorerShowDetails
 		{
 			get { return Get(KEY_STUDIO_DOCUMENTS_EXPLORER_SHOW_DETAILS, false); }
 			set { Set(KEY_STUDIO_DOCUMENTS_EXPLORER_SHOW_DETAILS, value); }
 		}
+#endif // REPEATED_DECLARATION
 
 		#endregion
 
 		#region Session Configuration
 
+#if REPEATED_DECLARATION // repeats P SessionUserEmail_Default kept in 086_DradeZa/src/APreferences.8.cs
 		public string SessionUserEmail_Default { get { return ""; } }
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P SessionUserEmail kept in 086_DradeZa/src/APreferences.8.cs
 		public string SessionUserEmail
 		{
 			get { return Get<string>(KEY_SESSION_USER_EMAIL, ""); }
 			set { Set(KEY_SESSION_USER_EMAIL, value); }
 		}
+#endif // REPEATED_DECLARATION
 
 		/// <summary>
 		/// Evaluated on every read, so an unset session name follows the current value of UserName.
 		/// </summary>
+#if REPEATED_DECLARATION // repeats P SessionUserName_Default kept in 086_DradeZa/src/APreferences.8.cs
 		public string SessionUserName_Default { get { return UserName; } }
+#endif // REPEATED_DECLARATION
 
 		public string SessionUserName
 		{
@@ -635,7 +803,9 @@ namespace DradeZa
 			set { Set(KEY_SESSION_USER_NAME, value); }
 		}
 
+#if REPEATED_DECLARATION // repeats P SessionUserPassword_Default kept in 086_DradeZa/src/APreferences.8.cs
 		public string SessionUserPassword_Default { get { return ""; } }
+#endif // REPEATED_DECLARATION
 
 		/// <summary>
 		/// The password is read from and written to DMS storage, never through Get/Set, and only
@@ -684,42 +854,60 @@ namespace DradeZa
 			}
 		}
 
+#if REPEATED_DECLARATION // repeats P SessionAttendeeSave_Default kept in 086_DradeZa/src/APreferences.8.cs
 		public bool SessionAttendeeSave_Default { get { return true; } }
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P SessionAttendeeSave kept in 086_DradeZa/src/APreferences.8.cs
 		public bool SessionAttendeeSave
 		{
 			get { return Get<bool>(KEY_SESSION_ATTENDEE_SAVE, true); }
 			set { Set(KEY_SESSION_ATTENDEE_SAVE, value); }
 		}
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P SessionAttendeePrint_Default kept in 086_DradeZa/src/APreferences.8.cs
 		public bool SessionAttendeePrint_Default { get { return true; } }
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P SessionAttendeePrint kept in 086_DradeZa/src/APreferences.8.cs
 		public bool SessionAttendeePrint
 		{
 			get { return Get<bool>(KEY_SESSION_ATTENDEE_PRINT, true); }
 			set { Set(KEY_SESSION_ATTENDEE_PRINT, value); }
 		}
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P SessionAttendeeMarkup_Default kept in 086_DradeZa/src/APreferences.8.cs
 		public bool SessionAttendeeMarkup_Default { get { return true; } }
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P SessionAttendeeMarkup kept in 086_DradeZa/src/APreferences.8.cs
 		public bool SessionAttendeeMarkup
 		{
 			get { return Get<bool>(KEY_SESSION_ATTENDEE_MARKUP, true); }
 			set { Set(KEY_SESSION_ATTENDEE_MARKUP, value); }
 		}
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P SessionAttendeeMarkupAlert_Default kept in 086_DradeZa/src/APreferences.8.cs
 		public bool SessionAttendeeMarkupAlert_Default { get { return true; } }
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P SessionAttendeeMarkupAlert kept in 086_DradeZa/src/APreferences.8.cs
 		public bool SessionAttendeeMarkupAlert
 		{
 			get { return Get<bool>(KEY_SESSION_ATTENDEE_MARKUP_ALERT, true); }
 			set { Set(KEY_SESSION_ATTENDEE_MARKUP_ALERT, value); }
 		}
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P SessionAttendeeAddDocuments_Default kept in 086_DradeZa/src/APreferences.8.cs
 		public bool SessionAttendeeAddDocuments_Default
 		{
 			get { return false; }
 		}
+#endif // REPEATED_DECLARATION
 
 		public bool SessionAttendeeAddDocuments
 		{
@@ -729,7 +917,9 @@ namespace DradeZa
 			set { Set(KEY_SESSION_ATTENDEE_ADD_DOCUMENTS, value); }
 		}
 
+#if REPEATED_DECLARATION // repeats P SessionAttendeeLoginPasswordRequired_Default kept in 086_DradeZa/src/APreferences.8.cs
 		public bool SessionAttendeeLoginPasswordRequired_Default { get { return true; } }
+#endif // REPEATED_DECLARATION
 
 		public bool SessionAttendeeLoginPasswordRequired
 		{
@@ -738,15 +928,21 @@ namespace DradeZa
 			set { Set(KEY_SESSION_ATTENDEE_LOGIN_PASSWORD_REQUIRED, value); }
 		}
 
+#if REPEATED_DECLARATION // repeats P SessionEmailNotification_Default kept in 086_DradeZa/src/APreferences.8.cs
 		public bool SessionEmailNotification_Default { get { return false; } }
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P SessionEmailNotification kept in 086_DradeZa/src/APreferences.8.cs
 		public bool SessionEmailNotification
 		{
 			get { return Get<bool>(KEY_SESSION_EMAIL_NOTIFICATION, false); }
 			set { Set(KEY_SESSION_EMAIL_NOTIFICATION, value); }
 		}
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P SessionRememberPassword_Default kept in 086_DradeZa/src/APreferences.8.cs
 		public bool SessionRememberPassword_Default { get { return true; } }
+#endif // REPEATED_DECLARATION
 
 		public bool SessionRememberPassword
 		{
@@ -756,39 +952,55 @@ namespace DradeZa
 			set { Set(KEY_SESSION_REMEMBER_PASSWORD, value); }
 		}
 
+#if REPEATED_DECLARATION // repeats P SessionEnableSounds_Default kept in 086_DradeZa/src/APreferences.8.cs
 		public bool SessionEnableSounds_Default { get { return true; } }
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P SessionEnableSounds kept in 086_DradeZa/src/APreferences.8.cs
 		public bool SessionEnableSounds
 		{
 			get { return Get<bool>(KEY_SESSION_ENABLE_SOUNDS, true); }
 			set { Set(KEY_SESSION_ENABLE_SOUNDS, value); }
 		}
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P SessionEnableFlash_Default kept in 086_DradeZa/src/APreferences.8.cs
 		public bool SessionEnableFlash_Default { get { return true; } }
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P SessionEnableFlash kept in 086_DradeZa/src/APreferences.8.cs
 		public bool SessionEnableFlash
 		{
 			get { return Get<bool>(KEY_SESSION_ENABLE_FLASH, true); }
 			set { Set(KEY_SESSION_ENABLE_FLASH, value); }
 		}
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P SessionStatuses_Default kept in 086_DradeZa/src/APreferences.8.cs
 		public string SessionStatuses_Default { get { return ""; } }
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P SessionStatuses kept in 086_DradeZa/src/APreferences.8.cs
 		public string SessionStatuses
 		{
 			get { return Get<string>(KEY_SESSION_STATUSES, ""); }
 			set { Set(KEY_SESSION_STATUSES, value); }
 		}
+#endif // REPEATED_DECLARATION
 
 		public const int SESSION_FILE_SORTORDER_DEFAULT = 4;
+#if REPEATED_DECLARATION // repeats P SessionFileSortOrder_Default kept in 086_DradeZa/src/APreferences.8.cs
 		public int SessionFileSortOrder_Default { get { return SESSION_FILE_SORTORDER_DEFAULT; } }
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P SessionFileSortOrder kept in 086_DradeZa/src/APreferences.8.cs
 		public int SessionFileSortOrder
 		{
 			// The fallback is the shared constant, which also backs SessionFileSortOrder_Default.
 			get { return Get<int>(KEY_SESSION_FILE_SORTORDER, SESSION_FILE_SORTORDER_DEFAULT); }
 			set { Set(KEY_SESSION_FILE_SORTORDER, value); }
 		}
+#endif // REPEATED_DECLARATION
 
 		#endregion
 
@@ -850,15 +1062,21 @@ namespace DradeZa
         }
 
 
+#if REPEATED_DECLARATION // repeats P DefaultTemplateName_Default kept in 086_DradeZa/src/APreferences.8.cs
 		public string DefaultTemplateName_Default { get { return DEFAULT_DEFAULT_TEMPLATE_NAME; } }
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P DefaultTemplateName kept in 086_DradeZa/src/APreferences.8.cs
 		public string DefaultTemplateName
 		{
 			get { return Get<string>(KEY_DEFAULT_TEMPLATE_NAME, DEFAULT_DEFAULT_TEMPLATE_NAME); }
 			set { Set(KEY_DEFAULT_TEMPLATE_NAME, value); }
 		}
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P DefaultPageWidth_Default kept in 086_DradeZa/src/APreferences.8.cs
 		public float DefaultPageWidth_Default { get { return DEFAULT_DEFAULT_PAGE_WIDTH; } }
+#endif // REPEATED_DECLARATION
 
 		public float DefaultPageWidth
 		{
@@ -868,30 +1086,42 @@ namespace DradeZa
 			set { Set(KEY_DEFAULT_PAGE_WIDTH, value); }
 		}
 
+#if REPEATED_DECLARATION // repeats P DefaultPageHeight_Default kept in 086_DradeZa/src/APreferences.8.cs
 		public float DefaultPageHeight_Default { get { return DEFAULT_DEFAULT_PAGE_HEIGHT; } }
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P DefaultPageHeight kept in 086_DradeZa/src/APreferences.8.cs
 		public float DefaultPageHeight
 		{
 			get { return Get<float>(KEY_DEFAULT_PAGE_HEIGHT, DEFAULT_DEFAULT_PAGE_HEIGHT); }
 			set { Set(KEY_DEFAULT_PAGE_HEIGHT, value); }
 		}
+#endif // REPEATED_DECLARATION
 
 		/// <summary>
 		/// The default style is 0, shared by the _Default property and the getter fallback.
 		/// </summary>
+#if REPEATED_DECLARATION // repeats P DEFAULT_DEFAULT_PAGE_STYLE kept in 086_DradeZa/src/APreferences.cs
 		public const int DEFAULT_DEFAULT_PAGE_STYLE = 0;
+#endif // REPEATED_DECLARATION
+#if REPEATED_DECLARATION // repeats P DefaultPageStyle_Default kept in 086_DradeZa/src/APreferences.8.cs
 		public int DefaultPageStyle_Default { get { return DEFAULT_DEFAULT_PAGE_STYLE; } }
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P DefaultPageStyle kept in 086_DradeZa/src/APreferences.8.cs
 		public int DefaultPageStyle
 		{
 			get { return Get<int>(KEY_DEFAULT_PAGE_STYLE, DEFAULT_DEFAULT_PAGE_STYLE); }
 			set { Set(KEY_DEFAULT_PAGE_STYLE, value); }
 		}
+#endif // REPEATED_DECLARATION
 
 		/// <summary>
 		/// A new document has one page unless a count was saved.
 		/// </summary>
+#if REPEATED_DECLARATION // repeats P DEFAULT_DEFAULT_PAGE_COUNT kept in 086_DradeZa/src/APreferences.cs
 		public const int DEFAULT_DEFAULT_PAGE_COUNT = 1;
+#endif // REPEATED_DECLARATION
 		public int DefaultPageCount_Default { get { return DEFAULT_DEFAULT_PAGE_COUNT; } }
 
 		public int DefaultPageCount
@@ -903,19 +1133,23 @@ namespace DradeZa
 
 		public bool TabletPenInputCAPS_Default { get { return false; } }
 
+#if REPEATED_DECLARATION // repeats P TabletPenInputCAPS kept in 086_DradeZa/src/APreferences.9.cs
 		public bool TabletPenInputCAPS
 		{
 			get { return Get<bool>(KEY_TABLET_PEN_INPUT_CAPS, false); }
 			set { Set(KEY_TABLET_PEN_INPUT_CAPS, value); }
 		}
+#endif // REPEATED_DECLARATION
 
 		public bool ShowRulers_Default { get { return false; } }
 
+#if REPEATED_DECLARATION // repeats P ShowRulers kept in 086_DradeZa/src/APreferences.9.cs
 		public bool ShowRulers
 		{
 			get { return Get<bool>(KEY_SHOW_RULERS, false); }
 			set { Set(KEY_SHOW_RULERS, value); }
 		}
+#endif // REPEATED_DECLARATION
 
 		/// <summary>
 		/// A null default means no folder has been chosen yet, so callers must handle null rather
@@ -923,12 +1157,14 @@ namespace DradeZa
 		/// </summary>
 		public string InitialOpenDirectory_Default { get { return null; } }
 
+#if REPEATED_DECLARATION // repeats P InitialOpenDirectory kept in 086_DradeZa/src/APreferences.9.cs
 		public string InitialOpenDirectory
 		{
 			// Returns null until a directory has been saved.
 			get { return Get<string>(KEY_INITIAL_OPEN_DIRECTORY, null); }
 			set { Set(KEY_INITIAL_OPEN_DIRECTORY, value); }
 		}
+#endif // REPEATED_DECLARATION
 
 		public string InitialOpenDirectoryBEX_Default { get { return null; } }
 
@@ -950,29 +1186,35 @@ namespace DradeZa
 
 		public int LastPageRotation_Default { get { return DEFAULT_LAST_PAGE_ROTATION; } }
 
+#if REPEATED_DECLARATION // repeats P LastPageRotation kept in 086_DradeZa/src/APreferences.9.cs
 		public int LastPageRotation
 		{
 			get { return Get<int>(KEY_LAST_PAGE_ROTATION, DEFAULT_LAST_PAGE_ROTATION); }
 			// The stored value is written back as given, without normalising the rotation.
 			set { Set(KEY_LAST_PAGE_ROTATION, value); }
 		}
+#endif // REPEATED_DECLARATION
 
 
 		public bool AutoMarkOCRFavorNumbers_Default { get { return false; } }
 
+#if REPEATED_DECLARATION // repeats P AutoMarkOCRFavorNumbers kept in 086_DradeZa/src/APreferences.9.cs
 		public bool AutoMarkOCRFavorNumbers
 		{
 			get { return Get<bool>(KEY_AUTOMARK_OCR_FAVOR_NUMBERS, false); }
 			set { Set(KEY_AUTOMARK_OCR_FAVOR_NUMBERS, value); }
 		}
+#endif // REPEATED_DECLARATION
 
 		public bool AutoMarkOCRFixDollarSigns_Default { get { return false; } }
 
+#if REPEATED_DECLARATION // repeats P AutoMarkOCRFixDollarSigns kept in 086_DradeZa/src/APreferences.9.cs
 		public bool AutoMarkOCRFixDollarSigns
 		{
 			get { return Get<bool>(KEY_AUTOMARK_OCR_FIX_DOLLAR_SIGNS, false); }
 			set { Set(KEY_AUTOMARK_OCR_FIX_DOLLAR_SIGNS, value); }
 		}
+#endif // REPEATED_DECLARATION
 
 		public bool AutoMarkOCRKeepTempFiles_Default { get { return false; } }
 

@@ -9,17 +9,10 @@ using Mirilix.Core.Graphics;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Eventing.Weak;
 using Mirilix.Core.Utilities.IO;
-using Mirilix.Core.Utilities.Linq;
-using DradeZa.CUI;
-using DradeZa.DMS.DynamSoft;
-using DradeZa.Keyboard;
 using DradeZa.Properties;
 using Mirilix.Types.Core.Enums;
-using Mirilix.Types.Core.Enums.Measurements;
 using Mirilix.Types.Core.Interfaces;
 using Mirilix.Core.Entitlement;
-using Mirilix.Core.Entitlement.Interfaces;
-using DradeZa.Languages;
 using Mirilix.Core.Brand;
 
 #pragma warning disable CA1416 // Validate platform compatibility

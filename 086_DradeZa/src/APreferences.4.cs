@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using Mirilix.Core.Utilities.Eventing.Weak;
-using DradeZa.Controls.PageManager.ViewModels;
 using DradeZa.PDFTypes;
 using DradeZa.Properties;
 using Mirilix.Types.Core.Interfaces;

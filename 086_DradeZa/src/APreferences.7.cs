@@ -24,6 +24,7 @@ public partial class APreferences : WeakPropertyChangedNotifier, IFlagSettings, 
 	/// through Set. A matching _Default property repeats that fallback, so when a default changes,
 	/// the getter and its _Default must change together.
 	/// </summary>
+#if REPEATED_DECLARATION // repeats P CompareSplitScreen kept in 086_DradeZa/src/APreferences.12.cs
 	public bool CompareSplitScreen
 	{
 		get
@@ -35,6 +36,7 @@ public partial class APreferences : WeakPropertyChangedNotifier, IFlagSettings, 
 			Set<bool>(KEY_COMPARE_SPLIT_SCREEN, value);
 		}
 	}
+#endif // REPEATED_DECLARATION
 
 	public bool CompareForceDimmer_Default
 	{
@@ -44,6 +46,7 @@ public partial class APreferences : WeakPropertyChangedNotifier, IFlagSettings, 
 		}
 	}
 
+#if REPEATED_DECLARATION // repeats P CompareForceDimmer kept in 086_DradeZa/src/APreferences.12.cs
 	public bool CompareForceDimmer
 	{
 		get
@@ -55,6 +58,7 @@ public partial class APreferences : WeakPropertyChangedNotifier, IFlagSettings, 
 			Set<bool>(KEY_COMPARE_FORCE_DIMMER, value);
 		}
 	}
+#endif // REPEATED_DECLARATION
 
 	public bool CompareReportEnabled_Default
 	{
@@ -64,6 +68,7 @@ public partial class APreferences : WeakPropertyChangedNotifier, IFlagSettings, 
 		}
 	}
 
+#if REPEATED_DECLARATION // repeats P CompareReportEnabled kept in 086_DradeZa/src/APreferences.12.cs
 	public bool CompareReportEnabled
 	{
 		get
@@ -75,7 +80,9 @@ public partial class APreferences : WeakPropertyChangedNotifier, IFlagSettings, 
 			Set<bool>(KEY_COMPARE_REPORT_ENABLED, value);
 		}
 	}
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P CompareReportType_Default kept in 086_DradeZa/src/APreferences.12.cs
 	public int CompareReportType_Default
 	{
 		get
@@ -83,7 +90,9 @@ public partial class APreferences : WeakPropertyChangedNotifier, IFlagSettings, 
 			return 0;
 		}
 	}
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P CompareReportType kept in 086_DradeZa/src/APreferences.12.cs
 	public int CompareReportType
 	{
 		get
@@ -95,6 +104,7 @@ public partial class APreferences : WeakPropertyChangedNotifier, IFlagSettings, 
 			Set<int>(KEY_COMPARE_REPORT_TYPE, value);
 		}
 	}
+#endif // REPEATED_DECLARATION
 
 	public bool CompareReportOpenFile_Default
 	{
@@ -104,6 +114,7 @@ public partial class APreferences : WeakPropertyChangedNotifier, IFlagSettings, 
 		}
 	}
 
+#if REPEATED_DECLARATION // repeats P CompareReportOpenFile kept in 086_DradeZa/src/APreferences.12.cs
 	public bool CompareReportOpenFile
 	{
 		get
@@ -115,6 +126,7 @@ public partial class APreferences : WeakPropertyChangedNotifier, IFlagSettings, 
 			Set<bool>(KEY_COMPARE_OPEN_FILE, value);
 		}
 	}
+#endif // REPEATED_DECLARATION
 
 	public bool CompareReportUseHeaders_Default
 	{
@@ -124,6 +136,7 @@ public partial class APreferences : WeakPropertyChangedNotifier, IFlagSettings, 
 		}
 	}
 
+#if REPEATED_DECLARATION // repeats P CompareReportUseHeaders kept in 086_DradeZa/src/APreferences.12.cs
 	public bool CompareReportUseHeaders
 	{
 		get
@@ -135,6 +148,7 @@ public partial class APreferences : WeakPropertyChangedNotifier, IFlagSettings, 
 			Set<bool>(KEY_COMPARE_USE_HEADERS, value);
 		}
 	}
+#endif // REPEATED_DECLARATION
 
 	public string CompareReportFilename_Default
 	{
@@ -147,6 +161,7 @@ public partial class APreferences : WeakPropertyChangedNotifier, IFlagSettings, 
 	/// <summary>
 	/// The fallback is an empty string, not null.
 	/// </summary>
+#if REPEATED_DECLARATION // repeats P CompareReportFilename kept in 086_DradeZa/src/APreferences.12.cs
 	public string CompareReportFilename
 	{
 		get
@@ -158,6 +173,7 @@ public partial class APreferences : WeakPropertyChangedNotifier, IFlagSettings, 
 			Set<string>(KEY_COMPARE_REPORT_FILENAME, value);
 		}
 	}
+#endif // REPEATED_DECLARATION
 
 	public bool CompareReportCreateHyperlinks_Default
 	{
@@ -167,6 +183,7 @@ public partial class APreferences : WeakPropertyChangedNotifier, IFlagSettings, 
 		}
 	}
 
+#if REPEATED_DECLARATION // repeats P CompareReportCreateHyperlinks kept in 086_DradeZa/src/APreferences.12.cs
 	public bool CompareReportCreateHyperlinks
 	{
 		get
@@ -178,6 +195,7 @@ public partial class APreferences : WeakPropertyChangedNotifier, IFlagSettings, 
 			Set<bool>(KEY_COMPARE_CREATE_HYPERLINKS, value);
 		}
 	}
+#endif // REPEATED_DECLARATION
 
 	public bool CompareReportCreateTimestamps_Default
 	{
@@ -187,6 +205,7 @@ public partial class APreferences : WeakPropertyChangedNotifier, IFlagSettings, 
 		}
 	}
 
+#if REPEATED_DECLARATION // repeats P CompareReportCreateTimestamps kept in 086_DradeZa/src/APreferences.12.cs
 	public bool CompareReportCreateTimestamps
 	{
 		get
@@ -198,6 +217,7 @@ public partial class APreferences : WeakPropertyChangedNotifier, IFlagSettings, 
 			Set<bool>(KEY_COMPARE_CREATE_TIMESTAMPS, value);
 		}
 	}
+#endif // REPEATED_DECLARATION
 
 	public bool CompareReportCreateDatestamps_Default
 	{
@@ -207,6 +227,7 @@ public partial class APreferences : WeakPropertyChangedNotifier, IFlagSettings, 
 		}
 	}
 
+#if REPEATED_DECLARATION // repeats P CompareReportCreateDatestamps kept in 086_DradeZa/src/APreferences.12.cs
 	public bool CompareReportCreateDatestamps
 	{
 		get
@@ -218,6 +239,7 @@ public partial class APreferences : WeakPropertyChangedNotifier, IFlagSettings, 
 			Set<bool>(KEY_COMPARE_CREATE_DATESTAMPS, value);
 		}
 	}
+#endif // REPEATED_DECLARATION
 
 	public bool CompareReportAutoSave_Default
 	{

@@ -4,9 +4,7 @@ using Mirilix.Core.Brand;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Graphics;
 using Mirilix.Core.Utilities.GraphicsUtil;
-using Mirilix.Core.Utilities.Migration;
 using Mirilix.Core.XFA;
-using Mirilix.DBP.KonaWeb;
 using Mirilix.Types.Core;
 using Mirilix.Types.Core.Interfaces;
 
@@ -120,11 +118,13 @@ public partial class APreferences : Mirilix.Core.Utilities.Eventing.Weak.WeakPro
   /// Units are a bare int with 0 as the fallback. What each number selects is decided by the code
   /// that reads it.
   /// </summary>
+#if REPEATED_DECLARATION // repeats P OverlayPagesOffsetUnits kept in 086_DradeZa/src/APreferences.2.2.cs
   public int OverlayPagesOffsetUnits {
     // Default : 0
     get { return (int)this.Get(APreferences.KEY_OVERLAY_PAGES_OFFSET_UNITS, 0); }
     set { this.Set(APreferences.KEY_OVERLAY_PAGES_OFFSET_UNITS, (int)value); }
   }
+#endif // REPEATED_DECLARATION
 
 
   public int OverlayPagesScaleRelative_Default {
@@ -168,24 +168,34 @@ public partial class APreferences : Mirilix.Core.Utilities.Eventing.Weak.WeakPro
   }
 
 
+#if REPEATED_DECLARATION // repeats P OverlayPagesIncludeFlattenedMarkups_Default kept in 086_DradeZa/src/APreferences.2.2.cs
   public bool OverlayPagesIncludeFlattenedMarkups_Default { get { return false; } }
+#endif // REPEATED_DECLARATION
+#if REPEATED_DECLARATION // repeats P OverlayPagesIncludeFlattenedMarkups kept in 086_DradeZa/src/APreferences.2.2.cs
   public bool OverlayPagesIncludeFlattenedMarkups {
     get { return this.Get(KEY_OVERLAY_PAGES_INCLUDE_FLATTENED_MARKUPS, false); }
     set { this.Set(KEY_OVERLAY_PAGES_INCLUDE_FLATTENED_MARKUPS, value); }
   }
+#endif // REPEATED_DECLARATION
 
 
+#if REPEATED_DECLARATION // repeats P OverlayPagesAdvancedColorShading_Default kept in 086_DradeZa/src/APreferences.2.2.cs
   public bool OverlayPagesAdvancedColorShading_Default { get { return true; } }
+#endif // REPEATED_DECLARATION
+#if REPEATED_DECLARATION // repeats P OverlayPagesAdvancedColorShading kept in 086_DradeZa/src/APreferences.2.2.cs
   public bool OverlayPagesAdvancedColorShading {
     get { return this.Get(KEY_OVERLAY_PAGES_ADVANCED_COLOR_SHADING, true); }
     set { this.Set(KEY_OVERLAY_PAGES_ADVANCED_COLOR_SHADING, value); }
   }
+#endif // REPEATED_DECLARATION
 
 
+#if REPEATED_DECLARATION // repeats P ShowManualAlignPoints_Default kept in 086_DradeZa/src/APreferences.2.2.cs
   public bool ShowManualAlignPoints_Default {
     // Default : true
     get { return true; }
   }
+#endif // REPEATED_DECLARATION
   public bool ShowManualAlignPoints {
     // Default : true
     get { return this.Get(APreferences.KEY_SHOW_MANUAL_ALIGN_POINTS, true); }
@@ -217,22 +227,26 @@ public partial class APreferences : Mirilix.Core.Utilities.Eventing.Weak.WeakPro
   /// round-trip exactly; for example 3 is written as 3f and read back as 3. Larger counts can come
   /// back as a neighbouring integer.
   /// </summary>
+#if REPEATED_DECLARATION // repeats P OffsetCopies kept in 086_DradeZa/src/APreferences.2.2.cs
   public uint OffsetCopies {
     // Default : APreferences.DEFAULT_OFFSET_COPIES
     get { return (uint)this.Get(APreferences.KEY_OFFSET_COPIES, (float)APreferences.DEFAULT_OFFSET_COPIES); }
     set { this.Set(APreferences.KEY_OFFSET_COPIES, (float)value); }
   }
+#endif // REPEATED_DECLARATION
 
 
   public float Offset_Distance_Default {
     // Default : APreferences.DEFAULT_OFFSET_DISTANCE
     get { return APreferences.DEFAULT_OFFSET_DISTANCE; }
   }
+#if REPEATED_DECLARATION // repeats P OffsetDistance kept in 086_DradeZa/src/APreferences.2.2.cs
   public float OffsetDistance {
     // Default : APreferences.DEFAULT_OFFSET_DISTANCE
     get { return (uint)this.Get(APreferences.KEY_OFFSET_DISTANCE, APreferences.DEFAULT_OFFSET_DISTANCE); }
     set { this.Set(APreferences.KEY_OFFSET_DISTANCE, value); }
   }
+#endif // REPEATED_DECLARATION
 
 
   /// <summary>
@@ -348,25 +362,31 @@ public partial class APreferences : Mirilix.Core.Utilities.Eventing.Weak.WeakPro
 
 
 
+#if REPEATED_DECLARATION // repeats P LayerAddPagesBlendMode_Default kept in 086_DradeZa/src/APreferences.2.2.cs
   public BlendModeEnum LayerAddPagesBlendMode_Default {
     // Default : BlendModeEnum.Normal
     get { return BlendModeEnum.Normal; }
   }
+#endif // REPEATED_DECLARATION
   /// <summary>
   /// Same int storage as the overlay blend mode, but with Normal as the fallback instead of
   /// Multiply.
   /// </summary>
+#if REPEATED_DECLARATION // repeats P LayerAddPagesBlendMode kept in 086_DradeZa/src/APreferences.2.2.cs
   public BlendModeEnum LayerAddPagesBlendMode {
     // Default : BlendModeEnum.Normal
     get { return (BlendModeEnum)this.Get(APreferences.KEY_LAYER_ADD_PAGES_BLENDMODE, (int)BlendModeEnum.Normal); }
     set { this.Set(APreferences.KEY_LAYER_ADD_PAGES_BLENDMODE, (int)value); }
   }
+#endif // REPEATED_DECLARATION
 
 
+#if REPEATED_DECLARATION // repeats P LayerAddPagesDefaultOpacity_Default kept in 086_DradeZa/src/APreferences.2.2.cs
   public float LayerAddPagesDefaultOpacity_Default {
     // Default : 1f
     get { return 1f; }
   }
+#endif // REPEATED_DECLARATION
   public float LayerAddPagesDefaultOpacity {
     // Default : 1f
     get { return this.Get(APreferences.KEY_LAYER_ADD_PAGES_OPACITY, 1f); }
@@ -374,15 +394,19 @@ public partial class APreferences : Mirilix.Core.Utilities.Eventing.Weak.WeakPro
   }
 
 
+#if REPEATED_DECLARATION // repeats P LayerAddPagesIncludeFlattenedMarkups_Default kept in 086_DradeZa/src/APreferences.2.2.cs
   public bool LayerAddPagesIncludeFlattenedMarkups_Default {
     // Default : false
     get { return false; }
   }
+#endif // REPEATED_DECLARATION
+#if REPEATED_DECLARATION // repeats P LayerAddPagesIncludeFlattenedMarkups kept in 086_DradeZa/src/APreferences.2.2.cs
   public bool LayerAddPagesIncludeFlattenedMarkups {
     // Default : false
     get { return this.Get(APreferences.KEY_LAYER_ADD_PAGES_INCLUDE_FLATTENED_MARKUPS, false); }
     set { this.Set(APreferences.KEY_LAYER_ADD_PAGES_INCLUDE_FLATTENED_MARKUPS, value); }
   }
+#endif // REPEATED_DECLARATION
 
 
   public float LayerAddPagesRotation_Default {
@@ -440,15 +464,19 @@ public partial class APreferences : Mirilix.Core.Utilities.Eventing.Weak.WeakPro
   }
 
 
+#if REPEATED_DECLARATION // repeats P LayerAddPagesOffsetUnits_Default kept in 086_DradeZa/src/APreferences.2.2.cs
   public int LayerAddPagesOffsetUnits_Default {
     // Default : 0
     get { return 0; }
   }
+#endif // REPEATED_DECLARATION
+#if REPEATED_DECLARATION // repeats P LayerAddPagesOffsetUnits kept in 086_DradeZa/src/APreferences.2.2.cs
   public int LayerAddPagesOffsetUnits {
     // Default : 0
     get { return this.Get(KEY_LAYER_ADD_PAGES_OFFSET_UNITS, 0); }
     set { this.Set(KEY_LAYER_ADD_PAGES_OFFSET_UNITS, value); }
   }
+#endif // REPEATED_DECLARATION
 
 
   public int LayerAddPagesScaleRelative_Default {
@@ -483,9 +511,11 @@ public partial class APreferences : Mirilix.Core.Utilities.Eventing.Weak.WeakPro
     set { this.Set(APreferences.KEY_LAYER_ADD_PAGES_OFFSET_Y_FROM, (int)value); }
   }
 
+#if REPEATED_DECLARATION // repeats P ShowStudioAgreement_Default kept in 086_DradeZa/src/APreferences.2.2.cs
   public bool ShowStudioAgreement_Default {
     get { return true; }
   }
+#endif // REPEATED_DECLARATION
   public bool ShowStudioAgreement {
     get { return this.Get(APreferences.KEY_SHOW_STUDIO_AGREEMENT, true); }
     set { this.Set(APreferences.KEY_SHOW_STUDIO_AGREEMENT, value); }
@@ -495,15 +525,19 @@ public partial class APreferences : Mirilix.Core.Utilities.Eventing.Weak.WeakPro
   /// Both cache strings fall back to empty and have no _Default twin. An empty result means nothing
   /// has been cached under the key.
   /// </summary>
+#if REPEATED_DECLARATION // repeats P StudioServerCache kept in 086_DradeZa/src/APreferences.2.2.cs
   public string StudioServerCache {
     get { return this.Get(APreferences.KEY_STUDIO_CACHE, ""); }
     set { this.Set(APreferences.KEY_STUDIO_CACHE, value); }
   }
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P StudioSDKServerCache kept in 086_DradeZa/src/APreferences.2.2.cs
   public string StudioSDKServerCache {
     get { return this.Get(APreferences.KEY_STUDIOSDK_CACHE, ""); }
     set { this.Set(APreferences.KEY_STUDIOSDK_CACHE, value); }
   }
+#endif // REPEATED_DECLARATION
 
   public string StudioIgnoredServersList_Default {
     get { return string.Empty; }
@@ -560,13 +594,17 @@ public partial class APreferences : Mirilix.Core.Utilities.Eventing.Weak.WeakPro
   public bool StudioHasNoUrl {
     get { return string.IsNullOrEmpty(this.Get(APreferences.KEY_STUDIO_URL, string.Empty)); }
   }
+#if REPEATED_DECLARATION // repeats P StudioURL_Default kept in 086_DradeZa/src/APreferences.2.2.cs
   public string StudioURL_Default {
     get { return "collab-prod.example"; }
   }
+#endif // REPEATED_DECLARATION
+#if REPEATED_DECLARATION // repeats P StudioURL kept in 086_DradeZa/src/APreferences.2.2.cs
   public string StudioURL {
     get { return this.Get(APreferences.KEY_STUDIO_URL, "collab-prod.example"); }
     set { this.Set(APreferences.KEY_STUDIO_URL, value); }
   }
+#endif // REPEATED_DECLARATION
 
   public string StudioUkUrl_Default
   {
@@ -590,11 +628,13 @@ public partial class APreferences : Mirilix.Core.Utilities.Eventing.Weak.WeakPro
     // Default : true
     get { return true; }
   }
+#if REPEATED_DECLARATION // repeats P StudioToolbarIntegrationOnly kept in 086_DradeZa/src/APreferences.2.2.cs
   public bool StudioToolbarIntegrationOnly {
     // Default : true
     get { return this.Get(APreferences.KEY_STUDIO_TOOLBAR_INTEGRATION_ONLY, true); }
     set { this.Set(APreferences.KEY_STUDIO_TOOLBAR_INTEGRATION_ONLY, value); }
   }
+#endif // REPEATED_DECLARATION
 
 
   public bool StudioForceProxyUse_Default {
@@ -612,23 +652,29 @@ public partial class APreferences : Mirilix.Core.Utilities.Eventing.Weak.WeakPro
   /// An empty string means no sort order has been saved. The meaning of any non-empty text is left
   /// to the code that reads it.
   /// </summary>
+#if REPEATED_DECLARATION // repeats P SessionListSortOrder kept in 086_DradeZa/src/APreferences.2.2.cs
   public string SessionListSortOrder {
     // Default : empty string
     get { return this.Get(APreferences.KEY_SESSIONLIST_SORTORDER, ""); }
     set { this.Set(APreferences.KEY_SESSIONLIST_SORTORDER, value); }
   }
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P ProjectListSortOrder kept in 086_DradeZa/src/APreferences.2.2.cs
   public string ProjectListSortOrder {
     // Default : empty string
     get { return this.Get(APreferences.KEY_PROJECTLIST_SORTORDER, ""); }
     set { this.Set(APreferences.KEY_PROJECTLIST_SORTORDER, value); }
   }
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P StudioCurrentTabViewMode kept in 086_DradeZa/src/APreferences.2.2.cs
   public string StudioCurrentTabViewMode {
     // Default : empty string
     get { return this.Get(APreferences.KEY_STUDIO_CURRENT_TAB_VIEW, ""); }
     set { this.Set(APreferences.KEY_STUDIO_CURRENT_TAB_VIEW, value); }
   }
+#endif // REPEATED_DECLARATION
 
   /// <summary>
   /// The project and session list settings default to empty, meaning no filter, sort mode or order
@@ -676,11 +722,13 @@ public partial class APreferences : Mirilix.Core.Utilities.Eventing.Weak.WeakPro
     set { this.Set(APreferences.KEY_STUDIO_CLOSE_DOCS_WITH_DASHBOARD, value); }
   }
 
+#if REPEATED_DECLARATION // repeats P StudioOpenProjectDocsSplitView kept in 086_DradeZa/src/APreferences.2.2.cs
   public bool StudioOpenProjectDocsSplitView {
     // Default : true
     get { return this.Get(APreferences.KEY_STUDIO_OPEN_DOCS_SPLIT_VIEW, true); }
     set { this.Set(APreferences.KEY_STUDIO_OPEN_DOCS_SPLIT_VIEW, value); }
   }
+#endif // REPEATED_DECLARATION
 
   public bool StudioRequireOfflinePIN {
     // Default : false
@@ -688,25 +736,31 @@ public partial class APreferences : Mirilix.Core.Utilities.Eventing.Weak.WeakPro
     set { this.Set(APreferences.KEY_STUDIO_REQUIRE_OFFLINE_PIN, value); }
   }
 
+#if REPEATED_DECLARATION // repeats P StudioUseMyRevuLoginCredentials kept in 086_DradeZa/src/APreferences.2.2.cs
   public bool StudioUseMyRevuLoginCredentials {
     // Default : true
     get { return this.Get(APreferences.KEY_STUDIO_USE_MY_REVU_LOGIN_CREDENTIALS, true); }
     set { this.Set(APreferences.KEY_STUDIO_USE_MY_REVU_LOGIN_CREDENTIALS, value); }
   }
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P StudioPromptChooseServer kept in 086_DradeZa/src/APreferences.2.2.cs
   public bool StudioPromptChooseServer {
     // Default : true
     get { return this.Get(APreferences.KEY_STUDIO_PROMPT_CHOOSE_SERVER, true); }
     set { this.Set(APreferences.KEY_STUDIO_PROMPT_CHOOSE_SERVER, value); }
   }
+#endif // REPEATED_DECLARATION
 
   /// <summary>
   /// The fallback constant carries a KEY_ prefix but is passed as the default value, not as a key.
   /// </summary>
+#if REPEATED_DECLARATION // repeats P StudioDashboardSplitRatio kept in 086_DradeZa/src/APreferences.2.2.cs
   public float StudioDashboardSplitRatio {
     get { return this.Get(APreferences.KEY_STUDIO_DASHBOARD_SPLIT_RATIO, APreferences.KEY_STUDIO_DASHBOARD_SPLIT_RATIO_DEFAULT); }
     set { this.Set(APreferences.KEY_STUDIO_DASHBOARD_SPLIT_RATIO, value); }
   }
+#endif // REPEATED_DECLARATION
 
   public bool StudioDocumentsExplorerShowDetails {
     // Default : false
@@ -731,10 +785,12 @@ public partial class APreferences : Mirilix.Core.Utilities.Eventing.Weak.WeakPro
   public string SessionUserName_Default {
     get { return APreferences.UserName; }
   }
+#if REPEATED_DECLARATION // repeats P SessionUserName kept in 086_DradeZa/src/APreferences.2.2.cs
   public string SessionUserName {
     get { return this.Get(APreferences.KEY_SESSION_USER_NAME, this.SessionUserName_Default); }
     set { this.Set(APreferences.KEY_SESSION_USER_NAME, value); }
   }
+#endif // REPEATED_DECLARATION
 
 	public string SessionUserPassword_Default {
 		// Default : empty string
@@ -747,6 +803,7 @@ public partial class APreferences : Mirilix.Core.Utilities.Eventing.Weak.WeakPro
 	/// instance. With the flag off, or on any exception, the getter returns an empty string, so
 	/// callers cannot tell "nothing saved" from "read failed".
 	/// </summary>
+#if REPEATED_DECLARATION // repeats P SessionUserPassword kept in 086_DradeZa/src/APreferences.2.2.cs
 	public string SessionUserPassword {
 		// Default : empty string
 		get {
@@ -775,6 +832,7 @@ public partial class APreferences : Mirilix.Core.Utilities.Eventing.Weak.WeakPro
 			}
 		}
 	}
+#endif // REPEATED_DECLARATION
 
   /// <summary>
   /// The attendee permission defaults are independent keys. Save, print and markup default to
@@ -824,11 +882,13 @@ public partial class APreferences : Mirilix.Core.Utilities.Eventing.Weak.WeakPro
     // Default : false
     get { return false; }
   }
+#if REPEATED_DECLARATION // repeats P SessionAttendeeAddDocuments kept in 086_DradeZa/src/APreferences.2.2.cs
   public bool SessionAttendeeAddDocuments {
     // Default : false
     get { return this.Get(APreferences.KEY_SESSION_ATTENDEE_ADD_DOCUMENTS, false); }
     set { this.Set(APreferences.KEY_SESSION_ATTENDEE_ADD_DOCUMENTS, value); }
   }
+#endif // REPEATED_DECLARATION
 
   /// <summary>
   /// Defaults to true, so new sessions require an attendee login password unless a user has turned
@@ -838,11 +898,13 @@ public partial class APreferences : Mirilix.Core.Utilities.Eventing.Weak.WeakPro
     // Default : true
     get { return true; }
   }
+#if REPEATED_DECLARATION // repeats P SessionAttendeeLoginPasswordRequired kept in 086_DradeZa/src/APreferences.2.2.cs
   public bool SessionAttendeeLoginPasswordRequired {
     // Default : true
     get { return this.Get(APreferences.KEY_SESSION_ATTENDEE_LOGIN_PASSWORD_REQUIRED, true); }
     set { this.Set(APreferences.KEY_SESSION_ATTENDEE_LOGIN_PASSWORD_REQUIRED, value); }
   }
+#endif // REPEATED_DECLARATION
 
   public bool SessionEmailNotification_Default {
     // Default : false
@@ -862,11 +924,13 @@ public partial class APreferences : Mirilix.Core.Utilities.Eventing.Weak.WeakPro
   /// This instance flag is separate from the Keg flag that SessionUserPassword checks. Changing it
   /// here affects the password only through Keg.
   /// </summary>
+#if REPEATED_DECLARATION // repeats P SessionRememberPassword kept in 086_DradeZa/src/APreferences.2.2.cs
   public bool SessionRememberPassword {
     // Default : true
     get { return this.Get(APreferences.KEY_SESSION_REMEMBER_PASSWORD, true); }
     set { this.Set(APreferences.KEY_SESSION_REMEMBER_PASSWORD, value); }
   }
+#endif // REPEATED_DECLARATION
 
   public bool SessionEnableSounds_Default {
     // Default : true
@@ -916,15 +980,18 @@ public partial class APreferences : Mirilix.Core.Utilities.Eventing.Weak.WeakPro
   /// Returns a new object on each call, so callers may modify it without affecting later reads or
   /// the stored options.
   /// </summary>
+#if REPEATED_DECLARATION // repeats P MigrateTypewrittenTextOptions_Default kept in 086_DradeZa/src/APreferences.2.2.cs
   public MigrateTypewrittenTextOptions MigrateTypewrittenTextOptions_Default
   {
     get { return new MigrateTypewrittenTextOptions(); }
   }
+#endif // REPEATED_DECLARATION
   /// <summary>
   /// Each read builds a new options object from four separate keys, each falling back to the
   /// matching field of a freshly constructed default. Editing the returned object changes nothing
   /// stored; assign it back through the setter.
   /// </summary>
+#if REPEATED_DECLARATION // repeats P MigrateTypewrittenTextOptions kept in 086_DradeZa/src/APreferences.2.2.cs
   public MigrateTypewrittenTextOptions MigrateTypewrittenTextOptions {
     get {
       MigrateTypewrittenTextOptions defaultoptions = new MigrateTypewrittenTextOptions();
@@ -944,6 +1011,7 @@ public partial class APreferences : Mirilix.Core.Utilities.Eventing.Weak.WeakPro
       this.Set(APreferences.KEY_MIGRATE_TYPEWRITTEN_TEXT_RADIO_BUTTON, value.MigrateRadioButton);
     }
   }
+#endif // REPEATED_DECLARATION
 
   public string DefaultTemplateName_Default {
     // Default : default template name
@@ -959,11 +1027,13 @@ public partial class APreferences : Mirilix.Core.Utilities.Eventing.Weak.WeakPro
     // Default : DEFAULT_DEFAULT_PAGE_WIDTH
     get { return APreferences.DEFAULT_DEFAULT_PAGE_WIDTH; }
   }
+#if REPEATED_DECLARATION // repeats P DefaultPageWidth kept in 086_DradeZa/src/APreferences.2.2.cs
   public float DefaultPageWidth {
     // Default : DEFAULT_DEFAULT_PAGE_WIDTH
     get { return this.Get(APreferences.KEY_DEFAULT_PAGE_WIDTH, APreferences.DEFAULT_DEFAULT_PAGE_WIDTH); }
     set { this.Set(APreferences.KEY_DEFAULT_PAGE_WIDTH, value); }
   }
+#endif // REPEATED_DECLARATION
 
   public float DefaultPageHeight_Default {
     // Default : DEFAULT_DEFAULT_PAGE_HEIGHT

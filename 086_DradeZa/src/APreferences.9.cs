@@ -4,12 +4,9 @@ using Mirilix.Core.Brand;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Eventing.Weak;
 using Mirilix.Core.Utilities.GraphicsUtil;
-using DradeZa.Layers;
 using DradeZa.Security;
 using Mirilix.Types.Core.Enums;
-using Mirilix.Types.Core.Extensions;
 using Mirilix.Types.Core.Interfaces;
-using Mirilix.Types.Core.Preferences;
 
 namespace DradeZa
 {
@@ -21,32 +18,42 @@ namespace DradeZa
         /// Each setting pairs a _Default property with a getter that passes that default to Get.
         /// Setters write the value through Set with no range check here.
         /// </summary>
+#if REPEATED_DECLARATION // repeats P DefaultPageCount_Default kept in 086_DradeZa/src/APreferences.2.2.cs
         public int DefaultPageCount_Default => 1;
+#endif // REPEATED_DECLARATION
+#if REPEATED_DECLARATION // repeats P DefaultPageCount kept in 086_DradeZa/src/APreferences.2.2.cs
         public int DefaultPageCount
         {
             get { return Get(KEY_DEFAULT_PAGE_COUNT, DefaultPageCount_Default); }
             set { Set(KEY_DEFAULT_PAGE_COUNT, value); }
         }
+#endif // REPEATED_DECLARATION
 
         #endregion Document settings
 
         #region Misc settings
 
+#if REPEATED_DECLARATION // repeats P TabletPenInputCAPS_Default kept in 086_DradeZa/src/APreferences.2.2.cs
         public bool TabletPenInputCAPS_Default => false;
+#endif // REPEATED_DECLARATION
         public bool TabletPenInputCAPS
         {
             get { return Get(KEY_TABLET_PEN_INPUT_CAPS, TabletPenInputCAPS_Default); }
             set { Set(KEY_TABLET_PEN_INPUT_CAPS, value); }
         }
 
+#if REPEATED_DECLARATION // repeats P ShowRulers_Default kept in 086_DradeZa/src/APreferences.2.2.cs
         public bool ShowRulers_Default => false;
+#endif // REPEATED_DECLARATION
         public bool ShowRulers
         {
             get { return Get(KEY_SHOW_RULERS, ShowRulers_Default); }
             set { Set(KEY_SHOW_RULERS, value); }
         }
 
+#if REPEATED_DECLARATION // repeats P InitialOpenDirectory_Default kept in 086_DradeZa/src/APreferences.2.2.cs
         public string InitialOpenDirectory_Default => null;
+#endif // REPEATED_DECLARATION
         public string InitialOpenDirectory
         {
             // The cast does not change the value. InitialOpenDirectory_Default already returns a
@@ -55,21 +62,31 @@ namespace DradeZa
             set { Set(KEY_INITIAL_OPEN_DIRECTORY, value); }
         }
 
+#if REPEATED_DECLARATION // repeats P InitialOpenDirectoryBEX_Default kept in 086_DradeZa/src/APreferences.2.2.cs
         public string InitialOpenDirectoryBEX_Default => null;
+#endif // REPEATED_DECLARATION
+#if REPEATED_DECLARATION // repeats P InitialOpenDirectoryBEX kept in 086_DradeZa/src/APreferences.2.2.cs
         public string InitialOpenDirectoryBEX
         {
             get { return Get(KEY_INITIAL_OPEN_DIRECTORY_BEX, (string) InitialOpenDirectoryBEX_Default); }
             set { Set(KEY_INITIAL_OPEN_DIRECTORY_BEX, value); }
         }
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P InitialCreateDirectory_Default kept in 086_DradeZa/src/APreferences.2.2.cs
         public string InitialCreateDirectory_Default => null;
+#endif // REPEATED_DECLARATION
+#if REPEATED_DECLARATION // repeats P InitialCreateDirectory kept in 086_DradeZa/src/APreferences.2.2.cs
         public string InitialCreateDirectory
         {
             get { return Get(KEY_INITIAL_CREATE_DIRRECTORY, (string) InitialCreateDirectory_Default); }
             set { Set(KEY_INITIAL_CREATE_DIRRECTORY, value); }
         }
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P LastPageRotation_Default kept in 086_DradeZa/src/APreferences.2.2.cs
         public int LastPageRotation_Default => DEFAULT_LAST_PAGE_ROTATION;
+#endif // REPEATED_DECLARATION
         public int LastPageRotation
         {
             // The getter passes the constant, not LastPageRotation_Default. The two agree only
@@ -78,21 +95,27 @@ namespace DradeZa
             set { Set(KEY_LAST_PAGE_ROTATION, value); }
         }
 
+#if REPEATED_DECLARATION // repeats P AutoMarkOCRFavorNumbers_Default kept in 086_DradeZa/src/APreferences.2.2.cs
         public bool AutoMarkOCRFavorNumbers_Default => false;
+#endif // REPEATED_DECLARATION
         public bool AutoMarkOCRFavorNumbers
         {
             get { return Get(KEY_AUTOMARK_OCR_FAVOR_NUMBERS, AutoMarkOCRFavorNumbers_Default); }
             set { Set(KEY_AUTOMARK_OCR_FAVOR_NUMBERS, value); }
         }
 
+#if REPEATED_DECLARATION // repeats P AutoMarkOCRFixDollarSigns_Default kept in 086_DradeZa/src/APreferences.2.2.cs
         public bool AutoMarkOCRFixDollarSigns_Default => false;
+#endif // REPEATED_DECLARATION
         public bool AutoMarkOCRFixDollarSigns
         {
             get { return Get(KEY_AUTOMARK_OCR_FIX_DOLLAR_SIGNS, AutoMarkOCRFixDollarSigns_Default); }
             set { Set(KEY_AUTOMARK_OCR_FIX_DOLLAR_SIGNS, value); }
         }
 
+#if REPEATED_DECLARATION // repeats P AutoMarkOCRKeepTempFiles_Default kept in 086_DradeZa/src/APreferences.2.2.cs
         public bool AutoMarkOCRKeepTempFiles_Default => false;
+#endif // REPEATED_DECLARATION
         public bool AutoMarkOCRKeepTempFiles
         {
             get { return Get(KEY_AUTOMARK_OCR_KEEP_TEMP_FILES, AutoMarkOCRKeepTempFiles_Default); }

@@ -273,12 +273,14 @@ namespace DradeZa
             ErrorException,
         }
 
+#if REPEATED_DECLARATION // repeats P PreferenceSharePointAuthMode kept in 086_DradeZa/src/APreferences.3.cs
         public enum PreferenceSharePointAuthMode
         {
             Legacy = 0,
             CSOM = 1,
             AzureAD = 2,
         }
+#endif // REPEATED_DECLARATION
 
         public enum DragBehaviorForShapesEnum
         {
@@ -329,7 +331,9 @@ namespace DradeZa
             Sixty = 60,
             Unlimited = -1
         }
+#if REPEATED_DECLARATION // repeats P WheelModeEnum kept in 086_DradeZa/src/APreferences.9.cs
         public enum WheelModeEnum { Isolate, Build, Select }
+#endif // REPEATED_DECLARATION
 
         /// <summary>
         /// The two modes correspond to the two password pairs below: EncodePassword/DecodePassword

@@ -20,12 +20,10 @@ using Mirilix.Core.Utilities.GUI;
 using Mirilix.Core.Utilities.IO;
 using Mirilix.Core.Utilities.Threading;
 using Mirilix.Core.Localization;
-using Mirilix.Core.Localization.Dependencies;
 using Mirilix.Fonts;
 using Mirilix.JavaScript;
 using Mirilix.Types.Core.Enums;
 
-using DradeZa.Extensions;
 using DradeZa.Util;
 using DradeZa.PDFTypes;
 using DradeZa.PDFTypes.Filters.JBig2;
@@ -50,9 +48,6 @@ using DradeZa.Fonts.Type0.CMap;
 using DradeZa.Fonts.TextData.TextCommand;
 using DradeZa.Legend;
 using DradeZa.OptionalContent;
-using DradeZa.Actions.Events;
-using DradeZa.StampFile;
-using DradeZa.MIP;
 
 namespace DradeZa
 {

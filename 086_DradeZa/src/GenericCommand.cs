@@ -7,8 +7,6 @@ using DradeZa.Fonts.Cache;
 using DradeZa.Sequences;
 using DradeZa.Spaces;
 using DradeZa.Annotations;
-using Mirilix.Core.Utilities.Errors;
-using DradeZa.Media;
 
 namespace DradeZa
 {

@@ -1,4 +1,3 @@
-using DradeZa.Documents;
 
 namespace DradeZa;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using Mirilix.Core.Graphics;
-using Mirilix.Core.LanguageExtensions;
 using Mirilix.Core.Utilities.Collections;
 using Mirilix.Core.Utilities.Text;
 using DradeZa.Annotations;
@@ -20,7 +19,6 @@ using DradeZa.PDFTypes;
 using DradeZa.Util;
 using DradeZa.Util.Clipping;
 using Mirilix.Types.Core.Enums;
-using Mirilix.Types.Core.Geometry;
 
 namespace DradeZa
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Concurrent;
 using System.IO;
-using DradeZa.FileAccess;
 using DradeZa.Util;
 using DradeZa.PDFTypes;
 using Mirilix.Core.Utilities;

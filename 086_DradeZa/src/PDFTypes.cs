@@ -1,7 +1,6 @@
 using System.Collections.Specialized;
 
 using Mirilix.Core.Graphics;
-using DradeZa.PDFGraphics.Encryption;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using DradeZa.PDFTypes;

@@ -1,11 +1,8 @@
 using System;
 
 using Mirilix.Core.Utilities;
-using DradeZa.Formfields;
-using DradeZa.PDFGraphics.Actions;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using DradeZa.PDFTypes;
-using DradeZa.Utilities;
 
 namespace DradeZa
 {

@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using Mirilix.Core.Graphics;
 using DradeZa.Annotations;
 using DradeZa.Dependencies;
-using DradeZa.Events;
 using DradeZa.JavaScript;
 using DradeZa.PDFTypes;
 using DradeZa.PDFTypes.Extended;
-using Mirilix.Plugin.Fonts;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.SharedUtilities;
 

@@ -1,6 +1,5 @@
 #region Namespaces
 using DradeZa.Annotations;
-using DradeZa.Dictionaries;
 using DradeZa.Forms;
 using DradeZa.JavaScript;
 using DradeZa.PDFTypes;

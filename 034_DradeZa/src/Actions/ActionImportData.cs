@@ -1,6 +1,5 @@
 #region Namespaces
 using System.IO;
-using Mirilix.Core.SharedUtilities.IO;
 using Mirilix.Core.Utilities.Dependencies;
 using DradeZa.Dependencies;
 using DradeZa.FDF;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using DradeZa.Dependencies;
-using DradeZa.Documents;
 using DradeZa.JavaScript;
 using DradeZa.PDFTypes;
 using DradeZa.Properties;

@@ -12,23 +12,10 @@ using Mirilix.Core.Graphics;
 using DradeZa;
 using DradeZa.PDFTypes;
 using DradeZa.Annotations;
-using DradeZa.Filters;
-using DradeZa.Dependencies.Render;
-using DradeZa.Dependencies.Render.Geometry;
 using DradeZa.Dependencies;
 using DradeZa.JavaScript;
-using DradeZa.Content;
 using DradeZa.Forms;
-using DradeZa.Layers;
 using DradeZa.Util;
-using DradeZa.Util.Color;
-using DradeZa.Text;
-using DradeZa.MultiMedia;
-using Mirilix.Interop.OCR;
-using DradeZa.Arco;
-using DradeZa.Cloud;
-using DradeZa.Search;
-using DradeZa.Util.IO;
 
 
 namespace DradeZa.Actions

@@ -12,7 +12,6 @@ using DradeZa.PDFTypes;
 using DradeZa.PDFTypes.Extended;
 using DradeZa.Properties;
 using DradeZa.Util;
-using DradeZa.Util.Color;
 
 using DateTime = System.DateTime;
 using Decimal = System.Decimal;

@@ -6,20 +6,15 @@ using Mirilix.Core.Graphics;
 using Mirilix.Core.SharedUtilities;
 using DradeZa.Actions;
 using DradeZa.Dependencies;
-using DradeZa.Felix;
 using DradeZa.Properties;
 using DradeZa.Util;
 using DradeZa.OptionalContent;
 using DradeZa.Forms;
 using DradeZa.PDFTypes;
-using DradeZa.PDFGraphics.Vector;
 using DradeZa.PDFTypes.Extended;
-using DradeZa.PDFGraphics.Types;
 using DradeZa.Fonts;
 using DradeZa.Tools;
 using DradeZa.Fonts.RichText;
-using Mirilix.Fonts.TextLayoutEngine.TextLayout;
-using DradeZa.PDFLayout;
 
 namespace DradeZa.Annotations
 {

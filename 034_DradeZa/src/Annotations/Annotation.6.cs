@@ -6,15 +6,11 @@ namespace DradeZa.Annotations
 
   using Mirilix.Core.Graphics;
   using DradeZa.Actions;
-  using DradeZa.Definitions;
   using DradeZa.Fonts.RichText;
-  using DradeZa.ObjectManager;
   using DradeZa.PDFGraphics;
   using DradeZa.PDFGraphics.PathBuilder;
   using DradeZa.PDFGraphics.Rendering;
   using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
-  using DradeZa.PDFStructure.FDFDocument;
-  using DradeZa.PDFStructure.PDFDocument;
   using DradeZa.PDFTypes;
   using DradeZa.PDFTypes.Extended;
   using DradeZa.Util;

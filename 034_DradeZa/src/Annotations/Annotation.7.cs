@@ -7,16 +7,11 @@ using DradeZa.PDFGraphics;
 using DradeZa.Columns;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Utilities;
-using DradeZa.Fonts.CIDFonts;
-using DradeZa.PDFTypes.PDFStreams;
 using DradeZa.PDFTypes.Extended;
 using DradeZa.PDFGraphics.Rendering;
-using DradeZa.PDFTypes.Security;
 using DradeZa.Util;
 using DradeZa.Fonts;
 using DradeZa.Fonts.RichText;
-using DradeZa.Annotations.AnnotationAppearances;
-using DradeZa.Annotations.AnnotationAppearances;
 using DradeZa.OptionalContent;
 using System.Xml;
 

@@ -8,7 +8,6 @@ using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.IO;
 using DradeZa.Actions;
 using DradeZa.Annotations.DrawInfo;
-using DradeZa.Annotations.Event;
 using DradeZa.Capture;
 using DradeZa.Dependencies;
 using DradeZa.Fonts.RichText;
@@ -17,14 +16,10 @@ using DradeZa.OptionalContent;
 using DradeZa.PDFGraphics;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFTypes;
-using DradeZa.PerformanceFramework;
 using DradeZa.Util;
 using DradeZa.Util.Report;
-using DradeZa.XfaForms.Events;
-using DradeZa.XmpMetadata;
 using Mirilix.Types.Core;
 using Mirilix.Types.Core.Enums;
-using Mirilix.Types.Core.Events;
 
 namespace DradeZa.Annotations
 {

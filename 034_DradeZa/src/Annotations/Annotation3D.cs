@@ -6,7 +6,6 @@ namespace DradeZa.Annotations
 
 	using Mirilix.Core.Graphics;
 	using Mirilix.Core.NORTEVEX.U3D;
-	using DradeZa.Annotations.AnnotationData;
 	using DradeZa.Annotations.DrawInfo;
 	using DradeZa.Dependencies;
 	using DradeZa.Util;
@@ -17,7 +16,6 @@ namespace DradeZa.Annotations
 	using Mirilix.Core.Utilities;
 	using DradeZa.PDFTypes;
 	using DradeZa.PDFTypes.Extended;
-	using DradeZa.PDFTypes.Util;
 
 	/// <summary>
 	/// PDF 3D Annotation class

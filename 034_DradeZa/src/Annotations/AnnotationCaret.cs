@@ -3,16 +3,12 @@ using System;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Utilities;
 using DradeZa.Dependencies;
-using DradeZa.Extensions;
-using DradeZa.Graphics;
 using DradeZa.Properties;
-using DradeZa.Query;
 using DradeZa.PDFGraphics;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using DradeZa.PDFTypes;
 using DradeZa.PDFTypes.Extended;
-using DradeZa.PDFTypes.Interfaces;
 using DradeZa.XFA;
 
 namespace DradeZa.Annotations

@@ -4,7 +4,6 @@ using DradeZa.Dependencies;
 using DradeZa.PDFGraphics;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
-using DradeZa.PDFRendering;
 using DradeZa.PDFTypes;
 using DradeZa.PDFTypes.Extended;
 using DradeZa.Properties;

@@ -5,21 +5,14 @@ using DradeZa;
 using DradeZa.PDFTypes;
 using DradeZa.PDFTypes.Extended;
 using DradeZa.Util;
-using DradeZa.Serialization;
 using DradeZa.Measurement;
-using DradeZa.FormXObjects;
-using DradeZa.PDFTypes.Interactive.AA;
 
 using DradeZa.PDFGraphics;
-using DradeZa.PDFGraphics.Operators;
 
 using Mirilix.Core.Graphics;
 using DradeZa.Fonts.RichText;
 using DradeZa.Fonts.RichText.Renderers;
-using DradeZa.Fonts.RichText.Serialization;
-using DradeZa.Measurement.Operators;
 
-using Mirilix.Plugin.JavaScript;
 
 using Mirilix.Types.Core.Enums;
 

@@ -1,7 +1,6 @@
 using Mirilix.Core.Analytics;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Localization;
-using Mirilix.Core.Localization.BbCore;
 using Mirilix.Core.Utilities.Dependencies;
 using DradeZa.Annotations.DrawInfo;
 using DradeZa.Dependencies;

@@ -10,7 +10,6 @@ using DradeZa.PDFTypes.Extended;
 using DradeZa.Util;
 using Mirilix.Core.Graphics;
 using DradeZa.PDFGraphics.ColorSpace.Patterns.Hatch;
-using DradeZa.ToolProps;
 using DradeZa.Fonts.TextData;
 using DradeZa.Fonts.RichText;
 using Mirilix.Core.Localization;

@@ -1,10 +1,8 @@
 #region Using
 
-using Mirilix.Core.DataTypes;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Logger;
-using Mirilix.Core.Properties;
 using DradeZa.Annotations.DrawInfo;
 using DradeZa.Dependencies;
 using DradeZa.Fonts.RichText.Renderers;

@@ -14,7 +14,6 @@ using DradeZa.Util;
 using Mirilix.Types.Core.Enums;
 using Mirilix.Types.Core.Interfaces;
 using DradeZa.Remote;
-using DradeZa.Serialization.XFDF;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

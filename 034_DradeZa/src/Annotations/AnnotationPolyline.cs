@@ -10,7 +10,6 @@ using DradeZa.PDFTypes;
 using DradeZa.PDFTypes.Extended;
 using DradeZa.Properties;
 using DradeZa.Security;
-using Mirilix.Plugin.Core.PDF.Dependencies;
 using Mirilix.Types.Core.Enums;
 using Mirilix.Core.Utilities;
 

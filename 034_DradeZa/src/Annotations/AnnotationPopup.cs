@@ -6,7 +6,6 @@ using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using DradeZa.PDFTypes;
 using DradeZa.Properties;
 using DradeZa.Security;
-using Mirilix.Plugin.Core.PDF.Dependencies;
 
 namespace DradeZa.Annotations
 {

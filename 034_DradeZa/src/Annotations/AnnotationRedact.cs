@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
-using Mirilix.Core.Extensions;
 using Mirilix.Core.Graphics;
 using Mirilix.Fonts;
 using DradeZa.Fonts;

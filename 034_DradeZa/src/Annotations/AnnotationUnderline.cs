@@ -1,10 +1,8 @@
 using Mirilix.Core.Graphics;
 using DradeZa.Dependencies;
 using DradeZa.PDFGraphics;
-using DradeZa.PDFGraphics.ContentStream;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
-using DradeZa.PDFParser;
 using DradeZa.PDFTypes;
 using DradeZa.PDFTypes.Extended;
 using DradeZa.Properties;

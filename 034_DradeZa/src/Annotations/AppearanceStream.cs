@@ -2,10 +2,8 @@ using System;
 using DradeZa.PDFTypes;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Utilities;
-using Mirilix.Core.Utilities.Logging;
 using DradeZa.PDFGraphics;
 using DradeZa.PDFTypes.Extended;
-using DradeZa.Rendering;
 using DradeZa.Util;
 
 namespace DradeZa.Annotations

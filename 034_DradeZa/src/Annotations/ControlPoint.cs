@@ -2,7 +2,6 @@ using System;
 using Mirilix.Core.Graphics;
 using DradeZa.Util;
 using Mirilix.Core.Utilities.UI.Support;
-using DradeZa.Annotations.Model;
 
 namespace DradeZa.Annotations
 {

@@ -6,8 +6,6 @@ using System.Xml.Linq;
 
 using DradeZa.PDFTypes;
 using DradeZa.PDFTypes.Extended;
-using DradeZa.PDFGraphicState;
-using DradeZa.Export;
 using Mirilix.Core.NORTEVEX;
 
 namespace DradeZa.Annotations

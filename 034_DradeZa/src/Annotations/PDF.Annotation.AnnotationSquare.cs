@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Utilities;
 using DradeZa.Dependencies;
-using DradeZa.Forms.Objects;
 using DradeZa.PDFGraphics;
 using DradeZa.PDFGraphics.ColorSpace.Patterns.Hatch;
 using DradeZa.PDFGraphics.Rendering;

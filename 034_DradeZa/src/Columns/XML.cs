@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Xml;
 using System.Xml.Linq;
-using DradeZa.Interfaces;
 using DradeZa.PDFTypes;
 using DradeZa.PDFTypes.Extended;
 

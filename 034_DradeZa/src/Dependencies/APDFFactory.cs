@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using System.IO;
 
 using Mirilix.Fonts;
-using Mirilix.Fonts.JavaScript;
 using DradeZa;
 using DradeZa.Fonts;
 using DradeZa.Util;
@@ -13,31 +12,16 @@ using DradeZa.Dependencies;
 using DradeZa.JavaScript;
 using BBDependencies = DradeZa.Dependencies;
 using System.Security.Cryptography;
-using Mirilix.Plugin.Core.Localization;
-using DradeZa.PDFRenderer;
 using Mirilix.Core.SharedUtilities;
 using Mirilix.Core.Framework;
-using Mirilix.Core.Framework.Constants;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Redline;
-using Mirilix.Plugin.Fonts;
 using ICSharpCode.SharpZipLib.Zip;
 using Microsoft.Ink;
 using DradeZa.PDFGraphics;
 using ContextListener = Mirilix.Plugin.Types.Core.Interfaces.ContextListener;
-using PDFAppearances;
 
-using DradeZa.Dependencies.AMS;
-using DradeZa.JavaScript.AFResources;
 using DradeZa.PDFGraphics.Rendering;
-using DradeZa.PDFTools.PDFSigning;
-using DradeZa.PDFTools.PDFSanitize;
-using DradeZa.PDFTools.PDFPrepress;
-using DradeZa.PDFTools.PDFRedact;
-using DradeZa.PDFTools;
-using DradeZa.PDFTools.FormFlattener;
-using DradeZa.PDFGraphics.Rendering.TileManager;
-using DradeZa.PDFNative;
 using DradeZa.XFA;
 
 namespace DradeZa.Dependencies

@@ -1,6 +1,5 @@
 using Mirilix.Fonts;
 using DradeZa.Fonts;
-using Mirilix.PDFRenderer.JavaScript;
 
 namespace DradeZa.Dependencies
 {

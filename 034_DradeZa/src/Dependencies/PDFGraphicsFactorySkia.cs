@@ -7,11 +7,9 @@ using DradeZa.PDFGraphics.ColorSpace.Patterns.Hatch;
 using DradeZa.PDFGraphics.PathBuilder;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
-using DradeZa.PDFGraphics.Rendering.TileManager;
 using DradeZa.PDFGraphicsWin;
 using DradeZa.PDFGraphicsWin.DrawImage;
 using DradeZa.PDFGraphicsWin.Skia;
-using DradeZa.PDFSigning;
 using PDFGraphicsTypes = DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 
 namespace DradeZa.Dependencies

@@ -8,7 +8,6 @@ using Mirilix.Core.Graphics;
 using Mirilix.Types.Core;
 using Mirilix.Types.Core.Enums;
 using Mirilix.Types.Core.Interfaces;
-using Mirilix.Types.Core.ComplexTypes;
 namespace DradeZa.Flags
 {
     /// <summary>

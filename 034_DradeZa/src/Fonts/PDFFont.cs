@@ -1,6 +1,5 @@
 using Mirilix.Core.Graphics;
 using Mirilix.Core.SharedUtilities;
-using Mirilix.Core.SharedUtilities.IO;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Fonts;

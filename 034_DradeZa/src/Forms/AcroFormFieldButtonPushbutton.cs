@@ -13,7 +13,6 @@ using DradeZa.PDFGraphics;
 using DradeZa.PDFGraphics.ColorSpace;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFTypes;
-using DradeZa.PDFUtil;
 using DradeZa.Util;
 
 #pragma warning disable CS1591

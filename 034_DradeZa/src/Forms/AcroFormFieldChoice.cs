@@ -7,7 +7,6 @@ using DradeZa.JavaScript;
 using DradeZa.PDFTypes;
 using DradeZa.PDFTypes.Extended;
 using DradeZa.Properties;
-using Mirilix.Plugin.Fonts.ExternalFonts;
 
 namespace DradeZa.Forms
 {

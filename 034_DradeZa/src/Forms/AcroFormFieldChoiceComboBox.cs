@@ -1,17 +1,12 @@
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Utilities;
 using DradeZa.Annotations;
-using DradeZa.Cache;
 using DradeZa.Dependencies;
-using DradeZa.Forms.Triggers;
 using DradeZa.Fonts.Cache;
 using DradeZa.Fonts.Cache.FontItem;
 using DradeZa.Fonts.RichText;
-using DradeZa.Fonts.SpellCheck;
 using DradeZa.Fonts.Type1.Standard14;
-using DradeZa.Fonts.Util;
 using DradeZa.JavaScript;
-using DradeZa.Log;
 using DradeZa.PDFGraphics;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
@@ -20,8 +15,6 @@ using DradeZa.Util;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BBCoreUtilities;
-using Mirilix.Core.SharedUtilities.Logger;
 
 namespace DradeZa.Forms
 {

@@ -8,23 +8,19 @@ using SysEnv = System.Environment;
 
 using Mirilix.Core.Graphics;
 using DradeZa;
-using DradeZa.Forms.Exceptions;
 using DradeZa.PDFTypes;
 using DradeZa.PDFTypes.Extended;
 using DradeZa.Annotations;
 using DradeZa.Util;
-using DradeZa.PDFFilters;
 using DradeZa.PDFGraphics;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
-using Mirilix.Plugin.ASN1;
 using DradeZa.Forms.Signature;
 using Mirilix.Core.Logger;
 
 using Mirilix.Core.Utilities.UI.Support;
 
 using Mirilix.Types.Core.Enums;
-using DradeZa.Forms.ActionHandlers;
 
 namespace DradeZa.Forms {
 	/// <summary>

@@ -10,7 +10,6 @@ using DradeZa.Fonts.RichText.Elements;
 using DradeZa.Fonts.RichText.Renderers;
 using DradeZa.Fonts.TextData;
 using DradeZa.Fonts.TextData.TextCommand;
-using DradeZa.Fonts.Type0.CID;
 using DradeZa.Fonts.Type1.Standard14;
 using DradeZa.FDF;
 using DradeZa.JavaScript;

@@ -7,7 +7,6 @@ using DradeZa.Fonts.Type1.Standard14;
 using DradeZa.JavaScript;
 using DradeZa.PDFGraphics;
 using DradeZa.PDFGraphics.Rendering;
-using DradeZa.PDFGraphics.Rendering.APDFGraphics;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using DradeZa.PDFTypes;
 using System;

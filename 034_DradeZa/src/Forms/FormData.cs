@@ -6,11 +6,9 @@ using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Xml;
-using Mirilix.Core.SharedUtilities.IO;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Dependencies;
 using DradeZa.FDF;
-using DradeZa.Signatures;
 using DradeZa.Util;
 
 namespace DradeZa.Forms

@@ -9,8 +9,6 @@ using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using DradeZa.PDFTypes;
 using DradeZa.PDFTypes.Extended;
 using DradeZa.Util;
-using DradeZa.Util.PDFDocEncoding;
-using DradeZa.Util.StandardFonts;
 using System;
 using System.Collections.Generic;
 using System.IO;

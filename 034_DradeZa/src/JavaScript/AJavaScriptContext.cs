@@ -9,7 +9,6 @@ using Mirilix.Core.Utilities.IO;
 using Mirilix.JavaScript.Interfaces;
 using Mirilix.JavaScript;
 using Mirilix.Core.Utilities.Dependencies;
-using Mirilix.Core.SharedUtilities.IO;
 using Mirilix.Core.XFA.DOMRoots.Interfaces;
 
 namespace DradeZa.JavaScript

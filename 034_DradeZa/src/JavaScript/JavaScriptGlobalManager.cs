@@ -6,7 +6,6 @@ using System.Xml;
 using System.Xml.Linq;
 
 using Mirilix.Core.SharedUtilities;
-using Mirilix.Core.SharedUtilities.IO;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.IO;
@@ -17,6 +16,7 @@ namespace DradeZa.JavaScript
     /// <summary>
     /// One global script variable; VarType is always derived from the runtime type of Value.
     /// </summary>
+#if REPEATED_DECLARATION // type GlobalVariableItem repeats the copy kept in 086_DradeZa/src/JavaScript/JavaScriptEvent.cs
     public class GlobalVariableItem
     {
         public enum VarTypeEnum { Object, String, Number, Boolean};
@@ -61,6 +61,7 @@ namespace DradeZa.JavaScript
         }
         public bool Persistant { get; set; }
     }
+#endif // REPEATED_DECLARATION
     /// <summary>
     /// Process-wide store of global script variables; s_oSyncRoot guards the dictionary within the
     /// process and a named mutex guards the XML file across processes.

@@ -14,10 +14,8 @@ using DradeZa.PDFGraphics.ColorSpace.Patterns.Hatch;
 using DradeZa.PDFGraphics.Line;
 using DradeZa.PDFTypes.Extended;
 using DradeZa.Sequences;
-using Mirilix.Plugin.Core.Graphics;
 using Mirilix.Types.Core.Enums;
 using Mirilix.Types.Core.Interfaces;
-using DradeZa.FrozenPDF;
 using DradeZa.Dependencies;
 using BlendModeEnum = Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum;
 

@@ -8,7 +8,6 @@ using DradeZa.PDFTypes;
 using DradeZa.PDFTypes.Extended;
 using DradeZa.Util;
 using Mirilix.Core.Graphics;
-using DradeZa.Content;
 using Mirilix.Core.SharedUtilities;
 using Mirilix.Types.Core.Interfaces;
 using Mirilix.Types.Core.Measurements;

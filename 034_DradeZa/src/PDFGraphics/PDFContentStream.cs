@@ -1,21 +1,14 @@
 using System;
 using System.Collections.Generic;
-using DradeZa.PDFGraphics.Attributes;
 using System.IO;
-using DradeZa.PDFGraphics.Images;
 using DradeZa.PDFTypes;
 using DradeZa.Util;
 using DradeZa.PDFGraphics.ColorSpace;
 using DradeZa.PDFTypes.Extended;
-using DradeZa.PDFGraphics.Shading;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Utilities;
 using DradeZa.HeaderFooter;
-using DradeZa.OpenType;
-using DradeZa.PDFGraphics.Rendering.Type3;
 using DradeZa.PDFGraphics.Rendering;
-using Mirilix.Core.AppCore;
-using DradeZa.PDFOptionalContent;
 
 namespace DradeZa.PDFGraphics
 {

@@ -1,5 +1,4 @@
 using System.Runtime.CompilerServices;
-using Mirilix.Core.Font.Type1;
 using DradeZa.PDFTypes;
 using DradeZa.Util;
 

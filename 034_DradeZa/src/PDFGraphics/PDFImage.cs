@@ -1,4 +1,3 @@
-using Mirilix.Core.Diagnostics;
 using Mirilix.Core.Graphics;
 using DradeZa.Dependencies;
 using DradeZa.PDFGraphics.ColorSpace;

@@ -3,8 +3,6 @@ using Mirilix.Core.NORTEVEX.U3D;
 using Mirilix.Core.NORTEVEX.U3D.Blocks;
 using Mirilix.Core.Graphics;
 using DradeZa.Annotations;
-using DradeZa.AppPref;
-using DradeZa.PDFDecrypter;
 using DradeZa.PDFTypes;
 using DradeZa.PDFTypes.Extended;
 using DradeZa.Properties;

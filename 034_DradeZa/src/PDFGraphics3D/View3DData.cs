@@ -1,6 +1,5 @@
 using Mirilix.Core.NORTEVEX;
 using Mirilix.Core.NORTEVEX.U3D;
-using Mirilix.Core.NORTEVEX.U3D.AttributeData;
 using Mirilix.Core.NORTEVEX.U3D.Blocks;
 using Mirilix.Core.SharedUtilities;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using System.IO;
-using Mirilix.Graphics;
 
 using DradeZa;
 using DradeZa.FDF;

@@ -15,7 +15,6 @@ using Mirilix.Core.SharedUtilities;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.IO;
-using Mirilix.Core.SharedUtilities.IO;
 using Mirilix.Core.Utilities.Threading;
 
 

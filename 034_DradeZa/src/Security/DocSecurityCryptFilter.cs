@@ -1,15 +1,8 @@
 using System;
-using DradeZa.Events;
-using DradeZa.Exceptions;
 using DradeZa.Fonts;
-using DradeZa.Optimization;
-using DradeZa.PDFObjects;
 using DradeZa.PDFTypes;
 using DradeZa.PDFTypes.Extended;
-using DradeZa.Recognition;
 using DradeZa.Util;
-using Mirilix.SharedUtilities;
-using DradeZa.Metadata;
 using Org.BouncyCastle.Crypto.Digests;
 
 namespace DradeZa.Security

@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using Mirilix.Core.Utilities.Cryptography;
 using DradeZa.PDFTypes;
 using DradeZa.Properties;
-using DradeZa.Tokens;
 using DradeZa.Util;
 
 namespace DradeZa.Security

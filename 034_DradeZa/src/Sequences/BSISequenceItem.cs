@@ -8,7 +8,6 @@ using DradeZa.PDFTypes;
 using DradeZa.PDFTypes.Extended;
 using DradeZa.Util;
 using DradeZa.FDF;
-using DradeZa.Events;
 using Mirilix.Types.Core;
 
 namespace DradeZa.Sequences

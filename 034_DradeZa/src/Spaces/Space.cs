@@ -5,14 +5,12 @@ using Mirilix.Core.Graphics;
 using Mirilix.Core.Utilities;
 using DradeZa.Annotations;
 using DradeZa.Dependencies;
-using DradeZa.Options;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFTypes;
 using DradeZa.PDFTypes.Extended;
 using DradeZa.Properties;
 using DradeZa.Util;
 using DradeZa.Util.Clipping;
-using DradeZa.Util.Text;
 using Mirilix.Types.Core;
 using Mirilix.Types.Core.Enums;
 

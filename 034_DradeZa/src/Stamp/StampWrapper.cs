@@ -6,7 +6,6 @@ using System.Text;
 using System.Runtime.InteropServices;
 
 using Mirilix.Core.Graphics;
-using Mirilix.Core.SharedUtilities.IO;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.GraphicsUtil;

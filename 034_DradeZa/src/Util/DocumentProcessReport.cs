@@ -4,7 +4,6 @@ using System.IO;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Dependencies;
 using DradeZa.Properties;
-using Mirilix.Core.SharedUtilities.IO;
 
 namespace DradeZa.Util
 {

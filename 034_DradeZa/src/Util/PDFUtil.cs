@@ -12,22 +12,15 @@ using Mirilix.Core.NORTEVEX;
 using Mirilix.Core.Brand;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Logger;
-using Mirilix.Core.SharedUtilities.IO;
 using Mirilix.Core.Utilities.Cryptography;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.XFA;
 using Mirilix.Fonts;
-using DradeZa.AnnotationTypes;
-using DradeZa.AnnotationTypes.Extended;
-using DradeZa.Crypto;
-using DradeZa.PDFTreeNodes;
 using DradeZa.PDFTypes;
 using DradeZa.PDFTypes.Extended;
 using ICSharpCode.SharpZipLib.Zip;
 using ICSharpCode.SharpZipLib.Zip.Compression.Streams;
 using SkiaSharp;
-using Mirilix.Plugin.JavaScript;
-using Mirilix.Plugin.Types.Core;
 using CorePreferences = Mirilix.Plugin.Types.Core.CorePreferences;
 
 #endregion

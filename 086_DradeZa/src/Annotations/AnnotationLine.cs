@@ -7,13 +7,10 @@ namespace DradeZa.Annotations
     using System.Threading;
     using Mirilix.Core.Graphics;
     using DradeZa.Fonts.RichText;
-    using DradeZa.Fonts.RichText.EmbeddedData;
     using DradeZa.PDFTypes.Extended;
-    using DradeZa.PDFTypes.OCG;
     using DradeZa.Util;
     using Mirilix.Types.Core.Enums;
     using Mirilix.Types.Core.Interfaces;
-    using DradeZa.PDFGraphics.PageContent;
     using DradeZa.Fonts;
     using DradeZa.PDFTypes;
     using System.Runtime.Versioning;

@@ -7,7 +7,6 @@ using Mirilix.Core.Utilities;
 using DradeZa.PDFTypes;
 using DradeZa.PDFTypes.Extended;
 using DradeZa.Properties;
-using DradeZa.Utilities;
 
 #endregion
 

@@ -6,7 +6,6 @@ using DradeZa;
 using DradeZa.Annotations;
 using DradeZa.PDFTypes;
 using DradeZa.PDFTypes.Extended;
-using DradeZa.XRef;
 using Mirilix.Core.Logger;
 
 namespace DradeZa.Annotations

@@ -7,7 +7,6 @@ using DradeZa.PDFGraphics.ColorSpace.Patterns.Hatch;
 using DradeZa.PDFGraphics.Line;
 using DradeZa.PDFTypes;
 using DradeZa.PDFTypes.Extended;
-using DradeZa.XFA.Items;
 using System;
 using Mirilix.Core.XFA;
 using Mirilix.Types.Core.Interfaces;

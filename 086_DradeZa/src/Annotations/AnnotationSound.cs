@@ -6,7 +6,6 @@ using DradeZa.PDFGraphics;
 using DradeZa.PDFGraphics.ColorSpace;
 using DradeZa.PDFTypes;
 using DradeZa.PDFTypes.Extended;
-using DradeZa.XFA.Items;
 
 namespace DradeZa.Annotations
 {

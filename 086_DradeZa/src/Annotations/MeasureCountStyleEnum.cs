@@ -6,14 +6,9 @@ using DradeZa.Dependencies;
 using DradeZa.Annotations;
 using DradeZa.Fonts;
 using Mirilix.Core.Utilities.Extensions;
-using Mirilix.Core.Utilities.DataTypes;
 using DradeZa.Actions;
-using DradeZa.Managers;
-using Mirilix.Core.Utilities.Misc;
 using DradeZa.Forms;
 using System.Diagnostics.CodeAnalysis;
-using DradeZa.Document3D.Controls;
-using DradeZa.Document3D;
 using ICSharpCode.SharpZipLib.Zip;
 
 namespace DradeZa.Annotations

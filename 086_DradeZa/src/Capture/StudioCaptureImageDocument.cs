@@ -7,14 +7,10 @@ using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.Extensions;
 using Mirilix.Core.Utilities.IO;
 using DradeZa.Dependencies;
-using DradeZa.OCR;
 using DradeZa.PDFTypes;
-using DradeZa.PDFTypes.API3D;
 using DradeZa.PDFTypes.Extended;
-using DradeZa.PDFTypes.Extensions;
 using DradeZa.Remote;
 using DradeZa.Util;
-using DradeZa.Utils.Extensions;
 using Newtonsoft.Json;
 
 namespace DradeZa.Capture

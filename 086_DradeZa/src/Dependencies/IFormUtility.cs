@@ -1,7 +1,6 @@
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Utilities.GUI;
 using DradeZa.Annotations;
-using DradeZa.Controls.FormFields;
 using DradeZa.Forms;
 using DradeZa.Forms.Signature;
 using DradeZa.PDFGraphics.Rendering;

@@ -1,5 +1,4 @@
 using Mirilix.Core.Graphics;
-using DradeZa.Interfaces;
 
 namespace DradeZa.Dependencies
 {

@@ -1,7 +1,4 @@
-using Mirilix.Core.Exporter;
-using DradeZa.Collections;
 using DradeZa.Fonts;
-using DradeZa.Fonts.Encodings;
 using DradeZa.PDFGraphics;
 using DradeZa.PDFGraphics.ColorSpace;
 using DradeZa.PDFGraphics.ColorSpace.Patterns;
@@ -9,9 +6,6 @@ using DradeZa.PDFGraphics.ColorSpace.Patterns.Shading;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFTypes;
 using DradeZa.PDFTypes.Filters;
-using DradeZa.PDFTypes.Filters.ImageFilters;
-using DradeZa.PDFTypes.Filters.ImageFilters.SubFilters;
-using DradeZa.PDFTypes.Filters.ImageFilters.SubFilters.CCITTGroup3Encoders;
 using DradeZa.Security;
 using DradeZa.Util;
 using System;

@@ -8,7 +8,6 @@ using DradeZa.Util;
 using System.Diagnostics;
 using System.Windows.Forms;
 using Mirilix.JavaScript;
-using DradeZa.Documents;
 
 
 namespace DradeZa.Dependencies

@@ -1,21 +1,15 @@
 using DradeZa.PDFTypes;
 using DradeZa.Dependencies;
-using DradeZa.Fonts.Cff;
-using DradeZa.PDFTypes.Unfiltered;
 using DradeZa.PDFTypes.Filters;
-using DradeZa.Fonts.Encoding;
 using DradeZa.Fonts.TrueType;
 using DradeZa.Fonts.Cache;
 using DradeZa.PDFGraphics.PathBuilder;
 using DradeZa.Fonts.TextData.TextCommand;
 using DradeZa.Fonts.TextData;
 using Mirilix.Core.Graphics;
-using DradeZa.PDFFilter;
 using DradeZa.Fonts.Type3;
 using DradeZa.PDFGraphics;
 using Mirilix.Core.Utilities;
-using DradeZa.PDFTypes.Streams;
-using Mirilix.Core.Utilities.Types;
 using DradeZa.Util;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 

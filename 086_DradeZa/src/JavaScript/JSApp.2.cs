@@ -9,7 +9,7 @@ using DradeZa.Properties;
 
 namespace DradeZa.JavaScript
 {
-    public class JSApp
+    public partial class JSApp
     {
         private AJavaScriptContext m_oContext;
 
@@ -20,49 +20,86 @@ namespace DradeZa.JavaScript
 
         #region Properties
 
+#if REPEATED_DECLARATION // repeats P focusRect kept in 086_DradeZa/src/JavaScript/JSApp.cs
         public bool focusRect => PDFFactory.Worker.GetJSAppProvider().DrawFocusRect;
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P formsVersion kept in 086_DradeZa/src/JavaScript/JSApp.cs
         public int formsVersion => 9;
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P fullscreen kept in 086_DradeZa/src/JavaScript/JSApp.cs
         public bool fullscreen { get => false; set { } }
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P language kept in 086_DradeZa/src/JavaScript/JSApp.cs
         public string language => "ENU";
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P numPlugIns kept in 086_DradeZa/src/JavaScript/JSApp.cs
         public int numPlugIns => 0;
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P openInPlace kept in 086_DradeZa/src/JavaScript/JSApp.cs
         public bool openInPlace { get => false; set { } }
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P platform kept in 086_DradeZa/src/JavaScript/JSApp.cs
         public string platform => PDFFactory.Worker.GetJSAppProvider().Platform;
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P plugIns kept in 086_DradeZa/src/JavaScript/JSApp.cs
         public object[] plugIns => new object[0];
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P printerNames kept in 086_DradeZa/src/JavaScript/JSApp.cs
         public string[] printerNames => PDFFactory.Worker.GetJSAppProvider().PrinterNames;
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P runtimeHighlight kept in 086_DradeZa/src/JavaScript/JSApp.cs
         public bool runtimeHighlight => APreferences.Keg.FormsHighlight;
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P runtimeHighlightColor kept in 086_DradeZa/src/JavaScript/JSApp.cs
         public ScriptObject runtimeHighlightColor
         {
             get => m_oContext.CreateColor(AcroFormField.GetHighlightColor()).ScriptObject;
             set => AcroFormField.SetHighlightColor(AJavaScriptContext.ParseColor(value));
         }
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P toolbar kept in 086_DradeZa/src/JavaScript/JSApp.cs
         public bool toolbar { get => true; set { } }
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P toolbarHorizontal kept in 086_DradeZa/src/JavaScript/JSApp.cs
         public bool toolbarHorizontal { get => true; set { } }
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P toolbarVertical kept in 086_DradeZa/src/JavaScript/JSApp.cs
         public bool toolbarVertical { get => true; set { } }
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P viewerType kept in 086_DradeZa/src/JavaScript/JSApp.cs
         public string viewerType => "Exchange-Pro";
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P viewerVariation kept in 086_DradeZa/src/JavaScript/JSApp.cs
         public string viewerVariation => "Full";
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P viewerVersion kept in 086_DradeZa/src/JavaScript/JSApp.cs
         public string viewerVersion => "8";
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P viewerVersionRevu kept in 086_DradeZa/src/JavaScript/JSApp.cs
         public string viewerVersionRevu => PDFFactory.Worker.GetJSAppProvider().VersionNumber;
+#endif // REPEATED_DECLARATION
 
         #endregion
         #region Methods
 
+#if REPEATED_DECLARATION // repeats M alert(object) kept in 086_DradeZa/src/JavaScript/JSApp.cs
         public int alert(object o)
         {
             switch (o)
@@ -75,6 +112,7 @@ namespace DradeZa.JavaScript
                     return alert(Convert.ToString(o), 0, 0);
             }
         }
+#endif // REPEATED_DECLARATION
 
         public class Checkbox
         {
@@ -86,6 +124,7 @@ namespace DradeZa.JavaScript
         /// <summary>
         /// Displays an alert whose arguments are given as properties of a script object.
         /// </summary>
+#if REPEATED_DECLARATION // repeats M alert(ScriptObject) kept in 086_DradeZa/src/JavaScript/JSApp.cs
         public int alert(ScriptObject alertObject)
         {
             return alert(
@@ -96,6 +135,7 @@ namespace DradeZa.JavaScript
                 alertObject.GetOptional<object>("oDoc"), 
                 alertObject.GetOptional<Checkbox>("oCheckbox"));
         }
+#endif // REPEATED_DECLARATION
 
         /// <summary>
         /// Displays an alert, optionally with a check box, and returns the button pressed.
@@ -162,6 +202,7 @@ namespace DradeZa.JavaScript
 
         /// Executes a dialog described by the monitor object. The arguments may also be given
         /// as properties of a single object.
+#if REPEATED_DECLARATION // repeats M execDialog(ScriptObject,ScriptObject,ScriptObject) kept in 086_DradeZa/src/JavaScript/JSApp.cs
         public string execDialog(ScriptObject monitor, ScriptObject inheritDialog = null, ScriptObject parentDoc = null)
         {
             if (!(monitor.GetProperty("monitor") is Undefined))
@@ -173,6 +214,7 @@ namespace DradeZa.JavaScript
             }
             return PDFFactory.Worker.GetJSAppProvider().ExecDialog(this, monitor, inheritDialog, parentDoc);
         }
+#endif // REPEATED_DECLARATION
 
         /// Executes the named menu item or command.
         public bool execMenuItem(string command)
@@ -190,6 +232,7 @@ namespace DradeZa.JavaScript
         /// <param name="category">The category of the folder, "app" or "user"</param>
         /// <param name="folder">The folder within the category</param>
         /// <returns>The path of the folder</returns>
+#if REPEATED_DECLARATION // repeats M getPath(string,string) kept in 086_DradeZa/src/JavaScript/JSApp.cs
         public string getPath(string category = "app", string folder = "root")
         {
             if (!m_oContext.HasPrivileges(false, false))
@@ -211,6 +254,7 @@ namespace DradeZa.JavaScript
 
             return value;
         }
+#endif // REPEATED_DECLARATION
 
         /// Returns the localized string for the given pair of keys, such as
         /// "EScript"/"IDS_STARTUP_CONSOLE_MSG", or an empty string if the keys are unknown.
@@ -288,6 +332,7 @@ namespace DradeZa.JavaScript
         }
 
         /// Sends a mail message whose arguments are given as properties of a script object.
+#if REPEATED_DECLARATION // repeats M mailMsg(ScriptObject) kept in 086_DradeZa/src/JavaScript/JSApp.cs
         public bool mailMsg(ScriptObject alertObject)
         {
             return mailMsg(
@@ -298,6 +343,7 @@ namespace DradeZa.JavaScript
                 alertObject.GetOptional<string>("cSubject"), 
                 alertObject.GetOptional<string>("cMsg"));
         }
+#endif // REPEATED_DECLARATION
 
         /// Sends a mail message, optionally showing the compose window.
         /// <param name="bUI">Is the compose window is to be displayed</param>
@@ -312,6 +358,7 @@ namespace DradeZa.JavaScript
         }
 
         /// Opens a document whose arguments are given as properties of a script object.
+#if REPEATED_DECLARATION // repeats M openDoc(ScriptObject) kept in 086_DradeZa/src/JavaScript/JSApp.cs
         public object openDoc(ScriptObject alertObject)
         {
             return openDoc(
@@ -322,6 +369,7 @@ namespace DradeZa.JavaScript
                 alertObject.GetOptional("bUseConv", false), 
                 alertObject.GetOptional<string>("cDest"));
         }
+#endif // REPEATED_DECLARATION
 
         /// <param name="cPath">The path of the file to open.</param>
         /// <param name="oDoc">The Doc object of the document doing the open.</param>
@@ -330,6 +378,7 @@ namespace DradeZa.JavaScript
         /// <param name="bUseConv">Not used.</param>
         /// <param name="cDest">The destination to go to in the opened document.</param>
         /// <returns>The Doc object of the newly-opened document</returns>
+#if REPEATED_DECLARATION // repeats M openDoc(string,ScriptObject,string,bool,bool,string) kept in 086_DradeZa/src/JavaScript/JSApp.cs
         public object openDoc(string cPath, ScriptObject oDoc = null, string cFS = "", bool bHidden = false,
             bool bUseConv = false, string cDest = null)
         {
@@ -358,6 +407,7 @@ namespace DradeZa.JavaScript
 
             return docOut?.Proxy;
         }
+#endif // REPEATED_DECLARATION
 
         /// Shows a pop-up menu and returns the item that was selected.
         public string popUpMenu(params object[] args)
@@ -423,12 +473,14 @@ namespace DradeZa.JavaScript
             return ProcessSetInterval(script, milliseconds, true);
         }
 
+#if REPEATED_DECLARATION // repeats M ProcessSetInterval(string,int,bool) kept in 086_DradeZa/src/JavaScript/JSApp.cs
         private JSTimeOut ProcessSetInterval(string script, int milliseconds, bool pFireOnce)
         {
             JSTimeOut oTimeOut = new JSTimeOut(m_oContext, script, milliseconds, pFireOnce);
             m_oContext.SetInterval(oTimeOut);
             return oTimeOut;
         }
+#endif // REPEATED_DECLARATION
 
         /// Raises the privileges of the current script. Must be matched by a call to endPriv.
         public void beginPriv()
@@ -443,6 +495,7 @@ namespace DradeZa.JavaScript
         }
 
         /// Makes a trusted version of a given function.
+#if REPEATED_DECLARATION // repeats M trustedFunction(ScriptObject) kept in 086_DradeZa/src/JavaScript/JSApp.cs
         public ScriptObject trustedFunction(ScriptObject func)
         {
             if (!m_oContext.HasPrivileges(false, true))
@@ -451,6 +504,7 @@ namespace DradeZa.JavaScript
             }
             return m_oContext.TrustFunction(func);
         }
+#endif // REPEATED_DECLARATION
 
         /// Makes a trusted propagator version of a given function.
         /// <param name="func">The script function to be trusted.</param>

@@ -10,26 +10,30 @@ using DradeZa.Dependencies;
 using DradeZa.Forms;
 using DradeZa.Util;
 using Mirilix.Core.Brand;
-using DradeZa.Brand;
-using DradeZa.Methodology;
 
 namespace DradeZa.JavaScript
 {
-	public class JSApp
+	public partial class JSApp
 	{
+#if REPEATED_DECLARATION // repeats P Checkbox kept in 086_DradeZa/src/JavaScript/JSApp.2.cs
 		public class Checkbox
 		{
 			public String cMsg;
 			public bool bInitialValue;
 			public bool bAfterValue;
 		}
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats P m_oContext kept in 086_DradeZa/src/JavaScript/JSApp.2.cs
 		AJavaScriptContext m_oContext;
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats M .ctor(AJavaScriptContext) kept in 086_DradeZa/src/JavaScript/JSApp.2.cs
 		public JSApp( AJavaScriptContext pContext )
 		{
 			m_oContext = pContext;
 		}
+#endif // REPEATED_DECLARATION
 
 		public bool focusRect
 		{
@@ -239,10 +243,12 @@ namespace DradeZa.JavaScript
 			return result;
 		}
 
+#if REPEATED_DECLARATION // repeats M beep(int) kept in 086_DradeZa/src/JavaScript/JSApp.2.cs
 		public void beep( int nType = 4 )
 		{
 			PDFFactory.Worker.GetJSAppProvider().Beep( nType );
 		}
+#endif // REPEATED_DECLARATION
 
 		public void clearInterval( ScriptObject timeout )
 		{
@@ -271,15 +277,19 @@ namespace DradeZa.JavaScript
 			return PDFFactory.Worker.GetJSAppProvider().ExecDialog( this, monitor, inheritDialog, parentDoc );
 		}
 
+#if REPEATED_DECLARATION // repeats M execMenuItem(string) kept in 086_DradeZa/src/JavaScript/JSApp.2.cs
 		public Boolean execMenuItem( string command )
 		{
 			return PDFFactory.Worker.GetJSAppProvider().ExecuteCommand( m_oContext, command );
 		}
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats M getNthPluginName(object[]) kept in 086_DradeZa/src/JavaScript/JSApp.2.cs
 		public object getNthPluginName( params object[] a )
 		{
 			throw new JSError( JSErrorEnum.FeatureNotAllowed );
 		}
+#endif // REPEATED_DECLARATION
 
 		public String getPath( String category = "app", String folder = "root" )
 		{
@@ -309,6 +319,7 @@ namespace DradeZa.JavaScript
 			return result;
 		}
 
+#if REPEATED_DECLARATION // repeats M getString(string,string) kept in 086_DradeZa/src/JavaScript/JSApp.2.cs
 		public string getString(string key1, string key2)
 		{
 			string value = "";
@@ -361,22 +372,29 @@ namespace DradeZa.JavaScript
 			}
 			return value;
 		}
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats M goBack() kept in 086_DradeZa/src/JavaScript/JSApp.2.cs
 		public void goBack()
 		{
 			PDFFactory.Worker.GetJSAppProvider().PreviousView();
 		}
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats M goForward() kept in 086_DradeZa/src/JavaScript/JSApp.2.cs
 		public void goForward()
 		{
 			PDFFactory.Worker.GetJSAppProvider().NextView();
 		}
+#endif // REPEATED_DECLARATION
 
 		//* Launch a well formed hyperlink
+#if REPEATED_DECLARATION // repeats M launchURL(String,bool) kept in 086_DradeZa/src/JavaScript/JSApp.2.cs
 		public void launchURL( String url, bool newFrame = false )
 		{
 			PDFFactory.Worker.GetJSAppProvider().LaunchURL( m_oContext, url );
 		}
+#endif // REPEATED_DECLARATION
 
 		public bool mailMsg( ScriptObject alertObject )
 		{
@@ -391,10 +409,12 @@ namespace DradeZa.JavaScript
 			);
 		}
 
+#if REPEATED_DECLARATION // repeats M mailMsg(bool,String,String,String,String,String) kept in 086_DradeZa/src/JavaScript/JSApp.2.cs
 		public bool mailMsg( bool bUI, String cTo = null, String cCc = null, String cBcc = null, String cSubject = null, String cMsg = null )
 		{
 			return PDFFactory.Worker.GetJSAppProvider().Mail( bUI, cTo, cCc, cBcc, cSubject, cMsg );
 		}
+#endif // REPEATED_DECLARATION
 
 		public object openDoc( ScriptObject alertObject )
 		{
@@ -441,17 +461,22 @@ namespace DradeZa.JavaScript
 			return PDFFactory.Worker.GetJSAppProvider().Open( m_oContext, parentDoc, cPath, bHidden, cDest )?.Proxy;
 		}
 
+#if REPEATED_DECLARATION // repeats M popUpMenu(object[]) kept in 086_DradeZa/src/JavaScript/JSApp.2.cs
 		public String popUpMenu( params object[] args )
 		{
 			return PDFFactory.Worker.GetJSAppProvider().PopUpMenu( args );
 		}
+#endif // REPEATED_DECLARATION
 
 		//* A scripting alternative to popUpMenu(). The received text string is the menu item’s cExec string, which is passed to a call to execMenuItem.
+#if REPEATED_DECLARATION // repeats M popUpMenuEx(object[]) kept in 086_DradeZa/src/JavaScript/JSApp.2.cs
 		public String popUpMenuEx(params object[] args)
 		{
 			return PDFFactory.Worker.GetJSAppProvider().PopupMenuEx(args);
 		}
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats M response(ScriptObject) kept in 086_DradeZa/src/JavaScript/JSApp.2.cs
 		public String response( ScriptObject alertObject )
 		{
 			return response(
@@ -462,7 +487,9 @@ namespace DradeZa.JavaScript
 					alertObject.GetOptional<String>( "cLabel", "" )
 			);
 		}
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats M response(string,string,string,bool,string) kept in 086_DradeZa/src/JavaScript/JSApp.2.cs
 		public string response(string cQuestion, string cTitle = null, string cDefault = "", bool bPassword = false, string cLabel = "")
 		{
 			cQuestion = cQuestion.Replace("\n", "\r\n");
@@ -483,16 +510,21 @@ namespace DradeZa.JavaScript
 
 			return PDFFactory.Worker.GetJSAppProvider().PresentResponse( data );
 		}
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats M setInterval(String,int) kept in 086_DradeZa/src/JavaScript/JSApp.2.cs
 		public ScriptObject setInterval( String script, int milliseconds )
 		{
 			return ProcessSetInterval( script, milliseconds, false );
 		}
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats M setTimeOut(String,int) kept in 086_DradeZa/src/JavaScript/JSApp.2.cs
 		public ScriptObject setTimeOut( String script, int milliseconds )
 		{
 			return ProcessSetInterval( script, milliseconds, true );
 		}
+#endif // REPEATED_DECLARATION
 
 		private ScriptObject ProcessSetInterval( String script, int milliseconds, bool pFireOnce )
 		{
@@ -502,15 +534,19 @@ namespace DradeZa.JavaScript
 			return jst.Proxy = m_oContext.SetInterval( jst );
 		}
 
+#if REPEATED_DECLARATION // repeats M beginPriv() kept in 086_DradeZa/src/JavaScript/JSApp.2.cs
 		public void beginPriv()
 		{
 			m_oContext.RaisePrivileges();
 		}
+#endif // REPEATED_DECLARATION
 
+#if REPEATED_DECLARATION // repeats M endPriv() kept in 086_DradeZa/src/JavaScript/JSApp.2.cs
 		public void endPriv()
 		{
 			m_oContext.LowerPrivileges();
 		}
+#endif // REPEATED_DECLARATION
 
 		public ScriptObject trustedFunction(ScriptObject func)
 		{
@@ -524,6 +560,7 @@ namespace DradeZa.JavaScript
 			return m_oContext.TrustFunction( func );
 		}
 
+#if REPEATED_DECLARATION // repeats M trustPropagatorFunction(ScriptObject) kept in 086_DradeZa/src/JavaScript/JSApp.2.cs
 		public ScriptObject trustPropagatorFunction( ScriptObject func )
 		{
 			if ( m_oContext.HasPrivileges( allowEscalation: false, trusted: true ) == false )
@@ -532,5 +569,6 @@ namespace DradeZa.JavaScript
 			}
 			return m_oContext.TrustPropagatorFunction( func );
 		}
+#endif // REPEATED_DECLARATION
 	}
 }

@@ -3,7 +3,6 @@ using System.Collections.Immutable;
 using System.Globalization;
 using Mirilix.JavaScript;
 using DradeZa.PDFTypes.Extended;
-using DradeZa.PDFTypes.Normal.Catalog.Root;
 using DradeZa.Util;
 using Microsoft.ClearScript;
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Dynamic;
 using DradeZa.Dependencies;
 using DradeZa.Forms.Signature;
-using DradeZa.Security.Encryption;
 using Microsoft.ClearScript;
 
 namespace DradeZa.JavaScript

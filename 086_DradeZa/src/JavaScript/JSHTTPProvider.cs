@@ -1,35 +1,17 @@
 using System;
-using DradeZa.JSFields;
 using System.Collections.Generic;
 using System.IO;
 using DradeZa.PDFTypes;
-using DradeZa.PDFOperators;
 using DradeZa.Actions;
 using DradeZa.Annotations;
 using DradeZa.PDFGraphics;
-using DradeZa.Document3D;
-using DradeZa.Document3D.Component;
-using DradeZa.Document3D.Scene;
-using DradeZa.Controls;
 using Mirilix.Core.Graphics;
 using DradeZa.Dependencies;
 using DradeZa.Fonts;
-using DradeZa.Managers;
-using DradeZa.PDFParser;
 using DradeZa.PDFGraphics.PathBuilder;
 using DradeZa.JavaScript.Data;
 using Mirilix.Core.Utilities.Cryptography;
-using Mirilix.Core.Utilities.Misc;
 using Mirilix.Core.Utilities.Extensions;
-using DradeZa.Util.Xmp;
-using DradeZa.JavaScript.Helpers;
-using Mirilix.Core.Utilities.Exceptions;
-using DradeZa.Util.Reflow;
-using DradeZa.Util.Cloud;
-using Mirilix.Core.Utilities.DataTypes;
-using DradeZa.Util.Cloud.WebService;
-using Mirilix.Core.Utilities.Serialization;
-using DradeZa.Interfaces;
 
 namespace DradeZa.JavaScript
 {

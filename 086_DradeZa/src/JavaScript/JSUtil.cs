@@ -11,8 +11,6 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
-using Mirilix.Types.Core.Dependencies;
-using Mirilix.Types.Core.IO;
 using Documents = DradeZa.JavaScript.Documents_API.Documents;
 using Path = System.IO.Path;
 using DradeZa.Util;

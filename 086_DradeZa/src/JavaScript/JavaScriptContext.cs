@@ -1,5 +1,4 @@
 using DradeZa.Dependencies;
-using DradeZa.Graph;
 using DradeZa.PDFTypes;
 using DradeZa.PDFTypes.Extended;
 using DradeZa.Util;

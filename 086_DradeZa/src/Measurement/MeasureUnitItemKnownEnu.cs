@@ -5,7 +5,6 @@ using DradeZa.PDFGraphics.PathBuilder;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using DradeZa.PDFTypes;
-using Mirilix.Types.Core.Math;
 
 namespace DradeZa.Measurement
 {

@@ -4,7 +4,6 @@ using DradeZa.PDFTypes;
 using Mirilix.Core.Graphics;
 using DradeZa.Util;
 using DradeZa.Annotations;
-using DradeZa.REC;
 using DradeZa.PDFTypes.Extended;
 using DradeZa.Properties;
 using System.Xml;

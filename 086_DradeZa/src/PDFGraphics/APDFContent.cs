@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using Mirilix.Core.Threading;
 
 using Mirilix.Core.Graphics;
 
 using DradeZa.PDFTypes;
 using DradeZa.Util;
-using DradeZa.Profiling;
 using DradeZa.Fonts.TextData;
 using DradeZa.Fonts;
 using DradeZa.PDFGraphics.ColorSpace;

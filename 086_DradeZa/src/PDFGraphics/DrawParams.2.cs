@@ -5,8 +5,6 @@ using System.Collections.Generic;
 
 namespace DradeZa.PDFGraphics
 {
-    using PDF.Annotations;
-    using PDF.PDFGraphics.Rendering.PDFGraphicsTypes;
 
     /// <summary>
     /// Options for one page draw; Clone gives a new instance that can be changed without affecting

@@ -15,7 +15,6 @@ using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using DradeZa.PDFGraphicsWin.DrawImage;
 using DradeZa.PDFGraphicsWin.GDI;
 using DradeZa.PDFTypes.Extended;
-using DradeZa.Utility;
 using DradeZa.Util;
 using Color = Mirilix.Core.Graphics.BBColor;
 using Point = System.Drawing.Point;

@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using DradeZa.Annotations;
-using DradeZa.Markups;
 using DradeZa.Properties;
 using Mirilix.Studio.Data.ResponseObjects;
 using Mirilix.Core.Graphics;

@@ -9,7 +9,6 @@ using DradeZa.Annotations;
 using DradeZa.Annotations.Status;
 using DradeZa.Util;
 using Mirilix.Studio.Data.ResponseObjects;
-using DradeZa.Util.WaitableActions;
 
 namespace DradeZa.Remote
 {

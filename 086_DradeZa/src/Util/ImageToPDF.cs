@@ -5,16 +5,12 @@ using System.Drawing.Imaging;
 
 using Mirilix.Core.Utilities.Extensions;
 using DradeZa.Dependencies;
-using DradeZa.PDFForms;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using DradeZa.PDFGraphicsWin.DrawImage;
-using DradeZa.PDFObjects;
 using DradeZa.PDFPages;
 using DradeZa.PDFTypes;
 using DradeZa.PDFTypes.Extended;
-using DradeZa.PDFWrite;
-using DradeZa.PhysicalContentList;
 
 namespace DradeZa.Util
 {

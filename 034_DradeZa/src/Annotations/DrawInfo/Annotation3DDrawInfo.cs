@@ -5,8 +5,6 @@ using Mirilix.Core.PDF;
 using System.Drawing;
 using System.Threading;
 using DradeZa.PDFGraphics;
-using DradeZa.RenderService;
-using DradeZa.PDFGraphics.Scene;
 using DradeZa.PDFGraphics3D.Scene;
 using DradeZa.PDFTypes.Extended;
 

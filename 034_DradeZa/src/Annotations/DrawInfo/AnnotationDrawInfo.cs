@@ -1,14 +1,9 @@
 using Mirilix.Core.Graphics;
-using DradeZa.IO;
-using DradeZa.IO.PDFFileDataProvider;
 using DradeZa.PDFGraphics;
 using DradeZa.PDFGraphics.Rendering;
-using DradeZa.PDFGraphics.Scene;
 using DradeZa.PDFTypes.Extended;
-using DradeZa.RenderService;
 using System.Threading;
 using Mirilix.Core.PDF;
-using DradeZa.SDKUtil;
 
 using System.Linq;
 

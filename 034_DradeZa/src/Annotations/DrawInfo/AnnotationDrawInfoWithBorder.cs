@@ -1,7 +1,6 @@
 using Mirilix.Core.Graphics;
 using DradeZa.PDFGraphics.Rendering;
 using Mirilix.Core.Utilities;
-using DradeZa.IO.PDFFileDataProvider;
 
 namespace DradeZa.Annotations.DrawInfo
 {

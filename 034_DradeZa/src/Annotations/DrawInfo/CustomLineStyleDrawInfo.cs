@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using Mirilix.Core.Graphics;
 using DradeZa.PDFGraphics.Line;
-using DradeZa.PDFGraphics.Rendering.Resources;
-using DradeZa.PDFGraphics.Rendering.XObject;
 
 namespace DradeZa.Annotations.DrawInfo
 {

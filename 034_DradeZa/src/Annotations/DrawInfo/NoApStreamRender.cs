@@ -4,8 +4,6 @@ using DradeZa.PDFGraphics.Rendering;
 
 using DradeZa.PDFTypes;
 
-using DradeZa.PDFTypes.PDFContent;
-using DradeZa.PDFTypes.Resources;
 using Mirilix.Core.PDF;
 using DradeZa.PDFTypes.Extended;
 using Mirilix.Core.Utilities;

@@ -2,7 +2,6 @@ using System.Threading;
 using Mirilix.Core.Graphics;
 using DradeZa.Annotations;
 using DradeZa.Forms;
-using DradeZa.Objects;
 using DradeZa.PDFGraphics;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;

@@ -7,7 +7,6 @@ using Mirilix.PostScript.PSTypes;
 using Mirilix.Types.Core.Enums;
 using Mirilix.Fonts;
 using Mirilix.Fonts.Type1;
-using Mirilix.Fonts.Type1.charstring;
 using Mirilix.Fonts.TrueType;
 using System.IO;
 using DradeZa.Dependencies;

@@ -10,8 +10,6 @@ using Mirilix.Core.Utilities.Text;
 using DradeZa.Dependencies;
 using DradeZa.Fonts.Cache;
 using DradeZa.Fonts.Cache.FontItem;
-using DradeZa.Fonts.Truetype;
-using DradeZa.Fonts.Truetype.Tables;
 using DradeZa.Fonts.Type0;
 using DradeZa.Fonts.Type1.Standard14;
 using DradeZa.Fonts.RichText;

@@ -6,7 +6,6 @@ namespace DradeZa.Fonts.RichText
 {
     using Mirilix.Core.Graphics;
     using DradeZa.Fonts.Cache.FontItem;
-    using DradeZa.Fonts.Glyphs;
     using DradeZa.Fonts.RichText.Elements;
     using DradeZa.Fonts.RichText.Renderers;
 

@@ -6,14 +6,9 @@ using System.Text;
 using Mirilix.Core.Graphics;
 using Mirilix.Fonts;
 using DradeZa.Dependencies;
-using DradeZa.Elements.Data;
 using DradeZa.Fonts.Cache.FontItem;
-using DradeZa.Fonts.Glyphs;
-using DradeZa.Fonts.Text;
 using DradeZa.Fonts.RichText.Elements;
 using DradeZa.Fonts.RichText.Renderers;
-using DradeZa.Fonts.RichText.Parsers;
-using DradeZa.Utilities;
 
 
 namespace DradeZa.Fonts.RichText

@@ -8,7 +8,6 @@ using System.IO;
 using System.Runtime.CompilerServices;
 using System.Text;
 using DradeZa.Fonts.Cache.FontItem;
-using DradeZa.FontSubsets.TTFSubset;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphicsWin.GDI;
 using Mirilix.Fonts.TrueType;

@@ -10,7 +10,6 @@ using DradeZa.Annotations;
 using DradeZa.PDFTypes;
 using DradeZa.PDFTypes.Extended;
 using DradeZa.Signature;
-using DradeZa.Types;
 using DradeZa.Util;
 
 namespace DradeZa.Forms.Signature

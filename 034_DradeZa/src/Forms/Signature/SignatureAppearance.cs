@@ -8,14 +8,12 @@ using System.Windows.Forms;
 using System.Xml.Linq;
 
 using Mirilix.Core.Graphics;
-using Mirilix.Core.SharedUtilities.IO;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Cryptography;
 using DradeZa.Annotations;
 using DradeZa.Dependencies;
 using DradeZa.Fonts.Cache.FontItem;
 using DradeZa.Forms.Signature;
-using DradeZa.LegacyIO;
 using DradeZa.PDFGraphics;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphicsWin.GDI;

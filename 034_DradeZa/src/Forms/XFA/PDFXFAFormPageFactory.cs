@@ -1,4 +1,3 @@
-using Mirilix.Core.XFA.LEConvert;
 using Mirilix.Core.XFA.DOMRoots;
 namespace DradeZa.Forms.XFA
 {

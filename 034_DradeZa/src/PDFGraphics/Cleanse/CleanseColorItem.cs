@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Mirilix.Core.Graphics;
 using DradeZa.PDFGraphics.Cleanse.ParseCommandItems;
 using DradeZa.PDFGraphics.ColorSpace;
-using DradeZa.PDFGraphics.Content;
 using DradeZa.PDFTypes;
 using DradeZa.Util;
 

@@ -4,9 +4,6 @@ using Mirilix.Core.Graphics;
 using Mirilix.Core.SharedUtilities;
 using DradeZa.Annotations;
 using DradeZa.PDFGraphics.ColorSpace;
-using DradeZa.PDFGraphics.Content;
-using DradeZa.PDFGraphics.Functions;
-using DradeZa.PDFGraphics.Shading;
 using DradeZa.PDFTypes;
 
 namespace DradeZa.PDFGraphics.Cleanse

@@ -1,13 +1,9 @@
 namespace DradeZa.PDFGraphics.Cleanse
 {
     using Mirilix.Core.Graphics;
-    using DradeZa.Carveout;
     using DradeZa.Dependencies;
     using DradeZa.Fonts;
     using DradeZa.Fonts.TextData;
-    using DradeZa.Optional;
-    using DradeZa.PDFFile.FDF;
-    using DradeZa.PDFGraphics.Color;
     using DradeZa.PDFGraphics.Cleanse.ParseCommandItems;
     using DradeZa.PDFGraphics.Cleanse.ParseCommandItems.Text;
     using DradeZa.PDFGraphics.ColorSpace;

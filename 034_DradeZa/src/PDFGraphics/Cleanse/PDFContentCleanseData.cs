@@ -10,12 +10,9 @@ using DradeZa.PDFGraphics.Cleanse.ParseCommandItems;
 using DradeZa.PDFGraphics.Cleanse.ParseCommandItems.Text;
 using DradeZa.Dependencies;
 using DradeZa.PDFGraphics.PathBuilder;
-using DradeZa.PDFGraphics.PathBuilder.Shape;
 using DradeZa.PDFGraphics.ColorSpace;
 using DradeZa.PDFTypes;
 using DradeZa.PDFTypes.Extended;
-using DradeZa.PDFText;
-using DradeZa.PDFText.Extended;
 
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Utilities;

@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Mirilix.Core.Graphics;
-using DradeZa.Base.Transparency.Graphics;
 using DradeZa.PDFGraphics;
 using DradeZa.PDFGraphics.Cleanse.ParseCommandItems;
-using DradeZa.PDFGraphics.Graphics;
 using DradeZa.PDFTypes;
 using DradeZa.Util;
 

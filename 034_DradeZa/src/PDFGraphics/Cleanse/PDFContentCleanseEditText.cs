@@ -8,7 +8,6 @@ using Mirilix.Core.PDF;
 using DradeZa.Dependencies;
 using DradeZa.Fonts;
 using DradeZa.Fonts.Cache.FontItem;
-using DradeZa.Fonts.Factory;
 using DradeZa.Fonts.TextData;
 using DradeZa.PDFGraphics;
 using DradeZa.PDFGraphics.Cleanse.ParseCommandItems;

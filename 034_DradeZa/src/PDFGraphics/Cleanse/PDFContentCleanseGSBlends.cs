@@ -9,7 +9,6 @@ using DradeZa.PDFGraphics.ColorSpace;
 using DradeZa.PDFGraphics.ColorSpace.Patterns;
 using DradeZa.PDFTypes;
 using DradeZa.Util;
-using DradeZa.Unmanaged;
 using DradeZa.Dependencies;
 
 namespace DradeZa.PDFGraphics.Cleanse

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using Mirilix.Core.Graphics;
-using DradeZa.PDFFilter;
 using DradeZa.PDFGraphics.Cleanse.ParseCommandItems;
 using DradeZa.PDFGraphics.ColorSpace;
 using DradeZa.PDFTypes;

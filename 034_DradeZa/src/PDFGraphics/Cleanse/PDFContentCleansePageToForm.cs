@@ -3,10 +3,8 @@ using Mirilix.Core.Graphics;
 using DradeZa.PDFGraphics.PathBuilder;
 using DradeZa.PDFTypes;
 using DradeZa.PDFTypes.Extended;
-using DradeZa.PDFTypes.Resources;
 using DradeZa.Util;
 using Mirilix.Core.SharedUtilities;
-using DradeZa.XGraphics;
 using System;
 using System.Collections.Generic;
 

@@ -8,11 +8,9 @@ using DradeZa.PDFGraphics.ColorSpace.Patterns;
 using DradeZa.PDFTypes;
 using DradeZa.Fonts;
 using DradeZa.Fonts.TextData;
-using DradeZa.PDFTypes.Array;
 using DradeZa.PDFTypes.Extended;
 using DradeZa.PDFGraphics.Cleanse.ParseCommandItems.Text;
 using DradeZa.PDFGraphics.Cleanse.ParseCommandItems;
-using Mirilix.Core.SharedUtilities.Cancellation;
 
 namespace DradeZa.PDFGraphics.Cleanse
 {

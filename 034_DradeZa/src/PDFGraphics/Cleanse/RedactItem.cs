@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Mirilix.Core.Graphics;
-using Mirilix.Core.ImageUtilities;
 using DradeZa.PDFTypes;
 using DradeZa.PDFTypes.Extended;
 using DradeZa.PDFGraphics.PathBuilder;

@@ -5,7 +5,6 @@ using Mirilix.Core.Graphics;
 using DradeZa.Dependencies;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
-using DradeZa.PDFGraphics.Rendering.Pixel;
 using DradeZa.PDFTypes;
 using DradeZa.Util;
 

@@ -8,7 +8,6 @@ using System.Text;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFTypes;
 using DradeZa.PDFTypes.Functions;
-using DradeZa.PDFTypes.Streams;
 using DradeZa.Util;
 using DradeZa.Dependencies;
 using Mirilix.Core.Graphics;

@@ -1,6 +1,5 @@
 using Mirilix.Core.Graphics;
 using DradeZa.PDFGraphics.ColorSpace.Patterns;
-using DradeZa.PDFObjects;
 using DradeZa.PDFTypes;
 using DradeZa.Dependencies;
 using DradeZa.Util;

@@ -1,7 +1,6 @@
 using System;
 using Mirilix.Core.Graphics;
 using DradeZa.Dependencies;
-using DradeZa.PDFGraphics.Output.Raster;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFTypes;
 using DradeZa.PDFTypes.Functions;

@@ -4,7 +4,6 @@ using DradeZa;
 using DradeZa.Annotations;
 using Mirilix.Core.Graphics;
 using DradeZa.Util;
-using Mirilix.Core.Messaging;
 
 namespace DradeZa.PDFGraphics.Line
 {

@@ -4,7 +4,6 @@ using Mirilix.Core.Utilities;
 using DradeZa.PDFGraphics.ColorSpace;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using DradeZa.PDFTypes;
-using DradeZa.PDFGraphics.Pattern;
 using Mirilix.Core.SharedUtilities;
 
 namespace DradeZa.PDFGraphics.Rendering

@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 
 using Mirilix.Core.NORTEVEX;
-using Mirilix.Core.NORTEVEX.LibraryExtensions;
 using Mirilix.Core.NORTEVEX.Meshing;
 using Mirilix.Core.NORTEVEX.PRC;
 using Mirilix.Core.NORTEVEX.PRC.Content.Data;

@@ -8,14 +8,11 @@ using Mirilix.Core.NORTEVEX;
 using Mirilix.Core.NORTEVEX.Meshing;
 using Mirilix.Core.NORTEVEX.PRC.Types;
 using Mirilix.Core.NORTEVEX.PRC.Types.Tess;
-using Mirilix.Core.NORTEVEX.Math;
 using DradeZa.PDFGraphics3D.Rendering;
 using DradeZa.PDFGraphics;
 using Mirilix.Core.Logger;
-using DradeZa.PDFGraphics3D.Products;
 using DradeZa.PDFGraphics3D.Scene;
 using DradeZa.Annotations;
-using DradeZa.Documents;
 
 namespace DradeZa.PDFGraphics3D.PRC
 {

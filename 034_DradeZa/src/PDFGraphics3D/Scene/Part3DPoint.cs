@@ -8,7 +8,6 @@ using Mirilix.Core.NORTEVEX.U3D.Blocks;
 using DradeZa.PDFGraphics3D.U3D;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes;
-using DradeZa.Annotation;
 
 namespace DradeZa.PDFGraphics3D.Scene
 {

@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using Mirilix.Core.NORTEVEX;
 using Mirilix.Core.Graphics;
 using DradeZa.PDFGraphics3D.Rendering;
-using EAMirilix.PDFGraphics3D;
 
 namespace DradeZa.PDFGraphics3D.Scene
 {

@@ -12,7 +12,6 @@ using Mirilix.Core.Graphics;
 using DradeZa.Annotations;
 using DradeZa.PDFGraphics;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
-using DradeZa.PDFGraphics3D.Interaction;
 using DradeZa.PDFGraphics3D.Rendering;
 using DradeZa.PDFGraphics3D.Scene;
 using DradeZa.PDFGraphicsWin.GDI;

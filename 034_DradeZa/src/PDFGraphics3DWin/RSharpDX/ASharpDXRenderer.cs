@@ -8,7 +8,6 @@ using SharpDX.Direct3D11;
 using SharpDX.DXGI;
 using SharpDX.Mathematics.Interop;
 using Mirilix.Core.NORTEVEX;
-using Mirilix.Core.DataTypes;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Utilities.UI.Support;
 using DradeZa.PDFGraphics;

@@ -4,8 +4,6 @@ using SharpDX.DXGI;
 using SharpDX.Direct3D;
 using SharpDX.Direct3D11;
 using Mirilix.Core.NORTEVEX;
-using DradeZa.PDFGraphics3D.Sec;
-using DradeZa.PDFGraphics3D.Renderers;
 using DradeZa.PDFGraphics3D.Scene;
 using Device = SharpDX.Direct3D11.Device;
 using DeviceContext = SharpDX.Direct3D11.DeviceContext;

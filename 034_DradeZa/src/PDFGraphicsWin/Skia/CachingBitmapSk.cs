@@ -1,7 +1,6 @@
 using System;
 using System.Threading;
 using Mirilix.Core.Graphics;
-using Mirilix.Core.SharedUtilities.IO;
 using DradeZa.Dependencies;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;

@@ -7,9 +7,11 @@ namespace DradeZa.PDFGraphicsWin.Skia
     /// <summary>
     /// A renderable bitmap used by the Skia graphics engine.
     /// </summary>
+#if REPEATED_DECLARATION // type IRenderableBitmapSk repeats the copy kept in 034_DradeZa/src/PDFGraphicsWin/Skia/IRenderableBitmapSk.cs
     public interface IRenderableBitmapSk : IRenderableBitmap
     {
     }
+#endif // REPEATED_DECLARATION
 
     /// <summary>
     /// Draws a bitmap onto a Skia canvas.

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Mirilix.Plugin.Core.PDF;
 
 namespace DradeZa.PDFTypes.Extended
 {

@@ -6,7 +6,6 @@ using Mirilix.Core.Graphics;
 
 using DradeZa.Forms.XFA;
 using DradeZa.Forms.XFA.Primitives;
-using DradeZa.Forms.XFA.DynamicText;
 using DradeZa.Fonts.RichText.Renderers;
 
 namespace DradeZa.Fonts.RichText

@@ -1,6 +1,5 @@
 using Mirilix.Core.Utilities.Cryptography;
 using DradeZa.Annotations;
-using DradeZa.Cryptography;
 using DradeZa.Dependencies;
 using DradeZa.Dependencies.Cryptography;
 using DradeZa.PDFGraphics.PathBuilder;
@@ -9,8 +8,6 @@ using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using DradeZa.PDFTypes;
 using DradeZa.PDFTypes.Filters;
-using DradeZa.PDFTypes.Streams;
-using DradeZa.Util.Xmp;
 
 namespace DradeZa.Forms.Signature
 {

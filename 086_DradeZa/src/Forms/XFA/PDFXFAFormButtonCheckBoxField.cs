@@ -1,16 +1,10 @@
 using System;
 using System.Collections.Generic;
 using Mirilix;
-using Mirilix.Cedar;
 using DradeZa;
 using DradeZa.Annotations;
 using DradeZa.Dependencies;
 using DradeZa.JavaScript;
-using DradeZa.Objects;
-using DradeZa.Paging;
-using DradeZa.PDFCollections;
-using DradeZa.PDFDocument;
-using DradeZa.PDFForms;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFTypes;
 using DradeZa.Tools;

@@ -1,7 +1,4 @@
 using Mirilix.Core.Graphics;
-using DradeZa.PDFContent;
-using DradeZa.PDFFiltersAndContentStreams;
-using PDF;
 using System.Collections.Generic;
 using System.Windows;
 

@@ -1,9 +1,7 @@
 using Mirilix.Core.Graphics;
-using Mirilix.Core.Graphics.ColorSpaceHandling;
 using DradeZa.PDFGraphics.Cleanse.ParseCommandItems;
 using DradeZa.PDFGraphics.Cleanse.ReduceFileSize;
 using DradeZa.PDFGraphics.ColorSpace;
-using DradeZa.PDFGraphics.Text;
 using DradeZa.PDFTypes;
 using DradeZa.Util;
 using System;

@@ -1,5 +1,4 @@
 using Mirilix.Core.Graphics;
-using DradeZa.Serializers;
 using Mirilix.Core.Utilities;
 
 namespace DradeZa.PDFGraphics.Line

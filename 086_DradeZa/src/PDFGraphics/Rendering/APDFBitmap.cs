@@ -24,7 +24,6 @@ using CS_BBCount = System.Int32;
 using Mirilix.Core.Utilities;
 
 using DradeZa.PDFGraphics.ColorSpace;
-using DradeZa.Settings;
 using DradeZa.Dependencies;
 
 #endregion

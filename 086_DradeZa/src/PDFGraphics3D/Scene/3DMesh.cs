@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using DradeZa.TLib.Common;
 using DradeZa.Util._3D;
 using DradeZa.PDFGraphics3D.Rendering;
 using DradeZa.PDFGraphics;

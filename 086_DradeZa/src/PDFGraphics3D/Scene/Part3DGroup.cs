@@ -6,11 +6,9 @@ using Mirilix.NORTEVEX;
 using Mirilix.NORTEVEX.U3D.Blocks;
 using Mirilix.Core.Graphics;
 using DradeZa.Annotations;
-using DradeZa.DataModels;
 using DradeZa.PDFGraphics3D.Animation;
 using DradeZa.PDFGraphics3D.Rendering;
 using DradeZa.PDFGraphics3D.U3D;
-using DradeZa.PDFGraphics3D.Views;
 using DradeZa.Util._3D;
 
 namespace DradeZa.PDFGraphics3D.Scene

@@ -1,8 +1,6 @@
 using Mirilix.NORTEVEX;
-using DradeZa.DataModels;
 using DradeZa.PDFGraphics3D.Animation;
 using DradeZa.PDFGraphics3D.Rendering;
-using DradeZa.PDFGraphics3D.Views;
 
 namespace DradeZa.PDFGraphics3D.Scene
 {

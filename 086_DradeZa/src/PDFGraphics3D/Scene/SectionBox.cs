@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Mirilix.Core.PDF.Data;
 using DradeZa.Util._3D;
 using DradeZa.PDFGraphics3D.Rendering;
 using Mirilix.Core.NORTEVEX;

@@ -1,10 +1,8 @@
 namespace DradeZa.PDFGraphicsWin.DrawImage
 {
-    using Core.Graphics;
     using PDFGraphics;
     using PDFGraphics.Rendering;
     using System.Drawing.Imaging;
-    using Core.Utilities;
     using Util;
 
     /// <summary>

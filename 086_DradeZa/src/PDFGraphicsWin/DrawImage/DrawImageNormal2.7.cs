@@ -4,10 +4,8 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
     using System.Drawing.Imaging;
     using Mirilix.Core.Graphics;
     using Mirilix.Core.Utilities;
-    using DradeZa.PDFContent;
     using DradeZa.PDFGraphics;
     using DradeZa.PDFGraphics.Rendering;
-    using Mirilix.Diagnostics;
     using DradeZa.Util;
 
     public partial class DrawImageNormal2 : DrawImageTiny

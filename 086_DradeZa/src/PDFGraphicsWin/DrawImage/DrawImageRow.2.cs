@@ -1,5 +1,4 @@
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
-using DradeZa.PDFGraphicsWin.Rendering;
 
 namespace DradeZa.PDFGraphicsWin.DrawImage
 {

@@ -7,14 +7,9 @@ using Mirilix.Core.Utilities;
 using DradeZa.PDFGraphics;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphicsWin.GDI;
-using DradeZa.PDFGraphicsWin.Rendering;
-using DradeZa.PDFGraphicsWin.WPF;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using DradeZa.PDFTypes;
 using DradeZa.PDFTypes.Extended;
-using Mirilix.Core.XFA.DataNodes;
-using Mirilix.Core.XFA.Script;
-using Mirilix.Types.Extensions;
 
 namespace DradeZa.PDFGraphicsWin.DrawImage
 {

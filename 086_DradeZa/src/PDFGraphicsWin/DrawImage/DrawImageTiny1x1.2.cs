@@ -8,11 +8,8 @@ using DradeZa.PDFGraphics;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using DradeZa.PDFGraphicsWin.GDI;
-using DradeZa.PDFGraphicsWin.Rendering;
 using DradeZa.PDFTypes;
 using DradeZa.PDFTypes.Extended;
-using Mirilix.Core.XFA.DataNodes;
-using Mirilix.Core.XFA.Script;
 
 namespace DradeZa.PDFGraphicsWin.DrawImage
 {

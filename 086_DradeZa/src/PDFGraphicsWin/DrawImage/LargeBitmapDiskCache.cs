@@ -8,8 +8,6 @@ using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.IO;
 using System.Threading;
 using System.Diagnostics;
-using Mirilix.Core.Utilities.Dependencies.IO;
-using Mirilix.Core.Utilities.Dependencies.System;
 using System.Threading.Tasks;
 
 #pragma warning disable CA1416

@@ -1,7 +1,6 @@
 using System;
 using System.Threading;
 using DradeZa.Dependencies;
-using DradeZa.Error;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFTypes;
 using DradeZa.Properties;

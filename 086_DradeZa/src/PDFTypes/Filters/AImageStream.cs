@@ -1,10 +1,7 @@
 using System;
 using System.IO;
-using DradeZa.PDFMisc;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFTypes;
-using DradeZa.PDFContent.ContentOperators;
-using DradeZa.Error;
 using DradeZa.Annotations;
 using DradeZa.Security;
 namespace DradeZa.PDFTypes.Filters

@@ -2,7 +2,6 @@ using Mirilix.Core.Graphics;
 using DradeZa.PDFGraphics.PathBuilder;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using DradeZa.PDFTypes.Extended;
-using DradeZa.Util.Polygons;
 using Mirilix.Types.Core.Enums;
 using System;
 using System.Collections.Generic;

@@ -1,8 +1,5 @@
-using DradeZa.Cryptography;
 using DradeZa.Dependencies;
 using DradeZa.PDFTypes;
-using DradeZa.Util.Serialization;
-using DradeZa.Util.Xmp;
 
 namespace DradeZa.Util.Report
 {

@@ -1,12 +1,6 @@
 namespace DradeZa.Fonts.RichText.XFA
 {
     using System;
-    using Core.Graphics;
-    using Core.XFA;
-    using Core.XFA.DOMHierarchy;
-    using Core.XFA.DOMLayout;
-    using Core.XFA.DOMLayout.Interfaces;
-    using Core.XFA.Interfaces;
     using Forms.XFA;
     using Forms.XFA.Primitives;
     using System.Collections.Generic;

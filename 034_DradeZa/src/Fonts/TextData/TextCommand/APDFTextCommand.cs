@@ -3,7 +3,6 @@ using Mirilix.Fonts;
 using DradeZa.Dependencies;
 using DradeZa.Fonts.Cache.FontItem;
 using DradeZa.Fonts.TextData;
-using DradeZa.Graphics;
 using DradeZa.Util;
 using System;
 using System.Collections.Generic;

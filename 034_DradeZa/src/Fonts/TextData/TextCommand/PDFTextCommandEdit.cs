@@ -7,7 +7,6 @@ using DradeZa.PDFGraphics;
 using DradeZa.PDFGraphics.Cleanse;
 using DradeZa.PDFGraphics.Cleanse.ParseCommandItems.Text;
 using DradeZa.Properties;
-using DradeZa.Text;
 using DradeZa.Util;
 using System;
 using System.Collections.Generic;

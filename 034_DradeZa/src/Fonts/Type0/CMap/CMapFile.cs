@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text;
 
 using Mirilix.Fonts;
-using Mirilix.Pdf.CharacterMaps.Abstract;
 using DradeZa.Dependencies;
 using DradeZa.Util;
 using Mirilix.PostScript;

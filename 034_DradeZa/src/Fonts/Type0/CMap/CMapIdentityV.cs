@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 using Mirilix.Fonts;
-using Mirilix.Pdf.CharacterMaps.Abstract;
 
 namespace DradeZa.Fonts.Type0.CMap
 {

@@ -1,16 +1,12 @@
 using System.Drawing;
 
 using DradeZa.PDFTypes;
-using DradeZa.Interfaces;
 using DradeZa.Forms;
 using DradeZa.PDFGraphics;
 using DradeZa.Fonts;
 using DradeZa.Security;
-using DradeZa.Text;
-using DradeZa.Writers;
 using DradeZa.Util;
 using DradeZa.PDFGraphics.Rendering;
-using DradeZa.PDFTypes.PDFSecurity;
 using DradeZa.Fonts.RichText.Renderers;
 using Mirilix.Types.Core.Enums;
 using Mirilix.Core.XFA.DOMLayout.Interfaces;

@@ -8,7 +8,6 @@ using DradeZa.Fonts.RichText;
 using DradeZa.Fonts.RichText.Renderers;
 using DradeZa.Util;
 using Mirilix.Types.Core.Enums;
-using DradeZa.Renderers;
 using BBGraphics = Mirilix.Core.Graphics;
 using Mirilix.Core.XFA.Interfaces;
 using Mirilix.Core.XFA.DOMHierarchy;

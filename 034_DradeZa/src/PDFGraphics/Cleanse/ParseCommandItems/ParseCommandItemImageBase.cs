@@ -5,7 +5,6 @@ using DradeZa.PDFTypes;
 using DradeZa.PDFGraphics.Cleanse;
 using Mirilix.Core.Graphics;
 using DradeZa.Util;
-using DradeZa.PDFTypes.COSBaseTypes;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using DradeZa.PDFGraphics.PathBuilder;

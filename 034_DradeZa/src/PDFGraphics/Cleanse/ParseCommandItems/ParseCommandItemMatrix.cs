@@ -1,8 +1,6 @@
 using Mirilix.Core.Graphics;
 using DradeZa.PDFTypes;
-using DradeZa.PDFTypes.COSBaseTypes;
 using DradeZa.PDFTypes.Extended;
-using DradeZa.PDFTypes.Static;
 using DradeZa.PDFGraphics.Cleanse;
 
 namespace DradeZa.PDFGraphics.Cleanse.ParseCommandItems

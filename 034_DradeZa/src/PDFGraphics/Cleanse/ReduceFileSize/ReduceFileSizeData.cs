@@ -11,7 +11,6 @@ using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using DradeZa.Dependencies;
 using DradeZa.Util;
 using DradeZa.Properties;
-using DradeZa.PDFMenuTypes;
 
 namespace DradeZa.PDFGraphics.Cleanse.ReduceFileSize
 {

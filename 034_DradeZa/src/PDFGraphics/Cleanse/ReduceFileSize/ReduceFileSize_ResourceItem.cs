@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DradeZa.Dependencies;
-using DradeZa.PDFFilters;
 using DradeZa.PDFGraphics;
 using DradeZa.PDFGraphics.ColorSpace;
 using DradeZa.PDFTypes;

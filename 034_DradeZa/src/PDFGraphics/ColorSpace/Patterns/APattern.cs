@@ -5,7 +5,6 @@ namespace DradeZa.PDFGraphics.ColorSpace.Patterns
 {
     using Rendering;
     using PDFTypes;
-    using Core.Graphics;
 
     internal abstract class APattern : IPathFiller
     {

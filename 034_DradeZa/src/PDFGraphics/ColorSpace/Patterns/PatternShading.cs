@@ -7,7 +7,6 @@ namespace DradeZa.PDFGraphics.ColorSpace.Patterns
     using Rendering;
     using PDFTypes;
     using Shading;
-    using Core.Graphics;
 
     internal class PatternShading : APattern
     {

@@ -8,7 +8,6 @@ namespace DradeZa.PDFGraphics.ColorSpace.Patterns
     using Rendering;
     using PDFTypes;
     using PDFTypes.Extended;
-    using Core.Graphics;
     using PDFGraphicsTypes = Rendering.PDFGraphicsTypes;
     using Util;
     using Util.Clipping;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Xml;
 using System.Xml.Linq;
 
-using DradeZa.Extensions;
 using Mirilix.Core.Graphics;
 using DradeZa.PDFTypes;
 using DradeZa.Document.Catalog;

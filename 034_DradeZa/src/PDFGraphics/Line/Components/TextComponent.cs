@@ -4,7 +4,6 @@ using System.Linq;
 using System.Xml;
 using System.Xml.Linq;
 
-using DradeZa.Extensions;
 using Mirilix.Core.Graphics;
 using DradeZa.PDFTypes;
 using DradeZa.PDFTypes.Extended;

@@ -1,6 +1,5 @@
 using System.IO;
 using DradeZa.PDFGraphics.ColorSpace;
-using DradeZa.PDFGraphics.ColorSpace.Masks;
 
 namespace DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes
 {

@@ -1,4 +1,3 @@
-using Mirilix.Core.SharedUtilities.IO;
 
 namespace DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes
 {

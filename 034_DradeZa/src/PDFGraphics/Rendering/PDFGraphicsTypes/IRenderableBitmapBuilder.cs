@@ -1,5 +1,4 @@
 using DradeZa.PDFGraphics.ColorSpace;
-using DradeZa.PDFGraphics.ColorSpace.Masks;
 
 namespace DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes
 {

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using DradeZa.Helpers;
 
 namespace DradeZa.PDFTypes.Filters.PNG
 {

@@ -1,7 +1,5 @@
 namespace DradeZa.PDFGraphics.ColorSpace.Patterns.Shading
 {
-    using Core.BB3D;
-    using Core.BB3D.Meshing;
 
     internal class PatchPoint : ITriangulationVertex
     {

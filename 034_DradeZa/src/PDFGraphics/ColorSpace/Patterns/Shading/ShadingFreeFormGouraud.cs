@@ -4,12 +4,10 @@ using System.Linq;
 using Mirilix.Core.NORTEVEX;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Utilities.IO;
-using DradeZa.PDFGraphics.ColorSpace.Patterns.Shading.LowLevel;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using DradeZa.PDFTypes;
 using DradeZa.PDFTypes.Extended;
-using DradeZa.PDFTypes.Matrices;
 using DradeZa.Util;
 namespace DradeZa.PDFGraphics.ColorSpace.Patterns.Shading
 {
@@ -17,6 +15,7 @@ namespace DradeZa.PDFGraphics.ColorSpace.Patterns.Shading
     /// One free-form vertex: its edge flag from the stream, together with its position and colour
     /// components.
     /// </summary>
+#if REPEATED_DECLARATION // type GouraudVertex repeats the copy kept in 086_DradeZa/src/PDFGraphics/ColorSpace/Patterns/Shading/GouraudVertex.cs
     internal struct GouraudVertex
     {
         public byte EdgeFlag;
@@ -27,6 +26,7 @@ namespace DradeZa.PDFGraphics.ColorSpace.Patterns.Shading
             return EdgeFlag.ToString() + " " + Vertex.ToString();
         }
     }
+#endif // REPEATED_DECLARATION
 
     /// <summary>
     /// Type 4 shading: the stream lists vertices, and each vertex's edge flag says whether it

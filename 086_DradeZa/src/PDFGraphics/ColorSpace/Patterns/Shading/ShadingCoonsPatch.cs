@@ -4,7 +4,6 @@ using System.Linq;
 using Mirilix.Core.NORTEVEX;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Utilities.IO;
-using DradeZa.PDFGraphics.PDFOptionalContent;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using DradeZa.PDFTypes;

@@ -1,5 +1,4 @@
 using DradeZa.PDFTypes.Filters.JBIG2.Segments;
-using DradeZa.PDFTypes.Filters.JBIG2.EncodeDecode;
 using DradeZa.Util;
 
 

@@ -1,4 +1,3 @@
-using DradeZa.PDFTypes.Filters.JBIG2.EncodeDecode;
 
 
 	namespace DradeZa.PDFTypes.Filters.JBIG2.Segments

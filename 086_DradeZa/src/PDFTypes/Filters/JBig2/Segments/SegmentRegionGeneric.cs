@@ -1,5 +1,4 @@
 using DradeZa.PDFTypes.Filters.JBIG2.Decoders.Region;
-using DradeZa.PDFTypes.Filters.JBIG2.EncodeDecode;
 
 	namespace DradeZa.PDFTypes.Filters.JBIG2.Segments
 	{

@@ -1,5 +1,4 @@
 using System;
-using DradeZa.PDFTypes.Filters.JBIG2.EncodeDecode;
 using DradeZa.PDFTypes.Filters.JBIG2.Decoders.Region;
 
 	namespace DradeZa.PDFTypes.Filters.JBIG2.Segments
