@@ -98,8 +98,8 @@ namespace Mirilix.Core.Utilities
         {
             // Runs before the constructor so the first icons are fetched with visual styles
             // already enabled.
-            Application.EnableVisualStyles();
-            Application.DoEvents();
+            System.Windows.Forms.Application.EnableVisualStyles();
+            System.Windows.Forms.Application.DoEvents();
             // Replaces the localized defaults with the real folder names, e.g. a Desktop path of
             // C:\Users\x\Desktop gives "Desktop".
             STR_DESKTOP = System.IO.Path.GetFileName(Environment.GetFolderPath(Environment.SpecialFolder.Desktop));

@@ -401,13 +401,13 @@ namespace Mirilix.Core.Utilities.MediaFoundation
             // twice, so hidden previews do not take touch or wheel input.
             if (this.Visible) {
                 if (!m_bHasFilter) {
-                    Application.AddMessageFilter(this);
+                    System.Windows.Forms.Application.AddMessageFilter(this);
                     m_bHasFilter = true;
                 }
             }
             else {
                 if (m_bHasFilter) {
-                    Application.RemoveMessageFilter(this);
+                    System.Windows.Forms.Application.RemoveMessageFilter(this);
                     m_bHasFilter = false;
                 }
             }
@@ -417,7 +417,7 @@ namespace Mirilix.Core.Utilities.MediaFoundation
 		{
             // The filter is removed on every dispose path, so the application no longer holds a
             // reference to this panel once it is disposed.
-            Application.RemoveMessageFilter(this);
+            System.Windows.Forms.Application.RemoveMessageFilter(this);
 
 			if (m_oCamera != null)
 			{

@@ -103,7 +103,7 @@ namespace Mirilix.Core.Utilities.PathResolvers
 				// during this loop.
 				while (!oProcess.WaitForExit(25))
 				{
-					Application.DoEvents();
+					System.Windows.Forms.Application.DoEvents();
 				}
 
 				return oProcess.ExitCode;
