@@ -1,5 +1,4 @@
 using Mirilix.PostScript.Support;
-using Mirilix.PostScript.Operators;
 using Mirilix.PostScript.PSTypes;
 
 namespace Mirilix.PostScript.Dictionaries

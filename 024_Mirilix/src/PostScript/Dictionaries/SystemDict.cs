@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using Mirilix.PostScript.PSTypes;
-using Mirilix.PostScript.Support.Encodings;
+using static Mirilix.PostScript.Support.Encodings;
 
 namespace Mirilix.PostScript.Dictionaries
 {

@@ -1,4 +1,3 @@
-using Mirilix.PostScript.Exceptions;
 
 namespace Mirilix.PostScript.Streams
 {

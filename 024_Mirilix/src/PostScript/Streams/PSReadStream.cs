@@ -1,6 +1,5 @@
 using System.IO;
 using System.Text;
-using Mirilix.PostScript.Exceptions;
 using Mirilix.PostScript.PSTypes;
 
 namespace Mirilix.PostScript.Streams

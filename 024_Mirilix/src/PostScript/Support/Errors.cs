@@ -1,5 +1,3 @@
-using Mirilix.PostScript.Exceptions;
-using Mirilix.PostScript.Operators;
 using Mirilix.PostScript.PSTypes;
 using Mirilix.PostScript.Streams;
 

@@ -1,0 +1,45 @@
+using System.IO;
+using System.Text;
+using Mirilix.PostScript;
+using Mirilix.PostScript.PSTypes;
+using Xunit;
+
+namespace Mirilix.Tests.Fonts
+{
+    public class CMapTests
+    {
+        const string ToUnicode =
+            "/CIDInit /ProcSet findresource begin\n12 dict begin\nbegincmap\n" +
+            "/CIDSystemInfo << /Registry (Adobe) /Ordering (UCS) /Supplement 0 >> def\n" +
+            "/CMapName /Adobe-Identity-UCS def\n/CMapType 2 def\n" +
+            "1 begincodespacerange\n<0000> <FFFF>\nendcodespacerange\n" +
+            "2 beginbfchar\n<0003> <0020>\n<0024> <0041>\nendbfchar\n" +
+            "1 beginbfrange\n<0044> <0046> <0061>\nendbfrange\n" +
+            "endcmap\nCMapName currentdict /CMap defineresource pop\nend\nend\n";
+
+        [Fact]
+        public void LoadsAToUnicodeCMapAsThePdfEngineDoes()
+        {
+            var ps = new PSInterpreter();
+            ps.CMap = true;
+            var dict = ps.LoadCmap(null, new MemoryStream(Encoding.ASCII.GetBytes(ToUnicode)), "Adobe-Identity-UCS");
+
+            Assert.NotNull(dict);
+            Assert.Equal(2, ((PSNumber)dict["CMapType"]).ValueInt);
+            var space = (PSArray)((PSArray)dict["codespacerange"])[0];
+            Assert.Equal(2, ((PSString)space[0]).Length);
+
+            // bfchar and each code of a bfrange come out as (code, unicode text) pairs.
+            var bf = (PSArray)dict["bflookupchar"];
+            var found = new System.Collections.Generic.Dictionary<int, string>();
+            for (int i = 0; i < bf.Count; i++)
+            {
+                var pair = (PSArray)bf[i];
+                found[((PSNumber)pair[0]).ValueInt] = ((PSString)pair[1]).Decoded;
+            }
+            Assert.Equal(" ", found[3]);
+            Assert.Equal("A", found[0x24]);
+            Assert.Equal("c", found[0x46]);
+        }
+    }
+}

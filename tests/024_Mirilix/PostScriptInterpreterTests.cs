@@ -1,0 +1,62 @@
+using System;
+using System.IO;
+using System.Text;
+using Mirilix.PostScript;
+using Mirilix.PostScript.PSTypes;
+using Mirilix.PostScript.Streams;
+using Xunit;
+
+namespace Mirilix.Tests.Fonts
+{
+    public class PostScriptInterpreterTests
+    {
+        static double PopNumber(PSInterpreter ps)
+        {
+            var n = Assert.IsType<PSNumber>(ps.Pop());
+            return n.ValueDouble;
+        }
+
+        [Fact]
+        public void RunsAProgramAndLeavesItsResultOnTheStack()
+        {
+            var ps = new PSInterpreter();
+            // Programs end with a line break, as font and CMap programs do: the tokenizer drops a
+            // token that the end of the stream cuts off (see the report).
+            ps.Run("/sq { dup mul } def 3 4 add sq 2 sub\n", true);
+            Assert.Equal(47.0, PopNumber(ps));
+
+            ps.Run("1 2 lt { 10 } { 20 } ifelse 0 1 4 { add } for\n", true);
+            Assert.Equal(20.0, PopNumber(ps));
+        }
+
+        [Fact]
+        public void RunsAPdfCalculatorFunctionOnInputsPushedByTheCaller()
+        {
+            // As a PDF Type 4 function is run: parse once, then push inputs and run per call.
+            var ps = new PSInterpreter();
+            var code = new PSReadStream(new MemoryStream(Encoding.ASCII.GetBytes("{ 2 mul exch 1 add }")));
+            var objs = ps.ParseFunction4Commands(code);
+
+            ps.Push(new PSNumber(5.0));
+            ps.Push(new PSNumber(3.0));
+            ps.RunFunction4Commands(objs);
+            Assert.Equal(6.0, PopNumber(ps));
+            Assert.Equal(6.0, PopNumber(ps));
+        }
+
+        [Fact]
+        public void BadOperandsAndUnderflowFailButUnknownNamesAreSkipped()
+        {
+            var ps = new PSInterpreter();
+            var ex = Assert.ThrowsAny<Exception>(() => ps.Run("(text) 1 add\n", true));
+            Assert.Contains("add", ex.Message);
+
+            ps = new PSInterpreter();
+            Assert.Throws<InvalidOperationException>(() => ps.Run("pop\n", true));
+
+            ps = new PSInterpreter();
+            ps.Run("1 2 nosuchoperator add\n", true);
+            Assert.Equal(3.0, PopNumber(ps));
+        }
+    }
+}
