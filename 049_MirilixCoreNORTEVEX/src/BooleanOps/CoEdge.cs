@@ -1,5 +1,4 @@
 using System;
-using Mirilix.Core.SharedUtilities.Utilities;
 
 namespace Mirilix.Core.NORTEVEX.BooleanOps
 {

@@ -1,5 +1,4 @@
 using Mirilix.Core.NORTEVEX.U3D.Blocks;
-using Mirilix.Core.NORTEVEX.U3D.Blocks.U3D_Core;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -79,7 +78,7 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps
         /// <summary>
         /// Initializes a new instance of the <see cref="Context"/> class with the given MeshFaceContent.
         /// </summary>
-        public Context(U3DExtTypes.U3DBaseFace[] pFaces, BBVector3[] pVerts, BBVector3[] normalArray, BBColor4[] diffuseArray, BBColor4[] specularArray, U3DExtTypes.U3DTextureCoord[] textArray)
+        public Context(U3D.Blocks.U3DExtTypes.U3DBaseFace[] pFaces, BBVector3[] pVerts, BBVector3[] normalArray, BBColor4[] diffuseArray, BBColor4[] specularArray, U3D.Blocks.U3DExtTypes.U3DTextureCoord[] textArray)
         {
             var bb = BBBoundingBox.FromPoints(pVerts);
             var maxval = BBVector3.Maximize(BBVector3.Abs(bb.Minimum), BBVector3.Abs(bb.Maximum));
@@ -481,7 +480,7 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps
             }
         }
 
-        private static void CombineIdenticalVertices(IEnumerable<BBVector3> pPositions, IEnumerable<U3DExtTypes.U3DBaseFace> pFaces, out Dictionary<BBVector3, int> pCombinedPositions)
+        private static void CombineIdenticalVertices(IEnumerable<BBVector3> pPositions, IEnumerable<U3D.Blocks.U3DExtTypes.U3DBaseFace> pFaces, out Dictionary<BBVector3, int> pCombinedPositions)
         {
             Dictionary<int, int> pIndexTranslator;
             CombineIdenticalVertices(pPositions, out pCombinedPositions, out pIndexTranslator);
@@ -601,7 +600,7 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps
             }
         }
 
-        private static void ClusterVectors(BBVector3[] pVerts, U3DExtTypes.U3DBaseFace[] pFaces, double pEpsilon, out List<BBVector3> pClusteredPositions)
+        private static void ClusterVectors(BBVector3[] pVerts, U3D.Blocks.U3DExtTypes.U3DBaseFace[] pFaces, double pEpsilon, out List<BBVector3> pClusteredPositions)
         {
             Dictionary<BBVector3, int> uniqueVertices;
             CombineIdenticalVertices(pVerts, pFaces, out uniqueVertices);
@@ -725,7 +724,7 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps
             }
         }
 
-        public static void Subtract(List<U3DExtTypes.U3DShadingDescription> pShadingDescriptions, ref U3DExtTypes.U3DBaseFace[] faces, ref BBVector3[] vertexArray, ref BBVector3[] normalArray, ref BBColor4[] diffuseArray, ref BBColor4[] specularArray, ref U3DExtTypes.U3DTextureCoord[] textArray, IEnumerable<BBPlane> pCrossSections)
+        public static void Subtract(List<U3D.Blocks.U3DExtTypes.U3DShadingDescription> pShadingDescriptions, ref U3D.Blocks.U3DExtTypes.U3DBaseFace[] faces, ref BBVector3[] vertexArray, ref BBVector3[] normalArray, ref BBColor4[] diffuseArray, ref BBColor4[] specularArray, ref U3D.Blocks.U3DExtTypes.U3DTextureCoord[] textArray, IEnumerable<BBPlane> pCrossSections)
         {
             var bbContext = new Context(faces, vertexArray, normalArray, diffuseArray, specularArray, textArray);
 
@@ -735,12 +734,12 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps
                 }
             }
 
-            var finalTextArray = new List<U3DExtTypes.U3DTextureCoord>();
+            var finalTextArray = new List<U3D.Blocks.U3DExtTypes.U3DTextureCoord>();
             var finalNormalArray = new List<BBVector3>();
             var finalDiffuseArray = new List<BBColor4>();
             var finalSpecularArray = new List<BBColor4>();
             var finalVertexArray = new List<BBVector3>(bbContext.Vertices.Count());
-            var finalFaces = new List<U3DExtTypes.U3DBaseFace>();
+            var finalFaces = new List<U3D.Blocks.U3DExtTypes.U3DBaseFace>();
             foreach (var p in bbContext.Polyhedra)
             {
                 var meshPolyhedron = p as MeshPolyhedron;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Mirilix.Core.SharedUtilities.Utilities;
 
 namespace Mirilix.Core.NORTEVEX.BooleanOps
 {

@@ -150,6 +150,7 @@ namespace Mirilix.Core.NORTEVEX.Meshing
         protected ParameterizedLoopSet m_oLoopSet;
         protected string m_sName;
         public static double TwoPI = Math.PI * 2.0;
+        public static double HalfPI = Math.PI / 2.0;
 
         #region "Public Properties"
         public ParameterizedLoopSet LoopSet { get { return m_oLoopSet; } }

@@ -494,6 +494,16 @@ namespace Mirilix.Core.NORTEVEX.Meshing
             }
         }
 
+        void AddCompressedIsoSphere(PRCIsoSphere pSphere, int pShaderIndex)
+        {
+            List<List<int>> curvePoints = new List<List<int>>(1);
+            curvePoints.Add(pSphere.Boundary.GetPoints(this));
+            // The iso sphere's first trim curve is a circle around the sphere's center with the sphere's radius.
+            var circle = pSphere.Boundary.FirstTrimCurve as PRCCompressedCircle;
+            SphereBuilder builder = new SphereBuilder(circle.Center, circle.Radius.Length(), pSphere.Shell.CyrariaData.Context.Tolerance, pSphere.Boundary.OrientationSurfaceWithShell);
+            builder.AddToMesh(this, curvePoints, pShaderIndex);
+        }
+
         void AddCompressedIsoCone(PRCIsoCone pCone, int pShaderIndex)
         {
             List<int> boundary = pCone.Boundary.GetPoints(this);
@@ -509,7 +519,7 @@ namespace Mirilix.Core.NORTEVEX.Meshing
 
             // Only the first trim loop sets the plane frame. Every loop is still passed to the
             // builder.
-            PRCTopoLoop trimLoop = pPlane.Boundary.TrimLoops[0];
+            PRCAnaFaceTrimLoop trimLoop = pPlane.Boundary.TrimLoops[0];
             List<BBVector3> trimmingPoints = trimLoop.GetPoints();
             BBVector3 planeNormal = pPlane.Normal;
             BBVector3 planeStart = trimmingPoints[0];
@@ -646,11 +656,11 @@ namespace Mirilix.Core.NORTEVEX.Meshing
             bool orientation = true;
             // Opposite and Unknown both start as false. An open shell then flips the result, so
             // for example Same in an open shell gives false.
-            if (pFaceInShell.Orientation == PRCFaceInShell.Intern.Opposite)
+            if (pFaceInShell.Orientation == 0)
             {
                 orientation = false;
             }
-            if (pFaceInShell.Orientation == PRCFaceInShell.Intern.Unknown)
+            if (pFaceInShell.Orientation == 2)
             {
                 orientation = false;
                 Logging.MsgSilent("Uknown Face Orientation");
@@ -674,29 +684,29 @@ namespace Mirilix.Core.NORTEVEX.Meshing
             // triangles.
             switch (pSurface.Type)
             {
-                case (PRCEntityType.PRCSurfacePlane):
+                case (86):
                     AddSurfacePlane(pSurface as PRCSurfacePlane, pAttributeIndex, pOutwardFacingNormals, pTrimmingFace);
                     break;
-                case (PRCEntityType.PRCSurfaceCone):
+                case (81):
                     AddSurfaceCone(pSurface as PRCSurfaceCone, pAttributeIndex, pOutwardFacingNormals, pTrimmingFace);
                     break;
-                case (PRCEntityType.PRCSurfaceCylinder):
+                case (82):
                     AddSurfaceCylinder(pSurface as PRCSurfaceCylinder, pAttributeIndex, pOutwardFacingNormals, pTrimmingFace);
                     break;
-                case (PRCEntityType.PRCSurfaceSphere):
+                case (88):
                     AddSurfaceSphere(pSurface as PRCSurfaceSphere, pAttributeIndex, pOutwardFacingNormals, pTrimmingFace);
                     break;
-                case (PRCEntityType.PRCSurfaceTorus):
+                case (92):
                     AddSurfaceTorus(pSurface as PRCSurfaceTorus, pAttributeIndex, pOutwardFacingNormals, pTrimmingFace);
                     break;
-                case (PRCEntityType.PRCSurfaceNURBS):
+                case (80):
                     AddSurfaceNURBS(pSurface as PRCSurfaceNURBS, pAttributeIndex, pOutwardFacingNormals, pTrimmingFace);
                     break;
-                case (PRCEntityType.PRCSurfaceRuled):
-                case (PRCEntityType.PRCSurfaceGeneralSwungByCurve):
-                case (PRCEntityType.PRCSurfaceOffset):
-                case (PRCEntityType.PRCSurfaceGeneralSwungByPoint):
-                case (PRCEntityType.PRCSurfaceBlend01):
+                case (87):
+                case (89):
+                case (84):
+                case (90):
+                case (77):
                     break;
             }
         }
@@ -722,7 +732,7 @@ namespace Mirilix.Core.NORTEVEX.Meshing
         void AddSurfaceCone(PRCSurfaceCone pCone, int pAttributeIndex, bool pOutwardFacingNormals, PRCTopoFace pTrimmingFace)
         {
             double fTolerance = pTrimmingFace.Tolerance;
-            int uiGranularity = pTrimmingFace.Shell.Connex.CyrariaData.Context.Grandularity;
+            double uiGranularity = pTrimmingFace.Shell.Connex.CyrariaData.Context.Grandularity;
             ConeBuilder builder = new ConeBuilder(pCone.SemiAngle, pTrimmingFace, pOutwardFacingNormals, false);
 
             List<List<int>> curvePoints = pTrimmingFace.GetLoopPoints(this);

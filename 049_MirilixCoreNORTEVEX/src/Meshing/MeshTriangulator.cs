@@ -150,8 +150,8 @@ namespace Mirilix.Core.NORTEVEX.Meshing
 
             // The candidate triangles share the new diagonal newA-newB; each keeps one end of the
             // current shared edge.
-            Triangle newOne = new Triangle(pFlipEdge.StartIndex, newA, newB, m_oVertices);
-            Triangle newTwo = new Triangle(pFlipEdge.EndIndex, newA, newB , m_oVertices );
+            Triangle newOne = new Triangle(pFlipEdge.StartIndex, newA, newB, m_oVertices, null, null);
+            Triangle newTwo = new Triangle(pFlipEdge.EndIndex, newA, newB , m_oVertices, null, null);
 
             double dev1 = GetNormalDeviation(one);
             double dev2 = GetNormalDeviation(two);
@@ -177,8 +177,8 @@ namespace Mirilix.Core.NORTEVEX.Meshing
 
             double threshold = 0.06;
 
-            Triangle newOne = new Triangle(pFlipEdge.StartIndex, newA, newB, m_oVertices);
-            Triangle newTwo = new Triangle(pFlipEdge.EndIndex, newA, newB, m_oVertices);
+            Triangle newOne = new Triangle(pFlipEdge.StartIndex, newA, newB, m_oVertices, null, null);
+            Triangle newTwo = new Triangle(pFlipEdge.EndIndex, newA, newB, m_oVertices, null, null);
 
             double dev1 = one.GetXDeviation(m_oVertices);
             double dev2 = two.GetXDeviation(m_oVertices);
@@ -201,8 +201,8 @@ namespace Mirilix.Core.NORTEVEX.Meshing
 
             double threshold = 0.06;
 
-            Triangle newOne = new Triangle(pFlipEdge.StartIndex, newA, newB, m_oVertices);
-            Triangle newTwo = new Triangle(pFlipEdge.EndIndex, newA, newB, m_oVertices);
+            Triangle newOne = new Triangle(pFlipEdge.StartIndex, newA, newB, m_oVertices, null, null);
+            Triangle newTwo = new Triangle(pFlipEdge.EndIndex, newA, newB, m_oVertices, null, null);
 
             double dev1 = one.GetYDeviation(m_oVertices);
             double dev2 = two.GetYDeviation(m_oVertices);
@@ -220,8 +220,8 @@ namespace Mirilix.Core.NORTEVEX.Meshing
 
             double threshold = 0.06;
 
-            Triangle newOne = new Triangle(pFlipEdge.StartIndex, newA, newB, m_oVertices);
-            Triangle newTwo = new Triangle(pFlipEdge.EndIndex, newA, newB, m_oVertices);
+            Triangle newOne = new Triangle(pFlipEdge.StartIndex, newA, newB, m_oVertices, null, null);
+            Triangle newTwo = new Triangle(pFlipEdge.EndIndex, newA, newB, m_oVertices, null, null);
 
             // Each triangle's cost is its X spread plus its Y spread, so the 0.06 threshold
             // applies to that sum rather than to each axis.

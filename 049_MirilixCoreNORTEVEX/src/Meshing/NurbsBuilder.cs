@@ -582,7 +582,7 @@ public class NurbsBuilder : MeshBuilder
                 BBVector2 nP1 = GetNormalizedUV(p1);
                 BBVector2 nP2 = GetNormalizedUV(p2);
 
-                List<AAdaptiveSurfaceEvaluator<BBVector2, BBVector3>.SurfacePoint> NearbySurfacePoints =
+                HashSet<AAdaptiveSurfaceEvaluator<BBVector2, BBVector3>.SurfacePoint> NearbySurfacePoints =
                     vertexTreeRoot.GetPoints((p1+p2)/2, (p1 - p2).Length() * 1.05);
                 foreach (AAdaptiveSurfaceEvaluator<BBVector2, BBVector3>.SurfacePoint surfacePoint in NearbySurfacePoints )
                 {

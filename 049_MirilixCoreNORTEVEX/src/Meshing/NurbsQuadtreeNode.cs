@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Mirilix.Core.NORTEVEX.Geometry;
 
 namespace Mirilix.Core.NORTEVEX.Meshing
 {

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
-using Mirilix.Core.NORTEVEX.Geometry;
 #endregion
 
 namespace Mirilix.Core.NORTEVEX.Meshing

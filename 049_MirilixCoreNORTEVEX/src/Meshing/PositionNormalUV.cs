@@ -1,4 +1,3 @@
-using Mirilix.Core.NORTEVEX.Geometry;
 
 namespace Mirilix.Core.NORTEVEX.Meshing
 {

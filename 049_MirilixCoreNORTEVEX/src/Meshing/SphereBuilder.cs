@@ -99,7 +99,7 @@ namespace Mirilix.Core.NORTEVEX.Meshing
 
 			if (!pIncreasingValues)
 			{
-				MathUtil.Swap(ref poleMin, ref poleMax);
+				(poleMin, poleMax) = (poleMax, poleMin);
 				localX = -localX;
 			}
 			var curve = PRCCompressedCircle.CreateHalfCircle(vCenter, poleMin, poleMax, localX, midPointOfCutout, m_fTolerance);

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using UVVector = Mirilix.Core.NORTEVEX.BBVector2;
-using XYZVector = Mirilix.Core.NORTEVEX.BBVector3;
+using BBVector3 = Mirilix.Core.NORTEVEX.BBVector3;
 using Mirilix.Core.NORTEVEX.PRC.Types.Surface;
 using Mirilix.Core.NORTEVEX.PRC.Types.Topology;
 namespace Mirilix.Core.NORTEVEX.Meshing
@@ -23,15 +23,15 @@ namespace Mirilix.Core.NORTEVEX.Meshing
         /// </summary>
         public static Stopwatch timer = new Stopwatch();
         public static int BuildCount = 0;
-        private XYZVector m_oCenter;
-        private XYZVector m_oMajorRadius;
-        private XYZVector m_oMinorRadius;
+        private BBVector3 m_oCenter;
+        private BBVector3 m_oMajorRadius;
+        private BBVector3 m_oMinorRadius;
         private double m_fMajorRadius;
         private double m_fMinorRadius;
-        private XYZVector m_oNormal;
-        public List<XYZVector> interiorCircle;
-        public List<XYZVector> closingCircle;
-        public TorusBuilder(XYZVector pCenter, XYZVector pNormal, double pMajorRadius, double pMinorRadius, double pTolerance,
+        private BBVector3 m_oNormal;
+        public List<BBVector3> interiorCircle;
+        public List<BBVector3> closingCircle;
+        public TorusBuilder(BBVector3 pCenter, BBVector3 pNormal, double pMajorRadius, double pMinorRadius, double pTolerance,
             bool pOutwardFacingNormals = true, bool pOuterLoopFirst = false)
             : base(true, true, false, pOutwardFacingNormals, pOuterLoopFirst, true, MeshTriangulator.FlipMode.TORUS_MODE,
                   pTolerance)
@@ -43,15 +43,15 @@ namespace Mirilix.Core.NORTEVEX.Meshing
             m_fMinorRadius = pMinorRadius;
             // Any unit vector perpendicular to the axis will do as the u = 0 direction; crossing
             // with the x axis gives zero only when the normal lies along x, so y is tried next.
-            m_oMajorRadius = XYZVector.Cross(m_oNormal, new XYZVector(1, 0, 0));
+            m_oMajorRadius = BBVector3.Cross(m_oNormal, new BBVector3(1, 0, 0));
             if (m_oMajorRadius.LengthSquared() == 0)
-                m_oMajorRadius = XYZVector.Cross(m_oNormal, new XYZVector(0, 1, 0));
+                m_oMajorRadius = BBVector3.Cross(m_oNormal, new BBVector3(0, 1, 0));
             m_oMajorRadius.Normalize();
             // The minor reference direction is the axis itself, so v = 0 sits on the top of the
             // tube, where the offset is +normal * minor radius.
             m_oMinorRadius = m_oNormal;
         }
-        public TorusBuilder(XYZVector pCenter, XYZVector pMajorRadius, XYZVector pMinorRadius, double pTolerance,
+        public TorusBuilder(BBVector3 pCenter, BBVector3 pMajorRadius, BBVector3 pMinorRadius, double pTolerance,
             bool pOutwardFacingNormals = true, bool pOuterLoopFirst = false)
             : base(true, true, false, pOutwardFacingNormals, pOuterLoopFirst, true, MeshTriangulator.FlipMode.TORUS_MODE,
                   pTolerance)
@@ -59,7 +59,7 @@ namespace Mirilix.Core.NORTEVEX.Meshing
             // The dot product is taken before either vector is normalized, so the 1 - 1e-5 limit
             // only means "colinear" when both radii are near unit length; with lengths 3 and 1
             // even a 30 degree angle gives about 2.6 and throws.
-            if (Math.Abs(XYZVector.Dot(pMajorRadius, pMinorRadius)) > 1 - 1e-5)
+            if (Math.Abs(BBVector3.Dot(pMajorRadius, pMinorRadius)) > 1 - 1e-5)
                 throw new Exception("can't make torus because radii are colinear");
             m_oCenter = pCenter;
             m_oMajorRadius = pMajorRadius;
@@ -71,8 +71,8 @@ namespace Mirilix.Core.NORTEVEX.Meshing
             // Crossing twice takes out whatever part of the minor direction lies along the major
             // one, so the normal comes out perpendicular to the major radius even if the inputs
             // are not orthogonal.
-            XYZVector odd = XYZVector.Cross(m_oMinorRadius, m_oMajorRadius);
-            m_oNormal = XYZVector.Cross(m_oMajorRadius, odd);
+            BBVector3 odd = BBVector3.Cross(m_oMinorRadius, m_oMajorRadius);
+            m_oNormal = BBVector3.Cross(m_oMajorRadius, odd);
             m_oNormal.Normalize();
         }
         public TorusBuilder(PRCAnaTorus pTorus) : base(true, true, false, pTorus.Boundary.OrientationSurfaceWithShell,
@@ -88,7 +88,7 @@ namespace Mirilix.Core.NORTEVEX.Meshing
             m_oCenter = pTorus.Center.Position;
             // The order minor x major sets which way the axis points, and so the sense in which u
             // increases.
-            m_oNormal = XYZVector.Cross(m_oMinorRadius, m_oMajorRadius);
+            m_oNormal = BBVector3.Cross(m_oMinorRadius, m_oMajorRadius);
             m_oNormal.Normalize();
         }
         public TorusBuilder(PRCIsoTorus pTorus) : base(true, true, 
@@ -112,14 +112,14 @@ namespace Mirilix.Core.NORTEVEX.Meshing
             m_oNormal.Normalize();
             // Projects the side circle's center onto the main circle's axis line; the torus center
             // is the point on that line at the side circle's height.
-            m_oCenter = mainloop.Center + mainloop.Normal * XYZVector.Dot(mainloop.Normal, sideloop.Center - mainloop.Center);
+            m_oCenter = mainloop.Center + mainloop.Normal * BBVector3.Dot(mainloop.Normal, sideloop.Center - mainloop.Center);
             // The major radius is the distance from the axis to the tube center; the minor radius
             // is the length of the side circle's radius vector.
             m_fMajorRadius = (sideloop.Center - m_oCenter).Length();
             m_fMinorRadius = sideloop.Radius.Length();
-            m_oMajorRadius = XYZVector.Cross(m_oNormal, new XYZVector(1, 0, 0));
+            m_oMajorRadius = BBVector3.Cross(m_oNormal, new BBVector3(1, 0, 0));
             if (m_oMajorRadius.LengthSquared() == 0)
-                m_oMajorRadius = XYZVector.Cross(m_oNormal, new XYZVector(0, 1, 0));
+                m_oMajorRadius = BBVector3.Cross(m_oNormal, new BBVector3(0, 1, 0));
             m_oMajorRadius.Normalize();
             m_oMinorRadius = m_oNormal;
         }
@@ -145,11 +145,11 @@ namespace Mirilix.Core.NORTEVEX.Meshing
             PRCSurfaceTorus torus = pTrimmingFace.Surface as PRCSurfaceTorus;
             // The surface's local frame puts the center at the origin, the axis along local z and
             // u = 0 along local x.
-            m_oCenter = torus.Transform.TransformVector(XYZVector.Zero);
-            m_oNormal = torus.Transform.Transformation.RotateVector(new XYZVector(0, 0, 1));
+            m_oCenter = torus.Transform.TransformVector(BBVector3.Zero);
+            m_oNormal = torus.Transform.Transformation.RotateVector(new BBVector3(0, 0, 1));
             m_fMajorRadius = pMajorRadius;
             m_fMinorRadius = pMinorRadius;
-            m_oMajorRadius = torus.Transform.Transformation.RotateVector(new XYZVector(1, 0, 0));
+            m_oMajorRadius = torus.Transform.Transformation.RotateVector(new BBVector3(1, 0, 0));
             m_oMinorRadius = m_oNormal;
         }
 
@@ -193,9 +193,9 @@ namespace Mirilix.Core.NORTEVEX.Meshing
 
             // A full tube cross-section at u = 0; each sample on it supplies one v value for a
             // ring of constant v taken around the whole major circle.
-            List<XYZVector> BoundingCircle = PRCCompressedCircle.CreateFullCircle(m_oCenter + m_oMajorRadius * m_fMajorRadius,
+            List<BBVector3> BoundingCircle = PRCCompressedCircle.CreateFullCircle(m_oCenter + m_oMajorRadius * m_fMajorRadius,
                                                                 m_oNormal * m_fMinorRadius,
-                                                                XYZVector.Cross(m_oMajorRadius, m_oNormal), m_fTolerance).GetPointsAdaptive(m_fTolerance, false);
+                                                                BBVector3.Cross(m_oMajorRadius, m_oNormal), m_fTolerance).GetPointsAdaptive(m_fTolerance, false);
 
             List<PositionNormalUV> uv_space_circle = new List<PositionNormalUV>(BoundingCircle.Count);
 
@@ -257,7 +257,7 @@ namespace Mirilix.Core.NORTEVEX.Meshing
 
             // This is the tube-plane direction at angle u, the tangent of the major circle there;
             // its sign sets which way the cross-section is walked.
-            XYZVector workingVector = XYZVector.RotateAxisAngle(XYZVector.Cross(m_oNormal, m_oMajorRadius),
+            BBVector3 workingVector = BBVector3.RotateAxisAngle(BBVector3.Cross(m_oNormal, m_oMajorRadius),
                                                                 m_oNormal, constant_U);
             workingVector.Normalize();
 
@@ -268,12 +268,12 @@ namespace Mirilix.Core.NORTEVEX.Meshing
 
             // Center of the tube cross-section at angle u: the major radius vector turned u about
             // the axis.
-            XYZVector center = m_oCenter + XYZVector.RotateAxisAngle(m_oMajorRadius * m_fMajorRadius,
+            BBVector3 center = m_oCenter + BBVector3.RotateAxisAngle(m_oMajorRadius * m_fMajorRadius,
                                                                      m_oNormal, constant_U);
 
-            XYZVector rad0 = m_oNormal * m_fMinorRadius;
+            BBVector3 rad0 = m_oNormal * m_fMinorRadius;
 
-            List<XYZVector> points = PRCCompressedCircle.CreateFullCircle(center, rad0, workingVector, m_fTolerance).GetPointsAdaptive(m_fTolerance, false);
+            List<BBVector3> points = PRCCompressedCircle.CreateFullCircle(center, rad0, workingVector, m_fTolerance).GetPointsAdaptive(m_fTolerance, false);
 
             // The offset (0, startV) is passed so the converted v values follow on from the edge's
             // start instead of wrapping at the seam.
@@ -294,18 +294,18 @@ namespace Mirilix.Core.NORTEVEX.Meshing
             // A circle of constant v lies in a plane perpendicular to the axis; this axis
             // direction is the second radius direction passed to CreateFullCircle, and its sign
             // sets which way around the circle the points run.
-            XYZVector rad1working = m_oNormal;
+            BBVector3 rad1working = m_oNormal;
 
             if (!pIncreasingValues)
                 rad1working = -rad1working;
 
             // The circle's height comes from cos v and its radius from R - r*sin v; for example R
             // = 5, r = 1, v = pi/2 gives height 0 and radius 4, which is the inner equator.
-            XYZVector center = m_oCenter + m_oNormal * m_fMinorRadius * Math.Cos(constant_V);
+            BBVector3 center = m_oCenter + m_oNormal * m_fMinorRadius * Math.Cos(constant_V);
 
-            XYZVector rad0 = m_oMajorRadius * (m_fMajorRadius - m_fMinorRadius * Math.Sin(constant_V));
+            BBVector3 rad0 = m_oMajorRadius * (m_fMajorRadius - m_fMinorRadius * Math.Sin(constant_V));
 
-            List<XYZVector> points = PRCCompressedCircle.CreateFullCircle(center, rad0, rad1working, m_fTolerance).GetPointsAdaptive(m_fTolerance, false);
+            List<BBVector3> points = PRCCompressedCircle.CreateFullCircle(center, rad0, rad1working, m_fTolerance).GetPointsAdaptive(m_fTolerance, false);
 
             var pnuvs = m_oLoopSet.ConvertPoints(points, false, new UVVector(startU, 0));
 
@@ -355,18 +355,18 @@ namespace Mirilix.Core.NORTEVEX.Meshing
         #endregion
         #region Helper methods
 
-        public override XYZVector GetNormal(XYZVector pPoint)
+        public override BBVector3 GetNormal(BBVector3 pPoint)
         {
             // Removing the axis component leaves the direction from the center toward the point,
             // in the torus plane.
-            XYZVector toPoint = pPoint - m_oCenter;
-            XYZVector projectVector = m_oNormal * XYZVector.Dot(m_oNormal, toPoint);
-            XYZVector toRadius = pPoint - projectVector - m_oCenter;
+            BBVector3 toPoint = pPoint - m_oCenter;
+            BBVector3 projectVector = m_oNormal * BBVector3.Dot(m_oNormal, toPoint);
+            BBVector3 toRadius = pPoint - projectVector - m_oCenter;
             toRadius.Normalize();
 
             // The nearest tube center; the normal runs from it to the point.
-            XYZVector center = m_oCenter + toRadius * m_fMajorRadius;
-            XYZVector final = pPoint - center;
+            BBVector3 center = m_oCenter + toRadius * m_fMajorRadius;
+            BBVector3 final = pPoint - center;
 
 
             //we check if the minorradius < majorradius just-- note this should be an invariant
@@ -394,24 +394,24 @@ namespace Mirilix.Core.NORTEVEX.Meshing
                 }
             }
 
-            XYZVector trueNormal = final;
+            BBVector3 trueNormal = final;
             trueNormal.Normalize();
 
             // With inward normals requested, the same vector is returned flipped.
             return OutwardFacingNormals ? trueNormal : -trueNormal;
         }
 
-        public override XYZVector GetNormal(UVVector pUV)
+        public override BBVector3 GetNormal(UVVector pUV)
         {
             // The normal depends only on the angles: the axis turned v about the tube tangent,
             // then u about the axis, with no radii involved.
-            XYZVector ret = m_oNormal;
+            BBVector3 ret = m_oNormal;
 
             //y determines the magnitude of the rotation
-            ret = XYZVector.RotateAxisAngle(ret, XYZVector.Cross(m_oMajorRadius, m_oNormal), pUV.Y);
+            ret = BBVector3.RotateAxisAngle(ret, BBVector3.Cross(m_oMajorRadius, m_oNormal), pUV.Y);
 
             //x determines the direction of the rotation
-            return XYZVector.RotateAxisAngle((OutwardFacingNormals ? ret : -ret), m_oNormal, pUV.X);
+            return BBVector3.RotateAxisAngle((OutwardFacingNormals ? ret : -ret), m_oNormal, pUV.X);
         }
 
         /// <summary>
@@ -422,18 +422,18 @@ namespace Mirilix.Core.NORTEVEX.Meshing
         /// </summary>
         /// <param name="pUV"></param>
         /// <returns></returns>
-        public override XYZVector ConvertFromUV(UVVector pUV)
+        public override BBVector3 ConvertFromUV(UVVector pUV)
         {
             // Matches GetNormal(UVVector): the offset r*normal is turned v about the tangent, R
             // along the major direction is added, and the sum is turned u about the axis. At uv
             // (0,0) the result is center + R*major + r*normal.
-            XYZVector rad1 = m_oNormal * m_fMinorRadius;
-            XYZVector axis = XYZVector.Cross(m_oMajorRadius, m_oNormal);
+            BBVector3 rad1 = m_oNormal * m_fMinorRadius;
+            BBVector3 axis = BBVector3.Cross(m_oMajorRadius, m_oNormal);
             axis.Normalize();
 
-            rad1 = XYZVector.RotateAxisAngle(rad1, axis, pUV.Y);
+            rad1 = BBVector3.RotateAxisAngle(rad1, axis, pUV.Y);
             rad1 = rad1 + m_oMajorRadius * m_fMajorRadius;
-            rad1 = XYZVector.RotateAxisAngle(rad1, m_oNormal, pUV.X);
+            rad1 = BBVector3.RotateAxisAngle(rad1, m_oNormal, pUV.X);
 
             return m_oCenter + rad1;
         }
@@ -452,20 +452,20 @@ namespace Mirilix.Core.NORTEVEX.Meshing
         /// </summary>
         /// <param name="pPoint">Point in 3d space</param>
         /// <returns></returns>
-        public override PositionNormalUV ConvertToUV(XYZVector pPoint)
+        public override PositionNormalUV ConvertToUV(BBVector3 pPoint)
         {
             PositionNormalUV ret = new PositionNormalUV(MeshInfo);
             ret.Position = pPoint;
 
-            XYZVector toPoint = pPoint - m_oCenter;
-            XYZVector projectVector = m_oNormal * XYZVector.Dot(m_oNormal, toPoint);
-            XYZVector toRadius = pPoint - projectVector - m_oCenter;
-            XYZVector nonNormalizedToRadius = toRadius;
+            BBVector3 toPoint = pPoint - m_oCenter;
+            BBVector3 projectVector = m_oNormal * BBVector3.Dot(m_oNormal, toPoint);
+            BBVector3 toRadius = pPoint - projectVector - m_oCenter;
+            BBVector3 nonNormalizedToRadius = toRadius;
             toRadius.Normalize();
 
-            XYZVector center = m_oCenter + toRadius * m_fMajorRadius;
-            XYZVector final = pPoint - center;
-            double cos = XYZVector.Dot(toRadius, m_oMajorRadius);
+            BBVector3 center = m_oCenter + toRadius * m_fMajorRadius;
+            BBVector3 final = pPoint - center;
+            double cos = BBVector3.Dot(toRadius, m_oMajorRadius);
 
             double angle0;
 
@@ -509,16 +509,16 @@ namespace Mirilix.Core.NORTEVEX.Meshing
 
             // Acos only covers 0 to pi; the sign of the cross product with the axis says which
             // half-turn the point is in, and that half is mapped onto pi to 2*pi.
-            if (XYZVector.Dot(XYZVector.Cross(toRadius, m_oMajorRadius), m_oNormal) > .0000001)
+            if (BBVector3.Dot(BBVector3.Cross(toRadius, m_oMajorRadius), m_oNormal) > .0000001)
             {
                 angle0 = MeshBuilder.TwoPI - angle0;
             }
 
-            XYZVector trueNormal = OutwardFacingNormals ? final : -final;
+            BBVector3 trueNormal = OutwardFacingNormals ? final : -final;
             trueNormal.Normalize();
             ret.Normal = trueNormal;
 
-            cos = XYZVector.Dot(final.Normalized(), m_oNormal);
+            cos = BBVector3.Dot(final.Normalized(), m_oNormal);
             double angle1;
 
             if (cos >= 0.99999999)
@@ -556,9 +556,9 @@ namespace Mirilix.Core.NORTEVEX.Meshing
         {
             // The same v = 0 to 2*pi cross-section at u = 0 as the full-torus path, used here as
             // the seam along which interior rays are cast.
-            List<XYZVector> BoundingCircle = PRCCompressedCircle.CreateFullCircle(m_oCenter + m_oMajorRadius * m_fMajorRadius,
+            List<BBVector3> BoundingCircle = PRCCompressedCircle.CreateFullCircle(m_oCenter + m_oMajorRadius * m_fMajorRadius,
                                 m_oNormal * m_fMinorRadius,
-                                XYZVector.Cross(m_oMajorRadius, m_oNormal), m_fTolerance).GetPointsAdaptive(m_fTolerance, false);
+                                BBVector3.Cross(m_oMajorRadius, m_oNormal), m_fTolerance).GetPointsAdaptive(m_fTolerance, false);
 
             List<PositionNormalUV> closingCircle = m_oLoopSet.ConvertPoints(BoundingCircle, true, BBVector2.Zero);
             // The closing sample repeats the first point, so it is dropped to avoid a duplicate in

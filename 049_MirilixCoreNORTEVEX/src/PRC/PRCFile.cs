@@ -1,4 +1,4 @@
-using Mirilix.Core.SharedUtilities.IO;
+using Mirilix.Core.Utilities.IO;
 using System.IO;
 
 using Mirilix.Core.NORTEVEX.PRC.Content;
@@ -260,7 +260,7 @@ namespace Mirilix.Core.NORTEVEX.PRC
 			this.FileHeader = new PRCFileHeader(this, pOutputFileStructureDescriptions, pOutputFileStructureData.Length, pModelFileCompressedData.Length, this.FileHeader);
 
 			// Write the new PRC file
-			var fileSource = this._fileSourceFactory.Create(@"C:\Coyote\PRCout\" + pFilename, isDirectory: false);
+			var fileSource = this._fileSourceFactory.Create(@"C:\Coyote\PRCout\" + pFilename);
 			PRCWriter pOutWriter3 = new PRCWriter(fileSource.OpenFile(BBFileMode.OpenOrCreate, BBFileAccess.Write, BBFileShare.Read));
 
 			this.FileHeader.Write(pOutWriter3);

@@ -118,7 +118,7 @@ namespace Mirilix.Core.NORTEVEX.PRC
 
         public PRCReader(Stream pStream)
         {
-            m_oBinaryReader = new BinaryReader(pStream.ToBBMemoryStream(), Encoding.UTF8);
+            m_oBinaryReader = new BinaryReader(Mirilix.Core.Utilities.IO.BBMemoryStream.ToBBMemoryStream(pStream), Encoding.UTF8);
 
             // Starting graphics state, returned by ReadGraphicContext if the first context says
             // "same graphics". -1 marks no layer or line style, and 65535 sets all 16 behaviour

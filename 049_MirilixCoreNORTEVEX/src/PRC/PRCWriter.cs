@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Text;
 
-using Mirilix.Core.NORTEVEX.PRC.Content.Tessellation;
 using Mirilix.Core.NORTEVEX.PRC.Types;
 using Mirilix.Core.NORTEVEX.PRC.Types.Double;
 
@@ -338,9 +337,9 @@ namespace Mirilix.Core.NORTEVEX.PRC
 			// Finds the first table entry with the same exponent, then moves through the known
 			// constants after it looking for an exact match of the magnitude.
 			pomIndex = GetCofdoeIndex(pomCofdoe);
-			while (PRCReader.acofdoe[pomIndex].Type == PRCCodageOfFrequentDoubleOrExponent.PRCCodageOfFrequentDoubleOrExponentType.CONNUE)
+			while (PRCReader.acofdoeReader[pomIndex].Type == 0)
 			{
-				pomD = PRCReader.acofdoe[pomIndex].u2uod.Value;
+				pomD = PRCReader.acofdoeReader[pomIndex].u2uod.Value;
 				if (Math.Abs(pValue) == pomD)
 				{
 					break;
@@ -348,7 +347,7 @@ namespace Mirilix.Core.NORTEVEX.PRC
 				pomIndex += 1;
 			}
 
-			PRCCodageOfFrequentDoubleOrExponent codage = PRCReader.acofdoe[pomIndex];
+			PRCCodageOfFrequentDoubleOrExponent codage = PRCReader.acofdoeReader[pomIndex];
 			// Writes the entry's code, most significant bit first, using exactly NumberOfBits
 			// bits.
 			for (int bitMask = (1 << codage.NumberOfBits - 1); bitMask >= 1; bitMask >>= 1)
@@ -363,7 +362,7 @@ namespace Mirilix.Core.NORTEVEX.PRC
 			}
 
 			WriteBoolean(dblInfo.IsNegative);
-			if (codage.Type == PRCCodageOfFrequentDoubleOrExponent.PRCCodageOfFrequentDoubleOrExponentType.CONNUE)
+			if (codage.Type == 0)
 			{
 				return;
 			}
@@ -453,7 +452,7 @@ namespace Mirilix.Core.NORTEVEX.PRC
 		{
 			for (int i = 0; i < 2077; i++)
 			{
-				var codage = PRCReader.acofdoe[i];
+				var codage = PRCReader.acofdoeReader[i];
 				if (GetExponent(codage.u2uod.Value) == GetExponent(pCofdoe.u2uod.Value))
 				{
 					return i;

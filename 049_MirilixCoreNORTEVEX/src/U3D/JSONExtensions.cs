@@ -59,7 +59,7 @@ namespace Mirilix.Core.NORTEVEX.U3D
         /// Writes a bare array with no property name, so the caller must already be inside an array
         /// or after a property name.
         /// </summary>
-        public static void WriteTexCoordValue(this JsonTextWriter writer, U3DExtTypes.U3DTextureCoord texCoord)
+        public static void WriteTexCoordValue(this JsonTextWriter writer, Blocks.U3DExtTypes.U3DTextureCoord texCoord)
         {
             writer.WriteStartArray();
             writer.WriteValue(texCoord.U);

@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using Mirilix.Core.NORTEVEX.U3D.Blocks;
-using Mirilix.Core.SharedUtilities.IO;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.GUI;
 using Mirilix.Core.Utilities.IO;
@@ -164,7 +163,7 @@ namespace Mirilix.Core.NORTEVEX.U3D
 
         public void WriteToFile(String pFileName)
         {
-            var fileStream = _fileSourceFactory.Create(pFileName).OpenFile();
+            var fileStream = _fileSourceFactory.Create(pFileName).OpenFile(BBFileMode.Create);
             m_oBinaryWriter = new BinaryWriter(fileStream, Encoding.UTF8);
             Serialize();
             m_oBinaryWriter.Dispose();
@@ -176,7 +175,7 @@ namespace Mirilix.Core.NORTEVEX.U3D
         /// </summary>
         public void WriteToFile(String pFileName, IProgressCallback callback, double overallProgress, double incrementValue = 0)
         {
-            var fileStream = _fileSourceFactory.Create(pFileName).OpenFile();
+            var fileStream = _fileSourceFactory.Create(pFileName).OpenFile(BBFileMode.Create);
             m_oBinaryWriter = new BinaryWriter(fileStream, Encoding.UTF8);
             Serialize(callback, incrementValue);
             m_oBinaryWriter.Dispose();

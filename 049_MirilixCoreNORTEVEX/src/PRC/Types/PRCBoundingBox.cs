@@ -1,4 +1,3 @@
-using Mirilix.Core.NORTEVEX.PRC.Content.Tessellation;
 
 namespace Mirilix.Core.NORTEVEX.PRC.Types
 {

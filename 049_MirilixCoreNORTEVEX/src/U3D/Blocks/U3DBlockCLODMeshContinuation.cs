@@ -41,7 +41,7 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks
         public U3DBlockCLODMeshContinuation(U3DFile pU3DFile, uint pType, IU3DReader pU3DReader) : base(pU3DFile, pType, pU3DReader) { }
 
         public U3DBlockCLODMeshContinuation(U3DBlockCLODMesh clodMesh, string name, BBVector3[] positions, BBVector3[] normals,
-            U3DBaseFace[] baseFaces, BBColor4[] diffuseColors, BBColor4[] specularColors, U3DTextureCoord[] textureCoords) : base(BLOCK_CLOD_BASE_MESH_CONTINUATION)
+            U3DBaseFace[] baseFaces, BBColor4[] diffuseColors, BBColor4[] specularColors, U3DTextureCoord[] textureCoords) : base(BLOCK_CLOD_Mesh_Generator2)
         {
             this.m_oU3DFile = clodMesh.File;
             this.CLODMesh = clodMesh;
@@ -49,7 +49,7 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks
             this.SetContent(positions, normals, baseFaces, diffuseColors, specularColors, textureCoords);
         }
 
-        public U3DBlockCLODMeshContinuation(U3DBlockCLODMesh clodMesh, JObject obj) : base(BLOCK_CLOD_BASE_MESH_CONTINUATION)
+        public U3DBlockCLODMeshContinuation(U3DBlockCLODMesh clodMesh, JObject obj) : base(BLOCK_CLOD_Mesh_Generator2)
         {
             m_oU3DFile = clodMesh.File;
             CLODMesh = clodMesh;
@@ -226,7 +226,7 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks
             writer.WriteEndArray(); writer.Formatting = Formatting.Indented;
 
             writer.WritePropertyName("Faces"); writer.Formatting = Formatting.None; writer.WriteStartArray();
-            U3DBaseFace[] array = MeshData.CurrentBaseFaces;;
+            U3DBaseFace[] array = MeshData.CurrentBaseFaces.ToArray();;
             foreach (U3DBaseFace f in array)
             {
                 f.ToJSON(writer, CLODMesh.MeshDescription);

@@ -221,7 +221,7 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks
                                                                                              splitPosition,
                                                                                              curPosition),
                                                                             U3DNewFacePositionInfo.ThridPositionType
-                                                                                                  .ExistingPosition,
+                                                                                                  .Global,
                                                                            curPosition);
                     faceIndexMap[faceIndex] = (uint)(baseFaces.Length - 1 - (facesAdded++));
                     splitPositionFaces.Remove(faceIndex);

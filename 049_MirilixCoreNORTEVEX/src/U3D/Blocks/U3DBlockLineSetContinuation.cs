@@ -320,7 +320,7 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks
             }
 
             var scale = (1f / (float)iConnCount);
-            oPredColor = BBColor4.Scale(oPredColor, scale);
+            oPredColor = BBColor4.Multiply(oPredColor, scale);
             #endregion
 
             return oPredColor;

@@ -66,12 +66,12 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks
         }
 
         /// <summary>U3DBlockModifierChain Constructor</summary>
-        public U3DBlockModifierChain() : base(U3DBlock.BLOCK_Modifier_Chain)
+        public U3DBlockModifierChain() : base(U3DBlock.BLOCK_MODIFIER_CHAIN)
         {
             ;
         }
 
-        public U3DBlockModifierChain(string name) : base(U3DBlock.BLOCK_Modifier_Chain)
+        public U3DBlockModifierChain(string name) : base(U3DBlock.BLOCK_MODIFIER_CHAIN)
         {
             this.Name = name;
         }

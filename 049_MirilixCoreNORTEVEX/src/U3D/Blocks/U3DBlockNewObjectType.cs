@@ -83,7 +83,7 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks
             ;
         }
         
-        public U3DBlockNewObjectType(U3DFile pFile): base(U3DBlock.BLOCK_NewObjectType)
+        public U3DBlockNewObjectType(U3DFile pFile): base(U3DBlock.BLOCK_NEW_OBJECT_TYPE)
         {
             this.m_oU3DFile = pFile;
         }

@@ -28,7 +28,7 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks
             }
         }
 
-        public U3DBlockPointSetContinuation(U3DBlockPointSet pPointSet, string pName, BBVector3[] positions, BBColor4[] diffuseColors) : base(U3DBlock.BLOCK_Point_Set_Continuation)
+        public U3DBlockPointSetContinuation(U3DBlockPointSet pPointSet, string pName, BBVector3[] positions, BBColor4[] diffuseColors) : base(U3DBlock.BLOCK_Point_Set2)
         {
             this.PointSet = pPointSet;
             this.Name = pName;

@@ -11,7 +11,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.ASM
         public uint RootProductOccurrenceIndex { get; set; }
 
 
-        public PRCFileStructureInternalData() : base(PRCToken.PRC_TYPE_ASM_FileStructureInternalData, false) { }
+        public PRCFileStructureInternalData() : base(302u, false) { }
 
         /// <summary>
         /// Used when building a new file; the next free ID comes from the file, so create this
@@ -28,8 +28,8 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.ASM
         {
             // Returns null on a type mismatch after the token has already been consumed, so the
             // reader is not rewound.
-            uint id = prcReader.ReadUnsignedInteger("FileStructureInternalData(" + PRCToken.PRC_TYPE_ASM_FileStructureInternalData + ")");
-            if (id != PRCToken.PRC_TYPE_ASM_FileStructureInternalData)
+            uint id = prcReader.ReadUnsignedInteger("FileStructureInternalData(" + 302u + ")");
+            if (id != 302u)
             {
                 return null;
             }
@@ -50,7 +50,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.ASM
 
         internal void Write(PRCWriter pWriter)
         {
-            pWriter.WriteUnsignedInteger(PRCToken.PRC_TYPE_ASM_FileStructureInternalData);
+            pWriter.WriteUnsignedInteger(302u);
             ContentPRCBase.Write(pWriter, IsReferenceable);
             pWriter.WriteUnsignedInteger(NextAvailableIndex);
             pWriter.WriteUnsignedInteger(RootProductOccurrenceIndex);

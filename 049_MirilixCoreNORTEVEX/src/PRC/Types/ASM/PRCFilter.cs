@@ -101,7 +101,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.ASM
     public class PRCFilter : PRCDataType
     {
         // Name: PRC_TYPE_ASM_CProFilter
-        public Content.PRCContentPRCBase ContentPRCBase { get; private set; }
+        public PRCContentPRCBase ContentPRCBase { get; private set; }
         public PRCContentLayerFilterItems LayerFilter { get; private set; }
         public PRCContentEntityFilterItems EntityFilter { get; private set; }
         public PRCUserData UserData { get; private set; }
@@ -123,7 +123,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.ASM
         internal static PRCFilter Read(PRCReader prcReader)
         {
             uint type = prcReader.ReadUnsignedInteger("FilterType");
-            if (type != PRCToken.PRC_TYPE_ASM_CProFilter)
+            if (type != 312u)
             {
                 return null;
             }
@@ -132,7 +132,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.ASM
                 prcReader.Indent("Filter");
                 PRCFilter retVal = new PRCFilter();
 
-                retVal.ContentPRCBase = Content.PRCContentPRCBase.Read(prcReader, retVal.IsReferenceable, retVal);
+                retVal.ContentPRCBase = PRCContentPRCBase.Read(prcReader, retVal.IsReferenceable, retVal);
 
                 // Field order here, with IsActive before the layer and entity filters, must match
                 // Write exactly.
@@ -147,7 +147,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.ASM
 
         internal void Write(PRCWriter pWriter)
         {
-            pWriter.WriteUnsignedInteger(PRCToken.PRC_TYPE_ASM_CProFilter);
+            pWriter.WriteUnsignedInteger(312u);
             // All parts must be set, as Read does; a default-constructed filter throws here.
             ContentPRCBase.Write(pWriter, IsReferenceable);
             pWriter.WriteBoolean(IsActive);

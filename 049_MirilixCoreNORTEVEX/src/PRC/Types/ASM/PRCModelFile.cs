@@ -41,7 +41,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.ASM
 
         internal void Write(PRCWriter pWriter)
         {
-            pWriter.WriteUnsignedInteger(PRCToken.PRC_TYPE_ASM_ModelFile_301);
+            pWriter.WriteUnsignedInteger(301u);
             Base.Write(pWriter, false);
             pWriter.WriteBoolean(HasUnitsFromCADFile);
 
@@ -71,7 +71,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.ASM
         internal static PRCModelFile Read(PRCReader prcReader, PRCFile pFile)
         {
             uint id = prcReader.ReadUnsignedInteger("TypeModelFile");
-            if (id != PRCToken.PRC_TYPE_ASM_ModelFile_301)
+            if (id != 301u)
             {
                 return null;
             }

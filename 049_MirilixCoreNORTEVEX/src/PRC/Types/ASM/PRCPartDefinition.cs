@@ -18,7 +18,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.ASM
         public List<PRCMarkupView> Views { get; private set; }
         public PRCUserData UserData { get; private set; }
 
-        public PRCPartDefinition() : base(PRCToken.PRC_TYPE_ASM_PartDefinition, true)
+        public PRCPartDefinition() : base(311u, true)
         {
             ContentPRCBaseWithGraphics = null;
             BoundingBox = null;
@@ -29,7 +29,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.ASM
         public static PRCPartDefinition Read(PRCReader prcReader, PRCFileStructure pFileStructure)
         {
             uint id = prcReader.ReadUnsignedInteger();
-            if (id != PRCToken.PRC_TYPE_ASM_PartDefinition)
+            if (id != 311u)
             {
                 return null;
             }
@@ -38,7 +38,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.ASM
             PRCPartDefinition retVal = new PRCPartDefinition();
             retVal.FileStructure = pFileStructure;
 
-            retVal.ContentPRCBaseWithGraphics = Content.PRCContentPRCBaseWithGraphics.Read(prcReader, retVal.IsReferenceable, retVal);
+            retVal.ContentPRCBaseWithGraphics = PRCContentPRCBaseWithGraphics.Read(prcReader, retVal.IsReferenceable, retVal);
 
             retVal.BoundingBox = PRCBoundingBox.Read(prcReader);
 
@@ -83,7 +83,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.ASM
 
         internal void Write(PRCWriter pWriter)
         {
-            pWriter.WriteUnsignedInteger(PRCToken.PRC_TYPE_ASM_PartDefinition);
+            pWriter.WriteUnsignedInteger(311u);
 
             ContentPRCBaseWithGraphics.Write(pWriter, IsReferenceable);
             BoundingBox.Write(pWriter);

@@ -7,10 +7,10 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.ASM
     public class PRCProductOccurrence : PRCDataType
     {
         // Name: PRC_TYPE_ASM_ProductOccurrence
-        public Content.PRCContentPRCBaseWithGraphics ContentPRCBaseWithGraphics { get; private set; }
-        public PRC.Content.PRCReferencesOfProductOccurrence ReferencesOfProductOccurrence { get; private set; }
+        public PRCContentPRCBaseWithGraphics ContentPRCBaseWithGraphics { get; private set; }
+        public PRCReferencesOfProductOccurrence ReferencesOfProductOccurrence { get; private set; }
         public byte Behaviour { get; private set; }
-        public PRC.Content.PRCProductInformation ProductInformation { get; private set; }
+        public PRCProductInformation ProductInformation { get; private set; }
 
         public bool HasLocation { get; private set; }
         public BBMatrix44 Location { get; private set; }
@@ -18,7 +18,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.ASM
         public uint ReferenceCount { get; private set; }
         public Misc.PRCEntityReference[] References { get; private set; }
 
-        public Markup.PRCMarkupData MarkupData { get; private set; }
+        public PRCMarkupData MarkupData { get; private set; }
 
         public uint ViewCount { get; private set; }
         public Markup.PRCMarkupView[] Views { get; private set; }
@@ -35,7 +35,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.ASM
 
         public Content.FileStructure.PRCFileStructureTree FileStructureTree { get; private set; }
 
-        public PRCProductOccurrence() : base(PRCToken.PRC_TYPE_ASM_ProductOccurrence, true)
+        public PRCProductOccurrence() : base(310u, true)
         {
             ContentPRCBaseWithGraphics = null;
             ReferencesOfProductOccurrence = null;
@@ -78,10 +78,10 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.ASM
             retVal.FileStructureTree = pFileStructureTree;
             retVal.FileStructure = pFileStructureTree.FileStructure;
 
-            retVal.ContentPRCBaseWithGraphics = Content.PRCContentPRCBaseWithGraphics.Read(prcReader, retVal.IsReferenceable, retVal);
-            retVal.ReferencesOfProductOccurrence = Content.PRCReferencesOfProductOccurrence.Read(prcReader);
+            retVal.ContentPRCBaseWithGraphics = PRCContentPRCBaseWithGraphics.Read(prcReader, retVal.IsReferenceable, retVal);
+            retVal.ReferencesOfProductOccurrence = PRCReferencesOfProductOccurrence.Read(prcReader);
             retVal.Behaviour = prcReader.ReadCharacter("Behavior");
-            retVal.ProductInformation = Content.PRCProductInformation.Read(prcReader);
+            retVal.ProductInformation = PRCProductInformation.Read(prcReader);
 
             retVal.HasLocation = prcReader.ReadBoolean("HasLocation");
             if (retVal.HasLocation)
@@ -113,7 +113,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.ASM
             }
             retVal.References = references.ToArray();
 
-            retVal.MarkupData = PRC.Types.Markup.PRCMarkupData.Read(prcReader);
+            retVal.MarkupData = PRCMarkupData.Read(prcReader);
 
             retVal.ViewCount = prcReader.ReadUnsignedInteger("ViewCount");
             var views = new List<PRC.Types.Markup.PRCMarkupView>();
@@ -154,7 +154,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.ASM
 
         internal void Write(PRCWriter pWriter)
         {
-            pWriter.WriteUnsignedInteger(PRCToken.PRC_TYPE_ASM_ProductOccurrence);
+            pWriter.WriteUnsignedInteger(310u);
 
             ContentPRCBaseWithGraphics.Write(pWriter, IsReferenceable);
             ReferencesOfProductOccurrence.Write(pWriter);

@@ -55,7 +55,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Curve
             if (pReadType)
             {
                 var type = prcReader.ReadUnsignedInteger();
-                if (type != PRCClassTypeId.PRC_TYPE_CRV_Blend02Boundary)
+                if (type != 12)
                 {
                     return null;
                 }

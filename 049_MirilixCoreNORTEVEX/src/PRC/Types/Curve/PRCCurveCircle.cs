@@ -25,7 +25,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Curve
             if (pReadType)
             {
                 var type = prcReader.ReadUnsignedInteger("crv circle type");
-                if (type != PRCClassTypeId.PRC_TYPE_CRV_Circle)
+                if (type != 14)
                 {
                     return null;
                 }

@@ -27,7 +27,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Curve
             if (pReadType)
             {
                 var type = prcReader.ReadUnsignedInteger("crv ellipse type");
-                if (type != PRCClassTypeId.PRC_TYPE_CRV_Ellipse)
+                if (type != 17)
                 {
                     return null;
                 }

@@ -102,7 +102,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Curve
             if (pReadType)
             {
                 var type = prcReader.ReadUnsignedInteger();
-                if (type != PRCClassTypeId.PRC_TYPE_CRV_Intersection)
+                if (type != 21)
                 {
                     return null;
                 }

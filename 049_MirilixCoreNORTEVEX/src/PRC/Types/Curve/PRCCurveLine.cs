@@ -19,7 +19,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Curve
             if (pReadType)
             {
                 var type = prcReader.ReadUnsignedInteger();
-                if (type != PRCClassTypeId.PRC_TYPE_CRV_Line)
+                if (type != 22)
                 {
                     return null;
                 }

@@ -1,13 +1,7 @@
-using Mirilix.Core.NORTEVEX.Geometry;
 using Mirilix.Core.NORTEVEX.Meshing;
-using Mirilix.Core.NORTEVEX.Meshing.Triangulation;
 using Mirilix.Core.NORTEVEX.PRC.Content.Data;
-using Mirilix.Core.NORTEVEX.PRC.Universal.Geometry;
-using Mirilix.Core.NORTEVEX.PRC.Types.Attribute;
 using Mirilix.Core.NORTEVEX.PRC.Types.Surface;
 using Mirilix.Core.NORTEVEX.PRC.Types.Topology.Faces;
-using Mirilix.Core.NORTEVEX.PRC.Types.Topology.Graphs;
-using Mirilix.Core.SharedUtilities.Helpers;
 using System;
 using System.Collections.Generic;
 using System.IO;

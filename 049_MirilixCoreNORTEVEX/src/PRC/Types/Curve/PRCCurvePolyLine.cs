@@ -16,11 +16,11 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Curve
         public BBVector3[] Points { get; private set; }
 
 
-        public PRCCurvePolyLine() : base(PRCToken.PRC_TYPE_CRV_PolyLine) { }
+        public PRCCurvePolyLine() : base(25u) { }
 
         internal static PRCCurvePolyLine Read(PRCReader prcReader, bool pReadType = true)
         {
-            if (pReadType && prcReader.ReadUnsignedInteger() != PRCToken.PRC_TYPE_CRV_PolyLine)
+            if (pReadType && prcReader.ReadUnsignedInteger() != 25u)
                 return null;
 
             prcReader.Indent("CurvePolyLine");

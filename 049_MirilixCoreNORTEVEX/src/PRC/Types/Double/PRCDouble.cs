@@ -15,6 +15,13 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Double
              i2 = u1;
              i = u2;
          }
+
+         public PRCDouble(double pValue)
+         {
+             i = 0;
+             i2 = 0;
+             Value = pValue;
+         }
         [FieldOffset(0)]
         public double Value;
 

@@ -48,5 +48,14 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Graphics
 		#endregion
 		#endregion
 		#endregion
-	}
+	
+        /// <summary>
+        /// This library's PRC writer does not serialize fill patterns; writing one is refused, as for the
+        /// other entity kinds it only reads.
+        /// </summary>
+        internal void Write(PRCWriter pWriter)
+        {
+            throw new System.NotSupportedException();
+        }
+    }
 }

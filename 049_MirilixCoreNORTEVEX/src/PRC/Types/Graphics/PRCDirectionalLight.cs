@@ -34,5 +34,10 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Graphics
 			return light;
 		}
 		#endregion
-	}
+	
+        internal override void Write(PRCWriter pWriter)
+        {
+            throw new System.NotSupportedException();
+        }
+    }
 }

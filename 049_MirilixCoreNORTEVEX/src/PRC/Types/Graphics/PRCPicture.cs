@@ -68,5 +68,14 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Graphics
 		#endregion
 		#endregion
 		#endregion
-	}
+	
+        /// <summary>
+        /// This library's PRC writer does not serialize pictures; writing one is refused, as for the
+        /// other entity kinds it only reads.
+        /// </summary>
+        internal void Write(PRCWriter pWriter)
+        {
+            throw new System.NotSupportedException();
+        }
+    }
 }

@@ -65,5 +65,10 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Graphics
         public double FallOffExponent { get; private set; }
 
         #endregion
+    
+        internal override void Write(PRCWriter pWriter)
+        {
+            throw new System.NotSupportedException();
+        }
     }
 }

@@ -62,5 +62,10 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Graphics
 
             return rObject;
         }
+    
+        internal override void Write(PRCWriter pWriter)
+        {
+            throw new System.NotSupportedException();
+        }
     }
 }

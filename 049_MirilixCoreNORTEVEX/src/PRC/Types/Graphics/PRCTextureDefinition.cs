@@ -215,5 +215,14 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Graphics
         public bool HasTextureTransformation { get; private set; }
         public PRCTextureTransformation TextureTransformation { get; private set; }
         #endregion
+    
+        /// <summary>
+        /// This library's PRC writer does not serialize texture definitions; writing one is refused, as for the
+        /// other entity kinds it only reads.
+        /// </summary>
+        internal void Write(PRCWriter pWriter)
+        {
+            throw new System.NotSupportedException();
+        }
     }
 }

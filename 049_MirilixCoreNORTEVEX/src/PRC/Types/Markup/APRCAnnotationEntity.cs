@@ -20,11 +20,11 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Markup
         {
             uint type = prcReader.ReadUnsignedInteger("AnnotationEntityType");
             switch (type) {
-                case PRCTypes.PRC_TYPE_MARKUP_ItemAnnotation:// 504
+                case 504u:// 504
                     return PRCAnnotationItem.Read(prcReader);
-                case PRCTypes.PRC_TYPE_MARKUP_Reference:// 506
+                case 506u:// 506
                     return PRCAnnotationReference.Read(prcReader);
-                case PRCTypes.PRC_TYPE_MARKUP_Set:// 505
+                case 505u:// 505
                     return PRCAnnotationSet.Read(prcReader);
                 default:
                     prcReader.WriteString("bad type");
@@ -35,6 +35,15 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Markup
         public string GetUniqueIdString()
         {
             return PRCDataType.GetUniqueIdString(FileStructure.FileStructureHeader.FileStructureID, Type, ContentPRCBaseWithGraphics.ContentPRCBase.PRCUniqueIdentifier);
+        }
+    
+        /// <summary>
+        /// This library's PRC writer does not serialize annotation entities; writing one is refused, as for the
+        /// other entity kinds it only reads.
+        /// </summary>
+        internal void Write(PRCWriter pWriter)
+        {
+            throw new System.NotSupportedException();
         }
     }
 }

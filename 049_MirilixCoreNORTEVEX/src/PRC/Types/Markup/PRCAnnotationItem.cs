@@ -7,7 +7,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Markup
         public PRCUserData UserData { get; private set; }
 
         public PRCAnnotationItem()
-            : base(PRCTypes.PRC_TYPE_MARKUP_ItemAnnotation)// 504
+            : base(504u)// 504
         {
             ItemId = null;
             UserData = null;

@@ -11,7 +11,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Markup
         public PRCUserData UserData { get; private set; }
 
         public PRCAnnotationReference()
-            : base(PRCTypes.PRC_TYPE_MARKUP_Reference)// 506
+            : base(506u)// 506
         {
             LinkedItemCount = 0;
             LinkedItems = null;

@@ -11,7 +11,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Markup
         public PRCUserData UserData { get; private set; }
 
         public PRCAnnotationSet()
-            : base(PRCTypes.PRC_TYPE_MARKUP_Set)// 505
+            : base(505u)// 505
         {
             EntityCount = 0;
             Entities = null;

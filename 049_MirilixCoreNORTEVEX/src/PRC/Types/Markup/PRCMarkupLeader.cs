@@ -13,7 +13,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Markup
         public PRCUserData UserData { get; private set; }
 
         public PRCMarkupLeader()
-            : base(PRCTypes.PRC_TYPE_MARKUP_Leader, true)// 503
+            : base(503u, true)// 503
         {
             ContentPRCBaseWithGraphics = null;
             FirstReference = null;
@@ -24,8 +24,8 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Markup
 
         internal static PRCMarkupLeader Read(PRCReader prcReader) 
         {
-            uint type = prcReader.ReadUnsignedInteger("MKPLeaderType(" + PRCTypes.PRC_TYPE_MARKUP_Leader + ")");
-            if (type != PRCTypes.PRC_TYPE_MARKUP_Leader/* 503 */)
+            uint type = prcReader.ReadUnsignedInteger("MKPLeaderType(" + 503u + ")");
+            if (type != 503u/* 503 */)
                 return null;
 
             PRCMarkupLeader newLeader = new PRCMarkupLeader();
@@ -37,7 +37,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Markup
             bool hassecond = prcReader.ReadBoolean("hassecond");
             if (hassecond) newLeader.SecondReference = Core.NORTEVEX.PRC.Types.Misc.PRCReferenceOnPRCBase.Read(prcReader, true);
             newLeader.TessIndex = prcReader.ReadUnsignedInteger("TessIndex");
-            newLeader.UserData = Markup.PRCUserData.Read(prcReader);
+            newLeader.UserData = PRCUserData.Read(prcReader);
 
             prcReader.Dedent("MarkupLeader");
             return newLeader;
@@ -45,7 +45,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Markup
 
         internal void Write(PRCWriter pWriter)
         {
-            pWriter.WriteUnsignedInteger((uint)PRCTypes.PRC_TYPE_MARKUP_Leader);// 503
+            pWriter.WriteUnsignedInteger((uint)503u);// 503
             ContentPRCBaseWithGraphics.Write(pWriter, IsReferenceable);
 
             bool hasfirst = FirstReference != null;

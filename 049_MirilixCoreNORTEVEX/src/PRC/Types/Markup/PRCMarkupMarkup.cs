@@ -23,7 +23,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Markup
         public PRCUserData UserData { get; private set; }
         
         public PRCMarkupMarkup()
-            : base((uint)PRCTypes.PRC_TYPE_MARKUP_Markup,/* 502,*/ true)
+            : base((uint)502u,/* 502,*/ true)
         {
             ContentPRCBaseWithGraphics = null;
             MarkupType = KEPRCMarkupTypeEnum.Unknown;
@@ -38,8 +38,8 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Markup
 
         internal static PRCMarkupMarkup Read(PRCReader prcReader)
         {
-            uint type = prcReader.ReadUnsignedInteger("MKPMarkupType(" + PRCTypes.PRC_TYPE_MARKUP_Markup /* 502 */ + ")");
-            if (type != (int)PRCTypes.PRC_TYPE_MARKUP_Markup /* 502 */)
+            uint type = prcReader.ReadUnsignedInteger("MKPMarkupType(" + 502u /* 502 */ + ")");
+            if (type != (int)502u /* 502 */)
                 return null;
 
             PRCMarkupMarkup newMarkup = new PRCMarkupMarkup();
@@ -71,7 +71,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Markup
 
         internal void Write(PRCWriter pWriter)
         {
-            pWriter.WriteUnsignedInteger((uint)PRCTypes.PRC_TYPE_MARKUP_Markup /* 502 */);
+            pWriter.WriteUnsignedInteger((uint)502u /* 502 */);
             ContentPRCBaseWithGraphics.Write(pWriter, IsReferenceable);
 
             pWriter.WriteUnsignedInteger((uint)MarkupType);

@@ -1,4 +1,3 @@
-using Mirilix.Core.Shared.ALGO;
 
 namespace Mirilix.Core.NORTEVEX.PRC.Types.Misc
 {
@@ -12,9 +11,9 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Misc
             uint nType = prcReader.ReadUnsignedInteger("TransformType");
             switch (nType)
             {
-                case APRCType.TRANSFORMATION_CARTESIAN:
+                case 202u:
                     return PRCCartesianTransformation.Read(prcReader, false);
-                case APRCType.TRANSFORMATION_GENERAL:
+                case 207u:
                     return PRCGeneralTransformation.Read(prcReader, false);
             }
 

@@ -10,7 +10,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Misc
         public String StringValue;
         public UInt32 UintValue;
         public Int32 IntValue;
-        public Double DoubleValue;
+        public double DoubleValue;
 
         public PRCAttributeEntry Title
         {

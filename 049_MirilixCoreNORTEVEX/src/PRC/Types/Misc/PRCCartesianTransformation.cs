@@ -1,4 +1,3 @@
-using Mirilix.Core.Shared.ALGO;
 
 namespace Mirilix.Core.NORTEVEX.PRC.Types.Misc
 {
@@ -6,14 +5,14 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Misc
     {
         public PRCTransformation Transform { get; private set; }
 
-        public PRCCartesianTransformation() : base(APRCType.TRANSFORMATION_CARTESIAN)
+        public PRCCartesianTransformation() : base(202u)
         {
 
         }
 
         public static PRCCartesianTransformation Read(PRCReader prcReader, bool pReadType = true)
         {
-            if(pReadType && APRCType.TRANSFORMATION_CARTESIAN !=  prcReader.ReadUnsignedInteger())
+            if(pReadType && 202u !=  prcReader.ReadUnsignedInteger())
                 return null;
             prcReader.Indent("CartesianTransformation");
             PRCCartesianTransformation retCT = new PRCCartesianTransformation();

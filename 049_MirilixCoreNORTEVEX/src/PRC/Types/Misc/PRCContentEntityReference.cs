@@ -21,7 +21,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Misc
         {
             prcReader.Indent("ContentEntityReference");
             PRCContentEntityReference newRef = new PRCContentEntityReference();
-            newRef.ContentPRCBaseWithGraphics = PRCContentPRCBaseWithGraphics.Read(prcReader, pIsReferenceable);
+            newRef.ContentPRCBaseWithGraphics = PRCContentPRCBaseWithGraphics.Read(prcReader, pIsReferenceable, null);
             newRef.LocalCoordSystemIndex = prcReader.ReadUnsignedInteger("LocalCoordSystemIndex");
             newRef.EntityExists = prcReader.ReadBoolean("EntityExists");
             if (newRef.EntityExists)

@@ -7,7 +7,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Misc
         public PRCContentEntityReference ContentEntityReference { get; private set; }
         public PRCUserData UserData { get; private set; }
 
-        public PRCEntityReference() : base(APRCType.MISC_ENTITYREFERENCE, true)
+        public PRCEntityReference() : base(203u, true)
         {
             ContentEntityReference = null;
             UserData = null;
@@ -15,7 +15,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Misc
 
         internal static PRCEntityReference Read (PRCReader prcReader)
         {
-            if(prcReader.ReadUnsignedInteger("entityReference") != APRCType.MISC_ENTITYREFERENCE)
+            if(prcReader.ReadUnsignedInteger("entityReference") != 203u)
                 return null;
             prcReader.Indent("EntityReference");
             PRCEntityReference newEntity = new PRCEntityReference();
@@ -27,7 +27,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Misc
 
         internal void Write(PRCWriter pWriter)
         {
-            pWriter.WriteUnsignedInteger(APRCType.MISC_ENTITYREFERENCE);
+            pWriter.WriteUnsignedInteger(203u);
             this.ContentEntityReference.Write(pWriter, this.IsReferenceable);
             this.UserData.Write(pWriter);
         }

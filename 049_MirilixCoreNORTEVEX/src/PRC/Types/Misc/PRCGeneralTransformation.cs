@@ -1,5 +1,4 @@
 using Mirilix.Core.NORTEVEX.PRC;
-using Mirilix.Core.Shared.ALGO;
 
 namespace Mirilix.Core.NORTEVEX.PRC.Types.Misc
 {
@@ -8,14 +7,14 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Misc
         public double[] values { get; private set; }
 
 
-        public PRCGeneralTransformation() : base(APRCType.TRANSFORMATION_GENERAL)
+        public PRCGeneralTransformation() : base(207u)
         {
             this.values = new double[16];
         }
 
         internal static PRCGeneralTransformation Read(PRCReader prcReader, bool pReadType = true)
         {
-            if (pReadType && APRCType.TRANSFORMATION_GENERAL != prcReader.ReadUnsignedInteger())
+            if (pReadType && 207u != prcReader.ReadUnsignedInteger())
                 return null;
             prcReader.Indent("GeneralTransformation");
             PRCGeneralTransformation retGT = new PRCGeneralTransformation();

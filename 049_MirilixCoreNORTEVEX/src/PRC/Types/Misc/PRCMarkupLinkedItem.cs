@@ -11,7 +11,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Misc
         public bool DoLeaderDelete { get; private set; }
         public PRCUserData UserData { get; private set; }
 
-        public PRCMarkupLinkedItem() : base(APRCType.MISC_MARKUP_MARKUPLINKEDITEM, false)
+        public PRCMarkupLinkedItem() : base(204u, false)
         {
             this.RemoteProductOccurrenceReference = null;
             this.DoMarkupShowHide = false;
@@ -22,7 +22,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Misc
 
         internal static PRCMarkupLinkedItem Read(PRCReader prcReader)
         {
-            if(prcReader.ReadUnsignedInteger("MISC_MarkupLinkedItem("+APRCType.MISC_MARKUP_MARKUPLINKEDITEM+")") != APRCType.MISC_MARKUP_MARKUPLINKEDITEM) 
+            if(prcReader.ReadUnsignedInteger("MISC_MarkupLinkedItem("+204u+")") != 204u) 
                 return null;
             prcReader.Indent("MarkupLinkedItem");
             PRCMarkupLinkedItem retItem = new PRCMarkupLinkedItem();
@@ -38,7 +38,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Misc
 
         internal void Write(PRCWriter pWriter)
         {
-            pWriter.WriteUnsignedInteger(APRCType.MISC_MARKUP_MARKUPLINKEDITEM);
+            pWriter.WriteUnsignedInteger(204u);
             this.RemoteProductOccurrenceReference.Write(pWriter);
             pWriter.WriteBoolean(this.DoMarkupShowHide);
             pWriter.WriteBoolean(this.DoMarkupDelete);

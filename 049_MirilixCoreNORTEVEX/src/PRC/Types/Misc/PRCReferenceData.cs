@@ -22,12 +22,12 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Misc
             PRCReferenceData newRef = new PRCReferenceData();
             prcReader.Indent("ReferenceData");
             uint nType = prcReader.ReadUnsignedInteger("Type");
-            newRef.IsTopoReference = (nType == APRCType.MISC_RI_REFERENCE_BASETOPOLOGY);
-            if (nType == APRCType.MISC_RI_REFERENCE_BASETOPOLOGY)
+            newRef.IsTopoReference = (nType == 206u);
+            if (nType == 206u)
             {
                 newRef.TopoReference = PRCReferenceOnTopology.Read(prcReader, false);
             }
-            else if (nType == APRCType.MISC_RI_REFERENCE_PRCBASE)
+            else if (nType == 205u)
             {
                 newRef.NonTopoReference = PRCReferenceOnPRCBase.Read(prcReader, false);
             }

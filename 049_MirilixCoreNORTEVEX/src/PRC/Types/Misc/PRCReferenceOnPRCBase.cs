@@ -9,7 +9,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Misc
         public PRCUniqueId TargetFileStructureId { get; private set; }
         public uint TargetEntityId { get; private set; }
 
-        public PRCReferenceOnPRCBase() : base(APRCType.MISC_RI_REFERENCE_PRCBASE, false)
+        public PRCReferenceOnPRCBase() : base(205u, false)
         {
             this.TargetEntityType = 0;
             this.InSameFileStructure = true;
@@ -19,7 +19,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Misc
 
         internal static PRCReferenceOnPRCBase Read(PRCReader prcReader, bool pReadType = true)
         {
-            if (pReadType && APRCType.MISC_RI_REFERENCE_PRCBASE != prcReader.ReadUnsignedInteger("ReferenceOnPRCBaseType("+APRCType.MISC_RI_REFERENCE_PRCBASE+")"))
+            if (pReadType && 205u != prcReader.ReadUnsignedInteger("ReferenceOnPRCBaseType("+205u+")"))
                 return null;
             prcReader.Indent("ReferenceOnPRCBase");
             PRCReferenceOnPRCBase retRef = new PRCReferenceOnPRCBase();
@@ -49,7 +49,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Misc
 
         internal void Write(PRCWriter pWriter)
         {
-            pWriter.WriteUnsignedInteger(APRCType.MISC_RI_REFERENCE_PRCBASE);
+            pWriter.WriteUnsignedInteger(205u);
             pWriter.WriteUnsignedInteger(this.TargetEntityType);
             pWriter.WriteBoolean(this.InSameFileStructure);
             if(!this.InSameFileStructure)

@@ -77,7 +77,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Misc
 
         internal static PRCReferenceOnTopology Read(PRCReader prcReader, bool pReadType = true)
         {
-            if(pReadType && APRCType.MISC_RI_REFERENCE_BASETOPOLOGY != prcReader.ReadUnsignedInteger())
+            if(pReadType && 206u != prcReader.ReadUnsignedInteger())
                 return null;
             PRCReferenceOnTopology retRef = new PRCReferenceOnTopology();
             prcReader.Indent("ReferenceOnTopology");
@@ -93,7 +93,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Misc
 
         internal void Write(PRCWriter pWriter)
         {
-            pWriter.WriteUnsignedInteger(APRCType.MISC_RI_REFERENCE_BASETOPOLOGY);
+            pWriter.WriteUnsignedInteger(206u);
             pWriter.WriteUnsignedInteger(this.TargetType);
             pWriter.WriteBoolean(this.HasBody);
             if(this.HasBody)

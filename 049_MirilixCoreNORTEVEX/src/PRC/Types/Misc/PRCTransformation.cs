@@ -296,5 +296,37 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Misc
 
             return newone;
         }
+    
+        /// <summary>
+        /// Writes the transformation in the form Read takes: the behaviour byte, the translation
+        /// (bit 0x1) when it is not zero, then the three axes as a general (non-orthogonal) frame
+        /// (bit 0x20) when the 3x3 part is not the identity.
+        /// </summary>
+        internal void Write(PRCWriter pWriter)
+        {
+            BBMatrix44 m = this.TransformMatrix;
+            BBVector3 translation = new BBVector3(m.M41, m.M42, m.M43);
+            BBVector3 x = new BBVector3(m.M11, m.M12, m.M13);
+            BBVector3 y = new BBVector3(m.M21, m.M22, m.M23);
+            BBVector3 z = new BBVector3(m.M31, m.M32, m.M33);
+            byte behavior = 0;
+            if (translation != new BBVector3(0, 0, 0))
+                behavior |= 0x1;
+            if (x != new BBVector3(1, 0, 0) || y != new BBVector3(0, 1, 0) || z != new BBVector3(0, 0, 1))
+                behavior |= 0x20;
+            pWriter.WriteCharacter((char)behavior);
+            if ((behavior & 0x1) != 0)
+            {
+                pWriter.WriteDouble(translation.X);
+                pWriter.WriteDouble(translation.Y);
+                pWriter.WriteDouble(translation.Z);
+            }
+            if ((behavior & 0x20) != 0)
+            {
+                pWriter.WritePoint3D(x);
+                pWriter.WritePoint3D(y);
+                pWriter.WritePoint3D(z);
+            }
+        }
     }
 }

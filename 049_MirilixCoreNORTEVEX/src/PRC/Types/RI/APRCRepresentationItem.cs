@@ -56,23 +56,23 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.RI
             var type = prcReader.ReadUnsignedInteger();
             switch (type)
             {
-                case (int)PRCDataTypes.RI_CYRARIA:
+                case (int)232:
                     return PRCCyrariaModel.Read(prcReader, pFileStructure, false);
-                case (int)PRCDataTypes.RI_CURVE:
+                case (int)233:
                     return PRCCurve.Read(prcReader, pFileStructure, false);
-                case (int)PRCDataTypes.RI_DIRECTION:
+                case (int)234:
                     return PRCDirection.Read(prcReader, false);
-                case (int)PRCDataTypes.RI_PLANE:
+                case (int)235:
                     return PRCPlane.Read(prcReader, false);
-                case (int)PRCDataTypes.RI_POINT_SET:
+                case (int)236:
                     return PRCPointSet.Read(prcReader, false);
-                case (int)PRCDataTypes.RI_POLY_CYRARIA_MODEL:
+                case (int)237:
                     return PRCPolyCyrariaModel.Read(prcReader, pFileStructure, false);
-                case (int)PRCDataTypes.RI_POLY_WIRE:
+                case (int)238:
                     return PRCPolyWire.Read(prcReader, false);
-                case (int)PRCDataTypes.RI_SET:
+                case (int)239:
                     return PRCSet.Read(prcReader, pFileStructure, false);
-                case (int)PRCDataTypes.RI_COORDINATE_SYSTEM:
+                case (int)240:
                     return PRCCoordinateSystem.Read(prcReader, false);
                 default:
                     prcReader.WriteString("unknown RepresentationItem type " + type);

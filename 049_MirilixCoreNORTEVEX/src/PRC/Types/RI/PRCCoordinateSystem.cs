@@ -1,6 +1,5 @@
 using Mirilix.Core.NORTEVEX.PRC;
 using Mirilix.Core.NORTEVEX.PRC.Types.Misc;
-using Mirilix.Core.Shared.ALGO;
 
 namespace Mirilix.Core.NORTEVEX.PRC.Types.RI
 {
@@ -33,5 +32,10 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.RI
             return this.Transformation.TransformMatrix;
         }
 
+    
+        internal override void Write(PRCWriter pWriter)
+        {
+            throw new System.NotSupportedException();
+        }
     }
 }

@@ -35,5 +35,10 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.RI
             prcReader.Dedent("Curve");
             return retCurve;
         }
+    
+        internal override void Write(PRCWriter pWriter)
+        {
+            throw new System.NotSupportedException();
+        }
     }
 }

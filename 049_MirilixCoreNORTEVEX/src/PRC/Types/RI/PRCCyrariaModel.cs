@@ -19,7 +19,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.RI
 
         // ctor
         public PRCCyrariaModel()
-            : base((int)PRCDataTypes.RI_CYRARIA)
+            : base((int)232)
         {
             // default values
             HasBody = false;
@@ -36,7 +36,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.RI
             if (pReadType)
             {
                 var type = prcReader.ReadUnsignedInteger();
-                if (type != (int)PRCDataTypes.RI_CYRARIA)
+                if (type != (int)232)
                 {
                     return null;
                 }
@@ -63,5 +63,10 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.RI
         }
 
         public static int m_iCyrariaCount = 0;
+    
+        internal override void Write(PRCWriter pWriter)
+        {
+            throw new System.NotSupportedException();
+        }
     }
 }

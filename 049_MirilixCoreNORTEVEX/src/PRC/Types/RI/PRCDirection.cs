@@ -1,5 +1,4 @@
 using Mirilix.Core.NORTEVEX.PRC;
-using Mirilix.Core.Shared.ALGO;
 
 namespace Mirilix.Core.NORTEVEX.PRC.Types.RI
 {
@@ -28,6 +27,11 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.RI
             retItem.Vector = prcReader.ReadPoint3D();
             retItem.UserData = PRCUserData.Read(prcReader);
             return retItem;
+        }
+    
+        internal override void Write(PRCWriter pWriter)
+        {
+            throw new System.NotSupportedException();
         }
     }
 }

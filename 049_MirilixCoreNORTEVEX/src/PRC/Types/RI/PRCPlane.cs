@@ -34,5 +34,10 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.RI
             prcReader.Dedent("PRCPlane");
             return retItem;
         }
+    
+        internal override void Write(PRCWriter pWriter)
+        {
+            throw new System.NotSupportedException();
+        }
     }
 }

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Mirilix.Core.NORTEVEX.PRC;
-using Mirilix.Core.Shared.ALGO;
 
 namespace Mirilix.Core.NORTEVEX.PRC.Types.RI
 {
@@ -30,6 +29,11 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.RI
             retItem.Points = points.ToArray();
             retItem.UserData = PRCUserData.Read(prcReader);
             return retItem;
+        }
+    
+        internal override void Write(PRCWriter pWriter)
+        {
+            throw new System.NotSupportedException();
         }
     }
 }

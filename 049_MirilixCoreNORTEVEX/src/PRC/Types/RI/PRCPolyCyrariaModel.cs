@@ -8,7 +8,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.RI
         public bool HasClosedTesselation { get; private set; }
         public PRCUserData UserData { get; private set; }
 
-        public PRCPolyCyrariaModel() : base(APRCType.REPITEM_POLYBREPMODEL)
+        public PRCPolyCyrariaModel() : base(237u)
         {
             this.HasClosedTesselation = false;
             this.UserData = null;
@@ -16,7 +16,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.RI
 
         internal static PRCPolyCyrariaModel Read(PRCReader prcReader, PRCFileStructure pFileStructure, bool pReadType = true)
         {
-            if (pReadType && APRCType.REPITEM_POLYBREPMODEL != prcReader.ReadUnsignedInteger())
+            if (pReadType && 237u != prcReader.ReadUnsignedInteger())
                 return null;
             prcReader.Indent("PolyCyrariaModel");
             PRCPolyCyrariaModel retPolyCyrariaModel = new PRCPolyCyrariaModel();
@@ -30,7 +30,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.RI
 
         internal override void Write(PRCWriter pWriter)
         {
-            pWriter.WriteUnsignedInteger(APRCType.REPITEM_POLYBREPMODEL);
+            pWriter.WriteUnsignedInteger(237u);
             this.WriteBase(pWriter);
             pWriter.WriteBoolean(this.HasClosedTesselation);
             this.UserData.Write(pWriter);

@@ -4,14 +4,14 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.RI
     {
         public PRCUserData UserData { get; private set; }
         
-        public PRCPolyWire() : base(APRCType.REPITEM_POLYWIRE)
+        public PRCPolyWire() : base(238u)
         {
             this.UserData = null;
         }
 
         internal static PRCPolyWire Read(PRCReader prcReader, bool pReadType = true)
         {
-            if (pReadType && APRCType.REPITEM_POLYWIRE != prcReader.ReadUnsignedInteger())
+            if (pReadType && 238u != prcReader.ReadUnsignedInteger())
                 return null;
             prcReader.Indent("PolyWire");
             PRCPolyWire retPolyWire = new PRCPolyWire();
@@ -23,7 +23,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.RI
 
         internal override void Write(PRCWriter pWriter)
         {
-            pWriter.WriteUnsignedInteger(APRCType.REPITEM_POLYWIRE);
+            pWriter.WriteUnsignedInteger(238u);
             this.WriteBase(pWriter);
             this.UserData.Write(pWriter);
         }

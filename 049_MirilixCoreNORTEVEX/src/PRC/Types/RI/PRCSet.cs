@@ -9,7 +9,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.RI
         public APRCRepresentationItem[] Items { get; private set; }
         public PRCUserData UserData { get; private set; }
 
-        public PRCSet() : base(APRCType.REPITEM_SET)
+        public PRCSet() : base(239u)
         {
             this.ItemCount = 0;
             this.Items = null;
@@ -18,7 +18,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.RI
 
         internal static PRCSet Read(PRCReader prcReader, PRCFileStructure pFileStructure, bool pReadType = true)
         {
-            if (pReadType && APRCType.REPITEM_SET != prcReader.ReadUnsignedInteger())
+            if (pReadType && 239u != prcReader.ReadUnsignedInteger())
                 return null;
             prcReader.Indent("Set");
             PRCSet retSet = new PRCSet();
@@ -34,6 +34,11 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.RI
             retSet.UserData = PRCUserData.Read(prcReader);
             prcReader.Dedent("Set");
             return retSet;
+        }
+    
+        internal override void Write(PRCWriter pWriter)
+        {
+            throw new System.NotSupportedException();
         }
     }
 }

@@ -1,6 +1,5 @@
 using Mirilix.Core.NORTEVEX.Meshing;
 using Mirilix.Core.NORTEVEX.PRC.Content.Data;
-using Mirilix.Core.NORTEVEX.PRC.Traversal;
 using Mirilix.Core.NORTEVEX.PRC.Types.Topology;
 using System;
 using System.Collections.Generic;
@@ -104,7 +103,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Surface
 
 		internal abstract void AddToMesh(MeshInformation pMeshInfo, int pShaderIndex, bool pOutwardFacingNormals, PRCTopoFace pTrimmingFace);
 
-		internal virtual List<PositionNormalUV> CreateInteriorPoints(LinkedList<LinkedList<int>> pIndexLoops, List<PositionNormalUV> pTotalPoints, ParameterizedLoops.ParameterizedLoopSet m_oLoopSet) {
+		internal virtual List<PositionNormalUV> CreateInteriorPoints(LinkedList<LinkedList<int>> pIndexLoops, List<PositionNormalUV> pTotalPoints, Meshing.ParameterizedLoops.ParameterizedLoopSet m_oLoopSet) {
 			throw new System.NotSupportedException();
 		}
 	}

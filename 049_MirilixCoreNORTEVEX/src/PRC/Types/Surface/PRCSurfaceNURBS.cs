@@ -5,7 +5,6 @@ using Mirilix.Core.NORTEVEX.PRC.Content.Data;
 using Mirilix.Core.NORTEVEX.PRC.Types.Curve;
 using Mirilix.Core.NORTEVEX.PRC.Types.Topology;
 using Mirilix.Core.NORTEVEX.PRC.Types.Topology.Faces;
-using Mirilix.Core.NORTEVEX.PRC.Types.Topology.Wires;
 
 namespace Mirilix.Core.NORTEVEX.PRC.Types.Surface
 {
@@ -284,12 +283,12 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Surface
         }
 
         public PRCSurfaceNURBS()
-            : base((uint) PRCEType.NURBSSurface)
+            : base((uint) 80u)
         {
         }
 
         public PRCSurfaceNURBS(uint degreeU, uint degreeV, PRCControlPointNURBS[,] controlPoints, uint controlPointCountU, uint controlPointCountV, double[] knotsU, double[] knotsV)
-            : base((uint)PRCEType.NURBSSurface)
+            : base((uint)80u)
         {
             DegreeU = degreeU;
             DegreeV = degreeV;
@@ -303,7 +302,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Surface
             PreEvaluateCArrays();
         }
 
-        public PRCSurfaceNURBS(PRCCompressedNurbs pCompNurbs) : base((uint)PRCEType.NURBSSurface)
+        public PRCSurfaceNURBS(PRCCompressedNurbs pCompNurbs) : base((uint)80u)
         {
             m_oCNURBS = pCompNurbs;
 
@@ -409,7 +408,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Surface
             if (pReadType)
             {
                 type = prcReader.ReadUnsignedInteger();
-                if (type != (uint)PRCEType.NURBSSurface)
+                if (type != (uint)80u)
                 {
                     return null;
                 }
@@ -804,7 +803,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Surface
 
             PRCControlPointNURBS result =
                 (TUtilde*denomSdear - SUtilde*denomTdear)/denomtodearsquare;
-            if (Double.IsNaN(result.X))
+            if (double.IsNaN(result.X))
             {
                 result.X = result.X;
             }

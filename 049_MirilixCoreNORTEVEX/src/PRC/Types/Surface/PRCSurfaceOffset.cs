@@ -80,5 +80,25 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Surface
         internal override void AddToMesh(MeshInformation pMeshInfo, int pShaderIndex, Boolean pOutwardFacingNormals, PRCTopoFace pTrimmingFace)
         {
         }
+    
+        internal override BBVector3 GetNormal(double pU, double pV)
+        {
+            return BaseSurface.GetNormal(pU, pV);
+        }
+
+        internal override bool UIsPeriodic()
+        {
+            return BaseSurface.UIsPeriodic();
+        }
+
+        internal override bool VIsPeriodic()
+        {
+            return BaseSurface.VIsPeriodic();
+        }
+
+        internal override BBVector2 Parameterize(BBVector3 pPoint)
+        {
+            return BaseSurface.Parameterize(pPoint);
+        }
     }
 }

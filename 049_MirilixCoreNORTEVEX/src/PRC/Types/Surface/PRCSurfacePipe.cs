@@ -52,5 +52,35 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Surface
             prcReader.Dedent("SurfacePipe");
             return ret;
         }
+    
+        internal override BBVector3 GetPoint(double pU, double pV)
+        {
+            throw new System.NotSupportedException();
+        }
+
+        internal override bool UIsPeriodic()
+        {
+            throw new System.NotSupportedException();
+        }
+
+        internal override bool VIsPeriodic()
+        {
+            throw new System.NotSupportedException();
+        }
+
+        internal override BBVector2 Parameterize(BBVector3 pPoint)
+        {
+            throw new System.NotSupportedException();
+        }
+
+        internal override BBVector3 GetNormal(double pU, double pV)
+        {
+            throw new System.NotSupportedException();
+        }
+
+        internal override void AddToMesh(MeshInformation pMeshInfo, int pShaderIndex, bool pOutwardFacingNormals, PRCTopoFace pTrimmingFace)
+        {
+            throw new System.NotSupportedException();
+        }
     }
 }

@@ -177,7 +177,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Surface
             return BBVector3.RotateAxisAngle(cross, this.ZAxis, uv.X);
         }
 
-        internal override List<PositionNormalUV> CreateInteriorPoints(LinkedList<LinkedList<int>> pIndexLoops, List<PositionNormalUV> pTotalPoints, ParameterizedLoops.ParameterizedLoopSet pLoopSet)
+        internal override List<PositionNormalUV> CreateInteriorPoints(LinkedList<LinkedList<int>> pIndexLoops, List<PositionNormalUV> pTotalPoints, Meshing.ParameterizedLoops.ParameterizedLoopSet pLoopSet)
         {
             // The loop bounds are taken along the curve-parameter direction, which is U when
             // swapped and V otherwise.

@@ -89,5 +89,11 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Surface
 
             return UVParameterization.EvaluateExplicitParameters(new BBVector2(u, v));
         }
+    
+        internal override BBVector3 GetNormal(double pU, double pV)
+        {
+            BBVector2 uv = this.UVParameterization.EvaluateImplicitParameters(new BBVector2(pU, pV));
+            return Transform.RotateVector(new BBVector3(Math.Cos(uv.Y) * Math.Cos(uv.X), Math.Cos(uv.Y) * Math.Sin(uv.X), Math.Sin(uv.Y)));
+        }
     }
 }

@@ -77,5 +77,29 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Surface
             BBVector3 unTransed = new BBVector3(other * Math.Cos(uv.X), other * Math.Sin(uv.X), this.MinorRadius * Math.Sin(uv.Y));
             return Transform.TransformVector(unTransed);
         }
+    
+        internal override bool UIsPeriodic()
+        {
+            return true;
+        }
+
+        internal override bool VIsPeriodic()
+        {
+            return true;
+        }
+
+        internal override BBVector2 Parameterize(BBVector3 pPoint)
+        {
+            var pt = Transform.InverseTransformVector(pPoint);
+            var u = Math.Atan2(pt.Y, pt.X);
+            var v = Math.Atan2(pt.Z, Math.Sqrt(pt.X * pt.X + pt.Y * pt.Y) - MajorRadius);
+            return UVParameterization.EvaluateExplicitParameters(new BBVector2(u, v));
+        }
+
+        internal override BBVector3 GetNormal(double pU, double pV)
+        {
+            BBVector2 uv = this.UVParameterization.EvaluateImplicitParameters(new BBVector2(pU, pV));
+            return Transform.RotateVector(new BBVector3(Math.Cos(uv.Y) * Math.Cos(uv.X), Math.Cos(uv.Y) * Math.Sin(uv.X), Math.Sin(uv.Y)));
+        }
     }
 }

@@ -892,10 +892,10 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Tess
             }
         }
 
-        public PRCTess3DCompressed() : base((uint)PRC_TYPE.TESS_3D_Compressed)
+        public PRCTess3DCompressed() : base((uint)173u)
         { }
 
-        public PRCTess3DCompressed(List<BBVector3> pPoints, int[] pIndices) : base((uint)PRC_TYPE.TESS_3D_Compressed)
+        public PRCTess3DCompressed(List<BBVector3> pPoints, int[] pIndices) : base((uint)173u)
         {
             IsCalculated = false;
 
@@ -1003,7 +1003,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Tess
 
         public static PRCTess3DCompressed Read(PRCReader prcReader, bool pReadType)
         {
-            if (pReadType && prcReader.ReadUnsignedInteger("Tess3DCompressed (==" + (uint)PRC_TYPE.TESS_3D_Compressed + ")") != (uint)PRC_TYPE.TESS_3D_Compressed)
+            if (pReadType && prcReader.ReadUnsignedInteger("Tess3DCompressed (==" + (uint)173u + ")") != (uint)173u)
             {
                 return null;
             }
@@ -1135,7 +1135,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Tess
 
         internal override void Write(PRCWriter pWriter)
         {
-            pWriter.WriteUnsignedInteger((uint)PRC_TYPE.TESS_3D_Compressed);
+            pWriter.WriteUnsignedInteger((uint)173u);
             pWriter.WriteBoolean(this.IsCalculated);
             pWriter.WriteBoolean(this.HasFaces);
             pWriter.WriteDouble(this.Tolerance);

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Mirilix.Core.NORTEVEX.Meshing;
-using SharedUtilities;
 
 namespace Mirilix.Core.NORTEVEX.PRC.Types.Tess
 {

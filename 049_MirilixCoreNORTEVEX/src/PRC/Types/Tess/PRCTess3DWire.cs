@@ -13,7 +13,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Tess
         public bool IsSegmentColor { get; private set; }
         public bool IsOptimized { get; private set; }
 
-        public PRCTess3DWire() : base((uint)PRCType.PRC_TYPE_Tess_3D_Wire)
+        public PRCTess3DWire() : base((uint)175u)
         {
             WireIndexCount = 0;
             HasVertexColors = false;
@@ -29,7 +29,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Tess
         /// </summary>
         internal static PRCTess3DWire Read(PRCReader prcReader, bool pReadType = true)
         {
-            if (pReadType && prcReader.ReadUnsignedInteger(null) != (uint)PRCType.PRC_TYPE_Tess_3D_Wire)
+            if (pReadType && prcReader.ReadUnsignedInteger(null) != (uint)175u)
                 return null;
 
             prcReader.Indent("Tess3DWire");
@@ -49,7 +49,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Tess
                 var lineStrip = new List<PositionColor>();
                 // A join flag starts this strip with the last point of the previous non-empty
                 // strip, so consecutive strips connect.
-                if ((tags & (uint)PRCLineStripTags.LINE_JOIN_LAST) > 0
+                if ((tags & 0x20000000u) > 0
                     && tessWire.LineStrips.Count > 0
                     && tessWire.LineStrips[tessWire.LineStrips.Count - 1].Count > 0)
                 {
@@ -72,7 +72,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Tess
                     }
                 }
 
-                if ((tags & (uint)PRCLineStripTags.LINE_CLOSE_FIRST_VERTEX) > 0 && lineStrip.Count > 0)
+                if ((tags & 0x10000000u) > 0 && lineStrip.Count > 0)
                 {
                     lineStrip.Add(new PositionColor(lineStrip[0].Position));
                     prcReader.WriteString("duplicating first point in line segment to close the loop");
@@ -188,7 +188,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Tess
         /// </summary>
         internal override void Write(PRCWriter pWriter)
         {
-            pWriter.WriteUnsignedInteger((uint)PRCType.PRC_TYPE_Tess_3D_Wire);
+            pWriter.WriteUnsignedInteger((uint)175u);
             WriteBase(pWriter);
             pWriter.WriteUnsignedInteger(WireIndexCount);
 

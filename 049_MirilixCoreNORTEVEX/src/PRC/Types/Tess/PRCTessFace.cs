@@ -1,6 +1,5 @@
 using Mirilix.Core.NORTEVEX.Meshing;
 using Mirilix.Core.NORTEVEX.PRC.Content.Data;
-using Mirilix.Core.NORTEVEX.PRC.Traversal;
 using Mirilix.Core.SharedUtilities;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,7 +1,6 @@
 using System;
 using Mirilix.Core.NORTEVEX.Meshing;
 using Mirilix.Core.NORTEVEX.PRC.Content.Data;
-using Mirilix.Core.NORTEVEX.PRC.Traversal;
 
 namespace Mirilix.Core.NORTEVEX.PRC.Types.Tess
 {

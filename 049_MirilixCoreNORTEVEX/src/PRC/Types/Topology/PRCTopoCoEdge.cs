@@ -4,7 +4,6 @@ using Mirilix.Core.NORTEVEX.Meshing;
 using Mirilix.Core.NORTEVEX.PRC.Content.Data;
 using Mirilix.Core.NORTEVEX.PRC.Types.Curve;
 using Mirilix.Core.NORTEVEX.PRC.Types.Surface;
-using Mirilix.Core.NORTEVEX.Utilities;
 
 namespace Mirilix.Core.NORTEVEX.PRC.Types.Topology {
   /// <summary>
@@ -29,7 +28,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Topology {
     public PRCTopoLoop ParentLoop { get; set; }
 
     public PRCTopoCoEdge() :
-      base(PRCType.TopoCoEdge, false) {
+      base(147u, false) {
     }
 
     /// <summary>
@@ -39,7 +38,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Topology {
     internal static PRCTopoCoEdge Read(PRCReader prcReader, PRCTopoContext pContext, bool pReadType = true) {
       if (pReadType) {
         var type = prcReader.ReadUnsignedInteger("coedge type");
-        if (type != PRCType.TopoCoEdge)
+        if (type != 147u)
           return null;
       }
       prcReader.Indent("TopoCoEdge");
@@ -293,11 +292,11 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Topology {
     /// </summary>
     internal class CoEdgeNodePair {
       public LinkedListNode<PositionNormalUV> nodeA;
-      public Double tA;
+      public double tA;
       public LinkedListNode<PositionNormalUV> nodeB;
-      public Double tB;
+      public double tB;
 
-      public CoEdgeNodePair(LinkedListNode<PositionNormalUV> pA, Double pTA, LinkedListNode<PositionNormalUV> pB, Double pTB) {
+      public CoEdgeNodePair(LinkedListNode<PositionNormalUV> pA, double pTA, LinkedListNode<PositionNormalUV> pB, double pTB) {
         nodeA = pA;
         tA = pTA;
         nodeB = pB;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Mirilix.Core.NORTEVEX.PRC.Content.Data;
-using Mirilix.Core.NORTEVEX.PRC.Entity;
 namespace Mirilix.Core.NORTEVEX.PRC.Types.Topology {
   /// <summary>
   /// A connex groups shells; each shell read here receives this connex as its parent.
@@ -21,14 +20,14 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Topology {
       get { return CyrariaData.Context.Tolerance; }
     }
 
-    public PRCTopoConnex() : base(PRCType.TopoConnex, false) { }
+    public PRCTopoConnex() : base(151u, false) { }
 
     public void SetCyrariaData(PRCTopoCyrariaData pCyrariaData) { this.CyrariaData = pCyrariaData; }
 
     internal static PRCTopoConnex Read(PRCReader prcReader, PRCTopoContext pContext, bool pReadType = true) {
       if (pReadType) {
         var type = prcReader.ReadUnsignedInteger();
-        if (type != PRCType.TopoConnex)
+        if (type != 151u)
           return null;
       }
       prcReader.Indent("TopoConnex");

@@ -1,7 +1,6 @@
 using Mirilix.Core.NORTEVEX.PRC.Content.Data;
 using System;
 using System.Collections.Generic;
-using Mirilix.Core.NORTEVEX.PRC.Entity;
 using Mirilix.Core.NORTEVEX.PRC.Types.Curve;
 using Mirilix.Core.NORTEVEX.PRC.Types.Surface;
 
@@ -26,9 +25,9 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Topology {
     public Dictionary<Int32, APRCSurface> SurfaceReferenceDictionary = new Dictionary<int, APRCSurface>();
 
     public Byte Behavior { get; private set; }
-    public Double Grandularity { get; private set; }
-    public Double Tolerance { get; private set; }
-    public Double? SmallestFaceThickness { get; private set; }
+    public double Grandularity { get; private set; }
+    public double Tolerance { get; private set; }
+    public double? SmallestFaceThickness { get; private set; }
     public Single ScaleFactor { get; private set; }
 
     public UInt32 BodyCount { get; private set; }
@@ -43,7 +42,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Topology {
     /// <summary>
     /// PRC_TYPE_TOPO_Context
     /// </summary>
-    public PRCTopoContext() : base(PRCType.TopoContext, false) {
+    public PRCTopoContext() : base(141u, false) {
       ContentPRCBase = null;
 
       Behavior = 0;
@@ -65,7 +64,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Topology {
     internal static PRCTopoContext Read(PRCReader prcReader, ref Boolean pLoadCancelled, Boolean pReadType = true) {
       if (pReadType) {
         var type = prcReader.ReadUnsignedInteger();
-        if (type != PRCType.TopoContext)
+        if (type != 141u)
           return null;
       }
 
@@ -112,5 +111,14 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Topology {
       return context;
     }
 
-  }
+  
+        /// <summary>
+        /// This library's PRC writer does not serialize topological contexts (no topology type has a writer); writing one is refused, as for the
+        /// other entity kinds it only reads.
+        /// </summary>
+        internal void Write(PRCWriter pWriter)
+        {
+            throw new System.NotSupportedException();
+        }
+    }
 }

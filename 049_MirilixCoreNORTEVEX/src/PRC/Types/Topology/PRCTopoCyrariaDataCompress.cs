@@ -1,8 +1,5 @@
 using Mirilix.Core.NORTEVEX.PRC.Content.Data;
-using Mirilix.Core.NORTEVEX.PRC.Types.Topology.Edges;
 using Mirilix.Core.NORTEVEX.PRC.Types.Topology.Faces;
-using Mirilix.Core.NORTEVEX.PRC.Types.Topology.Shells;
-using Mirilix.Core.NORTEVEX.PRC.Types.Topology.Vertices;
 using System;
 
 namespace Mirilix.Core.NORTEVEX.PRC.Types.Topology

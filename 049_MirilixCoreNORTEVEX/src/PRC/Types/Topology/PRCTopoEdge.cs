@@ -14,7 +14,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Topology {
 
     public double? Tolerance { get; private set; }
 
-    public PRCTopoEdge() : base(PRCType.TopoEdge, true) {}
+    public PRCTopoEdge() : base(146u, true) {}
 
     /// <summary>
     /// Read a PRCTopoEdge from PRC data
@@ -22,7 +22,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Topology {
     internal static PRCTopoEdge Read(PRCReader prcReader, PRCTopoContext pContext, bool pReadType = true) {
       if (pReadType) {
         var type = prcReader.ReadUnsignedInteger("edge type");
-        if (type != PRCType.TopoEdge)
+        if (type != 146u)
           return null;
       }
 

@@ -1,4 +1,3 @@
-using Mirilix.Core.NORTEVEX.U3D.Elements;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 

@@ -87,7 +87,7 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes
         /// <returns></returns>
         public int GetSize()
         {
-            int iLength = U3DContants.cSizeU16;
+            int iLength = sizeof(ushort);
             if (this.Name != null)
             {
                 iLength += this.Name.Length;

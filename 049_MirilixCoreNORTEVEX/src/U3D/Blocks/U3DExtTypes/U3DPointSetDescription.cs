@@ -122,7 +122,7 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes
         /// <returns></returns>
         internal int GetSize()
         {
-            int ret = 8 * U3DContants.cSizeU32;
+            int ret = 8 * sizeof(uint);
             for (int i = 0; i < this.ShaderCount; ++i)
             {
                 ret += this.ShadingDescriptions[i].GetSize();

@@ -1,4 +1,3 @@
-using Mirilix.Core.NORTEVEX.U3D.Blocks.U3DBaseTypes;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;

@@ -275,7 +275,7 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes
                 FaceUpdates.Add(faceUpdate);
                 UInt32 shadingIndex = pU3DBlock.MeshData.BaseFaces[(int)faceIndex].ShadingID;
                 U3DShadingDescription shadingDescription = pU3DBlock.CLODMesh.MeshDescription.ShadingDescriptions[(int)shadingIndex];
-                if ((shadingDescription.Attributes & U3DShadingDescription.U3DShaderAttributes.DiffuseColor) > 0)
+                if ((shadingDescription.Attributes & U3DShadingDescription.ShadingFlags.Diffuse) > 0)
                 {
                     if (pU3DBlock.ReadCompressedU8(U3DContexts.cDiffuseKeepChange) == (byte)MoveFaceKeepChangeEnum.Change)
                     {
@@ -317,7 +317,7 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes
                         FaceUpdates.Add(diffuseUpdate);
                     }
                 }
-                if ((shadingDescription.Attributes & U3DShadingDescription.U3DShaderAttributes.SpecularColor) > 0)
+                if ((shadingDescription.Attributes & U3DShadingDescription.ShadingFlags.Specular) > 0)
                 {
                     if (pU3DBlock.ReadCompressedU8(U3DContexts.cSpecularKeepChange) == (byte)MoveFaceKeepChangeEnum.Change)
                     {
@@ -1295,7 +1295,7 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes
                 faceUpdateIndex++;
                 UInt32 shadingIndex = m_oBlock.MeshData.BaseFaces[(int)faceIndex].ShadingID;
                 var shadingDescription = m_oBlock.CLODMesh.MeshDescription.ShadingDescriptions[(int)shadingIndex];
-                if ((shadingDescription.Attributes & U3DShadingDescription.U3DShaderAttributes.DiffuseColor) > 0)
+                if ((shadingDescription.Attributes & U3DShadingDescription.ShadingFlags.Diffuse) > 0)
                 {
                     MoveFaceKeepChangeEnum change = MoveFaceKeepChangeEnum.Keep;
                     if (FaceUpdates.Count > faceUpdateIndex)
@@ -1338,7 +1338,7 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes
                         faceUpdateIndex++;
                     }
                 }
-                if ((shadingDescription.Attributes & U3DShadingDescription.U3DShaderAttributes.SpecularColor) > 0)
+                if ((shadingDescription.Attributes & U3DShadingDescription.ShadingFlags.Specular) > 0)
                 {
                     MoveFaceKeepChangeEnum change = MoveFaceKeepChangeEnum.Keep;
                     if (FaceUpdates.Count > faceUpdateIndex)

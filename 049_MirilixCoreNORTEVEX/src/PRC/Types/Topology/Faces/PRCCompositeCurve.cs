@@ -9,7 +9,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Topology.Faces
         public uint CurveCount { get; private set; }
         public APRCCompressedCurve[] Curves { get; private set; }
 
-        public PRCCompositeCurve() : base(CompositeCurve)
+        public PRCCompositeCurve() : base(13)
         {
         }
 

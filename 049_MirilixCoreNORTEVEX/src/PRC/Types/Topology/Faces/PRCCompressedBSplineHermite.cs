@@ -1,5 +1,4 @@
 using System;
-using Mirilix.Core.SharedUtilities.Numerical;
 using System.Collections.Generic;
 using System.Linq;
 using Mirilix.Core.NORTEVEX.PRC.Types.Curve;
@@ -32,7 +31,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Topology.Faces
         /// <summary>
         /// Empty constructor for PRCCompressedBSplineHermite.
         /// </summary>
-        public PRCCompressedBSplineHermite() : base(BsplineHermiteCurve)
+        public PRCCompressedBSplineHermite() : base(2)
         {
             Reversed = false;
         }
@@ -42,7 +41,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Topology.Faces
         /// </summary>
         /// <param name="nurbs">nurbs that contains all infomration needed to calculate the nurbs that we use to approximate this compressed bspline</param>
         /// <param name="pIndex">index of the composite curve that gets initialized</param>
-        public PRCCompressedBSplineHermite(PRCIsoNurbs nurbs, int pIndex) : base(BsplineHermiteCurve)
+        public PRCCompressedBSplineHermite(PRCIsoNurbs nurbs, int pIndex) : base(2)
         {
             Reversed = false;
             m_fTolerance = nurbs.Shell.CyrariaData.Context.Tolerance;

@@ -29,7 +29,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Topology.Faces
         public uint BitCountForRest { get; private set; }
         public uint ControlPointCountU { get; private set; }
         public uint ControlPointCountV { get; private set; }
-        public Mirilix.Core.NORTEVEX.Geometry.BBVector3[,] CompressedControlPoints { get; private set; }
+        public BBVector3[,] CompressedControlPoints { get; private set; }
         public uint[,] ControlPointTypes { get; private set; }
 
         public uint TypeParamU { get; private set; }
@@ -162,7 +162,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Topology.Faces
 
         private void ReadControlPoints(Mirilix.Core.NORTEVEX.PRC.PRCReader prcReader)
         {
-            this.CompressedControlPoints = new Mirilix.Core.NORTEVEX.Geometry.BBVector3[this.ControlPointCountU, this.ControlPointCountV];
+            this.CompressedControlPoints = new BBVector3[this.ControlPointCountU, this.ControlPointCountV];
             this.ControlPointTypes = new uint[this.ControlPointCountU, this.ControlPointCountV];
 
             this.CompressedControlPoints[0, 0] = prcReader.ReadPoint3D("ControlPoint[0,0]");
@@ -178,7 +178,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Topology.Faces
                 for (int j = 1; j < this.ControlPointCountV; j++)
                 {
                     this.ControlPointTypes[i, j] = prcReader.ReadUnsignedIntegerWithVariableBitNumber(2);
-                    this.CompressedControlPoints[i, j] = new Mirilix.Core.NORTEVEX.Geometry.BBVector3();
+                    this.CompressedControlPoints[i, j] = new BBVector3();
                     switch (this.ControlPointTypes[i, j])
                     {
                         case 1:
@@ -305,7 +305,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Topology.Faces
                     }
                     else
                     {
-                        Double tWeightTolerance = prcReader.ReadDouble("WeightTolerance");
+                        double tWeightTolerance = prcReader.ReadDouble("WeightTolerance");
                         for (int i = 0; i < tWeightCount; i++)
                         {
                             this.Weights[i] = prcReader.ReadDoubleWithVariableBitNumber(tWeightTolerance, tWeigthsBitCount + 1);

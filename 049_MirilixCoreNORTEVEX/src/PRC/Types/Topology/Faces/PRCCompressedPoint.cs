@@ -2,14 +2,14 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Topology.Faces
 {
     public class PRCCompressedPoint
     {
-        public Geometry.BBVector3 Position { get; set; }
+        public BBVector3 Position { get; set; }
 
         public PRCCompressedPoint()
         {
-            this.Position = Geometry.BBVector3.Zero;
+            this.Position = BBVector3.Zero;
         }
 
-        public PRCCompressedPoint(Geometry.BBVector3 pPosition)
+        public PRCCompressedPoint(BBVector3 pPosition)
         {
             this.Position = pPosition;
         }

@@ -4,12 +4,12 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Topology.Faces
 {
     public class PRCCompressedVertex
     {
-        public Geometry.BBVector3 Position { get; private set; }
+        public BBVector3 Position { get; private set; }
         public PRCCompressedVertex()
         {
-            this.Position = Geometry.BBVector3.Zero;
+            this.Position = BBVector3.Zero;
         }
-        public PRCCompressedVertex(Geometry.BBVector3 vector3)
+        public PRCCompressedVertex(BBVector3 vector3)
         {
             this.Position = vector3;
         }

@@ -33,7 +33,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Topology.Faces
                 PRCAnaFaceTrimLoop tLoop = PRCAnaFaceTrimLoop.Read(prcReader, pBodyData, oFace.OrientationSurfaceWithShell);
                 tTrimLoops.Add(tLoop);
                 tIsVertexLoops = tIsVertexLoops && tLoop.IsVertexLoop;
-                if (tLoop.Type == PRC.Enum.EPRCTrimLoopType.Outer) // outer loop
+                if (tLoop.Type == APRCCompressedFace.EndLoop) // outer loop
                     break;
             }
             oFace.TrimLoops = tTrimLoops.ToArray();
@@ -48,9 +48,9 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Topology.Faces
             return oFace;
         }
 
-        internal List<List<Geometry.BBVector3>> GetLoopPoints()
+        internal List<List<BBVector3>> GetLoopPoints()
         {
-            List<List<Geometry.BBVector3>> tPoints = new List<List<Geometry.BBVector3>>(this.TrimLoops.Length);
+            List<List<BBVector3>> tPoints = new List<List<BBVector3>>(this.TrimLoops.Length);
             foreach (PRCAnaFaceTrimLoop tLoop in this.TrimLoops)
                 tPoints.Add(tLoop.GetPoints());
             return tPoints;

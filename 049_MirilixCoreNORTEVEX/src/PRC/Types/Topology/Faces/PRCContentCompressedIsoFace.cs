@@ -155,7 +155,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Topology.Faces
             // vertex), only the third missing, only the fourth missing, or both given by index.
             if (thirdTrimNotYetSaved && fourthTrimNotYetSaved)
             {
-                contentCompressedIsoFace.CommonThirdFourthVertex = PRCCompressedVertex.Read(prcReader, pBodyData).Position;
+                contentCompressedIsoFace.CommonThirdFourthVertex = PRCCompressedVertex.Read(prcReader, pBodyData, true).Position;
                 // Both builders dereference the first two curves, so nothing is built if either is
                 // null and the two later curves stay unset.
                 if (contentCompressedIsoFace.FirstTrimCurve != null && contentCompressedIsoFace.SecondTrimCurve != null)
@@ -252,9 +252,9 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Topology.Faces
         {
             switch (pCompressedFace.Type)
             {
-                case PRCCompressedEntityTypes.PRC_TYPE_SURF_CompressedIsoplane:
+                case 2u:
                     return ((PRCIsoPlane)pCompressedFace).Normal;
-                case PRCCompressedEntityTypes.PRC_TYPE_SURF_CompressedIsocylinder:
+                case 3u:
                 {
                     var isoCylinder = (PRCIsoCylinder)pCompressedFace;
                     PRCCompressedCircle circle;
@@ -281,9 +281,9 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Topology.Faces
                     var dir = line.End - line.Start;
                     var pos = circle.Center;
                     dir.Normalize();
-                    return new CylinderBuilder(dir, pos).GetNormal(pPoint);
+                    return new CylinderBuilder(dir, pos, (float)this.m_dTolerance).GetNormal(pPoint);
                 }
-                case PRCCompressedEntityTypes.PRC_TYPE_SURF_CompressedIsocone:
+                case 6u:
                 {
                     PRCCompressedCircle circle;
                     PRCCompressedLine line;
@@ -305,7 +305,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Topology.Faces
                     var loop = new List<List<BBVector3>> { new List<BBVector3> { pPoint } };
                     return new ConeBuilder(normal, axisposition, loop).GetNormal(pPoint);
                 }
-                case PRCCompressedEntityTypes.PRC_TYPE_SURF_CompressedIsotorus:
+                case 4u:
                 {
                     var isoTorus = (PRCIsoTorus)pCompressedFace;
 
@@ -334,7 +334,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Topology.Faces
 
                     return new TorusBuilder(center, majorRadiusCircle.Normal, radius, minorRadiusCircle.Radius.Length(), this.m_dTolerance).GetNormal(pPoint);
                 }
-                case PRCCompressedEntityTypes.PRC_TYPE_SURF_CompressedIsoANN:
+                case 7u:
                     break;
                 default:
                     break;
@@ -425,7 +425,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Topology.Faces
         {
             switch (pCompressedEntityType)
             {
-                case PRCCompressedEntityTypes.PRC_TYPE_SURF_CompressedIsotorus:
+                case 4u:
                 {
                     var firstCircle = (PRCCompressedCircle)this.FirstTrimCurve;
                     var secondCircle = (PRCCompressedCircle)this.SecondTrimCurve;
@@ -538,7 +538,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Topology.Faces
                     }
                     
                 }
-                case PRCCompressedEntityTypes.PRC_TYPE_SURF_CompressedIsocone:
+                case 6u:
                     // The first curve is a circle here, so the third curve is the opposite circle,
                     // centred on the axis at the far end of the line.
                     if (this.FirstTrimCurve is PRCCompressedCircle) // AS SPEC SAYS                    
@@ -616,7 +616,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Topology.Faces
         {
             switch (pCompressedEntityType)
             {
-                case PRCCompressedEntityTypes.PRC_TYPE_SURF_CompressedIsotorus:
+                case 4u:
                 {
                     var firstCircle = (PRCCompressedCircle)this.FirstTrimCurve;
                     var secondCircle = (PRCCompressedCircle)this.SecondTrimCurve;
@@ -738,7 +738,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Topology.Faces
                     }
                 }
                     
-                case PRCCompressedEntityTypes.PRC_TYPE_SURF_CompressedIsocone:
+                case 6u:
                     // The first curve is a circle, so the fourth curve is the cone line from that
                     // circle back to the shared corner.
                     if (this.FirstTrimCurve is PRCCompressedCircle) // AS SPEC SAYS

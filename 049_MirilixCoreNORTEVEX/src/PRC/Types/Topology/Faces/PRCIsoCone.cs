@@ -13,7 +13,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Topology.Faces
 
         public PRCContentCompressedIsoFace Boundary { get; private set; }
 
-        public PRCIsoCone(PRCCompressedShell pShell) : base((UInt32)PRCCompressedEntityTypes.PRC_TYPE_SURF_CompressedIsocone,pShell)
+        public PRCIsoCone(PRCCompressedShell pShell) : base((UInt32)6u,pShell)
         {
             Boundary = null;
         }
@@ -24,7 +24,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Topology.Faces
         /// </summary>
         internal static PRCIsoCone Read(PRCReader prcReader, PRCCompressedShell pShell, bool pReadType = true)
         {
-            if (pReadType && prcReader.ReadCompressedEntityType() != (UInt32)PRCCompressedEntityTypes.PRC_TYPE_SURF_CompressedIsocone)
+            if (pReadType && prcReader.ReadCompressedEntityType() != (UInt32)6u)
             {
                 return null;
             }

@@ -14,7 +14,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Topology.Faces
         public PRCContentCompressedIsoFace Boundary { get; private set; }
 
         public PRCIsoCylinder(PRCCompressedShell pShell)
-            : base((UInt32)PRCCompressedEntityTypes.PRC_TYPE_SURF_CompressedIsocylinder, pShell)
+            : base((UInt32)3u, pShell)
         {
             Boundary = null;
         }
@@ -25,7 +25,7 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Topology.Faces
         /// </summary>
         internal static PRCIsoCylinder Read(PRCReader prcReader, PRCCompressedShell pShell, bool pReadType = true)
         {
-            if (pReadType && prcReader.ReadCompressedEntityType() != (UInt32)PRCCompressedEntityTypes.PRC_TYPE_SURF_CompressedIsocylinder)
+            if (pReadType && prcReader.ReadCompressedEntityType() != (UInt32)3u)
             {
                 return null;
             }

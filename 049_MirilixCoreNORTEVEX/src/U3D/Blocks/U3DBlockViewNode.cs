@@ -1,7 +1,7 @@
 using System;
-using Mirilix.NORTEVEX.U3D.Blocks.U3DExtTypes;
+using Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes;
 
-namespace Mirilix.NORTEVEX.U3D.Blocks
+namespace Mirilix.Core.NORTEVEX.U3D.Blocks
 {
     /**
      * This block specifies properties of a view and indicates which view resource

@@ -1,11 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using Mirilix.NORTEVEX.PRC.Maths.Entities;
-using Mirilix.NORTEVEX.PRC.Types;
-using Mirilix.NORTEVEX.PRC.Types.Tess;
+using Mirilix.Core.NORTEVEX.PRC.Types;
+using Mirilix.Core.NORTEVEX.PRC.Types.Tess;
 
-namespace Mirilix.NORTEVEX.PRC.Content.FileStructure
+namespace Mirilix.Core.NORTEVEX.PRC.Content.FileStructure
 {
     /// <summary>
     /// Tessellation section: type tag, base content, version, the tessellations, then user data.
@@ -48,14 +47,14 @@ namespace Mirilix.NORTEVEX.PRC.Content.FileStructure
         }
         #endregion
 
-        public PRCFileStructureTessellation() : base(PRCEntry.PRC_TYPE_ASM_FileStructureTessellation, false)
+        public PRCFileStructureTessellation() : base(305u, false)
         {
             this.ContentPRCBase = null;
             this.Tessellations = new List<APRCTessBase>();
         }
 
         public PRCFileStructureTessellation(PRCFileStructure pFileStructure)
-            : base(PRCEntry.PRC_TYPE_ASM_FileStructureTessellation, false)
+            : base(305u, false)
         {
             this.FileStructure = pFileStructure;
             this.ContentPRCBase = new PRCContentPRCBase(pFileStructure.ParentFile, this.IsReferenceable, null);
@@ -75,7 +74,7 @@ namespace Mirilix.NORTEVEX.PRC.Content.FileStructure
             // section, with the tag already consumed from the stream.
             uint classType = prcReader.ReadUnsignedInteger(null);
 
-            if (classType != PRCEntry.PRC_TYPE_ASM_FileStructureTessellation)
+            if (classType != 305u)
             {
                 return null;
             }
@@ -126,7 +125,7 @@ namespace Mirilix.NORTEVEX.PRC.Content.FileStructure
 
         internal void Write(PRCWriter pWriter)
         {
-            pWriter.WriteUnsignedInteger(PRCEntry.PRC_TYPE_ASM_FileStructureTessellation);
+            pWriter.WriteUnsignedInteger(305u);
             this.ContentPRCBase.Write(pWriter, this.IsReferenceable);
 
             // The count is taken from the list, so it always matches the number of items written.

@@ -1,6 +1,6 @@
 using System;
 
-namespace Mirilix.NORTEVEX
+namespace Mirilix.Core.NORTEVEX
 {
     /// <summary>
     /// Represents a 4x4 row-major matrix.

@@ -1,6 +1,6 @@
 using System;
 
-namespace Mirilix.NORTEVEX
+namespace Mirilix.Core.NORTEVEX
 {
     /// <summary>
     /// Represents the plane N·p + D = 0 with unit Normal. DotCoordinate is the signed distance,

@@ -1,4 +1,4 @@
-namespace Mirilix.NORTEVEX.PRC.Content.Data {
+namespace Mirilix.Core.NORTEVEX.PRC.Content.Data {
     using System;
     using PRC.Types;
 

@@ -1,6 +1,6 @@
 using System;
 
-namespace Mirilix.NORTEVEX.U3D.Blocks
+namespace Mirilix.Core.NORTEVEX.U3D.Blocks
 {
     /**
      * This block defines resources that allow the description of 2D rendering views

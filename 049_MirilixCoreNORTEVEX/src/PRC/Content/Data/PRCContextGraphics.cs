@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace Mirilix.NORTEVEX.PRC.Content.Data {
+namespace Mirilix.Core.NORTEVEX.PRC.Content.Data {
     /// <summary>
     /// A counted list of graphics entries. TreatTypeCount is stored separately from the array, and
     /// the two must agree when writing.

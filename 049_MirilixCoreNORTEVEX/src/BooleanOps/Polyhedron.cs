@@ -5,9 +5,9 @@ using System.Linq;
 using System.IO;
 using System.Xml.Serialization;
 
-using Mirilix.NORTEVEX.Meshing;
+using Mirilix.Core.NORTEVEX.Meshing;
 
-namespace Mirilix.NORTEVEX.BooleanOps {
+namespace Mirilix.Core.NORTEVEX.BooleanOps {
     public class Polyhedron {
       public int Index { get; private set; }
       public Context Context { get { return m_oContext; } }

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace Mirilix.NORTEVEX.U3D.Blocks
+namespace Mirilix.Core.NORTEVEX.U3D.Blocks
 {
   /// <summary>
   /// The data representing a shading modifier definition.
@@ -16,6 +16,12 @@ namespace Mirilix.NORTEVEX.U3D.Blocks
     #endregion
 
     #region Properties
+
+    public ShaderAttribFlags Attributes
+    {
+      get { return m_ShaderAttribFlags; }
+      set { m_ShaderAttribFlags = value; }
+    }
 
     public List<List<String>> Shaders
     {
@@ -38,9 +44,10 @@ namespace Mirilix.NORTEVEX.U3D.Blocks
     {
     }
 
-    public U3DBlockShadingModifier(String name, String shaderName)
+    public U3DBlockShadingModifier(String name, String shaderName, ShaderAttribFlags pFlags)
               : base(0xFFFFFF45)
     {
+      m_ShaderAttribFlags = pFlags;
       Name = name;
       Shaders = new List<List<String>>();
 
@@ -50,9 +57,10 @@ namespace Mirilix.NORTEVEX.U3D.Blocks
       m_iDataSize = GetSize();
     }
 
-    public U3DBlockShadingModifier(String pName, List<String> pShaderNames)
+    public U3DBlockShadingModifier(String pName, List<String> pShaderNames, ShaderAttribFlags pFlags)
               : base(0xFFFFFF45)
     {
+      m_ShaderAttribFlags = pFlags;
       Name = pName;
       Shaders = new List<List<String>>();
       List<String> shaderNames = new List<string>(pShaderNames);
@@ -184,31 +192,5 @@ namespace Mirilix.NORTEVEX.U3D.Blocks
     }
 
     #endregion
-
-    [Flags]
-    private enum ShaderAttribFlags : uint
-    {
-      /// <summary>
-      /// bit 0: If bit 0 is set then the shaders are applied to core meshes. Shaders which modify core meshes must preserve topology and dimensionality of the shaded objects since other data is automatically reused in this case.
-      /// </summary>
-      Mesh = 1 << 0,
-
-      /// <summary>
-      /// bit 1: If bit 1 is set then the shaders are applied to line sets. Shaders which modify line sets must preserve the dimensionality of the shaded objects since other data is automatically reused in this case.
-      /// </summary>
-      Line = 1 << 1,
-
-
-      /// <summary>
-      /// bit 2: If bit 2 is set then the shaders are applied point sets. Shaders which modify point sets must preserve the dimensionality of the shaded objects since other data is automatically reused in this case.
-      /// </summary>
-      Point = 1 << 2,
-
-
-      /// <summary>
-      /// bit 3: If bit 3 is set then the shader are applied to 2D Vector glyphs. Shaders which modify 2D Vector glyphs must reserve the attribute and dimensionality of the shaded objects since other data can be automatically resued in this case.
-      /// </summary>
-      Glyph = 1 << 3
-    }
   }
 }

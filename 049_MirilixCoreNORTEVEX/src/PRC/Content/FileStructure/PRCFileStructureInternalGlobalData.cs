@@ -1,9 +1,9 @@
 using System.Collections.Generic;
-using Mirilix.NORTEVEX.PRC.Types;
-using Mirilix.NORTEVEX.PRC.Types.Graphics;
-using Mirilix.NORTEVEX.PRC.Types.RI;
+using Mirilix.Core.NORTEVEX.PRC.Types;
+using Mirilix.Core.NORTEVEX.PRC.Types.Graphics;
+using Mirilix.Core.NORTEVEX.PRC.Types.RI;
 
-namespace Mirilix.NORTEVEX.PRC.Content.FileStructure
+namespace Mirilix.Core.NORTEVEX.PRC.Content.FileStructure
 {
     /// <summary>
     /// Shared graphics tables for one file structure. Other entries refer to their items by list
@@ -223,8 +223,8 @@ namespace Mirilix.NORTEVEX.PRC.Content.FileStructure
 
         internal void Write(PRCWriter pWriter)
         {
-            pWriter.Write(this.TessellationChordHeight);
-            pWriter.Write(this.TessellationAngle);
+            pWriter.WriteDouble(this.TessellationChordHeight);
+            pWriter.WriteDouble(this.TessellationAngle);
             this.MarkupSerializationHelper.Write(pWriter);
 
             pWriter.WriteUnsignedInteger((uint) this.Colors.Count);
@@ -232,9 +232,9 @@ namespace Mirilix.NORTEVEX.PRC.Content.FileStructure
             {
                 // Each component is written as one value per channel, matching the three doubles
                 // that Read expects.
-                pWriter.Write(color.Red);
-                pWriter.Write(color.Green);
-                pWriter.Write(color.Blue);
+                pWriter.WriteDouble(color.Red);
+                pWriter.WriteDouble(color.Green);
+                pWriter.WriteDouble(color.Blue);
             }
 
             pWriter.WriteUnsignedInteger((uint) this.Pictures.Count);

@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 using System.IO;
-namespace Mirilix.NORTEVEX.U3D.Blocks.Compression {
+namespace Mirilix.Core.NORTEVEX.U3D.Blocks.Compression {
     /// <summary>
     /// Adaptive arithmetic decoder. Each symbol updates the ContextManager model, so values must be
     /// read in the same order and contexts BitStreamWrite used, or the model and interval drift
@@ -141,7 +141,7 @@ namespace Mirilix.NORTEVEX.U3D.Blocks.Compression {
             return tReturnValue;
         }
 
-        internal string ReadString(UInt16 count) {
+        internal string ReadChars(UInt16 count) {
             byte[] tBytes = ReadU8(count);
             string tString = System.Text.Encoding.UTF8.GetString(tBytes);
             return tString;

@@ -1,6 +1,6 @@
 using System;
 
-namespace Mirilix.NORTEVEX
+namespace Mirilix.Core.NORTEVEX
 {
     /// <summary>
     /// Static hub that raises events for errors, silent messages, debug output and timers; nothing

@@ -1,6 +1,6 @@
 using System;
 
-namespace Mirilix.NORTEVEX {
+namespace Mirilix.Core.NORTEVEX {
     /// <summary>
     /// The channels are floats that are normally 0 to 1, with 1 meaning full intensity and opaque
     /// alpha.

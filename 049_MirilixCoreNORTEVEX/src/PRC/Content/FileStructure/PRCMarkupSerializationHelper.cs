@@ -1,7 +1,7 @@
 using System.Collections.Generic;
-using Mirilix.NORTEVEX.PRC.Content.Data;
+using Mirilix.Core.NORTEVEX.PRC.Content.Data;
 
-namespace Mirilix.NORTEVEX.PRC.Content.FileStructure
+namespace Mirilix.Core.NORTEVEX.PRC.Content.FileStructure
 {
     public class PRCMarkupSerializationHelper
     {

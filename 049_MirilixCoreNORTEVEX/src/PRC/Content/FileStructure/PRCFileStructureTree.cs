@@ -1,10 +1,9 @@
 using System;
 using System.Collections.Generic;
-using Mirilix.NORTEVEX.PRC.Maths.Entities;
-using Mirilix.NORTEVEX.PRC.Types;
-using Mirilix.NORTEVEX.PRC.Types.ASM;
+using Mirilix.Core.NORTEVEX.PRC.Types;
+using Mirilix.Core.NORTEVEX.PRC.Types.ASM;
 
-namespace Mirilix.NORTEVEX.PRC.Content.FileStructure
+namespace Mirilix.Core.NORTEVEX.PRC.Content.FileStructure
 {
     /// <summary>
     /// Part and assembly tree: type tag, base content, part definitions, product occurrences,
@@ -68,7 +67,7 @@ namespace Mirilix.NORTEVEX.PRC.Content.FileStructure
         }
         #endregion
 
-        public PRCFileStructureTree() : base(PRCEntry.PRC_TYPE_ASM_FileStructureTree, false)
+        public PRCFileStructureTree() : base(304u, false)
         {
             this.ContentPRCBase = null;
             this.PartDefinitions = null;
@@ -88,7 +87,7 @@ namespace Mirilix.NORTEVEX.PRC.Content.FileStructure
             // then.
             uint classType = prcReader.ReadUnsignedInteger(null);
 
-            if (classType != PRCEntry.PRC_TYPE_ASM_FileStructureTree)
+            if (classType != 304u)
             {
                 return null;
             }
@@ -152,7 +151,7 @@ namespace Mirilix.NORTEVEX.PRC.Content.FileStructure
         /// </summary>
         internal void Write(PRCWriter pWriter)
         {
-            pWriter.WriteUnsignedInteger(PRCEntry.PRC_TYPE_ASM_FileStructureTree);
+            pWriter.WriteUnsignedInteger(304u);
             this.ContentPRCBase.Write(pWriter, this.IsReferenceable);
 
             pWriter.WriteUnsignedInteger(this.PartDefinitionCount);

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Mirilix.Core.Utilities;
 
-namespace Mirilix.NORTEVEX {
+namespace Mirilix.Core.NORTEVEX {
     public struct BBBoundingBox {
         public BBVector3 Minimum;
         public BBVector3 Maximum;

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using Mirilix.NORTEVEX.PRC.Content.Data;
+using Mirilix.Core.NORTEVEX.PRC.Content.Data;
 
-namespace Mirilix.NORTEVEX.PRC.Content.FileStructure
+namespace Mirilix.Core.NORTEVEX.PRC.Content.FileStructure
 {
 
 
@@ -90,10 +90,10 @@ namespace Mirilix.NORTEVEX.PRC.Content.FileStructure
         /// </summary>
         public PRCFileStructureHeader(PRCUniqueId pUID)
         {
-            this.MinimalVersion = PRCFile.myMinimalReadVersion;
-            this.AuthoringVersion = PRCFile.myWriteVersion;
+            this.MinimalVersion = PRCFile.MINIMAL_VERSION;
+            this.AuthoringVersion = PRCFile.AUTHORING_VERSION;
             this.FileStructureID = pUID;
-            this.ApplicationID = PRCFile.ourUID;
+            this.ApplicationID = PRCFile.APPLICATION_ID;
             this.UncompressedFiles = new List<PRCUncompressedBlock>();
         }
 
@@ -114,8 +114,8 @@ namespace Mirilix.NORTEVEX.PRC.Content.FileStructure
 
             tempObject.AuthoringVersion = prcReader.ReadUncompressedUnsignedInteger("AuthoringVersion");
 
-            tempObject.FileStructureID = PRCUniqueId.Read(prcReader);
-            tempObject.ApplicationID = PRCUniqueId.Read(prcReader);
+            tempObject.FileStructureID = PRCUniqueId.ReadUncompressed(prcReader);
+            tempObject.ApplicationID = PRCUniqueId.ReadUncompressed(prcReader);
 
             // A zero count gives an empty list, never null, so later code can iterate
             // UncompressedFiles after any read.
@@ -142,8 +142,8 @@ namespace Mirilix.NORTEVEX.PRC.Content.FileStructure
             pWriter.WriteUncompressedUnsignedInteger(this.AuthoringVersion);
             // Both IDs are written unconditionally, so a header made with the parameterless
             // constructor cannot be written until the IDs are set.
-            this.FileStructureID.Write(pWriter);
-            this.ApplicationID.Write(pWriter);
+            this.FileStructureID.WriteUncompressed(pWriter);
+            this.ApplicationID.WriteUncompressed(pWriter);
 
             pWriter.WriteUncompressedUnsignedInteger((uint) this.UncompressedFiles.Count); //Uncompressed file Count (4)
             foreach (PRCUncompressedBlock block in this.UncompressedFiles)

@@ -1,4 +1,4 @@
-namespace Mirilix.NORTEVEX
+namespace Mirilix.Core.NORTEVEX
 {
     /// <summary>
     /// RGB colour with float components, where 0 to 1 is the range that ToArgb and the int

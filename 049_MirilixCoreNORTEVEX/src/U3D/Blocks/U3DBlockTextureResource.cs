@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
 using Mirilix;
-using Mirilix.NORTEVEX.U3D.Blocks.Compression;
-using Mirilix.NORTEVEX.U3D.Blocks.U3DExtTypes;
+using Mirilix.Core.NORTEVEX.U3D.Blocks.Compression;
+using Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes;
 
-namespace Mirilix.NORTEVEX.U3D.Blocks
+namespace Mirilix.Core.NORTEVEX.U3D.Blocks
 {
     /**
      * This block contains information about two-dimensional textures

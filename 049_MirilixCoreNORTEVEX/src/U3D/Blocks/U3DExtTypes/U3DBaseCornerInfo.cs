@@ -1,4 +1,7 @@
-namespace Mirilix.NORTEVEX.U3D.Blocks.U3DExtTypes
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes
 {
     /// <summary>
     /// Per-corner indices of a base mesh face; which of them appear in the stream depends on the
@@ -59,7 +62,7 @@ namespace Mirilix.NORTEVEX.U3D.Blocks.U3DExtTypes
                 {
                     NormalIndex = pU3DBlockCLODBaseMeshContinuation.ReadCompressedStaticU32(baseMeshDescription1.NormalCount);
                 }
-                U3DShadingDescription shadingDescription1 = cLODMesh1.MeshDescription.GetShadingDescription((uint)pShadingID);
+                U3DShadingDescription shadingDescription1 = cLODMesh1.MeshDescription.ShadingDescriptions[(int)pShadingID];
                 // Diffuse and Specular are compared by equality, so a shading with both colours
                 // must be stored as Both.
                 bool flag1 = ((shadingDescription1.Attributes == U3DShadingDescription.ShadingFlags.Diffuse) || (shadingDescription1.Attributes == U3DShadingDescription.ShadingFlags.Both));
@@ -96,7 +99,7 @@ namespace Mirilix.NORTEVEX.U3D.Blocks.U3DExtTypes
             {
                 pU3DBlockCLODBaseMeshContinuation.WriteCompressedStaticU32(baseMesh.NormalCount, NormalIndex);
             }
-            U3DShadingDescription shading = pU3DBlockCLODBaseMeshContinuation.CLODMesh.MeshDescription.GetShadingDescription(pShadingID);
+            U3DShadingDescription shading = pU3DBlockCLODBaseMeshContinuation.CLODMesh.MeshDescription.ShadingDescriptions[(int)pShadingID];
             bool writeDiffuse = ((shading.Attributes == U3DShadingDescription.ShadingFlags.Diffuse) || (shading.Attributes == U3DShadingDescription.ShadingFlags.Both));
             if (writeDiffuse)
             {
@@ -122,5 +125,42 @@ namespace Mirilix.NORTEVEX.U3D.Blocks.U3DExtTypes
             }
         }
 
+    
+        /// <summary>
+        /// One corner as a JSON array, in the order Write uses: position, then the normal when the
+        /// mesh has normals, the diffuse and specular colour indices when the face's shading uses
+        /// them, then the texture coordinate indices. ParseJson reads the same order back.
+        /// </summary>
+        public void ToJSON(JsonTextWriter writer, U3DMeshDescription meshDescription, uint pShadingID)
+        {
+            U3DShadingDescription shading = meshDescription.ShadingDescriptions[(int)pShadingID];
+            writer.WriteStartArray();
+            writer.WriteValue(PositionIndex);
+            if (meshDescription.Attributes == 0)
+                writer.WriteValue(NormalIndex);
+            if ((shading.Attributes & U3DShadingDescription.ShadingFlags.Diffuse) != 0)
+                writer.WriteValue(DiffuseColorIndex);
+            if ((shading.Attributes & U3DShadingDescription.ShadingFlags.Specular) != 0)
+                writer.WriteValue(SpecularColorIndex);
+            foreach (uint index in TextureCoordIndex)
+                writer.WriteValue(index);
+            writer.WriteEndArray();
+        }
+
+        public void ParseJson(JArray arr, U3DMeshDescription meshDescription, uint pShadingID)
+        {
+            U3DShadingDescription shading = meshDescription.ShadingDescriptions[(int)pShadingID];
+            int i = 0;
+            PositionIndex = (uint)arr[i++];
+            if (meshDescription.Attributes == 0)
+                NormalIndex = (uint)arr[i++];
+            if ((shading.Attributes & U3DShadingDescription.ShadingFlags.Diffuse) != 0)
+                DiffuseColorIndex = (uint)arr[i++];
+            if ((shading.Attributes & U3DShadingDescription.ShadingFlags.Specular) != 0)
+                SpecularColorIndex = (uint)arr[i++];
+            TextureCoordIndex = new uint[arr.Count - i];
+            for (int t = 0; t < TextureCoordIndex.Length; t++)
+                TextureCoordIndex[t] = (uint)arr[i++];
+        }
     }
 }

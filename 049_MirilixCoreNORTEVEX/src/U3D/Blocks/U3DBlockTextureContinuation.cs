@@ -1,6 +1,6 @@
 using System;
 
-namespace Mirilix.NORTEVEX.U3D.Blocks
+namespace Mirilix.Core.NORTEVEX.U3D.Blocks
 {
   /// <summary>
   /// TextureContinuation

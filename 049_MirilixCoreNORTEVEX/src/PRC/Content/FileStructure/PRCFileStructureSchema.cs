@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using System.Diagnostics;
-using Mirilix.NORTEVEX.PRC.Types;
+using Mirilix.Core.NORTEVEX.PRC.Types;
 
-namespace Mirilix.NORTEVEX.PRC.Content.FileStructure
+namespace Mirilix.Core.NORTEVEX.PRC.Content.FileStructure
 {
     /// <summary>
     /// Entity schema section: a count followed by that many schema definitions.

@@ -1,0 +1,172 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Mirilix.Core.NORTEVEX;
+using Mirilix.Core.NORTEVEX.Meshing;
+using Mirilix.Core.NORTEVEX.PRC;
+using Mirilix.Core.NORTEVEX.U3D;
+using Xunit;
+
+namespace Mirilix.Tests.Nortevex
+{
+    public class NortevexTests
+    {
+        private const double Eps = 1e-9;
+
+        private static void Near(BBVector3 expected, BBVector3 actual)
+        {
+            Assert.InRange(actual.X, expected.X - Eps, expected.X + Eps);
+            Assert.InRange(actual.Y, expected.Y - Eps, expected.Y + Eps);
+            Assert.InRange(actual.Z, expected.Z - Eps, expected.Z + Eps);
+        }
+
+        // Job: place a part in the scene (matrix math): rotate then translate a point, and undo it
+        // with the inverse.
+        [Fact]
+        public void Matrix_TransformsAPointAndItsInverseUndoesIt()
+        {
+            BBMatrix44 m = BBMatrix44.RotationZ(Math.PI / 2) * BBMatrix44.Translation(10, 0, 0);
+            BBVector3 p = BBVector3.TransformCoordinate(new BBVector3(1, 0, 0), m);
+            Near(new BBVector3(10, 1, 0), p);
+
+            BBVector3 back = BBVector3.TransformCoordinate(p, BBMatrix44.Invert(m));
+            Near(new BBVector3(1, 0, 0), back);
+
+            // A normal ignores the translation part.
+            Near(new BBVector3(0, 1, 0), BBVector3.TransformNormal(new BBVector3(1, 0, 0), m));
+        }
+
+        // Job: clip and section with planes: which side a point lies on, where a segment crosses,
+        // and how a box lies against the plane.
+        [Fact]
+        public void Plane_SidesSegmentCrossingAndBoxClassification()
+        {
+            var plane = new BBPlane(new BBVector3(0, 0, 5), new BBVector3(0, 0, 1)); // z = 5
+            Assert.True(BBPlane.DotCoordinate(plane, new BBVector3(0, 0, 7)) > 0);
+            Assert.True(BBPlane.DotCoordinate(plane, new BBVector3(0, 0, 2)) < 0);
+
+            Assert.True(BBPlane.Intersects(plane, new BBVector3(1, 1, 0), new BBVector3(1, 1, 10), out BBVector3 hit));
+            Near(new BBVector3(1, 1, 5), hit);
+            Assert.False(BBPlane.Intersects(plane, new BBVector3(0, 0, 0), new BBVector3(0, 0, 4), out _));
+
+            Assert.Equal(PlaneIntersectionType.Intersecting, BBPlane.Intersects(plane, new BBBoundingBox(new BBVector3(0, 0, 0), new BBVector3(1, 1, 10))));
+            Assert.Equal(PlaneIntersectionType.Front, BBPlane.Intersects(plane, new BBBoundingBox(new BBVector3(0, 0, 6), new BBVector3(1, 1, 7))));
+            Assert.Equal(PlaneIntersectionType.Back, BBPlane.Intersects(plane, new BBBoundingBox(new BBVector3(0, 0, 0), new BBVector3(1, 1, 1))));
+        }
+
+        // Job: bounding boxes of parts (zoom to fit, picking): built from points, grown by union,
+        // and tested for containment.
+        [Fact]
+        public void BoundingBox_FromPointsUnionAndContainment()
+        {
+            var box = BBBoundingBox.FromPoints(new[] { new BBVector3(1, 2, 3), new BBVector3(-1, 5, 0), new BBVector3(0, 0, 1) });
+            Near(new BBVector3(-1, 0, 0), box.Minimum);
+            Near(new BBVector3(1, 5, 3), box.Maximum);
+            Assert.True(box.Contains(new BBVector3(0, 1, 1)));
+            Assert.False(box.Contains(new BBVector3(0, 6, 1)));
+
+            var inner = new BBBoundingBox(new BBVector3(0, 1, 1), new BBVector3(0.5, 2, 2));
+            // Contains(a, b) answers whether a lies inside b.
+            Assert.Equal(ContainmentType.Contains, BBBoundingBox.Contains(inner, box));
+            Assert.Equal(ContainmentType.Disjoint, BBBoundingBox.Contains(box, new BBBoundingBox(new BBVector3(5, 5, 5), new BBVector3(6, 6, 6))));
+
+            box.Union(new BBVector3(4, -2, 0));
+            Near(new BBVector3(-1, -2, 0), box.Minimum);
+            Near(new BBVector3(4, 5, 3), box.Maximum);
+        }
+
+        private sealed class P : ITriangulationVertex
+        {
+            public P(double x, double y) { Position = new BBVector2(x, y); }
+            public BBVector2 Position { get; }
+        }
+
+        // Job: meshing a trimmed face: the Delaunay triangulator covers a convex outline with
+        // triangles whose areas add up to the outline's area.
+        [Fact]
+        public void Triangulator_CoversASquareWithTwoTriangles()
+        {
+            var pts = new List<ITriangulationVertex> { new P(0, 0), new P(1, 0), new P(1, 1), new P(0, 1) };
+            var tri = new DelaunayTriangulator(true, pts);
+            List<int> idx = tri.Triangulate();
+
+            Assert.Equal(6, idx.Count);
+            Assert.All(idx, i => Assert.InRange(i, 0, 3));
+            double area = 0;
+            for (int t = 0; t < idx.Count; t += 3)
+            {
+                BBVector2 a = pts[idx[t]].Position, b = pts[idx[t + 1]].Position, c = pts[idx[t + 2]].Position;
+                area += Math.Abs(BBVector2.Cross(b - a, c - a)) / 2;
+            }
+            Assert.InRange(area, 1 - Eps, 1 + Eps);
+        }
+
+        // Job: PRC stream I/O: the bit writer's compressed unsigned integers and strings are read
+        // back by the reader in the same order.
+        [Fact]
+        public void Prc_WriterOutputIsReadBackByReader()
+        {
+            var ms = new MemoryStream();
+            var w = new PRCWriter(ms);
+            w.WriteUnsignedInteger(0);
+            w.WriteUnsignedInteger(1);
+            w.WriteUnsignedInteger(300);
+            w.WriteUnsignedInteger(uint.MaxValue);
+            w.WriteString("Part 1");
+            w.WriteString(null);
+            w.WriteUncompressedUnsignedInteger(8137);
+            w.Close();
+
+            var r = new PRCReader(ms.ToArray());
+            Assert.Equal(0u, r.ReadUnsignedInteger());
+            Assert.Equal(1u, r.ReadUnsignedInteger());
+            Assert.Equal(300u, r.ReadUnsignedInteger());
+            Assert.Equal(uint.MaxValue, r.ReadUnsignedInteger());
+            Assert.Equal("Part 1", r.ReadString());
+            Assert.Null(r.ReadString());
+            Assert.Equal(8137u, r.ReadUncompressedUnsignedInteger());
+        }
+
+        // Job: U3D export/import: an empty scene is written to a stream and parsed back with its
+        // default resources.
+        [Fact]
+        public void U3d_EmptySceneRoundTripsThroughAStream()
+        {
+            var scene = new U3DFile((Mirilix.Core.Utilities.IO.IFileSourceFactory)null);
+            var ms = new MemoryStream();
+            scene.WriteToStream(ms);
+            byte[] bytes = ms.ToArray();
+            Assert.True(bytes.Length > 4);
+
+            bool cancel = false;
+            var read = new U3DFile(new MemoryStream(bytes), ref cancel);
+            Assert.True(read.MaterialResourcePalette.ContainsKey(string.Empty));
+            Assert.True(read.LitTextureShaderResourcePalette.ContainsKey(string.Empty));
+            // The file held no nodes: only the parser's default scene root is there, under both keys.
+            Assert.Equal(new[] { "", "PDF3D Scene" }, read.NodePalette.Keys.OrderBy(k => k).ToArray());
+            Assert.Same(read.NodePalette[""], read.NodePalette["PDF3D Scene"]);
+        }
+
+        // Rule: a cancelled load reads nothing and leaves the scene without palettes.
+        [Fact]
+        public void U3d_CancelledLoadReadsNothing()
+        {
+            bool cancel = true;
+            var read = new U3DFile(new MemoryStream(new byte[] { 1, 2, 3 }), ref cancel);
+            Assert.Null(read.MaterialResourcePalette);
+        }
+
+        // Error paths: a singular matrix (a projection flattening z) is refused rather than
+        // inverted; a segment lying in the plane has no single crossing point.
+        [Fact]
+        public void Math_DegenerateCases()
+        {
+            BBMatrix44 flat = BBMatrix44.Scaling(1, 1, 0);
+            Assert.Throws<Exception>(() => BBMatrix44.Invert(flat));
+
+            var plane = new BBPlane(new BBVector3(0, 0, 0), new BBVector3(0, 0, 1));
+            Assert.False(BBPlane.Intersects(plane, new BBVector3(0, 0, 0), new BBVector3(1, 0, 0), out _));
+        }
+    }
+}
