@@ -36,6 +36,7 @@ using Mirilix.Core.Brand;
 using System.Xml.Linq;
 using DradeZa.Forms.XFA;
 using DradeZa.Forms.XFA.Primitives;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace DradeZa
 {

@@ -21,6 +21,7 @@ using PDFResources = DradeZa.Properties.Resources;
 #nullable enable
 
 using BBDateTime = Mirilix.Core.Utilities.BBDateTime;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace DradeZa {
     #region APreferences class

@@ -14,6 +14,7 @@ using DradeZa.Fonts;
 using DradeZa.Fonts.RichText;
 using DradeZa.OptionalContent;
 using System.Xml;
+using PDFGraphicsTypes = DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 
 namespace DradeZa.Annotations
 {

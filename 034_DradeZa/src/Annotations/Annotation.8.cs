@@ -20,6 +20,7 @@ using DradeZa.Util;
 using DradeZa.Util.Report;
 using Mirilix.Types.Core;
 using Mirilix.Types.Core.Enums;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace DradeZa.Annotations
 {

@@ -1,3 +1,5 @@
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
+using PDFGraphicsTypes = DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 namespace DradeZa.Annotations
 {
 	using System;

@@ -1,3 +1,4 @@
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 namespace DradeZa.Annotations
 {
     using Mirilix.Core.Graphics;

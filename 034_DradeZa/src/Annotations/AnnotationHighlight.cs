@@ -11,6 +11,7 @@ using DradeZa.Util;
 using Mirilix.Core.Utilities;
 using System.Collections.Generic;
 using System.Linq;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace DradeZa.Annotations
 {

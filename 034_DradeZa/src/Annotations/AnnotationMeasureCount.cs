@@ -27,6 +27,7 @@ using Mirilix.Core.Utilities.Cryptography;
 using Mirilix.Types.Core.Enums;
 
 using CoreLoc = Mirilix.Core.Localization.CoreLoc;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace DradeZa.Annotations
 {

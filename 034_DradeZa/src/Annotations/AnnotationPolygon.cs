@@ -18,6 +18,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
+using Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace DradeZa.Annotations
 {

@@ -12,6 +12,7 @@ using DradeZa.Properties;
 using DradeZa.Security;
 using Mirilix.Types.Core.Enums;
 using Mirilix.Core.Utilities;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace DradeZa.Annotations
 {

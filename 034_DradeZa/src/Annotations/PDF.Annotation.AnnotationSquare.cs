@@ -12,6 +12,7 @@ using DradeZa.PDFTypes;
 using DradeZa.PDFTypes.Extended;
 using DradeZa.Properties;
 using DradeZa.Util;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 
 namespace DradeZa.Annotations

@@ -21,6 +21,7 @@ using DradeZa.PDFTypes;
 using GDI = DradeZa.PDFGraphicsWin.GDI;
 using DrawImage = DradeZa.PDFGraphicsWin.DrawImage;
 using PDFGraphicsTypes = DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
+using Mirilix;
 
 namespace DradeZa.Dependencies
 {

@@ -1,3 +1,4 @@
+using Mirilix;
 namespace DradeZa.Dependencies {
 	using System.Collections.Generic;
 	using System.Drawing.Drawing2D;

@@ -1,3 +1,4 @@
+using Mirilix;
 namespace DradeZa.Dependencies {
 	using System;
 	using System.Drawing;

@@ -5,6 +5,7 @@ using DradeZa.PDFGraphics.ColorSpace;
 using DradeZa.PDFTypes;
 using DradeZa.Util;
 using DradeZa.Properties;
+using PDFGraphicsTypes = DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 
 namespace DradeZa.PDFGraphics
 {

@@ -7,6 +7,7 @@ using DradeZa.PDFTypes.Functions;
 using DradeZa.Util;
 using Mirilix.Core.Utilities;
 using DradeZa.PDFGraphics.ColorSpace;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace DradeZa.PDFGraphics
 {

@@ -9,6 +9,7 @@ using DradeZa.PDFTypes;
 using Mirilix.Core.Graphics;
 using static DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.SoftMask;
 using Mirilix.Core.Logger;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace DradeZa.PDFGraphics
 {

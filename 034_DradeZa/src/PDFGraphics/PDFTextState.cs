@@ -2,6 +2,7 @@ using Mirilix.Core.Graphics;
 using DradeZa.Fonts;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFTypes;
+using PDFGraphicsTypes = DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 
 namespace DradeZa.PDFGraphics
 {

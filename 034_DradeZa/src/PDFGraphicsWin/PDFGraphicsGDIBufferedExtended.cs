@@ -5,6 +5,7 @@ using Mirilix.Core.Graphics;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using DradeZa.PDFTypes.Extended;
+using Mirilix;
 
 namespace DradeZa.PDFGraphicsWin
 {

@@ -13,6 +13,8 @@ using DradeZa.Util;
 using DradeZa.Util.Clipping;
 using Mirilix.Types.Core;
 using Mirilix.Types.Core.Enums;
+using PDFGraphicsTypes = DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace DradeZa.Spaces
 {

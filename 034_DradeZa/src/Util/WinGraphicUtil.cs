@@ -9,6 +9,7 @@ using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using DradeZa.Dependencies;
 using DradeZa.PDFGraphicsWin.GDI;
+using Mirilix;
 
 namespace DradeZa.Util
 {

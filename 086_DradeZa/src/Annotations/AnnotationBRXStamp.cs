@@ -23,6 +23,8 @@ using Mirilix.Types.Core.Enums;
 using Mirilix.Core.Localization;
 using DradeZa.Measurement.Vector;
 using Newtonsoft.Json;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
+using PDFGraphicsTypes = DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 
 namespace DradeZa.Annotations
 {

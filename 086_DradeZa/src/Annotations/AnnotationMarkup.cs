@@ -34,7 +34,6 @@ using Mirilix.Types.Core.Interfaces;
 using Mirilix.Types.Core.Measurements;
 using static Mirilix.Core.Graphics.BBRPCmd;
 using static DradeZa.Document;
-using static DradeZa.PDFGraphics.PDFOperation;
 using static DradeZa.PDFTypes.Extended.PDFRectangle;
 using Mirilix.Core.Utilities.GraphicsUtil;
 

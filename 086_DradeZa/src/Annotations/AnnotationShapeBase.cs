@@ -11,6 +11,7 @@ using System;
 using Mirilix.Core.XFA;
 using Mirilix.Types.Core.Interfaces;
 using System.Collections.Generic;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace DradeZa.Annotations
 {

@@ -1,6 +1,5 @@
 #region Namespace Imports
 
-#if WINDOWS
     using Mirilix.Core.NORTEVEX;
     using DradeZa.PDFGraphics.Rendering;
     using DradeZa.PDFGraphicsWin;
@@ -12,7 +11,6 @@
     using PDFPixelFormat = DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat;
     using ProjectedPixelFormat = System.Drawing.Imaging.PixelFormat;
     using DradeZa.Dependencies;
-#endif
 
 #endregion
 

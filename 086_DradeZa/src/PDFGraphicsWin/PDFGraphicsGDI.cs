@@ -16,6 +16,8 @@ using DradeZa.PDFGraphicsWin.DrawImage;
 using System.Collections.Generic;
 using System.IO;
 using Mirilix.Core.Logger;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
+using Mirilix;
 
 #endregion
 
@@ -827,7 +829,7 @@ namespace DradeZa.PDFGraphicsWin
                 // TextRenderer draws with GDI, so only the brush's single color is used, and
                 // gradient or texture brushes become a flat color. The background is transparent,
                 // so only the glyphs are painted.
-                System.Windows.Forms.TextRenderer.DrawText(m_oBackgroundGraphics, text, ((BBFontGDI)font).Font, rect.ToGDI(), brush.Color.ToGDIColor(), System.Drawing.Color.Transparent, pTextFormatFlags);
+                System.Windows.Forms.TextRenderer.DrawText(m_oBackgroundGraphics, text, ((BBFontGDI)font).Font, rect.ToGDI(), brush.Color.ToGDIColor(), System.Drawing.Color.Transparent, (System.Windows.Forms.TextFormatFlags)pTextFormatFlags);
             }
         }
 

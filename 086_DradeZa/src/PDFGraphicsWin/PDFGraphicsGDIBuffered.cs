@@ -19,6 +19,7 @@ using DradeZa.Util;
 using Color = Mirilix.Core.Graphics.BBColor;
 using Point = System.Drawing.Point;
 using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
+using Mirilix;
 
 namespace DradeZa.PDFGraphicsWin
 {
@@ -1336,14 +1337,14 @@ namespace DradeZa.PDFGraphicsWin
                     TextRenderer.DrawText(m_oBackgroundGraphics, text, lFont,
                                           rect.ToGDI(), brush.Color.ToGDIColor(),
                                           System.Drawing.Color.Transparent,
-                                         pTextFormatFlags);
+                                         (TextFormatFlags)pTextFormatFlags);
                 }
                 else
                 {
                     TextRenderer.DrawText(m_oForegroundGraphics, text, lFont,
                                           rect.ToGDI(), brush.Color.ToGDIColor(),
                                           System.Drawing.Color.Transparent,
-                                         pTextFormatFlags);
+                                         (TextFormatFlags)pTextFormatFlags);
                     Blend(rect.X, rect.Y, rect.Width, rect.Height);
                 }
             }

@@ -13,6 +13,7 @@ using DradeZa.PDFTypes.Extended;
 using DradeZa.Util;
 using SkiaSharp;
 using Mirilix.Core.Utilities.Dependencies;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace DradeZa.PDFGraphicsWin
 {

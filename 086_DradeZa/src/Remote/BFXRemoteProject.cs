@@ -1,3 +1,4 @@
+using PDFGraphicsTypes = DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 namespace DradeZa.Remote
 {
     using System;

@@ -1,6 +1,7 @@
 using Mirilix.Core.Graphics;
 using DradeZa.PDFGraphics.Rendering;
 using Mirilix.Core.Utilities;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace DradeZa.Annotations.DrawInfo
 {

@@ -19,7 +19,7 @@ namespace DradeZa.Annotations.DrawInfo
         /// </summary>
         public System.Collections.Generic.List<BBPointF[]> QuadPointsNormalized;
 
-        public HyperlinkDrawInfo(AnnotationHyperlink hyperlink, System.Collections.Generic.List<BBPointF[]> quadPointsNormalized, global::DradeZa.PDFGraphics.PageDrawInfo pageInfo, IAnnotationRenderer renderer)
+        public HyperlinkDrawInfo(AnnotationHyperlink hyperlink, System.Collections.Generic.List<BBPointF[]> quadPointsNormalized, global::DradeZa.PageDrawInfo pageInfo, IAnnotationRenderer renderer)
           : base(hyperlink, pageInfo, renderer)
         {
             this.QuadPointsNormalized = quadPointsNormalized;

@@ -36,7 +36,7 @@ namespace DradeZa.Annotations.DrawInfo
         /// Subject, title, date, colour and rich text are copied from the popup's parent markup
         /// annotation when this object is built.
         /// </summary>
-        public PopupDrawInfo(AnnotationPopup annotation, global::DradeZa.PDFGraphics.PageDrawInfo pageInfo, IAnnotationRenderer renderer)
+        public PopupDrawInfo(AnnotationPopup annotation, global::DradeZa.PageDrawInfo pageInfo, IAnnotationRenderer renderer)
           : base(annotation, pageInfo, renderer)
         {
             AnnotationMarkup annotationMarkup = annotation.PopupParent;

@@ -12,7 +12,7 @@ namespace DradeZa.Annotations.DrawInfo
     {
         private AcroFormField m_oField;
 
-        public WidgetDrawInfo(AnnotationWidget annotation, AcroFormField field, global::DradeZa.PDFGraphics.PageDrawInfo pageInfo, IAnnotationRenderer renderer)
+        public WidgetDrawInfo(AnnotationWidget annotation, AcroFormField field, global::DradeZa.PageDrawInfo pageInfo, IAnnotationRenderer renderer)
           : base(annotation, pageInfo, renderer)
         {
             this.m_oField = field;

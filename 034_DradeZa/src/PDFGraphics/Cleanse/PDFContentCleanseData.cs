@@ -18,6 +18,7 @@ using Mirilix.Core.Graphics;
 using Mirilix.Core.Utilities;
 using DradeZa.Util;
 using DradeZa.Properties;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace DradeZa.PDFGraphics.Cleanse
 {

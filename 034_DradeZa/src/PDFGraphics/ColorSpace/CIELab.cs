@@ -5,6 +5,7 @@ using DradeZa.Properties;
 using System;
 using System.Collections.Generic;
 using DradeZa.PDFGraphics.Rendering;
+using PDFGraphicsTypes = DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 
 namespace DradeZa.PDFGraphics.ColorSpace
 {

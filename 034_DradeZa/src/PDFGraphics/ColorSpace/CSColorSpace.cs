@@ -11,6 +11,7 @@ using DradeZa.PDFTypes.Functions;
 using DradeZa.Util;
 using DradeZa.Dependencies;
 using Mirilix.Core.Graphics;
+using PDFGraphicsTypes = DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 
 namespace DradeZa.PDFGraphics.ColorSpace
 {

@@ -5,6 +5,7 @@ using System.Reflection;
 using DradeZa;
 using DradeZa.Util;
 using DradeZa.PDFGraphics.Rendering;
+using PDFGraphicsTypes = DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 
 namespace DradeZa.PDFGraphics.ColorSpace
 {

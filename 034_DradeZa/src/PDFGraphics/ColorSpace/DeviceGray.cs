@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 
 using DradeZa.PDFGraphics.Rendering;
+using PDFGraphicsTypes = DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 
 namespace DradeZa.PDFGraphics.ColorSpace
 {

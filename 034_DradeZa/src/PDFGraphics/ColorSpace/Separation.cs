@@ -5,6 +5,7 @@ using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFTypes;
 using DradeZa.PDFTypes.Functions;
 using DradeZa.Util;
+using PDFGraphicsTypes = DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 
 namespace DradeZa.PDFGraphics.ColorSpace
 {

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Text;
 using DradeZa.Util;
 using Microsoft.Ink;
+using Mirilix;
 
 namespace DradeZa.PDFGraphics.Rendering
 {

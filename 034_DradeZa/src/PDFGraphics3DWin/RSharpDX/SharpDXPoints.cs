@@ -8,6 +8,7 @@ using SharpDX.Direct3D11;
 using Buffer = SharpDX.Direct3D11.Buffer;
 
 using DradeZa.PDFGraphics3D.Rendering;
+using Mirilix;
 
 namespace DradeZa.PDFGraphics3DWin.RSharpDX
 {

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using DradeZa.PDFGraphics.Rendering;
+using PDFGraphicsTypes = DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 
 namespace DradeZa.PDFGraphicsWin.DrawImage
 {

@@ -3,6 +3,7 @@ using DradeZa.PDFGraphics.Rendering;
 using Mirilix.Core.Graphics;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using DradeZa.Util;
+using Mirilix;
 
 namespace DradeZa.PDFGraphicsWin.GDI
 {

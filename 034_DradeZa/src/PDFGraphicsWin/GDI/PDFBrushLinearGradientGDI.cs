@@ -1,6 +1,7 @@
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using Mirilix.Core.Graphics;
+using Mirilix;
 
 namespace DradeZa.PDFGraphicsWin.GDI
 {

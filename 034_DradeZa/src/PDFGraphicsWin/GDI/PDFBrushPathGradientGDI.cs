@@ -2,6 +2,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using Mirilix.Core.Graphics;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
+using Mirilix;
 
 namespace DradeZa.PDFGraphicsWin.GDI
 {

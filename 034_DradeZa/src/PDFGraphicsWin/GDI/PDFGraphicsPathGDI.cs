@@ -6,6 +6,7 @@ using System.Xml.Linq;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using DradeZa.PDFGraphics.PathBuilder;
 using Mirilix.Core.Graphics;
+using Mirilix;
 
 
 namespace DradeZa.PDFGraphicsWin.GDI

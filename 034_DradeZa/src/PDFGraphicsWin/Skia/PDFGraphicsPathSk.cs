@@ -13,6 +13,7 @@ using DradeZa.PDFTypes.Extended;
 
 // ReSharper disable InconsistentNaming
 using PathDirection = SkiaSharp.SKPathDirection;
+using Mirilix;
 
 #endregion
 

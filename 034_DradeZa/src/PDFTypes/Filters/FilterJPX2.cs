@@ -7,6 +7,7 @@ using DradeZa.PDFTypes.Filters.JPX;
 using static DradeZa.PDFTypes.Filters.JPX.JPXAPI;
 using DradeZa.Util;
 using Mirilix.Core.Utilities.IO;
+using PDFGraphicsTypes = DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 namespace DradeZa.PDFTypes.Filters
 {
     internal class FilterJPX2 : APDFFilter

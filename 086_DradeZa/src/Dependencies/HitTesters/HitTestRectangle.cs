@@ -3,6 +3,7 @@ using System.Drawing.Drawing2D;
 using Mirilix.Core.Graphics;
 using DradeZa.Util;
 using DradeZa.Util.Clipping;
+using Mirilix;
 
 namespace DradeZa.Dependencies.HitTesters
 {

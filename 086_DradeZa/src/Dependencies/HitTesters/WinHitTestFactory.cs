@@ -2,6 +2,7 @@ using Mirilix.Core.Graphics;
 using DradeZa.Util;
 using System.Collections.Generic;
 using System.Drawing.Drawing2D;
+using Mirilix;
 
 namespace DradeZa.Dependencies.HitTesters
 {

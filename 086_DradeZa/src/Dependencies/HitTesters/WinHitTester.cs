@@ -4,6 +4,7 @@ using Mirilix.Core.Graphics;
 using DradeZa.Fonts.TextData.TextCommand;
 using DradeZa.PDFGraphicsWin.GDI;
 using DradeZa.Util;
+using Mirilix;
 
 namespace DradeZa.Dependencies.HitTesters
 {

@@ -7,6 +7,7 @@ using DradeZa.PDFGraphics.Rendering;
 using DradeZa.Util;
 using Mirilix.Types.Core.Enums;
 using System.Collections.Generic;
+using PDFGraphicsTypes = DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 
 namespace DradeZa.PDFGraphics.PathBuilder
 {

@@ -3,6 +3,7 @@ using DradeZa.Annotations;
 using DradeZa.PDFGraphics;
 using DradeZa.PDFGraphics.Rendering;
 using System;
+using PDFGraphicsTypes = DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 
 namespace DradeZa.PDFGraphics3D.Rendering
 {

@@ -3,6 +3,7 @@ using Mirilix.Core.Graphics;
 using DradeZa.PDFGraphics;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics3D.Scene;
+using PDFGraphicsTypes = DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 
 namespace DradeZa.PDFGraphics3D.Rendering
 {

@@ -1,6 +1,8 @@
 using DradeZa.PDFGraphics;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics3D.U3D;
+using PDFGraphicsTypes = DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
+using Mirilix;
 
 namespace DradeZa.PDFGraphics3D.Scene
 {

@@ -8,6 +8,7 @@ using Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes;
 using Mirilix.Core.Graphics;
 using DradeZa.Annotations;
 using DradeZa.PDFGraphics3D.Scene;
+using Mirilix;
 
 namespace DradeZa.PDFGraphics3D.U3D
 {

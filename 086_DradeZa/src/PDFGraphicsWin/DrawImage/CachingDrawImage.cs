@@ -8,6 +8,7 @@ using DradeZa.PDFGraphics;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFTypes.Extended;
 using DradeZa.Util;
+using PDFGraphicsTypes = DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 
 namespace DradeZa.PDFGraphicsWin.DrawImage
 {

@@ -5,10 +5,8 @@ using Mirilix.Core.Graphics;
 
 using static DradeZa.PDFGraphicsWin.DrawImage.DrawImageTiny;
 using static DradeZa.PDFGraphicsWin.DrawImage.DrawImageTinySpecial;
-using static DradeZa.PDFGraphics.PDFOperation;
-using static DradeZa.PDFGraphics.PDFOperation.PDFOperation;
-using static DradeZa.PDFGraphics.PDFOperation.PDFOperation.PDFOperator;
 using Mirilix.Core.Utilities;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace DradeZa.PDFGraphicsWin.DrawImage
 {

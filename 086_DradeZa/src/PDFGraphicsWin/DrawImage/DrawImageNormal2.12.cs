@@ -5,6 +5,7 @@ using Mirilix.Core.Utilities;
 using DradeZa.PDFGraphics;
 using DradeZa.PDFGraphics.Rendering;
 using SDImage = System.Drawing.Image;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace DradeZa.PDFGraphicsWin.DrawImage
 {

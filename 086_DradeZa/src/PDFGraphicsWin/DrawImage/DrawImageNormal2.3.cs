@@ -14,6 +14,7 @@ using Mirilix.Core.Utilities;
 using static DradeZa.PDFGraphics.DimParams;
 using static DradeZa.PDFGraphicsWin.GraphicsWin;
 using static DradeZa.PDFGraphics.Rendering.APDFGraphics;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 #endregion
 

@@ -3,6 +3,7 @@ using Mirilix.Core.Graphics;
 using Mirilix.Core.Utilities;
 using DradeZa.PDFGraphics;
 using DradeZa.PDFGraphics.Rendering;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace DradeZa.PDFGraphicsWin.DrawImage
 {

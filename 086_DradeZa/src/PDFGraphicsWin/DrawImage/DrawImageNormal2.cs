@@ -1,3 +1,5 @@
+using PDFGraphicsTypes = DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
+using Mirilix;
 namespace DradeZa.PDFGraphicsWin.DrawImage
 {
     using Mirilix.Core.Graphics;

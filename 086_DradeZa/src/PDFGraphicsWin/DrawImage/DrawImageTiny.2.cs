@@ -10,6 +10,8 @@ using System.Numerics;
 using System.Runtime.Intrinsics.X86;
 using System.Runtime.Intrinsics;
 using Mirilix.Core.Logger;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
+using Mirilix;
 
 
 

@@ -9,6 +9,7 @@ using DradeZa.PDFGraphics;
 using DradeZa.PDFGraphics.Rendering;
 
 using PixelFormat = DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace DradeZa.PDFGraphicsWin.DrawImage
 {

@@ -10,6 +10,8 @@ using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using DradeZa.PDFGraphicsWin.GDI;
 using DradeZa.PDFTypes;
 using DradeZa.PDFTypes.Extended;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
+using Mirilix;
 
 namespace DradeZa.PDFGraphicsWin.DrawImage
 {

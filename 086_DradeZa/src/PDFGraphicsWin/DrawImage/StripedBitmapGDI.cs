@@ -11,6 +11,7 @@ using Mirilix.Core.Graphics;
 using DradeZa.Dependencies;
 using DradeZa.Util;
 using DradeZa.PDFTypes.Extended;
+using Mirilix;
 
 namespace DradeZa.PDFGraphicsWin.DrawImage
 {

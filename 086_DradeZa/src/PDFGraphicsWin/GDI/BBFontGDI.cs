@@ -2,6 +2,7 @@ using System.Drawing;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Utilities.UI.Support;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
+using Mirilix;
 
 namespace DradeZa.PDFGraphicsWin.GDI;
 

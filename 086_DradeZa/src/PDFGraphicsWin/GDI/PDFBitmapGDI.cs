@@ -8,6 +8,7 @@ using DradeZa.Dependencies;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using DradeZa.Util;
+using Mirilix;
 
 namespace DradeZa.PDFGraphicsWin.GDI;
 

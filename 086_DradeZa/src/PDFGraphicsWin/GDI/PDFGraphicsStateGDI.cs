@@ -7,7 +7,8 @@ using Mirilix.Core.Utilities;
 using DradeZa.PDFGraphics;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.Util;
-using static DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
+using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace DradeZa.PDFGraphicsWin.GDI
 {

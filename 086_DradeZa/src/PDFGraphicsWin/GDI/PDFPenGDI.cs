@@ -4,8 +4,9 @@ using System.Drawing.Drawing2D;
 using System.Security.AccessControl;
 using Mirilix.Core.Graphics;
 using DradeZa.PDFGraphics.Rendering;
-using static DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
+using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using DradeZa.Util;
+using Mirilix;
 
 namespace DradeZa.PDFGraphicsWin.GDI
 {

@@ -9,6 +9,7 @@ using Mirilix.Core.Utilities;
 using System.Drawing.Imaging;
 using Mirilix.Core;
 using System.Security.Cryptography;
+using PDFGraphicsTypes = DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 
 namespace DradeZa.PDFTypes.Filters
 {

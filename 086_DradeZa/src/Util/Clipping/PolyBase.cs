@@ -9,6 +9,7 @@ using Mirilix.Types.Core.Enums;
 using DradeZa.PDFGraphics.PathBuilder;
 using DradeZa.PDFGraphics;
 using PathPointType = System.Drawing.Drawing2D.PathPointType;
+using PDFGraphicsTypes = DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 
 namespace DradeZa.Util.Clipping
 {

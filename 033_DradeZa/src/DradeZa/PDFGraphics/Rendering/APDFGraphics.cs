@@ -1,16 +1,21 @@
 using System;
-using System.Drawing;
-using System.Drawing.Drawing2D;
-using System.Drawing.Imaging;
 using System.Collections.Generic;
+using System.Threading;
 using System.Linq;
 using System.Collections;
 
 using DradeZa;
 using DradeZa.Annotations;
 using DradeZa.OptionalContent;
-using DradeZa.PDFGraphics.DrawImage;
 using DradeZa.Util;
+using DradeZa.Dependencies;
+using DradeZa.PDFTypes.Extended;
+using DradeZa.PDFGraphics.PathBuilder;
+using Mirilix.Types.Core.Enums;
+using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
+using Mirilix.Core.Graphics;
+using Mirilix.Core.Utilities;
+using Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace DradeZa.PDFGraphics.Rendering
 {
@@ -38,9 +43,9 @@ namespace DradeZa.PDFGraphics.Rendering
 
         public bool IsThumbnail { get { return m_ePDFGraphicsType == APDFGraphicsType.Thumbnail; } }
 
-        public bool IsPrinting { get { return ((m_ePDFGraphicsType & APDFGraphicsType.Printing) > 0); } }
+        public bool IsPrinting { get { return ((m_ePDFGraphicsType & APDFGraphicsType.Print) > 0); } }
 
-        public bool IsPrintPreview { get { return ((m_ePDFGraphicsType & APDFGraphicsType.PrintPreview) > 0); } }
+        public bool IsPrintPreview { get { return ((m_ePDFGraphicsType & APDFGraphicsType.PrintPreviewOnly) > 0); } }
 
         public bool IsPrintAlphaTest { get { return ((m_ePDFGraphicsType & APDFGraphicsType.PrintAlphaTest) > 0); } }
 
@@ -76,11 +81,18 @@ namespace DradeZa.PDFGraphics.Rendering
         /// <summary>
         /// Used to set all drawn background graphics using DrawOn to a 0 alpha value except for for the rectangle defined by m_oBackgroundRect, which is opaque
         /// </summary>
-        protected Rectangle m_oBackgroundRect;
+        protected BBRectangle m_oBackgroundRect;
         /// <summary>
         /// Getter for BackgroundRectangle
         /// </summary>
-        public Rectangle BackgroundRectangle { get { return m_oBackgroundRect; } }
+        public BBRectangle BackgroundRectangle { get { return m_oBackgroundRect; } }
+
+        /// <summary>
+        /// The area being rendered, set by InitializeClip (NotActuallyInfinite when there is no clip); content whose bounds miss it is skipped
+        /// </summary>
+        protected BBRectangleF m_oRenderBounds = BBRectangleF.NotActuallyInfinite;
+
+        public BBRectangleF RenderBounds { get { return m_oRenderBounds; } }
 
         #endregion
 
@@ -88,18 +100,28 @@ namespace DradeZa.PDFGraphics.Rendering
         /// <summary>
         /// PDFGraphicsGDIBuffered and PDFGraphicsGDI type does not actually have a Graphics Object, this member allows them to store their blend modes without a Graphics object as backend
         /// </summary>
-        public Mirilix.Utilities.Redline.BlendModeEnum BlendMode
+        public BlendModeEnum BlendMode
         {
             get
             {
                 // With the BlendModes preference off, every reader sees Normal while the state
                 // keeps its stored mode.
-                if (PreferenceKeg.BlendModes)
+                if (APreferences.Keg.BlendModes)
                     return m_oCurrentGraphicsState.BlendMode;
-                return Mirilix.Utilities.Redline.BlendModeEnum.Normal;
+                return BlendModeEnum.Normal;
             }
             set { m_oCurrentGraphicsState.BlendMode = value; }
         }
+
+        /// <summary>
+        /// The fill colour as it was before an image mask inverted it, so that semi transparent and empty colours can be told apart
+        /// </summary>
+        public BBColor FillColorBeforeInvert { get; set; }
+
+        /// <summary>
+        /// True when nothing drawn needs blending: the blend mode is Normal and both opacities are full
+        /// </summary>
+        public bool IsBlendModeAndOpacityNormal { get { return BlendMode == BlendModeEnum.Normal && FillOpacity == 255 && StrokeOpacity == 255; } }
 
         public byte[] SMaskData
         {
@@ -111,7 +133,7 @@ namespace DradeZa.PDFGraphics.Rendering
         /// All transparency operations - blend mode, alpha fill, alpha stroke -- are accessed through here before going on to be veriable from the current graphics length
         /// </summary>
         public byte FillOpacity { get { return (byte)(m_oCurrentGraphicsState.FillOpacity); } set { m_oCurrentGraphicsState.FillOpacity = value; m_oFillBrush.Color = m_oCurrentGraphicsState.FillColor; } }
-        public System.Drawing.Color FillColor
+        public BBColor FillColor
         {
             get { return m_oCurrentGraphicsState.FillColor; }
             set
@@ -126,7 +148,7 @@ namespace DradeZa.PDFGraphics.Rendering
         /// Same as FillOpacity: only the state changes, and the pen gets StrokeColor again.
         /// </summary>
         public byte StrokeOpacity { get { return (byte)(m_oCurrentGraphicsState.StrokeOpacity); } set { m_oCurrentGraphicsState.StrokeOpacity = value; m_oStrokePen.Color = m_oCurrentGraphicsState.StrokeColor; } }
-        public System.Drawing.Color StrokeColor
+        public BBColor StrokeColor
         {
             get { return m_oCurrentGraphicsState.StrokeColor; }
             set
@@ -148,7 +170,7 @@ namespace DradeZa.PDFGraphics.Rendering
             }
         }
 
-        internal PDFGraphicsTypes.PDFLineCap StrokeLineCap
+        internal PDFLineCap StrokeLineCap
         {
             get { return m_oCurrentGraphicsState.StrokeLineCap; }
             set
@@ -158,7 +180,7 @@ namespace DradeZa.PDFGraphics.Rendering
             }
         }
 
-        internal PDFGraphicsTypes.PDFLineJoin StrokeLineJoin
+        internal PDFLineJoin StrokeLineJoin
         {
             get { return m_oCurrentGraphicsState.StrokeLineJoin; }
             set
@@ -184,7 +206,7 @@ namespace DradeZa.PDFGraphics.Rendering
             set
             {
                 m_oCurrentGraphicsState.StrokeDashOffset = value;
-                m_oStrokePen.DashOffset = value;
+                m_oStrokePen.SetDashPattern(m_oStrokePen.DashPattern, value);
             }
         }
 
@@ -194,31 +216,59 @@ namespace DradeZa.PDFGraphics.Rendering
             set
             {
                 m_oCurrentGraphicsState.StrokeDashPattern = value;
-                m_oStrokePen.DashPattern = value;
+                m_oStrokePen.SetDashPattern(value, m_oStrokePen.DashOffset);
             }
         }
 
-        internal PDFGraphicsTypes.PDFDashStyle StrokeDashStyle
+        internal PDFDashStyle StrokeDashStyle
         {
             get { return m_oCurrentGraphicsState.StrokeDashStyle; }
             set
             {
                 m_oCurrentGraphicsState.StrokeDashStyle = value;
-                m_oStrokePen.DashStyle = value;
+                m_oStrokePen.SetDashPattern(value);
             }
         }
 
-        internal void SaveNonDashedLineWidth()
+        /// <summary>
+        /// Clamps a stroke width so that, once mapped to the device, it is never thinner than MinimumLineWidth (in user-space units, like pWidth)
+        /// </summary>
+        internal virtual float CheckWidth(float pWidth)
+        {
+            if (Transform.MapRadius(pWidth) > MinimumLineWidth)
+                return pWidth;
+            BBMatrix matInv = Transform;
+            matInv.Invert();
+            return matInv.MapRadius(MinimumLineWidth);
+        }
+
+        /// <summary>
+        /// Scales the stroke pen's width and dashes down by the text matrix's scale, for stroking glyph paths drawn in text space
+        /// </summary>
+        internal void NormalizeFontLineWidths(BBMatrix pTextMatrix)
+        {
+            m_oCurrentGraphicsState.NormalizeFontLineWidths(this, m_oStrokePen, pTextMatrix.MapRadius(1.0f));
+        }
+
+        /// <summary>
+        /// Puts the stroke pen's width and dashes back to the graphics state's (after NormalizeFontLineWidths)
+        /// </summary>
+        internal void NormalizeLineWidths()
+        {
+            m_oCurrentGraphicsState.NormalizeLineWidths(this, m_oStrokePen);
+        }
+
+        internal void NonDashedLineWidthSave()
         {
             m_oCurrentGraphicsState.NonDashedLineWidthSave();
         }
 
-        internal void RestoreNonDashedLineWidth()
+        internal void NonDashedLineWidthRestore()
         {
             m_oCurrentGraphicsState.NonDashedLineWidthRestore();
         }
 
-        internal void ResetNonDashedLineWidth()
+        internal void NonDashedLineWidthReset()
         {
             m_oCurrentGraphicsState.NonDashedLineWidthReset();
         }
@@ -234,7 +284,7 @@ namespace DradeZa.PDFGraphics.Rendering
         /// -- TILING (Clip & Scale)
         /// -- LAYERING (OrigGraphics, ImageLayer and the rest)
         /// </summary>
-        protected Stack<PDFGraphicsTypes.IPDFGraphicsState> m_oGraphicsStateStack;
+        protected Stack<IPDFGraphicsState> m_oGraphicsStateStack;
 
         /// <summary>
         /// The text state, used to push and pop text states. New text states will inherit 
@@ -245,13 +295,13 @@ namespace DradeZa.PDFGraphics.Rendering
         /// <summary>
         /// Initial GS and Text State
         /// </summary>
-        protected PDFGraphicsTypes.IPDFGraphicsState m_oTileGraphicsState;
+        protected IPDFGraphicsState m_oTileGraphicsState;
 
         /// <summary>
         /// The current graphics state. New graphic states will inherit from the 
         /// current graphics state.
         /// </summary>
-        protected PDFGraphicsTypes.IPDFGraphicsState m_oCurrentGraphicsState;
+        protected IPDFGraphicsState m_oCurrentGraphicsState;
 
         /// <summary>
         /// The current text state. New text states will inherit from the current
@@ -276,22 +326,22 @@ namespace DradeZa.PDFGraphics.Rendering
         /// <summary>
         /// A cached fill brush.  This is cached so that the brush can be reused per a large number of shapes instead of always being created.
         /// </summary>
-        protected PDFGraphicsTypes.IPDFBrush m_oFillBrush;
+        protected IPDFBrush m_oFillBrush;
 
         /// <summary>
         /// Cache for overriding the fill brush
         /// </summary>
-        protected PDFGraphicsTypes.IPDFBrush m_oFillBrushCachedForOverride;
+        protected IPDFBrush m_oFillBrushCachedForOverride;
 
         /// <summary>
         /// A cached stroke pen.  This is cached so that the pen can be reused per a large number of shapes instead of always being created.
         /// </summary>
-        protected PDFGraphicsTypes.IPDFPen m_oStrokePen;
+        protected IPDFPen m_oStrokePen;
 
         /// <summary>
         /// Cache for overriding the stroke pen brush
         /// </summary>
-        protected PDFGraphicsTypes.IPDFPen m_oStrokePenCachedForOverride;
+        protected IPDFPen m_oStrokePenCachedForOverride;
         #endregion
 
 
@@ -327,103 +377,156 @@ namespace DradeZa.PDFGraphics.Rendering
 
         #region ABSTRACT
 
-        public abstract PDFGraphicsTypes.IPDFBrush CreateBrush(Color pColor);
-        public abstract PDFGraphicsTypes.IPDFBrush CreateBrush(PDFColors pColor);
-        public abstract PDFGraphicsTypes.IPDFBrush CreateBrush(Point pPoint1, Point pPoint2, Color pColor1, Color pColor2);
-        public abstract PDFGraphicsTypes.IPDFBrush CreateBrush(PDFGraphicsTypes.IPDFGraphicsPath pGradiantPath, Color pColor, Color[] pSuroundColors, PointF pFocusScales);
-        public abstract PDFGraphicsTypes.IPDFPen CreatePen(Color pColor);
-        public abstract PDFGraphicsTypes.IPDFPen CreatePen(Color pColor, float pWidth);
-        public abstract PDFGraphicsTypes.IPDFPen CreatePen(PDFColors pColor);
-        public abstract PDFGraphicsTypes.IPDFGraphicsPath CreateGraphicsPath();
-        public abstract PDFGraphicsTypes.IPDFGraphicsPath CreateGraphicsPath(RectangleF pRect);
-        public abstract PDFGraphicsTypes.IPDFGraphicsPath CreateGraphicsPath(PointF[] pPoints, byte[] pTypes);
-        public abstract PDFGraphicsTypes.IPDFGraphicsPath CreateGraphicsPath(GraphicsPath pGraphicsPath);
-        public abstract PDFGraphicsTypes.IPDFGraphicsPath CreateGraphicsPathRoundedRectangle(RectangleF pRect, float pRadius);
-        public abstract PDFGraphicsTypes.IPDFGraphicsPath CreateGraphicsPathEndPoint(PointF pStartPoint, PointF pEndPoint, Annotation.LineEndEnum pLineEnd, float pScale);
-        public abstract PDFGraphicsTypes.IPDFClipPath CreateClipPath();
-        public abstract PDFGraphicsTypes.IPDFClipPath CreateClipPath(RectangleF pRect);
-        public abstract PDFGraphicsTypes.IPDFClipPath CreateClipPath(PDFGraphicsTypes.IPDFGraphicsPath pPath);
-        public abstract PDFGraphicsTypes.IPDFGraphicsState CreateGraphicsState();
-
+        public abstract BBRectangleF ClipBounds { get; }
         public abstract float DPI { get; }
-        public abstract Graphics RawGraphics { get; }
-        public abstract IntPtr GetHdc();
-        public abstract void ReleaseHdc(IntPtr pHdc);
-        public abstract RectangleF GetBounds(PDFGraphicsTypes.IPDFClipPath pClipPath);
-        public abstract PixelOffsetMode PixelOffsetMode { get; set; }
-        public abstract SmoothingMode SmoothingMode { get; set; }
-        public abstract InterpolationMode InterpolationMode { get; set; }
-        public abstract void EnableBlendMode();
-
-        public abstract void InitializeClip(RectangleF pClipRect);
-        public abstract void InitializeClip();
-        public abstract PDFGraphicsTypes.IPDFClipPath ClipPath { get; set; }
-        public abstract void ClipPathIntersect(RectangleF pRect);
-        public abstract void ClipPathIntersect(PDFGraphicsTypes.IPDFGraphicsPath iPDFGraphicsPath);
-        public abstract void ResetClip();
-        public abstract RectangleF ReClip(RectangleF clip);
-
-        public abstract Matrix Transform { get; set; }
+        public abstract object RawGraphics { get; }
+        public abstract PDFInterpolationMode InterpolationMode { get; set; }
+        public abstract PDFPixelOffsetMode PixelOffsetMode { get; set; }
+        public abstract PDFSmoothingMode SmoothingMode { get; set; }
+        public abstract BBMatrix Transform { get; set; }
         public abstract float[] TransformElements { get; }
-        public abstract void ScaleTransform(float sx, float sy);
-        public abstract void RotateTransform(float angle);
-        public abstract void TranslateTransform(float dx, float dy);
-        public abstract void MultiplyTransform(Matrix m);
-        public abstract void ResetTransform();
-        public abstract void PDFMultiplyTransform(Matrix pMatrix);
-
-        public abstract void DrawLine(PointF p1, PointF p2);
-        public abstract void DrawLine(PDFGraphicsTypes.IPDFPen pen, PointF p1, PointF p2);
-        public abstract void DrawLine(Point p1, Point p2);
-        public abstract void DrawLine(PDFGraphicsTypes.IPDFPen pen, Point p1, Point p2);
-        public abstract void DrawLine(float x1, float y1, float x2, float y2);
-        public abstract void DrawLine(PDFGraphicsTypes.IPDFPen pen, float x1, float y1, float x2, float y2);
-        public abstract void DrawRectangle(float x, float y, float width, float height);
-        public abstract void DrawRectangle(PDFGraphicsTypes.IPDFPen p, float x, float y, float width, float height);
-        public abstract void DrawRectangle(Rectangle pRect);
-        public abstract void DrawRectangle(PDFGraphicsTypes.IPDFPen p, Rectangle pRect);
-        public abstract void DrawRectangle(RectangleF pRect);
-        public abstract void DrawRectangle(PDFGraphicsTypes.IPDFPen p, RectangleF pRect);
-        public abstract void DrawString(string text, Font font, PDFGraphicsTypes.IPDFBrush brush, float x, float y);
-        public abstract void DrawString(string text, Font font, PDFGraphicsTypes.IPDFBrush brush, Rectangle rect, StringFormat pStringFormat);
-        public abstract void DrawString(string text, Font font, PDFGraphicsTypes.IPDFBrush brush, Rectangle rect, System.Windows.Forms.TextFormatFlags pTextFormatFlags);
+        public abstract void Clear(BBColor pClearColor);
+        public abstract void ClearRectangle(BBColor pClearColor, BBRectangleF pRect);
+        public abstract void IntersectClip(IPDFGraphicsPath pPDFGraphicsPath);
+        public abstract void IntersectClip(BBRectangleF pRect);
+        public abstract IPDFBrush CreateBrush(PDFColors pColor);
+        public abstract IPDFBrush CreateBrush(BBColor pColor);
+        public abstract IPDFBrush CreateBrush(IRenderSurface pTileBMP, float pXScale, float pYScale);
+        public abstract IPDFBrush CreateBrush(IPDFGraphicsPath pGradiantPath, BBColor pColor, BBColor[] pSuroundColors, BBPointF pFocusScales);
+        public abstract IPDFBrush CreateBrush(BBPoint pPoint1, BBPoint pPoint2, BBColor pColor1, BBColor pColor2);
+        public abstract IPDFGraphicsPath CreateGraphicsPath();
+        public abstract IPDFGraphicsPath CreateGraphicsPath(BBRectangleF pRect);
+        public abstract IPDFGraphicsPath CreateGraphicsPath(BBPointF[] pPoints, byte[] pTypes);
+        public abstract IPDFGraphicsPath CreateGraphicsPathRoundedRectangle(BBRectangleF pRect, float pRadius);
+        public abstract IPDFGraphicsState CreateGraphicsState();
+        public abstract IPDFPen CreatePen(PDFColors pColor);
+        public abstract IPDFPen CreatePen(BBColor pColor);
+        public abstract IPDFPen CreatePen(BBColor pColor, float pWidth);
+        public abstract void DrawArc(BBRectangleF rect, float pStartAngle, float pSweepAngle);
+        public abstract void DrawArc(IPDFPen pen, BBRectangleF rect, float pStartAngle, float pSweepAngle);
         public abstract void DrawBezier(float x1, float y1, float cx1, float cy1, float cx2, float cy2, float x2, float y2);
-        public abstract void DrawBezier(PDFGraphicsTypes.IPDFPen pen, float x1, float y1, float cx1, float cy1, float cx2, float cy2, float x2, float y2);
-        public abstract void DrawEllipse(Rectangle rect);
-        public abstract void DrawEllipse(PDFGraphicsTypes.IPDFPen pen, Rectangle rect);
-        public abstract void DrawEllipse(RectangleF rect);
-        public abstract void DrawEllipse(PDFGraphicsTypes.IPDFPen pen, RectangleF rect);
-        public abstract void DrawArc(RectangleF rect, float pStartAngle, float pSweepAngle);
-        public abstract void DrawArc(PDFGraphicsTypes.IPDFPen pen, RectangleF rect, float pStartAngle, float pSweepAngle);
-        public abstract void DrawPath(PDFGraphicsTypes.IPDFGraphicsPath gp);
-        public abstract void DrawPath(PDFGraphicsTypes.IPDFPen pen, PDFGraphicsTypes.IPDFGraphicsPath gp);
-        public abstract void DrawImage(Image image, float x, float y, float width, float height);
-        public abstract void DrawImage(Image image, PointF[] destPoints);
-        public abstract void DrawImage(ADrawImage pDrawImage, ImageAttributes ia, int pDimValue);
-        public abstract void DrawImage(ADrawImage pDrawImage);
-        public abstract void DrawImage(ADrawImage pDrawImage, RectangleF pDrawToRect, bool pWidenRect = true);
-        public abstract void DrawImage(PDFGraphicsTypes.IPDFBitmap pPDFBitmap, float x, float y, float width, float height);
-        public abstract void DrawImage(PDFGraphicsTypes.IPDFBitmap pPDFBitmap, Rectangle pDestRect, RectangleF pSourceRect);
-        public abstract void DrawImageUnscaled(Image image, Point point);
-        public abstract void DrawImageUnscaled(ADrawImage pDrawImage, Point point);
-        public abstract void DrawMask(ADrawImage pDrawImage);
-        public abstract void Clear(Color pClearColor);
-        public abstract void ClearRectangle(Color pClearColor, RectangleF pRect);
-        public abstract void FillPath(PDFGraphicsTypes.IPDFGraphicsPath p);
-        public abstract void FillPath(PDFGraphicsTypes.IPDFBrush b, PDFGraphicsTypes.IPDFGraphicsPath p);
+        public abstract void DrawBezier(IPDFPen pen, float x1, float y1, float cx1, float cy1, float cx2, float cy2, float x2, float y2);
+        public abstract void DrawEllipse(BBRectangleF rect);
+        public abstract void DrawEllipse(BBRectangle rect);
+        public abstract void DrawEllipse(IPDFPen pen, BBRectangleF rect);
+        public abstract void DrawEllipse(IPDFPen pen, BBRectangle rect);
+        public abstract void DrawImage(IRenderableBitmap pPDFBitmap, Action pProgressUpdate = null, CancellationToken? pCancel = null);
+        public abstract void DrawImage(IRenderableBitmap pPDFBitmap, DimParams pDimParams, Action pProgressUpdate = null, CancellationToken? pCancel = null);
+        public abstract void DrawRenderSurface(IRenderSurface pPDFBitmap, BBPointF[] destPoints);
+        public abstract void DrawImage(IRenderableBitmap pPDFBitmap, BBRectangleF pDrawToRect, Action pProgressUpdate = null, CancellationToken? pCancel = null, PixelSnapMode pSnapMode = PixelSnapMode.Grow);
+        public abstract void DrawRenderSurface(IRenderSurface pPDFBitmap, BBRectangleF pDrawToRect, PixelSnapMode pSnapMode = PixelSnapMode.Grow);
+        public abstract void DrawRenderSurface(IRenderSurface pPDFBitmap, float x, float y, float width, float height);
+        public abstract void DrawImageIndex(IRenderableBitmap pPDFBitmap, int pIndex);
+        public abstract void DrawImageIndex(IRenderableBitmap pPDFBitmap, int pIndex, DimParams pDimParams);
+        public abstract void DrawRenderSurfaceUnscaled(IRenderSurface pPDFBmp, BBPoint point);
+        public abstract void DrawImageUnscaled(IRenderableBitmap pPDFBmp, BBPoint point);
+        public abstract void DrawLine(BBPoint p1, BBPoint p2);
+        public abstract void DrawLine(BBPointF p1, BBPointF p2);
+        public abstract void DrawLine(IPDFPen pen, BBPoint p1, BBPoint p2);
+        public abstract void DrawLine(IPDFPen pen, BBPointF p1, BBPointF p2);
+        public abstract void DrawLine(float x1, float y1, float x2, float y2);
+        public abstract void DrawLine(IPDFPen pen, float x1, float y1, float x2, float y2);
+        public abstract void DrawMask(IRenderableBitmap pPDFBmp);
+        public abstract void DrawPath(IPDFGraphicsPath gp);
+        public abstract void DrawPath(IPDFPen p, IPDFGraphicsPath gp);
+        public abstract void DrawRectangle(BBRectangleF pRect);
+        public abstract void DrawRectangle(BBRectangle pRect);
+        public abstract void DrawRectangle(IPDFPen pen, BBRectangleF pRect);
+        public abstract void DrawRectangle(IPDFPen pen, BBRectangle pRect);
+        public abstract void DrawRectangle(float x, float y, float width, float height);
+        public abstract void DrawRectangle(IPDFPen pen, float x, float y, float width, float height);
+        public abstract void DrawString(string text, IBBFont font, IPDFBrush brush, BBRectangle rect, BBTextFormatFlags pTextFormatFlags);
+        public abstract void DrawString(string text, IBBFont font, IPDFBrush brush, float x, float y);
+        public abstract void DrawString(string text, IBBFont font, IPDFBrush brush, BBRectangle rect, bool pTextAlignmentCenter, bool pLineAlignmentCenter);
+        public abstract void EnableBlendMode();
+        public abstract void FillEllipse(BBRectangleF rect);
+        public abstract void FillEllipse(BBRectangle rect);
+        public abstract void FillEllipse(IPDFBrush b, BBRectangleF rect);
+        public abstract void FillEllipse(IPDFBrush b, BBRectangle rect);
+        public abstract void FillPath(IPDFGraphicsPath gp);
+        public abstract void FillPath(IPDFBrush b, IPDFGraphicsPath gp);
+        public abstract void FillRectangle(BBRectangleF rect);
+        public abstract void FillRectangle(IPDFBrush brush, BBRectangleF rect);
         public abstract void FillRectangle(float x, float y, float width, float height);
-        public abstract void FillRectangle(PDFGraphicsTypes.IPDFBrush b, float x, float y, float width, float height);
-        public abstract void FillRectangle(RectangleF rect);
-        public abstract void FillRectangle(PDFGraphicsTypes.IPDFBrush brush, RectangleF rect);
-        public abstract void FillEllipse(Rectangle rect);
-        public abstract void FillEllipse(PDFGraphicsTypes.IPDFBrush b, Rectangle rect);
-        public abstract void FillEllipse(RectangleF rect);
-        public abstract void FillEllipse(PDFGraphicsTypes.IPDFBrush b, RectangleF rect);
-        public abstract void FillRegion(PDFGraphicsTypes.IPDFClipPath reg);
-        public abstract void FillRegion(PDFGraphicsTypes.IPDFBrush b, PDFGraphicsTypes.IPDFClipPath reg);
+        public abstract void FillRectangle(IPDFBrush b, float x, float y, float width, float height);
+        public abstract void FlattenLayer(APDFGraphics topLayer, BBRectangleF pClipRect, IRenderableBitmap pMask = null);
+        public abstract IRenderSurface GetRenderSurface();
+        public abstract void InitializeClip();
+        public abstract void InitializeClip(BBRectangleF pClipRect);
+        public abstract void MultiplyTransform(BBMatrix m);
+        public abstract APDFGraphics NewGraphicsLayer(BBRectangleF pClipRect, bool pBuildSmask);
+        public abstract void PDFMultiplyTransform(BBMatrix pMatrix);
+        public abstract BBRectangleF ReClip(BBRectangleF clip);
+        public abstract void RemoveTransparency(BBColor backgroundColor);
+        public abstract void ResetTransform();
+        public abstract void RotateTransform(float angle);
+        public abstract void ScaleTransform(float sx, float sy);
+        public abstract void TranslateTransform(float dx, float dy);
+        public abstract float MinimumLineWidth { get; }
+        public abstract float MinimumRectangleWidth { get; }
+        public virtual bool IsBuffered { get { return false; } }
 
-        public abstract APDFGraphics NewGraphicsLayer(RectangleF pClipRect, Page pPage, bool pBuildSmask);
-        public abstract void FlatenLayer(APDFGraphics topLayer, RectangleF pClipRect);
+        /// <summary>
+        /// A renderer path holding the figures of a PDF path, with its fill rule
+        /// </summary>
+        public IPDFGraphicsPath CreateGraphicsPath(PDFPath pPDFPath)
+        {
+            return pPDFPath.CreatePDFGraphicsPath(this, true);
+        }
+
+        /// <summary>
+        /// The path of a line ending drawn at pStartPoint, pointing away from pEndPoint, sized by pScale (as Annotation.BuildEndPoint draws them)
+        /// </summary>
+        public virtual IPDFGraphicsPath CreateGraphicsPathEndPoint(BBPointF pStartPoint, BBPointF pEndPoint, LineEndEnum pLineEnd, float pScale)
+        {
+            IPDFGraphicsPath path = CreateGraphicsPath();
+            float left = pStartPoint.X + pScale;
+            float top = pStartPoint.Y + pScale;
+            float right = pStartPoint.X - pScale;
+            float bottom = pStartPoint.Y - pScale;
+            switch (pLineEnd)
+            {
+                case LineEndEnum.Square:
+                    path.AddLines(new BBPointF[] { new BBPointF(left, top), new BBPointF(right, top), new BBPointF(right, bottom), new BBPointF(left, bottom) });
+                    path.CloseFigure();
+                    break;
+                case LineEndEnum.Circle:
+                    path.AddEllipse(new BBRectangleF(right, bottom, left - right, top - bottom));
+                    break;
+                case LineEndEnum.Diamond:
+                    path.AddLines(new BBPointF[] { new BBPointF(left, pStartPoint.Y), new BBPointF(pStartPoint.X, top), new BBPointF(right, pStartPoint.Y), new BBPointF(pStartPoint.X, bottom) });
+                    path.CloseFigure();
+                    break;
+                case LineEndEnum.OpenArrow:
+                case LineEndEnum.ClosedArrow:
+                case LineEndEnum.ROpenArrow:
+                case LineEndEnum.RClosedArrow:
+                    {
+                        // The reversed arrows point back along the line.
+                        float indent = (pLineEnd == LineEndEnum.ROpenArrow || pLineEnd == LineEndEnum.RClosedArrow) ? pScale * 2.6F : -pScale * 2.6F;
+                        path.AddLines(new BBPointF[] { GraphicUtil.GetNormalFromLine(pStartPoint, pEndPoint, indent, pScale * 1.5F), pStartPoint, GraphicUtil.GetNormalFromLine(pStartPoint, pEndPoint, indent, -pScale * 1.5F) });
+                        if (pLineEnd == LineEndEnum.ClosedArrow || pLineEnd == LineEndEnum.RClosedArrow)
+                            path.CloseFigure();
+                        break;
+                    }
+                case LineEndEnum.Butt:
+                    path.AddLine(GraphicUtil.GetNormalFromLine(pStartPoint, pEndPoint, pScale), GraphicUtil.GetNormalFromLine(pStartPoint, pEndPoint, -pScale));
+                    break;
+                case LineEndEnum.Slash:
+                    path.AddLines(new BBPointF[] { GraphicUtil.GetNormalFromLine(pStartPoint, pEndPoint, pScale * 1.5F, pScale * 1.5F), pStartPoint, GraphicUtil.GetNormalFromLine(pStartPoint, pEndPoint, -pScale * 1.5F, -pScale * 1.5F) });
+                    break;
+            }
+            return path;
+        }
+
+        /// <summary>
+        /// The pattern base matrix for this layer: the one that, followed by pDeviceMatrix (the change from the base matrix to the
+        /// current transform of the graphics the layer was made from), gives this layer's transform
+        /// </summary>
+        public BBMatrix NewBaseMatrix(BBRectangleF pBounds, BBMatrix pDeviceMatrix)
+        {
+            return BBMatrix.Multiply(BBMatrix.Invert(pDeviceMatrix), Transform);
+        }
 
         #endregion
 
@@ -431,8 +534,9 @@ namespace DradeZa.PDFGraphics.Rendering
         /// Constructor for all PDFGraphics Renders
         /// </summary>
         /// <param name="pPDFGraphicsType">The type of graphics to be constructed, ex. Printing, PrintPreview, Thumbnail, Drawing</param>
-        public APDFGraphics(APDFGraphicsType pPDFGraphicsType)
+        public APDFGraphics(IPDFGraphicsFactory pPDFGraphicsFactory, APDFGraphicsType pPDFGraphicsType)
         {
+            PDFGraphicsFactory = pPDFGraphicsFactory;
             // The layer count starts at 0, and optional content starts as visible.
             m_bDisposed = false;
             m_bInitialized = false;
@@ -452,6 +556,11 @@ namespace DradeZa.PDFGraphics.Rendering
             m_bDoneOverride = false;
         }
 
+        /// <summary>
+        /// The factory of the renderer (Skia, GDI) that made this graphics: layers, surfaces and bitmaps drawn on it come from it
+        /// </summary>
+        public IPDFGraphicsFactory PDFGraphicsFactory { get; }
+
         #region FACTORY
         public void Dispose()
         {
@@ -467,7 +576,7 @@ namespace DradeZa.PDFGraphics.Rendering
             if (m_oCurrentTextState != null) m_oCurrentTextState.Dispose();
             m_oCurrentTextState = null;
 
-            if (m_oCurrentGraphicsState != null) m_oCurrentGraphicsState.Dispose();
+            (m_oCurrentGraphicsState as IDisposable)?.Dispose();
             m_oCurrentGraphicsState = null;
 
             m_oGraphicsStateStack = null;
@@ -487,55 +596,19 @@ namespace DradeZa.PDFGraphics.Rendering
         }
 
         /// <summary>
-        /// Create a Graphics backed APDFGraphics.  Used for printing - very fast.
+        /// Create a surface backed APDFGraphics, by the factory of the surface's renderer.  This used for the creation of thumbnails.
         /// </summary>
-        /// <param name="g"></param>
-        /// <returns></returns>
-        public static APDFGraphics FromGraphics(Graphics g, APDFGraphicsType pPDFGraphicType)
+        public static APDFGraphics FromImage(IRenderSurface pSurface, APDFGraphicsType pPDFGraphicType = APDFGraphicsType.Normal, float pBaseScale = 1.0f)
         {
-            return new PDFGraphicsGDI(g, pPDFGraphicType);
+            return pSurface.PDFGraphicsFactory.CreatePDFGraphics(pSurface, pPDFGraphicType, pBaseScale);
         }
 
         /// <summary>
-        /// Create a image backed APDFGraphics.  This used for the creation of thumbnails.
+        /// Creates a surface backed APDFGraphics from a surface being used as a layer
         /// </summary>
-        /// <param name="bitmap"></param>
-        /// <returns></returns>
-        public static APDFGraphics FromImage(Bitmap bitmap, APDFGraphicsType pPDFGraphicType)
+        public static APDFGraphics FromImage(APDFGraphics pBasePDFGraphics, bool pUsedTileGraphicsState, IRenderSurface pSurface, APDFGraphicsType pPDFGraphicType)
         {
-            return new PDFGraphicsGDIBuffered(bitmap, pPDFGraphicType);
-        }
-
-        /// <summary>
-        /// Creates an image backed APDFGraphics from a bitmap being used as a layer
-        /// </summary>
-        /// <param name="pBasePDFGraphics"></param>
-        /// <param name="pUsedTileGraphicsState"></param>
-        /// <param name="bitmap"></param>
-        /// <param name="pPDFGraphicType"></param>
-        /// <returns></returns>
-        public static APDFGraphics FromImage(APDFGraphics pBasePDFGraphics, bool pUsedTileGraphicsState, Bitmap bitmap, APDFGraphicsType pPDFGraphicType)
-        {
-            return new PDFGraphicsGDIBuffered(pBasePDFGraphics, pUsedTileGraphicsState, bitmap, pPDFGraphicType);
-
-        }
-
-        /// <summary>
-        /// Creates an image backed APDFGraphics from a bitmap being usted as a layer on the PDFGraphicsGDIBufferedExtended
-        /// </summary>
-        /// <param name="bitmap"></param>
-        /// <param name="pPDFGraphicType"></param>
-        /// <returns></returns>
-        public static APDFGraphics FromImageExtended(Bitmap bitmap, APDFGraphicsType pPDFGraphicType)
-        {
-            return new PDFGraphicsGDIBufferedExtended(bitmap, pPDFGraphicType);
-        }
-
-
-        public static APDFGraphics FromGraphicsFlattened(Graphics g, DradeZa.PDFGraphics.Rendering.APDFGraphicsType pPDFGraphicType, float pGridSizeInches, float pWidth, float pHeight, float pHorizontalRes, float pVerticalRes)
-        {
-
-            return new PDFGraphicsGDIFlattener(g, pPDFGraphicType, pGridSizeInches, pWidth, pHeight, pHorizontalRes, pVerticalRes, 0);
+            return pBasePDFGraphics.PDFGraphicsFactory.CreatePDFGraphics(pBasePDFGraphics, pUsedTileGraphicsState, pSurface, pPDFGraphicType);
         }
 
         #endregion
@@ -580,7 +653,7 @@ namespace DradeZa.PDFGraphics.Rendering
             m_bInitialized = true;
 
             //Create the graphics stack if not created already
-            if (m_oGraphicsStateStack == null) m_oGraphicsStateStack = new Stack<PDFGraphicsTypes.IPDFGraphicsState>();
+            if (m_oGraphicsStateStack == null) m_oGraphicsStateStack = new Stack<IPDFGraphicsState>();
             else m_oGraphicsStateStack.Clear();
 
             //Create the text stack if not created already
@@ -597,13 +670,13 @@ namespace DradeZa.PDFGraphics.Rendering
 
             //Create the pen and the brush
             if (m_oFillBrush == null)
-                m_oFillBrush = CreateBrush(System.Drawing.Color.Black);
+                m_oFillBrush = CreateBrush(BBColor.Black);
             else
-                m_oFillBrush.Color = System.Drawing.Color.Black;
+                m_oFillBrush.Color = BBColor.Black;
             if (m_oStrokePen == null)
-                m_oStrokePen = CreatePen(System.Drawing.Color.Black, 1);
+                m_oStrokePen = CreatePen(BBColor.Black, 1);
             else
-                m_oStrokePen.Color = System.Drawing.Color.Black;
+                m_oStrokePen.Color = BBColor.Black;
         }
 
         /// <summary>
@@ -619,7 +692,7 @@ namespace DradeZa.PDFGraphics.Rendering
             m_bInitialized = true;
             //Create the graphics stack if not created already
             m_fInitialScale = pBaseGraphics.m_fInitialScale;
-            m_oGraphicsStateStack = new Stack<PDFGraphicsTypes.IPDFGraphicsState>(); //For use with layering
+            m_oGraphicsStateStack = new Stack<IPDFGraphicsState>(); //For use with layering
             m_oTextStateStack = new Stack<PDFTextState>(); //For use with layering
 
             //Create the graphics state based on which type of PDFGraphics implementation it is
@@ -663,16 +736,16 @@ namespace DradeZa.PDFGraphics.Rendering
         /// Pushes the current PDFGraphicsState onto the stack and then clones it.
         /// </summary>
         /// <param name="pCloneEnum">The type of clone that should be made.</param>
-        public void PushGS(DradeZa.PDFGraphics.Rendering.GSCloneEnum pCloneEnum)
+        public virtual void PushGS(GSCloneEnum pCloneEnum)
         {
             // Every clone kind in this list stores the clip and matrix in the state before it goes
             // on the stack, so PopGS can bring them back; other kinds do not store them.
             switch (pCloneEnum)
             {
-                case DradeZa.PDFGraphics.Rendering.GSCloneEnum.Matrix:
-                case DradeZa.PDFGraphics.Rendering.GSCloneEnum.MatrixwText:
-                case DradeZa.PDFGraphics.Rendering.GSCloneEnum.Full:
-                case DradeZa.PDFGraphics.Rendering.GSCloneEnum.FullwText: m_oCurrentGraphicsState.SetClipCM(this); break;
+                case GSCloneEnum.Matrix:
+                case GSCloneEnum.MatrixwText:
+                case GSCloneEnum.Full:
+                case GSCloneEnum.FullwText: m_oCurrentGraphicsState.SetClipCM(this); break;
             }
 
 
@@ -685,15 +758,15 @@ namespace DradeZa.PDFGraphics.Rendering
         /// <summary>
         /// Pops a PDFGraphicsState from the in-memory PDFGraphicsState stack and makes it the current graphics state.
         /// </summary>
-        public void PopGS()
+        public virtual void PopGS()
         {
             // Pop throws if there are more pops than pushes.
-            PDFGraphicsTypes.IPDFGraphicsState oldGs = m_oGraphicsStateStack.Pop();
+            IPDFGraphicsState oldGs = m_oGraphicsStateStack.Pop();
 
             // Compared before the current state is disposed, since it cannot be read afterwards.
             bool needTransparencyChange = m_oCurrentGraphicsState.CompareTransparency(oldGs);
 
-            m_oCurrentGraphicsState.Dispose();
+            (m_oCurrentGraphicsState as IDisposable)?.Dispose();
             m_oCurrentGraphicsState = oldGs;
             // Apply puts the restored pen, brush and clip back on the cached objects and the
             // device.
@@ -704,13 +777,41 @@ namespace DradeZa.PDFGraphics.Rendering
                 DoTransparencyChange();
             }
         }
+
+        /// <summary>
+        /// The depths of the graphics and text state stacks, taken by SaveGS and unwound to by RestorGSTo
+        /// </summary>
+        public class GSToken
+        {
+            public int GSStackHeight;
+            public int TSStackHeight;
+        }
+
+        /// <summary>
+        /// Notes the current depth of the state stacks, so that RestorGSTo can pop back to it
+        /// </summary>
+        public virtual GSToken SaveGS()
+        {
+            return new GSToken() { GSStackHeight = m_oGraphicsStateStack.Count, TSStackHeight = m_oTextStateStack.Count };
+        }
+
+        /// <summary>
+        /// Pops the graphics and text states pushed since the token was taken
+        /// </summary>
+        public virtual void RestorGSTo(GSToken token)
+        {
+            while (m_oGraphicsStateStack.Count > token.GSStackHeight)
+                PopGS();
+            while (m_oTextStateStack.Count > token.TSStackHeight)
+                PopTextState();
+        }
         #endregion
 
         #region [USE A PUSH / POP INSTEAD] PUSH_TS / POP_TS
         /// <summary>
         /// Pushes a new text state onto the stack and copies the current values of the current text state to it.
         /// </summary>
-        internal void PushTS()
+        internal void PushTextState()
         {
             // Only the pushed copy goes on the stack; the current text state stays the same object
             // and keeps changing.
@@ -722,7 +823,7 @@ namespace DradeZa.PDFGraphics.Rendering
         /// Pops the most recent text state from the stack and makes the current text state equal to it.
         /// </summary>
         /// <returns></returns>
-        internal void PopTS()
+        internal void PopTextState()
         {
             // The text state being replaced is not disposed here.
             m_oCurrentTextState = m_oTextStateStack.Pop();
@@ -734,11 +835,11 @@ namespace DradeZa.PDFGraphics.Rendering
         /// Used in pattern color space in the content stream processor. :-(
         /// </summary>
         /// <returns></returns>
-        public DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IPDFGraphicsState TileBegin()
+        public IPDFGraphicsState TileBegin()
         {
             // No clone is made: while the tile draws, changes go straight into the tile state
             // object. The caller must pass the returned state to TileEnd.
-            DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IPDFGraphicsState gs = m_oCurrentGraphicsState;
+            IPDFGraphicsState gs = m_oCurrentGraphicsState;
             m_oCurrentGraphicsState = TileGraphicsState;
             return gs;
         }
@@ -748,7 +849,7 @@ namespace DradeZa.PDFGraphics.Rendering
         /// Used in pattern color space in the content stream processor. :-(
         /// </summary>
         /// <param name="pCachedGraphicsState"></param>
-        public void TileEnd(DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IPDFGraphicsState pCachedGraphicsState)
+        public void TileEnd(IPDFGraphicsState pCachedGraphicsState)
         {
             m_oCurrentGraphicsState = pCachedGraphicsState;
             // Apply is needed because drawing under the tile state changed the brush, pen and
@@ -760,7 +861,7 @@ namespace DradeZa.PDFGraphics.Rendering
         /// Returns the current graphics state or the cached tile graphics state.
         /// Used in pattern color space in the content stream processor. :-(
         /// </summary>
-        public PDFGraphicsTypes.IPDFGraphicsState TileGraphicsState
+        public IPDFGraphicsState TileGraphicsState
         {
             get
             {
@@ -798,7 +899,7 @@ namespace DradeZa.PDFGraphics.Rendering
         /// <param name="pBlendMode"></param>
         /// <param name="pStrokeOpacity"></param>
         /// <param name="pFillOpacity"></param>
-        public void SetTransparencyState(Mirilix.Utilities.Redline.BlendModeEnum pBlendMode, byte pStrokeOpacity, byte pFillOpacity)
+        public void SetTransparencyState(BlendModeEnum pBlendMode, byte pStrokeOpacity, byte pFillOpacity)
         {
             // Opacity is set in the state only; the cached brush and pen are not updated here.
             m_oCurrentGraphicsState.FillOpacity = pFillOpacity;
@@ -811,7 +912,7 @@ namespace DradeZa.PDFGraphics.Rendering
         /// </summary>
         /// <param name="pSMaskGS"></param>
         /// <param name="page"></param>
-        internal void SMaskInit(PDFContentSMask pSMaskGS, Page page)
+        internal void ApplySmask(PDFContentSMask pSMaskGS, CancellationToken cancel)
         {
             if (pSMaskGS != null && pSMaskGS.PDFContent != null)
             {
@@ -822,7 +923,7 @@ namespace DradeZa.PDFGraphics.Rendering
                 try
                 {
                     // EnableBlendMode is called only when the mask group is built without error.
-                    if (pSMaskGS.SMaskMainGroup(this, page, out smaskData))
+                    if (pSMaskGS.BuildSMask(this, cancel, out smaskData))
                         EnableBlendMode();
                     
                 }
@@ -837,7 +938,7 @@ namespace DradeZa.PDFGraphics.Rendering
             }
         }
 
-        internal void SMaskExit()
+        internal void ClearSmask()
         {
             m_oCurrentGraphicsState.SMaskData = null;
         }
@@ -848,7 +949,7 @@ namespace DradeZa.PDFGraphics.Rendering
         /// This system used to accomidate complex formulas of optional content being turned off or on -- it has been removed bcause no one uses it
         /// </summary>
         /// <param name="pOCGroups"></param>
-        internal void ProcessOCGroups(List<IOCGroup> pOCGroups)
+        internal void UpdateOptionalContentFlag(List<IOCGroup> pOCGroups)
         {
             bool value = true;
             // Content is visible only if every group is on; an empty list leaves it visible.
@@ -859,7 +960,7 @@ namespace DradeZa.PDFGraphics.Rendering
             m_bOCFlag = value;
         }
 
-        internal void ResetOCGroups()
+        internal void ResetOptionalContentFlag()
         {
             m_bOCFlag = true;
         }
@@ -872,7 +973,7 @@ namespace DradeZa.PDFGraphics.Rendering
         #endregion
 
         #region TRIDE
-        internal Framework.View.BB3DControl Update3DControl(Annotations.Annotation3D pAnnotation3D, RectangleF pRectangle, bool pIsCreateNew)
+        internal IBB3DControl Update3DControl(Annotations.Annotation3D pAnnotation3D, BBRectangleF pRectangle, bool pIsCreateNew)
         {
             // Returns null when no handler is attached.
             if (OnUpdate3DControl != null)
@@ -952,7 +1053,7 @@ namespace DradeZa.PDFGraphics.Rendering
         /// <summary>
         /// Combines a color with a mask by a bitwise and.
         /// </summary>
-        internal static int MaskColor(int pColor, int pMask)
+        internal static int ProcessMask(int pColor, int pMask)
         {
             // Keeps only the bits of pColor that are set in pMask.
             return pMask & pColor;
@@ -987,9 +1088,9 @@ namespace DradeZa.PDFGraphics.Rendering
         }
 
         /// <summary>
-        /// Applies an alpha value to an ARGB color, optionally turning the color into gray (pGrayScale of -1 keeps the color).
+        /// Applies an alpha value to an ARGB color, optionally dimming the color by pDimParams (DimParams.None keeps the color).
         /// </summary>
-        internal static int ApplyAlpha(int pColor, int pAlpha, int pGrayScale)
+        internal static int ProcessColorAlphaGray(int pColor, int pAlpha, DimParams pDimParams)
         {
             // Alpha 0 returns fully transparent black at once, and a color that is already fully
             // transparent stays transparent whatever pAlpha is. Only a partly transparent color
@@ -1015,8 +1116,8 @@ namespace DradeZa.PDFGraphics.Rendering
                     }
             }
 
-            if (pGrayScale != -1)
-                return GrayColor(alphaBits, GrayLevel(pColor, pGrayScale));
+            if (!pDimParams.IsNone)
+                return pDimParams.GetColorRGB(pColor, alphaBits);
             // With full alpha the input is returned as is, so no new value is built for opaque
             // pixels.
             if (alphaBits == unchecked((int)0xff000000))
@@ -1026,9 +1127,9 @@ namespace DradeZa.PDFGraphics.Rendering
         }
 
         /// <summary>
-        /// Draws the source color with the given alpha onto the backdrop color, optionally as gray (pGrayScale of -1 keeps the color).
+        /// Draws the source color with the given alpha onto the backdrop color, optionally dimmed by pDimParams (DimParams.None keeps the color).
         /// </summary>
-        internal static int BlendPixel(int pBackdrop, byte pAlpha, int pSource, Mirilix.Utilities.Redline.BlendModeEnum pBlendMode, int pGrayScale)
+        internal static int ProcessColor(int pBackdrop, byte pAlpha, int pSource, BlendModeEnum pBlendMode, DimParams pDimParams)
         {
             int sourceAlpha;
             switch (pAlpha)
@@ -1041,32 +1142,32 @@ namespace DradeZa.PDFGraphics.Rendering
                     sourceAlpha = pSource & unchecked((int)0xff000000);
                     if (sourceAlpha == 0)
                         return pBackdrop;
-                    if (pGrayScale != -1)
-                        pSource = GrayColor(sourceAlpha, GrayLevel(pSource, pGrayScale));
+                    if (!pDimParams.IsNone)
+                        pSource = pDimParams.GetColorRGB(pSource, sourceAlpha);
                     // Shortcut only when the source is opaque and the mode is Normal; any other
                     // mode still has to mix with the backdrop even at full alpha.
-                    if (sourceAlpha == unchecked((int)0xff000000) && pBlendMode == Mirilix.Utilities.Redline.BlendModeEnum.Normal)
+                    if (sourceAlpha == unchecked((int)0xff000000) && pBlendMode == BlendModeEnum.Normal)
                         return pSource;
-                    return BlendColors(pBackdrop, pSource, pBlendMode);
+                    return ProcessColor(pBackdrop, pSource, pBlendMode);
                 default:
                     sourceAlpha = pSource & unchecked((int)0xff000000);
                     if (sourceAlpha == 0)
                         return pBackdrop;
                     if (sourceAlpha == unchecked((int)0xff000000))
                     {
-                        if (pGrayScale != -1)
-                            pSource = GrayColor(pAlpha << 24, GrayLevel(pSource, pGrayScale));
+                        if (!pDimParams.IsNone)
+                            pSource = pDimParams.GetColorRGB(pSource, pAlpha << 24);
                         else
                             pSource &= pAlpha << 24 | 0xffffff;
-                        return BlendColors(pBackdrop, pSource, pBlendMode);
+                        return ProcessColor(pBackdrop, pSource, pBlendMode);
                     }
 
                     // Scales the source alpha by pAlpha: the >> 8 and & 0xffffff move the alpha
                     // byte down without sign bits, and the product lands back in the top byte.
                     // About srcAlpha * pAlpha / 256.
                     int alphaBits = ((pSource & unchecked((int)0xff000000)) >> 8 & 0xffffff) * pAlpha & unchecked((int)0xff000000);
-                    if (pGrayScale != -1)
-                        return BlendColors(pBackdrop, GrayColor(alphaBits, GrayLevel(pSource, pGrayScale)), pBlendMode);
+                    if (!pDimParams.IsNone)
+                        return ProcessColor(pBackdrop, pDimParams.GetColorRGB(pSource, alphaBits), pBlendMode);
                     // Two small alphas can multiply down to zero, for example 1 * 200 >> 8, and
                     // such a pixel adds nothing.
                     if (alphaBits == 0)
@@ -1075,14 +1176,14 @@ namespace DradeZa.PDFGraphics.Rendering
                         pSource |= unchecked((int)0xff000000);
                     else
                         pSource = (pSource | unchecked((int)0xff000000)) & (alphaBits | 0xffffff);
-                    return BlendColors(pBackdrop, pSource, pBlendMode);
+                    return ProcessColor(pBackdrop, pSource, pBlendMode);
             }
         }
 
         /// <summary>
         /// Blends an ARGB source color onto an ARGB backdrop color using the blend mode, then composites the result by the alphas.
         /// </summary>
-        internal static int BlendColors(int pBackdrop, int pSource, Mirilix.Utilities.Redline.BlendModeEnum pBlendMode)
+        internal static int ProcessColor(int pBackdrop, int pSource, BlendModeEnum pBlendMode)
         {
             byte sourceAlpha;
             int sourceAlphaBits = pSource & unchecked((int)0xff000000);
@@ -1090,7 +1191,7 @@ namespace DradeZa.PDFGraphics.Rendering
             {
                 // Opaque source in Normal mode covers the backdrop completely, so the backdrop is
                 // never read.
-                if (pBlendMode == Mirilix.Utilities.Redline.BlendModeEnum.Normal)
+                if (pBlendMode == BlendModeEnum.Normal)
                     return pSource;
                 sourceAlpha = 255;
             }
@@ -1115,7 +1216,7 @@ namespace DradeZa.PDFGraphics.Rendering
             byte srcGreen = (byte)(pSource >> 8);
             byte srcBlue = (byte)(pSource >> 16);
 
-            if (pBlendMode == Mirilix.Utilities.Redline.BlendModeEnum.Normal)
+            if (pBlendMode == BlendModeEnum.Normal)
             {
                 // Source-over alpha: a + b - a*b/256, limited to 255. An opaque backdrop stays
                 // opaque. Example: 128 and 128 give 256 - 64 = 192.
@@ -1139,19 +1240,19 @@ namespace DradeZa.PDFGraphics.Rendering
             {
                 // Hue takes the luminosity of the backdrop into the source's color, then the
                 // saturation of the backdrop.
-                case Mirilix.Utilities.Redline.BlendModeEnum.Hue:
+                case BlendModeEnum.Hue:
                     // BlendLuminosity(a, b) keeps the color of a and takes the luminosity of b.
                     // The Hue, Color and Luminosity cases depend on this argument order.
                     blended = BlendLuminosity(pSource, pBackdrop);
                     blended = BlendSaturation(blended, pBackdrop);
                     break;
-                case Mirilix.Utilities.Redline.BlendModeEnum.Saturation:
+                case BlendModeEnum.Saturation:
                     blended = BlendSaturation(pBackdrop, pSource);
                     break;
-                case Mirilix.Utilities.Redline.BlendModeEnum.Luminosity:
+                case BlendModeEnum.Luminosity:
                     blended = BlendLuminosity(pBackdrop, pSource);
                     break;
-                case Mirilix.Utilities.Redline.BlendModeEnum.Color:
+                case BlendModeEnum.Color:
                     blended = BlendLuminosity(pSource, pBackdrop);
                     break;
                 default:
@@ -1217,38 +1318,38 @@ namespace DradeZa.PDFGraphics.Rendering
         /// <param name="cb">Bottom color clr of us to the brush color</param>
         /// <param name="cs">Top color -- or color of the brush</param>
         /// <returns></returns>
-        public static int ComponentBlend(Mirilix.Utilities.Redline.BlendModeEnum pBlendMode, byte cb, byte cs)
+        public static int ComponentBlend(BlendModeEnum pBlendMode, byte cb, byte cs)
         {
             int top;
             int invert;
             int b;
             switch (pBlendMode)
             {
-                case Mirilix.Utilities.Redline.BlendModeEnum.Normal:
+                case BlendModeEnum.Normal:
                     return cs;
-                case Mirilix.Utilities.Redline.BlendModeEnum.Lighten:
+                case BlendModeEnum.Lighten:
                     if (cb <= cs)
                         return cs;
                     else
                         return cb;
-                case Mirilix.Utilities.Redline.BlendModeEnum.Darken:
+                case BlendModeEnum.Darken:
                     if (cb >= cs)
                         return cs;
                     else
                         return cb;
-                case Mirilix.Utilities.Redline.BlendModeEnum.Multiply:
+                case BlendModeEnum.Multiply:
                     // x + (x >> 8) with the +128 gives a close, rounded a*b/255 using only shifts.
                     // Example: 255 * 255 gives 255, and 128 * 128 gives 64.
                     top = cb * cs + 128;
                     top += top >> 8;
                     return top >> 8;
-                case Mirilix.Utilities.Redline.BlendModeEnum.Screen:
+                case BlendModeEnum.Screen:
                     // Screen is the inverse of multiplying the inverses, rounded the same way as
                     // Multiply.
                     top = (255 - cb) * (255 - cs) + 128;
                     top += top >> 8;
                     return 255 - (top >> 8);
-                case Mirilix.Utilities.Redline.BlendModeEnum.Overlay:
+                case BlendModeEnum.Overlay:
                     // Overlay decides by the backdrop, HardLight below by the source; the formulas
                     // are otherwise the same. 65025 is 255 * 255.
                     if (cb < 128)
@@ -1259,7 +1360,7 @@ namespace DradeZa.PDFGraphics.Rendering
                     top += top >> 8;
                     return top >> 8;
 
-                case Mirilix.Utilities.Redline.BlendModeEnum.HardLight:
+                case BlendModeEnum.HardLight:
                     if (cs < 128)
                         top = 2 * cb * cs;
                     else
@@ -1268,7 +1369,7 @@ namespace DradeZa.PDFGraphics.Rendering
                     top += top >> 8;
                     return top >> 8;
 
-                case Mirilix.Utilities.Redline.BlendModeEnum.SoftLight:
+                case BlendModeEnum.SoftLight:
                     // Darkening half: the first table is indexed by the backdrop byte (0-255) and
                     // scaled by how far cs is below 128; + (1 << 15) rounds the >> 16.
                     if (cs < 128)
@@ -1286,20 +1387,20 @@ namespace DradeZa.PDFGraphics.Rendering
                         return cb + (top >> 8);
                     }
 
-                case Mirilix.Utilities.Redline.BlendModeEnum.Difference:
+                case BlendModeEnum.Difference:
                     // Absolute difference of the two channels.
                     if ((top = cb - cs) <= 0)
                         return -top;
                     else
                         return top;
 
-                case Mirilix.Utilities.Redline.BlendModeEnum.Exclusion:
+                case BlendModeEnum.Exclusion:
                     top = (255 - cb) * cs + cb * (255 - cs);
                     top += 128;
                     top += top >> 8;
                     return top >> 8;
 
-                case Mirilix.Utilities.Redline.BlendModeEnum.ColorDodge:
+                case BlendModeEnum.ColorDodge:
                     // A backdrop of 0 always stays 0; otherwise once cb reaches 255 - cs the
                     // result is white. The +invert with 2*invert rounds cb*255/invert.
                     invert = 255 - cs;
@@ -1310,7 +1411,7 @@ namespace DradeZa.PDFGraphics.Rendering
                     else
                         return (510 * cb + invert) / (invert << 1);
 
-                case Mirilix.Utilities.Redline.BlendModeEnum.ColorBurn:
+                case BlendModeEnum.ColorBurn:
                     b = 255 - cb;
                     // A white backdrop stays white, and cs at or below 255 - cb gives black, which
                     // also stops cs from reaching the division as 0.
@@ -1450,7 +1551,7 @@ namespace DradeZa.PDFGraphics.Rendering
         /// Widens the path with the current stroke pen.
         /// </summary>
         /// <param name="pPath"></param>
-        public void WidenPath(PDFGraphicsTypes.IPDFGraphicsPath pPath)
+        public void WidenPath(IPDFGraphicsPath pPath)
         {
             // Widens the path in place with the current pen, including any override pen.
             pPath.Widen(m_oStrokePen);
@@ -1461,7 +1562,7 @@ namespace DradeZa.PDFGraphics.Rendering
         
         #region OVERRIDES
 
-        internal void CacheOverridePen(PDFGraphicsTypes.IPDFPen pOverridePen)
+        internal void OverrideStrokePen(IPDFPen pOverridePen)
         {
             // Only the first override keeps the original, so overrides in a row do not lose the
             // real pen.
@@ -1472,7 +1573,7 @@ namespace DradeZa.PDFGraphics.Rendering
             m_oStrokePen = pOverridePen;
         }
 
-        internal void RevertOverridePen()
+        internal void OverrideStrokePenReset()
         {
             // Puts the pen back but keeps the cached reference, so a later override leaves the
             // original in the cache as it is.
@@ -1480,7 +1581,7 @@ namespace DradeZa.PDFGraphics.Rendering
                 m_oStrokePen = m_oStrokePenCachedForOverride;
         }
 
-        internal void CacheOverrideBrush(PDFGraphicsTypes.IPDFBrush pOverrideBrush)
+        internal void OverrideFillBrush(IPDFBrush pOverrideBrush)
         {
             if (m_oFillBrushCachedForOverride == null)
             {
@@ -1489,20 +1590,20 @@ namespace DradeZa.PDFGraphics.Rendering
             m_oFillBrush = pOverrideBrush;
         }
 
-        internal void RevertOverrideBrush()
+        internal void OverrideFillBrushReset()
         {
             if (m_oFillBrushCachedForOverride != null)
                 m_oFillBrush = m_oFillBrushCachedForOverride;
         }
 
-        internal void CheckColorOverride(Document pDocument)
+        internal void UpdateColorOverride(Document pDocument)
         {
             // The check happens once: after the first call with an override map, later calls do
             // nothing, even for other colors.
             if (pDocument != null && pDocument.ColorOverride != null && !m_bDoneOverride)
             {
                 m_bDoneOverride = true;
-                Color overrideColor;
+                BBColor overrideColor;
                 // Colors are looked up by exact Color value, alpha included. Colors set through
                 // the setters also reach the cached pen and brush.
                 if (pDocument.ColorOverride.TryGetValue(StrokeColor, out overrideColor))

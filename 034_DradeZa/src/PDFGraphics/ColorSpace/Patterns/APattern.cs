@@ -1,5 +1,7 @@
 using System;
 using System.Threading;
+using PDFGraphicsTypes = DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
+using Mirilix.Core.Graphics;
 
 namespace DradeZa.PDFGraphics.ColorSpace.Patterns
 {

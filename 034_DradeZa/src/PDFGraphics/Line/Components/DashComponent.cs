@@ -8,6 +8,7 @@ using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFTypes;
 using DradeZa.Util;
 using DradeZa.Properties;
+using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 
 namespace DradeZa.PDFGraphics.Line.Components
 {

@@ -1,5 +1,6 @@
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Utilities;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes
 {

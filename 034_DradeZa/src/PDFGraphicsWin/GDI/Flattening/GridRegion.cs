@@ -7,6 +7,8 @@ using DradeZa.PDFGraphicsWin.DrawImage;
 using DradeZa.PDFGraphicsWin.GDI.Flattening.FlatItems;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
+using Mirilix;
 
 namespace DradeZa.PDFGraphicsWin.GDI.Flattening
 {

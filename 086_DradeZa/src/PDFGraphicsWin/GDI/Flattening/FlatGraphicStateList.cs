@@ -5,6 +5,7 @@ using Mirilix.Core.Graphics;
 using Mirilix.Core.Utilities;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using DradeZa.PDFGraphicsWin.GDI.Flattening.FlatItems;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace DradeZa.PDFGraphicsWin.GDI.Flattening
 {

@@ -6,6 +6,7 @@ using DradeZa.PDFGraphics.Rendering;
 using DradeZa.Util;
 
 using Mirilix.Core.Graphics;
+using PDFGraphicsTypes = DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 
 namespace DradeZa.PDFGraphics.ColorSpace.Patterns.Hatch
 {

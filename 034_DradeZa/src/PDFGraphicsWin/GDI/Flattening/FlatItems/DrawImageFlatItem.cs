@@ -7,6 +7,7 @@ using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using Mirilix.Core.Utilities;
 using DradeZa.PDFTypes.Extended;
 using DradeZa.Util;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace DradeZa.PDFGraphicsWin.GDI.Flattening.FlatItems
 {

@@ -3,7 +3,6 @@ using Mirilix.Core.Localization;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using DradeZa.PDFTypes.Extended;
-using static DradeZa.PDFGraphics.Rendering.PDFGraphicsMode;
 
 namespace DradeZa.PDFGraphics.ColorSpace.Patterns.Shading
 {

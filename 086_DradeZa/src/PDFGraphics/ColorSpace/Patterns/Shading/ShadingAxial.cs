@@ -328,7 +328,7 @@ namespace DradeZa.PDFGraphics.ColorSpace.Patterns.Shading
                                 // Dimming runs after the colour is chosen and overwrites any
                                 // in-range entry cached above, so the cache keeps holding the
                                 // final colour.
-                                if (pDimParams.DimType != PDFGraphicsMode.DimType.Color)
+                                if (pDimParams.DimType != DimType.ColorBased)
                                 {
                                     c = pDimParams.GetColorRGB(c);
                                     colorCache[xPrime] = c;
