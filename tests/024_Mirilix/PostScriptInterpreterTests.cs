@@ -20,13 +20,22 @@ namespace Mirilix.Tests.Fonts
         public void RunsAProgramAndLeavesItsResultOnTheStack()
         {
             var ps = new PSInterpreter();
-            // Programs end with a line break, as font and CMap programs do: the tokenizer drops a
-            // token that the end of the stream cuts off (see the report).
             ps.Run("/sq { dup mul } def 3 4 add sq 2 sub\n", true);
             Assert.Equal(47.0, PopNumber(ps));
 
             ps.Run("1 2 lt { 10 } { 20 } ifelse 0 1 4 { add } for\n", true);
             Assert.Equal(20.0, PopNumber(ps));
+        }
+
+        [Fact]
+        public void ATokenCutOffByTheEndOfTheStreamStillRuns()
+        {
+            var ps = new PSInterpreter();
+            ps.Run("3 4 add", true);
+            Assert.Equal(7.0, PopNumber(ps));
+
+            ps.Run("/x 5 def x", true);
+            Assert.Equal(5.0, PopNumber(ps));
         }
 
         [Fact]

@@ -143,7 +143,7 @@ namespace Mirilix.PostScript
                 }
 
                 if (b == -1)
-                    return PSObject.EOF_OBJ;
+                    return CheckToken(sb) ?? PSObject.EOF_OBJ;
 
                 // A delimiter ends a pending token; the delimiter is saved in m_iLastChar and
                 // handled on the next call.

@@ -2,9 +2,8 @@ using System;
 using System.Text;
 using System.IO;
 
-using DradeZa.Util;
 
-namespace DradeZa.Fonts.TrueType
+namespace Mirilix.Fonts.TrueType
 {
 	/// <summary>
 	/// Summary description for TTReadStream.
@@ -125,7 +124,7 @@ namespace DradeZa.Fonts.TrueType
             }
             catch(Exception pE)
             {
-                PDFUtil.Report.Err(pE);
+                FontUtil.DebugException(pE, pE.Message);
             }
             return sBuffer.ToString();
 		}

@@ -5,13 +5,14 @@ using System.Text;
 
 using Mirilix.PostScript;
 using Mirilix.PostScript.PSTypes;
-using DradeZa;
-using DradeZa.Util;
 
-namespace DradeZa.Fonts.Type1.CFF
+namespace Mirilix.Fonts.Type1.CFF
 {
     class CFFDictionary
     {
+        // Private DICT keys, named as 024's CFFPrivateDictionary reads them.
+        protected const string KEY_BLUESCALE = "BlueScale", KEY_BLUESHIFT = "BlueShift", KEY_BLUEFUZZ = "BlueFuzz", KEY_FORCEBOLD = "ForceBold", KEY_LANGUAGEGROUP = "LanguageGroup";
+        protected const string KEY_EXPANSIONFACTOR = "ExpansionFactor", KEY_INITIALRANDOMSEED = "InitialRandomSeed", KEY_DEFAULTWIDTHX = "defaultWidthX", KEY_NOMINALWIDTHX = "nominalWidthX", KEY_SUBRS = "Subrs";
         protected PSInterpreter m_oInterpreter;
         protected Stream m_oStream;
 
@@ -27,7 +28,7 @@ namespace DradeZa.Fonts.Type1.CFF
 
             m_oStringIndex = pStringIndex;
 
-            m_oStream = new MemoryStream(PDFUtil.StrToByte(pData));
+            m_oStream = new MemoryStream(FontUtil.StrToByte(pData));
             m_oStream.Position = 0;
 
             m_oStack = new ArrayList();
@@ -246,7 +247,7 @@ namespace DradeZa.Fonts.Type1.CFF
                         i++;
                     }
 
-                    this.Push(double.Parse(sb.ToString(), PDFUtil.NFI));
+                    this.Push(double.Parse(sb.ToString(), PSInterpreter.NFI));
                 }
                 else
                 {

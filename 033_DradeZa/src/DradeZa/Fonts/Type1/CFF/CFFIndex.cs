@@ -5,7 +5,7 @@ using System.IO;
 using Mirilix.PostScript;
 using Mirilix.PostScript.PSTypes;
 
-namespace DradeZa.Fonts.Type1.CFF
+namespace Mirilix.Fonts.Type1.CFF
 {
     class CFFIndex
     {
