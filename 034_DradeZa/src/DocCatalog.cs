@@ -763,7 +763,7 @@ namespace DradeZa
                     oContentBuilder.Fill();
 
                     // Add the text to the page.
-                    FontItem.AFontItem oStdFont = PDFFactory.Worker.GetFontCache().Standard14Fonts["Helvetica"];
+                    Fonts.Cache.FontItem.AFontItem oStdFont = PDFFactory.Worker.GetFontCache().Standard14Fonts["Helvetica"];
                     string sResourceName = Pages[0].EmbedFont(oStdFont).ResourceName;
                     oContentBuilder.BeginText();
                     oContentBuilder.SetFillRGB(51f / 255f, 51f / 255f, 51f / 255f);

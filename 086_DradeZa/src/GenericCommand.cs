@@ -115,7 +115,7 @@ namespace DradeZa
 		/// <summary>
 		/// The font of the converted layer text.
 		/// </summary>
-		public FontItem.AFontItem												OverlayFont;
+		public Fonts.Cache.FontItem.AFontItem												OverlayFont;
 		/// <summary>
 		/// The font size of the converted layer text.
 		/// </summary>

@@ -528,7 +528,7 @@ namespace DradeZa.Forms
         internal virtual void UpdateFontSize(float pFontSize)
 		{
 		}
-        internal virtual void UpdateFont(FontItem.AFontItem pFontItem)
+        internal virtual void UpdateFont(Fonts.Cache.FontItem.AFontItem pFontItem)
 		{
 		}
         internal virtual void UpdateFontColor(BBColor pColor)

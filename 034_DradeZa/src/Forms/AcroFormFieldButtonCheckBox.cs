@@ -1835,7 +1835,7 @@ namespace DradeZa.Forms
 								caption = CHAR_CHECK;
 							}
 						}
-						FontItem.AFontItem fontItem = PDFFactory.Worker.GetFontCache().GetStandard14FromDeprecatedResourceName("Zapf");
+						Fonts.Cache.FontItem.AFontItem fontItem = PDFFactory.Worker.GetFontCache().GetStandard14FromDeprecatedResourceName("Zapf");
 
 						// convert from em spaces to unit spaces
 						float height2 = (fontItem.BBoxUpperRightY - fontItem.BBoxLowerLeftY);
@@ -1987,7 +1987,7 @@ namespace DradeZa.Forms
 						caption = CHAR_CHECK;
 					}
 				}
-				FontItem.PDFFontItem pdffi = m_oWidget.GetPDFFontItem(pFormObject, Fonts.Type1.Standard14.Standard14.Standard14Enu.Zapfdingbats);
+				Fonts.Cache.FontItem.PDFFontItem pdffi = m_oWidget.GetPDFFontItem(pFormObject, Fonts.Type1.Standard14.Standard14.Standard14Enu.Zapfdingbats);
 				string fontName = m_oWidget.FontResource;
 
 				pPCB.BeginText();

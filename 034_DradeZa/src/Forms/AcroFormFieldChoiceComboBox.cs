@@ -759,7 +759,7 @@ namespace DradeZa.Forms
                         fontItem = PDFFactory.Worker.GetFontCache().GetStandard14FromDeprecatedResourceName("Helv");
                     }
 
-                    PDFFont font = fontItem.Font;
+                    Mirilix.Fonts.AFont font = fontItem.Font;
 
                     var heigh = fontItem.BBoxUpperRightY - fontItem.BBoxLowerLeftY;
                     var headroomRatio = heigh / 1000.0f;

@@ -630,7 +630,7 @@ namespace DradeZa.HeaderFooter
             m_oFormObject = new FormObject(pPage, new PDFRectangle(BBRectangleF.Empty));
             // Each base font is embedded with only the character set at the same index in sets, so
             // sets must line up with fontsUnembedded. rsrcs[i] then names fonts[i].
-            List<AFontItem> fonts = fontsUnembedded.Select((font, i) => m_oFormObject.EmbedFont(font, sets[i])).ToList();
+            List<AFontItem> fonts = fontsUnembedded.Select((font, i) => m_oFormObject.EmbedFont(font, sets[i])).ToList<AFontItem>();
             String[] rsrcs = fonts.Select((font) => ((PDFFontItem)font).ResourceName).ToArray();
             PDFContentBuilder pcb = new PDFContentBuilder();
 

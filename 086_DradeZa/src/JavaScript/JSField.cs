@@ -25,7 +25,7 @@ using static DradeZa.Forms.AcroFormFieldSignature;
 using static DradeZa.JavaScript.JSForm;
 using static DradeZa.PDFTools.Glyphs.Parsing.XPSGlyphParser.PathParser;
 using static DradeZa.Util.PDFTools.ConversionOptions;
-using FontUtils = DradeZa.Fonts.FontUtils;
+using FontUtils = Mirilix.Fonts.FontUtil;
 
 namespace DradeZa.JavaScript
 {

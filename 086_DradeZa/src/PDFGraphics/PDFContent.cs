@@ -2040,7 +2040,7 @@ namespace DradeZa.PDFGraphics
                 return;
             }
 
-            if (pdfFont.WritingMode == WritingModeEnum.Vertical)
+            if (pdfFont.WritingMode == DradeZa.Fonts.WritingModeEnum.Vertical)
             {
                 ProcessTextCommandVertical(pCommand, pTextState, pData, pFillPattern);
                 return;
@@ -2219,7 +2219,7 @@ namespace DradeZa.PDFGraphics
                 return;
             }
 
-            if (pdfFont.WritingMode == WritingModeEnum.Vertical)
+            if (pdfFont.WritingMode == DradeZa.Fonts.WritingModeEnum.Vertical)
             {
                 ProcessTextCommandVertical(pCommand, pTextState, pData, pFillPattern);
                 return;

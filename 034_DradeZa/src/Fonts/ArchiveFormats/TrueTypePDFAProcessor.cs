@@ -413,7 +413,7 @@ namespace DradeZa.Fonts.ArchiveFormats
 
             var match = PDFFactory.Worker.GetFontCache()
                     .MatchFont(pBaseFont, avgWidth, bboxXMin, bboxYMin, bboxXMax, bboxYMax, false) as
-                FontItem.SystemFontItem;
+                Cache.FontItem.SystemFontItem;
             if (match != null)
             {
                 var sysFont = UtilitiesFactory.Worker.CreateFileSourceFactory().Create(match.FileName.ToLower(),

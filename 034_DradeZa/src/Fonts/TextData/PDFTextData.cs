@@ -924,7 +924,7 @@ namespace DradeZa.Fonts.TextData
                     {
                         case PDFTextCommandEdit.EditableStatusEnu.AllowEmbedRequired:
                             break;
-                        case PDFTextCommandEdit.EditableStatusEnu.AllowEmbedNotRequired:
+                        case PDFTextCommandEdit.EditableStatusEnu.Allow:
                             break;
                         case PDFTextCommandEdit.EditableStatusEnu.Unknown:
                         case PDFTextCommandEdit.EditableStatusEnu.DenyNoSystemFont:
@@ -1127,7 +1127,7 @@ namespace DradeZa.Fonts.TextData
 
                             break;
                         }
-                    case PDFTextCommandEdit.EditableStatusEnu.AllowEmbedNotRequired:
+                    case PDFTextCommandEdit.EditableStatusEnu.Allow:
                     default:
                         {
                             int nCode = oCommand.FontItem.EncodeUnicode(pNewChar);

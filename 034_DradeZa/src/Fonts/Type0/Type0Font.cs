@@ -226,7 +226,7 @@ namespace DradeZa.Fonts.Type0
 					{
 						code = foundFromToUnicode[0];
 					}
-					return m_oDescendantFont.GetGlyfFromWindows(code, t0e.WritingMode == WritingModeEnum.WMODE_VERTICAL);
+					return m_oDescendantFont.GetGlyfFromWindows(code, t0e.WritingMode == WritingModeEnum.Vertical);
 				}
 
 				return null; // this hopefully will be handled by our text heuristics
@@ -239,7 +239,7 @@ namespace DradeZa.Fonts.Type0
 				else
 					PDFUtil.Report.Msg("Type0Font: Skipping CIDToGID");
 			}
-			return m_oDescendantFont.GetGlyf(idUse, true, 0f, t0e.WritingMode == WritingModeEnum.WMODE_VERTICAL);
+			return m_oDescendantFont.GetGlyf(idUse, true, 0f, t0e.WritingMode == WritingModeEnum.Vertical);
 		}
 
 		public override void Close()

@@ -364,7 +364,7 @@ namespace DradeZa.PDFGraphics3D.PRC
                         string family = _currentFont.FontName;
 
                         IFontCache fontCache = Dependencies.PDFFactory.Worker.GetFontCache();
-                        FontItem.SystemFontItem fontItem = fontCache.MatchSystemFont(italic, bold, family) ?? fontCache.MatchSystemFont(italic, bold, "Arial");
+                        Fonts.Cache.FontItem.SystemFontItem fontItem = fontCache.MatchSystemFont(italic, bold, family) ?? fontCache.MatchSystemFont(italic, bold, "Arial");
                         var ttFont = fontItem.TTFont;
 
                         uint index = CurrentNodeBuilder.AddShader(_currentColor);

@@ -4,6 +4,7 @@ using DradeZa.Dependencies;
 using DradeZa.Fonts;
 using DradeZa.Fonts.Builders;
 using DradeZa.Fonts.Cache;
+using DradeZa.Fonts.Cache.FontItem;
 using DradeZa.PDFGraphics;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFTypes;

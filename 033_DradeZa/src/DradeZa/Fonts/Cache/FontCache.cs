@@ -6,20 +6,22 @@ using System.Threading;
 using System.Xml;
 using Mirilix.Fonts.TrueType;
 using Mirilix.Fonts;
-using Mirilix.Framework.Support.Annotations.RichText.TSF;
 using DradeZa.Fonts.Cache.FontItem;
 using DradeZa.Fonts.Type0;
 using DradeZa.Fonts.Type0.CMap;
 using DradeZa.Fonts.Type1.Standard14;
 using DradeZa.Util;
+using DradeZa.Dependencies;
+using System.Linq;
+using System.Xml.Linq;
 using Mirilix.Utilities;
-using Mirilix.Utilities.Interop;
-using Mirilix.Utilities.Redline;
+using Mirilix.Core.Utilities.Interop;
+using Mirilix.Core.Utilities.Redline;
 using Mirilix.Properties;
 
 namespace DradeZa.Fonts.Cache
 {
-	public class FontCache
+	public class FontCache : IFontCache
 	{
 		private static FontCache _instance;
 
@@ -28,8 +30,6 @@ namespace DradeZa.Fonts.Cache
 		public static readonly string FONT_CACHE_LOCATION;
 
 		private static System.Threading.Mutex _fontMutex;
-
-		private DradeZa.Documents mDocuments;
 
 		private Dictionary<string, AFontItem> mSystemFonts;
 
@@ -48,6 +48,8 @@ namespace DradeZa.Fonts.Cache
 		private static CMapFile sHorizChineseSimplified;
 
 		private static CMapFile sHorizKorean;
+
+		private static CMapFile sHorizChineseTraditional;
 
 		/// <summary>
 		/// This struct is a native shell item-ID header, whose fields match the shell's layout.
@@ -86,7 +88,7 @@ namespace DradeZa.Fonts.Cache
 
 		static FontCache()
 		{
-			ERR_MSG_FONT_CACHE_CORRUPT = Mirilix.Properties.Resources.ErrMsgFontCacheCorrupt;
+			ERR_MSG_FONT_CACHE_CORRUPT = DradeZa.Properties.Resources.ErrMsgFontCacheCorrupt;
 			FontCache.sHorizJapanese = null;
 			FontCache.sHorizChineseSimplified = null;
 			FontCache.sHorizKorean = null;
@@ -104,26 +106,25 @@ namespace DradeZa.Fonts.Cache
 
 			// The cache file lives under the shared program-data location, so every user and
 			// process reads the same file. This is why access is guarded by the named mutex.
-			FontCache.FONT_CACHE_LOCATION = Mirilix.Utilities.Redline.PreferenceCan.PROGRAMDATA_FILES_LOCATION + "\\FontCache.xml";
+			FontCache.FONT_CACHE_LOCATION = PreferenceCan.PROGRAMDATA_FILES_LOCATION + "\\FontCache.xml";
 		}
 
-		internal static DradeZa.Fonts.Cache.FontCache GetInstance(DradeZa.Documents pDocuments)
+		public static DradeZa.Fonts.Cache.FontCache Create(bool pRebuild = false)
 		{
 			// The instance is created lazily on first request. The documents object passed first
 			// is the one kept for error display; later arguments are ignored.
 			if (DradeZa.Fonts.Cache.FontCache._instance == null)
 			{
-				DradeZa.Fonts.Cache.FontCache._instance = new DradeZa.Fonts.Cache.FontCache(pDocuments);
+				DradeZa.Fonts.Cache.FontCache._instance = new DradeZa.Fonts.Cache.FontCache(pRebuild);
 			}
 			return DradeZa.Fonts.Cache.FontCache._instance;
 		}
 
-		private FontCache(DradeZa.Documents pDocuments)
+		protected FontCache(bool pRebuild)
 		{
-			this.mDocuments = pDocuments;
 			// The cache must load before the lists below are built, because LoadCache or
 			// RebuildCache assigns mSystemFonts and mSystemFontCollections.
-			this.LoadCache(false);
+			this.LoadCache(pRebuild);
 			this.LoadStandard14Fonts();
 			// This flat list holds single fonts followed by every member of every collection. It
 			// is fixed at construction and is not refreshed by later syncs.
@@ -133,7 +134,7 @@ namespace DradeZa.Fonts.Cache
 				DradeZa.Fonts.Cache.FontItem.SystemFontItemCollection systemFontItemCollection = this.mSystemFontCollections[key] as DradeZa.Fonts.Cache.FontItem.SystemFontItemCollection;
 				if (systemFontItemCollection != null)
 				{
-					System.Collections.Generic.Dictionary<string, DradeZa.Fonts.Cache.FontItem.AFontItem>.ValueCollection fontItems = systemFontItemCollection.FontItems;
+					var fontItems = systemFontItemCollection.FontItems;
 					foreach (DradeZa.Fonts.Cache.FontItem.AFontItem fontItem in fontItems)
 					{
 						this.mAllSystemFontItemList.Add(fontItem);
@@ -175,7 +176,7 @@ namespace DradeZa.Fonts.Cache
 				DradeZa.Fonts.Cache.FontItem.SystemFontItemCollection systemFontItemCollection = this.mSystemFontCollections[key] as DradeZa.Fonts.Cache.FontItem.SystemFontItemCollection;
 				if (systemFontItemCollection != null)
 				{
-					System.Collections.Generic.Dictionary<string, DradeZa.Fonts.Cache.FontItem.AFontItem>.ValueCollection fontItems = systemFontItemCollection.FontItems;
+					var fontItems = systemFontItemCollection.FontItems;
 					foreach (DradeZa.Fonts.Cache.FontItem.AFontItem fontItem in fontItems)
 					{
 						// The collection path is prefixed to each member's PostScript name to keep
@@ -220,7 +221,7 @@ namespace DradeZa.Fonts.Cache
 		private void LoadStandard14Fonts()
 		{
 			this.mStandard14Fonts = new System.Collections.Generic.Dictionary<string, DradeZa.Fonts.Cache.FontItem.AFontItem>();
-			System.Collections.Generic.List<DradeZa.Fonts.Cache.FontItem.AFontItem> fontMatchItems = Standard14.GetFontMatchItems();
+			var fontMatchItems = Standard14.GetFontMatchItems();
 			foreach (DradeZa.Fonts.Cache.FontItem.AFontItem fontItem in fontMatchItems)
 			{
 				this.mStandard14Fonts.Add(fontItem.PostscriptName, fontItem);
@@ -547,21 +548,21 @@ namespace DradeZa.Fonts.Cache
 			pScore = 0f;
 			DradeZa.Fonts.Cache.FontItem.AFontItem.FontPitchEnum pFontPitchEnum = pFont.FixedPitch ? DradeZa.Fonts.Cache.FontItem.AFontItem.FontPitchEnum.Fixed : DradeZa.Fonts.Cache.FontItem.AFontItem.FontPitchEnum.Variable;
 			float standardScore = 0f;
-			DradeZa.Fonts.Cache.FontItem.AFontItem aFontItem = pUseStandard ? this.FindBestMatch(pFont.FontName, pFont.AverageWidth, pFont.BBoxLowerLeftX, pFont.BBoxLowerLeftY, pFont.BBoxUpperRightX, pFont.BBoxUpperRightY, this.mStandard14Fonts, null, pFontPitchEnum, true, false, out standardScore) : null;
+			DradeZa.Fonts.Cache.FontItem.AFontItem aFontItem = pUseStandard ? this.FindBestMatch(pFont.PostscriptNameClean, pFont.AverageWidth, pFont.BBoxLowerLeftX, pFont.BBoxLowerLeftY, pFont.BBoxUpperRightX, pFont.BBoxUpperRightY, this.mStandard14Fonts, null, pFontPitchEnum, true, false, out standardScore) : null;
 			if (standardScore >= 0.7f && aFontItem != null)
 			{
 				pScore = standardScore;
 				return aFontItem;
 			}
 			float systemScore;
-			DradeZa.Fonts.Cache.FontItem.AFontItem aFontItem2 = this.FindBestMatch(pFont.FontName, pFont.AverageWidth, pFont.BBoxLowerLeftX, pFont.BBoxLowerLeftY, pFont.BBoxUpperRightX, pFont.BBoxUpperRightY, this.mSystemFonts, null, pFontPitchEnum, true, false, out systemScore);
+			DradeZa.Fonts.Cache.FontItem.AFontItem aFontItem2 = this.FindBestMatch(pFont.PostscriptNameClean, pFont.AverageWidth, pFont.BBoxLowerLeftX, pFont.BBoxLowerLeftY, pFont.BBoxUpperRightX, pFont.BBoxUpperRightY, this.mSystemFonts, null, pFontPitchEnum, true, false, out systemScore);
 			if (systemScore >= 0.7f && aFontItem2 != null)
 			{
 				pScore = systemScore;
 				return aFontItem2;
 			}
 			float collectionScore;
-			DradeZa.Fonts.Cache.FontItem.AFontItem aFontItem3 = this.FindBestMatch(pFont.FontName, pFont.AverageWidth, pFont.BBoxLowerLeftX, pFont.BBoxLowerLeftY, pFont.BBoxUpperRightX, pFont.BBoxUpperRightY, this.GetSystemFontCollections(), null, pFontPitchEnum, true, false, out collectionScore);
+			DradeZa.Fonts.Cache.FontItem.AFontItem aFontItem3 = this.FindBestMatch(pFont.PostscriptNameClean, pFont.AverageWidth, pFont.BBoxLowerLeftX, pFont.BBoxLowerLeftY, pFont.BBoxUpperRightX, pFont.BBoxUpperRightY, this.GetSystemFontCollections(), null, pFontPitchEnum, true, false, out collectionScore);
 			if (collectionScore >= 0.7f && aFontItem3 != null)
 			{
 				pScore = collectionScore;
@@ -577,14 +578,14 @@ namespace DradeZa.Fonts.Cache
 					pScore = 1f;
 					return aFontItem4;
 				}
-				if (pFont.GetFontLanguage() != PDFFont.CJKTypeEnum.None)
+				if (pFont.GetFontLanguage() != FontLanguageEnu.Unknown)
 				{
 					return null;
 				}
 			}
 			if (pFont.SymbolicFlag)
 			{
-				return DradeZa.Fonts.Type1.Standard14.Standard14.SymbolFontItem;
+				return DradeZa.Fonts.Type1.Standard14.Standard14.SYMBOL_MATCH_ITEM;
 			}
 			return new DradeZa.Fonts.Cache.FontItem.MMFontItem(pFont);
 		}
@@ -592,7 +593,7 @@ namespace DradeZa.Fonts.Cache
 		private bool TryMatchCJKFont(PDFFont pFont, out DradeZa.Fonts.Cache.FontItem.AFontItem pFontItem)
 		{
 			pFontItem = null;
-			PDFFont.CJKTypeEnum fontLanguage = pFont.GetFontLanguage();
+			FontLanguageEnu fontLanguage = pFont.GetFontLanguage();
 			bool serif = pFont.Serif;
 			bool fixedPitch = pFont.FixedPitch;
 			pFontItem = this.FindCJKSystemFont(fontLanguage, serif, fixedPitch, false);
@@ -602,7 +603,7 @@ namespace DradeZa.Fonts.Cache
 		/// <summary>
 		/// The CMaps are loaded once on first use and then shared by every instance.
 		/// </summary>
-		internal static DradeZa.Fonts.Type0.CMap.CMapFile JapaneseCMap
+		internal static DradeZa.Fonts.Type0.CMap.CMapFile CMapJapan
 		{
 			get
 			{
@@ -614,7 +615,7 @@ namespace DradeZa.Fonts.Cache
 			}
 		}
 
-		internal static DradeZa.Fonts.Type0.CMap.CMapFile ChineseSimplifiedCMap
+		internal static DradeZa.Fonts.Type0.CMap.CMapFile CMapChina
 		{
 			get
 			{
@@ -626,7 +627,7 @@ namespace DradeZa.Fonts.Cache
 			}
 		}
 
-		internal static DradeZa.Fonts.Type0.CMap.CMapFile KoreanCMap
+		internal static DradeZa.Fonts.Type0.CMap.CMapFile CMapKorea
 		{
 			get
 			{
@@ -643,7 +644,7 @@ namespace DradeZa.Fonts.Cache
 		/// returns at once. SimSun is only remembered, so NSimSun from the same file wins over it.
 		/// The remembered SimSun is returned before any later collection is scanned.
 		/// </summary>
-		private DradeZa.Fonts.Cache.FontItem.AFontItem FindCJKSystemFont(PDFFont.CJKTypeEnum pLanguage, bool pSerif, bool pFixedPitch, bool pMonospace)
+		private DradeZa.Fonts.Cache.FontItem.AFontItem FindCJKSystemFont(FontLanguageEnu pLanguage, bool pSerif, bool pFixedPitch, bool pMonospace)
 		{
 			foreach (string key in this.mSystemFontCollections.Keys)
 			{
@@ -651,61 +652,61 @@ namespace DradeZa.Fonts.Cache
 				DradeZa.Fonts.Cache.FontItem.SystemFontItemCollection systemFontItemCollection = this.mSystemFontCollections[key] as DradeZa.Fonts.Cache.FontItem.SystemFontItemCollection;
 				// Every value stored in mSystemFontCollections is a SystemFontItemCollection,
 				// because LoadCache, SyncWithFontFolder and ScanSystemFonts only add that type.
-				System.Collections.Generic.Dictionary<string, DradeZa.Fonts.Cache.FontItem.AFontItem>.ValueCollection fontItems = systemFontItemCollection.FontItems;
+				var fontItems = systemFontItemCollection.FontItems;
 				foreach (DradeZa.Fonts.Cache.FontItem.AFontItem fontItem in fontItems)
 				{
 					switch (fontItem.PostscriptName.ToLower())
 					{
 					case "ms-mincho":
-						if (pLanguage == PDFFont.CJKTypeEnum.Japanese && pSerif)
+						if (pLanguage == FontLanguageEnu.Japanese && pSerif)
 						{
 							return fontItem;
 						}
 						break;
 					case "ms-gothic":
-						if (pLanguage == PDFFont.CJKTypeEnum.Japanese && !pSerif)
+						if (pLanguage == FontLanguageEnu.Japanese && !pSerif)
 						{
 							return fontItem;
 						}
 						break;
 					case "simsun":
-						if (pLanguage == PDFFont.CJKTypeEnum.ChineseSimplified)
+						if (pLanguage == FontLanguageEnu.ChineseSimplified)
 						{
 							simSunItem = fontItem;
 						}
 						break;
 					case "nsimsun":
-						if (pLanguage == PDFFont.CJKTypeEnum.ChineseSimplified)
+						if (pLanguage == FontLanguageEnu.ChineseSimplified)
 						{
 							return fontItem;
 						}
 						break;
 					case "mingliu":
-						if (pLanguage == PDFFont.CJKTypeEnum.ChineseTraditional)
+						if (pLanguage == FontLanguageEnu.ChineseTraditional)
 						{
 							return fontItem;
 						}
 						break;
 					case "batang":
-						if (pLanguage == PDFFont.CJKTypeEnum.Korean && pSerif && !pMonospace)
+						if (pLanguage == FontLanguageEnu.Korean && pSerif && !pMonospace)
 						{
 							return fontItem;
 						}
 						break;
 					case "batangche":
-						if (pLanguage == PDFFont.CJKTypeEnum.Korean && pSerif && pMonospace)
+						if (pLanguage == FontLanguageEnu.Korean && pSerif && pMonospace)
 						{
 							return fontItem;
 						}
 						break;
 					case "gulim":
-						if (pLanguage == PDFFont.CJKTypeEnum.Korean && !pSerif && !pMonospace)
+						if (pLanguage == FontLanguageEnu.Korean && !pSerif && !pMonospace)
 						{
 							return fontItem;
 						}
 						break;
 					case "gulimche":
-						if (pLanguage == PDFFont.CJKTypeEnum.Korean && !pSerif && pMonospace)
+						if (pLanguage == FontLanguageEnu.Korean && !pSerif && pMonospace)
 						{
 							return fontItem;
 						}
@@ -737,7 +738,7 @@ namespace DradeZa.Fonts.Cache
 					DradeZa.Fonts.Cache.FontItem.PDFFontItem pdfFontItem = fontItem as DradeZa.Fonts.Cache.FontItem.PDFFontItem;
 					if (pdfFontItem != null)
 					{
-						PDFFont pDFFont = pdfFontItem.PdfFont;
+						PDFFont pDFFont = pdfFontItem.PDFFont;
 						// A Type0 PDF font is a candidate only when allowed. If it is a subset,
 						// every requested character must map through its CMap into its CID set, so
 						// with no characters given it is skipped. A full Type0 font must be
@@ -748,7 +749,7 @@ namespace DradeZa.Fonts.Cache
 							{
 								continue;
 							}
-							if (pDFFont.IsSubset)
+							if (pDFFont.Subset)
 							{
 								if (pChars == null)
 								{
@@ -771,12 +772,12 @@ namespace DradeZa.Fonts.Cache
 									continue;
 								}
 							}
-							else if (!pDFFont.IsEmbedded)
+							else if (!pDFFont.Embedded)
 							{
 								continue;
 							}
 						}
-						else if (pDFFont.IsSubset || !pDFFont.IsEmbedded)
+						else if (pDFFont.Subset || !pDFFont.Embedded)
 						{
 							continue;
 						}
@@ -807,8 +808,8 @@ namespace DradeZa.Fonts.Cache
 					DradeZa.Fonts.Cache.FontItem.PDFFontItem pdfFontItem = fontItem as DradeZa.Fonts.Cache.FontItem.PDFFontItem;
 					if (pdfFontItem != null)
 					{
-						PDFFont pDFFont = pdfFontItem.PdfFont;
-						if (pDFFont.IsSubset || !pDFFont.IsEmbedded || (!pAllowType0 && pDFFont.AFont as DradeZa.Fonts.Type0.Type0Font != null))
+						PDFFont pDFFont = pdfFontItem.PDFFont;
+						if (pDFFont.Subset || !pDFFont.Embedded || (!pAllowType0 && pDFFont.AFont as DradeZa.Fonts.Type0.Type0Font != null))
 						{
 							continue;
 						}
@@ -841,18 +842,18 @@ namespace DradeZa.Fonts.Cache
 		/// sought when the font is (or is matched to) a standard 14 font. Helvetica variants ask
 		/// for sans-serif, and all others ask for serif.
 		/// </summary>
-		public bool TryFindBetterFont(DradeZa.Fonts.Cache.FontItem.AFontItem pFontItem, Mirilix.Framework.Support.Annotations.RichText.TSF.LanguageID pLanguage, out DradeZa.Fonts.Cache.FontItem.AFontItem pBetterFont)
+		public bool TryFindFont(DradeZa.Fonts.Cache.FontItem.AFontItem pFontItem, FontLanguageEnu pLanguage, out DradeZa.Fonts.Cache.FontItem.AFontItem pBetterFont)
 		{
 			pBetterFont = null;
-			if (pLanguage == Mirilix.Framework.Support.Annotations.RichText.TSF.LanguageID.English)
+			if (pLanguage == FontLanguageEnu.English)
 			{
 				return false;
 			}
 			DradeZa.Fonts.Cache.FontItem.PDFFontItem pDFFontItem = pFontItem as DradeZa.Fonts.Cache.FontItem.PDFFontItem;
 			DradeZa.Fonts.Cache.FontItem.StandardFontItem standardFontItem = null;
-			if (pDFFontItem != null && pDFFontItem.PdfFont.IsMatchingFontItemLoaded)
+			if (pDFFontItem != null && pDFFontItem.PDFFont.IsMatchingFontItemLoaded)
 			{
-				standardFontItem = (pDFFontItem.PdfFont.MatchingFontItem as DradeZa.Fonts.Cache.FontItem.StandardFontItem);
+				standardFontItem = (pDFFontItem.PDFFont.MatchingFontItem as DradeZa.Fonts.Cache.FontItem.StandardFontItem);
 			}
 			if (standardFontItem == null)
 			{
@@ -872,12 +873,12 @@ namespace DradeZa.Fonts.Cache
 				}
 				switch (pLanguage)
 				{
-				case Mirilix.Framework.Support.Annotations.RichText.TSF.LanguageID.Japanese:
+				case FontLanguageEnu.Japanese:
 					return this.TryGetJapaneseFont(serif, out pBetterFont);
-				case Mirilix.Framework.Support.Annotations.RichText.TSF.LanguageID.Korean:
+				case FontLanguageEnu.Korean:
 					return this.TryGetKoreanFont(serif, out pBetterFont);
-				case Mirilix.Framework.Support.Annotations.RichText.TSF.LanguageID.ChineseTraditional:
-				case Mirilix.Framework.Support.Annotations.RichText.TSF.LanguageID.ChineseSimplified:
+				case FontLanguageEnu.ChineseTraditional:
+				case FontLanguageEnu.ChineseSimplified:
 					return this.TryGetChineseFont(out pBetterFont);
 				}
 			}
@@ -902,9 +903,9 @@ namespace DradeZa.Fonts.Cache
 			DradeZa.Fonts.Cache.FontItem.PDFFontItem pDFFontItem = pFontItem as DradeZa.Fonts.Cache.FontItem.PDFFontItem;
 
 			DradeZa.Fonts.Cache.FontItem.StandardFontItem standardFontItem = null;
-			if (pDFFontItem != null && pDFFontItem.PdfFont.IsMatchingFontItemLoaded)
+			if (pDFFontItem != null && pDFFontItem.PDFFont.IsMatchingFontItemLoaded)
 			{
-				standardFontItem = (pDFFontItem.PdfFont.MatchingFontItem as DradeZa.Fonts.Cache.FontItem.StandardFontItem);
+				standardFontItem = (pDFFontItem.PDFFont.MatchingFontItem as DradeZa.Fonts.Cache.FontItem.StandardFontItem);
 			}
 			if (standardFontItem == null)
 			{
@@ -997,17 +998,17 @@ namespace DradeZa.Fonts.Cache
 					// The character's script is decided by which CMap knows it: Japanese first,
 					// then simplified Chinese. Anything left over goes to Korean without a Korean
 					// CMap check.
-					if (DradeZa.Fonts.Cache.FontCache.JapaneseCMap.LookupCID(pChar) != 0)
+					if (DradeZa.Fonts.Cache.FontCache.CMapJapan.LookupCID(pChar) != 0)
 					{
 						return this.TryGetJapaneseFont(serif, out pBetterFont);
 					}
-					if (DradeZa.Fonts.Cache.FontCache.ChineseSimplifiedCMap.LookupCID(pChar) != 0)
+					if (DradeZa.Fonts.Cache.FontCache.CMapChina.LookupCID(pChar) != 0)
 					{
 						return this.TryGetChineseFont(out pBetterFont);
 					}
 					return this.TryGetKoreanFont(serif, out pBetterFont);
 				case (Mirilix.Fonts.UnicodeRangeEnu)93:
-					if (DradeZa.Fonts.Cache.FontCache.ChineseSimplifiedCMap.LookupCID(pChar) != 0)
+					if (DradeZa.Fonts.Cache.FontCache.CMapChina.LookupCID(pChar) != 0)
 					{
 						return this.TryGetChineseFont(out pBetterFont);
 					}
@@ -1033,7 +1034,7 @@ namespace DradeZa.Fonts.Cache
 				}
 				if (pDFFontItem != null)
 				{
-					PDFFont pDFFont = pDFFontItem.PdfFont;
+					PDFFont pDFFont = pDFFontItem.PDFFont;
 					Mirilix.Fonts.UnicodeRangeEnu unicodeRangeEnu;
 					if (pDFFont.FontType == PDFFont.FontTypeEnu.Type0)
 					{
@@ -1067,15 +1068,15 @@ namespace DradeZa.Fonts.Cache
 						}
 						if (missing)
 						{
-							if (DradeZa.Fonts.Cache.FontCache.JapaneseCMap.LookupCID(pChar) != 0)
+							if (DradeZa.Fonts.Cache.FontCache.CMapJapan.LookupCID(pChar) != 0)
 							{
 								return this.TryGetJapaneseFont(true, out pBetterFont);
 							}
-							if (DradeZa.Fonts.Cache.FontCache.ChineseSimplifiedCMap.LookupCID(pChar) != 0)
+							if (DradeZa.Fonts.Cache.FontCache.CMapChina.LookupCID(pChar) != 0)
 							{
 								return this.TryGetChineseFont(out pBetterFont);
 							}
-							if (DradeZa.Fonts.Cache.FontCache.KoreanCMap.LookupCID(pChar) != 0)
+							if (DradeZa.Fonts.Cache.FontCache.CMapKorea.LookupCID(pChar) != 0)
 							{
 								return this.TryGetKoreanFont(true, out pBetterFont);
 							}
@@ -1119,15 +1120,15 @@ namespace DradeZa.Fonts.Cache
 										return true;
 									}
 								}
-								if (DradeZa.Fonts.Cache.FontCache.JapaneseCMap.LookupCID(pChar) != 0)
+								if (DradeZa.Fonts.Cache.FontCache.CMapJapan.LookupCID(pChar) != 0)
 								{
 									return this.TryGetJapaneseFont(true, out pBetterFont);
 								}
-								if (DradeZa.Fonts.Cache.FontCache.ChineseSimplifiedCMap.LookupCID(pChar) != 0)
+								if (DradeZa.Fonts.Cache.FontCache.CMapChina.LookupCID(pChar) != 0)
 								{
 									return this.TryGetChineseFont(out pBetterFont);
 								}
-								if (DradeZa.Fonts.Cache.FontCache.KoreanCMap.LookupCID(pChar) != 0)
+								if (DradeZa.Fonts.Cache.FontCache.CMapKorea.LookupCID(pChar) != 0)
 								{
 									return this.TryGetKoreanFont(true, out pBetterFont);
 								}
@@ -1181,15 +1182,15 @@ namespace DradeZa.Fonts.Cache
 								case (Mirilix.Fonts.UnicodeRangeEnu)76:
 								case (Mirilix.Fonts.UnicodeRangeEnu)80:
 								case (Mirilix.Fonts.UnicodeRangeEnu)93:
-									if (DradeZa.Fonts.Cache.FontCache.JapaneseCMap.LookupCID(pChar) != 0)
+									if (DradeZa.Fonts.Cache.FontCache.CMapJapan.LookupCID(pChar) != 0)
 									{
 										return this.TryGetJapaneseFont(serif, out pBetterFont);
 									}
-									if (DradeZa.Fonts.Cache.FontCache.ChineseSimplifiedCMap.LookupCID(pChar) != 0)
+									if (DradeZa.Fonts.Cache.FontCache.CMapChina.LookupCID(pChar) != 0)
 									{
 										return this.TryGetChineseFont(out pBetterFont);
 									}
-									if (DradeZa.Fonts.Cache.FontCache.KoreanCMap.LookupCID(pChar) != 0)
+									if (DradeZa.Fonts.Cache.FontCache.CMapKorea.LookupCID(pChar) != 0)
 									{
 										return this.TryGetKoreanFont(serif, out pBetterFont);
 									}
@@ -1280,7 +1281,7 @@ namespace DradeZa.Fonts.Cache
 					System.Xml.XmlNode rootNode = xmlDocument.SelectSingleNode("MirilixFontCache");
 					if (rootNode == null)
 					{
-						this.mDocuments.ShowError(DradeZa.Fonts.Cache.FontCache.ERR_MSG_FONT_CACHE_CORRUPT);
+						FontCacheEvents.OnError?.Invoke(DradeZa.Fonts.Cache.FontCache.ERR_MSG_FONT_CACHE_CORRUPT);
 						this.RebuildCache();
 					}
 					else
@@ -1303,21 +1304,21 @@ namespace DradeZa.Fonts.Cache
 							System.Xml.XmlNodeList xmlNodeList = rootNode.SelectNodes("Record");
 							if (xmlNodeList == null)
 							{
-								this.mDocuments.ShowError(DradeZa.Fonts.Cache.FontCache.ERR_MSG_FONT_CACHE_CORRUPT);
+								FontCacheEvents.OnError?.Invoke(DradeZa.Fonts.Cache.FontCache.ERR_MSG_FONT_CACHE_CORRUPT);
 								this.RebuildCache();
 							}
 							else
 							{
 								foreach (System.Xml.XmlNode recordNode in xmlNodeList)
 								{
-									DradeZa.Fonts.Cache.FontItem.SystemFontItem systemFontItem = new DradeZa.Fonts.Cache.FontItem.SystemFontItem(recordNode);
+									DradeZa.Fonts.Cache.FontItem.SystemFontItem systemFontItem = new DradeZa.Fonts.Cache.FontItem.SystemFontItem(XElement.Parse(recordNode.OuterXml));
 									if (systemFontItem.Corrupt)
 									{
-										this.mMissingFonts.Add(systemFontItem.FilePath, systemFontItem);
+										this.mMissingFonts.Add(systemFontItem.FileName, systemFontItem);
 									}
 									else
 									{
-										this.mSystemFonts.Add(systemFontItem.FilePath, systemFontItem);
+										this.mSystemFonts.Add(systemFontItem.FileName, systemFontItem);
 									}
 								}
 								xmlNodeList = rootNode.SelectNodes("RecordCollection");
@@ -1325,14 +1326,14 @@ namespace DradeZa.Fonts.Cache
 								{
 									foreach (System.Xml.XmlNode collectionNode in xmlNodeList)
 									{
-										DradeZa.Fonts.Cache.FontItem.SystemFontItemCollection systemFontItemCollection = new DradeZa.Fonts.Cache.FontItem.SystemFontItemCollection(collectionNode);
+										DradeZa.Fonts.Cache.FontItem.SystemFontItemCollection systemFontItemCollection = new DradeZa.Fonts.Cache.FontItem.SystemFontItemCollection(XElement.Parse(collectionNode.OuterXml));
 										if (systemFontItemCollection.Corrupt)
 										{
-											this.mMissingFonts.Add(systemFontItemCollection.FilePath, systemFontItemCollection);
+											this.mMissingFonts.Add(systemFontItemCollection.FileName, systemFontItemCollection);
 										}
 										else
 										{
-											this.mSystemFontCollections.Add(systemFontItemCollection.FilePath, systemFontItemCollection);
+											this.mSystemFontCollections.Add(systemFontItemCollection.FileName, systemFontItemCollection);
 										}
 									}
 								}
@@ -1350,7 +1351,7 @@ namespace DradeZa.Fonts.Cache
 			catch (System.Exception exc)
 			{
 				DradeZa.Util.PDFUtil.Report.Err(exc);
-				this.mDocuments.ShowError(DradeZa.Fonts.Cache.FontCache.ERR_MSG_FONT_CACHE_CORRUPT);
+				FontCacheEvents.OnError?.Invoke(DradeZa.Fonts.Cache.FontCache.ERR_MSG_FONT_CACHE_CORRUPT);
 				this.RebuildCache();
 			}
 			finally
@@ -1426,7 +1427,7 @@ namespace DradeZa.Fonts.Cache
 				if (systemFontItem != null)
 				{
 					System.DateTime lastWriteTime = System.IO.File.GetLastWriteTime(fontFile);
-					long tickDifference = lastWriteTime.Ticks - systemFontItem.LastWriteTime.Ticks;
+					long tickDifference = lastWriteTime.Ticks - systemFontItem.TimeStamp.Ticks;
 					// A DateTime tick is 100 ns, so 100000000 ticks is 10 seconds. A file whose
 					// write time differs from the cached one by more than that, in either
 					// direction, is parsed again. Smaller drifts count as unchanged and only mark
@@ -1446,7 +1447,7 @@ namespace DradeZa.Fonts.Cache
 				}
 				if (reload)
 				{
-					DradeZa.Util.PDFUtil.Report.MsgSilent("FontCatalog\\Sync", "Reloading: " + fontFile);
+					DradeZa.Util.PDFUtil.Report.Msg("FontCatalog\\Sync", "Reloading: " + fontFile);
 					try
 					{
 						switch (System.IO.Path.GetExtension(fontFile).ToLower())
@@ -1457,7 +1458,7 @@ namespace DradeZa.Fonts.Cache
 								Mirilix.Fonts.TrueType.TTFont tTFont = Mirilix.Fonts.TrueType.TTFont.FromStream(new FontServiceProvider(), pStream, false, false);
 								// Reloaded items take the file's current write time, so the next
 								// sync compares against this timestamp.
-								DradeZa.Fonts.Cache.FontItem.SystemFontItem reloadedItem = tTFont.GetFontMatchItem(fontFile, System.IO.File.GetLastWriteTime(fontFile)) as DradeZa.Fonts.Cache.FontItem.SystemFontItem;
+								DradeZa.Fonts.Cache.FontItem.SystemFontItem reloadedItem = tTFont.GetFontMatchItem(new DradeZa.Fonts.Cache.FontItem.SystemFontItem(fontFile, System.IO.File.GetLastWriteTime(fontFile))) as DradeZa.Fonts.Cache.FontItem.SystemFontItem;
 								if (reloadedItem != null)
 								{
 									reloadedItem.Found = true;
@@ -1480,7 +1481,7 @@ namespace DradeZa.Fonts.Cache
 							{
 								System.IO.FileStream pStream = new System.IO.FileStream(fontFile, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read);
 								Mirilix.Fonts.TrueType.TTCollection tTCollection = Mirilix.Fonts.TrueType.TTCollection.FromStream(new FontServiceProvider(), pStream);
-								DradeZa.Fonts.Cache.FontItem.SystemFontItemCollection systemFontItemCollection = tTCollection.GetFontMatchItem(fontFile, System.IO.File.GetLastWriteTime(fontFile)) as DradeZa.Fonts.Cache.FontItem.SystemFontItemCollection;
+								DradeZa.Fonts.Cache.FontItem.SystemFontItemCollection systemFontItemCollection = tTCollection.GetFontMatchItem(new DradeZa.Fonts.Cache.FontItem.SystemFontItemCollection(fontFile, System.IO.File.GetLastWriteTime(fontFile))) as DradeZa.Fonts.Cache.FontItem.SystemFontItemCollection;
 								if (systemFontItemCollection != null)
 								{
 									systemFontItemCollection.Found = true;
@@ -1531,7 +1532,7 @@ namespace DradeZa.Fonts.Cache
 					// since the Found flag is read through that cast.
 					if (!(pFonts[key] as DradeZa.Fonts.Cache.FontItem.SystemFontItem).Found)
 					{
-						DradeZa.Util.PDFUtil.Report.MsgSilent("FontCatalog\\Sync", "Removing: " + key);
+						DradeZa.Util.PDFUtil.Report.Msg("FontCatalog\\Sync", "Removing: " + key);
 						pFonts.Remove(key);
 					}
 				}
@@ -1590,7 +1591,7 @@ namespace DradeZa.Fonts.Cache
 						{
 							System.IO.FileStream pStream = new System.IO.FileStream(fontFile, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read);
 							Mirilix.Fonts.TrueType.TTFont tTFont = Mirilix.Fonts.TrueType.TTFont.FromStream(new FontServiceProvider(), pStream, false, false);
-							DradeZa.Fonts.Cache.FontItem.AFontItem fontMatchItem = tTFont.GetFontMatchItem(fontFile, System.IO.File.GetLastWriteTime(fontFile));
+							DradeZa.Fonts.Cache.FontItem.AFontItem fontMatchItem = tTFont.GetFontMatchItem(new DradeZa.Fonts.Cache.FontItem.SystemFontItem(fontFile, System.IO.File.GetLastWriteTime(fontFile))) as DradeZa.Fonts.Cache.FontItem.AFontItem;
 							if (fontMatchItem != null)
 							{
 								this.mSystemFonts.Add(fontFile, fontMatchItem);
@@ -1602,7 +1603,7 @@ namespace DradeZa.Fonts.Cache
 						{
 							System.IO.FileStream pStream = new System.IO.FileStream(fontFile, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read);
 							Mirilix.Fonts.TrueType.TTCollection tTCollection = Mirilix.Fonts.TrueType.TTCollection.FromStream(new FontServiceProvider(), pStream);
-							DradeZa.Fonts.Cache.FontItem.SystemFontItemCollection systemFontItemCollection = tTCollection.GetFontMatchItem(fontFile, System.IO.File.GetLastWriteTime(fontFile)) as DradeZa.Fonts.Cache.FontItem.SystemFontItemCollection;
+							DradeZa.Fonts.Cache.FontItem.SystemFontItemCollection systemFontItemCollection = tTCollection.GetFontMatchItem(new DradeZa.Fonts.Cache.FontItem.SystemFontItemCollection(fontFile, System.IO.File.GetLastWriteTime(fontFile))) as DradeZa.Fonts.Cache.FontItem.SystemFontItemCollection;
 							if (systemFontItemCollection != null)
 							{
 								this.mSystemFontCollections.Add(fontFile, systemFontItemCollection);
@@ -1619,7 +1620,7 @@ namespace DradeZa.Fonts.Cache
 			}
 		}
 
-		private string[] GetSystemFontFiles()
+		protected virtual string[] GetSystemFontFiles()
 		{
 			// The folder comes from the shell special-folder lookup. If that lookup fails,
 			// GetFolderPath returns an empty string.
@@ -1629,5 +1630,202 @@ namespace DradeZa.Fonts.Cache
 			list.AddRange(System.IO.Directory.GetFiles(folderPath, "*.ttc"));
 			return list.ToArray();
 		}
+			#region IFontCache (the new generation's interface, over the members above)
+
+		/// <summary>
+		/// The font language of the user interface culture.
+		/// </summary>
+		public static FontLanguageEnu SystemLanguage
+		{
+			get { return FontUtil.GetFontLanguageEnu(System.Globalization.CultureInfo.CurrentUICulture); }
+		}
+
+		internal static DradeZa.Fonts.Type0.CMap.CMapFile CMapChinaTraditional
+		{
+			get
+			{
+				if (DradeZa.Fonts.Cache.FontCache.sHorizChineseTraditional == null)
+				{
+					DradeZa.Fonts.Cache.FontCache.sHorizChineseTraditional = new DradeZa.Fonts.Type0.CMap.CMapFile("UniCNS-UTF16-H");
+				}
+				return DradeZa.Fonts.Cache.FontCache.sHorizChineseTraditional;
+			}
+		}
+
+		IReadOnlyDictionary<string, SystemFontItem> IFontCache.SystemFonts
+		{
+			get { return this.mSystemFonts.Where(kv => kv.Value is SystemFontItem).ToDictionary(kv => kv.Key, kv => (SystemFontItem)kv.Value); }
+		}
+
+		IReadOnlyDictionary<string, StandardFontItem> IFontCache.Standard14Fonts
+		{
+			get { return this.mStandard14Fonts.Where(kv => kv.Value is StandardFontItem).ToDictionary(kv => kv.Key, kv => (StandardFontItem)kv.Value); }
+		}
+
+		IReadOnlyDictionary<string, SystemFontItemCollection> IFontCache.SystemFontCollections
+		{
+			get { return this.mSystemFontCollections.Where(kv => kv.Value is SystemFontItemCollection).ToDictionary(kv => kv.Key, kv => (SystemFontItemCollection)kv.Value); }
+		}
+
+		IEnumerable<SystemFontItem> IFontCache.GetSystemFontCollections()
+		{
+			return this.GetSystemFontCollections().Values.OfType<SystemFontItem>();
+		}
+
+		/// <summary>
+		/// Every single system font and every member of a system font collection.
+		/// </summary>
+		public IEnumerable<SystemFontItem> AllSystemFonts
+		{
+			get { return this.mAllSystemFontItemList.OfType<SystemFontItem>(); }
+		}
+
+		/// <summary>
+		/// The folder the system fonts are read from.
+		/// </summary>
+		public string FontLocationPath
+		{
+			get { return DradeZa.Fonts.Cache.FontCache.GetFolderPath(20); }
+		}
+
+		/// <summary>
+		/// The folder for font preview files, beside the cache file.
+		/// </summary>
+		public string FontPreviewPath
+		{
+			get { return System.IO.Path.Combine(System.IO.Path.GetDirectoryName(DradeZa.Fonts.Cache.FontCache.FONT_CACHE_LOCATION), "FontPreviews"); }
+		}
+
+		AFontItem IFontCache.MatchFont(IEnumerable<AFontItem> pFonts, string pStyle, string pWeight, string pFamily, out bool pForceStyle, out bool pForceWeight, out bool pGoodMatch)
+		{
+			return this.MatchFont(pFonts == null ? null : pFonts.ToList(), pStyle, pWeight, pFamily, out pForceStyle, out pForceWeight, out pGoodMatch);
+		}
+
+		/// <summary>
+		/// The given font list, then the standard 14, then the system fonts, by family and style;
+		/// Helvetica (as a MissingFontItem of the family) when no family matches.
+		/// </summary>
+		public AFontItem MatchFont(bool bold, bool italic, string family)
+		{
+			bool forceStyle, forceWeight, goodMatch;
+			return this.MatchFont((List<AFontItem>)null, italic ? "italic" : "normal", bold ? "bold" : "normal", family ?? "Helvetica", out forceStyle, out forceWeight, out goodMatch);
+		}
+
+		/// <summary>
+		/// The system font of a family (family or PostScript name), preferring the requested bold and
+		/// italic; null when the family is not installed.
+		/// </summary>
+		public SystemFontItem MatchSystemFont(bool bold, bool italic, string family)
+		{
+			if (string.IsNullOrEmpty(family))
+			{
+				return null;
+			}
+			List<SystemFontItem> fonts = this.AllSystemFonts.Where(f => string.Equals(f.FamilyName, family, StringComparison.OrdinalIgnoreCase)
+				|| string.Equals(f.PostscriptName, family, StringComparison.OrdinalIgnoreCase)).ToList();
+			return fonts.FirstOrDefault(f => f.Bold == bold && f.Italic == italic)
+				?? fonts.FirstOrDefault(f => f.Italic == italic)
+				?? fonts.FirstOrDefault(f => f.Bold == bold)
+				?? fonts.FirstOrDefault();
+		}
+
+		public AFontItem GetStandard14FromDeprecatedResourceName(string pResourceName)
+		{
+			return this.FindStandardByResourceName(pResourceName);
+		}
+
+		/// <summary>
+		/// A font for a set of characters: the better font found for one of them that has glyphs
+		/// for all of them, else the first better font found.
+		/// </summary>
+		public bool TryFindBestFont(AFontItem pFontItem, HashSet<char> pChars, out AFontItem pBetterFont)
+		{
+			pBetterFont = null;
+			if (pChars == null)
+			{
+				return false;
+			}
+			AFontItem firstFound = null;
+			foreach (char ch in pChars)
+			{
+				AFontItem candidate;
+				if (!this.TryFindBetterFont(pFontItem, ch, out candidate) || candidate == null)
+				{
+					continue;
+				}
+				if (firstFound == null)
+				{
+					firstFound = candidate;
+				}
+				if (pChars.All(c => char.IsControl(c) || candidate.HasGlyph(c)))
+				{
+					pBetterFont = candidate;
+					return true;
+				}
+			}
+			pBetterFont = firstFound;
+			return pBetterFont != null;
+		}
+
+		/// <summary>
+		/// The font of the list whose name is that of pFontItem (else, if allowed, the Arial match).
+		/// </summary>
+		public AFontItem MatchFontByNameExactly(IEnumerable<AFontItem> pLookup, AFontItem pFontItem, HashSet<char> pCharSet, bool pAllowArialFallback, bool pAllowType0)
+		{
+			Dictionary<string, AFontItem> fonts = new Dictionary<string, AFontItem>();
+			if (pLookup != null)
+			{
+				foreach (AFontItem item in pLookup)
+				{
+					if (item != null)
+					{
+						fonts[fonts.Count.ToString(PDFUtil.NFI)] = item;
+					}
+				}
+			}
+			AFontItem result = this.MatchFontItem(fonts, pFontItem, pCharSet, false, pAllowType0);
+			if (result == null && pAllowArialFallback)
+			{
+				result = Standard14.ARIAL_MATCH_ITEM;
+			}
+			return result;
+		}
+
+		AFontItem IFontCache.MatchFont(IFontMatchable pFont, bool pUseStandard, out float pMatchFactor)
+		{
+			return this.MatchPDFFont((PDFFont)pFont, pUseStandard, out pMatchFactor);
+		}
+
+		/// <summary>
+		/// The system font for a CJK language, else the standard 14 font of the pitch and serif style.
+		/// </summary>
+		public AFontItem GetDefaultFontForLanguage(FontLanguageEnu pLanguage, bool pSerif, bool pFixedPitch)
+		{
+			AFontItem result = this.FindCJKSystemFont(pLanguage, pSerif, pFixedPitch, pFixedPitch);
+			if (result != null)
+			{
+				return result;
+			}
+			return this.FindStandard(pFixedPitch ? Standard14.Standard14Enu.Courier : (pSerif ? Standard14.Standard14Enu.Times : Standard14.Standard14Enu.Helvetica));
+		}
+
+		/// <summary>
+		/// Scans the font folder again and rebuilds the cache file and the lists.
+		/// </summary>
+		public void ReloadSystemFonts()
+		{
+			this.LoadCache(true);
+			this.mAllSystemFontItemList = new List<AFontItem>(this.mSystemFonts.Values);
+			foreach (AFontItem item in this.mSystemFontCollections.Values)
+			{
+				SystemFontItemCollection collection = item as SystemFontItemCollection;
+				if (collection != null)
+				{
+					this.mAllSystemFontItemList.AddRange(collection.FontItems);
+				}
+			}
+		}
+
+		#endregion
 	}
 }

@@ -59,11 +59,11 @@ namespace DradeZa.Fonts.Type0.CMap
 
 				PDFObject inheritedCMap = stm[KEY_USECMAP];
 
-				WritingModeEnum mode = WritingModeEnum.WMODE_HORIZONTAL;
+				WritingModeEnum mode = WritingModeEnum.Horizontal;
 				PDFNumber wModeObj = stm[KEY_WMODE] as PDFNumber;
 				// Any WMode other than 0 is taken as vertical.
 				if (wModeObj != null)
-					mode = wModeObj.ValueInt == 0 ? WritingModeEnum.WMODE_HORIZONTAL : WritingModeEnum.WMODE_VERTICAL;
+					mode = wModeObj.ValueInt == 0 ? WritingModeEnum.Horizontal : WritingModeEnum.Vertical;
 
 				// Inherited CMaps are not merged, so codes defined only in the parent CMap are not
 				// found through this one.

@@ -379,7 +379,7 @@ namespace DradeZa.Fonts.Type0.CMap
             PSNumber oCMapType = pCMapDict["CMapType"] as PSNumber;
             if (oCMapType != null)
             {
-                m_eType = ((oCMapType.ValueInt == 2) ? CMAPTypeEnum.FToTTable : CMAPTypeEnum.CMap);
+                m_eType = ((oCMapType.ValueInt == 2) ? CMAPTypeEnum.ToUnicode : CMAPTypeEnum.CMap);
             }
 
             PSName oCMapName = pCMapDict["CMapName"] as PSName;

@@ -49,7 +49,7 @@ namespace DradeZa.Fonts.Cache.FontItem
         protected internal override AFont LoadAFont()
         {
             // A new provider is created on every call, so each load builds a fresh instance.
-            return MMManager.LoadMMInstance(new FontServiceProvider(), m_eType, m_iWeight, m_iWidth, m_fItalicAngle);
+            return MMManager.LoadMMInstance(new Dependencies.FontServiceProvider(), m_eType, m_iWeight, m_iWidth, m_fItalicAngle);
         }
         #endregion
     }

@@ -3,18 +3,18 @@ namespace DradeZa.Fonts.Cache.FontItem
     /// <summary>
     /// Summary description for MissingFontItem.
     /// </summary>
-    public class MissingFontItem : Cache.AFontItem
+    public class MissingFontItem : AFontItem
     {
         #region Class members
         /// <summary>
         /// Every glyph request is forwarded to this item, so the missing font renders with the
         /// fallback's outlines.
         /// </summary>
-        private Cache.AFontItem m_oFallbackFontItem;
+        private AFontItem m_oFallbackFontItem;
         #endregion
 
         #region Constructors / Cleanup
-        public MissingFontItem(string pFontFamily, Cache.AFontItem pFallbackFontItem)
+        public MissingFontItem(string pFontFamily, AFontItem pFallbackFontItem)
         {
             // Only the names come from the requested family; all metrics below are copied from the
             // fallback so layout matches what is actually drawn.
@@ -43,7 +43,7 @@ namespace DradeZa.Fonts.Cache.FontItem
         #endregion
 
         #region Properties / Methods / Events
-        public Cache.AFontItem FallBackFontItem
+        public AFontItem FallBackFontItem
         {
             get { return this.m_oFallbackFontItem; }
         }

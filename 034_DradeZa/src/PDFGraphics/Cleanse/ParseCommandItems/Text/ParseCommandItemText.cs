@@ -221,10 +221,10 @@ namespace DradeZa.PDFGraphics.Cleanse.ParseCommandItems.Text
 
 					switch (m_oTextCommand.WritingMode)
 					{
-						case WritingModeEnum.Horizontal:
+						case DradeZa.Fonts.WritingModeEnum.Horizontal:
 							fTotalLostSpace += oChar.DeltaX;
 							break;
-						case WritingModeEnum.Vertical:
+						case DradeZa.Fonts.WritingModeEnum.Vertical:
 							{
 								PDFTextCharVertical vertChar = (oChar as PDFTextCharVertical);
 								fTotalLostSpace += vertChar.DeltaY;

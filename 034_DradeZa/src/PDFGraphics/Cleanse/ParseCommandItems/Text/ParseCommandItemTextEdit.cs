@@ -569,7 +569,7 @@ namespace DradeZa.PDFGraphics.Cleanse.ParseCommandItems.Text
                 // skipped.
                 switch (m_oTextCommand.WritingMode)
                 {
-                    case WritingModeEnum.Horizontal:
+                    case DradeZa.Fonts.WritingModeEnum.Horizontal:
 
                         foreach (PDFTextChar oChar in oTextCommand.Chars)
                         {
