@@ -2041,7 +2041,7 @@ namespace DradeZa.PDFGraphics
                 return;
             }
 
-            if (pdfFont.WritingMode == WritingModeEnum.Vertical)
+            if (pdfFont.WritingMode == DradeZa.Fonts.WritingModeEnum.Vertical)
             {
                 ProcessTextCommandVertical(pCommand, pTextState, pData, pFillPattern);
                 return;
@@ -2220,7 +2220,7 @@ namespace DradeZa.PDFGraphics
                 return;
             }
 
-            if (pdfFont.WritingMode == WritingModeEnum.Vertical)
+            if (pdfFont.WritingMode == DradeZa.Fonts.WritingModeEnum.Vertical)
             {
                 ProcessTextCommandVertical(pCommand, pTextState, pData, pFillPattern);
                 return;
