@@ -802,7 +802,7 @@ namespace DradeZa
                     // to a click.
                     oAnnot.RectangleF = new BBRectangleF(364f, 49f, 88f, 16f);
                     ActionURI oActionURI = AAction.CreateAction(m_oDoc, AAction.ActionTypeEnu.URI) as ActionURI;
-                    oActionURI.Edit(Core.Localization.CoreLoc.Regional.URLProductUpdates);
+                    oActionURI.Edit(Mirilix.Core.Localization.CoreLoc.Regional.URLProductUpdates);
                     oAnnot.ActionClick = oActionURI;
                     oAnnot.Rebuild();
 
@@ -4164,7 +4164,7 @@ namespace DradeZa
                     }
 
                 oPageContent["Matrix"] = PDFArray.FromMatrix(oMatrix);
-                oPageContent["BBox"] = new PDF.PDFTypes.Extended.PDFRectangle(rcTargetBox).PDFArray;
+                oPageContent["BBox"] = new DradeZa.PDFTypes.Extended.PDFRectangle(rcTargetBox).PDFArray;
 
                 //Copy the neccessary objects and detach content stream from source document
                 Dictionary<PDFXRefPtr, PDFObject> oObjList = new Dictionary<PDFXRefPtr, PDFObject>();
@@ -4471,7 +4471,7 @@ namespace DradeZa
                     }
 
                 pNewFormObject.Dict["Matrix"] = PDFArray.FromMatrix(oMatrix);
-                pNewFormObject.Dict["BBox"] = new PDF.PDFTypes.Extended.PDFRectangle(rcTargetBox).PDFArray;
+                pNewFormObject.Dict["BBox"] = new DradeZa.PDFTypes.Extended.PDFRectangle(rcTargetBox).PDFArray;
 
                 // Copy the neccessary objects and detach content stream from source document
                 Dictionary<PDFXRefPtr, PDFObject> objList = new Dictionary<PDFXRefPtr, PDFObject>();
@@ -5089,7 +5089,7 @@ namespace DradeZa
             oOutputIntent.Add("Info", "sRGB IEC61966-2.1");
             // The ICC profile comes from an embedded zip resource and is stored as a
             // three-component stream.
-            Stream profileStream = PDF.Util.PDFUtil.LoadEmbeddedZipResource("DradeZa.ArchiveFormats.PDFAColorProfiles.rgbProfile.zip");
+            Stream profileStream = DradeZa.Util.PDFUtil.LoadEmbeddedZipResource("DradeZa.ArchiveFormats.PDFAColorProfiles.rgbProfile.zip");
             PDFStream pdfProfileStream = new PDFStream();
             pdfProfileStream.SetFilter(PDFStream.FilterEnum.FLATE_FULLNAME, null);
             pdfProfileStream.Add("N", 3);

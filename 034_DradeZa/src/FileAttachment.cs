@@ -70,7 +70,7 @@ namespace DradeZa
           IFileSource oSource = UtilitiesFactory.Worker.CreateFileSourceFactory().Create(m_oPDFFileSpec.Value, false);
           if (oSource.FileExists())
           {
-            return oSource.OpenFile(Core.SharedUtilities.IO.BBFileMode.Open, Core.SharedUtilities.IO.BBFileAccess.Read, Core.SharedUtilities.IO.BBFileShare.Read);
+            return oSource.OpenFile(Mirilix.Core.Utilities.IO.BBFileMode.Open, Mirilix.Core.Utilities.IO.BBFileAccess.Read, Mirilix.Core.Utilities.IO.BBFileShare.Read);
           }
         }
         else
@@ -92,7 +92,7 @@ namespace DradeZa
         }
         using (Stream oFileAttachmentStream = this.FileStream)
         {
-          using (Stream oTempStream = oSource.OpenFile(Core.SharedUtilities.IO.BBFileMode.Create, Core.SharedUtilities.IO.BBFileAccess.Write, Core.SharedUtilities.IO.BBFileShare.Read))
+          using (Stream oTempStream = oSource.OpenFile(Mirilix.Core.Utilities.IO.BBFileMode.Create, Mirilix.Core.Utilities.IO.BBFileAccess.Write, Mirilix.Core.Utilities.IO.BBFileShare.Read))
           {
               byte[] pBuf = new byte[4096];
               int iRead = -1;
@@ -170,7 +170,7 @@ namespace DradeZa
       {
         if (m_oDoc.IsSigned)
 				{
-					oTempFile.SetAttributes(Core.SharedUtilities.IO.BBFileAttributes.ReadOnly);
+					oTempFile.SetAttributes(Mirilix.Core.Utilities.IO.BBFileAttributes.ReadOnly);
         }
 				if (oTempFile.GetFileExtension().ToLower() == ".pdf")
 				{

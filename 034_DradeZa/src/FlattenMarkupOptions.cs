@@ -25,7 +25,7 @@ namespace DradeZa {
       // to be set up.
       OverlayFont = PDFFactory.Worker.GetFontCache().Helvetica;
       OverlayFontSize = 12.0F;
-      OverlayFontColor = Core.Graphics.BBColor.Black;
+      OverlayFontColor = Mirilix.Core.Graphics.BBColor.Black;
       OverlayUnderline = false;
       OverlayX = 0.0F;
       OverlayY = 0.0F;
@@ -75,7 +75,7 @@ namespace DradeZa {
       SelectedLayerOnly = false;
       OverlayFont = PDFFactory.Worker.GetFontCache().Helvetica;
       OverlayFontSize = 12.0F;
-      OverlayFontColor = Core.Graphics.BBColor.Black;
+      OverlayFontColor = Mirilix.Core.Graphics.BBColor.Black;
       OverlayUnderline = false;
       OverlayX = 0.0F;
       OverlayY = 0.0F;
@@ -416,7 +416,7 @@ namespace DradeZa {
     /// <summary>
     /// Overlay Font Color
     /// </summary>
-    public Core.Graphics.BBColor OverlayFontColor;
+    public Mirilix.Core.Graphics.BBColor OverlayFontColor;
 
     /// <summary>
     /// Overlay Underline

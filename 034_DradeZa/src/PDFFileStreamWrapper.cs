@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using Mirilix.Core.Utilities.IO;
 using System.Timers;
 using System.Windows.Forms;
 using Mirilix.Core.Utilities.Redline;

@@ -196,7 +196,7 @@ namespace DradeZa
                         // If the file no longer exists, the embedded stream is left unchanged.
                         if (fs.FileExists())
                         {
-                            using (Stream fsStream = fs.OpenFile(Mirilix.Core.SharedUtilities.IO.BBFileMode.Open, Core.SharedUtilities.IO.BBFileAccess.Read, Core.SharedUtilities.IO.BBFileShare.Read))
+                            using (Stream fsStream = fs.OpenFile(Mirilix.Core.SharedUtilities.IO.BBFileMode.Open, Mirilix.Core.Utilities.IO.BBFileAccess.Read, Mirilix.Core.Utilities.IO.BBFileShare.Read))
                             {
                                 oFS.UpdateEmbeddedStream(fsStream);
                             }

@@ -598,7 +598,7 @@ namespace DradeZa
 		/// <param name="pFillOpacity"></param>
 		/// <param name="pStrokeOpacity"></param>
 		/// <param name="pProgressID"></param>
-		public bool CleanseGSBlends(GraphicsUtil.BlendModeEnum pBlendMode, float pFillOpacity, float pStrokeOpacity, bool pRespectWipeouts, int pProgressID)
+		public bool CleanseGSBlends(Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum pBlendMode, float pFillOpacity, float pStrokeOpacity, bool pRespectWipeouts, int pProgressID)
 		{
 			// Resources are loaded before the list is fixed and the cleanser is built, because the
 			// cleanser reads them from the page.

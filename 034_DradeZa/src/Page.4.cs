@@ -282,7 +282,7 @@ namespace DradeZa
             return true;
         }
 
-        internal ActionFlattenItem FlattenMarkups_ActionFound(BBAnnotations.AnnotationMarkup annMarkup, BBCoreGraphics.BBPointF[] pts, NORLANIAActionItem bai, IOCGroup contentGroup)
+        internal ActionFlattenItem FlattenMarkups_ActionFound(BBAnnotations.AnnotationMarkup annMarkup, BBCoreGraphics.BBPointF[] pts, BSIActionItem bai, IOCGroup contentGroup)
         {
             ActionFlattenItem ami = new ActionFlattenItem(pts, bai, contentGroup);
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Mirilix.Core.NORTEVEX;
 using Mirilix.Core.Graphics;
+using Mirilix.Core.Utilities.IO;
 using Mirilix.Core.Logger;
 using Mirilix.Core.Utilities.Dependencies;
 using DradeZa.Actions;

@@ -1860,7 +1860,7 @@ namespace DradeZa
 					Annotations.Annotation parent = item.PopupParent;
 					// Popups of hidden or not-viewed parents are skipped, and so are popups of
 					// filtered parents when the dim fraction is zero.
-					if (parent != null && (parent.Hidden || parent.NoView || (parent.Filtered && Core.Graphics.BBMath.IsZero(fDim))))
+					if (parent != null && (parent.Hidden || parent.NoView || (parent.Filtered && Mirilix.Core.Graphics.BBMath.IsZero(fDim))))
 					{
 						continue;
 					}
@@ -2819,7 +2819,7 @@ namespace DradeZa
 			// save out views that this markup references
 			if (o3Ds.Count > 0)
 			{
-				foreach (PDF.PDFGraphics3D.View3D o3D in o3Ds)
+				foreach (DradeZa.PDFGraphics3D.View3D o3D in o3Ds)
 				{
 					pXmlTextWriter.WriteStartElement("View3D");
 					o3D.ExportComments(pXmlTextWriter);
@@ -2858,7 +2858,7 @@ namespace DradeZa
 
 						Annotations.Annotation3D oAnn =
 							Annotations.Find(
-							x => x is PDF.Annotations.Annotation3D && (x as PDF.Annotations.Annotation3D).ID == oID)
+							x => x is DradeZa.Annotations.Annotation3D && (x as DradeZa.Annotations.Annotation3D).ID == oID)
 							as Annotations.Annotation3D;
 						if (oAnn != null)
 						{

@@ -1470,7 +1470,7 @@ namespace DradeZa
 			PDFPagesRoot.ReindexPages(0);
 		}
 
-		public void CleanseGSBlends(GraphicsUtil.BlendModeEnum pBlendMode, float pFillOpacity, float pStrokeOpacity, bool pRespectWipeouts, int pProgressID)
+		public void CleanseGSBlends(Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum pBlendMode, float pFillOpacity, float pStrokeOpacity, bool pRespectWipeouts, int pProgressID)
 		{
 			foreach (var eachPage in this)
 			{

@@ -880,7 +880,7 @@ namespace DradeZa
 			DEFAULT_DEFAULT_PAGE_WIDTH = ((!RegionInfo.CurrentRegion.IsMetric) ? 8.5f : 8.267717f);
 			DEFAULT_DEFAULT_PAGE_HEIGHT = ((!RegionInfo.CurrentRegion.IsMetric) ? 11f : 11.69291f);
 			DEFAULT_APPLY_STAMP_ANCHOR = AnchorPosition.None.ToString();
-			DEFAULT_APPLY_STAMP_BLENDMODE = GraphicsUtil.BlendModeEnum.Normal.ToString();
+			DEFAULT_APPLY_STAMP_BLENDMODE = Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal.ToString();
 			// Both alpha and red come from DEFAULT_COMPARE_SENSITIVITY, so changing that default
 			// also changes this highlight colour. It is not assigned in this constructor, so it
 			// must already hold its value here.

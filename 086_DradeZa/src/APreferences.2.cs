@@ -141,7 +141,7 @@ public partial class APreferences : WeakPropertyChangedNotifier, IFlagSettings, 
     {
         // A ResourceManager over the translated resources lets each name be fetched for an
         // explicit culture instead of the current UI culture.
-        ResourceManager units2resource = new ResourceManager(typeof(Core.Localization.Properties.Translated.Resources));
+        ResourceManager units2resource = new ResourceManager(typeof(Mirilix.Core.Localization.Properties.Translated.Resources));
         // A new CultureInfo is built from each key for every comparison, so each key must be a
         // culture name that CultureInfo accepts.
         foreach (string langName in LocalizationUtilCore.SupportedLanguageNames.Keys)

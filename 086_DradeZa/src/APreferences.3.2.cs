@@ -149,7 +149,7 @@ namespace DradeZa {
             DEFAULT_DEFAULT_PAGE_HEIGHT = RegionInfo.CurrentRegion.IsMetric ? 29.7f / 2.54f : 11; // 29.7cm (A4 height) : 11in
 
             DEFAULT_APPLY_STAMP_ANCHOR = AnchorPosition.Automatic.ToString();
-            DEFAULT_APPLY_STAMP_BLENDMODE = GraphicsUtil.BlendModeEnum.Normal.ToString();
+            DEFAULT_APPLY_STAMP_BLENDMODE = Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal.ToString();
             // The first two colour components reuse the compare sensitivity default, so changing
             // that constant also changes this highlight colour.
             DEFAULT_FORMS_HILIGHT_COLOR = BBColor.FromArgb(DEFAULT_COMPARE_SENSITIVITY, DEFAULT_COMPARE_SENSITIVITY, 128, 192).ToArgb();

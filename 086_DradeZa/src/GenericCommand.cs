@@ -479,9 +479,9 @@ namespace DradeZa
 										oParent = oMarkup; // we didnt find a standard parent so assume a  bend markup (which are PDF markups in their own write)
 
 									//Get the color space and blend mode off of the annotation so we can evaluate transparency group support
-									if(	(oParent is AnnotationShapeBase && (oParent as AnnotationShapeBase).BlendMode != Core.Utilities.Graphics.BlendModeEnum.Null) ||
-										(oParent is AnnotationInk && (oParent as AnnotationInk).BlendMode != Core.Utilities.Graphics.BlendModeEnum.Null) ||
-										(oParent is AnnotationLine && (oParent as AnnotationLine).BlendMode != Core.Utilities.Graphics.BlendModeEnum.Null) )
+									if(	(oParent is AnnotationShapeBase && (oParent as AnnotationShapeBase).BlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Null) ||
+										(oParent is AnnotationInk && (oParent as AnnotationInk).BlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Null) ||
+										(oParent is AnnotationLine && (oParent as AnnotationLine).BlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Null) )
 									{
 										return true;
 									}
@@ -494,9 +494,9 @@ namespace DradeZa
 											foreach ( var oChild in oParentMarkup.GroupChildren )
 											{
 												//Get the color space and blend mode off of the annotation so we can evaluate transparency group support
-												if ((oChild is AnnotationShapeBase && (oChild as AnnotationShapeBase).BlendMode != Core.Utilities.Graphics.BlendModeEnum.Null) ||
-													(oChild is AnnotationInk && (oChild as AnnotationInk).BlendMode != Core.Utilities.Graphics.BlendModeEnum.Null) ||
-													(oChild is AnnotationLine && (oChild as AnnotationLine).BlendMode != Core.Utilities.Graphics.BlendModeEnum.Null))
+												if ((oChild is AnnotationShapeBase && (oChild as AnnotationShapeBase).BlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Null) ||
+													(oChild is AnnotationInk && (oChild as AnnotationInk).BlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Null) ||
+													(oChild is AnnotationLine && (oChild as AnnotationLine).BlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Null))
 												{
 													return true;
 												}
@@ -507,9 +507,9 @@ namespace DradeZa
 							}
 
 							//Get the color space and blend mode off of the annotation so we can evaluate transparency group support
-							return ((pAnnotation is AnnotationShapeBase && (pAnnotation as AnnotationShapeBase).BlendMode != Core.Utilities.Graphics.BlendModeEnum.Null) ||
-									(pAnnotation is AnnotationInk && (pAnnotation as AnnotationInk).BlendMode != Core.Utilities.Graphics.BlendModeEnum.Null) || 
-									(pAnnotation is AnnotationLine && (pAnnotation as AnnotationLine).BlendMode != Core.Utilities.Graphics.BlendModeEnum.Null));
+							return ((pAnnotation is AnnotationShapeBase && (pAnnotation as AnnotationShapeBase).BlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Null) ||
+									(pAnnotation is AnnotationInk && (pAnnotation as AnnotationInk).BlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Null) || 
+									(pAnnotation is AnnotationLine && (pAnnotation as AnnotationLine).BlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Null));
 						}
 			}
 

@@ -29,7 +29,7 @@ namespace DradeZa
         private long m_iPosition;
 
         private string m_sOpenSharedID;
-        private AFileSource m_oFileSource;
+        private IFileSource m_oFileSource;
         private IBBSystemTimer m_oTimer;
         private DateTime m_oShareStamp;
         private object m_oSyncRoot;
@@ -48,7 +48,7 @@ namespace DradeZa
         /// A non-empty shared ID forces wrapping, because only the wrapper can release and reopen
         /// the file. Returns null when no header marker is found.
         /// </summary>
-        public static Stream OpenRead(AFileSource pFileSource, bool pIsPDFFileStreamWapper, string pOpenSharedID)
+        public static Stream OpenRead(IFileSource pFileSource, bool pIsPDFFileStreamWapper, string pOpenSharedID)
         {
             bool bOpenShared = !string.IsNullOrEmpty(pOpenSharedID);
 
@@ -68,7 +68,7 @@ namespace DradeZa
             }
         }
 
-        public static Stream OpenReadWrite(AFileSource pFileSource, bool pIsPDFFileStreamWapper)
+        public static Stream OpenReadWrite(IFileSource pFileSource, bool pIsPDFFileStreamWapper)
         {
             Stream oStream = pFileSource.OpenFile(BBFileMode.OpenOrCreate, BBFileAccess.ReadWrite, BBFileShare.None);
             if (pIsPDFFileStreamWapper)
@@ -81,7 +81,7 @@ namespace DradeZa
             }
         }
 
-        public static Stream OpenOrCreateReadWrite(AFileSource pFileSource, bool pIsPDFFileStreamWapper)
+        public static Stream OpenOrCreateReadWrite(IFileSource pFileSource, bool pIsPDFFileStreamWapper)
         {
             Stream oStream = pFileSource.OpenFile(BBFileMode.Create, BBFileAccess.ReadWrite, BBFileShare.None);
             if (pIsPDFFileStreamWapper)
@@ -324,7 +324,7 @@ namespace DradeZa
         /// Records the shared ID and a clone of the file source, starts the idle timer and
         /// registers the preview; called before the stream is used.
         /// </summary>
-        private void AllowSharing(string pID, AFileSource pFileSource)
+        private void AllowSharing(string pID, IFileSource pFileSource)
         {
             lock (m_oSyncRoot)
             {

@@ -80,7 +80,7 @@ namespace DradeZa.Actions
                 {
                     // A failed relative conversion is swallowed on purpose, so the file spec then
                     // stores the path exactly as it was passed in, which is absolute.
-                    pPath = PDF.Dependencies.PDFFactory.Worker.GetPDFPathResolver().GetRelativePath(sRelative, pPath);
+                    pPath = DradeZa.Dependencies.PDFFactory.Worker.GetPDFPathResolver().GetRelativePath(sRelative, pPath);
                 }
                 catch
                 { }

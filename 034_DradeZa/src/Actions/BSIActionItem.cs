@@ -115,13 +115,13 @@ namespace DradeZa.Actions   	//Mirilix Plugin Action
 			private set { m_oDict["IID"] = new PDFString(value, PDFStringEncodeEnum.Literal); }
 		}
 
-		public void AddFlattenedLink(PDF.Annotations.AnnotationHyperlink pAnnLink) 
+		public void AddFlattenedLink(DradeZa.Annotations.AnnotationHyperlink pAnnLink) 
 		{
 			// Marks the list as changed before the Links array is altered, so the change gets
 			// saved.
 			m_oActions.Edit();
 
-			PDF.PDFTypes.PDFArray pArr = m_oDict["Links"] as PDF.PDFTypes.PDFArray;
+			DradeZa.PDFTypes.PDFArray pArr = m_oDict["Links"] as DradeZa.PDFTypes.PDFArray;
 			if (pArr == null)
 			{
 				pArr = new PDFTypes.PDFArray();
@@ -137,17 +137,17 @@ namespace DradeZa.Actions   	//Mirilix Plugin Action
 			{
 				m_bUnFlattening = true;
 				bool bModified = false;
-				PDF.PDFTypes.PDFArray pArr = m_oDict["Links"] as PDF.PDFTypes.PDFArray;
+				DradeZa.PDFTypes.PDFArray pArr = m_oDict["Links"] as DradeZa.PDFTypes.PDFArray;
 				if (pArr != null)
 				{
 					// Walks backwards so that RemoveAt(i) doesn't shift entries that haven't been
 					// visited yet.
 					for (int i = pArr.Length - 1; i>=0; i--)
 					{
-						PDF.PDFTypes.PDFXRefPtr pXRefPtr = pArr[i] as PDF.PDFTypes.PDFXRefPtr;
+						DradeZa.PDFTypes.PDFXRefPtr pXRefPtr = pArr[i] as DradeZa.PDFTypes.PDFXRefPtr;
 						if (pXRefPtr != null)
 						{
-							PDF.Annotations.AnnotationHyperlink pAnn = pPage.Annotations.Find(pXRefPtr) as PDF.Annotations.AnnotationHyperlink;
+							DradeZa.Annotations.AnnotationHyperlink pAnn = pPage.Annotations.Find(pXRefPtr) as DradeZa.Annotations.AnnotationHyperlink;
 							if (pAnn != null)
 							{
 								OptionalContent.IOCGroup pGroup = null;
@@ -192,12 +192,12 @@ namespace DradeZa.Actions   	//Mirilix Plugin Action
 		/// <summary>
 		/// Returns true only when this item owned the link, so the caller can stop searching.
 		/// </summary>
-		internal bool ProcessDelete(PDF.Annotations.AnnotationHyperlink pAnnLink)
+		internal bool ProcessDelete(DradeZa.Annotations.AnnotationHyperlink pAnnLink)
 		{
 			if (m_bUnFlattening)
 				return false;
 
-			PDF.PDFTypes.PDFArray pArr = m_oDict["Links"] as PDF.PDFTypes.PDFArray;
+			DradeZa.PDFTypes.PDFArray pArr = m_oDict["Links"] as DradeZa.PDFTypes.PDFArray;
 			if (pArr != null)
 			{
 				int nIndex = pArr.IndexOf(pAnnLink.PDFXRefPtr);
@@ -220,9 +220,9 @@ namespace DradeZa.Actions   	//Mirilix Plugin Action
 			{
 				if (m_oAction == null)
 				{
-					PDF.PDFTypes.PDFObject pObj = m_oDict["A"];
+					DradeZa.PDFTypes.PDFObject pObj = m_oDict["A"];
 					if (pObj != null)
-						m_oAction = PDF.Actions.AAction.FromObject(m_oDoc, pObj);
+						m_oAction = DradeZa.Actions.AAction.FromObject(m_oDoc, pObj);
 				}
 
 				return m_oAction;
@@ -264,12 +264,12 @@ namespace DradeZa.Actions   	//Mirilix Plugin Action
 			if (m_iReferenceCount < 0)
 			{
 				m_iReferenceCount = 0;
-				foreach (PDF.Page pPage in m_oDoc.DocCatalog.Pages)
+				foreach (DradeZa.Page pPage in m_oDoc.DocCatalog.Pages)
 				{
 					// Annotations must be loaded before they can be enumerated, or a page would
 					// add nothing to the count.
 					pPage.Annotations.Load(false, true);
-					foreach (PDF.Annotations.Annotation pAnn in pPage.Annotations)
+					foreach (DradeZa.Annotations.Annotation pAnn in pPage.Annotations)
 					{
 						DradeZa.Annotations.AnnotationMarkup pAnnMarkup = pAnn as DradeZa.Annotations.AnnotationMarkup;
 						if (pAnnMarkup != null && pAnnMarkup.Action == this)

@@ -14,7 +14,7 @@ using DradeZa.PDFGraphics.ColorSpace;
 using DradeZa.PDFGraphics.ColorSpace.Patterns.Hatch;
 using DradeZa.Util;
 using DradeZa.Fonts.RichText;
-using static Mirilix.Core.Utilities.GraphicsUtil;
+using Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace DradeZa.Annotations
 {

@@ -13,7 +13,6 @@ using DradeZa.Forms;
 using DradeZa.PDFTypes;
 using DradeZa.PDFTypes.Extended;
 using DradeZa.Fonts;
-using DradeZa.Tools;
 using DradeZa.Fonts.RichText;
 
 namespace DradeZa.Annotations
@@ -284,7 +283,7 @@ namespace DradeZa.Annotations
       /// <summary>
       /// Gets a no ap renderer if one is defined, else null.
       /// </summary>
-      public virtual INoApStreamRenderer GetNoApStreamRenderer(IPDFGraphicsFactory pFactory, PDFGraphics.IImageCache pImageCache, PDFGraphics.ILargeImageTracker pImageTracker)
+      public virtual INoApStreamRenderer GetNoApStreamRenderer(IPDFGraphicsFactory pFactory, PDFGraphics.IImageCache pImageCache, ILargeImageTracker pImageTracker)
       {
          return null;
       }

@@ -1078,9 +1078,9 @@ namespace DradeZa.Annotations
         {
             public float AlphaFill = 1;
             public float AlphaStroke = 1;
-            public GraphicsUtil.BlendModeEnum BlendMode;
-            public BBColor BackgroundColor = Core.Graphics.BBColor.Transparent;
-            public BBColor BorderColor = Core.Graphics.BBColor.Transparent;
+            public Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum BlendMode;
+            public BBColor BackgroundColor = Mirilix.Core.Graphics.BBColor.Transparent;
+            public BBColor BorderColor = Mirilix.Core.Graphics.BBColor.Transparent;
             public float BorderWidth;
             public float[] BorderPattern;
             public PDFContentBuilder BorderPCB;

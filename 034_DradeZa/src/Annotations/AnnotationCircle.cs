@@ -340,7 +340,7 @@ namespace DradeZa.Annotations
 
         protected override void RebuildData()
         {
-            bool hasBlend = m_eBlendMode != GraphicsUtil.BlendModeEnum.Normal;
+            bool hasBlend = m_eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal;
             GroupFormObject form = GetGroupFormObjects( hasBlend );
 
             FormObject main = form.Main;
@@ -458,7 +458,7 @@ namespace DradeZa.Annotations
             private float m_fBorderWidth;
             private float m_fBorderEffectIntensity;
             private bool m_bBorderEffectInverted;
-            private GraphicsUtil.BlendModeEnum m_eBlendMode;
+            private Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum m_eBlendMode;
             private float m_fOpacity;
             private float m_fOpacityFill;
             private Annotation.BorderStyleEnu m_eBorderStyle;
@@ -504,7 +504,7 @@ namespace DradeZa.Annotations
                 var r = m_rRectangle;
                 r.Inflate( -m_fBorderWidth / 2, -m_fBorderWidth / 2 );
 
-                if ( m_eBlendMode != GraphicsUtil.BlendModeEnum.Normal )
+                if ( m_eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal )
                 {
                     g.EnableBlendMode();
                     // Opacity in 0..1 is scaled to a byte. Example: 0.5 gives 127.

@@ -99,7 +99,7 @@ namespace DradeZa.Annotations
         private FreeTextShapeEnu m_eShape;
 
         private FlagDirectionEnu m_eFlagDirection;
-        private NORLANIAFlagItem m_oFlag;
+        private BSIFlagItem m_oFlag;
         private bool m_bAutosizeTextToFit = false;
 
         private LineEndEnum m_eLineEnd;
@@ -115,7 +115,7 @@ namespace DradeZa.Annotations
         private IHitTester m_oHitTester;
         private float m_fCachedHitTesterScale;
 
-        private NORLANIASequenceItem m_oSequence;
+        private BSISequenceItem m_oSequence;
         private int m_iSequenceIndex;
         public override AnnotationTypeEnu TYPE
         {
@@ -1822,9 +1822,9 @@ namespace DradeZa.Annotations
             }
         }
 
-        public override NORLANIASequenceItem Sequence { get { return m_oSequence; } }
+        public override BSISequenceItem Sequence { get { return m_oSequence; } }
 
-        public NORLANIASequenceItem SequenceNoInherit { get { return m_oSequence; } }
+        public BSISequenceItem SequenceNoInherit { get { return m_oSequence; } }
 
         public override int SequenceIndex { get { return m_iSequenceIndex; } }
 
@@ -1884,7 +1884,7 @@ namespace DradeZa.Annotations
             return base.InSpace(pSpace);
         }
 
-        public void SetSequence(NORLANIASequenceItem pSequence, int pIndex)
+        public void SetSequence(BSISequenceItem pSequence, int pIndex)
         {
             m_oSequence = pSequence;
             if (m_oSequence != null)

@@ -109,7 +109,7 @@ namespace DradeZa.Annotations
             BBRectangleF lBBox = lBuilder.GetBoundingBox(0.0f);
             // The bounding box is taken from the drawn path, so it includes the curved ends that
             // reach past the quad points.
-            RebuildFormObject(lMainForm, lMainFormRef, lFormExists, lExtGsExists, lBuilder, lBBox, "N", GraphicsUtil.BlendModeEnum.Multiply, m_fOpacity, 1f);
+            RebuildFormObject(lMainForm, lMainFormRef, lFormExists, lExtGsExists, lBuilder, lBBox, "N", Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Multiply, m_fOpacity, 1f);
             base.RebuildData();
         }
 
@@ -147,7 +147,7 @@ namespace DradeZa.Annotations
 
                 g.EnableBlendMode();
                 // Opacity is scaled from the 0 to 1 range to a byte. For example, 0.4 gives 102.
-                g.SetTransparencyState(GraphicsUtil.BlendModeEnum.Multiply, (byte)(m_fOpacity * 255), (byte)(m_fOpacity * 255));
+                g.SetTransparencyState(Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Multiply, (byte)(m_fOpacity * 255), (byte)(m_fOpacity * 255));
 
                 // set the opacity
                 if (m_fOpacity < 1)

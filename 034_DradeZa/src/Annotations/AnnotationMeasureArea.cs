@@ -136,7 +136,7 @@ namespace DradeZa.Annotations
 
 		#region Private Readonly
 
-		private readonly Core.Analytics.IAnalytics _analytics = UtilitiesFactory.Worker.GetAnalytics();
+		private readonly Mirilix.Core.Utilities.Interfaces.IAnalytics _analytics = UtilitiesFactory.Worker.GetAnalytics();
 
 		#endregion
 
@@ -628,7 +628,7 @@ namespace DradeZa.Annotations
 				if (Rotation != 0)
 				{
 					BBMatrix mtxRotation = BBMatrix.Identity;
-					mtxRotation.RotateAt(-Rotation, PDF.Util.GraphicUtil.FindCenter(Rect));
+					mtxRotation.RotateAt(-Rotation, DradeZa.Util.GraphicUtil.FindCenter(Rect));
 					BBPointF[] points = { oRotPoint };
 					mtxRotation.TransformPoints(points);
 					oRotPoint = points[0];
@@ -745,7 +745,7 @@ namespace DradeZa.Annotations
 				// hit-tested by its bounding box.
 				if (listContainsCurves != null && listContainsCurves.Count == 4 && pPolyPointItem.Count == 4)
 				{
-					pCutoutRegion = WinHitTestFactory.CreateEllipseHitTester(PDF.Util.GraphicUtil.FindBoundingBoxPoints(pPolyPointItem), AAMatrix);
+					pCutoutRegion = WinHitTestFactory.CreateEllipseHitTester(DradeZa.Util.GraphicUtil.FindBoundingBoxPoints(pPolyPointItem), AAMatrix);
 				}
 				else
 				{
@@ -824,7 +824,7 @@ namespace DradeZa.Annotations
 				if (m_oMeasure == null)
 				{
 					Edit();
-					Measure = PDF.Measurement.Measure.MigrateMeasurement(this);
+					Measure = DradeZa.Measurement.Measure.MigrateMeasurement(this);
 					Rebuild();
 				}
 				GetPath(nAnchorIndex, out List<PolyPointItem> oPath, out int nAnchorPoint);
@@ -847,18 +847,18 @@ namespace DradeZa.Annotations
 						oAnchorPoint.ControlPointPrev = pBackThroughPoint;
 						if (bIsSmooth)
 						{
-							oAnchorPoint.ControlPointNext = PDF.Util.GraphicUtil.GetLineIndent(
+							oAnchorPoint.ControlPointNext = DradeZa.Util.GraphicUtil.GetLineIndent(
 								oAnchorPoint.Point, pBackThroughPoint,
-								PDF.Util.GraphicUtil.LineLength(oAnchorPoint.ControlPointNext, oAnchorPoint.Point));
+								DradeZa.Util.GraphicUtil.LineLength(oAnchorPoint.ControlPointNext, oAnchorPoint.Point));
 						}
 						break;
 					case ControlPointHandleBar.HandlerBarDirectionEnu.Next:
 						oAnchorPoint.ControlPointNext = pBackThroughPoint;
 						if (bIsSmooth)
 						{
-							oAnchorPoint.ControlPointPrev = PDF.Util.GraphicUtil.GetLineIndent(
+							oAnchorPoint.ControlPointPrev = DradeZa.Util.GraphicUtil.GetLineIndent(
 								oAnchorPoint.Point, pBackThroughPoint,
-								PDF.Util.GraphicUtil.LineLength(oAnchorPoint.ControlPointPrev, oAnchorPoint.Point));
+								DradeZa.Util.GraphicUtil.LineLength(oAnchorPoint.ControlPointPrev, oAnchorPoint.Point));
 						}
 						break;
 				}
@@ -898,14 +898,14 @@ namespace DradeZa.Annotations
 				if (m_oMeasure == null)
 				{
 					Edit();
-					Measure = PDF.Measurement.Measure.MigrateMeasurement(this);
+					Measure = DradeZa.Measurement.Measure.MigrateMeasurement(this);
 					Rebuild();
 				}
 
 				if (pControlPoint.BallType == ControlPoint.TypeEnum.Scale)
 				{
 					ControlPoint pOpposite = GetOppositeControlPoint(pControlPoint);
-					var newRect = PDF.PDFTypes.Extended.PDFRectangle.GetRectangle(this.BackThroughTheAAMatrix(pOpposite.PointF), pBackThroughPoint);
+					var newRect = DradeZa.PDFTypes.Extended.PDFRectangle.GetRectangle(this.BackThroughTheAAMatrix(pOpposite.PointF), pBackThroughPoint);
 					var oldRect = BackThroughAAMatrixBox;
 
 					float initX = newRect.X - oldRect.X;
@@ -947,7 +947,7 @@ namespace DradeZa.Annotations
 
 			if (m_oMeasure == null)
 			{
-				Measure = PDF.Measurement.Measure.MigrateMeasurement(this);
+				Measure = DradeZa.Measurement.Measure.MigrateMeasurement(this);
 			}
 
 			var offsetX = m_rRectBox.X - pPoint.X;
@@ -998,7 +998,7 @@ namespace DradeZa.Annotations
 
 			if (m_oMeasure == null)
 			{
-				Measure = PDF.Measurement.Measure.MigrateMeasurement(this);
+				Measure = DradeZa.Measurement.Measure.MigrateMeasurement(this);
 			}
 
 			MoveToBoundingBox(pGroupBox, pOffsetX, pOffsetY, pScaleX, pScaleY, m_oPoints);
@@ -1022,7 +1022,7 @@ namespace DradeZa.Annotations
 
 		public override float GetWidthOrHeightScaled(bool pIsWidth)
 		{
-			BBRectangleF boxes = PDF.Util.GraphicUtil.GetBoundingBoxScaled(this.m_oPoints, this.Measure);
+			BBRectangleF boxes = DradeZa.Util.GraphicUtil.GetBoundingBoxScaled(this.m_oPoints, this.Measure);
 			var rotation = m_oPage.Rotate;
 			float result;
 			if (rotation == 90 || rotation == 270)
@@ -1065,7 +1065,7 @@ namespace DradeZa.Annotations
 		public float GetArea(out BBPointF pCentroid)
 		{
 			// Area in PDF units without cut outs
-			float fArea = PDF.Util.GraphicUtil.GetArea(m_oPoints, out pCentroid);
+			float fArea = DradeZa.Util.GraphicUtil.GetArea(m_oPoints, out pCentroid);
 
 			// Adjust total area with cutouts
 			if (m_oCutOuts != null)
@@ -1080,7 +1080,7 @@ namespace DradeZa.Annotations
 				foreach (List<PolyPointItem> listCutout in m_oCutOuts)
 				{
 					BBPointF pCutoutCentroid;
-					var fCutoutArea = PDF.Util.GraphicUtil.GetArea(listCutout, out pCutoutCentroid);
+					var fCutoutArea = DradeZa.Util.GraphicUtil.GetArea(listCutout, out pCutoutCentroid);
 					fRightSideX -= (pCutoutCentroid.X * fCutoutArea);
 					fRightSideY -= (pCutoutCentroid.Y * fCutoutArea);
 
@@ -1119,7 +1119,7 @@ namespace DradeZa.Annotations
 			// The same origin is passed by ref to every GetAreaScaled call so the outer polygon
 			// and each cutout are scaled around one shared reference point.
 			BBPointF origin = BBPointF.Empty;
-			var area = PDF.Util.GraphicUtil.GetAreaScaled(m_oPoints, Measure, this.Rotation, ref origin, out pCentroid);
+			var area = DradeZa.Util.GraphicUtil.GetAreaScaled(m_oPoints, Measure, this.Rotation, ref origin, out pCentroid);
 
 			// Adjust total area with cutouts
 			if (m_oCutOuts != null)
@@ -1127,7 +1127,7 @@ namespace DradeZa.Annotations
 				foreach (List<PolyPointItem> listCutout in m_oCutOuts)
 				{
 					BBPointF pCutoutCentroid;
-					var fCutoutArea = PDF.Util.GraphicUtil.GetAreaScaled(listCutout, Measure, this.Rotation, ref origin, out pCutoutCentroid);
+					var fCutoutArea = DradeZa.Util.GraphicUtil.GetAreaScaled(listCutout, Measure, this.Rotation, ref origin, out pCutoutCentroid);
 
 					area -= fCutoutArea;
 				}
@@ -1147,14 +1147,14 @@ namespace DradeZa.Annotations
 		{
 			// Cutout edges are added to the outer edge length, because a hole contributes its own
 			// boundary to the total perimeter.
-			float perimeter = PDF.Util.GraphicUtil.GetLength(m_oPoints, true);
+			float perimeter = DradeZa.Util.GraphicUtil.GetLength(m_oPoints, true);
 
 			// Adjust total web length with cutouts
 			if (m_oCutOuts != null)
 			{
 				foreach (List<PolyPointItem> listCutout in m_oCutOuts)
 				{
-					perimeter += PDF.Util.GraphicUtil.GetLength(listCutout, true);
+					perimeter += DradeZa.Util.GraphicUtil.GetLength(listCutout, true);
 				}
 			}
 
@@ -1172,14 +1172,14 @@ namespace DradeZa.Annotations
 				return 0;
 			}
 
-			var perimeter = PDF.Util.GraphicUtil.GetLengthScaled(m_oPoints, true, Measure);
+			var perimeter = DradeZa.Util.GraphicUtil.GetLengthScaled(m_oPoints, true, Measure);
 
 			// Adjust total web length with cutouts
 			if (m_oCutOuts != null)
 			{
 				foreach (List<PolyPointItem> listCutout in m_oCutOuts)
 				{
-					perimeter += PDF.Util.GraphicUtil.GetLengthScaled(listCutout, true, Measure);
+					perimeter += DradeZa.Util.GraphicUtil.GetLengthScaled(listCutout, true, Measure);
 				}
 			}
 
@@ -2058,7 +2058,7 @@ namespace DradeZa.Annotations
 
 			if (IsCloudy)
 			{
-				var flattenCurve = PDF.Util.GraphicUtil.FlattenCurve(m_oPoints, CurveToleranceQuality.Medium);
+				var flattenCurve = DradeZa.Util.GraphicUtil.FlattenCurve(m_oPoints, CurveToleranceQuality.Medium);
 				if (flattenCurve != null)
 				{
 					BuildCloud(oPcb, flattenCurve.ToArray(), m_fBorderWidth, m_fBorderEffectIntensity, m_bBorderEffectInverted, InteriorColor, false, hasFill);
@@ -2697,7 +2697,7 @@ namespace DradeZa.Annotations
 							oCutOutPoints[pointIndex].SetControlPoints(new BBPointF(pX1, pY1), new BBPointF(pX2, pY2));
 						}
 
-						flattenedCutoutPoints = PDF.Util.GraphicUtil.FlattenCurve(oCutOutPoints, CurveToleranceQuality.Medium, this.IsClosed);
+						flattenedCutoutPoints = DradeZa.Util.GraphicUtil.FlattenCurve(oCutOutPoints, CurveToleranceQuality.Medium, this.IsClosed);
 					}
 
 					// Account for annotation transformations and then mirrors and rotations
@@ -2860,7 +2860,7 @@ namespace DradeZa.Annotations
 			for (int xCutoutPointIndex = 0; xCutoutPointIndex < m_oCutoutPointsAAFlat.Count; xCutoutPointIndex++)
 			{
 				var cutout = ToListPolyPointItem(m_oCutoutPointsAAFlat[xCutoutPointIndex]);
-				var contains = PDF.Util.GraphicUtil.Contains(cutout, pPDFPoint);
+				var contains = DradeZa.Util.GraphicUtil.Contains(cutout, pPDFPoint);
 
 				// Only curved cutouts block a point, because straight cutouts can be merged by
 				// clipping.
@@ -3139,7 +3139,7 @@ namespace DradeZa.Annotations
 		/// <param name="pCutout">The cutout.</param>
 		private void ApplyOffsetToCutoutPoints(BBPointF pAddPoint, BBPointF pStartPointPDFDragCutout, BBPointF pEndPointPDFDragCutout, List<PolyPointItem> pCutout)
 		{
-			var bounds = PDF.Util.GraphicUtil.FindBoundingBoxPoints(pCutout);
+			var bounds = DradeZa.Util.GraphicUtil.FindBoundingBoxPoints(pCutout);
 
 			//Calculate the pasted cut out location.
 			var addPoint = new BBPointF(pAddPoint.X, pAddPoint.Y);

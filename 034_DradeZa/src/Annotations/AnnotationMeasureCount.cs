@@ -955,7 +955,7 @@ namespace DradeZa.Annotations
             FormObject wrapper;
 
             var bContainsOtherNonDefaultProperties = !BBMath.Equals( m_fOpacity, 1.0f )
-                                                || m_eBlendMode != GraphicsUtil.BlendModeEnum.Normal
+                                                || m_eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal
                                                 || !IsColorTransparent( m_oInteriorColor )
                                                 || m_fBorderWidth > 0f
                                                 || IsCloudy;
@@ -1227,7 +1227,7 @@ namespace DradeZa.Annotations
                 m_oInteriorColor = m_oColor;
                 m_oDict[KEY_INTERIOR_COLOR] = ColorToPDFArray( m_oInteriorColor );
 
-                bool containsOtherNonDefaultProperties = m_eBlendMode != GraphicsUtil.BlendModeEnum.Normal;
+                bool containsOtherNonDefaultProperties = m_eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal;
 
                 // get the form in the ap or a new one
                 GroupFormObject gfo = GetGroupFormObjects( containsOtherNonDefaultProperties );
@@ -1340,7 +1340,7 @@ namespace DradeZa.Annotations
                 var pcb = new PDFContentBuilder();
 
                 bool containsOtherNonDefaultProperties = ( !BBMath.Equals( m_fOpacity, 1.0f ) ||
-                                                           m_eBlendMode != GraphicsUtil.BlendModeEnum.Normal ||
+                                                           m_eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal ||
                                                            !IsColorTransparent( m_oInteriorColor ) || m_fBorderWidth > 0 || IsCloudy );
 
                 GetGroupFormObjects( containsOtherNonDefaultProperties, out formObject, out wrapper, out boolBuildAppearances, out preExisting );
@@ -1441,7 +1441,7 @@ namespace DradeZa.Annotations
                 // A transparency group is attached only when blending or opacity differ from the
                 // defaults. Otherwise any old group is removed so that the stamp draws as a plain
                 // form.
-                if ( BlendMode != GraphicsUtil.BlendModeEnum.Normal || !BBMath.Equals( Opacity, 1.0f ) )
+                if ( BlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal || !BBMath.Equals( Opacity, 1.0f ) )
                 {
                     var transparencyGroup = new PDFDictionary();
                     transparencyGroup["S"] = new PDFName( "Transparency", false );
@@ -1490,7 +1490,7 @@ namespace DradeZa.Annotations
                 else
                 {
                     WriteDoStampRes( pcb, Rectangle );
-                    RebuildFormObject( formObject, ( FormObject )null, false, false, pcb, Rectangle, "N", GraphicsUtil.BlendModeEnum.Normal, m_fOpacity, m_fOpacity );
+                    RebuildFormObject( formObject, ( FormObject )null, false, false, pcb, Rectangle, "N", Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal, m_fOpacity, m_fOpacity );
                     SetPoints( BuildCustomPoints() );
                 }
 

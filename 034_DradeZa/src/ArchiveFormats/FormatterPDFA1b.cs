@@ -992,19 +992,19 @@ namespace DradeZa.ArchiveFormats
             try
             {
                 System.Collections.Generic.List<DradeZa.Dependencies.IMessageItem> infoMessages = new System.Collections.Generic.List<DradeZa.Dependencies.IMessageItem>();
-                DradeZa.RDF.RDFNode xmpTitle = null;
-                DradeZa.RDF.RDFNode xmpCreator = null;
-                DradeZa.RDF.RDFNode xmpDescription = null;
-                DradeZa.RDF.RDFNode xmpSubject = null;
-                DradeZa.RDF.RDFNode xmpProducer = null;
-                DradeZa.RDF.RDFNode xmpCreateDate = null;
-                DradeZa.RDF.RDFNode xmpCreatorTool = null;
-                DradeZa.RDF.RDFNode xmpModifyDate = null;
-                DradeZa.RDF.RDFNode xmpMetadataDate = null;
+                Mirilix.Core.Utilities.RDF.RDFNode xmpTitle = null;
+                Mirilix.Core.Utilities.RDF.RDFNode xmpCreator = null;
+                Mirilix.Core.Utilities.RDF.RDFNode xmpDescription = null;
+                Mirilix.Core.Utilities.RDF.RDFNode xmpSubject = null;
+                Mirilix.Core.Utilities.RDF.RDFNode xmpProducer = null;
+                Mirilix.Core.Utilities.RDF.RDFNode xmpCreateDate = null;
+                Mirilix.Core.Utilities.RDF.RDFNode xmpCreatorTool = null;
+                Mirilix.Core.Utilities.RDF.RDFNode xmpModifyDate = null;
+                Mirilix.Core.Utilities.RDF.RDFNode xmpMetadataDate = null;
                 string metadata = m_oDocument.Metadata;
                 if (!string.IsNullOrEmpty(metadata))
                 {
-                    DradeZa.RDF.RDFReader reader = new DradeZa.RDF.RDFReader(metadata);
+                    Mirilix.Core.Utilities.RDF.RDFReader reader = new Mirilix.Core.Utilities.RDF.RDFReader(metadata);
                     DradeZa.RDF.RDFDocument rdfDocument = reader.ParseDom();
                     xmpTitle = rdfDocument.RDFMain.GetFirstNodeOrAttrib("x:xmpmeta/rdf:RDF/rdf:Description/dc:title/rdf:Alt/rdf:li");
                     xmpCreator = rdfDocument.RDFMain.GetFirstNodeOrAttrib("x:xmpmeta/rdf:RDF/rdf:Description/dc:creator/rdf:Seq/rdf:li");
@@ -1086,7 +1086,7 @@ namespace DradeZa.ArchiveFormats
         /// matches a null or empty Info string. Otherwise the comparison is exact and
         /// case-sensitive.
         /// </summary>
-        private bool Match(DradeZa.RDF.RDFNode pXmpNode, string pDocInfo)
+        private bool Match(Mirilix.Core.Utilities.RDF.RDFNode pXmpNode, string pDocInfo)
         {
             if (pXmpNode == null && pDocInfo == null)
             {
@@ -1107,7 +1107,7 @@ namespace DradeZa.ArchiveFormats
         /// When only one side is present, it may still match if it equals pDefaultValueAllowed. For
         /// example, an XMP CreatorTool of "UnknownApplication" with no Info Creator matches.
         /// </summary>
-        private bool Match(DradeZa.RDF.RDFNode pXmpNode, string pDocInfo, string pDefaultValueAllowed)
+        private bool Match(Mirilix.Core.Utilities.RDF.RDFNode pXmpNode, string pDocInfo, string pDefaultValueAllowed)
         {
             if (pXmpNode == null && pDocInfo == null)
             {
@@ -1132,7 +1132,7 @@ namespace DradeZa.ArchiveFormats
         /// Only when pOptional is set do two missing dates match. A missing or empty XMP text, or a
         /// missing Info date, is otherwise a mismatch.
         /// </summary>
-        private bool Match(DradeZa.RDF.RDFNode pXmpNode, DradeZa.PDFTypes.Extended.PDFDate pDate, bool pOptional)
+        private bool Match(Mirilix.Core.Utilities.RDF.RDFNode pXmpNode, DradeZa.PDFTypes.Extended.PDFDate pDate, bool pOptional)
         {
             if (pOptional && pXmpNode == null && pDate == null)
             {

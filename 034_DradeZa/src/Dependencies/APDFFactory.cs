@@ -13,16 +13,13 @@ using DradeZa.JavaScript;
 using BBDependencies = DradeZa.Dependencies;
 using System.Security.Cryptography;
 using Mirilix.Core.SharedUtilities;
-using Mirilix.Core.Framework;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Redline;
 using ICSharpCode.SharpZipLib.Zip;
 using Microsoft.Ink;
 using DradeZa.PDFGraphics;
-using ContextListener = Mirilix.Plugin.Types.Core.Interfaces.ContextListener;
 
 using DradeZa.PDFGraphics.Rendering;
-using DradeZa.XFA;
 
 namespace DradeZa.Dependencies
 {

@@ -1,9 +1,8 @@
 using System.Collections.Generic;
 using System.IO;
-using Mirilix.Core.Framework;
 using DradeZa.Fonts;
 using DradeZa.Fonts.RichText;
-using DradeZa.PDFTypes.Filters.AFilterDCT;
+using static DradeZa.PDFTypes.Filters.AFilterDCT;
 using DradeZa.Util;
 
 namespace DradeZa.Dependencies

@@ -8,6 +8,7 @@ using DradeZa.Util;
 using ICSharpCode.SharpZipLib.Zip;
 using DradeZa.Fonts;
 using Mirilix.Core.SharedUtilities;
+using BBMutex = Mirilix.Core.Utilities.BBMutex;
 using Mirilix.Core.Utilities.Redline;
 
 namespace DradeZa.Dependencies
@@ -104,7 +105,7 @@ namespace DradeZa.Dependencies
                     if (dirExists == false)
                         Directory.CreateDirectory(CMAP_LOCATION);
 
-                    var memStream = new MemoryStream(PDF.Properties.Resources.CMap);
+                    var memStream = new MemoryStream(DradeZa.Properties.Resources.CMap);
                     try
                     {
                         var inputStream = new ZipInputStream(memStream);

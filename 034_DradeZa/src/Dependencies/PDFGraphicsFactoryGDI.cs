@@ -118,7 +118,7 @@ namespace DradeZa.Dependencies
             return DradeZa.PDFGraphicsWin.DrawImage.DrawImageTiny.FromPDFBitmap(pdfBitmap);
         }
 
-        public Core.Graphics.BBRectangleF[] GetPathScans(PDFPath pPath)
+        public Mirilix.Core.Graphics.BBRectangleF[] GetPathScans(PDFPath pPath)
         {
             var bbPath = new GDI.PDFGraphicsPathGDI(pPath);
             var region = new Region(bbPath.GraphicsPath);

@@ -6,7 +6,7 @@ namespace DradeZa.Dependencies {
 	using DradeZa.PDFGraphicsWin.GDI;
 	using DradeZa.Util.Clipping;
 
-	using PDFCore = DradeZa.PDFTypes.Core;
+	using PDFCore = DradeZa.PDFTypes;
 	using DradeZa.Util;
 	using DradeZa.Fonts.TextData.TextCommand;
 	using Mirilix.Core.Graphics;

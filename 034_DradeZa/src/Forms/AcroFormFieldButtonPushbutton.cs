@@ -409,7 +409,7 @@ namespace DradeZa.Forms
 							}
 							else
 							{
-								g.BlendMode = GraphicsUtil.BlendModeEnum.Difference;
+								g.BlendMode = Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Difference;
 								using(var p = g.CreateBrush(PDFColors.White))
 								{
 									g.FillRectangle(p, m_oWidget.Rect);
@@ -430,7 +430,7 @@ namespace DradeZa.Forms
 							}
 							else
 							{
-								g.BlendMode = GraphicsUtil.BlendModeEnum.Difference;
+								g.BlendMode = Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Difference;
 								p2 = g.CreatePen(BBColor.White, 2);
 							}
 							var r = m_oWidget.Rect;

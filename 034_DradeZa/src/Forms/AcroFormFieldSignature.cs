@@ -21,6 +21,7 @@ using Mirilix.Core.Logger;
 using Mirilix.Core.Utilities.UI.Support;
 
 using Mirilix.Types.Core.Enums;
+using DigitalSignatureType = Mirilix.Types.Core.Enums.DigitalSignatureType;
 
 namespace DradeZa.Forms {
 	/// <summary>

@@ -1229,7 +1229,7 @@ namespace DradeZa.Forms
             SetUpRichText();
             // A font size of zero in the appearance means auto-size, so the editor sizes the text
             // to fit the box.
-            if (Core.Graphics.BBMath.IsZero(pWidget.FontSizeRaw))
+            if (Mirilix.Core.Graphics.BBMath.IsZero(pWidget.FontSizeRaw))
             {
                 m_oRichText.AutoFontSize = true;
             }

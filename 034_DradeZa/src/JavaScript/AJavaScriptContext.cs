@@ -410,8 +410,8 @@ namespace DradeZa.JavaScript
                 m_oJSNet.JSDefineObject(m_iContext, m_iGlobal, IntPtr.Zero);
                 
                 jsMgr = new JS_XFA_Manager(m_iContext);
-                PDF.JavaScript.Library.JavaScriptLibrary.LoadScript(this, PDF.JavaScript.Library.JavaScriptLibrary.JavaScriptLibraryEnu.Forms);
-                PDF.JavaScript.Library.JavaScriptLibrary.LoadScript(this, PDF.JavaScript.Library.JavaScriptLibrary.JavaScriptLibraryEnu.Annots);
+                DradeZa.JavaScript.Library.JavaScriptLibrary.LoadScript(this, DradeZa.JavaScript.Library.JavaScriptLibrary.JavaScriptLibraryEnu.Forms);
+                DradeZa.JavaScript.Library.JavaScriptLibrary.LoadScript(this, DradeZa.JavaScript.Library.JavaScriptLibrary.JavaScriptLibraryEnu.Annots);
 
                 // Every .js file in the user's roaming JavaScript folder runs as an app-init
                 // event. Empty files are skipped.

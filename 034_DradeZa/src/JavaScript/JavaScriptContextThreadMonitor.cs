@@ -158,7 +158,7 @@ namespace DradeZa.JavaScript
                         catch (Exception e)
                         {
                             _jsCommandResult = false;
-                            Core.Utilities.Dependencies.UtilitiesFactory.Worker
+                            Mirilix.Core.Utilities.Dependencies.UtilitiesFactory.Worker
                                 .GetLogger()?.Log(e.Message);
                         }
                     }

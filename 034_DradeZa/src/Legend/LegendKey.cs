@@ -15,6 +15,7 @@ using DradeZa.PDFGraphics.Line;
 using DradeZa.PDFTypes.Extended;
 using DradeZa.Sequences;
 using Mirilix.Types.Core.Enums;
+using MeasureCountStyleEnum = DradeZa.Annotations.MeasureCountStyleEnum;
 using Mirilix.Types.Core.Interfaces;
 using DradeZa.Dependencies;
 using BlendModeEnum = Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum;

@@ -120,7 +120,7 @@ namespace DradeZa.PDFGraphics
                             {
                                 data.DiskCachedImageCount++;
                             }
-                            var dstRect = (Core.Graphics.BBRectangleF)comd.CommandData[1];
+                            var dstRect = (Mirilix.Core.Graphics.BBRectangleF)comd.CommandData[1];
                             // This adds the raw destination width times height. A 200 by 100
                             // rectangle adds 20000.
                             data.ImageCoverage += dstRect.Width * dstRect.Height;

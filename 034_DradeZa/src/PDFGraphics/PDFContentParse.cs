@@ -603,7 +603,7 @@ namespace DradeZa.PDFGraphics
                                                     // BlendModeEnum member exactly. Any other name
                                                     // throws, and the catch around the operator logs it,
                                                     // so the rest of this ExtGState is not applied.
-                                                    parsedContent.CommandList.Add(new GCommand(GCommandEnum.BlendMode, Enum.Parse(typeof(GraphicsUtil.BlendModeEnum), tmpBMVal.Value)));
+                                                    parsedContent.CommandList.Add(new GCommand(GCommandEnum.BlendMode, Enum.Parse(typeof(Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum), tmpBMVal.Value)));
 
                                                     break;
                                                 }

@@ -112,7 +112,7 @@ namespace DradeZa.PDFGraphics
 
             // The layer is reset to Normal blending with full alpha in both slots, so the mask
             // group is drawn opaquely whatever state the caller had set.
-            tmpgr.SetTransparencyState(GraphicsUtil.BlendModeEnum.Normal, 255, 255);
+            tmpgr.SetTransparencyState(Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal, 255, 255);
             
             Dependencies.IColorspaceFactory oColorspaceFactory = PDFFactory.Internal.GetColorSpaceFactory();
 

@@ -110,23 +110,23 @@ namespace DradeZa.PDFGraphics
             }
         }
 
-        public GraphicsUtil.BlendModeEnum BlendMode
+        public Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum BlendMode
         {
             get
             {
                 PDFName pdfName = m_oDict[KEY_BLENDMODE] as PDFName;
                 if (pdfName != null)
                 {
-                    return (GraphicsUtil.BlendModeEnum)Enum.Parse(typeof(GraphicsUtil.BlendModeEnum), pdfName.Value);
+                    return (Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum)Enum.Parse(typeof(Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum), pdfName.Value);
                 }
 
-                return GraphicsUtil.BlendModeEnum.Normal;
+                return Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal;
             }
             // The enum member name is written as the /BM name, so member names must match the
             // blend mode names.
             set
             {
-                m_oDict[KEY_BLENDMODE] = new PDFName(Enum.GetName(typeof(GraphicsUtil.BlendModeEnum), value), false);
+                m_oDict[KEY_BLENDMODE] = new PDFName(Enum.GetName(typeof(Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum), value), false);
             }
         }
         #endregion

@@ -26,7 +26,7 @@ namespace DradeZa.PDFGraphics
         internal BBMatrix TM;
         internal BBMatrix TLM;
 
-        internal PDFGraphicsTypes.IPDFGraphicsPath WorkingClipPath;
+        internal DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IPDFGraphicsPath WorkingClipPath;
         private int m_iBTCount;
 
         #endregion

@@ -19,13 +19,13 @@ namespace DradeZa.PDFGraphics3D
         /// <param name="pAnnotation3D"></param>
         /// <param name="pDict"></param>
         /// <returns></returns>
-        internal static ViewNode3D Create(Annotations.Annotation3D pAnnotation3D, PDF.PDFTypes.PDFDictionary pDict)
+        internal static ViewNode3D Create(Annotations.Annotation3D pAnnotation3D, DradeZa.PDFTypes.PDFDictionary pDict)
         {
             // A node is created only when it has a name, or when its visibility flag is present
             // and true. A dictionary whose V is false and that has no N yields null. If V does not
             // resolve to a boolean, the cast gives null and .Value throws.
             if (pDict.ContainsKey(KEY_N) ||
-                pDict.ContainsKey(KEY_V) && (pAnnotation3D.Document.GetXRefItem(pDict[KEY_V]) as PDF.PDFTypes.PDFBool).Value)
+                pDict.ContainsKey(KEY_V) && (pAnnotation3D.Document.GetXRefItem(pDict[KEY_V]) as DradeZa.PDFTypes.PDFBool).Value)
             {
                 return new ViewNode3D(pAnnotation3D, pDict);
             }
@@ -73,7 +73,7 @@ namespace DradeZa.PDFGraphics3D
         /// <summary>
         /// Initializes a new instance of the <see cref="ViewNode3D"/> class based on a pdf dictionary.
         /// </summary>
-        internal ViewNode3D(Annotations.Annotation3D pAnnotation3D, PDF.PDFTypes.PDFDictionary pDict)
+        internal ViewNode3D(Annotations.Annotation3D pAnnotation3D, DradeZa.PDFTypes.PDFDictionary pDict)
             : this()
         {
             // The source dictionary is kept even when the owning document is null and no values
@@ -91,7 +91,7 @@ namespace DradeZa.PDFGraphics3D
                 {
                     // The PDFTextString built here is discarded, and the name is taken from the
                     // raw string value.
-                    new PDF.PDFTypes.Extended.PDFTextString(oObject as PDFTypes.PDFString);
+                    new DradeZa.PDFTypes.Extended.PDFTextString(oObject as PDFTypes.PDFString);
                     m_sName = (oObject as PDFTypes.PDFString).Value;
                 }
                 if ((oObject = oDocument.GetXRefItem(pDict[KEY_O]) as PDFTypes.PDFNumber) != null)
@@ -109,7 +109,7 @@ namespace DradeZa.PDFGraphics3D
                 if ((oObject = oDocument.GetXRefItem(pDict[KEY_M]) as PDFTypes.PDFArray) != null)
                 {
                     PDFTypes.PDFArray oArray = (PDFTypes.PDFArray)oObject;
-                    m_oMatrix = new Core.BB3D.BBMatrix44()
+                    m_oMatrix = new Mirilix.Core.NORTEVEX.BBMatrix44()
                     {
                         M11 = (oArray[0] as PDFTypes.PDFNumber).ValueFloat,
                         M12 = (oArray[1] as PDFTypes.PDFNumber).ValueFloat,
@@ -143,14 +143,14 @@ namespace DradeZa.PDFGraphics3D
         /// Builds the new.
         /// </summary>
         /// <returns></returns>
-        internal PDF.PDFTypes.PDFDictionary BuildNew()
+        internal DradeZa.PDFTypes.PDFDictionary BuildNew()
         {
             // Every call builds a fresh dictionary and replaces any one read from the document, so
             // keys this class does not manage are not carried over.
             m_oDict = new PDFTypes.PDFDictionary();
             // N is always written, even when the name is empty. Other code treats a dictionary
             // with N as a valid node.
-            m_oDict[KEY_N] = (new PDF.PDFTypes.Extended.PDFTextString(m_sName)).Encode();
+            m_oDict[KEY_N] = (new DradeZa.PDFTypes.Extended.PDFTextString(m_sName)).Encode();
             if (m_fOpacity.HasValue)
             {
                 m_oDict[KEY_O] = new PDFTypes.PDFNumberFloat(m_fOpacity.Value);
@@ -205,12 +205,12 @@ namespace DradeZa.PDFGraphics3D
         /// </summary>
 		private const string KEY_M = "M";
 
-        private PDF.PDFTypes.PDFDictionary m_oDict;
+        private DradeZa.PDFTypes.PDFDictionary m_oDict;
 		private string m_sName;
 		private float? m_fOpacity;
 		private bool? m_bVisible;
 		private bool m_bHasMatrix;
-		private Core.BB3D.BBMatrix44 m_oMatrix;
+		private Mirilix.Core.NORTEVEX.BBMatrix44 m_oMatrix;
 
         #endregion //Member Variables
 
@@ -238,7 +238,7 @@ namespace DradeZa.PDFGraphics3D
         /// <summary>
         /// Gets the node matrix.
         /// </summary>
-        public Core.BB3D.BBMatrix44 NodeMatrix { get { return m_oMatrix; } } 
+        public Mirilix.Core.NORTEVEX.BBMatrix44 NodeMatrix { get { return m_oMatrix; } } 
         #endregion //Properties
 
     }

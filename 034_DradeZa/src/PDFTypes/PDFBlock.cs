@@ -83,10 +83,10 @@ namespace DradeZa.PDFTypes
 						if (lDat - (int)'0' <= 9 && lDat - (int)'0' >= 0)
 						lRet = lRet * 10 + lDat - (int)'0'; 
 						else
-							return lRet * Core.Graphics.BBMath.GetInvPow10f(j - i - 1) * lMulti; 
+							return lRet * Mirilix.Core.Graphics.BBMath.GetInvPow10f(j - i - 1) * lMulti; 
 						j++;
 					}
-					return lRet * Core.Graphics.BBMath.GetInvPow10f(j - i - 1) * lMulti;
+					return lRet * Mirilix.Core.Graphics.BBMath.GetInvPow10f(j - i - 1) * lMulti;
 				case (byte)'-': lMulti = -1; break;
 				case (byte)'+': lMulti = 1; break;
 				default: return lRet * lMulti;

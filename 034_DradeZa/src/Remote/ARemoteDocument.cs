@@ -96,6 +96,18 @@ namespace DradeZa.Remote
         public abstract void CommitMarkups(Document pDocument, List<int> pPages);
 
         /// <summary>
+        /// The local folder or file that relative paths of this remote document (comment files,
+        /// inserted pages) are resolved against.
+        /// </summary>
+        public abstract string GetLocalPath();
+
+        /// <summary>
+        /// When true, saving the document posts it through Post(), as every remote document did
+        /// before; a remote document that saves as a plain local file returns false.
+        /// </summary>
+        public virtual bool InterceptSaving => true;
+
+        /// <summary>
         /// Defaults to requiring registration; subclasses override to grant other permissions.
         /// </summary>
         public virtual BFXRemoteDocumentPackage.RemotePermissionsEnum Permissions

@@ -1326,9 +1326,9 @@ namespace DradeZa.Spaces
         /// still bends toward the side that has one. An edge with no control points is a plain
         /// line. The closing edge is added only when it curves, and the fill closes a straight one.
         /// </summary>
-        private static PDFGraphicsTypes.IPDFGraphicsPath SpaceToPath(APDFGraphics g, List<PolyPointItem> pPoints)
+        private static DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IPDFGraphicsPath SpaceToPath(APDFGraphics g, List<PolyPointItem> pPoints)
         {
-            PDFGraphicsTypes.IPDFGraphicsPath oPath = g.CreateGraphicsPath();
+            DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IPDFGraphicsPath oPath = g.CreateGraphicsPath();
 
             if (pPoints.Count > 1)
             {
@@ -1395,10 +1395,10 @@ namespace DradeZa.Spaces
             try
             {
                 g.InitializeGS(pScale);
-                PDFGraphicsTypes.IPDFGraphicsPath oPath = SpaceToPath(g, Path);
+                DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IPDFGraphicsPath oPath = SpaceToPath(g, Path);
 
                 // Update our drawing color and opacity.
-                g.SetTransparencyState(GraphicsUtil.BlendModeEnum.NORMAL, 255, (Byte)(Opacity * 255));
+                g.SetTransparencyState(Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.NORMAL, 255, (Byte)(Opacity * 255));
                 g.DoTransparencyChange();
 
                 // Fill the path.
@@ -1415,7 +1415,7 @@ namespace DradeZa.Spaces
             }
             finally
             {
-                g.SetTransparencyState(GraphicsUtil.BlendModeEnum.NORMAL, 255, 255);
+                g.SetTransparencyState(Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.NORMAL, 255, 255);
                 g.FinalizeGS();
             }
 

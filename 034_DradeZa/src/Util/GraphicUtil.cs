@@ -22,7 +22,7 @@ namespace DradeZa.Util
 		/// <summary>
 		/// The base pick radius of 5 is multiplied by the hi-res scale factor.
 		/// </summary>
-		public static readonly float SELECTABLE_REGION_RADIUS = 5 * Core.Utilities.UI.Support.FormsUtil.ScaleFactorHiRes;
+		public static readonly float SELECTABLE_REGION_RADIUS = 5 * Mirilix.Core.Utilities.UI.Support.FormsUtil.ScaleFactorHiRes;
 		public const float SELECTABLE_REGION_CLAMP_SCALE = 10;
 		public const char DEGREE_SYMBOL = '°';
 		public static BBColor SELECT_COLOR = BBColor.FromArgb(128, 64, 128, 192);
@@ -2245,13 +2245,13 @@ namespace DradeZa.Util
 
 		public static bool TryFindNearestPointOnBezier(BBPointF p1, BBPointF p2, BBPointF p3, BBPointF p4, BBPointF pTestPoint, float pSensitivy, float pScale, out float pVal)
 		{
-			return GraphicUtil.TryFindNearestPointOnBezier(p1, p2, p3, p4, pTestPoint, PDF.Measurement.Vector.PDFVectorDataSnapAngle.None, CurveToleranceQuality.MedQuality, true, pSensitivy, pScale,				
+			return GraphicUtil.TryFindNearestPointOnBezier(p1, p2, p3, p4, pTestPoint, DradeZa.Measurement.Vector.PDFVectorDataSnapAngle.None, CurveToleranceQuality.MedQuality, true, pSensitivy, pScale,				
 				out pVal);
 		}
 
 		[SuppressMessage("Microsoft.Design", "CA1031:ModifyMethodsThatSwallowExceptions"),
 		SuppressMessage("Microsoft.Naming", "CA1720:IdentifiersShouldNotContainTypeNames")]
-		public static bool TryFindNearestPointOnBezier(BBPointF p1, BBPointF p2, BBPointF p3, BBPointF p4, BBPointF pTestPoint, PDF.Measurement.Vector.PDFVectorDataSnapAngle pSnapAngle, CurveToleranceQuality pTolerance, bool pFindEndPoints, float pSensitivy, float pScale, out float pVal)
+		public static bool TryFindNearestPointOnBezier(BBPointF p1, BBPointF p2, BBPointF p3, BBPointF p4, BBPointF pTestPoint, DradeZa.Measurement.Vector.PDFVectorDataSnapAngle pSnapAngle, CurveToleranceQuality pTolerance, bool pFindEndPoints, float pSensitivy, float pScale, out float pVal)
 		{
 			pVal = 0.0f;
 
@@ -2322,20 +2322,20 @@ namespace DradeZa.Util
 		/// pEndVal] of each piece. pDistance and pValue hold the best hit so far across all pieces.
 		/// The return value is always 0 and carries no result.
 		/// </summary>
-		private static float ProcessFindNearestPointOnBezier(BBPointF p1, BBPointF p2, BBPointF p3, BBPointF p4, BBPointF pTestPoint, PDF.Measurement.Vector.PDFVectorDataSnapAngle pSnapAngle, CurveToleranceQuality pTolerance, float pBeginVal, float pEndVal, ref float pDistance, [SuppressMessage("Microsoft.Naming", "CA1720:IdentifiersShouldNotContainTypeNames")] ref float pValue)
+		private static float ProcessFindNearestPointOnBezier(BBPointF p1, BBPointF p2, BBPointF p3, BBPointF p4, BBPointF pTestPoint, DradeZa.Measurement.Vector.PDFVectorDataSnapAngle pSnapAngle, CurveToleranceQuality pTolerance, float pBeginVal, float pEndVal, ref float pDistance, [SuppressMessage("Microsoft.Naming", "CA1720:IdentifiersShouldNotContainTypeNames")] ref float pValue)
 		{
 			if (IsCurveFlat(p1, p2, p3, p4, pTolerance))
 			{
 				BBPointF pCrossingPoint = BBPointF.Empty;
 				switch (pSnapAngle)
 				{
-					case PDF.Measurement.Vector.PDFVectorDataSnapAngle.None:
+					case DradeZa.Measurement.Vector.PDFVectorDataSnapAngle.None:
 						pCrossingPoint = GraphicUtil.GetNormalOnLine(p1, p4, pTestPoint);
 						break;
 					// Snap modes measure along a fixed direction from the test point instead of
 					// the perpendicular. The second point is only a direction, 10 units away, and
 					// the crossing is found on the unbounded lines.
-					case PDF.Measurement.Vector.PDFVectorDataSnapAngle.Degree0:
+					case DradeZa.Measurement.Vector.PDFVectorDataSnapAngle.Degree0:
 						// The ray direction's length is irrelevant because the intersection is
 						// unbounded. Only the direction matters.
 						BBPointF testPt44 = new BBPointF(pTestPoint.X + SELECTABLE_REGION_CLAMP_SCALE, pTestPoint.Y);
@@ -2344,14 +2344,14 @@ namespace DradeZa.Util
 							return 0.0f;
 						}
 						break;
-					case PDF.Measurement.Vector.PDFVectorDataSnapAngle.Degree90:
+					case DradeZa.Measurement.Vector.PDFVectorDataSnapAngle.Degree90:
 						BBPointF testPt90 = new BBPointF(pTestPoint.X, pTestPoint.Y + SELECTABLE_REGION_CLAMP_SCALE);
 						if (!GraphicUtil.LinesCross(pTestPoint, testPt90, p1, p4, false, out pCrossingPoint))
 						{
 							return 0.0f;
 						}
 						break;
-					case PDF.Measurement.Vector.PDFVectorDataSnapAngle.Degree45:
+					case DradeZa.Measurement.Vector.PDFVectorDataSnapAngle.Degree45:
 						BBPointF testPt45 = new BBPointF(pTestPoint.X + SELECTABLE_REGION_CLAMP_SCALE,
 																					pTestPoint.Y + SELECTABLE_REGION_CLAMP_SCALE);
 						if (!GraphicUtil.LinesCross(pTestPoint, testPt45, p1, p4, false, out pCrossingPoint))
@@ -2359,7 +2359,7 @@ namespace DradeZa.Util
 							return 0.0f;
 						}
 						break;
-					case PDF.Measurement.Vector.PDFVectorDataSnapAngle.DegreeMinus45:
+					case DradeZa.Measurement.Vector.PDFVectorDataSnapAngle.DegreeMinus45:
 						BBPointF testPtMinus45 = new BBPointF(pTestPoint.X - SELECTABLE_REGION_CLAMP_SCALE,
 																					pTestPoint.Y + SELECTABLE_REGION_CLAMP_SCALE);
 						if (!GraphicUtil.LinesCross(pTestPoint, testPtMinus45, p1, p4, false, out pCrossingPoint))

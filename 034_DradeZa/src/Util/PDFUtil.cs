@@ -6,6 +6,7 @@ using System.Collections.Immutable;
 using System.DirectoryServices;
 using System.Globalization;
 using System.IO;
+using Mirilix.Core.Utilities.IO;
 using System.Reflection;
 using System.Text;
 using Mirilix.Core.NORTEVEX;
@@ -21,7 +22,6 @@ using DradeZa.PDFTypes.Extended;
 using ICSharpCode.SharpZipLib.Zip;
 using ICSharpCode.SharpZipLib.Zip.Compression.Streams;
 using SkiaSharp;
-using CorePreferences = Mirilix.Plugin.Types.Core.CorePreferences;
 
 #endregion
 

@@ -761,6 +761,30 @@ namespace DradeZa.Util
                         return "center";
                 }
             }
+
+            /// <summary>
+            /// The reverse of AlignmentToString: matches only "left", "right" and "center". On failure
+            /// the out value is Left and false is returned.
+            /// </summary>
+            public bool TryParseAlignment(string pValue, out HorizontalAlignmentEnum pAlignment)
+            {
+                pAlignment = HorizontalAlignmentEnum.Left;
+                switch (pValue)
+                {
+                    case "left":
+                        pAlignment = HorizontalAlignmentEnum.Left;
+                        break;
+                    case "right":
+                        pAlignment = HorizontalAlignmentEnum.Right;
+                        break;
+                    case "center":
+                        pAlignment = HorizontalAlignmentEnum.Center;
+                        break;
+                    default:
+                        return false;
+                }
+                return true;
+            }
         }
     }
 }

@@ -94,11 +94,11 @@ namespace DradeZa.Annotations
             public float Scale;
             public float Opacity;
             public AnchorPosition Origin;
-            public GraphicsUtil.BlendModeEnum BlendMode;
+            public Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum BlendMode;
 
             public StampAppearance(BBSizeF pStampSize, float pX, float pY, float pRotation,
                 float pScale, float pOpacity, AnchorPosition pOrigin,
-                GraphicsUtil.BlendModeEnum pBlendMode)
+                Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum pBlendMode)
             {
                 StampSize = pStampSize;
                 X = pX;
@@ -182,7 +182,7 @@ namespace DradeZa.Annotations
         private bool m_bMirrorHorizontal;
         private bool m_bMirrorVertical;
         private bool m_bSnapshot;
-        private GraphicsUtil.BlendModeEnum m_eBlendMode;
+        private Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum m_eBlendMode;
         private bool m_bForceBlendMode;
         private BBRectangleF m_rRectangle;
         private string m_sSpaceTitle;
@@ -334,7 +334,7 @@ namespace DradeZa.Annotations
             }
         }
 
-        public GraphicsUtil.BlendModeEnum BlendMode
+        public Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum BlendMode
         {
             get
             {
@@ -1180,7 +1180,7 @@ namespace DradeZa.Annotations
                 m_sSpaceTitle = null;
             }
 
-            m_eBlendMode = GraphicsUtil.BlendModeEnum.Normal;
+            m_eBlendMode = Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal;
             AppearanceStream oAppStream = AppearanceStreamManager.Normal;
             if (oAppStream != null)
             {
@@ -1228,7 +1228,7 @@ namespace DradeZa.Annotations
                     else
                     {
                         m_fOpacity = 1;
-                        m_eBlendMode = GraphicsUtil.BlendModeEnum.Normal;
+                        m_eBlendMode = Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal;
                     }
                 }
 
@@ -1483,7 +1483,7 @@ namespace DradeZa.Annotations
                     // have to be drawn. The later check on the fallback path also counts a cloudy
                     // border.
                     bool bStrokeAndFill = (!BBMath.Equals(m_fOpacity, 1f)) ||
-                        (m_eBlendMode != GraphicsUtil.BlendModeEnum.Normal) ||
+                        (m_eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal) ||
                         (!IsColorTransparent(m_oInteriorColor) ||
                         (m_fBorderWidth > 0f));
 
@@ -1617,7 +1617,7 @@ namespace DradeZa.Annotations
                 if (oFormObject == null)
                 {
                     bool bStrokeAndFill = (!BBMath.Equals(m_fOpacity, 1f)) ||
-                        (m_eBlendMode != GraphicsUtil.BlendModeEnum.Normal) ||
+                        (m_eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal) ||
                         (!IsColorTransparent(m_oInteriorColor) ||
                         (m_fBorderWidth > 0f) || IsCloudy);
 
@@ -1684,7 +1684,7 @@ namespace DradeZa.Annotations
                         }
                     }
                 }
-                else if (m_bForceBlendMode && (m_eBlendMode == GraphicsUtil.BlendModeEnum.Normal))
+                else if (m_bForceBlendMode && (m_eBlendMode == Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal))
                 {
                     if (oFormObject != null)
                     {

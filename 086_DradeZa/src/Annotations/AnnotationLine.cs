@@ -28,6 +28,7 @@ namespace DradeZa.Annotations
     using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
     using DradeZa.Dependencies;
     using DradeZa.Dependencies.HitTesters;
+    using IHitTester = DradeZa.Dependencies.IHitTester;
     using DradeZa.PDFGraphics.Cleanse.ParseCommandItems;
     using DradeZa.Fonts.Cache.FontItem;
     using DradeZa.Spaces;

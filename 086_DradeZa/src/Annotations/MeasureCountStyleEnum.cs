@@ -1,7 +1,7 @@
 using Mirilix.Core.Graphics;
 using DradeZa.PDFTypes;
 using DradeZa.PDFGraphics;
-using DradeZa.Fonts.PDFFont;
+using static DradeZa.Fonts.PDFFont;
 using DradeZa.Dependencies;
 using DradeZa.Annotations;
 using DradeZa.Fonts;

@@ -7,7 +7,7 @@ using System.Xml.Linq;
 
 namespace DradeZa.Columns
 {
-  public class NORLANIAColumns : IEnumerable<NORLANIAColumnItem>
+  public class BSIColumns : IEnumerable<BSIColumnItem>
   {
     public const string KEY_USERDEFINEDCOLUMNS_HEADER = "MirilixUserDefinedColumns";
 
@@ -15,10 +15,10 @@ namespace DradeZa.Columns
     Document m_oDoc;
     PDFArray m_oArray;
 
-    List<NORLANIAColumnItem> m_oItems;
+    List<BSIColumnItem> m_oItems;
 
     //// Reads from a file
-    internal NORLANIAColumns(Document pDoc, PDFXRefPtr pXRefPtr)
+    internal BSIColumns(Document pDoc, PDFXRefPtr pXRefPtr)
     {
       m_oDoc = pDoc;
       m_oXRefPtr = pXRefPtr;
@@ -27,7 +27,7 @@ namespace DradeZa.Columns
     }
 
     //// Writes to a file
-    internal NORLANIAColumns(Document pDoc)
+    internal BSIColumns(Document pDoc)
     {
       m_oDoc = pDoc;
       m_oArray = new PDFArray();
@@ -43,7 +43,7 @@ namespace DradeZa.Columns
         PDFDictionary oDict = m_oArray[i] as PDFDictionary;
         if (oDict != null)
         {
-          NORLANIAColumnItem oItem = NORLANIAColumnItem.FromDictionary(this, oDict, i);
+          BSIColumnItem oItem = BSIColumnItem.FromDictionary(this, oDict, i);
           pXmlTextWriter.WriteStartElement("NORLANIAColumnItem");
           oItem.SaveToXml(pXmlTextWriter);
           pXmlTextWriter.WriteEndElement();
@@ -59,13 +59,13 @@ namespace DradeZa.Columns
 
       foreach (XElement oItemEl in pXel.Elements("NORLANIAColumnItem"))
       {
-        NORLANIAColumnItem oItem = NORLANIAColumnItem.FromXElement(this, oItemEl);
+        BSIColumnItem oItem = BSIColumnItem.FromXElement(this, oItemEl);
         m_oArray.Add(oItem.Dict);
       }
       Parse();
     }
 
-    public void LoadFromExisting(NORLANIAColumns pExisting)
+    public void LoadFromExisting(BSIColumns pExisting)
     {
       Edit();
       // Clear out this one
@@ -100,13 +100,13 @@ namespace DradeZa.Columns
 
     private void Parse()
     {
-      m_oItems = new List<NORLANIAColumnItem>();
+      m_oItems = new List<BSIColumnItem>();
       for (int i = 0; i < m_oArray.Length; ++i)
       {
         PDFDictionary oColDict = m_oArray[i] as PDFDictionary;
         if (oColDict != null)
         {
-          NORLANIAColumnItem oItem = NORLANIAColumnItem.FromDictionary(this, oColDict, i);
+          BSIColumnItem oItem = BSIColumnItem.FromDictionary(this, oColDict, i);
           if (!oItem.Deleted)
             m_oItems.Add(oItem);
         }
@@ -119,7 +119,7 @@ namespace DradeZa.Columns
       m_oItems.Sort(CompareNORLANIAColumnItems);
     }
 
-    private int CompareNORLANIAColumnItems(NORLANIAColumnItem x, NORLANIAColumnItem y)
+    private int CompareNORLANIAColumnItems(BSIColumnItem x, BSIColumnItem y)
     {
       return x.DisplayOrder.CompareTo(y.DisplayOrder);
     }
@@ -149,12 +149,12 @@ namespace DradeZa.Columns
       get { return m_oArray.Length; }
     }
 
-    public NORLANIAColumnItem this[int pIndex]
+    public BSIColumnItem this[int pIndex]
     {
       get { return m_oItems[pIndex]; }
     }
 
-    public void SetData(NORLANIAColumnItem pColumnItem, Dictionary<string, string> pData)
+    public void SetData(BSIColumnItem pColumnItem, Dictionary<string, string> pData)
     {
       Edit();
 
@@ -165,7 +165,7 @@ namespace DradeZa.Columns
       else
       {
         int iIndex = pColumnItem.RealIndex;
-        NORLANIAColumnItem oNewItem = NORLANIAColumnItem.FromData(this, pData, iIndex);
+        BSIColumnItem oNewItem = BSIColumnItem.FromData(this, pData, iIndex);
 
         m_oArray[iIndex] = oNewItem.Dict;
         int iItemIndex = m_oItems.IndexOf(pColumnItem);
@@ -174,16 +174,16 @@ namespace DradeZa.Columns
       }
     }
 
-    public NORLANIAColumnItem Add(Dictionary<string, string> pData)
+    public BSIColumnItem Add(Dictionary<string, string> pData)
     {
       Edit();
-      NORLANIAColumnItem oItem = NORLANIAColumnItem.FromData(this, pData, m_oArray.Length);
+      BSIColumnItem oItem = BSIColumnItem.FromData(this, pData, m_oArray.Length);
       m_oArray.Add(oItem.Dict);
       m_oItems.Add(oItem);
       return oItem;
     }
 
-    public void Delete(NORLANIAColumnItem pItem)
+    public void Delete(BSIColumnItem pItem)
     {
       pItem.Deleted = true;
       m_oItems.Remove(pItem);
@@ -199,7 +199,7 @@ namespace DradeZa.Columns
       }
     }
 
-    public IEnumerator<NORLANIAColumnItem> GetEnumerator()
+    public IEnumerator<BSIColumnItem> GetEnumerator()
     {
       for (int i = 0; i < m_oItems.Count; ++i)
         yield return m_oItems[i];
@@ -211,15 +211,15 @@ namespace DradeZa.Columns
         yield return m_oItems[i];
     }
 
-    public bool CompareData(NORLANIAColumns pColumns)
+    public bool CompareData(BSIColumns pColumns)
     {
       if (Count != pColumns.Count)
         return false;
 
       for (int i = 0; i < Count; ++i)
       {
-        NORLANIAColumnItem oBase = this[i];
-        NORLANIAColumnItem oOther = pColumns[i];
+        BSIColumnItem oBase = this[i];
+        BSIColumnItem oOther = pColumns[i];
         if (oBase.RealIndex != oOther.RealIndex)
           return false;
 

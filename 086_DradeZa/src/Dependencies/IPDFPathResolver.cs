@@ -58,7 +58,7 @@ namespace DradeZa.Dependencies
         /// <param name="pIsOpenAction">indicates whether this is on document open action or not.</param>
         /// <param name="pOpenResult">Error code in case of faliure</param>
         /// <returns>True if successful, otherwise false.</returns>
-        bool LaunchPath(Document pDocument, string pTarget, string pParameters, bool pIsOpenAction, out DocumentOpenResultEnu pOpenResult);
+        bool LaunchPath(Document pDocument, string pTarget, string pParameters, bool pIsOpenAction, out Documents.DocumentOpenResultEnu pOpenResult);
 
         /// <summary>
         /// Resolves the action destination path.

@@ -51,7 +51,7 @@ namespace DradeZa.Dependencies
         void UnionLine(BBPointF p1, BBPointF p2, float pBorderWidth, float pScale);
         void UnionLine(BBPointF p1, BBPointF p2, float pBorderAWidth, float pBorderBWidth, float pScale);
         void UnionPointArray(BBPointF[] pPoints);
-        void UnionPolygon(PDF.Util.Clipping.Polygon pPolygonClip, BBMatrix pMatrix);
+        void UnionPolygon(DradeZa.Util.Clipping.Polygon pPolygonClip, BBMatrix pMatrix);
         void Xor(BBRectangleF pRectangle);
         void Transform(BBMatrix pMatrix);
     }    

@@ -39,7 +39,7 @@ namespace DradeZa.Dependencies
 			return new DCTDecodeStream(pStream);
 		}
 
-		public override ICopyItem CreateCopyItem(PDF.Page page)
+		public override ICopyItem CreateCopyItem(DradeZa.Page page)
 		{
 			return new CopyItem(page);
 		}

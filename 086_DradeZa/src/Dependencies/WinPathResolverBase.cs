@@ -10,6 +10,51 @@ namespace DradeZa.Dependencies
     /// </summary>
     public class WinPathResolverBase: IPDFPathResolver
     {
+        /// <summary>
+        /// The action and launch members below depend on the host (file system, shell, DMS): a
+        /// platform resolver (WinBasicPathResolver, the Windows program's WinPathResolver) overrides
+        /// every one it needs, and the base throws NotImplementedException, as it always has.
+        /// </summary>
+        public virtual string GetRelativePathForAction(IDocumentPaths pDocument, string pTargetPath, ref bool pIsURI)
+        {
+            throw new NotImplementedException();
+        }
+
+        public virtual string GetFullPathForGoToRFullFileName(IDocumentPaths pDocument, string pTargetPath)
+        {
+            throw new NotImplementedException();
+        }
+
+        public virtual string GetFullPathForEditRelative(IDocumentPaths pDocument, string pTargetPath, ref bool pIsURI, out bool pIsRelative)
+        {
+            throw new NotImplementedException();
+        }
+
+        public virtual string GetFullPathForUpdateFileSpec(IDocumentPaths pDocument, ref bool pIsURI)
+        {
+            throw new NotImplementedException();
+        }
+
+        public virtual bool LaunchPath(Document pDocument, string pTarget, string pParameters, bool pIsOpenAction, out Documents.DocumentOpenResultEnu pOpenResult)
+        {
+            throw new NotImplementedException();
+        }
+
+        public virtual string ResolveActionDestinationPath(Page pSourcePage, string pSourceFileName, bool pRelativeRequested, string pTargetFileName, out bool pIsRelative, out bool pSupportsGoToR)
+        {
+            throw new NotImplementedException();
+        }
+
+        public virtual string GetRelatedHyperlinkPath(Document pDocument)
+        {
+            throw new NotImplementedException();
+        }
+
+        public virtual bool LaunchURI(Document pDocument, string pDMSPath, string pURI)
+        {
+            throw new NotImplementedException();
+        }
+
         public virtual string GetURIForStamp(Document pDocument, string pPath)
         {
             return pPath;

@@ -42,7 +42,7 @@ namespace DradeZa.Dependencies
 
                 foreach (var previewFileData in _previewData)
                 {
-                    var pipeClient = new Core.Utilities.PipeClient(Process.GetCurrentProcess().Id.ToString(), previewFileData.ID, "RevuPreviewIPC.", null);
+                    var pipeClient = new Mirilix.Core.Utilities.PipeClient(Process.GetCurrentProcess().Id.ToString(), previewFileData.ID, "RevuPreviewIPC.", null);
                     pipeClient.ExceptionEvent += ReportException;
                     // Only pipes that confirm the release are kept, so only those are told to
                     // reopen the file later.

@@ -35,7 +35,7 @@ namespace DradeZa.PDFGraphics
         /// ContentsStream, the PDF appearance, etc..
         /// </summary>
         protected DocObject             m_oDocObject;
-        private List<PDF.PDFTypes.PDFStream>      m_oDataStreamList;
+        private List<DradeZa.PDFTypes.PDFStream>      m_oDataStreamList;
 
 
         private PDFBlock                m_oDataBlock;
@@ -57,7 +57,7 @@ namespace DradeZa.PDFGraphics
         protected BBRectangleF          m_rTmpClippy;
         #endregion
 
-        internal APDFContent(Document pDoc, DocObject pDocObject, List<PDF.PDFTypes.PDFStream> pPDFStreamList, BBRectangleF pClipRect, bool pCancelable, bool pReleaseStream)
+        internal APDFContent(Document pDoc, DocObject pDocObject, List<DradeZa.PDFTypes.PDFStream> pPDFStreamList, BBRectangleF pClipRect, bool pCancelable, bool pReleaseStream)
         {
             m_oDoc = pDoc;
             m_oDocObject = pDocObject;
@@ -603,7 +603,7 @@ namespace DradeZa.PDFGraphics
             // one stream throws InvalidDataException.
             if (m_oDataStreamList.Count == 1)
             {
-                PDF.PDFTypes.PDFStream lPDFStream = m_oDataStreamList[0];
+                DradeZa.PDFTypes.PDFStream lPDFStream = m_oDataStreamList[0];
                 if (lPDFStream == null)
                 {
                     return false;

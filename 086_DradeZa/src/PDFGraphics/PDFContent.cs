@@ -1448,20 +1448,20 @@ namespace DradeZa.PDFGraphics
 
                                     // Graphic State
                                     case GCommandEnum.BlendMode:
-                                        g.BlendMode = (GraphicsUtil.BlendModeEnum)gc.CommandData[0];
+                                        g.BlendMode = (Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum)gc.CommandData[0];
                                         // With inverted dimming, Lighten and Darken are replaced
                                         // by LighterColor and DarkerColor; all other modes are
                                         // kept.
                                         if (pDrawParams.DimParams.DimType == DimType.Inverted)
                                         {
                                             // Match BUG89108 BUG89093
-                                            if (g.BlendMode == GraphicsUtil.BlendModeEnum.Lighten)
+                                            if (g.BlendMode == Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Lighten)
                                             {
-                                                g.BlendMode = GraphicsUtil.BlendModeEnum.LighterColor; // Lightened All
+                                                g.BlendMode = Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.LighterColor; // Lightened All
                                             }
-                                            else if (g.BlendMode == GraphicsUtil.BlendModeEnum.Darken)
+                                            else if (g.BlendMode == Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Darken)
                                             {
-                                                g.BlendMode = GraphicsUtil.BlendModeEnum.DarkerColor;
+                                                g.BlendMode = Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.DarkerColor;
                                             }
                                         }
                                         g.DoTransparencyChange();

@@ -1754,7 +1754,7 @@ namespace DradeZa.PDFGraphicsWin
             newLayer.OCFlag = OCFlag;                 // Enable drawing if optional content is visible
             // The layer renders with normal blending, full opacity and no soft mask, because the
             // parent applies its own opacity when FlattenLayer composites the layer.
-            newLayer.BlendMode = GraphicsUtil.BlendModeEnum.Normal;
+            newLayer.BlendMode = Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal;
             newLayer.FillOpacity = 255;
             newLayer.StrokeOpacity = 255;
             newLayer.SMaskData = null;

@@ -1571,7 +1571,7 @@ namespace DradeZa.PDFGraphicsWin
 
                 // The blend mode is read once outside the loops, so it is fixed for the whole
                 // rectangle.
-                GraphicsUtil.BlendModeEnum lBlendMode = this.BlendMode;
+                Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum lBlendMode = this.BlendMode;
 
                 int x, y;
                 var lSmaskData = m_oCurrentGraphicsState.SMaskData;

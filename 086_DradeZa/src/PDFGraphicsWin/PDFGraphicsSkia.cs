@@ -1683,7 +1683,7 @@ namespace DradeZa.PDFGraphicsWin
             flattenGraphics.OCFlag = OCFlag;
 
             // Initialize state
-            flattenGraphics.BlendMode = GraphicsUtil.BlendModeEnum.Normal;
+            flattenGraphics.BlendMode = Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal;
             flattenGraphics.FillOpacity = 255;
             flattenGraphics.StrokeOpacity = 255;
             flattenGraphics.SMaskData = null;

@@ -59,7 +59,7 @@ namespace DradeZa.Remote
         private string m_sProvider;
         private string m_sProviderURL;
         private string m_sLogoURL;
-        private PDFGraphicsTypes.INativeBitmap m_oLogo;
+        private DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.INativeBitmap m_oLogo;
         private string m_sUserID;
         private string m_sUserName;
         private string m_sUserType;
@@ -124,7 +124,7 @@ namespace DradeZa.Remote
         /// </summary>
         public string PathRoot { get { return Path.GetDirectoryName(m_sFileName); } }
 
-        public PDFGraphicsTypes.INativeBitmap Logo
+        public DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.INativeBitmap Logo
         {
             get
             {

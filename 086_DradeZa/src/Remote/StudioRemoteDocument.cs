@@ -895,7 +895,7 @@ namespace DradeZa.Remote
                         {
                             switch (markupBatchItem.NotifyType)
                             {
-                                case Core.Utilities.Collaboration.CCommands.MarkupNotifyTypeEnum.Created:
+                                case Mirilix.Core.Utilities.Collaboration.CCommands.MarkupNotifyTypeEnum.Created:
                                     {
                                         var nm = LoadMarkup(page, sr, false);
                                         if (nm == null)
@@ -946,7 +946,7 @@ namespace DradeZa.Remote
 						        }
                                     }
                                     break;
-                                case Core.Utilities.Collaboration.CCommands.MarkupNotifyTypeEnum.Edited:
+                                case Mirilix.Core.Utilities.Collaboration.CCommands.MarkupNotifyTypeEnum.Edited:
                                     UpdateMarkup(sr, false);
 					        
                                     // An edit to a markup that is not loaded produces nothing to
@@ -956,7 +956,7 @@ namespace DradeZa.Remote
 
                                     moveMarkups.Add(sr.Markup);
                                     break;
-                                case Core.Utilities.Collaboration.CCommands.MarkupNotifyTypeEnum.Deleted:
+                                case Mirilix.Core.Utilities.Collaboration.CCommands.MarkupNotifyTypeEnum.Deleted:
 
                                     // We need to clear the grouped markup's GroupTo field before destroying the annotation so that the group doesn't think the annotation is still there.
                                     if (!(sr == null || sr.Markup == null || sr.Markup.GroupParent == null))

@@ -169,13 +169,13 @@ namespace DradeZa.Util
             }
         }
 
-        public PDF.GlobalPDFRes GlobalPDFRes
+        public DradeZa.Util.GlobalPDFRes GlobalPDFRes
         {
             get
             {
                 if (_documents != null)
                 {
-                    return (PDF.GlobalPDFRes)this._documents.GlobalPDFRes;
+                    return (DradeZa.Util.GlobalPDFRes)this._documents.GlobalPDFRes;
                 }
 
                 return null;

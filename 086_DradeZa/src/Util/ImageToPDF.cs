@@ -8,7 +8,7 @@ using DradeZa.Dependencies;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using DradeZa.PDFGraphicsWin.DrawImage;
-using DradeZa.PDFPages;
+using static DradeZa.PDFPages;
 using DradeZa.PDFTypes;
 using DradeZa.PDFTypes.Extended;
 

@@ -1,8 +1,8 @@
 namespace DradeZa.Actions
 {
     using System;
-    using System.Drawing;
-    using System.Windows.Forms;
+    using Mirilix.Core.Graphics;
+    using DradeZa.Dependencies;
 
     /// <summary>
     /// One pointer event passed to the hit-testing of each annotation. The position is in the same
@@ -10,12 +10,12 @@ namespace DradeZa.Actions
     /// </summary>
     public class TriggerItem
     {
-        private PointF mousePosition;
+        private BBPointF mousePosition;
         private TriggerItemEnu type;
-        private MouseEventArgs mouseEventArgs;
+        private BBMouseEventArgs mouseEventArgs;
         private bool isTouch;
 
-        public TriggerItem(PointF pMousePosition, TriggerItemEnu pTrigger, MouseEventArgs e, bool pIsTouch)
+        public TriggerItem(BBPointF pMousePosition, TriggerItemEnu pTrigger, BBMouseEventArgs e, bool pIsTouch)
         {
             this.mousePosition = pMousePosition;
             this.type = pTrigger;
@@ -23,7 +23,7 @@ namespace DradeZa.Actions
             this.isTouch = pIsTouch;
         }
 
-        public PointF MousePosition
+        public BBPointF MousePosition
         {
             get
             {
@@ -39,7 +39,7 @@ namespace DradeZa.Actions
             }
         }
 
-        public MouseEventArgs MouseEventArgs
+        public BBMouseEventArgs MouseEventArgs
         {
             get
             {
@@ -67,7 +67,8 @@ namespace DradeZa.Actions
         {
             MouseDown = 1,
             MouseMove = 4,
-            MouseUp = 2
+            MouseUp = 2,
+            MouseOver = 8
         }
     }
 }

@@ -367,7 +367,7 @@ namespace DradeZa.Forms.Signature
                     {
                         sb.Append(' ');
                         sb.Append('<');
-                        sb.Append(Core.Utilities.Email.EmailIdnEncoder.Decode(m_oSubject.Email));
+                        sb.Append(Mirilix.Core.Utilities.Email.EmailIdnEncoder.Decode(m_oSubject.Email));
                         sb.Append('>');
                     }
                 }

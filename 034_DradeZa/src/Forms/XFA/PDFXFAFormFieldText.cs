@@ -15,7 +15,6 @@ using DradeZa.Util;
 using Mirilix.Types.Core.Enums;
 using System;
 using System.Xml.Linq;
-using DradeZa.XFA;
 
 namespace DradeZa.Forms.XFA
 {

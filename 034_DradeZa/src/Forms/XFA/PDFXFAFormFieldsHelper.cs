@@ -27,7 +27,7 @@ namespace DradeZa.Forms.XFA
         {
             // The cast assumes the sender always passes JavaSriptActionTriggeredEventArgs; any
             // other EventArgs yields null and the next line throws a NullReferenceException.
-            var eventArgs = e as Core.XFA.DOMForm.JavaSriptActionTriggeredEventArgs;
+            var eventArgs = e as Mirilix.Core.XFA.DOMForm.JavaSriptActionTriggeredEventArgs;
             return TakeXFAJavaScriptAction(formField, eventArgs.JavaScript, context, eventArgs.isGlobal);
         }
 

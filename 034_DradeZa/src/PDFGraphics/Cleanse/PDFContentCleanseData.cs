@@ -675,7 +675,7 @@ namespace DradeZa.PDFGraphics.Cleanse
                 {
                     AlphaFill = 1.0f,
                     AlphaStroke = 1.0f,
-                    BlendMode = GraphicsUtil.BlendModeEnum.Normal
+                    BlendMode = Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal
                 };
                 return m_oExtendedGSNoTrans.AddToResource(m_oDocObject);
             }

@@ -1254,7 +1254,7 @@ namespace DradeZa.PDFGraphics.Cleanse
                                                         // length before the form parses its data.
                                                         objXObject.TrimToLength(m_oDoc, false);
 
-                                                        var formObance = new PDF.FormObject(m_oDocObject, objXObject);
+                                                        var formObance = new DradeZa.FormObject(m_oDocObject, objXObject);
 
                                                         // Both caches start from the form's current /BBox.
                                                         // If CleanseData finds a different new value, it

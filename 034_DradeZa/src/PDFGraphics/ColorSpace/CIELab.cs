@@ -218,7 +218,7 @@ namespace DradeZa.PDFGraphics.ColorSpace
             ComponentInterpolator _paletteInterpolator;
             int[] _colorMask;
             readonly bool _premultipliedAlpha;
-            PDFGraphicsTypes.PDFPixelFormat _outputFormat;
+            DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat _outputFormat;
 
             public Converter(CIELab colorspace, ComponentInterpolator interpolator, int[] colorMask, bool premultipliedAlpha)
             {
@@ -228,7 +228,7 @@ namespace DradeZa.PDFGraphics.ColorSpace
                 _premultipliedAlpha = premultipliedAlpha;
                 // Without a color mask there is no alpha channel, so output is 24-bit RGB; with a
                 // mask it is 32-bit ARGB, leaving room for transparent pixels.
-                _outputFormat = _colorMask == null ? PDFGraphicsTypes.PDFPixelFormat.Format24bppRgb : PDFGraphicsTypes.PDFPixelFormat.Format32bppArgb;
+                _outputFormat = _colorMask == null ? DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Format24bppRgb : DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Format32bppArgb;
             }
 
             public AColorSpace ColorSpace
@@ -256,7 +256,7 @@ namespace DradeZa.PDFGraphics.ColorSpace
                 get { return _interpolator.BitsPerComponent; }
             }
 
-            public PDFGraphicsTypes.PDFPixelFormat OutputFormat
+            public DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat OutputFormat
             {
                 get { return _outputFormat; }
             }
@@ -274,7 +274,7 @@ namespace DradeZa.PDFGraphics.ColorSpace
 
             public void ForceIncludeAlphaChannel()
             {
-                _outputFormat = PDFGraphicsTypes.PDFPixelFormat.Format32bppArgb;
+                _outputFormat = DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Format32bppArgb;
             }
 
             public void FillPaletteEntries(int[] pPaletteEntries)
@@ -354,7 +354,7 @@ namespace DradeZa.PDFGraphics.ColorSpace
                 *(buffer + 2) = (byte)(rgb >> 8);
                 // The alpha byte is written only in 32-bit output; a 24-bit pixel occupies just
                 // three bytes.
-                if (_outputFormat == PDFGraphicsTypes.PDFPixelFormat.Format32bppArgb)
+                if (_outputFormat == DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Format32bppArgb)
                 {
                     *(buffer + 3) = 255;
                 }
@@ -397,7 +397,7 @@ namespace DradeZa.PDFGraphics.ColorSpace
                 *buffer = (byte)rgb;
                 *(buffer + 1) = (byte)(rgb = rgb >> 8);
                 *(buffer + 2) = (byte)(rgb >> 8);
-                if (_outputFormat == PDFGraphicsTypes.PDFPixelFormat.Format32bppArgb)
+                if (_outputFormat == DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Format32bppArgb)
                 {
                     *(buffer + 3) = 255;
                 }

@@ -317,7 +317,7 @@ namespace DradeZa.PDFGraphics.ColorSpace
             private readonly int[] _colorMask;
             private readonly bool _premultipliedAlpha;
             private float _normalizingFactor;
-            private PDFGraphicsTypes.PDFPixelFormat _outputFormat;
+            private DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat _outputFormat;
 
             /// <summary>
             /// The cache is keyed by the packed pixel bytes and lives as long as this converter.
@@ -334,7 +334,7 @@ namespace DradeZa.PDFGraphics.ColorSpace
 
                 // A colour-key mask needs an alpha byte for transparent pixels, so masked
                 // conversion always writes 32-bit ARGB.
-                _outputFormat = (_colorMask == null) ? PDFGraphicsTypes.PDFPixelFormat.Format24bppRgb : PDFGraphicsTypes.PDFPixelFormat.Format32bppArgb;
+                _outputFormat = (_colorMask == null) ? DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Format24bppRgb : DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Format32bppArgb;
 
                 // The factor is the largest sample value for the bit depth, 2^n - 1, so a 4-bit
                 // sample of 15 maps to 1.0. Any depth other than 1, 2 or 4 is scaled as 8-bit.
@@ -366,7 +366,7 @@ namespace DradeZa.PDFGraphics.ColorSpace
 
             public bool IsSimple { get { return false; } }
 
-            public PDFGraphicsTypes.PDFPixelFormat OutputFormat { get { return _outputFormat; } }
+            public DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat OutputFormat { get { return _outputFormat; } }
             public bool ColorMaskWasApplied { get; set; }
             /// <summary>
             /// The converter type is derived from IsSimple, which is always false here, and from
@@ -416,7 +416,7 @@ namespace DradeZa.PDFGraphics.ColorSpace
                     *(buffer + 2) = convertedColor.R;
                     // Converted pixels are fully opaque. Only masked pixels get the transparent
                     // value.
-                    if (_outputFormat == PDFGraphicsTypes.PDFPixelFormat.Format32bppArgb) *(buffer + 3) = 255;
+                    if (_outputFormat == DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Format32bppArgb) *(buffer + 3) = 255;
                 }
             }
 
@@ -461,7 +461,7 @@ namespace DradeZa.PDFGraphics.ColorSpace
             {
                 // Switches to 32-bit output, so later writes also fill the alpha byte even without
                 // a mask.
-                _outputFormat = PDFGraphicsTypes.PDFPixelFormat.Format32bppArgb;
+                _outputFormat = DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Format32bppArgb;
             }
 
 
@@ -501,7 +501,7 @@ namespace DradeZa.PDFGraphics.ColorSpace
                 *buffer = convertedColor.B;
                 *(buffer + 1) = convertedColor.G;
                 *(buffer + 2) = convertedColor.R;
-                if (_outputFormat == PDFGraphicsTypes.PDFPixelFormat.Format32bppArgb) *(buffer + 3) = 255;
+                if (_outputFormat == DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Format32bppArgb) *(buffer + 3) = 255;
             }
 
             public unsafe void ConvertWriteSimpleMasked(byte* buffer, byte* pixel)
@@ -627,11 +627,11 @@ namespace DradeZa.PDFGraphics.ColorSpace
             {
                 int width = pPDFBitmap.Width;
                 int height = pPDFBitmap.Height;
-                PDFGraphicsTypes.PDFPixelFormat format = pPDFBitmap.PDFPixelFormat;
+                DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat format = pPDFBitmap.PDFPixelFormat;
 
                 switch (format)
                 {
-                    case PDFGraphicsTypes.PDFPixelFormat.Format24bppRgb:
+                    case DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Format24bppRgb:
                         {
                             data = pPDFBitmap.GetBytes();
                             int stride = pPDFBitmap.Stride;
@@ -685,12 +685,12 @@ namespace DradeZa.PDFGraphics.ColorSpace
                             }
                         }
                         break;
-                    case PDFGraphicsTypes.PDFPixelFormat.Format32bppArgb:
+                    case DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Format32bppArgb:
                         {
                             byte[] rawData = pPDFBitmap.GetBytes();
                             // Alpha is dropped, so the output stride is the 24-bit stride for this
                             // width, or width * 3 when padding is not kept.
-                            int finalStride = pIncludeStrideFiller ? PDFBitmap.StrideSize(width, PDFGraphicsTypes.PDFPixelFormat.Format24bppRgb) : width * 3;
+                            int finalStride = pIncludeStrideFiller ? PDFBitmap.StrideSize(width, DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Format24bppRgb) : width * 3;
                             byte[] buffer = new byte[finalStride * height];
                             int stride = pPDFBitmap.Stride;
                             int rowStart = 0;
@@ -721,7 +721,7 @@ namespace DradeZa.PDFGraphics.ColorSpace
                         {
                             // Any other format is converted in place to 24-bit first, which
                             // changes the caller's bitmap, and then handled like the 24-bit case.
-                            pPDFBitmap.ConvertPixelFormat(PDFGraphicsTypes.PDFPixelFormat.Format24bppRgb);
+                            pPDFBitmap.ConvertPixelFormat(DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Format24bppRgb);
                             data = pPDFBitmap.GetBytes();
                             int stride = pPDFBitmap.Stride;
                             int rowStart = 0;
@@ -791,7 +791,7 @@ namespace DradeZa.PDFGraphics.ColorSpace
             private ComponentInterpolator _interpolator;
             private int[] _colorMask;
             private readonly bool _premultipliedAlpha;
-            private PDFGraphicsTypes.PDFPixelFormat _outputFormat;
+            private DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat _outputFormat;
             #endregion
             #region Constructor
             /// <summary>
@@ -808,7 +808,7 @@ namespace DradeZa.PDFGraphics.ColorSpace
                 _premultipliedAlpha = premultipliedAlpha;
 
                 // Mask present means 32-bit output so transparent pixels can carry alpha.
-                _outputFormat = _colorMask == null ? PDFGraphicsTypes.PDFPixelFormat.Format24bppRgb : PDFGraphicsTypes.PDFPixelFormat.Format32bppArgb;
+                _outputFormat = _colorMask == null ? DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Format24bppRgb : DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Format32bppArgb;
             }
             #endregion
             #region Properties
@@ -837,7 +837,7 @@ namespace DradeZa.PDFGraphics.ColorSpace
             /// </summary>
             public int InputBitsPerComponent { get { return _interpolator.BitsPerComponent; } }
 
-            public PDFGraphicsTypes.PDFPixelFormat OutputFormat
+            public DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat OutputFormat
             {
                 get { return _outputFormat; }
             }
@@ -856,7 +856,7 @@ namespace DradeZa.PDFGraphics.ColorSpace
             /// </summary>
             public void ForceIncludeAlphaChannel()
             {
-                _outputFormat = PDFGraphicsTypes.PDFPixelFormat.Format32bppArgb;
+                _outputFormat = DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Format32bppArgb;
             }
 
             public unsafe void ConvertWriteSimpleMasked(byte* buffer, byte* pixel)
@@ -897,7 +897,7 @@ namespace DradeZa.PDFGraphics.ColorSpace
                 *buffer = *(pixel + 2);
                 *(buffer + 1) = *(pixel + 1);
                 *(buffer + 2) = *pixel;
-                if (_outputFormat == PDFGraphicsTypes.PDFPixelFormat.Format32bppArgb) *(buffer + 3) = 255;
+                if (_outputFormat == DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Format32bppArgb) *(buffer + 3) = 255;
             }
 
             public unsafe void ConvertWriteNotMasked(byte* buffer, byte[] pixel)
@@ -915,7 +915,7 @@ namespace DradeZa.PDFGraphics.ColorSpace
 
                 // With three components, the alpha byte follows directly after the reversed colour
                 // bytes.
-                if (_outputFormat == PDFGraphicsTypes.PDFPixelFormat.Format32bppArgb) *(buffer + 3) = 255;
+                if (_outputFormat == DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Format32bppArgb) *(buffer + 3) = 255;
             }
             #endregion
 

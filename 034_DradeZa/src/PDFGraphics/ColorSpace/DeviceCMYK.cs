@@ -97,7 +97,7 @@ namespace DradeZa.PDFGraphics.ColorSpace
                 _premultipliedAlpha = premultipliedAlpha;
                 // Without a colour mask no pixel can turn transparent, so 24-bit output is enough;
                 // a mask needs the alpha channel of 32-bit ARGB.
-                _outputFormat = _colorMask == null ? PDFGraphicsTypes.PDFPixelFormat.Format24bppRgb : PDFGraphicsTypes.PDFPixelFormat.Format32bppArgb;
+                _outputFormat = _colorMask == null ? DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Format24bppRgb : DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Format32bppArgb;
             }
 
             /// <summary>
@@ -125,7 +125,7 @@ namespace DradeZa.PDFGraphics.ColorSpace
             /// <summary>
             /// Gets the output format
             /// </summary>
-            private PDFGraphicsTypes.PDFPixelFormat _outputFormat;
+            private DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat _outputFormat;
 
             /// <summary>
             /// Gets the input component count from the colorspace.
@@ -160,7 +160,7 @@ namespace DradeZa.PDFGraphics.ColorSpace
             /// </summary>
             public bool ColorMaskWasApplied { get; set; }
 
-            public PDFGraphicsTypes.PDFPixelFormat OutputFormat { get { return _outputFormat; } }
+            public DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat OutputFormat { get { return _outputFormat; } }
 
             /// <summary>
             /// The converter type depends on both simplicity and masking, so it is computed on each
@@ -174,7 +174,7 @@ namespace DradeZa.PDFGraphics.ColorSpace
             /// </summary>
             public void ForceIncludeAlphaChannel()
             {
-                _outputFormat = PDFGraphicsTypes.PDFPixelFormat.Format32bppArgb;
+                _outputFormat = DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Format32bppArgb;
             }
             public void FillPaletteEntries(Int32[] pPaletteEntries) { }
 
@@ -258,7 +258,7 @@ namespace DradeZa.PDFGraphics.ColorSpace
                         _colorspace.CMYK2RGB(((byte)(k)), ((byte)(k >> 8)), ((byte)(k >> 16)), ((byte)(k >> 24)), k, buffer,0);
                 }
 
-                if (_outputFormat == PDFGraphicsTypes.PDFPixelFormat.Format32bppArgb)
+                if (_outputFormat == DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Format32bppArgb)
                 {
                     buffer[3] = 255;
                 }
@@ -273,7 +273,7 @@ namespace DradeZa.PDFGraphics.ColorSpace
                       y = _interpolator.Interpolate(2, pixel[2]),
                       k = _interpolator.Interpolate(3, pixel[3]);
                 _colorspace.CMYK2RGB(c, m, y, k, buffer,0);
-                if (_outputFormat == PDFGraphicsTypes.PDFPixelFormat.Format32bppArgb)
+                if (_outputFormat == DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Format32bppArgb)
                 {
                     buffer[3] = 255;
                 }
@@ -409,7 +409,7 @@ namespace DradeZa.PDFGraphics.ColorSpace
         /// <param name='pComponents'>
         /// P components.
         /// </param>
-        public override Core.Graphics.BBColor ParseColor(params String[] pComponents)
+        public override Mirilix.Core.Graphics.BBColor ParseColor(params String[] pComponents)
         {
             USES_CMYK = true;
             return ParseColor(Single.Parse(pComponents[0], PDFUtil.NFI),
@@ -661,7 +661,7 @@ namespace DradeZa.PDFGraphics.ColorSpace
             pOutData[pIndex] = r > 255 ? (Byte)255 : r < 0 ? (Byte)0 : (Byte)r;
         }
 
-        public override Core.Graphics.BBColor ParseColor(params Single[] pComponents)
+        public override Mirilix.Core.Graphics.BBColor ParseColor(params Single[] pComponents)
         {
             USES_CMYK = true;
             // The decode preference is read again on each parse, so one call can change the
@@ -675,7 +675,7 @@ namespace DradeZa.PDFGraphics.ColorSpace
 
             Byte[] b_rgb = new Byte[3];
             CMYK2RGB_Interpolated(cyan, magenta, yellow, black, b_rgb);
-            return Core.Graphics.BBColor.FromArgb((Int32)b_rgb[2], (Int32)b_rgb[1], (Int32)b_rgb[0]);
+            return Mirilix.Core.Graphics.BBColor.FromArgb((Int32)b_rgb[2], (Int32)b_rgb[1], (Int32)b_rgb[0]);
         }
 
         public override int ParseColorInt(params float[] pComponents) {

@@ -44,7 +44,7 @@ namespace DradeZa.PDFGraphics.ColorSpace
             /// Gray output is always one palette index per pixel; the palette, not the pixel byte,
             /// carries gray level and transparency.
             /// </summary>
-            public PDFGraphicsTypes.PDFPixelFormat OutputFormat { get { return PDFGraphicsTypes.PDFPixelFormat.Format8bppIndexed; } }
+            public DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat OutputFormat { get { return DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Format8bppIndexed; } }
 
             public bool ColorMaskWasApplied { get; set; }
 
@@ -203,7 +203,7 @@ namespace DradeZa.PDFGraphics.ColorSpace
         /// <param name='pComponents'>
         /// Color point array.
         /// </param>
-        public override Core.Graphics.BBColor ParseColor(params String[] pComponents)
+        public override Mirilix.Core.Graphics.BBColor ParseColor(params String[] pComponents)
         {
             // Only the first string is parsed; any further components are ignored.
             return ParseColor(Single.Parse(pComponents[0], Util.PDFUtil.NFI));
@@ -218,10 +218,10 @@ namespace DradeZa.PDFGraphics.ColorSpace
         /// <param name='pComponents'>
         /// Color point array.
         /// </param>
-        public override Core.Graphics.BBColor ParseColor(params Single[] pComponents)
+        public override Mirilix.Core.Graphics.BBColor ParseColor(params Single[] pComponents)
         {
             Byte gray = NormalizedComponentToByte(pComponents[0]);
-            return Core.Graphics.BBColor.FromArgb((Int32)gray, (Int32)gray, (Int32)gray);
+            return Mirilix.Core.Graphics.BBColor.FromArgb((Int32)gray, (Int32)gray, (Int32)gray);
         }
 
         public override int ParseColorInt(params float[] pComponents) {
@@ -262,7 +262,7 @@ namespace DradeZa.PDFGraphics.ColorSpace
             if (pIncludeStrideFiller)
             {
                 Byte[] result = null;
-                if (pPDFBitmap.PDFPixelFormat == PDFGraphicsTypes.PDFPixelFormat.Format1bppIndexed)
+                if (pPDFBitmap.PDFPixelFormat == DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Format1bppIndexed)
                 {
                     result = pPDFBitmap.GetBytes();
                 }
@@ -337,7 +337,7 @@ namespace DradeZa.PDFGraphics.ColorSpace
         /// The weights add to 1.0, so a white input gives 255 at most, allowing for float
         /// truncation.
         /// </summary>
-        public static Byte ToGrayScale(Core.Graphics.BBColor pColor)
+        public static Byte ToGrayScale(Mirilix.Core.Graphics.BBColor pColor)
         {
             return (Byte)(pColor.R * 0.11f + pColor.G * 0.59f + pColor.B * 0.30f);
         }

@@ -140,7 +140,7 @@ namespace DradeZa.PDFGraphics.ColorSpace
             private ComponentInterpolator _interpolator;
             private readonly int[] _colorMask;
             private readonly bool _premultipliedAlpha;
-            private PDFGraphicsTypes.PDFPixelFormat _outputFormat;
+            private DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat _outputFormat;
 
             private System.Collections.Generic.Dictionary<long, BBColor> _colorDict = new System.Collections.Generic.Dictionary<long, BBColor>();
 
@@ -151,8 +151,8 @@ namespace DradeZa.PDFGraphics.ColorSpace
                 _colorMask = colorMask;
                 _premultipliedAlpha = premultipliedAlpha;
                 _outputFormat = (_colorMask != null) ?
-                    PDFGraphicsTypes.PDFPixelFormat.Format32bppArgb :
-                    PDFGraphicsTypes.PDFPixelFormat.Format24bppRgb;
+                    DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Format32bppArgb :
+                    DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Format24bppRgb;
             }
 
             public AColorSpace ColorSpace => _separation;
@@ -165,7 +165,7 @@ namespace DradeZa.PDFGraphics.ColorSpace
 
             public bool IsSimple => false;
 
-            public PDFGraphicsTypes.PDFPixelFormat OutputFormat => _outputFormat;
+            public DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat OutputFormat => _outputFormat;
 
             public bool ColorMaskWasApplied { get; set; }
 
@@ -201,7 +201,7 @@ namespace DradeZa.PDFGraphics.ColorSpace
 
             public void ForceIncludeAlphaChannel()
             {
-                _outputFormat = PDFGraphicsTypes.PDFPixelFormat.Format32bppArgb;
+                _outputFormat = DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Format32bppArgb;
             }
 
             public unsafe void ConvertWriteSimpleNotMasked(byte* buffer, byte* pixel)
@@ -222,7 +222,7 @@ namespace DradeZa.PDFGraphics.ColorSpace
                 *buffer = col.B;
                 *(buffer + 1) = col.G;
                 *(buffer + 2) = col.R;
-                if (_outputFormat == PDFGraphicsTypes.PDFPixelFormat.Format32bppArgb)
+                if (_outputFormat == DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Format32bppArgb)
                 {
                     *(buffer + 3) = 255;
                 }

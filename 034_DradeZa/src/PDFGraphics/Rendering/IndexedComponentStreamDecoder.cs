@@ -146,7 +146,7 @@ namespace DradeZa.PDFGraphics.Rendering
 
         private unsafe void WritePixel(byte* row, int index)
         {
-            var color = Core.Graphics.BBColor.FromArgb(m_iPalette[index]);
+            var color = Mirilix.Core.Graphics.BBColor.FromArgb(m_iPalette[index]);
             *row = color.B;
         row[1] = color.G;
         row[2] = color.R;

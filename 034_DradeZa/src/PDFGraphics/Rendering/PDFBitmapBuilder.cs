@@ -188,7 +188,7 @@ namespace DradeZa.PDFGraphics.Rendering
             if (maskData.SMask != null)
             {
                 // Without a matte colour, white is used.
-                ApplySMask(maskData.SMask, maskData.MatteColor ?? Core.Graphics.BBColor.White);
+                ApplySMask(maskData.SMask, maskData.MatteColor ?? Mirilix.Core.Graphics.BBColor.White);
             }
         }
 
@@ -201,11 +201,11 @@ namespace DradeZa.PDFGraphics.Rendering
             var bitmap = imageBuilder.Bitmap;
             if (bitmap != null)
             {
-                Bitmap?.ApplyImageMask(bitmap, Core.Graphics.BBColor.Black);
+                Bitmap?.ApplyImageMask(bitmap, Mirilix.Core.Graphics.BBColor.Black);
             }
         }
 
-        void ApplySMask(IBitmapSource sMaskSource, Core.Graphics.BBColor matteColor)
+        void ApplySMask(IBitmapSource sMaskSource, Mirilix.Core.Graphics.BBColor matteColor)
         {
             PDFBitmap sBitmap = null;
             // A decoded soft mask is kept on its source so later draws of the same mask skip
@@ -231,7 +231,7 @@ namespace DradeZa.PDFGraphics.Rendering
                 //For the slight performance hit we get much more compact rendering system.
                 if (sBitmap.IsBlackAndWhite())
                 {
-                    Bitmap.ApplyImageMask(sBitmap, Core.Graphics.BBColor.White);
+                    Bitmap.ApplyImageMask(sBitmap, Mirilix.Core.Graphics.BBColor.White);
                 }
                 else
                 {

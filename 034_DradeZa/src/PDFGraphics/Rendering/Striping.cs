@@ -242,7 +242,7 @@ namespace DradeZa.PDFGraphics.Rendering
         /// </summary>
         public bool IsSolidColor(out BBColor pColor)
         {
-            pColor = Core.Graphics.BBColor.White;
+            pColor = Mirilix.Core.Graphics.BBColor.White;
             return false;
         }
 
@@ -274,7 +274,7 @@ namespace DradeZa.PDFGraphics.Rendering
     {
         public static BBPointF ToBB(this BBVector2 me)
         {
-            return new Core.Graphics.BBPointF((float)me.X, (float)me.Y);
+            return new Mirilix.Core.Graphics.BBPointF((float)me.X, (float)me.Y);
         }
     }
 
@@ -322,7 +322,7 @@ namespace DradeZa.PDFGraphics.Rendering
             var height = (int)(width / ratio);
             var surface = PDFFactory.Worker.GetActiveGraphicsFactory().CreateRenderSurface(width, height);
             var graphics = APDFGraphics.FromImage(surface, APDFGraphicsType.Normal, 1f);
-            graphics.Clear(Core.Graphics.BBColor.White);
+            graphics.Clear(Mirilix.Core.Graphics.BBColor.White);
 
             // Content is scaled to 90% and shifted by 5% of the full size on each side to leave a
             // margin.
@@ -337,8 +337,8 @@ namespace DradeZa.PDFGraphics.Rendering
 
             var adjustedPositions = positions.Select((v) => new BBVector2(v.X * xAdjust, v.Y * yAdjust)).ToList();
 
-            var pen = graphics.CreatePen(Core.Graphics.BBColor.Black, 1f);
-            var brush = graphics.CreateBrush(Core.Graphics.BBColor.Green);
+            var pen = graphics.CreatePen(Mirilix.Core.Graphics.BBColor.Black, 1f);
+            var brush = graphics.CreateBrush(Mirilix.Core.Graphics.BBColor.Green);
 
             // Lines mark the period boundaries at 0, one period and minus one period.
             if (mesher.UIsPeriodic)
@@ -367,15 +367,15 @@ namespace DradeZa.PDFGraphics.Rendering
                 {
                     if (segment is DefaultSegment)
                     {
-                        pen.Color = Core.Graphics.BBColor.Green;
+                        pen.Color = Mirilix.Core.Graphics.BBColor.Green;
                     }
                     else if (segment is DegenerateSegment)
                     {
-                        pen.Color = Core.Graphics.BBColor.Red;
+                        pen.Color = Mirilix.Core.Graphics.BBColor.Red;
                     }
                     else
                     {
-                        pen.Color = Core.Graphics.BBColor.Blue;
+                        pen.Color = Mirilix.Core.Graphics.BBColor.Blue;
                     }
                     for (var node = segment.First; node != null; node = node.Next)
                     {
@@ -427,7 +427,7 @@ namespace DradeZa.PDFGraphics.Rendering
             var height = (int)(width / ratio);
             var surface = PDFFactory.Worker.GetActiveGraphicsFactory().CreateRenderSurface(width, height);
             var graphics = APDFGraphics.FromImage(surface, APDFGraphicsType.Normal, 1f);
-            graphics.Clear(Core.Graphics.BBColor.White);
+            graphics.Clear(Mirilix.Core.Graphics.BBColor.White);
 
             width = (int)(width * .9);
             height = (int)(height * .9);
@@ -437,8 +437,8 @@ namespace DradeZa.PDFGraphics.Rendering
 
             var adjustedPositions = verticies.Select((v) => new BBVector2(v.X * width / diameter.X, v.Y * height / diameter.Y)).ToList();
 
-            var pen = graphics.CreatePen(Core.Graphics.BBColor.Black, 1f);
-            var brush = graphics.CreateBrush(Core.Graphics.BBColor.Green);
+            var pen = graphics.CreatePen(Mirilix.Core.Graphics.BBColor.Black, 1f);
+            var brush = graphics.CreateBrush(Mirilix.Core.Graphics.BBColor.Green);
 
             foreach (var i in triangulator.Indices)
             {
@@ -462,14 +462,14 @@ namespace DradeZa.PDFGraphics.Rendering
 
                 if (t.Ignored)
                 {
-                    pen.Color = Core.Graphics.BBColor.Red;
+                    pen.Color = Mirilix.Core.Graphics.BBColor.Red;
                     // An alpha of 125 keeps overlapping fills and edges visible underneath.
-                    brush.Color = Core.Graphics.BBColor.FromArgb(125, Core.Graphics.BBColor.Red);
+                    brush.Color = Mirilix.Core.Graphics.BBColor.FromArgb(125, Mirilix.Core.Graphics.BBColor.Red);
                 }
                 else
                 {
-                    pen.Color = Core.Graphics.BBColor.Green;
-                    brush.Color = Core.Graphics.BBColor.FromArgb(125, Core.Graphics.BBColor.Green);
+                    pen.Color = Mirilix.Core.Graphics.BBColor.Green;
+                    brush.Color = Mirilix.Core.Graphics.BBColor.FromArgb(125, Mirilix.Core.Graphics.BBColor.Green);
                 }
 
                 var shape = graphics.CreateGraphicsPath();

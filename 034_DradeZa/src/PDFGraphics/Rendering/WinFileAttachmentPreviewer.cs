@@ -66,7 +66,7 @@ namespace DradeZa.PDFGraphics.Rendering
                             oAttachmentStream.Close();
                             pAttachmentStream = ms;
                             var img2 = new System.Drawing.Bitmap(pAttachmentStream);
-                            Core.Utilities.Extensions.ImageExtensions.RotateBasedOnOrientation(img2);
+                            Mirilix.Core.Utilities.Extensions.ImageExtensions.RotateBasedOnOrientation(img2);
                             // Rewound so the caller reads the attachment from the start after
                             // Bitmap has read it.
                             pAttachmentStream.Position = 0;

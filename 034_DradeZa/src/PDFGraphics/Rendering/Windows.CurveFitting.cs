@@ -15,7 +15,7 @@ namespace DradeZa.PDFGraphics.Rendering
     /// </summary>
     public class WinCurveFitter : ICurveFitter
     {
-        public void FitCurve(PDF.PDFGraphics.PDFContentBuilder pPCB, List<Mirilix.Core.Graphics.BBPointF[]> pSegments,
+        public void FitCurve(DradeZa.PDFGraphics.PDFContentBuilder pPCB, List<Mirilix.Core.Graphics.BBPointF[]> pSegments,
             bool pFill, bool pStroke)
         {
             // Ink stays null without the tablet SDK; lists of four or more points are then drawn
@@ -31,7 +31,7 @@ namespace DradeZa.PDFGraphics.Rendering
 
             try
             {
-                foreach (Core.Graphics.BBPointF[] seg in pSegments)
+                foreach (Mirilix.Core.Graphics.BBPointF[] seg in pSegments)
                 {
                     gp.StartFigure();
 
@@ -43,10 +43,10 @@ namespace DradeZa.PDFGraphics.Rendering
                         // A single point becomes a diagonal line of length 1 on each axis, so it
                         // still shows when stroked.
                         case 1:
-                            Core.Graphics.BBPointF pt = seg[0];
+                            Mirilix.Core.Graphics.BBPointF pt = seg[0];
 
                             pPCB.MoveTo(pt);
-                            pPCB.LineTo(new Core.Graphics.BBPointF(pt.X + 1.0f, pt.Y + 1.0f));
+                            pPCB.LineTo(new Mirilix.Core.Graphics.BBPointF(pt.X + 1.0f, pt.Y + 1.0f));
                             gp.AddLine(pt.X, pt.Y, pt.X + 1.0f, pt.Y + 1.0f);
                             figureAdded = true;
 
@@ -93,7 +93,7 @@ namespace DradeZa.PDFGraphics.Rendering
 
                                     Stroke inkStroke = ink.CreateStroke(points);
                                     Point[] bezierPoints = inkStroke.BezierPoints;
-                                    var previousMiddlePoint = new Core.Graphics.BBPointF(bezierPoints[0].X / 25400.0f, bezierPoints[0].Y / 25400.0f);
+                                    var previousMiddlePoint = new Mirilix.Core.Graphics.BBPointF(bezierPoints[0].X / 25400.0f, bezierPoints[0].Y / 25400.0f);
 
                                     pPCB.MoveTo(previousMiddlePoint);
 
@@ -102,11 +102,11 @@ namespace DradeZa.PDFGraphics.Rendering
                                     // by 3.
                                     for (int i = 3; i < bezierPoints.Length; i += 3)
                                     {
-                                        Core.Graphics.BBPointF p1 = new Core.Graphics.BBPointF(bezierPoints[i - 2].X / 25400.0f,
+                                        Mirilix.Core.Graphics.BBPointF p1 = new Mirilix.Core.Graphics.BBPointF(bezierPoints[i - 2].X / 25400.0f,
                                             bezierPoints[i - 2].Y / 25400.0f);
-                                        Core.Graphics.BBPointF p2 = new Core.Graphics.BBPointF(bezierPoints[i - 1].X / 25400.0f,
+                                        Mirilix.Core.Graphics.BBPointF p2 = new Mirilix.Core.Graphics.BBPointF(bezierPoints[i - 1].X / 25400.0f,
                                             bezierPoints[i - 1].Y / 25400.0f);
-                                        Core.Graphics.BBPointF pt_end = new Core.Graphics.BBPointF(bezierPoints[i].X / 25400.0f,
+                                        Mirilix.Core.Graphics.BBPointF pt_end = new Mirilix.Core.Graphics.BBPointF(bezierPoints[i].X / 25400.0f,
                                             bezierPoints[i].Y / 25400.0f);
 
                                         pPCB.CurveTo(p1, p2, pt_end);
@@ -128,11 +128,11 @@ namespace DradeZa.PDFGraphics.Rendering
                                     PDFUtil.Report.Err(e);
                                     // Logs every segment in pSegments, not only the one that
                                     // failed.
-                                    foreach (Core.Graphics.BBPointF[] badSeg in pSegments)
+                                    foreach (Mirilix.Core.Graphics.BBPointF[] badSeg in pSegments)
                                     {
                                         StringBuilder sb = new StringBuilder();
                                         sb.Append("Segment: ");
-                                        foreach (Core.Graphics.BBPointF badPt in badSeg)
+                                        foreach (Mirilix.Core.Graphics.BBPointF badPt in badSeg)
                                         {
                                             sb.Append("x: ");
                                             sb.Append(badPt.X.ToString());
@@ -150,7 +150,7 @@ namespace DradeZa.PDFGraphics.Rendering
                             if (didInkFail)
                             {
                                 pPCB.MoveTo(seg[0]);
-                                Core.Graphics.BBPointF previous_pt = seg[0];
+                                Mirilix.Core.Graphics.BBPointF previous_pt = seg[0];
                                 for (int i = 1; i < numPoints; i++)
                                 {
                                     pPCB.LineTo(seg[i]);

@@ -1582,37 +1582,37 @@ namespace DradeZa.PDFGraphics3D.Scene
             sb.Append('|');
             sb.Append(Projection.Type == Projection3D.ProjectionTypeEnum.Perspective ? "P" : "O");
             sb.Append('|');
-            sb.Append(View.M11.ToString(PDF.Util.PDFUtil.NFI));
+            sb.Append(View.M11.ToString(DradeZa.Util.PDFUtil.NFI));
             sb.Append('|');
-            sb.Append(View.M12.ToString(PDF.Util.PDFUtil.NFI));
+            sb.Append(View.M12.ToString(DradeZa.Util.PDFUtil.NFI));
             sb.Append('|');
-            sb.Append(View.M13.ToString(PDF.Util.PDFUtil.NFI));
+            sb.Append(View.M13.ToString(DradeZa.Util.PDFUtil.NFI));
             sb.Append('|');
-            sb.Append(View.M14.ToString(PDF.Util.PDFUtil.NFI));
+            sb.Append(View.M14.ToString(DradeZa.Util.PDFUtil.NFI));
             sb.Append('|');
-            sb.Append(View.M21.ToString(PDF.Util.PDFUtil.NFI));
+            sb.Append(View.M21.ToString(DradeZa.Util.PDFUtil.NFI));
             sb.Append('|');
-            sb.Append(View.M22.ToString(PDF.Util.PDFUtil.NFI));
+            sb.Append(View.M22.ToString(DradeZa.Util.PDFUtil.NFI));
             sb.Append('|');
-            sb.Append(View.M23.ToString(PDF.Util.PDFUtil.NFI));
+            sb.Append(View.M23.ToString(DradeZa.Util.PDFUtil.NFI));
             sb.Append('|');
-            sb.Append(View.M24.ToString(PDF.Util.PDFUtil.NFI));
+            sb.Append(View.M24.ToString(DradeZa.Util.PDFUtil.NFI));
             sb.Append('|');
-            sb.Append(View.M31.ToString(PDF.Util.PDFUtil.NFI));
+            sb.Append(View.M31.ToString(DradeZa.Util.PDFUtil.NFI));
             sb.Append('|');
-            sb.Append(View.M32.ToString(PDF.Util.PDFUtil.NFI));
+            sb.Append(View.M32.ToString(DradeZa.Util.PDFUtil.NFI));
             sb.Append('|');
-            sb.Append(View.M33.ToString(PDF.Util.PDFUtil.NFI));
+            sb.Append(View.M33.ToString(DradeZa.Util.PDFUtil.NFI));
             sb.Append('|');
-            sb.Append(View.M34.ToString(PDF.Util.PDFUtil.NFI));
+            sb.Append(View.M34.ToString(DradeZa.Util.PDFUtil.NFI));
             sb.Append('|');
-            sb.Append(View.M41.ToString(PDF.Util.PDFUtil.NFI));
+            sb.Append(View.M41.ToString(DradeZa.Util.PDFUtil.NFI));
             sb.Append('|');
-            sb.Append(View.M42.ToString(PDF.Util.PDFUtil.NFI));
+            sb.Append(View.M42.ToString(DradeZa.Util.PDFUtil.NFI));
             sb.Append('|');
-            sb.Append(View.M43.ToString(PDF.Util.PDFUtil.NFI));
+            sb.Append(View.M43.ToString(DradeZa.Util.PDFUtil.NFI));
             sb.Append('|');
-            sb.Append(View.M44.ToString(PDF.Util.PDFUtil.NFI));
+            sb.Append(View.M44.ToString(DradeZa.Util.PDFUtil.NFI));
             sb.Append('|');
             sb.Append(((byte)LightingMode).ToString());
             sb.Append('|');
@@ -1620,7 +1620,7 @@ namespace DradeZa.PDFGraphics3D.Scene
             sb.Append('|');
             sb.Append(BackgroundColor.ToArgb().ToString());
             sb.Append('|');
-            sb.Append(Projection.OrthographicBindingScale.ToString(PDF.Util.PDFUtil.NFI));
+            sb.Append(Projection.OrthographicBindingScale.ToString(DradeZa.Util.PDFUtil.NFI));
             return sb.ToString();
         }
 
@@ -1648,22 +1648,22 @@ namespace DradeZa.PDFGraphics3D.Scene
                         Projection.SetProjectionType(Scene.PartGroup.WorldBB, pNewProjectionType);
                         pUpdatedProjectionType = true;
                     }
-                    View.M11 = float.Parse(pstrAry[2], PDF.Util.PDFUtil.NFI);
-                    View.M12 = float.Parse(pstrAry[3], PDF.Util.PDFUtil.NFI);
-                    View.M13 = float.Parse(pstrAry[4], PDF.Util.PDFUtil.NFI);
-                    View.M14 = float.Parse(pstrAry[5], PDF.Util.PDFUtil.NFI);
-                    View.M21 = float.Parse(pstrAry[6], PDF.Util.PDFUtil.NFI);
-                    View.M22 = float.Parse(pstrAry[7], PDF.Util.PDFUtil.NFI);
-                    View.M23 = float.Parse(pstrAry[8], PDF.Util.PDFUtil.NFI);
-                    View.M24 = float.Parse(pstrAry[9], PDF.Util.PDFUtil.NFI);
-                    View.M31 = float.Parse(pstrAry[10], PDF.Util.PDFUtil.NFI);
-                    View.M32 = float.Parse(pstrAry[11], PDF.Util.PDFUtil.NFI);
-                    View.M33 = float.Parse(pstrAry[12], PDF.Util.PDFUtil.NFI);
-                    View.M34 = float.Parse(pstrAry[13], PDF.Util.PDFUtil.NFI);
-                    View.M41 = float.Parse(pstrAry[14], PDF.Util.PDFUtil.NFI);
-                    View.M42 = float.Parse(pstrAry[15], PDF.Util.PDFUtil.NFI);
-                    View.M43 = float.Parse(pstrAry[16], PDF.Util.PDFUtil.NFI);
-                    View.M44 = float.Parse(pstrAry[17], PDF.Util.PDFUtil.NFI);
+                    View.M11 = float.Parse(pstrAry[2], DradeZa.Util.PDFUtil.NFI);
+                    View.M12 = float.Parse(pstrAry[3], DradeZa.Util.PDFUtil.NFI);
+                    View.M13 = float.Parse(pstrAry[4], DradeZa.Util.PDFUtil.NFI);
+                    View.M14 = float.Parse(pstrAry[5], DradeZa.Util.PDFUtil.NFI);
+                    View.M21 = float.Parse(pstrAry[6], DradeZa.Util.PDFUtil.NFI);
+                    View.M22 = float.Parse(pstrAry[7], DradeZa.Util.PDFUtil.NFI);
+                    View.M23 = float.Parse(pstrAry[8], DradeZa.Util.PDFUtil.NFI);
+                    View.M24 = float.Parse(pstrAry[9], DradeZa.Util.PDFUtil.NFI);
+                    View.M31 = float.Parse(pstrAry[10], DradeZa.Util.PDFUtil.NFI);
+                    View.M32 = float.Parse(pstrAry[11], DradeZa.Util.PDFUtil.NFI);
+                    View.M33 = float.Parse(pstrAry[12], DradeZa.Util.PDFUtil.NFI);
+                    View.M34 = float.Parse(pstrAry[13], DradeZa.Util.PDFUtil.NFI);
+                    View.M41 = float.Parse(pstrAry[14], DradeZa.Util.PDFUtil.NFI);
+                    View.M42 = float.Parse(pstrAry[15], DradeZa.Util.PDFUtil.NFI);
+                    View.M43 = float.Parse(pstrAry[16], DradeZa.Util.PDFUtil.NFI);
+                    View.M44 = float.Parse(pstrAry[17], DradeZa.Util.PDFUtil.NFI);
                     float pScalePreClip = 1;
                     if (pstrAry.Length >= 22)
                     {
@@ -1672,7 +1672,7 @@ namespace DradeZa.PDFGraphics3D.Scene
                             // The stored scale is applied relative to the current binding scale.
                             // For example, a stored 2 against a current 0.5 scales the projection
                             // by 4. In perspective the field is ignored.
-                            pScalePreClip = float.Parse(pstrAry[21], PDF.Util.PDFUtil.NFI) / Projection.OrthographicBindingScale;
+                            pScalePreClip = float.Parse(pstrAry[21], DradeZa.Util.PDFUtil.NFI) / Projection.OrthographicBindingScale;
                         }
                     }
 

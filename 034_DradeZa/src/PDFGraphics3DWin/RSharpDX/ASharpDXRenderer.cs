@@ -12,7 +12,7 @@ using Mirilix.Core.Graphics;
 using Mirilix.Core.Utilities.UI.Support;
 using DradeZa.PDFGraphics;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
-using DradeZa.PDFGraphics3D.Lighting3D;
+using static DradeZa.PDFGraphics3D.Lighting3D;
 using DradeZa.PDFGraphics3D.Rendering;
 using DradeZa.PDFGraphics3D.Scene;
 using DradeZa.Util;

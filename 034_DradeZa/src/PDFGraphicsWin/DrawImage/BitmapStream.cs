@@ -56,7 +56,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
         /// <param name="pHeight"></param>
         /// <param name="pStride"></param>
         /// <param name="pData"></param>
-        public BitmapStream(int pWidth, int pHeight, int pStride, byte[] pData, int[] pColorPaletteEntries, PDFGraphicsTypes.PDFPixelFormat pPDFPixelFormat)
+        public BitmapStream(int pWidth, int pHeight, int pStride, byte[] pData, int[] pColorPaletteEntries, DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat pPDFPixelFormat)
         {
             // The pixel array is held by reference, not copied, so it must stay valid until the
             // stream has been fully read.
@@ -72,14 +72,14 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             // empty buffer.
             switch (pPDFPixelFormat)
             {
-                case PDFGraphicsTypes.PDFPixelFormat.Format1bppIndexed:
+                case DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Format1bppIndexed:
                     iHeaderLen = 62;
                     break;
-                case PDFGraphicsTypes.PDFPixelFormat.Format8bppIndexed:
+                case DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Format8bppIndexed:
                     iHeaderLen = 1078;
                     break;
-                case PDFGraphicsTypes.PDFPixelFormat.Format24bppRgb:
-                case PDFGraphicsTypes.PDFPixelFormat.Format32bppArgb:
+                case DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Format24bppRgb:
+                case DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Format32bppArgb:
                     iHeaderLen = 54;
                     break;
             }
@@ -105,16 +105,16 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             pHeaderWriter.Write((short)1);      //must be 1
             switch (pPDFPixelFormat)
             {
-                case PDFGraphicsTypes.PDFPixelFormat.Format1bppIndexed:
+                case DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Format1bppIndexed:
                     pHeaderWriter.Write((short)1);   //Bitdepth
                     break;
-                case PDFGraphicsTypes.PDFPixelFormat.Format8bppIndexed:
+                case DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Format8bppIndexed:
                     pHeaderWriter.Write((short)8);   //Bitdepth
                     break;
-                case PDFGraphicsTypes.PDFPixelFormat.Format24bppRgb:
+                case DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Format24bppRgb:
                     pHeaderWriter.Write((short)24);   //Bitdepth
                     break;
-                case PDFGraphicsTypes.PDFPixelFormat.Format32bppArgb:
+                case DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Format32bppArgb:
                     pHeaderWriter.Write((short)32);   //Bitdepth
                     break;
             }
@@ -124,7 +124,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             // For the indexed formats the palette count written here must match the space reserved
             // in iHeaderLen, or the header buffer overflows or leaves gaps.
             pHeaderWriter.Write(m_oData.Length);   //size of the image data.
-            if (pPDFPixelFormat == PDFGraphicsTypes.PDFPixelFormat.Format8bppIndexed || pPDFPixelFormat == PDFGraphicsTypes.PDFPixelFormat.Format1bppIndexed)
+            if (pPDFPixelFormat == DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Format8bppIndexed || pPDFPixelFormat == DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Format1bppIndexed)
             {
                 pHeaderWriter.Write((int)0);       //Widthpels
                 pHeaderWriter.Write((int)0);       //Heightpels

@@ -1,6 +1,7 @@
 using System;
 using System.Threading;
 using Mirilix.Core.Graphics;
+using Mirilix.Core.Utilities.IO;
 using DradeZa.Dependencies;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;

@@ -1,4 +1,4 @@
-using DradeZa.Fonts.PDFFont;
+using static DradeZa.Fonts.PDFFont;
 using DradeZa.Fonts.Cache;
 
 namespace DradeZa.Fonts.Cache

@@ -199,15 +199,15 @@ namespace DradeZa.Fonts.RichText
             return lWriter.End();
         }
 
-        public static string AlignmentToString(Annotation.JustificationEnu pAlignment)
+        public static string AlignmentToString(Mirilix.Types.Core.Enums.HorizontalAlignmentEnum pAlignment)
         {
             switch (pAlignment)
             {
-                case Annotation.JustificationEnu.Center:
+                case Mirilix.Types.Core.Enums.HorizontalAlignmentEnum.Center:
                     return "center";
-                case Annotation.JustificationEnu.Right:
+                case Mirilix.Types.Core.Enums.HorizontalAlignmentEnum.Right:
                     return "right";
-                case Annotation.JustificationEnu.Left:
+                case Mirilix.Types.Core.Enums.HorizontalAlignmentEnum.Left:
                 default:
                     return "left";
             }
@@ -217,19 +217,19 @@ namespace DradeZa.Fonts.RichText
         /// Matches only lowercase "left", "right" and "center". On failure the out value is Left
         /// and false is returned.
         /// </summary>
-        public static bool TryParseAlignment(string pValue, out Annotation.JustificationEnu pAlignment)
+        public static bool TryParseAlignment(string pValue, out Mirilix.Types.Core.Enums.HorizontalAlignmentEnum pAlignment)
         {
-            pAlignment = Annotation.JustificationEnu.Left;
+            pAlignment = Mirilix.Types.Core.Enums.HorizontalAlignmentEnum.Left;
             switch (pValue)
             {
                 case "left":
-                    pAlignment = Annotation.JustificationEnu.Left;
+                    pAlignment = Mirilix.Types.Core.Enums.HorizontalAlignmentEnum.Left;
                     break;
                 case "right":
-                    pAlignment = Annotation.JustificationEnu.Right;
+                    pAlignment = Mirilix.Types.Core.Enums.HorizontalAlignmentEnum.Right;
                     break;
                 case "center":
-                    pAlignment = Annotation.JustificationEnu.Center;
+                    pAlignment = Mirilix.Types.Core.Enums.HorizontalAlignmentEnum.Center;
                     break;
                 default:
                     return false;
@@ -468,20 +468,20 @@ namespace DradeZa.Fonts.RichText
                 set { m_sText = value; }
             }
 
-            public Annotation.JustificationEnu Alignment
+            public Mirilix.Types.Core.Enums.HorizontalAlignmentEnum Alignment
             {
                 get
                 {
                     string lAlignment;
                     if (m_oStyles.TryGetValue("text-align", out lAlignment))
                     {
-                        Annotation.JustificationEnu lRet;
+                        Mirilix.Types.Core.Enums.HorizontalAlignmentEnum lRet;
                         // An unknown value leaves lRet at Left, so the getter falls back to Left
                         // without failing.
                         RichTextCopyItem.TryParseAlignment(lAlignment, out lRet);
                         return lRet;
                     }
-                    return Annotation.JustificationEnu.Left;
+                    return Mirilix.Types.Core.Enums.HorizontalAlignmentEnum.Left;
                 }
 
                 set

@@ -7,7 +7,6 @@ using DradeZa.Dependencies;
 using DradeZa.JavaScript;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFTypes;
-using DradeZa.Tools;
 using DradeZa.Util;
 using Mirilix.XFA;
 using Mirilix.XFA.Common;

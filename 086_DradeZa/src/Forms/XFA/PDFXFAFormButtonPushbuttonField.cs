@@ -8,7 +8,6 @@ using DradeZa.Dependencies;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFTypes;
 using DradeZa.Properties;
-using DradeZa.Tools;
 using DradeZa.Util;
 using Mirilix.XFA;
 using Mirilix.XFA.Interfaces;

@@ -6,7 +6,6 @@ using DradeZa.JavaScript;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFTypes;
 using DradeZa.Util;
-using Mirilix.Registration;
 using Mirilix.XFA;
 using Mirilix.XFA.Common;
 using Mirilix.XFA.DOMForm;

@@ -856,7 +856,7 @@ namespace DradeZa.PDFGraphics.PathBuilder
         /// Pure stroke terminators and Noop report Winding, because they carry no fill rule of
         /// their own.
         /// </summary>
-        public PDFGraphicsTypes.PDFFillMode PDFFillMode
+        public DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFFillMode PDFFillMode
         {
             get
             {
@@ -870,13 +870,13 @@ namespace DradeZa.PDFGraphics.PathBuilder
                     case PDFPathTerminatorTypeEnu.FillStrokeWinding:
                     case PDFPathTerminatorTypeEnu.FillStrokeCloseWinding:
                     case PDFPathTerminatorTypeEnu.Noop:
-                        return PDFGraphicsTypes.PDFFillMode.Winding;
+                        return DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFFillMode.Winding;
                     case PDFPathTerminatorTypeEnu.FillAlternate:
                     case PDFPathTerminatorTypeEnu.FillStrokeAlternate:
                     case PDFPathTerminatorTypeEnu.FillStrokeCloseAlternate:
-                        return PDFGraphicsTypes.PDFFillMode.Alternate;
+                        return DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFFillMode.Alternate;
                     default:
-                        return PDFGraphicsTypes.PDFFillMode.Winding;
+                        return DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFFillMode.Winding;
                 }
             }
             // Only fill terminators are rewritten. Stroke and Noop terminators keep their value,
@@ -885,7 +885,7 @@ namespace DradeZa.PDFGraphics.PathBuilder
             {
                 switch (value)
                 {
-                    case PDFGraphicsTypes.PDFFillMode.Winding:
+                    case DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFFillMode.Winding:
                        switch (m_ePathTerminator)
                        {
                            case PDFPathTerminatorTypeEnu.FillAlternate: m_ePathTerminator = PDFPathTerminatorTypeEnu.FillWinding; break;
@@ -893,7 +893,7 @@ namespace DradeZa.PDFGraphics.PathBuilder
                            case PDFPathTerminatorTypeEnu.FillStrokeCloseAlternate: m_ePathTerminator = PDFPathTerminatorTypeEnu.FillStrokeCloseWinding; break;
                         }
                         break;
-                    case PDFGraphicsTypes.PDFFillMode.Alternate:
+                    case DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFFillMode.Alternate:
                         switch (m_ePathTerminator)
                         {
                             case PDFPathTerminatorTypeEnu.FillWinding: m_ePathTerminator = PDFPathTerminatorTypeEnu.FillAlternate; break;
@@ -909,9 +909,9 @@ namespace DradeZa.PDFGraphics.PathBuilder
         /// The fill mode is copied onto the graphics path only on request. Without it, the path
         /// keeps whatever mode CreateGraphicsPath gives it.
         /// </summary>
-        internal PDFGraphicsTypes.IPDFGraphicsPath CreatePDFGraphicsPath(APDFGraphics pPDFGraphics, bool pApplyWinding)
+        internal DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IPDFGraphicsPath CreatePDFGraphicsPath(APDFGraphics pPDFGraphics, bool pApplyWinding)
         {
-            PDFGraphicsTypes.IPDFGraphicsPath aPDFGraphicsPath = CreatePDFGraphicsPath(pPDFGraphics);
+            DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IPDFGraphicsPath aPDFGraphicsPath = CreatePDFGraphicsPath(pPDFGraphics);
             if (pApplyWinding)
             {
                 aPDFGraphicsPath.FillMode = PDFFillMode;
@@ -919,9 +919,9 @@ namespace DradeZa.PDFGraphics.PathBuilder
             return aPDFGraphicsPath;
         }
 
-        internal PDFGraphicsTypes.IPDFGraphicsPath CreatePDFGraphicsPath(APDFGraphics pPDFGraphics)
+        internal DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IPDFGraphicsPath CreatePDFGraphicsPath(APDFGraphics pPDFGraphics)
         {
-            PDFGraphicsTypes.IPDFGraphicsPath aPDFGraphicsPath = pPDFGraphics.CreateGraphicsPath();
+            DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IPDFGraphicsPath aPDFGraphicsPath = pPDFGraphics.CreateGraphicsPath();
             SaveToPDFGraphcisPath(aPDFGraphicsPath);
             return aPDFGraphicsPath;
         }
@@ -930,7 +930,7 @@ namespace DradeZa.PDFGraphics.PathBuilder
         /// Replays the elements onto the graphics path. aX and aY track the pen, and aBoundingX and
         /// aBoundingY track the start of the current subpath so a close can return to it.
         /// </summary>
-        public void SaveToPDFGraphcisPath(PDFGraphicsTypes.IPDFGraphicsPath pPDFGraphicsPath)
+        public void SaveToPDFGraphcisPath(DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IPDFGraphicsPath pPDFGraphicsPath)
         {
             float aX = 0;
             float aY = 0;
@@ -1350,7 +1350,7 @@ namespace DradeZa.PDFGraphics.PathBuilder
             }
 
             // The general path keeps a link back to this PDFPath.
-            PDFGraphicsTypes.IPDFGraphicsPath aPDFGraphicsPath = CreatePDFGraphicsPath(pPDFGraphics);
+            DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IPDFGraphicsPath aPDFGraphicsPath = CreatePDFGraphicsPath(pPDFGraphics);
             aPDFGraphicsPath.PDFPath = this;
 
             switch (m_ePathTerminator)
@@ -1382,34 +1382,34 @@ namespace DradeZa.PDFGraphics.PathBuilder
                     break;
 
                 case PDFPathTerminatorTypeEnu.FillWinding:
-                    aPDFGraphicsPath.FillMode = PDFGraphicsTypes.PDFFillMode.Winding;
+                    aPDFGraphicsPath.FillMode = DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFFillMode.Winding;
                     UpdateFillCommand(pCommand, aPDFGraphicsPath, false);
                     break;
 
                 case PDFPathTerminatorTypeEnu.FillAlternate:
-                    aPDFGraphicsPath.FillMode = PDFGraphicsTypes.PDFFillMode.Alternate;
+                    aPDFGraphicsPath.FillMode = DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFFillMode.Alternate;
                     UpdateFillCommand(pCommand, aPDFGraphicsPath, false);
                     break;
 
                 case PDFPathTerminatorTypeEnu.FillStrokeWinding:
-                    aPDFGraphicsPath.FillMode = PDFGraphicsTypes.PDFFillMode.Winding;
+                    aPDFGraphicsPath.FillMode = DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFFillMode.Winding;
                     UpdateFillCommand(pCommand, aPDFGraphicsPath, true);
                     break;
 
                 case PDFPathTerminatorTypeEnu.FillStrokeAlternate:
-                    aPDFGraphicsPath.FillMode = PDFGraphicsTypes.PDFFillMode.Alternate;
+                    aPDFGraphicsPath.FillMode = DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFFillMode.Alternate;
                     UpdateFillCommand(pCommand, aPDFGraphicsPath, true);
                     break;
 
                 case PDFPathTerminatorTypeEnu.FillStrokeCloseWinding:
                     aPDFGraphicsPath.CloseFigure();
-                    aPDFGraphicsPath.FillMode = PDFGraphicsTypes.PDFFillMode.Winding;
+                    aPDFGraphicsPath.FillMode = DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFFillMode.Winding;
                     UpdateFillCommand(pCommand, aPDFGraphicsPath, true);
                     break;
 
                 case PDFPathTerminatorTypeEnu.FillStrokeCloseAlternate:
                     aPDFGraphicsPath.CloseFigure();
-                    aPDFGraphicsPath.FillMode = PDFGraphicsTypes.PDFFillMode.Alternate;
+                    aPDFGraphicsPath.FillMode = DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFFillMode.Alternate;
                     UpdateFillCommand(pCommand, aPDFGraphicsPath, true);
                     break;
 
@@ -1452,7 +1452,7 @@ namespace DradeZa.PDFGraphics.PathBuilder
             return 0.001f;
         }
 
-        private void UpdateFillCommand(GCommand pCommand, PDFGraphicsTypes.IPDFGraphicsPath pGraphicsPath, bool pStroke)
+        private void UpdateFillCommand(GCommand pCommand, DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IPDFGraphicsPath pGraphicsPath, bool pStroke)
         {
             APattern aPattern = Pattern;
             if(aPattern != null)

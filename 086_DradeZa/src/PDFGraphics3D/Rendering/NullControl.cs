@@ -14,7 +14,7 @@ namespace DradeZa.PDFGraphics3D.Rendering
     {
         public NullControl() { }
 
-        public void ProcessLockedImagePreview(Action<PDFGraphicsTypes.IPDFBitmap> pImageProcessor)
+        public void ProcessLockedImagePreview(Action<DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IPDFBitmap> pImageProcessor)
         {
             
         }
@@ -29,7 +29,7 @@ namespace DradeZa.PDFGraphics3D.Rendering
             
         }
 
-        public PDFGraphicsTypes.IBBFont Font
+        public DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IBBFont Font
         {
             get { return null; }
         }

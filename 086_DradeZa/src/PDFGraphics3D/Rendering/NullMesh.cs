@@ -62,13 +62,13 @@ namespace DradeZa.PDFGraphics3D.Rendering
 		/// <summary>
 		/// Never hits; the distance is reported as float.MaxValue.
 		/// </summary>
-		public override bool Intersects(Core.BB3D.BBRay pRat, out double pDistance)
+		public override bool Intersects(Mirilix.Core.NORTEVEX.BBRay pRat, out double pDistance)
 		{			
 			pDistance = float.MaxValue;
 			return false;
 		}
 
-		public override void Draw(Core.BB3D.BBMatrix44 pPositionMatrix, List<Scene.Shader3D> pShaderlist, RenderState3D pRenderState)
+		public override void Draw(Mirilix.Core.NORTEVEX.BBMatrix44 pPositionMatrix, List<Scene.Shader3D> pShaderlist, RenderState3D pRenderState)
 		{
 		}
 

@@ -87,7 +87,7 @@ namespace DradeZa.PDFGraphics3D.Rendering
         /// <summary>
         /// There is no image, so callers must handle a null result.
         /// </summary>
-        public override PDFGraphicsTypes.IPDFBitmap ToImage(bool pFlipImage = false)
+        public override DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IPDFBitmap ToImage(bool pFlipImage = false)
         {
             return null;
         }

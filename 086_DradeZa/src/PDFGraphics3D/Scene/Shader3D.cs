@@ -18,7 +18,7 @@ namespace DradeZa.PDFGraphics3D.Scene
         public BB3D.BBMatrix44 TextureTransform = BB3D.BBMatrix44.Identity;
         public bool HasTransparency;
         public int Dimension;
-        public PDFGraphicsTypes.PDFImageFormat ImageFormat;
+        public DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFImageFormat ImageFormat;
 
         public TextureItem(Rendering.A3DTexture pTexture)
         {
@@ -405,7 +405,7 @@ namespace DradeZa.PDFGraphics3D.Scene
             }
         }
 
-        internal void AddTexture(int pIndex, Rendering.A3DTexture pTexture, bool pHasTransparency, BB3D.U3D.Blocks.U3DExtTypes.U3DTextureInformation pTextureInfo, PDFGraphicsTypes.PDFImageFormat originalFormat = PDFGraphicsTypes.PDFImageFormat.Jpeg)
+        internal void AddTexture(int pIndex, Rendering.A3DTexture pTexture, bool pHasTransparency, BB3D.U3D.Blocks.U3DExtTypes.U3DTextureInformation pTextureInfo, DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFImageFormat originalFormat = DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFImageFormat.Jpeg)
         {
             // A null texture adds nothing and leaves the list as it was, possibly null.
             if (pTexture != null)
@@ -817,7 +817,7 @@ namespace DradeZa.PDFGraphics3D.Scene
             oTextureResource.SetCompressionFormat(pTextureItem.ImageFormat.ToImageDecodeType());
 
             // Encodes whichever per-renderer texture the item yields first.
-            PDFGraphicsTypes.INativeBitmap oImage = pTextureItem.GetFirstTexture().ToImage();
+            DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.INativeBitmap oImage = pTextureItem.GetFirstTexture().ToImage();
             oImage.FlipVertical();
 
             byte[] pBuffer = null;

@@ -54,7 +54,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             return image;
         }
 
-        public override PDFGraphicsTypes.IRenderableBitmap Clone()
+        public override DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IRenderableBitmap Clone()
         {
             // The clone shares the cache state through the base copy constructor rather than
             // reloading the image.

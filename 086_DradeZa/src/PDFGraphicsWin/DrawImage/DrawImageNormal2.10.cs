@@ -25,7 +25,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 			// When the image carries its own soft mask, the mask from the graphics state is not
 			// applied here.
 			byte[] oSMaskData				= (m_eTransparencyFlags == MaskType.SMask) ? null : pPDFGraphics.SMaskData;
-			GraphicsUtil.BlendModeEnum	eBlendMode				= pPDFGraphics.BlendMode;
+			Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum	eBlendMode				= pPDFGraphics.BlendMode;
 			int iStride									= pPDFGraphics.BackgroundRectangle.Width;
 			int i_Index;
 
@@ -36,7 +36,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 			if(!pDimParams.IsNone || oSMaskData != null)
 				ePDFColorJANUS			= ColorType.Full;
 			else
-				if(iOpacity != 0xff || eBlendMode != GraphicsUtil.BlendModeEnum.Normal )
+				if(iOpacity != 0xff || eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal )
 					ePDFColorJANUS		= ColorType.Mid;
 
 			// Scales below 1 are treated as 1. Each footprint then spans at least one source pixel
@@ -218,7 +218,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 		{
 			byte bOpacity					= pPDFGraphics.FillOpacity;
 			byte[] oSMaskData				= (m_eTransparencyFlags == MaskType.SMask) ? null : pPDFGraphics.SMaskData;
-			GraphicsUtil.BlendModeEnum eBlendMode				= pPDFGraphics.BlendMode;
+			Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum eBlendMode				= pPDFGraphics.BlendMode;
 			int iStride								= pPDFGraphics.BackgroundRectangle.Width;
 			int i_Index;
 
@@ -228,7 +228,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 			if(oSMaskData != null)
 				ePDFColorJANUS			= ColorType.Full;
 			else
-				if(!(bOpacity == 0xff && eBlendMode== GraphicsUtil.BlendModeEnum.Normal && m_eTransparencyFlags == 0))
+				if(!(bOpacity == 0xff && eBlendMode== Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal && m_eTransparencyFlags == 0))
 					ePDFColorJANUS		= ColorType.Mid;
 
 			float fScaleX = (yScale >= 1.0f) ? yScale : 1.0f;
@@ -371,7 +371,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 		{
 			byte bOpacity					= pPDFGraphics.FillOpacity;
 			byte[] oSMaskData				= (m_eTransparencyFlags == MaskType.SMask) ? null : pPDFGraphics.SMaskData;
-			GraphicsUtil.BlendModeEnum	eBlendMode				= pPDFGraphics.BlendMode;
+			Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum	eBlendMode				= pPDFGraphics.BlendMode;
 			int iStride								= pPDFGraphics.BackgroundRectangle.Width;
 			int i_Index;
 
@@ -380,7 +380,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 			if(oSMaskData != null)
 				ePDFColorJANUS			= ColorType.Full;
 			else
-				if(!(bOpacity == 0xff && eBlendMode== GraphicsUtil.BlendModeEnum.Normal && m_eTransparencyFlags == 0))
+				if(!(bOpacity == 0xff && eBlendMode== Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal && m_eTransparencyFlags == 0))
 					ePDFColorJANUS		= ColorType.Mid;
 
 			float fScaleX = (yScale >= 1.0f) ? yScale : 1.0f;
@@ -546,7 +546,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 		{
 			int iOpacity					= pPDFGraphics.FillOpacity;
 			byte[] oSMaskData				= (m_eTransparencyFlags == MaskType.SMask) ? null : pPDFGraphics.SMaskData;
-			GraphicsUtil.BlendModeEnum	eBlendMode				= pPDFGraphics.BlendMode;
+			Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum	eBlendMode				= pPDFGraphics.BlendMode;
 			int iStride								= pPDFGraphics.BackgroundRectangle.Width;
 			int i_Index;
 
@@ -555,7 +555,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 			if(!pDimParams.IsNone || oSMaskData != null)
 				ePDFColorJANUS			= ColorType.Full;
 			else
-				if(iOpacity != 0xff || eBlendMode != GraphicsUtil.BlendModeEnum.Normal || m_eTransparencyFlags != 0)
+				if(iOpacity != 0xff || eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal || m_eTransparencyFlags != 0)
 					ePDFColorJANUS		= ColorType.Mid;
 
 			// Opacity is moved into the alpha byte once so each pixel can OR it in directly.
@@ -701,7 +701,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 		{
 			int iOpacity					= pPDFGraphics.FillOpacity;
 			byte[] oSMaskData				= (m_eTransparencyFlags == MaskType.SMask) ? null : pPDFGraphics.SMaskData;
-			GraphicsUtil.BlendModeEnum	eBlendMode				= pPDFGraphics.BlendMode;
+			Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum	eBlendMode				= pPDFGraphics.BlendMode;
 			int iStride								= pPDFGraphics.BackgroundRectangle.Width;
 			int i_Index;
 
@@ -710,7 +710,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 			if(!pDimParams.IsNone || oSMaskData != null)
 				ePDFColorJANUS			= ColorType.Full;
 			else
-				if(iOpacity != 0xff || eBlendMode != GraphicsUtil.BlendModeEnum.Normal)
+				if(iOpacity != 0xff || eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal)
 					ePDFColorJANUS		= ColorType.Mid;
 
 			float fScaleX = (yScale >= 1.0f) ? yScale : 1.0f;
@@ -872,7 +872,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 		{
 			byte bOpacity					= pPDFGraphics.FillOpacity;
 			byte[] oSMaskData				= (m_eTransparencyFlags == MaskType.SMask) ? null : pPDFGraphics.SMaskData;
-			GraphicsUtil.BlendModeEnum eBlendMode				= pPDFGraphics.BlendMode;
+			Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum eBlendMode				= pPDFGraphics.BlendMode;
 			int iStride								= pPDFGraphics.BackgroundRectangle.Width;
 			int i_Index;
 
@@ -881,7 +881,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 			if(oSMaskData != null)
 				ePDFColorJANUS			= ColorType.Full;
 			else
-				if(!(bOpacity == 0xff && eBlendMode== GraphicsUtil.BlendModeEnum.Normal && m_eTransparencyFlags == 0))
+				if(!(bOpacity == 0xff && eBlendMode== Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal && m_eTransparencyFlags == 0))
 					ePDFColorJANUS		= ColorType.Mid;
 
 			float fScaleX = (yScale >= 1.0f) ? yScale : 1.0f;

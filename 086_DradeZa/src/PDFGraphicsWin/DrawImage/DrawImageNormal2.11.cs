@@ -13,13 +13,13 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
         /// backwards, so the image comes out mirrored left to right. Rows are walked forward from
         /// offsetY.
         /// </summary>
-        protected unsafe void Loop180Flip_8Bit_HBC(APDFGraphics pPDFGraphics, Core.Graphics.BBRectangle pBmpRect, BitmapData bmpData, int stride, DimParams pDimParams, float xScale, float yScale, int offsetX, int offsetY, int width, int height)
+        protected unsafe void Loop180Flip_8Bit_HBC(APDFGraphics pPDFGraphics, Mirilix.Core.Graphics.BBRectangle pBmpRect, BitmapData bmpData, int stride, DimParams pDimParams, float xScale, float yScale, int offsetX, int offsetY, int width, int height)
         {
             byte btAlpha = pPDFGraphics.FillOpacity;
             // A null mask means the per-pixel soft mask is not applied. When the image carries its
             // own soft mask (MaskType.SMask), the mask held by the graphics state is ignored here.
             byte[] SMask = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum nBlendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum nBlendMode = pPDFGraphics.BlendMode;
             int nAlphaStride = pPDFGraphics.BackgroundRectangle.Width;
             int nAlphaIndex;
 
@@ -28,7 +28,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             ColorType nColorType = ColorType.Simple;
             if (SMask != null)
                 nColorType = ColorType.Full;
-            else if (btAlpha != 255 || nBlendMode != GraphicsUtil.BlendModeEnum.Normal || m_eTransparencyFlags != MaskType.None)
+            else if (btAlpha != 255 || nBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal || m_eTransparencyFlags != MaskType.None)
                 nColorType = ColorType.Mid;
 
             // Each destination pixel covers at least one whole source pixel. When enlarging (scale
@@ -246,11 +246,11 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
         /// Draws 24-bit source pixels (3 bytes per pixel, stored as blue, green, red) with the same
         /// mirrored column order as the 8-bit version. Output alpha is the fill opacity.
         /// </summary>
-        protected unsafe void Loop180Flip_24Bit_HBC(APDFGraphics pPDFGraphics, Core.Graphics.BBRectangle pBmpRect, BitmapData bmpData, int stride, DimParams pDimParams, float xScale, float yScale, int offsetX, int offsetY, int width, int height)
+        protected unsafe void Loop180Flip_24Bit_HBC(APDFGraphics pPDFGraphics, Mirilix.Core.Graphics.BBRectangle pBmpRect, BitmapData bmpData, int stride, DimParams pDimParams, float xScale, float yScale, int offsetX, int offsetY, int width, int height)
         {
             int nAlpha = pPDFGraphics.FillOpacity;
             byte[] SMask = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum nBlendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum nBlendMode = pPDFGraphics.BlendMode;
             int nAlphaStride = pPDFGraphics.BackgroundRectangle.Width;
             int nAlphaIndex;
 
@@ -259,7 +259,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             // because no palette has dimming applied in advance here.
             if (!pDimParams.IsNone || SMask != null)
                 nColorType = ColorType.Full;
-            else if (nAlpha != 255 || nBlendMode != GraphicsUtil.BlendModeEnum.Normal || m_eTransparencyFlags != MaskType.None)
+            else if (nAlpha != 255 || nBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal || m_eTransparencyFlags != MaskType.None)
                 nColorType = ColorType.Mid;
 
             // Fill opacity is moved into the alpha byte once, so it can be ORed into every output
@@ -440,11 +440,11 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
         /// combined with the fill opacity. Destination columns are mirrored as in the other
         /// versions.
         /// </summary>
-        protected unsafe void Loop180Flip_32Bit_HBC(APDFGraphics pPDFGraphics, Core.Graphics.BBRectangle pBmpRect, BitmapData bmpData, int stride, DimParams pDimParams, float xScale, float yScale, int offsetX, int offsetY, int width, int height)
+        protected unsafe void Loop180Flip_32Bit_HBC(APDFGraphics pPDFGraphics, Mirilix.Core.Graphics.BBRectangle pBmpRect, BitmapData bmpData, int stride, DimParams pDimParams, float xScale, float yScale, int offsetX, int offsetY, int width, int height)
         {
             int nAlpha = pPDFGraphics.FillOpacity;
             byte[] SMask = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum nBlendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum nBlendMode = pPDFGraphics.BlendMode;
             int nAlphaStride = pPDFGraphics.BackgroundRectangle.Width;
             int nAlphaIndex;
 
@@ -453,7 +453,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             // per pixel below.
             if (!pDimParams.IsNone || SMask != null)
                 nColorType = ColorType.Full;
-            else if (nAlpha != 255 || nBlendMode != GraphicsUtil.BlendModeEnum.Normal)
+            else if (nAlpha != 255 || nBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal)
                 nColorType = ColorType.Mid;
 
             float destH = yScale >= 1 ? yScale : 1; // Invert said height
@@ -648,18 +648,18 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 
 
         // Flip 270
-        protected unsafe void Loop270_1Bit_HBC(APDFGraphics pPDFGraphics, Core.Graphics.BBRectangle pBmpRect, BitmapData bmpData, int stride, DimParams pDimParams, float xScale, float yScale, int offsetX, int offsetY, int width, int height)
+        protected unsafe void Loop270_1Bit_HBC(APDFGraphics pPDFGraphics, Mirilix.Core.Graphics.BBRectangle pBmpRect, BitmapData bmpData, int stride, DimParams pDimParams, float xScale, float yScale, int offsetX, int offsetY, int width, int height)
         {
             byte btAlpha = pPDFGraphics.FillOpacity;
             byte[] SMask = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum nBlendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum nBlendMode = pPDFGraphics.BlendMode;
             int nAlphaStride = pPDFGraphics.BackgroundRectangle.Width;
             int nAlphaIndex;
 
             ColorType nColorType = ColorType.Simple;
             if (SMask != null)
                 nColorType = ColorType.Full;
-            else if (btAlpha != 255 || nBlendMode != GraphicsUtil.BlendModeEnum.Normal || m_eTransparencyFlags != MaskType.None)
+            else if (btAlpha != 255 || nBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal || m_eTransparencyFlags != MaskType.None)
                 nColorType = ColorType.Mid;
 
             float destH = yScale >= 1 ? yScale : 1;  // Invert said height
@@ -846,18 +846,18 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
         /// per destination column, and destination rows are filled bottom up as the source column
         /// advances.
         /// </summary>
-        protected unsafe void Loop270_8Bit_HBC(APDFGraphics pPDFGraphics, Core.Graphics.BBRectangle pBmpRect, BitmapData bmpData, int stride, DimParams pDimParams, float xScale, float yScale, int offsetX, int offsetY, int width, int height)
+        protected unsafe void Loop270_8Bit_HBC(APDFGraphics pPDFGraphics, Mirilix.Core.Graphics.BBRectangle pBmpRect, BitmapData bmpData, int stride, DimParams pDimParams, float xScale, float yScale, int offsetX, int offsetY, int width, int height)
         {
             byte btAlpha = pPDFGraphics.FillOpacity;
             byte[] SMask = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum nBlendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum nBlendMode = pPDFGraphics.BlendMode;
             int nAlphaStride = pPDFGraphics.BackgroundRectangle.Width;
             int nAlphaIndex;
 
             ColorType nColorType = ColorType.Simple;
             if (SMask != null)
                 nColorType = ColorType.Full;
-            else if (btAlpha != 255 || nBlendMode != GraphicsUtil.BlendModeEnum.Normal || m_eTransparencyFlags != MaskType.None)
+            else if (btAlpha != 255 || nBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal || m_eTransparencyFlags != MaskType.None)
                 nColorType = ColorType.Mid;
 
             // The span is at least one source pixel on each axis. fScale then turns weighted sums
@@ -1050,11 +1050,11 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
         /// Draws the 24-bit source (blue, green, red) turned a quarter turn. The fill opacity
         /// becomes the output alpha.
         /// </summary>
-        protected unsafe void Loop270_24Bit_HBC(APDFGraphics pPDFGraphics, Core.Graphics.BBRectangle pBmpRect, BitmapData bmpData, int stride, DimParams pDimParams, float xScale, float yScale, int offsetX, int offsetY, int width, int height)
+        protected unsafe void Loop270_24Bit_HBC(APDFGraphics pPDFGraphics, Mirilix.Core.Graphics.BBRectangle pBmpRect, BitmapData bmpData, int stride, DimParams pDimParams, float xScale, float yScale, int offsetX, int offsetY, int width, int height)
         {
             int nAlpha = pPDFGraphics.FillOpacity;
             byte[] SMask = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum nBlendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum nBlendMode = pPDFGraphics.BlendMode;
             int nAlphaStride = pPDFGraphics.BackgroundRectangle.Width;
             int nAlphaIndex;
 
@@ -1063,7 +1063,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             // ProcessColor.
             if (!pDimParams.IsNone || SMask != null)
                 nColorType = ColorType.Full;
-            else if (nAlpha != 255 || nBlendMode != GraphicsUtil.BlendModeEnum.Normal || m_eTransparencyFlags != MaskType.None)
+            else if (nAlpha != 255 || nBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal || m_eTransparencyFlags != MaskType.None)
                 nColorType = ColorType.Mid;
 
             // Opacity moved into the alpha byte once. Example: 128 becomes 0x80000000.

@@ -32,7 +32,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             var colorType = ColorType.Simple;
             if (!pDimParams.IsNone || mask_data != null)
                 colorType = ColorType.Full;
-            else if (m != 255 || blendMode != GraphicsUtil.BlendModeEnum.Normal)
+            else if (m != 255 || blendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal)
                 colorType = ColorType.Mid;
 
             // Scales below 1 are clamped to 1, so a block always spans at least one source pixel
@@ -220,7 +220,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             // colour is composited rather than stored directly.
             if (mask_data != null)
                 colorType = ColorType.Full;
-            else if (m != 255 || blendMode != GraphicsUtil.BlendModeEnum.Normal || m_eTransparencyFlags != MaskType.None)
+            else if (m != 255 || blendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal || m_eTransparencyFlags != MaskType.None)
                 colorType = ColorType.Mid;
 
             var y = yScale >= 1.0f ? yScale : 1.0f;
@@ -350,7 +350,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 
             if (mask_data != null)
                 colorType = ColorType.Full;
-            else if (m != 255 || blendMode != GraphicsUtil.BlendModeEnum.Normal || m_eTransparencyFlags != MaskType.None)
+            else if (m != 255 || blendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal || m_eTransparencyFlags != MaskType.None)
                 colorType = ColorType.Mid;
 
             var y = yScale >= 1.0f ? yScale : 1.0f;
@@ -508,7 +508,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 
             if (!pDimParams.IsNone || mask_data != null)
                 colorType = ColorType.Full;
-            else if (m != 255 || blendMode != GraphicsUtil.BlendModeEnum.Normal || m_eTransparencyFlags != MaskType.None)
+            else if (m != 255 || blendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal || m_eTransparencyFlags != MaskType.None)
                 colorType = ColorType.Mid;
 
             // The shift must come after the colour-type test, which compares the plain opacity
@@ -646,7 +646,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             // blending here.
             if (!pDimParams.IsNone || mask_data != null)
                 colorType = ColorType.Full;
-            else if (m != 255 || blendMode != GraphicsUtil.BlendModeEnum.Normal)
+            else if (m != 255 || blendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal)
                 colorType = ColorType.Mid;
 
             var y = yScale >= 1.0f ? yScale : 1.0f;

@@ -94,7 +94,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             // When the transparency flag is SMask, the shared soft-mask bytes are not applied
             // here.
             byte[] baMask = (m_eTransparencyFlags == MaskType.SMask) ? null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum eBlendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum eBlendMode = pPDFGraphics.BlendMode;
             int iMaskStride = pPDFGraphics.BackgroundRectangle.Width;
             int iMaskOffset;
             ColorType eColor = ColorType.Simple;
@@ -104,7 +104,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             // byte and dimming.
             if (baMask != null)
                 eColor = ColorType.Full;
-            else if (iAlpha != 255 || eBlendMode != GraphicsUtil.BlendModeEnum.None || m_eTransparencyFlags != MaskType.None)
+            else if (iAlpha != 255 || eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.None || m_eTransparencyFlags != MaskType.None)
                 eColor = ColorType.Mid;
 
             float xPhase, yPhase;
@@ -224,14 +224,14 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
         {
             byte iAlpha = pPDFGraphics.FillOpacity;
             byte[] baMask = (m_eTransparencyFlags == MaskType.SMask) ? null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum eBlendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum eBlendMode = pPDFGraphics.BlendMode;
             int iMaskStride = pPDFGraphics.BackgroundRectangle.Width;
             int iMaskOffset;
             ColorType eColor = ColorType.Simple;
 
             if (baMask != null)
                 eColor = ColorType.Full;
-            else if (iAlpha != 255 || eBlendMode != GraphicsUtil.BlendModeEnum.None || m_eTransparencyFlags != MaskType.None)
+            else if (iAlpha != 255 || eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.None || m_eTransparencyFlags != MaskType.None)
                 eColor = ColorType.Mid;
 
             // The dim parameters go into the temporary palette, which is why the Full case below
@@ -354,7 +354,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
         {
             int iAlpha = pPDFGraphics.FillOpacity;
             byte[] baMask = (m_eTransparencyFlags == MaskType.SMask) ? null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum eBlendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum eBlendMode = pPDFGraphics.BlendMode;
             int iMaskStride = pPDFGraphics.BackgroundRectangle.Width;
             int iMaskOffset = 0;
             ColorType eColor = ColorType.Simple;
@@ -363,7 +363,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             // comes straight from the data.
             if (!pDimParams.IsNone || baMask != null)
                 eColor = ColorType.Full;
-            else if (iAlpha != 255 || eBlendMode != GraphicsUtil.BlendModeEnum.None || m_eTransparencyFlags != MaskType.None)
+            else if (iAlpha != 255 || eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.None || m_eTransparencyFlags != MaskType.None)
                 eColor = ColorType.Mid;
 
             // Opacity is moved into the alpha byte once, so it can be ORed onto each interpolated
@@ -476,7 +476,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
         {
             int iAlpha = pPDFGraphics.FillOpacity;
             byte[] baMask = (m_eTransparencyFlags == MaskType.SMask) ? null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum eBlendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum eBlendMode = pPDFGraphics.BlendMode;
             int iMaskStride = pPDFGraphics.BackgroundRectangle.Width;
             int iMaskOffset;
             ColorType eColor = ColorType.Simple;
@@ -485,7 +485,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             // still composited through the Simple case below.
             if (!pDimParams.IsNone || baMask != null)
                 eColor = ColorType.Full;
-            else if (iAlpha != 255 || eBlendMode != GraphicsUtil.BlendModeEnum.None)
+            else if (iAlpha != 255 || eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.None)
                 eColor = ColorType.Mid;
 
             // Opacity is held as value << 8, which lines it up with the 0xFF00-masked alpha sum.
@@ -621,14 +621,14 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
         {
             byte iAlpha = pPDFGraphics.FillOpacity;
             byte[] baMask = (m_eTransparencyFlags == MaskType.SMask) ? null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum eBlendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum eBlendMode = pPDFGraphics.BlendMode;
             int iMaskStride = pPDFGraphics.BackgroundRectangle.Width;
             int iMaskOffset;
             ColorType eColor = ColorType.Simple;
 
             if (baMask != null)
                 eColor = ColorType.Full;
-            else if (iAlpha != 255 || eBlendMode != GraphicsUtil.BlendModeEnum.None || m_eTransparencyFlags != MaskType.None)
+            else if (iAlpha != 255 || eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.None || m_eTransparencyFlags != MaskType.None)
                 eColor = ColorType.Mid;
 
             int[] xIndexOffsets = new int[width];
@@ -735,14 +735,14 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
         {
             byte iAlpha = pPDFGraphics.FillOpacity;
             byte[] baMask = (m_eTransparencyFlags == MaskType.SMask) ? null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum eBlendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum eBlendMode = pPDFGraphics.BlendMode;
             int iMaskStride = pPDFGraphics.BackgroundRectangle.Width;
             int iMaskOffset;
             ColorType eColor = ColorType.Simple;
 
             if (baMask != null)
                 eColor = ColorType.Full;
-            else if (iAlpha != 255 || eBlendMode != GraphicsUtil.BlendModeEnum.None || m_eTransparencyFlags != MaskType.None)
+            else if (iAlpha != 255 || eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.None || m_eTransparencyFlags != MaskType.None)
                 eColor = ColorType.Mid;
 
             int[] temppalette = BuildTempPalette(iAlpha, pDimParams);
@@ -854,14 +854,14 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
         {
             int iAlpha = pPDFGraphics.FillOpacity;
             byte[] baMask = (m_eTransparencyFlags == MaskType.SMask) ? null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum eBlendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum eBlendMode = pPDFGraphics.BlendMode;
             int iMaskStride = pPDFGraphics.BackgroundRectangle.Width;
             int iMaskOffset;
             ColorType eColor = ColorType.Simple;
 
             if (!pDimParams.IsNone || baMask != null)
                 eColor = ColorType.Full;
-            else if (iAlpha != 255 || eBlendMode != GraphicsUtil.BlendModeEnum.None || m_eTransparencyFlags != MaskType.None)
+            else if (iAlpha != 255 || eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.None || m_eTransparencyFlags != MaskType.None)
                 eColor = ColorType.Mid;
 
             // Opacity is placed in the alpha byte for the Mid and Full cases.

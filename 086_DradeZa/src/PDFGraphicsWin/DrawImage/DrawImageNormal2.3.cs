@@ -45,7 +45,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             int lFillOpacity = pPDFGraphics.FillOpacity;
             byte[] tempSMaskData = m_eTransparencyFlags == MaskType.SMask ?
                 null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum eBlendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum eBlendMode = pPDFGraphics.BlendMode;
             Int32 ltempBackWidth = pPDFGraphics.BackgroundRectangle.Width;
             Int32 lOffTmpBack;
 
@@ -54,7 +54,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             {
                 eColorType = ColorType.Full;
             }
-            else if (lFillOpacity != 255 || eBlendMode != GraphicsUtil.BlendModeEnum.Normal)
+            else if (lFillOpacity != 255 || eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal)
             {
                 eColorType = ColorType.Mid;
             }
@@ -242,7 +242,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             byte lFillOpacity = pPDFGraphics.FillOpacity;
             byte[] tempSMaskData = m_eTransparencyFlags == MaskType.SMask ?
                 null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum eBlendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum eBlendMode = pPDFGraphics.BlendMode;
             Int32 ltempBackWidth = pPDFGraphics.BackgroundRectangle.Width;
             Int32 lOffTmpBack;
 
@@ -252,7 +252,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             {
                 eColorType = ColorType.Full;
             }
-            else if (lFillOpacity != 255 || eBlendMode != GraphicsUtil.BlendModeEnum.Normal ||
+            else if (lFillOpacity != 255 || eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal ||
                 m_eTransparencyFlags != MaskType.None)
             {
                 eColorType = ColorType.Mid;
@@ -369,7 +369,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             byte lFillOpacity = pPDFGraphics.FillOpacity;
             byte[] tempSMaskData = m_eTransparencyFlags == MaskType.SMask ?
                 null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum eBlendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum eBlendMode = pPDFGraphics.BlendMode;
             Int32 ltempBackWidth = pPDFGraphics.BackgroundRectangle.Width;
             Int32 lOffTmpBack;
 
@@ -378,7 +378,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             {
                 eColorType = ColorType.Full;
             }
-            else if (lFillOpacity != 255 || eBlendMode != GraphicsUtil.BlendModeEnum.Normal ||
+            else if (lFillOpacity != 255 || eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal ||
                 m_eTransparencyFlags != MaskType.None)
             {
                 eColorType = ColorType.Mid;
@@ -513,7 +513,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             int lFillOpacity = pPDFGraphics.FillOpacity;
             byte[] tempSMaskData = m_eTransparencyFlags == MaskType.SMask ?
                 null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum eBlendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum eBlendMode = pPDFGraphics.BlendMode;
             Int32 ltempBackWidth = pPDFGraphics.BackgroundRectangle.Width;
             Int32 lOffTmpBack;
 
@@ -522,7 +522,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             {
                 eColorType = ColorType.Full;
             }
-            else if (lFillOpacity != 255 || eBlendMode != GraphicsUtil.BlendModeEnum.Normal ||
+            else if (lFillOpacity != 255 || eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal ||
                 m_eTransparencyFlags != MaskType.None)
             {
                 eColorType = ColorType.Mid;
@@ -642,7 +642,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             int lFillOpacity = pPDFGraphics.FillOpacity;
             byte[] tempSMaskData = m_eTransparencyFlags == MaskType.SMask ?
                 null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum eBlendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum eBlendMode = pPDFGraphics.BlendMode;
             Int32 ltempBackWidth = pPDFGraphics.BackgroundRectangle.Width;
             Int32 lOffTmpBack;
 
@@ -651,7 +651,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             {
                 eColorType = ColorType.Full;
             }
-            else if (lFillOpacity != 255 || eBlendMode != GraphicsUtil.BlendModeEnum.Normal)
+            else if (lFillOpacity != 255 || eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal)
             {
                 eColorType = ColorType.Mid;
             }
@@ -811,7 +811,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             byte lFillOpacity = pPDFGraphics.FillOpacity;
             byte[] tempSMaskData = m_eTransparencyFlags == MaskType.SMask ?
                 null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum eBlendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum eBlendMode = pPDFGraphics.BlendMode;
             Int32 ltempBackWidth = pPDFGraphics.BackgroundRectangle.Width;
             Int32 lOffTmpBack;
 
@@ -820,7 +820,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             {
                 eColorType = ColorType.Full;
             }
-            else if (lFillOpacity != 255 || eBlendMode != GraphicsUtil.BlendModeEnum.Normal ||
+            else if (lFillOpacity != 255 || eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal ||
                 m_eTransparencyFlags != MaskType.None)
             {
                 eColorType = ColorType.Mid;
@@ -934,7 +934,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             byte lFillOpacity = pPDFGraphics.FillOpacity;
             byte[] tempSMaskData = m_eTransparencyFlags == MaskType.SMask ?
                 null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum eBlendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum eBlendMode = pPDFGraphics.BlendMode;
             Int32 ltempBackWidth = pPDFGraphics.BackgroundRectangle.Width;
             Int32 lOffTmpBack;
 
@@ -943,7 +943,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             {
                 eColorType = ColorType.Full;
             }
-            else if (lFillOpacity != 255 || eBlendMode != GraphicsUtil.BlendModeEnum.Normal ||
+            else if (lFillOpacity != 255 || eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal ||
                 m_eTransparencyFlags != MaskType.None)
             {
                 eColorType = ColorType.Mid;
@@ -1066,7 +1066,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             int lFillOpacity = pPDFGraphics.FillOpacity;
             byte[] tempSMaskData = m_eTransparencyFlags == MaskType.SMask ?
                 null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum eBlendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum eBlendMode = pPDFGraphics.BlendMode;
             Int32 ltempBackWidth = pPDFGraphics.BackgroundRectangle.Width;
             Int32 lOffTmpBack;
 
@@ -1075,7 +1075,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             {
                 eColorType = ColorType.Full;
             }
-            else if (lFillOpacity != 255 || eBlendMode != GraphicsUtil.BlendModeEnum.Normal ||
+            else if (lFillOpacity != 255 || eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal ||
                 m_eTransparencyFlags != MaskType.None)
             {
                 eColorType = ColorType.Mid;

@@ -4,7 +4,7 @@ using Mirilix.Core.Graphics;
 using DradeZa.PDFGraphics;
 using DradeZa.PDFGraphics.Rendering;
 
-using static Mirilix.Core.Utilities.GraphicsUtil;
+using Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace DradeZa.PDFGraphicsWin.DrawImage
 {

@@ -15,7 +15,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             // A soft mask from the graphics state is not used when the image carries its own soft
             // mask.
             byte[] SMaskData = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData; // Ignore if image is using GSMask
-            GraphicsUtil.BlendModeEnum BlendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum BlendMode = pPDFGraphics.BlendMode;
             int PixelsPerRow = pPDFGraphics.BackgroundRectangle.Width;
 
             int ScanIndex;
@@ -28,7 +28,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             {
                 Type = ColorType.Full; // We have a DimParams or SMask we'll need to handle this specially.
             }
-            else if (x40 != 255 || BlendMode != GraphicsUtil.BlendModeEnum.Normal)
+            else if (x40 != 255 || BlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal)
             {
                 Type = ColorType.Mid; // We need to do extra work to blend with the background we have, but we don't need the extra work of DimParams or SMask.
             }
@@ -196,7 +196,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
         {
             byte x40 = pPDFGraphics.FillOpacity;
             byte[] SMaskData = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData; // Ignore if image is using GSMask
-            GraphicsUtil.BlendModeEnum BlendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum BlendMode = pPDFGraphics.BlendMode;
             int PixelsPerRow = pPDFGraphics.BackgroundRectangle.Width;
 
             int ScanIndex;
@@ -208,7 +208,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             {
                 Type = ColorType.Full; // We have a DimParams or SMask we'll need to handle this specially.
             }
-            else if (x40 != 255 || BlendMode != GraphicsUtil.BlendModeEnum.Normal || m_eTransparencyFlags != MaskType.None)
+            else if (x40 != 255 || BlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal || m_eTransparencyFlags != MaskType.None)
             {
                 Type = ColorType.Mid; // We need to do extra work to blend with the background we have, but we don't need the extra work of DimParams or SMask.
             }
@@ -318,7 +318,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
         {
             byte x40 = pPDFGraphics.FillOpacity;
             byte[] SMaskData = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData; // Ignore if image is using GSMask
-            GraphicsUtil.BlendModeEnum BlendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum BlendMode = pPDFGraphics.BlendMode;
             int PixelsPerRow = pPDFGraphics.BackgroundRectangle.Width;
             int ScanIndex;
 
@@ -327,7 +327,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             {
                 Type = ColorType.Full; // We have a DimParams or SMask we'll need to handle this specially.
             }
-            else if (x40 != 255 || BlendMode != GraphicsUtil.BlendModeEnum.Normal || m_eTransparencyFlags != MaskType.None)
+            else if (x40 != 255 || BlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal || m_eTransparencyFlags != MaskType.None)
             {
                 Type = ColorType.Mid; // We need to do extra work to blend with the background we have, but we don't need the extra work of DimParams or SMask.
             }
@@ -447,7 +447,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
         {
             int x40 = pPDFGraphics.FillOpacity;
             byte[] SMaskData = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData; // Ignore if image is using GSMask
-            GraphicsUtil.BlendModeEnum BlendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum BlendMode = pPDFGraphics.BlendMode;
             int PixelsPerRow = pPDFGraphics.BackgroundRectangle.Width;
             int ScanIndex;
 
@@ -456,7 +456,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             {
                 Type = ColorType.Full; // We have a DimParams or SMask we'll need to handle this specially.
             }
-            else if (x40 != 255 || BlendMode != GraphicsUtil.BlendModeEnum.Normal || m_eTransparencyFlags != MaskType.None)
+            else if (x40 != 255 || BlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal || m_eTransparencyFlags != MaskType.None)
             {
                 Type = ColorType.Mid; // We need to do extra work to blend with the background we have, but we don't need the extra work of DimParams or SMask.
             }
@@ -560,7 +560,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
         {
             int x40 = pPDFGraphics.FillOpacity;
             byte[] SMaskData = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData; // Ignore if image is using GSMask
-            GraphicsUtil.BlendModeEnum BlendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum BlendMode = pPDFGraphics.BlendMode;
             int PixelsPerRow = pPDFGraphics.BackgroundRectangle.Width;
             int ScanIndex;
 
@@ -569,7 +569,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             {
                 Type = ColorType.Full; // We have a DimParams or SMask we'll need to handle this specially.
             }
-            else if (x40 != 255 || BlendMode != GraphicsUtil.BlendModeEnum.Normal)
+            else if (x40 != 255 || BlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal)
             {
                 Type = ColorType.Mid; // We need to do extra work to blend with the background we have, but we don't need the extra work of DimParams or SMask.
             }
@@ -700,7 +700,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
         {
             byte x40 = pPDFGraphics.FillOpacity;
             byte[] SMaskData = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData; // Ignore if image is using GSMask
-            GraphicsUtil.BlendModeEnum BlendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum BlendMode = pPDFGraphics.BlendMode;
             int PixelsPerRow = pPDFGraphics.BackgroundRectangle.Width;
 
             int ScanIndex;
@@ -710,7 +710,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             {
                 Type = ColorType.Full; // We have a DimParams or SMask we'll need to handle this specially.
             }
-            else if (x40 != 255 || BlendMode != GraphicsUtil.BlendModeEnum.Normal || m_eTransparencyFlags != MaskType.None)
+            else if (x40 != 255 || BlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal || m_eTransparencyFlags != MaskType.None)
             {
                 Type = ColorType.Mid; // We need to do extra work to blend with the background we have, but we don't need the extra work of DimParams or SMask.
             }
@@ -812,7 +812,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
         {
             byte x40 = pPDFGraphics.FillOpacity;
             byte[] SMaskData = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData; // Ignore if image is using GSMask
-            GraphicsUtil.BlendModeEnum BlendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum BlendMode = pPDFGraphics.BlendMode;
             int PixelsPerRow = pPDFGraphics.BackgroundRectangle.Width;
             int ScanIndex;
 
@@ -821,7 +821,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             {
                 Type = ColorType.Full; // We have a DimParams or SMask we'll need to handle this specially.
             }
-            else if (x40 != 255 || BlendMode != GraphicsUtil.BlendModeEnum.Normal || m_eTransparencyFlags != MaskType.None)
+            else if (x40 != 255 || BlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal || m_eTransparencyFlags != MaskType.None)
             {
                 Type = ColorType.Mid; // We need to do extra work to blend with the background we have, but we don't need the extra work of DimParams or SMask.
             }
@@ -925,7 +925,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
         {
             int x40 = pPDFGraphics.FillOpacity;
             byte[] SMaskData = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData; // Ignore if image is using GSMask
-            GraphicsUtil.BlendModeEnum BlendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum BlendMode = pPDFGraphics.BlendMode;
             int PixelsPerRow = pPDFGraphics.BackgroundRectangle.Width;
             int ScanIndex;
 
@@ -934,7 +934,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             {
                 Type = ColorType.Full; // We have a DimParams or SMask we'll need to handle this specially.
             }
-            else if (x40 != 255 || BlendMode != GraphicsUtil.BlendModeEnum.Normal || m_eTransparencyFlags != MaskType.None)
+            else if (x40 != 255 || BlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal || m_eTransparencyFlags != MaskType.None)
             {
                 Type = ColorType.Mid; // We need to do extra work to blend with the background we have, but we don't need the extra work of DimParams or SMask.
             }

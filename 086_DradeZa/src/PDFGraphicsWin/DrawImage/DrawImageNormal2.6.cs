@@ -2,6 +2,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 {
     using PDFGraphics;
     using PDFGraphics.Rendering;
+    using Mirilix.Core.Graphics;
     using System.Drawing.Imaging;
     using Util;
 

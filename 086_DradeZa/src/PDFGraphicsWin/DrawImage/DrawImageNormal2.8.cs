@@ -34,7 +34,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             // The graphics-state soft mask is read only when the image is not itself flagged as an
             // SMask. Otherwise this stays null and the Full path uses 255 for every pixel.
             byte[] SMaskData = (int)this.m_eTransparencyFlags == (int)MaskType.SMask ? (byte[])null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
             // Background width is the row pitch of the soft-mask buffer. A pixel's mask byte is at
             // (row * width + column) in background coordinates.
             int num1 = pPDFGraphics.BackgroundRectangle.Width;
@@ -45,7 +45,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             // overload.
             if (!flag || SMaskData != null)
                 colorType = ColorType.Full;
-            else if ((int)pPDFGraphics.FillOpacity != (int)byte.MaxValue || blendMode != GraphicsUtil.BlendModeEnum.Normal || (int)this.m_eTransparencyFlags != 0)
+            else if ((int)pPDFGraphics.FillOpacity != (int)byte.MaxValue || blendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal || (int)this.m_eTransparencyFlags != 0)
                 colorType = ColorType.Mid;
             // num3 and num5 are how many source pixels one output pixel covers vertically and
             // horizontally. They are clamped to at least 1 so that when enlarging, each output
@@ -188,14 +188,14 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             // 0 draws nothing, and 255 lets the source alpha through unchanged.
             int fillOpacity = (int)pPDFGraphics.FillOpacity;
             byte[] SMaskData = (int)this.m_eTransparencyFlags == (int)MaskType.SMask ? (byte[])null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
             int num1 = pPDFGraphics.BackgroundRectangle.Width;
             ColorType colorType = ColorType.Simple;
             // Unlike the 24-bit path, m_eTransparencyFlags does not push this path to Mid, because
             // the source carries its own alpha.
             if (!pDimParams.IsNone || SMaskData != null)
                 colorType = ColorType.Full;
-            else if (fillOpacity != (int)byte.MaxValue || blendMode != GraphicsUtil.BlendModeEnum.Normal)
+            else if (fillOpacity != (int)byte.MaxValue || blendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal)
                 colorType = ColorType.Mid;
             float num2 = yScale;
             float num3 = num2 >= 1.0 ? num2 : 1f;
@@ -338,12 +338,12 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
         {
             byte fillOpacity = pPDFGraphics.FillOpacity;
             byte[] SMaskData = (int)this.m_eTransparencyFlags == (int)MaskType.SMask ? (byte[])null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
             int num1 = pPDFGraphics.BackgroundRectangle.Width;
             ColorType colorType = ColorType.Simple;
             if (SMaskData != null)
                 colorType = ColorType.Full;
-            else if ((int)fillOpacity != (int)byte.MaxValue || blendMode != GraphicsUtil.BlendModeEnum.Normal || (int)this.m_eTransparencyFlags != 0)
+            else if ((int)fillOpacity != (int)byte.MaxValue || blendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal || (int)this.m_eTransparencyFlags != 0)
                 colorType = ColorType.Mid;
             float num2 = yScale;
             float num3 = num2 >= 1.0 ? num2 : 1f;
@@ -454,12 +454,12 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
         {
             byte fillOpacity = pPDFGraphics.FillOpacity;
             byte[] SMaskData = (int)this.m_eTransparencyFlags == (int)MaskType.SMask ? (byte[])null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
             int num1 = pPDFGraphics.BackgroundRectangle.Width;
             ColorType colorType = ColorType.Simple;
             if (SMaskData != null)
                 colorType = ColorType.Full;
-            else if ((int)fillOpacity != (int)byte.MaxValue || blendMode != GraphicsUtil.BlendModeEnum.Normal || (int)this.m_eTransparencyFlags != 0)
+            else if ((int)fillOpacity != (int)byte.MaxValue || blendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal || (int)this.m_eTransparencyFlags != 0)
                 colorType = ColorType.Mid;
             float num2 = yScale;
             float num3 = num2 >= 1.0 ? num2 : 1f;
@@ -594,13 +594,13 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
         {
             int OpacityShift = (int)pPDFGraphics.FillOpacity << 24;
             byte[] SMaskData = (int)this.m_eTransparencyFlags == (int)MaskType.SMask ? (byte[])null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
             int num1 = pPDFGraphics.BackgroundRectangle.Width;
             ColorType colorType = ColorType.Simple;
             bool flag = pDimParams.IsNone;
             if (!flag || SMaskData != null)
                 colorType = ColorType.Full;
-            else if ((int)pPDFGraphics.FillOpacity != (int)byte.MaxValue || blendMode != GraphicsUtil.BlendModeEnum.Normal || (int)this.m_eTransparencyFlags != 0)
+            else if ((int)pPDFGraphics.FillOpacity != (int)byte.MaxValue || blendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal || (int)this.m_eTransparencyFlags != 0)
                 colorType = ColorType.Mid;
             float num2 = yScale;
             float num3 = num2 >= 1.0 ? num2 : 1f;
@@ -709,12 +709,12 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
         {
             int fillOpacity = (int)pPDFGraphics.FillOpacity;
             byte[] SMaskData = (int)this.m_eTransparencyFlags == (int)MaskType.SMask ? (byte[])null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
             int num1 = pPDFGraphics.BackgroundRectangle.Width;
             ColorType colorType = ColorType.Simple;
             if (!pDimParams.IsNone || SMaskData != null)
                 colorType = ColorType.Full;
-            else if (fillOpacity != (int)byte.MaxValue || blendMode != GraphicsUtil.BlendModeEnum.Normal)
+            else if (fillOpacity != (int)byte.MaxValue || blendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal)
                 colorType = ColorType.Mid;
             float num2 = yScale;
             float num3 = num2 >= 1.0 ? num2 : 1f;
@@ -849,12 +849,12 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
         {
             byte fillOpacity = pPDFGraphics.FillOpacity;
             byte[] SMaskData = (int)this.m_eTransparencyFlags == (int)MaskType.SMask ? (byte[])null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
             int num1 = pPDFGraphics.BackgroundRectangle.Width;
             ColorType colorType = ColorType.Simple;
             if (SMaskData != null)
                 colorType = ColorType.Full;
-            else if ((int)fillOpacity != (int)byte.MaxValue || blendMode != GraphicsUtil.BlendModeEnum.Normal || (int)this.m_eTransparencyFlags != 0)
+            else if ((int)fillOpacity != (int)byte.MaxValue || blendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal || (int)this.m_eTransparencyFlags != 0)
                 colorType = ColorType.Mid;
             float num2 = yScale;
             float num3 = num2 >= 1.0 ? num2 : 1f;

@@ -17,7 +17,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
         {
             byte fillOpacity = pPDFGraphics.FillOpacity;
             byte[] mask = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
             int backWide = pPDFGraphics.BackgroundRectangle.Width;
             int maskIndex;
 
@@ -176,7 +176,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
         {
             int fillOpacity = pPDFGraphics.FillOpacity;
             byte[] mask = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
             int backWide = pPDFGraphics.BackgroundRectangle.Width;
             int maskIndex;
 
@@ -298,7 +298,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
         {
             int fillOpacity = pPDFGraphics.FillOpacity;
             byte[] mask = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
             int backWide = pPDFGraphics.BackgroundRectangle.Width;
             int maskIndex;
 
@@ -439,7 +439,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
         {
             byte fillOpacity = pPDFGraphics.FillOpacity;
             byte[] mask = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
             int backWide = pPDFGraphics.BackgroundRectangle.Width;
             int maskIndex;
 
@@ -551,7 +551,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
         {
             byte fillOpacity = pPDFGraphics.FillOpacity;
             byte[] mask = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
             int backWide = pPDFGraphics.BackgroundRectangle.Width;
             int maskIndex;
 
@@ -683,7 +683,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
         {
             int fillOpacity = pPDFGraphics.FillOpacity;
             byte[] mask = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
             int backWide = pPDFGraphics.BackgroundRectangle.Width;
             int maskIndex;
 

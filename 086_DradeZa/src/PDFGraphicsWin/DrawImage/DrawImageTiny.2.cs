@@ -7,8 +7,6 @@ using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using DradeZa.PDFTypes.Extended;
 using System.Numerics;
-using System.Runtime.Intrinsics.X86;
-using System.Runtime.Intrinsics;
 using Mirilix.Core.Logger;
 
 
@@ -340,7 +338,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             // When this image is itself a soft mask, the graphics state's soft mask is not applied
             // on top of it.
             byte[] maskData = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
 
             var paletteEntries = BuildTempPalette(iFillingAlpha, pDimParams);
 
@@ -513,7 +511,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
         {
             byte iFillingAlpha = pPDFGraphics.FillOpacity;
             byte[] maskData = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
             float destRectWidth;
             float destRectHeight;
             int dx, dy;
@@ -653,7 +651,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             int iFillingAlpha = pPDFGraphics.FillOpacity << 24;
 
             byte[] maskData = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
             float destRectWidth;
             float destRectHeight;
             int dx, dy;
@@ -756,7 +754,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 
             byte[] maskData = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
 
-            GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
 
             float destRectWidth;
             float destRectHeight;

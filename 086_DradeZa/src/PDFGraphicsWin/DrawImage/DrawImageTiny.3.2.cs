@@ -24,7 +24,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             // When the image carries its own soft mask (MaskType.SMask), the graphics-state soft
             // mask is not used. maskData is then null and every pixel takes the mask-free path.
             byte[] maskData = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
 
             int lineOffset;
             int bitPos;
@@ -49,7 +49,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             byte[] dataArray = m_oData;
             
             // Optimize, if the fillOpacity = 255, blendmode is normal, dimParams is null, maskData is null and transparency is None, call a simpler method with less if checks.
-            if (fillOpacity == 255 && blendMode == GraphicsUtil.BlendModeEnum.Normal && pDimParams.IsNone && maskData == null && m_eTransparencyFlags == MaskType.None)
+            if (fillOpacity == 255 && blendMode == Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal && pDimParams.IsNone && maskData == null && m_eTransparencyFlags == MaskType.None)
             {
                 // Loop
                 for (int y = height - 1; y >= 0; y--)
@@ -157,7 +157,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             // Logic moved out of loop (compiler optimization)
             byte fillOpacity = pPDFGraphics.FillOpacity;
             byte[] maskData = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
 
             int index;
 
@@ -173,7 +173,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             byte[] dataArray = m_oData;
             
             // Optimize, if the fillOpacity = 255, blendmode is normal, dimParams is null, maskData is null and transparency is None, call a simpler method with less if checks.
-            if (fillOpacity == 255 && blendMode == GraphicsUtil.BlendModeEnum.Normal && pDimParams.IsNone && maskData == null && m_eTransparencyFlags == MaskType.None)
+            if (fillOpacity == 255 && blendMode == Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal && pDimParams.IsNone && maskData == null && m_eTransparencyFlags == MaskType.None)
             {
                 // Loop
                 for (int y = height - 1; y >= 0; y--)
@@ -260,7 +260,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             // Use pPDFGraphics.FillOpacity for now, but if we need specific mask opacity.
             int fillOpacity = pPDFGraphics.FillOpacity;
             byte[] maskData = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
 
             int index;
             
@@ -278,7 +278,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             byte[] dataArray = m_oData;
 
             // Optimize, if the fillOpacity = 255, blendmode is normal, dimParams is null and maskData is null, call a simpler method with less if checks.
-            if (fillOpacity == 255 && blendMode == GraphicsUtil.BlendModeEnum.Normal && pDimParams.IsNone && maskData == null)
+            if (fillOpacity == 255 && blendMode == Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal && pDimParams.IsNone && maskData == null)
             {
                 // Loop
                 for (int y = height - 1; y >= 0; y--)
@@ -349,7 +349,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             // Logic moved out of loop (compiler optimization)
             int fillOpacity = pPDFGraphics.FillOpacity;
             byte[] maskData = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
 
             int index, tempIndex;
 
@@ -368,7 +368,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             byte[] dataArray = m_oData;
 
             // Optimize, if the fillOpacity = 255, blendmode is normal, dimParams is null and maskData is null, call a simpler method with less if checks.
-            if (fillOpacity == 255 && blendMode == GraphicsUtil.BlendModeEnum.Normal && pDimParams.IsNone && maskData == null)
+            if (fillOpacity == 255 && blendMode == Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal && pDimParams.IsNone && maskData == null)
             {
                 for (int y = height - 1; y >= 0; y--)
                 {
@@ -490,7 +490,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 			// Logic moved out of loop (compiler optimization)
             byte fillOpacity = pPDFGraphics.FillOpacity;
             byte[] maskData = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
 
             int lineOffset;
             int bitPos;
@@ -513,7 +513,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             byte[] dataArray = m_oData;
             
             // Optimize, if the fillOpacity = 255, blendmode is normal, dimParams is null, maskData is null and transparency is None, call a simpler method with less if checks.
-            if (fillOpacity == 255 && blendMode == GraphicsUtil.BlendModeEnum.Normal && pDimParams.IsNone && maskData == null && m_eTransparencyFlags == MaskType.None)
+            if (fillOpacity == 255 && blendMode == Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal && pDimParams.IsNone && maskData == null && m_eTransparencyFlags == MaskType.None)
             {
                 for (int y = height - 1; y >= 0; y--)
                 {
@@ -605,7 +605,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 			// Logic moved out of loop (compiler optimization)
             byte fillOpacity = pPDFGraphics.FillOpacity;
             byte[] maskData = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
 
 			int index;
 
@@ -623,7 +623,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             byte[] dataArray = m_oData;
 			
 			// Optimize, if the fillOpacity = 255, blendmode is normal, dimParams is null, maskData is null and transparency is None, call a simpler method with less if checks.
-            if (fillOpacity == 255 && blendMode == GraphicsUtil.BlendModeEnum.Normal && pDimParams.IsNone && maskData == null && m_eTransparencyFlags == MaskType.None)
+            if (fillOpacity == 255 && blendMode == Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal && pDimParams.IsNone && maskData == null && m_eTransparencyFlags == MaskType.None)
             {
                 for (int y = height - 1; y >= 0; y--)
                 {
@@ -707,7 +707,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 			// Logic moved out of loop (compiler optimization)
             int fillOpacity = pPDFGraphics.FillOpacity;
             byte[] maskData = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
             
             int transparency_offsetX = offsetX;
 
@@ -725,7 +725,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             byte[] dataArray = m_oData;
 			
 			// Optimize, if the fillOpacity = 255, blendmode is normal, dimParams is null and maskData is null, call a simpler method with less if checks.
-            if (fillOpacity == 255 && blendMode == GraphicsUtil.BlendModeEnum.Normal && pDimParams.IsNone && maskData == null)
+            if (fillOpacity == 255 && blendMode == Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal && pDimParams.IsNone && maskData == null)
             {
                 for (int y = height - 1; y >= 0; y--)
                 {
@@ -785,7 +785,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 			// Logic moved out of loop (compiler optimization)
             int fillOpacity = pPDFGraphics.FillOpacity;
             byte[] maskData = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
 
             int transparency_offsetX = offsetX;
 
@@ -803,7 +803,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             byte[] dataArray = m_oData;
             
 			// Optimize, if the fillOpacity = 255, blendmode is normal, dimParams is null and maskData is null, call a simpler method with less if checks.
-            if (fillOpacity == 255 && blendMode == GraphicsUtil.BlendModeEnum.Normal && pDimParams.IsNone && maskData == null)
+            if (fillOpacity == 255 && blendMode == Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal && pDimParams.IsNone && maskData == null)
 			{
 				for (int y = height - 1; y >= 0; y--)
                 {

@@ -3,7 +3,7 @@ using Mirilix.Core.Graphics;
 using Mirilix.Core.Utilities;
 using DradeZa.PDFGraphics;
 using DradeZa.PDFGraphics.Rendering;
-using static Mirilix.Core.Utilities.GraphicsUtil;
+using Mirilix.Core.Utilities.GraphicsUtil;
 using static DradeZa.PDFGraphics.Rendering.APDFGraphics;
 
 namespace DradeZa.PDFGraphicsWin.DrawImage

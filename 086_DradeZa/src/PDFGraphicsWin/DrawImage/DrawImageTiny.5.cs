@@ -32,7 +32,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             // When the image's own transparency flag is SMask the page soft mask is not read,
             // which also lets the fast path below be taken.
             byte[] smask = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
             int tmp;
 
             int newY;
@@ -220,7 +220,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
         {
             byte fillOpacity = pPDFGraphics.FillOpacity;
             byte[] smask = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
             int tmp;
 
             int newY;
@@ -351,7 +351,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 
             int fillOpacity = pPDFGraphics.FillOpacity;
             byte[] smask = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
 
             int newY;
 
@@ -454,7 +454,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
         {
             int fillOpacity = pPDFGraphics.FillOpacity;
             byte[] smask = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
             int tmp;
 
             int newY;
@@ -626,7 +626,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
         {
             byte fillOpacity = pPDFGraphics.FillOpacity;
             byte[] smask = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
             int tmp;
 
             int newY;
@@ -786,7 +786,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
         {
             byte fillOpacity = pPDFGraphics.FillOpacity;
             byte[] smask = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
             int tmp;
 
             int newY;
@@ -909,7 +909,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 
             int fillOpacity = pPDFGraphics.FillOpacity;
             byte[] smask = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
 
             int newY;
 
@@ -1001,7 +1001,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
         {
             int fillOpacity = pPDFGraphics.FillOpacity;
             byte[] smask = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
             int tmp;
 
             int newY;

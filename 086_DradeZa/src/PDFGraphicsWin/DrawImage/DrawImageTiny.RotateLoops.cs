@@ -38,7 +38,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 			// ignored so that it is not applied a second time; pSMask is then null and the slower
 			// paths below skip per-pixel mask lookups.
 			byte[] pSMask = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
-			GraphicsUtil.BlendModeEnum eGroupBlendMode = pPDFGraphics.BlendMode;
+			Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum eGroupBlendMode = pPDFGraphics.BlendMode;
 
 			#region Fill buffer
 
@@ -188,7 +188,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 		{
 			byte iFillOpacity = pPDFGraphics.FillOpacity;
 			byte[] pSMask = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
-			GraphicsUtil.BlendModeEnum eGroupBlendMode = pPDFGraphics.BlendMode;
+			Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum eGroupBlendMode = pPDFGraphics.BlendMode;
 
 			#region Fill buffer
 
@@ -298,7 +298,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 		{
 			int iFillOpacity = pPDFGraphics.FillOpacity;
 			byte[] pSMask = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
-			GraphicsUtil.BlendModeEnum eGroupBlendMode = pPDFGraphics.BlendMode;
+			Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum eGroupBlendMode = pPDFGraphics.BlendMode;
 
 			#region Fill buffer
 
@@ -384,7 +384,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 		{
 			int iFillOpacity = pPDFGraphics.FillOpacity;
 			byte[] pSMask = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
-			GraphicsUtil.BlendModeEnum eGroupBlendMode = pPDFGraphics.BlendMode;
+			Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum eGroupBlendMode = pPDFGraphics.BlendMode;
 
 			#region Fill buffer
 
@@ -516,7 +516,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 		{
 			byte iFillOpacity = pPDFGraphics.FillOpacity;
 			byte[] pSMask = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
-			GraphicsUtil.BlendModeEnum eGroupBlendMode = pPDFGraphics.BlendMode;
+			Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum eGroupBlendMode = pPDFGraphics.BlendMode;
 
 			#region Fill buffer
 
@@ -644,7 +644,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 		{
 			byte iFillOpacity = pPDFGraphics.FillOpacity;
 			byte[] pSMask = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
-			GraphicsUtil.BlendModeEnum eGroupBlendMode = pPDFGraphics.BlendMode;
+			Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum eGroupBlendMode = pPDFGraphics.BlendMode;
 
 			#region Fill buffer
 
@@ -752,7 +752,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 		{
 			int iFillOpacity = pPDFGraphics.FillOpacity;
 			byte[] pSMask = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
-			GraphicsUtil.BlendModeEnum eGroupBlendMode = pPDFGraphics.BlendMode;
+			Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum eGroupBlendMode = pPDFGraphics.BlendMode;
 
 			#region Fill buffer
 
@@ -833,7 +833,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 		{
 			int iFillOpacity = pPDFGraphics.FillOpacity;
 			byte[] pSMask = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
-			GraphicsUtil.BlendModeEnum eGroupBlendMode = pPDFGraphics.BlendMode;
+			Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum eGroupBlendMode = pPDFGraphics.BlendMode;
 
 			#region Fill buffer
 

@@ -140,7 +140,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                 // An image that is itself an SMask does not take the graphics soft mask, so its
                 // own mask is not applied twice.
                 byte[] loSmaskData = this.m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
-                GraphicsUtil.BlendModeEnum loBlendMode = pPDFGraphics.BlendMode;
+                Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum loBlendMode = pPDFGraphics.BlendMode;
 
                 BBRectangle loFinalGraphicsRectangle = pPDFGraphics.BackgroundRectangle;
 
@@ -166,7 +166,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
                 {
                     loColorType = ColorType.Full;
                 }
-                else if ((this.m_iColor & 0xff000000) != 0xff000000 || loBlendMode != GraphicsUtil.BlendModeEnum.Normal || this.m_eTransparencyFlags != DrawImageTiny.MaskType.None)
+                else if ((this.m_iColor & 0xff000000) != 0xff000000 || loBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal || this.m_eTransparencyFlags != DrawImageTiny.MaskType.None)
                 {
                     loColorType = ColorType.Mid;
                 }

@@ -7,7 +7,7 @@ using Mirilix.Core.Utilities;
 using DradeZa.PDFGraphics;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.Util;
-using static DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
+using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 
 namespace DradeZa.PDFGraphicsWin.GDI
 {
@@ -23,7 +23,7 @@ namespace DradeZa.PDFGraphicsWin.GDI
         public GraphicsState GraphicsState;
         public GraphicsState ForegroundGraphicsState;
         BBMatrix m_oCM;
-        GraphicsUtil.BlendModeEnum   m_eBlendMode;          // Alpha blend mode
+        Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum   m_eBlendMode;          // Alpha blend mode
         byte[]          m_oSMaskData;               // For PDF 1.4 soft mask
 
         BBColor          m_oFillColorBeforeInvert;
@@ -111,7 +111,7 @@ namespace DradeZa.PDFGraphicsWin.GDI
             // this value.
             m_fNonDashedLineWidth = -1.0F;
 
-            m_eBlendMode = GraphicsUtil.BlendModeEnum.Normal;
+            m_eBlendMode = Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal;
             m_oSMaskData = null;
         }
 
@@ -131,7 +131,7 @@ namespace DradeZa.PDFGraphicsWin.GDI
             }
         }
 
-        public GraphicsUtil.BlendModeEnum BlendMode
+        public Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum BlendMode
         {
             get { return m_eBlendMode; }
             set { m_eBlendMode = value; }
@@ -146,7 +146,7 @@ namespace DradeZa.PDFGraphicsWin.GDI
                     return false;
 
                 // With blend modes turned off in the preferences, every mode counts as normal.
-                return !APreferences.Keg.BlendModes || (m_eBlendMode == GraphicsUtil.BlendModeEnum.Normal);
+                return !APreferences.Keg.BlendModes || (m_eBlendMode == Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal);
             }
         }
 

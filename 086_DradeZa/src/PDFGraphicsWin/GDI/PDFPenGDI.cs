@@ -4,7 +4,7 @@ using System.Drawing.Drawing2D;
 using System.Security.AccessControl;
 using Mirilix.Core.Graphics;
 using DradeZa.PDFGraphics.Rendering;
-using static DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
+using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using DradeZa.Util;
 
 namespace DradeZa.PDFGraphicsWin.GDI

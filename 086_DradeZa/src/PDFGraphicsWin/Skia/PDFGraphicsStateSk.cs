@@ -17,7 +17,7 @@ namespace DradeZa.PDFGraphicsWin.Skia
     {
         private PDFLineCap _strokeLineCap;
         private PDFLineJoin _strokeLineJoin;
-        private GraphicsUtil.BlendModeEnum _blendMode = GraphicsUtil.BlendModeEnum.Normal;
+        private Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum _blendMode = Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal;
         private BBColor _fillColorBeforeInvert;
         private BBColor _fillColor;
         private int _fillOpacity;
@@ -66,7 +66,7 @@ namespace DradeZa.PDFGraphicsWin.Skia
             }
         }
 
-        public GraphicsUtil.BlendModeEnum BlendMode { get => _blendMode; set => _blendMode = value; }
+        public Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum BlendMode { get => _blendMode; set => _blendMode = value; }
         public SKMatrix TransformSkMatrix { get; set; }
         
 
@@ -117,7 +117,7 @@ namespace DradeZa.PDFGraphicsWin.Skia
                     return false;
                 // If we are supporting blend modes and the blend mode is not
                 // 'Normal' then the transparency state is not normal at all
-                else if (APreferences.Keg.BlendModes && _blendMode != GraphicsUtil.BlendModeEnum.Normal)
+                else if (APreferences.Keg.BlendModes && _blendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal)
                     return false;
 
                 return true;
@@ -215,7 +215,7 @@ namespace DradeZa.PDFGraphicsWin.Skia
             _nonDashedLineWidth = -1;
 
             // blending
-            _blendMode = GraphicsUtil.BlendModeEnum.Normal;
+            _blendMode = Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal;
             _sMaskData = null;
         }
 
@@ -348,43 +348,43 @@ namespace DradeZa.PDFGraphicsWin.Skia
             }
         }
 
-        private SKBlendMode ToSkBlendModeEnum(GraphicsUtil.BlendModeEnum mode)
+        private SKBlendMode ToSkBlendModeEnum(Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum mode)
         {
             // When blend modes are turned off in the preferences, every mode draws as SrcOver.
             if (!APreferences.Keg.BlendModes) return SKBlendMode.SrcOver;
             switch (mode)
             {
-                case GraphicsUtil.BlendModeEnum.Saturation:
+                case Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Saturation:
                     return SKBlendMode.Saturation;
-                case GraphicsUtil.BlendModeEnum.Luminosity:
+                case Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Luminosity:
                     return SKBlendMode.Luminosity;
-                case GraphicsUtil.BlendModeEnum.Lighten:
+                case Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Lighten:
                     return SKBlendMode.Lighten;
-                case GraphicsUtil.BlendModeEnum.Color:
+                case Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Color:
                     return SKBlendMode.Color;
-                case GraphicsUtil.BlendModeEnum.ColorBurn:
+                case Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.ColorBurn:
                     return SKBlendMode.ColorBurn;
-                case GraphicsUtil.BlendModeEnum.ColorDodge:
+                case Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.ColorDodge:
                     return SKBlendMode.ColorDodge;
-                case GraphicsUtil.BlendModeEnum.Darken:
+                case Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Darken:
                     return SKBlendMode.Darken;
-                case GraphicsUtil.BlendModeEnum.Difference:
+                case Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Difference:
                     return SKBlendMode.Difference;
-                case GraphicsUtil.BlendModeEnum.Exclusion:
+                case Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Exclusion:
                     return SKBlendMode.Exclusion;
-                case GraphicsUtil.BlendModeEnum.HardLight:
+                case Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.HardLight:
                     return SKBlendMode.HardLight;
-                case GraphicsUtil.BlendModeEnum.Hue:
+                case Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Hue:
                     return SKBlendMode.Hue;
-                case GraphicsUtil.BlendModeEnum.Multiply:
+                case Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Multiply:
                     return SKBlendMode.Multiply;
-                case GraphicsUtil.BlendModeEnum.Overlay:
+                case Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Overlay:
                     return SKBlendMode.Overlay;
-                case GraphicsUtil.BlendModeEnum.Screen:
+                case Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Screen:
                     return SKBlendMode.Screen;
-                case GraphicsUtil.BlendModeEnum.SoftLight:
+                case Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.SoftLight:
                     return SKBlendMode.SoftLight;
-                case GraphicsUtil.BlendModeEnum.Normal:
+                case Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal:
                 // Normal and any unlisted mode both map to SrcOver.
                 default:
                     return SKBlendMode.SrcOver;

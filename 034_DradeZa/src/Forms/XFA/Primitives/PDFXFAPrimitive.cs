@@ -403,7 +403,7 @@ namespace DradeZa.Forms.XFA.Primitives
                             // A file that fails to open or decode is caught below and only logged.
                             // It leaves _pdfBitmap as set before this call rather than clearing
                             // it.
-                            using (var bleed = Core.Utilities.Dependencies.UtilitiesFactory.Worker.CreateFileSourceFactory().Create(localFileName, false).OpenFile(Core.SharedUtilities.IO.BBFileMode.Open))
+                            using (var bleed = Mirilix.Core.Utilities.Dependencies.UtilitiesFactory.Worker.CreateFileSourceFactory().Create(localFileName, false).OpenFile(Mirilix.Core.Utilities.IO.BBFileMode.Open))
                             {
                                 if (bleed != null)
                                 {

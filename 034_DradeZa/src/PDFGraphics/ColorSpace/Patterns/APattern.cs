@@ -5,6 +5,7 @@ namespace DradeZa.PDFGraphics.ColorSpace.Patterns
 {
     using Rendering;
     using PDFTypes;
+    using Mirilix.Core.Graphics;
 
     internal abstract class APattern : IPathFiller
     {
@@ -58,9 +59,9 @@ namespace DradeZa.PDFGraphics.ColorSpace.Patterns
 
         public abstract void Build(IImageCache imageCache);
 
-        public abstract void FillPath(APDFGraphics g, BBMatrix pBaseMatrix, BBMatrix pWorkingMatrix, PDFGraphicsTypes.IPDFGraphicsPath pGraphicsPath, bool pDim, byte pDimValue, CancellationToken cancel);
+        public abstract void FillPath(APDFGraphics g, BBMatrix pBaseMatrix, BBMatrix pWorkingMatrix, DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IPDFGraphicsPath pGraphicsPath, bool pDim, byte pDimValue, CancellationToken cancel);
 
-        public void FillPath(APDFGraphics g, BBMatrix pBaseMatrix, PDFGraphicsTypes.IPDFGraphicsPath pGraphicsPath, bool pDim, byte pDimValue, CancellationToken cancel)
+        public void FillPath(APDFGraphics g, BBMatrix pBaseMatrix, DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IPDFGraphicsPath pGraphicsPath, bool pDim, byte pDimValue, CancellationToken cancel)
         {
             FillPath(g, pBaseMatrix, BBMatrix.Multiply(g.Transform, BBMatrix.Invert(pBaseMatrix)), pGraphicsPath, pDim, pDimValue, cancel);
         }

@@ -6,6 +6,7 @@ namespace DradeZa.PDFGraphics.ColorSpace.Patterns
 {
     using Rendering;
     using PDFTypes;
+    using Mirilix.Core.Graphics;
     using Shading;
 
     internal class PatternShading : APattern
@@ -86,7 +87,7 @@ namespace DradeZa.PDFGraphics.ColorSpace.Patterns
             return "S" + m_oShady.GetTypeForAnalytics();
         }
 
-        public override void FillPath(APDFGraphics g, BBMatrix pBaseMatrix, BBMatrix pWorkingMatrix, PDFGraphicsTypes.IPDFGraphicsPath pGraphicsPath, bool pDim, byte pDimValue, CancellationToken cancel)
+        public override void FillPath(APDFGraphics g, BBMatrix pBaseMatrix, BBMatrix pWorkingMatrix, DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IPDFGraphicsPath pGraphicsPath, bool pDim, byte pDimValue, CancellationToken cancel)
         {
             try
             {
@@ -95,7 +96,7 @@ namespace DradeZa.PDFGraphics.ColorSpace.Patterns
                 BBMatrix mat = BBMatrix.Multiply(m_oMatrix, pBaseMatrix);
 
                 g.PDFMultiplyTransform(BBMatrix.Invert(g.Transform));
-                PDFGraphicsTypes.IPDFGraphicsPath gp = pGraphicsPath.Clone();
+                DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IPDFGraphicsPath gp = pGraphicsPath.Clone();
                 gp.Transform(pWorkingMatrix);
 
                 if (g.IsPrinting || g.BackgroundRectangle.IntersectsWith(BBRectangle.Ceiling(gp.GetBounds(pBaseMatrix))))

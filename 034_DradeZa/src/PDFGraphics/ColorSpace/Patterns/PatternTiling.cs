@@ -7,6 +7,7 @@ namespace DradeZa.PDFGraphics.ColorSpace.Patterns
 {
     using Rendering;
     using PDFTypes;
+    using Mirilix.Core.Graphics;
     using PDFTypes.Extended;
     using PDFGraphicsTypes = Rendering.PDFGraphicsTypes;
     using Util;

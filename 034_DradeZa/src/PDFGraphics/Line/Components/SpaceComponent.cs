@@ -30,7 +30,7 @@ namespace DradeZa.PDFGraphics.Line.Components
         {
             // Parsing uses PDFUtil.NFI, the same format Save writes with, so the value round-trips
             // whatever the current culture; a missing Width attribute throws.
-            m_fWidth = float.Parse(pXel.Attribute(KEY_WIDTH).Value, PDF.Util.PDFUtil.NFI);
+            m_fWidth = float.Parse(pXel.Attribute(KEY_WIDTH).Value, DradeZa.Util.PDFUtil.NFI);
         }
 
         //

@@ -1,4 +1,4 @@
-
+using Mirilix.Core.Utilities.IO;
 namespace DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes
 {
     /// <summary>

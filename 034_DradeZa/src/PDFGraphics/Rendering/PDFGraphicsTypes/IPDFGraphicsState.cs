@@ -28,7 +28,7 @@ namespace DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes
         /// </summary>
         BBMatrix CM { get; set; }
 
-        GraphicsUtil.BlendModeEnum BlendMode { get; set; }
+        Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum BlendMode { get; set; }
 
         /// <summary>
         /// True when no special blend mode is set, so ordinary drawing can be used.

@@ -124,7 +124,7 @@ namespace DradeZa.PDFGraphicsWin.GDI.Flattening
 			{
 				AFlatItem aflatItem = this.m_oFlatItems[i];
 				pFlatGraphicStateList.GetBlendModeIndex(aflatItem.Index);
-				GraphicsUtil.BlendModeEnum blendMode = pFlatGraphicStateList.BlendMode;
+				Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum blendMode = pFlatGraphicStateList.BlendMode;
 				if (this.m_iLayer > 0 && aflatItem is GPFlatItem)
 				{
 					aflatItem = new RegionFlatItem(pGraphics, aflatItem as GPFlatItem);
@@ -134,7 +134,7 @@ namespace DradeZa.PDFGraphicsWin.GDI.Flattening
 				// Only non-Normal blends, alpha below 0xFF, or layers above 0 need intersection
 				// items against every earlier item. An opaque Normal item only needs intersecting
 				// with region items that were created earlier.
-				if (blendMode != GraphicsUtil.BlendModeEnum.Normal || (aflatItem.ColorVal & 4278190080L) != 4278190080L || this.m_iLayer > 0)
+				if (blendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal || (aflatItem.ColorVal & 4278190080L) != 4278190080L || this.m_iLayer > 0)
 				{
 					// The count is taken before the inner loop, so intersections added during the
 					// loop are not tested against the current item.

@@ -17,7 +17,7 @@ namespace DradeZa.PDFGraphicsWin.GDI.Flattening
         class BlendModeItem
         {
             public uint Index;
-            public GraphicsUtil.BlendModeEnum BlendMode;
+            public Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum BlendMode;
             public int AlphaStroke;
             public int AlphaFill;
 
@@ -240,7 +240,7 @@ namespace DradeZa.PDFGraphicsWin.GDI.Flattening
             return i > 0;
         }
 
-        public GraphicsUtil.BlendModeEnum BlendMode { get { return m_oCurrentBlendModeItem.BlendMode; } }
+        public Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum BlendMode { get { return m_oCurrentBlendModeItem.BlendMode; } }
         public int AlphaFill { get { return m_oCurrentBlendModeItem.AlphaFill; } }
         public int AlphaStroke { get { return m_oCurrentBlendModeItem.AlphaStroke; } }
         public byte FillOpacity { get { return (byte)(m_oCurrentBlendModeItem.AlphaFill >> 24); } }
@@ -311,7 +311,7 @@ namespace DradeZa.PDFGraphicsWin.GDI.Flattening
         {
             // Opacity of 254 or 255 counts as opaque here. Any entry, including ones later
             // replaced as current, can make the page count as transparent.
-            get { return m_oBlendModeList.Any(item => (byte)(item.AlphaFill >> 24) < 254 || (byte)(item.AlphaStroke >> 24) < 254 || item.BlendMode != GraphicsUtil.BlendModeEnum.Normal); }
+            get { return m_oBlendModeList.Any(item => (byte)(item.AlphaFill >> 24) < 254 || (byte)(item.AlphaStroke >> 24) < 254 || item.BlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal); }
         }
     }
 }

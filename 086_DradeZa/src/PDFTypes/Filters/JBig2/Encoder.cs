@@ -15,12 +15,12 @@ namespace DradeZa.PDFTypes.Filters.JBig2
     private JBig2EncoderAPI.JB2_Compress m_oCompressData;
     private int m_iDPI;
 
-    public Core.Utilities.IO.BBMemoryStream OutStream;
+    public Mirilix.Core.Utilities.IO.BBMemoryStream OutStream;
 
     public Encoder(PDFGraphics.Rendering.PDFBitmap pPDFBitmap,
                    int pDPI)
     {
-      OutStream = new Core.Utilities.IO.BBMemoryStream();
+      OutStream = new Mirilix.Core.Utilities.IO.BBMemoryStream();
       m_oPDFBitmap = pPDFBitmap;
       m_iDPI = pDPI;
       // Must run last in the constructor, because it reads m_oPDFBitmap and m_iDPI and writes into

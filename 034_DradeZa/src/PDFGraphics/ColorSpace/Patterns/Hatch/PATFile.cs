@@ -98,7 +98,7 @@ namespace DradeZa.PDFGraphics.ColorSpace.Patterns.Hatch
 		/// </summary>
 		static public List<PATFile> Load(string pFileName)
 		{
-			using (System.IO.Stream oFileStream = Core.Utilities.Dependencies.UtilitiesFactory.Worker.CreateFileSourceFactory().Create(pFileName, false).OpenFile(Core.SharedUtilities.IO.BBFileMode.Open, Core.SharedUtilities.IO.BBFileAccess.Read, Core.SharedUtilities.IO.BBFileShare.Read))
+			using (System.IO.Stream oFileStream = Mirilix.Core.Utilities.Dependencies.UtilitiesFactory.Worker.CreateFileSourceFactory().Create(pFileName, false).OpenFile(Mirilix.Core.Utilities.IO.BBFileMode.Open, Mirilix.Core.Utilities.IO.BBFileAccess.Read, Mirilix.Core.Utilities.IO.BBFileShare.Read))
 			{
 				System.IO.StreamReader oReader = new System.IO.StreamReader(oFileStream);
 				List<PATFile> oFileDef = new List<PATFile>();

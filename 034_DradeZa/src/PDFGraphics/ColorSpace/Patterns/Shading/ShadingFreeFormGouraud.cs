@@ -131,10 +131,10 @@ namespace DradeZa.PDFGraphics.ColorSpace.Patterns.Shading
         {
             // Free-form meshes have no start and end colours, so an empty list is returned and
             // SetColors does nothing.
-            return new List<Core.Graphics.BBColor>();
+            return new List<Mirilix.Core.Graphics.BBColor>();
         }
 
-        internal override void SetColors(IDocumentEditor pEditor, Core.Graphics.BBColor pColorStart, Core.Graphics.BBColor pColorEnd)
+        internal override void SetColors(IDocumentEditor pEditor, Mirilix.Core.Graphics.BBColor pColorStart, Mirilix.Core.Graphics.BBColor pColorEnd)
         {
         }
 

@@ -247,7 +247,7 @@ namespace DradeZa.PDFGraphics.ColorSpace.Patterns.Shading
             reader.Close();
         }
 
-        public override void FillPath(APDFGraphics g, BBMatrix pBaseMatrix, PDFGraphicsTypes.IPDFGraphicsPath pGraphicsPath, bool pDim, byte pDimValue)
+        public override void FillPath(APDFGraphics g, BBMatrix pBaseMatrix, DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IPDFGraphicsPath pGraphicsPath, bool pDim, byte pDimValue)
         {
             FillTensor(g, pBaseMatrix, pGraphicsPath.GetBounds(), pDim, pDimValue);
         }

@@ -56,7 +56,7 @@ namespace DradeZa.PDFGraphicsWin.GDI.Flattening.FlatItems
 		/// Returns a new item for the overlap with pFlatItem inside pBoundRect, or null when none
 		/// is produced.
 		/// </summary>
-		internal abstract AFlatItem GetIntersection(APDFGraphics pGraphics, BBRectangleF pBoundRect, GraphicsUtil.BlendModeEnum pBlendMode, AFlatItem pFlatItem, int pLayer, FlatGraphicStateList pFlatGraphicStateList);
+		internal abstract AFlatItem GetIntersection(APDFGraphics pGraphics, BBRectangleF pBoundRect, Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum pBlendMode, AFlatItem pFlatItem, int pLayer, FlatGraphicStateList pFlatGraphicStateList);
 
 		/// <summary>
 		/// Draws to raw GDI+ in the scaled vector path. Items that cannot be drawn that way may

@@ -43,7 +43,7 @@ namespace DradeZa.PDFGraphicsWin.GDI.Flattening.FlatItems
 		/// Images never yield intersection items; regions that contain them are rasterized as a
 		/// whole.
 		/// </summary>
-		internal override AFlatItem GetIntersection(APDFGraphics pGraphics, BBRectangleF pBoundRect, GraphicsUtil.BlendModeEnum pBlendMode, AFlatItem pFlatItem, int pLayer, FlatGraphicStateList pFlatGraphicStateList)
+		internal override AFlatItem GetIntersection(APDFGraphics pGraphics, BBRectangleF pBoundRect, Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum pBlendMode, AFlatItem pFlatItem, int pLayer, FlatGraphicStateList pFlatGraphicStateList)
 		{
 			return null;
 		}
