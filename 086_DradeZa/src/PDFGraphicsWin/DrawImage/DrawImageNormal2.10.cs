@@ -23,7 +23,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 			// When the image carries its own soft mask, the mask from the graphics state is not
 			// applied here.
 			byte[] oSMaskData				= (m_eTransparencyFlags == MaskType.SMask) ? null : pPDFGraphics.SMaskData;
-			GraphicsUtil.BlendModeEnum	eBlendMode				= pPDFGraphics.BlendMode;
+			Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum	eBlendMode				= pPDFGraphics.BlendMode;
 			int iStride									= pPDFGraphics.BackgroundRectangle.Width;
 			int i_Index;
 
@@ -34,7 +34,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 			if(!pDimParams.IsNone || oSMaskData != null)
 				ePDFColorJANUS			= ColorType.Full;
 			else
-				if(iOpacity != 0xff || eBlendMode != GraphicsUtil.BlendModeEnum.Normal )
+				if(iOpacity != 0xff || eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal )
 					ePDFColorJANUS		= ColorType.Mid;
 
 			// Scales below 1 are treated as 1. Each footprint then spans at least one source pixel
@@ -216,7 +216,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 		{
 			byte bOpacity					= pPDFGraphics.FillOpacity;
 			byte[] oSMaskData				= (m_eTransparencyFlags == MaskType.SMask) ? null : pPDFGraphics.SMaskData;
-			GraphicsUtil.BlendModeEnum eBlendMode				= pPDFGraphics.BlendMode;
+			Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum eBlendMode				= pPDFGraphics.BlendMode;
 			int iStride								= pPDFGraphics.BackgroundRectangle.Width;
 			int i_Index;
 
@@ -226,7 +226,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 			if(oSMaskData != null)
 				ePDFColorJANUS			= ColorType.Full;
 			else
-				if(!(bOpacity == 0xff && eBlendMode== GraphicsUtil.BlendModeEnum.Normal && m_eTransparencyFlags == 0))
+				if(!(bOpacity == 0xff && eBlendMode== Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal && m_eTransparencyFlags == 0))
 					ePDFColorJANUS		= ColorType.Mid;
 
 			float fScaleX = (yScale >= 1.0f) ? yScale : 1.0f;
@@ -369,7 +369,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 		{
 			byte bOpacity					= pPDFGraphics.FillOpacity;
 			byte[] oSMaskData				= (m_eTransparencyFlags == MaskType.SMask) ? null : pPDFGraphics.SMaskData;
-			GraphicsUtil.BlendModeEnum	eBlendMode				= pPDFGraphics.BlendMode;
+			Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum	eBlendMode				= pPDFGraphics.BlendMode;
 			int iStride								= pPDFGraphics.BackgroundRectangle.Width;
 			int i_Index;
 
@@ -378,7 +378,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 			if(oSMaskData != null)
 				ePDFColorJANUS			= ColorType.Full;
 			else
-				if(!(bOpacity == 0xff && eBlendMode== GraphicsUtil.BlendModeEnum.Normal && m_eTransparencyFlags == 0))
+				if(!(bOpacity == 0xff && eBlendMode== Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal && m_eTransparencyFlags == 0))
 					ePDFColorJANUS		= ColorType.Mid;
 
 			float fScaleX = (yScale >= 1.0f) ? yScale : 1.0f;
@@ -544,7 +544,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 		{
 			int iOpacity					= pPDFGraphics.FillOpacity;
 			byte[] oSMaskData				= (m_eTransparencyFlags == MaskType.SMask) ? null : pPDFGraphics.SMaskData;
-			GraphicsUtil.BlendModeEnum	eBlendMode				= pPDFGraphics.BlendMode;
+			Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum	eBlendMode				= pPDFGraphics.BlendMode;
 			int iStride								= pPDFGraphics.BackgroundRectangle.Width;
 			int i_Index;
 
@@ -553,7 +553,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 			if(!pDimParams.IsNone || oSMaskData != null)
 				ePDFColorJANUS			= ColorType.Full;
 			else
-				if(iOpacity != 0xff || eBlendMode != GraphicsUtil.BlendModeEnum.Normal || m_eTransparencyFlags != 0)
+				if(iOpacity != 0xff || eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal || m_eTransparencyFlags != 0)
 					ePDFColorJANUS		= ColorType.Mid;
 
 			// Opacity is moved into the alpha byte once so each pixel can OR it in directly.
@@ -699,7 +699,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 		{
 			int iOpacity					= pPDFGraphics.FillOpacity;
 			byte[] oSMaskData				= (m_eTransparencyFlags == MaskType.SMask) ? null : pPDFGraphics.SMaskData;
-			GraphicsUtil.BlendModeEnum	eBlendMode				= pPDFGraphics.BlendMode;
+			Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum	eBlendMode				= pPDFGraphics.BlendMode;
 			int iStride								= pPDFGraphics.BackgroundRectangle.Width;
 			int i_Index;
 
@@ -708,7 +708,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 			if(!pDimParams.IsNone || oSMaskData != null)
 				ePDFColorJANUS			= ColorType.Full;
 			else
-				if(iOpacity != 0xff || eBlendMode != GraphicsUtil.BlendModeEnum.Normal)
+				if(iOpacity != 0xff || eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal)
 					ePDFColorJANUS		= ColorType.Mid;
 
 			float fScaleX = (yScale >= 1.0f) ? yScale : 1.0f;
@@ -870,7 +870,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 		{
 			byte bOpacity					= pPDFGraphics.FillOpacity;
 			byte[] oSMaskData				= (m_eTransparencyFlags == MaskType.SMask) ? null : pPDFGraphics.SMaskData;
-			GraphicsUtil.BlendModeEnum eBlendMode				= pPDFGraphics.BlendMode;
+			Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum eBlendMode				= pPDFGraphics.BlendMode;
 			int iStride								= pPDFGraphics.BackgroundRectangle.Width;
 			int i_Index;
 
@@ -879,7 +879,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 			if(oSMaskData != null)
 				ePDFColorJANUS			= ColorType.Full;
 			else
-				if(!(bOpacity == 0xff && eBlendMode== GraphicsUtil.BlendModeEnum.Normal && m_eTransparencyFlags == 0))
+				if(!(bOpacity == 0xff && eBlendMode== Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal && m_eTransparencyFlags == 0))
 					ePDFColorJANUS		= ColorType.Mid;
 
 			float fScaleX = (yScale >= 1.0f) ? yScale : 1.0f;

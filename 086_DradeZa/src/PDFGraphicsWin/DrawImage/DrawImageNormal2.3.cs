@@ -46,7 +46,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             int lFillOpacity = pPDFGraphics.FillOpacity;
             byte[] tempSMaskData = m_eTransparencyFlags == MaskType.SMask ?
                 null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum eBlendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum eBlendMode = pPDFGraphics.BlendMode;
             Int32 ltempBackWidth = pPDFGraphics.BackgroundRectangle.Width;
             Int32 lOffTmpBack;
 
@@ -55,7 +55,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             {
                 eColorType = ColorType.Full;
             }
-            else if (lFillOpacity != 255 || eBlendMode != GraphicsUtil.BlendModeEnum.Normal)
+            else if (lFillOpacity != 255 || eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal)
             {
                 eColorType = ColorType.Mid;
             }
@@ -243,7 +243,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             byte lFillOpacity = pPDFGraphics.FillOpacity;
             byte[] tempSMaskData = m_eTransparencyFlags == MaskType.SMask ?
                 null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum eBlendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum eBlendMode = pPDFGraphics.BlendMode;
             Int32 ltempBackWidth = pPDFGraphics.BackgroundRectangle.Width;
             Int32 lOffTmpBack;
 
@@ -253,7 +253,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             {
                 eColorType = ColorType.Full;
             }
-            else if (lFillOpacity != 255 || eBlendMode != GraphicsUtil.BlendModeEnum.Normal ||
+            else if (lFillOpacity != 255 || eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal ||
                 m_eTransparencyFlags != MaskType.None)
             {
                 eColorType = ColorType.Mid;
@@ -370,7 +370,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             byte lFillOpacity = pPDFGraphics.FillOpacity;
             byte[] tempSMaskData = m_eTransparencyFlags == MaskType.SMask ?
                 null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum eBlendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum eBlendMode = pPDFGraphics.BlendMode;
             Int32 ltempBackWidth = pPDFGraphics.BackgroundRectangle.Width;
             Int32 lOffTmpBack;
 
@@ -379,7 +379,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             {
                 eColorType = ColorType.Full;
             }
-            else if (lFillOpacity != 255 || eBlendMode != GraphicsUtil.BlendModeEnum.Normal ||
+            else if (lFillOpacity != 255 || eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal ||
                 m_eTransparencyFlags != MaskType.None)
             {
                 eColorType = ColorType.Mid;
@@ -514,7 +514,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             int lFillOpacity = pPDFGraphics.FillOpacity;
             byte[] tempSMaskData = m_eTransparencyFlags == MaskType.SMask ?
                 null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum eBlendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum eBlendMode = pPDFGraphics.BlendMode;
             Int32 ltempBackWidth = pPDFGraphics.BackgroundRectangle.Width;
             Int32 lOffTmpBack;
 
@@ -523,7 +523,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             {
                 eColorType = ColorType.Full;
             }
-            else if (lFillOpacity != 255 || eBlendMode != GraphicsUtil.BlendModeEnum.Normal ||
+            else if (lFillOpacity != 255 || eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal ||
                 m_eTransparencyFlags != MaskType.None)
             {
                 eColorType = ColorType.Mid;
@@ -643,7 +643,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             int lFillOpacity = pPDFGraphics.FillOpacity;
             byte[] tempSMaskData = m_eTransparencyFlags == MaskType.SMask ?
                 null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum eBlendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum eBlendMode = pPDFGraphics.BlendMode;
             Int32 ltempBackWidth = pPDFGraphics.BackgroundRectangle.Width;
             Int32 lOffTmpBack;
 
@@ -652,7 +652,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             {
                 eColorType = ColorType.Full;
             }
-            else if (lFillOpacity != 255 || eBlendMode != GraphicsUtil.BlendModeEnum.Normal)
+            else if (lFillOpacity != 255 || eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal)
             {
                 eColorType = ColorType.Mid;
             }
@@ -812,7 +812,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             byte lFillOpacity = pPDFGraphics.FillOpacity;
             byte[] tempSMaskData = m_eTransparencyFlags == MaskType.SMask ?
                 null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum eBlendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum eBlendMode = pPDFGraphics.BlendMode;
             Int32 ltempBackWidth = pPDFGraphics.BackgroundRectangle.Width;
             Int32 lOffTmpBack;
 
@@ -821,7 +821,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             {
                 eColorType = ColorType.Full;
             }
-            else if (lFillOpacity != 255 || eBlendMode != GraphicsUtil.BlendModeEnum.Normal ||
+            else if (lFillOpacity != 255 || eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal ||
                 m_eTransparencyFlags != MaskType.None)
             {
                 eColorType = ColorType.Mid;
@@ -935,7 +935,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             byte lFillOpacity = pPDFGraphics.FillOpacity;
             byte[] tempSMaskData = m_eTransparencyFlags == MaskType.SMask ?
                 null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum eBlendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum eBlendMode = pPDFGraphics.BlendMode;
             Int32 ltempBackWidth = pPDFGraphics.BackgroundRectangle.Width;
             Int32 lOffTmpBack;
 
@@ -944,7 +944,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             {
                 eColorType = ColorType.Full;
             }
-            else if (lFillOpacity != 255 || eBlendMode != GraphicsUtil.BlendModeEnum.Normal ||
+            else if (lFillOpacity != 255 || eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal ||
                 m_eTransparencyFlags != MaskType.None)
             {
                 eColorType = ColorType.Mid;
@@ -1067,7 +1067,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             int lFillOpacity = pPDFGraphics.FillOpacity;
             byte[] tempSMaskData = m_eTransparencyFlags == MaskType.SMask ?
                 null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum eBlendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum eBlendMode = pPDFGraphics.BlendMode;
             Int32 ltempBackWidth = pPDFGraphics.BackgroundRectangle.Width;
             Int32 lOffTmpBack;
 
@@ -1076,7 +1076,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             {
                 eColorType = ColorType.Full;
             }
-            else if (lFillOpacity != 255 || eBlendMode != GraphicsUtil.BlendModeEnum.Normal ||
+            else if (lFillOpacity != 255 || eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal ||
                 m_eTransparencyFlags != MaskType.None)
             {
                 eColorType = ColorType.Mid;

@@ -16,7 +16,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             // A soft mask from the graphics state is not used when the image carries its own soft
             // mask.
             byte[] SMaskData = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData; // Ignore if image is using GSMask
-            GraphicsUtil.BlendModeEnum BlendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum BlendMode = pPDFGraphics.BlendMode;
             int PixelsPerRow = pPDFGraphics.BackgroundRectangle.Width;
 
             int ScanIndex;
@@ -29,7 +29,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             {
                 Type = ColorType.Full; // We have a DimParams or SMask we'll need to handle this specially.
             }
-            else if (x40 != 255 || BlendMode != GraphicsUtil.BlendModeEnum.Normal)
+            else if (x40 != 255 || BlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal)
             {
                 Type = ColorType.Mid; // We need to do extra work to blend with the background we have, but we don't need the extra work of DimParams or SMask.
             }
@@ -197,7 +197,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
         {
             byte x40 = pPDFGraphics.FillOpacity;
             byte[] SMaskData = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData; // Ignore if image is using GSMask
-            GraphicsUtil.BlendModeEnum BlendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum BlendMode = pPDFGraphics.BlendMode;
             int PixelsPerRow = pPDFGraphics.BackgroundRectangle.Width;
 
             int ScanIndex;
@@ -209,7 +209,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             {
                 Type = ColorType.Full; // We have a DimParams or SMask we'll need to handle this specially.
             }
-            else if (x40 != 255 || BlendMode != GraphicsUtil.BlendModeEnum.Normal || m_eTransparencyFlags != MaskType.None)
+            else if (x40 != 255 || BlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal || m_eTransparencyFlags != MaskType.None)
             {
                 Type = ColorType.Mid; // We need to do extra work to blend with the background we have, but we don't need the extra work of DimParams or SMask.
             }
@@ -319,7 +319,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
         {
             byte x40 = pPDFGraphics.FillOpacity;
             byte[] SMaskData = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData; // Ignore if image is using GSMask
-            GraphicsUtil.BlendModeEnum BlendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum BlendMode = pPDFGraphics.BlendMode;
             int PixelsPerRow = pPDFGraphics.BackgroundRectangle.Width;
             int ScanIndex;
 
@@ -328,7 +328,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             {
                 Type = ColorType.Full; // We have a DimParams or SMask we'll need to handle this specially.
             }
-            else if (x40 != 255 || BlendMode != GraphicsUtil.BlendModeEnum.Normal || m_eTransparencyFlags != MaskType.None)
+            else if (x40 != 255 || BlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal || m_eTransparencyFlags != MaskType.None)
             {
                 Type = ColorType.Mid; // We need to do extra work to blend with the background we have, but we don't need the extra work of DimParams or SMask.
             }
@@ -448,7 +448,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
         {
             int x40 = pPDFGraphics.FillOpacity;
             byte[] SMaskData = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData; // Ignore if image is using GSMask
-            GraphicsUtil.BlendModeEnum BlendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum BlendMode = pPDFGraphics.BlendMode;
             int PixelsPerRow = pPDFGraphics.BackgroundRectangle.Width;
             int ScanIndex;
 
@@ -457,7 +457,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             {
                 Type = ColorType.Full; // We have a DimParams or SMask we'll need to handle this specially.
             }
-            else if (x40 != 255 || BlendMode != GraphicsUtil.BlendModeEnum.Normal || m_eTransparencyFlags != MaskType.None)
+            else if (x40 != 255 || BlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal || m_eTransparencyFlags != MaskType.None)
             {
                 Type = ColorType.Mid; // We need to do extra work to blend with the background we have, but we don't need the extra work of DimParams or SMask.
             }
@@ -561,7 +561,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
         {
             int x40 = pPDFGraphics.FillOpacity;
             byte[] SMaskData = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData; // Ignore if image is using GSMask
-            GraphicsUtil.BlendModeEnum BlendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum BlendMode = pPDFGraphics.BlendMode;
             int PixelsPerRow = pPDFGraphics.BackgroundRectangle.Width;
             int ScanIndex;
 
@@ -570,7 +570,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             {
                 Type = ColorType.Full; // We have a DimParams or SMask we'll need to handle this specially.
             }
-            else if (x40 != 255 || BlendMode != GraphicsUtil.BlendModeEnum.Normal)
+            else if (x40 != 255 || BlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal)
             {
                 Type = ColorType.Mid; // We need to do extra work to blend with the background we have, but we don't need the extra work of DimParams or SMask.
             }
@@ -701,7 +701,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
         {
             byte x40 = pPDFGraphics.FillOpacity;
             byte[] SMaskData = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData; // Ignore if image is using GSMask
-            GraphicsUtil.BlendModeEnum BlendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum BlendMode = pPDFGraphics.BlendMode;
             int PixelsPerRow = pPDFGraphics.BackgroundRectangle.Width;
 
             int ScanIndex;
@@ -711,7 +711,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             {
                 Type = ColorType.Full; // We have a DimParams or SMask we'll need to handle this specially.
             }
-            else if (x40 != 255 || BlendMode != GraphicsUtil.BlendModeEnum.Normal || m_eTransparencyFlags != MaskType.None)
+            else if (x40 != 255 || BlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal || m_eTransparencyFlags != MaskType.None)
             {
                 Type = ColorType.Mid; // We need to do extra work to blend with the background we have, but we don't need the extra work of DimParams or SMask.
             }
@@ -813,7 +813,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
         {
             byte x40 = pPDFGraphics.FillOpacity;
             byte[] SMaskData = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData; // Ignore if image is using GSMask
-            GraphicsUtil.BlendModeEnum BlendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum BlendMode = pPDFGraphics.BlendMode;
             int PixelsPerRow = pPDFGraphics.BackgroundRectangle.Width;
             int ScanIndex;
 
@@ -822,7 +822,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             {
                 Type = ColorType.Full; // We have a DimParams or SMask we'll need to handle this specially.
             }
-            else if (x40 != 255 || BlendMode != GraphicsUtil.BlendModeEnum.Normal || m_eTransparencyFlags != MaskType.None)
+            else if (x40 != 255 || BlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal || m_eTransparencyFlags != MaskType.None)
             {
                 Type = ColorType.Mid; // We need to do extra work to blend with the background we have, but we don't need the extra work of DimParams or SMask.
             }
@@ -926,7 +926,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
         {
             int x40 = pPDFGraphics.FillOpacity;
             byte[] SMaskData = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData; // Ignore if image is using GSMask
-            GraphicsUtil.BlendModeEnum BlendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum BlendMode = pPDFGraphics.BlendMode;
             int PixelsPerRow = pPDFGraphics.BackgroundRectangle.Width;
             int ScanIndex;
 
@@ -935,7 +935,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             {
                 Type = ColorType.Full; // We have a DimParams or SMask we'll need to handle this specially.
             }
-            else if (x40 != 255 || BlendMode != GraphicsUtil.BlendModeEnum.Normal || m_eTransparencyFlags != MaskType.None)
+            else if (x40 != 255 || BlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal || m_eTransparencyFlags != MaskType.None)
             {
                 Type = ColorType.Mid; // We need to do extra work to blend with the background we have, but we don't need the extra work of DimParams or SMask.
             }

@@ -18,7 +18,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
         {
             byte fillOpacity = pPDFGraphics.FillOpacity;
             byte[] mask = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
             int backWide = pPDFGraphics.BackgroundRectangle.Width;
             int maskIndex;
 
@@ -177,7 +177,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
         {
             int fillOpacity = pPDFGraphics.FillOpacity;
             byte[] mask = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
             int backWide = pPDFGraphics.BackgroundRectangle.Width;
             int maskIndex;
 
@@ -299,7 +299,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
         {
             int fillOpacity = pPDFGraphics.FillOpacity;
             byte[] mask = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
             int backWide = pPDFGraphics.BackgroundRectangle.Width;
             int maskIndex;
 
@@ -440,7 +440,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
         {
             byte fillOpacity = pPDFGraphics.FillOpacity;
             byte[] mask = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
             int backWide = pPDFGraphics.BackgroundRectangle.Width;
             int maskIndex;
 
@@ -552,7 +552,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
         {
             byte fillOpacity = pPDFGraphics.FillOpacity;
             byte[] mask = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
             int backWide = pPDFGraphics.BackgroundRectangle.Width;
             int maskIndex;
 
@@ -684,7 +684,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
         {
             int fillOpacity = pPDFGraphics.FillOpacity;
             byte[] mask = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
             int backWide = pPDFGraphics.BackgroundRectangle.Width;
             int maskIndex;
 

@@ -25,7 +25,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             // When the image carries its own soft mask (MaskType.SMask), the graphics-state soft
             // mask is not used. maskData is then null and every pixel takes the mask-free path.
             byte[] maskData = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
 
             int lineOffset;
             int bitPos;
@@ -50,7 +50,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             byte[] dataArray = m_oData;
             
             // Optimize, if the fillOpacity = 255, blendmode is normal, dimParams is null, maskData is null and transparency is None, call a simpler method with less if checks.
-            if (fillOpacity == 255 && blendMode == GraphicsUtil.BlendModeEnum.Normal && pDimParams.IsNone && maskData == null && m_eTransparencyFlags == MaskType.None)
+            if (fillOpacity == 255 && blendMode == Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal && pDimParams.IsNone && maskData == null && m_eTransparencyFlags == MaskType.None)
             {
                 // Loop
                 for (int y = height - 1; y >= 0; y--)
@@ -158,7 +158,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             // Logic moved out of loop (compiler optimization)
             byte fillOpacity = pPDFGraphics.FillOpacity;
             byte[] maskData = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
 
             int index;
 
@@ -174,7 +174,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             byte[] dataArray = m_oData;
             
             // Optimize, if the fillOpacity = 255, blendmode is normal, dimParams is null, maskData is null and transparency is None, call a simpler method with less if checks.
-            if (fillOpacity == 255 && blendMode == GraphicsUtil.BlendModeEnum.Normal && pDimParams.IsNone && maskData == null && m_eTransparencyFlags == MaskType.None)
+            if (fillOpacity == 255 && blendMode == Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal && pDimParams.IsNone && maskData == null && m_eTransparencyFlags == MaskType.None)
             {
                 // Loop
                 for (int y = height - 1; y >= 0; y--)
@@ -261,7 +261,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             // Use pPDFGraphics.FillOpacity for now, but if we need specific mask opacity.
             int fillOpacity = pPDFGraphics.FillOpacity;
             byte[] maskData = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
 
             int index;
             
@@ -279,7 +279,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             byte[] dataArray = m_oData;
 
             // Optimize, if the fillOpacity = 255, blendmode is normal, dimParams is null and maskData is null, call a simpler method with less if checks.
-            if (fillOpacity == 255 && blendMode == GraphicsUtil.BlendModeEnum.Normal && pDimParams.IsNone && maskData == null)
+            if (fillOpacity == 255 && blendMode == Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal && pDimParams.IsNone && maskData == null)
             {
                 // Loop
                 for (int y = height - 1; y >= 0; y--)
@@ -350,7 +350,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             // Logic moved out of loop (compiler optimization)
             int fillOpacity = pPDFGraphics.FillOpacity;
             byte[] maskData = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
 
             int index, tempIndex;
 
@@ -369,7 +369,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             byte[] dataArray = m_oData;
 
             // Optimize, if the fillOpacity = 255, blendmode is normal, dimParams is null and maskData is null, call a simpler method with less if checks.
-            if (fillOpacity == 255 && blendMode == GraphicsUtil.BlendModeEnum.Normal && pDimParams.IsNone && maskData == null)
+            if (fillOpacity == 255 && blendMode == Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal && pDimParams.IsNone && maskData == null)
             {
                 for (int y = height - 1; y >= 0; y--)
                 {
@@ -491,7 +491,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 			// Logic moved out of loop (compiler optimization)
             byte fillOpacity = pPDFGraphics.FillOpacity;
             byte[] maskData = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
 
             int lineOffset;
             int bitPos;
@@ -514,7 +514,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             byte[] dataArray = m_oData;
             
             // Optimize, if the fillOpacity = 255, blendmode is normal, dimParams is null, maskData is null and transparency is None, call a simpler method with less if checks.
-            if (fillOpacity == 255 && blendMode == GraphicsUtil.BlendModeEnum.Normal && pDimParams.IsNone && maskData == null && m_eTransparencyFlags == MaskType.None)
+            if (fillOpacity == 255 && blendMode == Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal && pDimParams.IsNone && maskData == null && m_eTransparencyFlags == MaskType.None)
             {
                 for (int y = height - 1; y >= 0; y--)
                 {
@@ -606,7 +606,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 			// Logic moved out of loop (compiler optimization)
             byte fillOpacity = pPDFGraphics.FillOpacity;
             byte[] maskData = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
 
 			int index;
 
@@ -624,7 +624,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             byte[] dataArray = m_oData;
 			
 			// Optimize, if the fillOpacity = 255, blendmode is normal, dimParams is null, maskData is null and transparency is None, call a simpler method with less if checks.
-            if (fillOpacity == 255 && blendMode == GraphicsUtil.BlendModeEnum.Normal && pDimParams.IsNone && maskData == null && m_eTransparencyFlags == MaskType.None)
+            if (fillOpacity == 255 && blendMode == Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal && pDimParams.IsNone && maskData == null && m_eTransparencyFlags == MaskType.None)
             {
                 for (int y = height - 1; y >= 0; y--)
                 {
@@ -708,7 +708,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 			// Logic moved out of loop (compiler optimization)
             int fillOpacity = pPDFGraphics.FillOpacity;
             byte[] maskData = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
             
             int transparency_offsetX = offsetX;
 
@@ -726,7 +726,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             byte[] dataArray = m_oData;
 			
 			// Optimize, if the fillOpacity = 255, blendmode is normal, dimParams is null and maskData is null, call a simpler method with less if checks.
-            if (fillOpacity == 255 && blendMode == GraphicsUtil.BlendModeEnum.Normal && pDimParams.IsNone && maskData == null)
+            if (fillOpacity == 255 && blendMode == Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal && pDimParams.IsNone && maskData == null)
             {
                 for (int y = height - 1; y >= 0; y--)
                 {
@@ -786,7 +786,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 			// Logic moved out of loop (compiler optimization)
             int fillOpacity = pPDFGraphics.FillOpacity;
             byte[] maskData = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
 
             int transparency_offsetX = offsetX;
 
@@ -804,7 +804,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             byte[] dataArray = m_oData;
             
 			// Optimize, if the fillOpacity = 255, blendmode is normal, dimParams is null and maskData is null, call a simpler method with less if checks.
-            if (fillOpacity == 255 && blendMode == GraphicsUtil.BlendModeEnum.Normal && pDimParams.IsNone && maskData == null)
+            if (fillOpacity == 255 && blendMode == Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal && pDimParams.IsNone && maskData == null)
 			{
 				for (int y = height - 1; y >= 0; y--)
                 {

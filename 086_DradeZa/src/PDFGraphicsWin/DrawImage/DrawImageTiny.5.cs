@@ -33,7 +33,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             // When the image's own transparency flag is SMask the page soft mask is not read,
             // which also lets the fast path below be taken.
             byte[] smask = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
             int tmp;
 
             int newY;
@@ -221,7 +221,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
         {
             byte fillOpacity = pPDFGraphics.FillOpacity;
             byte[] smask = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
             int tmp;
 
             int newY;
@@ -352,7 +352,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 
             int fillOpacity = pPDFGraphics.FillOpacity;
             byte[] smask = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
 
             int newY;
 
@@ -455,7 +455,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
         {
             int fillOpacity = pPDFGraphics.FillOpacity;
             byte[] smask = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
             int tmp;
 
             int newY;
@@ -627,7 +627,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
         {
             byte fillOpacity = pPDFGraphics.FillOpacity;
             byte[] smask = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
             int tmp;
 
             int newY;
@@ -787,7 +787,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
         {
             byte fillOpacity = pPDFGraphics.FillOpacity;
             byte[] smask = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
             int tmp;
 
             int newY;
@@ -910,7 +910,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 
             int fillOpacity = pPDFGraphics.FillOpacity;
             byte[] smask = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
 
             int newY;
 
@@ -1002,7 +1002,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
         {
             int fillOpacity = pPDFGraphics.FillOpacity;
             byte[] smask = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
-            GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
+            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum blendMode = pPDFGraphics.BlendMode;
             int tmp;
 
             int newY;

@@ -39,7 +39,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 			// ignored so that it is not applied a second time; pSMask is then null and the slower
 			// paths below skip per-pixel mask lookups.
 			byte[] pSMask = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
-			GraphicsUtil.BlendModeEnum eGroupBlendMode = pPDFGraphics.BlendMode;
+			Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum eGroupBlendMode = pPDFGraphics.BlendMode;
 
 			#region Fill buffer
 
@@ -189,7 +189,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 		{
 			byte iFillOpacity = pPDFGraphics.FillOpacity;
 			byte[] pSMask = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
-			GraphicsUtil.BlendModeEnum eGroupBlendMode = pPDFGraphics.BlendMode;
+			Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum eGroupBlendMode = pPDFGraphics.BlendMode;
 
 			#region Fill buffer
 
@@ -299,7 +299,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 		{
 			int iFillOpacity = pPDFGraphics.FillOpacity;
 			byte[] pSMask = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
-			GraphicsUtil.BlendModeEnum eGroupBlendMode = pPDFGraphics.BlendMode;
+			Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum eGroupBlendMode = pPDFGraphics.BlendMode;
 
 			#region Fill buffer
 
@@ -385,7 +385,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 		{
 			int iFillOpacity = pPDFGraphics.FillOpacity;
 			byte[] pSMask = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
-			GraphicsUtil.BlendModeEnum eGroupBlendMode = pPDFGraphics.BlendMode;
+			Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum eGroupBlendMode = pPDFGraphics.BlendMode;
 
 			#region Fill buffer
 
@@ -517,7 +517,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 		{
 			byte iFillOpacity = pPDFGraphics.FillOpacity;
 			byte[] pSMask = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
-			GraphicsUtil.BlendModeEnum eGroupBlendMode = pPDFGraphics.BlendMode;
+			Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum eGroupBlendMode = pPDFGraphics.BlendMode;
 
 			#region Fill buffer
 
@@ -645,7 +645,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 		{
 			byte iFillOpacity = pPDFGraphics.FillOpacity;
 			byte[] pSMask = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
-			GraphicsUtil.BlendModeEnum eGroupBlendMode = pPDFGraphics.BlendMode;
+			Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum eGroupBlendMode = pPDFGraphics.BlendMode;
 
 			#region Fill buffer
 
@@ -753,7 +753,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 		{
 			int iFillOpacity = pPDFGraphics.FillOpacity;
 			byte[] pSMask = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
-			GraphicsUtil.BlendModeEnum eGroupBlendMode = pPDFGraphics.BlendMode;
+			Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum eGroupBlendMode = pPDFGraphics.BlendMode;
 
 			#region Fill buffer
 
@@ -834,7 +834,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 		{
 			int iFillOpacity = pPDFGraphics.FillOpacity;
 			byte[] pSMask = m_eTransparencyFlags == MaskType.SMask ? null : pPDFGraphics.SMaskData;
-			GraphicsUtil.BlendModeEnum eGroupBlendMode = pPDFGraphics.BlendMode;
+			Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum eGroupBlendMode = pPDFGraphics.BlendMode;
 
 			#region Fill buffer
 
