@@ -45,7 +45,6 @@ using DradeZa.PDFGraphics.ColorSpace;
 using DradeZa.PDFTypes.Filters;
 using DradeZa.Fonts;
 using System.Runtime.InteropServices.ComTypes;
-using DradeZa.XFA;
 using DradeZa.Fonts.TextData;
 using System.DirectoryServices;
 using System.Collections.Specialized;

@@ -9,7 +9,6 @@ using DradeZa.Annotations.Status;
 using DradeZa.PDFTypes;
 using DradeZa.Properties;
 using DradeZa.Util;
-using DradeZa.XFA;
 using System.Threading;
 using Mirilix.Core.Logger;
 

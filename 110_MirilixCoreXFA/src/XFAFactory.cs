@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 using Mirilix.Core.XFA.DOMRoots;
-using Mirilix.Core.XFA.DOMFactory;
 using Mirilix.Core.XFA.Interfaces;
 using Mirilix.Core.XFA.PDFXFAFactory;
 using System;

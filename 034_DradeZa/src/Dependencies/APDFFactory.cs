@@ -22,7 +22,6 @@ using DradeZa.PDFGraphics;
 using ContextListener = Mirilix.Plugin.Types.Core.Interfaces.ContextListener;
 
 using DradeZa.PDFGraphics.Rendering;
-using DradeZa.XFA;
 
 namespace DradeZa.Dependencies
 {

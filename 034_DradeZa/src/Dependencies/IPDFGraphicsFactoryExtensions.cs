@@ -15,7 +15,6 @@ using System.Collections.Concurrent;
 using PathBuilderType = DradeZa.PDFGraphics.PathBuilder;
 using BBTransform = Mirilix.Core.Graphics.BBTransform;
 using System.Drawing;
-using DradeZa.XFA;
 
 namespace DradeZa.Dependencies
 {

@@ -1,4 +1,4 @@
-using Mirilix.JavaScript.JavaScriptEngine;
+using static Mirilix.JavaScript.JavaScriptEngine;
 
 namespace DradeZa.JavaScript
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Mirilix.JavaScript;
-using Mirilix.JavaScript.JavaScriptEngine;
+using static Mirilix.JavaScript.JavaScriptEngine;
 using DradeZa;
 using DradeZa.Forms.Signature;
 using DradeZa.AppContext;

@@ -8,7 +8,6 @@ using System.Net;
 using System.Threading;
 using DradeZa.Annotations;
 using DradeZa.Util;
-using DradeZa.XFA;
 using System.Threading.Tasks;
 using System.Xml.Linq;
 using Mirilix.Core.SharedUtilities;

@@ -1,4 +1,4 @@
-namespace Mirilix.XFA.PDFXFAFactory {
+namespace Mirilix.Core.XFA.PDFXFAFactory {
   using Mirilix.Core.Graphics;
 
   public interface IPDFXFAFactory {

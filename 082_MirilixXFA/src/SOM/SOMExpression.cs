@@ -1,4 +1,4 @@
-using Mirilix.XFA.Common;
+using Mirilix.Core.XFA.Common;
 
 using System;
 using System.Collections.Generic;
@@ -7,7 +7,7 @@ using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 
-namespace Mirilix.XFA.SOM
+namespace Mirilix.Core.XFA.SOM
 {
     /// <summary>
     /// Class XFAExpression This class is an implementation of an XFA Expression. It aims at representing any
@@ -16,7 +16,7 @@ namespace Mirilix.XFA.SOM
     /// Form Document.
     /// </summary>
     [DebuggerDisplay("Canonical Form = {CanonicalExpression}")]
-    public class SOMExpression
+    public class SOMExpression : ISOMExpression
     {
         #region Fields
 
@@ -425,6 +425,9 @@ namespace Mirilix.XFA.SOM
         {
             get { return ExpressionParts == null ? null : ExpressionParts.LastOrDefault(); }
         }
+
+        IReadOnlyList<ISOMExpressionPart> ISOMExpression.ExpressionParts => ExpressionParts;
+        ISOMExpressionPart ISOMExpression.LastPart => LastPart;
 
         /// <summary>
         /// Gets the raw expression text.

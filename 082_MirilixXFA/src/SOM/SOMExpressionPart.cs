@@ -1,13 +1,13 @@
-using Mirilix.XFA.Common;
+using Mirilix.Core.XFA.Common;
 
 using System;
 
-namespace Mirilix.XFA.SOM
+namespace Mirilix.Core.XFA.SOM
 {
     /// <summary>
     /// Class XFAExpressionPart.
     /// </summary>
-    public class SOMExpressionPart
+    public class SOMExpressionPart : ISOMExpressionPart
     {
         /// <summary>
         /// Index of the XFA element part as indicated in the expression
@@ -230,7 +230,7 @@ namespace Mirilix.XFA.SOM
             int outSingleIndex = 0;
             bool outHasExplicitIndex = false;
 
-            if (XFANames.ParseIndexedXFAName (somExpressionPartFullName, out outSingleName, out outSingleIndex, out outHasExplicitIndex))
+            if (XFAClassNames.ParseIndexedClassName (somExpressionPartFullName, out outSingleName, out outSingleIndex, out outHasExplicitIndex))
             {
                 this.somExpressionPartSingleName = outSingleName;
                 this.somExpressionPartSingleIndex = outSingleIndex;

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace Mirilix.XFA.SOM
+namespace Mirilix.Core.XFA.SOM
 {
     /// <summary>
     /// class to hold the root nodes.
@@ -49,22 +49,22 @@ namespace Mirilix.XFA.SOM
         /// </summary>
         public static readonly Dictionary<string, SOMRootNode> RootNodesText2RootNodes = new Dictionary<string, SOMRootNode>
         {
-                { "!data", SOMRootNode.Data },
-                { "$template", SOMRootNode.Template },
-                { "$data", SOMRootNode.Data },
-                { "$form", SOMRootNode.Form },
+                { "!data", SOMRootNode.data },
+                { "$template", SOMRootNode.template },
+                { "$data", SOMRootNode.data },
+                { "$form", SOMRootNode.form },
                 { "$event", SOMRootNode.Event },
-                { "$record", SOMRootNode.Record },
-                { "$xfa", SOMRootNode.XFA },
-                { "xfa.datasets.data", SOMRootNode.Data },
-                { "xfa.template", SOMRootNode.Template },
-                { "xfa.form", SOMRootNode.Form },
+                { "$record", SOMRootNode.record },
+                { "$xfa", SOMRootNode.xfa },
+                { "xfa.datasets.data", SOMRootNode.data },
+                { "xfa.template", SOMRootNode.template },
+                { "xfa.form", SOMRootNode.form },
                 { "xfa.event", SOMRootNode.Event },
-                { "xfa.datasets", SOMRootNode.Data },
-                { "$sourceSet", SOMRootNode.SourceSet },
-                { "xfa.sourceSet", SOMRootNode.SourceSet },
-              { "xfa.localeSet", SOMRootNode.LocaleSet },
-                { "xfa", SOMRootNode.XFA }
+                { "xfa.datasets", SOMRootNode.data },
+                { "$sourceSet", SOMRootNode.sourceSet },
+                { "xfa.sourceSet", SOMRootNode.sourceSet },
+              { "xfa.localeSet", SOMRootNode.localeSet },
+                { "xfa", SOMRootNode.xfa }
         };
 
         /// <summary>
@@ -72,14 +72,14 @@ namespace Mirilix.XFA.SOM
         /// </summary>
         public static readonly Dictionary<SOMRootNode, string> RootNodes2RootNodesText = new Dictionary<SOMRootNode, string>
         {
-                { SOMRootNode.Template, "$template" },
-                { SOMRootNode.Record, "$record" },
-                { SOMRootNode.Data, "$data" },
-                { SOMRootNode.Form, "$form" },
+                { SOMRootNode.template, "$template" },
+                { SOMRootNode.record, "$record" },
+                { SOMRootNode.data, "$data" },
+                { SOMRootNode.form, "$form" },
                 { SOMRootNode.Event, "$event" },
-                { SOMRootNode.SourceSet, "$sourceSet" },
-              { SOMRootNode.LocaleSet, "$localeSet" },
-                { SOMRootNode.XFA, "$xfa" }
+                { SOMRootNode.sourceSet, "$sourceSet" },
+              { SOMRootNode.localeSet, "$localeSet" },
+                { SOMRootNode.xfa, "$xfa" }
         };
     }
 }

@@ -2,7 +2,7 @@ using Mirilix.Core.Graphics;
 using Mirilix.Core.Utilities;
 using Mirilix.Fonts;
 using Mirilix.JavaScript;
-using Mirilix.JavaScript.JavaScriptEngine;
+using static Mirilix.JavaScript.JavaScriptEngine;
 using DradeZa.Actions;
 using DradeZa.Annotations;
 using DradeZa.Dependencies;

@@ -1,6 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
-using Mirilix.JavaScript.JavaScriptEngine;
+using static Mirilix.JavaScript.JavaScriptEngine;
 using Mirilix.Types;
 
 namespace DradeZa.JavaScript

@@ -2,7 +2,7 @@ using Mirilix.Core.Logger;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.IO;
 using Mirilix.JavaScript;
-using Mirilix.JavaScript.JavaScriptEngine;
+using static Mirilix.JavaScript.JavaScriptEngine;
 using Mirilix.Types.Core;
 using Microsoft.ClearScript;
 using System;

@@ -4,8 +4,8 @@ using System.Linq;
 using Mirilix.JavaScript;
 using DradeZa;
 using DradeZa.Forms.XFA;
-using Mirilix.XFA.Interfaces;
-using Mirilix.XFA.SOM;
+using Mirilix.Core.XFA.Interfaces;
+using Mirilix.Core.XFA.SOM;
 
 namespace DradeZa.JavaScript
 {

@@ -18,7 +18,7 @@ namespace DradeZa.Forms.XFA
     /// </summary>
     internal class PDFXFAFormField : AcroFormField, IPDFXFAFormField
     {
-        Core.XFA.DOMLayout.Interfaces.IXFAContent xfaFormField = null;
+        Mirilix.Core.XFA.DOMLayout.Interfaces.IXFAContent xfaFormField = null;
 
         Primitives.PDFXFAPrimitiveText _caption;
         Primitives.PDFXFAPrimitiveRectangle _border;
@@ -80,7 +80,7 @@ namespace DradeZa.Forms.XFA
         /// <summary>
         /// Gets the wrapped XFA Content
         /// </summary>
-        public Core.XFA.DOMLayout.Interfaces.IXFAContent XFAContent
+        public Mirilix.Core.XFA.DOMLayout.Interfaces.IXFAContent XFAContent
         {
             get { return xfaFormField; }
         }
@@ -108,7 +108,7 @@ namespace DradeZa.Forms.XFA
         /// <summary>
         /// This function gets the SOM Expression for the corresponding XFA field.
         /// </summary>
-        Core.XFA.SOM.ISOMExpression IPDFXFAFormField.SOMExpression
+        Mirilix.Core.XFA.SOM.ISOMExpression IPDFXFAFormField.SOMExpression
         {
             get
             {
@@ -136,7 +136,7 @@ namespace DradeZa.Forms.XFA
         /// This function triggers the Event Activity
         /// </summary>
         /// <param name="EventActivity"></param>
-        public void TriggerFormFieldEvent(Core.XFA.EventActivity EventActivity)
+        public void TriggerFormFieldEvent(Mirilix.Core.XFA.EventActivity EventActivity)
         {
             //Do Nothing
         }
@@ -205,8 +205,8 @@ namespace DradeZa.Forms.XFA
     /// </summary>
     internal class PDFXFAFormFieldButtonCheckBox : AcroFormFieldButtonCheckBox, IPDFXFAFormField
     {
-        internal Core.XFA.DOMLayout.Interfaces.IXFACheckBoxField _xfaCheckBoxField = null;
-        internal Core.XFA.DOMLayout.Interfaces.IXFAExclusionGroup _xfaExclusionGroup = null;
+        internal Mirilix.Core.XFA.DOMLayout.Interfaces.IXFACheckBoxField _xfaCheckBoxField = null;
+        internal Mirilix.Core.XFA.DOMLayout.Interfaces.IXFAExclusionGroup _xfaExclusionGroup = null;
         Primitives.PDFXFAPrimitiveText _caption;
         Primitives.PDFXFAPrimitiveRectangle _border;
         string exportOn = "1";
@@ -426,12 +426,12 @@ namespace DradeZa.Forms.XFA
             // A parent checkbox gets its click and change events before this field gets its own.
             if (this.Parent is PDFXFAFormFieldButtonCheckBox)
             {
-                (this.Parent as PDFXFAFormFieldButtonCheckBox).TriggerFormFieldEvent(Core.XFA.EventActivity.click);
-                (this.Parent as PDFXFAFormFieldButtonCheckBox).TriggerFormFieldEvent(Core.XFA.EventActivity.change);
+                (this.Parent as PDFXFAFormFieldButtonCheckBox).TriggerFormFieldEvent(Mirilix.Core.XFA.EventActivity.click);
+                (this.Parent as PDFXFAFormFieldButtonCheckBox).TriggerFormFieldEvent(Mirilix.Core.XFA.EventActivity.change);
             }
 
-            TriggerFormFieldEvent(Core.XFA.EventActivity.click);
-            TriggerFormFieldEvent(Core.XFA.EventActivity.change);
+            TriggerFormFieldEvent(Mirilix.Core.XFA.EventActivity.click);
+            TriggerFormFieldEvent(Mirilix.Core.XFA.EventActivity.change);
         }
 
         /// <summary>
@@ -440,11 +440,11 @@ namespace DradeZa.Forms.XFA
         internal override void OnMouseUp()
         {
             base.OnMouseUp();
-            TriggerFormFieldEvent(Core.XFA.EventActivity.mouseUp);
+            TriggerFormFieldEvent(Mirilix.Core.XFA.EventActivity.mouseUp);
 
             if (this.Parent is PDFXFAFormFieldButtonCheckBox)
             {
-                (this.Parent as PDFXFAFormFieldButtonCheckBox).TriggerFormFieldEvent(Core.XFA.EventActivity.mouseUp);
+                (this.Parent as PDFXFAFormFieldButtonCheckBox).TriggerFormFieldEvent(Mirilix.Core.XFA.EventActivity.mouseUp);
             }
         }
 
@@ -454,11 +454,11 @@ namespace DradeZa.Forms.XFA
         internal override void OnMouseDown()
         {
             base.OnMouseDown();
-            TriggerFormFieldEvent(Core.XFA.EventActivity.mouseDown);
+            TriggerFormFieldEvent(Mirilix.Core.XFA.EventActivity.mouseDown);
 
             if (this.Parent is PDFXFAFormFieldButtonCheckBox)
             {
-                (this.Parent as PDFXFAFormFieldButtonCheckBox).TriggerFormFieldEvent(Core.XFA.EventActivity.mouseDown);
+                (this.Parent as PDFXFAFormFieldButtonCheckBox).TriggerFormFieldEvent(Mirilix.Core.XFA.EventActivity.mouseDown);
             }
         }
 
@@ -469,11 +469,11 @@ namespace DradeZa.Forms.XFA
         {
 
             base.OnMouseEnter();
-            TriggerFormFieldEvent(Core.XFA.EventActivity.mouseEnter);
+            TriggerFormFieldEvent(Mirilix.Core.XFA.EventActivity.mouseEnter);
 
             if (this.Parent is PDFXFAFormFieldButtonCheckBox)
             {
-                (this.Parent as PDFXFAFormFieldButtonCheckBox).TriggerFormFieldEvent(Core.XFA.EventActivity.mouseEnter);
+                (this.Parent as PDFXFAFormFieldButtonCheckBox).TriggerFormFieldEvent(Mirilix.Core.XFA.EventActivity.mouseEnter);
             }
         }
 
@@ -483,11 +483,11 @@ namespace DradeZa.Forms.XFA
         internal override void OnMouseLeave()
         {
             base.OnMouseLeave();
-            TriggerFormFieldEvent(Core.XFA.EventActivity.mouseExit);
+            TriggerFormFieldEvent(Mirilix.Core.XFA.EventActivity.mouseExit);
 
             if (this.Parent is PDFXFAFormFieldButtonCheckBox)
             {
-                (this.Parent as PDFXFAFormFieldButtonCheckBox).TriggerFormFieldEvent(Core.XFA.EventActivity.mouseExit);
+                (this.Parent as PDFXFAFormFieldButtonCheckBox).TriggerFormFieldEvent(Mirilix.Core.XFA.EventActivity.mouseExit);
             }
         }
 
@@ -497,7 +497,7 @@ namespace DradeZa.Forms.XFA
         internal override void OnFocus()
         {
             base.OnFocus();
-            TriggerFormFieldEvent(Core.XFA.EventActivity.enter);
+            TriggerFormFieldEvent(Mirilix.Core.XFA.EventActivity.enter);
         }
 
         /// <summary>
@@ -506,7 +506,7 @@ namespace DradeZa.Forms.XFA
         internal override void OnFocusLost()
         {
             base.OnFocusLost();
-            TriggerFormFieldEvent(Core.XFA.EventActivity.exit);
+            TriggerFormFieldEvent(Mirilix.Core.XFA.EventActivity.exit);
         }
 
         /// <summary>
@@ -541,8 +541,8 @@ namespace DradeZa.Forms.XFA
         /// Handles when the Underlying check box data is changed.
         /// </summary>
         /// <param name="sender">The sender.</param>
-        /// <param name="e">The <see cref="Core.XFA.DOMForm.ValueChangedEventArgs"/> instance containing the event data.</param>
-        private void OnUnderlyingValueChanged(object sender, Core.XFA.DOMForm.ValueChangedEventArgs e)
+        /// <param name="e">The <see cref="Mirilix.Core.XFA.DOMForm.ValueChangedEventArgs"/> instance containing the event data.</param>
+        private void OnUnderlyingValueChanged(object sender, Mirilix.Core.XFA.DOMForm.ValueChangedEventArgs e)
         {
             if (this.Radio && _xfaExclusionGroup != null)
             {
@@ -568,7 +568,7 @@ namespace DradeZa.Forms.XFA
                     }
                     else
                     {
-                        this.Value = PDF.Annotations.AnnotationWidget.GetASOnValue(m_oDoc, m_oWidget.m_oDict, null);
+                        this.Value = DradeZa.Annotations.AnnotationWidget.GetASOnValue(m_oDoc, m_oWidget.m_oDict, null);
                     }
                     return;
                 }
@@ -733,7 +733,7 @@ namespace DradeZa.Forms.XFA
         /// <summary>
         /// Gets the underlying XFA Element
         /// </summary>
-        Core.XFA.DOMLayout.Interfaces.IXFAContent IPDFXFAFormField.XFAContent
+        Mirilix.Core.XFA.DOMLayout.Interfaces.IXFAContent IPDFXFAFormField.XFAContent
         {
             get
             {
@@ -765,7 +765,7 @@ namespace DradeZa.Forms.XFA
         /// <summary>
         /// This function gets the SOM Expression for the corresponding XFA field.
         /// </summary>
-        Core.XFA.SOM.ISOMExpression IPDFXFAFormField.SOMExpression
+        Mirilix.Core.XFA.SOM.ISOMExpression IPDFXFAFormField.SOMExpression
         {
             get
             {
@@ -867,13 +867,13 @@ namespace DradeZa.Forms.XFA
             {
                 var field = ((PDFXFAForm)m_oAcroForm).XFAForm.GetCorrespondingXFAFormField(this.NameFull);
 
-                if (field is Core.XFA.DOMLayout.Interfaces.IXFACheckBoxField)
+                if (field is Mirilix.Core.XFA.DOMLayout.Interfaces.IXFACheckBoxField)
                 {
-                    this._xfaCheckBoxField = field as Core.XFA.DOMLayout.Interfaces.IXFACheckBoxField;
+                    this._xfaCheckBoxField = field as Mirilix.Core.XFA.DOMLayout.Interfaces.IXFACheckBoxField;
                 }
-                else if (field is Core.XFA.DOMLayout.Interfaces.IXFAExclusionGroup)
+                else if (field is Mirilix.Core.XFA.DOMLayout.Interfaces.IXFAExclusionGroup)
                 {
-                    this._xfaExclusionGroup = field as Core.XFA.DOMLayout.Interfaces.IXFAExclusionGroup;
+                    this._xfaExclusionGroup = field as Mirilix.Core.XFA.DOMLayout.Interfaces.IXFAExclusionGroup;
                 }
 
                 if (_xfaCheckBoxField == null && _xfaExclusionGroup == null)
@@ -885,7 +885,7 @@ namespace DradeZa.Forms.XFA
             if (_xfaCheckBoxField != null)
             {
                 // Any XFA access other than open makes the PDF field read-only.
-                if (_xfaCheckBoxField.FieldAccess != Core.XFA.DOMHierarchy.Access.open)
+                if (_xfaCheckBoxField.FieldAccess != Mirilix.Core.XFA.DOMHierarchy.Access.open)
                 {
                     this.ReadOnly = true;
                 }
@@ -924,7 +924,7 @@ namespace DradeZa.Forms.XFA
             }
             else if (_xfaExclusionGroup != null)
             {
-                if (_xfaExclusionGroup.FieldAccess != Core.XFA.DOMHierarchy.Access.open)
+                if (_xfaExclusionGroup.FieldAccess != Mirilix.Core.XFA.DOMHierarchy.Access.open)
                 {
                     this.ReadOnly = true;
                 }
@@ -945,7 +945,7 @@ namespace DradeZa.Forms.XFA
         /// This function triggers the Event Activity
         /// </summary>
         /// <param name="pActivity"></param>
-        public void TriggerFormFieldEvent(Core.XFA.EventActivity pActivity)
+        public void TriggerFormFieldEvent(Mirilix.Core.XFA.EventActivity pActivity)
         {
             if (_xfaCheckBoxField != null)
                 _xfaCheckBoxField.Event(pActivity);

@@ -6,7 +6,7 @@ namespace DradeZa.Forms.XFA
 {
     #region PDFXFAFactory
 
-    internal partial class PDFXFAFactory : Core.XFA.PDFXFAFactory.IPDFXFAFactory
+    internal partial class PDFXFAFactory : Mirilix.Core.XFA.PDFXFAFactory.IPDFXFAFactory
     {
         #region Types
 

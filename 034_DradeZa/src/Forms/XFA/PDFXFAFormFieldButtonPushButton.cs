@@ -21,6 +21,7 @@ using Mirilix.Core.XFA.DOMLayout.Interfaces;
 using Mirilix.Core.XFA.SOM;
 using Mirilix.Core.XFA;
 using Mirilix.Core.Utilities.Dependencies;
+using Mirilix.Core.Utilities.IO;
 using Mirilix.Core.XFA.Common;
 using DradeZa.Forms.XFA.Primitives;
 using System.Threading;
@@ -92,7 +93,7 @@ namespace DradeZa.Forms.XFA
         internal override void OnMouseDown()
         {
             base.OnMouseDown();
-            this.TriggerFormFieldEvent(EventActivity.Mousedown);
+            this.TriggerFormFieldEvent(EventActivity.mouseDown);
         }
 
         internal override void OnMouseUp()
@@ -100,8 +101,8 @@ namespace DradeZa.Forms.XFA
             base.OnMouseUp();
             // Click is raised before Mouseup, and both fire for plain buttons too; only image
             // fields go on to open a file picker.
-            this.TriggerFormFieldEvent(EventActivity.Click);
-            this.TriggerFormFieldEvent(EventActivity.Mouseup);
+            this.TriggerFormFieldEvent(EventActivity.click);
+            this.TriggerFormFieldEvent(EventActivity.mouseUp);
 
             if (!IsImageEdit)
             {
@@ -129,7 +130,7 @@ namespace DradeZa.Forms.XFA
                     this.SetImageValue(resultURI.ToString(), buffer, true, true);
                 }
 
-                this.TriggerFormFieldEvent(EventActivity.Change);
+                this.TriggerFormFieldEvent(EventActivity.change);
 
                 return;
             }
@@ -138,25 +139,25 @@ namespace DradeZa.Forms.XFA
         internal override void OnMouseEnter()
         {
             base.OnMouseEnter();
-            this.TriggerFormFieldEvent(EventActivity.Mouseenter);
+            this.TriggerFormFieldEvent(EventActivity.mouseEnter);
         }
 
         internal override void OnMouseLeave()
         {
             base.OnMouseLeave();
-            this.TriggerFormFieldEvent(EventActivity.Mouseexit);
+            this.TriggerFormFieldEvent(EventActivity.mouseExit);
         }
 
         internal override void OnFocus()
         {
             base.OnFocus();
-            this.TriggerFormFieldEvent(EventActivity.Enter);
+            this.TriggerFormFieldEvent(EventActivity.enter);
         }
 
         internal override void OnFocusLost()
         {
             base.OnFocusLost();
-            this.TriggerFormFieldEvent(EventActivity.Exit);
+            this.TriggerFormFieldEvent(EventActivity.exit);
         }
 
         /// <summary>
@@ -391,12 +392,12 @@ namespace DradeZa.Forms.XFA
                 float smallDifferenceInWidth = targetWidgetRect.Width - renderableBitmap.Width;
                 float smallDifferenceInHeight = targetWidgetRect.Height - renderableBitmap.Height;
 
-                if (_xfaImageEdit.ImageAspect == Aspect.Actual)
+                if (_xfaImageEdit.ImageAspect == Aspect.actual)
                 {
                     realWidth = renderableBitmap.Width;
                     realHeight = renderableBitmap.Height;
                 }
-                else if (_xfaImageEdit.ImageAspect == Aspect.Fit)
+                else if (_xfaImageEdit.ImageAspect == Aspect.fit)
                 {
                     // Fit scales by the axis whose size differs less. Example: a 100x50 widget and
                     // an 80x40 bitmap give differences of 20 and 10, so the height is used and
@@ -413,13 +414,13 @@ namespace DradeZa.Forms.XFA
                     realWidth = renderableBitmap.Width * Math.Abs(scale);
                     realHeight = renderableBitmap.Height * Math.Abs(scale);
                 }
-                else if (_xfaImageEdit.ImageAspect == Aspect.Width)
+                else if (_xfaImageEdit.ImageAspect == Aspect.width)
                 {
                     scale += smallDifferenceInWidth / renderableBitmap.Width;
                     realWidth = renderableBitmap.Width * Math.Abs(scale);
                     realHeight = renderableBitmap.Height * Math.Abs(scale);
                 }
-                else if (_xfaImageEdit.ImageAspect == Aspect.Height)
+                else if (_xfaImageEdit.ImageAspect == Aspect.height)
                 {
                     scale += smallDifferenceInHeight / renderableBitmap.Height;
                     realWidth = renderableBitmap.Width * Math.Abs(scale);
@@ -542,7 +543,7 @@ namespace DradeZa.Forms.XFA
 
             if (_xfaPushButton != null)
             {
-                if (_xfaPushButton.FieldAccess != Access.Open)
+                if (_xfaPushButton.FieldAccess != Access.open)
                 {
                     // Any access other than Open makes the AcroForm widget read-only.
                     ReadOnly = true;
@@ -556,7 +557,7 @@ namespace DradeZa.Forms.XFA
 
             else if (_xfaImageEdit != null)
             {
-                if (_xfaImageEdit.FieldAccess != Access.Open)
+                if (_xfaImageEdit.FieldAccess != Access.open)
                 {
                     ReadOnly = true;
                 }

@@ -66,37 +66,37 @@ namespace DradeZa.Forms.XFA
         internal override void OnMouseUp()
         {
             base.OnMouseUp();
-            this.TriggerFormFieldEvent(EventActivity.Mouseup);
+            this.TriggerFormFieldEvent(EventActivity.mouseUp);
         }
 
         internal override void OnMouseDown()
         {
             base.OnMouseDown();
-            this.TriggerFormFieldEvent(EventActivity.Mousedown);
-            this.TriggerFormFieldEvent(EventActivity.Preopen);
+            this.TriggerFormFieldEvent(EventActivity.mouseDown);
+            this.TriggerFormFieldEvent(EventActivity.preOpen);
         }
 
         internal override void OnMouseEnter()
         {
             base.OnMouseEnter();
-            this.TriggerFormFieldEvent(EventActivity.Mouseenter);
+            this.TriggerFormFieldEvent(EventActivity.mouseEnter);
         }
         internal override void OnMouseLeave()
         {
             base.OnMouseLeave();
-            this.TriggerFormFieldEvent(EventActivity.Mouseexit);
+            this.TriggerFormFieldEvent(EventActivity.mouseExit);
         }
 
         internal override void OnFocus()
         {
             base.OnFocus();
-            this.TriggerFormFieldEvent(EventActivity.Enter);
+            this.TriggerFormFieldEvent(EventActivity.enter);
         }
 
         internal override void OnFocusLost()
         {
             base.OnFocusLost();
-            this.TriggerFormFieldEvent(EventActivity.Exit);
+            this.TriggerFormFieldEvent(EventActivity.exit);
         }
 
         internal override bool SetValue(CommitKeyEnu pCommitKey, List<String> pValue, bool pProcessIndicies,
@@ -115,13 +115,13 @@ namespace DradeZa.Forms.XFA
                 if (_xfaComboBox.PassValueToXFA(pValue[0]))
                 {
                     base.SetValue(pCommitKey, pValue, pProcessIndicies, pCascaded);
-                    this.TriggerFormFieldEvent(EventActivity.Change);
+                    this.TriggerFormFieldEvent(EventActivity.change);
                 }
             }
             catch (ValidationFailedException vfe)
             {
                 // Warnings and errors both reject the value; only the dialog shown differs.
-                if (vfe.ValidationFailedType == ValidationFailedType.Warning)
+                if (vfe.ValidationFailedType == ValidationFailedType.warning)
                 {
                     m_oDoc.Documents.DoWarning(vfe.Message);
                 }
@@ -210,7 +210,7 @@ namespace DradeZa.Forms.XFA
 
             if (_xfaComboBox != null)
             {
-                if (_xfaComboBox.FieldAccess != Access.Open)
+                if (_xfaComboBox.FieldAccess != Access.open)
                 {
                     ReadOnly = true;
                 }

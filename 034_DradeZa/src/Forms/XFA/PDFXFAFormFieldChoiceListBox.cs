@@ -43,7 +43,7 @@ namespace DradeZa.Forms.XFA
             }
         }
 
-        Core.XFA.SOM.ISOMExpression IPDFXFAFormField.SOMExpression
+        Mirilix.Core.XFA.SOM.ISOMExpression IPDFXFAFormField.SOMExpression
         {
             get
             {
@@ -107,7 +107,7 @@ namespace DradeZa.Forms.XFA
         /// Keeps the list box selections in step when the XFA model's value changes elsewhere,
         /// using the same split as Initialize.
         /// </summary>
-        void OnUnderlyingValueChanged(object sender, Core.XFA.DOMForm.ValueChangedEventArgs e)
+        void OnUnderlyingValueChanged(object sender, Mirilix.Core.XFA.DOMForm.ValueChangedEventArgs e)
         {
             List<string> displayValues = new List<string>(_xfaChoiceListBox.DisplayValue.Split(new string[] { "\r\n", "\n", "\r" }, StringSplitOptions.RemoveEmptyEntries));
             // Goes through the base for the same reason as in Initialize: the override would push
@@ -126,7 +126,7 @@ namespace DradeZa.Forms.XFA
         /// <summary>
         /// Does nothing when no XFA field was found for this list box.
         /// </summary>
-        public void TriggerFormFieldEvent(Core.XFA.EventActivity pActivity)
+        public void TriggerFormFieldEvent(Mirilix.Core.XFA.EventActivity pActivity)
         {
             if (_xfaChoiceListBox != null)
                 _xfaChoiceListBox.Event(pActivity);
@@ -152,42 +152,42 @@ namespace DradeZa.Forms.XFA
         {
             base.OnMouseUp();
 
-            TriggerFormFieldEvent(Core.XFA.EventActivity.mouseUp);
+            TriggerFormFieldEvent(Mirilix.Core.XFA.EventActivity.mouseUp);
         }
 
         internal override void OnMouseDown()
         {
             base.OnMouseDown();
 
-            TriggerFormFieldEvent(Core.XFA.EventActivity.mouseDown);
+            TriggerFormFieldEvent(Mirilix.Core.XFA.EventActivity.mouseDown);
         }
 
         internal override void OnMouseEnter()
         {
             base.OnMouseEnter();
 
-            TriggerFormFieldEvent(Core.XFA.EventActivity.mouseEnter);
+            TriggerFormFieldEvent(Mirilix.Core.XFA.EventActivity.mouseEnter);
         }
 
         internal override void OnMouseLeave()
         {
             base.OnMouseLeave();
 
-            TriggerFormFieldEvent(Core.XFA.EventActivity.mouseExit);
+            TriggerFormFieldEvent(Mirilix.Core.XFA.EventActivity.mouseExit);
         }
 
         internal override void OnFocus()
         {
             base.OnFocus();
 
-            TriggerFormFieldEvent(Core.XFA.EventActivity.enter);
+            TriggerFormFieldEvent(Mirilix.Core.XFA.EventActivity.enter);
         }
 
         internal override void OnFocusLost()
         {
             base.OnFocusLost();
 
-            TriggerFormFieldEvent(Core.XFA.EventActivity.exit);
+            TriggerFormFieldEvent(Mirilix.Core.XFA.EventActivity.exit);
         }
 
         #endregion // XFA Events

@@ -95,17 +95,17 @@ namespace DradeZa.Forms.XFA
 
             switch (xfaDraw.FieldType)
             {
-                case FieldType.xfaDrawLine:
+                case FieldType.Line:
                     return CreateLinePrimitive(xfaDraw as IXFALine, pageIndex);
-                case FieldType.xfaDrawRectangle:
+                case FieldType.Rectangle:
                     return CreateRectanglePrimitive(xfaDraw as IXFARectangle, pageIndex);
-                case FieldType.xfaDrawArc:
+                case FieldType.Arc:
                     return CreateArcPrimitive(xfaDraw as IXFAArc, pageIndex);
-                case FieldType.xfaDrawImageEdit:
+                case FieldType.Image:
                     return CreateImagePrimitive(xfaDraw as IXFAImageEditDraw, pageIndex);
-                case FieldType.xfaDrawTextEdit:
+                case FieldType.PrimitiveText:
                     return CreateTextPrimitive(xfaDraw as IXFATextEditDraw, pageIndex);
-                case FieldType.xfaSubform:
+                case FieldType.Subform:
                     return CreateSubformPrimitive(xfaDraw, pageIndex);
                 default:
                     return null;
@@ -136,7 +136,7 @@ namespace DradeZa.Forms.XFA
                 throw new ArgumentNullException("xfaContent");
             }
 
-            if (xfaContent.FieldType == FieldType.xfaSubform)
+            if (xfaContent.FieldType == FieldType.Subform)
             {
                 return CreateSubformPrimitive(xfaContent, pageIndex);
             }
@@ -155,47 +155,47 @@ namespace DradeZa.Forms.XFA
 
             switch (pField.XFAContent.FieldType)
             {
-                case FieldType.xfaFieldTextEdit:
+                case FieldType.Text:
                     (pField as PDFXFAFormFieldText).Widget.Edit();
                     BuildAcroFormFieldText(pField as PDFXFAFormFieldText, pField.XFAContent as IXFATextEditField, indexPage);
                     break;
-                case FieldType.xfaFieldPassword:
+                case FieldType.Password:
                     (pField as PDFXFAFormFieldText).Widget.Edit();
                     BuildAcroFormFieldPassword(pField as PDFXFAFormFieldText, pField.XFAContent as IXFATextEditField, indexPage);
                     break;
-                case FieldType.xfaFieldDateTimeEdit:
+                case FieldType.DateTimeEdit:
                     (pField as PDFXFAFormFieldText).Widget.Edit();
                     BuildAcroFormFieldDateTimeEdit(pField as PDFXFAFormFieldText, pField.XFAContent as IXFADateTimeField, indexPage);
                     break;
-                case FieldType.xfaFieldButton:
+                case FieldType.Pushbutton:
                     (pField as PDFXFAFormFieldButtonPushbutton).Widget.Edit();
                     BuildAcroFormFieldButtonPushbutton(pField as PDFXFAFormFieldButtonPushbutton, pField.XFAContent as IXFAPushButtonField, indexPage);
                     break;
-                case FieldType.xfaFieldChoiceListBox:
+                case FieldType.Listbox:
                     (pField as PDFXFAFormFieldChoiceListBox).Widget.Edit();
                     BuildAcroFormFieldChoiceListBox(pField as PDFXFAFormFieldChoiceListBox, pField.XFAContent as IXFAChoiceListField, indexPage);
                     break;
-                case FieldType.xfaFieldChoiceComboBox:
+                case FieldType.Combobox:
                     (pField as PDFXFAFormFieldChoiceComboBox).Widget.Edit();
                     BuildAcroFormFieldChoiceComboBox(pField as PDFXFAFormFieldChoiceComboBox, pField.XFAContent as IXFAChoiceListField, indexPage);
                     break;
-                case FieldType.xfaFieldSignature:
+                case FieldType.Signature:
                     (pField as PDFXFASignatureField).Widget.Edit();
                     BuildAcroFormFieldSignature(pField as PDFXFASignatureField, pField.XFAContent as IXFASignatureField, indexPage);
                     break;
-                case FieldType.xfaFieldCheckBox:
+                case FieldType.Checkbox:
                     (pField as PDFXFAFormFieldButtonCheckBox).Widget.Edit();
                     BuildAcroFormFieldButtonCheckBox(pField as PDFXFAFormFieldButtonCheckBox, pField.XFAContent as IXFACheckBoxField, indexPage);
                     break;
-                case FieldType.xfaFieldRadioButton:
+                case FieldType.Radiobutton:
                     (pField as PDFXFAFormFieldButtonCheckBox).Widget.Edit();
                     BuildAcroFormFieldRadioButton(pField as PDFXFAFormFieldButtonCheckBox, pField.XFAContent as IXFACheckBoxField, indexPage);
                     break;
-                case FieldType.xfaFieldNumericEdit:
+                case FieldType.Numeric:
                     (pField as PDFXFAFormFieldText).Widget.Edit();
                     BuildAcroFormFieldNumeric(pField as PDFXFAFormFieldText, pField.XFAContent as IXFANumericEditField, indexPage);
                     break;
-                case FieldType.xfaFieldImageEdit:
+                case FieldType.ImageEdit:
                     (pField as PDFXFAFormFieldButtonPushbutton).Widget.Edit();
                     BuildAcroFormFieldImageEdit(pField as PDFXFAFormFieldButtonPushbutton, pField.XFAContent as IXFAImageEditField, indexPage);
                     break;
@@ -223,7 +223,7 @@ namespace DradeZa.Forms.XFA
 
             switch (xfaField.FieldType)
             {
-                case FieldType.xfaFieldTextEdit:
+                case FieldType.Text:
                     acroField = CreateInitialFormField(
                         xfaField,
                         FormFieldTypeEnu.Text,
@@ -232,7 +232,7 @@ namespace DradeZa.Forms.XFA
                         acroField as PDFXFAFormFieldText,
                         xfaField as IXFATextEditField,
                         pageIndex);
-                case FieldType.xfaFieldPassword:
+                case FieldType.Password:
                     acroField = CreateInitialFormField(
                         xfaField,
                         FormFieldTypeEnu.TextPassword,
@@ -241,7 +241,7 @@ namespace DradeZa.Forms.XFA
                         acroField as PDFXFAFormFieldText,
                         xfaField as IXFATextEditField,
                         pageIndex);
-                case FieldType.xfaFieldDateTimeEdit:
+                case FieldType.DateTimeEdit:
                     acroField = CreateInitialFormField(
                         xfaField,
                         FormFieldTypeEnu.Text,
@@ -250,7 +250,7 @@ namespace DradeZa.Forms.XFA
                         acroField as PDFXFAFormFieldText,
                         xfaField as IXFATextEditField,
                         pageIndex);
-                case FieldType.xfaFieldButton:
+                case FieldType.Pushbutton:
                     acroField = CreateInitialFormField(
                         xfaField,
                         FormFieldTypeEnu.Pushbutton,
@@ -259,7 +259,7 @@ namespace DradeZa.Forms.XFA
                         acroField as PDFXFAFormFieldButtonPushbutton,
                         xfaField as IXFAPushButtonField,
                         pageIndex);
-                case FieldType.xfaFieldChoiceListBox:
+                case FieldType.Listbox:
                     acroField = CreateInitialFormField(
                         xfaField,
                         FormFieldTypeEnu.Listbox,
@@ -268,7 +268,7 @@ namespace DradeZa.Forms.XFA
                         acroField as PDFXFAFormFieldChoiceListBox,
                         xfaField as IXFAChoiceListField,
                         pageIndex);
-                case FieldType.xfaFieldChoiceComboBox:
+                case FieldType.Combobox:
                     acroField = CreateInitialFormField(
                         xfaField,
                         FormFieldTypeEnu.Combobox,
@@ -277,7 +277,7 @@ namespace DradeZa.Forms.XFA
                         acroField as PDFXFAFormFieldChoiceComboBox,
                         xfaField as IXFAChoiceListField,
                         pageIndex);
-                case FieldType.xfaFieldSignature:
+                case FieldType.Signature:
                     acroField = CreateInitialFormField(
                         xfaField,
                         FormFieldTypeEnu.Signature,
@@ -286,7 +286,7 @@ namespace DradeZa.Forms.XFA
                         acroField as PDFXFASignatureField,
                         xfaField as IXFASignatureField,
                         pageIndex);
-                case FieldType.xfaFieldCheckBox:
+                case FieldType.Checkbox:
                     acroField = CreateInitialFormField(
                         xfaField,
                         FormFieldTypeEnu.Checkbox,
@@ -295,7 +295,7 @@ namespace DradeZa.Forms.XFA
                         acroField as PDFXFAFormFieldButtonCheckBox,
                         xfaField as IXFACheckBoxField,
                         pageIndex);
-                case FieldType.xfaFieldRadioButton:
+                case FieldType.Radiobutton:
                     acroField = (PDFXFAFormFieldButtonCheckBox)CreateInitialFormField(
                         xfaField,
                         FormFieldTypeEnu.Radiobutton,
@@ -304,7 +304,7 @@ namespace DradeZa.Forms.XFA
                         acroField as PDFXFAFormFieldButtonCheckBox,
                         xfaField as IXFACheckBoxField,
                         pageIndex);
-                case FieldType.xfaFieldNumericEdit:
+                case FieldType.Numeric:
                     acroField = CreateInitialFormField(
                         xfaField,
                         FormFieldTypeEnu.Text,
@@ -313,7 +313,7 @@ namespace DradeZa.Forms.XFA
                         acroField as PDFXFAFormFieldText,
                         xfaField as IXFATextEditField,
                         pageIndex);
-                case FieldType.xfaFieldImageEdit:
+                case FieldType.ImageEdit:
                     acroField = CreateInitialFormField(
                         xfaField,
                         FormFieldTypeEnu.Image,
@@ -450,25 +450,25 @@ namespace DradeZa.Forms.XFA
 
             switch (xfaField.MarkType)
             {
-                case Mark.Check:
+                case Mark._check:
                     newField.Style = AcroFormFieldButtonCheckBox.CheckStyleEnum.Check;
                     break;
-                case Mark.Cross:
+                case Mark._cross:
                     newField.Style = AcroFormFieldButtonCheckBox.CheckStyleEnum.Check;
                     break;
-                case Mark.Circle:
+                case Mark._circle:
                     newField.Style = AcroFormFieldButtonCheckBox.CheckStyleEnum.Circle;
                     break;
                 case Mark.CrossDiagonal:
                     newField.Style = AcroFormFieldButtonCheckBox.CheckStyleEnum.Cross;
                     break;
-                case Mark.Diamond:
+                case Mark._diamond:
                     newField.Style = AcroFormFieldButtonCheckBox.CheckStyleEnum.Diamond;
                     break;
-                case Mark.Square:
+                case Mark._square:
                     newField.Style = AcroFormFieldButtonCheckBox.CheckStyleEnum.Square;
                     break;
-                case Mark.Star:
+                case Mark._star:
                     newField.Style = AcroFormFieldButtonCheckBox.CheckStyleEnum.Star;
                     break;
             }
@@ -505,25 +505,25 @@ namespace DradeZa.Forms.XFA
 
             switch (xfaField.MarkType)
             {
-                case Mark.Check:
+                case Mark._check:
                     newField.Style = AcroFormFieldButtonCheckBox.CheckStyleEnum.Circle;
                     break;
-                case Mark.Cross:
+                case Mark._cross:
                     newField.Style = AcroFormFieldButtonCheckBox.CheckStyleEnum.Check;
                     break;
-                case Mark.Circle:
+                case Mark._circle:
                     newField.Style = AcroFormFieldButtonCheckBox.CheckStyleEnum.Circle;
                     break;
                 case Mark.CrossDiagonal:
                     newField.Style = AcroFormFieldButtonCheckBox.CheckStyleEnum.Cross;
                     break;
-                case Mark.Diamond:
+                case Mark._diamond:
                     newField.Style = AcroFormFieldButtonCheckBox.CheckStyleEnum.Diamond;
                     break;
-                case Mark.Square:
+                case Mark._square:
                     newField.Style = AcroFormFieldButtonCheckBox.CheckStyleEnum.Square;
                     break;
-                case Mark.Star:
+                case Mark._star:
                     newField.Style = AcroFormFieldButtonCheckBox.CheckStyleEnum.Star;
                     break;
             }
@@ -580,16 +580,16 @@ namespace DradeZa.Forms.XFA
 
             switch (xfaField.Highlight)
             {
-                case Highlight.Invert:
+                case Highlight.inverted:
                     widget.HightlightMode = AnnotationWidget.HighlightingModeEnu.Invert;
                     break;
-                case Highlight.None:
+                case Highlight.none:
                     widget.HightlightMode = AnnotationWidget.HighlightingModeEnu.None;
                     break;
-                case Highlight.Outline:
+                case Highlight.outline:
                     widget.HightlightMode = AnnotationWidget.HighlightingModeEnu.Outline;
                     break;
-                case Highlight.Push:
+                case Highlight.push:
                     widget.HightlightMode = AnnotationWidget.HighlightingModeEnu.Push;
                     break;
             }
@@ -707,12 +707,12 @@ namespace DradeZa.Forms.XFA
         {
             newField.XFATextField = xfaField;
 
-            if (xfaField.HScrollPolicy == ScrollPolicy.Off)
+            if (xfaField.HScrollPolicy == ScrollPolicy.off)
             {
                 newField.DoNotScroll = true;
             }
-            else if (xfaField.HScrollPolicy == ScrollPolicy.Auto ||
-                xfaField.HScrollPolicy == ScrollPolicy.On)
+            else if (xfaField.HScrollPolicy == ScrollPolicy.auto ||
+                xfaField.HScrollPolicy == ScrollPolicy.on)
             {
                 newField.DoNotScroll = false;
             }
@@ -736,34 +736,34 @@ namespace DradeZa.Forms.XFA
             {
                 switch (xfaField.Para.HAlign)
                 {
-                    case HAlign.Left:
+                    case HAlign.left:
                         {
                             newField.Justification = HorizontalAlignmentEnum.Left;
                             break;
                         }
-                    case HAlign.Center:
+                    case HAlign.center:
                         {
                             newField.Justification = HorizontalAlignmentEnum.Center;
                             break;
                         }
-                    case HAlign.Right:
+                    case HAlign.right:
                         {
                             newField.Justification = HorizontalAlignmentEnum.Right;
                             break;
                         }
                     // Justified and radix alignments have no widget equivalent and fall back to
                     // left alignment.
-                    case HAlign.Justify:
+                    case HAlign.justify:
                         {
                             newField.Justification = HorizontalAlignmentEnum.Left;
                             break;
                         }
-                    case HAlign.JustifyAll:
+                    case HAlign.justifyAll:
                         {
                             newField.Justification = HorizontalAlignmentEnum.Left;
                             break;
                         }
-                    case HAlign.Radix:
+                    case HAlign.radix:
                         {
                             newField.Justification = HorizontalAlignmentEnum.Left;
                             break;
@@ -871,19 +871,19 @@ namespace DradeZa.Forms.XFA
             IXFANumericEditField xfaField,
             int pageIndex)
         {
-            if (xfaField.FieldType != FieldType.xfaFieldNumericEdit)
+            if (xfaField.FieldType != FieldType.Numeric)
             {
                 throw new ArgumentException();
             }
 
             newField.XFATextField = xfaField;
 
-            if (xfaField.HScrollPolicy == ScrollPolicy.Off)
+            if (xfaField.HScrollPolicy == ScrollPolicy.off)
             {
                 newField.DoNotScroll = true;
             }
-            else if (xfaField.HScrollPolicy == ScrollPolicy.Auto ||
-                xfaField.HScrollPolicy == ScrollPolicy.On)
+            else if (xfaField.HScrollPolicy == ScrollPolicy.auto ||
+                xfaField.HScrollPolicy == ScrollPolicy.on)
             {
                 newField.DoNotScroll = false;
             }
@@ -896,19 +896,19 @@ namespace DradeZa.Forms.XFA
             IXFATextEditField xfaField,
             int pageIndex)
         {
-            if (xfaField.FieldType != FieldType.xfaFieldPassword)
+            if (xfaField.FieldType != FieldType.Password)
             {
                 throw new ArgumentException();
             }
 
             newField.XFATextField = xfaField;
 
-            if (xfaField.HScrollPolicy == ScrollPolicy.Off)
+            if (xfaField.HScrollPolicy == ScrollPolicy.off)
             {
                 newField.DoNotScroll = true;
             }
-            else if (xfaField.HScrollPolicy == ScrollPolicy.Auto ||
-                xfaField.HScrollPolicy == ScrollPolicy.On)
+            else if (xfaField.HScrollPolicy == ScrollPolicy.auto ||
+                xfaField.HScrollPolicy == ScrollPolicy.on)
             {
                 newField.DoNotScroll = false;
             }
@@ -947,13 +947,13 @@ namespace DradeZa.Forms.XFA
             // field keep their inset.
             switch (pLayoutInfo.SplitType)
             {
-                case LayoutContentSplitType.Start:
+                case LayoutContentSplitType.SPLIT_TOP:
                     marginBottom = 0;
                     break;
-                case LayoutContentSplitType.End:
+                case LayoutContentSplitType.SPLIT_BOTTOM:
                     marginTop = 0;
                     break;
-                case LayoutContentSplitType.Both:
+                case LayoutContentSplitType.SPLIT_MIDDLE:
                     marginTop = 0;
                     marginBottom = 0;
                     break;
@@ -1015,9 +1015,9 @@ namespace DradeZa.Forms.XFA
 
             // Pushbuttons keep their full rectangle because their caption is drawn inside the
             // widget as CaptionNormal and not as a separate primitive.
-            if (isBuildCaption(xfaField) && xfaField.FieldType != FieldType.xfaFieldButton)
+            if (isBuildCaption(xfaField) && xfaField.FieldType != FieldType.Pushbutton)
             {
-                if (xfaField.Caption.Placement == Placement.Left)
+                if (xfaField.Caption.Placement == Placement.left)
                 {
                     // With a left caption the widget starts after the reserved caption strip. For
                     // example, x = 72, W = 200 and a reserve of 50 give x = 122 and a width of
@@ -1025,24 +1025,24 @@ namespace DradeZa.Forms.XFA
                     x = x + xfaField.CaptionReservePts;
                     width = width - xfaField.CaptionReservePts;
                 }
-                else if (xfaField.Caption.Placement == Placement.Bottom)
+                else if (xfaField.Caption.Placement == Placement.bottom)
                 {
                     // In PDF space the bottom caption strip is at the low y end, so the widget
                     // origin moves up by the reserve.
                     y = y + xfaField.CaptionReservePts;
                     height = height - xfaField.CaptionReservePts;
                 }
-                else if (xfaField.Caption.Placement == Placement.Right)
+                else if (xfaField.Caption.Placement == Placement.right)
                 {
                     // Right and top captions only shrink the size, because the origin is on the
                     // opposite edge.
                     width -= xfaField.CaptionReservePts;
                 }
-                else if (xfaField.Caption.Placement == Placement.Top)
+                else if (xfaField.Caption.Placement == Placement.top)
                 {
                     height -= xfaField.CaptionReservePts;
                 }
-                else if (xfaField.Caption.Placement == Placement.Inline)
+                else if (xfaField.Caption.Placement == Placement.inline)
                 {
                     // Inline captions have no reserved strip to take out of the rectangle, and
                     // this path throws instead.
@@ -1053,35 +1053,35 @@ namespace DradeZa.Forms.XFA
             // Checkboxes and radio buttons are reduced to a square of CheckSize, placed inside the
             // remaining content box according to the paragraph alignment. Bottom and left
             // alignment keep the origin as it is.
-            if (xfaField.FieldType == FieldType.xfaFieldCheckBox ||
-               xfaField.FieldType == FieldType.xfaFieldRadioButton)
+            if (xfaField.FieldType == FieldType.Checkbox ||
+               xfaField.FieldType == FieldType.Radiobutton)
             {
                 if (xfaField.Para != null)
                 {
                     switch (xfaField.Para.VAlign)
                     {
-                        case VAlign.Top:
+                        case VAlign.top:
                             y = y + height
                                 - ((xfaField as IXFACheckBoxField).CheckSize);
                             break;
-                        case VAlign.Middle:
+                        case VAlign.middle:
                             // For example, a content height of 20 with a CheckSize of 10 puts the
                             // box 5pt above the bottom, so it is vertically centred.
                             y = y + (height / 2) - ((xfaField as IXFACheckBoxField).CheckSize / 2);
                             break;
-                        case VAlign.Bottom:
+                        case VAlign.bottom:
                             break;
                     }
 
                     switch (xfaField.Para.HAlign)
                     {
-                        case HAlign.Left:
+                        case HAlign.left:
                             break;
-                        case HAlign.Center:
+                        case HAlign.center:
                             x = x + (width / 2)
                                 - ((xfaField as IXFACheckBoxField).CheckSize / 2);
                             break;
-                        case HAlign.Right:
+                        case HAlign.right:
                             x = x + width
                                 - ((xfaField as IXFACheckBoxField).CheckSize);
                             break;
@@ -1136,27 +1136,27 @@ namespace DradeZa.Forms.XFA
                 ref width,
                 ref height);
 
-            if (caption.Placement == Placement.Left)
+            if (caption.Placement == Placement.left)
             {
                 width = xfaField.CaptionReservePts;
             }
-            else if (caption.Placement == Placement.Right)
+            else if (caption.Placement == Placement.right)
             {
                 // For example, x = 72, W = 200 and a reserve of 50 place the caption at x = 222
                 // with a width of 50.
                 x = x + width - xfaField.CaptionReservePts;
                 width = xfaField.CaptionReservePts;
             }
-            else if (caption.Placement == Placement.Top)
+            else if (caption.Placement == Placement.top)
             {
                 y = y + height - xfaField.CaptionReservePts;
                 height = xfaField.CaptionReservePts;
             }
-            else if (caption.Placement == Placement.Bottom)
+            else if (caption.Placement == Placement.bottom)
             {
                 height = xfaField.CaptionReservePts;
             }
-            else if (caption.Placement == Placement.Inline)
+            else if (caption.Placement == Placement.inline)
             {
                 // Inline placement is not expected here. In release builds it falls through and
                 // uses the full field box less the caption margins.
@@ -1194,30 +1194,30 @@ namespace DradeZa.Forms.XFA
             {
                 switch ((xfaField as IXFATextEditField).SplitType)
                 {
-                    case LayoutContentSplitType.Start:
+                    case LayoutContentSplitType.SPLIT_TOP:
                         if (xfaField.Caption != null &&
-                        xfaField.Caption.Placement == Placement.Bottom)
+                        xfaField.Caption.Placement == Placement.bottom)
                         {
                             return true;
                         }
 
                         break;
-                    case LayoutContentSplitType.End:
+                    case LayoutContentSplitType.SPLIT_BOTTOM:
                         if (xfaField.Caption != null)
                         {
-                            if (xfaField.Caption.Placement == Placement.Left ||
-                                xfaField.Caption.Placement == Placement.Right)
+                            if (xfaField.Caption.Placement == Placement.left ||
+                                xfaField.Caption.Placement == Placement.right)
                             {
                                 return true;
                             }
                         }
                         break;
-                    case LayoutContentSplitType.Both:
+                    case LayoutContentSplitType.SPLIT_MIDDLE:
                         if (xfaField.Caption != null)
                         {
-                            if (xfaField.Caption.Placement == Placement.Left ||
-                            xfaField.Caption.Placement == Placement.Right ||
-                            xfaField.Caption.Placement == Placement.Bottom)
+                            if (xfaField.Caption.Placement == Placement.left ||
+                            xfaField.Caption.Placement == Placement.right ||
+                            xfaField.Caption.Placement == Placement.bottom)
                             {
                                 return true;
                             }
@@ -1247,27 +1247,27 @@ namespace DradeZa.Forms.XFA
 
             switch ((xfaField as IXFAContent).SplitType)
             {
-                case LayoutContentSplitType.Start:
+                case LayoutContentSplitType.SPLIT_TOP:
                     if (xfaField.Caption != null &&
-                    xfaField.Caption.Placement == Placement.Bottom)
+                    xfaField.Caption.Placement == Placement.bottom)
                     {
                         return false;
                     }
 
                     break;
-                case LayoutContentSplitType.End:
+                case LayoutContentSplitType.SPLIT_BOTTOM:
                     if (xfaField.Caption != null &&
-                        xfaField.Caption.Placement == Placement.Top)
+                        xfaField.Caption.Placement == Placement.top)
                     {
                         return false;
                     }
 
                     break;
-                case LayoutContentSplitType.Both:
+                case LayoutContentSplitType.SPLIT_MIDDLE:
                     if (xfaField.Caption != null)
                     {
-                        if (xfaField.Caption.Placement == Placement.Bottom ||
-                        xfaField.Caption.Placement == Placement.Top)
+                        if (xfaField.Caption.Placement == Placement.bottom ||
+                        xfaField.Caption.Placement == Placement.top)
                         {
                             return false;
                         }
@@ -1334,7 +1334,7 @@ namespace DradeZa.Forms.XFA
             }
 
             var caption = xfaField.Caption;
-            if (caption.Presence == Presence.Visible)
+            if (caption.Presence == Presence.visible)
             {
                 var captionRect = GetCaptionRectangle(xfaField, newField.Widget, pageIndex);
                 var primitive = _richTextHelper.GetCaptionPrimitive(xfaField.Caption);
@@ -1417,9 +1417,9 @@ namespace DradeZa.Forms.XFA
 
             // Checkboxes and radio buttons use ZapfDingbats for their marks, and pushbuttons take
             // their font from the caption, so the field font is not applied to them here.
-            if ((xfaField.Font != null) && xfaField.FieldType != FieldType.xfaFieldCheckBox &&
-                xfaField.FieldType != FieldType.xfaFieldRadioButton &&
-                xfaField.FieldType != FieldType.xfaFieldButton)
+            if ((xfaField.Font != null) && xfaField.FieldType != FieldType.Checkbox &&
+                xfaField.FieldType != FieldType.Radiobutton &&
+                xfaField.FieldType != FieldType.Pushbutton)
             {
                 widget.FontResource = AcroForm.GetFontResourceNameFromTypeface(
                     xfaField.Font.Typeface, xfaField.Font.Weight);
@@ -1457,9 +1457,9 @@ namespace DradeZa.Forms.XFA
             AnnotationWidget widget)
         {
             IEdge edge = null;
-            Stroke stroke = Stroke.Solid;
+            Stroke stroke = Stroke.solid;
 
-            if (border.Presence != Presence.Visible)
+            if (border.Presence != Presence.visible)
             {
                 widget.BorderWidth = 0.0f;
                 return;
@@ -1477,10 +1477,10 @@ namespace DradeZa.Forms.XFA
                 // Four edges where only the third is visible is treated as an underline, so the
                 // visible edge's colour and width are used with the Underline style.
                 if (border.Edges.Count == 4 &&
-                    border.Edges[0].Presence == Presence.Hidden &&
-                    border.Edges[1].Presence == Presence.Hidden &&
-                    border.Edges[2].Presence == Presence.Visible &&
-                    border.Edges[3].Presence == Presence.Hidden)
+                    border.Edges[0].Presence == Presence.hidden &&
+                    border.Edges[1].Presence == Presence.hidden &&
+                    border.Edges[2].Presence == Presence.visible &&
+                    border.Edges[3].Presence == Presence.hidden)
                 {
                     edge = border.Edges[2];
                     stroke = Stroke.Unknown;
@@ -1489,7 +1489,7 @@ namespace DradeZa.Forms.XFA
 
             if (edge != null)
             {
-                if (edge.Presence == Presence.Visible)
+                if (edge.Presence == Presence.visible)
                 {
                     if ((edge.Color != null) && (edge.Color.Count == 3))
                     {
@@ -1506,35 +1506,35 @@ namespace DradeZa.Forms.XFA
 
                     switch (stroke)
                     {
-                        case Stroke.Solid:
+                        case Stroke.solid:
                             widget.BorderStyle = Annotation.BorderStyleEnu.Solid;
                             break;
-                        case Stroke.Dashed:
+                        case Stroke.dashed:
                             widget.BorderStyle = Annotation.BorderStyleEnu.Dashed;
                             // None of the XFA strokes has a direct widget equivalent, so dashed
                             // and dotted patterns stand in for them and the 3D strokes map to
                             // Inset or Beveled.
                             widget.BorderPattern = new float[] { 3.0f, 1.0f, 1.0f, 1.0f };
                             break;
-                        case Stroke.Dotted:
+                        case Stroke.dotted:
                             widget.BorderStyle = Annotation.BorderStyleEnu.Dashed;
                             widget.BorderPattern = new float[] { 3.0f, 1.0f, 1.0f, 1.0f, 1.0f, 1.0f };
                             break;
-                        case Stroke.DotDashed:
+                        case Stroke.dashDot:
                             widget.BorderStyle = Annotation.BorderStyleEnu.Dashed;
                             widget.BorderPattern = new float[] { 3.0f, 1.0f };
                             break;
-                        case Stroke.Embossed:
+                        case Stroke.embossed:
                             widget.BorderStyle = Annotation.BorderStyleEnu.Dashed;
                             widget.BorderPattern = new float[] { 1.0f, 1.0f };
                             break;
-                        case Stroke.Etched:
+                        case Stroke.etched:
                             widget.BorderStyle = Annotation.BorderStyleEnu.Inset;
                             break;
-                        case Stroke.Lowered:
+                        case Stroke.lowered:
                             widget.BorderStyle = Annotation.BorderStyleEnu.Inset;
                             break;
-                        case Stroke.Raised:
+                        case Stroke.raised:
                             widget.BorderStyle = Annotation.BorderStyleEnu.Inset;
                             break;
                         case Stroke.Rounded:
@@ -1561,7 +1561,7 @@ namespace DradeZa.Forms.XFA
             // is visible. Otherwise the widget background stays as it was.
             if ((border.Fill != null) &&
                 (border.Fill.Count == 3) &&
-                (border.FillPresence == Presence.Visible))
+                (border.FillPresence == Presence.visible))
             {
                 widget.BackgroundColor = BBColor.FromArgb(border.Fill[0], border.Fill[1], border.Fill[2]);
             }

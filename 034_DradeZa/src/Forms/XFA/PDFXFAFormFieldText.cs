@@ -1,5 +1,6 @@
 using Mirilix.Core.XFA;
 using Mirilix.Core.XFA.DOMForm;
+using Mirilix.Core.XFA.DOMHierarchy;
 using Mirilix.Core.XFA.DOMLayout.Interfaces;
 using Mirilix.Core.XFA.DOMRoots.Interfaces;
 using Mirilix.Core.XFA.Interfaces;
@@ -15,7 +16,6 @@ using DradeZa.Util;
 using Mirilix.Types.Core.Enums;
 using System;
 using System.Xml.Linq;
-using DradeZa.XFA;
 
 namespace DradeZa.Forms.XFA
 {
@@ -162,7 +162,7 @@ namespace DradeZa.Forms.XFA
             // Too much text fires EXIT on the XFA field and rejects the keystroke.
             if (check.Length > _maxChars)
             {
-                TriggerFormFieldEvent(EventActivity.EXIT);
+                TriggerFormFieldEvent(EventActivity.exit);
                 return false;
             }
 
@@ -197,7 +197,7 @@ namespace DradeZa.Forms.XFA
         {
             base.OnMouseUp();
             TryShowDateSelectionDialog();
-            TriggerFormFieldEvent(EventActivity.MOUSEUP);
+            TriggerFormFieldEvent(EventActivity.mouseUp);
         }
 
         /// <summary>
@@ -206,7 +206,7 @@ namespace DradeZa.Forms.XFA
         internal override void OnMouseDown()
         {
             base.OnMouseDown();
-            TriggerFormFieldEvent(EventActivity.MOUSEDOWN);
+            TriggerFormFieldEvent(EventActivity.mouseDown);
         }
 
         /// <summary>
@@ -215,7 +215,7 @@ namespace DradeZa.Forms.XFA
         internal override void OnMouseEnter()
         {
             base.OnMouseEnter();
-            TriggerFormFieldEvent(EventActivity.MOUSEENTER);
+            TriggerFormFieldEvent(EventActivity.mouseEnter);
         }
 
         /// <summary>
@@ -224,7 +224,7 @@ namespace DradeZa.Forms.XFA
         internal override void OnMouseLeave()
         {
             base.OnMouseLeave();
-            TriggerFormFieldEvent(EventActivity.MOUSEEXIT);
+            TriggerFormFieldEvent(EventActivity.mouseExit);
         }
 
         /// <summary>
@@ -233,7 +233,7 @@ namespace DradeZa.Forms.XFA
         /// </summary>
         private void TryShowDateSelectionDialog()
         {
-            if (_xfaTextField != null && _xfaTextField.FieldType == FieldType.Date && ShowContextMenu != null)
+            if (_xfaTextField != null && _xfaTextField.FieldType == FieldType.DateTimeEdit && ShowContextMenu != null)
             {
                 ShowContextMenu(this, null);
             }
@@ -304,7 +304,7 @@ namespace DradeZa.Forms.XFA
                     }
                     if (_xfaTextField.IsSplit)
                     {
-                        ((IPDFXFAFormField)this).TriggerFormFieldEvent(EventActivity.IndexChange);
+                        ((IPDFXFAFormField)this).TriggerFormFieldEvent(EventActivity.indexChange);
                     }
                     return SetValue(pCommitKey, flatValue, richValue, sDefaultStyle);
                 }
@@ -316,7 +316,7 @@ namespace DradeZa.Forms.XFA
                 {
                     if (_xfaTextField.IsSplit)
                     {
-                        ((IPDFXFAFormField)this).TriggerFormFieldEvent(EventActivity.IndexChange);
+                        ((IPDFXFAFormField)this).TriggerFormFieldEvent(EventActivity.indexChange);
                     }
                     // Redisplays using the XFA display value, which may be formatted, rather than
                     // the text that was typed.
@@ -482,7 +482,7 @@ namespace DradeZa.Forms.XFA
             {
                 var field = _xfaTextField as IXFATextEditField;
                 if (field != null &&
-                    field.SplitType != LayoutContentSplitType.NoSplit &&
+                    field.SplitType != LayoutContentSplitType.SPLIT_NONE &&
                     m_oRichText != null)
                 {
                     m_oRichText.SetPartialRender(field.SplitCharStart, field.SplitCharStop);
@@ -494,7 +494,7 @@ namespace DradeZa.Forms.XFA
                         // pushed to the bottom unless the paragraph is top-aligned.
                         switch (field.SplitType)
                         {
-                            case LayoutContentSplitType.Start:
+                            case LayoutContentSplitType.SPLIT_TOP:
                                 {
                                     if (field.Para.VAlign != VAlign.Top)
                                     {
@@ -502,12 +502,12 @@ namespace DradeZa.Forms.XFA
                                     }
                                     break;
                                 }
-                            case LayoutContentSplitType.Middle:
+                            case LayoutContentSplitType.SPLIT_MIDDLE:
                                 {
                                     m_oRichText.Body.VJustification = VerticalAlignmentEnum.Middle;
                                     break;
                                 }
-                            case LayoutContentSplitType.End:
+                            case LayoutContentSplitType.SPLIT_BOTTOM:
                                 {
                                     if (field.Para.VAlign == VAlign.Bottom)
                                     {

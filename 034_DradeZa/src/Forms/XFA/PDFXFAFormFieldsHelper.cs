@@ -27,7 +27,7 @@ namespace DradeZa.Forms.XFA
         {
             // The cast assumes the sender always passes JavaSriptActionTriggeredEventArgs; any
             // other EventArgs yields null and the next line throws a NullReferenceException.
-            var eventArgs = e as Core.XFA.DOMForm.JavaSriptActionTriggeredEventArgs;
+            var eventArgs = e as Mirilix.Core.XFA.DOMForm.JavaSriptActionTriggeredEventArgs;
             return TakeXFAJavaScriptAction(formField, eventArgs.JavaScript, context, eventArgs.isGlobal);
         }
 
@@ -42,7 +42,7 @@ namespace DradeZa.Forms.XFA
             // rather than failing.
             if (context == null)
             {
-                return new XFAScriptRetVal(false);
+                return new XFAScriptRetVal(false, null);
             }
 
             XFAScriptRetVal xfaScriptRetVal = null;
@@ -53,7 +53,7 @@ namespace DradeZa.Forms.XFA
             if (!context.Run(jsEvent, formField, javaScript, isGlobal,
                              out var retVal) || retVal == "undefined")
             {
-                xfaScriptRetVal = new XFAScriptRetVal(false);
+                xfaScriptRetVal = new XFAScriptRetVal(false, null);
             }
             else if (retVal == "null")
             {
@@ -94,29 +94,29 @@ namespace DradeZa.Forms.XFA
             {
                 typeface = pFont.Typeface;
                 size = pFont.SizePts;
-                if (pFont.Posture == Posture.Italic)
+                if (pFont.Posture == Posture.italic)
                 {
                     italic = true;
                 }
-                if (pFont.Weight == Weight.Bold)
+                if (pFont.Weight == Weight.bold)
                 {
                     bold = true;
                 }
                 // Single and double underlines both collapse to a plain underline, because the
                 // style string has no way to express a double line.
-                if (pFont.Underline == LineThrough.Solid)
+                if (pFont.Underline == LineThrough._1)
                 {
                     underline = true;
                 }
-                else if (pFont.Underline == LineThrough.DoubleSolid)
+                else if (pFont.Underline == LineThrough._2)
                 {
                     underline = true;
                 }
-                if (pFont.LineThrough == LineThrough.Solid)
+                if (pFont.LineThrough == LineThrough._1)
                 {
                     linethrough = true;
                 }
-                else if (pFont.LineThrough == LineThrough.DoubleSolid)
+                else if (pFont.LineThrough == LineThrough._2)
                 {
                     linethrough = true;
                 }
@@ -140,26 +140,26 @@ namespace DradeZa.Forms.XFA
 
                 switch (pPara.HAlign)
                 {
-                    case HAlign.Left:
+                    case HAlign.left:
                         {
                             hjust = HorizontalAlignmentEnum.Left;
                             break;
                         }
-                    case HAlign.Center:
+                    case HAlign.center:
                         {
                             hjust = HorizontalAlignmentEnum.Center;
                             break;
                         }
-                    case HAlign.Right:
+                    case HAlign.right:
                         {
                             hjust = HorizontalAlignmentEnum.Right;
                             break;
                         }
                     // Justify, justify-all and radix have no counterpart in the output and fall
                     // back to left alignment.
-                    case HAlign.Justify:
-                    case HAlign.Jcustify_all:
-                    case HAlign.Radix:
+                    case HAlign.justify:
+                    case HAlign.justifyAll:
+                    case HAlign.radix:
                         {
                             hjust = HorizontalAlignmentEnum.Left;
                             break;
@@ -168,17 +168,17 @@ namespace DradeZa.Forms.XFA
 
                 switch (pPara.VAlign)
                 {
-                    case VAlign.Top:
+                    case VAlign.top:
                         {
                             vjust = VerticalAlignmentEnum.Top;
                             break;
                         }
-                    case VAlign.Middle:
+                    case VAlign.middle:
                         {
                             vjust = VerticalAlignmentEnum.Middle;
                             break;
                         }
-                    case VAlign.Bottom:
+                    case VAlign.bottom:
                         {
                             vjust = VerticalAlignmentEnum.Bottom;
                             break;

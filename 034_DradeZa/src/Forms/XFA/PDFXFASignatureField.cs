@@ -75,7 +75,7 @@ namespace DradeZa.Forms.XFA
             }
         }
 
-        public override bool SignAs(Signature.ISigner pSigner, Types.Core.Enums.DigitalSignatureType pSignatureType,
+        public override bool SignAs(Signature.ISigner pSigner, Mirilix.Types.Core.Enums.DigitalSignatureType pSignatureType,
             Forms.Signature.SignatureAppearance pAppearance, string pFileName, string pLocation, string pReason,
             string pContactInfo, int pProgressID, bool pValidateAfterSigning = true)
         {

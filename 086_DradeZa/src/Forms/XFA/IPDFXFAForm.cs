@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
-using Mirilix.XFA;
-using Mirilix.XFA.Interfaces;
-using Mirilix.XFA.SOM;
+using Mirilix.Core.XFA;
+using Mirilix.Core.XFA.Interfaces;
+using Mirilix.Core.XFA.SOM;
 
 namespace DradeZa.Forms.XFA
 {
@@ -79,15 +79,15 @@ namespace DradeZa.Forms.XFA
         /// <summary>
         /// Occurs when [form event triggered].
         /// </summary>
-        /// <see cref="FieldEventActivity"/>
+        /// <see cref="EventActivity"/>
         /// \since 15.1
-        event EventHandler<FieldEventActivity> FormEventTriggered;
+        event EventHandler<EventActivity> FormEventTriggered;
 
         /// <summary>
         /// Called when [form event triggered].
         /// </summary>
         /// <param name="fieldEventActivity">The field event activity.</param>
         /// \since 15.1
-        void OnFormEventTriggered(FieldEventActivity fieldEventActivity);
+        void OnFormEventTriggered(EventActivity fieldEventActivity);
     }
 }

@@ -6,6 +6,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.Drawing.Drawing2D;
 
+using DradeZa.PDFGraphics;
 using DradeZa.PDFGraphics.Rendering;
 using Mirilix.Core.Graphics;
 using DradeZa.Dependencies;

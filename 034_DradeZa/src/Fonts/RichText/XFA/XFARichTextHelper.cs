@@ -4,6 +4,11 @@ namespace DradeZa.Fonts.RichText.XFA
     using Forms.XFA;
     using Forms.XFA.Primitives;
     using System.Collections.Generic;
+    using Mirilix.Core.Graphics;
+    using Mirilix.Core.XFA;
+    using Mirilix.Core.XFA.DOMHierarchy;
+    using Mirilix.Core.XFA.DOMLayout.Interfaces;
+    using Mirilix.Core.XFA.Interfaces;
 
     public class XFARichTextHelper : IXFARichTextMetrics
     {
@@ -110,7 +115,7 @@ namespace DradeZa.Fonts.RichText.XFA
 
             switch (pXFAInfo.FieldType)
             {
-                case FieldType.TextField:
+                case FieldType.Text:
                     var textFieldRichTextSizer = new PDFXFATextFieldRichTextSizer(_doc, _doc.DocCatalog.Pages[0], _xfaForm, pXFAInfo);
 	                BBRectangleF sz = new BBRectangleF(0, 0, pWidth + XFA_WIDTH_EPSILON, 0);
 
@@ -120,9 +125,9 @@ namespace DradeZa.Fonts.RichText.XFA
                     // before searching for the split and added back to the result.
                     if (size.Height < pHeight)
                     {
-                        if (pXFAInfo.Para != null && pXFAInfo.Para.VAlign == VAlign.Bottom)
+                        if (pXFAInfo.Para != null && pXFAInfo.Para.VAlign == VAlign.bottom)
                             extratextfieldYOffset = pHeight - size.Height;
-                        else if (pXFAInfo.Para != null && pXFAInfo.Para.VAlign == VAlign.Middle)
+                        else if (pXFAInfo.Para != null && pXFAInfo.Para.VAlign == VAlign.middle)
                             extratextfieldYOffset = (pHeight - size.Height) / 2.0f;
                     }
                     // If the alignment offset uses up the whole start height, nothing fits and the

@@ -85,19 +85,19 @@ namespace DradeZa.Forms.XFA.Primitives
 
             switch (xfaField.SplitType)
             {
-                case LayoutContentSplitType.DontSplit:
+                case LayoutContentSplitType.SPLIT_NONE:
                     if (xfaField.Caption != null && xfaField.Caption.Placement == Placement.leftTop)
                     {
                         return false;
                     }
                     break;
-                case LayoutContentSplitType.SplitAtTop:
+                case LayoutContentSplitType.SPLIT_BOTTOM:
                     if (xfaField.Caption != null && xfaField.Caption.Placement == Placement.top)
                     {
                         return false;
                     }
                     break;
-                case LayoutContentSplitType.SplitAtTopAndBottom:
+                case LayoutContentSplitType.SPLIT_MIDDLE:
                     if (xfaField.Caption != null)
                     {
                         if (xfaField.Caption.Placement == Placement.top || xfaField.Caption.Placement == Placement.leftTop)
@@ -403,7 +403,7 @@ namespace DradeZa.Forms.XFA.Primitives
                             // A file that fails to open or decode is caught below and only logged.
                             // It leaves _pdfBitmap as set before this call rather than clearing
                             // it.
-                            using (var bleed = Core.Utilities.Dependencies.UtilitiesFactory.Worker.CreateFileSourceFactory().Create(localFileName, false).OpenFile(Core.SharedUtilities.IO.BBFileMode.Open))
+                            using (var bleed = Mirilix.Core.Utilities.Dependencies.UtilitiesFactory.Worker.CreateFileSourceFactory().Create(localFileName, false).OpenFile(Mirilix.Core.Utilities.IO.BBFileMode.Open))
                             {
                                 if (bleed != null)
                                 {

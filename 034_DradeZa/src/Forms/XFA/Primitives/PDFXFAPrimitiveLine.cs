@@ -65,11 +65,11 @@ namespace DradeZa.Forms.XFA.Primitives
 			_bottomMargin = _xfaLineInfo.MarginBottomPts;
 			_rightMargin = _xfaLineInfo.MarginRightPts;
 			_leftMargin = _xfaLineInfo.MarginLeftPts;
-			if (_xfaLineInfo.LineSlope == Slope.Backward)
+			if (_xfaLineInfo.LineSlope == Slope.negative)
 			{
 				slope = SlopeEnu.Negative;
 			}
-			else if (_xfaLineInfo.LineSlope == Slope.Forward)
+			else if (_xfaLineInfo.LineSlope == Slope.positive)
 			{
 				slope = SlopeEnu.Positive;
 			}
@@ -80,44 +80,44 @@ namespace DradeZa.Forms.XFA.Primitives
 			hand = _xfaLineInfo.Hand;
 			switch (lineEdge.Cap)
 			{
-			case Cap.Square:
+			case Cap.square:
 				cap = PDFLineCap.Square;
 				break;
-			case Cap.Butt:
+			case Cap.butt:
 				cap = PDFLineCap.Butt;
 				break;
-			case Cap.Round:
+			case Cap.round:
 				cap = PDFLineCap.Round;
 				break;
 			}
 			presence = lineEdge.Presence;
 			switch (lineEdge.Stroke)
 			{
-			case Stroke.Solid:
+			case Stroke.solid:
 				strokeStyle = PDFDashStyle.Solid;
 				break;
-			case Stroke.DashDot:
+			case Stroke.dashDot:
 				strokeStyle = PDFDashStyle.GDI_DashDot;
 				break;
-			case Stroke.DashDotDot:
+			case Stroke.dashDotDot:
 				strokeStyle = PDFDashStyle.GDI_DashDotDot;
 				break;
-			case Stroke.Dash:
+			case Stroke.dashed:
 				strokeStyle = PDFDashStyle.GDI_Dash;
 				break;
-			case Stroke.Dot:
+			case Stroke.dotted:
 				strokeStyle = PDFDashStyle.GDI_Dot;
 				break;
-			case Stroke.Lowered:
+			case Stroke.lowered:
 				strokeStyle = PDFDashStyle.Solid;
 				break;
-			case Stroke.Raised:
+			case Stroke.raised:
 				strokeStyle = PDFDashStyle.Solid;
 				break;
-			case Stroke.Etched:
+			case Stroke.etched:
 				strokeStyle = PDFDashStyle.Solid;
 				break;
-			case Stroke.Embossed:
+			case Stroke.embossed:
 				strokeStyle = PDFDashStyle.Solid;
 				break;
 			default:
@@ -200,7 +200,7 @@ namespace DradeZa.Forms.XFA.Primitives
 		{
 			if (slope == SlopeEnu.Positive)
 			{
-				if (hand == Hand.Left)
+				if (hand == Hand.left)
 				{
 					if (y1 != y2)
 					{
@@ -218,7 +218,7 @@ namespace DradeZa.Forms.XFA.Primitives
 						x2 += thickness;
 					}
 				}
-				else if (hand == Hand.Right)
+				else if (hand == Hand.right)
 				{
 					if (y1 != y2)
 					{
@@ -237,7 +237,7 @@ namespace DradeZa.Forms.XFA.Primitives
 					}
 				}
 			}
-			else if (hand == Hand.Left)
+			else if (hand == Hand.left)
 			{
 				if (y1 != y2)
 				{
@@ -250,7 +250,7 @@ namespace DradeZa.Forms.XFA.Primitives
 					y2 += thickness / 2f;
 				}
 			}
-			else if (hand == Hand.Right)
+			else if (hand == Hand.right)
 			{
 				if (y1 != y2)
 				{

@@ -105,18 +105,18 @@ namespace DradeZa.Forms.XFA.Primitives
 				BuildEdges(_xfaRectangle.Edges);
 				// The fill is set only when it is visible and has exactly three components;
 				// otherwise it keeps whatever value it had before.
-				if (_xfaRectangle.Fill != null && _xfaRectangle.FillPresence == Presence.Visible && _xfaRectangle.Fill.Count == 3)
+				if (_xfaRectangle.Fill != null && _xfaRectangle.FillPresence == Presence.visible && _xfaRectangle.Fill.Count == 3)
 				{
-					fill = ((_xfaRectangle.FillPresence == Presence.Visible) ? BBColor.FromArgb(_xfaRectangle.Fill[0], _xfaRectangle.Fill[1], _xfaRectangle.Fill[2]) : BBColor.Transparent);
+					fill = ((_xfaRectangle.FillPresence == Presence.visible) ? BBColor.FromArgb(_xfaRectangle.Fill[0], _xfaRectangle.Fill[1], _xfaRectangle.Fill[2]) : BBColor.Transparent);
 				}
 			}
 			else if (_xfaBorder != null)
 			{
 				_hand = _xfaBorder.Hand;
 				BuildEdges(_xfaBorder.Edges);
-				if (_xfaBorder.Fill != null && _xfaBorder.FillPresence == Presence.Visible && _xfaBorder.Fill.Count == 3)
+				if (_xfaBorder.Fill != null && _xfaBorder.FillPresence == Presence.visible && _xfaBorder.Fill.Count == 3)
 				{
-					fill = ((_xfaBorder.FillPresence == Presence.Visible) ? BBColor.FromArgb(_xfaBorder.Fill[0], _xfaBorder.Fill[1], _xfaBorder.Fill[2]) : BBColor.Transparent);
+					fill = ((_xfaBorder.FillPresence == Presence.visible) ? BBColor.FromArgb(_xfaBorder.Fill[0], _xfaBorder.Fill[1], _xfaBorder.Fill[2]) : BBColor.Transparent);
 				}
 			}
 		}
@@ -156,44 +156,44 @@ namespace DradeZa.Forms.XFA.Primitives
 			{
 				switch (current.Cap)
 				{
-				case Cap.Square:
+				case Cap.square:
 					_edges[edgeIndex].m_oCap = PDFLineCap.Square;
 					break;
-				case Cap.Butt:
+				case Cap.butt:
 					_edges[edgeIndex].m_oCap = PDFLineCap.Butt;
 					break;
-				case Cap.Round:
+				case Cap.round:
 					_edges[edgeIndex].m_oCap = PDFLineCap.Round;
 					break;
 				}
 				_edges[edgeIndex].m_oPresence = current.Presence;
 				switch (current.Stroke)
 				{
-				case Stroke.Solid:
+				case Stroke.solid:
 					_edges[edgeIndex].m_oStrokeStyle = PDFDashStyle.Solid;
 					break;
-				case Stroke.DashDot:
+				case Stroke.dashDot:
 					_edges[edgeIndex].m_oStrokeStyle = PDFDashStyle.GDI_DashDot;
 					break;
-				case Stroke.DashDotDot:
+				case Stroke.dashDotDot:
 					_edges[edgeIndex].m_oStrokeStyle = PDFDashStyle.GDI_DashDotDot;
 					break;
-				case Stroke.Dash:
+				case Stroke.dashed:
 					_edges[edgeIndex].m_oStrokeStyle = PDFDashStyle.GDI_Dash;
 					break;
-				case Stroke.Dot:
+				case Stroke.dotted:
 					_edges[edgeIndex].m_oStrokeStyle = PDFDashStyle.GDI_Dot;
 					break;
-				case Stroke.Lowered:
+				case Stroke.lowered:
 					_edges[edgeIndex].m_oStrokeStyle = PDFDashStyle.Solid;
 					break;
-				case Stroke.Raised:
+				case Stroke.raised:
 					_edges[edgeIndex].m_oStrokeStyle = PDFDashStyle.Solid;
 					break;
-				case Stroke.Etched:
+				case Stroke.etched:
 					_edges[edgeIndex].m_oStrokeStyle = PDFDashStyle.Solid;
 					break;
-				case Stroke.Embossed:
+				case Stroke.embossed:
 					_edges[edgeIndex].m_oStrokeStyle = PDFDashStyle.Solid;
 					break;
 				default:
@@ -234,11 +234,11 @@ namespace DradeZa.Forms.XFA.Primitives
 			for (int i = 0; i < 4; i++)
 			{
 				int direction = 0;
-				if (_hand == Hand.Left)
+				if (_hand == Hand.left)
 				{
 					direction = -1;
 				}
-				else if (_hand == Hand.Right)
+				else if (_hand == Hand.right)
 				{
 					direction = 1;
 				}
@@ -353,7 +353,7 @@ namespace DradeZa.Forms.XFA.Primitives
 			for (int i = 0; i < 4; i++)
 			{
 				// Hidden edges, and edges with zero or negative thickness, are skipped.
-				if (_edges[i].m_oPresence == Presence.Visible && _edges[i].m_fThickness > 0f)
+				if (_edges[i].m_oPresence == Presence.visible && _edges[i].m_fThickness > 0f)
 				{
 					DrawEdge(g, _edges[i]);
 				}

@@ -25,7 +25,7 @@ namespace DradeZa.Forms.XFA.Primitives
         private List<PDFFont> fonts;
         private bool deprecatedForceHelvectica;
         private PDFXFAForm xfaForm;
-        private System.Collections.Generic.IReadOnlyDictionary<string, PDF.PDFTypes.PDFObject> fontResourceList;
+        private System.Collections.Generic.IReadOnlyDictionary<string, DradeZa.PDFTypes.PDFObject> fontResourceList;
         private bool isRichText = false;
         private PDFXFAPrimitiveRectangle _border = null;
 
@@ -54,7 +54,7 @@ namespace DradeZa.Forms.XFA.Primitives
             fontResourceList = xfaForm.GetAllFontResources();
             fonts = new List<PDFFont>();
             
-            foreach (KeyValuePair<string, PDF.PDFTypes.PDFObject> pair in fontResourceList)
+            foreach (KeyValuePair<string, DradeZa.PDFTypes.PDFObject> pair in fontResourceList)
             {
                 // Every font resource of the form is loaded up front, so rich-text runs can
                 // resolve any face by name.
@@ -69,7 +69,7 @@ namespace DradeZa.Forms.XFA.Primitives
             // Rebuild must come before the renderer is created, because it builds richText, which
             // the renderer uses.
             Rebuild();
-            gdiRenderer = new PDF.Fonts.RichText.Renderers.DeviceRTRenderer(richText, ARTRenderer.DisplayModeEnu.LeaderLine);              
+            gdiRenderer = new DradeZa.Fonts.RichText.Renderers.DeviceRTRenderer(richText, ARTRenderer.DisplayModeEnu.LeaderLine);              
 
         }
 
@@ -83,7 +83,7 @@ namespace DradeZa.Forms.XFA.Primitives
             
             fontResourceList = xfaForm.GetAllFontResources();
             fonts = new List<PDFFont>();
-            foreach (KeyValuePair<string, PDF.PDFTypes.PDFObject> pair in fontResourceList)
+            foreach (KeyValuePair<string, DradeZa.PDFTypes.PDFObject> pair in fontResourceList)
             {
                 PDFFont currFont = Document.FontCatalog.Load(doc.DocCatalog, null, pair.Value.PDFXRefPtr, pair.Key, false, false);
                 fonts.Add(currFont);
@@ -96,7 +96,7 @@ namespace DradeZa.Forms.XFA.Primitives
             // The caption needs its rect set before parsing, since ParseCaption reads rect for
             // _textW and _textH.
             Rebuild(pRect);
-            gdiRenderer = new PDF.Fonts.RichText.Renderers.DeviceRTRenderer(richText, ARTRenderer.DisplayModeEnu.LeaderLine);
+            gdiRenderer = new DradeZa.Fonts.RichText.Renderers.DeviceRTRenderer(richText, ARTRenderer.DisplayModeEnu.LeaderLine);
         }
 
         public override IXFAContent XFAContent { get { return _xfaTextInfo; } }
@@ -320,7 +320,7 @@ namespace DradeZa.Forms.XFA.Primitives
             {
                 // Left-aligned plain captions drop trailing spaces. Other alignments keep them, so
                 // spaces still count in centred or right-aligned layout.
-                if (_Para?.HAlign == HAlign.Left)
+                if (_Para?.HAlign == HAlign.left)
                 {
                     richText.LoadFlatText(txt.TrimEnd(' '));
                 }
@@ -365,7 +365,7 @@ namespace DradeZa.Forms.XFA.Primitives
 
             // The border is drawn first and outside the rotated transform. SetBorder has already
             // rotated its rectangle for 90 and 270.
-            if ((_border != null) && (_border.presence == Presence.Visible))
+            if ((_border != null) && (_border.presence == Presence.visible))
             {
                 _border.Draw(g, pRectangle, pRotation, pScale, pBaseScale, pPaintActiveBorder, pDim);
             }
@@ -514,7 +514,7 @@ namespace DradeZa.Forms.XFA.Primitives
             UpdateSplit();
             if (gdiRenderer == null)
             {
-                gdiRenderer = new PDF.Fonts.RichText.Renderers.DeviceRTRenderer(richText,pRect, ARTRenderer.DisplayModeEnu.LeaderLine, ARTRenderer.WordWrapModeEnu.Normal);
+                gdiRenderer = new DradeZa.Fonts.RichText.Renderers.DeviceRTRenderer(richText,pRect, ARTRenderer.DisplayModeEnu.LeaderLine, ARTRenderer.WordWrapModeEnu.Normal);
             }
             else
             {
@@ -534,7 +534,7 @@ namespace DradeZa.Forms.XFA.Primitives
             UpdateSplit();
             if (gdiRenderer == null)
             {
-                gdiRenderer = new PDF.Fonts.RichText.Renderers.DeviceRTRenderer(richText,
+                gdiRenderer = new DradeZa.Fonts.RichText.Renderers.DeviceRTRenderer(richText,
                     pRect, ARTRenderer.DisplayModeEnu.LeaderLine, ARTRenderer.WordWrapModeEnu.Normal);
             }
             else

@@ -257,19 +257,19 @@ namespace DradeZa.Forms.XFA.Primitives
                     fontBold = true;
                 // Both Item1 and Item2 turn on the same single decoration flag, so the two values
                 // draw alike.
-                if (this._Font.Underline == LineThrough.Item1)
+                if (this._Font.Underline == LineThrough._1)
                 {
                     fontUnderline = true;
                 }
-                else if (this._Font.Underline == LineThrough.Item2)
+                else if (this._Font.Underline == LineThrough._2)
                 {
                     fontUnderline = true;
                 }
-                if (this._Font.LineThrough == LineThrough.Item1)
+                if (this._Font.LineThrough == LineThrough._1)
                 {
                     fontLineThrough = true;
                 }
-                else if (this._Font.LineThrough == LineThrough.Item2)
+                else if (this._Font.LineThrough == LineThrough._2)
                 {
                     fontLineThrough = true;
                 }
@@ -286,31 +286,31 @@ namespace DradeZa.Forms.XFA.Primitives
             {
                 switch (_Para.HAlign)
                 {
-                    case HAlign.Center:
+                    case HAlign.center:
                         hAlign = HorizontalAlignmentEnum.Center;
                         break;
-                    case HAlign.Right:
+                    case HAlign.right:
                         hAlign = HorizontalAlignmentEnum.Right;
                         break;
                     // Justify and JustifyAll fall through to left alignment.
-                    case HAlign.Justify:
+                    case HAlign.justify:
                         //justify is not supported in gdi+ stringformat
-                    case HAlign.JustifyAll:
-                    case HAlign.Left:
+                    case HAlign.justifyAll:
+                    case HAlign.left:
                     default:
                         hAlign = HorizontalAlignmentEnum.Left;
                         break;
                 }
                 switch (this._Para.VAlign)
                 {
-                    case VAlign.Top:
+                    case VAlign.top:
                     default:
                         vAlign = VerticalAlignmentEnum.Top;
                         break;
-                    case VAlign.Middle:
+                    case VAlign.middle:
                         vAlign = VerticalAlignmentEnum.Middle;
                         break;
-                    case VAlign.Bottom:
+                    case VAlign.bottom:
                         vAlign = VerticalAlignmentEnum.Bottom;
                         break;
                 }
@@ -488,6 +488,9 @@ namespace DradeZa.Forms.XFA.Primitives
         }
 
         public bool CheckForMarginMigration => false;
+
+        // An XFA text field is never a redaction flag annotation.
+        public bool IsFlag => false;
 
         /// <summary>
         /// Returns 1 when any explicit XFA line height is set, since ParseDraw and ParseCaption
