@@ -14,10 +14,7 @@ using DradeZa.PDFGraphics.ColorSpace;
 using DradeZa.PDFGraphics.ColorSpace.Patterns.Hatch;
 using DradeZa.Util;
 using DradeZa.Fonts.RichText;
-<<<<<<< HEAD
 using static Mirilix.Core.Utilities.GraphicsUtil;
-=======
->>>>>>> eng3
 using Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace DradeZa.Annotations

@@ -9,11 +9,7 @@ using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using DradeZa.PDFTypes;
 using DradeZa.PDFTypes.Extended;
-<<<<<<< HEAD
-using DradeZa.XFA;
 using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
-=======
->>>>>>> eng3
 
 namespace DradeZa.Annotations
 {

@@ -541,7 +541,7 @@ namespace DradeZa.Forms.XFA
         /// Handles when the Underlying check box data is changed.
         /// </summary>
         /// <param name="sender">The sender.</param>
-        /// <param name="e">The <see cref="Core.XFA.DOMForm.ValueChangedEventArgs"/> instance containing the event data.</param>
+        /// <param name="e">The <see cref="Mirilix.Core.XFA.DOMForm.ValueChangedEventArgs"/> instance containing the event data.</param>
         private void OnUnderlyingValueChanged(object sender, Mirilix.Core.XFA.DOMForm.ValueChangedEventArgs e)
         {
             if (this.Radio && _xfaExclusionGroup != null)

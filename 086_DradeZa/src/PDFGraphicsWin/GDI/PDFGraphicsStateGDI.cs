@@ -8,10 +8,7 @@ using DradeZa.PDFGraphics;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.Util;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
-<<<<<<< HEAD
 using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
-=======
->>>>>>> eng3
 
 namespace DradeZa.PDFGraphicsWin.GDI
 {

@@ -85,19 +85,19 @@ namespace DradeZa.Forms.XFA.Primitives
 
             switch (xfaField.SplitType)
             {
-                case LayoutContentSplitType.DontSplit:
+                case LayoutContentSplitType.SPLIT_NONE:
                     if (xfaField.Caption != null && xfaField.Caption.Placement == Placement.leftTop)
                     {
                         return false;
                     }
                     break;
-                case LayoutContentSplitType.SplitAtTop:
+                case LayoutContentSplitType.SPLIT_BOTTOM:
                     if (xfaField.Caption != null && xfaField.Caption.Placement == Placement.top)
                     {
                         return false;
                     }
                     break;
-                case LayoutContentSplitType.SplitAtTopAndBottom:
+                case LayoutContentSplitType.SPLIT_MIDDLE:
                     if (xfaField.Caption != null)
                     {
                         if (xfaField.Caption.Placement == Placement.top || xfaField.Caption.Placement == Placement.leftTop)

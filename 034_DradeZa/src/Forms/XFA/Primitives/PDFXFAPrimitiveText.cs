@@ -320,7 +320,7 @@ namespace DradeZa.Forms.XFA.Primitives
             {
                 // Left-aligned plain captions drop trailing spaces. Other alignments keep them, so
                 // spaces still count in centred or right-aligned layout.
-                if (_Para?.HAlign == HAlign.Left)
+                if (_Para?.HAlign == HAlign.left)
                 {
                     richText.LoadFlatText(txt.TrimEnd(' '));
                 }
@@ -365,7 +365,7 @@ namespace DradeZa.Forms.XFA.Primitives
 
             // The border is drawn first and outside the rotated transform. SetBorder has already
             // rotated its rectangle for 90 and 270.
-            if ((_border != null) && (_border.presence == Presence.Visible))
+            if ((_border != null) && (_border.presence == Presence.visible))
             {
                 _border.Draw(g, pRectangle, pRotation, pScale, pBaseScale, pPaintActiveBorder, pDim);
             }
