@@ -1,3 +1,4 @@
+extern alias smjs;
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -6,8 +7,8 @@ using System.Threading;
 using System.Runtime.InteropServices;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.IO;
-using Mirilix.JavaScript.Interfaces;
-using Mirilix.JavaScript;
+using smjs::Mirilix.JavaScript.Interfaces;
+using smjs::Mirilix.JavaScript;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.XFA.DOMRoots.Interfaces;
 

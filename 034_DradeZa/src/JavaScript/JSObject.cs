@@ -1,15 +1,16 @@
+extern alias smjs;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Runtime.InteropServices;
 using Mirilix.Core.Utilities.Dependencies;
-using Mirilix.JavaScript;
-using static Mirilix.JavaScript.JavaScriptEngine;
+using smjs::Mirilix.JavaScript;
+using static smjs::Mirilix.JavaScript.JavaScriptEngine;
 using DradeZa.Dependencies;
 using DradeZa.Util;
 using Mirilix.Core.Graphics;
-using Mirilix.JavaScript.Interfaces;
+using smjs::Mirilix.JavaScript.Interfaces;
 
 namespace DradeZa.JavaScript
 {
@@ -1450,7 +1451,7 @@ namespace DradeZa.JavaScript
 
                 else
                 {
-                    Mirilix.Core.SharedUtilities.IO.IFileSource fsViewer =  Mirilix.Core.Utilities.Dependencies.UtilitiesFactory.Worker.CreateFileSourceFactory().Create(pFilePath, false);
+                    Mirilix.Core.Utilities.IO.IFileSource fsViewer =  Mirilix.Core.Utilities.Dependencies.UtilitiesFactory.Worker.CreateFileSourceFactory().Create(pFilePath, false);
                     // A path that already has a directory is resolved to its full form through the
                     // file source, and the file name is then rebuilt with the required extension.
                     pFilePath = Path.GetDirectoryName(fsViewer.GetFullPath()) + @"\" + Path.GetFileNameWithoutExtension(pFilePath) + pFileExtension ;

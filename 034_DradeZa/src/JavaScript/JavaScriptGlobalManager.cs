@@ -1,3 +1,4 @@
+extern alias smjs;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -9,7 +10,7 @@ using Mirilix.Core.SharedUtilities;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.IO;
-using Mirilix.JavaScript;
+using smjs::Mirilix.JavaScript;
 using DradeZa.Util;
 namespace DradeZa.JavaScript
 {
@@ -93,12 +94,12 @@ namespace DradeZa.JavaScript
 
             s_oSyncRoot = new object();
             // The folder path is concatenated directly, so it must already end with a separator.
-            FILE_LOCATION = LocalDirectorySource.GetSpecialFolderPath(BBFolders.Local) + "JavaScriptGlobals.xml";
+            FILE_LOCATION = LocalDirectorySource.GetSpecialFolderPath(BBFolders.LocalApplicationData) + "JavaScriptGlobals.xml";
             // If the named mutex cannot be created, file access goes on without the cross-process
             // lock.
             try
             {
-                s_oMutex = new BBMutex("MirilixJavaScriptGlobalsMutex", true);
+                s_oMutex = new Mirilix.Core.Utilities.BBMutex("MirilixJavaScriptGlobalsMutex", true);
             }
             catch
             {
@@ -232,7 +233,7 @@ namespace DradeZa.JavaScript
                        }
                         // OpenOrCreate does not truncate, so if the new XML is shorter than the
                         // old file, trailing bytes of the old content remain after it.
-                        using (Stream oStream = cFile.OpenFile(BBFileMode.FileOpenOrCreate, BBFileAccess.ReadWrite, BBFileShare.ReadWrite))
+                        using (Stream oStream = cFile.OpenFile(BBFileMode.OpenOrCreate, BBFileAccess.ReadWrite, BBFileShare.ReadWrite))
                         {
 
                             XmlWriterSettings cSetting = new XmlWriterSettings();
@@ -251,7 +252,7 @@ namespace DradeZa.JavaScript
                                     GlobalVariableItem item = s_oItems[key];
                                     // Only persistent variables are written; others live only for
                                     // this process.
-                                    if (item.Persistant)
+                                    if (item.Persistent)
                                     {
                                         cWriter.WriteStartElement(KEY_VARIABLE);
                                         cWriter.WriteAttributeString(KEY_NAME, key);
@@ -386,7 +387,7 @@ namespace DradeZa.JavaScript
                 if (s_oItems.TryGetValue(pVarName, out item))
                 {
                     item.Value = oValue;
-                    if (item.Persistant)
+                    if (item.Persistent)
                     {
                         s_bDirty = true;
                     }
@@ -401,6 +402,58 @@ namespace DradeZa.JavaScript
          
         }
 
+        /// <summary>
+        /// The script-value form of GetItem that the ClearScript objects (JSGlobal) call: the
+        /// stored string, number or bool; missing names and Object-typed items give null.
+        /// </summary>
+        public static object GetItem(string pVarName)
+        {
+            lock (s_oSyncRoot)
+            {
+                GlobalVariableItem item;
+                if (s_oItems.TryGetValue(pVarName, out item) && item.VarType != GlobalVariableItem.VarTypeEnum.Object)
+                {
+                    return item.Value;
+                }
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// The script-value form of SetItem: strings and bools are kept, numbers are kept as double
+        /// (script numbers may arrive as int), any other value is stored as null and so becomes
+        /// Object. The persistence rules are those of the other SetItem.
+        /// </summary>
+        public static void SetItem(string pVarName, object pValue)
+        {
+            lock (s_oSyncRoot)
+            {
+                object oValue = null;
+                if (pValue is string || pValue is double || pValue is bool)
+                {
+                    oValue = pValue;
+                }
+                else if (pValue is int || pValue is long || pValue is float || pValue is decimal)
+                {
+                    oValue = Convert.ToDouble(pValue, System.Globalization.CultureInfo.InvariantCulture);
+                }
+
+                GlobalVariableItem item;
+                if (s_oItems.TryGetValue(pVarName, out item))
+                {
+                    item.Value = oValue;
+                    if (item.Persistent)
+                    {
+                        s_bDirty = true;
+                    }
+                }
+                else
+                {
+                    s_oItems[pVarName] = new GlobalVariableItem(oValue, false);
+                }
+            }
+        }
+
         public static void DeleteItem(string pVarName)
         {
             lock(s_oSyncRoot)
@@ -411,7 +464,7 @@ namespace DradeZa.JavaScript
                     s_oItems.Remove(pVarName);
                     // Removing a non-persistent item does not trigger a save, since it was never
                     // in the file.
-                    if (item.Persistant)
+                    if (item.Persistent)
                     {
                         s_bDirty = true;
                     }
@@ -431,9 +484,9 @@ namespace DradeZa.JavaScript
                 GlobalVariableItem item;
                 if (s_oItems.TryGetValue(pVarName, out item))
                 {
-                    if (pPersistant != item.Persistant)
+                    if (pPersistant != item.Persistent)
                     {
-                        item.Persistant = pPersistant;
+                        item.Persistent = pPersistant;
                         s_bDirty = true;
                     }
                     return true;
@@ -457,7 +510,7 @@ namespace DradeZa.JavaScript
                 GlobalVariableItem cItem;
                 if (s_oItems.TryGetValue(pVarName, out cItem))
                 {
-                    pIsPersistent = cItem.Persistant;
+                    pIsPersistent = cItem.Persistent;
                     return true;
                 }
                 return false;

@@ -1,9 +1,10 @@
+extern alias smjs;
 using System;
 using System.Drawing.Drawing2D;
 using System.IO;
 using Mirilix.Core.Utilities;
 using Mirilix.Fonts;
-using Mirilix.JavaScript.Interfaces;
+using smjs::Mirilix.JavaScript.Interfaces;
 using DradeZa.Annotations;
 using DradeZa.Dependencies.DocComponents;
 using DradeZa.Fonts;

@@ -1,3 +1,4 @@
+extern alias smjs;
 using System;
 using System.IO;
 using Mirilix.Core.Utilities;
@@ -374,7 +375,7 @@ namespace DradeZa.Dependencies
       /// Gets the library loader.
       /// </summary>
       /// <returns></returns>
-      Mirilix.JavaScript.Interfaces.ILibraryLoader CreateLibraryLoader();
+      smjs::Mirilix.JavaScript.Interfaces.ILibraryLoader CreateLibraryLoader();
 
       /// <summary>
       /// Creates the component that shows previews of file attachments.

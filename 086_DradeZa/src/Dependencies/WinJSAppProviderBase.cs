@@ -18,7 +18,7 @@ namespace DradeZa.Dependencies
     /// </summary>
     public class WinJSAppProviderBase: IJSAppProvider
     {
-        public virtual Dictionary<Type, IJSExtender> JSExtenders { get; } = new Dictionary<Type, IJSExtender>();
+        public virtual Dictionary<Type, Mirilix.JavaScript.IJSExtender> JSExtenders { get; } = new Dictionary<Type, Mirilix.JavaScript.IJSExtender>();
         public virtual bool DrawFocusRect { get { return false; } set { } }
         public string Platform => "WIN";
 

@@ -1,4 +1,5 @@
-using Mirilix.JavaScript.JavaScriptEngine;
+extern alias smjs;
+using static smjs::Mirilix.JavaScript.JavaScriptEngine;
 
 namespace DradeZa.JavaScript
 {

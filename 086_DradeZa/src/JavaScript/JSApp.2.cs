@@ -140,6 +140,7 @@ namespace DradeZa.JavaScript
         /// <summary>
         /// Displays an alert, optionally with a check box, and returns the button pressed.
         /// </summary>
+#if REPEATED_DECLARATION // repeats M alert(string,int,int,string,object,ScriptObject) kept in 086_DradeZa/src/JavaScript/JSApp.cs (the alert overloads kept there call it)
         public int alert(string cMsg, int nIcon = 0, int nType = 0, string cTitle = null, object oDoc = null, Checkbox oCheckbox = null)
         {
             if (cTitle == null)
@@ -171,6 +172,7 @@ namespace DradeZa.JavaScript
  
             return result;
         }
+#endif // REPEATED_DECLARATION
 
         /// Beeps the desktop speaker
         /// <param name="nType"></param>
@@ -460,7 +462,7 @@ namespace DradeZa.JavaScript
         /// Evaluates the script repeatedly, every given number of milliseconds.
         /// <param name="script">The script to be executed</param> 
         /// <param name="milliseconds">The interval in milliseconds</param>
-        public JSTimeOut setInterval(string script, int milliseconds)
+        public ScriptObject setInterval(string script, int milliseconds)
         {
             return ProcessSetInterval(script, milliseconds, false);
         }
@@ -468,7 +470,7 @@ namespace DradeZa.JavaScript
         /// Evaluates the script once, after the given number of milliseconds.
         /// <param name="script">The code to run</param>
         /// <param name="milliseconds">The amount of time in milliseconds to wait before the script is executed</param>
-        public JSTimeOut setTimeOut(string script, int milliseconds)
+        public ScriptObject setTimeOut(string script, int milliseconds)
         {
             return ProcessSetInterval(script, milliseconds, true);
         }

@@ -552,7 +552,7 @@ namespace DradeZa.JavaScript
 		{
 			// Trusting a function needs privileges with escalation disallowed, so the check is
 			// stricter than the one getPath makes.
-			if ( m_oContext.HasPrivileges( allowEscalation: false, trusted: true ) == false )
+			if ( m_oContext.HasPrivileges( false, true ) == false )
 			{
 				throw new JSError( JSErrorEnum.Privileges );
 			}

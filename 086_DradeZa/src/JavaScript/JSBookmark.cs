@@ -82,7 +82,7 @@ namespace DradeZa.JavaScript
 				    outline_objects.Add(item.GetJSBookmark().Proxy);
 				}
 
-                ArrayWrapper arrayWrapper = _doc.JavaScriptContext.CreateArrayWrapper(outline_objects);
+                JavaScriptEngine.JSArray arrayWrapper = _doc.JavaScriptContext.CreateArrayWrapper(outline_objects);
 				
 				return arrayWrapper.ScriptObject;
             }
@@ -245,7 +245,7 @@ namespace DradeZa.JavaScript
 				            break;
 				        }
 				        
-				        case OutlineItemFlagEnu.BoldItalic:
+				        case OutlineItemFlagEnu.ItalicBold:
 				        {
 				            nRef = 3;
 				            break;
@@ -261,7 +261,7 @@ namespace DradeZa.JavaScript
 				if (!_doc.DocSecurityFlags.CanAssembleDocument) throw new JSError(JSErrorEnum.SecurityError);
 				
 				// Values outside 0 to 3 fall back to Normal.
-				OutlineItemFlagEnu flag = OutlineItemFlagEnu.Normal;
+				OutlineItemFlagEnu flag = OutlineItemFlagEnu.Regular;
 				switch (value)
 				{
 					case 1:
@@ -273,11 +273,11 @@ namespace DradeZa.JavaScript
 						break;
 						
 					case 3:
-					    flag = OutlineItemFlagEnu.BoldItalic;
+					    flag = OutlineItemFlagEnu.ItalicBold;
 						break;
 						
 					case 0:
-					    flag = OutlineItemFlagEnu.Normal;
+					    flag = OutlineItemFlagEnu.Regular;
 						break;
 				}
 				

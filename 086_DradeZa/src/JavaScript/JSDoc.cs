@@ -1815,6 +1815,17 @@ namespace DradeZa.JavaScript
             return null;
         }
 
+        /// <summary>
+        /// Resolves a bookmark proxy handed back by script (built by the context's BuildProxy) to
+        /// its bookmark; anything else yields null.
+        /// </summary>
+        [ScriptMember(ScriptAccess.None)]
+        public JSBookmark GetJSBookmarkFromProxy(ScriptObject proxy)
+        {
+            if (proxy == null) return null;
+            return _context.GetEngine().GetProxiedObject(_context.ReadIdentityHash(proxy)) as JSBookmark;
+        }
+
         /**
          * @name getPrintParams
          * @memberof Doc
@@ -2317,22 +2328,22 @@ namespace DradeZa.JavaScript
                 switch (lStyle)
                 {
                     case "":
-                        m_oDoc.DocCatalog.SetPageLabels(iPages, SequenceStyle.NoNumber, lPrefix, lStart, true);
+                        m_oDoc.DocCatalog.SetPageLabels(iPages, SequenceStyle.None, lPrefix, lStart, true);
                         break;
                     case "D":
-                        m_oDoc.DocCatalog.SetPageLabels(iPages, SequenceStyle.Decimal, lPrefix, lStart, true);
+                        m_oDoc.DocCatalog.SetPageLabels(iPages, SequenceStyle.Number, lPrefix, lStart, true);
                         break;
                     case "A":
-                        m_oDoc.DocCatalog.SetPageLabels(iPages, SequenceStyle.UpperAlpha, lPrefix, lStart, true);
+                        m_oDoc.DocCatalog.SetPageLabels(iPages, SequenceStyle.LetterBig, lPrefix, lStart, true);
                         break;
                     case "a":
-                        m_oDoc.DocCatalog.SetPageLabels(iPages, SequenceStyle.LowerAlpha, lPrefix, lStart, true);
+                        m_oDoc.DocCatalog.SetPageLabels(iPages, SequenceStyle.LetterSmall, lPrefix, lStart, true);
                         break;
                     case "R":
-                        m_oDoc.DocCatalog.SetPageLabels(iPages, SequenceStyle.UpperRoman, lPrefix, lStart, true);
+                        m_oDoc.DocCatalog.SetPageLabels(iPages, SequenceStyle.RomanBig, lPrefix, lStart, true);
                         break;
                     case "r":
-                        m_oDoc.DocCatalog.SetPageLabels(iPages, SequenceStyle.LowerRoman, lPrefix, lStart, true);
+                        m_oDoc.DocCatalog.SetPageLabels(iPages, SequenceStyle.RomanSmall, lPrefix, lStart, true);
                         break;
                     default:
                         throw new JSError(JSErrorEnum.BadPageNumError);

@@ -2,7 +2,7 @@ using Mirilix.Core.Graphics;
 using Mirilix.Core.Utilities;
 using Mirilix.Fonts;
 using Mirilix.JavaScript;
-using Mirilix.JavaScript.JavaScriptEngine;
+using static Mirilix.JavaScript.JavaScriptEngine;
 using DradeZa.Actions;
 using DradeZa.Annotations;
 using DradeZa.Dependencies;
@@ -18,13 +18,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using static DradeZa.Actions.ActionJavaScript;
-using static DradeZa.Actions.Dictionaries.AAEntry;
 using static DradeZa.Annotations.AnnotationWidget;
 using static DradeZa.Forms.AcroFormFieldButtonCheckBox;
 using static DradeZa.Forms.AcroFormFieldSignature;
-using static DradeZa.JavaScript.JSForm;
-using static DradeZa.PDFTools.Glyphs.Parsing.XPSGlyphParser.PathParser;
-using static DradeZa.Util.PDFTools.ConversionOptions;
 using FontUtils = Mirilix.Fonts.FontUtil;
 
 namespace DradeZa.JavaScript

@@ -24,7 +24,7 @@ namespace DradeZa.JavaScript
         {
             // A false result from the manager becomes a script-visible settingNotAllowed error
             // rather than being ignored.
-            if (!JavaScriptGlobalManager.SetPersistent(var, persistent))
+            if (!JavaScriptGlobalManager.SetPersistant(var, persistent))
             {
                 throw new Mirilix.JavaScript.JSError(Mirilix.JavaScript.JSErrorEnum.settingNotAllowed);
             }

@@ -33,7 +33,7 @@ namespace DradeZa.JavaScript
         {
             // The privilege check runs before the body is read or any request is started, so an
             // unprivileged script causes no network traffic.
-            if (!m_oContext.HasPrivileges(trustedOnly: false, pdfEditor: false))
+            if (!m_oContext.HasPrivileges(false, false))
             {
                 throw new JSError(JSErrorEnum.notPrivileged);
             }

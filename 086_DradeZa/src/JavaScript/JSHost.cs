@@ -1,5 +1,6 @@
+extern alias smjs;
 using System;
-using Mirilix.JavaScript;
+using smjs::Mirilix.JavaScript;
 using DradeZa.Forms.XFA;
 
 namespace DradeZa.JavaScript
@@ -80,19 +81,19 @@ namespace DradeZa.JavaScript
 		{
 			BuildProperty(this.GetAppType, this.SetAppType,
 							"appType",
-							Mirilix.JavaScript.JavaScriptEngine.JSPROP_ENUMERATE);
+							smjs::Mirilix.JavaScript.JavaScriptEngine.JSPROP_ENUMERATE);
 			BuildProperty(this.GetNumPages, null,
 							"numPages",
-							Mirilix.JavaScript.JavaScriptEngine.JSPROP_READONLY | Mirilix.JavaScript.JavaScriptEngine.JSPROP_ENUMERATE);
+							smjs::Mirilix.JavaScript.JavaScriptEngine.JSPROP_READONLY | smjs::Mirilix.JavaScript.JavaScriptEngine.JSPROP_ENUMERATE);
 			BuildProperty(this.GetPlatform, null,
 							"platform",
-							Mirilix.JavaScript.JavaScriptEngine.JSPROP_READONLY | Mirilix.JavaScript.JavaScriptEngine.JSPROP_ENUMERATE);
+							smjs::Mirilix.JavaScript.JavaScriptEngine.JSPROP_READONLY | smjs::Mirilix.JavaScript.JavaScriptEngine.JSPROP_ENUMERATE);
 			BuildProperty(this.GetTitle, this.SetTitle,
 							"title",
-							Mirilix.JavaScript.JavaScriptEngine.JSPROP_ENUMERATE);
+							smjs::Mirilix.JavaScript.JavaScriptEngine.JSPROP_ENUMERATE);
 			BuildProperty(this.GetVersion, null,
 							"version",
-							Mirilix.JavaScript.JavaScriptEngine.JSPROP_READONLY | Mirilix.JavaScript.JavaScriptEngine.JSPROP_ENUMERATE);
+							smjs::Mirilix.JavaScript.JavaScriptEngine.JSPROP_READONLY | smjs::Mirilix.JavaScript.JavaScriptEngine.JSPROP_ENUMERATE);
 
 			BuildPropertiesFinalizer();
 

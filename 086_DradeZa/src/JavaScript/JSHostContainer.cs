@@ -1,5 +1,6 @@
+extern alias smjs;
 using System;
-using Mirilix.JavaScript;
+using smjs::Mirilix.JavaScript;
 
 namespace DradeZa.JavaScript
 {
@@ -29,7 +30,7 @@ namespace DradeZa.JavaScript
 		{
 			BuildProperty(this.GetMessageHandler, null,
 							"messageHandler",
-							Mirilix.JavaScript.JavaScriptEngine.JSPROP_READONLY | Mirilix.JavaScript.JavaScriptEngine.JSPROP_ENUMERATE);
+							smjs::Mirilix.JavaScript.JavaScriptEngine.JSPROP_READONLY | smjs::Mirilix.JavaScript.JavaScriptEngine.JSPROP_ENUMERATE);
 
 			BuildPropertiesFinalizer();
 

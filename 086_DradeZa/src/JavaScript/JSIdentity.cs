@@ -9,7 +9,7 @@ namespace DradeZa.JavaScript
         {
             // The value is read at each access and not cached, so it follows the current process
             // user.
-            AddExtensionProperty("loginName", () => Environment.UserName);
+            AddExtensionProperty("loginName", () => Environment.UserName, null);
         }
     }
 }

@@ -1,5 +1,6 @@
+extern alias smjs;
 using System;
-using Mirilix.JavaScript;
+using smjs::Mirilix.JavaScript;
 
 namespace DradeZa.JavaScript
 {

@@ -190,7 +190,7 @@ namespace DradeZa.JavaScript
                 if (_checking.Contains(expr))
                     return false;
                 
-                jsXFAType dataType = jsXFAType.none;
+                jsXFAType dataType = jsXFAType.JSVoid;
                 object cookedVal = "";
                 bool bHandled = false;
 
@@ -201,32 +201,32 @@ namespace DradeZa.JavaScript
                 {
                     case string s:
                         bHandled = true;
-                        dataType = jsXFAType.Text;
+                        dataType = jsXFAType.JSString;
                         cookedVal = s;
                         break;
                     case int i:
                         bHandled = true;
-                        dataType = jsXFAType.Integer;
+                        dataType = jsXFAType.JSInteger;
                         cookedVal = i.ToString(PDFUtil.NFI);
                         break;
                     case bool b:
                         bHandled = true;
-                        dataType = jsXFAType.Boolean;
+                        dataType = jsXFAType.JSBoolean;
                         cookedVal = b.ToString();
                         break;
                     case double d:
                         bHandled = true;
-                        dataType = jsXFAType.Decimal;
+                        dataType = jsXFAType.JSFloat;
                         cookedVal = d.ToPreciseString(PDFUtil.NFI);
                         break;
                     case float f:
                         bHandled = true;
-                        dataType = jsXFAType.Decimal;
+                        dataType = jsXFAType.JSFloat;
                         cookedVal = f.ToPreciseString(PDFUtil.NFI);
                         break;
                     case IJSXFANode node:
                         bHandled = true;
-                        dataType = jsXFAType.jsObject;
+                        dataType = jsXFAType.JSObject;
                         // This is null for a node that has no JSNode yet, because GetJSNode never
                         // creates one.
                         cookedVal = _JSManager.GetJSNode(node);
@@ -237,7 +237,7 @@ namespace DradeZa.JavaScript
                             {
                                 var otherValue = value;
                                 bHandled = true;
-                                dataType = jsXFAType.jsObject;
+                                dataType = jsXFAType.JSObject;
                                 cookedVal = otherValue;
                             }
                         }
@@ -361,7 +361,7 @@ namespace DradeZa.JavaScript
             if (_XFAObject.IsXFAProperty(expr))
             {
                 var result = _XFAObject.GetXFAProperty(expr);
-                if (result.JSRetType == jsXFAType.Text)
+                if (result.JSRetType == jsXFAType.JSString)
                     //Fix the jitter bug found in the js expression to set "rotation", which does a value to string round on
                     //the rotation value, which was previously set in double
                     return new TryGetResult(result.JSValue?.ToPreciseString());
@@ -451,12 +451,12 @@ namespace DradeZa.JavaScript
 
                 switch (retval.JSRetType)
                 {
-                    case jsXFAType.Text:
+                    case jsXFAType.JSString:
                         //Fix the jitter bug found in the js expression to set "rotation", which does a value to string round on
                         //the rotation value, which was previously set in double
                         return retval.JSValue.ToPreciseString();
                     // Node results go back to script as proxies, not as raw form nodes.
-                    case jsXFAType.jsObject:
+                    case jsXFAType.JSObject:
                         //Change TreeNode to JSNode
                         if (retval.JSValue is IJSXFANode jsXfaVal)
                             return _JSManager.GetProxy(jsXfaVal, false, false);

@@ -1,7 +1,8 @@
+extern alias smjs;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Mirilix.JavaScript;
+using smjs::Mirilix.JavaScript;
 
 namespace DradeZa.JavaScript
 {
@@ -88,7 +89,7 @@ namespace DradeZa.JavaScript
 		{
 			BuildProperty(this.GetLength, null,
 							"length",
-							Mirilix.JavaScript.JavaScriptEngine.JSPROP_READONLY | Mirilix.JavaScript.JavaScriptEngine.JSPROP_ENUMERATE);
+							smjs::Mirilix.JavaScript.JavaScriptEngine.JSPROP_READONLY | smjs::Mirilix.JavaScript.JavaScriptEngine.JSPROP_ENUMERATE);
 
 			BuildPropertiesFinalizer();
 

@@ -1,6 +1,7 @@
+extern alias smjs;
 using System;
 using System.Runtime.InteropServices;
-using Mirilix.JavaScript.JavaScriptEngine;
+using static smjs::Mirilix.JavaScript.JavaScriptEngine;
 using Mirilix.Types;
 
 namespace DradeZa.JavaScript

@@ -1,6 +1,6 @@
 using System;
 using Mirilix.Core.Graphics;
-using Mirilix.JavaScript.JavaScriptEngine;
+using static Mirilix.JavaScript.JavaScriptEngine;
 using DradeZa.Dependencies;
 using DradeZa.Fonts.RichText;
 using DradeZa.Fonts.Type1.Standard14;

@@ -1,5 +1,5 @@
 using Mirilix.JavaScript;
-using Mirilix.JavaScript.JavaScriptEngine;
+using static Mirilix.JavaScript.JavaScriptEngine;
 using System;
 
 namespace DradeZa.JavaScript

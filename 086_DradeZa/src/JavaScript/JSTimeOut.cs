@@ -47,6 +47,12 @@ namespace DradeZa.JavaScript
             set { m_iMilliseconds = value; }
         }
 
+        /// <summary>
+        /// The script-side handle that setInterval/setTimeOut return and clearInterval takes.
+        /// </summary>
+        [NoScriptAccessAttribute]
+        public ScriptObject Proxy { get; set; }
+
         [NoScriptAccessAttribute]
         public bool FireOnce
         {

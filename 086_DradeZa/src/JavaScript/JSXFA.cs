@@ -1,7 +1,8 @@
+extern alias smjs;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Mirilix.JavaScript;
+using smjs::Mirilix.JavaScript;
 using DradeZa;
 using DradeZa.Forms.XFA;
 using Mirilix.XFA.Interfaces;
@@ -203,7 +204,7 @@ namespace DradeZa.JavaScript
 			    m_oVariablePointers.Add(scriptSOM.ToString(), jsObject);
 			    // Variable objects are rooted, so the JS garbage collector keeps them alive while
 			    // they are cached here.
-			    Mirilix.JavaScript.JavaScriptEngine.JS_AddNamedRoot(m_iContext, jsObject, pNodeExpression);
+			    smjs::Mirilix.JavaScript.JavaScriptEngine.JS_AddNamedRoot(m_iContext, jsObject, pNodeExpression);
 			    m_oDoc.JavaScriptContext.AddNamedRootReference(m_iContext, jsObject);
 		    }
 		    else
@@ -249,7 +250,7 @@ namespace DradeZa.JavaScript
 			BuildProperty(this.GetEvent,
 						null,
 						"event",
-						Mirilix.JavaScript.JavaScriptEngine.JSPROP_READONLY | Mirilix.JavaScript.JavaScriptEngine.JSPROP_ENUMERATE);
+						smjs::Mirilix.JavaScript.JavaScriptEngine.JSPROP_READONLY | smjs::Mirilix.JavaScript.JavaScriptEngine.JSPROP_ENUMERATE);
 
 			BuildPropertiesFinalizer();
 
@@ -287,7 +288,7 @@ namespace DradeZa.JavaScript
 
 			DefineProperty(cx, pKey,
 							this.GetProperty, this.SetProperty,
-							Mirilix.JavaScript.JavaScriptEngine.JSPROP_ENUMERATE);
+							smjs::Mirilix.JavaScript.JavaScriptEngine.JSPROP_ENUMERATE);
 
 			m_oDefinedProps.Add(pKey);
 		}

@@ -1,7 +1,8 @@
+extern alias smjs;
 using System;
 using System.Collections.Generic;
 using DradeZa.Forms.XFA;
-using Mirilix.JavaScript;
+using smjs::Mirilix.JavaScript;
 using DradeZa.Forms;
 
 namespace DradeZa.JavaScript

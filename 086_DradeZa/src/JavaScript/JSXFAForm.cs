@@ -1,6 +1,7 @@
+extern alias smjs;
 using System;
 
-using Mirilix.JavaScript;
+using smjs::Mirilix.JavaScript;
 using DradeZa;
 using DradeZa.Forms;
 using DradeZa.Forms.XFA;

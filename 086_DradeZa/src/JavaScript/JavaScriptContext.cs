@@ -2,7 +2,6 @@ using DradeZa.Dependencies;
 using DradeZa.PDFTypes;
 using DradeZa.PDFTypes.Extended;
 using DradeZa.Util;
-using Mirilix.Util;
 using Microsoft.ClearScript;
 using Microsoft.ClearScript.V8;
 using SysDebug = System.Diagnostics.Debug;

@@ -1,6 +1,6 @@
 using System;
 using System.Linq;
-using Mirilix.JavaScript.JavaScriptEngine;
+using static Mirilix.JavaScript.JavaScriptEngine;
 using DradeZa.Data.PDFDictionary;
 using DradeZa.Fonts.RichText;
 using Microsoft.ClearScript;

@@ -27,7 +27,7 @@ namespace DradeZa.JavaScript
         /// Unlike the bool overload, an undefined value is not mapped to the default; it is cast to
         /// T as it is.
         /// </summary>
-        public static T GetOptional<T>(this ScriptObject scriptObject, string parameterName, T defaultValue)
+        public static T GetOptional<T>(this ScriptObject scriptObject, string parameterName, T defaultValue = default)
         {
             if (!scriptObject.PropertyNames.Contains(parameterName))
                 return defaultValue;
