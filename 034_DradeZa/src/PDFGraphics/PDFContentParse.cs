@@ -151,7 +151,7 @@ namespace DradeZa.PDFGraphics
 			// its own balanced GSSave/GSRestore pair.
 			pContent.Initialize(_contentStream, true, 32);
 
-			pContent.CommandList.Add(new GCommand(GCommandEnum.GSSave, GSCloneEnum.Full));
+			pContent.CommandList.Add(new GCommand(GCommandEnum.PushGS, GSCloneEnum.Full));
 			BBMatrix formMatrix = pFormObject.Matrix;
 			// The form Matrix goes into the command list for rendering and is also folded into
 			// newCTM, which this parser uses to compute bounds.
@@ -180,8 +180,8 @@ namespace DradeZa.PDFGraphics
                 // which saves a clip command on forms that declare an all-covering box.
                 if (!bounds.Contains(BBRectangleF.NotActuallyInfinite))
 				{
-					pContent.CommandList.Add(new GCommand(GCommandEnum.ClipPath));
-					pContent.CommandList.Add(new GCommandBound(GCommandEnum.ClipRectPath, bounds, bounds));
+					pContent.CommandList.Add(new GCommand(GCommandEnum.ClipNonZeroWinding));
+					pContent.CommandList.Add(new GCommandBound(GCommandEnum.NoopRect, bounds, bounds));
 				}
 
 				// The bounds returned to the caller also include the parent CTM. The form matrix
@@ -201,7 +201,7 @@ namespace DradeZa.PDFGraphics
 
 			// Closes the GSSave added at the top, so the form's state changes do not leak into the
 			// caller.
-			pContent.CommandList.Add(new GCommand(GCommandEnum.GSRestore));
+			pContent.CommandList.Add(new GCommand(GCommandEnum.PopGS));
 		}
 
 		/// <summary>
@@ -246,11 +246,11 @@ namespace DradeZa.PDFGraphics
 			// the extra GSRestoreForType3 below unwinds it before the normal restore.
 			if (textInType3)
 			{
-				pContent.CommandList.Add(new GCommand(GCommandEnum.GSSave, GSCloneEnum.FullwText));
+				pContent.CommandList.Add(new GCommand(GCommandEnum.PushGS, GSCloneEnum.FullwText));
 			}
 			else
 			{
-				pContent.CommandList.Add(new GCommand(GCommandEnum.GSSave, GSCloneEnum.Full));
+				pContent.CommandList.Add(new GCommand(GCommandEnum.PushGS, GSCloneEnum.Full));
 			}
 			pContent.CommandList.Add(new GCommand(GCommandEnum.CGMatrix, pMatrix, true));
 			
@@ -259,10 +259,10 @@ namespace DradeZa.PDFGraphics
 
 			if (textInType3)
 			{
-				pContent.CommandList.Add(new GCommand(GCommandEnum.GSRestoreForType3));
+				pContent.CommandList.Add(new GCommand(GCommandEnum.PopText));
 			}
 
-			pContent.CommandList.Add(new GCommand(GCommandEnum.GSRestore));
+			pContent.CommandList.Add(new GCommand(GCommandEnum.PopGS));
 		}
 
 		/// <summary>
@@ -279,15 +279,15 @@ namespace DradeZa.PDFGraphics
 			switch (pCSPattern.BaseColorType)
 			{
 				case CSPattern.BaseColorTypeEnu.None:
-					pContent.CommandList.Add(new GCommand(GCommandEnum.GSSave, GSCloneEnum.Full));
+					pContent.CommandList.Add(new GCommand(GCommandEnum.PushGS, GSCloneEnum.Full));
 					break;
 				case CSPattern.BaseColorTypeEnu.Fill:
-					pContent.CommandList.Add(new GCommand(GCommandEnum.GSSave, GSCloneEnum.Full));
+					pContent.CommandList.Add(new GCommand(GCommandEnum.PushGS, GSCloneEnum.Full));
 					pContent.CommandList.Add(new GCommand(GCommandEnum.StrokeColor, pCSPattern.BaseColor));
 					pContent.CommandList.Add(new GCommand(GCommandEnum.FillColor, pCSPattern.BaseColor));
 					break;
 				case CSPattern.BaseColorTypeEnu.Stroke:
-					pContent.CommandList.Add(new GCommand(GCommandEnum.GSSave, GSCloneEnum.Full));
+					pContent.CommandList.Add(new GCommand(GCommandEnum.PushGS, GSCloneEnum.Full));
 					pContent.CommandList.Add(new GCommand(GCommandEnum.StrokeColor, pCSPattern.BaseColor));
 					pContent.CommandList.Add(new GCommand(GCommandEnum.FillColor, pCSPattern.BaseColor));
 					break;
@@ -303,7 +303,7 @@ namespace DradeZa.PDFGraphics
 			//hopefully we can use the default color spaces.
 			this.Parse(null, cancel, pContent, pCSPattern.FillSpace, pCSPattern.StrokeSpace, BBMatrix.Identity, false, null, checkType2);
 				
-			pContent.CommandList.Add(new GCommand(GCommandEnum.GSRestore));
+			pContent.CommandList.Add(new GCommand(GCommandEnum.PopGS));
 		}
 
 		/// <summary>
@@ -495,7 +495,7 @@ namespace DradeZa.PDFGraphics
                                             // DashPattern is left as it was.
                                             if ((dashArrayOuter[1] as PDFNumber).ValueFloat < .0001)
                                             {
-                                                parsedContent.CommandList.Add(new GCommand(GCommandEnum.StrokePatern, new PDFArray(), 0.0f));
+                                                parsedContent.CommandList.Add(new GCommand(GCommandEnum.DashPattern, new PDFArray(), 0.0f));
                                                 break;
                                             }
                                             goto default;
@@ -512,7 +512,7 @@ namespace DradeZa.PDFGraphics
                                                 }
                                             }
                                             float phase = tokens[tokenBlockCnt - 1].ToFloat();
-                                            parsedContent.CommandList.Add(new GCommand(GCommandEnum.StrokePatern, dashArrayOuter, phase));
+                                            parsedContent.CommandList.Add(new GCommand(GCommandEnum.DashPattern, dashArrayOuter, phase));
                                             break;
                                     }
                                 }
@@ -572,7 +572,7 @@ namespace DradeZa.PDFGraphics
                                                         }
                                                     }
                                                     float dashOffsetPhase = ((PDFNumber)dashArrayDash[1]).ValueFloat;
-                                                    parsedContent.CommandList.Add(new GCommand(GCommandEnum.StrokePatern, innerDash, dashOffsetPhase));
+                                                    parsedContent.CommandList.Add(new GCommand(GCommandEnum.DashPattern, innerDash, dashOffsetPhase));
                                                 }
                                                 break;
                                             case "Font": //Settings from gs from this dict
@@ -619,7 +619,7 @@ namespace DradeZa.PDFGraphics
                                                         // mask. Any other name is reported and ignored.
                                                         if (sMaskName.Value == "None")
                                                         {
-                                                            parsedContent.CommandList.Add(new GCommand(GCommandEnum.ClearSoftMask));
+                                                            parsedContent.CommandList.Add(new GCommand(GCommandEnum.ClearSMask));
                                                         }
                                                         else
                                                         {
@@ -630,7 +630,7 @@ namespace DradeZa.PDFGraphics
                                                     PDFDictionary sMaskDict = tmpSMaskVal as PDFDictionary;
                                                     if (sMaskDict != null)
                                                     {
-                                                        parsedContent.CommandList.Add(new GCommand(GCommandEnum.SoftMask, tmpSMaskVal));
+                                                        parsedContent.CommandList.Add(new GCommand(GCommandEnum.BuildSMask, tmpSMaskVal));
                                                         //SMask can behave like a transparency in some cases (particularly luminosity)
                                                         //so we should add this flag here.
                                                         parsedContent.EnableBlending = true;
@@ -656,7 +656,7 @@ namespace DradeZa.PDFGraphics
                                                         // transparent, so the renderer composites it.
                                                         parsedContent.HasTransparency = true;
                                                     }
-                                                    parsedContent.CommandList.Add(new GCommand(GCommandEnum.StrokeAlpha, (int)(strokeAlpha * 255f)));
+                                                    parsedContent.CommandList.Add(new GCommand(GCommandEnum.TransparentStroke, (int)(strokeAlpha * 255f)));
                                                 }
                                                 break;
                                             case "ca": //Settings from gs from this dict
@@ -673,7 +673,7 @@ namespace DradeZa.PDFGraphics
                                                     {
                                                         parsedContent.HasTransparency = true;
                                                     }
-                                                    parsedContent.CommandList.Add(new GCommand(GCommandEnum.FillAlpha, (int)(fillAlpha * 255f)));
+                                                    parsedContent.CommandList.Add(new GCommand(GCommandEnum.TransparentFill, (int)(fillAlpha * 255f)));
                                                 }
                                                 break;
                                             default:
@@ -738,7 +738,7 @@ namespace DradeZa.PDFGraphics
                                     ctmValues[0] = tokens[tokenBlockCnt - 6].ToFloat();
                                     // The running CTM is kept alongside the emitted command. Image
                                     // and form bounds are computed from it.
-                                    pCtm.MultiplyPrepend(ctmValues);
+                                    pCtm.MultiplyPrepend(new BBMatrix(ctmValues));
                                     parsedContent.CommandList.Add(new GCommand(GCommandEnum.CGMatrix, ctmValues, false));
                                     break;
                                 }
@@ -917,7 +917,7 @@ namespace DradeZa.PDFGraphics
                                 {
                                     break;
 					            }
-					            parsedContent.CommandList.Add(new GCommand(GCommandEnum.ClipPath));
+					            parsedContent.CommandList.Add(new GCommand(GCommandEnum.ClipNonZeroWinding));
                                 break;
 							case 22314://W* even/odd Clip path
                                 gsParameters.GSCloneType = GSCloneEnum.Matrix;
@@ -925,7 +925,7 @@ namespace DradeZa.PDFGraphics
                                 {
                                     break;
 					            }
-					            parsedContent.CommandList.Add(new GCommand(GCommandEnum.ClipAlternatePath));
+					            parsedContent.CommandList.Add(new GCommand(GCommandEnum.ClipOddEven));
                                 break;
 							case 16980: // BT Begin text
                                 parsedContent.CommandList.Add(new GCommand(GCommandEnum.BeginText));
@@ -941,14 +941,14 @@ namespace DradeZa.PDFGraphics
                                 {
                                     gsParameters.GSCloneType = GSCloneEnum.MatrixwText;
                                     float charSpace = tokens[tokenBlockCnt - 1].ToFloat();
-                                    parsedContent.CommandList.Add(new GCommand(GCommandEnum.CharSpace, charSpace));
+                                    parsedContent.CommandList.Add(new GCommand(GCommandEnum.TextCharSpace, charSpace));
                                     break;
                                 }
 							case 21623: // Tw Set word spacing
                                 {
                                     gsParameters.GSCloneType = GSCloneEnum.MatrixwText;
                                     float wordSpace = tokens[tokenBlockCnt - 1].ToFloat();
-                                    parsedContent.CommandList.Add(new GCommand(GCommandEnum.WordSpace, wordSpace));
+                                    parsedContent.CommandList.Add(new GCommand(GCommandEnum.TextWordSpace, wordSpace));
                                     break;
                                 }
 							case 21626: // Tz  Horzontal text scaling factory
@@ -956,7 +956,7 @@ namespace DradeZa.PDFGraphics
                                     gsParameters.GSCloneType = GSCloneEnum.MatrixwText;
                                     float textScale = tokens[tokenBlockCnt - 1].ToFloat();
                                     // Tz is a percentage, so 150 becomes a scale of 1.5.
-                                    parsedContent.CommandList.Add(new GCommand(GCommandEnum.TextScale, textScale / 100f));
+                                    parsedContent.CommandList.Add(new GCommand(GCommandEnum.TestHorizScale, textScale / 100f));
                                     break;
                                 }
 							case 21580: // TL Text Leading
@@ -996,8 +996,8 @@ namespace DradeZa.PDFGraphics
                                     }
                                     // Each font change is emitted as a pair: the plain command and
                                     // its _R form.
-                                    parsedContent.CommandList.Add(new GCommand(GCommandEnum.TextFont, textSize, textFont));
-                                    parsedContent.CommandList.Add(new GCommand(GCommandEnum.TextFont_R, textSize, textFont));
+                                    parsedContent.CommandList.Add(new GCommand(GCommandEnum.TextFontSize, textSize, textFont));
+                                    parsedContent.CommandList.Add(new GCommand(GCommandEnum.TextFontSizeLoad, textSize, textFont));
                                     break;
                                 }
                                 catch (System.Exception t)
@@ -1027,7 +1027,7 @@ namespace DradeZa.PDFGraphics
                                     // TD sets leading to ty, without negation, because ty is
                                     // already in the signed form used for TL.
                                     parsedContent.CommandList.Add(new GCommand(GCommandEnum.TextLeading, f1051));
-                                    parsedContent.CommandList.Add(new GCommand(GCommandEnum.TextLine, f1050, f1051));
+                                    parsedContent.CommandList.Add(new GCommand(GCommandEnum.TextNewLine, f1050, f1051));
                                     break;
 
                                 }
@@ -1035,11 +1035,11 @@ namespace DradeZa.PDFGraphics
                                 {
                                     float f1053 = tokens[tokenBlockCnt - 1].ToFloat();
                                     float f1052 = tokens[tokenBlockCnt - 2].ToFloat();
-                                    parsedContent.CommandList.Add(new GCommand(GCommandEnum.TextLine, f1052, f1053));
+                                    parsedContent.CommandList.Add(new GCommand(GCommandEnum.TextNewLine, f1052, f1053));
                                     break;
                                 }
 							case 21546: // T*
-                                parsedContent.CommandList.Add(new GCommand(GCommandEnum.TextNextLine));
+                                parsedContent.CommandList.Add(new GCommand(GCommandEnum.TextNewLineLeading));
                                 break;
 							case 21613: // Tm
                                 {
@@ -1088,7 +1088,7 @@ namespace DradeZa.PDFGraphics
                                 {
                                     gsParameters.GSCloneType = GSCloneEnum.MatrixwText;
 
-                                    parsedContent.CommandList.Add(new GCommand(GCommandEnum.TextNextLine));
+                                    parsedContent.CommandList.Add(new GCommand(GCommandEnum.TextNewLineLeading));
                                     int os = 0;
                                     // The " operator takes aw ac string: word spacing three back,
                                     // character spacing two back, and the string last.
@@ -1097,14 +1097,14 @@ namespace DradeZa.PDFGraphics
                                     float v1 = tokens[tokenBlockCnt - 3].ToFloat();
                                     // Passing v2 (ac) as character spacing and v1 (aw) as word
                                     // spacing keeps the operand order of the " operator.
-                                    parsedContent.CommandList.Add(new GCommand(GCommandEnum.CharSpace, v2));
-                                    parsedContent.CommandList.Add(new GCommand(GCommandEnum.WordSpace, v1));
+                                    parsedContent.CommandList.Add(new GCommand(GCommandEnum.TextCharSpace, v2));
+                                    parsedContent.CommandList.Add(new GCommand(GCommandEnum.TextWordSpace, v1));
                                     parsedContent.CommandList.Add(CreateShowTextCommand(21610, textOut, gsParameters.CurrentFillColorSpace));
                                     break;
                                 }
 							case 39: // '
                                 {
-                                    parsedContent.CommandList.Add(new GCommand(GCommandEnum.TextNextLine));
+                                    parsedContent.CommandList.Add(new GCommand(GCommandEnum.TextNewLineLeading));
                                     int os = 0;
                                     PDFString textOut = PDFString.ParseData(new PDFBlockStream(tokens[tokenBlockCnt - 1]), ref os);
                                     parsedContent.CommandList.Add(CreateShowTextCommand(21610, textOut, gsParameters.CurrentFillColorSpace));
@@ -1255,7 +1255,7 @@ namespace DradeZa.PDFGraphics
                                         shadingPattern.SetShading(_docObject, shadingName);
                                         shadingPattern.Build(null);
 
-                                        GCommand cmd = new GCommand(GCommandEnum.ClipPatternShading, shadingPattern.Pattern);
+                                        GCommand cmd = new GCommand(GCommandEnum.Shade, shadingPattern.Pattern);
                                         parsedContent.CommandList.Add(cmd);
                                         // The shading command is logged under its resource name in
                                         // the pattern cache.
@@ -1277,7 +1277,7 @@ namespace DradeZa.PDFGraphics
                                     // a mask image can be painted with it.
                                     if (gsParameters.CurrentFillPattern != null)
                                     {
-                                        parsedContent.CommandList.Add(new GCommand(GCommandEnum.ImageBIwPattern, inlineImageData, inlineImageBounds,
+                                        parsedContent.CommandList.Add(new GCommand(GCommandEnum.ImageBIPattern, inlineImageData, inlineImageBounds,
                                             gsParameters.CurrentFillPattern, new ImageCommandAnalytics()));
                                     }
                                     else
@@ -1315,7 +1315,7 @@ namespace DradeZa.PDFGraphics
                                         {
                                             parsedContent.EnableBlending = true;
                                         }
-                                        parsedContent.CommandList.Add(new GCommand(GCommandEnum.Form, preParsedContent));
+                                        parsedContent.CommandList.Add(new GCommand(GCommandEnum.PageContentDraw, preParsedContent));
                                         break;
                                     }
                                     PDFObject xobjOut = _docObject.GetResource("XObject", resName.Value);
@@ -1334,7 +1334,7 @@ namespace DradeZa.PDFGraphics
                                         if (oGroup != null)
                                         {
                                             _page.OptionalContentGroupAdd(oGroup);
-                                            parsedContent.CommandList.Add(new GCommand(GCommandEnum.OCShow, oGroup));
+                                            parsedContent.CommandList.Add(new GCommand(GCommandEnum.OptionalContentBegin, oGroup));
                                         }
                                         switch (subType)
                                         {
@@ -1343,7 +1343,7 @@ namespace DradeZa.PDFGraphics
                                                     BBRectangleF imageBounds = PDFRectangle.TransformRectangle(pCtm, BBRectangleF.UnitRect);
                                                     if (gsParameters.CurrentFillPattern != null)
                                                     {
-                                                        parsedContent.CommandList.Add(new GCommand(GCommandEnum.ImagewPattern, xobj, imageBounds,
+                                                        parsedContent.CommandList.Add(new GCommand(GCommandEnum.ImageDoPattern, xobj, imageBounds,
                                                             gsParameters.CurrentFillPattern, new ImageCommandAnalytics()));
                                                     }
                                                     else
@@ -1392,7 +1392,7 @@ namespace DradeZa.PDFGraphics
                                                     {
                                                         parsedContent.EnableBlending = true;
                                                     }
-                                                    parsedContent.CommandList.Add(new GCommandBound(GCommandEnum.Form, 
+                                                    parsedContent.CommandList.Add(new GCommandBound(GCommandEnum.PageContentDraw, 
                                                         formBounds, preParsedContent));
 
                                                     // Cached only after a successful parse.
@@ -1411,7 +1411,7 @@ namespace DradeZa.PDFGraphics
                                         {
                                             break;
                                         }
-                                        parsedContent.CommandList.Add(new GCommand(GCommandEnum.OCEnd));
+                                        parsedContent.CommandList.Add(new GCommand(GCommandEnum.OptionalContentEnd));
                                         break;
                                     }
                                     PDFUtil.Report.Msg("XObject//Found", "Found : Nonstream!");
@@ -1437,7 +1437,7 @@ namespace DradeZa.PDFGraphics
                                         break;
                                     }
                                     _page.OptionalContentGroupAdd(ocm);
-                                    parsedContent.CommandList.Add(new GCommand(GCommandEnum.OCShow, ocm));
+                                    parsedContent.CommandList.Add(new GCommand(GCommandEnum.OptionalContentBegin, ocm));
                                 }
                                 else
                                 {
@@ -1449,7 +1449,7 @@ namespace DradeZa.PDFGraphics
                                 // EMC on an empty stack is ignored.
                                 if (ocmStack.Count > 0 && ocmStack.Pop() != null)
                                 {
-                                    parsedContent.CommandList.Add(new GCommand(GCommandEnum.OCEnd));
+                                    parsedContent.CommandList.Add(new GCommand(GCommandEnum.OptionalContentEnd));
                                 }
                                 break;
 							// These operators are accepted and have no effect on the commands
@@ -1717,7 +1717,7 @@ namespace DradeZa.PDFGraphics
 				GCommand path = parsedContent.CommandList[--parseCmdLstCnt]; //Stroke or fill operator
 				GCommand mtx = parsedContent.CommandList[--parseCmdLstCnt]; //Push marker
 						   //Although the spot prior to our pushMtx should always be a save we check for being unexpectedly different
-				if (parsedContent.CommandList[--parseCmdLstCnt].CommandEnum == GCommandEnum.GSSave && 
+				if (parsedContent.CommandList[--parseCmdLstCnt].CommandEnum == GCommandEnum.PushGS && 
 					mtx.CommandEnum == GCommandEnum.CGMatrix)
 				{
 					switch (path.CommandEnum)
@@ -2136,7 +2136,7 @@ namespace DradeZa.PDFGraphics
 			int commandCount = 0;
 			// In the text and vector passes, GSSave commands only track the clone type per level;
 			// nothing is rendered.
-			GCommand command = new GCommand(GCommandEnum.GSSave, GSCloneEnum.None);
+			GCommand command = new GCommand(GCommandEnum.PushGS, GSCloneEnum.None);
 			Stack<GCommand> cmdArray = new Stack<GCommand>(32);
 
 			Stack<IOCGroup> ocmStack = new Stack<IOCGroup>();
@@ -2205,7 +2205,7 @@ namespace DradeZa.PDFGraphics
 									// and spacing changes do not outlive their block.
 									textStack.Push(textState.Clone());
 									ctmStack.Push(pCTM.Clone());
-									command = new GCommand(GCommandEnum.GSSave, GSCloneEnum.None);
+									command = new GCommand(GCommandEnum.PushGS, GSCloneEnum.None);
 									break;
 								case 81: //Q Graphics state recover
 									if (cmdArray.Count <= 0)
@@ -2598,7 +2598,7 @@ namespace DradeZa.PDFGraphics
 
 			int commandCount = 0;
 
-			GCommand command = new GCommand(GCommandEnum.GSSave, GSCloneEnum.None);
+			GCommand command = new GCommand(GCommandEnum.PushGS, GSCloneEnum.None);
 			Stack<GCommand> cmdArray = new Stack<GCommand>(32);
 
 			Stack<IOCGroup> ocmStack = new Stack<IOCGroup>();
@@ -2662,7 +2662,7 @@ namespace DradeZa.PDFGraphics
 								case 113: //q Graphics state save
 									cmdArray.Push(command);
 									ctmStack.Push(pCTM.Clone());
-									command = new GCommand(GCommandEnum.GSSave, GSCloneEnum.None);
+									command = new GCommand(GCommandEnum.PushGS, GSCloneEnum.None);
 									break;
 								case 81: //Q Restore graphics state
 									if (cmdArray.Count <= 0)

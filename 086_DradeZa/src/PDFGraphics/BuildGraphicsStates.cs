@@ -76,7 +76,7 @@ namespace DradeZa.PDFGraphics
             m_iLineCap = 0;
             m_iLineJoin = 0;
             m_bDashPattern = false;
-            m_oGCmdGS = new GCommand(GCommandEnum.GSave, GSCloneEnum.None); // defaults to a GS delete, and will be overridden
+            m_oGCmdGS = new GCommand(GCommandEnum.PushGS, GSCloneEnum.None); // defaults to a GS delete, and will be overridden
             PushCommandIndex = -1;
         }
 
@@ -235,8 +235,8 @@ namespace DradeZa.PDFGraphics
                 case GSCloneEnum.FullwText:
                     if (m_oCommandList != null)
                     {
-                        m_oCommandList.Add(new GCommand(GCommandEnum.ET)); // close our text we're inside of 
-                        m_oCommandList.Add(new GCommand(GCommandEnum.GRestore)); // and restore our GSave state we cloned
+                        m_oCommandList.Add(new GCommand(GCommandEnum.EndText)); // close our text we're inside of 
+                        m_oCommandList.Add(new GCommand(GCommandEnum.PopGS)); // and restore our GSave state we cloned
                     }
                     return false; // don't emit cloned anything
 
@@ -245,7 +245,7 @@ namespace DradeZa.PDFGraphics
             }
             if (m_oCommandList != null)
             {
-                m_oCommandList.Add(new GCommand(GCommandEnum.GRestore));
+                m_oCommandList.Add(new GCommand(GCommandEnum.PopGS));
             }
             return false;
         }

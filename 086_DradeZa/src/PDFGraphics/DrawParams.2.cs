@@ -1,5 +1,6 @@
 using Mirilix.Core.Graphics;
-
+using DradeZa.Annotations;
+using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using System;
 using System.Collections.Generic;
 
@@ -138,5 +139,14 @@ namespace DradeZa.PDFGraphics
         }
 
         internal BBColor GetColor(BBColor pColor) => DimParams.GetColor(pColor);
+
+        /// <summary>
+        /// The older dim pair (034's DrawParams.SetDim): a dimmed draw maps luminance as
+        /// ((lum * value) >> 8) + 255 - value, which is DimType.ValueBased; no dim is DimParams.None.
+        /// </summary>
+        public void SetDim(bool pDim, byte pDimValue)
+        {
+            DimParams = pDim ? new DimParams { DimType = DimType.ValueBased, Value = pDimValue } : DimParams.None;
+        }
     }
 }

@@ -21,6 +21,8 @@ namespace DradeZa.PDFGraphics.Cleanse
 	{
 		#region Local Variables
 
+		internal const string resource_XObject = "XObject"; // resource dictionary key read by the redaction pass
+
 		protected Document m_oDoc;
 		protected Page m_oPage;
 		protected DocObject m_oDocObject;
@@ -979,7 +981,7 @@ namespace DradeZa.PDFGraphics.Cleanse
 
 							// Image drawing
 							case (int)CMDCode.BI:
-								ParseCommandItem lParseCmdItemInLine = new ParseCommandItemInLine(m_oContentStream.GetInlineImage(), BBMatrix.Identity);
+								ParseCommandItem lParseCmdItemInLine = new ParseCommandItemInLine(m_oContentStream.GetInlineImage(), BBMatrix.Identity, m_oHitTester);
 								m_oParseCmdItemList.Add(lParseCmdItemInLine);
 								break;
 

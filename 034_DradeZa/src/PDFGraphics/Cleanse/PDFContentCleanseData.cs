@@ -843,7 +843,7 @@ namespace DradeZa.PDFGraphics.Cleanse
                             }
                             else
                             {
-                                string[] lKeys = lGS.GetKeys();
+                                var lKeys = lGS.GetKeys();
                                 
 
                                 PDFObject lObj = lGS["BM"];
@@ -1232,8 +1232,8 @@ namespace DradeZa.PDFGraphics.Cleanse
                 // slices stacked give 100 × 60.
                 switch (pAdjType)
                 {
-                    case AdjacentType.Left:
-                    case AdjacentType.Right:
+                    case AdjacentType.HorizontalLeft:
+                    case AdjacentType.HorizontalRight:
                         int lIH = lImage.Height;
                         if (lSidePixelCounterDictionary.ContainsKey(lIH))
                             lSidePixelCounterDictionary[lIH] = lSidePixelCounterDictionary[lIH] + 1;
@@ -1242,8 +1242,8 @@ namespace DradeZa.PDFGraphics.Cleanse
                         imageWidth += lImage.Width;
                         imageHeight = lIH;
                         break;
-                    case AdjacentType.Top:
-                    case AdjacentType.Bottom:
+                    case AdjacentType.VerticalUp:
+                    case AdjacentType.VerticalDown:
                         int lIW = lImage.Width;
                         if (lSidePixelCounterDictionary.ContainsKey(lIW))
                             lSidePixelCounterDictionary[lIW] = lSidePixelCounterDictionary[lIW] + 1;
@@ -1296,12 +1296,12 @@ namespace DradeZa.PDFGraphics.Cleanse
             if (lSidePixelLength != -1)
                 switch (pAdjType)
                 {
-                    case AdjacentType.Left:
-                    case AdjacentType.Right:
+                    case AdjacentType.HorizontalLeft:
+                    case AdjacentType.HorizontalRight:
                         imageHeight = lSidePixelLength;
                         break;
-                    case AdjacentType.Top:
-                    case AdjacentType.Bottom:
+                    case AdjacentType.VerticalUp:
+                    case AdjacentType.VerticalDown:
                         imageWidth = lSidePixelLength;
                         break;
                 }
@@ -1356,15 +1356,15 @@ namespace DradeZa.PDFGraphics.Cleanse
                             imageRect = PDFRectangle.TransformRectangle(lCMI, lIBlock.BBox);
                             switch (pAdjType)
                             {
-                                case AdjacentType.Left:
-                                case AdjacentType.Right:
+                                case AdjacentType.HorizontalLeft:
+                                case AdjacentType.HorizontalRight:
                                     // The rectangle grows by one unit on each side along the
                                     // joining direction, so neighbouring fills overlap and no
                                     // hairline seam shows between slices.
                                     imageRect.Inflate(1, 0);
                                     break;
-                                case AdjacentType.Top:
-                                case AdjacentType.Bottom:
+                                case AdjacentType.VerticalUp:
+                                case AdjacentType.VerticalDown:
                                     imageRect.Inflate(0, 1);
                                     break;
                             }
@@ -1479,8 +1479,8 @@ namespace DradeZa.PDFGraphics.Cleanse
 
                         switch (pAdjType)
                         {
-                            case AdjacentType.Left:
-                            case AdjacentType.Right:
+                            case AdjacentType.HorizontalLeft:
+                            case AdjacentType.HorizontalRight:
                                 lBBM = new BBMatrix((BBRectangleF)new BBRectangle(0, 0, imageWidth, lImage.Height), pTVertexes);
                                 break;
                             default:
@@ -1538,14 +1538,14 @@ namespace DradeZa.PDFGraphics.Cleanse
                 imageRect = PDFRectangle.TransformRectangle(lCMI, imageRect);
                 switch (pAdjType)
                 {
-                    case AdjacentType.Left:
-                    case AdjacentType.Right:
+                    case AdjacentType.HorizontalLeft:
+                    case AdjacentType.HorizontalRight:
                         // The combined rectangle grows by two units per side, against one for
                         // single slices, to cover the joins across the whole strip.
                         imageRect.Inflate(2, 0);
                         break;
-                    case AdjacentType.Top:
-                    case AdjacentType.Bottom:
+                    case AdjacentType.VerticalUp:
+                    case AdjacentType.VerticalDown:
                         imageRect.Inflate(0, 2);
                         break;
                 }

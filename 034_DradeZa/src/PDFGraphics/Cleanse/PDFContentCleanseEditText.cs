@@ -276,8 +276,8 @@ namespace DradeZa.PDFGraphics.Cleanse
 
                 CommandList = new List<GCommand>(32);
 
-                CommandList.Add(new GCommand(GCommandEnum.OPGState, GSCloneEnum.Full));
-                CommandList.Add(new GCommand(GCommandEnum.OPConcat, pFormObject.Matrix, true));
+                CommandList.Add(new GCommand(GCommandEnum.PushGS, GSCloneEnum.Full));
+                CommandList.Add(new GCommand(GCommandEnum.CGMatrix, pFormObject.Matrix, true));
 
                 m_oCurrentMatrix = pCTM.Clone();
                 // The form's CTM is the parent CTM with the form matrix prepended, giving form
@@ -304,7 +304,7 @@ namespace DradeZa.PDFGraphics.Cleanse
                 bool result = ParseCleanseData(csStroke, csFill);
                 // The restore is appended even when the parse fails, so the state save opened
                 // above is always closed.
-                CommandList.Add(new GCommand(GCommandEnum.OPGStateRestore));
+                CommandList.Add(new GCommand(GCommandEnum.PopGS));
                 return result;
             }
             finally
@@ -533,7 +533,7 @@ namespace DradeZa.PDFGraphics.Cleanse
                                 // The rendering list receives the new matrix alone (the false
                                 // flag). The full CTM is applied there by concatenation, while
                                 // curCTM here tracks the combined value for the edit items.
-                                CommandList.Add(new GCommand(GCommandEnum.OPConcat, newMatrix, false));
+                                CommandList.Add(new GCommand(GCommandEnum.CGMatrix, newMatrix, false));
 
                                 AddCmdItem((int)OPConstant.cm, iStackCount, 6, pTokenBlock);
                                 break;
@@ -608,7 +608,7 @@ namespace DradeZa.PDFGraphics.Cleanse
                             case (int)OPConstant.BT:
                                 curTS.BeginText();
                                 tBTCount++;
-                                CommandList.Add(new GCommand(GCommandEnum.OPTextBegin));
+                                CommandList.Add(new GCommand(GCommandEnum.BeginText));
                                 AddCmdItem((int)OPConstant.BT);
                                 break;
 
@@ -622,21 +622,21 @@ namespace DradeZa.PDFGraphics.Cleanse
                                 }
                                 curTS.EndText();
                                 tBTCount--;
-                                CommandList.Add(new GCommand(GCommandEnum.OPTextEnd));
+                                CommandList.Add(new GCommand(GCommandEnum.EndText));
                                 AddCmdItem((int)OPConstant.ET);
                                 break;
 
                             case (int)OPConstant.Tc:
                                 AddCmdItem((int)OPConstant.Tc, iStackCount, 1, pTokenBlock);
                                 float setCharSpace = pTokenBlock[iStackCount - 1].ToFloat();
-                                CommandList.Add(new GCommand(GCommandEnum.OPTextSetCharSpace, setCharSpace));
+                                CommandList.Add(new GCommand(GCommandEnum.TextCharSpace, setCharSpace));
                                 curTS.CharSpace = setCharSpace;
                                 break;
 
                             case (int)OPConstant.Tw:
                                 AddCmdItem((int)OPConstant.Tw, iStackCount, 1, pTokenBlock);
                                 float setWordSpace = pTokenBlock[iStackCount - 1].ToFloat();
-                                CommandList.Add(new GCommand(GCommandEnum.OPTextSetWordSpace, setWordSpace));
+                                CommandList.Add(new GCommand(GCommandEnum.TextWordSpace, setWordSpace));
                                 curTS.WordSpace = setWordSpace;
                                 break;
 
@@ -645,7 +645,7 @@ namespace DradeZa.PDFGraphics.Cleanse
                                 float setHorzScale = pTokenBlock[iStackCount - 1].ToFloat();
                                 // Tz is given in percent and kept as a factor: "100 Tz" becomes
                                 // 1.0 and "50 Tz" becomes 0.5.
-                                CommandList.Add(new GCommand(GCommandEnum.OPTextSetHorzScale, setHorzScale / 100));
+                                CommandList.Add(new GCommand(GCommandEnum.TestHorizScale, setHorzScale / 100));
                                 curTS.Scale = setHorzScale / 100;
                                 break;
 
@@ -655,7 +655,7 @@ namespace DradeZa.PDFGraphics.Cleanse
                                 // Leading is stored negated so T* can pass it straight to
                                 // TextNewLine as the y offset. "12 TL" stores -12, and T* then
                                 // moves the line down 12 units.
-                                CommandList.Add(new GCommand(GCommandEnum.OPTextSetLeading, setLeading * -1));
+                                CommandList.Add(new GCommand(GCommandEnum.TextLeading, setLeading * -1));
                                 curTS.Leading = setLeading * -1;
                                 break;
 
@@ -674,9 +674,9 @@ namespace DradeZa.PDFGraphics.Cleanse
                                     curTS.FontSize = setTextSize;
                                     // Font size and font are sent as two separate rendering
                                     // commands carrying the same size and name.
-                                    CommandList.Add(new GCommand(GCommandEnum.OPTextSetFontSize, setTextSize,
+                                    CommandList.Add(new GCommand(GCommandEnum.TextFontSize, setTextSize,
                                         setFontName.Value));
-                                    CommandList.Add(new GCommand(GCommandEnum.OPTextSetFont, setTextSize,
+                                    CommandList.Add(new GCommand(GCommandEnum.TextFontSizeLoad, setTextSize,
                                         setFontName.Value));
                                 }
                                 catch (Exception e)
@@ -692,15 +692,15 @@ namespace DradeZa.PDFGraphics.Cleanse
                                 // clone only, like cm.
                                 currentGState.GSCloneType = GSCloneEnum.Matrix;
                                 int setRender = pTokenBlock[iStackCount - 1].ToInt();
-                                CommandList.Add(new GCommand(GCommandEnum.OPTextSetRender, setRender));
+                                CommandList.Add(new GCommand(GCommandEnum.TextRenderMode, setRender));
                                 curTS.Render = setRender;
                                 break;
 
                             case (int)OPConstant.Ts:
                                 AddCmdItem((int)OPConstant.Ts, iStackCount, 1, pTokenBlock);
-                                float r = pTokenBlock[iStackCount - 1].ToFloat();
-                                CommandList.Add(new GCommand(GCommandEnum.OPTextSetRise, r));
-                                curTS.Rise = r;
+                                float rise = pTokenBlock[iStackCount - 1].ToFloat();
+                                CommandList.Add(new GCommand(GCommandEnum.TextRise, rise));
+                                curTS.Rise = rise;
                                 break;
 
                             // TD is Td plus setting leading. ty is stored directly as Leading,
@@ -710,7 +710,7 @@ namespace DradeZa.PDFGraphics.Cleanse
                                 {
                                     float setTransY = pTokenBlock[iStackCount - 1].ToFloat();
                                     float setTransX = pTokenBlock[iStackCount - 2].ToFloat();
-                                    CommandList.Add(new GCommand(GCommandEnum.OPTextSetLeading, setTransY));
+                                    CommandList.Add(new GCommand(GCommandEnum.TextLeading, setTransY));
                                     ParseCommandItemTextNewline pCmd = new ParseCommandItemTextNewline((int)OPConstant.TD,
                                         iStackCount, 2, pTokenBlock, setTransX, setTransY, curCTM, curTS.TM);
                                     m_oParseCmdItemList.Add(pCmd);
@@ -723,7 +723,7 @@ namespace DradeZa.PDFGraphics.Cleanse
                                         editOpCode = null;
                                     }
 
-                                    CommandList.Add(new GCommand(GCommandEnum.OPTextNewlineOffset, pCmd));
+                                    CommandList.Add(new GCommand(GCommandEnum.TextNewLineCommand, pCmd));
                                     curTS.Leading = setTransY;
                                     curTS.TextNewLine(setTransX, setTransY);
                                     break;
@@ -741,7 +741,7 @@ namespace DradeZa.PDFGraphics.Cleanse
                                         editOpCode = null;
                                     }
 
-                                    CommandList.Add(new GCommand(GCommandEnum.OPTextNewlineOffset, pCmd));
+                                    CommandList.Add(new GCommand(GCommandEnum.TextNewLineCommand, pCmd));
                                     curTS.TextNewLine(setTransX, setTransY);
                                     break;
                                 }
@@ -757,7 +757,7 @@ namespace DradeZa.PDFGraphics.Cleanse
                                         editOpCode = null;
                                     }
 
-                                    CommandList.Add(new GCommand(GCommandEnum.OPTextNewlineOffset, pCmd));
+                                    CommandList.Add(new GCommand(GCommandEnum.TextNewLineCommand, pCmd));
                                     curTS.TextNewLine(0, curTS.Leading);
                                     break;
                                 }
@@ -819,7 +819,7 @@ namespace DradeZa.PDFGraphics.Cleanse
                                         editOpCode = null;
                                     }
 
-                                    CommandList.Add(new GCommand(GCommandEnum.OPTextSetMatrix, item));
+                                    CommandList.Add(new GCommand(GCommandEnum.TextMatrixCommand, item));
                                     curTS.TextMatrix(matrix);
                                     break;
                                 }
@@ -839,15 +839,15 @@ namespace DradeZa.PDFGraphics.Cleanse
                                         editOpCode = null;
                                     }
 
-                                    CommandList.Add(new GCommand(GCommandEnum.OPTextNewlineOffset, pCmd));
+                                    CommandList.Add(new GCommand(GCommandEnum.TextNewLineCommand, pCmd));
                                     curTS.TextNewLine(0, curTS.Leading);
 
                                     //Set spacing - char and word
                                     float spaceChar = pTokenBlock[iStackCount - 2].ToFloat();
                                     float spaceWord = pTokenBlock[iStackCount - 3].ToFloat();
 
-                                    CommandList.Add(new GCommand(GCommandEnum.OPTextSetCharSpace, spaceChar));
-                                    CommandList.Add(new GCommand(GCommandEnum.OPTextSetWordSpace, spaceWord));
+                                    CommandList.Add(new GCommand(GCommandEnum.TextCharSpace, spaceChar));
+                                    CommandList.Add(new GCommand(GCommandEnum.TextWordSpace, spaceWord));
                                     curTS.CharSpace = spaceChar;
                                     curTS.WordSpace = spaceWord;
 
@@ -858,7 +858,7 @@ namespace DradeZa.PDFGraphics.Cleanse
                                         currentGState.LineWidth, colorSpaceAttrStroke);
 
                                     m_oParseCmdItemList.Add(editOpCode);
-                                    CommandList.Add(new GCommand(GCommandEnum.OPTextShowEdit, editOpCode));
+                                    CommandList.Add(new GCommand(GCommandEnum.ShowTextCommand, editOpCode));
                                     break;
                                 }
                             case (int)OPConstant.Quote:
@@ -876,7 +876,7 @@ namespace DradeZa.PDFGraphics.Cleanse
                                         editOpCode = null;
                                     }
 
-                                    CommandList.Add(new GCommand(GCommandEnum.OPTextNewlineOffset, pCmd));
+                                    CommandList.Add(new GCommand(GCommandEnum.TextNewLineCommand, pCmd));
                                     curTS.TextNewLine(0, curTS.Leading);
                                     // Handle Show Text
                                     editOpCode = new ParseCommandItemTextEdit(this, m_oTextData, (int)OPConstant.Backslash,
@@ -884,7 +884,7 @@ namespace DradeZa.PDFGraphics.Cleanse
                                         currentGState.LineWidth,
                                         colorSpaceAttrStroke);
                                     m_oParseCmdItemList.Add(editOpCode);
-                                    CommandList.Add(new GCommand(GCommandEnum.OPTextShowEdit, editOpCode));
+                                    CommandList.Add(new GCommand(GCommandEnum.ShowTextCommand, editOpCode));
                                     break;
                                 }
                             case (int)OPConstant.Backslash:
@@ -894,7 +894,7 @@ namespace DradeZa.PDFGraphics.Cleanse
                                     currentGState.LineWidth,
                                     colorSpaceAttrStroke);
                                 m_oParseCmdItemList.Add(editOpCode);
-                                CommandList.Add(new GCommand(GCommandEnum.OPTextShowEdit, editOpCode));
+                                CommandList.Add(new GCommand(GCommandEnum.ShowTextCommand, editOpCode));
                                 break;
 
                             case (int)OPConstant.SingleQuote:
@@ -908,7 +908,7 @@ namespace DradeZa.PDFGraphics.Cleanse
                                         colorSpaceAttrFill, currentGState.LineWidth,
                                         colorSpaceAttrStroke);
                                     m_oParseCmdItemList.Add(editOpCode);
-                                    CommandList.Add(new GCommand(GCommandEnum.OPTextShowEdit, editOpCode));
+                                    CommandList.Add(new GCommand(GCommandEnum.ShowTextCommand, editOpCode));
                                 }
 
                                 break;
@@ -975,7 +975,7 @@ namespace DradeZa.PDFGraphics.Cleanse
                                     var color = cs.ParseColor(oColors);
                                     colorSpaceAttrStroke = new ColorSpaceEdit(sPatternAttrStroke, oColors,
                                         color.ToArgb());
-                                    CommandList.Add(new GCommand(GCommandEnum.OPSetStrokeColor, color));
+                                    CommandList.Add(new GCommand(GCommandEnum.StrokeColor, color));
                                 }
                                 break;
                             case (int)OPConstant.SETCOLOR_FILL:
@@ -1039,7 +1039,7 @@ namespace DradeZa.PDFGraphics.Cleanse
                                         var color = cs.ParseColor(oColors);
                                         colorSpaceAttrFill = new ColorSpaceEdit(sPatternAttrFill, oColors,
                                             color.ToArgb());
-                                        CommandList.Add(new GCommand(GCommandEnum.OPSetFillColor, color));
+                                        CommandList.Add(new GCommand(GCommandEnum.FillColor, color));
                                     }
                                 }
                                 break;
@@ -1057,7 +1057,7 @@ namespace DradeZa.PDFGraphics.Cleanse
                                     var color = currentGState.CurrentStrokeColorSpace.ParseColor(new float[] { gray });
                                     colorSpaceAttrStroke = new ColorSpaceEdit("DeviceGray", new float[] { gray },
                                         color.ToArgb());
-                                    CommandList.Add(new GCommand(GCommandEnum.OPSetStrokeColor, color));
+                                    CommandList.Add(new GCommand(GCommandEnum.StrokeColor, color));
                                 }
                                 break;
                             case (int)OPConstant.g: //Fill colorspace gray
@@ -1071,7 +1071,7 @@ namespace DradeZa.PDFGraphics.Cleanse
                                     var color = currentGState.CurrentFillColorSpace.ParseColor(new float[] { gray });
                                     colorSpaceAttrFill = new ColorSpaceEdit("DeviceGray", new float[] { gray },
                                         color.ToArgb());
-                                    CommandList.Add(new GCommand(GCommandEnum.OPSetFillColor, color));
+                                    CommandList.Add(new GCommand(GCommandEnum.FillColor, color));
                                 }
                                 break;
                             case (int)OPConstant.RG: //Stroke Colorspace RGB
@@ -1090,7 +1090,7 @@ namespace DradeZa.PDFGraphics.Cleanse
                                     var color = currentGState.CurrentStrokeColorSpace.ParseColor(new float[] { r, g, b });
                                     colorSpaceAttrStroke = new ColorSpaceEdit("DeviceRGB", new float[] { r, g, b },
                                         color.ToArgb());
-                                    CommandList.Add(new GCommand(GCommandEnum.OPSetStrokeColor, color));
+                                    CommandList.Add(new GCommand(GCommandEnum.StrokeColor, color));
 
                                 }
                                 break;
@@ -1107,7 +1107,7 @@ namespace DradeZa.PDFGraphics.Cleanse
                                     var color = currentGState.CurrentFillColorSpace.ParseColor(new float[] { r, g, b });
                                     colorSpaceAttrFill = new ColorSpaceEdit("DeviceRGB", new float[] { r, g, b },
                                         color.ToArgb());
-                                    CommandList.Add(new GCommand(GCommandEnum.OPSetFillColor, color));
+                                    CommandList.Add(new GCommand(GCommandEnum.FillColor, color));
                                 }
                                 break;
                             case (int)OPConstant.K: //Stroke Colorspace CMYK
@@ -1124,7 +1124,7 @@ namespace DradeZa.PDFGraphics.Cleanse
                                         currentGState.CurrentStrokeColorSpace.ParseColor(new float[] { c, m, y, k });
                                     colorSpaceAttrStroke = new ColorSpaceEdit("DeviceCMYK", new float[] { c, m, y, k },
                                         color.ToArgb());
-                                    CommandList.Add(new GCommand(GCommandEnum.OPSetStrokeColor, color));
+                                    CommandList.Add(new GCommand(GCommandEnum.StrokeColor, color));
                                 }
                                 break;
                             case (int)OPConstant.k: //Fill Colorspace CMYK
@@ -1142,7 +1142,7 @@ namespace DradeZa.PDFGraphics.Cleanse
                                         currentGState.CurrentFillColorSpace.ParseColor(new float[] { c, m, y, k });
                                     colorSpaceAttrFill = new ColorSpaceEdit("DeviceCMYK", new float[] { c, m, y, k },
                                         color.ToArgb());
-                                    CommandList.Add(new GCommand(GCommandEnum.OPSetFillColor, color));
+                                    CommandList.Add(new GCommand(GCommandEnum.FillColor, color));
                                 }
                                 break;
 
@@ -1161,7 +1161,7 @@ namespace DradeZa.PDFGraphics.Cleanse
                             case (int)OPConstant.Do:
                                 {
                                     PDFName pPDFName = new PDFName(pTokenBlock[iStackCount - 1].ToString(), true);
-                                    PDFObject pPDFEntry = m_oDocObject.GetResource(ResourceType.XObject, pPDFName.Value);
+                                    PDFObject pPDFEntry = m_oDocObject.GetResource(ResourceType.XObject.ToString(), pPDFName.Value);
                                     // call subentry to parse
 
 
@@ -1231,12 +1231,12 @@ namespace DradeZa.PDFGraphics.Cleanse
                                                             (formCleanse as PDFContentCleanseEditText)?.m_oContent;
                                                         if (tContent != null)
                                                         {
-                                                            CommandList.Add(new GCommand(GCommandEnum.OPFormTnitialize,
+                                                            CommandList.Add(new GCommand(GCommandEnum.PageContentDraw,
                                                                 tContent));
                                                         }
                                                         else
                                                         {
-                                                            CommandList.Add(new GCommand(GCommandEnum.OPFormTnitialize,
+                                                            CommandList.Add(new GCommand(GCommandEnum.PageContentDraw,
                                                                 formCleanse));
                                                         }
 

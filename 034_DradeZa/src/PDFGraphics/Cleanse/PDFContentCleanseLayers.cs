@@ -86,9 +86,9 @@ namespace DradeZa.PDFGraphics.Cleanse
     {
       // Resource counters are reset before the parse and reset again afterwards with false, so
       // numbering starts fresh for each run and does not carry over into the next.
-      ParseCommandItemImage.ResetResourceCounter();
-      ParseCommandItemFormObject.ResetResourceCounter();
-      ParseCommandItemTextFont.ResetResourceCounter();
+      ParseCommandItemImage.ResetResourceCounter(true);
+      ParseCommandItemFormObject.ResetResourceCounter(true);
+      ParseCommandItemTextFont.ResetResourceCounter(true);
       var bParseResult = base.RunProcess(pDoUnload);
       // A reload that any form or item required marks the whole document as redacted.
       if (m_bRequiresPageReload) { m_oDoc.Redacted = true; }
@@ -150,7 +150,7 @@ namespace DradeZa.PDFGraphics.Cleanse
         {
           if (((iCommandCount % 100) == 0))
           {
-            m_oProgressUpdate.ProgressUpdateLoad((int)m_oContentStream.Position);
+            m_oProgressUpdate.ProgressUpdateLoad((int)m_oContentStream.Position, true);
           }
           if ((m_bParseComplete) == true)
           {
@@ -1070,7 +1070,7 @@ namespace DradeZa.PDFGraphics.Cleanse
       }
       finally
       {
-        m_oProgressUpdate.ProgressUpdateLoad((int)m_oContentStream.Position);
+        m_oProgressUpdate.ProgressUpdateLoad((int)m_oContentStream.Position, true);
         // The leftover stack depth records how many q had no matching Q.
         if (oGSStack != null) { m_iStackCount = oGSStack.Count; }
         m_oContentStream.DataStreamRelease();

@@ -340,7 +340,7 @@ namespace DradeZa.PDFGraphics.Cleanse {
                 case ImageTypeEnum.JPEG:
                     switch (m_oOCRCheckOptions.ImageType) {
                         // JPEG does not replace JPEG2000, TIFF or PNG.
-                        case ImageTypeEnum.Unknown:
+                        case ImageTypeEnum.None:
                         case ImageTypeEnum.BitmapMono:
                         case ImageTypeEnum.Bitmap:
                             m_oOCRCheckOptions.ImageType = lImageType;
@@ -349,7 +349,7 @@ namespace DradeZa.PDFGraphics.Cleanse {
                     break;
                 case ImageTypeEnum.JPEG2000:
                     switch (m_oOCRCheckOptions.ImageType) {
-                        case ImageTypeEnum.Unknown:
+                        case ImageTypeEnum.None:
                         case ImageTypeEnum.BitmapMono:
                             m_oOCRCheckOptions.ImageType = lImageType;
                             break;
@@ -357,7 +357,7 @@ namespace DradeZa.PDFGraphics.Cleanse {
                     break;
                 case ImageTypeEnum.BitmapMono:
                     switch (m_oOCRCheckOptions.ImageType) {
-                        case ImageTypeEnum.Unknown:
+                        case ImageTypeEnum.None:
                             m_oOCRCheckOptions.ImageType = lImageType;
                             break;
                     }
@@ -368,7 +368,7 @@ namespace DradeZa.PDFGraphics.Cleanse {
                 // there stays.
                 case ImageTypeEnum.Bitmap_TIFF:
                     switch (m_oOCRCheckOptions.ImageType) {
-                        case ImageTypeEnum.Unknown:
+                        case ImageTypeEnum.None:
                         case ImageTypeEnum.JPEG:
                         case ImageTypeEnum.JPEG2000:
                         case ImageTypeEnum.BitmapMono:

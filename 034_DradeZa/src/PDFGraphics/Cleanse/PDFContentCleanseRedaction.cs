@@ -527,7 +527,7 @@ namespace DradeZa.PDFGraphics.Cleanse
                                     float fPosW = tokenArray[iTokenCount - 2].ToFloat();
                                     float fPosY = tokenArray[iTokenCount - 3].ToFloat();
                                     float fPosX = tokenArray[iTokenCount - 4].ToFloat();
-                                    pBuilder.Rectangle((double)fPosX, (double)fPosY, (double)fPosW, (double)fPosH);
+                                    pBuilder.Rectangle(fPosX, fPosY, fPosW, fPosH);
                                     ptLast = new BBPointF(fPosX, fPosY);
                                 }
                                 break;

@@ -60,7 +60,7 @@ namespace DradeZa.PDFGraphics.Cleanse
         }
 
 
-        internal string Add(ParseCommandItem pParseCmdItem, string pResType, string pLastGS)
+        internal string Add(ParseCommandItem pParseCmdItem, string pResType, string pLastGS = null)
         {
             PDFName name = new PDFName(pParseCmdItem.GetParameter(0).ToString(), true);
 
@@ -90,7 +90,7 @@ namespace DradeZa.PDFGraphics.Cleanse
             return pResKey;
         }
 
-        internal string Add(PDFName pResKeyName, string pResType, string pLastGS)
+        internal string Add(PDFName pResKeyName, string pResType, string pLastGS = null)
         {
             if (pResKeyName != null)
             {

@@ -287,7 +287,7 @@ namespace DradeZa.PDFGraphics.ColorSpace
 			return XYZ2RGB(X, Y, Z);
 		}
 
-		public override IColorConverter GetConverter(Rendering.PDFGraphicsTypes.ComponentInterpolator interpolator, MaskData maskData, bool premultipliedAlpha = false)
+		public override IColorConverter GetConverter(ComponentInterpolator interpolator, MaskData maskData, bool premultipliedAlpha = false)
 		{
 			switch (interpolator.BitsPerComponent)
 			{

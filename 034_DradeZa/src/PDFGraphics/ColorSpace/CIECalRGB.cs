@@ -413,7 +413,7 @@ namespace DradeZa.PDFGraphics.ColorSpace
 			return XYZ2RGB(X, Y, Z);
 		}
 
-		public override IColorConverter GetConverter(Rendering.PDFGraphicsTypes.ComponentInterpolator interpolator, MaskData maskData, bool premultipliedAlpha = false)
+		public override IColorConverter GetConverter(ComponentInterpolator interpolator, MaskData maskData, bool premultipliedAlpha = false)
 		{
 			// 16-bit samples are only reported, and a converter is still returned.
 			if (interpolator.BitsPerComponent == 16)

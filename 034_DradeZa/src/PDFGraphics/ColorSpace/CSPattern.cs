@@ -35,7 +35,7 @@ namespace DradeZa.PDFGraphics.ColorSpace
 
         private AColorSpace m_oBaseColorSpace = null;
 
-        private BBColor m_oBaseColor = null;
+        private BBColor m_oBaseColor; // BBColor is a struct: starts as the default (empty) colour
 
         public override float[] DEFAULT_DECODE_ARRAY
         {

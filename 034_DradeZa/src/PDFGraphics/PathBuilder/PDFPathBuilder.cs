@@ -154,7 +154,7 @@ namespace DradeZa.PDFGraphics.PathBuilder
             m_iPathCount++;
         }
 
-        internal PDFPath Stroke(AColorSpace pColorSpace)
+        internal PDFPath Stroke(AColorSpace pColorSpace = null)
         {
             // With a pattern colour space, PDFPathPattern.Create returns null when the pattern is
             // null, and the builder is still cleared, so the caller receives null and the elements
@@ -167,7 +167,7 @@ namespace DradeZa.PDFGraphics.PathBuilder
             return oPath;
         }
 
-        internal PDFPath StrokeClose(AColorSpace pColorSpace)
+        internal PDFPath StrokeClose(AColorSpace pColorSpace = null)
         {
             PDFPath oPath = pColorSpace is CSPattern ? PDFPathPattern.Create(PDFPathTerminatorTypeEnu.StrokeClosePattern, m_iPathCount, m_oElements.ToArray(), ((CSPattern)pColorSpace).Pattern) : new PDFPath(PDFPathTerminatorTypeEnu.StrokeClose, m_iPathCount, m_oElements.ToArray());
             m_iPathCount = 0;
@@ -175,7 +175,7 @@ namespace DradeZa.PDFGraphics.PathBuilder
             return oPath;
         }
 
-        internal PDFPath FillWinding(AColorSpace pColorSpace)
+        internal PDFPath FillWinding(AColorSpace pColorSpace = null)
         {
             PDFPath oPath = pColorSpace is CSPattern ? PDFPathPattern.Create(PDFPathTerminatorTypeEnu.FillWinding, m_iPathCount, m_oElements.ToArray(), ((CSPattern)pColorSpace).Pattern) : new PDFPath(PDFPathTerminatorTypeEnu.FillWinding, m_iPathCount, m_oElements.ToArray());
             m_iPathCount = 0;
@@ -194,7 +194,7 @@ namespace DradeZa.PDFGraphics.PathBuilder
             return oPath;
         }
 
-        internal PDFPath FillAlternate(AColorSpace pColorSpace)
+        internal PDFPath FillAlternate(AColorSpace pColorSpace = null)
         {
             PDFPath oPath = pColorSpace is CSPattern ? PDFPathPattern.Create(PDFPathTerminatorTypeEnu.FillAlternate, m_iPathCount, m_oElements.ToArray(), ((CSPattern)pColorSpace).Pattern) : new PDFPath(PDFPathTerminatorTypeEnu.FillAlternate, m_iPathCount, m_oElements.ToArray());
             m_iPathCount = 0;
@@ -213,7 +213,7 @@ namespace DradeZa.PDFGraphics.PathBuilder
             return oPath;
         }
 
-        internal PDFPath FillStrokeWinding(AColorSpace pColorSpace)
+        internal PDFPath FillStrokeWinding(AColorSpace pColorSpace = null)
         {
             PDFPath oPath = pColorSpace is CSPattern ? PDFPathPattern.Create(PDFPathTerminatorTypeEnu.FillStrokeWinding, m_iPathCount, m_oElements.ToArray(), ((CSPattern)pColorSpace).Pattern) : new PDFPath(PDFPathTerminatorTypeEnu.FillStrokeWinding, m_iPathCount, m_oElements.ToArray());
             m_iPathCount = 0;
@@ -221,7 +221,7 @@ namespace DradeZa.PDFGraphics.PathBuilder
             return oPath;
         }
 
-        internal PDFPath FillStrokeAlternate(AColorSpace pColorSpace)
+        internal PDFPath FillStrokeAlternate(AColorSpace pColorSpace = null)
         {
             PDFPath oPath = pColorSpace is CSPattern ? PDFPathPattern.Create(PDFPathTerminatorTypeEnu.FillStrokeAlternate, m_iPathCount, m_oElements.ToArray(), ((CSPattern)pColorSpace).Pattern) : new PDFPath(PDFPathTerminatorTypeEnu.FillStrokeAlternate, m_iPathCount, m_oElements.ToArray());
             m_iPathCount = 0;
@@ -229,7 +229,7 @@ namespace DradeZa.PDFGraphics.PathBuilder
             return oPath;
         }
 
-        internal PDFPath FillStrokeCloseWinding(AColorSpace pColorSpace)
+        internal PDFPath FillStrokeCloseWinding(AColorSpace pColorSpace = null)
         {
             PDFPath oPath = pColorSpace is CSPattern ? PDFPathPattern.Create(PDFPathTerminatorTypeEnu.FillStrokeCloseWinding, m_iPathCount, m_oElements.ToArray(), ((CSPattern)pColorSpace).Pattern) : new PDFPath(PDFPathTerminatorTypeEnu.FillStrokeCloseWinding, m_iPathCount, m_oElements.ToArray());
             m_iPathCount = 0;
@@ -237,7 +237,7 @@ namespace DradeZa.PDFGraphics.PathBuilder
             return oPath;
         }
 
-        internal PDFPath FillStrokeCloseAlternate(AColorSpace pColorSpace)
+        internal PDFPath FillStrokeCloseAlternate(AColorSpace pColorSpace = null)
         {
             PDFPath oPath = pColorSpace is CSPattern ? PDFPathPattern.Create(PDFPathTerminatorTypeEnu.FillStrokeCloseAlternate, m_iPathCount, m_oElements.ToArray(), ((CSPattern)pColorSpace).Pattern) : new PDFPath(PDFPathTerminatorTypeEnu.FillStrokeCloseAlternate, m_iPathCount, m_oElements.ToArray());
             m_iPathCount = 0;

@@ -499,13 +499,13 @@ namespace DradeZa.PDFGraphics.PathBuilder
 
                             if (pSnapAngle == PDFVectorDataSnapAngle.None && APreferences.Keg.SnapToEndPoints && aBoundingX > pPoint.X - pSensitivity && aBoundingX < pPoint.X + pSensitivity && aBoundingY > pPoint.Y - pSensitivity && aBoundingY < pPoint.Y + pSensitivity)
                             {
-                                BBPointF aPoint = new BBPointF(aBoundingX, aBoundingY);
-                                float aDistance = GraphicUtil.LineLength(aPoint, pPoint);
-                                if (aDistance < aCurrentBestEndPointDistance)
+                                BBPointF aVertex = new BBPointF(aBoundingX, aBoundingY);
+                                float aVertexDistance = GraphicUtil.LineLength(aVertex, pPoint);
+                                if (aVertexDistance < aCurrentBestEndPointDistance)
                                 {
                                     aCurrentEndPointOnPath = true;
-                                    aBestEndPoint = aPoint;
-                                    aCurrentBestEndPointDistance = aDistance;
+                                    aBestEndPoint = aVertex;
+                                    aCurrentBestEndPointDistance = aVertexDistance;
                                 }
                             }
                             // Curves are searched only while no end point is known and curve
@@ -541,13 +541,13 @@ namespace DradeZa.PDFGraphics.PathBuilder
 
                             if (pSnapAngle == PDFVectorDataSnapAngle.None && APreferences.Keg.SnapToEndPoints && aBoundingX > pPoint.X - pSensitivity && aBoundingX < pPoint.X + pSensitivity && aBoundingY > pPoint.Y - pSensitivity && aBoundingY < pPoint.Y + pSensitivity)
                             {
-                                BBPointF aPoint = new BBPointF(aBoundingX, aBoundingY);
-                                float aDistance = GraphicUtil.LineLength(aPoint, pPoint);
-                                if (aDistance < aCurrentBestEndPointDistance)
+                                BBPointF aVertex = new BBPointF(aBoundingX, aBoundingY);
+                                float aVertexDistance = GraphicUtil.LineLength(aVertex, pPoint);
+                                if (aVertexDistance < aCurrentBestEndPointDistance)
                                 {
                                     aCurrentEndPointOnPath = true;
-                                    aBestEndPoint = aPoint;
-                                    aCurrentBestEndPointDistance = aDistance;
+                                    aBestEndPoint = aVertex;
+                                    aCurrentBestEndPointDistance = aVertexDistance;
                                 }
                             }
                             if (aCurrentEndPointOnPath || !APreferences.Keg.SnapToCurves) break;
@@ -581,13 +581,13 @@ namespace DradeZa.PDFGraphics.PathBuilder
 
                             if (pSnapAngle == PDFVectorDataSnapAngle.None && APreferences.Keg.SnapToEndPoints && aBoundingX > pPoint.X - pSensitivity && aBoundingX < pPoint.X + pSensitivity && aBoundingY > pPoint.Y - pSensitivity && aBoundingY < pPoint.Y + pSensitivity)
                             {
-                                BBPointF aPoint = new BBPointF(aBoundingX, aBoundingY);
-                                float aDistance = GraphicUtil.LineLength(aPoint, pPoint);
-                                if (aDistance < aCurrentBestEndPointDistance)
+                                BBPointF aVertex = new BBPointF(aBoundingX, aBoundingY);
+                                float aVertexDistance = GraphicUtil.LineLength(aVertex, pPoint);
+                                if (aVertexDistance < aCurrentBestEndPointDistance)
                                 {
                                     aCurrentEndPointOnPath = true;
-                                    aBestEndPoint = aPoint;
-                                    aCurrentBestEndPointDistance = aDistance;
+                                    aBestEndPoint = aVertex;
+                                    aCurrentBestEndPointDistance = aVertexDistance;
                                 }
                             }
                             if (aCurrentEndPointOnPath || !APreferences.Keg.SnapToCurves) break;

@@ -18,6 +18,7 @@ using CS_BBFalse = System.Boolean;
 using CS_BBTrue = System.Boolean;
 
 using CS_BBColor = System.Int32;
+using PointType = System.Drawing.Drawing2D.PathPointType; // GDI+ path point types, as Util/Clipping/PolyBase reads them
 using CS_BBIndex = System.Int32;
 using CS_BBCount = System.Int32;
 

@@ -1551,10 +1551,10 @@ namespace DradeZa.PDFGraphics.Rendering
         /// Widens the path with the current stroke pen.
         /// </summary>
         /// <param name="pPath"></param>
-        public void WidenPath(IPDFGraphicsPath pPath)
+        public void WidenPath(IPDFGraphicsPath pPath, bool pCloseFigure = false)
         {
             // Widens the path in place with the current pen, including any override pen.
-            pPath.Widen(m_oStrokePen);
+            pPath.Widen(m_oStrokePen, pCloseFigure); // the flag tells Widen whether the figure was closed (PDFPath passes it)
         }
 
         #endregion TRANSPARENCY BLEND MODES

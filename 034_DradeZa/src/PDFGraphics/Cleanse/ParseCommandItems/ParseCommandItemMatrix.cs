@@ -22,6 +22,14 @@ namespace DradeZa.PDFGraphics.Cleanse.ParseCommandItems
             m_oMatrix = pMatrix;
         }
 
+        /// <summary>
+        /// pNew only selects this overload (as in 033's copy): the six matrix elements become the operands.
+        /// </summary>
+        public ParseCommandItemMatrix(Keywords pCmd, BBMatrix pMatrix, bool pNew) : base(pCmd, BuildMatrixNumberArray(pMatrix))
+        {
+            m_oMatrix = pMatrix;
+        }
+
 		/// <summary>
 		/// This yields the six operands a b c d e f in the order the matrix elements are stored.
 		/// </summary>

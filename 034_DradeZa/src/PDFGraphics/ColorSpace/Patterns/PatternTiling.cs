@@ -11,11 +11,15 @@ namespace DradeZa.PDFGraphics.ColorSpace.Patterns
     using PDFGraphicsTypes = Rendering.PDFGraphicsTypes;
     using Util;
     using Util.Clipping;
+    using Mirilix.Core.Graphics;
 
     internal class PatternTiling : APattern
     {
         /// <summary> The paint type colored value </summary>
         public const int PAINTTYPE_COLORED = 1;
+
+        /// <summary> PaintType values as PDFContentParse compares them; 2 is the uncoloured tiling pattern (PDF 32000-1, 8.7.3.1) </summary>
+        internal static class PatternType { internal const int ColoredPattern2 = 2; }
 
         /// <summary> The paint type uncolored value </summary>
         public const int PAINTTYPE_UNCOLORED = 2;
@@ -191,8 +195,8 @@ namespace DradeZa.PDFGraphics.ColorSpace.Patterns
 
         internal void UpdateCommandList(BBColor pCurrentBaseColor)
         {
-            TilingCell.PDFContent.CommandList[1] = new Cleanse.ParseCommandItems.GCommand(Cleanse.ParseCommandItems.GCommandEnum.SetStrokeColorSpacePattern, new Object[] { pCurrentBaseColor });
-            TilingCell.PDFContent.CommandList[2] = new Cleanse.ParseCommandItems.GCommand(Cleanse.ParseCommandItems.GCommandEnum.SetFillColorSpacePattern, new Object[] { pCurrentBaseColor });
+            TilingCell.PDFContent.CommandList[1] = new Cleanse.ParseCommandItems.GCommand(Cleanse.ParseCommandItems.GCommandEnum.StrokeColor, new Object[] { pCurrentBaseColor });
+            TilingCell.PDFContent.CommandList[2] = new Cleanse.ParseCommandItems.GCommand(Cleanse.ParseCommandItems.GCommandEnum.FillColor, new Object[] { pCurrentBaseColor });
         }
 
         /// <summary>

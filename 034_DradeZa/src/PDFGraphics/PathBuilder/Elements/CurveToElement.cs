@@ -41,6 +41,7 @@ namespace DradeZa.PDFGraphics.PathBuilder.Elements
         public float X1 { get { return m_fX1; } }
 
         public float Y1 { get { return m_fY1; } }
+        public BBPointF FirstPoint { get { return new BBPointF(m_fX1, m_fY1); } } // first point the element names (PDFPath.GetLineSegments seeds from it)
 
         public float X2 { get { return m_fX2; } }
 

@@ -22,7 +22,7 @@ namespace DradeZa.PDFGraphics.PathBuilder.Elements
         /// Stores the first control point and the end point; the start point comes from the
         /// previous element in the path.
         /// </summary>
-        public CurveToYElement(float pX1, float pY1, float pX3, float pY3) : base ((uint)BDefines.Paths.CurveY)
+        public CurveToYElement(float pX1, float pY1, float pX3, float pY3) : base ((int)BDefines.Paths.CurveY)
         {
             m_fX1 = pX1;
             m_fY1 = pY1;
@@ -40,6 +40,7 @@ namespace DradeZa.PDFGraphics.PathBuilder.Elements
 
         public float X1 { get { return m_fX1; } }
         public float Y1 { get { return m_fY1; } }
+        public BBPointF FirstPoint { get { return new BBPointF(m_fX1, m_fY1); } } // first point the element names (PDFPath.GetLineSegments seeds from it)
         public float X3 { get { return m_fX3; } }
         public float Y3 { get { return m_fY3; } }
 
@@ -99,7 +100,7 @@ namespace DradeZa.PDFGraphics.PathBuilder.Elements
 
         public override ParseCommandItem CreateParseCommandItem()
         {
-            return new ParseCommandItem((uint)BDefines.Paths.CurveY,
+            return new ParseCommandItem((int)BDefines.Paths.CurveY,
                 new string[] {PDFUtil.PDFNumtoStr(m_fX1), PDFUtil.PDFNumtoStr(m_fY1), PDFUtil.PDFNumtoStr(m_fX3), PDFUtil.PDFNumtoStr(m_fY3)});
         }
         #endregion

@@ -20,7 +20,7 @@ namespace DradeZa.PDFGraphics.PathBuilder.Elements
         /// <summary>
         /// Constructs the APDFPathElement with specified parameters.
         /// </summary>
-        public LineToElement(float pX, float pY) : base ((uint)BDefines.Paths.LineTo)
+        public LineToElement(float pX, float pY) : base ((int)BDefines.Paths.LineTo)
         {
             m_fX = pX;
             m_fY = pY;
@@ -29,7 +29,7 @@ namespace DradeZa.PDFGraphics.PathBuilder.Elements
         /// <summary>
         /// Constructs the APDFPathElement with specified parameters.
         /// </summary>
-        public LineToElement(BBPointF pPoint) : base ((uint)BDefines.Paths.LineTo)
+        public LineToElement(BBPointF pPoint) : base ((int)BDefines.Paths.LineTo)
         {
             m_fX = pPoint.X;
             m_fY = pPoint.Y;
@@ -78,7 +78,7 @@ namespace DradeZa.PDFGraphics.PathBuilder.Elements
 
         public override ParseCommandItem CreateParseCommandItem()
         {
-            return new ParseCommandItem((uint)BDefines.Paths.LineTo,
+            return new ParseCommandItem((int)BDefines.Paths.LineTo,
                 new string[] {PDFUtil.PDFNumtoStr(m_fX), PDFUtil.PDFNumtoStr(m_fY)});
         }
         #endregion

@@ -17,7 +17,7 @@ namespace DradeZa.PDFGraphics.PathBuilder.Elements
         /// <summary>
         /// Constructs the APDFPathElement with specified parameters.
         /// </summary>
-        public MoveToElement(float pX, float pY) : base ((uint)BDefines.Paths.MoveTo)
+        public MoveToElement(float pX, float pY) : base ((int)BDefines.Paths.MoveTo)
         {
             m_fX = pX;
             m_fY = pY;
@@ -66,7 +66,7 @@ namespace DradeZa.PDFGraphics.PathBuilder.Elements
 
         public override ParseCommandItem CreateParseCommandItem()
         {
-            return new ParseCommandItem((uint)BDefines.Paths.MoveTo,
+            return new ParseCommandItem((int)BDefines.Paths.MoveTo,
                 new string[] {PDFUtil.PDFNumtoStr(m_fX), PDFUtil.PDFNumtoStr(m_fY)});
         }
         #endregion

@@ -23,7 +23,7 @@ namespace DradeZa.PDFGraphics.PathBuilder.Elements
         private OrthogonalEnum m_eOrthogonalEnum;
         #endregion
 
-        public RectangleElement(float pX, float pY, float pWidth, float pHeight) : base ((uint)BDefines.Paths.Rect)
+        public RectangleElement(float pX, float pY, float pWidth, float pHeight) : base ((int)BDefines.Paths.Rect)
         {
             // A zero size is replaced by a tiny one so the three corners stay distinct. For
             // example, width 0 at x 5 puts corner [1] at x 5.0001.
@@ -35,7 +35,7 @@ namespace DradeZa.PDFGraphics.PathBuilder.Elements
             m_eOrthogonalEnum = OrthogonalEnum.BottomLeft;
         }
 
-        public RectangleElement(BBRectangleF pRect) : base ((uint)BDefines.Paths.Rect)
+        public RectangleElement(BBRectangleF pRect) : base ((int)BDefines.Paths.Rect)
         {
             if (pRect.Width == 0)
                 pRect.Width = 0.0001f;
@@ -46,7 +46,7 @@ namespace DradeZa.PDFGraphics.PathBuilder.Elements
         }
 
         private RectangleElement(BBPointF[] pData, OrthogonalEnum pOrthogonalEnum)
-            : base ((uint)BDefines.Paths.Rect)
+            : base ((int)BDefines.Paths.Rect)
         {
             // The array is copied so a clone and its source never share corners, because Transform
             // changes m_oData in place.
@@ -73,6 +73,7 @@ namespace DradeZa.PDFGraphics.PathBuilder.Elements
         /// </summary>
         public override BBPointF LastPoint
         { get { return m_oData[0]; } }
+        public BBPointF FirstPoint { get { return m_oData[0]; } } // the rectangle starts and ends at its first corner
 
         /// <summary>
         /// simply returns a list of just this one element, as the element is already a RectangleElement and no conversion is needed.
@@ -113,21 +114,21 @@ namespace DradeZa.PDFGraphics.PathBuilder.Elements
             // corner (4,30) give x 4, y 20, w 6, h 10.
             if (m_eOrthogonalEnum != OrthogonalEnum.None)
             {
-                return new[] { new ParseCommandItem((uint)BDefines.Paths.Rect,
+                return new[] { new ParseCommandItem((int)BDefines.Paths.Rect,
                     new[] { PDFUtil.PDFNumtoStr(fX), PDFUtil.PDFNumtoStr(fY), PDFUtil.PDFNumtoStr(fW), PDFUtil.PDFNumtoStr(fH)}) };
             }
             // Otherwise the four corners are written in order as move, three lines and a close,
             // which keeps the rotated shape.
             ParseCommandItem[] pcis = new ParseCommandItem[5];
-            pcis[0] = new ParseCommandItem((uint) BDefines.Paths.MoveTo,
+            pcis[0] = new ParseCommandItem((int)BDefines.Paths.MoveTo,
                 new[] {PDFUtil.PDFNumtoStr(pt1.X), PDFUtil.PDFNumtoStr(pt1.Y)});
-            pcis[1] = new ParseCommandItem((uint)BDefines.Paths.LineTo,
+            pcis[1] = new ParseCommandItem((int)BDefines.Paths.LineTo,
                 new[] { PDFUtil.PDFNumtoStr(m_oData[1].X), PDFUtil.PDFNumtoStr(m_oData[1].Y) });
-            pcis[2] = new ParseCommandItem((uint)BDefines.Paths.LineTo,
+            pcis[2] = new ParseCommandItem((int)BDefines.Paths.LineTo,
                 new[] { PDFUtil.PDFNumtoStr(pt2.X), PDFUtil.PDFNumtoStr(pt2.Y) });
-            pcis[3] = new ParseCommandItem((uint)BDefines.Paths.LineTo,
+            pcis[3] = new ParseCommandItem((int)BDefines.Paths.LineTo,
                 new[] {PDFUtil.PDFNumtoStr(m_oData[2].X), PDFUtil.PDFNumtoStr(m_oData[2].Y)});
-            pcis[4] = new ParseCommandItem((uint) BDefines.Paths.CloseSubpath);
+            pcis[4] = new ParseCommandItem((int)BDefines.Paths.CloseSubpath);
             return pcis;
 
         }

@@ -9,6 +9,11 @@ namespace DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes
         Format24bppRgb,
         Format32bppArgb,
         Format1bppIndexed,
-        Format8bppIndexed
+        Format8bppIndexed,
+        // The other 32-bit System.Drawing names, which AColorSpace.GetStreamFromBitmap writes as
+        // DeviceRGB (added for the build, after the first four so their values stay).
+        Format32bppRgb,
+        Format32bppXrgb,
+        Format32bppPArgb
     }
 }

@@ -1,3 +1,5 @@
+using Mirilix.Core.NORTEVEX; // BBVector2 (049, folded into the core)
+using Mirilix.Core.NORTEVEX.Meshing; // ITriangulationVertex
 namespace DradeZa.PDFGraphics.ColorSpace.Patterns.Shading
 {
 
