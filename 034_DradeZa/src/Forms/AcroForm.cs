@@ -1971,9 +1971,9 @@ namespace DradeZa.Forms
             get
             {
                 int count = 0;
-                foreach (AcroFormField field in this.m_oFields)
+                foreach (AcroFormField @field in this.m_oFields)
                 {
-                    count += field.CountTerminal;
+                    count += @field.CountTerminal;
                 }
 
                 return count;
@@ -2013,9 +2013,9 @@ namespace DradeZa.Forms
                 if (m_iTotalCount != -1) { return m_iTotalCount; }
 
                 int count = 0;
-                foreach (AcroFormField field in this.m_oFields)
+                foreach (AcroFormField @field in this.m_oFields)
                 {
-                    count += field.Count;
+                    count += @field.Count;
                 }
 
                 m_iTotalCount = count; // cached value
@@ -2365,9 +2365,9 @@ namespace DradeZa.Forms
             get
             {
                 // True as soon as any field, at any depth, is not a signature field.
-                foreach (AcroFormField field in this)
+                foreach (AcroFormField @field in this)
                 {
-                    if (!(field is AcroFormFieldSignature))
+                    if (!(@field is AcroFormFieldSignature))
                     {
                         return true;
                     }

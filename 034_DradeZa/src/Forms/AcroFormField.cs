@@ -32,13 +32,13 @@ namespace DradeZa.Forms
             set { AcroFormField.editMode = value; }
         }
 
-		private const string KEY_FT	      = "FT";
+		protected const string KEY_FT	      = "FT";
 		internal const string KEY_PARENT		  = "Parent";
 		protected const string KEY_KIDS	      = "Kids";
 		public const string KEY_T		      = "T";
 		private const string KEY_TU	      = "TU";
 		private const string KEY_TM	      = "TM";
-		private const string KEY_FF	      = "Ff";
+		protected const string KEY_FF	      = "Ff";
 		protected const string KEY_V	      = "V";
 		protected const string KEY_DV	      = "DV";
 		protected const string KEY_AA	      = "AA";

@@ -433,7 +433,7 @@ namespace DradeZa.Forms
 					parentField.Flags = newParentField.Flags;
 					parentField.Dict.Remove(KEY_FT);
 					m_oDoc.Edit(newParentField.Dict.PDFXRefPtr);
-					parentField.Dict.Remove(KEY_DA);
+					parentField.Dict.Remove(AcroForm.KEY_DA);
 					parentField.NamePartial = null;
 					parentField.Parent = newParentField; //new parent will own this field
 					parentField.Rebuild();
@@ -1884,7 +1884,7 @@ namespace DradeZa.Forms
 			if (m_oWidget.FontItem == null)
 			{
 				// getting a reference / no copy of what we want to do... (it will reset the font and change it every time... but allows the AP to draw correctly if it's valid)
-				m_oWidget.GetPDFFontItem(pFormObject, Fonts.Type1.Standard14.Standard14.Standard14Enu.Zapfdingbats);
+				m_oWidget.GetPDFFontItem(pFormObject, Fonts.Type1.Standard14.Standard14.Standard14Enu.Zapfdingbats, null);
 			}
 			string caption = m_oWidget.CaptionNormal;
 			float borderWidth = m_oWidget.BorderWidth;
@@ -1987,7 +1987,7 @@ namespace DradeZa.Forms
 						caption = CHAR_CHECK;
 					}
 				}
-				Fonts.Cache.FontItem.PDFFontItem pdffi = m_oWidget.GetPDFFontItem(pFormObject, Fonts.Type1.Standard14.Standard14.Standard14Enu.Zapfdingbats);
+				Fonts.Cache.FontItem.PDFFontItem pdffi = m_oWidget.GetPDFFontItem(pFormObject, Fonts.Type1.Standard14.Standard14.Standard14Enu.Zapfdingbats, null);
 				string fontName = m_oWidget.FontResource;
 
 				pPCB.BeginText();

@@ -411,7 +411,7 @@ namespace DradeZa.Forms
 							}
 							else
 							{
-								g.BlendMode = GraphicsUtil.BlendModeEnum.Difference;
+								g.BlendMode = Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Difference;
 								using(var p = g.CreateBrush(PDFColors.White))
 								{
 									g.FillRectangle(p, m_oWidget.Rect);
@@ -432,7 +432,7 @@ namespace DradeZa.Forms
 							}
 							else
 							{
-								g.BlendMode = GraphicsUtil.BlendModeEnum.Difference;
+								g.BlendMode = Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Difference;
 								p2 = g.CreatePen(BBColor.White, 2);
 							}
 							var r = m_oWidget.Rect;
@@ -806,7 +806,7 @@ namespace DradeZa.Forms
 						{
 							scaleX = rectIconDraw.Width / iconWidth;
 							scaleY = rectIconDraw.Height / iconHeight;
-							if(m_oWidget.PushbuttonIconScalingMode == AnnotationWidget.PushbuttonIconScalingModeEnu.Proportionally)
+							if(m_oWidget.PushbuttonIconScalingMode == AnnotationWidget.PushbuttonIconScalingModeEnu.Proportional)
 							{
 								// Proportional scaling uses one factor for both axes. Leftover
 								// space is spread by the fraction values: 0 places the icon at the

@@ -454,7 +454,7 @@ namespace DradeZa.Forms
         {
             // A zero size turns on auto sizing; 12 is only the size used until the rich text fits
             // the text to the box.
-            if (pFontSize.IsZero())
+            if (BBMath.IsZero(pFontSize))
             {
                 m_oRichText.AutoFontSize = true;
                 m_oRichText.Body.FontSize = 12.0f;
@@ -771,7 +771,7 @@ namespace DradeZa.Forms
                     }
                     var fontSize = m_oWidget.FontSizeRaw;
 
-                    if (fontSize.IsZero())
+                    if (BBMath.IsZero(fontSize))
                     {
                         var maxWidth = comboRect.Width - pad * 2 - dropDownWidth;
                         var maxHeight = comboRect.Height - pad * 2;
@@ -941,7 +941,7 @@ namespace DradeZa.Forms
                 // Based on ISO-32000-1-2008.pdf section 12.7.3.3 Variable Text field attributes / DA entry / Size portion.
                 // If the font size is 0, we will need to calculate the size based on field size of widget.
 
-                if (fontSize.IsZero())
+                if (BBMath.IsZero(fontSize))
                 {
                     float textWidth = 0;
                     foreach (char c in tempText)

@@ -21,6 +21,7 @@ using Mirilix.Core.Logger;
 using Mirilix.Core.Utilities.UI.Support;
 
 using Mirilix.Types.Core.Enums;
+using DigitalSignatureType = Mirilix.Types.Core.Enums.DigitalSignatureType;
 
 namespace DradeZa.Forms {
 	/// <summary>
@@ -511,7 +512,7 @@ namespace DradeZa.Forms {
 
 			//Only set the ByteRangePlaceHolder
 
-			m_oSignature.Build(iSignatureLength, 40, pSignatureType, LockFields, LockAction, m_oDict[KEY_LOCK] as PDFDictionary, out m_oPlaceHolderContents, out m_oPlaceHolderByteRange);
+			m_oSignature.Build(iSignatureLength, 40, (DradeZa.Forms.Signature.DigitalSignatureType)pSignatureType, LockFields, LockAction, m_oDict[KEY_LOCK] as PDFDictionary, out m_oPlaceHolderContents, out m_oPlaceHolderByteRange);
 
 			if (m_oCachedAppearance != null)
 			{
@@ -746,15 +747,15 @@ namespace DradeZa.Forms {
 				else
 				{
 					Edit();
-					m_oDict.Remove(KEY_AP);
+					m_oDict.Remove(Annotation.KEY_AP);
 
-					PDFNumber oFlagsNum = m_oDoc.GetXRefItem(m_oDict[KEY_F]) as PDFNumber;
+					PDFNumber oFlagsNum = m_oDoc.GetXRefItem(m_oDict[Annotation.KEY_F]) as PDFNumber;
 					if (oFlagsNum != null)
 					{
 						uint iFlags = (uint)oFlagsNum.ValueInt;
 						//Turn off the locked flag
 						iFlags &= ~0x80u;
-						m_oDict[KEY_F] = new PDFNumberInt((int)iFlags);
+						m_oDict[Annotation.KEY_F] = new PDFNumberInt((int)iFlags);
 					}
 				}
 			}
@@ -881,7 +882,7 @@ namespace DradeZa.Forms {
 					BBRectangleF oRect;
 					try
 					{
-						oRect = m_oCachedAppearance.BuildAppearanceStream(m_oDoc, m_oWidget, pFormObject, pPCB, oRectDict, m_oWidget.Page.Rotate);
+						oRect = m_oCachedAppearance.BuildAppearanceStream(m_oDoc, m_oWidget, pFormObject, pPCB, oRectDict, m_oWidget.Page.Rotate, false, -1);
 					}
 					finally
 					{

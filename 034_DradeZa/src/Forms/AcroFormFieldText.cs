@@ -338,7 +338,7 @@ namespace DradeZa.Forms
         {
             get
             {
-                return m_bMultiline ? VerticalAlignmentEnum.AligneTop : VerticalAlignmentEnum.AligneMiddle;
+                return m_bMultiline ? VerticalAlignmentEnum.Top : VerticalAlignmentEnum.Middle;
             }
         }
 
@@ -821,17 +821,17 @@ namespace DradeZa.Forms
             {
                 case 0:
                     {
-                        m_eJustification = HorizontalAlignmentEnum.AligneLeft;
+                        m_eJustification = HorizontalAlignmentEnum.Left;
                         break;
                     }
                 case 1:
                     {
-                        m_eJustification = HorizontalAlignmentEnum.AligneCenter;
+                        m_eJustification = HorizontalAlignmentEnum.Center;
                         break;
                     }
                 case 2:
                     {
-                        m_eJustification = HorizontalAlignmentEnum.AligneRight;
+                        m_eJustification = HorizontalAlignmentEnum.Right;
                         break;
                     }
             }
@@ -1103,12 +1103,12 @@ namespace DradeZa.Forms
             int iQ = 0;
             switch (m_eJustification)
             {
-                case HorizontalAlignmentEnum.AligneCenter:
+                case HorizontalAlignmentEnum.Center:
                     {
                         iQ = 1;
                         break;
                     }
-                case HorizontalAlignmentEnum.AligneRight:
+                case HorizontalAlignmentEnum.Right:
                     {
                         iQ = 2;
                         break;
@@ -1229,7 +1229,7 @@ namespace DradeZa.Forms
             SetUpRichText();
             // A font size of zero in the appearance means auto-size, so the editor sizes the text
             // to fit the box.
-            if (Core.Graphics.BBMath.IsZero(pWidget.FontSizeRaw))
+            if (Mirilix.Core.Graphics.BBMath.IsZero(pWidget.FontSizeRaw))
             {
                 m_oRichText.AutoFontSize = true;
             }

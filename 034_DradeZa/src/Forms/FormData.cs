@@ -8,6 +8,7 @@ using System.Text.RegularExpressions;
 using System.Xml;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Dependencies;
+using Mirilix.Core.Utilities.IO;
 using DradeZa.FDF;
 using DradeZa.Util;
 
@@ -135,8 +136,8 @@ namespace DradeZa.Forms
         {
             const String ROOT = "Data";
             using (Stream stream =
-                Dependencies.UtilitiesFactory.Worker.CreateFileSourceFactory().Create(pFileName, false).OpenFile(
-                    BBFileMode.BBCreate, BBFileAccess.BBReadWrite, BBFileShare.BBRead))
+                UtilitiesFactory.Worker.CreateFileSourceFactory().Create(pFileName, false).OpenFile(
+                    BBFileMode.Create, BBFileAccess.ReadWrite, BBFileShare.Read))
             {
                 XmlWriterSettings settings = new XmlWriterSettings();
                 settings.Encoding = UTF8Encoding.UTF8;

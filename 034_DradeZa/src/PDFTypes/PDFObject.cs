@@ -986,7 +986,7 @@ namespace DradeZa.PDFTypes
 		/// <returns></returns>
 		internal static bool GetPtrBasedObjects(XRefList pXRefList, Stream pDocStream, PDFObject pBaseObject,
 			Dictionary<PDFXRefPtr, PDFObject> pMasterHash, bool pIncludePage, bool pIncludeSubPage
-			, bool pRemovePagePointer, List<PDFXRefPtr> pExcludeList)
+			, bool pRemovePagePointer, List<PDFXRefPtr> pExcludeList = null)
 		{
 			return GetPtrBasedObjects(pXRefList, pDocStream, pBaseObject, pMasterHash, pIncludePage, pIncludeSubPage, pRemovePagePointer, true, pExcludeList);
 		}

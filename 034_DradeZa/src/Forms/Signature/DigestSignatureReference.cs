@@ -351,9 +351,9 @@ namespace DradeZa.Forms.Signature
             // entry is set.
             switch (pDigitalSignatureType)
             {
-                case DigitalSignatureType.Approval:
-                case DigitalSignatureType.Certified1:
-                case DigitalSignatureType.Certified2:
+                case DigitalSignatureType.CertDocMDPNoChangesAllowed:
+                case DigitalSignatureType.CertDocMDPFillFormFields:
+                case DigitalSignatureType.CertDocMDPFillFormFieldsAndMarkup:
                     m_eTransformMethod = TransformMethodEnum.DocMDP;
                     m_oDict[KEY_TRANSFORM_METHOD] = new PDFName(VAL_TRANSFORM_METHOD_DOCMDP);
                     m_oTransformMethod = new TransformMethodDocMDP(m_oDoc, pDigitalSignatureType);
@@ -423,7 +423,7 @@ namespace DradeZa.Forms.Signature
 
 
 
-        public List<SignatureChange> ComputeDiff(int? nextEOF)
+        public List<SignatureChange> ComputeDiff(int? nextEOF = null)
         {
             // Note: No need to deal with byte rangies here. The DOC MDP is a little different
             //       than other signatures. It won't allow for the ability to jump around in 

@@ -176,11 +176,11 @@ namespace DradeZa.Forms.Signature
 
                     foreach (var reference in m_oReferences)
                     {
-                        if (reference.DigitalSignatureType != DigitalSignatureType.Unknown)
+                        if (reference.DigitalSignatureType != DigitalSignatureType.None)
                             return reference.DigitalSignatureType;
                     }
                 }
-                return DigitalSignatureType.Unknown;
+                return DigitalSignatureType.None;
             }
         }
 
@@ -196,8 +196,8 @@ namespace DradeZa.Forms.Signature
 
                 switch (DigitalSignatureType)
                 {
-                    case DigitalSignatureType.ApprovalSignature:
-                    case DigitalSignatureType.Unknown:
+                    case DigitalSignatureType.DigitalSignature:
+                    case DigitalSignatureType.None:
                         return false;
                     default:
                         return true;
@@ -282,7 +282,7 @@ namespace DradeZa.Forms.Signature
 
         public bool DocumentLockedAfterSigning
         {
-            get { return m_oReferences != null && m_oReferences.Any(reference => reference.TransformMethodType == TransformMethodEnum.FieldMDP && reference.DigitalSignatureType == DigitalSignatureType.AuthorSignature); }
+            get { return m_oReferences != null && m_oReferences.Any(reference => reference.TransformMethodType == TransformMethodEnum.FieldMDP && reference.DigitalSignatureType == DigitalSignatureType.CertDocMDPNoChangesAllowed); }
         }
 
         public bool ExtraData  //does this signature have unsigned data that cannot be trusted
@@ -367,7 +367,7 @@ namespace DradeZa.Forms.Signature
                     {
                         sb.Append(' ');
                         sb.Append('<');
-                        sb.Append(Core.Utilities.Email.EmailIdnEncoder.Decode(m_oSubject.Email));
+                        sb.Append(Mirilix.Core.Utilities.Email.EmailIdnEncoder.Decode(m_oSubject.Email));
                         sb.Append('>');
                     }
                 }
@@ -838,7 +838,7 @@ namespace DradeZa.Forms.Signature
 
             // A known signature type adds a single digest reference. Field locks are used only
             // when no type is given, so both are never written together.
-            if(pDigitalSignatureType != DigitalSignatureType.Unknown)
+            if(pDigitalSignatureType != DigitalSignatureType.None)
             {
                 PDFArray refArray = new PDFArray();
                 m_oReferences = new List<DigestSignatureReference>(1);
@@ -883,9 +883,9 @@ namespace DradeZa.Forms.Signature
 
             // Only the author (certification) types register this signature as the document's
             // DocMDP permission in the catalog.
-            if (pDigitalSignatureType == DigitalSignatureType.AuthorSignature || 
-                pDigitalSignatureType == DigitalSignatureType.AuthorSignatureApprovalSigningFormFieldsAllowed ||
-                pDigitalSignatureType == DigitalSignatureType.AuthorSignatureApprovalSigningCommentingAllowed)
+            if (pDigitalSignatureType == DigitalSignatureType.CertDocMDPNoChangesAllowed || 
+                pDigitalSignatureType == DigitalSignatureType.CertDocMDPFillFormFields ||
+                pDigitalSignatureType == DigitalSignatureType.CertDocMDPFillFormFieldsAndMarkup)
             {
                 m_oDoc.DocCatalog.SetPermsDocMDP(this);
             }

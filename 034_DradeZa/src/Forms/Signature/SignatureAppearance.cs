@@ -10,6 +10,7 @@ using System.Xml.Linq;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Cryptography;
+using Mirilix.Core.Utilities.IO;
 using DradeZa.Annotations;
 using DradeZa.Dependencies;
 using DradeZa.Fonts.Cache.FontItem;
@@ -424,7 +425,7 @@ namespace DradeZa.Forms.Signature
                 // would be inside the form.
                 lPCB.Do("Form");
                 PDFStream lNewStream = new PDFStream();
-                lNewStream.SetFilter(PDFStream.FilterEnum.FLATE_FULLNAME);
+                lNewStream.SetFilter(PDFStream.FilterEnum.FLATE_FULLNAME, null);
                 lNewStream.Compress(m_oPreviewDoc, lPCB);
                 lReturnPage.Dict["Contents"] = m_oPreviewDoc.Add(lNewStream).GetXRefPtr();
 
@@ -621,7 +622,7 @@ namespace DradeZa.Forms.Signature
                                         Page lStampPage = lTempDoc.DocCatalog.Pages[0];
                                         float lFormWidth = lStampPage.Width;
                                         float lFormHeight = lStampPage.Height;
-                                        lStampPage.Annotations.Load();
+                                        lStampPage.Annotations.Load(false);
 
                                         // Annotations on the source page are flattened first so
                                         // that they become part of the page content captured by
@@ -687,7 +688,7 @@ namespace DradeZa.Forms.Signature
 
                                             float lPgWidth = lStampPage.Width, lPgHeight = lStampPage.Height; // page size for the toolset
 
-                                            lStampPage.Annotations.Load();
+                                            lStampPage.Annotations.Load(false);
 
                                             if (lStampPage.Annotations.Count > 0)
                                                 lStampPage.FlattenMarkups(new FlattenMarkupOptions(lWrapper.Documents, false), true, -1, false, null);

@@ -343,7 +343,7 @@ namespace DradeZa.Forms.Signature
                     {
                         return TransformMethod.MDPValidationResults.Invalid;
                     }
-                    else if (DradeZa.PDFTypes.Page.CheckCertification(topPageDict,
+                    else if (DradeZa.Page.CheckCertification(topPageDict,
                         pCertObjDict[topPageDict.PDFXRefPtr] as PDFDictionary))
                     {
                         tPointersToCheck[topPagePtr] = null;
@@ -370,7 +370,7 @@ namespace DradeZa.Forms.Signature
                     {
                         return TransformMethod.MDPValidationResults.Invalid;
                     }
-                    else if (DradeZa.PDFTypes.Page.CheckCertification(certPageDict,
+                    else if (DradeZa.Page.CheckCertification(certPageDict,
                         pTopObjDict[certPageDict.PDFXRefPtr] as PDFDictionary))
                     {
                         cPointersToCheck[certPagePtr] = null;

@@ -43,9 +43,9 @@ namespace DradeZa.Forms.Signature
             {
                 if (RestrictPermissions)
                 {
-                    return DigitalSignatureType.CertifyNoChanges;
+                    return DigitalSignatureType.CertDocMDPNoChangesAllowed;
                 }
-                return DigitalSignatureType.ApprovalNoCertification;
+                return DigitalSignatureType.DigitalSignature;
             }
         }
 

@@ -73,11 +73,11 @@ namespace DradeZa.Forms.Signature
                 switch(m_iPermissionsGranted)
                 {
                     case 1:
-                        return DigitalSignatureType.Certified_NoChanges_Allowed;
+                        return DigitalSignatureType.CertDocMDPNoChangesAllowed;
                     case 2:
-                        return DigitalSignatureType.Certified_Form_Fillin_Allowed;
+                        return DigitalSignatureType.CertDocMDPFillFormFields;
                     case 3:
-                        return DigitalSignatureType.Certified_Form_Fillin_And_Annotations_Allowed;
+                        return DigitalSignatureType.CertDocMDPFillFormFieldsAndMarkup;
                     default:
                         return DigitalSignatureType.Invalid;
                 }
@@ -140,7 +140,7 @@ namespace DradeZa.Forms.Signature
 
                 return (oTopDiffDict.Count == 0 && oCertDiffDict.Count == 0) ?
                     MDPValidationResults.Success :
-                    MDPValidationResults.Failed;
+                    MDPValidationResults.Invalid;
 
             }
             catch (System.Exception e)
@@ -178,17 +178,17 @@ namespace DradeZa.Forms.Signature
             // was certified. The current trailer describes the latest revision.
             Trailer oCertSubTrailer = m_oDoc.Trailer.GetSubTrailer(pDigitalSignatureReference.EOFPosition);
 
-            XRefTableEntry oTopInfo = oTopSubTrailer.Information;
-            XRefTableEntry oCertInfo = oCertSubTrailer.Information;
+            PDFXRefPtr oTopInfo = oTopSubTrailer.Information;
+            PDFXRefPtr oCertInfo = oCertSubTrailer.Information;
 
 			// Changes to the Info dictionary are always tolerated, whatever the permission level.
 			if (oTopInfo != null)
 			{
-				pTopDiffDict.Remove(oTopInfo.PDFXRefPtr.Index);
+				pTopDiffDict.Remove(oTopInfo.Index);
 			}
 			if (oCertInfo != null)
 			{
-				pCertDiffDict.Remove(oCertInfo.PDFXRefPtr.Index);
+				pCertDiffDict.Remove(oCertInfo.Index);
 			}
 
 			Dictionary<PDFXRefPtr, PDFObject> oTopPtrBasedObjDict = new Dictionary<PDFXRefPtr, PDFObject>();
@@ -457,13 +457,13 @@ namespace DradeZa.Forms.Signature
             // ArgumentException before the params dictionary is replaced.
             switch (pDigitalSignatureType)
             {
-				case DigitalSignatureType.Certified_NoChanges_Allowed:
+				case DigitalSignatureType.CertDocMDPNoChangesAllowed:
 					m_iPermissionsGranted = 1;
 					break;
-				case DigitalSignatureType.Certified_Form_Fillin_Allowed:
+				case DigitalSignatureType.CertDocMDPFillFormFields:
 					m_iPermissionsGranted = 2;
 					break;
-				case DigitalSignatureType.Certified_Form_Fillin_And_Annotations_Allowed:
+				case DigitalSignatureType.CertDocMDPFillFormFieldsAndMarkup:
 					m_iPermissionsGranted = 3;
 					break;
                 default:
