@@ -806,7 +806,7 @@ namespace DradeZa.Forms
 						{
 							scaleX = rectIconDraw.Width / iconWidth;
 							scaleY = rectIconDraw.Height / iconHeight;
-							if(m_oWidget.PushbuttonIconScalingMode == AnnotationWidget.PushbuttonIconScalingModeEnu.Proportionally)
+							if(m_oWidget.PushbuttonIconScalingMode == AnnotationWidget.PushbuttonIconScalingModeEnu.Proportional)
 							{
 								// Proportional scaling uses one factor for both axes. Leftover
 								// space is spread by the fraction values: 0 places the icon at the
