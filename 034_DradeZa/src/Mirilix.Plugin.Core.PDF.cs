@@ -12,6 +12,7 @@ using DradeZa.Remote;
 using DradeZa.Security;
 using DradeZa.Sequences;
 using static DradeZa.StudioDocumentController;
+using static DradeZa.Documents;
 using DradeZa.Tags;
 using DradeZa.Util;
 using Mirilix.Core.Graphics;

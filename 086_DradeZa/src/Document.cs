@@ -41,6 +41,7 @@ using DradeZa.Annotations;
 using DradeZa.Annotations.Status;
 using DradeZa.Fixer;
 using DradeZa.Dependencies;
+using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
 using DradeZa.Dependencies.DocComponents;
 using DradeZa.JavaScript;
 using DradeZa.Fonts;

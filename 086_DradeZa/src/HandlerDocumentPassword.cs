@@ -1,3 +1,4 @@
+using static DradeZa.Documents;
 
 namespace DradeZa;
 

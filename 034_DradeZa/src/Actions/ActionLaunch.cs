@@ -212,7 +212,7 @@ public class ActionLaunch : AAction
 			pIsInvalid = GetPath(out text, out text2);
 			if (pIsInvalid && !PDFFactory.Worker.GetPDFPathResolver().LaunchPath(m_oDoc, text, text2, pIsOpenAction, out var openResult))
 			{
-				if (openResult == DocumentOpenResultEnu.FileNotFound)
+				if (openResult == Documents.DocumentOpenResultEnu.FileNotFound)
 				{
 					m_oDoc.Documents.DoDocError(m_oDoc, string.Format(Resources.ErrStrFileDoesntExist, text));
 				}

@@ -2011,7 +2011,7 @@ namespace DradeZa.Annotations
 				Documents.DocumentOpenResultEnu openRes;
 				Document doc = documents.Open(pFileName, out openRes, CancellationToken.None);
 				// open PDF document
-				if(openRes == Documents.DocumentOpenResultEnu.None)
+				if(openRes == Documents.DocumentOpenResultEnu.Success)
 				{
 					try
 					{

@@ -408,7 +408,7 @@ namespace DradeZa.FDF
                         
                         Documents.DocumentOpenResultEnu eResult;
                         m_oDocument = m_oDocuments.Open(oISource.FilePath, out eResult, default);
-                        if (eResult != Documents.DocumentOpenResultEnu.eOpenResultOK)
+                        if (eResult != Documents.DocumentOpenResultEnu.Success)
                             return false;
                     }
                     else

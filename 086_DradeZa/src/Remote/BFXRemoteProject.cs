@@ -851,7 +851,7 @@ namespace DradeZa.Remote
                 {
                     Documents.DocumentOpenResultEnu open;
                     remote = m_oDocuments.OpenRemoteDocument(m_oRemotePackage, this, fileXel, out open);
-                    if (open == Documents.DocumentOpenResultEnu.NoError)
+                    if (open == Documents.DocumentOpenResultEnu.Success)
                     {
                         m_oFiles.Add(remote);
                     }

@@ -241,7 +241,7 @@ namespace DradeZa.PDFTypes.Extended
                 {
                     Documents.DocumentOpenResultEnu oResult;
                     Document doc = docs.Open(pFileName, out oResult);
-                    if (oResult == Documents.DocumentOpenResultEnu.okay)
+                    if (oResult == Documents.DocumentOpenResultEnu.Success)
                     {
                         author = doc?.DocumentInfo?.GetInfo(DocumentInfo.DocumentInfoStandardEnu.Author);
                         modDateString = doc?.DocumentInfo?.CreationDate?.DateString?.ToPDFString();
