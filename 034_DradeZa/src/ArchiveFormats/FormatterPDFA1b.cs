@@ -1005,7 +1005,7 @@ namespace DradeZa.ArchiveFormats
                 if (!string.IsNullOrEmpty(metadata))
                 {
                     Mirilix.Core.Utilities.RDF.RDFReader reader = new Mirilix.Core.Utilities.RDF.RDFReader(metadata);
-                    DradeZa.RDF.RDFDocument rdfDocument = reader.ParseDom();
+                    Mirilix.Core.Utilities.RDF.RDFDocument rdfDocument = reader.ParseDom();
                     xmpTitle = rdfDocument.RDFMain.GetFirstNodeOrAttrib("x:xmpmeta/rdf:RDF/rdf:Description/dc:title/rdf:Alt/rdf:li");
                     xmpCreator = rdfDocument.RDFMain.GetFirstNodeOrAttrib("x:xmpmeta/rdf:RDF/rdf:Description/dc:creator/rdf:Seq/rdf:li");
                     xmpDescription = rdfDocument.RDFMain.GetFirstNodeOrAttrib("x:xmpmeta/rdf:RDF/rdf:Description/dc:description/rdf:Alt/rdf:li");

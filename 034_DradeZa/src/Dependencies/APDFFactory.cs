@@ -20,6 +20,7 @@ using Microsoft.Ink;
 using DradeZa.PDFGraphics;
 
 using DradeZa.PDFGraphics.Rendering;
+using DradeZa.PDFGraphics.ColorSpace.Patterns.Hatch;
 
 namespace DradeZa.Dependencies
 {
@@ -76,7 +77,7 @@ namespace DradeZa.Dependencies
             if (String.IsNullOrEmpty(pFactoryLock))
                 return false;
 
-            byte[] key = pFactoryLock.StrToByte();
+            byte[] key = FontUtil.StrToByte(pFactoryLock);
             var hashFunction = SHA512.Create();
             // m_oKey keeps the hash after the call, so a later CheckLock gives the same answer
             // without the key text.

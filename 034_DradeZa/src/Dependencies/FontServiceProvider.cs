@@ -3,6 +3,7 @@ using System;
 using System.IO;
 using System.Linq;
 
+using Mirilix;
 using Mirilix.Fonts;
 using DradeZa.Util;
 using ICSharpCode.SharpZipLib.Zip;
@@ -208,7 +209,7 @@ namespace DradeZa.Dependencies
         /// </summary>
         public virtual SymbolFlagEnum SourceSymbolFlag
         {
-            get { return SymbolFlagEnum.Neither; }
+            get { return SymbolFlagEnum.Unknown; }
         }
 
         /// <summary>

@@ -10,10 +10,8 @@ using DradeZa.PDFTypes;
 using DradeZa.PDFTypes.Functions;
 using DradeZa.Properties;
 using DradeZa.Util;
-using BBPDFTools = DradeZa.PDFTools;
 using System.Collections.Concurrent;
 using PathBuilderType = DradeZa.PDFGraphics.PathBuilder;
-using BBTransform = Mirilix.Core.Graphics.BBTransform;
 using System.Drawing;
 
 namespace DradeZa.Dependencies

@@ -33,7 +33,7 @@ namespace DradeZa.Dependencies
         public override SymbolFlagEnum SourceSymbolFlag
         {
             // Never returns Neither. The PDF font's flag always picks one of Symbol and NonSymbol.
-            get { return m_oPDFFont.SymbolicFlag ? SymbolFlagEnum.Symbol : SymbolFlagEnum.NonSymbol; }
+            get { return m_oPDFFont.SymbolicFlag ? SymbolFlagEnum.Symbolic : SymbolFlagEnum.NotSymbolic; }
         }
 
 

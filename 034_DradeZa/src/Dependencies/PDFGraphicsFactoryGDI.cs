@@ -4,7 +4,6 @@ using System.Drawing;
 using Mirilix.Core.Graphics;
 
 using Image = System.Drawing.Image;
-using BBTransform = Mirilix.Core.Graphics.BBTransform;
 
 using DradeZa.PDFGraphics.ColorSpace;
 

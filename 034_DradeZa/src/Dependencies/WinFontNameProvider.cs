@@ -1,4 +1,5 @@
 using Mirilix.Core.Utilities;
+using Mirilix;
 using Mirilix.Fonts;
 using System;
 using System.Collections.Generic;
@@ -213,7 +214,7 @@ namespace DradeZa.Dependencies
 				// Both Chinese cases ignore pSerif and pFixedWidth and always give three keys.
 				// Only the order differs: Simplified puts "nsimsun" first, and Traditional puts
 				// "mingliu" first.
-				case FontLanguageEnu.CHINESE_SIMPLIFIED:
+				case FontLanguageEnu.ChineseSimplified:
 					pFonts = new string[3]
 					{
 						"nsimsun",
@@ -221,7 +222,7 @@ namespace DradeZa.Dependencies
 						"mingliu"
 					};
 					return true;
-				case FontLanguageEnu.CHINESE_TRADITIONAL:
+				case FontLanguageEnu.ChineseTraditional:
 					pFonts = new string[3]
 					{
 						"mingliu",
@@ -229,7 +230,7 @@ namespace DradeZa.Dependencies
 						"simsun"
 					};
 					return true;
-				case FontLanguageEnu.JAPANESE:
+				case FontLanguageEnu.Japanese:
 					// Only Japanese and Korean honour pFixedWidth. The fixed-width Japanese keys
 					// "ms-mincho" and "ms-gothic" differ from the proportional "ms-pmincho" and
 					// "ms-pgothic" only by the "p".
@@ -271,7 +272,7 @@ namespace DradeZa.Dependencies
 						};
 					}
 					return true;
-				case FontLanguageEnu.KOREAN:
+				case FontLanguageEnu.Korean:
 					// For Korean, the fixed-width serif and sans lists use the "-che" faces
 					// ("batangche", "gulimche", "dotumche"). The proportional lists use their
 					// counterparts without the suffix.
@@ -399,7 +400,7 @@ namespace DradeZa.Dependencies
 					// TryGetDefaultsForLanguage has Chinese lists.
 					switch (fontLanguageEnu)
 					{
-						case FontLanguageEnu.JAPANESE:
+						case FontLanguageEnu.Japanese:
 							if (pSerif)
 							{
 								fontNames.Add("ms-mincho");
@@ -409,7 +410,7 @@ namespace DradeZa.Dependencies
 								fontNames.Add("ms-gothic");
 							}
 							break;
-						case FontLanguageEnu.KOREAN:
+						case FontLanguageEnu.Korean:
 							if (pSerif)
 							{
 								fontNames.Add("batang");
@@ -444,16 +445,16 @@ namespace DradeZa.Dependencies
 			{
 				// Latin, Greek and Cyrillic base blocks share a single candidate each. If the
 				// serif or sans face lacks a glyph, this list offers nothing further.
-				case UnicodeRangeEnu.BASIC_LATIN:
-				case UnicodeRangeEnu.LATIN_1_SUPPLEMENT:
-				case UnicodeRangeEnu.LATIN_EXTENDED_A:
-				case UnicodeRangeEnu.LATIN_EXTENDED_B:
-				case UnicodeRangeEnu.IPA_EXTENSIONS:
-				case UnicodeRangeEnu.SPACING_MODIFIER_LETTERS:
-				case UnicodeRangeEnu.COMBINING_DIACRITICAL_MARKS:
-				case UnicodeRangeEnu.GREEK_AND_COPTIC:
-				case UnicodeRangeEnu.CYRILLIC:
-				case UnicodeRangeEnu.CYRILLIC_SUPPLEMENTARY:
+				case UnicodeRangeEnu.BasicLatin:
+				case UnicodeRangeEnu.Latin1Supplement:
+				case UnicodeRangeEnu.LatinExtendedA:
+				case UnicodeRangeEnu.LatinExtendedB:
+				case UnicodeRangeEnu.IPAExtensions:
+				case UnicodeRangeEnu.SpacingModifierLetters:
+				case UnicodeRangeEnu.CombiningDiacriticalMarks:
+				case UnicodeRangeEnu.GreekAndCoptic:
+				case UnicodeRangeEnu.Cyrillic:
+				case UnicodeRangeEnu.CyrillicSupplement:
 					if (pSerif)
 					{
 						return new List<string>
@@ -465,7 +466,7 @@ namespace DradeZa.Dependencies
 					{
 						"arialmt"
 					};
-				case UnicodeRangeEnu.ARMENIAN:
+				case UnicodeRangeEnu.Armenian:
 					if (pSerif)
 					{
 						return new List<string>
@@ -477,7 +478,7 @@ namespace DradeZa.Dependencies
 					{
 						"tahoma"
 					};
-				case UnicodeRangeEnu.HEBREW:
+				case UnicodeRangeEnu.Hebrew:
 					if (pSerif)
 					{
 						return new List<string>
@@ -491,7 +492,7 @@ namespace DradeZa.Dependencies
 					};
 				// For Arabic, "microsoftuighur" follows the Latin base face in both the serif and
 				// sans lists. That gives a second candidate when the base face has no glyph.
-				case UnicodeRangeEnu.ARABIC:
+				case UnicodeRangeEnu.Arabic:
 					if (pSerif)
 					{
 						return new List<string>
@@ -508,12 +509,12 @@ namespace DradeZa.Dependencies
 					};
 				// Ranges that return a single key regardless of pSerif have only one known face in
 				// the catalogue for that script.
-				case UnicodeRangeEnu.SYRIAC:
+				case UnicodeRangeEnu.Syriac:
 					return new List<string>
 					{
 						"estrangeloedessa"
 					};
-				case UnicodeRangeEnu.ARABIC_SUPPLEMENT:
+				case UnicodeRangeEnu.ArabicSupplement:
 					if (pSerif)
 					{
 						return new List<string>
@@ -528,23 +529,23 @@ namespace DradeZa.Dependencies
 						"arialmt",
 						"microsoftuighur"
 					};
-				case UnicodeRangeEnu.THAANA:
+				case UnicodeRangeEnu.Thaana:
 					return new List<string>
 					{
 						"mvboli"
 					};
-				case UnicodeRangeEnu.NKO:
+				case UnicodeRangeEnu.NKo:
 					return new List<string>
 					{
 						"ebrima"
 					};
 				// Empty lists mark blocks for which the catalogue holds no suggested face. Callers
 				// must handle an empty result rather than index into it.
-				case UnicodeRangeEnu.SAMARITAN:
-				case UnicodeRangeEnu.MANDAIC:
-				case UnicodeRangeEnu.ARABIC_EXTENDED_A:
+				case UnicodeRangeEnu.Samaritan:
+				case UnicodeRangeEnu.Mandaic:
+				case UnicodeRangeEnu.ArabicExtendedA:
 					return new List<string>();
-				case UnicodeRangeEnu.DEVANAGARI:
+				case UnicodeRangeEnu.Devanagari:
 					if (pSerif)
 					{
 						return new List<string>
@@ -559,25 +560,25 @@ namespace DradeZa.Dependencies
 						"mangal",
 						"utsaah"
 					};
-				case UnicodeRangeEnu.BENGALI:
+				case UnicodeRangeEnu.Bengali:
 					return new List<string>
 					{
 						"nirmalaui",
 						"vrinda"
 					};
-				case UnicodeRangeEnu.GURMUKHI:
+				case UnicodeRangeEnu.Gurmukhi:
 					return new List<string>
 					{
 						"nirmalaui",
 						"raavi"
 					};
-				case UnicodeRangeEnu.GUJARATI:
+				case UnicodeRangeEnu.Gujarati:
 					return new List<string>
 					{
 						"nirmalaui",
 						"shruti"
 					};
-				case UnicodeRangeEnu.ORIYA:
+				case UnicodeRangeEnu.Oriya:
 					return new List<string>
 					{
 						"nirmalaui",
@@ -585,7 +586,7 @@ namespace DradeZa.Dependencies
 					};
 				// For Tamil, the sans list reuses "kalinga", which is the face also listed for
 				// Oriya.
-				case UnicodeRangeEnu.TAMIL:
+				case UnicodeRangeEnu.Tamil:
 					if (pSerif)
 					{
 						return new List<string>
@@ -598,7 +599,7 @@ namespace DradeZa.Dependencies
 						"nirmalaui",
 						"kalinga"
 					};
-				case UnicodeRangeEnu.TELUGU:
+				case UnicodeRangeEnu.Telugu:
 					if (pSerif)
 					{
 						return new List<string>
@@ -611,19 +612,19 @@ namespace DradeZa.Dependencies
 						"nirmalaui",
 						"gautami"
 					};
-				case UnicodeRangeEnu.KANNADA:
+				case UnicodeRangeEnu.Kannada:
 					return new List<string>
 					{
 						"nirmalaui",
 						"tunga"
 					};
-				case UnicodeRangeEnu.MALAYALAM:
+				case UnicodeRangeEnu.Malayalam:
 					return new List<string>
 					{
 						"nirmalaui",
 						"kartika"
 					};
-				case UnicodeRangeEnu.SINHALA:
+				case UnicodeRangeEnu.Sinhala:
 					if (pSerif)
 					{
 						return new List<string>
@@ -635,7 +636,7 @@ namespace DradeZa.Dependencies
 					{
 						"nirmalaui"
 					};
-				case UnicodeRangeEnu.THAI:
+				case UnicodeRangeEnu.Thai:
 					if (pSerif)
 					{
 						return new List<string>
@@ -649,25 +650,25 @@ namespace DradeZa.Dependencies
 						"browallianew",
 						"cordianew"
 					};
-				case UnicodeRangeEnu.LAO:
+				case UnicodeRangeEnu.Lao:
 					return new List<string>
 					{
 						"laoui",
 						"dokchampa"
 					};
-				case UnicodeRangeEnu.TIBETAN:
+				case UnicodeRangeEnu.Tibetan:
 					return new List<string>
 					{
 						"microsofthimalaya"
 					};
-				case UnicodeRangeEnu.MYANMAR:
+				case UnicodeRangeEnu.Myanmar:
 					return new List<string>();
-				case UnicodeRangeEnu.GEORGIAN:
+				case UnicodeRangeEnu.Georgian:
 					return new List<string>
 					{
 						"sylfaen"
 					};
-				case UnicodeRangeEnu.HANGUL_JAMO:
+				case UnicodeRangeEnu.HangulJamo:
 					if (pSerif)
 					{
 						return new List<string>
@@ -684,35 +685,35 @@ namespace DradeZa.Dependencies
 						"malgungothic",
 						"gulim"
 					};
-				case UnicodeRangeEnu.ETHIOPIC:
-				case UnicodeRangeEnu.ETHIOPIC_SUPPLEMENT:
+				case UnicodeRangeEnu.Ethiopic:
+				case UnicodeRangeEnu.EthiopicSupplement:
 					return new List<string>
 					{
 						"nyala-regular"
 					};
-				case UnicodeRangeEnu.CHEROKEE:
+				case UnicodeRangeEnu.Cherokee:
 					return new List<string>
 					{
 						"gadugi"
 					};
-				case UnicodeRangeEnu.UNIFIED_CANADIAN_ABORIGINAL_SYLLABICS:
+				case UnicodeRangeEnu.UnifiedCanadianAboriginalSyllabics:
 					return new List<string>
 					{
 						"gadugi",
 						"euphemiacas"
 					};
-				case UnicodeRangeEnu.OGHAM:
-				case UnicodeRangeEnu.RUNIC:
+				case UnicodeRangeEnu.Ogham:
+				case UnicodeRangeEnu.Runic:
 					return new List<string>
 					{
 						"segoeuisymbol"
 					};
-				case UnicodeRangeEnu.TAGALOG:
-				case UnicodeRangeEnu.HANUNOO:
-				case UnicodeRangeEnu.BUHID:
-				case UnicodeRangeEnu.TAGBANWA:
+				case UnicodeRangeEnu.Tagalog:
+				case UnicodeRangeEnu.Hanunoo:
+				case UnicodeRangeEnu.Buhid:
+				case UnicodeRangeEnu.Tagbanwa:
 					return new List<string>();
-				case UnicodeRangeEnu.KHMER:
+				case UnicodeRangeEnu.Khmer:
 					if (pSerif)
 					{
 						return new List<string>
@@ -725,29 +726,29 @@ namespace DradeZa.Dependencies
 						"khmerui",
 						"moolboran"
 					};
-				case UnicodeRangeEnu.MONGOLIAN:
+				case UnicodeRangeEnu.Mongolian:
 					return new List<string>
 					{
 						"mongolianbaiti"
 					};
-				case UnicodeRangeEnu.UNIFIED_CANADIAN_ABORIGINAL_SYLLABICS_EXTENDED:
+				case UnicodeRangeEnu.UnifiedCanadianAboriginalSyllabicsExtended:
 					return new List<string>
 					{
 						"gadugi"
 					};
-				case UnicodeRangeEnu.LIMBU:
+				case UnicodeRangeEnu.Limbu:
 					return new List<string>();
-				case UnicodeRangeEnu.TAI_LE:
+				case UnicodeRangeEnu.TaiLe:
 					return new List<string>
 					{
 						"microsofttaile"
 					};
-				case UnicodeRangeEnu.NEW_TAI_LUE:
+				case UnicodeRangeEnu.NewTaiLue:
 					return new List<string>
 					{
 						"microsoftnewtailue"
 					};
-				case UnicodeRangeEnu.KHMER_SYMBOLS:
+				case UnicodeRangeEnu.KhmerSymbols:
 					if (pSerif)
 					{
 						return new List<string>
@@ -760,27 +761,27 @@ namespace DradeZa.Dependencies
 						"khmerui",
 						"moolboran"
 					};
-				case UnicodeRangeEnu.BUGINESE:
-				case UnicodeRangeEnu.TAI_THAM:
-				case UnicodeRangeEnu.BALINESE:
-				case UnicodeRangeEnu.SUNDANESE:
-				case UnicodeRangeEnu.BATAK:
-				case UnicodeRangeEnu.LEPCHA:
-				case UnicodeRangeEnu.OL_CHIKI:
+				case UnicodeRangeEnu.Buginese:
+				case UnicodeRangeEnu.TaiTham:
+				case UnicodeRangeEnu.Balinese:
+				case UnicodeRangeEnu.Sundanese:
+				case UnicodeRangeEnu.Batak:
+				case UnicodeRangeEnu.Lepcha:
+				case UnicodeRangeEnu.OlChiki:
 					return new List<string>();
-				case UnicodeRangeEnu.VEDIC_EXTENSIONS:
+				case UnicodeRangeEnu.VedicExtensions:
 					return new List<string>
 					{
 						"nirmalaui"
 					};
-				case UnicodeRangeEnu.PHONETIC_EXTENSIONS_SUPPLEMENT:
-				case UnicodeRangeEnu.COMBINING_DIACRITICAL_MARKS_SUPPLEMENT:
+				case UnicodeRangeEnu.PhoneticExtensionsSupplement:
+				case UnicodeRangeEnu.CombiningDiacriticalMarksSupplement:
 					return new List<string>();
-				case UnicodeRangeEnu.GENERAL_PUNCTUATION:
-				case UnicodeRangeEnu.SUPERSCRIPTS_AND_SUBSCRIPTS:
-				case UnicodeRangeEnu.CURRENCY_SYMBOLS:
-				case UnicodeRangeEnu.COMBINING_MARKS_FOR_SYMBOLS:
-				case UnicodeRangeEnu.LETTERLIKE_SYMBOLS:
+				case UnicodeRangeEnu.GeneralPunctuation:
+				case UnicodeRangeEnu.SuperscriptsAndSubscripts:
+				case UnicodeRangeEnu.CurrencySymbols:
+				case UnicodeRangeEnu.CombiningDiacriticalMarksForSymbols:
+				case UnicodeRangeEnu.LetterlikeSymbols:
 					if (pSerif)
 					{
 						return new List<string>
@@ -792,7 +793,7 @@ namespace DradeZa.Dependencies
 					{
 						"arialmt"
 					};
-				case UnicodeRangeEnu.NUMBER_FORMS:
+				case UnicodeRangeEnu.NumberForms:
 					if (pSerif)
 					{
 						return new List<string>
@@ -806,7 +807,7 @@ namespace DradeZa.Dependencies
 						"arialmt",
 						"segoeuisymbol"
 					};
-				case UnicodeRangeEnu.ARROWS:
+				case UnicodeRangeEnu.Arrows:
 					if (pSerif)
 					{
 						return new List<string>
@@ -821,7 +822,7 @@ namespace DradeZa.Dependencies
 						"arialmt",
 						"segoeuisymbol"
 					};
-				case UnicodeRangeEnu.MATHEMATICAL_OPERATORS:
+				case UnicodeRangeEnu.MathematicalOperators:
 					if (pSerif)
 					{
 						return new List<string>
@@ -834,7 +835,7 @@ namespace DradeZa.Dependencies
 						"arialmt",
 						"calibri"
 					};
-				case UnicodeRangeEnu.MISCELLANEOUS_TECHNICAL:
+				case UnicodeRangeEnu.MiscellaneousTechnical:
 					if (pSerif)
 					{
 						return new List<string>
@@ -848,7 +849,7 @@ namespace DradeZa.Dependencies
 						"arialmt",
 						"cambriamath"
 					};
-				case UnicodeRangeEnu.CONTROL_PICTURES:
+				case UnicodeRangeEnu.ControlPictures:
 					if (pSerif)
 					{
 						return new List<string>
@@ -864,7 +865,7 @@ namespace DradeZa.Dependencies
 						"cambriamath",
 						"segoeuisymbol"
 					};
-				case UnicodeRangeEnu.OPTICAL_CHARACTER_RECOGNITION:
+				case UnicodeRangeEnu.OpticalCharacterRecognition:
 					if (pSerif)
 					{
 						return new List<string>
@@ -881,7 +882,7 @@ namespace DradeZa.Dependencies
 				// From this block onward, several symbol ranges lead with the Japanese faces
 				// "ms-mincho" or "ms-gothic" and use "segoeuisymbol" or the Cambria faces as later
 				// fallbacks.
-				case UnicodeRangeEnu.ENCLOSED_ALPHANUMERICS:
+				case UnicodeRangeEnu.EnclosedAlphanumerics:
 					if (pSerif)
 					{
 						return new List<string>
@@ -895,7 +896,7 @@ namespace DradeZa.Dependencies
 						"ms-gothic",
 						"segoeuisymbol"
 					};
-				case UnicodeRangeEnu.BOX_DRAWING:
+				case UnicodeRangeEnu.BoxDrawing:
 					if (pSerif)
 					{
 						return new List<string>
@@ -909,7 +910,7 @@ namespace DradeZa.Dependencies
 						"ms-gothic",
 						"segoeuisymbol"
 					};
-				case UnicodeRangeEnu.BLOCK_ELEMENTS:
+				case UnicodeRangeEnu.BlockElements:
 					if (pSerif)
 					{
 						return new List<string>
@@ -922,19 +923,19 @@ namespace DradeZa.Dependencies
 					{
 						"segoeuisymbol"
 					};
-				case UnicodeRangeEnu.GEOMETRIC_SHAPES:
+				case UnicodeRangeEnu.GeometricShapes:
 					return new List<string>
 					{
 						"segoeuisymbol",
 						"lucidasansunicode"
 					};
-				case UnicodeRangeEnu.MISCELLANEOUS_SYMBOLS:
+				case UnicodeRangeEnu.MiscellaneousSymbols:
 					return new List<string>
 					{
 						"segoeuisymbol"
 					};
-				case UnicodeRangeEnu.DINGBATS:
-				case UnicodeRangeEnu.MISCELLANEOUS_MATHEMATICAL_SYMBOLS_A:
+				case UnicodeRangeEnu.Dingbats:
+				case UnicodeRangeEnu.MiscellaneousMathematicalSymbolsA:
 					if (pSerif)
 					{
 						return new List<string>
@@ -946,10 +947,10 @@ namespace DradeZa.Dependencies
 					{
 						"ms-gothic"
 					};
-				case UnicodeRangeEnu.SUPPLEMENTAL_ARROWS_A:
-				case UnicodeRangeEnu.BRAILLE_PATTERNS:
-				case UnicodeRangeEnu.SUPPLEMENTAL_ARROWS_B:
-				case UnicodeRangeEnu.MISCELLANEOUS_MATHEMATICAL_SYMBOLS_B:
+				case UnicodeRangeEnu.SupplementalArrowsA:
+				case UnicodeRangeEnu.BraillePatterns:
+				case UnicodeRangeEnu.SupplementalArrowsB:
+				case UnicodeRangeEnu.MiscellaneousMathematicalSymbolsB:
 					if (pSerif)
 					{
 						return new List<string>
@@ -963,7 +964,7 @@ namespace DradeZa.Dependencies
 						"ms-gothic",
 						"segoeuisymbol"
 					};
-				case UnicodeRangeEnu.SUPPLEMENTAL_MATHEMATICAL_OPERATORS:
+				case UnicodeRangeEnu.SupplementalMathematicalOperators:
 					if (pSerif)
 					{
 						return new List<string>
@@ -976,29 +977,7 @@ namespace DradeZa.Dependencies
 					{
 						"segoeuisymbol"
 					};
-				case UnicodeRangeEnu.MISCELLANEOUS_SYMBOLS_AND_ARROWS:
-					if (pSerif)
-					{
-						return new List<string>
-						{
-							"cambria",
-							"cambriamath",
-							"segoeuisymbol"
-						};
-					}
-					return new List<string>
-					{
-						"segoeuisymbol"
-					};
-				case UnicodeRangeEnu.GLAGOLITIC:
-					return new List<string>
-					{
-						"segoeuisymbol"
-					};
-				case UnicodeRangeEnu.LATIN_EXTENDED_C:
-				case UnicodeRangeEnu.COPTIC:
-				case UnicodeRangeEnu.GEORGIAN_SUPPLEMENT:
-				case UnicodeRangeEnu.TIFINAGH:
+				case UnicodeRangeEnu.MiscellaneousSymbolsAndArrows:
 					if (pSerif)
 					{
 						return new List<string>
@@ -1012,9 +991,31 @@ namespace DradeZa.Dependencies
 					{
 						"segoeuisymbol"
 					};
-				case UnicodeRangeEnu.ETHIOPIC_EXTENDED:
+				case UnicodeRangeEnu.Glagolitic:
+					return new List<string>
+					{
+						"segoeuisymbol"
+					};
+				case UnicodeRangeEnu.LatinExtendedC:
+				case UnicodeRangeEnu.Coptic:
+				case UnicodeRangeEnu.GeorgianSupplement:
+				case UnicodeRangeEnu.Tifinagh:
+					if (pSerif)
+					{
+						return new List<string>
+						{
+							"cambria",
+							"cambriamath",
+							"segoeuisymbol"
+						};
+					}
+					return new List<string>
+					{
+						"segoeuisymbol"
+					};
+				case UnicodeRangeEnu.EthiopicExtended:
 					return new List<string>();
-				case UnicodeRangeEnu.CYRILLIC_EXTENDED_A:
+				case UnicodeRangeEnu.CyrillicExtendedA:
 					if (pSerif)
 					{
 						return new List<string>
@@ -1030,27 +1031,29 @@ namespace DradeZa.Dependencies
 						"microsoftsansserif",
 						"calibri"
 					};
-				case UnicodeRangeEnu.SUPPLEMENTAL_PUNCTUATION:
-				case UnicodeRangeEnu.LISU:
+				case UnicodeRangeEnu.SupplementalPunctuation:
+				case UnicodeRangeEnu.Lisu:
 					return new List<string>();
-				case UnicodeRangeEnu.VAI:
+				case UnicodeRangeEnu.Vai:
 					return new List<string>
 					{
 						"ebrima"
 					};
-				case UnicodeRangeEnu.ETHIOPIC_EXTENDED_A:
+				case UnicodeRangeEnu.EthiopicExtendedA:
 					return new List<string>
 					{
 						"nyala-regular"
 					};
-				case UnicodeRangeEnu.BAMUM:
+				case UnicodeRangeEnu.Bamum:
 					return new List<string>();
+#if UNICODE_RANGES_PAST_024 // a block that Mirilix.Fonts.UnicodeRangeEnu (024, the BMP blocks it numbers) does not hold
 				case UnicodeRangeEnu.OSMANYA:
 					return new List<string>
 					{
 						"ebrima"
 					};
-				case UnicodeRangeEnu.CJK_RADICALS_SUPPLEMENT:
+#endif
+				case UnicodeRangeEnu.CJKRadicalsSupplement:
 					if (pSerif)
 					{
 						return new List<string>
@@ -1067,13 +1070,13 @@ namespace DradeZa.Dependencies
 						"meiryo",
 						"meiryoui"
 					};
-				case UnicodeRangeEnu.KANGXI_RADICALS:
+				case UnicodeRangeEnu.KangxiRadicals:
 					return new List<string>
 					{
 						"meiryo",
 						"meiryoui"
 					};
-				case UnicodeRangeEnu.IDEOGRAPHIC_DESCRIPTION_CHARACTERS:
+				case UnicodeRangeEnu.IdeographicDescriptionCharacters:
 					return new List<string>
 					{
 						"simsun",
@@ -1082,15 +1085,15 @@ namespace DradeZa.Dependencies
 						"simhei",
 						"kaiti"
 					};
-				case UnicodeRangeEnu.CJK_SYMBOLS_AND_PUNCTUATION:
+				case UnicodeRangeEnu.CJKSymbolsAndPunctuation:
 					return new List<string>
 					{
 						"simsun",
 						"microsoftyahei",
 						"microsoftyaheiui"
 					};
-				case UnicodeRangeEnu.HIRAGANA:
-				case UnicodeRangeEnu.KATAKANA:
+				case UnicodeRangeEnu.Hiragana:
+				case UnicodeRangeEnu.Katakana:
 					if (pSerif)
 					{
 						return new List<string>
@@ -1104,7 +1107,7 @@ namespace DradeZa.Dependencies
 						"meiryo",
 						"meiryoui"
 					};
-				case UnicodeRangeEnu.BOPOMOFO:
+				case UnicodeRangeEnu.Bopomofo:
 					if (pSerif)
 					{
 						return new List<string>
@@ -1122,7 +1125,7 @@ namespace DradeZa.Dependencies
 						"microsoftyaheiui",
 						"microsoftjhengheiregular"
 					};
-				case UnicodeRangeEnu.HANGUL_COMPATIBILITY_JAMO:
+				case UnicodeRangeEnu.HangulCompatibilityJamo:
 					if (pSerif)
 					{
 						return new List<string>
@@ -1138,7 +1141,7 @@ namespace DradeZa.Dependencies
 						"gulim",
 						"dotum"
 					};
-				case UnicodeRangeEnu.KANBUN:
+				case UnicodeRangeEnu.Kanbun:
 					if (pSerif)
 					{
 						return new List<string>
@@ -1157,14 +1160,14 @@ namespace DradeZa.Dependencies
 						"microsoftyaheiui",
 						"microsoftjhengheiregular"
 					};
-				case UnicodeRangeEnu.BOPOMOFO_EXTENDED:
+				case UnicodeRangeEnu.BopomofoExtended:
 					return new List<string>
 					{
 						"microsoftyahei",
 						"microsoftyaheiui",
 						"microsoftjhengheiregular"
 					};
-				case UnicodeRangeEnu.CJK_STROKES:
+				case UnicodeRangeEnu.CJKStrokes:
 					if (pSerif)
 					{
 						return new List<string>
@@ -1177,7 +1180,7 @@ namespace DradeZa.Dependencies
 						"microsoftjhengheiregular",
 						"mingliu"
 					};
-				case UnicodeRangeEnu.KATAKANA_PHONETIC_EXTENSIONS:
+				case UnicodeRangeEnu.KatakanaPhoneticExtensions:
 					if (pSerif)
 					{
 						return new List<string>
@@ -1190,8 +1193,8 @@ namespace DradeZa.Dependencies
 						"ms-gothic",
 						"meiryo"
 					};
-				case UnicodeRangeEnu.ENCLOSED_CJK_LETTERS_AND_MONTHS:
-				case UnicodeRangeEnu.CJK_COMPATIBILITY:
+				case UnicodeRangeEnu.EnclosedCJKLettersAndMonths:
+				case UnicodeRangeEnu.CJKCompatibility:
 					if (pSerif)
 					{
 						return new List<string>
@@ -1210,7 +1213,7 @@ namespace DradeZa.Dependencies
 						"gulim",
 						"dotum"
 					};
-				case UnicodeRangeEnu.CJK_UNIFIED_IDEOGRAPHS_EXTENSION_A:
+				case UnicodeRangeEnu.CJKUnifiedIdeographsExtensionA:
 					if (pSerif)
 					{
 						return new List<string>
@@ -1226,7 +1229,7 @@ namespace DradeZa.Dependencies
 						"microsoftyaheiui",
 						"microsoftjhengheiregular"
 					};
-				case UnicodeRangeEnu.YIJING_HEXAGRAM_SYMBOLS:
+				case UnicodeRangeEnu.YijingHexagramSymbols:
 					return new List<string>
 					{
 						"segoeuisymbol"
@@ -1234,7 +1237,7 @@ namespace DradeZa.Dependencies
 				// Each language's face comes first per style: the Traditional Chinese face for
 				// serif, and the Simplified face for sans. Japanese and Korean faces follow as
 				// fallbacks for ideographs the first face does not cover.
-				case UnicodeRangeEnu.CJK_UNIFIED_IDEOGRAPHS:
+				case UnicodeRangeEnu.CJKUnifiedIdeographs:
 					if (pSerif)
 					{
 						return new List<string>
@@ -1253,28 +1256,36 @@ namespace DradeZa.Dependencies
 						"microsoftyahei",
 						"microsoftyaheiui"
 					};
-				case UnicodeRangeEnu.YI_SYLLABLES:
-				case UnicodeRangeEnu.YI_RADICALS:
+				case UnicodeRangeEnu.YiSyllables:
+				case UnicodeRangeEnu.YiRadicals:
 					return new List<string>
 					{
 						"microsoft-yi-baiti"
 					};
+#if UNICODE_RANGES_PAST_024 // a block that Mirilix.Fonts.UnicodeRangeEnu (024, the BMP blocks it numbers) does not hold
 				case UnicodeRangeEnu.MUSICAL_SYMBOLS:
 					return new List<string>();
+#endif
+#if UNICODE_RANGES_PAST_024 // a block that Mirilix.Fonts.UnicodeRangeEnu (024, the BMP blocks it numbers) does not hold
 				case UnicodeRangeEnu.ANCIENT_SYMBOLS:
 					return new List<string>
 					{
 						"ebrima"
 					};
+#endif
+#if UNICODE_RANGES_PAST_024 // a block that Mirilix.Fonts.UnicodeRangeEnu (024, the BMP blocks it numbers) does not hold
 				case UnicodeRangeEnu.MATHEMATICAL_ALPHANUMERIC_SYMBOLS:
 					return new List<string>
 					{
 						"cambria",
 						"cambriamath"
 					};
+#endif
+#if UNICODE_RANGES_PAST_024 // a block that Mirilix.Fonts.UnicodeRangeEnu (024, the BMP blocks it numbers) does not hold
 				case UnicodeRangeEnu.MENDE_KIKAKUI:
 					return new List<string>();
-				case UnicodeRangeEnu.VERTICAL_FORMS:
+#endif
+				case UnicodeRangeEnu.VerticalForms:
 					if (pSerif)
 					{
 						return new List<string>
@@ -1289,7 +1300,7 @@ namespace DradeZa.Dependencies
 						"microsoftsansserif",
 						"calibri"
 					};
-				case UnicodeRangeEnu.SMALL_FORM_VARIANTS:
+				case UnicodeRangeEnu.SmallFormVariants:
 					if (pSerif)
 					{
 						return new List<string>
@@ -1303,35 +1314,37 @@ namespace DradeZa.Dependencies
 						"arialmt",
 						"microsoftsansserif"
 					};
+#if UNICODE_RANGES_PAST_024 // a block that Mirilix.Fonts.UnicodeRangeEnu (024, the BMP blocks it numbers) does not hold
 				case UnicodeRangeEnu.KANA_SUPPLEMENT:
 					return new List<string>();
-				case UnicodeRangeEnu.DEVANAGARI_EXTENDED:
+#endif
+				case UnicodeRangeEnu.DevanagariExtended:
 					return new List<string>
 					{
 						"nirmalaui"
 					};
-				case UnicodeRangeEnu.PHAGS_PA:
+				case UnicodeRangeEnu.Phagspa:
 					return new List<string>
 					{
 						"microsoftphagspa"
 					};
-				case UnicodeRangeEnu.SAURASHTRA:
-				case UnicodeRangeEnu.KAYAH_LI:
-				case UnicodeRangeEnu.REJANG:
-				case UnicodeRangeEnu.JAVANESE:
-				case UnicodeRangeEnu.CHAM:
-				case UnicodeRangeEnu.MYANMAR_EXTENDED_A:
-				case UnicodeRangeEnu.TAI_VIET:
-				case UnicodeRangeEnu.MEETEI_MAYEK:
-				case UnicodeRangeEnu.MODIFIER_TONE_LETTERS:
-				case UnicodeRangeEnu.LATIN_EXTENDED_D:
-				case UnicodeRangeEnu.SYLOTI_NAGRI:
-				case UnicodeRangeEnu.COMMON_INDIC_NUMBER_FORMS:
-				case UnicodeRangeEnu.MYANMAR_EXTENDED_B:
-				case UnicodeRangeEnu.LATIN_EXTENDED_E:
-				case UnicodeRangeEnu.CHEROKEE_SUPPLEMENT:
+				case UnicodeRangeEnu.Saurashtra:
+				case UnicodeRangeEnu.KayahLi:
+				case UnicodeRangeEnu.Rejang:
+				case UnicodeRangeEnu.Javanese:
+				case UnicodeRangeEnu.Cham:
+				case UnicodeRangeEnu.MyanmarExtendedA:
+				case UnicodeRangeEnu.TaiViet:
+				case UnicodeRangeEnu.MeeteiMayek:
+				case UnicodeRangeEnu.ModifierToneLetters:
+				case UnicodeRangeEnu.LatinExtendedD:
+				case UnicodeRangeEnu.SylotiNagri:
+				case UnicodeRangeEnu.CommonIndicNumberForms:
+				case UnicodeRangeEnu.MyanmarExtendedB:
+				case UnicodeRangeEnu.LatinExtendedE:
+				case UnicodeRangeEnu.CherokeeSupplement:
 					return new List<string>();
-				case UnicodeRangeEnu.HANGUL_JAMO_EXTENDED_A:
+				case UnicodeRangeEnu.HangulJamoExtendedA:
 					if (pSerif)
 					{
 						return new List<string>
@@ -1347,13 +1360,15 @@ namespace DradeZa.Dependencies
 						"gulim",
 						"dotum"
 					};
-				case UnicodeRangeEnu.VARIATION_SELECTORS:
-				case UnicodeRangeEnu.SPECIALS:
+				case UnicodeRangeEnu.VariationSelectors:
+				case UnicodeRangeEnu.Specials:
+#if UNICODE_RANGES_PAST_024 // a block that Mirilix.Fonts.UnicodeRangeEnu (024, the BMP blocks it numbers) does not hold
 				case UnicodeRangeEnu.TAGS:
-				case UnicodeRangeEnu.PRIVATE_USE_AREA:
-				case UnicodeRangeEnu.ALPHABETIC_PRESENTATION_FORMS:
+#endif
+				case UnicodeRangeEnu.PrivateUseArea:
+				case UnicodeRangeEnu.AlphabeticPresentationForms:
 					return new List<string>();
-				case UnicodeRangeEnu.CJK_COMPATIBILITY_IDEOGRAPHS:
+				case UnicodeRangeEnu.CJKCompatibilityIdeographs:
 					if (pSerif)
 					{
 						return new List<string>
@@ -1370,7 +1385,7 @@ namespace DradeZa.Dependencies
 						"meiryo",
 						"meiryoui"
 					};
-				case UnicodeRangeEnu.COMBINING_HALF_MARKS:
+				case UnicodeRangeEnu.CombiningHalfMarks:
 					if (pSerif)
 					{
 						return new List<string>
@@ -1384,7 +1399,7 @@ namespace DradeZa.Dependencies
 						"arialmt",
 						"microsoftsansserif"
 					};
-				case UnicodeRangeEnu.ARABIC_PRESENTATION_FORMS_A:
+				case UnicodeRangeEnu.ArabicPresentationFormsA:
 					if (pSerif)
 					{
 						return new List<string>
@@ -1398,13 +1413,15 @@ namespace DradeZa.Dependencies
 						"arialmt",
 						"arabictypesetting"
 					};
+#if UNICODE_RANGES_PAST_024 // a block that Mirilix.Fonts.UnicodeRangeEnu (024, the BMP blocks it numbers) does not hold
 				case UnicodeRangeEnu.SYRIAC_SUPPLEMENT:
 					return new List<string>
 					{
 						"arialmt",
 						"arabictypesetting"
 					};
-				case UnicodeRangeEnu.CJK_COMPATIBILITY_FORMS:
+#endif
+				case UnicodeRangeEnu.CJKCompatibilityForms:
 					return new List<string>
 					{
 						"simsun",
@@ -1414,7 +1431,7 @@ namespace DradeZa.Dependencies
 						"microsoftyaheiui",
 						"microsoftjhengheiregular"
 					};
-				case UnicodeRangeEnu.LATIN_EXTENDED_ADDITIONAL:
+				case UnicodeRangeEnu.LatinExtendedAdditional:
 					if (pSerif)
 					{
 						return new List<string>
@@ -1430,6 +1447,7 @@ namespace DradeZa.Dependencies
 					};
 				// Extension B and C leave out "simsun" and the Japanese and Korean faces, so only
 				// the listed Chinese faces are offered.
+#if UNICODE_RANGES_PAST_024 // a block that Mirilix.Fonts.UnicodeRangeEnu (024, the BMP blocks it numbers) does not hold
 				case UnicodeRangeEnu.CJK_UNIFIED_IDEOGRAPHS_EXTENSION_B:
 				case UnicodeRangeEnu.CJK_UNIFIED_IDEOGRAPHS_EXTENSION_C:
 					if (pSerif)
@@ -1448,7 +1466,8 @@ namespace DradeZa.Dependencies
 						"microsoftyaheiui",
 						"microsoftjhengheiregular"
 					};
-				case UnicodeRangeEnu.ARABIC_PRESENTATION_FORMS_B:
+#endif
+				case UnicodeRangeEnu.ArabicPresentationFormsB:
 					if (pSerif)
 					{
 						return new List<string>
@@ -1468,11 +1487,12 @@ namespace DradeZa.Dependencies
 					};
 				// Greek Extended returns the Courier key for both styles, so a serif or sans
 				// request gets a fixed-width face for these characters.
-				case UnicodeRangeEnu.GREEK_EXTENDED:
+				case UnicodeRangeEnu.GreekExtended:
 					return new List<string>
 					{
 						"couriernewpsmt"
 					};
+#if UNICODE_RANGES_PAST_024 // a block that Mirilix.Fonts.UnicodeRangeEnu (024, the BMP blocks it numbers) does not hold
 				case UnicodeRangeEnu.CJK_UNIFIED_IDEOGRAPHS_EXTENSION_D:
 					if (pSerif)
 					{
@@ -1496,6 +1516,7 @@ namespace DradeZa.Dependencies
 						"microsoftyaheiui",
 						"microsoftjhengheiregular"
 					};
+#endif
 				// Blocks with no case here, including values added to UnicodeRangeEnu later, get
 				// an empty list rather than an exception.
 				default:

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-
+using Mirilix.Fonts;
 using DradeZa.Dependencies;
 using DradeZa.Fonts.Cache;
 using DradeZa.Fonts.Cache.FontItem;

@@ -918,7 +918,7 @@ namespace DradeZa.Fonts
                     {
                         try
                         {
-                            m_bIsSubset = RegexUtil.FontSubsetName?.IsMatch( m_sBaseFontName ) ?? false;
+                            m_bIsSubset = DradeZa.Util.RegexUtil.FontSubsetName?.IsMatch( m_sBaseFontName ) ?? false;
                         }
                         catch ( RegexMatchTimeoutException )
                         {
@@ -1994,7 +1994,7 @@ namespace DradeZa.Fonts
                         else
                         {
                             // It's some form of TrueType primative
-                            bool bIsSubType = RegexUtil.FontSubsetName.IsMatch( m_sBaseFontName );
+                            bool bIsSubType = DradeZa.Util.RegexUtil.FontSubsetName.IsMatch( m_sBaseFontName );
                             bool bManualEncoding = ( null != m_oFontDict[KEY_ENCODING] );
 
                             oFont = Mirilix.Fonts.TrueType.TTFont.FromPDFStream( m_oServiceProvider, oFontStream, bIsSubType, pCID, bManualEncoding, m_bSymbolic );

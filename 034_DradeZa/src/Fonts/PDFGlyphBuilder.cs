@@ -47,10 +47,10 @@ namespace DradeZa.Fonts
             {
                 // PDF 1.7 - 5.5.3 Glyph Descriptions
                 // This addresses winding vs alternate
-                case GlyphFillMode.EvenOdd:
+                case GlyphFillMode.Alternate:
                     _fillMode = PDFFillMode.Alternate;
                     break;
-                case GlyphFillMode.NonZeroWinding:
+                case GlyphFillMode.Winding:
                     _fillMode = PDFFillMode.Winding;
                     break;
             }

@@ -1,4 +1,5 @@
 using System;
+using Mirilix;
 using System.Collections.Generic;
 using Mirilix.Core.Graphics;
 using DradeZa.Util;

@@ -21,11 +21,11 @@ namespace DradeZa.PDFGraphicsWin
         void Draw(Graphics pGraphics, BBRectangle pBitmapRect, BBRectangleF pDrawToRect, System.Action pProgressUpdate = null, CancellationToken? pCancel = null);
 
         /// <summary>
-        /// pElements are matrix elements; pDimValue fades the image; the Grow snap mode enlarges
+        /// pElements are matrix elements; pDimParams fade the image; the Grow snap mode enlarges
         /// the target to whole pixels.
         /// </summary>
-        void DrawTo(APDFGraphics pPDFGraphics, float[] pElements, int pDimValue, System.Action pProgressUpdate = null, CancellationToken? pCancel = null, PixelSnapMode pSnapMode = PixelSnapMode.Grow);
-        void DrawTo(APDFGraphics pPDFGraphics, BBRectangleF pDrawToRect, int pDimValue, System.Action pProgressUpdate = null, CancellationToken? pCancel = null, PixelSnapMode pSnapMode = PixelSnapMode.Grow);
+        void DrawTo(APDFGraphics pPDFGraphics, float[] pElements, DradeZa.PDFGraphics.DimParams pDimParams, System.Action pProgressUpdate = null, CancellationToken? pCancel = null, PixelSnapMode pSnapMode = PixelSnapMode.Grow);
+        void DrawTo(APDFGraphics pPDFGraphics, BBRectangleF pDrawToRect, DradeZa.PDFGraphics.DimParams pDimParams, System.Action pProgressUpdate = null, CancellationToken? pCancel = null, PixelSnapMode pSnapMode = PixelSnapMode.Grow);
 
         void DrawUnscaled(APDFGraphics pGraphics, BBPoint pPoint);
         /// <summary>

@@ -88,7 +88,7 @@ namespace DradeZa.Spaces
             Parse();
         }
 
-        internal Space(Document pDoc, Page pPage) : this(pDoc, pPage, null)
+        internal Space(Document pDoc, Page pPage) : this(pDoc, pPage, (Space)null)
         {
 
         }
@@ -490,7 +490,7 @@ namespace DradeZa.Spaces
 
                 rIntersection.Intersect(pSpace.m_oBBox);
 
-                if (rIntersection.Width.IsZero() || rIntersection.Height.IsZero())
+                if (BBMath.IsZero(rIntersection.Width) || BBMath.IsZero(rIntersection.Height))
                 {
                     return false;
                 }
@@ -1400,7 +1400,7 @@ namespace DradeZa.Spaces
                 DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IPDFGraphicsPath oPath = SpaceToPath(g, Path);
 
                 // Update our drawing color and opacity.
-                g.SetTransparencyState(Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.NORMAL, 255, (Byte)(Opacity * 255));
+                g.SetTransparencyState(Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal, 255, (Byte)(Opacity * 255));
                 g.DoTransparencyChange();
 
                 // Fill the path.
@@ -1417,7 +1417,7 @@ namespace DradeZa.Spaces
             }
             finally
             {
-                g.SetTransparencyState(Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.NORMAL, 255, 255);
+                g.SetTransparencyState(Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal, 255, 255);
                 g.FinalizeGS();
             }
 

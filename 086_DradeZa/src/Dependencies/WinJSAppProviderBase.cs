@@ -128,7 +128,7 @@ namespace DradeZa.Dependencies
                     switch (pFolder)
                     {
                         case "javascript": //{Application Data}\Revu\JavaScript
-                            pPath = Path.Combine(Mirilix.Core.Utilities.IO.LocalDirectorySource.GetSpecialFolderPath(Mirilix.Core.Utilities.IO.BBFolders.AppData), "JavaScript");
+                            pPath = Path.Combine(Mirilix.Core.Utilities.IO.LocalDirectorySource.GetSpecialFolderPath(Mirilix.Core.Utilities.IO.BBFolders.ApplicationData), "JavaScript");
                             break;
                         case "stamps"://{User Preferences Folder}\Stamps
                             pPath = Util.StampUtil.GetStampFolder();

@@ -73,10 +73,10 @@ namespace DradeZa.Fonts
 			// Any other fill mode leaves the path's current fill mode unchanged.
 			switch(pMode)
 			{
-				case GlyphFillMode.EvenOdd:
+				case GlyphFillMode.Alternate:
                     m_oGraphicsPath.FillMode = PDFFillMode.Alternate;
 				break;
-				case GlyphFillMode.NonZero:
+				case GlyphFillMode.Winding:
                     m_oGraphicsPath.FillMode = PDFFillMode.Winding;
 				break;
 			}

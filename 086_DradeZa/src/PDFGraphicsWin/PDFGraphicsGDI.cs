@@ -1740,7 +1740,7 @@ namespace DradeZa.PDFGraphicsWin
                 // onto those pixels. InitializeClip comes last, so the clip state it stores sees
                 // the final transform; it also keeps the clip set here.
                 newLayer.Clip = new System.Drawing.Region(new System.Drawing.Rectangle(0, 0, width, height));
-                newLayer.Transform = new BBMatrix(rect, new BBPointF(0, 0), new BBPointF(width, 0), new BBPointF(0, height));
+                newLayer.Transform = new BBMatrix(rect, new[] { new BBPointF(0, 0), new BBPointF(width, 0), new BBPointF(0, height) });
                 newLayer.InitializeClip();
             }
 

@@ -23,7 +23,9 @@ using Mirilix;
 
 namespace DradeZa.PDFGraphicsWin
 {
+#if NET5_0_OR_GREATER
 	[SupportedOSPlatform($"windows6.1")]
+#endif
     public class PDFGraphicsGDIBuffered : PDFGraphicsGDI
     {
         /// <summary>
@@ -223,7 +225,7 @@ namespace DradeZa.PDFGraphicsWin
         /// background colour, and partly transparent ones move toward the background according to
         /// their alpha.
         /// </summary>
-        [MethodImpl(MethodImplOptions.AggressiveOptimization)]
+        [MethodImpl((MethodImplOptions)512)] // 512 = MethodImplOptions.AggressiveOptimization, which net48 does not name
         public static unsafe void RemoveTransparency(Bitmap pBmp, BBRectangle pBmpRect, Color pBackgroundColor)
         {
             int h = pBmpRect.Height;
@@ -1043,7 +1045,7 @@ namespace DradeZa.PDFGraphicsWin
         /// and non-rectangular clip shapes. The user-space rectangle is first limited to the clip
         /// bounds, then mapped to device space and cut to the bitmap.
         /// </summary>
-        [MethodImpl(MethodImplOptions.AggressiveOptimization)]
+        [MethodImpl((MethodImplOptions)512)] // 512 = MethodImplOptions.AggressiveOptimization, which net48 does not name
         public override unsafe void ClearRectangle(Color pClearColor, BBRectangleF pRect)
         {
             pRect = BBRectangleF.Intersect(this.ClipBounds, pRect);
@@ -1550,7 +1552,7 @@ namespace DradeZa.PDFGraphicsWin
         /// GDI+ and the foreground buffer. When the blend mode is not normal, the blend mode and
         /// soft mask are applied here per pixel instead, through ProcessColor.
         /// </summary>
-        [MethodImpl(MethodImplOptions.AggressiveOptimization)]
+        [MethodImpl((MethodImplOptions)512)] // 512 = MethodImplOptions.AggressiveOptimization, which net48 does not name
         private unsafe void FillToFast(BBRectangle pIntercestRect, int pColor)
         {
 
@@ -1822,7 +1824,7 @@ namespace DradeZa.PDFGraphicsWin
         /// the foreground outside this rectangle stays there until a later Blend covers it, so
         /// callers must pass a box that covers everything they drew.
         /// </summary>
-        [MethodImpl(MethodImplOptions.AggressiveOptimization)]
+        [MethodImpl((MethodImplOptions)512)] // 512 = MethodImplOptions.AggressiveOptimization, which net48 does not name
         private unsafe void BlendImage(BBRectangle pBlendRect)
         {
             

@@ -657,13 +657,13 @@ namespace DradeZa.PDFGraphicsWin
                 if (SMaskData == null || (pPDFBitmap as IRenderableBitmapSk).TransparencyFlags == MaskType.SMask)
                 {
                     cfp.BlendMode = ((PDFGraphicsStateSk)m_oCurrentGraphicsState).SKBlendMode;
-                    (pPDFBitmap as ISkBitmapWriter).Draw(_skCanvas, pProgressUpdate, pCancel, bitmapPaint: cfp);
+                    (pPDFBitmap as ISkBitmapWriter).Draw(_skCanvas, pProgressUpdate, pCancel, pPaint: cfp);
                 }
                 else
                 {
                     var tempSurface = SKSurface.Create(new SKImageInfo(_width, _height, SKImageInfo.PlatformColorType, SKAlphaType.Unpremul));
                     tempSurface.Canvas.SetMatrix(((PDFGraphicsStateSk)m_oCurrentGraphicsState).TransformSkMatrix);
-                    (pPDFBitmap as ISkBitmapWriter).Draw(tempSurface.Canvas, pProgressUpdate, pCancel, bitmapPaint: cfp);
+                    (pPDFBitmap as ISkBitmapWriter).Draw(tempSurface.Canvas, pProgressUpdate, pCancel, pPaint: cfp);
 
                     var bmp = GetSurfaceBitmap(tempSurface);
                     Blend(tempSurface.Canvas.LocalClipBounds, bmp);
@@ -1674,8 +1674,8 @@ namespace DradeZa.PDFGraphicsWin
             // Maps the user-space rect r onto the layer's pixel rectangle (0, 0) to (imageWidth,
             // imageHeight). Anything drawn on the layer in this graphics' user coordinates
             // therefore fills the layer.
-            flattenGraphics.Transform = new BBMatrix(r, new BBPointF(0, 0), new BBPointF(imageWidth, 0),
-                new BBPointF(0, imageHeight));
+            flattenGraphics.Transform = new BBMatrix(r, new[] { new BBPointF(0, 0), new BBPointF(imageWidth, 0),
+                new BBPointF(0, imageHeight) });
             flattenGraphics.InitializeClip();
 
             // Paired with the decrement in FlattenLayer.

@@ -56,15 +56,15 @@ namespace DradeZa.Remote
 		#region Instance Fields
 
 		private int m_oDocumentID;
-		private string m_sSessionID;
-		private string m_sServerURL;
+		protected string m_sSessionID;
+		protected string m_sServerURL;
 		private AnnotationMarkup m_oMarkup;
-		private int m_iMarkupID;
+		protected int m_iMarkupID;
 		private int m_iPageIndex;
 		private int m_iSize;
 		private string m_sCRC;
 		private DateTime m_oModified;
-		private string m_sUserID;
+		protected string m_sUserID;
 		private int m_iResCount;
 		private double m_fSortKey;
 		private BBRectangleF m_rPopupRect;
@@ -142,7 +142,7 @@ namespace DradeZa.Remote
 		/// only have to download markups when they're changed or don't exist on disk.
 		/// </summary>
 		/// <returns>Returns the path to write/read the .btm (markup data) file for a given markup/user/session.</returns>
-		public string GetLocalFileName()
+		public virtual string GetLocalFileName()
 		{
 			return GetLocalFileName(m_sServerURL, m_sSessionID, m_sUserID, m_iMarkupID);
 		}
@@ -262,7 +262,7 @@ namespace DradeZa.Remote
 			// bytes, this gives 150.
 			var resSize = (m_oMarkupResources != null) ? markupList.Sum<Mirilix.Studio.Data.ResponseObjects.MarkupResource>(mr => mr.Size) : 0;
 
-			return new Studio.Data.ResponseObjects.Markup()
+			return new Mirilix.Studio.Data.ResponseObjects.Markup()
 				{
 					MarkupID = m_iMarkupID,
 					PageNumber = m_iPageIndex,
@@ -686,17 +686,17 @@ namespace DradeZa.Remote
 
 		#region Instance Fields
 		
-		private string m_sSessionID;
-		private string m_sServerURL;
-		private int m_iResourceID;
-		private string m_sLocalFilePath = null;
+		protected string m_sSessionID;
+		protected string m_sServerURL;
+		protected int m_iResourceID;
+		protected string m_sLocalFilePath = null;
 		private int m_iSize;
 		private string m_sCRC;
 		private string m_sName;
 		private DateTime m_dModified;
-		private int m_sMarkupID;
+		protected int m_sMarkupID;
 		private int m_sRemoteDocumentID;
-		private string m_sUserID;
+		protected string m_sUserID;
 		private StudioRemoteMarkup.MarkupStatusEnum m_eStatus = StudioRemoteMarkup.MarkupStatusEnum.DownloadRequired;
 
 		#endregion
@@ -790,7 +790,7 @@ namespace DradeZa.Remote
 
 		public Mirilix.Studio.Data.ResponseObjects.MarkupResource GetData()
 		{
-			return new Studio.Data.ResponseObjects.MarkupResource
+			return new Mirilix.Studio.Data.ResponseObjects.MarkupResource
 				{
 					CRC = m_sCRC,
 					DocumentID = m_sRemoteDocumentID,
@@ -855,7 +855,7 @@ namespace DradeZa.Remote
         /// only have to download markups when they're changed or don't exist on disk.
         /// </summary>
         /// <returns>Returns the path to write/read the .btr (markup resource data) file for a given markup resource/user/session.</returns>
-        public string GetLocalFileName()
+        public virtual string GetLocalFileName()
         {
             // The path is cached after the first call. A later change to ResourceID, MarkupID or
             // UserID does not move this file path.

@@ -18,12 +18,16 @@ namespace DradeZa.Remote
       /// Matched against Annotation3D.ID in ApplyView.
       /// </summary>
       private int m_iAnnotationXRef;
-      private int m_iViewID;
+      protected int m_iViewID;
       /// <summary>
       /// Loaded lazily from the session cache on first read of ViewData.
       /// </summary>
       private string m_sViewData;
-      private string m_sSessionID;
+      protected string m_sSessionID;
+      /// <summary>
+      /// The cache file path, set by subclasses that keep their own download folder (QdioRemoteView).
+      /// </summary>
+      protected string m_sLocalFilePath;
       private int m_iDocumentID;
       /// <summary>
       /// Set at construction and never changed afterwards.
@@ -40,6 +44,15 @@ namespace DradeZa.Remote
          // Throws if pServerURL is null.
          string sessionPath = Path.Combine(StudioRemoteMarkup.SessionCacheRoot, pServerURL.ToLower(), pSessionID);
          return Path.Combine(sessionPath, string.Format("{0}.btv", pViewID));
+      }
+
+      /// <summary>
+      /// This view's cache file under the current server preference; subclasses with their own
+      /// download folder override it.
+      /// </summary>
+      public virtual string GetLocalFileName()
+      {
+         return GetLocalFileName(APreferences.Keg.StudioURL, m_sSessionID, m_iViewID);
       }
 
       public StudioRemoteView(int pPageIndex, int pAnnotationXRef, int pViewID, string pSessionID, int pDocumentID, int pSize)
@@ -81,7 +94,7 @@ namespace DradeZa.Remote
             {
                // Uses the server URL from current preferences, so the file path follows that
                // setting when this is first read.
-               m_sViewData = PDFUtil.ZippedFileToString(GetLocalFileName(APreferences.Keg.StudioURL, m_sSessionID, m_iViewID));
+               m_sViewData = PDFUtil.ZippedFileToString(GetLocalFileName());
             }
             return m_sViewData;
          }

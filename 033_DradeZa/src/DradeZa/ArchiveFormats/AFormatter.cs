@@ -20,9 +20,9 @@ namespace DradeZa.ArchiveFormats
 			m_oDocument = pDocument;
 		}
 
-		public abstract List<FormatterMessage> Validate();
+		public abstract List<DradeZa.Dependencies.IMessageItem> Validate();
 
-		public abstract List<FormatterMessage> Format();
+		public abstract List<DradeZa.Dependencies.IMessageItem> Format();
 
 		public virtual void Finish()
 		{

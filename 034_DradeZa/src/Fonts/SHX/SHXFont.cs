@@ -1,6 +1,7 @@
 #region
 
 using System;
+using Mirilix;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;

@@ -349,7 +349,7 @@ namespace DradeZa.Fonts.TextData
                 string url = link.URL;
                 // Bare e-mail addresses get a "mailto:" prefix so the URI action opens a mail
                 // client. Addresses already carrying the prefix, in any case, are left alone.
-                if (WebUtil.IsEmail(url) && !url.StartsWith("mailto:", StringComparison.OrdinalIgnoreCase))
+                if (Mirilix.Core.Utilities.WebUtil.IsEmail(url) && !url.StartsWith("mailto:", StringComparison.OrdinalIgnoreCase))
                 {
                     url = "mailto:" + url;
                 }
@@ -440,7 +440,7 @@ namespace DradeZa.Fonts.TextData
                     {
                         //Check if we have any URLs in the string
                         string urlPart = accNoLinks.ToString().Trim();
-                        bool isUrl = WebUtil.IsUrl(urlPart);
+                        bool isUrl = Mirilix.Core.Utilities.WebUtil.IsUrl(urlPart);
                         // A URL kept from an earlier line is still pending. If the current word
                         // fails, the pending URL is emitted as it stands.
                         bool process = allowedLinks.Length > 0;

@@ -4,33 +4,14 @@ using SkiaSharp;
 using System.Drawing;
 using System.Drawing.Imaging;
 using Mirilix.Core.Graphics;
+using Mirilix;
 using Mirilix.Core.SharedUtilities;
-using Mirilix.Plugin.Core.Graphics;
-using Colors = Mirilix.Core.Graphics.Colors;
 using DradeZa;
-using DradeZa.PDFStreams;
-using DradeZa.PDFProcessor;
 using DradeZa.PDFTypes;
-using DradeZa.PDFResource;
-using DradeZa.PDFResource.Color;
-using DradeZa.PDFPage;
-using DradeZa.PDFAnnots;
-using DradeZa.BB3Ds;
-using DradeZa.UserSettings;
-using DradeZa.UserSettings.AboutUserInfo;
-using DradeZa.UserSettings.AboutUserInfo.SaveSet;
-using DradeZa.PDFViewer;
 using DradeZa.PDFGraphics;
-using DradeZa.PDFGraphics.DrawImage;
 using DradeZa.PDFGraphics.Rendering;
-using DradeZa.PDFGraphics.Fonts;
-using DradeZa.PDFGraphics.WinFonts;
-using DradeZa.PDFGraphics.SkiaSharp;
+using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using DradeZa.PDFTypes.Extended;
-using DradeZa.PDFNewForm;
-using DradeZa.Bookmarks;
-using DradeZa.XFA;
-using DradeZa.Objects.JavaScript;
 namespace DradeZa.PDFGraphicsWin.DrawImage
 {
     /// <summary>
@@ -45,7 +26,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
         /// drawing is clipped to every rectangle in ClipScan and is passed to DrawToFast once per
         /// overlapping rectangle. pDimValue is forwarded to the pixel loops unchanged.
         /// </summary>
-        public void DrawTo(APDFGraphics pPDFGraphics, Single[] pElements, int pDimValue, Action pProgressUpdate = null, CancellationToken? pCancel = null, PixelSnapMode pSnapMode = PixelSnapMode.Grow)
+        public void DrawTo(APDFGraphics pPDFGraphics, Single[] pElements, DradeZa.PDFGraphics.DimParams pDimValue, Action pProgressUpdate = null, CancellationToken? pCancel = null, PixelSnapMode pSnapMode = PixelSnapMode.Grow)
         {
             // With no visible clip region, or no placement points, nothing is drawn.
             BBRectangle[] aClipScan = (pPDFGraphics as PDFGraphicsGDI).ClipScan;
@@ -141,7 +122,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
         /// placement, and it is used to work out how much of the source lies before the clipped
         /// area.
         /// </summary>
-        protected virtual void DrawToFast(APDFGraphics pPDFGraphics, BBPointF[] pPoints, OrthogonalEnum pOrthogonalEnum, BBRectangle pDrawRect, BBRectangle pIntercestRect, int pDimValue)
+        protected virtual void DrawToFast(APDFGraphics pPDFGraphics, BBPointF[] pPoints, OrthogonalEnum pOrthogonalEnum, BBRectangle pDrawRect, BBRectangle pIntercestRect, DradeZa.PDFGraphics.DimParams pDimValue)
         {
             int iHeight = pIntercestRect.Height;
             int iWidth = pIntercestRect.Width;

@@ -1,6 +1,7 @@
 namespace DradeZa.PDFGraphicsWin.DrawImage
 {
    using System;
+   using Mirilix.Utilities.Cryptography;
    using System.Drawing;
    using System.Drawing.Imaging;
    using System.IO;
@@ -126,7 +127,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             // Multiplied as long so a large header cannot wrap around. For example, 50000 rows *
             // 50000 bytes is 2.5e9, which exceeds int.MaxValue.
             long lTotalSize = (long)iHeigth * iStride;
-            if (lTotalSize > Array.MaxLength)
+            if (lTotalSize > 0x7FFFFFC7) // Array.MaxLength, which net48 does not name
             {
                oDeflateStream.Close();
                throw new InvalidDataException("Invalid image size in image file.");

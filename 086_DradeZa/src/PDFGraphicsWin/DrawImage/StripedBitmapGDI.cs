@@ -8,6 +8,7 @@ using System.Drawing.Drawing2D;
 
 using DradeZa.PDFGraphics;
 using DradeZa.PDFGraphics.Rendering;
+using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using Mirilix.Core.Graphics;
 using DradeZa.Dependencies;
 using DradeZa.Util;

@@ -1,4 +1,5 @@
 using System;
+using Mirilix.Utilities.Cryptography;
 using System.Drawing.Imaging;
 using System.Runtime.InteropServices;
 using Mirilix.Core.Graphics;
@@ -60,7 +61,7 @@ public class PDFBitmapGDI : INativeBitmap, IRenderSurface
     public static PDFBitmapGDI FromStream(System.IO.Stream pStream) =>
         new PDFBitmapGDI(System.Drawing.Image.FromStream(pStream) as System.Drawing.Bitmap);
 
-    private nint m_oData = nint.Zero;
+    private nint m_oData = IntPtr.Zero;
 
     public PDFBitmapGDI(int pWidth,
                         int pHeight,
@@ -154,10 +155,10 @@ public class PDFBitmapGDI : INativeBitmap, IRenderSurface
         // The bitmap still points at m_oData, so it is disposed before the buffer is freed.
         m_oBitmap?.Dispose();
 
-        if (m_oData != nint.Zero)
+        if (m_oData != IntPtr.Zero)
         {
             Marshal.FreeHGlobal(m_oData);
-            m_oData = nint.Zero;
+            m_oData = IntPtr.Zero;
         }
 
         m_oBitmap = null;

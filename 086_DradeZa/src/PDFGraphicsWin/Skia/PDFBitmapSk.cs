@@ -870,7 +870,7 @@ namespace DradeZa.PDFGraphicsWin.Skia
 
         internal static unsafe SKBitmap SKBitmapFromCache(IFileSource source)
         {
-            using var stream = source.OpenFile(BBFileMode.Read);
+            using var stream = source.OpenFile(BBFileMode.Open);
             {
                 using var fileCache = new System.IO.BinaryReader(stream);
                 {

@@ -17,7 +17,7 @@ namespace DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes
         /// <summary>
         /// Dash lengths with a starting offset, default 0.
         /// </summary>
-        void SetDashPattern(float[] pattern, float offset = 0);
+        void SetDashPattern(float[] pattern, float offset = 0, float minSize = 0); // minSize: the third argument that the kept renderers (086 PDFPenGDI, PDFPenSk) take and PDFGraphicsStateGDI passes
         /// <summary>
         /// Picks a predefined dash style in place of a custom pattern.
         /// </summary>
