@@ -129,10 +129,10 @@ namespace DradeZa
                 // that both hold the same values.
                 m_oDict[KEY_TYPE] = new PDFName("Annot", false);
                 m_oDict["P"] = m_oParent.PDFXRefPtr;
-                m_iFlags = (uint)AnnotFlag.Print;
+                m_iFlags = (uint)AnnotFlags.Print;
                 m_oDict["F"] = new PDFNumberInt((int)this.m_iFlags);
                 m_oColor = BBColor.Red;
-                m_oDict["C"] = Annotation.ColorToPDFArray(m_oColor);
+                m_oDict["C"] = ColorToPDFArray(m_oColor);
             }
 
             /// <summary>
@@ -503,7 +503,7 @@ namespace DradeZa
                 this.NameID = pName;
 
                 if (SetNameIfMissing)
-                    m_oDict[KEY_NM] = new PDFString(m_sNameID, PDFStringEncodeEnum.Text);
+                    m_oDict[KEY_NM] = new PDFString(m_sNameID, PDFStringEncodeEnum.NONE);
             }
 
             private void BuildName()
@@ -514,7 +514,7 @@ namespace DradeZa
                     this.NameID = PDFUtil.BuildUniqueID();
 
                     if (SetNameIfMissing)
-                        m_oDict[KEY_NM] = new PDFString(m_sNameID, PDFStringEncodeEnum.Text);
+                        m_oDict[KEY_NM] = new PDFString(m_sNameID, PDFStringEncodeEnum.NONE);
                 }
             }
             #endregion
@@ -572,7 +572,7 @@ namespace DradeZa
                     // Both layouts are collected: direct streams under a type key, and every
                     // stream one level down in a state dictionary. The result is empty when AP is
                     // missing or not a dictionary.
-                    string[] odictKeys = oAPd.GetKeys();
+                    var odictKeys = oAPd.GetKeys();
 
                     foreach (string sKey in odictKeys)
                     {
@@ -581,7 +581,7 @@ namespace DradeZa
                         if (oAP is PDFDictionary && !(oAP is PDFStream))
                         {
                             PDFDictionary oAPDict = oAP as PDFDictionary;
-                            string[] oStreamKeys = oAPDict.GetKeys();
+                            var oStreamKeys = oAPDict.GetKeys();
 
                             foreach (string sStreamKey in oStreamKeys)
                             {

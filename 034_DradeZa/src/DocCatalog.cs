@@ -4345,7 +4345,7 @@ namespace DradeZa
         /// <returns>
         /// The content of the new form object if successful; otherwise <c>null</c>.
         /// </returns>
-        internal PDFContentBuilder PageToPCB(Document pSourceDoc, int pPageIndex, FormObject pNewFormObject, BBRectangleF pClipRect, List<BBPointF> pClipPath, bool pCenterMatrix, int pProgressID)
+        internal PDFContentBuilder PageToPCB(Document pSourceDoc, int pPageIndex, FormObject pNewFormObject, BBRectangleF pClipRect, List<BBPointF> pClipPath = null, bool pCenterMatrix = false, int pProgressID = -1)
             {
             try
                 {

@@ -3719,7 +3719,7 @@ namespace DradeZa
             return TransactionStart(pText, null, DocTransRebuildEnum.none, null, false);
         }
 
-        public DocumentTransaction TransactionStart(string pText, DocTransRebuildEnum peTransRebuildType, object pPagePos)
+        public DocumentTransaction TransactionStart(string pText, DocTransRebuildEnum peTransRebuildType, object pPagePos = null)
         {
             return TransactionStart(pText, null, peTransRebuildType, pPagePos, false);
         }

@@ -37,6 +37,8 @@ namespace Mirilix.Core.Graphics {
 			return Math.Abs(value) <= EPSILON;
 		}
 		
+		public static bool IsZero(float value, float epsilon) => Math.Abs(value) <= epsilon;
+		
 		/// <summary>0 when a and b are within EPSILON, otherwise -1 (a less) or 1 (a greater).</summary>
 		public static int Compare(float a, float b) {
 			return Compare(a, b, EPSILON);

@@ -307,6 +307,16 @@ namespace Mirilix.Core.Graphics {
 				pts[i] = TransformPoint(pts[i]);
 		}
 		
+		/// <summary>Transforms integer points in place, rounding to the nearest integer (as GDI+ does).</summary>
+		public void TransformPoints(BBPoint[] pts) {
+			if (pts == null)
+				return;
+			for (int i = 0; i < pts.Length; i++) {
+				BBPointF p = TransformPoint(pts[i].X, pts[i].Y);
+				pts[i] = new BBPoint((int)Math.Round(p.X), (int)Math.Round(p.Y));
+			}
+		}
+		
 		public void TransformPoints(IList<BBPointF> pts) {
 			if (pts == null)
 				return;

@@ -37,6 +37,8 @@ namespace Mirilix.Core.Graphics {
 			return new BBPointF(-pt.X, -pt.Y);
 		}
 		
+		public static BBPointF operator *(BBPointF pt, float scale) => new BBPointF(pt.X * scale, pt.Y * scale);
+		
 		public static bool operator ==(BBPointF left, BBPointF right) {
 			return left.X == right.X && left.Y == right.Y;
 		}

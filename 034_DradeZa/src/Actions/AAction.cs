@@ -535,7 +535,7 @@ namespace DradeZa.Actions
             Dictionary<PDFXRefPtr, PDFObject> copies = new Dictionary<PDFXRefPtr, PDFObject>();
             // Collects every indirect object reachable from the cloned dictionary, keyed by its
             // pointer, so each is copied exactly once even when shared.
-            PDFObject.GetPtrBasedObjects(pSource, m_oDict, copies);
+            PDFObject.GetPtrBasedObjects(pSource, m_oDict, copies, false);
 
             // Cycle through the dictionary and add the data content with the destination reference document set no xrefs are copied multiple times.
             foreach(PDFXRefPtr ptr in new List<PDFXRefPtr>(copies.Keys))

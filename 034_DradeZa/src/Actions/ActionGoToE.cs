@@ -80,7 +80,7 @@ namespace DradeZa.Actions
                 {
                     // A failed relative conversion is swallowed on purpose, so the file spec then
                     // stores the path exactly as it was passed in, which is absolute.
-                    pPath = PDF.Dependencies.PDFFactory.Worker.GetPDFPathResolver().GetRelativePath(sRelative, pPath);
+                    pPath = DradeZa.Dependencies.PDFFactory.Worker.GetPDFPathResolver().GetRelativePath(sRelative, pPath);
                 }
                 catch
                 { }
@@ -639,7 +639,7 @@ namespace DradeZa.Actions
                     string sFile = oFile.Value;
 
                     // Try to open the file
-                    Mirilix.Core.SharedUtilities.IO.IFileSource cFile = Mirilix.Core.Utilities.Dependencies.UtilitiesFactory.Worker.CreateFileSourceFactory().Create(sFile, false /*pForceShadowCopy*/);
+                    Mirilix.Core.Utilities.IO.IFileSource cFile = Mirilix.Core.Utilities.Dependencies.UtilitiesFactory.Worker.CreateFileSourceFactory().Create(sFile, false /*pForceShadowCopy*/);
 
                     // When the stored path does not exist as given, it is taken as relative to the
                     // folder of the top-level package document, which is the base that BuildTarget

@@ -82,7 +82,7 @@ namespace DradeZa.Actions
     /// <exception cref="Exception"> Throws if the pdf document is not remote </exception>
     /// <seealso cref="DradeZa.Destination.CreateXYZDestination"/>
     /// </summary>
-    public void EditXYZ(Page pPage, Core.Graphics.BBPointF pPoint, float pZoom, bool pRelative)
+    public void EditXYZ(Page pPage, Mirilix.Core.Graphics.BBPointF pPoint, float pZoom, bool pRelative)
     {
       if (pPage.Document == m_oDoc)
         throw new Exception("Page must be in remote document");
@@ -164,7 +164,7 @@ namespace DradeZa.Actions
     /// <exception cref="Exception"> Throws if the pdf document is not remote </exception>
     /// <seealso cref="DradeZa.Destination.CreateFitRDestination"/>
     /// </summary>
-    public void EditFitR(Page pPage, Core.Graphics.BBRectangleF pRect, bool pRelative)
+    public void EditFitR(Page pPage, Mirilix.Core.Graphics.BBRectangleF pRect, bool pRelative)
     {
       if (pPage.Document == m_oDoc)
         throw new Exception("Page must be in remote document");
@@ -546,7 +546,7 @@ namespace DradeZa.Actions
     {
       PDFObject oFile = m_oDoc.GetXRefItem(m_oDict[KEY_F]);
       var oFileSpec = new PDFFileSpec(new WinMIMETypeResolver(), m_oDoc, oFile);
-      var sourceFactory = Core.Utilities.Dependencies.UtilitiesFactory.Worker.CreateFileSourceFactory();
+      var sourceFactory = Mirilix.Core.Utilities.Dependencies.UtilitiesFactory.Worker.CreateFileSourceFactory();
 
 
       if (oFileSpec.Value != null)

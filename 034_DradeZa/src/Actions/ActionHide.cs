@@ -3,6 +3,7 @@ using DradeZa.Annotations;
 using DradeZa.Forms;
 using DradeZa.JavaScript;
 using DradeZa.PDFTypes;
+using DradeZa.PDFTypes.Extended;
 #endregion
 
 namespace DradeZa.Actions

@@ -1,5 +1,6 @@
 #region Namespaces
 using System.IO;
+using Mirilix.Core.Utilities.IO;
 using Mirilix.Core.Utilities.Dependencies;
 using DradeZa.Dependencies;
 using DradeZa.FDF;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using Mirilix.Core.Brand;
 using Mirilix.Core.Utilities.Dependencies;
+using Mirilix.Core.Utilities.IO;
 using DradeZa.Dependencies;
 using DradeZa.JavaScript;
 using DradeZa.PDFTypes;
@@ -69,7 +70,7 @@ public class ActionLaunch : AAction
 		}
 		else
 		{
-			PDFFileSpec pDFFileSpec2 = new PDFFileSpec(new WinMIMETypeResolver(), m_oDoc, pPath);
+			PDFFileSpec pDFFileSpec2 = new PDFFileSpec(new WinMIMETypeResolver(), m_oDoc, pPath, true, false);
 			m_oDict["F"] = pDFFileSpec2.PDFXrefPtr;
 		}
 		if (!m_bAdded)
@@ -128,14 +129,14 @@ public class ActionLaunch : AAction
 		{
 			text3 = fileSource.GetUNCPath().FilePath;
 		}
-		PDFFileSpec pDFFileSpec2 = new PDFFileSpec(new WinMIMETypeResolver(), m_oDoc, text3);
+		PDFFileSpec pDFFileSpec2 = new PDFFileSpec(new WinMIMETypeResolver(), m_oDoc, text3, true, false);
 		if (text3 != text)
 		{
 			pDFFileSpec2.Description = text;
 		}
 		if (pIsEmbedded)
 		{
-			pDFFileSpec2.SetUri(pIsEmbedded: true);
+			pDFFileSpec2.SetUri(true);
 		}
 		m_oDict["F"] = pDFFileSpec2.PDFXrefPtr;
 	}

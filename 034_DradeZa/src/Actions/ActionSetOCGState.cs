@@ -59,10 +59,10 @@ public class ActionSetOCGState : AAction
 						switch (stateEnum)
 						{
 						case StateEnum.On:
-							oCGroup.SetOnState(pVal: true);
+							oCGroup.SetOnState(true);
 							break;
 						case StateEnum.Off:
-							oCGroup.SetOnState(pVal: false);
+							oCGroup.SetOnState(false);
 							break;
 						case StateEnum.Toggle:
 							oCGroup.SetOnState(!oCGroup.On);

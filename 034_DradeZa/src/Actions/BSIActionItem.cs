@@ -54,11 +54,11 @@ namespace DradeZa.Actions   	//Mirilix Plugin Action
 			m_oDict = new PDFDictionary();
 			// Both IDs are always written here, because ActionID and InstanceID cast these entries
 			// without a null check.
-			m_oDict["AID"] = new PDFString(pActionID, PDFStringEncodeEnum.Literal);
-			m_oDict["IID"] = new PDFString(pInstanceID, PDFStringEncodeEnum.Literal);
+			m_oDict["AID"] = new PDFString(pActionID, PDFStringEncodeEnum.NONE);
+			m_oDict["IID"] = new PDFString(pInstanceID, PDFStringEncodeEnum.NONE);
 			m_oAction = pAction;
 			if (m_oAction != null)
-				m_oDict["A"] = m_oAction.PDFXRefPtr ?? m_oAction.m_oDict;
+				m_oDict["A"] = (PDFObject)m_oAction.PDFXRefPtr ?? m_oAction.m_oDict;
 			m_bUnFlattening = false;
 			m_iReferenceCount = -1;
 		}
@@ -107,21 +107,21 @@ namespace DradeZa.Actions   	//Mirilix Plugin Action
       #region PROPERTIES
       public string ActionID {
 		    get { return ((PDFString)m_oDict["AID"]).Value;}
-		    private set { m_oDict["AID"] = new PDFString(value, PDFStringEncodeEnum.Literal); }
+		    private set { m_oDict["AID"] = new PDFString(value, PDFStringEncodeEnum.NONE); }
 		}
 
 		public string InstanceID {
 			get { return ((PDFString)m_oDict["IID"]).Value; }
-			private set { m_oDict["IID"] = new PDFString(value, PDFStringEncodeEnum.Literal); }
+			private set { m_oDict["IID"] = new PDFString(value, PDFStringEncodeEnum.NONE); }
 		}
 
-		public void AddFlattenedLink(PDF.Annotations.AnnotationHyperlink pAnnLink) 
+		public void AddFlattenedLink(DradeZa.Annotations.AnnotationHyperlink pAnnLink) 
 		{
 			// Marks the list as changed before the Links array is altered, so the change gets
 			// saved.
 			m_oActions.Edit();
 
-			PDF.PDFTypes.PDFArray pArr = m_oDict["Links"] as PDF.PDFTypes.PDFArray;
+			DradeZa.PDFTypes.PDFArray pArr = m_oDict["Links"] as DradeZa.PDFTypes.PDFArray;
 			if (pArr == null)
 			{
 				pArr = new PDFTypes.PDFArray();
@@ -137,17 +137,17 @@ namespace DradeZa.Actions   	//Mirilix Plugin Action
 			{
 				m_bUnFlattening = true;
 				bool bModified = false;
-				PDF.PDFTypes.PDFArray pArr = m_oDict["Links"] as PDF.PDFTypes.PDFArray;
+				DradeZa.PDFTypes.PDFArray pArr = m_oDict["Links"] as DradeZa.PDFTypes.PDFArray;
 				if (pArr != null)
 				{
 					// Walks backwards so that RemoveAt(i) doesn't shift entries that haven't been
 					// visited yet.
 					for (int i = pArr.Length - 1; i>=0; i--)
 					{
-						PDF.PDFTypes.PDFXRefPtr pXRefPtr = pArr[i] as PDF.PDFTypes.PDFXRefPtr;
+						DradeZa.PDFTypes.PDFXRefPtr pXRefPtr = pArr[i] as DradeZa.PDFTypes.PDFXRefPtr;
 						if (pXRefPtr != null)
 						{
-							PDF.Annotations.AnnotationHyperlink pAnn = pPage.Annotations.Find(pXRefPtr) as PDF.Annotations.AnnotationHyperlink;
+							DradeZa.Annotations.AnnotationHyperlink pAnn = pPage.Annotations.Find(pXRefPtr) as DradeZa.Annotations.AnnotationHyperlink;
 							if (pAnn != null)
 							{
 								OptionalContent.IOCGroup pGroup = null;
@@ -192,12 +192,12 @@ namespace DradeZa.Actions   	//Mirilix Plugin Action
 		/// <summary>
 		/// Returns true only when this item owned the link, so the caller can stop searching.
 		/// </summary>
-		internal bool ProcessDelete(PDF.Annotations.AnnotationHyperlink pAnnLink)
+		internal bool ProcessDelete(DradeZa.Annotations.AnnotationHyperlink pAnnLink)
 		{
 			if (m_bUnFlattening)
 				return false;
 
-			PDF.PDFTypes.PDFArray pArr = m_oDict["Links"] as PDF.PDFTypes.PDFArray;
+			DradeZa.PDFTypes.PDFArray pArr = m_oDict["Links"] as DradeZa.PDFTypes.PDFArray;
 			if (pArr != null)
 			{
 				int nIndex = pArr.IndexOf(pAnnLink.PDFXRefPtr);
@@ -220,9 +220,9 @@ namespace DradeZa.Actions   	//Mirilix Plugin Action
 			{
 				if (m_oAction == null)
 				{
-					PDF.PDFTypes.PDFObject pObj = m_oDict["A"];
+					DradeZa.PDFTypes.PDFObject pObj = m_oDict["A"];
 					if (pObj != null)
-						m_oAction = PDF.Actions.AAction.FromObject(m_oDoc, pObj);
+						m_oAction = DradeZa.Actions.AAction.FromObject(m_oDoc, pObj);
 				}
 
 				return m_oAction;
@@ -264,12 +264,12 @@ namespace DradeZa.Actions   	//Mirilix Plugin Action
 			if (m_iReferenceCount < 0)
 			{
 				m_iReferenceCount = 0;
-				foreach (PDF.Page pPage in m_oDoc.DocCatalog.Pages)
+				foreach (DradeZa.Page pPage in m_oDoc.DocCatalog.Pages)
 				{
 					// Annotations must be loaded before they can be enumerated, or a page would
 					// add nothing to the count.
 					pPage.Annotations.Load(false, true);
-					foreach (PDF.Annotations.Annotation pAnn in pPage.Annotations)
+					foreach (DradeZa.Annotations.Annotation pAnn in pPage.Annotations)
 					{
 						DradeZa.Annotations.AnnotationMarkup pAnnMarkup = pAnn as DradeZa.Annotations.AnnotationMarkup;
 						if (pAnnMarkup != null && pAnnMarkup.Action == this)

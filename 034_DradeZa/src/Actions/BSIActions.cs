@@ -51,7 +51,7 @@ namespace DradeZa.Actions   	//Mirilix Plugin Action
 			m_oItems = new List<BSIActionItem>();
 			for (int i = 0; i < m_oArray.Length; i++)
 			{
-				PDFDictionary pDict = m_oArray[i] as PDF.PDFTypes.PDFDictionary;
+				PDFDictionary pDict = m_oArray[i] as DradeZa.PDFTypes.PDFDictionary;
 				if(pDict != null)
 				{
 					BSIActionItem pItem = new BSIActionItem(m_oDoc, this, pDict);
@@ -146,13 +146,13 @@ namespace DradeZa.Actions   	//Mirilix Plugin Action
 			m_oDoc.Edit(PDFXRefPtr);
 		}
 
-		internal void ProcessUnFlatten(PDF.Page pPage, bool pUnflattenOCGroupNone, List<DradeZa.OptionalContent.IOCGroup> pIOCGroups)
+		internal void ProcessUnFlatten(DradeZa.Page pPage, bool pUnflattenOCGroupNone, List<DradeZa.OptionalContent.IOCGroup> pIOCGroups)
 		{
 			foreach (BSIActionItem pItem in m_oItems)
 				pItem.ProcessUnFlatten(pPage, pUnflattenOCGroupNone, pIOCGroups);
 		}
 
-		internal void ProcessDelete(PDF.Annotations.AnnotationHyperlink pAnnLink)
+		internal void ProcessDelete(DradeZa.Annotations.AnnotationHyperlink pAnnLink)
 		{
 			foreach (BSIActionItem pItem in m_oItems)
 			{

@@ -1095,7 +1095,7 @@ namespace DradeZa.Annotations
                 // handles are never chosen.
                 if (cp.BallType == ControlPoint.TypeEnum.Normal)
                 {
-                    float pDistance = PDF.Util.GraphicUtil.LineLength(pPoint, cp.PointF);
+                    float pDistance = DradeZa.Util.GraphicUtil.LineLength(pPoint, cp.PointF);
                     if (pDistance < above)
                     {
                         ret = cp;

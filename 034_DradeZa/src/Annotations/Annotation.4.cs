@@ -14,7 +14,6 @@ using DradeZa.PDFGraphics.ColorSpace;
 using DradeZa.PDFGraphics.ColorSpace.Patterns.Hatch;
 using DradeZa.Util;
 using DradeZa.Fonts.RichText;
-using static Mirilix.Core.Utilities.GraphicsUtil;
 using Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace DradeZa.Annotations
@@ -288,7 +287,7 @@ namespace DradeZa.Annotations
     /// <param name="pBBox">Bounding box of the form object</param>
     internal void SetGroupFormObjects(FormObject pMain, FormObject pWrapper, Stream pMainPCB, BlendModeEnum pBlendMode, float pAlphaFill, float pAlphaStroke,
                                      BBColor pBackgroundColor, BBColor pOutlineColor, float[] pBorderPattern, PDFContentBuilder pOutlinePCB,
-                                     float pBorderWidth, PDFArray pMatrix, bool pNewMain, bool pNewWrapper, BBRectangleF pBBox, BBRectangleF pBBoxMain, string pKey)
+                                     float pBorderWidth, PDFArray pMatrix, bool pNewMain, bool pNewWrapper, BBRectangleF pBBox, BBRectangleF pBBoxMain, string pKey = "N")
     {
       // MainPCB holds null when the stream passed in is not a PDFContentBuilder.
       GroupFormObject gfo = new GroupFormObject()

@@ -13,7 +13,6 @@ using DradeZa.Forms;
 using DradeZa.PDFTypes;
 using DradeZa.PDFTypes.Extended;
 using DradeZa.Fonts;
-using DradeZa.Tools;
 using DradeZa.Fonts.RichText;
 
 namespace DradeZa.Annotations
@@ -83,7 +82,7 @@ namespace DradeZa.Annotations
 
             if (bSetNm)
             {
-               m_oDict[KEY_NM] = new PDFString(m_sNameID, PDFStringEncodeEnum.Literal);
+               m_oDict[KEY_NM] = new PDFString(m_sNameID, PDFStringEncodeEnum.NONE);
             }
 
             //F
@@ -232,7 +231,7 @@ namespace DradeZa.Annotations
             UnloadVector();
             // The vector is unloaded first so ParseData rebuilds both the XObjects and the shape
             // path from the updated dictionary instead of reusing stale ones.
-            ParseData(rebuildXObjects: true, rebuildShapePath: true);
+            ParseData(true, true);
          }
          catch (Exception ex)
          {
@@ -284,7 +283,7 @@ namespace DradeZa.Annotations
       /// <summary>
       /// Gets a no ap renderer if one is defined, else null.
       /// </summary>
-      public virtual INoApStreamRenderer GetNoApStreamRenderer(IPDFGraphicsFactory pFactory, PDFGraphics.IImageCache pImageCache, PDFGraphics.ILargeImageTracker pImageTracker)
+      public virtual INoApStreamRenderer GetNoApStreamRenderer(IPDFGraphicsFactory pFactory, PDFGraphics.IImageCache pImageCache, ILargeImageTracker pImageTracker)
       {
          return null;
       }

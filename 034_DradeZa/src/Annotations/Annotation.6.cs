@@ -17,7 +17,6 @@ namespace DradeZa.Annotations
   using DradeZa.Util.Clipping;
   using Mirilix.Types.Core.Enums;
   using global::DradeZa.Dependencies;
-  using global::DradeZa.Graphics;
 
   /// <summary>
   /// Represents a PDF Annotations.

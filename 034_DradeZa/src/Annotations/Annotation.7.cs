@@ -126,7 +126,7 @@ namespace DradeZa.Annotations
 
             if (cloudPoints != null && cloudPoints.Length > 0)
             {
-                pPCB.SetLineJoin(PDFGraphicsTypes.PDFLineJoin.Round);
+                pPCB.SetLineJoin((int)PDFGraphicsTypes.PDFLineJoin.Round);
 
                 pPCB.MoveTo(cloudPoints[0]);
 
@@ -162,7 +162,7 @@ namespace DradeZa.Annotations
 
             if (cloudPoints != null && cloudPoints.Length > 0)
             {
-                pPCB.SetLineJoin(PDFGraphicsTypes.PDFLineJoin.Round);
+                pPCB.SetLineJoin((int)PDFGraphicsTypes.PDFLineJoin.Round);
 
                 pPCB.MoveTo(cloudPoints[0]);
 

@@ -537,7 +537,7 @@ namespace DradeZa.Annotations
                             if (pPopup.Properties[psKey].Checked)
                             {
                                 string psName, psValue;
-                                pPopup.LookupHandler((Annotation)oMarkup, psKey, out psName, out psValue);
+                                pPopup.LookupHandler(oMarkup, psKey, out psName, out psValue);
 
                                 // A property whose lookup returns no name is skipped. A null value
                                 // still produces a "Name: " line.
@@ -612,7 +612,7 @@ namespace DradeZa.Annotations
                         // Determine location for icon.
                         float lfIconWidth = 16f;
                         float lfIconHeight = 16f;
-                        BBRectangleF oMarkupRectangle = aptBoundingPath.FindBoundingBoxPoints();
+                        BBRectangleF oMarkupRectangle = GraphicUtil.FindBoundingBoxPoints(aptBoundingPath);
                         BBPointF oIconMinimumPoint;
                         // The icon goes at the corner that appears top-right after page rotation.
                         // The modulo folds rotations such as 450 into 90, but a negative rotation
@@ -709,12 +709,12 @@ namespace DradeZa.Annotations
                     {
                         // For a group, the overlay is placed against the bounding box of the whole
                         // group, not against the member being flattened.
-                        oGroupBBox = oGroupParent.GetGroupBoundingPath(0, 1, 1, 0).FindBoundingBoxPoints();
+                        oGroupBBox = GraphicUtil.FindBoundingBoxPoints(oGroupParent.GetGroupBoundingPath(0, 1, 1, 0));
                     }
                 }
                 else if (oMarkup != null)
                 {
-                    oGroupBBox = oMarkup.GetBoundingPath(0, 1, 1, 0).FindBoundingBoxPoints();
+                    oGroupBBox = GraphicUtil.FindBoundingBoxPoints(oMarkup.GetBoundingPath(0, 1, 1, 0));
                 }
 
 
@@ -727,7 +727,7 @@ namespace DradeZa.Annotations
                     {
                         case 90:
                         case 270:
-                            BBPointF oCenter = oGroupBBox.FindCenter();
+                            BBPointF oCenter = GraphicUtil.FindCenter(oGroupBBox);
                             // On a 90 or 270 degree page the box is swapped around its center so
                             // that width and height match the rotated view. Example: a 40 x 10 box
                             // centered at (50, 50) becomes 10 x 40, with its origin at (45, 30).
@@ -744,39 +744,39 @@ namespace DradeZa.Annotations
                     // that is not listed leaves the overlay at the box origin.
                     switch (pFlattenMarkupOptions.OverlayOrigin)
                     {
-                        case AnchorPosition.BOTTOM_LEFT:
+                        case AnchorPosition.LowerLeft:
                             lfOverlayXPos = lfOverlayXPos + pFlattenMarkupOptions.OverlayX;
                             lfOverlayYPos = lfOverlayYPos + oGroupBBox.Height - oFormBBox.Height - pFlattenMarkupOptions.OverlayY;
                             break;
-                        case AnchorPosition.BOTTOM_RIGHT:
+                        case AnchorPosition.LowerRight:
                             lfOverlayXPos = lfOverlayXPos + oGroupBBox.Width - oFormBBox.Width - pFlattenMarkupOptions.OverlayX;
                             lfOverlayYPos = lfOverlayYPos + oGroupBBox.Height - oFormBBox.Height - pFlattenMarkupOptions.OverlayY;
                             break;
-                        case AnchorPosition.TOP_LEFT:
+                        case AnchorPosition.UpperLeft:
                             lfOverlayXPos = lfOverlayXPos + pFlattenMarkupOptions.OverlayX;
                             lfOverlayYPos = lfOverlayYPos + pFlattenMarkupOptions.OverlayY;
                             break;
-                        case AnchorPosition.TOP_RIGHT:
+                        case AnchorPosition.UpperRight:
                             lfOverlayXPos = lfOverlayXPos + oGroupBBox.Width - oFormBBox.Width - pFlattenMarkupOptions.OverlayX;
                             lfOverlayYPos = lfOverlayYPos + pFlattenMarkupOptions.OverlayY;
                             break;
-                        case AnchorPosition.CENTER_BOTTOM:
+                        case AnchorPosition.LowerCenter:
                             lfOverlayXPos = lfOverlayXPos + (oGroupBBox.Width - oFormBBox.Width) / 2 + pFlattenMarkupOptions.OverlayX;
                             lfOverlayYPos = lfOverlayYPos + oGroupBBox.Height - oFormBBox.Height - pFlattenMarkupOptions.OverlayY;
                             break;
-                        case AnchorPosition.CENTER_LEFT:
+                        case AnchorPosition.LeftCenter:
                             lfOverlayXPos = lfOverlayXPos + pFlattenMarkupOptions.OverlayX;
                             lfOverlayYPos = lfOverlayYPos + (oGroupBBox.Height - oFormBBox.Height) / 2 - pFlattenMarkupOptions.OverlayY;
                             break;
-                        case AnchorPosition.CENTER_RIGHT:
+                        case AnchorPosition.RightCenter:
                             lfOverlayXPos = lfOverlayXPos + oGroupBBox.Width - oFormBBox.Width - pFlattenMarkupOptions.OverlayX;
                             lfOverlayYPos = lfOverlayYPos + (oGroupBBox.Height - oFormBBox.Height) / 2 - pFlattenMarkupOptions.OverlayY;
                             break;
-                        case AnchorPosition.CENTER_TOP:
+                        case AnchorPosition.UpperCenter:
                             lfOverlayXPos = lfOverlayXPos + (oGroupBBox.Width - oFormBBox.Width) / 2 + pFlattenMarkupOptions.OverlayX;
                             lfOverlayYPos = lfOverlayYPos + pFlattenMarkupOptions.OverlayY;
                             break;
-                        case AnchorPosition.CENTER:
+                        case AnchorPosition.Center:
                             lfOverlayXPos = lfOverlayXPos + (oGroupBBox.Width - oFormBBox.Width) / 2 + pFlattenMarkupOptions.OverlayX;
                             lfOverlayYPos = lfOverlayYPos + (oGroupBBox.Height - oFormBBox.Height) / 2 - pFlattenMarkupOptions.OverlayY;
                             break;
@@ -788,7 +788,7 @@ namespace DradeZa.Annotations
                     {
                         // The rotation is applied about the group's center before the translation,
                         // so the overlay text turns with the page content around the markup.
-                        oCurrentTM.RotateAt(m_oPage.Rotate, oGroupBBox.FindCenter());
+                        oCurrentTM.RotateAt(m_oPage.Rotate, GraphicUtil.FindCenter(oGroupBBox));
                     }
                     oCurrentTM.Translate(lfOverlayXPos, lfOverlayYPos);
                     pResults.Pcb.TransformMatrix(oCurrentTM);
@@ -904,6 +904,9 @@ namespace DradeZa.Annotations
                 return false;
             }
         }
+
+        /// <summary>Whether the label names columns; markups override it.</summary>
+        public virtual bool LabelReferencesColumns => false;
 
         /// <summary>
         /// Performs measurement reformatting if possible and needed
@@ -1079,9 +1082,9 @@ namespace DradeZa.Annotations
         {
             public float AlphaFill = 1;
             public float AlphaStroke = 1;
-            public GraphicsUtil.BlendModeEnum BlendMode;
-            public BBColor BackgroundColor = Core.Graphics.BBColor.Transparent;
-            public BBColor BorderColor = Core.Graphics.BBColor.Transparent;
+            public Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum BlendMode;
+            public BBColor BackgroundColor = Mirilix.Core.Graphics.BBColor.Transparent;
+            public BBColor BorderColor = Mirilix.Core.Graphics.BBColor.Transparent;
             public float BorderWidth;
             public float[] BorderPattern;
             public PDFContentBuilder BorderPCB;

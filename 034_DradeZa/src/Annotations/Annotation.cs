@@ -106,7 +106,7 @@ namespace DradeZa.Annotations
 					bool result = false;
 					if (!string.IsNullOrEmpty(this.m_sContents))
 					{
-						result = WebUtil.IsUrl(this.m_sContents.TrimEnd(NEWLINE_CHAR, SPACE_CHAR));
+						result = Mirilix.Core.Utilities.WebUtil.IsUrl(this.m_sContents.TrimEnd(NEWLINE_CHAR, SPACE_CHAR));
 					}
 
 					// Null or empty contents are cached as "not a hyperlink" as well, so a later

@@ -169,7 +169,7 @@ namespace DradeZa.Annotations
 			bool bRet = false;
 			if (m_oDoc!=null && m_oDoc.DocumentInfo!=null)
 			{
-				string sCreatorInfo = m_oDoc.DocumentInfo.GetInfo(PDF.DocumentInfo.DocumentInfoStandardEnu.Creator);
+				string sCreatorInfo = m_oDoc.DocumentInfo.GetInfo(DradeZa.DocumentInfo.DocumentInfoStandardEnu.Creator);
 				// Only the first 12 characters are compared, ordinally and case-sensitively, so
 				// any creator string that starts with "MicroStation" matches.
 				if (String.CompareOrdinal(sCreatorInfo, 0, "MicroStation", 0, 12) == 0)
@@ -440,7 +440,7 @@ namespace DradeZa.Annotations
 		/// AP Stream
 		/// </summary>
 		/// <returns></returns>
-		public override Annotation.INoApStreamRenderer GetNoApStreamRenderer(IPDFGraphicsFactory pFactory, IImageCache pImageCache, ILargeImageTracker pImageTracker)
+		public override Annotation.INoApStreamRenderer GetNoApStreamRenderer(IPDFGraphicsFactory pFactory, IImageCache pImageCache, DradeZa.ILargeImageTracker pImageTracker)
 		{
 			return new NoApStreamRenderer3D(this);
 		}
@@ -1108,7 +1108,7 @@ namespace DradeZa.Annotations
                 oAPContent.Pop();
             }
 			// Add the xObject to the AP stream and set the associated resource
-			SetGroupFormObjects(oFormObjectAP, null, oAPContent, GraphicsUtil.BlendModeEnum.Normal, 1f, 1f,
+			SetGroupFormObjects(oFormObjectAP, null, oAPContent, Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal, 1f, 1f,
 				PDFArray.FromMatrix(BBMatrix.Identity), 
 				bIsEmptyRect, false, rRect, "N");
 

@@ -616,7 +616,7 @@ namespace DradeZa.Annotations
 		/// </summary>
 		protected override void RebuildData()
 		{
-			var bBlend = (m_eBlendMode != GraphicsUtil.BlendModeEnum.Normal);
+			var bBlend = (m_eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal);
 			Annotation.GroupFormObject gfo = GetGroupFormObjects(bBlend);
 
 			if (HasHatchPattern)
@@ -735,7 +735,7 @@ namespace DradeZa.Annotations
 			private float m_fBorderWidth;
 			private float m_fBorderEffectIntensity;
 			private bool m_bBorderEffectInverted;
-			private GraphicsUtil.BlendModeEnum m_eBlendMode;
+			private Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum m_eBlendMode;
 			private float m_fOpacity;
 			private float m_fOpacityFill;
 			private float m_fAngle1;
@@ -792,7 +792,7 @@ namespace DradeZa.Annotations
 					BBRectangleF oRect = this.m_rRectangle;
 					oRect.Inflate(-this.m_fBorderWidth / 2, -this.m_fBorderWidth / 2);
 
-					if (this.m_eBlendMode != GraphicsUtil.BlendModeEnum.Normal)
+					if (this.m_eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal)
 					{
 						g.EnableBlendMode();
 						// Opacity 0..1 is scaled to a byte, e.g. 0.5 gives 127.

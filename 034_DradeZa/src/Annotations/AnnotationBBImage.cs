@@ -164,7 +164,7 @@ namespace DradeZa.Annotations
             //bitmaps are different.
             if ((pGetDataFlgs & GetDataFlgs.ForCompare) == GetDataFlgs.ForCompare && m_oPDFBitmap != null)
             {
-                pDict["TempChecksum"] = new PDFString(m_oPDFBitmap.ComputeChecksum(), PDFStringEncodeEnum.Text);
+                pDict["TempChecksum"] = new PDFString(m_oPDFBitmap.ComputeChecksum(), PDFStringEncodeEnum.NONE);
             }
 
             return base.GetData(pDict, pGetDataFlgs);
@@ -397,7 +397,7 @@ namespace DradeZa.Annotations
         /// there is no bitmap.
         /// </summary>
         /// <returns></returns>
-        public IRenderableBitmap GetRenderableBitmap(PDFGraphics.IImageCache imageCache, PDFGraphics.ILargeImageTracker imageTracker, IPDFGraphicsFactory graphicsFactory)
+        public IRenderableBitmap GetRenderableBitmap(PDFGraphics.IImageCache imageCache, ILargeImageTracker imageTracker, IPDFGraphicsFactory graphicsFactory)
         {
             IRenderableBitmap oResult = null;
 
@@ -957,7 +957,7 @@ namespace DradeZa.Annotations
         /// <param name="pFactory">Factory to utilize</param>
         /// <param name="pImageCache">Image cache to share and utilize</param>
         /// <param name="pImageTracker">Image tracker to share and utilize</param>
-        public override INoApStreamRenderer GetNoApStreamRenderer(IPDFGraphicsFactory pFactory, PDFGraphics.IImageCache pImageCache, PDFGraphics.ILargeImageTracker pImageTracker)
+        public override INoApStreamRenderer GetNoApStreamRenderer(IPDFGraphicsFactory pFactory, PDFGraphics.IImageCache pImageCache, ILargeImageTracker pImageTracker)
         {
             return new NoApStreamRendererImage(this, pImageCache, pImageTracker, pFactory);
         }
@@ -1017,7 +1017,7 @@ namespace DradeZa.Annotations
             private float m_fBorderEffectIntensity;
             private bool m_bBorderEffectInverted;
             private float[] m_fBorderPattern;
-            private GraphicsUtil.BlendModeEnum m_eBlendMode;
+            private Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum m_eBlendMode;
             private BorderStyleEnu m_eBorderStyle;
             private float m_fOpacity;
             private float m_fOpacityFill;
@@ -1030,7 +1030,7 @@ namespace DradeZa.Annotations
             public NoApStreamRendererImage(
                 AnnotationBBImage ann,
                 PDFGraphics.IImageCache imageCache,
-                PDFGraphics.ILargeImageTracker imageTracker,
+                ILargeImageTracker imageTracker,
                 IPDFGraphicsFactory pFactory)
             {
                 this.bitmap = ann.GetRenderableBitmap(imageCache, imageTracker, pFactory);
@@ -1102,7 +1102,7 @@ namespace DradeZa.Annotations
 
                     // Set blend mode
 
-                    if (this.m_eBlendMode != GraphicsUtil.BlendModeEnum.Normal)
+                    if (this.m_eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal)
                     {
                         g.EnableBlendMode();
                         g.SetTransparencyState(this.m_eBlendMode, (byte)(this.m_fOpacity * 255f), (byte)(this.m_fOpacityFill * 255f));

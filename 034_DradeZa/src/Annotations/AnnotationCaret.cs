@@ -9,7 +9,6 @@ using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using DradeZa.PDFTypes;
 using DradeZa.PDFTypes.Extended;
-using DradeZa.XFA;
 using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace DradeZa.Annotations
@@ -125,13 +124,13 @@ namespace DradeZa.Annotations
         public override void SetSubject()
         {
             // The subject is stored as an encoded PDF text string, not as a name.
-            m_oDict[KEY_SUBJ] = new PDF.PDFTypes.Extended.PDFTextString(Resources.MsgSubjectInsertedText).Encode();
+            m_oDict[KEY_SUBJ] = new DradeZa.PDFTypes.Extended.PDFTextString(Resources.MsgSubjectInsertedText).Encode();
         }
 
         public void SetReplacement()
         {
             m_sSubject = Resources.MsgSubjectReplacementText;
-            m_oDict[KEY_SUBJ] = new PDF.PDFTypes.Extended.PDFTextString(m_sSubject).Encode();
+            m_oDict[KEY_SUBJ] = new DradeZa.PDFTypes.Extended.PDFTextString(m_sSubject).Encode();
             // The IT entry set to Replace marks this caret as a replacement rather than a plain
             // insertion.
             m_oDict[KEY_IT] = new PDFName(KEY_IT_REPLACE, false);
@@ -284,7 +283,7 @@ namespace DradeZa.Annotations
             PDFExtendedGraphicsState gsP = GetExtendedGraphicsState(fmAP);
             gsP.AlphaFill = m_fOpacity;
             gsP.AlphaStroke = m_fOpacity;
-            gsP.BlendMode = GraphicsUtil.BlendModeEnum.Normal;
+            gsP.BlendMode = Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal;
 
             contentw.SetGraphicsState(EXTENDED_GRAPHICS_STATE_NAME);
 

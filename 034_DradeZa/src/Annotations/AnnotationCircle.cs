@@ -300,7 +300,7 @@ namespace DradeZa.Annotations
                     pcb.Fill();
                 }
                 var polyPoints = GraphicUtil.ConvertEllipseToBezierPolyPoints( r );
-                options.LineStyleData.Render( options.PageRotation, main, pcb, polyPoints, closed: true,
+                options.LineStyleData.Render( options.PageRotation, main, pcb, polyPoints, pClosed: true,
                     options.Color, options.BorderWidth, options.Opacity, options.OpacityFill );
             }
             else
@@ -341,7 +341,7 @@ namespace DradeZa.Annotations
 
         protected override void RebuildData()
         {
-            bool hasBlend = m_eBlendMode != GraphicsUtil.BlendModeEnum.Normal;
+            bool hasBlend = m_eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal;
             GroupFormObject form = GetGroupFormObjects( hasBlend );
 
             FormObject main = form.Main;
@@ -440,7 +440,7 @@ namespace DradeZa.Annotations
             base.ParseData( pBuildStreams, pApplyUserUnitScale );
         }
 
-        public override INoApStreamRenderer GetNoApStreamRenderer( IPDFGraphicsFactory pFactory, IImageCache pImageCache, ILargeImageTracker pImageTracker )
+        public override INoApStreamRenderer GetNoApStreamRenderer( IPDFGraphicsFactory pFactory, IImageCache pImageCache, DradeZa.ILargeImageTracker pImageTracker )
         {
             return new NoApStreamRendererCircle( this );
         }
@@ -459,7 +459,7 @@ namespace DradeZa.Annotations
             private float m_fBorderWidth;
             private float m_fBorderEffectIntensity;
             private bool m_bBorderEffectInverted;
-            private GraphicsUtil.BlendModeEnum m_eBlendMode;
+            private Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum m_eBlendMode;
             private float m_fOpacity;
             private float m_fOpacityFill;
             private Annotation.BorderStyleEnu m_eBorderStyle;
@@ -505,7 +505,7 @@ namespace DradeZa.Annotations
                 var r = m_rRectangle;
                 r.Inflate( -m_fBorderWidth / 2, -m_fBorderWidth / 2 );
 
-                if ( m_eBlendMode != GraphicsUtil.BlendModeEnum.Normal )
+                if ( m_eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal )
                 {
                     g.EnableBlendMode();
                     // Opacity in 0..1 is scaled to a byte. Example: 0.5 gives 127.

@@ -37,6 +37,7 @@ namespace DradeZa.Annotations
     {
         public const float TEXT_BOX_WIDTH = 126f;
         public const float TEXT_BOX_HEIGHT = 72f;
+        private const string KEY_FILL_OPACITY = AnnotationShapeBase.KEY_FILL_OPACITY; // "FillOpacity", as 033 wrote it
 
         public const float CALLOUT_WIDTH = TEXT_BOX_WIDTH;
         public const float CALLOUT_HEIGHT = TEXT_BOX_WIDTH;
@@ -99,7 +100,7 @@ namespace DradeZa.Annotations
         private FreeTextShapeEnu m_eShape;
 
         private FlagDirectionEnu m_eFlagDirection;
-        private NORLANIAFlagItem m_oFlag;
+        private BSIFlagItem m_oFlag;
         private bool m_bAutosizeTextToFit = false;
 
         private LineEndEnum m_eLineEnd;
@@ -115,7 +116,7 @@ namespace DradeZa.Annotations
         private IHitTester m_oHitTester;
         private float m_fCachedHitTesterScale;
 
-        private NORLANIASequenceItem m_oSequence;
+        private BSISequenceItem m_oSequence;
         private int m_iSequenceIndex;
         public override AnnotationTypeEnu TYPE
         {
@@ -191,7 +192,7 @@ namespace DradeZa.Annotations
             : base(pParent)
         {
             m_eFreeTextType = pTypeEnu;
-            m_eShape = FreeTextShapeEnu.None;
+            m_eShape = FreeTextShapeEnu.Rectangle;
 
             m_bHasCallout = false;
             CalloutLegs = null;
@@ -606,7 +607,7 @@ namespace DradeZa.Annotations
                 GetDataItem(pDict, KEY_CL);
                 GetDataItem(pDict, KEY_CL_EX);
                 GetDataItem(pDict, KEY_CL_AUX);
-                pDict[KEY_TEMP_BBOX] = m_rAPBBox.ToArray();
+                pDict[KEY_TEMP_BBOX] = PDFRectangle.RectangleFToArray(m_rAPBBox);
 
                 if (pGetDataFlgs.HasFlag(GetDataFlgs.ForExport) && this.UserUnit != 1.0f)
                 {
@@ -827,7 +828,7 @@ namespace DradeZa.Annotations
                 default:
                     // Shaped boxes seed the cached bounding box from the appearance box before the
                     // base stem is defined.
-                    if (m_eShape != FreeTextShapeEnu.None && m_oCachedBoundingBox.IsEmpty)
+                    if (m_eShape != FreeTextShapeEnu.Rectangle && m_oCachedBoundingBox.IsEmpty)
                         m_oCachedBoundingBox = m_rAPBBox;
                     base.DefineControlPointRotation(pCPD, false);
                     break;
@@ -1822,9 +1823,9 @@ namespace DradeZa.Annotations
             }
         }
 
-        public override NORLANIASequenceItem Sequence { get { return m_oSequence; } }
+        public override BSISequenceItem Sequence { get { return m_oSequence; } }
 
-        public NORLANIASequenceItem SequenceNoInherit { get { return m_oSequence; } }
+        public BSISequenceItem SequenceNoInherit { get { return m_oSequence; } }
 
         public override int SequenceIndex { get { return m_iSequenceIndex; } }
 
@@ -1884,7 +1885,7 @@ namespace DradeZa.Annotations
             return base.InSpace(pSpace);
         }
 
-        public void SetSequence(NORLANIASequenceItem pSequence, int pIndex)
+        public void SetSequence(BSISequenceItem pSequence, int pIndex)
         {
             m_oSequence = pSequence;
             if (m_oSequence != null)
@@ -2287,12 +2288,12 @@ namespace DradeZa.Annotations
                         m_eShape = FreeTextShapeEnu.Hexagon;
                         break;
                     default:
-                        m_eShape = FreeTextShapeEnu.None;
+                        m_eShape = FreeTextShapeEnu.Rectangle;
                         break;
                 }
             }
             else
-                m_eShape = FreeTextShapeEnu.None;
+                m_eShape = FreeTextShapeEnu.Rectangle;
 
             //Sometimes saving the RectBox is not enough to consistently 'reproduce' the TextBox
             //Not sure how the real text box is calculated for rotated notes, possible problem with
@@ -2316,7 +2317,7 @@ namespace DradeZa.Annotations
                 // think).. Could use some verification.
                 if (m_oDoc.IsTemp || !BBMath.IsZero(m_fRotation))
                 {
-                    rect = tempbbox.ArrayToRectangleF(m_oDoc);
+                    rect = PDFRectangle.ArrayToRectangleF(m_oDoc, tempbbox);
                 }
 
                 //Even if rect wasn't loaded from tempbox, remove it, as it isn't valid anymore
@@ -2599,7 +2600,7 @@ namespace DradeZa.Annotations
             // ITEx.
             m_oDict[KEY_SUBTYPE] = new PDFName(FREETEXT_TYPE_NONE, false);
             m_oColor = BBColor.Yellow;
-            m_oDict[KEY_COLOR] = ColorToPDFArray(m_oColor);
+            m_oDict[KEY_C] = ColorToPDFArray(m_oColor);
             if (this.IsCalloutType)
             {
                 m_eLineEnd = LineEndEnum.OpenArrow;
@@ -2737,7 +2738,7 @@ namespace DradeZa.Annotations
 
         private void RebuildRD()
         {
-            if (this.IsCalloutType || m_eFreeTextType == FreeTextTypeEnu.FreeTextFlag || this.IsCloudy || m_eShape != FreeTextShapeEnu.None)
+            if (this.IsCalloutType || m_eFreeTextType == FreeTextTypeEnu.FreeTextFlag || this.IsCloudy || m_eShape != FreeTextShapeEnu.Rectangle)
             {
                 float blx = m_rTextBoxRect.X - m_rAPBBox.X;
                 float bly = m_rTextBoxRect.Y - m_rAPBBox.Y;
@@ -2756,7 +2757,7 @@ namespace DradeZa.Annotations
                 m_rRectBox = m_rTextBoxRect;
                 m_oDict.Remove(KEY_RD);
             }
-            m_oDict[KEY_RECT] = PDFRectangle.ScaleRectangle(m_rRectBox, 1.0f / this.UserUnit).ToArray();
+            m_oDict[KEY_RECT] = PDFRectangle.RectangleFToArray(PDFRectangle.ScaleRectangle(m_rRectBox, 1.0f / this.UserUnit));
         }
 
         protected override void RebuildData()
@@ -2844,7 +2845,7 @@ namespace DradeZa.Annotations
             }
 
             //Write Shape
-            if (m_eShape != FreeTextShapeEnu.None)
+            if (m_eShape != FreeTextShapeEnu.Rectangle)
             {
                 switch (m_eShape)
                 {
@@ -2975,7 +2976,7 @@ namespace DradeZa.Annotations
 
 
             //Always use the AA Matrix to offset the tb box because the offset has some non deterministic definition.
-            if (this.IsCalloutType || m_eFreeTextType == FreeTextTypeEnu.FreeTextFlag || this.IsCloudy || m_eShape != FreeTextShapeEnu.None)
+            if (this.IsCalloutType || m_eFreeTextType == FreeTextTypeEnu.FreeTextFlag || this.IsCloudy || m_eShape != FreeTextShapeEnu.Rectangle)
             {
                 // The insets are measured against the freshly computed BBox. Reading them back in
                 // ParseData restores m_rTextBoxRect: left = text X minus bbox X, right = bbox
@@ -2999,7 +3000,7 @@ namespace DradeZa.Annotations
 
             RebuildDefaultAppearance();
             m_oDict[KEY_DEFAULT_APPEARANCE] = new PDFString(
-                    m_sDefaultAppearance, PDFStringEncodeEnum.HEXADECIMAL);
+                    m_sDefaultAppearance, PDFStringEncodeEnum.NONE);
             if (m_bHasCallout)
             {
                 foreach (var joint in this.CalloutLegs.Joints)
@@ -3454,7 +3455,7 @@ namespace DradeZa.Annotations
 
                 switch (options.Shape)
                 {
-                    case FreeTextShapeEnu.None:
+                    case FreeTextShapeEnu.Rectangle:
                         cloudHandler = delegate (PDFContentBuilder pPCB, BBRectangleF pTextRect)
                         {
                             Annotation.BuildCloud(pcb, textRect, options.BorderWidth, options.BorderEffectIntensity,
@@ -3578,7 +3579,7 @@ namespace DradeZa.Annotations
             if (options.FreeTextType == FreeTextTypeEnu.FreeTextCloud9 ||
                 options.FreeTextType == FreeTextTypeEnu.FreeTextCallout ||
                 options.FreeTextType == FreeTextTypeEnu.FreeTextFlag ||
-                options.IsCloudy || options.Shape != FreeTextShapeEnu.None)
+                options.IsCloudy || options.Shape != FreeTextShapeEnu.Rectangle)
             {
                 //Callouts and Callout-like freetext have an extra point of reference (the leader line) to
                 //calculate the bounding box, they are not saved in in real prototype space, they must be

@@ -60,7 +60,7 @@ namespace DradeZa.Annotations
         {
             m_oDict[KEY_SUBTYPE] = new PDFName(ANNOT_HIGHLIGHT);
             FormObject lMainForm;
-            PDFReference lMainFormRef;
+            FormObject lMainFormRef;
             bool lFormExists;
             bool lExtGsExists;
             GetGroupFormObjects(true, out lMainForm, out lMainFormRef, out lFormExists, out lExtGsExists);
@@ -110,7 +110,7 @@ namespace DradeZa.Annotations
             BBRectangleF lBBox = lBuilder.GetBoundingBox(0.0f);
             // The bounding box is taken from the drawn path, so it includes the curved ends that
             // reach past the quad points.
-            RebuildFormObject(lMainForm, lMainFormRef, lFormExists, lExtGsExists, lBuilder, lBBox, "N", GraphicsUtil.BlendModeEnum.Multiply, m_fOpacity, 1f);
+            RebuildFormObject(lMainForm, lMainFormRef, lFormExists, lExtGsExists, lBuilder, lBBox, "N", Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Multiply, m_fOpacity, 1f);
             base.RebuildData();
         }
 
@@ -148,7 +148,7 @@ namespace DradeZa.Annotations
 
                 g.EnableBlendMode();
                 // Opacity is scaled from the 0 to 1 range to a byte. For example, 0.4 gives 102.
-                g.SetTransparencyState(GraphicsUtil.BlendModeEnum.Multiply, (byte)(m_fOpacity * 255), (byte)(m_fOpacity * 255));
+                g.SetTransparencyState(Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Multiply, (byte)(m_fOpacity * 255), (byte)(m_fOpacity * 255));
 
                 // set the opacity
                 if (m_fOpacity < 1)

@@ -337,7 +337,7 @@ namespace DradeZa.Annotations
 
             if (null != this.BatchQuery)
             {
-                m_oDict[KEY_BSIBATCHQUERY] = new PDFString(this.BatchQuery, PDFStringEncodeEnum.Auto);
+                m_oDict[KEY_BSIBATCHQUERY] = new PDFString(this.BatchQuery, PDFStringEncodeEnum.NONE);
             }
             else
             {

@@ -226,7 +226,7 @@ namespace DradeZa.Annotations
         /// </summary>
         /// <param name="pPoint"></param>
         /// <param name="pMultiSelect">True if this annotation is part of multiple selected annotations</param>
-        public override void PositionNormalized(Core.Graphics.BBPointF pPoint, bool pMultiSelect)
+        public override void PositionNormalized(Mirilix.Core.Graphics.BBPointF pPoint, bool pMultiSelect)
         {
             Edit();
 
@@ -349,7 +349,7 @@ namespace DradeZa.Annotations
         /// <summary>
         /// Blend mode being used with the ink annotation.
         /// </summary>
-        private GraphicsUtil.BlendModeEnum m_eBlendMode;
+        private Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum m_eBlendMode;
 
         /// <summary>
         /// Rectangle used for the bounding box not counting the width part of the bounding box.
@@ -406,7 +406,7 @@ namespace DradeZa.Annotations
         /// </summary>
         public bool Highlight
         {
-            get { return (m_eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Default); }
+            get { return (m_eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal); }
         }
 
         /// <summary>
@@ -576,7 +576,7 @@ namespace DradeZa.Annotations
 
             PDFName name = m_oDict[KEY_BLENDMODE] as PDFName;
             // Enum.Parse throws on a BM name that is not in BlendModeEnum.
-            m_eBlendMode = name != null ? (GraphicsUtil.BlendModeEnum)Enum.Parse(typeof(GraphicsUtil.BlendModeEnum), name.Value) : GraphicsUtil.BlendModeEnum.Default;
+            m_eBlendMode = name != null ? (Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum)Enum.Parse(typeof(Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum), name.Value) : Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal;
 
             base.ParseData(pBuildStreams, pApplyUserUnitScale);
 
@@ -1068,9 +1068,9 @@ namespace DradeZa.Annotations
 
             // The BM key is written only for a blend mode other than Default, and ParseData reads
             // a missing key back as Default.
-            if (m_eBlendMode != GraphicsUtil.BlendModeEnum.Default)
+            if (m_eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal)
             {
-                m_oDict[KEY_BLENDMODE] = new PDFName(Enum.GetName(typeof(GraphicsUtil.BlendModeEnum), m_eBlendMode), false);
+                m_oDict[KEY_BLENDMODE] = new PDFName(Enum.GetName(typeof(Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum), m_eBlendMode), false);
             }
             else
             {
@@ -1078,7 +1078,7 @@ namespace DradeZa.Annotations
             }
 
             // Any opacity other than 1, or any blend mode, needs a transparency group form.
-            bool isTransparent = !BBMath.Equals(m_fOpacity, 1) || m_eBlendMode != GraphicsUtil.BlendModeEnum.Default;
+            bool isTransparent = !BBMath.Equals(m_fOpacity, 1) || m_eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal;
             Annotation.GroupFormObject fo = GetGroupFormObjects(isTransparent);
 
             AnnotationInk.InkAppearanceOptions ao = new AnnotationInk.InkAppearanceOptions
@@ -1198,7 +1198,7 @@ namespace DradeZa.Annotations
             {
                 BBColor drawColor = pDrawParams.GetColor(Color);
 
-                if (m_eBlendMode != GraphicsUtil.BlendModeEnum.Default)
+                if (m_eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal)
                 {
                     g.EnableBlendMode();
                     g.SetTransparencyState(m_eBlendMode, 255, 255);
@@ -1218,7 +1218,7 @@ namespace DradeZa.Annotations
 
             private BBColor Color;
 
-            private GraphicsUtil.BlendModeEnum m_eBlendMode;
+            private Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum m_eBlendMode;
             private float m_fOpacity;
             private float m_fBorderWidth;
 
@@ -1226,7 +1226,7 @@ namespace DradeZa.Annotations
         }
 
 
-        public override Annotation.INoApStreamRenderer GetNoApStreamRenderer(IPDFGraphicsFactory pFactory, IImageCache pImageCache, PDFGraphics.ILargeImageTracker pImageTracker)
+        public override Annotation.INoApStreamRenderer GetNoApStreamRenderer(IPDFGraphicsFactory pFactory, IImageCache pImageCache, ILargeImageTracker pImageTracker)
         {
             return new NoApStreamRendererInk(this, pFactory);
         }

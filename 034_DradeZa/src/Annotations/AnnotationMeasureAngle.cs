@@ -150,7 +150,7 @@ namespace DradeZa.Annotations
 				StringBuilder sbContents = new StringBuilder();
 
 				AppendLabel(sbContents);
-				if (m_oMeasure != null && (this.MeasurementTypes & (uint)MeasureTypeEnu.MEASURE_ANGLE) != 0)
+				if (m_oMeasure != null && (this.MeasurementTypes & (uint)MeasurementTypesEnu.Angle) != 0)
 				{
 					float fAngleDegrees = GetAngleScaled();
 					// A NaN angle, as from degenerate points, is left out of the contents rather
@@ -572,9 +572,9 @@ namespace DradeZa.Annotations
 					BBPointF b = new BBPointF(options.Points[1].Point.X + (bcLine.X * fShorterLength / (float)bc),
 						options.Points[1].Point.Y + (bcLine.Y * fShorterLength / (float)bc));
 					BBPointF[] abBCurves = GraphicUtil.Arc(
-						options.Points[1].Point, a, b);
+						options.Points[1].Point, a, b, 0f);
 					BBPointF[] baBCurves = GraphicUtil.Arc(
-						options.Points[1].Point, b, a);
+						options.Points[1].Point, b, a, 0f);
 					// use the shortest arc
 					BBPointF[] abBCurvesSmallest;
 					// Arc is built both ways between the arm points and the version with fewer
@@ -924,7 +924,7 @@ namespace DradeZa.Annotations
 			// Removes any leftover MIT key so only IT carries the intent.
 			m_oDict.Remove("MIT");
 
-			bool useFormXObject = m_eBlendMode != FormAlphaBlendEnu.Normal;
+			bool useFormXObject = m_eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal;
 
 			GroupFormObject gfo = GetGroupFormObjects(useFormXObject);
 
@@ -990,7 +990,7 @@ namespace DradeZa.Annotations
 			// New or unset annotations default to angle measurement; a stored value is kept.
 			if (m_oDict[KEY_MEASUREMENT_TYPES] == null)
 			{
-				m_iMeasurementTypes = ((uint)MeasureTypeEnu.MEASURE_ANGLE);
+				m_iMeasurementTypes = ((uint)MeasurementTypesEnu.Angle);
 			}
 
 			base.UpdateMeasurementTypes(pCaptionEx);

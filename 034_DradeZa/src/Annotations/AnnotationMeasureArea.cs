@@ -136,7 +136,7 @@ namespace DradeZa.Annotations
 
 		#region Private Readonly
 
-		private readonly Core.Analytics.IAnalytics _analytics = UtilitiesFactory.Worker.GetAnalytics();
+		private readonly Mirilix.Core.Utilities.Interfaces.IAnalytics _analytics = UtilitiesFactory.Worker.GetAnalytics();
 
 		#endregion
 
@@ -162,7 +162,7 @@ namespace DradeZa.Annotations
 
 		private string m_sMouseText = string.Empty;
 
-		private SlopeTypeEnum m_eSlopeType = SlopeTypeEnum.DegreeSlope;
+		private SlopeTypeEnum m_eSlopeType = SlopeTypeEnum.Degree;
 
 		private float m_fSlope = 0.0f;
 
@@ -628,7 +628,7 @@ namespace DradeZa.Annotations
 				if (Rotation != 0)
 				{
 					BBMatrix mtxRotation = BBMatrix.Identity;
-					mtxRotation.RotateAt(-Rotation, PDF.Util.GraphicUtil.FindCenter(Rect));
+					mtxRotation.RotateAt(-Rotation, DradeZa.Util.GraphicUtil.FindCenter(Rect));
 					BBPointF[] points = { oRotPoint };
 					mtxRotation.TransformPoints(points);
 					oRotPoint = points[0];
@@ -745,7 +745,7 @@ namespace DradeZa.Annotations
 				// hit-tested by its bounding box.
 				if (listContainsCurves != null && listContainsCurves.Count == 4 && pPolyPointItem.Count == 4)
 				{
-					pCutoutRegion = WinHitTestFactory.CreateEllipseHitTester(PDF.Util.GraphicUtil.FindBoundingBoxPoints(pPolyPointItem), AAMatrix);
+					pCutoutRegion = WinHitTestFactory.CreateEllipseHitTester(DradeZa.Util.GraphicUtil.FindBoundingBoxPoints(pPolyPointItem), AAMatrix);
 				}
 				else
 				{
@@ -824,7 +824,7 @@ namespace DradeZa.Annotations
 				if (m_oMeasure == null)
 				{
 					Edit();
-					Measure = PDF.Measurement.Measure.MigrateMeasurement(this);
+					Measure = DradeZa.Measurement.Measure.MigrateMeasurement(this);
 					Rebuild();
 				}
 				GetPath(nAnchorIndex, out List<PolyPointItem> oPath, out int nAnchorPoint);
@@ -847,18 +847,18 @@ namespace DradeZa.Annotations
 						oAnchorPoint.ControlPointPrev = pBackThroughPoint;
 						if (bIsSmooth)
 						{
-							oAnchorPoint.ControlPointNext = PDF.Util.GraphicUtil.GetLineIndent(
+							oAnchorPoint.ControlPointNext = DradeZa.Util.GraphicUtil.GetLineIndent(
 								oAnchorPoint.Point, pBackThroughPoint,
-								PDF.Util.GraphicUtil.LineLength(oAnchorPoint.ControlPointNext, oAnchorPoint.Point));
+								DradeZa.Util.GraphicUtil.LineLength(oAnchorPoint.ControlPointNext, oAnchorPoint.Point));
 						}
 						break;
 					case ControlPointHandleBar.HandlerBarDirectionEnu.Next:
 						oAnchorPoint.ControlPointNext = pBackThroughPoint;
 						if (bIsSmooth)
 						{
-							oAnchorPoint.ControlPointPrev = PDF.Util.GraphicUtil.GetLineIndent(
+							oAnchorPoint.ControlPointPrev = DradeZa.Util.GraphicUtil.GetLineIndent(
 								oAnchorPoint.Point, pBackThroughPoint,
-								PDF.Util.GraphicUtil.LineLength(oAnchorPoint.ControlPointPrev, oAnchorPoint.Point));
+								DradeZa.Util.GraphicUtil.LineLength(oAnchorPoint.ControlPointPrev, oAnchorPoint.Point));
 						}
 						break;
 				}
@@ -898,14 +898,14 @@ namespace DradeZa.Annotations
 				if (m_oMeasure == null)
 				{
 					Edit();
-					Measure = PDF.Measurement.Measure.MigrateMeasurement(this);
+					Measure = DradeZa.Measurement.Measure.MigrateMeasurement(this);
 					Rebuild();
 				}
 
 				if (pControlPoint.BallType == ControlPoint.TypeEnum.Scale)
 				{
 					ControlPoint pOpposite = GetOppositeControlPoint(pControlPoint);
-					var newRect = PDF.PDFTypes.Extended.PDFRectangle.GetRectangle(this.BackThroughTheAAMatrix(pOpposite.PointF), pBackThroughPoint);
+					var newRect = DradeZa.PDFTypes.Extended.PDFRectangle.GetRectangle(this.BackThroughTheAAMatrix(pOpposite.PointF), pBackThroughPoint);
 					var oldRect = BackThroughAAMatrixBox;
 
 					float initX = newRect.X - oldRect.X;
@@ -947,7 +947,7 @@ namespace DradeZa.Annotations
 
 			if (m_oMeasure == null)
 			{
-				Measure = PDF.Measurement.Measure.MigrateMeasurement(this);
+				Measure = DradeZa.Measurement.Measure.MigrateMeasurement(this);
 			}
 
 			var offsetX = m_rRectBox.X - pPoint.X;
@@ -998,7 +998,7 @@ namespace DradeZa.Annotations
 
 			if (m_oMeasure == null)
 			{
-				Measure = PDF.Measurement.Measure.MigrateMeasurement(this);
+				Measure = DradeZa.Measurement.Measure.MigrateMeasurement(this);
 			}
 
 			MoveToBoundingBox(pGroupBox, pOffsetX, pOffsetY, pScaleX, pScaleY, m_oPoints);
@@ -1022,7 +1022,7 @@ namespace DradeZa.Annotations
 
 		public override float GetWidthOrHeightScaled(bool pIsWidth)
 		{
-			BBRectangleF boxes = PDF.Util.GraphicUtil.GetBoundingBoxScaled(this.m_oPoints, this.Measure);
+			BBRectangleF boxes = DradeZa.Util.GraphicUtil.GetBoundingBoxScaled(this.m_oPoints, this.Measure);
 			var rotation = m_oPage.Rotate;
 			float result;
 			if (rotation == 90 || rotation == 270)
@@ -1065,7 +1065,7 @@ namespace DradeZa.Annotations
 		public float GetArea(out BBPointF pCentroid)
 		{
 			// Area in PDF units without cut outs
-			float fArea = PDF.Util.GraphicUtil.GetArea(m_oPoints, out pCentroid);
+			float fArea = DradeZa.Util.GraphicUtil.GetArea(m_oPoints, out pCentroid);
 
 			// Adjust total area with cutouts
 			if (m_oCutOuts != null)
@@ -1080,7 +1080,7 @@ namespace DradeZa.Annotations
 				foreach (List<PolyPointItem> listCutout in m_oCutOuts)
 				{
 					BBPointF pCutoutCentroid;
-					var fCutoutArea = PDF.Util.GraphicUtil.GetArea(listCutout, out pCutoutCentroid);
+					var fCutoutArea = DradeZa.Util.GraphicUtil.GetArea(listCutout, out pCutoutCentroid);
 					fRightSideX -= (pCutoutCentroid.X * fCutoutArea);
 					fRightSideY -= (pCutoutCentroid.Y * fCutoutArea);
 
@@ -1119,7 +1119,7 @@ namespace DradeZa.Annotations
 			// The same origin is passed by ref to every GetAreaScaled call so the outer polygon
 			// and each cutout are scaled around one shared reference point.
 			BBPointF origin = BBPointF.Empty;
-			var area = PDF.Util.GraphicUtil.GetAreaScaled(m_oPoints, Measure, this.Rotation, ref origin, out pCentroid);
+			var area = DradeZa.Util.GraphicUtil.GetAreaScaled(m_oPoints, Measure, this.Rotation, ref origin, out pCentroid);
 
 			// Adjust total area with cutouts
 			if (m_oCutOuts != null)
@@ -1127,7 +1127,7 @@ namespace DradeZa.Annotations
 				foreach (List<PolyPointItem> listCutout in m_oCutOuts)
 				{
 					BBPointF pCutoutCentroid;
-					var fCutoutArea = PDF.Util.GraphicUtil.GetAreaScaled(listCutout, Measure, this.Rotation, ref origin, out pCutoutCentroid);
+					var fCutoutArea = DradeZa.Util.GraphicUtil.GetAreaScaled(listCutout, Measure, this.Rotation, ref origin, out pCutoutCentroid);
 
 					area -= fCutoutArea;
 				}
@@ -1147,14 +1147,14 @@ namespace DradeZa.Annotations
 		{
 			// Cutout edges are added to the outer edge length, because a hole contributes its own
 			// boundary to the total perimeter.
-			float perimeter = PDF.Util.GraphicUtil.GetLength(m_oPoints, true);
+			float perimeter = DradeZa.Util.GraphicUtil.GetLength(m_oPoints, true);
 
 			// Adjust total web length with cutouts
 			if (m_oCutOuts != null)
 			{
 				foreach (List<PolyPointItem> listCutout in m_oCutOuts)
 				{
-					perimeter += PDF.Util.GraphicUtil.GetLength(listCutout, true);
+					perimeter += DradeZa.Util.GraphicUtil.GetLength(listCutout, true);
 				}
 			}
 
@@ -1172,14 +1172,14 @@ namespace DradeZa.Annotations
 				return 0;
 			}
 
-			var perimeter = PDF.Util.GraphicUtil.GetLengthScaled(m_oPoints, true, Measure);
+			var perimeter = DradeZa.Util.GraphicUtil.GetLengthScaled(m_oPoints, true, Measure);
 
 			// Adjust total web length with cutouts
 			if (m_oCutOuts != null)
 			{
 				foreach (List<PolyPointItem> listCutout in m_oCutOuts)
 				{
-					perimeter += PDF.Util.GraphicUtil.GetLengthScaled(listCutout, true, Measure);
+					perimeter += DradeZa.Util.GraphicUtil.GetLengthScaled(listCutout, true, Measure);
 				}
 			}
 
@@ -1316,7 +1316,7 @@ namespace DradeZa.Annotations
 			PDFNumber oSlopeType = m_oDoc.GetXRefItem(m_oDict[KEY_SLOPE_TYPE]) as PDFNumber;
 			// A missing slope type defaults to a degree slope, and a missing pitch run defaults to
 			// 12.
-			m_eSlopeType = (oSlopeType == null) ? SlopeTypeEnum.DegreeSlope : (SlopeTypeEnum)oSlopeType.ValueInt;
+			m_eSlopeType = (oSlopeType == null) ? SlopeTypeEnum.Degree : (SlopeTypeEnum)oSlopeType.ValueInt;
 
 			// Slope
 			PDFNumber oSlope = m_oDoc.GetXRefItem(m_oDict[KEY_SLOPE]) as PDFNumber;
@@ -1629,7 +1629,7 @@ namespace DradeZa.Annotations
 			var sb = new StringBuilder();
 
 			AppendLabel(sb);
-			FormatMeasurement(sb, MeasurementTypesEnu.Perimeter, CoreLoc.Regional.StrPerimeterFirstLetter, () => m_oMeasure.FormatDistanceScaled(GetPerimeterScaled()));
+			FormatMeasurement(sb, MeasurementTypesEnu.Length, CoreLoc.Regional.StrPerimeterFirstLetter, () => m_oMeasure.FormatDistanceScaled(GetPerimeterScaled()));
 			float fltArea = GetAreaScaled(out m_oCentroid);
 
 			// Factor in the scaling of the depth unit
@@ -1987,7 +1987,7 @@ namespace DradeZa.Annotations
 				m_oDict.Remove(KEY_DS);
 			}
 
-			bool bContainsExGState = (m_eBlendMode != BlendModeEnu.Normal);
+			bool bContainsExGState = (m_eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal);
 			FormObject oForm;
 			FormObject oNewForm;
 			bool bAllowBBoxUpdate;
@@ -2058,7 +2058,7 @@ namespace DradeZa.Annotations
 
 			if (IsCloudy)
 			{
-				var flattenCurve = PDF.Util.GraphicUtil.FlattenCurve(m_oPoints, CurveToleranceQuality.Medium);
+				var flattenCurve = DradeZa.Util.GraphicUtil.FlattenCurve(m_oPoints, CurveToleranceQuality.Medium);
 				if (flattenCurve != null)
 				{
 					BuildCloud(oPcb, flattenCurve.ToArray(), m_fBorderWidth, m_fBorderEffectIntensity, m_bBorderEffectInverted, InteriorColor, false, hasFill);
@@ -2211,7 +2211,7 @@ namespace DradeZa.Annotations
 				}
 			}
 
-			IRichTextRenderer pTextRenderer = null;
+			PCBRTRenderer pTextRenderer = null;
 
 			// The shapes are drawn first and any captions are drawn on top
 			var drawCaption = false;
@@ -2546,7 +2546,7 @@ namespace DradeZa.Annotations
 					MeasurementTypes &= ~(uint)MeasurementTypesEnu.Depth;
 					MeasurementTypes &= ~(uint)MeasurementTypesEnu.WallArea;
 					MeasurementTypes &= ~(uint)MeasurementTypesEnu.Volume;
-					MeasurementTypes &= ~(uint)MeasurementTypesEnu.Perimeter;
+					MeasurementTypes &= ~(uint)MeasurementTypesEnu.Length;
 					MeasurementTypes &= ~(uint)MeasurementTypesEnu.Width;
 					MeasurementTypes &= ~(uint)MeasurementTypesEnu.Height;
 
@@ -2697,7 +2697,7 @@ namespace DradeZa.Annotations
 							oCutOutPoints[pointIndex].SetControlPoints(new BBPointF(pX1, pY1), new BBPointF(pX2, pY2));
 						}
 
-						flattenedCutoutPoints = PDF.Util.GraphicUtil.FlattenCurve(oCutOutPoints, CurveToleranceQuality.Medium, this.IsClosed);
+						flattenedCutoutPoints = DradeZa.Util.GraphicUtil.FlattenCurve(oCutOutPoints, CurveToleranceQuality.Medium, this.IsClosed);
 					}
 
 					// Account for annotation transformations and then mirrors and rotations
@@ -2778,7 +2778,7 @@ namespace DradeZa.Annotations
 			// without being contained, or if it crosses an outer edge that has curves.
 			if (!pIsValid
 			|| (!pContains && (!pIntersects || pCutoutHasCurves))
-			|| (!pContains && pIntersects && this.m_oPoints.HasCurves()))
+			|| (!pContains && pIntersects && MeasurementHelpers.HasCurves(this.m_oPoints)))
 			{
 				return false;
 			}
@@ -2824,7 +2824,7 @@ namespace DradeZa.Annotations
 					}
 
 					// Rules say: If the existing cutout has curves we cannot simply intersect - only slightly
-					existingCurves = this.m_oCutOuts[xCutoutPointIndex].HasCurves();
+					existingCurves = MeasurementHelpers.HasCurves(this.m_oCutOuts[xCutoutPointIndex]);
 				}
 
 				// Nesting inside another cutout, or crossing a curved cutout, makes the new cutout
@@ -2860,11 +2860,11 @@ namespace DradeZa.Annotations
 			for (int xCutoutPointIndex = 0; xCutoutPointIndex < m_oCutoutPointsAAFlat.Count; xCutoutPointIndex++)
 			{
 				var cutout = ToListPolyPointItem(m_oCutoutPointsAAFlat[xCutoutPointIndex]);
-				var contains = PDF.Util.GraphicUtil.Contains(cutout, pPDFPoint);
+				var contains = DradeZa.Util.GraphicUtil.Contains(cutout, pPDFPoint);
 
 				// Only curved cutouts block a point, because straight cutouts can be merged by
 				// clipping.
-				if (contains && this.m_oCutOuts[xCutoutPointIndex].HasCurves())
+				if (contains && MeasurementHelpers.HasCurves(this.m_oCutOuts[xCutoutPointIndex]))
 				{
 					isValid = false;
 					break;
@@ -3139,7 +3139,7 @@ namespace DradeZa.Annotations
 		/// <param name="pCutout">The cutout.</param>
 		private void ApplyOffsetToCutoutPoints(BBPointF pAddPoint, BBPointF pStartPointPDFDragCutout, BBPointF pEndPointPDFDragCutout, List<PolyPointItem> pCutout)
 		{
-			var bounds = PDF.Util.GraphicUtil.FindBoundingBoxPoints(pCutout);
+			var bounds = DradeZa.Util.GraphicUtil.FindBoundingBoxPoints(pCutout);
 
 			//Calculate the pasted cut out location.
 			var addPoint = new BBPointF(pAddPoint.X, pAddPoint.Y);
@@ -3328,7 +3328,7 @@ namespace DradeZa.Annotations
 				pStartPointPDFDragCutout,
 				pEndPointPDFDragCutout))
 			{
-				this._analytics.EventTrack(AnalyticsCategory.Markup, "Paste");
+				this._analytics.EventTrack(Mirilix.Core.Analytics.AnalyticsCategory.Markups, "Paste");
 				return true;
 			}
 

@@ -23,6 +23,7 @@ using DradeZa.Spaces;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Cryptography;
+using Mirilix.Utilities.Cryptography;
 
 using Mirilix.Types.Core.Enums;
 
@@ -598,7 +599,7 @@ namespace DradeZa.Annotations
         public override void UpdateMouseText( BBPointF pPdfPoint )
         {
             m_sMouseText = string.Empty;
-            TextCommand.APDFTextCommand oControlTextCommand = null;
+            DradeZa.Fonts.TextData.TextCommand.APDFTextCommand oControlTextCommand = null;
             int eMouseSegmentIndex = -1;
 
             MeasurementHelpers.UpdateDragCommand( pPdfPoint, m_oRichText, m_oTextData, this, null, ref oControlTextCommand, ref eMouseSegmentIndex );
@@ -956,7 +957,7 @@ namespace DradeZa.Annotations
             FormObject wrapper;
 
             var bContainsOtherNonDefaultProperties = !BBMath.Equals( m_fOpacity, 1.0f )
-                                                || m_eBlendMode != GraphicsUtil.BlendModeEnum.Normal
+                                                || m_eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal
                                                 || !IsColorTransparent( m_oInteriorColor )
                                                 || m_fBorderWidth > 0f
                                                 || IsCloudy;
@@ -1228,7 +1229,7 @@ namespace DradeZa.Annotations
                 m_oInteriorColor = m_oColor;
                 m_oDict[KEY_INTERIOR_COLOR] = ColorToPDFArray( m_oInteriorColor );
 
-                bool containsOtherNonDefaultProperties = m_eBlendMode != GraphicsUtil.BlendModeEnum.Normal;
+                bool containsOtherNonDefaultProperties = m_eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal;
 
                 // get the form in the ap or a new one
                 GroupFormObject gfo = GetGroupFormObjects( containsOtherNonDefaultProperties );
@@ -1341,7 +1342,7 @@ namespace DradeZa.Annotations
                 var pcb = new PDFContentBuilder();
 
                 bool containsOtherNonDefaultProperties = ( !BBMath.Equals( m_fOpacity, 1.0f ) ||
-                                                           m_eBlendMode != GraphicsUtil.BlendModeEnum.Normal ||
+                                                           m_eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal ||
                                                            !IsColorTransparent( m_oInteriorColor ) || m_fBorderWidth > 0 || IsCloudy );
 
                 GetGroupFormObjects( containsOtherNonDefaultProperties, out formObject, out wrapper, out boolBuildAppearances, out preExisting );
@@ -1442,7 +1443,7 @@ namespace DradeZa.Annotations
                 // A transparency group is attached only when blending or opacity differ from the
                 // defaults. Otherwise any old group is removed so that the stamp draws as a plain
                 // form.
-                if ( BlendMode != GraphicsUtil.BlendModeEnum.Normal || !BBMath.Equals( Opacity, 1.0f ) )
+                if ( BlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal || !BBMath.Equals( Opacity, 1.0f ) )
                 {
                     var transparencyGroup = new PDFDictionary();
                     transparencyGroup["S"] = new PDFName( "Transparency", false );
@@ -1491,7 +1492,7 @@ namespace DradeZa.Annotations
                 else
                 {
                     WriteDoStampRes( pcb, Rectangle );
-                    RebuildFormObject( formObject, ( FormObject )null, false, false, pcb, Rectangle, "N", GraphicsUtil.BlendModeEnum.Normal, m_fOpacity, m_fOpacity );
+                    RebuildFormObject( formObject, ( FormObject )null, false, false, pcb, Rectangle, "N", Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal, m_fOpacity, m_fOpacity );
                     SetPoints( BuildCustomPoints() );
                 }
 
@@ -1692,7 +1693,7 @@ namespace DradeZa.Annotations
         {
             if ( ann != null )
             {
-                var measureCount = ann.Page.Annotations.Add( ( AnnotationTypeEnu )( short )SubTypeEnu.MeasureCount, null ) as AnnotationMeasureCount;
+                var measureCount = ann.Page.Annotations.Add( AnnotationTypeEnu.MeasureCount, null ) as AnnotationMeasureCount;
                 measureCount.Edit();
                 var data = ann.Dict.ToPDFString();
                 // The style is set to Custom before the foreign dictionary is copied in. SetData
@@ -1729,12 +1730,12 @@ namespace DradeZa.Annotations
             {
                 backgroundPcb = new PDFContentBuilder();
 
-                BBRectangleF rect = pBBox;
+                BBRectangleF bgRect = pBBox;
                 // the drawn borders are right up against that frame, so we could get some cutoffs if we don't inflate the drawn area a bit
                 // inflate both sides so that our opposite corners don't change from the inflate to the rectangle
                 // inflate so that we have a scaffold around the outside of our custom shape
-                rect.Inflate( -( m_fBorderWidth / 2 ), -( m_fBorderWidth / 2 ) );
-                backgroundPcb.Rectangle( rect );
+                bgRect.Inflate( -( m_fBorderWidth / 2 ), -( m_fBorderWidth / 2 ) );
+                backgroundPcb.Rectangle( bgRect );
             }
 
             var oCPD = ControlPointData;

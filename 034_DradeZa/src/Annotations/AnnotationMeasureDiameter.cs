@@ -1103,7 +1103,7 @@ namespace DradeZa.Annotations
                 m_oDict.Remove(KEY_DEPTHUNIT);
             }
 
-            var hasBlendMode = m_eBlendMode != BlendModeEnu.Normal;
+            var hasBlendMode = m_eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal;
             GroupFormObject gfo = GetGroupFormObjects(hasBlendMode);
 
             if (HasHatchPattern)

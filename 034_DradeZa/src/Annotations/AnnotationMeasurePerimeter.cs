@@ -1277,7 +1277,7 @@ namespace DradeZa.Annotations
 
 
             // Set up transparency group
-            bool fGroupAppearance = (this.m_eBlendMode != BlendModeEnum.Normal);
+            bool fGroupAppearance = (this.m_eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal);
             FormObject xFormObject;
             FormObject xFormObjectEN;
             bool fCreateOpacityGroup;
@@ -1640,7 +1640,7 @@ namespace DradeZa.Annotations
 
             APDFTextCommand xCommand = null;
             int iCommandStart = -1;
-            string lineStyleText = m_oLineStyleData == null ? null : m_oLineStyleData.LineStyleText;
+            var lineStyleText = m_oLineStyleData == null ? null : m_oLineStyleData.LineStyleText;
             MeasurementHelpers.UpdateDragCommand(pPdfPoint, m_oRichText, m_oTextData, this, lineStyleText, ref xCommand, ref iCommandStart);
 
             // The drag copy is cloned once per drag and kept until the drag ends.

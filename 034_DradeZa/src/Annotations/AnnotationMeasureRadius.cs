@@ -572,7 +572,7 @@ namespace DradeZa.Annotations
                         length = l2;
                     }
 
-                    double radians = angle * BBMath.DegreesToRadiansD;
+                    double radians = BBMath.DegreesToRadiansD(angle);
                     // Dividing sine and cosine by the same positive length leaves Atan2 unchanged,
                     // so angle2 equals the source angle in radians; the new point sits at the
                     // shorter length in the direction of the longer side's angle.
@@ -1109,7 +1109,7 @@ namespace DradeZa.Annotations
                     float angle = (fromAngle + toAngle) / 2;
                     if (angle < 0)
                         angle += 360;
-                    double r = angle * BBMath.DegreesToRadiansD;
+                    double r = BBMath.DegreesToRadiansD(angle);
                     float rx = (float)Math.Abs(Math.Cos(r) * (sizeText.Width / 2));
                     float ry = (float)Math.Abs(Math.Sin(r) * (sizeText.Height / 2));
 
@@ -1176,7 +1176,7 @@ namespace DradeZa.Annotations
 
                     // Arc length is sweep in radians times radius, e.g. a 90 degree sweep at
                     // radius 100 gives about 157.08 before scaling by the measure.
-                    float lengthArc = (float)((toAngle - fromAngle) * BBMath.DegreesToRadiansD * radius);
+                    float lengthArc = (float)(BBMath.DegreesToRadiansD(toAngle - fromAngle) * radius);
 
                     prt = options.RichText.Clone();
                     prt.LoadFlatText(options.Measure.FormatDistance(lengthArc));
@@ -1368,7 +1368,7 @@ namespace DradeZa.Annotations
                     if (options.CaptionRotation == CR_NOROTATION)
                     {
                         // We should rotate the caption to be parallel with the rotation.
-                        bbmatrix.RotateAt((float)(angle * BBMath.RadiansToDegreesD), GraphicUtil.MidPoint(p1, p2));
+                        bbmatrix.RotateAt((float)BBMath.RadiansToDegreesD(angle), GraphicUtil.MidPoint(p1, p2));
                     }
                     else
                     {
@@ -1568,7 +1568,7 @@ namespace DradeZa.Annotations
 
             m_oDict[KEY_IT] = new PDFName(KEY_POLYGONRADIUS, false);
 
-            bool bTransparencyGroup = m_eBlendMode != BlendModeEnu.Normal;
+            bool bTransparencyGroup = m_eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal;
 
             // Main form
             Annotation.GroupFormObject gfo = GetGroupFormObjects(bTransparencyGroup);
@@ -1661,7 +1661,7 @@ namespace DradeZa.Annotations
             if (!m_bRebuildWithoutEdit)
             {
                 // Shift the main annotation to be in paperspace again
-                BBPointF oShift = RebuildFormObject(gfo, @"N", m_eBlendMode);
+                BBPointF oShift = RebuildFormObject(gfo, @"N", m_eBlendMode, 1f, 1f);
 
                 // Reset back to normal
                 foreach (PolyPointItem p in m_oPoints)

@@ -281,7 +281,7 @@ namespace DradeZa.Annotations
                     {
                         // Winding order decides which side of the line each border offset applies
                         // to.
-                        bool bIsCW = m_oPointsAAFlat.IsPolygonClockWise();
+                        bool bIsCW = GraphicUtil.IsPolygonClockWise(m_oPointsAAFlat);
 
                         m_oLineStyleData.GetBorderOffsets(bIsCW, m_fBorderWidth, out offset1, out offset2);
                     }
@@ -849,7 +849,7 @@ namespace DradeZa.Annotations
             }
 
             var poSelPoints = GraphicUtil.FlattenCurve(pSpace.Path, CurveToleranceQuality.Low, true);
-            bool bInSpace = GraphicUtil.Contains(m_oPointsAAFlat, poSelPoints);
+            bool bInSpace = GraphicUtil.Contains(m_oPointsAAFlat, poSelPoints, 0, 0);
 
             // If the rotation select space is an arc, we need to allow to grab the sweep-less lines rotation
             //  This checks if the matching rotation line is within in the polypoint vert list arc.

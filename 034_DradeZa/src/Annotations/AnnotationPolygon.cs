@@ -1056,7 +1056,7 @@ namespace DradeZa.Annotations
                 BBPointF crossPoint;
                 // The lines are crossed as infinite lines, and the bounds checks then keep only
                 // crossings that fall inside the cloud segment's box.
-                if (GraphicUtil.LinesCross(pLeaderKnee, longLine, lineStart, lineEnd, isSegment: false, point: out crossPoint) &&
+                if (GraphicUtil.LinesCross(pLeaderKnee, longLine, lineStart, lineEnd, false, out crossPoint) &&
                     GraphicUtil.Bounded(lineStart.X, lineEnd.X, crossPoint.X) &&
                     GraphicUtil.Bounded(lineStart.Y, lineEnd.Y, crossPoint.Y))
                 {

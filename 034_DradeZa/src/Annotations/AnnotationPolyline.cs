@@ -70,7 +70,7 @@ namespace DradeZa.Annotations
                 BBColor color = pDrawParams.GetColor(Color);
                 BBColor interiorColor = pDrawParams.GetColor(InteriorColor);
                 bool fillInterior = !IsColorTransparent(interiorColor);
-                bool hasBlendMode = m_eBlendMode != GraphicsUtil.BlendModeEnum.Normal;
+                bool hasBlendMode = m_eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal;
                 // A single point or an empty list draws nothing: at least two points are needed to
                 // get a direction for the line endings.
                 if (m_oPoints.Count > 1)
@@ -229,7 +229,7 @@ namespace DradeZa.Annotations
         {
         }
 
-        internal override string GetData(PDFDictionary pDict, AnnotationSerializer.GetDataFlgs pGetDataFlgs)
+        internal override string GetData(PDFDictionary pDict, GetDataFlgs pGetDataFlgs)
         {
             GetDataItem(pDict, KEY_LINE_END);
             GetDataItem(pDict, KEY_LINE_END_SCALE);
@@ -485,7 +485,7 @@ namespace DradeZa.Annotations
             {
                 m_oDict.Remove(KEY_LINE_END_SCALE);
             }
-            bool useTransGroup = m_eBlendMode != GraphicsUtil.BlendModeEnum.Normal;
+            bool useTransGroup = m_eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal;
             FormObject form;
             FormObject transGroupForm;
             bool needsBlendMode;
@@ -612,7 +612,7 @@ namespace DradeZa.Annotations
             base.RebuildData();
         }
 
-        public override Annotation.INoApStreamRenderer GetNoApStreamRenderer(IPDFGraphicsFactory pFactory, IImageCache pImageCache, DradeZa.PDFGraphics.ILargeImageTracker pImageTracker)
+        public override Annotation.INoApStreamRenderer GetNoApStreamRenderer(IPDFGraphicsFactory pFactory, IImageCache pImageCache, ILargeImageTracker pImageTracker)
         {
             return new NoApStreamRendererPolyline(this);
         }

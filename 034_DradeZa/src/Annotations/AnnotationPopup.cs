@@ -104,7 +104,7 @@ namespace DradeZa.Annotations
 
         protected override bool Invisible { get { return false; } }
 
-        internal override string GetData(PDFDictionary pDict, DradeZa.AnnotationSerializer.GetDataFlgs pGetDataFlgs)
+        internal override string GetData(PDFDictionary pDict, GetDataFlgs pGetDataFlgs)
         {
             GetDataItem(pDict, KEY_OPEN);
             return base.GetData(pDict, pGetDataFlgs);

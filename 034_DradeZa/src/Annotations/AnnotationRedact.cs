@@ -216,7 +216,7 @@ namespace DradeZa.Annotations
             if (m_oFontItem != null)
             {
                 PDFDictionary oDictFont = new PDFDictionary();
-                oDictFont[KEY_TMP_FONT_NAME] = new PDFString(m_oFontItem.PostscriptName, PDFStringEncodeEnum.Ascii);
+                oDictFont[KEY_TMP_FONT_NAME] = new PDFString(m_oFontItem.PostscriptName, PDFStringEncodeEnum.NONE);
                 oDictFont[KEY_TMP_FONT_AVERAGE_WIDTH] = new PDFNumberFloat(m_oFontItem.AverageWidth);
                 oDictFont[KEY_TMP_FONT_BBOXLOWERLEFTX] = new PDFNumberFloat(m_oFontItem.BBoxLowerLeftX);
                 oDictFont[KEY_TMP_FONT_BBOXLOWERLEFTY] = new PDFNumberFloat(m_oFontItem.BBoxLowerLeftY);
@@ -1023,7 +1023,7 @@ namespace DradeZa.Annotations
                     oStr.Append(m_fFontSize.ToString(PDFUtil.NFI));
                     oStr.Append(" Tf");
                     m_sDefaultAppearance = oStr.ToString();
-                    m_oDict[KEY_DEFAULT_APPEARANCE] = new PDFString(m_sDefaultAppearance, PDFStringEncodeEnum.Ascii);
+                    m_oDict[KEY_DEFAULT_APPEARANCE] = new PDFString(m_sDefaultAppearance, PDFStringEncodeEnum.NONE);
                 }
                 else
                 {

@@ -461,7 +461,7 @@ namespace DradeZa.Annotations
          if ( pMoveGroupCenter && IsGroupedParent )
             m_pGroupCenter = new BBPointF( m_pGroupCenter.X - fDiffX, m_pGroupCenter.Y - fDiffY );
 
-         PDF.PDFTypes.Extended.PDFRectangle oRect = new PDF.PDFTypes.Extended.PDFRectangle( m_oDoc, m_oDict[KEY_RECT] as PDFArray );
+         DradeZa.PDFTypes.Extended.PDFRectangle oRect = new DradeZa.PDFTypes.Extended.PDFRectangle( m_oDoc, m_oDict[KEY_RECT] as PDFArray );
 
          // The rectangle is scaled into user-unit space, moved there, then scaled back. This way
          // pPoint and the stored Rect each stay in their own units.
@@ -982,7 +982,7 @@ namespace DradeZa.Annotations
          set { base.NoRotate = value; }
       }
 
-      public override Annotation.INoApStreamRenderer GetNoApStreamRenderer(IPDFGraphicsFactory pFactory, PDF.PDFGraphics.IImageCache pImageCache, ILargeImageTracker pImageTracker)
+      public override Annotation.INoApStreamRenderer GetNoApStreamRenderer(IPDFGraphicsFactory pFactory, DradeZa.PDFGraphics.IImageCache pImageCache, ILargeImageTracker pImageTracker)
       {
          return new NoApStreamRendererText(this);
       }

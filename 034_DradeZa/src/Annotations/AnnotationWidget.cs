@@ -452,7 +452,7 @@ namespace DradeZa.Annotations
 			m_oDoc.Documents.DoAnnotationBeforeUpdate(this);
 			m_oDoc.Edit(PDFXRefPtr);
 			m_oDict.Remove(KEY_AP);
-			m_iFlags &= ~(uint)AnnotationFlagsEnu.Lockded;
+			m_iFlags &= ~(uint)AnnotFlags.Locked;
 			m_oDict["F"] = new PDFNumberInt((int)m_iFlags);
 			ParseData(true, true);
 
@@ -1181,7 +1181,7 @@ namespace DradeZa.Annotations
 
 				// SetItemInheritance may place DA on the field hierarchy rather than only on this
 				// dictionary, matching how ParseData reads it through GetItemInheritance.
-				AcroFormField.SetItemInheritance(m_oDoc, m_oDict, KEY_DA, new PDFString(m_sDefaultAppearance, PDFStringEncodeEnum.Default));
+				AcroFormField.SetItemInheritance(m_oDoc, m_oDict, KEY_DA, new PDFString(m_sDefaultAppearance, PDFStringEncodeEnum.NONE));
 			}
 			else
 			{
@@ -1683,7 +1683,7 @@ namespace DradeZa.Annotations
 			{
 				PDFDictionary item = new PDFDictionary();
 
-				item[KEY_TMP_FONT_NAME			] = new PDFString(m_oFontItem.PostscriptName, PDFStringEncodeEnum.Default);
+				item[KEY_TMP_FONT_NAME			] = new PDFString(m_oFontItem.PostscriptName, PDFStringEncodeEnum.NONE);
 				item[KEY_TMP_FONT_AVERAGE_WIDTH	] = new PDFNumberFloat(m_oFontItem.AverageWidth);
 				item[KEY_TMP_FONT_BBOXLOWERLEFTX] = new PDFNumberFloat(m_oFontItem.BBoxLowerLeftX);
 				item[KEY_TMP_FONT_BBOXLOWERLEFTY] = new PDFNumberFloat(m_oFontItem.BBoxLowerLeftY);

@@ -417,7 +417,7 @@ namespace DradeZa.Annotations
         protected override void RebuildData()
         {
             // A non-normal blend mode is passed on when requesting the group form objects.
-            bool needsNApStream = this.m_eBlendMode != GraphicsUtil.BlendModeEnum.Normal;
+            bool needsNApStream = this.m_eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal;
             var gffobjs = this.GetGroupFormObjects(needsNApStream);
             // The hatch cell is regenerated only when RebuildHatch asks for it; otherwise the
             // stored pattern pointer is reused with the current rotation and scale. Pattern
@@ -505,7 +505,7 @@ namespace DradeZa.Annotations
             // dictionary.
             if (BatchQuery != null)
             {
-                m_oDict[KEY_BSIBATCHQUERY] = new PDFString(BatchQuery, PDFStringEncodeEnum.PDFDocEncoding);
+                m_oDict[KEY_BSIBATCHQUERY] = new PDFString(BatchQuery, PDFStringEncodeEnum.NONE);
             }
             else
             {
@@ -548,7 +548,7 @@ namespace DradeZa.Annotations
             private float m_fBorderWidth;
             private float m_fBorderEffectIntensity;
             private bool m_bBorderEffectInverted;
-            private GraphicsUtil.BlendModeEnum m_eBlendMode;
+            private Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum m_eBlendMode;
             private float m_fOpacity;
             private float m_fOpacityFill;
             private Annotation.BorderStyleEnu m_eBorderStyle;
@@ -591,7 +591,7 @@ namespace DradeZa.Annotations
                 }
                 var rf = m_rRectangle;
                 rf.Inflate(-m_fBorderWidth / 2, -m_fBorderWidth / 2);
-                if (m_eBlendMode != GraphicsUtil.BlendModeEnum.Normal)
+                if (m_eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal)
                 {
                     g.EnableBlendMode();
                     g.SetTransparencyState(this.m_eBlendMode, (byte)(this.m_fOpacity * 255f), (byte)(this.m_fOpacityFill * 255f));

@@ -267,7 +267,7 @@ namespace DradeZa.Annotations
 
  			foreach (Annotation oAnnot in m_oPage.Annotations.AnnotationsWithRemote)
 				{
-					AnnotationActivationState oAS = oAnnot.ActivationState;
+					Annotation.ActivationStateEnu oAS = oAnnot.ActivationState;
 
 					bool isValid = false;
 

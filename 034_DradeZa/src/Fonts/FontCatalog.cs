@@ -326,7 +326,7 @@ namespace DradeZa.Fonts
         /// The resource name is resolved to its object reference on this object. The dependant is
         /// the object found by FindFontDependancy, not necessarily pDocObject itself.
         /// </summary>
-        internal PDFFont Load(DocObject pDocObject, string pResource, bool pDelayLoad, bool pSkipLoadToUnicode = false)
+        internal PDFFont Load(DocObject pDocObject, string pResource, bool pDelayLoad = false, bool pSkipLoadToUnicode = false)
         {
             DocObject lFontDependency = pDocObject.FindFontDependancy();
             PDFXRefPtr lFontPtr = pDocObject.GetResourcePtr("Font", pResource);

@@ -328,7 +328,7 @@ namespace DradeZa.HeaderFooter
 			{
 				return 4;
 			}
-			if (pFlags.HasFlag(PageRangeFlags.SelectPages))
+			if (pFlags.HasFlag(PageRangeFlags.Custom))
 			{
 				return 8;
 			}
@@ -511,7 +511,7 @@ namespace DradeZa.HeaderFooter
 				int num = Convert.ToInt32(value) + 1;
 				int num2 = Convert.ToInt32(value2) + 1;
 				pSelectedPagesText = num + "-" + num2;
-				pPageRangeType |= PageRangeFlags.SelectPages;
+				pPageRangeType |= PageRangeFlags.Custom;
 			}
 		}
 

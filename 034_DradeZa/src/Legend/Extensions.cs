@@ -230,7 +230,7 @@ namespace DradeZa.Legend
         {
             switch (alignment)
             {
-                case HorizontalAlignmentEnum.Far:
+                case HorizontalAlignmentEnum.Right:
                     return maxWidth - width;
                 case HorizontalAlignmentEnum.Center:
                     return (maxWidth - width) / 2f;

@@ -147,7 +147,7 @@ namespace DradeZa.Legend
                     return Measure.Round(retWallArea, precision);
                 default:
                     var catalog = _legend.Document.DocCatalog;
-                    NORLANIAColumns cols = catalog.NORLANIAColumns;
+                    BSIColumns cols = catalog.BSIColumns;
                     if (cols == null)
                     {
                         return 0M;
@@ -211,7 +211,7 @@ namespace DradeZa.Legend
                     return "";
                 default:
                     var catalog = _legend.Document.DocCatalog;
-                    NORLANIAColumns cols = catalog.NORLANIAColumns;
+                    BSIColumns cols = catalog.BSIColumns;
                     if (cols == null)
                     {
                         return "";

@@ -15,6 +15,7 @@ using DradeZa.PDFGraphics.Line;
 using DradeZa.PDFTypes.Extended;
 using DradeZa.Sequences;
 using Mirilix.Types.Core.Enums;
+using MeasureCountStyleEnum = DradeZa.Annotations.MeasureCountStyleEnum;
 using Mirilix.Types.Core.Interfaces;
 using DradeZa.Dependencies;
 using BlendModeEnum = Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum;
@@ -1030,7 +1031,7 @@ namespace DradeZa.Legend
                     {
                         // Image-based count symbols cannot be regenerated from these settings, so
                         // the markup's own appearance is copied.
-                        if (_countStyle == MeasureCountStyleEnum.ImageShape)
+                        if (_countStyle == MeasureCountStyleEnum.Custom)
                         {
                             AddMarkupRepresentation(formObject, pcb, stretchedBounds, pageRotation, first);
                             break;

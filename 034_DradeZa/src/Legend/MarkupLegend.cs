@@ -90,7 +90,7 @@ namespace DradeZa.Legend
         private const float DefaultFontSize = 12f;
         private const float DefaultMargin = 4f;
         private const string DefaultFontFamily = "Helvetica";
-        private const LegendTableStyle DefaultTableStyle = LegendTableStyle.Basic;
+        private const LegendTableStyle DefaultTableStyle = LegendTableStyle.Outline;
         private const float DefaultSymbolScale = 1f;
         private const float DefaultLineWidth = 0f;
         private const HorizontalAlignmentEnum DefaultAlignment = HorizontalAlignmentEnum.Center;
@@ -103,7 +103,7 @@ namespace DradeZa.Legend
         private string _descriptionDataKey = DefaultDescriptionColumn;
         private const string DefaultDescriptionColumn = "Subject";
         private List<string> _additionalDataKeys = new List<string>();
-        private const PageRangeFlags DefaultPageRangeType = PageRangeFlags.CurrentPage;
+        private const PageRangeFlags DefaultPageRangeType = PageRangeFlags.Current;
 
         public string Title { get; set; }
         public string NameID { get; private set; }
@@ -171,11 +171,11 @@ namespace DradeZa.Legend
         {
             switch (type)
             {
-                case PageRangeFlags.CurrentPage:
+                case PageRangeFlags.Current:
                     return new List<int>() { srcPage.Index };
-                case PageRangeFlags.DocumentPages:
+                case PageRangeFlags.All:
                     return Enumerable.Range(0, srcPage.Document.DocCatalog.Pages.Count).ToList();
-                case PageRangeFlags.CustomPages:
+                case PageRangeFlags.Custom:
                     return customRange;
             }
 
@@ -360,7 +360,7 @@ namespace DradeZa.Legend
                 }
 
                 PageRangeType = PageRangeIntToFlags(dict.GetInt(KEY_PAGE_RANGE_TYPE, (int)DefaultPageRangeType));
-                if (PageRangeType == PageRangeFlags.CustomPages)
+                if (PageRangeType == PageRangeFlags.Custom)
                 {
                     var rangeArray = dict[KEY_PAGE_RANGE] as PDFArray;
                     if (rangeArray != null)
@@ -418,13 +418,13 @@ namespace DradeZa.Legend
             switch (pageRangeInt)
             {
                 case 0:
-                    return PageRangeFlags.DocumentPages;
+                    return PageRangeFlags.All;
                 case 1:
-                    return PageRangeFlags.CurrentPage;
+                    return PageRangeFlags.Current;
                 case 2:
-                    return PageRangeFlags.CustomPages;
+                    return PageRangeFlags.Custom;
                 default:
-                    return PageRangeFlags.DocumentPages;
+                    return PageRangeFlags.All;
             }
         }
 
@@ -435,11 +435,11 @@ namespace DradeZa.Legend
         {
             switch (pageRangeFlags)
             {
-                case PageRangeFlags.DocumentPages:
+                case PageRangeFlags.All:
                     return 0;
-                case PageRangeFlags.CurrentPage:
+                case PageRangeFlags.Current:
                     return 1;
-                case PageRangeFlags.CustomPages:
+                case PageRangeFlags.Custom:
                     return 2;
                 default:
                     return 0;
@@ -520,7 +520,7 @@ namespace DradeZa.Legend
             if (!_itemDict.Keys.All(key => SummableAdditionalDataKeys.Where(key.BaseTotals.ContainsKey).All(dataKey =>
             {
                 float oldTotal = key.BaseTotals[dataKey];
-                float newTotal = _itemDict[key].GetTotal(dataKey);
+                float newTotal = (float)_itemDict[key].GetTotal(dataKey);
                 return FloatUtil.Equals(oldTotal, newTotal);
             })))
             {
@@ -1189,11 +1189,11 @@ namespace DradeZa.Legend
 
                 switch (TableStyle)
                 {
-                    case LegendTableStyle.Grid:
-                    case LegendTableStyle.VerticalLines:
+                    case LegendTableStyle.Gridlines:
+                    case LegendTableStyle.Vertical:
                         return LineWidth;
-                    case LegendTableStyle.Basic:
-                    case LegendTableStyle.HorizontalLines:
+                    case LegendTableStyle.Outline:
+                    case LegendTableStyle.Horizontal:
                         return 0;
                 }
 
@@ -1207,7 +1207,7 @@ namespace DradeZa.Legend
             {
                 switch (TableStyle)
                 {
-                    case LegendTableStyle.Basic:
+                    case LegendTableStyle.Outline:
                         return 0;
                     default:
                         return LineWidth;
@@ -1221,11 +1221,11 @@ namespace DradeZa.Legend
             {
                 switch (TableStyle)
                 {
-                    case LegendTableStyle.Grid:
-                    case LegendTableStyle.HorizontalLines:
+                    case LegendTableStyle.Gridlines:
+                    case LegendTableStyle.Horizontal:
                         return LineWidth;
-                    case LegendTableStyle.VerticalLines:
-                    case LegendTableStyle.Basic:
+                    case LegendTableStyle.Vertical:
+                    case LegendTableStyle.Outline:
                         return 0;
                 }
 
@@ -1367,7 +1367,7 @@ namespace DradeZa.Legend
                 pcb.SetGraphicsState(alphaRName);
             }
 
-            var lineArgs = new DradeZa.PDFTypes.Extensions.LineArgs
+            var lineArgs = new DradeZa.Legend.Extensions.LineArgs
             {
                 StrikeThroughText = TitleStrikethrough,
                 UnderlineText = TitleUnderline,
@@ -1383,7 +1383,7 @@ namespace DradeZa.Legend
                 var normalDistance = ShowColumnHeaders ? headerHeight : 0;
                 pcb.TransformMatrix(BBMatrix.Translation(OutlineBorderWidth + Margin, contentHeight + normalDistance + TitleUnderbarBorderWidth + Margin + titleFont.DescentOffset));
 
-                var titleArgs = new DradeZa.PDFTypes.Extensions.PrintArgs()
+                var titleArgs = new DradeZa.Legend.Extensions.PrintArgs()
                 {
                     TextRenderer = renderer,
                     Text = Title,
@@ -1402,7 +1402,7 @@ namespace DradeZa.Legend
 
                 pcb.PrintString(titleArgs);
 
-                if (TableStyle != LegendTableStyle.Basic && LineWidth > 0)
+                if (TableStyle != LegendTableStyle.Outline && LineWidth > 0)
                 {
                     pcb.SetStrokeRGB(Stamp.Color);
                     pcb.SetLineWidth(LineWidth);
@@ -1439,7 +1439,7 @@ namespace DradeZa.Legend
                     var additionalKey = _additionalDataKeys[i];
                     float width = maxLengths[i];
                     var localized = LocalizeDataKey(additionalKey);
-                    var printArgs = new DradeZa.PDFTypes.Extensions.PrintArgs()
+                    var printArgs = new DradeZa.Legend.Extensions.PrintArgs()
                     {
                         TextRenderer = renderer,
                         Text = localized,
@@ -1461,7 +1461,7 @@ namespace DradeZa.Legend
                 }
 
                 pcb.Pop();
-                if (TableStyle != LegendTableStyle.Basic && TableStyle != LegendTableStyle.VerticalLines && LineWidth > 0)
+                if (TableStyle != LegendTableStyle.Outline && TableStyle != LegendTableStyle.Vertical && LineWidth > 0)
                 {
                     pcb.Push();
 
@@ -1529,7 +1529,7 @@ namespace DradeZa.Legend
                     var data = GetAdditionalDataForDisplay(key, i);
                     float width = maxLengths[i];
 
-                    var printArgs = new DradeZa.PDFTypes.Extensions.PrintArgs()
+                    var printArgs = new DradeZa.Legend.Extensions.PrintArgs()
                     {
                         TextRenderer = renderer,
                         Text = data,
@@ -1546,7 +1546,7 @@ namespace DradeZa.Legend
 
                 pcb.Pop();
 
-                if (TableStyle != LegendTableStyle.Basic && TableStyle != LegendTableStyle.VerticalLines && LineWidth > 0)
+                if (TableStyle != LegendTableStyle.Outline && TableStyle != LegendTableStyle.Vertical && LineWidth > 0)
                 {
                     pcb.Push();
 
@@ -1571,7 +1571,7 @@ namespace DradeZa.Legend
 
             //Row Borders
             pcb.SetLineWidth(LineWidth);
-            if ((TableStyle == LegendTableStyle.Grid || TableStyle == LegendTableStyle.VerticalLines) && LineWidth > 0)
+            if ((TableStyle == LegendTableStyle.Gridlines || TableStyle == LegendTableStyle.Vertical) && LineWidth > 0)
             {
                 float xSpot = OutlineBorderWidth + symbolColumnWidth + LineWidth / 2;
                 float yStop = contentHeight;
@@ -1776,7 +1776,7 @@ namespace DradeZa.Legend
             }
 
             _dict.Set(KEY_PAGE_RANGE_TYPE, PageRangeFlagsToInt(PageRangeType));
-            if (PageRangeType == PageRangeFlags.CustomPages)
+            if (PageRangeType == PageRangeFlags.Custom)
             {
                 var array = new PDFArray();
                 foreach (var pageIndex in PageRange)
@@ -1829,7 +1829,7 @@ namespace DradeZa.Legend
                     // only.
                     foreach (var item in _itemDict.Values)
                     {
-                        sumsArray.Add(item.GetTotal(dataKey));
+                        sumsArray.Add((float)item.GetTotal(dataKey));
                     }
 
                     sumsDict.Add(dataKey, sumsArray);
@@ -2027,7 +2027,7 @@ namespace DradeZa.Legend
         public void SetPageRange(PageRangeFlags rangeType, string customPageRangeText)
         {          
             List<int> customRange = null;
-            if (rangeType == PageRangeFlags.CustomPages)
+            if (rangeType == PageRangeFlags.Custom)
             {
                 customRange = PDFUtil.ParsePageRangestoList(Document, customPageRangeText);
                 // A range that parses but matches no page in the document falls back to the

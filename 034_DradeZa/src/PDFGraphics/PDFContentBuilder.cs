@@ -127,7 +127,7 @@ namespace DradeZa.PDFGraphics
 			CheckBBPoint(pRect.Right, pRect.Bottom);
 		}
 
-		public BBRectangleF GetBoundingBox(float pSpacing)
+		public BBRectangleF GetBoundingBox(float pSpacing = 0)
 		{
 			// With nothing drawn the extents are still at their sentinels, so an empty rectangle
 			// is returned instead of an inverted one.
@@ -208,7 +208,7 @@ namespace DradeZa.PDFGraphics
 			WriteString("M");
 		}
 
-		public void SetDashPattern(float[] pPattern, float pPhase)
+		public void SetDashPattern(float[] pPattern, float pPhase = 0)
 		{
 			PDFArray pDFArray = new PDFArray();
 			foreach (float item in pPattern)

@@ -57,7 +57,7 @@ namespace DradeZa.PDFTypes
             return mName;
         }
 
-        public PDFName( string pVal, bool pEncoded )
+        public PDFName( string pVal, bool pEncoded = false )
         {
             if ( pEncoded )
             {

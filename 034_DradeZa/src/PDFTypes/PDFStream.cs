@@ -1051,7 +1051,7 @@ namespace DradeZa.PDFTypes
         /// keys. New parameters then go under the key style that matches the filter. The other
         /// filter key is not removed, so setting /F leaves any /Filter in place.
         /// </summary>
-        public void SetFilter(FilterEnum pFilter, PDFDictionary pFilterParams)
+        public void SetFilter(FilterEnum pFilter, PDFDictionary pFilterParams = null)
         {
             Boolean bFullName = true;
 

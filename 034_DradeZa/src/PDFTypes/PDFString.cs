@@ -89,7 +89,7 @@ namespace DradeZa.PDFTypes
         /// <param name="pEncoded">If the string passed as pVal is encoded or not,
         /// indicating wheather it should be written back as a encoded or raw sting to the output
         /// </param>
-        public PDFString(string pVal, PDFStringEncodeEnum pEncoded)
+        public PDFString(string pVal, PDFStringEncodeEnum pEncoded = PDFStringEncodeEnum.NONE)
         {
             // Covers an enum value outside the three cases, which leaves the value null and the
             // string written out raw.

@@ -212,7 +212,7 @@ namespace DradeZa.Stamp
     private StampTypeEnum m_eStampType;
     private string m_sTempFile;
     private string m_sFileName;
-    private PDF.Document m_oDoc;
+    private DradeZa.Document m_oDoc;
     private string m_sAuthor;
     private string m_sName;
     private BlendModeEnum m_eBlendMode;
@@ -269,7 +269,7 @@ namespace DradeZa.Stamp
     /// collection. A document already open under that temp name is reused rather than extracted
     /// again.
     /// </summary>
-    private PDF.Document m_oStampDocuments_OnFileAttachmentPDFOpen(FileAttachment pFileAttachment)
+    private DradeZa.Document m_oStampDocuments_OnFileAttachmentPDFOpen(FileAttachment pFileAttachment)
     {
       if (string.Compare(Path.GetExtension(pFileAttachment.FileName), ".pdf", StringComparison.CurrentCultureIgnoreCase) == 0)
       {
@@ -277,7 +277,7 @@ namespace DradeZa.Stamp
         {
           string sTempFile = pFileAttachment.GetTempFileName();
 
-          PDF.Document retval = pFileAttachment.Document.Documents[sTempFile];
+          DradeZa.Document retval = pFileAttachment.Document.Documents[sTempFile];
           if (retval != null) return retval;
 
           IFileSource tempFile = UtilitiesFactory.Worker.CreateFileSourceFactory().Create(sTempFile, false);
@@ -345,7 +345,7 @@ namespace DradeZa.Stamp
         {
           // A file of unknown extension that is not a PDF is treated as BRX and sent through
           // conversion.
-          bIsBrx = !PDF.Document.IsPDF(m_sFileName);
+          bIsBrx = !DradeZa.Document.IsPDF(m_sFileName);
         }
 
         if (bIsBrx)
@@ -573,7 +573,7 @@ namespace DradeZa.Stamp
       get { return m_oStampDocuments; }
     }
 
-    public PDF.Document Document
+    public DradeZa.Document Document
     {
       get { return m_oDoc; }
     }
@@ -646,7 +646,7 @@ namespace DradeZa.Stamp
       catch { }
     }
 
-    public void RunJavaScript(PDF.Document pTarget)
+    public void RunJavaScript(DradeZa.Document pTarget)
     {
       // Calculation scripts run only against non-temporary targets. It requires Open to have
       // succeeded, since m_oDoc must be set.

@@ -514,7 +514,7 @@ namespace DradeZa.Actions
                     vAction.m_oDict = vDict;
 
                     //then add the File to it
-                    var vFile = new PDFFileSpec(new WinMIMETypeResolver(), pDoc, m_oDoc.FullFileName, true);
+                    var vFile = new PDFFileSpec(new WinMIMETypeResolver(), pDoc, m_oDoc.FullFileName, true, false);
                     vAction.m_oDict["F"] = vFile.PDFXrefPtr;
                 }
                 else if (vDestination is PDFString vStrDest)

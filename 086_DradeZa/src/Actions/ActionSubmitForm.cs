@@ -90,7 +90,7 @@ namespace DradeZa.Actions
                 PDFArray oList = new PDFArray();
                 foreach (string sName in pFields)
                 {
-                    oList.Add(new PDFString(sName, PDFStringEncodeEnum.ASCII_Literal));
+                    oList.Add(new PDFString(sName, PDFStringEncodeEnum.NONE));
                 }
                 m_oDict[KEY_FIELDS] = oList;
             }
@@ -226,7 +226,7 @@ namespace DradeZa.Actions
                 PDFArray oList = new PDFArray();
                 foreach (string sName in pFields)
                 {
-                    oList.Add(new PDFString(sName, PDFStringEncodeEnum.ASCII_Literal));
+                    oList.Add(new PDFString(sName, PDFStringEncodeEnum.NONE));
                 }
                 oDict[KEY_FIELDS] = oList;
             }

@@ -25,6 +25,7 @@ using DradeZa.Measurement.Vector;
 using Newtonsoft.Json;
 using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 using PDFGraphicsTypes = DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
+using WinHitTestFactory = DradeZa.Dependencies.WinHitTestFactory;
 
 namespace DradeZa.Annotations
 {
@@ -96,11 +97,11 @@ namespace DradeZa.Annotations
             public float Scale;
             public float Opacity;
             public AnchorPosition Origin;
-            public GraphicsUtil.BlendModeEnum BlendMode;
+            public Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum BlendMode;
 
             public StampAppearance(BBSizeF pStampSize, float pX, float pY, float pRotation,
                 float pScale, float pOpacity, AnchorPosition pOrigin,
-                GraphicsUtil.BlendModeEnum pBlendMode)
+                Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum pBlendMode)
             {
                 StampSize = pStampSize;
                 X = pX;
@@ -184,7 +185,7 @@ namespace DradeZa.Annotations
         private bool m_bMirrorHorizontal;
         private bool m_bMirrorVertical;
         private bool m_bSnapshot;
-        private GraphicsUtil.BlendModeEnum m_eBlendMode;
+        private Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum m_eBlendMode;
         private bool m_bForceBlendMode;
         private BBRectangleF m_rRectangle;
         private string m_sSpaceTitle;
@@ -336,7 +337,7 @@ namespace DradeZa.Annotations
             }
         }
 
-        public GraphicsUtil.BlendModeEnum BlendMode
+        public Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum BlendMode
         {
             get
             {
@@ -587,7 +588,7 @@ namespace DradeZa.Annotations
             m_oDict[KEY_SUBTYPE] = new PDFName(ANNOT_STAMP);
         }
 
-        public override DradeZa.Dependencies.HitTesters.IHitTester GetHitTester(int pDocRotation, float pScale, float pBaseScale)
+        public override DradeZa.Dependencies.IHitTester GetHitTester(int pDocRotation, float pScale, float pBaseScale)
         {
             // The hit area is the appearance box through the AA matrix, so it follows rotation and
             // mirroring.
@@ -1182,7 +1183,7 @@ namespace DradeZa.Annotations
                 m_sSpaceTitle = null;
             }
 
-            m_eBlendMode = GraphicsUtil.BlendModeEnum.Normal;
+            m_eBlendMode = Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal;
             AppearanceStream oAppStream = AppearanceStreamManager.Normal;
             if (oAppStream != null)
             {
@@ -1230,7 +1231,7 @@ namespace DradeZa.Annotations
                     else
                     {
                         m_fOpacity = 1;
-                        m_eBlendMode = GraphicsUtil.BlendModeEnum.Normal;
+                        m_eBlendMode = Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal;
                     }
                 }
 
@@ -1485,7 +1486,7 @@ namespace DradeZa.Annotations
                     // have to be drawn. The later check on the fallback path also counts a cloudy
                     // border.
                     bool bStrokeAndFill = (!BBMath.Equals(m_fOpacity, 1f)) ||
-                        (m_eBlendMode != GraphicsUtil.BlendModeEnum.Normal) ||
+                        (m_eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal) ||
                         (!IsColorTransparent(m_oInteriorColor) ||
                         (m_fBorderWidth > 0f));
 
@@ -1619,7 +1620,7 @@ namespace DradeZa.Annotations
                 if (oFormObject == null)
                 {
                     bool bStrokeAndFill = (!BBMath.Equals(m_fOpacity, 1f)) ||
-                        (m_eBlendMode != GraphicsUtil.BlendModeEnum.Normal) ||
+                        (m_eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal) ||
                         (!IsColorTransparent(m_oInteriorColor) ||
                         (m_fBorderWidth > 0f) || IsCloudy);
 
@@ -1686,7 +1687,7 @@ namespace DradeZa.Annotations
                         }
                     }
                 }
-                else if (m_bForceBlendMode && (m_eBlendMode == GraphicsUtil.BlendModeEnum.Normal))
+                else if (m_bForceBlendMode && (m_eBlendMode == Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal))
                 {
                     if (oFormObject != null)
                     {
@@ -1958,13 +1959,13 @@ namespace DradeZa.Annotations
             // gives X 552.
             switch (pAppearance.Origin)
             {
-                case AnchorPosition.TopRight:
+                case AnchorPosition.UpperRight:
                     pAppearance.X = pageWidth - pAppearance.X - (pAppearance.StampSize.Width * pAppearance.Scale);
                     break;
-                case AnchorPosition.BottomLeft:
+                case AnchorPosition.LowerLeft:
                     pAppearance.Y = pageHeight - pAppearance.Y - (pAppearance.StampSize.Height * pAppearance.Scale);
                     break;
-                case AnchorPosition.BottomRight:
+                case AnchorPosition.LowerRight:
                     pAppearance.X = pageWidth - pAppearance.X - (pAppearance.StampSize.Width * pAppearance.Scale);
                     pAppearance.Y = pageHeight - pAppearance.Y - (pAppearance.StampSize.Height * pAppearance.Scale);
                     break;
@@ -1972,21 +1973,21 @@ namespace DradeZa.Annotations
                     pAppearance.X = ((pageWidth - (pAppearance.StampSize.Width * pAppearance.Scale)) / 2) + pAppearance.X;
                     pAppearance.Y = ((pageHeight - (pAppearance.StampSize.Height * pAppearance.Scale)) / 2) + pAppearance.Y;
                     break;
-                case AnchorPosition.Top:
+                case AnchorPosition.UpperCenter:
                     pAppearance.X = ((pageWidth - (pAppearance.StampSize.Width * pAppearance.Scale)) / 2) + pAppearance.X;
                     break;
-                case AnchorPosition.Bottom:
+                case AnchorPosition.LowerCenter:
                     pAppearance.X = ((pageWidth - (pAppearance.StampSize.Width * pAppearance.Scale)) / 2) + pAppearance.X;
                     pAppearance.Y = pageHeight - pAppearance.Y - (pAppearance.StampSize.Height * pAppearance.Scale);
                     break;
-                case AnchorPosition.Left:
+                case AnchorPosition.LeftCenter:
                     pAppearance.Y = ((pageHeight - (pAppearance.StampSize.Height * pAppearance.Scale)) / 2) + pAppearance.Y;
                     break;
-                case AnchorPosition.Right:
+                case AnchorPosition.RightCenter:
                     pAppearance.X = pageWidth - pAppearance.X - (pAppearance.StampSize.Width * pAppearance.Scale);
                     pAppearance.Y = ((pageHeight - (pAppearance.StampSize.Height * pAppearance.Scale)) / 2) + pAppearance.Y;
                     break;
-                case AnchorPosition.TopLeft:
+                case AnchorPosition.UpperLeft:
                 default:
                     break;
             }

@@ -28,11 +28,14 @@ namespace DradeZa.Annotations
     using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
     using DradeZa.Dependencies;
     using DradeZa.Dependencies.HitTesters;
+    using IHitTester = DradeZa.Dependencies.IHitTester;
     using DradeZa.PDFGraphics.Cleanse.ParseCommandItems;
     using DradeZa.Fonts.Cache.FontItem;
     using DradeZa.Spaces;
     using BlendModeEnum = Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum;
     using Polygon = DradeZa.Util.Clipping.Polygon;
+    using AnnotationPDF = DradeZa.Annotations.AnnotationMarkup;
+    using WinHitTestFactory = DradeZa.Dependencies.WinHitTestFactory;
 
     /// <summary>
     /// ANNOT_LINE (no drop down menu access in Revu)
@@ -79,6 +82,8 @@ namespace DradeZa.Annotations
         public const float LEADER_LENGTH_DEFAULT = 10f; //points
         public const float LEADER_EXT_DEFAULT = 2f;
         public const float LEADER_LENGTH_TEXT_GAPPER = 2f;
+        private const float ANNOTATION_ARROW_SIZE_MULTIPLIER = 3.0f; // 033 sized line ends as scale * 3
+        private const uint MEASUREMENT_PERIMETER = 2u, MEASUREMENT_DEPTH = 8u, MEASUREMENT_AREA = 16u; // length, depth and wall-area bits
         /// <summary>
         /// it's not used in settings at the moment, but maybe later will be.
         /// </summary>
@@ -1037,7 +1042,7 @@ namespace DradeZa.Annotations
                     {
                         //loop all commands	
                         m_oTextRegion = WinHitTestFactory.CreateEmpty();
-                        APDFTextCommand oCmd = m_oTextData.FirstCommand;
+                        DradeZa.Fonts.TextData.TextCommand.APDFTextCommand oCmd = m_oTextData.FirstCommand;
 
                         while (oCmd != null)
                         {
@@ -1290,7 +1295,7 @@ namespace DradeZa.Annotations
                 }
 
                 var oPointNF = m_oPage.RemovePageOffset(StartPoint);
-                return m_oPage.ConvertPointToFlippedAxis(oPointNF);
+                return m_oPage.ConvertPointToFlippedAxis(oPointNF, false);
             }
             set
             {
@@ -1320,7 +1325,7 @@ namespace DradeZa.Annotations
             get
             {
                 var oPointNF = m_oPage.RemovePageOffset(EndPoint);
-                return m_oPage.ConvertPointToFlippedAxis(oPointNF);
+                return m_oPage.ConvertPointToFlippedAxis(oPointNF, false);
             }
             set
             {
@@ -1638,7 +1643,7 @@ namespace DradeZa.Annotations
                 IPDFPen pPen = pPDFGraphics.CreatePen(Color, m_fBorderWidth);
                 if (m_eBorderStyle == BorderStyleEnu.Dashed)
                 {
-                    pPen.SetDashPattern(m_fBorderPattern, 0, 0);
+                    pPen.SetDashPattern(m_fBorderPattern, 0);
                 }
 
                 int iMiddle = (pRect.Y + (pRect.Height / 2));
@@ -2087,7 +2092,7 @@ namespace DradeZa.Annotations
                         var points = new List<PolyPointItem>();
                         points.Add(new PolyPointItem(from));
                         points.Add(new PolyPointItem(inside));
-                        options.LineStyleData.Render(options.PageRotation, gfo, pb, points, false, options.Color, options.BorderWidth, options.Opacity, options.Opacity);
+                        options.LineStyleData.Render(options.PageRotation, gfo.Main, pb, points, false, options.Color, options.BorderWidth, options.Opacity, options.Opacity);
                     }
 
                     lines_finalLength = GraphicUtil.LineLength(options.EndMid, tb.CenterPoint) - (tb.Width / 2) - LEADER_LENGTH_TEXT_GAPPER;
@@ -2117,7 +2122,7 @@ namespace DradeZa.Annotations
                         var points = new List<PolyPointItem>();
                         points.Add(new PolyPointItem(inside));
                         points.Add(new PolyPointItem(from));
-                        options.LineStyleData.Render(options.PageRotation, gfo, pb, points, false, options.Color, options.BorderWidth, options.Opacity, options.Opacity);
+                        options.LineStyleData.Render(options.PageRotation, gfo.Main, pb, points, false, options.Color, options.BorderWidth, options.Opacity, options.Opacity);
                     }
                 }
                 else
@@ -2137,7 +2142,7 @@ namespace DradeZa.Annotations
                         var points = new List<PolyPointItem>();
                         points.Add(new PolyPointItem(from));
                         points.Add(new PolyPointItem(to));
-                        options.LineStyleData.Render(options.PageRotation, gfo, pb, points, false, options.Color, options.BorderWidth, options.Opacity, options.Opacity);
+                        options.LineStyleData.Render(options.PageRotation, gfo.Main, pb, points, false, options.Color, options.BorderWidth, options.Opacity, options.Opacity);
                     }
                 }
 
@@ -2230,7 +2235,7 @@ namespace DradeZa.Annotations
                     var points = new List<PolyPointItem>();
                     points.Add(new PolyPointItem(options.StartPoint));
                     points.Add(new PolyPointItem(options.EndPoint));
-                    options.LineStyleData.Render(options.PageRotation, gfo, pb, points, false, options.Color, options.BorderWidth, options.Opacity, options.Opacity);
+                    options.LineStyleData.Render(options.PageRotation, gfo.Main, pb, points, false, options.Color, options.BorderWidth, options.Opacity, options.Opacity);
                 }
                 else
                 {
@@ -2825,7 +2830,7 @@ namespace DradeZa.Annotations
         /// Creates the renderer used to draw this line without an appearance stream.
         /// </summary>
         /// <returns></returns>
-        public override INoApStreamRenderer GetNoApStreamRenderer(IPDFGraphicsFactory pFactory, IImageCache pImageCache, ILargeImageTracker pImageTracker)
+        public override INoApStreamRenderer GetNoApStreamRenderer(IPDFGraphicsFactory pFactory, IImageCache pImageCache, DradeZa.ILargeImageTracker pImageTracker)
         {
             if (m_eLineType == LineTypeEnum.LineDimension)
             {
@@ -3221,7 +3226,7 @@ namespace DradeZa.Annotations
                 IPDFPen pPen = g.CreatePen(fillColor, m_fBorderWidth == 0 ? 0.01f : m_fBorderWidth);
                 if (m_eBorderStyle == BorderStyleEnu.Dashed)
                 {
-                    pPen.SetDashPattern(m_fBorderPattern, 0, 0);
+                    pPen.SetDashPattern(m_fBorderPattern, 0);
                 }
 
                 g.DrawLine(pPen, StartPoint, EndPoint);
@@ -3403,7 +3408,7 @@ namespace DradeZa.Annotations
                 IPDFPen pPen = g.CreatePen(fillColor, m_fBorderWidth == 0 ? 0.01f : m_fBorderWidth);
                 if (m_eBorderStyle == BorderStyleEnu.Dashed)
                 {
-                    pPen.SetDashPattern(m_fBorderPattern, 0, 0);
+                    pPen.SetDashPattern(m_fBorderPattern, 0);
                 }
 
                 g.DrawLine(pPen, new BBPointF(StartPoint.X, StartPoint.Y), oStart3);

@@ -32,7 +32,7 @@ using DradeZa.Util;
 using Mirilix.Types.Core.Enums;
 using Mirilix.Types.Core.Interfaces;
 using Mirilix.Types.Core.Measurements;
-using static Mirilix.Core.Graphics.BBRPCmd;
+using static DradeZa.StudioDocumentController;
 using static DradeZa.Document;
 using static DradeZa.PDFTypes.Extended.PDFRectangle;
 using Mirilix.Core.Utilities.GraphicsUtil;
@@ -350,7 +350,7 @@ namespace DradeZa.Annotations
                     foreach (var file in m_oAttachments)
                     {
                         var hash = file.ComputeChecksum();
-                        attachmentChecksums.Add(new PDFString(hash, PDFStringEncodeEnum.Hex));
+                        attachmentChecksums.Add(new PDFString(hash, PDFStringEncodeEnum.NONE));
                     }
                     pDict["AttachmentChecksums"] = attachmentChecksums;
                 }
@@ -588,7 +588,7 @@ namespace DradeZa.Annotations
         {
             get
             {
-                return SlopeTypeEnum.None;
+                return SlopeTypeEnum.Pitch;
             }
             set
             { }
@@ -2408,7 +2408,7 @@ namespace DradeZa.Annotations
         {
             if (m_oDoc.IsRemote && m_oDoc.RemoteDocument is BFXRemoteDocument)
             {
-                m_oDict[KEY_REMOTE_ID] = new PDFString((this.m_oDoc.RemoteDocument as BFXRemoteDocument).UserID, PDFStringEncodeEnum.Hex);
+                m_oDict[KEY_REMOTE_ID] = new PDFString((this.m_oDoc.RemoteDocument as BFXRemoteDocument).UserID, PDFStringEncodeEnum.NONE);
             }
         }
 
@@ -2861,7 +2861,7 @@ namespace DradeZa.Annotations
             #region Action
             if (m_oAction != null)
             {
-                m_oDict[KEY_ACTION] = new PDFString(m_oAction.InstanceID, PDFStringEncodeEnum.Hex);
+                m_oDict[KEY_ACTION] = new PDFString(m_oAction.InstanceID, PDFStringEncodeEnum.NONE);
             }
             else
             {
@@ -4516,7 +4516,7 @@ namespace DradeZa.Annotations
             {
                 page = ((PhantomDocument)m_oDoc).RealDocument.DocCatalog.Pages[m_oPage.Index];
             }
-            AnnotationText pText = page.Annotations.Add(AnnotationTypeEnu.TextNote) as AnnotationText;
+            AnnotationText pText = page.Annotations.Add(AnnotationTypeEnu.Text) as AnnotationText;
             pText.InReplyTo = this;
             pText.Rebuild();
             return pText;
@@ -4550,12 +4550,12 @@ namespace DradeZa.Annotations
             {
                 page = ((PhantomDocument)m_oDoc).RealDocument.DocCatalog.Pages[m_oPage.Index];
             }
-            var annText = page.Annotations.Add(AnnotationTypeEnu.TextNote) as AnnotationText;
+            var annText = page.Annotations.Add(AnnotationTypeEnu.Text) as AnnotationText;
             annText.StateModel = pStateModel;
             annText.State = pState;
             annText.InReplyTo = parent;
             // Status replies are hidden and printable, and do not zoom or rotate.
-            annText.Flags = (uint)(AnnotationFlagsEnum.Hidden | AnnotationFlagsEnum.Print | AnnotationFlagsEnum.NoZoom | AnnotationFlagsEnum.NoRotate);
+            annText.Flags = (uint)(AnnotFlags.Hidden | AnnotFlags.Print | AnnotFlags.NoZoom | AnnotFlags.NoRotate);
             annText.Rebuild();
 
             m_oDoc.Documents.DoAnnotationParentUpdate(this);
@@ -5077,12 +5077,12 @@ namespace DradeZa.Annotations
                 AnnotationText pObj = MarkedObj;
                 if (pObj == null)
                 {
-                    pObj = m_oPage.Annotations.Add(AnnotationTypeEnu.TextNote) as AnnotationText;
+                    pObj = m_oPage.Annotations.Add(AnnotationTypeEnu.Text) as AnnotationText;
                     pObj.StateModel = "Marked";
                     pObj.State = (value == true) ? "Marked" : "Unmarked";
                     pObj.InReplyTo = this;
-                    pObj.Flags = (uint)(AnnotationFlagsEnum.Hidden | AnnotationFlagsEnum.Print | AnnotationFlagsEnum.NoZoom
-                        | AnnotationFlagsEnum.NoRotate);
+                    pObj.Flags = (uint)(AnnotFlags.Hidden | AnnotFlags.Print | AnnotFlags.NoZoom
+                        | AnnotFlags.NoRotate);
                 }
                 else
                 {
@@ -6154,7 +6154,7 @@ namespace DradeZa.Annotations
                 oReviewObj.UpdateSplitMarkupReviewObjects(reviewAnnot);
             }
 
-            pSplitMarkupReviewObject.m_oDict["M"] = new PDFString(m_sModDate, PDFStringEncodeEnum.Hex);
+            pSplitMarkupReviewObject.m_oDict["M"] = new PDFString(m_sModDate, PDFStringEncodeEnum.NONE);
             pSplitMarkupReviewObject.Subject = Subject;
             pSplitMarkupReviewObject.Title = Title;
             pSplitMarkupReviewObject.Edit();
@@ -6548,6 +6548,8 @@ namespace DradeZa.Annotations
         /// The space name is valid only during this reformat. The finally block clears it even if
         /// the rebuild throws, so later evaluations look the space up again.
         /// </summary>
+        private void EditReformatMeasureRebuild() { Edit(); ReformatMeasure(); Rebuild(); }
+
         public void UpdateSpaceNameInCaption()
         {
             if (!APreferences.Keg.EnableAngleBracketColumnNameSyntax)

@@ -93,7 +93,7 @@ namespace DradeZa.Annotations
       /// </summary>
       protected float m_fOpacityFill;
       /// <summary>The blend mode for the annotation.  Normal and Multiply are supported.</summary>
-      protected GraphicsUtil.BlendModeEnum m_eBlendMode;
+      protected Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum m_eBlendMode;
       #endregion
 
       #region Public Properties
@@ -149,7 +149,7 @@ namespace DradeZa.Annotations
          set { m_fHatchScale = value; }
       }
 
-      public GraphicsUtil.BlendModeEnum BlendMode
+      public Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum BlendMode
       {
          get { return m_eBlendMode; }
          set { m_eBlendMode = value; }
@@ -378,7 +378,7 @@ namespace DradeZa.Annotations
          PDFName bm = m_oDict[KEY_BLENDMODE] as PDFName;
          // A missing name means Normal. A present name must match a BlendModeEnum member for
          // Enum.Parse.
-         m_eBlendMode = bm != null ? (GraphicsUtil.BlendModeEnum)Enum.Parse(typeof(GraphicsUtil.BlendModeEnum), bm.Value) : GraphicsUtil.BlendModeEnum.Normal;
+         m_eBlendMode = bm != null ? (Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum)Enum.Parse(typeof(Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum), bm.Value) : Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal;
 
       }
       /// <summary>
@@ -474,9 +474,9 @@ namespace DradeZa.Annotations
          }
 
          // Normal is the default in ParseData, so it is never stored.
-         if (m_eBlendMode != GraphicsUtil.BlendModeEnum.Normal)
+         if (m_eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal)
          {
-            m_oDict[KEY_BLENDMODE] = new PDFName(Enum.GetName(typeof(GraphicsUtil.BlendModeEnum), m_eBlendMode), false);
+            m_oDict[KEY_BLENDMODE] = new PDFName(Enum.GetName(typeof(Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum), m_eBlendMode), false);
          }
          else
          {
@@ -532,7 +532,7 @@ namespace DradeZa.Annotations
          public float Opacity;
          public float OpacityFill;
          public BBColor Color;
-         public GraphicsUtil.BlendModeEnum BlendMode;
+         public Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum BlendMode;
          public float BorderWidth;
          public Annotation.BorderStyleEnu BorderStyle;
          public Annotation.BorderEffectEnum BorderEffect;

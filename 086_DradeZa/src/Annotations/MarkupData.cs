@@ -17,7 +17,6 @@ using Mirilix.Types.Core.Measurements;
 using PDF_BSIColumns = DradeZa.Columns.BSIColumns;
 using PDF_Document = DradeZa.Document;
 using PDF_Page = DradeZa.Page;
-using PDF_PageContainer = DradeZa.PageContainer;
 
 namespace DradeZa.Annotations
 {

@@ -700,10 +700,10 @@ namespace DradeZa.FDF
                 (String.Equals(Path.GetDirectoryName(m_sFileName), Path.GetDirectoryName(m_oDocument.FileName),
                                StringComparison.CurrentCultureIgnoreCase)))
             {
-                m_oFDFData[KEY_FDF_F] = new PDFString(Path.GetFileName(m_oDocument.FileName), PDFStringEncodeEnum.Undefined);
+                m_oFDFData[KEY_FDF_F] = new PDFString(Path.GetFileName(m_oDocument.FileName), PDFStringEncodeEnum.NONE);
             }
             else
-                m_oFDFData[KEY_FDF_F] = new PDFString(m_oDocument.FileName, PDFStringEncodeEnum.Undefined);
+                m_oFDFData[KEY_FDF_F] = new PDFString(m_oDocument.FileName, PDFStringEncodeEnum.NONE);
 
             m_oFDFData[KEY_FDF_ID] = m_oDocument.Trailer.ID.Clone();
 

@@ -15,6 +15,9 @@ namespace DradeZa.PDFGraphics
         public bool Initialize = true;
 
         public DimParams DimParams = DimParams.None;
+        /// <summary>The older flag and grey value (as 034's DrawParams had them), kept as a view of DimParams: value based grey.</summary>
+        public bool Dim { get => !DimParams.IsNone; set { if (!value) DimParams = DimParams.None; else if (DimParams.IsNone) DimParams = new DimParams { DimType = DimType.ValueBased, Value = 255 }; } }
+        public byte DimValue { get => DimParams.Value; set => DimParams.Value = value; }
 
         public bool DrawText = true;
 

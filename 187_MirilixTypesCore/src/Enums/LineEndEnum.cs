@@ -53,6 +53,7 @@ namespace Mirilix.Types.Core.Enums
         /// <summary>
         /// Slash
         /// </summary>
-        Slash
+        Slash,
+        LineDimension, Diamond2, ArcArrow // drawn only (the newer engine names them; written to PDF as None)
     }
 }

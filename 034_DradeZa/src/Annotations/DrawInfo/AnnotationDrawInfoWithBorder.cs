@@ -81,7 +81,7 @@ namespace DradeZa.Annotations.DrawInfo
                                 // The fill uses multiply blending, which tints the content beneath
                                 // instead of covering it.
                                 g.EnableBlendMode();
-                                g.BlendMode = GraphicsUtil.BlendModeEnum.Multiply;
+                                g.BlendMode = Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Multiply;
                                 g.DoTransparencyChange();
                                 g.FillRectangle(borderRect.X, borderRect.Y, borderRect.Width, borderRect.Height);
                                 break;

@@ -104,7 +104,7 @@ namespace DradeZa.Annotations.Status
 		public override string Key => m_eBuiltInType == StateModelBuiltInTypeEnu.Migration ? KEY_MIGRATION : KEY_REVIEW;
 
 		///<inheritdoc/>
-		public override string UIText => m_eBuiltInType == StateModelBuiltInTypeEnu.Migration ? PDF.Properties.Resources.StrStateModelMigration : PDF.Properties.Resources.StrStateModelReview;
+		public override string UIText => m_eBuiltInType == StateModelBuiltInTypeEnu.Migration ? DradeZa.Properties.Resources.StrStateModelMigration : DradeZa.Properties.Resources.StrStateModelReview;
 
 		///<inheritdoc/>
 		public override string[] States => m_oStates;
@@ -118,23 +118,23 @@ namespace DradeZa.Annotations.Status
 			switch(pState)
 			{
 				case KEY_REVIEW_ACCEPTED:
-					return PDF.Properties.Resources.StrStatusAccepted;
+					return DradeZa.Properties.Resources.StrStatusAccepted;
 				case KEY_REVIEW_REJECTED:
-					return PDF.Properties.Resources.StrStatusRejected;
+					return DradeZa.Properties.Resources.StrStatusRejected;
 				case KEY_REVIEW_CANCELLED:
-					return PDF.Properties.Resources.StrStatusCancelled;
+					return DradeZa.Properties.Resources.StrStatusCancelled;
 				case KEY_REVIEW_COMPLETED:
-					return PDF.Properties.Resources.StrStatusCompleted;
+					return DradeZa.Properties.Resources.StrStatusCompleted;
 				case KEY_REVIEW_NONE:
-					return PDF.Properties.Resources.StrStatusNone;
+					return DradeZa.Properties.Resources.StrStatusNone;
 				// The pending migration state displays the "not confirmed" text, not a "pending"
 				// text.
 				case KEY_MIGRATION_PENDING:
-					return PDF.Properties.Resources.StrStatusNotConfirmed;
+					return DradeZa.Properties.Resources.StrStatusNotConfirmed;
 				case KEY_MIGRATION_CONFIRMED:
-					return PDF.Properties.Resources.StrStatusConfirmed;
+					return DradeZa.Properties.Resources.StrStatusConfirmed;
 				case KEY_MIGRATION_NONE:
-					return PDF.Properties.Resources.StrStatusNone;
+					return DradeZa.Properties.Resources.StrStatusNone;
 				default:
 					return pState;
 			}
