@@ -54,11 +54,11 @@ namespace DradeZa.Actions   	//Mirilix Plugin Action
 			m_oDict = new PDFDictionary();
 			// Both IDs are always written here, because ActionID and InstanceID cast these entries
 			// without a null check.
-			m_oDict["AID"] = new PDFString(pActionID, PDFStringEncodeEnum.Literal);
-			m_oDict["IID"] = new PDFString(pInstanceID, PDFStringEncodeEnum.Literal);
+			m_oDict["AID"] = new PDFString(pActionID, PDFStringEncodeEnum.NONE);
+			m_oDict["IID"] = new PDFString(pInstanceID, PDFStringEncodeEnum.NONE);
 			m_oAction = pAction;
 			if (m_oAction != null)
-				m_oDict["A"] = m_oAction.PDFXRefPtr ?? m_oAction.m_oDict;
+				m_oDict["A"] = (PDFObject)m_oAction.PDFXRefPtr ?? m_oAction.m_oDict;
 			m_bUnFlattening = false;
 			m_iReferenceCount = -1;
 		}
@@ -107,12 +107,12 @@ namespace DradeZa.Actions   	//Mirilix Plugin Action
       #region PROPERTIES
       public string ActionID {
 		    get { return ((PDFString)m_oDict["AID"]).Value;}
-		    private set { m_oDict["AID"] = new PDFString(value, PDFStringEncodeEnum.Literal); }
+		    private set { m_oDict["AID"] = new PDFString(value, PDFStringEncodeEnum.NONE); }
 		}
 
 		public string InstanceID {
 			get { return ((PDFString)m_oDict["IID"]).Value; }
-			private set { m_oDict["IID"] = new PDFString(value, PDFStringEncodeEnum.Literal); }
+			private set { m_oDict["IID"] = new PDFString(value, PDFStringEncodeEnum.NONE); }
 		}
 
 		public void AddFlattenedLink(DradeZa.Annotations.AnnotationHyperlink pAnnLink) 

@@ -164,7 +164,7 @@ namespace DradeZa.Annotations
             //bitmaps are different.
             if ((pGetDataFlgs & GetDataFlgs.ForCompare) == GetDataFlgs.ForCompare && m_oPDFBitmap != null)
             {
-                pDict["TempChecksum"] = new PDFString(m_oPDFBitmap.ComputeChecksum(), PDFStringEncodeEnum.Text);
+                pDict["TempChecksum"] = new PDFString(m_oPDFBitmap.ComputeChecksum(), PDFStringEncodeEnum.NONE);
             }
 
             return base.GetData(pDict, pGetDataFlgs);

@@ -300,7 +300,7 @@ namespace DradeZa.Annotations
                     pcb.Fill();
                 }
                 var polyPoints = GraphicUtil.ConvertEllipseToBezierPolyPoints( r );
-                options.LineStyleData.Render( options.PageRotation, main, pcb, polyPoints, closed: true,
+                options.LineStyleData.Render( options.PageRotation, main, pcb, polyPoints, pClosed: true,
                     options.Color, options.BorderWidth, options.Opacity, options.OpacityFill );
             }
             else
@@ -440,7 +440,7 @@ namespace DradeZa.Annotations
             base.ParseData( pBuildStreams, pApplyUserUnitScale );
         }
 
-        public override INoApStreamRenderer GetNoApStreamRenderer( IPDFGraphicsFactory pFactory, IImageCache pImageCache, ILargeImageTracker pImageTracker )
+        public override INoApStreamRenderer GetNoApStreamRenderer( IPDFGraphicsFactory pFactory, IImageCache pImageCache, DradeZa.ILargeImageTracker pImageTracker )
         {
             return new NoApStreamRendererCircle( this );
         }

@@ -23,6 +23,7 @@ using DradeZa.Spaces;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Cryptography;
+using Mirilix.Utilities.Cryptography;
 
 using Mirilix.Types.Core.Enums;
 
@@ -598,7 +599,7 @@ namespace DradeZa.Annotations
         public override void UpdateMouseText( BBPointF pPdfPoint )
         {
             m_sMouseText = string.Empty;
-            TextCommand.APDFTextCommand oControlTextCommand = null;
+            DradeZa.Fonts.TextData.TextCommand.APDFTextCommand oControlTextCommand = null;
             int eMouseSegmentIndex = -1;
 
             MeasurementHelpers.UpdateDragCommand( pPdfPoint, m_oRichText, m_oTextData, this, null, ref oControlTextCommand, ref eMouseSegmentIndex );
@@ -1692,7 +1693,7 @@ namespace DradeZa.Annotations
         {
             if ( ann != null )
             {
-                var measureCount = ann.Page.Annotations.Add( ( AnnotationTypeEnu )( short )SubTypeEnu.MeasureCount, null ) as AnnotationMeasureCount;
+                var measureCount = ann.Page.Annotations.Add( AnnotationTypeEnu.MeasureCount, null ) as AnnotationMeasureCount;
                 measureCount.Edit();
                 var data = ann.Dict.ToPDFString();
                 // The style is set to Custom before the foreign dictionary is copied in. SetData
@@ -1729,12 +1730,12 @@ namespace DradeZa.Annotations
             {
                 backgroundPcb = new PDFContentBuilder();
 
-                BBRectangleF rect = pBBox;
+                BBRectangleF bgRect = pBBox;
                 // the drawn borders are right up against that frame, so we could get some cutoffs if we don't inflate the drawn area a bit
                 // inflate both sides so that our opposite corners don't change from the inflate to the rectangle
                 // inflate so that we have a scaffold around the outside of our custom shape
-                rect.Inflate( -( m_fBorderWidth / 2 ), -( m_fBorderWidth / 2 ) );
-                backgroundPcb.Rectangle( rect );
+                bgRect.Inflate( -( m_fBorderWidth / 2 ), -( m_fBorderWidth / 2 ) );
+                backgroundPcb.Rectangle( bgRect );
             }
 
             var oCPD = ControlPointData;

@@ -25,6 +25,7 @@ using DradeZa.Measurement.Vector;
 using Newtonsoft.Json;
 using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 using PDFGraphicsTypes = DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
+using WinHitTestFactory = DradeZa.Dependencies.WinHitTestFactory;
 
 namespace DradeZa.Annotations
 {
@@ -587,7 +588,7 @@ namespace DradeZa.Annotations
             m_oDict[KEY_SUBTYPE] = new PDFName(ANNOT_STAMP);
         }
 
-        public override DradeZa.Dependencies.HitTesters.IHitTester GetHitTester(int pDocRotation, float pScale, float pBaseScale)
+        public override DradeZa.Dependencies.IHitTester GetHitTester(int pDocRotation, float pScale, float pBaseScale)
         {
             // The hit area is the appearance box through the AA matrix, so it follows rotation and
             // mirroring.
@@ -1958,13 +1959,13 @@ namespace DradeZa.Annotations
             // gives X 552.
             switch (pAppearance.Origin)
             {
-                case AnchorPosition.TopRight:
+                case AnchorPosition.UpperRight:
                     pAppearance.X = pageWidth - pAppearance.X - (pAppearance.StampSize.Width * pAppearance.Scale);
                     break;
-                case AnchorPosition.BottomLeft:
+                case AnchorPosition.LowerLeft:
                     pAppearance.Y = pageHeight - pAppearance.Y - (pAppearance.StampSize.Height * pAppearance.Scale);
                     break;
-                case AnchorPosition.BottomRight:
+                case AnchorPosition.LowerRight:
                     pAppearance.X = pageWidth - pAppearance.X - (pAppearance.StampSize.Width * pAppearance.Scale);
                     pAppearance.Y = pageHeight - pAppearance.Y - (pAppearance.StampSize.Height * pAppearance.Scale);
                     break;
@@ -1972,21 +1973,21 @@ namespace DradeZa.Annotations
                     pAppearance.X = ((pageWidth - (pAppearance.StampSize.Width * pAppearance.Scale)) / 2) + pAppearance.X;
                     pAppearance.Y = ((pageHeight - (pAppearance.StampSize.Height * pAppearance.Scale)) / 2) + pAppearance.Y;
                     break;
-                case AnchorPosition.Top:
+                case AnchorPosition.UpperCenter:
                     pAppearance.X = ((pageWidth - (pAppearance.StampSize.Width * pAppearance.Scale)) / 2) + pAppearance.X;
                     break;
-                case AnchorPosition.Bottom:
+                case AnchorPosition.LowerCenter:
                     pAppearance.X = ((pageWidth - (pAppearance.StampSize.Width * pAppearance.Scale)) / 2) + pAppearance.X;
                     pAppearance.Y = pageHeight - pAppearance.Y - (pAppearance.StampSize.Height * pAppearance.Scale);
                     break;
-                case AnchorPosition.Left:
+                case AnchorPosition.LeftCenter:
                     pAppearance.Y = ((pageHeight - (pAppearance.StampSize.Height * pAppearance.Scale)) / 2) + pAppearance.Y;
                     break;
-                case AnchorPosition.Right:
+                case AnchorPosition.RightCenter:
                     pAppearance.X = pageWidth - pAppearance.X - (pAppearance.StampSize.Width * pAppearance.Scale);
                     pAppearance.Y = ((pageHeight - (pAppearance.StampSize.Height * pAppearance.Scale)) / 2) + pAppearance.Y;
                     break;
-                case AnchorPosition.TopLeft:
+                case AnchorPosition.UpperLeft:
                 default:
                     break;
             }
