@@ -11,6 +11,7 @@ using DradeZa.Forms.XFA;
 using DradeZa.PDFGraphics;
 using DradeZa.PDFGraphics.Cleanse;
 using DradeZa.RDF;
+using Mirilix.Core.Utilities.RDF;
 using DradeZa.Util;
 using DradeZa.Actions;
 using DradeZa.Outlines;
@@ -144,7 +145,7 @@ namespace DradeZa
             m_oDocFileAttachments = null;
             m_oDocAppearanceStreams = null;
             m_fVersion = 1.4F;
-            m_ePageLayout = PageLayoutEnum.NotSet;
+            m_ePageLayout = PageLayoutEnum.None;
             m_ePageMode = PageModeEnum.UseNone;
             m_bIsPackage = false;
             m_bPDFAchiveLocked = false;
@@ -175,7 +176,7 @@ namespace DradeZa
             m_oDocFileAttachments = null;
             m_oDocAppearanceStreams = null;
             m_fVersion = 1.4F;
-            m_ePageLayout = PageLayoutEnum.NotSet;
+            m_ePageLayout = PageLayoutEnum.None;
             m_ePageMode = PageModeEnum.UseNone;
             m_bIsPackage = false;
             m_bPDFAchiveLocked = false;
@@ -1438,7 +1439,7 @@ namespace DradeZa
                     {
                     List<int> firstPage = new List<int>();
                     firstPage.Add(0);
-                    m_oNumberTree.SetPageLabelItems(m_oDoc, firstPage, SequenceStyle.DECIMAL, null, 1, true);
+                    m_oNumberTree.SetPageLabelItems(m_oDoc, firstPage, SequenceStyle.Number, null, 1, true);
                     }
 
                 // Control characters are removed from the prefix before it is stored.
@@ -2719,7 +2720,7 @@ namespace DradeZa
                     m_ePageLayout = value;
 
                     // NotSet removes the key instead of writing it.
-                    if (PageLayoutEnum.NotSet == value)
+                    if (PageLayoutEnum.None == value)
                         {
                         // Remove the key from the catalog dictionary
                         m_oDict.Remove(KEY_PAGELAYOUT);
@@ -3754,7 +3755,7 @@ namespace DradeZa
                         htQueue.Add(fdfAnnot.PDFXRefPtr, fdfAnnot);
 
                     // Get all referenced objects
-                    PDFObject.GetPtrBasedObjects(pFDFSourceDoc.XRefList, pFDFSourceDoc.Stream, fdfAnnot, htQueue, false, false, false);
+                    PDFObject.GetPtrBasedObjects(pFDFSourceDoc.XRefList, pFDFSourceDoc.Stream, fdfAnnot, htQueue, false, false, false, null);
                     }
                 }
 
@@ -3879,7 +3880,7 @@ namespace DradeZa
                             htQueue.Add(pPtr, oDict);
 
                         // Get all referenced objects
-                        PDFObject.GetPtrBasedObjects(m_oDoc.XRefList, m_oDoc.Stream, oDict, htQueue, false, false, false);
+                        PDFObject.GetPtrBasedObjects(m_oDoc.XRefList, m_oDoc.Stream, oDict, htQueue, false, false, false, null);
                         }
                     }
                 }

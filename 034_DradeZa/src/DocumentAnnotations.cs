@@ -1,3 +1,4 @@
+using Mirilix.Core.Utilities.IO;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -54,7 +54,7 @@ namespace DradeZa
       /// </summary>
       static DocumentSaveService()
       {
-         string baseDirectory = Path.Combine(LocalDirectorySource.GetSpecialFolderPath(Mirilix.Core.SharedUtilities.IO.BBFolders.AppData), @"SaveTemp");
+         string baseDirectory = Path.Combine(LocalDirectorySource.GetSpecialFolderPath(Mirilix.Core.Utilities.IO.BBFolders.ApplicationData), @"SaveTemp");
          if (!Directory.Exists(baseDirectory))
          {
             Directory.CreateDirectory(baseDirectory);

@@ -1,3 +1,4 @@
+using Mirilix.Utilities.Cryptography;
 using System; 
 using System.IO;
 using System.Linq;
@@ -170,7 +171,7 @@ namespace DradeZa
       {
         if (m_oDoc.IsSigned)
 				{
-					oTempFile.SetAttributes(Core.SharedUtilities.IO.BBFileAttributes.ReadOnly);
+					oTempFile.SetAttributes(Core.SharedUtilities.IO.BBFileAttributes.Readonly);
         }
 				if (oTempFile.GetFileExtension().ToLower() == ".pdf")
 				{

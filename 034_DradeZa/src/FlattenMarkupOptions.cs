@@ -182,7 +182,7 @@ namespace DradeZa {
               }
               AnnotationMarkup lMarkupAnnotation = lAnnotationGroupParent as AnnotationMarkup;
               if (lMarkupAnnotation != null) {
-                List<Annotation> lChildAnnotations = lMarkupAnnotation.GetGroupChildren();
+                IEnumerable<Annotation> lChildAnnotations = lMarkupAnnotation.GetGroupChildren();
                 // One matching member flattens every member of the group, so a group is never
                 // split between flattened and kept annotations.
                 foreach (Annotation lAnnotation in lChildAnnotations) {
@@ -222,7 +222,7 @@ namespace DradeZa {
               }
               AnnotationMarkup lMarkupAnnotation = lAnnotationGroupParent as AnnotationMarkup;
               if (lMarkupAnnotation != null) {
-                List<Annotation> lChildAnnotations = lMarkupAnnotation.GetGroupChildren();
+                IEnumerable<Annotation> lChildAnnotations = lMarkupAnnotation.GetGroupChildren();
                 foreach (Annotation lAnnotation in lChildAnnotations) {
                   if ((lAnnotation is AnnotationShapeBase && (lAnnotation as AnnotationShapeBase).BlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.None) ||
                       (lAnnotation is AnnotationInk && (lAnnotation as AnnotationInk).BlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.None) ||

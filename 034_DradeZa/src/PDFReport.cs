@@ -383,7 +383,7 @@ namespace DradeZa
                                 float destY = destination.Page.CropBox.Bottom;
                                 float destZoom = 1;
 
-                                if (destination.DesintationType == DestinationType.XYZ && destination.Params != null && destination.Params.Length >= 3)
+                                if (destination.DesintationType == Destination.DestinationTypeEnu.XYZ && destination.Params != null && destination.Params.Length >= 3)
                                 {
                                     destX = destination.Params[0];
                                     destY = destination.Params[1];
@@ -627,7 +627,7 @@ namespace DradeZa
             
             ReportPage.SetContentStream(_content);
             // we should save the current changes. according to the preferences
-            if (!(ReportDoc.Save(Keg.DocumentSaveMode)))
+            if (!(ReportDoc.Save(Keg.DocumentSaveMode, -1)))
             {
                 PDFUtil.Report.Err(string.Format("Error saving Bookmark Summary: {0}", ReportDoc.FileName));
             }

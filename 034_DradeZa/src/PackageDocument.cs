@@ -192,11 +192,11 @@ namespace DradeZa
                         {
                             oFS = new PDFFileSpec(new Dependencies.WinMIMETypeResolver(), m_oPackageDocument, m_oPackageDocument.GetXRefItem(oRef));
                         }
-                        Mirilix.Core.SharedUtilities.IO.IFileSource fs = pAttachedDocument.FileSource;
+                        Mirilix.Core.Utilities.IO.IFileSource fs = pAttachedDocument.FileSource;
                         // If the file no longer exists, the embedded stream is left unchanged.
                         if (fs.FileExists())
                         {
-                            using (Stream fsStream = fs.OpenFile(Mirilix.Core.SharedUtilities.IO.BBFileMode.Open, Core.SharedUtilities.IO.BBFileAccess.Read, Core.SharedUtilities.IO.BBFileShare.Read))
+                            using (Stream fsStream = fs.OpenFile(Mirilix.Core.Utilities.IO.BBFileMode.Open, Mirilix.Core.Utilities.IO.BBFileAccess.Read, Mirilix.Core.Utilities.IO.BBFileShare.Read))
                             {
                                 oFS.UpdateEmbeddedStream(fsStream);
                             }

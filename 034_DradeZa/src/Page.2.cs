@@ -609,6 +609,15 @@ namespace DradeZa
         #endregion //PDF Utils & PDF Copy
 
         #region Load/Unload
+        /// <summary>
+        /// Unloads the page's data and keeps its thumbnail (callers that change the content delete
+        /// the thumbnail themselves).
+        /// </summary>
+        public bool UnloadPage()
+        {
+            return UnloadPage(false);
+        }
+
         public bool UnloadPage(bool pUnloadThumbnail)
         {
             return UnloadPage(pUnloadThumbnail, true);

@@ -28,7 +28,7 @@ namespace DradeZa
             //Must call LoadResources() before doing anything with the Page FOR SAVING PURPOSES!
             //  Otherwise dangling references will be written for stuff that is only around in Annotations
             LoadResources();
-            m_oAnnotations.Load(blnRecursive: false, blnIgnoreResources: true);
+            m_oAnnotations.Load(false, true);
             List<BBCleanse.RedactItem> lstRedactItems = new List<BBCleanse.RedactItem>();
             // Redaction areas are gathered before any deletion, so the Intersecting modes below
             // test against every redaction on the page.
@@ -244,14 +244,14 @@ namespace DradeZa
                         oAP.Dict["Subtype"] = oAP.Dict["SubType"];
                     }
 
-                    string sResKey = GenerateUniqueResourceName(RES_KEY_XOBJECT, strPattern: "BBA");
-                    SetResourcePtr(strType: RES_KEY_XOBJECT, strKey: sResKey, fResPtr: oAP.Dict.PDFXRefPtr);
+                    string sResKey = GenerateUniqueResourceName(RES_KEY_XOBJECT, pDesiredName: "BBA");
+                    SetResourcePtr(pKeyType: RES_KEY_XOBJECT, pKey: sResKey, value: oAP.Dict.PDFXRefPtr);
 
                     BBCoreGraphics.BBRectangleF rectAnnot = oAnn.Rect;
                     // The annotation is dropped from the page but its pointer is kept in
                     // oContentArray. FinishFlattening gets no recover flag here, so that array is
                     // not written to the new stream.
-                    m_oAnnotations.Drop(oAnn, blnDrop: false);
+                    m_oAnnotations.Drop(oAnn, pRecoverable: false);
 
                     oNewPCB.Push();
                     // Each appearance keeps its offset from the union's corner, multiplied by the
@@ -266,7 +266,7 @@ namespace DradeZa
                 }
                 else
                 {
-                    this.Annotations.Drop(oAnn, blnDrop: false);
+                    this.Annotations.Drop(oAnn, pRecoverable: false);
                     oContentArray.Add(oAnn.Dict.PDFXRefPtr);
                 }              
             }
@@ -304,7 +304,7 @@ namespace DradeZa
             //Must call LoadResources() before doing anything with the Page FOR SAVING PURPOSES!
             //  Otherwise dangling references will be written for stuff that is only around in Annotations
             LoadResources();
-            m_oAnnotations.Load(blnRecursive: false, blnIgnoreResources: true);
+            m_oAnnotations.Load(false, true);
 
             //These steps prevent the need for if checks for layer creation all over the place.
             if (!pCreateLayer)
@@ -329,7 +329,7 @@ namespace DradeZa
                 {
                     BBOptionalContent.OCProperties oOCProperties = m_oDoc.DocCatalog.CreateOCProperties();
                     //Create an OCG for each page with the layer name
-                    results.OcGroup = oOCProperties.CreateOCGroup(strName: pLayerName, blnVisible: true, blnDisplayOnPageCount: true, blnFreeze: false, blnMark: true);
+                    results.OcGroup = oOCProperties.CreateOCGroup(pLayerName, true, true, false, true);
                     if (pFlattenMarkupOptions.OverlayLayerText)
                     {
                         AFontItem afontNewFont = pFlattenMarkupOptions.OverlayFont;
@@ -389,8 +389,8 @@ namespace DradeZa
                         results.LayerTextForm.SetContentStream(results.Pcb);
                         
                         //Create a resource for the form
-                        results.LayerTextFormResource = GenerateUniqueResourceName(strType: RES_KEY_XOBJECT, strPattern: "BBL");
-                        SetResourcePtr(strType: RES_KEY_XOBJECT, strKey: results.LayerTextFormResource, fResPtr: results.LayerTextForm.PDFXRefPtr);
+                        results.LayerTextFormResource = GenerateUniqueResourceName(pKeyType: RES_KEY_XOBJECT, pDesiredName: "BBL");
+                        SetResourcePtr(pKeyType: RES_KEY_XOBJECT, pKey: results.LayerTextFormResource, value: results.LayerTextForm.PDFXRefPtr);
                     }
                 }
 
@@ -430,9 +430,9 @@ namespace DradeZa
             }                   
         }
 
-        private void FinishFlattening(BBGraphics.PDFContentBuilder pPCB, string pBBType, bool pMakeRecoverable,
-                                     List<AHyperlinkFlattenItem> pActions,
-                                     List<FileAttachmentFlattenedItem> pAttachments, PDFArray pAnnotList, AppendType pAppendType)
+        private void FinishFlattening(BBGraphics.PDFContentBuilder pPCB, string pBBType = null, bool pMakeRecoverable = false,
+                                     List<AHyperlinkFlattenItem> pActions = null,
+                                     List<FileAttachmentFlattenedItem> pAttachments = null, PDFArray pAnnotList = null, AppendType pAppendType = AppendType.Append)
         {
             PDFStream psFlattenedContent = new PDFStream();
             psFlattenedContent.SetFilter(PDFStream.FilterEnum.FLATE_FULLNAME, null);

@@ -127,7 +127,7 @@ namespace DradeZa
 
             // The graphics-state cleanse and unload run before the ribbon is appended, so the
             // ribbon is added to the cleaned content stream list.
-            new PDFContentCleanseGS(this, ContentStreamList).RunProcess();
+            new PDFContentCleanseGS(this, ContentStreamList, -1).RunProcess();
             UnloadPage();
                         
             FinishFlattening(lCreateRibbon);
@@ -141,7 +141,7 @@ namespace DradeZa
 
             m_oDoc.Edit(m_oDict.PDFXRefPtr);
             // The cleanse and unload here use the true variant, unlike the header and footer path.
-            new PDFContentCleanseGS(this, ContentStreamList).RunProcess(true);
+            new PDFContentCleanseGS(this, ContentStreamList, -1).RunProcess(true);
             UnloadPage(true);
             
             FinishFlattening(pPDFContentBuilder, null, false, null, null, null);
@@ -154,7 +154,7 @@ namespace DradeZa
         public void DeleteAllHeaderFooters()
         {
             LoadResources();
-            if (new PDFContentCleanseDeleteHeaders(this, ContentStreamList).RunProcess())
+            if (new PDFContentCleanseDeleteHeaders(this, ContentStreamList, -1).RunProcess())
             {
                 DeleteThumbnail();
             }
@@ -459,7 +459,7 @@ namespace DradeZa
 
                 PDFObject lOC;
                 PDFArray lArray;
-                PDFObject lOCTemp;
+                IOCGroup lOCTemp;
                 OCGroup lOCGroup;
                 PDFDictionary lResources;
                 PDFDictionary lOCGroups;

@@ -167,7 +167,7 @@ namespace DradeZa
 				UnloadPage(true);
 				// With pToBackground the layers are prepended and drawn beneath the existing
 				// content; otherwise they are appended on top.
-				base.FinishFlattening(oContentBuilder, Page.VALUE_BBTYPE_MELTED, false, null, null, null, pToBackground ? AppendType.Prepend : AppendType.Append);
+				FinishFlattening(oContentBuilder, Page.VALUE_BBTYPE_MELTED, false, null, null, null, pToBackground ? AppendType.Prepend : AppendType.Append);
 			}
 			catch (Exception ex)
 			{
@@ -357,7 +357,7 @@ namespace DradeZa
 					}
 					else if ((m_oViewPortWholePage == null)
 						&& (oNewViewPort.Measure != null)
-						&& (oNewViewPort.Measure.MeasureType == MeasureDictType.Rectilinear)
+						&& (oNewViewPort.Measure.MeasureType == Measure.MeasureTypeEnu.Rectlinear)
 						&& GraphicUtil.ComparePoints(oNewViewPort.LowerLeftCorner, BBPointF.Empty)
 						&& (GraphicUtil.ComparePoints(oNewViewPort.UpperRightCorner, new BBPointF(this.Width, this.Height)) ||
 							GraphicUtil.ComparePoints(oNewViewPort.UpperRightCorner, new BBPointF(this.Height, this.Width))))
@@ -548,7 +548,7 @@ namespace DradeZa
 				ViewPort oViewport = oViewports[i];
 
 				if (oViewport.Measure == null ||
-					((oViewport.Measure.MeasureType == MeasureDictType.Rectilinear) && (!String.IsNullOrEmpty(oViewport.Measure.DisplayRatio.Trim()))))
+					((oViewport.Measure.MeasureType == Measure.MeasureTypeEnu.Rectlinear) && (!String.IsNullOrEmpty(oViewport.Measure.DisplayRatio.Trim()))))
 				{
 					// Corners may be stored in any order, so the rectangle is normalised with Min
 					// and Abs before testing containment.
@@ -749,7 +749,7 @@ namespace DradeZa
 				//For right now, just care about rectalinear viewport measurement
 				ViewPort oViewPort = oViewPorts[i];
 				if (oViewPort.Measure == null ||
-					((oViewPort.Measure.MeasureType == MeasureDictType.Rectilinear) && (!String.IsNullOrEmpty(oViewPort.Measure.DisplayRatio.Trim()))))
+					((oViewPort.Measure.MeasureType == Measure.MeasureTypeEnu.Rectlinear) && (!String.IsNullOrEmpty(oViewPort.Measure.DisplayRatio.Trim()))))
 				{
 					float x = Math.Min(oViewPort.LowerLeftCorner.X, oViewPort.UpperRightCorner.X);
 					float y = Math.Min(oViewPort.LowerLeftCorner.Y, oViewPort.UpperRightCorner.Y);

@@ -309,6 +309,14 @@ namespace DradeZa
 			BuildPageSytle(pPageStyle, pPDFBmp, pImageType);
 		}
 
+		/// <summary>
+		/// A page read from pDict; its index is set when the pages are numbered (SetIndex).
+		/// </summary>
+		internal Page(PDFPages pParent, PDFDictionary pDict)
+			: this(pParent, pDict, 0)
+		{
+		}
+
 		internal Page(PDFPages pParent, PDFDictionary pDict, int pIndex)
 			: base(pParent, pDict)
 		{

@@ -628,7 +628,7 @@ namespace DradeZa
 
 				foreach (var eachPage in pSourceDoc.DocCatalog.Pages)
 				{
-					var newPage = Page.CreateBlankPage(Document, newPages, eachPage.Width / 72, eachPage.Height / 72);
+					var newPage = Page.CreateBlankPage(Document, newPages, eachPage.Width / 72, eachPage.Height / 72, Page.PageStyleEnum.Blank, null, ImageTypeEnum.None);
 
 					newPage.RotateBy(eachPage.Rotate);
 

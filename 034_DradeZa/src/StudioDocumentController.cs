@@ -852,7 +852,7 @@ namespace DradeZa
                     // The history is walked newest first. The newest state with a colour and the
                     // newest state with a comment are picked, and a single state may supply both.
                     // Repeated model/state pairs are skipped.
-                    foreach (var markup in root.StateHistory.Reverse())
+                    foreach (var markup in System.Linq.Enumerable.Reverse(root.StateHistory))
                     {
                         var key = new Tuple<string, string>(markup.StateModel, markup.State);
                         if (processedAnnotations.Contains(key))

@@ -131,7 +131,7 @@ namespace DradeZa
                     // destination, clipped to the imported crop box.
                     var contentCleanser = new FormObject(importedPage, m_oDoc.GetXRefItem(formObjectRef) as PDFStream);
                     var cropBox = importedPage.CropBox;
-                    var transformProcess = new PDFContentCleansePageToForm(contentCleanser, cropBox, null, cropBox, BBColor.Transparent, true, importedPage.UserUnit);
+                    var transformProcess = new PDFContentCleansePageToForm(contentCleanser, cropBox, null, cropBox, BBColor.Transparent, true, importedPage.UserUnit, -1);
                     if (transformProcess.RunProcess())
                     {
                         var destinationPage = m_oDoc.DocCatalog.Pages[pPageIndex];
@@ -183,7 +183,7 @@ namespace DradeZa
                             destinationPage.AddResource("XObject", m_sName, contentCleanser.PDFStream);
                         }
 
-                        destinationPage.LoadPage();
+                        destinationPage.LoadPage(-1);
                         destinationPage.Annotations.Load(false);
                         // Calculated fields from the overlay are queued so they get recalculated.
                         this.UpdateCalculateList(destinationPage.Dict);
@@ -197,7 +197,7 @@ namespace DradeZa
                     // In non-overlay mode the page is inserted and a page label is made for its
                     // position.
                     pdfPages.InsertPages(pPageIndex, importPdfPages);
-                    m_oDoc.DocCatalog.InsertPageLabel(pPageIndex);
+                    m_oDoc.DocCatalog.InsertPageLabel(pPageIndex, importPdfPages.Count);
                     importPdfPages[0].Annotations.Load(false);
                     this.UpdateCalculateList(importPdfPages[0].Dict);
                     return true;

@@ -558,7 +558,7 @@ namespace DradeZa
 
             // Object streams must exist before the loop below, which skips 'z' entries because
             // they are written inside those streams.
-            pXRefList.BuildObjectStreams(forceEncryption: true);
+            pXRefList.BuildObjectStreams(pForceRebuild: true);
 
             //  Save all data..
 
@@ -624,7 +624,7 @@ namespace DradeZa
 
             PDFXRef pStructMapXres = InitUpdateSection();
 
-            pXRefList.BuildObjectStreams(forceEncryption: false);
+            pXRefList.BuildObjectStreams(pForceRebuild: false);
 
             foreach (XRefSubList oSubList in m_oXRefSubLists)
             {

@@ -105,7 +105,7 @@ namespace DradeZa
         private const bool DEFAULT_PRINT_PCL_VECTOR_CORRECTION = true;
 
         private const string KEY_PRINT_PAGE_RANGE = "Print.PageRange";
-        private const PageRangeFlags DEFAULT_PRINT_PAGE_RANGE = PageRangeFlags.ALL;
+        private const PageRangeFlags DEFAULT_PRINT_PAGE_RANGE = PageRangeFlags.All;
 
         private const string KEY_PRINT_PAGE_SIZE = "Print.PageSize";
         private const string DEFAULT_PRINT_PAGE_SIZE = "Letter";

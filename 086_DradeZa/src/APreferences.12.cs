@@ -689,12 +689,12 @@ namespace DradeZa
                 // Empty segments are dropped. For example, "a;;b;" reads as [a, b], and an empty
                 // or unset value reads as an empty list.
                 string[] fields = dateFields.Split(';');
-                foreach (string field in fields)
+                foreach (string @field in fields)
                 {
-                    if (string.IsNullOrEmpty(field))
+                    if (string.IsNullOrEmpty(@field))
                         continue;
                     // Entries are returned in their stored order, and duplicates are kept.
-                    items.Add(field);
+                    items.Add(@field);
                 }
                 return items;
             }
@@ -702,13 +702,13 @@ namespace DradeZa
             {
                 //String.Join broke as we use an .NET3.5 CLR
                 StringBuilder fields = new StringBuilder();
-                foreach (string field in value)
+                foreach (string @field in value)
                 {
                     // The separator goes only between entries, so ["a", "b"] is saved as "a;b". A
                     // field that itself contains ';' reads back as two entries.
                     if (fields.Length > 0)
                         fields.Append(";");
-                    fields.Append(field);
+                    fields.Append(@field);
                 }
                 // The whole list replaces the stored value. An empty list stores "", which reads
                 // back as an empty list.

@@ -1,3 +1,4 @@
+using Mirilix.Utilities.Cryptography;
 using DradeZa;
 using DradeZa.Dependencies;
 using DradeZa.Util;
@@ -47,8 +48,8 @@ public partial class APreferences : WeakPropertyChangedNotifier, IFlagSettings, 
     {
         switch (pUnits)
         {
-            case UnitsEnu.cm:
-            case UnitsEnu.mm:
+            case UnitsEnu.Centimeters:
+            case UnitsEnu.Millimeters:
                 {
                     return true;
                 }
@@ -68,22 +69,22 @@ public partial class APreferences : WeakPropertyChangedNotifier, IFlagSettings, 
     {
         switch (pUnitsEnu)
         {
-            case UnitsEnu.cm:
+            case UnitsEnu.Centimeters:
                 {
                     return Properties.Resources.StrCentimeters;
                 }
 
-            case UnitsEnu.mm:
+            case UnitsEnu.Millimeters:
                 {
                     return Properties.Resources.StrMillimeters;
                 }
 
-            case UnitsEnu.pt:
+            case UnitsEnu.Points:
                 {
                     return Properties.Resources.StrPoints;
                 }
 
-            case UnitsEnu.pc:
+            case UnitsEnu.Picas:
                 {
                     return Properties.Resources.StrPicas;
                 }
@@ -103,22 +104,22 @@ public partial class APreferences : WeakPropertyChangedNotifier, IFlagSettings, 
     {
         switch (pUnitsEnu)
         {
-            case UnitsEnu.cm:
+            case UnitsEnu.Centimeters:
                 {
                     return "cm";
                 }
 
-            case UnitsEnu.mm:
+            case UnitsEnu.Millimeters:
                 {
                     return "mm";
                 }
 
-            case UnitsEnu.pt:
+            case UnitsEnu.Points:
                 {
                     return "pt";
                 }
 
-            case UnitsEnu.pc:
+            case UnitsEnu.Picas:
                 {
                     return "pc";
                 }
@@ -148,27 +149,27 @@ public partial class APreferences : WeakPropertyChangedNotifier, IFlagSettings, 
         {
             if (units.Equals(units2resource.GetString("StrCentimeters", new CultureInfo(langName)), StringComparison.InvariantCultureIgnoreCase))
             {
-                return UnitsEnu.cm;
+                return UnitsEnu.Centimeters;
             }
 
             if (units.Equals(units2resource.GetString("strInches", new CultureInfo(langName)), StringComparison.InvariantCultureIgnoreCase))
             {
-                return UnitsEnu.inches;
+                return UnitsEnu.Inches;
             }
 
             if (units.Equals(units2resource.GetString("StrMillimeters", new CultureInfo(langName)), StringComparison.InvariantCultureIgnoreCase))
             {
-                return UnitsEnu.mm;
+                return UnitsEnu.Millimeters;
             }
 
             if (units.Equals(units2resource.GetString("StrPicas", new CultureInfo(langName)), StringComparison.InvariantCultureIgnoreCase))
             {
-                return UnitsEnu.pc;
+                return UnitsEnu.Picas;
             }
 
             if (units.Equals(units2resource.GetString("StrPoints", new CultureInfo(langName)), StringComparison.InvariantCultureIgnoreCase))
             {
-                return UnitsEnu.pt;
+                return UnitsEnu.Points;
             }
         }
 

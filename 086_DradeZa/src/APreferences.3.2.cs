@@ -11,6 +11,7 @@ using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.Eventing.Weak;
 using Mirilix.Core.Utilities.IO;
+using Mirilix.Utilities.JSON;
 using DradeZa.Properties;
 using DradeZa.Util;
 using Mirilix.Types.Core.Enums;
@@ -20,7 +21,6 @@ using PDFResources = DradeZa.Properties.Resources;
 
 #nullable enable
 
-using BBDateTime = Mirilix.Core.Utilities.BBDateTime;
 using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace DradeZa {
@@ -49,7 +49,7 @@ namespace DradeZa {
 #if REPEATED_DECLARATION // repeats P s_bLoaded kept in 086_DradeZa/src/APreferences.11.cs
         private static bool s_bLoaded = false;
 #endif // REPEATED_DECLARATION
-        private static readonly string USER_DATA_FOLDER = LocalDirectorySource.GetSpecialFolderPath(BBFolders.UserDataFolderForCurrentUser);
+        private static readonly string USER_DATA_FOLDER = LocalDirectorySource.GetSpecialFolderPath(BBFolders.BBUserData);
 
         /// <summary>
         /// After the directory transition, we need to convert direction preferences once if we were ever on 21.1.
@@ -632,7 +632,7 @@ namespace DradeZa {
                 // Runs only after both credential passes, so the loaded settings never see the
                 // stripped studio server values or the removed document-system login and password
                 // elements.
-                LoadUserSettings(root, setValues: true, merge: merge);
+                LoadUserSettings(root, pForImport: true, pMerge: merge);
                 return PreferenceImportResultEnu.Success;
             }
             catch (Exception ex) {
@@ -705,7 +705,7 @@ namespace DradeZa {
                         // Writing the defaults as well makes the file a full snapshot, so
                         // importing it on another machine sets every value and does not fall back
                         // to that machine's own defaults.
-                        SaveUserSettings(wr, saveDefaultValues: true);
+                        SaveUserSettings(wr, pExport: true);
                         wr.WriteEndElement();
                         wr.WriteEndDocument();
                     }

@@ -1093,13 +1093,13 @@ public partial class APreferences : WeakPropertyChangedNotifier, IFlagSettings, 
 				flattenMarkupOptions.OverlayFont = AFontItem.FromXML(xelement);
 			}
 		}
-		flattenMarkupOptions.OverlayFontSize = Get<double>(KEY_FLATTEN_OVERLAY_FONT_SIZE, flattenMarkupOptions.OverlayFontSize);
+		flattenMarkupOptions.OverlayFontSize = Get<float>(KEY_FLATTEN_OVERLAY_FONT_SIZE, flattenMarkupOptions.OverlayFontSize);
 		// The colour is stored as a packed ARGB int, with alpha in the top byte. Opaque colours
 		// are therefore negative; for example, opaque red 0xFFFF0000 is stored as -65536.
 		flattenMarkupOptions.OverlayFontColor = BBColor.FromArgb(Get<int>(KEY_FLATTEN_OVERLAY_FONT_COLOR, flattenMarkupOptions.OverlayFontColor.ToArgb()));
 		flattenMarkupOptions.OverlayUnderline = Get<bool>(KEY_FLATTEN_OVERLAY_FONT_UNDERLINE, flattenMarkupOptions.OverlayUnderline);
-		flattenMarkupOptions.OverlayX = Get<double>(KEY_FLATTEN_OVERLAY_OFFSET_X, flattenMarkupOptions.OverlayX);
-		flattenMarkupOptions.OverlayY = Get<double>(KEY_FLATTEN_OVERLAY_OFFSET_Y, flattenMarkupOptions.OverlayY);
+		flattenMarkupOptions.OverlayX = Get<float>(KEY_FLATTEN_OVERLAY_OFFSET_X, flattenMarkupOptions.OverlayX);
+		flattenMarkupOptions.OverlayY = Get<float>(KEY_FLATTEN_OVERLAY_OFFSET_Y, flattenMarkupOptions.OverlayY);
 		// The origin is stored by enum member name. Enum.Parse throws on a name that is not an
 		// AnchorPosition member, so renaming a member affects values saved earlier.
 		flattenMarkupOptions.OverlayOrigin = (AnchorPosition)Enum.Parse(typeof(AnchorPosition), Get<string>(KEY_FLATTEN_OVERLAY_OFFSET_ORIGIN, flattenMarkupOptions.OverlayOrigin.ToString()));
@@ -1168,7 +1168,7 @@ public partial class APreferences : WeakPropertyChangedNotifier, IFlagSettings, 
 	{
 		get
 		{
-			return APreferences.DEFAULT_EXPORT_BOOKMARKS_OUTPUT_PATH;
+			return DEFAULT_EXPORT_BOOKMARKS_OUTPUT_PATH;
 		}
 	}
 
@@ -1176,7 +1176,7 @@ public partial class APreferences : WeakPropertyChangedNotifier, IFlagSettings, 
 	{
 		get
 		{
-			return Get<string>(KEY_EXPORT_BOOKMARKS_OUTPUT_PATH, APreferences.DEFAULT_EXPORT_BOOKMARKS_OUTPUT_PATH);
+			return Get<string>(KEY_EXPORT_BOOKMARKS_OUTPUT_PATH, DEFAULT_EXPORT_BOOKMARKS_OUTPUT_PATH);
 		}
 		set
 		{

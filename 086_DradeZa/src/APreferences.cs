@@ -5103,7 +5103,7 @@ public partial class APreferences : WeakPropertyChangedNotifier, IFlagSettings, 
     /// <summary>
     /// Enum default, held static readonly rather than const.
     /// </summary>
-    private static readonly OutlineItemFlagEnu DEFAULT_FLAGS_FONTSTYLE = OutlineItemFlagEnu.NONE;
+    private static readonly OutlineItemFlagEnu DEFAULT_FLAGS_FONTSTYLE = OutlineItemFlagEnu.Regular;
 
     #endregion
 

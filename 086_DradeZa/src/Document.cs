@@ -1,3 +1,4 @@
+using Mirilix.Utilities.Cryptography;
 using System;
 using System.Collections.Generic;
 using System.Collections;
@@ -48,6 +49,10 @@ using DradeZa.Fonts.Type0.CMap;
 using DradeZa.Fonts.TextData.TextCommand;
 using DradeZa.Legend;
 using DradeZa.OptionalContent;
+
+using StringUtil = Mirilix.Core.SharedUtilities.StringUtil;
+using RegexUtil = DradeZa.Util.RegexUtil;
+using DigitalSignatureType = DradeZa.Forms.Signature.DigitalSignatureType;
 
 namespace DradeZa
 {
@@ -298,7 +303,7 @@ namespace DradeZa
             bool bIsReadOnly = false;
             if (m_oFileSource.FileExists())
             {
-                bIsReadOnly = m_oFileSource.GetAttributes().HasFlag(BBFileAttributes.ReadOnly);
+                bIsReadOnly = m_oFileSource.GetAttributes().HasFlag(BBFileAttributes.Readonly);
             }
 
             if (bIsInTempFolder || (bIsInCache && bIsReadOnly))
@@ -1524,7 +1529,7 @@ namespace DradeZa
                     }
                     aStr.Append(m_oFileSource.GetFileName());
 
-                    if (m_oFileSource.GetAttributes().HasFlag(BBFileAttributes.ReadOnly))
+                    if (m_oFileSource.GetAttributes().HasFlag(BBFileAttributes.Readonly))
                     {
                         aStr.AppendFormat("[{0}]", Properties.Resources.StrReadOnly);
                     }
@@ -1536,7 +1541,7 @@ namespace DradeZa
                     string toolTip = FileName;
 
                     if (m_oDocumentSource == null && m_oFileSource != null && 
-                        m_oFileSource.FileExists() && m_oFileSource.GetAttributes().HasFlag(BBFileAttributes.ReadOnly))
+                        m_oFileSource.FileExists() && m_oFileSource.GetAttributes().HasFlag(BBFileAttributes.Readonly))
                     {
                         toolTip += " [" + Properties.Resources.StrReadOnly + "]";
                     }
@@ -2434,9 +2439,9 @@ namespace DradeZa
                     if (!bTransStarted)
                     {
                         if ((pFileSource.FileExists())
-                            && ((pFileSource.GetAttributes() & BBFileAttributes.ReadOnly) != 0))
+                            && ((pFileSource.GetAttributes() & BBFileAttributes.Readonly) != 0))
                         {
-                            pFileSource.SetAttributes(BBFileAttributes.ReadOnly, false);
+                            pFileSource.SetAttributes(BBFileAttributes.Readonly, false);
                         }
 
                         pTmp.CopyFile(pFileSource, true);
@@ -2955,7 +2960,7 @@ namespace DradeZa
             get
             {
                 return (m_oFileSource != null && m_oFileSource.FileExists()
-                    && m_oFileSource.GetAttributes().HasFlag(BBFileAttributes.ReadOnly));
+                    && m_oFileSource.GetAttributes().HasFlag(BBFileAttributes.Readonly));
             }
         }
 
@@ -3047,7 +3052,7 @@ namespace DradeZa
                 }
                 else
                 {
-                    if (pFileSource.FileExists() && pFileSource.GetAttributes().HasFlag(BBFileAttributes.ReadOnly))
+                    if (pFileSource.FileExists() && pFileSource.GetAttributes().HasFlag(BBFileAttributes.Readonly))
                     {
                         m_oDocuments.DoDocError(this, Properties.Resources.ErrMsgDocCouldNotBeSaved + " '" + pFileSource.FilePath + "' " + Properties.Resources.MsgIsReadOnly);
                         return false;
@@ -3091,9 +3096,9 @@ namespace DradeZa
                     {
                         if (pFileSource.FileExists())
                         {
-                            if ((pFileSource.GetAttributes() & BBFileAttributes.ReadOnly) != 0)
+                            if ((pFileSource.GetAttributes() & BBFileAttributes.Readonly) != 0)
                             {
-                                pFileSource.SetAttributes(BBFileAttributes.ReadOnly, false);
+                                pFileSource.SetAttributes(BBFileAttributes.Readonly, false);
                             }
 
                             pFileSource.DeleteFile();
@@ -3102,7 +3107,7 @@ namespace DradeZa
                         if (m_oFileSource.FileExists())
                         {
                             m_oFileSource.CopyFile(pFileSource, true);
-                            pFileSource.SetAttributes(BBFileAttributes.ReadOnly | BBFileAttributes.Temporary, false);
+                            pFileSource.SetAttributes(BBFileAttributes.Readonly | BBFileAttributes.Temporary, false);
                         }
                     }
 
@@ -3220,7 +3225,7 @@ namespace DradeZa
 
                 if (pDestFileSrc.FileExists())
                 {
-                    pDestFileSrc.SetAttributes(BBFileAttributes.ReadOnly, false);
+                    pDestFileSrc.SetAttributes(BBFileAttributes.Readonly, false);
                     pDestFileSrc.DeleteFile();
                 }
 
@@ -3228,7 +3233,7 @@ namespace DradeZa
                 DoDocSave();
                 m_oFileSource = pDestFileSrc.Clone();
                 m_sBaseFileName = pDestFileSrc.FilePath;
-                pDestFileSrc.SetAttributes(BBFileAttributes.ReadOnly | BBFileAttributes.Temporary, false);
+                pDestFileSrc.SetAttributes(BBFileAttributes.Readonly | BBFileAttributes.Temporary, false);
 
                 if (m_oFileReadOnlyStream != null)
                 {
@@ -3717,6 +3722,11 @@ namespace DradeZa
         public DocumentTransaction TransactionStart(string pText)
         {
             return TransactionStart(pText, null, DocTransRebuildEnum.none, null, false);
+        }
+
+        public DocumentTransaction TransactionStart(string pText, DocTransRebuildEnum peTransRebuildType)
+        {
+            return TransactionStart(pText, null, peTransRebuildType, null, false);
         }
 
         public DocumentTransaction TransactionStart(string pText, DocTransRebuildEnum peTransRebuildType, object pPagePos)
@@ -5057,13 +5067,13 @@ namespace DradeZa
 
                         if (pFileSource.FileExists())
                         {
-                            pFileSource.SetAttributes(BBFileAttributes.ReadOnly, false);
+                            pFileSource.SetAttributes(BBFileAttributes.Readonly, false);
                             pFileSource.DeleteFile();
                         }
                     }
                     else if (m_oFileSource.FileExists())
                     {
-                        if (m_oFileSource.GetAttributes().HasFlag(BBFileAttributes.ReadOnly))
+                        if (m_oFileSource.GetAttributes().HasFlag(BBFileAttributes.Readonly))
                         {
                             pSignature.AbortSign();
                             m_oDocuments.DoDocError(this, Properties.Resources.ErrMsgDocCouldNotBeSaved + " '" + m_oFileSource.FilePath + "' " + Properties.Resources.MsgIsReadOnly);
@@ -5114,7 +5124,7 @@ namespace DradeZa
                         if (m_oFileSource.CompareTo(pFileSource) != 0 && m_oFileSource.FileExists())
                         {
                             m_oFileSource.CopyFile(pFileSource, true);
-                            pFileSource.SetAttributes(BBFileAttributes.ReadOnly | BBFileAttributes.Temporary, false);
+                            pFileSource.SetAttributes(BBFileAttributes.Readonly | BBFileAttributes.Temporary, false);
                         }
 
                         using (Stream pStreamClient = PDFFileStreamWrapper.OpenOrCreateReadWrite(pFileSource))
@@ -5466,7 +5476,7 @@ namespace DradeZa
                     {
                         try
                         {
-                            if (!m_oFileSource.GetAttributes().HasFlag(BBFileAttributes.ReadOnly) && !m_oFileSource.IsPathLocal() && !m_oFileSource.IsInInternetCache())
+                            if (!m_oFileSource.GetAttributes().HasFlag(BBFileAttributes.Readonly) && !m_oFileSource.IsPathLocal() && !m_oFileSource.IsInInternetCache())
                             {
                                 testLock = m_oFileSource.OpenFile(BBFileMode.Open, BBFileAccess.Write, BBFileShare.None);
                             }

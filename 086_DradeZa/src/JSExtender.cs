@@ -1,7 +1,7 @@
 using Mirilix.Core.Brand;
 using Mirilix.Core.Utilities;
 
-using Mirilix.JavaScript.JavaScriptEngine;
+using static Mirilix.JavaScript.JavaScriptEngine;
 using Mirilix.Types;
 
 namespace DradeZa

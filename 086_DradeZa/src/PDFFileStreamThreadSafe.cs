@@ -32,15 +32,15 @@ namespace DradeZa
 		/// One shared stream; each thread's own offset is kept in m_oThreadIDPositions and put back
 		/// before that thread uses the stream.
 		/// </summary>
-		private Stream											m_oStream;
+		protected Stream										m_oStream;
 
-		private Dictionary<int, long>							m_oThreadIDPositions;
+		protected Dictionary<int, long>						m_oThreadIDPositions;
 		/// <summary>
 		/// -1 matches no managed thread ID, so the first operation always loads a saved position.
 		/// </summary>
-		private int												m_iLastThreadID;
+		protected int											m_iLastThreadID;
 
-		private object											m_oSyncRoot;
+		protected object										m_oSyncRoot;
 
 		#endregion
 
@@ -84,7 +84,7 @@ namespace DradeZa
 		/// Must be called under m_oSyncRoot. Moves the stream only when the thread changes, so a
 		/// run of calls from one thread skips the seek.
 		/// </summary>
-		private void StartThreadOp()
+		protected void StartThreadOp()
 		{
 			int iCurrentThreadID		= Thread.CurrentThread.ManagedThreadId;
 
@@ -103,7 +103,7 @@ namespace DradeZa
 			}
 		}
 
-		private void EndThreadOp()
+		protected void EndThreadOp()
 		{
 			// Saves under the thread StartThreadOp last set; every call is locked, so that is the
 			// calling thread.

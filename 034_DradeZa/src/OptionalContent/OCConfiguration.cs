@@ -498,7 +498,7 @@ namespace DradeZa.OptionalContent
             oArray = m_oDoc.GetXRefItem(m_oDict[KEY_ORDER]) as PDFArray;
             if (oArray != null)
             {
-                m_oOrder = new OCOrder(this, null, null);
+                m_oOrder = new OCOrder(this, null, (OCGroup)null);
                 OCOrder.ParseArray(m_oProperties, this, m_oOrder, oArray);
             }
             else
@@ -727,7 +727,7 @@ namespace DradeZa.OptionalContent
             {
                 // A group entry is written as its reference, followed by a nested array of its
                 // children when it has any.
-                case OCOrder.OrderTypeEnum.OCG:
+                case OCOrder.OrderTypeEnum.Normal:
                     {
                         pArray.Add(pOrder.OCGroup.Dict.PDFXRefPtr);
                         if (pOrder.Children != null && pOrder.Children.Count > 0)
@@ -764,7 +764,7 @@ namespace DradeZa.OptionalContent
             if (pAddToOrder)
             {
                 if (m_oOrder == null)
-                    m_oOrder = new OCOrder(this, null, null);
+                    m_oOrder = new OCOrder(this, null, (OCGroup)null);
                 var oOrder = new OCOrder(this, m_oOrder, pGroup);                
                 m_oOrder.AddChild(oOrder);
             }

@@ -592,7 +592,7 @@ namespace DradeZa.OptionalContent
             // Collect every indirect object reachable from the copied dictionary, keyed by its
             // pointer in the source document. Pages are not followed, so only layer-related
             // objects are copied.
-            PDFObject.GetPtrBasedObjects(pExisting.Document, m_oDict, oPtrMap, pFollowPages: false);
+            PDFObject.GetPtrBasedObjects(pExisting.Document, m_oDict, oPtrMap, pIncludePageObj: false);
 
             // Iterate over a snapshot of the keys because each entry's value is replaced inside
             // the loop, which would invalidate an enumerator over the live key collection.

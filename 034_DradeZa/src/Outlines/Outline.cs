@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using DradeZa.PDFTypes;
+using DradeZa.PDFTypes.Extended;
 
 namespace DradeZa.Outlines
 {

@@ -136,7 +136,7 @@ namespace DradeZa.Outlines
             get
             {
                 PDFNumber pnF = m_oDoc.GetXRefItem(m_oDict[KEY_F]) as PDFNumber;
-                OutlineItemFlagEnu flags = OutlineItemFlagEnu.None;
+                OutlineItemFlagEnu flags = OutlineItemFlagEnu.Regular;
                 if (pnF != null)
                 {
                     // Values outside 0 to 3 read back as None, and so do values from setting an
@@ -163,7 +163,7 @@ namespace DradeZa.Outlines
                 m_oDoc.Edit(m_oDict.PDFXRefPtr);
                 switch (value)
                 {
-                    case OutlineItemFlagEnu.None:
+                    case OutlineItemFlagEnu.Regular:
                         m_oDict.Remove(KEY_F);
                         break;
                     case OutlineItemFlagEnu.Italic:
@@ -172,7 +172,7 @@ namespace DradeZa.Outlines
                     case OutlineItemFlagEnu.Bold:
                         m_oDict[KEY_F] = new PDFNumberInt(0x02);
                         break;
-                    case OutlineItemFlagEnu.BoldItalic:
+                    case OutlineItemFlagEnu.ItalicBold:
                         m_oDict[KEY_F] = new PDFNumberInt(0x03);
                         break;
                 }

@@ -71,6 +71,10 @@ namespace DradeZa.PDFTypes
             }
         }
 
+        public PDFName(string pVal) : this(pVal, false)
+        {
+        }
+
         public PDFName()
         {
             m_sName = string.Empty;

@@ -43,7 +43,7 @@ namespace DradeZa.PDFTypes
             // PDFNumberTiny values are floats that are designed to output very precisely
             // Compared to regular PDFNumbers that widely can have some resolution loss in the conversion to string
             string toStr;
-            if (Math.Abs(ValueFloat) < PDFObject.COMPARE_EPSILON)
+            if (Math.Abs(ValueFloat) < COMPARE_EPSILON)
             {
                 // Zero value numbers need special formatting since a 0 with decimal point formatting is still kept
                 toStr = ValueFloat.ToString("#.################", PDFUtil.NFI);

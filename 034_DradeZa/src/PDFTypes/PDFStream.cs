@@ -558,7 +558,7 @@ namespace DradeZa.PDFTypes
 
                 int iDecompressedLength = 0;
                 byte[] aBuffer = new byte[0x1000];
-                DradeZa.PDFGraphics.ImageTypeEnum eImageType = ImageTypeEnum.None;
+                ImageTypeEnum eImageType = ImageTypeEnum.None;
                 System.IO.Stream oDecompressedStream = DeCompress(pDocument, false, ref eImageType);
                 // Reading to the end forces lazy filters to decode everything. The counter does
                 // not affect the result.
@@ -706,7 +706,7 @@ namespace DradeZa.PDFTypes
 
         public Stream DeCompress(IXRefPtrResolver ppPtrResolver)
         {
-            DradeZa.PDFGraphics.ImageTypeEnum eImgTypeCheck = DradeZa.PDFGraphics.ImageTypeEnum.None;
+            ImageTypeEnum eImgTypeCheck = ImageTypeEnum.None;
             return DeCompress(ppPtrResolver, false, ref eImgTypeCheck);
         }
 
@@ -715,7 +715,7 @@ namespace DradeZa.PDFTypes
         /// previous one. pImageType is set by the image filters, and the last one that sets it
         /// wins. Unknown filter names and Crypt pass the data through unchanged.
         /// </summary>
-        public Stream DeCompress(IXRefPtrResolver pPtrResolver, bool pGetRaw, ref DradeZa.PDFGraphics.ImageTypeEnum pImageType)
+        public Stream DeCompress(IXRefPtrResolver pPtrResolver, bool pGetRaw, ref ImageTypeEnum pImageType)
         {
             // Find out how many decoders are we looking at:
             PDFObject oFilterObj = pPtrResolver.GetXRefItem(GetValue(FILTER, FILTER_FULLNAME));
@@ -796,7 +796,7 @@ namespace DradeZa.PDFTypes
                         break;
                     case DCT_DECODE:
                     case DCT_DECODE_FULLNAME:
-                        pImageType = DradeZa.PDFGraphics.ImageTypeEnum.JPEG;
+                        pImageType = ImageTypeEnum.JPEG;
                         // 75 is passed as the quality value for the DCT filter.
                         FilterDCT oDCTDecode = new FilterDCT(pCurDecodeParam, 75);
                         pFinalDecompressed = oDCTDecode.Decode(pFinalDecompressed, pGetRaw);
@@ -804,7 +804,7 @@ namespace DradeZa.PDFTypes
                     case JPX_DECODE_FULLNAME:
                         FilterJPX2 oJPXDecode = new FilterJPX2(pCurDecodeParam);
                         pFinalDecompressed = oJPXDecode.Decode(pFinalDecompressed, pGetRaw);
-                        pImageType = DradeZa.PDFGraphics.ImageTypeEnum.JPEG2000;
+                        pImageType = ImageTypeEnum.JPEG2000;
                         break;
                     case ASCII_HEX_DECODE:
                     case ASCII_HEX_DECODE_FULLNAME:
@@ -828,12 +828,12 @@ namespace DradeZa.PDFTypes
                         break;
                     case CCITT_FAX_DECODE:
                     case CCITT_FAX_DECODE_FULLNAME:
-                        pImageType = DradeZa.PDFGraphics.ImageTypeEnum.BitmapMono;
+                        pImageType = ImageTypeEnum.BitmapMono;
                         FilterCCITT oCCITTDecode = new FilterCCITT(pPtrResolver, pCurDecodeParam);
                         pFinalDecompressed = oCCITTDecode.Decode(pFinalDecompressed, pGetRaw);
                         break;
                     case JBIG2_DECODE_FULLNAME:
-                        pImageType = DradeZa.PDFGraphics.ImageTypeEnum.JBIG2;
+                        pImageType = ImageTypeEnum.JBIG2;
                         FilterJBig2 oJBIG2Decode = new FilterJBig2(pPtrResolver, pCurDecodeParam, 0);
                         pFinalDecompressed = oJBIG2Decode.Decode(pFinalDecompressed, pGetRaw);
                         break;
@@ -847,7 +847,7 @@ namespace DradeZa.PDFTypes
         /// BitsPerComponent together with ImageMask true, means monochrome before any filter is
         /// looked at. When nothing decides the type, the result is Bitmap.
         /// </summary>
-        public DradeZa.PDFGraphics.ImageTypeEnum GetImageType(IXRefPtrResolver pPtrResolver)
+        public ImageTypeEnum GetImageType(IXRefPtrResolver pPtrResolver)
         {
             PDFObject oFilterObj = pPtrResolver.GetXRefItem(GetValue(FILTER, FILTER_FULLNAME));
             PDFObject oDecodeParam = pPtrResolver.GetXRefItem(GetValue(DECODE_PARAMS, DECODE_PARAMS_FULLNAME));
@@ -855,14 +855,14 @@ namespace DradeZa.PDFTypes
             PDFObject oBitPerChannelObj = pPtrResolver.GetXRefItem(GetValue("BPC", "BitsPerComponent"));
             PDFNumber oBitPerChannel = oBitPerChannelObj as PDFNumber;
             if (oBitPerChannel != null && oBitPerChannel.ValueInt == 1)
-                return DradeZa.PDFGraphics.ImageTypeEnum.BitmapMono;
+                return ImageTypeEnum.BitmapMono;
             // A missing BitsPerComponent is allowed for image masks, which is why the mask flag is
             // checked only in that case.
             if (oBitPerChannelObj == null)
             {
                 PDFBool oIsMask = pPtrResolver.GetXRefItem(GetValue("IM", "ImageMask")) as PDFBool;
                 if (oIsMask != null && oIsMask.Value == true)
-                    return DradeZa.PDFGraphics.ImageTypeEnum.BitmapMono;
+                    return ImageTypeEnum.BitmapMono;
             }
 
             int iFilterCount = 1;
@@ -924,16 +924,16 @@ namespace DradeZa.PDFTypes
                                 switch (oPredictor.ValueInt)
                                 {
                                     case 2:
-                                        return DradeZa.PDFGraphics.ImageTypeEnum.Bitmap_TIFF;
+                                        return ImageTypeEnum.Bitmap_TIFF;
                                     case 10:
                                     case 11:
                                     case 12:
                                     case 13:
                                     case 14:
                                     case 15:
-                                        return DradeZa.PDFGraphics.ImageTypeEnum.Bitmap_PNG;
+                                        return ImageTypeEnum.Bitmap_PNG;
                                     default:
-                                        return DradeZa.PDFGraphics.ImageTypeEnum.Bitmap;
+                                        return ImageTypeEnum.Bitmap;
                                 }
                             }
                         }
@@ -944,7 +944,7 @@ namespace DradeZa.PDFTypes
                             // later filters.
                             if (i + 1 == iFilterCount)
                                 //Flate that's the last decode has to be ZIP
-                                return DradeZa.PDFGraphics.ImageTypeEnum.Bitmap_ZIP;
+                                return ImageTypeEnum.Bitmap_ZIP;
                         }
                         break;
                     case DCT_DECODE:

@@ -111,6 +111,10 @@ namespace DradeZa.PDFTypes
             }
         }
 
+        public PDFString(string pVal) : this(pVal, PDFStringEncodeEnum.NONE)
+        {
+        }
+
         public PDFString()
         {
             m_ePDFStringEncode = PDFStringEncodeEnum.NONE;

@@ -581,6 +581,15 @@ namespace DradeZa.PDFTypes
         /// <param name="pInDocSecHandle">The security handle for the input PDF, in the action of doing a secure save this will not be null</param>
         /// <param name="pOutDocSecHandle">The security handle for the output PDF, in the action of doing a secure save this will not be null</param>
         /// <param name="pResetGeneration">Resets the generation num, usually done when we're writing a clean document (no revisions)</param>
+        /// <summary>
+        /// Saves the object as it is, with no security handler (the cross-reference stream, which
+        /// is never encrypted).
+        /// </summary>
+        internal void SaveObject(Document pDoc, Stream pOutStream)
+        {
+            SaveObject(pDoc, pOutStream, null, null, false);
+        }
+
         internal void SaveObject(Document pDoc, Stream pOutStream, DocSecurityManager pInDocSecHandle, DocSecurityManager pOutDocSecHandle, bool pResetGeneration)
         {
             // There is an implicit connection between the

@@ -8,6 +8,7 @@ using System;
 using System.IO;
 using System.Runtime.CompilerServices;
 using System.Xml.Linq;
+using DigitalSignatureType = DradeZa.Forms.Signature.DigitalSignatureType;
 
 namespace DradeZa.Security;
 

@@ -1,3 +1,4 @@
+using Mirilix.Utilities.Cryptography;
 using System;
 using System.IO;
 using System.Security.Cryptography;
@@ -581,7 +582,7 @@ namespace DradeZa.Security
                 // the file unchanged.
                 bool bIsSig = oType != null && oType.Value == "Sig";
 
-                System.Collections.Generic.List<string> lstKeys = pPDFDict.GetKeys();
+                System.Collections.Generic.List<string> lstKeys = new System.Collections.Generic.List<string>(pPDFDict.GetKeys());
                 foreach (string sKey in lstKeys)
                 {
                     // DO NOT TRANSFORM SIGNATURE KEY
@@ -700,7 +701,7 @@ namespace DradeZa.Security
                     oTmp[iKeySize + 7] = 108; // 'l'
                     oTmp[iKeySize + 8] = 84;  // 'T'
 
-                    byte[] oHash = Mirilix.Core.Utilities.Cryptography.BBMD5.ComputeHash(oTmp);
+                    byte[] oHash = Mirilix.Utilities.Cryptography.BBMD5.ComputeHash(oTmp);
                     int i = iKeySize + 5 > 16 ? 16 : iKeySize + 5;
                     byte[] oHashAES = new byte[i];
                     Array.Copy(oHash, 0, oHashAES, 0, i);

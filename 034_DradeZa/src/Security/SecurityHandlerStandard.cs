@@ -1,3 +1,4 @@
+using Mirilix.Utilities.Cryptography;
 using System;
 using System.Collections.Generic;
 using System.IO;

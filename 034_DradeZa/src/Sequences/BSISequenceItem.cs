@@ -514,7 +514,7 @@ namespace DradeZa.Sequences
 		/// provided by <see cref="AnnotationFreeText.SequenceNumber"/>
 		/// or another string that should be parsed to determine the
 		/// index of the sequence.  For example, if the style is
-		/// <see cref="SequenceStyle.Integer"/>, passing in the string
+		/// <see cref="SequenceStyle.Number"/>, passing in the string
 		/// "32" would produce <paramref name="pValue"/> set to 31.</para>
 		/// </summary>
 		/// <param name="pText">The string to parse for the sequence number.</param>
@@ -553,23 +553,23 @@ namespace DradeZa.Sequences
 			int iVal = 0;
 			switch (Style)
 			{
-				case SequenceStyle.Integer:
+				case SequenceStyle.Number:
 					if (!(int.TryParse(pNum, out iVal)))
 					{
 						return false;
 					}
 					break;
 
-				case SequenceStyle.LowerRoman:
-				case SequenceStyle.UpperRoman:
+				case SequenceStyle.RomanSmall:
+				case SequenceStyle.RomanBig:
 					if (!(TryRomanToInt(pNum, out iVal)))
 					{
 						return false;
 					}
 					break;
 
-				case SequenceStyle.LowerAlpha:
-				case SequenceStyle.UpperAlpha:
+				case SequenceStyle.LetterSmall:
+				case SequenceStyle.LetterBig:
 					if (!(TryLetterToInt(pNum, out iVal)))
 					{
 						return false;
@@ -725,19 +725,19 @@ namespace DradeZa.Sequences
             string sText = ProcessDynamicText(pDoc, pPrefix ?? string.Empty);
             switch (pStyle)
             {
-                case SequenceStyle.Integer:
+                case SequenceStyle.Number:
                     sText += pVal.ToString();
                     break;
-                case SequenceStyle.UpperRoman:
+                case SequenceStyle.RomanBig:
                     sText += IntToRoman(true, pVal);
                     break;
-                case SequenceStyle.LowerRoman:
+                case SequenceStyle.RomanSmall:
                     sText += IntToRoman(false, pVal);
                     break;
-                case SequenceStyle.UpperAlpha:
+                case SequenceStyle.LetterBig:
                     sText += IntToLetter(true, pVal);
                     break;
-                case SequenceStyle.LowerAlpha:
+                case SequenceStyle.LetterSmall:
                     sText += IntToLetter(false, pVal);
                     break;
             }

@@ -507,7 +507,7 @@ namespace DradeZa.Util
 			if (pPoint1.HasControlPointNext)
 			{
 				float result = 0.0f;
-				List<BBPointF> points = FlattenCurve(pPoint1.Point, pPoint1.ControlPointNext, pPoint2, pPoint2, CurveToleranceQuality.HighQuality, true);
+				List<BBPointF> points = FlattenCurve(pPoint1.Point, pPoint1.ControlPointNext, pPoint2, pPoint2, CurveToleranceQuality.High, true);
 				for (int i = 0; i < points.Count - 1; i++)
 				{
 					result += GraphicUtil.LineLength(points[i], points[i + 1]);
@@ -544,7 +544,7 @@ namespace DradeZa.Util
 				}
 
 				float result = 0.0f;
-				List<BBPointF> points = FlattenCurve(corner1, control1, control2, corner2, CurveToleranceQuality.HighQuality, true);
+				List<BBPointF> points = FlattenCurve(corner1, control1, control2, corner2, CurveToleranceQuality.High, true);
 				for (int i = 0; i < points.Count - 1; i++)
 				{
 					result += GraphicUtil.LineLength(points[i], points[i + 1]);
@@ -560,7 +560,7 @@ namespace DradeZa.Util
 		public static float LineLength(BBPointF p1, BBPointF c1, BBPointF c2, BBPointF p2)
 		{
 			float result = 0.0f;
-			List<BBPointF> points = FlattenCurve(p1, c1, c2, p2, CurveToleranceQuality.HighQuality, true);
+			List<BBPointF> points = FlattenCurve(p1, c1, c2, p2, CurveToleranceQuality.High, true);
 			for (int i = 0; i < points.Count - 1; i++)
 			{
 				result += GraphicUtil.LineLength(points[i], points[i + 1]);
@@ -601,7 +601,7 @@ namespace DradeZa.Util
 			if (pPoint1.HasControlPointNext)
 			{
 				float result = 0.0f;
-				List<BBPointF> points = FlattenCurve(pPoint1.Point, pPoint1.ControlPointNext, pPoint2, pPoint2, CurveToleranceQuality.HighQuality, true);
+				List<BBPointF> points = FlattenCurve(pPoint1.Point, pPoint1.ControlPointNext, pPoint2, pPoint2, CurveToleranceQuality.High, true);
 				for (int i = 0; i < points.Count - 1; i++)
 				{
 					result += GraphicUtil.LineLengthScaled(points[i], points[i + 1], pMeasure);
@@ -634,7 +634,7 @@ namespace DradeZa.Util
 				}
 
 				float result = 0.0f;
-				List<BBPointF> points = FlattenCurve(corner1, control1, control2, corner2, CurveToleranceQuality.HighQuality, true);
+				List<BBPointF> points = FlattenCurve(corner1, control1, control2, corner2, CurveToleranceQuality.High, true);
 				for (int i = 0; i < points.Count - 1; i++)
 				{
 					result += GraphicUtil.LineLengthScaled(points[i], points[i + 1], pMeasure);
@@ -650,7 +650,7 @@ namespace DradeZa.Util
 		public static float LineLengthScaled(BBPointF p1, BBPointF c1, BBPointF c2, BBPointF p2, Measure pMeasure)
 		{
 			float result = 0.0f;
-			List<BBPointF> points = FlattenCurve(p1, c1, c2, p2, CurveToleranceQuality.HighQuality, true);
+			List<BBPointF> points = FlattenCurve(p1, c1, c2, p2, CurveToleranceQuality.High, true);
 			for (int i = 0; i < points.Count - 1; i++)
 			{
 				result += GraphicUtil.LineLengthScaled(points[i], points[i + 1], pMeasure);
@@ -953,7 +953,7 @@ namespace DradeZa.Util
 				return 0.0f;
 			}
 			float result = 0.0f;
-			List<BBPointF> points = FlattenCurve(pPoints, CurveToleranceQuality.HighQuality, pClose);
+			List<BBPointF> points = FlattenCurve(pPoints, CurveToleranceQuality.High, pClose);
 			for (int i = 0; i < points.Count - 1; i++)
 			{
 				result += GraphicUtil.LineLength(points[i], points[i + 1]);
@@ -968,7 +968,7 @@ namespace DradeZa.Util
 				return 0.0f;
 			}
 			float result = 0.0f;
-			List<BBPointF> points = FlattenCurve(pPoints, CurveToleranceQuality.HighQuality, pClose);
+			List<BBPointF> points = FlattenCurve(pPoints, CurveToleranceQuality.High, pClose);
 			for (int i = 0; i < points.Count - 1; i++)
 			{
 				result += GraphicUtil.LineLengthScaled(points[i], points[i + 1], pMeasure);
@@ -1021,7 +1021,7 @@ namespace DradeZa.Util
 			{
 				return false;
 			}
-			return Contains(FlattenCurve(pPoints, CurveToleranceQuality.HighQuality), pPoint);
+			return Contains(FlattenCurve(pPoints, CurveToleranceQuality.High), pPoint);
 		}
 
 		public static bool Contains(List<BBPointF> pPoints, BBPointF pPoint)
@@ -1032,7 +1032,7 @@ namespace DradeZa.Util
 			}
 
 			Polygon poly = new Polygon(pPoints);
-			return poly.CheckInside(new Vertex(pPoint));
+			return poly.CheckInside(new Vertex(pPoint, VertexPathType.Line));
 		}
 
 		public static bool Contains(List<PolyPointItem> pSource, List<PolyPointItem> pTarget, float pOffsetX, float pOffsetY)
@@ -1093,7 +1093,7 @@ namespace DradeZa.Util
 			{
 				return 0.0f;
 			}
-			return GraphicUtil.GetArea(FlattenCurve(pPoints, CurveToleranceQuality.HighQuality), out pCentroid);
+			return GraphicUtil.GetArea(FlattenCurve(pPoints, CurveToleranceQuality.High), out pCentroid);
 		}
 
 		/// <summary>
@@ -1163,7 +1163,7 @@ namespace DradeZa.Util
 			{
 				return 0.0f;
 			}
-			return GraphicUtil.GetAreaScaled(FlattenCurve(pPoints, CurveToleranceQuality.HighQuality), pMeasure, pRotation, ref pRotationPoint, out pCentroid);
+			return GraphicUtil.GetAreaScaled(FlattenCurve(pPoints, CurveToleranceQuality.High), pMeasure, pRotation, ref pRotationPoint, out pCentroid);
 		}
 
 		public static float GetAreaScaled(List<BBPointF> pPoints, Measure pMeasure, out BBPointF pCentroid)
@@ -2239,7 +2239,7 @@ namespace DradeZa.Util
 			// Only HighQuality gets the fine tolerance. MedQuality and any other value fall
 			// through to the coarse one. HighQuality: 0.1² · 16 = 0.16, so the summed squared gap
 			// must stay under 0.16. Coarse: 1² · 16 = 16.
-			float curveTolerance = pQuality == CurveToleranceQuality.HighQuality ? CURVE_TOLERANCE_HIGH : CURVE_TOLERANCE_LOW;
+			float curveTolerance = pQuality == CurveToleranceQuality.High ? CURVE_TOLERANCE_HIGH : CURVE_TOLERANCE_LOW;
 			return ax + ay <= curveTolerance;
 		}
 

@@ -1,5 +1,7 @@
 #region using
 
+using Mirilix.Core.Utilities.IO;
+using Mirilix.Utilities.Cryptography;
 using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;
@@ -21,7 +23,6 @@ using DradeZa.PDFTypes.Extended;
 using ICSharpCode.SharpZipLib.Zip;
 using ICSharpCode.SharpZipLib.Zip.Compression.Streams;
 using SkiaSharp;
-using CorePreferences = Mirilix.Plugin.Types.Core.CorePreferences;
 
 #endregion
 
@@ -31,6 +32,9 @@ namespace DradeZa.Util
 	{
 		public const string NEW_LINE = "\r\n";
 		public const string NEW_LINE_INDENT = "\r\n\t\t";
+		public const byte CHAR_LF = (byte)'\n';
+		public const byte CHAR_CR = (byte)'\r';
+		public const byte CHAR_SPACE = (byte)' ';
 		public static NumberFormatInfo NFI;
 		public static CultureInfo ENGLISH_CULTURE_INFO;
 		public static PDFUtil Report;
@@ -460,6 +464,17 @@ namespace DradeZa.Util
 			ReportMessage(MsgTypeEnu.Debug, pSubCatDir, pMessage);
 		}
 
+		/// <summary> a message that is only logged (the silent logging event is wired to Msg too) </summary>
+		public void MsgSilent(string pMessage)
+		{
+			ReportMessage(MsgTypeEnu.Debug, null, pMessage);
+		}
+
+		public void MsgSilent(string pSubCatDir, string pMessage)
+		{
+			ReportMessage(MsgTypeEnu.Debug, pSubCatDir, pMessage);
+		}
+
 		public void Log(string pMessage)
 		{
 			ReportMessage(MsgTypeEnu.None, null, pMessage);
@@ -600,7 +615,7 @@ namespace DradeZa.Util
 								m_oLogger.Warn(pSubCatDir, pMessage);
 								break;
 							case MsgTypeEnu.Error:
-								m_oLogger.Err(pSubCatDir, pMessage);
+								m_oLogger.Err(pSubCatDir, pMessage, null);
 								break;
 							case MsgTypeEnu.Debug:
 								m_oLogger.Debug(pSubCatDir, pMessage);
@@ -1169,10 +1184,10 @@ namespace DradeZa.Util
 				case FontLanguageEnu.Japanese:
 					encoding = GetEncoding("shift_jis");
 					break;
-				case FontLanguageEnu.SimplifiedChinese:
+				case FontLanguageEnu.ChineseSimplified:
 					encoding = GetEncoding("gb2312");
 					break;
-				case FontLanguageEnu.TraditionalChinese:
+				case FontLanguageEnu.ChineseTraditional:
 					encoding = GetEncoding("big5");
 					break;
 				case FontLanguageEnu.Korean:

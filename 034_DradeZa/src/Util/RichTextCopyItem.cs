@@ -761,6 +761,31 @@ namespace DradeZa.Util
                         return "center";
                 }
             }
+
+            /// <summary>
+            /// The reverse of AlignmentToString ("left", "right", "center", case-sensitive). An
+            /// unknown value returns false and gives Left.
+            /// </summary>
+            public bool TryParseAlignment(string pValue, out HorizontalAlignmentEnum pAlignment)
+            {
+                pAlignment = HorizontalAlignmentEnum.Left;
+
+                switch (pValue)
+                {
+                    case "left":
+                        pAlignment = HorizontalAlignmentEnum.Left;
+                        break;
+                    case "right":
+                        pAlignment = HorizontalAlignmentEnum.Right;
+                        break;
+                    case "center":
+                        pAlignment = HorizontalAlignmentEnum.Center;
+                        break;
+                    default:
+                        return false;
+                }
+                return true;
+            }
         }
     }
 }

@@ -247,7 +247,7 @@ namespace DradeZa.Measurement
                         double nu = Math.Round(dMeasureValue * dPrecision % dPrecision);
                         double de = dPrecision;
 
-                        double d = GraphicUtil.Gcd(nu, de);
+                        double d = BBMath.Gcd(nu, de);
                         nu /= d;
                         de /= d;
 

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Mirilix.Core.Utilities;
+using CoreMeasureUnit = Mirilix.Types.Core.Measurements.MeasureUnit;
 
 namespace DradeZa.Measurement
 {
@@ -37,35 +38,35 @@ namespace DradeZa.Measurement
 		/// </summary>
 		private static List<MeasureUnitItemKnown> s_units = new List<MeasureUnitItemKnown>
         {
-			new MeasureUnitItemKnown(MeasureUnitItemKnownEnu.Inch, "in", Measure.StrIn, null, null, 0.013888889f, false),
-			new MeasureUnitItemKnown(MeasureUnitItemKnownEnu.InchTick, "in\"", Measure.StrInTick, "\"", Measure.StrIn, 0.013888889f, true),        
-			new MeasureUnitItemKnown(MeasureUnitItemKnownEnu.Foot, "ft", Measure.StrFt, null, null, 0.0011574074f, false),
-			new MeasureUnitItemKnown(MeasureUnitItemKnownEnu.FootTick, "ft'", Measure.StrFtTick, "'", Measure.StrFt, 0.0011574074f, true),        
-			new MeasureUnitItemKnown(MeasureUnitItemKnownEnu.Yard, "yd", Measure.StrYd, null, null, 0.0003858024691358f, false),
-			new MeasureUnitItemKnown(MeasureUnitItemKnownEnu.Mile, "mi", Measure.StrMi, null, null, 0.000000219205944798845f, false),        
-			new MeasureUnitItemKnown(MeasureUnitItemKnownEnu.Millimeter, "mm", Measure.StrMm, null, null, 0.35277777777778f, false),
-			new MeasureUnitItemKnown(MeasureUnitItemKnownEnu.Centimeter, "cm", Measure.StrCm, null, null, 0.0352777777777778f, false),
-			new MeasureUnitItemKnown(MeasureUnitItemKnownEnu.Meter, "m", Measure.StrM, null, null, 0.000352777777777778f, false),
-			new MeasureUnitItemKnown(MeasureUnitItemKnownEnu.Kilometer, "km", Measure.StrKm, null, null, 0.000000352777777777778f, false),          
-			new MeasureUnitItemKnown(MeasureUnitItemKnownEnu.SquareInch, "sq in", string.Format(Properties.Resources.StrMeasureAreaFormatDefault, Measure.StrIn), null, null, 0.013888888888888893f, false),
+			new MeasureUnitItemKnown(MeasureUnitItemKnownEnu.Inch, "in", CoreMeasureUnit.StrIn, null, null, 0.013888889f, false),
+			new MeasureUnitItemKnown(MeasureUnitItemKnownEnu.InchTick, "in\"", CoreMeasureUnit.StrInTick, "\"", CoreMeasureUnit.StrIn, 0.013888889f, true),        
+			new MeasureUnitItemKnown(MeasureUnitItemKnownEnu.Foot, "ft", CoreMeasureUnit.StrFt, null, null, 0.0011574074f, false),
+			new MeasureUnitItemKnown(MeasureUnitItemKnownEnu.FootTick, "ft'", CoreMeasureUnit.StrFtTick, "'", CoreMeasureUnit.StrFt, 0.0011574074f, true),        
+			new MeasureUnitItemKnown(MeasureUnitItemKnownEnu.Yard, "yd", CoreMeasureUnit.StrYd, null, null, 0.0003858024691358f, false),
+			new MeasureUnitItemKnown(MeasureUnitItemKnownEnu.Mile, "mi", CoreMeasureUnit.StrMi, null, null, 0.000000219205944798845f, false),        
+			new MeasureUnitItemKnown(MeasureUnitItemKnownEnu.Millimeter, "mm", CoreMeasureUnit.StrMm, null, null, 0.35277777777778f, false),
+			new MeasureUnitItemKnown(MeasureUnitItemKnownEnu.Centimeter, "cm", CoreMeasureUnit.StrCm, null, null, 0.0352777777777778f, false),
+			new MeasureUnitItemKnown(MeasureUnitItemKnownEnu.Meter, "m", CoreMeasureUnit.StrM, null, null, 0.000352777777777778f, false),
+			new MeasureUnitItemKnown(MeasureUnitItemKnownEnu.Kilometer, "km", CoreMeasureUnit.StrKm, null, null, 0.000000352777777777778f, false),          
+			new MeasureUnitItemKnown(MeasureUnitItemKnownEnu.SquareInch, "sq in", string.Format(Properties.Resources.StrMeasureAreaFormatDefault, CoreMeasureUnit.StrIn), null, null, 0.013888888888888893f, false),
 			new MeasureUnitItemKnown(MeasureUnitItemKnownEnu.SquareFoot, "sf", Properties.Resources.StrMeasureAreaFormatFeet, null, null, 0.0011574074074074079f, false),        
-			new MeasureUnitItemKnown(MeasureUnitItemKnownEnu.SquareYard, "sq yd",string.Format(Properties.Resources.StrMeasureAreaFormatDefault, Measure.StrYd), null, null, 0.0003858024691358028f, false),
-			new MeasureUnitItemKnown(MeasureUnitItemKnownEnu.SquareMile, "sq mi", string.Format(Properties.Resources.StrMeasureAreaFormatDefault, Measure.StrMi), null, null, 0.000000219205944798845f, false),        
-			new MeasureUnitItemKnown(MeasureUnitItemKnownEnu.SquareMillimeter, "sq mm", string.Format(Properties.Resources.StrMeasureAreaFormatDefault, Measure.StrMm), null, null, 0.35277777777778f, false),
-			new MeasureUnitItemKnown(MeasureUnitItemKnownEnu.SquareCentimeter, "sq cm", string.Format(Properties.Resources.StrMeasureAreaFormatDefault, Measure.StrCm), null, null, 0.0352777777777778f, false),
-			new MeasureUnitItemKnown(MeasureUnitItemKnownEnu.SquareMeter, "sq m", string.Format(Properties.Resources.StrMeasureAreaFormatDefault, Measure.StrM), null, null, 0.000352777777777778f, false),
-			new MeasureUnitItemKnown(MeasureUnitItemKnownEnu.SquareKilometer, "sq km", string.Format(Properties.Resources.StrMeasureAreaFormatDefault, Measure.StrKm), null, null, 0.000000352777777777778f, false),                  
-			new MeasureUnitItemKnown(MeasureUnitItemKnownEnu.Acre, "ac", Measure.StrAcre, null, null, 0.00000554552930555556f, false),
-			new MeasureUnitItemKnown(MeasureUnitItemKnownEnu.Hectare, "ha", Measure.StrHectare, null, null, 0.00000352777777777778f, false),
-			new MeasureUnitItemKnown(MeasureUnitItemKnownEnu.Tsubo, "tsubo", Measure.StrTsuboRoman, Measure.StrTsubo, null, 0.000194027982926216f, false),			            
-			new MeasureUnitItemKnown(MeasureUnitItemKnownEnu.CubicInch, "cu in", string.Format(Properties.Resources.StrMeasureVolumeFormatDefault, Measure.StrIn), null, null, 0.0138888888888889f, false),
-			new MeasureUnitItemKnown(MeasureUnitItemKnownEnu.CubicFoot, "cu ft", string.Format(Properties.Resources.StrMeasureVolumeFormatDefault, Measure.StrFt), null, null, 0.00115740740740741f, false),        
-			new MeasureUnitItemKnown(MeasureUnitItemKnownEnu.CubicYard, "cu yd", string.Format(Properties.Resources.StrMeasureVolumeFormatDefault, Measure.StrYd), null, null, 0.000385802469135803f, false),
-			new MeasureUnitItemKnown(MeasureUnitItemKnownEnu.CubicMile, "cu mi", string.Format(Properties.Resources.StrMeasureVolumeFormatDefault, Measure.StrMi), null, null, 0.000000219205944798845f, false),
-			new MeasureUnitItemKnown(MeasureUnitItemKnownEnu.CubicMillimeter, "cu mm", string.Format(Properties.Resources.StrMeasureVolumeFormatDefault, Measure.StrMm), null, null, 0.35277777777778f, false),        
-			new MeasureUnitItemKnown(MeasureUnitItemKnownEnu.CubicCentimeter, "cu cm", string.Format(Properties.Resources.StrMeasureVolumeFormatDefault, Measure.StrCm), null, null, 0.0352777777777778f, false),
-			new MeasureUnitItemKnown(MeasureUnitItemKnownEnu.CubicMeter, "cu m", string.Format(Properties.Resources.StrMeasureVolumeFormatDefault, Measure.StrM), null, null, 0.000352777777777778f, false),
-			new MeasureUnitItemKnown(MeasureUnitItemKnownEnu.CubicKilometer, "cu km", string.Format(Properties.Resources.StrMeasureVolumeFormatDefault, Measure.StrKm), null, null, 0.000000352777777777778f, false)
+			new MeasureUnitItemKnown(MeasureUnitItemKnownEnu.SquareYard, "sq yd",string.Format(Properties.Resources.StrMeasureAreaFormatDefault, CoreMeasureUnit.StrYd), null, null, 0.0003858024691358028f, false),
+			new MeasureUnitItemKnown(MeasureUnitItemKnownEnu.SquareMile, "sq mi", string.Format(Properties.Resources.StrMeasureAreaFormatDefault, CoreMeasureUnit.StrMi), null, null, 0.000000219205944798845f, false),        
+			new MeasureUnitItemKnown(MeasureUnitItemKnownEnu.SquareMillimeter, "sq mm", string.Format(Properties.Resources.StrMeasureAreaFormatDefault, CoreMeasureUnit.StrMm), null, null, 0.35277777777778f, false),
+			new MeasureUnitItemKnown(MeasureUnitItemKnownEnu.SquareCentimeter, "sq cm", string.Format(Properties.Resources.StrMeasureAreaFormatDefault, CoreMeasureUnit.StrCm), null, null, 0.0352777777777778f, false),
+			new MeasureUnitItemKnown(MeasureUnitItemKnownEnu.SquareMeter, "sq m", string.Format(Properties.Resources.StrMeasureAreaFormatDefault, CoreMeasureUnit.StrM), null, null, 0.000352777777777778f, false),
+			new MeasureUnitItemKnown(MeasureUnitItemKnownEnu.SquareKilometer, "sq km", string.Format(Properties.Resources.StrMeasureAreaFormatDefault, CoreMeasureUnit.StrKm), null, null, 0.000000352777777777778f, false),                  
+			new MeasureUnitItemKnown(MeasureUnitItemKnownEnu.Acre, "ac", CoreMeasureUnit.StrAcre, null, null, 0.00000554552930555556f, false),
+			new MeasureUnitItemKnown(MeasureUnitItemKnownEnu.Hectare, "ha", CoreMeasureUnit.StrHectare, null, null, 0.00000352777777777778f, false),
+			new MeasureUnitItemKnown(MeasureUnitItemKnownEnu.Tsubo, "tsubo", CoreMeasureUnit.StrTsuboRoman, CoreMeasureUnit.StrTsubo, null, 0.000194027982926216f, false),			            
+			new MeasureUnitItemKnown(MeasureUnitItemKnownEnu.CubicInch, "cu in", string.Format(Properties.Resources.StrMeasureVolumeFormatDefault, CoreMeasureUnit.StrIn), null, null, 0.0138888888888889f, false),
+			new MeasureUnitItemKnown(MeasureUnitItemKnownEnu.CubicFoot, "cu ft", string.Format(Properties.Resources.StrMeasureVolumeFormatDefault, CoreMeasureUnit.StrFt), null, null, 0.00115740740740741f, false),        
+			new MeasureUnitItemKnown(MeasureUnitItemKnownEnu.CubicYard, "cu yd", string.Format(Properties.Resources.StrMeasureVolumeFormatDefault, CoreMeasureUnit.StrYd), null, null, 0.000385802469135803f, false),
+			new MeasureUnitItemKnown(MeasureUnitItemKnownEnu.CubicMile, "cu mi", string.Format(Properties.Resources.StrMeasureVolumeFormatDefault, CoreMeasureUnit.StrMi), null, null, 0.000000219205944798845f, false),
+			new MeasureUnitItemKnown(MeasureUnitItemKnownEnu.CubicMillimeter, "cu mm", string.Format(Properties.Resources.StrMeasureVolumeFormatDefault, CoreMeasureUnit.StrMm), null, null, 0.35277777777778f, false),        
+			new MeasureUnitItemKnown(MeasureUnitItemKnownEnu.CubicCentimeter, "cu cm", string.Format(Properties.Resources.StrMeasureVolumeFormatDefault, CoreMeasureUnit.StrCm), null, null, 0.0352777777777778f, false),
+			new MeasureUnitItemKnown(MeasureUnitItemKnownEnu.CubicMeter, "cu m", string.Format(Properties.Resources.StrMeasureVolumeFormatDefault, CoreMeasureUnit.StrM), null, null, 0.000352777777777778f, false),
+			new MeasureUnitItemKnown(MeasureUnitItemKnownEnu.CubicKilometer, "cu km", string.Format(Properties.Resources.StrMeasureVolumeFormatDefault, CoreMeasureUnit.StrKm), null, null, 0.000000352777777777778f, false)
         };
 
 		/// <summary>

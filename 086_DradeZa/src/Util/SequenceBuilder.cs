@@ -69,19 +69,19 @@ namespace DradeZa.Util
 
             switch (pStyle)
             {
-                case SequenceStyle.Decimal:
+                case SequenceStyle.Number:
                     m_oDict["S"] = new PDFName("D");
                     break;
-                case SequenceStyle.LowerRoman:
+                case SequenceStyle.RomanSmall:
                     m_oDict["S"] = new PDFName("r");
                     break;
-                case SequenceStyle.UpperRoman:
+                case SequenceStyle.RomanBig:
                     m_oDict["S"] = new PDFName("R");
                     break;
-                case SequenceStyle.LowerLetter:
+                case SequenceStyle.LetterSmall:
                     m_oDict["S"] = new PDFName("a");
                     break;
-                case SequenceStyle.UpperLetter:
+                case SequenceStyle.LetterBig:
                     m_oDict["S"] = new PDFName("A");
                     break;
                 case SequenceStyle.None:
@@ -126,15 +126,15 @@ namespace DradeZa.Util
                 switch (style)
                 {
                     case "D":
-                        return SequenceStyle.Decimal;
+                        return SequenceStyle.Number;
                     case "R":
-                        return SequenceStyle.UpperRoman;
+                        return SequenceStyle.RomanBig;
                     case "r":
-                        return SequenceStyle.LowerRoman;
+                        return SequenceStyle.RomanSmall;
                     case "A":
-                        return SequenceStyle.UpperLetter;
+                        return SequenceStyle.LetterBig;
                     case "a":
-                        return SequenceStyle.LowerLetter;
+                        return SequenceStyle.LetterSmall;
                     default:
                         return SequenceStyle.None;
                 }
@@ -148,19 +148,19 @@ namespace DradeZa.Util
                     case SequenceStyle.None:
                         m_oDict.Remove("S");
                         break;
-                    case SequenceStyle.Decimal:
+                    case SequenceStyle.Number:
                         m_oDict["S"] = new PDFName("D");
                         break;
-                    case SequenceStyle.UpperRoman:
+                    case SequenceStyle.RomanBig:
                         m_oDict["S"] = new PDFName("R");
                         break;
-                    case SequenceStyle.LowerRoman:
+                    case SequenceStyle.RomanSmall:
                         m_oDict["S"] = new PDFName("r");
                         break;
-                    case SequenceStyle.UpperLetter:
+                    case SequenceStyle.LetterBig:
                         m_oDict["S"] = new PDFName("A");
                         break;
-                    case SequenceStyle.LowerLetter:
+                    case SequenceStyle.LetterSmall:
                         m_oDict["S"] = new PDFName("a");
                         break;
                     default:

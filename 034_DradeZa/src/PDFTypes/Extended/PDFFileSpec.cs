@@ -1,3 +1,4 @@
+using Mirilix.Core.Utilities.IO;
 using System;
 using System.IO;
 using System.Runtime.CompilerServices;

@@ -209,13 +209,13 @@ namespace DradeZa.PDFTypes.Extended
                         // subtracted in the start calculation.
                         fFromZero = false;
                         key = (TKey)(object)1;
-                        seqBuilder = new SequenceBuilder(pDoc, SequenceStyle.e_Decimal, string.Empty, (int)(object)key);
+                        seqBuilder = new SequenceBuilder(pDoc, SequenceStyle.Number, string.Empty, (int)(object)key);
                     }
 
                     ClearItems(pagesToClear, false);
 
                     //insert stopper at max item unless NoStopper is requested
-                    if (((int)(object)key != iMax + 1 || pPageLabelStyle == SequenceStyle.e_None) && !pNoStopper)
+                    if (((int)(object)key != iMax + 1 || pPageLabelStyle == SequenceStyle.None) && !pNoStopper)
                     {
                         PDFDictionary dictMaxPage = seqBuilder.Dict.Clone() as PDFDictionary;
                         // The start is moved on by the distance from the old range's first page.
@@ -620,7 +620,7 @@ namespace DradeZa.PDFTypes.Extended
             private PDFString EncodeString(string pValue, bool pForceUnicode)
             {
                 if (pForceUnicode)
-                    return new PDFTextString(pValue, forceUnicode: true).Encode(PDFStringEncodeEnum.e_Unicode);
+                    return new PDFTextString(pValue, pUnicode: true).Encode(PDFStringEncodeEnum.e_Unicode);
                 else
                     return new PDFTextString(pValue).Encode();
             }

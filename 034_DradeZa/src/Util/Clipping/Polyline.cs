@@ -101,11 +101,11 @@ namespace DradeZa.Util.Clipping
         /// <summary>
         /// A figure ending in a Close vertex wraps to the list head; an open end returns null.
         /// </summary>
-        internal override LinkedListNode<Vertex> GetNextNode(LinkedListNode<Vertex> pNode)
+        internal override LinkedListNode<Vertex> GetNextNode(LinkedListNode<Vertex> pNode, bool pAllowLooping = true)
         {
             LinkedListNode<Vertex> oNext = pNode.Next;
 
-            if (pNode.Value.PathType == VertexPathType.Close && oNext == null)
+            if (pAllowLooping && pNode.Value.PathType == VertexPathType.Close && oNext == null)
                 oNext = pNode.List.First;
 
             return oNext;
@@ -128,12 +128,12 @@ namespace DradeZa.Util.Clipping
             return oPrev;
         }
 
-        internal override LinkedListNode<Vertex> GetNextNodeNonIntersecting(LinkedListNode<Vertex> pNode)
+        internal override LinkedListNode<Vertex> GetNextNodeNonIntersecting(LinkedListNode<Vertex> pNode, bool pAllowLooping = true)
         {
-            LinkedListNode<Vertex> oNext = GetNextNode(pNode);
+            LinkedListNode<Vertex> oNext = GetNextNode(pNode, pAllowLooping);
             
             while (oNext != null && oNext.Value.Intersect)
-                oNext = GetNextNode(oNext);
+                oNext = GetNextNode(oNext, pAllowLooping);
 
             return oNext;
         }

@@ -1,3 +1,4 @@
+using Mirilix.Core.Utilities.IO;
 using Mirilix.Core.Utilities.Dependencies;
 using DradeZa.Capture;
 using DradeZa.Dependencies;
@@ -2206,7 +2207,7 @@ namespace DradeZa.Util.Report
                         // Get all the proper font dependencies onto the pages that were inserted
                         for (int k = index; k < m_oDoc.DocCatalog.Pages.Count; ++k)
                         {
-                            m_oDoc.DocCatalog.Pages[k].LoadPage();
+                            m_oDoc.DocCatalog.Pages[k].LoadPage(-1);
                             // The font dependencies recorded for cached page i are applied to
                             // every page that insert added, so a multi-page template still gets
                             // the fonts its content stream names.

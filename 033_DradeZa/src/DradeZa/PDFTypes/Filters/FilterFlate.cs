@@ -3,7 +3,7 @@ using System.IO;
 using ICSharpCode.SharpZipLib.Zip.Compression.Streams;
 
 using DradeZa.Util;
-using DradeZa.PDFGraphics.DrawImage;
+using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.ColorSpace;
 using DradeZa.PDFTypes.Filters.PNG;
 
@@ -109,7 +109,7 @@ namespace DradeZa.PDFTypes.Filters
             PDFUtil.Report.Msg("Filter\\Flate", "TEST: Flate Colors=" + _nColors + " BPC =" + _nBitsPerComp);            
         }
  
-         public override Stream Encode(ADrawImage pDrawImage)
+         public override Stream Encode(PDFBitmap pDrawImage)
         {
             // This flag stays set on the instance, so later Encode(Stream) calls also read padded
             // rows.
@@ -428,19 +428,19 @@ namespace DradeZa.PDFTypes.Filters
 
             // Predictor is always written. The other entries appear only when they differ from the
             // constructor defaults, so the dictionary constructor reads back the same values.
-            dict["Predictor"] = new PDFNumber(_nPredictor);
+            dict["Predictor"] = new PDFNumberInt(_nPredictor);
 
             if (_nColors != 1)
             {
-                dict["Colors"] = new PDFNumber(_nColors);
+                dict["Colors"] = new PDFNumberInt(_nColors);
             }
             if (_nBitsPerComp != 8)
             {
-                dict["BitsPerComponent"] = new PDFNumber(_nBitsPerComp);
+                dict["BitsPerComponent"] = new PDFNumberInt(_nBitsPerComp);
             }
             if (_nColumns != 1)
             {
-                dict["Columns"] = new PDFNumber(_nColumns);
+                dict["Columns"] = new PDFNumberInt(_nColumns);
             }
             return dict;
         }

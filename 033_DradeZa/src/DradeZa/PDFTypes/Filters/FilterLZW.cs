@@ -3,7 +3,7 @@ namespace DradeZa.PDFTypes.Filters
     using System;
     using System.IO;
 
-    using Mirilix.Properties;
+    using DradeZa.Properties;
     using DradeZa.PDFTypes.Filters.PNG;
     using DradeZa.Util;
 

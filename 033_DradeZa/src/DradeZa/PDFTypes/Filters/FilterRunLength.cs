@@ -1,7 +1,8 @@
 using System;
 using System.IO;
 using System.Drawing.Imaging;
-using DradeZa.PDFGraphics.DrawImage;
+using DradeZa.PDFGraphics.Rendering;
+using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 
 namespace DradeZa.PDFTypes.Filters
 {
@@ -14,15 +15,14 @@ namespace DradeZa.PDFTypes.Filters
         {
         }
 
-        public override Stream Encode(ADrawImage pDrawImage)
+        public override Stream Encode(PDFBitmap pDrawImage)
         {
             try
             {
                 MemoryStream mRLE = new MemoryStream();
                 // The bits are copied out before the lock is released, so the image is not held
                 // while encoding.
-                Byte[] mImageBits = pDrawImage.LockBits(System.Drawing.Imaging.PixelFormat.Format1bppIndexed);
-                pDrawImage.UnlockBits();
+                Byte[] mImageBits = pDrawImage.GetBytes(PDFPixelFormat.Format1bppIndexed);
                 Int32 i = 0;
                 Int32 mCount = 0;
                 Int32 mByte = -1;
