@@ -7,6 +7,7 @@ using DradeZa.Measurement;
 using DradeZa.OptionalContent;
 using DradeZa.PDFGraphics;
 using DradeZa.PDFGraphics3D;
+using static DradeZa.Pages;
 using DradeZa.PDFTypes;
 using DradeZa.Remote;
 using DradeZa.Security;
