@@ -52,7 +52,6 @@ using System.Collections.Specialized;
 using DradeZa.PDFGraphics.ColorSpace.Patterns;
 using DradeZa.PDFGraphics.ColorSpace.Patterns.Shading;
 using static DradeZa.PDFTypes.Filters.AFilterDCT;
-using static DradeZa.Dependencies.ARenderServiceLinkPage;
 using SkiaSharp;
 using System.Windows.Forms;
 

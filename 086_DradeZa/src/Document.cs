@@ -24,7 +24,6 @@ using Mirilix.Core.Localization;
 using Mirilix.Fonts;
 using Mirilix.JavaScript;
 using Mirilix.Types.Core.Enums;
-using DigitalSignatureType = Mirilix.Types.Core.Enums.DigitalSignatureType;
 
 using DradeZa.Util;
 using DradeZa.PDFTypes;
