@@ -15,6 +15,7 @@ namespace Mirilix.Tests.JavaScriptV8
         [ScriptMember] public int Pages => 3;
         [ScriptMember] public string Stamp(string text, string color = "red") => text + "/" + color;
         [ScriptMember] public void Broken() => throw new JSError(JSErrorEnum.RangeError);
+        [ScriptMember] public void Locked() => throw new JSError(JSErrorEnum.NotPermitted);
     }
 
     /// <summary>Adds a title property and a stamp method with a default argument, as an extender does.</summary>
@@ -125,6 +126,9 @@ namespace Mirilix.Tests.JavaScriptV8
                 // a JSError thrown by the host comes back as the named script error with its own text
                 Assert.Equal("RangeError: Argument value is out of range.",
                     engine.Run("try { doc.Broken(); 'none' } catch (e) { e.name + ': ' + e.message }"));
+                // a category that names no script constructor comes back as an Error carrying its name
+                Assert.Equal("true NotPermitted: The document's permissions do not allow this change.",
+                    engine.Run("try { doc.Locked(); 'none' } catch (e) { (e instanceof Error) + ' ' + e.name + ': ' + e.message }"));
                 // values set on the proxy that the target does not own stay in the proxy
                 Assert.Equal(5, engine.Run("doc.note = 5; doc.note"));
             }

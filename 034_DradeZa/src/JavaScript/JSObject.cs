@@ -398,10 +398,10 @@ namespace DradeZa.JavaScript
         /// <param name="cxPtr">The JSContext</param>
         public IntPtr JSInitGlobal(IntPtr cxPtr)
         {
-            JSClass aClass = Runtime.CreateClass(
-                true,
+            JSClass aClass = new JSClass(
                 "global",
-                JSCLASS_NEW_RESOLVE);
+                JSCLASS_NEW_RESOLVE, Runtime.JS_PropertyStub(), Runtime.JS_DeletePropertyStub(), Runtime.JS_PropertyStub(),
+                Runtime.JS_StrictPropertyStub(), Runtime.JS_EnumerateStub(), Runtime.JS_ResolveStub(), Runtime.JS_ConvertStub(), IntPtr.Zero);
             IntPtr aClassPtr = Marshal.AllocHGlobal(Marshal.SizeOf<JSClass>(aClass));
             Marshal.StructureToPtr(aClass, aClassPtr, false);
             // The global object is created before methods and properties are defined because
@@ -609,6 +609,29 @@ namespace DradeZa.JavaScript
         {
             IJSValue getValue = JavaScriptEngine.CreateJSValue(setObj);
             return KEEP_ALIVE_LIST[getValue.ToObject].DispatchJSStrictPropertyOp(cx, setObj, setId, strict, ref vp);
+        }
+
+        /// <summary>
+        /// Every property is defined with the same getter dispatcher: the getter registered for
+        /// the jsid runs. A jsid with no getter on this instance is a no-op success, as in
+        /// FunctionDispatcher.
+        /// </summary>
+        public virtual bool DispatchJSPropertyOp(System.IntPtr cx, System.IntPtr obj, System.IntPtr id, ref System.IntPtr vp)
+        {
+            JS_PropertyDelegate getter;
+            if (!jsidToGetter.TryGetValue(id, out getter)) return true;
+            return getter(cx, obj, id, ref vp);
+        }
+
+        /// <summary>
+        /// The setter counterpart of DispatchJSPropertyOp: the setter registered for the jsid runs
+        /// (strict mode does not change it); a jsid with no setter is a no-op success.
+        /// </summary>
+        public virtual bool DispatchJSStrictPropertyOp(System.IntPtr cx, System.IntPtr obj, System.IntPtr id, bool strict, ref System.IntPtr vp)
+        {
+            JS_PropertyDelegate setter;
+            if (!jsidToSetter.TryGetValue(id, out setter)) return true;
+            return setter(cx, obj, id, ref vp);
         }
 
         #endregion Standard Property Op Dispatchers
@@ -897,8 +920,9 @@ namespace DradeZa.JavaScript
         {
 			// The first argument is derived from ClassFlags, so a subclass turns on new-resolve
 			// behaviour only by including JSCLASS_NEW_RESOLVE in its flags.
-			m_oClass = Runtime.CreateClass(
-				(ClassFlags & JSCLASS_NEW_RESOLVE) == JSCLASS_NEW_RESOLVE,
+			// CreateJSClass takes the plain resolve hook when one is given, so it is left out for
+			// a new-resolve class and the class gets jsNewResolve in its resolve slot.
+			m_oClass = CreateJSClass(
 				ClassName,
 				ClassFlags,
 				jsAddProperty,
@@ -906,8 +930,8 @@ namespace DradeZa.JavaScript
 				jsGetProperty,
 				jsSetProperty,
 				jsEnumerate,
+				(ClassFlags & JSCLASS_NEW_RESOLVE) == JSCLASS_NEW_RESOLVE ? null : jsResolveStub,
 				jsNewResolve,
-				jsResolveStub,
 				jsConvertStub,
 				jsFinalizer);
         }

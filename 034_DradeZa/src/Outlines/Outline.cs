@@ -66,6 +66,7 @@ namespace DradeZa.Outlines
         {
             get { return m_oDict; }
         }
+        internal Document Document { get { return m_oDoc; } }
 
         ///<summary>The first item of the outline</summary>
         public OutlineItem First

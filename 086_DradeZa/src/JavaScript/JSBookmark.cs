@@ -513,4 +513,28 @@ namespace DradeZa.JavaScript
 			}
 		}
     }
+
+    /// <summary>
+    /// Hands out the script Bookmark of an outline node. Outline items are built afresh on every
+    /// read (First, Next, Parent), so one JSBookmark and its proxy are kept per outline dictionary:
+    /// a node read again gets the same proxy, re-pointed at the newest node object.
+    /// </summary>
+    internal static class JSBookmarkOutline
+    {
+        private static readonly System.Runtime.CompilerServices.ConditionalWeakTable<DradeZa.PDFTypes.PDFDictionary, JSBookmark> s_oBookmarks =
+            new System.Runtime.CompilerServices.ConditionalWeakTable<DradeZa.PDFTypes.PDFDictionary, JSBookmark>();
+
+        internal static JSBookmark GetJSBookmark(this Outline pOutline)
+        {
+            if (s_oBookmarks.TryGetValue(pOutline.Dict, out JSBookmark oBookmark))
+            {
+                oBookmark.Reload(pOutline);
+                return oBookmark;
+            }
+            oBookmark = new JSBookmark(pOutline.Document, pOutline);
+            oBookmark.Proxy = pOutline.Document.JavaScriptContext.BuildProxy(oBookmark);
+            s_oBookmarks.Add(pOutline.Dict, oBookmark);
+            return oBookmark;
+        }
+    }
 }

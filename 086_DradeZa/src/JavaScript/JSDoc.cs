@@ -1065,7 +1065,7 @@ namespace DradeZa.JavaScript
 
             m_oDoc.TransactionStart("*");
 
-            FileAttachment lFileAttachment = m_oDoc.DocCatalog.AddFileAttachment(cName, cName, lMemoryStream);
+            FileAttachment lFileAttachment = m_oDoc.DocCatalog.AddFileAttachment(cName, cName, lMemoryStream, -1);
 
             // MIME type, refresh and rebuild are applied only when the attachment was actually
             // created; the transaction is closed either way.

@@ -927,10 +927,10 @@ namespace DradeZa.JavaScript
             string align = null;
             switch ((ProcessGetField(m_oField) as AcroFormFieldText).Justification)
             {
-                case Types.Core.Enums.HorizontalAlignmentEnum.Left:
+                case Mirilix.Types.Core.Enums.HorizontalAlignmentEnum.Left:
                 default: align = "left"; break;
-                case Types.Core.Enums.HorizontalAlignmentEnum.Center: align = "center"; break;
-                case Types.Core.Enums.HorizontalAlignmentEnum.Right: align = "right"; break;
+                case Mirilix.Types.Core.Enums.HorizontalAlignmentEnum.Center: align = "center"; break;
+                case Mirilix.Types.Core.Enums.HorizontalAlignmentEnum.Right: align = "right"; break;
             }
             return align;
         }
@@ -945,13 +945,13 @@ namespace DradeZa.JavaScript
                 throw new JSError(JSErrorEnum.NotPermitted);
             }
 
-            Types.Core.Enums.HorizontalAlignmentEnum align;
+            Mirilix.Types.Core.Enums.HorizontalAlignmentEnum align;
 
             switch (val)
             {
-                case "left": align = Types.Core.Enums.HorizontalAlignmentEnum.Left; break;
-                case "center": align = Types.Core.Enums.HorizontalAlignmentEnum.Center; break;
-                case "right": align = Types.Core.Enums.HorizontalAlignmentEnum.Right; break;
+                case "left": align = Mirilix.Types.Core.Enums.HorizontalAlignmentEnum.Left; break;
+                case "center": align = Mirilix.Types.Core.Enums.HorizontalAlignmentEnum.Center; break;
+                case "right": align = Mirilix.Types.Core.Enums.HorizontalAlignmentEnum.Right; break;
                 // Unlike highlight, an unknown alignment string raises WrongParam.
                 default: throw new JSError(JSErrorEnum.WrongParam);
             }
@@ -960,8 +960,8 @@ namespace DradeZa.JavaScript
         private void ProcessSetAlignment(AnnotationWidget pWidget, object pValue)
         {
             // Set on the widget's own form field, which may be a kid of m_oField.
-            var align = (Types.Core.Enums.HorizontalAlignmentEnum)pValue;
-            ((pWidget.FormField as AcroFormFieldText).Justification = align);
+            var align = (Mirilix.Types.Core.Enums.HorizontalAlignmentEnum)pValue;
+            (pWidget.FormField as AcroFormFieldText).Justification = align;
         }
 
         /// <summary>
@@ -3222,7 +3222,7 @@ namespace DradeZa.JavaScript
             AcroFormFieldSignature pSignature = m_oField as AcroFormFieldSignature;
 
             // A signature without a lock action returns null rather than a lock object.
-            if (pSignature.LockAction == LockActionEnum.NoAction)
+            if (pSignature.LockAction == LockActionEnum.None)
                 return null;
 
             return new JSLock(m_oJSDoc, pSignature.LockAction, pSignature.LockFields).ToScriptObject();

@@ -2,7 +2,8 @@ namespace Mirilix.JavaScript
    {
    /// <summary>
    /// Members take implicit values from 0 in declaration order (RangeError 0, HelpError 14).
-   /// Inserting or reordering members changes any value that was stored or cast.
+   /// Inserting or reordering members changes any value that was stored or cast. The members after
+   /// HelpError are the errors the engine's script objects raise (NotPermitted 15 ... settingNotAllowed 41).
    /// </summary>
    public enum JSErrorEnum
       {
@@ -23,6 +24,33 @@ namespace Mirilix.JavaScript
       GeneralError,
       RaiseError,
       DeadObjectError,
-      HelpError
+      HelpError,
+      NotPermitted,
+      WrongType,
+      BadPageNumError,
+      WrongParam,
+      SecurityError,
+      NotNow,
+      InvalidIndex,
+      invalidArgument,
+      notPrivileged,
+      WrongField,
+      InvalidMethodArguments,
+      NotSupportedFieldType,
+      BadIndexError,
+      BadValueError,
+      ParamNotSupportedError,
+      ERR_D_INVALID,
+      ERR_B_UNSUPPORTED,
+      ERR_C_NOT_ALLOWED,
+      BadParameters,
+      Privileges,
+      PermissionDenied,
+      GeneralPermission,
+      NetworkNotAllowed,
+      InvalidEnum,
+      NoPermission,
+      UnknownProperty,
+      settingNotAllowed
       }
    }

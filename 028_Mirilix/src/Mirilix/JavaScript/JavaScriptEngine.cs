@@ -323,10 +323,11 @@ const handlers = {
 		/// <returns>The created error object.</returns>
 		private static object CreateScriptError(ScriptEngine engine, string errorName, string message)
 		{
-			// The message is passed as an argument so quotes in it cannot break the script. The
-			// error name is still spliced into the script text, so it must name a constructor.
-			var constructor = engine.Evaluate("(function(message) { return new " + errorName + "(message); })") as ScriptObject;
-			return constructor?.InvokeAsFunction(message);
+			// Name and message are passed as arguments so quotes in them cannot break the script. A
+			// name that is a script error constructor (RangeError, TypeError...) builds that error;
+			// any other category is an Error whose name is the category, as the older engine raised it.
+			var constructor = engine.Evaluate("(function(name, message) { var c = globalThis[name]; if (typeof c === 'function' && (c === Error || c.prototype instanceof Error)) return new c(message); var e = new Error(message); e.name = name; return e; })") as ScriptObject;
+			return constructor?.InvokeAsFunction(errorName, message);
 		}
 
 		/// <summary>
