@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Mirilix.Core.Utilities;
 
 namespace Mirilix.Core.NORTEVEX {
-    public struct BBBoundingBox {
+    public partial struct BBBoundingBox {
         public BBVector3 Minimum;
         public BBVector3 Maximum;
         public double Diameter;

@@ -27,7 +27,9 @@ namespace DradeZa.PDFGraphics3D
             ShadedVertices,
             Illustration,
             SolidOutline,
-            ShadedIllustration
+            ShadedIllustration,
+            ViewGlass, // appended (wave 3): override modes named by 086's APart3D, which only compares them
+            Xray
         }
 
         private const string KEY_TYPE = "Type";

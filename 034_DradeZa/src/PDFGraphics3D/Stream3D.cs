@@ -77,7 +77,7 @@ namespace DradeZa.PDFGraphics3D
                 //build the stream
                 m_oPDFStream = pPDFStream;
                 // The hex form of the data block ID is kept as the value GetMD5 returns.
-                PDFString pr = new PDFString(m_oPDFStream.DataBlock.GetID(), PDFStringEncodeEnum.Literal);
+                PDFString pr = new PDFString(m_oPDFStream.DataBlock.GetID(), PDFStringEncodeEnum.NORMAL);
                 m_sMD5 = pr.EncodeHexValue;
             }
 	    }
@@ -110,7 +110,7 @@ namespace DradeZa.PDFGraphics3D
             // The stream needs Type and Subtype set before it is added, so they are written first.
             pAnnotation3D.Document.Add(m_oPDFStream);
 
-            PDFString pr = new PDFString(m_oPDFStream.DataBlock.GetID(), PDFStringEncodeEnum.Literal);
+            PDFString pr = new PDFString(m_oPDFStream.DataBlock.GetID(), PDFStringEncodeEnum.NORMAL);
             m_sMD5 = pr.EncodeHexValue;
         }
 

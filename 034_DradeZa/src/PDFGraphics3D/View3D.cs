@@ -1004,7 +1004,7 @@ namespace DradeZa.PDFGraphics3D
 				// The offset is the smaller of twice the marker size and a tenth of the orbit
 				// distance. For example, size 5 and orbit distance 50 give min(10, 5) = 5, so the
 				// marker sits at camera depth 45.
-				float finalSize = APreferences.Keg.Annotation3DMarkupIndicatorSize * 2f;
+				float finalSize = (int)APreferences.Keg.Annotation3DMarkupIndicatorSize * 2f;
 
 				float checkSize = m_fCenterOfOrbitDistance * 0.1f;
 

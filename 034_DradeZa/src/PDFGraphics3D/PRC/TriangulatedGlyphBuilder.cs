@@ -48,7 +48,7 @@ namespace DradeZa.PDFGraphics3D.PRC
             var p1 = new BBPointF(pX2, pY2);
             var p2 = new BBPointF(pX3, pY3);
             var p3 = new BBPointF(pX4, pY4);
-            List<BBPointF> pPts = GraphicUtil.FlattenCurve(p0, p1, p2, p3, CurveToleranceQuality.MaximumQuality, true);
+            List<BBPointF> pPts = GraphicUtil.FlattenCurve(p0, p1, p2, p3, CurveToleranceQuality.High, true);
 
             if (_currentLoop.Count == 0)
             {

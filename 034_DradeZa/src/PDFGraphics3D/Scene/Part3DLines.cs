@@ -196,7 +196,7 @@ namespace DradeZa.PDFGraphics3D.Scene
                     DrawBoundingBox(true, pRenderState);
             }
 
-            if (m_eModelVisible == ModelVisible.Never || !m_oParent.Visible)
+            if (m_eModelVisible == ModelVisible.NotVisible || !m_oParent.Visible)
                 return;
 
             // An unselected part in box-only mode draws a plain box; a selected one gets its box
@@ -359,7 +359,7 @@ namespace DradeZa.PDFGraphics3D.Scene
 
             // Turn on Vertex Colors:
             U3DShadingDescription lDesc = new U3DShadingDescription();
-            lDesc.Attributes |= U3DShadingDescription.ShadingFlags.MeshHasDiffuseColors;
+            lDesc.Attributes |= U3DShadingDescription.ShadingFlags.Diffuse;
 
             // Add the shader to the shading description
             lLineSet.AddShadingDescription(lDesc);

@@ -165,7 +165,7 @@ namespace DradeZa.PDFGraphics3D.Scene
             }
 
             // Our parent's bounding box is our own
-            if (_node.SpecialMode == SelectionMarkerType.SelectionOptimizedMesh && this.m_oParent.Selected)
+            if (_node.SpecialMode == SpecialMode.SelectionOptimizedMesh && this.m_oParent.Selected)
             {
                 this.DrawBoundingBox(true, pRenderState);
             }

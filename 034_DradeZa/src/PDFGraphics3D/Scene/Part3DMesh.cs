@@ -1292,7 +1292,7 @@ namespace DradeZa.PDFGraphics3D.Scene
 					xModelNode.Visibility = U3DBlockModelNode.ModelVisible.Back;
 					break;
 				case ModelVisible.NotVisible:
-					xModelNode.Visibility = U3DBlockModelNode.ModelVisible.None;
+					xModelNode.Visibility = U3DBlockModelNode.ModelVisible.NotVisible;
 					break;
 			}
 
@@ -1304,7 +1304,7 @@ namespace DradeZa.PDFGraphics3D.Scene
 			}
 			if (vShaderNames.Count > 0)
 			{
-				((U3DBlockNode)xModelNode).SetShadingModifier(vShaderNames, ShaderAttribFlags.Surface);
+				((U3DBlockNode)xModelNode).SetShadingModifier(vShaderNames, ShaderAttribFlags.Mesh);
 			}
 
 			var partMesh = this.m_oMeshDict.Values.First();
@@ -1325,11 +1325,11 @@ namespace DradeZa.PDFGraphics3D.Scene
 				U3DShadingDescription desc = new U3DShadingDescription();
 				if (partMesh.HasDiffuse)
 				{
-					desc.Attributes |= U3DShadingDescription.ShadingFlags.ShadingUsesDiffuseColors;
+					desc.Attributes |= U3DShadingDescription.ShadingFlags.Diffuse;
 				}
 				if (partMesh.HasSpecular)
 				{
-					desc.Attributes |= U3DShadingDescription.ShadingFlags.ShadingUsesSpecularColors;
+					desc.Attributes |= U3DShadingDescription.ShadingFlags.Specular;
 				}
 				if (partMesh.HasTexture)
 				{

@@ -103,7 +103,7 @@ namespace DradeZa.PDFGraphics3D.Scene
                     DrawBoundingBox(true, pRenderState);
                 }
             }
-            if (m_eModelVisible == ModelVisible.None || !this.m_oParent.Visible)
+            if (m_eModelVisible == ModelVisible.NotVisible || !this.m_oParent.Visible)
             {
                 return;
             }
@@ -130,7 +130,7 @@ namespace DradeZa.PDFGraphics3D.Scene
 
         public override U3DBlockNode BuildU3D(U3DFileBuilder pBuilder)
 		{
-            U3DBlockNode pNode;
+            U3DBlockModelNode pNode;
             string sRenName = m_sResourceName;
             string sNodeName = m_oParent.Name;
             // A resource name already in the palette means this geometry was exported earlier, and
@@ -157,7 +157,7 @@ namespace DradeZa.PDFGraphics3D.Scene
                 pIntersect = this.CheckIntersectWithPlanes(pCrossSections);
                 // A part that lies wholly on the clipped side of the sections is left out of the
                 // export entirely.
-                if (pIntersect == PlaneIntersectionType.InsideAll)
+                if (pIntersect == PlaneIntersectionType.Back)
                 {
                     return null;
                 }
@@ -212,7 +212,7 @@ namespace DradeZa.PDFGraphics3D.Scene
             pLineSet.SetName(m_sResourceName);
 
             var pShader = new U3DShadingDescription();
-            pShader.Attributes |= U3DShadingDescription.ShadingFlags.VertexColor;
+            pShader.Attributes |= U3DShadingDescription.ShadingFlags.Diffuse;
             pLineSet.AddShadingDescription(pShader);
             if(this.m_oShaderList != null)
             {
@@ -223,7 +223,7 @@ namespace DradeZa.PDFGraphics3D.Scene
                 }
                 if (pModifierNames.Count > 0)
                 {
-                    pNode.SetShadingModifier(pModifierNames, ShaderAttribFlags.ResourceList);
+                    pNode.SetShadingModifier(pModifierNames, ShaderAttribFlags.Point);
                 }
             }
             

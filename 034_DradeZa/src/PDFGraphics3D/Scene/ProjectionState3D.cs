@@ -114,7 +114,7 @@ public class ProjectionState3D
 	/// </summary>
 	private BBRectangleF GetViewBox()
 	{
-		return PDFRectangle.Rotate(PDFRectangle.Rotate(m_oRenderState.Scene.Annotation3D.ViewBox3D, m_oRenderState.Scene.Annotation3D.Page.Rotate, usePicture: false), m_oRenderState.SelectedRenderer?.Rotation ?? 0, usePicture: false);
+		return PDFRectangle.Rotate(PDFRectangle.Rotate(m_oRenderState.Scene.Annotation3D.ViewBox3D, m_oRenderState.Scene.Annotation3D.Page.Rotate, false), m_oRenderState.SelectedRenderer?.Rotation ?? 0, false);
 	}
 
 	public void SetProjectionType(BBBoundingBox sceneBounds, Projection3D.ProjectionTypeEnum pProjectionType)

@@ -429,7 +429,7 @@ namespace DradeZa.PDFGraphics3D.Scene
 
                 // The projection is rebuilt after every view change because the clip distances
                 // depend on where the camera now is.
-                Projection.Matrix = Projection.GetProjectionMatrix(ScalePrePerspective: 1, pClipAdjustmentCameraMovement: 0, Scene);
+                Projection.Matrix = Projection.GetProjectionMatrix(1, 0, Scene, null);
             }
             finally
             {
@@ -459,7 +459,7 @@ namespace DradeZa.PDFGraphics3D.Scene
                     var center = pBoxMin + ((pBoxMax - pBoxMin) / 2);
 
                     View = View * BBMatrix44.Translation(-center.X, -center.Y, -center.Z) * BBMatrix44.RotationYawPitchRoll(pYaw, pPitch, pRoll) * BBMatrix44.Translation(center.X, center.Y, center.Z);
-                    Projection.Matrix = Projection.GetProjectionMatrix(ScalePrePerspective: 1, pClipAdjustmentCameraMovement: 0, Scene);
+                    Projection.Matrix = Projection.GetProjectionMatrix(1, 0, Scene, null);
                 }
 
             }
@@ -490,7 +490,7 @@ namespace DradeZa.PDFGraphics3D.Scene
                     View = View * BBMatrix44.RotationYawPitchRoll(0, pPitch, 0) * BBMatrix44.RotationAxis(axis, pRotation);
                 }
 
-                Projection.Matrix = Projection.GetProjectionMatrix(ScalePrePerspective: 1, pClipAdjustmentCameraMovement: 0, Scene);
+                Projection.Matrix = Projection.GetProjectionMatrix(1, 0, Scene, null);
             }
             finally
             {
@@ -609,7 +609,7 @@ namespace DradeZa.PDFGraphics3D.Scene
                 //// Need to adjust our pan amount based on the projection matrix for things
                 //// to pan at a consistent rate.
                 View = View * BBMatrix44.Translation(pDXPercent * pScaleX, pDYPercent * pScaleY, 0);
-                Projection.Matrix = Projection.GetProjectionMatrix(ScalePrePerspective: 1, pClipAdjustmentCameraMovement: 0, Scene);
+                Projection.Matrix = Projection.GetProjectionMatrix(1, 0, Scene, null);
             }
             finally
             {
@@ -874,7 +874,7 @@ namespace DradeZa.PDFGraphics3D.Scene
                 pPartMarkupIndicator.SetLocation(pXYZ, true);
                 // The single indicator mesh is moved to each view's position in turn and tested
                 // there. The closest hit across all views wins.
-                var p = pPartMarkupIndicator.FindClosestPart(pSelectRay, playSound: false, iClosestPartDistance: out rClosestDistance, toIgnore: null);
+                var p = pPartMarkupIndicator.FindClosestPart(pSelectRay, false, out rClosestDistance, null);
 
                 if (p != null && rClosestMarkupDistance > rClosestDistance)
                 {
@@ -929,7 +929,7 @@ namespace DradeZa.PDFGraphics3D.Scene
             double rScreenHeightPerSide = 200;
             BBMatrix44 p = View * Projection.Matrix * BBMatrix44.Scaling(-rScreenWidthPerSide, rScreenHeightPerSide, 0); 
             double rX, rY, rRotX, rRotY, rRotZ;
-            SceneNode pClosestNode = null;
+            APart3D pClosestNode = null;
 
             BBMatrix44 pPartMatrix = pPart.GetPosition();
             MatrixUtil.GetParts(pPartMatrix, out rX, out rY, out var rPosZ, out _, out rRotX, out rRotY, out rRotZ);
@@ -1155,12 +1155,12 @@ namespace DradeZa.PDFGraphics3D.Scene
                 View = BBMatrix44.Translation(cameraMove.X, cameraMove.Y, cameraMove.Z) * View * BBMatrix44.Translation(0, 0, centerMove);
 
                 // The matirx changes so we must recompute it, also some of the clipping settings should be adjusted for the new extended minimum clip distance.
-                if (Projection.Type == Projection3D.ProjectionTypeEnum.Orthogonal)
+                if (Projection.Type == Projection3D.ProjectionTypeEnum.Orthographic)
                 {
                     Projection.AdjustScaleToDistance();
                 }
 
-                if (Projection.Type == Projection3D.ProjectionTypeEnum.Orthogonal)
+                if (Projection.Type == Projection3D.ProjectionTypeEnum.Orthographic)
                 { InitDistanceOrthoginal(Scene.PartGroup.WorldBB); }
                 Projection.Matrix = Projection.GetProjectionMatrix(1, 0, Scene, worldSelectMesh, partsBeingTransformed);
 
@@ -1217,7 +1217,7 @@ namespace DradeZa.PDFGraphics3D.Scene
 
                 // if model is parallet, this is a fake center of orbit distance 
                 var centerOrbitDistance = CenterOfOrbitDistance;
-                if (Projection.Type == Projection3D.ProjectionTypeEnum.Orthogonal)
+                if (Projection.Type == Projection3D.ProjectionTypeEnum.Orthographic)
                 {
                     // An orthographic view has no meaningful camera distance, so the stashed
                     // perspective distance, or the current one as a fallback, is used to place the
@@ -1236,13 +1236,13 @@ namespace DradeZa.PDFGraphics3D.Scene
                 View = BBMatrix44.Translation(cameraMove.X, cameraMove.Y, cameraMove.Z) * View;
 
                 // The matirx changes so we must recompute it, also some of the clipping settings should be adjusted for the new extended minimum clip distance.
-                if (Projection.Type == Projection3D.ProjectionTypeEnum.Orthogonal)
+                if (Projection.Type == Projection3D.ProjectionTypeEnum.Orthographic)
                 {
                     Projection.AdjustScaleToDistance();
                 }
 
                 // Projection
-                if (Projection.Type == Projection3D.ProjectionTypeEnum.Orthogonal)
+                if (Projection.Type == Projection3D.ProjectionTypeEnum.Orthographic)
                 { InitDistanceOrthoginal(Scene.PartGroup.WorldBB); }
 
                 Projection.Matrix = Projection.GetProjectionMatrix(1, 0, Scene, worldSelectMesh, partsBeingTransformed);
@@ -1395,12 +1395,12 @@ namespace DradeZa.PDFGraphics3D.Scene
                            BBMatrix44.Translation(0, 0, CenterOfOrbitDistance);
 
                     // The matirx changes so we must recompute it, also some of the clipping settings should be adjusted for the new extended minimum clip distance.
-                    if (Projection.Type == Projection3D.ProjectionTypeEnum.Orthogonal)
+                    if (Projection.Type == Projection3D.ProjectionTypeEnum.Orthographic)
                     {
                         Projection.AdjustScaleToDistance();
                     }
 
-                    if (Projection.Type == Projection3D.ProjectionTypeEnum.Orthogonal)
+                    if (Projection.Type == Projection3D.ProjectionTypeEnum.Orthographic)
                     { InitDistanceOrthoginal(Scene.PartGroup.WorldBB); }
                     Projection.Matrix = Projection.GetProjectionMatrix(1, 0, Scene, worldSelectMesh, partsBeingTransformed);
                 }
@@ -1502,11 +1502,11 @@ namespace DradeZa.PDFGraphics3D.Scene
         /// <param name="pMatrixA"></param>
         /// <param name="pMatrixB"></param>
         /// <returns></returns>
-        private bool ViewMatricesMatch(in BBMatrix44 pMatrixA, in BBMatrix44 pMatrixB)
+        private bool ViewMatricesMatch(BBMatrix44 pMatrixA, BBMatrix44 pMatrixB)
         {
             // Any projection type other than these two never matches.
             return (Projection.Type == Projection3D.ProjectionTypeEnum.Perspective && MatrixUtil.Equals(pMatrixA, pMatrixB)) ||
-                   (Projection.Type == Projection3D.ProjectionTypeEnum.Orthogonal && MatrixUtil.Equals_OrthogonalView(pMatrixA, pMatrixB));
+                   (Projection.Type == Projection3D.ProjectionTypeEnum.Orthographic && MatrixUtil.Equals_OrthogonalView(ref pMatrixA, ref pMatrixB));
         }
 
         /// <summary>
@@ -1642,7 +1642,7 @@ namespace DradeZa.PDFGraphics3D.Scene
                 try
                 {
                     // Any value other than "P" selects orthographic.
-                    var pNewProjectionType = (pstrAry[1] == "P") ? Projection3D.ProjectionTypeEnum.Perspective : Projection3D.ProjectionTypeEnum.Orthogonal;
+                    var pNewProjectionType = (pstrAry[1] == "P") ? Projection3D.ProjectionTypeEnum.Perspective : Projection3D.ProjectionTypeEnum.Orthographic;
                     if (pNewProjectionType != Projection.Type)
                     {
                         Projection.SetProjectionType(Scene.PartGroup.WorldBB, pNewProjectionType);
@@ -1667,7 +1667,7 @@ namespace DradeZa.PDFGraphics3D.Scene
                     float pScalePreClip = 1;
                     if (pstrAry.Length >= 22)
                     {
-                        if (Projection.Type == Projection3D.ProjectionTypeEnum.Orthogonal)
+                        if (Projection.Type == Projection3D.ProjectionTypeEnum.Orthographic)
                         {
                             // The stored scale is applied relative to the current binding scale.
                             // For example, a stored 2 against a current 0.5 scales the projection

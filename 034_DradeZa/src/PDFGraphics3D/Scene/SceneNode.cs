@@ -1237,7 +1237,7 @@ namespace DradeZa.PDFGraphics3D.Scene
                     transform = thisMatrix * BBMatrix44.Invert(parentMatrix);
                 else
                     return null;
-                if (pBuilder.File.GetResource(U3DResourceType.ModelNode, parent) == null && parent != "")
+                if (pBuilder.File.GetResource(U3DResourceType.Node, parent) == null && parent != "")
                 {
                     m_oParent.BuildU3D(pBuilder);
                 }

@@ -8,6 +8,7 @@ namespace DradeZa.PDFGraphics3D.Scene
         None = 0,
         FixedToCamera = 1,
         FixedToCameraFixedSize = 2,
-        FixedSize = 3
+        FixedSize = 3,
+        SelectionOptimizedMesh = 4 // appended (wave 3): named by Part3DMarkup, which only compares it
     }
 }

@@ -14,13 +14,13 @@ namespace DradeZa.PDFGraphics3D.U3D
 		{
 			switch (format)
 			{
-				case U3DImageCompressionFormat.ImageDecodeType.IT_JPEG:
+				case U3DImageCompressionFormat.ImageDecodeType.jpeg:
 					return PDFImageFormat.Jpeg;
-				case U3DImageCompressionFormat.ImageDecodeType.IT_PNG:
+				case U3DImageCompressionFormat.ImageDecodeType.png:
 					return PDFImageFormat.Png;
-				case U3DImageCompressionFormat.ImageDecodeType.IT_BMP:
+				case U3DImageCompressionFormat.ImageDecodeType.jpeg8:
 					return PDFImageFormat.Jpeg;
-				case U3DImageCompressionFormat.ImageDecodeType.IT_TIFF:
+				case U3DImageCompressionFormat.ImageDecodeType.tiff:
 					return PDFImageFormat.Tiff;
 				default:
 					throw new ArgumentOutOfRangeException(nameof(format), format, null);
@@ -38,11 +38,11 @@ namespace DradeZa.PDFGraphics3D.U3D
 				case PDFImageFormat.Bmp:
 				case PDFImageFormat.Gif:
 				case PDFImageFormat.Png:
-					return U3DImageCompressionFormat.ImageDecodeType.IT_PNG;
+					return U3DImageCompressionFormat.ImageDecodeType.png;
 				case PDFImageFormat.Jpeg:
-					return U3DImageCompressionFormat.ImageDecodeType.IT_JPEG;
+					return U3DImageCompressionFormat.ImageDecodeType.jpeg;
 				case PDFImageFormat.Tiff:
-					return U3DImageCompressionFormat.ImageDecodeType.IT_TIFF;
+					return U3DImageCompressionFormat.ImageDecodeType.tiff;
 				default:
 					throw new ArgumentOutOfRangeException(nameof(format), format, null);
 			}

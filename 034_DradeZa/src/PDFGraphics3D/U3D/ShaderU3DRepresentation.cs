@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Mirilix.Core.NORTEVEX;
 using Mirilix.Core.NORTEVEX.U3D;
 using Mirilix.Core.NORTEVEX.U3D.Blocks;
+using U3DExtTypes = Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes;
 using DradeZa.PDFGraphics3D.Scene;
 
 namespace DradeZa.PDFGraphics3D.U3D

@@ -235,7 +235,7 @@ namespace DradeZa.PDFGraphics3D.U3D
         private APart3D ModelNode_BuildPart(U3DBlockModelNode pModelNode, BBMatrix44 pParentTransform)
         {
 
-            U3DBlock pBlock = m_oFile.GetResource(U3DResourceType.Model, pModelNode.ResourceName);
+            U3DBlock pBlock = m_oFile.GetResource(U3DResourceType.ModelRes, pModelNode.ResourceName);
             List<Shader3D> shaderList = null;
 
             U3DBlockShadingModifier shadingModifier = pModelNode.ShadingModifier;
@@ -299,7 +299,7 @@ namespace DradeZa.PDFGraphics3D.U3D
                     BuildMesh(pBlock, shaderList, out partName, out mesh);
                     if (mesh == null)
                         return null;
-                    Part3DMesh concreteMeshPart = new Part3DMesh(m_oAnnotation3D.Scene, partName, mesh, pModelNode.Visibility, shaderList);
+                    Part3DMesh concreteMeshPart = new Part3DMesh(m_oAnnotation3D.Scene, partName, mesh, (ModelVisible)pModelNode.Visibility, shaderList);
                     concreteMeshPart.ResourceName = pBlock.Name;
                     
                     PartU3DRepresentation partRep = null;
@@ -309,18 +309,18 @@ namespace DradeZa.PDFGraphics3D.U3D
                     _editor.RegisterFileRepresentation(concreteMeshPart, partRep);
                     
                     TryFixBrokenShadingModifiers(pModelNode, hasShadingModifier, shadingModifier, partRep,
-                        ShaderAttribFlags.HasMesh);
+                        ShaderAttribFlags.Mesh);
 
                     return concreteMeshPart;
                 }
                 if (pBlock is U3DBlockLineSet)
                 {
-                    APart3D pLinePart = new LineSetBuilder(this, pBlock as U3DBlockLineSet).BuildPart(m_oRenderer, m_oAnnotation3D, pModelNode.Visibility, shaderList);
+                    APart3D pLinePart = new LineSetBuilder(this, pBlock as U3DBlockLineSet).BuildPart(m_oRenderer, m_oAnnotation3D, (ModelVisible)pModelNode.Visibility, shaderList);
                     var partRep = new PartU3DRepresentation(_editor, pModelNode, pBlock as U3DBlockLineSet, shaderFileRepresentation);
                     _editor.RegisterFileRepresentation(pLinePart, partRep);
                     
                     TryFixBrokenShadingModifiers(pModelNode, hasShadingModifier, shadingModifier, partRep,
-                        ShaderAttribFlags.HasLines);
+                        ShaderAttribFlags.Line);
 
                     return pLinePart;
                 }
@@ -331,7 +331,7 @@ namespace DradeZa.PDFGraphics3D.U3D
                     _editor.RegisterFileRepresentation(pPointPart, partRep);
                     
                     TryFixBrokenShadingModifiers(pModelNode, hasShadingModifier, shadingModifier, partRep,
-                        ShaderAttribFlags.IsVertexColored);
+                        ShaderAttribFlags.Point);
 
                     return pPointPart;
                 }
@@ -404,7 +404,7 @@ namespace DradeZa.PDFGraphics3D.U3D
                 if (!part.Renderers.Any()) part = null;
                 if (part != null)
                 {
-                    return part.Clone(m_oRenderer, pVisibility);
+                    return part.Clone(m_oRenderer, (ModelVisible)pVisibility);
                 }
             }
             // Convert Points to concrete Point implementation
@@ -430,7 +430,7 @@ namespace DradeZa.PDFGraphics3D.U3D
                 m_oRenderer,
                 pPointSet.Name,
                 points,
-                pVisibility,
+                (ModelVisible)pVisibility,
                 pShaderList);
 
             PointSetDictionary.Add(pPointSet, part);
@@ -439,7 +439,7 @@ namespace DradeZa.PDFGraphics3D.U3D
 
         private Light3D LightNode_BuildLight(U3DBlockLightNode pLightNode, BBMatrix44 pParentTransform)
         {
-            U3DBlockLightResource lightRes = m_oFile.GetResource(U3DResourceType.Light, pLightNode.ResourceName) as U3DBlockLightResource;
+            U3DBlockLightResource lightRes = m_oFile.GetResource(U3DResourceType.LightRes, pLightNode.ResourceName) as U3DBlockLightResource;
             if (lightRes != null)
             {
                 Light3D pLight = LightResource_BuildLight(lightRes);
@@ -454,16 +454,16 @@ namespace DradeZa.PDFGraphics3D.U3D
         {
             switch (pLightResource.LightType)
             {
-                case U3DBlockLightResource.LightTypeEnum.LightAmbient:
+                case U3DBlockLightResource.LightTypeEnum.Ambient:
                     return new Light3D
                     {
                         Ambient = pLightResource.Color*pLightResource.Intensity,
                         Diffuse = new BBColor4(0f, 0f, 0f),
                         Type = Light3D.LightType.Directional
                     }; 
-                case U3DBlockLightResource.LightTypeEnum.LightPoint:
-                case U3DBlockLightResource.LightTypeEnum.LightDirectional:
-                case U3DBlockLightResource.LightTypeEnum.LightSpot:
+                case U3DBlockLightResource.LightTypeEnum.Point:
+                case U3DBlockLightResource.LightTypeEnum.Directional:
+                case U3DBlockLightResource.LightTypeEnum.Spot:
                 default:
                     var diffuse = pLightResource.Color;
                     return new Light3D

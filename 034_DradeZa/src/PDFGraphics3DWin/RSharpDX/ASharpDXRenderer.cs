@@ -7,6 +7,7 @@ using SharpDX.Direct3D;
 using SharpDX.Direct3D11;
 using SharpDX.DXGI;
 using SharpDX.Mathematics.Interop;
+using MapFlags = SharpDX.Direct3D11.MapFlags;
 using Mirilix.Core.NORTEVEX;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Utilities.UI.Support;
@@ -447,7 +448,7 @@ namespace DradeZa.PDFGraphics3DWin.RSharpDX
             // The hardware device is tried only in Automatic mode. WARP is tried only if no
             // hardware device was made and the preference is at or below Software, so other
             // settings can leave d null and return the 1x default.
-            if (APreferences.Keg.Annotation3DRenderingEngine == Annotation3DEngine.Automatic)
+            if (APreferences.Keg.Annotation3DRenderingEngine == APreferences.RenderingEngine3D.DirectX11Hardware)
             {
                 //If the driver type is set to Automatic, we given an order to set 
                 //The Hardware driver type
@@ -466,7 +467,7 @@ namespace DradeZa.PDFGraphics3DWin.RSharpDX
             {
                 try
                 {
-                    if (APreferences.Keg.Annotation3DRenderingEngine <= Annotation3DEngine.Software)
+                    if (APreferences.Keg.Annotation3DRenderingEngine <= APreferences.RenderingEngine3D.DirectX11Software)
                     {
                         this.m_eDriverType = DriverType.Warp;
                         d = new SharpDX.Direct3D11.Device(m_eDriverType);

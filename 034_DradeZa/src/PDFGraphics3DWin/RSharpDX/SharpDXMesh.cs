@@ -15,6 +15,7 @@ using SharpDX.Direct3D11;
 using SharpDX.DXGI;
 using Buffer = SharpDX.Direct3D11.Buffer;
 using Color4 = SharpDX.Color4;
+using MapFlags = SharpDX.Direct3D11.MapFlags;
 
 namespace DradeZa.PDFGraphics3DWin.RSharpDX
 {

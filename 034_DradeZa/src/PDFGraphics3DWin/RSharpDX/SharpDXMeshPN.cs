@@ -138,5 +138,11 @@ namespace DradeZa.PDFGraphics3DWin.RSharpDX
 				// is passed on to the base constructor.
 				return new SharpDXMeshPN(pRenderer as ASharpDXRenderer, this);
 			}
+
+			/// <summary>This mesh carries no vertex colors, so the copy is a plain clone on the same renderer.</summary>
+			public override A3DMesh CloneWithoutVertexColors()
+			{
+				return Clone(m_oRenderer);
+			}
 	}
 }

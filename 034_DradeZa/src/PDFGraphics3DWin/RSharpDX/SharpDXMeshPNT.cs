@@ -93,5 +93,11 @@ namespace DradeZa.PDFGraphics3DWin.RSharpDX
 				// The cast gives null for a renderer that is not an ASharpDXRenderer.
 				return new SharpDXMeshPNT(pRenderer as ASharpDXRenderer, this);
 			}
+
+			/// <summary>This mesh carries no vertex colors, so the copy is a plain clone on the same renderer.</summary>
+			public override A3DMesh CloneWithoutVertexColors()
+			{
+				return Clone(m_oRenderer);
+			}
 	}
 }

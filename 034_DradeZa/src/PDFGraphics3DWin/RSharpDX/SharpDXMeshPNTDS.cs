@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using Mirilix.Core.NORTEVEX;
 
+using SharpDX;
 using SharpDX.Direct3D11;
+using MapFlags = SharpDX.Direct3D11.MapFlags;
 
 using SharpDX.DXGI;
 using SharpDX.Direct3D;

@@ -10,7 +10,7 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks
      * This block contains information about two-dimensional textures
      * that one or more of the shading modifiers can apply for texture mapping.
      */
-    public class U3DBlockTextureResource : U3DBlock
+    public partial class U3DBlockTextureResource : U3DBlock
     {
          /**
          * U3D file format.

@@ -121,6 +121,8 @@ namespace DradeZa.PDFGraphics3D.Rendering
 			Ready,
 			ErrorLoading,
 			Disposed,
+			Parsing3DRIs, // appended (wave 3): named by Scene3D, which only compares it (the 3D representation items are being read)
+			Empty, // appended (wave 3): named by ASharpDXRenderer, which only compares it (a scene with nothing to load)
 		}
 		public IBBFont Font { get; }
 

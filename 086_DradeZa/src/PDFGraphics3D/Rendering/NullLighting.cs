@@ -51,5 +51,9 @@ namespace DradeZa.PDFGraphics3D.Rendering
 		public override void LightingReset()
 		{
 		}
+
+		protected override void Dispose(bool disposing)
+		{
+		}
 	}
 }

@@ -25,7 +25,7 @@ namespace DradeZa.PDFGraphics3D.Rendering
 			get { return (m_oRenderer); }
 		}
 
-		public override void Dispose()
+		protected override void Dispose(bool disposing)
 		{
             m_oRenderer.Allocations--;
 		}

@@ -21,7 +21,7 @@ namespace DradeZa.PDFGraphics3D.Rendering
         public int Allocations;
 
         public NullRenderer(Scene3D scene)
-            : base(scene, new NullControl())
+            : base(scene, null)
         {
             m_oLighting = new NullLighting();
             m_oFactory = new NullFactory(this);
@@ -58,6 +58,11 @@ namespace DradeZa.PDFGraphics3D.Rendering
             get { return m_oLighting; }
         }
 
+        public override bool IsInitialized
+        {
+            get { return true; }
+        }
+
         /// <summary>
         /// Never needs a remesh and always succeeds; only the size is stored, and the bitmap flag
         /// is ignored.
@@ -76,24 +81,24 @@ namespace DradeZa.PDFGraphics3D.Rendering
             m_iHeight = pHeight;
         }
 
-        public override bool Disposed
+        public new bool Disposed
         {
             get { return false; }
         }
 
-        public override void Dispose()
+        protected override void Dispose(bool disposing)
         {
         }
 
         /// <summary>
         /// There is no image, so callers must handle a null result.
         /// </summary>
-        public override DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IPDFBitmap ToImage(bool pFlipImage = false)
+        public override PDFBitmap ToImage(bool pFlipImage = false)
         {
             return null;
         }
 
-        public override void CheckPreview()
+        public void CheckPreview()
         {
         }
 
@@ -161,7 +166,7 @@ namespace DradeZa.PDFGraphics3D.Rendering
         {
         }
 
-        public override void DrawMarkupIndicators(SceneNode pPartMarkupIndicator, string pLastOverMarkup2D, float pAspectRatio, RenderState3D pRenderState)
+        public override void DrawMarkupIndicators(SceneNode pPartMarkupIndicator, float pAspectRatio, RenderState3D pRenderState)
         {
         }
 

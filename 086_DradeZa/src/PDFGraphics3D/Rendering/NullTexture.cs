@@ -24,12 +24,12 @@ namespace DradeZa.PDFGraphics3D.Rendering
 			get { return (m_orenderer); }
 		}
 
-		public override void Dispose()
+		protected override void Dispose(bool disposing)
 		{
             m_orenderer.Allocations--;
 		}
 
-		public override IPDFBitmap ToImage()
+		public override INativeBitmap ToImage()
 		{
 			// There are no pixels, so callers must handle a null image.
 			return (null);

@@ -124,7 +124,7 @@ namespace DradeZa.PDFGraphics3D.Scene
 
         #region Contructors
 
-        public APart3D(Scene3D pScene, string pResourceName, ModelVisible pModelVisible, List<Shader3D> pShaderList)
+        public APart3D(Scene3D pScene, string pResourceName, ModelVisible pModelVisible, List<Shader3D> pShaderList = null)
         {
             m_oScene = pScene;
             m_sResourceName = pResourceName;
@@ -651,7 +651,7 @@ namespace DradeZa.PDFGraphics3D.Scene
         public virtual APart3D FindClosestPart(View3DSelectRay pViewSelectRay, bool pRightClick, out double pDistance, HashSet<APart3D> pToIgnore = null)
         {
             pDistance = double.MaxValue;
-            if (m_eModelVisible == ModelVisible.None || !m_oParent.Visible)
+            if (m_eModelVisible == ModelVisible.NotVisible || !m_oParent.Visible)
                 return null;
 
             if (pToIgnore != null && pToIgnore.Contains(this))
@@ -689,7 +689,7 @@ namespace DradeZa.PDFGraphics3D.Scene
         {
             distance = double.MaxValue;
 
-            if (m_eModelVisible == ModelVisible.None || !m_oParent.Visible)
+            if (m_eModelVisible == ModelVisible.NotVisible || !m_oParent.Visible)
                 return false;
 
             // The inverse of the parent position takes the ray into local space, so it can be
@@ -842,7 +842,7 @@ namespace DradeZa.PDFGraphics3D.Scene
                     }
 
                     //Start Building the node if it does not currently exist
-                    if (pBuilder.File.GetResource(Mirilix.Core.NORTEVEX.U3D.U3DResourceType.Modifier, parentName) == null)
+                    if (pBuilder.File.GetResource(Mirilix.Core.NORTEVEX.U3D.U3DResourceType.Node, parentName) == null)
                         m_oParent.Parent.BuildU3D(pBuilder);
 
                     newModelNode.SetParentNode(newParentNode);

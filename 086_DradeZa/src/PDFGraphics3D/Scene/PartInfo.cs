@@ -1,4 +1,4 @@
-using Mirilix.NORTEVEX;
+using Mirilix.Core.NORTEVEX;
 using DradeZa.PDFGraphics3D.Animation;
 using DradeZa.PDFGraphics3D.Rendering;
 

@@ -431,7 +431,7 @@ namespace DradeZa.PDFGraphics3D.Scene
 			// names not found keep the old view.
 			if (this.RenderState.CurrentView != null)
 			{
-				View3D convert = pAnn3D.FindViewByName(this.RenderState.CurrentView.InternalName);
+				View3D convert = pAnn3D.FindViewByName(this.RenderState.CurrentView.InternalName, this.RenderState.CurrentView.ExternalName);
 
 				if (convert != null)
 				{
@@ -440,7 +440,7 @@ namespace DradeZa.PDFGraphics3D.Scene
 			}
 			if (this.RenderState.PreviousView != null)
 			{
-				View3D convert = pAnn3D.FindViewByName(this.RenderState.PreviousView.InternalName);
+				View3D convert = pAnn3D.FindViewByName(this.RenderState.PreviousView.InternalName, this.RenderState.PreviousView.ExternalName);
 				if (convert != null)
 				{
 					this.RenderState.PreviousView = convert;
@@ -1239,7 +1239,7 @@ namespace DradeZa.PDFGraphics3D.Scene
 					UnSelectParts();
 					this.ViewSelected?.Invoke(this.m_oAnnotation3D, pView3D, animate, settleOnMarkup);
 					this.m_oAnnotation3D.Document.Documents.DoAnnotation3DUpdateView(this.m_oAnnotation3D, animate);
-					this._analytics.EventTrack(AnalyticsCategory.Markup, "ActivateView");
+					this._analytics.EventTrack(AnalyticsCategory.Markups, "ActivateView");
 				}
 			}
 		}
@@ -1399,7 +1399,7 @@ namespace DradeZa.PDFGraphics3D.Scene
 			{
 				var look = this.m_oRenderState.GetProjectionRay(this.m_oRenderState.SelectedRenderer, pScreenPoint, true);
 
-				double distance;
+				double distance = 0;
 				var closestPart = this.PartGroup != null ? this.PartGroup.FindClosestPart(look, pRightClick, out distance) : null;
 
 				if (closestPart != null)
@@ -1735,9 +1735,9 @@ namespace DradeZa.PDFGraphics3D.Scene
 					// otherwise, setup a custom renderer for rendering this image.
 					if (this._cachedRenderer == null)
 					{
-						this._cachedRenderer = new SharpDXTextureRenderer(this);
+						this._cachedRenderer = new SharpDXTextureRenderer(this, null);
 
-						if (!this._cachedRenderer.InitDirect3D(w, h, specifyRenderer: true, out _))
+						if (!this._cachedRenderer.InitDirect3D(w, h, true, out _))
 						{
 							throw new InvalidOperationException("SharpDX context is not set up properly");
 						}

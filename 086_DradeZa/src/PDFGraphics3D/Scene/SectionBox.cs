@@ -418,7 +418,7 @@ namespace DradeZa.PDFGraphics3D.Scene
                 // A transparent plane color gives alpha 0. Otherwise the opacity percent is scaled
                 // to a byte, so 50% becomes 127.
                 BBColor4 pAmbientColor = BBColor4.FromArgb(pPlaneColor == BBColor.Transparent 
-                    ? 0 : (Byte)((pPlanes[0].GetOpacityPercent() / 100.0F) * 255), 
+                    ? (Byte)0 : (Byte)((pPlanes[0].GetOpacityPercent() / 100.0F) * 255), 
                     pPlaneColor.ToArgb());
 
                 List<Shader3D> pShaderList = new List<Shader3D>(1);

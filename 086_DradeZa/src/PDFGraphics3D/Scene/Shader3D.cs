@@ -1,3 +1,7 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using DradeZa.PDFGraphics;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics3D.U3D;
@@ -17,7 +21,7 @@ namespace DradeZa.PDFGraphics3D.Scene
         public bool TextureModeTypeReflection;
         public float BlendConstant;
         public TextureBlendFunction BlendFunction;
-        public BB3D.BBMatrix44 TextureTransform = BB3D.BBMatrix44.Identity;
+        public Mirilix.Core.NORTEVEX.BBMatrix44 TextureTransform = Mirilix.Core.NORTEVEX.BBMatrix44.Identity;
         public bool HasTransparency;
         public int Dimension;
         public DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFImageFormat ImageFormat;
@@ -143,33 +147,33 @@ namespace DradeZa.PDFGraphics3D.Scene
         /// Only Replace survives; every other function is written as Modulate. Read back, Modulate
         /// becomes Multiple, so a None or Decal item comes back as Multiple.
         /// </summary>
-        public static BB3D.U3D.Blocks.U3DExtTypes.U3DTextureInformation.BlendFunctionType ConvertFromBlendFunction(TextureBlendFunction pType)
+        public static Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes.U3DTextureInformation.BlendFunctionType ConvertFromBlendFunction(TextureBlendFunction pType)
         {
             switch (pType)
             {
                 case TextureBlendFunction.Replace:
-                    return BB3D.U3D.Blocks.U3DExtTypes.U3DTextureInformation.BlendFunctionType.Replace;     //"REPLACE" (undefined alpha is ignored)
+                    return Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes.U3DTextureInformation.BlendFunctionType.Replace;     //"REPLACE" (undefined alpha is ignored)
 
                 default:
-                    return BB3D.U3D.Blocks.U3DExtTypes.U3DTextureInformation.BlendFunctionType.Modulate; //None, Multiple, Add, Blend, Decal
+                    return Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes.U3DTextureInformation.BlendFunctionType.Multiple; //None, Multiple, Add, Blend, Decal
             }
         }
 
-        public static TextureBlendFunction ConvertBlendFunction(BB3D.U3D.Blocks.U3DExtTypes.U3DTextureInformation.BlendFunctionType pType)
+        public static TextureBlendFunction ConvertBlendFunction(Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes.U3DTextureInformation.BlendFunctionType pType)
         {
             switch (pType)
             {
                 // Add and Decal read from U3D are collapsed into Replace.
-                case BB3D.U3D.Blocks.U3DExtTypes.U3DTextureInformation.BlendFunctionType.Add:
+                case Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes.U3DTextureInformation.BlendFunctionType.Add:
                     return TextureBlendFunction.Replace;
 
-                case BB3D.U3D.Blocks.U3DExtTypes.U3DTextureInformation.BlendFunctionType.Decal:
+                case Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes.U3DTextureInformation.BlendFunctionType.Blend:
                     return TextureBlendFunction.Replace;
 
-                case BB3D.U3D.Blocks.U3DExtTypes.U3DTextureInformation.BlendFunctionType.Replace:
+                case Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes.U3DTextureInformation.BlendFunctionType.Replace:
                     return TextureBlendFunction.Replace;
 
-                case BB3D.U3D.Blocks.U3DExtTypes.U3DTextureInformation.BlendFunctionType.Modulate:
+                case Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes.U3DTextureInformation.BlendFunctionType.Multiple:
                     return TextureBlendFunction.Multiple;
 
                 default:
@@ -177,22 +181,22 @@ namespace DradeZa.PDFGraphics3D.Scene
             }
         }
 
-        public static TextureBlendFunction ConvertBlendFunction(BB3D.PRC.Types.Graphics.PRCTextureDefinition.TextureFunctionEnum textureFunctionEnum)
+        public static TextureBlendFunction ConvertBlendFunction(Mirilix.Core.NORTEVEX.PRC.Types.Graphics.PRCTextureDefinition.TextureFunctionEnum textureFunctionEnum)
         {
             switch (textureFunctionEnum)
             {
-                case BB3D.PRC.Types.Graphics.PRCTextureDefinition.TextureFunctionEnum.PRC_TEXTURE_FUNCTION_BLEND:
+                case Mirilix.Core.NORTEVEX.PRC.Types.Graphics.PRCTextureDefinition.TextureFunctionEnum.Blend:
                     return TextureBlendFunction.Blend;
                 
-                case BB3D.PRC.Types.Graphics.PRCTextureDefinition.TextureFunctionEnum.PRC_TEXTURE_FUNCTION_DECAL:
+                case Mirilix.Core.NORTEVEX.PRC.Types.Graphics.PRCTextureDefinition.TextureFunctionEnum.Decal:
                     return TextureBlendFunction.Decal;
 
-                case BB3D.PRC.Types.Graphics.PRCTextureDefinition.TextureFunctionEnum.PRC_TEXTURE_FUNCTION_MODULATE:
+                case Mirilix.Core.NORTEVEX.PRC.Types.Graphics.PRCTextureDefinition.TextureFunctionEnum.Modulate:
                 // Alpha is treated the same as Modulate.
-                case BB3D.PRC.Types.Graphics.PRCTextureDefinition.TextureFunctionEnum.PRC_TEXTURE_FUNCTION_ALPHA:
+                case Mirilix.Core.NORTEVEX.PRC.Types.Graphics.PRCTextureDefinition.TextureFunctionEnum.Alpha:
                     return TextureBlendFunction.Multiple;
 
-                case BB3D.PRC.Types.Graphics.PRCTextureDefinition.TextureFunctionEnum.PRC_TEXTURE_FUNCTION_REPLACE:
+                case Mirilix.Core.NORTEVEX.PRC.Types.Graphics.PRCTextureDefinition.TextureFunctionEnum.Replace:
                     return TextureBlendFunction.Replace;
 
                 default:
@@ -206,7 +210,7 @@ namespace DradeZa.PDFGraphics3D.Scene
         /// Shared default; Material3D is a value type, so assigning it to a field copies it and
         /// changes to one shader's material do not reach it.
         /// </summary>
-        public static Material3D DEFAULT_MATERIAL = new Material3D { Diffuse = BB3D.BBColor4.HotPink, Ambient = BB3D.BBColor4.HotPink };
+        public static Material3D DEFAULT_MATERIAL = new Material3D { Diffuse = Mirilix.Core.NORTEVEX.BBColor4.HotPink, Ambient = Mirilix.Core.NORTEVEX.BBColor4.HotPink };
 
         public Material3D? m_oSelectionMaterial = null;
         public Material3D? m_oOverrideMaterial = null;
@@ -282,7 +286,7 @@ namespace DradeZa.PDFGraphics3D.Scene
             m_bRenderTexture = true;
         }
 
-        public Shader3D(Graphics.BBColor pColor, string name = null, float pTransparency = 1.0f)
+        public Shader3D(Mirilix.Core.Graphics.BBColor pColor, string name = null, float pTransparency = 1.0f)
         {
             this.Name = name;
 
@@ -293,9 +297,9 @@ namespace DradeZa.PDFGraphics3D.Scene
 
             m_oMaterial = new Material3D
             {
-                Ambient = new BB3D.BBColor4(pColor.ToArgb()),
-                Diffuse = new BB3D.BBColor4(pColor.ToArgb()),
-                Specular = new BB3D.BBColor4(1, 1, 1),
+                Ambient = new Mirilix.Core.NORTEVEX.BBColor4(pColor.ToArgb()),
+                Diffuse = new Mirilix.Core.NORTEVEX.BBColor4(pColor.ToArgb()),
+                Specular = new Mirilix.Core.NORTEVEX.BBColor4(1, 1, 1),
                 Power = 100.0f,
             };
 
@@ -307,7 +311,7 @@ namespace DradeZa.PDFGraphics3D.Scene
             m_bRenderTexture = true;
         }
 
-        public Shader3D(BB3D.BBColor3 pColor, string name = null, float pTransparency = 1.0f)
+        public Shader3D(Mirilix.Core.NORTEVEX.BBColor3 pColor, string name = null, float pTransparency = 1.0f)
         {
             this.Name = name;
 
@@ -316,9 +320,9 @@ namespace DradeZa.PDFGraphics3D.Scene
 
             m_oMaterial = new Material3D
             {
-                Ambient = new BB3D.BBColor4(pColor),
-                Diffuse = new BB3D.BBColor4(pColor),
-                Specular = new BB3D.BBColor4(1, 1, 1),
+                Ambient = new Mirilix.Core.NORTEVEX.BBColor4(pColor),
+                Diffuse = new Mirilix.Core.NORTEVEX.BBColor4(pColor),
+                Specular = new Mirilix.Core.NORTEVEX.BBColor4(1, 1, 1),
                 Power = 100.0f,
             };
 
@@ -407,7 +411,7 @@ namespace DradeZa.PDFGraphics3D.Scene
             }
         }
 
-        internal void AddTexture(int pIndex, Rendering.A3DTexture pTexture, bool pHasTransparency, BB3D.U3D.Blocks.U3DExtTypes.U3DTextureInformation pTextureInfo, DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFImageFormat originalFormat = DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFImageFormat.Jpeg)
+        internal void AddTexture(int pIndex, Rendering.A3DTexture pTexture, bool pHasTransparency, Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes.U3DTextureInformation pTextureInfo, DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFImageFormat originalFormat = DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFImageFormat.Jpeg)
         {
             // A null texture adds nothing and leaves the list as it was, possibly null.
             if (pTexture != null)
@@ -419,7 +423,7 @@ namespace DradeZa.PDFGraphics3D.Scene
                 {
                     ResourceName = pTextureInfo.Name,
                     TextureIndex = pIndex,
-                    TextureModeTypeReflection = pTextureInfo.TextureMode == BB3D.U3D.Blocks.U3DExtTypes.U3DTextureInformation.TextureModeType.SphereReflection,
+                    TextureModeTypeReflection = pTextureInfo.TextureMode == Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes.U3DTextureInformation.TextureModeType.TM_REFLECTION,
                     BlendConstant = pTextureInfo.BlendConstant,
                     BlendFunction = Shader3D.ConvertBlendFunction(pTextureInfo.BlendFunction),
                     HasTransparency = pHasTransparency,
@@ -428,7 +432,7 @@ namespace DradeZa.PDFGraphics3D.Scene
             }
         }
 
-        internal void AddTexture(int pIndex, Rendering.A3DTexture pTexture, bool pHasTransparency, BB3D.PRC.Types.Graphics.PRCTextureDefinition pTextureDef)
+        internal void AddTexture(int pIndex, Rendering.A3DTexture pTexture, bool pHasTransparency, Mirilix.Core.NORTEVEX.PRC.Types.Graphics.PRCTextureDefinition pTextureDef)
         {
             if (pTexture != null)
             {
@@ -514,7 +518,7 @@ namespace DradeZa.PDFGraphics3D.Scene
 
         public void ColorOverride(Mirilix.Core.Graphics.BBColor pOverideColor)
         {
-            BB3D.BBColor4 oColor = new(pOverideColor.ToArgb());
+            Mirilix.Core.NORTEVEX.BBColor4 oColor = new(pOverideColor.ToArgb());
 
             m_oOverrideMaterial = new Material3D { Ambient = oColor, Diffuse = oColor };
             // Textures are switched off so the flat override colour shows; ResetOverride turns
@@ -529,7 +533,7 @@ namespace DradeZa.PDFGraphics3D.Scene
             }
         }
 
-        internal void BlendColor(BB3D.BBColor4 pBackgroundColor)
+        internal void BlendColor(Mirilix.Core.NORTEVEX.BBColor4 pBackgroundColor)
         {
             // Each colour is 60% material and 40% background: a red channel of 1.0 over a
             // background red of 0 gives 0.6. Specular is not set and texture rendering is left as
@@ -555,16 +559,16 @@ namespace DradeZa.PDFGraphics3D.Scene
 
         public void ColorSelection(Mirilix.Core.Graphics.BBColor pSelectionColor)
         {
-            BB3D.BBColor4 oSelectionColor = pSelectionColor.ToBBColor4();
-            BB3D.BBColor4 oAmbient1 = m_oMaterial.Ambient;
-            BB3D.BBColor4 oDiffuse1 = m_oMaterial.Diffuse;
-            BB3D.BBColor4 oEmissive1 = m_oMaterial.Emissive;
-            BB3D.BBColor4 oSpecular1 = m_oMaterial.Specular;
+            Mirilix.Core.NORTEVEX.BBColor4 oSelectionColor = pSelectionColor.ToBBColor4();
+            Mirilix.Core.NORTEVEX.BBColor4 oAmbient1 = m_oMaterial.Ambient;
+            Mirilix.Core.NORTEVEX.BBColor4 oDiffuse1 = m_oMaterial.Diffuse;
+            Mirilix.Core.NORTEVEX.BBColor4 oEmissive1 = m_oMaterial.Emissive;
+            Mirilix.Core.NORTEVEX.BBColor4 oSpecular1 = m_oMaterial.Specular;
 
             m_oSelectionMaterial = new Material3D
             {
                 Ambient = oAmbient1,
-                Diffuse = BB3D.BBColor4.Lerp(oDiffuse1, oSelectionColor, FACTOR_SELECTION),
+                Diffuse = Mirilix.Core.NORTEVEX.BBColor4.Lerp(oDiffuse1, oSelectionColor, FACTOR_SELECTION),
                 Specular = oSpecular1,
                 Emissive = oEmissive1
             };
@@ -601,7 +605,7 @@ namespace DradeZa.PDFGraphics3D.Scene
 
         private void SetMaterialTransparency(float pFactor)
         {
-            BB3D.BBColor4 oColor;
+            Mirilix.Core.NORTEVEX.BBColor4 oColor;
 
             oColor = m_oMaterial.Diffuse;
 
@@ -669,14 +673,14 @@ namespace DradeZa.PDFGraphics3D.Scene
             this.SetMaterialTransparency(1.0f);
         }
 
-        internal BB3D.BBColor4 GetColor()
+        internal Mirilix.Core.NORTEVEX.BBColor4 GetColor()
         {
             return m_oMaterial.Diffuse;
         }
 
-        internal BB3D.BBColor4 GetColor(float pOpacity)
+        internal Mirilix.Core.NORTEVEX.BBColor4 GetColor(float pOpacity)
         {
-            BB3D.BBColor4 oColor = m_oMaterial.Diffuse;
+            Mirilix.Core.NORTEVEX.BBColor4 oColor = m_oMaterial.Diffuse;
             oColor.Alpha = pOpacity;
             return oColor;
         }
@@ -742,13 +746,13 @@ namespace DradeZa.PDFGraphics3D.Scene
                 // is material_0 and each new one takes the next number.
                 oMaterialResourceName = "material_" + pBuilder.File.MaterialResourcePalette.Count.ToString();
 
-                BB3D.U3D.Blocks.U3DBlockMaterialResource oMaterialResource = BB3D.U3D.Blocks.U3DBlockMaterialResource.GetDefault(null);
+                Mirilix.Core.NORTEVEX.U3D.Blocks.U3DBlockMaterialResource oMaterialResource = Mirilix.Core.NORTEVEX.U3D.Blocks.U3DBlockMaterialResource.GetDefault(null);
 
                 oMaterialResource.SetName(oMaterialResourceName);
-                oMaterialResource.AmbientColor = new BB3D.BBColor4(this.m_oMaterial.Ambient.ToArgb());
-                oMaterialResource.DiffuseColor = new BB3D.BBColor4(this.m_oMaterial.Diffuse.ToArgb());
-                oMaterialResource.SpecularColor = new BB3D.BBColor4(this.m_oMaterial.Specular.ToArgb());
-                oMaterialResource.EmissiveColor = new BB3D.BBColor4(this.m_oMaterial.Emissive.ToArgb());
+                oMaterialResource.AmbientColor = new Mirilix.Core.NORTEVEX.BBColor4(this.m_oMaterial.Ambient.ToArgb());
+                oMaterialResource.DiffuseColor = new Mirilix.Core.NORTEVEX.BBColor4(this.m_oMaterial.Diffuse.ToArgb());
+                oMaterialResource.SpecularColor = new Mirilix.Core.NORTEVEX.BBColor4(this.m_oMaterial.Specular.ToArgb());
+                oMaterialResource.EmissiveColor = new Mirilix.Core.NORTEVEX.BBColor4(this.m_oMaterial.Emissive.ToArgb());
                 // Power is scaled onto reflectivity by 1/128: the Power of 100 set by the colour
                 // constructors gives 0.78125.
                 oMaterialResource.Reflectivity = this.m_oMaterial.Power / 128f;
@@ -775,7 +779,7 @@ namespace DradeZa.PDFGraphics3D.Scene
             {
                 oShaderResourceName = "shader_" + pBuilder.File.LitTextureShaderResourcePalette.Count.ToString();
 
-                BB3D.U3D.Blocks.U3DBlockLitTextureShader oLitTextureShader = BB3D.U3D.Blocks.U3DBlockLitTextureShader.GetDefault(null);
+                Mirilix.Core.NORTEVEX.U3D.Blocks.U3DBlockLitTextureShader oLitTextureShader = Mirilix.Core.NORTEVEX.U3D.Blocks.U3DBlockLitTextureShader.GetDefault(null);
 
                 oLitTextureShader.SetName(oShaderResourceName);
 
@@ -785,7 +789,7 @@ namespace DradeZa.PDFGraphics3D.Scene
                 {
                     // The shader has eight texture slots; with more than eight items the loop
                     // throws IndexOutOfRangeException, and slots past the item count stay null.
-                    BB3D.U3D.Blocks.U3DExtTypes.U3DTextureInformation[] oTextureInfoArray = new BB3D.U3D.Blocks.U3DExtTypes.U3DTextureInformation[8];
+                    Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes.U3DTextureInformation[] oTextureInfoArray = new Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes.U3DTextureInformation[8];
 
                     for (int i = 0; i < m_oTextureItemList.Count; i++)
                     {
@@ -807,13 +811,13 @@ namespace DradeZa.PDFGraphics3D.Scene
             return oShaderResourceName;
         }
 
-        private BB3D.U3D.Blocks.U3DExtTypes.U3DTextureInformation BuildU3DTextureInformation(U3D.U3DFileBuilder pBuilder, TextureItem pTextureItem)
+        private Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes.U3DTextureInformation BuildU3DTextureInformation(U3D.U3DFileBuilder pBuilder, TextureItem pTextureItem)
         {
             // Every call writes a new texture resource; texture data is only shared through shader
             // reuse.
             string oTextureResourceName = "texture_" + pBuilder.File.TextureResourcePalette.Count.ToString();
             
-            BB3D.U3D.Blocks.U3DBlockTextureResource oTextureResource = BB3D.U3D.Blocks.U3DBlockTextureResource.GetDefault(pBuilder.File);
+            Mirilix.Core.NORTEVEX.U3D.Blocks.U3DBlockTextureResource oTextureResource = Mirilix.Core.NORTEVEX.U3D.Blocks.U3DBlockTextureResource.GetDefault(pBuilder.File);
 
             oTextureResource.SetName(oTextureResourceName);
             oTextureResource.SetCompressionFormat(pTextureItem.ImageFormat.ToImageDecodeType());
@@ -833,20 +837,20 @@ namespace DradeZa.PDFGraphics3D.Scene
             }
             oImage.Dispose();
 
-            BB3D.U3D.Blocks.U3DBlockTextureContinuation oContinuation = new(pBuilder.File, oTextureResourceName, pBuffer);
+            Mirilix.Core.NORTEVEX.U3D.Blocks.U3DBlockTextureContinuation oContinuation = new(pBuilder.File, oTextureResourceName, pBuffer);
 
             oTextureResource.SetContinuation(oContinuation);
 
             pBuilder.File.TextureResourcePalette.Add(oTextureResourceName, oTextureResource);
 
-            return new BB3D.U3D.Blocks.U3DExtTypes.U3DTextureInformation(oTextureResourceName)
+            return new Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes.U3DTextureInformation(oTextureResourceName)
             {
                 BlendFunction = Shader3D.ConvertFromBlendFunction(pTextureItem.BlendFunction),
                 BlendConstant = pTextureItem.BlendConstant,
             };
         }
 
-        public void SetColor(BB3D.BBColor4 color)
+        public void SetColor(Mirilix.Core.NORTEVEX.BBColor4 color)
         {
             m_oMaterial.Diffuse = color;
             // Only the diffuse base alpha follows the new colour; the ambient base alpha and any

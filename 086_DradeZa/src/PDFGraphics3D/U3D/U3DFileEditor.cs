@@ -316,7 +316,7 @@ namespace DradeZa.PDFGraphics3D.U3D
         }
         private U3DBlockPointer CreateLitTextureShaderBlock(string name, U3DBlockPointer existingMaterialResource, IReadOnlyList<TextureItem> textureItems)
         {
-            var litTextureShaderBlock = U3DBlockLitTextureShader.GetDefault();
+            var litTextureShaderBlock = U3DBlockLitTextureShader.GetDefault(null);
             
             litTextureShaderBlock.SetName(name);
             litTextureShaderBlock.SetMaterialName(existingMaterialResource.Name);
@@ -422,7 +422,7 @@ namespace DradeZa.PDFGraphics3D.U3D
             }
             _lastSavedMaterialCounter = num;
 
-            var materialResource = U3DBlockMaterialResource.GetDefault();
+            var materialResource = U3DBlockMaterialResource.GetDefault(null);
             materialResource.SetName(uniqueName);
             materialResource.AmbientColor = material.Ambient;
             materialResource.DiffuseColor = material.Diffuse;

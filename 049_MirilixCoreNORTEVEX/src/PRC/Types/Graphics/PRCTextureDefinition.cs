@@ -68,7 +68,8 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Graphics
             Modulate = 2, // texture modulates with material
             Replace = 3, // texture replaces material
             Blend = 4, // texture replaces material, if alpha set, blend
-            Decal = 5 // texture replaces material with blending if (alpha)
+            Decal = 5, // texture replaces material with blending if (alpha)
+            Alpha = 6 // appended (wave 3): named by the 3D scene's Shader3D, which only compares it; no PRC value
         }
 
         public enum TextureMappingAttributesEnum

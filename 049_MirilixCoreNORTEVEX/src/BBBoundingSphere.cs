@@ -1,6 +1,6 @@
 using System;
 
-namespace Mirilix.NORTEVEX
+namespace Mirilix.Core.NORTEVEX
 {
     /// <summary>
     /// Represents a bounding sphere in 3D space (BBVector3).
