@@ -1,11 +1,8 @@
 using System;
 using Mirilix.Framework;
 using Mirilix.Framework.Dock;
-using Mirilix.Framework.DocProperties;
-using Mirilix.Framework.Environment;
 using Mirilix.Framework.User;
 using DradeZa.Annotations;
-using DradeZa.Settings;
 using Mirilix.Core.Utilities;
 
 using Mirilix.Windows.Utilities.UI.Support;

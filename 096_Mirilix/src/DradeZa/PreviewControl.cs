@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using Mirilix.Core.Framework.DocumentView;
 using Mirilix.Core.Graphics;
 using Mirilix.Framework;
-using Mirilix.Framework.Configuration;
 using Mirilix.Framework.DocComponents;
 using Mirilix.Framework.Dock;
 using Mirilix.Framework.User;

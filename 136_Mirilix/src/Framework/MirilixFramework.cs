@@ -10,7 +10,6 @@ using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using Mirilix.Utilities.GUI.Support;
 using Mirilix.Core.Utilities;
 using System.Drawing;
-using Mirilix.Windows.Forms;
 using Mirilix.Framework.View.Controls;
 using Mirilix.Framework.View;
 using Mirilix.Windows.PDF;

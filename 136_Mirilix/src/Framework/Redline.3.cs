@@ -15,44 +15,23 @@ using DradeZa.Annotations;
 using DradeZa.Actions;
 using DradeZa.Forms;
 using DradeZa.Util;
-using DradeZa.Search;
-using DradeZa.Structure;
-using DradeZa.Content;
 using DradeZa.Dependencies;
 using DradeZa.Security;
 
-using Mirilix.Framework.Configuration;
-using Mirilix.Framework.Configuration.Machine;
 using Mirilix.Framework.Dock;
 using Mirilix.Framework.Dialogs;
-using Mirilix.Framework.Status;
 using Mirilix.Framework.Support;
-using Mirilix.Framework.Progress;
-using Mirilix.Framework.Interface;
 using Mirilix.Framework.View;
 using Mirilix.Framework.View.Input;
-using Mirilix.Framework.View.Input.Electronic;
 using Mirilix.Framework.Tabs;
 using Mirilix.Framework.Tabs.Thumbnail;
 using Mirilix.Framework.Tabs.PageSet;
-using Mirilix.Framework.Plugins;
-using Mirilix.Framework.Plugins.Callbacks;
-using Mirilix.Framework.Theme;
-using Mirilix.Framework.ExtendScript;
 using Mirilix.Framework.DMS;
-using Mirilix.Framework.Tools.Annotation;
-using Mirilix.Framework.Applications;
-using Mirilix.Framework.Licensing;
 using BBUtil = Mirilix.Utilities.Util;
-using Mirilix.Framework.View.Input.Keyboard;
 using Mirilix.Framework.Tabs.Markup;
 using Util = Mirilix.Utilities.Util;
 using Mirilix.Framework.Support.Annotations;
-using DradeZa.Forms.AcroFields;
 using MyLanguage = Mirilix.Framework.Resources.Localization.Language;
-using Mirilix.Framework.Support.Multimedia;
-using Mirilix.Framework.View.Media;
-using Mirilix.Framework.UID;
 
 namespace Mirilix.Framework
 {

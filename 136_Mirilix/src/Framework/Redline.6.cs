@@ -29,7 +29,6 @@ using System.Drawing;
 using Mirilix.Properties;
 using Mirilix.Utilities;
 using Mirilix.Utilities.MediaFoundation;
-using Mirilix.Utilities.Features;
 using Mirilix.Utilities.Admin;
 using Mirilix.Framework.DMS;
 using Mirilix.Utilities.Brand;

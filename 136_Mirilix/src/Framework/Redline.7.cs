@@ -19,7 +19,6 @@ using DradeZa;
 using DradeZa.Annotations;
 using DradeZa.JavaScript;
 using DradeZa.PDFGraphics3D.Scene;
-using DradeZa.PDFGraphics3D.Scene.SectionPlane;
 using DradeZa.Util;
 using Mirilix.Utilities.MediaFoundation;
 

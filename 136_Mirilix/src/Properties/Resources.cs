@@ -25,6 +25,8 @@ namespace Mirilix.Properties {
         /// ResourceManager use the calling thread's CurrentUICulture.
         /// </summary>
         private static global::System.Globalization.CultureInfo resourceCulture;
+        // The other pieces of this class (Resources.*.Designer.cs) read the culture as cgr.
+        private static global::System.Globalization.CultureInfo cgr { get { return resourceCulture; } }
         
         [global::System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
         internal Resources() {

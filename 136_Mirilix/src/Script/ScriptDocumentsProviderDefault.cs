@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Utilities.Graphics;
-using Mirilix.Windows.PDF.Visuals;
 using DradeZa.Stamp;
 using DradeZa.Dependencies;
 using DradeZa.ArchiveFormats;
@@ -11,12 +10,6 @@ using Mirilix.Utilities.Server;
 using Mirilix.Utilities.Stamp;
 using DradeZa.Annotations;
 using Mirilix.Utilities;
-using Mirilix.Utilities.DialogHelpers;
-using DradeZa.TextAndFonts;
-using Mirilix.Core.Utilities.Transform;
-using Mirilix.Core.Utilities.Transform.Image;
-using DradeZa.Renderers.GenericImage;
-using DradeZa.Renderers.SystemPDF;
 
 namespace Mirilix.Script
 {

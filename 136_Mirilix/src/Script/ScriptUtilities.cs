@@ -10,7 +10,6 @@ using System.Globalization;
 using System.IO;
 using Mirilix.Framework;
 using DradeZa.Util;
-using DradeZa.Content;
 using DradeZa;
 using Mirilix.Utilities;
 using DradeZa.Fonts;

@@ -1,7 +1,6 @@
 using Mirilix.Core.Graphics;
 using Mirilix.Preview.Services;
 using Mirilix.Preview.View;
-using Mirilix.Preview.ViewModel;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

@@ -3,10 +3,7 @@ using System.Collections.Generic;
 using System.Text;
 using System.Windows.Forms;
 using Mirilix.Core.Utilities;
-using Mirilix.Core.PDF.Enums;
 using DradeZa.Dependencies;
-using Mirilix.Windows.Framework.UI.Controls;
-using DradeZa.UI.Dependencies;
 using Mirilix.Properties;
 
 namespace Mirilix.Framework.Dependencies

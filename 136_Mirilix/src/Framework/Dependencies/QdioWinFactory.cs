@@ -1,9 +1,7 @@
 using Mirilix.Core.Utilities;
 using Mirilix.Framework.DMS;
-using Mirilix.Framework.SDK;
 using Mirilix.Framework.Support.Signatures;
 using Mirilix.Framework.View.BB3D;
-using Mirilix.Framework.Views;
 using DradeZa;
 using DradeZa.Annotations;
 using DradeZa.Dependencies;

@@ -4,23 +4,14 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using Mirilix.Core.PDF.Enums;
-using Mirilix.Core.PDF.WinForms;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Registration.Dependencies;
 using Mirilix.Framework.DMS;
-using Mirilix.Framework.Studio;
-using Mirilix.Framework.UI.Controls;
 using DradeZa;
 using DradeZa.Dependencies;
-using DradeZa.Documents;
 using DradeZa.Forms;
-using DradeZa.UI.Dependencies;
 using DradeZa.Util;
 using Mirilix.Properties;
-using Mirilix.Remoting.PDF;
-using Mirilix.Universal.Util;
-using Mirilix.Windows.Framework.UI.Controls;
 using Mirilix.Windows.PDF.Dependencies;
 
 namespace Mirilix.Framework.Dependencies

@@ -1,5 +1,4 @@
 using DradeZa.PDFGraphics3D;
-using DradeZa.PDFGraphics3D.Lighting3D;
 using DradeZa.PDFGraphics3D.Scene;
 using Mirilix.Properties;
 using Mirilix.Utilities;
@@ -9,7 +8,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using DradeZa;
-using DradeZa.Actions.Annotations;
 namespace Mirilix.Framework.Dialogs
 {
 	/// <summary>

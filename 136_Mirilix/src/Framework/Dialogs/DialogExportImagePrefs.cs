@@ -7,7 +7,6 @@ using System.Text;
 using System.Windows.Forms;
 
 using DradeZa;
-using DradeZa.APreferences;
 
 namespace Mirilix.Framework.Dialogs
 {

@@ -6,7 +6,6 @@ using System.IO;
 using System.Text;
 using System.Windows.Forms;
 using Mirilix.Framework.DMS;
-using Mirilix.Framework.Drawing;
 using Mirilix.Framework.Dependencies;
 using Mirilix.Framework.View;
 using Mirilix.Framework.Support;
@@ -15,7 +14,6 @@ using DradeZa.ArchiveFormats;
 using DradeZa.Dependencies;
 using DradeZa.Util;
 using Mirilix.Utilities;
-using Mirilix.Utilities.EventListener;
 using Mirilix.Studio.Client;
 
 namespace Mirilix.Framework.Dialogs

@@ -9,7 +9,6 @@ using Mirilix.Framework.Tabs;
 using Mirilix.Forms;
 using Mirilix.Properties;
 
-using Mirilix.Windows.Winforms.Dock;
 
 namespace Mirilix.Framework.Dock
 {

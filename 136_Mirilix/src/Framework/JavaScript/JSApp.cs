@@ -17,7 +17,6 @@ using DradeZa.Util;
 using Mirilix.Properties;
 using Mirilix.Utilities;
 using Mirilix.Utilities.Interop;
-using Mirilix.Windows.PDF.Actions;
 
 namespace Mirilix.Framework.JavaScript
 {

@@ -16,7 +16,6 @@ using DradeZa;
 using DradeZa.Util;
 using DradeZa.Actions;
 using System.Security.Cryptography.X509Certificates;
-using Mirilix.Windows.PDF.Resources;
 
 using Mirilix.JavaScript;
 using DradeZa.JavaScript;

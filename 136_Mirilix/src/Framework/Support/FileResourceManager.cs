@@ -1,5 +1,4 @@
 using Mirilix.Core.Utilities.Cryptography;
-using Mirilix.Enum;
 using DradeZa.Util;
 using Mirilix.Utilities;
 using System;

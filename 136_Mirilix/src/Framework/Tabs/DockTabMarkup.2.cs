@@ -10,7 +10,6 @@ using Mirilix.Framework.Dock;
 using Mirilix.Framework.View;
 using Mirilix.Framework.Tabs.Markup;
 using DradeZa.Annotations;
-using Mirilix.Framework.Tabs.PDFObjects;
 using DradeZa.PDFGraphics3D;
 using Mirilix.Utilities.GUI;
 using DradeZa;
@@ -18,7 +17,6 @@ using DradeZa.Spaces;
 using Mirilix.Framework.Support.Annotations;
 using DradeZa.Remote;
 using Mirilix.Properties;
-using DradeZa.APreferences;
 
 namespace Mirilix.Framework.Tabs
 {

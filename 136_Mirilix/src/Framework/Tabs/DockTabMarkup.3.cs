@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using System.Drawing;
 
 using Mirilix.Utilities.GUI.TreeListView;
-using Mirilix.Utilities.GUI.PopupListBox;
 
 using DradeZa;
 using DradeZa.Columns;

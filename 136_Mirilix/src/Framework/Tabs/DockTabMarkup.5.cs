@@ -8,54 +8,25 @@ using Microsoft.Ink;
 using DradeZa;
 using DradeZa.Annotations;
 using DradeZa.Annotations.Status;
-using DradeZa.BB3D;
-using DradeZa.Collab;
 using DradeZa.Columns;
-using DradeZa.JavaScript.Actions;
 using DradeZa.Sequences;
-using DradeZa.Studio.Data;
 using Mirilix.Windows.PDF;
-using Mirilix.Windows.PDF.Action;
-using Mirilix.Core.Graphics.Vector;
-using Mirilix.Core.Graphics.Vector.Renderer;
 using Mirilix.Core.Utilities;
 
-using Mirilix.Windows.PDF.Tools.Annotation;
-using Mirilix.Windows.PDF.Tools.Collab;
-using Mirilix.Windows.PDF.Tools;
-using Mirilix.Windows.PDF.Tools.Highlight;
-using Mirilix.Windows.PDF.DocumentResource;
 using Mirilix.Windows.PDF.Util;
 
 using Mirilix;
-using Mirilix.Controls;
 using Mirilix.Framework;
-using Mirilix.Framework.Controls;
 using Mirilix.Framework.Dock;
 using Mirilix.Framework.Dialogs;
 using Mirilix.Framework.View;
-using Mirilix.Framework.Util;
-using Mirilix.Framework.Toolbar;
-using Mirilix.Framework.Theme;
-using Mirilix.Framework.Hogbox;
-using Mirilix.Framework.Overlay;
-using Mirilix.Framework.Collab;
-using Mirilix.Framework.Streaming;
-using Mirilix.Framework.Functions;
 using Mirilix.Framework.Tabs.Markup;
 using Mirilix.Framework.Tabs.Markup.Filter;
-using Mirilix.Framework.Tabs.Markup.Group;
-using Mirilix.Framework.Tabs.Markup.Sort;
-using Mirilix.Framework.Preferences;
 
 using Mirilix.Utilities.GUI.TreeListView;
 
-using Mirilix.JavaScript.DataBinder;
-using Mirilix.JavaScript.Functions;
 using Mirilix.Properties;
 
-using Mirilix.Onix;
-using Mirilix.Tracer;
 
 namespace Mirilix.Framework.Tabs
 {

@@ -1,26 +1,18 @@
 #region Using Directives
 
 using Mirilix.Core.Graphics;
-using Mirilix.Framework.Common;
 using Mirilix.Framework.Dialogs;
-using Mirilix.Framework.Model.Model3D;
 using Mirilix.Framework.Tabs.Model3D;
 using Mirilix.Framework.View;
 using Mirilix.Framework.View.BB3D;
 using DradeZa;
 using DradeZa.Annotations;
-using DradeZa.Annotations.Annotation3D;
 using DradeZa.PDFGraphics3D;
-using DradeZa.PDFGraphics3D.Projection3D;
 using DradeZa.PDFGraphics3D.Scene;
-using DradeZa.PDFGraphics3D.TreeModel3D;
-using DradeZa.PDFGraphics3D.TreeModel3D.Nodes;
 using Mirilix.Utilities.GUI;
 using Mirilix.Utilities.GUI.DropDown;
-using Mirilix.Utilities.GUI.Search;
 using Mirilix.Utilities.GUI.Support;
 using Mirilix.Utilities.GUI.TreeListView;
-using Mirilix.Utilities.Monitors;
 using Mirilix.Windows.PDF.Util;
 using System;
 using System.Collections.Generic;

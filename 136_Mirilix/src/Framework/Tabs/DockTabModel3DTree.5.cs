@@ -5,7 +5,6 @@ using Mirilix.Framework.Dock;
 using Mirilix.Framework.Tabs.Model3D;
 using Mirilix.Framework.View;
 using DradeZa;
-using DradeZa.PDFGraphics3D.RenderMode3D;
 using DradeZa.PDFGraphics3D.Scene;
 using DradeZa.Util;
 using Mirilix.Properties;

@@ -5,7 +5,6 @@ using Mirilix.Framework.Dialogs;
 using Mirilix.Framework.Dock;
 using Mirilix.Framework.View;
 using DradeZa.PDFGraphics3D;
-using DradeZa.PDFGraphics3D.Camera3D;
 using DradeZa.PDFGraphics3D.U3D;
 using Mirilix.Properties;
 using Mirilix.Utilities.Redline;

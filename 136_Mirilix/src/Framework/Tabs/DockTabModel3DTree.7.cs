@@ -11,8 +11,6 @@ using Mirilix.Core.Utilities;
 using DradeZa;
 using DradeZa.PDFGraphics3D;
 using DradeZa.PDFGraphics3D.Scene;
-using DradeZa.PDFGraphics3D.RenderMode3D;
-using DradeZa.PDFGraphics3D.Lighting3D;
 using DradeZa.Util;
 using Mirilix.Utilities.GUI.Support;
 using Mirilix.Utilities.GUI.TreeListView;
@@ -20,7 +18,6 @@ using Mirilix.NORTEVEX;
 using Mirilix.Properties;
 using Mirilix.Windows.PDF;
 using DradeZa.Annotations;
-using DradeZa.PDFGraphics3D.Projection3D;
 
 namespace Mirilix.Framework.Tabs
 {

@@ -9,7 +9,6 @@ using Mirilix.Framework;
 using Mirilix.Framework.View;
 using DradeZa.PDFGraphics3D;
 using DradeZa.PDFGraphics3D.Scene;
-using Mirilix.Utilities.GUI.Support.ColorUtil;
 
 namespace Mirilix.Framework.Tabs
 {

@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Drawing;
 using System.ComponentModel;
-using Mirilix.Data;
 using Mirilix.Framework.Dock;
-using Mirilix.Framework.Forms;
 using Mirilix.Framework.Support;
 using Mirilix.Framework.Support.Annotations;
 using DradeZa;
@@ -13,7 +11,6 @@ using DradeZa.Annotations;
 using Mirilix.Properties;
 using Mirilix.Utilities;
 using Mirilix.Utilities.GUI;
-using Mirilix.Utilities.GUI.Commands;
 using Mirilix.Utilities.GUI.TreeListView;
 using Mirilix.Windows.PDF;
 namespace Mirilix.Framework.Tabs

@@ -11,7 +11,6 @@ namespace Mirilix.Framework.Tabs
     using Mirilix.Framework.View;
     using DradeZa;
     using DradeZa.Util;
-    using DradeZa.Xml;
     using Mirilix.Properties;
     using Mirilix.Utilities.GUI.Support;
     using System;

@@ -4,9 +4,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using Mirilix.Utilities.GUI.TreeListView;
-using Mirilix.Framework.Menu;
 using Mirilix.Core.Graphics;
-using Mirilix.Utilities.GUI.Support.ColorUtil;
 using Mirilix.Properties;
 using Mirilix.Utilities.GUI.Support;
 using DradeZa.Spaces;
@@ -14,9 +12,7 @@ using DradeZa;
 using Mirilix.Framework.Dock;
 using Mirilix.Framework.View;
 using DradeZa.Security;
-using Mirilix.Framework.About;
 using Mirilix.Framework.View.Input;
-using Mirilix.Framework.View.Input.Modify;
 using Mirilix.Framework.View.Input.Select;
 
 namespace Mirilix.Framework.Tabs

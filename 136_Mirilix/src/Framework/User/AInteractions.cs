@@ -1,8 +1,6 @@
 using DradeZa;
 using DradeZa.Annotations;
-using DradeZa.Content;
 using DradeZa.Util;
-using DradeZa.Interactions;
 
 namespace Mirilix.Framework.User
 {

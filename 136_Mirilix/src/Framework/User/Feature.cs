@@ -15,13 +15,7 @@ using Mirilix.Utilities;
 using Mirilix.Utilities.GUI;
 using Mirilix.Utilities.GUI.Bar;
 using Mirilix.Utilities.GUI.Support;
-using Mirilix.Utilities.SupportClasses;
 using Mirilix.Windows.PDF;
-using Mirilix.Windows.PDF.CommandHandling;
-using Mirilix.Windows.PDF.Controls;
-using Mirilix.Windows.PDF.Controls.ToolsRibbon;
-using Mirilix.Windows.PDF.Markup;
-using Mirilix.Windows.PDF.Tools;
 using Microsoft.Ink;
 
 namespace Mirilix.Framework.User

@@ -7,9 +7,6 @@ using DradeZa.Util;
 using DradeZa.PDFGraphics;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
-using DradeZa.PDFGraphicsFormFields.Container;
-using DradeZa.PDFGraphicsFormFields.Component;
-using DradeZa.PDFGraphicsFormFields;
 using Mirilix.Windows.PDF.PDFGraphicsWin;
 using Mirilix.Windows.PDF.PDFGraphicsWin.GDI;
 

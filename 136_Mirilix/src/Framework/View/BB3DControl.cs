@@ -16,7 +16,6 @@ using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using DradeZa.PDFTypes.Extended;
 using DradeZa.PDFGraphics3D;
 using DradeZa.PDFGraphics3D.Scene;
-using DradeZa.PDFGraphics3D.Loader;
 using DradeZa.PDFGraphics3D.Rendering;
 
 namespace Mirilix.Framework.View

@@ -10,7 +10,6 @@ using DradeZa;
 using Mirilix.Core.Utilities;
 using Mirilix.Framework.Dialogs;
 using Mirilix.Core.Graphics;
-using Mirilix.Framework.PDF;
 using Mirilix.Properties;
 
     /// <summary>

@@ -14,7 +14,6 @@ using DradeZa.Annotations;
 using DradeZa.Flags;
 using DradeZa.JavaScript;
 using DradeZa.Outlines;
-using DradeZa.Pages;
 
 namespace Mirilix.Framework.View
 {

@@ -6,7 +6,6 @@ using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 
 using Mirilix.Core.Graphics;
-using DradeZa.APreferences;
 using DradeZa.Annotations;
 using Mirilix.Utilities.GUI.Support;
 

@@ -3,7 +3,6 @@ using Mirilix.Core.Graphics;
 using DradeZa;
 using DradeZa.Annotations;
 using DradeZa.Columns;
-using DradeZa.ContentOptions;
 using DradeZa.PDFGraphics;
 using DradeZa.Util;
 using Mirilix.Windows;

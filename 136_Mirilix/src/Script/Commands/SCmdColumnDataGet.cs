@@ -4,10 +4,8 @@ using System.Collections.Generic;
 using Mirilix.Core.Utilities;
 using Mirilix.Windows;
 using DradeZa;
-using DradeZa.Elements;
 using DradeZa.Util;
 using DradeZa.Annotations;
-using DradeZa.ContentOptions;
 using DradeZa.Columns;
 using DradeZa.PDFGraphics;
 

@@ -3,7 +3,6 @@ using System.IO;
 using System.Collections.Generic;
 
 using DradeZa;
-using DradeZa.Documents;
 using DradeZa.FDF;
 using DradeZa.Forms;
 

@@ -8,7 +8,6 @@ using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Graphics;
 using DradeZa;
 using DradeZa.Annotations;
-using DradeZa.Enums;
 using DradeZa.PDFGraphics;
 using DradeZa.PDFGraphics.Cleanse;
 using DradeZa.Util;

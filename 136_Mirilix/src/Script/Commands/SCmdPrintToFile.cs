@@ -6,7 +6,6 @@ using System.Drawing;
 
 using DradeZa;
 using DradeZa.Annotations;
-using DradeZa.Enums;
 using DradeZa.PDFGraphics;
 using DradeZa.PDFGraphics.Cleanse;
 using DradeZa.Util;

@@ -4,7 +4,6 @@ using System.Linq;
 
 using DradeZa;
 using DradeZa.Annotations;
-using DradeZa.Enums;
 using DradeZa.PDFGraphics;
 using DradeZa.PDFGraphics.Cleanse;
 

@@ -6,10 +6,7 @@ using System.IO;
 using DradeZa;
 using Mirilix.Utilities;
 using Mirilix.Core.Utilities;
-using DradeZa.Enu;
 using Mirilix.NORTEVEX;
-using Mirilix.Script.Ast;
-using Mirilix.Core.Utilities.Ast;
 using Mirilix.Core.Graphics;
 
 

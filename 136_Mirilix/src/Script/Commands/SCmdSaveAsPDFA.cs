@@ -4,13 +4,9 @@ using System.Collections.Generic;
 using DradeZa;
 using Mirilix.Utilities;
 using Mirilix.Core.Utilities;
-using DradeZa.Enu;
 using Mirilix.NORTEVEX;
-using Mirilix.Script.Ast;
-using Mirilix.Core.Utilities.Ast;
 using System.IO;
 using Mirilix.Core.PDF;
-using DradeZa.Interfaces;
 using DradeZa.Util;
 
 namespace Mirilix.Script.Commands {

@@ -5,10 +5,7 @@ using System.Linq;
 using DradeZa;
 using Mirilix.Utilities;
 using Mirilix.Core.Utilities;
-using DradeZa.Enu;
 using Mirilix.NORTEVEX;
-using Mirilix.Script.Ast;
-using Mirilix.Core.Utilities.Ast;
 using DradeZa.Security;
 
 

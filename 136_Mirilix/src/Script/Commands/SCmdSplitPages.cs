@@ -7,10 +7,7 @@ using DradeZa;
 using Mirilix.Utilities;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Graphics;
-using DradeZa.Enu;
 using Mirilix.NORTEVEX;
-using Mirilix.Script.Ast;
-using Mirilix.Core.Utilities.Ast;
 using DradeZa.Util;
 
 

@@ -6,7 +6,6 @@ using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Graphics;
 using DradeZa;
 using DradeZa.Annotations;
-using DradeZa.Enums;
 using DradeZa.Util;
 
 namespace Mirilix.Script.Commands

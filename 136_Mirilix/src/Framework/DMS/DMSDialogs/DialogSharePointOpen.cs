@@ -5,8 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using Mirilix.Utilities;
-using Mirilix.Framework.DMS.DMSDialogServices;
-using Mirilix.BCL.SharePointDMS.Client;
 
 namespace Mirilix.Framework.DMS.DMSDialogs
 {

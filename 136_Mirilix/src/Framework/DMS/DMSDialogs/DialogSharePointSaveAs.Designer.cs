@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using DradeZa.Util;
 using Mirilix.Properties;
 using Mirilix.Framework.Dialogs;
-using Mirilix.BCL.SharePointDMS.Publicly.DMSClient;
 using System.Drawing;
 
 namespace Mirilix.Framework.DMS.DMSDialogs

@@ -4,8 +4,6 @@ using System.Windows.Forms;
 using DradeZa.Util;
 using Mirilix.Properties;
 using Mirilix.Framework.Dialogs;
-using Mirilix.BCL.SharePointDMS.Publicly.DMSClient;
-using Mirilix.Framework.DMS.DMSDialogServices;
 
 namespace Mirilix.Framework.DMS.DMSDialogs
 {

@@ -6,12 +6,10 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using System.Xml;
-using Mirilix.Core.Runtime;
 using Mirilix.Framework.DMS.DMSDialogs;
 using Mirilix.Framework.DMS.SharePoint.SoapSupport;
 using Mirilix.Framework.Printing;
 using DradeZa;
-using DradeZa.Documents;
 using DradeZa.Util;
 using Mirilix.Properties;
 

@@ -10,15 +10,11 @@ using System.Data;
 using System.Linq;
 using System.Threading;
 using DradeZa;
-using DradeZa.Qualities;
 using Mirilix.Framework.DMS.DMSDialogs;
-using Mirilix.Framework.DMS.SharePoint.Services;
 using DradeZa.Util;
 
 using Mirilix.Utilities;
 using Mirilix.Core.Utilities;
-using Mirilix.Framework.Measuring;
-using Mirilix.Windows.Forms;
 using System.Web.Services.Protocols;
 
 namespace Mirilix.Framework.DMS.SharePoint

@@ -1,4 +1,3 @@
-using DradeZa.Sections;
 using Mirilix.Utilities.GUI.Support;
 using System;
 using System.Collections.Generic;

@@ -11,7 +11,6 @@ using Mirilix.Properties;
 using DradeZa;
 using DradeZa.Forms;
 using DradeZa.Forms.Signature;
-using DradeZa.Utilities;
 using Mirilix.Windows.PDF.Signature;
 using ADigitalID = Mirilix.Framework.Support.Security.DigitalIDManager.ADigitalID;
 using DigitalIDPFX = Mirilix.Framework.Support.Security.DigitalIDManager.DigitalIDPFX;

@@ -1,7 +1,5 @@
 namespace Mirilix.Framework.Dialogs.Signatures
 {
-    using Mirilix.Framework.Forms;
-    using Mirilix.Framework.Support.Security.DigitalIDManager;
     using DradeZa.Forms.Signature;
     using Mirilix.Utilities;
     using Mirilix.Utilities.GUI.Support;

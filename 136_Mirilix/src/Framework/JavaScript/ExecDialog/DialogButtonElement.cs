@@ -1,8 +1,6 @@
 using System;
 using System.Windows.Forms;
 
-using Mirilix.Framework.AllControls;
-using Mirilix.Framework.Resources;
 using Mirilix.JavaScript;
 using DradeZa.JavaScript;
 

@@ -5,7 +5,6 @@ using DradeZa;
 using Mirilix.Framework.View;
 using System;
 using DradeZa.Util;
-using DradeZa.Annotations.Markups;
 
 namespace Mirilix.Framework.Support.OpenParameters
 {

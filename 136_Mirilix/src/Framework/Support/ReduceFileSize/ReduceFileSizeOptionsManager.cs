@@ -4,8 +4,6 @@ using System.Linq;
 using System.Xml;
 using DradeZa.PDFGraphics.Cleanse.ReduceFileSize;
 using Mirilix.Core;
-using Mirilix.Studio.Client.Service;
-using Mirilix.Math.Geometry.Linear;
 
 namespace Mirilix.Framework.Support.ReduceFileSize
 {

@@ -3,7 +3,6 @@ using System.IO;
 using System.Windows.Forms;
 using System.Xml;
 using Mirilix.Framework.DMS;
-using DradeZa.Documents;
 
 namespace Mirilix.Framework.Support.Search
 {

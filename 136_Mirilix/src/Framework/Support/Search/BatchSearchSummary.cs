@@ -5,7 +5,6 @@ using System.Text;
 using Mirilix.Framework;
 using Mirilix.Properties;
 using DradeZa;
-using Mirilix.Contracts;
 
 namespace Mirilix.Framework.Support.Search
 {

@@ -13,7 +13,6 @@ using Mirilix.Framework.Dialogs.Signatures;
 using DradeZa;
 using DradeZa.Dependencies;
 using DradeZa.Forms.Signature;
-using DradeZa.Forms.Signature.TrustedIdentities;
 using DradeZa.Util;
 using Mirilix.Properties;
 using Mirilix.Utilities;

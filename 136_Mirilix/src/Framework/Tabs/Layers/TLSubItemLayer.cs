@@ -8,7 +8,6 @@ using Mirilix.Utilities.GUI.Support;
 
 using DradeZa.OptionalContent;
 using DradeZa.Annotations;
-using DradeZa.Events;
 using Mirilix.Framework.Support.Annotations;
 using Mirilix.Properties;
 

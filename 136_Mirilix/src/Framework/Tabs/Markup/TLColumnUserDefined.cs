@@ -1,11 +1,8 @@
 using Mirilix.Utilities.GUI.TreeListView;
 using DradeZa.Columns;
 using DradeZa.Annotations;
-using DradeZa.Serialization;
 using DradeZa.OptionalContent;
 using Mirilix.Core.Graphics;
-using Mirilix.Core.UI;
-using Mirilix.Core.Platform.Pdf;
 
 namespace Mirilix.Framework.Tabs.Markup
 {

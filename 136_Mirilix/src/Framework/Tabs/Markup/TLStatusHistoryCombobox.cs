@@ -13,9 +13,7 @@ namespace Mirilix.Framework.Tabs.Markup
     using System.Collections.Generic;
     using System.Text;
     using Mirilix.Windows.PDF;
-    using Mirilix.Windows.PDF.Dialogs;
     using Mirilix.Utilities.GUI;
-    using Mirilix.Utilities.GUI.ObjectTable;
     using DradeZa;
 
 

@@ -7,8 +7,6 @@ using DradeZa;
 using DradeZa.Annotations;
 using DradeZa.Columns;
 using DradeZa.Fonts;
-using Mirilix.Studio.Client.Drive.Proxy;
-using Mirilix.Studio.Client.Portal;
 using Mirilix.Utilities.GUI.Support;
 using Mirilix.Utilities.GUI.TreeListView;
 

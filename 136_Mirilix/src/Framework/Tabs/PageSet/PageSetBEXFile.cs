@@ -19,11 +19,9 @@ using Mirilix.Framework.Support.Search;
 using Mirilix.Framework.View;
 using DradeZa;
 using DradeZa.Dependencies;
-using DradeZa.Documents;
 using DradeZa.Util;
 using Mirilix.Properties;
 using Mirilix.Utilities;
-using Mirilix.Utilities.IO;
 
 namespace Mirilix.Framework.Tabs.PageSet
 {

@@ -9,12 +9,7 @@ using DradeZa.Util;
 using Mirilix.Core.Graphics;
 using DradeZa.Dependencies;
 using DradeZa;
-using DradeZa.Graphics;
-using DradeZa.Documents;
-using DradeZa.Controls.WebControl;
-using DradeZa.Settings;
 using Mirilix.Framework.Tabs;
-using Mirilix.Framework.Graphics;
 using Mirilix.Framework.DMS;
 using Mirilix.Framework.Dependencies;
 

@@ -8,9 +8,7 @@ using System.Windows.Forms;
 using System.Xml;
 
 using Mirilix.Core.Utilities;
-using Mirilix.Framework.Utilities;
 using Mirilix.Framework.Dialogs;
-using Mirilix.Framework.Dependencies.WinPreferences;
 using Mirilix.Utilities.Redline;
 using Mirilix.Fonts;
 using Mirilix.Properties;

@@ -8,7 +8,6 @@ using Mirilix.Framework;
 using Mirilix.Framework.Tabs.PageSet;
 using DradeZa;
 using DradeZa.Util;
-using DradeZa.Annots;
 using Mirilix.Framework.Dialogs;
 
 using Mirilix.Framework.View;

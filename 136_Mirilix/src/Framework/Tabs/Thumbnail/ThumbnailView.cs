@@ -9,7 +9,6 @@ using System.Windows.Forms;
 using DradeZa;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
-using DradeZa.Native;
 using DradeZa.Util;
 
 using Mirilix.Core.Graphics;
@@ -17,7 +16,6 @@ using Mirilix.Core.Graphics;
 using Mirilix.Utilities.GUI.Support;
 
 using Mirilix.Framework;
-using Mirilix.Framework.PDF;
 using Mirilix.Framework.View;
 using Mirilix.Framework.View.Input;
 using Mirilix.Windows.PDF.PDFGraphicsWin.GDI;

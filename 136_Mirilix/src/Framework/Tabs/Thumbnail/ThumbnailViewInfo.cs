@@ -9,7 +9,6 @@ using Mirilix.Utilities.GUI.Support;
 using DradeZa.PDFGraphics;
 using Mirilix.Core;
 using DradeZa.PDFGraphics.Rendering;
-using Mirilix.Framework.ActionManager;
 
 namespace Mirilix.Framework.Tabs.Thumbnail
 {

@@ -4,15 +4,12 @@ using System.Linq;
 using Mirilix.NORTEVEX;
 using System.Drawing;
 using DradeZa.PDFGraphics3D.Scene;
-using DradeZa.PDFGraphics3D.Rendering.Shaders;
 using DradeZa.PDFGraphics3D.Rendering;
 using Redline.Core;
 using Mirilix.Core.Graphics;
 using DradeZa.Annotations;
 using Mirilix.Framework.View.BB3D;
 using DradeZa.Util._3D;
-using DradeZa.PDFGraphics3D.Rendering.OpenGL;
-using Mirilix.Core.NativeUtilities;
 
 namespace Mirilix.Framework.View.BB3D
 {

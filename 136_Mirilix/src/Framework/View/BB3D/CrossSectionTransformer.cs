@@ -1,7 +1,5 @@
 using System;
 using Mirilix.NORTEVEX;
-using DradeZa.PDFGraphics.Drawings2D.EditorVisuals;
-using DradeZa.PDFGraphics.Vectors;
 using DradeZa.PDFGraphics3D.Rendering;
 using DradeZa.PDFGraphics3D.Scene;
 using DradeZa.Util._3D;

@@ -4,8 +4,6 @@ using DradeZa.PDFGraphics3D.Rendering;
 using DradeZa.PDFGraphics3D.Scene;
 using DradeZa.Util._3D;
 using SlimDX;
-using DradeZa.PDFGraphics.Drawings2D.EditorVisuals;
-using DradeZa.PDFGraphics.Vectors;
 using System;
 
 namespace Mirilix.Framework.View.BB3D

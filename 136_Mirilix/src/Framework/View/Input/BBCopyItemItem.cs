@@ -1,6 +1,5 @@
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Utilities;
-using Mirilix.Framework.Files;
 using Mirilix.Framework.View;
 using DradeZa;
 using DradeZa.Annotations;

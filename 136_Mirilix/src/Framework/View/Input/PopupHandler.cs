@@ -11,7 +11,6 @@ using DradeZa.Dependencies;
 using DradeZa.Fonts.RichText.Renderers;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
-using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.Resources;
 using DradeZa.Util;
 using Mirilix.Properties;
 using Mirilix.Utilities.GUI.Support;

@@ -2,7 +2,6 @@ using System;
 
 using Mirilix.Core.Graphics;
 using DradeZa;
-using Mirilix.Core.Utils;
 using DradeZa.Annotations;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using DradeZa.PDFGraphics.Rendering;

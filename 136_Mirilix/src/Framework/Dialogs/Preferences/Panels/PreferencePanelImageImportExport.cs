@@ -2,7 +2,6 @@ using DradeZa.PDFTypes;
 
 namespace Mirilix.Framework.Dialogs.Preferences.Panels
 {
-    using DradeZa.APreferences;
     using System;
     using System.ComponentModel;
     using System.Windows.Forms;

@@ -5,7 +5,6 @@ using System.Text;
 using System.ComponentModel;
 using Mirilix.Properties;
 using Mirilix.Core.Utilities;
-using Redline.Core.InputManager;
 
 namespace Mirilix.Framework.Dialogs.Preferences.Panels {
     /// <summary>

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using DradeZa;
-using Mirilix.Utilities.Config;
 
 using Mirilix.Utilities.GUI.Support;
 using Mirilix.Windows.PDF.Util;

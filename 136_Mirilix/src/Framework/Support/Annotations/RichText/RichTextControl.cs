@@ -7,7 +7,6 @@ using DradeZa.PDFGraphics.Rendering;
 using DradeZa.Fonts.RichText.Elements;
 using Mirilix.Core.Graphics;
 using DradeZa.Fonts.RichText.Renderers;
-using DradeZa.EnumeratorUtilities;
 using Mirilix.Windows.PDF.PDFGraphicsWin;
 using Mirilix.Utilities.GUI.Support;
 

@@ -20,7 +20,6 @@ using Mirilix.Utilities.GUI.Support;
 using Mirilix.Windows.PDF.PDFGraphicsWin.GDI;
 using Mirilix.Framework.Support.SpellCheck;
 using Mirilix.Utilities.Interop;
-using Mirilix.Framework.Support.TSF.BBTextStore;
 using System.Timers;
 using DradeZa.Dependencies;
 using DradeZa.Forms;

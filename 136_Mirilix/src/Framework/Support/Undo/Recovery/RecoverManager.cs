@@ -4,7 +4,6 @@ using System.IO;
 using System.Windows.Forms;
 using Mirilix.Framework.Dialogs;
 using DradeZa;
-using DradeZa.Documents;
 using DradeZa.Util;
 using Mirilix.Properties;
 

@@ -6,16 +6,13 @@ using System.Windows.Forms;
 using System.IO;
 
 using Mirilix.Utilities.GUI.TreeListView;
-using Mirilix.Core.PDF.Annotations;
 using System.Xml.Serialization;
 using DradeZa.Columns;
 using DradeZa.Annotations;
 using DradeZa.OptionalContent;
 using DradeZa;
-using DradeZa.Serialization;
 using DradeZa.Util.Report;
 using Mirilix.Core.Graphics;
-using Mirilix.Utilities.Graphics;
 
 using Redline = Mirilix.Framework.Redline;
 using DradeZa.Util;

@@ -19,25 +19,19 @@ using DradeZa.Dependencies;
 using DradeZa.Util;
 using Mirilix.Core.Graphics;
 using Mirilix.Framework.View;
-using Mirilix.Preferences;
 using Mirilix.Utilities.GUI.TreeListView;
 using Mirilix.Properties;
 using DradeZa.HeaderFooter;
-using Mirilix.Windows.PDF.Dialogs;
-using Mirilix.Framework.Forms;
 using Mirilix.Core.Utilities;
 using Mirilix.Windows.PDF;
 using Mirilix.Framework;
 using Mirilix.Framework.Tabs.Markup;
-using Mirilix.Framework.Tabs.Markup.Checklist;
 using Mirilix.Fonts;
 using Mirilix.Framework.Support.Annotations;
-using DradeZa.Caching;
 using Mirilix.Framework.Support;
 using DradeZa.Fonts;
 using DradeZa.Fonts.RichText;
 using DradeZa.Fonts.RichText.Renderers;
-using Mirilix.Framework.Support.PDF;
 
 namespace Mirilix.Framework.Tabs.Markup.Summary
 {

@@ -10,10 +10,6 @@ using System.Drawing;
 using Mirilix.Utilities.GUI.Support;
 using Mirilix.Core.Graphics;
 using DradeZa.Util.Report;
-using DradeZa.Layers;
-using DradeZa.Conversion.Common;
-using DradeZa.Transform;
-using Mirilix.Engine.BB3D;
 using Mirilix.NORTEVEX;
 using Mirilix.Properties;
 

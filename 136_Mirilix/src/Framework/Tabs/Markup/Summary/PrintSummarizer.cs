@@ -9,7 +9,6 @@ using DradeZa.Util.Report;
 using Mirilix.Core.Graphics;
 using Mirilix.Windows.PDF;
 using DradeZa;
-using Mirilix.Core.Platform.Pdf;
 
 namespace Mirilix.Framework.Tabs.Markup.Summary
 {	

@@ -8,8 +8,6 @@ using DradeZa.Fonts.Cache.FontItem;
 using Mirilix.Utilities.GUI.Support;
 using Mirilix.Core.Graphics;
 using DradeZa.Util.Report;
-using DradeZa.Layers;
-using DradeZa.Conversion.Common;
 
 using IndexedPdfObject = System.UInt64;
 

@@ -7,13 +7,11 @@ using System.IO;
 using System.Xml;
 
 using Mirilix.Utilities.GUI.TreeListView;
-using Mirilix.Core.PDF.Annotations;
 using System.Xml.Serialization;
 using DradeZa.Columns;
 using DradeZa.Annotations;
 using DradeZa.OptionalContent;
 using DradeZa;
-using DradeZa.Serialization;
 using DradeZa.Util.Report;
 using Mirilix.Core.Graphics;
 

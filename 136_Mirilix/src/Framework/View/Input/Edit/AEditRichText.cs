@@ -8,7 +8,6 @@ namespace Mirilix.Framework.View.Input.Edit
     using DradeZa.Fonts.RichText;
     using DradeZa.Fonts.RichText.Renderers;
     using DradeZa.PDFGraphics.Rendering;
-    using DradeZa.RenderingHelpers;
     using DradeZa.Util;
     using Mirilix.Utilities.Interop;
     using Mirilix.Windows.PDF;

@@ -7,12 +7,8 @@ using DradeZa.Annotations;
 using DradeZa.PDFGraphics;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
-using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.GDIPlus;
 using DradeZa.Security;
-using Mirilix.Framework.Tools.Interfaces;
 using Mirilix.Framework.View.Input;
-using Mirilix.Framework.FeatureGating;
-using Mirilix.Framework.Application;
 using Mirilix.Utilities.Interop;
 
 namespace Mirilix.Framework.View.Input.Get

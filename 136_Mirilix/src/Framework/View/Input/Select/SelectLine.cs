@@ -3,7 +3,6 @@ using Mirilix.Core.Graphics;
 using Mirilix.Framework.View.Input.Edit;
 using DradeZa;
 using DradeZa.Annotations;
-using DradeZa.Commenting.AnnotationsPageView;
 using DradeZa.JavaScript;
 using DradeZa.Measurement;
 using DradeZa.Measurement.Vector;

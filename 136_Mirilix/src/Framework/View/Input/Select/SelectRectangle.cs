@@ -1,11 +1,8 @@
 using Mirilix.Core.Graphics;
 using Mirilix.Framework.Support.Units;
 using Mirilix.Framework.View;
-using Mirilix.Framework.View.Layers;
-using Mirilix.Framework.View.Shapes;
 using DradeZa;
 using DradeZa.Annotations;
-using DradeZa.Interactions;
 using DradeZa.Measurement.Vector;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.Security;

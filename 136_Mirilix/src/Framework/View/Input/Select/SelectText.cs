@@ -8,9 +8,7 @@ namespace Mirilix.Framework.View.Input.Select
 	using System.Timers;
 	using System.Windows.Forms;
 	using Mirilix.Core.Graphics;
-	using DradeZa.Document;
 	using DradeZa.Annotations;
-	using Mirilix.Windows.PDF.View;
 	using DradeZa;
 	using DradeZa.Dependencies;
 	using DradeZa.Util;
@@ -21,10 +19,8 @@ namespace Mirilix.Framework.View.Input.Select
 	using DradeZa.Fonts;
 	using DradeZa.Fonts.TextData;
 	using DradeZa.Fonts.TextData.TextCommand;
-	using Mirilix.Framework.Timers;
 	using Mirilix.Framework.JavaScript;
 	using Mirilix.Framework.View;
-	using Mirilix.Core.Graphics.Conversion.Helpers;
 
 	/// <summary>
 	/// An extension for text selection

@@ -1,11 +1,9 @@
 using System.Windows.Forms;
 using DradeZa.Security;
-using Mirilix.Windows.Forms;
 using Mirilix.Core.Graphics;
 using DradeZa.Annotations;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa;
-using DradeZa.XMP;
 using Mirilix.Properties;
 
 namespace Mirilix.Framework.View.Input.Select

@@ -5,7 +5,6 @@ using System.Linq;
 
 using System.Windows.Forms;
 
-using Mirilix.Core.Util;
 using DradeZa;
 using DradeZa.Util;
 

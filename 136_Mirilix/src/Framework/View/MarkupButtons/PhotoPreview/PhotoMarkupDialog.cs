@@ -14,11 +14,7 @@ using DradeZa.Actions;
 using DradeZa.Annotations;
 using DradeZa.Util;
 using Mirilix.Framework;
-using Mirilix.Framework.PDF;
-using Mirilix.Framework.PDF.Annotations;
-using Mirilix.Framework.PDF.Support;
 using Mirilix.Framework.DMS;
-using Mirilix.Framework.DMS.Support;
 using Mirilix.Framework.View;
 using Mirilix.Windows.PDF;
 
