@@ -1,4 +1,5 @@
-using static Mirilix.JavaScript.JavaScriptEngine;
+extern alias smjs;
+using static smjs::Mirilix.JavaScript.JavaScriptEngine;
 
 namespace DradeZa.JavaScript
 {

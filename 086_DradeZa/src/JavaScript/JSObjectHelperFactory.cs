@@ -1,6 +1,7 @@
+extern alias smjs;
 using System;
 using System.Runtime.InteropServices;
-using static Mirilix.JavaScript.JavaScriptEngine;
+using static smjs::Mirilix.JavaScript.JavaScriptEngine;
 using Mirilix.Types;
 
 namespace DradeZa.JavaScript
