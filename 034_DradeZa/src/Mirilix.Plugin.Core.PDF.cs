@@ -7,6 +7,7 @@ using DradeZa.Measurement;
 using DradeZa.OptionalContent;
 using DradeZa.PDFGraphics;
 using DradeZa.PDFGraphics3D;
+using static DradeZa.Pages;
 using DradeZa.PDFTypes;
 using DradeZa.Remote;
 using DradeZa.Security;
@@ -51,7 +52,6 @@ using System.Collections.Specialized;
 using DradeZa.PDFGraphics.ColorSpace.Patterns;
 using DradeZa.PDFGraphics.ColorSpace.Patterns.Shading;
 using static DradeZa.PDFTypes.Filters.AFilterDCT;
-using static DradeZa.Dependencies.ARenderServiceLinkPage;
 using SkiaSharp;
 using System.Windows.Forms;
 

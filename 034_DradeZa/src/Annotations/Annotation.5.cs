@@ -82,7 +82,7 @@ namespace DradeZa.Annotations
 
             if (bSetNm)
             {
-               m_oDict[KEY_NM] = new PDFString(m_sNameID, PDFStringEncodeEnum.Literal);
+               m_oDict[KEY_NM] = new PDFString(m_sNameID, PDFStringEncodeEnum.NONE);
             }
 
             //F
@@ -231,7 +231,7 @@ namespace DradeZa.Annotations
             UnloadVector();
             // The vector is unloaded first so ParseData rebuilds both the XObjects and the shape
             // path from the updated dictionary instead of reusing stale ones.
-            ParseData(rebuildXObjects: true, rebuildShapePath: true);
+            ParseData(true, true);
          }
          catch (Exception ex)
          {

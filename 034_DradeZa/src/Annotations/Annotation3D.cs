@@ -440,7 +440,7 @@ namespace DradeZa.Annotations
 		/// AP Stream
 		/// </summary>
 		/// <returns></returns>
-		public override Annotation.INoApStreamRenderer GetNoApStreamRenderer(IPDFGraphicsFactory pFactory, IImageCache pImageCache, ILargeImageTracker pImageTracker)
+		public override Annotation.INoApStreamRenderer GetNoApStreamRenderer(IPDFGraphicsFactory pFactory, IImageCache pImageCache, DradeZa.ILargeImageTracker pImageTracker)
 		{
 			return new NoApStreamRenderer3D(this);
 		}

@@ -60,7 +60,7 @@ namespace DradeZa.Annotations
         {
             m_oDict[KEY_SUBTYPE] = new PDFName(ANNOT_HIGHLIGHT);
             FormObject lMainForm;
-            PDFReference lMainFormRef;
+            FormObject lMainFormRef;
             bool lFormExists;
             bool lExtGsExists;
             GetGroupFormObjects(true, out lMainForm, out lMainFormRef, out lFormExists, out lExtGsExists);

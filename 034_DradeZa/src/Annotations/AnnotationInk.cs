@@ -406,7 +406,7 @@ namespace DradeZa.Annotations
         /// </summary>
         public bool Highlight
         {
-            get { return (m_eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Default); }
+            get { return (m_eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal); }
         }
 
         /// <summary>
@@ -576,7 +576,7 @@ namespace DradeZa.Annotations
 
             PDFName name = m_oDict[KEY_BLENDMODE] as PDFName;
             // Enum.Parse throws on a BM name that is not in BlendModeEnum.
-            m_eBlendMode = name != null ? (Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum)Enum.Parse(typeof(Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum), name.Value) : Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Default;
+            m_eBlendMode = name != null ? (Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum)Enum.Parse(typeof(Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum), name.Value) : Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal;
 
             base.ParseData(pBuildStreams, pApplyUserUnitScale);
 
@@ -1068,7 +1068,7 @@ namespace DradeZa.Annotations
 
             // The BM key is written only for a blend mode other than Default, and ParseData reads
             // a missing key back as Default.
-            if (m_eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Default)
+            if (m_eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal)
             {
                 m_oDict[KEY_BLENDMODE] = new PDFName(Enum.GetName(typeof(Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum), m_eBlendMode), false);
             }
@@ -1078,7 +1078,7 @@ namespace DradeZa.Annotations
             }
 
             // Any opacity other than 1, or any blend mode, needs a transparency group form.
-            bool isTransparent = !BBMath.Equals(m_fOpacity, 1) || m_eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Default;
+            bool isTransparent = !BBMath.Equals(m_fOpacity, 1) || m_eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal;
             Annotation.GroupFormObject fo = GetGroupFormObjects(isTransparent);
 
             AnnotationInk.InkAppearanceOptions ao = new AnnotationInk.InkAppearanceOptions
@@ -1198,7 +1198,7 @@ namespace DradeZa.Annotations
             {
                 BBColor drawColor = pDrawParams.GetColor(Color);
 
-                if (m_eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Default)
+                if (m_eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal)
                 {
                     g.EnableBlendMode();
                     g.SetTransparencyState(m_eBlendMode, 255, 255);

@@ -162,7 +162,7 @@ namespace DradeZa.Annotations
 
 		private string m_sMouseText = string.Empty;
 
-		private SlopeTypeEnum m_eSlopeType = SlopeTypeEnum.DegreeSlope;
+		private SlopeTypeEnum m_eSlopeType = SlopeTypeEnum.Degree;
 
 		private float m_fSlope = 0.0f;
 
@@ -1316,7 +1316,7 @@ namespace DradeZa.Annotations
 			PDFNumber oSlopeType = m_oDoc.GetXRefItem(m_oDict[KEY_SLOPE_TYPE]) as PDFNumber;
 			// A missing slope type defaults to a degree slope, and a missing pitch run defaults to
 			// 12.
-			m_eSlopeType = (oSlopeType == null) ? SlopeTypeEnum.DegreeSlope : (SlopeTypeEnum)oSlopeType.ValueInt;
+			m_eSlopeType = (oSlopeType == null) ? SlopeTypeEnum.Degree : (SlopeTypeEnum)oSlopeType.ValueInt;
 
 			// Slope
 			PDFNumber oSlope = m_oDoc.GetXRefItem(m_oDict[KEY_SLOPE]) as PDFNumber;
@@ -1629,7 +1629,7 @@ namespace DradeZa.Annotations
 			var sb = new StringBuilder();
 
 			AppendLabel(sb);
-			FormatMeasurement(sb, MeasurementTypesEnu.Perimeter, CoreLoc.Regional.StrPerimeterFirstLetter, () => m_oMeasure.FormatDistanceScaled(GetPerimeterScaled()));
+			FormatMeasurement(sb, MeasurementTypesEnu.Length, CoreLoc.Regional.StrPerimeterFirstLetter, () => m_oMeasure.FormatDistanceScaled(GetPerimeterScaled()));
 			float fltArea = GetAreaScaled(out m_oCentroid);
 
 			// Factor in the scaling of the depth unit
@@ -1987,7 +1987,7 @@ namespace DradeZa.Annotations
 				m_oDict.Remove(KEY_DS);
 			}
 
-			bool bContainsExGState = (m_eBlendMode != BlendModeEnu.Normal);
+			bool bContainsExGState = (m_eBlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal);
 			FormObject oForm;
 			FormObject oNewForm;
 			bool bAllowBBoxUpdate;
@@ -2211,7 +2211,7 @@ namespace DradeZa.Annotations
 				}
 			}
 
-			IRichTextRenderer pTextRenderer = null;
+			PCBRTRenderer pTextRenderer = null;
 
 			// The shapes are drawn first and any captions are drawn on top
 			var drawCaption = false;
@@ -2546,7 +2546,7 @@ namespace DradeZa.Annotations
 					MeasurementTypes &= ~(uint)MeasurementTypesEnu.Depth;
 					MeasurementTypes &= ~(uint)MeasurementTypesEnu.WallArea;
 					MeasurementTypes &= ~(uint)MeasurementTypesEnu.Volume;
-					MeasurementTypes &= ~(uint)MeasurementTypesEnu.Perimeter;
+					MeasurementTypes &= ~(uint)MeasurementTypesEnu.Length;
 					MeasurementTypes &= ~(uint)MeasurementTypesEnu.Width;
 					MeasurementTypes &= ~(uint)MeasurementTypesEnu.Height;
 
@@ -2778,7 +2778,7 @@ namespace DradeZa.Annotations
 			// without being contained, or if it crosses an outer edge that has curves.
 			if (!pIsValid
 			|| (!pContains && (!pIntersects || pCutoutHasCurves))
-			|| (!pContains && pIntersects && this.m_oPoints.HasCurves()))
+			|| (!pContains && pIntersects && MeasurementHelpers.HasCurves(this.m_oPoints)))
 			{
 				return false;
 			}
@@ -2824,7 +2824,7 @@ namespace DradeZa.Annotations
 					}
 
 					// Rules say: If the existing cutout has curves we cannot simply intersect - only slightly
-					existingCurves = this.m_oCutOuts[xCutoutPointIndex].HasCurves();
+					existingCurves = MeasurementHelpers.HasCurves(this.m_oCutOuts[xCutoutPointIndex]);
 				}
 
 				// Nesting inside another cutout, or crossing a curved cutout, makes the new cutout
@@ -2864,7 +2864,7 @@ namespace DradeZa.Annotations
 
 				// Only curved cutouts block a point, because straight cutouts can be merged by
 				// clipping.
-				if (contains && this.m_oCutOuts[xCutoutPointIndex].HasCurves())
+				if (contains && MeasurementHelpers.HasCurves(this.m_oCutOuts[xCutoutPointIndex]))
 				{
 					isValid = false;
 					break;
@@ -3328,7 +3328,7 @@ namespace DradeZa.Annotations
 				pStartPointPDFDragCutout,
 				pEndPointPDFDragCutout))
 			{
-				this._analytics.EventTrack(AnalyticsCategory.Markup, "Paste");
+				this._analytics.EventTrack(Mirilix.Core.Analytics.AnalyticsCategory.Markups, "Paste");
 				return true;
 			}
 

@@ -229,7 +229,7 @@ namespace DradeZa.Annotations
         {
         }
 
-        internal override string GetData(PDFDictionary pDict, AnnotationSerializer.GetDataFlgs pGetDataFlgs)
+        internal override string GetData(PDFDictionary pDict, GetDataFlgs pGetDataFlgs)
         {
             GetDataItem(pDict, KEY_LINE_END);
             GetDataItem(pDict, KEY_LINE_END_SCALE);

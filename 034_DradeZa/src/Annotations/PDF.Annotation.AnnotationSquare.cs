@@ -505,7 +505,7 @@ namespace DradeZa.Annotations
             // dictionary.
             if (BatchQuery != null)
             {
-                m_oDict[KEY_BSIBATCHQUERY] = new PDFString(BatchQuery, PDFStringEncodeEnum.PDFDocEncoding);
+                m_oDict[KEY_BSIBATCHQUERY] = new PDFString(BatchQuery, PDFStringEncodeEnum.NONE);
             }
             else
             {

@@ -1031,7 +1031,7 @@ namespace DradeZa.Legend
                     {
                         // Image-based count symbols cannot be regenerated from these settings, so
                         // the markup's own appearance is copied.
-                        if (_countStyle == MeasureCountStyleEnum.ImageShape)
+                        if (_countStyle == MeasureCountStyleEnum.Custom)
                         {
                             AddMarkupRepresentation(formObject, pcb, stretchedBounds, pageRotation, first);
                             break;
