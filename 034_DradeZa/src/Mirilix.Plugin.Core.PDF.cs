@@ -690,7 +690,12 @@ namespace DradeZa.Actions
 		/// <summary>
 		/// (Inside) Pointer was previously inside region and still is.
 		/// </summary>
-		Inside
+		Inside,
+
+		// results that Annotation.ProcessTrigger tells apart (newer callers)
+		NoTriggerProcessed,
+		ActionPerformed,
+		ActionPerformedNoHighlightWhileDown
 	}
 	#endregion EXT ENUM
 }
@@ -868,7 +873,12 @@ namespace DradeZa.Annotations
 		/// RoomExtraction is the last member; a new kind added after it takes the next value
 		/// without shifting any existing one.
 		/// </summary>
-		RoomExtraction
+		RoomExtraction,
+		// Other names that newer callers pass for Link and Popup (CreateAnnotation makes the same
+		// annotation for them); separate values keep Link's and Popup's names for ToString/Parse.
+		Hyperlink,
+		Annot_Link,
+		popup
     }
     
     /// <summary>
@@ -991,7 +1001,9 @@ namespace DradeZa.Annotations
 		MeasureVolume,
 		SketchToScalePolygon,
 		SketchToScaleRectangle,
-		SketchToScaleEllipse
+		SketchToScaleEllipse,
+		// a polygon with no measure intent (newer callers compare against it)
+		DefaultPolygonIntent
 	}
 
 	/// <summary>

@@ -532,7 +532,7 @@ namespace DradeZa.Actions
 						// Hyperlink events always use Link_MouseUp and target the document,
 						// whatever the trigger was.
 						JavaScriptEvent oEvent = new JavaScriptEvent(pScript, EventTypeEnu.Link_MouseUp);
-						oEvent.Target = pScript.JSDoc.Pointer;
+						oEvent.Target = pScript.JSDoc.Proxy;
 						oEvent.RC = true;
 						return oEvent;
 					}

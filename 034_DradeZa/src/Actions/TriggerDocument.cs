@@ -183,7 +183,7 @@ namespace DradeZa.Actions
 						if (pJSContext != null)
 						{
 							pEventObj = new JavaScriptEvent(pJSContext, EventTypeEnu.Doc_Open);
-							pEventObj.Target = pJSContext.JSDoc.Pointer;
+							pEventObj.Target = pJSContext.JSDoc.Proxy;
 							pEventObj.TargetName = sFileName;
 							pEventObj.RC = true;
 						}
@@ -220,7 +220,7 @@ namespace DradeZa.Actions
 					if (pJSContext != null)
 					{
 						evt = new JavaScriptEvent(pJSContext, EventTypeEnu.Doc_WillClose);
-						evt.Target = pJSContext.JSDoc.Pointer;
+						evt.Target = pJSContext.JSDoc.Proxy;
 						evt.RC = true;
 					}
 				}
@@ -245,7 +245,7 @@ namespace DradeZa.Actions
 					if (pJSContext != null)
 					{
 						evt = new JavaScriptEvent(pJSContext, EventTypeEnu.Doc_WillSave);
-						evt.Target = pJSContext.JSDoc.Pointer;
+						evt.Target = pJSContext.JSDoc.Proxy;
 						evt.RC = true;
 					}
 				}
@@ -270,7 +270,7 @@ namespace DradeZa.Actions
 					if (pJSContext != null)
 					{
 						evt = new JavaScriptEvent(pJSContext, EventTypeEnu.Doc_DidSave);
-						evt.Target = pJSContext.JSDoc.Pointer;
+						evt.Target = pJSContext.JSDoc.Proxy;
 						evt.RC = true;
 					}
 				}
@@ -313,7 +313,7 @@ namespace DradeZa.Actions
 					if (pJSContext != null)
 					{
 						evt = new JavaScriptEvent(pJSContext, EventTypeEnu.Doc_WillPrint);
-						evt.Target = pJSContext.JSDoc.Pointer;
+						evt.Target = pJSContext.JSDoc.Proxy;
 						evt.RC = true;
 					}
 				}
@@ -356,7 +356,7 @@ namespace DradeZa.Actions
 					if (pJSContext != null)
 					{
 						evt = new JavaScriptEvent(pJSContext, EventTypeEnu.Doc_DidPrint);
-						evt.Target = pJSContext.JSDoc.Pointer;
+						evt.Target = pJSContext.JSDoc.Proxy;
 						evt.RC = true;
 					}
 				}

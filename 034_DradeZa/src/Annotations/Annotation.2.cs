@@ -120,6 +120,8 @@ namespace DradeZa.Annotations
 					break;
 
 				case AnnotationTypeEnu.Link:
+				case AnnotationTypeEnu.Hyperlink:
+				case AnnotationTypeEnu.Annot_Link:
 					oRetVal = new AnnotationHyperlink(pParent);
 					break;
 
@@ -172,6 +174,7 @@ namespace DradeZa.Annotations
 					break;
 
 				case AnnotationTypeEnu.Popup:
+				case AnnotationTypeEnu.popup:
 					oRetVal = new AnnotationPopup(pParent);
 					break;
 

@@ -1913,7 +1913,7 @@ namespace DradeZa.Annotations
         }
         public void ParseSequence()
         {
-            var seqs = m_oDoc.DocCatalog?.NORLANIASequences;
+            var seqs = m_oDoc.DocCatalog?.BSISequences;
             // Both the catalog sequences and the Sequence dictionary must exist. A missing index
             // becomes -1 and a missing IID looks up null.
             var dict = m_oDict[KEY_SEQUENCE] as PDFDictionary;

@@ -12,10 +12,10 @@ using DradeZa.Annotations.Status;
 using DradeZa.Properties;
 using DradeZa.Dependencies;
 using DradeZa.Util;
-using L = DradeZa.Annotations.AnnotationText;
 
 namespace DradeZa.Annotations
 {
+   using L = DradeZa.Annotations.AnnotationText; // inside the namespace, so that DradeZa.L does not hide it
    /// <summary>
    /// Text annotation shown as a fixed-size icon chosen by its Name. It holds the open flag, icon
    /// name, review state and state model, writes normal and down appearance streams, and can draw

@@ -178,7 +178,11 @@ namespace DradeZa.Annotations
             Normal,
             Scale,
             Rotation,
-            Stretch
+            Stretch,
+            // handles that move the whole markup, one vertex, or an arrow (newer callers)
+            Move,
+            Vertex,
+            MoveArrow
         }
 
         public enum CursorTypeEnum : byte

@@ -568,7 +568,7 @@ namespace DradeZa.Forms
             pField = this.CreateAcroFormFieldButtonCheckBox(this.m_oDoc, pDict, null, (AcroFormField.FormFieldFlagsEnum)flags);
             pField.Dict["FT"] = new PDFName("Btn", false);
             pField.Dict["Ff"] = new PDFNumberInt(flags);
-            pField.Dict["T"] = new PDFString(groupName, PDFStringEncodeEnum.EncodePDFDocEncoding);
+            pField.Dict["T"] = new PDFTextString(groupName).Encode();
             pField.NameFull = groupName;
             pField.NamePartial = groupName;
 
@@ -609,7 +609,7 @@ namespace DradeZa.Forms
             pField = this.CreateAcroFormFieldText(this.m_oDoc, pDict, null, (AcroFormField.FormFieldFlagsEnum)flags);
             pField.Dict["FT"] = new PDFName("Txt", false);
             pField.Dict["Ff"] = new PDFNumberInt(flags);
-            pField.Dict["T"] = new PDFString(groupName, PDFStringEncodeEnum.EncodePDFDocEncoding);
+            pField.Dict["T"] = new PDFTextString(groupName).Encode();
             pField.NameFull = groupName;
             pField.NamePartial = groupName;
 
@@ -648,7 +648,7 @@ namespace DradeZa.Forms
             pField = this.CreateAcroFormFieldButtonPushbutton(this.m_oDoc, pDict, null, (AcroFormField.FormFieldFlagsEnum)flags);
             pField.Dict["FT"] = new PDFName("Btn", false);
             pField.Dict["Ff"] = new PDFNumberInt(flags);
-            pField.Dict["T"] = new PDFString(groupName, PDFStringEncodeEnum.EncodePDFDocEncoding);
+            pField.Dict["T"] = new PDFTextString(groupName).Encode();
             pField.NameFull = groupName;
             pField.NamePartial = groupName;
 
@@ -687,7 +687,7 @@ namespace DradeZa.Forms
             pField = this.CreateAcroFormFieldChoiceComboBox(this.m_oDoc, pDict, null, (AcroFormField.FormFieldFlagsEnum)flags);
             pField.Dict["FT"] = new PDFName("Ch", false);
             pField.Dict["Ff"] = new PDFNumberInt(flags);
-            pField.Dict["T"] = new PDFString(groupName, PDFStringEncodeEnum.EncodePDFDocEncoding);
+            pField.Dict["T"] = new PDFTextString(groupName).Encode();
             pField.NameFull = groupName;
             pField.NamePartial = groupName;
 
@@ -737,7 +737,7 @@ namespace DradeZa.Forms
             pField = this.CreateAcroFormFieldChoiceListBox(this.m_oDoc, pDict, null, (AcroFormField.FormFieldFlagsEnum)flags);
             pField.Dict["FT"] = new PDFName("Ch", false);
             pField.Dict["Ff"] = new PDFNumberInt(flags);
-            pField.Dict["T"] = new PDFString(groupName, PDFStringEncodeEnum.EncodePDFDocEncoding);
+            pField.Dict["T"] = new PDFTextString(groupName).Encode();
             pField.NameFull = groupName;
             pField.NamePartial = groupName;
 
@@ -1917,7 +1917,7 @@ namespace DradeZa.Forms
             // digits and contains no dots that would split the full name.
             string name = "RepairedName_" + Guid.NewGuid().ToString("N"); // dont use string $var syntax because we want to know the exact name
             pField.NamePartial = name;
-            pField.Dict["T"] = new PDFString(name, PDFStringEncodeEnum.EncodePDFDocEncoding);
+            pField.Dict["T"] = new PDFTextString(name).Encode();
             pField.RefreshNameFull();
 
             return pField;

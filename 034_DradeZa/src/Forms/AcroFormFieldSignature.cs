@@ -463,12 +463,12 @@ namespace DradeZa.Forms {
 		/// <returns>True on success; False otherwise</returns>
 		public virtual bool Sign(ISigner pSigner, DigitalSignatureType pSignatureType, SignatureAppearance pAppearance, string pLocation, string pReason, string pContactInfo, int pProgressID, bool pValidateAfterSigning = true)
 		{
-			return (m_oDoc.Sign(pSigner, this, pSignatureType, pAppearance, pLocation, pReason, pContactInfo, pProgressID, pValidateAfterSigning));
+			return (m_oDoc.Sign(pSigner, this, (DradeZa.Forms.Signature.DigitalSignatureType)pSignatureType, pAppearance, pLocation, pReason, pContactInfo, pProgressID, pValidateAfterSigning));
 		}
 
 		public virtual bool SignAs(ISigner pSigner, DigitalSignatureType pSignatureType, SignatureAppearance pAppearance, String pFileName, string pLocation, string pReason, string pContactInfo, int pProgressID, bool pValidateAfterSigning = true)
 		{
-			return (m_oDoc.Sign(pSigner, this, pSignatureType, pAppearance, pFileName, pLocation, pReason, pContactInfo, pProgressID, pValidateAfterSigning));
+			return (m_oDoc.Sign(pSigner, this, (DradeZa.Forms.Signature.DigitalSignatureType)pSignatureType, pAppearance, pFileName, pLocation, pReason, pContactInfo, pProgressID, pValidateAfterSigning));
 		}
 		internal bool BeginSign(ISigner pSigner, DigitalSignatureType pSignatureType, SignatureAppearance pAppearance, string pLocation, string pReason, string pContactInfo)
 		{

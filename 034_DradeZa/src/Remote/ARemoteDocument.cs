@@ -30,7 +30,9 @@ namespace DradeZa.Remote
             Posting = 12,
             PostingCancelled = 13,
             PostingRejected = 14,
-            Pending = 15
+            Pending = 15,
+            // may be downloaded, but is not loaded by default (BFX package entry with Load=false)
+            Downloadable = 16
         }
 
         #endregion public ARemoteDocument.StatusEnum enum

@@ -415,6 +415,42 @@ namespace DradeZa.Util
 			return a1Return;
 		}
 
+		/// <summary>
+		/// Inflates a file that holds one raw compressed stream (not a zip archive) into a string of
+		/// one char per byte. A missing or empty file, or any read or inflate error, gives null.
+		/// (Brought from the older engine's PDFUtil; the remote markup files are stored this way.)
+		/// </summary>
+		public static string ZippedFileToString(string pFileName)
+		{
+			try
+			{
+				if (File.Exists(pFileName))
+				{
+					using (FileStream lFileStream = new FileStream(pFileName, FileMode.Open, FileAccess.Read, FileShare.Read))
+					{
+						if (lFileStream.Length > 0)
+						{
+							using (Stream lInputStream = new InflaterInputStream(lFileStream))
+							using (MemoryStream lOutputStream = new MemoryStream())
+							{
+								lInputStream.CopyTo(lOutputStream);
+								StringBuilder lStringBuilder = new StringBuilder();
+								foreach (byte b in lOutputStream.ToArray())
+								{
+									lStringBuilder.Append((char)b);
+								}
+								return lStringBuilder.ToString();
+							}
+						}
+					}
+				}
+			}
+			catch
+			{
+			}
+			return null;
+		}
+
 		public static byte[] StringToZippedByteArray(string pString)
 		{
 			MemoryStream oZipped = new MemoryStream();

@@ -83,6 +83,19 @@ namespace DradeZa.Annotations
         /// </summary>
         public enum PreservePositionAnchor { UpperLeft, LowerLeft }
         private enum StampNoAPStyleEnum { None, Text, Check, X, Flag }
+        // where a stamp (or flattened overlay text) is anchored on the page; values as in the older engine
+        public enum StampOriginEnum
+        {
+            UpperLeft = 0,
+            LowerLeft = 1,
+            UpperRight = 2,
+            LowerRight = 3,
+            Center = 4,
+            UpperCenter = 5,
+            LowerCenter = 6,
+            LeftCenter = 7,
+            RightCenter = 8
+        }
 
         #endregion
 

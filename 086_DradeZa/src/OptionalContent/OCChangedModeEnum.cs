@@ -29,6 +29,12 @@ namespace DradeZa.OptionalContent
         /// <summary>
         /// The OC Group is being moved within the OC Menu
         /// </summary>
-        Move
+        Move,
+        /// <summary>
+        /// An annotation's optional content was set to a group that is on (OCGroup) or to none or
+        /// a group that is off (OCCollection)
+        /// </summary>
+        OCGroup,
+        OCCollection
     }
 }

@@ -90,7 +90,7 @@ namespace DradeZa.Remote
         private Dictionary<Int32, Dictionary<String, Double>> m_oMarkupSortkeys;
         private List<StudioRemoteView> m_oViews;
         private List<StudioRemoteSequences> m_oSequences;
-        private Document m_oPRIVATE_TempDocument;
+        private PhantomDocument m_oPRIVATE_TempDocument;
 
         private bool m_bCommitingMarkups = false;
         #endregion
@@ -395,43 +395,43 @@ namespace DradeZa.Remote
         /// Saving over the shared file is never allowed. Save-as and copying depend on the CanSave
         /// permission bit.
         /// </summary>
-        internal override Boolean CanSave
+        protected internal override Boolean CanSave
         {
             get { return false; }
         }
-        internal override Boolean CanSaveAs
+        protected internal override Boolean CanSaveAs
         {
             get { return (m_oPermissions & PermissionsEnum.CanSave) == PermissionsEnum.CanSave;  }
         }
-        internal override Boolean FlagPrintDoc
+        protected internal override Boolean FlagPrintDoc
         {
             get { return (m_oPermissions & PermissionsEnum.CanPrint) == PermissionsEnum.CanPrint; }
         }
-        internal override Boolean FlagPrintDocHigh
+        protected internal override Boolean FlagPrintDocHigh
         {
             get { return (m_oPermissions & PermissionsEnum.CanPrint) == PermissionsEnum.CanPrint; }
         }
-        internal override Boolean FlagModifyDoc
+        protected internal override Boolean FlagModifyDoc
         {
             get { return false; }
         }
-        internal override Boolean FlagCopyFrom
+        protected internal override Boolean FlagCopyFrom
         {
             get { return (m_oPermissions & PermissionsEnum.CanSave) == PermissionsEnum.CanSave; }
         }
-        internal override Boolean FlagCommenting
+        protected internal override Boolean FlagCommenting
         {
             get { return (m_oPermissions & PermissionsEnum.CanMarkup) == PermissionsEnum.CanMarkup; }
         }
-        internal override Boolean FlagFillFormFields
+        protected internal override Boolean FlagFillFormFields
         {
             get { return false; }
         }
-        internal override Boolean FlagCopyFromWAccess
+        protected internal override Boolean FlagCopyFromWAccess
         {
             get { return (m_oPermissions & PermissionsEnum.CanSave) == PermissionsEnum.CanSave; }
         }
-        internal override Boolean FlagAssembleDoc
+        protected internal override Boolean FlagAssembleDoc
         {
             get { return false; }
         }
@@ -440,7 +440,7 @@ namespace DradeZa.Remote
         #region Remote Document
 
         #region Remote Document User
-        public override String UserID
+        public String UserID
         {
             get { return m_sUserID; }
         }
@@ -459,7 +459,7 @@ namespace DradeZa.Remote
             get { return m_sFileName; }
         }
 
-        public override void Close()
+        protected internal override void Close()
         {
             base.Close();
             m_bProcessedMarkups = false;
@@ -547,7 +547,7 @@ namespace DradeZa.Remote
         #endregion
 
         #region Remote Document
-        public override bool HasTempDocument
+        public bool HasTempDocument
         {
             get { return (m_oPRIVATE_TempDocument != null); }
         }
@@ -557,31 +557,15 @@ namespace DradeZa.Remote
         /// and status definitions, so other participants' markups have the same layout to load
         /// into.
         /// </summary>
-        public override Document TempDocument
+        public override PhantomDocument TempDocument
         {
             get
             {
                 if (m_oPRIVATE_TempDocument == null)
                 {
-                    m_oPRIVATE_TempDocument = m_oDocuments.CreateTempDocument(m_iDocumentID.ToString() + "." + m_sFileName);
-					m_oPRIVATE_TempDocument.IsTempRemote = true;
-                    m_oPRIVATE_TempDocument.RealRemoteDocument = this;
-
-                    m_oPRIVATE_TempDocument.DocCatalog.CopyPagesBlank(m_oDocument);
-
-                    var bsiColumns = m_oDocument.DocCatalog.BSIColumns;
-                    if (bsiColumns != null)
-                    {
-                        var tempDocumentBsiColumns = m_oPRIVATE_TempDocument.DocCatalog.CreateBSIColumns();
-                        tempDocumentBsiColumns.LoadFromExisting(bsiColumns);
-                    }
-
-                    var bsiStatusUpdate = m_oDocument.DocCatalog.BSIStatus;
-                    if (bsiStatusUpdate != null)
-                    {
-                        var newBsiStatusUpdate = m_oPRIVATE_TempDocument.DocCatalog.CreateBSIStatus();
-                        newBsiStatusUpdate.LoadFromExisting(bsiStatusUpdate);
-                    }
+                    // PhantomDocument is the temp remote document: it copies the blank pages, the
+                    // columns and the status definitions of the real document itself.
+                    m_oPRIVATE_TempDocument = new PhantomDocument(m_oDocuments, System.IO.Path.Combine(m_oDocuments.TempPath, m_iDocumentID.ToString() + "." + m_sFileName), this, m_oDocument);
                 }
                 return m_oPRIVATE_TempDocument;
             }
@@ -639,23 +623,23 @@ namespace DradeZa.Remote
             return false;
         }
 
-        internal override bool CommitingMarkups
-        {
-            get { return m_bCommitingMarkups; }
-        }
-
         public void CommitMarkups(HashSet<String> pUserIDs)
         {
             CommitMarkups(m_oDocument, null, pUserIDs);
         }
 
-        public override void CommitMarkups(Document pDocument, List<Int32> pPages, HashSet<String> pUserIDs)
+        public override void CommitMarkups(Document pDocument, List<Int32> pPages)
+        {
+            CommitMarkups(pDocument, pPages, null);
+        }
+
+        public void CommitMarkups(Document pDocument, List<Int32> pPages, HashSet<String> pUserIDs)
         {
             try
             {
                 // The flag stays raised for the whole batch and is cleared in finally, even if
                 // loading throws.
-                m_bCommitingMarkups = true;
+                CommitingMarkups = true;
                 pDocument.Documents.DoBatchAnnotationBegin(pDocument, "Commit Markups", true);
 
                 this.ApplyViews(pDocument);
@@ -677,7 +661,7 @@ namespace DradeZa.Remote
                     if (pPages != null)
                         pageNumber = pPages.IndexOf(pageIndex);
                     var page = pDocument.DocCatalog.Pages[pageNumber];
-                    page.LoadAnnotations(false);
+                    page.Annotations.Load(false);
                     Annotation[] annotations = page.Annotations.ToArray();
                     foreach (Annotation annot in annotations)
                     {
@@ -690,7 +674,7 @@ namespace DradeZa.Remote
                             // repeated.
                             if (markup.RemoteID == UserID)
                             {
-                                page.DeleteAnnotation(markup, true);
+                                page.Annotations.Delete(markup, true);
                             }
                             else
                             {
@@ -740,7 +724,7 @@ namespace DradeZa.Remote
             finally
             {
                 pDocument.Documents.DoBatchAnnotationEnd(pDocument);
-                m_bCommitingMarkups = false;
+                CommitingMarkups = false;
             }
 			// Comment import runs only after the batch has ended and the commit flag has been
 			// cleared.
@@ -768,7 +752,7 @@ namespace DradeZa.Remote
                     {
                         Dictionary<Int32, StudioRemoteMarkup> page_markups = m_oMarkups[pageIndex];
                         Page page = m_oDocument.DocCatalog.Pages[pageIndex];
-                        page.LoadAnnotations(false);
+                        page.Annotations.Load(false);
 
                         List<StudioRemoteMarkup> markups = page_markups.Values.ToList();
                         markups.Sort();
@@ -875,7 +859,7 @@ namespace DradeZa.Remote
 							continue;
 
 						var page = m_oDocument.DocCatalog.Pages[action.PageNumber];
-						page.LoadAnnotations(false);
+						page.Annotations.Load(false);
 						var pageIndex = page.Index;
 
 						// Each touched page is noted, so its markups are re-sorted once after the
@@ -895,7 +879,7 @@ namespace DradeZa.Remote
                         {
                             switch (markupBatchItem.NotifyType)
                             {
-                                case Mirilix.Core.Utilities.Collaboration.CCommands.MarkupNotifyTypeEnum.Created:
+                                case Mirilix.Core.Utilities.Collaboration.CCommands.MarkupNotifyTypeEnum.Add:
                                     {
                                         var nm = LoadMarkup(page, sr, false);
                                         if (nm == null)
@@ -932,7 +916,7 @@ namespace DradeZa.Remote
                                         if (status != null && !String.IsNullOrEmpty(status.State))
                                         {
                                             nm.AddStatus(status);
-                                            nm.ProcessStatusPropertiesUpdate(status.StateModel, status.State, null, false);
+                                            nm.ProcessStatusPropertiesUpdate(status.StateModel, status.State, false);
                                         }
                                         else
                                         {
@@ -946,7 +930,7 @@ namespace DradeZa.Remote
 						        }
                                     }
                                     break;
-                                case Mirilix.Core.Utilities.Collaboration.CCommands.MarkupNotifyTypeEnum.Edited:
+                                case Mirilix.Core.Utilities.Collaboration.CCommands.MarkupNotifyTypeEnum.Update:
                                     UpdateMarkup(sr, false);
 					        
                                     // An edit to a markup that is not loaded produces nothing to
@@ -956,7 +940,7 @@ namespace DradeZa.Remote
 
                                     moveMarkups.Add(sr.Markup);
                                     break;
-                                case Mirilix.Core.Utilities.Collaboration.CCommands.MarkupNotifyTypeEnum.Deleted:
+                                case Mirilix.Core.Utilities.Collaboration.CCommands.MarkupNotifyTypeEnum.Delete:
 
                                     // We need to clear the grouped markup's GroupTo field before destroying the annotation so that the group doesn't think the annotation is still there.
                                     if (!(sr == null || sr.Markup == null || sr.Markup.GroupParent == null))
@@ -1002,14 +986,12 @@ namespace DradeZa.Remote
 				    {
                         // Group children whose GroupParent no longer points back at this markup
                         // are dropped. The index only advances when a child is kept.
-                        if (am.GroupChildren.Count > 0)
+                        if (am.GroupChildrenCount > 0)
                         {
-                            for (int i = 0; i < am.GroupChildren.Count; )
+                            foreach (AnnotationMarkup child in am.GetGroupChildren())
                             {
-                                Annotation child = am.GroupChildren[i];
                                 if (child.GroupParent != am)
-                                    am.GroupChildren.RemoveAt(i);
-                                else i++;
+                                    am.RemoveReply(child);
                             }
                         }
                     }
@@ -1118,7 +1100,7 @@ namespace DradeZa.Remote
                     var latestStatus = markup.StateLatest;
                     if (latestStatus != null)
                     {
-                        markup.ProcessStatusPropertiesUpdate(latestStatus.StateModel, latestStatus.State, modifiedParents, false);
+                        markup.ProcessStatusPropertiesUpdate(latestStatus.StateModel, latestStatus.State, false);
                     }
 
                     // Update parent for all status changes.
@@ -1144,7 +1126,7 @@ namespace DradeZa.Remote
                                     // The flag is reset in finally so a failed update cannot leave
                                     // the parent suppressed.
                                     parent.SuppressAddingToToolchest = true;
-                                    parent.ProcessStatusPropertiesUpdate(status.StateModel, status.State, modifiedParents, false);
+                                    parent.ProcessStatusPropertiesUpdate(status.StateModel, status.State, false);
                                 }
                                 finally
                                 {
@@ -1187,7 +1169,7 @@ namespace DradeZa.Remote
             {
                 targetDocument = TempDocument;
                 targetPage = targetDocument.DocCatalog.Pages[pPage.Index];
-                targetPage.LoadAnnotations(false);
+                targetPage.Annotations.Load(false);
             }
 
             return ApplyRemoteMarkupToPage(targetDocument, targetPage, pRemoteMarkup, markupData, pCommitMarkups);
@@ -1206,13 +1188,13 @@ namespace DradeZa.Remote
             if (pCommitMarkups)
                 annotation.Dict.Remove("RemoteUserID");
 
-            pTargetPage.AddAnnotation(annotation);
+            pTargetPage.Annotations.Add(annotation);
 
             // The popup is rebuilt from the remote record's state instead of the markup text, so
             // its open flag and rectangle follow the session.
             if (pRemoteMarkup.HasPopup)
             {
-                var popup = pTargetPage.AddAnnotation(AnnotationTypeEnu.popup) as AnnotationPopup;
+                var popup = pTargetPage.Annotations.Add(AnnotationTypeEnu.popup) as AnnotationPopup;
                 popup.PopupParent = annotation;
                 popup.Open = pRemoteMarkup.PopupOpen;
                 popup.Rectangle = pRemoteMarkup.PopupRectangle;
@@ -1273,7 +1255,7 @@ namespace DradeZa.Remote
 			        if (m_eOpenStatus == OpenStatusEnum.Open && pMarkup.Markup == null)
 			        {
 				        Page page = m_oDocument.DocCatalog.Pages[pageIndex];
-				        page.LoadAnnotations(false);
+				        page.Annotations.Load(false);
                     				
                         AnnotationMarkup nm = LoadMarkup(page, pMarkup, false);
 					
@@ -1365,7 +1347,7 @@ namespace DradeZa.Remote
                         AnnotationPopup popup = markup.Popup;
                         if (popup == null)
                         {
-                            popup = markup.Page.AddAnnotation(AnnotationTypeEnu.popup) as AnnotationPopup;
+                            popup = markup.Page.Annotations.Add(AnnotationTypeEnu.popup) as AnnotationPopup;
                             popup.PopupParent = markup;
                             // Edit is called before the popup link changes so the change is
                             // captured, and the rebuild happens only when the link actually
@@ -1382,7 +1364,7 @@ namespace DradeZa.Remote
                     {
                         if (markup.Popup != null)
                         {
-                            markup.Page.DeleteAnnotation(markup.Popup);
+                            markup.Page.Annotations.Delete(markup.Popup);
                             markup.Edit();
                             modified = true;
                             markup.Popup = null;
@@ -1425,8 +1407,8 @@ namespace DradeZa.Remote
                         {
                             // A free-text markup is taken out of its sequence before deletion, so
                             // the sequence does not keep a reference to it.
-                            if (markup is AnnotationFreeText) ((markup as AnnotationFreeText).SetSequence(null, 0));
-                            page.DeleteAnnotation(markup);
+                            if (markup is AnnotationFreeText) (markup as AnnotationFreeText).SetSequence(null, 0);
+                            page.Annotations.Delete(markup);
                         }
                         
                         pRemoteMarkup.Markup = null;
@@ -1835,7 +1817,7 @@ namespace DradeZa.Remote
 
                 List<Annotation> pList = new List<Annotation>();
                 pList.Add(parent);
-                pList.AddRange(parent.GroupChildren.ToArray());
+                pList.AddRange(parent.GetGroupChildren());
 
                 return this.BuildSortedMarkupList(pList, pPage);
             }
@@ -1909,7 +1891,7 @@ namespace DradeZa.Remote
         /// <summary>
         ///     Apply the view for this remote document to the given document.
         /// </summary>
-        public override bool ApplyViews(Document doc)
+        public bool ApplyViews(Document doc)
         {
             try
             {
@@ -2062,7 +2044,7 @@ namespace DradeZa.Remote
                     {
                         foreach (var status in markup.StateHistory)
                         {
-                            markup.ProcessStatusPropertiesUpdate(status.StateModel, status.State);
+                            markup.ProcessStatusPropertiesUpdate(status.StateModel, status.State, true);
                         }
                     }
                 }
@@ -2077,7 +2059,12 @@ namespace DradeZa.Remote
 			return true;
 		}
 		
-        public override Boolean HasMarkupSizeLimit
+        public override String SourceName => RemoteFileName;
+        public override String SourceId => RemoteID;
+        public override String GetLocalPath() => m_oDocument?.LocalFileName;
+        public override Boolean SupportsImplicitMarkupColorByStatus => false;
+
+        public Boolean HasMarkupSizeLimit
         {
             get
             {

@@ -117,7 +117,7 @@ namespace DradeZa.Remote
             if (ownerPage != null)
             {
                // Annotations must be loaded before they can be searched by ID.
-               ownerPage.LoadAnnotations(false);
+               ownerPage.Annotations.Load(false);
 
                List<Annotation3D> list = ownerPage.Annotations.OfType<Annotation3D>().ToList();
                Annotation3D annot = list.Find(p => p.ID == m_iAnnotationXRef);
@@ -127,7 +127,7 @@ namespace DradeZa.Remote
                // Avoids adding a duplicate view when the same view is applied more than once.
                if (annot.FindViewByName(view.InternalName, view.InternalName) == null)
                {
-                  annot.AddNewView3D(view, false, false);
+                  annot.AddNewView3D(view, false);
                }
                return true;
             }

@@ -100,9 +100,9 @@ namespace DradeZa.Forms.XFA
 
                 // Runs after CopySignatureInfo so the clone's AcroForm includes the copied
                 // signature field before Sign is called.
-                tmpDoc.DocCatalog.RebuildCheckAcroForm();
+                tmpDoc.DocCatalog.RebuildCheckAcroForm(tmpDoc.Documents.IsPreviewDocs);
 
-                ret = tmpDoc.Sign(pSigner, tmpSig, pSignatureType, pAppearance, pFileName, pLocation, pReason, pContactInfo,
+                ret = tmpDoc.Sign(pSigner, tmpSig, (DradeZa.Forms.Signature.DigitalSignatureType)pSignatureType, pAppearance, pFileName, pLocation, pReason, pContactInfo,
                     pProgressID, pValidateAfterSigning);
 
                 // The clone is closed before its transaction ends and before its temporary file
@@ -121,7 +121,7 @@ namespace DradeZa.Forms.XFA
             }
             else
             {
-                return m_oDoc.Sign(pSigner, this, pSignatureType, pAppearance, pFileName, pLocation, pReason, pContactInfo, pProgressID, pValidateAfterSigning);
+                return m_oDoc.Sign(pSigner, this, (DradeZa.Forms.Signature.DigitalSignatureType)pSignatureType, pAppearance, pFileName, pLocation, pReason, pContactInfo, pProgressID, pValidateAfterSigning);
             }
         }
 

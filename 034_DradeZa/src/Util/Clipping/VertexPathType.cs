@@ -27,5 +27,8 @@ namespace DradeZa.Util.Clipping
 		/// Path will close.
 		/// </summary>
 		Close = 129,
+
+		// a probe point that belongs to no path (CloudPoint tests it with CheckInside)
+		Control = 2,
 	}
 }

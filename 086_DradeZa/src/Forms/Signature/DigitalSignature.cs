@@ -29,7 +29,10 @@ namespace DradeZa.Forms.Signature
         DigitalSignature,
         CertDocMDPNoChangesAllowed,
         CertDocMDPFillFormFields,
-        CertDocMDPFillFormFieldsAndMarkup
+        CertDocMDPFillFormFieldsAndMarkup,
+        // a DocMDP permission level outside 1-3, and a plain signature without a transform method
+        Invalid,
+        PKCS7Detached
     }
 
     /// <summary>

@@ -11,8 +11,8 @@ namespace DradeZa.Forms.XFA
         public XFADialogResult MessageBox(string pText)
         {
             // Forwards to the host's form utility and maps its result onto the XFA result type.
-            var retVal = PDFFactory.Worker.GetFormUtility().MessageBox(pText);
-            return ConvertReturnValue(retVal);            
+            var retVal = Factory.Worker.GetFormUtility().MessageBox(pText);
+            return ConvertReturnValue((Mirilix.Core.Utilities.GUI.BBDialogResult)retVal);            
         }
 
         private XFADialogResult ConvertReturnValue(Mirilix.Core.Utilities.GUI.BBDialogResult retVal)
@@ -35,8 +35,8 @@ namespace DradeZa.Forms.XFA
 
         public XFADialogResult MessageBox(string pText, string pMessage, XFAMessageBoxButtons pButtons, XFAMessageBoxIcon pIcon)
         {
-            var retVal = PDFFactory.Worker.GetFormUtility().MessageBox(pText, pMessage, pButtons, pIcon);
-            return ConvertReturnValue(retVal);            
+            var retVal = Factory.Worker.GetFormUtility().MessageBox(pText, pMessage, (BBMessageBoxButtons)pButtons, (BBMessageBoxIcon)pIcon);
+            return ConvertReturnValue((Mirilix.Core.Utilities.GUI.BBDialogResult)retVal);            
         }
     }
 }
