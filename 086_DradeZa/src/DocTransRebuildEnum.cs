@@ -18,5 +18,6 @@ public enum DocTransRebuildEnum
 	outline = 8,
 	security = 0x10,
 	status = 0x20,
-	space = 0x40
+	space = 0x40,
+	page = 0x80 // rebuild of the page only (a remote document's font change); compared and passed only
 }

@@ -191,5 +191,6 @@ namespace Mirilix.Fonts
         ArabicPresentationFormsB = 159,
         HalfwidthAndFullwidthForms = 160,
         Specials = 161,
+        QuestionableChars_Smart_Quotes = 162, QuestionableChars_Smart_Single_Quote_Form_One = 163, QuestionableChars_Smart_Quotes_Form_Two = 164, QuestionableChars_Symbol = 165, GeneralPunctuation_Non_Break_Space = 166, // named by the engine's word splitting (compared only)
     };
 }

@@ -122,6 +122,13 @@ namespace DradeZa.Fonts
             return true;
         }
 
+        // The newer drawing calls hand the dim over as DimParams: a glyph path takes the flag and grey value.
+        public void DrawWithPattern(IPathFiller pPattern, APDFGraphics g, CancellationToken cancel, BBMatrix pBaseMatrix, DimParams pDimParams, IImageCache imageCache)
+            => DrawWithPattern(pPattern, g, cancel, pBaseMatrix, !pDimParams.IsNone, pDimParams.Value, imageCache);
+
+        public void Draw(APDFGraphics pGraphics, float pTMOffset, BBMatrix pTextMatrix, int pMode, DimParams pDimParams, CancellationToken cancel, IImageCache imageCache)
+            => Draw(pGraphics, pTMOffset, pTextMatrix, pMode, !pDimParams.IsNone, cancel, imageCache);
+
         public void DrawWithPattern(IPathFiller pPattern, APDFGraphics g, CancellationToken cancel, BBMatrix pBaseMatrix, bool pDim, byte pDimValue, IImageCache imageCache)
         {
             // Builds a fresh graphics path each call instead of using the cache.

@@ -379,7 +379,7 @@ namespace DradeZa.PDFGraphics
                     oArray.Add(new PDFName("I", false));
                     oArray.Add(new PDFName("RGB", false));
                     oArray.Add(1);
-                    oArray.Add(new PDFString(pPDFBitmap.PaletteEntriesAsString, PDFStringEncodeEnum.HexString));
+                    oArray.Add(new PDFString(pPDFBitmap.PaletteEntriesAsString, PDFStringEncodeEnum.HEX));
 
                     m_oStream[KEY_COLOR_SPACE_INLINE] = oArray;
                     m_oStream[KEY_BITS_PER_COMPONENT_INLINE] = new PDFNumberInt(1);

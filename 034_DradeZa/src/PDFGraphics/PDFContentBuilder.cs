@@ -744,14 +744,14 @@ namespace DradeZa.PDFGraphics
 
 		public void TextShow(string pVal)
 		{
-			PDFString pDFString = new PDFString(pVal, PDFStringEncodeEnum.PDFGuess);
+			PDFString pDFString = new PDFString(pVal, PDFStringEncodeEnum.NONE);
 			WriteString(pDFString.ToPDFString());
 			WriteString("Tj");
 		}
 
 		public void TextShowNextLine(string pVal)
 		{
-			PDFString pDFString = new PDFString(pVal, PDFStringEncodeEnum.PDFGuess);
+			PDFString pDFString = new PDFString(pVal, PDFStringEncodeEnum.NONE);
 			WriteString(pDFString.ToPDFString());
 			WriteString("'");
 		}
@@ -760,7 +760,7 @@ namespace DradeZa.PDFGraphics
 		{
 			WriteFloat(pWordSpacing);
 			WriteFloat(pCharSpacing);
-			PDFString pDFString = new PDFString(pVal, PDFStringEncodeEnum.PDFGuess);
+			PDFString pDFString = new PDFString(pVal, PDFStringEncodeEnum.NONE);
 			WriteString(pDFString.ToPDFString());
 			WriteString("\"");
 		}
@@ -777,7 +777,7 @@ namespace DradeZa.PDFGraphics
 				}
 				else if (obj is string)
 				{
-					pDFArray.Add(new PDFString(obj as string, PDFStringEncodeEnum.PDFGuess));
+					pDFArray.Add(new PDFString(obj as string, PDFStringEncodeEnum.NONE));
 				}
 			}
 			WriteString(pDFArray.ToPDFString());

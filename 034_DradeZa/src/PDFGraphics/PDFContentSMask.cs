@@ -168,7 +168,7 @@ namespace DradeZa.PDFGraphics
 
             if (pSourceGraphics != null)
             {
-                IRenderSurface pRs = pSourceGraphics.GetRenderSurface();
+                Rendering.PDFGraphicsTypes.IRenderSurface pRs = pSourceGraphics.GetRenderSurface();
 
                 int width = pSourceGraphics.BackgroundRectangle.Width;
                 int height = pSourceGraphics.BackgroundRectangle.Height;

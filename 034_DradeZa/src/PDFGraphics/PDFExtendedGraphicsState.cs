@@ -7,7 +7,6 @@ using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using DradeZa.Util;
 using DradeZa.PDFTypes;
 using Mirilix.Core.Graphics;
-using static DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.SoftMask;
 using Mirilix.Core.Logger;
 using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 

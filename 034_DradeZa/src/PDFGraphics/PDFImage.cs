@@ -1702,7 +1702,7 @@ namespace DradeZa.PDFGraphics
 
             if (reverseDecodeArray)
             {
-                decode = decode.Reverse().ToArray();
+                decode = Enumerable.Reverse(decode).ToArray();
             }
 
             return new ColorSpace.ComponentInterpolator(decode, bitsPerComponent, destColorspace.ComponentCount, destColorspace.CanBeSimple);

@@ -212,7 +212,7 @@ namespace DradeZa.PDFGraphicsWin
 			}
 		}
 
-		public override void DrawImageIndex(IRenderableBitmap pPDFBitmap, int pIndex, int pDimValue)
+		public override void DrawImageIndex(IRenderableBitmap pPDFBitmap, int pIndex, DradeZa.PDFGraphics.DimParams pDimValue)
 		{
 			// When DrawImage is false every image, mask and render-surface draw is dropped before
 			// any bounds check is made. Every image overload follows this same order: the switch
@@ -252,7 +252,7 @@ namespace DradeZa.PDFGraphicsWin
 			}
 		}
 
-		public override void DrawImage(IRenderableBitmap pPDFBitmap, int pDimValue, Action pProgressUpdate = null, 
+		public override void DrawImage(IRenderableBitmap pPDFBitmap, DradeZa.PDFGraphics.DimParams pDimValue, Action pProgressUpdate = null, 
 				CancellationToken? pCancel = null)
 		{
 			if (m_oFilter.DrawImage)

@@ -231,7 +231,7 @@ namespace DradeZa.PDFGraphicsWin
             }
         }
 
-        public override void DrawImage(IRenderableBitmap pPDFBitmap, int pDimValue, Action pProgressUpdate = null, CancellationToken? pCancel = null)
+        public override void DrawImage(IRenderableBitmap pPDFBitmap, DradeZa.PDFGraphics.DimParams pDimValue, Action pProgressUpdate = null, CancellationToken? pCancel = null)
         {
             if (_filter.DrawImage && _filter.CheckBoundsImage((BBPointF[])pPDFBitmap.DrawPoints.Clone()))
             {
@@ -249,7 +249,7 @@ namespace DradeZa.PDFGraphicsWin
             }
         }
 
-        public override void DrawImageIndex(IRenderableBitmap pPDFBitmap, int pIndex, int pDimValue)
+        public override void DrawImageIndex(IRenderableBitmap pPDFBitmap, int pIndex, DradeZa.PDFGraphics.DimParams pDimValue)
         {
             if (_filter.DrawImage && _filter.CheckBoundsImage((BBPointF[])pPDFBitmap.DrawPoints.Clone()))
             {

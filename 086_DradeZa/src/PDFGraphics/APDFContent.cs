@@ -38,7 +38,7 @@ namespace DradeZa.PDFGraphics
         private List<DradeZa.PDFTypes.PDFStream>      m_oDataStreamList;
 
 
-        private PDFBlock                m_oDataBlock;
+        private PDFBlockStream          m_oDataBlock;
 
         protected int                   m_iDrawProgress;
         protected bool                  m_bCancelable;
@@ -317,7 +317,7 @@ namespace DradeZa.PDFGraphics
                         case 0x25: //'%' == 37
                             iStart = this.m_oDataBlock.SubBlockBeginPos();
                             GetCommentToken();
-                            return null;
+                            return default(PDFBlock);
                         // 'q' and 'Q' are returned as one-byte tokens at once, so text straight
                         // after them becomes a separate token.
                         case 113: //"q" == 113
@@ -365,7 +365,7 @@ namespace DradeZa.PDFGraphics
                     }
                 }
             }
-            return null;
+            return default(PDFBlock);
         }
 
 
@@ -411,7 +411,7 @@ namespace DradeZa.PDFGraphics
             {
                 m_oDataStreamList[0].TrimToLength(m_oDoc, false);
 
-                m_oDataBlock = new PDFBlock(m_oDataStreamList[0].DataBlock.ToByteArray());
+                m_oDataBlock = new PDFBlockStream(m_oDataStreamList[0].DataBlock.ToByteArray());
                 if (this.m_bReleaseStream)
                 {
                     this.m_oDoc.ReleaseXRefItem(m_oDataStreamList[0]);
@@ -550,7 +550,7 @@ namespace DradeZa.PDFGraphics
 
                 #endregion
 
-                this.m_oDataBlock = new PDFBlock(bBigData);
+                this.m_oDataBlock = new PDFBlockStream(bBigData);
                 // Cancellation or an end-of-data state set while loading still returns false, even
                 // though the block has been built.
                 if (m_bParseComplete || m_bCancelParseUser)
@@ -763,10 +763,8 @@ namespace DradeZa.PDFGraphics
                         {
                             // Array colour spaces are built with a component size of 8 and set up
                             // at once; name spaces are not.
-                            pCAStroke = AColorSpace.FromPDFObject(m_oDoc, m_oDocObject, lPDFObj, null, 8);
-                            pCAStroke.InitializeSimple();
-                            pCAFill = AColorSpace.FromPDFObject(m_oDoc, m_oDocObject, lPDFObj, null, 8);
-                            pCAFill.InitializeSimple();
+                            pCAStroke = AColorSpace.FromPDFObject(m_oDoc, m_oDocObject, lPDFObj);
+                            pCAFill = AColorSpace.FromPDFObject(m_oDoc, m_oDocObject, lPDFObj);
                         }
                     }
                     m_bFormGroupTransparency = true;
@@ -779,7 +777,7 @@ namespace DradeZa.PDFGraphics
 
         internal PDFInlineImage GetInlineImage()
         {
-            return new PDFInlineImage(m_oPage, m_oDocObject, m_oDataBlock);
+            return new PDFInlineImage(m_oDocObject, m_oDataBlock);
         }
 
         internal PDFInlineImageData GetInlineImageData()

@@ -10,7 +10,7 @@ namespace DradeZa.PDFGraphics
 {
     public class CoreImageCache : IImageCache
     {
-        public Task<IRenderableBitmap> GetCachedBitmap(Document doc, PDFXRefPtr xrefPtr, IPDFGraphicsFactory pdfGraphicsFactory, Func<IRenderableBitmap> buildMethod)
+        public Task<IRenderableBitmap> GetCachedBitmap(Document doc, PDFXRefPtr xrefPtr, IPDFGraphicsFactory pdfGraphicsFactory, Func<IRenderableBitmap> buildMethod, Page page)
         {
             // A null or non-stream item yields no cache, so the bitmap is built and returned
             // without caching.

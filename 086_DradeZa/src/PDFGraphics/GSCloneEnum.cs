@@ -11,6 +11,7 @@ namespace DradeZa.PDFGraphics
         MatrixValue,
         MatrixwText,
         Full,
-        FullwText
+        FullwText,
+        MatrixRenderMode, MatrixBrushMode, MatrixFontStyle // the matrix with one more part of the state (the GDI state copies the matrix for them)
     }
 }

@@ -1911,7 +1911,7 @@ namespace DradeZa.Fonts.RichText {
                 }
                 // At a span boundary the caret belongs to the previous character's element unless
                 // that character ends a paragraph.
-                if (rtChar.CharType == RTChar.TypeEnu.InterstitialSpan) {
+                if (rtChar.CharType == RTChar.CharTypeEnu.InterstitialSpan) {
                     if (pEnd > 0) {
                         var prevChar = this[pEnd - 1];
                         if (prevChar.Char != '\r') {
@@ -2268,7 +2268,7 @@ namespace DradeZa.Fonts.RichText {
                     bool append = false;
                     // A span-boundary placeholder takes no character. The new one joins the
                     // previous character's element or, at index 0, the first text element.
-                    if (lInChar.CharType == RTChar.TypeEnu.InterstitialSpan) {
+                    if (lInChar.CharType == RTChar.CharTypeEnu.InterstitialSpan) {
                         if (pIndex > 0) {
                             lInChar = m_oText[pIndex - 1];
                             lNewChar = lInChar.Parent.Add(pChar, pLastNonSymbolicFont);
@@ -2343,7 +2343,7 @@ namespace DradeZa.Fonts.RichText {
                 RTChar nextChar = m_oText[i];
                 // also any span element can be interrupted by a paragraph element,
                 // so consider this as wel
-                if (nextChar.CharType == RTChar.TypeEnu.InterstitialSpan) {
+                if (nextChar.CharType == RTChar.CharTypeEnu.InterstitialSpan) {
                     if (paraParent != GetContainingParagraphElement(nextChar)) {
                         return i - 1;
                     }
@@ -2403,7 +2403,7 @@ namespace DradeZa.Fonts.RichText {
 
             // we inserted a new character--a '\r', so make it a child element
             // of the new paragraph element
-            RTChar newChar = newParaElement.AppendNewlineChar(triggerEvent: false);
+            RTChar newChar = newParaElement.AppendNewlineChar();
 
             // Outside of just recreating the tree heirarchy for the new paragraph object,
             // this code also adds the cloned text characters into the new element outside
@@ -2462,7 +2462,7 @@ namespace DradeZa.Fonts.RichText {
             // The marker is created with the paragraph's default font. The previous top-level font
             // is reapplied so that the moved text keeps it.
             if (beforeFontItem != null && beforeFontItem != newParaElement.FontItem) {
-                newParaElement.SetFontItem(beforeFontItem, forceUpdateOnMatch: true); // this fixes up fontitem stuff for TextElements so they arent reset to Helvetica (since '\r' has to be Helvetica)
+                newParaElement.SetFontItem(beforeFontItem); // this fixes up fontitem stuff for TextElements so they arent reset to Helvetica (since '\r' has to be Helvetica)
             }
             m_oBody.InsertAfter(refTopLevelEle, newParaElement);
 
@@ -2494,7 +2494,7 @@ namespace DradeZa.Fonts.RichText {
                     }
                     topElem.Children.Clear();
                     if (topElem.FontItem != null && topElem.FontItem != resultPara.FontItem) {
-                        resultPara.SetFontItem(topElem.FontItem, forceUpdateOnMatch: true);
+                        resultPara.SetFontItem(topElem.FontItem);
                     }
                 }
             } else if (pIndex < length) {

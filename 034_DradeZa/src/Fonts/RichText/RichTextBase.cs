@@ -31,7 +31,11 @@ namespace DradeZa.Fonts.RichText
             /// <summary>
             /// Used for all other RTChars.
             /// </summary>
-            Normal
+            Normal,
+
+            // Named by the newer rich text and renderer code, which only compare with them: a char standing for
+            // a span between elements, and a char drawn as a section of its own.
+            InterstitialSpan, Unique
         }
 
 

@@ -334,7 +334,7 @@ namespace DradeZa.Fonts.TextData
                     doQuadPoints = metrics[0].DoQuadPoints(m_oPage);
                 }
 
-                AnnotationHyperlink annotation = m_oPage.Annotations.Add(AnnotationTypeEnu.Hyperlink) as AnnotationHyperlink;
+                AnnotationHyperlink annotation = m_oPage.Annotations.Add(AnnotationTypeEnu.Link) as AnnotationHyperlink;
 
                 if (!string.IsNullOrEmpty(pLinkData))
                 {

@@ -53,6 +53,22 @@ namespace DradeZa.Fonts.Type3
             _contentDict = new Dictionary<string, PDFContent>();
         }
 
+        /// <summary>
+        /// The newer drawing calls hand the dim over as DimParams, which the glyph's content takes whole (the flag
+        /// form below dims with the page dim grey of the preferences).
+        /// </summary>
+        public void Draw(APDFGraphics g, float pTMOffset, BBMatrix pTextMatrix, int pMode, DimParams pDimParams, CancellationToken cancel, IImageCache imageCache)
+        {
+            if (!pDimParams.IsNone)
+            {
+                _drawParams.DimParams = pDimParams;
+            }
+            Draw(g, pTMOffset, pTextMatrix, pMode, false, cancel, imageCache);
+        }
+
+        public void DrawWithPattern(IPathFiller pPattern, APDFGraphics g, CancellationToken cancel, BBMatrix pBaseMatrix, DimParams pDimParams, IImageCache imageCache)
+            => DrawWithPattern(pPattern, g, cancel, pBaseMatrix, !pDimParams.IsNone, pDimParams.Value, imageCache);
+
         public void Draw(APDFGraphics g, float pTMOffset, BBMatrix pTextMatrix, int pMode, bool pDim, CancellationToken cancel, IImageCache imageCache)
         {
             // Dimming, once set, stays on this cached instance for later draws.

@@ -956,7 +956,7 @@ namespace DradeZa.PDFGraphics.Cleanse
                                   oPDFContentParseBase.RunProcessBeginForm(oFormObject, oCTMCache, 1);
                                   m_oPDFContentCleanseSubForms.Add(oPDFContentParseBase);
                                 }
-                                var cmdForm = new ParseCommandItemFormObject(oSyntaxBlockArray[iIndex - 1], oCTMCache, oPDFContentParseBase);
+                                var cmdForm = new ParseCommandItemFormObject(oSyntaxBlockArray[iIndex - 1], oCTMCache, oPDFContentParseBase, false);
                                 m_oParseCmdItemList.Add(cmdForm);
 
                                 // The pops are guarded by the stack count even though a push was

@@ -176,7 +176,7 @@ namespace DradeZa.PDFGraphics.Cleanse
 
                 var fillPath = new PDFPathBuilder();
                 fillPath.Rectangle(m_oPageRect);
-                var bgFill = new ParseCommandItemPath(ParseOperator.f, fillPath.CreateFillAlternate(), BBMatrix.Identity);
+                var bgFill = new ParseCommandItemPath(ParseOperator.f, fillPath.CreateFillAlternate(), BBMatrix.Identity, null);
                 bgFill.AddSubCmd(new ParseCommandItem(ParseOperator.re, 4, 4,
                     new PDFBlockStream[]
                     {

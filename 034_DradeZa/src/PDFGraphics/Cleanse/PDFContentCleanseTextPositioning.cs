@@ -28,7 +28,7 @@ namespace DradeZa.PDFGraphics.Cleanse
         /// GetLineStartCommandItem can walk TextCommand.Previous links to the items that own them.
         /// Text items whose TextCommand is null or has no chars are never added.
         /// </summary>
-        Dictionary<TextCommand.APDFTextCommand, ParseCommandItemTextPositioning> _textCommandToParseItemMap;
+        Dictionary<Fonts.TextData.TextCommand.APDFTextCommand, ParseCommandItemTextPositioning> _textCommandToParseItemMap;
 
         #region Construction
 
@@ -42,7 +42,7 @@ namespace DradeZa.PDFGraphics.Cleanse
         {
             m_oTextData = pTextData;
             _parsedSuccessfully = false;
-            _textCommandToParseItemMap = new Dictionary<TextCommand.APDFTextCommand, ParseCommandItemTextPositioning>();
+            _textCommandToParseItemMap = new Dictionary<Fonts.TextData.TextCommand.APDFTextCommand, ParseCommandItemTextPositioning>();
         }
 
         /// <summary>

@@ -6,7 +6,7 @@ namespace DradeZa.PDFGraphics.ColorSpace
     /// Windows implementation of IColorspaceFactory. Every method passes its arguments unchanged to
     /// the matching constructor and returns a new instance on each call; nothing is cached.
     /// </summary>
-    internal class WinColorSpaceFactory : IColorspaceFactory
+    internal class WinColorSpaceFactory : Dependencies.IColorspaceFactory
     {
         public CIECalGray CreateCIECalGray(PDFDictionary pDict)
         {

@@ -407,12 +407,12 @@ namespace DradeZa.PDFGraphics.Line
                         }
 
                         // fit the curve thourgh the given points, all points within certain range
-                        CurveFitter curveFitter = new CurveFitter(delegate(List<BBPointF> pFitPoints)
+                        CurveFitter curveFitter = new CurveFitter(delegate(BBPointF[] pFitPoints)
                         {
                             // Only four-point pieces are used. The first piece creates the start
                             // point, and each later piece hangs its first control point on the
                             // previous end point.
-                            if (pFitPoints.Count == 4)
+                            if (pFitPoints.Length == 4)
                             {
                                 if (lastPoint != null)
                                 {
@@ -432,7 +432,7 @@ namespace DradeZa.PDFGraphics.Line
                             }
                         });
 
-                        curveFitter.FitCurve(aPoints, 0.25f);
+                        curveFitter.FitCurve(aPoints.ToArray(), 0.25f);
                     }
                     else
                     {

@@ -139,6 +139,7 @@ namespace DradeZa.PDFGraphics.Rendering
             return s.Bitmap.GetByteSize();
         });}
         public bool Interpolate { get {return false;} }
+        public bool ShouldInvert { get { return true; } }
 
         public BBPointF[] DrawPoints
         {

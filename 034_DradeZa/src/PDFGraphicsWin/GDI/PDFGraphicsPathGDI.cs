@@ -440,6 +440,15 @@ namespace DradeZa.PDFGraphicsWin.GDI
 
            // Starts a new figure without closing the current figure. All subsequent points
            // added to this path are added to this new figure.
+           /// <summary>
+           /// A GDI+ path has no current point: a figure begins at the first point of its next segment, so a move
+           /// only starts a new figure.
+           /// </summary>
+           public void MoveTo(BBPointF pPoint)
+           {
+                GraphicsPath.StartFigure();
+           }
+
            public void StartFigure()
            {
                 GraphicsPath.StartFigure();

@@ -1046,6 +1046,11 @@ namespace DradeZa.PDFGraphicsWin.Skia
         /// <summary>
         /// Starts a new figure without closing the current figure.
         /// </summary>
+        public void MoveTo(BBPointF pPoint)
+        {
+            BeginFigureAt(pPoint.X, pPoint.Y);
+        }
+
         public void StartFigure()
         {
             // No Close is issued; the open contour stays open and the next Add* starts a separate

@@ -98,7 +98,7 @@ namespace DradeZa.PDFGraphicsWin.Skia
 						{
 							// CachingBitmapSk wraps the stripe with a file source; saving happens
 							// only in SaveIfUnsaved, after a successful draw.
-							s.Bitmap = new CachingBitmapSk(strip, _diskCache.GetFileSource(directory, stripe));
+							s.Bitmap = new CachingBitmapSk(strip, _diskCache.GetFileSource(directory, stripe, false));
 						}
 						else // this shouldn't really happen, but we reserve the option in case we need to process larger than our max setting
 						{
@@ -139,7 +139,7 @@ namespace DradeZa.PDFGraphicsWin.Skia
 				if (pixelCount > 4000000 && _tracker != null && !_tracker.LargeImageAdded(pWidth * pHeight * bytesPerPixel))
 				{
 					var directory = _diskCache.IncrementCount();
-					var cachingBitmap = new CachingBitmapSk(surface, _diskCache.GetFileSource(directory, 0));
+					var cachingBitmap = new CachingBitmapSk(surface, _diskCache.GetFileSource(directory, 0, false));
 
 					_bitmap = cachingBitmap;
 				}
@@ -194,7 +194,7 @@ namespace DradeZa.PDFGraphicsWin.Skia
             //If we end up with 8 bpp indexed, but Skia doesn't support it, we create a special
             //wrapper converter that will force expansion to 32bpp ARGB support so we don't have to encode
             //the processing code for both paths, which is more difficult here
-            if (pConverter.OutputFormat == PDFPixelFormat.Format8bppIndexed && pFormat == SkiaPixelFormat.Invalid)
+            if (pConverter.OutputFormat == PDFPixelFormat.Format8bppIndexed && pFormat != SkiaPixelFormat.Grayscale) // an indexed palette Skia cannot hold comes back as RGBA here
             {
                 // The wrapper expands indexed pixels through the palette, so BuildBitmap only ever
                 // sees a format Skia supports.
@@ -457,7 +457,7 @@ namespace DradeZa.PDFGraphicsWin.Skia
             if (pixelCount > 4000000 && _tracker != null && !_tracker.LargeImageAdded(pixelCount))
             {
                 var directory = _diskCache.IncrementCount();
-                var cachingBitmap = new CachingBitmapSk(surface, _diskCache.GetFileSource(directory, 0));
+                var cachingBitmap = new CachingBitmapSk(surface, _diskCache.GetFileSource(directory, 0, false));
                 _bitmap = cachingBitmap;
             }
             else
@@ -612,12 +612,12 @@ namespace DradeZa.PDFGraphicsWin.Skia
                 interpolator = new ComponentInterpolator(colorspace.DEFAULT_DECODE_ARRAY, interpolator.BitsPerComponent,
                     colorspace.ComponentCount, colorspace.CanBeSimple);
 
-                var converter = colorspace.GetConverter(interpolator, maskData, colorSpaceForcedByFilter: true);
+                var converter = colorspace.GetConverter(interpolator, maskData);
                 BuildImageIndexed(imageStream, converter, maskData, width, height, interpolator.BitsPerComponent, lookup, interpolate);
             }
             else
             {
-                var converter = colorspace.GetConverter(interpolator, maskData, colorSpaceForcedByFilter: true);
+                var converter = colorspace.GetConverter(interpolator, maskData);
                 if (converter.ColorSpace is DeviceGray && converter.InputBitsPerComponent == 1)
                 {
                     // A decode value of 0 at input 0 means the normal order; any other value means

@@ -720,7 +720,7 @@ namespace DradeZa.PDFGraphics.PathBuilder
             // The snap angle is passed on, and the constraint flag is set whenever an angle other
             // than None is requested. The found parameter aU is then evaluated on the same four
             // control points to get the point.
-            if(GraphicUtil.TryFindNearestPointOnBezier(p1, p2, p3, p4, pPoint, pSnapAngle, CurveToleranceQuality.UltraHigh, pSnapAngle != PDFVectorDataSnapAngle.None, pSensitivity, 1f, out aU))
+            if(GraphicUtil.TryFindNearestPointOnBezier(p1, p2, p3, p4, pPoint, pSnapAngle, CurveToleranceQuality.High, pSnapAngle != PDFVectorDataSnapAngle.None, pSensitivity, 1f, out aU))
             {
                 BBPointF aTangentVector;
                 pSnapPoint = GraphicUtil.GetPointAndTangentOfCurve(p1, p2, p3, p4, aU, out aTangentVector);

@@ -3056,7 +3056,7 @@ namespace DradeZa.PDFGraphics.Rendering
         /// </summary>
         public string ComputeChecksum()
         {
-            return Convert.ToBase64String(BBMD5.ComputeHash(m_oData));
+            return Convert.ToBase64String(Mirilix.Utilities.Cryptography.BBMD5.ComputeHash(m_oData));
         }
 
         /// <summary>
@@ -3526,7 +3526,7 @@ namespace DradeZa.PDFGraphics.Rendering
             var imageData = pdfGraphicsFactory.CreateRenderableBitmap(this);
             var surface = pdfGraphicsFactory.CreateRenderSurface(pWidth, pHeight);
 
-            using (var graphics = pdfGraphicsFactory.CreatePDFGraphics(surface))
+            using (var graphics = pdfGraphicsFactory.CreatePDFGraphics(surface, APDFGraphicsType.Normal))
             {
                 graphics.DrawImage(imageData, new BBRectangleF(0, 0, pWidth, pHeight), null, null, PixelSnapMode.Grow);
                 return surface.GetPDFBitmap();

@@ -4,7 +4,6 @@ using DradeZa.PDFGraphics.Rendering;
 using Mirilix.Core.Graphics;
 
 using static DradeZa.PDFGraphicsWin.DrawImage.DrawImageTiny;
-using static DradeZa.PDFGraphicsWin.DrawImage.DrawImageTinySpecial;
 using Mirilix.Core.Utilities;
 using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 

@@ -12,7 +12,6 @@ using DradeZa.PDFGraphics.Rendering;
 using Mirilix.Core.Utilities;
 
 using static DradeZa.PDFGraphics.DimParams;
-using static DradeZa.PDFGraphicsWin.GraphicsWin;
 using static DradeZa.PDFGraphics.Rendering.APDFGraphics;
 using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 

@@ -491,7 +491,8 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
             None,
             ColorMask,
             Simple,
-            SMask
+            SMask,
+            ManualMask, BasedOnOpacity // an image with its own alpha channel (built from a bitmap with alpha); the opacity-driven state the loops compare with
         }
 
         /// <summary>

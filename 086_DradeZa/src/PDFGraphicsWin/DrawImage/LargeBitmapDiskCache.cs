@@ -37,7 +37,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 		/// </summary>
 		private LargeBitmapDiskCache()
 		{
-			string folder = Path.Combine(LocalDirectorySource.GetSpecialFolderPath(BBFolders.UserProfile), "LargeImageCache");
+			string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "LargeImageCache"); // the user profile (BBFolders has no such member)
 			if (!Directory.Exists(folder))
 				Directory.CreateDirectory(folder);
 

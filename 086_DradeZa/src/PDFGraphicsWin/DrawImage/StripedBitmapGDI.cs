@@ -334,5 +334,21 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
 		/// This bitmap's own transform only, without any caller matrix.
 		/// </summary>
 		public float[] TransformElements { get { return _transform.Elements; } }
+
+		/// <summary>
+		/// The fill colour of an image mask: entry 0 of the palette of the first stripe that is a DrawImageTiny
+		/// (every stripe of a mask carries the same colour), else white.
+		/// </summary>
+		public int GetMaskFillColor()
+		{
+			foreach( var stripe in _stripes )
+			{
+				if( stripe.Bitmap is DrawImageTiny drawImageTiny && drawImageTiny.PaletteEntries != null )
+				{
+					return drawImageTiny.PaletteEntries[0];
+				}
+			}
+			return BBColor.White.ColorInt;
+		}
 	}
 }

@@ -29,6 +29,7 @@ namespace DradeZa.PDFGraphicsWin.Skia
         }
 
         public bool Interpolate { get; set; }
+        public bool ShouldInvert => true;
         public bool IsDisposable { get; set; }
         public IPDFGraphicsFactory PDFGraphicsFactory => PDFGraphicsFactorySkia.Instance;
 

@@ -61,7 +61,7 @@ namespace DradeZa.PDFGraphicsWin.Skia
             _strokeDashPattern = pCopy._strokeDashPattern;
             _strokeDashStyle = pCopy._strokeDashStyle;
             // only set if we are copying entire graphics state or matrix
-            if (pCloneEnum == GSCloneEnum.Matrix || (pCloneEnum >= GSCloneEnum.All && pCloneEnum <= GSCloneEnum.Restore))
+            if (pCloneEnum == GSCloneEnum.Matrix || (pCloneEnum >= GSCloneEnum.Full && pCloneEnum <= GSCloneEnum.FullwText))
             {
                 TransformSkMatrix = pCopy.TransformSkMatrix;
             }

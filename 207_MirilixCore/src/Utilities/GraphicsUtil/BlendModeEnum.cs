@@ -22,5 +22,6 @@ public enum BlendModeEnum
     Luminosity,
     Hue,
     Saturation,
-    Color
+    Color,
+    None = -1, LighterColor = 16, DarkerColor = 17 // None (no blend set) as in BlendModeEnumCore; the two non-separable "color" modes that inverted dimming swaps Lighten/Darken for
 }

@@ -48,7 +48,7 @@ namespace DradeZa.Fonts.RichText.Renderers
         #region Fields Declaration
 
         protected PDFRichText m_oPDFRichText = null;
-        protected BBRectangleF m_rRectangleF = null;
+        protected BBRectangleF m_rRectangleF = BBRectangleF.Empty;
 
         protected List<RTLine> m_oWordWrappedLines = null;
         Dictionary<RTChar, BBPointF> m_oCharPositionCache = null;
@@ -622,8 +622,8 @@ namespace DradeZa.Fonts.RichText.Renderers
                
                 if(pMarginSet)
                 {
-                    int iAscent = pFontItem.Ascent;
-                    int iDescent = pFontItem.Descent;
+                    int iAscent = (int)pFontItem.Ascent;
+                    int iDescent = (int)pFontItem.Descent;
                     
                     float fAscentRatio = pFontSize;
                  
@@ -1829,7 +1829,7 @@ namespace DradeZa.Fonts.RichText.Renderers
                 }
 
                 // Check for differences w/ AdjustFontSize support
-                bool bNewSection = rtChar.CharType == CharTypeEnum.Unique || !ReferenceEquals(rtChar.RenderingFont, pFontItem);
+                bool bNewSection = rtChar.CharType == RTChar.CharTypeEnu.Unique || !ReferenceEquals(rtChar.RenderingFont, pFontItem);
                 bool bFinalChar = (i == iCount - 1);
                 if (bFinalChar == true)
                 {

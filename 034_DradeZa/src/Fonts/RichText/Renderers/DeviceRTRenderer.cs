@@ -333,7 +333,7 @@ namespace DradeZa.Fonts.RichText.Renderers
                 // The rise is negated because this renderer works with an inverted Y axis.
                 m_oAPDFGraphics.MultiplyTransform(new BBMatrix(m_fFontSize, 0, 0, m_fFontSize, 0, -m_fTextRise));
                 // The font size is truncated to int for the draw call, so 11.7 becomes 11.
-                FontRenderer.DrawString(m_oAPDFGraphics, m_oFontItem.Font, oBrush, pen, sText, (int)m_fFontSize, pForceAnitALias: false, pRightToLeft: pRightToLeft);
+                FontRenderer.DrawString(m_oAPDFGraphics, m_oFontItem.Font, oBrush, pen, sText, (int)m_fFontSize, pResetMatrix: false, pRightToLeft: pRightToLeft);
 
                 pen.Dispose();
             }
@@ -346,7 +346,7 @@ namespace DradeZa.Fonts.RichText.Renderers
                 // exception skips disposing the pen and brush and restoring the transform.
                 try
                 {
-                    FontRenderer.DrawString(m_oAPDFGraphics, m_oFontItem.Font, oBrush, sText, (int)m_fFontSize, pForceAnitALias: false, pRightToLeft: pRightToLeft);
+                    FontRenderer.DrawString(m_oAPDFGraphics, m_oFontItem.Font, oBrush, sText, (int)m_fFontSize, pResetMatrix: false, pRightToLeft: pRightToLeft);
                 }
                 catch (Exception e)
                 {

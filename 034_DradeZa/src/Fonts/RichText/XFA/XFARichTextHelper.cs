@@ -144,7 +144,7 @@ namespace DradeZa.Fonts.RichText.XFA
 
 
                 // Draw sizers are cached per draw; text fields get a new sizer on every call.
-                case FieldType.Draw:
+                case FieldType.PrimitiveText: // an XFA draw (static text) element
                     PDFXFAPrimitiveText preferredDrawSizer;
                     if ((preferredDrawSizer = this.GetDrawPrimitive(pXFAInfo as IXFADraw)) == null)
                     {

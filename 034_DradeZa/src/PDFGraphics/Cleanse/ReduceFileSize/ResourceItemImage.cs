@@ -682,7 +682,7 @@ namespace DradeZa.PDFGraphics.Cleanse.ReduceFileSize
                 int iCompressionRatio = -1;
                 ImageTypeEnum eImageType = ImageTypeEnum.Bitmap;
 
-                PDFObject oColorSpace = new PDFString("/DeviceGray", PDFStringEncodeEnum.NotEncoded);
+                PDFObject oColorSpace = new PDFString("/DeviceGray", PDFStringEncodeEnum.NONE);
 
                 if (!oImg.ImageMask && oImg.PDFStream.ContainsKey("ColorSpace"))
                 {

@@ -70,6 +70,22 @@ namespace DradeZa.PDFGraphics.ColorSpace.Patterns
 
         public abstract void FillPath(APDFGraphics g, BBMatrix pBaseMatrix, BBRectangleF pBounds, bool pDim, byte pDimValue);
 
+        // The newer drawing calls hand the dim over as DimParams; the pattern paints with its flag and grey value.
+        public void FillPath(APDFGraphics g, BBMatrix pBaseMatrix, BBMatrix pWorkingMatrix, PDFGraphicsTypes.IPDFGraphicsPath pGraphicsPath, DimParams pDimParams, CancellationToken cancel)
+        {
+            FillPath(g, pBaseMatrix, pWorkingMatrix, pGraphicsPath, !pDimParams.IsNone, pDimParams.Value, cancel);
+        }
+
+        public void FillPath(APDFGraphics g, BBMatrix pBaseMatrix, PDFGraphicsTypes.IPDFGraphicsPath pGraphicsPath, DimParams pDimParams, CancellationToken cancel)
+        {
+            FillPath(g, pBaseMatrix, pGraphicsPath, !pDimParams.IsNone, pDimParams.Value, cancel);
+        }
+
+        public void FillPath(APDFGraphics g, BBMatrix pBaseMatrix, BBRectangleF pBounds, DimParams pDimParams)
+        {
+            FillPath(g, pBaseMatrix, pBounds, !pDimParams.IsNone, pDimParams.Value);
+        }
+
         public abstract String GetTypeForAnalytics();
     }
 }

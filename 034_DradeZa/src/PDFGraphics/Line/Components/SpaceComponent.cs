@@ -5,7 +5,6 @@ using System.Xml.Linq;
 
 using Mirilix.Core.Graphics;
 using DradeZa.PDFTypes;
-using DradeZa.Document.Catalog;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using DradeZa.PDFGraphics.Rendering;
 

@@ -9,7 +9,6 @@ using DradeZa.PDFTypes;
 using DradeZa.PDFTypes.Extended;
 using DradeZa.Util;
 using DradeZa.Dependencies;
-using DradeZa.Document.Catalog;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using DradeZa.Fonts.Cache.FontItem;

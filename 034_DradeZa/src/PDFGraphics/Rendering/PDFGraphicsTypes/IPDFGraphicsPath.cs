@@ -68,6 +68,10 @@ namespace DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes
         bool IsVisible(BBPointF point);
         void Reset();
         void StartFigure();
+        /// <summary>
+        /// Starts the current figure at pPoint (a PDF "m"), before any segment is added.
+        /// </summary>
+        void MoveTo(BBPointF pPoint);
         void Transform(BBMatrix matrix);
         /// <summary>
         /// Replaces the path with the outline of its stroke under pen.

@@ -19,6 +19,10 @@ namespace DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes
         long GetByteSize();
         bool Interpolate { get; }
         /// <summary>
+        /// Whether an inverted dim mode inverts this image (the renderers also invert when the InvertPhotographs preference is on).
+        /// </summary>
+        bool ShouldInvert { get; }
+        /// <summary>
         /// Corner points where the image is drawn, updated by TransformPoints.
         /// </summary>
         BBPointF[] DrawPoints { get; set; }

@@ -527,7 +527,7 @@ namespace DradeZa.PDFGraphics.Cleanse.ParseCommandItems.Text
         /// Previews the edited run. Graphics transform and brush overrides are restored afterwards.
         /// Text state advances by each glyph's spacing and width scaled by the effective font size.
         /// </summary>
-        internal void Draw(APDFGraphics g, CancellationToken cancel, bool pDim)
+        internal void Draw(APDFGraphics g, CancellationToken cancel, DimParams pDim)
         {
             PDFTextCommandEdit oTextCommand = m_oTextCommand as PDFTextCommandEdit;
 

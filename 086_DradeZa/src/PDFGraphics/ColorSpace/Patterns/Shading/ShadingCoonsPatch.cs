@@ -349,7 +349,7 @@ namespace DradeZa.PDFGraphics.ColorSpace.Patterns.Shading
                     m_fCachedScaler = scaler;
                     InitAdaptive(pBounds, scaledWidth, scaledHeight, scaler);
                 }
-                m_oRenderer.Draw(g, pBounds, scaledWidth, scaledHeight, scaler, pDimParams);
+                m_oRenderer.Draw(g, pBounds, scaledWidth, scaledHeight, scaler, !pDimParams.IsNone, pDimParams.Value);
             }
         }
 
