@@ -798,7 +798,7 @@ namespace DradeZa
                     oFirstPage.SetContentStream(oContentBuilder);
 
                     // Create an anchor for the hyper link.
-                    AnnotationHyperlink oAnnot = Annotation.CreateAnnotation(m_oDoc, oFirstPage, AnnotationTypeEnu.Annot_Link) as AnnotationHyperlink;
+                    AnnotationHyperlink oAnnot = Annotation.CreateAnnotation(m_oDoc, oFirstPage, AnnotationTypeEnu.Link) as AnnotationHyperlink;
                     // The link rectangle at (364, 49), 88 by 16 points, is the area that responds
                     // to a click.
                     oAnnot.RectangleF = new BBRectangleF(364f, 49f, 88f, 16f);
@@ -2106,6 +2106,15 @@ namespace DradeZa
                 {
                 m_oAcroForm = null;
                 }
+            }
+
+        /// <summary>
+        /// Every entry of one name tree of the catalog's Names dictionary (e.g. "EmbeddedFiles"),
+        /// by name; null when the document has no Names dictionary.
+        /// </summary>
+        public Dictionary<string, PDFObject> GetNamedSubDictionary(string pKey)
+            {
+            return m_oNameDictionary?.LookupBulk(pKey);
             }
 
         /// <summary>

@@ -386,6 +386,10 @@ namespace DradeZa
                 case DocumentInfoStandardEnu.Trapped:
                     strPKey = KEY_TRAPPED;
                     break;
+
+                case DocumentInfoStandardEnu.Locale:
+                    strPKey = "Locale"; // the entry Document writes on save (APreferences.SaveLocale)
+                    break;
             }
 
             // An unmapped enum value gives a null key, so the result is null.
@@ -830,7 +834,8 @@ namespace DradeZa
             /// <summary>
             /// Trapped
             /// </summary>
-            Trapped
+            Trapped,
+            Locale // appended: the Info entry "Locale" (GetInfo)
 
         }
         #endregion Static Properties

@@ -14,6 +14,7 @@ using DradeZa.Dependencies;
 using Mirilix.Core.Utilities.Cryptography;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using Mirilix.Core.Utilities.Dependencies;
+using Mirilix.Core.Utilities.IO;
 namespace DradeZa
 {
 	/// <summary> Enables the ability to manipulate document attachments.

@@ -29,7 +29,7 @@ namespace DradeZa {
       OverlayUnderline = false;
       OverlayX = 0.0F;
       OverlayY = 0.0F;
-      OverlayOrigin = AnchorPosition.TopLeft;
+      OverlayOrigin = AnchorPosition.UpperLeft;
       AttachCaptureMediaReport = false;
       // Notes, file attachments, flags, redactions, form fields, signatures and 3D start off; most
       // drawn markup types start on.
@@ -79,7 +79,7 @@ namespace DradeZa {
       OverlayUnderline = false;
       OverlayX = 0.0F;
       OverlayY = 0.0F;
-      OverlayOrigin = AnchorPosition.TopLeft;
+      OverlayOrigin = AnchorPosition.UpperLeft;
       AttachCaptureMediaReport = false;
       FlattenInk = pDefaultValue;
       FlattenBBImage = pDefaultValue;
@@ -215,27 +215,27 @@ namespace DradeZa {
               if (lAnnotationGroupParent == null) {
                 lAnnotationGroupParent = lMarkup;
               }
-              if ((lAnnotationGroupParent is AnnotationShapeBase && (lAnnotationGroupParent as AnnotationShapeBase).BlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.None) ||
-                  (lAnnotationGroupParent is AnnotationInk && (lAnnotationGroupParent as AnnotationInk).BlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.None) ||
-                  (lAnnotationGroupParent is AnnotationLine && (lAnnotationGroupParent as AnnotationLine).BlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.None)) {
+              if ((lAnnotationGroupParent is AnnotationShapeBase && (lAnnotationGroupParent as AnnotationShapeBase).BlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal) ||
+                  (lAnnotationGroupParent is AnnotationInk && (lAnnotationGroupParent as AnnotationInk).BlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal) ||
+                  (lAnnotationGroupParent is AnnotationLine && (lAnnotationGroupParent as AnnotationLine).BlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal)) {
                 return true;
               }
               AnnotationMarkup lMarkupAnnotation = lAnnotationGroupParent as AnnotationMarkup;
               if (lMarkupAnnotation != null) {
                 IEnumerable<Annotation> lChildAnnotations = lMarkupAnnotation.GetGroupChildren();
                 foreach (Annotation lAnnotation in lChildAnnotations) {
-                  if ((lAnnotation is AnnotationShapeBase && (lAnnotation as AnnotationShapeBase).BlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.None) ||
-                      (lAnnotation is AnnotationInk && (lAnnotation as AnnotationInk).BlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.None) ||
-                      (lAnnotation is AnnotationLine && (lAnnotation as AnnotationLine).BlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.None)) {
+                  if ((lAnnotation is AnnotationShapeBase && (lAnnotation as AnnotationShapeBase).BlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal) ||
+                      (lAnnotation is AnnotationInk && (lAnnotation as AnnotationInk).BlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal) ||
+                      (lAnnotation is AnnotationLine && (lAnnotation as AnnotationLine).BlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal)) {
                     return true;
                   }
                 }
               }
             }
           }
-          if ((pAnnotation is AnnotationShapeBase && (pAnnotation as AnnotationShapeBase).BlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.None) ||
-              (pAnnotation is AnnotationInk && (pAnnotation as AnnotationInk).BlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.None) ||
-              (pAnnotation is AnnotationLine && (pAnnotation as AnnotationLine).BlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.None)) {
+          if ((pAnnotation is AnnotationShapeBase && (pAnnotation as AnnotationShapeBase).BlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal) ||
+              (pAnnotation is AnnotationInk && (pAnnotation as AnnotationInk).BlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal) ||
+              (pAnnotation is AnnotationLine && (pAnnotation as AnnotationLine).BlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal)) {
             return true;
           }
           return false;

@@ -17,7 +17,6 @@ using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFTypes;
 using DradeZa.Util;
 using static DradeZa.APreferences;
-using static DradeZa.Pages.PageSetup.APageSetup;
 
 namespace DradeZa
 {
@@ -436,7 +435,7 @@ namespace DradeZa
         private void CreateHyperlink(BBRectangleF pRect, AAction pAction)
         {
             // Draw the link under the written text to make it clickable.
-            var linkAnnotation = ReportPage.Annotations.Add(AnnotationTypeEnu.Hyperlink, null) as AnnotationHyperlink;
+            var linkAnnotation = ReportPage.Annotations.Add(AnnotationTypeEnu.Link, null) as AnnotationHyperlink;
             // The ReportPage is not rotated
             linkAnnotation.RectangleF = pRect;
             linkAnnotation.BorderWidth = 0;

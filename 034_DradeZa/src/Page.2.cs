@@ -39,7 +39,7 @@ namespace DradeZa
             // The snap sensitivity preference is divided by the scale so the snap reach stays the
             // same on screen at any zoom. For example, a sensitivity of 10 at scale 2 gives 5 page
             // units.
-            var sensitivity = (float)(Mirilix.Plugin.Core.Utilities.APreferences.Keg.SnapSensitivity / pScale);
+            var sensitivity = (float)(APreferences.Keg.SnapSensitivity / pScale);
             if (pSnapMarkup)
             {
                 // Markups are tried before page content, so a markup that overlaps content wins
@@ -51,7 +51,7 @@ namespace DradeZa
                     {
                         // Filtered markups are skipped only when the dim fraction is zero or less.
                         // Otherwise they stay drawn and can still be snapped to.
-                        if (aMarkup.Filtered && Mirilix.Plugin.Core.Utilities.APreferences.Keg.MarkupDimFraction <= 0) continue;                        
+                        if (aMarkup.Filtered && APreferences.Keg.MarkupDimFraction <= 0) continue;                        
                         Mirilix.Core.Graphics.BBRectangleF bbr = aMarkup.GetRect(pDocRotation, pScale, pBaseScale);
                         // The bounds are grown by the sensitivity so a pointer just outside a thin
                         // markup still reaches its vector data.

@@ -524,7 +524,7 @@ namespace DradeZa
                 foreach (AHyperlinkFlattenItem ami in pActions)
                 {
                     BBAnnotations.AnnotationHyperlink oAH =
-                        m_oAnnotations.Add(BBAnnotations.AnnotationTypeEnu.Hyperlink, null) as BBAnnotations.AnnotationHyperlink;
+                        m_oAnnotations.Add(BBAnnotations.AnnotationTypeEnu.Link, null) as BBAnnotations.AnnotationHyperlink;
 
                     BBCoreGraphics.BBRectangleF r = PDFUtil.GraphicUtil.FindBoundingBoxPoints(ami.Points);
                     // Non-rectangular points, such as rotated text, get a slightly larger link
@@ -568,7 +568,7 @@ namespace DradeZa
                     // temporary file is still deleted below when flagged.
                     if (oAFA.AttachFile(fi.FileName))
                     {
-                        oAFA.Icon = BBEnums.FileAttachmentIconEnum.Pushpin;
+                        oAFA.Icon = BBEnums.FileAttachmentIconEnum.PushPin;
                         oAFA.PointF = fi.Point;
                         oAFA.Rebuild();
 
@@ -704,7 +704,7 @@ namespace DradeZa
             {
                 m_oAnnotations.Load(false, true);
 
-                NORLANIAActions pActions = m_oDoc.DocCatalog.NORLANIAActions;
+                BSIActions pActions = m_oDoc.DocCatalog.BSIActions;
                 if (pActions != null)
                 {
                     // Actions are handled first, while the annotation list loaded just above is

@@ -766,7 +766,7 @@ namespace DradeZa
 
 
 
-		public Dependencies.IRemoteAnnotationSource RemoteAnnotations
+		public IRemoteAnnotationSource RemoteAnnotations
 		{
 			get
 			{
@@ -2805,7 +2805,7 @@ namespace DradeZa
 			foreach (Measurement.ViewPort oVP in m_oPage.ViewPorts)
 			{
 				// Only viewports without a real measure are written here.
-				if (oVP.Measure == null || oVP.Measure.MeasureType == Measurement.MeasureTypeEnu.None)
+				if (oVP.Measure == null || oVP.Measure.MeasureType == Measurement.Measure.MeasureTypeEnu.None)
 				{
 					if (pByUserID == null || oVP.IsMadeByUserID(pByUserID))
 					{
@@ -3410,7 +3410,7 @@ namespace DradeZa
 		{
 			if (pField is Forms.AcroFormFieldText)
 			{
-				((pField as Forms.AcroFormFieldText).SetValue(JavaScript.CommitKeyEnu.CommittedMouse, pText, null, "font: Helvetica,sans-serif 12.0pt; text-align:left; color:#000000"));
+				(pField as Forms.AcroFormFieldText).SetValue(JavaScript.CommitKeyEnu.CommittedMouse, pText, null, "font: Helvetica,sans-serif 12.0pt; text-align:left; color:#000000");
 				return true;
 			}
 			else if (pField is Forms.AcroFormFieldChoiceComboBox)

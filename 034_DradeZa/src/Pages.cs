@@ -229,12 +229,12 @@ namespace DradeZa
 							foreach (var annot in page.Annotations)
 							{
 								var hyperlink = annot as AnnotationHyperlink;
-								if (hyperlink != null && Document.DocCatalog.NORLANIAActions != null)
+								if (hyperlink != null && Document.DocCatalog.BSIActions != null)
 								{
 									//if annotation gets deleted, also delete related hyperlink if there are no other annotations that use it
-									var action = Document.DocCatalog.NORLANIAActions.FindAction(hyperlink.ActionClick);
+									var action = Document.DocCatalog.BSIActions.FindAction(hyperlink.ActionClick);
 									if (action != null)
-										Document.DocCatalog.NORLANIAActions.DeleteAction(action);
+										Document.DocCatalog.BSIActions.DeleteAction(action);
 								}
 							}
 
@@ -557,7 +557,7 @@ namespace DradeZa
 								pageIndexArray.Add(iInsertPageLabelIndex);
 								var iNewStart = iInsertPageLabelIndex + 1;
 #pragma warning disable
-								Document.DocCatalog.SetPageLabels(pageIndexArray, SequenceStyle.UseNumbering, "", iNewStart, false);
+								Document.DocCatalog.SetPageLabels(pageIndexArray, SequenceStyle.Number, "", iNewStart, false);
 #pragma warning restore
 							}
 
@@ -684,9 +684,9 @@ namespace DradeZa
 			var ptrClones = new Dictionary<PDFXRefPtr, PDFObject>();
 
 			var n = 0;
-			var hyperlinkActions = pSourceDoc.DocCatalog.NORLANIAActions;
+			var hyperlinkActions = pSourceDoc.DocCatalog.BSIActions;
 			HashSet<string> actionInstanceIDs = null;
-			var sequences = pSourceDoc.DocCatalog.NORLANIASequences;
+			var sequences = pSourceDoc.DocCatalog.BSISequences;
 			HashSet<string> seqInstanceIDs = null;
 
 			foreach (var pageIndx in pSourcePages)
@@ -837,7 +837,7 @@ namespace DradeZa
 			if (actionInstanceIDs != null)
 			{
 				cloneActionArray = new PDFArray();
-				var currentActions = Document.DocCatalog.NORLANIAActions;
+				var currentActions = Document.DocCatalog.BSIActions;
 
 				foreach (var s in actionInstanceIDs)
 				{
@@ -1265,7 +1265,7 @@ namespace DradeZa
 
 			if (cloneActionArray != null && cloneActionArray.Length > 0)
 			{
-				var currentActions = Document.DocCatalog.CreateNORLANIAActions();
+				var currentActions = Document.DocCatalog.CreateBSIActions();
 
 				foreach (var a in cloneActionArray)
 				{
@@ -1278,7 +1278,7 @@ namespace DradeZa
 
 			if (seqInstanceIDs != null)
 			{
-				var currentSeqs = Document.DocCatalog.CreateNORLANIASequences();
+				var currentSeqs = Document.DocCatalog.CreateBSISequences();
 
 				foreach (var seqIID in seqInstanceIDs)
 				{
@@ -1392,10 +1392,10 @@ namespace DradeZa
 			}
 
 			// copy markups aggregation statuses
-			var srcmk = pSourceDoc.DocCatalog.NORLANIAStatus;
+			var srcmk = pSourceDoc.DocCatalog.BSIStatus;
 			if (srcmk != null)
 			{
-				var dstmk = Document.DocCatalog.CreateNORLANIAStatus();
+				var dstmk = Document.DocCatalog.CreateBSIStatus();
 				dstmk.MergeInExisting(srcmk);
 			}
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using DradeZa.Annotations;
 using DradeZa.Annotations.Status;
 using System.Security.Cryptography;
 using DradeZa.Columns;

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Text;
 using Mirilix.Core.SharedUtilities;
+using Mirilix.Core.Utilities;
 using DradeZa.Dependencies;
 
 namespace DradeZa

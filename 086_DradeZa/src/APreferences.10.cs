@@ -114,7 +114,7 @@ namespace DradeZa
 
 			// The lambda reads the dictionary on every call, so later changes to the proxy setting
 			// take effect without rebuilding the cache.
-			WebUtil.OnProxyOverrideCheck =  () => Get(KEY_STUDIO_FORCE_PROXY_USE, false);
+			WebUtil.OnProxyRequiredCheck =  () => Get(KEY_STUDIO_FORCE_PROXY_USE, false);
 
             // Enum.Parse throws when the stored name is not a CameraToolResolutionEnu member.
             m_eCameraResolution = (CameraToolResolutionEnu)Enum.Parse(typeof(CameraToolResolutionEnu), Get(KEY_TABLET_CAMERA_RESOLUTION, DEFAULT_TABLET_CAMERA_RESOLUTION.ToString()));

@@ -9,7 +9,6 @@ using Mirilix.Core.Logger;
 using Mirilix.Core.Utilities.Eventing.Weak;
 using Mirilix.Types.Core.Interfaces;
 
-using MRU = Mirilix.Core.Data.MostRecentlyUsedFileList;
 
 namespace DradeZa
 {

@@ -46,7 +46,8 @@ namespace DradeZa
             /// changes what existing stored settings mean.
             /// </summary>
             WindowsLogin,
-            SharePointLogin
+            SharePointLogin,
+            Legacy = 0 // the name the other copy of this enum (CustomizationManager...Prefs.cs) gives 0
         }
 
         public PreferenceSharePointAuthMode DMSSharePointNewConnectionAuthMode

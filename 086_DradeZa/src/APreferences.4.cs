@@ -4,7 +4,6 @@ using Mirilix.Core.Utilities.Eventing.Weak;
 using DradeZa.PDFTypes;
 using DradeZa.Properties;
 using Mirilix.Types.Core.Interfaces;
-using MenuItem = DradeZa.Controls.Menus.MenuItem;
 
 namespace DradeZa
 {

@@ -601,7 +601,7 @@ namespace DradeZa
                     case "Chinese":
                         {
                             string[] families;
-                            if (!PDFFactory.Worker.GetFontServiceProvider().FontNameProvider.TryGetDefaultsForLanguage(FontLanguageEnu.Chinese, false, false, out families))
+                            if (!PDFFactory.Worker.GetFontServiceProvider().FontNameProvider.TryGetDefaultsForLanguage(FontLanguageEnu.ChineseSimplified, false, false, out families))
                                 return "Helvetica";
                             return families.FirstOrDefault() ?? "Helvetica";
                         }

@@ -309,7 +309,7 @@ public partial class APreferences : WeakPropertyChangedNotifier, IFlagSettings, 
 	{
 		get
 		{
-			return Get<string>(KEY_COMPARE_REPORT_SAVE_FOLDER, LocalDirectorySource.GetSpecialFolderPath(BBFolders.Documents));
+			return Get<string>(KEY_COMPARE_REPORT_SAVE_FOLDER, LocalDirectorySource.GetSpecialFolderPath(BBFolders.MyDocuments));
 		}
 		set
 		{

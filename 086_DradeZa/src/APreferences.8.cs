@@ -783,7 +783,7 @@ public partial class APreferences : Mirilix.Core.Utilities.Eventing.Weak.WeakPro
   /// result follows APreferences.UserName.
   /// </summary>
   public string SessionUserName_Default {
-    get { return APreferences.UserName; }
+    get { return this.UserName; }
   }
 #if REPEATED_DECLARATION // repeats P SessionUserName kept in 086_DradeZa/src/APreferences.2.2.cs
   public string SessionUserName {

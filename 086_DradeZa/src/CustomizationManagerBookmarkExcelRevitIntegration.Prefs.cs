@@ -329,7 +329,8 @@ namespace DradeZa
             Thirty = 30,
             Forty = 40,
             Sixty = 60,
-            Unlimited = -1
+            Unlimited = -1,
+            f25 = 25 // appended: 25 frames a second (each member's value is its rate)
         }
 #if REPEATED_DECLARATION // repeats P WheelModeEnum kept in 086_DradeZa/src/APreferences.9.cs
         public enum WheelModeEnum { Isolate, Build, Select }

@@ -18,5 +18,6 @@ public enum DocTransRebuildEnum
 	outline = 8,
 	security = 0x10,
 	status = 0x20,
-	space = 0x40
+	space = 0x40,
+	bsiseq = 0x80 // appended: the sequences (BSISequences) to rebuild; passed to TransactionStart only
 }

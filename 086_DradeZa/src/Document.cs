@@ -5039,7 +5039,7 @@ namespace DradeZa
 
                 bool isSignatureCreated = true;
                 
-                if (pSignature.BeginSign(pSigner, pSignatureType, pAppearance, pLocation, pReason, pContactInfo, signatureSize))
+                if (pSignature.BeginSign(pSigner, (Mirilix.Types.Core.Enums.DigitalSignatureType)pSignatureType, pAppearance, pLocation, pReason, pContactInfo, signatureSize))
                 {
                     Boolean bNeedRebuild = this.m_oDocCatalog.AcroForm.SetNeedAppearancesOff();
                     if (!this.m_oDocCatalog.AcroForm.IsSignedAppendOnly || !this.m_oDocCatalog.AcroForm.IsSignedForm)

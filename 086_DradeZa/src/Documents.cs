@@ -228,13 +228,23 @@ namespace DradeZa
             return OpenFile(pFileName, null, pNoSetActive, out pResult, pCancellationToken);
         }
 
+        /// <summary>
+        /// Opens the file trying pPassword first (e.g. the password of the document that embeds it);
+        /// the user is asked only when that one does not open it. pFlag6 / pFlag7: two more flags
+        /// the caller passes whose meaning it does not show; they are accepted and not acted upon.
+        /// </summary>
+        public Document Open(string pFileName, bool pNoSetActive, out DocumentOpenResultEnu pResult, string pPassword, CancellationToken pCancellationToken, bool pFlag6, bool pFlag7)
+        {
+            return OpenFile(pFileName, null, pNoSetActive, out pResult, pCancellationToken, pPassword);
+        }
+
         /// <summary>Opens the file with the shared-open ID pID (Document.OpenShared).</summary>
         public Document OpenShared(string pID, string pFileName, bool pNoSetActive, out DocumentOpenResultEnu pResult)
         {
             return OpenFile(pFileName, pID, pNoSetActive, out pResult, default);
         }
 
-        private Document OpenFile(string pFileName, string pSharedID, bool pNoSetActive, out DocumentOpenResultEnu pResult, CancellationToken pCancellationToken)
+        private Document OpenFile(string pFileName, string pSharedID, bool pNoSetActive, out DocumentOpenResultEnu pResult, CancellationToken pCancellationToken, string pPassword = null)
         {
             IFileSource oFileSource = UtilitiesFactory.Worker.CreateFileSourceFactory().Create(pFileName);
             if (!oFileSource.FileExists())
@@ -281,7 +291,12 @@ namespace DradeZa
                 return null;
             }
 
-            if (!DoPromptForpassword(oDoc))
+            bool bKnownPassword = !string.IsNullOrEmpty(pPassword) && oDoc.PromptForPassword && oDoc.Authenticate(pPassword);
+            if (bKnownPassword)
+            {
+                oDoc.Password = pPassword;
+            }
+            if (!bKnownPassword && !DoPromptForpassword(oDoc))
             {
                 oDoc.Close(false);
                 pResult = DocumentOpenResultEnu.PasswordFailure;
@@ -539,6 +554,18 @@ namespace DradeZa
         #endregion Close
 
         #region Events with an answer
+
+        /// <summary>
+        /// The stream to read the document from, decrypted when the file is an information-protected
+        /// (MIP) wrapper. Decrypting needs the information-protection SDK and the user's rights,
+        /// which this build has not: the stream comes back as it is and pDocument.MIProtectionDetails
+        /// stays unset, so the callers see "nothing to decrypt" and a protected file opens as its
+        /// wrapper document (the page that says the file is protected).
+        /// </summary>
+        public Stream DoDecryptIfMipEncrypted(Document pDocument, Stream pStream)
+        {
+            return pStream;
+        }
 
         public void DoDocError(Document pDocument, string pMessage)
         {

@@ -139,7 +139,7 @@ namespace DradeZa
 		/// <summary>
 		/// The appearance origin of the converted layer text.
 		/// </summary>
-		public AnnotationBRXStamp.StampOriginEnum								OverlayOrigin;
+		public Mirilix.Types.Core.Enums.AnchorPosition								OverlayOrigin;
 		/// <summary>
 		/// A boolean indicating if the attach capture media report option is checked.
 		/// </summary>
@@ -258,7 +258,7 @@ namespace DradeZa
 			OverlayUnderline		= false;
 			OverlayX				= 0;
 			OverlayY				= 0;
-			OverlayOrigin			= AnnotationBRXStamp.StampOriginEnum.UpperLeft;
+			OverlayOrigin			= Mirilix.Types.Core.Enums.AnchorPosition.UpperLeft;
 			AttachCaptureMediaReport = false;
 			FlattenInk				= true;
 			FlattenBBImage			= true;
@@ -304,7 +304,7 @@ namespace DradeZa
 			OverlayUnderline		= false;
 			OverlayX				= 0;
 			OverlayY				= 0;
-			OverlayOrigin			= AnnotationBRXStamp.StampOriginEnum.UpperLeft;
+			OverlayOrigin			= Mirilix.Types.Core.Enums.AnchorPosition.UpperLeft;
 			AttachCaptureMediaReport= false;
 			// Every kind follows pDefaultValue except redactions and signatures, which stay off
 			// even when the default is true.
@@ -479,9 +479,9 @@ namespace DradeZa
 										oParent = oMarkup; // we didnt find a standard parent so assume a  bend markup (which are PDF markups in their own write)
 
 									//Get the color space and blend mode off of the annotation so we can evaluate transparency group support
-									if(	(oParent is AnnotationShapeBase && (oParent as AnnotationShapeBase).BlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Null) ||
-										(oParent is AnnotationInk && (oParent as AnnotationInk).BlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Null) ||
-										(oParent is AnnotationLine && (oParent as AnnotationLine).BlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Null) )
+									if(	(oParent is AnnotationShapeBase && (oParent as AnnotationShapeBase).BlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal) ||
+										(oParent is AnnotationInk && (oParent as AnnotationInk).BlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal) ||
+										(oParent is AnnotationLine && (oParent as AnnotationLine).BlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal) )
 									{
 										return true;
 									}
@@ -494,9 +494,9 @@ namespace DradeZa
 											foreach ( var oChild in oParentMarkup.GroupChildren )
 											{
 												//Get the color space and blend mode off of the annotation so we can evaluate transparency group support
-												if ((oChild is AnnotationShapeBase && (oChild as AnnotationShapeBase).BlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Null) ||
-													(oChild is AnnotationInk && (oChild as AnnotationInk).BlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Null) ||
-													(oChild is AnnotationLine && (oChild as AnnotationLine).BlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Null))
+												if ((oChild is AnnotationShapeBase && (oChild as AnnotationShapeBase).BlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal) ||
+													(oChild is AnnotationInk && (oChild as AnnotationInk).BlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal) ||
+													(oChild is AnnotationLine && (oChild as AnnotationLine).BlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal))
 												{
 													return true;
 												}
@@ -507,9 +507,9 @@ namespace DradeZa
 							}
 
 							//Get the color space and blend mode off of the annotation so we can evaluate transparency group support
-							return ((pAnnotation is AnnotationShapeBase && (pAnnotation as AnnotationShapeBase).BlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Null) ||
-									(pAnnotation is AnnotationInk && (pAnnotation as AnnotationInk).BlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Null) || 
-									(pAnnotation is AnnotationLine && (pAnnotation as AnnotationLine).BlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Null));
+							return ((pAnnotation is AnnotationShapeBase && (pAnnotation as AnnotationShapeBase).BlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal) ||
+									(pAnnotation is AnnotationInk && (pAnnotation as AnnotationInk).BlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal) || 
+									(pAnnotation is AnnotationLine && (pAnnotation as AnnotationLine).BlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal));
 						}
 			}
 

@@ -39,7 +39,7 @@ namespace DradeZa
             PolyPointItem end = i == pPoints.Count - 1 ? pPoints[0] : pPoints[i + 1];
             pts.Add(end); //we only render two points at a time.
 
-            float length = pts.GetLengthScaled(false, pMeasure);
+            float length = GraphicUtil.GetLengthScaled(pts, false, pMeasure);
             string formattedString = pMeasure?.FormatDistanceScaled(length);
 
             PDFRichText rt = pRichText.Clone();
@@ -773,16 +773,16 @@ namespace DradeZa
             return 1;
          }
          double ratio = 0;
-         if (pSlopeType == SlopeTypeEnum.Degrees)
+         if (pSlopeType == SlopeTypeEnum.Pitch)
          {
             ratio = pPitchRun != 0 ? Math.Atan(pSlope / pPitchRun) : 0;
          }
-         else if (pSlopeType == SlopeTypeEnum.Radians)
+         else if (pSlopeType == SlopeTypeEnum.Degree)
          {
             //convert the angle from degrees into radians
             ratio = pSlope * Math.PI / 180;
          }
-         else if (pSlopeType == SlopeTypeEnum.Percent)
+         else if (pSlopeType == SlopeTypeEnum.Grade)
          {
             //convert rise run ratio into degrees. Percent is expressed in rise X per 100 units rather than 1 unit
             double rise = pPitchRun * pSlope / 100;

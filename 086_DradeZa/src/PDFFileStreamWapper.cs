@@ -106,7 +106,7 @@ namespace DradeZa
 
                 pStream.Position = 0;
 
-                PDFBlock oBlock;
+                PDFBlockStream oBlock;
                 do
                 {
                     oBlock = PDFObject.ReadBlock(pStream, DEFAULT_BUFFER_SIZE);

@@ -12,6 +12,14 @@ namespace DradeZa
         TwoColumnRight,
         TwoPageLeft,
         TwoPageRight,
-        ReaderMode
+        ReaderMode,
+        // View layouts the page arranger (Pages.GetSummedSize / GetPageOffset) lays out
+        DefaultLayout,
+        ContinuousPages,
+        ContinuousFacingPages,
+        FacingPagesFirstPageOnRight,
+        FacingPagesFirstPageOnLeft,
+        FacingPagesFirstPageAloneOnRight,
+        FacingPagesFirstPageAloneOnLeft
     }
 }

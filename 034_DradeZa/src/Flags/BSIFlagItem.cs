@@ -72,7 +72,7 @@ namespace DradeZa.Flags
             m_oDoc.Add(m_oDict);
             m_sTitle = null;
             m_oColor = BBColor.Transparent;
-            m_eFontStyle = OutlineItemFlagEnu.Normal;
+            m_eFontStyle = OutlineItemFlagEnu.Regular;
             m_oAction = null;
             m_oMarkup = pMarkup;
 
@@ -261,7 +261,7 @@ namespace DradeZa.Flags
                 {
                     case 0:
                         {
-                            m_eFontStyle = OutlineItemFlagEnu.Normal;
+                            m_eFontStyle = OutlineItemFlagEnu.Regular;
                         }
                         break;
                     case 1:
@@ -276,14 +276,14 @@ namespace DradeZa.Flags
                         break;
                     case 3:
                         {
-                            m_eFontStyle = OutlineItemFlagEnu.BoldItalic;
+                            m_eFontStyle = OutlineItemFlagEnu.ItalicBold;
                         }
                         break;
                 }
             }
             else
             {
-                m_eFontStyle = OutlineItemFlagEnu.Normal;
+                m_eFontStyle = OutlineItemFlagEnu.Regular;
             }
             PDFTypes.PDFDictionary pActionDict = m_oDoc.GetXRefItem(m_oDict[KEY_A]) as PDFTypes.PDFDictionary;
             if (pActionDict != null)
@@ -328,7 +328,7 @@ namespace DradeZa.Flags
             }
             switch (m_eFontStyle)
             {
-                case OutlineItemFlagEnu.Normal:
+                case OutlineItemFlagEnu.Regular:
                     m_oDict.Remove(KEY_F);
                     break;
                 case OutlineItemFlagEnu.Italic:
@@ -337,7 +337,7 @@ namespace DradeZa.Flags
                 case OutlineItemFlagEnu.Bold:
                     m_oDict[KEY_F] = new PDFTypes.PDFNumberInt(2);
                     break;
-                case OutlineItemFlagEnu.BoldItalic:
+                case OutlineItemFlagEnu.ItalicBold:
                     m_oDict[KEY_F] = new PDFTypes.PDFNumberInt(3);
                     break;
             }

@@ -470,7 +470,7 @@ namespace DradeZa.Forms {
 		{
 			return (m_oDoc.Sign(pSigner, this, pSignatureType, pAppearance, pFileName, pLocation, pReason, pContactInfo, pProgressID, pValidateAfterSigning));
 		}
-		internal bool BeginSign(ISigner pSigner, DigitalSignatureType pSignatureType, SignatureAppearance pAppearance, string pLocation, string pReason, string pContactInfo)
+		internal bool BeginSign(ISigner pSigner, DigitalSignatureType pSignatureType, SignatureAppearance pAppearance, string pLocation, string pReason, string pContactInfo, int pSignatureSize = 0)
 		{
 			// A field that already holds a signature cannot be signed again; callers get false and
 			// nothing changes.
@@ -494,7 +494,7 @@ namespace DradeZa.Forms {
 			//This is a seemingly arbitrary constant to use, but it appears to get things to work.
 			//Extra space left over has not caused corruption in any build attempt, but
 			//it may be worth making the buffer adaptive should we find that it needs adjusting further.
-			int iSignatureLength = ((pSigner.ComputeSignature(new byte[1]).Length) + 10) * 2;
+			int iSignatureLength = pSignatureSize > 0 ? pSignatureSize : ((pSigner.ComputeSignature(new byte[1]).Length) + 10) * 2;
 
 			m_oSignature = new DigitalSignature(m_oDoc);
 

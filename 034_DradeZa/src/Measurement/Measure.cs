@@ -29,6 +29,7 @@ namespace DradeZa.Measurement
         {
             Rectlinear = 0,
             GEO = 1,
+            None = 2, // compared only (a viewport with no real measure); never read from or written to the file
         }
 
         private const String KEY_TYPE = "Type";
@@ -278,7 +279,7 @@ namespace DradeZa.Measurement
             format.SetDefault();
             format.Conversion = pConversion;
             format.Units = pUnit;
-            format.DecimalMode = (pFraction ? NumberFormatDecimalModeEnu.Fractional : NumberFormatDecimalModeEnu.Decimal);
+            format.DecimalMode = (pFraction ? NumberFormatDecimalModeEnu.Fraction : NumberFormatDecimalModeEnu.Decimal);
             // Fractional output needs reduced fractions, so reduction is tied to fraction mode.
             format.TruncateOrReduce = pFraction;
             format.Thousands = PDFUtil.NFI.NumberGroupSeparator;
@@ -312,7 +313,7 @@ namespace DradeZa.Measurement
             format.SetDefault();
             format.Conversion = pConversion;
             format.Units = pUnit;
-            format.DecimalMode = (pFraction ? NumberFormatDecimalModeEnu.Fractional : NumberFormatDecimalModeEnu.Decimal);
+            format.DecimalMode = (pFraction ? NumberFormatDecimalModeEnu.Fraction : NumberFormatDecimalModeEnu.Decimal);
             format.TruncateOrReduce = pFraction;
             format.Thousands = PDFUtil.NFI.NumberGroupSeparator;
             format.Decimal = PDFUtil.NFI.NumberDecimalSeparator;
@@ -381,7 +382,7 @@ namespace DradeZa.Measurement
                 format.Conversion = pConversion[i];
                 format.Units = pUnit[i];
 
-                format.DecimalMode = (pFraction ? NumberFormatDecimalModeEnu.Fractional : NumberFormatDecimalModeEnu.Decimal);
+                format.DecimalMode = (pFraction ? NumberFormatDecimalModeEnu.Fraction : NumberFormatDecimalModeEnu.Decimal);
                 format.TruncateOrReduce = pFraction;
                 format.Thousands = PDFUtil.NFI.NumberGroupSeparator;
                 format.Decimal = PDFUtil.NFI.NumberDecimalSeparator;
@@ -936,7 +937,7 @@ namespace DradeZa.Measurement
         /// </summary>
         public static Measure MigrateMeasurement(Annotation pAnnot)
         {
-            UtilitiesFactory.Worker?.GetAnalytics()?.EventTrack(AnalyticsCategory.Measurement, "MigrateMeasurement");
+            UtilitiesFactory.Worker?.GetAnalytics()?.EventTrack(Mirilix.Core.Utilities.Dependencies.AnalyticsCategory.Measurement, "MigrateMeasurement");
 
             Measure measure = (pAnnot as AnnotationMarkup)?.GetAnnotationMeasure();
 

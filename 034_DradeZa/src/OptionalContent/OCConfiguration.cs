@@ -883,7 +883,7 @@ namespace DradeZa.OptionalContent
             {
                 foreach (OCUsageApplication oUsageApp in m_oUsageApplications)
                 {
-                    if (oUsageApp.EventType == OCEventTypeEnum.Sight && oUsageApp.OCGs != null)
+                    if (oUsageApp.EventType == OCEventTypeEnum.View && oUsageApp.OCGs != null)
                     {
                         foreach (OCGroup oOCGroup in oUsageApp.OCGs)
                         {

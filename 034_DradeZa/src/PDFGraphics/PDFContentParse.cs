@@ -2563,7 +2563,7 @@ namespace DradeZa.PDFGraphics
 		/// Parse the vector contents of the PDF content stream
 		/// </summary>
 		///  <param name="pVectorData">The vector data object</param>
-		internal bool ParseVector(PDFVectorData pVectorData, CancellationToken cancel)
+		internal bool ParseVector(APDFVectorData pVectorData, CancellationToken cancel)
 		{
 			return ParseVector(pVectorData, BBMatrix.Identity, cancel);
 		}
@@ -2573,7 +2573,7 @@ namespace DradeZa.PDFGraphics
 		/// </summary>
 		///  <param name="pVectorData">The vector data object</param>
 		///  <param name="pCTM">The Current Transformation Matrix</param>
-		private bool ParseVector(PDFVectorData pVectorData,
+		internal bool ParseVector(APDFVectorData pVectorData,
 			BBMatrix pCTM, CancellationToken cancel, HashSet<PDFXRefPtr> pParentFormPtrs = null)
 		{
 			// Same token loop as ParseText. Path operators build geometry, and each painting

@@ -30,7 +30,8 @@ namespace DradeZa.Remote
             Posting = 12,
             PostingCancelled = 13,
             PostingRejected = 14,
-            Pending = 15
+            Pending = 15,
+            Closing = 16
         }
 
         #endregion public ARemoteDocument.StatusEnum enum

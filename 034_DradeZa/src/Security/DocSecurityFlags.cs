@@ -256,14 +256,14 @@ public class DocSecurityFlags
                 default:
                     return;
                 case DigitalSignatureType.None:
-                case DigitalSignatureType.Approval:
+                case DigitalSignatureType.DigitalSignature:
                     m_eDigitalSignatureType = pDigitalSignature.DigitalSignatureType;
                     return;
-                case DigitalSignatureType.Certifying:
-                case DigitalSignatureType.ApprovalLocked:
+                case DigitalSignatureType.CertDocMDPFillFormFields:
+                case DigitalSignatureType.CertDocMDPFillFormFieldsAndMarkup:
                     break;
             }
-            if (pDigitalSignature.DigitalSignatureType == DigitalSignatureType.Certifying || pDigitalSignature.DigitalSignatureType == DigitalSignatureType.CertifyingNoChanges)
+            if (pDigitalSignature.DigitalSignatureType == DigitalSignatureType.CertDocMDPFillFormFields || pDigitalSignature.DigitalSignatureType == DigitalSignatureType.CertDocMDPNoChangesAllowed)
             {
                 m_eDigitalSignatureType = pDigitalSignature.DigitalSignatureType;
             }
@@ -282,7 +282,7 @@ public class DocSecurityFlags
         }
         else
         {
-            m_eDigitalSignatureType = DigitalSignatureType.Approval;
+            m_eDigitalSignatureType = DigitalSignatureType.DigitalSignature;
         }
     }
 
@@ -642,7 +642,7 @@ public class DocSecurityFlags
         DigitalSignatureType eDigitalSignatureType = m_eDigitalSignatureType;
         if (eDigitalSignatureType != DigitalSignatureType.None)
         {
-            if (eDigitalSignatureType == DigitalSignatureType.Approval)
+            if (eDigitalSignatureType == DigitalSignatureType.DigitalSignature)
             {
                 if (pCheckSignature && (pBypassAllowEdits || !APreferences.Keg.AllowEditsToSignedFiles))
                 {
@@ -677,7 +677,7 @@ public class DocSecurityFlags
             DigitalSignatureType eDigitalSignatureType = m_eDigitalSignatureType;
             if (eDigitalSignatureType != DigitalSignatureType.None)
             {
-                if (eDigitalSignatureType == DigitalSignatureType.Approval)
+                if (eDigitalSignatureType == DigitalSignatureType.DigitalSignature)
                 {
                     if (!APreferences.Keg.AllowEditsToSignedFiles)
                     {
@@ -750,7 +750,7 @@ public class DocSecurityFlags
         // Commenting survives None, Approval and ApprovalLocked signatures. Any other kind, such
         // as Certifying, clears it.
         DigitalSignatureType eDigitalSignatureType = m_eDigitalSignatureType;
-        if (eDigitalSignatureType != DigitalSignatureType.None && eDigitalSignatureType != DigitalSignatureType.Approval && eDigitalSignatureType != DigitalSignatureType.ApprovalLocked)
+        if (eDigitalSignatureType != DigitalSignatureType.None && eDigitalSignatureType != DigitalSignatureType.DigitalSignature && eDigitalSignatureType != DigitalSignatureType.CertDocMDPFillFormFieldsAndMarkup)
         {
             flag2 = false;
         }
@@ -783,7 +783,7 @@ public class DocSecurityFlags
             }
 
             DigitalSignatureType eDigitalSignatureType = m_eDigitalSignatureType;
-            if (eDigitalSignatureType != DigitalSignatureType.None && eDigitalSignatureType != DigitalSignatureType.Approval && eDigitalSignatureType != DigitalSignatureType.ApprovalLocked)
+            if (eDigitalSignatureType != DigitalSignatureType.None && eDigitalSignatureType != DigitalSignatureType.DigitalSignature && eDigitalSignatureType != DigitalSignatureType.CertDocMDPFillFormFieldsAndMarkup)
             {
                 flag2 = false;
             }
@@ -815,7 +815,7 @@ public class DocSecurityFlags
             DigitalSignatureType eDigitalSignatureType = m_eDigitalSignatureType;
             // Filling survives Certifying as well. A certified document can still be filled when
             // commenting would be refused.
-            if (eDigitalSignatureType != DigitalSignatureType.None && eDigitalSignatureType != DigitalSignatureType.Approval && eDigitalSignatureType != DigitalSignatureType.Certifying && eDigitalSignatureType != DigitalSignatureType.ApprovalLocked)
+            if (eDigitalSignatureType != DigitalSignatureType.None && eDigitalSignatureType != DigitalSignatureType.DigitalSignature && eDigitalSignatureType != DigitalSignatureType.CertDocMDPFillFormFields && eDigitalSignatureType != DigitalSignatureType.CertDocMDPFillFormFieldsAndMarkup)
             {
                 flag = false;
             }
@@ -840,7 +840,7 @@ public class DocSecurityFlags
             }
 
             DigitalSignatureType eDigitalSignatureType = m_eDigitalSignatureType;
-            if (eDigitalSignatureType != DigitalSignatureType.None && eDigitalSignatureType != DigitalSignatureType.Approval && eDigitalSignatureType != DigitalSignatureType.Certifying && eDigitalSignatureType != DigitalSignatureType.ApprovalLocked)
+            if (eDigitalSignatureType != DigitalSignatureType.None && eDigitalSignatureType != DigitalSignatureType.DigitalSignature && eDigitalSignatureType != DigitalSignatureType.CertDocMDPFillFormFields && eDigitalSignatureType != DigitalSignatureType.CertDocMDPFillFormFieldsAndMarkup)
             {
                 flag = false;
             }
@@ -910,7 +910,7 @@ public class DocSecurityFlags
         DigitalSignatureType eDigitalSignatureType = m_eDigitalSignatureType;
         if (eDigitalSignatureType != DigitalSignatureType.None)
         {
-            if (eDigitalSignatureType == DigitalSignatureType.Approval)
+            if (eDigitalSignatureType == DigitalSignatureType.DigitalSignature)
             {
                 // pBypassAllowEdits makes an Approval signature block assembly even when the
                 // preference allows edits to signed files.
@@ -947,7 +947,7 @@ public class DocSecurityFlags
             DigitalSignatureType eDigitalSignatureType = m_eDigitalSignatureType;
             if (eDigitalSignatureType != DigitalSignatureType.None)
             {
-                if (eDigitalSignatureType == DigitalSignatureType.Approval)
+                if (eDigitalSignatureType == DigitalSignatureType.DigitalSignature)
                 {
                     // Unlike the other branches, this returns false at once, even when the package
                     // check would pass.

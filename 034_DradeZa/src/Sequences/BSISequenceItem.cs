@@ -62,7 +62,7 @@ namespace DradeZa.Sequences
 
 			switch (pResetMode)
 			{
-				case SequenceResetModeEnum.PageBreaks:
+				case SequenceResetModeEnum.Page:
 					m_oDict["M"] = new PDFName("P");
 					break;
 			}            
@@ -266,7 +266,7 @@ namespace DradeZa.Sequences
 					switch (pMode.Value)
 					{
 						case "D": return SequenceResetModeEnum.Document ;
-						case "P": return SequenceResetModeEnum.PageBreaks;
+						case "P": return SequenceResetModeEnum.Page;
 					}
 				}
 				return SequenceResetModeEnum.Document;
@@ -278,7 +278,7 @@ namespace DradeZa.Sequences
 					case SequenceResetModeEnum.Document:
 						m_oDict.Remove("M");
 						break;
-					case SequenceResetModeEnum.PageBreaks:
+					case SequenceResetModeEnum.Page:
 						m_oDict["M"] = new PDFName("P");
 						break;
 				}

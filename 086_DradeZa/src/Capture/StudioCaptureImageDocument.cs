@@ -156,7 +156,7 @@ namespace DradeZa.Capture
         //// Copy the Signed flag over if set. If it's attached to a signed PDF, we don't want
         //// people making edits.
         if (m_oHostDoc.IsSigned)
-          oFile.SetAttributes(BBFileAttributes.ReadOnly);
+          oFile.SetAttributes(BBFileAttributes.Readonly);
 
 
         //// If PDF

@@ -270,14 +270,14 @@ namespace DradeZa.Util
       pVertDPI = m_oBitmap.VerticalResolution;
       pHorzDPI = m_oBitmap.HorizontalResolution;
 
-      var currentDPI = APreferences.Keg.ImportImageDPI;
+      var currentDPI = (float)APreferences.Keg.ImportImageDPI;
       var factory = PDFGraphicsFactoryGDI.Instance;
 
       // The original is kept when downsampling is off. It is also kept when the colourspace is
       // ByOriginal and the resolution is within the limit: with no DPI preference, both axes at
       // most 300 DPI or 1 bpp; otherwise both axes at most the preference. Everything else is
       // redrawn.
-      if (!pAllowDownsampling || ((APreferences.Keg.ImportImageColorspace == APreferences.ImageColorspace.ByOriginal) // Don't touch if allowed and ByOriginal
+      if (!pAllowDownsampling || ((APreferences.Keg.ImportImageColorspace == APreferences.ImageColorspace.DetermineAutomatically) // Don't touch if allowed and ByOriginal
           && ((currentDPI <= 0 && ((pVertDPI <= 300 && pHorzDPI <= 300) || m_oBitmap.PixelFormat == PixelFormat.Format1bppIndexed)) ||
             (currentDPI > 0 && pHorzDPI <= currentDPI && pVertDPI <= currentDPI))))
       {
@@ -321,9 +321,9 @@ namespace DradeZa.Util
             var oldImage = DrawImageTiny.FromBitmap(m_oBitmap, false);
 
             pdfGraphics.DrawImage(
-              image: oldImage,
-              destRect: new Mirilix.Core.Graphics.BBRectangleF(0,0,iWidth,iHeight),
-              pixelSnapMode: PixelSnapMode.Grow);
+              oldImage,
+              new Mirilix.Core.Graphics.BBRectangleF(0,0,iWidth,iHeight),
+              pSnapMode: PixelSnapMode.Grow);
 
             oldImage.Dispose();
           });

@@ -13,6 +13,9 @@ namespace Mirilix.Types.Core.Enums
         /// <summary>
         /// Low quality is faster but less accurate.
         /// </summary>
-        Low
+        Low,
+
+        // Named by the engine's geometry helpers; compared only (anything but High flattens with the low tolerance)
+        MedQuality, OneHundredth, NORMAL
     };
 }

@@ -17,7 +17,7 @@ namespace DradeZa.PDFGraphics.Cleanse
 	/// <summary>
 	/// Parent class for all page content process classes
 	/// </summary>
-	internal abstract class PDFContentCleanseBase
+	internal class PDFContentCleanseBase
 	{
 		#region Local Variables
 

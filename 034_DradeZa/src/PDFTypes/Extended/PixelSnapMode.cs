@@ -6,6 +6,7 @@ namespace DradeZa.PDFTypes.Extended
     public enum PixelSnapMode
     {
         Round=0,
-        Grow
+        Grow,
+        None
     }
 }

@@ -85,7 +85,7 @@ namespace DradeZa.PDFTypes.Filters
         /// </summary>
         public void Open(string pFileName)
         {
-            AFileSource oFileSource = UtilitiesFactory.Worker.CreateFileSourceFactory().Create(pFileName, false);
+            IFileSource oFileSource = UtilitiesFactory.Worker.CreateFileSourceFactory().Create(pFileName, false);
 
             Stream oStream = oFileSource.OpenFile(BBFileMode.Open, BBFileAccess.Read, BBFileShare.Read);
             m_oJBIG2Stream = new JBIG2Stream(oStream);

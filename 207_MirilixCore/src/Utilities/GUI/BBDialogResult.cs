@@ -11,5 +11,6 @@ public enum BBDialogResult
     Retry = 4,
     Ignore = 5,
     Yes = 6,
-    No = 7
+    No = 7,
+    Finish = 8 // compared by the engine (Document, file-locked prompt); no WinForms DialogResult has 8
 }

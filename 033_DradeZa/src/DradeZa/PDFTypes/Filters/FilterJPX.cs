@@ -7,7 +7,8 @@ namespace DradeZa.PDFTypes.Filters
     using System.IO;
     using System.Runtime.InteropServices;
 
-    using DradeZa.PDFGraphics.DrawImage;
+    using DradeZa.PDFGraphics.Rendering;
+    using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
     #endregion Using Directives
 
     /// <summary>
@@ -52,6 +53,13 @@ namespace DradeZa.PDFTypes.Filters
         private PDFDictionary decodeParameters;
 
         /// <summary>
+        /// Result codes of the native JPEG 2000 decoder; the calls below ignore them.
+        /// </summary>
+        private enum DecodeResult
+        {
+        }
+
+        /// <summary>
         /// Initializes a new instance of the <see cref="FilterJPX"/> class.
         /// </summary>
         /// <param name="decodeParams">The decode params.</param>
@@ -70,10 +78,10 @@ namespace DradeZa.PDFTypes.Filters
         {
             byte[] inBuf;
             int inBufLength;
-            FilterDCT.ᐁ(pStream, out inBuf, out inBufLength);
+            using (MemoryStream oAll = new MemoryStream()) { pStream.CopyTo(oAll); inBuf = oAll.ToArray(); } inBufLength = inBuf.Length;
             int outBufLength = 0;
 
-            lock (FilterDCT.jep)
+            lock (FilterJPX2.SYNC_ROOT)
             {
                 unsafe
                 {
@@ -114,7 +122,7 @@ namespace DradeZa.PDFTypes.Filters
         /// </summary>
         /// <param name="pDrawImage">The p draw image.</param>
         /// <returns>a stream encoded</returns>
-        public override Stream Encode(ADrawImage pDrawImage)
+        public override Stream Encode(PDFBitmap pDrawImage)
         {
             //// Size of output should be less than input
             int outBufLength = (pDrawImage.Width * pDrawImage.Height * 3);
@@ -126,7 +134,7 @@ namespace DradeZa.PDFTypes.Filters
 
             byte[] outBuf;
 
-            lock (FilterDCT.jep)
+            lock (FilterJPX2.SYNC_ROOT)
             {
                 unsafe
                 {
@@ -135,16 +143,16 @@ namespace DradeZa.PDFTypes.Filters
                         byte[] data = null;
                         int pixelSize = 3;
 
-                        PixelFormat pixelFormat = pDrawImage.PixelFormat;
+                        PDFPixelFormat pixelFormat = pDrawImage.PDFPixelFormat;
 
-                        if (pixelFormat == PixelFormat.Format8bppIndexed)
+                        if (pixelFormat == PDFPixelFormat.Format8bppIndexed)
                         {
-                            data = pDrawImage.LockBits(PixelFormat.Format8bppIndexed);
+                            data = pDrawImage.GetBytes(PDFPixelFormat.Format8bppIndexed);
                             pixelSize = 1;
                         }
                         else
                         {
-                            data = pDrawImage.LockBits(PixelFormat.Format24bppRgb);
+                            data = pDrawImage.GetBytes(PDFPixelFormat.Format24bppRgb);
                             pixelSize = 3;
                         }
 
@@ -168,7 +176,7 @@ namespace DradeZa.PDFTypes.Filters
                     }
                     finally
                     {
-                        pDrawImage.UnlockBits();
+                        // GetBytes hands out the bitmap's own array: nothing to unlock
                     }
                 }
             }
