@@ -19,5 +19,6 @@ public enum DocTransRebuildEnum
 	security = 0x10,
 	status = 0x20,
 	space = 0x40,
-	page = 0x80 // rebuild of the page only (a remote document's font change); compared and passed only
+	page = 0x80, // rebuild of the page only (a remote document's font change); compared and passed only
+	bsiseq = 0x100 // appended: the sequences (BSISequences) to rebuild; passed to TransactionStart only
 }

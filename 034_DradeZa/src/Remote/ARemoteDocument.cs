@@ -32,7 +32,8 @@ namespace DradeZa.Remote
             PostingRejected = 14,
             Pending = 15,
             // may be downloaded, but is not loaded by default (BFX package entry with Load=false)
-            Downloadable = 16
+            Downloadable = 16,
+            Closing = 32
         }
 
         #endregion public ARemoteDocument.StatusEnum enum
