@@ -317,7 +317,8 @@ namespace DradeZa
         public enum PhotoDragDropBehaviorEnu
         {
             AttachPhoto = 0,
-            CreateLink = 1
+            CreateLink = 1,
+            PinOnly = 2 // appended: only pin the photo (neither attach nor link)
         }
 
         /// <summary>
@@ -340,7 +341,7 @@ namespace DradeZa
         /// The two modes correspond to the two password pairs below: EncodePassword/DecodePassword
         /// and EncryptPassword/DecryptPassword.
         /// </summary>
-        public enum DMSPasswordStorageMode { CompressedEncoding, ProtectedData }
+        public enum DMSPasswordStorageMode { CompressedEncoding, ProtectedData, Legacy, PlainText, WithSessionPassword } // last three appended: the names the newer preference code compares with
 
 
         /// <summary>

@@ -48,6 +48,11 @@ namespace Mirilix.Types.Core.Enums
         /// <summary>
         /// Right Center
         /// </summary>
-        RightCenter
+        RightCenter,
+
+        /// <summary>
+        /// Automatic (appended: the engine's default stamp anchor)
+        /// </summary>
+        Automatic
     }
 }

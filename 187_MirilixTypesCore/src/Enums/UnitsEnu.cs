@@ -28,6 +28,16 @@ namespace Mirilix.Types.Core.Enums
         /// <summary>
         /// Picas
         /// </summary>
-        Picas
+        Picas,
+
+        /// <summary>
+        /// Metric (appended: the engine's preferences default to it in metric regions)
+        /// </summary>
+        Metric,
+
+        /// <summary>
+        /// English (appended: the engine's preferences default to it elsewhere)
+        /// </summary>
+        English
     }
 }
