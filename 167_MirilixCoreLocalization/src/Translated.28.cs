@@ -462,5 +462,8 @@ namespace Mirilix.Core.Localization
         public string StrTransactionCountSplitByPage => Properties.Translated.Resources.StrTransactionCountSplitByPage;
 
         public string StrPendingUpload => Properties.Translated.Resources.StrPendingUpload;
+
+        // Read by the stitching screen and the BRX stamp's matchlines; stood nowhere
+        public string StrAllMatchlinesWithinSpaceMustHaveUniqueNames => Properties.Translated.Resources.StrAllMatchlinesWithinSpaceMustHaveUniqueNames;
     }
 }

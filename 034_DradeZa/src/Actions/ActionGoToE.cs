@@ -224,7 +224,7 @@ namespace DradeZa.Actions
 
                        if( oAtt.IsDocFileAttachment )
                        {
-                           oSubDict[KEY_TARGET_N] = new PDFTextString( oAtt.Name, true ).Encode(PDFStringEncodeEnum.Raw);
+                           oSubDict[KEY_TARGET_N] = new PDFTextString( oAtt.Name, true ).Encode(PDFStringEncodeEnum.NORMAL);
                        }
                        else
                        {

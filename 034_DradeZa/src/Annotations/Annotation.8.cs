@@ -606,7 +606,7 @@ namespace DradeZa.Annotations
                         // The report is saved to a temporary file and closed. It is passed on with
                         // the delete-after-flatten flag set, so the attachment step owns the file
                         // from here on.
-                        oMarkupDescriptionDocument.SaveAs(psMarkupDescriptionFilePath, Document.SaveTypeEnum.Publish);
+                        oMarkupDescriptionDocument.SaveAs(psMarkupDescriptionFilePath, Document.SaveTypeEnum.Publish, -1);
                         oDocuments.Close(oMarkupDescriptionDocument, false, false);
 
                         // Determine location for icon.

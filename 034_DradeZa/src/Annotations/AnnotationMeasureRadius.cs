@@ -747,7 +747,7 @@ namespace DradeZa.Annotations
                     {
                         // because the points are rotated into graphics space already, this shouldn't rotate the points, but
                         // simply flatten the curve
-                        List<BBPointF> arr = GraphicUtil.FlattenCurve(pLast, p2, p3, p4, CurveToleranceQuality.Normal);
+                        List<BBPointF> arr = GraphicUtil.FlattenCurve(pLast, p2, p3, p4, CurveToleranceQuality.Normal, true);
 
                         for (int i = 1; i < arr.Count; i++)
                         {

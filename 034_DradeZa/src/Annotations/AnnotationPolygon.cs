@@ -110,7 +110,7 @@ namespace DradeZa.Annotations
                     if (IsCloudy && m_fBorderEffectIntensity > 0)
                     {
                         //The cloud plugin flattens control points for rendering
-                        List<BBPointF> newCloudPoints = GraphicUtil.FlattenCurve(m_oPoints);
+                        List<BBPointF> newCloudPoints = GraphicUtil.FlattenCurve(m_oPoints, CurveToleranceQuality.High);
                         if (newCloudPoints != null)
                             Annotation.BuildCloud(g, newCloudPoints.ToArray(), m_fBorderWidth, m_fBorderEffectIntensity, m_bBorderEffectInverted, Color, InteriorColor, false, interiorVisible);
                     }
@@ -978,7 +978,7 @@ namespace DradeZa.Annotations
             BBPointF[] pivot = new BBPointF[] { RotationPoint };
             Cloud9Translator.Denormalize(pivot, 1.0f);
             //I did not want to constantly be flattening it so I stored off the flattened points.
-            pFlattenedPoints = GraphicUtil.FlattenCurve(items);
+            pFlattenedPoints = GraphicUtil.FlattenCurve(items, CurveToleranceQuality.High);
 
             // Rotation is undone about the denormalized rotation point, so the flattened points
             // are compared against the knee in the frame without rotation.
@@ -1094,7 +1094,7 @@ namespace DradeZa.Annotations
             Cloud9Translator.DenormalizeItems(items);
             BBPointF[] pivot = new BBPointF[] { RotationPoint };
             Cloud9Translator.Denormalize(pivot, 1.0f);
-            List<BBPointF> allFlattenedPoints = GraphicUtil.FlattenCurve(items);
+            List<BBPointF> allFlattenedPoints = GraphicUtil.FlattenCurve(items, CurveToleranceQuality.High);
 
             // The rotated array is built here, but the cloud is then built from the flattened
             // points before rotation.

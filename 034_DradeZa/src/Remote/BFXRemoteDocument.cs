@@ -533,7 +533,7 @@ namespace DradeZa.Remote
 										else
 											m_oDocuments.DoWarning(fileResponse.Warning);
 									}
-									if (!WebUtil.TryReadURL(fileResponse.FileURL, BFXRemoteDocument.DEFAULT_WEB_TIMEOUT, BFXRemoteDocument.DEFAULT_WEB_RETRY_COUNT, out oWebResponse, null))
+									if (!WebUtil.TryReadURL(fileResponse.FileURL, BFXRemoteDocument.DEFAULT_WEB_TIMEOUT, BFXRemoteDocument.DEFAULT_WEB_RETRY_COUNT, out oWebResponse))
 									{
 										m_eStatus = StatusEnum.DownloadFailed;
 										PDFUtil.Report.Err("FailedURL: File Response: " + fileResponse.FileURL);

@@ -6230,8 +6230,8 @@ namespace DradeZa.Annotations
                 String.Equals(columnName, Resources.StrDate) ||
                 String.Equals(columnName, "X") ||
                 String.Equals(columnName, "Y") ||
-                String.Equals(columnName, Resources.StrXCenter) ||
-                String.Equals(columnName, Resources.StrYCenter) ||
+                String.Equals(columnName, Mirilix.Core.Localization.CoreLoc.Translated.StrXCenter) ||
+                String.Equals(columnName, Mirilix.Core.Localization.CoreLoc.Translated.StrYCenter) ||
                 String.Equals(columnName, Resources.StrDocumentWidth) ||
                 String.Equals(columnName, Resources.StrDocumentHeight) ||
                 String.Equals(columnName, CoreLoc.Translated.StrUnits) ||

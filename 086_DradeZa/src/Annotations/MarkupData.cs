@@ -1200,8 +1200,8 @@ namespace DradeZa.Annotations
             if (columnName == Properties.Resources.StrColor)            return KEY_COLOR;
             if (columnName == KEY_X)                                    return KEY_X;
             if (columnName == KEY_Y)                                    return KEY_Y;
-            if (columnName == Properties.Resources.StrXCenter)          return KEY_X_CENTER;
-            if (columnName == Properties.Resources.StrYCenter)          return KEY_Y_CENTER;
+            if (columnName == Mirilix.Core.Localization.CoreLoc.Translated.StrXCenter)          return KEY_X_CENTER;
+            if (columnName == Mirilix.Core.Localization.CoreLoc.Translated.StrYCenter)          return KEY_Y_CENTER;
             if (columnName == Properties.Resources.StrDocumentWidth)    return KEY_WIDTH;
             if (columnName == Properties.Resources.StrDocumentHeight)   return KEY_HEIGHT;
             if (columnName == Properties.Resources.StrComments)         return KEY_COMMENTS;
@@ -1280,10 +1280,10 @@ namespace DradeZa.Annotations
                 yield return KEY_Y;
 
             if (!onlyAllowValidLabelColumns)
-                yield return Properties.Resources.StrXCenter;
+                yield return Mirilix.Core.Localization.CoreLoc.Translated.StrXCenter;
 
             if (!onlyAllowValidLabelColumns)
-                yield return Properties.Resources.StrYCenter;
+                yield return Mirilix.Core.Localization.CoreLoc.Translated.StrYCenter;
 
             if (!onlyAllowValidLabelColumns)
                 yield return Properties.Resources.StrDocumentWidth;
@@ -1381,8 +1381,8 @@ namespace DradeZa.Annotations
                 case MarkupData.KEY_COLOR:          return Properties.Resources.StrColor;
                 case MarkupData.KEY_X:              return MarkupData.KEY_X;
                 case MarkupData.KEY_Y:              return MarkupData.KEY_Y;
-                case MarkupData.KEY_X_CENTER:       return Properties.Resources.StrXCenter;
-                case MarkupData.KEY_Y_CENTER:       return Properties.Resources.StrYCenter;
+                case MarkupData.KEY_X_CENTER:       return Mirilix.Core.Localization.CoreLoc.Translated.StrXCenter;
+                case MarkupData.KEY_Y_CENTER:       return Mirilix.Core.Localization.CoreLoc.Translated.StrYCenter;
                 case MarkupData.KEY_WIDTH:          return Properties.Resources.StrDocumentWidth;
                 case MarkupData.KEY_HEIGHT:         return Properties.Resources.StrDocumentHeight;
                 case MarkupData.KEY_COMMENTS:       return Properties.Resources.StrComments;

@@ -850,7 +850,7 @@ namespace DradeZa.FDF
         {
             var sFile = Path.GetFileName(pFileName);
             if (m_oDocuments != null)
-                m_oDocuments.CloseOnError();
+                m_oDocuments.CloseOnError(null);
             throw new PDFFileFormateException(string.Format(Properties.Resources.ErrMsgErrorOpeningFileContactSupport.Replace(@"\r\n", "\r\n"), errnum.ToString(), sFile), 0);
         }
 
@@ -858,7 +858,7 @@ namespace DradeZa.FDF
         {
             var sFile = Path.GetFileName(pFileName);
             if (m_oDocuments != null)
-                m_oDocuments.CloseOnError();
+                m_oDocuments.CloseOnError(null);
             throw new PDFFileFormateException(string.Format(Properties.Resources.ErrMsgErrorImportingFDFUnsuported.Replace(@"\r\n", "\r\n"), errnum.ToString(), sFile), 0);
         }
 
@@ -866,7 +866,7 @@ namespace DradeZa.FDF
         {
             var sFile = Path.GetFileName(pFileName);
             if (m_oDocuments != null)
-                m_oDocuments.CloseOnError();
+                m_oDocuments.CloseOnError(null);
             throw new PDFFileFormateException(string.Format(Properties.Resources.ErrMsgErrorFDFOpeningPDF.Replace(@"\r\n", "\r\n"), errnum.ToString(), sFile), 0);
         }
     }

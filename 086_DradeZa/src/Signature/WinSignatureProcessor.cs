@@ -133,7 +133,7 @@ namespace DradeZa.Signature
 
                         if (cse.Message.ToLower().Contains("certificate is not within its validity period"))
                             if (pTimeStamp != null) // we have a revoked time stamp, so the signature should still be valid!
-                                if (pTimeStamp.Status == TimeStampStatus.Good)
+                                if (pTimeStamp.Status == DigitalSignature.TimeStampStatus.Valid)
                                     return DigitalSignature.CertificateStatus.Valid;
 
                         return DigitalSignature.CertificateStatus.Unknown;

@@ -605,7 +605,8 @@ namespace Mirilix.Core.XFA.DOMHierarchy
         _square,
 
         [XFAXMLEnum("star")]
-        _star
+        _star,
+        CrossDiagonal
     }
 
 
@@ -843,7 +844,8 @@ namespace Mirilix.Core.XFA.DOMHierarchy
         right,
 
         [XFAXMLEnum("top")]
-        top
+        top,
+        leftTop
     }
 
 

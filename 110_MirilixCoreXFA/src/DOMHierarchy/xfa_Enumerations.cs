@@ -34,7 +34,8 @@ namespace Mirilix.Core.XFA.DOMHierarchy
 		/// underlined carries no XFAXMLEnum attribute, so it has no XML name the way the other
 		/// strokes do.
 		/// </summary>
-		underlined
+		underlined,
+		Rounded
 	}
 
 

@@ -16,6 +16,8 @@ namespace Mirilix.Types.Core.Enums
         Low,
 
         // Named by the engine's geometry helpers; compared only (anything but High flattens with the low tolerance)
-        MedQuality, OneHundredth, NORMAL
+        MedQuality, OneHundredth, NORMAL,
+        // Named by the engine's measure and polygon markups; compared only, as above
+        Medium, Normal, Calculations
     };
 }

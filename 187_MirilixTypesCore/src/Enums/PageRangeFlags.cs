@@ -66,8 +66,12 @@ namespace Mirilix.Types.Core.Enums
         /// <summary>
         /// Last
         /// </summary>
-        Last = 1 << 10 // 1024
+        Last = 1 << 10, // 1024
 
         #endregion
+        // Markup page sets named by the engine's header/footer settings; compared only
+        VisibleMarkups = 1 << 11,
+        AllMarkups = 1 << 12,
+        SummarizedWithMarkups = 1 << 13
     }
 }

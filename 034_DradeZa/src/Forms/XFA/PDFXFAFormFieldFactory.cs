@@ -809,8 +809,8 @@ namespace DradeZa.Forms.XFA
 
             newField.CommitOnSelChange = xfaField.CommitOnSelect;
 
-            // Open.Select turns on multiple selection for the list box.
-            if (xfaField.Open == Open.Select)
+            // Open.multiSelect turns on multiple selection for the list box.
+            if (xfaField.Open == Open.multiSelect)
             {
                 newField.MultiSelect = true;
             }
@@ -1483,7 +1483,7 @@ namespace DradeZa.Forms.XFA
                     border.Edges[3].Presence == Presence.hidden)
                 {
                     edge = border.Edges[2];
-                    stroke = Stroke.Unknown;
+                    stroke = Stroke.underlined;
                 }
             }
 
@@ -1540,7 +1540,7 @@ namespace DradeZa.Forms.XFA
                         case Stroke.Rounded:
                             widget.BorderStyle = Annotation.BorderStyleEnu.Beveled;
                             break;
-                        case Stroke.Unknown:
+                        case Stroke.underlined:
                             widget.BorderStyle = Annotation.BorderStyleEnu.Underline;
                             break;
                     }

@@ -106,15 +106,15 @@ namespace DradeZa.Forms.XFA
                 {
                     switch (_xfaTextField.Para.VAlign)
                     {
-                        case VAlign.Top:
+                        case VAlign.top:
                             {
                                 return VerticalAlignmentEnum.Top;
                             }
-                        case VAlign.Middle:
+                        case VAlign.middle:
                             {
                                 return VerticalAlignmentEnum.Middle;
                             }
-                        case VAlign.Bottom:
+                        case VAlign.bottom:
                             {
                                 return VerticalAlignmentEnum.Bottom;
                             }
@@ -177,7 +177,7 @@ namespace DradeZa.Forms.XFA
                 // Ok to add text to field? Cool, lets call PASSEVENT
                 if (!string.IsNullOrWhiteSpace(pChange))
                 {
-                    TriggerFormFieldEvent(EventActivity.PASSEVENT);
+                    TriggerFormFieldEvent(EventActivity.change);
                 }
 
                 return true;
@@ -260,7 +260,7 @@ namespace DradeZa.Forms.XFA
             }
 
             TryShowDateSelectionDialog();
-            TriggerFormFieldEvent(EventActivity.FOCUS);
+            TriggerFormFieldEvent(EventActivity.enter);
         }
 
         internal override void OnFocusLost()
@@ -277,7 +277,7 @@ namespace DradeZa.Forms.XFA
                 }
             }
 
-            TriggerFormFieldEvent(EventActivity.BLUR);
+            TriggerFormFieldEvent(EventActivity.exit);
         }
 
         public override bool SetValue(CommitKeyEnu pCommitKey)
@@ -435,7 +435,7 @@ namespace DradeZa.Forms.XFA
             if (_xfaTextField != null)
             {
                 // Field set to Read Only in XFA Source                
-                if (_xfaTextField.FieldAccess != Access.Auto)
+                if (_xfaTextField.FieldAccess != Access.open)
                 {
                     ReadOnly = true;
                 }
@@ -496,7 +496,7 @@ namespace DradeZa.Forms.XFA
                         {
                             case LayoutContentSplitType.SPLIT_TOP:
                                 {
-                                    if (field.Para.VAlign != VAlign.Top)
+                                    if (field.Para.VAlign != VAlign.top)
                                     {
                                         m_oRichText.Body.VJustification = VerticalAlignmentEnum.Bottom;
                                     }
@@ -509,7 +509,7 @@ namespace DradeZa.Forms.XFA
                                 }
                             case LayoutContentSplitType.SPLIT_BOTTOM:
                                 {
-                                    if (field.Para.VAlign == VAlign.Bottom)
+                                    if (field.Para.VAlign == VAlign.bottom)
                                     {
                                         m_oRichText.Body.VJustification = VerticalAlignmentEnum.Bottom;
                                     }

@@ -4,6 +4,12 @@ namespace Mirilix.Core.Localization.Properties.Translated {
     /// </summary>
     public partial class Resources {
 
+        public static string StrAllMatchlinesWithinSpaceMustHaveUniqueNames {
+            get {
+                return ResourceManager.GetString("StrAllMatchlinesWithinSpaceMustHaveUniqueNames", resourceCulture);
+            }
+        }
+
         /// <summary>
         /// Each property re-reads its text on every access rather than caching it, so a change to
         /// the display language is reflected the next time the property is read.

@@ -69,6 +69,25 @@ namespace Mirilix.Core.Utilities.Dependencies
             string pContents, string pMediType, int pOverrideTimeout = -1);
 
         /// <summary>
+        /// Creates a POST web request (the kept interface copy lacked it; IUtilitiesFactory.2.cs names
+        /// it). The proxy follows WebUtil.ProxyRequired; the user agent is set for HTTP requests;
+        /// timeout and content length are set only when positive.
+        /// </summary>
+        public virtual System.Net.WebRequest CreateWebRequest(Uri pUri, string pOverrideUserAgent, int pOverrideTimeout = -1, long pOverrideContentLength = -1L)
+        {
+            var request = System.Net.WebRequest.Create(pUri);
+            request.Proxy = WebUtil.ProxyRequired ? System.Net.WebRequest.GetSystemWebProxy() : null;
+            if (request is System.Net.HttpWebRequest httpWebRequest)
+            {
+                httpWebRequest.UserAgent = pOverrideUserAgent;
+            }
+            if (pOverrideTimeout > 0) request.Timeout = pOverrideTimeout;
+            if (pOverrideContentLength > 0) request.ContentLength = pOverrideContentLength;
+            request.Method = "POST";
+            return request;
+        }
+
+        /// <summary>
         /// Creates an HTTP web POST asynchronously.
         /// </summary>
         /// <param name="pUri">The request Uri</param>

@@ -10,4 +10,9 @@ public enum BBFileAccessResult
     FileAccessDeny = 2,
     DirNotFound = 3,
     UnknownAccess = 4,
+    // Named by the engine's trusted-identities store; compared only
+    AccessDeniedByACL = 5,
+    Cloud = 6,
+    LockedByOtherProcess = 7,
+    NoFileSystemAssociatedWithPath = 8,
 }

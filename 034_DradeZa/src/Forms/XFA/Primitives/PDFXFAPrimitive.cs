@@ -215,10 +215,10 @@ namespace DradeZa.Forms.XFA.Primitives
                     case Stroke.dashDotDot:
                         this.strokeStyle = PDFDashStyle.GDI_DashDotDot;
                         break;
-                    case Stroke.dashLarge:
+                    case Stroke.dashed:
                         this.strokeStyle = PDFDashStyle.GDI_Dash;
                         break;
-                    case Stroke.dashSmall:
+                    case Stroke.dotted:
                         this.strokeStyle = PDFDashStyle.GDI_Dot;
                         break;
                     // These 3D edge styles have no dash pattern of their own, so they draw solid.
