@@ -19,7 +19,7 @@ namespace DradeZa.Fixer
 
 		string m_sPath;
 		bool m_bIsTempFileStream;
-		int m_iTempCRC;
+		string m_iTempCRC;
 
 		int m_iStartPos;
 		int m_iEndPos;
@@ -46,7 +46,7 @@ namespace DradeZa.Fixer
 			Remote.TempFileStream oTempFileStream = pDoc.Stream as Remote.TempFileStream;
 			if (oTempFileStream != null)
 			{
-				oRpdf = new RebuildPDF(pDoc, oTempFileStream.Path, true, oTempFileStream.CRC);
+				oRpdf = new RebuildPDF(pDoc, oTempFileStream.Name, true, oTempFileStream.CRC);
 			}
 			else if (pDoc.FileSource.FileExists())
 			{
@@ -63,12 +63,12 @@ namespace DradeZa.Fixer
 		#region Constructors
 
 		RebuildPDF(Document pDoc)
-			: this(pDoc, pDoc.LocalFileName, false, 0)
+			: this(pDoc, pDoc.LocalFileName, false, null)
 		{
 
 		}
 
-		RebuildPDF(Document pDoc, string pPath, bool pIsTempFileStream, int pTempCRC)
+		RebuildPDF(Document pDoc, string pPath, bool pIsTempFileStream, string pTempCRC)
 		{
 			this.m_oDoc = pDoc;
 			this.m_sPath = pPath;
@@ -464,9 +464,9 @@ namespace DradeZa.Fixer
 				{
 					var oFileSource = UtilitiesFactory.Worker.CreateFileSourceFactory().Create(this.m_sPath, false);
 					this.m_oBufStream = oFileSource.OpenFile(
-						Mirilix.Core.SharedUtilities.IO.BBFileMode.Open,
-						Mirilix.Core.SharedUtilities.IO.BBFileAccess.Read,
-						Mirilix.Core.SharedUtilities.IO.BBFileShare.Read);
+						Mirilix.Core.Utilities.IO.BBFileMode.Open,
+						Mirilix.Core.Utilities.IO.BBFileAccess.Read,
+						Mirilix.Core.Utilities.IO.BBFileShare.Read);
 				}
 				return true;
 			}

@@ -216,7 +216,7 @@ namespace DradeZa.Fonts
 
         private WritingModeEnum m_eWritingMode;
 
-        private static IFileSourceFactory _fileFactory;
+        private static Mirilix.Core.Utilities.IO.IFileSourceFactory _fileFactory;
 
         private bool m_bSkipLoadToUnicode;
 

@@ -23,7 +23,7 @@ namespace DradeZa.Forms
     /// <remarks>
     /// Directly represents &lt; 0-Document - PDFCatalog - AcroForm &gt; when loaded.
     /// </remarks>
-    public class AcroForm : IEnumerable
+    public partial class AcroForm : IEnumerable
     {
         #region KEYS
         internal const String KEY_FIELDS = "Fields";

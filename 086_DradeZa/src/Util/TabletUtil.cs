@@ -233,10 +233,10 @@ namespace DradeZa.Util
                         if (Environment.OSVersion.Version >= new Version(6, 2)) // 6.2 == Windows 8 and 2012
                         {
                             // http://stackoverflow.com/questions/6828749/check-for-touch-enabled-device
-                            var digitizerState = (User32.Digitizer)User32.GetSystemMetrics(User32.SystemMetrics.Digitizer); // if stacktrace reports this failing, it's odd - this is a fixed function that exists in every version of Windows
+                            var digitizerState = (User32.Digitizer)User32.GetSystemMetrics(User32.SystemMetrics.SM_DIGITIZER); // if stacktrace reports this failing, it's odd - this is a fixed function that exists in every version of Windows
                             // All three flags must be set: ready, stack digitizer and multi-input.
                             // A pen without multi-touch does not count as a tablet PC here.
-                            if (digitizerState.HasFlag(User32.Digitizer.Ready) && digitizerState.HasFlag(User32.Digitizer.DigitizerStack) && digitizerState.HasFlag(User32.Digitizer.MultiInput))
+                            if (digitizerState.HasFlag(User32.Digitizer.NID_READY) && digitizerState.HasFlag(User32.Digitizer.DigitizerStack) && digitizerState.HasFlag(User32.Digitizer.NID_MULTI_INPUT))
                             {
                                 _IsTabletPC = true;
                             }
@@ -244,7 +244,7 @@ namespace DradeZa.Util
                         else
                         {
                             // this mechanism is deprecated in Vista and newer - it's here for backwards compatibility only
-                            _IsTabletPC = User32.GetSystemMetrics(User32.SM_TABLETPC) != 0;
+                            _IsTabletPC = User32.GetSystemMetrics(User32.SystemMetrics.SM_TABLETPC) != 0;
                         }
 
                         _TestedForTabletPC = true;
@@ -292,14 +292,14 @@ namespace DradeZa.Util
                 // Pointer API Apis from Windows 8+
                 if (Environment.OSVersion.Version >= new Version(6, 2))
                 {
-                    var digitizerState = (User32.Digitizer)User32.GetSystemMetrics(User32.SystemMetrics.Digitizer);
-                    if (!digitizerState.HasFlag(User32.Digitizer.Ready))
+                    var digitizerState = (User32.Digitizer)User32.GetSystemMetrics(User32.SystemMetrics.SM_DIGITIZER);
+                    if (!digitizerState.HasFlag(User32.Digitizer.NID_READY))
                     {
                         return false;
                     }
 
                     // http://stackoverflow.com/questions/6828749/check-for-touch-enabled-device
-                    if (digitizerState.HasFlag(User32.Digitizer.DigitizerStack) && digitizerState.HasFlag(User32.Digitizer.MultiInput))
+                    if (digitizerState.HasFlag(User32.Digitizer.DigitizerStack) && digitizerState.HasFlag(User32.Digitizer.NID_MULTI_INPUT))
                     {
                         return true;
                     }
@@ -315,7 +315,7 @@ namespace DradeZa.Util
             {
                 // Unlike SupportsPointerApi, this needs no OS version or ready flag. The stack
                 // digitizer flag alone is enough.
-                var digitizerState = (User32.Digitizer)User32.GetSystemMetrics(User32.SystemMetrics.Digitizer);
+                var digitizerState = (User32.Digitizer)User32.GetSystemMetrics(User32.SystemMetrics.SM_DIGITIZER);
                 if (digitizerState.HasFlag(User32.Digitizer.DigitizerStack))
                 {
                     return true;

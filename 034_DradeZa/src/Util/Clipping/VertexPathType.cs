@@ -30,5 +30,9 @@ namespace DradeZa.Util.Clipping
 
 		// a probe point that belongs to no path (CloudPoint tests it with CheckInside)
 		Control = 2,
+
+		// flags of a probe point handed to CheckInside (HitTestPolygon); the polygon reads neither
+		ForceAdd = 4,
+		TestInside = 8,
 	}
 }

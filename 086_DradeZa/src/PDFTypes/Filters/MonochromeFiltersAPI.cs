@@ -1,0 +1,108 @@
+using System;
+
+namespace DradeZa.PDFTypes.Filters
+{
+    /// <summary>
+    /// Entry points of the product's native monochrome filter library (CCITT fax and JBIG2 coding).
+    /// Written for this build: the wrapper stood nowhere in the tree, and the native library is not
+    /// part of this build, so its entry points are not known here. Only the members that FilterCCITT,
+    /// FilterJBig2, the JBIG2 GlobalContext and Image call are present; each one throws
+    /// DllNotFoundException naming the native library, so a job that reaches it fails there, as with
+    /// the other native libraries that are absent here.
+    /// </summary>
+    internal static class MonochromeFiltersAPI
+    {
+        internal const string LIBRARY = "Mirilix Monochrome Filters Library.dll";
+
+        private static Exception NotPresent(string pEntryPoint)
+        {
+            return new DllNotFoundException("The native library '" + LIBRARY + "' (" + pEntryPoint + ") is not part of this build.");
+        }
+
+        /// <summary>Receives a block of coded or decoded bytes: pBuffer[pOffset .. pOffset + pCount).</summary>
+        internal delegate void DataHandler(IntPtr pBuffer, int pOffset, int pCount);
+
+        internal static class Ccitt
+        {
+            /// <summary>The CCITTFaxDecode parameters of a PDF stream, handed to the native coder.</summary>
+            internal struct Params
+            {
+                public int K;
+                public bool EndOfLine;
+                public bool EncodedByteAlign;
+                public bool BlackIs1;
+                public int Columns;
+                public int Rows;
+
+                public Params(int pK, bool pEndOfLine, bool pEncodedByteAlign, bool pBlackIs1, int pColumns, int pRows)
+                {
+                    K = pK;
+                    EndOfLine = pEndOfLine;
+                    EncodedByteAlign = pEncodedByteAlign;
+                    BlackIs1 = pBlackIs1;
+                    Columns = pColumns;
+                    Rows = pRows;
+                }
+            }
+
+            /// <summary>Encodes a 1 bpp bitmap (rows pStride bytes apart) as CCITT fax data.</summary>
+            internal static void FaxEncode(IntPtr pBitmap, uint pWidth, uint pHeight, uint pStride, DataHandler pOutput)
+            {
+                throw NotPresent("FaxEncode");
+            }
+
+            /// <summary>Decodes rows until the coded data ends; rows are handed out as they are produced.</summary>
+            internal static void FaxDecodeBuffered(IntPtr pData, int pPosition, int pCount, int pColumns, Params pParams, DataHandler pOutput)
+            {
+                throw NotPresent("FaxDecodeBuffered");
+            }
+
+            /// <summary>Decodes exactly pRows rows.</summary>
+            internal static void FaxDecode(IntPtr pData, int pPosition, int pCount, int pColumns, int pRows, Params pParams, DataHandler pOutput)
+            {
+                throw NotPresent("FaxDecode");
+            }
+        }
+
+        internal static class JBig2
+        {
+            /// <summary>Outcome of a native JBIG2 call (the library's own codes are not known here).</summary>
+            internal enum Status
+            {
+                OK,
+                Ignored,
+                Failed,
+            }
+
+            /// <summary>Size of a decoded 1 bpp page; Stride is the byte distance between rows.</summary>
+            internal struct ImageDimensions
+            {
+                public uint Width;
+                public uint Height;
+                public uint Stride;
+            }
+
+            internal static Status CreateGlobalContext(IntPtr pData, int pPosition, int pCount, out global::DradeZa.PDFTypes.Filters.JBig2.GlobalContext.Handle pContext)
+            {
+                throw NotPresent("CreateGlobalContext");
+            }
+
+            internal static void DeleteContext(IntPtr pContext)
+            {
+                throw NotPresent("DeleteContext");
+            }
+
+            /// <summary>Decodes the embedded JBIG2 page stream, with the JBIG2Globals context if there is one.</summary>
+            internal static Status DecodeImage(IntPtr pData, int pPosition, int pCount, global::DradeZa.PDFTypes.Filters.JBig2.GlobalContext.Handle pGlobals,
+                out ImageDimensions pDimensions, out global::DradeZa.PDFTypes.Filters.JBig2.Image.Handle pImage)
+            {
+                throw NotPresent("DecodeImage");
+            }
+
+            internal static void DeleteImageData(IntPtr pImage)
+            {
+                throw NotPresent("DeleteImageData");
+            }
+        }
+    }
+}
