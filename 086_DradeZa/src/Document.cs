@@ -2995,7 +2995,7 @@ namespace DradeZa
             //track event if saved with incremental form.
             if (pSaveType == SaveTypeEnum.IncrimentalUpdate && EnableEventTracking)
             {
-                UtilitiesFactory.Worker?.GetAnalytics()?.EventTrack(AnalyticsCategory.Save, "MaintainRevisionsDocument");
+                UtilitiesFactory.Worker?.GetAnalytics()?.EventTrack(AnalyticsCategory.File, "MaintainRevisionsDocument");
             }
 
             try
@@ -3066,13 +3066,13 @@ namespace DradeZa
                         {
                             if (pAcroForm.IsXFAForm)
                             {
-                                UtilitiesFactory.Worker?.GetAnalytics()?.EventTrack(AnalyticsCategory.Save, pAcroForm.IsDynamicXFA ? "XFADynamicSaved" : "XFAStaticSaved");
+                                UtilitiesFactory.Worker?.GetAnalytics()?.EventTrack(AnalyticsCategory.File, pAcroForm.IsDynamicXFA ? "XFADynamicSaved" : "XFAStaticSaved");
                             }
 
                             if (pAcroForm.IsSignedAppendOnly)
                             {
                                 pSaveType = SaveTypeEnum.IncrimentalUpdate;
-                                UtilitiesFactory.Worker?.GetAnalytics()?.EventTrack(AnalyticsCategory.Save, "MaintainRevisionsAcroForm");
+                                UtilitiesFactory.Worker?.GetAnalytics()?.EventTrack(AnalyticsCategory.File, "MaintainRevisionsAcroForm");
                             }
                             //Cancel any validation routines while publishing
                             pAcroForm.CancelValidation();
@@ -4576,7 +4576,7 @@ namespace DradeZa
                 {
                     if (m_oDocCatalog?.AcroForm?.IsDynamicXFA == true)
                     {
-                        UtilitiesFactory.Worker?.GetAnalytics()?.EventTrack(AnalyticsCategory.Open,  DocCatalog.NeedsRendering ? "XFADynamicOpenFailed" : "XFAStaticOpenFailed");    
+                        UtilitiesFactory.Worker?.GetAnalytics()?.EventTrack(AnalyticsCategory.File,  DocCatalog.NeedsRendering ? "XFADynamicOpenFailed" : "XFAStaticOpenFailed");    
                     }
 
                     ThrowInvalidPDF(2);
