@@ -19,6 +19,7 @@ namespace DradeZa.PDFTypes
     internal class PDFStream : PDFDictionary
     {
         public object SyncRoot = new object();
+        internal RenderableBitmapCache CachedRenderableBitmaps { get; } = new RenderableBitmapCache();
 
         private static byte[] BEGIN_MARK = PDFUtil.StrToByte(BEGIN_MARK_STREAM_STRING);
         private static byte[] END_MARK = PDFUtil.StrToByte(END_MARK_STREAM_STRING);

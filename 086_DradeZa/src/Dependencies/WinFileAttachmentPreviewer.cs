@@ -1,5 +1,5 @@
 using Mirilix.Core.Utilities.Extensions;
-using Mirilix.Core.Utilities.MediaFoundation;
+using Mirilix.Utilities.MediaFoundation;
 using Mirilix.Core.Utilities.IO;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.Util;

@@ -216,7 +216,7 @@ namespace DradeZa.PDFGraphics.Cleanse
                         // Each redaction mark is added to the hit tester in page space (identity
                         // matrix). Every later text, image and inline image item is tested against
                         // this combined region.
-                        oRedactItem.Union(m_oHitTester, BBMatrix.Identity);
+                        oRedactItem.Union(m_oHitTester, BBMatrix.Identity, false);
                     }
                 }    
                 PDFPath pdfPathBuilt = null;

@@ -909,6 +909,117 @@ namespace DradeZa.PDFGraphics3DWin.RSharpDX
             return new SharpDXMeshPN(m_oRenderer, vPositions, vNormals, vIndices);
         }
 
+        /// <summary>
+        /// Solid 3D text: the glyph outlines of pText in pFont, flattened into polygons whose chords stray from the
+        /// curves by at most pDeviation (0 takes GDI+'s default flatness), filled on a front face at z = 0 (normal
+        /// +Z), the same face mirrored at z = -pExtrusion (normal -Z) and joined by side walls. Units are the font's
+        /// (the em is pFont.Size), y points up and the baseline origin is (0, 0).
+        /// </summary>
+        public override A3DMesh CreateText(IBBFont pFont, string pText, float pDeviation, float pExtrusion)
+        {
+            var vPositions = new List<BBVector3>();
+            var vNormals = new List<BBVector3>();
+            var vIndices = new List<uint>();
+            if (string.IsNullOrEmpty(pText))
+                return new SharpDXMeshPN(m_oRenderer, vPositions, vNormals, vIndices.ToArray());
+
+            var vLoops = new List<List<BBPointF>>();
+            System.Drawing.FontStyle eStyle = (pFont.Bold ? System.Drawing.FontStyle.Bold : System.Drawing.FontStyle.Regular)
+                | (pFont.Italic ? System.Drawing.FontStyle.Italic : System.Drawing.FontStyle.Regular);
+            using (var oFamily = new System.Drawing.FontFamily(pFont.Name))
+            using (var oPath = new System.Drawing.Drawing2D.GraphicsPath())
+            {
+                oPath.AddString(pText, oFamily, (int)eStyle, pFont.Size, new System.Drawing.PointF(0, 0), System.Drawing.StringFormat.GenericTypographic);
+                if (pDeviation > 0)
+                    oPath.Flatten(null, pDeviation);
+                else
+                    oPath.Flatten();
+                if (oPath.PointCount == 0)
+                    return new SharpDXMeshPN(m_oRenderer, vPositions, vNormals, vIndices.ToArray());
+                // GDI+ lays text out with y down from the top of the line: mirror it so y is up from the baseline.
+                float fAscent = pFont.Size * oFamily.GetCellAscent(eStyle) / oFamily.GetEmHeight(eStyle);
+                System.Drawing.PointF[] aPoints = oPath.PathPoints;
+                byte[] aTypes = oPath.PathTypes;
+                List<BBPointF> vLoop = null;
+                for (int i = 0; i < aPoints.Length; i++)
+                {
+                    if ((aTypes[i] & (byte)System.Drawing.Drawing2D.PathPointType.PathTypeMask) == (byte)System.Drawing.Drawing2D.PathPointType.Start)
+                    {
+                        vLoop = new List<BBPointF>();
+                        vLoops.Add(vLoop);
+                    }
+                    vLoop.Add(new BBPointF(aPoints[i].X, fAscent - aPoints[i].Y));
+                }
+            }
+            // TriangulatedGlyph drops each loop's last point as the repeat of its first: close every loop so.
+            foreach (var vLoop in vLoops)
+                if (vLoop.Count > 1 && vLoop[vLoop.Count - 1].X == vLoop[0].X && vLoop[vLoop.Count - 1].Y == vLoop[0].Y)
+                    vLoop.RemoveAt(vLoop.Count - 1);
+            vLoops.RemoveAll(l => l.Count < 3);
+            foreach (var vLoop in vLoops)
+                vLoop.Add(vLoop[0]);
+            if (vLoops.Count == 0)
+                return new SharpDXMeshPN(m_oRenderer, vPositions, vNormals, vIndices.ToArray());
+
+            var oGlyph = new DradeZa.PDFGraphics3D.PRC.TriangulatedGlyph(vLoops);
+            List<BBVector2> vFacePoints = oGlyph.Points;
+            List<int> vFaceIndices = oGlyph.Indices;
+            float fBack = -pExtrusion;
+
+            // Front (z = 0, normal +Z) and back (z = -pExtrusion, normal -Z) faces; each triangle is wound
+            // counter-clockwise as seen from the side its normal points to.
+            for (int iFace = 0; iFace < 2; iFace++)
+            {
+                uint iBase = (uint)vPositions.Count;
+                float fZ = iFace == 0 ? 0f : fBack;
+                var oNormal = new BBVector3(0f, 0f, iFace == 0 ? 1f : -1f);
+                foreach (BBVector2 oPoint in vFacePoints)
+                {
+                    vPositions.Add(new BBVector3((float)oPoint.X, (float)oPoint.Y, fZ));
+                    vNormals.Add(oNormal);
+                }
+                for (int t = 0; t + 2 < vFaceIndices.Count; t += 3)
+                {
+                    int a = vFaceIndices[t], b = vFaceIndices[t + 1], c = vFaceIndices[t + 2];
+                    double dArea = (vFacePoints[b].X - vFacePoints[a].X) * (vFacePoints[c].Y - vFacePoints[a].Y)
+                                 - (vFacePoints[c].X - vFacePoints[a].X) * (vFacePoints[b].Y - vFacePoints[a].Y);
+                    bool bCounterClockwise = (dArea > 0) == (iFace == 0);
+                    vIndices.Add(iBase + (uint)a);
+                    vIndices.Add(iBase + (uint)(bCounterClockwise ? b : c));
+                    vIndices.Add(iBase + (uint)(bCounterClockwise ? c : b));
+                }
+            }
+
+            // Side walls: one quad per outline edge, its normal the edge's outward perpendicular in the xy plane
+            // (outer outlines and holes run in opposite directions, so the sign of each loop's area tells outward).
+            foreach (var vLoop in vLoops)
+            {
+                double dLoopArea = 0;
+                for (int i = 0; i + 1 < vLoop.Count; i++)
+                    dLoopArea += vLoop[i].X * vLoop[i + 1].Y - vLoop[i + 1].X * vLoop[i].Y;
+                float fSide = dLoopArea > 0 ? 1f : -1f;
+                for (int i = 0; i + 1 < vLoop.Count; i++)
+                {
+                    BBPointF p0 = vLoop[i], p1 = vLoop[i + 1];
+                    float dx = p1.X - p0.X, dy = p1.Y - p0.Y;
+                    float fLength = (float)Math.Sqrt(dx * dx + dy * dy);
+                    if (fLength == 0f)
+                        continue;
+                    var oNormal = new BBVector3(fSide * dy / fLength, -fSide * dx / fLength, 0f);
+                    uint iBase = (uint)vPositions.Count;
+                    vPositions.Add(new BBVector3(p0.X, p0.Y, 0f));
+                    vPositions.Add(new BBVector3(p1.X, p1.Y, 0f));
+                    vPositions.Add(new BBVector3(p1.X, p1.Y, fBack));
+                    vPositions.Add(new BBVector3(p0.X, p0.Y, fBack));
+                    for (int k = 0; k < 4; k++)
+                        vNormals.Add(oNormal);
+                    vIndices.AddRange(new uint[] { iBase, iBase + 1, iBase + 2, iBase, iBase + 2, iBase + 3 });
+                }
+            }
+
+            return new SharpDXMeshPN(m_oRenderer, vPositions, vNormals, vIndices.ToArray());
+        }
+
         public override A3DLines CreateLines(PositionColored[] pVertices, bool pIsLineStrip = false)
         {
             return new SharpDXLines(m_oRenderer, pVertices.Select(x => new SharpDXPositionColored(x)).ToArray(), pIsLineStrip);

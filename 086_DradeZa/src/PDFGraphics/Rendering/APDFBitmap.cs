@@ -684,11 +684,18 @@ namespace DradeZa.PDFGraphics.Rendering
         /// </summary>
         public virtual PDFGraphicsTypes.IPDFBitmap DownSample(Int32 pWidth, Int32 pHeight)
         {
-            PDFGraphicsTypes.IPDFBitmap rvData = PDFGraphicsFactory.CreatePDFBitmap(pWidth, pHeight, PDFPixelFormat.Format24bppRgb, 1);
+            // Drawn through the graphics factory's renderer as PDFBitmap.DownSample does: this bitmap's pixels (a copy,
+            // which the PDFBitmap owns) as a renderable, onto a render surface of the new size; the result is handed
+            // back as a 24bpp IPDFBitmap of the environment's factory.
+            PDFBitmap oSource = new PDFBitmap(Width, Height, PDFPixelFormat, PaletteEntries, (Byte[])LockBitsByteArr().Clone());
+            UnlockBitsByteArr();
+            IRenderSurface rvData = PDFGraphicsFactory.CreateRenderSurface(pWidth, pHeight);
             APDFGraphics tmp = PDFGraphicsFactory.CreatePDFGraphics(rvData, APDFGraphicsType.Normal);
-            tmp.DrawImage(this, new BBRectangleF(0, 0, pWidth, pHeight), true);
+            tmp.DrawImage(PDFGraphicsFactory.CreateRenderableBitmap(oSource), new BBRectangleF(0, 0, pWidth, pHeight), null, null, PixelSnapMode.Grow);
             tmp.Dispose();
-            return PDFGraphicsFactory.CreatePDFBitmapConversion(rvData);
+            PDFBitmap oResult = rvData.GetPDFBitmap();
+            Byte[] aData = oResult.GetBytes(PDFPixelFormat.Format24bppRgb);
+            return Factory.Worker.CreatePDFBitmap(oResult.Width, oResult.Height, oResult.PDFPixelFormat, aData, oResult.PaletteEntries);
         }
 
         //! <summary>

@@ -44,6 +44,15 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
         }
 
         /// <summary>
+        /// A GDI bitmap laid over this image's own pixels at pFixedData (its locked, pinned bytes), so
+        /// that what is drawn on it lands in this image. The bytes must stay pinned while it is used.
+        /// </summary>
+        public virtual PDFBitmapGDI GetNativeBitmap(IntPtr pFixedData)
+        {
+            return new PDFBitmapGDI(m_iWidth, m_iHeight, m_iStride, m_ePDFPixelFormat, pFixedData, m_oPaletteEntries);
+        }
+
+        /// <summary>
         /// Writes the image to a cache file: the deflated .TDL2 raw dump (as FromFile reads it) for a .TDL2 path,
         /// PNG for any other.
         /// </summary>

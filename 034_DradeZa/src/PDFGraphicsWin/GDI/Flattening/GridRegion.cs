@@ -276,7 +276,7 @@ namespace DradeZa.PDFGraphicsWin.GDI.Flattening
 					}
 					if (pClear && hasTransparency)
 					{
-						pdfgraphicsGDIBuffered.RemoveTransparency();
+						pdfgraphicsGDIBuffered.RemoveTransparency(BBColor.White);
 					}
 				}
 			}
