@@ -10,7 +10,9 @@ namespace Mirilix.Fonts
         ChineseSimplified,
         ChineseTraditional,
         Japanese,
-        Korean
+        Korean,
+        None,
+        Other
     }
 
     /// <summary>

@@ -2,6 +2,7 @@ using Mirilix.Core.Graphics;
 using Mirilix.Core.SharedUtilities;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Dependencies;
+using Mirilix.Core.Utilities.IO;
 using Mirilix.Fonts;
 using DradeZa.Dependencies;
 using DradeZa.Fonts.Cache;

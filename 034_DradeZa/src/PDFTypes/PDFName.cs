@@ -57,7 +57,9 @@ namespace DradeZa.PDFTypes
             return mName;
         }
 
-        public PDFName( string pVal, bool pEncoded = false )
+        /// <param name="isRandAccessed">False for names the engine builds itself (font dictionaries and
+        /// the like) rather than reads from a randomly accessed file; the name is the same either way.</param>
+        public PDFName( string pVal, bool pEncoded = false, bool isRandAccessed = true )
         {
             if ( pEncoded )
             {

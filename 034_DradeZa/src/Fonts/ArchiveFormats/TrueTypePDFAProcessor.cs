@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Utilities.Dependencies;
+using Mirilix.Core.Utilities.IO;
 using Mirilix.Fonts;
 using Mirilix.Fonts.TrueType;
 using DradeZa.Dependencies;

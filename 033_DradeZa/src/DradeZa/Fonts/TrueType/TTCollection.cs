@@ -3,12 +3,14 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using DradeZa.Fonts.Cache.FontItem;
+using Mirilix.Fonts;
 
-namespace DradeZa.Fonts.TrueType
+namespace Mirilix.Fonts.TrueType
 {
     internal class TTCollection : IEnumerable<TTFont>
     {
         //********************
+        private IFontServiceProvider m_oServiceProvider;
         private TTReadStream m_oTTRS;
         private float m_fVersionOfFont;    //32bit fixed point
 
@@ -16,47 +18,47 @@ namespace DradeZa.Fonts.TrueType
         private TTFont[] m_aFonts;
 
         //********************
-        public static TTCollection FromFile(String pFileName)
+        public static TTCollection FromFile(IFontServiceProvider pServiceProvider, String pFileName)
         {
-            return new TTCollection(pFileName);
+            return new TTCollection(pServiceProvider, pFileName);
         }
 
         //********************
-        public static TTCollection FromMemory(Stream pStream)
+        public static TTCollection FromStream(IFontServiceProvider pServiceProvider, Stream pStream)
         {
-            return new TTCollection(pStream);
+            return new TTCollection(pServiceProvider, pStream);
         }
 
         //********************
-        private TTCollection(String pFileName)
+        private TTCollection(IFontServiceProvider pServiceProvider, String pFileName)
         {
+            m_oServiceProvider = pServiceProvider;
             m_oTTRS = null;
             m_aFonts = null;
             ParseFile(new TTReadStream(pFileName));
         }
 
         //********************
-        private TTCollection(Stream pStream)
+        private TTCollection(IFontServiceProvider pServiceProvider, Stream pStream)
         {
+            m_oServiceProvider = pServiceProvider;
             m_oTTRS = null;
             m_aFonts = null;
             ParseFile(new TTReadStream(pStream));
         }
 
         //********************
-        public SystemFontItemCollection GetFontMatchItem(string pFileName, DateTime pTimeStamp)
+        // fills the font cache's collection item (made by the caller for the .ttc file): one match item per font
+        public SystemFontItemCollection GetFontMatchItem(SystemFontItemCollection collection)
         {
-            SystemFontItemCollection collection = new SystemFontItemCollection(pFileName, pTimeStamp);
-
             if (this.Count == 0)
-                collection.SetIsParseError(true);
+                collection.Corrupt = true;
             else
                 for (int i = 0; i < this.Count; i++)
                 {
                     TTFont font = this[i];
-                    SystemFontItem item = font.GetFontMatchItem(pFileName, pTimeStamp) as SystemFontItem;
+                    IFontMatchItem item = font.GetFontMatchItem(collection.AddNewItem());
                     item.CollectionIndex = i;
-                    collection.Add(item);
                 }
 
             return collection;
@@ -114,7 +116,7 @@ namespace DradeZa.Fonts.TrueType
             {
                 uint uiOff_TD = uiOff[c];
                 pReadStream.Position = uiOff_TD;
-                m_aFonts[c] = TTFont.FromReadStream(pReadStream);
+                m_aFonts[c] = TTFont.FromReadStream(m_oServiceProvider, pReadStream);
             }
         }
 

@@ -7,7 +7,7 @@ using System.Drawing;
 using DradeZa;
 using DradeZa.PDFTypes;
 using DradeZa.Util;
-using DradeZa.Fonts.TrueType.Table;
+using Mirilix.Fonts.TrueType.Table;
 using Mirilix.Utilities.GUI.Support;
 using DradeZa.Fonts.Cache;
 using DradeZa.Fonts.Cache.FontItem;
@@ -16,8 +16,13 @@ using DradeZa.Fonts.Type0.CMap;
 using DradeZa.Fonts.Type0;
 using DradeZa.Fonts.Type1;
 using ICSharpCode.SharpZipLib;
+// z3: the names this file read from its old namespace DradeZa.Fonts.TrueType (and the old Type1 font)
+using DradeZa.Fonts;
+using DradeZa.Fonts.TrueType;
+using DradeZa.Dependencies;
+using Mirilix.Fonts.Type1;
 
-namespace DradeZa.Fonts.TrueType
+namespace Mirilix.Fonts.TrueType
 {
    internal sealed class TTFont : AFont
    {
@@ -107,27 +112,39 @@ namespace DradeZa.Fonts.TrueType
 
       Dictionary<int, TTFunction> m_Functions;
 
-      public static TTFont FromFile(string pFileName, bool pSubset)
+      public static TTFont FromFile(IFontServiceProvider pServiceProvider, string pFileName, bool pSubset)
       {
-         TTFont ttFont = new TTFont(pSubset);
+         TTFont ttFont = new TTFont(pServiceProvider, pSubset);
 
          ttFont._BuildFont(pFileName);
          ttFont._ReadFont(false);
          
          return ttFont;
       }
-      public static TTFont FromMemory(Stream pStream, bool pSubset, bool pCID)
+      public static TTFont FromStream(IFontServiceProvider pServiceProvider, Stream pStream, bool pSubset = false, bool pCID = false)
       {
-         TTFont ttFont = new TTFont(pSubset);
+         TTFont ttFont = new TTFont(pServiceProvider, pSubset);
 
          ttFont._BuildFont(pStream);
          ttFont._ReadFont(pCID);
          
          return ttFont;
       }
-      internal static TTFont FromMemory(TTReadStream pTTReadStream)
+      // a font program embedded in a PDF (FontFile2 / OpenType FontFile3). ISO 32000-1, 9.6.6.4: a symbolic
+      // TrueType font without an Encoding entry maps its codes through the (3,0) cmap subtable when it has one
+      public static TTFont FromPDFStream(IFontServiceProvider pServiceProvider, Stream pStream, bool pSubset, bool pCID, bool pEncodingDict, bool pSymbolic)
       {
-         TTFont ttFont = new TTFont(false);
+         TTFont ttFont = FromStream(pServiceProvider, pStream, pSubset, pCID);
+         if (pSymbolic && !pEncodingDict && ttFont.m_CmapTable != null && ttFont.m_CmapTable.HasEncoding(3, 0))
+         {
+            ttFont.m_CurrentPlatformID = 3;
+            ttFont.m_CurrentPlatformSpecificID = 0;
+         }
+         return ttFont;
+      }
+      internal static TTFont FromReadStream(IFontServiceProvider pServiceProvider, TTReadStream pTTReadStream)
+      {
+         TTFont ttFont = new TTFont(pServiceProvider, false);
          ttFont._BuildFont(pTTReadStream);
          ttFont._ReadFont(false);
 
@@ -148,7 +165,7 @@ namespace DradeZa.Fonts.TrueType
 
       private object syncRoot = new object();
 
-      internal TTFont(bool pSubset)
+      internal TTFont(IFontServiceProvider pServiceProvider, bool pSubset) : base(pServiceProvider)
       {
          m_Subset = pSubset;
          m_TTReadStream = null;
@@ -419,7 +436,7 @@ namespace DradeZa.Fonts.TrueType
                {
                   int lGlyph = 0;
                   if (pCharSet.Contains((Char)lID))
-                     lGlyph = m_CmapTable.LookupCharByCmap((int)lID, m_CurrentPlatformID, m_CurrentPlatformSpecificID);
+                     lGlyph = m_CmapTable.GetIndex((int)lID, m_CurrentPlatformID, m_CurrentPlatformSpecificID);
                   byte lByte1 = (byte)(lGlyph >> 8);
                   byte lByte2 = (byte)lGlyph;
                   lMemoryStream.WriteByte(lByte1);
@@ -710,7 +727,7 @@ namespace DradeZa.Fonts.TrueType
                   PostScript.PSInterpreter lInterpreter = new PostScript.PSInterpreter();
                   try
                   {
-                     Type1CFF l1CFF = new Type1CFF(lInterpreter, lMemoryStream, pCID);
+                     Type1CFF l1CFF = new Type1CFF(m_oServiceProvider, lInterpreter, lMemoryStream, pCID);
                      l1CFF.Parse();
 
                      m_CFF = l1CFF[0];
@@ -728,25 +745,25 @@ namespace DradeZa.Fonts.TrueType
                   if (m_OS2 != null)
                      lWin3PSymbol = (m_OS2.UlCodePageRange1 & 0x80000000) == 0x80000000;
 
-                  if (m_CmapTable.IsPlatformEncoding(3, 1))
+                  if (m_CmapTable.HasEncoding(3, 1))
                   {
                      m_CurrentPlatformID = 3;
                      m_CurrentPlatformSpecificID = 1;
                   }
-                  else if (m_CmapTable.IsPlatformEncoding(3, 0) && (lWin3PSymbol || m_Subset))
+                  else if (m_CmapTable.HasEncoding(3, 0) && (lWin3PSymbol || m_Subset))
                   {
                      m_CurrentPlatformID = 3;
                      m_CurrentPlatformSpecificID = 0;
                   }
-                  else if (m_CmapTable.IsPlatformEncoding(1, 0))
+                  else if (m_CmapTable.HasEncoding(1, 0))
                   {
                      m_CurrentPlatformID = 1;
                      m_CurrentPlatformSpecificID = 0;
                   }
                   else
                   {
-                     m_CurrentPlatformID = m_CmapTable.FirstPlatformID;
-                     m_CurrentPlatformSpecificID = m_CmapTable.FirstPlatformSpecificID;
+                     m_CurrentPlatformID = m_CmapTable.PlatformID;
+                     m_CurrentPlatformSpecificID = m_CmapTable.PlatformSpecificID;
                   }
                   break;
                case GLYF:
@@ -805,7 +822,7 @@ namespace DradeZa.Fonts.TrueType
          foreach (Char lChar in pCharSet)
          {
             int lMapped = Convert.ToInt32(lChar);
-            int lGlyphIndex = m_CmapTable.LookupCharByCmap(lMapped, this.m_CurrentPlatformID, this.m_CurrentPlatformSpecificID);
+            int lGlyphIndex = m_CmapTable.GetIndex(lMapped, this.m_CurrentPlatformID, this.m_CurrentPlatformSpecificID);
             int lCID = lMapped;
             if (pCMap != null)
                lCID = pCMap.LookupCID(lCID);
@@ -976,7 +993,7 @@ namespace DradeZa.Fonts.TrueType
             }
             else
             {
-               int lGlyphIndex = m_CmapTable.LookupCharByCmap(lCharCode, this.m_CurrentPlatformID, this.m_CurrentPlatformSpecificID);
+               int lGlyphIndex = m_CmapTable.GetIndex(lCharCode, this.m_CurrentPlatformID, this.m_CurrentPlatformSpecificID);
 
                if (lGlyphIndex >= m_LongHorMedtric.Length)
                {
@@ -998,6 +1015,10 @@ namespace DradeZa.Fonts.TrueType
          return lWidthArray;
       }
 
+#if REPEATED_DECLARATION
+      // z3: ValidateFontForPDFA, FormatFontForPDFA, _EmbedTTFont, ConvertToCID, FindFontMatch and LoadFontFile2 are
+      // repeated by the newer generation's DradeZa.Fonts.ArchiveFormats.TrueTypePDFAProcessor (034, with the font
+      // service provider; FormatterPDFA1b calls that copy), so this older copy is not compiled.
       public static void ValidateFontForPDFA(Document pDoc, PDFDictionary pFontDict, Dictionary<int, PDFTextData.CharTrackItem> pCharTracker, bool pAllowNotEmbedded, out PDFAFontValidateErrorType pError)
       {
          bool lEmbedded = false;
@@ -1430,7 +1451,7 @@ namespace DradeZa.Fonts.TrueType
          MemoryStream lMemoryStream = new MemoryStream();
          for (int i = 0; i < 256; i++)
          {
-            int lGlyphIndex2 = pTTFont.m_CmapTable.LookupCharByCmap(i, pTTFont.m_CurrentPlatformID, pTTFont.m_CurrentPlatformSpecificID);
+            int lGlyphIndex2 = pTTFont.m_CmapTable.GetIndex(i, pTTFont.m_CurrentPlatformID, pTTFont.m_CurrentPlatformSpecificID);
             if (lGlyphIndex2 > 0)
             {
                lChars.Add((char)i);
@@ -1558,12 +1579,12 @@ namespace DradeZa.Fonts.TrueType
                   case ".ttf":
                      {
                         FileStream lFileStream = new FileStream(lMatchFileName, FileMode.Open, FileAccess.Read, FileShare.Read);
-                        return TTFont.FromMemory(lFileStream, false, false);
+                        return TTFont.FromStream(new FontServiceProvider(), lFileStream, false, false);
                      }
                   case ".ttc":
                      {
                         FileStream lFileStream = new FileStream(lMatchFileName, FileMode.Open, FileAccess.Read, FileShare.Read);
-                        TTCollection lTTCollection = TTCollection.FromMemory(lFileStream);
+                        TTCollection lTTCollection = TTCollection.FromStream(new FontServiceProvider(), lFileStream);
                         return lTTCollection[lMatch.CollectionIndex];
                      }
                }
@@ -1635,12 +1656,14 @@ namespace DradeZa.Fonts.TrueType
                lMemoryStream.Position = 0;
 
                bool lSubset = pBaseFont != null && pBaseFont.IndexOf('+') == 6;
-               lTTFont = TTFont.FromMemory(lMemoryStream, lSubset, false);
+               lTTFont = TTFont.FromStream(new FontServiceProvider(), lMemoryStream, lSubset, false);
             }
          }
 
          return lTTFont;
       }
+
+#endif
 
       public static void GenerateOCRFont(Stream pStream, String pFontName, Dictionary<Char, float> pCharWidthSet)
       {
@@ -1986,7 +2009,7 @@ namespace DradeZa.Fonts.TrueType
          // glyphNameIndex
          for (int i = 0; i < lUnicode.Count; i++)
          {
-            String lGlyphName = CharCatalog.LookupGlyph(lUnicode[i]);
+            CharCatalog.TryLookupGlyph(lUnicode[i], out String lGlyphName);
             if (lGlyphName == null)
                lGlyphName = "";
 
@@ -2231,9 +2254,9 @@ namespace DradeZa.Fonts.TrueType
                      foreach (Char lChar in pCharSet)
                      {
                         int lCode = lChar;
-                        int lGlyphNumIndex = m_CmapTable.LookupCharByCmap(lCode, m_CurrentPlatformID, m_CurrentPlatformSpecificID);
+                        int lGlyphNumIndex = m_CmapTable.GetIndex(lCode, m_CurrentPlatformID, m_CurrentPlatformSpecificID);
                         int lOffs, lOffsEnd;
-                        if (!MapIndex(lGlyphNumIndex, out lOffs, out lOffsEnd))
+                        if (!GetGlyphOffsets(lGlyphNumIndex, out lOffs, out lOffsEnd))
                            continue;
                         lUniqueGlyphNumbers.Add(lGlyphNumIndex);
                         if (lOffs != lOffsEnd)
@@ -2423,6 +2446,12 @@ namespace DradeZa.Fonts.TrueType
       internal float ReferenceUnits { get { return m_ReferenceUnits; } }
       internal float UnitsPerInchOnScreen { get { return m_UnitsPerInchOnScreen; } }
       internal int UnitsPerEm_OnScreen { get { return m_UnitsPerEm_1Inch; } }
+      // the hinting size (_ReadHead): the glyphs are hinted at ReferenceUnits points on the screen's DPI, i.e. at
+      // UnitsPerEm_OnScreen pixels per em; one font unit is then UnitsPerInchOnScreen (= ppem / unitsPerEm) pixels
+      internal float PointSize { get { return m_ReferenceUnits; } }
+      internal int PixelsPerEm { get { return m_UnitsPerEm_1Inch; } }
+      internal float PixelFactor { get { return m_UnitsPerInchOnScreen; } }
+      internal float GetScale() { return m_UnitsPerInchOnScreen; }
 
       float _GetWidth(int pCode)
       {
@@ -2430,7 +2459,7 @@ namespace DradeZa.Fonts.TrueType
 
          if (m_CmapTable != null)
          {
-            lCharCode = m_CmapTable.LookupCharByCmap(pCode, m_CurrentPlatformID, m_CurrentPlatformSpecificID);
+            lCharCode = m_CmapTable.GetIndex(pCode, m_CurrentPlatformID, m_CurrentPlatformSpecificID);
          }
 
          if (lCharCode >= m_LongHorMedtric.Length)
@@ -2439,12 +2468,12 @@ namespace DradeZa.Fonts.TrueType
          return ((float)m_LongHorMedtric[lCharCode].AdvanceWidth / m_UnitsPerEm);
       }
 
-      internal LongHorMetric GetHorMetric(int index)
+      internal LongHorMetric GetLongHorMetric(int index)
       {
          return m_LongHorMedtric[index];
       }
 
-      internal override float GetWidth(AEncoding pEncoding, int pCode)
+      public override float GetWidth(IEncoding pEncoding, int pCode)
       {
          TTEncoding lTTEncoding;
          bool lLockTaken = false;
@@ -2554,6 +2583,15 @@ namespace DradeZa.Fonts.TrueType
          }
       }
       public int Ascent { get { return (int)(((float)m_YMax / m_UnitsPerEm) * 1000); } }
+      // the font's bounding box ('head' table), in font units
+      public short XMin { get { return m_XMin; } }
+      public short YMin { get { return m_YMin; } }
+      public short XMax { get { return m_XMax; } }
+      public short YMax { get { return m_YMax; } }
+      // symbolic as BuildFont decides it: the OS/2 symbol code page bit, else a (3,0) symbol cmap
+      public bool IsSymbol { get { return m_OS2 != null ? (m_OS2.UlCodePageRange1 & 0x80000000) == 0x80000000 : m_CurrentPlatformID == 3 && m_CurrentPlatformSpecificID == 0; } }
+      // an OpenType font whose outlines are a 'CFF ' table rather than 'glyf'
+      public bool ContainsCFF { get { return Array.Exists(m_TableDirectoryEntries, t => t != null && t.Tag == CFF); } }
       public int Descent { get { return (int)(((float)m_YMin / m_UnitsPerEm) * 1000); } }
 
       public override bool CanEditableEmbed
@@ -2580,7 +2618,19 @@ namespace DradeZa.Fonts.TrueType
          return false;
       }
 
-      internal override bool SupportsCIDToGID { get { return true; } }
+      public override bool SupportsCIDToGID { get { return true; } }
+
+      // whether the cmap the font is read with maps the character to a glyph (as _GetWidth looks it up)
+      public override bool HasGlyf(char unicode)
+      {
+         return m_CmapTable != null && m_CmapTable.GetIndex(unicode, m_CurrentPlatformID, m_CurrentPlatformSpecificID) != 0;
+      }
+
+      // a CID of a TrueType CIDFont (after any CIDToGIDMap) is a glyph index, as GetGlyf(pCode, pCID: true) reads it
+      public override bool CIDMapsToGlyf(int pCID)
+      {
+         return pCID >= 0 && pCID < m_NumGlyphs;
+      }
 
       internal override IGlyph GetGlyf(int pCode, bool pCID)
       {
@@ -2638,7 +2688,7 @@ namespace DradeZa.Fonts.TrueType
                if (lFallback)
                {
                   if (m_CmapTable != null)
-                     lCharCode = m_CmapTable.LookupCharByCmap(lGlyphIndex, m_CurrentPlatformID, m_CurrentPlatformSpecificID);
+                     lCharCode = m_CmapTable.GetIndex(lGlyphIndex, m_CurrentPlatformID, m_CurrentPlatformSpecificID);
                   else
                      lCharCode = lGlyphIndex;
                }
@@ -2659,7 +2709,7 @@ namespace DradeZa.Fonts.TrueType
             }
 
             int lBeg, lEnd;
-            if (!MapIndex(lCharCode, out lBeg, out lEnd))
+            if (!GetGlyphOffsets(lCharCode, out lBeg, out lEnd))
                return GPGlyph.EMPTY_GLYPH;
             lIGlyph = m_GlyfTable.GetGlyf(lCharCode, lBeg, lEnd);
          }
@@ -2685,13 +2735,12 @@ namespace DradeZa.Fonts.TrueType
          return new TTEncoding(pDoc, pPDFFont, this);
       }
 
-      internal override AFontItem GetFontMatchItem(String pFileName, DateTime pTimeStamp)
+      // fills the font cache's match item (the caller makes it for the font file) from this font's tables
+      public IFontMatchItem GetFontMatchItem(IFontMatchItem lMofi)
       {
-         SystemFontItem lMofi = new SystemFontItem(pFileName, pTimeStamp);
-
          if (m_PostScriptName == null || m_FamilyName == null || m_SubFamilyName == null)
          {
-            lMofi.Symbolic = true;
+            lMofi.IsSymbol = true;
             return lMofi;
          }
 
@@ -2700,11 +2749,11 @@ namespace DradeZa.Fonts.TrueType
          lMofi.SubFamilyName = this.SubFamilyName;
 
          if (m_OS2 != null)
-            lMofi.AvgWidth = (float)Math.Round(m_OS2.XAvgCharWidth * (1000f / m_UnitsPerEm));
-         lMofi.FBBoxLowerLeftX = (float)Math.Round(m_XMin * (1000f / m_UnitsPerEm));
-         lMofi.FBBoxLowerLeftY = (float)Math.Round(m_YMin * (1000f / m_UnitsPerEm));
-         lMofi.FBBoxUpperRightX = (float)Math.Round(m_XMax * (1000f / m_UnitsPerEm));
-         lMofi.FBBoxUpperRightY = (float)Math.Round(m_YMax * (1000f / m_UnitsPerEm));
+            lMofi.AverageWidth = (float)Math.Round(m_OS2.XAvgCharWidth * (1000f / m_UnitsPerEm));
+         lMofi.BBoxLowerLeftX = (float)Math.Round(m_XMin * (1000f / m_UnitsPerEm));
+         lMofi.BBoxLowerLeftY = (float)Math.Round(m_YMin * (1000f / m_UnitsPerEm));
+         lMofi.BBoxUpperRightX = (float)Math.Round(m_XMax * (1000f / m_UnitsPerEm));
+         lMofi.BBoxUpperRightY = (float)Math.Round(m_YMax * (1000f / m_UnitsPerEm));
          lMofi.Ascent = Ascent;
          lMofi.Descent = Descent;
          lMofi.StemV = StemV;
@@ -2714,7 +2763,7 @@ namespace DradeZa.Fonts.TrueType
          bool lLatin = false;
          if (m_OS2 != null)
          {
-            lMofi.Symbol = (m_OS2.UlCodePageRange1 & 0x80000000) == 0x80000000;
+            lMofi.IsSymbol = (m_OS2.UlCodePageRange1 & 0x80000000) == 0x80000000;
 
             if (m_OS2.UlCodePageRange1 != 0 || m_OS2.UlCodePageRange2 >= 131072 || m_OS2.UlUnicodeRange1 != 0 || m_OS2.UlUnicodeRange2 != 0 || m_OS2.UlUnicodeRange3 != 0 || m_OS2.UlUnicodeRange4 != 0)
             {
@@ -2728,17 +2777,17 @@ namespace DradeZa.Fonts.TrueType
          }
          else
          {
-            lMofi.Symbol = (m_CurrentPlatformID == 3 && m_CurrentPlatformSpecificID == 0);
+            lMofi.IsSymbol = (m_CurrentPlatformID == 3 && m_CurrentPlatformSpecificID == 0);
             lLatin = true;
          }
 
-         lMofi.Latin = lLatin;
-         lMofi.cleanUpVariableIndex();
+         lMofi.IsLatin = lLatin;
+         lMofi.BuildKeywords();
 
          return lMofi;
       }
 
-      internal bool MapIndex(int i, out int lOffs, out int lOffsEnd)
+      internal bool GetGlyphOffsets(int i, out int lOffs, out int lOffsEnd)
       {
          lOffs = -1;
          lOffsEnd = -1;
@@ -2761,9 +2810,8 @@ namespace DradeZa.Fonts.TrueType
       public int CurrentPlatformID { get { return m_CurrentPlatformID; } }
       public int CurrentPlatformSpecificID { get { return m_CurrentPlatformSpecificID; } }
 
-      internal Table.Instructions.Interpreter Interpreter
+      internal Table.Instructions.Interpreter GetInterpreter()
       {
-         get
          {
             if (m_IntrInterpreter == null)
             {
@@ -2928,7 +2976,7 @@ namespace DradeZa.Fonts.TrueType
             m_GlyfTable.Dispose();
       }
 
-      internal void RegisterFunction(int key, TTReadStream rs, int start, int end)
+      internal void DefineFunction(int key, TTReadStream rs, int start, int end)
       {
          if (m_Functions == null)
             m_Functions = new Dictionary<int, TTFunction>();
@@ -2936,7 +2984,7 @@ namespace DradeZa.Fonts.TrueType
          m_Functions[key] = new TTFunction(rs, start, end);
       }
 
-      internal TTFunction Function(int key)
+      internal TTFunction FindFunction(int key)
       {
          TTFunction lTTFunction;
          if (m_Functions.TryGetValue(key, out lTTFunction))

@@ -4,16 +4,17 @@ using System.IO;
 using System.Runtime;
 using Mirilix.PostScript;
 using Mirilix.PostScript.PSTypes;
-using Mirilix.PostScript.PSOperators;
-using DradeZa.Fonts.Type1.CFF;
+using Mirilix.Fonts;
+using Mirilix.Fonts.Type1.CFF;
 
-namespace DradeZa.Fonts.Type1
+namespace Mirilix.Fonts.Type1
 {
 	/// <summary>
 	/// Summary description for Type1CFF.
 	/// </summary>
 	internal class Type1CFF
 	{
+		private IFontServiceProvider mServiceProvider;
 		private PSInterpreter	mInterpreter;
 		private Stream			mStream;
 
@@ -25,8 +26,9 @@ namespace DradeZa.Fonts.Type1
 		private ArrayList		mFonts;
 		private bool			mCID;
 
-		public Type1CFF(PSInterpreter pInterpreter, Stream pStream, bool pCID)
+		public Type1CFF(IFontServiceProvider pServiceProvider, PSInterpreter pInterpreter, Stream pStream, bool pCID)
 		{
+			mServiceProvider = pServiceProvider;
 			mInterpreter = pInterpreter; 
 			mStream = pStream;
 			mCID = pCID;
@@ -83,10 +85,10 @@ namespace DradeZa.Fonts.Type1
 
 				if (lFontName != null)
 				{
-					mInterpreter.FontDir	 [lFontName.Decoded] = lEntry.PSDict;
+					mInterpreter.FontDictionary[lFontName.Decoded] = lEntry.PSDict;
 				}
 
-				Type1Font lFont			= new Type1Font(mInterpreter, lEntry.PSDict);
+				Type1Font lFont			= new Type1Font(mServiceProvider, mInterpreter, lEntry.PSDict);
 				mFonts.Add(lFont);
 			}
 		}

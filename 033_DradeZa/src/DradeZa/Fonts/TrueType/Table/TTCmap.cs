@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-namespace DradeZa.Fonts.TrueType.Table
+namespace Mirilix.Fonts.TrueType.Table
 {
     internal class TTCmap : ATTTable
     {
@@ -73,7 +73,7 @@ namespace DradeZa.Fonts.TrueType.Table
             }
         }
 
-        internal int GetGlyphIndex(int pCharCode, int pPlatformID, int pPlatformSpecificID)
+        internal int GetIndex(int pCharCode, int pPlatformID, int pPlatformSpecificID)
         {
             for (int index = 0; index < this.m_oEncodingTables.Length; ++index)
             {
@@ -93,7 +93,7 @@ namespace DradeZa.Fonts.TrueType.Table
             return false;
         }
 
-        internal int GetFirstCodeHighByte(int pPlatformID, int pPlatformSpecificID)
+        internal int HighByte(int pPlatformID, int pPlatformSpecificID)
         {
             for (int index = 0; index < this.m_oEncodingTables.Length; ++index)
             {
@@ -106,6 +106,29 @@ namespace DradeZa.Fonts.TrueType.Table
                 }
             }
             return 0;
+        }
+
+        // the glyph index of a character in the font's Unicode cmap (Windows, Unicode BMP)
+        internal int GetIndexFromUnicode(char pChar)
+        {
+            return this.GetIndex((int)pChar, 3, 1);
+        }
+
+        // the reverse: the character that the Unicode cmap maps to a glyph index ('\0' if none)
+        internal char GetUnicodeFromIndex(int pIndex)
+        {
+            for (int index = 0; index < this.m_oEncodingTables.Length; ++index)
+            {
+                if ((int)this.m_oEncodingTables[index].PlatformID == 3 && (int)this.m_oEncodingTables[index].PlatformSpecificID == 1)
+                {
+                    foreach (DictionaryEntry entry in this.m_oEncodingTables[index].Lookup)
+                    {
+                        if (Convert.ToInt32(entry.Value) == pIndex)
+                            return (char)Convert.ToInt32(entry.Key);
+                    }
+                }
+            }
+            return '\0';
         }
 
         private void ReadTable()

@@ -1,10 +1,10 @@
 #region usings
 
-using DradeZa.Fonts.TrueType.Table.Instructions;
+using Mirilix.Fonts.TrueType.Table.Instructions;
 
 #endregion
 
-namespace DradeZa.Fonts.TrueType.Table
+namespace Mirilix.Fonts.TrueType.Table
 {
     //**************************************************
     class TTFpgm : ATTTable

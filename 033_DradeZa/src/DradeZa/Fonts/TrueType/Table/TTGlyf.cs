@@ -1,11 +1,11 @@
-using DradeZa.Fonts.TrueType.Table.Instructions;
+using Mirilix.Fonts.TrueType.Table.Instructions;
 using DradeZa.Util;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-namespace DradeZa.Fonts.TrueType.Table
+namespace Mirilix.Fonts.TrueType.Table
 {
     internal class TTGlyf : ATTTable
     {

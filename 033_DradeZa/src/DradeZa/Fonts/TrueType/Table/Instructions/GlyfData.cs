@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace DradeZa.Fonts.TrueType.Table.Instructions
+namespace Mirilix.Fonts.TrueType.Table.Instructions
 {
     internal class GlyfData
     {
