@@ -2,6 +2,7 @@ using Mirilix.Core.Graphics;
 using Mirilix.Core.SharedUtilities;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Dependencies;
+using Mirilix.Core.Utilities.IO;
 using Mirilix.Fonts;
 using DradeZa.Dependencies;
 using DradeZa.Fonts.Cache;
@@ -216,7 +217,7 @@ namespace DradeZa.Fonts
 
         private WritingModeEnum m_eWritingMode;
 
-        private static IFileSourceFactory _fileFactory;
+        private static Mirilix.Core.Utilities.IO.IFileSourceFactory _fileFactory;
 
         private bool m_bSkipLoadToUnicode;
 
