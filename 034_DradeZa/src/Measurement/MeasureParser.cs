@@ -1,4 +1,6 @@
 using System;
+using System.Linq;
+using Mirilix.Types.Core.Measurements;
 
 namespace DradeZa.Measurement
 {
@@ -53,6 +55,53 @@ namespace DradeZa.Measurement
 
 			float f;
 			return Measure.TryParseNumber(s, out f, true) ? f : 0f;
+		}
+
+		/// <summary>
+		/// The scale definitions a measure was built from (the inverse of Measure.PopulateMeasure):
+		/// its ratio text "1 in = 4 ft" (or "in X 1 in = 4 ft, in Y 1 in = 8 ft") gives the values and
+		/// units, matched in MeasureUnitHelper's base and target lists; the precision is the X/Y
+		/// chain's own, found in the fraction or decimal list as the target unit is fractional or
+		/// not. A side whose units are not in the lists gives a null definition.
+		/// </summary>
+		public static MeasureDefinitionBundle MeasureDefinitionsFromMeasure(Measure pMeasure)
+		{
+			string sRatio = pMeasure?.DisplayRatio;
+			if (string.IsNullOrEmpty(sRatio))
+				return new MeasureDefinitionBundle(null, null);
+
+			string sX = sRatio, sY = null;
+			int iY = sRatio.IndexOf(", in Y ", StringComparison.Ordinal);
+			if (sRatio.StartsWith("in X ", StringComparison.Ordinal) && iY > 0)
+			{
+				sX = sRatio.Substring(5, iY - 5);
+				sY = sRatio.Substring(iY + 7);
+			}
+
+			return new MeasureDefinitionBundle(DefinitionFromRatio(sX, pMeasure.XFormat),
+				sY == null || !pMeasure.HasSeparateVerticalScale ? null : DefinitionFromRatio(sY, pMeasure.YFormat));
+		}
+
+		private static MeasureDefinition DefinitionFromRatio(string pRatio, NumberFormatChain pFormat)
+		{
+			if (!MeasureUnitHelper.ParseRatioDescription(pRatio, pRatio.IndexOf('='), out string sBase, out string sTarget))
+				return null;
+
+			int iBase = sBase.IndexOf(' '), iTarget = sTarget.IndexOf(' ');
+			if (iBase <= 0 || iTarget <= 0)
+				return null;
+
+			MeasureUnit oBaseUnit = MeasureUnitHelper.FindMatchingUnit(sBase.Substring(iBase + 1).Trim(), MeasureUnitHelper.BaseMeasureUnits);
+			MeasureUnit oTargetUnit = MeasureUnitHelper.FindMatchingUnit(sTarget.Substring(iTarget + 1).Trim(), MeasureUnitHelper.TargetMeasureUnits);
+			if (oBaseUnit == null || oTargetUnit == null)
+				return null;
+
+			int? iPrecision = (pFormat != null && pFormat.Count > 0) ? pFormat[pFormat.Count - 1]?.Precision : null;
+			APrecision oPrecision = oTargetUnit.LastMeasureUnit.Fraction
+				? MeasureUnitHelper.PrecisionsFraction.FirstOrDefault(p => p.Precision == iPrecision) ?? MeasureUnitHelper.DefaultPrecisionFraction
+				: MeasureUnitHelper.PrecisionsDecimal.FirstOrDefault(p => p.Precision == iPrecision) ?? MeasureUnitHelper.DefaultPrecisionDecimal;
+
+			return new MeasureDefinition(oBaseUnit, oTargetUnit, sBase.Substring(0, iBase), sTarget.Substring(0, iTarget), oPrecision);
 		}
 
 		private static bool ValidChain(NumberFormatChain pChain)

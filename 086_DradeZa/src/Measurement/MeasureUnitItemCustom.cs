@@ -1,3 +1,5 @@
+using Mirilix.Types.Core.Measurements;
+
 namespace DradeZa.Measurement
 {
     /// <summary>
