@@ -191,476 +191,6 @@ namespace Mirilix.Fonts.TrueType
          m_CurrentPlatformID = 3;
          m_CurrentPlatformSpecificID = 1;
       }
-
-      internal override PDFFont BuildFont(Document pDoc, DocObject pDocObject, bool pEmbed, HashSet<char> pCharSet, out PDFFont.FontEmbedStatusEnu pStatus)
-      {
-         pStatus = PDFFont.FontEmbedStatusEnu.Success;
-
-         String lFontResourceName = pDocObject.GenerateUniqueResourceName("Font", m_PostScriptName);
-         bool lSymbolic;
-         if (m_OS2 != null)
-            lSymbolic = ((m_OS2.UlCodePageRange1 & 0x80000000) == 0x80000000);
-         else
-            lSymbolic = ((m_CurrentPlatformID == 3) && (m_CurrentPlatformSpecificID == 0));
-
-         bool lNeedsCID = false;
-         bool lCJKBased = false;
-         bool? lIsJapan = null;
-         bool? lIsChina = null;
-         bool? lIsKorea = null;
-         CMapFile lCMapKangxi = null;
-         CMapFile lCMapGB = null;
-         CMapFile lCMapKorean = null;
-
-         if (!lSymbolic && pCharSet != null)
-         {
-            foreach (Char lChar in pCharSet)
-            {
-               if (lChar == '\r')
-                  continue;
-
-               if (CharCatalog.GetWinCodeNoFallback(lChar) == 0)
-               {
-                  lNeedsCID = pEmbed;
-                  lCJKBased = true;
-                  break;
-               }
-            }
-
-            if (lCJKBased)
-            {
-               foreach (Char lChar in pCharSet)
-               {
-                  UnicodeRangeEnu lRange = CharCatalog.LookupUnicodeRange(lChar);
-                  switch (lRange)
-                  {
-                     case UnicodeRangeEnu.BasicLatin:
-                     case UnicodeRangeEnu.Latin1Supplement:
-                     case UnicodeRangeEnu.LatinExtendedA:
-                     case UnicodeRangeEnu.LatinExtendedB:
-                        continue;
-                     case UnicodeRangeEnu.CJKSymbolsAndPunctuation:
-                     case UnicodeRangeEnu.Hiragana:
-                     case UnicodeRangeEnu.Katakana:
-                     case UnicodeRangeEnu.CJKUnifiedIdeographs:
-                     case UnicodeRangeEnu.HangulSyllables:
-                     case UnicodeRangeEnu.HalfwidthAndFullwidthForms:
-                        if ((lIsJapan == null) || ((bool)lIsJapan))
-                        {
-                           if (lCMapKangxi == null)
-                              lCMapKangxi = FontCache.GetKangxiCID;
-                           int lCID = lCMapKangxi.LookupCID(lChar);
-                           lIsJapan = lCID > 0;
-                        }
-                        if ((lIsChina == null) || ((bool)lIsChina))
-                        {
-                           if (lCMapGB == null)
-                              lCMapGB = FontCache.GetGBCID;
-                           int lCID = lCMapGB.LookupCID(lChar);
-                           lIsChina = lCID > 0;
-                        }
-                        if ((lIsKorea == null) || ((bool)lIsKorea))
-                        {
-                           if (lCMapKorean == null)
-                              lCMapKorean = FontCache.GetKoreanCID;
-                           int lCID = lCMapKorean.LookupCID(lChar);
-                           lIsKorea = lCID > 0;
-                        }
-                        continue;
-                     default:
-                        lIsJapan = false;
-                        lIsChina = false;
-                        lIsKorea = false;
-                        break;
-                  }
-               }
-            }
-         }
-
-         bool lUseJapanCMap = lIsJapan.GetValueOrDefault(false);
-         bool lUseChinaCMap = lIsChina.GetValueOrDefault(false);
-         bool lUseKoreaCMap = lIsKorea.GetValueOrDefault(false);
-
-         CMapFile lCMapUsed = null;
-         if (lUseJapanCMap || lUseChinaCMap || lUseKoreaCMap)
-         {
-            pEmbed = false;
-            lNeedsCID = false;
-
-            if (lUseJapanCMap)
-               lCMapUsed = lCMapKangxi;
-            else if (lUseChinaCMap)
-               lCMapUsed = lCMapGB;
-            else if (lUseKoreaCMap)
-               lCMapUsed = lCMapKorean;
-         }
-
-         String lBaseFont = _GenerateUniqueName(pDoc, lNeedsCID);
-
-         PDFDictionary lFontDict = new PDFDictionary();
-         PDFDictionary lCIDFont;
-         PDFDictionary lFontDesc;
-         bool lNotAllChars;
-         if (lCJKBased)
-         {
-            lFontDict["Type"] = new PDFName("Font");
-            lFontDict["Subtype"] = new PDFName("Type0");
-
-            if (lUseJapanCMap)
-               lFontDict["Encoding"] = new PDFName("UniJIS-UTF16-H");
-            else if (lUseChinaCMap)
-               lFontDict["Encoding"] = new PDFName("UniGB-UTF16-H");
-            else if (lUseKoreaCMap)
-               lFontDict["Encoding"] = new PDFName("UniKS-UTF16-H");
-            else
-               lFontDict["Encoding"] = new PDFName("Identity-H");
-
-            lFontDict["BaseFont"] = new PDFName(lBaseFont);
-
-            if (lNeedsCID)
-            {
-               StringBuilder lToUnicode = new StringBuilder();
-               lToUnicode.AppendLine("/CIDInit /ProcSet findresource begin");
-               lToUnicode.AppendLine("12 dict begin");
-               lToUnicode.AppendLine("begincmap");
-               lToUnicode.AppendLine("/CIDSystemInfo");
-               lToUnicode.AppendLine("<< /Registry (Adobe)");
-               lToUnicode.AppendLine("/Ordering (UCS) /Supplement 0 >> def");
-               lToUnicode.AppendLine("/CMapName /Adobe-Identity-UCS def");
-               lToUnicode.AppendLine("/CMapType 2 def");
-               lToUnicode.AppendLine("1 begincodespacerange");
-               lToUnicode.AppendLine("<0000> <FFFF>");
-               lToUnicode.AppendLine("endcodespacerange");
-
-               List<int> lUnicodeList = new List<int>();
-               foreach (Char lChar in pCharSet)
-               {
-                  lUnicodeList.Add(Convert.ToInt32(lChar));
-               }
-               lUnicodeList.Sort();
-
-               lToUnicode.AppendLine(String.Format("{0} beginbfchar", lUnicodeList.Count.ToString()));
-
-               foreach (int lUnicode in lUnicodeList)
-               {
-                  String lUnicodeValue = String.Format("{0:X}", lUnicode);
-                  while (lUnicodeValue.Length < 4)
-                  {
-                     lUnicodeValue = "0" + lUnicodeValue;
-                  }
-                  lToUnicode.AppendLine(String.Format("<{0}> <{0}>", lUnicodeValue));
-               }
-
-               lToUnicode.AppendLine("endbfchar");
-               lToUnicode.Append("endcmap CMapName currentdict /CMap defineresource pop end end");
-
-               byte[] lBytes = PDFUtil.StrToByte(lToUnicode.ToString());
-               MemoryStream lMemoryStream = new MemoryStream(lBytes);
-               lMemoryStream.Position = 0;
-
-               PDFStream lBuildToUnicodeStream = new PDFStream();
-               lBuildToUnicodeStream.SetFilter(PDFStream.FilterEnum.FLATE_FULLNAME);
-               lBuildToUnicodeStream.Compress(pDoc, lMemoryStream);
-               lFontDict["ToUnicode"] = pDoc.AddObject(lBuildToUnicodeStream).GetXRefPtr();
-            }
-
-            PDFArray lKidsArray = new PDFArray();
-            lCIDFont = new PDFDictionary();
-            PDFXRefPtr lKidsXRef = pDoc.AddObject(lCIDFont).GetXRefPtr();
-            lKidsArray.Add(lKidsXRef);
-            lFontDict["DescendantFonts"] = lKidsArray;
-
-            lCIDFont["Type"] = new PDFName("Font");
-            lCIDFont["Subtype"] = new PDFName("CIDFontType2");
-            lCIDFont["BaseFont"] = new PDFName(lBaseFont);
-
-            PDFDictionary lCIDSystemInfo = new PDFDictionary();
-            if (lUseJapanCMap)
-            {
-               lCIDSystemInfo["Ordering"] = new PDFString("Japan1", PDFStringEncodeEnum.ASCII);
-               lCIDSystemInfo["Registry"] = new PDFString("Adobe", PDFStringEncodeEnum.ASCII);
-               lCIDSystemInfo["Supplement"] = new PDFNumber(5);
-            }
-            else if (lUseChinaCMap)
-            {
-               lCIDSystemInfo["Ordering"] = new PDFString("GB1", PDFStringEncodeEnum.ASCII);
-               lCIDSystemInfo["Registry"] = new PDFString("Adobe", PDFStringEncodeEnum.ASCII);
-               lCIDSystemInfo["Supplement"] = new PDFNumber(4);
-            }
-            else if (lUseKoreaCMap)
-            {
-               lCIDSystemInfo["Ordering"] = new PDFString("Korea1", PDFStringEncodeEnum.ASCII);
-               lCIDSystemInfo["Registry"] = new PDFString("Adobe", PDFStringEncodeEnum.ASCII);
-               lCIDSystemInfo["Supplement"] = new PDFNumber(1);
-            }
-            else
-            {
-               lCIDSystemInfo["Ordering"] = new PDFString("Identity", PDFStringEncodeEnum.ASCII);
-               lCIDSystemInfo["Registry"] = new PDFString("Adobe", PDFStringEncodeEnum.ASCII);
-               lCIDSystemInfo["Supplement"] = new PDFNumber(0);
-            }
-            lCIDFont["CIDSystemInfo"] = lCIDSystemInfo;
-            lCIDFont["DW"] = new PDFNumber(1000);
-
-            HashSet<Char> lUseCharSet = pCharSet;
-            if (lCMapUsed != null)
-            {
-               lUseCharSet = new HashSet<Char>();
-               foreach (CMapFile.LookupCIDRangeItem lItem in lCMapUsed.LookupCIDRanges)
-               {
-                  for (int i = lItem.Low; i <= lItem.High; i++)
-                  {
-                     Char lChar = (Char)i;
-                     if (!lUseCharSet.Contains(lChar))
-                        lUseCharSet.Add(lChar);
-                  }
-               }
-            }
-
-            PDFArray lChidrenWidths = this._GetWidths(pDoc, lUseCharSet, lCMapUsed, lNeedsCID, out lNotAllChars);
-            lCIDFont["W"] = lChidrenWidths;
-
-            if (lNeedsCID)
-            {
-               int lMaxCharCode = 0;
-               foreach (Char lC in pCharSet)
-               {
-                  int lID = (int)lC;
-                  if (lID > lMaxCharCode)
-                     lMaxCharCode = lID;
-               }
-
-               MemoryStream lMemoryStream = new MemoryStream();
-
-               for (int lID = 0; lID <= lMaxCharCode; lID++)
-               {
-                  int lGlyph = 0;
-                  if (pCharSet.Contains((Char)lID))
-                     lGlyph = m_CmapTable.GetIndex((int)lID, m_CurrentPlatformID, m_CurrentPlatformSpecificID);
-                  byte lByte1 = (byte)(lGlyph >> 8);
-                  byte lByte2 = (byte)lGlyph;
-                  lMemoryStream.WriteByte(lByte1);
-                  lMemoryStream.WriteByte(lByte2);
-               }
-               lMemoryStream.Position = 0;
-               PDFStream lGlyphArrayStream = new PDFStream();
-               lGlyphArrayStream.SetFilter(PDFStream.FilterEnum.FLATE_FULLNAME);
-               lGlyphArrayStream.Compress(pDoc, lMemoryStream);
-               lCIDFont["CIDToGIDMap"] = pDoc.AddObject(lGlyphArrayStream).GetXRefPtr();
-            }
-         }
-         else
-         {
-            lCIDFont = lFontDict;
-            lCIDFont["Subtype"] = new PDFName("TrueType");
-            int lMinCharCode = 0;
-            int lMaxCharCode = 255;
-            if (lNeedsCID && pCharSet != null && pCharSet.Count > 0)
-            {
-               int lMinChar = Int32.MaxValue;
-               int lMaxChar = Int32.MinValue;
-               foreach (Char lChar in pCharSet)
-               {
-                  int lTempChar;
-                  if (lSymbolic)
-                     lTempChar = lChar;
-                  else
-                     lTempChar = CharCatalog.GetWinCode(lChar);
-                  if (lTempChar < lMinChar)
-                     lMinChar = lTempChar;
-                  if (lTempChar > lMaxChar)
-                     lMaxChar = lTempChar;
-               }
-               lMinCharCode = lMinChar;
-               lMaxCharCode = lMaxChar;
-            }
-            lCIDFont["FirstChar"] = new PDFNumber(lMinCharCode);
-            lCIDFont["LastChar"] = new PDFNumber(lMaxCharCode);
-
-            if (!lSymbolic)
-               lCIDFont["Encoding"] = new PDFName("WinAnsiEncoding");
-
-            PDFArray lWidthsArray = this._GetWidths(pDoc, lSymbolic, lNeedsCID ? pCharSet : null, lMinCharCode, lMaxCharCode, out lNotAllChars);
-            lCIDFont["Widths"] = pDoc.AddObject(lWidthsArray).GetXRefPtr();
-         }
-
-         lCIDFont["Type"] = new PDFName("Font");
-         lCIDFont["Name"] = new PDFName(lFontResourceName);
-         lCIDFont["BaseFont"] = new PDFName(lBaseFont);
-
-         lFontDesc = new PDFDictionary();
-         lFontDesc["Type"] = new PDFName("FontDescriptor");
-         lFontDesc["FontName"] = new PDFName(lBaseFont);
-         lFontDesc["FontFamily"] = new PDFString(m_FamilyName, PDFStringEncodeEnum.ASCII);
-         String lFontStretch = null;
-         switch (m_OS2.UsWidthClass)
-         {
-            case 1:
-               lFontStretch = "UltraCondensed";
-               break;
-            case 2:
-               lFontStretch = "ExtraCondensed";
-               break;
-            case 3:
-               lFontStretch = "Condensed";
-               break;
-            case 4:
-               lFontStretch = "SemiCondensed";
-               break;
-            default:
-            case 5:
-               lFontStretch = "Normal";
-               break;
-            case 6:
-               lFontStretch = "SemiExpanded";
-               break;
-            case 7:
-               lFontStretch = "Expanded";
-               break;
-            case 8:
-               lFontStretch = "ExtraExpanded";
-               break;
-            case 9:
-               lFontStretch = "UltraExpanded";
-               break;
-         }
-         lFontDesc["FontStretch"] = new PDFName(lFontStretch);
-
-         if (m_OS2.UsWeightClass >= 100)
-            lFontDesc["FontWeight"] = new PDFNumber(m_OS2.UsWeightClass);
-
-         TTGPGlyph lCharI = GetGlyf('I') as TTGPGlyph;
-         TTGPGlyph lCharColon = GetGlyf(':') as TTGPGlyph;
-         bool lIsFixed = false;
-         if (lCharI != null && lCharColon != null)
-         {
-            lIsFixed = (lCharI.TTWidth > lCharColon.TTWidth * 2.5);
-         }
-         float lItalicAngle = m_PostTable.ItalicAngle;
-         bool lIsItalic = Italic;
-         int lFlags = 0;
-         if (lNotAllChars)
-            lFlags |= 1;
-         if (lIsFixed)
-            lFlags |= 2;
-         if (lSymbolic)
-            lFlags |= 4;
-         else
-            lFlags |= 0x20;
-         if (lIsItalic)
-            lFlags |= 0x40;
-         lFontDesc["Flags"] = new PDFNumber(lFlags);
-
-         PDFArray lBBox = new PDFArray();
-         lBBox.Add(new PDFNumber((int)(((float)m_XMin / m_UnitsPerEm) * 1000)));
-         lBBox.Add(new PDFNumber((int)(((float)m_YMin / m_UnitsPerEm) * 1000)));
-         lBBox.Add(new PDFNumber((int)(((float)m_XMax / m_UnitsPerEm) * 1000)));
-         lBBox.Add(new PDFNumber((int)(((float)m_YMax / m_UnitsPerEm) * 1000)));
-         lFontDesc["FontBBox"] = lBBox;
-         lFontDesc["ItalicAngle"] = new PDFNumber(lItalicAngle);
-         lFontDesc["Ascent"] = new PDFNumber(Ascent);
-         lFontDesc["Descent"] = new PDFNumber(Descent);
-
-         TTGPGlyph lCharH = GetGlyf('H') as TTGPGlyph;
-         lFontDesc["CapHeight"] = new PDFNumber(lCharH != null ? lCharH.Ymax - lCharH.Ymin : 0);
-         lFontDesc["StemV"] = new PDFNumber(StemV);
-
-         if (lCJKBased)
-         {
-            if (lNeedsCID)
-            {
-               List<int> lUnicodeList = new List<int>();
-               foreach (Char lC in pCharSet)
-               {
-                  lUnicodeList.Add(Convert.ToInt32(lC));
-               }
-               lUnicodeList.Sort();
-
-               lFontDesc["CIDSet"] = CIDSet.Encode(pDoc, lUnicodeList);
-            }
-         }
-
-         if (CanEditableEmbed)
-         {
-            if (PreferenceKeg.MarkupEmbedFonts)
-            {
-               if (pEmbed)
-               {
-                  PDFStream lFontFile2 = new PDFStream();
-                  lFontFile2.SetFilter(PDFStream.FilterEnum.FLATE_FULLNAME);
-                  MemoryStream lMemoryStream = new MemoryStream();
-                  Save(lMemoryStream, lNeedsCID ? pCharSet : null, false);
-                  lFontFile2.Compress(pDoc, lMemoryStream);
-                  lFontFile2["Length1"] = new PDFNumber((int)lMemoryStream.Length);
-                  lFontDesc["FontFile2"] = pDoc.AddObject(lFontFile2).GetXRefPtr();
-               }
-            }
-         }
-         else
-         {
-            pStatus = PDFFont.FontEmbedStatusEnu.SuccessNoEmbedLicense;
-         }
-
-         lCIDFont["FontDescriptor"] = pDoc.AddObject(lFontDesc).GetXRefPtr();
-
-         pDocObject.AddToResourceDictionary("Font", lFontResourceName, lFontDict);
-
-         return new PDFFont(pDoc.FontCatalog, pDoc, pDocObject, lFontDict, lFontResourceName, false);
-      }
-
-      String _GenerateUniqueName(Document pDoc, bool pSubset)
-      {
-         bool lAddStyle = false;
-         string lNameToUse = null;
-         if (!String.IsNullOrEmpty(m_SubFamilyName) && m_PostScriptName.Contains(m_SubFamilyName))
-         {
-            lNameToUse = m_PostScriptName;
-         }
-         else
-         {
-            lNameToUse = m_FamilyName;
-            if (String.IsNullOrEmpty(lNameToUse))
-            {
-               lNameToUse = m_PostScriptName;
-            }
-            lAddStyle = !String.IsNullOrEmpty(m_SubFamilyName) && m_SubFamilyName != "Regular";
-         }
-
-         for (int i = lNameToUse.Length - 1; i >= 0; i--)
-         {
-            char lChar = lNameToUse[i];
-            switch (lChar)
-            {
-               case '-':
-                  continue;
-               default:
-                  if (!Char.IsLetterOrDigit(lChar))
-                     lNameToUse = lNameToUse.Remove(i, 1);
-                  break;
-            }
-         }
-         if (lAddStyle)
-         {
-            lNameToUse = lNameToUse + "," + m_SubFamilyName;
-         }
-
-         if (pSubset)
-         {
-            pDoc.FontCatalog.GenerateSubsetPrefix();
-
-            System.Random lR = new System.Random();
-            StringBuilder lSB = new StringBuilder();
-            for (int i = 0; i < 6; i++)
-            {
-               lSB.Append((char)lR.Next(65, 90));
-            }
-            lSB.Append('+');
-
-            lNameToUse = lSB.ToString() + lNameToUse;
-         }
-
-         return lNameToUse;
-      }
       void _BuildFont(String pFileName)
       {
          m_TTReadStream = new TTReadStream(pFileName);
@@ -811,208 +341,6 @@ namespace Mirilix.Fonts.TrueType
                   break;
             }
          }
-      }
-
-      private PDFArray _GetWidths(Document pDoc, HashSet<Char> pCharSet, ACMap pCMap, bool pEmbed, out bool pNotAllChars)
-      {
-         pNotAllChars = !pEmbed;
-         List<int> lCharset = new List<int>();
-         Dictionary<int, int> lWidths = new Dictionary<int, int>();
-         int lLastWidth = -1;
-         foreach (Char lChar in pCharSet)
-         {
-            int lMapped = Convert.ToInt32(lChar);
-            int lGlyphIndex = m_CmapTable.GetIndex(lMapped, this.m_CurrentPlatformID, this.m_CurrentPlatformSpecificID);
-            int lCID = lMapped;
-            if (pCMap != null)
-               lCID = pCMap.LookupCID(lCID);
-            int lWidth = 0;
-            if (lGlyphIndex < m_LongHorMedtric.Length)
-            {
-               ushort lAdvanceWidth = this.m_LongHorMedtric[lGlyphIndex].AdvanceWidth;
-               lWidth = (int)(((float)lAdvanceWidth / this.m_UnitsPerEm) * 1000);
-            }
-
-            if (!pEmbed)
-            {
-               if (lLastWidth < 0)
-                  lLastWidth = lWidth;
-               else
-               {
-                  if (lLastWidth != lWidth)
-                     pNotAllChars = false;
-               }
-            }
-
-            if (lWidth == 1000)
-               continue;
-
-            lCharset.Add(lCID);
-            lWidths[lCID] = lWidth;
-         }
-         lCharset.Sort();
-
-         PDFArray lWidthArray = new PDFArray();
-         int lLastCharWidth = -1;
-         int lLatestCharacterCode = -1;
-         UnicodeWidthBuilderEnu lState = UnicodeWidthBuilderEnu.Init;
-         int lRun = 0;
-         for (int i = 0; i < lCharset.Count; i++)
-         {
-            int lChar = lCharset[i];
-            int lCurWidth = lWidths[lChar];
-
-            switch (lState)
-            {
-               case UnicodeWidthBuilderEnu.Init:
-                  lRun = 1;
-                  lState = UnicodeWidthBuilderEnu.Begin;
-                  break;
-               default:
-                  if (lChar - lLatestCharacterCode != 1)
-                  {
-                     switch (lState)
-                     {
-                        case UnicodeWidthBuilderEnu.Begin:
-                        case UnicodeWidthBuilderEnu.Different:
-                           _AddWidths(lWidthArray, lCharset, lWidths, i, lRun, false);
-                           break;
-                        case UnicodeWidthBuilderEnu.Same:
-                           _AddWidths(lWidthArray, lCharset, lWidths, i, lRun, true);
-                           break;
-                     }
-                     lRun = 1;
-                     lState = UnicodeWidthBuilderEnu.Begin;
-                  }
-                  else
-                  {
-                     if (lCurWidth != lLastCharWidth)
-                     {
-                        switch (lState)
-                        {
-                           case UnicodeWidthBuilderEnu.Begin:
-                              lState = UnicodeWidthBuilderEnu.Different;
-                              lRun++;
-                              break;
-                           case UnicodeWidthBuilderEnu.Same:
-                              _AddWidths(lWidthArray, lCharset, lWidths, i, lRun, true);
-                              lRun = 1;
-                              lState = UnicodeWidthBuilderEnu.Begin;
-                              break;
-                           default:
-                              lRun++;
-                              break;
-                        }
-                     }
-                     else
-                     {
-                        switch (lState)
-                        {
-                           case UnicodeWidthBuilderEnu.Begin:
-                              lState = UnicodeWidthBuilderEnu.Same;
-                              lRun++;
-                              break;
-                           case UnicodeWidthBuilderEnu.Same:
-                              lRun++;
-                              break;
-                           case UnicodeWidthBuilderEnu.Different:
-                              _AddWidths(lWidthArray, lCharset, lWidths, i, lRun, false);
-                              lRun = 1;
-                              lState = UnicodeWidthBuilderEnu.Begin;
-                              break;
-                           default:
-                              break;
-                        }
-                     }// END if - else
-                  }// END if - else
-                  break;
-            }// END switch
-
-            lLastCharWidth = lCurWidth;
-            lLatestCharacterCode = lChar;
-         }
-
-         int lCount = lCharset.Count;
-         switch (lState)
-         {
-            case UnicodeWidthBuilderEnu.Begin:
-            case UnicodeWidthBuilderEnu.Different:
-               _AddWidths(lWidthArray, lCharset, lWidths, lCount, lRun, false);
-               break;
-            case UnicodeWidthBuilderEnu.Same:
-               _AddWidths(lWidthArray, lCharset, lWidths, lCount, lRun, true);
-               break;
-         }
-
-
-         return lWidthArray;
-      }
-
-      void _AddWidths(PDFArray lWidthArray, List<int> pCharset, Dictionary<int, int> pWidths, int pIndex, int pRun, bool pSame)
-      {
-         int lLastCharCode;
-         if (pSame)
-         {
-            lLastCharCode = pWidths[pCharset[pIndex - 1]];
-            lWidthArray.Add(pCharset[pIndex - pRun]);
-            lWidthArray.Add(pCharset[pIndex - 1]);
-            lWidthArray.Add(lLastCharCode);
-         }
-         else
-         {
-            int lOffs = pIndex - pRun;
-            lWidthArray.Add(pCharset[lOffs]);
-            PDFArray lWidth = new PDFArray();
-            for (int i = lOffs; i < pIndex; i++)
-            {
-               lWidth.Add(pWidths[pCharset[i]]);
-            }
-            lWidthArray.Add(lWidth);
-         }
-      }
-
-      PDFArray _GetWidths(Document pDoc, bool pSymbolic, HashSet<Char> pCharSet, int pFirst, int pLast, out bool pNotAllChars)
-      {
-         PDFArray lWidthArray = new PDFArray();
-         pNotAllChars = true;
-         int lLastCharWidth = -1;
-         for (int i = pFirst; i <= pLast; i++)
-         {
-            int lCharCode;
-            if (pSymbolic)
-               lCharCode = i;
-            else
-            {
-               String lCharName = CharCatalog.GetWinCharName((byte)i);
-               lCharCode = CharCatalog.LookupGlyph(lCharName);
-            }
-
-            if (pCharSet != null && !pCharSet.Contains((char)lCharCode))
-            {
-               lWidthArray.Add(new PDFNumber(0));
-            }
-            else
-            {
-               int lGlyphIndex = m_CmapTable.GetIndex(lCharCode, this.m_CurrentPlatformID, this.m_CurrentPlatformSpecificID);
-
-               if (lGlyphIndex >= m_LongHorMedtric.Length)
-               {
-                  lWidthArray.Add(new PDFNumber(0));
-               }
-               else
-               {
-                  int lWidth = m_LongHorMedtric[lGlyphIndex].AdvanceWidth;
-                  if (pNotAllChars)
-                  {
-                     if (lLastCharWidth != -1 && lWidth != lLastCharWidth)
-                        pNotAllChars = false;
-                  }
-                  lWidthArray.Add(new PDFNumber((int)(((float)lWidth / m_UnitsPerEm) * 1000)));
-                  lLastCharWidth = lWidth;
-               }
-            }
-         }
-         return lWidthArray;
       }
 
 #if REPEATED_DECLARATION
@@ -2468,6 +1796,8 @@ namespace Mirilix.Fonts.TrueType
          return ((float)m_LongHorMedtric[lCharCode].AdvanceWidth / m_UnitsPerEm);
       }
 
+      internal int LongHorMetricCount { get { return m_LongHorMedtric.Length; } }
+
       internal LongHorMetric GetLongHorMetric(int index)
       {
          return m_LongHorMedtric[index];
@@ -2575,9 +1905,9 @@ namespace Mirilix.Fonts.TrueType
       {
          get
          {
-            TTGPGlyph lCharPeriod = this.GetGlyf('.') as TTGPGlyph;
-            if (lCharPeriod != null)
-               return lCharPeriod.TTWidth;
+            GlyphMetrics lCharPeriod;
+            if (TryGetGlyfMetrics('.', out lCharPeriod))
+               return lCharPeriod.Width;
             else
                return 0;
          }
@@ -2632,31 +1962,40 @@ namespace Mirilix.Fonts.TrueType
          return pCID >= 0 && pCID < m_NumGlyphs;
       }
 
-      internal override IGlyph GetGlyf(int pCode, bool pCID)
+      // the glyph outline is built by an IGlyphBuilder (the renderer's from the font service provider, or the
+      // caller's, e.g. a triangulating builder for 3D text), as the newer Type1Font does
+      public IGlyph GetGlyf(IGlyphBuilder pBuilder, int pCode, bool pCID = false, float pDesiredWidth = 0, bool pIsVertical = false)
       {
          if (m_CFF != null)
-            return m_CFF.GetGlyf(pCode, pCID);
+            return m_CFF.GetGlyf(pBuilder, pCode, pCID, pDesiredWidth, pIsVertical);
 
-         return GetGlyf(TTFont.s_WinCharCodeToGlyphCode, null, true, pCode, pCID);
+         return GetGlyf(pBuilder, TTFont.s_WinCharCodeToGlyphCode, null, true, pCode, pCID);
       }
-      internal override IGlyph GetGlyf(AEncoding pEncoding, int pCode, bool pCID)
+      public override IGlyph GetGlyf(int pCode, bool pCID = false, float pDesiredWidth = 0, bool pIsVertical = false)
       {
          if (m_CFF != null)
-            return m_CFF.GetGlyf(pEncoding, pCode, pCID);
+            return m_CFF.GetGlyf(pCode, pCID, pDesiredWidth, pIsVertical);
 
-         TTEncoding lTTEncoding = pEncoding as TTEncoding;
-
-         return GetGlyf(lTTEncoding.EncodeCodeToCode, lTTEncoding.CodeToName, true, pCode, pCID);
+         return GetGlyf(m_oServiceProvider.GetGlyphBuilder(), TTFont.s_WinCharCodeToGlyphCode, null, true, pCode, pCID);
       }
-
-      internal override IGlyph GetGlyfFromWindows(int pCode)
+      public override IGlyph GetGlyf(IEncoding pEncoding, int pCode, bool pCID = false, float pDesiredWidth = 0)
       {
          if (m_CFF != null)
-            return m_CFF.GetGlyfFromWindows(pCode);
+            return m_CFF.GetGlyf(pEncoding, pCode, pCID, pDesiredWidth);
 
-         return GetGlyf(s_WinCharCodeToGlyphCode, null, false, pCode, false);
+         ITrueTypeEncoding lTTEncoding = pEncoding as ITrueTypeEncoding;
+
+         return GetGlyf(m_oServiceProvider.GetGlyphBuilder(), lTTEncoding.EncodeCodeToCode, lTTEncoding.CodeToName, true, pCode, pCID);
       }
-      IGlyph GetGlyf(Dictionary<int, int> pWinCharCodeToGlyphCode, Dictionary<int, String> pCodeToName, bool pFromWin, int pCode, bool pCID)
+
+      public override IGlyph GetGlyfFromWindows(int pCode, bool pIsVertical = false)
+      {
+         if (m_CFF != null)
+            return m_CFF.GetGlyfFromWindows(pCode, pIsVertical);
+
+         return GetGlyf(m_oServiceProvider.GetGlyphBuilder(), s_WinCharCodeToGlyphCode, null, false, pCode, false);
+      }
+      IGlyph GetGlyf(IGlyphBuilder pBuilder, Dictionary<int, int> pWinCharCodeToGlyphCode, Dictionary<int, String> pCodeToName, bool pFromWin, int pCode, bool pCID)
       {
          IGlyph lIGlyph;
          bool lLockTaken = false;
@@ -2703,15 +2042,15 @@ namespace Mirilix.Fonts.TrueType
                      case 10:
                      case 13:
                         PDFUtil.Report.MsgSilent("TrueType: Ignoring .notdef");
-                        return GPGlyph.EMPTY_GLYPH;
+                        return pBuilder.EmptyGlyph;
                   }
                }
             }
 
             int lBeg, lEnd;
             if (!GetGlyphOffsets(lCharCode, out lBeg, out lEnd))
-               return GPGlyph.EMPTY_GLYPH;
-            lIGlyph = m_GlyfTable.GetGlyf(lCharCode, lBeg, lEnd);
+               return pBuilder.EmptyGlyph;
+            lIGlyph = m_GlyfTable.GetGlyf(pBuilder, lCharCode, lBeg, lEnd);
          }
          finally
          {
@@ -2727,12 +2066,11 @@ namespace Mirilix.Fonts.TrueType
          return GPGlyph.EMPTY_GLYPH;
       }
 
-      internal override AEncoding BuildEncoding(Document pDoc, PDFFont pPDFFont)
+      // the newer PDFFont builds the encoding of its font's EncodingFont (TTEncoding for a TTFont, Type1Encoding
+      // for a Type1Font): an OpenType font with CFF outlines is encoded by its CFF font
+      public override AFont EncodingFont
       {
-         if (m_CFF != null)
-            return m_CFF.BuildEncoding(pDoc, pPDFFont);
-
-         return new TTEncoding(pDoc, pPDFFont, this);
+         get { return m_CFF != null ? m_CFF : this; }
       }
 
       // fills the font cache's match item (the caller makes it for the font file) from this font's tables
@@ -2799,6 +2137,37 @@ namespace Mirilix.Fonts.TrueType
          lOffsEnd = m_Loca[i + 1];
 
          return true;
+      }
+
+      // the box of the glyph of a character (looked up as GetGlyf(pCode) looks it up), read from the glyph's
+      // 'glyf' header and scaled to 1/1000 em; false for a missing or empty glyph and for CFF outlines
+      internal bool TryGetGlyfMetrics(int pCode, out GlyphMetrics pMetrics)
+      {
+         pMetrics = null;
+         if (m_GlyfTable == null)
+            return false;
+
+         lock (syncRoot)
+         {
+            int lGlyphIndex;
+            s_WinCharCodeToGlyphCode.TryGetValue(pCode, out lGlyphIndex);
+            int lCharCode = m_CmapTable != null ? m_CmapTable.GetIndex(lGlyphIndex, m_CurrentPlatformID, m_CurrentPlatformSpecificID) : lGlyphIndex;
+
+            int lBeg, lEnd;
+            if (lCharCode == 0 || !GetGlyphOffsets(lCharCode, out lBeg, out lEnd) || lBeg == lEnd)
+               return false;
+
+            m_TTReadStream.Position = m_GlyfTable.TDE.Offset + lBeg;
+            m_TTReadStream.ReadShort(); // numberOfContours
+            short lXMin = m_TTReadStream.ReadShort();
+            short lYMin = m_TTReadStream.ReadShort();
+            short lXMax = m_TTReadStream.ReadShort();
+            short lYMax = m_TTReadStream.ReadShort();
+
+            float lScale = 1000f / m_UnitsPerEm;
+            pMetrics = new GlyphMetrics((int)(lXMin * lScale), (int)(lYMin * lScale), (int)(lXMax * lScale), (int)(lYMax * lScale));
+            return true;
+         }
       }
 
       public string FullName { get { return m_FullName; } }
@@ -3092,8 +2461,8 @@ namespace Mirilix.Fonts.TrueType
             this.m_FileName = pFileName;
 
             m_Search = new System.Collections.ArrayList(10);
-            m_Search.AddRange(pFamilyName.ToLower().Split(PDFObject.Delimiters));
-            m_Search.AddRange(pSubFamilyName.ToLower().Split(PDFObject.Delimiters));
+            m_Search.AddRange(pFamilyName.ToLower().Split(PDFObject.WHITE_SPACE_DELIMITER_CHAR));
+            m_Search.AddRange(pSubFamilyName.ToLower().Split(PDFObject.WHITE_SPACE_DELIMITER_CHAR));
             m_Search.Remove("regular");
          }
 
@@ -3134,14 +2503,6 @@ namespace Mirilix.Fonts.TrueType
          EncodingIncorrect = 0x0010,
          GlyphsMissing = 0x0020,
          MultipleSymbolCMAPs = 0x0040
-      }
-
-      enum UnicodeWidthBuilderEnu
-      {
-         Init,
-         Begin,
-         Same,
-         Different
       }
    }
 }

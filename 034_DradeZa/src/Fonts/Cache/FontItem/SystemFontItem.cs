@@ -96,7 +96,7 @@ namespace DradeZa.Fonts.Cache.FontItem
         /// <summary>
         /// The face as a TrueType font (null when it did not load as one).
         /// </summary>
-        public Mirilix.Fonts.TrueType.TTFont TTFont
+        internal Mirilix.Fonts.TrueType.TTFont TTFont
         {
             get { return Font as Mirilix.Fonts.TrueType.TTFont; }
         }
