@@ -805,7 +805,7 @@ namespace DradeZa
                 if (Path.GetExtension(pXmlFileName).ToLower() == ".fdf")
                 {
                     FDFDocument pFDFDocument = new FDFDocument(_document);
-                    return pFDFDocument.Export(pXmlFileName, false);
+                    return pFDFDocument.Export(pXmlFileName, false, true);
                 }
                 // The file is created or overwritten before writing. Note that this overload
                 // passes pExcludeFiltered before pSilent.

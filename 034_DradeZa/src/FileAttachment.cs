@@ -52,6 +52,9 @@ namespace DradeZa
 
     public string FileName { get { return m_oPDFFileSpec.Value; } set { m_oPDFFileSpec.Value = value; } }
 
+    /// <summary>The file name without any folder part and without characters a file name may not hold (safe for Path calls).</summary>
+    public string FileNameValidated { get { string s = FileName; return s == null ? null : Mirilix.Core.Utilities.Extensions.StringExtensions.CleanFilenameIllegalChars(s.Substring(s.LastIndexOfAny(new[] { '/', '\\' }) + 1)); } }
+
     public bool NeedsPreview { get { return m_oPreviewBmp == null; } }
 
     public INativeBitmap Preview { get { return m_oPreviewBmp; } set { m_oPreviewBmp = value; } }

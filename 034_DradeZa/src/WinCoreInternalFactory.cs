@@ -5,7 +5,7 @@ using DradeZa.PDFGraphics.ColorSpace;
 
 namespace DradeZa
 {
-    internal class WinCoreInternalFactory : CoreInternalFactory
+    internal class WinCoreInternalFactory : Dependencies.CoreInternalFactory
     {
         /// <summary>
         /// Lazy gives one colour-space factory per instance, created on first use. The default
@@ -13,7 +13,7 @@ namespace DradeZa
         /// </summary>
         private readonly Lazy<WinColorSpaceFactory> m_oWinColorSpaceFactory = new Lazy<WinColorSpaceFactory>(() => new WinColorSpaceFactory());
 
-        public override IColorspaceFactory GetColorSpaceFactory() =>
+        public override Dependencies.IColorspaceFactory GetColorSpaceFactory() =>
             m_oWinColorSpaceFactory.Value;
 
         public override PDFTypes.Filters.AFilterDCT.ADCTDecodeStream CreateDCTDecodeStream(Stream pStream) =>

@@ -431,7 +431,7 @@ namespace DradeZa
 										AnnotationMarkup oParentMarkup = oParent as AnnotationMarkup;
 										if ( oParentMarkup != null )
 										{
-											foreach ( var oChild in oParentMarkup.GroupChildren )
+											foreach ( var oChild in oParentMarkup.GetGroupChildren() )
 											{
 												if ( oChild is Annotation3D ||
 													oChild is AnnotationCaret ||
@@ -491,7 +491,7 @@ namespace DradeZa
 										AnnotationMarkup oParentMarkup = oParent as AnnotationMarkup;
 										if ( oParentMarkup != null )
 										{
-											foreach ( var oChild in oParentMarkup.GroupChildren )
+											foreach ( var oChild in oParentMarkup.GetGroupChildren() )
 											{
 												//Get the color space and blend mode off of the annotation so we can evaluate transparency group support
 												if ((oChild is AnnotationShapeBase && (oChild as AnnotationShapeBase).BlendMode != Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal) ||

@@ -535,7 +535,7 @@ namespace DradeZa
                 // Transparency is removed before the graphics state set up at the start is closed.
                 if (removeTransparentBackground)
                 {
-                    g.RemoveTransparency();
+                    g.RemoveTransparency(BBColor.White);
                 }
 
                 if (shouldCloseGraphics)

@@ -139,6 +139,12 @@ namespace DradeZa.Properties {
             }
         }
         
+        internal static string ErrLiceseKeysNotFound {
+            get {
+                return ResourceManager.GetString("ErrLiceseKeysNotFound", resourceCulture);
+            }
+        }
+        
         internal static string ErrMsgAccessingFileNetworkProblem {
             get {
                 return ResourceManager.GetString("ErrMsgAccessingFileNetworkProblem", resourceCulture);

@@ -11,6 +11,7 @@ using DradeZa.PDFTypes;
 using DradeZa.PDFTypes.Extended;
 using DradeZa.Remote;
 using DradeZa.Util;
+using Mirilix.Studio.API.Model;
 using Newtonsoft.Json;
 
 namespace DradeZa.Capture

@@ -932,15 +932,15 @@ namespace DradeZa.Remote
 				{
 					var fi = new FileInfo(this.GetLocalFileName());
 						
-					// The file's last write time is the version stamp. The global resource reloads
-					// only when that time is newer than what it has recorded.
-					if (globalRes.RequiresUpdate(m_sName, fi.LastWriteTime))
+					// The resource CRC is the version stamp (the built GlobalPDFRes keys updates on CRC). The global resource reloads
+					// only when its recorded CRC differs.
+					if (globalRes.RequiresUpdate(m_sName, this.CRCString))
 					{
 						var resString = PDFUtil.ZippedFileToString(this.GetLocalFileName());
 
 						// Empty decompressed content is not pushed into the global resources.
 						if (!string.IsNullOrEmpty(resString))
-							globalRes.UpdateCheckTime(m_sName, resString, fi.LastWriteTime);
+							globalRes.UpdateCheckCRC(m_sName, resString, this.CRCString);
 					}
 				}
 			}

@@ -236,7 +236,7 @@ namespace DradeZa.Util
                             var digitizerState = (User32.Digitizer)User32.GetSystemMetrics(User32.SystemMetrics.SM_DIGITIZER); // if stacktrace reports this failing, it's odd - this is a fixed function that exists in every version of Windows
                             // All three flags must be set: ready, stack digitizer and multi-input.
                             // A pen without multi-touch does not count as a tablet PC here.
-                            if (digitizerState.HasFlag(User32.Digitizer.NID_READY) && digitizerState.HasFlag(User32.Digitizer.DigitizerStack) && digitizerState.HasFlag(User32.Digitizer.NID_MULTI_INPUT))
+                            if (digitizerState.HasFlag(User32.Digitizer.NID_READY) && digitizerState.HasFlag(User32.Digitizer.NID_INTEGRATED_PEN) && digitizerState.HasFlag(User32.Digitizer.NID_MULTI_INPUT))
                             {
                                 _IsTabletPC = true;
                             }
@@ -299,7 +299,7 @@ namespace DradeZa.Util
                     }
 
                     // http://stackoverflow.com/questions/6828749/check-for-touch-enabled-device
-                    if (digitizerState.HasFlag(User32.Digitizer.DigitizerStack) && digitizerState.HasFlag(User32.Digitizer.NID_MULTI_INPUT))
+                    if (digitizerState.HasFlag(User32.Digitizer.NID_INTEGRATED_PEN) && digitizerState.HasFlag(User32.Digitizer.NID_MULTI_INPUT))
                     {
                         return true;
                     }
@@ -316,7 +316,7 @@ namespace DradeZa.Util
                 // Unlike SupportsPointerApi, this needs no OS version or ready flag. The stack
                 // digitizer flag alone is enough.
                 var digitizerState = (User32.Digitizer)User32.GetSystemMetrics(User32.SystemMetrics.SM_DIGITIZER);
-                if (digitizerState.HasFlag(User32.Digitizer.DigitizerStack))
+                if (digitizerState.HasFlag(User32.Digitizer.NID_INTEGRATED_PEN))
                 {
                     return true;
                 }

@@ -1685,7 +1685,7 @@ namespace DradeZa.Util.Report
             {
                 if (pAnnMarkup.Annotation3D != null)
                 {
-                    Scene3D scene = pAnnMarkup.Annotation3D.Scene; // Using this for rendering.  Can't save a Scene3D to markup right now.  Will have to save as an XBR.
+                    DradeZa.PDFGraphics3D.Scene.Scene3D scene = pAnnMarkup.Annotation3D.Scene; // Using this for rendering.  Can't save a Scene3D to markup right now.  Will have to save as an XBR.
                     saved3dView = scene.RenderState.BuildView3D(null, false);
                     // The 3D view is switched to the markup's saved view for the stamp render and
                     // restored afterwards.
@@ -2185,7 +2185,7 @@ namespace DradeZa.Util.Report
                     {
                         UpdateHyperlinkPageMap hyperlinkLookup;
                         int index = m_oDoc.DocCatalog.Pages.Count;
-                        m_oDoc.DocCatalog.Pages.Insert(index, doc, true, true, true, true, false, -1, out hyperlinkLookup);
+                        m_oDoc.DocCatalog.Pages.Insert(index, doc, true, true, true, true, false, -1, out hyperlinkLookup, null);
 
                         // Link sources and targets still point at pages of the temporary document;
                         // matching on its file name and adding the insert offset remaps them to
