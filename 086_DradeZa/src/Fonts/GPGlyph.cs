@@ -8,6 +8,8 @@ using System;
 using DradeZa.Util;
 using DradeZa.PDFGraphics.ColorSpace.Patterns;
 using DradeZa.Dependencies;
+using DradeZa.PDFGraphics;
+using System.Threading;
 
 namespace DradeZa.Fonts
 {
@@ -41,10 +43,10 @@ namespace DradeZa.Fonts
         static GPGlyph()
         {
             // Prepare glyphs for use in PDFs that don't actually have any glyphs
-            IPDFGraphicsFactory f = PDFFactory.Worker.CreatePDFGraphicsFactory();
-            IPDFGraphicsPath path = f.CreateGraphicsPathDynamic();
+            IPDFGraphicsFactory f = PDFFactory.Worker.GetActiveGraphicsFactory();
+            IPDFGraphicsPath path = f.CreateGraphicsPath();
             EMPTY_GLYPH = new GPGlyph( path );
-            path = f.CreateGraphicsPathDynamic();
+            path = f.CreateGraphicsPath();
             path.AddRectangle(new BBRectangleF(
                 0f, 1f, 0.5f, 1f));
             EMPTY_GLYPH_BOX = new GPGlyph( path );
@@ -156,8 +158,15 @@ namespace DradeZa.Fonts
 
 		public void DrawWithPattern(IPathFiller pPattern, APDFGraphics g, BBMatrix pBaseMatrix, bool pDim, byte pDimValue)
 		{
-			pPattern.FillPath(g, pBaseMatrix, GraphicsPath, pDim, pDimValue);
+			pPattern.FillPath(g, pBaseMatrix, GraphicsPath, pDim, pDimValue, CancellationToken.None);
 		}
+
+		// The newer drawing calls hand the dim over as DimParams: a glyph path takes the flag and grey value.
+		public void DrawWithPattern(IPathFiller pPattern, APDFGraphics g, CancellationToken cancel, BBMatrix pBaseMatrix, DimParams pDimParams, IImageCache imageCache)
+			=> pPattern.FillPath(g, pBaseMatrix, GraphicsPath, !pDimParams.IsNone, pDimParams.Value, cancel);
+
+		public void Draw(APDFGraphics pGraphics, float pTMOffset, BBMatrix pTextMatrix, int pMode, DimParams pDimParams, CancellationToken cancel, IImageCache imageCache)
+			=> Draw(pGraphics, pTMOffset, pTextMatrix, pMode, !pDimParams.IsNone);
 
 		// Note: This method draws into the text rendering matrix and needs to have 
 		// its own translate applied to this to properly paint glyphs.

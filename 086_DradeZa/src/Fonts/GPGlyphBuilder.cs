@@ -62,8 +62,8 @@ namespace DradeZa.Fonts
 		{
             // Replaces the path; must be called before any Add or Transform method, since
             // m_oGraphicsPath starts out null.
-            IPDFGraphicsFactory f = PDFFactory.Worker.CreatePDFGraphicsFactory();
-			m_oGraphicsPath = f.CreateGraphicsPathDynamic();
+            IPDFGraphicsFactory f = PDFFactory.Worker.GetActiveGraphicsFactory();
+			m_oGraphicsPath = f.CreateGraphicsPath();
 		}
 
 		// When building the glyph, we can set the path fill mode to either even/odd or

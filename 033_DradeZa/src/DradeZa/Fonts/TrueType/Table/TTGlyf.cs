@@ -1,5 +1,6 @@
 using Mirilix.Fonts.TrueType.Table.Instructions;
 using DradeZa.Util;
+using DradeZa.Fonts;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -412,7 +413,7 @@ namespace Mirilix.Fonts.TrueType.Table
                 {
                     if (((int)pFlags[index2] & 1) == 1)
                     {
-                        if (!GraphicUtil.ComparePoints(pointF, pointF2))
+                        if (!GraphicUtil.ComparePoints(new Mirilix.Core.Graphics.BBPointF(pointF.X, pointF.Y), new Mirilix.Core.Graphics.BBPointF(pointF2.X, pointF2.Y)))
                             pPath.AddLine(pointF, pointF2);
                         pointF = pointF2;
                         ++index;
