@@ -1,22 +1,24 @@
 using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
+using System.Threading;
 
+using Mirilix;
 using Mirilix.Core.Graphics;
-using Mirilix.Core.Utilities.Graphics;
-using DradeZa;
-using DradeZa.Dependencies;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
-using Mirilix.Utilities;
-using Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage;
-using Mirilix.Windows.PDF.PDFGraphicsWin.GDI;
-using Mirilix.Windows.PDF.PDFGraphicsWin.GDI.Flattening;
-using Mirilix.Windows.PDF.PDFGraphicsWin.GDI.Flattening.FlatItems;
-using Mirilix.Windows.PDF.PDFPrinting;
-using Mirilix.Windows.PDF.Util;
+using DradeZa.Util;
+using DradeZa.PDFGraphics;
+using DradeZa.Dependencies;
+using DradeZa.PDFTypes.Extended;
+using Mirilix.Core.Utilities;
+using DradeZa.PDFGraphicsWin.DrawImage;
+using DradeZa.PDFGraphicsWin.GDI;
+using DradeZa.PDFGraphicsWin.GDI.Flattening;
+using DradeZa.PDFGraphicsWin.GDI.Flattening.FlatItems;
+using BlendModeEnum = Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum;
 
-namespace Mirilix.Windows.PDF.PDFGraphicsWin
+namespace DradeZa.PDFGraphicsWin
 {
 	/// <summary>
 	/// Drawing target that paints opaque content straight onto the background Graphics and records
@@ -56,7 +58,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
 			return new PDFGraphicsGDIFlattener(g, pPDFGraphicType, pGridSizeInches, pWidth, pHeight, pHorizontalRes, pVerticalRes, 0);
 		}
 		
-		public static APDFGraphics FromGraphicsFlattened(PDFGraphicsGDIFlattener pPDFGraphics, int pLayer)
+		public static PDFGraphicsGDIFlattener FromGraphicsFlattened(PDFGraphicsGDIFlattener pPDFGraphics, int pLayer)
 		{
 			// The grid size is stored in hundredths, so dividing by 100 turns it back into inches
 			// for the constructor, e.g. 50 gives 0.5.
@@ -124,56 +126,52 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
 		/// </summary>
 		public override void EnableBlendMode() { }
 		
-		public override IPDFClipPath ClipPath {
+		public override Region Clip {
 			get {
-				return base.ClipPath;
+				return base.Clip;
 			}
 			set {
-				base.ClipPath = value;
-				// Clones after the base setter has run, so the recorded clip is the stored path in
-				// scaled device space while the base keeps the unscaled one.
-				var clipPath = base.ClipPath.Clone();
-				// The scale is applied after the current transform, mapping page coordinates into
-				// the grid's scaled space.
-				var scale = new BBMatrix(SCALE_FACTOR, 0, 0, SCALE_FACTOR, 0, 0);
-				scale.MultiplyPrepend(this.Transform);
-				clipPath.Transform(scale);
-
-				this.m_oFlatGraphicStateList.AddClipRegion(clipPath, m_iActionID);
+				base.Clip = value;
+				RecordClip();
 			}
 		}
 		
-		public override void ClipPathIntersect(IPDFGraphicsPath pPDFGraphicsPath)
+		/// <summary>
+		/// Records the current clip: the raw region as the base keeps it, and a clone moved into
+		/// the grid's scaled space (the current transform, then SCALE_FACTOR).
+		/// </summary>
+		private void RecordClip()
 		{
-			base.ClipPathIntersect(pPDFGraphicsPath);
+			var rawClip = base.Clip.Clone();
+			var clipRegion = rawClip.Clone();
+			var scale = new BBMatrix(SCALE_FACTOR, 0, 0, SCALE_FACTOR, 0, 0);
+			scale.MultiplyPrepend(this.Transform);
+			clipRegion.Transform(scale.ToGDI());
+
+			this.m_oFlatGraphicStateList.AddClipRegion(rawClip, clipRegion, m_iActionID, this.Transform);
+		}
+		
+		public override void IntersectClip(IPDFGraphicsPath pPDFGraphicsPath)
+		{
+			base.IntersectClip(pPDFGraphicsPath);
 			
 			// Reads the clip only after the base intersection, so the recorded region is the
 			// combined clip.
-			var clipPath = this.ClipPath.Clone();
-			var scale = new BBMatrix(SCALE_FACTOR, 0, 0, SCALE_FACTOR, 0, 0);
-			scale.MultiplyPrepend(this.Transform);
-			clipPath.Transform(scale);
-			
-			m_oFlatGraphicStateList.AddClipRegion(clipPath, m_iActionID);
+			RecordClip();
 		}
 		
-		public override void ClipPathIntersect(BBRectangleF pRect)
+		public override void IntersectClip(BBRectangleF pRect)
 		{
-			base.ClipPathIntersect(pRect);
+			base.IntersectClip(pRect);
 			
-			var clipPath = this.ClipPath.Clone();
-			var scale = new BBMatrix(SCALE_FACTOR, 0, 0, SCALE_FACTOR, 0, 0);
-			scale.MultiplyPrepend(this.Transform);
-			clipPath.Transform(scale);
-			
-			m_oFlatGraphicStateList.AddClipRegion(clipPath, m_iActionID);
+			RecordClip();
 		}
 		
 		public override void ResetClip()
 		{
 			base.ResetClip();
-			// This one is stored without scaling or cloning.
-			m_oFlatGraphicStateList.AddClipRegion(this.ClipPath, m_iActionID);
+			// This one is stored without scaling.
+			m_oFlatGraphicStateList.AddClipRegion(base.Clip, base.Clip, m_iActionID, this.Transform);
 		}
 		
 		public override void DoTransparencyChange()
@@ -196,7 +194,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
 		{
 			m_iActionID++;
 			
-			var rect = flatItem.Rect;
+			var rect = flatItem.Bounds;
 			// Cell edge in scaled units, e.g. 50 * 5 = 250; both axes use it because cells are
 			// square.
 			var width = m_iGridSize * SCALE_FACTOR;
@@ -212,7 +210,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
 			{
 				for (int j = startY; j <= endY; j++)
 				{
-					m_aoGrid[i, j].AddFlatItem(flatItem);
+					m_aoGrid[i, j].Add(flatItem);
 				}
 			}
 		}
@@ -251,7 +249,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
 			scale.MultiplyPrepend(this.Transform);
 			
 			// Widening after scaling turns the stroke into a fillable outline in grid space.
-			gp.Widen(pen, scale);
+			(gp as PDFGraphicsPathGDI).GraphicsPath.Widen(gdiPen, scale.ToGDI());
 
 			var flatItem = new GPFlatItem(gp, alpha, m_iActionID);
 			
@@ -369,7 +367,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
 			}
 		}
 		
-		private void AddDrawImageFlatItem(ADrawImage image)
+		private void AddDrawImageFlatItem(DrawImageTiny image)
 		{
 			if (image == null)
 				return;
@@ -399,7 +397,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
 			}
 		}
 		
-		private void AddDrawImageFlatItem(ADrawImage image, BBRectangleF rect)
+		private void AddDrawImageFlatItem(DrawImageTiny image, BBRectangleF rect)
 		{
 			if (image == null)
 				return;
@@ -420,7 +418,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
 				var matrix = new BBMatrix(SCALE_FACTOR, 0, 0, SCALE_FACTOR, 0, 0);
 				matrix.MultiplyPrepend(this.Transform);
 				// The draw points are reset to the target rectangle before the item is created.
-				image.ResetPoints(rect);
+				image.Position.ResetPoints(rect);
 				var flatItem = new DrawImageFlatItem(image, matrix, m_iActionID);
 				AddFlatItem(flatItem);
 			}
@@ -432,8 +430,8 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
 		/// </summary>
 		internal void AddAFlatItemToFlattener(AFlatItem flatItem, GridRegion grid)
 		{
-			var currentStrokeArgb = flatItem.Argb;
-			var currentFillArgb = flatItem.Argb;
+			var currentStrokeArgb = flatItem.ColorVal;
+			var currentFillArgb = flatItem.ColorVal;
 			
 			// Only partly transparent colours are processed; opaque ones are used as they are.
 			if ((currentFillArgb & 0xFF000000) != 0xFF000000)
@@ -455,18 +453,18 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
 				currentFillArgb = ProcessColor(-1, currentFillArgb, BlendModeEnum.Normal);
 			}
 			
-			flatItem.Argb = currentFillArgb;
+			flatItem.ColorVal = currentFillArgb;
 			
 			var brush = new System.Drawing.SolidBrush(System.Drawing.Color.Black);
 			flatItem.Draw(m_oBackgroundGraphics, brush);
 			
 			// The post-increment gives the item the current ID and then moves the counter forward.
-			flatItem.ActionID = m_iActionID++;
+			flatItem.Index = m_iActionID++;
 
 			// The item is recorded with the stroke colour after it has been drawn with the fill
 			// colour.
-			flatItem.Argb = currentStrokeArgb;
-			grid.AddFlatItem(flatItem);
+			flatItem.ColorVal = currentStrokeArgb;
+			grid.Add(flatItem);
 		}
 		
 		#region APDFGraphics Members
@@ -734,7 +732,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
 			}
 		}
 		
-		public override void DrawImage(IPDFBitmap pPDFBitmap, float x, float y, float width, float height)
+		public override void DrawRenderSurface(IRenderSurface pPDFBitmap, float x, float y, float width, float height)
 		{
 			var bitmap = pPDFBitmap as PDFBitmapGDI;
 			
@@ -745,7 +743,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
 			}
 		}
 		
-		public override void DrawImage(IPDFBitmap pPDFBitmap, BBPointF[] destPoints)
+		public override void DrawRenderSurface(IRenderSurface pPDFBitmap, BBPointF[] destPoints)
 		{
 			var bitmap = pPDFBitmap as PDFBitmapGDI;
 			
@@ -755,7 +753,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
 			}
 		}
 
-		public override void DrawImage(IPDFBitmap pPDFBitmap, BBRectangle pDestRect, BBRectangleF pSourceRect)
+		public override void DrawRenderSurface(IRenderSurface pPDFBitmap, BBRectangle pDestRect, BBRectangleF pSourceRect)
 		{
 			var bitmap = pPDFBitmap as PDFBitmapGDI;
 			
@@ -765,32 +763,35 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
 			}
 		}
 
-		public override void DrawImage(IPDFBitmap pPDFBitmap, int pDimValue)
+		public override void DrawImage(IRenderableBitmap pPDFBitmap, DimParams pDimParams, Action pProgressUpdate = null, CancellationToken? pCancel = default(CancellationToken?))
 		{
 			if (!m_bOCFlag)
 				return;
 			
-			if (pPDFBitmap is ADrawImage)
-				AddDrawImageFlatItem(pPDFBitmap as ADrawImage);
+			if (pPDFBitmap is DrawImageTiny)
+				AddDrawImageFlatItem(pPDFBitmap as DrawImageTiny);
 		}
 
-		public override void DrawImage(IPDFBitmap pPDFBitmap)
+		public override void DrawImage(IRenderableBitmap pPDFBitmap, Action pProgressUpdate = null, CancellationToken? pCancel = default(CancellationToken?))
 		{
 			if (!m_bOCFlag)
 				return;
 			
-			AddDrawImageFlatItem(pPDFBitmap as ADrawImage);
+			AddDrawImageFlatItem(pPDFBitmap as DrawImageTiny);
 		}
 		
-		public override void DrawImage(IPDFBitmap pPDFBitmap, BBRectangleF pDrawToRect, bool pWidenRect = true)
+		public override void DrawImage(IRenderableBitmap pPDFBitmap, BBRectangleF pDrawToRect, Action pProgressUpdate = null, CancellationToken? pCancel = default(CancellationToken?), PixelSnapMode pSnapMode = PixelSnapMode.Grow)
 		{
 			if (!m_bOCFlag)
 				return;
-			if (pPDFBitmap is ADrawImage)
-			{
-				AddDrawImageFlatItem(pPDFBitmap as ADrawImage, pDrawToRect);
-			}
-			else
+			AddDrawImageFlatItem(pPDFBitmap as DrawImageTiny, pDrawToRect);
+		}
+
+		public override void DrawRenderSurface(IRenderSurface pPDFBitmap, BBRectangleF pDrawToRect, PixelSnapMode pSnapMode = PixelSnapMode.Grow)
+		{
+			if (!m_bOCFlag)
+				return;
+			if (pPDFBitmap is PDFBitmapGDI)
 			{
 				AddImageFlatItem((pPDFBitmap as PDFBitmapGDI).Bitmap, pDrawToRect);
 			}
@@ -902,9 +903,9 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
 			}
 		}
 		
-		internal int GridCount()
+		public int GridRegionCount
 		{
-			return m_iGridCountHeight * m_iGridCountWidth;
+			get { return m_iGridCountHeight * m_iGridCountWidth; }
 		}
 		
 		/// <summary>
@@ -912,8 +913,15 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
 		/// and added to the matching region here. The layer count is lowered before the check for
 		/// the same layer, so it drops even when no merge happens.
 		/// </summary>
-		public override void FlatenLayer(APDFGraphics topLayer, BBRectangleF pClipRect)
+		public override void FlattenLayer(APDFGraphics topLayer, BBRectangleF pClipRect, IRenderableBitmap pSMask = null)
 		{
+			// A soft-masked group gets a bitmap-backed layer (see PDFGraphicsGDI.NewGraphicsLayer); the base
+			// composites its bitmap through DrawRenderSurface, which records it here as an image item.
+			if (!(topLayer is PDFGraphicsGDIFlattener))
+			{
+				base.FlattenLayer(topLayer, pClipRect, pSMask);
+				return;
+			}
 			this.ReClip(pClipRect);
 			this.m_iLayerCount--;
 			
@@ -939,12 +947,12 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
 					var topGrid = layer.m_aoGrid[i, j];
 					var thisGrid = m_aoGrid[i, j];
 					
-					var image = topGrid.GetImageForApdfGraphics(this ,layer.m_oFlatGraphicStateList);
+					var image = topGrid.FlattenLayerRaster(this, layer.m_oFlatGraphicStateList);
 					
 					if (image != null)
 					{
-						image.ResetPoints(topGrid.Rect);
-						thisGrid.AddFlatItem(new DrawImageFlatItem(image, matrix, m_iActionID++));
+						image.Position.ResetPoints(topGrid.Bounds);
+						thisGrid.Add(new DrawImageFlatItem(image, matrix, m_iActionID++));
 					}
 				}
 			}
@@ -955,18 +963,18 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
 		/// e.g. after 3 of 12 regions it reports 0.25. A cancel request is checked after each
 		/// region, so the current region is always finished first.
 		/// </summary>
-		internal void FlattenDrawing(PDFPrintJob printJob, Page page, int pDPI)
+		internal void PostProcessPage(ICancelable printJob, Page page, int pRasterLevel)
 		{
 			int count = 0;
 			float iterations = m_aoGrid.Length;
 
 			foreach (var g in m_aoGrid)
 			{
-				g.AddAFlatItemToPageFlattener(this, m_oFlatGraphicStateList, pDPI);
+				g.PostProcess(this, m_oFlatGraphicStateList, pRasterLevel);
 				
-				page.Document.Documents.DoProgressFlatten(page, ++count / iterations, printJob.ID);
+				page.Document.Documents.DoProgressDraw(page, ++count / iterations, printJob.ID);
 
-				if (printJob.Cancel)
+				if (printJob.IsCancelled)
 				{
 					return;
 				}

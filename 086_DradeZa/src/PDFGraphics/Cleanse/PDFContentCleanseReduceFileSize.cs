@@ -66,7 +66,7 @@ internal class PDFContentCleanseReduceFileSize : PDFContentCleanseBase
                 // commandCount.
                 if (commandCount % 100 == 0)
                 {
-                    m_oProgressUpdate.ProgressUpdateLoad((int)m_oContentStream.Position, pShow: true);
+                    m_oProgressUpdate.ProgressUpdateLoad((int)m_oContentStream.Position, pUpdateLoad: true);
                 }
                 if (m_bParseComplete)
                 {
@@ -477,7 +477,7 @@ internal class PDFContentCleanseReduceFileSize : PDFContentCleanseBase
         {
             // The stream is released and the parent entry is removed on every exit path, including
             // cancellation and errors.
-            m_oProgressUpdate.ProgressUpdateLoad((int)m_oContentStream.Position, pShow: true);
+            m_oProgressUpdate.ProgressUpdateLoad((int)m_oContentStream.Position, pUpdateLoad: true);
             m_oContentStream.DataStreamRelease();
             operands = null;
             m_oParentFormPtrs.Remove(m_oDocObject.PDFXRefPtr);

@@ -1,13 +1,15 @@
+using System;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using Mirilix;
 using Mirilix.Core.Graphics;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using DradeZa.PDFTypes.Extended;
-using System;
-using System.Drawing;
-using System.Drawing.Drawing2D;
-using System.Linq;
+using DradeZa.Util;
+using BlendModeEnum = Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum;
 
-namespace Mirilix.Windows.PDF.PDFGraphicsWin.GDI.Flattening.FlatItems
+namespace DradeZa.PDFGraphicsWin.GDI.Flattening.FlatItems
 {
     /// <summary>
     /// A filled path in one solid colour, the base input to overlap blending.
@@ -26,33 +28,33 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.GDI.Flattening.FlatItems
 
         internal override AFlatItem GetIntersection(APDFGraphics pGraphics,
                                                     BBRectangleF pBoundRect, 
-                                                    Core.Utilities.Graphics.BlendModeEnum pBlendMode, 
+                                                    BlendModeEnum pBlendMode, 
                                                     AFlatItem pFlatItem,
                                                     Int32 pLayer,
                                                     FlatGraphicStateList pFlatGraphicStateList)
         {
             // Check Bounds
-            if (this.m_oBBox.IntersectsWith(pFlatItem.GetBBox()))
+            if (this.m_oBBox.IntersectsWith(pFlatItem.Bounds))
             {
                 if (((Object)pFlatItem) is GPFlatItem)
                 {
                     // Blends the other item's colour with this one under the given mode.
-                    Int32 tmpBlendColor = APDFGraphics.ProcessColor(pFlatItem.GetColor(), this.m_oColor, pBlendMode);
+                    Int32 tmpBlendColor = APDFGraphics.ProcessColor(pFlatItem.ColorVal, this.m_oColor, pBlendMode);
 
                     // An unchanged colour needs no overlap item, since the path is already drawn
                     // in that colour.
                     if (tmpBlendColor != this.m_oColor)
                     {
                         // Starts from the bounding rectangle so the overlap never reaches past it.
-                        IPDFClipPath tmpClipPath = pGraphics.CreateClipPath(pBoundRect);
-                        tmpClipPath.Intersect(this.m_oPath);
-                        tmpClipPath.Intersect(((GPFlatItem)pFlatItem).m_oPath);
+                        Region tmpClipPath = new Region(pBoundRect.ToGDI());
+                        tmpClipPath.Intersect(((PDFGraphicsPathGDI)this.m_oPath).GraphicsPath);
+                        tmpClipPath.Intersect(((PDFGraphicsPathGDI)((GPFlatItem)pFlatItem).m_oPath).GraphicsPath);
 
-                        BBRectangleF tmpBBox = PDFRectangle.GetBounds(tmpClipPath.GetRegionScans(pGraphics.Transform));
+                        BBRectangleF tmpBBox = tmpClipPath.GetBounds((Graphics)pGraphics.RawGraphics).ToBB();
 
                         // The clip at both items' indices is applied, so the overlap is cut by
                         // each item's clip.
-                        return pFlatGraphicStateList.CreateRegionFlatItem(this.m_iIndex, tmpClipPath, tmpBBox, tmpBlendColor, pFlatItem.GetIndex(), this.m_iIndex);
+                        return pFlatGraphicStateList.ApplyClip(this.m_iIndex, tmpClipPath, tmpBBox, tmpBlendColor, pFlatItem.Index, this.m_iIndex);
                     }
                     else
                     {
@@ -61,21 +63,21 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.GDI.Flattening.FlatItems
                 }
                 else if (((Object)pFlatItem) is RegionFlatItem)
                 {
-                    Int32 tmpBlendColor = APDFGraphics.ProcessColor(pFlatItem.GetColor(), this.m_oColor, pBlendMode);
+                    Int32 tmpBlendColor = APDFGraphics.ProcessColor(pFlatItem.ColorVal, this.m_oColor, pBlendMode);
 
                     if (tmpBlendColor == this.m_oColor)
                     {
-                        (((RegionFlatItem)pFlatItem).GetIPDFClipPath() as IPDFClipPathWinows).Exclude(this.m_oPath);
+                        (((RegionFlatItem)pFlatItem).GetIPDFClipPath() as Region).Exclude(((PDFGraphicsPathGDI)this.m_oPath).GraphicsPath);
                     }
                     else
                     {
-                        IPDFClipPath tmpClipPath = pGraphics.CreateClipPath(pBoundRect);
-                        tmpClipPath.Intersect(this.m_oPath);
+                        Region tmpClipPath = new Region(pBoundRect.ToGDI());
+                        tmpClipPath.Intersect(((PDFGraphicsPathGDI)this.m_oPath).GraphicsPath);
                         tmpClipPath.Intersect(((RegionFlatItem)pFlatItem).GetIPDFClipPath()); 
 
-                        BBRectangleF tmpBBox = PDFRectangle.GetBounds(tmpClipPath.GetRegionScans(pGraphics.Transform));
+                        BBRectangleF tmpBBox = tmpClipPath.GetBounds((Graphics)pGraphics.RawGraphics).ToBB();
 
-                        return pFlatGraphicStateList.CreateRegionFlatItem(this.m_iIndex, tmpClipPath, tmpBBox, tmpBlendColor, this.m_iIndex);
+                        return pFlatGraphicStateList.ApplyClip(this.m_iIndex, tmpClipPath, tmpBBox, tmpBlendColor, this.m_iIndex);
                     }
                 }
             }

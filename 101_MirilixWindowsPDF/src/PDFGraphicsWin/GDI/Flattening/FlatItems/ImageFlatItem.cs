@@ -1,14 +1,15 @@
 using System;
 using System.Drawing;
-using System.Drawing.Imaging;
+using System.Drawing.Drawing2D;
+using Mirilix;
+using Mirilix.Core.Graphics;
+using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using DradeZa.PDFTypes.Extended;
-using DradeZa.PDFGraphics.Rendering;
 using DradeZa.Util;
-using Mirilix.Windows.PDF.PDFGraphicsWin.BasicGraphics;
-using Mirilix.Core.Graphics;
+using BlendModeEnum = Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum;
 
-namespace Mirilix.Windows.PDF.PDFGraphicsWin.GDI.Flattening.FlatItems
+namespace DradeZa.PDFGraphicsWin.GDI.Flattening.FlatItems
 {
     /// <summary>
     /// An owned copy of a bitmap drawn under a stored matrix. It is disposed with the item.
@@ -56,7 +57,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.GDI.Flattening.FlatItems
 
         internal override AFlatItem GetIntersection(APDFGraphics pGraphics, 
                                                     BBRectangleF pBoundRect, 
-                                                    Core.Utilities.Graphics.BlendModeEnum pBlendMode, 
+                                                    BlendModeEnum pBlendMode, 
                                                     AFlatItem pFlatItem,
                                                     Int32 pLayer,
                                                     FlatGraphicStateList pFlatGraphicStateList)
@@ -76,7 +77,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.GDI.Flattening.FlatItems
             try
             {
                 pGraphics.MultiplyTransform(m_oMatrix);
-                pGraphics.DrawImage(new PDFBitmapGDI(this.m_oImage), this.m_oDestBox.X, this.m_oDestBox.Y, m_oDestBox.Width, m_oDestBox.Height);
+                pGraphics.DrawRenderSurface(new PDFBitmapGDI(this.m_oImage), this.m_oDestBox.X, this.m_oDestBox.Y, m_oDestBox.Width, m_oDestBox.Height);
             }
             catch (Exception ex)
             {

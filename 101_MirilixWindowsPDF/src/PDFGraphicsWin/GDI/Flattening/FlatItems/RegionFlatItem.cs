@@ -1,13 +1,15 @@
+using System;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using Mirilix;
 using Mirilix.Core.Graphics;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using DradeZa.PDFTypes.Extended;
-using System;
-using System.Drawing;
-using System.Drawing.Drawing2D;
-using System.Linq;
+using DradeZa.Util;
+using BlendModeEnum = Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum;
 
-namespace Mirilix.Windows.PDF.PDFGraphicsWin.GDI.Flattening.FlatItems
+namespace DradeZa.PDFGraphicsWin.GDI.Flattening.FlatItems
 {
     /// <summary>
     /// A filled GDI region with one colour. Overlaps make these, and they may be cut further by
@@ -15,9 +17,9 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.GDI.Flattening.FlatItems
     /// </summary>
     class RegionFlatItem : AFlatItem
     {
-        private IPDFClipPath m_oPath;
+        private Region m_oPath;
 
-        internal RegionFlatItem(IPDFClipPath pRegion, Mirilix.Core.Graphics.BBRectangleF pBBox, Int32 pColor, UInt32 pIndex)
+        internal RegionFlatItem(Region pRegion, BBRectangleF pBBox, Int32 pColor, UInt32 pIndex)
         {
             m_iIndex = pIndex;
             m_oColor = pColor;
@@ -27,63 +29,63 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.GDI.Flattening.FlatItems
 
         internal RegionFlatItem(APDFGraphics pGraphics, GPFlatItem pGPFlatItem)
         {
-            m_iIndex = pGPFlatItem.GetIndex();
-            m_oColor = pGPFlatItem.GetColor();
+            m_iIndex = pGPFlatItem.Index;
+            m_oColor = pGPFlatItem.ColorVal;
             // Turns a path item into a region so it can take part in region exclusion.
-            m_oPath = pGraphics.CreateClipPath(pGPFlatItem.GetPath());
-            m_oBBox = m_oPath.GetBounds();
+            m_oPath = new Region(((PDFGraphicsPathGDI)pGPFlatItem.GetPath()).GraphicsPath);
+            m_oBBox = pGPFlatItem.Bounds;
         }
 
         internal override AFlatItem GetIntersection(APDFGraphics pGraphics,
-                                                    Core.Graphics.BBRectangleF pBoundRect,
-                                                    Core.Utilities.Graphics.BlendModeEnum pBlendMode,
+                                                    BBRectangleF pBoundRect,
+                                                    BlendModeEnum pBlendMode,
                                                     AFlatItem pFlatItem,
                                                     Int32 pLayer,
                                                     FlatGraphicStateList pFlatGraphicStateList)
         {
-            if (m_oBBox.IntersectsWith(pFlatItem.GetBBox()))
+            if (m_oBBox.IntersectsWith(pFlatItem.Bounds))
             {
                 if (pFlatItem is GPFlatItem)
                 {
-                    Int32 tmpBlendColor = APDFGraphics.ProcessColor(pFlatItem.GetColor(), this.m_oColor, pBlendMode);
+                    Int32 tmpBlendColor = APDFGraphics.ProcessColor(pFlatItem.ColorVal, this.m_oColor, pBlendMode);
 
-                    IPDFClipPath tmpClipPath = pGraphics.CreateClipPath(pBoundRect);
+                    Region tmpClipPath = new Region(pBoundRect.ToGDI());
                     tmpClipPath.Intersect(this.m_oPath);
-                    tmpClipPath.Intersect(((GPFlatItem)pFlatItem).GetPath());
+                    tmpClipPath.Intersect(((PDFGraphicsPathGDI)((GPFlatItem)pFlatItem).GetPath()).GraphicsPath);
                   
-                    BBRectangleF tmpBBox = PDFRectangle.GetBounds(tmpClipPath.GetRegionScans(pGraphics.Transform));
+                    BBRectangleF tmpBBox = tmpClipPath.GetBounds((Graphics)pGraphics.RawGraphics).ToBB();
 
-                    return pFlatGraphicStateList.CreateRegionFlatItem(this.m_iIndex, tmpClipPath, tmpBBox, tmpBlendColor, pFlatItem.GetIndex());
+                    return pFlatGraphicStateList.ApplyClip(this.m_iIndex, tmpClipPath, tmpBBox, tmpBlendColor, pFlatItem.Index);
                 }
                 else if (pFlatItem is RegionFlatItem)
                 {
                     // Opaque normal content on an upper layer covers the region beneath it. The
                     // covered part is cut out of the other region in place, and no new item is
                     // made.
-                    if (pLayer > 0 && pBlendMode == Core.Utilities.Graphics.BlendModeEnum.Normal && (pFlatItem.GetColor() & 0xff000000) == 0xff000000)
+                    if (pLayer > 0 && pBlendMode == BlendModeEnum.Normal && (pFlatItem.ColorVal & 0xff000000) == 0xff000000)
                     {
                         RegionFlatItem tmpRegionFlatItem = pFlatItem as RegionFlatItem;
                         if (tmpRegionFlatItem != null)
                         {
-                            tmpRegionFlatItem.GetIPDFClipPath().Intersect(pBoundRect);
-                            (tmpRegionFlatItem.GetIPDFClipPath() as IPDFClipPathWinows).Exclude(this.m_oPath);
+                            tmpRegionFlatItem.GetIPDFClipPath().Intersect(pBoundRect.ToGDI());
+                            (tmpRegionFlatItem.GetIPDFClipPath() as Region).Exclude(this.m_oPath);
                             return null;
                         }
                     }
                     else
                     {
-                        Int32 tmpBlendColor = APDFGraphics.ProcessColor(pFlatItem.GetColor(), this.m_oColor, pBlendMode);
+                        Int32 tmpBlendColor = APDFGraphics.ProcessColor(pFlatItem.ColorVal, this.m_oColor, pBlendMode);
 
                         if (tmpBlendColor != this.m_oColor)
                         {
-                            IPDFClipPath tmpClipPath = pGraphics.CreateClipPath(pBoundRect);
+                            Region tmpClipPath = new Region(pBoundRect.ToGDI());
                             tmpClipPath.Intersect(this.m_oPath);
                             tmpClipPath.Intersect(((RegionFlatItem)pFlatItem).GetIPDFClipPath());
 
-                            BBRectangleF tmpBBox = PDFRectangle.GetBounds(tmpClipPath.GetRegionScans(pGraphics.Transform));
+                            BBRectangleF tmpBBox = tmpClipPath.GetBounds((Graphics)pGraphics.RawGraphics).ToBB();
 
                             // This call applies no clip lookup.
-                            return pFlatGraphicStateList.CreateRegionFlatItem(this.m_iIndex, tmpClipPath, tmpBBox, tmpBlendColor);
+                            return pFlatGraphicStateList.ApplyClip(this.m_iIndex, tmpClipPath, tmpBBox, tmpBlendColor);
                         }
                     }
                 }
@@ -93,7 +95,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.GDI.Flattening.FlatItems
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.AggressiveInlining)]
-        internal IPDFClipPath GetIPDFClipPath()
+        internal Region GetIPDFClipPath()
         {
             return this.m_oPath;
         }
@@ -101,13 +103,13 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.GDI.Flattening.FlatItems
         internal override void Draw(System.Drawing.Graphics pGraphics, System.Drawing.SolidBrush pBrush)
         {
             pBrush.Color = Color.FromArgb(this.m_oColor);
-            pGraphics.FillRegion(pBrush, ((PDFClipPathGDI)m_oPath).Region);
+            pGraphics.FillRegion(pBrush, m_oPath);
         }
 
         internal override void Draw(APDFGraphics pGraphics, IPDFBrush pBrush)
         {
-            pBrush.Color = Core.Graphics.BBColor.FromArgb(this.m_oColor);
-            pGraphics.FillRegion(pBrush, m_oPath);
+            pBrush.Color = BBColor.FromArgb(this.m_oColor);
+            ((PDFGraphicsGDI)pGraphics).FillRegion(pBrush, m_oPath);
         }
     }
 }

@@ -1,13 +1,15 @@
+using System;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using Mirilix;
+using Mirilix.Core.Graphics;
+using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using DradeZa.PDFTypes.Extended;
 using DradeZa.Util;
-using Mirilix.Windows.PDF.PDFGraphicsWin.BasicGraphics;
-using System;
-using System.Drawing;
-using DradeZa.PDFGraphics.Rendering;
-using Mirilix.Core.Graphics;
+using BlendModeEnum = Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum;
 
-namespace Mirilix.Windows.PDF.PDFGraphicsWin.GDI.Flattening.FlatItems
+namespace DradeZa.PDFGraphicsWin.GDI.Flattening.FlatItems
 {
     /// <summary>
     /// A path filled with a cloned texture brush under a stored matrix. It is not blended. The
@@ -31,8 +33,8 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.GDI.Flattening.FlatItems
         }
 
         internal override AFlatItem GetIntersection(APDFGraphics pGraphics,
-                                                    Core.Graphics.BBRectangleF pBoundRect,
-                                                    Core.Utilities.Graphics.BlendModeEnum pBlendMode,
+                                                    BBRectangleF pBoundRect,
+                                                    BlendModeEnum pBlendMode,
                                                     AFlatItem pFlatItem, 
                                                     Int32 pLayer,
                                                     FlatGraphicStateList pFlatGraphicStateList)
