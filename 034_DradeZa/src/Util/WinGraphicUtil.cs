@@ -38,6 +38,15 @@ namespace DradeZa.Util
         /// <returns></returns>
         public static Region GetSelectableRegionFromLine(BBPointF p1, BBPointF p2, float pBorderWidth, float pScale)
         {
+            // Region copies the path geometry, so the path is disposed here. The caller owns the
+            // returned region and must dispose it.
+            using (GraphicsPath path = GetSelectablePathFromLine(p1, p2, pBorderWidth, pScale))
+                return new Region(path);
+        }
+
+        // the outline of the selectable rectangle itself (the newer hit tester unions paths); the caller disposes it
+        public static GraphicsPath GetSelectablePathFromLine(BBPointF p1, BBPointF p2, float pBorderWidth, float pScale)
+        {
             // use trigonometry to determine top, bottom, left, and right points
             // to outline rectangle.
             float deltaX = p2.X - p1.X;
@@ -72,12 +81,7 @@ namespace DradeZa.Util
             path.AddLine(p2.X - f1, p2.Y + f2, p1.X - f1, p1.Y + f2);
             path.AddLine(p1.X - f1, p1.Y + f2, p1.X + f1, p1.Y - f2);
 
-            // create region
-            Region region = new Region(path);
-            // Region copies the path geometry, so the path can be disposed here. The caller owns
-            // the returned region and must dispose it.
-            path.Dispose();
-            return region;
+            return path;
         }
 
         /// <summary>
@@ -97,6 +101,13 @@ namespace DradeZa.Util
         /// <param name="pScale"></param>
         /// <returns></returns>
         public static Region GetSelectableRegionFromLine(BBPointF p1, BBPointF p2, float pBorderWidthA, float pBorderWidthB, float pScale)
+        {
+            using (GraphicsPath path = GetSelectablePathFromLine(p1, p2, pBorderWidthA, pBorderWidthB, pScale))
+                return new Region(path);
+        }
+
+        // the outline of the lopsided selectable rectangle itself; the caller disposes it
+        public static GraphicsPath GetSelectablePathFromLine(BBPointF p1, BBPointF p2, float pBorderWidthA, float pBorderWidthB, float pScale)
         {
             // use trigonometry to determine top, bottom, left, and right points
             // to outline rectangle.
@@ -123,9 +134,7 @@ namespace DradeZa.Util
             path.AddLine(p2.X - f3, p2.Y + f4, p1.X - f3, p1.Y + f4);
             path.AddLine(p1.X - f3, p1.Y + f4, p1.X + f1, p1.Y - f2);
 
-            Region region = new Region(path);
-            path.Dispose();
-            return region;
+            return path;
         }
 
         #region -- Graphic Path Utils --

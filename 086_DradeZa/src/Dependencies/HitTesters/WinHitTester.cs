@@ -144,7 +144,7 @@ namespace DradeZa.Dependencies.HitTesters
         /// <param name="pScale">The horizontal scale given a transform.</param>
         public void UnionLine(BBPointF p1, BBPointF p2, float pBorderWidth, float pScale)
         {
-            using (GraphicsPath rect = WinGraphicUtil.GetSelectableRegionFromLine(p1, p2, pBorderWidth, pScale))
+            using (GraphicsPath rect = WinGraphicUtil.GetSelectablePathFromLine(p1, p2, pBorderWidth, pScale))
             {
                 RegionCluster.Union(rect);
             }
@@ -160,7 +160,7 @@ namespace DradeZa.Dependencies.HitTesters
         /// <param name="pScale">The horizontal scale given a transform.</param>
         public void UnionLine(BBPointF p1, BBPointF p2, float pBorderAWidth, float pBorderBWidth, float pScale)
         {
-            using (GraphicsPath rect = WinGraphicUtil.GetSelectableRegionFromLine(p1, p2, pBorderAWidth, pBorderBWidth, pScale))
+            using (GraphicsPath rect = WinGraphicUtil.GetSelectablePathFromLine(p1, p2, pBorderAWidth, pBorderBWidth, pScale))
             {
                 RegionCluster.Union(rect);
             }

@@ -338,6 +338,42 @@ namespace Mirilix.Fonts.TrueType.Table
             return true;
         }
 
+        // The glyph in the caller's builder's kind (TTFont passes the renderer's or the 3D text's builder): the
+        // GDI+ outline read above is kept as it is where the builder takes it, otherwise its lines and Beziers
+        // are replayed into the builder.
+        public IGlyph GetGlyf(IGlyphBuilder pBuilder, int pIndex, int pOffset, int pEndOffset)
+        {
+            IGlyph glyph = this.GetGlyf(pIndex, pOffset, pEndOffset);
+            if (pBuilder == null || (glyph != null && pBuilder.Validate(glyph)))
+                return glyph;
+            TTGPGlyph ttgpGlyph = glyph as TTGPGlyph;
+            if (ttgpGlyph == null)
+                return pBuilder.EmptyGlyph;
+            using (GraphicsPath path = (GraphicsPath)((DradeZa.PDFGraphicsWin.GDI.PDFGraphicsPathGDI)ttgpGlyph.GraphicsPath).GraphicsPath.Clone())
+            {
+                if (path.PointCount == 0)
+                    return pBuilder.EmptyGlyph;
+                PointF[] points = path.PathPoints;
+                byte[] types = path.PathTypes;
+                pBuilder.Initialize();
+                pBuilder.SetFillMode(path.FillMode == FillMode.Winding ? GlyphFillMode.Winding : GlyphFillMode.Alternate);
+                for (int i = 0; i < points.Length; i++)
+                {
+                    int type = types[i] & 0x07;
+                    if (type == 1 && i > 0)
+                        pBuilder.AddLine(points[i - 1].X, points[i - 1].Y, points[i].X, points[i].Y);
+                    else if (type == 3 && i > 0 && i + 2 < points.Length)
+                    {
+                        pBuilder.AddBezier(points[i - 1].X, points[i - 1].Y, points[i].X, points[i].Y, points[i + 1].X, points[i + 1].Y, points[i + 2].X, points[i + 2].Y);
+                        i += 2;
+                    }
+                    if ((types[i] & 0x80) != 0)
+                        pBuilder.CloseFigure();
+                }
+                return pBuilder.Build();
+            }
+        }
+
         public IGlyph GetGlyf(int pIndex, int pOffset, int pEndOffset)
         {
             if (pOffset == pEndOffset)
