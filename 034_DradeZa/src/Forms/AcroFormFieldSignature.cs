@@ -574,7 +574,7 @@ namespace DradeZa.Forms {
 					ReadOnly = true;
 				}
 
-				m_oWidget.Rebuild(freezeTransientProps: true);
+				m_oWidget.Rebuild();
 			}
 			else
 			{

@@ -1834,7 +1834,7 @@ namespace DradeZa.Annotations
         public void ScaleMarkup(float pScaleFactorX, float pScaleFactorY)
         {
             List<Annotation> pGroup = GetGroup();
-            BBRectangleF bbox = Annotation.FindBoundingBoxControlPoints(pGroup, null, false);
+            BBRectangleF bbox = Annotation.FindBoundingBoxControlPoints(pGroup);
             BBRectangleF scaledBox = new BBRectangleF(bbox.X, bbox.Y, bbox.Width * pScaleFactorX, bbox.Height * pScaleFactorY);
             BBPointF offset = ComputeScaleOffsetForPageRotation(pScaleFactorX, pScaleFactorY, bbox);
             foreach (Annotation pAnn in pGroup)
@@ -3007,7 +3007,7 @@ namespace DradeZa.Annotations
                 // Without the entitlement, the binding is left as it was and a warning is shown.
                 if (!CanMarkup3dViews())
                 {
-                    m_oDoc.Documents.DoWarningDoNotShowAgain("NotEntitled3DWarning", CoreLoc.Translated.StrEntitlementMissing3DViews, TimeSpan.FromSeconds(1));
+                    m_oDoc.Documents.DoWarningDoNotShowAgain("NotEntitled3DWarning", CoreLoc.Translated.StrEntitlementMissing3DViews);
                     return;
                 }
 
@@ -6045,7 +6045,7 @@ namespace DradeZa.Annotations
         public List<Annotation> CopyTo(Page page, BBPointF location)
         {
             var list = GetGroup();
-            BBRectangleF bbox = Annotation.FindBoundingBoxControlPoints(list, null, false);
+            BBRectangleF bbox = Annotation.FindBoundingBoxControlPoints(list);
 
             // Create a temp document with 1 page
             Documents docs = page.Document.Documents;
@@ -6309,7 +6309,7 @@ namespace DradeZa.Annotations
                 // Values are read from SourceMeasurement when set, so a caption can show another
                 // markup's data.
                 var updateMarkup = SourceMeasurement ?? this;
-                var dataPiece = MarkupData.GetSerializableMarkupData(serializationKey, updateMarkup, remoteDoc, false);
+                var dataPiece = MarkupData.GetSerializableMarkupData(serializationKey, updateMarkup, remoteDoc);
                 columnsToEvaluate[columnNameWithBrackets] = MarkupData.FormatSerializeableData(serializationKey, dataPiece, m_oDoc, remoteDoc);
             }
         }

@@ -23,6 +23,9 @@ namespace DradeZa.Annotations.DrawInfo
         public bool NoRotate;
         public bool NoZoom;
         public bool HasNormalAppearanceStream;
+        // Whether a hidden item is drawn dimmed when the view asks for hidden markups (DrawHiddenDimmed):
+        // only items hidden by their own Hidden flag, not those hidden by a layer, reply grouping or 3D view.
+        public bool DrawGhost;
 
 
         public AnnotationDrawInfo(Annotation annotation, PageDrawInfo pageInfo, IAnnotationRenderer renderer)
@@ -37,6 +40,7 @@ namespace DradeZa.Annotations.DrawInfo
             }
             Rect = annotation.Rect;
             Hidden = annotation.Hidden;
+            DrawGhost = annotation.HiddenFlag;
             Print = annotation.Print;
             CanPrint = annotation.CanPrint;
             NoView = annotation.NoView;
