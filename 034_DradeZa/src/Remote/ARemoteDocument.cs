@@ -419,6 +419,14 @@ namespace DradeZa.Remote
 
         public abstract bool SupportsStudio3DFunctionality();
 
+        // Uploads a new 3D view on its own before it is added to a markup (Annotation3D.AddNewView3D). The upload
+        // goes to the collaboration server through the subclass that talks to it; this base has no server, so it
+        // answers that nothing was uploaded, and the view is not added.
+        public virtual System.Threading.Tasks.Task<bool> UploadNewView3D(Annotation3D pAnnotation, DradeZa.PDFGraphics3D.View3D pView3D)
+        {
+            return System.Threading.Tasks.Task.FromResult(false);
+        }
+
         public virtual IRemoteAnnotationSource AnnotationSource => null;
 
         public virtual void ExecuteLink(string pLinkPath)
