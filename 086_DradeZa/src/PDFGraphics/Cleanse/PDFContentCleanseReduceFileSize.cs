@@ -121,7 +121,7 @@ internal class PDFContentCleanseReduceFileSize : PDFContentCleanseBase
                         case 26483:
                             {
                                 AddCmdItem(26483, operandCount, 1, operands);
-                                PDFName resourcePtr = new PDFName(operands[operandCount - 1].ToString(), pStartingSlash: true);
+                                PDFName resourcePtr = new PDFName(operands[operandCount - 1].ToString(), pEncoded: true);
                                 PDFDictionary extGStateDict = m_oDoc.GetXRefItem(m_oDocObject.GetResource("ExtGState", resourcePtr.Value)) as PDFDictionary;
                                 DocObject resourceDocObject = m_oDocObject.GetResourceDocObject("ExtGState", resourcePtr.Value);
                                 m_oReduceFileSizeData.AddGraphicsState(resourceDocObject, resourcePtr.Value, extGStateDict);
@@ -192,39 +192,39 @@ internal class PDFContentCleanseReduceFileSize : PDFContentCleanseBase
                             AddSubCmdItem(29285, operandCount, 4, operands);
                             break;
                         case 83:
-                            // Commands marked droppable are recorded, but CleanseData skips them.
-                            AddCmdItem(83, pDropable: true);
+                            // Painting operators take the pending path segments (m, l, re...) along, as the written AddCmdItem(int, bool pCheckSubList) does.
+                            AddCmdItem(83, pCheckSubList: true);
                             break;
                         case 115:
-                            AddCmdItem(115, pDropable: true);
+                            AddCmdItem(115, pCheckSubList: true);
                             break;
                         case 70:
                         case 102:
-                            AddCmdItem(102, pDropable: true);
+                            AddCmdItem(102, pCheckSubList: true);
                             break;
                         case 26154:
-                            AddCmdItem(26154, pDropable: true);
+                            AddCmdItem(26154, pCheckSubList: true);
                             break;
                         case 66:
-                            AddCmdItem(66, pDropable: true);
+                            AddCmdItem(66, pCheckSubList: true);
                             break;
                         case 16938:
-                            AddCmdItem(16938, pDropable: true);
+                            AddCmdItem(16938, pCheckSubList: true);
                             break;
                         case 98:
-                            AddCmdItem(98, pDropable: true);
+                            AddCmdItem(98, pCheckSubList: true);
                             break;
                         case 25130:
-                            AddCmdItem(25130, pDropable: true);
+                            AddCmdItem(25130, pCheckSubList: true);
                             break;
                         case 110:
-                            AddCmdItem(110, pDropable: true);
+                            AddCmdItem(110, pCheckSubList: true);
                             break;
                         case 87:
-                            AddCmdItem(87, pDropable: true);
+                            AddCmdItem(87, pCheckSubList: true);
                             break;
                         case 22314:
-                            AddCmdItem(22314, pDropable: true);
+                            AddCmdItem(22314, pCheckSubList: true);
                             break;
                         case 16980:
                             AddCmdItem(16980);
@@ -288,7 +288,7 @@ internal class PDFContentCleanseReduceFileSize : PDFContentCleanseBase
                         case 21606:
                             {
                                 AddCmdItem(21606, operandCount, 2, operands);
-                                PDFName resourcePtr = new PDFName(operands[operandCount - 2].ToString(), pStartingSlash: true);
+                                PDFName resourcePtr = new PDFName(operands[operandCount - 2].ToString(), pEncoded: true);
                                 PDFDictionary fontDict = m_oDoc.GetXRefItem(m_oDocObject.GetResource("Font", resourcePtr.Value)) as PDFDictionary;
                                 DocObject resourceDocObject = m_oDocObject.GetResourceDocObject("Font", resourcePtr.Value);
                                 m_oReduceFileSizeData.AddFont(resourceDocObject, resourcePtr.Value, fontDict);
@@ -297,7 +297,7 @@ internal class PDFContentCleanseReduceFileSize : PDFContentCleanseBase
                         case 17235:
                             {
                                 AddCmdItem(17235, operandCount, 1, operands);
-                                PDFName resourcePtr = new PDFName(operands[operandCount - 1].ToString(), pStartingSlash: true);
+                                PDFName resourcePtr = new PDFName(operands[operandCount - 1].ToString(), pEncoded: true);
                                 PDFObject xRefItem = m_oDoc.GetXRefItem(m_oDocObject.GetResource("ColorSpace", resourcePtr.Value));
                                 DocObject resourceDocObject = m_oDocObject.GetResourceDocObject("ColorSpace", resourcePtr.Value);
                                 m_oReduceFileSizeData.AddColorspace(resourceDocObject, resourcePtr.Value, xRefItem);
@@ -306,7 +306,7 @@ internal class PDFContentCleanseReduceFileSize : PDFContentCleanseBase
                         case 25459:
                             {
                                 AddCmdItem(25459, operandCount, 1, operands);
-                                PDFName resourcePtr = new PDFName(operands[operandCount - 1].ToString(), pStartingSlash: true);
+                                PDFName resourcePtr = new PDFName(operands[operandCount - 1].ToString(), pEncoded: true);
                                 PDFObject xRefItem = m_oDoc.GetXRefItem(m_oDocObject.GetResource("ColorSpace", resourcePtr.Value));
                                 DocObject resourceDocObject = m_oDocObject.GetResourceDocObject("ColorSpace", resourcePtr.Value);
                                 m_oReduceFileSizeData.AddColorspace(resourceDocObject, resourcePtr.Value, xRefItem);
@@ -365,7 +365,7 @@ internal class PDFContentCleanseReduceFileSize : PDFContentCleanseBase
                         case 17519:
                             {
                                 AddCmdItem(17519, operandCount, 1, operands);
-                                PDFName resourcePtr = new PDFName(operands[operandCount - 1].ToString(), pStartingSlash: true);
+                                PDFName resourcePtr = new PDFName(operands[operandCount - 1].ToString(), pEncoded: true);
                                 PDFObject pXObject = m_oDocObject.GetResource("XObject", resourcePtr.Value);
                                 DocObject resourceDocObject = m_oDocObject.GetResourceDocObject("XObject", resourcePtr.Value);
                                 // An XObject resource that is not a stream is reported and
@@ -417,7 +417,7 @@ internal class PDFContentCleanseReduceFileSize : PDFContentCleanseBase
                                                     }
                                                     else
                                                     {
-                                                        formCleanse.RunProcessEnd(pNoClean: false, pDoUnLoad: true);
+                                                        formCleanse.RunProcessEnd(false, true);
                                                     }
                                                 }
                                                 if (matrixStack.Count > 0)
@@ -493,7 +493,7 @@ internal class PDFContentCleanseReduceFileSize : PDFContentCleanseBase
         // so a change in any form reports true.
         foreach (PDFContentCleanseBase pDFContentCleanseSubForm in m_oPDFContentCleanseSubForms)
         {
-            result |= pDFContentCleanseSubForm.RunProcessEnd(pNoClean: false, pDoUnLoad: true);
+            result |= pDFContentCleanseSubForm.RunProcessEnd(false, true);
         }
         int count = m_oParseCmdItemList.Count;
         for (int i = 0; i < count; i++)
@@ -531,7 +531,7 @@ internal class PDFContentCleanseReduceFileSize : PDFContentCleanseBase
                 case 17519:
                     try
                     {
-                        PDFName pDFName = new PDFName(parseCommandItem.GetParameter(0).Value, pStartingSlash: true);
+                        PDFName pDFName = new PDFName(parseCommandItem.GetParameter(0).Value, pEncoded: true);
                         PDFXRefPtr resourcePtr = m_oDocObject.GetResourcePtr("XObject", pDFName.Value);
                         ResourceItemImage resourceItemImage = m_oReduceFileSizeData.GetResourceItemImage(resourcePtr);
                         // Only image resources that are known and have a single solid colour are
@@ -609,7 +609,7 @@ internal class PDFContentCleanseReduceFileSize : PDFContentCleanseBase
             // unloading.
             if (m_bRequiresPageReload && m_oDocObject is Page && pDoUnload)
             {
-                (m_oDocObject as Page).UnloadPage(pNoClean: true);
+                (m_oDocObject as Page).UnloadPage(true);
                 (m_oDocObject as Page).OnReloadRequired();
             }
             // The command lists are dropped after processing, so this instance cannot run

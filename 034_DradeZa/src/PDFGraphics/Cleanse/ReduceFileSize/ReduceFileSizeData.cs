@@ -1912,6 +1912,12 @@ namespace DradeZa.PDFGraphics.Cleanse.ReduceFileSize
         }
         #endregion
 
+        /// <summary>The image resource item recorded for the given object reference, or null.</summary>
+        internal ResourceItemImage GetResourceItemImage(PDFXRefPtr pXRefPtr)
+        {
+            return pXRefPtr != null && m_oResouceDict.TryGetValue(pXRefPtr, out ResourceItem resourceItem) ? resourceItem as ResourceItemImage : null;
+        }
+
         /// <summary>
         /// Provides the XRefNode that matches the given <paramref name="pXRefPtr"/> from 
         /// the internal tree

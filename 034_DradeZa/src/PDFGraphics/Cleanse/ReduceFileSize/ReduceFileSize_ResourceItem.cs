@@ -92,6 +92,11 @@ namespace DradeZa.PDFGraphics.Cleanse.ReduceFileSize
 			this.m_iCount++;
 		}
 
+		internal void ReduceUsage()
+		{
+			if (this.m_iCount > 0) this.m_iCount--;
+		}
+
 		public string GetKeyTypeString()
 		{
 			string result = "";

@@ -1031,6 +1031,30 @@ namespace DradeZa.PDFGraphics.Cleanse.ReduceFileSize
         }
 
         /// <summary>
+        /// Lowers the usage recorded for this image from the resource pResName of pDocObject (the
+        /// reverse of UpdateUsage's count), for a drawing that no longer references it.
+        /// </summary>
+        internal void ReduceUsage(DocObject pDocObject, string pResName)
+        {
+            if (m_oResCountDict.TryGetValue(ResourceItemCounter.KeyName(pDocObject, pResName), out ResourceItemCounter counter)) counter.ReduceUsage();
+            if (m_iTotalCounter > 0) m_iTotalCounter--;
+        }
+
+        /// <summary>
+        /// True when the image, drawn without any mask or transparency, is one solid colour
+        /// (returned in pColor); the same test as the cleanse's OptimizeSolidColorImages.
+        /// </summary>
+        internal bool IsSolidColor(out BBColor pColor)
+        {
+            pColor = BBColor.White;
+            if (m_oDocObj == null || !(m_oResObj is PDFStream)) return false; // not inspected by UpdateUsage
+            PDFImage img = new PDFImage(m_oDocObj, m_oResObj as PDFStream);
+            if (!img.Parse() || img.HasTransparency()) return false;
+            using PDFBitmap oImage = new PDFBitmapBuilder().GetImage(img);
+            return oImage != null && oImage.IsSolidColor(out pColor, 1, true);
+        }
+
+        /// <summary>
         /// Removes the compression if it is small.
         /// </summary>
         internal void RemoveCompressionIfSmall()
