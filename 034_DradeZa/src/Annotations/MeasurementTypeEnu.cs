@@ -1,4 +1,5 @@
 using System;
+using CoreEnums = Mirilix.Types.Core.Enums;
 
 namespace DradeZa.Annotations
 {
@@ -11,17 +12,17 @@ namespace DradeZa.Annotations
     public enum MeasurementTypeEnu : uint
     {
         None = 0,
-        Area = 1 << 0,
-        Length = 1 << 1,
+        Area = (uint)CoreEnums.MeasurementTypesEnu.Area,
+        Length = (uint)CoreEnums.MeasurementTypesEnu.Length,
         Perimeter = Length,
-        Volume = 1 << 2,
-        Depth = 1 << 3,
-        WallArea = 1 << 4,
+        Volume = (uint)CoreEnums.MeasurementTypesEnu.Volume,
+        Depth = (uint)CoreEnums.MeasurementTypesEnu.Depth,
+        WallArea = (uint)CoreEnums.MeasurementTypesEnu.WallArea,
         Wall_Area = WallArea,
-        Width = 1 << 5,
-        Height = 1 << 6,
-        Label = 1 << 7,
+        Width = (uint)CoreEnums.MeasurementTypesEnu.Width,
+        Height = (uint)CoreEnums.MeasurementTypesEnu.Height,
+        Label = (uint)CoreEnums.MeasurementTypesEnu.Label,
         Enabled = Label,
-        Diameter = 1 << 8
+        Diameter = (uint)CoreEnums.MeasurementTypesEnu.Diameter
     }
 }

@@ -2,12 +2,12 @@ namespace DradeZa.Annotations
 {
     /// <summary>
     /// Bits of AnnotationMarkup.MeasurementTypes as plain uint values, for code that masks the
-    /// value directly (the same bits as Mirilix.Types.Core.Enums.MeasurementTypesEnu).
+    /// value directly (taken from Mirilix.Types.Core.Enums.MeasurementTypesEnu).
     /// </summary>
     internal static class MeasurementType
     {
-        public const uint Distance = 1u << 1;
-        public const uint RiseDrop = 1u << 9;
-        public const uint Slope = 1u << 11;
+        public const uint Distance = (uint)Mirilix.Types.Core.Enums.MeasurementTypesEnu.Length;
+        public const uint RiseDrop = (uint)Mirilix.Types.Core.Enums.MeasurementTypesEnu.RiseDrop;
+        public const uint Slope = (uint)Mirilix.Types.Core.Enums.MeasurementTypesEnu.Slope;
     }
 }
