@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using ICSharpCode.SharpZipLib.Checksum;
 
 namespace DradeZa.Remote
 {
@@ -67,19 +68,14 @@ namespace DradeZa.Remote
             try
             {
                 Position = 0;
-                uint uCrc = 0xFFFFFFFFu;
+                var crc = new Crc32();
                 byte[] buffer = new byte[81920];
                 int n;
                 while ((n = Read(buffer, 0, buffer.Length)) > 0)
                 {
-                    for (int i = 0; i < n; i++)
-                    {
-                        uCrc ^= buffer[i];
-                        for (int k = 0; k < 8; k++)
-                            uCrc = (uCrc & 1) != 0 ? (uCrc >> 1) ^ 0xEDB88320u : uCrc >> 1;
-                    }
+                    crc.Update(new ArraySegment<byte>(buffer, 0, n));
                 }
-                return (uCrc ^ 0xFFFFFFFFu) == uExpected;
+                return (uint)crc.Value == uExpected;
             }
             finally
             {
