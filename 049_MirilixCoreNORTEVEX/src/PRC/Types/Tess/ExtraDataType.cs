@@ -22,6 +22,31 @@ namespace Mirilix.Core.NORTEVEX.PRC.Types.Tess
         Text               = 14,
         Points             = 15,
         Polygon            = 16,
-        LineWidth          = 17
+        LineWidth          = 17,
+
+        // The markup builder (034 TessMarkupBuilder) reads the same codes under these names: the
+        // three block modes by what it does with them (faces the camera, fixed to the frame at a
+        // fixed size, fixed size), the others by the data each one reads.
+        AddTriangle             = Triangles,
+        AddQuad                 = Quads,
+        AddCircle               = FaceViewMode,
+        AddCylinder             = FrameDrawMode,
+        AddSphere               = FixedSizeMode,
+        AddSetPolyLineRGBAColor = Color,
+        AddSetFont              = Font,
+        AddText                 = Text,
+
+        // Kinds the builder names and does not support, with no code in the list above: the
+        // next free values, which no file written to this list carries.
+        AddBSplineCurve          = 18,
+        AddNURBSCurve            = 19,
+        AddPolyPolyLine          = 20,
+        AddSetPolyLineColor      = 21,
+        AddSetPolyLineIndexColor = 22,
+        AddStrokeStyle           = 23,
+        AddFillColor             = 24,
+        AddFillTexture           = 25,
+        AddNURBSSurface          = 26,
+        AddAttribute             = 27
     }
 }
