@@ -179,8 +179,8 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps
                 else
                 {
                     poly.RemoveUnnecessaryVertices();
-                    poly.BreakAwayDiscontiguousPolyhedra(discontiguous);
-                    poly.ComputeBoundingBoxes();
+                    poly.BreakIntoDisconnectedPolyhedra(discontiguous);
+                    poly.UpdateBoundingBox();
                 }
             }
 
@@ -191,7 +191,7 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps
 
             foreach (var poly in discontiguous)
             {
-                poly.ComputeBoundingBoxes();
+                poly.UpdateBoundingBox();
                 m_oPolyhedra.Add(poly);
             }
         }
@@ -304,8 +304,8 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps
                     // Pieces that do not touch the rest are split into new polyhedra gathered in
                     // discontiguous. They are added to the set only after this loop, because the
                     // set cannot change while it is being enumerated.
-                    poly.BreakAwayDiscontiguousPolyhedra(discontiguous);
-                    poly.ComputeBoundingBoxes();
+                    poly.BreakIntoDisconnectedPolyhedra(discontiguous);
+                    poly.UpdateBoundingBox();
                 }
             }
             foreach (var poly in degenerates)
@@ -314,7 +314,7 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps
             }
             foreach (var poly in discontiguous)
             {
-                poly.ComputeBoundingBoxes();
+                poly.UpdateBoundingBox();
                 m_oPolyhedra.Add(poly);
             }
         }
@@ -352,7 +352,7 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps
             {
                 // Edge rays depend on vertex positions, so they are rebuilt once all vertices have
                 // moved.
-                poly.RecomputeEdgeRays();
+                poly.RemoveDegenerateEdges();
             }
         }
 
@@ -380,7 +380,7 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps
                     visitedFaces.Add(polyFace);
 
                     var parallelPolyFaces = faceTree.GetItems(polyFace.Plane.Vector, pEpsilon);
-                    parallelPolyFaces.UnionWith(faceTree.GetItems(-polyFace.Plane.Vector, pEpsilon));
+                    parallelPolyFaces.UnionWith(faceTree.GetItems((-polyFace.Plane).Vector, pEpsilon));
                     // A direction query always finds the face itself, so fewer than two hits means
                     // no other parallel face; the face is parked as a single and handled at the
                     // end.
@@ -401,7 +401,7 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps
                         {
                             visitedFaces.Add(curTestedPolyFace);
                             var parallelPolyFaces2 = faceTree.GetItems(curTestedPolyFace.Plane.Vector, pEpsilon);
-                            parallelPolyFaces2.UnionWith(faceTree.GetItems(-curTestedPolyFace.Plane.Vector, pEpsilon));
+                            parallelPolyFaces2.UnionWith(faceTree.GetItems((-curTestedPolyFace.Plane).Vector, pEpsilon));
                             if (parallelPolyFaces2.Count >= MIN_CACHE_COUNT)
                             {
                                 foreach (var pf in parallelPolyFaces2)
@@ -681,12 +681,12 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps
                         {
                             // A clone is subtracted so the same subtrahend stays whole for the
                             // other pieces.
-                            sub1Poly.Subtract(sub2Polys.Clone());
+                            sub1Poly.Subtract(sub2Polys.CreateFullClone());
                             var discontiguous = new List<Polyhedron>();
-                            sub1Poly.BreakAwayDiscontiguousPolyhedra(discontiguous);
+                            sub1Poly.BreakIntoDisconnectedPolyhedra(discontiguous);
                             foreach (var piece in discontiguous)
                             {
-                                piece.ComputeBoundingBoxes();
+                                piece.UpdateBoundingBox();
                                 sub1PolysSubed.Add(piece);
                             }
                         }

@@ -304,8 +304,8 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps
         /// </summary>
         internal bool ContainedInPlane(BBPlane pPlane)
         {
-            bool lStartContained = pPlane.Contains(this.Start.Position);
-            bool lEndContained = pPlane.Contains(this.End.Position);
+            bool lStartContained = pPlane.IsPointOnPlane(this.Start.Position);
+            bool lEndContained = pPlane.IsPointOnPlane(this.End.Position);
             return lStartContained && lEndContained;
         }
 

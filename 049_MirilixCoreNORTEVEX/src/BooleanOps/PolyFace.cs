@@ -323,6 +323,11 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps
             this.m_eTentativeClassification = pClassification;
         }
 
+        public void ClearTentativeClassification()
+        {
+            this.m_eTentativeClassification = Classification.Unknown;
+        }
+
         public void ApplyTentativeClassification()
         {
             // A tentative class is only applied if nothing has already classified the face.
@@ -1383,7 +1388,7 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps
             var intersections = new List<Polyhedron.CoEdgePlaneIntersection>();
             this.IntersectWithTestEdge(vertex, pPosition, ref intersections);
             var testVector = pPosition - vertex.Position;
-            Polyhedron.OrderIntersections(ref intersections, testVector);
+            Polyhedron.Sort(ref intersections, testVector);
 
             // The list always ends with the endpoint appended by IntersectWithTestEdge, and the
             // start vertex itself is matched as a crossing, so there are normally at least two
@@ -1507,7 +1512,7 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps
             this.IntersectLoopWithTestEdge(pSecondLoop, startTestEdge, endTestEdge, ref intersections);
 
             var testVector = endTestEdge.Position - startTestEdge.Position;
-            Polyhedron.OrderIntersections(ref intersections, testVector);
+            Polyhedron.Sort(ref intersections, testVector);
 
             // Only the first pair of neighbouring crossings that lie on different loops decides.
             // The directions on either side of that pair tell which loop encloses the other.
@@ -1665,7 +1670,7 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps
             if (intersections.Count < 3) return retVal;
 
             var testVector = retVal - v.Position;
-            Polyhedron.OrderIntersections(ref intersections, testVector);
+            Polyhedron.Sort(ref intersections, testVector);
             
             var first = intersections[0];
             var second = intersections[1];

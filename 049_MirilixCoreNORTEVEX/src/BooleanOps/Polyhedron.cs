@@ -179,8 +179,8 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps {
       /// </summary>
       public void SetAdjacent(CoEdge pCoEdge, PolyFace pFace) {
          pCoEdge.SetParentFace(pFace);
-         pCoEdge.Edge.AddAdjacentCoEdge(pCoEdge, pFace);
-         pFace.AddCoEdge(pCoEdge);
+         pCoEdge.Edge.AddAdjacentFace(pCoEdge, pFace);
+         pFace.AddAdjacentEdge(pCoEdge);
       }
 
       public void SetAdjacent(Vertex pVertex, PolyFace pFace) { pVertex.AddAdjacentFace(this ,pFace); }
@@ -208,7 +208,7 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps {
                coEdge.Start.RemoveAdjacentFace(this, pFace);
                if(coEdge.Start.GetAdjacentFaces(this).Count == 0) m_oVertices.Remove(coEdge.Start);
 
-               coEdge.Edge.RemoveAdjacentCoEdge(pFace, coEdge);
+               coEdge.Edge.RemoveAdjacentFace(pFace, coEdge);
                if(coEdge.Edge.AdjacentFaces.Count == 0) RemoveEdge(coEdge.Edge);
             }
          }
@@ -241,7 +241,7 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps {
             // The MoveNext(true) step here wraps around the end of the loop, while iter1 stops at
             // null. This copies every pFace1 coedge after the shared edge, in order, into the gap
             // left at the edge in pFace0.
-            iter0.MoveNext(true);
+            iter0.RemoveCurrentAndMoveNext(true);
             iter1.MoveNext();
 
             while(iter1.Current != null) {             
@@ -258,14 +258,14 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps {
             PolyFace.EdgeIterator iter = pFace0.GetEdgeIteratorFrom(pEdge);
             LinkedList<CoEdge> coEdgeLoop = new LinkedList<CoEdge>();
 
-            iter.MoveNext(true);
+            iter.RemoveCurrentAndMoveNext(true);
             // Collects the coedges strictly between the two occurrences of pEdge in the loop. If
             // the occurrences are adjacent, the collection is empty and no loop is added.
             while(iter.Current.Edge != pEdge) {
                coEdgeLoop.AddLast(iter.Current);
-               iter.MoveNext(true);
+               iter.RemoveCurrentAndMoveNext(true);
             }
-            iter.MoveNext(true);
+            iter.RemoveCurrentAndMoveNext(true);
 
             if(coEdgeLoop.Count > 0) pFace0.AddLoop(coEdgeLoop, true);
          }
@@ -364,7 +364,7 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps {
             HashSet<Edge> closeEdges = edgeTree.GetItems(vertex.Position, m_oContext.Epsilon);
 
             foreach(Edge edge in closeEdges) {
-               if(!vertex.IsAdjacentToEdge(this, edge)) {
+               if(!vertex.IsAdjacent(this, edge)) {
                   HashSet<Vertex> closeVertices = null;
 
                   if(!nearEdgeToNearVertices.TryGetValue(edge, out closeVertices)) {
@@ -447,12 +447,12 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps {
 
                // The old coedge is stepped over, and the two halves are inserted in its place,
                // front then back, which keeps the loop order.
-               iter.MoveNext(true);
+               iter.RemoveCurrentAndMoveNext(true);
                iter.AddBeforeCurrent(insertedPartFront);
                iter.AddBeforeCurrent(insertedPartBack);
 
-               insertedPartFront.Edge.AddAdjacentCoEdge(insertedPartFront, face);
-               insertedPartBack.Edge.AddAdjacentCoEdge(insertedPartBack, face);
+               insertedPartFront.Edge.AddAdjacentFace(insertedPartFront, face);
+               insertedPartBack.Edge.AddAdjacentFace(insertedPartBack, face);
 
                insertedPartFront.SetParentFace(face);
                insertedPartBack.SetParentFace(face);
@@ -482,7 +482,7 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps {
 
          foreach(Vertex vertex in m_oVertices) {
 
-            List<Edge> edges =  vertex.GetAdjacentEdgeList(this);
+            List<Edge> edges =  vertex.GetColinearEdges(this);
 
             if(edges.Count == 2) {
 
@@ -532,7 +532,7 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps {
                   List<Edge> adjacentEdges = new List<Edge>(vertex.GetAdjacentEdges(this));
 
                   foreach(Edge edge in adjacentEdges) {
-                     Vertex otherVertex = edge.OtherVertex(vertex);
+                     Vertex otherVertex = edge.GetOtherVertex(vertex);
                      otherVertex.RemoveAdjacentEdge(this, edge);
                   }
 
@@ -557,8 +557,8 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps {
          PolyFace.EdgeIterator iter = pFace.GetEdgeIteratorBefore(pVertex);
          Vertex beginningVertex = iter.Current.Start;
 
-         iter.MoveNext(true);
-         iter.MoveNext(true);
+         iter.RemoveCurrentAndMoveNext(true);
+         iter.RemoveCurrentAndMoveNext(true);
 
          // If the iterator ran off the loop there is no following vertex, and no bridging coedge
          // is added.
@@ -635,14 +635,14 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps {
                   case ContainmentType.Intersects:
                      retval.Add(face0);
                      retval.Add(face1);
-                     face0.StorePossibleIntersectingPolyFace(face1);
-                     face1.StorePossibleIntersectingPolyFace(face0);
+                     face0.AddPossibleIntersectingFace(face1);
+                     face1.AddPossibleIntersectingFace(face0);
                      break;
                   case ContainmentType.Contains:
                      retval.Add(face0);
                      retval.Add(face1);
-                     face0.StorePossibleIntersectingPolyFace(face1);
-                     face1.StorePossibleIntersectingPolyFace(face0);
+                     face0.AddPossibleIntersectingFace(face1);
+                     face1.AddPossibleIntersectingFace(face0);
                      break;
                   default:
                      break;
@@ -667,19 +667,19 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps {
          foreach(LinkedList<CoEdge> coEdgeLoop in pFace.CoEdges) {
             foreach(CoEdge coEdge in coEdgeLoop) {         
                
-               if(coEdge.Edge.Intersect(pSecond, out edgeIntersectionInfo)) {
+               if(coEdge.Edge.AlreadyIntersectedWithFace(pSecond, out edgeIntersectionInfo)) {
                   if(edgeIntersectionInfo.Vertex == null) {
 
                      coEdgeIntersections.Add(edgeIntersectionInfo.Create(coEdge));
 
                   } else if(edgeIntersectionInfo.Vertex != coEdge.End)  {
                      coEdgeIntersections.Add(edgeIntersectionInfo.Create(coEdge));
-                  } else if(pSecond.Plane.HasPointOn(coEdge.Start.Position, pSecond.Polyhedron.Context.Epsilon)) {
+                  } else if(pSecond.Plane.IsPointOnPlane(coEdge.Start.Position, pSecond.Polyhedron.Context.Epsilon)) {
                      coEdgeIntersections.Add(new CoEdgePlaneIntersection(coEdge.Start, coEdge, pSecond));
                   }
                } else {
-                  bool isStartOn = pSecond.Plane.HasPointOn(coEdge.Start.Position, pSecond.Polyhedron.Context.Epsilon);
-                  bool isEndOn = pSecond.Plane.HasPointOn(coEdge.End.Position, pSecond.Polyhedron.Context.Epsilon);
+                  bool isStartOn = pSecond.Plane.IsPointOnPlane(coEdge.Start.Position, pSecond.Polyhedron.Context.Epsilon);
+                  bool isEndOn = pSecond.Plane.IsPointOnPlane(coEdge.End.Position, pSecond.Polyhedron.Context.Epsilon);
 
                   // If the Start vertex lies on the plane it is reported. If only the End lies on
                   // it, nothing is added, for the same reason as above.
@@ -732,12 +732,12 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps {
 
                if(!intersection.ConnectedToPrevious && i > 0) {                  
 
-                  if(intersection.Vertex.IsInFaceNormalDirection(pInFace.Polyhedron, -pDividingLineDirection, pInFace)) {
+                  if(intersection.Vertex.IncidentEdgeIsColinear(pInFace.Polyhedron, -pDividingLineDirection, pInFace)) {
 
                      ret.Add(pFirstCoEdgePlaneIntersections[i - 1]);
                      ret.Add(intersection);   
                      intersection.ConnectedToPrevious = true;
-                  } else if(pInFace.IsIntersectionOnCoEdgeSource(intersection.Vertex, -pDividingLineDirection)) {            
+                  } else if(pInFace.SplitsAreaEnclosingEdgePair(intersection.Vertex, -pDividingLineDirection)) {            
                      ret.Add(pFirstCoEdgePlaneIntersections[i - 1]);
                      ret.Add(intersection);   
                      intersection.ConnectedToPrevious = true;
@@ -746,7 +746,7 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps {
                }
 
                if(i < pFirstCoEdgePlaneIntersections.Count - 1 && pFirstCoEdgePlaneIntersections[i+1] != intersection) {
-                  if(intersection.Vertex.IsInFaceNormalDirection(pInFace.Polyhedron, pDividingLineDirection, pInFace)) {
+                  if(intersection.Vertex.IncidentEdgeIsColinear(pInFace.Polyhedron, pDividingLineDirection, pInFace)) {
 
                      ret.Add(intersection);   
                      ret.Add(pFirstCoEdgePlaneIntersections[i + 1]);
@@ -754,7 +754,7 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps {
                      pFirstCoEdgePlaneIntersections[i+1].ConnectedToPrevious = true;
 
                      if(!pFirstCoEdgePlaneIntersections[i+1].IsVertexIntersection) i++;
-                  } else if(pInFace.IsIntersectionOnCoEdgeSource(intersection.Vertex, pDividingLineDirection)) {
+                  } else if(pInFace.SplitsAreaEnclosingEdgePair(intersection.Vertex, pDividingLineDirection)) {
                      ret.Add(intersection);   
                      ret.Add(pFirstCoEdgePlaneIntersections[i + 1]);
 
@@ -766,7 +766,7 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps {
             } else {
                 // A crossing that lies only on the edge pairs with the next crossing when its
                 // coedge lies on pOutFace.
-                if(intersection.CoEdge.Start.IsOn(pOutFace) && intersection.CoEdge.End.IsOnFace(pOutFace)) {
+                if(intersection.CoEdge.Start.IsAboveFace(pOutFace) && intersection.CoEdge.End.IsBelowFace(pOutFace)) {
                     if(i < pFirstCoEdgePlaneIntersections.Count - 1) {
                         ret.Add(intersection);
                         ret.Add(pFirstCoEdgePlaneIntersections[i + 1]);
@@ -858,12 +858,12 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps {
             PolyFace firstFace = possibleIntersections[i];
             PolyFace secondFace = possibleIntersections[i + 1];
 
-            firstFace.StoreIntersectingPolyFace(secondFace);
-            secondFace.StoreIntersectingPolyFace(firstFace);
+            firstFace.RemovePossibleIntersectingFace(secondFace);
+            secondFace.RemovePossibleIntersectingFace(firstFace);
 
 
-            firstFace.NormalizeAllCoEdgesAndRemoveDegeneratePolyFaces();
-            secondFace.NormalizeAllCoEdgesAndRemoveDegeneratePolyFaces();
+            firstFace.MoveVerticesIntoPlane();
+            secondFace.MoveVerticesIntoPlane();
 
             // A face that normalisation left without loops has nothing to intersect.
             if(firstFace.CoEdges.Count == 0 || secondFace.CoEdges.Count == 0) continue;
@@ -872,13 +872,13 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps {
             // first, so coplanar handling below can walk shared vertices.
             HashSet<Vertex> instersectingVertices = FindIntersectingCoEdges(firstFace, secondFace);
 
-            firstFace.RemoveDegenerateLoops();
-            secondFace.RemoveDegenerateLoops();
+            firstFace.ClearEmptyLoops();
+            secondFace.ClearEmptyLoops();
 
 
 
             bool didArtificiallySplitCoPlanes = false;
-            if(BBPlane.Compare(firstFace.Plane, secondFace.Plane, out didArtificiallySplitCoPlanes)) {
+            if(BBPlane.ArePlanesParallel(firstFace.Plane, secondFace.Plane, out didArtificiallySplitCoPlanes)) {
                HandleCoplaner(firstFace, secondFace, instersectingVertices, didArtificiallySplitCoPlanes, possibleIntersections);
             } else if(!(Math.Abs(BBVector3.Dot(firstFace.Plane.Normal, secondFace.Plane.Normal)) > 0.999999)) {
 
@@ -905,8 +905,8 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps {
 
             // The per-pair intersection state is cleared so it does not leak into the next pair
             // that uses the same face.
-            firstFace.ResetIntersectingPolyFaces();
-            secondFace.ResetIntersectingPolyFaces();
+            firstFace.ResetVertexPositions();
+            secondFace.ResetVertexPositions();
          }
 
          // Splitting and classification must be applied to both polyhedra before the difference
@@ -965,9 +965,9 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps {
                         newFace1.AddLoop(coEdgeLoop, true);
                      }
                      newFace1.Classify(PolyFace.Classification.Interior);
-                     newFace1.NormalizeAllCoEdgesAndRemoveDegeneratePolyFaces(second.Polyhedron.Context.Epsilon);
+                     newFace1.ComputeBoundingBox(second.Polyhedron.Context.Epsilon);
                      second.Polyhedron.AddFace(newFace1, false);
-                     newFace1.ComputeBoundingBox(possibleIntersections);
+                     newFace1.AddPossibleIntersectingFacesToList(possibleIntersections);
 
                      first.Classify(PolyFace.Classification.Interior);
                      foreach(LinkedList<CoEdge> coEdgeLoop in first.CoEdges) {
@@ -983,9 +983,9 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps {
                         newFace2.AddLoop(coEdgeLoop, true);
                      }
                      newFace2.Classify(PolyFace.Classification.Interior);
-                     newFace2.NormalizeAllCoEdgesAndRemoveDegeneratePolyFaces(first.Polyhedron.Context.Epsilon);
+                     newFace2.ComputeBoundingBox(first.Polyhedron.Context.Epsilon);
                      first.Polyhedron.AddFace(newFace2, false);
-                     newFace2.ComputeBoundingBox(possibleIntersections);
+                     newFace2.AddPossibleIntersectingFacesToList(possibleIntersections);
 
                      second.Classify(PolyFace.Classification.Interior);
                      foreach(LinkedList<CoEdge> coEdgeLoop in second.CoEdges) {
@@ -1018,8 +1018,8 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps {
                // Starting vertices where neither face extends into the other's next coedge cannot
                // start an overlap loop, so they are dropped.
                if(firstIterator == null || secondIterator == null ||
-                  !(first.IsInFaceNormalDirection(firstIterator.Current.Start, secondIterator.Current.Vector, firstIterator.List, true) ||
-                    second.IsInFaceNormalDirection(secondIterator.Current.Start, firstIterator.Current.Vector, secondIterator.List, true)    )) {
+                  !(first.SplitsAreaEnclosingEdgePair(firstIterator.Current.Start, secondIterator.Current.Vector, firstIterator.List, true) ||
+                    second.SplitsAreaEnclosingEdgePair(secondIterator.Current.Start, firstIterator.Current.Vector, secondIterator.List, true)    )) {
                   intersectingVertices.Remove(startVertex);
                   continue;
                }
@@ -1029,8 +1029,8 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps {
 
                // A vertex where one face's coedge goes straight back to it on the other face, and
                // the face does not extend that way, only touches the other face, so it is dropped.
-               if(checkSecond != null && checkSecond.Current.End == startVertex && !first.IsInFaceNormalDirection(startVertex, secondIterator.Current.Vector) ||
-                  checkFirst != null && checkFirst.Current.End == startVertex && !second.IsInFaceNormalDirection(startVertex, firstIterator.Current.Vector)) 
+               if(checkSecond != null && checkSecond.Current.End == startVertex && !first.SplitsAreaEnclosingEdgePair(startVertex, secondIterator.Current.Vector) ||
+                  checkFirst != null && checkFirst.Current.End == startVertex && !second.SplitsAreaEnclosingEdgePair(startVertex, firstIterator.Current.Vector)) 
                {
                   intersectingVertices.Remove(startVertex);
                   continue;
@@ -1065,13 +1065,13 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps {
 
                   if(srcIterator.Current.Start == otherIterator.Current.Start && srcIterator.Current.End == otherIterator.Current.End) {
                      foundCoEdgeLoop.AddLast(srcIterator.Current);
-                     srcIterator.MoveNext(true);
-                     otherIterator.MoveNext(true);
+                     srcIterator.RemoveCurrentAndMoveNext(true);
+                     otherIterator.RemoveCurrentAndMoveNext(true);
                   } else {   
                      foundCoEdgeLoop.AddLast(srcIterator.Current);
                      otherIterator.AddBeforeCurrent(otherIterator.Face.Polyhedron.GetCoEdge(srcIterator.Current.End, srcIterator.Current.Start));
-                     srcIterator.MoveNext(true);
-                     otherIterator.MoveForward();
+                     srcIterator.RemoveCurrentAndMoveNext(true);
+                     otherIterator.MovePrevious();
                   }
                
                   // Only at a shared vertex can the walk switch faces, so the iterators are
@@ -1114,7 +1114,7 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps {
                         
                         BBVector3 direction = BBVector3.Cross(first.Plane.Normal, coEdge.Vector).Normalized();
 
-                        if(otherCoEdge.IsInNormalDirection(direction)) {
+                        if(otherCoEdge.SplitsVolumeEnclosingPair(direction)) {
                            first.TentativeClassify(PolyFace.Classification.Interior);
                         } else {
                            first.TentativeClassify(PolyFace.Classification.Exterior);
@@ -1122,7 +1122,7 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps {
 
                         direction = BBVector3.Cross(second.Plane.Normal, otherCoEdge.Vector).Normalized();
 
-                        if(coEdge.IsInNormalDirection(direction)) {
+                        if(coEdge.SplitsVolumeEnclosingPair(direction)) {
                            second.TentativeClassify(PolyFace.Classification.Interior);
                         } else {
                            second.TentativeClassify(PolyFace.Classification.Exterior);
@@ -1145,11 +1145,11 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps {
             // are cleared before the overlap pieces are made.
             first.ClearTentativeClassification();
             second.ClearTentativeClassification();
-            first.RemoveDegenerateLoops();
-            second.RemoveDegenerateLoops();
+            first.ClearEmptyLoops();
+            second.ClearEmptyLoops();
 
-            first.FindIntersectingPolyFaces(possibleIntersections, firstPolyFaces);
-            second.FindIntersectingPolyFaces(possibleIntersections, secondPolyFaces);
+            first.SplitToContinuousAreas(possibleIntersections, firstPolyFaces);
+            second.SplitToContinuousAreas(possibleIntersections, secondPolyFaces);
 
             PolyFace.Classification classification = pExpectingAdjacentFaceSplits ? PolyFace.Classification.Interior : PolyFace.Classification.Exterior;
 
@@ -1163,9 +1163,9 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps {
             }
 
             faceFromFirst.Classify(classification);
-            faceFromFirst.NormalizeAllCoEdgesAndRemoveDegeneratePolyFaces(second.Polyhedron.Context.Epsilon);
+            faceFromFirst.ComputeBoundingBox(second.Polyhedron.Context.Epsilon);
             first.Polyhedron.AddFace(faceFromFirst, false);
-            first.ComputeBoundingBox(possibleIntersections);
+            first.AddPossibleIntersectingFacesToList(possibleIntersections);
 
 
 
@@ -1184,10 +1184,10 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps {
 
             faceFromSecond.Classify(classification);
             faceFromSecond.Ignore = true;
-            faceFromSecond.NormalizeAllCoEdgesAndRemoveDegeneratePolyFaces(second.Polyhedron.Context.Epsilon);
+            faceFromSecond.ComputeBoundingBox(second.Polyhedron.Context.Epsilon);
             second.Polyhedron.AddFace(faceFromSecond, false);
 
-            first.ComputeBoundingBox(possibleIntersections);
+            first.AddPossibleIntersectingFacesToList(possibleIntersections);
 
 
 
@@ -1203,7 +1203,7 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps {
                   if(otherCoEdge != null && faceFromSecondCoEdge != null) {
                      BBVector3 direction = BBVector3.Cross(comparisonFaceFromFirst.Plane.Normal, otherCoEdge.Vector).Normalized();
 
-                     if(faceFromSecondCoEdge.IsInNormalDirection(direction)) {
+                     if(faceFromSecondCoEdge.SplitsVolumeEnclosingPair(direction)) {
                         comparisonFaceFromFirst.TentativeClassify(PolyFace.Classification.Interior);
                      } else {
                         comparisonFaceFromFirst.TentativeClassify(PolyFace.Classification.Exterior);
@@ -1216,7 +1216,7 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps {
 
                         BBVector3 direction = BBVector3.Cross(comparisonFaceFromFirst.Plane.Normal, otherCoEdge.Vector).Normalized();
 
-                        if(faceFromFirstCoEdge.IsInNormalDirection(direction)) {
+                        if(faceFromFirstCoEdge.SplitsVolumeEnclosingPair(direction)) {
                            comparisonFaceFromFirst.TentativeClassify(PolyFace.Classification.Interior);
                         } else {
                            comparisonFaceFromFirst.TentativeClassify(PolyFace.Classification.Exterior);
@@ -1265,8 +1265,8 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps {
          Vertex first = pFirst.CoEdges.First.Value.First.Value.Start;
          Vertex second = pSecond.CoEdges.First.Value.First.Value.Start;
 
-         pFirst.FindIntersectionInfo(first, second, ref containmentCoEdgePlaneIntersections);
-         pSecond.FindIntersectionInfo(first, second, ref containmentCoEdgePlaneIntersections);
+         pFirst.IntersectWithTestEdge(first, second, ref containmentCoEdgePlaneIntersections);
+         pSecond.IntersectWithTestEdge(first, second, ref containmentCoEdgePlaneIntersections);
 
 
          // If the two sampled vertices are the same point, the direction is zero and Sort leaves
@@ -1284,13 +1284,13 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps {
                bool intersected1 = false;
 
                if(intersection0.IsVertexIntersection) {
-                  intersected0 = intersection0.IntersectingFace.IsInFaceNormalDirection(intersection0.Vertex, direction);
+                  intersected0 = intersection0.IntersectingFace.SplitsAreaEnclosingEdgePair(intersection0.Vertex, direction);
                } else {
                   intersected0 = BBVector3.Dot(BBVector3.Cross(intersection0.CoEdge.Vector, direction), pFirst.Plane.Normal) > 0;
                }
 
                if(intersection1.IsVertexIntersection) {
-                  intersected1 = intersection1.IntersectingFace.IsInFaceNormalDirection(intersection1.Vertex, -direction);
+                  intersected1 = intersection1.IntersectingFace.SplitsAreaEnclosingEdgePair(intersection1.Vertex, -direction);
                } else {
                   intersected1 = BBVector3.Dot(BBVector3.Cross(intersection1.CoEdge.Vector, direction), pFirst.Plane.Normal) < 0;
                }
@@ -1340,11 +1340,11 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps {
 
                      iter0 = new PolyFace.EdgeIterator(iter0.CircularNext, pFace);
                      iter1 = new PolyFace.EdgeIterator(iter1.CircularNext, pSecond);
-                     iter1.MoveNext(otherCoEdges.First);
+                     iter1.SetTerminator(otherCoEdges.First);
                      iter1.MoveNext();
                   }
 
-                  iter0.MoveNext(coEdges.First);
+                  iter0.SetTerminator(coEdges.First);
                   iter0.MoveNext();
                }
             }
@@ -1361,7 +1361,7 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps {
       /// </summary>
       private void HandleCoEdgeIntersection(Edge pFirst, Edge pSecond, HashSet<Vertex> pVertices) {
   
-         if(pFirst.Intersect(pSecond)) {
+         if(pFirst.IsColinear(pSecond)) {
             
             List<Vertex> vertexSplittings = new List<Vertex>(2);
             double startValue = pFirst.Ray.GetProjectedParameterValue(pSecond.Start.Position);
@@ -1435,7 +1435,7 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps {
       public void AddFace(PolyFace pFace, bool pDoClone = true) {
          if(pDoClone) {
             PolyFace clone = pFace.Clone(this);
-            clone.NormalizeAllCoEdgesAndRemoveDegeneratePolyFaces(m_oContext.Epsilon);
+            clone.ComputeBoundingBox(m_oContext.Epsilon);
             m_oFaces.Add(clone);
          } else {
             m_oFaces.Add(pFace);
@@ -1467,7 +1467,7 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps {
 
       private void ResetPolyFaceIntersection() {
          foreach(PolyFace face in m_oFaces) {
-            face.ResetIntersectingPolyFaces();
+            face.SpreadClassification();
          }
       }
 
@@ -1478,12 +1478,12 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps {
          // The list is copied so that faces can be changed while iterating, and faces created
          // during the pass are added only after the loop.
          foreach(PolyFace face in m_oFaces.ToList()) {
-            face.RemoveCoEdgesWithSameVertices(newPolyFaces);
-            face.RemoveDegenerateLoops();
+            face.SplitAcrossIntersections(newPolyFaces);
+            face.ClearEmptyLoops();
 
             HashSet<PolyFace> visited = new HashSet<PolyFace>();
 
-            face.FindDuplicateCoEdgesAndInsertAdjacentVertices(pPossibleIntersections, visited);
+            face.SplitToContinuousAreas(pPossibleIntersections, visited);
          }
 
          foreach(PolyFace face in newPolyFaces) {
@@ -1562,8 +1562,8 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps {
             // A segment whose ends are the same vertex has zero length and does not classify
             // either face.
             if(first.Vertex != second.Vertex) {
-               first.CoEdge.Edge.AddIntersection(first.IntersectingFace, first);
-               second.CoEdge.Edge.AddIntersection(second.IntersectingFace, second);
+               first.CoEdge.Edge.AddFaceIntersection(first.IntersectingFace, first);
+               second.CoEdge.Edge.AddFaceIntersection(second.IntersectingFace, second);
 
                bool isSplitting = false;
 
@@ -1611,8 +1611,8 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps {
                   isSplitting = true;
                   BBVector3 direction = BBVector3.Cross(pSecond.Plane.Normal, pFaceCoEdge.Vector);
                   if(!faceCoEdgeExists || (faceCoEdgeExists && faceEqualsOrder)) {
-                     if(pFaceCoEdge.IsInNormalDirection(direction)) {
-                        pSecond.ReverseFaceIntersectionAt(pFaceCoEdge.End, pFaceCoEdge.Start);
+                     if(pFaceCoEdge.SplitsVolumeEnclosingPair(direction)) {
+                        pSecond.AddIntersectionSegment(pFaceCoEdge.End, pFaceCoEdge.Start);
                         pSecond.TentativeClassify(PolyFace.Classification.Interior);  
                      } else {
                         pSecond.TentativeClassify(PolyFace.Classification.Exterior);           
@@ -1622,8 +1622,8 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps {
                   // maintain order
                   direction = -direction;
                   if(!faceCoEdgeExists || (faceCoEdgeExists && !faceEqualsOrder)) {
-                     if(pFaceCoEdge.IsInNormalDirection(direction)) {
-                        pSecond.ReverseFaceIntersectionAt(pFaceCoEdge.Start, pFaceCoEdge.End);
+                     if(pFaceCoEdge.SplitsVolumeEnclosingPair(direction)) {
+                        pSecond.AddIntersectionSegment(pFaceCoEdge.Start, pFaceCoEdge.End);
 
                         pSecond.TentativeClassify(PolyFace.Classification.Interior);  
                      } else {
@@ -1636,10 +1636,10 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps {
                   isSplitting = true;
                   BBVector3 direction = BBVector3.Cross(pFace.Plane.Normal, pSecondCoEdge.Vector);
                   if(!faceCoEdgeExists ||  (faceCoEdgeExists && faceEqualsOrder)) {
-                     if(pSecondCoEdge.IsInNormalDirection(direction)) {
+                     if(pSecondCoEdge.SplitsVolumeEnclosingPair(direction)) {
 
                         
-                        pFace.ReverseFaceIntersectionAt(pSecondCoEdge.End, pSecondCoEdge.Start);
+                        pFace.AddIntersectionSegment(pSecondCoEdge.End, pSecondCoEdge.Start);
 
 
                         pFace.TentativeClassify(PolyFace.Classification.Interior);  
@@ -1650,12 +1650,12 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps {
                   // maintain order
                   direction = -direction;
                   if(!faceCoEdgeExists || (faceCoEdgeExists && !faceEqualsOrder)) {
-                     if(pSecondCoEdge.IsInNormalDirection(direction)) {
+                     if(pSecondCoEdge.SplitsVolumeEnclosingPair(direction)) {
 
                      
 
 
-                        pFace.ReverseFaceIntersectionAt(pSecondCoEdge.Start, pSecondCoEdge.End);
+                        pFace.AddIntersectionSegment(pSecondCoEdge.Start, pSecondCoEdge.End);
 
     
                         pFace.TentativeClassify(PolyFace.Classification.Interior);  
@@ -1668,8 +1668,8 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps {
                // If no coedge lies along the segment, the cut crosses the face interior, and it is
                // stored on both faces in opposite directions for splitting later.
                if(!isSplitting) {
-                  pFace.StoreFaceIntersectionAt(first.Vertex, second.Vertex);
-                  pSecond.StoreFaceIntersectionAt(second.Vertex, first.Vertex);
+                  pFace.AddIntersectionSegment(first.Vertex, second.Vertex);
+                  pSecond.AddIntersectionSegment(second.Vertex, first.Vertex);
                }
             }
          }
@@ -1731,7 +1731,7 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps {
             if(edge.Start == edge.End) {
                RemoveEdge(edge);
             } else {
-               edge.Update();
+               edge.RecomputeRay();
             }
          }
       }
@@ -1746,7 +1746,7 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps {
 
          PolyFace firstFace = m_oFaces.First();
 
-         BBRay ray = new BBRay(firstFace.GetSomePoint(), firstFace.Plane.Normal);
+         BBRay ray = new BBRay(firstFace.GetPointOnFace(), firstFace.Plane.Normal);
 
          List<PolyFaceDouble> possibleIntersections = new List<PolyFaceDouble>();
 
@@ -1758,7 +1758,7 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps {
                ray.Intersect(face.Plane, out value);
                BBVector3 point = ray.GetPointAt(value);
 
-               if(face.IsInFaceNormalDirection(point)) {
+               if(face.PointIsInFace(point)) {
                   possibleIntersections.Add(new PolyFaceDouble(face, value));
                }
             }
@@ -1776,10 +1776,10 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps {
 
       private void CollectPolyFacesAcrossCoEdges() {
          HashSet<PolyFace> set = new HashSet<PolyFace>();
-         m_oFaces.First().CollectNeighboringFaces(set);
+         m_oFaces.First().GatherNeighbors(set);
 
          foreach(PolyFace face in set) {
-            face.ReverseFaceIfNecessary();
+            face.CoOrientNeighbors();
          }
       }
 
@@ -1793,7 +1793,7 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps {
          if(m_oFaces.Count == 0) return;
          HashSet<PolyFace> firstCluster = new HashSet<PolyFace>();
 
-         m_oFaces.First().CollectNeighboringFaces(firstCluster);
+         m_oFaces.First().GatherNeighbors(firstCluster);
 
          while(firstCluster.Count < m_oFaces.Count) {
             Polyhedron addPolyhedron = CreateFriendPolyhedron();
@@ -1805,7 +1805,7 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps {
 
             firstCluster = new HashSet<PolyFace>();
 
-            m_oFaces.First().CollectNeighboringFaces(firstCluster);
+            m_oFaces.First().GatherNeighbors(firstCluster);
          }
       }
 
@@ -1843,7 +1843,7 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps {
                         break;
                      case PlaneIntersectionType.Intersecting:
                         bool didArtificiallySplitCoPlanes = false;
-                        if(BBPlane.Compare(face.Plane, pPlane, out didArtificiallySplitCoPlanes)) {
+                        if(BBPlane.ArePlanesParallel(face.Plane, pPlane, out didArtificiallySplitCoPlanes)) {
                            // A face lying in the plane is removed when Compare reports the split
                            // flag, and kept otherwise.
                            face.Classify(didArtificiallySplitCoPlanes ? PolyFace.Classification.Interior : PolyFace.Classification.Exterior);
@@ -1889,28 +1889,28 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps {
                
 
 
-               polyFaceSlicer.ComputeBoundingBox();
+               polyFaceSlicer.ReversePlane();
 
                HashSet<PolyFace> firstCluster = new HashSet<PolyFace>();
 
-               polyFaceSlicer.CollectNeighboringFaces(new List<PolyFace>(), firstCluster);
+               polyFaceSlicer.SplitToContinuousAreas(new List<PolyFace>(), firstCluster);
 
 
 
 
                if(polyFaceSlicer is MeshPolyFace) {
-                  ((polyFaceSlicer as MeshPolyFace)).SplitNonPlanarPolyFaces();
+                  ((polyFaceSlicer as MeshPolyFace)).AddNormalToVertices();
                }
 
-               polyFaceSlicer.NormalizeAllCoEdgesAndRemoveDegeneratePolyFaces(this.Context.Epsilon);
+               polyFaceSlicer.ComputeBoundingBox(this.Context.Epsilon);
 
                foreach(PolyFace face in firstCluster) {
 
                   if(face is MeshPolyFace) {
-                     ((face as MeshPolyFace)).SplitNonPlanarPolyFaces();
+                     ((face as MeshPolyFace)).AddNormalToVertices();
                   }
 
-                  face.NormalizeAllCoEdgesAndRemoveDegeneratePolyFaces(this.Context.Epsilon);
+                  face.ComputeBoundingBox(this.Context.Epsilon);
                }
 
                foreach(PolyFace face in m_oFaces) {
