@@ -4,7 +4,7 @@ using System.Linq;
 using System.Threading;
 using Mirilix.Core.RecentsDb;
 using Mirilix.Core.Utilities;
-using Mirilix.Tests.CoreAnalytics;
+using Mirilix.Core.Utilities.IO;
 using Xunit;
 
 namespace Mirilix.Tests.RecentsDb
@@ -13,7 +13,7 @@ namespace Mirilix.Tests.RecentsDb
     {
         private readonly string _dir = Path.Combine(Path.GetTempPath(), "recents-" + Guid.NewGuid().ToString("N"));
         private readonly BBMutex _mutex = new BBMutex("recents-" + Guid.NewGuid().ToString("N"), false);
-        private readonly LocalFileSourceFactory _files = new LocalFileSourceFactory();
+        private readonly FileSourceFactory _files = new FileSourceFactory();
 
         public RecentFilesDbTests() { Directory.CreateDirectory(_dir); }
 

@@ -26,7 +26,7 @@ namespace Mirilix.Tests.CoreAnalytics
 
         private Analytics NewAnalytics(out AnalyticsWriter writer)
         {
-            var paths = new WinAnalyticsPathProvider(new LocalDirectory(_dir), new LocalFileSourceFactory());
+            var paths = new WinAnalyticsPathProvider(new DirectorySourceFactory().Create(_dir), new FileSourceFactory());
             writer = new AnalyticsWriter(paths);
             return new Analytics(writer, _uploader,
                 new[] { new KeyValuePair<string, string>("appVer", "21.0") },
