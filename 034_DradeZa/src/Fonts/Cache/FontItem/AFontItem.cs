@@ -17,10 +17,10 @@ namespace DradeZa.Fonts.Cache.FontItem
     public abstract class AFontItem : IFontItem
     {
         #region Class members
-        protected string m_sPostscriptName;
-        protected string m_sAlternateName;
-        protected string m_sFamilyName;
-        protected string m_sSubFamilyName;
+        protected string m_sPostscriptName = string.Empty;
+        protected string m_sAlternateName = string.Empty;
+        protected string m_sFamilyName = string.Empty;
+        protected string m_sSubFamilyName = string.Empty;
 
         protected bool m_bBold;
         protected bool m_bItalic;
