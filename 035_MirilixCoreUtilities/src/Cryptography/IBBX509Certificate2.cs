@@ -1,4 +1,5 @@
 using System;
+using DradeZa.Dependencies.Cryptography;
 
 namespace Mirilix.Core.Utilities.Cryptography
 {

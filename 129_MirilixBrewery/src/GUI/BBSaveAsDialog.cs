@@ -4,8 +4,7 @@ using System.Windows.Forms;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.IO;
 using DradeZa;
-using DradeZa.Documents;
-using Mirilix.UI;
+using static DradeZa.Documents;
 
 using System.Runtime.InteropServices;
 
