@@ -168,5 +168,38 @@ namespace Mirilix.Tests.Nortevex
             var plane = new BBPlane(new BBVector3(0, 0, 0), new BBVector3(0, 0, 1));
             Assert.False(BBPlane.Intersects(plane, new BBVector3(0, 0, 0), new BBVector3(1, 0, 0), out _));
         }
+
+        private static double Volume(IList<BBVector3> v, IList<int> idx)
+        {
+            double sum = 0;
+            for (int i = 0; i < idx.Count; i += 3)
+            {
+                sum += BBVector3.Dot(v[idx[i]], BBVector3.Cross(v[idx[i + 1]], v[idx[i + 2]]));
+            }
+            return sum / 6;
+        }
+
+        // Job: cross-section a model (the 3D view's cut, Part3DMesh): the boolean operations cut a
+        // closed mesh by a half-space and close the cut with a cap; subtracting a solid leaves the
+        // rest; a plane that misses the mesh keeps it whole.
+        [Fact]
+        public void BooleanOps_CutByAPlaneAndSubtractASolid()
+        {
+            BBVector3 V(double x, double y, double z) => new BBVector3(x, y, z);
+            var cube = new[] { V(0, 0, 0), V(1, 0, 0), V(1, 1, 0), V(0, 1, 0), V(0, 0, 1), V(1, 0, 1), V(1, 1, 1), V(0, 1, 1) };
+            var tris = new[] { 0, 2, 1, 0, 3, 2, 4, 5, 6, 4, 6, 7, 0, 1, 5, 0, 5, 4, 2, 3, 7, 2, 7, 6, 1, 2, 6, 1, 6, 5, 0, 4, 7, 0, 7, 3 };
+            var none = new List<BBVector3[]>();
+            var noneIdx = new List<int[]>();
+
+            Mirilix.Core.NORTEVEX.BooleanOps.Context.Subtract(cube, tris, none, noneIdx, new List<BBPlane> { new BBPlane(V(0.5, 0, 0), V(1, 0, 0)) }, out var verts, out var idx);
+            Assert.InRange(Volume(verts, idx), 0.5 - 1e-6, 0.5 + 1e-6);
+
+            Mirilix.Core.NORTEVEX.BooleanOps.Context.Subtract(cube, tris, none, noneIdx, new List<BBPlane> { new BBPlane(V(-1, 0, 0), V(1, 0, 0)) }, out verts, out idx);
+            Assert.InRange(Volume(verts, idx), 1 - 1e-6, 1 + 1e-6);
+
+            var corner = cube.Select(v => V(v.X + 0.5, v.Y + 0.5, v.Z + 0.5)).ToArray();
+            Mirilix.Core.NORTEVEX.BooleanOps.Context.Subtract(cube, tris, new List<BBVector3[]> { corner }, new List<int[]> { tris }, out verts, out idx);
+            Assert.InRange(Volume(verts, idx), 0.875 - 1e-6, 0.875 + 1e-6);
+        }
     }
 }

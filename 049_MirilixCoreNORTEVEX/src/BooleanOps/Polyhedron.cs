@@ -238,9 +238,9 @@ namespace Mirilix.Core.NORTEVEX.BooleanOps {
             PolyFace.EdgeIterator iter0 = pFace0.GetEdgeIteratorFrom(pEdge);
             PolyFace.EdgeIterator iter1 = pFace1.GetEdgeIteratorFrom(pEdge);
 
-            // The MoveNext(true) step here wraps around the end of the loop, while iter1 stops at
-            // null. This copies every pFace1 coedge after the shared edge, in order, into the gap
-            // left at the edge in pFace0.
+            // The shared edge's coedge is taken out of pFace0 (iter0 moves on, wrapping around the
+            // loop), while iter1 stops at null. This copies every pFace1 coedge after the shared
+            // edge, in order, into the gap left at the edge in pFace0.
             iter0.RemoveCurrentAndMoveNext(true);
             iter1.MoveNext();
 
