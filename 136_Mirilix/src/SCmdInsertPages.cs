@@ -93,7 +93,7 @@ namespace Mirilix
                         throw new System.Exception("Invalid InsertPages Parameters");
 
                     // Get Document
-                    PDF.Document rDoc = this.m_oScriptEngine.ActiveDocument;
+                    DradeZa.Document rDoc = this.m_oScriptEngine.ActiveDocument;
 
                     // int.Parse throws on a non-numeric index, so a bad index fails here with a
                     // parse error rather than the "Invalid" message. Unlike the markup commands,
@@ -155,7 +155,7 @@ namespace Mirilix
                                 throw new System.Exception("Cannot insert file, password failed.");
                         }
                         // The -1 is passed through to PageInsert as given.
-                        rDoc.DocCatalog.PageInsert(nIndex, rNewDoc, bInsertBms, bInsertAttachments, bInsertProperties, bInsertLayers, bUserFilesName, -1);
+                        rDoc.DocCatalog.Pages.Insert(nIndex, rNewDoc, bInsertBms, bInsertAttachments, bInsertProperties, bInsertLayers, bUserFilesName, -1);
                     }
                     finally
                     {

@@ -131,7 +131,7 @@ namespace Mirilix
                     DradeZa.Page rPage = rDoc.DocCatalog.Pages[nIndex];
 
                     // Make sure that the annotations on the page are loaded before they are accessed
-                    rPage.LoadAnnotations(false);
+                    rPage.Annotations.Load(false);
 
                     return rPage;
 

@@ -99,10 +99,10 @@ namespace Mirilix
                         DradeZa.Page rPage = rDoc.DocCatalog.Pages[nIndex];
 
                         // Make sure that the annotations on the page are loaded before they are accessed
-                        rPage.LoadAnnotations(false);
+                        rPage.Annotations.Load(false);
 
                         String sID = this.m_oParameters[1];
-                        AnnotationMarkup rMU = rPage.FindAnnotation(sID) as AnnotationMarkup;
+                        AnnotationMarkup rMU = rPage.Annotations.Find(sID) as AnnotationMarkup;
 
                         // This also throws when the ID matches an annotation that is not a markup.
                         if (rMU == null)

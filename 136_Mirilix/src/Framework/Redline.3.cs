@@ -514,7 +514,7 @@ namespace Mirilix.Framework
             {
                 // Load annotation from original.
                 Page pg = doc.DocCatalog.Pages[pageIndex];
-                pg.LoadAnnotations(false);
+                pg.Annotations.Load(false);
                 foreach (Annotation annotation in pg.Annotations)
                 {
                     if (annotation is AnnotationHyperlink && annotation.ActionClick is ActionGoTo)
@@ -523,7 +523,7 @@ namespace Mirilix.Framework
 
                 // Load annotation from new.
                 Page pgNew = page.Document.DocCatalog.Pages[startIndex++];
-                pgNew.LoadAnnotations(true);
+                pgNew.Annotations.Load(true);
                 foreach (Annotation annotation in pgNew.Annotations)
                 {
                     if (annotation is AnnotationHyperlink && annotation.ActionClick is ActionGoTo)

@@ -1,6 +1,7 @@
 namespace Mirilix.Script { 
     using System.Collections.Generic;
     using DradeZa;
+    using Mirilix.Core.Utilities.GraphicsUtil;
     using DradeZa.Annotations;
     using Core.Utilities.Graphics;
     
@@ -16,7 +17,7 @@ namespace Mirilix.Script {
         /// <summary>
         /// Get active document
         /// </summary>
-        public abstract PDF.Document ActiveDocument { get; }
+        public abstract DradeZa.Document ActiveDocument { get; }
 
         /// <summary>
         /// Create a new document
@@ -24,7 +25,7 @@ namespace Mirilix.Script {
         /// post: --
         /// </summary>
         /// <returns>The new document</returns>
-        public abstract PDF.Document New(float pWidth, float pHeight, int pPageCount, PDF.Page.PageStyleEnum pPageStyle);
+        public abstract DradeZa.Document New(float pWidth, float pHeight, int pPageCount, DradeZa.Page.PageStyleEnum pPageStyle);
 
         /// <summary>
         /// Open a file and return the document related to it
@@ -33,7 +34,7 @@ namespace Mirilix.Script {
         /// </summary>
         /// <param name="pFileName">Filename to open</param>
         /// <returns>Document object</returns>
-        public abstract PDF.Document Open(string pFileName);
+        public abstract DradeZa.Document Open(string pFileName);
 
         /// <summary>
         /// Open a file and return the document related to it
@@ -42,21 +43,21 @@ namespace Mirilix.Script {
         /// </summary>
         /// <param name="pFileName">Filename to open</param>
         /// <returns>Document object</returns>
-        public abstract PDF.Document Open(string pFileName, string pPassword);
+        public abstract DradeZa.Document Open(string pFileName, string pPassword);
 
         /// <summary>
         /// Save the PDF file
         /// pre: --
         /// post: --
         /// </summary>
-        public abstract bool Save(string pFileName, PDF.Document.SaveTypeEnum pSaveType);
+        public abstract bool Save(string pFileName, DradeZa.Document.SaveTypeEnum pSaveType);
 
         /// <summary>
         /// Saves the PDF file
         /// pre: --
         /// post: --
         /// </summary>
-        public abstract bool Save(PDF.Document.SaveTypeEnum pSaveType);
+        public abstract bool Save(DradeZa.Document.SaveTypeEnum pSaveType);
 
         /// <summary>
         /// Save a document as PDF/A
@@ -89,7 +90,7 @@ namespace Mirilix.Script {
         /// <param name="pOpacity">Opacity</param>
         /// <param name="pPages">Pages to stamp</param>
         /// <param name="pLocked">Whether or not the stamp is locked or unlocked</param>
-        public abstract void Stamp(PDF.Document pDocument, string pFileName, AnnotationBRXStamp.StampOriginEnum pOrigin, 
+        public abstract void Stamp(DradeZa.Document pDocument, string pFileName, AnnotationBRXStamp.StampOriginEnum pOrigin, 
             float pX, float pY, float pRotation, float pScale, float pOpacity, BlendModeEnum pBlendMode, List<int> pPages, bool pLocked);
     }
 }

@@ -498,9 +498,9 @@ namespace Mirilix.Script
             {
                // Annotations are loaded again here because these pages may have been flushed
                // before.
-               shl.Page.LoadAnnotations(false);
+               shl.Page.Annotations.Load(false);
 
-               AnnotationHyperlink hl = shl.Page.AddAnnotation(AnnotationTypeEnu.Hyperlink) as AnnotationHyperlink;
+               AnnotationHyperlink hl = shl.Page.Annotations.Add(AnnotationTypeEnu.Hyperlink) as AnnotationHyperlink;
 
                hl.RectangleF = shl.Rect;
                hl.BorderWidth = 0.0f;
@@ -657,7 +657,7 @@ namespace Mirilix.Script
 
          BBRectangleF hlRect = new BBRectangleF(pXOffset, _Offset + descent, (_PageWidth - 54) - pXOffset, 13.8f);
 
-         AnnotationHyperlink hl = _Page.AddAnnotation(AnnotationTypeEnu.Hyperlink) as AnnotationHyperlink;
+         AnnotationHyperlink hl = _Page.Annotations.Add(AnnotationTypeEnu.Hyperlink) as AnnotationHyperlink;
 
          ActionGoTo aa = AAction.CreateAction(_Doc, AAction.ActionTypeEnu.GoTo) as ActionGoTo;
          // Fits the page width and scrolls to the heading's y position captured at write time.
@@ -997,11 +997,11 @@ namespace Mirilix.Script
       private void NewPage()
       {
          // Sizes are given in inches, so the 612x792 point page becomes 8.5 by 11.
-         _Doc.DocCatalog.PageInsert(++_PageLocation, _PageWidth / 72, _PageHeight / 72, 1, Page.PageStyleEnum.OnePageContinuous);
+         _Doc.DocCatalog.Pages.Insert(++_PageLocation, _PageWidth / 72, _PageHeight / 72, 1, Page.PageStyleEnum.OnePageContinuous);
 
          _Page = _Doc.DocCatalog.Pages[_PageLocation];
 
-         _Page.LoadAnnotations(false);
+         _Page.Annotations.Load(false);
 
          // Fonts are embedded once on the first page; later pages only reference the same font
          // objects under their own resource names.

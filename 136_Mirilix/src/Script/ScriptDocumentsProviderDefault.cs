@@ -1,4 +1,5 @@
 using System;
+using Mirilix.Core.Utilities.GraphicsUtil;
 using System.Collections.Generic;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Graphics;
@@ -19,7 +20,7 @@ namespace Mirilix.Script
 
         private static ThreadCommandProcessor m_Processor = null;
         private static Object m_ProcessorLock = new Object();
-        private PDF.Documents m_Documents;
+        private DradeZa.Documents m_Documents;
 
         #endregion Member Variables
 
@@ -34,12 +35,12 @@ namespace Mirilix.Script
 
         #region Properties
 
-        public override PDF.Documents Documents
+        public override DradeZa.Documents Documents
         {
             get { return m_Documents; }
         }
 
-        public override PDF.Document ActiveDocument
+        public override DradeZa.Document ActiveDocument
         {
             get
             {
@@ -57,10 +58,10 @@ namespace Mirilix.Script
 
         #region Functions
 
-        public override PDF.Document New(float pWidth, float pHeight, int pPageCount, DradeZa.Page.PageStyleEnum pPageStyle)
+        public override DradeZa.Document New(float pWidth, float pHeight, int pPageCount, DradeZa.Page.PageStyleEnum pPageStyle)
         {
-            PDF.Document document = m_Documents.CreateNewDocument();
-            document.DocCatalog.PageInsert(0, pWidth, pHeight, pPageCount, pPageStyle);
+            DradeZa.Document document = m_Documents.CreateNewDocument();
+            document.DocCatalog.Pages.Insert(0, pWidth, pHeight, pPageCount, pPageStyle);
             // Activating the new document makes it the active one, i.e. the last document in the
             // collection.
             m_Documents.ActivateNewDocument(document);
@@ -68,41 +69,41 @@ namespace Mirilix.Script
             return document;
         }
 
-        public override PDF.Document Open(string pFileName)
+        public override DradeZa.Document Open(string pFileName)
         {
             // Only FileNotFound and InvalidPassword throw; any other result returns the document
             // as the open call produced it.
-            PDF.Documents.DocumentOpenResultEnu result = default(PDF.Documents.DocumentOpenResultEnu);
-            PDF.Document document = m_Documents.Open(pFileName, ref result);
+            DradeZa.Documents.DocumentOpenResultEnu result = default(DradeZa.Documents.DocumentOpenResultEnu);
+            DradeZa.Document document = m_Documents.Open(pFileName, ref result);
             switch (result)
             {
-                case PDF.Documents.DocumentOpenResultEnu.FileNotFound:
+                case DradeZa.Documents.DocumentOpenResultEnu.FileNotFound:
                     throw new Exception("File Not Found");
-                case PDF.Documents.DocumentOpenResultEnu.InvalidPassword:
+                case DradeZa.Documents.DocumentOpenResultEnu.InvalidPassword:
                     throw new Exception("Invalid Password");
                 default:
                     return document;
             }
         }
 
-        public override PDF.Document Open(string pFileName, string pPassword)
+        public override DradeZa.Document Open(string pFileName, string pPassword)
         {
-            PDF.Documents.DocumentOpenResultEnu result;
-            PDF.Document document = m_Documents.Open(pFileName, pPassword, out result);
+            DradeZa.Documents.DocumentOpenResultEnu result;
+            DradeZa.Document document = m_Documents.Open(pFileName, pPassword, out result);
             switch (result)
             {
-                case PDF.Documents.DocumentOpenResultEnu.InvalidPassword:
+                case DradeZa.Documents.DocumentOpenResultEnu.InvalidPassword:
                     throw new Exception("Invalid Password");
-                case PDF.Documents.DocumentOpenResultEnu.FileNotFound:
+                case DradeZa.Documents.DocumentOpenResultEnu.FileNotFound:
                     throw new Exception("File Not Found");
                 default:
                     return document;
             }
         }
 
-        public override Boolean Save(string pFileName, PDF.Document.SaveTypeEnum pSaveType)
+        public override Boolean Save(string pFileName, DradeZa.Document.SaveTypeEnum pSaveType)
         {
-            PDF.Document document = this.ActiveDocument;
+            DradeZa.Document document = this.ActiveDocument;
 
             // Only a ".txt" extension (matched case-insensitively) writes plain text; every other
             // extension is saved with the requested save type.
@@ -116,9 +117,9 @@ namespace Mirilix.Script
             }
         }
 
-        public override Boolean Save(PDF.Document.SaveTypeEnum pSaveType)
+        public override Boolean Save(DradeZa.Document.SaveTypeEnum pSaveType)
         {
-            PDF.Document document = this.ActiveDocument;
+            DradeZa.Document document = this.ActiveDocument;
 
             // A document with no unsaved changes is not written, and the call still reports
             // success.
@@ -130,7 +131,7 @@ namespace Mirilix.Script
 
         public override Boolean SaveAsPDFA(string pFileName)
         {
-            PDF.Document document = this.ActiveDocument;
+            DradeZa.Document document = this.ActiveDocument;
 
             string oldPath = document.ToString();
             bool hasFormattingErrors = false;
@@ -153,23 +154,23 @@ namespace Mirilix.Script
 
                 System.IO.File.Delete(pFileName);
 
-                PDF.Documents.DocumentOpenResultEnu result = default(PDF.Documents.DocumentOpenResultEnu);
+                DradeZa.Documents.DocumentOpenResultEnu result = default(DradeZa.Documents.DocumentOpenResultEnu);
                 Documents.Open(oldPath, ref result);
 
                 // The reopened document becomes the last in the collection, so ActiveDocument
                 // points at it again only when the reopen succeeded.
-                if(result != PDF.Documents.DocumentOpenResultEnu.Success)
+                if(result != DradeZa.Documents.DocumentOpenResultEnu.Success)
                     throw new InvalidOperationException(String.Format("Failed to re-open the document {0} after checking for formatting errors", oldPath));
 
                 return false;
             }
 
-            return document.SaveAsPDFA(pFileName, PDF.Document.SaveTypeEnum.NoXrefStm, -1);
+            return document.SaveAsPDFA(pFileName, DradeZa.Document.SaveTypeEnum.NoXrefStm, -1);
         }
 
         public override Boolean SaveAsPDFA()
         {
-            PDF.Document document = this.ActiveDocument;
+            DradeZa.Document document = this.ActiveDocument;
 
             string oldPath = document.ToString();
             // Save with a different name first.  
@@ -196,7 +197,7 @@ namespace Mirilix.Script
         }
         public override void Close()
         {
-            PDF.Document document = this.ActiveDocument;
+            DradeZa.Document document = this.ActiveDocument;
             m_Documents.Close(document, false);
         }
 
@@ -205,7 +206,7 @@ namespace Mirilix.Script
             m_Documents.CloseAll(false, true);
         }
 
-        public override void Stamp(PDF.Document pDocument, string pFileName, AnnotationBRXStamp.StampOriginEnum pOrigin, float pX, float pY, float pRotation, float pScale, float pOpacity, BlendModeEnum pBlendMode, List<int> pPages, bool pLocked)
+        public override void Stamp(DradeZa.Document pDocument, string pFileName, AnnotationBRXStamp.StampOriginEnum pOrigin, float pX, float pY, float pRotation, float pScale, float pOpacity, BlendModeEnum pBlendMode, List<int> pPages, bool pLocked)
         {
             // The processor is shared by all instances, so creation and each Execute call run
             // under one static lock; this allows only one stamp job at a time.
@@ -241,7 +242,7 @@ namespace Mirilix.Script
 
         private static object StampCommandHandler(object[] parameters)
         {
-            PDF.Document pDocument = parameters[0] as PDF.Document;
+            DradeZa.Document pDocument = parameters[0] as DradeZa.Document;
             string pFileName = parameters[1] as string;
             AnnotationBRXStamp.StampOriginEnum pOrigin = (AnnotationBRXStamp.StampOriginEnum)parameters[2];
             float pX = (float)parameters[3];
@@ -274,9 +275,9 @@ namespace Mirilix.Script
                 {
                     // Entries in pPages are used directly as indexes into the document's page
                     // collection.
-                    PDF.Page page = pDocument.DocCatalog.Pages[pPages[i]];
+                    DradeZa.Page page = pDocument.DocCatalog.Pages[pPages[i]];
                     // Annotations are loaded before the stamp is added to the page.
-                    page.LoadAnnotations(false);
+                    page.Annotations.Load(false);
                     AnnotationBRXStamp.ApplyStamp(page, pFileName, stampSize, pOrigin, pX, pY, pRotation, pScale, pOpacity, pBlendMode, pLocked);
                 }
             }

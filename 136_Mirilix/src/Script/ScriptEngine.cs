@@ -614,7 +614,7 @@ namespace Mirilix.Script
       internal void Stamp(Document document, string fileName, 
                             DradeZa.Annotations.AnnotationBRXStamp.StampOriginEnum stampOrigin,
                             float originX, float originY, float width, float height, float rotation, 
-                            Mirilix.Core.Utilities.Graphics.BlendModeEnum blendMode, List<int> pageRange, bool markup)
+                            Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum blendMode, List<int> pageRange, bool markup)
       {
          m_oScriptDocumentsProvider.Stamp(document, fileName, stampOrigin, originX, originY, width, height, rotation, blendMode, pageRange, markup);
       }

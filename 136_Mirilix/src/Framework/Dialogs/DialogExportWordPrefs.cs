@@ -19,20 +19,20 @@ namespace Mirilix.Framework.Dialogs
 
 		#region Dialog property accesors
 		///////////////////////////////////////////////////////////////////////////////
-		internal PDF.APreferences.WordReconstructionEnu WordReconstructionMode
+		internal DradeZa.APreferences.WordReconstructionEnu WordReconstructionMode
 		{
 			// Casts the combo index straight to the enum, so the item order in the resources must
 			// follow the enum's numeric order. No selection yields (WordReconstructionEnu)(-1).
 			// The setter throws ArgumentOutOfRangeException for values outside -1..2.
-			get { return (PDF.APreferences.WordReconstructionEnu)this.comboBoxReconstructionMode.SelectedIndex; }
+			get { return (DradeZa.APreferences.WordReconstructionEnu)this.comboBoxReconstructionMode.SelectedIndex; }
 			set { this.comboBoxReconstructionMode.SelectedIndex = (Int32)value; }
 		}
 		///////////////////////////////////////////////////////////////////////////////
-		internal PDF.APreferences.WordHeadersFooters WordHeadersFootersMode
+		internal DradeZa.APreferences.WordHeadersFooters WordHeadersFootersMode
 		{
 			// Same index-to-enum cast as WordReconstructionMode, over the three header and footer
 			// items.
-			get { return (PDF.APreferences.WordHeadersFooters)this.comboBoxHeadersAndFooters.SelectedIndex; }
+			get { return (DradeZa.APreferences.WordHeadersFooters)this.comboBoxHeadersAndFooters.SelectedIndex; }
 			set { this.comboBoxHeadersAndFooters.SelectedIndex = (Int32)value; }
 		}
 		///////////////////////////////////////////////////////////////////////////////

@@ -19,8 +19,8 @@ namespace Mirilix.Framework.Dialogs
     public class DialogPenInput : Dialog
     {
         #region Private variables
-        private PDF.Fonts.RichText.PDFRichText   _preEditRichText;
-        private PDF.Fonts.RichText.PDFRichText   _decoratedRichText;
+        private DradeZa.Fonts.RichText.PDFRichText   _preEditRichText;
+        private DradeZa.Fonts.RichText.PDFRichText   _decoratedRichText;
         private RichTextEditor.TransformTextHandler   _transformTextHandler;
         private bool _supportRichTextTransform;
         private InkCollector _inkCollector;
@@ -47,7 +47,7 @@ namespace Mirilix.Framework.Dialogs
         /// <summary>
         /// Constructor.
         /// </summary>
-        public DialogPenInput( PDF.Fonts.RichText.PDFRichText pRichText, RichTextEditor.TransformTextHandler pTransformTextHandler, bool pSupportRichTextTransform,
+        public DialogPenInput( DradeZa.Fonts.RichText.PDFRichText pRichText, RichTextEditor.TransformTextHandler pTransformTextHandler, bool pSupportRichTextTransform,
                                 int pCursorPos, int pSelectionPos )
         {
             // The caller's rich text is only written back when OK is clicked. All edits go to the
@@ -113,7 +113,7 @@ namespace Mirilix.Framework.Dialogs
             }
         }
 
-        private void UpdateRichText( PDF.Fonts.RichText.PDFRichText pRichText, int pCursorPos, int pSelectionPos )
+        private void UpdateRichText( DradeZa.Fonts.RichText.PDFRichText pRichText, int pCursorPos, int pSelectionPos )
         {
             richTextControl.RichText = pRichText;
             richTextControl.TransformTextHandler = _transformTextHandler;
@@ -131,7 +131,7 @@ namespace Mirilix.Framework.Dialogs
                 pTopString = pTopString.ToUpper();
 
             // Add in a space if the preceeding character wasn't a return key or space key and there isn't a text selection.
-            PDF.Fonts.RichText.PDFRichText tempPDFRichText = richTextControl.RichText;
+            DradeZa.Fonts.RichText.PDFRichText tempPDFRichText = richTextControl.RichText;
             int cursorPos = richTextControl.RichTextEditor.CursorPos;
             bool sFlagPreReturn = true;
             bool sFlagPreSpace = true;

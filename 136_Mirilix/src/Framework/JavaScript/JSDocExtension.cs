@@ -728,7 +728,7 @@ namespace Mirilix.Framework.JavaScript
 
 						Document pdfDoc = m_parentDoc.Document;
 						pdfDoc.TransactionStart("*");
-						pdfDoc.DocCatalog.PageInsert(nPg + 1, newDoc, insPgs, false, false, false, false, false, -1);
+						pdfDoc.DocCatalog.Pages.Insert(nPg + 1, newDoc, insPgs, false, false, false, false, false, -1);
 						pdfDoc.TransactionEnd();
 						pdfDoc.TransactionSetRebuildDoc();
 						pdfDoc.JavaScriptContext.RefreshDocument = true;

@@ -17,9 +17,9 @@ namespace Mirilix.Framework.Printing
         private bool mCompleted;
         private string[] mFileNames;
         private I2PDFUtil mImageToPDF;
-        private PDF.Document mDocument;
+        private DradeZa.Document mDocument;
 
-        public static PDF.Document Convert(bool pAllowDownsampling, bool pTrueColorAsJpeg, bool pActiveDocument, bool pRenameFile, params string[] pImagePaths)
+        public static DradeZa.Document Convert(bool pAllowDownsampling, bool pTrueColorAsJpeg, bool pActiveDocument, bool pRenameFile, params string[] pImagePaths)
         {
             ImageToPDFProgress aImageToPDFProgress = new ImageToPDFProgress(pAllowDownsampling, pTrueColorAsJpeg, pImagePaths);
             return aImageToPDFProgress.Convert(pActiveDocument, pRenameFile, pImagePaths[0]);     
@@ -50,7 +50,7 @@ namespace Mirilix.Framework.Printing
 
         #region ConverterFunctions
 
-        private PDF.Document Convert(bool pActiveDocument, bool pRenameFile, string pSuggestedName)
+        private DradeZa.Document Convert(bool pActiveDocument, bool pRenameFile, string pSuggestedName)
         {
             mCompleted = false;
             mProgressDialog.ShowDialog(Redline.Core.ParentWindow);
@@ -110,7 +110,7 @@ namespace Mirilix.Framework.Printing
         }
 
         //A function to handle the documents processing events to display the progression in the progress bar
-        private void DoOnProgressDoc(PDF.Document pDocument, float pProgress, int pEventId)
+        private void DoOnProgressDoc(DradeZa.Document pDocument, float pProgress, int pEventId)
         {
             //Make sure this is one of the events I care about
             if (pEventId == eventId)

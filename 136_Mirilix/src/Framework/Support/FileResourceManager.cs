@@ -1,6 +1,7 @@
 using Mirilix.Core.Utilities.Cryptography;
 using DradeZa.Util;
 using Mirilix.Utilities;
+using Mirilix.Utilities.Cryptography;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -340,7 +340,7 @@ namespace Mirilix.Framework.Tabs
                 {
                     OutlineItem vOutlineItem = vNode.Tag as OutlineItem;
                     // Every node's Tag is expected to be an OutlineItem, as CreateNode sets it.
-                    PDF.Page vPage = vOutlineItem.TargetPage;
+                    DradeZa.Page vPage = vOutlineItem.TargetPage;
                     if (vPage != null)
                     {
                         int page = vPage.Index;
@@ -472,7 +472,7 @@ namespace Mirilix.Framework.Tabs
 
         public void RefreshDisplay()
         {
-            PDF.Document vDocument = Redline.Core.ActiveDocument;
+            DradeZa.Document vDocument = Redline.Core.ActiveDocument;
             bool vActiveDocument = vDocument != null;
             btnExpand.Enabled = vActiveDocument;
             btnCollapse.Enabled = vActiveDocument;

@@ -30,7 +30,7 @@ namespace Mirilix.Framework.Tabs
             if (Redline.Core != null)
             { 
                 Redline.Core.Documents.OnDebugKeyValue += new DradeZa.HandlerStringString(Documents_OnDebugKeyValue);
-                Redline.Core.Documents.OnDebug += new PDF.HandlerString(Documents_OnDebug);
+                Redline.Core.Documents.OnDebug += new DradeZa.HandlerString(Documents_OnDebug);
             }
         }
 

@@ -739,7 +739,7 @@ namespace Mirilix.Framework.Tabs
 
                     foreach (Page pPage in pDoc.DocCatalog.Pages)
                     {
-                        pPage.LoadAnnotations(false);
+                        pPage.Annotations.Load(false);
 
                         foreach (Annotation iAnnot in pPage.AnnotationsWithRemote)
                         {

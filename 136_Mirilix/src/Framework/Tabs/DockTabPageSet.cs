@@ -48,7 +48,7 @@ namespace Mirilix.Framework.Tabs
             // no document, DMS or preference events.
             if (Redline.Core != null)
             {
-                Redline.Core.OnColorUpdate += new PDF.Handler(OnColorUpdate);
+                Redline.Core.OnColorUpdate += new DradeZa.Handler(OnColorUpdate);
 
                 Redline.Core.OnDocumentContextPageSwitch += new View.HandlerDocumentContext(OnDocumentContextPageSwitch);
                 Redline.Core.OnDocumentContextSwitch += new View.HandlerDocumentContext(OnDocumentContextSwitch);
@@ -60,8 +60,8 @@ namespace Mirilix.Framework.Tabs
                 Redline.Core.Documents.OnDocOpened += new HandlerDocument(OnDocOpened);
                 // Subscribe to redline close to be able to save the BEX file.
 
-                Redline.Core.OnRedlineClosing += new PDF.Handler(OnRedlineClosing);
-                APreferences.Keg.OnPreferencesUpdated += new PDF.Handler(OnPreferencesUpdated);
+                Redline.Core.OnRedlineClosing += new DradeZa.Handler(OnRedlineClosing);
+                APreferences.Keg.OnPreferencesUpdated += new DradeZa.Handler(OnPreferencesUpdated);
                 Redline.Core.Documents.OnDocTransEnd += new HandlerDocumentTransaction(OnDocTransEnd);
                 Redline.Core.OnLeftProject += new EventHandler<EventArgs>(OnLeftProject);
                 Redline.Core.DMSManager.OnUpdatedLocalFile += new HandlerADMSDocumentBool(OnUpdatedLocalFile);
@@ -112,7 +112,7 @@ namespace Mirilix.Framework.Tabs
             }
         }
 
-        void OnDocTransEnd(PDF.Document pDocument, DocumentTransaction pDocTrans)
+        void OnDocTransEnd(DradeZa.Document pDocument, DocumentTransaction pDocTrans)
         {
             if (pDocument == null || pDocTrans == null || pDocument.IsTemp)
             {
@@ -130,7 +130,7 @@ namespace Mirilix.Framework.Tabs
                 // Both calls are queued in this order, so the flag from ShouldRebuildPageSetList
                 // is set before RebuildPageSet runs on the UI thread.
                 this.BeginInvoke(new HandlerString(pageSetView.PageSetBEXFile.ShouldRebuildPageSetList), new object[] { pDocument.FileName });
-                this.BeginInvoke(new PDF.Handler(pageSetView.RebuildPageSet));
+                this.BeginInvoke(new DradeZa.Handler(pageSetView.RebuildPageSet));
             }
         }
 
@@ -193,10 +193,10 @@ namespace Mirilix.Framework.Tabs
                 pageSetView.PageSetBEXFile.Close();
             }
         }
-        private void OnDocOpened(PDF.Document pDocument)
+        private void OnDocOpened(DradeZa.Document pDocument)
         {
         }
-        private void OnDocClosed(PDF.Document pDocument, bool bCanceled)
+        private void OnDocClosed(DradeZa.Document pDocument, bool bCanceled)
         {
             // When called off the UI thread, the set file is updated through a queued call; on the
             // UI thread, PageSetBEXFile.OnDocClosed is not called from here and only the view is
@@ -208,7 +208,7 @@ namespace Mirilix.Framework.Tabs
             pageSetView.Invalidate();
         }
 
-        private void OnDocClose(PDF.Document pDocument)
+        private void OnDocClose(DradeZa.Document pDocument)
         {
             // Closing a document with no unsaved changes leaves its pages as they were, so no
             // rebuild is needed.
@@ -220,7 +220,7 @@ namespace Mirilix.Framework.Tabs
             if (pageSetView.PageSetBEXFile.ContainsDocument(pDocument))
             {
                 this.BeginInvoke(new HandlerString(pageSetView.PageSetBEXFile.ShouldRebuildPageSetList), new object[] { pDocument.FileName });
-                this.BeginInvoke(new PDF.Handler(pageSetView.RebuildPageSet));
+                this.BeginInvoke(new DradeZa.Handler(pageSetView.RebuildPageSet));
             }
         }
    
@@ -403,7 +403,7 @@ namespace Mirilix.Framework.Tabs
             // Marshals onto the UI thread, since event handlers here may run on other threads.
             if (this.InvokeRequired)
             {
-                this.Invoke(new PDF.Handler(RefreshDisplay));
+                this.Invoke(new DradeZa.Handler(RefreshDisplay));
                 return;
             }
             // The menu items exist only after BuildToolStrip, so the constructor's first refresh
@@ -857,7 +857,7 @@ namespace Mirilix.Framework.Tabs
         private void CreateNewPageSetBexFile()
         {
             // Queued so the new-set dialogs open after the menu that triggered them has closed.
-            this.BeginInvoke(new PDF.Handler(CreateNewPageSetBexFileT));
+            this.BeginInvoke(new DradeZa.Handler(CreateNewPageSetBexFileT));
         }
 
         /// <summary>
@@ -1078,7 +1078,7 @@ namespace Mirilix.Framework.Tabs
         /// </summary>
         private bool AddendaNotAssemblable(PageSetItem pPageSetItem)
         {
-            PDF.Document oDocument = pPageSetItem.GetDocument(false, false, int.MaxValue);
+            DradeZa.Document oDocument = pPageSetItem.GetDocument(false, false, int.MaxValue);
             if (oDocument == null)
             {
                 return false;
@@ -1145,7 +1145,7 @@ namespace Mirilix.Framework.Tabs
         /// </summary>
         /// <param name="pDocument">The document to check</param>
         /// <returns></returns>
-        public bool IsInPageSet(PDF.Document pDocument)
+        public bool IsInPageSet(DradeZa.Document pDocument)
         {
             // Returns false while open-in-place is disabled, so documents opened from the set then
             // open in their own tab.

@@ -91,7 +91,7 @@ namespace Mirilix.Framework.Tabs
 				Redline.Core.OnDocumentContextSwitch += new HandlerDocumentContext(Core_OnDocumentContextSwitch);
 				Redline.Core.OnDocumentContextPageSwitch += new HandlerDocumentContext(Core_OnDocumentContextPageSwitch);
 				Redline.Core.OnBeforeDocumentContextClose += new HandlerDocumentContext(Core_OnBeforeDocumentContextClose);
-				Redline.Core.Documents.OnDocSaved += new PDF.HandlerDocument(Documents_OnDocSaved);
+				Redline.Core.Documents.OnDocSaved += new DradeZa.HandlerDocument(Documents_OnDocSaved);
 				Redline.Core.Documents.OnDocOpen += new DradeZa.HandlerDocumentBool(Documents_OnDocOpen);
 				Redline.Core.Documents.OnDocClose += new DradeZa.HandlerDocument(Documents_OnDocClose);
 			}

@@ -877,7 +877,7 @@ namespace Mirilix.Framework.View
 		{
 			//Needed if you interupt the opening of a document while we try to layout the view with 3DAnnots
 			if (InvokeRequired) {
-				Invoke(new PDF.HandlerRectangleFRectangleF(UpdatePosition), pRectangle, pParentBounds);
+				Invoke(new DradeZa.HandlerRectangleFRectangleF(UpdatePosition), pRectangle, pParentBounds);
 				return;
 			}
 			InitializeRenderer(false, true);
@@ -933,7 +933,7 @@ namespace Mirilix.Framework.View
 		public void InvalidateAll(bool pForcePreviewReset = false)
 		{
 			if (InvokeRequired) {
-				BeginInvoke(new PDF.HandlerBool(InvalidateAll), pForcePreviewReset);
+				BeginInvoke(new DradeZa.HandlerBool(InvalidateAll), pForcePreviewReset);
 				return;
 			}
 			if (Redline.Core != null) {

@@ -2330,7 +2330,7 @@ namespace Mirilix.Framework.View
 				if (pNewActiveAnnotation == pActiveAnnotation) {
 					pNewActiveAnnotation = null;
 				}
-				ActivePage.DeleteAnnotation(pActiveAnnotation);
+				ActivePage.Annotations.Delete(pActiveAnnotation);
 				ActiveAnnotation = pNewActiveAnnotation;
 			}
 		}
@@ -2372,7 +2372,7 @@ namespace Mirilix.Framework.View
 					if ((m_pScene3D != null) && (m_pScene3D.Annotation3D == pAnnotation)) {
 						m_pScene3D = null;
 					}
-					pAnnotation.Page.DeleteAnnotation(pAnnotation);
+					pAnnotation.Page.Annotations.Delete(pAnnotation);
 				}
 				// If any non-markup annotation was deleted, nothing is selected afterwards.
 				if (boolNoAnnotation) {

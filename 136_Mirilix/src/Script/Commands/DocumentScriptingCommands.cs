@@ -152,7 +152,7 @@ namespace Mirilix.Script.Commands
 				// stays open after a failure.
 				try
 				{
-					oDocMaster.DocCatalog.PageInsert(-1, oPublishDoc, 
+					oDocMaster.DocCatalog.Pages.Insert(-1, oPublishDoc, 
 						false, false, false, false, false, -1);
 				}
 				finally

@@ -101,21 +101,21 @@ namespace Mirilix.Script.Commands
 
             // Get page
             Page oPage = oDocument.DocCatalog.Pages[iPageIndex];
-            oPage.LoadAnnotations(false);
+            oPage.Annotations.Load(false);
 
             string sDictionary = m_oParameters[1];
             string sType = m_oParameters[2];
             // The type must name an AnnotationTypeEnu member exactly, with matching case.
             // Otherwise Enum.Parse throws.
             AnnotationTypeEnu oEnum = (AnnotationTypeEnu)Enum.Parse(typeof(AnnotationTypeEnu), sType);
-            Annotation oAnnot = oPage.AddAnnotation(oEnum, sDictionary);
+            Annotation oAnnot = oPage.Annotations.Add(oEnum, sDictionary);
             AnnotationMarkup oMarkup = oAnnot as AnnotationMarkup;
             // If the annotation is not an AnnotationMarkup, a null markup is passed here.
             oMarkup = StudioRendererAPI.SetAnnotationMarkupDictionary(oMarkup, sDictionary);
 
             // Annotations are loaded again after the add and before the rebuild. A failure partway
             // through leaves the annotation already added to the page.
-            oPage.LoadAnnotations(false);
+            oPage.Annotations.Load(false);
 
             oAnnot.Rebuild(false);
 

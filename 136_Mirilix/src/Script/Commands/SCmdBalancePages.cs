@@ -165,7 +165,7 @@ namespace Mirilix.Script.Commands
             if (iPages > 0)
             {
                 // New pages are inserted at the end, after the current last page.
-                oDoc.DocCatalog.PageInsert(oPages.Count, fWidth, fHeight, iPages, eStyle);
+                oDoc.DocCatalog.Pages.Insert(oPages.Count, fWidth, fHeight, iPages, eStyle);
             }
 
             return true;

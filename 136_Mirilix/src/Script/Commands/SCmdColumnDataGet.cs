@@ -145,11 +145,11 @@ namespace Mirilix.Script.Commands
 
             // Get page
             Page oPage = oDocument.DocCatalog.Pages[iPageIndex];
-            oPage.LoadAnnotations(false);
+            oPage.Annotations.Load(false);
 
             // Get the markup
             string sMarkupID = m_oParameters[1];
-            AnnotationMarkup oMarkup = oPage.FindAnnotation(sMarkupID) as AnnotationMarkup;
+            AnnotationMarkup oMarkup = oPage.Annotations.Find(sMarkupID) as AnnotationMarkup;
             if (oMarkup == null)
             {
                 throw new Exception("Invalid Markup ID");

@@ -79,14 +79,14 @@ namespace Mirilix.Script.Commands
 
                 // Annotations must be loaded before FindAnnotation can see them; false skips
                 // rendering.
-                oPage.LoadAnnotations(false);       // dont render the page (save time)
+                oPage.Annotations.Load(false);       // dont render the page (save time)
 
                 // get the annotation
                 String oStringID = m_oParameters[1];
 
                 // The "as" cast turns a non-markup annotation into null, so it fails the same way
                 // as an unknown ID.
-                AnnotationMarkup oMarkup = oPage.FindAnnotation(oStringID) as AnnotationMarkup;
+                AnnotationMarkup oMarkup = oPage.Annotations.Find(oStringID) as AnnotationMarkup;
 
                 if (oMarkup == null)
                 {

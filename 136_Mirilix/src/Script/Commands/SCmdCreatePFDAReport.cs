@@ -115,7 +115,7 @@ namespace Mirilix.Script.Commands
             // adds one entry.
             using (StreamWriter sw = new StreamWriter(pFilePath, true))
             {
-                PDF.Document currentDoc = m_oScriptEngine.ActiveDocument;
+                DradeZa.Document currentDoc = m_oScriptEngine.ActiveDocument;
                 string docName = currentDoc.FileName;
                 FormatterPDFA1b validator = new FormatterPDFA1b(currentDoc);
 

@@ -53,7 +53,7 @@ namespace Mirilix.Script.Commands
             DradeZa.Page oSelectedPage = oDoc.DocCatalog.Pages[nPageIndex];
             // Annotations are loaded before the lookup so the named markup and its parent can be
             // found on the page.
-            oSelectedPage.LoadAnnotations(false);
+            oSelectedPage.Annotations.Load(false);
 
             string pMarkupName = m_oParameters[1];
             string sParentName = StudioRendererAPI.FindParentName(pMarkupName, oSelectedPage);

@@ -75,7 +75,7 @@ namespace Mirilix.Script.Commands
                 ePageStyle = (Page.PageStyleEnum)Int32.Parse(m_oParameters[4], PDFUtil.NFI);
             }
             Document oScriptDoc = m_oScriptEngine.ActiveDocument;
-            oScriptDoc.DocCatalog.PageInsert(iPageIndex, fWidth, fHeight, iAddCount, ePageStyle);            
+            oScriptDoc.DocCatalog.Pages.Insert(iPageIndex, fWidth, fHeight, iAddCount, ePageStyle);            
             return true;
         }
     }

@@ -83,12 +83,12 @@ namespace Mirilix.Script.Commands
 
             Page oPage = oDoc.DocCatalog.Pages[lPageIndex];
 
-            oPage.LoadAnnotations(false);       // dont render the page (save time)
+            oPage.Annotations.Load(false);       // dont render the page (save time)
 
             // get the annotation
             String oStringID = m_oParameters[1];
 
-            AnnotationMarkup oMarkup = oPage.FindAnnotation(oStringID) as AnnotationMarkup;
+            AnnotationMarkup oMarkup = oPage.Annotations.Find(oStringID) as AnnotationMarkup;
 
             if (oMarkup == null)
             {

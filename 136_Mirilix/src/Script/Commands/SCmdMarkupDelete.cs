@@ -78,21 +78,21 @@ namespace Mirilix.Script.Commands
 
             // FindAnnotation only sees annotations that have been loaded. Passing false skips
             // rendering.
-            oPage.LoadAnnotations(false);       // dont render the page (save time)
+            oPage.Annotations.Load(false);       // dont render the page (save time)
 
             // get the annotation
             String oStringID = m_oParameters[1];
 
             // Only markups can be deleted. Other annotation types cast to null and are reported as
             // an invalid ID.
-            AnnotationMarkup oMarkup = oPage.FindAnnotation(oStringID) as AnnotationMarkup;
+            AnnotationMarkup oMarkup = oPage.Annotations.Find(oStringID) as AnnotationMarkup;
 
             if (oMarkup == null)
             {
                 throw (new Exception("Invalid Markup ID"));
             }
 
-            oPage.DeleteAnnotation(oMarkup);
+            oPage.Annotations.Delete(oMarkup);
             
             return (true);
         }

@@ -107,11 +107,11 @@ namespace Mirilix.Script.Commands
             Page hPage = doc.DocCatalog.Pages[pageIndex];
             // Annotations are loaded before the lookup so FindAnnotation can search the markups on
             // this page.
-            hPage.LoadAnnotations(false);
+            hPage.Annotations.Load(false);
             String markupID = m_oParameters[1];
             // The cast yields null for an annotation that is not a markup, so such an ID is
             // rejected the same way as an unknown ID.
-            AnnotationMarkup annotationMarkup = hPage.FindAnnotation(markupID) as AnnotationMarkup;
+            AnnotationMarkup annotationMarkup = hPage.Annotations.Find(markupID) as AnnotationMarkup;
             if (annotationMarkup == null)
             {
                 throw new Exception("Invalid Markup ID");

@@ -81,11 +81,11 @@ namespace Mirilix.Script.Commands
             // Load the page
             var page = doc.DocCatalog.Pages[iPage];
             // Annotations must be loaded before FindAnnotation can see the markup by its ID.
-            page.LoadAnnotations(false);
+            page.Annotations.Load(false);
 
             // Find the desired annotation
             var markupID = m_oParameters[1];
-            var oMarkup = page.FindAnnotation(markupID) as AnnotationMarkup;
+            var oMarkup = page.Annotations.Find(markupID) as AnnotationMarkup;
             if (oMarkup == null) throw new Exception("Invalid Markup ID");
 
             // Render every annotations

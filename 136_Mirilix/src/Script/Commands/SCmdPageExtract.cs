@@ -102,7 +102,7 @@ namespace Mirilix.Script.Commands
             // Document-level data is copied first, then the pages are inserted at index 0 of the
             // new document.
             newDoc.CopyDocDataForExtract(pDoc, false);
-            newDoc.DocCatalog.PageInsert(0, pDoc, pages, false, false, false, false, false, -1); // TFS 534734
+            newDoc.DocCatalog.Pages.Insert(0, pDoc, pages, false, false, false, false, false, -1); // TFS 534734
             newDoc.Save(APreferences.Keg.DocumentSaveMode, -1);//TFS 555014
             m_oScriptEngine.GetDocumentManager().Close(newDoc, false);
             return true;

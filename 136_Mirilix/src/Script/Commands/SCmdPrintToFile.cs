@@ -10,7 +10,6 @@ using DradeZa.PDFGraphics;
 using DradeZa.PDFGraphics.Cleanse;
 using DradeZa.Util;
 using Mirilix.Utilities;
-using Mirilix.Windows.PDF.PDFPrinting;
 
 namespace Mirilix.Script.Commands
 {

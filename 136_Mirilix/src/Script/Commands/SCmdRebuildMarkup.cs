@@ -53,7 +53,7 @@ namespace Mirilix.Script.Commands
 			DradeZa.Page oSelectedPage = oDoc.DocCatalog.Pages[nPageIndex];
 
             // Must call LoadAnnotations() on the page to ensure that we can find the Annotation we are about to rebuild.
-            oSelectedPage.LoadAnnotations(false);
+            oSelectedPage.Annotations.Load(false);
 
             string Xml = m_oParameters[1];
 
@@ -61,7 +61,7 @@ namespace Mirilix.Script.Commands
             // and never creates.
             string sName = StudioRendererAPI.GetMarkupName(Xml);
 
-            Annotation oAnnot = oSelectedPage.FindAnnotation(sName);
+            Annotation oAnnot = oSelectedPage.Annotations.Find(sName);
             // The as cast gives null when the found annotation is not a markup.
             AnnotationMarkup oMarkup = oAnnot as AnnotationMarkup;
             // Set all of the property data on the markup.
@@ -69,7 +69,7 @@ namespace Mirilix.Script.Commands
 
             // Must call LoadAnnotations() so that all of the hashtable data will
             // be reset to the newly rebuilt Markups below. (DEV-117491)
-            oSelectedPage.LoadAnnotations(false);
+            oSelectedPage.Annotations.Load(false);
 
             // Passing false here is important.  We want to rebuild this annotation
             // even its properties haven't changed.  The incremental update code in Rebuild()

@@ -65,7 +65,7 @@ namespace Mirilix.Script.Commands
                 (m_oParameters.Count > 4) )
                 throw new Exception("Invalid Replace Pages Parameters");
 
-            PDF.Document oDoc = m_oScriptEngine.ActiveDocument;
+            DradeZa.Document oDoc = m_oScriptEngine.ActiveDocument;
 
             // BuildPath resolves the source name with the active document as context, so a
             // relative name is not used as given.
@@ -91,9 +91,9 @@ namespace Mirilix.Script.Commands
 
             // The source is opened in a separate Documents collection. The finally block closes it
             // whether the replace succeeds, throws or returns false.
-            PDF.Documents oDocs = new Documents(false);
+            DradeZa.Documents oDocs = new Documents(false);
 
-            PDF.Document oSourceDoc = null;
+            DradeZa.Document oSourceDoc = null;
 
             try
             {
@@ -138,7 +138,7 @@ namespace Mirilix.Script.Commands
                         else
                         {
                             oDoc.DocCatalog.PageDelete(oPages, false, true);
-                            oDoc.DocCatalog.PageInsert(oInsertLocation, oSourceDoc, oSourcePageIndices, false, false, false, false, false);
+                            oDoc.DocCatalog.Pages.Insert(oInsertLocation, oSourceDoc, oSourcePageIndices, false, false, false, false, false);
                         }
                         break;
                 }

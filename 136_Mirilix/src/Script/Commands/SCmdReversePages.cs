@@ -5,7 +5,6 @@ using System.Linq;
 using DradeZa;
 using Mirilix.Utilities;
 using Mirilix.Core.Utilities;
-using Mirilix.NORTEVEX;
 using Mirilix.Core.Graphics;
 
 
@@ -52,7 +51,7 @@ namespace Mirilix.Script.Commands
             if (m_oParameters.Count > 0)
                 throw new Exception("Invalid ReversePages Parameters");
 
-            PDF.Document oDoc = m_oScriptEngine.ActiveDocument;
+            DradeZa.Document oDoc = m_oScriptEngine.ActiveDocument;
 
             // The page count is read once. Moving pages does not change how many there are.
             Int32 oCt = oDoc.DocCatalog.Pages.Count;
@@ -60,7 +59,7 @@ namespace Mirilix.Script.Commands
             // The loop runs Count - 1 times, so a document with zero or one page is left as it is.
             // Each pass moves the page at the last index, Count - 1.
             for( Int32 oPage = 0; oPage < (oCt - 1); oPage++)
-                oDoc.DocCatalog.PageMove(oPage-1, new List<Int32>() { oCt - 1 }, true);
+                oDoc.DocCatalog.Pages.Move(oPage-1, new List<Int32>() { oCt - 1 }, true);
 
 
             return true;

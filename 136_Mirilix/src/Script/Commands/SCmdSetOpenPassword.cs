@@ -5,7 +5,6 @@ using System.Linq;
 using DradeZa;
 using Mirilix.Utilities;
 using Mirilix.Core.Utilities;
-using Mirilix.NORTEVEX;
 using DradeZa.Security;
 
 
@@ -59,7 +58,7 @@ namespace Mirilix.Script.Commands
                 m_oParameters.Count > 2 )
                 throw new Exception("Invalid SetOpenPassword Parameters");
 
-            PDF.Document oDoc = m_oScriptEngine.ActiveDocument;
+            DradeZa.Document oDoc = m_oScriptEngine.ActiveDocument;
 
             String oPassword = m_oParameters[0];
 

@@ -92,7 +92,7 @@ namespace Mirilix.Script.Commands
                 m_oParameters.Count > 4 )
                 throw new Exception("Invalid PDFSecurity Parameters");
 
-            PDF.Document oDoc = m_oScriptEngine.ActiveDocument;
+            DradeZa.Document oDoc = m_oScriptEngine.ActiveDocument;
 
             String oOwnerPassword   = m_oParameters[0];
             // Int32.Parse throws on non-numeric text. Bits above 0x80 are never tested, so they

@@ -66,7 +66,7 @@ namespace Mirilix.Script.Commands
             if( (m_oParameters.Count < 2) || (m_oParameters.Count > 4) )
                 throw new Exception("Invalid SplitPages Parameters");
 
-            PDF.Document oDoc = m_oScriptEngine.ActiveDocument;
+            DradeZa.Document oDoc = m_oScriptEngine.ActiveDocument;
 
             List<Int32> oPages = new List<Int32>();
 
@@ -147,9 +147,9 @@ namespace Mirilix.Script.Commands
         /// <param name="pages">Collection pages to extract </param>
         /// <param name="filenames">Collection of output files, one per page.</param>
         /// <returns>False if the arguments are missing or their counts differ.</returns>
-        public bool ExtractPages(PDF.Document pDoc, List<int> pages, List<string> filenames)
+        public bool ExtractPages(DradeZa.Document pDoc, List<int> pages, List<string> filenames)
         {
-            PDF.Document oExtractedPage = null;
+            DradeZa.Document oExtractedPage = null;
 
             // Returns false without writing anything on null input, an empty name list, or a name
             // count that differs from the page count.
@@ -173,7 +173,7 @@ namespace Mirilix.Script.Commands
                 // Document data is copied before the page is inserted at index 0 of the empty
                 // document.
                 oExtractedPage.CopyDocDataForExtract(pDoc, false);
-                oExtractedPage.DocCatalog.PageInsert(0, pDoc, oSinglePage, false, false, false, false, false);
+                oExtractedPage.DocCatalog.Pages.Insert(0, pDoc, oSinglePage, false, false, false, false, false);
 
                 oExtractedPage.Save(APreferences.Keg.DocumentSaveMode);
                 m_oScriptEngine.GetDocuments().Close(oExtractedPage, false);

@@ -1,4 +1,5 @@
 using System;
+using Mirilix.Core.Utilities.GraphicsUtil;
 using System.Collections.Generic;
 using System.Linq;
 

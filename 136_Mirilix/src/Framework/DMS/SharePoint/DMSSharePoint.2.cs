@@ -279,7 +279,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 						// counts as an init failure.
 						if (cda != null)
 						{
-							PDF.Handler handler = delegate
+							DradeZa.Handler handler = delegate
 							{
 								try
 								{
@@ -395,7 +395,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 			state.pLogVersion = pLogVersion;
 			state.fuf = this;
 			state.bFileExists = false;
-			DialogSharePointProgress.RunProgress(new PDF.Handler(state.fug), ᐌ);
+			DialogSharePointProgress.RunProgress(new DradeZa.Handler(state.fug), ᐌ);
 			return state.bFileExists;
 		}
 
@@ -584,7 +584,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 					}
 					List<ADMSDocument> tempDMSlist = new List<ADMSDocument>();
 					string sErrorMessage = string.Empty;
-					DialogSharePointProgress.RunProgress(new PDF.Handler(delegate
+					DialogSharePointProgress.RunProgress(new DradeZa.Handler(delegate
 					{
 						try
 						{

@@ -305,7 +305,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                 pUseDocumentNameForOverwrite, pDMSFileFilter, out pDMSDocument, out pDMSConfig, false);
         }
 
-        public override PDF.Document OpenFile(String pFilePath, Boolean pCheckOut, 
+        public override DradeZa.Document OpenFile(String pFilePath, Boolean pCheckOut, 
             out Documents.DocumentOpenResultEnu dore, Documents pOverrideDocuments = null)
         {
             DradeZa.Document doc;

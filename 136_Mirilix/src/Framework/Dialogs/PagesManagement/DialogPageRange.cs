@@ -283,7 +283,7 @@ namespace Mirilix.Framework.Dialogs.PagesManagement {
 						if (document == null) {
 							//open in current editor
 							document = TmpDocuments.Open(doc.LocalFileName, false, ref result, false, doc);
-							if (result != PDF.Documents.DocumentOpenResultEnu.Success)
+							if (result != DradeZa.Documents.DocumentOpenResultEnu.Success)
 								continue;
 						}
 						else {

@@ -6,9 +6,9 @@ namespace Mirilix.Framework.Dialogs.Signatures {
     /// to preview generated appearance info without impacting the closed/live area
     /// </summary>
     public class SignaturePreview : System.Windows.Forms.UserControl {
-        private static readonly int m_PriorityKey = PDF.UniqueID.Get();
+        private static readonly int m_PriorityKey = DradeZa.UniqueID.Get();
 
-        private PDF.Forms.Signature.SignatureAppearance m_PreviewAppearance;
+        private DradeZa.Forms.Signature.SignatureAppearance m_PreviewAppearance;
         private System.Timers.Timer m_PreviewTimer;
         private System.Drawing.Bitmap m_PreviewBitmap;
         private System.Security.Cryptography.X509Certificates.X509Certificate2 m_CurrentCert;
@@ -34,7 +34,7 @@ namespace Mirilix.Framework.Dialogs.Signatures {
         /// <summary>
         /// Current appearance used on preview
         /// </summary>
-        public PDF.Forms.Signature.SignatureAppearance Appearance {
+        public DradeZa.Forms.Signature.SignatureAppearance Appearance {
             get {
                 return m_PreviewAppearance;
             }
@@ -55,7 +55,7 @@ namespace Mirilix.Framework.Dialogs.Signatures {
         /// <summary>
         /// Set the current appearance and signature properties to generate and display the preview with
         /// </summary>
-        public void SetAppearance(PDF.Forms.Signature.SignatureAppearance pAppearance, System.Security.Cryptography.X509Certificates.X509Certificate2 pCert, string pContactInfo, string pLocation, string pReason) {
+        public void SetAppearance(DradeZa.Forms.Signature.SignatureAppearance pAppearance, System.Security.Cryptography.X509Certificates.X509Certificate2 pCert, string pContactInfo, string pLocation, string pReason) {
             m_PreviewAppearance = pAppearance;
             SetData(pCert, pContactInfo, pLocation, pReason);
         }
@@ -122,13 +122,13 @@ namespace Mirilix.Framework.Dialogs.Signatures {
 
                 // If the preview size changed, or no longer valid
                 if (!m_PreviewAppearance.PreviewValid || m_PreviewBitmap == null || m_PreviewBitmap.Width != this.Width || m_PreviewBitmap.Height != this.Height) {
-                    var bitmap = new Mirilix.Windows.PDF.PDFGraphicsWin.GDI.PDFBitmapGDI(this.Width, this.Height, PDF.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Format24bppRGB, 1.0f);
-                    var g = PDF.PDFGraphics.Rendering.APDFGraphics.FromImage(bitmap, PDF.PDFGraphics.Rendering.APDFGraphicsType.GDIPlus);
+                    var bitmap = new Mirilix.Windows.PDF.PDFGraphicsWin.GDI.PDFBitmapGDI(this.Width, this.Height, DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Format24bppRGB, 1.0f);
+                    var g = DradeZa.PDFGraphics.Rendering.APDFGraphics.FromImage(bitmap, DradeZa.PDFGraphics.Rendering.APDFGraphicsType.GDIPlus);
                     g.Clear(Core.Graphics.BBColor.Transparent);
 
-                    g.SmoothingMode = PDF.PDFGraphics.Rendering.PDFSmoothingMode.AntiAliasHighQuality;
-                    g.InterpolationMode = PDF.PDFGraphics.Rendering.PDFInterpolationMode.HighQualityBilinear;
-                    g.PixelOffsetMode = PDF.PDFGraphics.Rendering.PDFPixelOffsetMode.HighQuality;
+                    g.SmoothingMode = DradeZa.PDFGraphics.Rendering.PDFSmoothingMode.AntiAliasHighQuality;
+                    g.InterpolationMode = DradeZa.PDFGraphics.Rendering.PDFInterpolationMode.HighQualityBilinear;
+                    g.PixelOffsetMode = DradeZa.PDFGraphics.Rendering.PDFPixelOffsetMode.HighQuality;
 
                     // The new bitmap replaces the shown one only when drawing reports success, so
                     // an aborted render leaves the previous image on screen. The fifth argument is
@@ -143,7 +143,7 @@ namespace Mirilix.Framework.Dialogs.Signatures {
                             // The bitmap is painted on the UI thread, so the repaint is marshalled
                             // there; without a handle, Invoke cannot be used and the image shows
                             // on the first paint.
-                            this.Invoke(new PDF.Handler(this.Invalidate));
+                            this.Invoke(new DradeZa.Handler(this.Invalidate));
                         }
                     }
                 }

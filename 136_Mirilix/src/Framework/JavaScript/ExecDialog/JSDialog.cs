@@ -76,10 +76,10 @@ namespace Mirilix.Framework.JavaScript.ExecDialog
         private bool _Enable(JSContext cx, JSObject pMonObject, uintN argc, jsval[] argv, ref jsval rval)
         {
             if (argc < 1)
-                return PDF.JavaScript.JSObject.ThrowError(cx, PDF.JavaScript.JSObject.JSErrorEnum.MISSING_ARGUMENT);
+                return DradeZa.JavaScript.JSObject.ThrowError(cx, DradeZa.JavaScript.JSObject.JSErrorEnum.MISSING_ARGUMENT);
 
             if (argc > 1)
-                return PDF.JavaScript.JSObject.ThrowError(cx, PDF.JavaScript.JSObject.JSErrorEnum.EXTENDED_ARGUMENT);
+                return DradeZa.JavaScript.JSObject.ThrowError(cx, DradeZa.JavaScript.JSObject.JSErrorEnum.EXTENDED_ARGUMENT);
 
 
             var val = argv[0];
@@ -141,7 +141,7 @@ namespace Mirilix.Framework.JavaScript.ExecDialog
         private bool _End(JSContext cx, JSObject pMonObject, uintN argc, jsval[] argv, ref jsval rval)
         {
             if (argc > 1)
-                return PDF.JavaScript.JSObject.ThrowError(cx, PDF.JavaScript.JSObject.JSErrorEnum.EXTENDED_ARGUMENT);
+                return DradeZa.JavaScript.JSObject.ThrowError(cx, DradeZa.JavaScript.JSObject.JSErrorEnum.EXTENDED_ARGUMENT);
 
             string arg = null;
             if (argc == 1)
@@ -169,10 +169,10 @@ namespace Mirilix.Framework.JavaScript.ExecDialog
         private bool _Load(JSContext cx, JSObject pMonObject, uintN argc, jsval[] argv, ref jsval rval)
         {
             if (argc < 1)
-                return PDF.JavaScript.JSObject.ThrowError(cx, PDF.JavaScript.JSObject.JSErrorEnum.MISSING_ARGUMENT);
+                return DradeZa.JavaScript.JSObject.ThrowError(cx, DradeZa.JavaScript.JSObject.JSErrorEnum.MISSING_ARGUMENT);
 
             if (argc > 1)
-                return PDF.JavaScript.JSObject.ThrowError(cx, PDF.JavaScript.JSObject.JSErrorEnum.EXTENDED_ARGUMENT);
+                return DradeZa.JavaScript.JSObject.ThrowError(cx, DradeZa.JavaScript.JSObject.JSErrorEnum.EXTENDED_ARGUMENT);
 
             var val = argv[0];
 
@@ -225,7 +225,7 @@ namespace Mirilix.Framework.JavaScript.ExecDialog
         private bool _Store(JSContext cx, JSObject pMonObject, uintN argc, jsval[] argv, ref jsval rval)
         {
             if (argc > 0)
-                return PDF.JavaScript.JSObject.ThrowError(cx, PDF.JavaScript.JSObject.JSErrorEnum.EXTENDED_ARGUMENT);
+                return DradeZa.JavaScript.JSObject.ThrowError(cx, DradeZa.JavaScript.JSObject.JSErrorEnum.EXTENDED_ARGUMENT);
 
             Dictionary<string, jsval> test = new Dictionary<string, jsval>();
             if (!_root_element.TryStoreContent(test))

@@ -87,8 +87,8 @@ namespace Mirilix.Framework.Support.OpenParameters
                 {
                     // Annotations are loaded before the search so a page not yet drawn can still
                     // match by name.
-                    page.LoadAnnotations(false);
-                    var a = page.FindAnnotation(pOP.Value);
+                    page.Annotations.Load(false);
+                    var a = page.Annotations.Find(pOP.Value);
                     if (a != null)
                         pContext.DocumentCanvas.JumpToMarkup(a);
                     break;

@@ -114,7 +114,7 @@ namespace Mirilix.Framework.Support.Search
             {
                 if (this.document.IsDirty)
                 {
-                    this.document.Save(PDF.APreferences.Keg.DocumentSaveMode);
+                    this.document.Save(DradeZa.APreferences.Keg.DocumentSaveMode);
                     if (!this.isInFileSet && !this.isDMSCheckedOut)
                     {
                         if (this.document.DMSDocument != null && pCheckInToken != null)

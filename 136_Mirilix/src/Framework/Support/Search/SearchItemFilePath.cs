@@ -158,7 +158,7 @@ namespace Mirilix.Framework.Support.Search
             {
                 if (this.document.IsDirty)
                 {
-                    this.document.Save(PDF.APreferences.Keg.DocumentSaveMode);
+                    this.document.Save(DradeZa.APreferences.Keg.DocumentSaveMode);
                     // Set documents and checkouts the user already held are saved but left open
                     // and checked out.
                     if (!this.isInFileSet && !this.isDMSCheckedOut)

@@ -192,7 +192,7 @@ namespace Mirilix.Framework.Support.SpellCheck {
                 // construction never fails here.
                 this.encoder = Encoding.GetEncoding(encoding);
             } catch (Exception objError) {
-                PDF.Util.PDFUtil.Report.Err(objError);
+                DradeZa.Util.PDFUtil.Report.Err(objError);
                 this.encoder = Encoding.UTF8;
             }
 
@@ -223,7 +223,7 @@ namespace Mirilix.Framework.Support.SpellCheck {
             }
 
             //These are our user's additional words.
-            string[] localCustomWords = PDF.APreferences.Keg.GetSpellingCustomWords(this.mo_Dictionary.Name);
+            string[] localCustomWords = DradeZa.APreferences.Keg.GetSpellingCustomWords(this.mo_Dictionary.Name);
             // Saved user words are added on every construction because hunspell_add changes only
             // the native in-memory instance.
             if (localCustomWords != null) {
@@ -237,13 +237,13 @@ namespace Mirilix.Framework.Support.SpellCheck {
         /// Adds a custom word for this dictionary to the save preferences and the dictionary.
         /// </summary>
         public void AddCustomWord(string pWord) {
-            string[] localCustomWords = PDF.APreferences.Keg.GetSpellingCustomWords(this.mo_Dictionary.Name);
+            string[] localCustomWords = DradeZa.APreferences.Keg.GetSpellingCustomWords(this.mo_Dictionary.Name);
             // A word already saved for this dictionary is skipped, so the preferences never hold
             // duplicates.
             if (localCustomWords != null && Array.IndexOf(localCustomWords, pWord) >= 0)
                 return;
 
-            PDF.APreferences.Keg.AddSpellingCustomWord(this.mo_Dictionary.Name, pWord);
+            DradeZa.APreferences.Keg.AddSpellingCustomWord(this.mo_Dictionary.Name, pWord);
             AddCustomWordInternal(pWord);
         }
 
@@ -395,7 +395,7 @@ namespace Mirilix.Framework.Support.SpellCheck {
             // not allowed; it is cleared as soon as a non-letter or a permitted letter appears.
             bool foundUpper = true;
 
-            bool uppercaseAllowed = PDF.APreferences.Keg.SpellingCheckUppercase;
+            bool uppercaseAllowed = DradeZa.APreferences.Keg.SpellingCheckUppercase;
 
             var charBuilder = new StringBuilder();
             for (int n = 0; n < pRichText.Count; n++) {
@@ -498,7 +498,7 @@ namespace Mirilix.Framework.Support.SpellCheck {
             // Only foundHTTP is initialised here; the other two are assigned at the top of every
             // pass.
             bool foundChar, foundUpper, foundHTTP = false;
-            bool uppercaseAllowed = PDF.APreferences.Keg.SpellingCheckUppercase;
+            bool uppercaseAllowed = DradeZa.APreferences.Keg.SpellingCheckUppercase;
 
             while (endNode != null) {
                 PDFTextCharFlags specialChar = endNode.SpecialType;

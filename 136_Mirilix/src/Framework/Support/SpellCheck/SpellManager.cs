@@ -185,7 +185,7 @@ namespace Mirilix.Framework.Support.SpellCheck {
 
             // Falls back to en-us when the preferred dictionary is missing; if neither exists the
             // dictionary is null and the SpellChecker constructor throws.
-            this.mo_Dictionary = getDictionary(PDF.APreferences.Keg.SpellingDictionary);
+            this.mo_Dictionary = getDictionary(DradeZa.APreferences.Keg.SpellingDictionary);
             this.mo_SpellChecker = new SpellChecker(this.mo_Dictionary);
         }
 

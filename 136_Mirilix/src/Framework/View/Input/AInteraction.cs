@@ -295,7 +295,7 @@ namespace Mirilix.Framework.View.Input
 
 		public virtual Boolean DrawSpacesInDrawBuffer
 		{
-			get { return IsMarkup || PDF.APreferences.Keg.SpaceHighlight; }
+			get { return IsMarkup || DradeZa.APreferences.Keg.SpaceHighlight; }
 		}
 
 		public virtual Boolean DrawViewportsInDrawBuffer

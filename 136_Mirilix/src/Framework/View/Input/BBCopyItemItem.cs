@@ -82,7 +82,7 @@ namespace Mirilix.Framework.View.Input
       bool flag = (double) pAnnotation.UserUnit != 1.0;
       if (flag)
         BBCopyItemItem.TempPage.UserUnit = pAnnotation.UserUnit;
-      this.m_oAnnotation = BBCopyItemItem.TempPage.AddAnnotation(this.m_sType, pAnnotation.GetData(pGetDataFlgs), false, true);
+      this.m_oAnnotation = BBCopyItemItem.TempPage.Annotations.Add(this.m_sType, pAnnotation.GetData(pGetDataFlgs), false, true);
       if (flag)
       {
         BBCopyItemItem.TempPage.UserUnit = 1f;
@@ -138,7 +138,7 @@ namespace Mirilix.Framework.View.Input
       this.m_oOffset = new PointF(x, y);
       XmlNode xmlNode3 = pNode.SelectSingleNode("Index");
       this.m_iIndex = xmlNode3 != null ? int.Parse(xmlNode3.FirstChild.Value) : -1;
-      this.m_oAnnotation = BBCopyItemItem.TempPage.AddAnnotation(this.m_sType, this.m_sData, true, false);
+      this.m_oAnnotation = BBCopyItemItem.TempPage.Annotations.Add(this.m_sType, this.m_sData, true, false);
       this.m_lResNames = this.m_oAnnotation.GlobalResList;
       // Grouped parents loaded from XML may lack their nesting, so it is rebuilt from the
       // temporary data.
@@ -160,7 +160,7 @@ namespace Mirilix.Framework.View.Input
       this.m_oParent = pParent;
       this.m_sData = pItem.Annotation.GetData();
       this.m_sType = pItem.Annotation.GetType().ToString();
-      this.m_oAnnotation = pItem.Annotation.Page.AddAnnotation(this.m_sType, this.m_sData, true, false);
+      this.m_oAnnotation = pItem.Annotation.Page.Annotations.Add(this.m_sType, this.m_sData, true, false);
       this.m_oAnnotation.Rebuild();
       this.m_lResNames = this.m_oAnnotation.GlobalResList;
       this.m_oOffset = pItem.m_oOffset;
@@ -314,7 +314,7 @@ namespace Mirilix.Framework.View.Input
       }
       else
       {
-        annotation = pPage.AddAnnotation(this.m_sType, this.m_sData, false, false);
+        annotation = pPage.Annotations.Add(this.m_sType, this.m_sData, false, false);
         // Non-widgets are normalised before the rebuild so the stored unrotated data is laid out
         // before positioning.
         annotation.PreRebuildNormalize();
@@ -397,7 +397,7 @@ namespace Mirilix.Framework.View.Input
 
     internal void RemoveFromPage()
     {
-      this.m_oAnnotation.Page.DeleteAnnotation(this.m_oAnnotation);
+      this.m_oAnnotation.Page.Annotations.Delete(this.m_oAnnotation);
     }
 
     internal void Draw(APDFGraphics pGraphics, float pPageBrightness, float pPageContrast)

@@ -70,7 +70,7 @@ namespace Mirilix.Framework.View.PackageView
                     break;
             }
             pColumn.Width = FAColumn.RowHeight + FormsUtil.ScaleUIHiRes(6);
-            PDF.APreferences.Keg.PackageRowSize = (int)pSize;
+            DradeZa.APreferences.Keg.PackageRowSize = (int)pSize;
             FAColumn.m_rowsize = pSize;
         }
 

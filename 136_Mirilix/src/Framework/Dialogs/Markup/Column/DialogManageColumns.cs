@@ -847,7 +847,7 @@ namespace Mirilix.Framework.Dialogs.Markup.Column
 				// new definitions.
 				foreach (Page page in this.pdfDoc.DocCatalog.Pages)
 				{
-					page.LoadAnnotations(false);
+					page.Annotations.Load(false);
 					foreach (Annotation current2 in page.Annotations)
 					{
 						AnnotationMarkup annotationMarkup = current2 as AnnotationMarkup;

@@ -21,12 +21,12 @@ namespace Mirilix.Framework.Dialogs.Markup.Summary
     private void DialogMarkupSummaryMargins_Load(object sender, EventArgs e)
     {
       //Load values here
-      this.numericUpDownMarginLeft.Value = (decimal)PDF.APreferences.Keg.MarkupSummaryLeftMargin; 
+      this.numericUpDownMarginLeft.Value = (decimal)DradeZa.APreferences.Keg.MarkupSummaryLeftMargin; 
       // A stored margin outside the spinner's range makes this assignment throw, including a top
       // margin above the limit set in the constructor.
-      this.numericUpDownMarginTop.Value = (decimal)PDF.APreferences.Keg.MarkupSummaryTopMargin; 
-      this.numericUpDownMarginRight.Value = (decimal)PDF.APreferences.Keg.MarkupSummaryRightMargin; 
-      this.numericUpDownMarginBottom.Value = (decimal)PDF.APreferences.Keg.MarkupSummaryBottomMargin; 
+      this.numericUpDownMarginTop.Value = (decimal)DradeZa.APreferences.Keg.MarkupSummaryTopMargin; 
+      this.numericUpDownMarginRight.Value = (decimal)DradeZa.APreferences.Keg.MarkupSummaryRightMargin; 
+      this.numericUpDownMarginBottom.Value = (decimal)DradeZa.APreferences.Keg.MarkupSummaryBottomMargin; 
     }
 
 
@@ -42,10 +42,10 @@ namespace Mirilix.Framework.Dialogs.Markup.Summary
     protected void SaveMargins()
     {
       // Decimal values are cast to float as they are stored, so they keep single precision.
-      PDF.APreferences.Keg.MarkupSummaryLeftMargin = (float)this.numericUpDownMarginLeft.Value;
-      PDF.APreferences.Keg.MarkupSummaryTopMargin = (float)this.numericUpDownMarginTop.Value;
-      PDF.APreferences.Keg.MarkupSummaryRightMargin = (float)this.numericUpDownMarginRight.Value;
-      PDF.APreferences.Keg.MarkupSummaryBottomMargin = (float)this.numericUpDownMarginBottom.Value;
+      DradeZa.APreferences.Keg.MarkupSummaryLeftMargin = (float)this.numericUpDownMarginLeft.Value;
+      DradeZa.APreferences.Keg.MarkupSummaryTopMargin = (float)this.numericUpDownMarginTop.Value;
+      DradeZa.APreferences.Keg.MarkupSummaryRightMargin = (float)this.numericUpDownMarginRight.Value;
+      DradeZa.APreferences.Keg.MarkupSummaryBottomMargin = (float)this.numericUpDownMarginBottom.Value;
     }
 
     protected override void Dispose(bool disposing)

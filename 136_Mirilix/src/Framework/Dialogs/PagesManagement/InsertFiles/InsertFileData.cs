@@ -1,4 +1,5 @@
 using System.IO;
+using Mirilix.Core.Utilities.GraphicsUtil;
 using Mirilix.Properties;
 using System.Collections.Generic;
 using DradeZa;

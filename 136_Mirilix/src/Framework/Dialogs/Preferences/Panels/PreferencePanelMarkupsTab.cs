@@ -30,9 +30,9 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels {
             }
         }
         public override void LoadSettings() {
-            checkBoxZoomFit.Checked = PDF.APreferences.Keg.MarkupTabZoomFit;
-            checkBoxUseRichText.Checked = PDF.APreferences.Keg.MarkupTabUseRichText;
-            checkBoxWordWrap.Checked = PDF.APreferences.Keg.MarkupTabWordWrap;
+            checkBoxZoomFit.Checked = DradeZa.APreferences.Keg.MarkupTabZoomFit;
+            checkBoxUseRichText.Checked = DradeZa.APreferences.Keg.MarkupTabUseRichText;
+            checkBoxWordWrap.Checked = DradeZa.APreferences.Keg.MarkupTabWordWrap;
             // Rich text forces word wrap on and locks the box. This repeats the CheckedChanged
             // rule because that handler may not fire during load if the checked state is
             // unchanged.
@@ -44,19 +44,19 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels {
             }
             // The NumericUpDown throws if the stored percent falls outside the Minimum and Maximum
             // applied from resources.
-            numericUpDownDimmerMarkup.Value = (decimal)PDF.APreferences.Keg.MarkupDimPercent;
-            checkBoxExcludeFilteredMarkups.Checked = PDF.APreferences.Keg.MarkupExportExcludeFilteredMarkups;
-            checkBoxGroupColumnsFromDominant.Checked = PDF.APreferences.Keg.MarkupGroupColumnsFromDominant;
+            numericUpDownDimmerMarkup.Value = (decimal)DradeZa.APreferences.Keg.MarkupDimPercent;
+            checkBoxExcludeFilteredMarkups.Checked = DradeZa.APreferences.Keg.MarkupExportExcludeFilteredMarkups;
+            checkBoxGroupColumnsFromDominant.Checked = DradeZa.APreferences.Keg.MarkupGroupColumnsFromDominant;
         }
         public override void SaveSettings() {
-            PDF.APreferences.Keg.MarkupTabZoomFit = checkBoxZoomFit.Checked;
-            PDF.APreferences.Keg.MarkupTabUseRichText = checkBoxUseRichText.Checked;
-            PDF.APreferences.Keg.MarkupTabWordWrap = checkBoxWordWrap.Checked;
+            DradeZa.APreferences.Keg.MarkupTabZoomFit = checkBoxZoomFit.Checked;
+            DradeZa.APreferences.Keg.MarkupTabUseRichText = checkBoxUseRichText.Checked;
+            DradeZa.APreferences.Keg.MarkupTabWordWrap = checkBoxWordWrap.Checked;
             // Truncates toward zero; with an Increment of 5 and whole-number input the value is
             // normally already whole.
-            PDF.APreferences.Keg.MarkupDimPercent = (int)numericUpDownDimmerMarkup.Value;
-            PDF.APreferences.Keg.MarkupExportExcludeFilteredMarkups = checkBoxExcludeFilteredMarkups.Checked;
-            PDF.APreferences.Keg.MarkupGroupColumnsFromDominant = checkBoxGroupColumnsFromDominant.Checked;
+            DradeZa.APreferences.Keg.MarkupDimPercent = (int)numericUpDownDimmerMarkup.Value;
+            DradeZa.APreferences.Keg.MarkupExportExcludeFilteredMarkups = checkBoxExcludeFilteredMarkups.Checked;
+            DradeZa.APreferences.Keg.MarkupGroupColumnsFromDominant = checkBoxGroupColumnsFromDominant.Checked;
         }
 
         /// <summary>

@@ -18,19 +18,19 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels {
         /// SelectedItem still carries the enum value.
         /// </summary>
         private class SyncModeItem {
-            public SyncModeItem(PDF.APreferences.SynchronizeViewsModeEnum pValue) {
+            public SyncModeItem(DradeZa.APreferences.SynchronizeViewsModeEnum pValue) {
                 Value = pValue;
             }
-            public PDF.APreferences.SynchronizeViewsModeEnum Value {
+            public DradeZa.APreferences.SynchronizeViewsModeEnum Value {
                 get;
                 private set;
             }
 
             public override string ToString() {
                 switch (Value) {
-                    case PDF.APreferences.SynchronizeViewsModeEnum.Document:
+                    case DradeZa.APreferences.SynchronizeViewsModeEnum.Document:
                         return Mirilix.Properties.Resources.StrDocument;
-                    case PDF.APreferences.SynchronizeViewsModeEnum.Page:
+                    case DradeZa.APreferences.SynchronizeViewsModeEnum.Page:
                         return Mirilix.Properties.Resources.StrPage;
                 }
                 // Any value not handled above displays as Document.
@@ -40,12 +40,12 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels {
 
         public PreferencePanelNavigation() {
             InitializeComponent();
-            comboBoxSyncMode.Items.Add(new SyncModeItem(PDF.APreferences.SynchronizeViewsModeEnum.Document));
-            comboBoxSyncMode.Items.Add(new SyncModeItem(PDF.APreferences.SynchronizeViewsModeEnum.Page));
+            comboBoxSyncMode.Items.Add(new SyncModeItem(DradeZa.APreferences.SynchronizeViewsModeEnum.Document));
+            comboBoxSyncMode.Items.Add(new SyncModeItem(DradeZa.APreferences.SynchronizeViewsModeEnum.Page));
 
             // Selects a default so the SyncMode getter never sees a null SelectedItem before
             // LoadSettings runs.
-            SyncMode = PDF.APreferences.SynchronizeViewsModeEnum.Document;
+            SyncMode = DradeZa.APreferences.SynchronizeViewsModeEnum.Document;
         }
 
         public override string Category {
@@ -54,7 +54,7 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels {
             }
         }
 
-        private PDF.APreferences.SynchronizeViewsModeEnum SyncMode {
+        private DradeZa.APreferences.SynchronizeViewsModeEnum SyncMode {
             // Throws if nothing is selected; the constructor's default selection prevents that.
             get { return (comboBoxSyncMode.SelectedItem as SyncModeItem).Value; }
             set { 
@@ -76,23 +76,23 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels {
         public override void LoadSettings() {
             // The stored values are used directly as indexes; each zoom combo has only two items,
             // so only 0 or 1 are accepted and anything else throws.
-            comboBoxSinglePageZoom.SelectedIndex = PDF.APreferences.Keg.MouseWheelZoomSingle;
-            comboBoxContinuousPageZoom.SelectedIndex = PDF.APreferences.Keg.MouseWheelZoomContinuous;
-            checkBoxInvertMouseWheelZoom.Checked = PDF.APreferences.Keg.MouseWheelInvert;
+            comboBoxSinglePageZoom.SelectedIndex = DradeZa.APreferences.Keg.MouseWheelZoomSingle;
+            comboBoxContinuousPageZoom.SelectedIndex = DradeZa.APreferences.Keg.MouseWheelZoomContinuous;
+            checkBoxInvertMouseWheelZoom.Checked = DradeZa.APreferences.Keg.MouseWheelInvert;
             // Throws if the stored sensitivity lies outside the control's 1 to 20 range.
-            numericUpDownMouseWheelSensitivity.Value = PDF.APreferences.Keg.MouseWheelSensitivity;
-            checkBoxSynchronizeViews.Checked = PDF.APreferences.Keg.SynchronizeViews;
-            SyncMode = PDF.APreferences.Keg.SynchronizeViewsMode;
+            numericUpDownMouseWheelSensitivity.Value = DradeZa.APreferences.Keg.MouseWheelSensitivity;
+            checkBoxSynchronizeViews.Checked = DradeZa.APreferences.Keg.SynchronizeViews;
+            SyncMode = DradeZa.APreferences.Keg.SynchronizeViewsMode;
 
-            checkBoxLockPanningInFitWidth.Checked = PDF.APreferences.Keg.LockPanningInFitWidth;
+            checkBoxLockPanningInFitWidth.Checked = DradeZa.APreferences.Keg.LockPanningInFitWidth;
 
-            bool lTempBool = PDF.APreferences.Keg.HorizontalScrollbar;
+            bool lTempBool = DradeZa.APreferences.Keg.HorizontalScrollbar;
             checkBoxEnableHorizontalScrollbar.Checked = lTempBool;
             // Horizontal wheel scrolling counts as on only when the horizontal scrollbar is on,
             // matching the rule in checkBoxEnableHorizontalScrollbar_CheckedChanged.
-            checkBoxEnableHorizontalMouseWheel.Checked = lTempBool && PDF.APreferences.Keg.HorizontalMouseWheel;
+            checkBoxEnableHorizontalMouseWheel.Checked = lTempBool && DradeZa.APreferences.Keg.HorizontalMouseWheel;
             checkBoxEnableHorizontalMouseWheel.Enabled = lTempBool;
-            checkBoxShowVScrollbarOnLeft.Checked = PDF.APreferences.Keg.ShowVerticalScrollbarOnLeft;
+            checkBoxShowVScrollbarOnLeft.Checked = DradeZa.APreferences.Keg.ShowVerticalScrollbarOnLeft;
 
             // Disable these checkboxes if we the scrollbars aren't enabled in FullScreen mode
             if (Redline.FullScreen) {
@@ -103,29 +103,29 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels {
                 checkBoxShowVScrollbarOnLeft.Enabled = true;
             }
 
-            checkBoxFullscreenCrosshair.Checked = PDF.APreferences.Keg.MouseCrosshairs;
-            checkBox3DMouseActive.Checked = PDF.APreferences.Keg.Mouse3D;
+            checkBoxFullscreenCrosshair.Checked = DradeZa.APreferences.Keg.MouseCrosshairs;
+            checkBox3DMouseActive.Checked = DradeZa.APreferences.Keg.Mouse3D;
             // The box is hidden when no 3D input device exists, but its stored value is still
             // loaded and saved unchanged.
             checkBox3DMouseActive.Visible = Input3D.Exists;
         }
 
         public override void SaveSettings() {
-            PDF.APreferences.Keg.MouseWheelZoomSingle = comboBoxSinglePageZoom.SelectedIndex;
-            PDF.APreferences.Keg.MouseWheelZoomContinuous = comboBoxContinuousPageZoom.SelectedIndex;
-            PDF.APreferences.Keg.MouseWheelInvert = checkBoxInvertMouseWheelZoom.Checked;
+            DradeZa.APreferences.Keg.MouseWheelZoomSingle = comboBoxSinglePageZoom.SelectedIndex;
+            DradeZa.APreferences.Keg.MouseWheelZoomContinuous = comboBoxContinuousPageZoom.SelectedIndex;
+            DradeZa.APreferences.Keg.MouseWheelInvert = checkBoxInvertMouseWheelZoom.Checked;
             // decimal.ToInt32 truncates any fraction toward zero.
-            PDF.APreferences.Keg.MouseWheelSensitivity = decimal.ToInt32(numericUpDownMouseWheelSensitivity.Value);
-            PDF.APreferences.Keg.SynchronizeViews = checkBoxSynchronizeViews.Checked;
-            PDF.APreferences.Keg.SynchronizeViewsMode = SyncMode;
+            DradeZa.APreferences.Keg.MouseWheelSensitivity = decimal.ToInt32(numericUpDownMouseWheelSensitivity.Value);
+            DradeZa.APreferences.Keg.SynchronizeViews = checkBoxSynchronizeViews.Checked;
+            DradeZa.APreferences.Keg.SynchronizeViewsMode = SyncMode;
             
-            PDF.APreferences.Keg.HorizontalScrollbar = checkBoxEnableHorizontalScrollbar.Checked;
-            PDF.APreferences.Keg.ShowVerticalScrollbarOnLeft = checkBoxShowVScrollbarOnLeft.Checked;
-            PDF.APreferences.Keg.HorizontalMouseWheel = checkBoxEnableHorizontalMouseWheel.Checked;
-            PDF.APreferences.Keg.LockPanningInFitWidth = checkBoxLockPanningInFitWidth.Checked;
+            DradeZa.APreferences.Keg.HorizontalScrollbar = checkBoxEnableHorizontalScrollbar.Checked;
+            DradeZa.APreferences.Keg.ShowVerticalScrollbarOnLeft = checkBoxShowVScrollbarOnLeft.Checked;
+            DradeZa.APreferences.Keg.HorizontalMouseWheel = checkBoxEnableHorizontalMouseWheel.Checked;
+            DradeZa.APreferences.Keg.LockPanningInFitWidth = checkBoxLockPanningInFitWidth.Checked;
 
-            PDF.APreferences.Keg.Mouse3D = checkBox3DMouseActive.Checked;                     
-            PDF.APreferences.Keg.MouseCrosshairs = checkBoxFullscreenCrosshair.Checked;           
+            DradeZa.APreferences.Keg.Mouse3D = checkBox3DMouseActive.Checked;                     
+            DradeZa.APreferences.Keg.MouseCrosshairs = checkBoxFullscreenCrosshair.Checked;           
         }
 
         /// <summary>

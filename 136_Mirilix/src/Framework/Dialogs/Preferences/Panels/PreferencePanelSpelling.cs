@@ -69,9 +69,9 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
 
         public override void LoadSettings()
         {
-            this.mCheckBoxEnableSpellCheck.Checked = PDF.APreferences.Keg.SpellingEnableSpellCheck;
-            this.mCheckSpellingUppercase.Checked = PDF.APreferences.Keg.SpellingCheckUppercase;
-            this.mSpellCheckColorButton.BackColor = Color.FromArgb(PDF.APreferences.Keg.SpellingSpellCheckColor);
+            this.mCheckBoxEnableSpellCheck.Checked = DradeZa.APreferences.Keg.SpellingEnableSpellCheck;
+            this.mCheckSpellingUppercase.Checked = DradeZa.APreferences.Keg.SpellingCheckUppercase;
+            this.mSpellCheckColorButton.BackColor = Color.FromArgb(DradeZa.APreferences.Keg.SpellingSpellCheckColor);
 
             // Any failure while listing dictionaries is swallowed, leaving the combo partly filled
             // or empty and no custom words shown.
@@ -98,12 +98,12 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
         /// </summary>
         public override void SaveSettings()
         {
-            PDF.APreferences.Keg.SpellingEnableSpellCheck = this.mCheckBoxEnableSpellCheck.Checked;
-            PDF.APreferences.Keg.SpellingCheckUppercase = this.mCheckSpellingUppercase.Checked;
-            PDF.APreferences.Keg.SpellingSpellCheckColor = this.mSpellCheckColorButton.BackColor.ToArgb();
+            DradeZa.APreferences.Keg.SpellingEnableSpellCheck = this.mCheckBoxEnableSpellCheck.Checked;
+            DradeZa.APreferences.Keg.SpellingCheckUppercase = this.mCheckSpellingUppercase.Checked;
+            DradeZa.APreferences.Keg.SpellingSpellCheckColor = this.mSpellCheckColorButton.BackColor.ToArgb();
 
             SpellDictionary selected = this.mDictionaryCombo.SelectedItem as SpellDictionary;
-            if (selected != null) PDF.APreferences.Keg.SpellingDictionary = selected.Name;
+            if (selected != null) DradeZa.APreferences.Keg.SpellingDictionary = selected.Name;
 
             // The list on screen has not yet been copied into the map, so it is captured here;
             // without this, edits to the dictionary still shown would be lost.
@@ -111,7 +111,7 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
 
             // Only dictionaries that were shown on this page are written; others keep their stored
             // words.
-            foreach (String key in this.mCustomWordDictionaries.Keys) PDF.APreferences.Keg.SetSpellingCustomWords(key, this.mCustomWordDictionaries[key]);
+            foreach (String key in this.mCustomWordDictionaries.Keys) DradeZa.APreferences.Keg.SetSpellingCustomWords(key, this.mCustomWordDictionaries[key]);
 
             // Unloading after the words are stored lets the next spell check start from the saved
             // choice and lists.
@@ -179,7 +179,7 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
             this.mListViewCustomWords.Items.Clear();
             // Words are read from stored preferences, not from the map, so the list shows what was
             // last saved for this dictionary.
-            String[] words = PDF.APreferences.Keg.GetSpellingCustomWords(dictionary.Name);
+            String[] words = DradeZa.APreferences.Keg.GetSpellingCustomWords(dictionary.Name);
             if (words != null)
             {
                 foreach (String word in words)

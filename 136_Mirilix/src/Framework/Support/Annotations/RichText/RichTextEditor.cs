@@ -181,7 +181,7 @@ namespace Mirilix.Framework.Support.Annotations.RichText
             mySpellingWords = new List<Mirilix.Framework.Support.SpellCheck.SpellChecker.RichTextSpellingWord>();
             myCtrl = false;
             myShift = false;
-            Redline.Core.OnColorUpdate += new PDF.Handler(ColorsUpdated);
+            Redline.Core.OnColorUpdate += new DradeZa.Handler(ColorsUpdated);
             myInstanceID = EditTextManager.ID_COUNTER++;
         }
 

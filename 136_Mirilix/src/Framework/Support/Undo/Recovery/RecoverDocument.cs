@@ -69,7 +69,7 @@ namespace Mirilix.Framework.Support.Undo.Recovery
 			}
 			catch (Exception pEx)
 			{
-				PDF.Util.PDFUtil.Report.Err(pEx);
+				DradeZa.Util.PDFUtil.Report.Err(pEx);
 			}
 		}
 
@@ -105,7 +105,7 @@ namespace Mirilix.Framework.Support.Undo.Recovery
                 }
                 catch (Exception pEx)
                 {
-                    PDF.Util.PDFUtil.Report.Err(pEx);
+                    DradeZa.Util.PDFUtil.Report.Err(pEx);
                 }
 			}
 

@@ -1821,7 +1821,7 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
 
 		protected void CreateHyperlink(Page pPage, BBRectangleF pRect, AnnotationMarkup pTarget)
 		{
-			AnnotationHyperlink annotationHyperlink = pPage.AddAnnotation(AnnotationTypeEnu.Link) as AnnotationHyperlink;
+			AnnotationHyperlink annotationHyperlink = pPage.Annotations.Add(AnnotationTypeEnu.Link) as AnnotationHyperlink;
 			annotationHyperlink.RectangleF = pRect;
 			ActionGoTo actionGoTo = AAction.CreateAction(pPage.Document, AAction.ActionTypeEnu.GoTo) as ActionGoTo;
 			BBRectangleF bBRectangleF = pTarget.Rect;

@@ -111,7 +111,7 @@ namespace Mirilix.Framework.View.Input.Edit
             // Init scrollbar.
             {
                 BBColor color = _targetWidgetAnnotation.BorderColor;
-                if (PDF.Annotations.Annotation.IsColorTransparent(color)) { color = BBColor.Black; }
+                if (DradeZa.Annotations.Annotation.IsColorTransparent(color)) { color = BBColor.Black; }
                 _vScrollBar.Color = color.ToGDIColor();
 
                 GetVPosition();
@@ -391,7 +391,7 @@ namespace Mirilix.Framework.View.Input.Edit
             return vPosition;
         }
 
-        public override void MouseDownLeft(MouseEventArgs e, PDF.Annotations.Annotation pAnnotation)
+        public override void MouseDownLeft(MouseEventArgs e, DradeZa.Annotations.Annotation pAnnotation)
         {           
             BBPoint deviceLocation = e.Location.ToBB();
 
@@ -513,7 +513,7 @@ namespace Mirilix.Framework.View.Input.Edit
                 }
             }
         }
-        public override void MouseMove(DocumentCanvas pDocumentCanvas, MouseEventArgs e, PDF.Annotations.Annotation pAnnotation)
+        public override void MouseMove(DocumentCanvas pDocumentCanvas, MouseEventArgs e, DradeZa.Annotations.Annotation pAnnotation)
         {
             if (_vScrollBar.Bounds.Contains(e.Location.ToBB()))
             {
@@ -524,7 +524,7 @@ namespace Mirilix.Framework.View.Input.Edit
             base.MouseMove(pDocumentCanvas, e, pAnnotation);
         }
 
-        public override void MouseMoveLeft(MouseEventArgs e, PDF.Annotations.Annotation pAnnotation)
+        public override void MouseMoveLeft(MouseEventArgs e, DradeZa.Annotations.Annotation pAnnotation)
         {
             // While the scroll bar thumb is dragged, moves and the release go to the bar even when
             // the pointer leaves it.
@@ -537,7 +537,7 @@ namespace Mirilix.Framework.View.Input.Edit
             base.MouseMoveLeft(e, pAnnotation);
         }
 
-        public override void MouseUpLeft(MouseEventArgs e, PDF.Annotations.Annotation pAnnotation)
+        public override void MouseUpLeft(MouseEventArgs e, DradeZa.Annotations.Annotation pAnnotation)
         {
             if (_vScrollBar.IsMouseDownLeft)
             {
@@ -667,7 +667,7 @@ namespace Mirilix.Framework.View.Input.Edit
 
                 // Transparent backgrounds are painted white, so the page content does not show
                 // through the options.
-                if (PDF.Annotations.Annotation.IsColorTransparent(bgcolor)) { bgcolor = BBColor.White; }
+                if (DradeZa.Annotations.Annotation.IsColorTransparent(bgcolor)) { bgcolor = BBColor.White; }
 
                 using (IPDFBrush brush = pGraphics.CreateBrush(bgcolor))
                 {

@@ -342,7 +342,7 @@ namespace Mirilix.Framework.View.Input.Select
 								DocumentContext pDocumentContext = ActiveDocumentCanvas.DocumentContext;
 								if (pDocumentContext == null)
 									return Cursors.Default;
-								PDF.Page oPageContext = pDocumentContext.ActivePage;
+								DradeZa.Page oPageContext = pDocumentContext.ActivePage;
 								// Text rotation relative to the page, folded into 0 to 359. For
 								// example, text at 0 with a page rotate of 270 gives -270, which
 								// becomes 90 and uses the vertical I-beam.
@@ -453,7 +453,7 @@ namespace Mirilix.Framework.View.Input.Select
 					pDocumentContext.ActiveAnnotation = null;
 				}
 				PDFTextChar first = null;
-				PDF.Page oPage = pDocumentContext.ActivePage;
+				DradeZa.Page oPage = pDocumentContext.ActivePage;
 				if (null != oPage)
 				{
 					Redline.Core.PageManager.ProtectTextPage(oPage);
@@ -515,7 +515,7 @@ namespace Mirilix.Framework.View.Input.Select
 		/// become invalid - just simplify the code to the default mode
 		/// </summary>
 		/// <param name="pDocument">The document</param>
-		public override void OnOptionalContentBeforeChanged(PDF.Document pDocument)
+		public override void OnOptionalContentBeforeChanged(DradeZa.Document pDocument)
 		{
 			Redline.Core.InputManager.SetDefaultInteraction();
 		}
@@ -1340,7 +1340,7 @@ namespace Mirilix.Framework.View.Input.Select
 		{
 			PDFTextChar pOldCursor = m_oCursorNode;
 			if (null == pOldCursor) return;
-			PDF.Page oPage = pOldCursor.TextCommand.PDFTextData.Page;
+			DradeZa.Page oPage = pOldCursor.TextCommand.PDFTextData.Page;
 			int iRotate = oPage.Rotate % 360;
 			bool bRotated = 90 == iRotate || 270 == iRotate;
 			BBPointF oLocation;
@@ -1424,7 +1424,7 @@ namespace Mirilix.Framework.View.Input.Select
 		{
 			PDFTextChar pOldCursor = m_oCursorNode;
 			if (null == pOldCursor) return;
-			PDF.Page oPage = pOldCursor.TextCommand.PDFTextData.Page;
+			DradeZa.Page oPage = pOldCursor.TextCommand.PDFTextData.Page;
 			int iRotate = oPage.Rotate % 360;
 			bool bRotated = 90 == iRotate || 270 == iRotate;
 			BBPointF oLocation;
@@ -1492,7 +1492,7 @@ namespace Mirilix.Framework.View.Input.Select
 		{
 			DocumentContext pDocContext = this.ActiveDocumentCanvas.DocumentContext;
 			if (pDocContext == null) return;
-			PDF.Page oPage = pDocContext.ActivePage;
+			DradeZa.Page oPage = pDocContext.ActivePage;
 			PDFTextData oTextData = oPage.TextData;
 			PDFTextChar pFirst = oTextData.First;
 			PDFTextChar pLast = oTextData.Last;
@@ -1522,7 +1522,7 @@ namespace Mirilix.Framework.View.Input.Select
 		{
 			DocumentContext pDocContext = this.ActiveDocumentCanvas.DocumentContext;
 			if (pDocContext == null) return;
-			PDF.Page oPage = pDocContext.ActivePage;
+			DradeZa.Page oPage = pDocContext.ActivePage;
 			PDFTextData oTextData = oPage.TextData;
 			PDFTextChar pFirst = oTextData.First;
 			PDFTextChar pLast = oTextData.Last;
@@ -1563,7 +1563,7 @@ namespace Mirilix.Framework.View.Input.Select
 			{ // if we got to the end, then the end of the line is the last character of the page
 				DocumentContext pDocContext = this.ActiveDocumentCanvas.DocumentContext;
 				if (pDocContext == null) return;
-				PDF.Page oPage = pDocContext.ActivePage;
+				DradeZa.Page oPage = pDocContext.ActivePage;
 				PDFTextData oTextData = oPage.TextData;
 				pSearchCharacter = oTextData.Last;
 			}
@@ -1609,7 +1609,7 @@ namespace Mirilix.Framework.View.Input.Select
 				// if we got to the end, then the start of the line is the first character of the page
 				DocumentContext pDocContext = this.ActiveDocumentCanvas.DocumentContext;
 				if (pDocContext == null) return;
-				PDF.Page oPage = pDocContext.ActivePage;
+				DradeZa.Page oPage = pDocContext.ActivePage;
 				PDFTextData oTextData = oPage.TextData;
 				pSearchCharacter = oTextData.First;
 			}
@@ -1987,7 +1987,7 @@ namespace Mirilix.Framework.View.Input.Select
 				DocumentContext pDocumentContext = pDocumentCanvas.DocumentContext;
 				if (pDocumentContext != null)
 				{
-					PDF.Page oPageContext;
+					DradeZa.Page oPageContext;
 					// Get the current hover command
 					if (pDocumentContext.TryFindPage(mousePointPDF, out oPageContext, out mousePointPDF))
 					{
@@ -2072,7 +2072,7 @@ namespace Mirilix.Framework.View.Input.Select
 			// If the mouse hasnt moved past the threshold, dont process anything
 			if (Math.Abs(m_oMouseDown.X - e.X) < 4 && Math.Abs(m_oMouseDown.Y - e.Y) < 4) return;
 
-			PDF.Page oPageContext = pDocumentContext.ActivePage;
+			DradeZa.Page oPageContext = pDocumentContext.ActivePage;
 			PDFTextData oPageTextData = oPageContext.TextData;
 			switch (m_eActiveSelectionType)
 			{
@@ -2150,7 +2150,7 @@ namespace Mirilix.Framework.View.Input.Select
 			DocumentContext pDocContext = this.ActiveDocumentCanvas.DocumentContext;
 			if (pDocContext == null) return;
 			base.SelectAllText();
-			PDF.Page oPageContext = pDocContext.ActivePage;
+			DradeZa.Page oPageContext = pDocContext.ActivePage;
 			PDFTextData oPageTextData = oPageContext.TextData;
 			m_oSelectionStartNode = oPageTextData.First;
 			UpdateCursor(oPageTextData.Last, true);
@@ -2197,7 +2197,7 @@ namespace Mirilix.Framework.View.Input.Select
 				m_oRefreshSettler.Stop();
 				DocumentContext pDocContext = oPageViewer.DocumentContext;
 				if (null == pDocContext) return;
-				PDF.Page oPageContext = pDocContext.ActivePage;
+				DradeZa.Page oPageContext = pDocContext.ActivePage;
 				PDFTextData oPageTextData = oPageContext.TextData;
 
 				// in the presence of operation like the smart, we need to keep track of the special pointer to area.
@@ -2542,7 +2542,7 @@ namespace Mirilix.Framework.View.Input.Select
 			DocumentContext pDocContext = this.ActiveDocumentCanvas.DocumentContext;
 			if (pDocContext == null) return null;
 			// first assemble a list of all things included in this command
-			PDF.Page oPageContext = pDocContext.ActivePage;
+			DradeZa.Page oPageContext = pDocContext.ActivePage;
 			List<APDFTextCommand> aCommandList = new List<APDFTextCommand>();
 			// Text that is not loaded gives an empty list rather than null.
 			if (!oPageContext.TextLoaded) return aCommandList;
@@ -2590,7 +2590,7 @@ namespace Mirilix.Framework.View.Input.Select
 			DocumentContext pDocContext = oPageViewer.DocumentContext;
 			if (pDocContext == null) return null;
 			// first assemble a list of all things included in this command
-			PDF.Page oPageContext = pDocContext.ActivePage;
+			DradeZa.Page oPageContext = pDocContext.ActivePage;
 			PDFTextData oPageTextData = oPageContext.TextData;
 			// check to see if the commands are switched around - if so, swap them
 			PDFTextData.CharacterOrderEnum eOrder = oPageTextData.CompareOrder(pStart, pEnd);

@@ -600,7 +600,7 @@ namespace Mirilix.Framework.Dialogs.Markup.Column.Panels
                 {
                     // Any exception while reading, including an unopenable file, is reported and
                     // leaves the list unchanged.
-                    PDF.Util.PDFUtil.Report.Err(lException);
+                    DradeZa.Util.PDFUtil.Report.Err(lException);
                     Redline.Core.DoErrorMessage(string.Format(Mirilix.Properties.Resources.ErrStrImportError, System.IO.Path.GetFileName(lOpenFileDialog.FileName)));
                 }
             }

@@ -59,7 +59,7 @@ namespace Mirilix.Framework.Dialogs.Markup.Column.Panels
             string lDefaultStyleString;
             if (pData.TryGetValue("DefaultStyle", out lDefaultStyleString))
             {
-                lDefaultStyle = PDF.Columns.BSIColumnItemDate.ParseDefaultStyle(lDefaultStyleString);
+                lDefaultStyle = DradeZa.Columns.BSIColumnItemDate.ParseDefaultStyle(lDefaultStyleString);
             }
 
             foreach (DefaultStyleItem lItem in comboBoxDefaultStyle.Items)
@@ -72,12 +72,12 @@ namespace Mirilix.Framework.Dialogs.Markup.Column.Panels
             }
 
             //custom default value
-            if (lDefaultStyle == PDF.Columns.BSIColumnItemDate.BSIColumnItemDateDefaultStyle.Custom)
+            if (lDefaultStyle == DradeZa.Columns.BSIColumnItemDate.BSIColumnItemDateDefaultStyle.Custom)
             {
                 string lCustomDefaultString;
                 if (pData.TryGetValue("DefaultValue", out lCustomDefaultString))
                 {
-                    dateTimePicker.Value = PDF.Columns.BSIColumnItemDate.DecodeDate(lCustomDefaultString);
+                    dateTimePicker.Value = DradeZa.Columns.BSIColumnItemDate.DecodeDate(lCustomDefaultString);
                 }
             }
 
@@ -258,7 +258,7 @@ namespace Mirilix.Framework.Dialogs.Markup.Column.Panels
         {
             private DradeZa.Columns.BSIColumnItemDate.BSIColumnItemDateDefaultStyle _Style;
 
-            public DefaultStyleItem(PDF.Columns.BSIColumnItemDate.BSIColumnItemDateDefaultStyle pStyle)
+            public DefaultStyleItem(DradeZa.Columns.BSIColumnItemDate.BSIColumnItemDateDefaultStyle pStyle)
             {
                 _Style = pStyle;
             }
@@ -279,11 +279,11 @@ namespace Mirilix.Framework.Dialogs.Markup.Column.Panels
             {
                 switch (_Style)
                 {
-                    case PDF.Columns.BSIColumnItemDate.BSIColumnItemDateDefaultStyle.Current:
+                    case DradeZa.Columns.BSIColumnItemDate.BSIColumnItemDateDefaultStyle.Current:
                         {
                             return Mirilix.Properties.Resources.StrCurrent;
                         }
-                    case PDF.Columns.BSIColumnItemDate.BSIColumnItemDateDefaultStyle.Custom:
+                    case DradeZa.Columns.BSIColumnItemDate.BSIColumnItemDateDefaultStyle.Custom:
                         {
                             return Mirilix.Properties.Resources.StrCustom;
                         }
