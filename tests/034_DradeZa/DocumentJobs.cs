@@ -37,7 +37,9 @@ namespace Mirilix.Tests.Engine
         }
 
         // A one-page PDF written by hand: a red rectangle in the content and one square markup.
-        private string WriteSample()
+        // pShift moves every object after the cross-reference table was counted, as a damaged
+        // file's stale offsets do.
+        private string WriteSample(int pShift = 0)
         {
             var objects = new[]
             {
@@ -52,7 +54,7 @@ namespace Mirilix.Tests.Engine
             for (int i = 0; i < objects.Length; i++)
             {
                 offsets[i] = pdf.Length;
-                pdf.Append(i + 1).Append(" 0 obj\n").Append(objects[i]).Append("\nendobj\n");
+                pdf.Append(' ', i == 0 ? pShift : 0).Append(i + 1).Append(" 0 obj\n").Append(objects[i]).Append("\nendobj\n");
             }
             int xref = pdf.Length;
             pdf.Append("xref\n0 ").Append(objects.Length + 1).Append("\n0000000000 65535 f \n");
@@ -89,6 +91,17 @@ namespace Mirilix.Tests.Engine
             Assert.IsType<AnnotationSquare>(square);
             Assert.Equal("first note", square.Contents);
             Assert.Equal(new BBRectangleF(100, 20, 80, 60), square.Rect);
+        }
+
+        [Fact]
+        public void AFileWhoseCrossReferenceOffsetsAreStaleIsStillRead()
+        {
+            Document doc = Open(WriteSample(7));
+
+            Page page = doc.Pages[0];
+            page.Annotations.Load(false, true);
+            Assert.Equal(200f, page.Width);
+            Assert.Equal("first note", page.Annotations[0].Contents);
         }
 
         [Fact]
