@@ -1,6 +1,7 @@
 namespace Mirilix.Studio.API.Client.Model
 {
     using System.Text;
+    using Mirilix.Studio.API.Model;
 
     /// <summary>
     /// Provides a mechanism to pretty print a <see cref="System.Int64"/> byte size.

@@ -10,6 +10,8 @@ using Mirilix.Studio.API.Client;
 using Mirilix.Studio.API.Client.Common;
 using Mirilix.Studio.API.Model;
 using Xunit;
+// 146 (Mirilix.Studio.API.Client.Common) has a RestAPIClientBase of its own; these tests are of 056's.
+using RestAPIClientBase = Mirilix.Studio.API.Client.RestAPIClientBase;
 
 namespace Mirilix.Tests.StudioAPIClient
 {

@@ -1,5 +1,6 @@
 namespace Mirilix.Studio.API.Client.Model.SessionPermissions
 {
+    using Mirilix.Studio.API.Model;
     using Newtonsoft.Json;
 
     /// <summary>

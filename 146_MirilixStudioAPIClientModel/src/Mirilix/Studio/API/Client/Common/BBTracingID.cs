@@ -1,0 +1,15 @@
+// Written for the build: RestAPIClientBase sends BBTracingID.Value in its "bb-tracing-id" header,
+// and the type stands nowhere else in the tree.
+using System;
+
+namespace Mirilix.Studio.API.Client.Common
+{
+    /// <summary>
+    /// One tracing id for this run of the program: every studio client sends it, so the server can
+    /// tie token requests and data requests of the same run together.
+    /// </summary>
+    public static class BBTracingID
+    {
+        public static Guid Value { get; } = Guid.NewGuid();
+    }
+}
