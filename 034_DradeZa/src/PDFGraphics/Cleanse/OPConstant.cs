@@ -1,153 +1,152 @@
 // Written for the build: OPConstant stands nowhere in the tree. PDFContentCleanseEditText switches on it ("case (int)OPConstant.w:"), so it is an enum of operator codes. Backslash is Tj and SingleQuote is TJ there (033: case 21610 / 21578 at the same places); Quote is ' and DoubleQuote is ".
-// Each value is a content-stream operator (PDF 32000-1, Annex A) with its characters packed into
-// an int, high byte first, as the command items store them (ParseCommandItem.m_iCmd; e.g.
-// re = ('r' << 8) + 'e' = 29285). The odd names were checked against the numeric case labels of
-// the older generation's copy of the same code (033_DradeZa).
+// Each value is a content-stream operator's code as CMDCode holds it (the operator's characters
+// packed into an int, high byte first); the odd names were checked against the numeric case
+// labels of the older generation's copy of the same code (033_DradeZa).
 namespace DradeZa.PDFGraphics.Cleanse
 {
     internal enum OPConstant
     {
         /// <summary>w</summary>
-        w = 119,
+        w = (int)CMDCode.w,
         /// <summary>J</summary>
-        J = 74,
+        J = (int)CMDCode.J,
         /// <summary>j</summary>
-        j = 106,
+        j = (int)CMDCode.j,
         /// <summary>M</summary>
-        M = 77,
+        M = (int)CMDCode.M,
         /// <summary>d</summary>
-        d = 100,
+        d = (int)CMDCode.d,
         /// <summary>ri</summary>
-        ri = 29289,
+        ri = (int)CMDCode.ri,
         /// <summary>i</summary>
-        i = 105,
+        i = (int)CMDCode.i,
         /// <summary>gs</summary>
-        gs = 26483,
+        gs = (int)CMDCode.gs,
         /// <summary>MP</summary>
-        MP = 19792,
+        MP = (int)CMDCode.MP,
         /// <summary>sh</summary>
-        sh = 29544,
+        sh = (int)CMDCode.sh,
         /// <summary>BMC</summary>
-        BMC = 4345155,
+        BMC = (int)CMDCode.BMC,
         /// <summary>DP</summary>
-        DP = 17488,
+        DP = (int)CMDCode.DP,
         /// <summary>BDC</summary>
-        BDC = 4342851,
+        BDC = (int)CMDCode.BDC,
         /// <summary>d0</summary>
-        d0 = 25648,
+        d0 = (int)CMDCode.d0,
         /// <summary>d1</summary>
-        d1 = 25649,
+        d1 = (int)CMDCode.d1,
         /// <summary>BX</summary>
-        BX = 16984,
+        BX = (int)CMDCode.BX,
         /// <summary>EX</summary>
-        EX = 17752,
+        EX = (int)CMDCode.EX,
         /// <summary>EMC</summary>
-        EMC = 4541763,
+        EMC = (int)CMDCode.EMC,
         /// <summary>q</summary>
-        q = 113,
+        q = (int)CMDCode.q,
         /// <summary>Q</summary>
-        Q = 81,
+        Q = (int)CMDCode.Q,
         /// <summary>cm</summary>
-        cm = 25453,
+        cm = (int)CMDCode.cm,
         /// <summary>m</summary>
-        m = 109,
+        m = (int)CMDCode.m,
         /// <summary>l</summary>
-        l = 108,
+        l = (int)CMDCode.l,
         /// <summary>c</summary>
-        c = 99,
+        c = (int)CMDCode.c,
         /// <summary>v</summary>
-        v = 118,
+        v = (int)CMDCode.v,
         /// <summary>y</summary>
-        y = 121,
+        y = (int)CMDCode.y,
         /// <summary>re</summary>
-        re = 29285,
+        re = (int)CMDCode.re,
         /// <summary>h</summary>
-        h = 104,
+        h = (int)CMDCode.h,
         /// <summary>F</summary>
-        F = 70,
+        F = (int)CMDCode.F,
         /// <summary>S</summary>
-        S = 83,
+        S = (int)CMDCode.S,
         /// <summary>s</summary>
-        s = 115,
+        s = (int)CMDCode.s,
         /// <summary>f</summary>
-        f = 102,
+        f = (int)CMDCode.f,
         /// <summary>f*</summary>
-        fs = 26154,
+        fs = (int)CMDCode.f_star,
         /// <summary>B</summary>
-        B = 66,
+        B = (int)CMDCode.B,
         /// <summary>B*</summary>
-        Bs = 16938,
+        Bs = (int)CMDCode.B_star,
         /// <summary>b</summary>
-        b = 98,
+        b = (int)CMDCode.b,
         /// <summary>b*</summary>
-        bs = 25130,
+        bs = (int)CMDCode.b_star,
         /// <summary>n</summary>
-        n = 110,
+        n = (int)CMDCode.n,
         /// <summary>W</summary>
-        W = 87,
+        W = (int)CMDCode.W,
         /// <summary>W*</summary>
-        Ws = 22314,
+        Ws = (int)CMDCode.W_star,
         /// <summary>BT</summary>
-        BT = 16980,
+        BT = (int)CMDCode.BT,
         /// <summary>ET</summary>
-        ET = 17748,
+        ET = (int)CMDCode.ET,
         /// <summary>Tc</summary>
-        Tc = 21603,
+        Tc = (int)CMDCode.Tc,
         /// <summary>Tw</summary>
-        Tw = 21623,
+        Tw = (int)CMDCode.Tw,
         /// <summary>Tz</summary>
-        Tz = 21626,
+        Tz = (int)CMDCode.Tz,
         /// <summary>TL</summary>
-        TL = 21580,
+        TL = (int)CMDCode.TL,
         /// <summary>Tf</summary>
-        Tf = 21606,
+        Tf = (int)CMDCode.Tf,
         /// <summary>Tr</summary>
-        Tr = 21618,
+        Tr = (int)CMDCode.Tr,
         /// <summary>Ts</summary>
-        Ts = 21619,
+        Ts = (int)CMDCode.Ts,
         /// <summary>Td</summary>
-        Td = 21604,
+        Td = (int)CMDCode.Td,
         /// <summary>TD</summary>
-        TD = 21572,
+        TD = (int)CMDCode.TD,
         /// <summary>Tm</summary>
-        Tm = 21613,
+        Tm = (int)CMDCode.Tm,
         /// <summary>T*</summary>
-        TStar = 21546,
+        TStar = (int)CMDCode.T_star,
         /// <summary>Tj</summary>
-        Backslash = 21610,
+        Backslash = (int)CMDCode.Tj,
         /// <summary>TJ</summary>
-        SingleQuote = 21578,
+        SingleQuote = (int)CMDCode.TJ,
         /// <summary>&apos;</summary>
-        Quote = 39,
+        Quote = (int)CMDCode.Tj_Quote,
         /// <summary>&quot;</summary>
-        DoubleQuote = 34,
+        DoubleQuote = (int)CMDCode.Tj_DQuote,
         /// <summary>CS</summary>
-        CS = 17235,
+        CS = (int)CMDCode.CS_U,
         /// <summary>cs</summary>
-        cs = 25459,
+        cs = (int)CMDCode.CS_L,
         /// <summary>SC</summary>
-        SETCOLOR_STROKE = 21315,
+        SETCOLOR_STROKE = (int)CMDCode.SC_U,
         /// <summary>SCN</summary>
-        SCN_STROKE = 5456718,
+        SCN_STROKE = (int)CMDCode.SCN,
         /// <summary>sc</summary>
-        SETCOLOR_FILL = 29539,
+        SETCOLOR_FILL = (int)CMDCode.SC_L,
         /// <summary>scn</summary>
-        SCN_FILL = 7562094,
+        SCN_FILL = (int)CMDCode.scn,
         /// <summary>G</summary>
-        G = 71,
+        G = (int)CMDCode.G_U,
         /// <summary>g</summary>
-        g = 103,
+        g = (int)CMDCode.g_L,
         /// <summary>RG</summary>
-        RG = 21063,
+        RG = (int)CMDCode.RG_U,
         /// <summary>rg</summary>
-        rg = 29287,
+        rg = (int)CMDCode.rg_L,
         /// <summary>K</summary>
-        K = 75,
+        K = (int)CMDCode.K_U,
         /// <summary>k</summary>
-        k = 107,
+        k = (int)CMDCode.k_L,
         /// <summary>BI</summary>
-        BI = 16969,
+        BI = (int)CMDCode.BI,
         /// <summary>Do</summary>
-        Do = 17519,
+        Do = (int)CMDCode.Do,
     }
 }

@@ -1,49 +1,48 @@
 // Written for the build: ParseOperator stands nowhere in the tree. PDFContentCleansePageToForm uses its members as case labels against ParseCommandItem.Command (an int), so they are int constants.
-// Each value is a content-stream operator (PDF 32000-1, Annex A) with its characters packed into
-// an int, high byte first, as the command items store them (ParseCommandItem.m_iCmd; e.g.
-// re = ('r' << 8) + 'e' = 29285). The odd names were checked against the numeric case labels of
-// the older generation's copy of the same code (033_DradeZa).
+// Each value is a content-stream operator's code as CMDCode holds it (the operator's characters
+// packed into an int, high byte first); the odd names were checked against the numeric case
+// labels of the older generation's copy of the same code (033_DradeZa).
 namespace DradeZa.PDFGraphics.Cleanse
 {
     internal static class ParseOperator
     {
         /// <summary>q</summary>
-        public const int q = 113;
+        public const int q = (int)CMDCode.q;
         /// <summary>Q</summary>
-        public const int Q = 81;
+        public const int Q = (int)CMDCode.Q;
         /// <summary>cm</summary>
-        public const int cm = 25453;
+        public const int cm = (int)CMDCode.cm;
         /// <summary>m</summary>
-        public const int m = 109;
+        public const int m = (int)CMDCode.m;
         /// <summary>l</summary>
-        public const int l = 108;
+        public const int l = (int)CMDCode.l;
         /// <summary>h</summary>
-        public const int h = 104;
+        public const int h = (int)CMDCode.h;
         /// <summary>re</summary>
-        public const int re = 29285;
+        public const int re = (int)CMDCode.re;
         /// <summary>S</summary>
-        public const int S = 83;
+        public const int S = (int)CMDCode.S;
         /// <summary>s</summary>
-        public const int s = 115;
+        public const int s = (int)CMDCode.s;
         /// <summary>F</summary>
-        public const int F = 70;
+        public const int F = (int)CMDCode.F;
         /// <summary>f</summary>
-        public const int f = 102;
+        public const int f = (int)CMDCode.f;
         /// <summary>f*</summary>
-        public const int fstar = 26154;
+        public const int fstar = (int)CMDCode.f_star;
         /// <summary>B</summary>
-        public const int B = 66;
+        public const int B = (int)CMDCode.B;
         /// <summary>B*</summary>
-        public const int Bstar = 16938;
+        public const int Bstar = (int)CMDCode.B_star;
         /// <summary>b</summary>
-        public const int b = 98;
+        public const int b = (int)CMDCode.b;
         /// <summary>b*</summary>
-        public const int bstar = 25130;
+        public const int bstar = (int)CMDCode.b_star;
         /// <summary>n</summary>
-        public const int n = 110;
+        public const int n = (int)CMDCode.n;
         /// <summary>W*</summary>
-        public const int Wstar = 22314;
+        public const int Wstar = (int)CMDCode.W_star;
         /// <summary>rg</summary>
-        public const int rg = 29287;
+        public const int rg = (int)CMDCode.rg_L;
     }
 }

@@ -2,6 +2,9 @@
 // content-stream operator by it: each operator's characters packed into an int, high byte first
 // (as ParseCommandItem stores m_iCmd, e.g. rg = ('r' << 8) + 'g' = 29287). A value converts to and
 // from int both ways, so a Keywords parameter takes an operator code and hands it on as an int.
+// The codes are CMDCode's.
+using DradeZa.PDFGraphics.Cleanse;
+
 namespace DradeZa.PDFGraphics.Cleanse.ParseCommandItems
 {
     internal struct Keywords
@@ -9,65 +12,65 @@ namespace DradeZa.PDFGraphics.Cleanse.ParseCommandItems
         /// <summary>No operator (a command item that only carries inserted commands).</summary>
         public const int NUL = 0;
         /// <summary>BDC</summary>
-        public const int BDC = 4342851;
+        public const int BDC = (int)CMDCode.BDC;
         /// <summary>BI</summary>
-        public const int BI = 16969;
+        public const int BI = (int)CMDCode.BI;
         /// <summary>BMC</summary>
-        public const int BMC = 4345155;
+        public const int BMC = (int)CMDCode.BMC;
         /// <summary>CS</summary>
-        public const int CS = 17235;
+        public const int CS = (int)CMDCode.CS_U;
         /// <summary>Do</summary>
-        public const int Do = 17519;
+        public const int Do = (int)CMDCode.Do;
         /// <summary>EMC</summary>
-        public const int EMC = 4541763;
+        public const int EMC = (int)CMDCode.EMC;
         /// <summary>G</summary>
-        public const int G = 71;
+        public const int G = (int)CMDCode.G_U;
         /// <summary>J</summary>
-        public const int J = 74;
+        public const int J = (int)CMDCode.J;
         /// <summary>K</summary>
-        public const int K = 75;
+        public const int K = (int)CMDCode.K_U;
         /// <summary>M</summary>
-        public const int M = 77;
+        public const int M = (int)CMDCode.M;
         /// <summary>MP</summary>
-        public const int MP = 19792;
+        public const int MP = (int)CMDCode.MP;
         /// <summary>Q</summary>
-        public const int Q = 81;
+        public const int Q = (int)CMDCode.Q;
         /// <summary>RG</summary>
-        public const int RG = 21063;
+        public const int RG = (int)CMDCode.RG_U;
         /// <summary>SC</summary>
-        public const int SC = 21315;
+        public const int SC = (int)CMDCode.SC_U;
         /// <summary>SCN</summary>
-        public const int SCN = 5456718;
+        public const int SCN = (int)CMDCode.SCN;
         /// <summary>cm</summary>
-        public const int cm = 25453;
+        public const int cm = (int)CMDCode.cm;
         /// <summary>cs</summary>
-        public const int cs = 25459;
+        public const int cs = (int)CMDCode.CS_L;
         /// <summary>d</summary>
-        public const int d = 100;
+        public const int d = (int)CMDCode.d;
         /// <summary>g</summary>
-        public const int g = 103;
+        public const int g = (int)CMDCode.g_L;
         /// <summary>gs</summary>
-        public const int gs = 26483;
+        public const int gs = (int)CMDCode.gs;
         /// <summary>i</summary>
-        public const int i = 105;
+        public const int i = (int)CMDCode.i;
         /// <summary>j</summary>
-        public const int j = 106;
+        public const int j = (int)CMDCode.j;
         /// <summary>k</summary>
-        public const int k = 107;
+        public const int k = (int)CMDCode.k_L;
         /// <summary>q</summary>
-        public const int q = 113;
+        public const int q = (int)CMDCode.q;
         /// <summary>rg</summary>
-        public const int rg = 29287;
+        public const int rg = (int)CMDCode.rg_L;
         /// <summary>ri</summary>
-        public const int ri = 29289;
+        public const int ri = (int)CMDCode.ri;
         /// <summary>sc</summary>
-        public const int sc = 29539;
+        public const int sc = (int)CMDCode.SC_L;
         /// <summary>scn</summary>
-        public const int scn = 7562094;
+        public const int scn = (int)CMDCode.scn;
         /// <summary>sh</summary>
-        public const int sh = 29544;
+        public const int sh = (int)CMDCode.sh;
         /// <summary>w</summary>
-        public const int w = 119;
+        public const int w = (int)CMDCode.w;
 
         private readonly int m_iCode;
 

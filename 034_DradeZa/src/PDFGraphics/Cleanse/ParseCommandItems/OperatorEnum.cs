@@ -1,73 +1,74 @@
 // Written for the build: OperatorEnum stands nowhere in the tree. The command items compare with it ("m_iCmd == (int)OperatorEnum.W"), so it is an enum of operator codes. QUOTE is " and SINGLE_QUOTE is ' (033: case 34 / 39 at the same places); Tj_Snip is Tj, TJ_BIG is TJ.
-// Each value is a content-stream operator (PDF 32000-1, Annex A) with its characters packed into
-// an int, high byte first, as the command items store them (ParseCommandItem.m_iCmd; e.g.
-// re = ('r' << 8) + 'e' = 29285). The odd names were checked against the numeric case labels of
-// the older generation's copy of the same code (033_DradeZa).
+// Each value is a content-stream operator's code as CMDCode holds it (the operator's characters
+// packed into an int, high byte first); the odd names were checked against the numeric case
+// labels of the older generation's copy of the same code (033_DradeZa).
+using DradeZa.PDFGraphics.Cleanse;
+
 namespace DradeZa.PDFGraphics.Cleanse.ParseCommandItems
 {
     internal enum OperatorEnum
     {
         /// <summary>m</summary>
-        m = 109,
+        m = (int)CMDCode.m,
         /// <summary>l</summary>
-        l = 108,
+        l = (int)CMDCode.l,
         /// <summary>c</summary>
-        c = 99,
+        c = (int)CMDCode.c,
         /// <summary>v</summary>
-        v = 118,
+        v = (int)CMDCode.v,
         /// <summary>y</summary>
-        y = 121,
+        y = (int)CMDCode.y,
         /// <summary>h</summary>
-        h = 104,
+        h = (int)CMDCode.h,
         /// <summary>re</summary>
-        re = 29285,
+        re = (int)CMDCode.re,
         /// <summary>S</summary>
-        S = 83,
+        S = (int)CMDCode.S,
         /// <summary>s</summary>
-        s = 115,
+        s = (int)CMDCode.s,
         /// <summary>F</summary>
-        F = 70,
+        F = (int)CMDCode.F,
         /// <summary>f</summary>
-        f = 102,
+        f = (int)CMDCode.f,
         /// <summary>f*</summary>
-        fSTAR = 26154,
+        fSTAR = (int)CMDCode.f_star,
         /// <summary>B</summary>
-        B = 66,
+        B = (int)CMDCode.B,
         /// <summary>B*</summary>
-        BSTAR = 16938,
+        BSTAR = (int)CMDCode.B_star,
         /// <summary>b</summary>
-        b = 98,
+        b = (int)CMDCode.b,
         /// <summary>b*</summary>
-        bSTAR = 25130,
+        bSTAR = (int)CMDCode.b_star,
         /// <summary>n</summary>
-        n = 110,
+        n = (int)CMDCode.n,
         /// <summary>W</summary>
-        W = 87,
+        W = (int)CMDCode.W,
         /// <summary>W*</summary>
-        WSTAR = 22314,
+        WSTAR = (int)CMDCode.W_star,
         /// <summary>sh</summary>
-        sh = 29544,
+        sh = (int)CMDCode.sh,
         /// <summary>ET</summary>
-        ET = 17748,
+        ET = (int)CMDCode.ET,
         /// <summary>Tc</summary>
-        Tc = 21603,
+        Tc = (int)CMDCode.Tc,
         /// <summary>Tw</summary>
-        Tw = 21623,
+        Tw = (int)CMDCode.Tw,
         /// <summary>Td</summary>
-        Td = 21604,
+        Td = (int)CMDCode.Td,
         /// <summary>TD</summary>
-        TD = 21572,
+        TD = (int)CMDCode.TD,
         /// <summary>Tm</summary>
-        Tm = 21613,
+        Tm = (int)CMDCode.Tm,
         /// <summary>T*</summary>
-        T_star = 21546,
+        T_star = (int)CMDCode.T_star,
         /// <summary>Tj</summary>
-        Tj_Snip = 21610,
+        Tj_Snip = (int)CMDCode.Tj,
         /// <summary>TJ</summary>
-        TJ_BIG = 21578,
+        TJ_BIG = (int)CMDCode.TJ,
         /// <summary>&apos;</summary>
-        SINGLE_QUOTE = 39,
+        SINGLE_QUOTE = (int)CMDCode.Tj_Quote,
         /// <summary>&quot;</summary>
-        QUOTE = 34,
+        QUOTE = (int)CMDCode.Tj_DQuote,
     }
 }
