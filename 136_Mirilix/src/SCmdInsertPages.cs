@@ -138,11 +138,11 @@ namespace Mirilix
 
                     // The source file is opened in its own Documents collection, separate from the
                     // active document, and is closed again in the finally block below.
-                    rDocs = new DradeZa.Documents(false);
+                    rDocs = new DradeZa.Documents();
                     rNewDoc = null;
                     try
                     {
-                        rNewDoc = rDocs.Open(sFileName, ref eRes);
+                        rNewDoc = rDocs.Open(sFileName, out eRes);
                         // Only these three open results are turned into script errors; any other
                         // result falls through to the insert.
                         switch (eRes)
@@ -151,7 +151,7 @@ namespace Mirilix
                                 throw new System.Exception("Cannot insert file, file locked");
                             case DradeZa.Documents.DocumentOpenResultEnu.FileNotFound:
                                 throw new System.Exception("Cannot insert file, file not found");
-                            case DradeZa.Documents.DocumentOpenResultEnu.PasswordFail:
+                            case DradeZa.Documents.DocumentOpenResultEnu.PasswordFailure:
                                 throw new System.Exception("Cannot insert file, password failed.");
                         }
                         // The -1 is passed through to PageInsert as given.

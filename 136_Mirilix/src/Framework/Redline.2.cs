@@ -34,7 +34,7 @@ using Mirilix.Framework.View;
 
 using Microsoft.Ink;
 
-using BB3D = Mirilix.NORTEVEX;
+using BB3D = Mirilix.Core.NORTEVEX;
 using PDFA = DradeZa.PDFA;
 using NIS = Mirilix.Server.NIS;
 

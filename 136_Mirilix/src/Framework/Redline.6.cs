@@ -16,7 +16,7 @@ using Mirilix.Framework.Support;
 using Mirilix.Framework.Support.Annotations;
 using Mirilix.Framework.Support.AutoComplete;
 using Mirilix.Framework.Support.Security;
-using Mirilix.NORTEVEX;
+using Mirilix.Core.NORTEVEX;
 using Mirilix.Framework.Support.PageMan;
 using Mirilix.Framework.Support.SpellCheck;
 using Mirilix.Framework.Support.Undo;

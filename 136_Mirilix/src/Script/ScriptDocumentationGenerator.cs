@@ -199,7 +199,7 @@ namespace Mirilix.Script
       /// </summary>
       public static void Generate(ScriptDocumentationType pDocumentationType, string pFileName)
       {
-         Documents docs = new Documents(false);
+         Documents docs = new Documents();
          Document doc = docs.CreateNewDocument();
 
          ScriptDocumentationGenerator worker = new ScriptDocumentationGenerator(pDocumentationType, docs, doc);

@@ -28,7 +28,7 @@ namespace Mirilix.Script
 
         public ScriptDocumentsProviderDefault()
         {
-            m_Documents = new DradeZa.Documents(false);
+            m_Documents = new DradeZa.Documents();
         }
 
         #endregion Constructors/Destructors
@@ -74,12 +74,12 @@ namespace Mirilix.Script
             // Only FileNotFound and InvalidPassword throw; any other result returns the document
             // as the open call produced it.
             DradeZa.Documents.DocumentOpenResultEnu result = default(DradeZa.Documents.DocumentOpenResultEnu);
-            DradeZa.Document document = m_Documents.Open(pFileName, ref result);
+            DradeZa.Document document = m_Documents.Open(pFileName, out result);
             switch (result)
             {
                 case DradeZa.Documents.DocumentOpenResultEnu.FileNotFound:
                     throw new Exception("File Not Found");
-                case DradeZa.Documents.DocumentOpenResultEnu.InvalidPassword:
+                case DradeZa.Documents.DocumentOpenResultEnu.PasswordFailure:
                     throw new Exception("Invalid Password");
                 default:
                     return document;
@@ -89,10 +89,10 @@ namespace Mirilix.Script
         public override DradeZa.Document Open(string pFileName, string pPassword)
         {
             DradeZa.Documents.DocumentOpenResultEnu result;
-            DradeZa.Document document = m_Documents.Open(pFileName, pPassword, out result);
+            DradeZa.Document document = m_Documents.Open(pFileName, false, out result, pPassword, default, false, false);
             switch (result)
             {
-                case DradeZa.Documents.DocumentOpenResultEnu.InvalidPassword:
+                case DradeZa.Documents.DocumentOpenResultEnu.PasswordFailure:
                     throw new Exception("Invalid Password");
                 case DradeZa.Documents.DocumentOpenResultEnu.FileNotFound:
                     throw new Exception("File Not Found");
@@ -155,7 +155,7 @@ namespace Mirilix.Script
                 System.IO.File.Delete(pFileName);
 
                 DradeZa.Documents.DocumentOpenResultEnu result = default(DradeZa.Documents.DocumentOpenResultEnu);
-                Documents.Open(oldPath, ref result);
+                Documents.Open(oldPath, out result);
 
                 // The reopened document becomes the last in the collection, so ActiveDocument
                 // points at it again only when the reopen succeeded.

@@ -86,7 +86,7 @@ namespace Mirilix.Script
         protected override void OnLostFocus(EventArgs e)
         {
             if (this.Focused == false &&
-                this.mmHelpListForm.Focused() == false)
+                this.mmHelpListForm.Focused == false)
             {
                 base.OnLostFocus(e);
                 this.mmHelpListForm.Hide();

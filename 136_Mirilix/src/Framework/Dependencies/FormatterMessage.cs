@@ -60,11 +60,11 @@ namespace Mirilix.Framework.Dependencies
                         this.ImageIndex = 2;
                         break;
 
-                    case FormatterMessageType.Verify:
+                    case FormatterMessageType.Verified:
                         this.ImageIndex = 3;
                         break;
 
-                    case FormatterMessageType.Save:
+                    case FormatterMessageType.Saved:
                         this.ImageIndex = 4;
                         break;
                 }
@@ -166,10 +166,10 @@ namespace Mirilix.Framework.Dependencies
                 case FormatterMessageType.Error:
                     return Resources.StrError + ": " + Text;
 
-                case FormatterMessageType.Verify:
+                case FormatterMessageType.Verified:
                     return Resources.StrVerified + ": " + Text;
 
-                case FormatterMessageType.Save:
+                case FormatterMessageType.Saved:
                     return Resources.StrSaved + ": " + Text;
 
                 default:

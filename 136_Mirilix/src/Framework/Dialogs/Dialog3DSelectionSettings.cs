@@ -34,8 +34,8 @@ namespace Mirilix.Framework.Dialogs
 			this.checkBoxShowBoundingBox.Checked = APreferences.Keg.Annotation3DShowBBox;
 			this.buttonBoundingBoxColor.BackColor = APreferences.Keg.Annotation3DBBoxColor.ToGDIColor();
 			this.buttonSelectionColor.BackColor = APreferences.Keg.Annotation3DSelectionColor.ToGDIColor();
-			ColorDropDown.AttachButton(this.buttonBoundingBoxColor, needPick: true, allowNone: true, needInstant: false, this.OnBoundingBoxColorSelected);
-			ColorDropDown.AttachButton(this.buttonSelectionColor, needPick: true, allowNone: true, needInstant: false, this.OnSelectionColorSelected);
+			ColorDropDown.AttachButton(this.buttonBoundingBoxColor, true, true, false, this.OnBoundingBoxColorSelected);
+			ColorDropDown.AttachButton(this.buttonSelectionColor, true, true, false, this.OnSelectionColorSelected);
 		}
 
 		/// <summary>

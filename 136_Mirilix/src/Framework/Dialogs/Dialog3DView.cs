@@ -276,7 +276,7 @@ namespace Mirilix.Framework.Dialogs
 			this.checkBoxBackgroundColor_CheckedChanged(null, null);
 			this.checkBoxLighting_CheckedChanged(null, null);
 			this.checkBoxRenderMode_CheckedChanged(null, null);
-			ColorDropDown.AttachButton(this.buttonBackgroundColor, needPick: false, allowNone: true, needInstant: false, this.OnBackgroundColorSelected);
+			ColorDropDown.AttachButton(this.buttonBackgroundColor, false, true, false, this.OnBackgroundColorSelected);
 		}
 
 		private void checkBoxBackgroundColor_CheckedChanged(object sender, EventArgs e)

@@ -351,7 +351,7 @@ namespace Mirilix.Framework.Tabs {
             } else {
                 DrawingUtil.DrawHeader(pGraphics, rectangle);
             }
-            Rectangle buttonRectangle = DrawingUtil.DrawCollapseButton(pGraphics, rectangle, m_bCollapsed, DrawingUtil.DrawingJustificationEnu.Start);
+            Rectangle buttonRectangle = DrawingUtil.DrawCollapseButton(pGraphics, rectangle, m_bCollapsed, DrawingUtil.DrawingJustificationEnu.Left);
             if (Text != null) {
                 int x = buttonRectangle.X + buttonRectangle.Width + DrawingUtil.BUTTON_SPACER;
                 int y = rectangle.Y;

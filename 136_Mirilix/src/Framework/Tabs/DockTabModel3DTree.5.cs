@@ -1,5 +1,5 @@
 using Mirilix;
-using Mirilix.NORTEVEX;
+using Mirilix.Core.NORTEVEX;
 using Mirilix.Framework;
 using Mirilix.Framework.Dock;
 using Mirilix.Framework.Tabs.Model3D;

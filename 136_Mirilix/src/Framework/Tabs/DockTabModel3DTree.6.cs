@@ -1,5 +1,5 @@
 using System;
-using Mirilix.NORTEVEX.U3D;
+using Mirilix.Core.NORTEVEX.U3D;
 using Mirilix.Core.Graphics;
 using Mirilix.Framework.Dialogs;
 using Mirilix.Framework.Dock;

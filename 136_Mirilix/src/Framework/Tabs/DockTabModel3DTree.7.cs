@@ -14,7 +14,7 @@ using DradeZa.PDFGraphics3D.Scene;
 using DradeZa.Util;
 using Mirilix.Utilities.GUI.Support;
 using Mirilix.Utilities.GUI.TreeListView;
-using Mirilix.NORTEVEX;
+using Mirilix.Core.NORTEVEX;
 using Mirilix.Properties;
 using Mirilix.Windows.PDF;
 using DradeZa.Annotations;

@@ -16,7 +16,7 @@ using Mirilix.Utilities.GUI.TreeListView;
 using DradeZa.Annotations;
 
 using Mirilix.Utilities.GUI.Support;
-using Mirilix.NORTEVEX;
+using Mirilix.Core.NORTEVEX;
 
 namespace Mirilix.Framework.Tabs {
   /// <summary>

@@ -407,7 +407,7 @@ namespace Mirilix.Framework.View
 			base.OnMouseMove(e);
 		}
 
-		public void ShowContextMenu(Point pPoint, APart3D pPart, Mirilix.NORTEVEX.BBVector3 pIntersection)
+		public void ShowContextMenu(Point pPoint, APart3D pPart, Mirilix.Core.NORTEVEX.BBVector3 pIntersection)
 		{
 			Tabs.DockTabModel3DTree modelTreeTab = Redline.Core.DockTabs["3D Model tree"] as Tabs.DockTabModel3DTree;
 			modelTreeTab.ShowBB3DControlContextMenu(this, pPoint, pPart, pIntersection);

@@ -1,6 +1,6 @@
 using System;
 using Mirilix.Core.Graphics;
-using Mirilix.NORTEVEX;
+using Mirilix.Core.NORTEVEX;
 using DradeZa.PDFGraphics3D.Rendering;
 using DradeZa.Util;
 using System.Collections.Generic;

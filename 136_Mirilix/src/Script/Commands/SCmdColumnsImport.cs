@@ -80,7 +80,7 @@ namespace Mirilix.Script.Commands
                 oColumns = oDoc.DocCatalog.CreateBSIColumns();
             }
 
-            oColumns.LoadFromXml(oChild);
+            oColumns.LoadFromXml(System.Xml.Linq.XElement.Parse(oChild.OuterXml));
 
             return (true);
         }

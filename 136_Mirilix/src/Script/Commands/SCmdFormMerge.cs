@@ -97,7 +97,7 @@ namespace Mirilix.Script.Commands
             List<Document> oOpenedDocs = new List<Document>();
             // A separate Documents collection keeps the merge inputs out of the engine's open
             // list.
-            Documents oDocs = new Documents(false);
+            Documents oDocs = new Documents();
 
             try
             {
@@ -108,7 +108,7 @@ namespace Mirilix.Script.Commands
 
                     Document oDoc = oDocs.Open(oFile, out oResult);
 
-                    if (oResult != Documents.DocumentOpenResultEnu.DocumentOpened)
+                    if (oResult != Documents.DocumentOpenResultEnu.Success)
                     {
                         throw (new Exception("Error Opening File: " + oFile));
                     }

@@ -6,7 +6,7 @@ using System.IO;
 using DradeZa;
 using Mirilix.Utilities;
 using Mirilix.Core.Utilities;
-using Mirilix.NORTEVEX;
+using Mirilix.Core.NORTEVEX;
 using Mirilix.Core.Graphics;
 
 
@@ -91,7 +91,7 @@ namespace Mirilix.Script.Commands
 
             // The source is opened in a separate Documents collection. The finally block closes it
             // whether the replace succeeds, throws or returns false.
-            DradeZa.Documents oDocs = new Documents(false);
+            DradeZa.Documents oDocs = new Documents();
 
             DradeZa.Document oSourceDoc = null;
 
@@ -107,7 +107,7 @@ namespace Mirilix.Script.Commands
                         throw new Exception("Cannot insert file, File locked");
                 case DradeZa.Documents.DocumentOpenResultEnu.FileNotFound:
                         throw new Exception("Cannot insert file, File Not Found");
-                case DradeZa.Documents.DocumentOpenResultEnu.PasswordFailed:
+                case DradeZa.Documents.DocumentOpenResultEnu.PasswordFailure:
                         throw new Exception("Cannot insert file, Password Failed");
                 default:
                        

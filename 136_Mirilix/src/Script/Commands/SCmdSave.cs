@@ -70,7 +70,7 @@ will save the file to the specified file location without changing the source fi
                 switch (nSaveMode)
                 {
                     case 0:
-                        eSaveTypeEnum = Document.SaveTypeEnum.Incremental;
+                        eSaveTypeEnum = Document.SaveTypeEnum.IncrimentalUpdate;
                         break;
                     case 1:
                         eSaveTypeEnum = Document.SaveTypeEnum.Publish;

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using DradeZa;
 using Mirilix.Utilities;
 using Mirilix.Core.Utilities;
-using Mirilix.NORTEVEX;
+using Mirilix.Core.NORTEVEX;
 using System.IO;
 using Mirilix.Core.PDF;
 using DradeZa.Util;

@@ -5,7 +5,7 @@ using System.Linq;
 using DradeZa;
 using Mirilix.Utilities;
 using Mirilix.Core.Utilities;
-using Mirilix.NORTEVEX;
+using Mirilix.Core.NORTEVEX;
 using DradeZa.Security;
 
 

@@ -7,7 +7,7 @@ using DradeZa;
 using Mirilix.Utilities;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Graphics;
-using Mirilix.NORTEVEX;
+using Mirilix.Core.NORTEVEX;
 using DradeZa.Util;
 
 

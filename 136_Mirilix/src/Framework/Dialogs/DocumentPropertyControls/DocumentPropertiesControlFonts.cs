@@ -42,7 +42,7 @@ namespace Mirilix.Framework.Dialogs.DocumentPropertyControls
 				// Every page loads its fonts before FontCatalog is read.
 				foreach (Page item in document.DocCatalog.Pages)
 				{
-					item.LoadFonts();
+					item.LoadFonts(false);
 				}
 				foreach (FontInfoItem fontInfoItem in document.FontCatalog.GetFontInfoItems())
 				{

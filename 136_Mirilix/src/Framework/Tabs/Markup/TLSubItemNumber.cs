@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using Mirilix.NORTEVEX;
+using Mirilix.Core.NORTEVEX;
 using Mirilix.Core.Graphics;
 using DradeZa;
 using DradeZa.Annotations;

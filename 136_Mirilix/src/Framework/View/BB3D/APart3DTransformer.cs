@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Mirilix.NORTEVEX;
+using Mirilix.Core.NORTEVEX;
 using System.Drawing;
 using DradeZa.PDFGraphics3D.Scene;
 using DradeZa.PDFGraphics3D.Rendering;

@@ -5,7 +5,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Timers;
 using System.Windows.Forms;
-using Mirilix.NORTEVEX;
+using Mirilix.Core.NORTEVEX;
 using Mirilix.Core.Graphics;
 using Mirilix.Framework;
 using Mirilix.Framework.Tabs;

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Mirilix.NORTEVEX;
+using Mirilix.Core.NORTEVEX;
 using DradeZa.PDFGraphics3D.Rendering;
 using DradeZa.PDFGraphics3D.Scene;
 using DradeZa.Util._3D;

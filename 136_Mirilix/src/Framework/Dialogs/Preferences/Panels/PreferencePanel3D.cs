@@ -93,7 +93,7 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
             this.checkBoxEnable3DAnnotationRendering.Checked = APreferences.Keg.Annotation3DRenderingEnabled;
 
             // Engine
-            int renderingEngine = APreferences.Keg.Annotation3DRenderingEngine;
+            int renderingEngine = (int)APreferences.Keg.Annotation3DRenderingEngine;
             // Only engine values 0 and 1 have list entries; anything else shows the first entry.
             switch (renderingEngine)
             {
@@ -130,7 +130,7 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
             this.checkBoxEnableBacksideLighting.Checked = APreferences.Keg.Annotation3DBackfaceLighting;
 
             // Markup Indicator size
-            int markupSize = APreferences.Keg.Annotation3DMarkupIndicatorSize;
+            int markupSize = (int)APreferences.Keg.Annotation3DMarkupIndicatorSize;
             // Stored sizes map to list positions 0, 1, 2; unknown sizes show as small.
             switch (markupSize)
             {
@@ -149,7 +149,7 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
             }
 
             // Default Interaction Type
-            int defaultInteraction = APreferences.Keg.Annotation3DDefaultInteraction;
+            int defaultInteraction = (int)APreferences.Keg.Annotation3DDefaultInteraction;
             switch (defaultInteraction)
             {
                 case 0:
@@ -170,7 +170,7 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
             this.comboBoxRenderingEngine_SelectedIndexChanged(null, null);
 
             // Animation Frame Rate
-            int frameRate = APreferences.Keg.Annotation3DAnimationFrameRate;
+            int frameRate = (int)APreferences.Keg.Annotation3DAnimationFrameRate;
             // Index 4 stands for -1, the stored value for the last list entry; unknown rates show
             // as 60.
             switch (frameRate)
@@ -222,12 +222,12 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
                     APreferences.Keg.Annotation3DRenderingEngine = 0;
                     break;
                 case 1:
-                    APreferences.Keg.Annotation3DRenderingEngine = 1;
+                    APreferences.Keg.Annotation3DRenderingEngine = (APreferences.RenderingEngine3D)1;
                     break;
                 default:
                     // -1 is written only when no entry is selected; LoadSettings reads it back as
                     // the first entry.
-                    APreferences.Keg.Annotation3DRenderingEngine = -1;
+                    APreferences.Keg.Annotation3DRenderingEngine = (APreferences.RenderingEngine3D)(-1);
                     break;
             }
 
@@ -255,16 +255,16 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
             switch (markupSize)
             {
                 case 0:
-                    APreferences.Keg.Annotation3DMarkupIndicatorSize = PreferencePanel3D.MARKUP_INDICATOR_SIZE_SMALL;
+                    APreferences.Keg.Annotation3DMarkupIndicatorSize = (APreferences.IndicatorSizeEnum)PreferencePanel3D.MARKUP_INDICATOR_SIZE_SMALL;
                     break;
                 case 1:
-                    APreferences.Keg.Annotation3DMarkupIndicatorSize = PreferencePanel3D.MARKUP_INDICATOR_SIZE_MEDIUM;
+                    APreferences.Keg.Annotation3DMarkupIndicatorSize = (APreferences.IndicatorSizeEnum)PreferencePanel3D.MARKUP_INDICATOR_SIZE_MEDIUM;
                     break;
                 case 2:
-                    APreferences.Keg.Annotation3DMarkupIndicatorSize = PreferencePanel3D.MARKUP_INDICATOR_SIZE_LARGE;
+                    APreferences.Keg.Annotation3DMarkupIndicatorSize = (APreferences.IndicatorSizeEnum)PreferencePanel3D.MARKUP_INDICATOR_SIZE_LARGE;
                     break;
                 default:
-                    APreferences.Keg.Annotation3DMarkupIndicatorSize = PreferencePanel3D.MARKUP_INDICATOR_SIZE_SMALL;
+                    APreferences.Keg.Annotation3DMarkupIndicatorSize = (APreferences.IndicatorSizeEnum)PreferencePanel3D.MARKUP_INDICATOR_SIZE_SMALL;
                     break;
             }
 
@@ -276,7 +276,7 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
                     APreferences.Keg.Annotation3DDefaultInteraction = 0;
                     break;
                 case 1:
-                    APreferences.Keg.Annotation3DDefaultInteraction = 1;
+                    APreferences.Keg.Annotation3DDefaultInteraction = (APreferences.ModelNavigationEnum)1;
                     break;
                 default:
                     APreferences.Keg.Annotation3DDefaultInteraction = 0;
@@ -287,22 +287,22 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
             switch (this.comboBoxMaximumFrameRate.SelectedIndex)
             {
                 case 0:
-                    APreferences.Keg.Annotation3DAnimationFrameRate = 20;
+                    APreferences.Keg.Annotation3DAnimationFrameRate = (APreferences.FrameRateEnum)20;
                     break;
                 case 1:
-                    APreferences.Keg.Annotation3DAnimationFrameRate = 30;
+                    APreferences.Keg.Annotation3DAnimationFrameRate = (APreferences.FrameRateEnum)30;
                     break;
                 case 2:
-                    APreferences.Keg.Annotation3DAnimationFrameRate = 40;
+                    APreferences.Keg.Annotation3DAnimationFrameRate = (APreferences.FrameRateEnum)40;
                     break;
                 case 3:
-                    APreferences.Keg.Annotation3DAnimationFrameRate = 60;
+                    APreferences.Keg.Annotation3DAnimationFrameRate = (APreferences.FrameRateEnum)60;
                     break;
                 case 4:
-                    APreferences.Keg.Annotation3DAnimationFrameRate = -1;
+                    APreferences.Keg.Annotation3DAnimationFrameRate = (APreferences.FrameRateEnum)(-1);
                     break;
                 default:
-                    APreferences.Keg.Annotation3DAnimationFrameRate = 60;
+                    APreferences.Keg.Annotation3DAnimationFrameRate = (APreferences.FrameRateEnum)60;
                     break;
             }
 

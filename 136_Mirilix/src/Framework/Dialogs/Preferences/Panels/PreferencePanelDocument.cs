@@ -55,9 +55,9 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
 			// The save mode index is cast to the enum, so the item order must match
 			// Document.SaveTypeEnum.
 			this.comboBoxSaveMode.SelectedIndex = (int)APreferences.Keg.DocumentSaveMode;
-			this.comboBoxSingleDisplay.SelectedIndex = APreferences.Keg.DocumentSingleDisplay;
-			this.comboBoxContinuousDisplay.SelectedIndex = APreferences.Keg.DocumentContinuousDisplay;
-			this.comboBoxPageLayout.SelectedIndex = APreferences.Keg.DocumentPageLayout;
+			this.comboBoxSingleDisplay.SelectedIndex = (int)APreferences.Keg.DocumentSingleDisplay;
+			this.comboBoxContinuousDisplay.SelectedIndex = (int)APreferences.Keg.DocumentContinuousDisplay;
+			this.comboBoxPageLayout.SelectedIndex = (int)APreferences.Keg.DocumentPageLayout;
 			this.checkBoxRotateAllPagesByDefault.Checked = APreferences.Keg.DocumentRotateAllPagesByDefault;
 			this.checkBoxAutoReorderBookmarks.Checked = APreferences.Keg.DocumentAutoReorderBookmarks;
 			this.checkBoxPromptUserIfFileIsLocked.Checked = APreferences.Keg.DocumentPromptLockedFiles;
@@ -72,9 +72,9 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
 		public override void SaveSettings()
 		{
 			APreferences.Keg.DocumentSaveMode = (Document.SaveTypeEnum)this.comboBoxSaveMode.SelectedIndex;
-			APreferences.Keg.DocumentSingleDisplay      = this.comboBoxSingleDisplay.SelectedIndex;
-			APreferences.Keg.DocumentContinuousDisplay  = this.comboBoxContinuousDisplay.SelectedIndex;
-			APreferences.Keg.DocumentPageLayout         = this.comboBoxPageLayout.SelectedIndex;
+			APreferences.Keg.DocumentSingleDisplay      = (APreferences.DocumentDisplayEnum)this.comboBoxSingleDisplay.SelectedIndex;
+			APreferences.Keg.DocumentContinuousDisplay  = (APreferences.DocumentDisplayEnum)this.comboBoxContinuousDisplay.SelectedIndex;
+			APreferences.Keg.DocumentPageLayout         = (APreferences.DocumentPageLayoutEnum)this.comboBoxPageLayout.SelectedIndex;
 			APreferences.Keg.DocumentRotateAllPagesByDefault = this.checkBoxRotateAllPagesByDefault.Checked;
 			APreferences.Keg.DocumentAutoReorderBookmarks    = this.checkBoxAutoReorderBookmarks.Checked;
 			APreferences.Keg.DocumentPromptLockedFiles       = this.checkBoxPromptUserIfFileIsLocked.Checked;

@@ -76,8 +76,8 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels {
         public override void LoadSettings() {
             // The stored values are used directly as indexes; each zoom combo has only two items,
             // so only 0 or 1 are accepted and anything else throws.
-            comboBoxSinglePageZoom.SelectedIndex = DradeZa.APreferences.Keg.MouseWheelZoomSingle;
-            comboBoxContinuousPageZoom.SelectedIndex = DradeZa.APreferences.Keg.MouseWheelZoomContinuous;
+            comboBoxSinglePageZoom.SelectedIndex = (int)DradeZa.APreferences.Keg.MouseWheelZoomSingle;
+            comboBoxContinuousPageZoom.SelectedIndex = (int)DradeZa.APreferences.Keg.MouseWheelZoomContinuous;
             checkBoxInvertMouseWheelZoom.Checked = DradeZa.APreferences.Keg.MouseWheelInvert;
             // Throws if the stored sensitivity lies outside the control's 1 to 20 range.
             numericUpDownMouseWheelSensitivity.Value = DradeZa.APreferences.Keg.MouseWheelSensitivity;
@@ -111,8 +111,8 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels {
         }
 
         public override void SaveSettings() {
-            DradeZa.APreferences.Keg.MouseWheelZoomSingle = comboBoxSinglePageZoom.SelectedIndex;
-            DradeZa.APreferences.Keg.MouseWheelZoomContinuous = comboBoxContinuousPageZoom.SelectedIndex;
+            DradeZa.APreferences.Keg.MouseWheelZoomSingle = (DradeZa.APreferences.MouseWheelZoomEnum)comboBoxSinglePageZoom.SelectedIndex;
+            DradeZa.APreferences.Keg.MouseWheelZoomContinuous = (DradeZa.APreferences.MouseWheelZoomEnum)comboBoxContinuousPageZoom.SelectedIndex;
             DradeZa.APreferences.Keg.MouseWheelInvert = checkBoxInvertMouseWheelZoom.Checked;
             // decimal.ToInt32 truncates any fraction toward zero.
             DradeZa.APreferences.Keg.MouseWheelSensitivity = decimal.ToInt32(numericUpDownMouseWheelSensitivity.Value);

@@ -55,7 +55,7 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
 
     public override void LoadSettings()
     {
-      m_comboBoxRenderingEngine.SelectedIndex = APreferences.Keg.RenderEngine;
+      m_comboBoxRenderingEngine.SelectedIndex = (int)APreferences.Keg.RenderEngine;
       m_comboBoxRenderStyle.SelectedIndex = APreferences.Keg.RenderStyle;
       // Setting SelectedIndex before the handler is attached would not refresh the rate controls,
       // so the handler is called directly to sync them with the loaded style.
@@ -120,7 +120,7 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
 
     public override void SaveSettings()
     {
-      APreferences.Keg.RenderEngine = m_comboBoxRenderingEngine.SelectedIndex;
+      APreferences.Keg.RenderEngine = (APreferences.RenderingEngine2D)m_comboBoxRenderingEngine.SelectedIndex;
       APreferences.Keg.RenderStyle = m_comboBoxRenderStyle.SelectedIndex;
       APreferences.Keg.RenderRate = m_comboBoxContinuousDrawRenderRate.SelectedIndex;
 

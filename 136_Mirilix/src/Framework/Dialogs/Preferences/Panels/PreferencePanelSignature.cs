@@ -58,7 +58,7 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
       m_textBoxDigitalIDs.Text = APreferences.Keg.SignatureDigitalIDsPath;
       m_textBoxTrustedIdentities.Text = APreferences.Keg.SignatureTrustedIdentitiesPath;
 
-      int signatureAlgorithm = APreferences.Keg.SignatureAlgorithm;
+      int signatureAlgorithm = (int)APreferences.Keg.SignatureAlgorithm;
       // A saved index beyond the available algorithms (e.g. SHA-256 saved, then run on an older
       // OS) falls back to SHA-1.
       if (signatureAlgorithm < 0 || signatureAlgorithm >= m_comboBoxAlgorithm.Items.Count)
@@ -77,7 +77,7 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
       APreferences.Keg.SignaturePasswordTimeout = Decimal.ToInt32(m_numericUpDownPasswordTimeout.Value);
       APreferences.Keg.SignatureDigitalIDsPath = m_textBoxDigitalIDs.Text;
       APreferences.Keg.SignatureTrustedIdentitiesPath = m_textBoxTrustedIdentities.Text;
-      APreferences.Keg.SignatureAlgorithm = m_comboBoxAlgorithm.SelectedIndex;
+      APreferences.Keg.SignatureAlgorithm = (APreferences.AlgorithmEnum)m_comboBoxAlgorithm.SelectedIndex;
       APreferences.Keg.AllowEditsToSignedFiles = !m_checkBoxAllowEditsToSignedFiles.Checked;
     }
 

@@ -10,7 +10,7 @@ using System.Drawing;
 using Mirilix.Utilities.GUI.Support;
 using Mirilix.Core.Graphics;
 using DradeZa.Util.Report;
-using Mirilix.NORTEVEX;
+using Mirilix.Core.NORTEVEX;
 using Mirilix.Properties;
 
 using IndexedPdfObject = System.UInt64;
