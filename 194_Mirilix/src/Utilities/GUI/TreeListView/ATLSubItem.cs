@@ -299,7 +299,7 @@ namespace Mirilix.Utilities.GUI.TreeListView
 			m_oParent = p_oNode;
 			// The view is taken from the parent node, so attaching to a node also binds this
 			// subitem to that node's view.
-			m_oTLView = m_oParent.GetTreeListView();
+			m_oTLView = m_oParent.GetTLView();
 			UpdateReadOnly();
 		}	
 

@@ -287,8 +287,8 @@ namespace Mirilix.Utilities.GUI.TreeListView
 			Brush oBrush = new SolidBrush(oColor);
 			// The swatch is a square of side TLSubItemColor.wg, at the left of pRect and centred
 			// vertically.
-			Rectangle oRect = new Rectangle(pRect.X, pRect.Y + (pRect.Height - TLSubItemColor.wg) / 2,
-				TLSubItemColor.wg, TLSubItemColor.wg);
+			Rectangle oRect = new Rectangle(pRect.X, pRect.Y + (pRect.Height - TLSubItemColor.ShapeSize) / 2,
+				TLSubItemColor.ShapeSize, TLSubItemColor.ShapeSize);
 			g.FillRectangle(oBrush, oRect);
 
 			oBrush.Dispose();

@@ -105,7 +105,7 @@ namespace Mirilix.Utilities.GUI.TreeListView
                     {
                         // Giving the TLView the opportunity to veto our decision
                         TLSubItemCheckBoxEventArgs ce = new TLSubItemCheckBoxEventArgs();
-                        m_oTLView.NotifyItemChecked(this, ce);
+                        m_oTLView.RaiseSubItemCheckBoxChanged(this, ce);
                         if (ce.Cancel)
                         {
                             m_bChecked = oldChecked;

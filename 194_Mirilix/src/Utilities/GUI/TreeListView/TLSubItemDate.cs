@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using Mirilix.Core.Util;
 using Mirilix.Utilities.GUI.Support;
 
 namespace Mirilix.Utilities.GUI.TreeListView

@@ -55,7 +55,7 @@ namespace Mirilix.Utilities.GUI.TreeListView
             {
                 if (m_oTLView.UseBoldInTLTree)
                 {
-                    return m_oTLView.BoldFont;
+                    return m_oTLView.GetBoldFont();
                 }
                 return base.Font;
             }
@@ -68,7 +68,7 @@ namespace Mirilix.Utilities.GUI.TreeListView
                 int iHeight = base.Rectangle.Height;
                 // The rectangle covers the header plus any node detail area, so hit tests include
                 // both.
-                iHeight += GetNodeDetailHeight();
+                iHeight += GetBodyHeight();
                 return new Rectangle(Location, new Size(m_oSize.Width, iHeight));
             }
         }
@@ -84,7 +84,7 @@ namespace Mirilix.Utilities.GUI.TreeListView
             {
                 // A tree with no children is shown only when the view allows childless nodes and
                 // the tree is not hidden; otherwise at least one visible child is needed.
-                if (GetTreeListView().ShowNodesWithNoChildren && (m_oChildren.Count == 0) && (!Hidden))
+                if (GetTLView().ShowNodesWithNoChildren && (m_oChildren.Count == 0) && (!Hidden))
                 {
                     return true;
                 }
@@ -127,7 +127,7 @@ namespace Mirilix.Utilities.GUI.TreeListView
                         if (pSubRect.Contains(e.Location))
                         {
                             cSubItem.MouseDown(e);
-                            m_oTLView.OnRightClickCellSelectionEvent(cSubItem, e);
+                            m_oTLView.RaiseSubItemMouseDown(cSubItem, e);
                             return true;
                         }
                     }

@@ -282,7 +282,7 @@ namespace Mirilix.Utilities.GUI.TreeListView
                 foreach (TLNode node in m_oNodes)
                 {
                     var rect = node.Rectangle;
-                    var totalHeight = rect.Height + node.VerticalSpacing;
+                    var totalHeight = rect.Height + node.GetBodyHeight();
                     // Only rows that overlap the control vertically are painted.
                     if (rect.Y + totalHeight > 0 && rect.Y < Height)
                     {
@@ -295,7 +295,7 @@ namespace Mirilix.Utilities.GUI.TreeListView
                     foreach (TLNode node in m_oNodes)
                     {
                         var rect = node.Rectangle;
-                        var totalHeight = rect.Height + node.VerticalSpacing;
+                        var totalHeight = rect.Height + node.GetBodyHeight();
                         if (rect.Y + totalHeight > 0 && rect.Y < Height)
                         {
                             node.PostPaint(g);
@@ -1577,7 +1577,7 @@ namespace Mirilix.Utilities.GUI.TreeListView
                     {
                         foreach (TLNode node in m_oNodes)
                         {
-                            node.SortChildNodes();
+                            node.SortInternalChildren();
                         }
                     }
                     break;

@@ -120,7 +120,7 @@ namespace Mirilix.Framework.Dialogs.Markup.Filter
             pOutput.Append('[');
             for (int x = 0; x < m_vOrConditions.Count; x++)
             {
-                m_vOrConditions[x].BuildString(pOutput);
+                m_vOrConditions[x].AppendSummary(pOutput);
                 if (x != m_vOrConditions.Count - 1)
                     pOutput.Append(" " + Resources.StrBoolOR + " ");
             }
