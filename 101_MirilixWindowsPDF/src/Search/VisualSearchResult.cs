@@ -11,7 +11,7 @@ namespace Mirilix.Windows.PDF.Search
   /// about the match necessary to repopulate result information on the
   /// fly.
   /// </summary>
-  public class VisualSearchResult : SearchResult.APDFSearchResult
+  public class VisualSearchResult : DradeZa.Fonts.TextData.SearchResult.APDFSearchResult
   {
     private BBRectangleF _bounds;
     private Bitmap _preview;

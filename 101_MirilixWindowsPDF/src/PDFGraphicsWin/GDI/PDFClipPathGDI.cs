@@ -3,6 +3,7 @@ using Mirilix.Core.Graphics;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using System.Drawing;
+using DradeZa.PDFGraphicsWin.GDI;
 
 namespace Mirilix.Windows.PDF.PDFGraphicsWin.GDI
 {

@@ -2,6 +2,7 @@ using System.Drawing.Drawing2D;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using Mirilix.Windows.PDF.PDFGraphicsWin.DX;
 using SharpDX.Direct2D1;
+using DradeZa.PDFGraphicsWin.GDI;
 
 namespace Mirilix.Windows.PDF.PDFGraphicsWin.GDI
 {

@@ -12,7 +12,7 @@ using DradeZa.Dependencies;
 using DradeZa.Forms;
 using DradeZa.Util;
 using Mirilix.Properties;
-using Mirilix.Windows.PDF.Dependencies;
+using DradeZa.Dependencies;
 
 namespace Mirilix.Framework.Dependencies
 {

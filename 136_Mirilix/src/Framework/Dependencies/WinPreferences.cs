@@ -1,4 +1,4 @@
-using Mirilix.Windows.PDF;
+using DradeZa;
 
 namespace Mirilix.Framework.Dependencies
 {
@@ -481,7 +481,7 @@ namespace Mirilix.Framework.Dependencies
 
 		#region Tab Truncation
 		///Event that is fired when the tab truncation option is changed
-		public event PDF.Handler OnTabTruncationChanged;
+		public event DradeZa.Handler OnTabTruncationChanged;
 
 		/// <summary>
 		/// Default value for the TabTruncation setting.

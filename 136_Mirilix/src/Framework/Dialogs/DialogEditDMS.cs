@@ -7,7 +7,7 @@ using Mirilix.Framework.DMS;
 using DradeZa;
 using Mirilix.Properties;
 
-using Redline = Mirilix.Windows.PDF.Redline;
+using Redline = Mirilix.Framework.Redline;
 
 namespace Mirilix.Framework.Dialogs
 {

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Windows.Forms;
 
-using Redline = Mirilix.Windows.PDF.Redline;
+using Redline = Mirilix.Framework.Redline;
 
 namespace Mirilix.Framework.Dialogs
 {

@@ -8,7 +8,7 @@ using System.ComponentModel;
 
 using Mirilix;
 using Mirilix.Properties;
-using Mirilix.Windows.PDF.Dependencies;
+using DradeZa.Dependencies;
 using Mirilix.Framework.Dialogs;
 using Mirilix.Framework.View;
 using Mirilix.Framework.Printing;

@@ -1,7 +1,7 @@
 namespace Mirilix.Framework.Printing
 {
     using System.Windows.Forms;
-    using Mirilix.Windows.PDF.PDFPrinting;
+    using DradeZa.PDFPrinting;
     using System;
     
     public partial class PrintAdvancedDialog : Form

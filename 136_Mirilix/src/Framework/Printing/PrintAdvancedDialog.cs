@@ -2,7 +2,7 @@ namespace Mirilix.Framework.Printing
 {
     using System;
     using System.Windows.Forms;
-    using Mirilix.Windows.PDF.PDFPrinting;
+    using DradeZa.PDFPrinting;
     using Mirilix.Framework.Dependencies;
 
     public partial class PrintAdvancedDialog : Form
@@ -17,10 +17,10 @@ namespace Mirilix.Framework.Printing
             this.comboBoxPrinterDataType.Enabled = this.checkBoxUseLegacyPrintSettings.Checked;
 
             bool aAdvancedSettingEnable = 
-                this.mPrintEngine == PrintEngineEnum.Grid || this.mPrintEngine == PrintEngineEnum.ImageAndGrid ? true : pEngineChanged;
+                this.mPrintEngine == PrintEngineEnum.GridFlattener || this.mPrintEngine == PrintEngineEnum.ImageVectorGridFlattener ? true : pEngineChanged;
 
             bool aImageSettingEnable =
-                this.mPrintEngine == PrintEngineEnum.Image || this.mPrintEngine == PrintEngineEnum.ImageAndGrid ? true : pEngineChanged;
+                this.mPrintEngine == PrintEngineEnum.Image || this.mPrintEngine == PrintEngineEnum.ImageVectorGridFlattener ? true : pEngineChanged;
 
             this.labelImageBandLimit.Enabled = aImageSettingEnable;
             this.labelImageBandSize.Enabled = aImageSettingEnable;
@@ -40,16 +40,16 @@ namespace Mirilix.Framework.Printing
 
             switch (this.mPrintEngine)
             {
-                case Mirilix.Windows.PDF.PDFPrinting.PrintEngineEnum.Vector:
+                case DradeZa.PDFPrinting.PrintEngineEnum.Vector:
                     this.labelEngineDescription.Text = Properties.Resources.StrPrintVector;
                     break;
-                case Mirilix.Windows.PDF.PDFPrinting.PrintEngineEnum.Image:
+                case DradeZa.PDFPrinting.PrintEngineEnum.Image:
                     this.labelEngineDescription.Text = Properties.Resources.StrPrintImage;
                     break;
-                case Mirilix.Windows.PDF.PDFPrinting.PrintEngineEnum.Grid:
+                case DradeZa.PDFPrinting.PrintEngineEnum.GridFlattener:
                     this.labelEngineDescription.Text = Properties.Resources.StrPrintGrid;
                     break;
-                case Mirilix.Windows.PDF.PDFPrinting.PrintEngineEnum.ImageAndGrid:
+                case DradeZa.PDFPrinting.PrintEngineEnum.ImageVectorGridFlattener:
                     this.labelEngineDescription.Text = Properties.Resources.StrPrintImageVectorGrid;
                     break;
                 default:

@@ -11,7 +11,7 @@ using System.Threading;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Graphics;
 using Mirilix.Windows.PDF.PDFPrinting;
-using Mirilix.Windows.PDF.PDFGraphicsWin.GDI;
+using DradeZa.PDFGraphicsWin.GDI;
 using DradeZa;
 using DradeZa.Util;
 using DradeZa.OptionalContent;

@@ -16,7 +16,7 @@ using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFTypes;
 using Mirilix.Framework.Dialogs;
 using Mirilix.Windows.PDF.PDFGraphicsWin;
-using Mirilix.Windows.PDF.PDFGraphicsWin.GDI;
+using DradeZa.PDFGraphicsWin.GDI;
 using Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage;
 using Mirilix.Core.Graphics;
 using Mirilix.Properties;

@@ -17,7 +17,7 @@ using Mirilix.Utilities;
 using Mirilix.Utilities.GUI.DropDown;
 using Mirilix.Utilities.GUI.Support;
 using static Mirilix.Utilities.GUI.Support.ColorUtil;
-using Mirilix.Windows.PDF.Util;
+using DradeZa.Util;
 using Mirilix.Core.Graphics;
 using Mirilix.Windows.PDF;
 

@@ -9,7 +9,7 @@ using Mirilix.Core.Graphics;
 using DradeZa;
 using DradeZa.Util;
 using Mirilix.Properties;
-using Mirilix.Windows.PDF.Util;
+using DradeZa.Util;
 using Mirilix.Utilities.GUI.Support;
 
 namespace Mirilix.Framework.View

@@ -4,7 +4,7 @@ using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 
 using Mirilix.Utilities.GUI.Support;
-using Mirilix.Windows.PDF.Util;
+using DradeZa.Util;
 using Mirilix.Core.Graphics;
 using Mirilix.Framework.Tabs;
 
@@ -1079,7 +1079,7 @@ namespace Mirilix.Framework.View
                     BBRectangle fRect = new BBRectangle(flaggableRect.X, tabY, flaggableRect.Width - pad, flagH);
 
                     // Get background path...        
-                    GraphicsPath roundedPath = Mirilix.Windows.PDF.Util.WinGraphicUtil.BuildRoundedTabVerticalRight(fRect, 6f);
+                    GraphicsPath roundedPath = DradeZa.Util.WinGraphicUtil.BuildRoundedTabVerticalRight(fRect, 6f);
 
                     // Draw background...
                     SolidBrush brush = new SolidBrush(f.Color.ToGDIColor());

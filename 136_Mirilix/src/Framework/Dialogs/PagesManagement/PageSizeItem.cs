@@ -7,7 +7,7 @@ using System.Drawing.Printing;
 using Mirilix.Properties;
 using DradeZa;
 using Mirilix.Windows.PDF;
-using ImageUtil = Mirilix.Core.Utilities.Graphics.ImageUtil;
+using ImageUtil = DradeZa.Util.ImageUtil;
 using PointF = System.Drawing.PointF;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Graphics;

@@ -11,7 +11,7 @@ using Mirilix.Properties;
 using DradeZa;
 using DradeZa.Forms;
 using DradeZa.Forms.Signature;
-using Mirilix.Windows.PDF.Signature;
+using DradeZa.Signature;
 using ADigitalID = Mirilix.Framework.Support.Security.DigitalIDManager.ADigitalID;
 using DigitalIDPFX = Mirilix.Framework.Support.Security.DigitalIDManager.DigitalIDPFX;
 

@@ -4,7 +4,7 @@ using Mirilix.Framework.View;
 using DradeZa;
 using DradeZa.Annotations;
 using DradeZa.PDFGraphics.Rendering;
-using Mirilix.Windows.PDF.PDFGraphicsWin.GDI;
+using DradeZa.PDFGraphicsWin.GDI;
 using System.Collections.Generic;
 using System.Drawing;
 

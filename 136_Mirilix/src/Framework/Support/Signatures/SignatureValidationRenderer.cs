@@ -1,13 +1,13 @@
 using DradeZa;
 using DradeZa.Forms.Signature;
 using Mirilix.Utilities.GUI.Support;
-using Mirilix.Windows.PDF.PDFGraphicsWin.GDI;
+using DradeZa.PDFGraphicsWin.GDI;
 
 namespace Mirilix.Framework.Support.Signatures
 {
 	public class SignatureValidationRenderer : ISignatureValidationRenderer
 	{
-		public void Render(PDFGraphics.Rendering.APDFGraphics pGraphics, DigitalSignature.ValidationEnum pValidation)
+		public void Render(DradeZa.PDFGraphics.Rendering.APDFGraphics pGraphics, DigitalSignature.ValidationEnum pValidation)
 		{
 			System.Drawing.Bitmap validationImage = SignatureImages.GetValidationImage(pValidation);
 			// A state with no icon draws nothing.

@@ -9,7 +9,7 @@ namespace Mirilix.Framework.Support.Undo
 	using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 	using DradeZa.Remote;
 	using DradeZa.Util;
-	using Mirilix.Windows.PDF.PDFGraphicsWin.GDI;
+	using DradeZa.PDFGraphicsWin.GDI;
 	using Properties;
 	using System;
 	using System.Collections.Generic;

@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using DradeZa;
 using DradeZa.Util;
-using Mirilix.Windows.PDF.PDFGraphicsWin.GDI;
+using DradeZa.PDFGraphicsWin.GDI;
 using Mirilix.Framework.View;
 using Mirilix.Utilities.GUI.Support;
 using BB = Redline.Core;

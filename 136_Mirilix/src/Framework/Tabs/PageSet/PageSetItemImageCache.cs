@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Threading;
 using System.Drawing;
-using Mirilix.Windows.PDF.PDFGraphicsWin.GDI;
+using DradeZa.PDFGraphicsWin.GDI;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.Util;
 using DradeZa.Annotations;

@@ -18,7 +18,7 @@ using Mirilix.Utilities.GUI.Support;
 using Mirilix.Framework;
 using Mirilix.Framework.View;
 using Mirilix.Framework.View.Input;
-using Mirilix.Windows.PDF.PDFGraphicsWin.GDI;
+using DradeZa.PDFGraphicsWin.GDI;
 using Mirilix.Properties;
 
 using Timer = System.Windows.Forms.Timer;

@@ -7,7 +7,7 @@ using DradeZa;
 using DradeZa.Annotations;
 using DradeZa.Util;
 using System.Drawing;
-using Mirilix.Windows.PDF.PDFGraphicsWin.GDI;
+using DradeZa.PDFGraphicsWin.GDI;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 
@@ -632,7 +632,7 @@ namespace Mirilix.Framework.View.Input
       // until drawing ends and is released after the metafile graphics is disposed.
       System.Drawing.Imaging.Metafile oMetafileConvert = new System.Drawing.Imaging.Metafile(oMemoryStream, oGraphics.GetHdc());
       System.Drawing.Graphics oGDIGraphics = System.Drawing.Graphics.FromImage(oMetafileConvert);
-      APDFGraphics oAPDFGraphics = new Mirilix.Windows.PDF.PDFGraphicsWin.PDFGraphicsGDI(oGDIGraphics, APDFGraphicsType.EPDFGraphics);
+      APDFGraphics oAPDFGraphics = new DradeZa.PDFGraphicsWin.PDFGraphicsGDI(oGDIGraphics, APDFGraphicsType.EPDFGraphics);
 
       oAPDFGraphics.ScaleTransform(1.0f,-1.0f);
       oAPDFGraphics.TranslateTransform(-oBBox.X,-oBBox.Height-oBBox.Y);

@@ -12,7 +12,7 @@ using DradeZa.Util;
 using Mirilix.Utilities.GUI;
 using Mirilix.Utilities.GUI.Support;
 using Mirilix.Windows.PDF;
-using Mirilix.Windows.PDF.PDFGraphicsWin.GDI;
+using DradeZa.PDFGraphicsWin.GDI;
 
 namespace Mirilix.Framework.View.MarkupButtons
 {

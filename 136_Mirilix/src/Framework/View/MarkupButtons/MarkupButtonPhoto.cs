@@ -12,7 +12,7 @@ using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using DradeZa.Util;
 using Mirilix.Windows.PDF;
-using Mirilix.Windows.PDF.PDFGraphicsWin.GDI;
+using DradeZa.PDFGraphicsWin.GDI;
 
 using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
 

@@ -6,7 +6,7 @@ using Mirilix.Core.Graphics;
 using DradeZa;
 using Mirilix.Utilities.GUI;
 
-using PDFGraphics = Mirilix.Windows.PDF.PDFGraphicsWin.GDI.PDFBitmapGDI;
+using PDFGraphics = DradeZa.PDFGraphicsWin.GDI.PDFBitmapGDI;
 
 namespace Mirilix.Framework.View.PackageView
 {

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using DradeZa;
 
 using Mirilix.Utilities.GUI.Support;
-using Mirilix.Windows.PDF.Util;
+using DradeZa.Util;
 using Mirilix.Windows.PDF;
 
 namespace Mirilix.Framework.Dialogs.Preferences.Panels
@@ -24,7 +24,7 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
             // LoadSettings runs.
             mComboBoxInkCursor.Items.Add(new InkCursorItem(WinPreferencesBase.InkCursorEnum.Default));
             mComboBoxInkCursor.Items.Add(new InkCursorItem(WinPreferencesBase.InkCursorEnum.TabletPC));
-            mComboBoxInkCursor.Items.Add(new InkCursorItem(WinPreferencesBase.InkCursorEnum.NoInkCursor));
+            mComboBoxInkCursor.Items.Add(new InkCursorItem(WinPreferencesBase.InkCursorEnum.None));
             mComboBoxInkCursor.SelectedIndex = 0;
 
             // Index order must follow TabletTouchMode values, because load and save cast directly
@@ -85,7 +85,7 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
             mCheckBoxPenAutoRecongnize.Checked = recognizerAvailable && WinPreferencesBase.Keg.PenAutoRecongnizeText;
             // Sensitivity is stored as the combo index, so the stored value must stay within the
             // three designer items.
-            mComboBoxPenSensitivity.SelectedIndex = WinPreferencesBase.Keg.PenAutoRecognizeSensitivity;
+            mComboBoxPenSensitivity.SelectedIndex = (int)WinPreferencesBase.Keg.PenAutoRecognizeSensitivity;
             // The sensitivity choices only apply while auto recognition is on.
             mComboBoxPenSensitivity.Enabled = mLabelPenAutoRecforizeTolerance.Enabled = mCheckBoxPenAutoRecongnize.Checked;
             
@@ -122,7 +122,7 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
 
             WinPreferencesBase.Keg.EnableRightClickLasso = mCheckBoxEnableRightClickLasso.Checked;
             WinPreferencesBase.Keg.PenAutoRecongnizeText = mCheckBoxPenAutoRecongnize.Checked;
-            WinPreferencesBase.Keg.PenAutoRecognizeSensitivity = mComboBoxPenSensitivity.SelectedIndex;
+            WinPreferencesBase.Keg.PenAutoRecognizeSensitivity = (WinPreferencesBase.SensitivityEnu)mComboBoxPenSensitivity.SelectedIndex;
 
             WinPreferencesBase.Keg.UseIntegratedTIP = mCheckBoxUseIntegratedTabletInputPanel.Checked;
             WinPreferencesBase.Keg.PressureSensitive = mCheckBoxPressureSensitive.Checked;
@@ -351,7 +351,7 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
                         return Properties.Resources.StrDefault;
                     case WinPreferencesBase.InkCursorEnum.TabletPC:
                         return Properties.Resources.StrTabletPC;
-                    case WinPreferencesBase.InkCursorEnum.NoInkCursor:
+                    case WinPreferencesBase.InkCursorEnum.None:
                         return Properties.Resources.StrNone;
                 }
             }

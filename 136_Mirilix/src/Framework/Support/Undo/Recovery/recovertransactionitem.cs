@@ -4,7 +4,7 @@ using DradeZa;
 using RM = Mirilix.Properties.Resources;
 using DradeZa.Util;
 using System.IO;
-using Mirilix.Windows.PDF.PDFGraphicsWin.GDI;
+using DradeZa.PDFGraphicsWin.GDI;
 using Redline;
 using BB = Redline.Core;
 
