@@ -150,5 +150,35 @@ namespace Mirilix.Tests.Engine
             Assert.Equal(Color.FromArgb(255, 255, 0, 0).ToArgb(), bitmap.GetPixel(30, 75).ToArgb());    // inside the rectangle (y flipped)
             Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(150, 20).ToArgb());                     // the cleared page
         }
+
+        [Fact]
+        public void AMarkupIsRenderedOverThePage()
+        {
+            Page page = Open(WriteSample()).Pages[0];
+            page.LoadPage(-1);
+            page.Annotations.Load(false, true);
+            var content = new PDFContent();
+            Assert.True(new PDFContentParse(page.PageContentStream).ParsePage(content, null, page.CropBox, CancellationToken.None));
+            PageDrawInfo info = page.GetPageDrawInfo(content);
+            IPDFGraphicsFactory factory = PDFFactory.Worker.GetActiveGraphicsFactory();
+            // As the render service does for a markup without an appearance stream.
+            Annotation square = page.Annotations[0];
+            var renderer = new DradeZa.Annotations.DrawInfo.NoApStreamRender(square.GetNoApStreamRenderer(factory, null, null));
+            info.AnnotationsDrawInfo = new PageAnnotationsDrawInfo
+            {
+                AnnotationsToDraw = new System.Collections.Generic.List<DradeZa.Annotations.DrawInfo.AnnotationDrawInfo> { square.GetAnnotationDrawInfo(info, factory, renderer) },
+                PopupsToDraw = new System.Collections.Generic.List<DradeZa.Annotations.DrawInfo.AnnotationDrawInfo>(),
+            };
+
+            IRenderSurface surface = factory.CreateRenderSurface(200, 100);
+            using (APDFGraphics g = APDFGraphics.FromImage(surface))
+            {
+                Assert.True(info.Draw(g, BBRectangleF.Empty, CancellationToken.None, -1, 1f, 1f));
+            }
+
+            Bitmap bitmap = ((PDFBitmapGDI)surface).Bitmap;
+            Assert.Equal(Color.FromArgb(255, 0, 0, 255).ToArgb(), bitmap.GetPixel(100, 50).ToArgb());   // the square's left border (blue)
+            Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(140, 50).ToArgb());                      // no fill inside it
+        }
     }
 }
