@@ -133,6 +133,23 @@ namespace Mirilix.Tests.Engine
         }
 
         [Fact]
+        public void ADeletedMarkupIsGoneFromTheSavedFile()
+        {
+            Document doc = Open(WriteSample());
+            Page page = doc.Pages[0];
+            page.Annotations.Load(false, true);
+            Assert.True(page.Annotations.Delete(page.Annotations[0]));
+
+            string saved = Path.Combine(m_sDir, "deleted.pdf");
+            Assert.True(doc.SaveAs(saved, Document.SaveTypeEnum.Publish, -1));
+
+            Page reread = Open(saved).Pages[0];
+            reread.Annotations.Load(false, true);
+            Assert.Equal(0, reread.Annotations.Count);
+            Assert.DoesNotContain("/Square", File.ReadAllText(saved));
+        }
+
+        [Fact]
         public void APageIsRenderedToABitmap()
         {
             Page page = Open(WriteSample()).Pages[0];
