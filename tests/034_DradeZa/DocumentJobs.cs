@@ -41,14 +41,18 @@ namespace Mirilix.Tests.Engine
         // file's stale offsets do.
         private string WriteSample(int pShift = 0)
         {
-            var objects = new[]
+            return WriteFile("sample.pdf", new[]
             {
                 "<< /Type /Catalog /Pages 2 0 R >>",
                 "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
                 "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] /Contents 4 0 R /Annots [5 0 R] >>",
                 "<< /Length 26 >>\nstream\n1 0 0 rg 10 10 50 30 re f\nendstream",
                 "<< /Type /Annot /Subtype /Square /Rect [100 20 180 80] /Contents (first note) /C [0 0 1] >>",
-            };
+            }, pShift);
+        }
+
+        private string WriteFile(string pName, string[] objects, int pShift = 0)
+        {
             var pdf = new StringBuilder("%PDF-1.4\n");
             var offsets = new int[objects.Length];
             for (int i = 0; i < objects.Length; i++)
@@ -63,8 +67,8 @@ namespace Mirilix.Tests.Engine
                 pdf.Append(offset.ToString("D10")).Append(" 00000 n \n");
             }
             pdf.Append("trailer\n<< /Size ").Append(objects.Length + 1).Append(" /Root 1 0 R >>\nstartxref\n").Append(xref).Append("\n%%EOF\n");
-            string path = Path.Combine(m_sDir, "sample.pdf");
-            File.WriteAllBytes(path, Encoding.ASCII.GetBytes(pdf.ToString()));
+            string path = Path.Combine(m_sDir, pName);
+            File.WriteAllBytes(path, Encoding.GetEncoding("iso-8859-1").GetBytes(pdf.ToString()));
             return path;
         }
 
@@ -166,6 +170,36 @@ namespace Mirilix.Tests.Engine
             Bitmap bitmap = ((PDFBitmapGDI)surface).Bitmap;
             Assert.Equal(Color.FromArgb(255, 255, 0, 0).ToArgb(), bitmap.GetPixel(30, 75).ToArgb());    // inside the rectangle (y flipped)
             Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(150, 20).ToArgb());                     // the cleared page
+        }
+
+        [Fact]
+        public void AnImageOnThePageIsDecodedAndDrawn()
+        {
+            // A 2x2 RGB image (green, green / green, green) drawn over 40x40 points at (140, 30).
+            string pixels = "\x00\xFF\x00\x00\xFF\x00\x00\xFF\x00\x00\xFF\x00";
+            string content = "q 40 0 0 40 140 30 cm /Im1 Do Q";
+            var objects = new[]
+            {
+                "<< /Type /Catalog /Pages 2 0 R >>",
+                "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] /Contents 4 0 R /Resources << /XObject << /Im1 5 0 R >> >> >>",
+                "<< /Length " + content.Length + " >>\nstream\n" + content + "\nendstream",
+                "<< /Type /XObject /Subtype /Image /Width 2 /Height 2 /ColorSpace /DeviceRGB /BitsPerComponent 8 /Length 12 >>\nstream\n" + pixels + "\nendstream",
+            };
+            Page page = Open(WriteFile("image.pdf", objects)).Pages[0];
+            page.LoadPage(-1);
+            var pageContent = new PDFContent(new CoreImageCache());   // images are drawn through an image cache
+            Assert.True(new PDFContentParse(page.PageContentStream).ParsePage(pageContent, null, page.CropBox, CancellationToken.None));
+
+            IRenderSurface surface = PDFFactory.Worker.GetActiveGraphicsFactory().CreateRenderSurface(200, 100);
+            using (APDFGraphics g = APDFGraphics.FromImage(surface))
+            {
+                Assert.True(page.GetPageDrawInfo(pageContent).Draw(g, BBRectangleF.Empty, CancellationToken.None, -1, 1f, 1f, new DrawParams { DrawAnnotations = false }));
+            }
+
+            Bitmap bitmap = ((PDFBitmapGDI)surface).Bitmap;
+            Assert.Equal(Color.FromArgb(255, 0, 255, 0).ToArgb(), bitmap.GetPixel(160, 50).ToArgb());
+            Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(120, 50).ToArgb());
         }
 
         [Fact]
