@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Threading;
 using DradeZa;
@@ -51,7 +52,7 @@ namespace Mirilix.Tests.Engine
             }, pShift);
         }
 
-        private string WriteFile(string pName, string[] objects, int pShift = 0)
+        private string WriteFile(string pName, string[] objects, int pShift = 0, string pTrailer = "")
         {
             var pdf = new StringBuilder("%PDF-1.4\n");
             var offsets = new int[objects.Length];
@@ -66,7 +67,7 @@ namespace Mirilix.Tests.Engine
             {
                 pdf.Append(offset.ToString("D10")).Append(" 00000 n \n");
             }
-            pdf.Append("trailer\n<< /Size ").Append(objects.Length + 1).Append(" /Root 1 0 R >>\nstartxref\n").Append(xref).Append("\n%%EOF\n");
+            pdf.Append("trailer\n<< /Size ").Append(objects.Length + 1).Append(" /Root 1 0 R").Append(pTrailer).Append(" >>\nstartxref\n").Append(xref).Append("\n%%EOF\n");
             string path = Path.Combine(m_sDir, pName);
             File.WriteAllBytes(path, Encoding.GetEncoding("iso-8859-1").GetBytes(pdf.ToString()));
             return path;
@@ -106,6 +107,76 @@ namespace Mirilix.Tests.Engine
             page.Annotations.Load(false, true);
             Assert.Equal(200f, page.Width);
             Assert.Equal("first note", page.Annotations[0].Contents);
+        }
+
+        private static readonly byte[] Padding =
+        {
+            0x28, 0xBF, 0x4E, 0x5E, 0x4E, 0x75, 0x8A, 0x41, 0x64, 0x00, 0x4E, 0x56, 0xFF, 0xFA, 0x01, 0x08,
+            0x2E, 0x2E, 0x00, 0xB6, 0xD0, 0x68, 0x3E, 0x80, 0x2F, 0x0C, 0xA9, 0xFE, 0x64, 0x53, 0x69, 0x7A,
+        };
+
+        private static byte[] RC4(byte[] pKey, byte[] pData)
+        {
+            var box = new byte[256];
+            for (int i = 0; i < 256; i++) box[i] = (byte)i;
+            for (int i = 0, j = 0; i < 256; i++)
+            {
+                j = (j + box[i] + pKey[i % pKey.Length]) & 255;
+                (box[i], box[j]) = (box[j], box[i]);
+            }
+            var output = new byte[pData.Length];
+            for (int n = 0, i = 0, j = 0; n < pData.Length; n++)
+            {
+                i = (i + 1) & 255;
+                j = (j + box[i]) & 255;
+                (box[i], box[j]) = (box[j], box[i]);
+                output[n] = (byte)(pData[n] ^ box[(box[i] + box[j]) & 255]);
+            }
+            return output;
+        }
+
+        private static string Hex(byte[] pBytes) => "<" + BitConverter.ToString(pBytes).Replace("-", "") + ">";
+
+        // The standard security handler, revision 2 (40-bit RC4), with an empty user password and
+        // the owner password "owner" (PDF 32000-1, 7.6.3): strings and streams are encrypted with
+        // a key made from the object number.
+        [Fact]
+        public void AnEncryptedFileWithNoUserPasswordOpensAndItsStringsAndStreamsAreDecrypted()
+        {
+            var md5 = System.Security.Cryptography.MD5.Create();
+            byte[] id = Encoding.ASCII.GetBytes("0123456789abcdef");
+            byte[] ownerPad = Encoding.ASCII.GetBytes("owner").Concat(Padding).Take(32).ToArray();
+            byte[] o = RC4(md5.ComputeHash(ownerPad).Take(5).ToArray(), Padding);
+            int permissions = -4;
+            byte[] key = md5.ComputeHash(Padding.Concat(o).Concat(BitConverter.GetBytes(permissions)).Concat(id).ToArray()).Take(5).ToArray();
+            byte[] u = RC4(key, Padding);
+            Func<int, string, string> encrypt = (number, text) =>
+                Encoding.GetEncoding("iso-8859-1").GetString(RC4(md5.ComputeHash(key.Concat(new byte[] { (byte)number, 0, 0, 0, 0 }).ToArray()).Take(10).ToArray(), Encoding.ASCII.GetBytes(text)));
+
+            string content = encrypt(4, "1 0 0 rg 10 10 50 30 re f");
+            string note = Hex(Encoding.GetEncoding("iso-8859-1").GetBytes(encrypt(5, "first note")));
+            string path = WriteFile("encrypted.pdf", new[]
+            {
+                "<< /Type /Catalog /Pages 2 0 R >>",
+                "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] /Contents 4 0 R /Annots [5 0 R] >>",
+                "<< /Length " + content.Length + " >>\nstream\n" + content + "\nendstream",
+                "<< /Type /Annot /Subtype /Square /Rect [100 20 180 80] /Contents " + note + " >>",
+                "<< /Filter /Standard /V 1 /R 2 /O " + Hex(o) + " /U " + Hex(u) + " /P " + permissions + " >>",
+            }, 0, " /Encrypt 6 0 R /ID [" + Hex(id) + " " + Hex(id) + "]");
+
+            Page page = Open(path).Pages[0];
+            page.Annotations.Load(false, true);
+            Assert.Equal("first note", page.Annotations[0].Contents);
+            page.LoadPage(-1);
+            var parsed = new PDFContent();
+            Assert.True(new PDFContentParse(page.PageContentStream).ParsePage(parsed, null, page.CropBox, CancellationToken.None));
+            IRenderSurface surface = PDFFactory.Worker.GetActiveGraphicsFactory().CreateRenderSurface(200, 100);
+            using (APDFGraphics g = APDFGraphics.FromImage(surface))
+            {
+                Assert.True(page.GetPageDrawInfo(parsed).Draw(g, BBRectangleF.Empty, CancellationToken.None, -1, 1f, 1f, new DrawParams { DrawAnnotations = false }));
+            }
+            Assert.Equal(Color.FromArgb(255, 255, 0, 0).ToArgb(), ((PDFBitmapGDI)surface).Bitmap.GetPixel(30, 75).ToArgb());
         }
 
         [Fact]
