@@ -137,35 +137,37 @@ namespace Mirilix.Tests.Engine
 
         private static string Hex(byte[] pBytes) => "<" + BitConverter.ToString(pBytes).Replace("-", "") + ">";
 
-        // The standard security handler, revision 2 (40-bit RC4), with an empty user password and
-        // the owner password "owner" (PDF 32000-1, 7.6.3): strings and streams are encrypted with
-        // a key made from the object number.
-        [Fact]
-        public void AnEncryptedFileWithNoUserPasswordOpensAndItsStringsAndStreamsAreDecrypted()
+        // A copy of the sample under the standard security handler, revision 2 (40-bit RC4), with
+        // the owner password "owner" (PDF 32000-1, 7.6.3): strings and streams are encrypted with a
+        // key made from the password and the object number.
+        private string WriteEncrypted(string pUserPassword)
         {
             var md5 = System.Security.Cryptography.MD5.Create();
+            Func<string, byte[]> pad = password => Encoding.ASCII.GetBytes(password).Concat(Padding).Take(32).ToArray();
             byte[] id = Encoding.ASCII.GetBytes("0123456789abcdef");
-            byte[] ownerPad = Encoding.ASCII.GetBytes("owner").Concat(Padding).Take(32).ToArray();
-            byte[] o = RC4(md5.ComputeHash(ownerPad).Take(5).ToArray(), Padding);
+            byte[] o = RC4(md5.ComputeHash(pad("owner")).Take(5).ToArray(), pad(pUserPassword));
             int permissions = -4;
-            byte[] key = md5.ComputeHash(Padding.Concat(o).Concat(BitConverter.GetBytes(permissions)).Concat(id).ToArray()).Take(5).ToArray();
+            byte[] key = md5.ComputeHash(pad(pUserPassword).Concat(o).Concat(BitConverter.GetBytes(permissions)).Concat(id).ToArray()).Take(5).ToArray();
             byte[] u = RC4(key, Padding);
+            var latin1 = Encoding.GetEncoding("iso-8859-1");
             Func<int, string, string> encrypt = (number, text) =>
-                Encoding.GetEncoding("iso-8859-1").GetString(RC4(md5.ComputeHash(key.Concat(new byte[] { (byte)number, 0, 0, 0, 0 }).ToArray()).Take(10).ToArray(), Encoding.ASCII.GetBytes(text)));
+                latin1.GetString(RC4(md5.ComputeHash(key.Concat(new byte[] { (byte)number, 0, 0, 0, 0 }).ToArray()).Take(10).ToArray(), Encoding.ASCII.GetBytes(text)));
 
             string content = encrypt(4, "1 0 0 rg 10 10 50 30 re f");
-            string note = Hex(Encoding.GetEncoding("iso-8859-1").GetBytes(encrypt(5, "first note")));
-            string path = WriteFile("encrypted.pdf", new[]
+            return WriteFile("encrypted.pdf", new[]
             {
                 "<< /Type /Catalog /Pages 2 0 R >>",
                 "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
                 "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] /Contents 4 0 R /Annots [5 0 R] >>",
                 "<< /Length " + content.Length + " >>\nstream\n" + content + "\nendstream",
-                "<< /Type /Annot /Subtype /Square /Rect [100 20 180 80] /Contents " + note + " >>",
+                "<< /Type /Annot /Subtype /Square /Rect [100 20 180 80] /Contents " + Hex(latin1.GetBytes(encrypt(5, "first note"))) + " >>",
                 "<< /Filter /Standard /V 1 /R 2 /O " + Hex(o) + " /U " + Hex(u) + " /P " + permissions + " >>",
             }, 0, " /Encrypt 6 0 R /ID [" + Hex(id) + " " + Hex(id) + "]");
+        }
 
-            Page page = Open(path).Pages[0];
+        private void AssertDecrypted(Document pDocument)
+        {
+            Page page = pDocument.Pages[0];
             page.Annotations.Load(false, true);
             Assert.Equal("first note", page.Annotations[0].Contents);
             page.LoadPage(-1);
@@ -177,6 +179,28 @@ namespace Mirilix.Tests.Engine
                 Assert.True(page.GetPageDrawInfo(parsed).Draw(g, BBRectangleF.Empty, CancellationToken.None, -1, 1f, 1f, new DrawParams { DrawAnnotations = false }));
             }
             Assert.Equal(Color.FromArgb(255, 255, 0, 0).ToArgb(), ((PDFBitmapGDI)surface).Bitmap.GetPixel(30, 75).ToArgb());
+        }
+
+        [Fact]
+        public void AnEncryptedFileWithNoUserPasswordOpensAndItsStringsAndStreamsAreDecrypted()
+        {
+            AssertDecrypted(Open(WriteEncrypted("")));
+        }
+
+        [Fact]
+        public void AFileWithAUserPasswordOpensOnlyWhenThePromptAnswersIt()
+        {
+            string path = WriteEncrypted("user");
+            Assert.Null(m_oDocuments.Open(path, true, out Documents.DocumentOpenResultEnu refused));
+            Assert.Equal(Documents.DocumentOpenResultEnu.PasswordFailure, refused);
+
+            // As the program's prompt does: a wrong password is refused, the right one opens it.
+            m_oDocuments.OnPromptPassword += (doc, e) =>
+            {
+                Assert.False(doc.Authenticate("wrong"));
+                e.CancelLoad = !doc.Authenticate("user");
+            };
+            AssertDecrypted(Open(path));
         }
 
         [Fact]
