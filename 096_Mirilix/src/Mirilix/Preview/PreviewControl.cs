@@ -554,7 +554,7 @@ namespace Mirilix.Preview
                 switch (documentContext.PageViewMode)
                 {
                     case PageViewModeEnum.FitPage:
-                    case PageViewModeEnum.FullZoomPage:
+                    case PageViewModeEnum.ScalePage:
                         //panning across an entire page
                         documentContext.Offset = new BBPointF(_offsetOrigin.X + e.Location.X - _startMouseDown.X, _offsetOrigin.Y + e.Location.Y - _startMouseDown.Y);
                         break;
@@ -631,7 +631,7 @@ namespace Mirilix.Preview
                 switch (documentContext.PageViewMode)
                 {
                     case PageViewModeEnum.FitPage:
-                    case PageViewModeEnum.FullZoomPage:
+                    case PageViewModeEnum.ScalePage:
                         //fit page
                         documentContext.PageViewMode = PageViewModeEnum.FitPage;
                         Invalidate();
@@ -780,7 +780,7 @@ namespace Mirilix.Preview
                 switch (documentContext.PageViewMode)
                 {
                     case PageViewModeEnum.FitPage:
-                    case PageViewModeEnum.FullZoomPage:
+                    case PageViewModeEnum.ScalePage:
                         //zoom toward the mouse (with offset)
                         float newScale;
                         float scale = documentContext.Scale;
@@ -819,7 +819,7 @@ namespace Mirilix.Preview
             switch (documentContext.PageViewMode)
             {
                 case PageViewModeEnum.FitPage:
-                case PageViewModeEnum.FullZoomPage:
+                case PageViewModeEnum.ScalePage:
                     //panning across an entire page
                     documentContext.Offset += delta;
                     break;

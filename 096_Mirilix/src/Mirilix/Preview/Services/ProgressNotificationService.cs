@@ -54,7 +54,7 @@ namespace Mirilix.Preview.Services
             _progress               = 0.0f;
         }
 
-        private void Documents_OnProgressReset(PDF.Document   pDocument, 
+        private void Documents_OnProgressReset(DradeZa.Document   pDocument, 
                                                float          pProgress, 
                                                int            pProgressID)
         {

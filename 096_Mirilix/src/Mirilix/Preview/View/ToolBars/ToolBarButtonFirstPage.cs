@@ -20,7 +20,7 @@ namespace Mirilix.Preview.View.ToolBars
         {
             switch(e.PropertyName)
             {
-                case nameof(PreviewDocumentContextViewModel.ActivePage):
+                case nameof(PreviewDocumentContext.ActivePage):
                     Update();
                     break;
                 default:
