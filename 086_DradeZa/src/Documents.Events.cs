@@ -95,6 +95,8 @@ namespace DradeZa
         public event HandlerPDFContentCleanse OnPDFContentCleanseCreate;
         public event HandlerPageCollectionChanged OnPageCollectionChanged;
         public event HandlerPage OnPageDraw;
+        public event HandlerPage OnPageLoading;
+        public event HandlerPage OnPageLoaded;
         public event HandlerDocument OnPageLabelsUpdated;
         public event HandlerPage OnPageRotate;
         public event HandlerPageTextData OnPageTextDataLoaded;
@@ -758,6 +760,24 @@ namespace DradeZa
         public void DoPageDraw(Page pPage)
         {
             var oHandler = OnPageDraw;
+            if (oHandler != null)
+            {
+                oHandler(pPage);
+            }
+        }
+
+        public void DoPageLoading(Page pPage)
+        {
+            var oHandler = OnPageLoading;
+            if (oHandler != null)
+            {
+                oHandler(pPage);
+            }
+        }
+
+        public void DoPageLoaded(Page pPage)
+        {
+            var oHandler = OnPageLoaded;
             if (oHandler != null)
             {
                 oHandler(pPage);
