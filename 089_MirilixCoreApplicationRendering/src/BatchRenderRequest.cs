@@ -1,4 +1,3 @@
-using Mirilix.Core.Helpers;
 using DradeZa.Dependencies;
 using DradeZa.PDFGraphics;
 using DradeZa.PDFGraphics.Rendering;
@@ -7,7 +6,7 @@ namespace Mirilix.Core.Application.Rendering
 {
     public delegate void BatchRenderComplete(BatchRenderResponse response);
 
-    public delegate void BatchRenderFailed(BatchRenderRequest request, PDF.DrawResult response);
+    public delegate void BatchRenderFailed(BatchRenderRequest request, DradeZa.DrawResult response);
 
     /// <summary>
     /// The completion and failure callbacks are separate delegates, and the failure one receives

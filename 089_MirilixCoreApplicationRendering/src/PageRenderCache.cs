@@ -47,7 +47,7 @@ namespace Mirilix.Core.Application.Rendering
     {
       lock(_thumbnailCache)
       {
-        if(renderPageRequest.Type == RenderRequestType.Thumnbail)
+        if(renderPageRequest.Type == RenderRequestType.Thumbnail)
         {
           try
           {
@@ -74,7 +74,7 @@ namespace Mirilix.Core.Application.Rendering
     public void PutResponse(RenderResponse response)
     {
       // Only thumbnail responses are stored.
-      if(response.Request.Type == RenderRequestType.Thumnbail)
+      if(response.Request.Type == RenderRequestType.Thumbnail)
       {
         try
         {

@@ -57,7 +57,7 @@ namespace Mirilix.Core.Application.Rendering
     {
       lock(_thumbnailCache)
       {
-        if(renderPageRequest.RequestType == RenderRequestType.Thumnbail)
+        if(renderPageRequest.RequestType == RenderRequestType.Thumbnail)
         {
           try
           {
@@ -88,7 +88,7 @@ namespace Mirilix.Core.Application.Rendering
     {
       // Only thumbnail responses are cached; any other response is ignored and stays owned by the
       // caller.
-      if(response.Request.RequestType == RenderRequestType.Thumnbail)
+      if(response.Request.RequestType == RenderRequestType.Thumbnail)
       {
         try
         {

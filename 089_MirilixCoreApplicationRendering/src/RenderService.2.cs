@@ -1,8 +1,6 @@
 using System;
 using DradeZa;
 using DradeZa.Annotations;
-using DradeZa.Color;
-using DradeZa.Content;
 using DradeZa.Dependencies;
 using DradeZa.PDFGraphics;
 using DradeZa.PDFGraphics.Rendering;
@@ -13,7 +11,7 @@ namespace Mirilix.Core.Application.Rendering
 {
     public delegate void RenderComplete(RenderResponse response);
 
-    public delegate void RenderFailed(RenderRequest request, PDF.DrawResult response);
+    public delegate void RenderFailed(RenderRequest request, DradeZa.DrawResult response);
 
     /// <summary>
     /// The result comes back through the complete or failed callback rather than as a return value.

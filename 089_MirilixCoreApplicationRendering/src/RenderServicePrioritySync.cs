@@ -3,7 +3,7 @@ namespace Mirilix.Core.Application.Rendering
 	using System;
 	using Mirilix.Core.PDF;
 
-	public class RenderServicePrioritySync : IRenderServicePrioritySync
+	public class RenderServicePrioritySync : IRenderServicePrioritySync, Mirilix.Core.PDF.IRenderServicePrioritySync
 	{
 		private readonly IBlocker _blocker;
 		private readonly Action _processQueueAction;

@@ -96,6 +96,10 @@ namespace Mirilix.Core.Application.Rendering
     /// Starts unsignalled, so anything waiting on it blocks until it is set.
     /// </summary>
     public ManualResetEvent PauseEvent = new ManualResetEvent(false);
+    /// <summary>
+    /// Set by the render service while a more urgent request waits, so this one yields to it.
+    /// </summary>
+    public BooleanBlocker Blocker = new BooleanBlocker();
   }
 
   public abstract class SingleRenderServiceRequest : BaseRenderRequest

@@ -411,7 +411,7 @@ namespace Mirilix.Core.Application.Rendering
                                         new DrawParams() {DrawAnnotations = false},
                                     RenderSurface = thumbnail,
                                     Page = page,
-                                    RequestType = RenderRequestType.Thumnbail
+                                    RequestType = RenderRequestType.Thumbnail
                                 };
 
             renderRequest.MergeCancellationToken(request.CancellationToken);

@@ -8,7 +8,6 @@ using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using DradeZa.PDFTypes.Extended;
 using DradeZa.Util;
 using Mirilix.Core.Graphics;
-using Annot = DradeZa.Annotations.Annot;
 using APDFGraphics = DradeZa.PDFGraphics.Rendering.APDFGraphics;
 using PDFGraphics = DradeZa.PDFGraphics;
 using PDFGraphicsTypes = DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
@@ -187,7 +186,7 @@ namespace Mirilix.Core.Application.Rendering
                             },
                             Scale = scaleToFit,
                             BaseScale = request.BaseScale,
-                            RequestType = RenderRequestType.ThumnbailView
+                            RequestType = RenderRequestType.ThumbnailView
                         };
                         DrawResult renderResult =
                             _renderService.ProcessRenderRequest(renderRequest);

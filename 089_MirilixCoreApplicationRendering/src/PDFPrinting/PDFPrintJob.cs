@@ -12,6 +12,7 @@ using DradeZa.PDFTypes;
 using DradeZa.PDFTypes.Extended;
 using DradeZa.Util;
 using Mirilix.Types.Core.Enums;
+using JetBrains.Annotations;
 using System;
 
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-using Mirilix.Core.Application.Rendering.RenderServices.BaseRequestTypes;
+using Mirilix.Core.Application.Rendering;
 using System.Collections.Generic;
 
 namespace Mirilix.Core.Application.Rendering.RenderServices

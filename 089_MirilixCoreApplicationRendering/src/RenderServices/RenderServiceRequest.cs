@@ -1,5 +1,5 @@
 using System;
-using Mirilix.Core.Application.Rendering.RenderServices.BaseRequestTypes;
+using Mirilix.Core.Application.Rendering;
 using DradeZa;
 
 namespace Mirilix.Core.Application.Rendering.RenderServices

@@ -1,5 +1,5 @@
 using System.Threading.Tasks;
-using Mirilix.Core.Application.Rendering.RenderServices.BaseRequestTypes;
+using Mirilix.Core.Application.Rendering;
 
 namespace Mirilix.Core.Application.Rendering.RenderServices
 {

@@ -6,7 +6,7 @@ using System.Drawing.Imaging;
 using System.Text;
 
 using Mirilix.Core.Application.Rendering.RenderServices;
-using Mirilix.Core.Application.Rendering.RenderServices.BaseRequestTypes;
+using Mirilix.Core.Application.Rendering;
 using Mirilix.Core.Graphics;
 using DradeZa;
 using DradeZa.Dependencies;
@@ -36,7 +36,7 @@ namespace Mirilix.Core.Application.Rendering.VisualSearch
         /// <param name="pDPI">The DPI to render at</param>
         /// <param name="pAnnotationDimInfo">The dimension info for rendering annotations</param>
         /// <returns>The resulting two-dimensional byte array of the page</returns>
-        public byte[,] RenderPage(Document pDoc, int pPageNum, int pDPI, PDFGraphics.IAnnotationDimInfo pAnnotationDimInfo)
+        public byte[,] RenderPage(Document pDoc, int pPageNum, int pDPI, DradeZa.PDFGraphics.IAnnotationDimInfo pAnnotationDimInfo)
         {
             // PDF units are 1/72 inch, so the DPI divided by 72 gives pixels per unit; for example
             // 144 DPI gives a scale of 2.
@@ -88,7 +88,7 @@ namespace Mirilix.Core.Application.Rendering.VisualSearch
         /// <param name="pAnnotationDimInfo">The dimension info for rendering annotations</param>
         /// <param name="templateRectangle"> (out) The rectangle stored in the page template.</param>
         /// <returns>The PDFBitmap of the rendered image</returns>
-        public override PDFBitmap RenderTemplate(Document pDoc, int pPageNum, BBRectangleF pRect, int pDPI, bool pOffsetX, bool pOffsetY, bool pNoClipping, PDFGraphics.IAnnotationDimInfo pAnnotationDimInfo, ref BBRectangleF templateRectangle)
+        public override PDFBitmap RenderTemplate(Document pDoc, int pPageNum, BBRectangleF pRect, int pDPI, bool pOffsetX, bool pOffsetY, bool pNoClipping, DradeZa.PDFGraphics.IAnnotationDimInfo pAnnotationDimInfo, ref BBRectangleF templateRectangle)
         {
             templateRectangle = new BBRectangleF();
             float oScale = pDPI / 72.0f;

@@ -11,7 +11,6 @@ using Mirilix.Core.Application.Rendering.VisualSearch.Image;
 using Mirilix.Core.Graphics;
 using DradeZa;
 using DradeZa.Annotations;
-using DradeZa.Controls;
 using DradeZa.Dependencies;
 using DradeZa.PDFGraphics;
 using DradeZa.PDFGraphics.Rendering;

@@ -1,9 +1,8 @@
 using Mirilix.Core.Application.Rendering.RenderServices;
 using Mirilix.Core.Graphics;
 using DradeZa;
-using DradeZa.AnnotationLibrary;
 using DradeZa.PDFGraphics;
-using DradeZa.PDFGraphics.OptionalContent;
+using DradeZa.OptionalContent;
 using DradeZa.PDFGraphics.Rendering;
 
 namespace Mirilix.Core.Application.Rendering.VisualSearch

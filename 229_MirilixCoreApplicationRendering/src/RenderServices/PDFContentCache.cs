@@ -154,7 +154,7 @@ namespace Mirilix.Core.Application.Rendering.RenderServices
 
                     // The crop box is scaled by 1 / UserUnit. With a UserUnit of 2, a 1200-wide
                     // box is passed as 600.
-                    if (contentParse.ParsePage(content, progressUpdate, page.CropBox.Scale(1 / page.UserUnit), cancel))
+                    if (contentParse.ParsePage(content, progressUpdate, BBRectangleF.Scale(page.CropBox, 1 / page.UserUnit), cancel))
                     {
                         page.Document.Documents.DoPageLoaded(page);
                     }

@@ -1,5 +1,5 @@
-using Mirilix.Core.Application.Rendering.RenderCache;
-using Mirilix.Core.Application.Rendering.RenderServices.BaseRequestTypes;
+using Mirilix.Core.Application.Rendering;
+using Mirilix.Core.Application.Rendering;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.PDF;
 using Mirilix.Core.Utilities.DataStructures;
@@ -223,7 +223,7 @@ namespace Mirilix.Core.Application.Rendering.RenderServices
             catch (Exception ex)
             {
                 PDFUtil.Report.ErrSilent(ex);
-                return new RenderServiceResponse(request, DrawResult.Failed);
+                return new RenderServiceResponse(request, DrawResult.GenericFailure);
             }
         }
 
@@ -337,7 +337,7 @@ namespace Mirilix.Core.Application.Rendering.RenderServices
             }
 
             // Unknown request types report Errors instead of throwing.
-            return new RenderServiceResponse(request, DrawResult.Errors);
+            return new RenderServiceResponse(request, DrawResult.GenericFailure);
         }
 
         /// <summary>
@@ -357,14 +357,14 @@ namespace Mirilix.Core.Application.Rendering.RenderServices
                 // early out if there is no render surface
                 if (request.Graphics == null && request.RenderSurface == null)
                 {
-                    return new RenderServiceResponse(request, DrawResult.Errors);
+                    return new RenderServiceResponse(request, DrawResult.GenericFailure);
                 }
 
                 if (request.Graphics == null)
                 {
                     // Graphics built from the surface are written back to the request, so a reused
                     // request keeps them.
-                    request.Graphics = request.RenderSurface.PDFGraphicsFactory.CreatePDFGraphics(request.RenderSurface, APDFGraphicsType.PDFGraphics, 1.0f);
+                    request.Graphics = request.RenderSurface.PDFGraphicsFactory.CreatePDFGraphics(request.RenderSurface, APDFGraphicsType.Normal, 1.0f);
                 }
 
                 var pGraphics = request.Graphics;
@@ -381,7 +381,7 @@ namespace Mirilix.Core.Application.Rendering.RenderServices
                 {
                     // Every exit path below, including the cancellation returns, reaches the PopGS
                     // in the finally block, which keeps the graphics state stack balanced.
-                    pGraphics.PushGS(GSCloneEnum.PushPopWithMergeDelayResolution);
+                    pGraphics.PushGS(GSCloneEnum.Full);
                     pGraphics.TranslateTransform(request.ScreenOffset.X, request.ScreenOffset.Y);
 
                     PageDrawInfo currectContent;
@@ -406,7 +406,7 @@ namespace Mirilix.Core.Application.Rendering.RenderServices
                     }
                     else
                     {
-                        currectContent = request.Page.GetPageDrawInfo() as PageDrawInfo;
+                        currectContent = request.Page.GetPageDrawInfo(null) as PageDrawInfo;
                     }
 
                     if (currectContent != null)
@@ -447,12 +447,12 @@ namespace Mirilix.Core.Application.Rendering.RenderServices
                 }
 
                 // Reached when no page draw info was found or the annotation draw returned false.
-                return new RenderServiceResponse(request, DrawResult.Errors);
+                return new RenderServiceResponse(request, DrawResult.GenericFailure);
             }
             catch (Exception ex)
             {
                 PDFUtil.Report.ErrSilent(ex);
-                return new RenderServiceResponse(request, DrawResult.Errors);
+                return new RenderServiceResponse(request, DrawResult.GenericFailure);
             }
         }
 
@@ -475,14 +475,14 @@ namespace Mirilix.Core.Application.Rendering.RenderServices
                 // early out if there is no render surface
                 if (request.Graphics == null && request.RenderSurface == null)
                 {
-                    return new RenderServiceResponse(request, DrawResult.Errors);
+                    return new RenderServiceResponse(request, DrawResult.GenericFailure);
                 }
 
                 if (request.Graphics == null)
                 {
                     // As in the annotation path, graphics created from the surface are stored back
                     // on the request.
-                    request.Graphics = request.RenderSurface.PDFGraphicsFactory.CreatePDFGraphics(request.RenderSurface, APDFGraphicsType.PDFGraphics, 1.0f);
+                    request.Graphics = request.RenderSurface.PDFGraphicsFactory.CreatePDFGraphics(request.RenderSurface, APDFGraphicsType.Normal, 1.0f);
                 }
 
                 var pGraphics = request.Graphics;
@@ -507,7 +507,7 @@ namespace Mirilix.Core.Application.Rendering.RenderServices
 
                 try
                 {
-                    pGraphics.PushGS(GSCloneEnum.PushPopWithMergeDelayResolution);
+                    pGraphics.PushGS(GSCloneEnum.Full);
 
                     pGraphics.TranslateTransform(request.ScreenOffset.X, request.ScreenOffset.Y);
 
@@ -535,25 +535,25 @@ namespace Mirilix.Core.Application.Rendering.RenderServices
                     else
                     {
                         // we need the page for other calls below but dont need to draw content
-                        currectContent = request.Page.GetPageDrawInfo() as PageDrawInfo;
+                        currectContent = request.Page.GetPageDrawInfo(null) as PageDrawInfo;
                     }
                     if (currectContent == null)
                     {
-                        return new RenderServiceResponse(request, DrawResult.Errors);
+                        return new RenderServiceResponse(request, DrawResult.GenericFailure);
                     }
 
                     // Annotations are loaded while printing even if not asked for, so form widgets
                     // still print.
                     if (request.DrawParams.DrawAnnotations || pGraphics.IsPrinting)
                     {
-                        currectContent.Page.Annotations.Load();
+                        currectContent.Page.Annotations.Load(false);
 
                         var document = currectContent.Page.Document;
                         if (document.RemoteDocument?.TempDocument != null)
                         {
                             // The same page index is loaded in the temp remote document so that
                             // its annotations are available in AnnotationsWithRemote.
-                            document.RemoteDocument.TempDocument.DocCatalog.Pages[currectContent.Page.Index].Annotations.Load();
+                            document.RemoteDocument.TempDocument.DocCatalog.Pages[currectContent.Page.Index].Annotations.Load(false);
                         }
 
                         // An explicit annotation list in DrawParams replaces the page's own
@@ -653,7 +653,7 @@ namespace Mirilix.Core.Application.Rendering.RenderServices
             catch (Exception ex)
             {
                 PDFUtil.Report.ErrSilent(ex);
-                return new RenderServiceResponse(request, DrawResult.Errors);
+                return new RenderServiceResponse(request, DrawResult.GenericFailure);
             }
         }
 
@@ -968,12 +968,12 @@ namespace Mirilix.Core.Application.Rendering.RenderServices
                     return new PrintSettings();
                 }
 
-                pageDrawInfo.Page.Annotations.Load();
+                pageDrawInfo.Page.Annotations.Load(false);
 
                 var document = pageDrawInfo.Page.Document;
                 if (document.RemoteDocument?.TempDocument != null)
                 {
-                    document.RemoteDocument.TempDocument.DocCatalog.Pages[pageDrawInfo.Page.Index].Annotations.Load();
+                    document.RemoteDocument.TempDocument.DocCatalog.Pages[pageDrawInfo.Page.Index].Annotations.Load(false);
                 }
 
                 var annotationsTask = this._contentCache.GetAnnotationsDrawInfo(pageDrawInfo, pdfGraphicsFactory, request.Page.Annotations.AnnotationsWithRemote);

@@ -1,4 +1,4 @@
-using Mirilix.Core.Application.Rendering.RenderServices.BaseRequestTypes;
+using Mirilix.Core.Application.Rendering;
 using DradeZa;
 
 namespace Mirilix.Core.Application.Rendering.RenderServices

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Mirilix.Core.Application.Rendering.RenderServices.BaseRequestTypes;
+using Mirilix.Core.Application.Rendering;
 using Mirilix.Core.Graphics;
 using DradeZa.Annotations;
 using DradeZa.Annotations.DrawInfo;

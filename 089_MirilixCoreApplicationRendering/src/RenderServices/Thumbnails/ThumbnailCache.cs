@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Mirilix.Core.Application.Rendering.RenderServices.BaseRequestTypes;
+using Mirilix.Core.Application.Rendering;
 using Mirilix.Core.Graphics;
 using DradeZa;
 using DradeZa.Dependencies;

@@ -1,4 +1,3 @@
-using Mirilix.Core.Utilities.Native;
 using System;
 
 namespace Mirilix.Core.Application.Rendering.VisualSearch.Image
