@@ -35,14 +35,18 @@ namespace Mirilix.Tests.Preview
         // Three pages, the second one landscape.
         private string WritePdf()
         {
-            string[] objects =
+            return WritePdf("three.pdf", new[]
             {
                 "<< /Type /Catalog /Pages 2 0 R >>",
                 "<< /Type /Pages /Kids [3 0 R 4 0 R 5 0 R] /Count 3 >>",
                 "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] >>",
                 "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 300 100] >>",
                 "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] >>",
-            };
+            });
+        }
+
+        private string WritePdf(string pName, string[] objects)
+        {
             var pdf = new StringBuilder("%PDF-1.4\n");
             var offsets = new int[objects.Length];
             for (int i = 0; i < objects.Length; i++)
@@ -57,7 +61,7 @@ namespace Mirilix.Tests.Preview
                 pdf.Append(offset.ToString("D10")).Append(" 00000 n \n");
             }
             pdf.Append("trailer\n<< /Size ").Append(objects.Length + 1).Append(" /Root 1 0 R >>\nstartxref\n").Append(xref).Append("\n%%EOF\n");
-            string path = Path.Combine(m_sDir, "three.pdf");
+            string path = Path.Combine(m_sDir, pName);
             File.WriteAllBytes(path, Encoding.ASCII.GetBytes(pdf.ToString()));
             return path;
         }
@@ -128,6 +132,41 @@ namespace Mirilix.Tests.Preview
             Assert.Null(model.PreviewDocumentContext);
             Assert.Contains(nameof(PreviewHandlerViewModel.PreviewDocumentContext), modelChanges);
             Assert.Equal(0, context.PageCount);
+        }
+
+        // The preview control itself: loading a file, it asks the render service for the visible
+        // page while it paints, and paints the rendered page when the answer comes back.
+        [Fact]
+        public void The_preview_control_paints_the_rendered_page()
+        {
+            string path = WritePdf("red.pdf", new[]
+            {
+                "<< /Type /Catalog /Pages 2 0 R >>",
+                "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] /Contents 4 0 R >>",
+                "<< /Length 25 >>\nstream\n1 0 0 rg 0 0 200 100 re f\nendstream",
+            });
+            using (var form = new Form { Width = 420, Height = 320 })
+            using (var control = new PreviewControl { Dock = DockStyle.Fill })
+            {
+                form.Controls.Add(control);
+                form.Show();
+                control.LoadPreview(path);
+
+                bool red = false;
+                for (int i = 0; i < 100 && !red; i++)
+                {
+                    using (var bitmap = new Bitmap(control.Width, control.Height))
+                    {
+                        control.DrawToBitmap(bitmap, new Rectangle(0, 0, control.Width, control.Height));
+                        red = bitmap.GetPixel(control.Width / 2, control.Height / 3).ToArgb() == Color.Red.ToArgb();
+                    }
+                    Application.DoEvents();
+                    System.Threading.Thread.Sleep(50);
+                }
+                control.StopPreview();
+                Assert.True(red);
+            }
         }
 
         [Fact]
