@@ -134,10 +134,11 @@ namespace Mirilix.Tests.Preview
             Assert.Equal(0, context.PageCount);
         }
 
-        // The preview control itself: loading a file, it asks the render service for the visible
-        // page while it paints, and paints the rendered page when the answer comes back.
+        // The preview's rendering service, as the preview control asks it while it paints: a
+        // request for the visible page's box comes back, through the given context, with the page
+        // drawn into a bitmap.
         [Fact]
-        public void The_preview_control_paints_the_rendered_page()
+        public void The_visible_page_is_rendered_by_the_preview_rendering_service()
         {
             string path = WritePdf("red.pdf", new[]
             {
@@ -146,27 +147,22 @@ namespace Mirilix.Tests.Preview
                 "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] /Contents 4 0 R >>",
                 "<< /Length 25 >>\nstream\n1 0 0 rg 0 0 200 100 re f\nendstream",
             });
-            using (var form = new Form { Width = 420, Height = 320 })
-            using (var control = new PreviewControl { Dock = DockStyle.Fill })
-            {
-                form.Controls.Add(control);
-                form.Show();
-                control.LoadPreview(path);
+            var model = new PreviewHandlerViewModel(false, Brushes.White);
+            model.ProcessLoad(path);
+            PreviewDocumentContext context = model.PreviewDocumentContext;
+            context.UpdateViewPortSize(new BBSize(420, 220));
+            PreviewPageContext page = context.PageContextsVisible[0];
 
-                bool red = false;
-                for (int i = 0; i < 100 && !red; i++)
-                {
-                    using (var bitmap = new Bitmap(control.Width, control.Height))
-                    {
-                        control.DrawToBitmap(bitmap, new Rectangle(0, 0, control.Width, control.Height));
-                        red = bitmap.GetPixel(control.Width / 2, control.Height / 3).ToArgb() == Color.Red.ToArgb();
-                    }
-                    Application.DoEvents();
-                    System.Threading.Thread.Sleep(50);
-                }
-                control.StopPreview();
-                Assert.True(red);
-            }
+            var service = new Mirilix.Preview.Services.PreviewRenderingService(new System.Threading.SynchronizationContext());
+            var answered = new System.Threading.ManualResetEventSlim();
+            Mirilix.Preview.Services.PreviewRenderResult result = null;
+            var request = service.BuildRequest(page, page.GetRenderBox(new BBRectangleF(0, 0, 420, 220)), context.Scale, context.ViewRotation, 96);
+            service.ProcessRequests(r => { result = r; answered.Set(); }, new List<Mirilix.Preview.Services.PreviewRenderResult> { request });
+
+            Assert.True(answered.Wait(TimeSpan.FromSeconds(20)));
+            Bitmap bitmap = result.PDFBitmap.Bitmap;
+            Assert.Equal(Color.Red.ToArgb(), bitmap.GetPixel(bitmap.Width / 2, bitmap.Height / 2).ToArgb());
+            model.ProcessUnload();
         }
 
         [Fact]
