@@ -52,25 +52,9 @@ namespace Mirilix.Tests.Engine
             }, pShift);
         }
 
-        private string WriteFile(string pName, string[] objects, int pShift = 0, string pTrailer = "")
+        private string WriteFile(string pName, string[] pObjects, int pShift = 0, string pTrailer = "")
         {
-            var pdf = new StringBuilder("%PDF-1.4\n");
-            var offsets = new int[objects.Length];
-            for (int i = 0; i < objects.Length; i++)
-            {
-                offsets[i] = pdf.Length;
-                pdf.Append(' ', i == 0 ? pShift : 0).Append(i + 1).Append(" 0 obj\n").Append(objects[i]).Append("\nendobj\n");
-            }
-            int xref = pdf.Length;
-            pdf.Append("xref\n0 ").Append(objects.Length + 1).Append("\n0000000000 65535 f \n");
-            foreach (int offset in offsets)
-            {
-                pdf.Append(offset.ToString("D10")).Append(" 00000 n \n");
-            }
-            pdf.Append("trailer\n<< /Size ").Append(objects.Length + 1).Append(" /Root 1 0 R").Append(pTrailer).Append(" >>\nstartxref\n").Append(xref).Append("\n%%EOF\n");
-            string path = Path.Combine(m_sDir, pName);
-            File.WriteAllBytes(path, Encoding.GetEncoding("iso-8859-1").GetBytes(pdf.ToString()));
-            return path;
+            return SamplePdf.Write(Path.Combine(m_sDir, pName), pObjects, pShift, pTrailer);
         }
 
         private Document Open(string pPath)
@@ -165,20 +149,33 @@ namespace Mirilix.Tests.Engine
             }, 0, " /Encrypt 6 0 R /ID [" + Hex(id) + " " + Hex(id) + "]");
         }
 
+        // As the render service does: load the page, parse its content, and take its draw info.
+        private static PageDrawInfo LoadDrawInfo(Page pPage, IImageCache pImageCache = null)
+        {
+            pPage.LoadPage(-1);
+            var content = new PDFContent(pImageCache);
+            Assert.True(new PDFContentParse(pPage.PageContentStream).ParsePage(content, null, pPage.CropBox, CancellationToken.None));
+            return pPage.GetPageDrawInfo(content);
+        }
+
+        // Draws the 200x100 page onto the active graphics factory's surface.
+        private static Bitmap Draw(PageDrawInfo pInfo, DrawParams pDrawParams = null)
+        {
+            IRenderSurface surface = PDFFactory.Worker.GetActiveGraphicsFactory().CreateRenderSurface(200, 100);
+            using (APDFGraphics g = APDFGraphics.FromImage(surface))
+            {
+                Assert.True(pInfo.Draw(g, BBRectangleF.Empty, CancellationToken.None, -1, 1f, 1f, pDrawParams));
+            }
+            return ((PDFBitmapGDI)surface).Bitmap;
+        }
+
         private void AssertDecrypted(Document pDocument)
         {
             Page page = pDocument.Pages[0];
             page.Annotations.Load(false, true);
             Assert.Equal("first note", page.Annotations[0].Contents);
-            page.LoadPage(-1);
-            var parsed = new PDFContent();
-            Assert.True(new PDFContentParse(page.PageContentStream).ParsePage(parsed, null, page.CropBox, CancellationToken.None));
-            IRenderSurface surface = PDFFactory.Worker.GetActiveGraphicsFactory().CreateRenderSurface(200, 100);
-            using (APDFGraphics g = APDFGraphics.FromImage(surface))
-            {
-                Assert.True(page.GetPageDrawInfo(parsed).Draw(g, BBRectangleF.Empty, CancellationToken.None, -1, 1f, 1f, new DrawParams { DrawAnnotations = false }));
-            }
-            Assert.Equal(Color.FromArgb(255, 255, 0, 0).ToArgb(), ((PDFBitmapGDI)surface).Bitmap.GetPixel(30, 75).ToArgb());
+            Bitmap bitmap = Draw(LoadDrawInfo(page), new DrawParams { DrawAnnotations = false });
+            Assert.Equal(Color.FromArgb(255, 255, 0, 0).ToArgb(), bitmap.GetPixel(30, 75).ToArgb());
         }
 
         [Fact]
@@ -252,17 +249,8 @@ namespace Mirilix.Tests.Engine
         public void APageIsRenderedToABitmap()
         {
             Page page = Open(WriteSample()).Pages[0];
-            page.LoadPage(-1);
-            var content = new PDFContent();
-            Assert.True(new PDFContentParse(page.PageContentStream).ParsePage(content, null, page.CropBox, CancellationToken.None));
+            Bitmap bitmap = Draw(LoadDrawInfo(page), new DrawParams { DrawAnnotations = false });
 
-            IRenderSurface surface = PDFFactory.Worker.GetActiveGraphicsFactory().CreateRenderSurface(200, 100);
-            using (APDFGraphics g = APDFGraphics.FromImage(surface))
-            {
-                Assert.True(page.GetPageDrawInfo(content).Draw(g, BBRectangleF.Empty, CancellationToken.None, -1, 1f, 1f, new DrawParams { DrawAnnotations = false }));
-            }
-
-            Bitmap bitmap = ((PDFBitmapGDI)surface).Bitmap;
             Assert.Equal(Color.FromArgb(255, 255, 0, 0).ToArgb(), bitmap.GetPixel(30, 75).ToArgb());    // inside the rectangle (y flipped)
             Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(150, 20).ToArgb());                     // the cleared page
         }
@@ -282,17 +270,9 @@ namespace Mirilix.Tests.Engine
                 "<< /Type /XObject /Subtype /Image /Width 2 /Height 2 /ColorSpace /DeviceRGB /BitsPerComponent 8 /Length 12 >>\nstream\n" + pixels + "\nendstream",
             };
             Page page = Open(WriteFile("image.pdf", objects)).Pages[0];
-            page.LoadPage(-1);
-            var pageContent = new PDFContent(new CoreImageCache());   // images are drawn through an image cache
-            Assert.True(new PDFContentParse(page.PageContentStream).ParsePage(pageContent, null, page.CropBox, CancellationToken.None));
+            // Images are drawn through an image cache.
+            Bitmap bitmap = Draw(LoadDrawInfo(page, new CoreImageCache()), new DrawParams { DrawAnnotations = false });
 
-            IRenderSurface surface = PDFFactory.Worker.GetActiveGraphicsFactory().CreateRenderSurface(200, 100);
-            using (APDFGraphics g = APDFGraphics.FromImage(surface))
-            {
-                Assert.True(page.GetPageDrawInfo(pageContent).Draw(g, BBRectangleF.Empty, CancellationToken.None, -1, 1f, 1f, new DrawParams { DrawAnnotations = false }));
-            }
-
-            Bitmap bitmap = ((PDFBitmapGDI)surface).Bitmap;
             Assert.Equal(Color.FromArgb(255, 0, 255, 0).ToArgb(), bitmap.GetPixel(160, 50).ToArgb());
             Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(120, 50).ToArgb());
         }
@@ -301,11 +281,8 @@ namespace Mirilix.Tests.Engine
         public void AMarkupIsRenderedOverThePage()
         {
             Page page = Open(WriteSample()).Pages[0];
-            page.LoadPage(-1);
+            PageDrawInfo info = LoadDrawInfo(page);
             page.Annotations.Load(false, true);
-            var content = new PDFContent();
-            Assert.True(new PDFContentParse(page.PageContentStream).ParsePage(content, null, page.CropBox, CancellationToken.None));
-            PageDrawInfo info = page.GetPageDrawInfo(content);
             IPDFGraphicsFactory factory = PDFFactory.Worker.GetActiveGraphicsFactory();
             // As the render service does for a markup without an appearance stream.
             Annotation square = page.Annotations[0];
@@ -316,13 +293,7 @@ namespace Mirilix.Tests.Engine
                 PopupsToDraw = new System.Collections.Generic.List<DradeZa.Annotations.DrawInfo.AnnotationDrawInfo>(),
             };
 
-            IRenderSurface surface = factory.CreateRenderSurface(200, 100);
-            using (APDFGraphics g = APDFGraphics.FromImage(surface))
-            {
-                Assert.True(info.Draw(g, BBRectangleF.Empty, CancellationToken.None, -1, 1f, 1f));
-            }
-
-            Bitmap bitmap = ((PDFBitmapGDI)surface).Bitmap;
+            Bitmap bitmap = Draw(info);
             Assert.Equal(Color.FromArgb(255, 0, 0, 255).ToArgb(), bitmap.GetPixel(100, 50).ToArgb());   // the square's left border (blue)
             Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(140, 50).ToArgb());                      // no fill inside it
         }

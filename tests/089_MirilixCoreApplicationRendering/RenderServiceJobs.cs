@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using System.IO;
-using System.Text;
 using DradeZa;
 using DradeZa.Dependencies;
 using DradeZa.PDFGraphics;
@@ -44,23 +43,7 @@ namespace Mirilix.Tests.Rendering
                 "<< /Length 26 >>\nstream\n1 0 0 rg 10 10 50 30 re f\nendstream",
                 "<< /Type /Annot /Subtype /Square /Rect [100 20 180 80] /Contents (note) /C [0 0 1] >>",
             };
-            var pdf = new StringBuilder("%PDF-1.4\n");
-            var offsets = new int[objects.Length];
-            for (int i = 0; i < objects.Length; i++)
-            {
-                offsets[i] = pdf.Length;
-                pdf.Append(i + 1).Append(" 0 obj\n").Append(objects[i]).Append("\nendobj\n");
-            }
-            int xref = pdf.Length;
-            pdf.Append("xref\n0 ").Append(objects.Length + 1).Append("\n0000000000 65535 f \n");
-            foreach (int offset in offsets)
-            {
-                pdf.Append(offset.ToString("D10")).Append(" 00000 n \n");
-            }
-            pdf.Append("trailer\n<< /Size ").Append(objects.Length + 1).Append(" /Root 1 0 R >>\nstartxref\n").Append(xref).Append("\n%%EOF\n");
-            string path = Path.Combine(m_sDir, "sample.pdf");
-            File.WriteAllText(path, pdf.ToString(), Encoding.ASCII);
-            return path;
+            return SamplePdf.Write(Path.Combine(m_sDir, "sample.pdf"), objects);
         }
 
         private static Bitmap Render(RenderService pService, Page pPage, bool pDrawAnnotations, out RenderServiceResponse pResponse)

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
-using System.Text;
 using System.Windows.Forms;
 using DradeZa.Dependencies;
 using Mirilix.Core.Graphics;
@@ -45,25 +44,9 @@ namespace Mirilix.Tests.Preview
             });
         }
 
-        private string WritePdf(string pName, string[] objects)
+        private string WritePdf(string pName, string[] pObjects)
         {
-            var pdf = new StringBuilder("%PDF-1.4\n");
-            var offsets = new int[objects.Length];
-            for (int i = 0; i < objects.Length; i++)
-            {
-                offsets[i] = pdf.Length;
-                pdf.Append(i + 1).Append(" 0 obj\n").Append(objects[i]).Append("\nendobj\n");
-            }
-            int xref = pdf.Length;
-            pdf.Append("xref\n0 ").Append(objects.Length + 1).Append("\n0000000000 65535 f \n");
-            foreach (int offset in offsets)
-            {
-                pdf.Append(offset.ToString("D10")).Append(" 00000 n \n");
-            }
-            pdf.Append("trailer\n<< /Size ").Append(objects.Length + 1).Append(" /Root 1 0 R >>\nstartxref\n").Append(xref).Append("\n%%EOF\n");
-            string path = Path.Combine(m_sDir, pName);
-            File.WriteAllBytes(path, Encoding.ASCII.GetBytes(pdf.ToString()));
-            return path;
+            return SamplePdf.Write(Path.Combine(m_sDir, pName), pObjects);
         }
 
         [Fact]
