@@ -52,6 +52,18 @@ namespace Mirilix.Tests.FeatureFlags
             Assert.False(flags[FeatureFlagDefinition.RevuCloudToolSets]); // no entry at all: off
         }
 
+        // The program reads its flags through the process-wide holder: with no flags file in the common
+        // application data folder, the four flags it turns on by default are on and the others off.
+        [Fact]
+        public void TheProgramsHolderStartsWithItsDefaults()
+        {
+            FeatureFlagsCollection.SetFeatureFlags(null);
+            Assert.True(FeatureFlagsCollection.Current[FeatureFlagDefinition.RevuSelectionCycle]);
+            Assert.True(FeatureFlagsCollection.Current[FeatureFlagDefinition.ToolChestUseNew]);
+            Assert.False(FeatureFlagsCollection.Current[FeatureFlagDefinition.Testing]);
+            FeatureFlagsCollection.SetFeatureFlags(null);
+        }
+
         // A file that is missing, broken or of another shape gives no flags instead of an error.
         [Fact]
         public void BadOrMissingFilesGiveOnlyTheDefaults()
