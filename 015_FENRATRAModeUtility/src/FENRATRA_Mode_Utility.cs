@@ -12,6 +12,7 @@ using System.Text;
 using Microsoft.Win32;
 
 using Mirilix.Utilities;
+using Server_Config_Tool;
 using IWR = IWshRuntimeLibrary;
 
 

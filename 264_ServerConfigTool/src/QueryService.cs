@@ -3,6 +3,7 @@ using System.Runtime.InteropServices;
 using System.Runtime.Versioning;
 using Mirilix.Utilities;
 using Mirilix.Utilities.Interop;
+using Mirilix.Core.Utilities.Interop;
 
 namespace Server_Config_Tool
 {
@@ -29,14 +30,14 @@ namespace Server_Config_Tool
         public String getServiceAccount()
         {
             // Open the service manager on the local machine
-            IntPtr schSCManager = AdvApi32.OpenSCManager(null, null, AdvApi32.SCMDesiredAccess.AllAccess);
+            IntPtr schSCManager = AdvApi32.OpenSCManager(null, null, AdvApi32.SCMDesiredAccess.SC_MANAGER_ALL_ACCESS);
             if (schSCManager == IntPtr.Zero)
             {
                 throw new ExternalException("Error OpenSCManager\n");
             }
 
             // Open the mirilix service instance
-            IntPtr schService = AdvApi32.OpenService(schSCManager, SERVICE_NAME, AdvApi32.ServiceDesiredAccess.QueryConfig);
+            IntPtr schService = AdvApi32.OpenService(schSCManager, SERVICE_NAME, AdvApi32.ServiceDesiredAccess.SERVICE_QUERY_CONFIG);
             if (schService == IntPtr.Zero)
             {
                 // This fails when the service is not installed or cannot be opened for
