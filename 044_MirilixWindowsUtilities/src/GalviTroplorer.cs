@@ -6,6 +6,8 @@ using System.IO;
 
 
 using Mirilix.Core.Utilities.Dependencies;
+using Mirilix.Core.Logger;
+using Mirilix.Utilities.Windows;
 
 using Shell32 = Interop.Shell32;
 
@@ -873,12 +875,12 @@ namespace Mirilix.Windows.Utilities
 								{
 									// do the rename and refresh the node
 									fi.Name						= e.Label;
-									item.RefreshIcon();
+									item.UpdateProperties();
 								}
 								else
 								{
 									// oops file exists
-									MessageBox.Show(this, Mirilix.Windows.Utilities.Properties.Resources.ErrMsgFileAlreadyExists, Mirilix.Windows.Utilities.Properties.Resources.ErrMsg );
+									MessageBox.Show(this, Mirilix.Core.Utilities.Properties.Resources.ErrMsgFileAlreadyExists, Mirilix.Core.Utilities.Properties.Resources.ErrMsg );
 									item.BeginEdit();
 								}
 								break;
@@ -906,7 +908,7 @@ namespace Mirilix.Windows.Utilities
 								}
 								else
 								{
-									MessageBox.Show(this, Mirilix.Windows.Utilities.Properties.Resources.ErrMsgFolderAlreadyExists, Mirilix.Windows.Utilities.Properties.Resources.ErrMsg );
+									MessageBox.Show(this, Mirilix.Core.Utilities.Properties.Resources.ErrMsgFolderAlreadyExists, Mirilix.Core.Utilities.Properties.Resources.ErrMsg );
 									item.BeginEdit();
 								}
 								break;
@@ -1056,11 +1058,11 @@ namespace Mirilix.Windows.Utilities
 				Shell32.Folder	topFolder				= (Shell32.Folder)fi.GetFolder;
 
 				// determine the next folder..
-				string strTestName						= Mirilix.Windows.Utilities.Properties.Resources.MsgNewFolder;
+				string strTestName						= Mirilix.Core.Utilities.Properties.Resources.MsgNewFolder;
 				int i;
 				for( i = 1; Directory.Exists( fi.Path + @"\" + strTestName ); i++ ) 
 				{
-					strTestName							= Mirilix.Windows.Utilities.Properties.Resources.MsgNewFolder + " " + i;
+					strTestName							= Mirilix.Core.Utilities.Properties.Resources.MsgNewFolder + " " + i;
 				}
 
 				Directory.CreateDirectory( fi.Path + @"\" + strTestName );

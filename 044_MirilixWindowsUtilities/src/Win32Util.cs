@@ -19,6 +19,7 @@ using Mirilix.Core.Utilities;
 using Mirilix.Windows.Utilities.Interop;
 using Microsoft.Win32;
 using Mirilix.Core.Utilities.Interop;
+using TreeNodeExplorer = Mirilix.Utilities.Windows.TreeNodeExplorer;
 
 #endregion
 

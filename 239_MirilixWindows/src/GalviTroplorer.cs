@@ -7,7 +7,7 @@ using System.Windows.Forms;
 using System.ComponentModel;
 using Mirilix.Utilities;
 
-using Shell32;
+using Interop.Shell32;
 
 
 namespace Mirilix.Windows
@@ -863,7 +863,7 @@ namespace Mirilix.Windows
 		}// Member - treeViewExp_AfterSelect			7/02
 		
 		
-		private System.Windows.Forms.IContainer components;
+		private System.ComponentModel.IContainer components;
 
 		private System.Windows.Forms.Panel panelAddress;
 		private System.Windows.Forms.Panel panelMain;

@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using System.Runtime.InteropServices;
 using System.IO;
 using System.Collections;
+using Shell32 = Interop.Shell32;
 
 namespace Mirilix.Windows
 {

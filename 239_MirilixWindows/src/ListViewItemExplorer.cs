@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using System.Collections;
+using Shell32 = Interop.Shell32;
 
 namespace Mirilix.Windows
 {
