@@ -1,4 +1,5 @@
 using System.Globalization;
+using Mirilix.Brewery; // BreweryConst: the Brewery's own (129), the fuller copy of 099's Brewery/BreweryConst.cs
 
 
 namespace Mirilix.Admin.Library.Brewery

@@ -2,6 +2,8 @@ using System;
 using System.Text;
 using System.Runtime.InteropServices;
 using Mirilix.Core.Utilities.Interop;
+using Mirilix.Core.Utilities.Dependencies; // UtilitiesFactory.Worker.GetLogger(): the shared logger AdminManager.log hands out (AdminManager stays out of the core)
+using Mirilix.Brewery; // BreweryConst: the Brewery's own (129), the fuller copy of 099's Brewery/BreweryConst.cs
 
 namespace Mirilix.Admin.Library.Brewery
 {
@@ -111,7 +113,7 @@ namespace Mirilix.Admin.Library.Brewery
             }
             catch (Exception e)
             {
-                AdminManager.log.Err("SystemPrinterSetPage", null, e);
+                UtilitiesFactory.Worker.GetLogger().Err("SystemPrinterSetPage", null, e);
             }
 
             return "";
@@ -129,7 +131,7 @@ namespace Mirilix.Admin.Library.Brewery
             }
             catch (Exception e)
             {
-                AdminManager.log.Err("SystemPrinterSetPage", null, e);
+                UtilitiesFactory.Worker.GetLogger().Err("SystemPrinterSetPage", null, e);
             }
             return false;
         }
@@ -142,7 +144,7 @@ namespace Mirilix.Admin.Library.Brewery
             }
             catch (Exception e)
             {
-                AdminManager.log.Err("SystemPrinterSetPage", null, e);
+                UtilitiesFactory.Worker.GetLogger().Err("SystemPrinterSetPage", null, e);
             }
             return false;
         }
@@ -156,8 +158,8 @@ namespace Mirilix.Admin.Library.Brewery
             string ret = FORM_NAME_LETTER; 
             IntPtr res;
             AdvApi32.SAREnum samWOW6432 = IntPtr.Size == 4 
-                ? AdvApi32.SAREnum.KeyQueryValue | AdvApi32.SAREnum.KeyEnumerateSubKeys | AdvApi32.SAREnum.KeyNotify | AdvApi32.SAREnum.KeyRead | AdvApi32.SAREnum.Key64Key
-                : AdvApi32.SAREnum.KeyQueryValue | AdvApi32.SAREnum.KeyEnumerateSubKeys | AdvApi32.SAREnum.KeyNotify | AdvApi32.SAREnum.KeyRead;
+                ? AdvApi32.SAREnum.KEY_QUERY_VALUE | AdvApi32.SAREnum.KEY_ENUMERATE_SUB_KEYS | AdvApi32.SAREnum.KEY_NOTIFY | AdvApi32.SAREnum.KEY_READ | AdvApi32.SAREnum.KEY_WOW64_64KEY
+                : AdvApi32.SAREnum.KEY_QUERY_VALUE | AdvApi32.SAREnum.KEY_ENUMERATE_SUB_KEYS | AdvApi32.SAREnum.KEY_NOTIFY | AdvApi32.SAREnum.KEY_READ;
          
             int retval = AdvApi32.RegOpenKeyEx(AdvApi32.HkeyLocalMachine, BreweryConst.BREWERY_REG_KEY+@"\"+BreweryConst.PRINTER_DRIVER_KEY, 0, samWOW6432, out res);
             if (retval == 0 && res != IntPtr.Zero)
@@ -189,7 +191,7 @@ namespace Mirilix.Admin.Library.Brewery
             }
             catch (Exception e)
             {
-                AdminManager.log.Err("SystemPrinterAddForm", null, e);
+                UtilitiesFactory.Worker.GetLogger().Err("SystemPrinterAddForm", null, e);
             }
             return (false);
         }
@@ -203,7 +205,7 @@ namespace Mirilix.Admin.Library.Brewery
             }
             catch (Exception e)
             {
-                AdminManager.log.Err("SystemPrinterRemoveForm", null, e);
+                UtilitiesFactory.Worker.GetLogger().Err("SystemPrinterRemoveForm", null, e);
             }
             return (false);
         }

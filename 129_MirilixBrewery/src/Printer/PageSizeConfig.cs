@@ -3,6 +3,7 @@ using System.Collections;
 using System.Drawing.Printing;
 using System.IO;
 using System.Xml;
+using Mirilix.Admin.Library.Brewery; // SystemPrinter and BrewUtilities (099_MirilixAdminLibrary, compiled in the core)
 
 namespace Mirilix.Brewery.Printer
 {
@@ -250,7 +251,7 @@ namespace Mirilix.Brewery.Printer
 	        try
 	        {
 		        // Init our config to the system printer
-                Utilities util = new Utilities();
+                BrewUtilities util = new BrewUtilities();
 		        PageSizeConfig aConfig = new PageSizeConfig( util.Printer );
 
 		        // Start our sync with the file
