@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 
 using Mirilix.COM.Interfaces;
+using Mirilix.Windows.StampPreviewer;
 using System.Runtime.InteropServices;
 
 namespace Mirilix.Stamp.Previewer
@@ -174,7 +175,7 @@ namespace Mirilix.Stamp.Previewer
 		[DispId(12)]
 		public bool LoadStamp(string pFileName)
 		{
-			return m_StampCtrl.LoadStamp(pFileName);
+			return m_StampCtrl.LoadStamp(pFileName, null);
 		}
 		[DispId(13)]
 		public string GetToolTip()
@@ -230,6 +231,8 @@ namespace Mirilix.Stamp.Previewer
 		private void InitializeComponent()
 		{
 			this.m_StampCtrl = new StampPreviewer();
+			// A COM host has no application render service: the previewer draws through one of its own.
+			this.m_StampCtrl.SetRenderService(new Mirilix.Core.Application.Rendering.RenderServices.RenderService());
 			this.SuspendLayout();
 			// 
 			// m_StampCtrl

@@ -7,7 +7,7 @@ using System.Windows.Forms;
 using System.ComponentModel;
 using System.Drawing.Drawing2D;
 using DradeZa;
-using DradeZa.Documents;
+using static DradeZa.Documents;
 using Mirilix.Windows.UI.WinForms.Controls;
 using DradeZa.Stamp;
 using DradeZa.PDFGraphics.Rendering;
@@ -15,7 +15,6 @@ using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using DradeZa.PDFGraphicsWin;
 using DradeZa.Dependencies;
 using Mirilix.Core.Application.Rendering.RenderServices;
-using Mirilix.Core.PDF.Industry.MeasureObjects;
 using System.IO;
 
 namespace Mirilix.Windows.StampPreviewer
@@ -154,7 +153,7 @@ namespace Mirilix.Windows.StampPreviewer
 			if (m_bLoaded)
 			{
 				Size 			oClientSize		= this.ClientSize;
-				APDFGraphics	oPDFGraphics	= new PDFGraphicsGDI(e.Graphics, APDFGraphicsType.e_EMF);
+				APDFGraphics	oPDFGraphics	= new PDFGraphicsGDI(e.Graphics, APDFGraphicsType.Normal);
                 m_oRenderService.DrawStampWrapper(m_oStampWrapper, oPDFGraphics, oClientSize.Width, oClientSize.Height, m_dRotation, false);
 
 				// Fading is drawn as a white overlay with alpha (1 - Opacity) * 255; Opacity 0.6
@@ -213,7 +212,7 @@ namespace Mirilix.Windows.StampPreviewer
 		    using(IRenderSurface oSurface = PDFFactory.Worker.GetActiveGraphicsFactory().CreateRenderSurface(tData.Width, tData.Height, tData.Stride, tData.Scan0))
 		    {
                 oCacheBitmap.SetResolution(96f, 96f);
-			    using(APDFGraphics oCachePDFGraphics = oSurface.PDFGraphicsFactory.CreatePDFGraphics(oSurface, APDFGraphicsType.e_EMF, 1f))
+			    using(APDFGraphics oCachePDFGraphics = oSurface.PDFGraphicsFactory.CreatePDFGraphics(oSurface, APDFGraphicsType.Normal, 1f))
 			    {
 					m_oRenderService.DrawStampWrapper(m_oStampWrapper, oCachePDFGraphics, oSurface.Width, oSurface.Height, m_dRotation, false); 
 			    }

@@ -578,5 +578,12 @@ namespace Mirilix.Windows.UI.Themes
         /// </summary>
         public Bitmap AlertPreWarning => Resources.Alert_Pre_Dark_2x;
         public Bitmap AlertPostWarning => Resources.Alert_Post_Dark_2x;
+        // IImages members that this class lacked: written from the resources of the same names (pencil has only 2x/4x images;
+        // no threat-detection image stands in the resources, so that one is read by its name from the resource manager).
+        public Bitmap Pencil => Properties.Resources.pencil_dark_2x;
+        public Bitmap Invert => Properties.Resources.invert_dark;
+        public Bitmap Matchline => Properties.Resources.matchline_dark;
+        public Bitmap Map => Properties.Resources.map_dark;
+        public Bitmap StudioThreatDetection => (Bitmap)Properties.Resources.ResourceManager.GetObject("studio_threat_detection_dark", Properties.Resources.Culture);
     }
 }

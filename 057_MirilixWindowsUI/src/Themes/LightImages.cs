@@ -5090,5 +5090,12 @@ namespace Mirilix.Windows.UI.Themes
         }
 
         #endregion
+        // IImages members that this class lacked: written from the resources of the same names (pencil has only 2x/4x images;
+        // no threat-detection image stands in the resources, so that one is read by its name from the resource manager).
+        public Bitmap Pencil => Properties.Resources.pencil_light_2x;
+        public Bitmap Invert => Properties.Resources.invert_light;
+        public Bitmap Matchline => Properties.Resources.matchline_light;
+        public Bitmap Map => Properties.Resources.map_light;
+        public Bitmap StudioThreatDetection => (Bitmap)Properties.Resources.ResourceManager.GetObject("studio_threat_detection_light", Properties.Resources.Culture);
     }
 }

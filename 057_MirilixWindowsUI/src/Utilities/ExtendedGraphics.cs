@@ -66,7 +66,7 @@ namespace Mirilix.Windows.UI.Utilities
         /// A null Graphics draws nothing. The text is drawn with GDI through TextRenderer, so
         /// measure it with TextRenderer too, or widths will not match.
         /// </summary>
-        public static void DrawText(Graphics g, string pText, Rectangle pBounds, Font pFont, Color pColor, ContentAlignment pContentAlignment, bool pAddEllipsis, bool pWordBreak = true)
+        public static void DrawText(this Graphics g, string pText, Rectangle pBounds, Font pFont, Color pColor, ContentAlignment pContentAlignment, bool pAddEllipsis, bool pWordBreak = true)
         {
             if (g == null)
                 return;
@@ -131,7 +131,7 @@ namespace Mirilix.Windows.UI.Utilities
         /// passed as the arc's width and height, so it acts as a diameter: 10 gives 5-pixel rounded
         /// corners. The fill is drawn before the outline so the stroke stays on top.
         /// </summary>
-        public static void DrawRoundedRectangleWithFill(Graphics g, Rectangle pBounds, int pCornerRadius, Pen pPen, Brush pFillBrush, bool pInflate = true)
+        public static void DrawRoundedRectangleWithFill(this Graphics g, Rectangle pBounds, int pCornerRadius, Pen pPen, Brush pFillBrush, bool pInflate = true)
         {
             if (g == null)
                 return;
@@ -214,7 +214,7 @@ namespace Mirilix.Windows.UI.Utilities
         /// untouched. Matrix33 scales each pixel's alpha: 0.5 halves it, and 0 makes the image
         /// fully transparent.
         /// </summary>
-        public static Image SetImageOpacity(Image pImage, float pOpacity)
+        public static Image SetImageOpacity(this Image pImage, float pOpacity)
         {
             Bitmap bitmap = new Bitmap(pImage.Width, pImage.Height);
 
@@ -244,7 +244,7 @@ namespace Mirilix.Windows.UI.Utilities
         /// Input alpha is ignored and the result is opaque. Opacity outside 0..1 can push a channel
         /// past 0–255, and Color.FromArgb then throws.
         /// </summary>
-        public static Color CalculateColorBlend(Color pBackgroundColor, Color pForegroundColor, double pOpacity)
+        public static Color CalculateColorBlend(this Color pBackgroundColor, Color pForegroundColor, double pOpacity)
         {
             int red = BlendChannel(pBackgroundColor.R, pForegroundColor.R, pOpacity);
             int green = BlendChannel(pBackgroundColor.G, pForegroundColor.G, pOpacity);
@@ -356,7 +356,7 @@ namespace Mirilix.Windows.UI.Utilities
                 // width / 2. The returned rectangle uses this shifted x.
                 x -= width / 2;
                 int length = width;
-                SquareCollapseStateEnu m = pCollapsed ? SquareCollapseStateEnu.Collapsed : SquareCollapseStateEnu.Expanded;
+                SquareCollapseStateEnu m = pCollapsed ? SquareCollapseStateEnu.Closed : SquareCollapseStateEnu.Opened;
                 DrawSquare(g, pColor, m, new Point((int)Math.Round(x), (int)Math.Round(y)), length, false);
             }
 
@@ -385,12 +385,12 @@ namespace Mirilix.Windows.UI.Utilities
 
             switch (pState)
             {
-                case SquareCollapseStateEnu.Collapsed:
+                case SquareCollapseStateEnu.Closed:
                     pGraphics.DrawRectangle(p, pLoc.X, pLoc.Y, pLength, pLength);
                     pGraphics.DrawLine(p, pLoc.X + deadspace, pLoc.Y + (pLength / 2), pLoc.X + pLength - deadspace, pLoc.Y + (pLength / 2));
                     pGraphics.DrawLine(p, pLoc.X + (pLength / 2), pLoc.Y + deadspace, pLoc.X + (pLength / 2), pLoc.Y + pLength - deadspace);
                     break;
-                case SquareCollapseStateEnu.Expanded:
+                case SquareCollapseStateEnu.Opened:
                     pGraphics.DrawRectangle(p, pLoc.X, pLoc.Y, pLength, pLength);
                     pGraphics.DrawLine(p, pLoc.X + deadspace, pLoc.Y + (pLength / 2), pLoc.X + pLength - deadspace, pLoc.Y + (pLength / 2));
                     break;
@@ -426,7 +426,7 @@ namespace Mirilix.Windows.UI.Utilities
                     pGraphics.DrawLine(p, pTip.X, pTip.Y, pTip.X + pLength, pTip.Y - pLength);
                     pGraphics.DrawLine(p, pTip.X, pTip.Y, pTip.X - pLength, pTip.Y - pLength);
                     break;
-                case TriangleDirectionEnu.Elbow:
+                case TriangleDirectionEnu.DownRight:
                     pGraphics.DrawLine(p, pTip.X, pTip.Y, pTip.X - pLength, pTip.Y);
                     pGraphics.DrawLine(p, pTip.X, pTip.Y, pTip.X, pTip.Y - pLength);
                     break;
@@ -435,7 +435,7 @@ namespace Mirilix.Windows.UI.Utilities
             p.Dispose();
         }
 
-        public static void DrawHeader(Graphics g, Rectangle pRect)
+        public static void DrawHeader(this Graphics g, Rectangle pRect)
         {
             DrawHeader(g, pRect, false, false, false);
         }
@@ -464,7 +464,7 @@ namespace Mirilix.Windows.UI.Utilities
             return new SolidBrush(BBTheme.Theme.UIBackgroundColor);
         }
 
-        public static void DrawHeader(Graphics g, Rectangle pRect, bool pMouseOver, bool pMousePressed, bool pHighlight)
+        public static void DrawHeader(this Graphics g, Rectangle pRect, bool pMouseOver, bool pMousePressed, bool pHighlight)
         {
             // Zero-width or zero-height rectangles draw nothing.
             if (pRect.Width == 0 || pRect.Height == 0)
@@ -476,13 +476,13 @@ namespace Mirilix.Windows.UI.Utilities
             }
         }
 
-        public static void DrawHeader(Graphics g, Font font, string text, int headerWidth, Color color)
+        public static void DrawHeader(this Graphics g, Font font, string text, int headerWidth, Color color)
         {
             // Draws at the Graphics origin with the fixed HEADER_HEIGHT.
             DrawHeader(g, font, text, Point.Empty, new Size(headerWidth, HEADER_HEIGHT), color);
         }
 
-        public static void DrawHeader(Graphics g, Font font, string text, Point location, Size headerSize, Color color)
+        public static void DrawHeader(this Graphics g, Font font, string text, Point location, Size headerSize, Color color)
         {
             var borderRect = new Rectangle(location, headerSize);
             DrawHeader(g, borderRect);

@@ -12,7 +12,7 @@ namespace Mirilix.Windows.UI.Utilities
         /// takes the theme background instead. Only direct children are refreshed, not their
         /// descendants.
         /// </summary>
-        public static void UpdateFakeTransparentBackground(Control control, ITheme theme)
+        public static void UpdateFakeTransparentBackground(this Control control, ITheme theme)
         {
             control.BackColor = control.Parent?.BackColor ?? theme.UIBackgroundColor;
 

@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using Mirilix.Windows.UI.Themes;
 using Mirilix.Windows.UI.Utilities;
 using System.Windows.Input;
+using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
 
 namespace Mirilix.Windows.UI.WinForms.Controls
 {

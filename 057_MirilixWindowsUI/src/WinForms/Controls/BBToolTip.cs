@@ -127,7 +127,7 @@ public class BBToolTip : ToolTip
 	{
 		string text = this.GetToolTip(e.AssociatedControl);
 		Size s = TextRenderer.MeasureText(text, _font);
-		int pad = 3.ScaleUIHiRes();
+		int pad = FormsUtil.ScaleUIHiRes(3);
 		// Size is the measured text plus pad on every side. For example, text of 100x15 with pad 3
 		// gives 106x21.
 		e.ToolTipSize = new(s.Width + pad * 2, s.Height + pad *2);
@@ -163,7 +163,7 @@ public class BBToolTip : ToolTip
                     new Rectangle(e.Bounds.X, e.Bounds.Y, e.Bounds.Width - 1, e.Bounds.Height - 1));
         }
         var flags = TextFormatFlags.VerticalCenter;
-        int pad = 3.ScaleUIHiRes();
+        int pad = FormsUtil.ScaleUIHiRes(3);
         // The text is inset by pad on the left only. Reducing the width by the same pad keeps the
         // right edge at the bounds, and VerticalCenter handles top and bottom.
         textSpace = new Rectangle(e.Bounds.X, e.Bounds.Y, e.Bounds.Width, e.Bounds.Height);
