@@ -1,5 +1,5 @@
 using Mirilix.Types.Core.Enums;
-using Mirilix.Types.Core.Interface;
+using Mirilix.Types.Core.Interfaces;
 using System.Collections.Generic;
 using System.ComponentModel;
 

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Mirilix.Core.Utilities;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace Mirilix.Revu.Model.Core.Interfaces
 {

@@ -78,7 +78,7 @@ namespace Mirilix.Revu.Model.Core.Interfaces.ApplicationModels
         /// <summary>
         /// The applied scale to be used in the measurement
         /// </summary>
-        Structs.Scale CurrentScale { get; set; }
+        Mirilix.Types.Core.Measurements.Scale CurrentScale { get; set; }
 
         /// <summary>
         /// The base scale to be used in the measurement

@@ -1,5 +1,4 @@
 using Mirilix.Fonts;
-using Mirilix.Revu.Model.Core.Measurements;
 using System;
 using System.Collections.Generic;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Mirilix.Core.Utilities.Eventing;
-using Mirilix.Studio.Services.FilingCabinet;
+using Mirilix.Core.Utilities.Studio.FilingCabinet.Info;
 
 namespace Mirilix.Revu.Model.Core.Interfaces.DocumentModels
 {

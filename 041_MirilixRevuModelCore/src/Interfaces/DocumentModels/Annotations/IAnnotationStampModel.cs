@@ -1,5 +1,6 @@
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations.Definitions;
 using Mirilix.Core.Utilities;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations;
 

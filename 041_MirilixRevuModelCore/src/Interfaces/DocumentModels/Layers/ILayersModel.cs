@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.ComponentModel;
-using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Layers.Definitions;
 
 namespace Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Layers
 {

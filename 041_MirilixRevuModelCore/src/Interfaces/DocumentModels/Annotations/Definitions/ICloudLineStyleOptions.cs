@@ -6,7 +6,7 @@ namespace Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations.Definiti
 ///     Interface representing cloud line style options.
 /// </summary>
 /// <seealso cref="ILineStyleOptions" />
-public interface ICloudLineStyleOptions : IBaseModel
+public interface ICloudLineStyleOptions : ILineStyleOptions
 {
     /// <summary>
     ///     Gets or sets the cloud size.
