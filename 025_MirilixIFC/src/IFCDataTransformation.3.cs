@@ -10,7 +10,7 @@ namespace Mirilix.IFC
     /// <summary>
     /// Provide functions that can process data in IFC read in file to be used to represent the IFC object
     /// </summary>
-    public class IFCDataTransformation
+    public partial class IFCDataTransformation
     {
         /// <summary>
         /// Used to tell what the floating point decimal separator is so that conversion can be proper

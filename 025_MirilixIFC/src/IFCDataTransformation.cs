@@ -5,7 +5,6 @@ namespace Mirilix.IFC
 {
     public partial class IFCDataTransformation
     {
-        public static NumberFormatInfo NFI;
         public static CultureInfo ENGLISH_CULTURE_INFO;
         static IFCDataTransformation() {
             epsilon = 0.000001;
@@ -19,7 +18,6 @@ namespace Mirilix.IFC
             Populate();
         }
 
-        public static double epsilon;
         public static Dictionary<string, TypeFromEntityTokenListDelegate> DataTransformationDelegates { get; set; }
     }
 }

@@ -22,7 +22,6 @@ namespace Mirilix.IFC
         public ManualResetEvent ResetEvent;
     };
 
-    public delegate void TokenizingHandler(int index, int itemCount);
 
     public class IFCFile : IFCBasicObject
     {

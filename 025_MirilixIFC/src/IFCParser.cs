@@ -8,7 +8,7 @@ namespace Mirilix.IFC
 	using Base;
 
 	using Parser;
-	using IFCEntity = Parser.IFCEntity;
+	using IFCEntity = Mirilix.IFC.IFCEntity;
 
 	/// <summary>
 	/// This delegate defines the signature for all the event handlers for tokenizing and parsing the IFC entities

@@ -38,7 +38,7 @@ namespace Mirilix.IFC
             base.GenerateMembersFromEntityTokens(entityTokens, ref position);
 
             // Predefined Type
-            PredefinedType = (IfcActuatorTypeEnum)IfcActuatorTypeEnum.GenerateIfcActuatorTypeEnumFromEntityTokenList(entityTokens, ref position, IFCGlobal.minus1);
+            PredefinedType = (IfcActuatorTypeEnum)IfcActuatorTypeEnum.GenerateIfcActuatorTypeEnumFromEntityTokenList(entityTokens, ref position, -1);
         }
 
         /// <summary>
@@ -61,7 +61,7 @@ namespace Mirilix.IFC
             string tokenBuffer = currentEntityToken.EntityTokenBuffer;
             string type = IFCDataTransformation.GetType(tokenBuffer);
             // A leading type name is consumed; the attribute list must be the next token.
-            if (type == IFCGlobal.IFCACTUATORTYPE)
+            if (type == "IFCACTUATORTYPE")
             {
                 position++;
             }
@@ -70,7 +70,7 @@ namespace Mirilix.IFC
                 int referenceIndex = IFCDataTransformation.GetReferenceIndex(tokenBuffer);
                 // A token that is neither the type name nor a reference is read as the attribute
                 // list itself.
-                if (referenceIndex >= IFCGlobal.ZERO)
+                if (referenceIndex >= 0)
                 {
                     position++;
                     return new IfcActuatorType(new IFCObjectReference(referenceIndex));
@@ -86,7 +86,7 @@ namespace Mirilix.IFC
             // Skips the attribute list in the outer tokens; its children are parsed with their own
             // cursor starting at zero.
             position++;
-            int subPosition = IFCGlobal.ZERO;
+            int subPosition = 0;
             // IfcActuatorType data members
             actuatorType.GenerateMembersFromEntityTokens(currentTokenList.Children, ref subPosition);
 

@@ -80,7 +80,7 @@ namespace Mirilix.IFC
 
             string tokenBuffer = currentEntityToken.EntityTokenBuffer;
             string type = IFCDataTransformation.GetType(tokenBuffer);
-            if (type == IFCGlobal.IFCACTUATORTYPEENUM)
+            if (type == "IFCACTUATORTYPEENUM")
             {
                 // Consume type
                 position++;
@@ -92,7 +92,7 @@ namespace Mirilix.IFC
                     return null;
                 }
 
-                int subPosition = IFCGlobal.ZERO;
+                int subPosition = 0;
                 actuatorType.GenerateMembersFromEntityTokens(currentTokenList.Children, ref subPosition);
 
                 // Steps past the parenthesised list after its children have been read.
@@ -101,7 +101,7 @@ namespace Mirilix.IFC
             else
             {
                 int referenceIndex = IFCDataTransformation.GetReferenceIndex(tokenBuffer);
-                if (referenceIndex >= IFCGlobal.ZERO)
+                if (referenceIndex >= 0)
                 {
                     position++;
                     return new IfcActuatorTypeEnum(new IFCObjectReference(referenceIndex));
@@ -183,7 +183,7 @@ namespace Mirilix.IFC
             {
                 return string.Empty;
             }
-            string enumTypeName = IFCGlobal.DOT + Enum.GetName(typeof(IfcActuatorTypeEnumEnum), enumTypeConstant) + IFCGlobal.DOT;
+            string enumTypeName = "." + Enum.GetName(typeof(IfcActuatorTypeEnumEnum), enumTypeConstant) + ".";
             return enumTypeName;
         }
     }

@@ -39,9 +39,9 @@ namespace Mirilix.IFC
             base.GenerateMembersFromEntityTokens(entityTokens, ref position);
 
             // IfcAddress
-            Purpose = (IfcAddressTypeEnum)IfcAddressTypeEnum.GenerateIfcAddressTypeEnumFromEntityTokenList(entityTokens, ref position, IFCGlobal.minus1);
-            Description = (IfcText)IfcText.GenerateIfcTextFromEntityTokenList(entityTokens, ref position, IFCGlobal.minus1);
-            UserDefinedPurpose = (IfcLabel)IfcLabel.GenerateIfcLabelFromEntityTokenList(entityTokens, ref position, IFCGlobal.minus1);
+            Purpose = (IfcAddressTypeEnum)IfcAddressTypeEnum.GenerateIfcAddressTypeEnumFromEntityTokenList(entityTokens, ref position, -1);
+            Description = (IfcText)IfcText.GenerateIfcTextFromEntityTokenList(entityTokens, ref position, -1);
+            UserDefinedPurpose = (IfcLabel)IfcLabel.GenerateIfcLabelFromEntityTokenList(entityTokens, ref position, -1);
         }
 
         /// <summary>
@@ -63,7 +63,7 @@ namespace Mirilix.IFC
             }
             string tokenBuffer = currentEntityToken.EntityTokenBuffer;
             string type = IFCDataTransformation.GetType(tokenBuffer);
-            if (type == IFCGlobal.IFCADDRESS)
+            if (type == "IFCADDRESS")
             {
                 position++;
             }
@@ -72,7 +72,7 @@ namespace Mirilix.IFC
                 int referenceIndex = IFCDataTransformation.GetReferenceIndex(tokenBuffer);
                 // Without the type name, the current token must be a reference or the attribute
                 // list.
-                if (referenceIndex >= IFCGlobal.ZERO)
+                if (referenceIndex >= 0)
                 {
                     position++;
                     return new IfcAddress(new IFCObjectReference(referenceIndex));
@@ -88,7 +88,7 @@ namespace Mirilix.IFC
             // Moves past the list in the outer tokens; the members are read from its children
             // starting at zero.
             position++;
-            int subPosition = IFCGlobal.ZERO;
+            int subPosition = 0;
             // IfcAddress data members
             address.GenerateMembersFromEntityTokens(currentTokenList.Children, ref subPosition);
 

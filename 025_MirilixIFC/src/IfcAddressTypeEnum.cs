@@ -76,7 +76,7 @@ namespace Mirilix.IFC
 
             string tokenBuffer = currentEntityToken.EntityTokenBuffer;
             string type = IFCDataTransformation.GetType(tokenBuffer);
-            if (type == IFCGlobal.IFCADDRESSTYPEENUM)
+            if (type == "IFCADDRESSTYPEENUM")
             {
                 // Consume type
                 position++;
@@ -88,7 +88,7 @@ namespace Mirilix.IFC
                     return null;
                 }
 
-                int subPosition = IFCGlobal.ZERO;
+                int subPosition = 0;
                 addressType.GenerateMembersFromEntityTokens(currentTokenList.Children, ref subPosition);
 
                 position++;
@@ -96,7 +96,7 @@ namespace Mirilix.IFC
             else
             {
                 int referenceIndex = IFCDataTransformation.GetReferenceIndex(tokenBuffer);
-                if (referenceIndex >= IFCGlobal.ZERO)
+                if (referenceIndex >= 0)
                 {
                     position++;
                     return new IfcAddressTypeEnum(new IFCObjectReference(referenceIndex));
@@ -165,7 +165,7 @@ namespace Mirilix.IFC
             {
                 return string.Empty;
             }
-            string enumTypeName = IFCGlobal.DOT + Enum.GetName(typeof(IfcAddressTypeEnumEnum), enumTypeConstant) + IFCGlobal.DOT;
+            string enumTypeName = "." + Enum.GetName(typeof(IfcAddressTypeEnumEnum), enumTypeConstant) + ".";
             return enumTypeName;
         }
     }

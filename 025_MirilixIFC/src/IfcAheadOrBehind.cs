@@ -74,7 +74,7 @@ namespace Mirilix.IFC
 
             string tokenBuffer = currentEntityToken.EntityTokenBuffer;
             string type = IFCDataTransformation.GetType(tokenBuffer);
-            if (type == IFCGlobal.IFCAHEADORBEHIND)
+            if (type == "IFCAHEADORBEHIND")
             {
                 // Consume type
                 position++;
@@ -86,7 +86,7 @@ namespace Mirilix.IFC
                     return null;
                 }
 
-                int subPosition = IFCGlobal.ZERO;
+                int subPosition = 0;
                 aheadOrBehind.GenerateMembersFromEntityTokens(currentTokenList.Children, ref subPosition);
 
                 // Moves past the list whose children were just read.
@@ -95,7 +95,7 @@ namespace Mirilix.IFC
             else
             {
                 int referenceIndex = IFCDataTransformation.GetReferenceIndex(tokenBuffer);
-                if (referenceIndex >= IFCGlobal.ZERO)
+                if (referenceIndex >= 0)
                 {
                     position++;
                     return new IfcAheadOrBehind(new IFCObjectReference(referenceIndex));
@@ -149,7 +149,7 @@ namespace Mirilix.IFC
             {
                 return string.Empty;
             }
-            string enumTypeName = IFCGlobal.DOT + Enum.GetName(typeof(IfcAheadOrBehindEnum), enumTypeConstant) + IFCGlobal.DOT;
+            string enumTypeName = "." + Enum.GetName(typeof(IfcAheadOrBehindEnum), enumTypeConstant) + ".";
             return enumTypeName;
         }
     }

@@ -37,7 +37,7 @@ namespace Mirilix.IFC
             base.GenerateMembersFromEntityTokens(entityTokens, ref position);
 
             // Predefined Type
-            PredefinedType = (IfcAirTerminalBoxTypeEnum)IfcAirTerminalBoxTypeEnum.GenerateIfcAirTerminalBoxTypeEnumFromEntityTokenList(entityTokens, ref position, IFCGlobal.minus1);
+            PredefinedType = (IfcAirTerminalBoxTypeEnum)IfcAirTerminalBoxTypeEnum.GenerateIfcAirTerminalBoxTypeEnumFromEntityTokenList(entityTokens, ref position, -1);
         }
 
         /// <summary>
@@ -59,7 +59,7 @@ namespace Mirilix.IFC
             }
             string tokenBuffer = currentEntityToken.EntityTokenBuffer;
             string type = IFCDataTransformation.GetType(tokenBuffer);
-            if (type == IFCGlobal.IFCAIRTERMINALBOXTYPE)
+            if (type == "IFCAIRTERMINALBOXTYPE")
             {
                 position++;
             }
@@ -68,7 +68,7 @@ namespace Mirilix.IFC
                 int referenceIndex = IFCDataTransformation.GetReferenceIndex(tokenBuffer);
                 // A token that is neither the type name nor a reference is read as the attribute
                 // list itself.
-                if (referenceIndex >= IFCGlobal.ZERO)
+                if (referenceIndex >= 0)
                 {
                     position++;
                     return new IfcAirTerminalBoxType(new IFCObjectReference(referenceIndex));
@@ -84,7 +84,7 @@ namespace Mirilix.IFC
             // Moves past the list in the outer tokens; the members are read from its children
             // starting at zero.
             position++;
-            int subPosition = IFCGlobal.ZERO;
+            int subPosition = 0;
             // IfcAirTerminalBoxType data members
             airTerminalBoxType.GenerateMembersFromEntityTokens(currentTokenList.Children, ref subPosition);
 

@@ -28,7 +28,7 @@ namespace Mirilix.IFC
 		/// A negative index is the default, so an object built this way carries no record number of
 		/// its own.
 		/// </summary>
-		public IfcAmountOfSubstanceMeasure(int index = IFCConstants.INVALID_NEGATIVE_INDEX)
+		public IfcAmountOfSubstanceMeasure(int index = INVALID_INDEX)
 			: base(index)
 		{
 		}
@@ -51,7 +51,7 @@ namespace Mirilix.IFC
 			Value = IFCDataTransformation.Convert2Double(entityTokens, ref position);
 		}
 
-		public static IFCBasicObject GenerateIfcAmountOfSubstanceMeasureFromEntityTokenList(List<IFCEntityToken> entityTokens, ref int position, int index = IFCConstants.INVALID_NEGATIVE_INDEX)
+		public static IFCBasicObject GenerateIfcAmountOfSubstanceMeasureFromEntityTokenList(List<IFCEntityToken> entityTokens, ref int position, int index = INVALID_INDEX)
 		{
 			if (entityTokens == null || position >= entityTokens.Count) { return null; }
 			// An optional token is consumed and yields null, so the caller's position stays in

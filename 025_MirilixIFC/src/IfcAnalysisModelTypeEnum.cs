@@ -33,7 +33,7 @@ namespace Mirilix.IFC
 
 		#region Constructors
 
-		public IfcAnalysisModelTypeEnum(int index = IFCConstants.INVALID_NEGATIVE_INDEX)
+		public IfcAnalysisModelTypeEnum(int index = INVALID_INDEX)
 			: base(index)
 		{
 			// EMPTY_STRING marks "no value read", separate from the schema's NOTDEFINED.
@@ -47,7 +47,7 @@ namespace Mirilix.IFC
 		}
 		
 		// for default value from schema
-		public IfcAnalysisModelTypeEnum(string enumTypeName, int index = IFCConstants.INVALID_NEGATIVE_INDEX)
+		public IfcAnalysisModelTypeEnum(string enumTypeName, int index = INVALID_INDEX)
 			: base(index)
 		{
 			Value = String2EnumType(enumTypeName);
@@ -65,7 +65,7 @@ namespace Mirilix.IFC
 			Value = String2EnumType(entityTokens[position++].EntityTokenBuffer);
 		}
 
-		public static IFCBasicObject GenerateIfcAnalysisModelTypeEnumFromEntityTokenList(List<IFCEntityToken> entityTokens, ref int position, int index = IFCConstants.INVALID_NEGATIVE_INDEX)
+		public static IFCBasicObject GenerateIfcAnalysisModelTypeEnumFromEntityTokenList(List<IFCEntityToken> entityTokens, ref int position, int index = INVALID_INDEX)
 		{
 			if (entityTokens == null || position >= entityTokens.Count) { return null; }
 			if (entityTokens[position].IsOptional())

@@ -34,7 +34,7 @@ namespace Mirilix.IFC
 
 		#region Constructors
 
-		public IfcAnalysisTheoryTypeEnum(int index = IFCConstants.INVALID_NEGATIVE_INDEX)
+		public IfcAnalysisTheoryTypeEnum(int index = INVALID_INDEX)
 			: base(index)
 		{
 			// EMPTY_STRING marks "no value read", separate from the schema's NOTDEFINED.
@@ -48,7 +48,7 @@ namespace Mirilix.IFC
 		}
 		
 		// for default value from schema
-		public IfcAnalysisTheoryTypeEnum(string enumTypeName, int index = IFCConstants.INVALID_NEGATIVE_INDEX)
+		public IfcAnalysisTheoryTypeEnum(string enumTypeName, int index = INVALID_INDEX)
 			: base(index)
 		{
 			Value = String2EnumType(enumTypeName);
@@ -66,7 +66,7 @@ namespace Mirilix.IFC
 			Value = String2EnumType(entityTokens[position++].EntityTokenBuffer);
 		}
 
-		public static IFCBasicObject GenerateIfcAnalysisTheoryTypeEnumFromEntityTokenList(List<IFCEntityToken> entityTokens, ref int position, int index = IFCConstants.INVALID_NEGATIVE_INDEX)
+		public static IFCBasicObject GenerateIfcAnalysisTheoryTypeEnumFromEntityTokenList(List<IFCEntityToken> entityTokens, ref int position, int index = INVALID_INDEX)
 		{
 			if (entityTokens == null || position >= entityTokens.Count) { return null; }
 			if (entityTokens[position].IsOptional())

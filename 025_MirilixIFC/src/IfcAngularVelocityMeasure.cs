@@ -22,7 +22,7 @@ namespace Mirilix.IFC
 
 		#region Constructors
 
-		public IfcAngularVelocityMeasure(int index = IFCConstants.INVALID_NEGATIVE_INDEX)
+		public IfcAngularVelocityMeasure(int index = INVALID_INDEX)
 			: base(index)
 		{
 		}
@@ -44,7 +44,7 @@ namespace Mirilix.IFC
 			Value = IFCDataTransformation.Convert2Double(entityTokens, ref position);
 		}
 
-		public static IFCBasicObject GenerateIfcAngularVelocityMeasureFromEntityTokenList(List<IFCEntityToken> entityTokens, ref int position, int index = IFCConstants.INVALID_NEGATIVE_INDEX)
+		public static IFCBasicObject GenerateIfcAngularVelocityMeasureFromEntityTokenList(List<IFCEntityToken> entityTokens, ref int position, int index = INVALID_INDEX)
 		{
 			if (entityTokens == null || position >= entityTokens.Count) { return null; }
 			if (entityTokens[position].IsOptional())

@@ -13,7 +13,7 @@ namespace Mirilix.IFC
 	{
 		#region Constructors
 
-		public IfcAnnotationCurveOccurrence(int index = IFCConstants.INVALID_NEGATIVE_INDEX)
+		public IfcAnnotationCurveOccurrence(int index = INVALID_INDEX)
 			: base(index)
 		{
 		}
@@ -32,7 +32,7 @@ namespace Mirilix.IFC
 			base.GenerateMembersFromEntityTokens(entityTokens, ref position);
 		}
 
-		public static IFCBasicObject GenerateIfcAnnotationCurveOccurrenceFromEntityTokenList(List<IFCEntityToken> entityTokens, ref int position, int index = IFCConstants.INVALID_NEGATIVE_INDEX)
+		public static IFCBasicObject GenerateIfcAnnotationCurveOccurrenceFromEntityTokenList(List<IFCEntityToken> entityTokens, ref int position, int index = INVALID_INDEX)
 		{
 			if (entityTokens == null || position >= entityTokens.Count) { return null; }
 			if (entityTokens[position].IsOptional())

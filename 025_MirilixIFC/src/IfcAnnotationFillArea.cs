@@ -14,7 +14,7 @@ namespace Mirilix.IFC
 	{
 		#region Constructors
 
-		public IfcAnnotationFillArea(int index = IFCConstants.INVALID_NEGATIVE_INDEX)
+		public IfcAnnotationFillArea(int index = INVALID_INDEX)
 			: base(index)
 		{
 		}
@@ -68,7 +68,7 @@ namespace Mirilix.IFC
 			}
 		}
 
-		public static IFCBasicObject GenerateIfcAnnotationFillAreaFromEntityTokenList(List<IFCEntityToken> entityTokens, ref int position, int index = IFCConstants.INVALID_NEGATIVE_INDEX)
+		public static IFCBasicObject GenerateIfcAnnotationFillAreaFromEntityTokenList(List<IFCEntityToken> entityTokens, ref int position, int index = INVALID_INDEX)
 		{
 			if (entityTokens == null || position >= entityTokens.Count) { return null; }
 			if (entityTokens[position].IsOptional())

@@ -13,7 +13,7 @@ namespace Mirilix.IFC
 	{
 		#region Constructors
 
-		public IfcAnnotationFillAreaOccurrence(int index = IFCConstants.INVALID_NEGATIVE_INDEX)
+		public IfcAnnotationFillAreaOccurrence(int index = INVALID_INDEX)
 			: base(index)
 		{
 		}
@@ -46,7 +46,7 @@ namespace Mirilix.IFC
 			GlobalOrLocal = (IfcGlobalOrLocalEnum)IfcGlobalOrLocalEnum.GenerateIfcGlobalOrLocalEnumFromEntityTokenList(entityTokens, ref position);
 		}
 
-		public static IFCBasicObject GenerateIfcAnnotationFillAreaOccurrenceFromEntityTokenList(List<IFCEntityToken> entityTokens, ref int position, int index = IFCConstants.INVALID_NEGATIVE_INDEX)
+		public static IFCBasicObject GenerateIfcAnnotationFillAreaOccurrenceFromEntityTokenList(List<IFCEntityToken> entityTokens, ref int position, int index = INVALID_INDEX)
 		{
 			if (entityTokens == null || position >= entityTokens.Count) { return null; }
 			if (entityTokens[position].IsOptional())

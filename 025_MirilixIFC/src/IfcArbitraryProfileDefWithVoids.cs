@@ -92,13 +92,13 @@ namespace Mirilix.IFC
             {
                 // ...and/or this Entity has been previously captured, the tempString may be reference Index to the previously captured entity,
                 // sans IFCTYPE, in which case we can bank an instance of that Entity Type
-                int index = IFCDataTransformation.GetReferenceIndex(tempString);
+                int referenceIndex = IFCDataTransformation.GetReferenceIndex(tempString);
                 // A reference produces a placeholder holding only the index. ResolveReferences of
                 // the owning object replaces it later.
-                if(index >= 0)
+                if(referenceIndex >= 0)
                 {
                     position++; // use this instance of the token;
-                    return new IfcArbitraryProfileDefWithVoids(new IFCObjectReference(index));
+                    return new IfcArbitraryProfileDefWithVoids(new IFCObjectReference(referenceIndex));
                 }
             }
 

@@ -99,11 +99,11 @@ namespace Mirilix.IFC
             {
                 // ...and/or this Entity has been previously captured, the tempString may be reference Index to the previously captured entity,
                 // sans IFCTYPE, in which case we can bank an instance of that Entity Type
-                int index = IFCDataTransformation.GetReferenceIndex(tempString);
-                if (index >= 0)
+                int referenceIndex = IFCDataTransformation.GetReferenceIndex(tempString);
+                if (referenceIndex >= 0)
                 {
                     position++; // use this instance of the token;
-                    return new IfcArithmeticOperatorEnum(new IFCObjectReference(index));
+                    return new IfcArithmeticOperatorEnum(new IFCObjectReference(referenceIndex));
                 }
                 else
                 {

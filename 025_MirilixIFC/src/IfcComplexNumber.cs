@@ -4,6 +4,7 @@ using System.Linq;
 using System.Collections.Generic;
 
 using Mirilix.IFC.Base;
+using Mirilix.IFC.Data;
 
 namespace Mirilix.IFC
 {

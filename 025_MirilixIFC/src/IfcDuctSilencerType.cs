@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Mirilix.IFC.Base;
-using Mirilix.IFC.Document.Model;
 using Mirilix.IFC.Data;
 
 namespace Mirilix.IFC {

@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Collections.Generic;
 using Mirilix.IFC.Base;
-using Mirilix.IFC.Document.Model;
 using System;
 using System.Xml;
 using Mirilix.IFC.Data;

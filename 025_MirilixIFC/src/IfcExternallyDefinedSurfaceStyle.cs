@@ -4,8 +4,6 @@ using System.Xml.Serialization;
 using System.Linq;
 
 using Mirilix.IFC;
-using Mirilix.IFC.XMLSerializers;
-using Mirilix.IFC.IFCXMLData;
 using Mirilix.IFC.Base;
 using Mirilix.IFC.Data;
 

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Mirilix.IFC.Data;
 using Mirilix.IFC.Base;
-using Mirilix.IFC.SelectType;
-using Mirilix.IFC.DerivedType;
 namespace Mirilix.IFC
 {
     /// <summary>

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using Mirilix.IFC.Data;
 using Mirilix.IFC.Base;
-using Mirilix.IFC.SelectType;
-using Mirilix.IFC.DerivedType;
 
 namespace Mirilix.IFC
 {

@@ -1,5 +1,4 @@
 using Mirilix.IFC.Base;
-using Mirilix.IFC.Model;
 using System;
 using System.Collections.Generic;
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Xml;
 using Mirilix.IFC.Base;
 using Mirilix.IFC.Data;
-using Mirilix.IFC.Support;
 
 // ReSharper disable once CheckNamespace
 namespace Mirilix.IFC
@@ -70,7 +69,7 @@ namespace Mirilix.IFC
 
             // Read after the base attributes so that the position already points past anything the
             // base consumed; the REAL is one token, so position ends one further on.
-            Value = entityTokens.Convert2Double(ref position);//REAL
+            Value = IFCDataTransformation.Convert2Double(entityTokens, ref position);//REAL
         }
 
         /// <summary>

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Xml;
 using Mirilix.IFC.Base;
 using Mirilix.IFC.Data;
-using Mirilix.IFC.Support;
 
 // ReSharper disable once CheckNamespace
 namespace Mirilix.IFC
@@ -71,7 +70,7 @@ namespace Mirilix.IFC
 
             // Read after the base attributes so position already points past what the base
             // consumed; the REAL takes one token.
-            Value = entityTokens.Convert2Double(ref position);//REAL
+            Value = IFCDataTransformation.Convert2Double(entityTokens, ref position);//REAL
         }
 
         /// <summary>

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Xml;
 using Mirilix.IFC.Base;
 using Mirilix.IFC.Data;
-using Mirilix.IFC.Support;
 
 // ReSharper disable once CheckNamespace
 namespace Mirilix.IFC
@@ -64,7 +63,7 @@ namespace Mirilix.IFC
             base.GenerateMembersFromEntityTokens(entityTokens, ref position);
 
             // Parsed after the base attributes so the REAL token is the one following them.
-            Value = entityTokens.Convert2Double(ref position);//REAL
+            Value = IFCDataTransformation.Convert2Double(entityTokens, ref position);//REAL
         }
 
         /// <summary>

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Xml;
 using Mirilix.IFC.Base;
 using Mirilix.IFC.Data;
-using Mirilix.IFC.Support;
 
 // ReSharper disable once CheckNamespace
 namespace Mirilix.IFC
@@ -63,7 +62,7 @@ namespace Mirilix.IFC
             base.GenerateMembersFromEntityTokens(entityTokens, ref position);
 
             // Read after base attributes; one REAL token is consumed.
-            Value = entityTokens.Convert2Double(ref position);//REAL
+            Value = IFCDataTransformation.Convert2Double(entityTokens, ref position);//REAL
         }
 
         /// <summary>

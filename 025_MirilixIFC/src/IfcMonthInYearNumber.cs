@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Mirilix.IFC.Base;
 using Mirilix.IFC.Data;
-using Mirilix.IFC.Support;
 
 // ReSharper disable once CheckNamespace
 namespace Mirilix.IFC
@@ -62,7 +61,7 @@ namespace Mirilix.IFC
             base.GenerateMembersFromEntityTokens(entityTokens, ref position);
 
             // INTEGER token read after the base attributes; one token consumed.
-            Value = entityTokens.Convert2Int(ref position);//INTEGER
+            Value = IFCDataTransformation.Convert2Int(entityTokens, ref position);//INTEGER
         }
 
         /// <summary>

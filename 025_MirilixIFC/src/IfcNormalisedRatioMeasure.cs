@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Xml;
 using Mirilix.IFC.Base;
 using Mirilix.IFC.Data;
-using Mirilix.IFC.Support;
 
 // ReSharper disable once CheckNamespace
 namespace Mirilix.IFC

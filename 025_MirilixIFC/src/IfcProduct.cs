@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Mirilix.IFC;
 using Mirilix.IFC.Base;
-using Mirilix.IFC.Common;
 using Mirilix.IFC.Data;
 
 namespace Mirilix.IFC

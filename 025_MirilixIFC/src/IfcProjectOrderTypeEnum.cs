@@ -118,7 +118,7 @@ namespace Mirilix.IFC
             string type = IFCDataTransformation.GetType(buffer);
             // The typed form is a type name followed by a parenthesised list. The name token is
             // consumed here, and the list is then read from its own children, starting at zero.
-            if (type == IFCEntity.EnumIFCEntity.IFCPROJECTORDERTYPEENUM.ToString())
+            if (type == "IFCPROJECTORDERTYPEENUM")
             {
                 position++;
 

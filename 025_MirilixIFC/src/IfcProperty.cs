@@ -85,7 +85,7 @@ namespace Mirilix.IFC
 
             string valueString = entityTokens[position].EntityTokenBuffer;
             string type = IFCDataTransformation.GetType(valueString);
-            if (type == IFCEntity.EnumIFCEntity.IFCPROPERTY.ToString())
+            if (type == "IFCPROPERTY")
             {
                 // After the type name is consumed, the same list handling below applies as for a
                 // bare list.

@@ -90,7 +90,7 @@ namespace Mirilix.IFC
 
             string valueString = entityTokens[position].EntityTokenBuffer;
             string type = IFCDataTransformation.GetType(valueString);
-            if (type == IFCEntity.EnumIFCEntity.IFCPROPERTYBOUNDEDVALUE.ToString())
+            if (type == "IFCPROPERTYBOUNDEDVALUE")
             {
                 position++;
             }

@@ -121,7 +121,7 @@ namespace Mirilix.IFC
 
             string valueString = entityTokens[position].EntityTokenBuffer;
             string type = IFCDataTransformation.GetType(valueString);
-            if (type == IFCEntity.EnumIFCEntity.IFCPROPERTYCONSTRAINTRELATIONSHIP.ToString())
+            if (type == "IFCPROPERTYCONSTRAINTRELATIONSHIP")
             {
                 position++;
             }

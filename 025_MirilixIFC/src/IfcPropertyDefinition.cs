@@ -73,7 +73,7 @@ namespace Mirilix.IFC
             string type = IFCDataTransformation.GetType(valueString);
             // The type name is consumed first. The parenthesised list that follows is then parsed
             // as for a bare list.
-            if (type == IFCEntity.EnumIFCEntity.IFCPROPERTYDEFINITION.ToString())
+            if (type == "IFCPROPERTYDEFINITION")
             {
                 position++;
             }

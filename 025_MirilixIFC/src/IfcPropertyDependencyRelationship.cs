@@ -91,7 +91,7 @@ namespace Mirilix.IFC
 
             string valueString = entityTokens[position].EntityTokenBuffer;
             string type = IFCDataTransformation.GetType(valueString);
-            if (type == IFCEntity.EnumIFCEntity.IFCPROPERTYDEPENDENCYRELATIONSHIP.ToString())
+            if (type == "IFCPROPERTYDEPENDENCYRELATIONSHIP")
             {
                 position++;
             }

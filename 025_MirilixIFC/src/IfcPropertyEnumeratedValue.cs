@@ -108,7 +108,7 @@ namespace Mirilix.IFC
 
             string valueString = entityTokens[position].EntityTokenBuffer;
             string type = IFCDataTransformation.GetType(valueString);
-            if (type == IFCEntity.EnumIFCEntity.IFCPROPERTYENUMERATEDVALUE.ToString())
+            if (type == "IFCPROPERTYENUMERATEDVALUE")
             {
                 position++;
             }

@@ -77,7 +77,7 @@ namespace Mirilix.IFC
 
             // for some developers' designs, ifc model inheritance use nested structure to represent member values.
             string typeString = entityTokens[position].EntityTokenBuffer;
-            string type = Data.IFCDataTransformation.GetType(typeString);
+            string type = IFCDataTransformation.GetType(typeString);
             // Typed form such as IFCRAMPFLIGHTTYPEENUM(.STRAIGHT.): skip the type name, parse the
             // child list from zero, then skip the list itself.
             if (type == "IFCRAMPFLIGHTTYPEENUM")
@@ -93,7 +93,7 @@ namespace Mirilix.IFC
             }
             else // try to resolve by reference or string/value
             {
-                int referenceIndex = Data.IFCDataTransformation.GetReferenceIndex(typeString);
+                int referenceIndex = IFCDataTransformation.GetReferenceIndex(typeString);
                 // A reference gets a placeholder holding only the index; ResolveReferences on the
                 // owner replaces it later.
                 if (referenceIndex >= 0) // it is a reference

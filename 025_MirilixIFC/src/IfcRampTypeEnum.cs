@@ -81,7 +81,7 @@ namespace Mirilix.IFC
 
             // for some developers' designs, ifc model inheritance use nested structure to represent member values.
             string typeString = entityTokens[position].EntityTokenBuffer;
-            string type = Data.IFCDataTransformation.GetType(typeString);
+            string type = IFCDataTransformation.GetType(typeString);
             // Typed form IFCRAMPTYPEENUM(...): skip the type name, parse the child list from index
             // zero, then step past the list.
             if (type == "IFCRAMPTYPEENUM")
@@ -97,7 +97,7 @@ namespace Mirilix.IFC
             }
             else // try to resolve by reference or string/value
             {
-                int referenceIndex = Data.IFCDataTransformation.GetReferenceIndex(typeString);
+                int referenceIndex = IFCDataTransformation.GetReferenceIndex(typeString);
                 // A reference becomes a placeholder carrying only the index, to be swapped during
                 // reference resolution.
                 if (referenceIndex >= 0) // it is a reference

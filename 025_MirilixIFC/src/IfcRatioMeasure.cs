@@ -28,7 +28,7 @@ namespace Mirilix.IFC
             // Base tokens are read first; the number follows them in the list.
             base.GenerateMembersFromEntityTokens(entityTokens, ref position);
             // Convert2Double advances position past the tokens it reads.
-            Value = Data.IFCDataTransformation.Convert2Double(entityTokens, ref position);
+            Value = IFCDataTransformation.Convert2Double(entityTokens, ref position);
         }
 
         /// <summary>
@@ -51,7 +51,7 @@ namespace Mirilix.IFC
 
             // for some developers' designs, ifc model inheritance use nested structure to represent member values.
             string typeString = entityTokens[position].EntityTokenBuffer;
-            string type = Data.IFCDataTransformation.GetType(typeString);
+            string type = IFCDataTransformation.GetType(typeString);
             // Typed form IFCRATIOMEASURE(0.5): skip the name, parse the child list from zero, then
             // skip the list.
             if (type == "IFCRATIOMEASURE")
@@ -67,7 +67,7 @@ namespace Mirilix.IFC
             }
             else // try to resolve by reference or string/value
             {
-                int referenceIndex = Data.IFCDataTransformation.GetReferenceIndex(typeString);
+                int referenceIndex = IFCDataTransformation.GetReferenceIndex(typeString);
                 // A reference returns an index-only placeholder whose Value stays 0 until
                 // resolved.
                 if (referenceIndex >= 0) // it is a reference

@@ -52,7 +52,7 @@ namespace Mirilix.IFC
                 // weights.
                 while (memberCountInList++ < maxMemberCount && startPosition < maxMemberCount)
                 {
-                    double tempValue = Data.IFCDataTransformation.Convert2Double(tokenList.Children, ref startPosition);
+                    double tempValue = IFCDataTransformation.Convert2Double(tokenList.Children, ref startPosition);
                     WeightsData.Add(tempValue);
                 }
             }
@@ -75,7 +75,7 @@ namespace Mirilix.IFC
             }
             
             string typeString = entityTokens[position].EntityTokenBuffer;
-            string type = Data.IFCDataTransformation.GetType(typeString);
+            string type = IFCDataTransformation.GetType(typeString);
             
             if (type == "IFCRATIONALBEZIERCURVE")
             {
@@ -84,7 +84,7 @@ namespace Mirilix.IFC
             }
             else // try to resolve by reference or string/value
             {
-                int referenceIndex = Data.IFCDataTransformation.GetReferenceIndex(typeString);
+                int referenceIndex = IFCDataTransformation.GetReferenceIndex(typeString);
                 if (referenceIndex >= 0) // it is a reference
                 {
                     ++position;

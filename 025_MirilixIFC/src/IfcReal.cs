@@ -27,7 +27,7 @@ namespace Mirilix.IFC
                 return;
             // Base tokens are read before the number.
             base.GenerateMembersFromEntityTokens(entityTokens, ref position);
-            Value = Data.IFCDataTransformation.Convert2Double(entityTokens, ref position);
+            Value = IFCDataTransformation.Convert2Double(entityTokens, ref position);
         }
 
         /// <summary>
@@ -50,7 +50,7 @@ namespace Mirilix.IFC
 
             // for some developers' designs, ifc model inheritance use nested structure to represent member values.
             string typeString = entityTokens[position].EntityTokenBuffer;
-            string type = Data.IFCDataTransformation.GetType(typeString);
+            string type = IFCDataTransformation.GetType(typeString);
             // Typed form IFCREAL(2.5): skip the name, parse the child list from zero, then skip
             // the list.
             if (type == "IFCREAL")
@@ -66,7 +66,7 @@ namespace Mirilix.IFC
             }
             else // try to resolve by reference or string/value
             {
-                int referenceIndex = Data.IFCDataTransformation.GetReferenceIndex(typeString);
+                int referenceIndex = IFCDataTransformation.GetReferenceIndex(typeString);
                 // A reference returns an index-only placeholder with Value 0 until resolved.
                 if (referenceIndex >= 0) // it is a reference
                 {

@@ -57,7 +57,7 @@ namespace Mirilix.IFC
             }
             
             string typeString = entityTokens[position].EntityTokenBuffer;
-            string type = Data.IFCDataTransformation.GetType(typeString);
+            string type = IFCDataTransformation.GetType(typeString);
             
             if (type == "IFCRECTANGLEHOLLOWPROFILEDEF")
             {
@@ -66,7 +66,7 @@ namespace Mirilix.IFC
             }
             else // try to resolve by reference or string/value
             {
-                int referenceIndex = Data.IFCDataTransformation.GetReferenceIndex(typeString);
+                int referenceIndex = IFCDataTransformation.GetReferenceIndex(typeString);
                 if (referenceIndex >= 0) // it is a reference
                 {
                     ++position;

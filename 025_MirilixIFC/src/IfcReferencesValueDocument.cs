@@ -5,12 +5,6 @@ using System.Linq;
 
 using Mirilix.IFC.Base;
 using Mirilix.IFC.Data;
-using Mirilix.IFC.SiteAndLocation;
-using Mirilix.IFC.ProfileResource;
-using Mirilix.IFC.GeometryModelResource;
-using Mirilix.IFC.MeasureResource;
-using Mirilix.IFC.ActorAndGroup;
-using Mirilix.IFC.ElementArchitecture;
 
 namespace Mirilix.IFC {
 public class IfcReferencesValueDocument : IFCBasicObject {

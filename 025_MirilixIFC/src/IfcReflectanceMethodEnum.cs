@@ -3,11 +3,6 @@ using System;
 
 using Mirilix.IFC.Base;
 using Mirilix.IFC.Data;
-using Mirilix.IFC.SiteAndLocation;
-using Mirilix.IFC.ProfileResource;
-using Mirilix.IFC.MeasureResource;
-using Mirilix.IFC.ActorAndGroup;
-using Mirilix.IFC.ElementArchitecture;
 
 namespace Mirilix.IFC {
 

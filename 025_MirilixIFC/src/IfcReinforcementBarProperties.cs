@@ -4,11 +4,6 @@ using System.Collections.Generic;
  
 using Mirilix.IFC.Base;
 using Mirilix.IFC.Data;
-using Mirilix.IFC.SiteAndLocation;
-using Mirilix.IFC.ProfileResource;
-using Mirilix.IFC.MeasureResource;
-using Mirilix.IFC.ActorAndGroup;
-using Mirilix.IFC.ElementArchitecture;
 
 namespace Mirilix.IFC {
 public class IfcReinforcementBarProperties : IFCBasicObject {

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using System;
 using System.Linq;
-using Mirilix.IFC.Builder;
 using Mirilix.IFC.Data;
-using Mirilix.IFC.Util;
 using Mirilix.IFC.Base;
 
 namespace Mirilix.IFC

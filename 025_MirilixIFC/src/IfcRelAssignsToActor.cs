@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System;
-using Mirilix.IFC.Builder;
 using Mirilix.IFC.Data;
-using Mirilix.IFC.Util;
 using Mirilix.IFC.Base;
 
 namespace Mirilix.IFC

@@ -1,10 +1,8 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
-using IFC.Parsing;
 using Mirilix.IFC.Base;
 using Mirilix.IFC.Data;
-using IFC;
 namespace Mirilix.IFC
 {
 	/// <summary>

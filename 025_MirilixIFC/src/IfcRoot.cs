@@ -3,7 +3,6 @@
 using System.Collections.Generic;
 using Mirilix.IFC.Base;
 using Mirilix.IFC.Data;
-using Mirilix.IFC.Utilities;
 
 #endregion
 

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Xml;
 using Mirilix.IFC.Base;
 using Mirilix.IFC.Data;
-using Mirilix.IFC.Utilities;
 
 #endregion
 

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Xml;
 using Mirilix.IFC.Base;
 using Mirilix.IFC.Data;
-using Mirilix.IFC.Geometry;
 
 namespace Mirilix.IFC
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Mirilix.IFC.Base;
 using Mirilix.IFC.Data;
-using Mirilix.IFC.Geometry;
 
 namespace Mirilix.IFC
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Mirilix.IFC.Base;
 using Mirilix.IFC.Data;
-using Mirilix.IFC.Geometry;
 
 namespace Mirilix.IFC
 {

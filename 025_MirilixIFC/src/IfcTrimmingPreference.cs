@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Mirilix.IFC.Data;
-using Mirilix.IFC.Interface;
 using Mirilix.IFC.Base;
 
 namespace Mirilix.IFC { 

@@ -44,8 +44,8 @@ namespace Mirilix.IFC
             base.GenerateMembersFromEntityTokens(entityTokens, ref position);
             ConstructionType = IfcWindowStyleConstructionEnum.GenerateIfcWindowStyleConstructionEnumFromEntityTokenList(entityTokens, ref position) as IfcWindowStyleConstructionEnum;//IfcWindowStyleConstructionEnum
             OperationType = IfcWindowStyleOperationEnum.GenerateIfcWindowStyleOperationEnumFromEntityTokenList(entityTokens, ref position) as IfcWindowStyleOperationEnum;//IfcWindowStyleOperationEnum
-            ParameterTakesPrecedence = entityTokens.Convert2Bool(ref position);//BOOL
-            Sizeable = entityTokens.Convert2Bool(ref position);//BOOL
+            ParameterTakesPrecedence = IFCDataTransformation.Convert2Bool(entityTokens, ref position);//BOOL
+            Sizeable = IFCDataTransformation.Convert2Bool(entityTokens, ref position);//BOOL
         }
         /// <summary>
         /// Returns null for a missing list, past-the-end position or optional token. Returns a
@@ -69,7 +69,7 @@ namespace Mirilix.IFC
             {
 				// A token that is neither the type name nor a reference falls through and must
 				// itself be the attribute list.
-				int referenceIndex = buffer.GetReferenceIndex();
+				int referenceIndex = IFCDataTransformation.GetReferenceIndex(buffer);
 				if(referenceIndex >= 0)
 				{
                     ++position;

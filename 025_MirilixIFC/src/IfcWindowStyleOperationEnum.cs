@@ -137,7 +137,7 @@ namespace Mirilix.IFC
             }
             else
             {
-				int referenceIndex = enumTypeStr.GetReferenceIndex();
+				int referenceIndex = IFCDataTransformation.GetReferenceIndex(enumTypeStr);
 				if(referenceIndex >= 0)
 				{
                     ++position;

@@ -123,7 +123,7 @@ namespace Mirilix.IFC
             {
 				// Neither the type name nor a reference: the current token must itself be the
 				// attribute list.
-				int referenceIndex = buffer.GetReferenceIndex();
+				int referenceIndex = IFCDataTransformation.GetReferenceIndex(buffer);
 				if(referenceIndex >= 0)
 				{
                     ++position;

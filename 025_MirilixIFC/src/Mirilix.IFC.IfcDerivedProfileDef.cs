@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using Mirilix.IFC.Base;
-using Mirilix.Interfaces;
 using Mirilix.IFC.Data;
 
 

@@ -3,9 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Mirilix.IFC.Data;
-using Mirilix.IFC.Data.Base;
-using Mirilix.IFC.Data.Enums;
-using Mirilix.IFC.Data.SelectTypes;
 using Mirilix.IFC.Base;
 
 namespace Mirilix.IFC

@@ -3,8 +3,7 @@ using System.Collections.Generic;
 using Mirilix.IFC;
 using Mirilix.IFC.Base;
 using Mirilix.IFC.Data;
-using Mirilix.IFC.Utility;
-using IfcGloballyUniqueId = Mirilix.IFC.IfcGuid;
+using IfcGloballyUniqueId = Mirilix.IFC.IfcGloballyUniqueId;
 
 namespace Mirilix.IFC
 {

@@ -431,7 +431,7 @@ namespace Mirilix.IFC.U3D
 				    List<int> vi;
 				    // If Subtract throws or returns null, the part keeps its uncut mesh. Any
 				    // failure therefore leaves the element whole rather than dropping it.
-				    BooleanOps.Context.Subtract(arrPartVertices, arrPartVertexIndices, listverticesOpenings, listVertexIndicesOpenings, out v, out vi);
+				    Core.NORTEVEX.BooleanOps.Context.Subtract(arrPartVertices, arrPartVertexIndices, listverticesOpenings, listVertexIndicesOpenings, out v, out vi);
 				    if (v != null && vi != null)
 				    {
 					    partGeometryElement.VertexIndices = vi;
@@ -601,7 +601,7 @@ namespace Mirilix.IFC.U3D
 
 					u3dFile.NodePalette.Add( id, u3dBlockModelNode );
 
-					U3DBlockMaterialResource u3dMaterialResource = U3DBlockMaterialResource.GetDefault();
+					U3DBlockMaterialResource u3dMaterialResource = U3DBlockMaterialResource.GetDefault(u3dFile);
 					u3dMaterialResource.SetName( "material_" + m_iObjCount );
 					ifcColourRgb = partGeometryElement.RGB;
 					transparency = partGeometryElement.Transparency;
@@ -645,7 +645,7 @@ namespace Mirilix.IFC.U3D
 						m_oMatterialDescription.Add(redMaterials, ulMaterialIndex);
 						u3dFile.MaterialResourcePalette.Add( u3dMaterialResource.Name, u3dMaterialResource); 
 
-						U3DBlockLitTextureShader u3dLitTextureShaderResource = U3DBlockLitTextureShader.GetDefault();
+						U3DBlockLitTextureShader u3dLitTextureShaderResource = U3DBlockLitTextureShader.GetDefault(u3dFile);
 						u3dLitTextureShaderResource.SetName( "shader_" + ulMaterialIndex );                        
 						u3dLitTextureShaderResource.SetMaterialName( u3dMaterialResource.Name ); // this link the shader to the material                                
                         u3dFile.LitTextureShaderResourcePalette.Add( u3dLitTextureShaderResource.Name, u3dLitTextureShaderResource);
@@ -655,7 +655,7 @@ namespace Mirilix.IFC.U3D
 						ulMaterialIndex = m_oMatterialDescription[redMaterials];
 					}
 
-					u3dBlockModelNode.SetShadingModifier( "shader_" + ulMaterialIndex, ShaderAttribFlags.MASK_ModTimeStamp );
+					u3dBlockModelNode.SetShadingModifier( "shader_" + ulMaterialIndex, ShaderAttribFlags.Mesh );
 
 					U3DShadingDescription shadingDescription = new U3DShadingDescription();
 					// The shading ID is the material index plus one, keeping it consistent with
@@ -1002,7 +1002,7 @@ namespace Mirilix.IFC.U3D
 
 				u3dFile.NodePalette.Add( id, u3dBlockModelNode );
 
-				U3DBlockMaterialResource u3dMaterialResource = U3DBlockMaterialResource.GetDefault();
+				U3DBlockMaterialResource u3dMaterialResource = U3DBlockMaterialResource.GetDefault(u3dFile);
 				u3dMaterialResource.SetName( "material_" + m_iObjCount );
 				u3dMaterialResource.DiffuseColor = new BBColor4( 0.01f, 0.5f, 0.7f );
 				int ulMaterialIndex = 0;
@@ -1016,7 +1016,7 @@ namespace Mirilix.IFC.U3D
 					m_oMatterialDescription.Add(redMaterials, ulMaterialIndex);
 					u3dFile.MaterialResourcePalette.Add( u3dMaterialResource.Name, u3dMaterialResource); 
 
-					U3DBlockLitTextureShader u3dLitTextureShaderResource = U3DBlockLitTextureShader.GetDefault();
+					U3DBlockLitTextureShader u3dLitTextureShaderResource = U3DBlockLitTextureShader.GetDefault(u3dFile);
 					u3dLitTextureShaderResource.SetName( "shader_" + ulMaterialIndex );
 					u3dLitTextureShaderResource.SetMaterialName( u3dMaterialResource.Name ); // this link the shader to the material
                         
@@ -1027,7 +1027,7 @@ namespace Mirilix.IFC.U3D
 					ulMaterialIndex = m_oMatterialDescription[redMaterials];
 				}
 
-				u3dBlockModelNode.SetShadingModifier( "shader_" + ulMaterialIndex, ShaderAttribFlags.MASK_ModTimeStamp );
+				u3dBlockModelNode.SetShadingModifier( "shader_" + ulMaterialIndex, ShaderAttribFlags.Mesh );
 
 				U3DShadingDescription shadingDescription = new U3DShadingDescription();
 				shadingDescription.OriginalShadingID = (uint)(ulMaterialIndex + 1);

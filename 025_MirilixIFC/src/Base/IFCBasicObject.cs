@@ -16,6 +16,7 @@ namespace Mirilix.IFC.Base
         /// Keyword text for the end of a file section.
         /// </summary>
         public const string IFC_ENDSEC = "ENDSEC";
+        public const int InvalidIndex = -1, INVALID_INDEX = -1; // the index of an object that has none (callers use both names)
 
         protected IFCBasicObject m_oParent = null; //parent of the current IFCBasicObject.
         public IFCBasicObject Parent { get => m_oParent; set => m_oParent = value; }

@@ -1,4 +1,3 @@
-using Mirilix.IFC.Geom.Util;
 
 namespace Mirilix.IFC.Data
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Mirilix.IFC.Base;
-using Mirilix.IFC.Base.Exception;
 using Mirilix.IFC.Data.Common;
 using Mirilix.IFC.Data.Common.Value;
 

@@ -759,8 +759,7 @@ namespace Mirilix.IFC.U3D.Geometry
 
                 List<int> ti = PlaneBuilder.Triangulate(
                     planeptnl,
-                    reverseWindingOrder: false,
-                    forcePlanarTriangulation: true);
+                    pReverseWinding: false);
 
                 if (ti == null || ti.Count == 0)
                 {

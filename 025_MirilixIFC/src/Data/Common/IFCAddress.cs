@@ -1,5 +1,4 @@
 using Mirilix.IFC.Base;
-using Mirilix.IFC.Base.Exception;
 using Mirilix.IFC.Data.Common.Value;
 
 namespace Mirilix.IFC.Data.Common

@@ -1,0 +1,22 @@
+namespace Mirilix.IFC.Data
+{
+	/// <summary>
+	/// Written here (it stood nowhere in the tree): the functions that IFCElectricDistributionPoint reads from
+	/// ".NAME." tokens; NULL when a token names none.
+	/// </summary>
+	public enum IFCElectricDistributionPointFunctionEnum
+	{
+		NULL = -1,
+		ALARMPANEL,
+		CONSUMERUNIT,
+		CONTROLPANEL,
+		DISTRIBUTIONBOARD,
+		GASDETECTORPANEL,
+		INDICATORPANEL,
+		MIMICPANEL,
+		MOTORCONTROLCENTRE,
+		SWITCHBOARD,
+		USERDEFINED,
+		NOTDEFINED
+	}
+}

@@ -1,0 +1,104 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using Mirilix.IFC;
+using Mirilix.IFC.Base;
+using Xunit;
+
+namespace Mirilix.Tests.Ifc
+{
+    public class IfcTests
+    {
+        private static IFCFile Load(string text, bool parallel = false)
+        {
+            string path = SampleIfc.WriteTemp(text);
+            try
+            {
+                var file = new IFCFile();
+                file.LoadFromFile(path, parallel);
+                return file;
+            }
+            finally { File.Delete(path); }
+        }
+
+        private static T One<T>(IFCFile file) where T : IFCBasicObject => file.IFCObjects.OfType<T>().Single();
+
+        // Job: read a STEP file through IFCFile/IFCParser and walk the model: project (units, context),
+        // site, the wall's placement and its extruded rectangle, and the relations that tie them.
+        [Fact]
+        public void Read_WalksProjectSiteAndExtrudedWall()
+        {
+            IFCFile file = Load(SampleIfc.Wall);
+
+            IfcProject project = One<IfcProject>(file);
+            Assert.Equal(13, project.Index);
+            Assert.Equal("'Project'", project.Name.Value);
+            var unit = (IfcSIUnit)project.UnitsInContext.Units.Single().GetValue();
+            Assert.Equal(IfcSIPrefix.IfcSIPrefixEnum.MILLI, unit.Prefix.Value);
+            Assert.IsType<IfcGeometricRepresentationContext>(project.RepresentationContexts.Single());
+
+            IfcSite site = One<IfcSite>(file);
+            IfcRelAggregates aggregates = One<IfcRelAggregates>(file);
+            Assert.Same(project, aggregates.RelatingObject);
+            Assert.Same(site, aggregates.RelatedObjects.Single());
+
+            IfcWallStandardCase wall = One<IfcWallStandardCase>(file);
+            IfcRelContainedInSpatialStructure contained = One<IfcRelContainedInSpatialStructure>(file);
+            Assert.Same(site, contained.RelatingStructure);
+            Assert.Same(wall, contained.RelatedElements.Single());
+            Assert.Same(site.ObjectPlacement, ((IfcLocalPlacement)wall.ObjectPlacement).PlacementRelTo);
+
+            IfcRepresentation body = wall.Representation.Representations.Single();
+            Assert.Equal("'Body'", body.RepresentationIdentifier.Value);
+            var solid = (IfcExtrudedAreaSolid)body.Items.Single();
+            Assert.Equal(3000.0, solid.Depth.Value);
+            Assert.Equal(new List<double> { 0, 0, 1 }, solid.ExtrudedDirection.DirectionRatios);
+            var profile = (IfcRectangleProfileDef)solid.SweptArea;
+            Assert.Equal(4000.0, profile.XDim.Value);
+            Assert.Equal(200.0, profile.YDim.Value);
+
+            // The header's FILE_* records come first and are tied to the header.
+            Assert.IsType<Mirilix.IFC.Header.IFCHeader>(file.IFCObjects[0]);
+        }
+
+        // Job: write the model back as ISO-10303-21: the file frame with HEADER and DATA sections
+        // (the part writes no entity records yet).
+        [Fact]
+        public void Write_ProducesTheStepFrame()
+        {
+            IFCFile file = Load(SampleIfc.Wall);
+            var ms = new MemoryStream();
+            file.WriteToStream(ms);
+            string[] lines = Encoding.UTF8.GetString(ms.ToArray()).Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+            Assert.Equal("ISO-10303-21;", lines.First());
+            Assert.Equal("END-ISO-10303-21;", lines.Last());
+            Assert.Equal(new[] { "HEADER;", "DATA;" }, lines.Where(l => l == "HEADER;" || l == "DATA;").ToArray());
+            Assert.Equal(2, lines.Count(l => l == "ENDSEC;"));
+        }
+
+        // Rules the reader rests on: the thread-pool reader builds the same objects as the sequential one;
+        // a ';' inside a quoted string does not end the record; a reference to a record that is not in
+        // the file resolves to null; an unknown record type still takes its number.
+        [Fact]
+        public void Read_ParallelStringsDanglingReferencesAndUnknownTypes()
+        {
+            IFCFile parallel = Load(SampleIfc.Wall, parallel: true);
+            Assert.Equal(29, parallel.IFCObjects.Count);
+            Assert.Equal(3000.0, ((IfcExtrudedAreaSolid)One<IfcWallStandardCase>(parallel).Representation.Representations[0].Items[0]).Depth.Value);
+
+            Assert.Equal("'Mirilix; Tests'", One<IfcOrganization>(Load(SampleIfc.Wall)).Name.Value);
+
+            string broken = SampleIfc.Wall
+                .Replace("#21=IFCEXTRUDEDAREASOLID(#20,", "#21=IFCEXTRUDEDAREASOLID(#99,")
+                .Replace("#18=IFCCARTESIANPOINT((0.,0.));", "#18=IFCNOSUCHTHING((0.,0.));");
+            IFCFile file = Load(broken);
+            IfcExtrudedAreaSolid solid = One<IfcExtrudedAreaSolid>(file);
+            Assert.Null(solid.SweptArea);
+            Assert.Equal(3000.0, solid.Depth.Value);
+            var unknown = file.IFCObjects.OfType<IFCUnknownObject>().Single();
+            Assert.Equal(18, unknown.Index);
+        }
+    }
+}
