@@ -142,6 +142,13 @@ namespace Mirilix.IFC
                     continue;
                 }
 
+                // Text inside a comment is no part of any token.
+                if (m_bParsingComment)
+                {
+                    currChar = nextChar;
+                    nextChar = -1;
+                    continue;
+                }
                 m_sbTokenBuffer.Append(ch);
                 if (ch != ' ' && ch != '\r' && ch != '\n' && ch != '\t')
                 {

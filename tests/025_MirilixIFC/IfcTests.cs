@@ -80,7 +80,7 @@ namespace Mirilix.Tests.Ifc
 
         // Rules the reader rests on: the thread-pool reader builds the same objects as the sequential one;
         // a ';' inside a quoted string does not end the record; a reference to a record that is not in
-        // the file resolves to null; an unknown record type still takes its number.
+        // the file resolves to null; an unknown record type still takes its number; a comment is skipped.
         [Fact]
         public void Read_ParallelStringsDanglingReferencesAndUnknownTypes()
         {
@@ -89,6 +89,9 @@ namespace Mirilix.Tests.Ifc
             Assert.Equal(3000.0, ((IfcExtrudedAreaSolid)One<IfcWallStandardCase>(parallel).Representation.Representations[0].Items[0]).Depth.Value);
 
             Assert.Equal("'Mirilix; Tests'", One<IfcOrganization>(Load(SampleIfc.Wall)).Name.Value);
+            // A comment before a record is skipped: the record keeps its number and type.
+            IFCFile commented = Load(SampleIfc.Wall.Replace("#24=IFCWALL", "/* the wall */\r\n#24=IFCWALL"));
+            Assert.Equal(24, One<IfcWallStandardCase>(commented).Index);
 
             string broken = SampleIfc.Wall
                 .Replace("#21=IFCEXTRUDEDAREASOLID(#20,", "#21=IFCEXTRUDEDAREASOLID(#99,")

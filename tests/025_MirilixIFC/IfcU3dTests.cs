@@ -58,6 +58,17 @@ namespace Mirilix.Tests.Ifc
             var empty = new MemoryStream();
             new U3DFile((Mirilix.Core.Utilities.IO.IFileSourceFactory)null).WriteToStream(empty);
             Assert.True(bytes.Length > empty.Length + 200);
+
+            // The whole job as the program runs it, once its utilities factory is started: an IFC file
+            // in, a U3D file of the same scene out.
+            Mirilix.Windows.Utilities.Dependencies.WinUtilitiesFactory.Create(true);
+            string ifcPath = SampleIfc.WriteTemp(), u3dPath = Path.GetTempFileName();
+            try
+            {
+                new Ifc2U3DConverter().Convert(ifcPath, u3dPath);
+                Assert.Equal(bytes, File.ReadAllBytes(u3dPath));
+            }
+            finally { File.Delete(ifcPath); File.Delete(u3dPath); }
         }
 
         // Rule the mesh rests on: the extruded rectangle becomes a closed box of the profile's size
