@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Mirilix.Converters.Logger;
+using static Mirilix.Converters.Logger;
 
 using System.Text;
 using System.Xml;

@@ -5,6 +5,8 @@ using System.Text;
 using Mirilix.Core.Utilities.Dependencies;
 using SelviDex;
 using Mirilix.Brewery;
+using IBBRegistryKey = Mirilix.Brewery.IBBRegistryKey;
+using BBRegistryFactory = Mirilix.Brewery.BBRegistryFactory;
 
 namespace Mirilix.Converters
 {
@@ -127,7 +129,7 @@ namespace Mirilix.Converters
                 // The port is read from the Devices value whose name equals the printer name; it
                 // becomes part of the "Name,port" string written to Device.
                 string printerRunningPort = null;
-                Mirilix.Brewery.Utilities bu = new Mirilix.Brewery.Utilities();
+                Mirilix.Admin.Library.Brewery.BrewUtilities bu = new Mirilix.Admin.Library.Brewery.BrewUtilities();
 
                 //Get the registry key for devices
                 IBBRegistryKey regCurrentVersionDevices = BBRegistryFactory.GetRegistry().CurrentUser.OpenSubKey(REG_CURRENT_VERSION_DEVICES);
