@@ -17,7 +17,7 @@ namespace Mirilix.Interop.acad
     /// </summary>
     [ComSourceInterfaces(typeof(IAcadObjectEvents))]
     [Guid("5CE57A82-0435-4196-8903-784464A922BC")]
-    public class Acad3DFace : Mirilix.Interop.InteropMirilixBase, IAcad3DFace, IAcadEntity, IAcadObject, IAcadObjectEvents_Event
+    public class Acad3DFace : Mirilix.Interop.acad.InteropMirilixBase, IAcad3DFace, IAcadEntity, IAcadObject, IAcadObjectEvents_Event
     {
         /// <summary>
         /// Target of every late-bound call in this class. It is set by the constructor and can be
@@ -55,7 +55,7 @@ namespace Mirilix.Interop.acad
         /// object are different instances and should be compared with ==. A null obj throws
         /// NullReferenceException here.
         /// </summary>
-        public static explicit operator Acad3DFace(Mirilix.Interop.ObjectWrapper obj)
+        public static explicit operator Acad3DFace(Mirilix.Interop.acad.ObjectWrapper obj)
         {
             return new Acad3DFace(obj.Value);
         }

@@ -1,5 +1,4 @@
 using System;
-using Mirilix.Interop.BbXtUtils;
 using System.Reflection;
 using System.Runtime.InteropServices;
 

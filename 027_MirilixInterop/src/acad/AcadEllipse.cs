@@ -36,7 +36,7 @@ namespace Mirilix.Interop.acad
         /// <summary>
         /// This wraps obj.Value directly. A null obj throws NullReferenceException.
         /// </summary>
-        public static explicit operator AcadEllipse(Mirilix.Interop.ObjectWrapper obj)
+        public static explicit operator AcadEllipse(Mirilix.Interop.acad.ObjectWrapper obj)
         {
             return new AcadEllipse(obj.Value);
         }

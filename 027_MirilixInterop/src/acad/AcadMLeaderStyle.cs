@@ -36,7 +36,7 @@ namespace Mirilix.Interop.acad
 			}
 		}
 		// Event declarations
-		public event Mirilix.Interop.IAcadObjectEvents_ModifiedEventHandler Modified
+		public event Mirilix.Interop.acad.IAcadObjectEvents_ModifiedEventHandler Modified
 		{
 			add
 			{
@@ -55,7 +55,7 @@ namespace Mirilix.Interop.acad
 		/// Each conversion builds a new wrapper around obj.Value, so compare results with == rather
 		/// than by reference. A null obj throws NullReferenceException here.
 		/// </summary>
-		public static explicit operator Mirilix.Interop.acad.AcadMLeaderStyle(Mirilix.Interop.ObjectWrapper obj)
+		public static explicit operator Mirilix.Interop.acad.AcadMLeaderStyle(Mirilix.Interop.acad.ObjectWrapper obj)
 		{
 			// obj.Value is read once and handed to the constructor, which stores it without any
 			// check.

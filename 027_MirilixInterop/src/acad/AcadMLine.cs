@@ -31,7 +31,7 @@ namespace Mirilix.Interop.acad
             remove { EventProvider.Modified -= value; }
         }
 
-        public static explicit operator Mirilix.Interop.acad.AcadMLine(Mirilix.Interop.ObjectWrapper obj)
+        public static explicit operator Mirilix.Interop.acad.AcadMLine(Mirilix.Interop.acad.ObjectWrapper obj)
         {
             // Wraps obj.Value as is. A null obj throws NullReferenceException when Value is read.
             return new Mirilix.Interop.acad.AcadMLine(obj.Value);

@@ -1562,6 +1562,8 @@ namespace Mirilix.Interop.acad
 			StartWidth = (double) oArgs[1];
 			EndWidth = (double) oArgs[2];
 		}
+		// IAcadPolyline declares EndWidth as out; this wrapper's own method takes it by ref.
+		void IAcadPolyline.GetWidth(int Index, out double StartWidth, out double EndWidth) { EndWidth = 0.0; GetWidth(Index, out StartWidth, ref EndWidth); }
 		/// <summary>
 		/// Method SetWidth
 		/// </summary>

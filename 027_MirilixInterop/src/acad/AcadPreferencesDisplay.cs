@@ -4,7 +4,7 @@ namespace Mirilix.Interop.acad
     /// GUID that identifies this wrapper type to COM interop.
     /// </summary>
     [System.Runtime.InteropServices.GuidAttribute("54CFD161-1607-45C6-A00C-5A8C09310218")]
-    public class AcadPreferencesDisplay : Mirilix.Interop.InteropMirilixBase, Mirilix.Interop.acad.IAcadPreferencesDisplay
+    public class AcadPreferencesDisplay : Mirilix.Interop.acad.InteropMirilixBase, Mirilix.Interop.acad.IAcadPreferencesDisplay
     {
         /// <summary>
         /// Late-bound handle to the program's display preferences. Every member below resolves its
@@ -14,7 +14,7 @@ namespace Mirilix.Interop.acad
         /// </summary>
         private object m_oThis;
 
-        public static explicit operator AcadPreferencesDisplay (Mirilix.Interop.ObjectWrapper obj)
+        public static explicit operator AcadPreferencesDisplay (Mirilix.Interop.acad.ObjectWrapper obj)
         {
             // Throws NullReferenceException when obj is null. A null obj.Value produces a wrapper
             // whose every member fails.

@@ -4,7 +4,7 @@ namespace Mirilix.Interop.acad
     /// GUID that identifies this wrapper type to COM interop.
     /// </summary>
     [System.Runtime.InteropServices.GuidAttribute("715B87C5-3BC1-42A0-8E7E-F2DDDA8408BA")]
-    public class AcadPreferencesDrafting : Mirilix.Interop.InteropMirilixBase, Mirilix.Interop.acad.IAcadPreferencesDrafting
+    public class AcadPreferencesDrafting : Mirilix.Interop.acad.InteropMirilixBase, Mirilix.Interop.acad.IAcadPreferencesDrafting
     {
         /// <summary>
         /// Late-bound handle to the program's preferences object. Every member below looks up its
@@ -14,7 +14,7 @@ namespace Mirilix.Interop.acad
         /// </summary>
         private object m_oThis;
 
-        public static explicit operator AcadPreferencesDrafting (Mirilix.Interop.ObjectWrapper obj)
+        public static explicit operator AcadPreferencesDrafting (Mirilix.Interop.acad.ObjectWrapper obj)
         {
             return new AcadPreferencesDrafting (obj.Value);
         }

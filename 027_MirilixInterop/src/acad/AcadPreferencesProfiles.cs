@@ -10,7 +10,7 @@ namespace Mirilix.Interop.acad
     /// name.
     /// </summary>
     [Guid("CBC1112B-C780-4BE3-9F08-3C144FDEA37F")]
-    public class AcadPreferencesProfiles : Mirilix.Interop.InteropMirilixBase, IAcadPreferencesProfiles
+    public class AcadPreferencesProfiles : Mirilix.Interop.acad.InteropMirilixBase, IAcadPreferencesProfiles
     {
         /// <summary>
         /// Target of every forwarded call. If it is null, each forwarding member throws

@@ -9,7 +9,7 @@ namespace Mirilix.Interop.acad
     /// of the same name on it, through reflection on its runtime type.
     /// </summary>
     [Guid("46762221-9693-4CC5-8C58-B9A7FF499776")]
-    public class AcadPreferencesSelection : Mirilix.Interop.InteropMirilixBase, IAcadPreferencesSelection
+    public class AcadPreferencesSelection : Mirilix.Interop.acad.InteropMirilixBase, IAcadPreferencesSelection
     {
         /// <summary>
         /// Holds the wrapped object. A null here makes every forwarding member throw

@@ -9,7 +9,7 @@ namespace Mirilix.Interop.acad
     /// name string in each call must match a member of the wrapped object.
     /// </summary>
     [Guid("759C8892-796F-427C-92A8-E1039C20DCB1")]
-    public class AcadPreferencesSystem : Mirilix.Interop.InteropMirilixBase, IAcadPreferencesSystem
+    public class AcadPreferencesSystem : Mirilix.Interop.acad.InteropMirilixBase, IAcadPreferencesSystem
     {
         /// <summary>
         /// Assigned only in the constructor and in the MirilixInteropHandle setter.

@@ -3,7 +3,6 @@ namespace Mirilix.Interop.acad
     using System;
     using System.Reflection;
     using System.Runtime.InteropServices;
-    using SDKHelper;
     
     /// <summary>
     ///  The AcadSubDMeshVertex COM class that implements IAcadSubDMeshVertex

@@ -6,6 +6,7 @@ namespace Mirilix.Interop.acad
 {
     #region Context ID's
     //8D12A15C-0373-4ADF-A96F-F7C591873E6E
+#if REPEATS_ACAD_9 // this interface is declared in full (ComImport, type-library Guid) in Mirilix.Interop.acad.9.cs; built there once
     [System.Runtime.InteropServices.Guid("8D12A15C-0373-4ADF-A96F-F7C591873E6E")]
     public interface IAcadSubEntity
     {
@@ -23,6 +24,7 @@ namespace Mirilix.Interop.acad
         AcadHyperlinks Hyperlinks { get; }
         void OnModified();
     }
+#endif
     //EE76E4F5-116C-4A4E-A629-B4FFE25E69BD
     [System.Runtime.InteropServices.Guid("EE76E4F5-116C-4A4E-A629-B4FFE25E69BD")]
     public class AcadSubEntity : InteropMirilixBase, IAcadSubEntity
@@ -202,6 +204,7 @@ namespace Mirilix.Interop.acad
 
     #region Context ID's
     //E1AB8D4E-4EC9-4D1E-B4F9-13EEC5098487
+#if REPEATS_ACAD_9 // this interface is declared in full (ComImport, type-library Guid) in Mirilix.Interop.acad.9.cs; built there once
     [System.Runtime.InteropServices.Guid("E1AB8D4E-4EC9-4D1E-B4F9-13EEC5098487")]
     public interface IAcadSubEntSolidFace
     {
@@ -219,6 +222,7 @@ namespace Mirilix.Interop.acad
         string Material { get; set; }
         void OnModified();
     }
+#endif
     //E1AB8D4E-4EC9-4D1E-B4F9-13EEC5098487
     [System.Runtime.InteropServices.Guid("E1AB8D4E-4EC9-4D1E-B4F9-13EEC5098487")]
     public class AcadSubEntSolidFace : InteropMirilixBase, IAcadSubEntSolidFace, IAcadSubEntity
@@ -383,6 +387,7 @@ namespace Mirilix.Interop.acad
 
     #region Context ID's
     //F89008FD-424A-41C5-AB1B-36B09DEF1143
+#if REPEATS_ACAD_9 // this interface is declared in full (ComImport, type-library Guid) in Mirilix.Interop.acad.9.cs; built there once
     [System.Runtime.InteropServices.Guid("F89008FD-424A-41C5-AB1B-36B09DEF1143")]
     public interface IAcadSubEntSolidEdge
     {
@@ -399,6 +404,7 @@ namespace Mirilix.Interop.acad
         AcadHyperlinks Hyperlinks { get; } //READ ONLY
         void OnModified();
     }
+#endif
     //F89008FD-424A-41C5-AB1B-36B09DEF1143
     [System.Runtime.InteropServices.Guid("F89008FD-424A-41C5-AB1B-36B09DEF1143")]
     public class AcadSubEntSolidEdge : InteropMirilixBase, IAcadSubEntSolidEdge, IAcadSubEntity
@@ -544,6 +550,7 @@ namespace Mirilix.Interop.acad
 
     #region Context ID's
     //DD5E8531-612A-4FAC-9708-16A2B46A3C13
+#if REPEATS_ACAD_9 // this interface is declared in full (ComImport, type-library Guid) in Mirilix.Interop.acad.9.cs; built there once
     [System.Runtime.InteropServices.Guid("DD5E8531-612A-4FAC-9708-16A2B46A3C13")]
     public interface IAcadSubEntSolidVertex
     {
@@ -560,6 +567,7 @@ namespace Mirilix.Interop.acad
         AcadHyperlinks Hyperlinks { get; } //READ ONLY
         void OnModified();
     }
+#endif
     //DD5E8531-612A-4FAC-9708-16A2B46A3C13
     [System.Runtime.InteropServices.Guid("DD5E8531-612A-4FAC-9708-16A2B46A3C13")]
     public class AcadSubEntSolidVertex : InteropMirilixBase, IAcadSubEntSolidVertex, IAcadSubEntity

@@ -66,7 +66,7 @@ namespace Mirilix.Interop.acad
         /// Unwraps obj.Value into a new wrapper. A null obj throws NullReferenceException on the
         /// member access. A null Value is passed to the constructor unchanged.
         /// </summary>
-        public static explicit operator AcadDimRotated(Mirilix.Interop.ObjectWrapper obj)
+        public static explicit operator AcadDimRotated(Mirilix.Interop.acad.ObjectWrapper obj)
         {
             return new AcadDimRotated(obj.Value);
         }

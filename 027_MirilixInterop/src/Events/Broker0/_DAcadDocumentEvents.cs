@@ -64,7 +64,7 @@ namespace Mirilix.Interop.Events.Broker0
 		/// position is harmless.
 		/// </summary>
 		[DispId(30), MethodImpl(MethodImplOptions.PreserveSig)]
-		void EndShortcutMenu([In, MarshalAs(UnmanagedType.Interface)] out acad.AcadPopupMenu param1);
+		void EndShortcutMenu([MarshalAs(UnmanagedType.Interface)] out acad.AcadPopupMenu param1); // [In] dropped: C# refuses In on an out parameter (CS0036)
 		[DispId(20), MethodImpl(MethodImplOptions.PreserveSig)]
 		void BeginDoubleClick([MarshalAs(UnmanagedType.Struct)] object param1);
 		[DispId(21), MethodImpl(MethodImplOptions.PreserveSig)]

@@ -53,7 +53,7 @@ namespace Mirilix.Interop.Events.Broker1
 		/// Dispatch matches on id 30 regardless of where the member sits.
 		/// </summary>
 		[DispId(30), MethodImpl(MethodImplOptions.PreserveSig)]
-		void EndShortcutMenu([In, MarshalAs(UnmanagedType.Interface)] out acad.AcadPopupMenu param1);
+		void EndShortcutMenu([MarshalAs(UnmanagedType.Interface)] out acad.AcadPopupMenu param1); // [In] dropped: C# refuses In on an out parameter (CS0036)
 		[DispId(20), MethodImpl(MethodImplOptions.PreserveSig)]
 		void BeginDoubleClick([MarshalAs(UnmanagedType.Struct)] object param1);
 		[DispId(21), MethodImpl(MethodImplOptions.PreserveSig)]
