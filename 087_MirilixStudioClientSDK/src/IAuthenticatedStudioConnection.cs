@@ -1,13 +1,13 @@
 using Mirilix.Core.Utilities.Analytics;
 using Mirilix.Core.Utilities.Authenticators;
 using Mirilix.Studio.API.Client.Model;
-using Mirilix.Studio.API.Client.Model.Account;
-using Mirilix.Studio.API.Client.Model.Alerts;
-using Mirilix.Studio.API.Client.Model.Configuration;
-using Mirilix.Studio.API.Client.Model.Session3DViews;
-using Mirilix.Studio.API.Client.Model.SessionAttendees;
-using Mirilix.Studio.API.Client.Model.SessionDocuments;
-using Mirilix.Studio.API.Client.Model.SessionHistory;
+using Mirilix.Studio.API.Model;
+using Mirilix.Studio.API.Model;
+using Mirilix.Studio.API.Model;
+using Mirilix.Studio.API.Model;
+using Mirilix.Studio.API.Model;
+using Mirilix.Studio.API.Model;
+using Mirilix.Studio.API.Model;
 using Mirilix.Studio.API.Client.Model.SessionMarkupResources;
 using Mirilix.Studio.API.Client.Model.SessionMarkups;
 using Mirilix.Studio.API.Client.Model.SessionMarkups.FileUpload;
@@ -212,7 +212,7 @@ namespace Mirilix.Studio.Client.SDK
 
         Task<List<ThreeDViewDto>> GetViews(StudioSessionDocumentId documentId);
 
-        Task<ThreeDViewCreateResponseDto> UploadView(StudioSessionDocumentId documentId, Mirilix.Studio.API.Client.Model.Session3DViews.ThreeDViewCreateDto data, byte[] blob);
+        Task<ThreeDViewCreateResponseDto> UploadView(StudioSessionDocumentId documentId, Mirilix.Studio.API.Model.ThreeDViewCreateDto data, byte[] blob);
       
         Task<SessionPermissionDto> GetSessionPermissions(StudioSessionId id);
 

@@ -1,6 +1,6 @@
 using Mirilix.Core.Utilities.Authenticators;
 using Mirilix.Core.Utilities.Studio.Log;
-using Mirilix.Studio.API.Client.Model.SessionHistory;
+using Mirilix.Studio.API.Model;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

@@ -1,9 +1,12 @@
 using System;
+using Mirilix.Core.Utilities.Interfaces;
 
-namespace Mirilix.Studio.Client.SDK
+namespace Mirilix.Core.Utilities.Studio.Log
 {
     public interface IStudioLogger
     {
+        IAnalytics Analytics { get; }
+
         Action<string> Debug { get; }
         Action<string> Info { get; }
         Action<string> Warn { get; }
@@ -29,15 +32,5 @@ namespace Mirilix.Studio.Client.SDK
         void Log(StudioLogLevels level, string subsystem, string message);
     }
 
-    /// <summary>
-    /// Severity rises with the value, from DEBUG at 0 to FATAL at 4, so levels compare numerically.
-    /// </summary>
-    public enum StudioLogLevels
-    {
-        DEBUG = 0,
-        INFO = 1,
-        WARN = 2,
-        ERROR = 3,
-        FATAL = 4
-    }
+    // StudioLogLevels (DEBUG..FATAL) stood here too: it repeats the one in 035 src/Studio/Log/StudioAnalytics.cs (same namespace), built there.
 }

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Mirilix.Core.Utilities.Studio.Log;
 using Mirilix.Studio.API.Client.Model;
-using Mirilix.Studio.API.Client.Model.Configuration;
+using Mirilix.Studio.API.Model;
 
 namespace Mirilix.Studio.Client.SDK
 {

@@ -1,4 +1,4 @@
-using Mirilix.Studio.API.Client.Model.Alerts;
+using Mirilix.Studio.API.Model;
 using Mirilix.Studio.Client.SDK.Projects;
 using Mirilix.Studio.Client.SDK.Sessions;
 using System.Collections.Generic;

@@ -23,14 +23,14 @@ namespace Mirilix.Studio.Services
         /// </summary>
         public event EventHandler<UpdateInitiatedEventArgs> UpdateInitiated
         {
-            add { _weakEventManager.Subscribe(nameof(UpdateInitiated), value); }
-            remove { _weakEventManager.Unsubscribe(nameof(UpdateInitiated), value); }
+            add { _weakEventManager.Subscribe<UpdateInitiatedEventArgs>(nameof(UpdateInitiated), value); }
+            remove { _weakEventManager.Unsubscribe<UpdateInitiatedEventArgs>(nameof(UpdateInitiated), value); }
         }
 
         public event EventHandler<UpdateCompletedEventArgs> UpdateCompleted
         {
-            add { _weakEventManager.Subscribe(nameof(UpdateCompleted), value); }
-            remove { _weakEventManager.Unsubscribe(nameof(UpdateCompleted), value); }
+            add { _weakEventManager.Subscribe<UpdateCompletedEventArgs>(nameof(UpdateCompleted), value); }
+            remove { _weakEventManager.Unsubscribe<UpdateCompletedEventArgs>(nameof(UpdateCompleted), value); }
         }
 
         /// <summary>

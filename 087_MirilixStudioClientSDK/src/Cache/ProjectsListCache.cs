@@ -1,7 +1,7 @@
 using Mirilix.Core.Utilities.Collections;
 using Mirilix.Core.Utilities.DB.Sqlite;
 using Mirilix.Core.Utilities.Studio.Log;
-using Mirilix.Studio.API.Client.Model.Projects;
+using Mirilix.Studio.API.Model;
 using Mirilix.Studio.Client.SDK.Projects;
 using Mirilix.Studio.Client.SDK.Sessions.ServerState.Cache;
 using Mirilix.Studio.Client.SDK.Sessions.ServerState.Cache.Repositories;

@@ -5,7 +5,7 @@ using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
 using Mirilix.Core.SharedUtilities;
-using Mirilix.Core.SharedUtilities.IO;
+using Mirilix.Core.Utilities.IO;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.Studio.Log;
 using Mirilix.Studio.API.API;

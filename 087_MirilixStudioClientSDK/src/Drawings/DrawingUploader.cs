@@ -1,4 +1,4 @@
-using Mirilix.Core.SharedUtilities.IO;
+using Mirilix.Core.Utilities.IO;
 using Mirilix.Core.Utilities.Studio.Log;
 using Mirilix.Studio.API.Client.Model.FilingCabinet;
 using Mirilix.Studio.Services;

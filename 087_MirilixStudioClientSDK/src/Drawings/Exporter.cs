@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using Mirilix.Core.Analytics;
-using Mirilix.Core.SharedUtilities.IO;
+using Mirilix.Core.Utilities.IO;
 using Mirilix.Core.Utilities.Eventing.Weak;
 using Mirilix.Core.Utilities.IO;
 using Mirilix.Core.Utilities.Studio.Log;

@@ -1,4 +1,4 @@
-using Mirilix.Studio.Client.SDK.Id.Interfaces;
+using Mirilix.Studio.Client.SDK.Id;
 // ReSharper disable ArrangeAccessorOwnerBody
 
 namespace Mirilix.Studio.Client.SDK.Id

@@ -1,5 +1,5 @@
 using System;
-using Mirilix.Studio.Client.SDK.Id.Interfaces;
+using Mirilix.Studio.Client.SDK.Id;
 
 namespace Mirilix.Studio.Client.SDK.Id
 {

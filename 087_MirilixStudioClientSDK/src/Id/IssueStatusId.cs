@@ -1,6 +1,6 @@
 using System;
 using Mirilix.Core.Utilities.Common;
-using Mirilix.Studio.Client.SDK.Id.Interfaces;
+using Mirilix.Studio.Client.SDK.Id;
 
 namespace Mirilix.Studio.Client.SDK.Id
 {

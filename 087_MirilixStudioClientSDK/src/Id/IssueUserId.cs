@@ -1,4 +1,4 @@
-using Mirilix.Studio.Client.SDK.Id.Interfaces;
+using Mirilix.Studio.Client.SDK.Id;
 
 namespace Mirilix.Studio.Client.SDK.Id
 {

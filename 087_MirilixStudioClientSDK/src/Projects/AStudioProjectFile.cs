@@ -9,7 +9,7 @@ using Mirilix.Core.Utilities.Studio.Log;
 using Mirilix.Core.Utilities.Studio.Log.Factory;
 using Mirilix.Studio.API.Client;
 using Mirilix.Studio.API.Client.Model;
-using Mirilix.Studio.API.Client.Model.ProjectItems;
+using Mirilix.Studio.API.Model;
 using Mirilix.Studio.Client.SDK.Properties;
 using Mirilix.Studio.Client.SDK.Projects.TransferOperations;
 using Mirilix.Studio.Client.SDK.Projects.TransferOperations.Amazon;

@@ -483,7 +483,7 @@ namespace Mirilix.Studio.Client.SDK.Projects
     /// </summary>
     public class ProjectFileStateCalculator
     {
-        public virtual ProjectFileState ComputeFileState(API.Client.Model.ProjectItems.ProjectItemResponseDto responseDto, StudioUserId userId)
+        public virtual ProjectFileState ComputeFileState(API.Model.ProjectItemResponseDto responseDto, StudioUserId userId)
         {
             var state = ProjectFileState.Available;
 

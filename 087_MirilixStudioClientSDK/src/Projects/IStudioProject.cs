@@ -1,6 +1,6 @@
 using Mirilix.Core.Utilities.Authenticators;
 using Mirilix.Core.Utilities.Studio.Log;
-using Mirilix.Studio.API.Client.Model.Projects;
+using Mirilix.Studio.API.Model;
 using Mirilix.Studio.Client.SDK.Projects.Cache;
 using Mirilix.Studio.Client.SDK.Projects.TransferOperations.Amazon;
 using Mirilix.Studio.Client.SDK.Sessions;

@@ -1,11 +1,11 @@
 using Mirilix.Studio.Client.SDK.Projects.TransferOperations.Amazon;
 using Mirilix.Studio.API.Client.Model;
-using Mirilix.Studio.API.Client.Model.ProjectItems;
-using Mirilix.Studio.API.Client.Model.Projects;
+using Mirilix.Studio.API.Model;
+using Mirilix.Studio.API.Model;
 using Mirilix.Studio.API.Client.Model.SessionPermissions;
 using Mirilix.Studio.API.Client.Model.Share;
 using Mirilix.Studio.Client.SDK.Sessions;
-using Mirilix.Studio.API.Client.Model.ProjectMembers;
+using Mirilix.Studio.API.Model;
 using Mirilix.Studio.API.Client.Model.ProjectPermissions;
 using System;
 using System.Collections.Generic;

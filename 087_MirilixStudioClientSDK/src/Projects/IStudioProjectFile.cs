@@ -3,7 +3,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.IO;
 using Mirilix.Studio.API.Client.Model;
-using Mirilix.Studio.API.Client.Model.ProjectItems;
+using Mirilix.Studio.API.Model;
 using Mirilix.Studio.Client.SDK.Sessions;
 
 namespace Mirilix.Studio.Client.SDK.Projects

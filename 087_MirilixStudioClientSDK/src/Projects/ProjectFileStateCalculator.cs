@@ -1,6 +1,6 @@
 namespace Mirilix.Studio.Client.SDK.Projects
 {
-    using Mirilix.Studio.API.Client.Model.ProjectItems;
+    using Mirilix.Studio.API.Model;
 
     public class ProjectFileStateCalculator
     {

@@ -1,6 +1,6 @@
 using Mirilix.Core.Utilities.Collections;
 using Mirilix.Core.Utilities.Studio.Log;
-using Mirilix.Studio.API.Client.Model.ProjectMembers;
+using Mirilix.Studio.API.Model;
 using Mirilix.Studio.Client.SDK.Sessions;
 using System.Collections.Generic;
 using System.Linq;

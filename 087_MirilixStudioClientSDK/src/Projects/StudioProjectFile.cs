@@ -7,11 +7,11 @@ using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
 using Mirilix.Studio.API.Client.Model;
-using Mirilix.Studio.API.Client.Model.Projects;
+using Mirilix.Studio.API.Model;
 
 namespace Mirilix.Studio.Client.SDK.Projects
 {
-    using Mirilix.Studio.API.Client.Model.ProjectItems;
+    using Mirilix.Studio.API.Model;
 
     /// <summary>
     /// Provides information about, and exposes operations to operate on a Studio project item that is a file.

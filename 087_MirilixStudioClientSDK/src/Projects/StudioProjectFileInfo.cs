@@ -1,7 +1,7 @@
 using System;
 using Mirilix.Studio.Client.SDK.Projects.TransferOperations.Amazon;
 using Mirilix.Studio.Client.SDK.Sessions;
-using Mirilix.Studio.API.Client.Model.ProjectItems;
+using Mirilix.Studio.API.Model;
 using Mirilix.FeatureFlags.Core;
 
 namespace Mirilix.Studio.Client.SDK.Projects

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Threading.Tasks;
 using Mirilix.Studio.API.Client.Model;
-using Mirilix.Studio.API.Client.Model.ProjectItems;
+using Mirilix.Studio.API.Model;
 using Mirilix.Studio.Client.SDK.Sessions;
 using Mirilix.Types.Core;
 

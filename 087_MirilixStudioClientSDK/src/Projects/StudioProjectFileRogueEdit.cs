@@ -6,7 +6,7 @@ namespace Mirilix.Studio.Client.SDK.Projects
   using System.Threading.Tasks;
 
   using Mirilix.Studio.API.Client.Model;
-  using Mirilix.Studio.API.Client.Model.ProjectItems;
+  using Mirilix.Studio.API.Model;
 
   /// <summary>
   /// Represents an item belonging to a project.

@@ -1,5 +1,5 @@
 using Mirilix.Studio.API.Client.Model;
-using Mirilix.Studio.API.Client.Model.ProjectItems;
+using Mirilix.Studio.API.Model;
 
 using System;
 using System.Collections.Generic;

@@ -7,7 +7,7 @@ namespace Mirilix.Studio.Client.SDK.Projects
   using System.Threading.Tasks;
 
   using Mirilix.Studio.API.Client.Model;
-  using Mirilix.Studio.API.Client.Model.ProjectItems;
+  using Mirilix.Studio.API.Model;
   using Mirilix.Core.Utilities.Studio.Log;
   using Mirilix.Core.Utilities.Eventing.Weak;
   using Mirilix.Core.Utilities.Dependencies;

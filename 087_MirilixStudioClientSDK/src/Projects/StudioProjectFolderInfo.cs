@@ -1,6 +1,6 @@
 using System;
 using Mirilix.Studio.API.Client.Model;
-using Mirilix.Studio.API.Client.Model.ProjectItems;
+using Mirilix.Studio.API.Model;
 
 namespace Mirilix.Studio.Client.SDK.Projects
 {

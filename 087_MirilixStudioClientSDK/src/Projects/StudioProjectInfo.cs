@@ -5,7 +5,7 @@ namespace Mirilix.Studio.Client.SDK.Projects
 	using System.Diagnostics;
 	using System.Linq;
 	using System.Runtime.Serialization;
-	using Mirilix.Studio.API.Client.Model.Projects;
+	using Mirilix.Studio.API.Model;
 	using Newtonsoft.Json;
 
 	/// <summary>

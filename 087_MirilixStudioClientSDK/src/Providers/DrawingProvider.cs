@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using Mirilix.Core.SharedUtilities.IO;
+using Mirilix.Core.Utilities.IO;
 using Mirilix.Core.Utilities.Eventing.Weak;
 using Mirilix.Core.Utilities.Studio.Log;
 using Mirilix.Core.Utilities.Threading;

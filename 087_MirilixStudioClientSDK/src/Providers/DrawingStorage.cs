@@ -1,6 +1,6 @@
 using System.IO;
 using Mirilix.Core.SharedUtilities;
-using Mirilix.Core.SharedUtilities.IO;
+using Mirilix.Core.Utilities.IO;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Studio.Client.SDK.Id;
 using Mirilix.Studio.Client.SDK.Providers;

@@ -1,4 +1,4 @@
-using Mirilix.Core.SharedUtilities.IO;
+using Mirilix.Core.Utilities.IO;
 using Mirilix.Studio.Client.SDK.Id;
 
 namespace Mirilix.Studio.Client.SDK.Providers

@@ -1,6 +1,6 @@
 using System;
 using System.IO;
-using Mirilix.Core.SharedUtilities.IO;
+using Mirilix.Core.Utilities.IO;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.Studio.Log;
 using Mirilix.Studio.Client.SDK.Sessions.ServerState.Cache.Repositories;

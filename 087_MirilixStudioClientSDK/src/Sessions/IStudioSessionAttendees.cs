@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Mirilix.Studio.API.Client.Model.SessionAttendees;
+using Mirilix.Studio.API.Model;
 using Mirilix.Studio.Client.SDK.Sessions.ServerState.AttendeeState;
 
 namespace Mirilix.Studio.Client.SDK.Sessions

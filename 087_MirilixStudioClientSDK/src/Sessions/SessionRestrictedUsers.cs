@@ -3,7 +3,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Mirilix.Core.Utilities.Collections;
 using Mirilix.Core.Utilities.Studio.Log;
-using Mirilix.Studio.API.Client.Model.SessionAttendees;
+using Mirilix.Studio.API.Model;
 
 namespace Mirilix.Studio.Client.SDK.Sessions
 {

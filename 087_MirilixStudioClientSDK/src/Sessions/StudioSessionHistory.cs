@@ -3,8 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Mirilix.Studio.API.Client.Model.SessionDocuments;
-using Mirilix.Studio.API.Client.Model.SessionHistory;
+using Mirilix.Studio.API.Model;
+using Mirilix.Studio.API.Model;
 using Mirilix.Studio.Client.SDK.Sessions.ServerState;
 
 namespace Mirilix.Studio.Client.SDK.Sessions

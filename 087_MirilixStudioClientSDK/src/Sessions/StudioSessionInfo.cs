@@ -11,7 +11,7 @@ using Mirilix.Studio.API.Client.Model.Sessions;
 using Mirilix.Studio.API.Client.Model.SessionMarkups;
 using Mirilix.Studio.API.Client.Model.SessionMarkupResources;
 using Mirilix.Studio.API.Client.Model.SessionSequences;
-using Mirilix.Studio.API.Client.Model.Session3DViews;
+using Mirilix.Studio.API.Model;
 using Mirilix.Studio.API.Client.Model.SharedLinks;
 using Mirilix.Studio.API.Client.Services.Studio;
 using Newtonsoft.Json;

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Mirilix.Studio.API.Client.Model.Session3DViews;
+using Mirilix.Studio.API.Model;
 using Mirilix.Studio.Client.SDK.Sessions.ServerState;
 using Mirilix.Studio.Client.SDK.Sessions.ServerState.DocumentState;
 using Mirilix.Studio.Client.SDK.Sessions.ServerState.DocumentState.DynamicContent;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Mirilix.Studio.API.Client.Model.Session3DViews;
+using Mirilix.Studio.API.Model;
 using Mirilix.Studio.Client.SDK.Sessions.ServerState;
 using Mirilix.Studio.Client.SDK.Sessions.ServerState.DocumentState;
 using Mirilix.Studio.Client.SDK.Sessions.ServerState.DocumentState.DynamicContent;

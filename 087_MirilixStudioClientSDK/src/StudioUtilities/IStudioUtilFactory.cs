@@ -3,7 +3,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.Dependencies.Studio;
-using Mirilix.Studio.API.Client.Model.SessionDocuments;
+using Mirilix.Studio.API.Model;
 using Mirilix.Studio.Client.SDK.Projects;
 using Mirilix.Studio.Client.SDK.Projects.TransferOperations.Amazon;
 using Mirilix.Studio.Client.SDK.Sessions.ServerState.TransferOperations;

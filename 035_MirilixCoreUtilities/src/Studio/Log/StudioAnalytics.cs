@@ -323,10 +323,10 @@ namespace Mirilix.Core.Utilities.Studio.Log
     /// </summary>
     public enum StudioLogLevels
     {
-        DEBUG,
-        INFO,
-        WARN,
-        ERROR,
-        FATAL,
+        Debug,
+        Info,
+        Warn,
+        Error,
+        Fatal,
     }
 }

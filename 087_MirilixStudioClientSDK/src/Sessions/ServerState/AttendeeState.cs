@@ -4,7 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Mirilix.Core.Utilities.Analytics;
 using Mirilix.Core.Utilities.Dependencies;
-using Mirilix.Studio.API.Client.Model.SessionAttendees;
+using Mirilix.Studio.API.Model;
 using Newtonsoft.Json;
 
 namespace Mirilix.Studio.Client.SDK.Sessions.ServerState

@@ -1,5 +1,5 @@
 using Mirilix.Core.Utilities.DB.Sqlite;
-using Mirilix.Studio.API.Client.Model.SessionDocuments;
+using Mirilix.Studio.API.Model;
 using Newtonsoft.Json;
 using System;
 using System.Runtime.Serialization;

@@ -9,7 +9,7 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState
 	using Mirilix.Core.Utilities.DB.Sqlite;
 	using Mirilix.Core.Utilities.IO;
 	using Mirilix.Core.Utilities.Studio.Log;
-	using Mirilix.Studio.API.Client.Model.SessionDocuments;
+	using Mirilix.Studio.API.Model;
 	using Mirilix.Studio.API.Client.Model.SessionMarkupResources;
 	using Mirilix.Studio.Client.SDK.Sessions.ServerState.Cache.Repositories;
 

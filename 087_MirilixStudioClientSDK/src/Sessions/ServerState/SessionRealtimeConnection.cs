@@ -7,7 +7,7 @@ using Mirilix.Core.Utilities.Authenticators;
 using Mirilix.Core.Utilities.Studio.Log;
 using Mirilix.Core.Utilities.Studio.Sessions.ServerState.SignalR;
 using Mirilix.Studio.API.Client.Model;
-using Mirilix.Studio.API.Client.Model.Session3DViews;
+using Mirilix.Studio.API.Model;
 using Mirilix.Studio.API.Client.Model.SessionMarkups;
 using Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending.PendingItems;
 using Mirilix.Studio.Client.SDK.Sessions.ServerState.SignalR;

@@ -1,5 +1,5 @@
 using Mirilix.Core.Utilities.DB.Sqlite;
-using Mirilix.Studio.API.Client.Model.Session3DViews;
+using Mirilix.Studio.API.Model;
 using System.Runtime.Serialization;
 
 namespace Mirilix.Studio.Client.SDK.Sessions.ServerState

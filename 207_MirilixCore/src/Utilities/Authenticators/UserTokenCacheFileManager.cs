@@ -8,6 +8,7 @@ using Newtonsoft.Json;
 
 namespace Mirilix.Core.Utilities.Authenticators
 {
+    using Path = System.IO.Path; // the core's namespace Mirilix.Core.Utilities.Path would hide it
     /// <summary>
     /// Stores one encrypted token file per server for the current Windows user. All file access is
     /// serialized through a named per-user mutex so several processes can share the file.

@@ -5,7 +5,7 @@ using Amazon.S3.Model;
 using Amazon.S3.Transfer;
 using Mirilix.Core.Utilities.Studio.Log;
 using Mirilix.Studio.API.Client.Model;
-using Mirilix.Studio.API.Client.Model.SessionDocuments;
+using Mirilix.Studio.API.Model;
 using System;
 using System.IO;
 using System.Net;

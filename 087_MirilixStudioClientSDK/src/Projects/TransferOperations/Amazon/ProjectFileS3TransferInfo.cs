@@ -1,4 +1,4 @@
-using Mirilix.Studio.API.Client.Model.SessionDocuments;
+using Mirilix.Studio.API.Model;
 
 namespace Mirilix.Studio.Client.SDK.Projects.TransferOperations.Amazon
 {

@@ -8,7 +8,7 @@
     using Amazon.S3.Model;
     using Mirilix.Core.Utilities.Studio.Log;
     using Mirilix.Studio.API.Client.Model;
-    using Mirilix.Studio.API.Client.Model.SessionDocuments;
+    using Mirilix.Studio.API.Model;
 
     namespace Mirilix.Studio.Client.SDK.Sessions.ServerState.TransferOperations
     {

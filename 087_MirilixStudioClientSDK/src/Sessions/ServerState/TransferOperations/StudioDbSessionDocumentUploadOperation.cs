@@ -3,7 +3,7 @@ using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
 using Mirilix.Studio.API.Client.Model;
-using Mirilix.Studio.API.Client.Model.SessionDocuments;
+using Mirilix.Studio.API.Model;
 
 namespace Mirilix.Studio.Client.SDK.Sessions.ServerState.TransferOperations
 {

@@ -1,6 +1,6 @@
 using Mirilix.Core.Localization;
-using Mirilix.Studio.API.Client.Model.Alerts;
-using Mirilix.Studio.API.Client.Model.SessionHistory;
+using Mirilix.Studio.API.Model;
+using Mirilix.Studio.API.Model;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,5 +1,5 @@
 using Mirilix.Core.Localization;
-using Mirilix.Studio.API.Client.Model.SessionHistory;
+using Mirilix.Studio.API.Model;
 using System;
 using System.Runtime.Serialization;
 using System.Threading;

@@ -1,7 +1,7 @@
 using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities.IO;
-using Mirilix.Studio.API.Client.Model.SessionDocuments;
-using Mirilix.Studio.API.Client.Model.SessionHistory;
+using Mirilix.Studio.API.Model;
+using Mirilix.Studio.API.Model;
 using System;
 using System.IO;
 using System.Runtime.Serialization;

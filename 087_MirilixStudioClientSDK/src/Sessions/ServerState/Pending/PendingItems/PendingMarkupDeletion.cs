@@ -1,5 +1,5 @@
 using Mirilix.Core.Localization;
-using Mirilix.Studio.API.Client.Model.SessionHistory;
+using Mirilix.Studio.API.Model;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;

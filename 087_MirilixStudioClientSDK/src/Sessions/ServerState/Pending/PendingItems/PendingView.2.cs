@@ -2,7 +2,7 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using Mirilix.Core.Localization;
-using Mirilix.Studio.API.Client.Model.Session3DViews;
+using Mirilix.Studio.API.Model;
 
 namespace Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending.PendingItems
 {

@@ -1,4 +1,4 @@
-using Mirilix.Studio.API.Client.Model.Session3DViews;
+using Mirilix.Studio.API.Model;
 using System;
 using System.Runtime.Serialization;
 
