@@ -1,9 +1,6 @@
 #region Using Directives
 
-using Mirilix.Core.PDF.Auth;
 using Mirilix.Core.Utilities;
-using Mirilix.Core.Utilities.LinkSequestration;
-using Mirilix.Studio.Data.CacheModel;
 using Mirilix.Studio.Data.EntityModel;
 using System;
 using System.Web;

@@ -1,14 +1,11 @@
-using Mirilix.Core.PDF.Caching;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Collaboration;
 using CCommands = Mirilix.Core.Utilities.Collaboration.CCommands;
 using Mirilix.Studio.Data.EntityModel;
-using Mirilix.Studio.Data.CacheModel;
 using Mirilix.Studio.Notifications;
 using System.Transactions;
 using System.Security.Cryptography;
 using IsolationLevel = System.Transactions.IsolationLevel;
-using Mirilix.Studio.Settings;
 using Newtonsoft.Json;
 
 namespace Mirilix.Studio.Data

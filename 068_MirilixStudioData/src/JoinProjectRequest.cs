@@ -2,12 +2,8 @@ using System;
 using System.Security.Policy;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Collaboration;
-using Mirilix.Core.Utilities.Collaboration.Extensions;
-using Mirilix.Core.Utilities.UTCHelper;
-using Mirilix.Studio.Data.CacheModel;
 using Mirilix.Studio.Data.EntityModel;
 using Mirilix.Studio.Data.ResponseObjects;
-using Mirilix.Studio.Settings.Interfaces;
 
 namespace Mirilix.Studio.Data
 {

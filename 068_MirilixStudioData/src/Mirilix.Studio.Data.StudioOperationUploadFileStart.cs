@@ -3,8 +3,6 @@ using System.Xml.Serialization;
 using System.Data.Entity;
 using Mirilix.Studio.Data.Core;
 using Mirilix.Core.Utilities.Collaboration;
-using Mirilix.Studio.Data.SessionHashing;
-using Mirilix.Core.Utilities.Cache;
 using Mirilix.Studio.Data.EntityModel;
 
 namespace Mirilix.Studio.Data

@@ -1,10 +1,7 @@
-using Mirilix.Core.PDF.Caching;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Collaboration;
-using Mirilix.Studio.Data.CacheModel;
 using Mirilix.Studio.Data.EntityModel;
 using Mirilix.Studio.Notifications;
-using Mirilix.Studio.Settings;
 using Newtonsoft.Json;
 using System.Security.Cryptography;
 using System.Transactions;

@@ -2,7 +2,6 @@ using System.DirectoryServices;
 using System.DirectoryServices.AccountManagement;
 using System.Security.Principal;
 
-using Mirilix.Studio.Data.StudioSettings;
 
 namespace Mirilix.Studio.Data.Authentication
 {
