@@ -5,6 +5,8 @@ namespace Mirilix.Script
     using DradeZa;
     using DradeZa.PDFGraphics;
     using Mirilix.Types.Core.Enums;
+    using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
+    using PDF = DradeZa;
 
     /// <summary>
     /// Contract a host implements so scripts can create, open, save, close and stamp documents

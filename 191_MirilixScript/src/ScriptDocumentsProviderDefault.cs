@@ -1,3 +1,4 @@
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Server;
@@ -8,7 +9,6 @@ using DradeZa.Dependencies;
 using DradeZa.PDFGraphics;
 using DradeZa.Properties;
 using DradeZa.Stamp;
-using DradeZa.Structures.MetaData;
 using DradeZa.Util;
 using Mirilix.Script.Properties;
 using Mirilix.Types.Core.Enums;
@@ -78,7 +78,7 @@ namespace Mirilix.Script
 
         // The most recently added document counts as active, e.g. with three open documents the
         // one at index 2 is returned.
-        return m_oDocuments[m_oDocuments.Count - 1];
+        return m_oDocuments.ElementAt(m_oDocuments.Count - 1); // the built Documents is indexed by file name only; it enumerates the active documents in order
       }
     }
 
@@ -104,7 +104,7 @@ namespace Mirilix.Script
       Document oDoc = m_oDocuments.CreateNewDocument();
       // Pages are inserted at index 0 before activation, so the document is complete when it
       // becomes active.
-      oDoc.DocCatalog.Pages.Insert(0, pWidth, pHeight, pPageCount, pPageStyle, null, DradeZa.PDFTypes.ImageTypeEnum.Rasterized);
+      oDoc.DocCatalog.Pages.Insert(0, pWidth, pHeight, pPageCount, pPageStyle, null, DradeZa.PDFTypes.ImageTypeEnum.None); // no bitmap is passed; the built ImageTypeEnum has no Rasterized
 
       m_oDocuments.ActivateNewDocument(oDoc);
       return oDoc;
@@ -125,13 +125,13 @@ namespace Mirilix.Script
       {
         case Documents.DocumentOpenResultEnu.FileLocked:
         // Both lock states map to the same script error.
-        case Documents.DocumentOpenResultEnu.FileWriteLocked:
+        case Documents.DocumentOpenResultEnu.FileNotAccessible:
           throw new Exception(Resources.ErrFileLocked);
 
-        case Documents.DocumentOpenResultEnu.InvalidPassword:
+        case Documents.DocumentOpenResultEnu.PasswordFailure:
           throw new Exception(Resources.ErrInvalidPassword);
 
-        case Documents.DocumentOpenResultEnu.NotFound:
+        case Documents.DocumentOpenResultEnu.FileNotFound:
           throw new Exception(Resources.ErrFileNotFound);
 
         // Results not listed here fall through and the returned document is passed back unchanged.
@@ -151,15 +151,15 @@ namespace Mirilix.Script
     public override Document Open(string pFileName, string pPassword)
     {
       Documents.DocumentOpenResultEnu eResult;
-      Document oDocument = m_oDocuments.Open(pFileName, pPassword, out eResult);
+      Document oDocument = m_oDocuments.Open(pFileName, false, out eResult, pPassword, default(CancellationToken), false, false);
 
       // This overload does not check the lock results handled in the one-argument Open.
       switch (eResult)
       {
-        case Documents.DocumentOpenResultEnu.InvalidPassword:
+        case Documents.DocumentOpenResultEnu.PasswordFailure:
           throw new Exception(Resources.ErrInvalidPassword);
 
-        case Documents.DocumentOpenResultEnu.NotFound:
+        case Documents.DocumentOpenResultEnu.FileNotFound:
           throw new Exception(Resources.ErrFileNotFound);
 
         default:
@@ -249,7 +249,7 @@ namespace Mirilix.Script
       }
 
       // PDF/A output is always written lossless.
-      return oDoc.SaveAsPDFA(pFileName, Document.SaveTypeEnum.Lossless, -1);
+      return oDoc.SaveAsPDFA(pFileName, Document.SaveTypeEnum.Publish, -1); // the built SaveTypeEnum has no Lossless: a full (published) rewrite
     }
 
     /// <summary>

@@ -1,3 +1,4 @@
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 using System.Collections.Generic;
 using System.IO;
 
@@ -5,7 +6,7 @@ using Mirilix.Script.Commands;
 using DradeZa;
 using DradeZa.Util;
 using Mirilix.Core.Utilities;
-using DradeZa.Page;
+using static DradeZa.Page;
 using Mirilix.Core.PDF;
 using Mirilix.Core.Application.Rendering.RenderServices;
 
@@ -45,7 +46,7 @@ namespace Mirilix.Script
         /// </summary>
         static ScriptEngine()
         {
-            PDFUtil.Report.StartLog("ScriptEngine.log", "Mirilix Script Engine " + Mirilix.Core.Utilities.Dependencies.UtilitiesFactory.Worker.GetBrand().BuildVersion, true, true, false);
+            PDFUtil.Report.StartLog("ScriptEngine.log", "Mirilix Script Engine " + Mirilix.Core.Utilities.Dependencies.UtilitiesFactory.Worker.GetBrand().BuildVersion, true, true);
         }
 
         /// <summary>
@@ -636,12 +637,12 @@ namespace Mirilix.Script
 
         internal Document New(float pWidth, float pHeight)
         {
-            return New(pWidth, pHeight, 1, PageStyleEnum.Normal);
+            return New(pWidth, pHeight, 1, PageStyleEnum.Blank);
         }
 
         internal Document New(float pWidth, float pHeight, int pPageCount)
         {
-            return New(pWidth, pHeight, pPageCount, PageStyleEnum.Normal);
+            return New(pWidth, pHeight, pPageCount, PageStyleEnum.Blank);
         }
 
         internal Document New(float pWidth, float pHeight, int pPageCount, PageStyleEnum pPageStyle)

@@ -5,8 +5,6 @@ using System.Text;
 using System.Linq;
 
 using DradeZa;
-using Mirilix.Script.Commands.Import;
-using Mirilix.Script.Commands.Export;
 
 #endregion
 

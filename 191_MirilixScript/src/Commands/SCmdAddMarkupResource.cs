@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using DradeZa;
 using DradeZa.Annotations;
-using DradeZa.Interfaces;
 using Mirilix.Types;
 using DradeZa.Util;
 

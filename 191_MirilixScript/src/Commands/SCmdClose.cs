@@ -58,7 +58,7 @@ namespace Mirilix.Script.Commands
                         switch (int.Parse(this.m_oParameters[1]))
                         {
                             case 0:
-                                _pSaveMode = Document.SaveTypeEnum.Incremental;
+                                _pSaveMode = Document.SaveTypeEnum.IncrimentalUpdate;
                                 break;
                             case 1:
                                 _pSaveMode = Document.SaveTypeEnum.Publish;

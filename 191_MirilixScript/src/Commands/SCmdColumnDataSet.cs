@@ -67,7 +67,7 @@ namespace Mirilix.Script.Commands
                         // Formula columns are skipped because their values are computed. Keys that
                         // match no column are dropped without error.
                         if ((key == bsiColumnItem.Name) && !(bsiColumnItem is BSIColumnItemFormula))
-                            annotationMarkup.SetBSIColumnData(bsiColumnItem.DisplayOrder, _pData[key], false);
+                            annotationMarkup.SetBSIColumnData(bsiColumnItem.DisplayOrder, _pData[key]);
                     }
                 }
             }

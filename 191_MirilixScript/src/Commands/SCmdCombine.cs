@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using DradeZa;
-using DradeZa.DMS;
 
 namespace Mirilix.Script.Commands
 {

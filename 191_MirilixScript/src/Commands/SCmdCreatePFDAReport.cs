@@ -6,7 +6,6 @@ using DradeZa;
 using DradeZa.Annotations;
 using DradeZa.ArchiveFormats;
 using DradeZa.Dependencies;
-using DradeZa.DMS;
 
 namespace Mirilix.Script.Commands
 {

@@ -1,3 +1,5 @@
+using PDF = DradeZa;
+using FontItem = DradeZa.Fonts.Cache.FontItem;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -292,7 +294,7 @@ namespace Mirilix.Script.Commands
             // offset and pageRange are passed together, so the Bates numbers follow the pages
             // chosen and not the whole document.
             doc.Pages.AddHeaderFooters(topLineHF, bottomLineHF, defaults, PageRangeData.BuildDefault(), margins, font,
-                fontsize, color.ToBBColor(), underline, fitContent, offset, pageRange);
+                fontsize, color.ToBBColor(), underline, fitContent, offset, pageRange, null, null); // no cancel check, no progress
             return true;
         }
 

@@ -104,11 +104,11 @@ namespace Mirilix.Script.Commands
                 // to insert the pages.
                 switch (enu)
                 {
-                    case Documents.DocumentOpenResultEnu.PermissionDenied:
+                    case Documents.DocumentOpenResultEnu.FileNotAccessible:
                     case Documents.DocumentOpenResultEnu.FileLocked:
                         throw new Exception("Cannot insert file, file locked");
 
-                    case Documents.DocumentOpenResultEnu.PasswordFailed:
+                    case Documents.DocumentOpenResultEnu.PasswordFailure:
                         throw new Exception("Cannot insert file, password failed.");
 
                     case Documents.DocumentOpenResultEnu.FileNotFound:

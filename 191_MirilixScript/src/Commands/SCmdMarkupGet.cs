@@ -199,24 +199,24 @@ namespace Mirilix.Script.Commands
                 SetData(markupData, KEY_COLOR, ScriptUtilities.EncodeColor(color));
             }
 
-            if ((pAnnMarkup.SupportedProperties & Annotation.PropertiesEnum.FillColor) == Annotation.PropertiesEnum.FillColor && CheckFilter(KEY_COLOR_FILL, pParms))
+            if ((pAnnMarkup.SupportedProperties & AnnotationPropertyEnu.ColorFill) == AnnotationPropertyEnu.ColorFill && CheckFilter(KEY_COLOR_FILL, pParms))
             {
                 SetData(markupData, KEY_COLOR_FILL, ScriptUtilities.EncodeColor(WinExtentions.ToGDIColor(pAnnMarkup.InteriorColor)));
             }
 
-            if ((pAnnMarkup.SupportedProperties & Annotation.PropertiesEnum.TextColor) == Annotation.PropertiesEnum.TextColor && CheckFilter(KEY_COLOR_TEXT, pParms))
+            if ((pAnnMarkup.SupportedProperties & AnnotationPropertyEnu.ColorFont) == AnnotationPropertyEnu.ColorFont && CheckFilter(KEY_COLOR_TEXT, pParms))
             {
                 SetData(markupData, KEY_COLOR_TEXT, ScriptUtilities.EncodeColor(WinExtentions.ToGDIColor(pAnnMarkup.RichText.DefaultColor)));
             }
 
-            if ((pAnnMarkup.SupportedProperties & Annotation.PropertiesEnum.Opacity) == Annotation.PropertiesEnum.Opacity && CheckFilter(KEY_OPACITY, pParms))
+            if ((pAnnMarkup.SupportedProperties & AnnotationPropertyEnu.Opacity) == AnnotationPropertyEnu.Opacity && CheckFilter(KEY_OPACITY, pParms))
             {
                 SetData(markupData, KEY_OPACITY, pAnnMarkup.Opacity.ToString(PDFUtil.NFI));
             }
 
             // Fill opacity comes from a shape only when the shape itself supports it, otherwise
             // from a free text markup; any other type adds nothing.
-            if ((pAnnMarkup.SupportedProperties & Annotation.PropertiesEnum.FillOpacity) == Annotation.PropertiesEnum.FillOpacity)
+            if ((pAnnMarkup.SupportedProperties & AnnotationPropertyEnu.OpacityFill) == AnnotationPropertyEnu.OpacityFill)
             {
                 if (pAnnMarkup is AnnotationShapeBase shape && shape.SupportsFillOpacity && CheckFilter(KEY_OPACITY_FILL, pParms))
                 {
@@ -228,7 +228,7 @@ namespace Mirilix.Script.Commands
                 }
             }
 
-            if ((pAnnMarkup.SupportedProperties & Annotation.PropertiesEnum.Rotation) == Annotation.PropertiesEnum.Rotation && CheckFilter(KEY_ROTATION, pParms))
+            if ((pAnnMarkup.SupportedProperties & AnnotationPropertyEnu.Rotation) == AnnotationPropertyEnu.Rotation && CheckFilter(KEY_ROTATION, pParms))
             {
                 SetData(markupData, KEY_ROTATION, pAnnMarkup.DisplayRotation.ToString(PDFUtil.NFI));
             }
@@ -273,12 +273,12 @@ namespace Mirilix.Script.Commands
                 SetData(markupData, KEY_DATEMODIFIED, ScriptUtilities.ToISO8601Date(pAnnMarkup.ModDate));
             }
 
-            if ((pAnnMarkup.SupportedProperties & Annotation.PropertiesEnum.LineWidth) == Annotation.PropertiesEnum.LineWidth && CheckFilter(KEY_LINEWIDTH, pParms))
+            if ((pAnnMarkup.SupportedProperties & AnnotationPropertyEnu.LineWidth) == AnnotationPropertyEnu.LineWidth && CheckFilter(KEY_LINEWIDTH, pParms))
             {
                 SetData(markupData, KEY_LINEWIDTH, pAnnMarkup.BorderWidth.ToString(PDFUtil.NFI));
             }
 
-            if ((pAnnMarkup.SupportedProperties & Annotation.PropertiesEnum.Location) == Annotation.PropertiesEnum.Location)
+            if ((pAnnMarkup.SupportedProperties & AnnotationPropertyEnu.LayoutLocation) == AnnotationPropertyEnu.LayoutLocation)
             {
                 BBPointF location = pAnnMarkup.LayoutLocation;
 
@@ -295,7 +295,7 @@ namespace Mirilix.Script.Commands
                 }
             }
 
-            if ((pAnnMarkup.SupportedProperties & Annotation.PropertiesEnum.Size) == Annotation.PropertiesEnum.Size)
+            if ((pAnnMarkup.SupportedProperties & AnnotationPropertyEnu.LayoutSize) == AnnotationPropertyEnu.LayoutSize)
             {
                 BBSizeF size = pAnnMarkup.LayoutSize;
 
@@ -310,7 +310,7 @@ namespace Mirilix.Script.Commands
                 }
             }
 
-            if ((pAnnMarkup.SupportedProperties & Annotation.PropertiesEnum.LineStyle) == Annotation.PropertiesEnum.LineStyle && CheckFilter(KEY_LINESTYLE, pParms))
+            if ((pAnnMarkup.SupportedProperties & AnnotationPropertyEnu.LineStyle) == AnnotationPropertyEnu.LineStyle && CheckFilter(KEY_LINESTYLE, pParms))
             {
                 // A dashed border is reported by its dash pattern, which takes priority over any
                 // border effect.

@@ -140,15 +140,15 @@ namespace Mirilix.Script.Commands
 				}
 
 				//  Fill color       
-				if ((pAnnMarkup.SupportedProperties & Annotation.PropertyFlags.Interior) == Annotation.PropertyFlags.Interior && pData.TryGetValue(KEY_COLOR_FILL, out sVal))
+				if ((pAnnMarkup.SupportedProperties & AnnotationPropertyEnu.ColorFill) == AnnotationPropertyEnu.ColorFill && pData.TryGetValue(KEY_COLOR_FILL, out sVal))
 					pAnnMarkup.InteriorColor = ScriptUtilities.DecodeColor(sVal).ToBBColor();
 
 				//  Text color       
-				if ((pAnnMarkup.SupportedProperties & Annotation.PropertyFlags.FontColor) == Annotation.PropertyFlags.FontColor && pData.TryGetValue(KEY_COLOR_TEXT, out sVal))
-					pAnnMarkup.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.All, ScriptUtilities.DecodeColor(sVal).ToBBColor());
+				if ((pAnnMarkup.SupportedProperties & AnnotationPropertyEnu.ColorFont) == AnnotationPropertyEnu.ColorFont && pData.TryGetValue(KEY_COLOR_TEXT, out sVal))
+					pAnnMarkup.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.TextColor, ScriptUtilities.DecodeColor(sVal).ToBBColor());
 
 				//  Opacity          
-				if ((pAnnMarkup.SupportedProperties & Annotation.PropertyFlags.Opacity) == Annotation.PropertyFlags.Opacity && pData.TryGetValue(KEY_OPACITY, out sVal))
+				if ((pAnnMarkup.SupportedProperties & AnnotationPropertyEnu.Opacity) == AnnotationPropertyEnu.Opacity && pData.TryGetValue(KEY_OPACITY, out sVal))
 				{
 					float fOpacity;
 					// PDFUtil.NFI fixes the number format, so "0.5" parses the same whatever the
@@ -160,7 +160,7 @@ namespace Mirilix.Script.Commands
 				}
 
 				//  Fill Opacity          
-				if ((pAnnMarkup.SupportedProperties & Annotation.PropertyFlags.OpacityFill) == Annotation.PropertyFlags.OpacityFill && pData.TryGetValue(KEY_OPACITY_FILL, out sVal))
+				if ((pAnnMarkup.SupportedProperties & AnnotationPropertyEnu.OpacityFill) == AnnotationPropertyEnu.OpacityFill && pData.TryGetValue(KEY_OPACITY_FILL, out sVal))
 				{
 					float fOpacity;
 					if (float.TryParse(sVal, NumberStyles.Float, PDFUtil.NFI, out fOpacity) && fOpacity >= 0 && fOpacity <= 1)
@@ -177,7 +177,7 @@ namespace Mirilix.Script.Commands
 				}
 
 				//  Rotation (degrees)  
-				if ((pAnnMarkup.SupportedProperties & Annotation.PropertyFlags.Rotation) == Annotation.PropertyFlags.Rotation && pData.TryGetValue(KEY_ROTATION, out sVal))
+				if ((pAnnMarkup.SupportedProperties & AnnotationPropertyEnu.Rotation) == AnnotationPropertyEnu.Rotation && pData.TryGetValue(KEY_ROTATION, out sVal))
 				{
 					float fRotation;
 					// Both ends are allowed, so 0 and 360 are both accepted.
@@ -197,7 +197,7 @@ namespace Mirilix.Script.Commands
 				}
 
 				//  Line Width (LineThickness)      
-				if ((pAnnMarkup.SupportedProperties & Annotation.PropertyFlags.LineThickness) == Annotation.PropertyFlags.LineThickness && pData.TryGetValue(KEY_LINEWIDTH, out sVal))
+				if ((pAnnMarkup.SupportedProperties & AnnotationPropertyEnu.LineWidth) == AnnotationPropertyEnu.LineWidth && pData.TryGetValue(KEY_LINEWIDTH, out sVal))
 				{
 					var fMin = 0.0f;
 					// Ink allows strokes up to 72; every other type is capped at 12. For example,
@@ -211,7 +211,7 @@ namespace Mirilix.Script.Commands
 				}
 
 				//  Position X/Y        
-				if ((pAnnMarkup.SupportedProperties & Annotation.PropertyFlags.LayoutLocation) == Annotation.PropertyFlags.LayoutLocation)
+				if ((pAnnMarkup.SupportedProperties & AnnotationPropertyEnu.LayoutLocation) == AnnotationPropertyEnu.LayoutLocation)
 				{
 					// Start from the current location so that giving only "x" or only "y" keeps
 					// the other coordinate.
@@ -239,7 +239,7 @@ namespace Mirilix.Script.Commands
 				}
 
 				//  Size Width/Height
-				if ((pAnnMarkup.SupportedProperties & Annotation.PropertyFlags.LayoutSize) == Annotation.PropertyFlags.LayoutSize)
+				if ((pAnnMarkup.SupportedProperties & AnnotationPropertyEnu.LayoutSize) == AnnotationPropertyEnu.LayoutSize)
 				{
 					// Start from the current size so that width and height can be set separately.
 					// Zero and negative values are not rejected here.
@@ -266,7 +266,7 @@ namespace Mirilix.Script.Commands
 				}
 
 				//  Line Style
-				if ((pAnnMarkup.SupportedProperties & Annotation.PropertyFlags.BorderPattern) == Annotation.PropertyFlags.BorderPattern && pData.TryGetValue(KEY_LINESTYLE, out sVal))
+				if ((pAnnMarkup.SupportedProperties & AnnotationPropertyEnu.LineStyle) == AnnotationPropertyEnu.LineStyle && pData.TryGetValue(KEY_LINESTYLE, out sVal))
 				{
 					// Defaults give a solid line with no effect, so "solid" and any unknown value
 					// both reset dash and cloud settings.
@@ -303,14 +303,14 @@ namespace Mirilix.Script.Commands
 						// Cloudy on a type without BorderEffect support falls back to a plain
 						// solid border, not an error.
 						case KEY_LINESTYLE_CLOUDY1:
-							if ((pAnnMarkup.SupportedProperties & Annotation.PropertyFlags.BorderEffect) == Annotation.PropertyFlags.BorderEffect)
+							if ((pAnnMarkup.SupportedProperties & AnnotationPropertyEnu.LineEffect) == AnnotationPropertyEnu.LineEffect)
 							{
 								border = Annotation.BorderEffectEnum.Cloudy;
 								effectIntensity = 1;
 							}
 							break;
 						case KEY_LINESTYLE_CLOUDY2:
-							if ((pAnnMarkup.SupportedProperties & Annotation.PropertyFlags.BorderEffect) == Annotation.PropertyFlags.BorderEffect)
+							if ((pAnnMarkup.SupportedProperties & AnnotationPropertyEnu.LineEffect) == AnnotationPropertyEnu.LineEffect)
 							{
 								border = Annotation.BorderEffectEnum.Cloudy;
 								effectIntensity = 2;

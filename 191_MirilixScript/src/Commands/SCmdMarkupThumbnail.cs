@@ -98,10 +98,10 @@ namespace Mirilix.Script.Commands
 
 			var img = PDFFactory.Worker.GetActiveGraphicsFactory().CreateRenderSurface(iWidth, iHeight);
 
-			var g = APDFGraphics.FromImage(img, APDFGraphicsType.SoftwareRendered, 1);
+			var g = APDFGraphics.FromImage(img, APDFGraphicsType.Normal, 1); // the built APDFGraphicsType has no SoftwareRendered
 			g.Clear(BBColor.Transparent);
 
-			var bbRectf = Annotation.FindBoundingBoxControlPoints(annsToDraw, null, false);
+			var bbRectf = Annotation.FindBoundingBoxControlPoints(annsToDraw, false, false);
 			float fWidth = bbRectf.Width;
 			float fHeight = bbRectf.Height;
 			// A zero extent, for example from a straight horizontal line, would make the ratio and

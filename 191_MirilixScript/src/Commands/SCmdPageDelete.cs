@@ -1,6 +1,4 @@
 using DradeZa;
-using DradeZa.Flattener.FlattenGeom;
-using DradeZa.Settings.Keg;
 using DradeZa.Util;
 using System;
 using System.Collections.Generic;

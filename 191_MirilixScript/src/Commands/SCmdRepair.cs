@@ -75,7 +75,7 @@ namespace Mirilix.Script.Commands
 					Boolean.Parse(m_oParameters[i]);
 			}
 
-			m_oScriptEngine.ActiveDocument.Pages.CleansContent(options, null);
+			m_oScriptEngine.ActiveDocument.Pages.CleansContent(options, null, -1);
 
 			return true;
 		}

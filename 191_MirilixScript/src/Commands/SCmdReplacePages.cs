@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 
 using DradeZa;
-using DradeZa.Tree;
 
 namespace Mirilix.Script.Commands
 {
@@ -90,11 +89,11 @@ namespace Mirilix.Script.Commands
 				switch (oDocOpenResultEnu)
 				{
 					case DradeZa.Documents.DocumentOpenResultEnu.FileLocked:
-					case DradeZa.Documents.DocumentOpenResultEnu.Cancel_User:
+					case DradeZa.Documents.DocumentOpenResultEnu.FileNotAccessible:
 						throw new System.Exception("Cannot insert file, File locked");
-					case DradeZa.Documents.DocumentOpenResultEnu.PasswordFailed:
+					case DradeZa.Documents.DocumentOpenResultEnu.PasswordFailure:
 						throw new System.Exception("Cannot insert file, Password Failed");
-					case DradeZa.Documents.DocumentOpenResultEnu.Fail_FileNotFound:
+					case DradeZa.Documents.DocumentOpenResultEnu.FileNotFound:
 						throw new System.Exception("Cannot insert file, File Not Found");
 				}
 
@@ -139,7 +138,7 @@ namespace Mirilix.Script.Commands
 					List<int> actualSourcePageIndexes;
 					pdfDocument.DocCatalog.Pages.Delete(pagesToRemove, false, out actualSourcePageIndexes);
 					// Insert the pages right where we deleted the pages from
-					pdfDocument.DocCatalog.Pages.Insert(insertAt, sourcePdfDoc, pagesToInsert);
+					pdfDocument.DocCatalog.Pages.Insert(insertAt, sourcePdfDoc, pagesToInsert, false, false, false, false, false, -1); // the built Insert names the copy flags (bookmarks, attachments, properties, layers, file name as label) and a progress id
 				}
 			}
 			finally

@@ -70,13 +70,13 @@ namespace Mirilix.Script.Commands
 						switch (saveMode)
 						{
 							case 0:
-								saveType = Document.SaveTypeEnum.Incremental;
+								saveType = Document.SaveTypeEnum.IncrimentalUpdate;
 								break;
 							case 1:
 								saveType = Document.SaveTypeEnum.Publish;
 								break;
 							case 2:
-								saveType = Document.SaveTypeEnum.PublishCompressed;
+								saveType = Document.SaveTypeEnum.PublishCompressed_1_5;
 								break;
 							case 3:
 								saveType = Document.SaveTypeEnum.PublishCompressed_1_6;

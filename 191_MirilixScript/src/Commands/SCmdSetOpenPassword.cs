@@ -49,7 +49,7 @@ namespace Mirilix.Script.Commands
 
 			Document pdfDocument = m_oScriptEngine.ActiveDocument;
 			string openPassword = m_oParameters[0];
-			EncryptionLevelEnum encryptLevel = EncryptionLevelEnum.EncryptAES_128;
+			EncryptionLevelEnum encryptLevel = EncryptionLevelEnum.AES128;
 
 			// This will throw out exceptions when it can't convert 
 			// the argument into an EncryptionLevelEnum 
@@ -59,13 +59,13 @@ namespace Mirilix.Script.Commands
 				switch (m_oParameters[1])
 				{
 					case "RC4":
-						encryptLevel = EncryptionLevelEnum.EncryptRC4;
+						encryptLevel = EncryptionLevelEnum.RC4;
 						break;
 					case "AES128":
-						encryptLevel = EncryptionLevelEnum.EncryptAES_128;
+						encryptLevel = EncryptionLevelEnum.AES128;
 						break;
 					case "AES256":
-						encryptLevel = EncryptionLevelEnum.EncryptAES_256;
+						encryptLevel = EncryptionLevelEnum.AES256;
 						break;
 					default:
 						throw new System.Exception("Invalid SetOpenPassword Encryption Level");

@@ -74,7 +74,7 @@ namespace Mirilix.Script.Commands
 			// because no check below tests them.
 			PDFSecurityFlags localPDFSecurityFlags = (PDFSecurityFlags)Int32.Parse(m_oParameters[1]);
 
-			PrivilegesFlags pdfPrivileges = PrivilegesFlags.Default;
+			PrivilegesFlags pdfPrivileges = PrivilegesFlags._Reserved7 | PrivilegesFlags._Reserved8 | PrivilegesFlags._Reserved13to32; // no privileges (the engine's own value for that)
 
 			// Print always grants low-resolution printing. Full printing is added only when
 			// PrintLowOnly is not set, so PrintLowOnly has no effect without Print. For example, 1
@@ -85,46 +85,46 @@ namespace Mirilix.Script.Commands
 				if ((localPDFSecurityFlags & PDFSecurityFlags.PrintLowOnly) !=
 					PDFSecurityFlags.PrintLowOnly)
 				{
-					pdfPrivileges |= PrivilegesFlags.FullPrinting;
+					pdfPrivileges |= PrivilegesFlags.PrintDocHigh;
 				}
 
-				pdfPrivileges |= PrivilegesFlags.LowResolutionPrinting;
+				pdfPrivileges |= PrivilegesFlags.PrintDoc;
 			}
 
 			if ((localPDFSecurityFlags & PDFSecurityFlags.CopyContent) ==
 				PDFSecurityFlags.CopyContent)
 			{
-				pdfPrivileges |= PrivilegesFlags.CopyOfContent;
+				pdfPrivileges |= PrivilegesFlags.CopyFrom;
 			}
 
 			if ((localPDFSecurityFlags & PDFSecurityFlags.Accessibility) ==
 				PDFSecurityFlags.Accessibility)
 			{
-				pdfPrivileges |= PrivilegesFlags.CopyForAccessibility;
+				pdfPrivileges |= PrivilegesFlags.CopyFromWAccess;
 			}
 
 			if ((localPDFSecurityFlags & PDFSecurityFlags.FillForms) ==
 				PDFSecurityFlags.FillForms)
 			{
-				pdfPrivileges |= PrivilegesFlags.FillingInFormFields;
+				pdfPrivileges |= PrivilegesFlags.FillFormFields;
 			}
 
 			if ((localPDFSecurityFlags & PDFSecurityFlags.PageManipulation) ==
 				PDFSecurityFlags.PageManipulation)
 			{
-				pdfPrivileges |= PrivilegesFlags.InsertRotateOrDeletePages;
+				pdfPrivileges |= PrivilegesFlags.AssembleDoc;
 			}
 
 			if ((localPDFSecurityFlags & PDFSecurityFlags.EditMarkups) ==
 				PDFSecurityFlags.EditMarkups)
 			{
-				pdfPrivileges |= PrivilegesFlags.MarkupEdit;
+				pdfPrivileges |= PrivilegesFlags.Commenting;
 			}
 
 			if ((localPDFSecurityFlags & PDFSecurityFlags.EditDocument) ==
 				PDFSecurityFlags.EditDocument)
 			{
-				pdfPrivileges |= PrivilegesFlags.ModifyContent;
+				pdfPrivileges |= PrivilegesFlags.ModifyDoc;
 			}
 
 			// With no third parameter, an existing open password is passed as null and an
@@ -135,7 +135,7 @@ namespace Mirilix.Script.Commands
 				userPassWord = m_oParameters[2];
 			}
 
-			EncryptionLevelEnum encryptionLevel = EncryptionLevelEnum.EncryptAES_128;
+			EncryptionLevelEnum encryptionLevel = EncryptionLevelEnum.AES128;
 
 			if (m_oParameters.Count >= 4)
 			{
@@ -144,13 +144,13 @@ namespace Mirilix.Script.Commands
 				switch (m_oParameters[3])
 				{
 					case "RC4":
-						encryptionLevel = EncryptionLevelEnum.EncryptRC4;
+						encryptionLevel = EncryptionLevelEnum.RC4;
 						break;
 					case "AES128":
-						encryptionLevel = EncryptionLevelEnum.EncryptAES_128;
+						encryptionLevel = EncryptionLevelEnum.AES128;
 						break;
 					case "AES256":
-						encryptionLevel = EncryptionLevelEnum.EncryptAES_256;
+						encryptionLevel = EncryptionLevelEnum.AES256;
 						break;
 					default:
 						throw new System.Exception("Invalid SetOpenPassword Encryption Level");

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using DradeZa;
 using DradeZa.Util;
-using DradeZa.APreferences;
+using static DradeZa.APreferences;
 
 namespace Mirilix.Script.Commands
 {

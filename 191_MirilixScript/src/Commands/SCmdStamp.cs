@@ -95,45 +95,45 @@ namespace Mirilix.Script.Commands
             string rStampName = m_oParameters[0];
                         
             // get position, lowercase everything to make search case insensitive
-            AnchorPosition cPosition = AnchorPosition.Topleft;
+            AnchorPosition cPosition = AnchorPosition.UpperLeft;
             // An unknown origin is not rejected and falls back to upper left; "leftcenter" and
             // "rightcenter" are accepted here although the help text does not list them.
             switch (m_oParameters[1].ToLower())
             {
                 case "upperleft":
-                    cPosition = AnchorPosition.Topleft;
+                    cPosition = AnchorPosition.UpperLeft;
                     break;
                 case "upperright":
-                    cPosition = AnchorPosition.Topright;
+                    cPosition = AnchorPosition.UpperRight;
                     break;
                 case "lowerleft":
-                    cPosition = AnchorPosition.Bottomleft;
+                    cPosition = AnchorPosition.LowerLeft;
                     break;
                 case "lowerright":
-                    cPosition = AnchorPosition.Bottomright;
+                    cPosition = AnchorPosition.LowerRight;
                     break;
                 case "center":
-                    cPosition = AnchorPosition.Middle;
+                    cPosition = AnchorPosition.Center;
                     break;
                 case "uppercenter":
-                    cPosition = AnchorPosition.Topcenter;
+                    cPosition = AnchorPosition.UpperCenter;
                     break;
                 case "lowercenter":
-                    cPosition = AnchorPosition.Bottomcenter;
+                    cPosition = AnchorPosition.LowerCenter;
                     break;
                 case "leftcenter":
-                    cPosition = AnchorPosition.Leftcenter;
+                    cPosition = AnchorPosition.LeftCenter;
                     break;
                 case "rightcenter":
-                    cPosition = AnchorPosition.Rightcenter;
+                    cPosition = AnchorPosition.RightCenter;
                     break;
             }
 
             // get the x and y offsets, convert from inches to points
-            float cXOffset = float.Parse(m_oParameters[2], PDFUtil.NFI ) * (float)PDFUtil.INCH_TO_POINT;
+            float cXOffset = float.Parse(m_oParameters[2], PDFUtil.NFI ) * 72f; // points per inch (no PDFUtil.INCH_TO_POINT in the built engine)
             // Offsets are given in inches and multiplied by the inch-to-point factor, so with the
             // usual 72 points per inch an offset of 0.5 becomes 36.
-            float cYOffset = float.Parse(m_oParameters[3], PDFUtil.NFI ) * (float)PDFUtil.INCH_TO_POINT;
+            float cYOffset = float.Parse(m_oParameters[3], PDFUtil.NFI ) * 72f; // points per inch (no PDFUtil.INCH_TO_POINT in the built engine)
 
             // also get the optional param
             float cRotation = 0;

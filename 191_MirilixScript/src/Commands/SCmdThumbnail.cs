@@ -159,24 +159,24 @@ namespace Mirilix.Script.Commands
 				cGraphics.Dispose();
 
 				// find out what format we should be using
-				PDFGraphics.Rendering.PDFGraphicsTypes.PDFImageFormat cFormat = PDFGraphics.Rendering.PDFGraphicsTypes.PDFImageFormat.png;
+				PDFGraphics.Rendering.PDFGraphicsTypes.PDFImageFormat cFormat = PDFGraphics.Rendering.PDFGraphicsTypes.PDFImageFormat.Png;
 				// An unknown or missing extension is written as PNG, but the file keeps the
 				// extension it was given.
 				switch (Path.GetExtension(rFilename).ToLower())
 				{
 					case ".tiff":
 					case ".tif":
-						cFormat = PDFGraphics.Rendering.PDFGraphicsTypes.PDFImageFormat.tiff;
+						cFormat = PDFGraphics.Rendering.PDFGraphicsTypes.PDFImageFormat.Tiff;
 						break;
 					case ".png":
-						cFormat = PDFGraphics.Rendering.PDFGraphicsTypes.PDFImageFormat.png;
+						cFormat = PDFGraphics.Rendering.PDFGraphicsTypes.PDFImageFormat.Png;
 						break;
 					case ".bmp":
-						cFormat = PDFGraphics.Rendering.PDFGraphicsTypes.PDFImageFormat.bmp;
+						cFormat = PDFGraphics.Rendering.PDFGraphicsTypes.PDFImageFormat.Bmp;
 						break;
 					case ".jpg":
 					case ".jpeg":
-						cFormat = PDFGraphics.Rendering.PDFGraphicsTypes.PDFImageFormat.jpg;
+						cFormat = PDFGraphics.Rendering.PDFGraphicsTypes.PDFImageFormat.Jpeg;
 						break;
 				}
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using DradeZa;
-using DradeZa.APreferences;
+using static DradeZa.APreferences;
 
 namespace Mirilix.Script.Commands
 {

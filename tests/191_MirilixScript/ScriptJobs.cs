@@ -1,0 +1,117 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using DradeZa;
+using DradeZa.Dependencies;
+using Mirilix.Script;
+using Mirilix.Windows.Utilities.Dependencies;
+using Xunit;
+
+namespace Mirilix.Tests.Script
+{
+    // The script engine's document layer (ScriptDocumentsProviderDefault, what the engine's
+    // New/Open/Save/Close commands call) and the value encoding its commands read and write.
+    // The engine and its parser wait for the print command (see 191_MirilixScript.csproj).
+    public class ScriptJobs : IDisposable
+    {
+        private readonly string m_sDir = Path.Combine(Path.GetTempPath(), "script-" + Guid.NewGuid().ToString("N"));
+
+        public ScriptJobs()
+        {
+            WinUtilitiesFactory.Create(true);
+            WinPDFFactoryBase.Create(true);
+            Directory.CreateDirectory(m_sDir);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(m_sDir, true);
+        }
+
+        private static Document ReadBack(Documents pDocuments, string pPath)
+        {
+            Document doc = pDocuments.Open(pPath, true, out Documents.DocumentOpenResultEnu result);
+            Assert.Equal(Documents.DocumentOpenResultEnu.Success, result);
+            return doc;
+        }
+
+        [Fact]
+        public void NewOpenSaveAndCloseAsTheScriptCommandsDo()
+        {
+            string sample = SamplePdf.Write(Path.Combine(m_sDir, "sample.pdf"), new[]
+            {
+                "<< /Type /Catalog /Pages 2 0 R >>",
+                "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] /Contents 4 0 R >>",
+                "<< /Length 26 >>\nstream\n1 0 0 rg 10 10 50 30 re f\nendstream",
+            });
+            var provider = new ScriptDocumentsProviderDefault();
+
+            Document opened = provider.Open(sample);
+            Assert.Same(opened, provider.ActiveDocument);
+
+            // New (the script's New(8.5, 11, 2)) adds a document of letter pages, which becomes the active one.
+            Document created = provider.New(8.5f, 11f, 2, Page.PageStyleEnum.Blank);
+            Assert.Same(created, provider.ActiveDocument);
+            string newPath = Path.Combine(m_sDir, "new.pdf");
+            Assert.True(provider.Save(newPath, Document.SaveTypeEnum.Publish));
+
+            // Close drops the active document; the one opened before is active again.
+            provider.Close();
+            Assert.Same(opened, provider.ActiveDocument);
+            string copyPath = Path.Combine(m_sDir, "copy.pdf");
+            Assert.True(provider.Save(copyPath, Document.SaveTypeEnum.Publish));
+
+            provider.CloseAll();
+            Assert.Null(provider.ActiveDocument);
+
+            var docs = new Documents();
+            Document readNew = ReadBack(docs, newPath);
+            Assert.Equal(2, readNew.Pages.Count);
+            Assert.Equal(612f, readNew.Pages[1].Width);
+            Assert.Equal(792f, readNew.Pages[1].Height);
+            Document readCopy = ReadBack(docs, copyPath);
+            Assert.Equal(1, readCopy.Pages.Count);
+            Assert.Equal(200f, readCopy.Pages[0].Width);
+            docs.CloseAll();
+        }
+
+        [Fact]
+        public void OpeningAMissingFileGivesTheScriptError()
+        {
+            var provider = new ScriptDocumentsProviderDefault();
+            var e = Assert.Throws<Exception>(() => provider.Open(Path.Combine(m_sDir, "missing.pdf")));
+            Assert.Equal("The file was not found.", e.Message);
+            e = Assert.Throws<Exception>(() => provider.Open(Path.Combine(m_sDir, "missing.pdf"), "secret"));
+            Assert.Equal("The file was not found.", e.Message);
+            Assert.Null(provider.ActiveDocument);
+        }
+
+        [Fact]
+        public void DictionaryAndColorEncodingRoundTripsAndRejectsBadInput()
+        {
+            var values = new Dictionary<string, string> { { "it's", "a \"b\" | c" }, { "lines", "one\r\ntwo\nthree" } };
+            string encoded = ScriptUtilities.EncodeDictionary(values);
+            Assert.Equal("{'it|'s':'a |\"b|\" || c','lines':'one|rtwo|rthree'}", encoded);
+            Dictionary<string, string> decoded = ScriptUtilities.DecodeDictionary(encoded);
+            Assert.Equal("a \"b\" | c", decoded["it's"]);
+            Assert.Equal("one\rtwo\rthree", decoded["lines"]);
+
+            var nested = new Dictionary<string, Dictionary<string, string>> { { "m1", values } };
+            Assert.Equal("a \"b\" | c", ScriptUtilities.DecodeNestedDictionary(ScriptUtilities.EncodeNestedDictionary(nested))["m1"]["it's"]);
+
+            Assert.Equal("Missing }", Assert.Throws<Exception>(() => ScriptUtilities.DecodeDictionary("{'a':'b'")).Message);
+            Assert.Equal("Missing Key", Assert.Throws<Exception>(() => ScriptUtilities.DecodeDictionary("{:'b'}")).Message);
+            Assert.Equal("Invalid Token: x", Assert.Throws<Exception>(() => ScriptUtilities.DecodeDictionary("{x}")).Message);
+
+            Assert.Equal("#FF8000", ScriptUtilities.EncodeColor(Color.FromArgb(128, 255, 128, 0)));
+            Assert.Equal("transparent", ScriptUtilities.EncodeColor(Color.Transparent));
+            Assert.Equal(Color.FromArgb(255, 0, 0).ToArgb(), ScriptUtilities.DecodeColor("16711680").ToArgb());
+            Assert.Equal(Color.FromArgb(0x0F, 0x00, 0xFF).ToArgb(), ScriptUtilities.DecodeColor("# F00FF").ToArgb());
+            Assert.Equal("Invalid Color: #GG0000", Assert.Throws<Exception>(() => ScriptUtilities.DecodeColor("#GG0000")).Message);
+
+            Assert.Equal(Path.Combine("out", "A_file_v2.pdf"), ScriptUtilities.BuildPath(Path.Combine("out", "file.pdf"), null, "A_", "_v2"));
+        }
+    }
+}
