@@ -452,7 +452,7 @@ namespace Mirilix.Stamp
 
         internal void testWriteItems()
         {
-            StampElementData ceU, ceC;
+            UIElement ceU, ceC;
             string message;
             int Index = 0;
             foreach (ElementTransaction t in m_oUndoStack)

@@ -1,5 +1,6 @@
 using System.Windows.Forms;
 using Mirilix.Windows.Utilities;
+using Mirilix.Utilities;
 
 namespace Mirilix.Tab
 {

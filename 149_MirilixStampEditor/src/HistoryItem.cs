@@ -3,7 +3,7 @@ using System.Windows.Forms;
 using Mirilix.Utilities.Stamp;
 using Mirilix;
 using Mirilix.Utilities;
-using MirilixPbPub;
+// using MirilixPbPub; (namespace stands nowhere in the tree; nothing of it is used here)
 
 namespace Mirilix.StampEditor
 {

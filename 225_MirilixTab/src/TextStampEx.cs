@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using SelviDex;
 using Mirilix.Windows.Utilities;
+using Mirilix.Utilities;
 
 namespace Mirilix.Tab
 {

@@ -26,11 +26,11 @@ namespace Mirilix.Stamp.StampEditor2.Controls
             // Pixels, and any other unit value, pass through unchanged.
             switch (m_eUnits)
             {
-                case UnitsEnum.Centimeters:
+                case UnitsEnum.cm:
                     {
                         return (num / Dpi) * cmPerInch;
                     }
-                case UnitsEnum.Inches:
+                case UnitsEnum.inches:
                     {
                         return num / Dpi;
                     }
@@ -47,11 +47,11 @@ namespace Mirilix.Stamp.StampEditor2.Controls
             double num = (double)value;
             switch (m_eUnits)
             {
-                case UnitsEnum.Centimeters:
+                case UnitsEnum.cm:
                     {
                         return (num / cmPerInch) * Dpi;
                     }
-                case UnitsEnum.Inches:
+                case UnitsEnum.inches:
                     {
                         return num * Dpi;
                     }
