@@ -7,7 +7,7 @@ namespace Mirilix.Admin.Library
     /// <summary>
     /// Constants used by Administrator and Stapler plugins.
     /// </summary>
-    public static class AdminConst
+    public static partial class AdminConst // partial: 099's src/AdminConst.cs adds the members only it held
     {
         /// <summary>
         /// Gets the "App" name used during license registration.

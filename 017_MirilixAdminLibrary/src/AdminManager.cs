@@ -28,11 +28,11 @@ using BBDirectory = Mirilix.Core.Utilities.IO.BBDirectory;
 using BBCore = Mirilix.Core.SharedUtilities;
 using BBError = Mirilix.Core.Utilities.GenericRegistryValues;
 using BBResP = Mirilix.Plugin.Localization.CoreLoc;
-using BBRegistry = SelviDex.BBRegistryFactory;
+using BBRegistry = SelviDex.BBRegistryFactory; using IBBRegistry = SelviDex.IBBRegistry; using IBBRegistryKey = SelviDex.IBBRegistryKey; // what SelviDex.BBRegistryFactory returns (the Brewery and 207 hold other IBBRegistry copies)
 using BBPref = Mirilix.Core.Utilities.Redline.PreferenceCan;
 using BBPrevShare = Mirilix.Core.Utilities.Redline.PreviewShareFile;
-using BBWebUtilInfo = Mirilix.Core.SharedUtilities.WebUtilInfo;
-using BBEmail = Mirilix.Core.Utilities.EmailAttachment;
+using BBWebUtilInfo = Mirilix.Core.Utilities.WebUtilInfo; // 207's (the core has no Mirilix.Core.SharedUtilities.WebUtilInfo)
+using BBEmail = Mirilix.Utilities.EmailAttachment; // 194's (035's Mirilix.Core.Utilities copy waits in the core for 087)
 using System.Diagnostics.CodeAnalysis;
 using System.Runtime.InteropServices;
 
@@ -935,7 +935,7 @@ namespace Mirilix.Admin.Library
                     if (!NoInstallPrinter())
                     {
                         log.Log(null, "Installing Printer.");
-                        ManagePrinter.PrinterInstall();
+                        ManagePrinter.PrinterInstall(null); // no year: PrinterInstall takes the running product's
                         log.Log(null, "Printer Installed.");
                     }
                 }

@@ -1,3 +1,4 @@
+using IBBRegistry = SelviDex.IBBRegistry; using IBBRegistryKey = SelviDex.IBBRegistryKey; using BBRegistryFactory = SelviDex.BBRegistryFactory; // the registry wrapper of 151 (SelviDex); Microsoft.Win32 (151), the core and the Brewery hold other IBBRegistry copies
 #region Using Statements
 using System;
 using System.Collections.Generic;
@@ -10,8 +11,8 @@ using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.Stamp;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.GUI;
-using Mirilix.Core.SharedUtilities.GUI;
-using Mirilix.Core.SharedUtilities.GUI.Controls;
+using Mirilix.Windows.Utilities.UI; // FormProgress stands in 044 (Mirilix.Windows.Utilities.UI); Mirilix.Core.SharedUtilities has no GUI namespace
+// using Mirilix.Core.SharedUtilities.GUI.Controls; (this namespace stands nowhere in the tree; nothing of it is used here)
 using Mirilix.Plugin.Localization;
 using Mirilix.Admin.Library.Plugin;
 using SelviDex;
@@ -540,7 +541,7 @@ namespace Mirilix.Admin.Library
                             string fileName = m_sNetCopyDest + file;
                             if (!File.Exists(fileName))
                             {
-                                FormProgress.SetText(progress, CoreLoc.Translated.ProgressCopyFiles + file, CoreLoc.Translated.MsgComplete);
+                                FormProgress.SetText(progress, CoreLoc.Translated.ProgressCopyFiles + file);
                                 File.Copy(
                                     item,
                                     m_sNetCopyDest + file, true);
@@ -551,7 +552,7 @@ namespace Mirilix.Admin.Library
                         case CopyFilesEnum.All:
                             file = Path.GetFileName(item);
                             fileName = m_sNetCopyDest + file;
-                            FormProgress.SetText(progress, CoreLoc.Translated.ProgressCopyFiles + file, CoreLoc.Translated.MsgComplete);
+                            FormProgress.SetText(progress, CoreLoc.Translated.ProgressCopyFiles + file);
                             try
                             {
                                 if (File.Exists(fileName) == true)
@@ -566,7 +567,7 @@ namespace Mirilix.Admin.Library
                             break;
                     }
 
-                     FormProgress.Inc(progress, 10, CoreLoc.Translated.PbSaveAsResultEnu_UserCancel);
+                     FormProgress.Inc(progress, 10);
                 }
                 // A result of 0 means success; NetSetFolder checks for exactly this value.
                 progress.Result = 0;
@@ -679,8 +680,7 @@ namespace Mirilix.Admin.Library
                         FormProgress fp = FormProgress.ProgressShow(
                             m_oAdminManager.ParentForm,
                             new WaitCallback(DoProcessNetCopy),
-                            CoreLoc.Translated.ProcessCopyingFiles,
-                            CoreLoc.Translated.MsgComplete);
+                            CoreLoc.Translated.ProcessCopyingFiles);
                         Application.DoEvents();
                         bRet = (fp.Result == 0);
                     }

@@ -1,22 +1,23 @@
+using IBBRegistry = SelviDex.IBBRegistry; using IBBRegistryKey = SelviDex.IBBRegistryKey; using BBRegistryFactory = SelviDex.BBRegistryFactory; // the registry wrapper of 151 (SelviDex); Microsoft.Win32 (151), the core and the Brewery hold other IBBRegistry copies
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Windows.Forms;
-using Localization = Mirilix.Plugin.Localization.CoreLoc.Translated;
+using CoreLoc = Mirilix.Plugin.Localization.CoreLoc; // CoreLoc.Translated is a property (193): read as CoreLoc.Translated.X below
 using Microsoft.Win32;
 using System.IO;
 using System.Globalization;
 using System.Text;
 using System.Linq;
 
-using Mirilix.Plugin.Localization.utils;
+// using Mirilix.Plugin.Localization.utils; (this namespace stands nowhere in the tree; nothing of it is used here)
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.UI;
-using Mirilix.Admin.Common;
+// using Mirilix.Admin.Common; (this namespace stands nowhere in the tree; nothing of it is used here)
 using Mirilix.Admin.Library.Plugin;
 using Mirilix.Core.Entitlement;
 using Mirilix.Core.Brand;
-using Mirilix.Core.Utilities.Helpers;
+// using Mirilix.Core.Utilities.Helpers; (this namespace stands nowhere in the tree; nothing of it is used here)
 using SelviDex;
 
 namespace Mirilix.Admin.Library
@@ -397,7 +398,7 @@ namespace Mirilix.Admin.Library
                         string processName = p.MainWindowTitle;
                         if (processName.Length == 0)
                         {
-                            processName = p.ProcessName + Localization.MsgClosing;
+                            processName = p.ProcessName + CoreLoc.Translated.MsgClosing;
                         }
                         sb.Append(processName);
                         sb.Append("\r\n");
@@ -406,7 +407,7 @@ namespace Mirilix.Admin.Library
                     var parentForm = _adminManager.ParentForm;
                     DialogResult dlgRes = AdminManager.bbMsgBox.MsgBox(
                         (parentForm != null && parentForm.Visible) ? _adminManager.ParentForm : null,
-                        string.Format(Localization.MSG_ERR_APPLICATION_OPEN, sb.ToString())
+                        string.Format(CoreLoc.Translated.MSG_ERR_APPLICATION_OPEN, sb.ToString())
                         );
 
                     // Retry re-runs the whole scan recursively, so the user can close the listed
@@ -728,7 +729,7 @@ namespace Mirilix.Admin.Library
             if (arrProc.Count > 0)
             {
                 if (!_adminManager.Silent)
-                    MessageBox.Show(_adminManager.ParentForm, Localization.ErrorAutoCADRestart, AdminConst.APP_NAME);
+                    MessageBox.Show(_adminManager.ParentForm, CoreLoc.Translated.ErrorAutoCADRestart, AdminConst.APP_NAME);
                 return true;
             }
             else

@@ -1,3 +1,4 @@
+using IBBRegistry = SelviDex.IBBRegistry; using IBBRegistryKey = SelviDex.IBBRegistryKey; using BBRegistryFactory = SelviDex.BBRegistryFactory; // the registry wrapper of 151 (SelviDex); Microsoft.Win32 (151), the core and the Brewery hold other IBBRegistry copies
 #region Using Directives
 using System;
 using System.IO;
@@ -44,7 +45,7 @@ namespace Mirilix.Admin.Library
         /// <summary>
         /// The Brewery Utilities.
         /// </summary>
-        private Utilities m_oBrewUtil;
+        private Mirilix.Admin.Library.Brewery.BrewUtilities m_oBrewUtil; // 099's Brewery/Utilities.cs is BrewUtilities (built in the core)
         /// <summary>
         /// The System Image Resolution & DPIs.
         /// </summary>
@@ -86,7 +87,7 @@ namespace Mirilix.Admin.Library
             // Registry.LocalMachine is used by name.
             this._registry = BBRegistryFactory.GetRegistry();
             this.m_oAdminManager = pAdminManager;
-            m_oBrewUtil = new Utilities();
+            m_oBrewUtil = new Mirilix.Admin.Library.Brewery.BrewUtilities();
             m_bPromptFileName = false;
             m_bDeleteTempPS = false;
             m_bOpenInViewer = false;

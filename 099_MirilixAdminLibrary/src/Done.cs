@@ -18,7 +18,7 @@ using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Dependencies;
 using Microsoft.Win32;
 using ICSharpCode.SharpZipLib.Zip;
-using ICSharpCode.SharpZipLib.Checksums;
+using ICSharpCode.SharpZipLib.Checksum; // the namespace is Checksum in the SharpZipLib served (1.x)
 
 namespace Mirilix.Admin.Library
 {
@@ -205,7 +205,7 @@ namespace Mirilix.Admin.Library
       private int m_iResDPI;
       private int m_iFlags;
 
-      public ImageResDPI (RegistryKey pKey, string pRegName)
+      public ImageResDPI (SelviDex.IBBRegistryKey pKey, string pRegName) // the callers (017 ManagePrinter) hand in the SelviDex registry wrapper
       {
          m_sResDPI = pRegName;
          this.Text = pRegName;
@@ -223,7 +223,7 @@ namespace Mirilix.Admin.Library
          m_iFlags = pDeletable ? 0 : 1;
       }
 
-      public void Save (RegistryKey pKey)
+      public void Save (SelviDex.IBBRegistryKey pKey)
       {
          object obj = pKey.GetValue (m_sResDPI);
          // Writes only when the value is missing or differs, so unchanged entries leave the
@@ -292,7 +292,7 @@ namespace Mirilix.Admin.Library
          m_sMipTenantId = "";
 
          // The key path is the format string with the brand's product year filled in.
-         m_sRegKeyPath = String.Format( AdminConst.REG_KEY_MIRILIX_BASE_MIP, Dependencies.UtilitiesFactory.Worker.GetBrand().ProductYear);
+         m_sRegKeyPath = String.Format( AdminConst.REG_KEY_MIRILIX_BASE_MIP, UtilitiesFactory.Worker.GetBrand().ProductYear);
       }
 
       public bool IsMultitenant

@@ -1,8 +1,9 @@
+using IBBRegistry = SelviDex.IBBRegistry; using IBBRegistryKey = SelviDex.IBBRegistryKey; using BBRegistryFactory = SelviDex.BBRegistryFactory; // the registry wrapper of 151 (SelviDex); Microsoft.Win32 (151), the core and the Brewery hold other IBBRegistry copies
 using System;
 using System.IO;
 using System.Collections.Generic;
 using Mirilix.Core.Utilities;
-using Mirilix.Plugin.Core.Utilities;
+// using Mirilix.Plugin.Core.Utilities; (this namespace stands nowhere in the tree; nothing of it is used here)
 using SelviDex;
 
 namespace Mirilix.Admin.Library.Plugin

@@ -1,10 +1,11 @@
+using IBBRegistry = SelviDex.IBBRegistry; using IBBRegistryKey = SelviDex.IBBRegistryKey; using BBRegistryFactory = SelviDex.BBRegistryFactory; // the registry wrapper of 151 (SelviDex); Microsoft.Win32 (151), the core and the Brewery hold other IBBRegistry copies
 namespace Mirilix.Admin.Library.Plugin
 {
     using System;
     using Mirilix.Core.Utilities;
     using Mirilix.Core.Utilities.Dependencies;
     using System.IO;
-    using SDK;
+    // using SDK; (this namespace stands nowhere in the tree; nothing of it is used here)
     using System.Collections.Generic;
 
     /// <summary>

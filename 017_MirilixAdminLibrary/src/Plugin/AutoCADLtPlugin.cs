@@ -1,3 +1,4 @@
+using IBBRegistry = SelviDex.IBBRegistry; using IBBRegistryKey = SelviDex.IBBRegistryKey; using BBRegistryFactory = SelviDex.BBRegistryFactory; // the registry wrapper of 151 (SelviDex); Microsoft.Win32 (151), the core and the Brewery hold other IBBRegistry copies
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Plugin.Localization;
@@ -248,7 +249,7 @@ namespace Mirilix.Admin.Library.Plugin
 
                         regKeyAcadApp.Close();
 
-                        Utilities.CopyLocalizedFile(sMenusSrcFolderLocalized +
+                        global::Mirilix.Plugin.Localization.Utilities.CopyLocalizedFile(sMenusSrcFolderLocalized +
                                                     BB_LT_RIBBON_MENU_CUIX,
                                                     sAcadSupportFolder +
                                                     BB_LT_RIBBON_MENU_CUIX,
@@ -326,12 +327,12 @@ namespace Mirilix.Admin.Library.Plugin
                     string sMenuSrcFolder = sLocMsgFolder + "\\Menus\\";
                     string sMenuDestFolder = m_sAppFolder + "\\Support\\";
 
-                    Utilities.CopyLocalizedFile(sMenuSrcFolder + BB_PDF_SM_BMP, sMenuDestFolder + BB_PDF_SM_BMP, true);
-                    Utilities.CopyLocalizedFile(sMenuSrcFolder + BB_PDF_LG_BMP, sMenuDestFolder + BB_PDF_LG_BMP, true);
-                    Utilities.CopyLocalizedFile(sMenuSrcFolder + BB_SET_SM_BMP, sMenuDestFolder + BB_SET_SM_BMP, true);
-                    Utilities.CopyLocalizedFile(sMenuSrcFolder + BB_SET_LG_BMP, sMenuDestFolder + BB_SET_LG_BMP, true);
-                    Utilities.CopyLocalizedFile(sMenuSrcFolder + BB_LT_MENU_MNS, sMenuDestFolder + BB_LT_MENU_MNS, true);
-                    Utilities.CopyLocalizedFile(sMenuSrcFolder + BB_LT_MENU_MNU, sMenuDestFolder + BB_LT_MENU_MNU, true);
+                    global::Mirilix.Plugin.Localization.Utilities.CopyLocalizedFile(sMenuSrcFolder + BB_PDF_SM_BMP, sMenuDestFolder + BB_PDF_SM_BMP, true);
+                    global::Mirilix.Plugin.Localization.Utilities.CopyLocalizedFile(sMenuSrcFolder + BB_PDF_LG_BMP, sMenuDestFolder + BB_PDF_LG_BMP, true);
+                    global::Mirilix.Plugin.Localization.Utilities.CopyLocalizedFile(sMenuSrcFolder + BB_SET_SM_BMP, sMenuDestFolder + BB_SET_SM_BMP, true);
+                    global::Mirilix.Plugin.Localization.Utilities.CopyLocalizedFile(sMenuSrcFolder + BB_SET_LG_BMP, sMenuDestFolder + BB_SET_LG_BMP, true);
+                    global::Mirilix.Plugin.Localization.Utilities.CopyLocalizedFile(sMenuSrcFolder + BB_LT_MENU_MNS, sMenuDestFolder + BB_LT_MENU_MNS, true);
+                    global::Mirilix.Plugin.Localization.Utilities.CopyLocalizedFile(sMenuSrcFolder + BB_LT_MENU_MNU, sMenuDestFolder + BB_LT_MENU_MNU, true);
 
                     // The menu is registered only after the menu files are in place, because the
                     // registered value points at the copied .mns base name.

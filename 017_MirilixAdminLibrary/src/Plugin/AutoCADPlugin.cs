@@ -1,3 +1,4 @@
+using IBBRegistry = SelviDex.IBBRegistry; using IBBRegistryKey = SelviDex.IBBRegistryKey; using BBRegistryFactory = SelviDex.BBRegistryFactory; // the registry wrapper of 151 (SelviDex); Microsoft.Win32 (151), the core and the Brewery hold other IBBRegistry copies
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -8,7 +9,7 @@ using System.Windows.Forms;
 using Mirilix.Plugin.Localization;
 using SelviDex;
 using Mirilix.Core.Utilities.Dependencies;
-using FormProgress = Mirilix.Core.SharedUtilities.GUI.FormProgress;
+using FormProgress = Mirilix.Windows.Utilities.UI.FormProgress; // 044's FormProgress (no Mirilix.Core.SharedUtilities.GUI stands)
 using IProgressCallback = Mirilix.Core.Utilities.GUI.IProgressCallback;
 
 namespace Mirilix.Admin.Library.Plugin
@@ -18,7 +19,7 @@ namespace Mirilix.Admin.Library.Plugin
 	/// files for one installed AutoCAD release, and copies the PC3 printer files to a chosen
 	/// folder.
 	/// </summary>
-	public class AutoCADPlugin : MirilixPlugin
+	public abstract class AutoCADPlugin : MirilixPlugin
 	{
 		#region Constants
 
@@ -188,7 +189,7 @@ namespace Mirilix.Admin.Library.Plugin
 					sDestFile = m_sCopyPC3Dest + sFileName;
 					if(!File.Exists(sDestFile))
 					{
-						FormProgress.SetText(callback, CoreLoc.Translated.ProgressCopyFiles + sFileName, CoreLoc.Translated.MsgComplete);
+						FormProgress.SetText(callback, CoreLoc.Translated.ProgressCopyFiles + sFileName);
 						File.Copy(file, m_sCopyPC3Dest + sFileName, true);
 					}
 					break;
@@ -205,13 +206,13 @@ namespace Mirilix.Admin.Library.Plugin
 					catch
 					{
 					}
-					FormProgress.SetText(callback, CoreLoc.Translated.ProgressCopyFiles + sFileName, CoreLoc.Translated.MsgComplete);
+					FormProgress.SetText(callback, CoreLoc.Translated.ProgressCopyFiles + sFileName);
 					File.Copy(file, m_sCopyPC3Dest + sFileName, true);
 					break;
 				}
 			}
 			// Three calls at 25 each, plus 10 in DoProcessCopyPC3, bring the bar to 85 of 100.
-			FormProgress.Inc(callback, 25, CoreLoc.Translated.PbSaveAsResultEnu_UserCancel);
+			FormProgress.Inc(callback, 25);
 		}
 
 		/// <summary>
@@ -241,7 +242,7 @@ namespace Mirilix.Admin.Library.Plugin
 				files = Directory.GetFiles(sSourceFolder, "Mirilix DWF*.*");
 				CopyFiles(callback, files);
 				callback.Result = 0;
-				FormProgress.Inc(callback, 10, CoreLoc.Translated.PbSaveAsResultEnu_UserCancel);
+				FormProgress.Inc(callback, 10);
 				Thread.Sleep(100);
 			}
 			catch(Exception ee)
@@ -275,7 +276,7 @@ namespace Mirilix.Admin.Library.Plugin
 				m_sCopyPC3Dest = pDestFolder;
 				m_eCopy = pCopy;
 				FormProgress progress = FormProgress.ProgressShow(pOwner, new WaitCallback(DoProcessCopyPC3), 
-											CoreLoc.Translated.ProgressCopyPC3Files, CoreLoc.Translated.MsgComplete);
+											CoreLoc.Translated.ProgressCopyPC3Files);
 				Application.DoEvents();
 				return progress.Result == 0;
 			}
@@ -1149,15 +1150,15 @@ namespace Mirilix.Admin.Library.Plugin
 				string sPlotPath = sAcadAppDataPath + @"\Plotters\PMP Files\";
 				// Bitmaps always come from the root Menus folder, and the small ones are saved
 				// under the 16-pixel names. Only the ribbon file comes from the culture folder.
-				Utilities.CopyLocalizedFile(sMenusPath + BB_PDF_SM_BMP, sSupportPath + BB_PDF_16_BMP, true);
-				Utilities.CopyLocalizedFile(sMenusPath + BB_PDF_LG_BMP, sSupportPath + BB_PDF_LG_BMP, true);
-				Utilities.CopyLocalizedFile(sMenusPath + BB_SET_SM_BMP, sSupportPath + BB_SET_16_BMP, true);
-				Utilities.CopyLocalizedFile(sMenusPath + BB_SET_LG_BMP, sSupportPath + BB_SET_LG_BMP, true);
-				Utilities.CopyLocalizedFile(sMenusPath + BB_BAT_SM_BMP, sSupportPath + BB_BAT_16_BMP, true);
-				Utilities.CopyLocalizedFile(sMenusPath + BB_BAT_LG_BMP, sSupportPath + BB_BAT_LG_BMP, true);
-				Utilities.CopyLocalizedFile(sMenusPath + BB_OLP_SM_BMP, sSupportPath + BB_OLP_16_BMP, true);
+				global::Mirilix.Plugin.Localization.Utilities.CopyLocalizedFile(sMenusPath + BB_PDF_SM_BMP, sSupportPath + BB_PDF_16_BMP, true);
+				global::Mirilix.Plugin.Localization.Utilities.CopyLocalizedFile(sMenusPath + BB_PDF_LG_BMP, sSupportPath + BB_PDF_LG_BMP, true);
+				global::Mirilix.Plugin.Localization.Utilities.CopyLocalizedFile(sMenusPath + BB_SET_SM_BMP, sSupportPath + BB_SET_16_BMP, true);
+				global::Mirilix.Plugin.Localization.Utilities.CopyLocalizedFile(sMenusPath + BB_SET_LG_BMP, sSupportPath + BB_SET_LG_BMP, true);
+				global::Mirilix.Plugin.Localization.Utilities.CopyLocalizedFile(sMenusPath + BB_BAT_SM_BMP, sSupportPath + BB_BAT_16_BMP, true);
+				global::Mirilix.Plugin.Localization.Utilities.CopyLocalizedFile(sMenusPath + BB_BAT_LG_BMP, sSupportPath + BB_BAT_LG_BMP, true);
+				global::Mirilix.Plugin.Localization.Utilities.CopyLocalizedFile(sMenusPath + BB_OLP_SM_BMP, sSupportPath + BB_OLP_16_BMP, true);
 
-				Utilities.CopyLocalizedFile(sMenusCulture + BB_MENU_RIBBON_CUIX, sSupportPath + BB_MENU_CUIX, true);
+				global::Mirilix.Plugin.Localization.Utilities.CopyLocalizedFile(sMenusCulture + BB_MENU_RIBBON_CUIX, sSupportPath + BB_MENU_CUIX, true);
 				AdminManager.log.Log("AutoCADPlugin.AddMenu copy " + sMenusCulture + @"PbPDF.Ribbon10.cuix to " + sSupportPath + BB_MENU_CUIX);
 				
 				ProcessPMPFiles(false, sPC3path, sPlotPath, BB_PSDRV_PMP, BB_DWFDRV_PMP);

@@ -27,8 +27,8 @@ namespace Mirilix.Admin.Library.Plugin
         /// These static readonly fields are evaluated once, when the type is first used, from the
         /// current brand's product year.
         /// </summary>
-        private static readonly string REG_MIRILIX_PBPLUS_PATH = @"Software\Mirilix Software\" + Dependencies.UtilitiesFactory.Worker.GetBrand().ProductYear + @"\Plugins";
-        private static readonly string REG_KEY_INSTALL_FOLDER = @"Software\Mirilix Software\" + Dependencies.UtilitiesFactory.Worker.GetBrand().ProductYear;
+        private static readonly string REG_MIRILIX_PBPLUS_PATH = @"Software\Mirilix Software\" + Mirilix.Core.Utilities.Dependencies.UtilitiesFactory.Worker.GetBrand().ProductYear + @"\Plugins";
+        private static readonly string REG_KEY_INSTALL_FOLDER = @"Software\Mirilix Software\" + Mirilix.Core.Utilities.Dependencies.UtilitiesFactory.Worker.GetBrand().ProductYear;
 
         private const string PROCESS_EXCEL = "excel";
 

@@ -3,8 +3,9 @@ using System.Collections.Generic;
 using System.IO;
 
 using Mirilix.Core.Analytics;
+using Mirilix.Core.Utilities.Analytics; // WinAnalyticsRegistryHelper: 207's copy is built (192's repeats it)
 using Mirilix.Core.SharedUtilities;
-using Mirilix.Core.SharedUtilities.IO;
+// using Mirilix.Core.SharedUtilities.IO; (this namespace stands nowhere in the tree; nothing of it is used here)
 using Mirilix.Core.Utilities.IO;
 
 namespace Mirilix.Admin.Library.Plugin
@@ -106,7 +107,7 @@ namespace Mirilix.Admin.Library.Plugin
 
             try
             {
-                String folder = LocalDirectorySource.GetSpecialFolderPath(BBFolders.CommonAppDataMirilixSoftwareRevu);
+                String folder = LocalDirectorySource.GetSpecialFolderPath(BBFolders.BBProgramData) /* the common "Mirilix Software\Revu\[year]" folder: BBFolders has no CommonAppDataMirilixSoftwareRevu */;
                 // The folder is created only when tracking is on, so a disabled machine gets no
                 // new directories.
                 if (Tracking && !Directory.Exists(folder))

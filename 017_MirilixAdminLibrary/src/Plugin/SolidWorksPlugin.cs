@@ -1,3 +1,4 @@
+using IBBRegistry = SelviDex.IBBRegistry; using IBBRegistryKey = SelviDex.IBBRegistryKey; using BBRegistryFactory = SelviDex.BBRegistryFactory; // the registry wrapper of 151 (SelviDex); Microsoft.Win32 (151), the core and the Brewery hold other IBBRegistry copies
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Brand;
 using Mirilix.Plugin.Localization;
@@ -344,7 +345,7 @@ namespace Mirilix.Admin.Library.Plugin
         public override bool CheckInstallFlags(int pInstFlags)
         {
             // True when the SolidWorks bit is set in the flags, whatever other bits are set.
-            return ((pInstFlags & (int)InstallFlags.PluginSolidWorks) > 0);
+            return ((pInstFlags & INSTALL_FLAG_SOLIDWORKS) > 0); // the base's SolidWorks install flag (no InstallFlags enum stands)
         }
 
         /// <summary>
@@ -373,7 +374,7 @@ namespace Mirilix.Admin.Library.Plugin
                         {
                             // Running as SYSTEM, the startup key is written for each user reached
                             // through CreateUserSubKey instead of under CurrentUser.
-                            List<IBBRegistryKey> keys = MirilixPlugin.CreateUserSubKey(REG_KEY_SW_CURRENT_USER + clsId);
+                            List<IBBRegistryKey> keys = CreateUserSubKey(REG_KEY_SW_CURRENT_USER + clsId);
                             foreach (var key in keys)
                             {
                                 if (key != null)
