@@ -308,8 +308,7 @@ namespace Mirilix.SelraTra
                 {
                     m_sSelectedPagesText = value;
 
-                    bool bAllPages;
-                    m_oSelectedPages = DradeZa.Util.PDFUtil.ParsePageRangestoList(m_oDoc, m_sSelectedPagesText, out bAllPages);
+                    m_oSelectedPages = DradeZa.Util.PDFUtil.ParsePageRangestoList(m_oDoc, m_sSelectedPagesText);
 
                     // The selection is never left empty: the current page index is added as its
                     // only entry.

@@ -67,7 +67,7 @@ namespace Mirilix.DistilleryMS
             { DistilleryResult.UnsupportedFunctionality, CoreLoc.Translated.UnsupportedFunctionality},
             { DistilleryResult.UnableToOverwrite, CoreLoc.Translated.UnableToOverwrite},
             { DistilleryResult.CannotCreatePDFA, CoreLoc.Translated.CannotCreatePDFA},
-            { DistilleryResult.MustSaveDocument, CoreLoc.Translated.StrMustSaveDocument},
+            { DistilleryResult.MustSaveDocument, Mirilix.Plugin.Localization.Properties.Translated.Resources.StrMustSaveDocument},
         };
     }
 

@@ -1,5 +1,4 @@
 using Mirilix.Core.Utilities;
-using Mirilix.PbHost;
 using SelviDex;
 using System.Windows.Forms;
 

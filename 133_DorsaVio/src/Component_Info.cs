@@ -139,10 +139,10 @@ namespace DorsaVio
 
     class ParentNode
     {
-        public U3DExtTypes.U3DParentNode m_U3DParentNode;  // if this was empty it's U3DBlockGroupNode, otherwise it's U3DBlockModelNode
+        public Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes.U3DParentNode m_U3DParentNode;  // if this was empty it's U3DBlockGroupNode, otherwise it's U3DBlockModelNode
         public int m_count;
 
-        public ParentNode(U3DExtTypes.U3DParentNode pNode)
+        public ParentNode(Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes.U3DParentNode pNode)
         {
             m_U3DParentNode = pNode;
             m_count = 0;

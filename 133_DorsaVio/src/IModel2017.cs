@@ -1,5 +1,4 @@
 using System;
-using Mirilix.NORTEVEX;
 using System.Runtime.InteropServices;
 
 namespace DorsaVio

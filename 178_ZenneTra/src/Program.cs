@@ -78,8 +78,8 @@ namespace ZenneTra
 					User32.GetWindowRect(hwnd, ref r);
 					// Centres the dialog on the parent. A parent spanning 100 to 900 horizontally
 					// and a 400-wide form give Location.X = 500 - 200 = 300.
-					int xParentWindow = (r.left + r.right) / 2;
-					int yParentWindow = (r.top + r.bottom) / 2;
+					int xParentWindow = (r.Left + r.Right) / 2;
+					int yParentWindow = (r.Top + r.Bottom) / 2;
 					mainForm.Location = new System.Drawing.Point(xParentWindow - mainForm.Width / 2, yParentWindow - mainForm.Height / 2);
 				}
 				if (!isSilent)

@@ -47,6 +47,36 @@ namespace ZenneTra.Properties {
             }
         }
         
+        internal static string ErrStrOCRModuleError {
+            get {
+                return ResourceManager.GetString("ErrStrOCRModuleError", resourceCulture);
+            }
+        }
+        
+        internal static string ErrStrOCRModuleFailed {
+            get {
+                return ResourceManager.GetString("ErrStrOCRModuleFailed", resourceCulture);
+            }
+        }
+        
+        internal static string ErrStrOCRModuleFailedToRespond {
+            get {
+                return ResourceManager.GetString("ErrStrOCRModuleFailedToRespond", resourceCulture);
+            }
+        }
+        
+        internal static string ErrStrOCRModuleNotResponding {
+            get {
+                return ResourceManager.GetString("ErrStrOCRModuleNotResponding", resourceCulture);
+            }
+        }
+        
+        internal static string MsgStrOCRModuleUserCanceled {
+            get {
+                return ResourceManager.GetString("MsgStrOCRModuleUserCanceled", resourceCulture);
+            }
+        }
+        
         /// <summary>
         ///   Looks up a localized string similar to File {0} of {1}: {2}.
         /// </summary>

@@ -1,4 +1,3 @@
-using Aspose.Cells;
 
 namespace Mirilix.Distillery.PowerPoint
 {
