@@ -22,7 +22,7 @@ namespace AxExpressViewerDll
         /// Null until AttachInterfaces casts the created object. Every forwarding member tests it
         /// before each call, because nothing here creates the viewer on demand.
         /// </summary>
-        private ExpressViewerDll.IAdViewer ocx;
+        private ExpressViewerDll.IAdDwfViewer ocx;
         /// <summary>
         /// The sink object that the connection point calls. It is rebuilt on each CreateSink.
         /// </summary>
@@ -1364,7 +1364,7 @@ namespace AxExpressViewerDll
             {
                 // CreateSink passes ocx to the connection cookie, so the event connection depends
                 // on this assignment having succeeded first.
-                ocx = (ExpressViewerDll.IAdViewer)GetOcx();
+                ocx = (ExpressViewerDll.IAdDwfViewer)GetOcx();
             }
             catch (Exception)
             {

@@ -2,6 +2,8 @@ using System;
 using Mirilix.Utilities;
 using Mirilix.Utilities.Interop;
 using Mirilix.Utilities.Server;
+using AdvApi32 = Mirilix.Core.Utilities.Interop.AdvApi32;
+using BbServiceCounts = Mirilix.Windows.Utilities.Server.BbServiceCounts;
 
 namespace AllaLio {
     /// <summary>
@@ -75,9 +77,9 @@ namespace AllaLio {
                     pServiceName,
                     pDisplayName,
                     AdvApi32.SCMDesiredAccess.SC_MANAGER_ALL_ACCESS,
-                    AdvApi32.CreateServiceServiceType.Win32OwnProcess,
-                    AdvApi32.CreateServiceStartType.DemandStart,
-                    AdvApi32.CreateServiceErrorControl.Normal,
+                    AdvApi32.CreateServiceServiceType.SERVICE_WIN32_OWN_PROCESS,
+                    AdvApi32.CreateServiceStartType.SERVICE_DEMAND_START,
+                    AdvApi32.CreateServiceErrorControl.SERVICE_ERROR_NORMAL,
                     pExecutableFilename,
                     null, IntPtr.Zero, null, 
                     pUsername,

@@ -72,7 +72,7 @@ namespace CSharp_Sample
             Thread.Sleep(3000); //Give it time to save out
 
             //Then add the stamp, rotation degrees specifies "counter-clockwise", so 90 is straight up, and negative numbers rotate "clockwise", ie -90.
-            ifile.Stamps.Add(144, 144, "myNewTestStamp.brx", 1, 75, BlendModeEnum.bmNormal); //Add the stamp created
+            ifile.Stamps.Add(144, 144, "myNewTestStamp.brx", 1, 75, BlendModeEnum.Normal); //Add the stamp created
             
 
             //Now convert the file
@@ -86,8 +86,8 @@ namespace CSharp_Sample
                     //IPluginAdaptor - use .Set and .Get for arguments
                     Console.WriteLine("Using AutoCAD.plugin");
                     IPluginAdaptor ctrlAC = control.CurrentConverter.Adaptor;
-                    ctrlAC.PageSizeEnum = PageSizeEnum.psTabloid;
-                    ctrlAC.ScaleType = BbScaleType.bbScaleFit;
+                    ctrlAC.PageSizeEnum = PageSizeEnum.Tabloid;
+                    ctrlAC.ScaleType = BbScaleType.ScaleToFit;
                     
                     // PlotType and CenterPlot have no typed properties on the adaptor, so they go
                     // through the string-keyed Set call.

@@ -273,7 +273,6 @@ namespace ExpressViewerDll
     /// Its signature must match that method exactly so the event glue can forward calls.
     /// </summary>
     [ComVisible(false)]
-    [TypeLibType(TypeLibTypeFlags.FHidden)]
     public delegate void IAdViewerEvents_OnBeginDrawEventHandler([In] int nReason, [In, MarshalAs(UnmanagedType.IDispatch)] object pVal);
 
     /// <summary>
@@ -281,13 +280,11 @@ namespace ExpressViewerDll
     /// marshalling.
     /// </summary>
     [ComVisible(false)]
-    [TypeLibType(TypeLibTypeFlags.FHidden)]
     public delegate void IAdViewerEvents_OnBeginLoadItemEventHandler([In, MarshalAs(UnmanagedType.BStr)] string bstrItemType, [In, MarshalAs(UnmanagedType.Struct)] object vData);
 
     /// <summary>
     /// Parameters must stay identical to OnCommand, in the same order.
     /// </summary>
-    [TypeLibType(TypeLibTypeFlags.FHidden)]
     [ComVisible(false)]
     public delegate void IAdViewerEvents_OnCommandEventHandler([In] int msg, [In] int wparam, [In] int lparam, [In, MarshalAs(UnmanagedType.IDispatch)] object pHandled);
 
@@ -295,6 +292,5 @@ namespace ExpressViewerDll
     /// Parameters must stay identical to OnEndDraw. The result is passed as a VARIANT object.
     /// </summary>
     [ComVisible(false)]
-    [TypeLibType(TypeLibTypeFlags.FHidden)]
     public delegate void IAdViewerEvents_OnEndDrawEventHandler([In] int nReason, [In, MarshalAs(UnmanagedType.Struct)] object vResult);
 }

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
+using Mirilix.Utilities.Server;
 
 using System.Windows.Forms;
 

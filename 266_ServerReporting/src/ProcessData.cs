@@ -11,6 +11,8 @@ using System.Web.Security;
 using System.Security.Authentication;
 using Mirilix.Utilities;
 using Mirilix.Utilities.Interop;
+using AdvApi32 = Mirilix.Core.Utilities.Interop.AdvApi32;
+using Kernel32 = Mirilix.Hydra.Job.WindowHandler.Kernel32;
 
 // Library of functions which return data about the status and memory usage
 // of the conversion server processes, and can kill and stop the server. Also
@@ -522,7 +524,7 @@ namespace ServerReporting
                 // Windows 2000 has a slightly different way of getting process users
                 if (IsWin2k())
                 {
-                    hProcess = Kernel32.OpenProcess(Kernel32.OpenProcessEnum.PROCESS_QUERY_INFORMATION, false, pProcId);
+                    hProcess = Kernel32.OpenProcess(Kernel32.OpenProcessEnum.PROCESS_QUERY_INFORMATION, false, (uint)pProcId);
 
                     // Attempt to get access token
                     if (AdvApi32.OpenProcessToken(hProcess, AdvApi32.TOKEN_DESIRED_ACCESS.TOKEN_QUERY, ref hToken) == 0)

@@ -1,8 +1,6 @@
 using System;
 using System.Threading;
 using System.Collections;
-using Mirilix.Hydra.Config;
-using Mirilix.Hydra.Logger;
 
 namespace Mirilix.Hydra.Collections
 {
@@ -194,16 +192,10 @@ namespace Mirilix.Hydra.Collections
 				{
 					// Any other failure is logged and the loop continues, so the worker thread
 					// keeps running.
-					Logger.Logger.SysLog.Error("INVOKABLE_THREAD_CLASS", "BACKGROUND_THREAD_FAILED", systemException);
+					Logger.SysLog.Error("INVOKABLE_THREAD_CLASS", "BACKGROUND_THREAD_FAILED", systemException);
 				}
 			}
 		}
 	}
 	
-	#region Remoting Collection Classes
-	/// <summary>
-	/// A delegate for calling methods on threads.
-	/// </summary>
-	internal delegate object InvokeDelegate(params object[] parameters);
-	#endregion
 }

@@ -5,7 +5,6 @@ using System.Collections;
 using System.Globalization;
 using System.IO;
 using System.Text;
-using Mirilix.Hydra.Tools;
 using Mirilix.Hydra.Configuration;
 
 namespace Mirilix.Hydra.Configuration {

@@ -1,5 +1,6 @@
 using Mirilix.Configuration;
 using Mirilix.Converters;
+using Mirilix.Hydra.Conversion;
 
 namespace Mirilix.Hydra.Notification
 {

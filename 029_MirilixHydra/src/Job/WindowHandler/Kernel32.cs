@@ -7,7 +7,7 @@ namespace Mirilix.Hydra.Job.WindowHandler
     /// <summary>
     /// P/Invoke declarations for kernel32 and psapi process and module calls.
     /// </summary>
-    class Kernel32
+    public class Kernel32
     {
         /// <summary>
         /// Creates a thread that runs in the virtual address space of another process.

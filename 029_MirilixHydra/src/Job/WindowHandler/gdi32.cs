@@ -84,7 +84,7 @@ namespace Mirilix.Hydra.Job.WindowHandler
         [DllImport("gdi32.dll", SetLastError = true)]
         public static extern uint GetBoundsRect(
             IntPtr hdc,
-            ref Mirilix.Hydra.Job.WindowHandler.user32.Rect Bounds,
+            ref Mirilix.Core.Utilities.Interop.User32.RECT Bounds,
             GetBoundsRectFlag f
             );
 

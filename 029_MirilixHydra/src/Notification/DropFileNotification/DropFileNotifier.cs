@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using Mirilix.Configuration;
 using Mirilix.Converters;
+using Mirilix.Hydra.Conversion;
 
 namespace Mirilix.Hydra.Notification.DropFileNotification
 {

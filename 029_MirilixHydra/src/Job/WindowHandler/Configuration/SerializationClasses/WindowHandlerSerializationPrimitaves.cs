@@ -1,6 +1,6 @@
 using System;
 using System.Xml.Serialization;
-using ICSharpCode.SharpZipLib.Checksums;
+using ICSharpCode.SharpZipLib.Checksum;
 using ICSharpCode.SharpZipLib.Zip;
 using System.Collections.Generic;
 

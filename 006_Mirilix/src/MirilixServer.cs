@@ -1,0 +1,12 @@
+// Written: the conversion server's remoting contract that the service's OnStop asks for over IPC
+// (ipc://MirilixServerServer/MirilixServer) and stops; it stood nowhere in the tree. Only the member the service
+// calls is declared; the object itself lives in the server process, and the call goes through the remoting proxy.
+using System;
+
+namespace Mirilix.Hydra.Server
+{
+	public abstract class MirilixServer : MarshalByRefObject
+	{
+		public abstract void Stop();
+	}
+}
