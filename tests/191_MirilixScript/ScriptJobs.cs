@@ -4,15 +4,17 @@ using System.Drawing;
 using System.IO;
 using DradeZa;
 using DradeZa.Dependencies;
+using Mirilix.Core.Application.Rendering.RenderServices;
 using Mirilix.Script;
 using Mirilix.Windows.Utilities.Dependencies;
 using Xunit;
 
 namespace Mirilix.Tests.Script
 {
-    // The script engine's document layer (ScriptDocumentsProviderDefault, what the engine's
-    // New/Open/Save/Close commands call) and the value encoding its commands read and write.
-    // The engine and its parser wait for the print command (see 191_MirilixScript.csproj).
+    // The script engine (a script parsed and run end to end), its document layer
+    // (ScriptDocumentsProviderDefault, what the engine's New/Open/Save/Close commands call) and the
+    // value encoding its commands read and write. Print() is not run: it opens the printer through
+    // Windows' spooler (winspool).
     public class ScriptJobs : IDisposable
     {
         private readonly string m_sDir = Path.Combine(Path.GetTempPath(), "script-" + Guid.NewGuid().ToString("N"));
@@ -34,6 +36,70 @@ namespace Mirilix.Tests.Script
             Document doc = pDocuments.Open(pPath, true, out Documents.DocumentOpenResultEnu result);
             Assert.Equal(Documents.DocumentOpenResultEnu.Success, result);
             return doc;
+        }
+
+        private string OnePagePdf(string pName)
+        {
+            return SamplePdf.Write(Path.Combine(m_sDir, pName), new[]
+            {
+                "<< /Type /Catalog /Pages 2 0 R >>",
+                "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] /Contents 4 0 R >>",
+                "<< /Length 26 >>\nstream\n1 0 0 rg 10 10 50 30 re f\nendstream",
+            });
+        }
+
+        [Fact]
+        public void TheEngineRunsAScriptThatInsertsRotatesAndSaves()
+        {
+            string sample = OnePagePdf("in put.pdf");
+            string output = Path.Combine(m_sDir, "out.pdf");
+            var engine = new ScriptEngine(new ScriptDocumentsProviderDefault(), new RenderService());
+
+            ScriptResult result = engine.ExecuteScript(
+                "Open(\"" + sample + "\")\r\n" +
+                "InsertBlankPages(1, 8.5, 11, 2)\r\n" +
+                "PageRotate(90)\r\n" +
+                "Save(\"" + output + "\")\r\n");
+
+            Assert.Equal(0, result.Error);
+            Assert.Equal("Success", result.ErrorMessage);
+            Assert.Equal(new[] { "Open", "InsertBlankPages", "PageRotate", "Save" }, result.CommandResults.ConvertAll(r => r.CommandName));
+            Assert.Null(engine.ActiveDocumentOrNull); // the engine closes its documents after the run
+
+            var docs = new Documents();
+            Document saved = ReadBack(docs, output);
+            Assert.Equal(3, saved.Pages.Count);
+            Assert.All(new[] { 0, 1, 2 }, i => Assert.Equal(90, saved.Pages[i].Rotate));
+            // Width and Height are read as the page is shown, so turned: the 200 x 100 page, then two letter pages.
+            Assert.Equal(100f, saved.Pages[0].Width);
+            Assert.Equal(200f, saved.Pages[0].Height);
+            Assert.Equal(792f, saved.Pages[1].Width);
+            Assert.Equal(612f, saved.Pages[2].Height);
+            docs.CloseAll();
+        }
+
+        [Fact]
+        public void BadScriptsAreReportedWithTheirLineAndNothingIsSaved()
+        {
+            string sample = OnePagePdf("sample.pdf");
+            string output = Path.Combine(m_sDir, "never.pdf");
+            var engine = new ScriptEngine(new ScriptDocumentsProviderDefault(), new RenderService());
+
+            // An unknown command stops the parse: no command runs.
+            ScriptResult result = engine.ExecuteScript("Open(\"" + sample + "\")\r\nFrobnicate(1)\r\nSave(\"" + output + "\")");
+            Assert.Equal(-1, result.Error);
+            Assert.Equal(1, result.ErrorLine);
+            Assert.StartsWith("Ln 1 ", result.ErrorMessage);
+            Assert.EndsWith("Unknown Command 'Frobnicate'", result.ErrorMessage);
+            Assert.Empty(result.CommandResults);
+
+            // A command that rejects its values while running ends the run there; the documents are closed unsaved.
+            result = engine.ExecuteScript("Open(\"" + sample + "\")\r\nPageRotate(45)\r\nSave(\"" + output + "\")");
+            Assert.Equal(-1, result.Error);
+            Assert.Equal("The script failed : Invalid Page Rotate Angle", result.ErrorMessage);
+            Assert.Null(engine.ActiveDocumentOrNull);
+            Assert.False(File.Exists(output));
         }
 
         [Fact]

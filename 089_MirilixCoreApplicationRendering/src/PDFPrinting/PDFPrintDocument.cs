@@ -86,8 +86,8 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
                     docInfo.lpszDatatype = null;
                 else switch ( m_oPDFPrintSetup.PrintDataType )
                 {
-                    case PrintDataType.Default: break;
-                    case PrintDataType.Raw: docInfo.lpszDatatype = "raw"; break;
+                    case PrintDataType.none: break;
+                    case PrintDataType.raw: docInfo.lpszDatatype = "raw"; break;
                 }
                 
                 if ( m_oPDFPrintSetup.PrintToFile )
@@ -164,18 +164,18 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
                                         bForceImagePrinting = false;
                                         break;
 
-                                    case PrintEngineEnum.Bitmap:
+                                    case PrintEngineEnum.Image:
                                         bTransparency = true;
                                         bForceGridFlattening = false;
                                         break;
 
-                                    case PrintEngineEnum.GridAuto:
+                                    case PrintEngineEnum.GridFlattener:
                                         bTransparency = true;
                                         bForceGridFlattening = true;
                                         bForceImagePrinting = false;
                                         break;
 
-                                    case PrintEngineEnum.GridFlattening:
+                                    case PrintEngineEnum.ImageVectorGridFlattener:
                                         bForceGridFlattening = true;
                                         break;
                                 }
@@ -193,7 +193,7 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
                                     }
                                 }
 
-                                using (Graphics g = System.Drawing.Graphics.FromHdc(hdc, m_oPDFPrintSetup.m_oDevmode.m_hPrinter))
+                                using (System.Drawing.Graphics g = System.Drawing.Graphics.FromHdc(hdc, m_oPDFPrintSetup.m_oDevmode.m_hPrinter))
                                 {
                                      g.InterpolationMode = InterpolationMode.NearestNeighbor;
                                     
@@ -272,7 +272,7 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
                                     var height = pageHeight;
 
                                     // RP-55485, PDFL-4748 - don't use raster print on all files
-                                    if (m_oPDFPrintSetup.PrintEngineType == PrintEngineEnum.GridFlattening)
+                                    if (m_oPDFPrintSetup.PrintEngineType == PrintEngineEnum.ImageVectorGridFlattener)
                                     {
                                         // Grid flattening falls back to bitmap strips only when a
                                         // page has more than 8000 image pieces and a total image
@@ -354,7 +354,7 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
                                             // Create a temporary, strip sized bitmap
 	                                        GDI.PDFBitmapGDI pdfBmpGDI = new GDI.PDFBitmapGDI ( iSliceWidth, 
 	                                                														  (int)height,
-                                                                                                          PDFPixelFormat.ARGBPre);
+                                                                                                          PDFPixelFormat.Format32bppPArgb);
 	
 	                                        g.ScaleTransform ( 100 / (float)horzRes,
 	                                                           100 / (float)vertRes );
@@ -387,7 +387,7 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
 	                                            if (cancel.IsCancellationRequested)
 	                                                break;
 
-                                                gg = PDFGraphicsGDI.FromImage(pdfBmpGDI, APDFGraphicsType.Transparency, 1) as PDFGraphicsGDI;
+                                                gg = PDFGraphicsGDI.FromImage(pdfBmpGDI, APDFGraphicsType.Print, 1) as PDFGraphicsGDI;
 	                                            gg.Clear(BBColor.White);
 
                                                 // Per-sheet pass?
@@ -434,7 +434,7 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
                                             if ( bTransparency && bForceGridFlattening )
 	                                        {
 	                                        	PDFUtil.Report.Msg ( "Print Grid" );
-	                                            gg = PDFGraphicsGDIFlattener.FromGraphicsFlattened ( g, APDFGraphicsType.Transparency, 
+	                                            gg = PDFGraphicsGDIFlattener.FromGraphicsFlattened ( g, APDFGraphicsType.Print, 
 	                                            												  m_oPDFPrintSetup.PrintGridSize,
 	                                                                                              width, height, horzRes, vertRes ) as PDFGraphicsGDI;
 	
@@ -446,7 +446,7 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
 	                                        	PDFUtil.Report.Msg ( "Print Vector" );
 	                                            m_oPDFPrintSetup.PrintPagePassCount = 1;
 	                                            m_oPDFPrintSetup.PrintPagePassGridCount = 0;
-	                                            gg = new PDFGraphicsGDI ( g, APDFGraphicsType.Transparency );
+	                                            gg = new PDFGraphicsGDI ( g, APDFGraphicsType.Print );
 	                                        }
 
 	                                        m_oPDFPrintSetup.PrintPagePass = 0;

@@ -120,7 +120,7 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
                 oPDFPrintSetUp.PageScaling.PageScale = PDFPrinting.PageScalingEnum.ShrinkLargeImages;
                 oPDFPrintSetUp.JobName = Path.GetFileName(pDocument.FileName);
 
-                PDFPrintJob oPDFPrintJob = new PDFPrintJob(new RenderService(), UniqueID.Get(), pDocument, pAnnotationDimInfo, oPDFPrintSetUp);
+                PDFPrintJob oPDFPrintJob = new PDFPrintJob(new RenderService(), DradeZa.UniqueID.Get(), pDocument, pAnnotationDimInfo, oPDFPrintSetUp);
                 oPDFPrintJob.Print(pInvokingControl);
             }
             catch (Exception ex)
@@ -136,7 +136,7 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
             {
                 if (pDocument.DocSecurityFlags.CanPrint == false) { return; }
 
-                var printing = new PDFPrintJob(new RenderService(), UniqueID.Get(), pDocument, pAnnotationDimInfo, pPDFPrintSetup);
+                var printing = new PDFPrintJob(new RenderService(), DradeZa.UniqueID.Get(), pDocument, pAnnotationDimInfo, pPDFPrintSetup);
                 printing.Print(pInvokingControl);
             }
             catch (Exception ex)
@@ -361,7 +361,7 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
 
             // Do popups. Note that acrobat only print 'open' popups.
             if (oPage.Annotations.HasPopups &&
-                (m_oPDFPrintSetup.PrintContent == PrintContentEnum.Default || m_oPDFPrintSetup.PrintContent == PrintContentEnum.AnnotationsAndFormFieldsOnly))
+                (m_oPDFPrintSetup.PrintContent == PrintContentEnum.DocumentAndMarkups || m_oPDFPrintSetup.PrintContent == PrintContentEnum.MarkupsOnly))
             {
                 foreach (Annotation oAnno in oPage.Annotations.PopupsWithRemote)
                 {
@@ -375,7 +375,7 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
             // If there's no open popups, do hyperlinks
             if (!HasTransparency &&
                 m_oPDFPrintSetup.ShowHyperlinks &&
-                (m_oPDFPrintSetup.PrintContent == PrintContentEnum.Default || m_oPDFPrintSetup.PrintContent == PrintContentEnum.AnnotationsAndFormFieldsOnly))
+                (m_oPDFPrintSetup.PrintContent == PrintContentEnum.DocumentAndMarkups || m_oPDFPrintSetup.PrintContent == PrintContentEnum.MarkupsOnly))
                 HasTransparency = oPage.Annotations.OfType<AnnotationHyperlink>().Any(link => (link.BorderStyle == Annotation.BorderStyleEnu.Underline));
 
             oQueryPageSettingResults.Transparency = HasTransparency;
@@ -523,7 +523,7 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
             float pageWidth = oPage.Width / 72f;
             float pageHeight = oPage.Height / 72f;
 
-            if (m_oPDFPrintSetup.PrintRange == PageRangeFlags.PContent)
+            if (m_oPDFPrintSetup.PrintRange == PageRangeFlags.CurrentView)
             {
                 BBRectangleF oCropBox = m_oPDFPrintSetup.PDFPageView;
                 // The crop box is kept unrotated. For 90 or 270 degree pages its width and height
@@ -697,7 +697,7 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
             // Acrobat does this page scaling, we must too
             pGraphics.ScaleTransform(100f / 72f, 100f / 72f);
 
-            if (m_oPDFPrintSetup.PrintRange == PageRangeFlags.PContent)
+            if (m_oPDFPrintSetup.PrintRange == PageRangeFlags.CurrentView)
             {
                 BBRectangleF oCropBox = m_oPDFPrintSetup.PDFPageView;
                 float fWidth = oPage.Width;
@@ -789,22 +789,22 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
                 };
 
             if (m_oPDFPrintSetup.DimPageContent)
-                oDrawParams.DimParams.DimType = DimType.DimPDFContent;
+                oDrawParams.DimParams.DimType = DimType.ValueBased;
             else if (m_oPDFPrintSetup.PrintBlackAndWhite)
-                oDrawParams.DimParams.DimType = DimType.DimToGrayScale;
+                oDrawParams.DimParams.DimType = DimType.BlackAndWhite;
 
             switch (m_oPDFPrintSetup.PrintContent)
             {
                 case PrintContentEnum.DocumentOnly:
                     oDrawParams.DrawAnnotations = false;
                     break;
-                case PrintContentEnum.AnnotationsAndFormFieldsOnly:
+                case PrintContentEnum.MarkupsOnly:
                     oDrawParams.DrawPage = false;
                     oDrawParams.DrawTextSelection = false;
                     break;
             }
 
-            var request = new RenderServiceRequest(oPage)
+            var request = new RenderServices.RenderServiceRequest(oPage)
             {
                 Graphics = pGraphics,
                 ClipRect = oClipRect,

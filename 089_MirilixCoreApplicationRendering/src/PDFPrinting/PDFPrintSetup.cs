@@ -244,82 +244,82 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
          switch (info.Status)
          {
             case PRINTER_INFO_2_STATUS.PRINTER_STATUS_BUSY:
-               pPrinterStatus = PDF.Properties.Resources.StrBusy;
+               pPrinterStatus = Resources.StrBusy;
                break;
             case PRINTER_INFO_2_STATUS.PRINTER_STATUS_DOOR_OPEN:
-               pPrinterStatus = PDF.Properties.Resources.StrDoorOpen;
+               pPrinterStatus = Resources.StrDoorOpen;
                break;
             case PRINTER_INFO_2_STATUS.PRINTER_STATUS_ERROR:
-               pPrinterStatus = PDF.Properties.Resources.StrError;
+               pPrinterStatus = Resources.StrError;
                break;
             case PRINTER_INFO_2_STATUS.PRINTER_STATUS_INITIALIZING:
-               pPrinterStatus = PDF.Properties.Resources.StrInitializing;
+               pPrinterStatus = Resources.StrInitializing;
                break;
             case PRINTER_INFO_2_STATUS.PRINTER_STATUS_IO_ACTIVE:
-               pPrinterStatus = PDF.Properties.Resources.StrIOActive;
+               pPrinterStatus = Resources.StrIOActive;
                break;
             case PRINTER_INFO_2_STATUS.PRINTER_STATUS_MANUAL_FEED:
-               pPrinterStatus = PDF.Properties.Resources.StrManualFeed;
+               pPrinterStatus = Resources.StrManualFeed;
                break;
             case PRINTER_INFO_2_STATUS.PRINTER_STATUS_NO_TONER:
-               pPrinterStatus = PDF.Properties.Resources.StrNoToner;
+               pPrinterStatus = Resources.StrNoToner;
                break;
             case PRINTER_INFO_2_STATUS.PRINTER_STATUS_NOT_AVAILABLE:
-               pPrinterStatus = PDF.Properties.Resources.StrNotAvailable;
+               pPrinterStatus = Resources.StrNotAvailable;
                break;
             case PRINTER_INFO_2_STATUS.PRINTER_STATUS_OFFLINE:
-               pPrinterStatus = PDF.Properties.Resources.StrOffline;
+               pPrinterStatus = Resources.StrOffline;
                break;
             case PRINTER_INFO_2_STATUS.PRINTER_STATUS_OUT_OF_MEMORY:
-               pPrinterStatus = PDF.Properties.Resources.StrOutOfMemory;
+               pPrinterStatus = Resources.StrOutOfMemory;
                break;
             case PRINTER_INFO_2_STATUS.PRINTER_STATUS_OUTPUT_BIN_FULL:
-               pPrinterStatus = PDF.Properties.Resources.StrOutputBinFull;
+               pPrinterStatus = Resources.StrOutputBinFull;
                break;
             case PRINTER_INFO_2_STATUS.PRINTER_STATUS_PAGE_PUNT:
-               pPrinterStatus = PDF.Properties.Resources.StrPagePunt;
+               pPrinterStatus = Resources.StrPagePunt;
                break;
             case PRINTER_INFO_2_STATUS.PRINTER_STATUS_PAPER_JAM:
-               pPrinterStatus = PDF.Properties.Resources.StrPaperJam;
+               pPrinterStatus = Resources.StrPaperJam;
                break;
             case PRINTER_INFO_2_STATUS.PRINTER_STATUS_PAPER_OUT:
-               pPrinterStatus = PDF.Properties.Resources.StrPaperOut;
+               pPrinterStatus = Resources.StrPaperOut;
                break;
             case PRINTER_INFO_2_STATUS.PRINTER_STATUS_PAPER_PROBLEM:
-               pPrinterStatus = PDF.Properties.Resources.StrPaperProblem;
+               pPrinterStatus = Resources.StrPaperProblem;
                break;
             case PRINTER_INFO_2_STATUS.PRINTER_STATUS_PAUSED:
-               pPrinterStatus = PDF.Properties.Resources.StrPaused;
+               pPrinterStatus = Resources.StrPaused;
                break;
             case PRINTER_INFO_2_STATUS.PRINTER_STATUS_PENDING_DELETION:
-               pPrinterStatus = PDF.Properties.Resources.StrPendingDeletion;
+               pPrinterStatus = Resources.StrPendingDeletion;
                break;
             case PRINTER_INFO_2_STATUS.PRINTER_STATUS_POWER_SAVE:
-               pPrinterStatus = PDF.Properties.Resources.StrPowerSave;
+               pPrinterStatus = Resources.StrPowerSave;
                break;
             case PRINTER_INFO_2_STATUS.PRINTER_STATUS_PRINTING:
-               pPrinterStatus = PDF.Properties.Resources.StrPrinting;
+               pPrinterStatus = Resources.StrPrinting;
                break;
             case PRINTER_INFO_2_STATUS.PRINTER_STATUS_PROCESSING:
-               pPrinterStatus = PDF.Properties.Resources.StrProcessing;
+               pPrinterStatus = Resources.StrProcessing;
                break;
             case PRINTER_INFO_2_STATUS.PRINTER_STATUS_SERVER_UNKNOWN:
-               pPrinterStatus = PDF.Properties.Resources.StrServerUnknown;
+               pPrinterStatus = Resources.StrServerUnknown;
                break;
             case PRINTER_INFO_2_STATUS.PRINTER_STATUS_TONER_LOW:
-               pPrinterStatus = PDF.Properties.Resources.StrTonerLow;
+               pPrinterStatus = Resources.StrTonerLow;
                break;
             case PRINTER_INFO_2_STATUS.PRINTER_STATUS_USER_INTERVENTION:
-               pPrinterStatus = PDF.Properties.Resources.StrUserIntervention;
+               pPrinterStatus = Resources.StrUserIntervention;
                break;
             case PRINTER_INFO_2_STATUS.PRINTER_STATUS_WAITING:
-               pPrinterStatus = PDF.Properties.Resources.StrWaiting;
+               pPrinterStatus = Resources.StrWaiting;
                break;
             case PRINTER_INFO_2_STATUS.PRINTER_STATUS_WARMING_UP:
-               pPrinterStatus = PDF.Properties.Resources.StrWarmingUp;
+               pPrinterStatus = Resources.StrWarmingUp;
                break;
             default:
-               pPrinterStatus = PDF.Properties.Resources.StrReady;
+               pPrinterStatus = Resources.StrReady;
                break;
          }
 
@@ -349,7 +349,7 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
 
          // Banding defaults live only here. The public constructor leaves them at zero and Raw
          // remains the enum default.
-         m_ePrintDataType = PrintDataType.Raw;
+         m_ePrintDataType = PrintDataType.raw;
          m_iImageBandLimit = 12;
          m_iImageBandSize = 4;
       }
@@ -361,7 +361,7 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
       {
          // Auto settings start dirty so the first ProcessAutoSettings call always computes
          // rotation and centering.
-         m_ePrintContent = PrintContentEnum.Markups;
+         m_ePrintContent = PrintContentEnum.DocumentAndMarkups;
          m_bUpdateAutoSettings = true;
          m_iUpdateAutoSettingsLastPageCode = -1;
          m_bAutoPaperSize = false;
@@ -373,7 +373,7 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
 
          m_oPageScaling = new PageScalingContainer(PageScalingEnum.ShrinkLargeImages);
 
-         m_oPrintRange = PageRangeFlags.CurrentPage;
+         m_oPrintRange = PageRangeFlags.Current;
          m_oPDFPageView = BBRectangleF.Empty;
 
          m_bPrintToFile = false;
@@ -391,8 +391,8 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
 
          // Goes through the property, not the field, so the grid width and height are filled as
          // well (1 by 2, swapped in landscape).
-         PagesPerSheet = PagesPerSheetEnum.TwoPages;
-         m_ePagesPerSheetLayout = PagesPerSheetLayoutEnum.RightDown;
+         PagesPerSheet = PagesPerSheetEnum.num2;
+         m_ePagesPerSheetLayout = PagesPerSheetLayoutEnum.Horizontal;
          m_bPagesPerSheetPrintBorder = false;
 
          m_iPagePassCount = 1;
@@ -569,7 +569,7 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
       /// paper size.  Should only be called one time when before the print dialog is opened.  this cannot be called
       /// after because the print dialog actually sets the paper size back to default.
       /// </summary>
-      public void ProcessAutoSettings(PDF.Page pPage)
+      public void ProcessAutoSettings(Page pPage)
       {
          // A null page leaves all settings, and the dirty flag, unchanged.
          if (pPage == null)
@@ -746,7 +746,7 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
 
                // When printing a view, its rectangle replaces the page box. Width and height are
                // swapped for pages rotated 90 or 270 degrees so they match the unrotated frame.
-               if (m_oPrintRange == PageRangeFlags.Pages && !m_oPDFPageView.IsEmpty)
+               if (m_oPrintRange == PageRangeFlags.CurrentView && !m_oPDFPageView.IsEmpty)
                {
                   BBRectangleF rect = m_oPDFPageView;
                   if ((pPage.Rotate % 360) != 90 && (pPage.Rotate % 360) != 270)
@@ -1151,46 +1151,46 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
             m_ePagesPerSheet = value;
             switch (m_ePagesPerSheet)
             {
-               case PagesPerSheetEnum.TwoPages:
+               case PagesPerSheetEnum.num2:
                   SetPpSWH(1, 2);
                   break;
-               case PagesPerSheetEnum.ThreePages:
+               case PagesPerSheetEnum.num3:
                   SetPpSWH(1, 3);
                   break;
-               case PagesPerSheetEnum.FourPages:
+               case PagesPerSheetEnum.num4:
                   SetPpSWH(2, 2);
                   break;
-               case PagesPerSheetEnum.FivePages:
+               case PagesPerSheetEnum.num5:
                   SetPpSWH(1, 5);
                   break;
-               case PagesPerSheetEnum.SixPages:
+               case PagesPerSheetEnum.num6:
                   SetPpSWH(2, 3);
                   break;
-               case PagesPerSheetEnum.EightPages:
+               case PagesPerSheetEnum.num8:
                   SetPpSWH(2, 4);
                   break;
-               case PagesPerSheetEnum.NinePages:
+               case PagesPerSheetEnum.num9:
                   SetPpSWH(3, 3);
                   break;
-               case PagesPerSheetEnum.TenPages:
+               case PagesPerSheetEnum.num10:
                   SetPpSWH(2, 5);
                   break;
-               case PagesPerSheetEnum.TwelvePages:
+               case PagesPerSheetEnum.num12:
                   SetPpSWH(3, 4);
                   break;
-               case PagesPerSheetEnum.FifteenPages:
+               case PagesPerSheetEnum.num15:
                   SetPpSWH(3, 5);
                   break;
-               case PagesPerSheetEnum.SixteenPages:
+               case PagesPerSheetEnum.num16:
                   SetPpSWH(4, 4);
                   break;
-               case PagesPerSheetEnum.TwentyPages:
+               case PagesPerSheetEnum.num20:
                   SetPpSWH(4, 5);
                   break;
-               case PagesPerSheetEnum.TwentyfourPages:
+               case PagesPerSheetEnum.num24:
                   SetPpSWH(4, 6);
                   break;
-               case PagesPerSheetEnum.ThirtytwoPages:
+               case PagesPerSheetEnum.num32:
                   SetPpSWH(4, 8);
                   break;
             }
@@ -1221,46 +1221,46 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
          List<BBRectangleF> l = null;
          switch (m_ePagesPerSheet)
          {
-            case PagesPerSheetEnum.TwoPages:
+            case PagesPerSheetEnum.num2:
                l = PDFRectangle.SplitRectangle(pRect, 2);
                break;
-            case PagesPerSheetEnum.ThreePages:
+            case PagesPerSheetEnum.num3:
                l = PDFRectangle.SplitRectangle(pRect, 3);
                break;
-            case PagesPerSheetEnum.FourPages:
+            case PagesPerSheetEnum.num4:
                l = PDFRectangle.SplitRectangle(pRect, 4);
                break;
-            case PagesPerSheetEnum.FivePages:
+            case PagesPerSheetEnum.num5:
                l = PDFRectangle.SplitRectangle(pRect, 5);
                break;
-            case PagesPerSheetEnum.SixPages:
+            case PagesPerSheetEnum.num6:
                l = PDFRectangle.SplitRectangle(pRect, 6);
                break;
-            case PagesPerSheetEnum.EightPages:
+            case PagesPerSheetEnum.num8:
                l = PDFRectangle.SplitRectangle(pRect, 8);
                break;
-            case PagesPerSheetEnum.NinePages:
+            case PagesPerSheetEnum.num9:
                l = PDFRectangle.SplitRectangle(pRect, 9);
                break;
-            case PagesPerSheetEnum.TenPages:
+            case PagesPerSheetEnum.num10:
                l = PDFRectangle.SplitRectangle(pRect, 10);
                break;
-            case PagesPerSheetEnum.TwelvePages:
+            case PagesPerSheetEnum.num12:
                l = PDFRectangle.SplitRectangle(pRect, 12);
                break;
-            case PagesPerSheetEnum.FifteenPages:
+            case PagesPerSheetEnum.num15:
                l = PDFRectangle.SplitRectangle(pRect, 15);
                break;
-            case PagesPerSheetEnum.SixteenPages:
+            case PagesPerSheetEnum.num16:
                l = PDFRectangle.SplitRectangle(pRect, 16);
                break;
-            case PagesPerSheetEnum.TwentyPages:
+            case PagesPerSheetEnum.num20:
                l = PDFRectangle.SplitRectangle(pRect, 20);
                break;
-            case PagesPerSheetEnum.TwentyfourPages:
+            case PagesPerSheetEnum.num24:
                l = PDFRectangle.SplitRectangle(pRect, 24);
                break;
-            case PagesPerSheetEnum.ThirtytwoPages:
+            case PagesPerSheetEnum.num32:
                l = PDFRectangle.SplitRectangle(pRect, 32);
                break;
             default:
@@ -1292,51 +1292,51 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
             case 90:
                switch (layout)
                {
-                  case PagesPerSheetLayoutEnum.RightDown:
-                     layout = PagesPerSheetLayoutEnum.UpRight;
+                  case PagesPerSheetLayoutEnum.Horizontal:
+                     layout = PagesPerSheetLayoutEnum.NegitiveVertical;
                      break;
-                  case PagesPerSheetLayoutEnum.LeftDown:
-                     layout = PagesPerSheetLayoutEnum.DownRight;
+                  case PagesPerSheetLayoutEnum.HorizontalReverse:
+                     layout = PagesPerSheetLayoutEnum.Vertical;
                      break;
-                  case PagesPerSheetLayoutEnum.DownRight:
-                     layout = PagesPerSheetLayoutEnum.RightUp;
+                  case PagesPerSheetLayoutEnum.Vertical:
+                     layout = PagesPerSheetLayoutEnum.NegitiveHorizontal;
                      break;
-                  case PagesPerSheetLayoutEnum.DownLeft:
-                     layout = PagesPerSheetLayoutEnum.RightDown;
+                  case PagesPerSheetLayoutEnum.VerticalReverse:
+                     layout = PagesPerSheetLayoutEnum.Horizontal;
                      break;
                }
                break;
             case 180:
                switch (layout)
                {
-                  case PagesPerSheetLayoutEnum.RightDown:
-                     layout = PagesPerSheetLayoutEnum.LeftUp;
+                  case PagesPerSheetLayoutEnum.Horizontal:
+                     layout = PagesPerSheetLayoutEnum.NegitiveHorizontalReverse;
                      break;
-                  case PagesPerSheetLayoutEnum.LeftDown:
-                     layout = PagesPerSheetLayoutEnum.RightUp;
+                  case PagesPerSheetLayoutEnum.HorizontalReverse:
+                     layout = PagesPerSheetLayoutEnum.NegitiveHorizontal;
                      break;
-                  case PagesPerSheetLayoutEnum.DownRight:
-                     layout = PagesPerSheetLayoutEnum.UpLeft;
+                  case PagesPerSheetLayoutEnum.Vertical:
+                     layout = PagesPerSheetLayoutEnum.NegitiveVerticalReverse;
                      break;
-                  case PagesPerSheetLayoutEnum.DownLeft:
-                     layout = PagesPerSheetLayoutEnum.UpRight;
+                  case PagesPerSheetLayoutEnum.VerticalReverse:
+                     layout = PagesPerSheetLayoutEnum.NegitiveVertical;
                      break;
                }
                break;
             case 270:
                switch (layout)
                {
-                  case PagesPerSheetLayoutEnum.RightDown:
-                     layout = PagesPerSheetLayoutEnum.DownLeft;
+                  case PagesPerSheetLayoutEnum.Horizontal:
+                     layout = PagesPerSheetLayoutEnum.VerticalReverse;
                      break;
-                  case PagesPerSheetLayoutEnum.LeftDown:
-                     layout = PagesPerSheetLayoutEnum.UpLeft;
+                  case PagesPerSheetLayoutEnum.HorizontalReverse:
+                     layout = PagesPerSheetLayoutEnum.NegitiveVerticalReverse;
                      break;
-                  case PagesPerSheetLayoutEnum.DownRight:
-                     layout = PagesPerSheetLayoutEnum.LeftDown;
+                  case PagesPerSheetLayoutEnum.Vertical:
+                     layout = PagesPerSheetLayoutEnum.HorizontalReverse;
                      break;
-                  case PagesPerSheetLayoutEnum.DownLeft:
-                     layout = PagesPerSheetLayoutEnum.LeftUp;
+                  case PagesPerSheetLayoutEnum.VerticalReverse:
+                     layout = PagesPerSheetLayoutEnum.NegitiveHorizontalReverse;
                      break;
                }
                break;
@@ -1347,7 +1347,7 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
          {
             // Row first, top to bottom by Y, then left to right by X. The other cases flip one or
             // both directions, or compare X before Y for column-first layouts.
-            case PagesPerSheetLayoutEnum.RightDown:
+            case PagesPerSheetLayoutEnum.Horizontal:
                if (pRect1.Y < pRect2.Y)
                {
                   return -1;
@@ -1367,7 +1367,7 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
                }
 
                return 0;
-            case PagesPerSheetLayoutEnum.LeftDown:
+            case PagesPerSheetLayoutEnum.HorizontalReverse:
                if (pRect1.Y < pRect2.Y)
                {
                   return -1;
@@ -1388,7 +1388,7 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
 
                return 0;
 
-            case PagesPerSheetLayoutEnum.DownRight:
+            case PagesPerSheetLayoutEnum.Vertical:
                if (pRect1.X < pRect2.X)
                {
                   return -1;
@@ -1409,7 +1409,7 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
 
                return 0;
 
-            case PagesPerSheetLayoutEnum.DownLeft:
+            case PagesPerSheetLayoutEnum.VerticalReverse:
                if (pRect1.X < pRect2.X)
                {
                   return 1;
@@ -1429,7 +1429,7 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
                }
 
                return 0;
-            case PagesPerSheetLayoutEnum.RightUp:
+            case PagesPerSheetLayoutEnum.NegitiveHorizontal:
                if (pRect1.Y < pRect2.Y)
                {
                   return 1;
@@ -1449,7 +1449,7 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
                }
 
                return 0;
-            case PagesPerSheetLayoutEnum.LeftUp:
+            case PagesPerSheetLayoutEnum.NegitiveHorizontalReverse:
                if (pRect1.Y < pRect2.Y)
                {
                   return 1;
@@ -1469,7 +1469,7 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
                }
 
                return 0;
-            case PagesPerSheetLayoutEnum.UpRight:
+            case PagesPerSheetLayoutEnum.NegitiveVertical:
                if (pRect1.X < pRect2.X)
                {
                   return -1;
@@ -1489,7 +1489,7 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
                }
 
                return 0;
-            case PagesPerSheetLayoutEnum.UpLeft:
+            case PagesPerSheetLayoutEnum.NegitiveVerticalReverse:
                if (pRect1.X < pRect2.X)
                {
                   return 1;

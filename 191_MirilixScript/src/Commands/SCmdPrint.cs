@@ -98,9 +98,9 @@ namespace Mirilix.Script.Commands
 
             // default values from settings, assuming there are no dropped markups
             pdfPrintSetup.JobName = System.IO.Path.GetFileName(doc.FileName);
-            pdfPrintSetup.AutoRotate = PDFPrintSetup.AutoRotationEnum.Portrait;
+            pdfPrintSetup.AutoRotate = PDFPrintSetup.AutoRotationEnum.AutoRotate90;
             pdfPrintSetup.Center = true;
-            pdfPrintSetup.PageScaling.PageScale = PageScalingEnum.Shrink;
+            pdfPrintSetup.PageScaling.PageScale = PageScalingEnum.ShrinkLargeImages;
 
             // the default to print the entire document.  Can override this below.
             pdfPrintSetup.PrintRange = PageRangeFlags.All;
@@ -192,7 +192,7 @@ namespace Mirilix.Script.Commands
                     }
                     else
                     {
-                        pdfPrintSetup.PrintRange = PageRangeFlags.Pages;
+                        pdfPrintSetup.PrintRange = PageRangeFlags.Custom;
                         ParsePageRange(doc, m_oParameters[3], pdfPrintSetup.Pages);
                     }
 
@@ -207,25 +207,25 @@ namespace Mirilix.Script.Commands
                             pdfPrintSetup.PageScaling.PageScale = PageScalingEnum.None;
                             break;
                         case 1: // Fit to Paper
-                            pdfPrintSetup.PageScaling.PageScale = PageScalingEnum.Fit;
+                            pdfPrintSetup.PageScaling.PageScale = PageScalingEnum.FitToPaper;
                             break;
                         case 2: // Shrink large Images
-                            pdfPrintSetup.PageScaling.PageScale = PageScalingEnum.Shrink;
+                            pdfPrintSetup.PageScaling.PageScale = PageScalingEnum.ShrinkLargeImages;
                             break;
                         case 3: // Custom
-                            pdfPrintSetup.PageScaling.PageScale = PageScalingEnum.Custom;
+                            pdfPrintSetup.PageScaling.PageScale = PageScalingEnum.CustomScalePages;
                             // The custom scale is read only for type 3 and uses PDFUtil.NFI, so
                             // "0.5" means 50% in any culture.
                             pdfPrintSetup.CustomScale = float.Parse(m_oParameters[6], PDFUtil.NFI);
                             break;
                         case 4: // Fit to Width
-                            pdfPrintSetup.PageScaling.PageScale = PageScalingEnum.FitWidth;
+                            pdfPrintSetup.PageScaling.PageScale = PageScalingEnum.FitToPaper; // the built scaling (089 PageScalingEnum) has no one-side fit: fits the page to the paper
                             break;
                         case 5: // Fit to Height
-                            pdfPrintSetup.PageScaling.PageScale = PageScalingEnum.FitHeight;
+                            pdfPrintSetup.PageScaling.PageScale = PageScalingEnum.FitToPaper; // the built scaling (089 PageScalingEnum) has no one-side fit: fits the page to the paper
                             break;
                         case 6: // Tile
-                            pdfPrintSetup.PageScaling.PageScale = PageScalingEnum.Tile;
+                            pdfPrintSetup.PageScaling.PageScale = PageScalingEnum.TileAllPages;
                             break;
                         default:
                             throw new Exception("Invalid Print Scale Type");

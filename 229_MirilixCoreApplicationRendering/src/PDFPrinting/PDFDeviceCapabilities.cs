@@ -20,7 +20,7 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting {
 		}
 
 		private static string GetPortName(string pPrinterName) {
-			WinSpool.PRINTER_INFO_2 pPrinterInfo2 = DevmodeWrapper.GetPrinterInfo2(pPrinterName);
+			PRINTER_INFO_2 pPrinterInfo2 = DevmodeWrapper.GetPrinterInfo2(pPrinterName);
 			return pPrinterInfo2.pPortName;
 		}
 

@@ -15,7 +15,7 @@ namespace Mirilix.Framework.Printing
 	{
 		private int id;
 		private string title;
-		private List<Mirilix.Windows.PDF.PDFPrinting.PDFPrintJob> mJobs;
+		private List<Mirilix.Core.Application.Rendering.PDFPrinting.PDFPrintJob> mJobs;
 		private int jobIndex;
 		private ManualResetEvent mDoWorkDone;
 		private System.Timers.Timer mStartWork;
@@ -30,7 +30,7 @@ namespace Mirilix.Framework.Printing
 		public event WorkHandler Work;
 		public event CancelEventHandler Canceling;
 
-		public RenderProgressDialog(List<Mirilix.Windows.PDF.PDFPrinting.PDFPrintJob> pPrintJobs)
+		public RenderProgressDialog(List<Mirilix.Core.Application.Rendering.PDFPrinting.PDFPrintJob> pPrintJobs)
 		{
 			this.title = "";
 			this.id = DradeZa.UniqueID.Get();
@@ -84,7 +84,7 @@ namespace Mirilix.Framework.Printing
 			}
 		}
 
-		public List<Mirilix.Windows.PDF.PDFPrinting.PDFPrintJob> Jobs
+		public List<Mirilix.Core.Application.Rendering.PDFPrinting.PDFPrintJob> Jobs
 		{
 			get
 			{
@@ -108,7 +108,7 @@ namespace Mirilix.Framework.Printing
 			}
 		}
 
-		public Mirilix.Windows.PDF.PDFPrinting.PDFPrintJob CurrentJob
+		public Mirilix.Core.Application.Rendering.PDFPrinting.PDFPrintJob CurrentJob
 		{
 			get
 			{
@@ -125,7 +125,7 @@ namespace Mirilix.Framework.Printing
 			}
 		}
 
-		public Mirilix.Windows.PDF.PDFPrinting.PDFPrintJob NextJob
+		public Mirilix.Core.Application.Rendering.PDFPrinting.PDFPrintJob NextJob
 		{
 			get
 			{
