@@ -4,7 +4,8 @@ namespace NavisworksExportBIM
 
     using Config;
 
-    using System.IdentityModel.Tokens;
+    using System.IdentityModel.Tokens.Jwt;
+    using IdentityModel.Client;
 
     public class AuthenticationUtil
     {
@@ -76,7 +77,7 @@ namespace NavisworksExportBIM
 
         public string GetLoginUrl()
         {
-            var request = new IdentityModel.Client.AuthorizeRequest(AuthorizeURL);
+            var request = new IdentityModel.Client.RequestUrl(AuthorizeURL);
             // A new nonce on every call, so each sign-in address differs.
             string nonce = IdentityModel.CryptoRandom.CreateUniqueId(32);
 

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Autodesk.Navisworks.Api.Interop.ComApi;
-using Mirilix.NORTEVEX;
+using Mirilix.Core.NORTEVEX;
 using NavisworksRibbon.U3D;
 
 namespace NavisworksRibbon

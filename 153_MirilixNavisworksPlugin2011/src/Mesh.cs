@@ -1,7 +1,7 @@
 namespace Mirilix.NavisworksPlugin2011
 {
     using System.Collections.Generic;
-    using Mirilix.NORTEVEX;
+    using Mirilix.Core.NORTEVEX;
 
     /// <summary>
     /// Triangle mesh: Vertices holds unique positions, and triangles refer to them by index.

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Mirilix.NORTEVEX;
+using Mirilix.Core.NORTEVEX;
 using System.Drawing;
 using System.Collections;
 using Autodesk.Navisworks.Api.Interop.ComApi;

@@ -4,6 +4,7 @@ namespace Mirilix.NavisworksPlugin2011
     using Microsoft.Win32;
     using System.Drawing;
     using Mirilix.Core.Utilities;
+    using Mirilix.Core.SharedUtilities;
 
     /// <summary>
     /// Export settings kept as strings under HKCU. Load and Save open the same key with

@@ -118,7 +118,7 @@ namespace NavisworksExportBIM.Model
         {
             bool isBuilding_OutlinesShown = pluginConfig.ShowBuildingOutlines;
 
-            Disciplines disciplines = pluginConfig.Disciplines;
+            var disciplines = pluginConfig.Disciplines;
             var bimDisciplineElementsByName = new HashSet<string>(pluginConfig.GetElementCategoriesByDiscipline(disciplineName));
             
             if (isBuilding_OutlinesShown)

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using ModelItem = Autodesk.Navisworks.Api.ModelItem;
 using Autodesk.Navisworks.Api;
+using Point3D = Autodesk.Navisworks.Api.Point3D;
 
 namespace NavisworksExportBIM.Model
 {

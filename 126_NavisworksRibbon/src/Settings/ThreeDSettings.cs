@@ -4,8 +4,8 @@ using System;
 
 using Mirilix.Core.Graphics;
 using DradeZa.PDFGraphics3D;
-using DradeZa.PDFGraphics3D.Lighting3D;
-using DradeZa.PDFGraphics3D.RenderMode3D;
+using static DradeZa.PDFGraphics3D.Lighting3D;
+using static DradeZa.PDFGraphics3D.RenderMode3D;
 using DradeZa.Util;
 
 namespace NavisworksRibbon.Settings

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Mirilix.NORTEVEX;
+using Mirilix.Core.NORTEVEX;
 
 namespace NavisworksRibbon.U3D
 {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Drawing;
 using System.Text.RegularExpressions;
-using Mirilix.NORTEVEX;
+using Mirilix.Core.NORTEVEX;
 
 namespace NavisworksRibbon.U3D
 {

@@ -1,4 +1,4 @@
-using Mirilix.U3D;
+using Mirilix.Core.NORTEVEX.U3D;
 
 namespace Mirilix.NavisworksPlugin2011.U3D
 {

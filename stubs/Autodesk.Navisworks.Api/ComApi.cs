@@ -1,0 +1,85 @@
+// Stand-in for Navisworks' COM API as the .NET API hands it out (Autodesk.Navisworks.Api.Interop.ComApi
+// interfaces and the Autodesk.Navisworks.Api.ComApi bridge). Only the members the project's add-ins
+// call; plain interfaces here, since the host that implements them is not on this machine.
+using System.Collections;
+
+namespace Autodesk.Navisworks.Api.Interop.ComApi
+{
+	public enum nwEVertexProperty
+	{
+		eNONE = 0,
+		eNORMAL = 1,
+		eCOLOR = 2,
+		eTEX_COORD = 4
+	}
+
+	public interface InwBase
+	{
+		string ObjectName { get; }
+	}
+
+	public interface InwCollBase : InwBase { }
+
+	public interface InwLTransform3f : InwBase
+	{
+		object Matrix { get; }
+	}
+
+	public interface InwSimpleVertex : InwBase
+	{
+		object coord { get; }
+		object normal { get; }
+		object color { get; }
+	}
+
+	public interface InwSimplePrimitivesCB
+	{
+		void Triangle(InwSimpleVertex v1, InwSimpleVertex v2, InwSimpleVertex v3);
+		void Line(InwSimpleVertex v1, InwSimpleVertex v2);
+		void Point(InwSimpleVertex v1);
+		void SnapPoint(InwSimpleVertex v1);
+	}
+
+	public interface InwOaFragment : InwBase { }
+	public interface InwOaFragment2 : InwOaFragment { }
+
+	public interface InwOaFragment3 : InwOaFragment2
+	{
+		InwLTransform3f GetLocalToWorldMatrix();
+		void GenerateSimplePrimitives(nwEVertexProperty bits, InwSimplePrimitivesCB cb);
+	}
+
+	public interface InwNodeFragsColl : InwCollBase, IEnumerable
+	{
+		int Count { get; }
+	}
+
+	public interface InwOaPath : InwBase { }
+	public interface InwOaPath2 : InwOaPath { }
+
+	public interface InwOaPath3 : InwOaPath2
+	{
+		InwNodeFragsColl Fragments();
+	}
+
+	public interface InwSelectionPathsColl : InwCollBase, IEnumerable { }
+
+	public interface InwOpSelection : InwBase
+	{
+		InwSelectionPathsColl Paths();
+	}
+}
+
+namespace Autodesk.Navisworks.Api.ComApi
+{
+	using Autodesk.Navisworks.Api.Interop.ComApi;
+
+	public static class ComApiBridge
+	{
+		/// <summary>The host turns a selection into COM paths; a test sets how (the host is not here).</summary>
+		public static System.Func<ModelItemCollection, InwOpSelection> Converter { get; set; }
+
+		public static InwOpSelection ToInwOpSelection(ModelItemCollection items) =>
+			Converter != null ? Converter(items) : throw new System.InvalidOperationException("Navisworks is not running.");
+	}
+}
