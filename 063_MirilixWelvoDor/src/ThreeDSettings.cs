@@ -5,6 +5,7 @@ namespace Mirilix.WelvoDor
     using Microsoft.Win32;
 
     using Mirilix.Core.Utilities;
+    using Mirilix.Core.SharedUtilities;
 
     /// <summary>
     /// Field defaults hold until Load runs; a letter-size landscape page is 11 by 8.5.

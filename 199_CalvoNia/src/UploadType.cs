@@ -1,5 +1,4 @@
 using Autodesk.Revit.DB;
-using Autodesk.Revit.DB.Events;
 using Autodesk.Revit.ApplicationServices;
 using System.Runtime.CompilerServices;
 using Brirario.DomainModels;
@@ -9,12 +8,7 @@ using System.Web;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using CalvoNia.Config;
-using Autodesk.Revit.DB.IFC;
 using Autodesk.Revit.UI;
-using CalvoNia.Services;
-using ClipperLib;
-using GeometryDTO = DotNetOBJExporter.GeometryDTO;
-using BrirarioDotNet;
 
 namespace CalvoNia
 {

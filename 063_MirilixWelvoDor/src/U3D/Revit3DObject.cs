@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using System.Text.RegularExpressions;
-using Mirilix.NORTEVEX;
+using Mirilix.Core.NORTEVEX;
 
 namespace Mirilix.WelvoDor.U3D
 {

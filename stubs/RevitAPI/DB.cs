@@ -1,0 +1,362 @@
+// Stand-in for the Revit API (RevitAPI.dll, namespace Autodesk.Revit.DB): the host program's
+// model classes. Only the members the project's Revit add-ins call; the host fills them.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace Autodesk.Revit.DB
+{
+    public class ElementId : IComparable<ElementId>
+    {
+        public static readonly ElementId InvalidElementId = new ElementId(-1);
+        public ElementId(int id) { IntegerValue = id; }
+        public ElementId(long id) { IntegerValue = (int)id; }
+        public ElementId(BuiltInCategory id) { IntegerValue = (int)id; }
+        public int IntegerValue { get; }
+        public long Value => IntegerValue;
+        public int CompareTo(ElementId other) => IntegerValue.CompareTo(other.IntegerValue);
+        public override bool Equals(object obj) => obj is ElementId o && o.IntegerValue == IntegerValue;
+        public override int GetHashCode() => IntegerValue;
+        public override string ToString() => IntegerValue.ToString();
+        public static bool operator ==(ElementId a, ElementId b) => ReferenceEquals(a, b) || (!ReferenceEquals(a, null) && a.Equals(b));
+        public static bool operator !=(ElementId a, ElementId b) => !(a == b);
+    }
+
+    public enum BuiltInCategory
+    {
+        INVALID = -1,
+        OST_Rooms = -2000160,
+        OST_Levels = -2000240,
+        OST_Views = -2000279,
+        OST_Sheets = -2003100,
+        OST_Viewports = -2000510,
+    }
+
+    public class XYZ
+    {
+        public static readonly XYZ Zero = new XYZ(0, 0, 0);
+        public static readonly XYZ BasisX = new XYZ(1, 0, 0);
+        public static readonly XYZ BasisY = new XYZ(0, 1, 0);
+        public static readonly XYZ BasisZ = new XYZ(0, 0, 1);
+        public XYZ() { }
+        public XYZ(double x, double y, double z) { X = x; Y = y; Z = z; }
+        public double X { get; }
+        public double Y { get; }
+        public double Z { get; }
+        public double this[int i] => i == 0 ? X : i == 1 ? Y : Z;
+        public double GetLength() => Math.Sqrt(X * X + Y * Y + Z * Z);
+        public XYZ Normalize() { double l = GetLength(); return new XYZ(X / l, Y / l, Z / l); }
+        public double DotProduct(XYZ o) => X * o.X + Y * o.Y + Z * o.Z;
+        public XYZ CrossProduct(XYZ o) => new XYZ(Y * o.Z - Z * o.Y, Z * o.X - X * o.Z, X * o.Y - Y * o.X);
+        public double DistanceTo(XYZ o) => (this - o).GetLength();
+        public XYZ Add(XYZ o) => this + o;
+        public XYZ Subtract(XYZ o) => this - o;
+        public XYZ Multiply(double d) => this * d;
+        public XYZ Divide(double d) => new XYZ(X / d, Y / d, Z / d);
+        public XYZ Negate() => new XYZ(-X, -Y, -Z);
+        public bool IsAlmostEqualTo(XYZ o) => DistanceTo(o) < 1e-9;
+        public static XYZ operator +(XYZ a, XYZ b) => new XYZ(a.X + b.X, a.Y + b.Y, a.Z + b.Z);
+        public static XYZ operator -(XYZ a, XYZ b) => new XYZ(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
+        public static XYZ operator -(XYZ a) => a.Negate();
+        public static XYZ operator *(XYZ a, double d) => new XYZ(a.X * d, a.Y * d, a.Z * d);
+        public static XYZ operator *(double d, XYZ a) => a * d;
+        public static XYZ operator /(XYZ a, double d) => a.Divide(d);
+        public override string ToString() => "(" + X + ", " + Y + ", " + Z + ")";
+    }
+
+    public class UV
+    {
+        public UV() { }
+        public UV(double u, double v) { U = u; V = v; }
+        public double U { get; }
+        public double V { get; }
+    }
+
+    public class Transform
+    {
+        public static Transform Identity => new Transform();
+        public Transform() { }
+        public Transform(Transform t) { Origin = t.Origin; BasisX = t.BasisX; BasisY = t.BasisY; BasisZ = t.BasisZ; }
+        public XYZ Origin { get; set; } = XYZ.Zero;
+        public XYZ BasisX { get; set; } = XYZ.BasisX;
+        public XYZ BasisY { get; set; } = XYZ.BasisY;
+        public XYZ BasisZ { get; set; } = XYZ.BasisZ;
+        public bool IsIdentity => Origin.IsAlmostEqualTo(XYZ.Zero) && BasisX.IsAlmostEqualTo(XYZ.BasisX) && BasisY.IsAlmostEqualTo(XYZ.BasisY) && BasisZ.IsAlmostEqualTo(XYZ.BasisZ);
+        public double Scale => BasisX.GetLength();
+        public XYZ OfPoint(XYZ p) => Origin + OfVector(p);
+        public XYZ OfVector(XYZ v) => BasisX * v.X + BasisY * v.Y + BasisZ * v.Z;
+        public Transform Multiply(Transform r)
+        {
+            var t = new Transform();
+            t.BasisX = OfVector(r.BasisX); t.BasisY = OfVector(r.BasisY); t.BasisZ = OfVector(r.BasisZ);
+            t.Origin = OfPoint(r.Origin);
+            return t;
+        }
+        public Transform Inverse
+        {
+            get
+            {
+                // orthonormal bases: the inverse is the transpose
+                var t = new Transform();
+                t.BasisX = new XYZ(BasisX.X, BasisY.X, BasisZ.X);
+                t.BasisY = new XYZ(BasisX.Y, BasisY.Y, BasisZ.Y);
+                t.BasisZ = new XYZ(BasisX.Z, BasisY.Z, BasisZ.Z);
+                t.Origin = -t.OfVector(Origin);
+                return t;
+            }
+        }
+        public static Transform CreateTranslation(XYZ v) => new Transform { Origin = v };
+        public static Transform operator *(Transform a, Transform b) => a.Multiply(b);
+    }
+
+    public class Color
+    {
+        public Color(byte red, byte green, byte blue) { Red = red; Green = green; Blue = blue; IsValid = true; }
+        public byte Red { get; set; }
+        public byte Green { get; set; }
+        public byte Blue { get; set; }
+        public bool IsValid { get; }
+    }
+
+    public class BoundingBoxXYZ
+    {
+        public XYZ Min { get; set; }
+        public XYZ Max { get; set; }
+        public Transform Transform { get; set; } = Transform.Identity;
+        public bool Enabled { get; set; } = true;
+    }
+
+    public partial class Document : IDisposable
+    {
+        public string Title { get; set; }
+        public string PathName { get; set; }
+        public bool IsFamilyDocument { get; set; }
+        public bool IsModified { get; set; }
+        public View ActiveView { get; set; }
+        public Dictionary<int, Element> Elements { get; } = new Dictionary<int, Element>();
+        public Element GetElement(ElementId id) => id != null && Elements.TryGetValue(id.IntegerValue, out var e) ? e : null;
+        public void Dispose() { }
+    }
+
+    public class Category
+    {
+        public string Name { get; set; }
+        public ElementId Id { get; set; }
+        public Material Material { get; set; }
+    }
+
+    public class Element
+    {
+        public Document Document { get; set; }
+        public ElementId Id { get; set; }
+        public string Name { get; set; }
+        public Category Category { get; set; }
+        public string UniqueId { get; set; }
+        public ParameterSet Parameters { get; } = new ParameterSet();
+        public virtual GeometryElement get_Geometry(Options options) => null;
+        public virtual BoundingBoxXYZ get_BoundingBox(View view) => null;
+        public Parameter LookupParameter(string name) { foreach (Parameter p in Parameters) if (p.Definition?.Name == name) return p; return null; }
+        public ElementId GetTypeId() => ElementId.InvalidElementId;
+    }
+
+    public class Definition { public string Name { get; set; } }
+
+    public enum StorageType { None, Integer, Double, String, ElementId }
+
+    public class Parameter
+    {
+        public Definition Definition { get; set; }
+        public StorageType StorageType { get; set; }
+        public bool HasValue { get; set; }
+        public object Value { get; set; }
+        public string AsString() => Value as string;
+        public string AsValueString() => Value?.ToString();
+        public int AsInteger() => Value is int i ? i : 0;
+        public double AsDouble() => Value is double d ? d : 0;
+        public ElementId AsElementId() => Value as ElementId;
+    }
+
+    public class ParameterSet : IEnumerable
+    {
+        readonly List<Parameter> items = new List<Parameter>();
+        public int Size => items.Count;
+        public bool IsEmpty => items.Count == 0;
+        public void Insert(Parameter p) => items.Add(p);
+        public IEnumerator GetEnumerator() => items.GetEnumerator();
+    }
+
+    public class ElementSet : IEnumerable
+    {
+        readonly List<Element> items = new List<Element>();
+        public int Size => items.Count;
+        public bool IsEmpty => items.Count == 0;
+        public void Insert(Element e) => items.Add(e);
+        public IEnumerator GetEnumerator() => items.GetEnumerator();
+    }
+
+    public class CategorySet : IEnumerable
+    {
+        readonly List<Category> items = new List<Category>();
+        public int Size => items.Count;
+        public bool IsEmpty => items.Count == 0;
+        public void Insert(Category c) => items.Add(c);
+        public IEnumerator GetEnumerator() => items.GetEnumerator();
+    }
+
+    public class Material : Element
+    {
+        public Color Color { get; set; }
+        public int Transparency { get; set; }
+        public int Shininess { get; set; }
+        public int Smoothness { get; set; }
+    }
+
+    public class Level : Element
+    {
+        public double Elevation { get; set; }
+        public double ProjectElevation { get; set; }
+    }
+
+    public enum ViewType { Undefined, FloorPlan, CeilingPlan, Elevation, ThreeD, Schedule, DrawingSheet, ProjectBrowser, Report, DraftingView, Legend, EngineeringPlan, AreaPlan, Section, Detail, CostReport, LoadsReport, PresureLossReport, ColumnSchedule, PanelSchedule, Walkthrough, Rendering, SystemBrowser, Internal }
+
+    public class View : Element
+    {
+        public ViewType ViewType { get; set; }
+        public bool IsTemplate { get; set; }
+        public int Scale { get; set; } = 1;
+        public XYZ Origin { get; set; } = XYZ.Zero;
+        public XYZ ViewDirection { get; set; } = XYZ.BasisZ;
+        public XYZ RightDirection { get; set; } = XYZ.BasisX;
+        public XYZ UpDirection { get; set; } = XYZ.BasisY;
+        public bool CanBePrinted { get; set; } = true;
+        public BoundingBoxXYZ CropBox { get; set; }
+        public bool CropBoxActive { get; set; }
+        public Level GenLevel { get; set; }
+        public BoundingBoxUV Outline { get; set; }
+    }
+
+    public class BoundingBoxUV
+    {
+        public BoundingBoxUV() { }
+        public BoundingBoxUV(double minU, double minV, double maxU, double maxV) { Min = new UV(minU, minV); Max = new UV(maxU, maxV); }
+        public UV Min { get; set; }
+        public UV Max { get; set; }
+    }
+
+    public class View3D : View
+    {
+        public bool IsPerspective { get; set; }
+        public bool IsSectionBoxActive { get; set; }
+        public BoundingBoxXYZ GetSectionBox() => null;
+    }
+
+    public class ViewSheet : View
+    {
+        public string SheetNumber { get; set; }
+        public bool IsPlaceholder { get; set; }
+        public List<ElementId> ViewportIds { get; } = new List<ElementId>();
+        public ICollection<ElementId> GetAllViewports() => ViewportIds;
+        public ICollection<ElementId> GetAllPlacedViews() => new List<ElementId>();
+    }
+
+    public class Viewport : Element
+    {
+        public ElementId SheetId { get; set; }
+        public ElementId ViewId { get; set; }
+        public XYZ GetBoxCenter() => BoxCenter;
+        public XYZ BoxCenter { get; set; } = XYZ.Zero;
+        public Outline GetBoxOutline() => BoxOutline;
+        public Outline BoxOutline { get; set; }
+    }
+
+    public class Outline
+    {
+        public Outline(XYZ min, XYZ max) { MinimumPoint = min; MaximumPoint = max; }
+        public XYZ MinimumPoint { get; set; }
+        public XYZ MaximumPoint { get; set; }
+    }
+
+    public class Options
+    {
+        public bool ComputeReferences { get; set; }
+        public bool IncludeNonVisibleObjects { get; set; }
+        public View View { get; set; }
+        public ViewDetailLevel DetailLevel { get; set; }
+    }
+
+    public enum ViewDetailLevel { Undefined, Coarse, Medium, Fine }
+
+    public abstract class GeometryObject
+    {
+        public ElementId GraphicsStyleId { get; set; } = ElementId.InvalidElementId;
+        public bool Visibility { get; set; } = true;
+    }
+
+    public class GeometryElement : GeometryObject, IEnumerable<GeometryObject>
+    {
+        public List<GeometryObject> Items { get; } = new List<GeometryObject>();
+        public IEnumerator<GeometryObject> GetEnumerator() => Items.GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => Items.GetEnumerator();
+        public GeometryElement GetTransformed(Transform t) => this;
+    }
+
+    public class GeometryInstance : GeometryObject
+    {
+        public Transform Transform { get; set; } = Transform.Identity;
+        public GeometryElement SymbolGeometry { get; set; } = new GeometryElement();
+        public GeometryElement GetInstanceGeometry() => SymbolGeometry;
+        public GeometryElement GetSymbolGeometry() => SymbolGeometry;
+    }
+
+    public class Solid : GeometryObject
+    {
+        public FaceArray Faces { get; } = new FaceArray();
+        public double Volume { get; set; }
+        public double SurfaceArea { get; set; }
+    }
+
+    public class Face : GeometryObject
+    {
+        public ElementId MaterialElementId { get; set; } = ElementId.InvalidElementId;
+        public double Area { get; set; }
+        public Mesh Triangulate() => TriangulatedMesh;
+        public Mesh Triangulate(double levelOfDetail) => TriangulatedMesh;
+        public Mesh TriangulatedMesh { get; set; }
+    }
+
+    public class FaceArray : IEnumerable
+    {
+        readonly List<Face> items = new List<Face>();
+        public int Size => items.Count;
+        public bool IsEmpty => items.Count == 0;
+        public Face get_Item(int i) => items[i];
+        public void Append(Face f) => items.Add(f);
+        public IEnumerator GetEnumerator() => items.GetEnumerator();
+    }
+
+    public class MeshTriangle
+    {
+        public XYZ[] Vertices = new XYZ[3];
+        public uint[] Indices = new uint[3];
+        public XYZ get_Vertex(int i) => Vertices[i];
+        public uint get_Index(int i) => Indices[i];
+    }
+
+    public class Mesh : GeometryObject
+    {
+        public List<XYZ> VertexList { get; } = new List<XYZ>();
+        public List<MeshTriangle> TriangleList { get; } = new List<MeshTriangle>();
+        public IList<XYZ> Vertices => VertexList;
+        public int NumTriangles => TriangleList.Count;
+        public MeshTriangle get_Triangle(int i) => TriangleList[i];
+        public ElementId MaterialElementId { get; set; } = ElementId.InvalidElementId;
+    }
+
+    public class PolyLine : GeometryObject
+    {
+        public List<XYZ> Points { get; } = new List<XYZ>();
+        public int NumberOfCoordinates => Points.Count;
+        public IList<XYZ> GetCoordinates() => Points;
+        public XYZ GetCoordinate(int i) => Points[i];
+    }
+}

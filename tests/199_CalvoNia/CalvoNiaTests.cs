@@ -1,0 +1,91 @@
+using System;
+using System.Collections.Generic;
+using System.IdentityModel.Tokens.Jwt;
+using System.IO;
+using System.Security.Claims;
+using Authentication;
+using Autodesk.Revit.DB;
+using CalvoNia.Config;
+using CalvoNia.Sheet;
+using Xunit;
+
+namespace Mirilix.Tests.CalvoNia
+{
+    public class CalvoNiaTests
+    {
+        static (Document, List<SheetMetadata>) Sheets(params (int id, string number, string name)[] sheets)
+        {
+            var doc = new Document();
+            var list = new List<SheetMetadata>();
+            foreach (var s in sheets)
+            {
+                var vs = new ViewSheet { Id = new ElementId(s.id), Name = s.name, SheetNumber = s.number, ViewType = ViewType.DrawingSheet, Document = doc };
+                doc.Elements[s.id] = vs;
+                list.Add(new SheetMetadata { SheetNumber = s.number, SheetName = s.name, ViewSheet = vs });
+            }
+            return (doc, list);
+        }
+
+        [Fact]
+        public void ExportsEachSheetAsAnImageNamedByItsEscapedTitle()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "g19-sheets-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try
+            {
+                var (doc, sheets) = Sheets((11, "A-101", "Plan/Level 1"), (12, "A-102", "Roof"));
+                new SheetsImageExporter().ExportSheetsToImages(doc, sheets, dir);
+                var names = new List<string>(Directory.GetFiles(dir)).ConvertAll(Path.GetFileName);
+                names.Sort(StringComparer.Ordinal);
+                Assert.Equal(new[] { "A-101 - Plan-Level 1.png", "A-102 - Roof.png" }, names);
+            }
+            finally { Directory.Delete(dir, true); }
+        }
+
+        [Fact]
+        public void TwoSheetsWithTheSameEscapedTitleStopTheExport()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "g19-sheets-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try
+            {
+                var (doc, sheets) = Sheets((21, "A-1", "a-b"), (22, "A-1", "a/b"));
+                Assert.ThrowsAny<IOException>(() => new SheetsImageExporter().ExportSheetsToImages(doc, sheets, dir));
+            }
+            finally { Directory.Delete(dir, true); }
+        }
+
+        static string Token(params (string type, string value)[] claims)
+        {
+            var list = new List<Claim>();
+            foreach (var c in claims) list.Add(new Claim(c.type, c.value));
+            return new JwtSecurityTokenHandler().WriteToken(new JwtSecurityToken(claims: list));
+        }
+
+        [Fact]
+        public void SessionTakesTheNodeIdFromUidOrElseBbid()
+        {
+            var auth = new AuthenticationUtil(new PluginConfig { ClientId = "c", AuthorizeURL = "https://localhost/auth", RedirectURL = "http://localhost/cb", Scope = "openid", ResponseType = "code" });
+            string uid = new string('u', 36);
+            auth.CreateSession(Token(("sub", "ann"), ("uid", uid)));
+            Assert.True(auth.IsUserAuthenticated());
+            Assert.Equal(uid, auth.GetAuthInfo().UserId);
+            Assert.Equal("ann", auth.GetAuthInfo().UserName);
+
+            auth.CreateSession(Token(("sub", "bob"), ("uid", "short"), ("bbid", "node-7")));
+            Assert.Equal("node-7", auth.GetAuthInfo().UserId);
+
+            // a short uid without bbid is refused, and the session stays as it was
+            Assert.Throws<InvalidOperationException>(() => auth.CreateSession(Token(("sub", "eve"), ("uid", "short"))));
+            Assert.Equal("bob", auth.GetAuthInfo().UserName);
+
+            auth.ClearSession();
+            Assert.False(auth.IsUserAuthenticated());
+
+            string url = auth.GetLoginUrl();
+            Assert.StartsWith("https://localhost/auth?", url);
+            Assert.Contains("client_id=c", url);
+            Assert.Contains("response_type=code", url);
+        }
+    }
+}
