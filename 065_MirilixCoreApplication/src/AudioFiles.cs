@@ -1,8 +1,4 @@
 using System;
-using AVFoundation;
-using AudioToolbox;
-using Foundation;
-using AppKit;
 using NSDate = System.DateTime;
 
 namespace Mirilix.Core.Application

@@ -1,5 +1,4 @@
 using System;
-using Mirilix.Core.DependencyInjection;
 using DradeZa;
 
 namespace Mirilix.Core.Application

@@ -22,9 +22,9 @@ namespace Mirilix.Windows.UI.Revu.DialogService
             // the throw below.
             switch (pButtons)
             {
-                case AlertButtons.OK:
+                case AlertButtons.Ok:
                     return MessageBoxButton.OK;
-                case AlertButtons.OKCancel:
+                case AlertButtons.OkCancel:
                     return MessageBoxButton.OKCancel;
                 case AlertButtons.YesNo:
                     return MessageBoxButton.YesNo;
@@ -46,7 +46,7 @@ namespace Mirilix.Windows.UI.Revu.DialogService
             {
                 case AlertIcons.Error:
                     return MessageBoxImage.Hand;
-                case AlertIcons.Info:
+                case AlertIcons.Information:
                     return MessageBoxImage.Asterisk;
                 case AlertIcons.Warning:
                     return MessageBoxImage.Exclamation;

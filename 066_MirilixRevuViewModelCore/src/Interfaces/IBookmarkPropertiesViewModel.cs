@@ -1,6 +1,5 @@
 using System.Windows.Input;
 using Mirilix.Core.Graphics;
-using Mirilix.Core.Utilities.Settings;
 
 namespace Mirilix.Revu.ViewModel.Core.Interfaces
 {

@@ -1,6 +1,6 @@
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Utilities.GUI;
-using Mirilix.Core.Utilities.Utilities;
+using static Mirilix.Core.Utilities.Utilities;
 using Mirilix.Revu.ViewModel.Core.Input;
 
 namespace Mirilix.Revu.ViewModel.Core.Interfaces

@@ -1,5 +1,5 @@
 using Mirilix.Core.Utilities.GUI;
-using Mirilix.Core.Utilities.Utilities;
+using static Mirilix.Core.Utilities.Utilities;
 using Mirilix.Revu.ViewModel.Core.EventArgs;
 using System;
 using System.Threading.Tasks;

@@ -4,7 +4,6 @@ using System.Windows.Input;
 using Mirilix.Core.Utilities.Graphics;
 using Mirilix.Revu.ViewModel.Core.EventArgs;
 using Mirilix.Revu.Model.Core.Interfaces;
-using Mirilix.Revu.ViewModel.Core.Annotations;
 using Mirilix.Types.Core.Enums;
 using Mirilix.Types.Core.Measurements;
 using Mirilix.Types.Core.Interfaces;

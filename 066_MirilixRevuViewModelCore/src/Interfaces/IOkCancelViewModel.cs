@@ -1,7 +1,5 @@
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Graphics;
-using Mirilix.Core.Utilities.Settings;
-using Mirilix.Revu.ViewModel.Core.Annotations;
 
 namespace Mirilix.Revu.ViewModel.Core.Interfaces
 {

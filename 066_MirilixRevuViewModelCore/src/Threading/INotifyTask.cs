@@ -1,6 +1,7 @@
 namespace Mirilix.Revu.ViewModel.Core.Threading
 {
     using System.ComponentModel;
+    using Mirilix.ComponentModel;
     using System.Threading.Tasks;
 
     /// <summary>

@@ -1,4 +1,5 @@
 using System;
+using Mirilix.ComponentModel;
 using System.ComponentModel;
 using System.Threading.Tasks;
 namespace Mirilix.Revu.ViewModel.Core.Threading

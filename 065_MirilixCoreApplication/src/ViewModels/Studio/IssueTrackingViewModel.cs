@@ -1,4 +1,3 @@
-using Mirilix.Core.Application.Studio.IssueTracking;
 using Mirilix.Core.Utilities.Eventing.Weak;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Revu.ViewModel.Core.Studio;

@@ -2,8 +2,6 @@ using System.Windows.Input;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities.Eventing;
 using Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.DataSources;
-using Mirilix.Revu.ViewModel.Core.Dialogs.CreateNewLayerDialog;
-using Mirilix.Revu.ViewModel.Core.Dialogs.CreateNewLayerDialog.Baked;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
 
 

@@ -4,7 +4,6 @@ namespace Mirilix.Core.Application.ViewModels.Studio.Utils
     using System.Collections.Generic;
     using System.Linq;
     using System.IO;
-    using Mirilix.Core.Utilities.String;
     using Mirilix.Studio.Client.SDK.Projects;
     using Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending.PendingItems;
     using Mirilix.Studio.Client.SDK.Sessions.ServerState.Cache.Repositories;

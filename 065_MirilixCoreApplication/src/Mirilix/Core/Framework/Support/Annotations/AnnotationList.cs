@@ -1,20 +1,6 @@
 using System.Collections.Generic;
-using Mirilix.Core.Framework.Common;
-using Mirilix.Core.Framework.Common.Interaction.PDFTool;
-using Mirilix.Core.PDF.API.Annotation;
-using Mirilix.Core.PDF.API.Geometry;
-using Mirilix.Core.PDF.API.View;
 using Mirilix.Revu.Model.Core;
-using Mirilix.Revu.Model.Core.ViewModes;
-using Mirilix.Revu.Model.PDF.Core.Annotations;
-using Mirilix.Types.Revu.Core.Annotations;
-using Mirilix.Revu.Model.PDF.Core.Documents;
 using Mirilix.Revu.ViewModel.Core;
-using Mirilix.Revu.ViewModel.Core.DocumentViewers;
-using Mirilix.Revu.ViewModel.Core.Tools;
-using Mirilix.Core.PDF.Native.Internal.Annotation;
-using Mirilix.Revu.Model.PDF.Core.Annotations.DataRecords;
-using Mirilix.Revu.ViewModel.Core.DynamicPanels;
 
 namespace Mirilix.Core.Framework.Support.Annotations
 {
