@@ -2,12 +2,12 @@
 
 namespace Mirilix.Redline
 {
+    // its fields stand once, in Redline.cs (repeats of them here left out)
     partial class Redline
     {
         /// <summary> 
         /// Required designer variable.
         /// </summary>
-        private System.ComponentModel.IContainer components = null;
 
         #region Component Designer generated code
 
@@ -2529,21 +2529,17 @@ namespace Mirilix.Redline
 
         #endregion
 
-        private System.Windows.Forms.ToolStripContainer toolStripContainer;
         private System.Windows.Forms.ContextMenuStrip contextMenuStripDockTab;
         private System.Windows.Forms.ToolStripMenuItem hideToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem dockToolStripMenuItem;
-        private System.Windows.Forms.OpenFileDialog openFileDialog;
         private System.Windows.Forms.ToolStripMenuItem showToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem leftToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem rightToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem bottomToolStripMenuItem;
         private System.Windows.Forms.ContextMenuStrip contextMenuStripDocumentTab;
         private System.Windows.Forms.ToolStripMenuItem saveDocumentTabToolStripMenuItem;
-        private System.Windows.Forms.ToolStripSeparator toolStripSeparator2;
         private System.Windows.Forms.ToolStripMenuItem copyPathToClipboardToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem exploreDocumentFolderToolStripMenuItem;
-        private System.Windows.Forms.SaveFileDialog saveFileDialog;
         private System.Windows.Forms.ToolStripMenuItem topToolStripMenuItem;
         private System.Windows.Forms.ContextMenuStrip contextMenuStripToolbars;
         private System.Windows.Forms.ToolStripMenuItem contextToolbarFileToolStripMenuItem;
@@ -2643,28 +2639,23 @@ namespace Mirilix.Redline
         private System.Windows.Forms.ToolStripMenuItem toolStripMenuItemFlattenPDF;
         private System.Windows.Forms.ToolStripMenuItem batchToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem batchCompareDocumentsToolStripMenuItem;
-        private System.Windows.Forms.ToolStripSeparator toolStripMenuItem15;
         private System.Windows.Forms.ToolStripMenuItem batchChangePermissionsToolStripMenuItem1;
         private System.Windows.Forms.ToolStripMenuItem batchHeadersFootersToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem BatchCropPageSetupToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem rotatePagesToolStripMenuItem1;
         private System.Windows.Forms.ToolStripMenuItem batchApplyStampToolStripMenuItem;
-        private System.Windows.Forms.ToolStripSeparator toolStripMenuItem12;
         private System.Windows.Forms.ToolStripMenuItem BatchReduceFileSizeToolStripMenuItem1;
         private System.Windows.Forms.ToolStripMenuItem BatchRepairPageContentToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem BatchFlattenPDFToolStripMenuItem;
-        private System.Windows.Forms.ToolStripSeparator toolStripMenuItem14;
         private System.Windows.Forms.ToolStripMenuItem batchPrintToolStripMenuItem;
         private System.Windows.Forms.ToolStripSeparator toolStripSeporator11;
         private System.Windows.Forms.ToolStripMenuItem openToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem closeToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem emailToolStripMenuItem;
-        private System.Windows.Forms.ToolStripSeparator toolStripSeparator1;
         private System.Windows.Forms.ToolStripMenuItem saveAllToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem publishToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem pDFCompressed15ToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem pDFUncompressedToolStripMenuItem;
-        private System.Windows.Forms.ToolStripSeparator toolStripSeparator5;
         private System.Windows.Forms.ToolStripMenuItem saveAsTIFFToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem saveAsJPEGToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem saveAsPNGToolStripMenuItem;
@@ -2679,7 +2670,6 @@ namespace Mirilix.Redline
         private System.Windows.Forms.ToolStripMenuItem xMLSummaryToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem pDFSummaryToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem printSummaryToolStripMenuItem;
-        private System.Windows.Forms.ToolStripSeparator toolStripSeparator13;
         private System.Windows.Forms.ToolStripMenuItem exportAsMarkupsOnlyToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem saveAsPDFMarkupsOnlyToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem saveAsTIFFMarkupsOnlyToolStripMenuItem;
@@ -2687,50 +2677,35 @@ namespace Mirilix.Redline
         private System.Windows.Forms.ToolStripMenuItem saveAsPNGMarkupsOnlyToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem saveAsGifMarkupsOnlyToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem saveAsBitmapMarkupsOnlyToolStripMenuItem;
-        private System.Windows.Forms.ToolStripSeparator toolStripSeparator6;
         private System.Windows.Forms.ToolStripMenuItem documentPropertiesToolStripMenuItem;
-        private System.Windows.Forms.ToolStripSeparator toolStripSeparator7;
         private System.Windows.Forms.ToolStripMenuItem printToolStripMenuItem;
-        private System.Windows.Forms.ToolStripSeparator toolStripSeparator8;
         private System.Windows.Forms.ToolStripMenuItem recentFilesToolStripMenuItem;
-        private System.Windows.Forms.ToolStripSeparator toolStripSeparator9;
         private System.Windows.Forms.ToolStripMenuItem exitToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem editToolStripMenuItem;
-        private System.Windows.Forms.ToolStripSeparator toolStripSeparator10;
         private System.Windows.Forms.ToolStripMenuItem cutToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem copyToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem pasteToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem deleteToolStripMenuItem;
-        private System.Windows.Forms.ToolStripSeparator toolStripSeparator11;
         private System.Windows.Forms.ToolStripMenuItem selectAllTextToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem selectTextToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem editTextToolStripMenuItem;
-        private System.Windows.Forms.ToolStripSeparator toolStripMenuItem18;
         private System.Windows.Forms.ToolStripMenuItem redactionToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem markForRedactionToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem markTextForRedactionToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem applyRedactionsToolStripMenuItem;
-        private System.Windows.Forms.ToolStripSeparator toolStripSeparator25;
         private System.Windows.Forms.ToolStripMenuItem selectAllToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem selectImageToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem lassoToolStripMenuItem;
-        private System.Windows.Forms.ToolStripSeparator toolStripSeparator12;
         private System.Windows.Forms.ToolStripMenuItem addBookmarkToolStripMenuItem;
-        private System.Windows.Forms.ToolStripSeparator toolStripSeparator23;
         private System.Windows.Forms.ToolStripMenuItem checkSpellingInMarkupsFormFieldsToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem lookupWordToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem searchToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem searchResultsToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem nextResultToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem previousResultToolStripMenuItem;
-        private System.Windows.Forms.ToolStripSeparator toolStripSeparator14;
         private System.Windows.Forms.ToolStripMenuItem preferencesToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem tabsToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem newWebTabToolStripMenuItem;
-        private System.Windows.Forms.ToolStripSeparator toolStripSeparator3;
-        private System.Windows.Forms.ToolStripSeparator toolStripMenuItem5;
-        private System.Windows.Forms.ToolStripSeparator toolStripSeparator4;
-        private System.Windows.Forms.ToolStripSeparator toolStripMenuItem6;
         private System.Windows.Forms.ToolStripMenuItem documentToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem securityToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem signaturesToolStripMenuItem;
@@ -2738,27 +2713,21 @@ namespace Mirilix.Redline
         private System.Windows.Forms.ToolStripMenuItem addSignatureFieldToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem certifyDocumentToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem validateSignaturesToolStripMenuItem;
-        private System.Windows.Forms.ToolStripSeparator toolStripMenuItem16;
         private System.Windows.Forms.ToolStripMenuItem clearAllSignaturesToolStripMenuItem;
-        private System.Windows.Forms.ToolStripSeparator toolStripMenuItem17;
         private System.Windows.Forms.ToolStripMenuItem digitalIDsToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem trustedIdentitiesToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem formsToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem importFormDataToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem exportDataFromFormToolStripMenuItem;
-        private System.Windows.Forms.ToolStripSeparator toolStripMenuItem11;
         private System.Windows.Forms.ToolStripMenuItem highlightFieldsToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem migrateTypewrittenTextToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem resetFormToolStripMenuItem;
-        private System.Windows.Forms.ToolStripSeparator toolStripSeparator19;
         private System.Windows.Forms.ToolStripMenuItem compareDocumentsToolStripMenuItem;
-        private System.Windows.Forms.ToolStripSeparator toolStripMenuItem9;
         private System.Windows.Forms.ToolStripMenuItem headersAndFootersToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem pageSetupToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem applyStampToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem markupSpellingMistakesToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem createHyperlinksFromURLsToolStripMenuItem;
-        private System.Windows.Forms.ToolStripSeparator toolStripMenuItem10;
         private System.Windows.Forms.ToolStripMenuItem insertBlankPageToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem insertPagesToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem insertLayeredPageToolStripMenuItem;
@@ -2769,7 +2738,6 @@ namespace Mirilix.Redline
         private System.Windows.Forms.ToolStripMenuItem rotatePagesToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem cropPagesToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem numberingPagesToolStripMenuItem;
-        private System.Windows.Forms.ToolStripSeparator toolStripSeparator22;
         private System.Windows.Forms.ToolStripMenuItem reduceFileSizeToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem cleanseContentToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem toolStripMenuItemFlattenMarkups;
@@ -2778,28 +2746,23 @@ namespace Mirilix.Redline
         private System.Windows.Forms.ToolStripMenuItem typewriterToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem noteToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem flagToolStripMenuItem;
-        private System.Windows.Forms.ToolStripSeparator toolStripMenuItem1;
         private System.Windows.Forms.ToolStripMenuItem pencilToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem highlightToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem erasorToolStripMenuItem;
-        private System.Windows.Forms.ToolStripSeparator toolStripMenuItem2;
         private System.Windows.Forms.ToolStripMenuItem reviewTextToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem underlineTextToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem squigglyTextToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem crossOutTextToolStripMenuItem;
-        private System.Windows.Forms.ToolStripSeparator toolStripMenuItem13;
         private System.Windows.Forms.ToolStripMenuItem lineToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem arrowToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem arcToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem polyLineToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem calloutToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem leaderLineToolStripMenuItem;
-        private System.Windows.Forms.ToolStripSeparator toolStripMenuItem3;
         private System.Windows.Forms.ToolStripMenuItem rectangleToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem ellipseToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem polygonToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem cloudToolStripMenuItem;
-        private System.Windows.Forms.ToolStripSeparator toolStripMenuItem4;
         private System.Windows.Forms.ToolStripMenuItem imageToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem imageFromScannerToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem hyperlinkToolStripMenuItem;
@@ -2814,21 +2777,13 @@ namespace Mirilix.Redline
         private System.Windows.Forms.ToolStripMenuItem stayOnTopToolStripMenuItem;
         private System.Windows.Forms.ToolStripSeparator toolStripSeparatorWindows1;
         private System.Windows.Forms.ToolStripMenuItem closeAllToolStripMenuItem;
-        private System.Windows.Forms.ToolStripSeparator toolStripSeparator15;
         private System.Windows.Forms.ToolStripMenuItem unDockToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem closeToolStripMenuItem1;
         private System.Windows.Forms.ToolStripMenuItem splitToolStripMenuItem1;
         private System.Windows.Forms.ToolStripMenuItem splitHorizontalToolStripMenuItem1;
         private System.Windows.Forms.ToolStripMenuItem switchToolStripMenuItem1;
-        private System.Windows.Forms.ToolStripSeparator toolStripSeparator17;
-        private Mirilix.Redline.Dock.DockContainer dockContainer;
-        private System.Windows.Forms.MenuStrip menuStrip;
         private System.Windows.Forms.ToolStripMenuItem hatchSetsToolStripMenuItem;
-        private System.Windows.Forms.ToolStripSeparator toolStripMenuItem7;
-        private System.Windows.Forms.ToolStripSeparator toolStripMenuItem8;
-        private System.Windows.Forms.ToolStripSeparator toolStripSeparator16;
         private System.Windows.Forms.ToolStripMenuItem mergeDataToolStripMenuItem;
-        private Utilities.GUI.Support.ColorUtil.MirilixStatusStrip statusStrip;
         private System.Windows.Forms.ToolStripStatusLabel toolStripStatusLabelSpacer;
         private System.Windows.Forms.ToolStripStatusLabel toolStripStatusLabelMouseXY;
         private System.Windows.Forms.ToolStripStatusLabel toolStripStatusLabelMessage;

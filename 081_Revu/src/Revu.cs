@@ -1,4 +1,4 @@
-using DradeZa.Util;
+using Mirilix.Core.Utilities; // WebUtil (was DradeZa.Util): the core holds it in Mirilix.Core.Utilities
 using Microsoft.Win32;
 using System;
 using System.IO;

@@ -49,6 +49,8 @@ namespace Mirilix.Windows
         [STAThread]
         public static int Main(string[] args)
         {
+            // the build's UtilitiesFactory has no worker until a start sets one (the localization and brand lookups below read it)
+            Mirilix.Windows.Utilities.Dependencies.WinUtilitiesFactory.Create(true);
             CultureInfo cultureInfoFromLangPref;
             if (LocalizationUtil.TryProcessLanguage(out cultureInfoFromLangPref))
             {
@@ -222,8 +224,8 @@ namespace Mirilix.Windows
 
                 // The dialog is centred on the caller's window. For example, left 100 and right
                 // 900 give a centre of 500, and a 400-wide dialog is then placed at x = 300.
-                int nCenterWindowX = (rect.left + rect.right)/ 2;
-                int nCenterWindowY = (rect.top + rect.bottom)/ 2;
+                int nCenterWindowX = (rect.Left + rect.Right)/ 2;
+                int nCenterWindowY = (rect.Top + rect.Bottom)/ 2;
 
                 dp.Location = new Point(nCenterWindowX - dp.Width/2, nCenterWindowY  - dp.Height/2);
             }

@@ -184,7 +184,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
 						this.Text,
 						rectangle3,
 						SystemColors.ControlText,
-						true);
+						true, false); // the built DrawingUtil.DrawText takes end-ellipses and vertical-centre flags (the older form took only the first)
 				}
 			}
 		}
