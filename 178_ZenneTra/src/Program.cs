@@ -46,6 +46,8 @@ namespace ZenneTra
 			// the launcher folder.
 			AppDomain.CurrentDomain.AssemblyResolve += new ResolveEventHandler(CurrentDomain_AssemblyResolve);
 
+			// the build's UtilitiesFactory has no worker until a start sets one (the localization it reads first needs it)
+			Mirilix.Windows.Utilities.Dependencies.WinUtilitiesFactory.Create(true);
 			return RunProcess(xmlFile, hwnd, isSilent);
 		}
 

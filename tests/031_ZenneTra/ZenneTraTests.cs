@@ -20,7 +20,7 @@ namespace Mirilix.Tests.ZenneTra
         }
 
         // The job: Revu writes the OCR module's input XML (OcrProcess) and starts ZenneTra.exe on it;
-        // here silently, as "OCR.exe 20 job.xml silent". The launcher sets the utilities factory.
+        // here silently, as "OCR.exe 20 job.xml silent" (Revu's side needs its utilities factory started).
         // No FineReader engine is installed here: the run ends with the engine's failure logged and
         // exit code 0, as the program does for a failure the engine reports.
         [Fact]
