@@ -1,4 +1,4 @@
-using Mirilix.Plugin.Localization.CoreLoc;
+using static Mirilix.Plugin.Localization.CoreLoc;
 using SelviDex;
 using System.Collections.Generic;
 

@@ -1,0 +1,39 @@
+// Stand-in for AutoCAD's Autodesk.AutoCAD.ApplicationServices (acmgd/accoremgd): AutoCAD is a host program and is
+// not rebuilt. Only the members that the G20 add-ins call. The documents are the ones a test (playing the host)
+// opens through DocumentManager.Add.
+using System;
+using System.Collections.Generic;
+using Autodesk.AutoCAD.DatabaseServices;
+
+namespace Autodesk.AutoCAD.ApplicationServices
+{
+    public class Document
+    {
+        internal Document(Database database, string name) { Database = database; Name = name; }
+        public Database Database { get; }
+        public string Name { get; }
+    }
+
+    public class DocumentCollection
+    {
+        private readonly List<Document> _docs = new List<Document>();
+        public Document MdiActiveDocument { get; private set; }
+        /// <summary>Opens a document and makes it the active one: the host's part, played by a test.</summary>
+        public Document Add(Database db, string name)
+        {
+            var d = new Document(db, name); _docs.Add(d); MdiActiveDocument = d; HostApplicationServices.WorkingDatabase = db;
+            return d;
+        }
+    }
+
+    public static class DocumentExtension
+    {
+        /// <summary>The document's ActiveX (COM) object: AutoCAD's COM server is absent here.</summary>
+        public static object GetAcadDocument(this Document doc) => throw new InvalidOperationException("AutoCAD's COM server is not running");
+    }
+
+    public static class Application
+    {
+        public static DocumentCollection DocumentManager { get; } = new DocumentCollection();
+    }
+}
