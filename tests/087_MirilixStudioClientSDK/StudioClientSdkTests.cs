@@ -16,42 +16,10 @@ namespace Mirilix.Tests.StudioClientSDK
 {
     public class StudioClientSdkTests
     {
-        /// <summary>A loopback server of the test's own: answers each request with the handler's status and body.</summary>
-        private sealed class LocalServer : IDisposable
-        {
-            private readonly HttpListener listener = new HttpListener();
-            public readonly string Url;
-            public readonly List<string> Seen = new List<string>();
-
-            public LocalServer(Func<HttpListenerRequest, Tuple<int, string>> handler)
-            {
-                Url = "http://127.0.0.1:" + Loopback.FreePort() + "/";
-                listener.Prefixes.Add(Url);
-                listener.Start();
-                new Thread(() =>
-                {
-                    while (listener.IsListening)
-                    {
-                        HttpListenerContext ctx;
-                        try { ctx = listener.GetContext(); } catch { return; }
-                        lock (Seen) Seen.Add(ctx.Request.HttpMethod + " " + ctx.Request.Url.PathAndQuery);
-                        Tuple<int, string> reply = handler(ctx.Request);
-                        ctx.Response.StatusCode = reply.Item1;
-                        ctx.Response.ContentType = "application/json";
-                        byte[] bytes = Encoding.UTF8.GetBytes(reply.Item2 ?? "");
-                        ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                        ctx.Response.Close();
-                    }
-                }) { IsBackground = true }.Start();
-            }
-
-            public void Dispose() { listener.Close(); }
-        }
-
         [Fact]
         public void Markups_service_asks_for_a_sheets_markups_and_reads_the_bare_array()
         {
-            using (var server = new LocalServer(r => r.Url.AbsolutePath.Contains("missing")
+            using (var server = new LocalHttpServer(r => r.Url.AbsolutePath.Contains("missing")
                 ? Tuple.Create(404, "{\"message\":\"no such sheet\"}")
                 : Tuple.Create(200, "[{\"id\":\"m1\",\"type\":\"cloud\",\"status\":\"open\",\"private\":true,\"fillOpacity\":0.5}]")))
             using (var http = new HttpClient { BaseAddress = new Uri(server.Url) })

@@ -165,7 +165,7 @@ namespace Mirilix.Tests.NavisworksExportBim
         public void ProjectList_IsLoadedWithBearerTokenAndRefusedWhenUnauthorized()
         {
             var listener = new HttpListener();
-            int port = new Random().Next(20000, 40000);
+            int port = Loopback.FreePort();
             string url = "http://127.0.0.1:" + port + "/";
             listener.Prefixes.Add(url);
             listener.Start();

@@ -19,47 +19,17 @@ namespace Mirilix.Tests.CollabClient
 {
     public class StudioClientTests
     {
-        /// <summary>A loopback server of the test's own answering every request with one status and body.</summary>
-        private sealed class LocalServer : IDisposable
-        {
-            private readonly HttpListener listener = new HttpListener();
-            public readonly string Url;
-            public readonly List<string> Seen = new List<string>();
-
-            public LocalServer(int status, string body)
-            {
-                Url = "http://127.0.0.1:" + Loopback.FreePort() + "/";
-                listener.Prefixes.Add(Url);
-                listener.Start();
-                new Thread(() =>
-                {
-                    while (listener.IsListening)
-                    {
-                        HttpListenerContext ctx;
-                        try { ctx = listener.GetContext(); } catch { return; }
-                        lock (Seen) Seen.Add(ctx.Request.HttpMethod + " " + ctx.Request.Url.AbsolutePath);
-                        ctx.Response.StatusCode = status;
-                        byte[] bytes = Encoding.UTF8.GetBytes(body);
-                        ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                        ctx.Response.Close();
-                    }
-                }) { IsBackground = true }.Start();
-            }
-
-            public void Dispose() { listener.Close(); }
-        }
-
         [Fact]
         public void Discovery_client_reads_the_servers_api_list_and_fails_on_an_error_status()
         {
-            using (var server = new LocalServer(200, "[{\"Id\":\"studio\",\"Name\":\"Studio\",\"Version\":\"2\",\"RootUrl\":\"https://host/\",\"Protocol\":\"https\"}]"))
+            using (var server = new LocalHttpServer(r => Tuple.Create(200, "[{\"Id\":\"studio\",\"Name\":\"Studio\",\"Version\":\"2\",\"RootUrl\":\"https://host/\",\"Protocol\":\"https\"}]")))
             {
                 List<Api> apis = new DiscoveryClient(server.Url).GetApisAsync().Result;
                 Assert.Equal("studio", apis.Single().Id);
                 Assert.Equal("https://host/", apis[0].RootUrl);
                 Assert.Equal("GET /discovery/api", server.Seen.Single());
             }
-            using (var server = new LocalServer(500, "{}"))
+            using (var server = new LocalHttpServer(r => Tuple.Create(500, "{}")))
             {
                 var e = Assert.Throws<AggregateException>(() => new DiscoveryClient(new Uri(server.Url)).GetApisAsync().Wait());
                 Assert.IsType<WebException>(e.InnerException);
