@@ -1,6 +1,6 @@
 #region
 
-using DradeZa.APreferences;
+using static DradeZa.APreferences;
 using Mirilix.Revu.ViewModel.Core;
 
 #endregion

@@ -1,5 +1,5 @@
 using System;
-using Mirilix.Core.Utilities.Collaboration.CCommands;
+using static Mirilix.Core.Utilities.Collaboration.CCommands;
 
 namespace Mirilix.Windows.Tabs.Studio
 {

@@ -1,4 +1,4 @@
-namespace Mirilix.Windows.Tabs.Studio.EventArgs
+namespace Mirilix.Windows.Tabs.Studio
 {
     /// <summary>
     /// Represents the data for the ProgressBarStyleUpdatedEvent.
