@@ -33,11 +33,7 @@ namespace Mirilix.Tests.StudioAPIClient
 
             public LocalServer(Func<HttpListenerRequest, string, Tuple<int, string, string>> handler)
             {
-                var probe = new TcpListener(IPAddress.Loopback, 0);
-                probe.Start();
-                int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-                probe.Stop();
-                Url = "http://127.0.0.1:" + port + "/";
+                Url = "http://127.0.0.1:" + Loopback.FreePort() + "/";
                 listener.Prefixes.Add(Url);
                 listener.Start();
                 new Thread(() =>

@@ -31,8 +31,7 @@ namespace Mirilix.Tests.MilaVan
         [Fact]
         public void Hyperlinks_ComeFromTheAcadSide_ByLayoutOrAll()
         {
-            var l = new TcpListener(IPAddress.Loopback, 0); l.Start(); var port = ((IPEndPoint)l.LocalEndpoint).Port; l.Stop();
-            var address = new Uri($"http://127.0.0.1:{port}/AcadService");
+            var address = new Uri($"http://127.0.0.1:{Loopback.FreePort()}/AcadService");
             var acad = new HostSide();
             var host = new ServiceHost(acad, address);
             host.AddServiceEndpoint(typeof(IAcadService), new BasicHttpBinding(), "");
