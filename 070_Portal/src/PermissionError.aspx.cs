@@ -3,7 +3,6 @@ using Mirilix.Studio.WebControls;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using Mirilix.Studio.SettingsManagment;
 
 public partial class PermissionError : Mirilix.Studio.Portal.StudioPortalPage
 {

@@ -1,15 +1,12 @@
 using System;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
-using Mirilix.Studio.Portal.Controlsource;
 using System.Web;
 using System.Web.Security;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using Mirilix.Studio.Data;
 using Mirilix.Studio.Data.EntityModel;
-using Mirilix.Studio.Portal.Source;
-using Mirilix.Studio.WebControls.Source;
 
 /// <summary>
 /// Header bar for the deleted-item table. Paging and search state live in session values, and every

@@ -7,8 +7,6 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using Mirilix.Studio.Data;
 using Mirilix.Studio.Data.EntityModel;
-using Mirilix.Studio.Portal.Source;
-using Mirilix.Studio.WebControls.Source;
 
 /// <summary>
 /// Search form for the deleted-item table. Filters are kept in session as trimmed strings or null,

@@ -2,7 +2,6 @@ using System;
 using System.Security.Cryptography.X509Certificates;
 using System.Windows.Forms;
 using Mirilix.Core.Utilities;
-using Mirilix.Support;
 
 namespace Mirilix.Studio.Administration.Models
 {

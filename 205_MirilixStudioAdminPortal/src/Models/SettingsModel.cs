@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.ComponentModel;
-using Mirilix.Studio.AdminPortal.Controllers;
 using Mirilix.Studio.Data;
 
 namespace Mirilix.Studio.AdminPortal.Models
