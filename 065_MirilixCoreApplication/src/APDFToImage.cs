@@ -8,7 +8,7 @@ using Mirilix.Core.Graphics;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Dependencies;
 using DradeZa;
-using DradeZa.APreferences;
+using static DradeZa.APreferences;
 using DradeZa.Annotations;
 using DradeZa.Dependencies;
 using DradeZa.Util;

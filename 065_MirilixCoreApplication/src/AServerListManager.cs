@@ -1,6 +1,6 @@
 using Mirilix.Core.Application.ViewModels.Studio;
 using Mirilix.Core.Localization;
-using DradeZa.APreferences;
+using static DradeZa.APreferences;
 using DradeZa.Util;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces;
 using Mirilix.Studio.Client.SDK;

@@ -1,7 +1,7 @@
 using Mirilix.Core.Application.ViewModel;
 using Mirilix.Core.Framework;
 using Mirilix.Core.Utilities;
-using DradeZa.APreferences;
+using static DradeZa.APreferences;
 using DradeZa.Annotations;
 using System;
 using System.Linq;

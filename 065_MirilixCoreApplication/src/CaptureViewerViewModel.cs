@@ -13,7 +13,7 @@ using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Dependencies;
 using DradeZa;
 using DradeZa.Annotations;
-using DradeZa.APreferences;
+using static DradeZa.APreferences;
 using DradeZa.Util;
 using Keg = DradeZa.APreferences.Keg;
 

@@ -2,7 +2,7 @@ using System.Xml.Linq;
 using System;
 using DradeZa.Security;
 using DradeZa.Util;
-using DradeZa.APreferences;
+using static DradeZa.APreferences;
 using System.Xml;
 
 namespace Mirilix.Core.Application

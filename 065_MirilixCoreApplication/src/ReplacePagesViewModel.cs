@@ -2,7 +2,7 @@ using Mirilix.Core.Application.DocumentManipulation;
 using Mirilix.Core.Application.ViewModel;
 using Mirilix.Core.Framework.DocumentView;
 using DradeZa;
-using DradeZa.APreferences;
+using static DradeZa.APreferences;
 using DradeZa.Util;
 using System;
 using System.Collections.Generic;

@@ -3,7 +3,7 @@ using Mirilix.Core.Framework.DocumentView;
 using Mirilix.Core.Utilities;
 using DradeZa;
 using DradeZa.Annotations;
-using DradeZa.APreferences;
+using static DradeZa.APreferences;
 using DradeZa.Dependencies;
 using DradeZa.Tags;
 using DradeZa.Util;

@@ -51,7 +51,7 @@ namespace Mirilix.Revu.ViewModel.Core.Studio
 
         protected void RaiseIsSelectedChanged()
         {
-            IsSelectedChanged?.Invoke(this, EventArgs.Empty);
+            IsSelectedChanged?.Invoke(this, System.EventArgs.Empty);
         }
     }
 }

@@ -12,7 +12,7 @@ using Mirilix.Core.Utilities.Extensions;
 using Mirilix.Core.Utilities.GUI;
 using Mirilix.Core.Utilities.Studio.Log;
 using Mirilix.Core.Utilities;
-using DradeZa.APreferences;
+using static DradeZa.APreferences;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Revu.ViewModel.Core.Input;
 using Mirilix.Revu.ViewModel.Core.Interfaces;

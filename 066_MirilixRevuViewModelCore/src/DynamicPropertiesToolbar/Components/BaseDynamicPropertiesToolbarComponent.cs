@@ -6,7 +6,7 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Components
     /// </summary>
     public class BaseDynamicPropertiesToolbarComponent
     {
-        public BaseDynamicPropertiesToolbarComponent(object sourceObject, string bindingPath, string canEditPath, string tooltipText)
+        public BaseDynamicPropertiesToolbarComponent(object sourceObject = null, string bindingPath = null, string canEditPath = null, string tooltipText = null)
         {
             BindingPath = bindingPath;
             SourceObject = sourceObject;

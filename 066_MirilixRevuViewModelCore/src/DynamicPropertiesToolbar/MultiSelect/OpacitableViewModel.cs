@@ -4,7 +4,7 @@ using System.Linq;
 using Mirilix.Core.Localization;
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels;
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations.Definitions;
-using Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.SecurityViewModels;
+using Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.MultiSelect;
 
 namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.MultiSelect
 {

@@ -6,7 +6,7 @@ using Mirilix.Core.Utilities.Eventing.Weak;
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels;
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations;
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations.Definitions;
-using Mirilix.Revu.ViewModel.Core.Common;
+using Mirilix.Revu.ViewModel.Core;
 
 namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.MultiSelect
 {
@@ -41,7 +41,7 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.MultiSelect
             }
         }
 
-        private readonly WeakEventListener<EventArgs> _endBatchHandler;
+        private readonly WeakEventListener<System.EventArgs> _endBatchHandler;
         private bool _updateRequiredAfterBatch;
 
         #endregion constructor/destructor
@@ -68,7 +68,7 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.MultiSelect
             }
         }
 
-        private void BatchManagerOnBatchEnded(object sender, EventArgs eventArgs)
+        private void BatchManagerOnBatchEnded(object sender, System.EventArgs eventArgs)
         {
             if (_updateRequiredAfterBatch)
             {

@@ -1,7 +1,7 @@
 using Mirilix.Core.Localization;
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels;
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations.Definitions;
-using Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.SecurityViewModels;
+using Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.MultiSelect;
 using System.Collections.Generic;
 using System.Linq;
 

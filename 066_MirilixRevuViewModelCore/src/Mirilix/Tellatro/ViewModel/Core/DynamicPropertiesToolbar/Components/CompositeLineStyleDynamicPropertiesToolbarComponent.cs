@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using Mirilix.Core.Localization;
-using Mirilix.Tellatro.Model.Core.Enums;
-using Mirilix.Tellatro.Model.Core.Interfaces.DocumentModels;
+using Mirilix.Revu.Model.Core.Enums;
+using Mirilix.Revu.Model.Core.Interfaces.DocumentModels;
 
-namespace Mirilix.Tellatro.ViewModel.Core.DynamicPropertiesToolbar.Components
+namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Components
 {
     /// <summary>
     /// Groups the line settings into one block: a label, then colour, opacity, style and thickness

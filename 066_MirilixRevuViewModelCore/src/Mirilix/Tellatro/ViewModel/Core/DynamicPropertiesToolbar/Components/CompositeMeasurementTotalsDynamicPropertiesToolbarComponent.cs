@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using Mirilix.Core.Localization;
-using Mirilix.Tellatro.ViewModel.Core.Interfaces;
+using Mirilix.Revu.ViewModel.Core.Interfaces;
 
-namespace Mirilix.Tellatro.ViewModel.Core.DynamicPropertiesToolbar.Components
+namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Components
 {
     /// <summary>
     /// Pairs a "Totals" label with the flyout that shows the measurement totals for the selection.

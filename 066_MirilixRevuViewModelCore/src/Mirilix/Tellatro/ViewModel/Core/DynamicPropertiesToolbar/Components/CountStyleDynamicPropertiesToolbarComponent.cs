@@ -1,6 +1,6 @@
-using Mirilix.Tellatro.Model.Core.Interfaces.DocumentModels;
+using Mirilix.Revu.Model.Core.Interfaces.DocumentModels;
 
-namespace Mirilix.Tellatro.ViewModel.Core.DynamicPropertiesToolbar.Components
+namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Components
 {
     /// <summary>
     /// Count-marker style editor. It takes separate binding paths for the style and the colour, and

@@ -1,9 +1,9 @@
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Eventing;
-using Mirilix.Tellatro.Model.Core.ApplicationModel;
-using Mirilix.Tellatro.Model.Core.Interfaces.ApplicationModels.Interactions;
+using Mirilix.Revu.Model.Core.ApplicationModel;
+using Mirilix.Revu.Model.Core.Interfaces.ApplicationModels.Interactions;
 
-namespace Mirilix.Tellatro.ViewModel.Core.DynamicPropertiesToolbar.Components
+namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Components
 {
     /// <summary>
     /// Offers two buttons that switch the current interaction to drawing a polygon or ellipse

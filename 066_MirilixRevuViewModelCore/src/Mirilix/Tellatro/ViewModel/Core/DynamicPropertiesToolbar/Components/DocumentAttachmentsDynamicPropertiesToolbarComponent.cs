@@ -1,6 +1,6 @@
 using Mirilix.Core.Localization;
 
-namespace Mirilix.Tellatro.ViewModel.Core.DynamicPropertiesToolbar.Components
+namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Components
 {
     public class DocumentAttachmentsDynamicPropertiesToolbarComponent : BaseDynamicPropertiesToolbarComponent
     {

@@ -1,6 +1,6 @@
 using Mirilix.Core.Localization;
 
-namespace Mirilix.Tellatro.ViewModel.Core.DynamicPropertiesToolbar.Components
+namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Components
 {
     /// <summary>
     /// Extract button. HasAttachmentPath lets the view check whether there is anything to extract.

@@ -1,7 +1,7 @@
-using Mirilix.Tellatro.ViewModel.Core.DynamicPropertiesToolbar.DataSources;
-using Mirilix.Tellatro.ViewModel.Core.Interfaces;
+using Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.DataSources;
+using Mirilix.Revu.ViewModel.Core.Interfaces;
 
-namespace Mirilix.Tellatro.ViewModel.Core.DynamicPropertiesToolbar.Components
+namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Components
 {
     public class FileNameSubjectLayerFlyoutDynamicPropertiesToolbarComponent : SubjectLayerFlyoutDynamicPropertiesToolbarComponent
     {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
-using Mirilix.Tellatro.ViewModel.Core.DynamicPropertiesToolbar.DataSources;
+using Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.DataSources;
 
-namespace Mirilix.Tellatro.ViewModel.Core.DynamicPropertiesToolbar.Components
+namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Components
 {
     public class FontSizeDynamicToolbarComponent : BaseDynamicPropertiesToolbarComponent
     {

@@ -1,9 +1,9 @@
-using Mirilix.Tellatro.Model.Core.Interfaces.DocumentModels.Annotations;
-using Mirilix.Tellatro.Model.Core.Interfaces.DocumentModels.Annotations.Definitions;
-using Mirilix.Tellatro.ViewModel.Core.DynamicPropertiesToolbar.DataSources;
-using Mirilix.Tellatro.ViewModel.Core.Interfaces;
+using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations;
+using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations.Definitions;
+using Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.DataSources;
+using Mirilix.Revu.ViewModel.Core.Interfaces;
 
-namespace Mirilix.Tellatro.ViewModel.Core.DynamicPropertiesToolbar.Components
+namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Components
 {
     public class GroupInfoDynamicPropertiesToolbarComponent : SubjectLabelLayerFlyoutDynamicPropertiesToolbarComponent
     {

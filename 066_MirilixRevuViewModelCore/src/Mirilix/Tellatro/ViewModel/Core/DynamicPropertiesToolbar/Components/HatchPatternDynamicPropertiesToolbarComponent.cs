@@ -1,7 +1,7 @@
 using Mirilix.Core.Localization;
-using Mirilix.Tellatro.Model.Core.Interfaces.DocumentModels;
+using Mirilix.Revu.Model.Core.Interfaces.DocumentModels;
 
-namespace Mirilix.Tellatro.ViewModel.Core.DynamicPropertiesToolbar.Components
+namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Components
 {
     /// <summary>
     /// Hatch pattern picker that also edits the pattern colour and scale. Its tooltip is fixed.

@@ -1,8 +1,8 @@
 using Mirilix.Core.Localization;
-using Mirilix.Tellatro.Model.Core.Enums.Annotations;
-using Mirilix.Tellatro.Model.Core.Interfaces.DocumentModels;
+using Mirilix.Revu.Model.Core.Enums.Annotations;
+using Mirilix.Revu.Model.Core.Interfaces.DocumentModels;
 
-namespace Mirilix.Tellatro.ViewModel.Core.DynamicPropertiesToolbar.Components
+namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Components
 {
     /// <summary>
     /// Hyperlink appearance editor with a style list plus colour and line weight paths.

@@ -1,4 +1,4 @@
-namespace Mirilix.Tellatro.ViewModel.Core.DynamicPropertiesToolbar.Components
+namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Components
 {
     public class InsertBlankPageComponent : BaseDynamicPropertiesToolbarComponent
     {

@@ -1,7 +1,7 @@
 using Mirilix.Core.Localization;
 using Mirilix.Types.Core.Enums;
 
-namespace Mirilix.Tellatro.ViewModel.Core.DynamicPropertiesToolbar.Components
+namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Components
 {
     public class LegendTableStyleDynamicPropertiesToolbarComponent : BaseDynamicPropertiesToolbarComponent
     {

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace Mirilix.Tellatro.ViewModel.Core.DynamicPropertiesToolbar.Components
+namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Components
 {
     public class LineEndingScaleDynamicPropertiesToolbarComponent : BaseDynamicPropertiesToolbarComponent
     {

@@ -2,9 +2,9 @@ using System;
 using Mirilix.Core.Entitlement;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities.Dependencies;
-using Mirilix.Tellatro.Model.Core.Interfaces.DocumentModels;
+using Mirilix.Revu.Model.Core.Interfaces.DocumentModels;
 
-namespace Mirilix.Tellatro.ViewModel.Core.DynamicPropertiesToolbar.Components
+namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Components
 {
     public class LineThicknessDynamicProperitesToolbarComponent : NumUpDownDynamicPropertiesToolbarComponent
     {
@@ -37,7 +37,7 @@ namespace Mirilix.Tellatro.ViewModel.Core.DynamicPropertiesToolbar.Components
         /// <summary>
         /// Re-reads the entitlement, so turning the feature off or on changes the limit live.
         /// </summary>
-        private void EntitlementServiceOnEntitlementChanged(object sender, EventArgs e)
+        private void EntitlementServiceOnEntitlementChanged(object sender, System.EventArgs e)
         {
             MaximumValue = _maxValue;
         }

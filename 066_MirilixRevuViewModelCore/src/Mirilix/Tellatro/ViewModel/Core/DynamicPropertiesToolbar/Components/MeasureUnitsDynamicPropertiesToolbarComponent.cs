@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using Mirilix.Core.Localization;
 using Mirilix.Types.Core.Enums;
-using Mirilix.Tellatro.ViewModel.Core.Measurements;
+using Mirilix.Revu.ViewModel.Core.Measurements;
 
-namespace Mirilix.Tellatro.ViewModel.Core.DynamicPropertiesToolbar.Components
+namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Components
 {
     public class MeasureUnitsDynamicPropertiesToolbarComponent : BaseDynamicPropertiesToolbarComponent
     {

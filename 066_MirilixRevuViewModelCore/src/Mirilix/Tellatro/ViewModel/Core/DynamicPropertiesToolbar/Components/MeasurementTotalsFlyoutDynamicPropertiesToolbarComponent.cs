@@ -1,6 +1,6 @@
-using Mirilix.Tellatro.ViewModel.Core.Interfaces;
+using Mirilix.Revu.ViewModel.Core.Interfaces;
 
-namespace Mirilix.Tellatro.ViewModel.Core.DynamicPropertiesToolbar.Components
+namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Components
 {
     public class MeasurementTotalsFlyoutDynamicPropertiesToolbarComponent : BaseDynamicPropertiesToolbarComponent
     {

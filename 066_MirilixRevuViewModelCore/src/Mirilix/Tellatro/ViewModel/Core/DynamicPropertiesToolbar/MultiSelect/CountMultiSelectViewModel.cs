@@ -3,16 +3,16 @@ using System.Collections.Generic;
 using System.Linq;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Localization;
-using Mirilix.Tellatro.Model.Core.Interfaces.DocumentModels;
-using Mirilix.Tellatro.Model.Core.Interfaces.DocumentModels.Annotations;
-using Mirilix.Tellatro.Model.Core.Interfaces.DocumentModels.Annotations.Definitions;
-using Mirilix.Tellatro.Model.Core.Interfaces.DocumentModels.Layers;
-using Mirilix.Tellatro.ViewModel.Core.Measurements.Captions;
-using Mirilix.Tellatro.ViewModel.Core.MultiSelectPropertiesPane;
+using Mirilix.Revu.Model.Core.Interfaces.DocumentModels;
+using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations;
+using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations.Definitions;
+using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Layers;
+using Mirilix.Revu.ViewModel.Core.Measurements.Captions;
+using Mirilix.Revu.ViewModel.Core.MultiSelectPropertiesPane;
 using Mirilix.Types.Core.ComponentModel;
 using Mirilix.Types.Core.Enums;
 
-namespace Mirilix.Tellatro.ViewModel.Core.DynamicPropertiesToolbar.MultiSelect
+namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.MultiSelect
 {
     /// <summary>
     /// This data source represents a collection of count view models

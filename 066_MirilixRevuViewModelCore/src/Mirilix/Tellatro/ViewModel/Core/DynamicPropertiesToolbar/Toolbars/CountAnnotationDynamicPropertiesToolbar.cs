@@ -1,18 +1,18 @@
-namespace Mirilix.Tellatro.ViewModel.Core.DynamicPropertiesToolbar.Toolbars
+namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Toolbars
 {
     using System.Collections.Generic;
     using System.Linq;
 
     using Mirilix.Core.Localization;
-    using Mirilix.Tellatro.Model.Core.Interfaces.DocumentModels;
-    using Mirilix.Tellatro.Model.Core.Interfaces.DocumentModels.Annotations;
-    using Mirilix.Tellatro.Model.Core.Interfaces.DocumentModels.Annotations.Definitions;
-    using Mirilix.Tellatro.ViewModel.Core.DynamicPropertiesToolbar.Components;
-    using Mirilix.Tellatro.ViewModel.Core.DynamicPropertiesToolbar.DataSources;
-    using Mirilix.Tellatro.ViewModel.Core.DynamicPropertiesToolbar.MultiSelect;
-    using Mirilix.Tellatro.ViewModel.Core.Interfaces;
-    using Mirilix.Tellatro.ViewModel.Core.Layers;
-    using Mirilix.Tellatro.ViewModel.Core.Measurements.Captions;
+    using Mirilix.Revu.Model.Core.Interfaces.DocumentModels;
+    using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations;
+    using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations.Definitions;
+    using Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Components;
+    using Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.DataSources;
+    using Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.MultiSelect;
+    using Mirilix.Revu.ViewModel.Core.Interfaces;
+    using Mirilix.Revu.ViewModel.Core.Layers;
+    using Mirilix.Revu.ViewModel.Core.Measurements.Captions;
 
     /// <summary>
     /// Dynamic properties toolbar for count annotations.
