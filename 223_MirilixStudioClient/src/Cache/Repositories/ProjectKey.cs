@@ -1,0 +1,37 @@
+// written for the build: stands nowhere; modelled on StudioProjectId
+namespace Mirilix.Studio.Client.Cache.Repositories
+{
+	using System;
+
+	/// <summary>
+	/// Key of a project's cached metadata: the server (by its display hostname, as the user codes are kept),
+	/// the user's e-mail and the project's public id. A struct, as IRepository&lt;TKey, TMetadata&gt; asks.
+	/// </summary>
+	public struct ProjectKey : IEquatable<ProjectKey>
+	{
+		public ProjectKey(IHostnameProvider pHostnameProvider, string pUserEmail, string pPublicProjectID)
+		{
+			this.Hostname = pHostnameProvider?.DisplayHostname;
+			this.UserEmail = pUserEmail;
+			this.PublicProjectID = pPublicProjectID;
+		}
+
+		public string Hostname { get; }
+
+		public string UserEmail { get; }
+
+		public string PublicProjectID { get; }
+
+		public bool Equals(ProjectKey other) =>
+			string.Equals(this.Hostname, other.Hostname, StringComparison.InvariantCultureIgnoreCase) &&
+			string.Equals(this.UserEmail, other.UserEmail, StringComparison.InvariantCultureIgnoreCase) &&
+			string.Equals(this.PublicProjectID, other.PublicProjectID, StringComparison.OrdinalIgnoreCase);
+
+		public override bool Equals(object obj) => obj is ProjectKey other && this.Equals(other);
+
+		public override int GetHashCode() =>
+			(this.Hostname?.ToLowerInvariant().GetHashCode() ?? 0) ^
+			(this.UserEmail?.ToLowerInvariant().GetHashCode() ?? 0) ^
+			(this.PublicProjectID?.ToLowerInvariant().GetHashCode() ?? 0);
+	}
+}
