@@ -1,0 +1,40 @@
+// written for the build: stands nowhere; modelled on StudioProjectId, only the members its callers use
+namespace Mirilix.Studio.Client.SDK.Sessions
+{
+	using System;
+
+	/// <summary>
+	/// A document of a session: its number on the server (-1 while it has none) and its file name. A document
+	/// not yet uploaded is marked with its upload guid (<see cref="SetPending"/>); keys of two pending documents
+	/// with the same placeholder number differ by that guid.
+	/// </summary>
+	public class StudioSessionDocumentId : Id, IEquatable<StudioSessionDocumentId>
+	{
+		public StudioSessionDocumentId(StudioSessionId pSessionId, int pDocumentId, string pName)
+		{
+			this.sessionId = pSessionId ?? throw new ArgumentNullException(nameof(pSessionId));
+			this.value = pDocumentId;
+			this.name = pName;
+		}
+
+		public StudioSessionId sessionId { get; }
+
+		public int value { get; }
+
+		public string name { get; }
+
+		public Guid PendingUploadGuid { get; private set; }
+
+		public bool IsPending => this.PendingUploadGuid != Guid.Empty;
+
+		public void SetPending(Guid pGuid) => this.PendingUploadGuid = pGuid;
+
+		public bool Equals(StudioSessionDocumentId other) =>
+			other != null && this.sessionId.Equals(other.sessionId) && this.value == other.value && this.PendingUploadGuid == other.PendingUploadGuid;
+
+		public override bool Equals(object obj) => this.Equals(obj as StudioSessionDocumentId);
+
+		// the upload guid is set on keys already stored, so it stays out of the hash
+		public override int GetHashCode() => this.sessionId.GetHashCode() ^ this.value;
+	}
+}
