@@ -114,7 +114,7 @@ namespace Mirilix.Brewery
                 {
                     // This is only reached for a non-empty label. The label is placed before the
                     // source body as a PAGELABEL pdfmark.
-                    TargetPsSW.WriteLine("[/Label " + PDFMark.Mark.ToPDFTextString(m_sPageLabel) + " /PAGELABEL pdfmark");
+                    TargetPsSW.WriteLine("[/Label " + DradeZa.Util.PDFUtil.ToPDFTextString(m_sPageLabel) + " /PAGELABEL pdfmark");
                 }
 
                 //

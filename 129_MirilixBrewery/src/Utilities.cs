@@ -10,7 +10,7 @@ using Microsoft.Win32;
 
 namespace Mirilix.Brewery
 {
-    public class Utilities
+    public partial class Utilities
     {
         /// <summary>
         /// Numbers in job options, PostScript and pdfmark output always use '.' as decimal separator.

@@ -200,7 +200,7 @@ namespace SelviDex
                 PubDoc oTempDoc = new PubDoc(null);
                 OverrideSupportedFileTypes(oTempDoc);
                 AConverter oConv = oTempDoc.BreweryPsDoc.GetUtils().GetConverter();
-                object[] oFileTypes;
+                int[] oFileTypes; // the Brewery's AConverter returns int[]
 
                 oFileTypes = oConv.GetSupportedFileTypes();
                 // The converter returns object[], and each element is cast to int. A non-int

@@ -24,6 +24,7 @@ using ComplexFileData = SelviDex.ComplexFileData; // was Mirilix.Plugin.Core.Uti
 using IScaleConverter = SelviDex.IScaleConverter; // was Mirilix.Plugin.Core.Utilities.IScaleConverter, which stands nowhere; the interface stands in this part
 using DefaultScaleConverter = SelviDex.DefaultScaleConverter; // was Mirilix.Plugin.Core.Utilities.DefaultScaleConverter, which stands nowhere; the class stands in this part
 using Mirilix.Core.Utilities.Dependencies;
+using LayoutKey = Mirilix.Core.Utilities.Plugin.LayoutKey; // both 207 (Mirilix.Core.Utilities) and 035 (.Plugin) declare it: the plug-in one
 
 namespace SelviDex
 {

@@ -1,5 +1,5 @@
 using System;
-using Mirilix.Core.Utilities.Plugin;
+using Mirilix.Windows.Utilities.Plugin; // IDrawingProcessor and its NativeDocumentData stand here (044), where the implementers (157, 185, 247) name them
 
 namespace SelviDex
 {

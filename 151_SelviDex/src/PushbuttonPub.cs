@@ -139,7 +139,7 @@ namespace SelviDex
             }
             else
             {
-                if (!entitlementService.IsValid)
+                if (!entitlementService.ValidateEntitlements())
                 {
                     pluginLoginResult = LaunchHelper.LaunchRevuLoginPrompt(pHwnd, false);
                     isFirstLaunch = true;
@@ -656,7 +656,7 @@ namespace SelviDex
         {
             try
             {
-                SDK.GUI.GUITap.ShowLog(log);
+                SelviDex.GUI.GUITap.ShowLog(log);
                 return 1;
             }
             catch (Exception e)

@@ -57,9 +57,10 @@ namespace Mirilix.Tests.Plugins
             Assert.Equal("file_new__light.svg", ThemeIdentifier.ToLight("file_new_<theme>.svg"));
             Assert.Equal("file_new__dark.svg", ThemeIdentifier.ToDark("file_new_<theme>.svg"));
 
-            // path separators become dots and the assembly name goes in front
+            // path separators become dots and the assembly name goes in front (090 is compiled into the
+            // core now, Mirilix.Core.Utilities, whose own Properties/Resources.resources is such a resource)
             var loader = new EmbeddedResourceLoader(typeof(BBTheme).Assembly);
-            using (var s = loader.GetStream("UI\\Properties/Resources.resources"))
+            using (var s = loader.GetStream("Properties\\Resources.resources"))
                 Assert.NotNull(s);
             Assert.Null(loader.GetStream("no such image.svg"));
 

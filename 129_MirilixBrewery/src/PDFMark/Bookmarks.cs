@@ -17,12 +17,12 @@ namespace Mirilix.Brewery.PDFMark
 
         private static string FormatPDFTextString(string sPS)
         {
-            return Mark.ToPDFTextString(sPS);
+            return DradeZa.Util.PDFUtil.ToPDFTextString(sPS);
         }
 
         private static string FormatPDFString(string sPS)
         {
-            return Mark.ToPDFString(sPS);
+            return DradeZa.Util.PDFUtil.ToPDFString(sPS);
         }
 
         public Bookmarks(PsDoc pPsDoc)

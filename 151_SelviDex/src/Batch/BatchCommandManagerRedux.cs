@@ -14,6 +14,7 @@ using System.Xml;
 using static SelviDex.Settings.SettingsModel;
 // using Mirilix.Core.Utilities.PostProcessing; -- that namespace stands nowhere
 using Mirilix.Core.Utilities.Plugin;
+using BatchPageMapping = Mirilix.Core.Utilities.Plugin.BatchPageMapping; // both 207 (Mirilix.Core.Utilities) and 035 (.Plugin) declare it: the plug-in one, as APlugin names it
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.Interfaces;
 using System.Linq;

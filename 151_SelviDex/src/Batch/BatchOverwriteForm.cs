@@ -354,7 +354,7 @@ namespace SelviDex.Batch
                 pPlotFileData.CopyTo(pConvSettings);
                 pConvSettings.Update();
                 JobOptions jo = null;
-                PsDoc oPsDoc = new PsDoc((Mirilix.Brewery.SaveFileDialog.IBBSaveAsDialogFactory)null, (Mirilix.Core.Utilities.IO.IFileSourceFactory)null);
+                PsDoc oPsDoc = new PsDoc((Mirilix.Brewery.GUI.IBBSaveAsDialogFactory)null, (Mirilix.Core.Utilities.IO.IFileSourceFactory)null);
                 string sFileName =
                     oPsDoc.DoShowSaveAs(this, oLVI.StartBatchCommand.FileName, pConvSettings.AppName, pConvSettings.AppName, true, out jo);
                 if ((sFileName != null) && (sFileName.Length > 0))

@@ -184,7 +184,7 @@ namespace SelviDex.Batch
 			// path are shown as-is.
 			if (index == 2 || index == 3)
 			{
-				subItem.Text = Plugin.Localization.Utilities.GetLocalizedKeyword(text);
+				subItem.Text = Mirilix.Plugin.Localization.Utilities.GetLocalizedKeyword(text);
 			}
 			else
 			{

@@ -2,7 +2,6 @@
 
 using Mirilix.Plugins.UI.WinForms.TreeListView;
 using Mirilix.Core.Utilities;
-using SelviDex.Global;
 #endregion
 
 namespace SelviDex.Batch

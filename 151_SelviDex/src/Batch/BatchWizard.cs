@@ -1492,7 +1492,7 @@ namespace SelviDex.Batch
 			}
 			catch(Exception exp)
 			{
-				Mirilix.PushbuttonPub.log.Err("SelviDex.Batch.BatchWizard.DeleteSelectedItems", null, exp );
+				SelviDex.PushbuttonPub.log.Err("SelviDex.Batch.BatchWizard.DeleteSelectedItems", null, exp );
 			}
 			finally
 			{

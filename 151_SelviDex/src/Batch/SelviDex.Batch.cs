@@ -109,8 +109,8 @@ namespace SelviDex.Batch
         /// this struct ties them together, so either may be filled while the other is null or
         /// empty.
         /// </summary>
-        public List<Plugins.UI.WinForms.TreeListView.TLTree> TreeList;
-        public List<Plugins.UI.WinForms.TreeListView.TLNode> NodeList;
+        public List<Mirilix.Plugins.UI.WinForms.TreeListView.TLTree> TreeList;
+        public List<Mirilix.Plugins.UI.WinForms.TreeListView.TLNode> NodeList;
         /// <summary>
         /// An array has a fixed length once assigned, so adding file paths means assigning a new
         /// array. A null array and a zero-length array are two different states.
@@ -489,7 +489,7 @@ namespace SelviDex.Batch
         /// Gets the parent node.
         /// </summary>
         /// <value>The parent node.</value>
-        Plugins.UI.WinForms.TreeListView.TLNode ParentNode { get; }
+        Mirilix.Plugins.UI.WinForms.TreeListView.TLNode ParentNode { get; }
 
         /// <summary>
         /// Gets or sets the status.
