@@ -8,7 +8,7 @@ namespace Mirilix.Studio.Client.Cache
 	/// </summary>
 	/// <typeparam name="TKey">The type to be used for a unique identifier per collection.</typeparam>
 	/// <typeparam name="TMetadata">The type of each element to store in the collection.</typeparam>
-	public interface ICollectionRepository<TKey, TMetadata> : IRepository<TKey, IEnumerable<TMetadata>> where TMetadata : class where TKey : struct
+	public interface ICollectionRepository<TKey, TMetadata> : IRepository<TKey, IEnumerable<TMetadata>>
 	{
 		/// <summary>
 		/// Add a <typeparamref name="TMetadata"/> to an existing collection at <paramref name="key"/>.

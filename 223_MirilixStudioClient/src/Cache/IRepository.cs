@@ -8,7 +8,7 @@ namespace Mirilix.Studio.Client.Cache
 	/// </summary>
 	/// <typeparam name="TKey">Type used as a key.</typeparam>
 	/// <typeparam name="TMetadata">Type used to represent a relationship with the data.</typeparam>
-	public interface IRepository<TKey, TMetadata> : IRepository where TKey : struct
+	public interface IRepository<TKey, TMetadata> : IRepository
 	{
 		/// <summary>
 		/// Adds <paramref name="metadata"/> to the repository at <paramref name="key"/>.

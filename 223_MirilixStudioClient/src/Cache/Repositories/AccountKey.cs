@@ -5,7 +5,7 @@ namespace Mirilix.Studio.Client.Cache.Repositories
 
 	/// <summary>
 	/// Key of an account's cached metadata: the server (by its display hostname, as the user codes are kept)
-	/// and the user's e-mail. A struct, as IRepository&lt;TKey, TMetadata&gt; asks.
+	/// and the user's e-mail. A struct, so it is kept by value as the repositories' key.
 	/// </summary>
 	public struct AccountKey : IEquatable<AccountKey>
 	{
@@ -28,5 +28,14 @@ namespace Mirilix.Studio.Client.Cache.Repositories
 		public override int GetHashCode() =>
 			(this.Hostname?.ToLowerInvariant().GetHashCode() ?? 0) ^
 			(this.UserEmail?.ToLowerInvariant().GetHashCode() ?? 0);
+	}
+	/// <summary>
+	/// Compares AccountKeys by their own equality (written for the build: the factories name it, it stands nowhere).
+	/// </summary>
+	public class AccountKeyEqualityComparer : System.Collections.Generic.IEqualityComparer<AccountKey>
+	{
+		public bool Equals(AccountKey x, AccountKey y) => x.Equals(y);
+
+		public int GetHashCode(AccountKey obj) => obj.GetHashCode();
 	}
 }

@@ -22,4 +22,13 @@ namespace Mirilix.Studio.Client.Cache.Repositories
 
 		public override int GetHashCode() => this.Sid?.ToUpperInvariant().GetHashCode() ?? 0;
 	}
+	/// <summary>
+	/// Compares EmailKeys by their own equality (written for the build: the factories name it, it stands nowhere).
+	/// </summary>
+	public class EmailKeyEqualityComparer : System.Collections.Generic.IEqualityComparer<EmailKey>
+	{
+		public bool Equals(EmailKey x, EmailKey y) => x.Equals(y);
+
+		public int GetHashCode(EmailKey obj) => obj.GetHashCode();
+	}
 }

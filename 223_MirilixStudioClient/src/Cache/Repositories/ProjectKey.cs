@@ -5,7 +5,7 @@ namespace Mirilix.Studio.Client.Cache.Repositories
 
 	/// <summary>
 	/// Key of a project's cached metadata: the server (by its display hostname, as the user codes are kept),
-	/// the user's e-mail and the project's public id. A struct, as IRepository&lt;TKey, TMetadata&gt; asks.
+	/// the user's e-mail and the project's public id. A struct, so it is kept by value as the repositories' key.
 	/// </summary>
 	public struct ProjectKey : IEquatable<ProjectKey>
 	{
@@ -33,5 +33,14 @@ namespace Mirilix.Studio.Client.Cache.Repositories
 			(this.Hostname?.ToLowerInvariant().GetHashCode() ?? 0) ^
 			(this.UserEmail?.ToLowerInvariant().GetHashCode() ?? 0) ^
 			(this.PublicProjectID?.ToLowerInvariant().GetHashCode() ?? 0);
+	}
+	/// <summary>
+	/// Compares ProjectKeys by their own equality (written for the build: the factories name it, it stands nowhere).
+	/// </summary>
+	public class ProjectKeyEqualityComparer : System.Collections.Generic.IEqualityComparer<ProjectKey>
+	{
+		public bool Equals(ProjectKey x, ProjectKey y) => x.Equals(y);
+
+		public int GetHashCode(ProjectKey obj) => obj.GetHashCode();
 	}
 }
