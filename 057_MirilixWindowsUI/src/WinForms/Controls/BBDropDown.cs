@@ -770,7 +770,7 @@ namespace Mirilix.Windows.UI.WinForms.Controls
                 updatedImage = updatedImage.SetImageOpacity((float)_theme.DisabledTextOpacity);
             }
 
-            g.DrawTriangleArrow(ForeColor, TriangleDirectionEnu.Down, new Point(Width - cornerX, cornerY), 4.ScaleUIHiRes());
+            ExtendedGraphics.DrawTriangleArrow(g, ForeColor, TriangleDirectionEnu.Down, new Point(Width - cornerX, cornerY), FormsUtil.ScaleUIHiRes(4));
         }
 
         /// <summary>

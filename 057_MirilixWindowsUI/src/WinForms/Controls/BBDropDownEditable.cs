@@ -6,6 +6,7 @@ using System.Linq;
 using System.Resources;
 using System.Windows.Forms;
 using System.Windows.Input;
+using KeyEventArgs = System.Windows.Forms.KeyEventArgs;
 using Mirilix.Windows.UI.Themes;
 using Mirilix.Windows.UI.Themes.Interfaces;
 using Mirilix.Windows.UI.Utilities;

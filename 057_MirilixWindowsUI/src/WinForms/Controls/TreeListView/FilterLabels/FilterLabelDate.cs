@@ -2,7 +2,7 @@ using Mirilix.Core.Utilities.UI.Support;
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using CLoc = Mirilix.Core.Localization.CoreLoc.Translated;
+using CLoc = Mirilix.Core.Localization.CoreLoc;
 
 namespace Mirilix.Windows.UI.WinForms.Controls.TreeListView.FilterLabels
 {
@@ -26,7 +26,7 @@ namespace Mirilix.Windows.UI.WinForms.Controls.TreeListView.FilterLabels
       }
       else
       {
-        _dateStr = CLoc.FilterBlank;
+        _dateStr = CLoc.Translated.FilterBlank;
       }
     }
 

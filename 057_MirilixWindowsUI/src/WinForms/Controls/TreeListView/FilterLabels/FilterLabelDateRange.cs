@@ -1,7 +1,7 @@
 using Mirilix.Core.Utilities.UI.Support;
 using System;
 using System.Drawing;
-using CLoc = Mirilix.Core.Localization.CoreLoc.Translated;
+using CLoc = Mirilix.Core.Localization.CoreLoc;
 using System.Windows.Forms;
 
 
@@ -21,7 +21,7 @@ namespace Mirilix.Windows.UI.WinForms.Controls.TreeListView.FilterLabels
       // DateTime.MinValue marks an empty value and reads as the blank label.
       if (pDate == DateTime.MinValue)
       {
-        _dateStr = CLoc.FilterBlank;
+        _dateStr = CLoc.Translated.FilterBlank;
       }
       else
       {
@@ -34,11 +34,11 @@ namespace Mirilix.Windows.UI.WinForms.Controls.TreeListView.FilterLabels
         // goes into the past-days text.
         if (lDays == 0)
         {
-          _dateStr = CLoc.StrToday;
+          _dateStr = CLoc.Translated.StrToday;
         }
         else
         {
-          _dateStr = string.Format(CLoc.StrPastXDays, lDays);
+          _dateStr = string.Format(CLoc.Translated.StrPastXDays, lDays);
         }
       }
     }

@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
-using CLoc = Mirilix.Core.Localization.CoreLoc.Translated;
+using CLoc = Mirilix.Core.Localization.CoreLoc;
 
 
 namespace Mirilix.Windows.UI.WinForms.Controls.TreeListView.FilterLabels
@@ -23,7 +23,7 @@ namespace Mirilix.Windows.UI.WinForms.Controls.TreeListView.FilterLabels
       // An empty list still shows a single custom label so the header never draws nothing.
       if (pLabels.Length == 0)
       {
-        _filterLabelItems = new IFilterLabel[] { new FilterLabelString(CLoc.StrCustom) };
+        _filterLabelItems = new IFilterLabel[] { new FilterLabelString(CLoc.Translated.StrCustom) };
       }
       else
       {

@@ -1,6 +1,6 @@
 using Mirilix.Core.Utilities.UI.Support;
 using Mirilix.Windows.UI.Themes;
-using CLoc = Mirilix.Core.Localization.CoreLoc.Translated;
+using CLoc = Mirilix.Core.Localization.CoreLoc;
 using System.Drawing;
 
 namespace Mirilix.Windows.UI.WinForms.Controls.TreeListView.FilterLabels
@@ -100,9 +100,9 @@ namespace Mirilix.Windows.UI.WinForms.Controls.TreeListView.FilterLabels
       // The text form only reports whether an image is present.
       if (_bmp != null)
       {
-        return CLoc.StrTrue;
+        return CLoc.Translated.StrTrue;
       }
-      return CLoc.StrFalse;
+      return CLoc.Translated.StrFalse;
     }
 
 

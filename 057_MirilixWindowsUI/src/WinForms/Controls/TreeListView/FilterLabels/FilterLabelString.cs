@@ -3,7 +3,7 @@ using System;
 using System.Drawing;
 using System.Globalization;
 using System.Windows.Forms;
-using CLoc = Mirilix.Core.Localization.CoreLoc.Translated;
+using CLoc = Mirilix.Core.Localization.CoreLoc;
 
 namespace Mirilix.Windows.UI.WinForms.Controls.TreeListView.FilterLabels
 {
@@ -29,7 +29,7 @@ namespace Mirilix.Windows.UI.WinForms.Controls.TreeListView.FilterLabels
       // Null or empty text reads as the localized blank label.
       if (string.IsNullOrEmpty(pLabelString))
       {
-        pLabelString = CLoc.FilterBlank;
+        pLabelString = CLoc.Translated.FilterBlank;
       }
 
       _fullText = pLabelString;
