@@ -53,6 +53,7 @@ namespace Microsoft.Web.Administration
     {
         public string Name { get; set; }
         public ApplicationCollection Applications { get; } = new ApplicationCollection();
+        public List<Binding> Bindings { get; } = new List<Binding>();
         public ObjectState State { get; private set; } = ObjectState.Started;
         public ObjectState Start() { State = ObjectState.Started; return State; }
         public ObjectState Stop() { State = ObjectState.Stopped; return State; }
@@ -100,6 +101,9 @@ namespace Microsoft.Web.Administration
     public class ApplicationPool
     {
         public string Name { get; set; }
+        public ObjectState State { get; private set; } = ObjectState.Started;
+        public ObjectState Start() { State = ObjectState.Started; return State; }
+        public ObjectState Stop() { State = ObjectState.Stopped; return State; }
         public ApplicationPoolProcessModel ProcessModel { get; } = new ApplicationPoolProcessModel();
     }
 
@@ -108,5 +112,13 @@ namespace Microsoft.Web.Administration
         public ProcessModelIdentityType IdentityType { get; set; } = ProcessModelIdentityType.ApplicationPoolIdentity;
         public string UserName { get; set; } = string.Empty;
         public string Password { get; set; } = string.Empty;
+    }
+
+    /// <summary>A site binding (protocol, address and port, the certificate of an HTTPS binding).</summary>
+    public class Binding
+    {
+        public string Protocol { get; set; }
+        public System.Net.IPEndPoint EndPoint { get; set; }
+        public byte[] CertificateHash { get; set; }
     }
 }
