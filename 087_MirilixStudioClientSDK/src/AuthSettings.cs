@@ -1,5 +1,4 @@
 using System;
-using ModernAuthTypes=Mirilix.Studio.API.Client.HybridAuth.ModernAuthTypes;
 namespace Mirilix.Studio.Client.SDK
 {
     /// <summary>

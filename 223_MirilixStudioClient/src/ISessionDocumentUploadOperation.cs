@@ -1,6 +1,5 @@
 using Mirilix.Core.Utilities.Collaboration;
 using DradeZa.Remote;
-using Mirilix.Studio.Client.API.SessionDocuments;
 using System.IO;
 using System.Threading;
 

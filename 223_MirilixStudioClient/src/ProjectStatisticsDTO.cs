@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using Mirilix.Core.Infrastructure;
 
 namespace Mirilix.Studio.Client
 {

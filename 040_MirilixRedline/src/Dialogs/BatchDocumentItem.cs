@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using Mirilix.Redline.Support;
 using Mirilix.Redline.Support.Annotations;
 using DradeZa;
-using Mirilix.Utilities.IO;
 
 namespace Mirilix.Redline.Dialogs
 {

@@ -6,12 +6,9 @@ using System.Security.Cryptography;
 
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Authenticators;
-using Mirilix.Core.Utilities.Authenticators.Google;
 using Mirilix.Core.Utilities.Studio.Acme.Info;
-using Mirilix.Studio.Client.SDK.Logging;
 using Mirilix.Studio.Client.SDK.Services;
 using Mirilix.Studio.Services;
-using Mirilix.Studio.Services.Common;
 
 namespace Mirilix.Studio.Client.SDK.Connections
 {

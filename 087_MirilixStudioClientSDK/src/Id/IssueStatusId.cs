@@ -1,5 +1,4 @@
 using System;
-using Mirilix.Core.Utilities.Common;
 using Mirilix.Studio.Client.SDK.Id;
 
 namespace Mirilix.Studio.Client.SDK.Id

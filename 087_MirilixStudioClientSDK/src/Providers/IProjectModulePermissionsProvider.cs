@@ -1,6 +1,5 @@
 using System;
 using Mirilix.Studio.API.Client.Model;
-using Mirilix.Studio.API.Client.Model.FilingCabinet;
 using Mirilix.Studio.Client.SDK.Id;
 using Mirilix.Studio.Client.SDK.Drawings;
 using Mirilix.Studio.Services;

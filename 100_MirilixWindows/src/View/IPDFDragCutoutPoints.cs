@@ -1,5 +1,4 @@
 using Mirilix.Core.Graphics;
-using DradeZa.PDFGraphicsWin.Graphics;
 using Mirilix.Windows.View.Input;
 
 namespace Mirilix.Windows.View

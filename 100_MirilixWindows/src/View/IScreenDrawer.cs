@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using Mirilix.Core.Graphics;
-using DradeZa.PDFGraphicsWin.Graphics;
 using DradeZa.PDFGraphicsWin.Skia;
 using SkiaSharp;
 

@@ -1,4 +1,3 @@
-using DradeZa.Common.Utilities;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using Mirilix.Revu.Model.Core.Interfaces;
 using System;

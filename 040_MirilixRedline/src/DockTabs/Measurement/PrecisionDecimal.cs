@@ -1,4 +1,3 @@
-using DradeZa.Gm;
 
 namespace Mirilix.Redline.DockTabs.Measurement
 {

@@ -5,9 +5,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Windows.Forms;
 using Mirilix.Utilities;
 using DradeZa;
-using DradeZa.Settings;
-using Mirilix.Redline.Markups;
-using Mirilix.Stamps;
 
 namespace Mirilix.Redline.Support.Preferences
 {

@@ -1,5 +1,4 @@
 using DradeZa.Annotations;
-using Mirilix.Interops.Redline.Application;
 
 namespace Mirilix.Redline.Support.Undo
 {

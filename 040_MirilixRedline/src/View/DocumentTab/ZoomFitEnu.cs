@@ -2,11 +2,6 @@ using System.Collections.Generic;
 using DradeZa;
 using DradeZa.Annotations;
 using DradeZa.Util;
-using Mirilix.Components.SerializationService;
-using DradeZa.Settings;
-using Mirilix.Redline.Support.Signature;
-using Mirilix.Windows.Forms;
-using DradeZa.Enums;
 
 namespace Mirilix.Redline.View.DocumentTab
 {

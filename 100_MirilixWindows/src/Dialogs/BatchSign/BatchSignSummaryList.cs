@@ -1,8 +1,4 @@
-using Mirilix.Core.Localization.Revu;
-using Mirilix.Types.Core.Constants;
-using Mirilix.Windows.UI.WPF.Extensions;
 using System.Collections.ObjectModel;
-using Mirilix.Windows.UI.WPF.Framework.ViewModelExtensions;
 
 namespace Mirilix.Windows.Dialogs.BatchSign
 {

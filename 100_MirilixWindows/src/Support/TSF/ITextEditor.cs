@@ -6,7 +6,6 @@ using DradeZa.Annotations;
 using DradeZa.Dependencies;
 using DradeZa.Fonts.Cache.FontItem;
 using DradeZa.Fonts.Type1.Standard14;
-using DradeZa.Graphics.Serialization;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using Mirilix.Types.Core.Enums;
 

@@ -1,14 +1,7 @@
 using System.Windows.Forms;
-using Mirilix.Windows.Documents.Model3D;
-using DradeZa.PDFGraphics.FormatClasses.Model3D;
 using DradeZa.Annotations;
-using Mirilix.Windows.States;
-using Mirilix.Core.Windows;
 using Mirilix.Revu.ViewModel.Core;
-using DradeZa.PDFGraphics.Groups.Model3D;
-using Mirilix.Core.Application.ViewModels.Delegates;
 using Mirilix.Core.Application.ViewModels;
-using Mirilix.Core.Application.ViewModels.Methods;
 
 namespace Mirilix.Windows.Tabs.Model3D
 {

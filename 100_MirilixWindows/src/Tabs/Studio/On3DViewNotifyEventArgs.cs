@@ -1,4 +1,3 @@
-using DradeZa.Comments;
 
 namespace Mirilix.Windows.Tabs.Studio
 {

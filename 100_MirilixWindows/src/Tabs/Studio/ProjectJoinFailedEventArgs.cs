@@ -1,5 +1,4 @@
 using System;
-using Mirilix.Framework.ExceptionManagement;
 
 namespace Mirilix.Windows.Tabs.Studio
 {

@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using DradeZa.Annotations;
-using Mirilix.Redline.View.DocumentTab.PDFTab.Markup;
 
 namespace Mirilix.Redline.Support.Annotations.ComboBoxItems
 {

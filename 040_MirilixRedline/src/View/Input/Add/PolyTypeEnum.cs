@@ -1,6 +1,6 @@
 using DradeZa;
 using DradeZa.Annotations;
-using DradeZa.Pages;
+using static DradeZa.Pages;
 using Mirilix.Redline.View.DocumentTab;
 using Mirilix.Redline.View.DocumentTab.PDFTab;
 

@@ -1,12 +1,10 @@
 using DradeZa;
 using DradeZa.Annotations;
-using Mirilix.Redline.Tools;
 using Mirilix.Redline.View;
 using Mirilix.Redline.View.DocumentTab;
 using Mirilix.Redline.View.DocumentTab.PDFTab;
 using Mirilix.Redline.View.Input;
 using Mirilix.Redline.View.Input.Add;
-using PSAnnotationSubtypeEnum = DradeZa.Annotations.PSAnnotationSubtype.AnnotationSubtype;
 
 
 namespace Mirilix.Redline.View.Input.Get

@@ -1,5 +1,4 @@
 using DradeZa.Util;
-using DradeZa.Util.InformationBroker;
 using Newtonsoft.Json;
 using System;
 using System.Globalization;

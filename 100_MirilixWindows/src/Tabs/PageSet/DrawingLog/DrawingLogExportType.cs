@@ -4,8 +4,6 @@ using DradeZa;
 using Mirilix.Core.Application;
 using Mirilix.Core.Application.Rendering;
 using Mirilix.Core.Application.ViewModels;
-using Mirilix.Core.Application.ViewModels.Delegates;
-using Mirilix.Core.Application.ViewModels.Methods;
 
 namespace Mirilix.Windows.Tabs.PageSet.DrawingLog
 {

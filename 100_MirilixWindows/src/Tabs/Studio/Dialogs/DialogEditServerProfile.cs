@@ -1,6 +1,4 @@
-using Mirilix.Framework.Redline;
-using Mirilix.Language;
-using DradeZa.APreferences;
+using static DradeZa.APreferences;
 using Mirilix.Studio.Client;
 using Mirilix.Utilities.GUI.Support;
 using Mirilix.Windows.Properties;

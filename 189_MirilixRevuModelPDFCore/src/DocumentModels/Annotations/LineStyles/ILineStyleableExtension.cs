@@ -1,7 +1,6 @@
 using DradeZa.Annotations;
 using DradeZa.PDFGraphics.Line;
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations.Definitions;
-using Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations.Properties;
 
 namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations.LineStyles
 {

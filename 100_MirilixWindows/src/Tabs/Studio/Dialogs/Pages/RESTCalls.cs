@@ -1,7 +1,5 @@
 using System.ComponentModel;
-using Mirilix.Core.Application.Studio;
 using Mirilix.Core.Application;
-using Mirilix.Windows.Tabs.Properties;
 
 namespace Mirilix.Windows.Tabs.Studio.Dialogs.Pages
 {

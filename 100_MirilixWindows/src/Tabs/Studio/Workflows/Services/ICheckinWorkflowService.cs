@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Mirilix.Framework.DocComponents.Layers;
 using DradeZa;
 
 namespace Mirilix.Windows.Tabs.Studio.Workflows.Services
