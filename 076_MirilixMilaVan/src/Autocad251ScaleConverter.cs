@@ -1,12 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Autodesk.AutoCAD.Interop;
-using Autodesk.AutoCAD.Interop.Common;
 using SelviDex;
 using Mirilix.Core.Logger;
 using Mirilix.Core.Utilities;
-using SelviDex.Exceptions;
 using Mirilix.Plugin.Localization;
 
 namespace Mirilix.MilaVan

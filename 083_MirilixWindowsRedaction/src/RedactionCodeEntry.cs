@@ -1,5 +1,4 @@
 using DradeZa;
-using Mirilix.Windows.Utilities.Xml;
 
 namespace Mirilix.Windows.Redaction
 {

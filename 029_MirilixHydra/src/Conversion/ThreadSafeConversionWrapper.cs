@@ -3,12 +3,9 @@ using System.Collections;
 using System.Collections.Specialized;
 using System.Runtime.Remoting;
 
-using Mirilix.Hydra.Encapsulation;
-using Mirilix.Framework.PDF.Compiled;
 using Mirilix.Hydra.Jobs;
-using Mirilix.Hydra.Common;
 using Mirilix.Hydra.Collections;
-using Mirilix.Hydra.Logger;
+using static Mirilix.Hydra.Logger;
 
 namespace Mirilix.Hydra.Conversion
 {

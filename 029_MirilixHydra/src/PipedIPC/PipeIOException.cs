@@ -3,8 +3,6 @@ using System.Runtime.Serialization;
 using SysIO = System.IO;
 using System.IO.Pipes;
 using System.Security.Principal;
-using Mirilix.Pbpub;
-using Mirilix.Shp;
 using System.Runtime.Remoting.Contexts;
 using Mirilix.Brewery;
 using Mirilix.PRC;

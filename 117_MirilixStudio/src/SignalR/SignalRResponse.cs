@@ -1,5 +1,4 @@
 using System;
-using Mirilix.Studio.Notifications.RealtimeMessages;
 
 namespace Mirilix.Studio.SignalR
 {

@@ -1,6 +1,4 @@
 using Mirilix.Core.Utilities.DB.Sqlite;
-using Mirilix.Core.Utilities.Studio.Config.FeatureFlag;
-using Mirilix.Core.Utilities.Studio.Platform;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

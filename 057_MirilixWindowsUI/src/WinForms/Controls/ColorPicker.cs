@@ -9,9 +9,6 @@ using Mirilix.Windows.UI.Themes.Interfaces;
 using Mirilix.Windows.UI.Utilities;
 using Mirilix.Windows.UI.WinForms.Converters;
 using Mirilix.Windows.UI.WinForms.Controls.Utilities.DropDown;
-using Mirilix.Windows.UI.WinForms.DesignTime;
-using Mirilix.Windows.UI.WinForms.Extensions;
-using Mirilix.Windows.UI.WinForms.PlatformInvoke;
 
 using Color = System.Drawing.Color;
 

@@ -1,4 +1,3 @@
-using Mirilix.Core.Utilities.Studio.Platform;
 using System;
 
 namespace Mirilix.Studio.Services.MarkupCache.StringConverters
