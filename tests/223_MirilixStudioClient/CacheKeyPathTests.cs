@@ -10,24 +10,6 @@ namespace Mirilix.Tests.CollabClient
 {
     public class CacheKeyPathTests
     {
-        private sealed class Host : IHostnameProvider
-        {
-            public Uri DisplayUri => new Uri("studio://studio.example");
-            public string DisplayHostname => "studio.example";
-            public string WcfHostname => "wcf";
-            public string WinAuthWcfHostname => "winauth";
-            public string TcpHostname => "tcp";
-            public string UdpHostname => "udp";
-            public string SignalRHostname => "signalr";
-            public string RedirectHostname => "redirect";
-            public string HyperlinkHostname => "hyperlink";
-            public string WebtabHostname => "webtab";
-            public string WebtabSessionNotificationsHostname => "webtab-s";
-            public string WebtabProjectNotificationsHostname => "webtab-p";
-            public string WebtabSharedLinksHostname => "webtab-l";
-            public string RestHostname => "rest";
-        }
-
         private sealed class Codes : IUserCodeProvider
         {
             public readonly List<string> Asked = new List<string>();
@@ -51,7 +33,7 @@ namespace Mirilix.Tests.CollabClient
             try
             {
                 var codes = new Codes();
-                var host = new Host();
+                var host = new StudioHost();
 
                 string projectFile = new ProjectPathProvider(codes).GetPath(new ProjectKey(host, "u@x.com", project));
                 Assert.Equal(Path.Combine(metadata, project, "Project.xml"), projectFile);

@@ -12,6 +12,25 @@ using Xunit;
 
 namespace Mirilix.Tests.CollabClient
 {
+    /// <summary>A Studio server known by its display hostname only: the cache keys read no other.</summary>
+    internal sealed class StudioHost : IHostnameProvider
+    {
+        public Uri DisplayUri => new Uri("studio://studio.example");
+        public string DisplayHostname => "studio.example";
+        public string WcfHostname => null;
+        public string WinAuthWcfHostname => null;
+        public string TcpHostname => null;
+        public string UdpHostname => null;
+        public string SignalRHostname => null;
+        public string RedirectHostname => null;
+        public string HyperlinkHostname => null;
+        public string WebtabHostname => null;
+        public string WebtabSessionNotificationsHostname => null;
+        public string WebtabProjectNotificationsHostname => null;
+        public string WebtabSharedLinksHostname => null;
+        public string RestHostname => null;
+    }
+
     public class CacheRepositoryTests : IDisposable
     {
         private readonly string root = Path.Combine(Path.GetTempPath(), "mirilix-cache-" + Guid.NewGuid().ToString("N"));
@@ -44,29 +63,12 @@ namespace Mirilix.Tests.CollabClient
             public int GetUserCodeFor(string pServerHostname, string pUserEmail) => pUserEmail == "u@x.com" ? 7 : 8;
         }
 
-        private sealed class Host : IHostnameProvider
-        {
-            public Uri DisplayUri => new Uri("studio://studio.example");
-            public string DisplayHostname => "studio.example";
-            public string WcfHostname => null;
-            public string WinAuthWcfHostname => null;
-            public string TcpHostname => null;
-            public string UdpHostname => null;
-            public string SignalRHostname => null;
-            public string RedirectHostname => null;
-            public string HyperlinkHostname => null;
-            public string WebtabHostname => null;
-            public string WebtabSessionNotificationsHostname => null;
-            public string WebtabProjectNotificationsHostname => null;
-            public string WebtabSharedLinksHostname => null;
-            public string RestHostname => null;
-        }
 
         private ProjectInfoCacheService ProjectService(out XmlRepository<ProjectKey, ProjectMetadata> repository)
         {
             var paths = new ProjectPathProvider(new Codes()) { PathFactory = new TempPaths(root) };
             repository = new XmlRepository<ProjectKey, ProjectMetadata>(paths);
-            return new ProjectInfoCacheService(new Host(), repository, null, null, null, null);
+            return new ProjectInfoCacheService(new StudioHost(), repository, null, null, null, null);
         }
 
         [Fact]
@@ -92,26 +94,26 @@ namespace Mirilix.Tests.CollabClient
         public void Pending_changes_are_kept_once_per_file_id_and_survive_a_new_repository()
         {
             var factory = new PendingChangesRepositoryFactory(new Codes(), new TempPaths(root));
-            var service = new PendingChangesCacheService(new Host(), factory.CreateRepository());
+            var service = new PendingChangesCacheService(new StudioHost(), factory.CreateRepository());
 
             Assert.True(service.AddPendingChange("u@x.com", "P-1", new PendingChangeItemMetadata { ID = 5, Name = "a.pdf", OriginalURI = "/a.pdf" }));
             Assert.False(service.AddPendingChange("u@x.com", "P-1", new PendingChangeItemMetadata { ID = 5, Name = "other.pdf" }));
             service.UpdatePendingChange("u@x.com", "P-1", new PendingChangeItemMetadata { ID = 5, Name = "b.pdf", OriginalURI = "/a.pdf", CurrentURI = "/b.pdf" });
             service.AddPendingChange("u@x.com", "P-1", new PendingChangeItemMetadata { ID = 6, Name = "c.pdf" });
 
-            var again = new PendingChangesCacheService(new Host(), new PendingChangesRepositoryFactory(new Codes(), new TempPaths(root)).CreateRepository());
+            var again = new PendingChangesCacheService(new StudioHost(), new PendingChangesRepositoryFactory(new Codes(), new TempPaths(root)).CreateRepository());
             var items = again.GetAllPendingChanges("u@x.com", "P-1").OrderBy(i => i.ID).ToList();
             Assert.Equal(new[] { "5 b.pdf /b.pdf", "6 c.pdf " }, items.Select(i => i.ID + " " + i.Name + " " + i.CurrentURI));
 
             again.RemovePendingChange("u@x.com", "P-1", new PendingChangeItemMetadata { ID = 5 });
-            Assert.Equal(new[] { 6 }, factory.CreateRepository().Retrieve(new ProjectKey(new Host(), "u@x.com", "P-1")).Select(i => i.ID));
+            Assert.Equal(new[] { 6 }, factory.CreateRepository().Retrieve(new ProjectKey(new StudioHost(), "u@x.com", "P-1")).Select(i => i.ID));
             Assert.Empty(again.GetAllPendingChanges("u@x.com", "P-2"));
         }
 
         [Fact]
         public void The_memory_cache_writes_through_and_then_answers_from_memory()
         {
-            var host = new Host();
+            var host = new StudioHost();
             var key = new ProjectKey(host, "u@x.com", "P-1");
             ProjectService(out var xml);
             var cache = new MemoryCacheRepository<ProjectKey, ProjectMetadata>(xml, new ProjectKeyEqualityComparer());
