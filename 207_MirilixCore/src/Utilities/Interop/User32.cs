@@ -14,7 +14,7 @@ namespace Mirilix.Core.Utilities.Interop
         private const string USER32_DLL = "user32.dll";
 
         [StructLayout(LayoutKind.Sequential)]
-        public struct RECT
+        public partial struct RECT
         {
             public int Left;
             public int Top;
