@@ -60,7 +60,7 @@ namespace Mirilix.Core.XFA
         /// A null argument makes ToString throw NullReferenceException, which is turned into
         /// ArgumentException.
         /// </summary>
-        internal static string ToStr(object pArg)
+        internal static string ToStr(this object pArg) // its callers read it as an extension (x.ToStr())
         {
             // Return the value as a string
             if (pArg is string)

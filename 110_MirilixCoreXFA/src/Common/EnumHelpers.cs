@@ -7,7 +7,7 @@ namespace Mirilix.Core.XFA.Common
     /// <summary>
     /// Converts between enum values and the XML names given by XFAXMLEnumAttribute.
     /// </summary>
-    internal class EnumHelpers
+    internal static class EnumHelpers // static: its callers read GetStringValue as an extension (value.GetStringValue())
     {
         /// <summary>
         /// Looks for an XML name match first, then an exact member name; names are case-sensitive.
@@ -47,7 +47,7 @@ namespace Mirilix.Core.XFA.Common
         /// <summary>
         /// Returns the first XML name attribute, or the member name when there is none.
         /// </summary>
-        public static string GetStringValue(Enum value)
+        public static string GetStringValue(this Enum value)
         {
             string output = value.ToString();
 

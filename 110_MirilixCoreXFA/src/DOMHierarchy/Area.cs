@@ -74,7 +74,7 @@ namespace Mirilix.Core.XFA.DOMHierarchy
             {
 				// An unparsable colSpan leaves the current value (1 by default) instead of
 				// throwing.
-				if (int.TryParse(lAttribute.Value, NumberStyles.Integer, DOMRoots.XFAUtil.NFI, out lTempInteger))
+				if (int.TryParse(lAttribute.Value, NumberStyles.Integer, XFAUtil.NFI, out lTempInteger))
 				{
 					colSpan = lTempInteger;
 				}

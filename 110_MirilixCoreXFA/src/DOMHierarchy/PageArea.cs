@@ -254,7 +254,7 @@ namespace Mirilix.Core.XFA.DOMHierarchy
 
             foreach (var child in pParent.Children)
             {
-                if (child is IBindable && (child as IBindable).Match == DOMRoots.Interfaces.BindMatch.global)
+                if (child is IBindable && (child as IBindable).Match == BindMatch.global)
                 {
                     allBindables.Add((child as IBindable));
                 }

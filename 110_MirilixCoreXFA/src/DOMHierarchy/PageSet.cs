@@ -5,11 +5,11 @@ using Mirilix.Core.XFA.DOMLayout;
 using System.Xml.Linq;
 using Mirilix.Core.XFA.Common;
 using Mirilix.Core.XFA.Interfaces;
-using Mirilix.Core.XFA.ScriptingEngines;
-using Mirilix.Core.XFA.ScriptingEngines.Interfaces;
-using Mirilix.Core.XFA.XFA_DOM_Common_Classes;
-using Mirilix.Core.XFA.XFA_Object_Model_Core;
-using Mirilix.Core.XFA.Common.Interfaces;
+// using Mirilix.Core.XFA.ScriptingEngines; (this namespace stands nowhere in the tree; nothing of it is used here)
+// using Mirilix.Core.XFA.ScriptingEngines.Interfaces; (this namespace stands nowhere in the tree; nothing of it is used here)
+// using Mirilix.Core.XFA.XFA_DOM_Common_Classes; (this namespace stands nowhere in the tree; nothing of it is used here)
+// using Mirilix.Core.XFA.XFA_Object_Model_Core; (this namespace stands nowhere in the tree; nothing of it is used here)
+// using Mirilix.Core.XFA.Common.Interfaces; (this namespace stands nowhere in the tree; nothing of it is used here)
 using Mirilix.Core.XFA.DOMRoots.Interfaces;
 using Mirilix.Core.XFA.DOMLayout.Interfaces;
 
@@ -19,7 +19,7 @@ namespace Mirilix.Core.XFA.DOMHierarchy
     /// Node for a pageSet element: groups pageArea and nested pageSet children and carries an
     /// extras and an occur property. It builds no layout element of its own.
     /// </summary>
-    internal class PageSet : DOMRoots.Container
+    internal class PageSet : Container
     {
         private static IReadOnlyDictionary<string, Type> _childPropertyClassKeys = new Dictionary<string, Type>
         {

@@ -2,7 +2,7 @@ using System.Xml.Linq;
 using Mirilix.Core.XFA.DOMRoots.Interfaces;
 using Mirilix.Core.XFA.DOMRoots;
 using Mirilix.FormCalc;
-using Mirilix.FormCalc.AST;
+using static Mirilix.FormCalc.AST; // AST is a static class (its node types are nested in it)
 using Mirilix.Core.XFA.Common;
 
 namespace Mirilix.Core.XFA.DOMHierarchy

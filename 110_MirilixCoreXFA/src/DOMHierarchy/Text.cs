@@ -7,11 +7,11 @@ using Mirilix.Core.XFA.Common;
 using Mirilix.Core.XFA.DOMConfig;
 using Mirilix.Core.XFA.DOMRoots;
 using Mirilix.Core.XFA.DOMRoots.Interfaces;
-using Mirilix.Core.XFA.DOMView;
-using Mirilix.Core.XFA.FormCalc;
+// using Mirilix.Core.XFA.DOMView; (this namespace stands nowhere in the tree; nothing of it is used here)
+// using Mirilix.Core.XFA.FormCalc; (this namespace stands nowhere in the tree; nothing of it is used here)
 using Mirilix.Core.XFA.PictureClause;
 using System.Globalization;
-using Mirilix.Core.XFA.DOMScript;
+// using Mirilix.Core.XFA.DOMScript; (this namespace stands nowhere in the tree; nothing of it is used here)
 namespace Mirilix.Core.XFA.DOMHierarchy {
   #region CLASS text
   /// <summary>

@@ -313,7 +313,7 @@ namespace Mirilix.Core.XFA.DOMLayout
 			{
 				if (childNode is LayoutContent)
 				{
-					if ((childNode as LayoutContent).Presence != DOMData.Presence.visible && pOnlyVisible)
+					if ((childNode as LayoutContent).Presence != DOMHierarchy.Presence.visible && pOnlyVisible)
 						continue;
 
 					// Subforms are listed only when they have a border to draw; their children are

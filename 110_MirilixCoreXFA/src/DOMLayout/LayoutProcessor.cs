@@ -550,7 +550,7 @@ namespace Mirilix.Core.XFA.DOMLayout
             var parent = oldParent.ImmediateParent as SubformLayoutContent;
             if (indexStart == 0)
             {
-                if (!oldParent.CanSplit() || oldParent.Keep.previous != KeepType.none || parent != null && (parent.ChildContent[parent.ChildrenCount - 1]).Keep.next != KeepType.none)
+                if (!oldParent.CanSplit() || oldParent.Keep.previous != AreaConstraint.none || parent != null && (parent.ChildContent[parent.ChildrenCount - 1]).Keep.next != AreaConstraint.none)
                 {
                     return false;
                 }
@@ -1593,7 +1593,7 @@ namespace Mirilix.Core.XFA.DOMLayout
             }
 
             // The first page set's relation decides the occurrence mode for the whole layout.
-            if ((layoutContainer as PageSet).relation == PageSetRelation.orderedOccurrence)
+            if ((layoutContainer as PageSet).relation == DOMHierarchy.Relation.orderedOccurrence)
             {
                 _isOrderedOccurrence = true;
             }

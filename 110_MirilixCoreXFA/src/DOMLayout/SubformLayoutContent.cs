@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using Mirilix.Core.XFA.DOMRoots;
-using Mirilix.Core.XFA.FormCalc;
+// using Mirilix.Core.XFA.FormCalc; (this namespace stands nowhere in the tree; nothing of it is used here)
 using Mirilix.Core.XFA.DOMHierarchy;
 using Mirilix.Core.XFA.DOMForm;
 using Mirilix.Core.XFA.DOMLayout.Interfaces;
@@ -492,7 +492,7 @@ namespace Mirilix.Core.XFA.DOMLayout
             {
                 LayoutPageArea page = ImmediateParent.ImmediateParent as LayoutPageArea;
                 int pageH = page.LongSidePts;
-                if (page.PageOrientation == PageOrientation.portrait
+                if (page.PageOrientation == DOMHierarchy.Orientation.portrait
                     && (abs + (ImmediateParent as LayoutContentArea).AbsoluteY >= new Measurement(pageH, MeasurementUnits.pt)))
                     return new Measurement(abs - (float)(ImmediateParent as LayoutContentArea).AbsoluteY);
             }

@@ -198,7 +198,7 @@ namespace Mirilix.Core.XFA.DOMLayout
         {
             // Only content whose keep intact is none may split; any other keep value returns 0,
             // meaning no split here.
-            if (_keep.intact == KeepIntact.none)
+            if (_keep.intact == AreaConstraint.none)
             {
                 // we are neither splititng at all nor splitting to the caption
                 if (startHeight <= NaturalHeightTop + InnerNaturalHeightTop)

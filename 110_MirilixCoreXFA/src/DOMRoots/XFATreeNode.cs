@@ -468,7 +468,7 @@ namespace Mirilix.Core.XFA.DOMRoots
                 var matchFound = false;
                 // An Area can match by its own name even though it is transparent. Other
                 // transparent nodes are only searched through.
-                if ((!child.IsTransparent || child is Area) && pPart.PartSingleName == child.name)
+                if ((!child.IsTransparent || child is DOMHierarchy.Area) && pPart.PartSingleName == child.name)
                 {
                     if (pPart.ExplicitlyIndexed)
                     {

@@ -11,7 +11,7 @@ namespace Mirilix.Core.XFA.DOMRoots.Interfaces
         public jsXFAType JSRetType;
         public object JSValue;
 
-        public JSXFAVal(jsXFAType pType, object pVal)
+        public JSXFAVal(jsXFAType pType, object pVal = null) // callers pass only the type for a void value (jsXFAType.JSVoid)
         {
             JSRetType = pType;
             JSValue = pVal;
