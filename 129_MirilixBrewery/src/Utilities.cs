@@ -13,6 +13,12 @@ namespace Mirilix.Brewery
     public partial class Utilities
     {
         /// <summary>
+        /// The brewery's version, as 151's AboutForm shows it (it reads this from an instance). The
+        /// brewery is compiled into the core, so it is that assembly's version.
+        /// </summary>
+        public string Version => typeof(Utilities).Assembly.GetName().Version.ToString();
+
+        /// <summary>
         /// Numbers in job options, PostScript and pdfmark output always use '.' as decimal separator.
         /// </summary>
         public static NumberFormatInfo NFI = new CultureInfo("en-US", false).NumberFormat;

@@ -5,12 +5,14 @@ using System.IO;
 using Mirilix.Brewery;
 using Mirilix.Brewery.PDFMark;
 using Mirilix.Brewery.SaveFileDialog;
+using Mirilix.Brewery.GUI; // IBBSaveAsDialogFactory stands there (129)
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.IO;
 using Mirilix.Core.Utilities.Plugin;
 using Mirilix.Plugin.Localization;
 using SelviDex.Interfaces;
 using BrewAnnot = Mirilix.Brewery.PDFMark.Annotation;
+using TextData = Mirilix.Core.Utilities.Plugin.TextData;
 using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace SelviDex
@@ -231,7 +233,7 @@ namespace SelviDex
         public string ShowSaveAsEx(IntPtr pHWnd, string pFileName, string pAppName, string pTitle, JobOpts pJobOpts, bool pCanPrepend = true)
         {
             WinWrapper winWrapper = new WinWrapper(pHWnd);
-            Brewery.JobOptions opts;
+            Mirilix.Brewery.JobOptions opts;
             string result;
             // Only an exact empty string picks the plain dialog, where pCanPrepend is ignored. A
             // null title goes to the titled dialog.
@@ -482,7 +484,7 @@ namespace SelviDex
 
         public bool OverrideSupportedFileType(int pFileType, ConvertFileEvent pEvent)
         {
-            var e = new ConvertFileEventWrapper(pEvent);
+            var e = new ConvertFileEventWrapper(new Mirilix.Windows.Utilities.Plugin.ConvertFileEvent(pEvent)); // the wrapper takes 044's copy of this delegate
             return _psDoc.GetUtils().GetConverter().DoOverrideSupportedFileType(pFileType, e);
         }
         /// <summary>
@@ -507,7 +509,7 @@ namespace SelviDex
         /// <summary>
         /// Gives code in the same assembly direct access to the engine document behind this facade.
         /// </summary>
-        internal Brewery.PsDoc BreweryPsDoc => _psDoc;
+        internal Mirilix.Brewery.PsDoc BreweryPsDoc => _psDoc;
 
 
         public Dictionary<string,string> GetCustomInfo()

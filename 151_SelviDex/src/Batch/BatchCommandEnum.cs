@@ -49,6 +49,14 @@ namespace SelviDex.Batch
 		/// <summary>
 		/// BATCH_END_SAVE_DISTILLERY
 		/// </summary>
-		BATCH_END_SAVE_DISTILLERY       = 8
+		BATCH_END_SAVE_DISTILLERY       = 8,
+
+		// Added for the build: BatchCommandManagerRedux.ProcessCommand names these five as commands it
+		// passes over without work; they stood in no copy of this enum. Nothing reads their numbers.
+		BATCH_DELETE_FILE               = 9,
+		BATCH_OVERWRITE_FILE            = 10,
+		BATCH_NO_OVERWRITE_FILE         = 11,
+		BATCH_RESET                     = 12,
+		BATCH_UPDATE                    = 13
 	}
 }

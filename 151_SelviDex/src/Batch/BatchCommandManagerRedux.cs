@@ -15,6 +15,8 @@ using static SelviDex.Settings.SettingsModel;
 // using Mirilix.Core.Utilities.PostProcessing; -- that namespace stands nowhere
 using Mirilix.Core.Utilities.Plugin;
 using BatchPageMapping = Mirilix.Core.Utilities.Plugin.BatchPageMapping; // both 207 (Mirilix.Core.Utilities) and 035 (.Plugin) declare it: the plug-in one, as APlugin names it
+using LayoutKey = Mirilix.Core.Utilities.Plugin.LayoutKey; // the key type of that BatchPageMapping's LayoutToPage
+using LayoutKeyComparer = Mirilix.Core.Utilities.Plugin.LayoutKeyComparer;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.Interfaces;
 using System.Linq;
@@ -599,7 +601,7 @@ namespace SelviDex.Batch
                 m_PushbuttonPub.Plugin.OnSaveAsEndStub(outFile);
                 // Any result other than pbSaveAsCompleted fails the command, with the PubDoc's
                 // text for that result as the message.
-                if (pbResult != PbSaveAsResultEnu.pbSaveAsCompleted)
+                if (pbResult != PbSaveAsResultEnu.SaveAsSuccessful) // its success value (the other copy names it pbPdfSaveAsSuccessful)
                 {
                     m_oCommand.SetErrorState(m_oPubDoc.EnumToString(pbResult));
                 }
@@ -666,7 +668,7 @@ namespace SelviDex.Batch
                 // Backs up the global conversion settings before any command changes them. The
                 // finally block always restores them, including after the early return below.
                 SetBatchEnviroment(true);
-                m_PushbuttonPub.Plugin.PluginMode = SelviDex.AcroCoreData.epbPluginMode.BATCH;
+                m_PushbuttonPub.Plugin.PluginMode = epbPluginMode.BATCH;
                 if (m_oGalviTropressForm != null)
                 {
                     try
@@ -820,7 +822,7 @@ namespace SelviDex.Batch
                 }
                 // Plugin mode and the layout map are reset last, whether the batch ended normally,
                 // early or by exception.
-                m_PushbuttonPub.Plugin.PluginMode = SelviDex.AcroCoreData.epbPluginMode.NORMAL;
+                m_PushbuttonPub.Plugin.PluginMode = epbPluginMode.NORMAL;
                 m_PushbuttonPub.Plugin.LayoutToPageMapping = null;
             }
         }

@@ -158,7 +158,7 @@ namespace SelviDex.GUI
         {
             string retVal;
 
-            Utilities breweryUtilities = new();
+            Mirilix.Brewery.Utilities breweryUtilities = new(); // the brewery's, not Mirilix.Core.Utilities.Utilities
             retVal = breweryUtilities.Version;
 
             return (retVal);

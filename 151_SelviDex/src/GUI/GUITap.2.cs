@@ -45,7 +45,7 @@ namespace SelviDex.GUI
         {
             try
             {
-                Mirilix.PbPlus_For_Excel.PushbuttonPub.log.Begin("SDK.GUITap.GUITap()");
+                PushbuttonPub.log.Begin("SDK.GUITap.GUITap()");
 
                 // Add the back event handler so we can prefill the sheet names with default info
                 pPlugin.OnAddPage += new OnAddPageDelegate(OnAddPage);
@@ -91,7 +91,7 @@ namespace SelviDex.GUI
                         }
                         catch (Exception ex)
                         {
-                            Mirilix.PbPlus_For_Excel.PushbuttonPub.log.Err(null, null, ex);
+                            PushbuttonPub.log.Err(null, null, ex);
                         }
                     }
                     
@@ -122,25 +122,25 @@ namespace SelviDex.GUI
                         }
                         catch (Exception ex)
                         {
-                            Mirilix.PbPlus_For_Excel.PushbuttonPub.log.Err(null, null, ex);
+                            PushbuttonPub.log.Err(null, null, ex);
                         }
                     }
                 }
                 else
                 {
-                    Mirilix.PbPlus_For_Excel.PushbuttonPub.log
+                    PushbuttonPub.log
                         .Log(null, "No Tabins Could Be Found.");
                 }
 
             }
             catch (Exception pEx)
             {
-                Mirilix.PbPlus_For_Excel.PushbuttonPub.log
+                PushbuttonPub.log
                     .Err("SelviDex.GUITap.GUITap",null, pEx);
             }
             finally
             {
-                Mirilix.PbPlus_For_Excel.PushbuttonPub.log.End();
+                PushbuttonPub.log.End();
             }
         }
 
@@ -289,7 +289,7 @@ namespace SelviDex.GUI
 				}
 				catch (Exception ex)
 				{
-					Mirilix.PbPlus_For_Excel.PushbuttonPub.log.Err(null, null, ex);
+					PushbuttonPub.log.Err(null, null, ex);
                     string errMsg = string.Format(Mirilix.Plugin.Localization.CoreLoc.Translated
                     .MSG_ERR_UNKNOWN_ERROR_PbPlusforExcelPlugin, ex.Message);
                     PushbuttonPub.MsgBox(pHwnd, errMsg);
@@ -305,12 +305,12 @@ namespace SelviDex.GUI
 			}
 			catch (Exception pEx)
 			{
-                Mirilix.PbPlus_For_Excel.PushbuttonPub.log.Err
+                PushbuttonPub.log.Err
                     ("SelviDex.GUITap.ShowAllTabs", null, pEx);
 			}
 			finally
 			{
-                Mirilix.PbPlus_For_Excel.PushbuttonPub.log.End();
+                PushbuttonPub.log.End();
 			}
 
             // This is reached only when the outer catch ran, and it returns whatever result was
@@ -450,7 +450,7 @@ namespace SelviDex.GUI
                     string errMsg = string.Format(Mirilix.Plugin.Localization.CoreLoc.Translated
                     .MSG_ERR_UNKNOWN_ERROR_PbPlusforExcelPlugin, ex.Message);
                     PushbuttonPub.MsgBox(pHwnd, errMsg);
-                    Mirilix.PbPlus_For_Excel.PushbuttonPub.log.Err(null, null, ex);
+                    PushbuttonPub.log.Err(null, null, ex);
                 }
                 finally
                 {
@@ -461,12 +461,12 @@ namespace SelviDex.GUI
             }
             catch (Exception pEx)
             {
-                Mirilix.PbPlus_For_Excel.PushbuttonPub.log
+                PushbuttonPub.log
                     .Err("SelviDex.GUITap.ShowSingleTab", null, pEx);
             }
             finally
             {
-                Mirilix.PbPlus_For_Excel.PushbuttonPub.log.End("0");
+                PushbuttonPub.log.End("0");
             }
 
             return (int)iresult;
@@ -520,12 +520,12 @@ namespace SelviDex.GUI
             }
             catch (Exception pEx)
             {
-                Mirilix.PbPlus_For_Excel.PushbuttonPub.log
+                PushbuttonPub.log
                     .Err("SDK.GUITap.ShowHelp",null,pEx);
             }
             finally
             {
-                Mirilix.PbPlus_For_Excel.PushbuttonPub.log.End("0");
+                PushbuttonPub.log.End("0");
             }
         }
 
@@ -609,12 +609,12 @@ namespace SelviDex.GUI
             }
             catch (Exception pEx)
             {
-                Mirilix.PbPlus_For_Excel.PushbuttonPub.log
+                PushbuttonPub.log
                     .Err(null, "Error Loading Tabin", pEx);
             }
             finally
             {
-                Mirilix.PbPlus_For_Excel.PushbuttonPub.log.End();
+                PushbuttonPub.log.End();
             }
         }
 
@@ -644,20 +644,20 @@ namespace SelviDex.GUI
                     }
                     catch (Exception ex)
                     {
-                        Mirilix.PbPlus_For_Excel.PushbuttonPub.log.Err(null, null, ex);
-                        Mirilix.PbPlus_For_Excel.PushbuttonPub.log.Log(ex.StackTrace);
+                        PushbuttonPub.log.Err(null, null, ex);
+                        PushbuttonPub.log.Log(ex.StackTrace);
                     }
                 }
 
             }
             catch (Exception pEx)
             {
-                Mirilix.PbPlus_For_Excel.PushbuttonPub.log
+                PushbuttonPub.log
                     .Err(null, null, pEx);
             }
             finally
             {
-                Mirilix.PbPlus_For_Excel.PushbuttonPub.log.End();
+                PushbuttonPub.log.End();
             }
         }
 

@@ -8,6 +8,7 @@ using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using System.Xml;
 using Mirilix.Core.SharedUtilities;
+using Mirilix.Core.Utilities; // WebUtil (194, in the core)
 using Mirilix.Core.Utilities.IO;
 using Mirilix.Core.Utilities.Dependencies;
 // using Mirilix.Core.Utilities.Platform; -- that namespace stands nowhere
