@@ -423,19 +423,7 @@ namespace Mirilix.FormCalc
             [global::System.Diagnostics.DebuggerBrowsable(global::System.Diagnostics.DebuggerBrowsableState.Never)]
             public bool IsElseIfExpressionSingle => this is ElseIfExpressionSingle;
 
-            [global::System.Serializable]
-            [global::System.Runtime.CompilerServices.SpecialName()]
-            [global::System.Diagnostics.DebuggerTypeProxy(typeof(jh))]
-            [global::System.Diagnostics.DebuggerDisplay("{__DebugDisplay(),nq}")]
-            public partial class ElseIfExpressionSingle : global::Mirilix.FormCalc.AST.elseIfExpressionList
-            {
-                /// <summary>
-                /// The branch of the last link; the debugger proxy type named on the class exposes
-                /// it instead of this hidden field.
-                /// </summary>
-                [global::System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-                internal readonly global::Mirilix.FormCalc.AST.elseIfExpression item;
-            }
+            // (Case class ElseIfExpressionSingle: built from AST.ifExpression.cs, which repeats this part and adds its constructor.)
 
             /// <summary>
             /// The List case pairs a head branch (item1) with the rest of the chain (item2). A

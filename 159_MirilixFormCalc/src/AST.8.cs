@@ -253,7 +253,7 @@ public static partial class AST {
         /// </summary>
         [Serializable]
         [System.Runtime.CompilerServices.SpecialName]
-        [DebuggerTypeProxy(typeof(expression.jp))]
+        [DebuggerTypeProxy(typeof(expression.WhileExpressionProxy))]
         [DebuggerDisplay("{__DebugDisplay(),nq}")]
         public class ExpressionWhileExpression : AST.expression
         {
@@ -278,7 +278,7 @@ public static partial class AST {
         /// </summary>
         [Serializable]
         [System.Runtime.CompilerServices.SpecialName]
-        [DebuggerTypeProxy(typeof(expression.jq))]
+        [DebuggerTypeProxy(typeof(expression.AssignmentExpressionProxy))]
         [DebuggerDisplay("{__DebugDisplay(),nq}")]
         public class ExpressionAssignmentExpression : AST.expression
         {
@@ -303,7 +303,7 @@ public static partial class AST {
         /// </summary>
         [Serializable]
         [System.Runtime.CompilerServices.SpecialName]
-        [DebuggerTypeProxy(typeof(expression.jr))]
+        [DebuggerTypeProxy(typeof(expression.ForExpressionProxy))]
         [DebuggerDisplay("{__DebugDisplay(),nq}")]
         public class ExpressionForExpression : AST.expression
         {
@@ -328,7 +328,7 @@ public static partial class AST {
         /// </summary>
         [Serializable]
         [System.Runtime.CompilerServices.SpecialName]
-        [DebuggerTypeProxy(typeof(expression.js))]
+        [DebuggerTypeProxy(typeof(expression.ForEachExpressionProxy))]
         [DebuggerDisplay("{__DebugDisplay(),nq}")]
         public class ExpressionForEachExpression : AST.expression
         {
@@ -353,7 +353,7 @@ public static partial class AST {
         /// </summary>
         [Serializable]
         [System.Runtime.CompilerServices.SpecialName]
-        [DebuggerTypeProxy(typeof(expression.jt))]
+        [DebuggerTypeProxy(typeof(expression.SimpleExpressionProxy))]
         [DebuggerDisplay("{__DebugDisplay(),nq}")]
         public class ExpressionSimpleExpression : AST.expression
         {
@@ -378,7 +378,7 @@ public static partial class AST {
         /// </summary>
         [Serializable]
         [System.Runtime.CompilerServices.SpecialName]
-        [DebuggerTypeProxy(typeof(expression.ju))]
+        [DebuggerTypeProxy(typeof(expression.ContinueExpressionProxy))]
         [DebuggerDisplay("{__DebugDisplay(),nq}")]
         public class ExpressionContinueExpression : AST.expression
         {
@@ -404,7 +404,7 @@ public static partial class AST {
         /// </summary>
         [Serializable]
         [System.Runtime.CompilerServices.SpecialName]
-        [DebuggerTypeProxy(typeof(expression.jv))]
+        [DebuggerTypeProxy(typeof(expression.BreakExpressionProxy))]
         [DebuggerDisplay("{__DebugDisplay(),nq}")]
         public class ExpressionBreakExpression : AST.expression
         {

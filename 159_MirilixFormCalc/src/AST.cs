@@ -291,7 +291,7 @@ namespace Mirilix.FormCalc {
                 case 6:
                     // Folds the list items into one string, starting from empty, so an empty list
                     // prints as "".
-                    return ListModule.Fold<literal, string>(AST.AppendLiteralText.Instance, string.Empty, ((LiteralList)this).item);
+                    return ListModule.Fold<literal, string>(AST.jy.ze, string.Empty, ((LiteralList)this).item);
                 default:
                     return ((StringLiteral)this).item;
                 }
