@@ -1,6 +1,6 @@
 namespace Mirilix.Studio.Client
 {
-    using Mirilix.Core.Utilities.Collaboration.CCommands;
+    using static Mirilix.Core.Utilities.Collaboration.CCommands;
 
     /// <summary>
     /// Custom Chat args class holding info pertaining to chat object interpretation.

@@ -2,7 +2,7 @@ namespace Mirilix.Studio.Client
 {
     using System;
 
-    using Mirilix.Core.Utilities.Collaboration.CCommands;
+    using static Mirilix.Core.Utilities.Collaboration.CCommands;
 
     /// <summary>
     /// Specifies a chat entry for a user. May contain text or commands.

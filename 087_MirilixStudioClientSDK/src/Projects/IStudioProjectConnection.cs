@@ -7,6 +7,9 @@ using Mirilix.Studio.API.Client.Model.Share;
 using Mirilix.Studio.Client.SDK.Sessions;
 using Mirilix.Studio.API.Model;
 using Mirilix.Studio.API.Client.Model.ProjectPermissions;
+// CS0104: both 218 (Mirilix.Studio.API.Model) and the client model name these; the file imports the client model's namespaces for them
+using UserPermissionDto = Mirilix.Studio.API.Client.Model.SessionPermissions.UserPermissionDto;
+using CreateShareLinkDto = Mirilix.Studio.API.Client.Model.Share.CreateShareLinkDto;
 using System;
 using System.Collections.Generic;
 using System.IO;

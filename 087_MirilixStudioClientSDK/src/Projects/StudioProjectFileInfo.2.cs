@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using Mirilix.Studio.Client.SDK.Projects.TransferOperations.Amazon;
 using Mirilix.Studio.Client.SDK.Sessions;
-using DTO = Mirilix.Studio.API.Client.Model.ProjectItems;
 
 
 namespace Mirilix.Studio.Client.SDK.Projects
@@ -39,7 +38,7 @@ namespace Mirilix.Studio.Client.SDK.Projects
         /// <param name="userId"></param>
         /// <param name="projectId"></param>
         [SuppressMessage("Microsoft.Security", "CA2104:DoNotDeclareReadOnlyMutableReferenceTypes", Justification = "<Pending>")]
-        public StudioProjectFileInfo(StudioProjectId projectId, StudioUserId userId, Studio.API.Client.Model.ProjectItems.ProjectItemResponseDto responseDto)
+        public StudioProjectFileInfo(StudioProjectId projectId, StudioUserId userId, Studio.API.Model.ProjectItemResponseDto responseDto)
         {
             var name = responseDto.Name;
             var size = responseDto.Size;

@@ -6,7 +6,7 @@ namespace Mirilix.Revu.ViewModel.Core.Studio.Interfaces
     using System.Windows.Input;
     using Mirilix.Core.Utilities.Interfaces;
     using Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents;
-    using Mirilix.Studio.API.Client.Model.Projects;
+    using Mirilix.Studio.API.Model;
     using Mirilix.Studio.Client.SDK.Sessions;
     using Mirilix.Studio.Client.SDK.Projects;
     using System.Threading;

@@ -1,0 +1,52 @@
+// written for the build: stands nowhere; modelled on ProjectKey (its sibling, written the same way), with the item's id that
+// ProjectFilePathProvider and the project file/folder repository factories key the cached item metadata by
+namespace Mirilix.Studio.Client.Cache.Repositories
+{
+	using System;
+
+	/// <summary>
+	/// Key of a project item's (file's or folder's) cached metadata: the server (by its display hostname, as the user codes are
+	/// kept), the user's e-mail, the project's public id and the item's id. A struct, as ProjectKey.
+	/// </summary>
+	public struct ProjectItemKey : IEquatable<ProjectItemKey>
+	{
+		public ProjectItemKey(IHostnameProvider pHostnameProvider, string pUserEmail, string pPublicProjectID, int pItemID)
+		{
+			this.Hostname = pHostnameProvider?.DisplayHostname;
+			this.UserEmail = pUserEmail;
+			this.PublicProjectID = pPublicProjectID;
+			this.ItemID = pItemID;
+		}
+
+		public string Hostname { get; }
+
+		public string UserEmail { get; }
+
+		public string PublicProjectID { get; }
+
+		public int ItemID { get; }
+
+		public bool Equals(ProjectItemKey other) =>
+			string.Equals(this.Hostname, other.Hostname, StringComparison.InvariantCultureIgnoreCase) &&
+			string.Equals(this.UserEmail, other.UserEmail, StringComparison.InvariantCultureIgnoreCase) &&
+			string.Equals(this.PublicProjectID, other.PublicProjectID, StringComparison.OrdinalIgnoreCase) &&
+			this.ItemID == other.ItemID;
+
+		public override bool Equals(object obj) => obj is ProjectItemKey other && this.Equals(other);
+
+		public override int GetHashCode() =>
+			(this.Hostname?.ToLowerInvariant().GetHashCode() ?? 0) ^
+			(this.UserEmail?.ToLowerInvariant().GetHashCode() ?? 0) ^
+			(this.PublicProjectID?.ToLowerInvariant().GetHashCode() ?? 0) ^
+			this.ItemID;
+	}
+	/// <summary>
+	/// Compares ProjectItemKeys by their own equality (written for the build: the factories name it, it stands nowhere).
+	/// </summary>
+	public class ProjectItemKeyEqualityComparer : System.Collections.Generic.IEqualityComparer<ProjectItemKey>
+	{
+		public bool Equals(ProjectItemKey x, ProjectItemKey y) => x.Equals(y);
+
+		public int GetHashCode(ProjectItemKey obj) => obj.GetHashCode();
+	}
+}
