@@ -11,7 +11,7 @@ using static Microsoft.FSharp.Core.ExtraTopLevelOperators;
 namespace Mirilix.Core.XFA.PictureClause
 {
   [CompilationMapping(SourceConstructFlags.Module)]
-  public static class DateHelper
+  public static partial class DateHelper
   {
     [CompilationMapping(SourceConstructFlags.Value)]
     public static FSharpList<char> WhiteSpaces

@@ -3,7 +3,8 @@ using System;
 namespace Mirilix.Core.XFA.PictureClause
 {
 	// Written for this part: HelperOperations.2.cs and TimeHelper.cs call these two helpers,
-	// which stand nowhere else in the tree.
+	// which stand nowhere else in the tree. Session 6 (task h7) adds matchAnyCharacter and
+	// matchAnyCharacterReversed, which InputParser calls for the "?" global token and which stand nowhere either.
 	public static partial class HelperOperations
 	{
 		/// <summary>The characters of the string in reverse order.</summary>
@@ -18,6 +19,22 @@ namespace Mirilix.Core.XFA.PictureClause
 		public static bool isDigitChar(char c)
 		{
 			return c >= '0' && c <= '9';
+		}
+
+		/// <summary>The input after its first character; an empty input is a format error.</summary>
+		public static string matchAnyCharacter(string input)
+		{
+			if (input.Length == 0)
+				throw new FormatException();
+			return input.Substring(1);
+		}
+
+		/// <summary>The input without its last character (numeric patterns read from the end); an empty input is a format error.</summary>
+		public static string matchAnyCharacterReversed(string input)
+		{
+			if (input.Length == 0)
+				throw new FormatException();
+			return input.Substring(0, input.Length - 1);
 		}
 	}
 }

@@ -1,13 +1,13 @@
-using AST;
+using static Mirilix.Core.XFA.PictureClause.AST;
 using Microsoft.FSharp.Collections;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using static HelperOperations;
-using static NumericHelper;
-using static DateHelper;
-using static TimeHelper;
+using static Mirilix.Core.XFA.PictureClause.HelperOperations;
+using static Mirilix.Core.XFA.PictureClause.NumericHelper;
+using static Mirilix.Core.XFA.PictureClause.DateHelper;
+using static Mirilix.Core.XFA.PictureClause.TimeHelper;
 
 namespace Mirilix.Core.XFA.PictureClause
 {
@@ -267,7 +267,7 @@ namespace Mirilix.Core.XFA.PictureClause
                 case 12:
                     return parseG(input, day, month, year);
                 case 13:
-                    return parseYY(input, day, month, year);
+                    return parseYY(year, month, input, day, null);
                 case 14:
                     return parseYYYY(input, day, month, year);
                 case 15:

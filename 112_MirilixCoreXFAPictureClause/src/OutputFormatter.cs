@@ -1,4 +1,4 @@
-using AST;
+using static Mirilix.Core.XFA.PictureClause.AST;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -10,7 +10,7 @@ using static Microsoft.FSharp.Core.ExtraTopLevelOperators;
 namespace Mirilix.Core.XFA.PictureClause
 {
   [CompilationMapping(SourceConstructFlags.Module)]
-  public static class TimeHelper
+  public static partial class TimeHelper
   {
     [CompilationMapping(SourceConstructFlags.Value)]
     public static FSharpList<char> WhiteSpaces

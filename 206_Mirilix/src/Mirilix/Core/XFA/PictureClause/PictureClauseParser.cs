@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace Mirilix.Core.XFA.PictureClause
 {
-    public class PictureClauseParser
+    public partial class PictureClauseParser
     {
         /// <summary>
         /// The pattern is parsed again on every call; the parsed tree is never kept, so changing
@@ -150,7 +150,7 @@ namespace Mirilix.Core.XFA.PictureClause
         /// </summary>
         public string ReturnParseTreeInText<A>(A syntaxTree)
         {
-            return PrintfModule.PrintFormatToString(new PrintfFormat<FSharpFunc<A, string>, Unit, string, string, A>("%A")).Invoke(syntaxTree);
+            return ExtraTopLevelOperators.PrintFormatToString(new PrintfFormat<FSharpFunc<A, string>, Unit, string, string, A>("%A")).Invoke(syntaxTree);
         }
     }
 

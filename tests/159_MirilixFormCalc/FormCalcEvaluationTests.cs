@@ -4,9 +4,7 @@ using Xunit;
 namespace Mirilix.Tests.FormCalc
 {
     /// <summary>The FormCalc library as XFA forms use it: parse a script, then evaluate it (the evaluator keeps its
-    /// symbol table in static state, so these tests stay in one class and run one after another).
-    /// Waits with FormCalcParser.2.cs / Evaluator.cs for 112's PictureClauseParser (see 159's project file); it passed
-    /// in a scratch build with a throwaway PictureClauseParser. Mirilix.Tests.csproj leaves this folder out until then.</summary>
+    /// symbol table in static state, so these tests stay in one class and run one after another).</summary>
     public class FormCalcTests
     {
         private static AST.literal Run(string script)
@@ -55,6 +53,9 @@ namespace Mirilix.Tests.FormCalc
         {
             Assert.Equal(AST.literal.NewNumberLiteral(6), Run("Sum(1, 2, 3)"));
             Assert.Equal(AST.literal.NewNumberLiteral(4), Run("Max(1, 4, 2)"));
+            // dates go through 112's picture clauses: day 2 is 1900-01-01
+            Assert.Equal(AST.literal.NewInteger(2), Run("Date2Num(\"1900-01-01\", \"YYYY-MM-DD\")"));
+            Assert.Equal(AST.literal.NewStringLiteral("03/01/1900"), Run("Num2Date(4, \"DD/MM/YYYY\")"));
         }
     }
 }
