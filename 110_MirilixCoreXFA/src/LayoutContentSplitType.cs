@@ -11,6 +11,9 @@ namespace Mirilix.Core.XFA
 
         SPLIT_MIDDLE = 2,
 
-        SPLIT_BOTTOM = 3
+        SPLIT_BOTTOM = 3,
+
+        // SPLIT_LINE: stands nowhere; PositionSubformLayoutContent's fit check names it beside SPLIT_BOTTOM (nothing sets it yet)
+        SPLIT_LINE = 4
     }
 }

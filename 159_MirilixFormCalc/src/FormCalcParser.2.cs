@@ -125,6 +125,47 @@ namespace Mirilix.FormCalc
         }
 
         /// <summary>
+        /// Evaluates a formCalc script against a document: values are read through demandCallback, assignments
+        /// ("name = value") are handed to supplyCallback and method calls on named nodes to invokeLVScriptingCallback.
+        /// </summary>
+        /// <remarks>
+        /// Written in session 6: 110's ProcessFormCalcScript calls this four-argument form, which stood nowhere. It is
+        /// the two-argument form with the Evaluator's other two callbacks passed through; assignments are also kept
+        /// for this call, so a symbol result is mirrored as there.
+        /// </remarks>
+        public AST.literal EvaluateFormCalc(AST.formCalculation syntaxTree, Func<string, SymbolTable.symbolValue> demandCallback,
+            Action<Tuple<string, AST.literal>> supplyCallback, Action<Tuple<string, string, FSharpList<AST.literal>>> invokeLVScriptingCallback)
+        {
+            var resultDict = new Dictionary<string, AST.literal>();
+
+            AST.literal result = Evaluator.evalFormCalculation(syntaxTree,
+                demandCallback,
+                new Action<Tuple<string, AST.literal>>(
+                delegate (Tuple<string, AST.literal> delegateArg0)
+                {
+                    DictionaryHelpers.UpsertEntry(resultDict, delegateArg0.Item1, delegateArg0.Item2);
+                    supplyCallback?.Invoke(delegateArg0);
+                }), invokeLVScriptingCallback);
+
+            if (result.IsSymbol)
+            {
+                var symbolItem = ((AST.literal.Symbol)result).item;
+                if (resultDict.ContainsKey(symbolItem.ToString()))
+                {
+                    return resultDict[symbolItem.ToString()];
+                }
+                else
+                {
+                    return AST.literal.NullLiteral;
+                }
+            }
+            else
+            {
+                return result;
+            }
+        }
+
+        /// <summary>
         /// Extracts all depedening accessors from an FormCalc Expressiolist
         /// Can be used to extract SOM paths a FormCalc expression depends on during evaluation
         /// </summary>

@@ -16,7 +16,7 @@ namespace Mirilix.Core.XFA.SOM
     /// Form Document.
     /// </summary>
     [DebuggerDisplay("Canonical Form = {CanonicalExpression}")]
-    public class SOMExpression : ISOMExpression
+    public partial class SOMExpression : ISOMExpression
     {
         #region Fields
 

@@ -77,14 +77,14 @@ namespace Mirilix.Core.XFA.DOMData
                     {
                         // Assumes the binding creates a DataValue; a null cast result fails on the
                         // next line.
-                        newNode = DataBinder.CreateBinding(pSOM, XFARoot) as DataValue;
+                        newNode = DataBinder.CreateBinding(pSOM, XFARoot, true) as DataValue;
                     }
                     newNode.SetFlatTextValue(pValue);
                     break;
                 case 1://create
                     if (newNode == null)
                     {
-                        newNode = DataBinder.CreateBinding(pSOM, XFARoot) as DataValue;
+                        newNode = DataBinder.CreateBinding(pSOM, XFARoot, true) as DataValue;
                     }
                     else { throw new InvalidOperationException(); }
                     newNode.SetFlatTextValue(pValue);
@@ -92,7 +92,7 @@ namespace Mirilix.Core.XFA.DOMData
                 case 2://createNonExist
                     if (newNode == null)
                     {
-                        newNode = DataBinder.CreateBinding(pSOM, XFARoot) as DataValue;
+                        newNode = DataBinder.CreateBinding(pSOM, XFARoot, true) as DataValue;
                         newNode.SetFlatTextValue(pValue);
                     }
                     break;

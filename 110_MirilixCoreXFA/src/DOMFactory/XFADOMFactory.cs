@@ -92,7 +92,7 @@ namespace Mirilix.Core.XFA.DOMFactory
 
             // Data is re-normalized only after the form tree exists and only in consumeData mode,
             // because it is bound against that tree.
-            if (pNormalize && pXFA.Form.MergeMode == ModeOfOperation.consumeData)
+            if (pNormalize && pXFA.Form.MergeMode == MergeMode.consumeData)
             {
                 DataBinder.ReNormalizeData(pXFA, pXFA.Form.FormDataRoot, pXFA.Form);
             }

@@ -76,7 +76,7 @@ namespace Mirilix.Core.XFA.DOMHierarchy
         public List<XFANode> GetInstances()
         {
             var instances = new List<XFANode>();
-            foreach (var node in parent.Children)
+            foreach (var node in parent.Children.OfType<XFANode>())
             {
                 if (node.TemplateRef == _protoType)
                     instances.Add(node);
@@ -140,7 +140,7 @@ namespace Mirilix.Core.XFA.DOMHierarchy
 
             // The form children are built before the data DOM is adjusted, so the bindables found
             // below exist when their data nodes are created.
-            FormNodeBuilder.BuildFormChildren(instance, XFARoot.Form.FormDataRoot, pMerge, pNormalize: false);
+            FormNodeBuilder.BuildFormChildren(instance, XFARoot.Form.FormDataRoot, pMerge, pAllowSameBinding: false);
             AdjustDataDOM_Added(instance);
             InitScriptingHierarchy(instance);
             XFARoot.TriggerCalculate(this);
@@ -197,7 +197,7 @@ namespace Mirilix.Core.XFA.DOMHierarchy
                 parent.nodes.insert(instance, instances[pIndex]);
             }
 
-            FormNodeBuilder.BuildFormChildren(instance, XFARoot.Form.FormDataRoot, pMerge, pNormalize: false);
+            FormNodeBuilder.BuildFormChildren(instance, XFARoot.Form.FormDataRoot, pMerge, pAllowSameBinding: false);
             AdjustDataDOM_Added(instance);
             InitScriptingHierarchy(instance);
             XFARoot.TriggerCalculate(this);
@@ -409,7 +409,7 @@ namespace Mirilix.Core.XFA.DOMHierarchy
                 }
 
                 anchorParent = DataBinder.CreateBinding(new SOMExpression(anchor.ExpressionParts.Take(anchor.ExpressionParts.Count - 1)),
-                    (node as XFANode).XFARoot);
+                    (node as XFANode).XFARoot, false);
 
                 if (!previous.ContainsKey(anchorParent))
                 {

@@ -60,7 +60,11 @@ namespace Mirilix.Core.XFA.DOMHierarchy
         pageEven,
 
         [XFAXMLEnum("pageOdd")]
-        pageOdd
+        pageOdd,
+
+        // leader: stands nowhere; LayoutProcessor resolves a break target of this type as an inline leader (nothing sets it yet)
+        [XFAXMLEnum("leader")]
+        leader
     }
 
 

@@ -11,6 +11,8 @@ namespace Mirilix.Core.XFA.DOMHierarchy
     /// </summary>
     class Extras : XFANode
     {
+    // CONST_Extras: stands nowhere; Occur / NumericEdit name the child element by it (as Occur.CONST_Occur, Oid.CONST_Oid do)
+    public const string CONST_Extras = "extras";
         #region Properties
 
         public override string className => "extras";

@@ -64,7 +64,7 @@ namespace Mirilix.Core.XFA.DOMHierarchy
         #endregion
 
 
-        public Edge Edge => this.GetNode<Edge>("edge");
+        public Edge Edge => (Edge)this.GetNode("edge");
 
         public override XElement SerializeRecur()
         {

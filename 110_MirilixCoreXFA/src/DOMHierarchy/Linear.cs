@@ -55,8 +55,8 @@ namespace Mirilix.Core.XFA.DOMHierarchy
         #endregion
 
 
-        public Color Color => this.GetNode<Color>("color");
-        public Extras Extras => this.GetNode<Extras>("extras");
+        public Color Color => (Color)this.GetNode("color");
+        public Extras Extras => (Extras)this.GetNode("extras");
 
         public override XElement SerializeRecur()
         {

@@ -7,6 +7,9 @@ namespace Mirilix.Core.XFA.DOMHierarchy
     /// </summary>
     public class Measurement : IComparable
     {
+        // ZERO: stands nowhere; the layout (FieldLayoutContent) asks for a zero measurement (a new one each time, as Measurement is mutable)
+        public static Measurement ZERO => new Measurement(0f);
+
         #region consts
 
         private const float epsilon = 0.0001f;

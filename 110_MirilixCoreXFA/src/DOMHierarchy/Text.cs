@@ -19,6 +19,11 @@ namespace Mirilix.Core.XFA.DOMHierarchy {
   /// from form scripts.
   /// </summary>
   internal class Text : XFANode {
+    // CONST_*: stand nowhere; Message names its text children by them (the XFA spec's element name and message names)
+    public const string CONST_Text = "text";
+    public const string CONST_NullTest = "nullTest";
+    public const string CONST_ScriptTest = "scriptTest";
+    public const string CONST_FormatTest = "formatTest";
     public override string className => "text";
     public int maxChars = -1;
     public string rid;

@@ -41,7 +41,7 @@ namespace Mirilix.Core.XFA.DOMHierarchy
         /// These defaults are also what ApplyXAttributes falls back to when the XML holds an
         /// unknown value.
         /// </summary>
-        public NullTest nullTest = NullTest.disabled;
+        public NullTest nullTest = DOMHierarchy.NullTest.disabled; // enum named in full: XFANode.NullTest() hides it here
         public ScriptTest scriptTest = ScriptTest.error;
 
         public Validate()
@@ -81,7 +81,7 @@ namespace Mirilix.Core.XFA.DOMHierarchy
                 Enum.TryParse<FormatTest>(attr.Value, out this.formatTest);
             }
             if ((attr = pElem.Attribute("nullTest")) != null && !Enum.TryParse<NullTest>(attr.Value, out this.nullTest))
-                this.nullTest = NullTest.disabled;
+                this.nullTest = DOMHierarchy.NullTest.disabled;
             if ((attr = pElem.Attribute("scriptTest")) != null && !Enum.TryParse<ScriptTest>(attr.Value, out this.scriptTest))
                 this.scriptTest = ScriptTest.error;
         }

@@ -376,6 +376,18 @@ namespace Mirilix.Core.XFA.DOMLayout
             get { return _fde.SOMExpression; }
         }
 
+        // GetMatchingFullSOMs: IXFAContent's member, which stood nowhere here; the form nodes that the address
+        // matches from this content's form node, each by its full SOM address (as 082's LayoutElement did)
+        public IEnumerable<ISOMExpression> GetMatchingFullSOMs(ISOMExpression som)
+        {
+            if (som == null)
+                throw new ArgumentNullException();
+            List<ISOMExpression> addresses = new List<ISOMExpression>();
+            foreach (XFATreeNode node in _fde[som as SOMExpression ?? new SOMExpression(som.RawExpressionText)])
+                addresses.Add(node.SOMExpression);
+            return addresses;
+        }
+
         public AnchorType AnchorType { get { return _anchorType; } }
 
         /// <summary>

@@ -28,7 +28,7 @@ namespace Mirilix.Core.XFA.DOMLayout
         public LayoutElement(XFANode fde)
         {
             if(fde == null)
-                _fde = new XFANode(null);
+                _fde = new XFANode();
 
             else
                 _fde = fde;

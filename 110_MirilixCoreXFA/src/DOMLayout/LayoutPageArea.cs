@@ -76,11 +76,11 @@ namespace Mirilix.Core.XFA.DOMLayout
 			{
 				if (fde is ContentArea)
 				{
-					AddContentArea(new LayoutContentArea(((ContentArea)fde), this));
+					AddContentArea(new LayoutContentArea(((ContentArea)fde), this, _contentAreas?.Count ?? 0));
 					continue;
 				}
 
-				var lcn = fde.CreateLayoutElement() as LayoutContent;
+				var lcn = fde.CreateLayoutElement(false) as LayoutContent;
 				if (lcn != null)
 				{
 					AddChild(lcn);
@@ -101,7 +101,7 @@ namespace Mirilix.Core.XFA.DOMLayout
 		{
 			foreach (XFATreeNode fde in ((XFANode)pSub.FormDOMElement).DirectChildren)
 			{
-				var lcn = ((XFANode)fde).CreateLayoutElement() as LayoutContent;
+				var lcn = ((XFANode)fde).CreateLayoutElement(false) as LayoutContent;
 				if (lcn != null)
 				{
 					pSub.AddContent(lcn);

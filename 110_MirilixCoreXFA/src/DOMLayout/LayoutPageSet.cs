@@ -36,7 +36,7 @@ namespace Mirilix.Core.XFA.DOMLayout
 
 		internal static LayoutPageSet CreatePageSet(PageSet pPageSet, BooleanWrapper pNextPageEven)
 		{
-			if (pPageSet.relation == Relation.ordered)
+			if (pPageSet.relation == Relation.orderedOccurrence)
 			{
 				return new LayoutOrderedOccurrencePageSet(pPageSet, pNextPageEven);
 			}

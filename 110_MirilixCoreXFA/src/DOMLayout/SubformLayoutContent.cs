@@ -120,6 +120,9 @@ namespace Mirilix.Core.XFA.DOMLayout
             get { return _currentW; }
         }
 
+        // GetLayoutLocationH: every layout kind overrides it and LayoutProcessor calls it, but its declaration was lost
+        public abstract Measurement GetLayoutLocationH(LayoutContent pNewContent);
+
         public Measurement CurrentH
         {
             get { return _currentH; }
@@ -491,7 +494,7 @@ namespace Mirilix.Core.XFA.DOMLayout
             if (ImmediateParent?.ImmediateParent is LayoutPageArea)
             {
                 LayoutPageArea page = ImmediateParent.ImmediateParent as LayoutPageArea;
-                int pageH = page.LongSidePts;
+                float pageH = page.LongSidePts;
                 if (page.PageOrientation == DOMHierarchy.Orientation.portrait
                     && (abs + (ImmediateParent as LayoutContentArea).AbsoluteY >= new Measurement(pageH, MeasurementUnits.pt)))
                     return new Measurement(abs - (float)(ImmediateParent as LayoutContentArea).AbsoluteY);

@@ -265,7 +265,7 @@ namespace Mirilix.Core.XFA.DOMLocaleSet
                 // for one full query. The abbr flag sends every entry to one key set. A dayNames
                 // element with abbr="yes" fills only the short keys, and one with "no" or no
                 // attribute fills only the full keys.
-                if (Abbr == Abbr.no)
+                if (Abbr == Abbr.Zero) // abbr="0": full names (the enum has no "no"; 0 parses to Zero)
                 {
                     // Dictionary.Add throws ArgumentException if the key already exists. Two
                     // dayNames blocks with the same abbr value in one locale therefore fail here.
@@ -482,7 +482,7 @@ namespace Mirilix.Core.XFA.DOMLocaleSet
                 // When the abbr attribute is missing or fails to parse, abbr keeps the enum's
                 // default value. Whether that default equals Abbr.no depends on how the Abbr enum
                 // is declared.
-                if (Abbr == Abbr.no)
+                if (Abbr == Abbr.Zero) // abbr="0": full names (the enum has no "no"; 0 parses to Zero)
                 {
                     pLocaleDict.Add(fullMonthNameOrdering[i], Months[i].Content);
                 }

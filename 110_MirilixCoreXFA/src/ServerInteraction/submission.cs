@@ -234,7 +234,7 @@ namespace Mirilix.Core.XFA.ServerInteraction
             }
             // Only UTF-8 is supported, in any letter case; a null textEncoding throws.
             if (SubmissionData.textEncoding.ToLower() == "utf-8")
-                ConnectionDOMBytes = Encoding.UTF8.GetBytes(connectionDOM_String);
+                ConnectionDOMBytes = System.Text.Encoding.UTF8.GetBytes(connectionDOM_String);
             else
                 throw new System.NotImplementedException();
         }

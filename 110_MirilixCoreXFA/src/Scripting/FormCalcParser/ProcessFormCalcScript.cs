@@ -129,7 +129,7 @@ namespace Mirilix.Core.XFA.Scripting.FormCalcParser
                                                                             }
                                                                             else
                                                                             {
-                                                                                XFANode root = somExpression.RootNode;
+                                                                                SOMRootNode root = somExpression.RootNode;
                                                                             }
                                                                         }
                                                                     }
@@ -143,7 +143,7 @@ namespace Mirilix.Core.XFA.Scripting.FormCalcParser
         /// </summary>
         public XFAScriptRetVal Run(BM_FormCalc_AST.formCalculation cst, XFANode formDOMElement, Runat runat)
         {
-            XFAScriptRetVal returnData = new XFAScriptRetVal(isSuccessful: false);
+            XFAScriptRetVal returnData = new XFAScriptRetVal(pSuccess: false, pValue: null);
             if (runat == Runat.server)
                 return returnData;
 
@@ -166,7 +166,7 @@ namespace Mirilix.Core.XFA.Scripting.FormCalcParser
                     if (formDOMElement is Field)
                     {
                         (formDOMElement as Field).SetRawValue(retVal.ToString(), false);
-                        returnData = new XFAScriptRetVal(isSuccessful: true, retVal.ToString());
+                        returnData = new XFAScriptRetVal(pSuccess: true, pValue: retVal.ToString());
                     }
                 }
             }

@@ -11,7 +11,7 @@ namespace Mirilix.Core.XFA.PictureClause
   /// made through the returned format objects is seen by every caller.
   /// </summary>
   [CompilationMapping(SourceConstructFlags.Module)]
-  public static class LocaleInfo
+  public static partial class LocaleInfo
   {
     public static CultureInfo EN_US_CULTUREINFO
     {

@@ -1,0 +1,25 @@
+// Written for 110 (session 6): this generation's config class of this name stands nowhere (082 holds an older one built by attributes);
+// called by Data.AdjustData and XFAForm (xfa.config.present.common.data.adjustData). Follows SuppressBanner.cs (0 or 1).
+using System.Xml.Linq;
+
+namespace Mirilix.Core.XFA.DOMConfig
+{
+    class AdjustData : ConfigurationElement
+    {
+        public override string className { get { return "adjustData"; } }
+
+        public AdjustData(XElement pElem) : base(pElem) { }
+
+        public bool Content
+        {
+            get
+            {
+                if (_content == "0")
+                    return false;
+                if (_content == "1")
+                    return true;
+                throw new System.FormatException();
+            }
+        }
+    }
+}

@@ -1,0 +1,39 @@
+using System.Collections.Generic;
+using Mirilix.Core.XFA;
+using Mirilix.Core.XFA.DOMLayout.Interfaces;
+using Mirilix.Core.XFA.Interfaces;
+using Xunit;
+
+namespace Mirilix.Tests.XFA
+{
+    // An XFA form's template packet (as the PDF engine hands it over) opened through 110's own factory: the field,
+    // found by its AcroForm name, shows its value, and a value typed into it is taken. (Waits with the tree for 112's
+    // PictureClauseParser. A data packet is not bound yet: see the 110 csproj's note on SOMExpression's parts.)
+    public class XFAFormTests
+    {
+        const string Template =
+            "<template xmlns=\"http://www.xfa.org/schema/xfa-template/3.3/\">" +
+            "<subform name=\"form1\" layout=\"tb\">" +
+            "<pageSet><pageArea name=\"Page1\"><contentArea x=\"0.25in\" y=\"0.25in\" w=\"8in\" h=\"10.5in\"/>" +
+            "<medium stock=\"letter\" short=\"8.5in\" long=\"11in\"/></pageArea></pageSet>" +
+            "<field name=\"name\" w=\"2in\" h=\"0.3in\"><ui><textEdit/></ui><bind match=\"none\"/><value><text>Ada</text></value></field>" +
+            "</subform></template>";
+
+        [Fact]
+        public void OpensAFormShowsAFieldValueAndTakesAnEnteredOne()
+        {
+            var streams = new Dictionary<string, string>
+            {
+                { XFAFactory.DomTitleTemplate, Template }
+            };
+            IXFAForm form = new XFAFactoryImp().CreateXFAForm(streams, null, null, false, null, null, "form.pdf");
+
+            var field = form.GetCorrespondingXFAFormField("form1[0].name[0]") as IXFAField;
+            Assert.NotNull(field);
+            Assert.Equal("Ada", field.DisplayValue);
+
+            Assert.True(field.PassValueToXFA("Grace"));
+            Assert.Equal("Grace", field.DisplayValue);
+        }
+    }
+}
