@@ -8,7 +8,6 @@ using Mirilix.Core.Utilities.Redline;
 using Mirilix.Core.Utilities.UI.Support;
 using Mirilix.FeatureFlags.Core;
 using DradeZa.Util;
-using Mirilix.Windows.Background;
 using Mirilix.Windows.Dependencies;
 using Mirilix.Windows.Dialogs.PreferencePanels;
 using Mirilix.Windows.Support;

@@ -1,3 +1,5 @@
+using Mirilix.Framework.DMS;
+
 namespace Mirilix.Windows.DMS
 {
     /// <summary>

@@ -10,7 +10,7 @@ using System.IO;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Windows.Forms;
-using DradeZa.APreferences;
+using static DradeZa.APreferences;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities.IO;
 using Mirilix.Windows;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using Mirilix.Core.Utilities.JSON;
 using Mirilix.Core.Utilities;
 using System.IO;
 using System.Drawing;

@@ -13,7 +13,6 @@ using DradeZa.Security;
 using DradeZa.Signature;
 using Mirilix.Revu.Model.Core.Interfaces;
 using Mirilix.Revu.Model.Core.Interfaces.ApplicationModels;
-using Mirilix.Revu.Model.PDF.Core.Interfaces;
 using Mirilix.Types.Core.Enums;
 using Mirilix.Types.Core.Proxies.Main.Messenger;
 using Mirilix.Windows.Dialogs.Signatures;

@@ -1,7 +1,6 @@
 using System.Drawing;
 using System.Globalization;
 using Mirilix.Core.Utilities.UI.Support;
-using Mirilix.Services;
 namespace Mirilix.Windows.View
 {
     internal class ImperialPainter : IRulerPainter

@@ -1,7 +1,7 @@
 using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.GUI;
-using DradeZa.Document;
+using static DradeZa.Document;
 using DradeZa.Util;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Revu.ViewModel.Core.Interfaces;

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Mirilix.Core.ViewModel.BatchSign;
 using System.Drawing;
-using Mirilix.Windows.Commands;
 using System.Windows.Controls.Primitives;
 using DradeZa;
 using Mirilix.Core.Graphics;

@@ -7,7 +7,6 @@ using Mirilix.Core.Graphics;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities.Eventing.Weak;
 using DradeZa;
-using DradeZa.Annotations.Types;
 using DradeZa.Util;
 using Mirilix.Revu.Model.Core.Interfaces;
 

@@ -4,7 +4,7 @@ using System.Xml;
 using System.Xml.Linq;
 using Mirilix.Core.Localization;
 using DradeZa;
-using DradeZa.APreferences;
+using static DradeZa.APreferences;
 using DradeZa.Security;
 using DradeZa.Util;
 

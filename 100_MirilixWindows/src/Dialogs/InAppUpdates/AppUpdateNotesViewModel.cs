@@ -10,7 +10,6 @@ using Mirilix.Core.Logger;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.Eventing;
-using Mirilix.Core.Utilities.GenericRegistry;
 using Mirilix.Core.Utilities.GUI;
 using Mirilix.Core.Utilities.Interfaces;
 using Mirilix.Core.Utilities.Web;

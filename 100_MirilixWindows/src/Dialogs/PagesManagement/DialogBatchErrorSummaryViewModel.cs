@@ -7,7 +7,6 @@ using Mirilix.Core.Utilities.GUI;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Revu.ViewModel.Core.EventArgs;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
-using Mirilix.Utils;
 using Mirilix.Windows.DMS;
 using Mirilix.Windows.DMS.DMSManager;
 using System;

@@ -1,7 +1,6 @@
 using DradeZa;
 using System.Collections.Generic;
 using Mirilix.Core.Localization;
-using DradeZa.Enums;
 using Mirilix.Revu.ViewModel.Core;
 using System.Linq;
 using Mirilix.Types.Core.Enums;

@@ -3,7 +3,6 @@ using Mirilix.Core.Utilities.GUI;
 using DradeZa;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Types.Core.Enums;
-using Mirilix.Windows.Dialogs.AttachFiles;
 using Mirilix.Windows.DMS;
 using System.Collections.Generic;
 using System.Linq;

@@ -91,7 +91,7 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
         {
             OpenFileClosedEventArgs result = DialogService.ShowOpenFile(null, null, OPEN_FILE_FILTERS);
 
-            if (result.Result == BBDialogResult.Ok)
+            if (result.Result == BBDialogResult.OK)
             {
                 foreach (var path in result.Paths)
                 {
@@ -104,7 +104,7 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
         {
             OpenFolderClosedEventArgs result = DialogService.ShowOpenFolder(null);
 
-            if (result.Result == BBDialogResult.Ok)
+            if (result.Result == BBDialogResult.OK)
             {
                 foreach (var path in result.Paths)
                 {

@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
-using Mirilix.Overlay.Controls;
 using DradeZa;
 using System.Drawing;
 using System.Linq;
 using Mirilix.Core.Logger;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Script;
-using Mirilix.Revu.Utility;
 using Mirilix.Windows.UI;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Interfaces;

@@ -13,7 +13,6 @@ using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
 using Mirilix.Windows.Dependencies;
 using Mirilix.Windows.Tabs.PageSet;
-using Mirilix.Windows.Tabs.PageSet.XmlWrapper;
 using Mirilix.Core.Utilities.GUI;
 using System.IO;
 

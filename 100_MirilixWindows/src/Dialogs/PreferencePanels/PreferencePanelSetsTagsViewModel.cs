@@ -10,7 +10,6 @@ using Mirilix.Windows.Tabs.PageSet;
 using System.Linq;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
-using Mirilix.Windows.FormComponents.PageSetTags;
 using Mirilix.Core.Utilities.GUI;
 
 namespace Mirilix.Windows.Dialogs.PreferencePanels

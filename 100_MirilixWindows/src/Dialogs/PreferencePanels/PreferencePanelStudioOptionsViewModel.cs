@@ -1,5 +1,4 @@
 using Mirilix.Core.Application.Rendering;
-using Mirilix.Core.Application.Services;
 using Mirilix.Core.Application.ViewModels.Studio;
 using DradeZa;
 using Mirilix.Revu.ViewModel.Core;

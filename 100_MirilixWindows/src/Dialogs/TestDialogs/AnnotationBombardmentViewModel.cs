@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using DradeZa;
-using Mirilix.Revu.AnnotationFactory;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Windows.DMS;
 using Document = DradeZa.Document;

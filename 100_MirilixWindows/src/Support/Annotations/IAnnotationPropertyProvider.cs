@@ -7,7 +7,6 @@ using DradeZa.Fonts.Type1.Standard14;
 using DradeZa.PDFGraphics.ColorSpace.Patterns.Hatch;
 using Mirilix.Types.Core.Enums;
 using Mirilix.Windows.Support.Annotations.ComboBoxItems;
-using Mirilix.Windows.Support.DataBinding;
 using DradeZa.Fonts.Cache.FontItem;
 
 namespace Mirilix.Windows.Support.Annotations

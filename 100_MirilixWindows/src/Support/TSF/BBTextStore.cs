@@ -4,7 +4,6 @@ using System.Runtime.InteropServices;
 using DradeZa.Annotations;
 using DradeZa.Fonts.RichText;
 using Mirilix.Core.Graphics;
-using Mirilix.Windows.Support.SpellCheck;
 using Mirilix.Windows.Support.Annotations.RichText;
 using DradeZa.Fonts.Type1.Standard14;
 using DradeZa.Fonts.Cache.FontItem;

@@ -9,7 +9,6 @@ using DradeZa.PDFGraphics;
 using DradeZa.Dependencies;
 using DradeZa.Util;
 
-using Mirilix.Core.Application.Rendering.RenderServices.BaseRequestTypes;
 using Mirilix.Core.Application.Rendering.RenderServices;
 using DradeZa.PDFGraphics.Rendering;
 

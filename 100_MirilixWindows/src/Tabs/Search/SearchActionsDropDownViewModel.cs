@@ -1,5 +1,4 @@
 using Mirilix.Core.Localization;
-using Mirilix.Core.Types;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Collections;
 using Mirilix.Core.Utilities.Eventing;

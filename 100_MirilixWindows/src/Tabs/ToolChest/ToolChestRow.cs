@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Linq;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Utilities.UI.Support;
-using Mirilix.Windows.View.Core;
 using System;
 using Mirilix.Windows.UI.Themes;
 

@@ -1,6 +1,5 @@
 using Mirilix.Core.Localization;
 using Mirilix.Studio.Client.SDK;
-using Mirilix.Studio.Client.SDK.Models;
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Spreadsheet;

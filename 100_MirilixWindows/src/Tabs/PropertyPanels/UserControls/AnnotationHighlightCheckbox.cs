@@ -5,8 +5,8 @@ using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities;
 using DradeZa.Annotations;
 using Mirilix.Types.Core.Interfaces;
-using Mirilix.Windows.UI.Helpers;
 using Mirilix.Windows.UI.WinForms.Controls;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace Mirilix.Windows.Tabs.PropertyPanels.UserControls
 {
@@ -81,11 +81,11 @@ namespace Mirilix.Windows.Tabs.PropertyPanels.UserControls
             var pAnn = PropertyPanel.ActiveAnnotation;
 
             if (pAnn is AnnotationInk)
-                Checked = (((AnnotationInk)pAnn).BlendMode != GraphicsUtil.BlendModeEnum.BM_Normal);
+                Checked = (((AnnotationInk)pAnn).BlendMode != GraphicsUtil.BlendModeEnum.Normal);
             if (pAnn is AnnotationLine)
-                Checked = (((AnnotationLine)pAnn).BlendMode != GraphicsUtil.BlendModeEnum.BM_Normal);
+                Checked = (((AnnotationLine)pAnn).BlendMode != GraphicsUtil.BlendModeEnum.Normal);
             if (pAnn is AnnotationShapeBase)
-                Checked = (((AnnotationShapeBase)pAnn).BlendMode != GraphicsUtil.BlendModeEnum.BM_Normal);
+                Checked = (((AnnotationShapeBase)pAnn).BlendMode != GraphicsUtil.BlendModeEnum.Normal);
         }
 
         /// <summary>
@@ -94,8 +94,8 @@ namespace Mirilix.Windows.Tabs.PropertyPanels.UserControls
         /// </summary>
         public void UpdateAnnotationData(AnnotationMarkup pAnn)
         {
-            var cSet = (Checked ? GraphicsUtil.BlendModeEnum.BM_Multiply :
-                                    GraphicsUtil.BlendModeEnum.BM_Normal);
+            var cSet = (Checked ? GraphicsUtil.BlendModeEnum.Multiply :
+                                    GraphicsUtil.BlendModeEnum.Normal);
 
             if (pAnn is AnnotationInk)
                 ((AnnotationInk)pAnn).BlendMode = cSet;

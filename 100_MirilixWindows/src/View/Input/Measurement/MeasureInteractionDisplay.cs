@@ -1,5 +1,4 @@
 using Mirilix.Core.Localization;
-using Mirilix.Windows.View.Input.MeasurementDataWidget;
 
 namespace Mirilix.Windows.View.Input.Measurement
 {

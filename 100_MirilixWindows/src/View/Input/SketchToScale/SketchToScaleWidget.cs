@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using Mirilix.Contracts;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Utilities.UI.Support;
 using Mirilix.Types.Core.Measurements;

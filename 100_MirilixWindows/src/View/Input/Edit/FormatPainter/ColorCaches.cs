@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Mirilix.Core.Graphics;
 using Mirilix.Windows.Support.Annotations.ComboBoxItems;
-using Mirilix.Windows.Tools.FormattingPainter;
 using Mirilix.Types.Core.Enums;
 
 namespace Mirilix.Windows.View.Input.Edit.FormatPainter

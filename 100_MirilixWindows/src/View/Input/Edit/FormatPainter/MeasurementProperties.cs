@@ -2,13 +2,10 @@ using DradeZa.Legend;
 using DradeZa.Annotations;
 using DradeZa.Fonts.Type1.Standard14;
 using DradeZa.Fonts.Cache.FontItem;
-using DradeZa.Fonts.BaseFontClass;
 using DradeZa.PDFGraphics.ColorSpace.Patterns.Hatch;
 using Mirilix.Types.Core.Enums;
 using Mirilix.Core.Graphics;
 using Mirilix.Windows.Support.Annotations.ComboBoxItems;
-using Mirilix.Windows.Tools.FormattingPainter;
-using DradeZa.Interfaces;
 
 namespace Mirilix.Windows.View.Input.Edit.FormatPainter
 {
