@@ -1,13 +1,12 @@
 // Written for 110 (session 6): this generation's template class EncryptionMethods stands nowhere (082 holds an older one on another
-// base). Called by Filter.EncryptionMethods and proto's class table. A copy of its sibling DigestMethods with the XFA spec's names: <encryptionMethods type> with <encryptionMethod>* children.
+// base). Called by Filter.EncryptionMethods and proto's class table. <encryptionMethods type> with <encryptionMethod>* children; its body is
+// OptionalRequiredList's (the shape of its sibling DigestMethods).
 #region
 
 using System;
 using System.Collections.Generic;
 using System.Xml.Linq;
-using Mirilix.Core.XFA.Common;
 using Mirilix.Core.XFA.DOMRoots;
-using Mirilix.Core.XFA.DOMRoots.Interfaces;
 
 #endregion
 
@@ -18,10 +17,8 @@ namespace Mirilix.Core.XFA.DOMHierarchy
      *     <encryptionMethod : cs_string>*
      *   </encryptionMethods>
      */
-    internal class EncryptionMethods : XFANode
+    internal class EncryptionMethods : OptionalRequiredList
     {
-        private OptionalRequired type;
-
         /// <summary>
         /// Maps each allowed repeated child element name to the node type built for it;
         /// encryptionMethod is the only one.
@@ -29,15 +26,6 @@ namespace Mirilix.Core.XFA.DOMHierarchy
         private static IReadOnlyDictionary<string, Type> _childrenClassKeys = new Dictionary<string, Type>
         {
             {"encryptionMethod", typeof(EncryptionMethod)}
-        };
-
-        /// <summary>
-        /// Script-visible properties declared by this class; GetProperties appends the base list
-        /// after these.
-        /// </summary>
-        private static List<string> _properties = new List<string>
-        {
-            "type"
         };
 
         public override string className
@@ -49,23 +37,14 @@ namespace Mirilix.Core.XFA.DOMHierarchy
         {
         }
 
-        /// <summary>
-        /// Attributes are read after the base constructor has handled the element.
-        /// </summary>
         public EncryptionMethods(XElement pElem)
             : base(pElem)
         {
-            ApplyXAttributes(pElem);
         }
 
-        /// <summary>
-        /// Copy constructor used by Clone; type is copied explicitly because the base copy does not
-        /// know this field.
-        /// </summary>
         public EncryptionMethods(EncryptionMethods pEncryptionMethods)
             : base(pEncryptionMethods)
         {
-            type = pEncryptionMethods.type;
         }
 
         public override XFANode Clone()
@@ -73,92 +52,9 @@ namespace Mirilix.Core.XFA.DOMHierarchy
             return new EncryptionMethods(this);
         }
 
-        public override void ApplyXAttributes(XElement pElem)
-        {
-            XAttribute attr;
-
-            // type OptionalRequired
-            if ((attr = pElem.Attribute("type")) != null) Enum.TryParse(attr.Value, out type);
-        }
-
         public override IReadOnlyDictionary<string, Type> ChildrenClassTypes
         {
             get { return _childrenClassKeys; }
-        }
-
-        public override XElement SerializeRecur()
-        {
-            var res = new XElement("encryptionMethods");
-            // Without a template the attribute is always written; with one it is written only when
-            // it differs, so inherited values stay implicit.
-            if (TemplateRef == null || (TemplateRef != null
-                                        && type != (TemplateRef as EncryptionMethods).type))
-                res.Add(new XAttribute("type", type.GetStringValue()));
-            return SerializeRecur(res);
-        }
-
-        public override List<string> GetProperties()
-        {
-            var proplist = new List<string>();
-            proplist.AddRange(_properties);
-            proplist.AddRange(base.GetProperties());
-            return proplist;
-        }
-
-        public override bool SetXFAProperty(string pPropertyName, JSXFAVal pValue)
-        {
-            try
-            {
-                switch (pPropertyName)
-                {
-                    case "type":
-                        LOG_DEBUG_SCRIPTING_MSG(pPropertyName + " Set not implemented");
-                        // Enum.Parse throws on an unknown name, which the catch below turns into a
-                        // false return.
-                        type =
-                            (OptionalRequired)
-                                Enum.Parse(typeof(OptionalRequired), JSArgConvert.ToStr(pValue.JSValue));
-                        return true;
-                    default:
-                        return base.SetXFAProperty(pPropertyName, pValue);
-                }
-            }
-            catch (Exception)
-            {
-                // Any parse or conversion failure reports the set as unsuccessful instead of
-                // throwing into the script.
-                LOG_DEBUG_SCRIPTING_MSG(pPropertyName + " set Exception thrown");
-                return false;
-            }
-        }
-
-        public override bool IsXFAProperty(string pPropertyName)
-        {
-            if (_properties.Contains(pPropertyName))
-                return true;
-            return base.IsXFAProperty(pPropertyName);
-        }
-
-        public override JSXFAVal GetXFAProperty(string pPropertyName)
-        {
-            try
-            {
-                switch (pPropertyName)
-                {
-                    case "type":
-                        LOG_DEBUG_SCRIPTING_MSG(pPropertyName + " Get not implemented");
-                        // Returns the enum member name, not the XML form produced by
-                        // GetStringValue.
-                        return new JSXFAVal(jsXFAType.JSString, type.ToString());
-                    default:
-                        return base.GetXFAProperty(pPropertyName);
-                }
-            }
-            catch (Exception)
-            {
-                LOG_DEBUG_SCRIPTING_MSG(pPropertyName + " get Exception thrown");
-                return new JSXFAVal(jsXFAType.JSVoid, null);
-            }
         }
     }
 }
