@@ -7,8 +7,8 @@ using Xunit;
 namespace Mirilix.Tests.XFA
 {
     // An XFA form's template packet (as the PDF engine hands it over) opened through 110's own factory: the field,
-    // found by its AcroForm name, shows its value, and a value typed into it is taken. (Waits with the tree for 112's
-    // PictureClauseParser. A data packet is not bound yet: see the 110 csproj's note on SOMExpression's parts.)
+    // found by its AcroForm name, shows its value, and a value typed into it is taken; with a data packet, the field shows
+    // the data's value, is reached by its rooted address, and what is typed goes back into the data.
     public class XFAFormTests
     {
         const string Template =
@@ -34,6 +34,27 @@ namespace Mirilix.Tests.XFA
 
             Assert.True(field.PassValueToXFA("Grace"));
             Assert.Equal("Grace", field.DisplayValue);
+        }
+
+        [Fact]
+        public void BindsAFieldToTheDataPacket()
+        {
+            var streams = new Dictionary<string, string>
+            {
+                { XFAFactory.DomTitleTemplate, Template.Replace("<bind match=\"none\"/>", "") },
+                { XFAFactory.DomTitleDataset,
+                  "<xfa:datasets xmlns:xfa=\"http://www.xfa.org/schema/xfa-data/1.0/\"><xfa:data>" +
+                  "<form1><name>Grace</name></form1></xfa:data></xfa:datasets>" }
+            };
+            IXFAForm form = new XFAFactoryImp().CreateXFAForm(streams, null, null, false, null, null, "form.pdf");
+
+            var field = form.GetCorrespondingXFAFormField("form1[0].name[0]") as IXFAField;
+            Assert.Equal("Grace", field.DisplayValue);
+            Assert.Equal("Grace", (form.GetCorrespondingXFAFormField("xfa.form.form1.name") as IXFAField)?.DisplayValue);
+
+            Assert.True(field.PassValueToXFA("Lin"));
+            form.Save(out string formDOM, out string dataDOM);
+            Assert.Contains("<name>Lin</name>", dataDOM);
         }
     }
 }

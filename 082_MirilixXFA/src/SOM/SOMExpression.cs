@@ -450,19 +450,10 @@ namespace Mirilix.Core.XFA.SOM
     {
       get
       {
-        StringBuilder canonicalExpression = new StringBuilder ();
-        // The root is shortened and then expanded again, so $data and xfa.datasets.data give the
-        // same prefix. A None root throws on the first lookup.
-        canonicalExpression.Append (SOMRootPaths.ShortRootNodeText2ExpandedRootNodeText[SOMRootPaths.RootNodes2RootNodesText[RootNode]]);
-
-        foreach (var item in ExpressionParts)
-        {
-          // Only single names are written, so indices are dropped; "a[2].b" under Form gives
-          // "xfa.form.a.b".
-          canonicalExpression.AppendFormat (".{0}", item.PartSingleName);
-        }
-
-        return canonicalExpression.ToString ();
+        // The parts begin with the root written in full, so $data and xfa.datasets.data give the
+        // same prefix. Only single names are written, so indices are dropped; "$form.a[2].b" gives
+        // "xfa.form.a.b".
+        return String.Join (".", ExpressionParts.Select (item => item.PartSingleName));
       }
     }
 
@@ -781,8 +772,8 @@ namespace Mirilix.Core.XFA.SOM
             }
 
             // Enumerating a stack yields the newest item first, so the list is reversed back to
-            // path order. A None root throws in the constructor used here.
-            return new SOMExpression (this.RootNode, stackList.Reverse());
+            // path order. The root's parts lead the list.
+            return new SOMExpression (stackList.Reverse());
         }
 
         /// <summary>
@@ -838,7 +829,8 @@ namespace Mirilix.Core.XFA.SOM
                 expression.Add (expressionPart);
             }
 
-            return new SOMExpression (basePath.RootNode, expression);
+            // The base path's parts begin with its root's parts, so the text of the parts carries the root.
+            return new SOMExpression (expression);
         }
 
         /// <summary>
@@ -874,7 +866,7 @@ namespace Mirilix.Core.XFA.SOM
                 resultExpressionParts.Add (expressionPart);
             }
 
-            return new SOMExpression (RootNode, resultExpressionParts);
+            return new SOMExpression (resultExpressionParts);
         }
 
         /// <summary>
@@ -891,8 +883,8 @@ namespace Mirilix.Core.XFA.SOM
 
             IList<SOMExpressionPart> expressionParts = new List<SOMExpressionPart>();
 
-            // The root is not carried over; for a single-part path the list is empty and the
-            // constructor used below throws.
+            // The root is carried over in the leading parts; for a single-part path the list is
+            // empty and the constructor used below throws.
             for (int i = 0; i < this.expressionParts.Count - 1; i++)
             {
                 expressionParts.Add (this.expressionParts[i]);
@@ -932,7 +924,7 @@ namespace Mirilix.Core.XFA.SOM
 
             if (tempExrepssion.RootNode != SOMRootNode.None)
             {
-                return new SOMExpression (tempExrepssion.RootNode, tempExrepssion.expressionParts);
+                return new SOMExpression (tempExrepssion.expressionParts); // the parts begin with the root's parts
             }
 
             return new SOMExpression (tempExrepssion.expressionParts);
@@ -958,6 +950,14 @@ namespace Mirilix.Core.XFA.SOM
                 {
                     this.RootNode = rootNodeKvp.Value;
 
+                    // Built into 110: its callers (XFATreeNode.ProcessQualifiedPath, DataBinder) count the root's
+                    // parts, written in full ("$data" as xfa, datasets, data), among the expression parts.
+                    string expandedRootText;
+                    if (!SOMRootPaths.ShortRootNodeText2ExpandedRootNodeText.TryGetValue (rootNodeKvp.Key, out expandedRootText))
+                        expandedRootText = rootNodeKvp.Key;
+                    foreach (string rootPart in expandedRootText.Split ('.'))
+                        this.expressionParts.Add (new SOMExpressionPart (rootPart));
+
                     if (RawExpressionText.Length > rootNodeKvp.Key.Length)
                     {
                         // The body keeps its leading dot, which is trimmed again before splitting.
@@ -980,7 +980,6 @@ namespace Mirilix.Core.XFA.SOM
                 return;
             }
 
-            this.expressionParts = new List<SOMExpressionPart>();
             foreach (string tag in tags)
             {
                 this.expressionParts.Add (new SOMExpressionPart (tag.Substring (0)));

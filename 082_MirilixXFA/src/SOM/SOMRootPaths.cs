@@ -42,6 +42,7 @@ namespace Mirilix.Core.XFA.SOM
             { "$localeSet", "xfa.localeSet" },
             { "!data", "xfa.datasets.data" },//rel non-spec-ext
             { "$xfa", "xfa" },
+            { "$record", "xfa.record" },//read by SOMExpression.Parse for the record root's parts (110's ProcessQualifiedPath and DataBinder skip two)
         };
 
         /// <summary>

@@ -47,15 +47,8 @@ namespace Mirilix.Core.XFA.SOM
         {
             get
             {
+                // The parts begin with the root's parts, written in full (xfa, form ...).
                 StringBuilder indexed = new StringBuilder();
-                string rootText;
-                if (RootNode != SOMRootNode.None && SOMRootPaths.RootNodes2RootNodesText.TryGetValue(RootNode, out rootText))
-                {
-                    string expanded;
-                    if (!SOMRootPaths.ShortRootNodeText2ExpandedRootNodeText.TryGetValue(rootText, out expanded))
-                        expanded = rootText;
-                    indexed.Append(string.Join(".", expanded.Split('.').Select(p => p + "[0]")));
-                }
                 foreach (var part in ExpressionParts)
                 {
                     if (indexed.Length > 0)
