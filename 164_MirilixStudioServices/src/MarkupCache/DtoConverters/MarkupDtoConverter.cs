@@ -48,7 +48,7 @@ namespace Mirilix.Studio.Services.MarkupCache.DtoConverters
 
             // Derives a stable Guid from the id: an MD5 hash gives 16 bytes, exactly what the Guid
             // constructor needs, so the same id always gives the same Guid.
-            var hashValue = BBMD5.ComputeHash(UTF8.GetBytes(markup.Id));
+            var hashValue = Mirilix.Utilities.Cryptography.BBMD5.ComputeHash(UTF8.GetBytes(markup.Id));
             markup.Guid = new Guid(hashValue).ToString("D");
 
             // The stored box is a JSON array of corner coordinates [x1, y1, x2, y2]; fewer than
