@@ -21,7 +21,7 @@ namespace Mirilix.Tests.StudioServices
     /// </summary>
     public class MarkupCacheStoreTests : IDisposable
     {
-        private readonly string dir = Path.Combine(Path.GetTempPath(), "h10-markups-" + Guid.NewGuid().ToString("N"));
+        private readonly string dir = Path.Combine(Path.GetTempPath(), "markup-cache-" + Guid.NewGuid().ToString("N"));
         private string DbPath => Path.Combine(dir, "markups_data.db");
 
         public MarkupCacheStoreTests() { NativeSqlite.Preload(); Directory.CreateDirectory(dir); }
