@@ -1,7 +1,5 @@
 namespace Mirilix.Windows.Dialogs.BatchMatch
 {
-    using Mirilix.Windows.Dialogs.Overlaying;
-    using Mirilix.Windows.Dialogs.Overlaying.Utilities;
     using Mirilix.Windows.UI.WPF.Controls;
 
     /// <summary>
