@@ -89,39 +89,9 @@ namespace Mirilix.FormCalc
         /// <returns>The literal that is returned by the formCalc script is the result of the last expression of the expression list</returns>
         public AST.literal EvaluateFormCalc(AST.formCalculation syntaxTree, Func<string, SymbolTable.symbolValue> demandCallback)
         {
-            var resultDict = new Dictionary<string, AST.literal>();
-
             // Reads go to demandCallback, but writes are still kept only in the local dictionary,
             // not passed back to the caller.
-            AST.literal result = Evaluator.evalFormCalculation(syntaxTree,
-                demandCallback,
-                // symbol shall be changed or set, from XFA script with an expression "<name> = <value>".
-                new Action<Tuple<string, AST.literal>>(
-                delegate (Tuple<string, AST.literal> delegateArg0)
-                {
-                    DictionaryHelpers.UpsertEntry(resultDict, delegateArg0.Item1, delegateArg0.Item2);
-                }), null);
-
-            if (result.IsSymbol)
-            {
-                // Now it is interessting, because the symbol should be mirrored in the result. The assignment is done inside of the FormCalc script. Assignment changes can be returned with EvaluateFormCalc(<>, <>)
-                var symbol = (AST.literal.Symbol)result;
-                var symbolItem = symbol.item;
-                // A symbol is mirrored only when the script assigned it; a value supplied by
-                // demandCallback alone is not returned and gives NullLiteral.
-                if (resultDict.ContainsKey(symbolItem.ToString()))
-                {
-                    return resultDict[symbolItem.ToString()];
-                }
-                else
-                {
-                    return AST.literal.NullLiteral;
-                }
-            }
-            else
-            {
-                return result;
-            }
+            return EvaluateFormCalc(syntaxTree, demandCallback, null, null);
         }
 
         /// <summary>
@@ -130,8 +100,8 @@ namespace Mirilix.FormCalc
         /// </summary>
         /// <remarks>
         /// Written in session 6: 110's ProcessFormCalcScript calls this four-argument form, which stood nowhere. It is
-        /// the two-argument form with the Evaluator's other two callbacks passed through; assignments are also kept
-        /// for this call, so a symbol result is mirrored as there.
+        /// the two-argument form (which now calls it with no supply or method-call callback) with the Evaluator's other
+        /// two callbacks passed through; assignments are also kept for this call, so a symbol result is mirrored.
         /// </remarks>
         public AST.literal EvaluateFormCalc(AST.formCalculation syntaxTree, Func<string, SymbolTable.symbolValue> demandCallback,
             Action<Tuple<string, AST.literal>> supplyCallback, Action<Tuple<string, string, FSharpList<AST.literal>>> invokeLVScriptingCallback)
@@ -150,6 +120,8 @@ namespace Mirilix.FormCalc
             if (result.IsSymbol)
             {
                 var symbolItem = ((AST.literal.Symbol)result).item;
+                // A symbol is mirrored only when the script assigned it; a value supplied by
+                // demandCallback alone is not returned and gives NullLiteral.
                 if (resultDict.ContainsKey(symbolItem.ToString()))
                 {
                     return resultDict[symbolItem.ToString()];
