@@ -32,10 +32,7 @@ namespace Mirilix.Studio.Client.Cache.Repositories
 	/// <summary>
 	/// Compares AccountKeys by their own equality (written for the build: the factories name it, it stands nowhere).
 	/// </summary>
-	public class AccountKeyEqualityComparer : System.Collections.Generic.IEqualityComparer<AccountKey>
+	public class AccountKeyEqualityComparer : KeyEqualityComparer<AccountKey>
 	{
-		public bool Equals(AccountKey x, AccountKey y) => x.Equals(y);
-
-		public int GetHashCode(AccountKey obj) => obj.GetHashCode();
 	}
 }

@@ -25,10 +25,7 @@ namespace Mirilix.Studio.Client.Cache.Repositories
 	/// <summary>
 	/// Compares EmailKeys by their own equality (written for the build: the factories name it, it stands nowhere).
 	/// </summary>
-	public class EmailKeyEqualityComparer : System.Collections.Generic.IEqualityComparer<EmailKey>
+	public class EmailKeyEqualityComparer : KeyEqualityComparer<EmailKey>
 	{
-		public bool Equals(EmailKey x, EmailKey y) => x.Equals(y);
-
-		public int GetHashCode(EmailKey obj) => obj.GetHashCode();
 	}
 }

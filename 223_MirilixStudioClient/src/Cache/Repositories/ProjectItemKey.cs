@@ -43,10 +43,7 @@ namespace Mirilix.Studio.Client.Cache.Repositories
 	/// <summary>
 	/// Compares ProjectItemKeys by their own equality (written for the build: the factories name it, it stands nowhere).
 	/// </summary>
-	public class ProjectItemKeyEqualityComparer : System.Collections.Generic.IEqualityComparer<ProjectItemKey>
+	public class ProjectItemKeyEqualityComparer : KeyEqualityComparer<ProjectItemKey>
 	{
-		public bool Equals(ProjectItemKey x, ProjectItemKey y) => x.Equals(y);
-
-		public int GetHashCode(ProjectItemKey obj) => obj.GetHashCode();
 	}
 }

@@ -37,10 +37,7 @@ namespace Mirilix.Studio.Client.Cache.Repositories
 	/// <summary>
 	/// Compares ProjectKeys by their own equality (written for the build: the factories name it, it stands nowhere).
 	/// </summary>
-	public class ProjectKeyEqualityComparer : System.Collections.Generic.IEqualityComparer<ProjectKey>
+	public class ProjectKeyEqualityComparer : KeyEqualityComparer<ProjectKey>
 	{
-		public bool Equals(ProjectKey x, ProjectKey y) => x.Equals(y);
-
-		public int GetHashCode(ProjectKey obj) => obj.GetHashCode();
 	}
 }
