@@ -44,7 +44,7 @@ namespace SelviDex.Batch
 		private System.Windows.Forms.TextBox textBoxY;
 		private System.ComponentModel.IContainer components;
 		private System.Windows.Forms.ToolTip toolTipFolderPreview;
-		private BBFolderBrowserDialog folderBrowserDialog;
+		private Mirilix.Core.Utilities.UI.BBFolderBrowserDialog folderBrowserDialog; // stands in 207 (Mirilix.Core.Utilities.UI); Mirilix.Windows.Utilities.UI has none
 		private Label labelXInches;
 		private Label labelYInches;
 		private Label labelScale;
@@ -154,7 +154,7 @@ namespace SelviDex.Batch
 			this.buttonBrowseTemplate = new System.Windows.Forms.Button();
 			this.labelBrowseStamp = new System.Windows.Forms.Label();
 			this.toolTipFolderPreview = new System.Windows.Forms.ToolTip(this.components);
-			this.folderBrowserDialog = new Mirilix.Windows.Utilities.UI.BBFolderBrowserDialog();
+			this.folderBrowserDialog = new Mirilix.Core.Utilities.UI.BBFolderBrowserDialog();
 			this.groupBoxStampSelection.SuspendLayout();
 			((System.ComponentModel.ISupportInitialize)(this.numericUpDownScale)).BeginInit();
 			((System.ComponentModel.ISupportInitialize)(this.numericUpDownOpacity)).BeginInit();
@@ -877,7 +877,7 @@ namespace SelviDex.Batch
 		{
 			try
 			{
-				string sRevuPath = StampUtil.GetRevuPath();
+				string sRevuPath = Mirilix.Utilities.Stamp.StampUtil.GetRevuPath(); // stands in 194 (Mirilix.Utilities.Stamp); the StampUtil under this file's using has none
 
 				System.Diagnostics.Process oProcess = new System.Diagnostics.Process();
 				oProcess.StartInfo.FileName = sRevuPath;

@@ -3,7 +3,7 @@
 // using Mirilix.Core.PDFTech; -- that namespace stands nowhere
 using Mirilix.Core.Utilities.UI;
 using Mirilix.Plugins.UI.WinForms.TreeListView;
-using Microsoft.Win32;
+// using Microsoft.Win32; -- unused here, and its WPF OpenFileDialog/SaveFileDialog make the WinForms ones ambiguous
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -398,7 +398,7 @@ namespace SelviDex.Batch
 		//*****************************
 		private void buttonHelp_Click(object sender, System.EventArgs e)
 		{
-            BatchCommandManager.ShowHelp(410);
+            PushbuttonPub.ShowHelp(this, 410); // help topic 410, as BatchOptionsForm (411) and BatchBookmarksForm (425) show theirs; the old Batch/BatchCommandManager.cs with ShowHelp(int) is not built
 		}
 
 		//*****************************
