@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using System.Runtime.InteropServices;
-using SelviDex.Pub;
+// using SelviDex.Pub; -- that namespace stands nowhere (PushbuttonPub and pbResult stand in SelviDex)
 
 namespace SelviDex.COMBridge
 {
@@ -188,10 +188,13 @@ namespace SelviDex.COMBridge
                 {
                     // The first three array entries are fixed and the host's product code is
                     // appended as the fourth, e.g. product code 7 gives { 370, 505, 400, 7 }.
-                    pbResult _Result = m_oPbPub.SetNativeApp(pAppName, szPluginName, pNativeApp, new int[] { 370, 505, 400, (int)pProductCode });
+                    // Mended: the built PushbuttonPub (151) connects with SetNativeApp(app key, plug-in name, native
+                    // app); the form that also took the product codes { 370, 505, 400, pProductCode } stands nowhere
+                    // (the built framework checks the licence through the entitlement service, PushbuttonPub.ShowRegister).
+                    pbResult _Result = m_oPbPub.SetNativeApp(pAppName, szPluginName, pNativeApp);
                     // COM callers get 1 only for pbResultSuccess; any other pbResult, and any
                     // exception, gives 0.
-                    return (_Result == pbResult.pbResultSuccess) ? 1 : 0;
+                    return (_Result == pbResult.pbSuccess) ? 1 : 0;
                 }
             }
             catch (Exception ex)
@@ -211,7 +214,7 @@ namespace SelviDex.COMBridge
                 if (m_oPbPub != null)
                 {
                     pbResult _Result = m_oPbPub.ReleaseNativeApp();
-                    return (_Result == pbResult.pbResultSuccess) ? 1 : 0;
+                    return (_Result == pbResult.pbSuccess) ? 1 : 0;
                 }
             }
             catch (Exception ex)
@@ -342,7 +345,7 @@ namespace SelviDex.COMBridge
                 {
                     // WhichBatchForm must be set before Batch.Show, since it selects which batch
                     // form is shown; ShowBatchRedux uses the same order with the redux form.
-                    m_oPbPub.WhichBatchForm = pbBatchForm.pbBatchFormOriginal;
+                    m_oPbPub.WhichBatchForm = pbBatchForm.pbExisting;
                     m_oPbPub.Batch.Show(pHwnd);
                     return 1;
                 }
@@ -361,7 +364,7 @@ namespace SelviDex.COMBridge
             {
                 if (m_oPbPub != null)
                 {
-                    m_oPbPub.WhichBatchForm = pbBatchForm.pbBatchFormRedux;
+                    m_oPbPub.WhichBatchForm = pbBatchForm.pbRedux;
                     m_oPbPub.Batch.Show(pHwnd);
                     return 1;
                 }
@@ -380,7 +383,7 @@ namespace SelviDex.COMBridge
             {
                 if (m_oPbPub != null)
                 {
-                    m_oPbPub.GUI.ShowLog();
+                    PushbuttonPub.ShowLog(); // the log window is opened by PushbuttonPub's static ShowLog (IGUITap has none)
                     return 1;
                 }
             }
@@ -434,7 +437,7 @@ namespace SelviDex.COMBridge
             {
                 if (m_oPbPub != null)
                 {
-                    return m_oPbPub.Version;
+                    return PushbuttonPub.Version;
                 }
             }
             catch (Exception ex)

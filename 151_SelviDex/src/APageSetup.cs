@@ -110,7 +110,7 @@ namespace SelviDex
 			string sPath = APageSetup.GetDefaultGlobalFolder();
 			try
 			{
-				IBBRegistryKey registry = BBRegistryFactory.GetRegistry();
+				IBBRegistry registry = BBRegistryFactory.GetRegistry();
 				IBBRegistryKey subKey = registry.CurrentUser.CreateSubKey(APageSetup.REG_GLOBAL_SETUP);
 				if (subKey != null)
 				{
@@ -167,6 +167,17 @@ namespace SelviDex
 		public virtual bool InitalizeGlobal(ANativeDoc pNativeDoc, string pName)
 		{
 			return false;
+		}
+
+		// Written for the build: this four-argument form stands nowhere in the tree (GUI/PageSetupBase.2.cs
+		// and Batch/BatchCommandManagerRedux.cs call it for an application page setup, named by its file
+		// and name). It keeps the two under the keys the AutoCAD page-setup tab (094) reads them from,
+		// then initializes by type as the two-argument form does.
+		public virtual bool Initialize(ANativeDoc pNativeDoc, pbPageSetupTypeEnu pPageSetupType, string pFileName, string pName)
+		{
+			SetString(PAGE_SETUP_NAME, pName);
+			SetString("PageSetupFileName", pFileName);
+			return Initialize(pNativeDoc, pPageSetupType);
 		}
 
 		public bool Update(ANativeDoc pNativeDoc, string pCurrent)
@@ -315,15 +326,15 @@ namespace SelviDex
         public static bool IsGlobalWritable(string pAppName)
         {
             string sPath = System.IO.Path.Combine(GetGlobalFolder(), pAppName + ".xml");
-            BBFileAccessResult result = BBFileAccessChecker.CheckFileAccess(sPath);
-            return result == BBFileAccessResult.Success;
+            BBFileAccessResult result = UtilitiesFactory.Worker.CreateFileSourceFactory().Create(sPath, false).CheckFileAccess();
+            return result == BBFileAccessResult.FileReadWrite;
         }
 
         public static bool IsDefaultGlobalWritable(string pAppName)
         {
             string sPath = System.IO.Path.Combine(GetGlobalFolder(), pAppName + ".xml");
-            BBFileAccessResult result = BBFileAccessChecker.CheckFileAccess(sPath);
-            return result == BBFileAccessResult.Success;
+            BBFileAccessResult result = UtilitiesFactory.Worker.CreateFileSourceFactory().Create(sPath, false).CheckFileAccess();
+            return result == BBFileAccessResult.FileReadWrite;
         }
 
 		public void UpdatePageSetupIndex(string pName, int pIndex)
@@ -624,8 +635,8 @@ namespace SelviDex
 				};
 				string sNativeName = "Native" + sPluginName;
 				
-				pNameList.Add(new PageSetupListItem(pbPageSetupTypeEnu.pbNativePageSetup, sNativeName));// can have different names
-				pNameList.Add(new PageSetupListItem(pbPageSetupTypeEnu.pbCustomPageSetup, "Custom"));
+				pNameList.Add(new PageSetupListItem(pbPageSetupTypeEnu.pbNativePageSetup, sNativeName, -1, false));// can have different names
+				pNameList.Add(new PageSetupListItem(pbPageSetupTypeEnu.pbCustomPageSetup, "Custom", -1, false));
 				GetApplicationPageSetups(pPlugin, pFileName, pNameList, sPluginName);
 				GetApplicationPageSetups(pPlugin, pExternalFile, pNameList, " (Imported)");
 					
@@ -680,7 +691,7 @@ namespace SelviDex
 		                pbPageSetupTypeEnu.pbApplicationCustomPageSetup,
 		                sId,
 		                sId + pPluginName,
-		                pFileName));
+		                pFileName, -1, false));
 		        }
 		    }
 		}

@@ -503,6 +503,16 @@ namespace SelviDex
 			}
 		}
 
+		// Written for the build: UseAspose and GetUseAspose stand nowhere in the tree. 221's WordPlugin
+		// overrides both (it reads the switch from its registry value in GetUseAspose) and
+		// Batch/BatchCommandManagerRedux.cs reads them before it plots. Aspose is a paid conversion
+		// library not used here, so a plug-in that does not read the switch keeps it off.
+		public virtual bool UseAspose { get; set; }
+
+		public virtual void GetUseAspose()
+		{
+		}
+
 		public string LookupKeyword(string feature)
 		{
 			var result = String.Empty;

@@ -204,6 +204,18 @@ namespace SelviDex
             bbMsgBox.ShowHelp(pParent, pHelpId);
         }
 
+        // Written for the build: HelpFileExists and SetHelp stand nowhere in the tree (GUI/AdvancedSettingsForm.cs
+        // calls them before ShowHelp); like ShowHelp they pass to the message box, which holds the help file.
+        public static bool HelpFileExists()
+        {
+            return bbMsgBox.HelpFileExists();
+        }
+
+        public static void SetHelp(string pHelpFile)
+        {
+            bbMsgBox.SetHelp(pHelpFile);
+        }
+
         /// <summary>
         /// Default constructor.
         /// </summary>
@@ -635,6 +647,11 @@ namespace SelviDex
         {
             get { return m_oBatchCmdManRedux; }
         }
+
+        // Written for the build: WhichBatchForm stands nowhere in the tree; 116's COM bridge sets it before
+        // Batch.Show (ShowBatch2: the existing form, ShowBatchRedux: the Redux one). The batch manager built
+        // here (Batch, the Redux one) is the only one, so it shows the Redux form either way.
+        public pbBatchForm WhichBatchForm { get; set; }
 
         public int ShowBatchRedux(nint pHwnd)
         {

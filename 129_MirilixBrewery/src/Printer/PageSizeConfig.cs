@@ -15,7 +15,7 @@ namespace Mirilix.Brewery.Printer
     {
         private const string CLASS_NAME = "Printer.PageSizeConfig.";
         private string m_sFileName;
-        private SystemPrinter m_oPrinter;
+        private Mirilix.Admin.Library.Brewery.SystemPrinter m_oPrinter;
 
         private const string PRINTER_DATA = "Printer";
         private const string PRINTER_NAME_KEY = "Name";
@@ -99,7 +99,7 @@ namespace Mirilix.Brewery.Printer
 	    }
 
 
-        public PageSizeConfig(SystemPrinter pPrinter)
+        public PageSizeConfig(Mirilix.Admin.Library.Brewery.SystemPrinter pPrinter)
         {
             m_sFileName = null;
             m_oPrinter = pPrinter;
@@ -340,7 +340,7 @@ namespace Mirilix.Brewery.Printer
         /// </summary>
         ArrayList ReadXMLFile()
         {
-            string paperSize = SystemPrinter.GetDefaultPageSize();
+            string paperSize = Mirilix.Admin.Library.Brewery.SystemPrinter.GetDefaultPageSize();
 	        ArrayList oPaperSizeItems = new ArrayList();
 
 	        // read in our XML file

@@ -633,7 +633,9 @@ namespace SelviDex.Batch
                 {
                     // Each distillery document's temporary file is checked for locks, with
                     // closeAppsUsingFile set, before the document is closed.
-                    Brewery.Utilities.IsFileLocked(doc.TemporaryFilename, closeAppsUsingFile: true);
+                    // Mended: the form with closeAppsUsingFile stands nowhere in the tree (nor anything that closes
+                    // the applications holding a file); the Brewery's check (129) reports a lock in its log.
+                    Mirilix.Brewery.Utilities.IsFileLocked(doc.TemporaryFilename, true);
 
                     doc.Close();
                 }
@@ -1551,7 +1553,7 @@ namespace SelviDex.Batch
             try
             {
                 m_oPlotFile = pPlotFile;
-                bool usingAspose = this.PbPub.Plugin.GetUseAspose();
+                this.PbPub.Plugin.GetUseAspose(); // refreshes Plugin.UseAspose, which PlotByDistillery reads (GetUseAspose returns nothing, as 221's WordPlugin declares it)
                 BatchCommand cmd = new BatchCommand();
                 // The distillery choice is fixed when the command is queued. Changing plugin
                 // settings later does not change commands already in the queue.

@@ -870,8 +870,8 @@ namespace SelviDex.GUI
                 }
                 // Stored JPEG quality is a multiple of 25, and x/25 turns it into the item index,
                 // so 75 selects item 3.
-                Mirilix.Core.Utilities.Helpers.ControlUtilities.UpdateComboBox(comboBoxJPEGQuality, m_oData, "ImageJpegQuality", x => x /25);
-                Mirilix.Core.Utilities.Helpers.ControlUtilities.UpdateCheckbox(checkBoxPostProcessEnable, m_oData, "PDFPostProcess");
+                SelviDex.ControlUtilities.UpdateComboBox(comboBoxJPEGQuality, m_oData, "ImageJpegQuality", x => x /25);
+                SelviDex.ControlUtilities.UpdateCheckbox(checkBoxPostProcessEnable, m_oData, "PDFPostProcess");
                 // Set directly because CheckedChanged may not have fired during the load.
                 buttonPostProcessManage.Enabled = checkBoxPostProcessEnable.Checked;
                 m_iPDFVersion = m_oData.GetInt("PDFVersion");
@@ -915,10 +915,10 @@ namespace SelviDex.GUI
                     comboBoxResolutionImage.SelectedIndex = comboBoxResolutionImage.Items.Count - 1;
                 }
 
-                Mirilix.Core.Utilities.Helpers.ControlUtilities.UpdateComboBox(comboBoxImageAliasGraphics, m_oData, "ImageAliadGraphics");
-                Mirilix.Core.Utilities.Helpers.ControlUtilities.UpdateComboBox(comboBoxImageAliasText, m_oData, "ImageAliasText");
-                Mirilix.Core.Utilities.Helpers.ControlUtilities.UpdateCheckbox(checkBoxLineMerge, m_oData, "LineMergeOn");
-                Mirilix.Core.Utilities.Helpers.ControlUtilities.UpdateComboBox(comboBoxBlendMode, m_oData, "LineMergeBlendMode");
+                SelviDex.ControlUtilities.UpdateComboBox(comboBoxImageAliasGraphics, m_oData, "ImageAliadGraphics");
+                SelviDex.ControlUtilities.UpdateComboBox(comboBoxImageAliasText, m_oData, "ImageAliasText");
+                SelviDex.ControlUtilities.UpdateCheckbox(checkBoxLineMerge, m_oData, "LineMergeOn");
+                SelviDex.ControlUtilities.UpdateComboBox(comboBoxBlendMode, m_oData, "LineMergeBlendMode");
 
 
                 String alpha = m_oData.GetString("LineMergeAlpha");
@@ -1186,7 +1186,7 @@ namespace SelviDex.GUI
 
             // The PDF options change only in this form's fields; they reach the store only when
             // this form's OK is pressed.
-            if (dialog.DoShowDialog(this) == DialogResult.OK)
+            if (dialog.DoShowDialog(this) == (int)DialogResult.OK)
             {
                 m_iPDFVersion = dialog.GetPDFVersion();
                 m_bPDFProcessMasks = dialog.GetProcessMasks();

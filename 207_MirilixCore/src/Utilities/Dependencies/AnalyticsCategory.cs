@@ -114,6 +114,12 @@ namespace Mirilix.Core.Utilities.Dependencies
         Stapler             = 213,
         UserMetaData        = 300,
 
-        ProjectX = 400
+        ProjectX = 400,
+
+        // Written for the build: these three stand nowhere in the tree; 151's Batch/BatchCommandManagerRedux.cs
+        // tracks a batch PDF event under them (no built code maps a product to them yet).
+        PDF_from_CAD,
+        PDF_from_SU,
+        PDF_from_APPext
     }
 }
