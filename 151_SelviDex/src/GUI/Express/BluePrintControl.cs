@@ -13,6 +13,8 @@ using ICSharpCode.SharpZipLib.Zip;
 
 using Mirilix.Utilities;
 using Mirilix.Utilities.GUI;
+using Mirilix.Windows.Utilities.UI; // FormProgress (044, in the core)
+using IProgressCallback = Mirilix.Core.Utilities.GUI.IProgressCallback; // the one FormProgress (044) implements
 
 using SelviDex.GUI;
 using SelviDex.Properties;

@@ -15,6 +15,7 @@ using Mirilix.Core.Utilities.Cryptography;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.GUI;
 using Mirilix.Core.Utilities.UI;
+using Mirilix.Windows.Utilities.UI; // FormProgress (044, in the core)
 using Mirilix.Interop.MSMAPI32;
 using Mirilix.Plugin.Localization;
 using ICSharpCode.SharpZipLib.Zip;
@@ -1333,7 +1334,8 @@ public class EmailControl : UserControl, IBbExpressPanel
                 }
             }
         }
-        FormProgress dlg = new FormProgress(CoreLoc.Translated.EmailMsgTitleEmailing, CoreLoc.Translated.MsgComplete);
+        // 044's FormProgress takes the title only; it reads its "complete" word (MsgComplete) from its own resources.
+        FormProgress dlg = new FormProgress(CoreLoc.Translated.EmailMsgTitleEmailing);
         // The work is queued before ShowDialog because ShowDialog blocks this thread until the
         // dialog closes. The worker receives the dialog as its IProgressCallback and ends it
         // through End.

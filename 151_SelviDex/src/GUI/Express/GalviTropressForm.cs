@@ -51,7 +51,7 @@ public class GalviTropressForm : Form
 			{
 				m_oPanelList = new ArrayList();
 
-                BluePrintControl2 b = new BluePrintControl2();
+                BluePrintControl b = new BluePrintControl(pPlugin); // BluePrintControl2 stands nowhere: the one blueprint panel
                 EmailControl e      = new EmailControl();
                 FTPControl f        = new FTPControl(pPlugin);
 

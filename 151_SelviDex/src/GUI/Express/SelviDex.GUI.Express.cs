@@ -11,6 +11,10 @@ namespace SelviDex.GUI.Express
     internal enum EmailMode
     {
         /// <summary>
+        /// No mode chosen (ConfigureEmail's mode list with nothing selected, index -1): nothing is sent.
+        /// </summary>
+        NotConfigured = -1,
+        /// <summary>
         /// Used the users default email client.
         /// </summary>
         DefaultClient = 0,
