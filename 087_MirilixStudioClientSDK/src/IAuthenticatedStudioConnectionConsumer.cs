@@ -1,4 +1,3 @@
-using Mirilix.Core.Utilities.GenericDecorator;
 
 namespace Mirilix.Studio.Client.SDK
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using Mirilix.Studio.API.Client.Model;
-using Mirilix.Studio.Client.SDK.Annotations;
 using Mirilix.Studio.Client.SDK.Projects.Cache;
 using Mirilix.Studio.Client.SDK.Sessions.ServerState.Cache.Repositories;
 using Newtonsoft.Json;

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using Mirilix.Core.Utilities.Common;
 using Mirilix.Core.Utilities.Studio.Log;
 using Mirilix.Studio.Client.SDK.Sessions.ServerState.Cache.Repositories;
 using Mirilix.Studio.Services.Permissions;

@@ -1,6 +1,5 @@
 using Mirilix.Studio.Client.Cache.Metadata;
 using Mirilix.Studio.Client.Cache.Repositories;
-using Mirilix.Studio.Client.SDK;
 using Mirilix.Studio.Client.Cache;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,6 @@
 namespace Mirilix.Studio.Client.Cache.Repositories
 {
     using Mirilix.Studio.Client.Cache.Metadata;
-    using Mirilix.Studio.Client.SDK;
     using Mirilix.Studio.Client.Cache.Utilities;
     using System.Collections.Generic;
 

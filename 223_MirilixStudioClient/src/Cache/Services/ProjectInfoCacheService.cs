@@ -3,7 +3,6 @@ namespace Mirilix.Studio.Client.Cache.Services
     using Mirilix.Studio.Client.Cache.Exceptions;
     using Mirilix.Studio.Client.Cache.Metadata;
     using Mirilix.Studio.Client.Cache.Repositories;
-    using Mirilix.Studio.Client.SDK;
     using IHostnameProvider = Mirilix.Studio.Client.Cache.IHostnameProvider;
     using Mirilix.Studio.Client.SDK.Data;
     using System;

@@ -1,7 +1,6 @@
 using System;
 using System.Threading;
 using System.Threading.Tasks;
-using Mirilix.Studio.Client.SDK.Sessions.Realtime;
 using Newtonsoft.Json;
 
 namespace Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Mirilix.Studio.Client.SDK.TransferOperations;
 
 namespace Mirilix.Studio.Client.SDK.Sessions.ServerState.TransferOperations
 {

@@ -1,5 +1,4 @@
 using Mirilix.Studio.API.Client.Model.SessionMarkups;
-using Mirilix.Studio.Client.SDK.Sessions.DocumentState.DynamicContent;
 using System;
 using System.Threading;
 using System.Threading.Tasks;

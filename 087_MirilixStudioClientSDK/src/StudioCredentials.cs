@@ -1,0 +1,25 @@
+// Written for the build: StudioCredentials stands nowhere in the tree. ServerConfig.GetCredentials (src/ServerManagement/ServerConfig.cs)
+// builds it from a configured server's e-mail, password and requested sign-in mode, and IStudioAuthenticator.Authenticate takes it;
+// it holds those three values as given. (065's offline sign-in also passes an offline PIN and reads a NO_PASSWORD_REQUIRED
+// marker; neither is written here: that file is not built, and the marker's value is not known.)
+namespace Mirilix.Studio.Client.SDK
+{
+	/// <summary>
+	/// The sign-in a Studio server is asked for: the account's e-mail, its password and how the server is to authenticate it.
+	/// </summary>
+	public class StudioCredentials
+	{
+		public StudioCredentials(string pEmail, string pPassword, StudioCredentialType pCredentialType)
+		{
+			Email = pEmail;
+			Password = pPassword;
+			CredentialType = pCredentialType;
+		}
+
+		public string Email { get; }
+
+		public string Password { get; }
+
+		public StudioCredentialType CredentialType { get; }
+	}
+}
