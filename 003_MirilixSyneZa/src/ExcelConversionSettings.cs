@@ -1,7 +1,7 @@
 using System;
 
 
-using log = SelviDex.PushbuttonPub.log;
+using static SelviDex.PushbuttonPub; // its static field log (an alias cannot name a field)
 using Microsoft.Win32;
 
 using Mirilix.Core.Utilities.Dependencies;

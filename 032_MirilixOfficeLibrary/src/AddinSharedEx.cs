@@ -18,6 +18,8 @@ using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.Redline;
 using Mirilix.Core.Analytics;
+using AnalyticsCat = Mirilix.Core.Analytics.AnalyticsCat; // 207's Mirilix.Core.Utilities.Dependencies has one too
+using AnalyticsCategory = Mirilix.Core.Analytics.AnalyticsCategory;
 using Mirilix.Plugin.Localization;
 namespace Mirilix.Office.Library
 {
@@ -298,28 +300,28 @@ namespace Mirilix.Office.Library
 			{
 				// The resource is a format string; {0} receives "true" or "false" in lower case,
 				// the XML boolean form.
-				return string.Format(Mirilix.Office.Library.Properties.Resources.CustomUI, true.ToString().ToLower());
+				return string.Format(Mirilix.Core.Localization.CoreLoc.Regional.CustomUI, true.ToString().ToLower());
 			}
 		}
 		protected string DisabledCustomUI
 		{
 			get
 			{
-				return string.Format(Mirilix.Office.Library.Properties.Resources.CustomUI, false.ToString().ToLower());
+				return string.Format(Mirilix.Core.Localization.CoreLoc.Regional.CustomUI, false.ToString().ToLower());
 			}
 		}
 		protected string CustomUIOutlook
 		{
 			get
 			{
-				return string.Format(Mirilix.Office.Library.Properties.Resources.CustomUIOutlook, true.ToString().ToLower());
+				return string.Format(Mirilix.Core.Localization.CoreLoc.Regional.CustomUIOutlook, true.ToString().ToLower());
 			}
 		}
 		protected string DisabledCustomUIOutlook
 		{
 			get
 			{
-				return string.Format(Mirilix.Office.Library.Properties.Resources.CustomUIOutlook, false.ToString().ToLower());
+				return string.Format(Mirilix.Core.Localization.CoreLoc.Regional.CustomUIOutlook, false.ToString().ToLower());
 			}
 		}
 		#endregion
@@ -602,7 +604,7 @@ namespace Mirilix.Office.Library
 		private void BatchTracking(APlugin plugin)
 		{
 			AnalyticsCategory ecat = AnalyticsCat.GetAnalyticsCategory(plugin.GetProductName());
-			if (ecat != AnalyticsCategory.NONE)
+			if (ecat != AnalyticsCategory.Unknown) // NONE stands nowhere: GetAnalyticsCategory gives Unknown for a name it does not map
 			{
 				// Tracking goes only to products that map to a category other than NONE; the event
 				// name is "Batch" plus the product name.

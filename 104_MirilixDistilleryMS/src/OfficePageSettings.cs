@@ -103,7 +103,7 @@ namespace Mirilix.DistilleryMS
             List<Media> medias = new List<Media>();
             // Each build also overwrites the static MirilixPrinter, so it holds a name only after
             // the first paper-size list is requested.
-            MirilixPrinter = new Utilities().Printer.GetPrinterName();
+            MirilixPrinter = new Mirilix.Admin.Library.Brewery.BrewUtilities().Printer.GetPrinterName(); // the Brewery printer wrapper preset with the Mirilix printer, built in the core as BrewUtilities (099 also names it Utilities)
             PrinterSettings pSettings = new PrinterSettings();
             pSettings.PrinterName = MirilixPrinter;
 

@@ -7,6 +7,7 @@ namespace Microsoft.Office.Core
 {
 	public enum MsoControlType
 	{
+		msoControlButton = 1,
 		msoControlPopup = 10
 	}
 
@@ -21,6 +22,8 @@ namespace Microsoft.Office.Core
 		CommandBarControl FindControl([Optional] object Type, [Optional] object Id, [Optional] object Tag,
 			[Optional] object Visible, [Optional] object Recursive);
 		void Delete();
+		CommandBarControls Controls { get; }
+		bool Visible { get; set; }
 	}
 
 	public interface CommandBarControl
@@ -30,5 +33,6 @@ namespace Microsoft.Office.Core
 
 	public interface CommandBarPopup : CommandBarControl
 	{
+		CommandBarControls Controls { get; }
 	}
 }

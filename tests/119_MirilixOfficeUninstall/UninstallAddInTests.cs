@@ -16,6 +16,7 @@ namespace Mirilix.Tests.OfficeUninstall
 	{
 		public HostBar Bar; public MsoControlType Type; public string Tag; public object DeletedWith;
 		public void Delete(object Temporary) { DeletedWith = Temporary; Bar.Controls.Remove(this); }
+		CommandBarControls CommandBarPopup.Controls => null; // the stand-in's popup also lists its controls; unused here
 	}
 
 	public class HostBar : CommandBar
@@ -30,6 +31,8 @@ namespace Mirilix.Tests.OfficeUninstall
 			=> Controls.FirstOrDefault(c => (Type == System.Type.Missing || (MsoControlType)Type == c.Type)
 				&& (Tag == System.Type.Missing || (string)Tag == c.Tag));
 		public void Delete() => Bars.List.Remove(this);
+		CommandBarControls CommandBar.Controls => null; // the stand-in's bar also lists its controls and shows; unused here
+		public bool Visible { get; set; }
 	}
 
 	public class HostBars : CommandBars

@@ -330,7 +330,7 @@ namespace Mirilix.Tab
         public override void OnOk(object sender, EventArgs e)
 		{
 			// Tracking runs before saving, so the event is recorded even if saving throws.
-			_analytics?.EventTrack(AnalyticsCategory.PowerPoint, BelnoTia.PowerPointConstants.SAVE_SETTINGS);
+			_analytics?.EventTrack(AnalyticsCategory.OfficePowerPoint, BelnoTia.PowerPointConstants.SAVE_SETTINGS);
 			SaveSettings();
 			// SaveSettings has to run first so that Update sees the values taken from the
 			// controls.
@@ -349,7 +349,7 @@ namespace Mirilix.Tab
 
         public override void LoadSettings()
 		{
-			SDK.PushbuttonPub.log.Log("Tab.PPTConversionSettingsTab.LoadSettings()", "Loading...");
+			SelviDex.PushbuttonPub.log.Log("Tab.PPTConversionSettingsTab.LoadSettings()", "Loading...");
 
 			// Sizes the logo box to the image's aspect ratio. For example, a 400x100 image gives
 			// 0.25, so a 200-pixel-wide box becomes 50 pixels high.
@@ -434,7 +434,7 @@ namespace Mirilix.Tab
 
 		public override void SaveSettings()
 		{
-			SDK.PushbuttonPub.log.Log("Tab.SwConversionSettingsTab.SaveSettings()", "Saving...");
+			SelviDex.PushbuttonPub.log.Log("Tab.SwConversionSettingsTab.SaveSettings()", "Saving...");
 
 			m_oPlugin.GlobalConversionSettings.SetString("TransferHyperlinks", checkBoxHyperlinks.Checked);
 			m_oPlugin.GlobalConversionSettings.SetString("TransferFileProperties", checkBoxFileProperties.Checked);
@@ -521,7 +521,7 @@ namespace Mirilix.Tab
 
 			m_oPlugin.GlobalConversionSettings.SetString("LineMergeOn", this.checkBoxLineMerge.Checked);
 
-			SDK.GUI.AdvancedSettingsForm advancedSettings = new SDK.GUI.AdvancedSettingsForm(m_oPlugin.GlobalConversionSettings, null, false, null);
+			SelviDex.GUI.AdvancedSettingsForm advancedSettings = new SelviDex.GUI.AdvancedSettingsForm(m_oPlugin.GlobalConversionSettings, null, false, null);
 			advancedSettings.SetHelpCode(521);
 
 			if (advancedSettings.ShowDialog() == DialogResult.OK)
@@ -563,7 +563,7 @@ namespace Mirilix.Tab
 		{
 			// USE_LAST_FOLDER is the key the folder dialog reads and writes in the shared
 			// settings.
-			SDK.GUI.FolderOptionsForm folderOptions = new SDK.GUI.FolderOptionsForm(m_oPlugin.GlobalConversionSettings, USE_LAST_FOLDER);
+			SelviDex.GUI.FolderOptionsForm folderOptions = new SelviDex.GUI.FolderOptionsForm(m_oPlugin.GlobalConversionSettings, USE_LAST_FOLDER);
 			folderOptions.ShowDialog(this);
 		}
     }

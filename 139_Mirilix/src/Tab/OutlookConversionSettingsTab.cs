@@ -68,7 +68,7 @@ namespace Mirilix.Tab
         /// </summary>
         public override void OnOk(object sender, System.EventArgs e)
         {
-            _analytics?.EventTrack(AnalyticsCategory.Outlook, OutlookConstants.SAVE_SETTINGS);
+            _analytics?.EventTrack(AnalyticsCategory.OfficeOutlook, OutlookConstants.SAVE_SETTINGS); // the enum names the Outlook category OfficeOutlook
             SaveSettings();
             m_oPlugin.GlobalConversionSettings.Update();
         } // override OnOk

@@ -115,7 +115,7 @@ namespace Mirilix.Tab
         /// The worker may be null, and then this property is null too. That is why callers use ?.
         /// on it.
         /// </summary>
-        protected static Mirilix.Core.Analytics.IAnalytics _analytics => UtilitiesFactory.Worker?.GetAnalytics();
+        protected static Mirilix.Core.Utilities.Interfaces.IAnalytics _analytics => UtilitiesFactory.Worker?.GetAnalytics();
 
 
 
@@ -572,7 +572,7 @@ namespace Mirilix.Tab
         {
             // The analytics service may be absent, hence the null check. Settings are written
             // before Update is called so that Update sees the values from this tab.
-            _analytics?.EventTrack(AnalyticsCategory.WordConverter, "SaveSettings");
+            _analytics?.EventTrack(Mirilix.Core.Utilities.Dependencies.AnalyticsCategory.OfficeWord, "SaveSettings"); // WordConverter stands nowhere: the enum names the Word category OfficeWord
             this.SaveSettings();
             this.m_oPlugin.GlobalConversionSettings.Update();
         }

@@ -116,10 +116,12 @@ namespace Mirilix.Core.Utilities.Dependencies
 
         ProjectX = 400,
 
-        // Written for the build: these three stand nowhere in the tree; 151's Batch/BatchCommandManagerRedux.cs
-        // tracks a batch PDF event under them (no built code maps a product to them yet).
+        // Written for the build: these stand nowhere in the tree; 151's Batch/BatchCommandManagerRedux.cs
+        // tracks a batch PDF event under the first three (no built code maps a product to them yet), 051's
+        // Excel settings tab its save under SettingsDialog.
         PDF_from_CAD,
         PDF_from_SU,
-        PDF_from_APPext
+        PDF_from_APPext,
+        SettingsDialog
     }
 }
