@@ -23,7 +23,7 @@ namespace Mirilix.WelvoDor
 			{
 				// About also needs the shared plugin, so it may be the command that creates it.
 				pbResult result = this.Initialize(commandData);
-				if (pbResult.pbOk != result)
+				if (pbResult.pbSuccess != result)
 				{
 					message = GetErrorMessageString(result);
                     return Result.Failed;

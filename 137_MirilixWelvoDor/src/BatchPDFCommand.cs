@@ -18,7 +18,7 @@ namespace Mirilix.WelvoDor
 				// Initialize returns pbOk at once when another command has already built the
 				// shared plugin.
 				pbResult pbResult = this.Initialize(commandData);
-				if (pbResult.pbOk != pbResult)
+				if (pbResult.pbSuccess != pbResult)
 				{
 					message = GetErrorMessageString(pbResult);
                     return Result.Failed;

@@ -22,7 +22,7 @@ namespace Mirilix.WelvoDor
 			{
 				// Help needs the shared plugin built first because the GUI object lives on it.
 				pbResult result = this.Initialize(commandData);
-				if (pbResult.pbOk != result)
+				if (pbResult.pbSuccess != result)
 				{
 					message = GetErrorMessageString(result);
                     return Result.Failed;

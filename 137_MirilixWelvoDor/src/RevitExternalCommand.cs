@@ -17,7 +17,7 @@ namespace Mirilix.WelvoDor
 		protected override pbResult Initialize(
 		  ExternalCommandData commandData)
 		{
-			pbResult result= pbResult.pbOk;
+			pbResult result= pbResult.pbSuccess;
             
 			// Exit if PushbuttonPub is already Initialized
 			if (IsInitialized()) return result;
@@ -29,7 +29,7 @@ namespace Mirilix.WelvoDor
 			// The native app id and the product string tie this plugin to the 2023 host; any
 			// result but pbOk leaves the shared state uninitialised so the next command retries.
 			result = m_oPushbuttonPub.SetNativeApp("Revit2023", CoreLoc.Translated.SubProductRevitPlugin + "-" + m_oApplication.Application.VersionName, m_oApplication);
-			if (result != pbResult.pbOk)
+			if (result != pbResult.pbSuccess)
 				return result;
 
 			// The host's main window becomes the owner of every dialog the plugin shows later.

@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Analytics;
+using Mirilix.Core.Utilities.Interfaces;
 
 namespace Mirilix.WelvoDor
 {
@@ -65,7 +66,7 @@ namespace Mirilix.WelvoDor
         {
             // Returns false when the plugin is not registered; the final false argument is passed
             // through to ShowRegister unchanged.
-            return PushbuttonPub.ShowRegister(Process.GetCurrentProcess().MainWindowHandle, pbPluginType.pbPluginTypeAppToPdf, false, CoreLoc.Translated.SubProductRevitPlugin + "-" + m_oApplication.Application.VersionName);
+            return PushbuttonPub.ShowRegister(Process.GetCurrentProcess().MainWindowHandle, pbPluginType.Revit, false, CoreLoc.Translated.SubProductRevitPlugin + "-" + m_oApplication.Application.VersionName);
         }
 
         /// <summary>
@@ -75,7 +76,7 @@ namespace Mirilix.WelvoDor
         protected virtual pbResult Initialize(ExternalCommandData commandData)
 		{
 			// Subclasses must override this; the base always reports failure.
-			return pbResult.pbFail;
+			return pbResult.pbCreateNativeAppPluginFailed;
 		}
 
 		/// <summary>
@@ -87,13 +88,13 @@ namespace Mirilix.WelvoDor
 
 			switch (result)
 			{
-				case pbResult.pbInvalidNativeApp:
+				case pbResult.pbCreateNativeAppFailed:
 					resultstring = "Create native application failed.";
 					break;
-				case pbResult.pbFail:
+				case pbResult.pbCreateNativeAppPluginFailed:
 					resultstring = "Could not create Mirilix Plugin for Revit.";
 					break;
-                case pbResult.pbInvalidHandle:
+                case pbResult.pbNativeAppTypeUnknown:
 					resultstring = "Native application type unknown.";
 					break;
                 // pbOk and other codes without their own case all map to the generic text.

@@ -17,7 +17,7 @@ namespace Mirilix.WelvoDor
 				// The log is reached through a static call, yet initialization still runs so
 				// failures are reported the same way as other commands.
 				pbResult result = this.Initialize(commandData);
-				if (pbResult.pbOk != result)
+				if (pbResult.pbSuccess != result)
 				{
 					message = GetErrorMessageString(result);
                     return Result.Failed;

@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using Microsoft.Win32;
 
 using SelviDex;
-using Mirilix.Plugin.Brewery;
 using Mirilix.Plugin.Localization;
 using Mirilix.Core.Brand;
 using Mirilix.Core.Utilities.Dependencies;

@@ -233,6 +233,7 @@ namespace Autodesk.Revit.DB
         public bool CropBoxActive { get; set; }
         public Level GenLevel { get; set; }
         public BoundingBoxUV Outline { get; set; }
+        public string Title { get; set; }
     }
 
     public class BoundingBoxUV

@@ -79,6 +79,7 @@ namespace Autodesk.Revit.UI
         public UIDocument ActiveUIDocument { get; set; }
         public Autodesk.Revit.ApplicationServices.Application Application { get; set; }
         public IntPtr MainWindowHandle { get; set; }
+        public event EventHandler<Autodesk.Revit.UI.Events.DialogBoxShowingEventArgs> DialogBoxShowing;
     }
 
     public class UIDocument
@@ -218,4 +219,11 @@ namespace Autodesk.Revit.UI.Events
         public Autodesk.Revit.DB.View PreviousActiveView { get; set; }
         public Autodesk.Revit.DB.Document Document { get; set; }
     }
+}
+
+// The Revit API's selection namespace: the add-ins name it in a using only; ObjectType (the kinds of
+// thing a user picks) is the smallest of its types, so that the namespace exists in the stand-in.
+namespace Autodesk.Revit.UI.Selection
+{
+    public enum ObjectType { Nothing, Element, PointOnElement, Edge, Face, LinkedElement, Subelement }
 }

@@ -158,7 +158,7 @@ namespace Mirilix.Tab
             this.checkBoxExportTags.Text = CoreLoc.Translated.CheckBoxExportTags;
             this.checkBoxFilePropertiesData.Text = CoreLoc.Translated.StrFilePropertiesCaption;
             this.checkBoxOnePDFPerPage.Text = CoreLoc.Translated.CheckBoxOnePDFPerPage;
-            this.checkBoxReduce3DContentDPI.Text = CoreLoc.Translated.StrReduce3DContentDPI;
+            this.checkBoxReduce3DContentDPI.Text = Mirilix.Core.Localization.CoreLoc.Translated.StrReduce3DContentDPI;
             this.checkBoxUseLayoutName.Text = CoreLoc.Translated.CheckBoxSheetNameAsPageLabel;
             this.checkBoxDeleteTemporaryPostscriptFiles.Text = CoreLoc.Translated.CheckBoxDeleteTempFiles;
             this.checkBoxLineMerge.Text = CoreLoc.Translated.SaveAsDialogGroupBoxLineMerge;

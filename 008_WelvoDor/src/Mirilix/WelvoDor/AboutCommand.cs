@@ -27,7 +27,7 @@ namespace Mirilix.WelvoDor
             try
             {
                 pbResult result = Initialize( commandData );
-                if ( result != pbResult.pbResult_Success )
+                if ( result != pbResult.pbSuccess )
                 {
                     message = GetErrorMessageString( result );
                     return Result.Failed;

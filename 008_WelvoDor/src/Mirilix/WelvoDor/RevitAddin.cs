@@ -170,7 +170,7 @@ namespace Mirilix.WelvoDor
             // result 1. All other dialogs are left alone.
             if (e is TaskDialogShowingEventArgs args)
             {
-                if (e.DialogId == "")
+                if (args.DialogId == "")
                 {
                     int result = 1;
                     e.OverrideResult(result);

@@ -12,7 +12,7 @@ namespace Mirilix.WelvoDor
         /// </summary>
         protected pbResult Initialize(Autodesk.Revit.UI.ExternalCommandData commandData)
         {
-            pbResult result = pbResult.pbResult_Success;
+            pbResult result = pbResult.pbSuccess;
 
             if (IsInitialized())
             {
@@ -25,7 +25,7 @@ namespace Mirilix.WelvoDor
             // The sub-product string joins the localized plugin name and Revit's version name with
             // "-". On failure, m_bPushbuttonPub stays false and the next command tries again.
             result = m_oPushbuttonPub.SetNativeApp("Revit2019", Core.Localization.CoreLoc.Translated.SubProductRevitPlugin + "-" + m_oApplication.Application.VersionName, m_oApplication);
-            if (result != pbResult.pbResult_Success)
+            if (result != pbResult.pbSuccess)
             {
                 return result;
             }

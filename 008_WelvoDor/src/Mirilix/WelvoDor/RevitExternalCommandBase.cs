@@ -11,6 +11,7 @@ using Autodesk.Revit.UI.Events;
 using Autodesk.Revit.Attributes;
 using Mirilix.Core.Analytics;
 using Mirilix.Core.Utilities.Dependencies;
+using Mirilix.Core.Utilities.Interfaces;
 
 using Color = Autodesk.Revit.DB.Color;
 
@@ -62,7 +63,7 @@ namespace Mirilix.WelvoDor
 
             // Shows or checks registration for the tool plugin type. A false result stops the
             // calling command.
-            return PushbuttonPub.ShowRegister( hwnd, pbPluginType.pbPluginType_Tool, false, Core.Localization.CoreLoc.Translated.SubProductRevitPlugin + "-" + m_oApplication.Application.VersionName );
+            return PushbuttonPub.ShowRegister( hwnd, pbPluginType.Revit, false, Core.Localization.CoreLoc.Translated.SubProductRevitPlugin + "-" + m_oApplication.Application.VersionName );
 
         }
         /// <summary>
@@ -70,7 +71,7 @@ namespace Mirilix.WelvoDor
         /// </summary>
         protected virtual pbResult Initialize( Autodesk.Revit.UI.ExternalCommandData commandData )
         {
-            return pbResult.pbResult_CreatePluginFailed;
+            return pbResult.pbCreateNativeAppPluginFailed;
         }
 
         protected string GetErrorMessageString( pbResult result )
@@ -78,15 +79,15 @@ namespace Mirilix.WelvoDor
             string strMessage = string.Empty;
             switch ( result )
             {
-                case pbResult.pbResult_NativeAppFailed:
+                case pbResult.pbCreateNativeAppFailed:
                     strMessage = "Create native application failed.";
                     break;
 
-                case pbResult.pbResult_CreatePluginFailed:
+                case pbResult.pbCreateNativeAppPluginFailed:
                     strMessage = "Could not create Mirilix Plugin for Revit.";
                     break;
 
-                case pbResult.pbResult_NativeAppUnknown:
+                case pbResult.pbNativeAppTypeUnknown:
                     strMessage = "Native application type unknown.";
                     break;
 
