@@ -9,7 +9,7 @@ namespace Mirilix.AcadAddin.Common
     using Mirilix.Windows.Utilities.Plugin;
     
     using Mirilix.Interop.acad;
-    using Mirilix.PbPDF.Publisher;
+    // using Mirilix.PbPDF.Publisher;  (this namespace stands nowhere in the tree; nothing here reads it)
 
     using AcApp = Autodesk.AutoCAD.ApplicationServices.Core.Application;
     using AcAppServices = Autodesk.AutoCAD.ApplicationServices;
@@ -305,7 +305,7 @@ namespace Mirilix.AcadAddin.Common
                     TextData txtData = new TextData();
                     txtData.Text = text;
                     txtData.TextSize = textHeight;
-                    AcDatabaseServices.Extents3d ext = entity.GeometricExtents;
+                    var ext = entity.GeometricExtents;
                     txtData.LowerLeft = new PointF((float)ext.MinPoint.X, (float)ext.MinPoint.Y);
                     txtData.UpperRight = new PointF((float)ext.MaxPoint.X, (float)ext.MaxPoint.Y);
                     // Abs keeps the width and height non-negative. For example, extents

@@ -307,7 +307,7 @@ namespace Mirilix.AcadAddin.Common
                     {
                         // The viewport must be active for the coordinate translation below to use
                         // its view; failures to activate it are ignored.
-                        acadDoc.ActivePViewport = Utilities.As<AcadPViewport>(vp.AcadObject);
+                        acadDoc.ActivePViewport = Interop.acad.Utilities.As<AcadPViewport>(vp.AcadObject);
                     }
                     catch { }
 

@@ -307,7 +307,7 @@ namespace Mirilix.GalveVo
         /// <param name="pColorDepth">desired target color depth</param>
         /// <returns>True if successful, false if opertion failed.</returns>
         internal bool ConvertFileDWF(
-            IWin32Window pOwner, int pFileType, ArrayList pSource, 
+            IWin32Window pOwner, int pFileType, System.Collections.Generic.List<string> pSource, 
             string pTarget, int pColorDepth, bool pSilent
         ) {
             try {

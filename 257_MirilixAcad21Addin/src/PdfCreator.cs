@@ -4,6 +4,8 @@ namespace Mirilix.Acad21Addin
     using Mirilix.Acad21Addin.Properties;
     using Mirilix.Core.SharedUtilities;
     using Mirilix.Core.Utilities.Dependencies;
+    using Mirilix.Core.Utilities;
+    using Microsoft.Win32;
     using SelviDex;
     using Microsoft.VisualBasic.Devices;
     using System;
@@ -66,7 +68,7 @@ namespace Mirilix.Acad21Addin
                 // delete is logged and still counts as success.
                 File.Delete(u3DFileName);
             }
-            catch (Exception ex)
+            catch (System.Exception ex)
             {
                 var methodName = this.GetType().FullName + "." + new StackFrame().GetMethod().Name + "()";
                 PushbuttonPub.log.Err(methodName, Resources.TEMP_FILE_DELETION, ex);
@@ -128,10 +130,10 @@ namespace Mirilix.Acad21Addin
                     case -5:
                         return false;
                     default:
-                        throw new Exception("Process failed");
+                        throw new System.Exception("Process failed");
                 }
             }
-            catch (Exception ex)
+            catch (System.Exception ex)
             {
                 var methodName = this.GetType().FullName + "." + new StackFrame().GetMethod().Name + "()";
                 PushbuttonPub.log.Err(methodName, "U3D to PDF conversion error!", ex);
@@ -152,7 +154,7 @@ namespace Mirilix.Acad21Addin
                     fs.Close();
                 }
             }
-            catch (Exception)
+            catch (System.Exception)
             {
                 return true; //File is locked.
             }

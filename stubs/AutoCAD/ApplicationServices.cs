@@ -12,10 +12,13 @@ namespace Autodesk.AutoCAD.ApplicationServices
         internal Document(Database database, string name) { Database = database; Name = name; }
         public Database Database { get; }
         public string Name { get; }
+        public Autodesk.AutoCAD.EditorInput.Editor Editor { get; } = new Autodesk.AutoCAD.EditorInput.Editor();
     }
 
-    public class DocumentCollection
+    public class DocumentCollection : System.Collections.IEnumerable
     {
+        public System.Collections.IEnumerator GetEnumerator() => _docs.GetEnumerator();
+        public int Count => _docs.Count;
         private readonly List<Document> _docs = new List<Document>();
         public Document MdiActiveDocument { get; private set; }
         /// <summary>Opens a document and makes it the active one: the host's part, played by a test.</summary>
@@ -35,5 +38,9 @@ namespace Autodesk.AutoCAD.ApplicationServices
     public static class Application
     {
         public static DocumentCollection DocumentManager { get; } = new DocumentCollection();
+        private static readonly Dictionary<string, object> s_vars = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
+        /// <summary>A system variable's value (null for one the host has not set).</summary>
+        public static object GetSystemVariable(string name) => s_vars.TryGetValue(name, out var v) ? v : null;
+        public static void SetSystemVariable(string name, object value) { s_vars[name] = value; }
     }
 }

@@ -29,9 +29,31 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public virtual void Dispose() { }
     }
 
+    public enum DwgVersion { AC1027 = 29, Current = 33 }
+
     public class DBObject : Autodesk.AutoCAD.GraphicsInterface.Drawable
     {
         public ObjectId ObjectId { get; internal set; }
+        public ObjectId OwnerId { get; set; }
+        public bool IsErased { get; set; }
+        /// <summary>The object's extended data (null when it has none).</summary>
+        public ResultBuffer XData { get; set; }
+        /// <summary>The extended data of one registered application: its 1001 entry and the values after it.</summary>
+        public ResultBuffer GetXDataForApplication(string regAppName)
+        {
+            if (XData == null) return null;
+            ResultBuffer r = null;
+            foreach (TypedValue v in XData)
+            {
+                if (v.TypeCode == 1001) { if (r != null) break; if (string.Equals(v.Value as string, regAppName, StringComparison.OrdinalIgnoreCase)) r = new ResultBuffer(v); continue; }
+                if (r != null) r.Add(v);
+            }
+            return r;
+        }
+        public void UpgradeOpen() { }
+        public void DowngradeOpen() { }
+        /// <summary>The object's COM wrapper: AutoCAD's COM server is absent here.</summary>
+        public object AcadObject => throw new InvalidOperationException("AutoCAD's COM server is not running");
     }
 
     public class Entity : DBObject
@@ -42,6 +64,18 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public ObjectId MaterialId { get; set; }
         public Autodesk.AutoCAD.Colors.Color Color { get; set; } = Autodesk.AutoCAD.Colors.Color.FromColorIndex(Autodesk.AutoCAD.Colors.ColorMethod.ByLayer, 256);
         public Autodesk.AutoCAD.GraphicsInterface.Mapper MaterialMapper { get; set; }
+        public Autodesk.AutoCAD.Geometry.Extents3d GeometricExtents { get; set; }
+        public HyperLinkCollection Hyperlinks { get; } = new HyperLinkCollection();
+        public bool Visible { get; set; } = true;
+        public bool HasFields { get; set; }
+        /// <summary>The simpler objects this entity breaks into (the host's part: a test fills them).</summary>
+        public List<DBObject> ExplodedPieces { get; } = new List<DBObject>();
+        /// <summary>Adds the pieces the entity breaks into; one that cannot be broken up is eInvalidInput.</summary>
+        public void Explode(DBObjectCollection entitySet)
+        {
+            if (ExplodedPieces.Count == 0) throw new Autodesk.AutoCAD.Runtime.Exception(Autodesk.AutoCAD.Runtime.ErrorStatus.InvalidInput);
+            entitySet.AddRange(ExplodedPieces);
+        }
         /// <summary>The entity's COM wrapper: AutoCAD's COM server is absent here.</summary>
         public object AcadObject => throw new InvalidOperationException("AutoCAD's COM server is not running");
     }
@@ -49,12 +83,39 @@ namespace Autodesk.AutoCAD.DatabaseServices
     public class Material : DBObject
     {
         public string Name { get; set; }
+        public MaterialMap Bump { get; set; } = new MaterialMap();
+        public MaterialComponent Diffuse { get; set; } = new MaterialComponent();
+        public MaterialComponent Opacity { get; set; } = new MaterialComponent();
+        public MaterialComponent Specular { get; set; } = new MaterialComponent();
+        public MaterialMap Reflection { get; set; } = new MaterialMap();
+        public MaterialComponent Refraction { get; set; } = new MaterialComponent();
     }
 
     public enum Method { UseDefault = 0, Override = 1 }
 
-    public static class HostApplicationServices
+    public enum FindFileHint { Default = 0, FontFile = 1, CompiledShapeFile = 2, TrueTypeFontFile = 3 }
+
+    public class HostApplicationServices
     {
+        public static HostApplicationServices Current { get; } = new HostApplicationServices();
+        /// <summary>The font AutoCAD uses for a missing one.</summary>
+        public string AlternateFontName { get; set; } = "simplex.shx";
+        /// <summary>The support folders that FindFile searches (the host's part: a test may fill them).</summary>
+        public List<string> SupportPaths { get; } = new List<string>();
+        /// <summary>Finds a file: as given, beside the drawing, then in the support folders; else eFileNotFound.</summary>
+        public string FindFile(string fileName, Database database, FindFileHint hint)
+        {
+            if (System.IO.File.Exists(fileName)) return System.IO.Path.GetFullPath(fileName);
+            var dirs = new List<string>();
+            if (!string.IsNullOrEmpty(database?.Filename)) dirs.Add(System.IO.Path.GetDirectoryName(database.Filename));
+            dirs.AddRange(SupportPaths);
+            foreach (var d in dirs)
+            {
+                var p = System.IO.Path.Combine(d, System.IO.Path.GetFileName(fileName));
+                if (System.IO.File.Exists(p)) return p;
+            }
+            throw new Autodesk.AutoCAD.Runtime.Exception(Autodesk.AutoCAD.Runtime.ErrorStatus.FileNotFound);
+        }
         /// <summary>The drawing that commands work on (AutoCAD sets it to the active document's).</summary>
         public static Database WorkingDatabase { get; set; }
     }
@@ -65,7 +126,27 @@ namespace Autodesk.AutoCAD.DatabaseServices
         private readonly Dictionary<long, DBObject> _objects = new Dictionary<long, DBObject>();
         private long _next = 1;
         public Database() { TransactionManager = new TransactionManager(); }
+        public Database(bool buildDefaultDrawing, bool noDocument) : this() { }
+        public ObjectId NamedObjectsDictionaryId { get; set; }
+        public ObjectId ViewTableId { get; set; }
+        public ObjectId TextStyleTableId { get; set; }
+        public ObjectId RegAppTableId { get; set; }
+        public ObjectId LayerTableId { get; set; }
+        /// <summary>Reading a DWG file needs AutoCAD's drawing engine.</summary>
+        public void ReadDwgFile(string fileName, System.IO.FileShare share, bool allowCPConversion, string password)
+        {
+            if (!System.IO.File.Exists(fileName)) throw new Autodesk.AutoCAD.Runtime.Exception(Autodesk.AutoCAD.Runtime.ErrorStatus.FileNotFound);
+            throw new NotSupportedException("reading a DWG file needs AutoCAD");
+        }
+        public void CloseInput(bool closeFile) { }
+        /// <summary>Writing a DWG file needs AutoCAD's drawing engine.</summary>
+        public void SaveAs(string fileName, DwgVersion version) => throw new NotSupportedException("writing a DWG file needs AutoCAD");
         public TransactionManager TransactionManager { get; }
+        public ObjectId BlockTableId { get; set; }
+        public ObjectId LayoutDictionaryId { get; set; }
+        public ObjectId PlotSettingsDictionaryId { get; set; }
+        public ObjectId CurrentSpaceId { get; set; }
+        public string Filename { get; set; }
         /// <summary>Adds an object to the drawing and gives it its id (the host's part).</summary>
         public ObjectId AddObject(DBObject o)
         {
@@ -78,11 +159,16 @@ namespace Autodesk.AutoCAD.DatabaseServices
     {
         internal TransactionManager() { }
         public OpenCloseTransaction StartOpenCloseTransaction() => new OpenCloseTransaction();
+        public Transaction StartTransaction() => new Transaction();
     }
 
     public class Transaction : DisposableWrapper
     {
         public virtual DBObject GetObject(ObjectId id, OpenMode mode) => id.GetObject(mode);
+        public virtual DBObject GetObject(ObjectId id, OpenMode mode, bool openErased) => id.GetObject(mode);
+        public virtual void Commit() { }
+        public virtual void Abort() { }
+        public virtual void AddNewlyCreatedDBObject(DBObject obj, bool add) { }
     }
 
     public class OpenCloseTransaction : Transaction

@@ -1,6 +1,7 @@
 // Stand-in for AutoCAD's entity classes in Autodesk.AutoCAD.DatabaseServices (acdbmgd.dll): AutoCAD is a host
 // program and is not rebuilt. Only the members that the G20 add-ins call or name.
 using System;
+using System.Collections.Generic;
 
 namespace Autodesk.AutoCAD.DatabaseServices
 {
@@ -17,6 +18,15 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public double TextHeight { get; set; }
         public double Rotation { get; set; }
         public string TextStyleName { get; set; } = "Standard";
+        /// <summary>The fragments the host splits the text into (the host's part: a test fills them).</summary>
+        public List<MTextFragment> Fragments { get; } = new List<MTextFragment>();
+        public void ExplodeFragments(MTextFragmentCallback callback, object userData)
+        {
+            foreach (var f in Fragments)
+                if (callback(f, userData) != MTextFragmentCallbackStatus.Continue) break;
+        }
+        public ObjectId FieldId { get; set; }
+        public ObjectId GetField() => FieldId;
     }
 
     public class DBText : Entity
@@ -25,5 +35,54 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public double Height { get; set; }
         public double Rotation { get; set; }
         public string TextStyleName { get; set; } = "Standard";
+    }
+}
+
+namespace Autodesk.AutoCAD.DatabaseServices
+{
+    public class ProxyEntity : Entity { }
+    public class AttributeReference : DBText { public string Tag { get; set; } }
+    public class AttributeDefinition : DBText { public string Tag { get; set; } public bool Constant { get; set; } }
+    public class Line : Curve { }
+    public class Polyline3d : Curve { }
+    public class Spline : Curve { }
+
+    /// <summary>A list of database objects (what Explode fills); disposing it disposes them.</summary>
+    public class DBObjectCollection : List<DBObject>, IDisposable
+    {
+        public void Dispose() { foreach (var o in this) o?.Dispose(); }
+    }
+
+    public class ViewTable : SymbolTable { }
+    public class ViewTableRecord : SymbolTableRecord
+    {
+        public bool IsPaperspaceView { get; set; }
+        public string CategoryName { get; set; }
+        public ObjectId Layout { get; set; }
+    }
+    public class TextStyleTable : SymbolTable { }
+    public class TextStyleTableRecord : SymbolTableRecord
+    {
+        public string FileName { get; set; }
+        public string BigFontFileName { get; set; }
+        public bool IsShapeFile { get; set; }
+        public double XScale { get; set; } = 1.0;
+    }
+    public class RegAppTable : SymbolTable
+    {
+        public ObjectId Add(SymbolTableRecord record)
+        {
+            var id = ObjectId.Database.AddObject(record); Records[record.Name] = id; return id;
+        }
+    }
+    public class RegAppTableRecord : SymbolTableRecord { }
+    public class LayerTable : SymbolTable { }
+    public class LayerTableRecord : SymbolTableRecord
+    {
+        public bool IsFrozen { get; set; }
+        public bool IsOff { get; set; }
+        public bool IsPlottable { get; set; } = true;
+        public bool IsHidden { get; set; }
+        public bool IsLocked { get; set; }
     }
 }

@@ -19,6 +19,11 @@ namespace Autodesk.AutoCAD.Geometry
         public double X { get; }
         public double Y { get; }
         public double Z { get; }
+        public double[] ToArray() => new[] { X, Y, Z };
+        public Point3d TransformBy(Matrix3d m) => new Point3d(
+            m[0, 0] * X + m[0, 1] * Y + m[0, 2] * Z + m[0, 3],
+            m[1, 0] * X + m[1, 1] * Y + m[1, 2] * Z + m[1, 3],
+            m[2, 0] * X + m[2, 1] * Y + m[2, 2] * Z + m[2, 3]);
         public override string ToString() => $"({X},{Y},{Z})";
     }
 
@@ -38,6 +43,8 @@ namespace Autodesk.AutoCAD.Geometry
         public Matrix3d(double[] data) { if (data == null || data.Length != 16) throw new ArgumentException(nameof(data)); _m = (double[])data.Clone(); }
         private double[] M => _m ?? new double[] { 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1 };
         public static Matrix3d Identity => new Matrix3d(new double[] { 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1 });
+        /// <summary>An element, row by row (the translation is in column 3).</summary>
+        public double this[int row, int column] => M[row * 4 + column];
         public bool Equals(Matrix3d o) { var a = M; var b = o.M; for (int i = 0; i < 16; i++) if (a[i] != b[i]) return false; return true; }
         public override bool Equals(object o) => o is Matrix3d m && Equals(m);
         public override int GetHashCode() { int h = 17; foreach (var d in M) h = h * 31 + d.GetHashCode(); return h; }

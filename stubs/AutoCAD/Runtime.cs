@@ -3,7 +3,7 @@
 // one type that the add-ins' waiting files use most (AutoCAD's exception, the command line editor).
 namespace Autodesk.AutoCAD.Runtime
 {
-    public enum ErrorStatus { OK = 0 }
+    public enum ErrorStatus { OK = 0, KeyNotFound = 52, FileNotFound = 84, InvalidIndex = 25, InvalidInput = 3 }
 
     public class Exception : System.Exception
     {

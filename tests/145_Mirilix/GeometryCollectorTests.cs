@@ -29,6 +29,7 @@ namespace Mirilix.Tests.AcadAddin
         }
     }
 
+    [Collection("AutoCAD host")]   // the stand-in's documents are process-wide (185's tests open drawings too)
     public class GeometryCollectorTests
     {
         private static readonly Point3d[] Square = { new Point3d(0, 0, 0), new Point3d(1, 0, 0), new Point3d(1, 1, 0), new Point3d(0, 1, 0) };

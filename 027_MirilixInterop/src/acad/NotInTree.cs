@@ -45,6 +45,26 @@ namespace Mirilix.Interop.acad
         }
         /// <summary>The wrapped host object, handed back to the host when a document is passed in.</summary>
         public virtual object MirilixInteropHandle { get { return m_oThis; } set { m_oThis = value; } }
+
+        // The three members below are what 157/185's EntityProcessor (the add-ins' viewport analysis) calls on the
+        // document; they bind late by name, as the library's other wrappers do.
+        /// <summary>Whether the document works in model space through a paper-space viewport.</summary>
+        public virtual bool MSpace
+        {
+            get { return (bool)m_oThis.GetType().InvokeMember("MSpace", BindingFlags.GetProperty, null, m_oThis, null); }
+            set { m_oThis.GetType().InvokeMember("MSpace", BindingFlags.SetProperty, null, m_oThis, new object[] { value }); }
+        }
+        /// <summary>The active paper-space viewport (the host is handed the wrapped handle).</summary>
+        public virtual AcadPViewport ActivePViewport
+        {
+            get { return new AcadPViewport(m_oThis.GetType().InvokeMember("ActivePViewport", BindingFlags.GetProperty, null, m_oThis, null)); }
+            set { m_oThis.GetType().InvokeMember("ActivePViewport", BindingFlags.SetProperty, null, m_oThis, new object[] { value.MirilixInteropHandle }); }
+        }
+        /// <summary>The document's utility object (coordinate translation and the like).</summary>
+        public virtual AcadUtility Utility
+        {
+            get { return new AcadUtility(m_oThis.GetType().InvokeMember("Utility", BindingFlags.GetProperty, null, m_oThis, null)); }
+        }
     }
 
     /// <summary>Holds a host object; the wrappers' explicit casts build a wrapper around Value.</summary>

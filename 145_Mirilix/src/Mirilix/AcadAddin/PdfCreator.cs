@@ -3,6 +3,8 @@ namespace Mirilix.AcadAddin
     using Autodesk.AutoCAD.Runtime;
     using Mirilix.Core.SharedUtilities;
     using Mirilix.Core.Utilities.Dependencies;
+    using Mirilix.Core.Utilities;
+    using Microsoft.Win32;
     using Mirilix.Plugin.Localization;
     using SelviDex;
     using Microsoft.VisualBasic.Devices;

@@ -9,12 +9,12 @@ using Autodesk.AutoCAD.ApplicationServices.Core;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.PlottingServices;
 using Mirilix.Core.Logger;
-using Mirilix.Core.Utilities.Plugin;
+using Mirilix.Windows.Utilities.Plugin;
 using Mirilix.Interop.acad;
-using Mirilix.Plugin.Core.Utilities;
+// using Mirilix.Plugin.Core.Utilities;  (this namespace stands nowhere in the tree; nothing here reads it)
 using SelviDex;
 using DateTime = System.DateTime;
-using PlotRotation = Autodesk.AutoCAD.PlottingServices.PlotRotation;
+using PlotRotation = Autodesk.AutoCAD.DatabaseServices.PlotRotation;
 
 #endregion
 
@@ -205,19 +205,19 @@ namespace Mirilix.AcadAddin.Common
                 if (String.Compare( "ActiveLayout", pType, true ) == 0)
                 {
                     m_oActiveLayout = Utilities.GetActiveLayout(m_oDatabaseMonitor.Database);
-                    return m_oActiveLayout.AcadObject.As<T>();
+                    return Interop.acad.Utilities.As<T>(m_oActiveLayout.AcadObject);
                 }
                 if (String.Compare( "ModelSpace", pType, true ) == 0)
                 {
                     m_oActiveLayout = Utilities.GetModelSpaceLayout(m_oDatabaseMonitor.Database);
-                    return m_oActiveLayout.AcadObject.As<T>();
+                    return Interop.acad.Utilities.As<T>(m_oActiveLayout.AcadObject);
                 }
                 // The length check keeps pArgs[0] from being read when no name was passed.
                 if (String.Compare( "Layout", pType, true ) == 0 && pArgs.Length > 0)
                 {
                     var sLayoutName = pArgs[0];
                     m_oActiveLayout = Utilities.GetLayout(m_oDatabaseMonitor.Database, sLayoutName);
-                    return m_oActiveLayout.AcadObject.As<T>();
+                    return Interop.acad.Utilities.As<T>(m_oActiveLayout.AcadObject);
                 }                
             }
             catch (System.Exception e)

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Autodesk.AutoCAD.PlottingServices;
-using Mirilix.Core.Utilities.Plugin;
+using Mirilix.Windows.Utilities.Plugin;
 
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.DatabaseServices;

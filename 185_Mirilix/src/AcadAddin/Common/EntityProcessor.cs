@@ -9,7 +9,7 @@ using Autodesk.AutoCAD.ApplicationServices.Core;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.Colors;
 using System.Drawing;
-using Mirilix.Core.Utilities.Plugin;
+using Mirilix.Windows.Utilities.Plugin;
 using Mirilix.Interop.acad;
 using System.Windows.Forms;
 using SelviDex;
@@ -29,7 +29,7 @@ namespace Mirilix.AcadAddin.Common
     /// Base for processors that gather per-entity data from every block table record and later map
     /// model-space items onto paper-space pages through viewports.
     /// </summary>
-    public abstract class EntityProcessor<T> : Core.Utilities.Plugin.IDrawingProcessor<T>
+    public abstract class EntityProcessor<T> : Windows.Utilities.Plugin.IDrawingProcessor<T>
         where T : EntityData
     {
         #region Fields
@@ -314,8 +314,8 @@ namespace Mirilix.AcadAddin.Common
 
                     // The viewport centre goes from paper space to the display system and then to
                     // world coordinates, giving the model point at the centre of the viewport.
-                    double[] tcoords = (double[])acadDoc.Utility.TranslateCoordinates(centerPoint.ToArray(), AcCoordinateSystem.acPaperSpaceDCS, AcCoordinateSystem.acDisplay, 0, null);
-                    tcoords = (double[])acadDoc.Utility.TranslateCoordinates(tcoords, AcCoordinateSystem.acDisplay, AcCoordinateSystem.acWorld, 0, null);
+                    double[] tcoords = (double[])acadDoc.Utility.TranslateCoordinates(centerPoint.ToArray(), AcCoordinateSystem.acPaperSpaceDCS, AcCoordinateSystem.acDisplayDCS, 0, null);
+                    tcoords = (double[])acadDoc.Utility.TranslateCoordinates(tcoords, AcCoordinateSystem.acDisplayDCS, AcCoordinateSystem.acWorld, 0, null);
 
                     double[] ll = new double[2];
                     double[] lr = new double[2];
@@ -342,8 +342,8 @@ namespace Mirilix.AcadAddin.Common
 
                     // The offsets are the paper-space centre converted from millimetres to points
                     // for placement on the page.
-                    double xOffset = centerPoint.X * Core.Utilities.Plugin.MISC_CONSTANTS.MM_TO_POINT;
-                    double yOffset = centerPoint.Y * Core.Utilities.Plugin.MISC_CONSTANTS.MM_TO_POINT;
+                    double xOffset = centerPoint.X * (72 / 25.4);
+                    double yOffset = centerPoint.Y * (72 / 25.4);
                     data.XOffset = xOffset;
                     data.YOffset = yOffset;
 

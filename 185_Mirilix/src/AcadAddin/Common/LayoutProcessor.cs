@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Autodesk.AutoCAD.DatabaseServices;
-using Mirilix.Core.Utilities.Plugin;
+using Mirilix.Windows.Utilities.Plugin;
 using SelviDex;
 
 

@@ -6,7 +6,7 @@ using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Runtime;
 using Mirilix.Interop.acad;
 using Mirilix.Core.Logger;
-using Mirilix.Core.Utilities.Plugin;
+using Mirilix.Windows.Utilities.Plugin;
 using SelviDex;
 using System.Linq;
 
@@ -51,7 +51,7 @@ namespace Mirilix.AcadAddin.Common
                     return ConvertToPSD(plotSetting, pFileName);
                 }
             }
-            catch (Exception e)
+            catch (System.Exception e)
             {
                 PushbuttonPub.log.Err(null, null, e);
             }
@@ -74,7 +74,7 @@ namespace Mirilix.AcadAddin.Common
                     GetPlotSettings(dMonitor.Database);
                 }
             }
-            catch (Exception e)
+            catch (System.Exception e)
             {
                 PushbuttonPub.log.Err(null, null, e);
             }
@@ -180,7 +180,7 @@ namespace Mirilix.AcadAddin.Common
                     }
                 }
             }
-            catch (Exception ex)
+            catch (System.Exception ex)
             {
                 PushbuttonPub.log.Err(null, "Failed to get PlotTransparency setting ", ex);
             }
@@ -277,7 +277,7 @@ namespace Mirilix.AcadAddin.Common
                     settionFind = SetPlotTransparencyOnLayout(pageSetupName, value);
                 }
             }
-            catch (Exception ex)
+            catch (System.Exception ex)
             {
                 PushbuttonPub.log.Err(null, "Failed to update PlotTransparency setting ", ex);
             }
@@ -295,7 +295,7 @@ namespace Mirilix.AcadAddin.Common
                     GetPlotSettings(dMonitor.Database);
                 }
             }
-            catch (Exception e)
+            catch (System.Exception e)
             {
                 PushbuttonPub.log.Err(null, null, e);
             }
@@ -396,7 +396,7 @@ namespace Mirilix.AcadAddin.Common
                     return Utilities.GetCustomPageSetup(dMonitor.Database, "BBSI_Plots");
                 }
             }
-            catch (Exception e)
+            catch (System.Exception e)
             {
                 PushbuttonPub.log.Err(null, null, e);
             }
@@ -425,7 +425,7 @@ namespace Mirilix.AcadAddin.Common
                     }
                 }
             }
-            catch (Exception e)
+            catch (System.Exception e)
             {
                 PushbuttonPub.log.Err(null, null, e);
             }

@@ -2,7 +2,7 @@ using System;
 using Autodesk.AutoCAD.DatabaseServices;
 using System.Windows.Forms;
 using System.Drawing;
-using Mirilix.Core.Utilities.Plugin;
+using Mirilix.Windows.Utilities.Plugin;
 using Mirilix.Core.Logger;
 using SelviDex;
 

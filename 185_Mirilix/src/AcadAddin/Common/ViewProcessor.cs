@@ -1,5 +1,5 @@
 using SelviDex;
-using Mirilix.Core.Utilities.Plugin;
+using Mirilix.Windows.Utilities.Plugin;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

@@ -1,4 +1,4 @@
-using Mirilix.Core.Utilities.Plugin;
+using Mirilix.Windows.Utilities.Plugin;
 using System;
 using System.Collections.Generic;
 using Autodesk.AutoCAD.PlottingServices;

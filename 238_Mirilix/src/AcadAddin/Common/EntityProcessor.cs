@@ -2,7 +2,7 @@ using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Geometry;
-using Mirilix.Core.Utilities.Plugin;
+using Mirilix.Windows.Utilities.Plugin;
 using Mirilix.Interop.acad;
 using SelviDex;
 using System;
@@ -295,7 +295,7 @@ namespace Mirilix.AcadAddin.Common
                     // viewport is current.
                     try
                     {
-                        acadDoc.ActivePViewport = Utilities.As<AcadPViewport>(vp.AcadObject);
+                        acadDoc.ActivePViewport = Interop.acad.Utilities.As<AcadPViewport>(vp.AcadObject);
                     }
                     catch { }
 

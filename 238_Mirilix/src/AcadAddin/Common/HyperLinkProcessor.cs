@@ -1,7 +1,7 @@
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
-using Mirilix.Core.Utilities.Plugin;
+using Mirilix.Windows.Utilities.Plugin;
 using SelviDex;
 using System;
 using System.Collections.Generic;

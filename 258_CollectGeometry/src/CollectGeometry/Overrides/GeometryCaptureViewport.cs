@@ -8,7 +8,7 @@ namespace CollectGeometry.Overrides
     /// A fixed parallel view looking from the origin towards (1,1,1), with identity transforms, so
     /// points arrive unchanged in model coordinates.
     /// </summary>
-    public class GeometryCaptureViewport : Viewport
+    public class GeometryCaptureViewport : Autodesk.AutoCAD.GraphicsInterface.Viewport
     {
         public override int AcadWindowId => 0;
 

@@ -8,7 +8,7 @@ namespace CollectGeometry.Overrides
     /// </summary>
     public class GeometryCaptureViewportDraw : ViewportDraw
     {
-        private Viewport _viewport;
+        private Autodesk.AutoCAD.GraphicsInterface.Viewport _viewport;
         private Context _context;
         private GeometryCollector _collector;
         private ViewportGeometry _geometry;
