@@ -861,7 +861,7 @@ namespace Mirilix.Tab
                     IBatchCommandManager oBatch = m_oPlugin.PushbuttonPub.Batch;
 
                     if ( oBatch.BookmarksEnabled == true )
-                        return oBatch.BookmarksType == BatchBookmarksTypeEnu.bkBatchDrawingAndLayout;
+                        return oBatch.BookmarksType == BatchBookmarksTypeEnu.DrawingAndLayout;
                 }
 
                 return radioButtonUseDrawingAndLayout.Checked;
@@ -877,7 +877,7 @@ namespace Mirilix.Tab
                     IBatchCommandManager oBatch = m_oPlugin.PushbuttonPub.Batch;
 
                     if ( oBatch.BookmarksEnabled == true )
-                        return oBatch.BookmarksType == BatchBookmarksTypeEnu.bkBatchDrawingOnly;
+                        return oBatch.BookmarksType == BatchBookmarksTypeEnu.Drawing;
                 }
 
                 return radioButtonUseDrawingOnly.Checked;
@@ -897,7 +897,7 @@ namespace Mirilix.Tab
                     IBatchCommandManager oBatch = m_oPlugin.PushbuttonPub.Batch;
 
                     if ( oBatch.BookmarksEnabled == true )
-                        return oBatch.BookmarksType == BatchBookmarksTypeEnu.bkBatchLayoutOnly;
+                        return oBatch.BookmarksType == BatchBookmarksTypeEnu.Layout;
                 }
 
                 return radioButtonUseLayout.Checked;
@@ -917,7 +917,7 @@ namespace Mirilix.Tab
                     IBatchCommandManager oBatch = m_oPlugin.PushbuttonPub.Batch;
 
                     if ( oBatch.BookmarksEnabled == true )
-                        return oBatch.BookmarksType == BatchBookmarksTypeEnu.bkBatchDrawingLayout;
+                        return oBatch.BookmarksType == BatchBookmarksTypeEnu.DrawingDashLayout;
                 }
 
                 return radioButtonUseDrawingDashLayout.Checked;
@@ -934,7 +934,7 @@ namespace Mirilix.Tab
                     IBatchCommandManager oBatch = m_oPlugin.PushbuttonPub.Batch;
 
                     if (oBatch.BookmarksEnabled == true)
-                        return oBatch.BookmarksType == BatchBookmarksTypeEnu.bkDynamic;
+                        return oBatch.BookmarksType == BatchBookmarksTypeEnu.Dynamic;
                 }
 
                 return radioButtonUseDynamic.Checked;
@@ -2331,7 +2331,7 @@ namespace Mirilix.Tab
             // read.
             if (m_oPlugin != null)
             {
-                if (m_oPlugin.PluginType == pbPluginType.pbSolidWorks)
+                if (m_oPlugin.PluginType == pbPluginType.SolidWorks)
                 {
                     objRegistrykey = BBRegistryFactory.GetRegistry().CurrentUser.OpenSubKey("Software\\Mirilix Software\\" + UtilitiesFactory.Worker.GetBrand().ProductYear + "\\Plugins\\SolidWorks");
                 }

@@ -539,7 +539,7 @@ namespace Mirilix.Tab
                     IBatchCommandManager pBatchCommandManager = m_oPlugin.PushbuttonPub.Batch;
                     if (pBatchCommandManager.BookmarksEnabled)
                     {
-                        return pBatchCommandManager.BookmarksType == BatchBookmarksTypeEnu.Project;
+                        return pBatchCommandManager.BookmarksType == BatchBookmarksTypeEnu.DrawingAndLayout;
                     }
                 }
                 return radioButtonUseProjectAndDrawing.Checked;
@@ -554,7 +554,7 @@ namespace Mirilix.Tab
                     IBatchCommandManager pBatchCommandManager = m_oPlugin.PushbuttonPub.Batch;
                     if (pBatchCommandManager.BookmarksEnabled)
                     {
-                        return pBatchCommandManager.BookmarksType == BatchBookmarksTypeEnu.SheetSet;
+                        return pBatchCommandManager.BookmarksType == BatchBookmarksTypeEnu.Drawing;
                     }
                 }
                 return radioButtonUseDrawing.Checked;

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Windows.Forms;
 using Mirilix.Plugin.Localization;
-using Mirilix.Plugin.Localization.CoreLoc;
+using static Mirilix.Plugin.Localization.CoreLoc;
 using Mirilix.Core.Utilities.Dependencies;
 using SelviDex;
 

@@ -147,7 +147,7 @@ namespace Mirilix.Tab
 		{
 			// If the worker or analytics object is missing, tracking is skipped, but the save
 			// below still runs.
-			UtilitiesFactory.Worker?.GetAnalytics()?.EventTrack(AnalyticsCategory.PluginSettings, "SaveSettings");
+			UtilitiesFactory.Worker?.GetAnalytics()?.EventTrack(AnalyticsCategory.Plugin, "SaveSettings");
 			SaveSettings();
 			// Update runs only after SaveSettings has written every control value into the shared
 			// settings.

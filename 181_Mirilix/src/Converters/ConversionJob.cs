@@ -6,7 +6,6 @@ using System.Xml.Serialization;
 using Mirilix.Brewery;
 using Mirilix.Brewery.PDFMark;
 using Mirilix.Core.Utilities;
-using Mirilix.MacroStream;
 
 namespace Mirilix.Converters
 {

@@ -134,7 +134,7 @@ namespace Mirilix.Converters
             // already applied. Example: BlendMode set to Multiply while JobOptions was null, then
             // options assigned, so the new options read Multiply. If the pending value is None,
             // the options keep their own mode. Assigning null leaves the pending value in place.
-            set { OnBeforeChange(SubJobChangeEnum.JobOptions); m_oJobOptions = value; if (m_oJobOptions != null && m_oBlendMode != BlendModeEnumCore.None) { JobOptions.BlendMode = m_oBlendMode; } OnAfterChange(SubJobChangeEnum.JobOptions); }
+            set { OnBeforeChange(SubJobChangeEnum.JobOptions); m_oJobOptions = value; if (m_oJobOptions != null && m_oBlendMode != BlendModeEnumCore.None) { JobOptions.BlendMode = (Mirilix.Brewery.PDFMark.ApBlendModeEnum)m_oBlendMode; } OnAfterChange(SubJobChangeEnum.JobOptions); }
         }
 
         /// <summary>
@@ -184,11 +184,11 @@ namespace Mirilix.Converters
         {
             // While JobOptions is null the local field is read; once options are assigned, only
             // the options are read.
-            get { if (JobOptions == null) return m_oBlendMode; else return JobOptions.BlendMode; }
+            get { if (JobOptions == null) return m_oBlendMode; else return (BlendModeEnumCore)JobOptions.BlendMode; }
             // Writes go to the options when they exist, so the local field keeps its earlier
             // value. If JobOptions is later set to null, BlendMode reads that earlier value again.
             // No change event is raised here.
-            set { if (JobOptions == null) m_oBlendMode = value; else JobOptions.BlendMode = value; }
+            set { if (JobOptions == null) m_oBlendMode = value; else JobOptions.BlendMode = (Mirilix.Brewery.PDFMark.ApBlendModeEnum)value; }
         }
 
         /// <summary>

@@ -347,7 +347,7 @@ namespace Mirilix.Tab
         public override void OnOk(Object sender, System.EventArgs e)
         {
             //Reporting button click
-            UtilitiesFactory.Worker?.GetAnalytics()?.EventTrack(AnalyticsCategory.PluginSwComponent, SolidworksConstants.SAVE_SETTINGS);
+            UtilitiesFactory.Worker?.GetAnalytics()?.EventTrack(AnalyticsCategory.Plugin, SolidworksConstants.SAVE_SETTINGS);
 
             // Save whatever settings your tab needs here.
             SaveSettings();

@@ -3,6 +3,7 @@ using System.IO;
 using Mirilix.Configuration;
 using Mirilix.Converters;
 using Mirilix.Hydra.Conversion;
+using ConversionJobEventHandler = Mirilix.Hydra.Conversion.ConversionJobEventHandler; // 181 now builds its own delegate of this name
 
 namespace Mirilix.Hydra.Notification.DropFileNotification
 {
