@@ -18,6 +18,8 @@ namespace Mirilix.Admin.Install
 
         private static void DoMain(string[] args)
         {
+            // the build's UtilitiesFactory has no worker until a start sets one (AdminManager.StaticInit reads its logger and brand)
+            Mirilix.Windows.Utilities.Dependencies.WinUtilitiesFactory.Create(true);
             ProgramAdminInstall.DoMain(args);
         }
     }
