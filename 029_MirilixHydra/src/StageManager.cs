@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections;
-using Logger;
+using static Mirilix.Hydra.Logger; // SysLog of Hydra's Logger (no namespace Logger stands)
 using Mirilix.Converters;
 
 namespace Mirilix.Hydra

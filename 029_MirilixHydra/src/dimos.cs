@@ -6,8 +6,8 @@ namespace Mirilix.Hydra
 		void Dispose();
 	}
 	/// <summary>
-	/// The params argument lets callers pass stage arguments without building an array.
+	/// A stage callback takes the job's param record, which StageManager hands it from its queues.
 	/// </summary>
-	internal delegate void StageCallback(params object[] objs);
-	internal delegate void StageCallback2(object[] objs, Mirilix.Converters.IConverterFactory icf);
+	internal delegate void StageCallback(param obj); // the stages (Sequencer.FirstStep, ...) take the job's param, as StageManager passes it
+	internal delegate void StageCallback2(param obj, Mirilix.Converters.IConverterFactory icf);
 }

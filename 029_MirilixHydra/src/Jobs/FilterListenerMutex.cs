@@ -48,7 +48,7 @@ namespace Mirilix.Hydra.Jobs
 		/// </summary>
 		bool j_JobStarted(IJob job, JobStageEnum stage)
 		{
-			if (!job.Unfiltered && stage == JobStageEnum.CONVERSION)
+			if (!job.Unfiltered && stage == JobStageEnum.Conversion)
 			{
 				lock (sync)
 				{
@@ -60,7 +60,7 @@ namespace Mirilix.Hydra.Jobs
 
 		void j_JobEnded(IJob job, JobStageEnum stage)
 		{
-			if (!job.Unfiltered && stage == JobStageEnum.CONVERSION)
+			if (!job.Unfiltered && stage == JobStageEnum.Conversion)
 			{
 				lock (sync)
 				{

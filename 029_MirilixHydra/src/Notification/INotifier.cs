@@ -1,7 +1,7 @@
 using Mirilix.Configuration;
 using Mirilix.Converters;
 using Mirilix.Hydra.Conversion;
-using ConversionJobEventHandler = Mirilix.Hydra.Conversion.ConversionJobEventHandler; // 181 now builds its own delegate of this name
+using ConversionJobEventHandler = Mirilix.Converters.ConversionJobEventHandler; // 181's delegate (Hydra's older IConverter.cs, which declared its own, is a repeat, left out)
 
 namespace Mirilix.Hydra.Notification
 {

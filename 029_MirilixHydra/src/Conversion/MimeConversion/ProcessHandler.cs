@@ -2,7 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Collections;
 using System.Threading;
-using Mirilix.Hydra.Configuration;
+using Mirilix.Configuration;
 
 namespace Mirilix.Hydra.Conversion.MimeConversion
 {
