@@ -255,7 +255,7 @@ namespace Mirilix.Core.Utilities
       // because a backslash before the closing quote would escape it on the command line.
       sPars.Append(pWindowHandle.ToInt64());
       sPars.Append(' ');
-      string outFile = Path.GetTempFileName();
+      string outFile = System.IO.Path.GetTempFileName();
       sPars.Append('\"');
       sPars.Append(outFile);
       sPars.Append('\"');
@@ -278,7 +278,7 @@ namespace Mirilix.Core.Utilities
       while (!d.HasExited)
       {
         d.WaitForExit(100);
-        Application.DoEvents();
+        System.Windows.Forms.Application.DoEvents();
       }
       try
       {

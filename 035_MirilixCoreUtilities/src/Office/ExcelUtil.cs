@@ -116,7 +116,7 @@ namespace Mirilix.Core.Utilities.Office
 					{
 						foreach (string path in _pdfGUIDs.Keys)
 						{
-							LocalDirectorySource dirSource = new LocalDirectorySource(System.IO.Path.GetDirectoryName(path));
+							FileSource dirSource = new FileSource(System.IO.Path.GetDirectoryName(path));
 							if (dirSource.IsPathLocal())
 							{
 								_pdfsOnNetwork.Add(path, false);
@@ -212,7 +212,7 @@ namespace Mirilix.Core.Utilities.Office
 			{
 				if (string.IsNullOrEmpty(_shadowExcelFolder))
 				{
-					_shadowExcelFolder = System.IO.Path.Combine(LocalDirectorySource.GetSpecialFolderPath(BBFolders.AppData), LINKS_TEMP_XML_FOLDER);
+					_shadowExcelFolder = System.IO.Path.Combine(LocalDirectorySource.GetSpecialFolderPath(BBFolders.BBUserData), LINKS_TEMP_XML_FOLDER);
 				}
 				// The folder is checked on every access, so it is recreated if it is deleted at
 				// runtime.

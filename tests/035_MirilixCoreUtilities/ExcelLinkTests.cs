@@ -1,0 +1,52 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Mirilix.Core.Utilities.IO;
+using Mirilix.Core.Utilities.Office;
+using Xunit;
+
+namespace Mirilix.Tests.CoreUtilities
+{
+    // The Excel quantity links (ExcelUtil, back in the build): the Excel side writes the main links
+    // XML of a workbook, Revu's link dialog adds a link to one of its file sets and deletes it again.
+    public class ExcelLinkTests
+    {
+        // The links folder is the product's user-data folder, named after the brand's year.
+        public ExcelLinkTests() { Mirilix.Windows.Utilities.Dependencies.WinUtilitiesFactory.Create(true); }
+
+        [Fact]
+        public void CreateLink_AddsTheLinkToTheWorkbooksFileSet_AndDeleteLinkRemovesIt()
+        {
+            string workbook = "g03-" + Guid.NewGuid().ToString("N") + ".xlsx";
+            string xmlFile = Path.Combine(LocalDirectorySource.GetSpecialFolderPath(BBFolders.BBUserData), "Excel",
+                ExcelUtil.LINKS_IDENTIFIER + "_" + Path.GetFileNameWithoutExtension(workbook) + ".xml");
+            try
+            {
+                string main = "<?xml version=\"1.0\" encoding=\"utf-8\"?><QuantityLinks Version=\"3\"><Links /><Filesets>" +
+                              "<Fileset FilesetGuid=\"fs-1\"><File PdfPath=\"plan.pdf\" /></Fileset></Filesets><Guids /></QuantityLinks>";
+                Assert.True(ExcelUtil.WriteXmlFromExcel(workbook, main));
+                Assert.True(File.Exists(xmlFile));
+
+                var link = new BbLiveLinkItem("Sheet1", "plan.pdf", "Area", "B2", "link-1", "fs-1",
+                    new Dictionary<string, string> { { "Color", "#FF0000" } }, pShowUnits: true);
+                Assert.Equal(string.Empty, ExcelUtil.CreateLink(workbook, link));
+                string written = ExcelUtil.ReadXmlForExcel(workbook);
+                Assert.Contains("LinkGUID=\"link-1\"", written);
+                Assert.Contains("CellName=\"B2\"", written);
+                Assert.Contains("FilterType=\"Color\"", written);
+
+                // A link whose file set the workbook does not hold is refused with the text, not added.
+                var stray = new BbLiveLinkItem("Sheet1", "plan.pdf", "Area", "C3", "link-2", "fs-9", new Dictionary<string, string>());
+                Assert.Equal("Error - unable to locate file set in XML files", ExcelUtil.CreateLink(workbook, stray));
+                Assert.DoesNotContain("link-2", ExcelUtil.ReadXmlForExcel(workbook));
+
+                Assert.Equal(string.Empty, ExcelUtil.DeleteLink(workbook, "link-1"));
+                Assert.DoesNotContain("link-1", ExcelUtil.ReadXmlForExcel(workbook));
+            }
+            finally
+            {
+                File.Delete(xmlFile);
+            }
+        }
+    }
+}
