@@ -11,7 +11,7 @@ using System.Threading;
 using Mirilix.Core.Utilities;
 using Mirilix.Fonts;
 using Mirilix.Windows.Utilities.Properties;
-using Mirilix.Windows.Utilities.RegistryOs;
+// using Mirilix.Windows.Utilities.RegistryOs; -- that namespace stands nowhere in the tree; nothing here needs it (GenericRegistryValues is the core's, Mirilix.Core.Utilities)
 
 namespace Mirilix.Windows.Utilities
 {
@@ -259,7 +259,7 @@ namespace Mirilix.Windows.Utilities
                 {
                     FontLanguageEnu fontLanguage = FontUtil.GetFontLanguageEnu(ci);
 
-                    if (fontLanguage != FontLanguageEnu.All && 
+                    if (fontLanguage != FontLanguageEnu.Unknown && /* read as All: 024's FontLanguageEnu names its no-particular-language value Unknown */
                         fontLanguage != FontLanguageEnu.None && 
                         !s_oFontDisplayPriority.Contains(fontLanguage))
                     {

@@ -1,6 +1,7 @@
 using System.Windows.Forms;
 using Mirilix.Windows.Utilities;
 using Mirilix.Utilities;
+using LocalizationUtil = Mirilix.Windows.Utilities.LocalizationUtil; // both usings now name one: the tabs' forms (FileAttachForm, FormAddTextStamp) import only Mirilix.Windows.Utilities, whose keywords they unlocalize
 
 namespace Mirilix.Tab
 {

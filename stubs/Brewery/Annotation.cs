@@ -9,7 +9,7 @@ using System.Drawing;
 
 namespace Mirilix.Brewery.PDFMark
 {
-    public class Annotation
+    public partial class Annotation
     {
         public double GetWidth() => throw new NotSupportedException(PsDoc.NO_ENGINE);
         public double GetHeight() => throw new NotSupportedException(PsDoc.NO_ENGINE);
@@ -17,7 +17,7 @@ namespace Mirilix.Brewery.PDFMark
         public AppearanceStream DoGetAppearanceStream(string pName, double pX, double pY, double pWidth, double pHeight, int pRotation) => throw new NotSupportedException(PsDoc.NO_ENGINE);
     }
 
-    public class AppearanceStream
+    public partial class AppearanceStream
     {
         public void SetAPBox(double x1, double y1, double x2, double y2) => throw new NotSupportedException(PsDoc.NO_ENGINE);
         public void SetAPMatrix(double a, double b, double c, double d, double e, double f) => throw new NotSupportedException(PsDoc.NO_ENGINE);

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Plugin;
+using HyperLinkData = Mirilix.Core.Utilities.Plugin.HyperLinkData; // both usings name a HyperLinkData: the plug-in one is what PsDoc.DoAddHyperLink passes
 
 namespace Mirilix.Brewery.PDFMark
 {

@@ -419,6 +419,20 @@ namespace Mirilix.Brewery.PDFMark
         private StringBuilder m_oStreamBuffer;
         private PDFStreamEncodeEnu m_eStreamEncode;
 
+        // Constructor written for the core build (it stood nowhere; AnnFileAttachment calls new MarkStream(doc)):
+        // declared as a /stream object, opened with "{name} (data) /PUT" and closed with "{name} /CLOSE"
+        // (the pdfmark stream sequence), both marks sharing this stream's name.
+        internal MarkStream(PsDoc pPsDoc)
+            : base(pPsDoc, PDFSTREAM_BASE_NAME)
+        {
+            SetDeclarationType("/stream");
+            m_oStreamBegin = new Mark(m_oPsDoc, PDFSTREAM_BASE_NAME, this.Index);
+            m_oStreamBegin.SetTerminator(KEY_PUT, VALUE_PDFMARK);
+            m_oStreamEnd = new Mark(m_oPsDoc, PDFSTREAM_BASE_NAME, this.Index);
+            m_oStreamEnd[MarkName] = "";
+            m_oStreamEnd.SetTerminator("/CLOSE", VALUE_PDFMARK);
+        }
+
         // Appends the text to the stream buffer
         public override void Write(string line)
         {
@@ -498,6 +512,15 @@ namespace Mirilix.Brewery.PDFMark
 
         private ApPatternTypeEnum m_ePatternType;
         private System.Collections.Hashtable m_oShading;
+
+        // Constructor written for the core build (it stood nowhere; nothing in the tree makes a Pattern yet):
+        // the pattern dictionary's /Type /Pattern and its /PatternType, as Shading's constructor sets its own.
+        internal Pattern(PsDoc pPsDoc, ApPatternTypeEnum pPatternType)
+            : base(pPsDoc, BASENAME)
+        {
+            this.Data[KEY_TYPE] = AP_PATTERN_TYPE;
+            this.PatternType = pPatternType;
+        }
 
         public ApPatternTypeEnum PatternType
         {

@@ -105,6 +105,13 @@ namespace Mirilix.Core.Utilities.Interop
         {
             public int x;
             public int y;
+
+            // Added for 129's BBControl (it builds points with new POINT(x, y)).
+            public POINT(int x, int y)
+            {
+                this.x = x;
+                this.y = y;
+            }
         }
 
         [StructLayout(LayoutKind.Sequential)]
