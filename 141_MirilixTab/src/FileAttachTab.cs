@@ -5,6 +5,7 @@ using System.IO;
 using System.Collections;
 using System.Windows.Forms;
 using SelviDex;
+using SelviDex.GUI;
 using Mirilix.Windows.Utilities;
 
 namespace Mirilix.Tab
@@ -250,7 +251,9 @@ namespace Mirilix.Tab
             }
 
             // finally write it to PDF file
-            pPubDoc.AddFileAttach(f.Layout, x, y, f.Path, false);
+            // Mended: PubDoc.AddFileAttach by layout name stands nowhere (151's takes a page number and
+            // refuses while a distillery document is set); the by-name call is the distillery document's own.
+            pPubDoc.DistilleryDocs.PrimaryDocument.DoAddFileAttach(f.Layout, x, y, f.Path, false);
         }
 
         public override void OnAddPage(PubDoc pPubDoc, string pSheetName, bool pSilent, bool? prefixSheets = null)

@@ -334,6 +334,15 @@ namespace SelviDex
             return !HasDistilleryDoc && _psDoc.DoAddFileAttach(pPage, pX, pY, pFileName, pIsHidden) != null;
         }
 
+        // Written (session 7): stood nowhere; 176's DigSigTab calls it for the PostScript route (page 0, the
+        // translated rectangle). It follows AddFileAttach: the engine document (148's IPSDoc.DoAddDigSig) makes
+        // the signature field, and nothing is asked of it while a distillery document is set.
+        public bool AddDigSig(int pPage, double pX1, double pY1, double pX2, double pY2, string pName, string pDescription)
+        {
+            PushbuttonPub.log.Debug("SDK.PubDoc.AddDigSig()", pName);
+            return !HasDistilleryDoc && _psDoc.DoAddDigSig(pPage, pX1, pY1, pX2, pY2, pName, pDescription) != null;
+        }
+
 
         public void AddShxText(string pShxFont, string pText, int pPage, float pX, float pY, float pScale, TextData pData)
         {

@@ -474,7 +474,9 @@ namespace Mirilix.Tab
 
 		private void buttonHelp_Click(object sender, System.EventArgs e)
 		{
-			PushbuttonPub.ShowHelp(this, (int)_PbHelp.PB_HELP_TAB_MANAGE_DIGSIGS);
+			// Mended: the help-topic enum _PbHelp stands nowhere; the digital-signature tab's topic is its
+			// HelpContextID (DigSigTab: 49), as 141's and 225's forms pass their tabs' ids (48, 45).
+			PushbuttonPub.ShowHelp(this, 49);
 		}
 	}
 }

@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using SelviDex;
+using SelviDex.GUI;
 using Mirilix.Windows.Utilities;
 using Mirilix.Tab.Properties;
 
@@ -230,7 +231,9 @@ namespace Mirilix.Tab
                 y2 = y2 * 39.370079;
             }
 
-            pPubDoc.AddDigSig(d.Layout, x1, y1, x2, y2, d.Name, d.Description);
+            // Mended: PubDoc.AddDigSig by layout name stands nowhere (the page form is the PostScript route's);
+            // the by-name call is the distillery document's own.
+            pPubDoc.DistilleryDocs.PrimaryDocument.DoAddDigSig(d.Layout, x1, y1, x2, y2, d.Name, d.Description);
         }
 
         public override void OnAddPage(PubDoc pPubDoc, string pSheetName, bool pSilent, bool? prefixSheets = null)

@@ -32,8 +32,8 @@ namespace Mirilix.Tab
 		private System.Windows.Forms.ComboBox comboBoxLayoutTab;
 		private System.Windows.Forms.Label labelLayoutTab;
 		private System.Windows.Forms.Button buttonGetPoint;
-		private SDK.PushbuttonTextBox textBoxY;
-		private SDK.PushbuttonTextBox textBoxX;
+		private SelviDex.PushbuttonTextBox textBoxY;
+		private SelviDex.PushbuttonTextBox textBoxX;
 		private System.Windows.Forms.Label labelY;
 		private System.Windows.Forms.Label labelX;
 		private System.Windows.Forms.Button buttonOK;
@@ -46,7 +46,7 @@ namespace Mirilix.Tab
 		private System.Windows.Forms.Label labelAuthor;
 		private System.Windows.Forms.Label labelCreationDate;
 		private System.Windows.Forms.Label labelSize;
-		private Mirilix.Windows.Utilities.UI.BBFolderBrowserDialog folderBrowserDialog;
+		private Mirilix.Core.Utilities.UI.BBFolderBrowserDialog folderBrowserDialog;
 		private System.Windows.Forms.Button buttonEditStamps;
 		private ToolTip toolTipFolderPreview;
 
@@ -54,7 +54,7 @@ namespace Mirilix.Tab
 
 		#region Properties
 
-		public SDK.GUI.StampPreviewer StampPreviewer
+		public SelviDex.GUI.StampPreviewer StampPreviewer
 		{
 			get { return stampPreviewer; }
 		}
@@ -252,7 +252,7 @@ namespace Mirilix.Tab
 			this.buttonOK = new System.Windows.Forms.Button();
 			this.buttonCancel = new System.Windows.Forms.Button();
 			this.buttonHelp = new System.Windows.Forms.Button();
-			this.folderBrowserDialog = new Mirilix.Windows.Utilities.UI.BBFolderBrowserDialog();
+			this.folderBrowserDialog = new Mirilix.Core.Utilities.UI.BBFolderBrowserDialog();
 			this.buttonEditStamps = new System.Windows.Forms.Button();
 			this.toolTipFolderPreview = new System.Windows.Forms.ToolTip(this.components);
 			this.groupBoxStampPosition.SuspendLayout();
@@ -1037,7 +1037,7 @@ namespace Mirilix.Tab
 
 		private void buttonHelp_Click(object sender, EventArgs e)
 		{
-			SDK.PushbuttonPub.ShowHelp(this, 45);
+			SelviDex.PushbuttonPub.ShowHelp(this, 45);
 		}
 	}
 }

@@ -7,7 +7,9 @@ using System.IO;
 using System.Windows.Forms;
 
 using Mirilix.Core.Utilities.Graphics;
+using Mirilix.Core.Utilities.GraphicsUtil;
 using SelviDex;
+using SelviDex.GUI;
 using Mirilix.Tab.Properties;
 using Mirilix.Windows.Utilities;
 
@@ -374,7 +376,9 @@ namespace Mirilix.Tab
 						}
 						else
 						{
-							pPubDoc.AddStamp(item.Path, pSheetName, (float)x, (float)y, (float)(item.Opacity / 100f), (BlendModeEnum)item.BlendMode, (float)item.Rotation, (float)(item.Scale / 100f));
+							// Mended: PubDoc.AddStamp by sheet name stands nowhere (151's AddBrxStamp2 takes a page number
+							// and drops stamps while a distillery document is set); the by-name call is the distillery document's own.
+							pPubDoc.DistilleryDocs.PrimaryDocument.DoAddStamp(item.Path, pSheetName, (float)x, (float)y, (float)(item.Opacity / 100f), (int)(BlendModeEnum)item.BlendMode, (float)item.Rotation, (float)(item.Scale / 100f));
 						}
 					}
 				}

@@ -7,6 +7,7 @@ using System.ComponentModel;
 using Microsoft.Win32;
 using System.Drawing;
 using SelviDex;
+using SelviDex.GUI;
 using Mirilix.Utilities;
 #endregion Using Statements
 

@@ -165,6 +165,9 @@ namespace Mirilix.Brewery
         /// <summary>The attachment annotation is the engine's: none is made (callers check for null).</summary>
         public object DoAddFileAttach(int pPage, double pX, double pY, string pFileName, bool pIsHidden) => null;
 
+        /// <summary>The signature field is the engine's (148's IPSDoc.DoAddDigSig): none is made (151's PubDoc.AddDigSig checks for null; added for 176's DigSigTab).</summary>
+        public object DoAddDigSig(int pPage, double pX1, double pY1, double pX2, double pY2, string pName, string pDescription) => null;
+
         /// <summary>No save-as dialog without the engine: answers as a cancelled dialog (no name, no options).</summary>
         public string DoShowSaveAs(IWin32Window pOwner, string pNativeDocFileName, string pAppName, string pExeName, bool pAlwaysPromt, out JobOptions pJobOptions)
         {
