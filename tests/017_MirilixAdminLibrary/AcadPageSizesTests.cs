@@ -15,8 +15,7 @@ namespace Mirilix.Tests.AdminLibrary
     {
         public AcadPageSizesTests()
         {
-            // the programs' AdminManager.StaticInit also builds the message box, whose core .resx is not written yet:
-            // only its logger is set here
+            // the programs' AdminManager.StaticInit also builds and shows the message box: only its logger is set here
             AdminManager.log = WinUtilitiesFactory.Create(true).GetLogger();
             Dispose(); // (a method of its own: Mono runs Media's static initializer when it compiles the method that reads it)
         }
