@@ -14,22 +14,12 @@ namespace Mirilix.Hydra.Collections
 	public class PriorityQueue<ValueType> : IPriorityQueue<ValueType>
 	{
 		private List<ValueType> m_oItems = new List<ValueType>();
-		private IComparer<ValueType> m_oComparer;
 
-		public PriorityQueue() : this(null) { }
-
-		public PriorityQueue(IComparer<ValueType> comparer)
+		private static int Compare(ValueType x, ValueType y)
 		{
-			m_oComparer = comparer;
-		}
-
-		private int Compare(ValueType x, ValueType y)
-		{
-			if (m_oComparer != null)
-				return m_oComparer.Compare(x, y);
 			IComparable c = x as IComparable;
 			if (c == null)
-				throw new InvalidOperationException("The item does not implement IComparable and no comparer was given.");
+				throw new InvalidOperationException("The item does not implement IComparable.");
 			return c.CompareTo(y);
 		}
 
@@ -72,7 +62,7 @@ namespace Mirilix.Hydra.Collections
 
 		public object Clone()
 		{
-			PriorityQueue<ValueType> copy = new PriorityQueue<ValueType>(m_oComparer);
+			PriorityQueue<ValueType> copy = new PriorityQueue<ValueType>();
 			copy.m_oItems.AddRange(m_oItems);
 			return copy;
 		}

@@ -16,11 +16,6 @@ namespace Mirilix.Utilities
 {
 	public class FTPClient
 	{
-		/// <summary>ProcessShow's answer when the work ran to its end (the progress dialog's own Result).</summary>
-		public const int ResultDone = 1;
-		/// <summary>ProcessShow's answer when the user closed the progress dialog (the dialog sets it).</summary>
-		public const int ResultCanceled = 2;
-
 		private const int BufferSize = 32 * 1024;
 
 		private FormProgress m_oProgress;
@@ -45,8 +40,8 @@ namespace Mirilix.Utilities
 
 		/// <summary>
 		/// Shows the progress dialog over pOwner and runs pWork on a pool thread with the dialog as its
-		/// state (an IProgressCallback). Returns the dialog's Result once it closes: ResultDone when the
-		/// work ends, ResultCanceled when the user closed it, or what the work itself set.
+		/// state (an IProgressCallback). Returns the dialog's Result once it closes: 1 when the
+		/// work ends, 2 when the user closed it, or what the work itself set (the caller's FtpResult* values).
 		/// </summary>
 		public int ProcessShow(IWin32Window pOwner, WaitCallback pWork)
 		{
