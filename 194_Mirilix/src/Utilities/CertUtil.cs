@@ -1,5 +1,5 @@
 using System.Runtime.InteropServices;
-using Mirilix.Utilities.Interop;
+using Mirilix.Core.Utilities.Interop; using KeyFlags = Mirilix.Core.Utilities.Interop.Constants.Flags;
 using System.Security.Cryptography.X509Certificates;
 using System;
 using System.Collections.Generic;
