@@ -1,4 +1,5 @@
 using System;
+using Mirilix.Core.Utilities;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 
