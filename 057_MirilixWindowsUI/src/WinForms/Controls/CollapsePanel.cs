@@ -61,7 +61,7 @@ public class CollapsePanel : Panel
 
 		// The header is at least 35 scaled pixels, and taller if the font's standard text height
 		// is larger.
-		m_iHeaderHeight = Math.Max(35.ScaleUIHiRes(), DrawingUtil.GetStandardTextHeight(Font));
+		m_iHeaderHeight = Math.Max(FormsUtil.ScaleUIHiRes(35), DrawingUtil.GetStandardTextHeight(Font));
         m_iExpandedHeight = Height;
         // The default height is kept as a fallback for an expand whose stored height is too small.
         m_iDefaultExpannedHeight = m_iExpandedHeight;
@@ -342,7 +342,7 @@ public class CollapsePanel : Panel
 					{
 						// On expand, if the stored height leaves less than 32 scaled pixels beyond
 						// the header, the default height is used instead.
-						if (m_iExpandedHeight - 32.ScaleUIHiRes() < m_iHeaderHeight)
+						if (m_iExpandedHeight - FormsUtil.ScaleUIHiRes(32) < m_iHeaderHeight)
 							m_iExpandedHeight = m_iDefaultExpannedHeight;
 						Height = m_iExpandedHeight;
 						if (m_bDockFill)
@@ -559,7 +559,7 @@ public class CollapsePanel : Panel
             g.FillRectangle(brushBackground, rHeader);
             g.FillRectangle(brushHeader, rHeadHeader);
 
-			var divider = new Rectangle(0, 0, Width, 1.ScaleUIHiRes());
+			var divider = new Rectangle(0, 0, Width, FormsUtil.ScaleUIHiRes(1));
 			g.FillRectangle(brushControlBackground, divider);
 		}
 
@@ -579,7 +579,7 @@ public class CollapsePanel : Panel
 			if (txtWidth > 0)
 			{
 				var txtRect = new Rectangle(txtLeft, txtTop, txtWidth, txtHeight);
-				g.DrawText(Font, Text, txtRect, BBTheme.Theme.PrimaryTextColor, true);
+				DrawingUtil.DrawText(g, Font, Text, txtRect, BBTheme.Theme.PrimaryTextColor, true, false);
 			}
 		}
 	}

@@ -1,10 +1,6 @@
 using System.Windows.Forms;
 using Mirilix.Windows.UI.Utilities;
-using QuartetHmi.CustomControls;
 using Mirilix.Windows.UI.Themes;
-using Mirilix.Windows.UI.Theming;
-using Mirilix.Windows.UI.Theming.Interfaces;
-using Mirilix.Windows.UI.Sizing;
 using Mirilix.Windows.UI.Themes.Interfaces;
 
 namespace Mirilix.Windows.UI.WinForms.Controls

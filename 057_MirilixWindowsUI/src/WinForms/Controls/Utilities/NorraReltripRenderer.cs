@@ -33,7 +33,7 @@ namespace Mirilix.Windows.UI.WinForms.Controls.Utilities
 		///<param name="e">Item style event arguments.</param>
 		protected override void OnRenderItemCheck(ToolStripItemImageRenderEventArgs e)
 		{
-			var img = _theme.Images.CheckMark;
+			Image img = _theme.Images.CheckMark;
 			if (!e.Item.Enabled)
 				img = img.SetImageOpacity(_theme.DisabledColor.A);
 
@@ -108,9 +108,9 @@ namespace Mirilix.Windows.UI.WinForms.Controls.Utilities
 					{
 						// If the image is null it will blow out the text size. Thus we simply create a dummy image
 						// set it to the padding Height. This will then allow us to get the correct height.
-						tsItem.Image = new Bitmap(1, currImageScaling);
+						((ToolStripItem)tsItem).Image = new Bitmap(1, currImageScaling);
 						var desiredSize = tsItem.Size;
-						tsItem.Image = null;
+						((ToolStripItem)tsItem).Image = null;
 						// AutoSize is turned off, otherwise the measured height would be
 						// recalculated and lost.
 						tsItem.AutoSize = false;
