@@ -151,6 +151,17 @@ namespace DradeZa
         }
 
         /// <summary>
+        /// The name (NM) that a markup dictionary blob carries, or null when it has none.
+        /// Written for the build (it stood nowhere): the script command RebuildMarkup (136 SCmdRebuildMarkup) finds the
+        /// markup on the page by this name before passing the same blob to SetAnnotationMarkupDictionary.
+        /// </summary>
+        public static string GetMarkupName( string dictionary )
+        {
+            PDFDictionary dict = PDFObject.ParseData( dictionary ) as PDFDictionary;
+            return dict == null ? null : GetPDFStringValue( dict[Annotation.KEY_NM] );
+        }
+
+        /// <summary>
         /// Open a document without registration. Similar to Document.OpenTemp()
         /// </summary>
         public static Document OpenWithoutStampReg( string pFilename, Documents pDocuments, bool pIsTemp )

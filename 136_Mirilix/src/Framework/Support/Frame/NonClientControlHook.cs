@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using Mirilix.Utilities.GUI;
 
-using User32 = Mirilix.Utilities.Interop.User32;
+using User32 = Mirilix.Core.Utilities.Interop.User32;
 
 namespace Mirilix.Framework.Support.Frame
 {

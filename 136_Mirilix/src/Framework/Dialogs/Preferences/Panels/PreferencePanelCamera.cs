@@ -3,6 +3,7 @@
 using System.Drawing;
 using System.Windows.Forms;
 using Mirilix.Windows.PDF;
+using DradeZa;
 using Resources = Mirilix.Properties.Resources;
 
 #endregion
@@ -76,7 +77,7 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
 			// This runs on every activation because a camera may be plugged in or removed while
 			// the dialog is open. Each branch restores both position and height, so switching back
 			// and forth never builds up offsets.
-			if (Utilities.MediaFoundation.MFCamera.CameraDeviceExists)
+			if (Mirilix.Core.Utilities.MediaFoundation.MFCamera.CameraDeviceExists)
 			{
 				groupBoxCamera.Visible = true;
 				groupBoxImageFromFile.Location = new Point(groupBoxImageFromFile.Location.X, _originalGroupBoxY);

@@ -87,7 +87,7 @@ namespace Mirilix.Framework.Dialogs.Markup.Column.Panels
 				else
 				{
 					// if we don't already have the currency symbol, default to US dollars
-					currency = BSIColumnItemNumeric.BSIColumnItemNumberCurrency.United_States_Dollar;
+					currency = BSIColumnItemNumeric.BSIColumnItemNumberCurrency.Dollar;
 				}
 			}
 			SelectCurrencySymbol(currency);
@@ -214,7 +214,7 @@ namespace Mirilix.Framework.Dialogs.Markup.Column.Panels
 				{
 					// This covers switching into Currency when nothing was selected before, as
 					// happens with a new column.
-					SelectCurrencySymbol(BSIColumnItemNumeric.BSIColumnItemNumberCurrency.United_States_Dollar);
+					SelectCurrencySymbol(BSIColumnItemNumeric.BSIColumnItemNumberCurrency.Dollar);
 				}
 			}
 			else

@@ -43,7 +43,7 @@ namespace Mirilix.Framework.Dialogs.Markup.Column.Panels.Formula
       _ListView.Width = FormsUtil.ScaleUIHiRes(250);
       _ListView.Height = FormsUtil.ScaleUIHiRes(350);
       _ListView.BorderStyle = BorderStyle.None;
-      _ListView.View = View.Details;
+      _ListView.View = System.Windows.Forms.View.Details;
       _ListView.ShowGroups = true;
       _ListView.HeaderStyle = ColumnHeaderStyle.None;
       _ListView.FullRowSelect = true;
