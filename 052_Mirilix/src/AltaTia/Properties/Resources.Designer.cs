@@ -9,7 +9,7 @@ namespace Mirilix.AltaTia.Properties {
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "4.0.0.0")]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
-    internal class Resources {
+    internal partial class Resources {
         
         private static global::System.Resources.ResourceManager resourceMan;
         

@@ -3,7 +3,6 @@ using System.Runtime.InteropServices;
 using Mirilix.Interop.swpublished;
 using Mirilix.Interop.sldworks;
 using SelviDex;
-using Mirilix.Core.Registration;
 using Mirilix.Core.Utilities.Dependencies;
 
 namespace Mirilix.AltaTia

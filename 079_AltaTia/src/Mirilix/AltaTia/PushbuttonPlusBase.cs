@@ -6,7 +6,6 @@ using Mirilix.Interop.swpublished;
 using Mirilix.Interop.sldworks;
 using Microsoft.Win32;
 using SelviDex;
-using Mirilix.Core.Registration;
 using Mirilix.Core.Utilities.Dependencies;
 using System.Collections.Generic;
 using Mirilix.AltaTia;
@@ -137,8 +136,7 @@ namespace Mirilix.AltaTia
             m_oPushbuttonPub = new PushbuttonPub();
             // Created after the UI, so until this line the callbacks see a null instance and do
             // nothing.
-            m_oPushbuttonPub.SetNativeApp(_nativeApp, UtilitiesFactory.Worker.GetBrand().SubProductSWPlugin, m_oSwApp,
-                                          new HashSet<ProductCodeEnum>() { ProductCodeEnum.Standard, ProductCodeEnum.eXtreme, ProductCodeEnum.CAD });
+            m_oPushbuttonPub.SetNativeApp(_nativeApp, UtilitiesFactory.Worker.GetBrand().SubProductSWPlugin, m_oSwApp);
             m_oPushbuttonPub.Plugin.Hwnd = m_iHwnd;
 
             return true;
@@ -186,7 +184,7 @@ namespace Mirilix.AltaTia
             }
 
             // release all SDK classes   
-            PushbuttonPub.OnShutdown();
+            m_oPushbuttonPub.ReleaseNativeApp();
             // Fields are cleared so late callbacks hit their null checks instead of released
             // objects.
             m_oPushbuttonPub = null;
@@ -586,7 +584,7 @@ namespace Mirilix.AltaTia
             {
                 // If either the worker or the analytics object is null, tracking is skipped and
                 // the batch dialog still opens.
-                UtilitiesFactory.Worker?.GetAnalytics()?.EventTrack(AnalyticsCategory.Converting, "BatchPDF");
+                UtilitiesFactory.Worker?.GetAnalytics()?.EventTrack(Mirilix.Core.Utilities.Dependencies.AnalyticsCategory.Converting, "BatchPDF");
                 m_oPushbuttonPub.Batch.Show(m_iHwnd);
             }
             catch (Exception err)

@@ -122,6 +122,10 @@ namespace Mirilix.Core.Utilities.Dependencies
         PDF_from_CAD,
         PDF_from_SU,
         PDF_from_APPext,
-        SettingsDialog
+        SettingsDialog,
+
+        // Written for the build: stands nowhere in the tree; the SolidWorks add-in (079's
+        // PushbuttonPlusBase) tracks its batch PDF command under it.
+        Converting
     }
 }
