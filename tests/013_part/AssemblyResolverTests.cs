@@ -7,6 +7,7 @@ using Xunit;
 
 namespace Mirilix.Tests.AddinAssemblyResolver
 {
+    [Collection("Assembly resolvers")]
     public class AssemblyResolverTests
     {
         [Fact]

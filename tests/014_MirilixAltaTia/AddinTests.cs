@@ -9,12 +9,20 @@ using Xunit;
 
 namespace Mirilix.Tests.AltaTia
 {
-    public class AddinTests
+    // The add-in hooks its assembly resolver on creation; 013's resolver test must not run beside it.
+    [Collection("Assembly resolvers")]
+    public class AddinTests : IDisposable
     {
         public AddinTests()
         {
             // The host's start of the suite sets the core's factories (brand, logger, registry) first.
             Mirilix.Windows.Utilities.Dependencies.WinUtilitiesFactory.Create(true);
+        }
+
+        // The add-in stops before its own disconnect unhooks the resolver (no plug-in here).
+        public void Dispose()
+        {
+            altatia::AssemblyResolver.Disconnect();
         }
 
         // Plays SolidWorks' part at connect time: its frame, menus, Save As list, toolbars and

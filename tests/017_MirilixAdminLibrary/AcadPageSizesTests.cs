@@ -15,9 +15,15 @@ namespace Mirilix.Tests.AdminLibrary
     {
         public AcadPageSizesTests()
         {
-            // the programs' AdminManager.StaticInit also builds and shows the message box: only its logger is set here
-            AdminManager.log = WinUtilitiesFactory.Create(true).GetLogger();
+            // the programs' AdminManager.StaticInit also builds and shows the message box: only its logger is set here,
+            // in a method of its own, so AdminManager's static initializer (it reads the factory's brand) runs after Create
+            SetLog(WinUtilitiesFactory.Create(true).GetLogger());
             Dispose(); // (a method of its own: Mono runs Media's static initializer when it compiles the method that reads it)
+        }
+
+        private static void SetLog(Mirilix.Core.Logger.ILogger pLogger)
+        {
+            AdminManager.log = pLogger;
         }
 
         public void Dispose()
