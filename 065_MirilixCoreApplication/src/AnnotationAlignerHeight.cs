@@ -31,7 +31,7 @@ namespace Mirilix.Core.Application
         public void Align(Annotation pPrimaryAnnot, List<Annotation> pAnnotations)
         {
             // If the primary cannot be resized there is no size to copy, so nothing changes.
-            if (!pPrimaryAnnot.SupportedProperties.HasFlag(AnnotationProperties.Resizable))
+            if (!pPrimaryAnnot.SupportedProperties.HasFlag(AnnotationPropertyEnu.LayoutSize))
             {
                 return;
             }
@@ -50,7 +50,7 @@ namespace Mirilix.Core.Application
                     continue;
                 }
 
-                if (annotation.SupportedProperties.HasFlag(AnnotationProperties.Resizable) || annotation.IsGroupedParent)
+                if (annotation.SupportedProperties.HasFlag(AnnotationPropertyEnu.LayoutSize) || annotation.IsGroupedParent)
                 {
                     var annotationBB = annotation.LayoutSize;
                     // A group keeps its aspect ratio: a 100 by 50 group brought to height 20

@@ -32,7 +32,7 @@ namespace Mirilix.Core.Application
         public void Align(Annotation pPrimaryAnnot, List<Annotation> pAnnotations)
         {
             // If the primary cannot be resized there is nothing to copy, so nothing changes.
-            if (!pPrimaryAnnot.SupportedProperties.HasFlag(AnnotationProperties.Resizable))
+            if (!pPrimaryAnnot.SupportedProperties.HasFlag(AnnotationPropertyEnu.LayoutSize))
             {
                 return;
             }
@@ -52,7 +52,7 @@ namespace Mirilix.Core.Application
 
                 // Groups get the exact size with no aspect-ratio lock, unlike the Width and Height
                 // aligners.
-                if (annotation.SupportedProperties.HasFlag(AnnotationProperties.Resizable) || annotation.IsGroupedParent)
+                if (annotation.SupportedProperties.HasFlag(AnnotationPropertyEnu.LayoutSize) || annotation.IsGroupedParent)
                 {
                     annotation.LayoutSize = size;
                 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Mirilix.Core.SharedUtilities;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Parser;
 using Mirilix.Types.Core.Measurements;
@@ -513,7 +514,7 @@ namespace Mirilix.Core.Application
                 new SequenceParser(
                     new List<Parser>
                     {
-                        new PositiveIntegerParser(2),
+                        new PositiveIntegerParser(2, false),
                         new CharParser(' '),
                         new FractionParser(),
                         MeasureParser.InchUnits(isUnitOptional),
@@ -542,7 +543,7 @@ namespace Mirilix.Core.Application
                 new SequenceParser(
                     new List<Parser>
                     {
-                        new PositiveIntegerParser(5),
+                        new PositiveIntegerParser(5, false),
                         MeasureParser.InchUnits(isUnitOptional),
                         new EndOfLineParser()
                     },

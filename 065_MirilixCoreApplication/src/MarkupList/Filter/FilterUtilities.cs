@@ -1,7 +1,6 @@
 using Mirilix.Core.Application.Annotations.Measurements;
 using DradeZa.Annotations;
 using DradeZa.Columns;
-using DradeZa.Content;
 using DradeZa.OptionalContent;
 
 namespace Mirilix.Core.Application.MarkupList.Filter
@@ -17,7 +16,7 @@ namespace Mirilix.Core.Application.MarkupList.Filter
             {
                 // Markups without slope support all get the same fixed value (0 over a run of 12,
                 // plain slope type), so they compare equal to each other in a slope filter.
-                return new SlopeValue(0, 12, Types.Core.Enums.SlopeTypeEnum.Slope);
+                return new SlopeValue(0, 12, Types.Core.Enums.SlopeTypeEnum.Pitch);
             }
 
             return new SlopeValue(pAnnMarkup.Slope, pAnnMarkup.PitchRun, pAnnMarkup.SlopeType);
