@@ -1,9 +1,6 @@
 using System;
 using Mirilix.Core.Brand;
-using Mirilix.Core.CoreUtilities;
 using Mirilix.Interop.acad;
-using Mirilix.Plugin.Core;
-using Mirilix.Plugin.Core.Utilities.Models.Native;
 using SelviDex;
 
 namespace Mirilix.MilaVan

@@ -1,4 +1,3 @@
-using static Mirilix.MilaVan.AcadPlugin;
 
 namespace Mirilix.MilaVan
 {

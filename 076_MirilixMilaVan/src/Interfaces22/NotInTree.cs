@@ -1,0 +1,33 @@
+// Written for the build: these names of AutoCAD's sheet-set type library (AcSmComponents) are used by this
+// namespace's own interface declarations (as base, parameter and return types) but are declared nowhere in
+// Mirilix.MilaVan.Interfaces22 (grep of the whole tree; where another version's namespace declares the
+// same name, that is another type). No built file calls a member of them, so each is declared plain, with
+// no members. No Guid or COM attribute is given to any of them: the namespace's own declarations keep
+// theirs, and none is invented here.
+namespace Mirilix.MilaVan.Interfaces22
+{
+    // Enums used only as parameter and return types here (no member is named anywhere in this namespace).
+    public enum PropertyFlags { }
+
+    // Interfaces named as base, parameter or return types; derived interfaces redeclare every member they need.
+    public interface IAcSmEnumAcDbBlockRecordReference { }
+    public interface IAcSmEnumComponent { }
+    public interface IAcSmEnumFileReference { }
+    public interface IAcSmEnumProperty { }
+    public interface IAcSmEnumSheetSelSet { }
+    public interface IAcSmFileReference { }
+    public interface IAcSmNamedAcDbObjectReference { }
+    public interface IAcSmObjectId { }
+    public interface IAcSmPersist { }
+
+    // The type library's coclass names, used as parameter and return types.
+    public interface AcSmAcDbBlockRecordReference { }
+    public interface AcSmAcDbDatabase { }
+    public interface AcSmAcDbLayoutReference { }
+    public interface AcSmCustomPropertyBag { }
+    public interface AcSmCustomPropertyValue { }
+    public interface AcSmDSTFiler { }
+    public interface AcSmDatabase { }
+    public interface AcSmSheetSelSet { }
+    public interface AcSmSheetViews { }
+}
