@@ -25,5 +25,11 @@ namespace Demeanor
 
       return string.Intern(new string(chars));
     }
+
+    // Hidden strings are not decoded here: the text is returned as it is given.
+    internal static string ᐁ(string a)
+    {
+      return a;
+    }
   }
 }

@@ -15,5 +15,17 @@ namespace Demeanor
             // Interned, so repeated calls with the same input return one shared string instance.
             return string.Intern(new string(chars));
         }
+
+        // Hidden strings are not decoded here: the text is returned as it is given.
+        internal static string ᐁ(string a)
+        {
+            return a;
+        }
+
+        // Hidden strings are not decoded here: the text is returned as it is given.
+        internal static string Encrypt(string a)
+        {
+            return a;
+        }
     }
 }

@@ -30,5 +30,17 @@ namespace Demeanor
             // instance.
             return string.Intern(new string(result));
         }
+
+        // Hidden strings are not decoded here: the text is returned as it is given.
+        internal static string ᐁ(string a)
+        {
+            return a;
+        }
+
+        // Hidden strings are not decoded here: the text is returned as it is given.
+        internal static string Decrypt(string a)
+        {
+            return a;
+        }
     }
 }

@@ -18,5 +18,11 @@ namespace Demeanor
             // Interning makes equal results share one string instance.
             return string.Intern(new string(array));
         }
+
+        // Hidden strings are not decoded here: the text is returned as it is given.
+        internal static string ᐁ(string a)
+        {
+            return a;
+        }
     }
 }

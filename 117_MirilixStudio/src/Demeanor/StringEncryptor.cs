@@ -32,5 +32,11 @@ namespace Demeanor
             // Interning makes equal decoded results share one instance across calls.
             return string.Intern(new string(arr));
         }
+
+        // Hidden strings are not decoded here: the text is returned as it is given.
+        internal static string ᐁ(string a)
+        {
+            return a;
+        }
     }
 }

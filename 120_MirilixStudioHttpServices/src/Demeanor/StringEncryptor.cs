@@ -19,5 +19,11 @@ namespace Demeanor
             // Interning means that repeated decodes of the same text share one string instance.
             return string.Intern(new string(chars));
         }
+
+        // Hidden strings are not decoded here: the text is returned as it is given.
+        internal static string ᐁ(string a)
+        {
+            return a;
+        }
     }
 }

@@ -18,5 +18,11 @@ namespace Demeanor
             // Interning makes equal decoded texts share one pooled instance.
             return string.Intern(new string(chars));
         }
+
+        // Hidden strings are not decoded here: the text is returned as it is given.
+        internal static string ᐁ(string a)
+        {
+            return a;
+        }
     }
 }

@@ -25,5 +25,11 @@ namespace Demeanor
         {
             return StringEncryptor.Offset(input);
         }
+
+        // Hidden strings are not decoded here: the text is returned as it is given.
+        internal static string ᐁ(string a)
+        {
+            return a;
+        }
     }
 }

@@ -19,5 +19,11 @@ namespace Demeanor
             // Interning makes repeated calls with the same input return one shared instance.
             return string.Intern(new string(s));
         }
+
+        // Hidden strings are not decoded here: the text is returned as it is given.
+        internal static string ᐁ(string a)
+        {
+            return a;
+        }
     }
 }
