@@ -1,6 +1,6 @@
-// Written: the conversion server's remoting contract that the service's OnStop asks for over IPC
-// (ipc://MirilixServerServer/MirilixServer) and stops; it stood nowhere in the tree. Only the member the service
-// calls is declared; the object itself lives in the server process, and the call goes through the remoting proxy.
+// The conversion server's remoting contract that the service's OnStop asks for over IPC
+// (ipc://MirilixServerServer/MirilixServer) and stops. The object itself lives in the server process, and the
+// call goes through the remoting proxy.
 using System;
 
 namespace Mirilix.Hydra.Server

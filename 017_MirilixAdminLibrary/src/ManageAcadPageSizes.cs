@@ -1,9 +1,8 @@
 using IBBRegistry = SelviDex.IBBRegistry; using IBBRegistryKey = SelviDex.IBBRegistryKey; using BBRegistryFactory = SelviDex.BBRegistryFactory; // the registry wrapper of 151 (SelviDex), as in ManagePrinter.cs and Media.cs
 ////
 // ManageAcadPageSizes.cs
-// Written because it stands nowhere in the tree: AdminManager news it and loads/saves it with its siblings
-// (ManagePrinter, ManageNetConfig), ManageNetConfig sets its PC3Path, and 143's admin console (FormPbMngr, the
-// "Page Sizes" tab) reads and drives the members below. Only the members those callers use are written.
+// AdminManager news it and loads/saves it with its siblings (ManagePrinter, ManageNetConfig), ManageNetConfig sets
+// its PC3Path, and 143's admin console (FormPbMngr, the "Page Sizes" tab) reads and drives the members below.
 // What it stores follows its readers: the AutoCAD add-in's page setup (179/256 AcadPageSetup.BuildMediaList) reads
 // the printer type from the "PrinterType" value of the Media\AutoCAD key ("Heidi" for AutoCAD's own PostScript
 // driver, anything else for the Mirilix printer) and the cached page sizes from Media\AutoCAD\Printer or

@@ -11,8 +11,7 @@ using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.Stamp;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.GUI;
-using Mirilix.Windows.Utilities.UI; // FormProgress stands in 044 (Mirilix.Windows.Utilities.UI); Mirilix.Core.SharedUtilities has no GUI namespace
-// using Mirilix.Core.SharedUtilities.GUI.Controls; (this namespace stands nowhere in the tree; nothing of it is used here)
+using Mirilix.Windows.Utilities.UI; // FormProgress (044)
 using Mirilix.Plugin.Localization;
 using Mirilix.Admin.Library.Plugin;
 using SelviDex;

@@ -10,14 +10,11 @@ using System.Globalization;
 using System.Text;
 using System.Linq;
 
-// using Mirilix.Plugin.Localization.utils; (this namespace stands nowhere in the tree; nothing of it is used here)
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.UI;
-// using Mirilix.Admin.Common; (this namespace stands nowhere in the tree; nothing of it is used here)
 using Mirilix.Admin.Library.Plugin;
 using Mirilix.Core.Entitlement;
 using Mirilix.Core.Brand;
-// using Mirilix.Core.Utilities.Helpers; (this namespace stands nowhere in the tree; nothing of it is used here)
 using SelviDex;
 
 namespace Mirilix.Admin.Library

@@ -1,7 +1,7 @@
-// Written for the build: Module1 (the C++/CLI module's native entry points that Functions and
-// ManagedJSAutoCompartment call) and the engine's native types stand nowhere in the tree. The
-// calls stay native: the engine's exports from the product's own "Mirilix Javascript Library.dll"
-// and the C++ runtime's operator new/delete (msvcrt), both Windows only (the C++ entry names are the x64 ones).
+// Module1: the C++/CLI module's native entry points that Functions and ManagedJSAutoCompartment call, and the
+// engine's native types. The calls stay native: the engine's exports from the product's own "Mirilix Javascript
+// Library.dll" and the C++ runtime's operator new/delete (msvcrt), both Windows only (the C++ entry names are the
+// x64 ones).
 using System.Runtime.InteropServices;
 using System.Security;
 

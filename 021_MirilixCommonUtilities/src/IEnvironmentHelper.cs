@@ -3,8 +3,8 @@ using System;
 namespace Mirilix.Common.Utilities
 {
     /// <summary>
-    /// Written here because it stands nowhere in the tree: the environment service that
-    /// EnvironmentHelper implements. Only the members EnvironmentHelper offers through it.
+    /// The environment service that EnvironmentHelper implements, with the members EnvironmentHelper
+    /// offers through it.
     /// </summary>
     public interface IEnvironmentHelper
     {

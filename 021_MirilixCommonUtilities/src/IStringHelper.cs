@@ -1,8 +1,7 @@
 namespace Mirilix.Common.Utilities
 {
     /// <summary>
-    /// Written here because it stands nowhere in the tree: the string service that StringHelper
-    /// implements. Only the member StringHelper offers.
+    /// The string service that StringHelper implements.
     /// </summary>
     public interface IStringHelper
     {

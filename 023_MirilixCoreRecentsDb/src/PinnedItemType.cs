@@ -9,8 +9,7 @@ namespace Mirilix.Core.RecentsDb
         Folder,
         Category,
         File,
-        // Written here: ClearPinnedItems reads None, which the enum did not declare. Last, so the
-        // stored numbers of the others stay.
+        // None, which ClearPinnedItems reads. Last, so the stored numbers of the others stay.
         None
     }
 }

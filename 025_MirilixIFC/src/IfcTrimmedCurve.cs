@@ -6,10 +6,9 @@ using Mirilix.IFC.Data;
 namespace Mirilix.IFC
 {
     /// <summary>
-    /// Written here (it stood nowhere in the tree; IFCDataTransformation registers its reader and the U3D
-    /// converter's BoundFace reads it). IFCTRIMMEDCURVE(BasisCurve, (Trim1), (Trim2), SenseAgreement,
-    /// MasterRepresentation): a bounded piece of a basis curve between two trims, each a point and/or a
-    /// parameter value.
+    /// IFCTRIMMEDCURVE(BasisCurve, (Trim1), (Trim2), SenseAgreement, MasterRepresentation): a bounded piece of a
+    /// basis curve between two trims, each a point and/or a parameter value. IFCDataTransformation registers its
+    /// reader and the U3D converter's BoundFace reads it.
     /// </summary>
     public class IfcTrimmedCurve : IfcBoundedCurve
     {

@@ -1,6 +1,6 @@
-// Written: the argument guards that the server's collections and workers call (Exceptions.ThrowIfNull,
-// ThrowIfOutOfRange, ThrowIfOutOfRangeIncludeMin, ThrowIfDifferentType) stood nowhere in the tree. Each throws the
-// framework's argument exception when the check named by the caller fails, and does nothing otherwise.
+// The argument guards that the server's collections and workers call (Exceptions.ThrowIfNull, ThrowIfOutOfRange,
+// ThrowIfOutOfRangeIncludeMin, ThrowIfDifferentType). Each throws the framework's argument exception when the
+// check named by the caller fails, and does nothing otherwise.
 using System;
 
 namespace Mirilix.Hydra

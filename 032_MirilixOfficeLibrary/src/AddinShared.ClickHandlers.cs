@@ -1,7 +1,7 @@
-// Written: AddClickEventHandlers stands nowhere in the tree. AddinShared.CreateToolbar (AddinSharedEx.cs) and
-// the Outlook add-in's toolbar (172's CyteRen) call it after the Convert, Settings and Batch buttons are made or
-// found again by tag; it hooks each button's Click to the handler of the same job (Convert, ConversionSettings,
-// Batch, whose signatures are the command bar button's click handler).
+// AddinShared.CreateToolbar (AddinSharedEx.cs) and the Outlook add-in's toolbar (172's CyteRen) call it after
+// the Convert, Settings and Batch buttons are made or found again by tag; it hooks each button's Click to the
+// handler of the same job (Convert, ConversionSettings, Batch, whose signatures are the command bar button's
+// click handler).
 using Microsoft.Office.Core;
 
 namespace Mirilix.Office.Library

@@ -604,7 +604,7 @@ namespace Mirilix.Office.Library
 		private void BatchTracking(APlugin plugin)
 		{
 			AnalyticsCategory ecat = AnalyticsCat.GetAnalyticsCategory(plugin.GetProductName());
-			if (ecat != AnalyticsCategory.Unknown) // NONE stands nowhere: GetAnalyticsCategory gives Unknown for a name it does not map
+			if (ecat != AnalyticsCategory.Unknown) // GetAnalyticsCategory gives Unknown for a name it does not map
 			{
 				// Tracking goes only to products that map to a category other than NONE; the event
 				// name is "Batch" plus the product name.

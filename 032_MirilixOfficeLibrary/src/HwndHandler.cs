@@ -2,7 +2,7 @@ namespace Mirilix.Office.Library
 {
     using System;
     using System.Text;
-    using Mirilix.Core.Utilities.Interop; // User32 (EnumWindows, FindWindow, GetWindowText, GetParent) stands in 207 under Mirilix.Core.Utilities.Interop
+    using Mirilix.Core.Utilities.Interop; // User32 (EnumWindows, FindWindow, GetWindowText, GetParent)
 
     public class HwndHandler
     {

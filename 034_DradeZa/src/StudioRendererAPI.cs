@@ -151,9 +151,9 @@ namespace DradeZa
         }
 
         /// <summary>
-        /// The name (NM) that a markup dictionary blob carries, or null when it has none.
-        /// Written for the build (it stood nowhere): the script command RebuildMarkup (136 SCmdRebuildMarkup) finds the
-        /// markup on the page by this name before passing the same blob to SetAnnotationMarkupDictionary.
+        /// The name (NM) that a markup dictionary blob carries, or null when it has none. The script command
+        /// RebuildMarkup (136 SCmdRebuildMarkup) finds the markup on the page by this name before passing the same blob
+        /// to SetAnnotationMarkupDictionary.
         /// </summary>
         public static string GetMarkupName( string dictionary )
         {

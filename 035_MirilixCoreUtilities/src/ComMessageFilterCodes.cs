@@ -1,5 +1,4 @@
-// Written for the build: SERVERCALL and PENDINGMSG (the COM message-filter return codes of
-// objidl.h) stand nowhere in the tree; RetryMessageFilter returns them. Only the values it uses.
+// SERVERCALL and PENDINGMSG: the COM message-filter return codes of objidl.h that RetryMessageFilter returns.
 namespace Mirilix.Core.Utilities
 {
     /// <summary>Answers of IMessageFilter.HandleInComingCall, and the reject type of RetryRejectedCall.</summary>

@@ -2,7 +2,7 @@
 
 namespace Mirilix.Redline
 {
-    // its fields stand once, in Redline.cs (repeats of them here left out)
+    // its fields are declared once, in Redline.cs
     partial class Redline
     {
         /// <summary> 

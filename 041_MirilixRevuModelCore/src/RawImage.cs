@@ -1,4 +1,3 @@
-// Written for the build (session 8): RawImage of namespace Mirilix.Revu.Model.Core stands nowhere in the tree.
 // IPageRasterizer (here) returns it; 066's PageRasterizer creates it from a graphics context's bytes, size and
 // pixel format, and 066's InputImageContainer (the compare-documents engine's input) reads those four back.
 using Mirilix.Types.Core.Enums;

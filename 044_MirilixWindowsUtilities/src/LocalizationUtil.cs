@@ -11,7 +11,6 @@ using System.Threading;
 using Mirilix.Core.Utilities;
 using Mirilix.Fonts;
 using Mirilix.Windows.Utilities.Properties;
-// using Mirilix.Windows.Utilities.RegistryOs; -- that namespace stands nowhere in the tree; nothing here needs it (GenericRegistryValues is the core's, Mirilix.Core.Utilities)
 
 namespace Mirilix.Windows.Utilities
 {

@@ -3,8 +3,8 @@ using System;
 namespace Mirilix.Core.NORTEVEX
 {
     /// <summary>
-    /// Four-component vector (a plane as normal X, Y, Z and distance W), with the members that
-    /// BBPlane and the boolean ops' Hexadecatree use. Written for the build: it stands nowhere in the tree.
+    /// Four-component vector (a plane as normal X, Y, Z and distance W), with the members that BBPlane and
+    /// the boolean ops' Hexadecatree use.
     /// </summary>
     public struct BBVector4
     {

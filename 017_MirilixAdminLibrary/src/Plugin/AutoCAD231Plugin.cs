@@ -1,7 +1,6 @@
 using IBBRegistry = SelviDex.IBBRegistry; using IBBRegistryKey = SelviDex.IBBRegistryKey; using BBRegistryFactory = SelviDex.BBRegistryFactory; // the registry wrapper of 151 (SelviDex); Microsoft.Win32 (151), the core and the Brewery hold other IBBRegistry copies
 namespace Mirilix.Admin.Library.Plugin
 {
-    // using SDK; (this namespace stands nowhere in the tree; nothing of it is used here)          
     using System;
     using System.IO;
     using Mirilix.Core.Utilities;

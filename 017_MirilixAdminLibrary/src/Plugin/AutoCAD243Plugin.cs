@@ -3,7 +3,6 @@ using System;
 using System.IO;
 using System.Collections.Generic;
 using Mirilix.Core.Utilities;
-// using Mirilix.Plugin.Core.Utilities; (this namespace stands nowhere in the tree; nothing of it is used here)
 using SelviDex;
 
 namespace Mirilix.Admin.Library.Plugin

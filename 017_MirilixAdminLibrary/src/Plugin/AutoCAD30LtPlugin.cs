@@ -5,7 +5,6 @@ namespace Mirilix.Admin.Library.Plugin
     using Mirilix.Core.Utilities;
     using Mirilix.Core.Utilities.Dependencies;
     using System.IO;
-    // using SDK; (this namespace stands nowhere in the tree; nothing of it is used here)
     using System.Collections.Generic;
 
     /// <summary>

@@ -5,7 +5,6 @@ using System.IO;
 using Mirilix.Core.Analytics;
 using Mirilix.Core.Utilities.Analytics; // WinAnalyticsRegistryHelper: 207's copy is built (192's repeats it)
 using Mirilix.Core.SharedUtilities;
-// using Mirilix.Core.SharedUtilities.IO; (this namespace stands nowhere in the tree; nothing of it is used here)
 using Mirilix.Core.Utilities.IO;
 
 namespace Mirilix.Admin.Library.Plugin

@@ -1,8 +1,8 @@
 namespace Mirilix.IFC.Data
 {
 	/// <summary>
-	/// Written here (it stood nowhere in the tree): the functions that IFCElectricDistributionPoint reads from
-	/// ".NAME." tokens; NULL when a token names none.
+	/// The functions that IFCElectricDistributionPoint reads from ".NAME." tokens; NULL when a token names
+	/// none.
 	/// </summary>
 	public enum IFCElectricDistributionPointFunctionEnum
 	{

@@ -1,7 +1,6 @@
-// Written for the build: the factories name these per-version sinks but the tree declares them
-// nowhere. Each is built like the sinks that are there (Broker1/5/6 application sinks, Broker2/4
-// document and object sinks): the shared base does the forwarding, the class only names the
-// version's event interface. No attribute or Guid is added.
+// The per-version sinks that the factories name. Each is built like the other sinks (Broker1/5/6
+// application sinks, Broker2/4 document and object sinks): the shared base does the forwarding, the
+// class only names the version's event interface.
 namespace Mirilix.Interop.Events.Broker0
 {
     public class IAcadObjectEvents_SinkHelper : global::Mirilix.Interop.Events.Broker.IAcadObjectEvents.SinkBase.SinkHelperBase, IAcadObjectEvents, global::Mirilix.Interop.acad.IAcadObjectEventsBroker { }

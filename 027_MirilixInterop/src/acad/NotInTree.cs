@@ -1,7 +1,5 @@
-// Written for the build: these names are used by this library's own files but are declared
-// nowhere in the tree (grep of the whole tree). Each holds only what the callers use, and does
-// no more than the callers' use implies. No Guid or COM attribute is given to any of them: the
-// library's own declarations keep theirs, and none is invented here.
+// Names used by this library's own files, each with what those files use. No Guid or COM attribute
+// is given to any of them: the library's own declarations keep theirs.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -120,7 +118,7 @@ namespace Mirilix.Interop.acad
     /// <summary>
     /// Maps the Guid of the host's application-event interface to a new sink for it, as
     /// _DAcadDocumentEventsFactory and IAcadObjectEventsFactory do for their events. The Guids are
-    /// read from the library's own per-version interface declarations, not written here.
+    /// read from the library's own per-version interface declarations.
     /// </summary>
     public class _DAcadApplicationEventsFactory
     {

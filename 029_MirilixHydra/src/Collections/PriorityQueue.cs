@@ -1,7 +1,6 @@
-// Written: PriorityQueue<T> stood nowhere in the tree (Hydra has only its interface IPriorityQueue<ValueType>,
-// 089's PriorityQueue<TPriority, TValue> is another shape). Its caller is Graph<Type>.getLinkPath (the converter
-// routing search that the Sequencer runs): Push, Pop and Count, ordered by IComparable as IPriorityQueue describes
-// (x.CompareTo(y) > 0 puts x later, so Pop returns the lowest first).
+// A priority queue for Graph<Type>.getLinkPath (the converter routing search that the Sequencer runs): Push,
+// Pop and Count, ordered by IComparable as IPriorityQueue describes (x.CompareTo(y) > 0 puts x later, so Pop
+// returns the lowest first).
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
 using System;
-using Mirilix.Converters; // the job (181): Hydra's older IJob is a repeat, left out
+using Mirilix.Converters; // the job (181)
 using Mirilix.Hydra.Conversion;
 
 namespace Mirilix.Hydra.Interpretation

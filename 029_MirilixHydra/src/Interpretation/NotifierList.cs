@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using Mirilix.Hydra.Conversion;
-using Mirilix.Converters; // the converter (181): Hydra's older IConverter is a repeat, left out
+using Mirilix.Converters; // the converter (181)
 using Mirilix.Hydra.Notification;
 using Demeanor;
 

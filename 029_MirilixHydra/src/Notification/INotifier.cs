@@ -1,7 +1,7 @@
 using Mirilix.Configuration;
 using Mirilix.Converters;
 using Mirilix.Hydra.Conversion;
-using ConversionJobEventHandler = Mirilix.Converters.ConversionJobEventHandler; // 181's delegate (Hydra's older IConverter.cs, which declared its own, is a repeat, left out)
+using ConversionJobEventHandler = Mirilix.Converters.ConversionJobEventHandler; // 181's delegate
 
 namespace Mirilix.Hydra.Notification
 {

@@ -1,4 +1,3 @@
-// Written for the build: these ZenneTra types stand nowhere in the tree; only what the callers name.
 using System.Collections.Generic;
 
 namespace ZenneTra

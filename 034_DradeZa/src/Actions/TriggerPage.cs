@@ -7,9 +7,9 @@ using DradeZa.JavaScript;
 namespace DradeZa.Actions
 {
 	/// <summary>
-	/// The page's additional-actions (AA) entries: O runs when the page opens, C when it closes.
-	/// Written from the older generation's TriggerPage for the newer API (Documents.DoAction,
-	/// JavaScriptEvent with its context), as TriggerDocument and TriggerAnnotation do it.
+	/// The page's additional-actions (AA) entries: O runs when the page opens, C when it closes,
+	/// through Documents.DoAction and a JavaScriptEvent with its context, as TriggerDocument and
+	/// TriggerAnnotation do it.
 	/// </summary>
 	public class TriggerPage
 	{

@@ -1,6 +1,6 @@
-// Written for the build: BBKeys stands nowhere in the tree. BBKeyEventArgs (platform independent
-// key event data) holds a key code with modifier bits in one value, laid out as
-// System.Windows.Forms.Keys: the low 16 bits the key code, the high bits Shift/Control/Alt.
+// BBKeyEventArgs (platform independent key event data) holds a key code with modifier bits in one
+// value, laid out as System.Windows.Forms.Keys: the low 16 bits the key code, the high bits
+// Shift/Control/Alt.
 using System;
 
 namespace DradeZa.Dependencies

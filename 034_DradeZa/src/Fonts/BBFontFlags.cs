@@ -1,6 +1,5 @@
-// Written for the build: BBFontFlags stands nowhere in the tree. The PDF/A font processing sets and
-// tests the bits of a font descriptor's /Flags entry by it (PDF 32000-1, 9.8.2): as int constants,
-// since the flags are read and written as the descriptor's integer.
+// The bits of a font descriptor's /Flags entry (PDF 32000-1, 9.8.2), which the PDF/A font processing sets and
+// tests: as int constants, since the flags are read and written as the descriptor's integer.
 namespace DradeZa.Fonts
 {
     internal static class BBFontFlags

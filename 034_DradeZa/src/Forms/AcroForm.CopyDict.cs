@@ -5,8 +5,7 @@ namespace DradeZa.Forms
 {
     /// <summary>
     /// Saving a dynamic XFA document: Document re-opens an untouched copy of the original file and
-    /// calls CopyDict on that copy's form with the edited document, then publishes the copy. Written
-    /// for the build (Document calls it; it stood nowhere in the tree).
+    /// calls CopyDict on that copy's form with the edited document, then publishes the copy.
     /// </summary>
     public partial class AcroForm
     {

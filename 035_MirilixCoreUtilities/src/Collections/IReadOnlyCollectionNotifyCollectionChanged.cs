@@ -5,7 +5,7 @@ namespace Mirilix.Core.Utilities.Collections
 {
     /// <summary>
     /// A read-only collection that raises CollectionChanged (RangeObservableCollectionKeyed is one;
-    /// view models hand it out for binding). Written here because the tree declares it nowhere.
+    /// view models hand it out for binding).
     /// </summary>
     public interface IReadOnlyCollectionNotifyCollectionChanged<out T> : IReadOnlyCollection<T>, INotifyCollectionChanged
     {

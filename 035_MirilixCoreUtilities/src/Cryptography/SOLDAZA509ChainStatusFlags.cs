@@ -1,8 +1,7 @@
-// Written for the build: SOLDAZA509ChainStatusFlags stands nowhere in the tree. IBBX509ChainStatus
-// (beside it) names it in this namespace for its Status. Like the engine's SOLDAZA509ContentType
-// (086, the mirror of X509ContentType), it is the product's mirror of the framework's
-// System.Security.Cryptography.X509Certificates.X509ChainStatusFlags: same members, same values,
-// so a cast between the two holds.
+// IBBX509ChainStatus (beside it) names it in this namespace for its Status. Like the engine's
+// SOLDAZA509ContentType (086, the mirror of X509ContentType), it is the product's mirror of the
+// framework's System.Security.Cryptography.X509Certificates.X509ChainStatusFlags: same members,
+// same values, so a cast between the two holds.
 using System;
 
 namespace Mirilix.Core.Utilities.Cryptography

@@ -1,5 +1,5 @@
-// Written for the build: GetDeviceCaps indexes that 194_Mirilix's FormsUtil reads through
-// GDI32.DeviceCap, which the core's GDI32 did not declare (values from wingdi.h).
+// GetDeviceCaps indexes that 194_Mirilix's FormsUtil reads through GDI32.DeviceCap, which the
+// core's GDI32 did not declare (values from wingdi.h).
 namespace Mirilix.Core.Utilities.Interop
 {
     public static partial class GDI32

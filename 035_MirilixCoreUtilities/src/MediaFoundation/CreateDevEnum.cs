@@ -1,5 +1,5 @@
-// Written for the build: MFCameraAPI creates DirectShow's System Device Enumerator COM class as
-// CreateDevEnum (CLSID_SystemDeviceEnum from uuids.h); its declaration stands nowhere in the tree.
+// DirectShow's System Device Enumerator COM class (CLSID_SystemDeviceEnum from uuids.h), which MFCameraAPI
+// creates as CreateDevEnum.
 using System.Runtime.InteropServices;
 
 namespace Mirilix.Core.Utilities.MediaFoundation

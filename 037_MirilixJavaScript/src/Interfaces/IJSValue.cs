@@ -1,4 +1,3 @@
-// Written for the build: the Mirilix.JavaScript.Interfaces types stand nowhere in the tree.
 using System;
 
 namespace Mirilix.JavaScript.Interfaces

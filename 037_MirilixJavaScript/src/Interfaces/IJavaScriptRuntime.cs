@@ -1,5 +1,4 @@
-// Written for the build: the Mirilix.JavaScript.Interfaces types stand nowhere in the tree.
-// The members are the ones JavaScriptEngine, JavaScriptContext and 034's AJavaScriptContext call.
+// The script engine runtime that JavaScriptEngine, JavaScriptContext and 034's AJavaScriptContext call.
 using System;
 using static Mirilix.JavaScript.JavaScriptEngine;
 

@@ -1,5 +1,5 @@
-// Written for the build: JavaScriptCompile stands nowhere in the tree; JavaScriptEngine calls
-// ExtractReferencedFields, which reads a form script for the names of the fields it refers to.
+// JavaScriptEngine calls ExtractReferencedFields, which reads a form script for the names of the
+// fields it refers to.
 using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;

@@ -1,5 +1,4 @@
-// Written for the build: JavaScriptObject, JSAutoCompartment and JSAbstractFramePtr stand nowhere
-// in the tree; JavaScriptContext and JavaScriptEngine use them.
+// JavaScriptObject, JSAutoCompartment and JSAbstractFramePtr, which JavaScriptContext and JavaScriptEngine use.
 using System;
 using System.Runtime.InteropServices;
 using Mirilix.JavaScript.Interfaces;

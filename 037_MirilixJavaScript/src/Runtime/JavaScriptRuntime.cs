@@ -1,7 +1,6 @@
-// Written for the build: the runtime behind JavaScriptEngine.Runtime stands nowhere in the tree.
-// Every engine call goes to an export of the product's own script engine library, found through
-// the ILibraryLoader the program sets (DefaultLibraryLoader: LoadLibrary/GetProcAddress, Windows
-// only). Values cross as jsval bits or as the address of a native slot that holds them.
+// Every engine call goes to an export of the product's own script engine library, found through the
+// ILibraryLoader the program sets (DefaultLibraryLoader: LoadLibrary/GetProcAddress, Windows only).
+// Values cross as jsval bits or as the address of a native slot that holds them.
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;

@@ -1,6 +1,5 @@
-// Written for the build: the engine's value layouts (JavaScriptRuntime32/64) stand nowhere in the
-// tree. This is the 32-bit layout of the engine's jsval (nunboxing: the type tag is the high 32 bits,
-// the payload the low 32 bits; a double is stored as its own bits).
+// This is the 32-bit layout of the engine's jsval (nunboxing: the type tag is the high 32 bits, the
+// payload the low 32 bits; a double is stored as its own bits).
 using System;
 using System.Runtime.InteropServices;
 using Mirilix.JavaScript.Interfaces;

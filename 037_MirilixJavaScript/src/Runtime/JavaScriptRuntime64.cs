@@ -1,6 +1,5 @@
-// Written for the build: the engine's value layouts (JavaScriptRuntime32/64) stand nowhere in the
-// tree. This is the 64-bit layout of the engine's jsval (punboxing: the type tag sits in the top
-// 17 bits, shifted by 47; a double is stored as its own bits).
+// This is the 64-bit layout of the engine's jsval (punboxing: the type tag sits in the top 17 bits,
+// shifted by 47; a double is stored as its own bits).
 using System;
 using System.Runtime.InteropServices;
 using Mirilix.JavaScript.Interfaces;

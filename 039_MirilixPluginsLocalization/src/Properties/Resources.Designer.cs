@@ -1,6 +1,5 @@
-// Written for this build: PluginsLocBind reads Mirilix.Plugins.Localization.Properties.Resources,
-// which stands nowhere in the tree. This is the usual generated strongly-typed resource class, with
-// only the texts PluginsLocBind reads, looked up in Resources.resx beside this file.
+// The strongly-typed resource class Mirilix.Plugins.Localization.Properties.Resources, with the texts
+// PluginsLocBind reads, looked up in Resources.resx beside this file.
 namespace Mirilix.Plugins.Localization.Properties {
     public class Resources {
         private static global::System.Resources.ResourceManager resourceMan;

@@ -1,9 +1,8 @@
-// Written for the build (session 8): the base class ACustomColumn of Mirilix.Revu.Model.Core.CustomColumns stands
-// nowhere in the tree. Its subclasses here (CustomColumnCheckmark, CustomColumnDate, CustomColumnText, and through
-// ACustomColumnNumeric the Number, Formula and Choice columns) pass name, type, display index, load status and
-// original index to its constructor and override Clone; 189's CustomColumnPDFDataConverter and 066's custom column
-// view models read those values through ICustomColumn. Key is the engine's serialization key of a user-defined
-// column (BSIColumnItem.SERIALIZATION_KEY + display order, as 034's BSIColumnItem and 136's TLColumnUserDefined build it).
+// Its subclasses here (CustomColumnCheckmark, CustomColumnDate, CustomColumnText, and through ACustomColumnNumeric the
+// Number, Formula and Choice columns) pass name, type, display index, load status and original index to its constructor
+// and override Clone; 189's CustomColumnPDFDataConverter and 066's custom column view models read those values through
+// ICustomColumn. Key is the engine's serialization key of a user-defined column (BSIColumnItem.SERIALIZATION_KEY +
+// display order, as 034's BSIColumnItem and 136's TLColumnUserDefined build it).
 using DradeZa.Columns;
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels;
 

@@ -1,10 +1,9 @@
-// Written for the build (session 8): the base class ACustomColumnNumeric of Mirilix.Revu.Model.Core.CustomColumns
-// stands nowhere in the tree. CustomColumnNumber, CustomColumnFormula and CustomColumnChoice pass it the number
-// format, precision, currency and totals flag and read them back in Clone; 189's CustomColumnPDFDataConverter and
-// 066's CustomColumnUIStringExtensions/CurrencyValueConverter read them. The two enums hold the names those callers
-// use: the currencies are the engine's eleven (034's BSIColumnItemNumeric.BSIColumnItemNumberCurrency, the names
-// stored in documents), the formats those of CustomColumnUIStringExtensions (Normal, Currency, Percent, in the
-// engine's order Normal, Currency, Percentage).
+// CustomColumnNumber, CustomColumnFormula and CustomColumnChoice pass it the number format, precision, currency and
+// totals flag and read them back in Clone; 189's CustomColumnPDFDataConverter and 066's
+// CustomColumnUIStringExtensions/CurrencyValueConverter read them. The two enums hold the names those callers use:
+// the currencies are the engine's eleven (034's BSIColumnItemNumeric.BSIColumnItemNumberCurrency, the names stored
+// in documents), the formats those of CustomColumnUIStringExtensions (Normal, Currency, Percent, in the engine's
+// order Normal, Currency, Percentage).
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels;
 
 namespace Mirilix.Revu.Model.Core.CustomColumns

@@ -1,9 +1,8 @@
-// Written for the build (session 8): ChoiceItem of Mirilix.Revu.Model.Core.CustomColumns stands nowhere in the tree
-// (136's ColumnPanelChoice.ChoiceItem is that dialog's own private ListViewItem). Its users: ChoiceItemCollection
-// (default-per-subject rule, sorting, UpdatePrecision, Clone), 189's CustomColumnPDFDataConverter (reads and
-// creates items) and 066's AddModifyChoiceItemViewModel/CreateCustomColumnChoiceViewModel (create items with the
-// constructor's six or five arguments). Precision is the one value changed in place: ChoiceItemCollection.
-// UpdatePrecision relies on each item raising PropertyChanged for it.
+// Its users: ChoiceItemCollection (default-per-subject rule, sorting, UpdatePrecision, Clone), 189's
+// CustomColumnPDFDataConverter (reads and creates items) and 066's
+// AddModifyChoiceItemViewModel/CreateCustomColumnChoiceViewModel (create items with the constructor's six or five
+// arguments). Precision is the one value changed in place: ChoiceItemCollection. UpdatePrecision relies on each
+// item raising PropertyChanged for it.
 using Mirilix.Core.Utilities.Events;
 
 namespace Mirilix.Revu.Model.Core.CustomColumns

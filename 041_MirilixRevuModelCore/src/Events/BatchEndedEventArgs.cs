@@ -1,6 +1,5 @@
-// Written here: BatchEndedEventArgs (namespace Mirilix.Revu.Model.Core.Events) stands nowhere in the tree.
-// IBatchDataManager.BatchEnded carries it; 065's batch manager raises it with the ended batch's document and
-// RefreshViewDispatcher reads that document back.
+// The event data of IBatchDataManager.BatchEnded: 065's batch manager raises it with the ended batch's
+// document and RefreshViewDispatcher reads that document back.
 using System;
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels;
 

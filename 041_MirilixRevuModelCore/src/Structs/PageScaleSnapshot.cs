@@ -1,5 +1,5 @@
-// Written here: PageScaleSnapshot stands nowhere in the tree. IPageModel.FindScaleAt returns it; 189's PDFPageModel
-// makes it from a measure's X and Y scales and its precision, and 066 reads XScale, YScale and Precision back.
+// IPageModel.FindScaleAt returns it; 189's PDFPageModel makes it from a measure's X and Y scales and its precision,
+// and 066 reads XScale, YScale and Precision back.
 using Mirilix.Types.Core.Measurements;
 
 namespace Mirilix.Revu.Model.Core.Structs

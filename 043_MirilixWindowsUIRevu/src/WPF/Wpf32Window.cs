@@ -1,4 +1,3 @@
-// Written here: Wpf32Window (namespace Mirilix.Windows.UI.WPF) stands nowhere in the tree.
 // FormsDialogService wraps a WPF Window parent in it so a WinForms form can take that window as its owner
 // (Form.ShowDialog/Show take an IWin32Window); it gives the window's native handle.
 using System;

@@ -1,7 +1,7 @@
-// Written for the build: WinUtilitiesFactory stands nowhere in the tree. The program's starts
-// create it (096 PreviewControl and 158 View: WinUtilitiesFactory.Create(true); 236 DbMigrationUtil:
-// Create(false)) and the rest of the code reads it through UtilitiesFactory.Worker. It hands out
-// the objects that stand in the tree; what stands nowhere is named in a NotSupportedException.
+// The program's starts create it (096 PreviewControl and 158 View: WinUtilitiesFactory.Create(true);
+// 236 DbMigrationUtil: Create(false)) and the rest of the code reads it through
+// UtilitiesFactory.Worker. It hands out the utilities it has; asking for any other throws a
+// NotSupportedException naming it.
 using System;
 using System.IO;
 using System.Net.Http;
@@ -164,8 +164,8 @@ namespace Mirilix.Windows.Utilities.Dependencies
 
         /// <summary>
         /// The program's NullAnalytics (its object for analytics that are off): the Splunk analytics
-        /// (SplunkAnalyticsFactory) needs a discovery service for its upload address, and no
-        /// discovery client stands in the tree (see GetStudioDiscoveryService).
+        /// (SplunkAnalyticsFactory) needs a discovery service for its upload address, and there is
+        /// no discovery client (see GetStudioDiscoveryService).
         /// </summary>
         public override IAnalytics GetAnalytics()
         {
@@ -189,7 +189,7 @@ namespace Mirilix.Windows.Utilities.Dependencies
         /// <summary>
         /// The service that EntitlementServiceFactory makes, once, over the product's per-user
         /// folder, with this factory's logger, and initialized (it reads its saved seat, or takes
-        /// its default model when there is none; nothing else in the tree calls Initialize). The
+        /// its default model when there is none; nothing else calls Initialize). The
         /// machine licence part is the program's NullMachineLicenseEntitlements (grants nothing):
         /// the machine's hardware id that MachineLicenseEntitlements needs is computed only in the
         /// main program (100).

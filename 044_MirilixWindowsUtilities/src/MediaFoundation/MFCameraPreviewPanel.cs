@@ -9,7 +9,6 @@ using Mirilix.Core.Utilities.Properties;
 using Mirilix.Windows.Utilities.SensorAPI;
 using Mirilix.Windows.Utilities.UI.Support;
 using Mirilix.Core.Utilities.Interop;
-// using Mirilix.Windows.Utilities.Forms; -- that namespace stands nowhere
 
 namespace Mirilix.Windows.Utilities.MediaFoundation
 {

@@ -6,7 +6,6 @@ using SysPath = System.IO.Path;
 using System.Reflection;
 using System.Security.AccessControl;
 using Mirilix.Core.Utilities.Path;
-// using Mirilix.Windows.Utilities.Memory; -- that namespace stands nowhere
 
 namespace Mirilix.Windows.Utilities.Paths
 {

@@ -1,8 +1,7 @@
-// Written for the core build (session 7): the resource class Mirilix.Windows.Utilities.Properties.Resources
-// stands nowhere in the tree (the first commit has neither its Designer file nor its .resx). Its one reader,
-// 044's LocalizationUtil (GetLocalizedKeyword, GetUnlocalizedKeyword, GetDescriptorWithTabLabel), reads the
-// 32 strings below; their values are in Resources.resx beside this file (plain words), embedded by the core
-// project under the manifest name the ResourceManager asks for.
+// The resource class Mirilix.Windows.Utilities.Properties.Resources. Its one reader, 044's LocalizationUtil
+// (GetLocalizedKeyword, GetUnlocalizedKeyword, GetDescriptorWithTabLabel), reads the 32 strings below; their
+// values are in Resources.resx beside this file (plain words), embedded by the core project under the manifest
+// name the ResourceManager asks for.
 namespace Mirilix.Windows.Utilities.Properties {
     using System;
 

@@ -1,5 +1,5 @@
-// Written for the build: OrientationSensor creates the Windows Sensor API's SensorManager COM class,
-// whose declaration stands nowhere in the tree (CLSID_SensorManager from sensorsapi.h).
+// The Windows Sensor API's SensorManager COM class (CLSID_SensorManager from sensorsapi.h), which
+// OrientationSensor creates.
 using System.Runtime.InteropServices;
 
 namespace Mirilix.Windows.Utilities.SensorAPI

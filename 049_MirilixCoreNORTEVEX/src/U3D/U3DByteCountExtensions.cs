@@ -4,8 +4,8 @@ namespace Mirilix.Core.NORTEVEX.U3D
 {
     /// <summary>
     /// Unsigned integers stored in 1 to 4 little-endian bytes, as the right hemisphere block's
-    /// encoded arrays write and read them. Written for the build: the block and its array encoders
-    /// call these on IU3DWriter/IU3DReader, which declare no such members.
+    /// encoded arrays write and read them. The block and its array encoders call these on
+    /// IU3DWriter/IU3DReader, which declare no such members.
     /// </summary>
     public static class U3DByteCountExtensions
     {

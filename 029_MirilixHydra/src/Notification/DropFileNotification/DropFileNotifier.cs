@@ -3,7 +3,7 @@ using System.IO;
 using Mirilix.Configuration;
 using Mirilix.Converters;
 using Mirilix.Hydra.Conversion;
-using ConversionJobEventHandler = Mirilix.Converters.ConversionJobEventHandler; // 181's delegate (Hydra's older IConverter.cs, which declared its own, is a repeat, left out)
+using ConversionJobEventHandler = Mirilix.Converters.ConversionJobEventHandler; // 181's delegate
 
 namespace Mirilix.Hydra.Notification.DropFileNotification
 {

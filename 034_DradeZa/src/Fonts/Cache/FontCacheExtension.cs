@@ -1,7 +1,7 @@
-// Written for the build: FontCacheExtension stands nowhere in the tree. The factories create it
-// instead of FontCache when the preference "Fonts.FontCacheExtension" is on (the default): the
-// font cache extended to the fonts a user installed for himself only (Windows keeps those in
-// %LOCALAPPDATA%\Microsoft\Windows\Fonts, outside the system font folder FontCache scans).
+// The factories create it instead of FontCache when the preference "Fonts.FontCacheExtension" is on
+// (the default): the font cache extended to the fonts a user installed for himself only (Windows
+// keeps those in %LOCALAPPDATA%\Microsoft\Windows\Fonts, outside the system font folder FontCache
+// scans).
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,6 +1,6 @@
-// Written for the build: PDFXFAFactory.cs holds only the rich-text host's option flags; the rest of the
-// class (its constructor, IPDFXFAFactory.MeasureString and the host's document members) stands nowhere
-// in the tree. PDFXFAForm hands this factory to the XFA library, which measures text through it.
+// The rest of PDFXFAFactory beside the rich-text host's option flags in PDFXFAFactory.cs: its
+// constructor, IPDFXFAFactory.MeasureString and the host's document members. PDFXFAForm hands this
+// factory to the XFA library, which measures text through it.
 using System.Collections.Generic;
 using Mirilix.Core.Graphics;
 using DradeZa.Fonts;

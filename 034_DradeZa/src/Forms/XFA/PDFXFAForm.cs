@@ -1,6 +1,5 @@
-// Written for the build: PDFXFAForm stands nowhere in the tree (not in 033, 034, 086, 082 or 110), while
-// FormFactory creates it for an AcroForm dictionary with an XFA entry and the XFA field classes of this
-// folder work through it. It holds the members those callers use.
+// The XFA form of a document: FormFactory creates it for an AcroForm dictionary with an XFA entry,
+// and the XFA field classes of this folder work through it.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,8 +1,6 @@
-// Written for the build: CMDCode stands nowhere in the tree. PDFContentCleanseBase switches on it ("case (int)CMDCode.re:"), so it is an enum of operator codes.
-// Each value is a content-stream operator (PDF 32000-1, Annex A) with its characters packed into
-// an int, high byte first, as the command items store them (ParseCommandItem.m_iCmd; e.g.
-// re = ('r' << 8) + 'e' = 29285). The odd names were checked against the numeric case labels of
-// the older generation's copy of the same code (033_DradeZa).
+// The content-stream operator codes that PDFContentCleanseBase switches on ("case (int)CMDCode.re:"). Each value
+// is a content-stream operator (PDF 32000-1, Annex A) with its characters packed into an int, high byte first, as
+// the command items store them (ParseCommandItem.m_iCmd; e.g. re = ('r' << 8) + 'e' = 29285).
 namespace DradeZa.PDFGraphics.Cleanse
 {
     internal enum CMDCode

@@ -1,6 +1,6 @@
-// Written for the build: CUdocument stands nowhere in the tree. PDFContentCleanseDeleteHeaders
-// compares ParseCommandItem.Command with CUdocument.Do to find the form XObjects a page draws, so
-// Do is the Do operator's code, its characters packed high byte first: ('D' << 8) + 'o'.
+// PDFContentCleanseDeleteHeaders compares ParseCommandItem.Command with CUdocument.Do to find the
+// form XObjects a page draws, so Do is the Do operator's code, its characters packed high byte
+// first: ('D' << 8) + 'o'.
 namespace DradeZa.PDFGraphics.Cleanse
 {
     internal static class CUdocument

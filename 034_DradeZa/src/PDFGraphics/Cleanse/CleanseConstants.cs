@@ -1,7 +1,6 @@
-// Written for the build: CleanseConstants stands nowhere in the tree. PDFContentCleanseRedaction reads "CleanseConstants.cmdw.Bin" as case labels and operator codes, and the resource / Subtype names below.
-// Each value is a content-stream operator's code as CMDCode holds it (the operator's characters
-// packed into an int, high byte first); the odd names were checked against the numeric case
-// labels of the older generation's copy of the same code (033_DradeZa).
+// The operator codes that PDFContentCleanseRedaction reads ("CleanseConstants.cmdw.Bin") as case labels and
+// operator codes, and the resource / Subtype names below. Each operator value is its code as CMDCode holds it
+// (the operator's characters packed into an int, high byte first).
 namespace DradeZa.PDFGraphics.Cleanse
 {
     internal static class CleanseConstants

@@ -1,7 +1,6 @@
-// Written for the build: CmdNameHelper stands nowhere in the tree. PDFContentCleanseGSBlends uses its members as case labels and as AddCmdItem(int ...) codes, so they are int constants.
-// Each value is a content-stream operator's code as CMDCode holds it (the operator's characters
-// packed into an int, high byte first); the odd names were checked against the numeric case
-// labels of the older generation's copy of the same code (033_DradeZa).
+// The operator codes that PDFContentCleanseGSBlends uses as case labels and as AddCmdItem(int ...) codes, as
+// int constants. Each value is a content-stream operator's code as CMDCode holds it (the operator's characters
+// packed into an int, high byte first).
 namespace DradeZa.PDFGraphics.Cleanse
 {
     internal static class CmdNameHelper

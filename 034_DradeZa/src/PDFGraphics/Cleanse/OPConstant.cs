@@ -1,7 +1,6 @@
-// Written for the build: OPConstant stands nowhere in the tree. PDFContentCleanseEditText switches on it ("case (int)OPConstant.w:"), so it is an enum of operator codes. Backslash is Tj and SingleQuote is TJ there (033: case 21610 / 21578 at the same places); Quote is ' and DoubleQuote is ".
-// Each value is a content-stream operator's code as CMDCode holds it (the operator's characters
-// packed into an int, high byte first); the odd names were checked against the numeric case
-// labels of the older generation's copy of the same code (033_DradeZa).
+// The operator codes that PDFContentCleanseEditText switches on ("case (int)OPConstant.w:"). Backslash is Tj and
+// SingleQuote is TJ there; Quote is ' and DoubleQuote is ". Each value is a content-stream operator's code as
+// CMDCode holds it (the operator's characters packed into an int, high byte first).
 namespace DradeZa.PDFGraphics.Cleanse
 {
     internal enum OPConstant

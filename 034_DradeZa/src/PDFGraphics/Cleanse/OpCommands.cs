@@ -1,6 +1,6 @@
-// Written for the build: OpCommands stands nowhere in the tree. PDFContentCleanseUnflattenAnnotations
-// switches ParseCommandItem.Command on OpCommands.x_Do and then resolves the operand as an XObject,
-// so x_Do is the Do operator's code, its characters packed high byte first: ('D' << 8) + 'o'.
+// PDFContentCleanseUnflattenAnnotations switches ParseCommandItem.Command on OpCommands.x_Do and then
+// resolves the operand as an XObject, so x_Do is the Do operator's code, its characters packed high
+// byte first: ('D' << 8) + 'o'.
 namespace DradeZa.PDFGraphics.Cleanse
 {
     internal static class OpCommands

@@ -1,7 +1,6 @@
-// Written for the build: ParseOperator stands nowhere in the tree. PDFContentCleansePageToForm uses its members as case labels against ParseCommandItem.Command (an int), so they are int constants.
-// Each value is a content-stream operator's code as CMDCode holds it (the operator's characters
-// packed into an int, high byte first); the odd names were checked against the numeric case
-// labels of the older generation's copy of the same code (033_DradeZa).
+// The operator codes that PDFContentCleansePageToForm uses as case labels against ParseCommandItem.Command (an
+// int), as int constants. Each value is a content-stream operator's code as CMDCode holds it (the operator's
+// characters packed into an int, high byte first).
 namespace DradeZa.PDFGraphics.Cleanse
 {
     internal static class ParseOperator

@@ -1,11 +1,9 @@
 // SharpDXLighting: the Direct3D 11 light set of ASharpDXRenderer (six shader lights and an ambient colour
-// in one constant buffer). It stood only in the unbuilt 101_MirilixWindowsPDF
-// (101_MirilixWindowsPDF/src/PDFGraphics3DWin/RSharpDX/SharpDXLighting.cs); brought here by reading it and
-// mended to the new generation: the namespace of 034's renderer, Initialize/UpdateLighting as
-// ASharpDXRenderer calls them, and IDisposable (the renderer releases it with SharpDX.Utilities.Dispose).
-// 101 named the light schemes by display names (Dark, DullAndMetallic, BrightAndFriendly, BlueAndDesert, Gray,
-// Turtleneck, Duck, LightningBug, Showroom, Space, HarshAndArtificial); they are the PDF /LS schemes of the built
-// Lighting3DEnum in the same order (None, White, Day, Night, Hard, Primary, Blue, Red, Cube, CAD, Headlamp).
+// in one constant buffer), with Initialize/UpdateLighting as ASharpDXRenderer calls them, and IDisposable (the
+// renderer releases it with SharpDX.Utilities.Dispose). The light schemes by display name (Dark, DullAndMetallic,
+// BrightAndFriendly, BlueAndDesert, Gray, Turtleneck, Duck, LightningBug, Showroom, Space, HarshAndArtificial) are
+// the PDF /LS schemes of Lighting3DEnum in the same order (None, White, Day, Night, Hard, Primary, Blue, Red, Cube,
+// CAD, Headlamp).
 namespace DradeZa.PDFGraphics3DWin.RSharpDX
 {
     using Mirilix.Core.NORTEVEX;

@@ -1,9 +1,8 @@
 // SharpDXShaderBank: the set of compiled Direct3D 11 shaders (model shaders per vertex layout PN, PND, PNDS,
 // PNT, PNTD, PNTDS, the line shader, their outline and point forms, and the feature-level-9 variants) that
-// ASharpDXRenderer and its meshes bind. It stands nowhere in the tree, and neither do the compiled shader
-// blobs it loads: this native Direct3D device path is not part of this build. Only the members the
-// renderer calls are written; each one that needs the shaders throws NotSupportedException naming them,
-// so a 3D view that reaches the Direct3D device fails there and the rest of the engine compiles.
+// ASharpDXRenderer and its meshes bind. The compiled shader blobs are not part of this build: each member that
+// needs the shaders throws NotSupportedException naming them, so a 3D view that reaches the Direct3D device
+// fails there.
 using System;
 using SharpDX.Direct3D11;
 

@@ -1,7 +1,7 @@
-// Written here: ADrawImageBuilder stood nowhere in the tree (PDFGraphicsFactoryGDI.CreateRenderableBitmapBuilder
-// names it). It is the GDI (System.Drawing) sibling of Skia/SkiaBitmapBuilder: the same split of the work (colour
-// space converter, stream decoders, stripes, disk cache, large image tracker and drawer), building DrawImageTiny /
-// StripedBitmapGDI / CachingDrawImage, which keep indexed formats and palettes as PDFBitmapBuilder does.
+// ADrawImageBuilder is the GDI (System.Drawing) sibling of Skia/SkiaBitmapBuilder: the same split of the work
+// (colour space converter, stream decoders, stripes, disk cache, large image tracker and drawer), building
+// DrawImageTiny / StripedBitmapGDI / CachingDrawImage, which keep indexed formats and palettes as PDFBitmapBuilder
+// does.
 using System;
 using System.IO;
 using System.Threading;

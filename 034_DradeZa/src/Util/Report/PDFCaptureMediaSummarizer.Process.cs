@@ -8,9 +8,8 @@ using DradeZa.Util.Report;
 namespace DradeZa.Capture
 {
     /// <summary>
-    /// The capture-media addendum writer. No copy of it stands in the tree: it is written from its
-    /// callers (Annotation.8 flatten, the markup summary screens and the capture summary dialog):
-    /// it writes, through the caller's report builder, one entry per captured markup (the markup
+    /// The capture-media addendum writer for its callers (Annotation.8 flatten, the markup summary
+    /// screens and the capture summary dialog): it writes, through the caller's report builder, one entry per captured markup (the markup
     /// drawn with its page content, then the names and descriptions of its attached media), after
     /// the title on the first page, and links each entry with its row in the summary where the
     /// item carries link spots.

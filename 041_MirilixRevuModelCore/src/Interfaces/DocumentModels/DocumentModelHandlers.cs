@@ -1,6 +1,6 @@
-// Written here: DocumentModelHandlers stands nowhere in the tree. IDocumentsEventDispatcher's events are typed by
-// its delegates; their shapes follow from 189's PDFModelEventDispatcher, which raises them, and from the handlers
-// in ActiveAnnotationsCollection and 189's PDFPageModel.
+// IDocumentsEventDispatcher's events are typed by its delegates; their shapes follow from 189's
+// PDFModelEventDispatcher, which raises them, and from the handlers in ActiveAnnotationsCollection and 189's
+// PDFPageModel.
 using System.Collections.Generic;
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations;
 

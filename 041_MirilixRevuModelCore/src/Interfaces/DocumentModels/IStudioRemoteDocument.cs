@@ -1,6 +1,6 @@
-// Written for the build (session 8): IStudioRemoteDocument stands nowhere in the tree. IStudioDrawingRemoteDocument
-// (here) extends it; 065's DrawingRemoteDocument implements that, and 189's PDFStudioDrawingDocumentModel uses only
-// the drawing interface's own members. No caller names a member of this base, so it declares none.
+// IStudioDrawingRemoteDocument (here) extends it; 065's DrawingRemoteDocument implements that, and 189's
+// PDFStudioDrawingDocumentModel uses only the drawing interface's own members. No caller names a member of this
+// base, so it declares none.
 namespace Mirilix.Revu.Model.Core.Interfaces.DocumentModels
 {
     /// <summary>

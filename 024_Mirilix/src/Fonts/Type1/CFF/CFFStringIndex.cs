@@ -1,8 +1,7 @@
-// Written for the build: CFFStringIndex stands nowhere in the tree (033's old CFF code names it
-// but does not declare it). Type1Font's CFF writer reads only NSTDSTRINGS: the CFF String INDEX
-// numbers its SIDs after the 391 standard strings (SIDs 0..390, Adobe TN #5176, Appendix A).
-// 033's CFFDictionary reads strings by SID (GetString) and 033's Type1CFF builds the index from the
-// font's stream, so the index is read as any CFF INDEX and the standard strings come first.
+// Type1Font's CFF writer reads only NSTDSTRINGS: the CFF String INDEX numbers its SIDs after the
+// 391 standard strings (SIDs 0..390, Adobe TN #5176, Appendix A). 033's CFFDictionary reads strings
+// by SID (GetString) and 033's Type1CFF builds the index from the font's stream, so the index is
+// read as any CFF INDEX and the standard strings come first.
 using System.IO;
 using Mirilix.PostScript;
 

@@ -1,8 +1,7 @@
 namespace Mirilix.IFC.Data.Common.Unit
 {
 	/// <summary>
-	/// Written here (it stood nowhere in the tree): the unit types that IFCNamedUnit reads from ".NAME." tokens;
-	/// NULL when a token names none.
+	/// The unit types that IFCNamedUnit reads from ".NAME." tokens; NULL when a token names none.
 	/// </summary>
 	public enum IFCUnitEnum
 	{

@@ -1,8 +1,8 @@
-// Written for the build: AFontItem stands nowhere in the tree. It is the base of the font cache's
-// items (StandardFontItem, PDFFontItem, MMFontItem, MissingFontItem, SystemFontItem): the names,
-// style flags and metrics a font is matched by, and the font itself, loaded on first use through
-// LoadAFont. It is the engine's Mirilix.Fonts.IFontItem. Members are those of IFontItem and those
-// the subclasses and the engine's callers use.
+// AFontItem is the base of the font cache's items (StandardFontItem, PDFFontItem, MMFontItem,
+// MissingFontItem, SystemFontItem): the names, style flags and metrics a font is matched by, and
+// the font itself, loaded on first use through LoadAFont. It is the engine's
+// Mirilix.Fonts.IFontItem. Members are those of IFontItem and those the subclasses and the engine's
+// callers use.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

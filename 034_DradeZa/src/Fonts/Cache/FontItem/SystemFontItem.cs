@@ -1,7 +1,7 @@
-// Written for the build: SystemFontItem stands nowhere in the tree. It is the font cache's record
-// of one face of an installed font file (SystemFontItemCollection holds the faces of one
-// collection file). It is filled through IFontMatchItem by the font readers, saved to and read back
-// from the cache's XML as a "Record" element, and loads its font from the file on first use.
+// SystemFontItem is the font cache's record of one face of an installed font file
+// (SystemFontItemCollection holds the faces of one collection file). It is filled through
+// IFontMatchItem by the font readers, saved to and read back from the cache's XML as a "Record"
+// element, and loads its font from the file on first use.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -1,8 +1,7 @@
-// Written for the build: Keywords stands nowhere in the tree. The parse command items name a
-// content-stream operator by it: each operator's characters packed into an int, high byte first
-// (as ParseCommandItem stores m_iCmd, e.g. rg = ('r' << 8) + 'g' = 29287). A value converts to and
-// from int both ways, so a Keywords parameter takes an operator code and hands it on as an int.
-// The codes are CMDCode's.
+// The parse command items name a content-stream operator by it: each operator's characters packed
+// into an int, high byte first (as ParseCommandItem stores m_iCmd, e.g. rg = ('r' << 8) + 'g' =
+// 29287). A value converts to and from int both ways, so a Keywords parameter takes an operator
+// code and hands it on as an int. The codes are CMDCode's.
 using DradeZa.PDFGraphics.Cleanse;
 
 namespace DradeZa.PDFGraphics.Cleanse.ParseCommandItems

@@ -1,7 +1,6 @@
-// Written for the build: OperatorEnum stands nowhere in the tree. The command items compare with it ("m_iCmd == (int)OperatorEnum.W"), so it is an enum of operator codes. QUOTE is " and SINGLE_QUOTE is ' (033: case 34 / 39 at the same places); Tj_Snip is Tj, TJ_BIG is TJ.
-// Each value is a content-stream operator's code as CMDCode holds it (the operator's characters
-// packed into an int, high byte first); the odd names were checked against the numeric case
-// labels of the older generation's copy of the same code (033_DradeZa).
+// The operator codes that the command items compare with ("m_iCmd == (int)OperatorEnum.W"). QUOTE is " and
+// SINGLE_QUOTE is '; Tj_Snip is Tj, TJ_BIG is TJ. Each value is a content-stream operator's code as CMDCode holds
+// it (the operator's characters packed into an int, high byte first).
 using DradeZa.PDFGraphics.Cleanse;
 
 namespace DradeZa.PDFGraphics.Cleanse.ParseCommandItems

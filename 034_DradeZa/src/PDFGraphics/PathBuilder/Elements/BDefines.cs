@@ -1,7 +1,6 @@
-// Written for the build: BDefines stands nowhere in the tree. The path elements pass
-// BDefines.Paths.X to APDFPathElement(int pCmd) and ParseCommandItem(int pCmd, ...), whose Cmd holds the operator's character code
-// (the other elements pass base(104) //h, base(99) //c, base(118) //v; PDFPath switches on 109 m,
-// 108 l, 121 y and 29285 re, that is ('r' << 8) + 'e').
+// The path elements pass BDefines.Paths.X to APDFPathElement(int pCmd) and ParseCommandItem(int pCmd, ...), whose Cmd
+// holds the operator's character code (the other elements pass base(104) //h, base(99) //c, base(118) //v; PDFPath
+// switches on 109 m, 108 l, 121 y and 29285 re, that is ('r' << 8) + 'e').
 namespace DradeZa.PDFGraphics.PathBuilder.Elements
 {
     internal static class BDefines

@@ -11,7 +11,7 @@ namespace DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes
         Format1bppIndexed,
         Format8bppIndexed,
         // The other 32-bit System.Drawing names, which AColorSpace.GetStreamFromBitmap writes as
-        // DeviceRGB (added for the build, after the first four so their values stay).
+        // DeviceRGB (after the first four so their values stay).
         Format32bppRgb,
         Format32bppXrgb,
         Format32bppPArgb

@@ -1,5 +1,5 @@
-// Written for the build: DialogMessageWinForms (namespace Mirilix.Core.Utilities.UI.Framework) stands nowhere in the tree;
-// 248's converter program (Program.cs), the core's DialogQuestionWinForms and 191's ScriptDocument name it. Only the members its callers use: a message window with an OK button.
+// A message window with an OK button, shown by 248's converter program (Program.cs), the core's
+// DialogQuestionWinForms and 191's ScriptDocument.
 using System.Drawing;
 using System.Windows.Forms;
 

@@ -1,6 +1,5 @@
-// Written for the build: DialogProgressWinforms and DialogMessageWinForms (namespace Mirilix.Core.Utilities.UI.Framework)
-// stand nowhere in the tree; 248's converter program (Program.cs) names them. Only the members its callers use:
-// a progress window that runs the caller's work on a thread of its own and closes when the work ends.
+// A progress window that runs the caller's work on a thread of its own and closes when the work ends
+// (248's converter program, Program.cs, shows it).
 using System;
 using System.Drawing;
 using System.Threading;

@@ -1,7 +1,7 @@
-// Written for the build (session 8): IAnnotationPolygonModel stands nowhere in the tree. IAnnotationCloudPlusPolygonModel
-// (here) extends it; 189's PDFAnnotationPolygonModel (a PDFAnnotationShapeBaseModel through PDFAnnotationPolyBaseModel)
-// implements it; 066's DynamicPropertiesToolbarFactory casts a polygon annotation to it. The members its callers use
-// come from the mixin interfaces (ILineStyleable, IFillColorable ...) named beside it, so it declares none itself.
+// IAnnotationCloudPlusPolygonModel (here) extends it; 189's PDFAnnotationPolygonModel (a PDFAnnotationShapeBaseModel
+// through PDFAnnotationPolyBaseModel) implements it; 066's DynamicPropertiesToolbarFactory casts a polygon annotation
+// to it. The members its callers use come from the mixin interfaces (ILineStyleable, IFillColorable ...) named beside
+// it, so it declares none itself.
 namespace Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations;
 
 /// <summary>

@@ -1,6 +1,6 @@
-// Written for the build (session 8): IAnnotationShapeBaseModel stands nowhere in the tree. IAnnotationBBImageModel
-// and IAnnotationPolygonModel (here) extend it; 189's PDFAnnotationShapeBaseModel implements it as a
-// PDFAnnotationMarkupModel that adds no member, so it is a markup model with no members of its own.
+// IAnnotationBBImageModel and IAnnotationPolygonModel (here) extend it; 189's PDFAnnotationShapeBaseModel
+// implements it as a PDFAnnotationMarkupModel that adds no member, so it is a markup model with no members of its
+// own.
 namespace Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations;
 
 /// <summary>

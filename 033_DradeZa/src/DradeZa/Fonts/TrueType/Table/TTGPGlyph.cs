@@ -1,7 +1,7 @@
-// Written for the build: TTGPGlyph stands nowhere in the tree. TTGlyf builds each TrueType outline as a
-// GDI+ GraphicsPath (in em units) and keeps the glyph's bounding box scaled to 1000 units per em; TTFont
-// reads that box back (TTWidth for the fixed-pitch test and StemV, Ymax - Ymin for the CapHeight).
-// The glyph draws as any GPGlyph, through the GDI+ wrapper of the engine's IPDFGraphicsPath.
+// TTGlyf builds each TrueType outline as a GDI+ GraphicsPath (in em units) and keeps the glyph's
+// bounding box scaled to 1000 units per em; TTFont reads that box back (TTWidth for the fixed-pitch test
+// and StemV, Ymax - Ymin for the CapHeight). The glyph draws as any GPGlyph, through the GDI+ wrapper of
+// the engine's IPDFGraphicsPath.
 using System.Drawing.Drawing2D;
 using DradeZa.Fonts;
 using DradeZa.PDFGraphicsWin.GDI;

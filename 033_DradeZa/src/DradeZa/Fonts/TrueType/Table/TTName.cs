@@ -1,6 +1,6 @@
-// TrueType 'name' table reader, written for the build: 033's TTFont (compiled in the core) reads the family,
-// subfamily, unique, full and PostScript names from it and rewrites it when it saves a font subset; no copy of
-// this table stands in the tree. Layout as in the TrueType/OpenType specification ('name', format 0 records).
+// TrueType 'name' table reader: 033's TTFont (compiled in the core) reads the family, subfamily, unique, full and
+// PostScript names from it and rewrites it when it saves a font subset. Layout as in the TrueType/OpenType
+// specification ('name', format 0 records).
 using System.Collections.Generic;
 using System.Text;
 

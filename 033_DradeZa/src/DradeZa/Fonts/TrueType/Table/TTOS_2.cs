@@ -1,6 +1,6 @@
-// TrueType 'OS/2' table reader, written for the build: 033's TTFont (compiled in the core) reads the weight,
-// width, fsType/fsSelection flags and the Unicode / code page range bits from it; no copy of this table stands in
-// the tree. Layout as in the TrueType/OpenType specification ('OS/2'; the code page ranges exist from version 1).
+// TrueType 'OS/2' table reader: 033's TTFont (compiled in the core) reads the weight, width, fsType/fsSelection
+// flags and the Unicode / code page range bits from it. Layout as in the TrueType/OpenType specification ('OS/2';
+// the code page ranges exist from version 1).
 namespace Mirilix.Fonts.TrueType.Table
 {
     internal class TTOS_2 : ATTTable

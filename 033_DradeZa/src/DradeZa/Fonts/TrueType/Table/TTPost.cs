@@ -1,6 +1,6 @@
-// TrueType 'post' table reader, written for the build: 033's TTFont (compiled in the core) and 034's TTEncoding /
-// TrueTypePDFAProcessor read the italic angle and look glyphs up by PostScript name; no copy of this table stands
-// in the tree. Layout as in the TrueType/OpenType specification ('post', versions 1.0, 2.0, 2.5 and 3.0).
+// TrueType 'post' table reader: 033's TTFont (compiled in the core) and 034's TTEncoding / TrueTypePDFAProcessor
+// read the italic angle and look glyphs up by PostScript name. Layout as in the TrueType/OpenType specification
+// ('post', versions 1.0, 2.0, 2.5 and 3.0).
 using System.Collections.Generic;
 
 namespace Mirilix.Fonts.TrueType.Table

@@ -1,10 +1,9 @@
-// Written for the build: CFFTopIndex stands nowhere in the tree; 033's Type1CFF names it. It is the
-// CFF Top DICT INDEX (Adobe TN #5176): each entry is parsed with CFFFontDictionary, and the offsets
-// that dictionary holds (CharStrings, charset, Encoding, Private, FDArray, FDSelect) are read from
-// the font stream and replaced by the data 024's Type1Font reads (CharStrings by glyph name,
-// CharStringList by GID, Encoding as 256 names, Private with Subrs, FDArray, FDSelect by CID and
-// FDSelectList by GID, CharSetCIDs by GID for CID-keyed fonts). Offsets count from the stream's
-// start, where Type1CFF reads the CFF header.
+// The CFF Top DICT INDEX (Adobe TN #5176) that 033's Type1CFF reads: each entry is parsed with
+// CFFFontDictionary, and the offsets that dictionary holds (CharStrings, charset, Encoding,
+// Private, FDArray, FDSelect) are read from the font stream and replaced by the data 024's
+// Type1Font reads (CharStrings by glyph name, CharStringList by GID, Encoding as 256 names, Private
+// with Subrs, FDArray, FDSelect by CID and FDSelectList by GID, CharSetCIDs by GID for CID-keyed
+// fonts). Offsets count from the stream's start, where Type1CFF reads the CFF header.
 using System;
 using System.Collections;
 using System.IO;

@@ -6,7 +6,6 @@ using System.Net.Http;
 using System.Net.WebSockets;
 using System.Threading;
 using System.Threading.Tasks;
-// using Mirilix.Core.Client; (namespace stands nowhere; nothing here uses it)
 using Mirilix.Core.SharedUtilities;
 using Mirilix.Core.Utilities.Authenticators;
 using Mirilix.Core.Utilities.Studio.Log;

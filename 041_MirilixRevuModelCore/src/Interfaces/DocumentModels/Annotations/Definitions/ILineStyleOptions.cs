@@ -1,6 +1,6 @@
-// Written here: ILineStyleOptions stands nowhere in the tree. ILineStyleable.LineStyleOptions is one; 189's line,
-// square and polygon models keep a PDFCloudLineStyleOptionsModel (an ICloudLineStyleOptions, whose comment names
-// ILineStyleOptions as its base) in it. No caller reads a member through it.
+// ILineStyleable.LineStyleOptions is one; 189's line, square and polygon models keep a
+// PDFCloudLineStyleOptionsModel (an ICloudLineStyleOptions, whose comment names ILineStyleOptions as its base) in
+// it. No caller reads a member through it.
 namespace Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations.Definitions;
 
 public interface ILineStyleOptions : IBaseModel
