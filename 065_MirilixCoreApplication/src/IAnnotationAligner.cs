@@ -1,6 +1,5 @@
-// Written for the build: IAnnotationAligner stands nowhere in the tree (grepped, also under other names). The twelve
-// AnnotationAligner* classes of this part implement it and AnnotationAlignerFactory returns it; AnnotationAlignmentApplier
-// calls TransactionText (the batch's undo text) and Align. Only those two members, which every implementer has.
+// The twelve AnnotationAligner* classes of this part implement it and AnnotationAlignerFactory returns it;
+// AnnotationAlignmentApplier calls TransactionText (the batch's undo text) and Align.
 using System.Collections.Generic;
 using DradeZa.Annotations;
 

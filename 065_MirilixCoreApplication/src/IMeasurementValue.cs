@@ -1,7 +1,6 @@
-// Written for the build: IMeasurementValue stands in this namespace nowhere in the tree; 100 has an older form
-// (Mirilix.Windows.Controls.MeasureInput, over 100's own MeasureUnit). DecimalValue and FootAndInchValue of this part
-// implement it over Mirilix.Types.Core.Measurements.MeasureUnit and MeasureParser returns it; 100's markup list cell
-// (TLSubItemMeasure) and custom filter box (CustomNumberControl) read NumericValue. Members as in 100's form.
+// DecimalValue and FootAndInchValue of this part implement it over Mirilix.Types.Core.Measurements.MeasureUnit
+// and MeasureParser returns it; 100's markup list cell (TLSubItemMeasure) and custom filter box
+// (CustomNumberControl) read NumericValue.
 using Mirilix.Types.Core.Measurements;
 
 namespace Mirilix.Core.Application

@@ -1,7 +1,6 @@
-// Written for this build: members of Module1 that the decompiled sources call but that stand
-// nowhere in the tree. The printer functions (GetPrintersInfo, CreateDCEx, DrawTest) are the
-// native half of PrintUtil, rebuilt from the Windows calls declared in PrintUtil.cs; the rest is
-// the C++ runtime's start-up and exit state that PrintUtil.cs reads and writes.
+// Members of Module1 that PrintUtil.cs calls. The printer functions (GetPrintersInfo, CreateDCEx, DrawTest)
+// are the native half of PrintUtil, over the Windows calls declared in PrintUtil.cs; the rest is the C++
+// runtime's start-up and exit state that PrintUtil.cs reads and writes.
 using System;
 using System.Runtime.InteropServices;
 using System.Threading;

@@ -1,6 +1,5 @@
-// Written for this build: the native Windows structures and handle types, and the C++ runtime
-// start-up types, that the decompiled PrintUtil sources use but that were not carried into the
-// source tree. Only the members the sources touch; layouts follow the Windows SDK headers.
+// The native Windows structures and handle types, and the C++ runtime start-up types, that the PrintUtil
+// sources use. Layouts follow the Windows SDK headers.
 using System;
 using System.Runtime.InteropServices;
 

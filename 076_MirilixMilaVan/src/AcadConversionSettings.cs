@@ -15,7 +15,6 @@ using Mirilix.Core.Utilities;
 using System.IO;
 using System.Diagnostics;
 
-// using Mirilix.Core.Utilities.PDF.RSI;  (this namespace stands nowhere in the tree; nothing here reads it)
 using Mirilix.Core.Utilities.Dependencies;
 
 #endregion

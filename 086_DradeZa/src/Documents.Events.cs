@@ -18,10 +18,8 @@ using DradeZa.Tags;
 namespace DradeZa
 {
     /// <summary>
-    /// The event hub of the open documents: each DoX method raises the event OnX to its
-    /// subscribers (the application's panels and views), with the arguments the engine passes.
-    /// Written for the build: the class stands nowhere in the tree; its members are the ones
-    /// the engine and the application call.
+    /// The event hub of the open documents: each DoX method raises the event OnX to its subscribers
+    /// (the application's panels and views), with the arguments the engine passes.
     /// </summary>
     public partial class Documents
     {

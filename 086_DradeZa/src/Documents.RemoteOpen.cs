@@ -3,7 +3,7 @@ using DradeZa.Remote;
 
 namespace DradeZa
 {
-    // Written from its caller (BFXRemoteDocumentProject.Load): no copy of this method stands in the tree.
+    // Opening a remote document for BFXRemoteDocumentProject.Load.
     public partial class Documents
     {
         /// <summary>

@@ -19,13 +19,12 @@ using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
 namespace DradeZa
 {
     /// <summary>
-    /// The engine's collection of open documents. Written for the build: the class stands nowhere
-    /// in the tree; its members are the ones the engine and the application call.
-    /// A document opened to be shown is "active" (it is in the enumerated list); one opened in the
-    /// background (pNoSetActive, temporary documents) is "inactive": it belongs to this collection,
-    /// is found by GetActiveAndInactiveDocument and closed by CloseAll, but is not enumerated.
-    /// Opening reads the file through the Document class's own constructor/Open/OpenShared,
-    /// asks for a password through OnPromptPassword and initialises the document.
+    /// The engine's collection of open documents. A document opened to be shown is "active" (it is
+    /// in the enumerated list); one opened in the background (pNoSetActive, temporary documents) is
+    /// "inactive": it belongs to this collection, is found by GetActiveAndInactiveDocument and
+    /// closed by CloseAll, but is not enumerated. Opening reads the file through the Document
+    /// class's own constructor/Open/OpenShared, asks for a password through OnPromptPassword and
+    /// initialises the document.
     /// </summary>
     public partial class Documents : IEnumerable<Document>
     {

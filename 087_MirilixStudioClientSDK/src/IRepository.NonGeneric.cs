@@ -1,6 +1,5 @@
-// Written for the build: the SDK's non-generic IRepository stands nowhere in the tree (223's is another, in
-// Mirilix.Studio.Client.Cache). IRepository<TKey, TMetadata> (src/IRepository.cs) and IRepositoryAll (src/IRepositoryAll.cs)
-// derive from it; IRepositoryAll's "new void DeleteAll()" hides its one member, so it has that member only.
+// IRepository<TKey, TMetadata> (src/IRepository.cs) and IRepositoryAll (src/IRepositoryAll.cs) derive from it;
+// IRepositoryAll's "new void DeleteAll()" hides its one member, so it has that member only.
 namespace Mirilix.Studio.Client.SDK
 {
     /// <summary>

@@ -32,5 +32,5 @@ namespace Mirilix.Core.Utilities.Studio.Log
         void Log(StudioLogLevels level, string subsystem, string message);
     }
 
-    // StudioLogLevels (DEBUG..FATAL) stood here too: it repeats the one in 035 src/Studio/Log/StudioAnalytics.cs (same namespace), built there.
+    // StudioLogLevels (DEBUG..FATAL) is the one in 035 src/Studio/Log/StudioAnalytics.cs (same namespace).
 }

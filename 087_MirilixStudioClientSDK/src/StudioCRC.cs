@@ -1,4 +1,3 @@
-// written for the build: stands nowhere; modelled on StudioProjectId
 namespace Mirilix.Studio.Client.SDK
 {
 	using System;

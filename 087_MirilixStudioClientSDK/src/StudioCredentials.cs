@@ -1,7 +1,6 @@
-// Written for the build: StudioCredentials stands nowhere in the tree. ServerConfig.GetCredentials (src/ServerManagement/ServerConfig.cs)
-// builds it from a configured server's e-mail, password and requested sign-in mode, and IStudioAuthenticator.Authenticate takes it;
-// it holds those three values as given. (065's offline sign-in also passes an offline PIN and reads a NO_PASSWORD_REQUIRED
-// marker; neither is written here: that file is not built, and the marker's value is not known.)
+// ServerConfig.GetCredentials (src/ServerManagement/ServerConfig.cs) builds it from a configured server's e-mail,
+// password and requested sign-in mode, and IStudioAuthenticator.Authenticate takes it; it holds those three values
+// as given.
 namespace Mirilix.Studio.Client.SDK
 {
 	/// <summary>

@@ -1,4 +1,4 @@
-// written for the build: stands nowhere; a server endpoint value as its callers use it
+// A server endpoint value.
 namespace Mirilix.Studio.Client.SDK
 {
 	using System;

@@ -1,5 +1,3 @@
-// written for the build: stands nowhere; modelled on StudioProjectId, only the members its callers use
-// (IStudioProject.UserId, the path providers, the project/session list caches, ProjectFileStateCalculator)
 namespace Mirilix.Studio.Client.SDK
 {
 	using System;

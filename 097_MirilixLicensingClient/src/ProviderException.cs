@@ -17,6 +17,6 @@ namespace Mirilix.Licensing.Client
 
         public ProviderStatusCode StatusCode { get; set; }
 
-        // ErrorCode stands in 196's ProviderException.cs, kept once there.
+        // ErrorCode is declared in 196's ProviderException.cs.
     }
 }

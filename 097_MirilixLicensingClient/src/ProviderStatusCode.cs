@@ -1,9 +1,8 @@
 namespace Mirilix.Licensing.Client
 {
     /// <summary>
-    /// Written here because it stands nowhere in the tree: the HTTP status codes the licensing
-    /// service answers with, by the numbers and names of System.Net.HttpStatusCode. A code not
-    /// listed maps to BadRequest (ApiHelper).
+    /// The HTTP status codes the licensing service answers with, by the numbers and names of
+    /// System.Net.HttpStatusCode. A code not listed maps to BadRequest (ApiHelper).
     /// </summary>
     public enum ProviderStatusCode
     {

@@ -6,11 +6,9 @@ using System.Text;
 using System.Windows.Forms;
 using Mirilix.SyneZa;
 using Mirilix.Core.Logger;
-// using Mirilix.Core.SdkUtilities; (stands nowhere in the tree; nothing here reads it)
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.Interfaces;
-// using Mirilix.Core.Utilities.Models; (stands nowhere in the tree; nothing here reads it)
 using Mirilix.Plugin.Localization;
 using SelviDex;
 using SelviDex.GUI;

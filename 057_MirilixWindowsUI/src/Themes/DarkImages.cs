@@ -578,7 +578,7 @@ namespace Mirilix.Windows.UI.Themes
         /// </summary>
         public Bitmap AlertPreWarning => Resources.Alert_Pre_Dark_2x;
         public Bitmap AlertPostWarning => Resources.Alert_Post_Dark_2x;
-        // IImages members that this class lacked: written from the resources of the same names (pencil has only 2x/4x images;
+        // IImages members read from the resources of the same names (pencil has only 2x/4x images;
         // no threat-detection image stands in the resources, so that one is read by its name from the resource manager).
         public Bitmap Pencil => Properties.Resources.pencil_dark_2x;
         public Bitmap Invert => Properties.Resources.invert_dark;

@@ -2398,7 +2398,7 @@ namespace Mirilix.Windows.UI.Themes
             get { return Properties.Resources.Alert_Post_Dark_2x; }
         }
         #endregion
-        // IImages members that this class lacked: written from the resources of the same names (pencil has only 2x/4x images;
+        // IImages members read from the resources of the same names (pencil has only 2x/4x images;
         // no threat-detection image stands in the resources, so that one is read by its name from the resource manager).
         public System.Drawing.Bitmap Pencil => Properties.Resources.pencil_dark_4x;
         public System.Drawing.Bitmap Invert => Properties.Resources.invert_dark_2x;

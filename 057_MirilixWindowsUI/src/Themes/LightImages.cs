@@ -5090,7 +5090,7 @@ namespace Mirilix.Windows.UI.Themes
         }
 
         #endregion
-        // IImages members that this class lacked: written from the resources of the same names (pencil has only 2x/4x images;
+        // IImages members read from the resources of the same names (pencil has only 2x/4x images;
         // no threat-detection image stands in the resources, so that one is read by its name from the resource manager).
         public Bitmap Pencil => Properties.Resources.pencil_light_2x;
         public Bitmap Invert => Properties.Resources.invert_light;

@@ -2368,7 +2368,7 @@ namespace Mirilix.Windows.UI.Themes
         {
             get { return Mirilix.Windows.UI.Properties.Resources.Alert_Post_Light_2x; }
         }
-        // IImages members that this class lacked: written from the resources of the same names (pencil has only 2x/4x images;
+        // IImages members read from the resources of the same names (pencil has only 2x/4x images;
         // no threat-detection image stands in the resources, so that one is read by its name from the resource manager).
         public System.Drawing.Bitmap Pencil => Properties.Resources.pencil_light_4x;
         public System.Drawing.Bitmap Invert => Properties.Resources.invert_light_2x;

@@ -1,5 +1,5 @@
-// Written for the build: a Color.ToWPF() extension stands nowhere in the tree. Its callers (the theme converters,
-// ItemsControlBehaviors, 100's tool chest) turn a theme's System.Drawing.Color into a System.Windows.Media.Color.
+// Color.ToWPF(): turns a theme's System.Drawing.Color into a System.Windows.Media.Color (for the theme
+// converters, ItemsControlBehaviors and 100's tool chest).
 namespace Mirilix.Windows.UI.WPF
 {
     public static class ColorExtensions

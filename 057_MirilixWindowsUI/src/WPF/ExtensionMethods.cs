@@ -1,7 +1,6 @@
-// Written for the build: a FindAncestor<T>() extension on WPF elements stands nowhere in the tree (066 has one only
-// for IStudioItemViewModel). Its callers: BBWindow's closing command (the Window holding the element), ListBoxItemBehaviors
-// (the ListBox of an item), ItemsControlBehaviors (as ExtensionMethods.FindAncestor) and 100's tool chest. They test the
-// element itself before calling it, so the search starts at the parent. Only FindAncestor, which those callers use.
+// FindAncestor<T>() on WPF elements: the nearest ancestor of type T. Its callers (BBWindow's closing command,
+// ListBoxItemBehaviors, ItemsControlBehaviors and 100's tool chest) test the element itself before calling it, so
+// the search starts at the parent.
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Media3D;

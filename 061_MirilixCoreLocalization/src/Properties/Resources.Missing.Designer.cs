@@ -1,6 +1,5 @@
-// Members of the strongly-typed Properties.Resources class that CoreLocBind and Localization read
-// but that no Designer file of this part declares (the generated class reached the repo only in
-// part). Written here in the generated form: each reads its key from the same ResourceManager.
+// Members of the strongly-typed Properties.Resources class that CoreLocBind and Localization read, beside
+// those of the Designer file, in the generated form: each reads its key from the same ResourceManager.
 namespace Mirilix.Core.Localization.Properties {
     public partial class Resources {
         public static string EULAShort => ResourceManager.GetString("EULAShort", resourceCulture);

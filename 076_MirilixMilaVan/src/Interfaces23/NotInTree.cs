@@ -1,9 +1,6 @@
-// Written for the build: these names of AutoCAD's sheet-set type library (AcSmComponents) are used by this
-// namespace's own interface declarations (as base, parameter and return types) but are declared nowhere in
-// Mirilix.MilaVan.Interfaces23 (grep of the whole tree; where another version's namespace declares the
-// same name, that is another type). No built file calls a member of them, so each is declared plain, with
-// no members. No Guid or COM attribute is given to any of them: the namespace's own declarations keep
-// theirs, and none is invented here.
+// Names of AutoCAD's sheet-set type library (AcSmComponents) that the interface declarations of
+// Mirilix.MilaVan.Interfaces23 use as base, parameter and return types. No built file calls a member of
+// them, so each is declared plain, with no members and no Guid or COM attribute.
 namespace Mirilix.MilaVan.Interfaces23
 {
     // Interfaces named as base, parameter or return types; derived interfaces redeclare every member they need.

@@ -1,7 +1,6 @@
-// Written for the build: the add-in class (PushbuttonPlusBase, this part) reads these keys of the
-// library's resource class (052's Properties/Resources.Designer.cs, one assembly with this part),
-// whose Designer file does not declare them; they stand nowhere else in the tree. Same form as the
-// Designer's members; the values are in 052's Properties/Resources.resx.
+// Keys of the library's resource class (052's Properties/Resources.Designer.cs, one assembly with this part)
+// that the add-in class (PushbuttonPlusBase, this part) reads. Same form as the Designer's members; the values
+// are in 052's Properties/Resources.resx.
 namespace Mirilix.AltaTia.Properties {
     internal partial class Resources {
 

@@ -9,7 +9,7 @@ namespace DradeZa.Annotations
         public const uint Distance = (uint)Mirilix.Types.Core.Enums.MeasurementTypesEnu.Length;
         public const uint RiseDrop = (uint)Mirilix.Types.Core.Enums.MeasurementTypesEnu.RiseDrop;
         public const uint Slope = (uint)Mirilix.Types.Core.Enums.MeasurementTypesEnu.Slope;
-        // The per-segment slope table stands in no copy of the bits: it takes the next bit after
+        // The per-segment slope table takes the next bit after
         // MeasurementTypesEnu.Count, so that it never clears one of the known ones.
         public const uint EachSegmentSlopeTable = 1u << 14;
     }

@@ -15,15 +15,12 @@ using Mirilix.JavaScript;
 namespace DradeZa.JavaScript
 {
     /// <summary>
-    /// Written for the build: the per-document script context of the ClearScript generation
-    /// (086's JSDoc, JSApp, JSField, JSEvent, JSNode... are ClearScript host objects and call these
-    /// members). The only copy in the tree (034_DradeZa/src/JavaScript/AJavaScriptContext.cs) is the
-    /// older SpiderMonkey form over 037's native library and is left out of the build.
-    /// It follows that copy's rules, over 028's V8 JavaScriptEngine: the script objects are
-    /// registered on the engine's global (the document through RegisterDocument, the others through
-    /// call-site logging proxies), one event object is on the global while a script runs, timers
-    /// run their scripts as Doc_Exec events, and the trust walk reads the call stack that the proxies
-    /// record before each host call.
+    /// The per-document script context of the ClearScript generation (086's JSDoc, JSApp, JSField,
+    /// JSEvent, JSNode... are ClearScript host objects and call these members), over 028's V8
+    /// JavaScriptEngine: the script objects are registered on the engine's global (the document
+    /// through RegisterDocument, the others through call-site logging proxies), one event object is
+    /// on the global while a script runs, timers run their scripts as Doc_Exec events, and the trust
+    /// walk reads the call stack that the proxies record before each host call.
     /// </summary>
     public abstract class AJavaScriptContext
     {

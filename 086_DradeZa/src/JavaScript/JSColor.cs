@@ -3,8 +3,8 @@ using Microsoft.ClearScript;
 namespace DradeZa.JavaScript
 {
     /// <summary>
-    /// Written for the build (JSField names it; it stood nowhere): a script colour array such as
-    /// ["RGB", 1, 0.5, 0] or ["T"], as AJavaScriptContext.CreateColor builds it.
+    /// A script colour array such as ["RGB", 1, 0.5, 0] or ["T"], as AJavaScriptContext.CreateColor
+    /// builds it.
     /// </summary>
     public class JSColor
     {

@@ -4,9 +4,9 @@ using System.Globalization;
 namespace DradeZa.JavaScript
 {
     /// <summary>
-    /// Written for the build: JSNode and JSConsole call ToPreciseString, which stood nowhere in the
-    /// tree. A number is written in its round-trip form ("R"), so a value that goes from script to
-    /// the form model and back as text reads back exactly (no jitter from a rounded string).
+    /// ToPreciseString, which JSNode and JSConsole call: a number is written in its round-trip form ("R"),
+    /// so a value that goes from script to the form model and back as text reads back exactly (no jitter
+    /// from a rounded string).
     /// </summary>
     public static class PreciseStringExtensions
     {

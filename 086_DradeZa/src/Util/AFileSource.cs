@@ -4,10 +4,10 @@ using System.IO;
 namespace Mirilix.Core.Utilities.IO
 {
     /// <summary>
-    /// Written for the build: the class stands nowhere in the tree; its callers (engine and
-    /// application) only ask it for a temporary file name. The name keeps the base name the caller
-    /// gives (e.g. the document's name), so the file is recognisable when attached or mailed, and
-    /// sits in a folder of its own under the user's temp folder so that two calls never collide.
+    /// The source of temporary file names for the engine and the application. The name keeps the base
+    /// name the caller gives (e.g. the document's name), so the file is recognisable when attached or
+    /// mailed, and sits in a folder of its own under the user's temp folder so that two calls never
+    /// collide.
     /// </summary>
     public abstract class AFileSource
     {

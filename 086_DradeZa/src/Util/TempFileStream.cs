@@ -6,9 +6,7 @@ namespace DradeZa.Remote
 {
     /// <summary>
     /// A file stream over a local copy of a remote (Studio) document, with the CRC the server holds
-    /// for it. Written for the build: the class stands nowhere in the tree; its members are the
-    /// ones the engine (Document, the remote documents) and the application (session transfers)
-    /// call. Opened writeable it (re)writes the copy; opened read-only it reads an existing copy.
+    /// for it. Opened writeable it (re)writes the copy; opened read-only it reads an existing copy.
     /// A shared stream lets other documents open the same file meanwhile.
     /// </summary>
     public class TempFileStream : FileStream

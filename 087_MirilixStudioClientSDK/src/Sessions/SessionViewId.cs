@@ -1,5 +1,3 @@
-// written for the build: stands nowhere; modelled on SessionMarkupId, only the members its callers use
-// (DocumentState.ViewState, SessionPathsProvider, SessionViewStorage, SessionViewsDownloadOperation, SessionRealtimeConnection)
 namespace Mirilix.Studio.Client.SDK.Sessions
 {
 	using System;

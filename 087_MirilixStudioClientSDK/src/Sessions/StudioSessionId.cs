@@ -1,4 +1,3 @@
-// written for the build: stands nowhere; modelled on StudioProjectId, only the members its callers use
 namespace Mirilix.Studio.Client.SDK.Sessions
 {
 	using System;

@@ -4,9 +4,9 @@ using System.Collections.Generic;
 namespace Mirilix.Core.Utilities.DataStructures
 {
     /// <summary>
-    /// Written from its callers (the render services' task queues): the value with the lowest
-    /// priority key comes out first, values of equal priority in the order they were queued.
-    /// Peek on an empty queue gives default(TValue), as RenderService relies on.
+    /// The render services' task queue: the value with the lowest priority key comes out first, values
+    /// of equal priority in the order they were queued. Peek on an empty queue gives default(TValue), as
+    /// RenderService relies on.
     /// </summary>
     public class PriorityQueue<TPriority, TValue>
     {

@@ -1,6 +1,6 @@
-// Written for this build: AppDomainHelper stands nowhere in the tree. Its callers (PDFPrintSetup.AdvancedProperties,
-// PDFPrintDocument's StartDoc) call a static method of a type by name with its arguments and read the return value;
-// this does that by reflection (the default binder picks the overload that fits the arguments).
+// AppDomainHelper's callers (PDFPrintSetup.AdvancedProperties, PDFPrintDocument's StartDoc) call a static method of
+// a type by name with its arguments and read the return value; this does that by reflection (the default binder
+// picks the overload that fits the arguments).
 using System;
 using System.Reflection;
 

@@ -1,8 +1,8 @@
-// Written for this build: the managed PRINTER_INFO_2 that DevmodeWrapper.GetPrinterInfo2 fills with
-// Marshal.PtrToStructure from winspool's GetPrinter (level 2), and its Status flags. Neither stands in the
-// built tree: the field layout follows 071_PrintUtil/src/NativeTypes.cs (_PRINTER_INFO_2W, the Windows SDK's
-// PRINTER_INFO_2), the status values are 033_DradeZa/src/DradeZa/PDFPrinting.cs's PRINTER_INFO_2_STATUS.
-// A class (the callers return null for "no printer"); strings are ANSI like the GetPrinter import (035 WinSpool).
+// The managed PRINTER_INFO_2 that DevmodeWrapper.GetPrinterInfo2 fills with Marshal.PtrToStructure from
+// winspool's GetPrinter (level 2), and its Status flags. The field layout is the Windows SDK's PRINTER_INFO_2
+// (as 071_PrintUtil/src/NativeTypes.cs's _PRINTER_INFO_2W), the status values those of 033_DradeZa's
+// PRINTER_INFO_2_STATUS. A class (the callers return null for "no printer"); strings are ANSI like the
+// GetPrinter import (035 WinSpool).
 using System;
 using System.Runtime.InteropServices;
 

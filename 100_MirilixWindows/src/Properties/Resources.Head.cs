@@ -1,7 +1,6 @@
-// Written for the build: the generated head of Mirilix.Windows.Properties.Resources (the part the resource
-// generator writes above the properties) stands nowhere in the tree, and the 17 pieces beside this file and
-// FormSplash.cs and others read its ResourceManager and resourceCulture. Plain generator form; the
-// ResourceManager asks the assembly for "Mirilix.Windows.Properties.Resources".
+// The generated head of Mirilix.Windows.Properties.Resources (the part the resource generator writes above
+// the properties): the 17 pieces beside this file, FormSplash.cs and others read its ResourceManager and
+// resourceCulture. The ResourceManager asks the assembly for "Mirilix.Windows.Properties.Resources".
 namespace Mirilix.Windows.Properties {
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "17.0.0.0")]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]

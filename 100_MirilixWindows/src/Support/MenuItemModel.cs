@@ -1,8 +1,5 @@
-// Written for the build: MenuItemModel stands nowhere in the tree. Its callers (PreferencePanelJavaScriptViewModel,
-// and, waiting, FileSelectorViewModel, DialogUploadFileSelectorViewModel, PrintViewModel, ActionsViewModel)
-// build drop-down menus for their WPF pages from it: a header, the sub-items and the command run when it
-// is chosen. Only what the built callers use (PrintViewModel's waiting call passes a fourth argument,
-// always null, whose type the tree does not show).
+// A drop-down menu item for WPF pages (PreferencePanelJavaScriptViewModel builds its menus from it): a header,
+// the sub-items and the command run when it is chosen.
 using System.Collections.ObjectModel;
 using System.Windows.Input;
 

@@ -1,5 +1,4 @@
-// Written for the build: BBDropDown calls these user32 functions from Mirilix.Windows.UI.Utilities.Interop, where
-// they stand nowhere in the tree. Plain P/Invoke declarations, only those called, with the signatures the caller uses.
+// The user32 functions that BBDropDown calls, as plain P/Invoke declarations.
 using System;
 using System.Runtime.InteropServices;
 

@@ -1,9 +1,8 @@
-// Written for the build: NorraReltripSplitButton of this namespace stands nowhere in the tree (194 holds
-// another one in Mirilix.Utilities.GUI.Support that takes an Image, not a theme image name). Its callers:
-// NorraReltrip.MinWidth, NorraReltripRenderer.OnRenderSplitButtonBackground (FocusedColor, MouseOverButton,
-// MouseOverDropDownButton) and 100's toolbars (ToolbarManager, Feature, BB3DHoverBar, DockTabModelTable:
-// the (toolTipText, imageName, [items,] text) constructors and ImageName), in the manner of
-// NorraReltripDropDownButton beside it.
+// A split button of the NorraReltrip tool strip that takes a theme image name, in the manner of
+// NorraReltripDropDownButton beside it. Its callers: NorraReltrip.MinWidth,
+// NorraReltripRenderer.OnRenderSplitButtonBackground (FocusedColor, MouseOverButton, MouseOverDropDownButton) and
+// 100's toolbars (ToolbarManager, Feature, BB3DHoverBar, DockTabModelTable: the (toolTipText, imageName, [items,]
+// text) constructors and ImageName).
 using System;
 using System.Drawing;
 using System.Windows.Forms;

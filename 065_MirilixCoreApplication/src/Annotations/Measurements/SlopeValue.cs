@@ -1,8 +1,7 @@
-// Written for the build: SlopeValue (and its namespace Mirilix.Core.Application.Annotations.Measurements) stands nowhere in
-// the tree. FilterUtilities.GetSlopeFilterValue makes it from a markup's slope, pitch run and slope type; MarkupSlopeDataItem
+// FilterUtilities.GetSlopeFilterValue makes it from a markup's slope, pitch run and slope type; MarkupSlopeDataItem
 // hands it out as the slope column's filter value; MarkupFilter stores its three values as JSON and makes it back;
-// FilterCondition compares it (the slope types first, then Equals for = and !=, Slope for the ordering tests) and takes a
-// zero Slope as blank; 100's filter label and custom filter dialog read Slope, PitchRun and SlopeType.
+// FilterCondition compares it (the slope types first, then Equals for = and !=, Slope for the ordering tests) and takes
+// a zero Slope as blank; 100's filter label and custom filter dialog read Slope, PitchRun and SlopeType.
 using Mirilix.Types.Core.Enums;
 
 namespace Mirilix.Core.Application.Annotations.Measurements

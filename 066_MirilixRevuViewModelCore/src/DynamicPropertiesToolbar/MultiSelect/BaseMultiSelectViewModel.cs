@@ -1,7 +1,6 @@
-// Written for the build: BaseMultiSelectViewModel stands nowhere in the tree. It holds only what the multi-select
-// view models of this folder call and override: the constructor (editable helper, selected items, batch manager,
-// document), Editables, IsEditable (the toolbar binds "IsEditable"), UpdateDisplayedData, Suspend/ResumeNotification
-// around a write to all items, and Dispose.
+// The base of this folder's multi-select view models: the constructor (editable helper, selected items, batch
+// manager, document), Editables, IsEditable (the toolbar binds "IsEditable"), UpdateDisplayedData,
+// Suspend/ResumeNotification around a write to all items, and Dispose.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

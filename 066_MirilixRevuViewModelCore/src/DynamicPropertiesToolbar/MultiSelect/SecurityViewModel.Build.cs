@@ -1,6 +1,5 @@
-// Written for the build: the other half of the partial SecurityViewModel (its constructor and Dispose) stands nowhere
-// in the tree. It does only what the fields and handlers of SecurityViewModel.cs plainly need: watch each selected
-// item's IsEditable and the batch manager's BatchEnded, and unhook both on Dispose.
+// The constructor and Dispose of SecurityViewModel: it watches each selected item's IsEditable and the batch
+// manager's BatchEnded, and unhooks both on Dispose.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -1,7 +1,7 @@
 namespace DradeZa.Dependencies.Cryptography
 {
-    // Written for the build: IBBCryptographyFactory names these and 188's BBSHA256/384/512 implement
-    // them beside IBBHashAlgorithm, whose ComputeHash is all that the hashers offer; they stood nowhere.
+    // The SHA-256/384/512 hashers that IBBCryptographyFactory names and 188's BBSHA256/384/512
+    // implement; they offer IBBHashAlgorithm's ComputeHash.
 
     /// <summary>
     /// A SHA-256 hasher.

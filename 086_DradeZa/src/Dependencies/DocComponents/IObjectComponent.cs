@@ -2,17 +2,16 @@ namespace DradeZa.Dependencies.DocComponents
 {
     /// <summary>
     /// A component attached to an owner object of type T (a document), found through
-    /// IDocComponentManager.GetComponent. Written for the build: it stood nowhere. The application's
-    /// base (AObjectComponent) keeps the owner itself; nothing is called through this interface.
+    /// IDocComponentManager.GetComponent. The application's base (AObjectComponent) keeps the owner
+    /// itself; nothing is called through this interface.
     /// </summary>
     public interface IObjectComponent<T>
     {
     }
 
     /// <summary>
-    /// The document's context-menu component (IDocComponentFactory.CreateContextMenuBuilder).
-    /// Written for the build: it stood nowhere; the application casts it to its own builder
-    /// class (AContextMenuBuilderDocComponent) to use it.
+    /// The document's context-menu component (IDocComponentFactory.CreateContextMenuBuilder). The
+    /// application casts it to its own builder class (AContextMenuBuilderDocComponent) to use it.
     /// </summary>
     public interface IContextMenuBuilderDocComponent : IObjectComponent<Document>
     {
@@ -20,8 +19,7 @@ namespace DradeZa.Dependencies.DocComponents
 
     /// <summary>
     /// The document's Studio-project component (IDocComponentFactory.CreateStudioProjectComponent).
-    /// Written for the build: it stood nowhere; the application uses it through its own class
-    /// (AStudioProjectDocComponent).
+    /// The application uses it through its own class (AStudioProjectDocComponent).
     /// </summary>
     public interface IStudioProjectDocComponent : IObjectComponent<Document>
     {

@@ -1,6 +1,6 @@
-// Written for the build: PDFPathElementTypeEnu stands nowhere in the tree. PDFPath compares a path
-// element's Cmd with (char)PDFPathElementTypeEnu.X beside case 'm' / 'l' / 'h'; Cmd holds the
-// operator's character code, and the rectangle's is 29285 ('r' << 8) + 'e' (034's PDFPath: case 29285).
+// PDFPath compares a path element's Cmd with (char)PDFPathElementTypeEnu.X beside case 'm' / 'l' / 'h';
+// Cmd holds the operator's character code, and the rectangle's is 29285 ('r' << 8) + 'e' (034's
+// PDFPath: case 29285).
 namespace DradeZa.PDFGraphics.PathBuilder
 {
     internal enum PDFPathElementTypeEnu

@@ -19,9 +19,7 @@ namespace DradeZa.PDFGraphicsWin.DrawImage
     /// <summary>
     /// The members of IRenderableBitmapGDI (and of its callers) that the newer DrawImageTiny pieces do not hold:
     /// drawing onto a System.Drawing Graphics, drawing to a rectangle, unscaled drawing, the palette and the
-    /// native bitmap, and saving to the disk cache. Written from the older DrawImageTiny/ADrawImage of
-    /// 101_MirilixWindowsPDF where it has them (Draw to rectangle, DrawTo rectangle, the debug draws, Save),
-    /// mended to the newer names.
+    /// native bitmap, and saving to the disk cache (Draw to rectangle, DrawTo rectangle, the debug draws, Save).
     /// </summary>
     public partial class DrawImageTiny
     {

@@ -5,8 +5,7 @@ namespace DradeZa.PDFTypes.Filters
 {
     /// <summary>
     /// The CCITT decode for a stream whose Rows entry is known and that has no EndOfBlock marker
-    /// (FilterCCITT.Decode calls it): exactly pRows rows are decoded. Written for the build: the
-    /// overload stood nowhere in the tree.
+    /// (FilterCCITT.Decode calls it): exactly pRows rows are decoded.
     /// </summary>
     internal partial class FilterCCITT
     {

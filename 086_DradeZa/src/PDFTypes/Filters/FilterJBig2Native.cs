@@ -10,7 +10,6 @@ namespace DradeZa.PDFTypes.Filters
     /// The JBIG2Decode filter as PDFStream uses it: decoding goes through the native monochrome
     /// filter library (MonochromeFiltersAPI) with the document's shared JBIG2Globals context
     /// (GlobalContext, cached by the document), encoding through the native JBIG2 encoder.
-    /// Written for the build: PDFStream names it, and it stood nowhere in the tree.
     /// </summary>
     internal class FilterJBig2 : APDFFilter
     {

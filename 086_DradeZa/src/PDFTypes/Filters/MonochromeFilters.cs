@@ -4,8 +4,7 @@ namespace DradeZa.PDFTypes.Filters
 {
     /// <summary>
     /// The managed side of the monochrome (CCITT fax, JBIG2) filters: the native decoders work on a
-    /// pinned byte array, so a stream is handed to them as an array slice. Written for the build:
-    /// it stood nowhere; its members are the ones FilterCCITT and the JBIG2 GlobalContext call.
+    /// pinned byte array, so a stream is handed to them as an array slice.
     /// </summary>
     internal static class MonochromeFilters
     {

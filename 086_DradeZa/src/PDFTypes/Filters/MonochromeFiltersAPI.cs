@@ -4,9 +4,8 @@ namespace DradeZa.PDFTypes.Filters
 {
     /// <summary>
     /// Entry points of the product's native monochrome filter library (CCITT fax and JBIG2 coding).
-    /// Written for this build: the wrapper stood nowhere in the tree, and the native library is not
-    /// part of this build, so its entry points are not known here. Only the members that FilterCCITT,
-    /// FilterJBig2, the JBIG2 GlobalContext and Image call are present; each one throws
+    /// The native library is not part of this build, so its entry points are not known here: each
+    /// member that FilterCCITT, FilterJBig2, the JBIG2 GlobalContext and Image call throws
     /// DllNotFoundException naming the native library, so a job that reaches it fails there, as with
     /// the other native libraries that are absent here.
     /// </summary>

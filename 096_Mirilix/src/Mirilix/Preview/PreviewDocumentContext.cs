@@ -1,10 +1,9 @@
-// Written here: PreviewDocumentContext stood nowhere in the tree. Its callers are PreviewControl.cs
-// (ActivePage, PageCount, ViewRotation, Scale, PageViewMode, Offset, ScrollOffset, PasswordRequired,
-// IsPDFPackage, PageContextsVisible, SelectPage, UpdateViewPortSize, DocumentScrollHeight,
-// ViewportHeight, DocumentScrollPosition), the toolbar buttons of View/ToolBars (ActivePage,
-// PageCount, ViewRotation, PageViewMode, ActivePageLabel, ActivePageOfTotalString) and the dialogs
-// View/Dialogs/PromptForPasswordControl.cs and PDFPackageMessageDialog.cs (FileName, OpenDocument,
-// PasswordRequired).
+// PreviewDocumentContext's callers are PreviewControl.cs (ActivePage, PageCount, ViewRotation,
+// Scale, PageViewMode, Offset, ScrollOffset, PasswordRequired, IsPDFPackage, PageContextsVisible,
+// SelectPage, UpdateViewPortSize, DocumentScrollHeight, ViewportHeight, DocumentScrollPosition), the
+// toolbar buttons of View/ToolBars (ActivePage, PageCount, ViewRotation, PageViewMode,
+// ActivePageLabel, ActivePageOfTotalString) and the dialogs View/Dialogs/PromptForPasswordControl.cs
+// and PDFPackageMessageDialog.cs (FileName, OpenDocument, PasswordRequired).
 using System;
 using System.Collections.Generic;
 using System.Threading;

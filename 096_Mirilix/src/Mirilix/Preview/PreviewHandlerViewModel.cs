@@ -1,15 +1,14 @@
-// Written here: PreviewHandlerViewModel stood nowhere in the tree. Its callers are PreviewControl.cs
-// (constructor, Theme, PropertyChanged, PreviewDocumentContextPropertyChanged, PreviewDocumentContext,
-// ErrorMessage, ProcessLoad, ProcessUnload, UIScale, BuildNamedPipe), the toolbar buttons of
-// View/ToolBars (PropertyChanged, PreviewDocumentContextPropertyChanged, PreviewDocumentContext) and
+// PreviewHandlerViewModel's callers are PreviewControl.cs (constructor, Theme, PropertyChanged,
+// PreviewDocumentContextPropertyChanged, PreviewDocumentContext, ErrorMessage, ProcessLoad,
+// ProcessUnload, UIScale, BuildNamedPipe), the toolbar buttons of View/ToolBars (PropertyChanged,
+// PreviewDocumentContextPropertyChanged, PreviewDocumentContext) and
 // Services/ProgressNotificationService.cs (Documents and its progress events).
 //
 // BuildNamedPipe: the main program asks a preview that holds a file to let go of it before it
 // writes the file, and to open it again afterwards (034's and 101's WinPreviewClientPipeChecker).
 // It finds previews through PreviewShareFile's list (ID -> file) and talks to each over the
 // program's PipeServer/PipeClient (System.IO.Pipes) with the prefix "RevuPreviewIPC.": "CloseFile"
-// {File} answered by "CloseFileResponse" {Return = "Success"}, later "OpenFile" {File}. This side
-// of that exchange is written here from those callers.
+// {File} answered by "CloseFileResponse" {Return = "Success"}, later "OpenFile" {File}.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -1,7 +1,7 @@
-// Written here: the render part of PreviewPageContext (stood nowhere in the tree), from its caller
-// Services/PreviewRenderingService.cs, which renders a queued PreviewRenderResult through
-// pageContext.RenderPage(result, renderService) and caches it when that returns true, through the
-// render service (Mirilix.Core.Application.Rendering.RenderServices, parts 089/229).
+// The render part of PreviewPageContext: Services/PreviewRenderingService.cs renders a queued
+// PreviewRenderResult through pageContext.RenderPage(result, renderService) and caches it when that
+// returns true, through the render service (Mirilix.Core.Application.Rendering.RenderServices, parts
+// 089/229).
 using System.Diagnostics;
 using DradeZa;
 using DradeZa.PDFGraphics;

@@ -1,8 +1,8 @@
-// Written here: PreviewPageContext stood nowhere in the tree. Its callers are PreviewControl.cs
-// (GetRenderBox, DrawPage, UpdateRenderResponce, ScaledBBox), Services/PreviewRenderResult.cs
-// (ContextID, PageWidthInches, PageHeightInches), Services/PreviewRenderingService.cs (ContextID,
-// Release; RenderPage stands in PreviewPageContext.Render.cs because it needs the render service)
-// and the page label of the toolbar (PageLabel, through PreviewDocumentContext.ActivePageLabel).
+// PreviewPageContext's callers are PreviewControl.cs (GetRenderBox, DrawPage, UpdateRenderResponce,
+// ScaledBBox), Services/PreviewRenderResult.cs (ContextID, PageWidthInches, PageHeightInches),
+// Services/PreviewRenderingService.cs (ContextID, Release; RenderPage stands in
+// PreviewPageContext.Render.cs because it needs the render service) and the page label of the
+// toolbar (PageLabel, through PreviewDocumentContext.ActivePageLabel).
 using System.Drawing;
 using System.Windows.Forms;
 using DradeZa;

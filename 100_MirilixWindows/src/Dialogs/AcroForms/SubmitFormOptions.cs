@@ -1,8 +1,8 @@
-// Written for the build: SubmitFormOptions stands nowhere in the tree. Its callers are
-// SubmitFormOptionsViewModel (beside this file), which the submit-form options dialog binds, and
-// ActionsViewModel (src/Dialogs/Actions), which fills it from an ActionSubmitForm's URL, field list and
-// ASubmitForm.SubmitFormFlags bits and writes it back to the action. Only the members they read and set:
-// the target URL, the chosen and the available field names, and one switch per submit-form flag.
+// SubmitFormOptions's callers are SubmitFormOptionsViewModel (beside this file), which the submit-form
+// options dialog binds, and ActionsViewModel (src/Dialogs/Actions), which fills it from an
+// ActionSubmitForm's URL, field list and ASubmitForm.SubmitFormFlags bits and writes it back to the
+// action. It holds the target URL, the chosen and the available field names, and one switch per
+// submit-form flag.
 using System.Collections.Generic;
 
 namespace Mirilix.Windows.Dialogs.AcroForms

@@ -1,10 +1,8 @@
-// Written here: the tree-list-view control TLView of this namespace stood nowhere in the tree (057's and
-// 194's TLView are other designs, on their own TLNode/TLColumn). It has only the members that this
-// folder's TLNode/TLTree/TLColumn/ATLSubItem/TLSubItem* and 151_SelviDex's batch list call: it holds the
-// columns and the root nodes, lays the rows out (TLNode.BuildLocations) under a header and scrolls them
-// vertically, paints header, rows and sub-items, passes mouse clicks to the nodes (expand/collapse,
-// selection with Ctrl/Shift), keeps the selection and raises the selection, collapse, sub-item and
-// header-button events. The row layout and selection rules follow the other copies' idea.
+// The tree-list view control of this folder, as its TLNode/TLTree/TLColumn/ATLSubItem/TLSubItem* and
+// 151_SelviDex's batch list use it: it holds the columns and the root nodes, lays the rows out
+// (TLNode.BuildLocations) under a header and scrolls them vertically, paints header, rows and sub-items,
+// passes mouse clicks to the nodes (expand/collapse, selection with Ctrl/Shift), keeps the selection and
+// raises the selection, collapse, sub-item and header-button events.
 using System;
 using System.Collections.Generic;
 using System.Drawing;

@@ -8,9 +8,8 @@ namespace DradeZa.PDFGraphics.ColorSpace.Patterns.Shading
     /// <summary>
     /// Samples a patch surface (Coons or tensor-product mesh shading) over a part of its (u, v) parameter square,
     /// finely enough for the current scale: the sampling grid is refined until every cell edge, drawn as a straight
-    /// line between its end points, stays within a fraction of a device pixel of the surface. Written for the build
-    /// (the shadings name it and no copy in the tree has this form): ShadingCoonsPatch and ShadingTensorProductPatch
-    /// triangulate the points it returns with GouraudTriangulator.
+    /// line between its end points, stays within a fraction of a device pixel of the surface. ShadingCoonsPatch and
+    /// ShadingTensorProductPatch triangulate the points it returns with GouraudTriangulator.
     /// </summary>
     internal class AdaptiveSurfaceEvaluator
     {

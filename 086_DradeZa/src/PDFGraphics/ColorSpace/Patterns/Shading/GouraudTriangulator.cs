@@ -6,9 +6,8 @@ using Mirilix.Core.NORTEVEX.Meshing;
 namespace DradeZa.PDFGraphics.ColorSpace.Patterns.Shading
 {
     /// <summary>
-    /// Triangulates the points of one sampled mesh-shading patch for Gouraud filling. Written for the build (the
-    /// shadings name it and it stands nowhere in the tree): a Delaunay triangulation (049's DelaunayTriangulator)
-    /// of the points' positions, held inside the patch outline.
+    /// Triangulates the points of one sampled mesh-shading patch for Gouraud filling. A Delaunay triangulation
+    /// (049's DelaunayTriangulator) of the points' positions, held inside the patch outline.
     /// </summary>
     internal static class GouraudTriangulator
     {

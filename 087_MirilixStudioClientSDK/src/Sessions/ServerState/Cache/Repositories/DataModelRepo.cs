@@ -1,13 +1,12 @@
-// Written for the build: DataModelRepo<TKey, TMetadata> stands nowhere in the tree. Its callers make it a SQLite table of
-// TMetadata rows (sqlite-net, keyed by the row type's [PrimaryKey]) in one database file: the session cache, the markup and
-// markup-resource storages, the projects/sessions list caches, the project file/folder sync repositories and the
-// filing-cabinet/permissions cache repositories build it from a file path (several tables may share one file), the drawing
-// permissions repository from a connection factory. Subclasses open connections through getConnection() (each caller
-// disposes its own) and retry through TryNTimes; FilingCabinetCache and DrawingPermissionsCache use it as the
-// IRepositoryAll / IRepository it implements. Members are the ones these callers use.
-// The key column is the row type's sqlite-net [PrimaryKey]; the Studio models of 164 and 207 (DrawingPermissions,
-// ProjectModulePermissions, the filing-cabinet infos) mark theirs with the tree's own Mirilix.Core.Utilities.DB.Sqlite
-// PrimaryKeyAttribute, which sqlite-net does not read, so the keyed operations below go through SQL on that column.
+// Its callers make it a SQLite table of TMetadata rows (sqlite-net, keyed by the row type's [PrimaryKey]) in one
+// database file: the session cache, the markup and markup-resource storages, the projects/sessions list caches, the
+// project file/folder sync repositories and the filing-cabinet/permissions cache repositories build it from a file path
+// (several tables may share one file), the drawing permissions repository from a connection factory. Subclasses open
+// connections through getConnection() (each caller disposes its own) and retry through TryNTimes; FilingCabinetCache
+// and DrawingPermissionsCache use it as the IRepositoryAll / IRepository it implements. The key column is the row
+// type's sqlite-net [PrimaryKey]; the Studio models of 164 and 207 (DrawingPermissions, ProjectModulePermissions, the
+// filing-cabinet infos) mark theirs with the tree's own Mirilix.Core.Utilities.DB.Sqlite PrimaryKeyAttribute, which
+// sqlite-net does not read, so the keyed operations below go through SQL on that column.
 using System;
 using System.Collections.Generic;
 using System.Linq;

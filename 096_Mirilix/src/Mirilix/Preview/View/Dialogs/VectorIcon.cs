@@ -1,7 +1,7 @@
-// Written here: VectorIcon stood nowhere in the tree. Its callers are
-// View/Dialogs/PromptForPasswordControl.cs and View/Dialogs/DisplayErrorMessageDialog(.Designer).cs,
-// which place it as a child control, give it vector paths (AddPath), a paint callback
-// (SetPaintCallback) and draw the paths from a design box onto the control (DrawPaths).
+// VectorIcon's callers are View/Dialogs/PromptForPasswordControl.cs and
+// View/Dialogs/DisplayErrorMessageDialog(.Designer).cs, which place it as a child control, give it
+// vector paths (AddPath), a paint callback (SetPaintCallback) and draw the paths from a design box
+// onto the control (DrawPaths).
 using System;
 using System.Collections.Generic;
 using System.Drawing;
