@@ -13,7 +13,7 @@ namespace Mirilix.Core.XFA
 
         SPLIT_BOTTOM = 3,
 
-        // SPLIT_LINE: stands nowhere; PositionSubformLayoutContent's fit check names it beside SPLIT_BOTTOM (nothing sets it yet)
+        // SPLIT_LINE: PositionSubformLayoutContent's fit check names it beside SPLIT_BOTTOM (nothing sets it yet)
         SPLIT_LINE = 4
     }
 }

@@ -1,16 +1,14 @@
-// Written for session 6 (task h7): the pieces of the picture-clause syntax tree that stand nowhere in the tree.
-// 206_Mirilix holds commonToken, timeToken, numToken, textToken, globalToken, simplePictureClause and
-// simpleLocaleSpecificCompoundPictureClause of this generation (namespace Mirilix.Core.XFA.PictureClause); 130_Mirilix
-// holds older copies of the others under Mirilix.XFA.PictureClause (each calls the hidden-string decoder in its debug
-// display, so they are not built). What the callers (InputParser, OutputFormatter, NumericFormatter.2, TimeFormatter,
-// PictureClause.cs, TranslatePredefined, 206's AST files and PictureClauseParser, the hand-written Parser) read is
-// written here, laid out like the other decompiled F# unions (Tag, Tags, Is*, New*, item fields / Item):
+// The pieces of the picture-clause syntax tree that the callers (InputParser, OutputFormatter, NumericFormatter.2,
+// TimeFormatter, PictureClause.cs, TranslatePredefined, 206's AST files and PictureClauseParser, the Parser) read,
+// beside those of 206_Mirilix (commonToken, timeToken, numToken, textToken, globalToken, simplePictureClause and
+// simpleLocaleSpecificCompoundPictureClause), laid out like the other decompiled F# unions (Tag, Tags, Is*, New*,
+// item fields / Item):
 //  - timeToken's tag field, nullary cases and Tags (case order h hh k kk H HH K KK M MM S SS FFF A Z z zz, common token
-//    last = 17, as InputParser.inputParseTimeToken switches on them; the Tags names are the ones TimeFormatter reads,
-//    matched by what each branch prints), numToken's Tags (NumericFormatter.2's names, matched the same way),
+//    last = 17, as InputParser.inputParseTimeToken switches on them; the Tags names are the ones TimeFormatter reads),
+//    numToken's Tags (NumericFormatter.2's names),
 //  - simplePictureClause's Null/Zero cases and the debug proxies 206's AST files name (gk, gl, hf, *DebugView),
 //  - dateToken, predefinedPictureClause, simpleCompoundPictureClausePart, simpleCompoundPictureClause,
-//    simpleAlternatePictureClause, localeSpecificPictureClause, pictureClause (case order as in 130's copies),
+//    simpleAlternatePictureClause, localeSpecificPictureClause, pictureClause,
 //  - AST.CompareSameCase / CompareSameCaseWith / EqualsSameCase / GetCaseHashCode, which 206's simplePictureClause
 //    calls: F# structural comparison of two values of the same case, field by field (item, item1, item2 ...).
 using System;
@@ -71,7 +69,7 @@ namespace Mirilix.Core.XFA.PictureClause
             return hash;
         }
 
-        /// <summary>Structural equality, hashing and ordering of the unions written here: tag first, then the case fields.</summary>
+        /// <summary>Structural equality, hashing and ordering of the unions of this file: tag first, then the case fields.</summary>
         [Serializable]
         public abstract class Union<T> : IEquatable<T>, IStructuralEquatable, IComparable<T>, IComparable, IStructuralComparable where T : Union<T>
         {

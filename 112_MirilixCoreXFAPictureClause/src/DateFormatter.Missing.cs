@@ -1,5 +1,4 @@
-// Written for session 6 (task h7): PictureClause.cs's DateTokenMapper calls DateFormatter.outputFormatDateToken(token,
-// input), which stands nowhere in this generation (130_Mirilix's old copy takes a time zone as well). It reads the
+// DateFormatter.outputFormatDateToken(token, input), which PictureClause.cs's DateTokenMapper calls: it reads the
 // stored date the way HelperOperations.parseDateTime does and hands it to formatDateTokenValue, which renders the token.
 namespace Mirilix.Core.XFA.PictureClause
 {

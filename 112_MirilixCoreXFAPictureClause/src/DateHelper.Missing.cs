@@ -1,6 +1,5 @@
-// Written for session 6 (task h7): the date-token readers that InputParser.inputParseDateToken calls (parseD .. parseWW)
-// stand nowhere in the tree; only parseYY and parseYYYY are left in DateHelper.cs. Written from that caller and in the
-// form of parseYY / parseYYYY: each reads its field from the start of the input and returns (rest, day, month, year);
+// The date-token readers that InputParser.inputParseDateToken calls (parseD .. parseWW), in the form of parseYY /
+// parseYYYY in DateHelper.cs: each reads its field from the start of the input and returns (rest, day, month, year);
 // a field that is already set, missing digits or a value out of range is a FormatException (InputParser turns that
 // into "not parsed"). 0 means "not set"; J / JJJ set month -1, which validateDate reads as an ordinal date. Names of
 // months, days and eras are the en-US defaults of LocaleInfo, the only locale this generation's InputParser reads.

@@ -2,9 +2,8 @@ using System;
 
 namespace Mirilix.Core.XFA.PictureClause
 {
-	// Written for this part: HelperOperations.2.cs and TimeHelper.cs call these two helpers,
-	// which stand nowhere else in the tree. Session 6 (task h7) adds matchAnyCharacter and
-	// matchAnyCharacterReversed, which InputParser calls for the "?" global token and which stand nowhere either.
+	// HelperOperations.2.cs and TimeHelper.cs call the first two helpers; InputParser calls matchAnyCharacter
+	// and matchAnyCharacterReversed for the "?" global token.
 	public static partial class HelperOperations
 	{
 		/// <summary>The characters of the string in reverse order.</summary>

@@ -1,8 +1,7 @@
-// Written for session 6 (task h7): InputParser calls these four and they stand nowhere in the tree. trimDateComLit /
-// trimTimeComLit are the date and time forms of NumericHelper.trimNumericComLit (a literal or comment of the pattern
-// must stand in the input; dates and times are read from the start, so it is removed from the front); dateFolder /
-// timeFolder are the fold steps of inputParseDate / inputParseTime, which hand the state to inputParseDateToken /
-// inputParseTimeToken.
+// The four helpers InputParser calls: trimDateComLit / trimTimeComLit are the date and time forms of
+// NumericHelper.trimNumericComLit (a literal or comment of the pattern must stand in the input; dates and times are
+// read from the start, so it is removed from the front); dateFolder / timeFolder are the fold steps of inputParseDate
+// / inputParseTime, which hand the state to inputParseDateToken / inputParseTimeToken.
 using System;
 
 namespace Mirilix.Core.XFA.PictureClause

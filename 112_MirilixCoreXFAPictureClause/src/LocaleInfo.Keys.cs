@@ -1,6 +1,6 @@
-// Written for 110 (session 6): LocaleInfo's KEY_* constants stand nowhere. 110's DOMLocaleSet fills a locale map
-// with them that the picture-clause code reads back by the keys of DEFAULT_LOCALE_INFO (206's LocaleInfo.cs:
-// "DATE_FULL", "NUM_PAT_NUMERIC", "MER_AM" ...), so each constant is that key.
+// LocaleInfo's KEY_* constants. 110's DOMLocaleSet fills a locale map with them that the picture-clause code reads
+// back by the keys of DEFAULT_LOCALE_INFO (206's LocaleInfo.cs: "DATE_FULL", "NUM_PAT_NUMERIC", "MER_AM" ...), so
+// each constant is that key.
 namespace Mirilix.Core.XFA.PictureClause
 {
   public static partial class LocaleInfo

@@ -1,8 +1,6 @@
-// Written for session 6 (task h7): NumericFormatter.2.cs calls splitAndObserveInput and outputFormatAfterRadix, which
-// stand nowhere in this generation (NumericFormatter.cs, its older copy, calls them too; 130_Mirilix's old-namespace
-// copy has a splitAndObserveInput, whose separator is a hidden string, and no outputFormatAfterRadix).
-//  - splitAndObserveInput: as its callers and 130's summary say, only numbers are accepted (en-US number rules, else
-//    FormatException) and the text is split at the first decimal point into (before, after, radix present).
+// splitAndObserveInput and outputFormatAfterRadix, which NumericFormatter.2.cs calls:
+//  - splitAndObserveInput: only numbers are accepted (en-US number rules, else FormatException) and the text is
+//    split at the first decimal point into (before, after, radix present).
 //  - outputFormatAfterRadix: the fraction-side twin of outputFormatNumToken. The fraction digits come in reading order,
 //    so each digit placeholder takes the next digit from the front; when they run out, 9 fills "0", Z a space, 8 and
 //    z nothing (the fills outputFormatNumToken uses). Every other token prints as outputFormatNumToken prints it.

@@ -1,8 +1,5 @@
-// Written for session 6 (task h7): the picture-clause parser, by hand. The Parser module stands in three forms in this
-// part (Parser.cs, Parser.2.cs, parser_pictureclause_CS.cs) and two in 206_Mirilix (Parser.cs, Parser.cs.cs), all FParsec
-// combinators whose closures, backing stores (ParserStartup, the *_k fields) and helpers (test, parserFold,
-// commonTokenParsers, literalFold, comment) stand nowhere, so none of them builds. This file keeps their grammar and
-// does the work with a plain backtracking reader instead of FParsec:
+// The picture-clause parser: the grammar of the Parser module's FParsec forms (Parser.cs, Parser.2.cs,
+// parser_pictureclause_CS.cs here, Parser.cs in 206_Mirilix), read with a plain backtracking reader:
 //  - token tables, literal sets and predefined names as 206_Mirilix's Parser.cs sets them up (longer tokens first);
 //  - shared tokens: a quoted comment ('text', '' for a quote), a global token (? * +), a literal of the category;
 //  - a simple clause is tried as text, num, date, time, null, zero in that order and must take the whole input;

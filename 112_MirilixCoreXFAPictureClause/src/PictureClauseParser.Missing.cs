@@ -1,8 +1,7 @@
-// Written for session 6 (task h7): PictureClauseParser's constructors stand nowhere (206_Mirilix's copy, the one built,
-// keeps only the fields). Written from the callers: 110's Field.cs passes (pattern, locale, locale map, field type),
-// 159's and 102's BuiltinFunctions and 082's PictureClause pass the pattern alone. The pattern alone is read with the
-// en_US defaults of LocaleInfo (an empty locale map, so OutputFormatter.translationHelper falls back to them) and with
-// no category, so the general pictureClause parser picks the form.
+// 110's Field.cs passes (pattern, locale, locale map, field type), 159's and 102's BuiltinFunctions and 082's
+// PictureClause pass the pattern alone. The pattern alone is read with the en_US defaults of LocaleInfo (an empty
+// locale map, so OutputFormatter.translationHelper falls back to them) and with no category, so the general
+// pictureClause parser picks the form.
 using System.Collections.Generic;
 
 namespace Mirilix.Core.XFA.PictureClause

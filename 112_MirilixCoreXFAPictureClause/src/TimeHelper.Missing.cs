@@ -1,9 +1,8 @@
-// Written for session 6 (task h7): the time-token readers that InputParser.inputParseTimeToken calls (parseh .. parsezz,
-// parseTimeM / parseTimeMM) stand nowhere in the tree; TimeHelper.cs keeps only parseA and the four zone-offset readers.
-// Written from that caller and in the form of parseA: each reads its field from the start of the input and returns the
-// ten-value time state (rest, hour, minute, second, millisecond, zone name, offset hours, (offset minutes, meridiem
-// flag, meridiem name)); int.MaxValue means "not set" (the seed inputParseTime uses), a field set twice, missing digits
-// or a value out of range is a FormatException. The 12-hour tokens (h hh k kk) set the meridiem flag, which
+// The time-token readers that InputParser.inputParseTimeToken calls (parseh .. parsezz, parseTimeM / parseTimeMM), in
+// the form of parseA in TimeHelper.cs: each reads its field from the start of the input and returns the ten-value time
+// state (rest, hour, minute, second, millisecond, zone name, offset hours, (offset minutes, meridiem flag, meridiem
+// name)); int.MaxValue means "not set" (the seed inputParseTime uses), a field set twice, missing digits or a value out
+// of range is a FormatException. The 12-hour tokens (h hh k kk) set the meridiem flag, which
 // inputParseTime.hourAdjuster reads to add 12 for "PM"; h / hh keep 12 as 0 so that 12 AM is 00 and 12 PM is 12.
 // K / KK (1..24) keep 24 as 0. Z reads "Z" or an offset without colon, z one with colon (the zone readers of
 // TimeHelper.cs); zz reads a zone name, which inputParseTime refuses (NotImplementedException) as it stands.

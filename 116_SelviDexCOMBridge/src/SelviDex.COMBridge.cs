@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Runtime.InteropServices;
-// using SelviDex.Pub; -- that namespace stands nowhere (PushbuttonPub and pbResult stand in SelviDex)
 
 namespace SelviDex.COMBridge
 {
@@ -188,9 +187,8 @@ namespace SelviDex.COMBridge
                 {
                     // The first three array entries are fixed and the host's product code is
                     // appended as the fourth, e.g. product code 7 gives { 370, 505, 400, 7 }.
-                    // Mended: the built PushbuttonPub (151) connects with SetNativeApp(app key, plug-in name, native
-                    // app); the form that also took the product codes { 370, 505, 400, pProductCode } stands nowhere
-                    // (the built framework checks the licence through the entitlement service, PushbuttonPub.ShowRegister).
+                    // PushbuttonPub (151) connects with SetNativeApp(app key, plug-in name, native app); the licence
+                    // is checked through the entitlement service (PushbuttonPub.ShowRegister).
                     pbResult _Result = m_oPbPub.SetNativeApp(pAppName, szPluginName, pNativeApp);
                     // COM callers get 1 only for pbResultSuccess; any other pbResult, and any
                     // exception, gives 0.

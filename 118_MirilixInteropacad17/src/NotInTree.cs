@@ -1,11 +1,7 @@
-// Written for the build: these names of the acad17 type library are used by this library's own
-// files (its ComImport classes implement or return them; Interop.acad17.cs's interfaces derive from
-// or return them) but are declared nowhere in the tree (grep of the whole tree; 027's
-// Mirilix.Interop.acad holds the newer library under another namespace). Each holds only what this
-// library's files need: the classes declare every member they dispatch, so the interfaces add none,
-// and no event is declared because no class here declares one. No Guid or COM attribute is given to
-// any of them: the library's own declarations keep theirs, and none is invented here. Nothing in the
-// tree uses Mirilix.Interop.acad17.
+// Names of the acad17 type library that this library's own files use (its ComImport classes implement or
+// return them; Interop.acad17.cs's interfaces derive from or return them). The classes declare every member
+// they dispatch, so the interfaces add none, and no event is declared because no class here declares one. No
+// Guid or COM attribute is given to any of them: the library's own declarations keep theirs.
 using System.Collections;
 
 namespace Mirilix.Interop.acad17

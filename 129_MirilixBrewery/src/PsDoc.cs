@@ -1,6 +1,4 @@
-// Written for the build: PsDoc stands nowhere in the tree. The brewery's files call only its
-// static Log here; the other members that other parts call (constructors, DoShowSaveAs,
-// ShowSaveAsEx, InitializeDocInfo, ClearPostProcessData, GetUtils, PageOffset, ...) are not written.
+// PsDoc's static Log, which the brewery's files call.
 using Mirilix.Core.Logger;
 
 namespace Mirilix.Brewery

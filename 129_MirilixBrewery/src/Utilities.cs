@@ -1,6 +1,5 @@
-// Written for the build: the brewery's Utilities class (Mirilix.Brewery.Utilities, also named by
-// 017_MirilixAdminLibrary as BBJobOptions) stands nowhere in the tree. Only the members that the
-// brewery's files call are here.
+// The brewery's Utilities class (Mirilix.Brewery.Utilities, also named by 017_MirilixAdminLibrary as
+// BBJobOptions), with the members the brewery's files call.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

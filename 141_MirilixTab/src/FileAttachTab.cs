@@ -251,8 +251,8 @@ namespace Mirilix.Tab
             }
 
             // finally write it to PDF file
-            // Mended: PubDoc.AddFileAttach by layout name stands nowhere (151's takes a page number and
-            // refuses while a distillery document is set); the by-name call is the distillery document's own.
+            // PubDoc.AddFileAttach takes a page number and refuses while a distillery document is set; the
+            // attachment by layout name goes to the distillery document.
             pPubDoc.DistilleryDocs.PrimaryDocument.DoAddFileAttach(f.Layout, x, y, f.Path, false);
         }
 

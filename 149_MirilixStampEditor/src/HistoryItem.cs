@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using Mirilix.Utilities.Stamp;
 using Mirilix;
 using Mirilix.Utilities;
-// using MirilixPbPub; (namespace stands nowhere in the tree; nothing of it is used here)
 
 namespace Mirilix.StampEditor
 {

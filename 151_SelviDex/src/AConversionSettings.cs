@@ -1,6 +1,5 @@
 using Mirilix.Brewery;
 using Mirilix.Plugin;
-// using Mirilix.Plugin.Core.Entitlement; -- that namespace stands nowhere
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Plugin.Localization;
 using SelviDex;

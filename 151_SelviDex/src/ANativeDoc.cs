@@ -99,9 +99,9 @@ namespace SelviDex
         }
 
         public abstract String[] GetNativeData(String pKey);
-        // Written (session 7, w4): the base of 201's RevitNativeDoc.GetNativeDataFromFile override stood nowhere; the
-        // settings tabs (075, 080, 114, 141, 176, 225) call it to read saved settings from an exported file. A document
-        // that keeps no settings file has none: null, which the tabs take as "no saved settings".
+        // The settings tabs (075, 080, 114, 141, 176, 225) call it to read saved settings from an exported file
+        // (201's RevitNativeDoc overrides it). A document that keeps no settings file has none: null, which the
+        // tabs take as "no saved settings".
         public virtual String[] GetNativeDataFromFile(String pKey, String pathName)
         {
             return null;

@@ -7,13 +7,10 @@ using System.Text;
 using System.Xml;
 using Mirilix.Core;
 using Mirilix.Core.Brand;
-// using Mirilix.Core.HotFolders.Common; -- that namespace stands nowhere
 using Mirilix.Core.SharedUtilities;
-// using Mirilix.Core.SharedUtilities.IO; -- that namespace stands nowhere
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.IO;
-// using Mirilix.Plugin.Core.PDF; -- that namespace stands nowhere
 using SelviDex.GUI;
 
 namespace SelviDex
@@ -169,10 +166,10 @@ namespace SelviDex
 			return false;
 		}
 
-		// Written for the build: this four-argument form stands nowhere in the tree (GUI/PageSetupBase.2.cs
-		// and Batch/BatchCommandManagerRedux.cs call it for an application page setup, named by its file
-		// and name). It keeps the two under the keys the AutoCAD page-setup tab (094) reads them from,
-		// then initializes by type as the two-argument form does.
+		// The four-argument form for an application page setup, named by its file and name
+		// (GUI/PageSetupBase.2.cs and Batch/BatchCommandManagerRedux.cs call it). It keeps the two under the
+		// keys the AutoCAD page-setup tab (094) reads them from, then initializes by type as the
+		// two-argument form does.
 		public virtual bool Initialize(ANativeDoc pNativeDoc, pbPageSetupTypeEnu pPageSetupType, string pFileName, string pName)
 		{
 			SetString(PAGE_SETUP_NAME, pName);

@@ -10,19 +10,17 @@ using System.Runtime.InteropServices;
 using System.Management;
 using System.Security.Principal;
 using System.Windows.Forms;
-// using Mirilix.Core.Globalization; -- that namespace stands nowhere
 using Mirilix.Core.Utilities;
 using Mirilix.Plugin.Localization;
-// using DotNet = Brewery.DotNet; -- that namespace stands nowhere, and nothing here names DotNet
 using System.Drawing;
 using System.Drawing.Printing;
 using System.Linq;
 using Mirilix.Core.Utilities.Interop;
 using System.Diagnostics;
 using Mirilix.Core.Utilities.Plugin;
-using ComplexFileData = SelviDex.ComplexFileData; // was Mirilix.Plugin.Core.Utilities.ComplexFileData, which stands nowhere; the class stands in this part
-using IScaleConverter = SelviDex.IScaleConverter; // was Mirilix.Plugin.Core.Utilities.IScaleConverter, which stands nowhere; the interface stands in this part
-using DefaultScaleConverter = SelviDex.DefaultScaleConverter; // was Mirilix.Plugin.Core.Utilities.DefaultScaleConverter, which stands nowhere; the class stands in this part
+using ComplexFileData = SelviDex.ComplexFileData;
+using IScaleConverter = SelviDex.IScaleConverter;
+using DefaultScaleConverter = SelviDex.DefaultScaleConverter;
 using Mirilix.Core.Utilities.Dependencies;
 using LayoutKey = Mirilix.Core.Utilities.Plugin.LayoutKey; // both 207 (Mirilix.Core.Utilities) and 035 (.Plugin) declare it: the plug-in one
 
@@ -503,10 +501,10 @@ namespace SelviDex
 			}
 		}
 
-		// Written for the build: UseAspose and GetUseAspose stand nowhere in the tree. 221's WordPlugin
-		// overrides both (it reads the switch from its registry value in GetUseAspose) and
-		// Batch/BatchCommandManagerRedux.cs reads them before it plots. Aspose is a paid conversion
-		// library not used here, so a plug-in that does not read the switch keeps it off.
+		// UseAspose and GetUseAspose: 221's WordPlugin overrides both (it reads the switch from its
+		// registry value in GetUseAspose) and Batch/BatchCommandManagerRedux.cs reads them before it
+		// plots. Aspose is a paid conversion library not used here, so a plug-in that does not read the
+		// switch keeps it off.
 		public virtual bool UseAspose { get; set; }
 
 		public virtual void GetUseAspose()

@@ -334,9 +334,9 @@ namespace SelviDex
             return !HasDistilleryDoc && _psDoc.DoAddFileAttach(pPage, pX, pY, pFileName, pIsHidden) != null;
         }
 
-        // Written (session 7): stood nowhere; 176's DigSigTab calls it for the PostScript route (page 0, the
-        // translated rectangle). It follows AddFileAttach: the engine document (148's IPSDoc.DoAddDigSig) makes
-        // the signature field, and nothing is asked of it while a distillery document is set.
+        // 176's DigSigTab calls it for the PostScript route (page 0, the translated rectangle). As with
+        // AddFileAttach, the engine document (148's IPSDoc.DoAddDigSig) makes the signature field, and nothing
+        // is asked of it while a distillery document is set.
         public bool AddDigSig(int pPage, double pX1, double pY1, double pX2, double pY2, string pName, string pDescription)
         {
             PushbuttonPub.log.Debug("SDK.PubDoc.AddDigSig()", pName);

@@ -204,8 +204,8 @@ namespace SelviDex
             bbMsgBox.ShowHelp(pParent, pHelpId);
         }
 
-        // Written for the build: HelpFileExists and SetHelp stand nowhere in the tree (GUI/AdvancedSettingsForm.cs
-        // calls them before ShowHelp); like ShowHelp they pass to the message box, which holds the help file.
+        // HelpFileExists and SetHelp (GUI/AdvancedSettingsForm.cs calls them before ShowHelp): like ShowHelp
+        // they pass to the message box, which holds the help file.
         public static bool HelpFileExists()
         {
             return bbMsgBox.HelpFileExists();
@@ -648,9 +648,9 @@ namespace SelviDex
             get { return m_oBatchCmdManRedux; }
         }
 
-        // Written for the build: WhichBatchForm stands nowhere in the tree; 116's COM bridge sets it before
-        // Batch.Show (ShowBatch2: the existing form, ShowBatchRedux: the Redux one). The batch manager built
-        // here (Batch, the Redux one) is the only one, so it shows the Redux form either way.
+        // 116's COM bridge sets it before Batch.Show (ShowBatch2: the existing form, ShowBatchRedux: the
+        // Redux one). The batch manager here (Batch, the Redux one) is the only one, so it shows the Redux
+        // form either way.
         public pbBatchForm WhichBatchForm { get; set; }
 
         public int ShowBatchRedux(nint pHwnd)

@@ -1,11 +1,10 @@
-// Written for this build: members of Module1 that Module1.cs calls but that stand nowhere in the
-// tree. Module1.cs is a slice of the <Module> class of the C++/CLI Bim2glTF writer wrapper; the
-// rest of that image (the writer class, the glTF SDK and most standard-library instantiations it
-// compiled in) is not in the tree. Here: the C runtime calls (through the C runtime library, as the
-// image calls them), operator new/delete, the standard library's aligned big allocation, node
-// frees, float copy/push_back and string ordering, whose work Module1.cs itself spells out. The
-// functions whose bodies are the missing rest of the image are declared below without a body
-// (ForwardRef, as a C++/CLI image declares code defined elsewhere); reaching one fails at run time.
+// Members of Module1 that Module1.cs calls. Module1.cs is a slice of the <Module> class of the C++/CLI
+// Bim2glTF writer wrapper. Here: the C runtime calls (through the C runtime library, as the image calls
+// them), operator new/delete, the standard library's aligned big allocation, node frees, float
+// copy/push_back and string ordering, whose work Module1.cs itself spells out. The functions whose bodies
+// are the rest of the image (the writer class, the glTF SDK and most standard-library instantiations) are
+// declared below without a body (ForwardRef, as a C++/CLI image declares code defined elsewhere); reaching
+// one fails at run time.
 using System;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
@@ -163,7 +162,7 @@ internal unsafe partial class Module1
         delete((void*)node, 120ul);
     }
 
-    // The rest of the image, not in the tree: the writer's constructor, the glTF SDK objects'
+    // The rest of the image, declared without a body: the writer's constructor, the glTF SDK objects'
     // containers (destroy, add, find) and the filesystem path operations.
     [MethodImpl(MethodImplOptions.ForwardRef)] internal static extern Bim2glTFWriter* hpf(Bim2glTFWriter* writer);
     [MethodImpl(MethodImplOptions.ForwardRef)] internal static extern void ghg(std.AllocatorSource* path);

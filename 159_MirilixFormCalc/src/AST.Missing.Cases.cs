@@ -1,7 +1,7 @@
-// Written for session 6: the decompiled unions in AST.cs, AST.2.cs, AST.3.cs (159) and AST.cs, AST.2.cs,
-// AST.4.cs (102) lost some of their case classes, Tags tables and Is*/Tag members; they stand nowhere in the
-// tree. Each is written as its union's other members name it (New* factories, Tag switches, CompareTo/Equals
-// casts) and as the Evaluator, SymbolTable, ExtractDependingAccessors and BuiltinFunctions read it.
+// Case classes, Tags tables and Is*/Tag members of the decompiled unions in AST.cs, AST.2.cs, AST.3.cs (159) and
+// AST.cs, AST.2.cs, AST.4.cs (102), as the unions' other members name them (New* factories, Tag switches,
+// CompareTo/Equals casts) and as the Evaluator, SymbolTable, ExtractDependingAccessors and BuiltinFunctions read
+// them.
 using System;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Core;

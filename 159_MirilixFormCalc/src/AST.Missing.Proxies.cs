@@ -1,6 +1,6 @@
-// Written for session 6: the decompiled AST files name these debugger views (DebuggerTypeProxy on the
-// accessor and forExpression cases) and the closure jy's Invoke (literal.ToString folds a LiteralList's
-// items with jy.ze), but the types/members stand nowhere. Laid out like the proxies beside them.
+// The debugger views that the decompiled AST files name (DebuggerTypeProxy on the accessor and forExpression
+// cases) and the closure jy's Invoke (literal.ToString folds a LiteralList's items with jy.ze), laid out like
+// the proxies beside them.
 using System.Diagnostics;
 using Microsoft.FSharp.Core;
 

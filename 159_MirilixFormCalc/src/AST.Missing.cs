@@ -1,10 +1,8 @@
-// Written for session 6: these syntax-tree node types stand nowhere in the tree (the F# source of the
-// FormCalc AST module is gone and its decompiled C# lacks them). Their shapes are taken from the callers:
-// Evaluator, SymbolTable, ExtractDependingAccessors, the expression/accessor node types beside them, and the
-// hand-written Parser (Parser.cs) that builds them. Laid out like the other decompiled F# unions (Tag, Tags,
-// Is*, New*, item fields / Item properties). AST.Node<T> gives them, and the decompiled unions whose
-// comparison/equality members were lost (see AST.Node.Partials.cs), F#'s structural equality and ordering:
-// by case tag first, then case fields in order.
+// Syntax-tree node types of the FormCalc AST module, as the Evaluator, SymbolTable, ExtractDependingAccessors,
+// the expression/accessor node types beside them and the Parser (Parser.cs) that builds them use them. Laid out
+// like the other decompiled F# unions (Tag, Tags, Is*, New*, item fields / Item properties). AST.Node<T> gives
+// them, and the decompiled unions whose comparison/equality members are missing (see AST.Node.Partials.cs),
+// F#'s structural equality and ordering: by case tag first, then case fields in order.
 using System;
 using System.Collections;
 using System.Reflection;

@@ -1,6 +1,4 @@
-// Written for session 6: Substr (MidBuiltin in BuiltinFunctions.2.cs) turns its 1-based start into a string
-// index with rw, which stands nowhere. FormCalc's rule (XFA spec, Substr): a start below 1 counts as 1, a start
-// past the end gives the empty string.
+// FormCalc's rule (XFA spec, Substr): a start below 1 counts as 1, a start past the end gives the empty string.
 using System;
 
 namespace Mirilix.FormCalc

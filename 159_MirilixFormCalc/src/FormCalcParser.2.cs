@@ -99,9 +99,9 @@ namespace Mirilix.FormCalc
         /// ("name = value") are handed to supplyCallback and method calls on named nodes to invokeLVScriptingCallback.
         /// </summary>
         /// <remarks>
-        /// Written in session 6: 110's ProcessFormCalcScript calls this four-argument form, which stood nowhere. It is
-        /// the two-argument form (which now calls it with no supply or method-call callback) with the Evaluator's other
-        /// two callbacks passed through; assignments are also kept for this call, so a symbol result is mirrored.
+        /// 110's ProcessFormCalcScript calls this four-argument form. It is the two-argument form (which calls it
+        /// with no supply or method-call callback) with the Evaluator's other two callbacks passed through;
+        /// assignments are also kept for this call, so a symbol result is mirrored.
         /// </remarks>
         public AST.literal EvaluateFormCalc(AST.formCalculation syntaxTree, Func<string, SymbolTable.symbolValue> demandCallback,
             Action<Tuple<string, AST.literal>> supplyCallback, Action<Tuple<string, string, FSharpList<AST.literal>>> invokeLVScriptingCallback)

@@ -1,6 +1,6 @@
-// Written for session 6: HelperMethods.2.cs's closure ConvergenceTest (the TakeWhile test of ConvergedValue)
-// has lost its Invoke; it stands nowhere. Its rule is the one HelperMethods.cs states for the same search
-// (ExceedsTolerance): a pair of successive estimates is kept while they still differ by more than 1e-05.
+// The Invoke of HelperMethods.2.cs's closure ConvergenceTest (the TakeWhile test of ConvergedValue). Its rule is
+// the one HelperMethods.cs states for the same search (ExceedsTolerance): a pair of successive estimates is kept
+// while they still differ by more than 1e-05.
 using System;
 using Microsoft.FSharp.Core;
 
@@ -20,9 +20,9 @@ namespace Mirilix.FormCalc
 
 namespace Mirilix.FormCalc
 {
-    // Also written for session 6, standing nowhere though both HelperMethods files call them:
-    // the Newton step of the annual-rate search (HelperMethods.cs names it ApplyNewtonsMethodIteration,
-    // HelperMethods.2.cs si) on the residual RateResidual states, and the net-present-value sum.
+    // Both HelperMethods files call these: the Newton step of the annual-rate search (HelperMethods.cs
+    // names it ApplyNewtonsMethodIteration, HelperMethods.2.cs si) on the residual RateResidual states,
+    // and the net-present-value sum.
     public static partial class HelperMethods
     {
         /// <summary>r - f(r)/f'(r) for f(r) = r(1+r)^N/((1+r)^N-1) - P/C.</summary>

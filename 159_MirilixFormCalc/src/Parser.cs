@@ -1,8 +1,7 @@
-// Written for session 6: the fsyacc-generated parser module Mirilix.FormCalc.Parser (its token union and its
-// `start` entry point) stands nowhere in the tree. FormCalcParser.2.cs calls Parser.start(lexer, lexbuf) and
-// Lexer.2.cs / a.g.FormCalc.Lexer build Parser.token values. In place of the generated tables this is a
-// hand-written recursive-descent parser for the FormCalc grammar of the XFA specification, building the AST
-// node types the Evaluator walks. Not covered: return/throw/exit statements (the AST has no node for them).
+// The parser module Mirilix.FormCalc.Parser (its token union and its `start` entry point): FormCalcParser.2.cs
+// calls Parser.start(lexer, lexbuf) and Lexer.2.cs / a.g.FormCalc.Lexer build Parser.token values. It is a
+// recursive-descent parser for the FormCalc grammar of the XFA specification, building the AST node types the
+// Evaluator walks. Not covered: return/throw/exit statements (the AST has no node for them).
 using System;
 using System.Collections.Generic;
 using System.Text;

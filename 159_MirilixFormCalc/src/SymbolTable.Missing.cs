@@ -1,6 +1,4 @@
-// Written for session 6: these SymbolTable functions stand nowhere in the tree, yet the Evaluator,
-// BuiltinFunctions and SymbolTable.cs itself call them. Their rules follow from those callers and the
-// members beside them:
+// SymbolTable functions that the Evaluator, BuiltinFunctions and SymbolTable.cs itself call:
 // - a name maps to a LinkedList whose First is the value in force (every Promote* reads First); declaring a
 //   name in a block puts its value first and records the name in topBlockStack; LeaveScope drops the values
 //   the block declared and returns to the enclosing block (the Evaluator pushes topBlockStack onto scopeStack

@@ -1,6 +1,5 @@
-// Written for 110 (session 6): this generation's config class of this name stands nowhere (082 holds an older one built by attributes);
-// called by Config.Acrobat, Config's dynamic-render test and Form's validation messaging. Follows Common.cs;
-// its children are those of the XFA config schema (as 082's Acrobat lists them).
+// Called by Config.Acrobat, Config's dynamic-render test and Form's validation messaging. Its children are those of the
+// XFA config schema (as 082's Acrobat lists them).
 using System.Collections.Generic;
 using System.Xml.Linq;
 

@@ -1,5 +1,4 @@
-// Written for 110 (session 6): this generation's config class of this name stands nowhere (082 holds an older one built by attributes);
-// called by Config's dynamic-render test (Acrobat.Acrobat7.DynamicRender). Follows Common.cs.
+// Called by Config's dynamic-render test (Acrobat.Acrobat7.DynamicRender).
 using System.Collections.Generic;
 using System.Xml.Linq;
 

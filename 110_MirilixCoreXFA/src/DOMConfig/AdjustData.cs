@@ -1,5 +1,4 @@
-// Written for 110 (session 6): this generation's config class of this name stands nowhere (082 holds an older one built by attributes);
-// called by Data.AdjustData and XFAForm (xfa.config.present.common.data.adjustData). Follows SuppressBanner.cs (0 or 1).
+// Called by Data.AdjustData and XFAForm (xfa.config.present.common.data.adjustData).
 using System.Xml.Linq;
 
 namespace Mirilix.Core.XFA.DOMConfig

@@ -1,5 +1,4 @@
-// Written for 110 (session 6): this generation's config class of this name stands nowhere (082 holds an older one built by attributes);
-// called by ViewerPreferences.AddViewerPreferences. Follows the sibling DOMConfigContentEnum classes.
+// Called by ViewerPreferences.AddViewerPreferences.
 using System.Xml.Linq;
 
 namespace Mirilix.Core.XFA.DOMConfig

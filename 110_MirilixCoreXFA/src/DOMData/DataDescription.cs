@@ -25,7 +25,7 @@ namespace Mirilix.Core.XFA.DOMData
             if (xElement == null) { throw new ArgumentNullException(); }
             this.xElement = xElement;
         }
-        // RootSOMAddress: XFAModel's abstract member, which this class lacked; a dataDescription sits in the datasets packet (XFA spec)
+        // RootSOMAddress: XFAModel's abstract member; a dataDescription sits in the datasets packet (XFA spec)
         protected override SOMExpression RootSOMAddress => new SOMExpression("xfa.datasets.dataDescription");
         public string Namespace
         {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Xml.Linq;
 using Mirilix.Core.XFA.SOM;
-// using Mirilix.Core.XFA.XPath; (this namespace stands nowhere in the tree; nothing of it is used here)
 using Mirilix.Core.XFA.DOMRoots;
 using Mirilix.Core.XFA.DOMHierarchy;
 using Mirilix.Core.XFA.DOMFormCreation;

@@ -1,6 +1,5 @@
-// Written for 110 (session 6): this generation's dataValue node stands nowhere (082 holds an older DataValue on its
-// DOMElement). Called by DataLoader (from an element, attribute or text node), DataGroup / DataModel / DataBinder /
-// Form / InstanceManager (SetFlatTextValue, SetRichTextValue), Field / ExclusionGroup / XFAImage (FlatTextValue,
+// Called by DataLoader (from an element, attribute or text node), DataGroup / DataModel / DataBinder / Form /
+// InstanceManager (SetFlatTextValue, SetRichTextValue), Field / ExclusionGroup / XFAImage (FlatTextValue,
 // RichTextValue, DataValues, FlatTextAsRichText) and FieldLayoutContent (IsNull). The value is read from and written
 // to the XML node the value was loaded from, so the datasets packet stays current; rich text is one XHTML element.
 using System;

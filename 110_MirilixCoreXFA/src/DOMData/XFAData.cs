@@ -1,7 +1,6 @@
-// Written for 110 (session 6): this generation's data-DOM base class stands nowhere (082 holds an older XFAData on
-// its DOMElement). Called by DataGroup / DataValue (its subclasses), DataLoader, DataBinder, DataModel, XFADatasets,
-// Field, ExclusionGroup, SubForm and the XFA serializer: each data node keeps the XML node it was loaded from
-// (XMLDomNode: an XElement, XAttribute or XText), its binding flags (IsBound, IsAmbiguous) and raises ValueChanged.
+// Called by DataGroup / DataValue (its subclasses), DataLoader, DataBinder, DataModel, XFADatasets, Field,
+// ExclusionGroup, SubForm and the XFA serializer: each data node keeps the XML node it was loaded from (XMLDomNode:
+// an XElement, XAttribute or XText), its binding flags (IsBound, IsAmbiguous) and raises ValueChanged.
 using System;
 using System.Xml.Linq;
 using Mirilix.Core.XFA.DOMForm;

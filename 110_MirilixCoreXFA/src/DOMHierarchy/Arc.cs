@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Xml.Linq;
 using Mirilix.Core.XFA.Common;
 using Mirilix.Core.XFA.DOMConfig;
-// using Mirilix.Core.XFA.DOMDictionary; (this namespace stands nowhere in the tree; nothing of it is used here)
 using Mirilix.Core.XFA.DOMHierarchy;
 using Mirilix.Core.XFA.DOMRoots;
 using Mirilix.Core.XFA.DOMRoots.Interfaces;

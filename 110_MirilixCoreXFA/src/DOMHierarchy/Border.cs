@@ -21,7 +21,7 @@ namespace Mirilix.Core.XFA.DOMHierarchy
   // http://www.adobe.com/content/dam/Adobe/en/devnet/livecycle/pdfs/xfa_javascript_forms_api_reference.pdf page 70
   internal class Border : XFANode, Interfaces.IBorder
   {
-    // CONST_Border: stands nowhere; Occur / NumericEdit name the child element by it (as Occur.CONST_Occur, Oid.CONST_Oid do)
+    // CONST_Border: Occur / NumericEdit name the child element by it (as Occur.CONST_Occur, Oid.CONST_Oid do)
     public const string CONST_Border = "border";
     /// <summary>
     /// Maps child element names to node types so the base class can build typed children while

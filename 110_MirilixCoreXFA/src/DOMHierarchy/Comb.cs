@@ -16,7 +16,7 @@ namespace Mirilix.Core.XFA.DOMHierarchy
     /// </summary>
     internal class Comb : XFANode
     {
-    // CONST_Comb: stands nowhere; Occur / NumericEdit name the child element by it (as Occur.CONST_Occur, Oid.CONST_Oid do)
+    // CONST_Comb: Occur / NumericEdit name the child element by it (as Occur.CONST_Occur, Oid.CONST_Oid do)
     public const string CONST_Comb = "comb";
 		public int numberOfCells;
 		public override string className { get { return "comb"; } }

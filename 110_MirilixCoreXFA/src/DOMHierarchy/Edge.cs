@@ -1,7 +1,6 @@
-// Written for 110 (session 6): this generation's template edge class stands nowhere (082 holds an older one on
-// another base). Called by Border / Arc / Line / Rectangle (their edge child), the border colour and thickness
-// scripting of Field / SubForm / ExclusionGroup, and the layout through IEdge. Follows its sibling Corner
-// (ContentArea.cs); the attributes are those of the XFA spec's edge element (cap, presence, stroke, thickness).
+// Called by Border / Arc / Line / Rectangle (their edge child), the border colour and thickness scripting of
+// Field / SubForm / ExclusionGroup, and the layout through IEdge. Cs); the attributes are those of the XFA
+// spec's edge element (cap, presence, stroke, thickness).
 using System;
 using System.Collections.Generic;
 using System.Xml.Linq;

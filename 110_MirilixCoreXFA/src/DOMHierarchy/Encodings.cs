@@ -1,5 +1,4 @@
-// Written for 110 (session 6): this generation's template class Encodings stands nowhere (082 holds an older one on another
-// base). Called by Filter.Encodings and proto's class table. <encodings type> with <encoding>* children; its body is
+// Called by Filter.Encodings and proto's class table. <encodings type> with <encoding>* children; its body is
 // OptionalRequiredList's (the shape of its sibling DigestMethods).
 #region
 

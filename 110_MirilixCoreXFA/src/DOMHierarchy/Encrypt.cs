@@ -1,6 +1,5 @@
-// Written for 110 (session 6): this generation's template class Encrypt stands nowhere (082 holds an older one on
-// another base). Called by Submit.Encrypt and Barcode.Encrypt (and proto's class table). The XFA spec's <encrypt>
-// holds at most one <certificate>; follows its sibling Certificates.
+// Called by Submit.Encrypt and Barcode.Encrypt (and proto's class table). The XFA spec's <encrypt> holds at most
+// one <certificate>
 using System;
 using System.Collections.Generic;
 using System.Xml.Linq;

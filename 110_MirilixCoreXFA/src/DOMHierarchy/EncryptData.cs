@@ -1,6 +1,5 @@
-// Written for 110 (session 6): this generation's template class EncryptData stands nowhere (082 holds an older one
-// on another base). Called by Submit's and Event's class tables (and proto's). The XFA spec's <encryptData
-// operation target> holds at most one <filter> and one <manifest>; follows its sibling Execute.
+// Called by Submit's and Event's class tables (and proto's). The XFA spec's <encryptData operation target> holds
+// at most one <filter> and one <manifest>
 using System;
 using System.Collections.Generic;
 using System.Xml.Linq;

@@ -1,6 +1,5 @@
-// Written for 110 (session 6): this generation's template class Encryption stands nowhere (082 holds an older one on another
-// base). Called by Certificates.Encryption and proto's class table. <encryption type> with <certificate>* children; its body is
-// OptionalRequiredList's (the shape of its sibling DigestMethods).
+// Called by Certificates.Encryption and proto's class table. <encryption type> with <certificate>* children; its body
+// is OptionalRequiredList's (the shape of its sibling DigestMethods).
 #region
 
 using System;

@@ -1,5 +1,4 @@
-// Written for 110 (session 6): this generation's template class EncryptionMethod stands nowhere (082 holds an older one on another
-// base). Called by EncryptionMethods (its <encryptionMethod> children). A text node like its sibling Certificate.
+// Called by EncryptionMethods (its <encryptionMethod> children). A text node like its sibling Certificate.
 using System.Xml.Linq;
 using Mirilix.Core.XFA.DOMRoots;
 

@@ -1,6 +1,5 @@
-// Written for 110 (session 6): this generation's template class EncryptionMethods stands nowhere (082 holds an older one on another
-// base). Called by Filter.EncryptionMethods and proto's class table. <encryptionMethods type> with <encryptionMethod>* children; its body is
-// OptionalRequiredList's (the shape of its sibling DigestMethods).
+// Called by Filter.EncryptionMethods and proto's class table. <encryptionMethods type> with <encryptionMethod>*
+// children; its body is OptionalRequiredList's (the shape of its sibling DigestMethods).
 #region
 
 using System;

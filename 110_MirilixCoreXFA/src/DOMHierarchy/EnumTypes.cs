@@ -62,7 +62,7 @@ namespace Mirilix.Core.XFA.DOMHierarchy
         [XFAXMLEnum("pageOdd")]
         pageOdd,
 
-        // leader: stands nowhere; LayoutProcessor resolves a break target of this type as an inline leader (nothing sets it yet)
+        // Leader: LayoutProcessor resolves a break target of this type as an inline leader (nothing sets it yet)
         [XFAXMLEnum("leader")]
         leader
     }

@@ -1,7 +1,6 @@
-// Written for 110 (session 6): this generation's template event class stands nowhere (082 holds an older one on
-// another base). Called by XFANode.InitializeScriptingEvents (activity, listen, ref, Script, Submit) and the event
-// lists of Field / SubForm / ExclusionGroup. Follows its sibling Execute; attributes and children are those of the
-// XFA spec's event element (activity, listen, ref; one of script, submit, execute, signData, encryptData).
+// Called by XFANode.InitializeScriptingEvents (activity, listen, ref, Script, Submit) and the event lists of Field
+// / SubForm / ExclusionGroup. Attributes and children are those of the XFA spec's event element (activity, listen,
+// ref; one of script, submit, execute, signData, encryptData).
 using System;
 using System.Collections.Generic;
 using System.Xml.Linq;

@@ -11,7 +11,7 @@ namespace Mirilix.Core.XFA.DOMHierarchy
     /// </summary>
     class Extras : XFANode
     {
-    // CONST_Extras: stands nowhere; Occur / NumericEdit name the child element by it (as Occur.CONST_Occur, Oid.CONST_Oid do)
+    // CONST_Extras: Occur / NumericEdit name the child element by it (as Occur.CONST_Occur, Oid.CONST_Oid do)
     public const string CONST_Extras = "extras";
         #region Properties
 

@@ -16,9 +16,6 @@ using System.Linq;
 using System.Xml;
 using System.Xml.Linq;
 using Mirilix.Core.XFA.DOMLayout.Interfaces;
-// using Mirilix.Core.XFA.DOMRoots.XFAConsts; (this namespace stands nowhere in the tree; nothing of it is used here)
-// using Mirilix.Core.XFA.Helper; (this namespace stands nowhere in the tree; nothing of it is used here)
-// using Mirilix.Core.XFA.Interfaces.UI; (this namespace stands nowhere in the tree; nothing of it is used here)
 using System.Reflection;
 using System.Text;
 using System.Text.RegularExpressions;

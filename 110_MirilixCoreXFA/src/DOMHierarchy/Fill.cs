@@ -1,4 +1,3 @@
-// using Mirilix.Core.DataStructures; (this namespace stands nowhere in the tree; nothing of it is used here)
 using Mirilix.Core.XFA.Common;
 using Mirilix.Core.XFA.DOMAbstractFactory;
 using Mirilix.Core.XFA.DOMRoots;

@@ -1,5 +1,4 @@
 using Mirilix.Core.XFA.DOMAbstractFactory;
-// using Mirilix.Core.XFA.Proxy; (this namespace stands nowhere in the tree; nothing of it is used here)
 
 
 namespace Mirilix.Core.XFA.DOMHierarchy

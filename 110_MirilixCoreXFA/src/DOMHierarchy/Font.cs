@@ -5,12 +5,7 @@ using System.Linq;
 using System.Xml.Linq;
 using Mirilix.Core.XFA.Common;
 using static Mirilix.Core.XFA.Common.EnumHelpers;
-// using Common; (this namespace stands nowhere in the tree; nothing of it is used here)
-// using FormCalc.Runtime; (this namespace stands nowhere in the tree; nothing of it is used here)
-// using FormCalc.Interpreter; (this namespace stands nowhere in the tree; nothing of it is used here)
-// using Mirilix.Core.XFA.VM.Logging; (this namespace stands nowhere in the tree; nothing of it is used here)
 using Mirilix.Core.XFA.DOMRoots.Interfaces;
-// using static Log.LogUtils.LogUtils; (this class stands nowhere in the tree; LOG_DEBUG_SCRIPTING_MSG is XFATreeNode's)
 
 namespace Mirilix.Core.XFA.DOMHierarchy
 {

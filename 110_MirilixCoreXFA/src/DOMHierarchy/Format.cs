@@ -1,10 +1,8 @@
-// using Mirilix.Core.XFA.BindInstancers; (this namespace stands nowhere in the tree; nothing of it is used here)
 using Mirilix.Core.XFA.DOMRoots;
 using System;
 using System.Collections.Generic;
 using System.Xml.Linq;
 using Mirilix.Core.XFA.Common;
-// using Common; (this namespace stands nowhere in the tree; nothing of it is used here)
 
 namespace Mirilix.Core.XFA.DOMHierarchy
 {

@@ -1,8 +1,6 @@
 using Mirilix.Core.XFA.DOMRoots;
-// using Mirilix.Core.XFA.BindInstancers; (this namespace stands nowhere in the tree; nothing of it is used here)
 using Mirilix.Core.XFA.Common;
 using Mirilix.Core.XFA.DOMHierarchy;
-// using Common; (this namespace stands nowhere in the tree; nothing of it is used here)
 
 namespace Mirilix.Core.XFA.DOMHierarchy
 {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 using Mirilix.Core.XFA.Common;
-// using Common; (this namespace stands nowhere in the tree; nothing of it is used here)
 using Mirilix.Core.XFA.DOMRoots.Interfaces;
 
 namespace Mirilix.Core.XFA.DOMHierarchy

@@ -13,7 +13,7 @@ namespace Mirilix.Core.XFA.DOMHierarchy
     /// </summary>
     class Margin : XFANode
     {
-    // CONST_Margin: stands nowhere; Occur / NumericEdit name the child element by it (as Occur.CONST_Occur, Oid.CONST_Oid do)
+    // CONST_Margin: Occur / NumericEdit name the child element by it (as Occur.CONST_Occur, Oid.CONST_Oid do)
     public const string CONST_Margin = "margin";
         public override string className { get { return "margin"; } }
 

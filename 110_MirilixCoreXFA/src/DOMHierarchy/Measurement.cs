@@ -7,7 +7,8 @@ namespace Mirilix.Core.XFA.DOMHierarchy
     /// </summary>
     public class Measurement : IComparable
     {
-        // ZERO: stands nowhere; the layout (FieldLayoutContent) asks for a zero measurement (a new one each time, as Measurement is mutable)
+        // ZERO: the layout (FieldLayoutContent) asks for a zero measurement (a new one each time, as Measurement is
+        // mutable)
         public static Measurement ZERO => new Measurement(0f);
 
         #region consts

@@ -5,7 +5,6 @@ using System.Xml.Linq;
 using Mirilix.Core.XFA.DOMRoots;
 using Mirilix.Core.XFA.DOMRoots.Interfaces;
 using Mirilix.Core.XFA.Interfaces;
-// using Mirilix.Core.XFA.Logging; (this namespace stands nowhere in the tree; nothing of it is used here)
 
 
 namespace Mirilix.Core.XFA.DOMHierarchy

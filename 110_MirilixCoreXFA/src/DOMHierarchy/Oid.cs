@@ -1,8 +1,6 @@
 using System.Xml.Linq;
 using Mirilix.Core.XFA.DOMRoots;
 using Mirilix.Core.XFA.DOMRoots.Interfaces;
-// using Mirilix.Core.XFA.FormCalc; (this namespace stands nowhere in the tree; nothing of it is used here)
-// using DataTags = Mirilix.Core.XFA.Utils.XMLTags; (this class stands nowhere in the tree; the alias is not used here)
 
 
 namespace Mirilix.Core.XFA.DOMHierarchy

@@ -1,6 +1,5 @@
-// Written for 110 (session 6): the one body of the template classes Encodings, Encryption and EncryptionMethods, which stand
-// nowhere in this generation (082 holds older ones on another base). Each is an element with an OptionalRequired "type"
-// attribute and one repeated child element: the shape of its sibling DigestMethods, whose body this copies.
+// The one body of the template classes Encodings, Encryption and EncryptionMethods: each is an element with an
+// OptionalRequired "type" attribute and one repeated child element, the shape of DigestMethods.
 #region
 
 using System;

@@ -5,11 +5,6 @@ using Mirilix.Core.XFA.DOMLayout;
 using System.Xml.Linq;
 using Mirilix.Core.XFA.Common;
 using Mirilix.Core.XFA.Interfaces;
-// using Mirilix.Core.XFA.ScriptingEngines; (this namespace stands nowhere in the tree; nothing of it is used here)
-// using Mirilix.Core.XFA.ScriptingEngines.Interfaces; (this namespace stands nowhere in the tree; nothing of it is used here)
-// using Mirilix.Core.XFA.XFA_DOM_Common_Classes; (this namespace stands nowhere in the tree; nothing of it is used here)
-// using Mirilix.Core.XFA.XFA_Object_Model_Core; (this namespace stands nowhere in the tree; nothing of it is used here)
-// using Mirilix.Core.XFA.Common.Interfaces; (this namespace stands nowhere in the tree; nothing of it is used here)
 using Mirilix.Core.XFA.DOMRoots.Interfaces;
 using Mirilix.Core.XFA.DOMLayout.Interfaces;
 

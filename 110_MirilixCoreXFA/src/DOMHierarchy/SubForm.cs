@@ -12,8 +12,6 @@ using Mirilix.Core.XFA.Common;
 using Mirilix.Core.XFA.DOMData;
 using Mirilix.Core.XFA.DOMForm;
 using Mirilix.Core.XFA.DOMRoots.Interfaces;
-// using Mirilix.Core.XFA.DOMCaption; (this namespace stands nowhere in the tree; nothing of it is used here)
-// using Mirilix.Core.XFA.DOMFont; (this namespace stands nowhere in the tree; nothing of it is used here)
 using Mirilix.Core.XFA.DOMConfig;
 using Mirilix.Core.XFA.DOMFormCreation;
 

@@ -7,11 +7,8 @@ using Mirilix.Core.XFA.Common;
 using Mirilix.Core.XFA.DOMConfig;
 using Mirilix.Core.XFA.DOMRoots;
 using Mirilix.Core.XFA.DOMRoots.Interfaces;
-// using Mirilix.Core.XFA.DOMView; (this namespace stands nowhere in the tree; nothing of it is used here)
-// using Mirilix.Core.XFA.FormCalc; (this namespace stands nowhere in the tree; nothing of it is used here)
 using Mirilix.Core.XFA.PictureClause;
 using System.Globalization;
-// using Mirilix.Core.XFA.DOMScript; (this namespace stands nowhere in the tree; nothing of it is used here)
 namespace Mirilix.Core.XFA.DOMHierarchy {
   #region CLASS text
   /// <summary>
@@ -19,7 +16,7 @@ namespace Mirilix.Core.XFA.DOMHierarchy {
   /// from form scripts.
   /// </summary>
   internal class Text : XFANode {
-    // CONST_*: stand nowhere; Message names its text children by them (the XFA spec's element name and message names)
+    // CONST_*: Message names its text children by them (the XFA spec's element name and message names)
     public const string CONST_Text = "text";
     public const string CONST_NullTest = "nullTest";
     public const string CONST_ScriptTest = "scriptTest";

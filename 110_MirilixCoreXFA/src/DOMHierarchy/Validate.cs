@@ -5,8 +5,6 @@ using System.Xml.Linq;
 using Mirilix.Core.XFA.Common;
 using Mirilix.Core.XFA.DOMRoots;
 using Mirilix.Core.XFA.DOMRoots.Interfaces;
-// using Mirilix.Core.XFA.FormCalc; (this namespace stands nowhere in the tree; nothing of it is used here)
-// using Mirilix.Core.XFA.FormCalc.All.Expr; (this namespace stands nowhere in the tree; nothing of it is used here)
 
 
 namespace Mirilix.Core.XFA.DOMHierarchy

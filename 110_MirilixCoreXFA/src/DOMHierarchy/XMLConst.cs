@@ -1,5 +1,5 @@
-// Written for 110 (session 6): XMLConst stands nowhere. Field.cs names its XFA attribute, property and child
-// element names through it (switch cases and class tables), so each constant is the XFA name itself.
+// Field.cs names its XFA attribute, property and child element names through it (switch cases and class
+// tables), so each constant is the XFA name itself.
 namespace Mirilix.Core.XFA.DOMHierarchy
 {
     internal static class XMLConst

@@ -1,7 +1,6 @@
 using Mirilix.Core.XFA.Common;
 using Mirilix.Core.XFA.DOMRoots;
 using Mirilix.Core.XFA.DOMRoots.Interfaces;
-// using Mirilix.Core.XFA.FormCalc; (this namespace stands nowhere in the tree; nothing of it is used here)
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,7 +1,5 @@
 using Mirilix.Core.XFA.DOMHierarchy;
-// using Mirilix.Core.XFA.DOMLayout.UIProperty; (this namespace stands nowhere in the tree; nothing of it is used here)
 using Mirilix.Core.XFA.DOMRoots;
-// using Mirilix.Core.XFA.FormValuesPrinting; (this namespace stands nowhere in the tree; nothing of it is used here)
 
 namespace Mirilix.Core.XFA.DOMLayout
 {

@@ -1,11 +1,8 @@
 using System.Linq;
 using Mirilix.Core.XFA.DOMHierarchy;
 using Mirilix.Core.XFA.DOMLayout.Interfaces;
-// using Mirilix.Core.XFA.FormCalc; (this namespace stands nowhere in the tree; nothing of it is used here)
 using System.Xml.Linq;
-// using Mirilix.Core.XFA.DOMLayout.Helpers; (this namespace stands nowhere in the tree; nothing of it is used here)
 using Mirilix.Core.XFA.Interfaces;
-// using Mirilix.Core.XFA.DOMLayout.PictureClause; (this namespace stands nowhere in the tree; nothing of it is used here)
 
 namespace Mirilix.Core.XFA.DOMLayout
 {

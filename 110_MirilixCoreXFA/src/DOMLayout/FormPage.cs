@@ -1,7 +1,5 @@
 using System;
 using Mirilix.Core.XFA.DOMHierarchy;
-// using Mirilix.Core.XFA.DOMLayout.CommandProcessors; (this namespace stands nowhere in the tree; nothing of it is used here)
-// using Mirilix.Core.XFA.DOMLayout.Helpers; (this namespace stands nowhere in the tree; nothing of it is used here)
 
 namespace Mirilix.Core.XFA.DOMLayout
 {

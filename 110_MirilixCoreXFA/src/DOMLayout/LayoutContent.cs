@@ -376,8 +376,8 @@ namespace Mirilix.Core.XFA.DOMLayout
             get { return _fde.SOMExpression; }
         }
 
-        // GetMatchingFullSOMs: IXFAContent's member, which stood nowhere here; the form nodes that the address
-        // matches from this content's form node, each by its full SOM address (as 082's LayoutElement did)
+        // GetMatchingFullSOMs (IXFAContent): the form nodes that the address matches from this content's form
+        // node, each by its full SOM address
         public IEnumerable<ISOMExpression> GetMatchingFullSOMs(ISOMExpression som)
         {
             if (som == null)

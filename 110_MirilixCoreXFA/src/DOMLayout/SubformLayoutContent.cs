@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using Mirilix.Core.XFA.DOMRoots;
-// using Mirilix.Core.XFA.FormCalc; (this namespace stands nowhere in the tree; nothing of it is used here)
 using Mirilix.Core.XFA.DOMHierarchy;
 using Mirilix.Core.XFA.DOMForm;
 using Mirilix.Core.XFA.DOMLayout.Interfaces;

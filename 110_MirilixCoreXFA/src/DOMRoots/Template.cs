@@ -4,10 +4,8 @@ using System.Collections.Generic;
 using System.Xml.Linq;
 using Mirilix.Core.XFA.Common;
 using Mirilix.Core.XFA.DOMData;
-// using Mirilix.Core.XFA.DOMFillingScriptingHandling; (this namespace stands nowhere in the tree; nothing of it is used here)
 using Mirilix.Core.XFA.DOMHierarchy;
 using Mirilix.Core.XFA.DOMRoots.Interfaces;
-// using Mirilix.Core.XFA.FormCalc; (this namespace stands nowhere in the tree; nothing of it is used here)
 using Mirilix.Core.XFA.SOM;
 
 namespace Mirilix.Core.XFA.DOMRoots

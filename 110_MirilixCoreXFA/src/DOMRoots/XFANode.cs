@@ -4,7 +4,6 @@ using System.Linq;
 using System.Xml.Linq;
 
 using Mirilix.Core.XFA.SOM;
-// using Mirilix.Core.XFA.Util; (this namespace stands nowhere in the tree; nothing of it is used here)
 using Mirilix.Core.XFA.Scripting;
 using Mirilix.Core.XFA.Common;
 using Mirilix.Core.XFA.DOMForm;
@@ -14,7 +13,6 @@ using Mirilix.Core.XFA.DOMHierarchy;
 using Mirilix.Core.XFA.ServerInteraction;
 using Mirilix.Core.XFA.PictureClause;
 using Mirilix.Core.XFA.Scripting.FormCalcParser;
-// using Mirilix.Core.XFA.DOMHierarchy.Interfaces; (this namespace stands nowhere in the tree; nothing of it is used here)
 using Mirilix.FormCalc;
 using static Mirilix.FormCalc.AST; // AST is a static class (its node types are nested in it)
 

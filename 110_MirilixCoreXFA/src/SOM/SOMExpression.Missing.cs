@@ -1,7 +1,6 @@
-// Written for 110 (session 6): members of SOMExpression (compiled here from 082's SOM/SOMExpression.cs) that this
-// generation's callers use and that stand nowhere. The root names follow the sibling ones there (xfa.datasets.data ...):
-// XFADatasets, HostPseudoModel and SignaturePseudoModel name their roots by them; DataBinder.CreateBinding asks which
-// root an expression starts from; XFATreeNode's "somExpression" script property gives the fully indexed form.
+// XFADatasets, HostPseudoModel and SignaturePseudoModel name their roots by these root names (as the ones beside
+// them, xfa.datasets.data ...); DataBinder.CreateBinding asks which root an expression starts from; XFATreeNode's
+// "somExpression" script property gives the fully indexed form.
 using System;
 using System.Linq;
 using System.Text;

@@ -1,5 +1,5 @@
-// Written here: the model processors list the disciplines with Enum.GetNames(typeof(BimDisciplines)),
-// and no copy stands in their namespace; the same names and numbers as 199's CalvoNia.Project.BimDisciplines.
+// The disciplines that the model processors list with Enum.GetNames(typeof(BimDisciplines)): the same names and
+// numbers as 199's CalvoNia.Project.BimDisciplines.
 namespace NavisworksExportBIM.Model
 {
     public enum BimDisciplines

@@ -1,5 +1,5 @@
-// Written here: the plug-in's shared state that ApplicationEventHandler reads and resets stands
-// nowhere in the tree. Only what its callers use: one instance, a status, and the two statuses.
+// The plug-in's shared state that ApplicationEventHandler reads and resets: one instance, a status,
+// and the two statuses.
 namespace NavisworksExportBIM.Utils
 {
     public enum PluginStatus

@@ -1,8 +1,8 @@
-// Written for the core build (session 7): ExponentialFunction stands nowhere in the tree. Its one caller,
-// Shading.SetExponentialFunction (Mark.cs), makes it from the document, a domain, C0, C1 and the exponent N
-// and writes its Data inline under the shading's /Function. It is the PDF type-2 (exponential
-// interpolation) function dictionary: /FunctionType 2 /Domain [..] /C0 [..] /C1 [..] /N n (PDF 1.7,
-// section 7.10.3), built as the pdfmark classes beside it build theirs (a MarkDict whose Data holds the keys).
+// ExponentialFunction's one caller, Shading.SetExponentialFunction (Mark.cs), makes it from the document, a
+// domain, C0, C1 and the exponent N and writes its Data inline under the shading's /Function. It is the PDF
+// type-2 (exponential interpolation) function dictionary: /FunctionType 2 /Domain [..] /C0 [..] /C1 [..] /N n
+// (PDF 1.7, section 7.10.3), built as the pdfmark classes beside it build theirs (a MarkDict whose Data holds
+// the keys).
 using System;
 
 namespace Mirilix.Brewery.PDFMark

@@ -419,9 +419,9 @@ namespace Mirilix.Brewery.PDFMark
         private StringBuilder m_oStreamBuffer;
         private PDFStreamEncodeEnu m_eStreamEncode;
 
-        // Constructor written for the core build (it stood nowhere; AnnFileAttachment calls new MarkStream(doc)):
-        // declared as a /stream object, opened with "{name} (data) /PUT" and closed with "{name} /CLOSE"
-        // (the pdfmark stream sequence), both marks sharing this stream's name.
+        // AnnFileAttachment calls new MarkStream(doc)): declared as a /stream object, opened with "{name} (data)
+        // /PUT" and closed with "{name} /CLOSE" (the pdfmark stream sequence), both marks sharing this stream's
+        // name.
         internal MarkStream(PsDoc pPsDoc)
             : base(pPsDoc, PDFSTREAM_BASE_NAME)
         {
@@ -513,8 +513,7 @@ namespace Mirilix.Brewery.PDFMark
         private ApPatternTypeEnum m_ePatternType;
         private System.Collections.Hashtable m_oShading;
 
-        // Constructor written for the core build (it stood nowhere; nothing in the tree makes a Pattern yet):
-        // the pattern dictionary's /Type /Pattern and its /PatternType, as Shading's constructor sets its own.
+        // The pattern dictionary's /Type /Pattern and its /PatternType, as Shading's constructor sets its own.
         internal Pattern(PsDoc pPsDoc, ApPatternTypeEnum pPatternType)
             : base(pPsDoc, BASENAME)
         {

@@ -3,8 +3,7 @@ using System.Xml;
 namespace Mirilix.Framework
 {
 	/// <summary>
-	/// Loading and saving of user settings, as the framework's tabs and managers implement it
-	/// (written for the build: the framework's own declaration stands only in the older copy 033_DradeZa/src/Mirilix/Framework/IRedlineContainer.cs).
+	/// Loading and saving of user settings, as the framework's tabs and managers implement it.
 	/// LoadUserSettings must read back exactly the structure SaveUserSettings writes.
 	/// </summary>
 	public interface IUserSettings

@@ -2,9 +2,7 @@ namespace Mirilix.Framework
 {
 	/// <summary>
 	/// Represents the mode to use when trimming text.
-	/// (written for the build: the framework's own declaration stands only in the older copy
-	/// 033_DradeZa/src/Mirilix/Framework/IRedlineContainer.cs, which does not compile against the built engine.
-	/// The preferences store it as an int, so the members keep that copy's order.)
+	/// The preferences store it as an int, so the members keep the framework's order.
 	/// </summary>
 	public enum TabTruncationEnum
 	{

@@ -1,9 +1,7 @@
-// Written for the build (session 7): the resource class Mirilix.Tab.Properties.Resources of this part stands
-// nowhere in the tree (the first commit has neither 141's Designer file nor its .resx; 176 and 225 have their
-// own, compiled in their own assemblies). Its readers: FileAttachForm (MSG_ERR_ATTACH_INPUTS, the message when
-// the file name or a coordinate is left empty) and FileAttachTab.RemoveSheetPrefix (vtDrawingSheet, the sheet
-// prefix it strips). Their values are in Resources.resx beside this file (plain words), embedded by 141's
-// project under the manifest name the ResourceManager asks for.
+// Its readers: FileAttachForm (MSG_ERR_ATTACH_INPUTS, the message when the file name or a coordinate is left
+// empty) and FileAttachTab.RemoveSheetPrefix (vtDrawingSheet, the sheet prefix it strips). Their values are in
+// Resources.resx beside this file (plain words), embedded by 141's project under the manifest name the
+// ResourceManager asks for.
 namespace Mirilix.Tab.Properties {
     using System;
 

@@ -44,7 +44,7 @@ namespace SelviDex.Batch
 		private System.Windows.Forms.TextBox textBoxY;
 		private System.ComponentModel.IContainer components;
 		private System.Windows.Forms.ToolTip toolTipFolderPreview;
-		private Mirilix.Core.Utilities.UI.BBFolderBrowserDialog folderBrowserDialog; // stands in 207 (Mirilix.Core.Utilities.UI); Mirilix.Windows.Utilities.UI has none
+		private Mirilix.Core.Utilities.UI.BBFolderBrowserDialog folderBrowserDialog; // 207's (Mirilix.Core.Utilities.UI)
 		private Label labelXInches;
 		private Label labelYInches;
 		private Label labelScale;
@@ -877,7 +877,7 @@ namespace SelviDex.Batch
 		{
 			try
 			{
-				string sRevuPath = Mirilix.Utilities.Stamp.StampUtil.GetRevuPath(); // stands in 194 (Mirilix.Utilities.Stamp); the StampUtil under this file's using has none
+				string sRevuPath = Mirilix.Utilities.Stamp.StampUtil.GetRevuPath(); // 194's StampUtil (Mirilix.Utilities.Stamp)
 
 				System.Diagnostics.Process oProcess = new System.Diagnostics.Process();
 				oProcess.StartInfo.FileName = sRevuPath;

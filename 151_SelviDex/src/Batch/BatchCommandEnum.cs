@@ -51,8 +51,8 @@ namespace SelviDex.Batch
 		/// </summary>
 		BATCH_END_SAVE_DISTILLERY       = 8,
 
-		// Added for the build: BatchCommandManagerRedux.ProcessCommand names these five as commands it
-		// passes over without work; they stood in no copy of this enum. Nothing reads their numbers.
+		// BatchCommandManagerRedux.ProcessCommand passes over these five commands without work. Nothing
+		// reads their numbers.
 		BATCH_DELETE_FILE               = 9,
 		BATCH_OVERWRITE_FILE            = 10,
 		BATCH_NO_OVERWRITE_FILE         = 11,

@@ -8,12 +8,8 @@ using System.Windows.Forms;
 using System.Management;
 using System.Xml;
 
-// using Mirilix.PbPub; -- that namespace stands nowhere
-// using MirilixLic; -- that namespace stands nowhere
 using SelviDex.GUI.Express;
 using Mirilix.Windows.Utilities;
-// using MirilixBrewery.Order; -- that namespace stands nowhere
-// using MirilixBrewery.SDK.PdfGeneration; -- that namespace stands nowhere
 
 namespace SelviDex.Batch
 {

@@ -10,9 +10,7 @@ using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
-// using Mirilix.Brewery.Utilities; -- that namespace stands nowhere
 using static SelviDex.Settings.SettingsModel;
-// using Mirilix.Core.Utilities.PostProcessing; -- that namespace stands nowhere
 using Mirilix.Core.Utilities.Plugin;
 using BatchPageMapping = Mirilix.Core.Utilities.Plugin.BatchPageMapping; // both 207 (Mirilix.Core.Utilities) and 035 (.Plugin) declare it: the plug-in one, as APlugin names it
 using LayoutKey = Mirilix.Core.Utilities.Plugin.LayoutKey; // the key type of that BatchPageMapping's LayoutToPage
@@ -633,8 +631,7 @@ namespace SelviDex.Batch
                 {
                     // Each distillery document's temporary file is checked for locks, with
                     // closeAppsUsingFile set, before the document is closed.
-                    // Mended: the form with closeAppsUsingFile stands nowhere in the tree (nor anything that closes
-                    // the applications holding a file); the Brewery's check (129) reports a lock in its log.
+                    // The Brewery's check (129) reports a lock in its log.
                     Mirilix.Brewery.Utilities.IsFileLocked(doc.TemporaryFilename, true);
 
                     doc.Close();

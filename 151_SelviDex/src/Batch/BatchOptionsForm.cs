@@ -5,8 +5,6 @@ using System.Windows.Forms;
 
 
 using SelviDex.GUI;
-// using SelviDex.Utils; -- that namespace stands nowhere
-// using SelviDex.LogNames; -- that namespace stands nowhere
 using Mirilix.Plugin.Localization;
 
 namespace SelviDex.Batch

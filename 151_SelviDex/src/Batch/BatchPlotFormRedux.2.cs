@@ -1,9 +1,5 @@
-// using Mirilix.Brewery.Logger; -- that namespace stands nowhere
-// using Mirilix.Core.BatchPlot; -- that namespace stands nowhere
-// using Mirilix.Core.PDFTech; -- that namespace stands nowhere
 using Mirilix.Core.Utilities.UI;
 using Mirilix.Plugins.UI.WinForms.TreeListView;
-// using Microsoft.Win32; -- unused here, and its WPF OpenFileDialog/SaveFileDialog make the WinForms ones ambiguous
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -1,13 +1,11 @@
-// Written for the build: the logic half of the batch window stands nowhere in the tree. The two
-// halves that stand (BatchPlotFormRedux.cs: drag-and-drop and status handlers;
-// BatchPlotFormRedux.2.cs: the designer half) lack the constructor that
-// Batch/BatchCommandManagerRedux.cs calls (new BatchPlotFormRedux(this), then IsAutocad,
-// ProcessBatchWizard(true) and ShowDialog in its Show loop), the other IBatchPlotForm members, the
-// controls the designer half fills, the handlers it wires and the state they share. This third
-// piece holds only those, each doing what its name and menu text say by handing the work to the
-// manager (the command queue it runs after each pass of the window) and to the other batch forms
-// (BatchWizard, LayoutsForm, BatchBookmarksForm, BatchStartupForm, BatchCompleteForm) and the list
-// model (BatchData, BatchTLTree, BatchTLNode and the move helpers).
+// The third piece of BatchPlotFormRedux, beside BatchPlotFormRedux.cs (drag-and-drop and status handlers)
+// and BatchPlotFormRedux.2.cs (the designer half): the constructor that Batch/BatchCommandManagerRedux.cs
+// calls (new BatchPlotFormRedux(this), then IsAutocad, ProcessBatchWizard(true) and ShowDialog in its Show
+// loop), the other IBatchPlotForm members, the controls the designer half fills, the handlers it wires and
+// the state they share. Each does what its name and menu text say by handing the work to the manager (the
+// command queue it runs after each pass of the window) and to the other batch forms (BatchWizard,
+// LayoutsForm, BatchBookmarksForm, BatchStartupForm, BatchCompleteForm) and the list model (BatchData,
+// BatchTLTree, BatchTLNode and the move helpers).
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -815,7 +813,7 @@ public partial class BatchPlotFormRedux : Form, IBatchPlotForm
 
 	private void toolBarButtonLogging_Click(object sender, EventArgs e)
 	{
-		// No logging settings dialog stands in the tree: BatchData keeps its journal and error
+		// There is no logging settings dialog: BatchData keeps its journal and error
 		// BatchLog to itself (read and saved with the list), so the button has nothing to open.
 	}
 

@@ -1,8 +1,7 @@
-// Written for the build: the batch status window BatchProcessForm stands nowhere in the tree. Its
-// caller, BatchCommandManagerRedux (and its other copy BatchCommandManagerRedux.2.cs), creates one,
-// fills it with the command queue before the run (ShowStatus), names the command in progress
+// Its caller, BatchCommandManagerRedux (and its other copy BatchCommandManagerRedux.2.cs), creates
+// one, fills it with the command queue before the run (ShowStatus), names the command in progress
 // (UpdateStatus), counts each command done (FinishItem), asks after each command whether the user
-// cancelled (Check: true stops the rest of the batch) and hides it at the end. Smallest form of that.
+// cancelled (Check: true stops the rest of the batch) and hides it at the end.
 using System;
 using System.Collections.Generic;
 using System.Drawing;

@@ -6,9 +6,6 @@ using System.Windows.Forms;
 using System.IO;
 using System.Text;
 
-// using Mirilix.Plugins.Batch; -- that namespace stands nowhere
-// using Mirilix.PdfTools; -- that namespace stands nowhere
-// using Mirilix.Software; -- that namespace stands nowhere
 
 
 namespace SelviDex.Batch
@@ -398,7 +395,7 @@ namespace SelviDex.Batch
 		//*****************************
 		private void buttonHelp_Click(object sender, System.EventArgs e)
 		{
-            PushbuttonPub.ShowHelp(this, 410); // help topic 410, as BatchOptionsForm (411) and BatchBookmarksForm (425) show theirs; the old Batch/BatchCommandManager.cs with ShowHelp(int) is not built
+            PushbuttonPub.ShowHelp(this, 410); // help topic 410, as BatchOptionsForm (411) and BatchBookmarksForm (425) show theirs
 		}
 
 		//*****************************

@@ -5,14 +5,11 @@ using System.Text;
 using System.Windows.Forms;
 using System.Drawing;
 
-// using Mirilix.Plugin.Core.Entitlement; -- that namespace stands nowhere
-// using Mirilix.Plugin.Core.PDF; -- that namespace stands nowhere
 
 using Mirilix.Plugins.UI;
 using Mirilix.Plugins.UI.WinForms;
 using Mirilix.Plugins.UI.WinForms.TreeListView;
 
-// using SelviDex.Graphics; -- that namespace stands nowhere
 #endregion
 
 namespace SelviDex.Batch

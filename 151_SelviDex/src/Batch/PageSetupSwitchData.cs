@@ -1,4 +1,3 @@
-// using Mirilix.Plugin.Core.Utilities.Native; -- that namespace stands nowhere
 
 namespace SelviDex.Batch
 {

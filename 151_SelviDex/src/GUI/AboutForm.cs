@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Diagnostics;
 using System.Resources;
 using System.Windows.Forms;
-// using Mirilix.Plugins.UI.GUI; -- that namespace stands nowhere
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.PathResolvers;

@@ -6,7 +6,6 @@ using System.Drawing;
 using System.Linq;
 
 using Mirilix.Brewery.SaveFileDialog;
-// using Mirilix.Core.Utilities.Helpers; -- that namespace stands nowhere
 
 using Microsoft.Win32;
 
@@ -15,8 +14,8 @@ using SDK = SelviDex;
 using LocText = Mirilix.Plugin.Localization.CoreLoc;
 
 using Object = System.Object;
-using SupportedFileType = SelviDex.SupportedFileType; // was Mirilix.Core.Utilities.Distillery.FileTypeData.SupportedFileType, which stands nowhere; the class stands in this part (AConversionSettings.cs)
-using SupporedColorDepth = SelviDex.SupporedColorDepth; // was Mirilix.Core.Utilities.Distillery.FileTypeData.SupporedColorDepth, which stands nowhere; the class stands in this part (AConversionSettings.cs)
+using SupportedFileType = SelviDex.SupportedFileType;
+using SupporedColorDepth = SelviDex.SupporedColorDepth;
 #endregion
 
 namespace SelviDex.GUI

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Reflection; // used in LoadTabIn
 using Mirilix.Core.Utilities;
-// using Mirilix.PbPlus_For_Excel; -- that namespace stands nowhere
 using Mirilix.Plugin.Localization;
 
 

@@ -1,4 +1,3 @@
-// using Mirilix.Plugins.UI; -- stands only in 090_MirilixPlugins (not built yet); nothing of it is used here
 
 namespace SelviDex.GUI
 {

@@ -1,7 +1,6 @@
-// Written for the build: the Express blueprint panel (GUI/Express/BluePrintControl.cs) reads its texts
-// through Resources.GetServerBP(), GetReadingFileBP(), GetFilesCopiedBP(), GetPostButton() and
-// GetWaitingDataBP(), which stand nowhere in the tree (the generated half, Resources.Designer.cs, has
-// only images). They read the strings of the same name from Properties/Resources.resx (plain words).
+// The Express blueprint panel (GUI/Express/BluePrintControl.cs) reads its texts through
+// Resources.GetServerBP(), GetReadingFileBP(), GetFilesCopiedBP(), GetPostButton() and
+// GetWaitingDataBP(). They read the strings of the same name from Properties/Resources.resx (plain words).
 namespace SelviDex.Properties {
     public partial class Resources {
         

@@ -11,11 +11,9 @@ using Mirilix.Core.SharedUtilities;
 using Mirilix.Core.Utilities; // WebUtil (194, in the core)
 using Mirilix.Core.Utilities.IO;
 using Mirilix.Core.Utilities.Dependencies;
-// using Mirilix.Core.Utilities.Platform; -- that namespace stands nowhere
 using Mirilix.Core.Utilities.UI;
 using Mirilix.Plugin.Localization;
 
-// using BbLog = Mirilix.Core.Logger.BBLog; -- BBLog stands nowhere, and nothing here names BbLog
 using ILogger = Mirilix.Core.Logger.ILogger;
 using HWnd = System.IntPtr;
 

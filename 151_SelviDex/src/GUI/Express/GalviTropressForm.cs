@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using System.Xml;
 using System.IO;
 
-// using Mirilix.Plugin.Security; -- that namespace stands nowhere
 using ICSharpCode.SharpZipLib.Zip;
 using Mirilix.Plugin.Localization;
 using Mirilix.Core.Utilities;
@@ -51,7 +50,7 @@ public class GalviTropressForm : Form
 			{
 				m_oPanelList = new ArrayList();
 
-                BluePrintControl b = new BluePrintControl(pPlugin); // BluePrintControl2 stands nowhere: the one blueprint panel
+                BluePrintControl b = new BluePrintControl(pPlugin); // the one blueprint panel
                 EmailControl e      = new EmailControl();
                 FTPControl f        = new FTPControl(pPlugin);
 

@@ -1,7 +1,7 @@
-// Written for the build: ICustomFrame stands nowhere in the tree. Its callers are the two framed forms of this folder
-// (FormCustomFrame, FormToolWindowFrame: "class ... : FormActivationBase, ICustomFrame", each with a public
-// CustomFrame property) and NonClientControlHook, which reads only CustomFrame to decide whether a hooked control
-// passes its non-client hit tests on to the form. Only that member is declared.
+// ICustomFrame's callers are the two framed forms of this folder (FormCustomFrame, FormToolWindowFrame: "class ... :
+// FormActivationBase, ICustomFrame", each with a public CustomFrame property) and NonClientControlHook, which reads
+// only CustomFrame to decide whether a hooked control passes its non-client hit tests on to the form. Only that
+// member is declared.
 namespace Mirilix.Framework.Support.Frame
 {
 	/// <summary>

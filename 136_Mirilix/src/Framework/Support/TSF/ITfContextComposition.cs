@@ -1,6 +1,6 @@
-// Written for the build: ITfContextComposition stands nowhere in the tree. It is Windows' own text-services (msctf)
-// interface, the base of ITfContextOwnerCompositionServices (declared beside it); declared here with the interface ID
-// and method order of the Windows SDK (msctf.idl).
+// ITfContextComposition is Windows' own text-services (msctf) interface, the base of
+// ITfContextOwnerCompositionServices (declared beside it); declared here with the interface ID and method order of
+// the Windows SDK (msctf.idl).
 using System;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;

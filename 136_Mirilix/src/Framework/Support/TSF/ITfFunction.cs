@@ -1,7 +1,7 @@
-// Written for the build: ITfFunction stands nowhere in the tree. It is Windows' own text-services (msctf) interface,
-// the base of the function extensions declared beside it (ITfFnConfigure, ITfFnConfigureRegisterWord,
-// ITfFnConfigureRegisterEudc, ITfFnAdviseText, ITfFnCustomSpeechCommand, ITfFnGetSAPIObject); declared here with the
-// interface ID and method order of the Windows SDK (msctf.idl).
+// ITfFunction is Windows' own text-services (msctf) interface, the base of the function extensions declared beside
+// it (ITfFnConfigure, ITfFnConfigureRegisterWord, ITfFnConfigureRegisterEudc, ITfFnAdviseText,
+// ITfFnCustomSpeechCommand, ITfFnGetSAPIObject); declared here with the interface ID and method order of the Windows
+// SDK (msctf.idl).
 using System;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;

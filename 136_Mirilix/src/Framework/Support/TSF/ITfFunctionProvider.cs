@@ -1,7 +1,6 @@
-// Written for the build: ITfFunctionProvider stands nowhere in the tree. It is Windows' own text-services (msctf)
-// interface, named by the function-provider enumerator (100_MirilixWindows/src/Support/TSF/IEnumTfFunctionProviders.cs)
-// and by ITfThreadMgr.GetFunctionProvider; declared here with the interface ID and method order of the Windows SDK
-// (msctf.idl).
+// ITfFunctionProvider is Windows' own text-services (msctf) interface, named by the function-provider enumerator
+// (100_MirilixWindows/src/Support/TSF/IEnumTfFunctionProviders.cs) and by ITfThreadMgr.GetFunctionProvider; declared
+// here with the interface ID and method order of the Windows SDK (msctf.idl).
 using System;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;

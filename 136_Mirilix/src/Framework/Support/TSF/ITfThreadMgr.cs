@@ -1,7 +1,7 @@
-// Written for the build: ITfThreadMgr stands nowhere in the tree. It is Windows' own text-services (msctf) interface,
-// named by TF_CreateThreadMgr/TF_GetThreadMgr (100_MirilixWindows/src/Support/TSF/TSFSupport.cs, and the copy in
-// TextFrameworkFunctions.cs here) and by ITfTextInputProcessor(Ex).Activate; declared here with the interface ID and
-// method order of the Windows SDK (msctf.idl).
+// ITfThreadMgr is Windows' own text-services (msctf) interface, named by TF_CreateThreadMgr/TF_GetThreadMgr
+// (100_MirilixWindows/src/Support/TSF/TSFSupport.cs, and the copy in TextFrameworkFunctions.cs here) and by
+// ITfTextInputProcessor(Ex).Activate; declared here with the interface ID and method order of the Windows SDK
+// (msctf.idl).
 using System;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;

@@ -1,7 +1,7 @@
-// Written for the build: ITfUIElement stands nowhere in the tree. It is Windows' own text-services (msctf) interface,
-// the base of ITfCandidateListUIElement and ITfReadingInformationUIElement (declared in this part) and the element
-// type of 100_MirilixWindows/src/Support/TSF/IEnumTfUIElements.cs; declared here with the interface ID and method
-// order of the Windows SDK (msctf.idl).
+// ITfUIElement is Windows' own text-services (msctf) interface, the base of ITfCandidateListUIElement and
+// ITfReadingInformationUIElement (declared in this part) and the element type of
+// 100_MirilixWindows/src/Support/TSF/IEnumTfUIElements.cs; declared here with the interface ID and method order of
+// the Windows SDK (msctf.idl).
 using System;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;

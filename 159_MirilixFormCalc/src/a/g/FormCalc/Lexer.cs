@@ -1,10 +1,9 @@
-// Written for session 6: the lexer's tables (fslex output) stand nowhere in the tree. Mirilix.FormCalc.Lexer
-// (Lexer.2.cs) reads its token maps from here (ReservedWords, Operators, Constants, Functions, Statements,
-// Separators, Conversions) and runs UnicodeCategories.Interpret to get the number of the rule that matched
-// (0-17, the cases of its switch). Instead of fslex's state tables, UnicodeCategories is given MatchRule below,
-// a longest-match scanner for FormCalc's lexical rules (XFA spec): keywords, operators, separators,
-// "strings" ("" for a quote), integers, numbers (1.5, 2e3), identifiers ($, ! and letters), comments (; and //).
-// Keywords are matched in lower case only.
+// Mirilix.FormCalc.Lexer (Lexer.2.cs) reads its token maps from here (ReservedWords, Operators, Constants,
+// Functions, Statements, Separators, Conversions) and runs UnicodeCategories.Interpret to get the number of the
+// rule that matched (0-17, the cases of its switch). Instead of fslex's state tables, UnicodeCategories is given
+// MatchRule below, a longest-match scanner for FormCalc's lexical rules (XFA spec): keywords, operators,
+// separators, "strings" ("" for a quote), integers, numbers (1.5, 2e3), identifiers ($, ! and letters), comments
+// (; and //). Keywords are matched in lower case only.
 using System;
 using Microsoft.FSharp.Collections;
 using Microsoft.FSharp.Text.Lexing;

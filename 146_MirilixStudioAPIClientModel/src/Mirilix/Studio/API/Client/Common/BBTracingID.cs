@@ -1,5 +1,4 @@
-// Written for the build: RestAPIClientBase sends BBTracingID.Value in its "bb-tracing-id" header,
-// and the type stands nowhere else in the tree.
+// The tracing id that RestAPIClientBase sends in its "bb-tracing-id" header (BBTracingID.Value).
 using System;
 
 namespace Mirilix.Studio.API.Client.Common
