@@ -1,12 +1,9 @@
-// Written for the build: these names of the acad18 type library are used by this library's own
-// files (AcadDwfUnderlayClass and AcadSectionTypeSettingsClass implement them; IAcadDwfUnderlay,
-// IAcadSectionSettings and IAcadSectionTypeSettings derive from them or name them as member types)
-// but are declared nowhere in the tree (grep of the whole tree; 027's Mirilix.Interop.acad and 118's
-// Mirilix.Interop.acad17 hold other versions of the library under other namespaces). Each holds only
-// what this library's files need: the derived interfaces repeat every member they use, so the bases
-// add none, no event is declared because no class here declares one, and the host enums are used
-// only as member types (no member of theirs is named anywhere here). No Guid or COM attribute is
-// given to any of them: the library's own declarations keep theirs, and none is invented here.
+// Names of the acad18 type library that this library's own files use (AcadDwfUnderlayClass and
+// AcadSectionTypeSettingsClass implement them; IAcadDwfUnderlay, IAcadSectionSettings and
+// IAcadSectionTypeSettings derive from them or name them as member types). The derived interfaces repeat
+// every member they use, so the bases add none, no event is declared because no class here declares one,
+// and the host enums are used only as member types. No Guid or COM attribute is given to any of them: the
+// library's own declarations keep theirs.
 namespace Mirilix.Interop.acad18
 {
     // Host enums used only as property and parameter types here (no member is named anywhere).

@@ -463,7 +463,7 @@ namespace Mirilix.Core.Localization
 
         public string StrPendingUpload => Properties.Translated.Resources.StrPendingUpload;
 
-        // Read by the stitching screen and the BRX stamp's matchlines; stood nowhere
+        // Read by the stitching screen and the BRX stamp's matchlines
         public string StrAllMatchlinesWithinSpaceMustHaveUniqueNames => Properties.Translated.Resources.StrAllMatchlinesWithinSpaceMustHaveUniqueNames;
     }
 }

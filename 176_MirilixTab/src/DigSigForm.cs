@@ -474,8 +474,8 @@ namespace Mirilix.Tab
 
 		private void buttonHelp_Click(object sender, System.EventArgs e)
 		{
-			// Mended: the help-topic enum _PbHelp stands nowhere; the digital-signature tab's topic is its
-			// HelpContextID (DigSigTab: 49), as 141's and 225's forms pass their tabs' ids (48, 45).
+			// The digital-signature tab's help topic is its HelpContextID (DigSigTab: 49), as 141's and
+			// 225's forms pass their tabs' ids (48, 45).
 			PushbuttonPub.ShowHelp(this, 49);
 		}
 	}

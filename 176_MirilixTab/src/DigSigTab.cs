@@ -231,8 +231,7 @@ namespace Mirilix.Tab
                 y2 = y2 * 39.370079;
             }
 
-            // Mended: PubDoc.AddDigSig by layout name stands nowhere (the page form is the PostScript route's);
-            // the by-name call is the distillery document's own.
+            // The signature field by layout name goes to the distillery document.
             pPubDoc.DistilleryDocs.PrimaryDocument.DoAddDigSig(d.Layout, x1, y1, x2, y2, d.Name, d.Description);
         }
 

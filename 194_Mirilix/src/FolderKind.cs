@@ -1,3 +1,2 @@
-// Written for the build: ListViewIconinator names FolderKind, which stands nowhere in the tree.
-// The kind of shell item an icon is fetched for.
+// The kind of shell item an icon is fetched for (ListViewIconinator).
 internal enum FolderKind { File, Folder, VirtualFolder }

@@ -1,6 +1,6 @@
-// Written: the event delegates of IAdViewerEvents that the sink helper (Interop.ExpressViewerDll.dll.cs) and the
-// ActiveX wrapper (001) name but that stood nowhere; each mirrors the event method of the same name, as the four
-// beside IAdViewerEvents (Interop.ExpressViewerDLL.cs) do.
+// The event delegates of IAdViewerEvents that the sink helper (Interop.ExpressViewerDll.dll.cs) and the
+// ActiveX wrapper (001) name; each mirrors the event method of the same name, as the four beside
+// IAdViewerEvents (Interop.ExpressViewerDLL.cs) do.
 namespace ExpressViewerDll
 {
     using System.Runtime.InteropServices;

@@ -4,8 +4,8 @@ using Mirilix.Licensing.Client.Responses;
 namespace Mirilix.Licensing.Client
 {
     /// <summary>
-    /// Written here because it stands nowhere in the tree: what the registration code
-    /// (072_MirilixCoreRegistration) calls on the licensing client, as Provider declares it.
+    /// What the registration code (072_MirilixCoreRegistration) calls on the licensing client, as
+    /// Provider declares it.
     /// </summary>
     public interface IProvider
     {

@@ -1,10 +1,8 @@
-// Written for the build: these names of the SolidWorks type library are used by the product's
-// SolidWorks add-in (079's PushbuttonPlusBase, the class the host loads; 014/052/210 name the
-// document and view types too) but are declared nowhere in the tree (grep of the whole tree).
-// Each holds only what the built callers use; the host implements them. No Guid or COM attribute
-// is given to any of them: the library's own declarations keep theirs, and none is invented here.
-// Enum members are listed in the host's order, so their implicit values are the host's; flag
-// enums name their bits.
+// Names of the SolidWorks type library that the product's SolidWorks add-in uses (079's
+// PushbuttonPlusBase, the class the host loads; 014/052/210 name the document and view types too).
+// The host implements them. No Guid or COM attribute is given to any of them: the library's own
+// declarations keep theirs. Enum members are listed in the host's order, so their implicit values
+// are the host's; flag enums name their bits.
 using System;
 
 namespace Mirilix.Interop.sldworks

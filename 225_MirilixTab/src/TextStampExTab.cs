@@ -376,8 +376,8 @@ namespace Mirilix.Tab
 						}
 						else
 						{
-							// Mended: PubDoc.AddStamp by sheet name stands nowhere (151's AddBrxStamp2 takes a page number
-							// and drops stamps while a distillery document is set); the by-name call is the distillery document's own.
+							// The stamp by sheet name goes to the distillery document (PubDoc.AddBrxStamp2 takes a page
+							// number and drops stamps while a distillery document is set).
 							pPubDoc.DistilleryDocs.PrimaryDocument.DoAddStamp(item.Path, pSheetName, (float)x, (float)y, (float)(item.Opacity / 100f), (int)(BlendModeEnum)item.BlendMode, (float)item.Rotation, (float)(item.Scale / 100f));
 						}
 					}

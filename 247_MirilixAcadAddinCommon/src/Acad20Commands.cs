@@ -9,7 +9,6 @@ namespace Mirilix.AcadAddin.Common
     using Mirilix.Windows.Utilities.Plugin;
     
     using Mirilix.Interop.acad;
-    // using Mirilix.PbPDF.Publisher;  (this namespace stands nowhere in the tree; nothing here reads it)
 
     using AcApp = Autodesk.AutoCAD.ApplicationServices.Core.Application;
     using AcAppServices = Autodesk.AutoCAD.ApplicationServices;

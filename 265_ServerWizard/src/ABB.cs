@@ -1,8 +1,7 @@
-// Written: the base of the server wizard's pages (ABB) stood nowhere in the tree. It holds what the pages and the
-// wizard window use: the shared SrvWizData (m_oData), the page's title label and its Back/Next/Cancel buttons (the
-// window hooks their clicks), the page tree (AddChild, Children, GetParent) and the page that Next goes to
-// (GetChild: the child named by m_sTargetChild, or the only child when no target is named), and UpdateData, which
-// each page overrides to copy its controls into m_oData.
+// It holds what the pages and the wizard window use: the shared SrvWizData (m_oData), the page's title label and
+// its Back/Next/Cancel buttons (the window hooks their clicks), the page tree (AddChild, Children, GetParent) and
+// the page that Next goes to (GetChild: the child named by m_sTargetChild, or the only child when no target is
+// named), and UpdateData, which each page overrides to copy its controls into m_oData.
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;

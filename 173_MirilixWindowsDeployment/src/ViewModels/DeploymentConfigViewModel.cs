@@ -1,6 +1,5 @@
 using Mirilix.Windows.Deployment.Localization.Properties;
 using Mirilix.Windows.Deployment.Models;
-// using Mirilix.Windows.ViewModels; (namespace stands nowhere; nothing here uses it)
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;

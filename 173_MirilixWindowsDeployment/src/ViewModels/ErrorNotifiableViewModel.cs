@@ -1,6 +1,5 @@
-// Written for this part: the wizard pages' base class stands nowhere in the tree. It carries only
-// what the pages and MainViewModel call: change notification, per-property errors, the page's
-// validated state, its progress row and the page enter/leave hooks.
+// The wizard pages' base class. It carries what the pages and MainViewModel call: change notification,
+// per-property errors, the page's validated state, its progress row and the page enter/leave hooks.
 using System;
 using System.Collections;
 using System.Collections.Generic;

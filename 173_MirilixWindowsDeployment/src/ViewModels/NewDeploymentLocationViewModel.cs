@@ -1,9 +1,6 @@
 using System.Collections.Generic;
-// using Mirilix.Core.Client; (namespace stands nowhere; nothing here uses it)
-// using Mirilix.Windows.Deployment.Generators; (namespace stands nowhere; nothing here uses it)
 using Mirilix.Windows.Deployment.Localization.Properties;
 using Mirilix.Windows.Deployment.Models;
-// using Mirilix.Windows.Deployment.Views; (namespace stands nowhere; nothing here uses it)
 
 namespace Mirilix.Windows.Deployment.ViewModels
 {

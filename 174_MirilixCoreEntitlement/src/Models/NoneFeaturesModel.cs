@@ -3,8 +3,8 @@ using System.Collections.Generic;
 namespace Mirilix.Core.Entitlement.Models
 {
     /// <summary>
-    /// Feature flags of the "no entitlement" model: the None package, no splash image and no
-    /// feature switched on (written here: NoneEntitlementModel names it and it stood nowhere).
+    /// Feature flags of the "no entitlement" model (NoneEntitlementModel): the None package, no splash
+    /// image and no feature switched on.
     /// </summary>
     public class NoneFeaturesModel : IFeaturesModel
     {

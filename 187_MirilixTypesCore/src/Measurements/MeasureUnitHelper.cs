@@ -9,9 +9,8 @@ namespace Mirilix.Types.Core.Measurements
     /// <summary>
     /// Holds the fixed lists of length, area and volume units and of precisions offered for scales
     /// and measurements, with imperial and metric defaults, and the conversions between decimal
-    /// and fractional precision. The unit lists are those of the older copy in
-    /// 041_MirilixRevuModelCore (Mirilix.Revu.Model.Core.Measurements.MeasureUnitHelper), written
-    /// with this generation's units: the foot-and-inch unit is feet' then inches" (what Scale
+    /// and fractional precision. The unit lists are those of 041_MirilixRevuModelCore's
+    /// Mirilix.Revu.Model.Core.Measurements.MeasureUnitHelper, with this generation's units: the foot-and-inch unit is feet' then inches" (what Scale
     /// reads), the fractional inch is inches"; the old yard-foot, square/cubic foot-inch and
     /// yard-foot units have no counterpart here.
     /// </summary>

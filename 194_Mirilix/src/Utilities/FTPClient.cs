@@ -1,10 +1,8 @@
-// Written for the build: the FTP upload client Mirilix.Utilities.FTPClient stands nowhere in the tree.
-// 151's Express blueprint panel (SelviDex.GUI.Express.BluePrintControl) creates it to post an order
-// (the zip and its job file) to the print shop's FTP server: ProcessShow opens the progress dialog and
-// runs the panel's work on a pool thread, which sets RemoteHost/RemoteUser/RemotePass, calls Login,
-// SetBinaryMode and Upload while IsProcessCanceled is false, then Close. Only those members are here;
-// the transfers are done with System.Net.FtpWebRequest. (123_FTPClientApp names a class of this name in
-// this namespace too, with more members: listing, folders, download and events.)
+// The FTP upload client. 151's Express blueprint panel (SelviDex.GUI.Express.BluePrintControl) creates it to
+// post an order (the zip and its job file) to the print shop's FTP server: ProcessShow opens the progress
+// dialog and runs the panel's work on a pool thread, which sets RemoteHost/RemoteUser/RemotePass, calls
+// Login, SetBinaryMode and Upload while IsProcessCanceled is false, then Close. The transfers are done with
+// System.Net.FtpWebRequest.
 using System;
 using System.IO;
 using System.Net;

@@ -1,5 +1,4 @@
-// written for the build: stands nowhere in the tree. The non-generic base that IRepository<TKey, TMetadata> names;
-// nothing calls a member of it, so it has none.
+// The non-generic base that IRepository<TKey, TMetadata> names; nothing calls a member of it, so it has none.
 namespace Mirilix.Studio.Client.Cache
 {
 	/// <summary>

@@ -572,7 +572,7 @@ namespace Mirilix.Tab
         {
             // The analytics service may be absent, hence the null check. Settings are written
             // before Update is called so that Update sees the values from this tab.
-            _analytics?.EventTrack(Mirilix.Core.Utilities.Dependencies.AnalyticsCategory.OfficeWord, "SaveSettings"); // WordConverter stands nowhere: the enum names the Word category OfficeWord
+            _analytics?.EventTrack(Mirilix.Core.Utilities.Dependencies.AnalyticsCategory.OfficeWord, "SaveSettings"); // the Word category
             this.SaveSettings();
             this.m_oPlugin.GlobalConversionSettings.Update();
         }

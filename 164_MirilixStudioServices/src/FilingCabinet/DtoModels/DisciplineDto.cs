@@ -1,5 +1,5 @@
-// Written for the build: DisciplineDto stands nowhere in the tree. DrawingSheetVersionInfoDto.Discipline names it;
-// 087's FilingCabinetService reads its Title and Id (DrawingSheetVersionInfo's discipline and disciplineId).
+// DrawingSheetVersionInfoDto.Discipline names it; 087's FilingCabinetService reads its Title and Id
+// (DrawingSheetVersionInfo's discipline and disciplineId).
 using Newtonsoft.Json;
 
 namespace Mirilix.Studio.Services.FilingCabinet.DtoModels

@@ -1,7 +1,7 @@
-// Written for the build: DrawingDisciplineInfoDto stands nowhere in the tree. DrawingDisciplineTemplateDto.Disciplines,
-// DrawingDisciplineInfoListDto.Items and IFilingCabinetClient.FetchDisciplines name it; 087's
-// FilingCabinetProvider.PopulateDisciplineActiveCounts reads Id, Title, Description, Position, Designator, Created and
-// Modified (the arguments of DrawingDisciplineInfo's constructor). Members are those callers' only.
+// DrawingDisciplineTemplateDto.Disciplines, DrawingDisciplineInfoListDto.Items and
+// IFilingCabinetClient.FetchDisciplines name it; 087's FilingCabinetProvider.PopulateDisciplineActiveCounts reads Id,
+// Title, Description, Position, Designator, Created and Modified (the arguments of DrawingDisciplineInfo's
+// constructor).
 using System;
 using Newtonsoft.Json;
 

@@ -1,6 +1,6 @@
-// Written for the build: UploadsCompleteResponseDto stands nowhere in the tree. IDrawingsUploadClient.PostUploadsComplete
-// and 087's DrawingsUploadClient return it (PostAsJsonAsync<UploadsCompleteRequestDto, UploadsCompleteResponseDto>);
-// no caller reads a member of it (087's DrawingUploader keeps the answer unread), so it has none.
+// IDrawingsUploadClient.PostUploadsComplete and 087's DrawingsUploadClient return it
+// (PostAsJsonAsync<UploadsCompleteRequestDto, UploadsCompleteResponseDto>); no caller reads a member of it (087's
+// DrawingUploader keeps the answer unread), so it has none.
 namespace Mirilix.Studio.Services.FilingCabinet.DtoModels
 {
     /// <summary>

@@ -1,5 +1,5 @@
-// Written for the build: ProjectDto stands nowhere in the tree. IssueDto.Project and LinkedIssueDto.Project name it;
-// IssueDtoConverter.ToIssueCacheObject reads only its Id (stored as IssueCacheObject.ProjectId, a string).
+// IssueDto.Project and LinkedIssueDto.Project name it; IssueDtoConverter.ToIssueCacheObject reads only its Id
+// (stored as IssueCacheObject.ProjectId, a string).
 using Newtonsoft.Json;
 
 namespace Mirilix.Studio.Services.Issues.DtoModels

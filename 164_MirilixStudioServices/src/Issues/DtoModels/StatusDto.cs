@@ -1,6 +1,6 @@
-// Written for the build: StatusDto stands nowhere in the tree. IssueDto.Status and LinkedIssueDto.Status name it,
-// StatusDtoConverter.ToStatusCacheObject reads Id, Name, Rank and Color (IssueDtoConverter reads Id), and
-// IIssuesClient / 087's IssuesService fetch it as ItemContainerDto<StatusDto>. Members are those callers' only.
+// IssueDto.Status and LinkedIssueDto.Status name it, StatusDtoConverter.ToStatusCacheObject reads Id, Name, Rank
+// and Color (IssueDtoConverter reads Id), and IIssuesClient / 087's IssuesService fetch it as
+// ItemContainerDto<StatusDto>.
 using Newtonsoft.Json;
 
 namespace Mirilix.Studio.Services.Issues.DtoModels

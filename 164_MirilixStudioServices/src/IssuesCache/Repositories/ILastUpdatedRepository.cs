@@ -1,5 +1,5 @@
-// Written for the build (G10): ILastUpdatedRepository stands nowhere in the tree. It is the generic repository over
-// the row that LastUpdatedRepository declares; IssueCache calls only InsertOrUpdate and CommitChanges on it.
+// ILastUpdatedRepository is the generic repository over the row that LastUpdatedRepository declares; IssueCache
+// calls only InsertOrUpdate and CommitChanges on it.
 using Mirilix.Studio.Services.IssuesCache.CacheObjects;
 using Mirilix.Studio.Services.SqliteCache;
 

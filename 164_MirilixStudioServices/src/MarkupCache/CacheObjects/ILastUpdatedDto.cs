@@ -1,5 +1,5 @@
-// Written for the build (G10): ILastUpdatedDto stands nowhere in the tree. Its members are the two that its row
-// classes (LastUpdatedCacheObject, LastUpdatedDto) carry; the repositories key the row by Id.
+// ILastUpdatedDto's members are the two that its row classes (LastUpdatedCacheObject, LastUpdatedDto) carry;
+// the repositories key the row by Id.
 using Mirilix.Studio.Services.SqliteCache;
 
 namespace Mirilix.Studio.Services.MarkupCache.CacheObjects

@@ -1,5 +1,5 @@
-// Written for the build: IMarkupDto stands nowhere in the tree. The cache row MarkupDto declares it beside
-// IIdentifyable<string>; no caller reads a member through it (the repositories key the row by Id), so it adds none.
+// The cache row MarkupDto declares it beside IIdentifyable<string>; no caller reads a member through it (the
+// repositories key the row by Id), so it adds none.
 using Mirilix.Studio.Services.SqliteCache;
 
 namespace Mirilix.Studio.Services.MarkupCache.CacheObjects

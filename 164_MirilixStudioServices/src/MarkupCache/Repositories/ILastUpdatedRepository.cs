@@ -1,7 +1,6 @@
-// Written for the build: ILastUpdatedRepository stands nowhere in this namespace (IssuesCache's one is over another row,
-// LastUpdatedCacheObject). LastUpdatedRepository implements it and MarkupCacheUnitOfWork.LastUpdated names it; its
-// callers (MarkupCacheUnitOfWork.Complete, Markups' MarkupCache) call only CommitChanges and InsertOrUpdate, both of the
-// generic repository over the row LastUpdatedRepository declares.
+// LastUpdatedRepository implements it and MarkupCacheUnitOfWork.LastUpdated names it; its callers
+// (MarkupCacheUnitOfWork.Complete, Markups' MarkupCache) call only CommitChanges and InsertOrUpdate, both of
+// the generic repository over the row LastUpdatedRepository declares.
 using Mirilix.Studio.Services.MarkupCache.CacheObjects;
 using Mirilix.Studio.Services.SqliteCache;
 

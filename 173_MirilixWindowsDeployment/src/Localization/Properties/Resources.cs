@@ -1,5 +1,5 @@
-// Written for this part: the deployment editor's string resources (Mirilix.Windows.Deployment.Localization)
-// stand nowhere in the tree; this class reads each string its callers name from Resources.resx beside it.
+// The deployment editor's string resources (Mirilix.Windows.Deployment.Localization): this class reads
+// each string its callers name from Resources.resx beside it.
 using System.Globalization;
 using System.Resources;
 

@@ -11,7 +11,6 @@ using Autodesk.AutoCAD.PlottingServices;
 using Mirilix.Core.Logger;
 using Mirilix.Windows.Utilities.Plugin;
 using Mirilix.Interop.acad;
-// using Mirilix.Plugin.Core.Utilities;  (this namespace stands nowhere in the tree; nothing here reads it)
 using SelviDex;
 using DateTime = System.DateTime;
 using PlotRotation = Autodesk.AutoCAD.DatabaseServices.PlotRotation;

@@ -1,6 +1,5 @@
-// Written for the build: WebUtilInfo (194 and 207) installs a proxy check through
-// WebUtil.OnProxyRequiredCheck / WebUtil.HandlerProxyRequired, which stand nowhere in the tree.
-// ProxyRequired asks the installed check first.
+// WebUtilInfo (194 and 207) installs a proxy check through WebUtil.OnProxyRequiredCheck /
+// WebUtil.HandlerProxyRequired. ProxyRequired asks the installed check first.
 namespace Mirilix.Core.Utilities
 {
     public static partial class WebUtil

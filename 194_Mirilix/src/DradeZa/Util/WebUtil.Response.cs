@@ -1,8 +1,7 @@
-// Written for the build: the engine's remote documents and form actions read web answers through
-// WebUtil.Response / TryReadURL(url, timeout, retries, out response), post form data through
-// WebUtil.PostString (a WebUtil.StringResponse), test links with IsTransferProtocol and split mailto
-// links with TryParseMailtoLink; none of these stand anywhere in the tree. They are written on the
-// WebRequest read above (TryReadURL), with only the members the callers use.
+// The engine's remote documents and form actions read web answers through WebUtil.Response /
+// TryReadURL(url, timeout, retries, out response), post form data through WebUtil.PostString (a
+// WebUtil.StringResponse), test links with IsTransferProtocol and split mailto links with
+// TryParseMailtoLink. They work on the WebRequest read above (TryReadURL).
 using System;
 using System.Collections.Generic;
 using System.IO;

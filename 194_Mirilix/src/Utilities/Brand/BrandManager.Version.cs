@@ -1,5 +1,5 @@
-// Written for the build: WebUtil reads these three brand strings, which the BrandManager here does
-// not declare; they are read like its other brand strings, from the brand resources.
+// WebUtil reads these three brand strings, which the BrandManager here does not declare; they are
+// read like its other brand strings, from the brand resources.
 namespace Mirilix.Utilities.Brand
 {
 	public static partial class BrandManager

@@ -1,8 +1,8 @@
-// Written for the build: IAMCameraControl (strmif.h, DirectShow's camera control interface) stands
-// nowhere in the tree; DirectShowCamera reads the zoom range and reads and sets the zoom through
-// it. It takes CameraControlProperty and CameraControlFlags of DirectShow.cs beside it (internal),
-// so it is declared here and not in the DirectShow stand-in (stubs/DirectShow) that the core
-// references. The declaration follows the Windows SDK: its IID and its three methods in order.
+// IAMCameraControl (strmif.h, DirectShow's camera control interface): DirectShowCamera reads the zoom range
+// and reads and sets the zoom through it. It takes CameraControlProperty and CameraControlFlags of
+// DirectShow.cs beside it (internal), so it is declared here and not in the DirectShow stand-in
+// (stubs/DirectShow) that the core references. The declaration follows the Windows SDK: its IID and its
+// three methods in order.
 using System.Runtime.InteropServices;
 
 namespace Mirilix.Utilities.DirectShow

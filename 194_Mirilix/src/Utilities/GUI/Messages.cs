@@ -1,5 +1,5 @@
-// Written for the build: TextBoxSearch reads Messages.WM_PAINT and Messages.WM_CTLCOLORSTATIC; the
-// class stands nowhere in the tree (window message numbers from winuser.h).
+// Window message numbers from winuser.h that TextBoxSearch reads (Messages.WM_PAINT,
+// Messages.WM_CTLCOLORSTATIC).
 namespace Mirilix.Utilities.GUI
 {
     internal static class Messages

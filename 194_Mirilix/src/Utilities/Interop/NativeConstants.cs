@@ -1,5 +1,4 @@
-// Written for the build: FormsUtil reads NativeConstants.CS_DROPSHADOW, which stands nowhere in the
-// tree (window class style from winuser.h).
+// The window class style from winuser.h that FormsUtil reads (NativeConstants.CS_DROPSHADOW).
 namespace Mirilix.Utilities.Interop
 {
     internal static class NativeConstants

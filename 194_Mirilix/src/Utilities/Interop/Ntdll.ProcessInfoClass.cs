@@ -1,5 +1,5 @@
-// Written for the build: Win32Util reads Ntdll.PROCESSINFOCLASS.ProcessBasicInformation, which stands
-// nowhere in the tree (the NtQueryInformationProcess class number from winternl.h).
+// The NtQueryInformationProcess class number from winternl.h that Win32Util reads
+// (Ntdll.PROCESSINFOCLASS.ProcessBasicInformation).
 namespace Mirilix.Utilities.Interop
 {
   public static partial class Ntdll

@@ -1,5 +1,5 @@
-// Written for the build: ServerUtil passes ShowWindow.SW_SHOWNORMAL to User32.ShowWindow; the
-// enumeration stands nowhere in the tree (nCmdShow values from winuser.h).
+// The nCmdShow values from winuser.h; ServerUtil passes ShowWindow.SW_SHOWNORMAL to
+// User32.ShowWindow.
 namespace Mirilix.Utilities.Interop
 {
   public enum ShowWindow

@@ -1,7 +1,6 @@
-// Written for the build: JSONObject and JSONString derive from JSONBase and call JSONBase.ParseValue,
-// and 100_MirilixWindows reads JSONNumber, JSONBool and JSONArray values; none of these stands
-// anywhere in the tree. Same style as JSONObject/JSONString: each value parses itself from pStart
-// and sets pEnd to the index of its own last character.
+// The JSON values: JSONObject and JSONString derive from JSONBase and call JSONBase.ParseValue, and
+// 100_MirilixWindows reads JSONNumber, JSONBool and JSONArray values. As in JSONObject/JSONString,
+// each value parses itself from pStart and sets pEnd to the index of its own last character.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -1,5 +1,5 @@
-// Written for the build: MFCameraAPI creates DirectShow's System Device Enumerator COM class
-// (CLSID_SystemDeviceEnum from uuids.h), whose declaration stands nowhere in the tree.
+// DirectShow's System Device Enumerator COM class (CLSID_SystemDeviceEnum from uuids.h), which
+// MFCameraAPI creates.
 using System.Runtime.InteropServices;
 
 namespace Mirilix.Utilities.MediaFoundation

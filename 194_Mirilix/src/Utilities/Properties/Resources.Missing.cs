@@ -1,6 +1,5 @@
-// Written for the build: members of this resource class that its callers read but the generated
-// Resources.cs does not declare (the resx they came from is not in the tree). Same lookup as the
-// generated members: through ResourceManager with resourceCulture.
+// Members of this resource class that its callers read, beside those of the generated Resources.cs.
+// Same lookup as the generated members: through ResourceManager with resourceCulture.
 namespace Mirilix.Utilities.Properties {
     internal partial class Resources {
         internal static string Abort => ResourceManager.GetString("Abort", resourceCulture);

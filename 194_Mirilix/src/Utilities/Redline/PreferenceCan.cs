@@ -9,7 +9,6 @@ using Microsoft.Win32;
 using Mirilix.Utilities.Interop;
 using Mirilix.Core.Utilities.Interop;
 using Mirilix.Core.SharedUtilities;
-// using Mirilix.Utilities.Globalization; -- that namespace stands nowhere
 
 namespace Mirilix.Utilities.Redline
 {

@@ -1,5 +1,5 @@
-// Written for the build: OrientationSensor creates the Windows Sensor API's SensorManager COM class
-// under the name SensorManagerClass, which stands nowhere in the tree (CLSID_SensorManager).
+// The Windows Sensor API's SensorManager COM class (CLSID_SensorManager), which OrientationSensor
+// creates under the name SensorManagerClass.
 using System.Runtime.InteropServices;
 
 namespace Mirilix.Utilities.SensorAPI

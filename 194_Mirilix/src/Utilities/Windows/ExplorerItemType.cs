@@ -1,5 +1,5 @@
-// Written for the build: Interop.Shell32.cs names ExplorerItemType, which stands in this part nowhere
-// (239_MirilixWindows has the same internal enum for its own use).
+// The explorer item types that Interop.Shell32.cs names (239_MirilixWindows has the same internal enum
+// for its own use).
 namespace Mirilix.Utilities.Windows
 {
     // One of these is returned for each TreeView double-click

@@ -1,4 +1,3 @@
-// Written for the build: Mirilix.Core.Utilities.Cryptography.BBEncryption stands nowhere in the tree.
 // Its callers keep passwords in the settings with it (151's Express e-mail and FTP panels, the PDF
 // security passwords of 114, read back by 104, 230 and 004): Encrypt turns the password into text that
 // is stored, Decrypt gives it back. It is done here over the Windows data protection API

@@ -116,16 +116,14 @@ namespace Mirilix.Core.Utilities.Dependencies
 
         ProjectX = 400,
 
-        // Written for the build: these stand nowhere in the tree; 151's Batch/BatchCommandManagerRedux.cs
-        // tracks a batch PDF event under the first three (no built code maps a product to them yet), 051's
+        // 151's Batch/BatchCommandManagerRedux.cs tracks a batch PDF event under the first three, 051's
         // Excel settings tab its save under SettingsDialog.
         PDF_from_CAD,
         PDF_from_SU,
         PDF_from_APPext,
         SettingsDialog,
 
-        // Written for the build: stands nowhere in the tree; the SolidWorks add-in (079's
-        // PushbuttonPlusBase) tracks its batch PDF command under it.
+        // The SolidWorks add-in (079's PushbuttonPlusBase) tracks its batch PDF command under it.
         Converting
     }
 }

@@ -5,9 +5,8 @@ using Mirilix.Core.Logger;
 namespace Mirilix.Core.Utilities.Dependencies
 {
     /// <summary>
-    /// Creates the entitlement service. Written here because the tree declares it nowhere;
-    /// EntitlementServiceFactory and EntitlementServiceFactoryJwt implement it and
-    /// IUtilitiesFactory / AUtilitiesFactory hold one.
+    /// Creates the entitlement service. EntitlementServiceFactory and EntitlementServiceFactoryJwt
+    /// implement it and IUtilitiesFactory / AUtilitiesFactory hold one.
     /// </summary>
     public interface IEntitlementServiceFactory
     {

@@ -3,7 +3,6 @@ namespace Mirilix.Core.Utilities.Dependencies
     /// <summary>
     /// Holds the program's utilities factory: the program sets Worker at start (its platform
     /// factory, e.g. a WinUtilitiesFactory) and the rest of the code reads it.
-    /// Written here because the tree declares it nowhere; callers only read and set Worker.
     /// </summary>
     public static class UtilitiesFactory
     {

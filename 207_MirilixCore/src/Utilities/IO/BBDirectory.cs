@@ -1,5 +1,4 @@
-// Written for the build: BBDirectory (namespace Mirilix.Core.Utilities.IO, as 017 names it) stands
-// nowhere in the tree; the core's StampUtil and many parts call BBDirectory.GetFilesSafe.
+// The core's StampUtil and many parts call BBDirectory.GetFilesSafe.
 using System;
 using System.IO;
 

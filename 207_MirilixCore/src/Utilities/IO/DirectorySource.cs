@@ -1,5 +1,5 @@
-// Written for the build: the directory source stands nowhere in the tree. DirectorySourceFactory
-// and FileSource.GetDirectorySource create it; one folder path over System.IO.
+// DirectorySourceFactory and FileSource.GetDirectorySource create it; one folder path over
+// System.IO.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,6 +1,6 @@
-// Written for the build: DirectorySourceFactory stands nowhere in the tree. The program's
-// utilities factory (WinUtilitiesFactory.CreateDirectorySourceFactory) and the deployment
-// editor's MainViewModel create it; it hands out DirectorySource objects over local folders.
+// The program's utilities factory (WinUtilitiesFactory.CreateDirectorySourceFactory) and the
+// deployment editor's MainViewModel create it; it hands out DirectorySource objects over local
+// folders.
 namespace Mirilix.Core.Utilities.IO;
 
 public class DirectorySourceFactory : IDirectorySourceFactory

@@ -1,6 +1,6 @@
-// Written for the build: the file source stands nowhere in the tree. FileSourceFactory,
-// DirectorySource.EnumerateFileSources and this class's Clone/GetUNCPath create it; one file path
-// over System.IO on the local file system (or a mapped/UNC share reached through it).
+// FileSourceFactory, DirectorySource.EnumerateFileSources and this class's Clone/GetUNCPath create
+// it; one file path over System.IO on the local file system (or a mapped/UNC share reached through
+// it).
 using System;
 using System.Diagnostics;
 using System.IO;

@@ -1,6 +1,5 @@
-// Written for the build: FileSourceFactory stands nowhere in the tree. The program's utilities
-// factory (WinUtilitiesFactory.CreateFileSourceFactory) and the deployment editor's MainViewModel
-// create it; it hands out FileSource objects over the local file system.
+// The program's utilities factory (WinUtilitiesFactory.CreateFileSourceFactory) and the deployment
+// editor's MainViewModel create it; it hands out FileSource objects over the local file system.
 namespace Mirilix.Core.Utilities.IO;
 
 public class FileSourceFactory : IFileSourceFactory

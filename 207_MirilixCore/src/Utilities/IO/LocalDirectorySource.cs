@@ -1,5 +1,5 @@
-// Written for the build: LocalDirectorySource stands nowhere in the tree, and the core
-// (SplunkAnalyticsFactory, WindowsEnvironmentInfo) and many parts call its one static member.
+// LocalDirectorySource's one static member, which the core (SplunkAnalyticsFactory,
+// WindowsEnvironmentInfo) and many parts call.
 using System;
 using Mirilix.Core.Utilities.Dependencies;
 

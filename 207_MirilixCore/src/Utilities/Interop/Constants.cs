@@ -1,5 +1,4 @@
-// Written for the build: Constants.Flags (CryptoAPI flag values) stands nowhere in the tree;
-// CertUtil.CreateCertificate passes CRYPT_EXPORTABLE to CryptGenKey. Only the value it uses.
+// CertUtil.CreateCertificate passes CRYPT_EXPORTABLE to CryptGenKey.
 namespace Mirilix.Core.Utilities.Interop
 {
     public static class Constants

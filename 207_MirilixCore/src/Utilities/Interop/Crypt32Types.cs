@@ -4,8 +4,7 @@ using System.Runtime.InteropServices;
 namespace Mirilix.Core.Utilities.Interop
 {
     // The Win32 structures that Crypt32.CertCreateSelfSignCertificate takes (by pointer, hence
-    // classes), with the field names CertUtil sets. Written here because the tree declares them
-    // nowhere in this namespace.
+    // classes), with the field names CertUtil sets.
 
     [StructLayout(LayoutKind.Sequential)]
     public class CRYPTOAPI_BLOB

@@ -5,8 +5,7 @@ namespace Mirilix.Core.Utilities.Interop
 {
     /// <summary>
     /// kernel32.dll declarations that the core utilities call (DLL search path, memory and
-    /// processor counts) and the DateTime to SYSTEMTIME conversion CertUtil uses. Written here
-    /// because the tree declares no Kernel32 class in this namespace; only the members called.
+    /// processor counts) and the DateTime to SYSTEMTIME conversion CertUtil uses.
     /// </summary>
     public static class Kernel32
     {

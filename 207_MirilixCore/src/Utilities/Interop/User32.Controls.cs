@@ -1,9 +1,8 @@
-// Written for the core build (session 7): 129's Win32 control wrappers (Brewery GUI: BBControl, BBButton,
-// BBComboBox, BBStatic) call these user32.dll entry points, structures and constants through
-// Mirilix.Core.Utilities.Interop, and no declaration of them stands in the tree. Plain Win32 declarations
-// (names, signatures and values as in the Windows SDK headers winuser.h, commctrl.h and wingdi.h), in the
-// form of the User32 files beside this one. They run only on Windows: under Mono on Linux, user32.dll is
-// not there and a call throws DllNotFoundException / EntryPointNotFoundException.
+// The user32.dll entry points, structures and constants that 129's Win32 control wrappers (Brewery GUI:
+// BBControl, BBButton, BBComboBox, BBStatic) call through Mirilix.Core.Utilities.Interop. Plain Win32
+// declarations (names, signatures and values as in the Windows SDK headers winuser.h, commctrl.h and
+// wingdi.h), in the form of the User32 files beside this one. They run only on Windows: under Mono on
+// Linux, user32.dll is not there and a call throws DllNotFoundException / EntryPointNotFoundException.
 using System;
 using System.Runtime.InteropServices;
 using System.Text;

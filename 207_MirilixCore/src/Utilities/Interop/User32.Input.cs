@@ -1,6 +1,5 @@
-// Written for the build: user32.dll declarations that 194_Mirilix's GUI helpers call (mouse hover,
-// keyboard state, system metrics) and that the core's User32 did not declare yet. Plain Win32
-// entry points and constants, nothing more.
+// User32.dll declarations that 194_Mirilix's GUI helpers call (mouse hover, keyboard state, system
+// metrics). Plain Win32 entry points and constants, nothing more.
 using System;
 using System.Runtime.InteropServices;
 using System.Text;

@@ -1,8 +1,8 @@
-// Written for the build: user32.dll's MONITORINFO, which BBWindow (057 src/WPF/Controls/BBWindow.cs) passes
-// to GetMonitorInfo to read the work area it clamps a maximised window's minimum size to, and which
-// 100's FormCustomFrame/FormToolWindowFrame read too (rcMonitor, rcWork, dwFlags). It stands nowhere in
-// the tree. The callers read RECT's edges in lower case (left, top, right, bottom) and its Width/Height,
-// so those are given here as reads of the same four fields. Plain Win32 layout, nothing more.
+// User32.dll's MONITORINFO, which BBWindow (057 src/WPF/Controls/BBWindow.cs) passes to GetMonitorInfo to
+// read the work area it clamps a maximised window's minimum size to, and which 100's
+// FormCustomFrame/FormToolWindowFrame read too (rcMonitor, rcWork, dwFlags). The callers read RECT's edges
+// in lower case (left, top, right, bottom) and its Width/Height, so those are given here as reads of the
+// same four fields. Plain Win32 layout, nothing more.
 using System.Runtime.InteropServices;
 
 namespace Mirilix.Core.Utilities.Interop

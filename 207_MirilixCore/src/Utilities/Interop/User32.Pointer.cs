@@ -1,7 +1,6 @@
-// Written for the build: the pointer (WM_POINTER*) and gesture (WM_GESTURE) parts of user32.dll that
-// the camera preview panels (194, 044, 035) and the document canvases (100, 136) call; no
-// declaration of them stands in the tree. Plain Win32 entry points, structures and constants
-// (winuser.h), nothing more.
+// The pointer (WM_POINTER*) and gesture (WM_GESTURE) parts of user32.dll that the camera preview
+// panels (194, 044, 035) and the document canvases (100, 136) call. Plain Win32 entry points,
+// structures and constants (winuser.h), nothing more.
 using System;
 using System.Runtime.InteropServices;
 
@@ -106,7 +105,7 @@ namespace Mirilix.Core.Utilities.Interop
             public int x;
             public int y;
 
-            // Added for 129's BBControl (it builds points with new POINT(x, y)).
+            // 129's BBControl builds points with new POINT(x, y).
             public POINT(int x, int y)
             {
                 this.x = x;

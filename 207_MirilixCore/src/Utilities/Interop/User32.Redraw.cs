@@ -1,7 +1,6 @@
-// Written for the build (session 8): User32.SuspendDrawing/ResumeDrawing stand nowhere in the tree; 057's
-// ComboBoxTallItems and 100's windows (FormCustomFrame, Revu, DockTabModelTable) call them to hide a control's
-// repainting while its children are moved. Plain WM_SETREDRAW wrappers over SendMessage beside them. They run only
-// on Windows: under Mono on Linux, user32.dll is not there and a call throws DllNotFoundException.
+// 057's ComboBoxTallItems and 100's windows (FormCustomFrame, Revu, DockTabModelTable) call them to hide a
+// control's repainting while its children are moved. Plain WM_SETREDRAW wrappers over SendMessage beside them.
+// They run only on Windows: under Mono on Linux, user32.dll is not there and a call throws DllNotFoundException.
 using System;
 using System.Windows.Forms;
 

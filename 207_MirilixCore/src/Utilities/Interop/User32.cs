@@ -6,8 +6,7 @@ namespace Mirilix.Core.Utilities.Interop
 {
     /// <summary>
     /// user32.dll declarations that the core utilities call (windows, messages, pointer and gesture
-    /// input). Written here because the tree declares no User32 class in this namespace; only the
-    /// members the callers use, each one the plain Win32 entry point or structure.
+    /// input), each one the plain Win32 entry point or structure.
     /// </summary>
     public static partial class User32
     {

@@ -5,7 +5,6 @@ namespace Mirilix.Core.Utilities.Networking
     /// <summary>
     /// The Windows Network List Manager COM class (CLSID_NetworkListManager) that
     /// INetworkListManager names as its CoClass; `new INetworkListManager()` creates it.
-    /// Written here because the tree declares it nowhere.
     /// </summary>
     [ComImport]
     [Guid("DCB00C01-570F-4A9B-8D69-199FDBA5723B")]

@@ -1,7 +1,6 @@
 using System.Diagnostics.CodeAnalysis;
-// Written for the build (the file came empty): the object wrappers below are named by the other
-// bindings in this folder and by their callers, and declared nowhere else. Each wraps one native
-// reference through the imports in _UniFFILib, in the same way as ToolSet or ToolResourceInput.
+// The object wrappers that the other bindings in this folder and their callers name. Each wraps one
+// native reference through the imports in _UniFFILib, in the same way as ToolSet or ToolResourceInput.
 using System;
 using System.Collections.Generic;
 using System.Threading;

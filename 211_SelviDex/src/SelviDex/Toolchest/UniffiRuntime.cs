@@ -1,7 +1,6 @@
-// Written for the build: the generated bindings in this folder call the UniFFI runtime pieces
-// below (buffers, call status, big-endian stream, base and primitive converters, call helpers,
-// async polling), which stand nowhere else in the tree. They follow the UniFFI contract version 26
-// that _UniFFILib checks.
+// The UniFFI runtime pieces that the generated bindings in this folder call (buffers, call status,
+// big-endian stream, base and primitive converters, call helpers, async polling). They follow the
+// UniFFI contract version 26 that _UniFFILib checks.
 using System;
 using System.IO;
 using System.Runtime.InteropServices;

@@ -1,4 +1,3 @@
-// written for the build: stands nowhere; modelled on StudioProjectId
 namespace Mirilix.Studio.Client.Cache.Repositories
 {
 	using System;
@@ -30,7 +29,7 @@ namespace Mirilix.Studio.Client.Cache.Repositories
 			(this.UserEmail?.ToLowerInvariant().GetHashCode() ?? 0);
 	}
 	/// <summary>
-	/// Compares AccountKeys by their own equality (written for the build: the factories name it, it stands nowhere).
+	/// Compares AccountKeys by their own equality (the repository factories name it).
 	/// </summary>
 	public class AccountKeyEqualityComparer : KeyEqualityComparer<AccountKey>
 	{

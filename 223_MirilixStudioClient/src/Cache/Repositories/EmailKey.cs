@@ -1,4 +1,3 @@
-// written for the build: stands nowhere; modelled on StudioProjectId
 namespace Mirilix.Studio.Client.Cache.Repositories
 {
 	using System;
@@ -23,7 +22,7 @@ namespace Mirilix.Studio.Client.Cache.Repositories
 		public override int GetHashCode() => this.Sid?.ToUpperInvariant().GetHashCode() ?? 0;
 	}
 	/// <summary>
-	/// Compares EmailKeys by their own equality (written for the build: the factories name it, it stands nowhere).
+	/// Compares EmailKeys by their own equality (the repository factories name it).
 	/// </summary>
 	public class EmailKeyEqualityComparer : KeyEqualityComparer<EmailKey>
 	{

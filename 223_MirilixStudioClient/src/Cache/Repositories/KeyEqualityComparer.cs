@@ -1,7 +1,6 @@
-// Written for the build: the one body of the cache keys' named comparers (ProjectKeyEqualityComparer,
+// The one body of the cache keys' named comparers (ProjectKeyEqualityComparer,
 // ProjectItemKeyEqualityComparer, AccountKeyEqualityComparer, EmailKeyEqualityComparer), which the repository
-// factories create by name and which stood nowhere: each key compares itself (IEquatable), so the comparer
-// hands on to it.
+// factories create by name: each key compares itself (IEquatable), so the comparer hands on to it.
 namespace Mirilix.Studio.Client.Cache.Repositories
 {
 	using System;

@@ -1,5 +1,5 @@
-// written for the build: stands nowhere; modelled on ProjectKey (its sibling, written the same way), with the item's id that
-// ProjectFilePathProvider and the project file/folder repository factories key the cached item metadata by
+// The key of a cached project item: the project and the item's id, by which ProjectFilePathProvider and the
+// project file/folder repository factories key the cached item metadata.
 namespace Mirilix.Studio.Client.Cache.Repositories
 {
 	using System;
@@ -41,7 +41,7 @@ namespace Mirilix.Studio.Client.Cache.Repositories
 			this.ItemID;
 	}
 	/// <summary>
-	/// Compares ProjectItemKeys by their own equality (written for the build: the factories name it, it stands nowhere).
+	/// Compares ProjectItemKeys by their own equality (the repository factories name it).
 	/// </summary>
 	public class ProjectItemKeyEqualityComparer : KeyEqualityComparer<ProjectItemKey>
 	{

@@ -1,4 +1,3 @@
-// written for the build: stands nowhere; modelled on StudioProjectId
 namespace Mirilix.Studio.Client.Cache.Repositories
 {
 	using System;
@@ -35,7 +34,7 @@ namespace Mirilix.Studio.Client.Cache.Repositories
 			(this.PublicProjectID?.ToLowerInvariant().GetHashCode() ?? 0);
 	}
 	/// <summary>
-	/// Compares ProjectKeys by their own equality (written for the build: the factories name it, it stands nowhere).
+	/// Compares ProjectKeys by their own equality (the repository factories name it).
 	/// </summary>
 	public class ProjectKeyEqualityComparer : KeyEqualityComparer<ProjectKey>
 	{

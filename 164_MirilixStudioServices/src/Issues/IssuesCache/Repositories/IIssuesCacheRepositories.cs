@@ -1,6 +1,5 @@
-// Written for the build (G10): these repository interfaces stand nowhere in the tree. Each is the generic repository
-// over the entity and key that its class (IssueRepository, StatusRepository, ...) declares; IssueCacheUnitOfWork
-// calls only the IRepository members on them.
+// Each is the generic repository over the entity and key that its class (IssueRepository, StatusRepository, ...)
+// declares; IssueCacheUnitOfWork calls only the IRepository members on them.
 using Mirilix.Studio.Services.Issues.IssuesCache.CacheObjects;
 using Mirilix.Studio.Services.SqliteCache;
 

@@ -1,6 +1,5 @@
 namespace Mirilix.Utilities.GUI.Bar
 {
-	// using Mirilix.COM.Interfaces.Controls; -- that namespace stands nowhere
 	using Mirilix.Core.Utilities;
 	using Mirilix.Utilities.GUI.Support;
 

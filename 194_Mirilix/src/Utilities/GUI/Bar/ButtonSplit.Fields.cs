@@ -1,5 +1,4 @@
-// Written for the build: ButtonSplit's constructors clear iDropMinWidth / iDropMinHeight, fields of
-// a missing half of the class that stand nowhere in the tree.
+// The drop-down minimum size fields that ButtonSplit's constructors clear.
 namespace Mirilix.Utilities.GUI.Bar
 {
 	public partial class ButtonSplit

@@ -1,10 +1,9 @@
-// Written for the build: the keyboard half of ButtonTabs stands nowhere in the tree. ButtonTabs.cs
-// hooks ButtonBar_KeyDown/KeyUp/KeyPress onto its bar, clears m_contextX, and implements IMenuBar,
-// whose MenuKeyDown/MenuKeyUp are missing. The key handlers pass the bar's keys on to the
-// OnKeyDownExtra/OnKeyUpExtra/OnKeyPressExtra subscribers; the menu keys use the class's own
-// mnemonic helpers: Alt alone arms the keyboard mode on release, Alt+letter (or a letter while
-// armed) picks the tab whose title has that mnemonic, then a button of the active tab; Escape
-// leaves the mode.
+// ButtonTabs.cs hooks ButtonBar_KeyDown/KeyUp/KeyPress onto its bar, clears m_contextX, and
+// implements IMenuBar, whose MenuKeyDown/MenuKeyUp are missing. The key handlers pass the bar's
+// keys on to the OnKeyDownExtra/OnKeyUpExtra/OnKeyPressExtra subscribers; the menu keys use the
+// class's own mnemonic helpers: Alt alone arms the keyboard mode on release, Alt+letter (or a
+// letter while armed) picks the tab whose title has that mnemonic, then a button of the active tab;
+// Escape leaves the mode.
 using System.Windows.Forms;
 
 namespace Mirilix.Utilities.GUI.Bar

@@ -1,6 +1,5 @@
-// Written for the build: TLTree.HitTest returns this, and it stood nowhere in the tree. It names
-// where a point falls on a tree: outside it, on its header row (the collapse button), or on its
-// child rows below.
+// What TLTree.HitTest returns: where a point falls on a tree: outside it, on its header row (the
+// collapse button), or on its child rows below.
 namespace Mirilix.Utilities.GUI.TreeListView
 {
     internal enum HitZone

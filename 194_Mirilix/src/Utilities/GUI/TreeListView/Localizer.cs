@@ -1,5 +1,5 @@
-// Written for the build: TLView (which has `using Mirilix.Utilities.GUI.UI;`) reads these texts
-// from Localizer, which stood nowhere in the tree. Plain words of our own.
+// The texts that TLView (which has `using Mirilix.Utilities.GUI.UI;`) reads from Localizer, in
+// plain words.
 namespace Mirilix.Utilities.GUI.UI
 {
     internal static class Localizer

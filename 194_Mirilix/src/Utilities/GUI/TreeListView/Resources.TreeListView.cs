@@ -1,7 +1,6 @@
-// Written for the build: members of Mirilix.Utilities.Properties.Resources that the tree-list
-// view's files read and the generated Resources.cs does not declare (the resx they came from is
-// not in the tree). Same lookup as the generated members: through ResourceManager with
-// resourceCulture.
+// Members of Mirilix.Utilities.Properties.Resources that the tree-list view's files read, beside
+// those of the generated Resources.cs. Same lookup as the generated members: through
+// ResourceManager with resourceCulture.
 namespace Mirilix.Utilities.Properties {
     internal partial class Resources {
         internal static global::System.Drawing.Bitmap Checkmark => (global::System.Drawing.Bitmap)ResourceManager.GetObject("Checkmark", resourceCulture);

@@ -1,6 +1,5 @@
-// Written for the build: L (the wizard's localized strings, read as L.t.Name) stands nowhere in
-// the tree. Only the six texts that Wizard.cs reads, in plain words (the English texts its own
-// comments give where it names them).
+// Only the six texts that Wizard.cs reads, in plain words (the English texts its own comments give
+// where it names them).
 namespace Mirilix.Utilities.GUI.Wizard
 {
     internal static class L

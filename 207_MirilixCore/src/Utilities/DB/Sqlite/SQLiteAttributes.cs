@@ -3,8 +3,7 @@ using System;
 namespace Mirilix.Core.Utilities.DB.Sqlite
 {
     // The table-mapping attributes that the Studio models (FilingCabinet info classes) put on their
-    // properties, in the namespace they name. Written here because the tree declares them nowhere
-    // (only SQLiteOpenFlags of this SQLite layer is left); the layer that maps rows reads them.
+    // properties, in the namespace they name; the layer that maps rows reads them.
 
     /// <summary>Marks the property that holds a table's primary key.</summary>
     [AttributeUsage(AttributeTargets.Property)]

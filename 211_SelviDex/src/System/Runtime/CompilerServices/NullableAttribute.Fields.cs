@@ -1,5 +1,5 @@
-// Written for the build: the other half of the partial attributes in NullableAttribute.cs, whose
-// constructors store into these fields, which stand nowhere else.
+// The fields of the partial attributes in NullableAttribute.cs, which their constructors store
+// into.
 namespace System.Runtime.CompilerServices {
     sealed partial class NullableAttribute {
         public readonly byte[] NullableFlags;

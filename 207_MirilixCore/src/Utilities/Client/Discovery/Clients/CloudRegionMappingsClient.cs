@@ -1,7 +1,6 @@
-// Written for the build: CloudRegionMappingsClient stands nowhere in the tree. The discovery
-// factory creates it for the URL that the global index names, and GlobalDiscoveryService calls
-// Get(): it reads that URL and gives the region mappings it holds (JSON, as the other discovery
-// documents are read).
+// The discovery factory creates it for the URL that the global index names, and
+// GlobalDiscoveryService calls Get(): it reads that URL and gives the region mappings it holds
+// (JSON, as the other discovery documents are read).
 using System;
 using System.IO;
 using System.Net;

@@ -1,6 +1,5 @@
-// Written for the build: Mirilix.Core.Utilities.Studio.Acme.Info.OpenIdConnectConfigurationInfo
-// stands nowhere in the tree. IAcmeService returns it; its callers (087's AcmeService and
-// AuthenticatorHelper) set and read these four endpoints of an account's OpenID Connect provider.
+// IAcmeService returns it; its callers (087's AcmeService and AuthenticatorHelper) set and read
+// these four endpoints of an account's OpenID Connect provider.
 namespace Mirilix.Core.Utilities.Studio.Acme.Info
 {
     public class OpenIdConnectConfigurationInfo
