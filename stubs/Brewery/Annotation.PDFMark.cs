@@ -1,5 +1,5 @@
 // Plain stand-in, added to stubs/Brewery/Annotation.cs (the conversion engine's PDFMark annotation and its
-// appearance stream; the engine stands nowhere in the tree), not the engine. Only the members that 129's
+// appearance stream), not the engine. Only the members that 129's
 // own annotations (PDFMark/AnnDigSig.cs, AnnFileAttachment.cs, AnnHyperLink.cs) call on their base, with
 // the types they pass. Those files fill the annotation as a pdfmark dictionary (this["/FT"], Remove,
 // CommentHearder, an override of PutPDFMark), so the engine's Annotation is a Mark: the stand-in takes

@@ -1,5 +1,5 @@
 // Plain stand-in for the conversion engine's PDFMark annotation and its appearance stream (the
-// Brewery's PostScript-to-PDF engine, which stands nowhere in the tree), not the engine. Only the
+// Brewery's PostScript-to-PDF engine, outside code), not the engine. Only the
 // members that 151's PubDocAnnotation (PubDoc.cs) calls, with the types it passes. Drawing into an
 // annotation's appearance needs the engine: every member throws NotSupportedException, as the engine
 // parts of stubs/Brewery/PsDoc.cs do where callers check no failure value.

@@ -1,5 +1,5 @@
-// Plain stand-in for the conversion engine's document (the Brewery's PostScript-to-PDF engine, which
-// stands nowhere in the tree), not the engine. Only the members that the core's callers use (151's
+// Plain stand-in for the conversion engine's document (the Brewery's PostScript-to-PDF engine,
+// outside code), not the engine. Only the members that the core's callers use (151's
 // PubDoc, BatchOverwriteForm, BatchCommandManagerRedux, AConversionSettings; 129's Bookmarks), with the
 // signatures 148's IPSDoc gives them. It keeps the document's state plainly, so what a caller writes
 // (input files, page offset, doc info, custom info, bookmarks, destinations, hyperlink infos, doc view,
@@ -134,7 +134,7 @@ namespace Mirilix.Brewery
 
         public void AppendRawPostscript(string pData) => _rawPostscript.Append(pData);
 
-        /// <summary>The PDFMark annotations are the engine's (Mirilix.Brewery.PDFMark.Annotation stands nowhere): none is held.</summary>
+        /// <summary>The PDFMark annotations are the engine's: none is held.</summary>
         public int GetAnnotationCount() => 0;
 
         public void ClearAnnots() { }
@@ -165,7 +165,7 @@ namespace Mirilix.Brewery
         /// <summary>The attachment annotation is the engine's: none is made (callers check for null).</summary>
         public object DoAddFileAttach(int pPage, double pX, double pY, string pFileName, bool pIsHidden) => null;
 
-        /// <summary>The signature field is the engine's (148's IPSDoc.DoAddDigSig): none is made (151's PubDoc.AddDigSig checks for null; added for 176's DigSigTab).</summary>
+        /// <summary>The signature field is the engine's (148's IPSDoc.DoAddDigSig): none is made (151's PubDoc.AddDigSig checks for null; 176's DigSigTab calls it).</summary>
         public object DoAddDigSig(int pPage, double pX1, double pY1, double pX2, double pY2, string pName, string pDescription) => null;
 
         /// <summary>No save-as dialog without the engine: answers as a cancelled dialog (no name, no options).</summary>

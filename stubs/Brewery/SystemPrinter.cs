@@ -1,5 +1,5 @@
 // Plain stand-in for the Brewery's COM printer class Mirilix.Brewery.SystemPrinter (ProgID
-// "Mirilix.Brewery.SystemPrinter", a COM server of the engine that stands nowhere in the tree): the
+// "Mirilix.Brewery.SystemPrinter", a COM server of the engine): the
 // device that sets up the Mirilix PostScript driver's page, colour, forms and DPI. Only the members
 // that 151's PushbuttonPub calls, with the signatures 148's ISystemPrinter gives them. It keeps the
 // driver name it is given; what needs the printer device throws NotSupportedException, which

@@ -55,7 +55,7 @@ namespace Interop.Shell32
         bool IsFolder { get; }
         bool IsFileSystem { get; }
         bool IsBrowsable { get; }
-        // Added for 194_Mirilix (file explorer lists), members of the shell's FolderItem.
+        // Members of the shell's FolderItem that 194_Mirilix (file explorer lists) reads.
         System.DateTime ModifyDate { get; set; }
         int Size { get; }
         string Type { get; }

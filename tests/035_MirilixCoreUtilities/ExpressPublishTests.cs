@@ -4,9 +4,8 @@ using Xunit;
 
 namespace Mirilix.Tests.CoreUtilities
 {
-    // The stored-password encryption (BBEncryption, written in 207 for the build) that 151's Express
-    // e-mail and FTP panels, and the PDF security settings of 104/114/230/004, keep their passwords with.
-    // Its callers all wait (on 151's PushbuttonPub/APlugin or JobOpts), so it is driven directly.
+    // The stored-password encryption (BBEncryption, 207) that 151's Express e-mail and FTP panels, and
+    // the PDF security settings of 104/114/230/004, keep their passwords with. It is driven directly.
     public class ExpressPublishTests
     {
         [Fact]

@@ -16,8 +16,8 @@ namespace Mirilix.Tests.CoreLocalization
             // A format string keeps its placeholder.
             Assert.Equal("About msg version: 21.0", string.Format(CoreLoc.Translated.AboutMsgVersion, "21.0"));
             Assert.Equal("Ellipsis", CoreLoc.Regional.StrEllipsis);
-            // The binding class reads the core resource set, including members of the part of the
-            // generated class that was missing (StrNeedToCloseTitle).
+            // The binding class reads the core resource set, including members beside the generated
+            // class (StrNeedToCloseTitle).
             var bind = new CoreLocBind();
             Assert.Equal("Need to close title", bind.StrNeedToCloseTitle);
             Assert.Equal("Edit polygon msg", CoreResources.StrEditPolygonMsg);

@@ -133,7 +133,7 @@ namespace Mirilix.Tests.Bim2glTF
             key[3] = bytes.Length >= 16 ? bytes.Length : 15;
         }
 
-        // The writer's constructor is not in the tree: the failure propagates and no writer is kept,
+        // The writer's constructor has no body here: the failure propagates and no writer is kept,
         // so the next call tries again.
         [Fact]
         public void SharedWriterIsNotKeptWhenConstructionFails()
