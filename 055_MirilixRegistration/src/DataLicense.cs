@@ -6,6 +6,7 @@ using Microsoft.Win32;
 using Demeanor;
 using System.Collections;
 using Mirilix.Utilities.Interop;
+using Mirilix.Core.Utilities.Interop;
 using Mirilix.Registration.KeyCoder;
 using Mirilix.Utilities.Brand;
 
@@ -359,11 +360,11 @@ namespace Mirilix.Registration
             WriteString( bw, m_UserKey );
             WriteString( bw, m_KeyPart1 );
             WriteString( bw, m_KeyPart2 );
-            bw.Write( m_ComputerID.getID() );
+            bw.Write( m_ComputerID.GetByteArray() );
             bw.Write( m_CheckResult );
             WriteString( bw, m_KeyComputerID );
             WriteString( bw, m_DLQString );
-            bw.Write( m_ComputerKey.getID() );
+            bw.Write( m_ComputerKey.ToBytes() );
 
             bw.Write( (int)m_checkForScreen );
 
@@ -460,7 +461,7 @@ namespace Mirilix.Registration
 
             if ( !string.IsNullOrEmpty( path ) && File.Exists( path ) && m_EnhancedWorker )
             {
-                RegStein.Lager().Err( StringEncryptor.Decrypt( "ᒭᓊᓝᓊᒵᓒᓌᓎᓗᓜᓎᒗᒹᓛᓘᓌᓎᓜᓜᒶᓎᓖᒼᓝᓛᓎᓊᓖ" ), m_ProductCode.ToString() + StringEncryptor.Decrypt( "ᒉᒻᓎᓌᓘᓟᓎᓛᓢᒉᓏᓛᓘᓖᒉᓀᒬᒮ" ), null );
+                RegStein.getLog().Err( StringEncryptor.Decrypt( "ᒭᓊᓝᓊᒵᓒᓌᓎᓗᓜᓎᒗᒹᓛᓘᓌᓎᓜᓜᒶᓎᓖᒼᓝᓛᓎᓊᓖ" ), m_ProductCode.ToString() + StringEncryptor.Decrypt( "ᒉᒻᓎᓌᓘᓟᓎᓛᓢᒉᓏᓛᓘᓖᒉᓀᒬᒮ" ), null );
                 inStream.Close();
                 MemoryStream fileMemStream = RestoreBackup( path, true );
                 if ( fileMemStream != null )
@@ -629,7 +630,7 @@ namespace Mirilix.Registration
                 m_ComputerID = new ComputerID( br );
                 m_CheckResult = br.ReadInt32();
                 m_KeyComputerID = ReadString( br );
-                m_KeyComputerID = m_ComputerID.getString();
+                m_KeyComputerID = m_ComputerID.GetDashedString();
                 m_DLQString = ReadString( br );
                 m_ComputerKey = new ComputerKey( br );
 
@@ -699,7 +700,7 @@ namespace Mirilix.Registration
         {
             bool bRC = true;
             RegSteinMutex steinmutex = new RegSteinMutex();
-			if ( steinmutex.Lock( 3 ) )
+			if ( steinmutex.Acquire( 3 ) )
 			{
                 try
                 {
@@ -723,7 +724,7 @@ namespace Mirilix.Registration
                 }
                 finally
                 {
-                    steinmutex.Unlock();
+                    steinmutex.Release();
                 }
             }
             else
@@ -763,7 +764,7 @@ namespace Mirilix.Registration
             }
             catch ( Exception e )
             {
-                RegStein.Lager().Err( StringEncryptor.Decrypt( "ᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒭᓊᓝᓊᒵᓒᓌᓎᓗᓜᓎᒗᒫᓊᓌᓔᓞᓙᒵᓒᓌᓎᓗᓜᓎᒯᓒᓕᓎ" ), m_ProductCode.ToString(), e );
+                RegStein.getLog().Err( StringEncryptor.Decrypt( "ᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒭᓊᓝᓊᒵᓒᓌᓎᓗᓜᓎᒗᒫᓊᓌᓔᓞᓙᒵᓒᓌᓎᓗᓜᓎᒯᓒᓕᓎ" ), m_ProductCode.ToString(), e );
             }
             return memStream;
         }
@@ -785,7 +786,7 @@ namespace Mirilix.Registration
             }
             catch ( Exception e )
             {
-                RegStein.Lager().Err( StringEncryptor.Decrypt( "ᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒭᓊᓝᓊᒵᓒᓌᓎᓗᓜᓎᒗᒫᓊᓌᓔᓞᓙᒵᓒᓌᓎᓗᓜᓎᒯᓒᓕᓎ" ), m_ProductCode.ToString(), e );
+                RegStein.getLog().Err( StringEncryptor.Decrypt( "ᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒭᓊᓝᓊᒵᓒᓌᓎᓗᓜᓎᒗᒫᓊᓌᓔᓞᓙᒵᓒᓌᓎᓗᓜᓎᒯᓒᓕᓎ" ), m_ProductCode.ToString(), e );
             }
         }
 
@@ -802,7 +803,7 @@ namespace Mirilix.Registration
             }
             catch ( Exception e )
             {
-                RegStein.Lager().Err( StringEncryptor.Decrypt( "ᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒭᓊᓝᓊᒵᓒᓌᓎᓗᓜᓎᒗᒼᓊᓟᓎᒽᓘᒯᓒᓕᓎ" ), m_ProductCode.ToString(), e );
+                RegStein.getLog().Err( StringEncryptor.Decrypt( "ᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒭᓊᓝᓊᒵᓒᓌᓎᓗᓜᓎᒗᒼᓊᓟᓎᒽᓘᒯᓒᓕᓎ" ), m_ProductCode.ToString(), e );
                 m_RegistrationEnhancedMessage = e.ToString();
                 return false;
             }
@@ -822,7 +823,7 @@ namespace Mirilix.Registration
             }
             catch ( Exception e )
             {
-                RegStein.Lager().Err( StringEncryptor.Decrypt( "ᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒭᓊᓝᓊᒵᓒᓌᓎᓗᓜᓎᒗᒼᓊᓟᓎᒽᓘᒯᓒᓕᓎ" ), m_ProductCode.ToString(), e );
+                RegStein.getLog().Err( StringEncryptor.Decrypt( "ᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒭᓊᓝᓊᒵᓒᓌᓎᓗᓜᓎᒗᒼᓊᓟᓎᒽᓘᒯᓒᓕᓎ" ), m_ProductCode.ToString(), e );
                 m_RegistrationEnhancedMessage = e.ToString();
                 return false;
             }
@@ -853,7 +854,7 @@ namespace Mirilix.Registration
             }
             catch ( Exception e )
             {
-                RegStein.Lager().Err( StringEncryptor.Decrypt( "ᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒭᓊᓝᓊᒵᓒᓌᓎᓗᓜᓎᒗᒻᓎᓊᓍᒯᓛᓘᓖᒯᓒᓕᓎ" ), path, e );
+                RegStein.getLog().Err( StringEncryptor.Decrypt( "ᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒭᓊᓝᓊᒵᓒᓌᓎᓗᓜᓎᒗᒻᓎᓊᓍᒯᓛᓘᓖᒯᓒᓕᓎ" ), path, e );
                 m_RegistrationEnhancedMessage = e.Message;
                 return false;
             }
@@ -890,7 +891,7 @@ namespace Mirilix.Registration
             }
             catch ( Exception e )
             {
-                RegStein.Lager().Err( StringEncryptor.Decrypt( "ᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒭᓊᓝᓊᒵᓒᓌᓎᓗᓜᓎᒗᒼᓊᓟᓎᒼᒷᒽᓘᒻᓎᓐ" ), m_ProductCode.ToString(), e );
+                RegStein.getLog().Err( StringEncryptor.Decrypt( "ᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒭᓊᓝᓊᒵᓒᓌᓎᓗᓜᓎᒗᒼᓊᓟᓎᒼᒷᒽᓘᒻᓎᓐ" ), m_ProductCode.ToString(), e );
                 return false;
             }
             return true;
@@ -913,7 +914,7 @@ namespace Mirilix.Registration
                     // a new key was created
                     if ( dispos == 1 )
                     {
-                        RegStein.Lager().Debug( StringEncryptor.Decrypt( "ᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒭᓊᓝᓊᒵᓒᓌᓎᓗᓜᓎᒗᒼᓊᓟᓎᒽᓘᒻᓎᓐᓒᓜᓝᓛᓢ" ),
+                        RegStein.getLog().Debug( StringEncryptor.Decrypt( "ᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒭᓊᓝᓊᒵᓒᓌᓎᓗᓜᓎᒗᒼᓊᓟᓎᒽᓘᒻᓎᓐᓒᓜᓝᓛᓢ" ),
                             m_ProductCode.ToString() + StringEncryptor.Decrypt( "ᒬᓛᓎᓊᓝᓎᓍᒉᓗᓎᓠᒉᓟᓊᓕᓞᓎᒊ" ) );
                     }
                     byte[] byarray = memStream.ToArray();
@@ -923,13 +924,13 @@ namespace Mirilix.Registration
                 }
                 else
                 {
-                    RegStein.Lager().Err( StringEncryptor.Decrypt( "ᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒭᓊᓝᓊᒵᓒᓌᓎᓗᓜᓎᒗᒼᓊᓟᓎᒽᓘᒻᓎᓐᓒᓜᓝᓛᓢ" ),
+                    RegStein.getLog().Err( StringEncryptor.Decrypt( "ᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒭᓊᓝᓊᒵᓒᓌᓎᓗᓜᓎᒗᒼᓊᓟᓎᒽᓘᒻᓎᓐᓒᓜᓝᓛᓢ" ),
                         m_ProductCode.ToString() + StringEncryptor.Decrypt( "ᒉᒼᓝᓊᓝᓞᓜᒉᒦᒉ" ) + result.ToString(), null );
                 }
             }
             catch ( Exception e )
             {
-                RegStein.Lager().Err( StringEncryptor.Decrypt( "ᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒭᓊᓝᓊᒵᓒᓌᓎᓗᓜᓎᒗᒼᓊᓟᓎᒽᓘᒻᓎᓐᓒᓜᓝᓛᓢ" ), m_ProductCode.ToString(), e );
+                RegStein.getLog().Err( StringEncryptor.Decrypt( "ᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒭᓊᓝᓊᒵᓒᓌᓎᓗᓜᓎᒗᒼᓊᓟᓎᒽᓘᒻᓎᓐᓒᓜᓝᓛᓢ" ), m_ProductCode.ToString(), e );
                 return false;
             }
             return true;
@@ -963,7 +964,7 @@ namespace Mirilix.Registration
                     {
                         if ( readSuccess )
                         {
-                            RegStein.Lager().Log( StringEncryptor.Decrypt( "ᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒭᓊᓝᓊᒵᓒᓌᓎᓗᓜᓎᒗᒻᓎᓊᓍᒯᓛᓘᓖᒻᓎᓐᓒᓜᓝᓛᓢ" ), StringEncryptor.Decrypt( "ᒼᓊᓟᓎᒉᒻᓎᓚᓞᓒᓛᓎᓍᒊ" ) );
+                            RegStein.getLog().Log( StringEncryptor.Decrypt( "ᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒭᓊᓝᓊᒵᓒᓌᓎᓗᓜᓎᒗᒻᓎᓊᓍᒯᓛᓘᓖᒻᓎᓐᓒᓜᓝᓛᓢ" ), StringEncryptor.Decrypt( "ᒼᓊᓟᓎᒉᒻᓎᓚᓞᓒᓛᓎᓍᒊ" ) );
                             WriteRegistrationPList();
                         }
                     }
@@ -971,13 +972,13 @@ namespace Mirilix.Registration
                 else
                 {
                     m_RegistrationEnhancedMessage = EnhancedNotFound;
-                    RegStein.Lager().Err( StringEncryptor.Decrypt( "ᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒭᓊᓝᓊᒵᓒᓌᓎᓗᓜᓎᒗᒻᓎᓊᓍᒯᓛᓘᓖᒻᓎᓐᓒᓜᓝᓛᓢ" ),
+                    RegStein.getLog().Err( StringEncryptor.Decrypt( "ᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒭᓊᓝᓊᒵᓒᓌᓎᓗᓜᓎᒗᒻᓎᓊᓍᒯᓛᓘᓖᒻᓎᓐᓒᓜᓝᓛᓢ" ),
                         m_ProductCode.ToString() + StringEncryptor.Decrypt( "ᒉᒼᓝᓊᓝᓞᓜᒉᒦᒉ" ) + result.ToString(), null );
                 }
             }
             catch ( Exception e )
             {
-                RegStein.Lager().Err( StringEncryptor.Decrypt( "ᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒭᓊᓝᓊᒵᓒᓌᓎᓗᓜᓎᒗᒻᓎᓊᓍᒯᓛᓘᓖᒻᓎᓐᓒᓜᓝᓛᓢ" ), m_ProductCode.ToString(), e );
+                RegStein.getLog().Err( StringEncryptor.Decrypt( "ᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒭᓊᓝᓊᒵᓒᓌᓎᓗᓜᓎᒗᒻᓎᓊᓍᒯᓛᓘᓖᒻᓎᓐᓒᓜᓝᓛᓢ" ), m_ProductCode.ToString(), e );
                 return false;
             }
             return readSuccess;
@@ -1043,7 +1044,7 @@ namespace Mirilix.Registration
             }
             catch ( Exception e )
             {
-                RegStein.Lager().Err( StringEncryptor.Decrypt( "ᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒭᓊᓝᓊᒵᓒᓌᓎᓗᓜᓎᒗᓐᓎᓝᒯᓒᓕᓎᒷᓊᓖᓎᒯᓛᓘᓖᒻᓎᓐ" ), m_ProductCode.ToString(), e );
+                RegStein.getLog().Err( StringEncryptor.Decrypt( "ᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒭᓊᓝᓊᒵᓒᓌᓎᓗᓜᓎᒗᓐᓎᓝᒯᓒᓕᓎᒷᓊᓖᓎᒯᓛᓘᓖᒻᓎᓐ" ), m_ProductCode.ToString(), e );
             }
             return regcode;
         }
@@ -1051,11 +1052,11 @@ namespace Mirilix.Registration
         /// <summary>Loads or creates the computer id stored for this product.</summary>
         private void ReadCheck()
         {
-            m_ComputerID.Reset();
+            m_ComputerID.Clear();
             if ( m_ProductCode == ProductCodeEnum.Reader )
             {
                 m_ComputerID = new ComputerID();
-                m_ComputerID.setID( m_ProductCode, m_ProductVersionMajor );
+                m_ComputerID.Initialize( m_ProductCode, m_ProductVersionMajor );
                 m_CheckResult = 2;
             }
             else
@@ -1089,8 +1090,8 @@ namespace Mirilix.Registration
                 if ( !WebAuthMode )
                 {
                     ComputerID currentID = new ComputerID();
-                    currentID.setID( m_ProductCode, m_ProductVersionMajor );
-                    if ( currentID.getString() != m_ComputerID.getString() )
+                    currentID.Initialize( m_ProductCode, m_ProductVersionMajor );
+                    if ( currentID.GetDashedString() != m_ComputerID.GetDashedString() )
                     {
                         m_CheckResult = 0;
                     }
@@ -1098,7 +1099,7 @@ namespace Mirilix.Registration
 
                 if ( m_CheckResult != 2 )
                 {
-                    m_ComputerID.setID( m_ProductCode, m_ProductVersionMajor );
+                    m_ComputerID.Initialize( m_ProductCode, m_ProductVersionMajor );
                     m_CheckResult = 1;
                     try
                     {
@@ -1110,7 +1111,7 @@ namespace Mirilix.Registration
                             samDesired, IntPtr.Zero, out key, out dispos );
                         if ( ( result == 0 ) && ( key != IntPtr.Zero ) )
                         {
-                            byte[] data = m_ComputerID.getID();
+                            byte[] data = m_ComputerID.GetByteArray();
                             result = AdvApi32.RegSetValueEx( key, valueName, 0, (uint)RegistryValueKind.Binary, data, data.Length );
                             m_CheckResult = 2;
                             AdvApi32.RegCloseKey( key );
@@ -1118,11 +1119,11 @@ namespace Mirilix.Registration
                     }
                     catch ( Exception e )
                     {
-                        RegStein.Lager().Err( StringEncryptor.Decrypt( "ᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒭᓊᓝᓊᒵᓒᓌᓎᓗᓜᓎᒗᓕᓘᓊᓍᒶᒪᒖᒛ" ), m_ProductCode.ToString(), e );
+                        RegStein.getLog().Err( StringEncryptor.Decrypt( "ᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒭᓊᓝᓊᒵᓒᓌᓎᓗᓜᓎᒗᓕᓘᓊᓍᒶᒪᒖᒛ" ), m_ProductCode.ToString(), e );
                     }
                 }
             }
-            m_KeyComputerID = m_ComputerID.getString();
+            m_KeyComputerID = m_ComputerID.GetDashedString();
         }
 
         #endregion
@@ -1141,7 +1142,7 @@ namespace Mirilix.Registration
                 return true;
             }
             m_DLQString = computerKey;
-            bool bResult = m_ComputerKey.setkeys( computerKey ) && m_ComputerKey.load( m_ComputerID );
+            bool bResult = m_ComputerKey.IsValid( computerKey ) && m_ComputerKey.Matches( m_ComputerID );
             WebAuthMode = bResult;
             bResult &= WriteRegistration();
             return bResult;
@@ -1194,10 +1195,10 @@ namespace Mirilix.Registration
             m_RegistrationTrialDays = 0;
             m_RegistrationTrialForever = true;
 
-            RegStein.Lager().Err( StringEncryptor.Decrypt( "ᒶᓊᓛᓔᒮᓡᓙᓒᓛᓎᓍ" ),
+            RegStein.getLog().Err( StringEncryptor.Decrypt( "ᒶᓊᓛᓔᒮᓡᓙᓒᓛᓎᓍ" ),
                 m_ProductCode.ToString() + StringEncryptor.Decrypt( "ᒉᒵᓒᓌᓎᓗᓜᓎᒉᓑᓊᓜᒉᓋᓎᓎᓗᒉᓖᓊᓛᓔᓎᓍᒉᒮᓡᓙᓒᓛᓎᓍᒣᒉ" ) + daysBomb.ToString(), null );
 
-            RegStein.FlushLicense();
+            RegStein.OnRegEventMarkedExpired();
 
             if ( write )
             {
@@ -1240,12 +1241,12 @@ namespace Mirilix.Registration
                     if ( days < 3 ) // we don't want to punish people who are taking a plane trip over a time zone boundry.
                     {
                         important.m_RegistrationTrialLastUsed = m_RegistrationTrialLastUsed;
-                        RegStein.Lager().Err( StringEncryptor.Decrypt( "ᒭᓊᓝᓊᒵᓒᓌᓎᓗᓜᓎᒗᒮᓚᓞᓊᓕ" ),
+                        RegStein.getLog().Err( StringEncryptor.Decrypt( "ᒭᓊᓝᓊᒵᓒᓌᓎᓗᓜᓎᒗᒮᓚᓞᓊᓕ" ),
                             m_ProductCode.ToString() + StringEncryptor.Decrypt( "ᒉᒪᓍᓓᓞᓜᓝᒉᒔᒜᒉᒣᒉ" ) + days.ToString(), null );
                     }
                     else
                     {
-                        RegStein.Lager().Err( StringEncryptor.Decrypt( "ᒭᓊᓝᓊᒵᓒᓌᓎᓗᓜᓎᒗᒮᓚᓞᓊᓕ" ),
+                        RegStein.getLog().Err( StringEncryptor.Decrypt( "ᒭᓊᓝᓊᒵᓒᓌᓎᓗᓜᓎᒗᒮᓚᓞᓊᓕ" ),
                             m_ProductCode.ToString() + StringEncryptor.Decrypt( "ᒉᒖᒝᒉᒣᒉ" ) + days.ToString(), null );
                         return -4;
                     }
@@ -1256,12 +1257,12 @@ namespace Mirilix.Registration
                     if ( ndays < 3 ) // we don't want to punish people who are taking a plane trip over a time zone boundry.
                     {
                         m_RegistrationTrialLastUsed = important.m_RegistrationTrialLastUsed;
-                        RegStein.Lager().Err( StringEncryptor.Decrypt( "ᒭᓊᓝᓊᒵᓒᓌᓎᓗᓜᓎᒗᒮᓚᓞᓊᓕ" ),
+                        RegStein.getLog().Err( StringEncryptor.Decrypt( "ᒭᓊᓝᓊᒵᓒᓌᓎᓗᓜᓎᒗᒮᓚᓞᓊᓕ" ),
                             m_ProductCode.ToString() + StringEncryptor.Decrypt( "ᒉᒪᓍᓓᓞᓜᓝᒉᒖᒜᒉᒣᒉ" ) + ndays.ToString(), null );
                     }
                     else
                     {
-                        RegStein.Lager().Err( StringEncryptor.Decrypt( "ᒭᓊᓝᓊᒵᓒᓌᓎᓗᓜᓎᒗᒮᓚᓞᓊᓕ" ),
+                        RegStein.getLog().Err( StringEncryptor.Decrypt( "ᒭᓊᓝᓊᒵᓒᓌᓎᓗᓜᓎᒗᒮᓚᓞᓊᓕ" ),
                             m_ProductCode.ToString() + StringEncryptor.Decrypt( "ᒉᒖᒞᒉᒣᒉ" ) + ndays.ToString(), null );
                         return -5;
                     }
@@ -1298,7 +1299,7 @@ namespace Mirilix.Registration
                 }
 
                 result = -2;
-                RegStein.Lager().Err( StringEncryptor.Decrypt( "ᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒭᓊᓝᓊᒵᓒᓌᓎᓗᓜᓎᒗᒮᓚᓞᓊᓕ" ),
+                RegStein.getLog().Err( StringEncryptor.Decrypt( "ᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒭᓊᓝᓊᒵᓒᓌᓎᓗᓜᓎᒗᒮᓚᓞᓊᓕ" ),
                     m_ProductCode.ToString() + StringEncryptor.Decrypt( "ᒉᒖᒛᒉᒩᒉ" ) + index + StringEncryptor.Decrypt( "ᒣᒉ" ) + myArray.Length + StringEncryptor.Decrypt( "ᒉᒥᒉ" ) + importantArray.Length, null );
             }
             else
@@ -1314,7 +1315,7 @@ namespace Mirilix.Registration
                 }
 
                 result = -3;
-                RegStein.Lager().Err( StringEncryptor.Decrypt( "ᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒭᓊᓝᓊᒵᓒᓌᓎᓗᓜᓎᒗᒮᓚᓞᓊᓕ" ),
+                RegStein.getLog().Err( StringEncryptor.Decrypt( "ᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒭᓊᓝᓊᒵᓒᓌᓎᓗᓜᓎᒗᒮᓚᓞᓊᓕ" ),
                     m_ProductCode.ToString() + StringEncryptor.Decrypt( "ᒉᒖᒜᒉᒩᒉ" ) + index + StringEncryptor.Decrypt( "ᒣᒉ" ) + myArray.Length + StringEncryptor.Decrypt( "ᒉᒧᒉ" ) + importantArray.Length, null );
             }
 
@@ -1327,11 +1328,11 @@ namespace Mirilix.Registration
         internal bool ValLicense( string pkeyPart, uint loadCheck )
         {
             ProductKey keyc = new ProductKey();
-            if ( !keyc.IsValidKey( m_ProductCode, m_ProductVersionMajor, m_ProductVersionMinor, pkeyPart.Trim(), loadCheck ) )
+            if ( !keyc.Load( pkeyPart.Trim() ) )
             {
                 return false;
             }
-            string keyString = keyc.GetKeyString();
+            string keyString = keyc.ToKeyString();
             m_KeyPart1 = keyString.Substring( 0, 5 );
             m_KeyPart2 = keyString.Substring( 6, 7 );
             return true;
@@ -1345,7 +1346,7 @@ namespace Mirilix.Registration
             products.Add( m_ProductCode );
             bool bRetVal = true;
             ProductKey keyc = new ProductKey();
-            if ( keyc.IsValidKey( pTestKeyString ) )
+            if ( keyc.Load( pTestKeyString ) )
             {
                 HashSet<ProductCodeEnum> others = new HashSet<ProductCodeEnum>();
                 if ( !products.Contains( ProductCodeEnum.Standard ) )
@@ -1361,7 +1362,7 @@ namespace Mirilix.Registration
 
                 foreach ( ProductCodeEnum code in others )
                 {
-                    if ( keyc.IsValidKey( code, m_ProductVersionMajor, m_ProductVersionMinor, pUserKey, out bRetVal ) )
+                    if ( keyc.Validate( code, m_ProductVersionMajor, m_ProductVersionMinor, pUserKey, out bRetVal ) )
                     {
                         return true;
                     }
@@ -1379,15 +1380,15 @@ namespace Mirilix.Registration
             bool bRetVal = true;
 
             ProductKey keyc = new ProductKey();
-            if ( !keyc.IsValidKey( pTestKeyString ) ||
-                !keyc.IsValidKey( m_ProductCode, m_ProductVersionMajor, m_ProductVersionMinor, pUserKey.Trim(), out bRetVal ) )
+            if ( !keyc.Load( pTestKeyString ) ||
+                !keyc.Validate( m_ProductCode, m_ProductVersionMajor, m_ProductVersionMinor, pUserKey.Trim(), out bRetVal ) )
             {
                 if ( !bRetVal )
                     m_RegistrationEnhancedMessage = EnhancedNoLocalService;
                 return false;
             }
 
-            uint licensenum = keyc.QueryLicense();
+            uint licensenum = keyc.Divisor;
             switch ( licensenum )
             {
                 case 1:
@@ -1490,7 +1491,7 @@ namespace Mirilix.Registration
                 {
                     --m_RegistrationTrialDays;
                     write = true;
-                    RegStein.Lager().Err( StringEncryptor.Decrypt( "ᒷᓘᓛᓖᓊᓕᓒᓣᓎᒽᓛᓒᓊᓕᒵᓒᓖᓒᓝ" ),
+                    RegStein.getLog().Err( StringEncryptor.Decrypt( "ᒷᓘᓛᓖᓊᓕᓒᓣᓎᒽᓛᓒᓊᓕᒵᓒᓖᓒᓝ" ),
                         StringEncryptor.Decrypt( "ᒻᓎᓍᓞᓌᓝᓒᓘᓗ" ), null );
                 }
                 m_RegistrationTrialLastUsed = DateTime.Now;
@@ -2330,7 +2331,7 @@ namespace Mirilix.Registration
                 }
                 catch ( Exception e )
                 {
-                    RegStein.Lager().Err( StringEncryptor.Decrypt( "ᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒭᓊᓝᓊᒵᓒᓌᓎᓗᓜᓎᒗᒷᓘᓛᓖᓊᓕᒲᓗᓏᓘᒯᓘᓛᓖᓊᓝᓎᓍ" ), null, e );
+                    RegStein.getLog().Err( StringEncryptor.Decrypt( "ᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒭᓊᓝᓊᒵᓒᓌᓎᓗᓜᓎᒗᒷᓘᓛᓖᓊᓕᒲᓗᓏᓘᒯᓘᓛᓖᓊᓝᓎᓍ" ), null, e );
                     return StringEncryptor.Decrypt( "ᒮᒻᒻᒸᒻ" );
                 }
             }
@@ -2351,7 +2352,7 @@ namespace Mirilix.Registration
                 }
                 catch ( Exception e )
                 {
-                    RegStein.Lager().Err( StringEncryptor.Decrypt( "ᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒭᓊᓝᓊᒵᓒᓌᓎᓗᓜᓎᒗᒵᓊᓜᓝᒲᓗᓏᓘᒯᓘᓛᓖᓊᓝᓎᓍ" ), null, e );
+                    RegStein.getLog().Err( StringEncryptor.Decrypt( "ᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒭᓊᓝᓊᒵᓒᓌᓎᓗᓜᓎᒗᒵᓊᓜᓝᒲᓗᓏᓘᒯᓘᓛᓖᓊᓝᓎᓍ" ), null, e );
                     return StringEncryptor.Decrypt( "ᒮᒻᒻᒸᒻ" );
                 }
             }
@@ -2372,7 +2373,7 @@ namespace Mirilix.Registration
                 }
                 catch ( Exception e )
                 {
-                    RegStein.Lager().Err( StringEncryptor.Decrypt( "ᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒭᓊᓝᓊᒵᓒᓌᓎᓗᓜᓎᒗᒮᓡᓙᓒᓛᓎᓍᒲᓗᓏᓘᒯᓘᓛᓖᓊᓝᓎᓍ" ), null, e );
+                    RegStein.getLog().Err( StringEncryptor.Decrypt( "ᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒭᓊᓝᓊᒵᓒᓌᓎᓗᓜᓎᒗᒮᓡᓙᓒᓛᓎᓍᒲᓗᓏᓘᒯᓘᓛᓖᓊᓝᓎᓍ" ), null, e );
                     return StringEncryptor.Decrypt( "ᒮᒻᒻᒸᒻ" );
                 }
             }
@@ -2676,6 +2677,180 @@ namespace Mirilix.Registration
             }
         }
         #endregion
+        #endregion
+
+        #region Registration Server
+
+        /// <summary>
+        /// Base address of the registration server that the ping, update, authorization and
+        /// unregister requests go to.
+        /// </summary>
+        internal static string ServerAddress = BrandManager.CompanyURL;
+
+        internal const string INVALID_ACTIVATION_COUNT = "INVALID_ACTIVATION_COUNT";
+        internal const string ACTIVATION_EXPIRED = "ACTIVATION_EXPIRED";
+        internal const int INSUFFICIENT_UPGRADE_FROM_OTHER = 1;
+        internal const int BOOST = 1;
+
+        internal string Id
+        {
+            get
+            {
+                return ServerAddress;
+            }
+        }
+
+        internal string Sn
+        {
+            get
+            {
+                return ProductName;
+            }
+        }
+
+        internal string Edition
+        {
+            get
+            {
+                return m_ProductCode.ToString();
+            }
+        }
+
+        internal string Version
+        {
+            get
+            {
+                return ProductVersionStr;
+            }
+        }
+
+        /// <summary>Build date of the registration assembly, as yyyyMMdd.</summary>
+        internal string BuildDate
+        {
+            get
+            {
+                return File.GetLastWriteTime( typeof( DataLicense ).Assembly.Location ).ToString( "yyyyMMdd" );
+            }
+        }
+
+        /// <summary>A licence is valid for the server once its keys are accepted and this computer is authorized.</summary>
+        internal bool LicenseValid
+        {
+            get
+            {
+                return Registered && WebAuthMode;
+            }
+        }
+
+        internal string RouteKeyString()
+        {
+            return ServerAddress;
+        }
+
+        internal bool UseHttps()
+        {
+            return ServerAddress.StartsWith( Uri.UriSchemeHttps, StringComparison.OrdinalIgnoreCase );
+        }
+
+        internal bool IsAffiliatedSoftware()
+        {
+            return Sn.StartsWith( "Mirilix Affiliate" );
+        }
+
+        /// <summary>Keys accepted but this computer not yet authorized: the flow goes on to authorization.</summary>
+        internal bool RestartLicense()
+        {
+            return Registered && !WebAuthMode;
+        }
+
+        /// <summary>The error the registration server reported for the last activation, if any.</summary>
+        internal string ActivationCount()
+        {
+            return m_errorMessage;
+        }
+
+        internal string Permanent()
+        {
+            return m_UserKey;
+        }
+
+        internal string ProgramVersion()
+        {
+            return ProductVersionStr;
+        }
+
+        /// <summary>The network adapter address as hex digits, or empty when none is found.</summary>
+        internal string MACAddress()
+        {
+            byte[] address = new byte[0];
+            try
+            {
+                HardwareID.GetAdapterAddress( ref address );
+            }
+            catch ( Exception e )
+            {
+                RegStein.getLog().Err( "DataLicense.MACAddress", null, e );
+            }
+            return BitConverter.ToString( address ).Replace( "-", String.Empty );
+        }
+
+        /// <summary>Authorization stays on this computer when online authorization is not offered.</summary>
+        internal bool ForceLocalAuthentication()
+        {
+            return !DisplayAuth( DataLicenseDisplayAuthFlags.ONLINE );
+        }
+
+        /// <summary>Certificate errors of the registration server are never ignored.</summary>
+        internal bool IgnoreCertErrors()
+        {
+            return false;
+        }
+
+        /// <summary>The code was already used for this licence on another computer.</summary>
+        internal bool IsUseMarked( string code )
+        {
+            return IsOldComputerKey( code );
+        }
+
+        /// <summary>The code is a well-formed computer key that was never used for this licence.</summary>
+        internal bool IsNonUseMarked( string code )
+        {
+            return !IsOldComputerKey( code ) && new ComputerKey().IsValid( code );
+        }
+
+        internal int LicenseSerialType()
+        {
+            return m_LicenseFlags & 0x1;
+        }
+
+        /// <summary>A server that cannot be reached gives no answer: the request is not accepted.</summary>
+        internal bool Respond()
+        {
+            return false;
+        }
+
+        #endregion
+
+        #region Manual Authorization Contacts
+
+        // The telephone and postal contacts for manual authorization; this licence carries none.
+        internal string GetNameOne() { return String.Empty; }
+        internal string GetNumberOne() { return String.Empty; }
+        internal string GetNameTwo() { return String.Empty; }
+        internal string GetNumberTwo() { return String.Empty; }
+        internal string GetNameThree() { return String.Empty; }
+        internal string GetNumberThree() { return String.Empty; }
+        internal string GetAddressLineOne() { return String.Empty; }
+        internal string GetAddressLineTwo() { return String.Empty; }
+        internal string GetAddressLineThree() { return String.Empty; }
+        internal string GetAddressLineFour() { return String.Empty; }
+        internal string GetAddressLineFive() { return String.Empty; }
+
+        internal string GetLicenseMail()
+        {
+            return BrandManager.SupportEmail;
+        }
+
         #endregion
     }
 	#endregion

@@ -69,12 +69,12 @@ namespace Mirilix.Registration
             try {
                 if (m_dlLicense!=null) {
                     Process Process1 = new Process();
-                    Process1.StartInfo.FileName = m_dlLicense.GetLicenseUrl();
+                    Process1.StartInfo.FileName = m_dlLicense.CompanyURL;
                     Process1.Start();
                 }
             }
             catch (Exception ex) {
-                RegStein.Singleton().Err(Demeanor.StringEncryptor.ᐁ("ᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒯᓘᓛᓖᒪᓞᓝᓑᒶᓊᓗᓞᓊᓕᒗᓙᓒᓌᓝᓞᓛᓎᒫᓘᓡᒵᓘᓐᓘᓈᒬᓕᓒᓌᓔ"), null, ex);
+                RegStein.getLog().Err(Demeanor.StringEncryptor.ᐁ("ᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒯᓘᓛᓖᒪᓞᓝᓑᒶᓊᓗᓞᓊᓕᒗᓙᓒᓌᓝᓞᓛᓎᒫᓘᓡᒵᓘᓐᓘᓈᒬᓕᓒᓌᓔ"), null, ex);
             }
         }
 
@@ -92,7 +92,7 @@ namespace Mirilix.Registration
                     pictureBoxLogo.Image = (Image)Mirilix.Utilities.Brand.BrandManager.RegistrationLogo;
                 }
                 catch (Exception ex) {
-                    RegStein.Singleton().Err(Demeanor.StringEncryptor.ᐁ("ᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒯᓘᓛᓖᒪᓞᓝᓑᒶᓊᓗᓞᓊᓕᒗᒭᓒᓜᓙᓕᓊᓢ"), null, ex);
+                    RegStein.getLog().Err(Demeanor.StringEncryptor.ᐁ("ᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒯᓘᓛᓖᒪᓞᓝᓑᒶᓊᓗᓞᓊᓕᒗᒭᓒᓜᓙᓕᓊᓢ"), null, ex);
                 }
 
                 // PostHttp and PostMail disable their controls when launching fails. Re-enabling
@@ -103,21 +103,21 @@ namespace Mirilix.Registration
                 linkLabelSendHttp.Enabled = true;
 
                 // Show license.
-                labelError.Text       = m_dlLicense.GetAuthReasonText();
-                textBoxName.Text      = m_dlLicense.GetProduct();
-                textBoxConfirm.Text   = m_dlLicense.GetVersion();
-                textBoxRequired.Text  = m_dlLicense.GetRegistration();
+                labelError.Text       = m_dlLicense.RegistrationMessage;
+                textBoxName.Text      = m_dlLicense.UserKey;
+                textBoxConfirm.Text   = m_dlLicense.FullKey;
+                textBoxRequired.Text  = m_dlLicense.KeyComputerID;
 
                 // A contact method the license does not offer is hidden completely, both the link
                 // and the button, not just disabled.
-                if (m_dlLicense.IsDisplayAuthMethod(DataLicenseDisplayAuthFlags.ONLINE))
-                    linkLabelSendHttp.Text = m_dlLicense.GetLicenseKioskUrl();
+                if (m_dlLicense.DisplayAuth(DataLicenseDisplayAuthFlags.ONLINE))
+                    linkLabelSendHttp.Text = m_dlLicense.CompanyURL;
                 else {
                     linkLabelSendHttp.Visible = false;
                     buttonSendHttp.Visible    = false;
                 }
 
-                if (m_dlLicense.IsDisplayAuthMethod(DataLicenseDisplayAuthFlags.EMAIL))
+                if (m_dlLicense.DisplayAuth(DataLicenseDisplayAuthFlags.EMAIL))
                     linkLabelSendMail.Text = m_dlLicense.GetLicenseMail();
                 else {
                     linkLabelSendMail.Visible = false;
@@ -126,7 +126,7 @@ namespace Mirilix.Registration
 
             }
             catch (Exception ex) {
-                RegStein.Singleton().Err(Demeanor.StringEncryptor.ᐁ("ᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒯᓘᓛᓖᒪᓞᓝᓑᒶᓊᓗᓞᓊᓕᒗᒭᓒᓜᓙᓕᓊᓢ"), null, ex);
+                RegStein.getLog().Err(Demeanor.StringEncryptor.ᐁ("ᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒯᓘᓛᓖᒪᓞᓝᓑᒶᓊᓗᓞᓊᓕᒗᒭᓒᓜᓙᓕᓊᓢ"), null, ex);
             }
         }
 
@@ -151,7 +151,7 @@ namespace Mirilix.Registration
 
                 if (m_dlLicense!=null) {
 
-                    if (m_dlLicense.IsActivation()) {
+                    if (m_dlLicense.RestartLicense()) {
 
                         // The screen is filled before either branch, so the fields hold the
                         // license values even when the dialog is skipped.
@@ -159,9 +159,9 @@ namespace Mirilix.Registration
 
                         // If we need to go online after email verification, skip
                         // the authorization code input and check their internet connection
-                        if (m_dlLicense.IsOnlineAfterMail())
+                        if (m_dlLicense.WebAuthMode)
                         {
-                            m_dlLicense.SwitchScreen(DataLicenseScreens.FINISH_REG);
+                            m_dlLicense.CheckForScreen = DataLicenseScreens.FINISH_REG;
                             // Retry tells the caller to show the screen just switched to, instead
                             // of this dialog.
                             return DialogResult.Retry;
@@ -171,15 +171,15 @@ namespace Mirilix.Registration
                             return ShowDialog(win);
                         }
                     }
-                    m_dlLicense.SwitchScreen(DataLicenseScreens.REGISTRATION);
+                    m_dlLicense.CheckForScreen = DataLicenseScreens.REGISTRATION;
 
                     return DialogResult.Retry;
                 }
-                RegStein.FatalMessage(win, Demeanor.StringEncryptor.ᐁ("ᓀᒪᒻᒷᓈᒹᒻᒸᒬᓈᒵᒲᒬᒮᒷᒼᒮᓈᒯᒲᒵᒮ"));
+                RegStein.BBMsgBox(win, Demeanor.StringEncryptor.ᐁ("ᓀᒪᒻᒷᓈᒹᒻᒸᒬᓈᒵᒲᒬᒮᒷᒼᒮᓈᒯᒲᒵᒮ"));
                 return DialogResult.Cancel;
             }
             catch (Exception ex) {
-                RegStein.Singleton().Err(Demeanor.StringEncryptor.ᐁ("ᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒯᓘᓛᓖᒪᓞᓝᓑᒶᓊᓗᓞᓊᓕᒗᒹᓛᓘᓌᓎᓜᓜᒼᓑᓘᓠ"), null, ex);
+                RegStein.getLog().Err(Demeanor.StringEncryptor.ᐁ("ᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒯᓘᓛᓖᒪᓞᓝᓑᒶᓊᓗᓞᓊᓕᒗᒹᓛᓘᓌᓎᓜᓜᒼᓑᓘᓠ"), null, ex);
                 return DialogResult.Abort;
             }
         }
@@ -192,10 +192,10 @@ namespace Mirilix.Registration
         private void buttonRevert_Click(object sender, EventArgs e)
         {
             try {
-                m_dlLicense.SwitchScreen(DataLicenseScreens.AUTHORIZATION);
+                m_dlLicense.CheckForScreen = DataLicenseScreens.AUTHORIZATION;
             }
             catch (Exception ex) {
-                RegStein.Singleton().Err(Demeanor.StringEncryptor.ᐁ("ᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒯᓘᓛᓖᒪᓞᓝᓑᒶᓊᓗᓞᓊᓕᒗᒫᓞᓝᓝᓘᓗᒫᓊᓌᓔᓈᒬᓕᓒᓌᓔ"), null, ex);
+                RegStein.getLog().Err(Demeanor.StringEncryptor.ᐁ("ᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒯᓘᓛᓖᒪᓞᓝᓑᒶᓊᓗᓞᓊᓕᒗᒫᓞᓝᓝᓘᓗᒫᓊᓌᓔᓈᒬᓕᓒᓌᓔ"), null, ex);
             }
         }
 
@@ -231,19 +231,19 @@ namespace Mirilix.Registration
                     strAuthCode = strAuthCode.Insert(7, Demeanor.StringEncryptor.ᐁ("ᒖ"));
                     strAuthCode = strAuthCode.Insert(15, Demeanor.StringEncryptor.ᐁ("ᒖ"));
 
-                    if (m_dlLicense.IsRevokedAuthentication(strAuthCode)) {
-                        RegStein.FatalMessage(this, Demeanor.StringEncryptor.ᐁ("ᓀᒪᒻᒷᓈᒾᒷᒻᒮᒰᓈᒴᒮᓂ"));
+                    if (m_dlLicense.IsOldComputerKey(strAuthCode)) {
+                        RegStein.BBMsgBox(this, Demeanor.StringEncryptor.ᐁ("ᓀᒪᒻᒷᓈᒾᒷᒻᒮᒰᓈᒴᒮᓂ"));
                         return;
                     }
 
                     if (m_dlLicense!=null) {
                         // If the license class authenticates.
-                        if (m_dlLicense.IsAuthenticated(strAuthCode)) {
+                        if (m_dlLicense.SetComputerKey(strAuthCode)) {
                             // If we need to go online after email verification, skip
                             // the authorization code input and check their internet connection
-                            if (m_dlLicense.IsOnlineAfterMail())
+                            if (m_dlLicense.WebAuthMode)
                             {
-                                m_dlLicense.SwitchScreen(DataLicenseScreens.FINISH_REG);
+                                m_dlLicense.CheckForScreen = DataLicenseScreens.FINISH_REG;
                                 // Closes the modal dialog with Retry so the caller moves on to the
                                 // screen just selected.
                                 this.DialogResult = DialogResult.Retry;
@@ -255,8 +255,8 @@ namespace Mirilix.Registration
                                 InitScreen();
                             }
                         }
-                        else if (m_dlLicense.GetAuthReason()==DataLicense.INSUFFICIENT_UPGRADE_FROM_OTHER) {
-                            RegStein.FatalMessage(this, Demeanor.StringEncryptor.ᐁ("ᒮᒻᒻᓈᒾᒼᒮᒻᓈᒹᒻᒲᒿᒲᒵᒮᒰᒮᒼ"));
+                        else if (m_dlLicense.ErrorCode==DataLicense.INSUFFICIENT_UPGRADE_FROM_OTHER) {
+                            RegStein.BBMsgBox(this, Demeanor.StringEncryptor.ᐁ("ᒮᒻᒻᓈᒾᒼᒮᒻᓈᒹᒻᒲᒿᒲᒵᒮᒰᒮᒼ"));
                         }
                         else
                             EnableControls(false);
@@ -264,7 +264,7 @@ namespace Mirilix.Registration
                 }
             }
             catch (Exception ex) {
-                RegStein.Singleton().Err(Demeanor.StringEncryptor.ᐁ("ᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒯᓘᓛᓖᒪᓞᓝᓑᒶᓊᓗᓞᓊᓕᒗᒫᓞᓝᓝᓘᓗᒪᓞᓝᓑᓈᒬᓕᓒᓌᓔ"), null, ex);
+                RegStein.getLog().Err(Demeanor.StringEncryptor.ᐁ("ᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒯᓘᓛᓖᒪᓞᓝᓑᒶᓊᓗᓞᓊᓕᒗᒫᓞᓝᓝᓘᓗᒪᓞᓝᓑᓈᒬᓕᓒᓌᓔ"), null, ex);
             }
         }
         
@@ -303,8 +303,8 @@ namespace Mirilix.Registration
             else {
                 EnableControls(true);
 
-                labelError.Text = m_dlLicense.GetAuthReasonText();
-                RegStein.FatalMessage(this, Demeanor.StringEncryptor.ᐁ("ᓀᒪᒻᒷᓈᒲᒷᒿᒪᒵᒲᒭᓈᒪᒾᒽᒱ"));
+                labelError.Text = m_dlLicense.RegistrationMessage;
+                RegStein.BBMsgBox(this, Demeanor.StringEncryptor.ᐁ("ᓀᒪᒻᒷᓈᒲᒷᒿᒪᒵᒲᒭᓈᒪᒾᒽᒱ"));
             }
         }
 
@@ -334,18 +334,18 @@ namespace Mirilix.Registration
             try {
                 StringBuilder sb = new StringBuilder();
                 
-                sb.Append(m_dlLicense.GetLicenseKioskUrl());
+                sb.Append(m_dlLicense.CompanyURL);
                 sb.Append(Demeanor.StringEncryptor.ᐁ("ᒨᒼᒷᒦ"));
-                sb.Append(m_dlLicense.GetProduct());
+                sb.Append(m_dlLicense.UserKey);
                 sb.Append(Demeanor.StringEncryptor.ᐁ("ᒏᒹᒴᒦ"));
-                sb.Append(m_dlLicense.GetLicenseKey());
+                sb.Append(m_dlLicense.FullKey);
                 sb.Append(Demeanor.StringEncryptor.ᐁ("ᒏᒬᒲᒭᒦ"));
-                sb.Append(m_dlLicense.GetRegistration());
+                sb.Append(m_dlLicense.KeyComputerID);
                 sb.Append(Demeanor.StringEncryptor.ᐁ("ᒏᒮᒶᒦ"));
-                sb.Append(RegStein.Singleton().ApplicationVersion());
+                sb.Append(RegStein.getVersionNumber());
                 sb.Append(Demeanor.StringEncryptor.ᐁ("ᒏᒸᒯᒦᒷ"));
                 sb.Append(Demeanor.StringEncryptor.ᐁ("ᒏᒿᒷᒦ"));
-                sb.Append(m_dlLicense.GetLicensee());
+                sb.Append(m_dlLicense.UserName);
 
                 Process process = new Process();
                 process.StartInfo.FileName = sb.ToString();
@@ -356,7 +356,7 @@ namespace Mirilix.Registration
                 buttonSendHttp.Enabled     = false;
                 linkLabelSendHttp.Enabled  = false;
 
-                RegStein.Singleton().Err(Demeanor.StringEncryptor.ᐁ("ᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒯᓘᓛᓖᒪᓞᓝᓑᒶᓊᓗᓞᓊᓕᒗᒰᓘᒽᓘᒶᓊᓗᓞᓊᓕᒾᒻᒵ"), null, ex);
+                RegStein.getLog().Err(Demeanor.StringEncryptor.ᐁ("ᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒯᓘᓛᓖᒪᓞᓝᓑᒶᓊᓗᓞᓊᓕᒗᒰᓘᒽᓘᒶᓊᓗᓞᓊᓕᒾᒻᒵ"), null, ex);
                 return false;
             }
             return true;
@@ -371,24 +371,24 @@ namespace Mirilix.Registration
                 sb.Append(m_dlLicense.GetLicenseMail());
                 sb.Append(Demeanor.StringEncryptor.ᐁ("ᒨᒼᓞᓋᓓᓎᓌᓝᒦ"));
                 sb.Append(Demeanor.StringEncryptor.ᐁ("ᒪᓞᓝᓑᓘᓛᓒᓣᓎᒉ"));
-                sb.Append(m_dlLicense.GetCustomer());
+                sb.Append(m_dlLicense.CompanyName);
                 sb.Append(Demeanor.StringEncryptor.ᐁ("ᒉᓟᓎᓛᓜᓒᓘᓗᒉ"));
-                sb.Append(m_dlLicense.GetLicensee());
+                sb.Append(m_dlLicense.UserName);
                 sb.Append(Demeanor.StringEncryptor.ᐁ("ᒏᒫᓘᓍᓢᒦ"));
 
                 sb.Append(Demeanor.StringEncryptor.ᐁ("ᒹᓕᓎᓊᓜᓎᒉᒪᓞᓝᓑᓘᓛᓒᓣᓎᒉᓖᓢᒉᓌᓘᓖᓙᓞᓝᓎᓛᒗᒎᒙᓊ"));
                 sb.Append(Demeanor.StringEncryptor.ᐁ("ᒎᒙᓊᒉᒉᒹᓛᓘᓍᓞᓌᓝᒉᒉᒉᒉᒉᒉᒎᒙᒢᒣᒉ"));
-                sb.Append(m_dlLicense.GetCustomer());
+                sb.Append(m_dlLicense.CompanyName);
                 sb.Append(Demeanor.StringEncryptor.ᐁ("ᒉᓟᓎᓛᓜᓒᓘᓗᒉ"));
-                sb.Append(m_dlLicense.GetLicensee());
+                sb.Append(m_dlLicense.UserName);
                 sb.Append(Demeanor.StringEncryptor.ᐁ("ᒎᒙᓊᒉᒉᒼᓎᓛᓒᓊᓕᒉᒷᓞᓖᓋᓎᓛᒎᒙᒢᒣᒉ"));
-                sb.Append(m_dlLicense.GetProduct());
+                sb.Append(m_dlLicense.UserKey);
                 sb.Append(Demeanor.StringEncryptor.ᐁ("ᒎᒙᓊᒉᒉᒹᓛᓘᓍᓞᓌᓝᒉᒴᓎᓢᒉᒉᒎᒙᒢᒣᒉ"));
-                sb.Append(m_dlLicense.GetVersion());
+                sb.Append(m_dlLicense.FullKey);
                 sb.Append(Demeanor.StringEncryptor.ᐁ("ᒎᒙᓊᒉᒉᒼᓎᓌᓞᓛᓒᓝᓢᒉᒲᒭᒉᒉᒎᒙᒢᒣᒉ"));
-                sb.Append(m_dlLicense.GetRegistration());
+                sb.Append(m_dlLicense.KeyComputerID);
                 sb.Append(Demeanor.StringEncryptor.ᐁ("ᒎᒙᓊᒉᒉᒬᓘᓖᓙᓞᓝᓎᓛᒉᒉᒉᒉᒉᒎᒙᒢᒣᒉ"));
-                sb.Append(RegStein.Singleton().ApplicationVersion());
+                sb.Append(RegStein.getVersionNumber());
                 sb.Append(Demeanor.StringEncryptor.ᐁ("ᒎᒙᓊᒎᒙᓊ"));
 
                 // Process.Start on a URI depends on a registered handler. If none is registered it
@@ -399,7 +399,7 @@ namespace Mirilix.Registration
                 buttonSendMail.Enabled    = false;
                 linkLabelSendMail.Enabled = false;
 
-                RegStein.Singleton().Err(Demeanor.StringEncryptor.ᐁ("ᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒯᓘᓛᓖᒪᓞᓝᓑᒶᓊᓗᓞᓊᓕᒗᒰᓘᒽᓘᒶᓊᓗᓞᓊᓕᒮᓖᓊᓒᓕ"), null, ex);
+                RegStein.getLog().Err(Demeanor.StringEncryptor.ᐁ("ᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒯᓘᓛᓖᒪᓞᓝᓑᒶᓊᓗᓞᓊᓕᒗᒰᓘᒽᓘᒶᓊᓗᓞᓊᓕᒮᓖᓊᓒᓕ"), null, ex);
                 return false;
             }
             return true;
@@ -435,15 +435,15 @@ namespace Mirilix.Registration
                 // '?' in the file. The false argument overwrites an existing file.
                 StreamWriter file = new StreamWriter(strFileName, false, Encoding.ASCII);
 
-                file.WriteLine(m_dlLicense.GetLicenseName());
-                file.WriteLine(m_dlLicense.GetCustomer() + Demeanor.StringEncryptor.ᐁ("ᒉᓟᓎᓛᓜᓒᓘᓗᒉ")+m_dlLicense.GetLicensee());
+                file.WriteLine(m_dlLicense.ProductName);
+                file.WriteLine(m_dlLicense.CompanyName + Demeanor.StringEncryptor.ᐁ("ᒉᓟᓎᓛᓜᓒᓘᓗᒉ")+m_dlLicense.UserName);
                 file.WriteLine();
                 file.WriteLine(Demeanor.StringEncryptor.ᐁ("ᒹᓕᓎᓊᓜᓎᒉᓌᓑᓘᓘᓜᓎᒉᓘᓗᓎᒉᓘᓏᒉᓝᓑᓎᒉᓏᓘᓕᓕᓘᓠᓒᓗᓐᒉᓖᓎᓝᓑᓘᓍᓜᒉᓝᓘᒉᓘᓋᓝᓊᓒᓗᒉᓊᓗ"));
                 file.WriteLine(Demeanor.StringEncryptor.ᐁ("ᒪᓞᓝᓑᓘᓛᓒᓣᓊᓝᓒᓘᓗᒉᒬᓘᓍᓎᒗ"));
 
                 // The e-mail, phone and post sections are independent. Any combination of them, or
                 // none, may be written.
-                if (m_dlLicense.IsDisplayAuthMethod(DataLicenseDisplayAuthFlags.EMAIL)) {
+                if (m_dlLicense.DisplayAuth(DataLicenseDisplayAuthFlags.EMAIL)) {
                     file.WriteLine();
                     file.WriteLine(Demeanor.StringEncryptor.ᐁ("ᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖ"));
                     file.WriteLine(Demeanor.StringEncryptor.ᐁ("ᒪᓞᓝᓑᓘᓛᓒᓣᓎᒉᓋᓢᒉᒮᓖᓊᓒᓕᒣᒉ"));
@@ -451,23 +451,23 @@ namespace Mirilix.Registration
                     file.WriteLine(Demeanor.StringEncryptor.ᐁ("ᒹᓕᓎᓊᓜᓎᒉᓌᓘᓖᓙᓘᓜᓎᒉᓊᓗᒉᓎᓖᓊᓒᓕᒉᓠᓒᓝᓑᒉᓝᓑᓎᒉᓏᓘᓕᓕᓘᓠᓒᓗᓐᒉᓒᓗᓏᓘᓛᓖᓊᓝᓒᓘᓗᒗ"));
                     file.WriteLine();
                     file.WriteLine(Demeanor.StringEncryptor.ᐁ("ᒉᒮᓖᓊᓒᓕᒉᒽᓘᒉᒣᒉ")+m_dlLicense.GetLicenseMail());
-                    file.WriteLine(Demeanor.StringEncryptor.ᐁ("ᒉᒼᓞᓋᓓᓎᓌᓝᒉᒉᒣᒉᒪᓞᓝᓑᓘᓛᓒᓣᓎᒉ")+m_dlLicense.GetCustomer()+Demeanor.StringEncryptor.ᐁ("ᒉᓟᓎᓛᓜᓒᓘᓗᒉ")+m_dlLicense.GetLicensee());
+                    file.WriteLine(Demeanor.StringEncryptor.ᐁ("ᒉᒼᓞᓋᓓᓎᓌᓝᒉᒉᒣᒉᒪᓞᓝᓑᓘᓛᓒᓣᓎᒉ")+m_dlLicense.CompanyName+Demeanor.StringEncryptor.ᐁ("ᒉᓟᓎᓛᓜᓒᓘᓗᒉ")+m_dlLicense.UserName);
                     file.WriteLine();
                     file.WriteLine(Demeanor.StringEncryptor.ᐁ("ᒉᒮᓖᓊᓒᓕᒉᒫᓘᓍᓢᒉᒣ"));
                     file.WriteLine(Demeanor.StringEncryptor.ᐁ("ᒉᒉᒹᓕᓎᓊᓜᓎᒉᒪᓞᓝᓑᓘᓛᓒᓣᓎᒉᓖᓢᒉᓌᓘᓖᓙᓞᓝᓎᓛᒗ"));
                     file.WriteLine();
-                    file.WriteLine(Demeanor.StringEncryptor.ᐁ("ᒉᒉᒬᓘᓖᓙᓞᓝᓎᓛᒉᒷᓊᓖᓎᒉᒦᒉ")+RegStein.Singleton().ApplicationVersion());
-                    file.WriteLine(Demeanor.StringEncryptor.ᐁ("ᒉᒉᒿᓎᓛᓜᓒᓘᓗᒉᒉᒉᒉᒉᒉᒉᒦᒉ")+m_dlLicense.GetLicensee());
-                    file.WriteLine(Demeanor.StringEncryptor.ᐁ("ᒉᒉᒼᓎᓛᓒᓊᓕᒉᒷᓞᓖᓋᓎᓛᒉᒦᒉ")+m_dlLicense.GetProduct());
-                    file.WriteLine(Demeanor.StringEncryptor.ᐁ("ᒉᒉᒹᓛᓘᓍᓞᓌᓝᒉᒴᓎᓢᒉᒉᒉᒦᒉ")+m_dlLicense.GetVersion());
-                    file.WriteLine(Demeanor.StringEncryptor.ᐁ("ᒉᒉᒼᓎᓌᓞᓛᓒᓝᓢᒉᒲᒭᒉᒉᒉᒦᒉ")+m_dlLicense.GetRegistration());
+                    file.WriteLine(Demeanor.StringEncryptor.ᐁ("ᒉᒉᒬᓘᓖᓙᓞᓝᓎᓛᒉᒷᓊᓖᓎᒉᒦᒉ")+RegStein.getVersionNumber());
+                    file.WriteLine(Demeanor.StringEncryptor.ᐁ("ᒉᒉᒿᓎᓛᓜᓒᓘᓗᒉᒉᒉᒉᒉᒉᒉᒦᒉ")+m_dlLicense.UserName);
+                    file.WriteLine(Demeanor.StringEncryptor.ᐁ("ᒉᒉᒼᓎᓛᓒᓊᓕᒉᒷᓞᓖᓋᓎᓛᒉᒦᒉ")+m_dlLicense.UserKey);
+                    file.WriteLine(Demeanor.StringEncryptor.ᐁ("ᒉᒉᒹᓛᓘᓍᓞᓌᓝᒉᒴᓎᓢᒉᒉᒉᒦᒉ")+m_dlLicense.FullKey);
+                    file.WriteLine(Demeanor.StringEncryptor.ᐁ("ᒉᒉᒼᓎᓌᓞᓛᓒᓝᓢᒉᒲᒭᒉᒉᒉᒦᒉ")+m_dlLicense.KeyComputerID);
                     file.WriteLine();
                     file.WriteLine(Demeanor.StringEncryptor.ᐁ("ᒪᒉᓛᓎᓙᓕᓢᒉᓠᓒᓕᓕᒉᓏᓘᓕᓕᓘᓠᒉᓌᓘᓗᓝᓊᓒᓗᓒᓗᓐᒉᓢᓘᓞᓛᒉᒋᒪᓞᓝᓑᓘᓛᓒᓣᓊᓝᓒᓘᓗᒉᒬᓘᓍᓎᒋᒗ"));
                     file.WriteLine(Demeanor.StringEncryptor.ᐁ("ᒮᓗᓝᓎᓛᒉᓝᓑᓎᒉᓊᓞᓝᓑᓘᓛᓒᓣᓊᓝᓒᓘᓗᒉᓌᓘᓍᓎᒉᓝᓘᒉᓞᓗᓕᓘᓌᓔᒉᓝᓑᓎᒉᓜᓘᓏᓝᓠᓊᓛᓎᒉᓘᓗᒉᓝᓑᓒᓜᒉ"));
                     file.WriteLine(Demeanor.StringEncryptor.ᐁ("ᓌᓘᓖᓙᓞᓝᓎᓛᒗ"));
                     file.WriteLine();
                 }
-                if (m_dlLicense.IsDisplayAuthMethod(DataLicenseDisplayAuthFlags.PHONE)) {
+                if (m_dlLicense.DisplayAuth(DataLicenseDisplayAuthFlags.PHONE)) {
                     file.WriteLine();
                     file.WriteLine(Demeanor.StringEncryptor.ᐁ("ᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖ"));
                     file.WriteLine(Demeanor.StringEncryptor.ᐁ("ᒪᓞᓝᓑᓘᓛᓒᓣᓎᒉᓋᓢᒉᒹᓑᓘᓗᓎᒣ"));
@@ -484,15 +484,15 @@ namespace Mirilix.Registration
                     file.WriteLine(Demeanor.StringEncryptor.ᐁ("ᒉᒉᒉᒉᒉᒉ")+m_dlLicense.GetNumberThree());
                     file.WriteLine();                                
                     file.WriteLine(Demeanor.StringEncryptor.ᐁ("ᒱᓊᓟᓎᒉᓝᓑᓎᒉᓏᓘᓕᓕᓘᓠᓒᓗᓐᒉᓒᓗᓏᓘᓛᓖᓊᓝᓒᓘᓗᒉᓛᓎᓊᓍᓢᒗ"));
-                    file.WriteLine(Demeanor.StringEncryptor.ᐁ("ᒉᒉᒹᓛᓘᓍᓞᓌᓝᒉᒷᓊᓖᓎᒉᒉᒦᒉ")+m_dlLicense.GetCustomer());
-                    file.WriteLine(Demeanor.StringEncryptor.ᐁ("ᒉᒉᒬᓘᓖᓙᓞᓝᓎᓛᒉᒷᓊᓖᓎᒉᒦᒉ")+RegStein.Singleton().ApplicationVersion());
-                    file.WriteLine(Demeanor.StringEncryptor.ᐁ("ᒉᒉᒿᓎᓛᓜᓒᓘᓗᒉᒉᒉᒉᒉᒉᒉᒦᒉ")+m_dlLicense.GetLicensee());
-                    file.WriteLine(Demeanor.StringEncryptor.ᐁ("ᒉᒉᒼᓎᓛᓒᓊᓕᒉᒷᓞᓖᓋᓎᓛᒉᒦᒉ")+m_dlLicense.GetProduct());
-                    file.WriteLine(Demeanor.StringEncryptor.ᐁ("ᒉᒉᒹᓛᓘᓍᓞᓌᓝᒉᒴᓎᓢᒉᒉᒉᒦᒉ")+m_dlLicense.GetVersion());
-                    file.WriteLine(Demeanor.StringEncryptor.ᐁ("ᒉᒉᒼᓎᓌᓞᓛᓒᓝᓢᒉᒲᒭᒉᒉᒉᒦᒉ")+m_dlLicense.GetRegistration());
+                    file.WriteLine(Demeanor.StringEncryptor.ᐁ("ᒉᒉᒹᓛᓘᓍᓞᓌᓝᒉᒷᓊᓖᓎᒉᒉᒦᒉ")+m_dlLicense.CompanyName);
+                    file.WriteLine(Demeanor.StringEncryptor.ᐁ("ᒉᒉᒬᓘᓖᓙᓞᓝᓎᓛᒉᒷᓊᓖᓎᒉᒦᒉ")+RegStein.getVersionNumber());
+                    file.WriteLine(Demeanor.StringEncryptor.ᐁ("ᒉᒉᒿᓎᓛᓜᓒᓘᓗᒉᒉᒉᒉᒉᒉᒉᒦᒉ")+m_dlLicense.UserName);
+                    file.WriteLine(Demeanor.StringEncryptor.ᐁ("ᒉᒉᒼᓎᓛᓒᓊᓕᒉᒷᓞᓖᓋᓎᓛᒉᒦᒉ")+m_dlLicense.UserKey);
+                    file.WriteLine(Demeanor.StringEncryptor.ᐁ("ᒉᒉᒹᓛᓘᓍᓞᓌᓝᒉᒴᓎᓢᒉᒉᒉᒦᒉ")+m_dlLicense.FullKey);
+                    file.WriteLine(Demeanor.StringEncryptor.ᐁ("ᒉᒉᒼᓎᓌᓞᓛᓒᓝᓢᒉᒲᒭᒉᒉᒉᒦᒉ")+m_dlLicense.KeyComputerID);
                     file.WriteLine();
                 }
-                if (m_dlLicense.IsDisplayAuthMethod(DataLicenseDisplayAuthFlags.MAIL)) {
+                if (m_dlLicense.DisplayAuth(DataLicenseDisplayAuthFlags.MAIL)) {
                     file.WriteLine();
                     file.WriteLine(Demeanor.StringEncryptor.ᐁ("ᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖᒖ"));
                     file.WriteLine(Demeanor.StringEncryptor.ᐁ("ᒪᓞᓝᓑᓘᓛᓒᓣᓎᒉᓋᓢᒉᓙᓘᓜᓝᓊᓕᒉᓖᓊᓒᓕᒣᒉ"));
@@ -509,12 +509,12 @@ namespace Mirilix.Registration
                     file.WriteLine();                                          
                     file.WriteLine(Demeanor.StringEncryptor.ᐁ("ᒉᒉᒚᒒᒉᓂᓘᓞᓛᒉᓗᓊᓖᓎᒉᓊᓗᓍᒉᓛᓎᓝᓞᓛᓗᒉᓊᓍᓍᓛᓎᓜᓜᒉᒑᓒᓗᓌᓕᓞᓍᓒᓗᓐᒉᓌᓘᓞᓗᓝᓛᓢᒒ"));
                     file.WriteLine(Demeanor.StringEncryptor.ᐁ("ᒉᒉᒛᒒᒉᒹᓑᓘᓗᓎᒉᒷᓞᓖᓋᓎᓛ"));
-                    file.WriteLine(Demeanor.StringEncryptor.ᐁ("ᒉᒉᒜᒒᒉᒹᓛᓘᓍᓞᓌᓝᒉᒷᓊᓖᓎᒉᒉᒦᒉ")+m_dlLicense.GetCustomer());
-                    file.WriteLine(Demeanor.StringEncryptor.ᐁ("ᒉᒉᒝᒒᒉᒬᓘᓖᓙᓞᓝᓎᓛᒉᒷᓊᓖᓎᒉᒦᒉ")+RegStein.Singleton().ApplicationVersion());
-                    file.WriteLine(Demeanor.StringEncryptor.ᐁ("ᒉᒉᒞᒒᒉᒿᓎᓛᓜᓒᓘᓗᒉᒉᒉᒉᒉᒉᒉᒦᒉ")+m_dlLicense.GetLicensee());
-                    file.WriteLine(Demeanor.StringEncryptor.ᐁ("ᒉᒉᒟᒒᒉᒼᓎᓛᓒᓊᓕᒉᒷᓞᓖᓋᓎᓛᒉᒦᒉ")+m_dlLicense.GetProduct());
-                    file.WriteLine(Demeanor.StringEncryptor.ᐁ("ᒉᒉᒠᒒᒉᒹᓛᓘᓍᓞᓌᓝᒉᒴᓎᓢᒉᒉᒉᒦᒉ")+m_dlLicense.GetVersion());
-                    file.WriteLine(Demeanor.StringEncryptor.ᐁ("ᒉᒉᒡᒒᒉᒼᓎᓌᓞᓛᓒᓝᓢᒉᒲᒭᒉᒉᒉᒦᒉ")+m_dlLicense.GetRegistration());
+                    file.WriteLine(Demeanor.StringEncryptor.ᐁ("ᒉᒉᒜᒒᒉᒹᓛᓘᓍᓞᓌᓝᒉᒷᓊᓖᓎᒉᒉᒦᒉ")+m_dlLicense.CompanyName);
+                    file.WriteLine(Demeanor.StringEncryptor.ᐁ("ᒉᒉᒝᒒᒉᒬᓘᓖᓙᓞᓝᓎᓛᒉᒷᓊᓖᓎᒉᒦᒉ")+RegStein.getVersionNumber());
+                    file.WriteLine(Demeanor.StringEncryptor.ᐁ("ᒉᒉᒞᒒᒉᒿᓎᓛᓜᓒᓘᓗᒉᒉᒉᒉᒉᒉᒉᒦᒉ")+m_dlLicense.UserName);
+                    file.WriteLine(Demeanor.StringEncryptor.ᐁ("ᒉᒉᒟᒒᒉᒼᓎᓛᓒᓊᓕᒉᒷᓞᓖᓋᓎᓛᒉᒦᒉ")+m_dlLicense.UserKey);
+                    file.WriteLine(Demeanor.StringEncryptor.ᐁ("ᒉᒉᒠᒒᒉᒹᓛᓘᓍᓞᓌᓝᒉᒴᓎᓢᒉᒉᒉᒦᒉ")+m_dlLicense.FullKey);
+                    file.WriteLine(Demeanor.StringEncryptor.ᐁ("ᒉᒉᒡᒒᒉᒼᓎᓌᓞᓛᓒᓝᓢᒉᒲᒭᒉᒉᒉᒦᒉ")+m_dlLicense.KeyComputerID);
                     file.WriteLine();                                
                     file.WriteLine(Demeanor.StringEncryptor.ᐁ("ᒪᒉᓛᓎᓙᓕᓢᒉᓠᓒᓕᓕᒉᓏᓘᓕᓕᓘᓠᒉᓌᓘᓗᓝᓊᓒᓗᓒᓗᓐᒉᓢᓘᓞᓛᒉᒋᒪᓞᓝᓑᓘᓛᓒᓣᓊᓝᓒᓘᓗᒉᒬᓘᓍᓎᒋᒗ"));
                     file.WriteLine(Demeanor.StringEncryptor.ᐁ("ᒮᓗᓝᓎᓛᒉᓝᓑᓎᒉᓊᓞᓝᓑᓘᓛᓒᓣᓊᓝᓒᓘᓗᒉᓌᓘᓍᓎᒉᓝᓘᒉᓞᓗᓕᓘᓌᓔᒉᓝᓑᓎᒉᓜᓘᓏᓝᓠᓊᓛᓎᒉᓘᓗᒉᓝᓑᓒᓜᒉ"));
@@ -530,7 +530,7 @@ namespace Mirilix.Registration
                 process1.Start();
             }
             catch (Exception ex) {
-                RegStein.Singleton().Err(Demeanor.StringEncryptor.ᐁ("ᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒯᓘᓛᓖᒪᓞᓝᓑᒶᓊᓗᓞᓊᓕᒗᒼᓊᓟᓎᒬᓘᓗᓜᓝᓊᓌᓝᒲᓗᓏᓘ"), null, ex);
+                RegStein.getLog().Err(Demeanor.StringEncryptor.ᐁ("ᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒯᓘᓛᓖᒪᓞᓝᓑᒶᓊᓗᓞᓊᓕᒗᒼᓊᓟᓎᒬᓘᓗᓜᓝᓊᓌᓝᒲᓗᓏᓘ"), null, ex);
             }
         }
 

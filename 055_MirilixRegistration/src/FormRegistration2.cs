@@ -47,33 +47,33 @@ namespace Mirilix.Registration
                 // and text boxes below are still set.
                 try
                 {
-                    labelProduct.Text = lLicense.ProductName();
-                    labelSubTitle.Text = lLicense.ProductNameAccessory();
-                    labelTrialLimit.Text = lLicense.LicenseProperties()
+                    labelProduct.Text = lLicense.ProductName;
+                    labelSubTitle.Text = lLicense.TrialSubTitle;
+                    labelTrialLimit.Text = lLicense.TrialExpirationText
                                                        .Replace("<br>", "\n");
                     labelVersion.Text = Properties.Resources.VersionPrefix + " " +
-                                        lLicense.ProductVersion();
+                                        lLicense.ProductVersionStr;
 
                     pictureBoxLogo.Image = BrandManager.RegistrationLogo;
                 }
                 catch (Exception lError)
                 {
-                    RegStein.Instance.Err("Display", null, lError);
+                    RegStein.getLog().Err("Display", null, lError);
                 }
 
                 Text = string.Format(Properties.Resources.WindowTitle,
                                      BrandManager.CompanyNameShort,
                                      Properties.Resources.ProductNameShort);
 
-                labelNotAuthorized.Text = lLicense.AuthorizationErrorMessage();
-                buttonContinue.Enabled = lLicense.EvaluationDaysRemaining() > 0;
-                textBoxSerial.Text = lLicense.ProductSerialNumber();
-                textBoxAuthentic.Text = lLicense.Authentication();
+                labelNotAuthorized.Text = lLicense.RegistrationMessage;
+                buttonContinue.Enabled = lLicense.TrialDaysLeft > 0;
+                textBoxSerial.Text = lLicense.UserKey;
+                textBoxAuthentic.Text = lLicense.FullKey;
                 textBoxMachineName.Text = Environment.MachineName;
             }
             catch (Exception lError)
             {
-                RegStein.Instance.Err("Display", null, lError);
+                RegStein.getLog().Err("Display", null, lError);
             }
         }
 
@@ -81,8 +81,8 @@ namespace Mirilix.Registration
         {
             if (DataRecord != null)
             {
-                string lSerial = DataRecord.ProductSerialNumber();
-                mProductKey = DataRecord.Authentication();
+                string lSerial = DataRecord.UserKey;
+                mProductKey = DataRecord.FullKey;
 
                 // When the chosen licence has no serial, the first licence in the list that has
                 // one supplies both the serial and the key.
@@ -90,10 +90,10 @@ namespace Mirilix.Registration
                 {
                     foreach (DataLicense lDataLicense in mDataLicenseList)
                     {
-                        if (!string.IsNullOrEmpty(lDataLicense.ProductSerialNumber()))
+                        if (!string.IsNullOrEmpty(lDataLicense.UserKey))
                         {
-                            lSerial = lDataLicense.ProductSerialNumber();
-                            mProductKey = lDataLicense.Authentication();
+                            lSerial = lDataLicense.UserKey;
+                            mProductKey = lDataLicense.FullKey;
                             break;
                         }
                     }
@@ -151,14 +151,14 @@ namespace Mirilix.Registration
                     // is returned without showing the dialog.
                     if (DataRecord.RestartLicense() == true)
                     {
-                        DataRecord.SetMode(DataLicenseScreens.AUTHORIZATION);
+                        DataRecord.CheckForScreen = DataLicenseScreens.AUTHORIZATION;
                         return DialogResult.Retry;
                     }
                     Activate();
 
                     DialogResult lResult = DialogResult.OK;
                     // When LicenseShow returns false the dialog is never shown and OK is returned.
-                    if (DataRecord.LicenseShow(pForced))
+                    if (DataRecord.ShowExpiration(pForced))
                     {
                         lResult = ShowDialog(pOwner);
                         // pIndex is written back only after the dialog closes, so the caller sees
@@ -168,12 +168,12 @@ namespace Mirilix.Registration
                     return lResult;
                 }
 
-                RegStein.ShowError(pOwner, "A license for this product could not be found.");
+                RegStein.BBMsgBox(pOwner, "A license for this product could not be found.");
                 return DialogResult.Cancel;
             }
             catch (Exception lError)
             {
-                RegStein.Instance.Err("ShowDialog", null, lError);
+                RegStein.getLog().Err("ShowDialog", null, lError);
                 return DialogResult.Abort;
             }
         }
@@ -192,7 +192,7 @@ namespace Mirilix.Registration
                     {
                         // Every licence status is reset before trying the entered key, so results
                         // from an earlier attempt do not carry over.
-                        lLicense.ResetLicenseStatus();
+                        lLicense.ClearRegistrationMessage();
                     }
 
                     textBoxSerial.Text = textBoxSerial.Text.Trim();
@@ -235,11 +235,11 @@ namespace Mirilix.Registration
                                                      .ToUpper();
                     }
 
-                    if (DataRecord.AuthorizeLicense(textBoxSerial.Text, lLocalKey1, lLocalKey2))
+                    if (DataRecord.SetKeys(textBoxSerial.Text, lLocalKey1, lLocalKey2))
                     {
                         if (DataRecord.RestartLicense() == true)
                         {
-                            DataRecord.SetMode(DataLicenseScreens.AUTHORIZATION);
+                            DataRecord.CheckForScreen = DataLicenseScreens.AUTHORIZATION;
                             DialogResult = DialogResult.Retry;
                         }
                         else
@@ -259,21 +259,21 @@ namespace Mirilix.Registration
                             if (lIndex != mIndex)
                             {
                                 DataLicense lLicense = mDataLicenseList[lIndex];
-                                RegStein.Instance.Log("Trying to match license: " +
-                                                      lLicense.ProductName());
-                                if (lLicense.AuthorizeLicense(textBoxSerial.Text,
+                                RegStein.getLog().Log("Trying to match license: " +
+                                                      lLicense.ProductName);
+                                if (lLicense.SetKeys(textBoxSerial.Text,
                                                               lLocalKey1,
                                                               lLocalKey2))
                                 {
                                     if (lLicense.RestartLicense() == true)
                                     {
-                                        lLicense.SetMode(DataLicenseScreens.AUTHORIZATION);
+                                        lLicense.CheckForScreen = DataLicenseScreens.AUTHORIZATION;
                                         DialogResult = DialogResult.Retry;
                                         // mIndex is updated so ShowDialog can hand the matched
                                         // licence index back to the caller through pIndex before
                                         // it retries.
                                         mIndex = lIndex;
-                                        RegStein.Instance.Log("Matched license: " + lLicense.ProductName());
+                                        RegStein.getLog().Log("Matched license: " + lLicense.ProductName);
                                         return;
                                     }
 
@@ -288,7 +288,7 @@ namespace Mirilix.Registration
                                 {
                                     lResult = lLicense.ActivationCount();
                                 }
-                                lLicenses.Add(lLicense.ProductCode());
+                                lLicenses.Add(lLicense.ProductCode);
                             }
                         }
 
@@ -297,18 +297,18 @@ namespace Mirilix.Registration
                         // message and the invalid-licence lockout.
                         if (lResult == DataLicense.INVALID_ACTIVATION_COUNT)
                         {
-                            RegStein.ShowError(this, "The number of activations for this license has been exceeded.");
+                            RegStein.BBMsgBox(this, "The number of activations for this license has been exceeded.");
                         }
                         else if (lResult == DataLicense.ACTIVATION_EXPIRED)
                         {
-                            RegStein.ShowError(this, "The activation of this license has expired.");
+                            RegStein.BBMsgBox(this, "The activation of this license has expired.");
                         }
-                        else if (DataRecord.AuthorizeProducts(textBoxSerial.Text,
+                        else if (DataRecord.IsValidForOtherProduct(textBoxSerial.Text,
                                                               lLocalKey1,
                                                               lLocalKey2,
                                                               lLicenses))
                         {
-                            RegStein.ShowError(this, "The product key is not valid for this product.");
+                            RegStein.BBMsgBox(this, "The product key is not valid for this product.");
                         }
                         else
                         {
@@ -319,7 +319,7 @@ namespace Mirilix.Registration
             }
             catch (Exception lError)
             {
-                RegStein.Instance.Err("AuthorizeLicense", null, lError);
+                RegStein.getLog().Err("AuthorizeLicense", null, lError);
             }
         }
 
@@ -340,10 +340,10 @@ namespace Mirilix.Registration
                 buttonOK.Enabled = true;
                 // Continue stays enabled only while trial days remain, the same rule Display
                 // applies.
-                buttonContinue.Enabled = DataRecord.EvaluationDaysRemaining() > 0;
+                buttonContinue.Enabled = DataRecord.TrialDaysLeft > 0;
                 buttonOffline.Enabled = true;
-                labelNotAuthorized.Text = DataRecord.AuthorizationErrorMessage();
-                RegStein.ShowError(this, "No valid license was found.");
+                labelNotAuthorized.Text = DataRecord.RegistrationMessage;
+                RegStein.BBMsgBox(this, "No valid license was found.");
             }
         }
 
@@ -367,13 +367,13 @@ namespace Mirilix.Registration
                 if (DataRecord != null)
                 {
                     System.Diagnostics.Process lProcess = new System.Diagnostics.Process();
-                    lProcess.StartInfo.FileName = DataRecord.URL();
+                    lProcess.StartInfo.FileName = DataRecord.CompanyURL;
                     lProcess.Start();
                 }
             }
             catch (Exception lError)
             {
-                RegStein.Instance.Err("logoPicture_Click", null, lError);
+                RegStein.getLog().Err("logoPicture_Click", null, lError);
             }
         }
 

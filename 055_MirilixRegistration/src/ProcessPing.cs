@@ -8,6 +8,7 @@ using Microsoft.Win32;
 
 using Mirilix.Core;
 using Mirilix.Core.Utilities;
+using Mirilix.Core.SharedUtilities;
 
 namespace Mirilix.Registration
 {
@@ -82,7 +83,7 @@ namespace Mirilix.Registration
 								}
 								catch( Exception e )
 								{
-									RegStein.Get().Err( "PROCESS_PING_ERR", null, e );
+									RegStein.getLog().Err( "PROCESS_PING_ERR", null, e );
 								}
 
 								if( lastPingStr!=null )
@@ -123,7 +124,7 @@ namespace Mirilix.Registration
 			}
 			catch( Exception e )
 			{
-				RegStein.Get().Err( "PROCESS_PING_ERR", null, e );
+				RegStein.getLog().Err( "PROCESS_PING_ERR", null, e );
 			}
 		}
 
@@ -141,7 +142,7 @@ namespace Mirilix.Registration
 			}
 			catch( Exception e )
 			{
-				RegStein.Get().Err( "PROCESS_PING_PING_ERR", null, e );
+				RegStein.getLog().Err( "PROCESS_PING_PING_ERR", null, e );
 			}
 		}
 
@@ -176,7 +177,7 @@ namespace Mirilix.Registration
 				WebResponse webRsp = null;
 				Stream webStream = null;
 
-				if (!WebUtil.TryReadURL(pingURL.ToString(), 5000, 3, false, ref webRsp, ref webStream))
+				if (!WebUtil.TryReadURL(pingURL.ToString(), 5000, 3, false, out webRsp, out webStream))
 				{
 					return;
 				}
@@ -203,7 +204,7 @@ namespace Mirilix.Registration
 					if( message.Length > 0 )
 					{
 						// We have a message from web.  Pop it up
-						RegStein.Get().Warn( "PINGSERVER_MSG_ERR", message );
+						RegStein.getLog().Warn( "PINGSERVER_MSG_ERR", message );
 					}
 					else
 					{
@@ -211,7 +212,7 @@ namespace Mirilix.Registration
 						// other replies let the next due check ping again.
 						if( colonStatus == "talk" )
 						{
-							RegStein.Get().Warn( "PINGSERVER_MSG_ERR", "PingServerSuccessful" );
+							RegStein.getLog().Warn( "PINGSERVER_MSG_ERR", "PingServerSuccessful" );
 						}
 						else if( colonStatus == "update" )
 						{
@@ -226,7 +227,7 @@ namespace Mirilix.Registration
 							}
 							catch( Exception e )
 							{
-								RegStein.Get().Err( "PINGSERVER_MSG_ERR", null, e );
+								RegStein.getLog().Err( "PINGSERVER_MSG_ERR", null, e );
 							}
 						}
 					}
@@ -234,11 +235,11 @@ namespace Mirilix.Registration
 					return;
 				}
 
-				RegStein.Get().Warn( "PINGSERVER_MSG_ERR", "PingServerUnknown" );
+				RegStein.getLog().Warn( "PINGSERVER_MSG_ERR", "PingServerUnknown" );
 			}
 			catch( Exception e )
 			{
-				RegStein.Get().Err( "PINGSERVER_MSG_ERR", null, e );
+				RegStein.getLog().Err( "PINGSERVER_MSG_ERR", null, e );
 			}
 		}
 	}

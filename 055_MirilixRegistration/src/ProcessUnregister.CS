@@ -47,10 +47,10 @@ namespace Mirilix.Registration
 				license = pDataLicense;
 				if (license != null)
 				{
-					requestUrl = license.ᐙ();  //  Called ProcessID.
-					firstValue = license.ᐊ();
-					secondValue = license.ᐍ();
-					thirdValue = license.ᐏ();
+					requestUrl = license.Id;  //  Called ProcessID.
+					firstValue = license.UserKey;
+					secondValue = license.FullKey;
+					thirdValue = license.KeyComputerID;
 					if (pVisible)
 					{
 						return (this.ShowProgress(pOwner));
@@ -65,13 +65,13 @@ namespace Mirilix.Registration
 				{
 					//  Skip the test and simply return cancel.
 					if (showErrors)
-						RegStein.ᐁ(pOwner, Demeanor.StringEncryptor.ᐁ("ᓀᒪᒻᒷᓈᒹᒻᒸᒬᓈᒵᒲᒬᒮᒷᒼᒮᓈᒯᒲᒵᒮ"));		
+						RegStein.BBMsgBox(pOwner, Demeanor.StringEncryptor.ᐁ("ᓀᒪᒻᒷᓈᒹᒻᒸᒬᓈᒵᒲᒬᒮᒷᒼᒮᓈᒯᒲᒵᒮ"));		
 					return (DialogResult.Cancel);
 				}
 			}
 			catch (System.Exception excep)
 			{
-				RegStein.ᐁ().Err(Demeanor.StringEncryptor.ᐁ("ᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒹᓛᓘᓌᓎᓜᓜᒾᓗᓛᓎᓐᒗᒹᓛᓘᓌᓎᓜᓜᒼᓑᓘᓠ"), null, excep);
+				RegStein.getLog().Err(Demeanor.StringEncryptor.ᐁ("ᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒹᓛᓘᓌᓎᓜᓜᒾᓗᓛᓎᓐᒗᒹᓛᓘᓌᓎᓜᓜᒼᓑᓘᓠ"), null, excep);
 				return (DialogResult.Abort);
 			}
 		}
@@ -83,23 +83,23 @@ namespace Mirilix.Registration
 		{
 			try
 			{
-				if (license.ᐇ())
+				if (license.Registered)
 				{
 					//  Run the process.
 					owner = pOwner;
-					Mirilix.Utilities.GUI.FormProgress progressForm = new Mirilix.Utilities.GUI.FormProgress(Demeanor.StringEncryptor.ᐁ("ᒾᓗᓛᓎᓐᓒᓜᓝᓎᓛ"));
+					Mirilix.Windows.Utilities.UI.FormProgress progressForm = new Mirilix.Windows.Utilities.UI.FormProgress(Demeanor.StringEncryptor.ᐁ("ᒾᓗᓛᓎᓐᓒᓜᓝᓎᓛ"));
 					System.Threading.ThreadPool.QueueUserWorkItem(new System.Threading.WaitCallback(RunWorker), progressForm);
 					progressForm.ShowDialog(pOwner);
 					DialogResult result = (DialogResult)progressForm.Result;
 					if (stopOnAbort)
 					{
 						if (result == DialogResult.OK)
-						license.km();
+						license.SetUnRegistered();
 					}
 					else
 					{
 						if (result != DialogResult.Cancel)
-						license.km();
+						license.SetUnRegistered();
 					}
 					owner = null;
 					return ((DialogResult)(progressForm.Result));
@@ -111,7 +111,7 @@ namespace Mirilix.Registration
 			}
 			catch (System.Exception excep)
 			{
-				RegStein.ᐁ().Err(Demeanor.StringEncryptor.ᐁ("ᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒹᓛᓘᓌᓎᓜᓜᒾᓗᓛᓎᓐᒗᒼᓑᓘᓠᒾᓗᓛᓎᓐᓒᓜᓝᓎᓛ"), null, excep);
+				RegStein.getLog().Err(Demeanor.StringEncryptor.ᐁ("ᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒹᓛᓘᓌᓎᓜᓜᒾᓗᓛᓎᓐᒗᒼᓑᓘᓠᒾᓗᓛᓎᓐᓒᓜᓝᓎᓛ"), null, excep);
 				return (DialogResult.Abort);
 			}
 		}
@@ -121,16 +121,16 @@ namespace Mirilix.Registration
 		{
 			try
 			{
-				if (license.ᐇ())
+				if (license.Registered)
 				{
 					owner = null;
 					SendRequest(null);
-					license.km();
+					license.SetUnRegistered();
 				}
 			}
 			catch (System.Exception excep)
 			{
-				RegStein.ᐁ().Err(Demeanor.StringEncryptor.ᐁ("ᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒹᓛᓘᓌᓎᓜᓜᒾᓗᓛᓎᓐᒗᒼᓒᓕᓎᓗᓝᒾᓗᓛᓎᓐᓒᓜᓝᓎᓛ"), null, excep);
+				RegStein.getLog().Err(Demeanor.StringEncryptor.ᐁ("ᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒹᓛᓘᓌᓎᓜᓜᒾᓗᓛᓎᓐᒗᒼᓒᓕᓎᓗᓝᒾᓗᓛᓎᓐᓒᓜᓝᓎᓛ"), null, excep);
 			}
 		}
 		
@@ -150,7 +150,7 @@ namespace Mirilix.Registration
 			}
 			catch (System.Exception excep)
 			{
-				RegStein.ᐁ().Err(Demeanor.StringEncryptor.ᐁ("ᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒹᓛᓘᓌᓎᓜᓜᒾᓗᓛᓎᓐᒗᒭᓘᒼᓝᓊᓛᓝᒹᓛᓘᓌᓎᓜᓜ"), null, excep);
+				RegStein.getLog().Err(Demeanor.StringEncryptor.ᐁ("ᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒹᓛᓘᓌᓎᓜᓜᒾᓗᓛᓎᓐᒗᒭᓘᒼᓝᓊᓛᓝᒹᓛᓘᓌᓎᓜᓜ"), null, excep);
 				ldr = DialogResult.Abort;
 			}
 			finally
@@ -172,7 +172,7 @@ namespace Mirilix.Registration
 			{
 				if (pProgressCallback != null)
 				{
-					pProgressCallback.SetText(Resources.ᐊ());
+					pProgressCallback.SetText(Resources.UnregisterProgress);
 					pProgressCallback.StepTo(10);
 				}
 				System.Text.StringBuilder url = new System.Text.StringBuilder(requestUrl);
@@ -185,7 +185,7 @@ namespace Mirilix.Registration
 				url.Append(thirdValue);
 				System.Net.WebResponse response = null;
 				System.IO.Stream stream = null;
-				if (Core.Utilities.WebUtil.TryReadURL(url.ToString(), 5000, 3, ref response, ref stream))
+				if (Core.Utilities.WebUtil.TryReadURL(url.ToString(), 5000, 3, out response, out stream))
 				{
 					if (pProgressCallback != null)
 					{
@@ -205,12 +205,12 @@ namespace Mirilix.Registration
 						if ((message.Length > 0) && (owner != null))
 						{
 							if (showErrors)
-								RegStein.ᐁ(owner, Demeanor.StringEncryptor.ᐁ("ᓀᒪᒻᒷᓈᒬᒾᒼᒽᒸᒶᓈᒶᒼᒰ"), message);
+								RegStein.BBMsgBox(owner, Demeanor.StringEncryptor.ᐁ("ᓀᒪᒻᒷᓈᒬᒾᒼᒽᒸᒶᓈᒶᒼᒰ"), message);
 						}
 						else if ((status == Demeanor.StringEncryptor.ᐁ("ᒙ")) && (owner != null))
 						{
 							if (showErrors)
-								RegStein.ᐁ(owner, Demeanor.StringEncryptor.ᐁ("ᒮᒻᒻᓈᒾᒷᒴᒷᒸᓀᒷᓈᒮᒻᒻᒸᒻ"));
+								RegStein.BBMsgBox(owner, Demeanor.StringEncryptor.ᐁ("ᒮᒻᒻᓈᒾᒷᒴᒷᒸᓀᒷᓈᒮᒻᒻᒸᒻ"));
 						}
 						else
 						{
@@ -220,19 +220,19 @@ namespace Mirilix.Registration
 					}
 					if ((owner != null) && showErrors)
 					{
-						RegStein.ᐁ(owner, Demeanor.StringEncryptor.ᐁ("ᒮᒻᒻᓈᒲᒷᒿᒪᒵᒲᒭᓈᒻᒮᒼᒹᒸᒷᒼᒮ"));
+						RegStein.BBMsgBox(owner, Demeanor.StringEncryptor.ᐁ("ᒮᒻᒻᓈᒲᒷᒿᒪᒵᒲᒭᓈᒻᒮᒼᒹᒸᒷᒼᒮ"));
 					}
 				}
 			}
 			catch(System.Net.WebException webex)
 			{
 				if (showErrors)
-					RegStein.ᐁ(owner, Demeanor.StringEncryptor.ᐁ("ᒮᒻᒻᓈᒼᒸᒬᒴᓈᒮᒻᒻᒸᒻ"), webex.Message);
-				RegStein.ᐁ().Warn(Demeanor.StringEncryptor.ᐁ("ᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒹᓛᓘᓌᓎᓜᓜᒾᓗᓛᓎᓐᒗᒼᓝᓊᓛᓝᒹᓛᓘᓌᓎᓜᓜ"), webex.Message);
+					RegStein.BBMsgBox(owner, Demeanor.StringEncryptor.ᐁ("ᒮᒻᒻᓈᒼᒸᒬᒴᓈᒮᒻᒻᒸᒻ"), webex.Message);
+				RegStein.getLog().Warn(Demeanor.StringEncryptor.ᐁ("ᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒹᓛᓘᓌᓎᓜᓜᒾᓗᓛᓎᓐᒗᒼᓝᓊᓛᓝᒹᓛᓘᓌᓎᓜᓜ"), webex.Message);
 			}
 			catch (System.Exception excep)
 			{
-				RegStein.ᐁ().Err(Demeanor.StringEncryptor.ᐁ("ᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒹᓛᓘᓌᓎᓜᓜᒾᓗᓛᓎᓐᒗᒼᓝᓊᓛᓝᒹᓛᓘᓌᓎᓜᓜ"), null, excep);
+				RegStein.getLog().Err(Demeanor.StringEncryptor.ᐁ("ᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒹᓛᓘᓌᓎᓜᓜᒾᓗᓛᓎᓐᒗᒼᓝᓊᓛᓝᒹᓛᓘᓌᓎᓜᓜ"), null, excep);
 			}
 			return (DialogResult.Abort);
 		}

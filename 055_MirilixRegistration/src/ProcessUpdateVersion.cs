@@ -20,7 +20,7 @@ namespace Mirilix.Registration
 		// Delegates
 		delegate DialogResult ErrMsgMethod1(IWin32Window pOwner, string pErrorID);
 		/// <summary>
-		/// Matches the RegStein.ShowErrorMsg overload so it can be marshalled to the dialog's UI
+		/// Matches the RegStein.BBMsgBox overload so it can be marshalled to the dialog's UI
 		/// thread.
 		/// </summary>
 		delegate DialogResult ErrMsgMethod2(IWin32Window pOwner, string pErrorID, string pMessage);
@@ -70,14 +70,14 @@ namespace Mirilix.Registration
 				// was attempted.
 				if (_MShowErrors == true)
 				{
-					RegStein.ShowErrorMsg(pOwner, "PROCESS_NO_DATA");
+					RegStein.BBMsgBox(pOwner, "PROCESS_NO_DATA");
 				}
 
 				return DialogResult.Cancel;
 			}
 			catch (Exception pEx)
 			{
-				RegStein.Get().Err("ProcessUpdateVersion.ProcessShow", null, pEx);
+				RegStein.getLog().Err("ProcessUpdateVersion.ProcessShow", null, pEx);
 			}
 
 			return DialogResult.Abort;
@@ -111,7 +111,7 @@ namespace Mirilix.Registration
 			}
 			catch (Exception pEx)
 			{
-				RegStein.Get().Err("ProcessUpdateVersion.ProcessShow", null, pEx);
+				RegStein.getLog().Err("ProcessUpdateVersion.ProcessShow", null, pEx);
 			}
 
 			return DialogResult.Abort;
@@ -137,7 +137,7 @@ namespace Mirilix.Registration
 			}
 			catch (Exception pEx)
 			{
-				RegStein.Get().Err("ProcessUpdateVersion.UpdateVersionThread", null, pEx);
+				RegStein.getLog().Err("ProcessUpdateVersion.UpdateVersionThread", null, pEx);
 
 				result = DialogResult.Abort;
 			}
@@ -177,7 +177,7 @@ namespace Mirilix.Registration
 				uriUpdateVersion.Append( _MVersion );
 				uriUpdateVersion.Append( "&interval=" );
 				// Unlike the background ping, this request also reports the ping interval.
-				uriUpdateVersion.Append( RegStein.Get().GetPingInterval() );
+				uriUpdateVersion.Append( RegStein.GetPingInterval() );
 				uriUpdateVersion.Append( "&builddate=" );
 				uriUpdateVersion.Append( _MBuildDate );
 				
@@ -187,7 +187,7 @@ namespace Mirilix.Registration
                 bool isHttps = _MDataLicense.UseHttps();
 				// Same timeout and retries as the background ping, but the scheme follows the
 				// licence.
-				if (!WebUtil.TryReadURL( uriUpdateVersion.ToString(), 5000, 3, isHttps, ref rsp, ref rspStream) )
+				if (!WebUtil.TryReadURL( uriUpdateVersion.ToString(), 5000, 3, isHttps, out rsp, out rspStream) )
 				{
 					return DialogResult.Abort;
 				}
@@ -217,10 +217,10 @@ namespace Mirilix.Registration
 					{
 						// This runs on a pool thread, so the message box is shown through the
 						// dialog's Invoke.
-						m_Form.Invoke( new ErrMsgMethod2( RegStein.ShowErrorMsg ), new object[] { _MOwner, "PROCESS_URL_UVP_ERR", wEx.Message } );
+						m_Form.Invoke( new ErrMsgMethod2( RegStein.BBMsgBox ), new object[] { _MOwner, "PROCESS_URL_UVP_ERR", wEx.Message } );
 					}
 					
-					RegStein.Get().Warn( "ProcessUpdateVersion.UpdateVersionPing", wEx.Message );
+					RegStein.getLog().Warn( "ProcessUpdateVersion.UpdateVersionPing", wEx.Message );
 				}
 				else
 				{
@@ -229,7 +229,7 @@ namespace Mirilix.Registration
 			}
 			catch (Exception pEx)
 			{
-				RegStein.Get().Err( "ProcessUpdateVersion.UpdateVersionPing", null, pEx );
+				RegStein.getLog().Err( "ProcessUpdateVersion.UpdateVersionPing", null, pEx );
 			}
 
 			// Reached after any caught failure, and also after a successful read, so the caller

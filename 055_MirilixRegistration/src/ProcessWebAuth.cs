@@ -44,7 +44,7 @@ namespace Mirilix.Registration
 
 			AppLocale = null;
 
-			if (LocalizationUtil.IsInternational)
+			if (Mirilix.Utilities.LocalizationUtil.IsInternational)
 			{
 				string strAppLocale = System.Threading.Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName.ToLower();
 
@@ -78,7 +78,7 @@ namespace Mirilix.Registration
 					// Setup values for Web Authentication call.
 					RouteString = dataLicense.RouteKeyString();
 					Permanent = dataLicense.Permanent();
-					Code = dataLicense.LicenseCode();
+					Code = dataLicense.LicenseCode;
 					Version = dataLicense.ProgramVersion();
 					MACAddress = dataLicense.MACAddress();
 
@@ -88,14 +88,14 @@ namespace Mirilix.Registration
 				{
 					if (showErrors == true)
 					{
-						RegStein.ShowMessage(pOwner, Regathen.REGISTER_ERR_5);
+						RegStein.BBMsgBox(pOwner, Regathen.REGISTER_ERR_5);
 					}
 					return DialogResult.Cancel;
 				}
 			}
 			catch (Exception ex)
 			{
-				RegStein.GetLog().Err(Regathen.REGISTERATION + Regathen.AUTHENTICATE + Regathen.ERROR_PROCESS_AUTHENTICATE, null, ex);
+				RegStein.getLog().Err(Regathen.REGISTERATION + Regathen.AUTHENTICATE + Regathen.ERROR_PROCESS_AUTHENTICATE, null, ex);
 				return DialogResult.Abort;
 			}
 		}
@@ -124,7 +124,7 @@ namespace Mirilix.Registration
 			}
 			catch (Exception ex)
 			{
-				RegStein.GetLog().Err(Regathen.REGISTERATION + Regathen.AUTHORIZE + Regathen.ERROR_PROCESS_AUTHENTICATE, null, ex);
+				RegStein.getLog().Err(Regathen.REGISTERATION + Regathen.AUTHORIZE + Regathen.ERROR_PROCESS_AUTHENTICATE, null, ex);
 				return DialogResult.Abort;
 			}
 		}
@@ -146,7 +146,7 @@ namespace Mirilix.Registration
 			}
 			catch (Exception ex)
 			{
-				RegStein.GetLog().Err(Regathen.REGISTERATION + Regathen.AUTHORIZE + Regathen.ERROR_WEB_AUTHENTICATE_PROCESS, null, ex);
+				RegStein.getLog().Err(Regathen.REGISTERATION + Regathen.AUTHORIZE + Regathen.ERROR_WEB_AUTHENTICATE_PROCESS, null, ex);
 				result = DialogResult.Abort;
 			}
 			finally
@@ -179,7 +179,7 @@ namespace Mirilix.Registration
 				url.Append(Version);
 
 				url.Append(Regathen.LICENSE);
-				url.Append(RegStein.GetMachineInfo().HashKey());
+				url.Append(dataLicense.KeyComputerID);
 
 				url.Append(Regathen.OPTION);
 				url.Append(Regathen.MAC);
@@ -195,7 +195,7 @@ namespace Mirilix.Registration
 				Stream stream = null;
 
 				bool acceptInvalidCerts = dataLicense.IgnoreCertErrors();
-				if (!WebUtil.TryReadURL(url.ToString(), 5000, 3, acceptInvalidCerts, ref web, ref stream))
+				if (!WebUtil.TryReadURL(url.ToString(), 5000, 3, acceptInvalidCerts, out web, out stream))
 				{
 					return DialogResult.Abort;
 				}
@@ -227,7 +227,7 @@ namespace Mirilix.Registration
 						// If error message exists then display it.
 						if (showErrors == true)
 						{
-							mProgress.Invoke(new ErrMsgMethod2(RegStein.ShowMessage), mOwner, RespandR.REGISTER_ERR_1, regErrorString);
+							mProgress.Invoke(new ErrMsgMethod2(RegStein.BBMsgBox), mOwner, RespandR.REGISTER_ERR_1, regErrorString);
 						}
 
 						if (result == RegDefs.STRERROR || regErrorString.Contains(Regathen.REGISTER_MESSAGE_007))
@@ -239,7 +239,7 @@ namespace Mirilix.Registration
 					{
 						if (showErrors == true)
 						{
-							mProgress.Invoke(new ErrMsgMethod1(RegStein.ShowMessage), mOwner, RespandR.REGISTER_ERR_2);
+							mProgress.Invoke(new ErrMsgMethod1(RegStein.BBMsgBox), mOwner, RespandR.REGISTER_ERR_2);
 						}
 					}
 					else
@@ -248,7 +248,7 @@ namespace Mirilix.Registration
 						{
 							if (showErrors == true)
 							{
-								mProgress.Invoke(new ErrMsgMethod1(RegStein.ShowMessage), mOwner, RespandR.REGISTER_ERR_3);
+								mProgress.Invoke(new ErrMsgMethod1(RegStein.BBMsgBox), mOwner, RespandR.REGISTER_ERR_3);
 							}
 						}
 						else
@@ -257,7 +257,7 @@ namespace Mirilix.Registration
 							{
 								if (showErrors == true)
 								{
-									mProgress.Invoke(new ErrMsgMethod1(RegStein.ShowMessage), mOwner, RespandR.REGISTER_ERR_7);
+									mProgress.Invoke(new ErrMsgMethod1(RegStein.BBMsgBox), mOwner, RespandR.REGISTER_ERR_7);
 								}
 								return DialogResult.Cancel;
 							}
@@ -265,7 +265,7 @@ namespace Mirilix.Registration
 							{
 								if (showErrors == true)
 								{
-									mProgress.Invoke(new ErrMsgMethod1(RegStein.ShowMessage), mOwner, RespandR.REGISTER_ERR_4);
+									mProgress.Invoke(new ErrMsgMethod1(RegStein.BBMsgBox), mOwner, RespandR.REGISTER_ERR_4);
 								}
 							}
 							else
@@ -279,7 +279,7 @@ namespace Mirilix.Registration
 				{
 					if (showErrors == true)
 					{
-						mProgress.Invoke(new ErrMsgMethod1(RegStein.ShowMessage), mOwner, RespandR.REGISTER_ERR_8);
+						mProgress.Invoke(new ErrMsgMethod1(RegStein.BBMsgBox), mOwner, RespandR.REGISTER_ERR_8);
 					}
 				}
 
@@ -290,9 +290,9 @@ namespace Mirilix.Registration
 				{
 					if (showErrors == true)
 					{
-						mProgress.Invoke(new ErrMsgMethod2(RegStein.ShowMessage), mOwner, RespandR.REGISTER_ERR_6, ex.Message);
+						mProgress.Invoke(new ErrMsgMethod2(RegStein.BBMsgBox), mOwner, RespandR.REGISTER_ERR_6, ex.Message);
 					}
-					RegStein.GetLog().Warn(Regathen.REGISTERATION + Regathen.AUTHORIZE + Regathen.ERROR_WEB_AUTHENTICATE, ex.Message);
+					RegStein.getLog().Warn(Regathen.REGISTERATION + Regathen.AUTHORIZE + Regathen.ERROR_WEB_AUTHENTICATE, ex.Message);
 				}
 				else
 				{
@@ -301,7 +301,7 @@ namespace Mirilix.Registration
 			}
 			catch (Exception ex)
 			{
-				RegStein.GetLog().Err(Regathen.REGISTERATION + Regathen.AUTHORIZE + Regathen.ERROR_WEB_AUTHENTICATE, null, ex);
+				RegStein.getLog().Err(Regathen.REGISTERATION + Regathen.AUTHORIZE + Regathen.ERROR_WEB_AUTHENTICATE, null, ex);
 			}
 			return DialogResult.Abort;
 		}

@@ -6,6 +6,7 @@ using System.Threading;
 using Mirilix;
 using Mirilix.Utilities;
 using Mirilix.Utilities.GUI;
+using Mirilix.Core.Utilities.UI;
 using Demeanor;
 using Microsoft.Win32;
 using Mirilix.Registration.KeyCoder;
@@ -67,7 +68,7 @@ namespace Mirilix.Registration
 
 		static RegStein()
 		{
-			sBBMsgBox = new BBMsgBox(StringEncryptor.ᐁ("ᒫᓕᓞᓎᓋᓎᓊᓖᒗᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒻᓎᓐᒻᓎᓜᓘᓞᓛᓌᓎ"), Assembly.GetExecutingAssembly(), DataLicense.ᐅ() + StringEncryptor.ᐁ("ᓅᒫᓕᓞᓎᓋᓎᓊᓖᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᓌᓑᓖ"), Resources.ᐆ(), (Lager) null);
+			sBBMsgBox = new BBMsgBox(StringEncryptor.ᐁ("ᒫᓕᓞᓎᓋᓎᓊᓖᒗᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒻᓎᓐᒻᓎᓜᓘᓞᓛᓌᓎ"), Assembly.GetExecutingAssembly(), DataLicense.CommonInstallPath + StringEncryptor.ᐁ("ᓅᒫᓕᓞᓎᓋᓎᓊᓖᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᓌᓑᓖ"), Resources.WindowTitle, null);
 		}
 
 		internal static Lager getLog()
@@ -83,10 +84,10 @@ namespace Mirilix.Registration
 			return sLog;
 		}
 
-		static string getVersionNumber()
+		internal static string getVersionNumber()
 		{
 			// The resource value is kept when the assembly version cannot be read.
-			string version = Resources.ᐃ();
+			string version = Resources.VersionNumber;
 			try
 			{
 				Assembly a = Assembly.GetExecutingAssembly();
@@ -98,6 +99,32 @@ namespace Mirilix.Registration
 			return version;
 		}
 
+		/// <summary>
+		/// Days between usage pings, from the machine-wide setting; 7 when it is not set.
+		/// </summary>
+		internal static string GetPingInterval()
+		{
+			string interval = "7";
+			try
+			{
+				RegistryKey key = Registry.LocalMachine.OpenSubKey("Software\\Mirilix Software\\Mirilix Revu");
+				if (key != null)
+				{
+					string value = (string) key.GetValue("pinginterval");
+					key.Close();
+					if (!string.IsNullOrEmpty(value))
+					{
+						interval = value;
+					}
+				}
+			}
+			catch (Exception e)
+			{
+				getLog().Err("RegStein.GetPingInterval", null, e);
+			}
+			return interval;
+		}
+
 		// message box for registration
 		internal static DialogResult BBMsgBox(IWin32Window pOwner, string pMessage)
 		{
@@ -105,7 +132,7 @@ namespace Mirilix.Registration
 			// constructor.
 			if (sBBMsgBox != null)
 			{
-				return sBBMsgBox.MsgBox(pOwner, pMessage, new string[] { StringEncryptor.ᐁ("") });
+				return sBBMsgBox.MsgBox(pOwner, pMessage);
 			}
 			return DialogResult.Cancel;
 		}
@@ -114,7 +141,7 @@ namespace Mirilix.Registration
 		{
 			if (sBBMsgBox != null)
 			{
-				return sBBMsgBox.MsgBox(pOwner, pMessage, new string[] { pButtonText });
+				return sBBMsgBox.MsgBox(pOwner, string.Format(pMessage, pButtonText));
 			}
 			return DialogResult.Cancel;
 		}
@@ -237,7 +264,7 @@ namespace Mirilix.Registration
 		private bool readLicenseFile(IWin32Window pOwner, bool pFilter, int[] pProductCodes)
 		{
 			RegSteinMutex mutex = new RegSteinMutex();
-			if (mutex.ᐁ(3))
+			if (mutex.Acquire(3))
 			{
 				try
 				{
@@ -248,8 +275,8 @@ namespace Mirilix.Registration
 					for (int i = 0; i < pProductCodes.Length; i++)
 					{
 						DataLicense reg = new DataLicense(false);
-						string fileName = reg.ki(pProductCodes[i]);
-						if (fileName != null && fileName.Length > 0 && reg.kb(fileName))
+						string fileName = reg.QueryRegistration(pProductCodes[i]);
+						if (fileName != null && fileName.Length > 0 && reg.ReadRegistrationFile(fileName))
 						{
 							int result = 0;
 							DataLicense fileLicense = new DataLicense(false);
@@ -259,35 +286,35 @@ namespace Mirilix.Registration
 							// reprocessed and may trigger web authorization.
 							if (pFilter)
 							{
-								bool success = fileLicense.kf(reg.ᐫ());
+								bool success = fileLicense.ReadRegistrationPList(reg.RegistryKeyPath);
 								// Process new license if downloaded file is earlier than original or if it can't be read
-								if (!success || fileLicense.ᐁ() < reg.ᐁ())
+								if (!success || fileLicense.DataVersion < reg.DataVersion)
 								{
-									string serialNum = fileLicense.ᐊ();
-									string productKey = fileLicense.ᐋ();
-									string partNum = fileLicense.ᐌ();
-									string authKey = fileLicense.ᐓ();
-									reg.kd();
-									// The file values are captured before reg.kd(), and reg is
+									string serialNum = fileLicense.UserKey;
+									string productKey = fileLicense.KeyPart1;
+									string partNum = fileLicense.KeyPart2;
+									string authKey = fileLicense.DLQString;
+									reg.ClearOldKeys();
+									// The file values are captured before reg.ClearOldKeys(), and reg is
 									// re-authorized with them only if the file was read and both
 									// calls accept them. Otherwise only kd runs.
-									if (success && reg.ᐁ(serialNum, productKey, partNum) && reg.kj(authKey))
+									if (success && reg.SetKeys(serialNum, productKey, partNum) && reg.SetComputerKey(authKey))
 									{
-										reg.ᐂ(false);
-										reg.kd();
+										reg.SuspendTrial = false;
+										reg.ClearOldKeys();
 										genPcsWebAuth().ProcessShow(pOwner, reg, true);
 									}
 									else
 									{
-										reg.kd();
+										reg.ClearOldKeys();
 									}
 								}
 								else
 								{
 									// Now that we have chosen one use the data from the file which is more up to date
 									// Note: We don't write it back because we may not have a code for that product
-									reg.kf(reg.ᐫ());
-									reg.ka(fileName);
+									reg.ReadRegistrationPList(reg.RegistryKeyPath);
+									reg.WriteRegistrationFile(fileName);
 								}
 							}
 							else
@@ -295,9 +322,9 @@ namespace Mirilix.Registration
 								// Without the filter, the file is compared with the stored data.
 								// Any nonzero result, including -10 when the file cannot be read,
 								// is passed to reg.ᐁ together with whether this is not a plugin.
-								if (fileLicense.kf(reg.ᐫ()))
+								if (fileLicense.ReadRegistrationPList(reg.RegistryKeyPath))
 								{
-									result = reg.ᐁ(fileLicense);
+									result = reg.DatesEqual(fileLicense);
 								}
 								else
 								{
@@ -305,12 +332,12 @@ namespace Mirilix.Registration
 								}
 								if (result != 0)
 								{
-									reg.ᐁ(result, !mIsPlugin);
+									reg.SetOverTrialDays(result, !mIsPlugin);
 								}
 							}
 							// A license that fails the checks is still added to the list, so
 							// callers always see one entry for each code that has a file.
-							reg.ᐈ(pFilter);
+							reg.ManageTimer(pFilter);
 							mLicenseList.Add(reg);
 						}
 					}
@@ -321,7 +348,7 @@ namespace Mirilix.Registration
 				}
 				finally
 				{
-					mutex.ᐂ();
+					mutex.Release();
 				}
 			}
 			return (mLicenseList.Count > 0);
@@ -369,7 +396,7 @@ namespace Mirilix.Registration
                     List<DataLicense> licenseListCopy = new List<DataLicense>();
                     {
                         RegSteinMutex mutex = new RegSteinMutex();
-                        if (mutex.ᐁ(3))
+                        if (mutex.Acquire(3))
                         {
                             try
                             {
@@ -382,19 +409,19 @@ namespace Mirilix.Registration
                                 for (int i = 0; i < mLicenseList.Count; ++i)
                                 {
                                     DataLicense lic = mLicenseList[i];
-                                    lic.kp(!mIsPlugin);
+                                    lic.CheckCorruptFlag(!mIsPlugin);
                                     if (bestIndex == -1)
                                     {
                                         bestIndex = i;
                                     }
                                     if (pStopIfAbort)
                                     {
-                                        lic.ᐂ(true);
+                                        lic.SuspendTrial = true;
                                     }
-                                    if (lic.ᐅ() > bestRemainValue)
+                                    if (lic.TrialDaysLeft > bestRemainValue)
                                     {
                                         bestRemainIndex = i;
-                                        bestRemainValue = lic.ᐅ();
+                                        bestRemainValue = lic.TrialDaysLeft;
                                     }
                                 }
 
@@ -408,13 +435,13 @@ namespace Mirilix.Registration
                                 for (int i = 0; i < mLicenseList.Count; ++i)
                                 {
                                     DataLicense lic = mLicenseList[i];
-                                    if (lic.ᐇ())
+                                    if (lic.Registered)
                                     {
                                         if (!trialSeen)
                                         {
                                             bestIndex = i;
                                         }
-                                        if (lic.ᐋ())
+                                        if (lic.WebAuthMode)
                                         {
                                             bestIndex = i;
                                             break;
@@ -436,7 +463,7 @@ namespace Mirilix.Registration
                                 // The copy is filled in finally, so the dialogs get every license
                                 // that was read even if the selection loops threw.
                                 licenseListCopy.AddRange(mLicenseList);
-                                mutex.ᐂ();
+                                mutex.Release();
                             }
                         }
                         else
@@ -447,23 +474,23 @@ namespace Mirilix.Registration
 
                     // For a license with both flags, ProcessPing runs with the not-expired
                     // arguments before any dialog is shown.
-                    if (licenseListCopy[bestIndex].ᐇ() && licenseListCopy[bestIndex].ᐋ())
+                    if (licenseListCopy[bestIndex].Registered && licenseListCopy[bestIndex].WebAuthMode)
                     {
                         noTrialExpired(licenseListCopy[bestIndex]);
                     }
 
                     // Auto-start authorization if it is a stand-alone license
-                    bool newSN = (licenseListCopy[bestIndex].ᐇ() && licenseListCopy[bestIndex].ᐋ() == false);
+                    bool newSN = (licenseListCopy[bestIndex].Registered && licenseListCopy[bestIndex].WebAuthMode == false);
                     // The screen shown on each pass comes from the chosen license's current state.
                     // A form can change that state, so Retry moves through the flow, for example
                     // from authorization back to registration, until a result other than Retry is
                     // returned.
                     do
                     {
-                        switch (licenseListCopy[bestIndex].ᐁ())
+                        switch (licenseListCopy[bestIndex].CheckForScreen)
                         {
                             case DataLicenseScreens.REGISTRATION:
-                                result = genFormReg().ᐁ(pOwner, licenseListCopy, ref bestIndex, pForceDisplay);
+                                result = genFormReg().ShowDialog(pOwner, licenseListCopy, ref bestIndex, pForceDisplay);
                                 // BUG 3821782:  Software already registered; show up-to-date page if are product update code and serial number is still good
                                 if (result == DialogResult.Retry)
                                 {
@@ -472,29 +499,29 @@ namespace Mirilix.Registration
                                     // serial has the checked prefix and jz() returns true. In
                                     // every other case Retry repeats the loop.
                                     if (pOpening && licenseListCopy != null && bestIndex >= 0 && bestIndex < licenseListCopy.Count &&
-                                        !string.IsNullOrEmpty(licenseListCopy[bestIndex].ᐊ()) && licenseListCopy[bestIndex].ᐊ().StartsWith(StringEncryptor.ᐁ("ᒢᒠ")) && licenseListCopy[bestIndex].jz())
+                                        !string.IsNullOrEmpty(licenseListCopy[bestIndex].UserKey) && licenseListCopy[bestIndex].UserKey.StartsWith(StringEncryptor.ᐁ("ᒢᒠ")) && licenseListCopy[bestIndex].WriteRegistration())
                                     {
                                         result = DialogResult.OK;
                                     }
                                 }
                                 break;
                             case DataLicenseScreens.AUTHORIZATION:
-                                result = genFormSoftAuth().ᐁ(pOwner, licenseListCopy[bestIndex]);
+                                result = genFormSoftAuth().ShowDialog(pOwner, licenseListCopy[bestIndex]);
                                 // Retry should send you back one screen
                                 if (newSN && result == DialogResult.Retry)
                                 {
-                                    licenseListCopy[bestIndex].ᐂ(false);
+                                    licenseListCopy[bestIndex].SuspendTrial = false;
                                 }
                                 newSN = false;
                                 break;
                             case DataLicenseScreens.MANUAL_AUTH:
-                                result = genFormAuthManual().ᐁ(pOwner, licenseListCopy[bestIndex]);
+                                result = genFormAuthManual().DoIt(pOwner, licenseListCopy[bestIndex]);
                                 break;
                             case DataLicenseScreens.WEB_AUTH:
                                 result = genPcsWebAuth().ProcessShow(pOwner, licenseListCopy[bestIndex], true);
                                 break;
                             case DataLicenseScreens.FINISH_REG:
-                                result = genFormFinish().ᐁ(pOwner, licenseListCopy[bestIndex], pStopIfAbort);
+                                result = genFormFinish().ShowDialog(pOwner, licenseListCopy[bestIndex], pStopIfAbort);
                                 break;
                             default:
                                 result = DialogResult.Cancel;
@@ -579,7 +606,7 @@ namespace Mirilix.Registration
 			{
 				setTopMost(pOwner);
 
-				if (!mutex.ᐁ(3))
+				if (!mutex.Acquire(3))
 				{
 					return false;
 				}
@@ -611,7 +638,7 @@ namespace Mirilix.Registration
 			}
 			finally
 			{
-				mutex.ᐂ();
+				mutex.Release();
 			}
 			return success;
 		}
@@ -641,7 +668,7 @@ namespace Mirilix.Registration
 			{
 				setTopMost(pOwner);
 
-				if (!mutex.ᐁ(3))
+				if (!mutex.Acquire(3))
 				{
 					return false;
 				}
@@ -663,7 +690,7 @@ namespace Mirilix.Registration
 			}
 			finally
 			{
-				mutex.ᐂ();
+				mutex.Release();
 			}
 			return success;
 		}
@@ -690,7 +717,7 @@ namespace Mirilix.Registration
 		public bool IsRegistered(int[] pProductCode)
 		{
 			RegSteinMutex mutex = new RegSteinMutex();
-			if (mutex.ᐁ(3))
+			if (mutex.Acquire(3))
 			{
 				try
 				{
@@ -700,12 +727,12 @@ namespace Mirilix.Registration
 					{
 						if (readLicenseFile(code))
 						{
-							mLicenseList[0].kp(!mIsPlugin);
-							if (!mLicenseList[0].ᐋ())
+							mLicenseList[0].CheckCorruptFlag(!mIsPlugin);
+							if (!mLicenseList[0].WebAuthMode)
 							{
 								// This one looks good, assume there is no need to toggle
-								mLicenseList[0].ᐁ(DataLicenseScreens.REGISTRATION);
-								mLicenseList[0].ᐃ(false);
+								mLicenseList[0].CheckForScreen = DataLicenseScreens.REGISTRATION;
+								mLicenseList[0].ShowFinish = false;
 							}
 							else
 							{
@@ -720,7 +747,7 @@ namespace Mirilix.Registration
 				}
 				finally
 				{
-					mutex.ᐂ();
+					mutex.Release();
 				}
 			}
 			return false;
@@ -750,7 +777,7 @@ namespace Mirilix.Registration
 		public bool ProcessIsRegistered(int[] pProductCodes)
 		{
 			RegSteinMutex mutex = new RegSteinMutex();
-			if (mutex.ᐁ(3))
+			if (mutex.Acquire(3))
 			{
 				try
 				{
@@ -758,15 +785,15 @@ namespace Mirilix.Registration
 					{
 						if (readLicenseFile(code))
 						{
-							mLicenseList[0].kp(!mIsPlugin);
-							if (!mLicenseList[0].ᐋ())
+							mLicenseList[0].CheckCorruptFlag(!mIsPlugin);
+							if (!mLicenseList[0].WebAuthMode)
 							{
 								// This one looks good, assume there is no need to toggle
-								mLicenseList[0].ᐁ(DataLicenseScreens.REGISTRATION);
-								mLicenseList[0].ᐃ(false);
+								mLicenseList[0].CheckForScreen = DataLicenseScreens.REGISTRATION;
+								mLicenseList[0].ShowFinish = false;
 								// Beyond the flag checked above, this variant also accepts a
 								// license with a positive ᐅ() whose ᐁ check passes.
-								if (mLicenseList[0].ᐅ() > 0 && mLicenseList[0].ᐁ(!mIsPlugin))
+								if (mLicenseList[0].TrialDaysLeft > 0 && mLicenseList[0].CheckTimeChange(!mIsPlugin))
 								{
 									return true;
 								}
@@ -787,7 +814,7 @@ namespace Mirilix.Registration
 				}
 				finally
 				{
-					mutex.ᐂ();
+					mutex.Release();
 				}
 			}
 			return false;
@@ -802,13 +829,13 @@ namespace Mirilix.Registration
 		public string GetVersionNumber(int pProductCode)
 		{
 			RegSteinMutex mutex = new RegSteinMutex();
-			if (mutex.ᐁ(3))
+			if (mutex.Acquire(3))
 			{
 				try
 				{
 					if (readLicenseFile(pProductCode))
 					{
-						return mLicenseList[0].ᐃ();
+						return mLicenseList[0].KeyPart1;
 					}
 				}
 				catch (Exception e)
@@ -820,7 +847,7 @@ namespace Mirilix.Registration
 				}
 				finally
 				{
-					mutex.ᐂ();
+					mutex.Release();
 				}
 			}
 			return StringEncryptor.ᐁ("");
@@ -848,7 +875,7 @@ namespace Mirilix.Registration
 		public string GetSerialNumber(int[] pProductCodes)
 		{
 			RegSteinMutex mutex = new RegSteinMutex();
-			if (mutex.ᐁ(3))
+			if (mutex.Acquire(3))
 			{
 				try
 				{
@@ -858,7 +885,7 @@ namespace Mirilix.Registration
 						// search continue with the next code.
 						if (readLicenseFile(code))
 						{
-							String serialNum = mLicenseList[0].ᐊ();
+							String serialNum = mLicenseList[0].UserKey;
 							if (serialNum != null && serialNum.Length > 0)
 							{
 								return serialNum;
@@ -871,11 +898,11 @@ namespace Mirilix.Registration
 					getLog().Err(StringEncryptor.ᐁ("ᒻᓎᓐᓒᓜᓝᓛᓊᓝᓒᓘᓗᒗᒻᓎᓐᒼᓝᓎᓒᓗᒗᒰᓎᓝᒼᓎᓛᓒᓊᓕᒷᓞᓖᓋᓎᓛ"), null, e);
 					// On error the value comes from resources. Without the mutex, or when no code
 					// has a serial, the result is empty.
-					return Resources.ᐖ();
+					return Resources.SerialNumberError;
 				}
 				finally
 				{
-					mutex.ᐂ();
+					mutex.Release();
 				}
 			}
 			return StringEncryptor.ᐁ("");
@@ -887,19 +914,19 @@ namespace Mirilix.Registration
 			// when a file is read; registered only when ᐋ() also holds.
 			EnumLicenseStatus licenseExists = EnumLicenseStatus.ELS_NO_LICENSE;
 			RegSteinMutex mutex = new RegSteinMutex();
-			if (mutex.ᐁ(3))
+			if (mutex.Acquire(3))
 			{
 				try
 				{
 					if (readLicenseFile(pProductCode))
 					{
 						licenseExists = EnumLicenseStatus.ELS_LICENSE_EXISTS;
-						mLicenseList[0].kp(!mIsPlugin);
-						if (!mLicenseList[0].ᐋ())
+						mLicenseList[0].CheckCorruptFlag(!mIsPlugin);
+						if (!mLicenseList[0].WebAuthMode)
 						{
 							// This one looks good, assume there is no need to toggle
-							mLicenseList[0].ᐁ(DataLicenseScreens.REGISTRATION);
-							mLicenseList[0].ᐃ(false);
+							mLicenseList[0].CheckForScreen = DataLicenseScreens.REGISTRATION;
+							mLicenseList[0].ShowFinish = false;
 						}
 						else
 						{
@@ -915,7 +942,7 @@ namespace Mirilix.Registration
 				}
 				finally
 				{
-					mutex.ᐂ();
+					mutex.Release();
 				}
 			}
 			return licenseExists;
@@ -928,15 +955,15 @@ namespace Mirilix.Registration
 		public bool PushLicense(IWin32Window pOwner, int[] pProductCodes)
 		{
 			RegSteinMutex mutex = new RegSteinMutex();
-			if (mutex.ᐁ(3))
+			if (mutex.Acquire(3))
 			{
 				try
 				{
 					if (readLicenseFile(pOwner, true, pProductCodes))
 					{
 						// kp is called with true whatever mIsPlugin is, unlike the status queries.
-						mLicenseList[0].kp(true);
-						mLicenseList[0].jz();
+						mLicenseList[0].CheckCorruptFlag(true);
+						mLicenseList[0].WriteRegistration();
 						return true;
 					}
 				}
@@ -946,7 +973,7 @@ namespace Mirilix.Registration
 				}
 				finally
 				{
-					mutex.ᐂ();
+					mutex.Release();
 				}
 			}
 			return false;
@@ -974,7 +1001,7 @@ namespace Mirilix.Registration
 			// Need to unlock the mutex before calling ProcessShow otherwise it blocks
 			bool success = false;
 			RegSteinMutex mutex = new RegSteinMutex();
-			if (mutex.ᐁ(3))
+			if (mutex.Acquire(3))
 			{
 				try
 				{
@@ -984,14 +1011,14 @@ namespace Mirilix.Registration
 						// The mutex is released before the unregister process is shown and taken
 						// again in the inner finally. The outer finally then releases it once,
 						// which balances this acquire.
-						mutex.ᐂ();
+						mutex.Release();
 						try
 						{
 							success = genPcsUnregister().ProcessShow(pOwner, lic, false, false) == DialogResult.OK;
 						}
 						finally
 						{
-							mutex.ᐁ(3);
+							mutex.Acquire(3);
 						}
 					}
 					// Success is left unchanged on this path, and clearAll runs only after the
@@ -1005,7 +1032,7 @@ namespace Mirilix.Registration
 				}
 				finally
 				{
-					mutex.ᐂ();
+					mutex.Release();
 				}
 			}
 			return success;
@@ -1068,7 +1095,7 @@ namespace Mirilix.Registration
 			// web service request returns immediately for invalid serial numbers.
 			bool success = false;
 			RegSteinMutex mutex = new RegSteinMutex();
-			if (mutex.ᐁ(3))
+			if (mutex.Acquire(3))
 			{
 				try
 				{
@@ -1094,29 +1121,29 @@ namespace Mirilix.Registration
 						List<DataLicense> licenseListCopy = new List<DataLicense>(mLicenseList);
 						foreach (DataLicense license in licenseListCopy)
 						{
-							license.kp(true);
-							license.ᐁ(serNum, versionNum, partNum);
+							license.CheckCorruptFlag(true);
+							license.SetKeys(serNum, versionNum, partNum);
 							// Only licenses reporting ᐇ() are authorized or marked here. The
 							// others just receive the serial, version and part numbers.
-							if (license.ᐇ())
+							if (license.Registered)
 							{
 								if (pAuthorize && !string.IsNullOrEmpty(serNum) && !serNum.StartsWith(StringEncryptor.ᐁ("ᒢᒠ")))
 								{
 									// We ask for override and we only get one chance (every call reinstates the server code)
 									// we unlock the mutex to prevent a deadlock when pScript tries to call us to get version number etc
-									mutex.ᐂ();
+									mutex.Release();
 									try
 									{
 										genPcsWebAuth().ProcessShow(pOwner, license, false);
 									}
 									finally
 									{
-										mutex.ᐁ(3);
+										mutex.Acquire(3);
 									}
 									// This branch counts as success only if the license reports
 									// ᐋ() after authorization. The first such license ends the
 									// loop, so later licenses are left untouched.
-									if (license.ᐋ())
+									if (license.WebAuthMode)
 									{
 										success = true;
 										break;
@@ -1128,11 +1155,11 @@ namespace Mirilix.Registration
 									// checked above, the license is only moved to the
 									// authorization screen. The attempt counts as success without
 									// contacting the web service.
-									license.ᐁ(DataLicenseScreens.AUTHORIZATION);
-									license.jz();
+									license.CheckForScreen = DataLicenseScreens.AUTHORIZATION;
+									license.WriteRegistration();
 									success = true;
 								}
-								if (license.ᐋ())
+								if (license.WebAuthMode)
 								{
 									noTrialExpired(license);
 								}
@@ -1155,7 +1182,7 @@ namespace Mirilix.Registration
 				}
 				finally
 				{
-					mutex.ᐂ();
+					mutex.Release();
 				}
 			}
 			return success;
@@ -1170,7 +1197,7 @@ namespace Mirilix.Registration
 		{
 			bool success = false;
 			RegSteinMutex mutex = new RegSteinMutex();
-			if (mutex.ᐁ(3))
+			if (mutex.Acquire(3))
 			{
 				try
 				{
@@ -1181,7 +1208,7 @@ namespace Mirilix.Registration
 						List<DataLicense> licenseListCopy = new List<DataLicense>(mLicenseList);
 						foreach (DataLicense license in licenseListCopy)
 						{
-							license.ᐁ(2, true);
+							license.SetOverTrialDays(2, true);
 						}
 					}
 				}
@@ -1192,7 +1219,7 @@ namespace Mirilix.Registration
 				}
 				finally
 				{
-					mutex.ᐂ();
+					mutex.Release();
 				}
 			}
 			return success;
@@ -1245,7 +1272,7 @@ namespace Mirilix.Registration
 		{
 			pStatus = EnumLicenseStatus.ELS_NO_LICENSE;
 			RegSteinMutex mutex = new RegSteinMutex();
-			if (mutex.ᐁ(3))
+			if (mutex.Acquire(3))
 			{
 				try
 				{
@@ -1315,7 +1342,7 @@ namespace Mirilix.Registration
 				}
 				finally
 				{
-					mutex.ᐂ();
+					mutex.Release();
 				}
 			}
 			return pPrimaryCode;
@@ -1329,13 +1356,13 @@ namespace Mirilix.Registration
 		public string GetProductName(int pProductCode)
 		{
 			RegSteinMutex mutex = new RegSteinMutex();
-			if (mutex.ᐁ(3))
+			if (mutex.Acquire(3))
 			{
 				try
 				{
 					if (readLicenseFile(pProductCode))
 					{
-						return mLicenseList[0].ᐂ();
+						return mLicenseList[0].ProductName;
 					}
 				}
 				catch (Exception e)
@@ -1344,7 +1371,7 @@ namespace Mirilix.Registration
 				}
 				finally
 				{
-					mutex.ᐂ();
+					mutex.Release();
 				}
 			}
 			// This fallback name is returned when the mutex is not taken, no license is read, or
@@ -1363,15 +1390,15 @@ namespace Mirilix.Registration
 		public void GetInfo(int pProductCode, out string pProductName, out string pVersionNumber, out string pSerialNumber)
 		{
 			RegSteinMutex mutex = new RegSteinMutex();
-			if (mutex.ᐁ(3))
+			if (mutex.Acquire(3))
 			{
 				try
 				{
 					if (readLicenseFile(pProductCode))
 					{
-						pProductName = mLicenseList[0].ᐂ();
-						pVersionNumber = mLicenseList[0].ᐃ();
-						pSerialNumber = mLicenseList[0].ᐊ();
+						pProductName = mLicenseList[0].ProductName;
+						pVersionNumber = mLicenseList[0].KeyPart1;
+						pSerialNumber = mLicenseList[0].UserKey;
 						return;
 					}
 				}
@@ -1381,7 +1408,7 @@ namespace Mirilix.Registration
 				}
 				finally
 				{
-					mutex.ᐂ();
+					mutex.Release();
 				}
 			}
 			// All three outputs are assigned on every path that does not return early, as out
@@ -1404,15 +1431,15 @@ namespace Mirilix.Registration
 				// that then fail with -1.
 				System.Threading.Thread.Sleep(500);
 
-				if (!mutex.ᐁ(3))
+				if (!mutex.Acquire(3))
 				{
 					return -1;
 				}
 				Mirilix.Registration.KeyCoder.ProductKey productKey = new Mirilix.Registration.KeyCoder.ProductKey();
-				productKey.ᐁ(pProductCode);
+				productKey.Load(pProductCode);
 				// -1 is returned both on error and when the mutex cannot be taken. Otherwise the
 				// value is whatever the key coder returns.
-				return productKey.ᐁ(pVersion, pSerialNumber);
+				return productKey.DisplayCode(pVersion, pSerialNumber);
 			}
 			catch (Exception e)
 			{
@@ -1421,7 +1448,7 @@ namespace Mirilix.Registration
 			}
 			finally
 			{
-				mutex.ᐂ();
+				mutex.Release();
 			}
 		}
 
@@ -1507,7 +1534,7 @@ namespace Mirilix.Registration
 		public bool Ping(int[] pProductCodes)
 		{
 			RegSteinMutex mutex = new RegSteinMutex();
-			if (mutex.ᐁ(3))
+			if (mutex.Acquire(3))
 			{
 				try
 				{
@@ -1515,10 +1542,10 @@ namespace Mirilix.Registration
 					{
 						if (readLicenseFile(code))
 						{
-							mLicenseList[0].kp(!mIsPlugin);
+							mLicenseList[0].CheckCorruptFlag(!mIsPlugin);
 							// Only licenses reporting ᐋ() are pinged. The first one ends the loop
 							// with true.
-							if (mLicenseList[0].ᐋ())
+							if (mLicenseList[0].WebAuthMode)
 							{
 								markTrialExpired(mLicenseList[0]);
 								return true;
@@ -1532,7 +1559,7 @@ namespace Mirilix.Registration
 				}
 				finally
 				{
-					mutex.ᐂ();
+					mutex.Release();
 				}
 			}
 			return false;
@@ -1550,12 +1577,12 @@ namespace Mirilix.Registration
 		{
 			// This passes the boot-section flag and false; noTrialExpired always passes false and
 			// true.
-			ProcessPing.ᐁ(pLicense, mBootSection, false);
+			ProcessPing.Process(pLicense, mBootSection, false);
 		}
 
 		private void noTrialExpired(DataLicense pLicense)
 		{
-			ProcessPing.ᐁ(pLicense, false, true);
+			ProcessPing.Process(pLicense, false, true);
 		}
 
 		internal static void OnRegEventMarkedExpired()

@@ -185,5 +185,131 @@ namespace Mirilix.Registration.Properties {
                 return ResourceManager.GetString("TEXT_24", resourceCulture);
             }
         }
+        
+        internal static string CorruptionLow2 {
+            get {
+                return ResourceManager.GetString("CorruptionLow2", resourceCulture);
+            }
+        }
+        
+        internal static string CorruptionHigh2 {
+            get {
+                return ResourceManager.GetString("CorruptionHigh2", resourceCulture);
+            }
+        }
+        
+        internal static string Shut19 {
+            get {
+                return ResourceManager.GetString("Shut19", resourceCulture);
+            }
+        }
+        
+        internal static string Shut20 {
+            get {
+                return ResourceManager.GetString("Shut20", resourceCulture);
+            }
+        }
+        
+        internal static string Shut21 {
+            get {
+                return ResourceManager.GetString("Shut21", resourceCulture);
+            }
+        }
+        
+        internal static string Shut26 {
+            get {
+                return ResourceManager.GetString("Shut26", resourceCulture);
+            }
+        }
+        
+        internal static string TrialJibberJabber {
+            get {
+                return ResourceManager.GetString("TrialJibberJabber", resourceCulture);
+            }
+        }
+        
+        internal static string TrialLocked1 {
+            get {
+                return ResourceManager.GetString("TrialLocked1", resourceCulture);
+            }
+        }
+        
+        internal static string TrialLocked2 {
+            get {
+                return ResourceManager.GetString("TrialLocked2", resourceCulture);
+            }
+        }
+        
+        internal static string TrialLocked3 {
+            get {
+                return ResourceManager.GetString("TrialLocked3", resourceCulture);
+            }
+        }
+        
+        internal static string LicenseExpiration1 {
+            get {
+                return ResourceManager.GetString("LicenseExpiration1", resourceCulture);
+            }
+        }
+        
+        internal static string TrialUnitDays {
+            get {
+                return ResourceManager.GetString("TrialUnitDays", resourceCulture);
+            }
+        }
+        
+        internal static string TrialUnitUnknown {
+            get {
+                return ResourceManager.GetString("TrialUnitUnknown", resourceCulture);
+            }
+        }
+        
+        internal static string WindowTitle {
+            get {
+                return ResourceManager.GetString("WindowTitle", resourceCulture);
+            }
+        }
+        
+        internal static string VersionNumber {
+            get {
+                return ResourceManager.GetString("VersionNumber", resourceCulture);
+            }
+        }
+        
+        internal static string VersionPrefix {
+            get {
+                return ResourceManager.GetString("VersionPrefix", resourceCulture);
+            }
+        }
+        
+        internal static string ProductNameShort {
+            get {
+                return ResourceManager.GetString("ProductNameShort", resourceCulture);
+            }
+        }
+        
+        internal static string SerialNumberError {
+            get {
+                return ResourceManager.GetString("SerialNumberError", resourceCulture);
+            }
+        }
+        
+        internal static string UnregisterProgress {
+            get {
+                return ResourceManager.GetString("UnregisterProgress", resourceCulture);
+            }
+        }
+        
+        internal static string ProcessUpdateVersionCollectingData {
+            get {
+                return ResourceManager.GetString("ProcessUpdateVersionCollectingData", resourceCulture);
+            }
+        }
+        
+        internal static string ProcessUpdateVersionDeviceInfoText {
+            get {
+                return ResourceManager.GetString("ProcessUpdateVersionDeviceInfoText", resourceCulture);
+            }
+        }
     }
 }
