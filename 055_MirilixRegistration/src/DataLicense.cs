@@ -2683,9 +2683,9 @@ namespace Mirilix.Registration
 
         /// <summary>
         /// Base address of the registration server that the ping, update, authorization and
-        /// unregister requests go to.
+        /// unregister requests go to; when empty, the company address the licence holds is used.
         /// </summary>
-        internal static string ServerAddress = BrandManager.CompanyURL;
+        internal static string ServerAddress = String.Empty;
 
         internal const string INVALID_ACTIVATION_COUNT = "INVALID_ACTIVATION_COUNT";
         internal const string ACTIVATION_EXPIRED = "ACTIVATION_EXPIRED";
@@ -2696,7 +2696,7 @@ namespace Mirilix.Registration
         {
             get
             {
-                return ServerAddress;
+                return String.IsNullOrEmpty( ServerAddress ) ? m_CompanyURL : ServerAddress;
             }
         }
 
@@ -2744,12 +2744,12 @@ namespace Mirilix.Registration
 
         internal string RouteKeyString()
         {
-            return ServerAddress;
+            return Id;
         }
 
         internal bool UseHttps()
         {
-            return ServerAddress.StartsWith( Uri.UriSchemeHttps, StringComparison.OrdinalIgnoreCase );
+            return Id.StartsWith( Uri.UriSchemeHttps, StringComparison.OrdinalIgnoreCase );
         }
 
         internal bool IsAffiliatedSoftware()
