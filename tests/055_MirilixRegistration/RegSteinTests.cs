@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -149,6 +148,31 @@ namespace Mirilix.Tests.Registration
                     address.SetValue(null, before);
                 }
             }
+        }
+    
+
+        [Fact]
+        public void The_authorization_screens_send_a_licence_whose_keys_were_not_accepted_back_to_registration()
+        {
+            RecordMessages();
+            Type screens = Reg.GetType("Mirilix.Registration.DataLicenseScreens", true);
+            object registration = Enum.Parse(screens, "REGISTRATION");
+            foreach (Func<object, object> show in new Func<object, object>[]
+            {
+                l => Internals.Call(new FormSoftwareAuthorize2(), "ShowDialog", new NoOwner(), l),
+                l => Internals.Call(new FormAuthManual2(), "DoIt", new NoOwner(), l),
+            })
+            {
+                object license = NewLicense();
+                Internals.Call(license, "set_CheckForScreen", Enum.Parse(screens, "AUTHORIZATION"));
+                Assert.Equal(DialogResult.Retry, (DialogResult)show(license));
+                Assert.Equal(registration, Internals.Call(license, "get_CheckForScreen"));
+            }
+
+            // The finish screen sends a licence that is not authorized back to authorization.
+            object unauthorized = NewLicense();
+            Assert.Equal(DialogResult.Retry, (DialogResult)Internals.Call(new FormFinishReg2(), "ShowDialog", new NoOwner(), unauthorized, false));
+            Assert.Equal(Enum.Parse(screens, "AUTHORIZATION"), Internals.Call(unauthorized, "get_CheckForScreen"));
         }
     }
 }
