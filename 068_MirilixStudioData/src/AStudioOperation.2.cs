@@ -7,8 +7,6 @@ using Mirilix.Core.Utilities.Collaboration;
 using Mirilix.Studio.Data.CacheModel;
 
 using Mirilix.Studio.Data.EntityModel;
-using Mirilix.Studio.MSMQ.Models;
-using Studio_Data;
 using Newtonsoft.Json;
 using System.Data.SqlClient;
 

@@ -9,7 +9,6 @@ using Mirilix.Studio.Data.EntityModel;
 using System.Data.SqlClient;
 
 
-using Mirilix.Studio.MSMQ.Models;
 using System.Security.Principal;
 
 namespace Mirilix.Studio.Data

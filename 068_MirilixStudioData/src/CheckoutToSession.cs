@@ -1,4 +1,3 @@
-using Mirilix.Core.Utilities.Collaboration.Export;
 using Mirilix.Core.Utilities.Collaboration;
 using System;
 using System.Data.Entity;
@@ -7,6 +6,8 @@ using System.Linq.Expressions;
 using System.Web;
 using System.Security.Cryptography;
 using Mirilix.Studio.Data.EntityModel;
+using Session = Mirilix.Studio.Data.EntityModel.Session;
+using User = Mirilix.Studio.Data.EntityModel.User;
 using Mirilix.Studio.Data.ResponseObjects;
 using Mirilix.Core.Utilities.Web;
 

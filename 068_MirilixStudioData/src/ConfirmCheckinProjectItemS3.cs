@@ -3,7 +3,6 @@ using Mirilix.Core.Utilities.Collaboration;
 using System.Data.Entity;
 using Mirilix.Studio.Data.EntityModel;
 using Mirilix.Core.Utilities.Web;
-using Mirilix.Studio.Data.GetProjectAncestry;
 using Mirilix.Studio.Data.ResponseObjects;
 using Mirilix.Utilities;
 using System.ServiceModel.Web;

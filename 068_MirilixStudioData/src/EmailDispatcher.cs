@@ -10,7 +10,6 @@ using log4net;
 using Mirilix.Studio.Data.Authentication;
 using System.Data.Entity;
 using Mirilix.Core.Utilities;
-using Mirilix.Studio.Settings;
 
 namespace Mirilix.Studio.Data
 {

@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.Security.Cryptography;
 using Mirilix.Studio.Data.EntityModel;
+using Session = Mirilix.Studio.Data.EntityModel.Session;
+using User = Mirilix.Studio.Data.EntityModel.User;
 using Mirilix.Studio.Data.ResponseObjects;
 using Mirilix.Studio.Notifications;
 using Mirilix.Core.Utilities.Web;

@@ -3,10 +3,8 @@ using System.Resources;
 using System.Runtime.Serialization;
 using System.ServiceModel;
 using System.ServiceModel.Web;
-using Mirilix.Core.PDF.Utilities;
 using Mirilix.Studio.Data.EntityModel;
 using Mirilix.Studio.Data.ResponseObjects;
-using BriverioNet.Utilities;
 
 namespace Mirilix.Studio.Data
 {

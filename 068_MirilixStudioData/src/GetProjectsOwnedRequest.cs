@@ -4,10 +4,8 @@ using System.Runtime.Serialization;
 using System.ServiceModel;
 using System.ServiceModel.Web;
 using System.Transactions;
-using Mirilix.Core.PDF.Utilities;
 using Mirilix.Studio.Data.EntityModel;
 using Mirilix.Studio.Data.ResponseObjects;
-using BriverioNet.Utilities;
 
 namespace Mirilix.Studio.Data
 {

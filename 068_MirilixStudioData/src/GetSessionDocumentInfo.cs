@@ -3,13 +3,7 @@ using System.Web;
 using Mirilix.Studio.Data;
 using Mirilix.Core.Utilities.Collaboration;
 using Mirilix.Core.Utilities;
-using Mirilix.Studio.Data.DataModel;
-using Mirilix.Studio.Data.Validation;
 using Mirilix.Studio.Data.EntityModel;
-using Mirilix.Studio.Data.Notifications;
-using Mirilix.Studio.Data.Notifications.Fetchers;
-using Mirilix.Studio.Data.Notifications.Payloads;
-using Mirilix.Studio.Data.Notifications.Recipients;
 using Mirilix.Studio.Data.ResponseObjects;
 
 namespace Mirilix.Studio.Data

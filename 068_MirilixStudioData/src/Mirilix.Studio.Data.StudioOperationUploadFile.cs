@@ -3,12 +3,11 @@ using System.Linq;
 using System.Data.Entity;
 using Mirilix.Core.Utilities.Collaboration;
 using Mirilix.Studio.Data.EntityModel;
+using Session = Mirilix.Studio.Data.EntityModel.Session;
+using User = Mirilix.Studio.Data.EntityModel.User;
 using Mirilix.Studio.Data.ResponseObjects;
-using Mirilix.Studio.Data.Cache;
 using Mirilix.Studio.Data.Core;
 using Mirilix.Core.Utilities.Extensions;
-using Mirilix.Core.Utilities.Diagnostics;
-using Mirilix.Core.Utilities.Collaboration.Analytics;
 
 namespace Mirilix.Studio.Data
 {

@@ -3,10 +3,9 @@ using System.Linq;
 using System.Data.Entity;
 using Mirilix.Core.Utilities.Collaboration;
 using Mirilix.Studio.Data.EntityModel;
+using Session = Mirilix.Studio.Data.EntityModel.Session;
 using Mirilix.Studio.Data.ResponseObjects;
-using Mirilix.Studio.Data.Cache;
 using System.Xml.Serialization;
-using Mirilix.Core.Utilities.Cache;
 using System.Transactions;
 using Mirilix.Studio.Data.Core;
 

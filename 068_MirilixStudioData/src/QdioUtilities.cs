@@ -1,7 +1,4 @@
-using Mirilix.Studio.EF6;
 using Mirilix.Studio.Data.EntityModel;
-using Mirilix.Studio.MSMQ;
-using XmlToBBz;
 using Newtonsoft.Json;
 using Demeanor;
 namespace Mirilix.Studio.Data

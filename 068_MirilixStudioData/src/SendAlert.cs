@@ -3,8 +3,6 @@ using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Collaboration;
 using Mirilix.Studio.Data.EntityModel;
 using Mirilix.Studio.Data.CacheModel;
-using Mirilix.Studio.MSMQ;
-using Mirilix.Studio.MSMQ.Messages;
 
 namespace Mirilix.Studio.Data
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using log4net;
-using Utilities.LogCapture;
 using Mirilix.Studio.Data.EntityModel;
 using Mirilix.Studio.Data.CacheModel;
 using System.Reflection;

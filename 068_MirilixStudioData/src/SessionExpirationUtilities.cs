@@ -1,6 +1,5 @@
 using Mirilix.Core.Utilities.Collaboration;
 using Mirilix.Studio.Data.EntityModel;
-using Mirilix.Utilities.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Linq;

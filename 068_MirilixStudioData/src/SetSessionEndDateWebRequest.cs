@@ -1,7 +1,5 @@
 using System.Data.Entity;
 using Mirilix.Core.Utilities;
-using DAO = Mirilix.Core.Utilities.DateTimeAugmentationOptions;
-using MarkupType = Mirilix.Core.Utilities.Collaboration.MarkupType;
 using SessionPermissionType = Mirilix.Core.Utilities.Collaboration.SessionPermissionType;
 using StudioException = Mirilix.Core.Utilities.Collaboration.StudioException;
 using Mirilix.Studio.Data.EntityModel;

@@ -1,11 +1,9 @@
 using Mirilix.Studio.Data.Authentication;
-using Mirilix.Studio.Data.Logging;
 using Mirilix.Studio.Notifications;
 using System;
 using System.Reflection;
 using Mirilix.Studio.Data.CacheModel;
 using log4net;
-using Mirilix.Studio.MSMQ;
 using System.Threading;
 
 namespace Mirilix.Studio.Data

@@ -3,17 +3,13 @@ using Mirilix.Studio.Data.DB;
 using Mirilix.Studio.Data.EntityModel;
 using Mirilix.Studio.Data.CacheModel;
 using Mirilix.Studio.Notifications;
-using Mirilix.Studio.MSMQ;
 using System;
 using System.Collections.Generic;
 using System.Data.Entity;
 using Mirilix.Core.Utilities.Collaboration;
 using System.Globalization;
 using System.ServiceProcess;
-using Mirilix.Core.Utilities.FileSystem;
 using Mirilix.Utilities;
-using Mirilix.Studio.Exceptions;
-using Mirilix.Core.Utilities.AttachFile;
 
 
 namespace Mirilix.Studio.Data

@@ -1,18 +1,14 @@
-using Mirilix.Core.PDF.Caching;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Collaboration;
 using Mirilix.Studio.Data.CacheModel;
 using Mirilix.Studio.Data.EntityModel;
 using Mirilix.Studio.Notifications;
-using Mirilix.Studio.Settings;
 using Newtonsoft.Json;
 using System;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Transactions;
 using CCommands = Mirilix.Core.Utilities.Collaboration.CCommands;
-using CLog = Mirilix.Core.Utilities.CLog;
-using Page = Mirilix.Core.PDF.Caching.Page;
 
 namespace Mirilix.Studio.Data
 {

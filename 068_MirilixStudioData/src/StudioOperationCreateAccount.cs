@@ -1,7 +1,5 @@
 using Mirilix.Core.Utilities;
-using Mirilix.Core.Utilities.Caching;
 using Mirilix.Studio.Data.Authentication;
-using Mirilix.Studio.MSMQ;
 using Mirilix.Core.Utilities.Collaboration;
 
 namespace Mirilix.Studio.Data

@@ -2,7 +2,6 @@ namespace Mirilix.Studio.Data
 {
     using System;
     using System.Linq;
-    using Core.Utilities.Collaboration;
 
     /// <summary>
     /// Delete Project Item API request.

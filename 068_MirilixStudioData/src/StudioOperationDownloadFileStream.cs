@@ -3,7 +3,6 @@ using System.Linq;
 using Mirilix.Core.Utilities.Collaboration;
 using Mirilix.Studio.Data.Core;
 using Mirilix.Studio.Data.EntityModel;
-using Mirilix.Studio.Data.EntityModel.Utils;
 using System.IO;
 
 namespace Mirilix.Studio.Data

@@ -2,7 +2,6 @@ using System.Linq;
 using Mirilix.Core.Utilities.Collaboration;
 using Mirilix.Studio.Data.Core;
 using Mirilix.Studio.Data.EntityModel;
-using Mirilix.Studio.Data.EntityModel.Utils;
 
 namespace Mirilix.Studio.Data
 {

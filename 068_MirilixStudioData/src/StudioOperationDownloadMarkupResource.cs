@@ -1,7 +1,6 @@
 using Mirilix.Core.Utilities.Collaboration;
 using Mirilix.Studio.Data.Core;
 using Mirilix.Studio.Data.EntityModel;
-using Mirilix.Studio.Data.EntityModel.Utils;
 
 namespace Mirilix.Studio.Data
 {

@@ -1,7 +1,6 @@
 using Mirilix.Core.Utilities.Collaboration;
 using Mirilix.Studio.Data.Core;
 using Mirilix.Studio.Data.EntityModel;
-using Mirilix.Studio.Data.EntityModel.Utils;
 using System.IO;
 
 namespace Mirilix.Studio.Data

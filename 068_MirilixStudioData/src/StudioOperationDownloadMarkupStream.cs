@@ -5,7 +5,6 @@ using System.ServiceModel;
 using Mirilix.Core.PDF;
 using Mirilix.Studio.Data.Core;
 using Mirilix.Studio.Data.EntityModel;
-using DigestTransfer = Mirilix.Studio.Data.Core.DigestTransfer;
 
 using Mirilix.Core.Utilities.Collaboration;
 

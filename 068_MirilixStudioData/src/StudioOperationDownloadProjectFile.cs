@@ -2,10 +2,8 @@ using System;
 using System.IO;
 using Mirilix.Studio.Data.Core;
 using Mirilix.Studio.Data.EntityModel;
-using DigestTransfer = Mirilix.Studio.Data.Core.DigestTransfer;
 using System.ServiceModel;
 using System.IO.Compression;
-using Mirilix.Core.Providers.Blob;
 
 using Mirilix.Core.Utilities.Collaboration;
 

@@ -1,5 +1,4 @@
 using Mirilix.Core.Utilities.Collaboration;
-using Mirilix.Studio.Data.Configuration;
 using Mirilix.Studio.Data.Core;
 using Mirilix.Studio.Data.EntityModel;
 

@@ -1,7 +1,5 @@
-using Mirilix.Core.PDF.Caching;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Collaboration;
-using Mirilix.Core.Utilities.BasicServiceWrappers;
 using Mirilix.Studio.Data.CacheModel;
 using Mirilix.Studio.Data.EntityModel;
 using Mirilix.Studio.Notifications;

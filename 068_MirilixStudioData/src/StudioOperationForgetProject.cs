@@ -1,9 +1,4 @@
-using Mirilix.Messaging;
-using Mirilix.Settings;
-using Mirilix.Studio.Data.Logging;
-using Mirilix.Studio.Data.Notifications;
 using Mirilix.Studio.Notifications;
-using Mirilix.Studio.Settings;
 using Mirilix.Utilities;
 using Mirilix.Studio.Data.EntityModel;
 using System.Linq;
@@ -12,13 +7,9 @@ using System.ServiceModel.Channels;
 using Mirilix.Core.PDF;
 using System.ServiceModel;
 using Mirilix.Core.Utilities.Collaboration;
-using Mirilix.Studio.Data.Operations.Utilities;
 using System.ServiceModel.Activation;
 using Newtonsoft.Json;
 using Mirilix.Core.Utilities;
-using Mirilix.Studio.Data.Notifications.Messaging;
-using Mirilix.Studio.Data.Operations;
-using Mirilix.Studio.Data.Utilities;
 using System.Data.Entity;
 
 namespace Mirilix.Studio.Data

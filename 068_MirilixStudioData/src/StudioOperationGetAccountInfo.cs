@@ -2,6 +2,7 @@ using System;
 
 using System.ServiceModel;
 using Mirilix.Studio.Data.EntityModel;
+using User = Mirilix.Studio.Data.EntityModel.User;
 using Mirilix.Studio.Data.ResponseObjects;
 
 using Mirilix.Core.Utilities.Collaboration;

@@ -12,16 +12,8 @@ using Newtonsoft.Json.Linq;
 
 using Mirilix.Core.PDF;
 using Mirilix.Core.Utilities.Collaboration;
-using Mirilix.MSMQ;
-using Mirilix.Settings;
 using Mirilix.Studio.Data.EntityModel;
-using Mirilix.Studio.Data.Logging;
-using Mirilix.Studio.Data.Notifications.Messaging;
-using Mirilix.Studio.Data.Operations;
-using Mirilix.Studio.Data.Operations.Utilities;
-using Mirilix.Studio.Data.Utilities;
 using Mirilix.Studio.Notifications;
-using Mirilix.Studio.Settings;
 using Mirilix.Utilities;
 using Mirilix.Studio.Data.Authentication;
 

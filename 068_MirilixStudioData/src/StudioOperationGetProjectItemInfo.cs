@@ -1,4 +1,5 @@
 using Mirilix.Studio.Data.EntityModel;
+using Session = Mirilix.Studio.Data.EntityModel.Session;
 using Mirilix.Studio.Data.ResponseObjects;
 using Mirilix.Core.Utilities.Collaboration;
 using System;

@@ -5,7 +5,6 @@ using System.Data.Entity;
 using Mirilix.Studio.Data.EntityModel;
 using Mirilix.Core.Utilities.Collaboration;
 using Mirilix.Studio.Data.ResponseObjects;
-using Mirilix.Utilities.Log;
 
 namespace Mirilix.Studio.Data
 {

@@ -5,10 +5,8 @@ using System.ServiceModel;
 using System.ServiceModel.Web;
 using System.Collections.Generic;
 using System.Transactions;
-using Mirilix.Core.PDF.Utilities;
 using Mirilix.Studio.Data.EntityModel;
 using Mirilix.Studio.Data.ResponseObjects;
-using BriverioNet.Utilities;
 
 namespace Mirilix.Studio.Data
 {

@@ -1,11 +1,8 @@
-using Mirilix.Core.PDF.Caching;
 using Mirilix.Core.Utilities;
-using Mirilix.Core.Utilities.BasicServiceWrappers;
 using Mirilix.Core.Utilities.Collaboration;
 using Mirilix.Studio.Data.CacheModel;
 using Mirilix.Studio.Data.EntityModel;
 using Mirilix.Studio.Notifications;
-using Mirilix.Studio.Settings;
 using log4net;
 using Newtonsoft.Json;
 using System.Transactions;

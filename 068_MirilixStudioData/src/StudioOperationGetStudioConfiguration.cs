@@ -7,18 +7,14 @@ using Mirilix.Studio.Data.Authentication;
 using Mirilix.Core.PDF;
 using System.Net.Mail;
 using Mirilix.Core.Utilities.Collaboration;
-using Mirilix.Core.Utilities.UTCHelper;
 using Mirilix.Studio.Data.CacheModel;
 using Mirilix.Core.Utilities;
 using BCrypt.Net;
 using System.Data.Entity;
 using Newtonsoft.Json;
 using log4net;
-using Mirilix.Studio.MSMQ;
-using Mirilix.Core.Utilities.Collaboration.Extensions;
 using Mirilix.Utilities.UserAgent;
 using System.Data.Entity.Infrastructure;
-using Mirilix.Studio.Data.Properties;
 
 namespace Mirilix.Studio.Data
 {

@@ -1,7 +1,7 @@
 using Mirilix.Core.PDF;
 using Mirilix.Core.Utilities.Collaboration;
-using Mirilix.Core.Utilities.Collaboration.Extensions;
 using Mirilix.Studio.Data.EntityModel;
+using Session = Mirilix.Studio.Data.EntityModel.Session;
 using Mirilix.Studio.Data.ResponseObjects;
 
 namespace Mirilix.Studio.Data

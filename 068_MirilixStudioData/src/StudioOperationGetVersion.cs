@@ -6,7 +6,6 @@ using Mirilix.Studio.Data.ResponseObjects;
 
 using Mirilix.Core.PDF;
 using Mirilix.Core.Utilities.Collaboration;
-using Mirilix.Core.Utilities.Collaboration.Extensions;
 
 using Mirilix.Core.Utilities;
 

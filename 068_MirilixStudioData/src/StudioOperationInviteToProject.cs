@@ -5,7 +5,6 @@ using System.Data.Entity;
 using Mirilix.Studio.Data.EntityModel;
 using Mirilix.Studio.Data.ResponseObjects;
 using Mirilix.Core.Utilities.Collaboration;
-using Mirilix.Core.Utilities.Collaboration.Extensions;
 using Mirilix.Core.Utilities;
 
 namespace Mirilix.Studio.Data

@@ -1,5 +1,7 @@
 using Mirilix.Core.Utilities.Collaboration;
 using Mirilix.Studio.Data.EntityModel;
+using Project = Mirilix.Studio.Data.EntityModel.Project;
+using User = Mirilix.Studio.Data.EntityModel.User;
 using Mirilix.Studio.Data.ResponseObjects;
 using log4net;
 using System;

@@ -3,11 +3,8 @@ using System.Linq;
 using System.ServiceModel;
 using System.ServiceModel.Web;
 using System.Transactions;
-using Mirilix.Core.Utilities.Utilities;
 using Mirilix.Studio.Data.EntityModel;
 using Mirilix.Studio.Data.CacheModel;
-using LogLevel = Mirilix.Core.Utilities.Utilities.LogLevel;
-using Debug = Mirilix.Core.Utilities.Utilities.Debug;
 using Mirilix.Core.Utilities.Collaboration;
 
 namespace Mirilix.Studio.Data

@@ -9,7 +9,6 @@ using Mirilix.Core.Utilities.Collaboration;
 using Mirilix.Core.Utilities.IO;
 using Mirilix.Studio.Data.Core;
 using Mirilix.Studio.Data.EntityModel;
-using Mirilix.Studio.Utilities;
 using Mirilix.Utilities;
 using Newtonsoft.Json;
 using MarkupNotifyTypeEnum = Mirilix.Core.Utilities.Collaboration.CCommands.MarkupNotifyTypeEnum;

@@ -9,7 +9,6 @@ using Mirilix.Core.Utilities.Collaboration;
 using Mirilix.Studio.Data.Core;
 using Mirilix.Studio.Data.EntityModel;
 using Mirilix.Studio.Notifications;
-using Mirilix.Studio.Settings.Properties;
 
 namespace Mirilix.Studio.Data
 {

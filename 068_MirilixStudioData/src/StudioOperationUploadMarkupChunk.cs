@@ -1,7 +1,6 @@
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Collaboration;
 using Mirilix.Studio.Data.Core;
-using Mirilix.Studio.Settings.Properties;
 
 
 namespace Mirilix.Studio.Data

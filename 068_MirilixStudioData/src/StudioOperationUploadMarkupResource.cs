@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Transactions;
 using Mirilix.Studio.Data.EntityModel;
-using Mirilix.Studio.Settings;
 using Mirilix.Core.Utilities.Collaboration;
 using Mirilix.Core.Utilities.IO;
 

@@ -1,5 +1,4 @@
 using Mirilix.Studio.Data.Core;
-using Mirilix.Studio.Settings;
 
 namespace Mirilix.Studio.Data
 {

@@ -3,7 +3,6 @@ using System.Transactions;
 using Mirilix.Core.Utilities.IO;
 using Mirilix.Studio.Data.Core;
 using Mirilix.Studio.Data.EntityModel;
-using Mirilix.Studio.Settings;
 
 namespace Mirilix.Studio.Data
 {

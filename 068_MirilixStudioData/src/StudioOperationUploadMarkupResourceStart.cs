@@ -1,5 +1,4 @@
 using Mirilix.Studio.Data.EntityModel;
-using Mirilix.Studio.Settings;
 using Mirilix.Core.Utilities.Collaboration;
 using Mirilix.Studio.Data.Core;
 

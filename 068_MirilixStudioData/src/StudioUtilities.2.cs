@@ -7,7 +7,6 @@ using Mirilix.Studio.Data.EntityModel;
 using Mirilix.Core.Utilities.Collaboration;
 using Mirilix.Core.Utilities;
 using System.Net.Mail;
-using Mirilix.Studio.MSMQ;
 using BCrypt.Net;
 using System.ServiceModel;
 using System.Security.Principal;

@@ -20,7 +20,7 @@ namespace Mirilix.Studio.Data
         /// <param name="DbContext"></param>
         /// <param name="project"></param>
         /// <returns></returns>
-        public static Mirilix.Core.Utilities.ProjFolderPermissionSet MapFolderPermissions(EntityModel.StudioDbContext DbContext, Mirilix.Studio.Data.EntityModel.Project project)
+        public static ProjFolderPermissionSet MapFolderPermissions(EntityModel.StudioDbContext DbContext, Mirilix.Studio.Data.EntityModel.Project project)
         {
             // get all the project permission triplets
             var permissionTriplets = DbContext.ProjectPermissions.Where(ppx => ppx.ProjectID == project.ProjectID)

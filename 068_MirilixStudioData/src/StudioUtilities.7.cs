@@ -4,9 +4,7 @@ using System.DirectoryServices.AccountManagement;
 using System.Linq;
 using System.Transactions;
 using Mirilix.Studio.Data.EntityModel;
-using Mirilix.Studio.Data.Security;
 using System.Web;
-using Mirilix.Studio.Data.EntityModel.Helpers;
 using Mirilix.Core.Utilities.Collaboration;
 using Mirilix.Core.Utilities;
 

@@ -14,8 +14,6 @@ using log4net;
 
 using Mirilix.Core.Utilities;
 using Mirilix.Studio.Data.EntityModel;
-using Mirilix.Studio.MSMQ;
-using Mirilix.Studio.Settings;
 using Mirilix.Utilities;
 
 using Newtonsoft.Json;

@@ -14,6 +14,8 @@ using System.Xml.Serialization;
 using Mirilix.Core.Utilities.Collaboration;
 using Mirilix.Studio.Data.Core;
 using Mirilix.Studio.Data.EntityModel;
+using Project = Mirilix.Studio.Data.EntityModel.Project;
+using User = Mirilix.Studio.Data.EntityModel.User;
 using Mirilix.Studio.Data.ResponseObjects;
 using Newtonsoft.Json;
 using log4net;

@@ -6,8 +6,6 @@ using System.Transactions;
 using Mirilix.Studio.Data.Core;
 using Mirilix.Studio.Data.EntityModel;
 using Mirilix.Core.Utilities.Collaboration;
-using Mirilix.Core.Utilities.LogWriterServices;
-using Mirilix.Studio.Data.Properties;
 
 namespace Mirilix.Studio.Data
 {

@@ -2,8 +2,6 @@ using System;
 using System.Linq;
 using Mirilix.Studio.Data.EntityModel;
 using Mirilix.Core.Utilities.Collaboration;
-using Mirilix.Core.Utilities.LogWriterServices;
-using Mirilix.Studio.Data.Properties;
 
 namespace Mirilix.Studio.Data
 {

@@ -5,7 +5,6 @@ using System.ServiceModel;
 using System.ServiceModel.Channels;
 using System.Transactions;
 using Mirilix.Core.Utilities.Collaboration;
-using Mirilix.Core.Utilities.DTO;
 using Mirilix.Studio.Data.EntityModel;
 using Newtonsoft.Json;
 using System.Security.Principal;

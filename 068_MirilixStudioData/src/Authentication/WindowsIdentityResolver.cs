@@ -14,7 +14,6 @@ using System.ServiceProcess;
 using System.Text;
 using Mirilix.Studio.Data.EntityModel;
 using Mirilix.Core.Utilities.Collaboration;
-using Mirilix.Studio.Utilities;
 using log4net;
 using MirilixModels = Mirilix.Studio.Data.EntityModel;
 using System.Data.Entity;

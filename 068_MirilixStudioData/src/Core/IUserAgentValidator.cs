@@ -1,4 +1,3 @@
-using Mirilix.Studio.Data.StudioSettings;
 
 namespace Mirilix.Studio.Data.Core
 {

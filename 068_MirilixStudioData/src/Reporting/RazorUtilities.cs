@@ -2,7 +2,6 @@ using System.CodeDom;
 using System.CodeDom.Compiler;
 using System.IO;
 using System.Reflection;
-using System.Web.Razor;
 using Microsoft.CSharp;
 
 namespace Mirilix.Studio.Data.Reporting
