@@ -49,7 +49,7 @@ namespace Mirilix.Studio.Data
 
             // Version1 is the default, so a missing or unparsable user agent is still treated as
             // an older client.
-            var versions = StudioServerVersions.Version1; // Default to a version that won't break existing code
+            var versions = StudioServerVersions.Version1_0; // Default to a version that won't break existing code
             StudioUtilities.ParseVersionFromUserAgent(opParams.UserAgent, out versions);
 
             ClientStudioVersion = versions;

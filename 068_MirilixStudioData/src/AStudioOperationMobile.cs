@@ -122,6 +122,6 @@ namespace Mirilix.Studio.Data
         /// <summary>
         /// A new gateway is built on each access; it requires the session to meet server version 2.
         /// </summary>
-        private ISessionGateway SessionGateway => new SessionGatewayRequiredVersion(StudioServerVersions.Version2);
+        private ISessionGateway SessionGateway => new SessionGatewayRequiredVersion(StudioServerVersions.Version2_0);
     }
 }

@@ -46,9 +46,9 @@ namespace Mirilix.Studio.Data
         /// </summary>
         static BasicClientVersionCompatibilityGateway()
         {
-            Version1Compatible = new BasicClientVersionCompatibilityGateway(new StudioServerVersions[] { StudioServerVersions.Version1 });
-            Version2Compatible = new BasicClientVersionCompatibilityGateway(new StudioServerVersions[] { StudioServerVersions.Version2 });
-            Version1And2Compatible = new BasicClientVersionCompatibilityGateway(new StudioServerVersions[] { StudioServerVersions.Version1, StudioServerVersions.Version2 });
+            Version1Compatible = new BasicClientVersionCompatibilityGateway(new StudioServerVersions[] { StudioServerVersions.Version1_0 });
+            Version2Compatible = new BasicClientVersionCompatibilityGateway(new StudioServerVersions[] { StudioServerVersions.Version2_0 });
+            Version1And2Compatible = new BasicClientVersionCompatibilityGateway(new StudioServerVersions[] { StudioServerVersions.Version1_0, StudioServerVersions.Version2_0 });
         }
 
         public BasicClientVersionCompatibilityGateway(ICollection<StudioServerVersions> compatibleVersions)

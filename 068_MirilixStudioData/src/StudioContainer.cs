@@ -3,6 +3,8 @@ using Mirilix.Studio.Notifications;
 using System;
 using System.Reflection;
 using Mirilix.Studio.Data.CacheModel;
+using Mirilix.Studio.MSMQ;
+using Demeanor;
 using log4net;
 using System.Threading;
 

@@ -294,10 +294,10 @@ namespace Mirilix.Studio.Data
         {
             switch ( (StudioServerVersions)_session.Version )
             {
-                case StudioServerVersions.Version1:
+                case StudioServerVersions.Version1_0:
                     return BasicClientVersionCompatibilityGateway.Version1And2Compatible.ValidateClientCompatibility( userAgent );
 
-                case StudioServerVersions.Version2:
+                case StudioServerVersions.Version2_0:
                     return BasicClientVersionCompatibilityGateway.Version2Compatible.ValidateClientCompatibility( userAgent );
 
                 default:

@@ -73,7 +73,7 @@ namespace Mirilix.Studio.Data
         // We are ensuring here that the session is version 2
         public ISessionGateway CreateSessionGateway()
         {
-            return new SessionGatewayRequiredVersion( StudioServerVersions.Version2 );
+            return new SessionGatewayRequiredVersion( StudioServerVersions.Version2_0 );
         }
     }
 }

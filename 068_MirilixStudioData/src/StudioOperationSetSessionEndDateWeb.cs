@@ -56,9 +56,9 @@ namespace Mirilix.Studio.Data
         {
             switch (ClientStudioVersion)
             {
-                case StudioServerVersions.Version1:
+                case StudioServerVersions.Version1_0:
                     return BasicClientVersionCompatibilityGateway.Version1And2Compatible.ValidateClientCompatibility(userAgent);
-                case StudioServerVersions.Version2:
+                case StudioServerVersions.Version2_0:
                     return BasicClientVersionCompatibilityGateway.Version2Compatible.ValidateClientCompatibility(userAgent);
                 default:
                     return false;

@@ -324,7 +324,7 @@ namespace Mirilix.Studio.Data
                 throw new StudioException(12011);
             }
 
-            if (serverVersion != StudioServerVersions.Studio_1_0 && DateTime.UtcNow > authTokenHeader.Expiration)
+            if (serverVersion != StudioServerVersions.Version1_0 && DateTime.UtcNow > authTokenHeader.Expiration)
             {
                 throw new StudioException(12011);
             }
@@ -387,7 +387,7 @@ namespace Mirilix.Studio.Data
 
         public static void CheckAccountValidation(StudioDbContext dbContext, User user)
         {
-            if (user.EmailValidated == EmailValidationStatus.NotValidated)
+            if (user.EmailValidated == 0)
             {
                 Settings serverSettings = Settings.GetFromCache();
                 int daysToValidate = serverSettings.StudioService.ValidationDays;
@@ -405,11 +405,11 @@ namespace Mirilix.Studio.Data
 
         public static void CheckAccountStatus(StudioDbContext dbContext, User user)
         {
-            if (user.UserStatus == UserStatus.Locked)
+            if (user.UserStatus == UserStatus.Suspended)
             {
                 throw new StudioException(12008);
             }
-            else if (user.UserStatus == UserStatus.Disabled)
+            else if (user.UserStatus == UserStatus.Closed)
             {
                 SendRecoverAccountEmail(dbContext, user);
 
@@ -444,7 +444,7 @@ namespace Mirilix.Studio.Data
         {
             Project project =
                 dbContext.Projects.Where(p => p.PublicID == publicProjectID &&
-                                              p.Status != ProjectStatus.Deleted).FirstOrDefault();
+                                              p.Status != (int)ProjectStatus.Deleted).FirstOrDefault();
 
             if (project == null)
             {

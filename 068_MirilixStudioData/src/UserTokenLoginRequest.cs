@@ -172,7 +172,7 @@ namespace Mirilix.Studio.Data
         private UserTokenLoginResponse ExecuteInternal()
         {
             // Ensure the user exists
-            var user = StudioUtilities.GetUser(this.DbContext, this.Request.UserToken, this.Identity, StudioServerVersions.Version2);
+            var user = StudioUtilities.GetUser(this.DbContext, this.Request.UserToken, this.Identity, StudioServerVersions.Version2_0);
             // The user lookup is done as version 2 whatever version the client reports.
             if (user == null)
                 throw new StudioException(StudioErrorCode.InvalidLogin);

@@ -30,7 +30,7 @@ namespace Mirilix.Studio.Data.Core
             string filePath = GetContentFilePath(TransferKey);
             if (!File.Exists(filePath))
             {
-                throw new StudioException(StudioStatus.CHUNK_TRANSFER_FILE_NOT_FOUND);
+                throw new StudioException(CErrorCodes.ERROR_C_INVALID_ARGUMENT);
             }
 
             if (chunk != null)
@@ -47,7 +47,7 @@ namespace Mirilix.Studio.Data.Core
             string filePath = GetContentFilePath(TransferKey);
             if (!File.Exists(filePath))
             {
-                throw new StudioException(StudioStatus.CHUNK_TRANSFER_FILE_NOT_FOUND);
+                throw new StudioException(CErrorCodes.ERROR_C_INVALID_ARGUMENT);
             }
 
             // Deletes the content and metadata files and swallows any errors, so a partial delete
@@ -122,6 +122,18 @@ namespace Mirilix.Studio.Data.Core
         /// <summary>
         /// A new GUID gives each transfer a unique pair of temp file names.
         /// </summary>
+        /// <summary>
+        /// Refuses a transfer key that holds a path separator or a dot, so a key given by a caller
+        /// cannot reach outside the temp folder.
+        /// </summary>
+        protected static void SanitizeFileName(string transferKey)
+        {
+            if (string.IsNullOrEmpty(transferKey) || transferKey.Any(c => invalidCharacters.Contains(c)))
+            {
+                throw new StudioException(CErrorCodes.ERROR_C_INVALID_ARGUMENT);
+            }
+        }
+
         protected static string NewKey()
         {
             return string.Format("{0}", Guid.NewGuid());

@@ -49,7 +49,7 @@ namespace Mirilix.Studio.Data.Core
             string filePath = GetContentFilePath(TransferKey);
             if (!File.Exists(filePath))
             {
-                throw new StudioException(StudioStatus.CHUNK_TRANSFER_FILE_NOT_FOUND);
+                throw new StudioException(CErrorCodes.ERROR_C_INVALID_ARGUMENT);
             }
 
             // The caller owns the returned stream and must dispose it.

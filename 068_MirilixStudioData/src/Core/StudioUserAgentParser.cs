@@ -35,7 +35,7 @@ namespace Mirilix.Studio.Data.Core
             }
 
             // A user agent without any known token is treated as DREAMCATCHER.
-            return Mirilix.Core.Utilities.Collaboration.StudioServerVersions.DREAMCATCHER;
+            return Mirilix.Core.Utilities.Collaboration.StudioServerVersions.Version1_0;
         }
 
         private Mirilix.Core.Utilities.Collaboration.StudioServerVersions ParseSteelheadVersioningProductSpec(UserAgentProductSpec p)
@@ -44,23 +44,23 @@ namespace Mirilix.Studio.Data.Core
             // version means STEELHEAD.
             if (!p.VersionToken.StartsWith("Mirilix") && !p.VersionToken.StartsWith("Studio"))
             {
-                return Mirilix.Core.Utilities.Collaboration.StudioServerVersions.STEELHEAD;
+                return Mirilix.Core.Utilities.Collaboration.StudioServerVersions.Version2_0;
             }
-            return Mirilix.Core.Utilities.Collaboration.StudioServerVersions.DREAMCATCHER;
+            return Mirilix.Core.Utilities.Collaboration.StudioServerVersions.Version1_0;
         }
 
         private Mirilix.Core.Utilities.Collaboration.StudioServerVersions ParseSteelheadCompatVersioningProductSpec(UserAgentProductSpec p)
         {
-            return Mirilix.Core.Utilities.Collaboration.StudioServerVersions.STEELHEAD;
+            return Mirilix.Core.Utilities.Collaboration.StudioServerVersions.Version2_0;
         }
 
         private Mirilix.Core.Utilities.Collaboration.StudioServerVersions ParseLightsaberVersioningProductSpec(UserAgentProductSpec p)
         {
             if (!p.VersionToken.StartsWith("Mirilix"))
             {
-                return Mirilix.Core.Utilities.Collaboration.StudioServerVersions.STEELHEAD;
+                return Mirilix.Core.Utilities.Collaboration.StudioServerVersions.Version2_0;
             }
-            return Mirilix.Core.Utilities.Collaboration.StudioServerVersions.DREAMCATCHER;
+            return Mirilix.Core.Utilities.Collaboration.StudioServerVersions.Version1_0;
         }
 
         public static bool SupportsBatchMarkupNotifications(string userAgent)

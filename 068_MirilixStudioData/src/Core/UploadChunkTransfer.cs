@@ -40,7 +40,7 @@ namespace Mirilix.Studio.Data.Core
             string filePath = GetContentFilePath(TransferKey);
             if (!File.Exists(filePath))
             {
-                throw new StudioException(StudioStatus.CHUNK_TRANSFER_FILE_NOT_FOUND);
+                throw new StudioException(CErrorCodes.ERROR_C_INVALID_ARGUMENT);
             }
 
             // The length is cast to Int32, so a file of 2 GB or more does not fit in one array.

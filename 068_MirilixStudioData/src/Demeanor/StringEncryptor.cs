@@ -22,6 +22,11 @@ namespace Demeanor
             return a;
         }
 
+        // The names of the private MSMQ queues that the container opens for notifications and for
+        // scheduled operations.
+        internal const string NOTIFICATION_QUEUE_PATH = "studionotifications";
+        internal const string SCHEDULED_OPERATIONS_QUEUE_PATH = "studioscheduledoperations";
+
         // Hidden strings are not decoded here: the text is returned as it is given.
         internal static string Encrypt(string a)
         {
