@@ -9,7 +9,6 @@ using Mirilix.Studio.Data.EntityModel;
 using System.Data.SqlClient;
 
 
-using Mirilix.Studio.MSMQ.Models;
 using System.Security.Principal;
 
 namespace Mirilix.Studio.Data
@@ -123,6 +122,6 @@ namespace Mirilix.Studio.Data
         /// <summary>
         /// A new gateway is built on each access; it requires the session to meet server version 2.
         /// </summary>
-        private ISessionGateway SessionGateway => new SessionGatewayRequiredVersion(StudioServerVersions.Version2);
+        private ISessionGateway SessionGateway => new SessionGatewayRequiredVersion(StudioServerVersions.Version2_0);
     }
 }

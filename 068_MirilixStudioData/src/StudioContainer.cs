@@ -1,11 +1,11 @@
 using Mirilix.Studio.Data.Authentication;
-using Mirilix.Studio.Data.Logging;
 using Mirilix.Studio.Notifications;
 using System;
 using System.Reflection;
 using Mirilix.Studio.Data.CacheModel;
-using log4net;
 using Mirilix.Studio.MSMQ;
+using Demeanor;
+using log4net;
 using System.Threading;
 
 namespace Mirilix.Studio.Data
