@@ -4,7 +4,6 @@ using System.Linq;
 using Mirilix.Studio.Administration;
 using Mirilix.Studio.Data;
 using Mirilix.Studio.Management;
-using Mirilix.Support;
 using Mirilix.Core.Utilities;
 using Mirilix.Studio.Administration.Models;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Reflection;
 using Mirilix.Studio.Administration.Models.Commands;
 using log4net;
-using Mirilix.Studio.Administration.Models.Certificates;
 
 namespace Mirilix.Studio.Administration.ControlPanel
 {

@@ -9,7 +9,6 @@ using System.Text.RegularExpressions;
 using System.Data.SqlClient;
 using Mirilix.Studio.Management;
 using Mirilix.Utilities;
-using Mirilix.Utilities.Orchestration;
 
 namespace Mirilix.Studio.Administration.ControlPanel.Pages
 {
@@ -27,7 +26,7 @@ namespace Mirilix.Studio.Administration.ControlPanel.Pages
 		private TextBox hostNameTextBox;
 		private Label hostNameLabel;
 		private ErrorProvider errorProvider;
-		private Mirilix.Studio.Administration.ControlPanel.Pages.Model model;
+		private Mirilix.Studio.Administration.Model model;
 		private string title;
 		private IPreferences preferences;
 		#endregion
@@ -53,12 +52,12 @@ namespace Mirilix.Studio.Administration.ControlPanel.Pages
 
 		#region Private Properties
 
-		private Mirilix.Studio.Administration.ControlPanel.Pages.Model GetModel()
+		private Mirilix.Studio.Administration.Model GetModel()
 		{
 			return this.model;
 		}
 
-		private void SetModel(Mirilix.Studio.Administration.ControlPanel.Pages.Model pModel)
+		private void SetModel(Mirilix.Studio.Administration.Model pModel)
 		{
 			this.model = pModel;
 		}
