@@ -1,5 +1,4 @@
 using Mirilix.Common.Utilities;
-using Mirilix.Common.Utilities.Dependencies;
 using Mirilix.Core.RecentsDb;
 using Mirilix.Windows.Utilities.Dependencies;
 using System;
@@ -257,8 +256,7 @@ namespace Mirilix.DbMigrationUtil
                 var recentFilesDbImpl = new RecentFilesDb(directoryNewDb, true,
                                                          factory.CreateBBMutex(
                                                              RecentFilesDb.RecentFilesMutexKey, true),
-                                                         factory.CreateFileSourceFactory(), 
-                                                         factory.GetPathResolver());
+                                                         factory.CreateFileSourceFactory());
                 
 
                 // Populate the new PDF files
