@@ -20,7 +20,6 @@ using System.Security.Principal;
 
 using Microsoft.Web.Administration;
 using Mirilix.Studio.Data;
-using Mirilix.Studio.Settings;
 using Mirilix.Studio.Data.Keys;
 
 using Mirilix.Studio.Administration.Properties;
@@ -250,7 +249,7 @@ namespace Mirilix.Studio.Administration.ControlPanel.Pages
         {
             try
             {
-                WebsiteController webController = new WebsiteController(Settings.Settings.StudioWebServiceName);
+                WebsiteController webController = new WebsiteController(Constants.DEFAULT_SITE_NAME);
                 // Awaited on the UI thread without ConfigureAwait(false). The WinForms
                 // synchronization context resumes here on that thread, so the text boxes can be
                 // set directly.
@@ -340,7 +339,7 @@ namespace Mirilix.Studio.Administration.ControlPanel.Pages
 
                 // Reads the current settings file and overwrites only the fields below. All other
                 // settings keep their stored values.
-                Mirilix.Studio.Settings.Settings settings = Mirilix.Studio.Settings.Settings.ReadFromXML();
+                Mirilix.Studio.Settings settings = Mirilix.Studio.Settings.ReadFromXML();
                 settings.ConnectionString = Model.GetConnectionStringToDB(StudioDatabaseKeys.StudioName);
                 settings.CacheConnectionString = Model.GetConnectionStringToDB(StudioDatabaseKeys.CacheName);
 
@@ -353,7 +352,7 @@ namespace Mirilix.Studio.Administration.ControlPanel.Pages
                 }
 
                 // A failed save turns the result false even though the connection test succeeded.
-                success &= Mirilix.Studio.Settings.Settings.SaveToXML(settings);
+                success &= Mirilix.Studio.Settings.SaveToXML(settings);
 
                 return success;
             }
@@ -713,7 +712,7 @@ namespace Mirilix.Studio.Administration.ControlPanel.Pages
 
             if (rdbWindowsAccount.Checked)
             {
-                new WebsiteController(Settings.Settings.StudioWebServiceName);
+                new WebsiteController(Constants.DEFAULT_SITE_NAME);
 
                 tbUserName.ReadOnly = true;
                 tbPassword.ReadOnly = true;
