@@ -1,7 +1,6 @@
 using Mirilix.Studio.Data;
 using Mirilix.Studio.Management;
 using Mirilix.Studio.Administration.ControlPanel;
-using Mirilix.Studio.Settings;
 using System;
 using System.Reflection;
 using System.IO;

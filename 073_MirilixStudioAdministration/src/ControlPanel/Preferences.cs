@@ -7,7 +7,6 @@ namespace Mirilix.Studio.Administration.ControlPanel
   using Mirilix.Studio.Administration.Preferences;
   using Mirilix.Studio.Administration.Properties;
   using Mirilix.Studio.Administration.Utilities;
-  using Mirilix.Utilities.Extensions;
   using log4net;
   using System;
   using System.Diagnostics;

@@ -7,10 +7,6 @@ using Mirilix.Utilities.GUI.Preferences;
 using Mirilix.Studio.Data;
 using Mirilix.Registration;
 using Mirilix.Studio.Management;
-using Mirilix.Studio.Management.Messages;
-using Mirilix.Studio.Management.Data;
-using Mirilix.Studio.Management.Data.Models;
-using Mirilix.Utilities.Logging;
 using Mirilix.Utilities;
 
 using Mirilix.Studio.Administration.Models;
