@@ -4,7 +4,6 @@ using System.Linq;
 using System.Reflection;
 using Mirilix.Studio.Data;
 using Mirilix.Studio.Data.EntityModel;
-using Mirilix.Studio.Notifications.URIs;
 using log4net;
 
 // ReSharper disable AssignNullToNotNullAttribute
