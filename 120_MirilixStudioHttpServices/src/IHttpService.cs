@@ -1,5 +1,6 @@
 using System;
 using System.ServiceModel;
+using System.ServiceModel.Web;
 using System.IO;
 
 using Mirilix.Studio.Data;

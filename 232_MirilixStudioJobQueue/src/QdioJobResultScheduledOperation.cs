@@ -2,8 +2,7 @@ namespace Mirilix.Studio.JobQueue
 {
     using Mirilix.Studio.Data;
     using Mirilix.Studio.Data.EntityModel;
-    using Mirilix.Studio.Data.QdioUtilities;
-    using Mirilix.Studio.Settings;
+    using static Mirilix.Studio.Data.QdioUtilities;
     using System;
     using System.Collections.Generic;
     using System.Data.Entity;
