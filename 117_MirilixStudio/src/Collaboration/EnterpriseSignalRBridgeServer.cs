@@ -4,7 +4,6 @@ using System.Net;
 using System.Reflection;
 using System.Security.Cryptography.X509Certificates;
 using System.Threading.Tasks;
-using Mirilix.Studio.Collaboration.Queues;
 using log4net;
 
 namespace Mirilix.Studio.Collaboration
