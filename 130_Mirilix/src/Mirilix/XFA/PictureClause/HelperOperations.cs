@@ -346,6 +346,18 @@ namespace Mirilix.XFA.PictureClause
     }
 
     /// <summary>
+    /// The characters of the string in reverse order.
+    /// </summary>
+    /// <param name="input">string.</param>
+    /// <returns>string.</returns>
+    public static string reverseString(string input)
+    {
+      char[] chars = input.ToCharArray();
+      Array.Reverse(chars);
+      return new string(chars);
+    }
+
+    /// <summary>
     /// Splits a decimal number string into a tuple for the integral part and the fractinoal part. reverses the integral part.
     /// </summary>
     /// <param name="x">string.</param>
