@@ -331,6 +331,41 @@ namespace Mirilix.XFA.PictureClause
 
             }
         }
+        /// <summary>
+        /// Splits a numeric picture at its radix (. V v) into the tokens before and after it, in
+        /// reverse order, with the digit tokens counted on each side, whether a radix exists, the
+        /// radix omission rule and whether the picture holds its own sign.
+        /// </summary>
+        public static Tuple<FSharpList<AST.numToken>, int, FSharpList<AST.numToken>, int, bool, NumericFormatter.radixOmitType, bool> splitAndObservePC(FSharpList<AST.numToken> npc)
+        {
+            return ListModule.Fold<AST.numToken, Tuple<FSharpList<AST.numToken>, int, FSharpList<AST.numToken>, int, bool, NumericFormatter.radixOmitType, bool>>(new NumericFormatter.NumberScanStateBuilder(),
+                new Tuple<FSharpList<AST.numToken>, int, FSharpList<AST.numToken>, int, bool, NumericFormatter.radixOmitType, bool>(FSharpList<AST.numToken>.Empty, 0, FSharpList<AST.numToken>.Empty, 0, false, NumericFormatter.radixOmitType.OMIT_PERMITTED, false), npc);
+        }
+
+        /// <summary>
+        /// Formats one token after the radix. The fraction digits come in reading order, so each
+        /// digit placeholder takes the next digit from the front; when they run out, 9 fills "0",
+        /// Z a space, 8 and z nothing. Every other token prints as outputFormatNumToken prints it.
+        /// </summary>
+        public static Tuple<string, string, bool> outputFormatAfterRadix(AST.numToken nt, string input, bool negative, int exponent, bool negSymbol)
+        {
+            string fill;
+            switch (nt.Tag)
+            {
+                case AST.numToken.Tags.NUM_9: fill = "0"; break;
+                case AST.numToken.Tags.NUM_Z: fill = " "; break;
+                case AST.numToken.Tags.NUM_8:
+                case AST.numToken.Tags.NUM_z: fill = ""; break;
+                default:
+                    return NumericFormatter.outputFormatNumToken(nt, input, negative, exponent, negSymbol);
+            }
+            if (input.Length == 0)
+            {
+                return new Tuple<string, string, bool>(input, fill, fill == "0");
+            }
+            return new Tuple<string, string, bool>(input.Substring(1), HelperOperations.getDigit(input), true);
+        }
+
 
         /// <summary>
         /// Checks if format token is a numToken that specifically indicates negative value.

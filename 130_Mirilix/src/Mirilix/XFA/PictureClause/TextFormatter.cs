@@ -10,11 +10,11 @@ namespace Mirilix.XFA.PictureClause
         public static string outputFormatGlobalToken(AST.globalToken tpc)
         {
             AST.globalToken globalToken = tpc;
-            if (globalToken.IsGLOBAL_s)
+            if (globalToken.IsGLOBAL_PLUS)
             {
                 return string.Empty;
             }
-            if (globalToken.IsGLOBAL_z)
+            if (globalToken.IsGLOBAL_ASTERISC)
             {
                 return string.Empty;
             }
@@ -68,7 +68,7 @@ namespace Mirilix.XFA.PictureClause
                     return new Tuple<string, string, bool>(input.Substring(1), HelperOperations.getChar(input), false);
                 }
             }
-            if (textToken.IsTEXT_N)
+            if (textToken.IsTEXT_0)
             {
                 if (input.Length == 0)
                 {
