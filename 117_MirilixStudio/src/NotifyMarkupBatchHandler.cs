@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Mirilix.Core.Utilities.Collaboration;
-using Mirilix.Core.Utilities.Drawing;
 using Mirilix.Studio.Collaboration;
 using Mirilix.Studio.Data.CacheModel;
 

@@ -5,15 +5,12 @@ using System.Text;
 using System.Security.Cryptography.X509Certificates;
 using log4net;
 using Mirilix.Studio.Data.EntityModel;
-using Mirilix.Studio.Jobs;
 using Mirilix.Studio.Collaboration;
 using Mirilix.Studio.Notifications;
 using System.Net;
 using Newtonsoft.Json;
-using Mirilix.Studio.Data.EntityModel.Collaboration;
 using Mirilix.Studio.Data.CacheModel;
 using Mirilix.Core.Utilities;
-using Mirilix.Core.Utilities.Exceptions;
 using Mirilix.Core.Utilities.Collaboration;
 
 namespace Mirilix.Studio
