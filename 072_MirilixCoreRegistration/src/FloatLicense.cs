@@ -14,6 +14,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
+using BBMutex = Mirilix.Core.Utilities.BBMutex;
 
 namespace Mirilix.Core.Registration
 {

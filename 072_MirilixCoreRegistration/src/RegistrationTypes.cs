@@ -25,6 +25,8 @@ namespace Mirilix.Core.Registration
         Extreme     = 0x172, // 370
         Studio      = 0x258, // 600
         Mac         = 0x327, // 807
+        Math        = 0x328, // 808
+        Reader      = 0x329, // 809
     }
 
     /// <summary>

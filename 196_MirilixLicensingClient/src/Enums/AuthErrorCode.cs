@@ -32,6 +32,8 @@ namespace Mirilix.Licensing.Client.Enums
 
         AcmeFailure = 8,
 
+        NOT_VERIFIED = 9,
+
         #region Client side only errors
 
         /// <summary>
