@@ -5,7 +5,7 @@ using System.Text;
 
 namespace Mirilix.Core.Registration
 {
-    internal class DataLicense : IDataLicense
+    internal partial class DataLicense : IDataLicense
     {
         public DataLicenseErrorCodes LastErrorCode { get; set; } //internal can not be used by interfaces
 

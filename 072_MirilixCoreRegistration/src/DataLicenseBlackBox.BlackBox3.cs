@@ -15,6 +15,7 @@ namespace Mirilix.Core.Registration
         AUTHORIZATION = 2,
         MANUAL_AUTH = 3,
         FINISH_REG = 5,
+        WEB_AUTH = 6,
     }
 
     /// <summary>

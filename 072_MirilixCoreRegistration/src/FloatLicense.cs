@@ -203,6 +203,27 @@ namespace Mirilix.Core.Registration
 		}
 
 
+		/// <summary>
+		/// The floating licence of the process, made over the model that RegistrationCoreVM uses
+		/// when none was made yet.
+		/// </summary>
+		internal static FloatLicense Instance
+		{
+			get
+			{
+				return s_FloatingInstance ?? GetOrCreateInstance(RegistrationCoreVM.Model, RegistrationCoreVM.log, RegistrationCoreVM.LocalDataFolder, RegistrationCoreVM.FileFactory);
+			}
+		}
+
+		/// <summary>
+		/// Open (96) and universal serials hold a floating seat.
+		/// </summary>
+		public static bool isSerialNumFloating(string serialNum)
+		{
+			LicenseType licenseType = DataLicense.GetLicenseTypeFromSerial(serialNum);
+			return licenseType == LicenseType.Open || licenseType == LicenseType.Universal;
+		}
+
 		private FloatLicense(IRegistrationInternal registrationInternal, ILogger logger, string localAppDataPath, IFileSourceFactory fileFactory)
 		{
 			_offlineDataFolder = localAppDataPath;

@@ -4,6 +4,7 @@ using Mirilix.Core.Logger;
 using Mirilix.Core.SharedUtilities;
 using IBBRegistry = Mirilix.Core.Utilities.IBBRegistry;
 using Mirilix.Core.Utilities.IO;
+using IBBMutex = Mirilix.Core.Utilities.IBBMutex;
 using Mirilix.Core.Utilities.Brand;
 using Microsoft.Win32;
 using Mirilix.Core.Registration.Dependencies;
@@ -874,17 +875,17 @@ namespace Mirilix.Core.Registration
                             }
                             break;
                         case AWebCommand.WebCommandStatus.InvalidResponse:
-                            Logger?.Err("PerformCommandWithProgress_" + pCommand.ToString(), Properties.Resources.ErrInvalidResponse);
+                            Logger?.Err("PerformCommandWithProgress_" + pCommand.ToString(), Properties.Resources.ErrInvalidResponse, null);
                             if (pShowErrors && pVisible)
                                 MsgBox(pOwner, Properties.Resources.ErrInvalidResponse, IUIMsgBoxEnums.MSGBOX_BUTTONS.OK, IUIMsgBoxEnums.MSGBOX_ICON.ERROR, 31);
                             break;
                         case AWebCommand.WebCommandStatus.SocketError:
-                            Logger?.Err("PerformCommandWithProgress_" + pCommand.ToString(), Properties.Resources.ErrSockError);
+                            Logger?.Err("PerformCommandWithProgress_" + pCommand.ToString(), Properties.Resources.ErrSockError, null);
                             if (pShowErrors && pVisible)
                                 MsgBox(pOwner, Properties.Resources.ErrSockError, IUIMsgBoxEnums.MSGBOX_BUTTONS.OK, IUIMsgBoxEnums.MSGBOX_ICON.ERROR, 31);
                             break;
                         case AWebCommand.WebCommandStatus.InvalidCompKey:
-                            Logger?.Err("PerformCommandWithProgress_" + pCommand.ToString(), Properties.Resources.ErrInvalidCompKeyLength);
+                            Logger?.Err("PerformCommandWithProgress_" + pCommand.ToString(), Properties.Resources.ErrInvalidCompKeyLength, null);
                             if (pShowErrors && pVisible)
                                 MsgBox(pOwner, Properties.Resources.ErrInvalidCompKeyLength, IUIMsgBoxEnums.MSGBOX_BUTTONS.OK, IUIMsgBoxEnums.MSGBOX_ICON.ERROR, 31);
                             break;
@@ -894,12 +895,12 @@ namespace Mirilix.Core.Registration
                                 MsgBox(pOwner, Properties.Resources.WarnUnregKey, IUIMsgBoxEnums.MSGBOX_BUTTONS.OK, IUIMsgBoxEnums.MSGBOX_ICON.WARNING, 56);
                             break;
                         case AWebCommand.WebCommandStatus.ErrUserPrivileges:
-                            Logger?.Err("PerformCommandWithProgress_" + pCommand.ToString(), Properties.Resources.ErrUserPriviledges);
+                            Logger?.Err("PerformCommandWithProgress_" + pCommand.ToString(), Properties.Resources.ErrUserPriviledges, null);
                             if (pShowErrors && pVisible)
                                 MsgBox(pOwner, Properties.Resources.ErrUserPriviledges, IUIMsgBoxEnums.MSGBOX_BUTTONS.OK, IUIMsgBoxEnums.MSGBOX_ICON.ERROR, 51);
                             break;
                         default:
-                            Logger?.Err("PerformCommandWithProgress_" + pCommand.ToString(), Properties.Resources.ErrUnknownError);
+                            Logger?.Err("PerformCommandWithProgress_" + pCommand.ToString(), Properties.Resources.ErrUnknownError, null);
                             if (pShowErrors && pVisible)
                                 MsgBox(pOwner, Properties.Resources.ErrUnknownError, IUIMsgBoxEnums.MSGBOX_BUTTONS.OK, IUIMsgBoxEnums.MSGBOX_ICON.ERROR, 31);
                             break;

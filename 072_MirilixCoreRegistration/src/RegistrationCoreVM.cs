@@ -13,11 +13,12 @@ using Mirilix.Core.Utilities.GUI;
 using Mirilix.Core.Logger;
 using IUIMsgBox = Mirilix.Core.Utilities.Dependencies.IUIMsgBox;
 using BBDialogResult = Mirilix.Core.Utilities.Dependencies.BBDialogResult;
+using IUIProgressWindow = Mirilix.Core.Registration.Dependencies.IUIProgressWindow;
 
 
 namespace Mirilix.Core.Registration
 {
-  public class RegistrationCoreVM
+  public partial class RegistrationCoreVM
   {
     public const string AUTHORITY = "https://mirilix-us-east.accesscontrol.windows.net/";
 
@@ -81,7 +82,7 @@ namespace Mirilix.Core.Registration
         while (onPingStatusHandlerPrevious != onPingStatusHandlerComputed);
       }
     }
-    public static PingCommandStatus s_oPingCommandStatus = new PingCommandStatus("", EnumFloatingLicenseStatus.Unknown, "");
+    public static PingCommandStatus s_oPingCommandStatus = PingCommandStatus.Create();
 
     /// <summary>
     /// dll Context - Informs the dll whether it is being initialized to
@@ -206,10 +207,10 @@ namespace Mirilix.Core.Registration
     /// <summary>
     /// keep a single instance of each dialog shown during the registration process
     /// </summary>
-    private static IRegDialogBase m_RegForm = null;
-    private static IRegDialogBase m_ManualAuth = null;
+    private static IAuthorizationDialog m_RegForm = null;
+    private static IAuthorizationDialog m_ManualAuth = null;
     private static IRegistrationDialog m_MainForm = null;
-    private static IFinishRegDialog m_FinishForm = null;
+    private static IRegistrationFinishDialog m_FinishForm = null;
     private static IRegistrationUIProvider m_Prov = null;
 
 
@@ -302,7 +303,7 @@ namespace Mirilix.Core.Registration
         m_MsgBox = Utilities.Dependencies.Factory.Worker.CreateMsgBox("Mirilix.Core.Registration.Properties.Resources",
                                                                               Assembly.GetExecutingAssembly(),
                                                                               mChmPath,
-                                                                              Properties.Resources.ResMgr,
+                                                                              Properties.Resources.MsgRegistration,
                                                                               null);
       }
       return m_MsgBox;
@@ -355,11 +356,8 @@ namespace Mirilix.Core.Registration
     {
       if (m_MainForm == null)
       {
-        m_MainForm = GetRegistrationUIProvider().CreateRegistrationDialog();
+        m_MainForm = GetRegistrationUIProvider().CreateRegistrationDialog(Registration, Registration.Brand);
       }
-      // The dialog instances are shared statics, so the current stay-on-top flag is applied again
-      // on every fetch rather than only at creation.
-      m_MainForm.StayOnTop = s_bStayOnTop;
       return m_MainForm;
     }
 
@@ -371,7 +369,7 @@ namespace Mirilix.Core.Registration
     {
       get
       {
-        return GetRegistrationUIProvider().ComputerName;
+        return GetMainForm().ComputerName;
       }
     }
 
@@ -379,13 +377,12 @@ namespace Mirilix.Core.Registration
     /// Provides a BB UI UIRegDialog
     /// </summary>
     /// <returns></returns>
-    private static IRegDialogBase GetRegForm()
+    private static IAuthorizationDialog GetRegForm()
     {
       if (m_RegForm == null)
       {
-        m_RegForm = GetRegistrationUIProvider().CreateAuthorationSelectionDialog();
+        m_RegForm = GetRegistrationUIProvider().CreateAuthorationSelectionDialog(Registration, Registration.Brand, Registration.Language);
       }
-      m_RegForm.StayOnTop = s_bStayOnTop;
       return m_RegForm;
     }
 
@@ -393,13 +390,12 @@ namespace Mirilix.Core.Registration
     /// Provides the manual authorization dialog
     /// </summary>
     /// <returns></returns>
-    private static IRegDialogBase GetManualAuthDialog()
+    private static IAuthorizationDialog GetManualAuthDialog()
     {
       if (m_ManualAuth == null)
       {
-        m_ManualAuth = GetRegistrationUIProvider().CreateManualAuthorizationDialog();
+        m_ManualAuth = GetRegistrationUIProvider().CreateManualAuthorizationDialog(Registration, Registration.Brand);
       }
-      m_ManualAuth.StayOnTop = s_bStayOnTop;
       return m_ManualAuth;
     }
 
@@ -407,13 +403,12 @@ namespace Mirilix.Core.Registration
     /// Provides a BB UI FinishRegDialog
     /// </summary>
     /// <returns></returns>
-    private static IFinishRegDialog GetFinishRegForm()
+    private static IRegistrationFinishDialog GetFinishRegForm()
     {
       if (m_FinishForm == null)
       {
-        m_FinishForm = GetRegistrationUIProvider().CreateFinishRegistrationDialog();
+        m_FinishForm = GetRegistrationUIProvider().CreateFinishRegistrationDialog(Registration, Registration.Brand, string.Empty);
       }
-      m_FinishForm.StayOnTop = s_bStayOnTop;
       return m_FinishForm;
     }
 
@@ -429,7 +424,7 @@ namespace Mirilix.Core.Registration
         if (m_Log == null || !m_Log.IsAvailable())
         {
           m_Log = Utilities.Dependencies.Factory.Worker.GetLogger();
-          m_Log.Open("Registration.log", "Mirilix Registration v2  dll:" + GetAssemblyVersion(), "NA");
+          m_Log.Open("Registration.log", "Mirilix Registration v2  dll:" + GetAssemblyVersion(), "NA", "Mirilix Registration", GetAssemblyVersion(), null);
           m_bExternalLog = true;
         }
         return m_Log;
@@ -442,7 +437,7 @@ namespace Mirilix.Core.Registration
     /// <returns></returns>
     private static string GetAssemblyVersion()
     {
-      string version = Properties.Resources.UNKNOWN_VERSION;
+      string version = Properties.Resources.MsgNoVersion;
       try
       {
         Assembly assembly = Assembly.GetExecutingAssembly();
@@ -469,11 +464,11 @@ namespace Mirilix.Core.Registration
       {
         // The unregister command is created once. Later calls only update its stop-on-abort flag,
         // so it matches the current caller.
-        m_WebCommandUnregister = new WebCommandUnregister(pStopUnregisterOnAbort);
+        m_WebCommandUnregister = new WebCommandUnregister(Model, pStopUnregisterOnAbort);
       }
       else
       {
-        m_WebCommandUnregister.SetStopUnregisterOnAbort(pStopUnregisterOnAbort);
+        m_WebCommandUnregister.StopUnregisterOnAbort = pStopUnregisterOnAbort;
       }
       return m_WebCommandUnregister;
 
@@ -491,7 +486,7 @@ namespace Mirilix.Core.Registration
         // The constructor argument is used only on the first call. Later calls get the cached
         // command unchanged until DisposeForms does not clear it, so it lives for the whole
         // process.
-        m_WebCommandUpdateVersion = new WebCommandUpdateVersion(pLanguageCode);
+        m_WebCommandUpdateVersion = new WebCommandUpdateVersion(Model, pLanguageCode, Registration);
       }
 
       return m_WebCommandUpdateVersion;
@@ -508,7 +503,7 @@ namespace Mirilix.Core.Registration
       {
         // As with the update command, the arguments matter only on the first call after
         // DisposeForms clears the cache.
-        m_WebCommandAuth = new WebCommandAuth(pComputerName, pLanguageCode);
+        m_WebCommandAuth = new WebCommandAuth(Model, pComputerName, pLanguageCode);
       }
 
       return m_WebCommandAuth;
@@ -529,7 +524,7 @@ namespace Mirilix.Core.Registration
       {
         if (m_WebCommandPing == null)
         {
-          m_WebCommandPing = new WebCommandPing(pDataLicense, m_bBootSection, false);
+          m_WebCommandPing = new WebCommandPing(Model, false, Registration.Brand.ProductYear);
         }
 
         return m_WebCommandPing;
@@ -538,7 +533,7 @@ namespace Mirilix.Core.Registration
       {
         if (m_WebCommandPingNonUserInteractive == null)
         {
-          m_WebCommandPingNonUserInteractive = new WebCommandPing(pDataLicense, false, true);
+          m_WebCommandPingNonUserInteractive = new WebCommandPing(Model, false, Registration.Brand.ProductYear);
         }
 
         return m_WebCommandPingNonUserInteractive;
@@ -635,7 +630,7 @@ namespace Mirilix.Core.Registration
                   {
                     dataLicense.ShowFinishScreen = false;
                     dataLicense.ScanLicenses();
-                    WebCommandUpdateStatus(dataLicense, Properties.Resources.WebActivatingMessage, pOwner, GetWebCommandUpdateVersion(RegistrationDialogComputerName), 
+                    WebCommandUpdateStatus(dataLicense, Properties.Resources.MsgOnlineAuthorization, pOwner, GetWebCommandUpdateVersion(RegistrationDialogComputerName), 
                       true,  //visible
                       true  //display errors
                       );
@@ -731,21 +726,8 @@ namespace Mirilix.Core.Registration
       // Get the main dialog
       IRegistrationDialog dialog = GetMainForm();
 
-      // Initialize the dialog
-      dialog.License = pLicenses[pIndex];
-      dialog.Licenses = pLicenses.Select(ConvertToIDataLicense).ToList();
-      dialog.PrimaryIndex = pIndex;
-      dialog.ForceDisplay = pbIsPushing;
-
       // Load the dialog into memory and show
-      BBDialogResult eResult = dialog.ShowModal(pOwner);
-
-      // The dialog can switch the primary license. The new index is passed back so the state loop
-      // continues on the chosen license.
-      if (dialog.PrimaryIndex != pIndex)
-      {
-        pIndex = dialog.PrimaryIndex;
-      }
+      BBDialogResult eResult = (BBDialogResult)dialog.ShowModal(pOwner, s_bStayOnTop, pbIsPushing, pLicenses[pIndex]);
 
       return eResult;
     }
@@ -759,9 +741,8 @@ namespace Mirilix.Core.Registration
     /// <returns></returns>
     private BBDialogResult LoadRegistrationForm(IWindow pOwner, DataLicense dataLicense)
     {
-      IRegDialogBase dialog = GetRegForm();
-      dialog.License = dataLicense;
-      return dialog.ShowModal(pOwner);
+      IAuthorizationDialog dialog = GetRegForm();
+      return (BBDialogResult)dialog.ShowModal(pOwner, s_bStayOnTop, dataLicense, Model._providerLicensingBaseURL);
     }
 
     /// <summary>
@@ -772,10 +753,9 @@ namespace Mirilix.Core.Registration
     /// <returns></returns>
     private BBDialogResult LoadManualAuthorizationForm(IWindow pOwner, DataLicense dataLicense)
     {
-      IRegDialogBase dialog = GetManualAuthDialog();
-      dialog.License = dataLicense;
+      IAuthorizationDialog dialog = GetManualAuthDialog();
 
-      return dialog.ShowModal(pOwner);
+      return (BBDialogResult)dialog.ShowModal(pOwner, s_bStayOnTop, dataLicense, Model._providerLicensingBaseURL);
     }
 
     /// <summary>
@@ -787,10 +767,8 @@ namespace Mirilix.Core.Registration
     /// <returns></returns>
     private BBDialogResult LoadFinishRegistrationForm(IWindow pOwner, IDataLicense dataLicense, bool pShowFinish)
     {
-      IFinishRegDialog dialog = GetFinishRegForm();
-      dialog.ShowFinish = pShowFinish;
-      dialog.License = dataLicense;
-      return dialog.ShowModal(pOwner);
+      IRegistrationFinishDialog dialog = GetFinishRegForm();
+      return (BBDialogResult)dialog.ShowModal(pOwner, s_bStayOnTop, pShowFinish, dataLicense);
     }
 
     /// <summary>
@@ -803,7 +781,7 @@ namespace Mirilix.Core.Registration
     public static BBDialogResult DoWebAuthorization(IWindow pOwner, IDataLicense pLicense, bool pShowErrors)
     {
       string languageCode = Dependencies.Factory.Worker.LanguageCode;
-      return WebCommandUpdateStatus(pLicense, Properties.Resources.WebActivatingMessage, pOwner, GetWebCommandAuth(languageCode, RegistrationDialogComputerName), true, pShowErrors);
+      return WebCommandUpdateStatus(pLicense, Properties.Resources.MsgOnlineAuthorization, pOwner, GetWebCommandAuth(languageCode, RegistrationDialogComputerName), true, pShowErrors);
     }
 
 
@@ -819,7 +797,7 @@ namespace Mirilix.Core.Registration
     private bool ProcessForms(IWindow pOwner, bool pOpening, int[] pProductCode, bool pForceAuthorize, bool pForceDisplay)
     {
       bool retVal = false;
-      BBDialogResult eResult = BBDialogResult.BBDialogResult_Cancel;
+      BBDialogResult eResult = BBDialogResult.Cancel;
       try
       {
         // A missing product code only shows a warning. Processing still continues into the load.
@@ -884,14 +862,14 @@ namespace Mirilix.Core.Registration
               for (int nCount = 0; nCount < m_Licenses.Count; ++nCount)
               {
                 DataLicense dataLicense = m_Licenses[nCount];
-                if (dataLicense.Registered)
+                if (dataLicense.Registered == STR_TRUE)
                 {
                   if (!bFoundReg)
                   {
                     nPrimaryIndex = nCount;
                   }
 
-                  if (dataLicense.Authorized)
+                  if (dataLicense.Authorized == STR_TRUE)
                   {
                     nPrimaryIndex = nCount;
                     break; // Found first authorized
@@ -928,7 +906,7 @@ namespace Mirilix.Core.Registration
           }
 
           // Floating License: Begin
-          if (licenses[nPrimaryIndex].Registered == true && licenses[nPrimaryIndex].Authorized == true)
+          if (licenses[nPrimaryIndex].Registered == STR_TRUE && licenses[nPrimaryIndex].Authorized == STR_TRUE)
           {
             WebCommandPingNonInteractive(licenses[nPrimaryIndex]);
 
@@ -939,13 +917,13 @@ namespace Mirilix.Core.Registration
                 true, // enable the ui progress bar  
                 true // show errors
                 );
-              if (eFloatResult == BBDialogResult.BBDialogResult_Cancel)
+              if (eFloatResult == BBDialogResult.Cancel)
               {
                 DisposeForms();
                 return false;
               }
-              if ((FloatLicense.FloatingLicenseStatus != EnumFltLicenseStatus.Verified) &&
-                  (FloatLicense.FloatingLicenseStatus != EnumFltLicenseStatus.Offline))
+              if ((FloatLicense.FloatingLicenseStatus != EnumFloatLicenseStatus.Verified) &&
+                  (FloatLicense.FloatingLicenseStatus != EnumFloatLicenseStatus.Offline))
               {
                 DisposeForms();
                 return false;
@@ -955,8 +933,8 @@ namespace Mirilix.Core.Registration
           // Floating License: End
 
           // For a virgin load attempt to use the first license that is actually registered
-          bool bPreAuthorized = licenses[nPrimaryIndex].Registered &&
-                                !licenses[nPrimaryIndex].Authorized;
+          bool bPreAuthorized = licenses[nPrimaryIndex].Registered == STR_TRUE &&
+                                licenses[nPrimaryIndex].Authorized != STR_TRUE;
 
           // Loop until an authorized screen is encountered or the user gives up...
           while (true)
@@ -967,7 +945,7 @@ namespace Mirilix.Core.Registration
                 eResult = LoadMainForm(pOwner, licenses, ref nPrimaryIndex, pForceDisplay);
 
                 // Check for any 'done' dialogs (try not to walk on the user)
-                if (eResult == BBDialogResult.BBDialogResult_Retry)
+                if (eResult == BBDialogResult.Retry)
                 {
                   // Modal retry the require authentication activation.
                   if (pOpening == true && licenses != null && nPrimaryIndex >= 0 && nPrimaryIndex < licenses.Count)
@@ -978,7 +956,7 @@ namespace Mirilix.Core.Registration
                     {
                       if (licenses[nPrimaryIndex].IsContinousModalWebAuthoriszationRecommented())
                       {
-                        eResult = BBDialogResult.BBDialogResult_Ok;
+                        eResult = BBDialogResult.OK;
                       }
                     }
                   }
@@ -990,7 +968,7 @@ namespace Mirilix.Core.Registration
                 eResult = LoadRegistrationForm(pOwner, licenses[nPrimaryIndex]);
                 // A Retry from the first authorization screen of a pre-registered license turns
                 // off its finish screen. The flag is then cleared so this happens only once.
-                if (bPreAuthorized && eResult == BBDialogResult.BBDialogResult_Retry)
+                if (bPreAuthorized && eResult == BBDialogResult.Retry)
                 {
                   licenses[nPrimaryIndex].ShowFinishScreen = false;
                 }
@@ -1014,15 +992,15 @@ namespace Mirilix.Core.Registration
                 // On the first finish of an authorized floating license, the floating data is set
                 // up and a seat acquired. If no verified seat results, the keys are unregistered
                 // and the finish screen is shown without the success state.
-                if ((FloatLicense.isSerialNumFloating(dataFinishLicense.SerialNumber) == true) && (dataFinishLicense.Authorized == true))
+                if ((FloatLicense.isSerialNumFloating(dataFinishLicense.SerialNumber) == true) && (dataFinishLicense.Authorized == STR_TRUE))
                 {
 
                   // First time...do this.
-                  if ((FloatLicense.FloatingLicenseStatus == EnumFltLicenseStatus.Registered) ||
-                      (FloatLicense.FloatingLicenseStatus == EnumFltLicenseStatus.Connected))
+                  if ((FloatLicense.FloatingLicenseStatus == EnumFloatLicenseStatus.Registered) ||
+                      (FloatLicense.FloatingLicenseStatus == EnumFloatLicenseStatus.Connected))
                   {
                     // Initialize Floating License Data
-                    FloatLicense.SetupFLData();
+                    FloatLicense.Instance.SetupFLData();
 
                     if (m_AppProcess != ApplicationContextType.eAppOther)
                     {
@@ -1031,7 +1009,7 @@ namespace Mirilix.Core.Registration
                         true // shows error
                         );
                      
-                      bool bFloatingLicenseSuccessful = (FloatLicense.FloatingLicenseStatus == EnumFltLicenseStatus.Verified);
+                      bool bFloatingLicenseSuccessful = (FloatLicense.FloatingLicenseStatus == EnumFloatLicenseStatus.Verified);
                       if (bFloatingLicenseSuccessful == false)
                       {
                         pForceAuthorize = false;
@@ -1045,14 +1023,14 @@ namespace Mirilix.Core.Registration
                 break; // FINISH_REG
 
               default:
-                eResult = BBDialogResult.BBDialogResult_Cancel; // Failure
+                eResult = BBDialogResult.Cancel; // Failure
                 break;
             }
 
             // In order to get through the main form, we return Retry
             // There may be the opportunity to promote a current registration or authorization if we
             // loop again.
-            if (eResult != BBDialogResult.BBDialogResult_Retry)
+            if (eResult != BBDialogResult.Retry)
             {
               break; // Do Not Loop Again
             }
@@ -1063,7 +1041,7 @@ namespace Mirilix.Core.Registration
         DisposeForms();
 
         // Don't use the non-raw eResult until we are done with the loop
-        retVal = (eResult == BBDialogResult.BBDialogResult_Ok);
+        retVal = (eResult == BBDialogResult.OK);
       }
       catch (Exception exception)
       {
@@ -1144,7 +1122,7 @@ namespace Mirilix.Core.Registration
           string szSerialNumber = m_Licenses[0].SerialNumber;
           BBDialogResult eResult = PerformUnregister(pOwner, m_Licenses[0], pStopUnregisterOnAbort, true, false);
 
-          retVal = eResult == BBDialogResult.BBDialogResult_Ok;
+          retVal = eResult == BBDialogResult.OK;
 
           if (!retVal)
           {
@@ -1155,10 +1133,10 @@ namespace Mirilix.Core.Registration
           }
 
           // Floating data is removed only after the server has confirmed the unregister.
-          if ((eResult == BBDialogResult.BBDialogResult_Ok) &&
+          if ((eResult == BBDialogResult.OK) &&
               (FloatLicense.isSerialNumFloating(szSerialNumber)) == true)
           {
-            FloatLicense.CleanupFLData();
+            FloatLicense.Instance.CleanupFLData();
           }
         }
 
@@ -1209,13 +1187,13 @@ namespace Mirilix.Core.Registration
         {
           // Perform the update version call
           BBDialogResult eResult = WebCommandUpdateStatus(m_Licenses[0],
-                                                          Properties.Resources.WebActivatingMessage,
+                                                          Properties.Resources.MsgOnlineAuthorization,
                                                           pOwner,
                                                           GetWebCommandUpdateVersion(RegistrationDialogComputerName),
                                                           true, // enable ui progress bar
                                                           true // show errors
                                                          );
-          retVal = eResult == BBDialogResult.BBDialogResult_Ok;
+          retVal = eResult == BBDialogResult.OK;
         }
 
         // Get the result of the process and cleanup
@@ -1272,11 +1250,11 @@ namespace Mirilix.Core.Registration
               m_Licenses[0].SetExecWebCmdIfMonthlyPinged(m_boolIsPlugin == false);
               // This check has side effects: an unauthorized license is reset in memory to
               // unregistered and sent to the registration screen.
-              if (!m_Licenses[0].Authorized)
+              if (m_Licenses[0].Authorized != STR_TRUE)
               {
                 // Clear the license as not authorized online
                 m_Licenses[0].CurrentScreen = DataLicenseScreens.REGISTRATION;
-                m_Licenses[0].Registered = false;
+                m_Licenses[0].Registered = STR_FALSE;
               }
               else
               {
@@ -1334,11 +1312,11 @@ namespace Mirilix.Core.Registration
             {
               // Call the webservice to check validation
               m_Licenses[0].SetExecWebCmdIfMonthlyPinged(m_boolIsPlugin == false);
-              if (!m_Licenses[0].Authorized)
+              if (m_Licenses[0].Authorized != STR_TRUE)
               {
                 // Clear the license as not authorized online
                 m_Licenses[0].CurrentScreen = DataLicenseScreens.REGISTRATION;
-                m_Licenses[0].Registered = false;
+                m_Licenses[0].Registered = STR_FALSE;
                 // An unauthorized license still counts as usable when trial uses remain and the
                 // display threshold allows it. Without trial uses, the next product code is tried.
                 if ((m_Licenses[0].TrialRemainingUses > 0) && m_Licenses[0].ComputeRemainingTrialUsesDisplayThreshold(m_boolIsPlugin == false))
@@ -1505,7 +1483,7 @@ namespace Mirilix.Core.Registration
         catch (Exception exception)
         {
           log.Err("Core.Registration.RegistrationCoreVM.GetSerialNumber", null, exception);
-          return Properties.Resources.ER_EXCEPTION_THROWN;
+          return Properties.Resources.ErrUnknownError;
         }
         finally
         {
@@ -1542,11 +1520,11 @@ namespace Mirilix.Core.Registration
             m_Licenses[0].SetExecWebCmdIfMonthlyPinged(m_boolIsPlugin == false);
 
             // Call the webservice to check validation
-            if (!m_Licenses[0].Authorized)
+            if (m_Licenses[0].Authorized != STR_TRUE)
             {
               // Clear the license as not authorized
               m_Licenses[0].CurrentScreen = DataLicenseScreens.REGISTRATION;
-              m_Licenses[0].Registered = false;
+              m_Licenses[0].Registered = STR_FALSE;
             }
             else
             {
@@ -1640,7 +1618,7 @@ namespace Mirilix.Core.Registration
             {
               BBDialogResult eResult = PerformUnregister(pOwner, dataLicense, false, false, false);
 
-              retVal = eResult == BBDialogResult.BBDialogResult_Ok;
+              retVal = eResult == BBDialogResult.OK;
             }
             finally
             {
@@ -1732,7 +1710,7 @@ namespace Mirilix.Core.Registration
               dataLicense.RegisterKeys(szSerialNumber, szProductKey2, szComputerKey);
 
               // Web activate - try silent execution, no UI will be presented
-              if (dataLicense.Registered)
+              if (dataLicense.Registered == STR_TRUE)
               {
                 // Online authorization is attempted only when asked for and when the serial number
                 // does not start with "97". Otherwise the license is sent to the authorization
@@ -1755,7 +1733,7 @@ namespace Mirilix.Core.Registration
                   }
 
                   // If we were able to authorize, mark the call a success on exit
-                  if (dataLicense.Authorized)
+                  if (dataLicense.Authorized == STR_TRUE)
                   {
                     retVal = true;
                     break;
@@ -1772,7 +1750,7 @@ namespace Mirilix.Core.Registration
                 }
 
                 // Check if the license is authorized
-                if (dataLicense.Authorized)
+                if (dataLicense.Authorized == STR_TRUE)
                 {
                   // Execute the web command to check license access
                   WebCommandPingNonInteractive(dataLicense);
@@ -1982,7 +1960,7 @@ namespace Mirilix.Core.Registration
     {
       // Do a web call and display a folding frame
       return WebCommandUpdateStatus(pDataLicense,
-                                       Properties.Resources.WebDeactivatingMessage,
+                                       Properties.Resources.MsgUnregister,
                                        pOwner,
                                        GetWebCommandUnregister(pStopUnregisterOnAbort),
                                        pVisible,
@@ -2010,14 +1988,14 @@ namespace Mirilix.Core.Registration
     {
 
       // enable/disable ui
-      pWebCommand.SetUserNonInteractive(pShowErrors);
+      pWebCommand.ShowErrors = pShowErrors;
 
       try
       {
         // Display progress dialog and do the activation
-        IUIProgressWindow dlg = (pVisible) ? GetRegistrationUIProvider().CreateProgressDialog(pProgressMessage) : null;
+        IUIProgressWindow dlg = (pVisible) ? GetRegistrationUIProvider().CreateProgressDialog(pProgressMessage, string.Empty) : null;
         // just have the http wait synchrnously for a reply
-        Thread thr = pWebCommand.ExecASync((DataLicense)pDataLicense, dlg);
+        var thr = pWebCommand.ExecASync((DataLicense)pDataLicense, dlg);
         if (thr != null)
         {
           if (dlg != null)
@@ -2029,13 +2007,13 @@ namespace Mirilix.Core.Registration
           {
             // This sits on the current thread usually because it's a pop up web call
             // and dialog is not visible
-            thr.Join();
+            thr.Wait();
           }
           pWebCommand.PostProcessCommand(pDataLicense, dlg);
         }
 
         // Handle any error interactions
-        if (pShowErrors && pWebCommand.WasCallSuccess() && pOwner != null)
+        if (pShowErrors && pWebCommand.IsInErrorState() && pOwner != null)
         {
           switch (pWebCommand.Status)
           {
@@ -2069,12 +2047,12 @@ namespace Mirilix.Core.Registration
           }
         }
 
-        return dlg.Result;
+        return dlg != null ? (BBDialogResult)dlg.Result : BBDialogResult.OK;
       }
       catch (Exception exception)
       {
         log.Err(pWebCommand.ClassName + pWebCommand.CommandName, null, exception);
-        return BBDialogResult.BBDialogResult_Abort;
+        return BBDialogResult.Abort;
       }
 
     } //<eEnd> WebCommandUpdateStatus
@@ -2091,11 +2069,11 @@ namespace Mirilix.Core.Registration
     {
       // Start from Retry so that the seat request runs at least once. Each Retry from the progress
       // window or the error box restarts the seat thread, and any other result ends the loop.
-      BBDialogResult retVal = BBDialogResult.BBDialogResult_Retry;
+      BBDialogResult retVal = BBDialogResult.Retry;
 
       try
       {
-        while (retVal == BBDialogResult.BBDialogResult_Retry)
+        while (retVal == BBDialogResult.Retry)
         {
           ExecAcquireSeat(pDataLicense, m_szCurrentProcessName, m_AppProcess);
           retVal = FloatingAcquireWithProgress(pOwner, pShowProgress, pShowErrors);
@@ -2105,7 +2083,7 @@ namespace Mirilix.Core.Registration
       {
         log.Err("RegistrationCoreVM::FloatingAcquireWithRetry", null, exception);
         // An exception is reported as Cancel, which callers treat as abandoning the floating seat.
-        retVal = BBDialogResult.BBDialogResult_Cancel; // exit route
+        retVal = BBDialogResult.Cancel; // exit route
       }
       return retVal;
     }
@@ -2120,7 +2098,7 @@ namespace Mirilix.Core.Registration
     /// <returns></returns>
     internal BBDialogResult FloatingAcquireWithProgress(IWindow pOwner, bool pShowProgress, bool pShowErrors)
     {
-      BBDialogResult retVal = BBDialogResult.BBDialogResult_Ok;
+      BBDialogResult retVal = BBDialogResult.OK;
 
       // Early success out
       if (m_oFloatLicense == null)
@@ -2129,8 +2107,8 @@ namespace Mirilix.Core.Registration
       }
 
       // An already verified or offline seat needs no progress window.
-      if ((FloatLicense.FloatingLicenseStatus == EnumFltLicenseStatus.Verified) ||
-          (FloatLicense.FloatingLicenseStatus == EnumFltLicenseStatus.Offline))
+      if ((FloatLicense.FloatingLicenseStatus == EnumFloatLicenseStatus.Verified) ||
+          (FloatLicense.FloatingLicenseStatus == EnumFloatLicenseStatus.Offline))
       {
         return retVal;
       }
@@ -2142,7 +2120,7 @@ namespace Mirilix.Core.Registration
         Thread acquireThread;
         IUIProgressWindow wndProgress = (pShowProgress)
                                           ? GetRegistrationUIProvider()
-                                            .CreateProgressDialog(Properties.Resources.W0051_RegistrationProgress)
+                                            .CreateProgressDialog(Properties.Resources.MsgLicenseSeat, string.Empty)
                                           : null;
         acquireThread = new Thread(delegate ()
         {
@@ -2151,13 +2129,13 @@ namespace Mirilix.Core.Registration
 
             // The worker polls every 5 ms until the status leaves Registered or Connected. The
             // progress window closes only after that, when FinishProgress is called.
-            while (FloatLicense.FloatingLicenseStatus == EnumFltLicenseStatus.Registered ||
-                   FloatLicense.FloatingLicenseStatus == EnumFltLicenseStatus.Connected)
+            while (FloatLicense.FloatingLicenseStatus == EnumFloatLicenseStatus.Registered ||
+                   FloatLicense.FloatingLicenseStatus == EnumFloatLicenseStatus.Connected)
             {
               Thread.Sleep(5);
             }
-            bAcquiredSeatSuccesfully = (FloatLicense.FloatingLicenseStatus == EnumFltLicenseStatus.Verified) ||
-                                       (FloatLicense.FloatingLicenseStatus == EnumFltLicenseStatus.Offline);
+            bAcquiredSeatSuccesfully = (FloatLicense.FloatingLicenseStatus == EnumFloatLicenseStatus.Verified) ||
+                                       (FloatLicense.FloatingLicenseStatus == EnumFloatLicenseStatus.Offline);
 
             if (wndProgress != null)
               wndProgress.FinishProgress(true); // LCD: this hide the just shown wndProgress
@@ -2178,20 +2156,20 @@ namespace Mirilix.Core.Registration
           }
         }
 
-        retVal = wndProgress.Result;
+        retVal = (BBDialogResult)wndProgress.Result;
 
-        if (pShowErrors && (wndProgress.Result != BBDialogResult.BBDialogResult_Cancel) &&
+        if (pShowErrors && ((BBDialogResult)wndProgress.Result != BBDialogResult.Cancel) &&
           !bAcquiredSeatSuccesfully)
         {
           SetStayOnTop(pOwner);
 
-          if (FloatLicense.FloatingLicenseStatus == EnumFltLicenseStatus.Offline)
+          if (FloatLicense.FloatingLicenseStatus == EnumFloatLicenseStatus.Offline)
           {
             // The offline message carries the elapsed time since the last network contact,
             // formatted by GetFormatedTimeSpan.
             retVal = MsgBox(pOwner, "ErrServerErrorOffline", GetFormatedTimeSpan(), false);
           }
-          else if (FloatLicense.FloatingLicenseStatus == EnumFltLicenseStatus.Revoke)
+          else if (FloatLicense.FloatingLicenseStatus == EnumFloatLicenseStatus.Revoke)
           {
             // A revoked seat offers only OK. Other failures offer Retry, which loops in
             // FloatingAcquireWithRetry.
@@ -2209,16 +2187,16 @@ namespace Mirilix.Core.Registration
 
         // A user cancel gives the seat back and resets the status to NotVerified, so a later check
         // does not see a stale Connected state.
-        if (wndProgress.Result == BBDialogResult.BBDialogResult_Cancel)
+        if ((BBDialogResult)wndProgress.Result == BBDialogResult.Cancel)
         {
           FloatingLicenseRelease();
-          FloatLicense.FloatingLicenseStatus = EnumFltLicenseStatus.NotVerified; // Just To Reset
+          FloatLicense.FloatingLicenseStatus = EnumFloatLicenseStatus.NotVerified; // Just To Reset
         }
       }
       catch (Exception exception)
       {
         log.Err("RegistrationCoreVM::FloatingAcquireWithProgress", null, exception);
-        retVal = BBDialogResult.BBDialogResult_Cancel;
+        retVal = BBDialogResult.Cancel;
       }
 
       return retVal;
@@ -2327,8 +2305,8 @@ namespace Mirilix.Core.Registration
         }
 
         var productKey = new ProductKey();
-        productKey.InitializeList(pProductCode);
-        return productKey.DisplayProductCode(pVersion, pSerialNumber);
+        productKey.Set(pProductCode);
+        return productKey.GetCode(pVersion, pSerialNumber);
 
       }
       catch (Exception exception)
@@ -2438,7 +2416,7 @@ namespace Mirilix.Core.Registration
               m_Licenses[0].SetExecWebCmdIfMonthlyPinged(m_boolIsPlugin == false);
 
               // Check if the license is authorized
-              if (m_Licenses[0].Authorized)
+              if (m_Licenses[0].Authorized == STR_TRUE)
               {
                 // Execute the web command to check license access
                 WebCommandPing(m_Licenses[0]);
@@ -2489,7 +2467,7 @@ namespace Mirilix.Core.Registration
     /// <param name="pDataLicense"></param>
     /// <param name="eLicenseStatus"></param>
     /// <param name="szMessage"></param>
-    private void HandleFloatingLicenseEvents(IDataLicense pDataLicense, EnumFltLicenseStatus eLicenseStatus, string szMessage)
+    private void HandleFloatingLicenseEvents(IDataLicense pDataLicense, EnumFloatLicenseStatus eLicenseStatus, string szMessage, object userData)
     {
       // The log entry is written first, so events are recorded even when the context is unknown
       // and nothing else is done.
@@ -2508,7 +2486,7 @@ namespace Mirilix.Core.Registration
       // always releases.
       switch (eLicenseStatus)
       {
-        case EnumFltLicenseStatus.Registered:
+        case EnumFloatLicenseStatus.Registered:
           FloatLicense.FloatingLicenseContext = EnumFloatingLicenseContext.eRegistration;
           if (m_AppProcess != ApplicationContextType.eAppOther)
           {
@@ -2516,7 +2494,7 @@ namespace Mirilix.Core.Registration
           }
           break;
 
-        case EnumFltLicenseStatus.Unregistered:
+        case EnumFloatLicenseStatus.Unregistered:
           if (m_AppProcess != ApplicationContextType.eAppOther)
           {
             FloatingLicenseRelease();
@@ -2524,12 +2502,12 @@ namespace Mirilix.Core.Registration
           FloatLicense.FloatingLicenseContext = EnumFloatingLicenseContext.eRuntime;
           break;
 
-        case EnumFltLicenseStatus.Verified:
+        case EnumFloatLicenseStatus.Verified:
           FloatLicense.FloatingLicenseContext = EnumFloatingLicenseContext.eRuntime;
           eFloatingLicenseStatus = EnumFloatingLicenseStatus.Verified;
           break;
 
-        case EnumFltLicenseStatus.NotVerified:
+        case EnumFloatLicenseStatus.NotVerified:
           if (FloatLicense.FloatingLicenseContext == EnumFloatingLicenseContext.eRuntime)
           {
             FloatingLicenseRelease();
@@ -2537,7 +2515,7 @@ namespace Mirilix.Core.Registration
           eFloatingLicenseStatus = EnumFloatingLicenseStatus.NotVerified;
           break;
 
-        case EnumFltLicenseStatus.Offline:
+        case EnumFloatLicenseStatus.Offline:
           eFloatingLicenseStatus = EnumFloatingLicenseStatus.Offline;
           // Dropping the seat object has two effects. FloatingAcquireWithProgress then returns Ok
           // at once, and FloatingLicenseRelease takes its no-seat branch and only records the
@@ -2545,7 +2523,7 @@ namespace Mirilix.Core.Registration
           m_oFloatLicense = null;
           break;
 
-        case EnumFltLicenseStatus.Revoke:
+        case EnumFloatLicenseStatus.Revoke:
           if (pDataLicense != null)
           {
             if (FloatLicense.FloatingLicenseContext == EnumFloatingLicenseContext.eRuntime)
@@ -2608,7 +2586,6 @@ namespace Mirilix.Core.Registration
     /// <param name="pDataLicense"></param>
     public static void RevokeLicense(object oObjectForLock, IDataLicense pDataLicense)
     {
-      string szContactURL;
       string szSerialNumber;
       string szProductKey;
       string szComputerID;
@@ -2619,13 +2596,12 @@ namespace Mirilix.Core.Registration
         // Capture the license values first. UnRegisterKeys and ResetSerialNumber change them,
         // while both notifications and the floating check below need the values from before the
         // revoke.
-        szContactURL = pDataLicense.ContactURL;
         szSerialNumber = pDataLicense.SerialNumber;
         szProductKey = pDataLicense.ProductKeyFormatted;
         szComputerID = pDataLicense.ComputerID;
 
         // Clear FL Serial Number , before Unregister
-        FloatLicense.NotifyRevoking(szContactURL, szSerialNumber, szProductKey, szComputerID, Environment.UserName);
+        FloatLicense.NotifyRevoking(Model.LicensingProvider, pDataLicense, szSerialNumber, szProductKey, szComputerID, Environment.UserName);
 
         //Unregeister the license
         pDataLicense.UnRegisterKeys();
@@ -2634,12 +2610,12 @@ namespace Mirilix.Core.Registration
         pDataLicense.ResetSerialNumber();
 
         // Notify that the license was revoked
-        FloatLicense.NotifyRevoked(szContactURL, szSerialNumber, szProductKey, szComputerID, Environment.UserName);
+        FloatLicense.NotifyRevoked(Model.LicensingProvider, pDataLicense, szSerialNumber, szProductKey, szComputerID, Environment.UserName);
 
         // Cleanup FL data
         if (FloatLicense.isSerialNumFloating(szSerialNumber))
         {
-          FloatLicense.CleanupFLData();
+          FloatLicense.Instance.CleanupFLData();
         }
       }
     }
@@ -2661,7 +2637,7 @@ namespace Mirilix.Core.Registration
         return returnElapsedTimeSpan;
       }
 
-      var object1 = new OfflineTimeoutData(offlineData);
+      var object1 = new OfflineTimeoutData(offlineData, log);
       returnElapsedTimeSpan = object1.ElapsedPeriod();
 
       return returnElapsedTimeSpan;
@@ -2678,7 +2654,7 @@ namespace Mirilix.Core.Registration
         return true; // First Time License - return timed out.
       }
 
-      var object1 = new OfflineTimeoutData(offlineData);
+      var object1 = new OfflineTimeoutData(offlineData, log);
 
       return object1.IsOfflineExpired;
     }
@@ -2696,7 +2672,7 @@ namespace Mirilix.Core.Registration
         {
           ElapsedTimeSpan += new TimeSpan(0, 1, 0);
         }
-        Message = String.Format(Properties.Resources.W0048_LicenseOfflineMinutes, ElapsedTimeSpan.Minutes);
+        Message = String.Format(Properties.Resources.MsgTimeoutMsgParam, ElapsedTimeSpan.Minutes);
       }
       else
       {
@@ -2704,7 +2680,7 @@ namespace Mirilix.Core.Registration
         {
           ElapsedTimeSpan += new TimeSpan(1, 0, 0);
         }
-        Message = String.Format(Properties.Resources.W0050_LicenseOfflineMinutes, ElapsedTimeSpan.Days, ElapsedTimeSpan.Hours);
+        Message = String.Format(Properties.Resources.MsgTimeout2MsgParam, ElapsedTimeSpan.Days, ElapsedTimeSpan.Hours);
       }
       return Message;
     }
@@ -2715,7 +2691,7 @@ namespace Mirilix.Core.Registration
       if (mBoolOfflineTimedout)
       {
         // Log had timed out
-        log.Debug("Core.Registration.RegistrationCoreVM.HasLicenseOfflineTimedout", Properties.Resources.W0049_LicenseOfflineTimedout);
+        log.Debug("Core.Registration.RegistrationCoreVM.HasLicenseOfflineTimedout", Properties.Resources.MsgLicStatusOfflineTimedout);
       }
 
 
@@ -2730,7 +2706,7 @@ namespace Mirilix.Core.Registration
         if (LoadDataLicense(nProductCode))
         {
           var dataLicense = m_Licenses[0];
-          if (!dataLicense.Authorized)
+          if (dataLicense.Authorized != STR_TRUE)
           {
             return;
           }
@@ -2745,7 +2721,7 @@ namespace Mirilix.Core.Registration
                                      showErrors // show errors
                                      );
 
-            FloatLicense.SendStatusChangeEvents(dataLicense);
+            FloatLicense.Instance.SendStatusChangeEvents(dataLicense);
           }
         }
       }
@@ -2773,7 +2749,7 @@ namespace Mirilix.Core.Registration
         m_oFloatLicense = FloatLicense.Instance;
         // reset the last status
         m_oFloatLicense.SignalReset();
-        m_oFloatLicense.ThreadStart(pDataLicense, szAppName, AppProcess);
+        m_oFloatLicense.ThreadStart(pDataLicense, szAppName, AppProcess, null);
       }
     }
 
@@ -2808,8 +2784,8 @@ namespace Mirilix.Core.Registration
           m_oFloatLicense.SignalLicenseStop();
 
           // Wait for the pending status change
-          for (retries = 0; (((FloatLicense.FloatingLicenseStatus == EnumFltLicenseStatus.Connected) ||
-               (FloatLicense.FloatingLicenseStatus == EnumFltLicenseStatus.Unknown)) && (retries < 300)); ++retries)
+          for (retries = 0; (((FloatLicense.FloatingLicenseStatus == EnumFloatLicenseStatus.Connected) ||
+               (FloatLicense.FloatingLicenseStatus == EnumFloatLicenseStatus.Unknown)) && (retries < 300)); ++retries)
           {
             Thread.Sleep(100);
           }
@@ -2818,15 +2794,15 @@ namespace Mirilix.Core.Registration
 
           // Only a Verified or Unregistered seat is handed back to the server. An Offline seat is
           // recorded locally instead, so the offline grace period carries over to the next start.
-          if ((FloatLicense.FloatingLicenseStatus == EnumFltLicenseStatus.Verified) ||
-              (FloatLicense.FloatingLicenseStatus == EnumFltLicenseStatus.Unregistered))
+          if ((FloatLicense.FloatingLicenseStatus == EnumFloatLicenseStatus.Verified) ||
+              (FloatLicense.FloatingLicenseStatus == EnumFloatLicenseStatus.Unregistered))
           {
             m_oFloatLicense.ReleaseSeat();
           }
 
-          if (FloatLicense.FloatingLicenseStatus == EnumFltLicenseStatus.Offline)
+          if (FloatLicense.FloatingLicenseStatus == EnumFloatLicenseStatus.Offline)
           {
-            FloatLicense.RecordAppOfflineAtExit();
+            FloatLicense.Instance.RecordAppOfflineAtExit();
           }
 
           // Return the context to startup so the next acquire starts from the beginning.
@@ -2839,7 +2815,7 @@ namespace Mirilix.Core.Registration
           // There is no seat object here, for example after the Offline event cleared it, or when
           // the process is being torn down. The offline-at-exit record is still written so the
           // stored offline state stays current.
-          FloatLicense.RecordAppOfflineAtExit();
+          FloatLicense.Instance.RecordAppOfflineAtExit();
         }
       }
     }
@@ -2878,28 +2854,28 @@ namespace Mirilix.Core.Registration
       return retVal;
     }
 
-    public static string GetFloatingLicenseStatusDescription(EnumFltLicenseStatus LicenseStatus)
+    public static string GetFloatingLicenseStatusDescription(EnumFloatLicenseStatus LicenseStatus)
     {
       switch (LicenseStatus)
       {
-        case EnumFltLicenseStatus.Unknown:
-          return Properties.Resources.L0014_M_UNKNOWN;
-        case EnumFltLicenseStatus.Registered:
-          return Properties.Resources.L0015_M_REGISTERED;
-        case EnumFltLicenseStatus.Unregistered:
-          return Properties.Resources.L0016_M_UNREGISTERED;
-        case EnumFltLicenseStatus.Connected:
-          return Properties.Resources.L0017_M_CONNECTED;
-        case EnumFltLicenseStatus.Verified:
-          return Properties.Resources.L0018_M_VERIFIED;
-        case EnumFltLicenseStatus.NotVerified:
-          return Properties.Resources.L0019_M_NOT_VERIFIED;
-        case EnumFltLicenseStatus.Offline:
-          return Properties.Resources.L0020_M_OFFLINE;
-        case EnumFltLicenseStatus.Revoke:
-          return Properties.Resources.L0021_M_REVOKE;
+        case EnumFloatLicenseStatus.Unknown:
+          return Properties.Resources.MsgLicStatusUnknown;
+        case EnumFloatLicenseStatus.Registered:
+          return Properties.Resources.MsgLicStatusRegistered;
+        case EnumFloatLicenseStatus.Unregistered:
+          return Properties.Resources.MsgLicStatusUnregistered;
+        case EnumFloatLicenseStatus.Connected:
+          return Properties.Resources.MsgLicStatusConnected;
+        case EnumFloatLicenseStatus.Verified:
+          return Properties.Resources.MsgLicStatusVerified;
+        case EnumFloatLicenseStatus.NotVerified:
+          return Properties.Resources.MsgLicStatusNotVerified;
+        case EnumFloatLicenseStatus.Offline:
+          return Properties.Resources.MsgLicStatusOffline;
+        case EnumFloatLicenseStatus.Revoke:
+          return Properties.Resources.MsgLicStatusRevoked;
       }
-      return Properties.Resources.L0014_M_UNKNOWN;
+      return Properties.Resources.MsgLicStatusUnknown;
     }
 
     /// <summary>
@@ -2911,12 +2887,12 @@ namespace Mirilix.Core.Registration
       var bRetVal = true;
       switch (FloatLicense.FloatingLicenseStatus)
       {
-        case EnumFltLicenseStatus.NotVerified:
+        case EnumFloatLicenseStatus.NotVerified:
           {
             bRetVal = false;
             break;
           }
-        case EnumFltLicenseStatus.Offline:
+        case EnumFloatLicenseStatus.Offline:
           {
             var mBoolOfflineTimedout = false;
             mBoolOfflineTimedout = RegistrationCoreVM.HasLicenseOfflineTimedout();

@@ -102,6 +102,20 @@ namespace Mirilix.Core.Registration
 			return bInternalRegistrationLock;
 		}
 
+		/// <summary>
+		/// Takes the lock, retrying an abandoned wait at most cRetry times; false once exit
+		/// processing has switched locking off.
+		/// </summary>
+		internal bool AcquireMutex(int cRetry)
+		{
+			return GetLock(cRetry);
+		}
+
+		internal void ReleaseMutex()
+		{
+			FreeLock();
+		}
+
 		internal void FreeLock()
 		{
 			// Release is gated by the data-store flag, not the registration flag.

@@ -98,6 +98,7 @@ namespace Mirilix.Core.Registration
         eRegistration, // when the VerifyNow dialog appears
         eRuntime, // during runtime, not used currently
         ePlugins,
+        eInvalid, // no context set yet
     }
 
     /// <summary>

@@ -4,6 +4,7 @@ using Mirilix.Core.Utilities.IO;
 using Mirilix.Core.Utilities.Brand;
 using Mirilix.Licensing.Client;
 using Mirilix.Core.SharedUtilities;
+using Mirilix.Core.Utilities;
 using IBBRegistry = Mirilix.Core.Utilities.IBBRegistry;
 
 namespace Mirilix.Core.Registration.Dependencies
@@ -36,7 +37,7 @@ namespace Mirilix.Core.Registration.Dependencies
       WebUtilInfo.CheckProxyRequired();
       // The arguments are captured so that the registration model is created, or fetched, at
       // application exit, and its exit handling runs then.
-      Application.ApplicationExit += (sender, e) => { RegistrationAPI.Create(ApplicationContextType.eAppRevu, brand, fileFactory, localDataFolder, language, logger, isBeta, provider, registry).Model.DoApplicationExit(sender, e); };
+      System.Windows.Forms.Application.ApplicationExit += (sender, e) => { RegistrationAPI.Create(ApplicationContextType.eAppRevu, brand, fileFactory, localDataFolder, language, logger, isBeta, provider, registry).Model.DoApplicationExit(sender, e); };
     }
   }
 }
