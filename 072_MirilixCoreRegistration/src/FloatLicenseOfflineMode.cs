@@ -26,11 +26,10 @@ namespace Mirilix.Core.Registration
     /// Static initialisers call UtilitiesFactory.Worker, so that factory must be created before
     /// this class is first touched, or type initialisation throws.
     /// </summary>
-    private static ADirectorySource s_szLocalFolderName = UtilitiesFactory.Worker.CreateDirectorySourceFactory()
-                                                              .Create(BBFolders.ApplicationData)
-                                                              .AppendPath("Mirilix");
-    private static AFileSource s_szFileSource = UtilitiesFactory.Worker.CreateFileSourceFactory()
-                                                      .Create(s_szLocalFolderName + "FLData.bin");
+    private static IDirectorySource s_szLocalFolderName = UtilitiesFactory.Worker.CreateDirectorySourceFactory()
+                                                              .Create(Path.Combine(LocalDirectorySource.GetSpecialFolderPath(BBFolders.ApplicationData), "Mirilix"));
+    private static IFileSource s_szFileSource = UtilitiesFactory.Worker.CreateFileSourceFactory()
+                                                      .Create(s_szLocalFolderName.DirectoryPath, "FLData.bin");
 
     /// <summary>
     /// The default offline timeout is three days. Min and Max give the range from one to
@@ -59,7 +58,7 @@ namespace Mirilix.Core.Registration
     static private void WriteOfflineDataToFile(List<FLOfflineData> dataList)
     {
       Stream oStrm = null;
-      IBBMutex mtx = UtilitiesFactory.Worker.CreateBBMutex(Mirilix.Core.Utilities.BBMutex.FLDataStoreMutexKey, true);	// Locks other processes on this machine
+      IBBMutex mtx = new Mirilix.Core.Utilities.BBMutex(Mirilix.Core.Utilities.BBMutex.FLDataStoreMutexKey, true);	// Locks other processes on this machine
       if (mtx.WaitOne())
         try
         {
@@ -108,7 +107,7 @@ namespace Mirilix.Core.Registration
     static private void ReadAndSendData(Provider provider)
     {
       Stream oStrm = null;
-      IBBMutex mtx = UtilitiesFactory.Worker.CreateBBMutex(Mirilix.Core.Utilities.BBMutex.FLDataStoreMutexKey, true);	// Locks other processes on this machine
+      IBBMutex mtx = new Mirilix.Core.Utilities.BBMutex(Mirilix.Core.Utilities.BBMutex.FLDataStoreMutexKey, true);	// Locks other processes on this machine
       if (mtx.WaitOne())
         try
         {
@@ -203,7 +202,7 @@ namespace Mirilix.Core.Registration
     {
       byte[] array = null;
       Stream oStrm = null;
-      IBBMutex mtx = UtilitiesFactory.Worker.CreateBBMutex(Mirilix.Core.Utilities.BBMutex.FLDataStoreMutexKey, true);	// Locks other processes on this machine
+      IBBMutex mtx = new Mirilix.Core.Utilities.BBMutex(Mirilix.Core.Utilities.BBMutex.FLDataStoreMutexKey, true);	// Locks other processes on this machine
       if (mtx.WaitOne())
         try
         {
@@ -239,7 +238,7 @@ namespace Mirilix.Core.Registration
     static public void UpdateFLDataFile()
     {
       Stream oStrm = null;
-      IBBMutex mtx = UtilitiesFactory.Worker.CreateBBMutex(Mirilix.Core.Utilities.BBMutex.FLDataStoreMutexKey, true);	// Locks other processes on this machine
+      IBBMutex mtx = new Mirilix.Core.Utilities.BBMutex(Mirilix.Core.Utilities.BBMutex.FLDataStoreMutexKey, true);	// Locks other processes on this machine
       if (mtx.WaitOne())
         try
         {
@@ -270,13 +269,13 @@ namespace Mirilix.Core.Registration
     static public void SetupFLDataFile()
     {
       Stream oStrm = null;
-      IBBMutex mtx = UtilitiesFactory.Worker.CreateBBMutex(Mirilix.Core.Utilities.BBMutex.FLDataStoreMutexKey, true);	// Locks other processes on this machine
+      IBBMutex mtx = new Mirilix.Core.Utilities.BBMutex(Mirilix.Core.Utilities.BBMutex.FLDataStoreMutexKey, true);	// Locks other processes on this machine
       if (mtx.WaitOne())
         try
         {
           byte[] array = RegistrationFactory.Worker.FLOfflineData;
           // Built before the null check so that a null array still gets default timeout bytes.
-          OfflineTimeoutData timeout = new OfflineTimeoutData(array);  // Return default timeout
+          OfflineTimeoutData timeout = new OfflineTimeoutData(array, RegistrationModel.log);  // Return default timeout
           if (array == null)
           {
             array = timeout.ToBytes();
@@ -311,7 +310,7 @@ namespace Mirilix.Core.Registration
     /// </summary>
     static public void CleanupFLDataFile()
     {
-      IBBMutex mtx = UtilitiesFactory.Worker.CreateBBMutex(Mirilix.Core.Utilities.BBMutex.FLDataStoreMutexKey, true);	// Locks other processes on this machine
+      IBBMutex mtx = new Mirilix.Core.Utilities.BBMutex(Mirilix.Core.Utilities.BBMutex.FLDataStoreMutexKey, true);	// Locks other processes on this machine
       if (mtx.WaitOne())
         try
         {
