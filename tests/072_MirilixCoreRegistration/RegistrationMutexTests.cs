@@ -7,6 +7,7 @@ namespace Mirilix.Tests.CoreRegistration
 {
     // RegistrationMutex is internal to Mirilix.Core.Registration (reached by reflection). Its exit handler is the one
     // Dependencies.Factory hands to hosts (WinFactory hooks it to Application.ApplicationExit).
+    [Collection("Registration")]
     public class RegistrationMutexTests
     {
         private static readonly Type RM = typeof(Mirilix.Core.Registration.Dependencies.Factory).Assembly
