@@ -20,7 +20,7 @@ namespace Mirilix.Core.Registration
         /// once it is authorized, and in between authorization (or the manual or web authorization
         /// screen when one was set).
         /// </summary>
-        internal DataLicenseScreens CurrentScreen
+        public DataLicenseScreens CurrentScreen
         {
             get
             {
@@ -32,10 +32,10 @@ namespace Mirilix.Core.Registration
                     return _currentScreen;
                 return DataLicenseScreens.AUTHORIZATION;
             }
-            set { _currentScreen = value; }
+            set { _currentScreen = value == DataLicenseScreens.Manual ? DataLicenseScreens.MANUAL_AUTH : value; }
         }
 
-        internal bool ShowFinishScreen { get; set; } = true;
+        public bool ShowFinishScreen { get; set; } = true;
 
         /// <summary>
         /// Whether a web command may run for this licence when its monthly ping is due.
@@ -94,12 +94,12 @@ namespace Mirilix.Core.Registration
             _currentScreen = this.CurrentScreen;
         }
 
-        internal bool RegisterKeys(string pSerialNumber, string pPart1, string pPart2)
+        public bool RegisterKeys(string pSerialNumber, string pPart1, string pPart2)
         {
             return RegisterKeys(pSerialNumber, pPart1, pPart2, GetLicenseTypeFromSerial(pSerialNumber));
         }
 
-        internal bool AuthorizeKeys(string pComputerKey)
+        public bool AuthorizeKeys(string pComputerKey)
         {
             return AuthorizeKeys(pComputerKey, Environment.MachineName);
         }
@@ -161,14 +161,172 @@ namespace Mirilix.Core.Registration
                 && SaveChanges();
         }
 
-        internal string ProductName
+        public string ProductName
         {
             get { return (ProductInformation.ProductName ?? _companyName) + " " + ProductCodeToEditionString(_productCode); }
         }
 
-        internal string VersionNumberString
+        public string VersionNumberString
         {
             get { return _productVersionMajor + "." + _productVersionMinor + "." + _productVersionPatchNumber; }
+        }
+
+        public string VersionNumberStringFormated
+        {
+            get { return string.IsNullOrEmpty(ProductInformation.ProductDisplayVersion) ? VersionNumberString : ProductInformation.ProductDisplayVersion; }
+        }
+
+        /// <summary>
+        /// The product key as the dialogs show a stored one: masked, or empty without a key.
+        /// </summary>
+        public string ProductKeyFormattedMasked
+        {
+            get { return string.IsNullOrEmpty(_productKey1) && string.IsNullOrEmpty(_productKey2) ? string.Empty : RegistrationStrings.ProductKeyMask; }
+        }
+
+        public string TrialSubtitle
+        {
+            get { return Properties.Resources.RegTrialSubtitle; }
+        }
+
+        /// <summary>
+        /// The trial uses left, as the registration dialogs word them.
+        /// </summary>
+        public string InfoFormated
+        {
+            get
+            {
+                int remainingUses = this.TrialRemainingUses;
+                if (remainingUses > 1)
+                    return string.Format(Properties.Resources.RegTrialNormalInfo, remainingUses);
+                if (remainingUses == 1)
+                    return string.Format(Properties.Resources.RegTrialLastInfo, remainingUses);
+                return Properties.Resources.RegTrialExpiredInfo;
+            }
+        }
+
+        /// <summary>
+        /// The status line: authorized, waiting for authorization, or the trial subtitle.
+        /// </summary>
+        public string TrialMessage
+        {
+            get
+            {
+                if (this.Authorized == "True")
+                    return Properties.Resources.MsgAuthSuccessful;
+                if (this.Registered == "True")
+                    return Properties.Resources.MsgToAuthorize;
+                return Properties.Resources.RegTrialSubtitle;
+            }
+        }
+
+        /// <summary>
+        /// The registration dialog is shown when forced or when 7 or fewer trial uses remain.
+        /// </summary>
+        public bool DisplayTrial(bool pForceDisplay)
+        {
+            return pForceDisplay || this.TrialRemainingUses <= 7;
+        }
+
+        /// <summary>
+        /// The message for the last error of a registration attempt; empty without one.
+        /// </summary>
+        public string ErrorMessage
+        {
+            get
+            {
+                switch (LastErrorCode)
+                {
+                    case DataLicenseErrorCodes.InvalidRegUserPrivileges: return Properties.Resources.ERR_USER_PRIVILEGES;
+                    case DataLicenseErrorCodes.InvalidLicenseVersion: return Properties.Resources.ERR_INVALID_VERSION;
+                    case DataLicenseErrorCodes.InvalidLicenseProdCode: return Properties.Resources.ERR_INVALID_PRODUCT_CODE;
+                    case DataLicenseErrorCodes.NoError: return string.Empty;
+                    default: return Properties.Resources.WARN_INVALID_REGISTRATION;
+                }
+            }
+        }
+
+        public void ErrorMessageClear()
+        {
+            ClearErrorCode();
+        }
+
+        /// <summary>
+        /// Every authorization method (online, manual, e-mail, phone, mail) is offered.
+        /// </summary>
+        public bool GetDisplayAuthMethod(DataLicenseDisplayAuthFlags pMethod)
+        {
+            return (DataLicenseDisplayAuthFlags.ALL & pMethod) != 0;
+        }
+
+        public string CompanyURL
+        {
+            get { return Properties.Resources.CompanyURL; }
+        }
+
+        public string ContactURL
+        {
+            get { return Properties.Resources.CompanyURL; }
+        }
+
+        public string ContactEmail
+        {
+            get { return Properties.Resources.LicensingAndRegistrationSupportEmail; }
+        }
+
+        public string ContactCompany
+        {
+            get { return _companyName; }
+        }
+
+        public string ContactName
+        {
+            get { return string.Empty; }
+        }
+
+        public string ContactAddressLine1
+        {
+            get { return string.Empty; }
+        }
+
+        public string ContactAddressLine2
+        {
+            get { return string.Empty; }
+        }
+
+        public string ContactAddressLine3
+        {
+            get { return string.Empty; }
+        }
+
+        public string PhoneDescription1
+        {
+            get { return Properties.Resources.StrAuthPhoneLabel; }
+        }
+
+        public string PhoneNumber1
+        {
+            get { return Properties.Resources.StrAuthPhoneNumber; }
+        }
+
+        public string PhoneDescription2
+        {
+            get { return string.Empty; }
+        }
+
+        public string PhoneNumber2
+        {
+            get { return string.Empty; }
+        }
+
+        public string PhoneDescription3
+        {
+            get { return string.Empty; }
+        }
+
+        public string PhoneNumber3
+        {
+            get { return string.Empty; }
         }
     }
 }

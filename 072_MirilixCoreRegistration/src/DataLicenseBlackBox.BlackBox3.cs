@@ -16,6 +16,13 @@ namespace Mirilix.Core.Registration
         MANUAL_AUTH = 3,
         FINISH_REG = 5,
         WEB_AUTH = 6,
+        Registration = 7,
+        License = 8,
+        MainMain = 9,
+        Authorized = 10,
+        Manual = 11,
+        MainCompany = 12,
+        MainAuthNew = 13,
     }
 
     /// <summary>
@@ -180,5 +187,65 @@ namespace Mirilix.Core.Registration
         /// </summary>
         /// <param name="days"></param>
         void EnterTrialMode ( int days );
+
+        DataLicenseScreens CurrentScreen { get; set; }
+
+        bool ShowFinishScreen { get; set; }
+
+        bool RegisterKeys ( string pSerialNumber, string pPart1, string pPart2 );
+
+        bool AuthorizeKeys ( string pComputerKey );
+
+        string CompanyName { get; }
+
+        string ProductName { get; }
+
+        string VersionNumberString { get; }
+
+        string VersionNumberStringFormated { get; }
+
+        string ProductKeyFormattedMasked { get; }
+
+        string TrialSubtitle { get; }
+
+        string InfoFormated { get; }
+
+        string TrialMessage { get; }
+
+        bool DisplayTrial ( bool pForceDisplay );
+
+        string ErrorMessage { get; }
+
+        void ErrorMessageClear ();
+
+        bool GetDisplayAuthMethod ( DataLicenseDisplayAuthFlags pMethod );
+
+        string CompanyURL { get; }
+
+        string ContactURL { get; }
+
+        string ContactEmail { get; }
+
+        string ContactCompany { get; }
+
+        string ContactName { get; }
+
+        string ContactAddressLine1 { get; }
+
+        string ContactAddressLine2 { get; }
+
+        string ContactAddressLine3 { get; }
+
+        string PhoneDescription1 { get; }
+
+        string PhoneNumber1 { get; }
+
+        string PhoneDescription2 { get; }
+
+        string PhoneNumber2 { get; }
+
+        string PhoneDescription3 { get; }
+
+        string PhoneNumber3 { get; }
     }
 }

@@ -15,7 +15,7 @@ namespace Mirilix.Windows.Registration {
     /// <summary>
     /// This form displays the manual authorization dialog for the product.
     /// </summary>
-    public class FormAuthManual2 : Form, IRegDialogBase {
+    public class FormAuthManual2 : Form, IRegDialogBase, IAuthorizationDialog {
         /// <summary> The license information. </summary>
         internal IDataLicense license;
         private System.ComponentModel.IContainer components;
@@ -115,7 +115,7 @@ namespace Mirilix.Windows.Registration {
                 this.textBoxSecurityID.Text = this.license.ComputerID;
 
                 // IF AUTH BY URL
-                if (this.license.GetDisplayAuthMethod(DataLicenseDisplayAuthFlags.AuthByURL)) {
+                if (this.license.GetDisplayAuthMethod(DataLicenseDisplayAuthFlags.MANUAL)) {
                     this.linkLabelManualURL.Text = this.license.ContactURL;
                 } else {
                     this.linkLabelManualURL.Visible = false;
@@ -123,7 +123,7 @@ namespace Mirilix.Windows.Registration {
                 }
 
                 // IF AUTH BY EMAIL
-                if (this.license.GetDisplayAuthMethod(DataLicenseDisplayAuthFlags.AuthByEmail)) {
+                if (this.license.GetDisplayAuthMethod(DataLicenseDisplayAuthFlags.EMAIL)) {
                     this.linkLabelManualEmail.Text = this.license.ContactEmail;
                 } else {
                     this.linkLabelManualEmail.Visible = false;
@@ -155,29 +155,35 @@ namespace Mirilix.Windows.Registration {
         /// Shows the manual authorization dialog.
         /// </summary>
         /// <returns> The result of the dialog. </returns>
+        public BBRegDialogResult ShowModal(object pOwner, bool pStayOntop, IDataLicense pLicense, string registrationURL) {
+            StayOnTop = pStayOntop;
+            License = pLicense;
+            return (BBRegDialogResult)ShowModal(pOwner as IWindow);
+        }
+
         public BBDialogResult ShowModal(IWindow pOwner) {
             try {
                 if (this.license != null) {
                     // Display runs before the Authorized check, so the controls are filled even on
                     // the paths that return without showing the form.
-                    if (this.license.Registered) {
+                    if (this.license.Registered == "True") {
                         this.Display();
 
                         // check to see if the product has been authorized.
-                        if (this.license.Authorized) {
+                        if (this.license.Authorized == "True") {
                             //product has been authorized so allow it to run
                             this.license.CurrentScreen = DataLicenseScreens.MainMain;
                             // An already authorized product never shows this dialog. The caller is
                             // sent straight to the main screen.
-                            return BBDialogResult.Close;
+                            return BBDialogResult.OK;
                         } else {
                             //ASK USER FOR AUTHIRZATION CODE
-                            return Util.Convert(this.ShowDialog((IWin32Window)pOwner));
+                            return Util.ToBBDialogResult(this.ShowDialog((IWin32Window)pOwner));
                         }
                     } else {
                         //product is not registered, go to main registration dialog
                         this.license.CurrentScreen = DataLicenseScreens.MainCompany;
-                        return BBDialogResult.Close;
+                        return BBDialogResult.Retry;
                     }
                 } else { //License is null
                     // A null license aborts before anything is shown. The constructor leaves it
@@ -187,7 +193,7 @@ namespace Mirilix.Windows.Registration {
                 }
             } catch (Exception ex) {
                 RegistrationCoreVM.log.Err("Registration.FormAuthManual.ProcessShow", null, ex);
-                return BBDialogResult.Error;
+                return BBDialogResult.Abort;
             }
         }
 
@@ -245,7 +251,7 @@ namespace Mirilix.Windows.Registration {
                             if (this.license != null) {
                                 if (this.license.AuthorizeKeys(strTXT)) {
                                     //it is, now check again to see if the product is really authorized
-                                    if (this.license.Authorized) {
+                                    if (this.license.Authorized == "True") {
                                         //this time it is so authorize it.
                                         this.license.CurrentScreen = DataLicenseScreens.MainMain;
                                         // Retry closes the modal dialog. The caller is expected to
@@ -436,7 +442,7 @@ namespace Mirilix.Windows.Registration {
                 securityFile.WriteLine("Authorization Code.");
                 // Each section is written only when its method is flagged on the license. If no
                 // method is flagged, the file holds just the header lines.
-                if (this.license.GetDisplayAuthMethod(DataLicenseDisplayAuthFlags.AuthByEmail)) {
+                if (this.license.GetDisplayAuthMethod(DataLicenseDisplayAuthFlags.EMAIL)) {
                     securityFile.WriteLine();
                     securityFile.WriteLine("------------------------------------------------------------");
                     securityFile.WriteLine("Authorize by Email: ");
@@ -460,7 +466,7 @@ namespace Mirilix.Windows.Registration {
                     securityFile.WriteLine("computer.");
                     securityFile.WriteLine();
                 }
-                if (this.license.GetDisplayAuthMethod(DataLicenseDisplayAuthFlags.AuthByPhone)) {
+                if (this.license.GetDisplayAuthMethod(DataLicenseDisplayAuthFlags.PHONE)) {
                     securityFile.WriteLine();
                     securityFile.WriteLine("------------------------------------------------------------");
                     securityFile.WriteLine("Authorize by Phone:");
@@ -487,7 +493,7 @@ namespace Mirilix.Windows.Registration {
                     securityFile.WriteLine("  Security ID   = " + this.license.ComputerID);
                     securityFile.WriteLine();
                 }
-                if (this.license.GetDisplayAuthMethod(DataLicenseDisplayAuthFlags.AuthByPostal)) {
+                if (this.license.GetDisplayAuthMethod(DataLicenseDisplayAuthFlags.MAIL)) {
                     securityFile.WriteLine();
                     securityFile.WriteLine("------------------------------------------------------------");
                     securityFile.WriteLine("Authorize by postal mail: ");

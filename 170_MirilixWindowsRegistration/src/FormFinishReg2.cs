@@ -9,7 +9,7 @@ using IWindow = Mirilix.Core.Utilities.GUI.IWindow;
 
 namespace Mirilix.Windows.Registration
 {
-    public partial class FormFinishReg2 : Form, IFinishRegDialog
+    public partial class FormFinishReg2 : Form, IFinishRegDialog, IRegistrationFinishDialog
     {
         /// <summary>
         /// Captured once when the type is first used, so a change of UI culture after that does not
@@ -115,6 +115,14 @@ namespace Mirilix.Windows.Registration
         /// before returning. OK means authorized, Ignore means there is no licence and Cancel means
         /// an exception was logged.
         /// </summary>
+        public BBRegDialogResult ShowModal(object pOwner, bool pStayOntop, bool pShowFinish, IDataLicense pLicense)
+        {
+            StayOnTop = pStayOntop;
+            ShowFinish = pShowFinish;
+            License = pLicense;
+            return (BBRegDialogResult)ShowModal(pOwner as IWindow);
+        }
+
         public BBDialogResult ShowModal(IWindow pOwner)
         {
             try
@@ -122,17 +130,17 @@ namespace Mirilix.Windows.Registration
                 if (license != null)
                 {
                     // If we have a license key and we are registered then display OK
-                    if (license.Registered)
+                    if (license.Registered == "True")
                     {
                         // AuthorizeKeys runs first and Authorized is read only when it succeeds,
                         // so the flag reflects that call.
-                        if (license.AuthorizeKeys(license.ComputerKey) && license.Authorized)
+                        if (license.AuthorizeKeys(license.ComputerKey) && license.Authorized == "True")
                         {
                             Display();
                             // Display the forms
                             if (license.ShowFinishScreen)
                             {
-                                return Util.Convert(this.ShowDialog(pOwner));
+                                return Util.ToBBDialogResult(this.ShowDialog((IWin32Window)pOwner));
                             }
                             // The licence is authorized but this screen is not wanted, so the
                             // caller goes on without showing any dialog.
@@ -148,7 +156,7 @@ namespace Mirilix.Windows.Registration
                     {
                         // The licence is not registered here; setting the flag to false makes it
                         // match before the registration screen is asked for.
-                        license.Registered = false;
+                        license.Registered = "False";
                         license.CurrentScreen = DataLicenseScreens.Registration;
                         return BBDialogResult.Retry; // retry
                     }
@@ -178,7 +186,7 @@ namespace Mirilix.Windows.Registration
             {
                 if (RegistrationCoreVM.PerformUnregister(this, license, true, true, false) == BBDialogResult.OK)
                 {
-                    license.Registered = false;
+                    license.Registered = "False";
                     license.CurrentScreen = DataLicenseScreens.Registration;
                 }
                 else

@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using Mirilix.Core.Registration;
 using Mirilix.Core.Registration.Dependencies;
 using Mirilix.Core.Utilities.Dependencies;
+using IWindow = Mirilix.Core.Utilities.GUI.IWindow;
 
 
 namespace Mirilix.Windows.Registration
@@ -143,7 +144,7 @@ namespace Mirilix.Windows.Registration
                 if (license != null )
                 {
                     Display(-1);
-                    if (license.Registered)
+                    if (license.Registered == "True")
                     {
                         license.CurrentScreen = DataLicenseScreens.License;
                         return BBDialogResult.Retry;
@@ -156,7 +157,7 @@ namespace Mirilix.Windows.Registration
                     if (license.DisplayTrial(forceDisplay))
                     {
                         // Return either OK or Cancel
-                        userResult = Util.Convert( this.ShowDialog(pOwner));
+                        userResult = Util.ToBBDialogResult( this.ShowDialog((IWin32Window)pOwner));
                     }
                     return userResult;
                 }
@@ -273,7 +274,7 @@ namespace Mirilix.Windows.Registration
                 // Update status message
                 labelStatusMessage.Text = license.TrialMessage;
                 // Display a message
-                RegistrationCoreVM.MsgBox(this, "WARN_INVALID_REGISTRATION", "", true);
+                RegistrationCoreVM.MsgBox(new Mirilix.Core.Utilities.WinWrapper(Handle), "WARN_INVALID_REGISTRATION", "", true);
             }
         }
 
@@ -318,7 +319,7 @@ namespace Mirilix.Windows.Registration
                     // First
                     if (license.RegisterKeys(textBoxSerailNumber.Text, productKey1, productKey2))
                     {
-                        if (license.Registered)
+                        if (license.Registered == "True")
                         {
                             license.CurrentScreen = DataLicenseScreens.License;
                             // Setting DialogResult closes the modal dialog; ShowModal returns
@@ -348,7 +349,7 @@ namespace Mirilix.Windows.Registration
                                 if (otherLicensePossibility.RegisterKeys(textBoxSerailNumber.Text, productKey1, productKey2))
                                 {
                                     // By contract, if it succeeded to Register, then it is Registered.
-                                    if (otherLicensePossibility.Registered)
+                                    if (otherLicensePossibility.Registered == "True")
                                     {
                                         otherLicensePossibility.CurrentScreen = DataLicenseScreens.License;
                                         this.DialogResult = DialogResult.Retry;
@@ -375,15 +376,15 @@ namespace Mirilix.Windows.Registration
 
                         if (sReason == Strings.RegErrorPrivileges )
                         {
-                            RegistrationCoreVM.MsgBox(this, "ERR_USER_PRIVILEGES", "", true);
+                            RegistrationCoreVM.MsgBox(new Mirilix.Core.Utilities.WinWrapper(Handle), "ERR_USER_PRIVILEGES", "", true);
                         }
                         else if (sReason == Strings.RegErrorPrivileges)
                         {
-                            RegistrationCoreVM.MsgBox(this, "ERR_INVALID_VERSION", "", true);
+                            RegistrationCoreVM.MsgBox(new Mirilix.Core.Utilities.WinWrapper(Handle), "ERR_INVALID_VERSION", "", true);
                         }
                         else if (license.CheckOtherProductCodes(textBoxSerailNumber.Text, productKey1, productKey2, validProducts))
                         {
-                            RegistrationCoreVM.MsgBox(this, "ERR_INVALID_PRODUCT_CODE", "", true);
+                            RegistrationCoreVM.MsgBox(new Mirilix.Core.Utilities.WinWrapper(Handle), "ERR_INVALID_PRODUCT_CODE", "", true);
                         }
                         else
                         {
@@ -432,6 +433,15 @@ namespace Mirilix.Windows.Registration
         }
  
         #region IRegistrationDialog Members
+
+        public BBRegDialogResult ShowModal(object pOwner, bool pStayOntop, bool pForceDisplay, IDataLicense pLicense)
+        {
+            StayOnTop = pStayOntop;
+            ForceDisplay = pForceDisplay;
+            License = pLicense;
+            Licenses = new List<IDataLicense> { pLicense };
+            return (BBRegDialogResult)ShowModal(pOwner as IWindow);
+        }
 
         /// <summary>Always will display even if truel and registered are false</summary>
         public bool ForceDisplay

@@ -15,7 +15,7 @@ namespace Mirilix.Windows.Registration
     /// Registration step that asks whether to authorize over the web or manually; ShowModal tries
     /// web authorization once before showing any UI.
     /// </summary>
-    public class FormSoftwareAuthorize2 : Form, IRegDialogBase
+    public class FormSoftwareAuthorize2 : Form, IRegDialogBase, IAuthorizationDialog
     {
         private IContainer components;
         private Panel panelline;
@@ -104,10 +104,10 @@ namespace Mirilix.Windows.Registration
                 // radioButtonAutomatic is enabled!!! Therefore, we need to enable user to
                 // be able to switch to manual authorization.
 
-                this.radioButtonAutomatic.Enabled = this.be.GetDisplayAuthMethod(DataLicenseDisplayAuthFlags.Online);
+                this.radioButtonAutomatic.Enabled = this.be.GetDisplayAuthMethod(DataLicenseDisplayAuthFlags.ONLINE);
                 // If both methods come back disabled, both checks below run and Manual ends up
                 // checked, though neither button can be changed.
-                this.radioButtonManual.Enabled = this.be.GetDisplayAuthMethod(DataLicenseDisplayAuthFlags.Offline);
+                this.radioButtonManual.Enabled = this.be.GetDisplayAuthMethod(DataLicenseDisplayAuthFlags.MANUAL);
 
                 // in case one of the radioButton controls is disabled then switch to the other one
                 if (!this.radioButtonManual.Enabled)
@@ -127,21 +127,28 @@ namespace Mirilix.Windows.Registration
         /// Returns OK or Abort without UI when already authorized, Abort when not registered, Error
         /// when no license is set, and Cancel when an exception is logged.
         /// </summary>
+        public BBRegDialogResult ShowModal(object pOwner, bool pStayOntop, IDataLicense pLicense, string registrationURL)
+        {
+            StayOnTop = pStayOntop;
+            License = pLicense;
+            return (BBRegDialogResult)ShowModal(pOwner as IWindow);
+        }
+
         public BBDialogResult ShowModal(IWindow pOwner)
         {
             try
             {
                 if (be != null)
                 {
-                    if (be.Registered)
+                    if (be.Registered == "True")
                     {
-                        if (be.Authorized)
+                        if (be.Authorized == "True")
                         {
                             be.CurrentScreen = DataLicenseScreens.Authorized;
 
                             // Gets the first-pass flag, so the answer can differ between the
                             // silent pre-check and a later call.
-                            if (be.IsTempAuthorized(this.bf))
+                            if (be.IsTempAuthorized(this.bf) == "True")
                             {
                                 return BBDialogResult.OK;
                             }
@@ -166,7 +173,7 @@ namespace Mirilix.Windows.Registration
                                 if (bd == BBDialogResult.Abort)
                                 {
                                     be.CurrentScreen = DataLicenseScreens.Registration;
-                                    be.Registered = false;
+                                    be.Registered = "False";
                                     return bd;
                                 }
                                 this.bf = false;
@@ -193,7 +200,7 @@ namespace Mirilix.Windows.Registration
                 {
                     RegistrationCoreVM.MsgBox(pOwner, "WARN_PROC_LICENSE_FILE", "", true);
                 }
-                return BBDialogResult.Error;
+                return BBDialogResult.Abort;
             }
             catch (Exception ex) { RegistrationCoreVM.log.Err("Registration.FormSoftAuth2.ProcessShow", null, ex); }
             return BBDialogResult.Cancel;
@@ -206,7 +213,7 @@ namespace Mirilix.Windows.Registration
                 // The button's DialogResult is Retry, so the form closes with Retry and the caller
                 // reads CurrentScreen to go back to registration.
                 be.CurrentScreen = DataLicenseScreens.Registration;
-                be.Registered = false;
+                be.Registered = "False";
             }
             catch (Exception ex) { RegistrationCoreVM.log.Err("Registration.FormSoftAuth2.buttonBack_Click", null, ex); }
         }
@@ -221,7 +228,7 @@ namespace Mirilix.Windows.Registration
 
                     // If the web check fails the form stays open with no result set, so the user
                     // can retry or choose manual.
-                    if (be.Authorized) // web was ok so close and return ok
+                    if (be.Authorized == "True") // web was ok so close and return ok
                     {
                         be.CurrentScreen = DataLicenseScreens.Authorized;
                         this.DialogResult = DialogResult.Retry;

@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using Microsoft.Win32;
 using System.Security.AccessControl;
 using System.Globalization;
+using Mirilix.Core.SharedUtilities;
 
 namespace Mirilix.Windows.Registration
 {

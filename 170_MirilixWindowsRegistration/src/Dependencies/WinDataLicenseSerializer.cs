@@ -1,7 +1,7 @@
 using Microsoft.Win32;
 using Mirilix.Core.Registration.Dependencies;
 using System;
-using Mirilix.Utilities.Interop;
+using Mirilix.Core.Utilities.Interop;
 using System.Windows.Forms;
 
 
@@ -14,6 +14,13 @@ namespace Mirilix.Windows.Registration.Dependencies
     internal class WinDataLicenseSerializer : IDataLicenseSerializer
     {
         string mPath;
+        private const string REG_KEY_PREVIOUSLY_AUTHORIZED = "{0F1E53DF-B800-42F7-A11F-6E1FBF8D2E41}";
+
+        // Win32 registry codes of the AdvApi32 calls below
+        private const int ERROR_SUCCESS = 0;
+        private const int REG_CREATED_NEW_KEY = 1;
+        private const uint REG_SZ = 1;
+        private const uint REG_BINARY = 3;
 
         public WinDataLicenseSerializer()
         {
@@ -44,7 +51,7 @@ namespace Mirilix.Windows.Registration.Dependencies
             //Since this key contains an inheritable REG_BINARY key we need to open it with KEY_READ, KEY_WRITE, and KEY_SET_VALUE
             AdvApi32.SAREnum LicenseRegFlags = AdvApi32.SAREnum.KEY_READ | AdvApi32.SAREnum.KEY_WRITE | AdvApi32.SAREnum.KEY_SET_VALUE;
             result = AdvApi32.RegCreateKeyEx(AdvApi32.HkeyLocalMachine, @"Software\Mirilix Software\Licenses", 0, null, 0, LicenseRegFlags, (IntPtr)0, out regKey, out status);
-            if (result == (int)AdvApi32.RegCreateKeyStatus.ERROR_SUCCESS && regKey != IntPtr.Zero)
+            if (result == ERROR_SUCCESS && regKey != IntPtr.Zero)
             {
                 // A null or empty serial removes the "Registered" value rather than storing an
                 // empty string.
@@ -57,7 +64,7 @@ namespace Mirilix.Windows.Registration.Dependencies
                     // The terminator is appended so the stored string is null-terminated; the
                     // length passed is the character count including it, e.g. "AB12" becomes 5.
                     pSN += "\0";
-                    result = AdvApi32.RegSetValueEx(regKey, "Registered", 0, AdvApi32.RegistryValueTypes.SZ, pSN, pSN.Length);
+                    result = AdvApi32.RegSetValueEx(regKey, "Registered", 0, REG_SZ, pSN, pSN.Length);
                 }
                 // Flushing before closing pushes the change to disk at once instead of waiting for
                 // a lazy write.
@@ -80,11 +87,11 @@ namespace Mirilix.Windows.Registration.Dependencies
 
             AdvApi32.SAREnum LicenseRegFlags = AdvApi32.SAREnum.KEY_READ | AdvApi32.SAREnum.KEY_WRITE | AdvApi32.SAREnum.KEY_SET_VALUE;
             result = AdvApi32.RegCreateKeyEx(AdvApi32.HkeyLocalMachine, mPath, 0, null, 0, LicenseRegFlags, (IntPtr)0, out regKey, out status);
-            if (result == (int)AdvApi32.RegCreateKeyStatus.ERROR_SUCCESS && regKey != IntPtr.Zero)
+            if (result == ERROR_SUCCESS && regKey != IntPtr.Zero)
             {
-                pCreateNewValue = (status == (int)AdvApi32.RegOpenKeyStatus.REG_CREATED_NEW_KEY);
+                pCreateNewValue = (status == REG_CREATED_NEW_KEY);
                 // A null array throws here, after the key has been opened and before it is closed.
-                result = AdvApi32.RegSetValueEx(regKey, "Register.Key", 0, AdvApi32.RegistryValueTypes.BINARY, bytes, bytes.Length);
+                result = AdvApi32.RegSetValueEx(regKey, "Register.Key", 0, REG_BINARY, bytes, bytes.Length);
                 AdvApi32.RegFlushKey(regKey);
                 AdvApi32.RegCloseKey(regKey);
             }
@@ -105,7 +112,7 @@ namespace Mirilix.Windows.Registration.Dependencies
             AdvApi32.SAREnum LicenseRegFlags = IntPtr.Size == 4 ?
                     AdvApi32.SAREnum.KEY_READ | AdvApi32.SAREnum.KEY_WOW64_64KEY : AdvApi32.SAREnum.KEY_READ;
             pStatus = AdvApi32.RegOpenKeyEx(AdvApi32.HkeyLocalMachine, pRegKeyPath, 0, LicenseRegFlags, out regKey);
-            if (pStatus == (int)AdvApi32.RegSysErrorCode.ERROR_SUCCESS && regKey != IntPtr.Zero)
+            if (pStatus == ERROR_SUCCESS && regKey != IntPtr.Zero)
             {
                 uint type = 0;
                 Int32 size = -1;
@@ -149,7 +156,7 @@ namespace Mirilix.Windows.Registration.Dependencies
                     AdvApi32.SAREnum.KEY_READ | AdvApi32.SAREnum.KEY_WOW64_64KEY : AdvApi32.SAREnum.KEY_READ;
             // Same 64-bit view rule and two-step size query as ReadFromRegistry.
             pStatus = AdvApi32.RegOpenKeyEx(AdvApi32.HkeyLocalMachine, @"Software\SOLDARIX", 0, LicenseRegFlags, out regKey);
-            if (pStatus == (int)AdvApi32.RegSysErrorCode.ERROR_SUCCESS && regKey != IntPtr.Zero)
+            if (pStatus == ERROR_SUCCESS && regKey != IntPtr.Zero)
             {
                 uint type = 0;
                 Int32 size = -1;
@@ -173,9 +180,9 @@ namespace Mirilix.Windows.Registration.Dependencies
 
             AdvApi32.SAREnum LicenseRegFlags = AdvApi32.SAREnum.KEY_READ | AdvApi32.SAREnum.KEY_WRITE | AdvApi32.SAREnum.KEY_SET_VALUE;
             pStatus = AdvApi32.RegCreateKeyEx(AdvApi32.HkeyLocalMachine, @"Software\SOLDARIX", 0, null, 0, LicenseRegFlags, (IntPtr)0, out regKey, out status);
-            if (pStatus == (int)AdvApi32.RegCreateKeyStatus.ERROR_SUCCESS && regKey != IntPtr.Zero)
+            if (pStatus == ERROR_SUCCESS && regKey != IntPtr.Zero)
             {
-                pStatus = AdvApi32.RegSetValueEx(regKey, pKey, 0, AdvApi32.RegistryValueTypes.BINARY, bytes, bytes.Length);
+                pStatus = AdvApi32.RegSetValueEx(regKey, pKey, 0, REG_BINARY, bytes, bytes.Length);
                 AdvApi32.RegCloseKey(regKey);
             }
             // True whenever a handle was obtained, even if the value write itself failed; check
@@ -184,5 +191,53 @@ namespace Mirilix.Windows.Registration.Dependencies
         }
 
         #endregion registry
+
+        #region IDataLicenseSerializer
+        public void SaveSerialNumber(string pSN, string productEdition)
+        {
+            SaveSerialNumber(pSN);
+        }
+
+        void IDataLicenseSerializer.SaveToRegistry(byte[] bytes, out bool pCreateNewValue)
+        {
+            SaveToRegistry(bytes, out pCreateNewValue);
+        }
+
+        public byte[] ReadFromRegistry()
+        {
+            int status;
+            return ReadFromRegistry(mPath, out status);
+        }
+
+        public byte[] GetComputerId(string pKey)
+        {
+            int status = 0;
+            return GetComputerId(pKey, ref status);
+        }
+
+        public void SetComputerId(string pKey, byte[] bytes)
+        {
+            int status = 0;
+            SetComputerId(pKey, bytes, ref status);
+        }
+
+        /// <summary>
+        /// The flag is the presence of this key under HKEY_CLASSES_ROOT; it holds no data.
+        /// </summary>
+        public bool ReadPreviouslyAuthorized()
+        {
+            using (RegistryKey key = Registry.ClassesRoot.OpenSubKey(REG_KEY_PREVIOUSLY_AUTHORIZED, false))
+            {
+                return key != null;
+            }
+        }
+
+        public void SavePreviouslyAuthorized()
+        {
+            using (RegistryKey key = Registry.ClassesRoot.CreateSubKey(REG_KEY_PREVIOUSLY_AUTHORIZED))
+            {
+            }
+        }
+        #endregion IDataLicenseSerializer
     }
 }

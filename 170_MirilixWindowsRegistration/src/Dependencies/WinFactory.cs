@@ -95,9 +95,15 @@ namespace Mirilix.Windows.Registration.Dependencies
             return mReg;
         }
 
+        public override bool SaveSerialNumber(string pSN)
+        {
+            new WinDataLicenseSerializer().SaveSerialNumber(pSN);
+            return true;
+        }
+
         public override double GetPingPeriod(double pDefaultPeriod)
         {
-            return (Util.GetLastPingTime(pDefaultPeriod));
+            return (Util.GetPingPeriod(pDefaultPeriod));
         }
 
         public override DateTime LastPingTime

@@ -1,5 +1,8 @@
 using Mirilix.Core.Registration.Dependencies;
+using Mirilix.Core.Registration;
+using Mirilix.Core.Utilities.Brand;
 using Mirilix.Core.Utilities.Dependencies;
+using IUIProgressWindow = Mirilix.Core.Utilities.Dependencies.IUIProgressWindow;
 
 namespace Mirilix.Windows.Registration.Dependencies
 {
@@ -34,6 +37,36 @@ namespace Mirilix.Windows.Registration.Dependencies
         public IUIProgressWindow CreateProgressDialog(string pTitle)
         {
             return new WinProgressDialog(pTitle);
+        }
+
+        public IRegistrationDialog CreateRegistrationDialog(IRegistration registration, IBrandManager brand)
+        {
+            return new FormRegistration2();
+        }
+
+        public IAuthorizationDialog CreateAuthorationSelectionDialog(IRegistration registration, IBrandManager brand, string language)
+        {
+            return new FormSoftwareAuthorize2();
+        }
+
+        public IAuthorizationDialog CreateManualAuthorizationDialog(IRegistration registration, IBrandManager brand)
+        {
+            return new FormAuthManual2();
+        }
+
+        public IRegistrationFinishDialog CreateFinishRegistrationDialog(IRegistration registration, IBrandManager brand, string msgComplete)
+        {
+            return new FormFinishReg2();
+        }
+
+        public Mirilix.Core.Registration.Dependencies.IUIProgressWindow CreateProgressDialog(string pTitle, string msgComplete)
+        {
+            return new Mirilix.Core.Registration.Dialogs.WinProgressDialog(pTitle, msgComplete);
+        }
+
+        public IRegistrationOpenIDDialog CreateOpenIDLoginDialog()
+        {
+            return new Mirilix.Core.Registration.Dialogs.OpenIDLogin();
         }
     }
 }
