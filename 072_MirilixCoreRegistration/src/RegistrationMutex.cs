@@ -135,7 +135,7 @@ namespace Mirilix.Core.Registration
 
 	internal struct FLThreadData
 	{
-		public IDataLicense pDataLicenseAtStart; // mend: the class DataLicense (IDataLicense) is left out of the build; nothing reads this field
+		public IDataLicense pDataLicenseAtStart; // nothing reads this field
 		public string szApplicationName;
 		public ApplicationContextType AppType;
 	}
