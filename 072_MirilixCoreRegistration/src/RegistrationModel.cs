@@ -164,8 +164,8 @@ namespace Mirilix.Core.Registration
         }
 
         /// <summary>
-        /// A perpetual licence authorized under another computer name is authorized again online
-        /// under the current one; false when that fails.
+        /// A perpetual licence authorized under another computer name tells the licensing service
+        /// the new name (the update command); false when the service did not take it.
         /// </summary>
         public bool HandlePerpetualLicenseComputerNameChange(string msgComplete)
         {
@@ -176,8 +176,9 @@ namespace Mirilix.Core.Registration
             if (string.Equals(license.ComputerName, Environment.MachineName, StringComparison.OrdinalIgnoreCase))
                 return true;
 
-            _registration.DoWebAuthorization(null, license, false, msgComplete, false);
-            return license.Authorized == STR_TRUE;
+            AWebCommand update = GetProcessUpdateVersion(Environment.MachineName);
+            _registration.PerformCommandWithProgress(license, Properties.Resources.MsgOnlineAuthorization, null, update, false, false, msgComplete);
+            return update.Status == AWebCommand.WebCommandStatus.Success;
         }
 
         public string GetSerialNumber()
