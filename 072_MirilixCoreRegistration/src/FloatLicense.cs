@@ -14,6 +14,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
+using BBMutex = Mirilix.Core.Utilities.BBMutex;
 
 namespace Mirilix.Core.Registration
 {
@@ -201,6 +202,27 @@ namespace Mirilix.Core.Registration
 			return s_FloatingInstance;
 		}
 
+
+		/// <summary>
+		/// The floating licence of the process, made over the model that RegistrationCoreVM uses
+		/// when none was made yet.
+		/// </summary>
+		internal static FloatLicense Instance
+		{
+			get
+			{
+				return s_FloatingInstance ?? GetOrCreateInstance(RegistrationCoreVM.Model, RegistrationCoreVM.log, RegistrationCoreVM.LocalDataFolder, RegistrationCoreVM.FileFactory);
+			}
+		}
+
+		/// <summary>
+		/// Open (96) and universal serials hold a floating seat.
+		/// </summary>
+		public static bool isSerialNumFloating(string serialNum)
+		{
+			LicenseType licenseType = DataLicense.GetLicenseTypeFromSerial(serialNum);
+			return licenseType == LicenseType.Open || licenseType == LicenseType.Universal;
+		}
 
 		private FloatLicense(IRegistrationInternal registrationInternal, ILogger logger, string localAppDataPath, IFileSourceFactory fileFactory)
 		{

@@ -25,6 +25,8 @@ namespace Mirilix.Core.Registration
         Extreme     = 0x172, // 370
         Studio      = 0x258, // 600
         Mac         = 0x327, // 807
+        Math        = 0x328, // 808
+        Reader      = 0x329, // 809
     }
 
     /// <summary>
@@ -96,6 +98,7 @@ namespace Mirilix.Core.Registration
         eRegistration, // when the VerifyNow dialog appears
         eRuntime, // during runtime, not used currently
         ePlugins,
+        eInvalid, // no context set yet
     }
 
     /// <summary>
