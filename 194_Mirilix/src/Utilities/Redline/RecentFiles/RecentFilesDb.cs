@@ -290,7 +290,7 @@ namespace Mirilix.Utilities.Redline.RecentFiles
         /// </summary>
         public RecentFilesDb()
         {
-            m_readerWriterLock = new AccessGate();
+            m_readerWriterLock = new System.Threading.ReaderWriterLock();
         }
 
         /// <summary>
@@ -302,7 +302,7 @@ namespace Mirilix.Utilities.Redline.RecentFiles
         /// <param name="pDeleteExisting"> Whether to start from scratch instead of reading existing db files in the directory. Do not set to true for the main thread.</param>
         public RecentFilesDb(string pDbDirectory, bool pDeleteExisting)
         {
-            m_readerWriterLock = new AccessGate();
+            m_readerWriterLock = new System.Threading.ReaderWriterLock();
             // Set before LoadOrCreate so that Refresh and Rewrite can reload the same directory.
             m_strLoadedDirectory = pDbDirectory;
             LoadOrCreate(pDbDirectory, pDeleteExisting);
@@ -342,7 +342,7 @@ namespace Mirilix.Utilities.Redline.RecentFiles
                 if (m_recentFilesAreaTable == null)
                     return new DateTime();
 
-                return m_recentFilesAreaTable.DateTimeLastCleaningTimeStamp;
+                return m_recentFilesAreaTable.Timestamp;
             }
         }
 
@@ -851,7 +851,7 @@ namespace Mirilix.Utilities.Redline.RecentFiles
         private const uint RecentFileAccessesTableHeaderValue = 1;
         private const uint PinnedItemsTableHeaderValue = 1;
 
-        private AccessGate m_readerWriterLock;
+        private System.Threading.ReaderWriterLock m_readerWriterLock;
         private RecentFileStore<RecentFileDbItem> m_recentFilesAreaTable;
         private RecentFileStore<FileAccessDbItem> m_listRecentFileAccessesAreaTable;
         private Dictionary<long, RecentFileDbItem> m_dictRecentFiles;
@@ -900,10 +900,10 @@ namespace Mirilix.Utilities.Redline.RecentFiles
             areaCleaningTemp.WriteAll(listFileAccess);
 
             // Delete the currently stored tables items, so  as to allow the rename on below on these 2 files
-            File.Delete(m_recentFilesAreaTable.FilePath());
-            File.Move(strRecentTempFilePath, m_recentFilesAreaTable.FilePath());
-            File.Delete(m_listRecentFileAccessesAreaTable.FilePath());
-            File.Move(strRecentAccessTempFilePath, m_listRecentFileAccessesAreaTable.FilePath());
+            File.Delete(m_recentFilesAreaTable.FilePath);
+            File.Move(strRecentTempFilePath, m_recentFilesAreaTable.FilePath);
+            File.Delete(m_listRecentFileAccessesAreaTable.FilePath);
+            File.Move(strRecentAccessTempFilePath, m_listRecentFileAccessesAreaTable.FilePath);
             //Just call regular Create to reload tables, now that the files have been written to disk. However, non of the pinned items (folder or 
             // file) have been touched so we preserve them as is.
             LoadOrCreate(m_strLoadedDirectory, false);

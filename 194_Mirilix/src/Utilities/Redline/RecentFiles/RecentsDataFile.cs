@@ -148,8 +148,8 @@ namespace Mirilix.Utilities.Redline.RecentFiles
 		#endregion
 
 
-		#region public RecentsDataFile(RecentFilesDb db, string pFullpath, uint pVersion, InsertItemsFn<T> fnInsert = null, bool pIsOpeningExisting = false)
-		public RecentsDataFile(RecentFilesDb db, string pFullpath, uint pVersion, InsertItemsFn<T> fnInsert = null, bool pIsOpeningExisting = false)
+		#region public RecentsDataFile(RecentFilesDb db, string pFullpath, uint pVersion, ItemsAction<T> fnInsert = null, bool pIsOpeningExisting = false)
+		public RecentsDataFile(RecentFilesDb db, string pFullpath, uint pVersion, ItemsAction<T> fnInsert = null, bool pIsOpeningExisting = false)
 		{
 			this.mPath = pFullpath;
 			if (pIsOpeningExisting)
@@ -222,8 +222,8 @@ namespace Mirilix.Utilities.Redline.RecentFiles
 		}
 		#endregion
 
-		#region private void loadFile(string pFullpath, uint pVersion, InsertItemsFn<T> fnInsert, RecentFilesDb db)
-		private void loadFile(string pFullpath, uint pVersion, InsertItemsFn<T> fnInsert, RecentFilesDb db)
+		#region private void loadFile(string pFullpath, uint pVersion, ItemsAction<T> fnInsert, RecentFilesDb db)
+		private void loadFile(string pFullpath, uint pVersion, ItemsAction<T> fnInsert, RecentFilesDb db)
 		{
 			if (fnInsert != null)
 			{
