@@ -86,6 +86,11 @@ namespace Mirilix.Admin.Library
 
         public static bool BootSection = false;
 
+        /// <summary>
+        /// The ping task started while booting, if any; the user step waits for it before closing the log
+        /// </summary>
+        public static System.Threading.Tasks.Task BootPingTask = null;
+
         private static int m_iEdition = -1;
         private static bool _AutoCheckOutEnabled = false;
 

@@ -25,7 +25,7 @@ namespace Mirilix.Admin.User
 				// during this run.
 				AdminManager.BootPingTask = null;
 
-				AdminManager.StaticInit(true);
+				AdminManager.StaticInit();
 
 				// Inner errors are logged rather than shown, and log.End still runs before the log
 				// is closed.
@@ -37,7 +37,7 @@ namespace Mirilix.Admin.User
 					adminMgr.Silent = true;
 					adminMgr.Load();
 					adminMgr.ProcessInstallUser("", "");
-					adminMgr.AdminSubManager.AdminUserClearUserChoice();
+					adminMgr.AdminUserClearUserChoice();
 					Brewery.Printer.PageSizeConfig.Synchronize();
 					// Waits up to 10 seconds for the boot ping task, if it was started
 					if (AdminManager.BootPingTask != null)
