@@ -296,6 +296,45 @@ namespace Mirilix.Admin.Library
         }
 
         /// <summary>
+        /// Whether the Office plug-in converts with Aspose ("UseAspose" under Plugins\Office: "1", or no value, means yes)
+        /// </summary>
+        public static bool UseAspose
+        {
+            get
+            {
+                IBBRegistryKey key = null;
+                try
+                {
+                    key = _registry.CurrentUser.OpenSubKey(REG_KEY_PLUGINS + "\\Office");
+                    return key == null || key.GetValue("UseAspose") == null || (string)key.GetValue("UseAspose") == "1";
+                }
+                catch (Exception e)
+                {
+                    log.Err("AdminManager.UseAspose", string.Empty, e);
+                    return true;
+                }
+                finally
+                {
+                    if (key != null)
+                        key.Close();
+                }
+            }
+            set
+            {
+                try
+                {
+                    IBBRegistryKey key = _registry.CurrentUser.CreateSubKey(REG_KEY_PLUGINS + "\\Office");
+                    key.SetValue("UseAspose", value ? "1" : "0");
+                    key.Close();
+                }
+                catch (Exception e)
+                {
+                    log.Err("AdminManager.UseAspose", string.Empty, e);
+                }
+            }
+        }
+
+        /// <summary>
         /// Get/set the NoInstallPrinter registry key
         /// </summary>
         /// <param name="pSetKey">if true, sets the key to 1</param>

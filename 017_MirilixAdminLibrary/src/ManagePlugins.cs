@@ -59,6 +59,14 @@ namespace Mirilix.Admin.Library
 
         private bool _hasLabsEntitlement;
 
+        /// <summary>
+        /// Install flags of the Labs plug-ins
+        /// </summary>
+        public enum Labs
+        {
+            LABS_BASE = 1024
+        }
+
         private bool IsPluginVersionInstalled(string revuYear)
         {
             bool isInstalled = false;

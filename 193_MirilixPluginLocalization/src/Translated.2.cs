@@ -228,6 +228,14 @@ namespace Mirilix.Plugin.Localization
             }
         }
 
+        public string CheckBoxUseMicrosoftPDF
+        {
+            get
+            {
+                return Properties.Translated.Resources.CheckBoxUseMicrosoftPDF;
+            }
+        }
+
         public string CheckBoxAutoSort
         {
             get

@@ -19,12 +19,9 @@ using Mirilix.Core.Utilities.Extensions;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.Brand;
 using Mirilix.Core.Utilities.Stamp;
-using Mirilix.Core.Utilities.File;
 using Mirilix.Core.Utilities.GUI;
 using Mirilix.Core.Utilities.Interop;
-using Mirilix.Core.Utilities.Logger;
 using Mirilix.Core.Utilities.UI;
-using Mirilix.Core.Utilities.UI.Control;
 using Mirilix.Core.Utilities.UI.Support;
 using Mirilix.Plugin.Localization;
 
@@ -32,6 +29,8 @@ using SelviDex;
 using SelviDex.GUI;
 
 using CoreLoc = Mirilix.Plugin.Localization.CoreLoc;
+using Media = Mirilix.Admin.Library.Media;
+using SDK = SelviDex;
 
 
 
@@ -1487,7 +1486,7 @@ namespace Mirilix.Admin
 								manager.Load();
 								manager.ManagePrinter.PrinterUninstall(false);
 								manager.NoInstallPrinter(true);
-								manager.ManagePrinter.MonitorRestart(ManagePrinter.PrintMonitorKillTypes.Exe);
+								manager.ManagePrinter.MonitorRestart(ManagePrinter.PrintMonitorKillTypes.KillAll);
 								break;
 							}
 
@@ -3130,7 +3129,7 @@ namespace Mirilix.Admin
 		{
 			Cursor curCur = this.Cursor;
 			Cursor = Cursors.WaitCursor;
-			m_oAdminManager.ManagePrinter.MonitorRestart (ManagePrinter.PrintMonitorKillTypes.Both);
+			m_oAdminManager.ManagePrinter.MonitorRestart (ManagePrinter.PrintMonitorKillTypes.Restart);
 			Cursor = curCur;
 			timerRefresh.Enabled = true;
 		}
@@ -3139,7 +3138,7 @@ namespace Mirilix.Admin
 		{
 			Cursor curCur = this.Cursor;
 			Cursor = Cursors.WaitCursor;
-			m_oAdminManager.ManagePrinter.MonitorRestart (ManagePrinter.PrintMonitorKillTypes.None);
+			m_oAdminManager.ManagePrinter.MonitorRestart (ManagePrinter.PrintMonitorKillTypes.Kill);
 			Cursor = curCur;
 			timerRefresh.Enabled = true;
 		}
