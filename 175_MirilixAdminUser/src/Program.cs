@@ -20,6 +20,8 @@ namespace Mirilix.Admin.User
 			{
 				Application.EnableVisualStyles();
 				Application.SetCompatibleTextRenderingDefault(false);
+				// AdminManager reads its logger and brand from the utilities factory's worker
+				Mirilix.Windows.Utilities.Dependencies.WinUtilitiesFactory.Create(true);
 				AdminManager.BootSection = true;
 				// Cleared before StaticInit so the later wait only applies to a ping task started
 				// during this run.

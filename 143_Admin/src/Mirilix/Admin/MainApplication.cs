@@ -27,6 +27,8 @@ namespace Mirilix.Admin
 		/// </summary>
 		private static void DoMain(string[] args)
 		{
+			// AdminManager reads its logger and brand from the utilities factory's worker
+			Mirilix.Windows.Utilities.Dependencies.WinUtilitiesFactory.Create(true);
 			FormPbMngr.DoMain(args);
 		}
 	}

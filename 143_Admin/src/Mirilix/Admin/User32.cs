@@ -1,3 +1,4 @@
+using System;
 using System.Runtime.InteropServices;
 
 namespace Mirilix.Admin
@@ -8,9 +9,17 @@ namespace Mirilix.Admin
     internal static class User32
     {
         /// <summary>
-        /// Marks the process as aware of the system DPI, so Windows does not scale its windows
+        /// Marks the process as aware of the system DPI, so Windows does not scale its windows; other systems do not
+        /// scale them, and the call does nothing there
         /// </summary>
-        [DllImport("user32.dll")]
-        internal static extern bool SetProcessDPIAware();
+        internal static bool SetProcessDPIAware()
+        {
+            if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+                return false;
+            return NativeSetProcessDPIAware();
+        }
+
+        [DllImport("user32.dll", EntryPoint = "SetProcessDPIAware")]
+        private static extern bool NativeSetProcessDPIAware();
     }
 }
