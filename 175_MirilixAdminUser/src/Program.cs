@@ -16,12 +16,18 @@ namespace Mirilix.Admin.User
 		[STAThread]
 		static void Main()
 		{
+			// AdminManager reads its logger and brand from the utilities factory's worker; DoMain is a method of its
+			// own so that AdminManager's static initializer runs after the worker is made.
+			Mirilix.Windows.Utilities.Dependencies.WinUtilitiesFactory.Create(true);
+			DoMain();
+		}
+
+		private static void DoMain()
+		{
 			try
 			{
 				Application.EnableVisualStyles();
 				Application.SetCompatibleTextRenderingDefault(false);
-				// AdminManager reads its logger and brand from the utilities factory's worker
-				Mirilix.Windows.Utilities.Dependencies.WinUtilitiesFactory.Create(true);
 				AdminManager.BootSection = true;
 				// Cleared before StaticInit so the later wait only applies to a ping task started
 				// during this run.
