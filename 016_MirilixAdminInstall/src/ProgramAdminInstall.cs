@@ -16,6 +16,14 @@ namespace Mirilix.Admin.Install
         [STAThread]
         static void Main(string[] args)
         {
+            // AdminManager reads its logger and brand from the utilities factory's worker; DoMain is a method of its
+            // own so that AdminManager's static initializer runs after the worker is made.
+            Mirilix.Windows.Utilities.Dependencies.WinUtilitiesFactory.Create(true);
+            DoMain(args);
+        }
+
+        private static void DoMain(string[] args)
+        {
             try
             {
                 Application.EnableVisualStyles();
@@ -204,7 +212,7 @@ namespace Mirilix.Admin.Install
                     try
                     {
                         adminV2.Load();
-                        adminV2.ProcessInstall(iAVSeats, bShowRevSplash, bOverride32, defaultPaperSize, ncPath, prefsPath, bDisableAnalytics, bAllowDesktopRevu, bDeskStapler, bundleYear, qLinksEnabled, bSeatsSpecified);
+                        adminV2.ProcessInstall(iAVSeats, bShowRevSplash, bOverride32, defaultPaperSize, ncPath, joPath, prefsPath, false, bDisableAnalytics, bAllowDesktopRevu, bDeskStapler, bundleYear, qLinksEnabled);
                     }
                     catch (Exception ex)
                     {
