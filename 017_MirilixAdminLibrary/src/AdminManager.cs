@@ -86,6 +86,11 @@ namespace Mirilix.Admin.Library
 
         public static bool BootSection = false;
 
+        /// <summary>
+        /// The ping task started while booting, if any; the user step waits for it before closing the log
+        /// </summary>
+        public static System.Threading.Tasks.Task BootPingTask = null;
+
         private static int m_iEdition = -1;
         private static bool _AutoCheckOutEnabled = false;
 
@@ -286,6 +291,45 @@ namespace Mirilix.Admin.Library
                     {
                         log.Err("AdminManager.AutoCheckOut", string.Empty, e);
                     }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Whether the Office plug-in converts with Aspose ("UseAspose" under Plugins\Office: "1", or no value, means yes)
+        /// </summary>
+        public static bool UseAspose
+        {
+            get
+            {
+                IBBRegistryKey key = null;
+                try
+                {
+                    key = _registry.CurrentUser.OpenSubKey(REG_KEY_PLUGINS + "\\Office");
+                    return key == null || key.GetValue("UseAspose") == null || (string)key.GetValue("UseAspose") == "1";
+                }
+                catch (Exception e)
+                {
+                    log.Err("AdminManager.UseAspose", string.Empty, e);
+                    return true;
+                }
+                finally
+                {
+                    if (key != null)
+                        key.Close();
+                }
+            }
+            set
+            {
+                try
+                {
+                    IBBRegistryKey key = _registry.CurrentUser.CreateSubKey(REG_KEY_PLUGINS + "\\Office");
+                    key.SetValue("UseAspose", value ? "1" : "0");
+                    key.Close();
+                }
+                catch (Exception e)
+                {
+                    log.Err("AdminManager.UseAspose", string.Empty, e);
                 }
             }
         }

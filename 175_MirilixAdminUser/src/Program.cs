@@ -16,6 +16,14 @@ namespace Mirilix.Admin.User
 		[STAThread]
 		static void Main()
 		{
+			// AdminManager reads its logger and brand from the utilities factory's worker; DoMain is a method of its
+			// own so that AdminManager's static initializer runs after the worker is made.
+			Mirilix.Windows.Utilities.Dependencies.WinUtilitiesFactory.Create(true);
+			DoMain();
+		}
+
+		private static void DoMain()
+		{
 			try
 			{
 				Application.EnableVisualStyles();
@@ -25,7 +33,7 @@ namespace Mirilix.Admin.User
 				// during this run.
 				AdminManager.BootPingTask = null;
 
-				AdminManager.StaticInit(true);
+				AdminManager.StaticInit();
 
 				// Inner errors are logged rather than shown, and log.End still runs before the log
 				// is closed.
@@ -37,7 +45,7 @@ namespace Mirilix.Admin.User
 					adminMgr.Silent = true;
 					adminMgr.Load();
 					adminMgr.ProcessInstallUser("", "");
-					adminMgr.AdminSubManager.AdminUserClearUserChoice();
+					adminMgr.AdminUserClearUserChoice();
 					Brewery.Printer.PageSizeConfig.Synchronize();
 					// Waits up to 10 seconds for the boot ping task, if it was started
 					if (AdminManager.BootPingTask != null)
