@@ -12,7 +12,10 @@ using ICSharpCode.SharpZipLib.Zip.Compression.Streams;
 
 using Microsoft.Win32;
 
+using Mirilix.Core.Logger;
 using Mirilix.Core.Utilities.Dependencies;
+using Mirilix.Core.Utilities.Interop;
+using Mirilix.Core.Utilities.UI;
 using Mirilix.Utilities.Brand;
 using Mirilix.Utilities.GUI;
 using Mirilix.Utilities.Interop;
@@ -53,6 +56,10 @@ namespace Mirilix.Utilities.Admin
         public const String LOG_READER = "Vu.log";
         /// <summary>IE install flag</summary>
         public const Int32 INSTALL_FLAG_IE = 32;
+        /// <summary>Vendor name under which the IE plug-in's elevation policy is kept</summary>
+        public const String VENDOR = "Mirilix Software Inc.";
+        /// <summary>COM class of the IE PDF plug-in, the key and value name of its elevation policy</summary>
+        public const String IE_COM_GUID = "{98143D56-C24E-4AE2-BFD3-DC686E6DEE68}";
         /// <summary>Prefix for Revu settings zip backup file</summary>
         public const String SETTINGS_PREFIX_REVU = "Revu Settings Backup ";
         /// <summary>Prefix for Vu settings zip backup file</summary>
@@ -141,7 +148,7 @@ namespace Mirilix.Utilities.Admin
             {
                 // Only the reader opens its own log and message box here. bbMsgBox stays null for
                 // the full product, and the methods that show it assume it is set.
-                log.Open("VuAdministrator", "Reader", String.Empty);
+                UtilitiesFactory.Worker.OpenLog(log, "VuAdministrator", "Reader");
 
                 bbMsgBox = new BBMsgBox("VuAdministrator.log", Assembly.GetExecutingAssembly(), null, APP_NAME, log);
             }
@@ -1823,7 +1830,7 @@ namespace Mirilix.Utilities.Admin
                     // associations, so icons and open verbs update without a logoff.
                     if (lChanged)
                     {
-                        Interop.Shell32.SHChangeNotify(SHCNE_ASSOCCHANGED, SHCNF_IDLIST, IntPtr.Zero, IntPtr.Zero);
+                        Mirilix.Core.Utilities.Interop.Shell32.SHChangeNotify(SHCNE_ASSOCCHANGED, SHCNF_IDLIST, IntPtr.Zero, IntPtr.Zero);
                     }
                 }
                 catch (Exception ex)
@@ -2128,7 +2135,7 @@ namespace Mirilix.Utilities.Admin
                         lClass.Close();
                         lClassesRoot.Close();
 
-                        Interop.Shell32.SHChangeNotify(SHCNE_ASSOCCHANGED, SHCNF_IDLIST, IntPtr.Zero, IntPtr.Zero);
+                        Mirilix.Core.Utilities.Interop.Shell32.SHChangeNotify(SHCNE_ASSOCCHANGED, SHCNF_IDLIST, IntPtr.Zero, IntPtr.Zero);
                     }
                 }
                 catch (Exception ex)

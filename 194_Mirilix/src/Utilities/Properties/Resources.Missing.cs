@@ -8,6 +8,9 @@ namespace Mirilix.Utilities.Properties {
         internal static string BT4859() => ResourceManager.GetString("BT4859", resourceCulture);
         internal static string CDRomDrive => ResourceManager.GetString("CDRomDrive", resourceCulture);
         internal static string Cancel => ResourceManager.GetString("Cancel", resourceCulture);
+        internal static string ColonI => ResourceManager.GetString("ColonI", resourceCulture);
+        internal static string DescriptionI => ResourceManager.GetString("DescriptionI", resourceCulture);
+        internal static string DistressBeaconMessageI => ResourceManager.GetString("DistressBeaconMessageI", resourceCulture);
         internal static string Error => ResourceManager.GetString("Error", resourceCulture);
         internal static global::System.Drawing.Bitmap ErrorIcon => (global::System.Drawing.Bitmap)ResourceManager.GetObject("ErrorIcon", resourceCulture);
         internal static global::System.Drawing.Bitmap ExclamationMarkIcon => (global::System.Drawing.Bitmap)ResourceManager.GetObject("ExclamationMarkIcon", resourceCulture);
@@ -15,6 +18,7 @@ namespace Mirilix.Utilities.Properties {
         internal static global::System.Drawing.Bitmap IMG_SEARCH_16() => (global::System.Drawing.Bitmap)ResourceManager.GetObject("IMG_SEARCH_16", resourceCulture);
         internal static global::System.Drawing.Bitmap IMG_SEARCH_32() => (global::System.Drawing.Bitmap)ResourceManager.GetObject("IMG_SEARCH_32", resourceCulture);
         internal static string Ignore => ResourceManager.GetString("Ignore", resourceCulture);
+        internal static string InstallDateI => ResourceManager.GetString("InstallDateI", resourceCulture);
         internal static string LocalizeGlobalPageSetup => ResourceManager.GetString("LocalizeGlobalPageSetup", resourceCulture);
         internal static string LocalizeTabLabelForPageView_Custom => ResourceManager.GetString("LocalizeTabLabelForPageView_Custom", resourceCulture);
         internal static string LocalizeTabLabelForPageView_Layout => ResourceManager.GetString("LocalizeTabLabelForPageView_Layout", resourceCulture);
@@ -50,6 +54,8 @@ namespace Mirilix.Utilities.Properties {
         internal static string NetwordMappedDrive => ResourceManager.GetString("NetwordMappedDrive", resourceCulture);
         internal static string No => ResourceManager.GetString("No", resourceCulture);
         internal static string Ok => ResourceManager.GetString("Ok", resourceCulture);
+        internal static string OsInfoI => ResourceManager.GetString("OsInfoI", resourceCulture);
+        internal static string PDFSettingsI => ResourceManager.GetString("PDFSettingsI", resourceCulture);
         internal static global::System.Drawing.Bitmap PIN => (global::System.Drawing.Bitmap)ResourceManager.GetObject("PIN", resourceCulture);
         internal static global::System.Drawing.Bitmap QuestionMarkIcon => (global::System.Drawing.Bitmap)ResourceManager.GetObject("QuestionMarkIcon", resourceCulture);
         internal static string RamDrive => ResourceManager.GetString("RamDrive", resourceCulture);
@@ -64,16 +70,15 @@ namespace Mirilix.Utilities.Properties {
         internal static string STR_MY_DOCUMENTS => ResourceManager.GetString("STR_MY_DOCUMENTS", resourceCulture);
         internal static string STR_MY_NETWORK => ResourceManager.GetString("STR_MY_NETWORK", resourceCulture);
         internal static string STR_NETHOOD => ResourceManager.GetString("STR_NETHOOD", resourceCulture);
+        internal static string SerialNumberI => ResourceManager.GetString("SerialNumberI", resourceCulture);
+        internal static string SoftwareVersionI => ResourceManager.GetString("SoftwareVersionI", resourceCulture);
+        internal static string SupportI => ResourceManager.GetString("SupportI", resourceCulture);
         internal static string TB_PIN_BAR_TEXT => ResourceManager.GetString("TB_PIN_BAR_TEXT", resourceCulture);
         internal static string UnexpectedError => ResourceManager.GetString("UnexpectedError", resourceCulture);
         internal static string UnknownDrive => ResourceManager.GetString("UnknownDrive", resourceCulture);
+        internal static string VersionNumberI => ResourceManager.GetString("VersionNumberI", resourceCulture);
+        internal static string VuI => ResourceManager.GetString("VuI", resourceCulture);
         internal static string Yes => ResourceManager.GetString("Yes", resourceCulture);
-    }
-}
-namespace Mirilix.Utilities.Properties {
-    // An obfuscated member name that ToolStripMenuItemPinnable uses. Its real key
-    // is hidden; it is looked up under its own name, not decoded.
-    internal partial class Resources {
         internal static global::System.Drawing.Bitmap ᐝ() => (global::System.Drawing.Bitmap)ResourceManager.GetObject("ᐝ", resourceCulture);
     }
 }
