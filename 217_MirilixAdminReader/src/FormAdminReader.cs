@@ -5,6 +5,7 @@ using System.IO;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using Microsoft.Win32;
+using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Utilities;
 using Mirilix.Utilities.Admin;
 using Mirilix.Utilities.Brand;
@@ -386,7 +387,7 @@ namespace Mirilix.Admin.Reader
                         // nothing to do
                     }
                 }
-                AdminSubManager.log.Open("Mirilix Vu Admin.log", BrandManager.SubProductAdmin, String.Empty);
+                UtilitiesFactory.Worker.OpenLog(AdminSubManager.log, "Mirilix Vu Admin.log", BrandManager.SubProductAdmin);
                 LogLinkRefresh();
             }
             catch (Exception ex)

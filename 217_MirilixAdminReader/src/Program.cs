@@ -1,7 +1,9 @@
 using System;
+using System.Globalization;
 using System.Windows.Forms;
 using Mirilix.Admin;
 using Mirilix.Admin.Reader;
+using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Utilities;
 using Mirilix.Utilities.Admin;
 
@@ -13,18 +15,29 @@ namespace Mirilix.Admin.Reader
         [STAThread]
         static void Main(string[] args)
         {
+            // AdminSubManager reads its logger and brand from the utilities factory's worker; DoMain is a method of
+            // its own so that AdminSubManager's static initializer runs after the worker is made.
+            Mirilix.Windows.Utilities.Dependencies.WinUtilitiesFactory.Create(true);
+            DoMain(args);
+        }
+
+        private static void DoMain(string[] args)
+        {
             try
             {
 #if !NO_DPIAWARE
                 if (Utilities.GUI.Support.FormsUtil.IsVistaOrNewer)
                 {
-                    Mirilix.Utilities.Interop.User32.SetProcessDPIAware();
+                    Mirilix.Core.Utilities.Interop.User32.SetProcessDPIAware();
                 }
 #endif
-                LocalizationUtil.ProcessLanguage();
+                if (LocalizationUtil.TryProcessLanguage(out CultureInfo culture))
+                {
+                    CultureInfo.DefaultThreadCurrentUICulture = culture;
+                }
                 Application.EnableVisualStyles();
                 Application.SetCompatibleTextRenderingDefault(false);
-                AdminSubManager.StaticInit(false);
+                AdminSubManager.StaticInit(false, UtilitiesFactory.Worker.GetLogger());
 
                 try
                 {

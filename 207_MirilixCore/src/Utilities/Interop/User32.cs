@@ -59,6 +59,9 @@ namespace Mirilix.Core.Utilities.Interop
         [DllImport(USER32_DLL)]
         public static extern bool SetForegroundWindow(IntPtr hWnd);
 
+        [DllImport(USER32_DLL)]
+        public static extern bool SetProcessDPIAware();
+
         [DllImport(USER32_DLL, CharSet = CharSet.Unicode)]
         public static extern int GetWindowText(IntPtr hWnd, StringBuilder lpString, int nMaxCount);
 
