@@ -13,6 +13,7 @@ using Mirilix.Configuration;
 using Mirilix.Converters;
 using Mirilix.Registration;
 using Mirilix.Utilities.Server;
+using BbServiceCounts = Mirilix.Windows.Utilities.Server.BbServiceCounts;
 
 namespace Mirilix.Hydra
 {

@@ -560,7 +560,7 @@ namespace Mirilix.Hydra
                 if (types == null)
                     return null;
 
-                if (DropFileNotification.DropFileNotifier.reconvertSameType) // only happens if we are signing or buring a form/PDF....
+                if (Notification.DropFileNotification.DropFileNotifier.reconvertSameType) // only happens if we are signing or buring a form/PDF....
                 {
                     if (types.Count == 2 && types[0] != "doc" && types[0] != "png")
                         types.Insert(1, "png");

@@ -44,6 +44,10 @@ namespace Mirilix.Hydra.Conversion
         {
             get { return icf.Name; }
         }
+        public string ProductName
+        {
+            get { return icf.ProductName; }
+        }
         public int Priority
         {
             get { return icf.Priority; }

@@ -45,6 +45,11 @@ namespace Mirilix.Hydra.Conversion
             }
         }
 
+        public string ProductName
+        {
+            get { return self.ProductName; }
+        }
+
         public int Priority
         {
             get

@@ -7,11 +7,8 @@ using System.Data.OleDb;
 
 using Mirilix.Configuration;
 using Mirilix.Converters;
-using Mirilix.Logger;
 
 using FirebirdSql.Data.FirebirdClient;
-
-using Mirilix.Utilities.Win32;
 
 namespace Mirilix.Hydra.Jobs
 {

@@ -16,7 +16,10 @@ namespace Mirilix.Converters
         /// <summary>
         /// Job lies outside the four ordered stages named in the event remarks.
         /// </summary>
-        Job = 4
+        Job = 4,
+        QueuedJobs = 5,
+        NotifyingEnd = 6,
+        FINISHED = 7
     }
 
     /// <summary>

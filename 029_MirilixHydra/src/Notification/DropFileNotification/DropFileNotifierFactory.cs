@@ -1,7 +1,4 @@
 using Mirilix.Hydra;
-using Logger;
-using Mirilix.Darkroom;
-using Mirilix.Darkroom.Notification;
 using System.Windows.Forms;
 using Mirilix.Brewery;
 using Mirilix.Hydra.Collections;
