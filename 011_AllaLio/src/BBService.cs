@@ -11,7 +11,7 @@ using System.Collections;
 using ConverterListenerService = Mirilix.Hydra.Conversion.ConverterListenerService;
 using System.Net;
 using System.Net.Sockets;
-using Mirilix.Converters.Logger;
+using static Mirilix.Converters.Logger;
 using System.Runtime.Serialization.Formatters;
 using Mirilix.Converters;
 using TcpChannel = System.Runtime.Remoting.Channels.Tcp.TcpChannel;

@@ -1,9 +1,7 @@
 using System;
 using System.Runtime.Remoting;
 using Mirilix.Converters;
-using Mirilix.JobProcessor.Core;
 using Mirilix.Utilities;
-using Mirilix.Utilities.States;
 using System.Runtime.Remoting.Messaging;
 using Mirilix.Utilities.Server;
 
