@@ -99,7 +99,7 @@ namespace AllaLio {
             string object_uri = ((ChannelDataStore) channel.ChannelData).ChannelUris[0];
 
             WorkerRemotingAdaptor.Setup( this, or );
-            RemotingConfiguration.RegisterWellKnownServiceType( typeof( WorkerRemotingAdaptor ), "IWorkerRemotingAdaptor", WellKnownObjectMode.Singleton );
+            RemotingConfiguration.RegisterWellKnownServiceType( typeof( WorkerRemotingAdaptor ), "WorkerProxy", WellKnownObjectMode.Singleton );
 
             DateTime start =  DateTime.Now;
             bool registered = false;

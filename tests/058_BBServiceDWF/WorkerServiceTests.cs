@@ -1,0 +1,44 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Reflection;
+using System.Threading;
+using Mirilix.Hydra;
+using Mirilix.Hydra.Collections;
+using Xunit;
+
+namespace Mirilix.Tests.Part058
+{
+    public class WorkerServiceTests
+    {
+        /// <summary>
+        /// The DWF worker service started as a process ("BBServiceDWF.exe process") registers with the
+        /// server's listener service (opened by the Sequencer on localhost:31426), and the server joins
+        /// the worker's converter into its converter graph (dwf to ps).
+        /// </summary>
+        [Fact]
+        public void TheDwfWorkerRegistersItsConverterWithTheServer()
+        {
+            var graph = (Graph<string>)typeof(Sequencer)
+                .GetField("converterGraph", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "BBServiceDWF.exe");
+            Process worker = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" process") { UseShellExecute = false });
+            try
+            {
+                object link = null;
+                for (int i = 0; i < 60 && link == null; i++)
+                {
+                    try { link = graph.getLinkObject("dwf", "ps"); }
+                    catch (Exception) { Thread.Sleep(500); }
+                }
+                Assert.Equal("DWF Converter Module", link);
+                Assert.False(worker.HasExited);
+            }
+            finally
+            {
+                if (!worker.HasExited)
+                    worker.Kill();
+            }
+        }
+    }
+}
