@@ -132,6 +132,8 @@ namespace AllaLio {
         }
 
         protected void Run( string[] args ) {
+            // the service's log and paths come from the utilities factory
+            Mirilix.Windows.Utilities.Dependencies.WinUtilitiesFactory.Create( true );
             try {
                 if (args.Length > 0) {
                     if (args.Length == 1 && args[0].EndsWith( "process", StringComparison.CurrentCultureIgnoreCase )) {
