@@ -22,7 +22,7 @@ namespace PortMonitor
 			
 			try
 			{
-				if (FormNetPrintMonitor.useDbLogging && ConfigureDbCommand ())
+				if (Form1.useDbLogging && ConfigureDbCommand ())
 				{
 					arg0.Value = sender;
 					arg1.Value = app;
@@ -32,7 +32,7 @@ namespace PortMonitor
 			}
 			catch (Exception ex)
 			{
-				FormNetPrintMonitor.logger.Err ("DbLogging", "CreatePrintLog", ex);
+				Form1.logger.Err ("DbLogging", "CreatePrintLog", ex);
 			}
 			finally
 			{
@@ -44,7 +44,7 @@ namespace PortMonitor
 		
 		public static void UpdatePrintJob (long printId, string app, string outext)
 		{
-			if (!FormNetPrintMonitor.useDbLogging || printId == -1)
+			if (!Form1.useDbLogging || printId == -1)
 			{
 				return;
 			}
@@ -63,7 +63,7 @@ namespace PortMonitor
 			}
 			catch (Exception ex)
 			{
-				FormNetPrintMonitor.logger.Err ("DbLogging", "UpdatePrintJob", ex);
+				Form1.logger.Err ("DbLogging", "UpdatePrintJob", ex);
 			}
 			finally
 			{
@@ -73,7 +73,7 @@ namespace PortMonitor
 		
 		public static void EndPrintJob (long printId, TimeSpan printDuration)
 		{
-			if (!FormNetPrintMonitor.useDbLogging || printId == -1)
+			if (!Form1.useDbLogging || printId == -1)
 			{
 				return;
 			}
@@ -91,7 +91,7 @@ namespace PortMonitor
 			}
 			catch (Exception ex)
 			{
-				FormNetPrintMonitor.logger.Err ("DbLogging", "EndPrintJob", ex);
+				Form1.logger.Err ("DbLogging", "EndPrintJob", ex);
 			}
 			finally
 			{
@@ -109,7 +109,7 @@ namespace PortMonitor
 		
 		private static string ConnectionString ()
 		{
-			if (!FormNetPrintMonitor.useDbLogging)
+			if (!Form1.useDbLogging)
 			{
 				return null;
 			}
@@ -121,7 +121,7 @@ namespace PortMonitor
 			
 			string str = "server={0};user id={1}; password={2}; database={3}; pooling=false";
 			StringBuilder builder = new StringBuilder();
-			builder.AppendFormat(str, FormNetPrintMonitor.dbAddress, FormNetPrintMonitor.dbUsername, FormNetPrintMonitor.dbPassword, FormNetPrintMonitor.dbName);
+			builder.AppendFormat(str, Form1.dbAddress, Form1.dbUsername, Form1.dbPassword, Form1.dbName);
 			
 			connectionString = builder.ToString ();
 			return connectionString;
@@ -143,7 +143,7 @@ namespace PortMonitor
 			}
 			catch (Exception ex)
 			{
-				FormNetPrintMonitor.logger.Err ("DbLogging", "ConnectToDatabase", ex);
+				Form1.logger.Err ("DbLogging", "ConnectToDatabase", ex);
 				return false;
 			}
 		}
@@ -177,7 +177,7 @@ namespace PortMonitor
 		// Configures a database command for logging
 		private static bool ConfigureDbCommand ()
 		{
-			if (!FormNetPrintMonitor.useDbLogging)
+			if (!Form1.useDbLogging)
 			{
 				return false;
 			}
@@ -261,7 +261,7 @@ END;
 			}
 			catch (Exception ex)
 			{
-				FormNetPrintMonitor.logger.Err ("DbLogging", "Configure", ex);
+				Form1.logger.Err ("DbLogging", "Configure", ex);
 				return false;
 			}
 		}

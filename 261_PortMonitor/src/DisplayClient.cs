@@ -14,6 +14,7 @@ using System.Windows.Forms;
 
 using Mirilix.Brewery;
 using Microsoft.Win32;
+using Mirilix.Windows.Utilities.Server;
 
 namespace PortMonitor
 {
@@ -64,13 +65,13 @@ namespace PortMonitor
 			try
 			{
 				creationTime = DateTime.Now;
-				Started += new NetworkDelegate (Start);
-				Stopped += new NetworkDelegate (Stop);
-				Read += new NetworkReadDelegate (DisplayClient_Read);
+				Started += Start;
+				Stopped += Stop;
+				Read += DisplayClient_Read;
 			}
 			catch (Exception ex)
 			{
-				FormNetPrintMonitor.logger.Err ("DisplayClient", "Exception", ex);
+				Form1.logger.Err ("DisplayClient", "Exception", ex);
 			}
 		}
 		
@@ -82,7 +83,7 @@ namespace PortMonitor
 			}
 			catch (Exception ex)
 			{
-				FormNetPrintMonitor.logger.Err ("DisplayClient_Read", "Exception", ex);
+				Form1.logger.Err ("DisplayClient_Read", "Exception", ex);
 			}
 		}
 		
@@ -121,7 +122,7 @@ namespace PortMonitor
 			}
 			catch (Exception ex)
 			{
-				FormNetPrintMonitor.logger.Err ("~DisplayClient", "Exception", ex);
+				Form1.logger.Err ("~DisplayClient", "Exception", ex);
 			}
 		}
 		
@@ -148,7 +149,7 @@ namespace PortMonitor
 			}
 			catch (Exception ex)
 			{
-				FormNetPrintMonitor.logger.Err ("OnDisconnect", "Exception", ex);
+				Form1.logger.Err ("OnDisconnect", "Exception", ex);
 			}
 		}
 		
@@ -317,7 +318,7 @@ namespace PortMonitor
 			}
 			catch (Exception ex)
 			{
-				FormNetPrintMonitor.logger.Err ("DisplayClient", "Exception", ex);
+				Form1.logger.Err ("DisplayClient", "Exception", ex);
 				Stop ();
 			}
 		}
@@ -424,20 +425,20 @@ namespace PortMonitor
 			string convertedPdf = sTempPdf + pdfDoc;
 			if (!IsTempFileVariant (convertedPdf))
 			{
-				FormNetPrintMonitor.logger.Err ("DisplayClient.FormNetPrintMonitor.ConvertAndSave", "Invalid converted file name: " + pdfDoc, null);
+				Form1.logger.Err ("DisplayClient.FormNetPrintMonitor.ConvertAndSave", "Invalid converted file name: " + pdfDoc, null);
 				return;
 			}
 			RegistryKey key = Registry.LocalMachine.CreateSubKey(@"software\mirilix software\server");
 			if (key == null)
 			{
-				FormNetPrintMonitor.logger.Err ("DisplayClient.FormNetPrintMonitor.ConvertAndSave", @"Failed to open hklm\software\mirilix software\server", null);
+				Form1.logger.Err ("DisplayClient.FormNetPrintMonitor.ConvertAndSave", @"Failed to open hklm\software\mirilix software\server", null);
 				
 				return;
 			}
 			string helperEXE = key.GetValue ("portMonitorHelper") as string;
 			if (helperEXE == null || !File.Exists(helperEXE))
 			{
-				FormNetPrintMonitor.logger.Err ("DisplayClient.FormNetPrintMonitor.ConvertAndSave", "Failed to find file: " + helperEXE + " as specified in portMonitorHelper reg key.", null);
+				Form1.logger.Err ("DisplayClient.FormNetPrintMonitor.ConvertAndSave", "Failed to find file: " + helperEXE + " as specified in portMonitorHelper reg key.", null);
 				return;
 			}
 			
@@ -448,7 +449,7 @@ namespace PortMonitor
 				
 				if (!process.Start ())
 				{
-					FormNetPrintMonitor.logger.Err ("DisplayClient.FormNetPrintMonitor.ConvertAndSave", "Failed to start portMonitorHelper", null);
+					Form1.logger.Err ("DisplayClient.FormNetPrintMonitor.ConvertAndSave", "Failed to start portMonitorHelper", null);
 					return;
 				}
 				process.WaitForExit ();

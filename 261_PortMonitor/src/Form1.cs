@@ -4,6 +4,7 @@ namespace PortMonitor {
     using System.Drawing;
     using Mirilix.Brewery;
     using Mirilix.Utilities;
+    using Mirilix.Windows.Utilities.Server;
     using System.Threading;
     using System.Windows.Forms;
     using System.Collections;
@@ -14,6 +15,9 @@ namespace PortMonitor {
         private static bool bIsAlive = true;
         private Server server;
         public static Lager logger;
+        // the print job database log (DbLogging): off unless set
+        public static bool useDbLogging;
+        public static string dbAddress, dbName, dbUsername, dbPassword;
         private ArrayList clientArray, removeArray;
         private Button buttonDisconnect;
         private System.Windows.Forms.Timer timer;
@@ -146,6 +150,14 @@ namespace PortMonitor {
                 Application.Exit();
             }
         }
+        /// <summary>
+        /// The server's temporary folder, where the server's service drops "shutdown.now" to stop the monitor.
+        /// </summary>
+        private static string GetTempFolder() {
+            string folder = Path.Combine(Path.GetTempPath(), "Mirilix Software");
+            Directory.CreateDirectory(folder);
+            return folder;
+        }
         [STAThread]
         static void Main(string[] args) {
             try {
@@ -158,14 +170,14 @@ namespace PortMonitor {
                     return;
                 }
 
-                var watcher = new FileSystemWatcher(Utilities.GetTempFolder(), "shutdown.now");
+                var watcher = new FileSystemWatcher(GetTempFolder(), "shutdown.now");
                 watcher.Created += new FileSystemEventHandler(ShutdownFileCreated);
 
                 // Deletes a leftover shutdown file before events are enabled, so an old file
                 // neither stops this start nor stays in the folder. A failed delete is ignored.
-                if (File.Exists(Utilities.GetTempFolder() + "\\shutdown.now")) {
+                if (File.Exists(GetTempFolder() + "\\shutdown.now")) {
                     try {
-                        File.Delete(Utilities.GetTempFolder() + "\\shutdown.now");
+                        File.Delete(GetTempFolder() + "\\shutdown.now");
                     } catch (Exception) {
                         // ignored
                     }
