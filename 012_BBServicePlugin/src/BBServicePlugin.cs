@@ -1,6 +1,6 @@
 using System;
 using Mirilix.Converters;
-using Mirilix.Converters.Logger;
+using static Mirilix.Converters.Logger;
 
 
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Mirilix.Configuration;
 using Mirilix.Converters;
-using Mirilix.Converters.JobSynthesis;
 using Mirilix.Hydra.Jobs;
 
 using Demeanor;
