@@ -501,7 +501,7 @@ namespace Mirilix.Hydra.Acquisition.WatchedDirectoryAcquisition
             }
             catch (Exception e)
             {
-                Mirilix.Logger.SysLog.Error(Demeanor.StringEncryptor.Decrypt("ᓀᓊᓝᓌᓑᓎᓍᒭᓒᓛᓎᓌᓝᓘᓛᓢᒬᓘᓗᓏᓒᓐᓞᓛᓊᓝᓒᓘᓗ"), 
+                Logger.SysLog.Error(Demeanor.StringEncryptor.Decrypt("ᓀᓊᓝᓌᓑᓎᓍᒭᓒᓛᓎᓌᓝᓘᓛᓢᒬᓘᓗᓏᓒᓐᓞᓛᓊᓝᓒᓘᓗ"), 
                     Demeanor.StringEncryptor.Decrypt("ᒸᓗᒷᓘᓝᓒᓏᓢᒸᓏᒳᓘᓋ"), e);
             }
         }
@@ -545,7 +545,7 @@ namespace Mirilix.Hydra.Acquisition.WatchedDirectoryAcquisition
                     }
                     catch (System.Exception e)
                     {
-                        Mirilix.Logger.SysLog.Error(Demeanor.StringEncryptor.Decrypt("ᓀᓊᓝᓌᓑᓎᓍᒭᓒᓛᓎᓌᓝᓘᓛᓢᒬᓘᓗᓏᓒᓐᓞᓛᓊᓝᓒᓘᓗ"),
+                        Logger.SysLog.Error(Demeanor.StringEncryptor.Decrypt("ᓀᓊᓝᓌᓑᓎᓍᒭᓒᓛᓎᓌᓝᓘᓛᓢᒬᓘᓗᓏᓒᓐᓞᓛᓊᓝᓒᓘᓗ"),
                             Demeanor.StringEncryptor.Decrypt("ᒬᓘᓗᓏᓒᓐᓞᓛᓎ"), Demeanor.StringEncryptor.Decrypt("ᒋ") + dStr + 
                             Demeanor.StringEncryptor.Decrypt("ᒋᒉ") + e.ToString());
                     }
@@ -625,7 +625,7 @@ namespace Mirilix.Hydra.Acquisition.WatchedDirectoryAcquisition
                     }
                     catch
                     {
-                        Mirilix.Logger.SysLog.Debug(Demeanor.StringEncryptor.Decrypt("ᓀᓊᓝᓌᓑᓎᓍᒭᓒᓛᓎᓌᓝᓘᓛᓢᒬᓘᓗᓏᓒᓐᓞᓛᓊᓝᓒᓘᓗ"), 
+                        Logger.SysLog.Debug(Demeanor.StringEncryptor.Decrypt("ᓀᓊᓝᓌᓑᓎᓍᒭᓒᓛᓎᓌᓝᓘᓛᓢᒬᓘᓗᓏᓒᓐᓞᓛᓊᓝᓒᓘᓗ"), 
                             Demeanor.StringEncryptor.Decrypt("ᒬᓘᓗᓏᓒᓐᓞᓛᓎ"), Demeanor.StringEncryptor.Decrypt("ᒹᓛᓘᓋᓕᓎᓖᒉᓠᓒᓝᓑᒉᒼᓝᓊᓖᓙᒉᓋᓕᓎᓗᓍᒉᓖᓘᓍᓎᒉᓌᓘᓗᓏᓒᓐᓞᓛᓊᓝᓒᓘᓗᒗ"));
                     }
 
@@ -657,7 +657,7 @@ namespace Mirilix.Hydra.Acquisition.WatchedDirectoryAcquisition
                     }
                     catch
                     {
-                        Mirilix.Logger.SysLog.Debug(Demeanor.StringEncryptor.Decrypt("ᓀᓊᓝᓌᓑᓎᓍᒭᓒᓛᓎᓌᓝᓘᓛᓢᒬᓘᓗᓏᓒᓐᓞᓛᓊᓝᓒᓘᓗ"),
+                        Logger.SysLog.Debug(Demeanor.StringEncryptor.Decrypt("ᓀᓊᓝᓌᓑᓎᓍᒭᓒᓛᓎᓌᓝᓘᓛᓢᒬᓘᓗᓏᓒᓐᓞᓛᓊᓝᓒᓘᓗ"),
                              Demeanor.StringEncryptor.Decrypt("ᒬᓘᓗᓏᓒᓐᓞᓛᓎ"), Demeanor.StringEncryptor.Decrypt("ᒹᓛᓘᓋᓕᓎᓖᒉᓠᓒᓝᓑᒉᒼᓝᓊᓖᓙᒉᓋᓕᓎᓗᓍᒉᓖᓘᓍᓎᒉᓌᓘᓗᓏᓒᓐᓞᓛᓊᓝᓒᓘᓗᒗ"));
                     }
 
@@ -695,7 +695,7 @@ namespace Mirilix.Hydra.Acquisition.WatchedDirectoryAcquisition
 
                 if (this.Inputdirectory == null)
                 {
-                    Mirilix.Logger.SysLog.Error(Demeanor.StringEncryptor.Decrypt("ᓀᓊᓝᓌᓑᓎᓍᒭᓒᓛᓎᓌᓝᓘᓛᓢᒪᓌᓚᓞᓒᓛᓎᓛ"), 
+                    Logger.SysLog.Error(Demeanor.StringEncryptor.Decrypt("ᓀᓊᓝᓌᓑᓎᓍᒭᓒᓛᓎᓌᓝᓘᓛᓢᒪᓌᓚᓞᓒᓛᓎᓛ"), 
                         Demeanor.StringEncryptor.Decrypt("ᒬᓘᓗᓏᓒᓐᓞᓛᓎ"), 
                         Demeanor.StringEncryptor.Decrypt("ᒷᓘᒉᓍᓒᓛᓎᓌᓝᓘᓛᓢᒉᓜᓙᓎᓌᓒᓏᓒᓎᓍᒉᓏᓘᓛᒉᓠᓊᓝᓌᓑᓎᓍᒉᓍᓒᓛᓎᓌᓝᓘᓛᓢᒕᒉᓜᓔᓒᓙᓙᓒᓗᓐᒉᓎᓗᓝᓛᓢ"));
                     return false;
@@ -710,7 +710,7 @@ namespace Mirilix.Hydra.Acquisition.WatchedDirectoryAcquisition
 
                 if ((this.Ext == null) || (this.Ext.Length == 0) || (this.Ext == Demeanor.StringEncryptor.Decrypt("ᒗ")))
                 {
-                    Mirilix.Logger.SysLog.Error(Demeanor.StringEncryptor.Decrypt("ᓀᓊᓝᓌᓑᓎᓍᒭᓒᓛᓎᓌᓝᓘᓛᓢᒪᓌᓚᓞᓒᓛᓎᓛ"),
+                    Logger.SysLog.Error(Demeanor.StringEncryptor.Decrypt("ᓀᓊᓝᓌᓑᓎᓍᒭᓒᓛᓎᓌᓝᓘᓛᓢᒪᓌᓚᓞᓒᓛᓎᓛ"),
                         Demeanor.StringEncryptor.Decrypt("ᒬᓘᓗᓏᓒᓐᓞᓛᓎ"), 
                         Demeanor.StringEncryptor.Decrypt("ᒮᓡᓝᓎᓗᓜᓒᓘᓗᒉᓗᓘᓝᒉᓏᓘᓞᓗᓍᒉᓒᓗᒉᓌᓘᓗᓏᓒᓐᒉᓏᓘᓛᒉᓍᓒᓛᓎᓌᓝᓘᓛᓢᒉ") + 
                         this.Inputdirectory);
@@ -740,7 +740,7 @@ namespace Mirilix.Hydra.Acquisition.WatchedDirectoryAcquisition
                     }
                     catch
                     {
-                        Mirilix.Logger.SysLog.Error(Demeanor.StringEncryptor.Decrypt("ᓀᓊᓝᓌᓑᓎᓍᒭᓒᓛᓎᓌᓝᓘᓛᓢᒪᓌᓚᓞᓒᓛᓎᓛ"),
+                        Logger.SysLog.Error(Demeanor.StringEncryptor.Decrypt("ᓀᓊᓝᓌᓑᓎᓍᒭᓒᓛᓎᓌᓝᓘᓛᓢᒪᓌᓚᓞᓒᓛᓎᓛ"),
                             Demeanor.StringEncryptor.Decrypt("ᒬᓘᓗᓏᓒᓐᓞᓛᓎ"), Demeanor.StringEncryptor.Decrypt("ᓀᓊᓝᓌᓑᓎᓍᒉᓍᓒᓛᓎᓌᓝᓘᓛᓢᒉᓍᓘᓎᓜᒉᓗᓘᓝᒉᓎᓡᓒᓜᓝᒉᓊᓗᓍᒉᓌᓊᓗᓗᓘᓝᒉᓋᓎᒉᓌᓛᓎᓊᓝᓎᓍᒕᒉᓜᓔᓒᓙᓙᓒᓗᓐᒉᓎᓗᓝᓛᓢ"));
                         return false;
                         
