@@ -10,9 +10,8 @@ using Xunit;
 namespace Mirilix.Tests.Hydra
 {
     /// <summary>
-    /// The conversion server's job pipeline as far as it runs here: the Sequencer and the listener service wait
-    /// (055's RegStein, the licence check), so these tests play the Sequencer's part against its stage queues,
-    /// its job filter and its converter graph.
+    /// The conversion server's job pipeline: these tests play the Sequencer's part (its conversion step checks
+    /// 055's RegStein, the licence) against its stage queues, its job filter and its converter graph.
     /// </summary>
     public class ServerJobTests
     {
