@@ -18,8 +18,9 @@ namespace Mirilix.Tests.Hydra
         [Fact]
         public void AQueuedJobReachesItsConverterOnTheConvertersOwnThread()
         {
-            // the DWF worker service (058) offers this factory; the Sequencer registers it by name
-            var factory = new DWFConverterFactory();
+            // the DWF worker service (058) offers this factory; the Sequencer registers it by name (a name of this
+            // test's own: the converter queues are shared by the whole test run)
+            var factory = new NamedDwfFactory("DWF Converter Module (queue test)");
             StageManager.AddConverter(factory.Name, factory);
 
             var p = new param { job = Job("plan.dwf"), chain = new List<string> { factory.Name }, i = 0 };
@@ -86,6 +87,51 @@ namespace Mirilix.Tests.Hydra
             Assert.Null(graph.getLinkPath("pdf", "dwf", out types));    // no route back
             Assert.Null(types);
             Assert.Throws<ArgumentOutOfRangeException>(() => graph.addLink("free", "a", "b", 0));
+        }
+
+        /// <summary>
+        /// A job that an acquirer hands to the Sequencer finds its converter chain (dwf to ps) and stops at the
+        /// licence check: with no licence the server does not convert and tells the job why.
+        /// </summary>
+        [Fact]
+        public void WithNoLicenceTheSequencerConvertsNoJobAndSaysWhy()
+        {
+            Sequencer.AddConverter(new NamedDwfFactory("DWF Converter Module (licence test)"));
+            var acquirer = new HandingAcquirer();
+            Sequencer.Add(acquirer);
+            try
+            {
+                ConversionJob job = Job("C:\\in\\plan.dwf");
+                job.OutputFileName.Add("C:\\out\\plan.ps");
+                job.BeforeStageStart += (j, stage) => true;     // as the server's job listeners do
+                acquirer.Hand(job);
+
+                for (int i = 0; i < 100 && job.LastError == null; i++)
+                    Thread.Sleep(100);
+                Assert.Contains("expired", job.LastError);
+            }
+            finally
+            {
+                Sequencer.acquirers.Remove(acquirer);
+            }
+        }
+
+        /// <summary>The DWF converter factory under a name of its own.</summary>
+        class NamedDwfFactory : DWFConverterFactory, IConverterFactory
+        {
+            readonly string name;
+            public NamedDwfFactory(string name) { this.name = name; }
+            public new string Name { get { return name; } }
+        }
+
+        class HandingAcquirer : Mirilix.Hydra.Acquisition.IAcquirer
+        {
+            public event Mirilix.Hydra.Acquisition.AcquisitionJobEventHandler NotifyOfJob;
+            public void Hand(IJob job) { NotifyOfJob(job); }
+            public void StartAcquiring() { }
+            public void Dispose() { }
+            public bool Configure(Mirilix.Configuration.IConfiguration config) { return true; }
+            public string LastError { get { return null; } }
         }
 
         static ConversionJob Job(string input)

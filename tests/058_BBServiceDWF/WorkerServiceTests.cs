@@ -25,11 +25,13 @@ namespace Mirilix.Tests.Part058
             Process worker = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" process") { UseShellExecute = false });
             try
             {
+                // the link dwf to ps may already stand under another converter's name (other tests)
                 object link = null;
-                for (int i = 0; i < 60 && link == null; i++)
+                for (int i = 0; i < 60 && !"DWF Converter Module".Equals(link); i++)
                 {
+                    Thread.Sleep(500);
                     try { link = graph.getLinkObject("dwf", "ps"); }
-                    catch (Exception) { Thread.Sleep(500); }
+                    catch (Exception) { }
                 }
                 Assert.Equal("DWF Converter Module", link);
                 Assert.False(worker.HasExited);
