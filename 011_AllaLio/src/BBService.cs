@@ -11,7 +11,7 @@ using System.Collections;
 using ConverterListenerService = Mirilix.Hydra.Conversion.ConverterListenerService;
 using System.Net;
 using System.Net.Sockets;
-using Mirilix.Converters.Logger;
+using static Mirilix.Converters.Logger;
 using System.Runtime.Serialization.Formatters;
 using Mirilix.Converters;
 using TcpChannel = System.Runtime.Remoting.Channels.Tcp.TcpChannel;
@@ -99,7 +99,7 @@ namespace AllaLio {
             string object_uri = ((ChannelDataStore) channel.ChannelData).ChannelUris[0];
 
             WorkerRemotingAdaptor.Setup( this, or );
-            RemotingConfiguration.RegisterWellKnownServiceType( typeof( WorkerRemotingAdaptor ), "IWorkerRemotingAdaptor", WellKnownObjectMode.Singleton );
+            RemotingConfiguration.RegisterWellKnownServiceType( typeof( WorkerRemotingAdaptor ), "WorkerProxy", WellKnownObjectMode.Singleton );
 
             DateTime start =  DateTime.Now;
             bool registered = false;
@@ -132,6 +132,8 @@ namespace AllaLio {
         }
 
         protected void Run( string[] args ) {
+            // the service's log and paths come from the utilities factory
+            Mirilix.Windows.Utilities.Dependencies.WinUtilitiesFactory.Create( true );
             try {
                 if (args.Length > 0) {
                     if (args.Length == 1 && args[0].EndsWith( "process", StringComparison.CurrentCultureIgnoreCase )) {
