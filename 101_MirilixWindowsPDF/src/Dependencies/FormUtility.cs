@@ -1,6 +1,7 @@
 using System.Windows.Forms;
 
 using Mirilix.Core.Graphics;
+using DradeZa;
 using DradeZa.Dependencies;
 using Mirilix.Utilities.GUI.Support;
 
@@ -16,15 +17,15 @@ namespace Mirilix.Windows.PDF.Dependencies
         }
 
         /// <inheritdoc />
-        public void MessageBox(string pText, string pCaption, BBMessageBoxButtons pButtons, BBMessageBoxIcon pIcon)
+        public BBDialogResult MessageBox(string pText, string pCaption, BBMessageBoxButtons pButtons, BBMessageBoxIcon pIcon)
         {
-            System.Windows.Forms.MessageBox.Show(pText, pCaption, pButtons, pIcon);
+            return (BBDialogResult)System.Windows.Forms.MessageBox.Show(pText, pCaption, (MessageBoxButtons)pButtons, (MessageBoxIcon)pIcon);
         }
 
         /// <inheritdoc />
-        public void MessageBox(string pText)
+        public BBDialogResult MessageBox(string pText)
         {
-            System.Windows.Forms.MessageBox.Show(pText);
+            return (BBDialogResult)System.Windows.Forms.MessageBox.Show(pText);
         }
 
         /// <inheritdoc />
@@ -57,7 +58,7 @@ namespace Mirilix.Windows.PDF.Dependencies
         {
             // The Windows Forms result is converted to BBDialogResult on return, as the BB enums
             // in MessageBox are on the way in.
-            return m_FileDialog.ShowDialog();
+            return (BBDialogResult)m_FileDialog.ShowDialog();
         }
 
         /// <inheritdoc />
@@ -73,5 +74,11 @@ namespace Mirilix.Windows.PDF.Dependencies
             get { return m_FileDialog.FileName; }
             set { m_FileDialog.FileName = value; }
         }
+
+        /// <inheritdoc />
+        public BBRectangleF Rectangle { get; set; }
+
+        /// <inheritdoc />
+        public HandlerString Completion { get; set; }
     }
 }

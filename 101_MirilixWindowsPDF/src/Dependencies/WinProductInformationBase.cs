@@ -108,5 +108,13 @@ namespace Mirilix.Windows.PDF.Dependencies
 				return System.IO.Path.GetTempPath() + "Mirilix Software";
             }
 		}
+
+		/// <summary>
+		/// The version of the operating system the program runs on.
+		/// </summary>
+		public virtual String DeviceVersion
+		{
+			get { return Environment.OSVersion.Version.ToString(); }
+		}
 	}
 }

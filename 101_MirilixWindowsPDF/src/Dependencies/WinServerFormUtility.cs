@@ -21,14 +21,16 @@ namespace Mirilix.Windows.PDF.Dependencies
     /// Buttons and icon are ignored; the message is written to the error report and nothing is
     /// shown.
     /// </summary>
-    public void MessageBox(string pText, string pCaption, BBMessageBoxButtons pButtons, BBMessageBoxIcon pIcon)
+    public BBDialogResult MessageBox(string pText, string pCaption, BBMessageBoxButtons pButtons, BBMessageBoxIcon pIcon)
     {
       PDFUtil.Report.Err(null, "QDIO Message:\nCaption: " + pCaption + "\nText: " + pText, null, true);
+      return BBDialogResult.None;
     }
 
-    public void MessageBox(string pText)
+    public BBDialogResult MessageBox(string pText)
     {
       PDFUtil.Report.Err(null, "QDIO Message:" + pText, null, true);
+      return BBDialogResult.None;
     }
 
     /// <summary>
