@@ -1,4 +1,5 @@
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
+using Mirilix.Core.Graphics;
 
 namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
 {
@@ -50,6 +51,31 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
 		public bool Strickout
 		{
 			get { return false; }
+		}
+
+		public bool Strikethrough
+		{
+			get { return Strickout; }
+		}
+
+		/// <summary>
+		/// Lays the text out in this font at its size of 1 and gives the laid-out width and height.
+		/// </summary>
+		public BBSizeF MeasureText(string pText)
+		{
+			using (var lFactory = new SharpDX.DirectWrite.Factory())
+			using (var lFormat = new SharpDX.DirectWrite.TextFormat(lFactory, Name, _pFont.Weight, _pFont.Style, Size))
+			using (var lLayout = new SharpDX.DirectWrite.TextLayout(lFactory, pText, lFormat, float.MaxValue, float.MaxValue))
+			{
+				return new BBSizeF(lLayout.Metrics.WidthIncludingTrailingWhitespace, lLayout.Metrics.Height);
+			}
+		}
+
+		/// <summary>
+		/// The DirectWrite font is shared with this font's clones, so it is not released here.
+		/// </summary>
+		public void Dispose()
+		{
 		}
 
 		/// <summary>
