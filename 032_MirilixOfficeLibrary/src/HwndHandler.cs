@@ -8,6 +8,7 @@ namespace Mirilix.Office.Library
     {
         private const string EXCEL_LOOKUP = "XLMain";
         private const string WORD_LOOKUP = "OpusApp";
+        private const string PPT_LOOKUP = "PPTFrameClass";
         private static int APP_COUNTER = 0;
         private static string CAPTION = "";
 
@@ -19,6 +20,11 @@ namespace Mirilix.Office.Library
         public static IntPtr GetHwndWord(object pOfficeApp)
         {
             return GetHwnd(pOfficeApp, WORD_LOOKUP);
+        }
+
+        public static IntPtr GetHwnPpt(object pOfficeApp)
+        {
+            return GetHwnd(pOfficeApp, PPT_LOOKUP);
         }
 
         private static IntPtr GetHwnd(object pOfficeApp, string pLookup)

@@ -8,5 +8,6 @@ namespace Microsoft.Office.Interop.PowerPoint
 	{
 		CommandBars CommandBars { get; }
 		string Version { get; }
+		int HWND { get; }
 	}
 }

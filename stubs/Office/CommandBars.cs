@@ -34,5 +34,8 @@ namespace Microsoft.Office.Core
 	public interface CommandBarPopup : CommandBarControl
 	{
 		CommandBarControls Controls { get; }
+		string Tag { get; set; }
+		string Caption { get; set; }
+		bool Visible { get; set; }
 	}
 }

@@ -55,7 +55,7 @@ namespace Mirilix.BelnoTia
                 {
                     // Uninstall stops here, after old buttons were removed, so no toolbar or menu
                     // is created.
-                    base.RemoveAll(HostAppEnum.PowerPoint);
+                    base.RemoveAll(HostAppEnum.PowerPoint, true);
                     return;
                 }
 
@@ -63,7 +63,7 @@ namespace Mirilix.BelnoTia
                 // are removed.
                 if (Is2007)
                 {
-                    base.RemoveAll(HostAppEnum.PowerPoint2007);
+                    base.RemoveAll(HostAppEnum.PowerPoint, false);
                 }
                 else
                 {
@@ -123,7 +123,7 @@ namespace Mirilix.BelnoTia
             get
             {
                 // Read again on every access. A zero result keeps the last known handle.
-                IntPtr HWndTemp = OfficeHwndHandler.GetHwnPpt(m_oPowerPointApp);
+                IntPtr HWndTemp = HwndHandler.GetHwnPpt(m_oPowerPointApp);
 
                 if (HWndTemp != IntPtr.Zero)
                     m_iHwnd = HWndTemp;

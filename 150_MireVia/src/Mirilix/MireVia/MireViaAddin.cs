@@ -44,7 +44,7 @@ namespace Mirilix.MireVia
                 m_oApplicationObject = pApplication;
                 m_oAddInInstance = pAddInInst;
                 m_oWordApp = (Application)pApplication;
-                m_iHwnd = OfficeHwndHandler.GetHwndWord(m_oWordApp);
+                m_iHwnd = HwndHandler.GetHwndWord(m_oWordApp);
                 // Old items are removed first. An uninstall then removes everything, and when
                 // Is2007 is set the command-bar items are removed rather than created.
                 RemoveOld();
@@ -113,7 +113,7 @@ namespace Mirilix.MireVia
             {
                 //if we don't do this then the dialogs will appear in weird locations after the Word window was closed.
                 //This isn't needed when the host is an embedded OLE object because the hwnd for the host itself is returned
-                m_iHwnd = OfficeHwndHandler.GetHwndWord(m_oWordApp);
+                m_iHwnd = HwndHandler.GetHwndWord(m_oWordApp);
                 // m_oPushbuttonPub is null until CreatePlugin succeeds.
                 if (m_oPushbuttonPub != null)
                     m_oPushbuttonPub.Plugin.Hwnd = m_iHwnd;
