@@ -8,5 +8,9 @@ namespace Microsoft.Office.Interop.Excel
 	{
 		CommandBars CommandBars { get; }
 		string Version { get; }
+		int Hwnd { get; }
+		string ActivePrinter { get; }
+		event AppEvents_WorkbookBeforePrintEventHandler WorkbookBeforePrint;
+		event AppEvents_WorkbookActivateEventHandler WorkbookActivate;
 	}
 }

@@ -75,7 +75,7 @@ namespace Mirilix.SyneZa
                     // through a helper instead.
                     if (Is2k())
                     { //Get the Hwnd based on the OS for Excel 2000
-                        m_iHwnd = OfficeHwndHandler.GetHwndExcel(m_oExcelApp);
+                        m_iHwnd = HwndHandler.GetHwndExcel(m_oExcelApp);
                     }
                     else
                     { //Get the Hwnd based on the OS for Excel 2007 and above
@@ -97,7 +97,7 @@ namespace Mirilix.SyneZa
                 {
                     // When uninstalled, all buttons are removed and no print or activation events
                     // are subscribed.
-                    RemoveAll(HostAppEnum.ExcelApp);
+                    RemoveAll(HostAppEnum.Excel, true);
                     return;
                 }
 
@@ -106,7 +106,7 @@ namespace Mirilix.SyneZa
                 { //remove old ribbon buttons
                     // On 2007 and later the buttons come from the ribbon XML, so legacy command
                     // bar buttons are removed instead of created.
-                    RemoveAll(HostAppEnum.ExcelApp, false);
+                    RemoveAll(HostAppEnum.Excel, false);
                 }
                 else
                 {
@@ -144,7 +144,7 @@ namespace Mirilix.SyneZa
                 // the handle is still assigned below.
                 if (default(pbResult) != m_oPushbuttonPub.SetNativeApp("Excel", CoreLoc.Translated.SubProductExcel, m_oExcelApp))
                 {
-                    PushbuttonPub.log.Err(null, "SetNativeApp failed!");
+                    PushbuttonPub.log.Err(null, "SetNativeApp failed!", null);
                 }
                 //Set our Hwnd to the one created during OnConnection
                 m_oPushbuttonPub.Plugin.Hwnd = m_iHwnd;
@@ -164,7 +164,7 @@ namespace Mirilix.SyneZa
             {
                 // Looked up again on every access, so the handle stays current, and is pushed to
                 // the plugin whenever one exists.
-                m_iHwnd = OfficeHwndHandler.GetHwndExcel(m_oExcelApp);
+                m_iHwnd = HwndHandler.GetHwndExcel(m_oExcelApp);
                 if (m_oPushbuttonPub != null)
                 {
                     m_oPushbuttonPub.Plugin.Hwnd = m_iHwnd;
@@ -274,7 +274,7 @@ namespace Mirilix.SyneZa
             }
             catch (System.Exception ex)
             {
-                PushbuttonPub.log.Err(null, "WorkbookBeforePrint failed! " + ex.Message);
+                PushbuttonPub.log.Err(null, "WorkbookBeforePrint failed! " + ex.Message, null);
             }
             finally
             {
