@@ -1,6 +1,7 @@
 // The command-bar menu of the older office hosts: one popup on each bar named in MainMenuBars, tagged with the
 // brand's menu tag followed by the bar's index (the tag RemoveAll looks for), holding the Create PDF, Settings,
-// Batch, Log, Help and About items, each hooked to the handler of the same job.
+// Batch, Log, Help and About items (text only, the toolbar carries the icons), each hooked to the handler of the
+// same job.
 using System;
 using System.Reflection;
 using System.Resources;
@@ -42,9 +43,9 @@ namespace Mirilix.Office.Library
 					oPopup.Visible = true;
 
 					MenuBarButtons buttons = new MenuBarButtons();
-					buttons.ConvertMenu = CreateMenuItem(oResMgr, oPopup, CoreLoc.Translated.MenuCreatePDF_Library, "Convert", "pdf", false);
-					buttons.OptionsMenu = CreateMenuItem(oResMgr, oPopup, CoreLoc.Translated.MenuChangeSettings_Library, "Settings", "settings", false);
-					buttons.BatchMenu = CreateMenuItem(oResMgr, oPopup, GetBatchLabel(), "Batch", "batch", false);
+					buttons.ConvertMenu = CreateMenuItem(oResMgr, oPopup, CoreLoc.Translated.MenuCreatePDF_Library, "Convert", "", false);
+					buttons.OptionsMenu = CreateMenuItem(oResMgr, oPopup, CoreLoc.Translated.MenuChangeSettings_Library, "Settings", "", false);
+					buttons.BatchMenu = CreateMenuItem(oResMgr, oPopup, GetBatchLabel(), "Batch", "", false);
 					buttons.LogMenu = CreateMenuItem(oResMgr, oPopup, CoreLoc.Translated.MenuShowLog_Library, "Log", "", true);
 					buttons.HelpMenu = CreateMenuItem(oResMgr, oPopup, CoreLoc.Translated.ShowHelpToolStripMenuItem, "Help", "", false);
 					buttons.AboutMenu = CreateMenuItem(oResMgr, oPopup, CoreLoc.Translated.MenuAbout_Library, "About", "", false);

@@ -14,7 +14,8 @@ namespace Mirilix.Tests.OfficeUninstall
 	// members, since the add-in reaches them by late binding.
 	public class HostControl : CommandBarPopup
 	{
-		public HostBar Bar; public MsoControlType Type; public string Tag; public object DeletedWith;
+		public HostBar Bar; public MsoControlType Type; public string Tag { get; set; } public object DeletedWith;
+		public string Caption { get; set; } public bool Visible { get; set; }
 		public void Delete(object Temporary) { DeletedWith = Temporary; Bar.Controls.Remove(this); }
 		CommandBarControls CommandBarPopup.Controls => null; // the stand-in's popup also lists its controls; unused here
 	}
@@ -55,6 +56,9 @@ namespace Mirilix.Tests.OfficeUninstall
 	{
 		public CommandBars CommandBars { get; set; }
 		public string Version { get; set; }
+		public int Hwnd => 0; public string ActivePrinter => ""; // the stand-in's application also has these; unused here
+		public event Microsoft.Office.Interop.Excel.AppEvents_WorkbookBeforePrintEventHandler WorkbookBeforePrint { add { } remove { } }
+		public event Microsoft.Office.Interop.Excel.AppEvents_WorkbookActivateEventHandler WorkbookActivate { add { } remove { } }
 	}
 
 	public class OutlookHost : Microsoft.Office.Interop.Outlook.Application, Microsoft.Office.Interop.Outlook.Explorer

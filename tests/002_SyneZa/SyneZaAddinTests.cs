@@ -1,0 +1,172 @@
+extern alias SyneZa;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Microsoft.Office.Core;
+using Microsoft.Office.Interop.Excel;
+using SyneZa::Mirilix.SyneZa;
+using Xunit;
+
+namespace Mirilix.Tests.Part002
+{
+	/// <summary>
+	/// The host example for the office add-ins: it plays the office program that loads an add-in. Its objects implement
+	/// the office API stand-ins and expose CommandBars, Item, Version and Caption as public members, since the add-in
+	/// reaches them by late binding.
+	/// </summary>
+	public class OfficeHost
+	{
+		public class Button : CommandBarButton, CommandBarPopup
+		{
+			public MsoControlType Type;
+			public List<Button> Items = new List<Button>();
+			public string Tag { get; set; }
+			public string Caption { get; set; }
+			public string TooltipText { get; set; }
+			public bool Visible { get; set; }
+			public bool BeginGroup { get; set; }
+			public MsoButtonStyle Style { get; set; }
+			public int FaceId { get; set; }
+			public stdole.IPictureDisp Picture { get; set; }
+			public stdole.IPictureDisp Mask { get; set; }
+			public event _CommandBarButtonEvents_ClickEventHandler Click;
+			public void PasteFace() { }
+			public void Delete(object Temporary) { }
+			public CommandBarControls Controls => new Controls(Items);
+			public bool Press() { bool cancel = false; Click?.Invoke(this, ref cancel); return Click != null; }
+		}
+
+		public class Controls : CommandBarControls
+		{
+			readonly List<Button> _items;
+			public Controls(List<Button> items) { _items = items; }
+			public CommandBarControl Add(object Type, object Id, object Parameter, object Before, object Temporary)
+			{
+				var b = new Button { Type = (MsoControlType)Type };
+				_items.Add(b);
+				return b;
+			}
+			public IEnumerator GetEnumerator() => _items.ToList().GetEnumerator();
+		}
+
+		public class Bar : CommandBar
+		{
+			public string Name;
+			public List<Button> Items = new List<Button>();
+			public CommandBarControls Controls => new Controls(Items);
+			public bool Visible { get; set; }
+			public CommandBarControl FindControl(object Type, object Id, object Tag, object Visible, object Recursive) => null;
+			public void Delete() { }
+		}
+
+		public class Bars : CommandBars
+		{
+			public readonly List<Bar> List = new List<Bar>();
+			// Like the office programs, an unknown bar name is an error; Add makes a toolbar.
+			public CommandBar this[object Index] => List.FirstOrDefault(b => b.Name == (string)Index)
+				?? throw new ArgumentException("No command bar named " + Index);
+			public CommandBar Add(object Name, object Position, [System.Runtime.InteropServices.Optional] object MenuBar, object Temporary)
+			{
+				var bar = new Bar { Name = (string)Name };
+				List.Add(bar);
+				return bar;
+			}
+		}
+
+		public class RibbonControl : IRibbonControl
+		{
+			public string Id { get; set; }
+			public object Context => null;
+			public string Tag => null;
+		}
+	}
+
+	public class ExcelHost : Microsoft.Office.Interop.Excel.Application
+	{
+		public OfficeHost.Bars Bars = new OfficeHost.Bars();
+		public CommandBars CommandBars => Bars;
+		public string Version { get; set; } = "11.0";
+		public string Caption { get; set; } = "Book1 - Excel";
+		public int Hwnd => 0x1234;
+		public string ActivePrinter { get; set; } = "Mirilix PDF on Ne00:";
+		public event AppEvents_WorkbookBeforePrintEventHandler WorkbookBeforePrint;
+		public event AppEvents_WorkbookActivateEventHandler WorkbookActivate;
+		public bool Print(Workbook wb) { bool cancel = false; WorkbookBeforePrint?.Invoke(wb, ref cancel); return WorkbookBeforePrint != null; }
+		public bool HasActivateHandler => WorkbookActivate != null;
+	}
+
+	public class HostWorkbook : Workbook, Sheets, Worksheet, PageSetup
+	{
+		public readonly Dictionary<object, object> Quality = new Dictionary<object, object> { { 1, 0.0 }, { 2, 600.0 } };
+		public bool Saved { get; set; } = true;
+		public Sheets Worksheets => this;
+		public IEnumerator GetEnumerator() { yield return this; }
+		public PageSetup PageSetup => this;
+		public object get_PrintQuality(object Index) => Quality[Index];
+		// Like Excel, a changed page setup marks the workbook unsaved.
+		public void set_PrintQuality(object Index, object RHS) { Quality[Index] = RHS; Saved = false; }
+	}
+
+	[Collection("Office registry")]
+	public class SyneZaAddinTests
+	{
+		public SyneZaAddinTests()
+		{
+			// The program's start sets the core's factories (brand, logger, registry) first.
+			Mirilix.Windows.Utilities.Dependencies.WinUtilitiesFactory.Create(true);
+		}
+
+		// Excel 2003 loads the add-in: it makes its toolbar and a menu (Create PDF, Settings, Batch, ...) on both main bars,
+		// and hooks the print event. Printing to the PDF printer raises a print quality below 72 dpi to 2400 and
+		// leaves the workbook's saved state as it was. The Create PDF menu item asks for the Excel plug-in: none is
+		// registered here (003's ExcelPlugin is left out), so the command stops there without throwing.
+		[Fact]
+		public void ConnectBuildsToolbarAndMenusAndPreparesPrintingToThePdfPrinter()
+		{
+			var app = new ExcelHost();
+			app.Bars.List.Add(new OfficeHost.Bar { Name = "Worksheet Menu Bar" });
+			app.Bars.List.Add(new OfficeHost.Bar { Name = "Chart Menu Bar" });
+			var addin = new SyneZaAddin();
+			Array custom = new object[0];
+			addin.OnConnection(app, Extensibility.ext_ConnectMode.ext_cm_Startup, null, ref custom);
+
+			// the toolbar's three buttons (their icons are not in the add-in's resources here, so they stay unnamed)
+			Assert.Equal(3, app.Bars.List[2].Items.Count);
+			foreach (var bar in app.Bars.List.Take(2))
+			{
+				var popup = Assert.Single(bar.Items);
+				Assert.Equal(MsoControlType.msoControlPopup, popup.Type);
+				Assert.Equal(new[] { "Convert", "Settings", "Batch", "Log", "Help", "About" }, popup.Items.Select(b => b.Tag.Replace("MIRILIX:", "")));
+				Assert.All(popup.Items, b => Assert.False(string.IsNullOrEmpty(b.Caption)));
+			}
+			Assert.True(app.HasActivateHandler);
+
+			var book = new HostWorkbook();
+			Assert.True(app.Print(book));
+			Assert.Equal(2400.0, book.Quality[1]);
+			Assert.Equal(600.0, book.Quality[2]);
+			Assert.True(book.Saved);
+
+			Assert.True(app.Bars.List[0].Items[0].Items[0].Press());
+
+			addin.OnBeginShutdown(ref custom);
+			Assert.False(app.HasActivateHandler);
+			Assert.False(app.Print(book));
+		}
+
+		// Another printer: the page setup is left alone.
+		[Fact]
+		public void PrintingToAnotherPrinterLeavesThePageSetup()
+		{
+			var app = new ExcelHost { Version = "16.0", ActivePrinter = "Office Printer" };
+			var addin = new SyneZaAddin();
+			Array custom = new object[0];
+			addin.OnConnection(app, Extensibility.ext_ConnectMode.ext_cm_Startup, null, ref custom);
+			var book = new HostWorkbook();
+			Assert.True(app.Print(book));
+			Assert.Equal(0.0, book.Quality[1]);
+			Assert.True(book.Saved);
+		}
+	}
+}
