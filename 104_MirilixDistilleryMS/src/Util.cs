@@ -1,7 +1,6 @@
 using Mirilix.Core.Entitlement;
 using Mirilix.Core.Logger;
 using Mirilix.Core.PDF;
-using Mirilix.Core.PDF.Util;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.GUI;
@@ -21,7 +20,6 @@ using System.Resources;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
-using Action = DradeZa.Actions.Action;
 
 namespace Mirilix.DistilleryMS
 {
