@@ -1,0 +1,43 @@
+extern alias MireVia;
+using System;
+using Microsoft.Office.Core;
+using MireVia::Mirilix.MireVia;
+using Mirilix.Tests.Part002;
+using Xunit;
+
+namespace Mirilix.Tests.Part150
+{
+	/// <summary>Plays Word for the Word add-in: its caption (which the add-in marks to find Word's window) and command bars.</summary>
+	public class WordHost : Microsoft.Office.Interop.Word.Application
+	{
+		public OfficeHost.Bars Bars = new OfficeHost.Bars();
+		public CommandBars CommandBars => Bars;
+		public string Version { get; set; } = "11.0";
+		public string Caption { get; set; } = "Document1 - Word";
+	}
+
+	[Collection("Office registry")]
+	public class MireViaAddinTests
+	{
+		public MireViaAddinTests()
+		{
+			Mirilix.Windows.Utilities.Dependencies.WinUtilitiesFactory.Create(true);
+		}
+
+		// Word loads the add-in: it first looks for Word's window by marking Word's caption and searching the windows
+		// (user32, which this machine lacks). The connection stops there, silently, before any toolbar or menu.
+		[Fact]
+		public void ConnectStopsAtTheWindowSearchWithoutThrowing()
+		{
+			var app = new WordHost();
+			app.Bars.List.Add(new OfficeHost.Bar { Name = "Menu Bar" });
+			var addin = new MireViaAddin();
+			Array custom = new object[0];
+			addin.OnConnection(app, Extensibility.ext_ConnectMode.ext_cm_Startup, null, ref custom);
+
+			Assert.StartsWith("Mirilix Office Plugin ", app.Caption);
+			Assert.Single(app.Bars.List);
+			Assert.Empty(app.Bars.List[0].Items);
+		}
+	}
+}
