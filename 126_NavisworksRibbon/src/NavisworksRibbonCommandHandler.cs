@@ -12,7 +12,6 @@ using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.GUI;
 using Mirilix.Utilities;
 using Mirilix.Utilities.Brand;
-using Mirilix.Utilities.Drawing;
 using Mirilix.Utilities.GUI;
 using Mirilix.Utilities.Redline;
 using Mirilix.Windows.Utilities;
@@ -20,7 +19,9 @@ using Microsoft.Win32;
 using NavisworksRibbon.Dialogs;
 using NavisworksRibbon.Settings;
 using NavisworksRibbon.U3D;
-using InwModelItemCollection = Autodesk.Navisworks.Api.Interop.ComApi.InwModelItemCollection;
+using IProgressCallback = Mirilix.Core.Utilities.GUI.IProgressCallback;
+using WinWrapper = Mirilix.Core.Utilities.WinWrapper;
+using FormProgress = Mirilix.Windows.Utilities.UI.FormProgress;
 
 
 namespace NavisworksRibbon
@@ -156,7 +157,7 @@ namespace NavisworksRibbon
       {
         if (m_oRegistration != null)
           return m_oRegistration;
-        m_oRegistration = new RegistrationCoreVM(false, true, ApplicationContextType.Unknown);
+        m_oRegistration = new RegistrationCoreVM(false, true, ApplicationContextType.eAppUnknown);
         return m_oRegistration;
       }
     }
@@ -167,7 +168,7 @@ namespace NavisworksRibbon
       var hWnd = oProcess.MainWindowHandle;
       // Uses the host's main window as owner so the licence dialog is parented to the host
       // application.
-      return Registration.ShowInProcess(new WinWrapper(hWnd), false, ProductCodes, false, BrandManager.SubProductNavisworksPlugin + " 2012", ApplicationContextType.Plugin);
+      return Registration.ShowInProcess(new WinWrapper(hWnd), false, ProductCodes, false, BrandManager.SubProductNavisworksPlugin + " 2012", ApplicationContextType.eAppPlugin);
     }
 
     private static int[] ProductCodes

@@ -15,7 +15,7 @@ using System.Diagnostics;
 
 using Mirilix.NavisworksPlugin2011.Dialogs;
 
-using Mirilix.NORTEVEX;
+using Mirilix.Core.NORTEVEX;
 using System.Drawing;
 using Mirilix.Core.Utilities;
 using System.Threading;
@@ -53,7 +53,7 @@ namespace Mirilix.NavisworksPlugin2011
 
             Process currentProcess = Process.GetCurrentProcess();
             IntPtr mainWindowHandle = currentProcess.MainWindowHandle;
-            Mirilix.Utilities.GUI.FormProgress progress = Mirilix.Utilities.GUI.FormProgress.ProgressShow(new Mirilix.Utilities.WinWrapper(mainWindowHandle), DoProcessGenerateU3DFile, "Create U3D File");
+            Mirilix.Windows.Utilities.UI.FormProgress progress = Mirilix.Windows.Utilities.UI.FormProgress.ProgressShow(new Mirilix.Utilities.WinWrapper(mainWindowHandle), DoProcessGenerateU3DFile, "Create U3D File");
 
             if (progress.Result < 0)
             {

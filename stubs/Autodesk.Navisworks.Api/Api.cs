@@ -31,13 +31,23 @@ namespace Autodesk.Navisworks.Api
 		public string Name { get; }
 	}
 
+	public enum VariantDataType
+	{
+		None,
+		DisplayString,
+		NamedConstant
+	}
+
 	public class VariantData
 	{
 		private readonly object value;
 		private VariantData(object value) { this.value = value; }
 		public static VariantData FromDisplayString(string value) => new VariantData(value);
 		public static VariantData FromNamedConstant(NamedConstant value) => new VariantData(value);
+		public VariantDataType DataType => value is NamedConstant ? VariantDataType.NamedConstant : value is string ? VariantDataType.DisplayString : VariantDataType.None;
 		public string ToDisplayString() => value is NamedConstant c ? c.Name : Convert.ToString(value);
+		/// <summary>As the host writes a value: its data type, a colon, then the value.</summary>
+		public override string ToString() => DataType + ":" + ToDisplayString();
 	}
 
 	public class DataProperty
@@ -58,6 +68,8 @@ namespace Autodesk.Navisworks.Api
 
 	public class PropertyCategoryCollection : List<PropertyCategory>
 	{
+		public PropertyCategory FindCategoryByName(string categoryName) => this.FirstOrDefault(c => c.Name == categoryName);
+
 		public DataProperty FindPropertyByDisplayName(string categoryDisplayName, string propertyDisplayName) =>
 			this.Where(c => c.DisplayName == categoryDisplayName).SelectMany(c => c.Properties)
 				.FirstOrDefault(p => p.DisplayName == propertyDisplayName);
@@ -78,10 +90,41 @@ namespace Autodesk.Navisworks.Api
 		public const string ItemType = "LcOaSceneBaseClassUserName";
 	}
 
+	/// <summary>
+	/// A colour as the host gives it: red, green and blue from 0 to 1. Only its members are called, so
+	/// the stand-in names it apart from System.Drawing.Color, which the add-ins' files import as well.
+	/// </summary>
+	public class ModelColor
+	{
+		public ModelColor(double r, double g, double b) { R = r; G = g; B = b; }
+		public double R { get; }
+		public double G { get; }
+		public double B { get; }
+	}
+
+	/// <summary>The geometry of an item: its colour and transparency as shown.</summary>
+	public class ModelGeometry
+	{
+		public ModelColor ActiveColor { get; set; }
+		public double ActiveTransparency { get; set; }
+	}
+
+	/// <summary>Items below an item, in order; First is the first one or null.</summary>
+	public class ModelItemEnumerableCollection : IEnumerable<ModelItem>
+	{
+		private readonly IEnumerable<ModelItem> items;
+		public ModelItemEnumerableCollection(IEnumerable<ModelItem> items) { this.items = items; }
+		public ModelItem First => items.FirstOrDefault();
+		public IEnumerator<ModelItem> GetEnumerator() => items.GetEnumerator();
+		IEnumerator IEnumerable.GetEnumerator() => items.GetEnumerator();
+	}
+
 	public class ModelItem
 	{
 		public string DisplayName { get; set; }
 		public string ClassDisplayName { get; set; }
+		public string ClassName { get; set; }
+		public ModelGeometry Geometry { get; set; }
 		public bool HasModel { get; set; }
 		public bool IsLayer { get; set; }
 		public Guid InstanceGuid { get; set; } = Guid.NewGuid();
@@ -89,8 +132,10 @@ namespace Autodesk.Navisworks.Api
 		public BoundingBox3D Box { get; set; }
 		public PropertyCategoryCollection PropertyCategories { get; } = new PropertyCategoryCollection();
 		private readonly List<ModelItem> children = new List<ModelItem>();
-		public IEnumerable<ModelItem> Children => children;
-		public IEnumerable<ModelItem> Descendants => children.SelectMany(c => new[] { c }.Concat(c.Descendants));
+		public ModelItemEnumerableCollection Children => new ModelItemEnumerableCollection(children);
+		public ModelItemEnumerableCollection Descendants => new ModelItemEnumerableCollection(children.SelectMany(c => new[] { c }.Concat(c.Descendants)));
+		/// <summary>The items that share this item's geometry; the stand-in's model shares none, so only itself.</summary>
+		public ModelItemEnumerableCollection Instances => new ModelItemEnumerableCollection(new[] { this });
 		public void AddChild(ModelItem child) { child.Parent = this; children.Add(child); }
 		public BoundingBox3D BoundingBox() => Box;
 		public bool IsSameInstance(ModelItem other) => other != null && other.InstanceGuid == InstanceGuid;
@@ -100,6 +145,9 @@ namespace Autodesk.Navisworks.Api
 	{
 		private readonly List<ModelItem> items = new List<ModelItem>();
 		public int Count => items.Count;
+		public ModelItem this[int index] => items[index];
+		public ModelItem First => items.FirstOrDefault();
+		public IEnumerable<ModelItem> DescendantsAndSelf => items.SelectMany(i => new[] { i }.Concat(i.Descendants));
 		public void Add(ModelItem item) => items.Add(item);
 		public void AddRange(IEnumerable<ModelItem> range) => items.AddRange(range);
 		public void Clear() => items.Clear();
@@ -203,8 +251,16 @@ namespace Autodesk.Navisworks.Api
 		public ModelItem RootItem { get; }
 	}
 
+	/// <summary>What the user has selected in the host's model.</summary>
+	public class Selection
+	{
+		public ModelItemCollection SelectedItems { get; } = new ModelItemCollection();
+		public bool IsEmpty => SelectedItems.Count == 0;
+	}
+
 	public class Document
 	{
+		public Selection CurrentSelection { get; } = new Selection();
 		public DocumentParts.DocumentModels Models { get; } = new DocumentParts.DocumentModels();
 		public DocumentGrids Grids { get; } = new DocumentGrids();
 		public string FileName { get; set; }

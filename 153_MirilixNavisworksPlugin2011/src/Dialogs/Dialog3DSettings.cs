@@ -6,14 +6,12 @@ using System.Drawing;
 using System.Drawing.Printing;
 using System.IO;
 using Mirilix.Windows.Utilities.Windows;
-using Autodesk.Navisworks.Api.Gui;
 using Mirilix.Utilities.GUI.DropDown;
 
-using Autodesk.Navisworks.Api.Controls;
 using Mirilix.Utilities.Brand;
 using Autodesk.Navisworks.Api;
 using Mirilix.Utilities;
-using Mirilix.NORTEVEX;
+using Mirilix.Core.NORTEVEX;
 using Autodesk.Navisworks.Api.Interop.ComApi;
 
 namespace Mirilix.NavisworksPlugin2011.Dialogs

@@ -13,20 +13,19 @@ using Autodesk.Navisworks.Api;
 using Autodesk.Navisworks.Api.ComApi;
 
 
-using Mirilix.NORTEVEX.Drawing;
 using Mirilix.Windows.Utilities;
 
 using Mirilix.Utilities;
 using Mirilix.Utilities.GUI;
-using Mirilix.NORTEVEX;
-using Mirilix.NORTEVEX.U3D;
-using Mirilix.NORTEVEX.U3D.Blocks;
-using Mirilix.NORTEVEX.U3D.Blocks.U3DExtTypes;
-using Mirilix.NORTEVEX.U3D.Blocks.Enums;
-using Mirilix.NORTEVEX.U3D.Blocks.Enums.ExtEnums;
+using Mirilix.Core.NORTEVEX;
+using Mirilix.Core.NORTEVEX.U3D;
+using Mirilix.Core.NORTEVEX.U3D.Blocks;
+using Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes;
 
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.GUI;
+using IProgressCallback = Mirilix.Core.Utilities.GUI.IProgressCallback;
+using FormProgress = Mirilix.Windows.Utilities.UI.FormProgress;
 
 namespace Mirilix.NavisworksPlugin2011.U3D
 {
@@ -120,7 +119,7 @@ namespace Mirilix.NavisworksPlugin2011.U3D
             
 
             String scenename = "All";
-            U3DFile file = new U3DFile();
+            U3DFile file = new U3DFile(Mirilix.Core.Utilities.Dependencies.UtilitiesFactory.Worker.CreateFileSourceFactory());
 
             U3DBlockGroupNode groupNode = new U3DBlockGroupNode(scenename);
 
@@ -670,8 +669,7 @@ namespace Mirilix.NavisworksPlugin2011.U3D
                     shaderIndex = m_oMatterialDescription[key2];                    
                 }
 
-                U3DBlockShadingModifier shadingModifier = new U3DBlockShadingModifier("shaderModifier_" + m_iObjCount, "shader_"+shaderIndex);
-                modelNode.ShadingModifier = shadingModifier;
+                modelNode.SetShadingModifier("shader_" + shaderIndex, ShaderAttribFlags.None);
 
                 ///Create the model mesh
                 U3DBlockCLODMesh clodMesh = (U3DBlockCLODMesh)U3DBlockCLODMesh.GetDefault(null);
@@ -683,9 +681,9 @@ namespace Mirilix.NavisworksPlugin2011.U3D
 
                 clodMesh.AddShadingDescription(shadingDesc);
 
-                clodMesh.CLODMeshBaseContinuation = new U3DBlockCLODMeshContinuation(clodMesh, nodeName, Positions.ToArray(),                    
+                clodMesh.AddContinuation(new U3DBlockCLODMeshContinuation(clodMesh, nodeName, Positions.ToArray(),                    
                     null, faces.ToArray(), new BBColor4[] { },
-                    new BBColor4[] { }, new U3DTextureCoord[] { });
+                    new BBColor4[] { }, new U3DTextureCoord[] { }));
 
                 u3d.ModelResourcePalette.Add(nodeName, clodMesh);
 
@@ -746,7 +744,7 @@ namespace Mirilix.NavisworksPlugin2011.U3D
                     // step, and DoEvents lets the click be processed.
                     if (((FormProgress)m_oCallback).DialogResult == DialogResult.Cancel)
                     {
-                        ((FormProgress)m_oCallback).Result = FormProgress.ProgressResult.Cancel;
+                        ((FormProgress)m_oCallback).Result = 2;
                         return false;
                     }
 
@@ -921,7 +919,7 @@ namespace Mirilix.NavisworksPlugin2011.U3D
                 {
                     if (((FormProgress)m_oCallback).DialogResult == DialogResult.Cancel)
                     {
-                        ((FormProgress)m_oCallback).Result = FormProgress.ProgressResult.Cancel;
+                        ((FormProgress)m_oCallback).Result = 2;
                         return false;
                     }
 
