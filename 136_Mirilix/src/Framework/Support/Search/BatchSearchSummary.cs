@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text;
 using Mirilix.Framework;
 using Mirilix.Properties;
+using Mirilix.Windows.Support.Search;
 using DradeZa;
 
 namespace Mirilix.Framework.Support.Search
