@@ -17,6 +17,11 @@ namespace Mirilix.Script
     /// </summary>
     public class ScriptEngine
     {
+        /// <summary>
+        /// The scheme that starts a path to a file of a Studio project ("studio://server/project-id/path").
+        /// </summary>
+        public const string STUDIO_SERVER_PATH_PREFIX = "studio://";
+
         //Parser to use
         private ScriptParser m_oParser;
 

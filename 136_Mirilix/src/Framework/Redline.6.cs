@@ -95,7 +95,7 @@ namespace Mirilix.Framework
         /// <summary>
         /// Reference encapsulating the shared reg stuff between C# and ZP.
         /// </summary>
-        readonly static RegistrationCoreVM Reg = new RegistrationCoreVM(false, false, ApplicationContextType.Other);
+        readonly static RegistrationCoreVM Reg = new RegistrationCoreVM(false, false, ApplicationContextType.eAppOther);
 
         /// <summary>
         /// Flag to prevent us from loading reg data more than once
@@ -149,7 +149,7 @@ namespace Mirilix.Framework
                 nRedlineCode = Reg.FindBestCode(anProductCodes[0], anProductCodes, out enuLicStatus);
                 // A serial number is returned only when the license status is good and the code is
                 // registered. Otherwise the result is null.
-                if (enuLicStatus == EnumLicenseStatus.RegGood && Reg.IsRegistered(nRedlineCode))
+                if (enuLicStatus == EnumLicenseStatus.ELS_LICENSE_REGISTERED && Reg.IsRegistered(nRedlineCode))
                 {
                     sSerialNumber = Reg.GetSerialNumber(nRedlineCode);
                 }
@@ -534,7 +534,7 @@ namespace Mirilix.Framework
             lock (Reg) //to ensure the the code length isnt changed by another object half way through the method
             {
                 productCodes = _container.ProductCodes;
-                bRetVal = Reg.ShowInProcess(_container.ParentWindow, false, productCodes, pForceDisplay, Mirilix.Utilities.Brand.BrandManager.ProductNameShort, ApplicationContextType.Other);
+                bRetVal = Reg.ShowInProcess(_container.ParentWindow, false, productCodes, pForceDisplay, Mirilix.Utilities.Brand.BrandManager.ProductNameShort, ApplicationContextType.eAppOther);
                 // Updates the cache after the dialog, because the user may have registered or
                 // changed codes in it.
                 m_oIsRegistered = Reg.IsRegistered(productCodes);
@@ -557,7 +557,7 @@ namespace Mirilix.Framework
                 // Limits the dialog and the cached registered flag to this one code, so
                 // IsRegistered now reflects only this product until refreshed.
                 productCodes = new int[] { pProductCode };
-                bRetVal = Reg.ShowInProcess(_container.ParentWindow, false, productCodes, pForceDisplay, Mirilix.Utilities.Brand.BrandManager.ProductNameShort, ApplicationContextType.Other);
+                bRetVal = Reg.ShowInProcess(_container.ParentWindow, false, productCodes, pForceDisplay, Mirilix.Utilities.Brand.BrandManager.ProductNameShort, ApplicationContextType.eAppOther);
                 m_oIsRegistered = Reg.IsRegistered(productCodes);
             }
             return bRetVal;
@@ -581,7 +581,7 @@ namespace Mirilix.Framework
                 nBestCode = Reg.FindBestCode(anProductCodes[0], anProductCodes, out oLicenseStatus);
                 // Only a good license is unregistered. For any other status nothing is removed and
                 // true is still returned.
-                if (oLicenseStatus == EnumLicenseStatus.RegGood)
+                if (oLicenseStatus == EnumLicenseStatus.ELS_LICENSE_REGISTERED)
                 {
                     bSuccessfullUnReg = Reg.Unregister(_container.ParentWindow, nBestCode, true);
                     //Errors are shown in reg
@@ -616,7 +616,7 @@ namespace Mirilix.Framework
             {
                 // Any status other than None, expired or revoked included, counts as an existing
                 // license.
-                return Reg.LicenseExists(pProductCode) != EnumLicenseStatus.None;
+                return Reg.LicenseExists(pProductCode) != EnumLicenseStatus.ELS_NO_LICENSE;
             }
         }
 
@@ -683,7 +683,7 @@ namespace Mirilix.Framework
             {
                 // Order matters: acquire first, then check the acquired license, and only then
                 // read the resulting status to show messages.
-                Reg.CheckAndAcquireFloatingLicenses(_nBestCode, Mirilix.Utilities.Brand.BrandManager.ProductNameShort, ApplicationContextType.Other);
+                Reg.CheckAndAcquireFloatingLicenses(_nBestCode, Mirilix.Utilities.Brand.BrandManager.ProductNameShort, ApplicationContextType.eAppOther);
                 
                 Reg.FloatingLicenseCheck(null, _nBestCode);
 
@@ -733,7 +733,7 @@ namespace Mirilix.Framework
 
                 // Warns only when the best code is something other than 370 and a license for 370
                 // exists but has expired.
-                if (_nBestCode != 370 && Reg.LicenseExists(370) == EnumLicenseStatus.RegExpired)
+                if (_nBestCode != 370 && Reg.LicenseExists(370) == EnumLicenseStatus.ELS_LICENSE_EXISTS)
                 {
                     Core.GetInvoker().Invoke(new HandlerInt(ShowExtremeFeaturesMissingWarning), _nBestCode);
                 }

@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
+using Mirilix.Core.Utilities;
 
 namespace Mirilix.Framework.Support.TSF.MSAA
 {
