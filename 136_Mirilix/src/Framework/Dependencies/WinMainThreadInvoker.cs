@@ -31,11 +31,11 @@ namespace Mirilix.Framework.Dependencies
         /// </summary>
         /// <param name="pAction">Action to invoke.</param>
         /// <returns>Awaitable task.</returns>
-        public object BeginInvoke(Action pAction)
+        public void BeginInvoke(Action pAction)
         {
             // Passing null hands a null argument array to Control.BeginInvoke, which is allowed
             // for a delegate that takes no parameters.
-            return BeginInvoke(pAction, null);
+            BeginInvoke(pAction, null);
         }
 
         /// <summary>
@@ -44,11 +44,9 @@ namespace Mirilix.Framework.Dependencies
         /// <param name="pDelegate">Delegate to invoke.</param>
         /// <param name="pArgs">Parameters to delegrate.</param>
         /// <returns>Awaitable task.</returns>
-        public object BeginInvoke(Delegate pDelegate, params object[] pArgs)
+        public void BeginInvoke(Delegate pDelegate, params object[] pArgs)
         {
-            // This returns the IAsyncResult from Control.BeginInvoke as an object; callers must
-            // cast it back to wait on it or to call EndInvoke.
-            return invoker.BeginInvoke(pDelegate, pArgs);
+            invoker.BeginInvoke(pDelegate, pArgs);
         }
 
         /// <summary>
@@ -58,6 +56,16 @@ namespace Mirilix.Framework.Dependencies
         public void Invoke(Action pAction)
         {
             Invoke(pAction, null);
+        }
+
+        /// <summary>
+        /// Invokes a function on the main thread.
+        /// </summary>
+        /// <param name="pFunc">Function to invoke.</param>
+        /// <returns>What the function returned.</returns>
+        public T Invoke<T>(Func<T> pFunc)
+        {
+            return (T)invoker.Invoke(pFunc);
         }
 
         /// <summary>
@@ -81,6 +89,17 @@ namespace Mirilix.Framework.Dependencies
             get
             {
                 return invoker.InvokeRequired;
+            }
+        }
+
+        /// <summary>
+        /// Whether the control can take a call: only once its handle is created and until it is disposed.
+        /// </summary>
+        public bool CanInvoke
+        {
+            get
+            {
+                return invoker.IsHandleCreated && !invoker.IsDisposed;
             }
         }
     }
