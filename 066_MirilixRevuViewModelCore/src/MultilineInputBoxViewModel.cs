@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using Mirilix.Core.Localization;
-using StrTranslated = Mirilix.Core.Localization.CoreLoc.Translated;
 
 namespace Mirilix.Revu.ViewModel.Core
 {
@@ -17,7 +16,7 @@ namespace Mirilix.Revu.ViewModel.Core
 			Title = pTitle;
 			Statement = pStatement;
 			SubHeader = pSubHeader;
-			OkText = pOkText ?? StrTranslated.StrOK1;
+			OkText = pOkText ?? CoreLoc.Translated.StrOK1;
 			ShowCancel = pShowCancel;
             CharLimitedVM = new CharacterLimitedMessageViewModel(pLimit, pWatermarkNote, true);
 			CharLimitedVM.PropertyChanged += CharLimitedVM_PropertyChanged;

@@ -8,7 +8,6 @@ using Mirilix.Core.Utilities.GUI;
 using Mirilix.Revu.ViewModel.Core.EventArgs;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
 using Mirilix.Core.Localization;
-using StrTranslated = Mirilix.Core.Localization.CoreLoc.Translated;
 
 namespace Mirilix.Revu.ViewModel.Core
 {
@@ -64,17 +63,17 @@ namespace Mirilix.Revu.ViewModel.Core
 
 		public virtual string AddText
 		{
-			get { return StrTranslated.StrAdd; }
+			get { return CoreLoc.Translated.StrAdd; }
 		}
 
 		public virtual string RemoveText
 		{
-			get { return StrTranslated.StrRemove; }
+			get { return CoreLoc.Translated.StrRemove; }
 		}
 		
 		public virtual string HeaderText
 		{
-			get { return StrTranslated.StrFiles; }
+			get { return CoreLoc.Translated.StrFiles; }
 		}
 		
 		public int Capacity
@@ -181,10 +180,10 @@ namespace Mirilix.Revu.ViewModel.Core
 		protected virtual void OnAddExecute(object obj)
 		{
 			var args =
-				DialogService.ShowOpenFile(title: _title,
-					path: _path,
-					filters: _filters,
-					multiselect: true);
+				DialogService.ShowOpenFile(pTitle: _title,
+					pPath: _path,
+					pFilters: _filters,
+					pIsMultiSelect: true);
 
 			// Only an OK result adds paths; a cancelled dialog leaves the list untouched.
 			if (args.Result == BBDialogResult.OK)

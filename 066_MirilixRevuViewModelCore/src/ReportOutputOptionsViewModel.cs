@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
 using Mirilix.Core.Localization;
-using StrRegional = Mirilix.Core.Localization.CoreLoc.Regional;
-using StrTranslated = Mirilix.Core.Localization.CoreLoc.Translated;
 
 namespace Mirilix.Revu.ViewModel.Core
 {
@@ -22,16 +20,16 @@ namespace Mirilix.Revu.ViewModel.Core
 		{
 			_reportFormatOptions = new List<DropDownItem<ReportFormat>>();
 			if ((pAllowedFormats & ReportFormat.CSV) == ReportFormat.CSV)
-				_reportFormatOptions.Add(new DropDownItem<ReportFormat>(ReportFormat.CSV, StrRegional.StrCSV));
+				_reportFormatOptions.Add(new DropDownItem<ReportFormat>(ReportFormat.CSV, CoreLoc.Regional.StrCSV));
 			if ((pAllowedFormats & ReportFormat.XML) == ReportFormat.XML)
-				_reportFormatOptions.Add(new DropDownItem<ReportFormat>(ReportFormat.XML, StrRegional.StrXML));
+				_reportFormatOptions.Add(new DropDownItem<ReportFormat>(ReportFormat.XML, CoreLoc.Regional.StrXML));
 			if ((pAllowedFormats & ReportFormat.XMLTOBBCLOUD) == ReportFormat.XMLTOBBCLOUD)
 				_reportFormatOptions.Add(new DropDownItem<ReportFormat>(ReportFormat.XMLTOBBCLOUD,
-					StrRegional.StrXMLToBBCloud));
+					CoreLoc.Regional.StrXMLToBBCloud));
 			if ((pAllowedFormats & ReportFormat.PDF) == ReportFormat.PDF)
-				_reportFormatOptions.Add(new DropDownItem<ReportFormat>(ReportFormat.PDF, StrRegional.StrFeaturePDF));
+				_reportFormatOptions.Add(new DropDownItem<ReportFormat>(ReportFormat.PDF, CoreLoc.Regional.StrFeaturePDF));
 			if ((pAllowedFormats & ReportFormat.PRINT) == ReportFormat.PRINT)
-				_reportFormatOptions.Add(new DropDownItem<ReportFormat>(ReportFormat.PRINT, StrTranslated.StrFeaturePrint));
+				_reportFormatOptions.Add(new DropDownItem<ReportFormat>(ReportFormat.PRINT, CoreLoc.Translated.StrFeaturePrint));
 
 			// No format is preselected; SelectedReportFormat stays null until a caller or binding
 			// sets it.

@@ -3,7 +3,6 @@ using Mirilix.Types.Core;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using StrTranslated = Mirilix.Core.Localization.CoreLoc.Translated;
 
 namespace Mirilix.Revu.ViewModel.Core
 {
@@ -21,9 +20,9 @@ namespace Mirilix.Revu.ViewModel.Core
 			switch (pResetMode)
 			{
 				case SequenceResetModeEnum.Document:
-					return StrTranslated.StrDocument;
+					return CoreLoc.Translated.StrDocument;
 				case SequenceResetModeEnum.Page:
-					return StrTranslated.StrPage;
+					return CoreLoc.Translated.StrPage;
 			}
 			return pResetMode.ToString();
 		}

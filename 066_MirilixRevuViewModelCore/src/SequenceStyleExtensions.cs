@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using Mirilix.Core.Localization;
 using Mirilix.Types.Core;
-using StrRegional = Mirilix.Core.Localization.CoreLoc.Regional;
-using StrTranslated = Mirilix.Core.Localization.CoreLoc.Translated;
 
 namespace Mirilix.Revu.ViewModel.Core
 {
@@ -22,17 +20,17 @@ namespace Mirilix.Revu.ViewModel.Core
 			switch (pStyle)
 			{
 				case SequenceStyle.None:
-					return StrTranslated.StrBlendModeNone;
+					return CoreLoc.Translated.StrBlendModeNone;
 				case SequenceStyle.Number:
-					return StrRegional.StrSequenceStyleNumber;
+					return CoreLoc.Regional.StrSequenceStyleNumber;
 				case SequenceStyle.RomanSmall:
-					return StrRegional.StrSequenceStyleRomanSmall;
+					return CoreLoc.Regional.StrSequenceStyleRomanSmall;
 				case SequenceStyle.RomanBig:
-					return StrRegional.StrSequenceStyleRomanBig;
+					return CoreLoc.Regional.StrSequenceStyleRomanBig;
 				case SequenceStyle.LetterSmall:
-					return StrRegional.StrSequenceStyleLetterSmall;
+					return CoreLoc.Regional.StrSequenceStyleLetterSmall;
 				case SequenceStyle.LetterBig:
-					return StrRegional.StrSequenceStyleLetterBig;
+					return CoreLoc.Regional.StrSequenceStyleLetterBig;
 			}
 			return pStyle.ToString();
 		}

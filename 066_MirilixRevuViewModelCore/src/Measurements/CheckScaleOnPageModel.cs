@@ -7,7 +7,7 @@ using Mirilix.Revu.Model.Core.Interfaces.ApplicationModels;
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
 using Mirilix.Types.Core.Measurements;
-using RevuStrings = Mirilix.Core.Localization.CoreLoc.Translated;
+using Mirilix.Core.Localization;
 
 namespace Mirilix.Revu.ViewModel.Core.Measurements
 {
@@ -69,7 +69,7 @@ namespace Mirilix.Revu.ViewModel.Core.Measurements
             {
                 // All scale writes go in one transaction so that a failure part way through the
                 // page loop is cancelled as a whole.
-                _documentContextModel.DocumentModel.TransactionManager.Begin(RevuStrings.StrScale, TransactionType.Query);
+                _documentContextModel.DocumentModel.TransactionManager.Begin(CoreLoc.Translated.StrScale, TransactionType.Query);
                 try
                 {
                     // Only update scales if checkscale was not triggered by measurement creation for a Y axis.

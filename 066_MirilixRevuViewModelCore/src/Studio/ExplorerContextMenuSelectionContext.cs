@@ -41,7 +41,7 @@ namespace Mirilix.Revu.ViewModel.Core.Studio
 
 		public IDocumentCollectionViewModel CurrentFolder { get; set; }
 
-		void Explorer_SelectionChanged(object sender, EventArgs e)
+		void Explorer_SelectionChanged(object sender, System.EventArgs e)
 		{
 			// Updated before forwarding so subscribers read a CurrentFolder that matches the new
 			// selection.
@@ -53,7 +53,7 @@ namespace Mirilix.Revu.ViewModel.Core.Studio
 			}
 		}
 
-		void _viewModel_CurrentFolderChanged(object sender, EventArgs e)
+		void _viewModel_CurrentFolderChanged(object sender, System.EventArgs e)
 		{
 			UpdateCurrentFolder();
 		}

@@ -109,7 +109,7 @@ namespace Mirilix.Revu.ViewModel.Core.Studio.Drawings.MenuItems
 			Project.Project.ProjectModulePermissionsProvider.PermissionsChanged += OnPermissionsChanged;
 		}
 
-		protected virtual void OnProjectIsOnlineChanged(object sender, EventArgs e)
+		protected virtual void OnProjectIsOnlineChanged(object sender, System.EventArgs e)
 		{
 			MainThreadInvoker.BeginInvoke(() => Command.RaiseCanExecuteChanged());
 		}
@@ -117,7 +117,7 @@ namespace Mirilix.Revu.ViewModel.Core.Studio.Drawings.MenuItems
 		/// <summary>
 		/// Permissions also drive visibility, so both the property and the command are refreshed.
 		/// </summary>
-		protected virtual void OnPermissionsChanged(object sender, EventArgs eventArgs)
+		protected virtual void OnPermissionsChanged(object sender, System.EventArgs eventArgs)
 		{
 			MainThreadInvoker.BeginInvoke(() =>
 			{
