@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Markup;
-using Mirilix.Windows.UI.Resources.Converters;
 
 namespace Mirilix.Windows.UI.Controls.CommandBar
 {
