@@ -95,9 +95,9 @@ namespace Mirilix.Windows.UI.Revu.Browser
                 var nav = wbn.NavFunc?.Invoke(wb.Document.Title);
                 switch (nav)
                 {
-                    case BrowserNavigationResult.KeepWindowOpen:
+                    case BrowserNavigationResult.Ignore:
                         return;
-                    case BrowserNavigationResult.CloseWindow:
+                    case BrowserNavigationResult.CloseImmediately:
                         wbn.CloseWindow = true;
                         return;
                 }
@@ -132,7 +132,7 @@ namespace Mirilix.Windows.UI.Revu.Browser
                 wbn.CloseWindow = true;
                 wbn.LoggedIn = true;
             }
-            else if (wbn.NavFunc?.Invoke(url.ToString()) == BrowserNavigationResult.CloseWindow)
+            else if (wbn.NavFunc?.Invoke(url.ToString()) == BrowserNavigationResult.CloseImmediately)
             {
                 wbn.CloseWindow = true;
                 wbn.LoggedIn = false;
