@@ -5,8 +5,6 @@ using Mirilix.Core.Utilities.Eventing;
 using Mirilix.Core.Utilities.GUI;
 using Mirilix.Core.Localization;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
-using StrTranslated = Mirilix.Core.Localization.CoreLoc.Translated;
-using StrConst = Mirilix.Core.Localization.CoreLoc.Const;
 
 namespace Mirilix.Revu.ViewModel.Core
 {
@@ -70,7 +68,7 @@ namespace Mirilix.Revu.ViewModel.Core
 			BodyIcon = pCustomIconPath ?? GetDefaultAlertIconPath(pAlertType);
 			IsDoNotShowAgainVisible = pIsDoNotShowAgainVisible;
 			IsDoNotShowAgainChecked = false;
-			DoNotShowAgainText = StrTranslated.StrDoNotShowThisMessageAgain;
+			DoNotShowAgainText = CoreLoc.Translated.StrDoNotShowThisMessageAgain;
 			DialogWidth = DEFAULT_DIALOG_WIDTH;
 			// -1 and null mean no button has been clicked yet, which also holds when the window is
 			// closed by other means.
@@ -91,7 +89,7 @@ namespace Mirilix.Revu.ViewModel.Core
 			BodyIcon = pCustomIconPath ?? GetDefaultAlertIconPath(pAlertType);
 			IsDoNotShowAgainVisible = pIsDoNotShowAgainVisible;
 			IsDoNotShowAgainChecked = false;
-			DoNotShowAgainText = StrTranslated.StrDoNotShowThisMessageAgain;
+			DoNotShowAgainText = CoreLoc.Translated.StrDoNotShowThisMessageAgain;
 			DialogWidth = DEFAULT_DIALOG_WIDTH;
 			ResultIndex = -1;
 			ResultText = null;
@@ -107,13 +105,13 @@ namespace Mirilix.Revu.ViewModel.Core
 			switch (pIconType)
 			{
 				case AlertIcons.Information:
-					return StrConst.StrAlertInformationImage;
+					return CoreLoc.Const.StrAlertInformationImage;
 				case AlertIcons.Warning:
-					return StrConst.StrAlertWarningImage;
+					return CoreLoc.Const.StrAlertWarningImage;
 				case AlertIcons.Error:
-					return StrConst.StrAlertErrorImage;
+					return CoreLoc.Const.StrAlertErrorImage;
 				case AlertIcons.Question:
-					return StrConst.StrAlertQuestionImage;
+					return CoreLoc.Const.StrAlertQuestionImage;
 				default:
 					return null;
 			}
