@@ -368,7 +368,7 @@ namespace Mirilix.Windows.UI.Revu.DialogService
                 }
                 catch(Exception)
                 {
-                    ShowAlert(CoreLoc.Translated.StrSelectFolder, CoreLoc.Translated.WarnStrTheSelectedFolderCantBeUsed, AlertButtons.OK, AlertIcons.Error);
+                    ShowAlert(CoreLoc.Translated.StrSelectFolder, CoreLoc.Translated.WarnStrTheSelectedFolderCantBeUsed, AlertButtons.Ok, AlertIcons.Error);
                     // This reopens at the parent of the original path, not at the rejected folder.
                     // For example, "C:\Docs\Sub" reopens at "C:\Docs".
                     dialog.SelectedPath = Path.GetDirectoryName(path);

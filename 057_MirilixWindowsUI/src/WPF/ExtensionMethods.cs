@@ -10,6 +10,14 @@ namespace Mirilix.Windows.UI.WPF
     public static class ExtensionMethods
     {
         /// <summary>
+        /// Makes the window owned by a Win32 window, such as a WinForms form, so it stays above it.
+        /// </summary>
+        public static void SetOwner(this Window pWindow, System.IntPtr pOwnerHandle)
+        {
+            new System.Windows.Interop.WindowInteropHelper(pWindow).Owner = pOwnerHandle;
+        }
+
+        /// <summary>
         /// The nearest parent of type T (visual tree, else logical tree), or null when there is none.
         /// </summary>
         public static T FindAncestor<T>(this DependencyObject obj) where T : DependencyObject
