@@ -1,5 +1,7 @@
 using System;
+using System.Drawing;
 using Mirilix.Windows.UI.Themes;
+using Mirilix.Windows.UI.WinForms.Controls;
 using Xunit;
 
 namespace Mirilix.Tests.WindowsUI
@@ -33,6 +35,34 @@ namespace Mirilix.Tests.WindowsUI
             finally
             {
                 BBTheme.ThemeChanged -= onChange;
+                BBTheme.Theme = null;
+            }
+        }
+
+        [Fact]
+        public void A_panel_takes_the_current_theme_follows_a_change_and_else_its_parents_colour()
+        {
+            try
+            {
+                using (var parent = new BBPanel { TakeParentBackColor = false })
+                using (var panel = new BBPanel())
+                {
+                    Assert.Equal(BBTheme.LightTheme.UIBackgroundColor, panel.BackColor); // no parent yet: the theme's colour
+
+                    BBTheme.Theme = BBTheme.DarkTheme;
+                    Assert.Equal(BBTheme.DarkTheme.UIBackgroundColor, panel.BackColor);
+
+                    parent.BackColor = Color.FromArgb(12, 34, 56);
+                    parent.Controls.Add(panel);
+                    Assert.Equal(Color.FromArgb(12, 34, 56), panel.BackColor);
+
+                    panel.TakeParentBackColor = false;
+                    BBTheme.Theme = null;
+                    Assert.Equal(BBTheme.LightTheme.UIBackgroundColor, panel.BackColor);
+                }
+            }
+            finally
+            {
                 BBTheme.Theme = null;
             }
         }
