@@ -12,6 +12,7 @@ namespace Mirilix.Revu.Model.Core.Interfaces.DocumentModels
 		/// <summary>
 		/// Columns were retrieved from a profile.
 		/// </summary>
-		Loaded
+		Loaded,
+		None
 	}
 }
