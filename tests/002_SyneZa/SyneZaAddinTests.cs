@@ -108,13 +108,19 @@ namespace Mirilix.Tests.Part002
 		public void set_PrintQuality(object Index, object RHS) { Quality[Index] = RHS; Saved = false; }
 	}
 
-	[Collection("Office registry")]
-	public class SyneZaAddinTests
+	// The add-in hooks its assembly resolver on creation; 013's resolver test must not run beside it.
+	[Collection("Assembly resolvers")]
+	public class SyneZaAddinTests : System.IDisposable
 	{
 		public SyneZaAddinTests()
 		{
 			// The program's start sets the core's factories (brand, logger, registry) first.
 			Mirilix.Windows.Utilities.Dependencies.WinUtilitiesFactory.Create(true);
+		}
+
+		public void Dispose()
+		{
+			SyneZa::AssemblyResolver.Disconnect();
 		}
 
 		// Excel 2003 loads the add-in: it makes its toolbar and a menu (Create PDF, Settings, Batch, ...) on both main bars,

@@ -18,12 +18,18 @@ namespace Mirilix.Tests.Part085
 		public int HWND => 0x4321;
 	}
 
-	[Collection("Office registry")]
-	public class BelnoTiaAddinTests
+	// The add-in hooks its assembly resolver on creation; 013's resolver test must not run beside it.
+	[Collection("Assembly resolvers")]
+	public class BelnoTiaAddinTests : System.IDisposable
 	{
 		public BelnoTiaAddinTests()
 		{
 			Mirilix.Windows.Utilities.Dependencies.WinUtilitiesFactory.Create(true);
+		}
+
+		public void Dispose()
+		{
+			BelnoTia::AssemblyResolver.Disconnect();
 		}
 
 		// PowerPoint 2003 loads the add-in: its toolbar and its menu on the menu bar are made. The ribbon's Create PDF

@@ -68,7 +68,7 @@ namespace Mirilix.Tests.OfficeUninstall
 		public Microsoft.Office.Interop.Outlook.Explorer ActiveExplorer() => this;
 	}
 
-	[Collection("Office registry")]
+	[Collection("Assembly resolvers")]
 	public class UninstallAddInTests
 	{
 		const string AddinKey = @"SOFTWARE\Microsoft\Office\{0}\Addins\Mirilix.Office.Uninstall";

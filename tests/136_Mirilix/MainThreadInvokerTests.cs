@@ -1,4 +1,4 @@
-using System.Threading.Tasks;
+using System.Threading;
 using System.Windows.Forms;
 using Mirilix.Core.Utilities;
 using Mirilix.Framework.Dependencies;
@@ -22,8 +22,11 @@ namespace Mirilix.Tests.Framework
                 Assert.False(invoker.InvokeRequired);
                 Assert.Equal(42, invoker.Invoke(() => 42));
 
-                Task<bool> fromWorker = Task.Run(() => invoker.InvokeRequired);
-                Assert.True(fromWorker.Result);
+                bool requiredOnWorker = false;
+                Thread worker = new Thread(() => requiredOnWorker = invoker.InvokeRequired);
+                worker.Start();
+                worker.Join();
+                Assert.True(requiredOnWorker);
             }
         }
     }

@@ -16,12 +16,18 @@ namespace Mirilix.Tests.Part150
 		public string Caption { get; set; } = "Document1 - Word";
 	}
 
-	[Collection("Office registry")]
-	public class MireViaAddinTests
+	// The add-in hooks its assembly resolver on creation; 013's resolver test must not run beside it.
+	[Collection("Assembly resolvers")]
+	public class MireViaAddinTests : System.IDisposable
 	{
 		public MireViaAddinTests()
 		{
 			Mirilix.Windows.Utilities.Dependencies.WinUtilitiesFactory.Create(true);
+		}
+
+		public void Dispose()
+		{
+			MireVia::AssemblyResolver.Disconnect();
 		}
 
 		// Word loads the add-in: it first looks for Word's window by marking Word's caption and searching the windows
