@@ -5,6 +5,7 @@ using Mirilix.Core.Utilities.Eventing;
 using Mirilix.Core.Utilities.GUI;
 using Mirilix.Core.Localization;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
+using MessageBoxButtonViewModel = Mirilix.Plugins.UI.MessageBoxButtonViewModel;
 
 namespace Mirilix.Revu.ViewModel.Core
 {

@@ -59,8 +59,19 @@ namespace Mirilix.Core.Utilities.Interop
         [DllImport(USER32_DLL)]
         public static extern bool SetForegroundWindow(IntPtr hWnd);
 
-        [DllImport(USER32_DLL)]
-        public static extern bool SetProcessDPIAware();
+        /// <summary>
+        /// Marks the process as aware of the system DPI, so Windows does not scale its windows; other systems do not
+        /// scale them, and the call does nothing there
+        /// </summary>
+        public static bool SetProcessDPIAware()
+        {
+            if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+                return false;
+            return NativeSetProcessDPIAware();
+        }
+
+        [DllImport(USER32_DLL, EntryPoint = "SetProcessDPIAware")]
+        private static extern bool NativeSetProcessDPIAware();
 
         [DllImport(USER32_DLL, CharSet = CharSet.Unicode)]
         public static extern int GetWindowText(IntPtr hWnd, StringBuilder lpString, int nMaxCount);
