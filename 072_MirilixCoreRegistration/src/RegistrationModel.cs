@@ -137,8 +137,7 @@ namespace Mirilix.Core.Registration
 
         public bool IsRegistered()
         {
-            DataLicense license = LoadDataLicense();
-            return license != null && license.Registered == STR_TRUE && license.Authorized == STR_TRUE;
+            return IsRegistered(null);
         }
 
         public bool IsRegistered(HashSet<ProductCodeEnum> productCodes)
@@ -155,12 +154,9 @@ namespace Mirilix.Core.Registration
 
         public bool IsRegisteredOrInTrial(HashSet<ProductCodeEnum> productCodes)
         {
-            if (IsRegistered(productCodes))
-                return true;
-
             DataLicense license = LoadDataLicense();
-            return license != null && license.TrialRemainingUses > 0
-                && (productCodes == null || productCodes.Contains(license.ProductCode));
+            return license != null && (productCodes == null || productCodes.Contains(license.ProductCode))
+                && ((license.Registered == STR_TRUE && license.Authorized == STR_TRUE) || license.TrialRemainingUses > 0);
         }
 
         /// <summary>
@@ -387,10 +383,7 @@ namespace Mirilix.Core.Registration
 
         public bool IsLicenseOpenLicense(IDataLicense pDatalicense)
         {
-            if (pDatalicense == null)
-                return false;
-            LicenseType type = GetLicenseTypeFromSerial(pDatalicense.SerialNumber);
-            return type == LicenseType.Open || type == LicenseType.Universal;
+            return pDatalicense != null && FloatLicense.isSerialNumFloating(pDatalicense.SerialNumber);
         }
 
         public bool IsLicenseUniversalLicense(IDataLicense pDataLicense)
