@@ -39,7 +39,7 @@ using System.Runtime.InteropServices;
 
 namespace Mirilix.Admin.Library
 {
-    public class AdminManager
+    public partial class AdminManager
     {
         #region Fields (and field-related definitions)
 
@@ -1667,6 +1667,9 @@ namespace Mirilix.Admin.Library
                 ManageAcadPageSize.Load();
                 // Read before the Run entries are forced to the dominant version.
                 IsBrowserPluginChecked = RevuDefaultBrowserPDFPlugin;
+                // The viewer box is read from the live registry, the 64-bit state from the icon path.
+                IsRevuChecked = RevuDefaultPDFViewer;
+                IsRevu64Bit = IsRevuDefaultPDFViewer64();
                 if (!inUninstalling)
                 {
                     CheckAndUpdateInstallUser(true);
@@ -1697,6 +1700,10 @@ namespace Mirilix.Admin.Library
                 ManagePrinter.Save();
                 ManageAcadPageSize.Save();
                 RevuDefaultBrowserPDFPlugin = IsBrowserPluginChecked;
+                // The viewer is turned off during an install with several versions only when the
+                // user chose that.
+                if (RevuDefaultPDFViewer != IsRevuChecked && (IsRevuChecked || !IsInstalling || RevuVersions.Count <= 1))
+                    RevuDefaultPDFViewer = IsRevuChecked;
                 if (!inUninstalling)
                 {
                     CheckAndUpdateInstallUser();

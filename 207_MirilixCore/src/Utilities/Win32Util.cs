@@ -110,7 +110,8 @@ namespace Mirilix.Core.Utilities
         {
             // Returns an empty string on success. Otherwise it returns a diagnostic message.
             string alternateFolder = GetAlternateSystem32DllFolder(null);
-            if (!string.IsNullOrEmpty(alternateFolder))
+            // kernel32's DLL search path exists on Windows only
+            if (!string.IsNullOrEmpty(alternateFolder) && Environment.OSVersion.Platform == PlatformID.Win32NT)
             {
                 if (!Kernel32.SetDllDirectory(alternateFolder))
                 {

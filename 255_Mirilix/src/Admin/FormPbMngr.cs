@@ -77,9 +77,18 @@ namespace Mirilix.Admin
 				}
 			}
 
-    // Main body of Administrator code
 		[STAThread]
 		static void Main(string[] args)
+		{
+			// AdminManager reads its logger and brand from the utilities factory's worker; DoMain is a method of its
+			// own so that AdminManager's static initializer runs after the worker is made.
+			Mirilix.Windows.Utilities.Dependencies.WinUtilitiesFactory.Create(true);
+			DoMain(args);
+		}
+
+    // Main body of Administrator code
+		[STAThread]
+		static void DoMain(string[] args)
 		{
 			try
 				{
@@ -196,7 +205,7 @@ namespace Mirilix.Admin
                   {
                   // Page sizes are synchronized only after a successful install. A failed
                   // reinstall leaves them untouched.
-                  Library.Brewery.PageSizeConfig.Synchronize();
+                  Mirilix.Brewery.Printer.PageSizeConfig.Synchronize();
                   Console.Out.WriteLine( "Reinstall Printer Success" );
                   }
                 else Console.Out.WriteLine( "Reinstall Printer Failed" );
@@ -211,7 +220,7 @@ namespace Mirilix.Admin
 								administratorobject1.NoInstallPrinter(true);
 
 								// need to force monitor restart to ensure ptr removed
-                administratorobject1.ManagePrinter.MonitorRestart(ManagePrinter.PrintMonitorKillTypes.KillSilent);
+                administratorobject1.ManagePrinter.MonitorRestart(ManagePrinter.PrintMonitorKillTypes.KillAll);
 								break;
 
 							// /DVON Revu becomes the default PDF viewer
@@ -364,7 +373,7 @@ namespace Mirilix.Admin
                 AdminManager adminMngrResetSettings = new AdminManager(null);
                 adminMngrResetSettings.Silent = true;
                 adminMngrResetSettings.Load();
-                adminMngrResetSettings.ResetRevuSettings();
+                adminMngrResetSettings.ResetRevuSettings(UtilitiesFactory.Worker.GetBrand().ProductYear, true);
                 adminMngrResetSettings.Save();
                 AdminManager.log.Close();
                 return;
