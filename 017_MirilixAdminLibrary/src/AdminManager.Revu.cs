@@ -480,7 +480,7 @@ namespace Mirilix.Admin.Library
                     // actually switched.
                     if (!flag2)
                         return;
-                    // 134217728 is SHCNE_ASSOCCHANGED, declared below.
+                    // 134217728 is SHCNE_ASSOCCHANGED.
                     Mirilix.Core.Utilities.Interop.Shell32.SHChangeNotify(134217728U, 0U, IntPtr.Zero, IntPtr.Zero);
                 }
                 catch (Exception ex)

@@ -50,6 +50,23 @@ namespace Mirilix.Tests.PbMngr
         }
 
         [Fact]
+        public void SetupStoresTheAnalyticsChoiceAndLeavesThePdfClassAlone()
+        {
+            string root = AdminUserTests.NewRoot();
+            NewInstall(root);
+            string log;
+
+            Assert.Equal(0, AdminUserTests.Run(PbMngr, "/setup /DVOFF /DISABLEANALYTICS", root, out log));
+            Assert.Contains("AdminManager.ProcessInstall", log);
+            string machine = File.ReadAllText(Path.Combine(root, "reg", "LocalMachine", "software", "mirilix software", "values.xml"));
+            Assert.Contains("name=\"TrackingAllowed\"", machine);
+            Assert.Contains(">0<", machine);
+            Assert.False(File.Exists(Path.Combine(root, "reg", "ClassesRoot", ".pdf", "values.xml")));
+            // Revu's own file types still open in the installed viewer
+            Assert.True(Directory.Exists(Path.Combine(root, "reg", "ClassesRoot", "bpxfile")));
+        }
+
+        [Fact]
         public void SettingsAreBackedUpAndRestored()
         {
             string root = AdminUserTests.NewRoot();
