@@ -29,7 +29,8 @@ namespace Mirilix.Admin.Library
     {
         public bool IsRevuChecked { get; set; }
 
-        public bool IsRevu64Bit { get; set; }
+        // Until Load reads it, the 64-bit viewer is the one made default.
+        public bool IsRevu64Bit { get; set; } = true;
 
         public bool ForceClearUserChoice
         {

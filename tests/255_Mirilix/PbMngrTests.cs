@@ -50,6 +50,17 @@ namespace Mirilix.Tests.PbMngr
         }
 
         [Fact]
+        public void DefaultViewerIsNotTakenWithoutTheViewersExe()
+        {
+            string root = AdminUserTests.NewRoot();
+            File.Delete(Path.Combine(NewInstall(root), "Revu", "Revu.exe"));
+            string log;
+
+            Assert.Equal(0, AdminUserTests.Run(PbMngr, "/dvon", root, out log));
+            Assert.False(File.Exists(Path.Combine(root, "reg", "ClassesRoot", ".pdf", "values.xml")));
+        }
+
+        [Fact]
         public void SetupStoresTheAnalyticsChoiceAndLeavesThePdfClassAlone()
         {
             string root = AdminUserTests.NewRoot();
