@@ -209,7 +209,12 @@ namespace Mirilix.Hydra.LightProgrammaticInterface
 		/// <summary>
 		/// 7.5 x 10 inches
 		/// </summary>
-		SLIDE
+		SLIDE,
+
+		/// <summary>
+		/// The page size set by the converter's own width and height
+		/// </summary>
+		PageSizeUserDefined
 	}
 	
 	/// <summary>

@@ -40,7 +40,7 @@ namespace Visual_Basic.Net_Sample
             task.OutputFullPath = outputPath;
 
             // Add a base stamp
-            inputFile.Stamps.Add(72, 72, "Approved.brx", 1, 75, BlendModeEnum.BlendModeNormal);
+            inputFile.Stamps.Add(72, 72, "Approved.brx", 1, 75, BlendModeEnum.Normal);
 
             // Get a controller that implements an enumerator interface
             ITaskController controller;
@@ -72,7 +72,7 @@ namespace Visual_Basic.Net_Sample
                     adaptor.PageSizeEnum = PageSizeEnum.PageSizeUserDefined;
                     // Zoom-to-fit scales the drawing onto the user-defined page instead of
                     // plotting at a fixed scale.
-                    adaptor.ScaleType = BbScaleType.BbScaleZoomToFitPage;
+                    adaptor.ScaleType = BbScaleType.ScaleToFit;
                     // Options are set on the adaptor before Convert, so they must all be in place
                     // before the call below.
                     adaptor.Set("PlotType", 1);
