@@ -366,18 +366,18 @@ namespace FTPClientApp
 					if (pUpload)
 					{
 						labelSizeNew.Text		= vLocalSizeStr;
-						labelDateNew.Text		= FTPClientApp.Properties.Resources.DateModifiedText() + vFileInfo.LastWriteTime.ToString("F");
+						labelDateNew.Text		= FTPClientApp.Properties.Resources.MsgModified + vFileInfo.LastWriteTime.ToString("F");
 
 						labelSizeCurrent.Text	= vRemoteSizeStr;
-						labelDateCurrent.Text	= FTPClientApp.Properties.Resources.DateModifiedText() + pRemoteItem.DTStamp.ToString("F");
+						labelDateCurrent.Text	= FTPClientApp.Properties.Resources.MsgModified + pRemoteItem.DTStamp.ToString("F");
 					}
 					else
 					{
 						labelSizeCurrent.Text	= vLocalSizeStr;
-						labelDateCurrent.Text	= FTPClientApp.Properties.Resources.DateModifiedText() + vFileInfo.LastWriteTime.ToString("F");
+						labelDateCurrent.Text	= FTPClientApp.Properties.Resources.MsgModified + vFileInfo.LastWriteTime.ToString("F");
 
 						labelSizeNew.Text		= vRemoteSizeStr;
-						labelDateNew.Text		= FTPClientApp.Properties.Resources.DateModifiedText() + pRemoteItem.DTStamp.ToString("F");
+						labelDateNew.Text		= FTPClientApp.Properties.Resources.MsgModified + pRemoteItem.DTStamp.ToString("F");
 					}
 
 					IconIndex	vIconIndex		= Iconinator.Icons.GetIconIndex(false, Path.GetExtension(pFileName));

@@ -9,6 +9,7 @@ using Mirilix.Utilities;
 using System.Drawing.Imaging;
 using Mirilix.Utilities.Brand;
 using Mirilix.Utilities.Windows;
+using Mirilix.Core.Utilities.UI;
 using Mirilix.Utilities.GUI;
 using System.Drawing.Drawing2D;
 
@@ -1062,7 +1063,7 @@ namespace FTPClientApp
 			{
 				int[] pc = new int[] {505, 204};
 				RegStein regStein = new RegStein();
-				PushbuttonPub.ShowAbout(this.Handle, pc);
+				PushbuttonPub.ShowAbout(this.Handle, new GUITapAboutInfo());
 			}
 			catch (Exception ex)
 			{

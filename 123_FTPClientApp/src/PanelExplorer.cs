@@ -6,6 +6,7 @@ using System.Text;
 using System.Windows.Forms;
 using Mirilix.Utilities;
 using Mirilix.Utilities.Windows;
+using Mirilix.Windows.Utilities;
 
 namespace FTPClientApp
 {
@@ -349,7 +350,7 @@ namespace FTPClientApp
       // Messages are suppressed in the designer and whenever the shared message box is absent.
       if (this.DesignMode || FormRalroZo.bbMsgBox == null)
         return;
-      FormRalroZo.bbMsgBox.MsgBox(owner, message, args);
+      FormRalroZo.bbMsgBox.MsgBox(owner, FormRalroZo.bbMsgBox.GetResourceString(message, args));
     }
 
     public View View

@@ -10,6 +10,21 @@ namespace FTPClientApp
 {
   public class PanelFTPClient : System.Windows.Forms.UserControl
   {
+    /// <summary>
+    /// The remote list's columns in designer order; the permissions, user and group columns are the
+    /// ones ListViewColumnShow hides and shows.
+    /// </summary>
+    public enum Columns
+    {
+      REMOTE_NAME = 0,
+      REMOTE_SIZE,
+      REMOTE_TYPE,
+      REMOTE_DATE,
+      REMOTE_PERM,
+      REMOTE_USER,
+      REMOTE_GID
+    }
+
     #region Event Accessors
 
     public event OnFTPClientDelegate  OnNewFtpClient          { add { m_OnNewFtpClientEvent        += value; } remove { m_OnNewFtpClientEvent        -= value; } }
@@ -714,21 +729,21 @@ namespace FTPClientApp
           FTPClientItem selected = (FTPClientItem)listViewRemote.SelectedItems[0];
           if (selected.IsDir)
           {
-            string msg = string.Format(FTPClientApp.Properties.Resources.DELETE_DIRECTORY__0__Q, selected.Name);
-            if (pNoPrompt || MessageBox.Show(this, msg, FTPClientApp.Properties.Resources.CLIENT, MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk) == DialogResult.Yes)
+            string msg = string.Format(FTPClientApp.Properties.Resources.QuestionAreYouSureDeleteFolder, selected.Name);
+            if (pNoPrompt || MessageBox.Show(this, msg, FTPClientApp.Properties.Resources.QuestionAreYourSureDeleteFolderTitle, MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk) == DialogResult.Yes)
               DeleteDir(selected.Name);
           }
           else
           {
-            string msg = string.Format(FTPClientApp.Properties.Resources.DELETE_FILE__0__Q, selected.Name);
-            if (pNoPrompt || MessageBox.Show(this, msg, FTPClientApp.Properties.Resources.CLIENT, MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk) == DialogResult.Yes)
+            string msg = string.Format(FTPClientApp.Properties.Resources.QuestionAreYouSureDeleteFile, selected.Name);
+            if (pNoPrompt || MessageBox.Show(this, msg, FTPClientApp.Properties.Resources.QuestionAreYouSureDeleteItemsTitle, MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk) == DialogResult.Yes)
               m_ftpClient.DeleteRemoteFile(selected.Name);
           }
         }
         else if (listViewRemote.SelectedItems.Count > 1)
         {
-          string msg = string.Format(FTPClientApp.Properties.Resources.DELETE_ITEMS__0____Q, listViewRemote.SelectedItems.Count);
-          if (pNoPrompt || MessageBox.Show(this, msg, FTPClientApp.Properties.Resources.DELETE_MULTIPLE_ITEMS_Q, MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk) == DialogResult.Yes)
+          string msg = string.Format(FTPClientApp.Properties.Resources.QuestionAreYouSureDeleteItems, listViewRemote.SelectedItems.Count);
+          if (pNoPrompt || MessageBox.Show(this, msg, FTPClientApp.Properties.Resources.QuestionAreYouSureDeleteItemsTitle, MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk) == DialogResult.Yes)
           {
             foreach (FTPClientItem selected in listViewRemote.SelectedItems)
             {
@@ -1067,7 +1082,7 @@ namespace FTPClientApp
                 RefreshFileItems();
               else
               {
-                string msgBase = string.Format(FTPClientApp.Properties.Resources.FAILED_TO_RENAME__0__TO__1__, ic.Name, e.Label);
+                string msgBase = string.Format(FTPClientApp.Properties.Resources.ErrMsgErrorRenaming, ic.Name, e.Label);
                 SetMessageText(msgBase + descr);
               }
             }
@@ -1425,7 +1440,7 @@ namespace FTPClientApp
     {
       if (!DesignMode)
         if (FormRalroZo.bbMsgBox != null)
-          FormRalroZo.bbMsgBox.MsgBox(pParent, pID, pArgs);
+          FormRalroZo.bbMsgBox.MsgBox(pParent, FormRalroZo.bbMsgBox.GetResourceString(pID, pArgs));
     }
 
     #endregion

@@ -14,7 +14,7 @@ namespace Mirilix.Utilities
 	//
 	///////////////////////////////////////////////////////////////////////////
 	
-	public class Lager
+	public class Lager : Mirilix.Core.Logger.ILogger
 	{
 		///////////////////////////////////////////////////////////////////////////
 		//
@@ -492,6 +492,49 @@ namespace Mirilix.Utilities
 				return m_DebugingOn; 
 			} 
 		}	//  IsDebugingOn
+
+
+		/// <summary>
+		/// Opens the log as Open(FileName, AppName, SerialNumber) does, with the product name as the
+		/// application and the build number in the serial number's place.
+		/// </summary>
+		public bool Open( string fileName, string companyName, string productYear, string fullProductName, string buildNumber, Tuple<string, string>[] additionalHeaderNameValues, bool debugMode = true )
+		{
+			return Open( Path.GetFileName(fileName), fullProductName, buildNumber );
+		}	// Open
+
+
+		public void Err( System.Exception pE )
+		{
+			Err( null, null, pE );
+		}	// Err
+
+
+		public string LogFolder
+		{
+			get
+			{
+				return m_FileDir;
+			}
+		}	// LogFolder
+
+
+		public string OpenLogFilePath
+		{
+			get
+			{
+				return m_FilePath;
+			}
+		}	// OpenLogFilePath
+
+
+		public bool IsDebuggingOn
+		{
+			get
+			{
+				return m_DebugingOn;
+			}
+		}	// IsDebuggingOn
 
 
 		///////////////////////////////////////////////////////////////////////////
