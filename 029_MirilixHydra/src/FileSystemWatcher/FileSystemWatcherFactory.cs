@@ -1,6 +1,4 @@
 using System.IO;
-using Mirilix.Hydra.FileSystemWatcher.EventWatcher;
-using Mirilix.Hydra.FileSystemWatcher.PollingWatcher;
 
 namespace Mirilix.Hydra.FileSystemWatcher
 {

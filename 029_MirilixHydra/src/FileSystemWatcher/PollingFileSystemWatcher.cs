@@ -231,14 +231,14 @@ namespace Mirilix.Hydra.FileSystemWatcher
                     {
                         // In the interval states every present file is reported as created on each
                         // pass, with no comparison against the previous pass.
-                        case FileSystemWatcherConfiguration.StateEnum.Interval:
-                        case FileSystemWatcherConfiguration.StateEnum.EventInterval:
+                        case StateEnum.Interval:
+                        case StateEnum.EventInterval:
                             for (int i = 0; i < fileArry.Length; i++)
                             {
                                 pfsw.OnCreated(pPath, fileArry[i]);
                             }
                             break;
-                        case FileSystemWatcherConfiguration.StateEnum.None:
+                        case StateEnum.None:
                             // A sorted merge needs both sides in the same order; this matches
                             // FileInf.CompareTo and the Sort call at the end.
                             System.Array.Sort(fileArry, System.StringComparer.InvariantCultureIgnoreCase);

@@ -1,0 +1,33 @@
+using System;
+using System.IO;
+using System.Reflection;
+using Xunit;
+
+namespace Mirilix.Tests.Part166
+{
+    public class VisualBasicSampleTests
+    {
+        [Fact]
+        public void MainStopsBeforeTheServerWhenTheDrawingIsMissing()
+        {
+            // The sample converts C:\colorwh.dwg, which is not there: it says so and never reads the task's controller.
+            MethodInfo main = Type.GetType("Visual_Basic.Net_Sample.Example, Visual_Basic.Net_Sample", true)
+                .GetMethod("Main", BindingFlags.Public | BindingFlags.Static);
+            TextWriter console = Console.Out;
+            var output = new StringWriter();
+            Console.SetOut(output);
+            try
+            {
+                main.Invoke(null, null);
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            string text = output.ToString();
+            Assert.Contains("SourceFile: C:\\colorwh.dwg", text);
+            Assert.Contains("Error: Source file not found", text);
+            Assert.DoesNotContain("Could not connect", text);
+        }
+    }
+}
