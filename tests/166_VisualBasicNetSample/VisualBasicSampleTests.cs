@@ -5,6 +5,7 @@ using Xunit;
 
 namespace Mirilix.Tests.Part166
 {
+    [Collection("SampleConsole")]
     public class VisualBasicSampleTests
     {
         [Fact]
