@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Net.Sockets;
 using System.Threading;
 using FubarDev.FtpServer;
 using FubarDev.FtpServer.FileSystem.DotNet;
@@ -27,6 +28,19 @@ namespace Mirilix.Tests.Part123
             _services = services.BuildServiceProvider();
             _host = _services.GetRequiredService<IFtpServerHost>();
             _host.StartAsync(CancellationToken.None).Wait();
+            // The server binds its listener on its own task: wait until it takes connections.
+            for (int tries = 0; ; tries++)
+            {
+                try
+                {
+                    using (new TcpClient("127.0.0.1", Port)) break;
+                }
+                catch (SocketException)
+                {
+                    if (tries == 100) throw;
+                    Thread.Sleep(50);
+                }
+            }
         }
 
         public string Root { get; }
@@ -36,7 +50,14 @@ namespace Mirilix.Tests.Part123
         public void Dispose()
         {
             _host.StopAsync(CancellationToken.None).Wait();
-            _services.Dispose();
+            try
+            {
+                _services.Dispose();
+            }
+            catch (InvalidOperationException)
+            {
+                // A connection still closing (after a stopped transfer) may be torn down while the server lists it.
+            }
             try { Directory.Delete(Root, true); } catch (IOException) { }
         }
     }

@@ -52,6 +52,7 @@ namespace Mirilix.Utilities
 	{
 		private const int BufferSize = 32 * 1024;
 		private const int DefaultPort = 21;
+		private const int ReplyTimeout = 60000;
 
 		private FormProgress m_oProgress;
 		private bool m_bBinaryMode = true;
@@ -173,6 +174,8 @@ namespace Mirilix.Utilities
 			Close();
 			SetText("Connecting to " + host);
 			m_oControl = new TcpClient(host, port);
+			// A server that stops answering ends the wait for its reply with an IOException.
+			m_oControl.ReceiveTimeout = ReplyTimeout;
 			m_oStream = m_oControl.GetStream();
 			m_oReader = new StreamReader(m_oStream, Encoding.ASCII);
 			Expect(ReadReply(), 220);
