@@ -35,10 +35,7 @@ using Mirilix.Framework.View;
 using Microsoft.Ink;
 
 using BB3D = Mirilix.Core.NORTEVEX;
-using PDFA = DradeZa.PDFA;
-using NIS = Mirilix.Server.NIS;
 
-using NativeMethods = Mirilix.Framework.UI.NativeMethods;
 
 namespace Mirilix.Framework
 {

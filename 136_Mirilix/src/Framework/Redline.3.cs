@@ -27,11 +27,8 @@ using Mirilix.Framework.Tabs;
 using Mirilix.Framework.Tabs.Thumbnail;
 using Mirilix.Framework.Tabs.PageSet;
 using Mirilix.Framework.DMS;
-using BBUtil = Mirilix.Utilities.Util;
 using Mirilix.Framework.Tabs.Markup;
-using Util = Mirilix.Utilities.Util;
 using Mirilix.Framework.Support.Annotations;
-using MyLanguage = Mirilix.Framework.Resources.Localization.Language;
 
 namespace Mirilix.Framework
 {

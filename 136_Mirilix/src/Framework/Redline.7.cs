@@ -857,7 +857,7 @@ namespace Mirilix.Framework
         /// <summary>
         /// Signal widgets that wish to know when a cross section value is set.
         /// </summary>
-        internal void DoCrossSectionValueSet(CrossSectionValueID pValueID, float pValue)
+        internal void DoCrossSectionValueSet(SectionPlane.CrossSectionValueID pValueID, float pValue)
         {
             if (egv != null)
             {

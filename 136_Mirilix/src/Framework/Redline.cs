@@ -1,4 +1,5 @@
 using System;
+using Mirilix.Core.Utilities.Features;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
@@ -33,7 +34,6 @@ using Mirilix.Framework.Support.PageMan;
 using Mirilix.Framework.Support.Units;
 using Mirilix.Framework.Dialogs;
 using Mirilix.Framework.Support.DialogShowAgain;
-using Mirilix.Studio.Client;
 using Mirilix.Windows.PDF;
 using Microsoft.Ink;
 using Mirilix.Core.Utilities.Web;

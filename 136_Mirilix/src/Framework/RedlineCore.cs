@@ -34,7 +34,6 @@ using Mirilix.Framework.View;
 using Mirilix.JavaScript;
 using DradeZa;
 using Mirilix.Properties;
-using Reg = Mirilix.Framework.Controls.Reg;
 
 
 namespace Mirilix.Framework {

@@ -13,11 +13,7 @@ using Mirilix.Framework.View.Input;
 using DradeZa;
 using DradeZa.Actions;
 using DradeZa.Annotations;
-using DradeZa.Annotations.Drawings;
-using DradeZa.Annotations.Markup;
-using DradeZa.Annotations.Text;
 using DradeZa.Fonts;
-using DradeZa.Measuring;
 using DradeZa.PDFGraphics;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.Remote;
@@ -79,10 +75,20 @@ namespace Mirilix.Framework
 		/// <summary>
 		/// Parent control
 		/// </summary>
-		Control ParentControl
+		IWin32Window ParentWindow
 		{
 			get;
 		}
+
+		/// <summary>
+		/// Runs calls on the container's main (UI) thread.
+		/// </summary>
+		Mirilix.Core.Utilities.IMainThreadInvoker GetInvoker();
+
+		/// <summary>
+		/// Creates the engine's dependency factory that the framework installs at start-up.
+		/// </summary>
+		DradeZa.Dependencies.IFactory CreateFactory();
 
 		/// <summary>
 		/// Part of the container contract. The shown code gives no call order or timing for it.
@@ -132,7 +138,7 @@ namespace Mirilix.Framework
 		/// <summary>
 		/// Gets the document that is actively being viewed.  Can be null.
 		/// </summary>
-		PDF.Document ActivePackage
+		DradeZa.Document ActivePackage
 		{
 			// Callers must check for null before using it, because no document may be in view.
 			get;
@@ -142,28 +148,28 @@ namespace Mirilix.Framework
 		/// Returns all of the aggregated documents.
 		/// </summary>
 		/// <returns></returns>
-		List<PDF.Document> GetDocuments();
+		List<DradeZa.Document> GetDocuments();
 
 		/// <summary>
 		/// Returns the associated DocumentContext
 		/// </summary>
 		/// <param name="pDoc"></param>
 		/// <returns></returns>
-		List<DocumentContext> GetDocumentContexts(PDF.Document pDoc);
+		List<DocumentContext> GetDocumentContexts(DradeZa.Document pDoc);
 
 		/// <summary>
 		/// Returns the inactive DocumentContexts
 		/// </summary>
 		/// <param name="pDoc"></param>
 		/// <returns></returns>
-		List<DocumentContext> GetInactiveDocumentContexts(PDF.Document pDoc);
+		List<DocumentContext> GetInactiveDocumentContexts(DradeZa.Document pDoc);
 
 		/// <summary>
 		/// Returns the DocumentContext for the given document, including packages.
 		/// </summary>
 		/// <param name="pDoc"></param>
 		/// <returns></returns>
-		DocumentContext FindDocumentContext(PDF.Document pDoc);
+		DocumentContext FindDocumentContext(DradeZa.Document pDoc);
 
 		/// <summary>
 		/// Resets the progress bar to standby mode for the given DocumentContext
@@ -207,7 +213,7 @@ namespace Mirilix.Framework
 		/// If none of the views references this document, it will instead activate the first view it finds.
 		/// </summary>
 		/// <param name="pDocument"></param>
-		void ActivateDocument(PDF.Document pDocument);
+		void ActivateDocument(DradeZa.Document pDocument);
 
 		/// <summary>
 		/// Attempts to activate the given pDocument.  
@@ -216,7 +222,7 @@ namespace Mirilix.Framework
 		/// </summary>
 		/// <param name="pDocument"></param>
 		/// <param name="pFocus"></param>
-		void ActivateDocument(PDF.Document pDocument, bool pFocus);
+		void ActivateDocument(DradeZa.Document pDocument, bool pFocus);
 
 		/// <summary>
 		/// Activates the given DocumentContext
@@ -336,7 +342,7 @@ namespace Mirilix.Framework
 		/// </summary>
 		/// <param name="pDoc"></param>
 		/// <param name="pClearSearchResults"></param>
-		void RefreshDocument(PDF.Document pDoc, bool pClearSearchResults);
+		void RefreshDocument(DradeZa.Document pDoc, bool pClearSearchResults);
 
 		/// <summary>
 		/// Executes a known action
@@ -350,7 +356,7 @@ namespace Mirilix.Framework
 		/// </summary>
 		/// <param name="pDocument"></param>
 		/// <param name="pbNoSave">Not currently supported for non-composite containers</param>
-		void CloseDocument(PDF.Document pDocument, bool pbNoSave);
+		void CloseDocument(DradeZa.Document pDocument, bool pbNoSave);
 
 		/// <summary>
 		/// The bool result lets the caller tell whether a copy took place.
@@ -417,6 +423,7 @@ namespace Mirilix.Framework
 		void DoFocus();
     }
 
+#if REPEATED_DECLARATION
     /// <summary>
     /// Interface for saving/loading user settings
     /// Class must implement a public constructor that takes the parameters (Type TargetType, AUserSettingsContainer Settings)
@@ -430,6 +437,8 @@ namespace Mirilix.Framework
 		void LoadUserSettings(XmlNode pXmlNode);
 		void SaveUserSettings(XmlTextWriter pXmlTextWriter);
     }
+
+#endif
 
 	/// <summary>
 	/// Defines the progress modes shown for a document
@@ -477,6 +486,7 @@ namespace Mirilix.Framework
 	}
 	#endregion // Enumerations and Interfaces
 
+#if REPEATED_DECLARATION
 	/// <summary>
 	/// Represents the mode to use when trimming text.
 	/// </summary>
@@ -492,4 +502,5 @@ namespace Mirilix.Framework
 		/// </summary>
 		End,
 	}
+#endif
 }

@@ -82,6 +82,20 @@ namespace Mirilix.Framework.DMS
         #endregion
 
         public virtual bool AllowsCheckinComments { get { return true; } }
+        public virtual string RemoteFilePathUriString { get { return RemoteFilePath; } }
+        public virtual bool CanBeAddedToSession { get { return true; } }
+
+        // The document's open interceptor, title and context-menu builders: null lets the
+        // document use its defaults.
+        public virtual DradeZa.Dependencies.DocComponents.IDocOpenInterceptor GetOpenInterceptor(DradeZa.Document d) { return null; }
+        public virtual DradeZa.Dependencies.DocComponents.ITitleBuilder GetTitleBuilder(DradeZa.Document d) { return null; }
+        public virtual DradeZa.Dependencies.DocComponents.IDocumentContextMenuBuilder GetContextMenuBuilder(DradeZa.Document d) { return null; }
+
+        // Whether this document's remote path is the (lower-case) file name key.
+        public virtual bool PathEqual(string pFilenameKey)
+        {
+            return !string.IsNullOrEmpty(RemoteFilePath) && RemoteFilePath.ToLower() == pFilenameKey;
+        }
 
 
         // GetCheckoutState - Gets the current checked-out state of the file

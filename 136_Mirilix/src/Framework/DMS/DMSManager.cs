@@ -12,7 +12,6 @@ using Mirilix.Framework.Dialogs;
 using Mirilix.Framework.DMS.DMSDialogs;
 using Mirilix.Framework.DMS.SharePoint;
 using Mirilix.Core.Utilities;
-using Mirilix.Studio.Client;
 using DocumentOpenResultEnu = DradeZa.Documents.DocumentOpenResultEnu;
 
 namespace Mirilix.Framework.DMS

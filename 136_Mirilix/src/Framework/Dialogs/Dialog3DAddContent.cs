@@ -29,7 +29,7 @@ namespace Mirilix.Framework.Dialogs
         private Dialog3DType mDialog3DType;
         private Mirilix.Core.Graphics.BBRectangleF mBBox;
         private Scene3D mScene;
-        private APreferences.UnitsEnu mUnits;
+        private Mirilix.Types.Core.Enums.UnitsEnu mUnits;
         private string mDecimalSeparator;
         private bool mInitFlag;
         private float mCurrentWidth;
@@ -91,12 +91,12 @@ namespace Mirilix.Framework.Dialogs
 
             switch (mUnits)
             {
-                case APreferences.UnitsEnu.Centimeters:
+                case Mirilix.Types.Core.Enums.UnitsEnu.Centimeters:
                     {
                         this.labelViewUnits.Text = Properties.Resources.StrCM;
                         break;
                     }
-                case APreferences.UnitsEnu.Inches:
+                case Mirilix.Types.Core.Enums.UnitsEnu.Inches:
                     {
                         this.labelViewUnits.Text = Properties.Resources.StrInches;
                         break;

@@ -13,7 +13,7 @@ namespace Mirilix.Framework.Dialogs
 	/// <summary>
 	/// Convert From PDF preferences for .xlsx output
 	/// </summary>
-	public class DialogExportExcelPrefs : Mirilix.Framework.Dialog
+	public class DialogExportExcelPrefs : Mirilix.Framework.Dialogs.Dialog
 	{
 		private IContainer components = null;
 

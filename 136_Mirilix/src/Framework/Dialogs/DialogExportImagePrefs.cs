@@ -7,13 +7,14 @@ using System.Text;
 using System.Windows.Forms;
 
 using DradeZa;
+using ImageColorspace = DradeZa.APreferences.ImageColorspace;
 
 namespace Mirilix.Framework.Dialogs
 {
 	/// <summary>
 	/// Convert From PDF preferences for image output
 	/// </summary>
-	public class DialogExportImagePrefs : Mirilix.Framework.Dialog
+	public class DialogExportImagePrefs : Mirilix.Framework.Dialogs.Dialog
 	{
 		private IContainer components = null;
 

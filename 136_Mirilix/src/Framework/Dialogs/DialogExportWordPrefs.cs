@@ -13,7 +13,7 @@ namespace Mirilix.Framework.Dialogs
 	/// <summary>
 	/// Convert From PDF preferences for .docx output
 	/// </summary>
-	public class DialogExportWordPrefs : Mirilix.Framework.Dialog
+	public class DialogExportWordPrefs : Mirilix.Framework.Dialogs.Dialog
 	{
 		private IContainer components = null;
 

@@ -14,7 +14,6 @@ using DradeZa.ArchiveFormats;
 using DradeZa.Dependencies;
 using DradeZa.Util;
 using Mirilix.Utilities;
-using Mirilix.Studio.Client;
 
 namespace Mirilix.Framework.Dialogs
 {

@@ -6,7 +6,6 @@ using System.Xml;
 using System.Windows.Forms;
 using Mirilix.Framework.User;
 using Mirilix.Framework.Tabs;
-using Mirilix.Forms;
 using Mirilix.Properties;
 
 

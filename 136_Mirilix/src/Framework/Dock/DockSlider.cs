@@ -10,8 +10,7 @@ using PDFHandler = DradeZa.Handler;
 using PDFHandlerBool = DradeZa.HandlerBool;
 using Microsoft.Win32;
 
-using Redline = Mirilix.Framework.PDF.Redline;
-using Constants = Mirilix.Framework.Dock.Constants;
+using Constants = Mirilix.Framework.Constants;
 using SystemEvents = Microsoft.Win32.SystemEvents;
 
 namespace Mirilix.Framework.Dock

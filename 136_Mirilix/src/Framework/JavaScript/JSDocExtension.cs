@@ -20,7 +20,7 @@ namespace Mirilix.Framework.JavaScript
 	using System.Windows.Forms;
 	using Mirilix.Core.Graphics;
 	using JavaScript = Mirilix.JavaScript.JavaScriptEngine;
-	using Core = Redline.Core;
+	using static Mirilix.Framework.Redline;
 
 	public partial class JSDocExtension : IJSExtender
 	{

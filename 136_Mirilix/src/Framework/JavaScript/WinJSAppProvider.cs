@@ -327,7 +327,7 @@ namespace Mirilix.Framework.JavaScript
         /// <summary>
         /// Opens a PDF document with the given document's file path or uri
         /// </summary>
-        public override bool Open(JavaScriptContext pContext, IntPtr cx, PDF.Document pRelativeDoc, string pPath, bool pHidden, string pDestination, ref IntPtr rval)
+        public override bool Open(JavaScriptContext pContext, IntPtr cx, DradeZa.Document pRelativeDoc, string pPath, bool pHidden, string pDestination, ref IntPtr rval)
         {
             try
             {
@@ -343,7 +343,7 @@ namespace Mirilix.Framework.JavaScript
 
             Documents.DocumentOpenResultEnu result = Documents.DocumentOpenResultEnu.ReadAccess;
 
-            PDF.Document doc = Redline.Core.Documents.Open(pPath, pHidden, ref result);
+            DradeZa.Document doc = Redline.Core.Documents.Open(pPath, pHidden, ref result);
 
             if (doc != null && result == Documents.DocumentOpenResultEnu.Success)
             {

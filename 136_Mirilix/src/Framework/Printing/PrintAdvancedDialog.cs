@@ -3,6 +3,7 @@ namespace Mirilix.Framework.Printing
     using System;
     using System.Windows.Forms;
     using DradeZa.PDFPrinting;
+    using Mirilix.Core.Application.Rendering.PDFPrinting;
     using Mirilix.Framework.Dependencies;
 
     public partial class PrintAdvancedDialog : Form

@@ -1,4 +1,5 @@
 using System;
+using Mirilix.Core.Application.Rendering.PDFPrinting;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
@@ -45,7 +46,7 @@ namespace Mirilix.Framework.Printing
 		private int fOriginalWidth = 902;
 		private int fOriginalWidthStandardDPI = 720;
 
-		private static readonly int sDisplayJobIndex = PDF.UniqueID.Get();
+		private static readonly int sDisplayJobIndex = DradeZa.UniqueID.Get();
 
 		private System.Timers.Timer fRefreshTimer;
 		private PDFPrintSetup fPreviewPDFPrintSetup = null;
@@ -60,7 +61,7 @@ namespace Mirilix.Framework.Printing
 
 		private static int sMinimumSizeForLock = 300;
 		private static bool fRunning = false;
-		private static Mirilix.Windows.PDF.PDFPrinting.PDFPrintSetup psLastUsedPrintSetup = null;
+		private static Mirilix.Core.Application.Rendering.PDFPrinting.PDFPrintSetup psLastUsedPrintSetup = null;
 		private bool fMaximized = false;
 
 		private delegate void RefreshDisplayDelegate();
@@ -179,7 +180,7 @@ namespace Mirilix.Framework.Printing
 
 							ret = base.ShowDialog(owner);
 
-							PDF.Page viewPage;
+							DradeZa.Page viewPage;
 							BBRectangleF r;
 							if ((ret == System.Windows.Forms.DialogResult.Retry) && (Redline.Core.GetRectangle(true, out viewPage, out r)))
 							{
@@ -717,7 +718,7 @@ namespace Mirilix.Framework.Printing
 					this.SuspendLayout();
 					fBusyRefreshingDisplay = true;
 					base.RefreshDisplay();
-					PDF.Page page = CurrentDocItem.CurrentPage;
+					DradeZa.Page page = CurrentDocItem.CurrentPage;
 					DocumentContext docCtx = Redline.Core.ActiveDocumentContext;
 
 					fPDFPrintSetup.Pages = CurrentDocItem.Pages;
@@ -1095,7 +1096,7 @@ namespace Mirilix.Framework.Printing
 					}
 
 					PDFPrintSetup printsetup = fPDFPrintSetup.Clone();
-					PDF.Page page = CurrentDocItem.CurrentPage;
+					DradeZa.Page page = CurrentDocItem.CurrentPage;
 					List<int> pages = CurrentDocItem.Pages;
 					Size size = static_size;
 
@@ -1190,7 +1191,7 @@ namespace Mirilix.Framework.Printing
 		#region Print methods
 
 
-		private void PrintProgress(RenderProgressDialog pRPDialog, PDF.Page pPage, string pStage)
+		private void PrintProgress(RenderProgressDialog pRPDialog, DradeZa.Page pPage, string pStage)
 		{
 			List<int> pages = pRPDialog.CurrentJob.PDFPrintSetup.Pages;
 
@@ -1220,7 +1221,7 @@ namespace Mirilix.Framework.Printing
 			pRPDialog.SetTextStage(pStage);
 		}
 
-		private void PrintLoadProgress(PDF.Page p, float progress, int index)
+		private void PrintLoadProgress(DradeZa.Page p, float progress, int index)
 		{
 			RenderProgressDialog dialog = this.fProgressDialog;
 			if ((dialog != null) && (index == sDisplayJobIndex))
@@ -1236,7 +1237,7 @@ namespace Mirilix.Framework.Printing
 			}
 		}
 
-		private void PrintDrawProgress(PDF.Page p, float progress, int index)
+		private void PrintDrawProgress(DradeZa.Page p, float progress, int index)
 		{
 			RenderProgressDialog dialog = this.fProgressDialog;
 			if ((dialog != null) && (index == sDisplayJobIndex))
@@ -1270,7 +1271,7 @@ namespace Mirilix.Framework.Printing
 			}
 		}
 
-		private void PrintFlattenProgress(PDF.Page p, float progress, int index)
+		private void PrintFlattenProgress(DradeZa.Page p, float progress, int index)
 		{
 			//if the user closed the window, don't do anything
 			RenderProgressDialog dialog = this.fProgressDialog;
@@ -1455,8 +1456,8 @@ namespace Mirilix.Framework.Printing
 			foreach (PDFPrintJob job in dialog.Jobs)
 			{
 				job.Cancel = true;
-				PDF.Pages ps = job.Document.DocCatalog.Pages;
-				foreach (PDF.Page p in ps)
+				DradeZa.Pages ps = job.Document.DocCatalog.Pages;
+				foreach (DradeZa.Page p in ps)
 				{
 					p.AbortDrawing(true);
 				}

@@ -1,4 +1,5 @@
 using System;
+using Mirilix.Types.Core.Enums;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using Mirilix.Framework.Support.TSF;
@@ -24,7 +25,7 @@ namespace Mirilix.Framework.Support
 
         private AnnotationMarkup mTempMarkup;
 
-        private Framework.Support.TSF.BBTextStore mTextStore;
+        private Framework.Support.Annotations.RichText.RichTextStore mTextStore;
 
         #endregion
 
@@ -127,7 +128,7 @@ namespace Mirilix.Framework.Support
             mTempMarkup = null;
 
 
-            mTextStore = new Framework.Support.TSF.BBTextStore();
+            mTextStore = new Framework.Support.Annotations.RichText.RichTextStore();
             mTextStore.Init();
 
             // These subscriptions on the static Redline.Core are never removed in this class, so
@@ -139,7 +140,7 @@ namespace Mirilix.Framework.Support
             Redline.Core.Documents.OnAnnotationUpdate += new DradeZa.HandlerAnnotation(Core_OnAnnotationUpdate);
         }
 
-        public Mirilix.Framework.Support.TSF.BBTextStore TextStore
+        public Mirilix.Framework.Support.Annotations.RichText.RichTextStore TextStore
         {
             get { return mTextStore; }
         }
@@ -383,7 +384,7 @@ namespace Mirilix.Framework.Support
             }
         }
 
-        public void SetJustification(Annotation.JustificationEnu pJustification)
+        public void SetJustification(HorizontalAlignmentEnum pJustification)
         {
             if (mActiveEditor != null)
             {

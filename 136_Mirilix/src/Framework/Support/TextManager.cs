@@ -10,7 +10,7 @@ namespace Mirilix.Framework.Support
     using System.Windows.Forms;
     using DradeZa;
     using DradeZa.Fonts;
-    using Core = Redline.Core;
+    using static Mirilix.Framework.Redline;
     /// <summary>
     /// Handler for Hotword lookups and opening URLs
     /// 

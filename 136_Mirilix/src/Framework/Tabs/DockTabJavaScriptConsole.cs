@@ -50,8 +50,8 @@ namespace Mirilix.Framework.Tabs
             {
                 // Both appends are queued with BeginInvoke so errors raised off the UI thread
                 // reach the box in order, a blank gap followed by the message.
-                this.BeginInvoke(new PDF.HandlerString(richTextBox.AppendText), new object[] { "\r\r" });
-                this.BeginInvoke(new PDF.HandlerString(richTextBox.AppendText), new object[] { pMessage });
+                this.BeginInvoke(new DradeZa.HandlerString(richTextBox.AppendText), new object[] { "\r\r" });
+                this.BeginInvoke(new DradeZa.HandlerString(richTextBox.AppendText), new object[] { pMessage });
                 PDFUtil.Report.Err(pMessage);
             }
         }

@@ -1,4 +1,5 @@
 using System;
+using Mirilix.Types.Core.Enums;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
@@ -1272,6 +1273,7 @@ namespace Mirilix.Framework.Tabs
 			}
 		}
 
+#if REPEATED_DECLARATION
 		void OnDocumentLoaded(Document pDocument)
 		{
 			DocumentContext context = Redline.Core.ActiveDocumentContext;
@@ -1280,6 +1282,7 @@ namespace Mirilix.Framework.Tabs
 				RebuildMarkupList(context);
 			}
 		}
+#endif
 
 		void OnDocumentChanged(Document pDocument)
 		{

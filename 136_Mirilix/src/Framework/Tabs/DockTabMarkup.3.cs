@@ -1,4 +1,5 @@
 using System;
+using Mirilix.Windows.UI.WinForms.Controls;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Drawing;
@@ -26,7 +27,7 @@ using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
 
 namespace Mirilix.Framework.Tabs
 {
-    using Core = Redline.Core;
+    using static Mirilix.Framework.Redline;
 
     /// <summary>
     /// Provides the sidebar functionality of the markup list pane

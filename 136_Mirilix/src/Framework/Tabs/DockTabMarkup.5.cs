@@ -13,7 +13,6 @@ using DradeZa.Sequences;
 using Mirilix.Windows.PDF;
 using Mirilix.Core.Utilities;
 
-using Mirilix.Windows.PDF.Util;
 
 using Mirilix;
 using Mirilix.Framework;

@@ -19,13 +19,11 @@ using Mirilix.Framework.Dock;
 using Mirilix.Utilities.GUI.Support;
 using Mirilix.Utilities.GUI.TreeListView;
 using Mirilix.Utilities.GUI;
-using Redline.Core;
 using MiriLixUtilities = Mirilix.Utilities;
 using Mirilix.Utilities;
 using Mirilix.Framework.Dialogs;
 using Mirilix.Properties;
 
-using AMDirective = DradeZa.APreferences.MarkupLayoutDirective;
 using MapPlex = System.Collections.Generic.Dictionary<DradeZa.PDFTypes.PDFXRefPtr, DradeZa.Annotations.Annotation>;
 using MapNest = System.Collections.Generic.Dictionary<string, DradeZa.Annotations.Annotation>;
 using ALabel = Mirilix.Utilities.GUI.TreeListView.TLNode;

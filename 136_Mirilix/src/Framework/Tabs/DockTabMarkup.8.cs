@@ -18,11 +18,6 @@ using DradeZa.Sequences;
 using Mirilix.Utilities;
 using Mirilix.Utilities.GUI.TreeListView;
 using DradeZa.Properties;
-using FileDialog=Mirilix.Framework.Dialogs.Common.FileDialog;
-using Options=Mirilix.Framework.Dialogs.Options.Options;
-using Signatures=Mirilix.Framework.Dialogs.Tab.Signatures;
-using Stamp = Mirilix.Framework.Tabs.Markup.Stamp;
-using TabMarkupLastUsedIconUpdateRateType = DradeZa.APreferences.TabMarkupLastUsedIconUpdateRateType;
 
 #endregion
 

@@ -178,12 +178,12 @@ namespace Mirilix.Framework.Tabs
         /// <summary>
         /// Method handler for OnProcessDelete event
         /// </summary>
-        public event PDF.Handler OnProcessDelete;
+        public event DradeZa.Handler OnProcessDelete;
 
         /// <summary>
         /// Method handler for OnBeforeSelectedNodesChangedProcessed event
         /// </summary>
-        public event PDF.Handler OnBeforeSelectedNodesChangedProcessed;
+        public event DradeZa.Handler OnBeforeSelectedNodesChangedProcessed;
 
         /// <summary>
         /// Method handler for OnBeforeContextMenuShow event
@@ -286,7 +286,7 @@ namespace Mirilix.Framework.Tabs
             // Register Events with the Redline core.
             if (Redline.Core != null)
             {
-                Redline.Core.OnColorUpdate += new PDF.Handler(UpdateUIColor);
+                Redline.Core.OnColorUpdate += new DradeZa.Handler(UpdateUIColor);
                 Redline.Core.OnDocumentContextSwitch += new HandlerDocumentContext(Core_OnDocumentContextSwitch);
                 // Opening a document context clears the list; the list is rebuilt later by the
                 // annotation switch and load events rather than here.
@@ -329,7 +329,7 @@ namespace Mirilix.Framework.Tabs
 
                 // Page collapse states are restored only once loading has completed, so nodes
                 // exist before their collapsed state is applied.
-                Redline.Core.OnRedlineLoadComplete += new PDF.Handler(LoadPageCollapseStates);
+                Redline.Core.OnRedlineLoadComplete += new DradeZa.Handler(LoadPageCollapseStates);
                 Redline.Core.BatchAnnotationManager.OnEndBatch += new Support.Annotations.BatchAnnotationManager.AnnotationListHandler(Batch_obj_OnEndBatch);
 
                 Redline.Core.OnSuspendRefresh += new DradeZa.Handler(Core_OnSuspendRefresh);
@@ -352,7 +352,7 @@ namespace Mirilix.Framework.Tabs
             tlView.OnColumnReorder +=new TLView.TLHandler(tlView_ColumnReorder);
             
             // Preference Events (not registered with Redline Core)
-            APreferences.Keg.OnPreferencesUpdated += new PDF.Handler(Keg_OnPreferencesUpdated);
+            APreferences.Keg.OnPreferencesUpdated += new DradeZa.Handler(Keg_OnPreferencesUpdated);
 
             // Initialize the spinner progress indicator.
             spinner = new Support.ProgressSpinner();

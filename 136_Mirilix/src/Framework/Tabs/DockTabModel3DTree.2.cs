@@ -13,14 +13,12 @@ using Mirilix.Utilities.GUI;
 using Mirilix.Utilities.GUI.DropDown;
 using Mirilix.Utilities.GUI.Support;
 using Mirilix.Utilities.GUI.TreeListView;
-using Mirilix.Windows.PDF.Util;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Linq;
 using System.Windows.Forms;
-using PDFPage = DradeZa.PDFPage;
 
 #endregion
 

@@ -11,7 +11,6 @@ using DradeZa.Annotations;
 using DradeZa.Util;
 using Mirilix.Utilities;
 using SR = Mirilix.Properties.Resources;
-using WT = Mirilix.Windows.Util;
 using DW = System.Drawing.Drawing2D;
 using Mirilix.Windows;
 using Mirilix.Framework.Dock;

@@ -1,4 +1,5 @@
 using Mirilix;
+using DradeZa.PDFGraphics3D;
 using Mirilix.Core.NORTEVEX;
 using Mirilix.Framework;
 using Mirilix.Framework.Dock;

@@ -223,7 +223,7 @@ namespace Mirilix.Framework.Tabs {
       // Core may be null, for example in the designer. In that case the tab builds its controls
       // but never receives document or annotation events.
       if ( Redline.Core != null ) {
-        Redline.Core.OnColorUpdate                      += new PDF.Handler( Documents_OnColorUpdate );
+        Redline.Core.OnColorUpdate                      += new DradeZa.Handler( Documents_OnColorUpdate );
         Redline.Core.OnAnnotation3DSwitch               += new DradeZa.Handler( Documents_On3DAnnotationSwitch );
         Redline.Core.OnAnnotation3DUpdateCrossSectionValues += new HandlerCSIDfloat( Documents_OnAnnotation3DUpdateCrossSectionValues );
         // Document, model, view and markup changes all route into CheckForDataChange so the trees

@@ -21,7 +21,6 @@ using static Mirilix.Utilities.GUI.Support.ColorUtil;
 using static Mirilix.Utilities.GUI.Support.FormsUtil;
 using Mirilix.Utilities.GUI.Support;
 using Mirilix.Utilities.GUI.TreeListView;
-using Mirilix.Windows.PDF.Signature;
 
 namespace Mirilix.Framework.Tabs
 {

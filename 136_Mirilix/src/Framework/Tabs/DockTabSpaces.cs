@@ -253,7 +253,7 @@ namespace Mirilix.Framework.Tabs
                 {
                     return false;
                 }
-                PDF.Document doc = context.Document;
+                DradeZa.Document doc = context.Document;
                 bool bHaveDoc = doc != null;
                 bool bRemote = bHaveDoc ? doc.IsRemote : false;
                 DocSecurityFlags flags = bHaveDoc ? doc.DocSecurityFlags : DocSecurityFlags.SECURITY_FLAGS_NONE;
@@ -1049,10 +1049,10 @@ namespace Mirilix.Framework.Tabs
         /// <summary>
         /// Build Toolbar control to be shown with this DockTab
         /// </summary>
-        /// <returns>MirilixToolStrip to be shown with this DockTab</returns>
-        public override MirilixToolStrip BuildToolStrip()
+        /// <returns>ColorUtil.MirilixToolStrip to be shown with this DockTab</returns>
+        public override ColorUtil.MirilixToolStrip BuildToolStrip()
         {
-            MirilixToolStrip oStrip = new MirilixToolStrip();
+            ColorUtil.MirilixToolStrip oStrip = new ColorUtil.MirilixToolStrip();
             oStrip.Renderer = BB_RENDERER_TOOLBAR;
             oStrip.OverflowButton.DropDown.BackColor = BB_COLOR_TABLE.Control;
 

@@ -2,6 +2,7 @@ using System;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.NORTEVEX;
 using DradeZa.PDFGraphics3D.Rendering;
+using DradeZa.PDFGraphics3D;
 using DradeZa.Util;
 using System.Collections.Generic;
 using DradeZa.PDFGraphics3D.Scene;
@@ -29,8 +30,8 @@ namespace Mirilix.Framework.View
     private string m_RenderState_View;
     private List<APart3D> m_RenderState_SelectedParts;
     private BBColor m_RenderState_Background;
-    private RenderModeEnum m_RenderState_RenderMode;
-    private Lighting3DEnum m_RenderState_Lighting;
+    private RenderMode3D.RenderModeEnum m_RenderState_RenderMode;
+    private Lighting3D.Lighting3DEnum m_RenderState_Lighting;
     private ProjectionTypeEnum m_RenderState_Projection;
     private float m_RenderState_Scale;
     /// <summary>

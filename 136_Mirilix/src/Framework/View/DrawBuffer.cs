@@ -29,7 +29,7 @@ using Mirilix.Utilities.Interop;
 using Mirilix.Windows.PDF;
 using Mirilix.Windows.PDF.PDFGraphicsWin;
 using Mirilix.Windows.PDF.PDFGraphicsWin.GDI;
-using Mirilix.Windows.PDF.Util;
+using DradeZa.PDFGraphicsWin.GDI;
 
 namespace Mirilix.Framework.View
 {

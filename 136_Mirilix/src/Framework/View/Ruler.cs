@@ -1,4 +1,5 @@
 using System;
+using Mirilix.Types.Core.Enums;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;

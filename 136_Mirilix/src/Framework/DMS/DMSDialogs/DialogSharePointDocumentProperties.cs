@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using DradeZa.Util;
 using Mirilix.Framework.Dialogs;
 using Mirilix.Framework.DMS.SharePoint;
-using Mirilix.Studio.Client;
 using System.Globalization;
 
 namespace Mirilix.Framework.DMS.DMSDialogs

@@ -15,12 +15,10 @@ using DradeZa;
 using DradeZa.Util;
 using Mirilix.Core.Utilities;
 using System.Xml.Serialization;
-using Redline;
 using Microsoft.Win32;
 using ICSharpCode.SharpZipLib.Zip;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
-using DMSManager = Redline.Core.DMSManager;
 
 namespace Mirilix.Framework.DMS.SharePoint
 {
@@ -541,8 +539,8 @@ namespace Mirilix.Framework.DMS.SharePoint
             {
                 if (pNewADMS != null)
                 {
-                    pNewADMS.Renumber(DMSManager.ADMSConfigsNoProjects.Count);
-                    DMSManager.Add(pNewADMS);
+                    pNewADMS.Renumber(Redline.Core.DMSManager.ADMSConfigsNoProjects.Count);
+                    Redline.Core.DMSManager.Add(pNewADMS);
                 }
                 else
                 {
@@ -588,10 +586,10 @@ namespace Mirilix.Framework.DMS.SharePoint
             }
             #endregion Clean up prefix key
 
-            if (DMSManager.IsSharePointVersionHistory(pSite))
+            if (Redline.Core.DMSManager.IsSharePointVersionHistory(pSite))
             {
                 // no authentication if it's a save to SharePoint version history
-                oRetVal = DMSManager.CreateNewDMSConfig(REG_SHAREPOINT, -1);
+                oRetVal = Redline.Core.DMSManager.CreateNewDMSConfig(REG_SHAREPOINT, -1);
                 // Version-history paths skip site discovery: everything before the "_vti_history"
                 // segment is taken as the site root and no authentication is done.
                 oRetVal.Site = pSite.Substring(0, pSite.IndexOf(VTI_HISTORY));
@@ -656,7 +654,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 
                 // A match anywhere in the ignore list rejects the whole path, not just this level,
                 // so no deeper folder is ever tried for it either.
-                foreach (string sIgnoreSite in DMSManager.SharePointIgnoreSites)
+                foreach (string sIgnoreSite in Redline.Core.DMSManager.SharePointIgnoreSites)
                 {
                     if (string.Compare(sIgnoreSite, sTemp, true) == 0)
                     {
@@ -671,7 +669,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                 // Only the first config with a matching site is kept per level; the list is
                 // consulted later so existing configs are reused instead of being re-created and
                 // re-authenticated.
-                foreach (ADMSConfig oDMSSP in DMSManager.ADMSConfigs)
+                foreach (ADMSConfig oDMSSP in Redline.Core.DMSManager.ADMSConfigs)
                 {
                     if (string.Compare(oDMSSP.Site, sTemp, true) == 0)
                     {
@@ -734,7 +732,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 
                             if (oRetVal == null)
                             {
-                                oRetVal = DMSManager.CreateNewDMSConfig(REG_SHAREPOINT, -1);
+                                oRetVal = Redline.Core.DMSManager.CreateNewDMSConfig(REG_SHAREPOINT, -1);
                                 oRetVal.Site = sPath;
                                 oRetVal.Initialize();
                             }
@@ -802,7 +800,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                                     // The top-level root (last item after the reverse) is added to
                                     // the ignore list, so later calls for any path under this
                                     // server stop at the ignore check above.
-                                    DMSManager.UpdateSharePointIgnoreSites(siteParents[siteParents.Count - 1]);
+                                    Redline.Core.DMSManager.UpdateSharePointIgnoreSites(siteParents[siteParents.Count - 1]);
                                     return null;
                                 }
                                 else if (!oRetDMS.m_bCanConnectToServer)

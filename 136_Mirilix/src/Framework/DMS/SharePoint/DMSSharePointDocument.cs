@@ -8,7 +8,6 @@ namespace Mirilix.Framework.DMS.SharePoint
     using DradeZa;
     using Mirilix.Framework;
     using Mirilix.Framework.DocComponents;
-    using Redline.Core;
     using System.Collections.Generic;
 
     /// <summary>
@@ -280,7 +279,7 @@ namespace Mirilix.Framework.DMS.SharePoint
             return new DefaultDocComponentFactory();
         }
 
-        public override Mirilix.Framework.ADMSFolder GetDMSFolder()
+        public override Mirilix.Framework.DMS.ADMSFolder GetDMSFolder()
         {
             // Uses the same Site plus library folder prefix as RemoteFileName.
             return new DMSSharePointFolder(this.m_oDMS, this.m_oDMS.DMSConfig.Site + this.libraryFolder);

@@ -12,7 +12,7 @@ namespace Mirilix.Framework.Dialogs.Signatures
     /// Edits go to a clone held by the preview, and they are copied back into the caller's
     /// appearance only when OK passes validation, so Cancel leaves the original untouched.
     /// </summary>
-    internal class DialogSignatureAppearance : Mirilix.Framework.Forms.Dialog
+    internal class DialogSignatureAppearance : Mirilix.Framework.Dialogs.Dialog
     {
         private Mirilix.Framework.Support.Security.DigitalIDManager.ADigitalID digitalID;
         private DradeZa.Forms.Signature.SignatureAppearance originalAppearance;
@@ -56,7 +56,7 @@ namespace Mirilix.Framework.Dialogs.Signatures
         private System.Windows.Forms.ColumnHeader columnHeaderItem;
         private System.Windows.Forms.CheckBox checkBoxShowLabels;
         private System.Windows.Forms.CheckBox checkBoxShowLogo;
-        private Mirilix.Framework.Forms.SignaturePreview signaturePreview;
+        private Mirilix.Framework.Dialogs.Signatures.SignaturePreview signaturePreview;
 
         public DialogSignatureAppearance()
         {

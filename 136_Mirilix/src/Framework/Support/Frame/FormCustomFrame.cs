@@ -1,4 +1,5 @@
 using System;
+using Mirilix.Core.Utilities.Interop;
 using System.ComponentModel.Design;
 using System.Collections.Generic;
 using System.Drawing;
@@ -15,7 +16,6 @@ using Mirilix.Utilities.Interop;
 using Mirilix.Windows.PDF;
 using Mirilix.Properties;
 using Mirilix.Framework;
-using Redline.Core;
 using Message = System.Windows.Forms.Message;
 using Mirilix.Utilities.GUI.Bar;
 using Mirilix.Framework.View;

@@ -6,7 +6,6 @@ using System.Xml;
 using DradeZa;
 using DradeZa.Actions;
 using DradeZa.Util;
-using Redline.Core;
 using Mirilix.Framework.DMS;
 
 

@@ -1,6 +1,7 @@
 namespace Mirilix.Framework.Support.Search
 {
     using Mirilix.Framework.DMS;
+    using Mirilix.Windows.Support.Search;
     using DradeZa;
     using DradeZa.Util;
     using Mirilix.Framework.Tabs.PageSet;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using DradeZa;
-using Redline.Core;
 using Mirilix.Framework.Tabs;
 using Mirilix.Core.Utilities;
 using Mirilix.Framework.DMS;

@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using DradeZa;
-using Redline.Core;
 using DradeZa.Util;
 using Mirilix.Framework.Tabs;
 using Mirilix.Core.Utilities;

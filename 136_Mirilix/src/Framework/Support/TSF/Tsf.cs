@@ -1,4 +1,5 @@
 using System;
+using Mirilix.Core.Utilities;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using ComTypes = System.Runtime.InteropServices.ComTypes;
@@ -210,7 +211,7 @@ namespace Mirilix.Framework.Support.TSF
     	void SetFontStrikeThrough(bool pStrikeThrough);
     	void SetSubscript(bool pSubscript);
     	void SetSuperscript(bool pSuperscript);
-    	void SetJustification(DradeZa.Annotations.Annotation.JustificationEnu pJustification);
+    	void SetJustification(Mirilix.Types.Core.Enums.HorizontalAlignmentEnum pJustification);
     	void SetLineHeight(float pLineHeight);
     	void FocusJump();
     }

@@ -24,7 +24,7 @@ namespace Mirilix.Framework.Support.Undo
 		/// One UndoDocument per open document; entries are made on open or Add and removed on
 		/// close, after their history is cleaned.
 		/// </summary>
-		private Dictionary<PDF.Document, UndoDocument> m_pDictionary = new Dictionary<PDF.Document, UndoDocument>();
+		private Dictionary<DradeZa.Document, UndoDocument> m_pDictionary = new Dictionary<DradeZa.Document, UndoDocument>();
 
 		private RecoverManager m_pRecover = null;
 
@@ -38,7 +38,7 @@ namespace Mirilix.Framework.Support.Undo
 		/// </summary>
 		public UndoManager()
 		{
-			PDF.Documents pDocs = Redline.Core.Documents;
+			DradeZa.Documents pDocs = Redline.Core.Documents;
 			pDocs.OnAnnotationBeforeAdd += pDocTrapAdd;
 			pDocs.OnAnnotationAddCancel += pDocTrapAddCancel;
 			pDocs.OnAnnotationAdd += pDocTrapAdded;
@@ -92,7 +92,7 @@ namespace Mirilix.Framework.Support.Undo
 		public void RecoverFileSystemInitialize(bool pPrimary)
 		{
 			// With recovery off, m_pRecover stays null and every recovery call is skipped.
-			if (PDF.APreferences.Keg.DocumentRecovery)
+			if (DradeZa.APreferences.Keg.DocumentRecovery)
 			{
 				m_pRecover = new RecoverManager(this, pPrimary);
 				m_pRecover.Initialize();
@@ -104,7 +104,7 @@ namespace Mirilix.Framework.Support.Undo
 
 		public void CheckRecoveryDialog()
 		{
-			if (PDF.APreferences.Keg.DocumentRecovery && m_pRecover != null)
+			if (DradeZa.APreferences.Keg.DocumentRecovery && m_pRecover != null)
 				m_pRecover.CheckRecoveryDialog();
 		}
 
@@ -112,7 +112,7 @@ namespace Mirilix.Framework.Support.Undo
 
 		#endregion Recovery
 
-		internal void Add(PDF.Document pDoc)
+		internal void Add(DradeZa.Document pDoc)
 		{
 			try
 			{

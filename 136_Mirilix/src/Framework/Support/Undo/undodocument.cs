@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using Mirilix.Framework.Support.Undo.Recovery;
 using DradeZa;
 using DradeZa.Util;
-using BB = Redline.Core;
 using RES = Mirilix.Properties.Resources;
 
 namespace Mirilix.Framework.Support.Undo
@@ -232,7 +231,7 @@ namespace Mirilix.Framework.Support.Undo
                     {
                         Redline.Core.DoSuspendRefresh();
                         m_oDocument.IsInUndoRedo = true;
-                        BB.AnnotationManager.LoadAnnotationsCancel(m_oDocument);
+                        Redline.Core.AnnotationManager.LoadAnnotationsCancel(m_oDocument);
 
                         // Undoes everything above the clicked entry, then the entry itself. The
                         // Count checks stop the loop if a failed step left the stack in an
@@ -258,7 +257,7 @@ namespace Mirilix.Framework.Support.Undo
                     {
                         Redline.Core.DoSuspendRefresh();
                         m_oDocument.IsInUndoRedo = true;
-                        BB.AnnotationManager.LoadAnnotationsCancel(m_oDocument);
+                        Redline.Core.AnnotationManager.LoadAnnotationsCancel(m_oDocument);
 
                         //Continue redoing the others
                         while (m_oRedoStack.Count > 0 && m_oRedoStack[m_oRedoStack.Count - 1] != ui)
@@ -291,7 +290,7 @@ namespace Mirilix.Framework.Support.Undo
                 m_oDocument.IsInUndoRedo = false;
                 m_suppressEnabledCheck = false;
                 UpdateEnabledState();
-                BB.DoViewRefresh(m_oDocument);
+                Redline.Core.DoViewRefresh(m_oDocument);
             }
         }
 
@@ -301,7 +300,7 @@ namespace Mirilix.Framework.Support.Undo
             //and ordering, the annotation manager needs to be reset to match the new state of the document.
             if (reb.HasFlag(DocTransRebuildEnum.All) || reb.HasFlag(DocTransRebuildEnum.Annotations))
             {
-                BB.AnnotationManager.LoadAnnotationsReset(m_oDocument);
+                Redline.Core.AnnotationManager.LoadAnnotationsReset(m_oDocument);
             }
             // The annotation reset has to come before the rebuild, so the rebuild sees the new
             // annotation state.
@@ -385,7 +384,7 @@ namespace Mirilix.Framework.Support.Undo
                 try
                 {
                     m_oDocument.IsInUndoRedo = true;
-                    BB.AnnotationManager.LoadAnnotationsCancel(m_oDocument);
+                    Redline.Core.AnnotationManager.LoadAnnotationsCancel(m_oDocument);
                     DocTransRebuildEnum reb = 0;
                     // Pops hidden transactions together with the first visible one, so one Undo
                     // call moves back exactly one user-visible step. On a stack with no visible
@@ -477,7 +476,7 @@ namespace Mirilix.Framework.Support.Undo
                 try
                 {
                     m_oDocument.IsInUndoRedo = true;
-                    BB.AnnotationManager.LoadAnnotationsCancel(m_oDocument);
+                    Redline.Core.AnnotationManager.LoadAnnotationsCancel(m_oDocument);
                     DocTransRebuildEnum reb = 0;
                     // Redoes the next item, then stops once the new top of the redo stack is
                     // visible. Hidden items are redone together with the visible step before them.

@@ -6,7 +6,6 @@ using DradeZa.Util;
 using DradeZa.PDFGraphicsWin.GDI;
 using Mirilix.Framework.View;
 using Mirilix.Utilities.GUI.Support;
-using BB = Redline.Core;
 using RES = Mirilix.Properties.Resources;
 
 namespace Mirilix.Framework.Support.Undo
@@ -136,7 +135,7 @@ namespace Mirilix.Framework.Support.Undo
         /// <returns>DocTransRebuildEnum</returns>
         public DocTransRebuildEnum Undo()
         {
-            var dc = BB.ActiveDocumentContext;
+            var dc = Redline.Core.ActiveDocumentContext;
             if(dc != null)
             {
                 // The page is moved only when the transaction belongs to the document in the
@@ -168,7 +167,7 @@ namespace Mirilix.Framework.Support.Undo
         /// <returns></returns>
         public DocTransRebuildEnum Redo()
         {
-            var dc = BB.ActiveDocumentContext;
+            var dc = Redline.Core.ActiveDocumentContext;
             if (dc != null)
             {
                 if (dc.Document == this.m_oDocTrans.Document)

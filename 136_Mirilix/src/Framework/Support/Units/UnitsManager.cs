@@ -81,14 +81,14 @@ namespace Mirilix.Framework.Support.Units
 		/// Imperial gets its own painter and both metric units share one. Points, picas and any
 		/// other value fall through to PrintPainter.
 		/// </summary>
-		internal RulerPainter GetRulerPainter(APreferences.UnitsEnu pUnits, Ruler pOwner)
+		internal RulerPainter GetRulerPainter(Mirilix.Types.Core.Enums.UnitsEnu pUnits, Ruler pOwner)
 		{
 			switch (pUnits)
 			{
-			case APreferences.UnitsEnu.Imperial:
+			case Mirilix.Types.Core.Enums.UnitsEnu.Imperial:
 				return new ImperialPainter(pOwner);
-			case APreferences.UnitsEnu.Metric_cm:
-			case APreferences.UnitsEnu.Metric_mm:
+			case Mirilix.Types.Core.Enums.UnitsEnu.Metric_cm:
+			case Mirilix.Types.Core.Enums.UnitsEnu.Metric_mm:
 				return new MetricPainter(pOwner);
 			default:
 				return new PrintPainter(pOwner);
@@ -112,19 +112,19 @@ namespace Mirilix.Framework.Support.Units
 		/// The literals repeat the *_MULT constants, so keep the two in step. Any unlisted enum
 		/// value is treated as inches.
 		/// </summary>
-		public float GetUnitMultiplier(APreferences.UnitsEnu pUnits)
+		public float GetUnitMultiplier(Mirilix.Types.Core.Enums.UnitsEnu pUnits)
 		{
 			switch (pUnits)
 			{
-			case APreferences.UnitsEnu.Imperial:
+			case Mirilix.Types.Core.Enums.UnitsEnu.Imperial:
 				return 0.013888889f;
-			case APreferences.UnitsEnu.Metric_cm:
+			case Mirilix.Types.Core.Enums.UnitsEnu.Metric_cm:
 				return 0.035277776f;
-			case APreferences.UnitsEnu.Metric_mm:
+			case Mirilix.Types.Core.Enums.UnitsEnu.Metric_mm:
 				return 0.35277778f;
-			case APreferences.UnitsEnu.Points:
+			case Mirilix.Types.Core.Enums.UnitsEnu.Points:
 				return 1f;
-			case APreferences.UnitsEnu.Picas:
+			case Mirilix.Types.Core.Enums.UnitsEnu.Picas:
 				return 0.083333336f;
 			}
 			// This fallback keeps the result non-zero. The ConvertUnitsToPoints overloads divide
@@ -137,7 +137,7 @@ namespace Mirilix.Framework.Support.Units
 			return pPoints * this.GetUnitMultiplier(APreferences.Keg.ApplicationUnits);
 		}
 
-		public float ConvertPointsToUnits(APreferences.UnitsEnu pUnits, float pPoints)
+		public float ConvertPointsToUnits(Mirilix.Types.Core.Enums.UnitsEnu pUnits, float pPoints)
 		{
 			return pPoints * this.GetUnitMultiplier(pUnits);
 		}
@@ -151,7 +151,7 @@ namespace Mirilix.Framework.Support.Units
 		/// This is the inverse of ConvertPointsToUnits. For example, 2.54 with Metric_cm gives 2.54
 		/// / 0.035277776 ≈ 72 pt.
 		/// </summary>
-		public float ConvertUnitsToPoints(APreferences.UnitsEnu pUnits, float pValue)
+		public float ConvertUnitsToPoints(Mirilix.Types.Core.Enums.UnitsEnu pUnits, float pValue)
 		{
 			return pValue / this.GetUnitMultiplier(pUnits);
 		}

@@ -96,7 +96,7 @@ namespace Mirilix.Framework.Tabs.Layers
             Redline.Core.Documents.OnOptionalContentChanged -= new HandlerDocumentOCGChangeMode(Documents_OnOptionalContentChanged);
         }
 
-        void Documents_OnOptionalContentChanged(PDF.Document pDocument, PDF.OptionalContent.OCChangedModeEnum pChangeMode)
+        void Documents_OnOptionalContentChanged(DradeZa.Document pDocument, DradeZa.OptionalContent.OCChangedModeEnum pChangeMode)
         {
             // Set while OnDropDown rebuilds the view and combo box, so the layer changes and
             // selection changes that rebuild causes are not handled as user actions.

@@ -155,7 +155,7 @@ namespace Mirilix.Framework.Tabs.PageSet
 			if(m_PlannedScale != pScale && m_IsDrawing)
 			{
 				//Abort the drawing that was happening at the old size
-				PDF.Page Page = m_PageSetItem.Page;
+				DradeZa.Page Page = m_PageSetItem.Page;
 				if(Page != null)
 				{
 					Page.AbortDrawing(false);
@@ -222,7 +222,7 @@ namespace Mirilix.Framework.Tabs.PageSet
 				{
 					return false;
 				}
-				PDF.Page Page = m_PageSetItem.Page;
+				DradeZa.Page Page = m_PageSetItem.Page;
 				if(Page != null && !Page.Document.IsBusy)
 				{
 					try
@@ -325,7 +325,7 @@ namespace Mirilix.Framework.Tabs.PageSet
 			}
 			else if(m_AnnotatedBitmap == null && m_PageBitmap != null)
 			{
-				PDF.Page Page = m_PageSetItem.Page;
+				DradeZa.Page Page = m_PageSetItem.Page;
 				if(Page != null)
 				{
 					try

@@ -5,7 +5,6 @@ using Mirilix.Core.NORTEVEX;
 using System.Drawing;
 using DradeZa.PDFGraphics3D.Scene;
 using DradeZa.PDFGraphics3D.Rendering;
-using Redline.Core;
 using Mirilix.Core.Graphics;
 using DradeZa.Annotations;
 using Mirilix.Framework.View.BB3D;

@@ -115,7 +115,7 @@ namespace Mirilix.Framework.View.PackageView
 		}
 
 		#region Methods
-		private void Documents_OnDocSaved(PDF.Document pDocument)
+		private void Documents_OnDocSaved(DradeZa.Document pDocument)
 		{
 			if(pDocument != null)
 			{
@@ -139,7 +139,7 @@ namespace Mirilix.Framework.View.PackageView
 			mSaving = false;
 		}
 
-		private void Documents_OnDocSave(PDF.Document pDocument)
+		private void Documents_OnDocSave(DradeZa.Document pDocument)
 		{
 			mSaving = true;
 		}
@@ -1213,7 +1213,7 @@ namespace Mirilix.Framework.View.PackageView
 					String aFileName = pRow.FileAttachment.GetTempFileName();
 					if (aFileName != null && Path.GetExtension(aFileName).ToLower() == ".pdf")
 					{
-						PDF.Document aDocument = Redline.Core.Documents[aFileName];
+						DradeZa.Document aDocument = Redline.Core.Documents[aFileName];
 						if (aDocument != null)
 						{
 							Redline.Core.ActivateDocument(aDocument);
@@ -1255,7 +1255,7 @@ namespace Mirilix.Framework.View.PackageView
 							String aFileName = aFileAttachment.GetTempFileName();
 							if (aFileName != null && Path.GetExtension(aFileName).ToLower() == ".pdf")
 							{
-								PDF.Document aDocument = Redline.Core.Documents[aFileName];
+								DradeZa.Document aDocument = Redline.Core.Documents[aFileName];
 								if (aDocument != null)
 								{
 									Redline.Core.ActivateDocument(aDocument);
@@ -1772,7 +1772,7 @@ namespace Mirilix.Framework.View.PackageView
 		/// </summary>
 		private void GenerateThumbnails()
 		{
-			PDF.Documents aDocuments = new PDF.Documents(false);
+			DradeZa.Documents aDocuments = new DradeZa.Documents(false);
 			try
 			{
 				List<FileAttachment> aFileAttachments = mDocument.DocCatalog.FileAttachments;
@@ -1803,7 +1803,7 @@ namespace Mirilix.Framework.View.PackageView
 						{
 							if (Path.GetExtension(fileName).ToLower() == ".pdf")
 							{
-								PDF.Document aDocument = null;
+								DradeZa.Document aDocument = null;
 								aDocument = Redline.Core != null ? Redline.Core.Documents[fileName] : null;
 								if(aDocument == null)
 								{

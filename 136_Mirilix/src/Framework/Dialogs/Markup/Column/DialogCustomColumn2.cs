@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using DradeZa.Columns;
 using Mirilix.Properties;
 
-using Redline;
 using Mirilix.Framework.Dialogs.Markup.Column.Panels;
 
 namespace Mirilix.Framework.Dialogs.Markup.Column

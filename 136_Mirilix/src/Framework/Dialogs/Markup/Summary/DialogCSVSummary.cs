@@ -43,7 +43,7 @@ namespace Mirilix.Framework.Dialogs.Markup.Summary
 
             // This holds the header choice separately so that a change to the totals style can
             // restore it. The preference overwrites the designer default before LoadSettings runs.
-            m_bIncludeColHeaders = PDF.APreferences.Keg.MarkupSummaryIncludeColHeaders;
+            m_bIncludeColHeaders = DradeZa.APreferences.Keg.MarkupSummaryIncludeColHeaders;
         }
         #endregion
 
@@ -80,9 +80,9 @@ namespace Mirilix.Framework.Dialogs.Markup.Summary
             base.LoadSettings();
 
             // Load summary preferences.
-            checkBoxOpenFileAfterCreation.Checked   = PDF.APreferences.Keg.MarkupSummaryOpenFile;
-            checkBoxIncludeColumnHeaders.Checked    = PDF.APreferences.Keg.MarkupSummaryIncludeColHeaders;
-            checkBoxIncludeIDColumns.Checked        = PDF.APreferences.Keg.MarkupSummaryIncludeIDColumns;
+            checkBoxOpenFileAfterCreation.Checked   = DradeZa.APreferences.Keg.MarkupSummaryOpenFile;
+            checkBoxIncludeColumnHeaders.Checked    = DradeZa.APreferences.Keg.MarkupSummaryIncludeColHeaders;
+            checkBoxIncludeIDColumns.Checked        = DradeZa.APreferences.Keg.MarkupSummaryIncludeIDColumns;
         }
 
         /// <summary>Saves Preference.</summary>
@@ -90,10 +90,10 @@ namespace Mirilix.Framework.Dialogs.Markup.Summary
         {
             base.SaveSettings();
 
-            PDF.APreferences.Keg.MarkupSummaryOpenFile              = checkBoxOpenFileAfterCreation.Checked;
-            PDF.APreferences.Keg.MarkupSummaryIncludeColHeaders     = checkBoxIncludeColumnHeaders.Checked ;
-            PDF.APreferences.Keg.MarkupSummaryIncludeIDColumns      = checkBoxIncludeIDColumns.Checked;
-            PDF.APreferences.Keg.MarkupSummaryIncludeTotalsStyle    = comboBoxIncludeTotals.SelectedIndex;
+            DradeZa.APreferences.Keg.MarkupSummaryOpenFile              = checkBoxOpenFileAfterCreation.Checked;
+            DradeZa.APreferences.Keg.MarkupSummaryIncludeColHeaders     = checkBoxIncludeColumnHeaders.Checked ;
+            DradeZa.APreferences.Keg.MarkupSummaryIncludeIDColumns      = checkBoxIncludeIDColumns.Checked;
+            DradeZa.APreferences.Keg.MarkupSummaryIncludeTotalsStyle    = comboBoxIncludeTotals.SelectedIndex;
         }
 
         #endregion

@@ -155,8 +155,8 @@ namespace Mirilix.Framework.Dialogs.Markup.Summary
         protected virtual void LoadSettings()
         {
             // Load summary preferences.
-            checkBoxExcludeFilteredMarkups.Checked    = PDF.APreferences.Keg.MarkupSummaryExcludeFilteredMarkups;
-            checkBoxExcludeHiddenColumns.Checked      = PDF.APreferences.Keg.MarkupSummaryExcludeHiddenColumns;
+            checkBoxExcludeFilteredMarkups.Checked    = DradeZa.APreferences.Keg.MarkupSummaryExcludeFilteredMarkups;
+            checkBoxExcludeHiddenColumns.Checked      = DradeZa.APreferences.Keg.MarkupSummaryExcludeHiddenColumns;
 
             // Keep this here for backwards compatibility.
             if (checkBoxFormatNumbers != null)
@@ -168,8 +168,8 @@ namespace Mirilix.Framework.Dialogs.Markup.Summary
         /// <summary>Saves Preference.</summary>
         protected virtual void SaveSettings()
         {
-            PDF.APreferences.Keg.MarkupSummaryExcludeFilteredMarkups = checkBoxExcludeFilteredMarkups.Checked;
-            PDF.APreferences.Keg.MarkupSummaryExcludeHiddenColumns   = checkBoxExcludeHiddenColumns.Checked;
+            DradeZa.APreferences.Keg.MarkupSummaryExcludeFilteredMarkups = checkBoxExcludeFilteredMarkups.Checked;
+            DradeZa.APreferences.Keg.MarkupSummaryExcludeHiddenColumns   = checkBoxExcludeHiddenColumns.Checked;
 
             // Keep this here for backwards compatibility.
             if (checkBoxFormatNumbers != null)

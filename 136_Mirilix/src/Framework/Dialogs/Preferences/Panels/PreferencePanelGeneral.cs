@@ -7,7 +7,6 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
     using Mirilix.Framework.Dependencies;
     using DradeZa;
 
-    using Redline.Core;
 
     /// <summary>
     /// The preference panel general.

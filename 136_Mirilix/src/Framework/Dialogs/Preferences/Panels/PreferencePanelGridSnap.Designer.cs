@@ -6,7 +6,6 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
 
     using Mirilix.Framework.Dependencies;
     using Mirilix.Utilities.GUI.DropDown;
-    using Redline.Core;
 
     partial class PreferencePanelGridSnap
     {

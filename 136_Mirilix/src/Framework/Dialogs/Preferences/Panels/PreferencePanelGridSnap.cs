@@ -8,7 +8,6 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
     using DradeZa;
     using Mirilix.Utilities.GUI.DropDown;
 
-    using Redline.Core;
 
     /// <summary>
     /// Grid and snap preference panel.
@@ -18,7 +17,7 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
         /// <summary>
         /// The _app units.
         /// </summary>
-        private APreferences.UnitsEnu mAppUnits;
+        private Mirilix.Types.Core.Enums.UnitsEnu mAppUnits;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="PreferencePanelGridSnap" /> class.
@@ -27,11 +26,11 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
         {
             this.InitializeComponent();
 
-            this.comboBoxUnits.Items.Add(new ComboBoxItemUnits(APreferences.UnitsEnu.Inches));
-            this.comboBoxUnits.Items.Add(new ComboBoxItemUnits(APreferences.UnitsEnu.Centimeters));
-            this.comboBoxUnits.Items.Add(new ComboBoxItemUnits(APreferences.UnitsEnu.Millimeters));
-            this.comboBoxUnits.Items.Add(new ComboBoxItemUnits(APreferences.UnitsEnu.Points));
-            this.comboBoxUnits.Items.Add(new ComboBoxItemUnits(APreferences.UnitsEnu.Picas));
+            this.comboBoxUnits.Items.Add(new ComboBoxItemUnits(Mirilix.Types.Core.Enums.UnitsEnu.Inches));
+            this.comboBoxUnits.Items.Add(new ComboBoxItemUnits(Mirilix.Types.Core.Enums.UnitsEnu.Centimeters));
+            this.comboBoxUnits.Items.Add(new ComboBoxItemUnits(Mirilix.Types.Core.Enums.UnitsEnu.Millimeters));
+            this.comboBoxUnits.Items.Add(new ComboBoxItemUnits(Mirilix.Types.Core.Enums.UnitsEnu.Points));
+            this.comboBoxUnits.Items.Add(new ComboBoxItemUnits(Mirilix.Types.Core.Enums.UnitsEnu.Picas));
 
             // The colour drop-down is attached to the button, and the chosen colour is kept in the
             // button's BackColor. Load and Save read and write it there.
@@ -188,25 +187,25 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
 
             switch (this.mAppUnits)
             {
-                case APreferences.UnitsEnu.Inches:
+                case Mirilix.Types.Core.Enums.UnitsEnu.Inches:
                     // Each unit's maximum is about the same length: 2 in = 144 pt = 12 pc ≈ 5 cm ≈
                     // 50 mm.
                     maximum = 2;
                     inc = .025f;
                     break;
-                case APreferences.UnitsEnu.Centimeters:
+                case Mirilix.Types.Core.Enums.UnitsEnu.Centimeters:
                     maximum = 5;
                     inc = .1f;
                     break;
-                case APreferences.UnitsEnu.Millimeters:
+                case Mirilix.Types.Core.Enums.UnitsEnu.Millimeters:
                     maximum = 50F;
                     inc = 1f;
                     break;
-                case APreferences.UnitsEnu.Points:
+                case Mirilix.Types.Core.Enums.UnitsEnu.Points:
                     maximum = 144f;
                     inc = 1f;
                     break;
-                case APreferences.UnitsEnu.Picas:
+                case Mirilix.Types.Core.Enums.UnitsEnu.Picas:
                     maximum = 12f;
                     // The step is 12 / 144, about 0.0833 pica, which is one point.
                     inc = 12 / 144f;
@@ -256,14 +255,14 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
 
         internal class ComboBoxItemUnits
         {
-            private APreferences.UnitsEnu mUnits;
+            private Mirilix.Types.Core.Enums.UnitsEnu mUnits;
 
-            public ComboBoxItemUnits(APreferences.UnitsEnu pUnits)
+            public ComboBoxItemUnits(Mirilix.Types.Core.Enums.UnitsEnu pUnits)
             {
                 this.mUnits = pUnits;
             }
 
-            public APreferences.UnitsEnu Units
+            public Mirilix.Types.Core.Enums.UnitsEnu Units
             {
                 get
                 {

@@ -1,4 +1,6 @@
 using System;
+using Mirilix.Core.Utilities;
+using Mirilix.Types.Core.Enums;
 using System.Collections.Generic;
 using DradeZa.Fonts.RichText;
 using DradeZa.Fonts.RichText.Elements;
@@ -11,8 +13,10 @@ using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using System.Drawing;
 using DradeZa.Util;
+using RichTextCopyItem = DradeZa.Fonts.RichText.RichTextCopyItem;
 using DradeZa.Fonts;
 using DradeZa.Fonts.Cache;
+using DradeZa.Fonts.Cache.FontItem;
 using Mirilix.Framework.Support.TSF;
 using DradeZa.Fonts.Type1.Standard14;
 using DradeZa.Annotations;
@@ -284,7 +288,7 @@ namespace Mirilix.Framework.Support.Annotations.RichText
                 bool rightToLeft = !myRichText.RightToLeft;
                 if (rightToLeft)
                 {
-                    myRichText.SetStyle(PDFRichText.RichTextStyleSetEnu.RichTextStyleSetJustification, Annotation.JustificationEnu.Right);
+                    myRichText.SetStyle(PDFRichText.RichTextStyleSetEnu.RichTextStyleSetJustification, HorizontalAlignmentEnum.Right);
                 }
                 myRichText.RightToLeft = rightToLeft;
             }
@@ -2804,7 +2808,7 @@ namespace Mirilix.Framework.Support.Annotations.RichText
             var size = myRichText.Count;
             if (size == 0)
             {
-                Annotation.JustificationEnu jEnu = myRichText.Body.Justification;
+                HorizontalAlignmentEnum jEnu = myRichText.Body.Justification;
                 // For empty text the position uses the auto font size when set, then queued size
                 // and justification, so the caret shows where the next character will go.
                 float pFontSize = myRTRenderer.AutoFontSize != null ? myRTRenderer.AutoFontSize.Value : myRichText.Body.FontSize;
@@ -2815,7 +2819,7 @@ namespace Mirilix.Framework.Support.Annotations.RichText
                 }
                 if (LookupItemInStyleQueue(PDFRichText.RichTextStyleSetEnu.RichTextStyleSetJustification, out lookup))
                 {
-                    jEnu = (Annotation.JustificationEnu)lookup;
+                    jEnu = (HorizontalAlignmentEnum)lookup;
                 }
 
                 return myRTRenderer.GetInitialCursorPosition(jEnu, myRichText.Body.VJustification, pFontSize, myRichText.Body.FontItem, myRichText.Body.Margin, myRichText.Body.MarginSet);
@@ -2885,7 +2889,7 @@ namespace Mirilix.Framework.Support.Annotations.RichText
             }
             else
             {
-                Annotation.JustificationEnu jEnu = myRichText.Body.Justification;
+                HorizontalAlignmentEnum jEnu = myRichText.Body.Justification;
                 float pFontSize = myRTRenderer.AutoFontSize != null ? myRTRenderer.AutoFontSize.Value : myRichText.Body.FontSize;
                 object lookup;
                 if (LookupItemInStyleQueue(PDFRichText.RichTextStyleSetEnu.RichTextStyleSetFontSize, out lookup))
@@ -2894,7 +2898,7 @@ namespace Mirilix.Framework.Support.Annotations.RichText
                 }
                 if (LookupItemInStyleQueue(PDFRichText.RichTextStyleSetEnu.RichTextStyleSetJustification, out lookup))
                 {
-                    jEnu = (Annotation.JustificationEnu)lookup;
+                    jEnu = (HorizontalAlignmentEnum)lookup;
                 }
 
                 var pos = myRTRenderer.GetInitialCursorPosition(jEnu, myRichText.Body.VJustification, pFontSize, myRichText.Body.FontItem, myRichText.Body.Margin, myRichText.Body.MarginSet);
@@ -2946,7 +2950,7 @@ namespace Mirilix.Framework.Support.Annotations.RichText
                         object lookup;
                         if (LookupItemInStyleQueue(PDFRichText.RichTextStyleSetEnu.RichTextStyleSetJustification, out lookup))
                         {
-                            x = myRTRenderer.GetJustificationPosition((Annotation.JustificationEnu)lookup);
+                            x = myRTRenderer.GetJustificationPosition((HorizontalAlignmentEnum)lookup);
                         }
                     }
                 }
@@ -3254,8 +3258,8 @@ namespace Mirilix.Framework.Support.Annotations.RichText
             }
 
             // Draw TSF DisplayAttributes
-            List<DisplayAttributeItem> displayProperties = Redline.Core.EditTextManager.TextStore.GetDisplayProperties();
-            foreach (DisplayAttributeItem item in displayProperties)
+            List<RichTextStore.DisplayAttributeItem> displayProperties = Redline.Core.EditTextManager.TextStore.GetDisplayProperties();
+            foreach (RichTextStore.DisplayAttributeItem item in displayProperties)
             {
                 DrawDisplayAttribute(pGraphics, item);
             }
@@ -3307,7 +3311,7 @@ namespace Mirilix.Framework.Support.Annotations.RichText
             }
         }
 
-        private void DrawDisplayAttribute(APDFGraphics pGraphics, DisplayAttributeItem pItem)
+        private void DrawDisplayAttribute(APDFGraphics pGraphics, RichTextStore.DisplayAttributeItem pItem)
         {
             List<RTLine> wordWrapList = myRTRenderer.WordWrappedLines;
             int lineStart = 0;
@@ -3367,22 +3371,22 @@ namespace Mirilix.Framework.Support.Annotations.RichText
                         {
                             // Dot and Dash differ only in dash length, 3 or 6 twelfths of the font
                             // size, with a gap of 3 twelfths.
-                            case DisplayAttributeILineStyleEnu.None:
+                            case RichTextStore.DisplayAttributeILineStyleEnu.None:
                                 break;
-                            case DisplayAttributeILineStyleEnu.Solid:
+                            case RichTextStore.DisplayAttributeILineStyleEnu.Solid:
                                 pGraphics.DrawLine(linePen, x1, lineSpacingY, x2, lineSpacingY);
                                 break;
-                            case DisplayAttributeILineStyleEnu.Dot:
+                            case RichTextStore.DisplayAttributeILineStyleEnu.Dot:
                                 dashStyle = dotLengthAndDashDistance * 3;
                                 linePen.DashPattern = new float[] { dashStyle, dotLengthAndDashDistance * 3 };
                                 pGraphics.DrawLine(linePen, x1, lineSpacingY, x2, lineSpacingY);
                                 break;
-                            case DisplayAttributeILineStyleEnu.Dash:
+                            case RichTextStore.DisplayAttributeILineStyleEnu.Dash:
                                 dashStyle = dotLengthAndDashDistance * 6;
                                 linePen.DashPattern = new float[] { dashStyle, dotLengthAndDashDistance * 3 };
                                 pGraphics.DrawLine(linePen, x1, lineSpacingY, x2, lineSpacingY);
                                 break;
-                            case DisplayAttributeILineStyleEnu.Squiggle:
+                            case RichTextStore.DisplayAttributeILineStyleEnu.Squiggle:
                                 linePen.DashStyle = PDFDashStyle.DashStyleSolid;
                                 dashStyle = 2 * dotLengthAndDashDistance;
                                 using (squigglePath = pGraphics.CreateGraphicsPath())
@@ -3423,11 +3427,11 @@ namespace Mirilix.Framework.Support.Annotations.RichText
 
         public void UpdateLanguage(LanguageID pLanguage)
         {
-            List<FontItem.AFontItem> fontItems = new List<FontItem.AFontItem>();
+            List<AFontItem> fontItems = new List<AFontItem>();
             object item;
             if (LookupItemInStyleQueue(PDFRichText.RichTextStyleSetEnu.RichTextStyleSetFontItem, out item))
             {
-                fontItems.Add(item as FontItem.AFontItem);
+                fontItems.Add(item as AFontItem);
             }
             else
             {
@@ -3443,7 +3447,7 @@ namespace Mirilix.Framework.Support.Annotations.RichText
                     fontItems.Add(element.FontItem);
                 }
             }
-            FontItem.AFontItem item2 = null;
+            AFontItem item2 = null;
             CJKTypeEnum cJKTypeEnum = CJKTypeEnum.none;
             switch (pLanguage)
             {
@@ -3462,7 +3466,7 @@ namespace Mirilix.Framework.Support.Annotations.RichText
             }
 
             IFontCache fontCache = Factory.Worker.GetFontCache();
-            foreach (FontItem.AFontItem pFindItem in fontItems)
+            foreach (AFontItem pFindItem in fontItems)
             {
                 // Only the first font with a better match for the language is applied, through
                 // SetStyle, so it is queued or applied to the selection.
@@ -3528,7 +3532,7 @@ namespace Mirilix.Framework.Support.Annotations.RichText
             this.SetStyle(PDFRichText.RichTextStyleSetEnu.RichTextStyleSetColor, pColor);
         }
 
-        void ITextEditor.SetFont(FontItem.AFontItem pFontItem)
+        void ITextEditor.SetFont(AFontItem pFontItem)
         {
             this.SetStyle(PDFRichText.RichTextStyleSetEnu.RichTextStyleSetFontItem, pFontItem);
         }
@@ -3563,7 +3567,7 @@ namespace Mirilix.Framework.Support.Annotations.RichText
             this.SetStyle(PDFRichText.RichTextStyleSetEnu.RichTextStyleSetSuperscript, pSuperscript);
         }
 
-        void ITextEditor.SetJustification(Annotation.JustificationEnu pJustification)
+        void ITextEditor.SetJustification(HorizontalAlignmentEnum pJustification)
         {
             this.SetStyle(PDFRichText.RichTextStyleSetEnu.RichTextStyleSetJustification, pJustification);
         }

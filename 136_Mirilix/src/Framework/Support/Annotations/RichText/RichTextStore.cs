@@ -1,4 +1,5 @@
 using System;
+using Mirilix.Core.Utilities;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;

@@ -382,6 +382,7 @@ namespace Mirilix.Framework.View.PackageView
         modified
     }
 }
+#if REPEATED_DECLARATION
 namespace Mirilix.Script
 {
     /// <summary>
@@ -454,3 +455,4 @@ namespace Mirilix.Script.Commands
         CSharp
     }
 }
+#endif

@@ -9,7 +9,7 @@ using Mirilix.Properties;
 
 namespace Mirilix.Framework.Support.Undo.Recovery
 {
-	using Core = Redline.Core;
+	using static Mirilix.Framework.Redline;
 
 	/// <summary>
 	/// NOTE: RecoverManager expects to be a single Instantiated Class, presently referenced using static member StaticRecoverManager

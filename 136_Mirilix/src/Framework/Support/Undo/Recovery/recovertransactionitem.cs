@@ -5,8 +5,6 @@ using RM = Mirilix.Properties.Resources;
 using DradeZa.Util;
 using System.IO;
 using DradeZa.PDFGraphicsWin.GDI;
-using Redline;
-using BB = Redline.Core;
 
 namespace Mirilix.Framework.Support.Undo.Recovery
 {

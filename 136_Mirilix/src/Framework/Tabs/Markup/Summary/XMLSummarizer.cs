@@ -35,7 +35,7 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
             MarkupsAndTotals
         }
 
-        public XMLSummarizer(IReportTracker pSummaryTracker, PDF.Document pDoc, string pFileName, List<int> pPages)
+        public XMLSummarizer(IReportTracker pSummaryTracker, DradeZa.Document pDoc, string pFileName, List<int> pPages)
             : base(pSummaryTracker, pPages)
         {
             m_doc = pDoc;

@@ -12,7 +12,6 @@ namespace Mirilix.Framework.View.Input.Edit
     using Mirilix.Utilities.Interop;
     using Mirilix.Windows.PDF;
     using Mirilix.Windows.PDF.PDFGraphicsWin.GDI;
-    using Mirilix.Windows.PDF.Util;
 
     using System;
     using System.Drawing;

@@ -12,6 +12,7 @@ using DradeZa.PDFGraphics.Rendering;
 using DradeZa.Security;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using DradeZa.Util;
+using RichTextCopyItem = DradeZa.Fonts.RichText.RichTextCopyItem;
 using Mirilix.Framework.View.Controls;
 using Mirilix.Framework.View.Input;
 using DradeZa.PDFGraphics;

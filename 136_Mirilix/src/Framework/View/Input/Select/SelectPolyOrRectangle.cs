@@ -1,4 +1,5 @@
 using System;
+using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;

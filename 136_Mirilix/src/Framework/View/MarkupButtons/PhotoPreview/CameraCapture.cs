@@ -44,7 +44,7 @@ namespace Mirilix.Framework.View.MarkupButtons.PhotoPreview
             preview.OnVideoCaptured += OnVideCaptured_internal;
             preview.OnAudioCaptured += OnAudioCaptured_internal;
             preview.Closed += Preview_Closed;
-            preview.CameraDeviceName = PDF.APreferences.Keg.CameraDevice;
+            preview.CameraDeviceName = DradeZa.APreferences.Keg.CameraDevice;
             preview.ShowCentered();
         }
 

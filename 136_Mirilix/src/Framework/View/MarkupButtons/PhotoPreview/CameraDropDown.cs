@@ -2,13 +2,12 @@ using Mirilix.Core.Graphics;
 using DradeZa.Annotations;
 using DradeZa.Util;
 using Mirilix.Utilities.GUI.Support;
-using Redline;
 using System;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 
-using static Mirilix.Framework.WinExtentions;
+using static Mirilix.WinExtentions;
 
 namespace Mirilix.Framework.View.MarkupButtons.PhotoPreview
 {

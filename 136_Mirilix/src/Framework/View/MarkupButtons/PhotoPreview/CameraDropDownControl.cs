@@ -34,7 +34,7 @@ namespace Mirilix.Framework.View.MarkupButtons.PhotoPreview
     private string capturedAudio;
     private SnapshotState photoState;
     private System.ComponentModel.IContainer components;
-    private Mirilix.Utilities.MediaFoundation.MFCameraPreviewPanel pnlPreview;
+    private Mirilix.Windows.Utilities.MediaFoundation.MFCameraPreviewPanel pnlPreview;
     private System.Windows.Forms.PictureBox picSnapshot;
     private System.Windows.Forms.Label labelPlaceholder;
     // Event fired when user chooses to Keep for any of the media types.
@@ -645,7 +645,7 @@ namespace Mirilix.Framework.View.MarkupButtons.PhotoPreview
       System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(CameraDropDownControl));
       this.picSnapshot = new System.Windows.Forms.PictureBox();
       this.labelPlaceholder = new System.Windows.Forms.Label();
-      this.pnlPreview = new Mirilix.Utilities.MediaFoundation.MFCameraPreviewPanel(DradeZa.APreferences.Keg.CameraDevice);
+      this.pnlPreview = new Mirilix.Windows.Utilities.MediaFoundation.MFCameraPreviewPanel(DradeZa.APreferences.Keg.CameraDevice);
       ((System.ComponentModel.ISupportInitialize)(this.picSnapshot)).BeginInit();
       resources.ApplyResources(this.picSnapshot, "picSnapshot");
       this.picSnapshot.BackColor = System.Drawing.Color.Black;

@@ -1,11 +1,9 @@
 using System;
 using System.Drawing;
+using Mirilix.Core.Graphics;
 using Mirilix.Framework.DocComponents;
 using Mirilix.Framework.Support.Annotations.RichText;
-using Mirilix.Framework.Tabs.FeatureTabs;
-using Mirilix.Framework.Tabs.FeatureTabs.Annotations;
 using DradeZa.Fonts.RichText;
-using DradeZa.Fonts.RichText.Style;
 
 namespace Mirilix.Framework.Support.Annotations.RichText
 {
@@ -21,7 +19,7 @@ namespace Mirilix.Framework.Support.Annotations.RichText
 		/// </summary>
 		event RichTextEditor.RichTextHandler OnResize;
 
-		RectangleF RectangleF
+		BBRectangleF RectangleF
 		{
 			get;
 		}
@@ -68,7 +66,7 @@ namespace Mirilix.Framework.Support.Annotations.RichText
 		}
 
 		void PostTransformText();
-		Color SpellCheckColor
+		BBColor SpellCheckColor
 		{
 			get;
 		}

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Windows.Forms;
 
-using Redline;
 
 namespace Mirilix.Framework.Dialogs.Markup.Column.Panels
 {

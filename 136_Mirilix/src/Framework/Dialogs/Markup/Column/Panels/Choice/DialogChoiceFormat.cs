@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using DradeZa.Columns;
 
-using Redline;
 
 namespace Mirilix.Framework.Dialogs.Markup.Column.Panels.Choice
 {

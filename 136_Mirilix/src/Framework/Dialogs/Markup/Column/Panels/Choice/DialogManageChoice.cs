@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using DradeZa.Util;
 
-using Redline;
 
 namespace Mirilix.Framework.Dialogs.Markup.Column.Panels.Choice
 {
