@@ -32,7 +32,7 @@ namespace Mirilix.Framework.View
     private BBColor m_RenderState_Background;
     private RenderMode3D.RenderModeEnum m_RenderState_RenderMode;
     private Lighting3D.Lighting3DEnum m_RenderState_Lighting;
-    private ProjectionTypeEnum m_RenderState_Projection;
+    private Projection3D.ProjectionTypeEnum m_RenderState_Projection;
     private float m_RenderState_Scale;
     /// <summary>
     /// Holds one entry per section plane and assumes no more than six planes; the loops index it
@@ -167,7 +167,7 @@ namespace Mirilix.Framework.View
             ( m_RenderState_Lighting != rs.LightingMode ) ||
             ( m_RenderState_Projection != rs.Projection.Type ) ||
             ( m_RenderState_LoadState != m_BB3DControl.Renderer.LoadStatus ) ||
-            ( rs.Projection.Type == ProjectionTypeEnum.Orthographic && m_RenderState_Scale != rs.Projection.OrthographicBindingScale ) ||
+            ( rs.Projection.Type == Projection3D.ProjectionTypeEnum.Orthographic && m_RenderState_Scale != rs.Projection.OrthographicBindingScale ) ||
             ( CompareCrossSection( rs.CrossSectionManager ) ) ||
             !CompareSelectedParts( m_BB3DControl.Scene.PartGroup.GetSelectedParts() ) )
         {

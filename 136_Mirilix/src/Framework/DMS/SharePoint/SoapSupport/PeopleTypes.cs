@@ -32,4 +32,34 @@ namespace Mirilix.Framework.DMS.SharePoint.SoapSupport
         /// <remarks/>
         All = 15,
     }
+
+    /// <summary>
+    /// A user or group that the people service found or resolved.
+    /// </summary>
+    [GeneratedCode("System.Xml", "2.0.50727.4927")]
+    [SerializableAttribute]
+    [XmlType(Namespace = "http://schemas.microsoft.com/sharepoint/soap/")]
+    public class PrincipalInfo
+    {
+        /// <remarks/>
+        public string AccountName { get; set; }
+
+        /// <remarks/>
+        public int UserInfoID { get; set; }
+
+        /// <remarks/>
+        public string DisplayName { get; set; }
+
+        /// <remarks/>
+        public string Email { get; set; }
+
+        /// <remarks/>
+        public string Department { get; set; }
+
+        /// <remarks/>
+        public string Title { get; set; }
+
+        /// <remarks/>
+        public SPPrincipalType PrincipalType { get; set; }
+    }
 }
