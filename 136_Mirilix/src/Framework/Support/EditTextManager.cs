@@ -3,6 +3,7 @@ using Mirilix.Types.Core.Enums;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using Mirilix.Framework.Support.TSF;
+using ITextEditor = Mirilix.Framework.Support.TSF.ITextEditor;
 using DradeZa.Annotations;
 using Mirilix.Core.Graphics;
 

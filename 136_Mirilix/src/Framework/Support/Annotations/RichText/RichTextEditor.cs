@@ -18,6 +18,7 @@ using DradeZa.Fonts;
 using DradeZa.Fonts.Cache;
 using DradeZa.Fonts.Cache.FontItem;
 using Mirilix.Framework.Support.TSF;
+using ITextEditor = Mirilix.Framework.Support.TSF.ITextEditor;
 using DradeZa.Fonts.Type1.Standard14;
 using DradeZa.Annotations;
 using Mirilix.Utilities.GUI.Support;
