@@ -2,24 +2,16 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using System.IO;
-using Mirilix.Core.Graphics.Utilities;
-using Mirilix.Core.Helpers;
-using Mirilix.Core.Licensing;
 using Mirilix.Core.Registration;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.Interop;
 using Mirilix.Core.Utilities.UI.Framework;
-using Mirilix.Core.WinformsLocalization;
 using DradeZa.Dependencies;
-using Mirilix.Core.AppGlobalPath;
-using Mirilix.Plugin.Core.Utilities.Framework;
-using Mirilix.Plugin.Localization.CoreLoc;
 using CoreLoc = Mirilix.Plugin.Localization.CoreLoc;
 using Mirilix.U3D2PDF;
 using Mirilix.ThreeD.IFC;
 using Mirilix.Core.Entitlement;
 using Mirilix.Core.Utilities.Redline;
-using Mirilix.Plugin.Core.Entitlement.Dependencies;
 
 namespace Mirilix.ThreeD
 {

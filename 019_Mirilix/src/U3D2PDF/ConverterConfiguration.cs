@@ -1,6 +1,7 @@
 using System;
 using System.Xml;
 using Mirilix.Core.SharedUtilities;
+using Mirilix.Core.Utilities;
 
 namespace Mirilix.U3D2PDF
 {

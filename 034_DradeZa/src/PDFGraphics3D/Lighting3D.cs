@@ -58,7 +58,10 @@ namespace DradeZa.PDFGraphics3D
             Red,
             Cube,
             CAD,
-            Headlamp
+            Headlamp,
+            RedBlue,
+            RedWhite,
+            Tungsten
         }
         private Lighting3DEnum m_eLighting;
         public Lighting3DEnum LightingType { get { return m_eLighting; } set { m_eLighting = value; } }

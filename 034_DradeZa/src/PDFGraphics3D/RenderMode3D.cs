@@ -29,7 +29,8 @@ namespace DradeZa.PDFGraphics3D
             SolidOutline,
             ShadedIllustration,
             ViewGlass, // appended (wave 3): override modes named by 086's APart3D, which only compares them
-            Xray
+            Xray,
+            Default
         }
 
         private const string KEY_TYPE = "Type";

@@ -27,6 +27,7 @@ namespace DradeZa.PDFGraphics3D
         Back_Perspective      = 0x00000800,
         Bottom_Orthoginal     = 0x00001000,
         Bottom_Perspective    = 0x00002000,
+        Displaying            = 0x00004000,
         
         //When enabled, indicates the Top, Left, Front Iso will replace the views already in the PDF, otherwise the
         //above views types will be added to the docuemnt or verified to exist.

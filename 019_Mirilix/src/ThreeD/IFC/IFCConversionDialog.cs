@@ -5,15 +5,12 @@ using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using System.IO;
-using Mirilix.Core.Licensing;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.IFC.Base;
 using Mirilix.IFC.Parser;
 using Mirilix.IFC.U3D;
 using Mirilix.IFC.U3D.Geometry;
-using Mirilix.Plugin.Core.Entitlement.Dependencies;
-using Mirilix.Plugin.Core.Graphics.Dependencies;
-using Mirilix.Plugin.Localization.CoreLoc;
+using static Mirilix.Plugin.Localization.CoreLoc;
 using CoreLoc = Mirilix.Plugin.Localization.CoreLoc;
 
 namespace Mirilix.ThreeD.IFC

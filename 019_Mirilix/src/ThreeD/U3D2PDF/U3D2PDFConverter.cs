@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Utilities.Redline;
 using Mirilix.Core.Utilities.Dependencies;
-using DradeZa.OCG;
 using DradeZa.PDFGraphics3D;
 using DradeZa.PDFGraphics3DWin;
 using DradeZa.PDFTypes;
@@ -44,11 +43,11 @@ namespace Mirilix.ThreeD.U3D2PDF
             string sLogFile = Path.Combine(UtilitiesFactory.Worker.LogFolder, "u3dconversion.log");
             PDFUtil.Report.StartLog(sLogFile, "u3d converter 1.0", false, true);
 
-            oDocument.TransactionStart("*CreatePDFfromU3DTransaction", DocTransRebuildEnum.Pages, null);
+            oDocument.TransactionStart("*CreatePDFfromU3DTransaction", DocTransRebuildEnum.doc, null);
             try
             {
                 // Page size comes straight from the settings; the defaults give an 11 by 8.5 page.
-                oDocument.Pages.Insert(0, oSettings.Width, oSettings.Height, 1, Page.PageStyleEnum.Blank, null, ImageTypeEnum.Unknown);
+                oDocument.Pages.Insert(0, oSettings.Width, oSettings.Height, 1, Page.PageStyleEnum.Blank, null, ImageTypeEnum.None);
                 Page oPage = oDocument.DocCatalog.Pages[0];
                 if (oPage == null)
                 {
@@ -83,7 +82,7 @@ namespace Mirilix.ThreeD.U3D2PDF
 
                 // Annotations are unloaded before the save.
                 oPage.Annotations.Unload(true);
-                return oDocument.SaveAs(outputPDFFileName, Document.SaveTypeEnum.Full, -1);
+                return oDocument.SaveAs(outputPDFFileName, Document.SaveTypeEnum.Publish, -1);
             }
             catch (Exception ex)
             {

@@ -7,7 +7,7 @@ using System.Windows.Forms;
 
 namespace Mirilix.Core.Utilities.UI.Framework
 {
-    public class DialogProgressWinforms : Form
+    public class DialogProgressWinforms : DialogWinForms
     {
         public delegate void ProgressProcess(DialogProgressWinforms pDialogProgress);
 
@@ -18,20 +18,25 @@ namespace Mirilix.Core.Utilities.UI.Framework
 
         private readonly Label m_oLabel;
         private readonly ProgressBar m_oBar;
-        private readonly Button m_oCancel;
 
         public DialogProgressWinforms()
         {
             ApartmentState = ApartmentState.MTA;
-            FormBorderStyle = FormBorderStyle.FixedDialog;
             StartPosition = FormStartPosition.CenterScreen;
             ClientSize = new Size(360, 100);
-            MinimizeBox = MaximizeBox = false;
             m_oLabel = new Label { Location = new Point(12, 10), Size = new Size(336, 20) };
             m_oBar = new ProgressBar { Location = new Point(12, 36), Size = new Size(336, 20), Minimum = 0, Maximum = 100 };
-            m_oCancel = new Button { Text = "Cancel", Location = new Point(273, 66), Size = new Size(75, 24) };
-            m_oCancel.Click += (s, e) => OnProgressCancel?.Invoke(this);
-            Controls.AddRange(new Control[] { m_oLabel, m_oBar, m_oCancel });
+            buttonOK.Visible = false;
+            buttonCancel.Location = new Point(273, 66);
+            buttonCancel.Click += (s, e) => OnProgressCancel?.Invoke(this);
+            Controls.AddRange(new Control[] { m_oLabel, m_oBar });
+        }
+
+        /// <summary>Whether the Cancel button can be pressed.</summary>
+        public bool Abortable
+        {
+            get { return buttonCancel.Enabled; }
+            set { buttonCancel.Enabled = value; }
         }
 
         /// <summary>The apartment of the worker thread that runs OnProgressProcess.</summary>
