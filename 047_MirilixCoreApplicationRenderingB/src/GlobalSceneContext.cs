@@ -7,10 +7,8 @@ using DradeZa;
 using DradeZa.Annotations;
 using DradeZa.PDFGraphics3D;
 using DradeZa.PDFGraphics3D.Animation;
-using DradeZa.PDFGraphics3D.Composition;
-using DradeZa.PDFGraphics3D.Export;
-using DradeZa.PDFGraphics3D.Lighting3D;
-using DradeZa.PDFGraphics3D.Projection3D;
+using static DradeZa.PDFGraphics3D.Lighting3D;
+using static DradeZa.PDFGraphics3D.Projection3D;
 using DradeZa.PDFGraphics3D.Rendering;
 using DradeZa.PDFGraphics3D.Scene;
 
@@ -131,12 +129,12 @@ namespace Mirilix.Core.Application.Rendering.BB3D
         /// </summary>
         public bool SectionPlaneEnabled
         {
-            get { return RenderState?.CrossSectionManager != null && RenderState.CrossSectionManager.IsCrossSectionEnabled && RenderState.CrossSectionManager.CurrentType == CrossSectionManager.CrossSectionType.Plane; }
+            get { return RenderState?.CrossSectionManager != null && RenderState.CrossSectionManager.IsCrossSectionEnabled && RenderState.CrossSectionManager.CurrentType == CrossSectionManager.CrossSectionType.SectionPlane; }
         }
 
         public bool SectionBoxEnabled
         {
-            get { return RenderState?.CrossSectionManager != null && RenderState.CrossSectionManager.IsCrossSectionEnabled && RenderState.CrossSectionManager.CurrentType == CrossSectionManager.CrossSectionType.Box; }
+            get { return RenderState?.CrossSectionManager != null && RenderState.CrossSectionManager.IsCrossSectionEnabled && RenderState.CrossSectionManager.CurrentType == CrossSectionManager.CrossSectionType.SectionBox; }
         }
 
         /// <summary>
@@ -178,7 +176,7 @@ namespace Mirilix.Core.Application.Rendering.BB3D
         /// </summary>
         private void OnAnimationEnd(BBMatrix44 pViewMatrix, BBMatrix44 pProjectionMatrix)
         {
-            if (PartGroup != null) PartGroup.UpdateBB(SceneNode.BBUpdateMode.Forceful, false, true);
+            if (PartGroup != null) PartGroup.UpdateBB(APart3D.BBUpdateMode.Accurate, false, true);
             if (WasInSpinMode && ViewHasZVerticallyAligned(pViewMatrix * pProjectionMatrix))
             {
                 BB3DNavigate = Annotation3D.BB3DNavigateType.MakeUprightView;
@@ -194,7 +192,7 @@ namespace Mirilix.Core.Application.Rendering.BB3D
         public void AlignCameraWithCuttingPlane()
         {
             RenderState.AlignCameraWithCuttingPlane(WorldSelectMesh, PartsBeingTransformed);
-            if (AnimationEngine != null) AnimationEngine.StartViewTransition(pSnapMarkupsToView: false);
+            if (AnimationEngine != null) AnimationEngine.StartViewTransition(pViewSelected: false);
         }
 
         /// <summary>
@@ -208,7 +206,7 @@ namespace Mirilix.Core.Application.Rendering.BB3D
         public void CenterPoint(BBVector3 pPoint)
         {
             RenderState.CenterPoint(pPoint, WorldSelectMesh, PartsBeingTransformed);
-            AnimationEngine.StartViewTransition(pSnapMarkupsToView: false);
+            AnimationEngine.StartViewTransition(pViewSelected: false);
             InvalidateAll();
         }
         /// <summary>
@@ -250,7 +248,7 @@ namespace Mirilix.Core.Application.Rendering.BB3D
 
                 // The animated path relies on the transition to redraw, so InvalidateAll runs only
                 // when not animating.
-                if (pAnimate) AnimationEngine.StartViewTransition(pSnapMarkupsToView: false);
+                if (pAnimate) AnimationEngine.StartViewTransition(pViewSelected: false);
                 else InvalidateAll();
                 return needRedraw;
             }
@@ -387,7 +385,7 @@ namespace Mirilix.Core.Application.Rendering.BB3D
             }
             if (AnimationEngine != null && pTransition)
             {
-                AnimationEngine.StartViewTransition(pSnapMarkupsToView: true);
+                AnimationEngine.StartViewTransition(pViewSelected: true);
             }
             // Markups are shown again whenever a view is selected.
             _scene.ShowMarkups = true;
@@ -404,7 +402,7 @@ namespace Mirilix.Core.Application.Rendering.BB3D
         public void RevealParts(List<SceneNode> pSelectedParts)
         {
             RenderState.RevealParts(pSelectedParts, WorldSelectMesh, null);
-            AnimationEngine.StartViewTransition(pSnapMarkupsToView: false);
+            AnimationEngine.StartViewTransition(pViewSelected: false);
             InvalidateAll();
         }
 
@@ -418,7 +416,7 @@ namespace Mirilix.Core.Application.Rendering.BB3D
             if (PartGroup != null)
             {
                 PartGroup.Reset(true, false);
-                PartGroup.UpdateBB(SceneNode.BBUpdateMode.Forceful, false, true);
+                PartGroup.UpdateBB(APart3D.BBUpdateMode.Accurate, false, true);
                 PartsReset?.Invoke();
                 RenderState?.CrossSectionManager?.SnapToMaxOffset(PartGroup.WorldBB);
                 RenderState?.CrossSectionManager?.Invalidate();
@@ -436,7 +434,7 @@ namespace Mirilix.Core.Application.Rendering.BB3D
             {
                 foreach (SceneNode part in pParts)
                     part.Reset(true, false);
-                PartGroup.UpdateBB(SceneNode.BBUpdateMode.Forceful, false, true);
+                PartGroup.UpdateBB(APart3D.BBUpdateMode.Accurate, false, true);
 
                 PartsReset?.Invoke();
                 RenderState?.CrossSectionManager?.SnapToMaxOffset(PartGroup.WorldBB);

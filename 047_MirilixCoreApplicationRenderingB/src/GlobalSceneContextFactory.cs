@@ -65,9 +65,9 @@ namespace Mirilix.Core.Application.Rendering.BB3D
         /// <summary>
         /// Every 3D annotation in the closing document drops its context.
         /// </summary>
-        private static void FlushWrapper(object sender, DocumentCloseEventArgs e)
+        private static void FlushWrapper(Document pDocument)
         {
-            foreach(var ann3D in e.Document.Annotations.OfType<Annotation3D>())
+            foreach(var ann3D in pDocument.Annotations.OfType<Annotation3D>())
             {
                 UnloadWrapper(ann3D);
             }

@@ -4,7 +4,6 @@ using DradeZa;
 using DradeZa.Annotations;
 using DradeZa.PDFGraphics3D;
 using DradeZa.PDFGraphics3D.Rendering;
-using DradeZa.Utilities;
 using System;
 using System.Collections.Generic;
 

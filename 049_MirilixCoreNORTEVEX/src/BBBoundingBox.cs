@@ -8,6 +8,12 @@ namespace Mirilix.Core.NORTEVEX {
         public double Diameter;
 
         /// <summary>
+        /// The box that holds nothing (as FromPoints gives for no points): the first Union takes the
+        /// other's limits.
+        /// </summary>
+        public static readonly BBBoundingBox Empty = FromPoints(new BBVector3[0]);
+
+        /// <summary>
         /// With no points the result has Min at MaxValue and Max at MinValue, and Diameter becomes
         /// infinite.
         /// </summary>

@@ -503,6 +503,8 @@ namespace DradeZa.Annotations
 			Zoom = 3,
 			Camera = 4,
 			Select = 5,
+			MakeUprightView = 6,
+			None = 7,
 		}
 
 		public static bool SHOW_CLOSE_BUTTON = true;
