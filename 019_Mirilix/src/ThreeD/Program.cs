@@ -62,6 +62,8 @@ namespace Mirilix.ThreeD
         {
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
+            // The preferences, the logger and the entitlement service read the utilities factory's worker.
+            Mirilix.Windows.Utilities.Dependencies.WinUtilitiesFactory.Create(true);
             PreferenceCan.Initialize();
 
             // Starts as GeneralError so a run that ends without any handler setting a code does
