@@ -1,7 +1,9 @@
 using System.IO;
+using System.Linq;
 using System.Text;
 using Mirilix.IFC.U3D;
 using Mirilix.Tests.Ifc;
+using Mirilix.ThreeD.IFC;
 using Mirilix.ThreeD.U3D2PDF;
 using Mirilix.U3D2PDF;
 using Xunit;
@@ -36,6 +38,28 @@ namespace Mirilix.Tests.Part019
             {
                 File.Delete(ifcPath); File.Delete(u3dPath); File.Delete(pdfPath);
             }
+        }
+
+        // Job (the IFC form of the command line): the conversion dialog, run as Main runs it, converts
+        // on its worker once shown, reports Success once and closes itself.
+        [Fact]
+        public void IfcDialog_ConvertsAndReportsSuccess()
+        {
+            Mirilix.Windows.Utilities.Dependencies.WinUtilitiesFactory.Create(true);
+            string ifcPath = SampleIfc.WriteTemp();
+            string u3dPath = Path.ChangeExtension(ifcPath, ".u3d");
+            try
+            {
+                var dialog = new IFCConversionDialog(ifcPath, u3dPath) { ParallelTokenizer = true };
+                int success = 0, error = 0;
+                dialog.Success += d => success++;
+                dialog.Error += d => error++;
+                System.Windows.Forms.Application.Run(dialog);
+                Assert.Equal(1, success);
+                Assert.Equal(0, error);
+                Assert.Equal(new byte[] { 0x55, 0x33, 0x44, 0x00 }, File.ReadAllBytes(u3dPath).Take(4).ToArray());
+            }
+            finally { File.Delete(ifcPath); File.Delete(u3dPath); }
         }
 
         // Rule: the request XML names URL-encoded paths, and a request without its PDF name keeps
