@@ -72,6 +72,16 @@ namespace Mirilix.Tab
 		}
 
 		/// <summary>
+		/// Constructor that also says whether the notice that Cancel disables encryption is shown
+		/// (when the passwords are asked for at save time).
+		/// </summary>
+		public EnterPassword(bool permissions, bool owner, string permissionspw, string ownerpw, bool showCancelNotice)
+			: this(permissions, owner, permissionspw, ownerpw)
+		{
+			labelNotice.Visible = showCancelNotice;
+		}
+
+		/// <summary>
 		/// Disposes 
 		/// </summary>
 		/// <param name="disposing">Is stuff being disposed of?</param>
