@@ -81,6 +81,14 @@ namespace SelviDex.GUI
             m_oUnits.OnUnitsChanged += new OnUnitsChangedDelegate(this.OnUnitsChanged);
         }
 
+        // Resource strings of the tab (its tool tips), read by LoadResourceStrings
+        protected System.Resources.ResourceManager m_ResourceManager;
+
+        // Load the tab's resource strings
+        public virtual void LoadResourceStrings()
+        {
+        }
+
         // Load settings, according to default values or user previous settings
         public virtual void LoadSettings()
         {
