@@ -460,7 +460,7 @@ namespace Mirilix.Tab
             if (oDef!=null)
                 oDef = oDef.Trim();
 
-            ArrayList oList = (ArrayList)m_oPlugin.GlobalConversionSettings.Get("ImageResolutionList");
+            string[] oList = (string[])m_oPlugin.GlobalConversionSettings.Get("ImageResolutionList");
             foreach (string sDPI in oList)
             {
                 comboBoxRasterImageQuality.Items.Add(sDPI);

@@ -14,13 +14,20 @@ namespace Mirilix.Tests
     // listed under the framework's Tabins key as an installer lists it (order, Type "all", Path, Name);
     // GUITap loads it from there, ShowAllTabs shows the dialog (its Load runs the tab's LoadSettings),
     // `inDialog` runs on the shown tab and OK is clicked (the tab's OnOk). A dialog still up after
-    // 20 s is closed, and so is any box it opened.
+    // 20 s is closed, and so is any box it opened. One dialog runs at a time (tests run in parallel).
     public static class SettingsDialog
     {
+        static readonly object Gate = new object();
+
         static string TabinsKey => @"Software\Mirilix Software\"
             + Mirilix.Core.Utilities.Dependencies.UtilitiesFactory.Worker.GetBrand().ProductYear + @"\Plugins\Tabins";
 
         public static DialogResult ShowAndOk(APlugin host, Type tabType, Action<ATabin> inDialog)
+        {
+            lock (Gate) return Run(host, tabType, inDialog);
+        }
+
+        static DialogResult Run(APlugin host, Type tabType, Action<ATabin> inDialog)
         {
             string name = "test" + Guid.NewGuid().ToString("N");
             using (var key = Registry.LocalMachine.CreateSubKey(TabinsKey + "\\" + name))
@@ -36,7 +43,7 @@ namespace Mirilix.Tests
             idle = (s, e) =>
             {
                 var form = Application.OpenForms.OfType<GUITapForm>().FirstOrDefault(f => f.Visible);
-                if (form == null || done) return;
+                if (form == null || done || form.InvokeRequired) return;
                 done = true;
                 Application.Idle -= idle;
                 try
@@ -112,6 +119,8 @@ namespace Mirilix.Tests
             {
                 m_sAppName = appName;
                 Set(BREW_REG_PATH, @"Software\Mirilix Software\Tests\" + appName);
+                // Initialize sets the engine's resolutions (a string[]) here.
+                Set(IMAGE_RES_DPI_LIST, new[] { "150", "300", "600" });
             }
             public override int Update() => 0;
             public override void Restore() { }

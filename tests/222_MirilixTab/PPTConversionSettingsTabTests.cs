@@ -1,0 +1,37 @@
+using System.Windows.Forms;
+using Mirilix.Tab;
+using Xunit;
+
+namespace Mirilix.Tests.PPTConversionSettingsTab
+{
+    // The PowerPoint plug-in's conversion settings tab (222) in the framework's settings dialog: OK
+    // writes the controls into the plug-in's conversion settings, which the next dialog shows.
+    public class PPTConversionSettingsTabTests
+    {
+        public PPTConversionSettingsTabTests()
+        {
+            // The program's start sets the core's factories (brand, logger, registry) first.
+            Mirilix.Windows.Utilities.Dependencies.WinUtilitiesFactory.Create(true);
+        }
+
+        [Fact]
+        public void OkSavesTheChoicesAndTheNextDialogShowsThem()
+        {
+            var host = SettingsHost.Make("PowerPointPlugin");
+            SettingsDialog.ShowAndOk(host, typeof(Mirilix.Tab.PPTConversionSettingsTab), tab =>
+            {
+                Assert.False(SettingsDialog.Find<CheckBox>(tab, "checkBoxHyperlinks").Checked);
+                SettingsDialog.Find<CheckBox>(tab, "checkBoxHyperlinks").Checked = true;
+                SettingsDialog.Find<RadioButton>(tab, "radioButtonAllSheets").Checked = true;
+            });
+            Assert.True(host.GlobalConversionSettings.GetBool("TransferHyperlinks"));
+            Assert.Equal(1, host.GlobalConversionSettings.GetInt("WhatToPlot"));
+
+            SettingsDialog.ShowAndOk(host, typeof(Mirilix.Tab.PPTConversionSettingsTab), tab =>
+            {
+                Assert.True(SettingsDialog.Find<CheckBox>(tab, "checkBoxHyperlinks").Checked);
+                Assert.True(SettingsDialog.Find<RadioButton>(tab, "radioButtonAllSheets").Checked);
+            });
+        }
+    }
+}
