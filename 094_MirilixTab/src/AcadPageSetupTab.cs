@@ -12,7 +12,8 @@ namespace Mirilix.Tab
 	using Mirilix.Plugin.Localization;
 	using SelviDex;
 	using SelviDex.GUI;
-	using SelviDex.Units;
+	using Mirilix.Interop.acad17;
+	using static SelviDex.Units;
 
 	/// <summary>
 	/// Autocad PageSetup Tab
@@ -116,7 +117,7 @@ namespace Mirilix.Tab
 		private ToolTip toolTip;
 		private bool m_bDisableCombBoxSelectEvent = false;
 		private Button buttonManage;
-		private BbUnits m_eUnitBase = BbUnits.MM;
+		private BbUnits m_eUnitBase = BbUnits.Millimeters;
 		private ComboBox comboBoxWhatToPlot;
 		private CheckBox checkBoxFitToPage;
 		private Label labelEquals;
@@ -236,7 +237,7 @@ namespace Mirilix.Tab
 				}
 
 				var pageSetupListItem = this.comboBoxPageSetupSelect.SelectedItem as PageSetupListItem;
-				if (pageSetupListItem != null && pageSetupListItem.PageSetupType == pbPageSetupTypeEnu.IMPORTED)
+				if (pageSetupListItem != null && pageSetupListItem.PageSetupType == pbPageSetupTypeEnu.pbApplicationCustomPageSetup)
 				{
 					bEnabled = false;
 				}
@@ -337,7 +338,7 @@ namespace Mirilix.Tab
 					// PlotOriginX
 					this.textBoxCenterThePlotX.Text = ATabin.m_oUnits.ConvertToBaseUnit(
 						this.PageSetup.GetDouble(PLOT_ORIGIN_X).ToString(),
-						BbUnits.MM);
+						BbUnits.Millimeters);
 				}
 			}
 
@@ -352,7 +353,7 @@ namespace Mirilix.Tab
 					// PlotOriginY
 					this.textBoxCenterThePlotY.Text = ATabin.m_oUnits.ConvertToBaseUnit(
 						this.PageSetup.GetDouble(PLOT_ORIGIN_Y).ToString(),
-						BbUnits.MM);
+						BbUnits.Millimeters);
 				}
 			}
 			
@@ -387,7 +388,7 @@ namespace Mirilix.Tab
 					this.PageSetup.Set(PLOT_ORIGIN_X,
 						ATabin.m_oUnits.ConvertFromBaseUnit(
 							double.Parse(this.textBoxCenterThePlotX.Text),
-							BbUnits.MM));
+							BbUnits.Millimeters));
 				}
 
 				if (this.textBoxCenterThePlotY.Text.Length > 0)
@@ -396,7 +397,7 @@ namespace Mirilix.Tab
 					this.PageSetup.Set(PLOT_ORIGIN_Y,
 						ATabin.m_oUnits.ConvertFromBaseUnit(
 							double.Parse(this.textBoxCenterThePlotY.Text),
-							BbUnits.MM));
+							BbUnits.Millimeters));
 				}
 
 				this.textBoxCenterThePlotX.Text = "";
@@ -415,7 +416,7 @@ namespace Mirilix.Tab
 					// PlotOriginX
 					this.textBoxCenterThePlotX.Text = ATabin.m_oUnits.ConvertToBaseUnit(
 						this.PageSetup.GetDouble(PLOT_ORIGIN_X).ToString(),
-						BbUnits.MM);
+						BbUnits.Millimeters);
 				}
 
 				if (this.PageSetup.IsNeutral(PLOT_ORIGIN_Y))
@@ -427,7 +428,7 @@ namespace Mirilix.Tab
 					// PlotOriginY
 					this.textBoxCenterThePlotY.Text = ATabin.m_oUnits.ConvertToBaseUnit(
 						this.PageSetup.GetDouble(PLOT_ORIGIN_Y).ToString(),
-						BbUnits.MM);
+						BbUnits.Millimeters);
 				}
 
 				this.FormatTextBoxes();
@@ -545,7 +546,7 @@ namespace Mirilix.Tab
 					case SelviDex.MediaUnits.Inches:
 						this.comboBoxUnits.Text = CoreLoc.Translated.UtilMsgUnitsInches;
 						break;
-					case SelviDex.MediaUnits.MM:
+					case SelviDex.MediaUnits.Millimeters:
 						this.comboBoxUnits.Text = CoreLoc.Translated.UtilMsgUnitsMM;
 						break;
 				}
@@ -823,7 +824,7 @@ namespace Mirilix.Tab
 						case BbUnits.Inches:
 							this.comboBoxUnits.Text = CoreLoc.Translated.UtilMsgUnitsInches;
 							break;
-						case BbUnits.MM:
+						case BbUnits.Millimeters:
 							this.comboBoxUnits.Text = CoreLoc.Translated.UtilMsgUnitsMM;
 							break;
 					}
@@ -1124,17 +1125,17 @@ namespace Mirilix.Tab
 							PageSetupListItem item = this.comboBoxPageSetupSelect.SelectedItem as PageSetupListItem;
 
 							// Select a specific page setup
-							if (item != null && item.PageSetupType == pbPageSetupTypeEnu.GLOBALPAGESETUP) 
+							if (item != null && item.PageSetupType == pbPageSetupTypeEnu.pbGlobalPageSetup) 
 							{
 								// A Global PageSetup has been selected
-								this.PageSetup.Set(USE_PAGE_SETUP, 2/*pbPageSetupTypeEnu.GLOBALPAGESETUP*/);
+								this.PageSetup.Set(USE_PAGE_SETUP, 2/*pbPageSetupTypeEnu.pbGlobalPageSetup*/);
 								this.PageSetup.Set("GlobalPageSetupSelected",
 									((PageSetupListItem)this.comboBoxPageSetupSelect.SelectedItem).Name);
 							}
 							else
 							{								
 								// Select one from Autocad
-								this.PageSetup.Set(USE_PAGE_SETUP, 3/*pbPageSetupTypeEnu.IMPORTED*/);
+								this.PageSetup.Set(USE_PAGE_SETUP, 3/*pbPageSetupTypeEnu.pbApplicationCustomPageSetup*/);
 								this.PageSetup.Set(PAGE_SETUP_NAME, item.Name);
 								this.PageSetup.Set(PAGE_SETUP_FILENAME, item.FileName);
 							}
@@ -1985,7 +1986,7 @@ namespace Mirilix.Tab
 
 			if (this.comboBoxUnits.Text == CoreLoc.Translated.UtilMsgUnitsMM)
 			{
-				m_oUnits.Unit = BbUnits.MM;
+				m_oUnits.Unit = BbUnits.Millimeters;
 			}
 		}
 
@@ -2269,7 +2270,7 @@ namespace Mirilix.Tab
 									// their order, and later imports go after earlier ones.
 									this.comboBoxPageSetupSelect.Items.Insert(
 										this.ImportPageSetupIndex,
-										new PageSetupListItem(pbPageSetupTypeEnu.IMPORTED, 
+										new PageSetupListItem(pbPageSetupTypeEnu.pbApplicationCustomPageSetup, 
 											aPageSetup, aPageSetup + " (Imported)", file, this.ImportPageSetupIndex, true));
 									this.m_oImportedPageSetups.Add(psi);
 									this.ImportPageSetupIndex++;
