@@ -734,13 +734,13 @@ namespace Mirilix.Tab
                 int iPageSetupType = PageSetup.GetInt(USE_PAGE_SETUP);
                 switch (iPageSetupType)
                 {
-                    case (int)pbPageSetupTypeEnu.DefaultPageSetup:
+                    case (int)pbPageSetupTypeEnu.pbNativePageSetup:
                         comboBoxPageSetup.SelectedIndex = 0;
                         break;
-                    case (int)pbPageSetupTypeEnu.DocumentPageSetup:
+                    case (int)pbPageSetupTypeEnu.pbCustomPageSetup:
                         comboBoxPageSetup.SelectedIndex = 1;
                         break;
-                    case (int)pbPageSetupTypeEnu.GlobalPageSetup:
+                    case (int)pbPageSetupTypeEnu.pbGlobalPageSetup:
                         {
                             bool bGlobalPageSetupFound = false;
                             string strName = PageSetup.GetString("GlobalPageSetupSelected");
@@ -828,13 +828,13 @@ namespace Mirilix.Tab
                 switch (this.comboBoxPageSetup.SelectedIndex)
                 {
                     case 0:
-                        this.HandlePageSetupSelection(pbPageSetupTypeEnu.DefaultPageSetup);
+                        this.HandlePageSetupSelection(pbPageSetupTypeEnu.pbNativePageSetup);
                         break;
                     case 1:
-                        this.HandlePageSetupSelection(pbPageSetupTypeEnu.DocumentPageSetup);
+                        this.HandlePageSetupSelection(pbPageSetupTypeEnu.pbCustomPageSetup);
                         break;
                     case 2:
-                        this.HandlePageSetupSelection(pbPageSetupTypeEnu.GlobalPageSetup);
+                        this.HandlePageSetupSelection(pbPageSetupTypeEnu.pbGlobalPageSetup);
                         break;
                     default:
                         break;
@@ -1288,15 +1288,15 @@ namespace Mirilix.Tab
             switch (this.comboBoxPageSetup.SelectedIndex)
             {
                 case 0: // default
-                    this.PageSetup.Set(USE_PAGE_SETUP, (int)pbPageSetupTypeEnu.DefaultPageSetup);
+                    this.PageSetup.Set(USE_PAGE_SETUP, (int)pbPageSetupTypeEnu.pbNativePageSetup);
                     return;
                 case 1: // document
-                    this.PageSetup.Set(USE_PAGE_SETUP, (int)pbPageSetupTypeEnu.DocumentPageSetup);
+                    this.PageSetup.Set(USE_PAGE_SETUP, (int)pbPageSetupTypeEnu.pbCustomPageSetup);
                     break;
                 default:
                     if (this.comboBoxPageSetup.SelectedIndex != -1)
                     {
-                        this.PageSetup.Set(USE_PAGE_SETUP, (int)pbPageSetupTypeEnu.GlobalPageSetup);
+                        this.PageSetup.Set(USE_PAGE_SETUP, (int)pbPageSetupTypeEnu.pbGlobalPageSetup);
                         // The name stored here is what LoadSettings reads back to find the named
                         // setup again.
                         this.PageSetup.Set("GlobalPageSetupSelected", ((PageSetupListItem)this.comboBoxPageSetup.SelectedItem).Name);
