@@ -195,18 +195,18 @@ namespace Mirilix.Tab
 
       switch (pagesetup)
       {
-        case (int)pbPageSetupTypeEnu.pbPageSetupTypeNative:
+        case (int)pbPageSetupTypeEnu.pbNativePageSetup:
           // The list was just rebuilt, so any assignment here is a change and raises
           // SelectedIndexChanged. That initialises the document's page setup and fills the
           // controls through HandleSettings. An unlisted type leaves nothing selected.
           this.comboBoxPageSetup.SelectedIndex = 0;
           break;
 
-        case (int)pbPageSetupTypeEnu.pbPageSetupTypeCustom:
+        case (int)pbPageSetupTypeEnu.pbCustomPageSetup:
           this.comboBoxPageSetup.SelectedIndex = 1;
           break;
 
-        case (int)pbPageSetupTypeEnu.pbPageSetupTypeGlobal:
+        case (int)pbPageSetupTypeEnu.pbGlobalPageSetup:
           string currentPageSetupSelected = this.m_oPageSetup.GetString("GlobalPageSetupSelected");
           bool found = false;
           // Positions 0 and 1 are the fixed native and custom entries, so presets start at 2. A
@@ -250,7 +250,7 @@ namespace Mirilix.Tab
 
         // A native selection ignores every other value in the file, and the controls stay as
         // SelectedIndexChanged filled them.
-        if (iPageSetup == (int)pbPageSetupTypeEnu.pbPageSetupTypeNative)
+        if (iPageSetup == (int)pbPageSetupTypeEnu.pbNativePageSetup)
         {
           return;
         }
@@ -432,11 +432,11 @@ namespace Mirilix.Tab
 
         // Native comes first and custom second, because these positions are what SelectedIndex is
         // compared against elsewhere.
-        this.comboBoxPageSetup.Items.Add(new PageSetupListItem(pbPageSetupTypeEnu.pbPageSetupTypeNative,
+        this.comboBoxPageSetup.Items.Add(new PageSetupListItem(pbPageSetupTypeEnu.pbNativePageSetup,
                                                                sActivePageSetup,
                                                                -1,
                                                                false));
-        this.comboBoxPageSetup.Items.Add(new PageSetupListItem(pbPageSetupTypeEnu.pbPageSetupTypeCustom, "Custom", -1, false));
+        this.comboBoxPageSetup.Items.Add(new PageSetupListItem(pbPageSetupTypeEnu.pbCustomPageSetup, "Custom", -1, false));
 
         // Names are read before LoadGlobalPageSetups is called. Each preset is added with its
         // position i in this array, and the last argument is the inverse of write access.
@@ -447,7 +447,7 @@ namespace Mirilix.Tab
         for (int i = 0; i < oGlobalPageSetups.Length; i++)
         {
           this.comboBoxPageSetup.Items.Add(new PageSetupListItem(
-            pbPageSetupTypeEnu.pbPageSetupTypeGlobal, 
+            pbPageSetupTypeEnu.pbGlobalPageSetup, 
             oGlobalPageSetups[i], 
             i, 
             !m_bGlobalIsWritable));
@@ -896,14 +896,14 @@ namespace Mirilix.Tab
       // initialised by its name.
       switch (this.comboBoxPageSetup.SelectedIndex)
       {
-        case ((int)pbPageSetupTypeEnu.pbPageSetupTypeNative):
+        case ((int)pbPageSetupTypeEnu.pbNativePageSetup):
 
-          doc.PageSetup.Initialize(doc, pbPageSetupTypeEnu.pbPageSetupTypeNative);
+          doc.PageSetup.Initialize(doc, pbPageSetupTypeEnu.pbNativePageSetup);
           break;
 
-        case ((int)pbPageSetupTypeEnu.pbPageSetupTypeCustom):
+        case ((int)pbPageSetupTypeEnu.pbCustomPageSetup):
 
-          doc.PageSetup.Initialize(doc, pbPageSetupTypeEnu.pbPageSetupTypeCustom);
+          doc.PageSetup.Initialize(doc, pbPageSetupTypeEnu.pbCustomPageSetup);
           break;
 
         default:
@@ -1093,11 +1093,11 @@ namespace Mirilix.Tab
         // shared store is writable.
         switch (this.comboBoxPageSetup.SelectedIndex)
         {
-          case ((int)pbPageSetupTypeEnu.pbPageSetupTypeNative):
+          case ((int)pbPageSetupTypeEnu.pbNativePageSetup):
             enabled = false;
             break;
 
-          case ((int)pbPageSetupTypeEnu.pbPageSetupTypeCustom):
+          case ((int)pbPageSetupTypeEnu.pbCustomPageSetup):
             enabled = true;
             break;
 
@@ -1238,19 +1238,19 @@ namespace Mirilix.Tab
       switch (selectedIndex)
       {
         //Native Mode.
-        case ((int)pbPageSetupTypeEnu.pbPageSetupTypeNative):
+        case ((int)pbPageSetupTypeEnu.pbNativePageSetup):
 
           // Native keeps only the mode and writes none of the other controls, though SaveSettings
           // still calls Update afterwards.
-          this.m_oPageSetup.Set(USE_PAGE_SETUP, (int)pbPageSetupTypeEnu.pbPageSetupTypeNative);
+          this.m_oPageSetup.Set(USE_PAGE_SETUP, (int)pbPageSetupTypeEnu.pbNativePageSetup);
           return;
 
-        case ((int)pbPageSetupTypeEnu.pbPageSetupTypeCustom):
+        case ((int)pbPageSetupTypeEnu.pbCustomPageSetup):
 
-          this.m_oPageSetup.Set(USE_PAGE_SETUP, (int)pbPageSetupTypeEnu.pbPageSetupTypeCustom);
+          this.m_oPageSetup.Set(USE_PAGE_SETUP, (int)pbPageSetupTypeEnu.pbCustomPageSetup);
           break;
         default:
-          this.m_oPageSetup.Set(USE_PAGE_SETUP, (int)pbPageSetupTypeEnu.pbPageSetupTypeGlobal);
+          this.m_oPageSetup.Set(USE_PAGE_SETUP, (int)pbPageSetupTypeEnu.pbGlobalPageSetup);
           this.m_oPageSetup.Set("GlobalPageSetupSelected", ((PageSetupListItem)this.comboBoxPageSetup.SelectedItem).Name);
           break;
       }
