@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Windows.Forms;
-using Mirilix.CalsaNia;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Plugin.Localization;
 using SelviDex;
@@ -689,14 +688,14 @@ namespace Mirilix.Tab
             comboBoxPaperSize.Items.Clear();
 
             // populate paper size combo _box
-            comboBoxPaperSize.Items.Add( Utilities.GetLocalizedKeyword( "Default" ) );
-            comboBoxPaperSize.Items.Add( Utilities.GetLocalizedKeyword( "Custom" ) );
+            comboBoxPaperSize.Items.Add( Mirilix.Plugin.Localization.Utilities.GetLocalizedKeyword( "Default" ) );
+            comboBoxPaperSize.Items.Add( Mirilix.Plugin.Localization.Utilities.GetLocalizedKeyword( "Custom" ) );
 
             foreach( Media media in m_oMediaList )
             {
                 // For the Outlook plugin, media wider or taller than MAX_OUTLOOK_SIZE are left
                 // out, so a stored media name beyond that size finds no match below.
-                if( m_oPlugin is OutlookPlugin )
+                if( m_oPlugin.GetType().Name == "OutlookPlugin" )
                 {
                     if( media.Height > MAX_OUTLOOK_SIZE || media.Width > MAX_OUTLOOK_SIZE )
                         continue;
@@ -920,10 +919,10 @@ namespace Mirilix.Tab
                     // example 210 mm * 0.0393701 = 8.27 in, * 72 = 595.3 points.
                     Media mediaDefinition = (Media)comboBoxPaperSize.SelectedItem;
                     double width = ( (Media)comboBoxPaperSize.SelectedItem ).Width;
-                    if( ( (Media)comboBoxPaperSize.SelectedItem ).Units == MediaUnits.MM )
+                    if( ( (Media)comboBoxPaperSize.SelectedItem ).Units == MediaUnits.Millimeters )
                         width *= MM_TO_INCHES;
                     double height = ( (Media)comboBoxPaperSize.SelectedItem ).Height;
-                    if( ( (Media)comboBoxPaperSize.SelectedItem ).Units == MediaUnits.MM )
+                    if( ( (Media)comboBoxPaperSize.SelectedItem ).Units == MediaUnits.Millimeters )
                         height *= MM_TO_INCHES;
                     PageSetup.Set( MEDIA_NAME, mediaDefinition.MediaName );
                     PageSetup.Set( PAPER_HEIGHT, height * INCHES_TO_POINTS );
@@ -1046,7 +1045,7 @@ namespace Mirilix.Tab
                 // The active document is switched to the default setup so that the standard
                 // margins are read, then switched back to the setup picked in the combo.
                 ANativeDoc activeDoc = m_oPlugin.GetActiveDoc();
-                activeDoc.PageSetup.Initialize( activeDoc, pbPageSetupTypeEnu.DefaultPageSetup );
+                activeDoc.PageSetup.Initialize( activeDoc, pbPageSetupTypeEnu.pbNativePageSetup );
                 unitHandlingUpDownTop.InternalValue = PageSetup.GetDouble( PAPER_MARGIN_TOP );
                 unitHandlingUpDownBottom.InternalValue = PageSetup.GetDouble( PAPER_MARGIN_BOTTOM );
                 unitHandlingUpDownLeft.InternalValue = PageSetup.GetDouble( PAPER_MARGIN_LEFT );
@@ -1055,10 +1054,10 @@ namespace Mirilix.Tab
                 switch( comboBoxPageSetup.SelectedIndex )
                 {
                 case 0:
-                    activeDoc.PageSetup.Initialize( activeDoc, pbPageSetupTypeEnu.DefaultPageSetup );
+                    activeDoc.PageSetup.Initialize( activeDoc, pbPageSetupTypeEnu.pbNativePageSetup );
                     break;
                 case 1:
-                    activeDoc.PageSetup.Initialize( activeDoc, pbPageSetupTypeEnu.ObjectPageSetup );
+                    activeDoc.PageSetup.Initialize( activeDoc, pbPageSetupTypeEnu.pbCustomPageSetup );
                     break;
                 default:
                     activeDoc.PageSetup.InitalizeGlobal( activeDoc,
@@ -1113,10 +1112,10 @@ namespace Mirilix.Tab
                     radioButtonPortrait.Checked = true;
                 }
                 double width = ( (Media)comboBoxPaperSize.SelectedItem ).Width;
-                if( ( (Media)comboBoxPaperSize.SelectedItem ).Units == MediaUnits.MM )
+                if( ( (Media)comboBoxPaperSize.SelectedItem ).Units == MediaUnits.Millimeters )
                     width *= MM_TO_INCHES;
                 double height = ( (Media)comboBoxPaperSize.SelectedItem ).Height;
-                if( ( (Media)comboBoxPaperSize.SelectedItem ).Units == MediaUnits.MM )
+                if( ( (Media)comboBoxPaperSize.SelectedItem ).Units == MediaUnits.Millimeters )
                     height *= MM_TO_INCHES;
                 textBoxWidth.Text = width.ToString( "0.##" );
                 m_oPlugin.OnTextFormat( textBoxWidth );
