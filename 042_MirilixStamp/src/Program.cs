@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using Mirilix.Core.Utilities.JSON;
+using Mirilix.Utilities.JSON;
 using Mirilix.Core.Utilities.Text;
 using DradeZa;
-using DradeZa.DocumentInfo;
+using static DradeZa.DocumentInfo;
 using DradeZa.PDFGraphics;
 using DradeZa.PDFTypes;
 using DradeZa.Util;
@@ -59,14 +59,14 @@ namespace Mirilix.Stamp
 
                     if (stamp.LoadFromFile(brxfile))
                     {
-                        SizeF defLoc = new SizeF(stamp.StampProperties.WidthInPixels, stamp.StampProperties.HeightInPixels);
+                        SizeF defLoc = new SizeF((float)stamp.StampProperties.WidthInPixels, (float)stamp.StampProperties.HeightInPixels);
                         Document doc = docs.CreateNewDocument();
 
                         doc.TransactionStart("*");
 
                         // The page size in points is divided by 72 to give inches; a 144 by 72
                         // stamp gives a 2 by 1 page.
-                        doc.DocCatalog.Pages.Insert(0, defLoc.Width / 72f, defLoc.Height / 72f, 1, Page.PageStyleEnum.StyleDefault, null, ImageTypeEnum.Default);
+                        doc.DocCatalog.Pages.Insert(0, defLoc.Width / 72f, defLoc.Height / 72f, 1, Page.PageStyleEnum.Blank, null, ImageTypeEnum.None);
                         Page targetPage = doc.DocCatalog.Pages[0];
                         targetPage.Annotations.Load(false, true);
                         PDFContentBuilder builder = new PDFContentBuilder();
@@ -98,7 +98,7 @@ namespace Mirilix.Stamp
                         doc.DocumentInfo.SetCustomInfo("BlendMode", Enum.GetName(typeof(Core.Utilities.GraphicsUtil.BlendModeEnum), stamp.StampProperties.BlendMode));
 
                         doc.TransactionEnd();
-                        doc.SaveAs(outputfile, Document.SaveTypeEnum.Mirilix, -1);
+                        doc.SaveAs(outputfile, Document.SaveTypeEnum.Publish, -1);
                         docs.Close(doc, false, false, false);
                         returnCode = 1;
                     }
