@@ -31,7 +31,7 @@ namespace Mirilix.Stamp.StampElements
         
         //Register the "Resize" Dependency Property
         public static readonly DependencyProperty ResizeProperty =
-            DependencyProperty.Register("Resize", typeof(ImagePlacementEnum), typeof(StampImage));
+            DependencyProperty.Register("Resize", typeof(StampElements.ImagePlacementEnum), typeof(StampImage));
 
         //Register the "Stretch" Dependency Property
         public static readonly DependencyProperty StretchProperty = 
@@ -61,9 +61,9 @@ namespace Mirilix.Stamp.StampElements
         }
 
         //Accessor that gets and sets the Resize property
-        public ImagePlacementEnum Resize
+        public StampElements.ImagePlacementEnum Resize
         {
-            get { return (ImagePlacementEnum)GetValue(ResizeProperty); }
+            get { return (StampElements.ImagePlacementEnum)GetValue(ResizeProperty); }
             set { SetValue(ResizeProperty, value); }
         }
 

@@ -15,9 +15,9 @@ namespace Mirilix.Stamp.StampEditor2.Controls
         public ImageProperties()
         {
             InitializeComponent();
-            WPFColorDropDown.AttachButton(Btn_FillColor);
-            WPFColorDropDown.AttachButton(Btn_LineColor, false);
-            WPFColorDropDown.AttachButton(Btn_MaskColor);
+            WPFColorDropDown.AttachButton(Btn_FillColor, true, true, true, null);
+            WPFColorDropDown.AttachButton(Btn_LineColor, false, true, true, null);
+            WPFColorDropDown.AttachButton(Btn_MaskColor, true, true, true, null);
         }
 
         private void tb_KeyUp(object sender, KeyEventArgs e)
@@ -84,9 +84,9 @@ namespace Mirilix.Stamp.StampEditor2.Controls
 
             switch (newEnum)
             {
-                case ImagePlacementEnum.ExportOnly:
+                case ImagePlacementEnum.Custom:
                     break;
-                case ImagePlacementEnum.FillStamp:
+                case ImagePlacementEnum.Image:
                     stampImage.Stretch = System.Windows.Media.Stretch.Fill;
 
                     stampImage.Width = mainCanvas.StampProperties.WidthInPixels;
@@ -94,7 +94,7 @@ namespace Mirilix.Stamp.StampEditor2.Controls
                     Canvas.SetLeft(stampImage, 0);
                     Canvas.SetTop(stampImage, 0);
                     break;
-                case ImagePlacementEnum.Placed:
+                case ImagePlacementEnum.Stamp:
                     Canvas.SetLeft(stampImage, 0);
                     Canvas.SetTop(stampImage, 0);
 
@@ -116,7 +116,7 @@ namespace Mirilix.Stamp.StampEditor2.Controls
 
 
             // An export-only image is never added to the canvas.
-            if (!mainCanvas.Items.Contains(stampImage) && newEnum != ImagePlacementEnum.ExportOnly)
+            if (!mainCanvas.Items.Contains(stampImage) && newEnum != ImagePlacementEnum.Custom)
             {
                 if (window != null)
                 {

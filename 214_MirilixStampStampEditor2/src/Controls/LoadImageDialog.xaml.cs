@@ -44,9 +44,9 @@ namespace Mirilix.Stamp.StampEditor2.Controls
             StampElementData.ShouldIgnoreChange = true;
             m_oStampControl.TransactionManager.StartTransactionGroup(Properties.Resources.AddImage);
             if (RB_ResizeImage.IsChecked == true)
-                m_eImagePlacement = ImagePlacementEnum.ImageSize;
+                m_eImagePlacement = ImagePlacementEnum.Image;
             else if (RB_ResizeStamp.IsChecked == true)
-                m_eImagePlacement = ImagePlacementEnum.StampSize;
+                m_eImagePlacement = ImagePlacementEnum.Stamp;
             else
                 m_eImagePlacement = ImagePlacementEnum.Custom;
 
@@ -55,7 +55,7 @@ namespace Mirilix.Stamp.StampEditor2.Controls
             {
                 switch (ImagePlacement)
                 {
-                    case ImagePlacementEnum.ImageSize:
+                    case ImagePlacementEnum.Image:
                         stampImage.Stretch = Stretch.Fill;
                         // Resize image to fit stamp: the image is stretched to exactly the stamp's
                         // pixel size and pinned to the top-left corner.
@@ -64,7 +64,7 @@ namespace Mirilix.Stamp.StampEditor2.Controls
                         Canvas.SetLeft(stampImage, 0);
                         Canvas.SetTop(stampImage, 0);
                         break;
-                    case ImagePlacementEnum.StampSize:
+                    case ImagePlacementEnum.Stamp:
                         Canvas.SetLeft(stampImage, 0);
                         Canvas.SetTop(stampImage, 0);
 

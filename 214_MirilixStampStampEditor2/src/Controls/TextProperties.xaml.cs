@@ -17,12 +17,12 @@ namespace Mirilix.Stamp.StampEditor2.Controls
             this.CB_Fonts.Items.Add(StandardFontFamily.FromStandard(Standard14FamilyEnu.Courier));
             // Standard fonts are added before the system families, so they always head the
             // drop-down list in this fixed order.
-            this.CB_Fonts.Items.Add(StandardFontFamily.FromStandard(Standard14FamilyEnu.CourierBold));
-            this.CB_Fonts.Items.Add(StandardFontFamily.FromStandard(Standard14FamilyEnu.CourierBoldOblique));
-            this.CB_Fonts.Items.Add(StandardFontFamily.FromStandard(Standard14FamilyEnu.CourierOblique));
+            this.CB_Fonts.Items.Add(StandardFontFamily.FromStandard(Standard14FamilyEnu.Times));
+            this.CB_Fonts.Items.Add(StandardFontFamily.FromStandard(Standard14FamilyEnu.Symbol));
+            this.CB_Fonts.Items.Add(StandardFontFamily.FromStandard(Standard14FamilyEnu.ZapfDingBats));
             this.CB_Fonts.Items.Add(StandardFontFamily.FromStandard(Standard14FamilyEnu.Helvetica));
             // Add system fonts as well.
-            foreach (FontFamily family in Fonts.SystemFontFamilies)
+            foreach (FontFamily family in System.Windows.Media.Fonts.SystemFontFamilies)
             {
                 this.CB_Fonts.Items.Add(family);
             }
