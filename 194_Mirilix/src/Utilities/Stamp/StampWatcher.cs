@@ -1,4 +1,5 @@
 using System;
+using Mirilix.Brewery.V1;
 using System.IO;
 using System.Drawing;
 using System.Drawing.Drawing2D;

@@ -1,4 +1,5 @@
 using System;
+using Mirilix.Brewery.V1;
 using System.IO;
 using System.Xml;
 using System.Text;
@@ -448,7 +449,7 @@ namespace Mirilix.Utilities.Stamp
                         if (node.NodeType == XmlNodeType.Element)
                         {
                             XmlNamedNodeMap attrList = node.Attributes;
-                            XmlNode xni = attrList.GetNamedItem("index");
+                            XmlNode xni = attrList.GetNamedItem("Index");
                             if (xni != null && xni.Value != null)
                             {
                                 int index = int.Parse(xni.Value, NFI);

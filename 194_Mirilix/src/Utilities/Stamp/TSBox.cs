@@ -1,4 +1,5 @@
 using System;
+using Mirilix.Brewery.V1;
 using System.Xml;
 using System.Drawing;
 
@@ -57,7 +58,7 @@ namespace Mirilix.Utilities.Stamp
             try
             {
                 pXml.WriteStartElement(HL_BOX);
-                pXml.WriteAttributeString("index", m_iIndex.ToString(TSAnnotation.NFI));
+                pXml.WriteAttributeString("Index", m_iIndex.ToString(TSAnnotation.NFI));
                 m_Command.XmlWrite(pXml);
                 pXml.WriteEndElement();
                 return true;
@@ -72,8 +73,8 @@ namespace Mirilix.Utilities.Stamp
             try
             {
                 // Throws if the index attribute is missing, and then returns false.
-                m_iIndex = int.Parse(pNode.Attributes.GetNamedItem("index").Value, TSAnnotation.NFI);
-                m_Command.XmlRead(pNode.SelectSingleNode("command"));
+                m_iIndex = int.Parse(pNode.Attributes.GetNamedItem("Index").Value, TSAnnotation.NFI);
+                m_Command.XmlRead(pNode.SelectSingleNode("Command"));
                 return true;
             }
             catch (Exception)

@@ -1,4 +1,5 @@
 using System;
+using Mirilix.Brewery.V1;
 using System.Xml;
 
 namespace Mirilix.Utilities.Stamp
@@ -63,7 +64,7 @@ namespace Mirilix.Utilities.Stamp
             try
             {
                 pXml.WriteStartElement(HL_COLOR);
-                pXml.WriteAttributeString("index", m_iIndex.ToString(TSAnnotation.NFI));
+                pXml.WriteAttributeString("Index", m_iIndex.ToString(TSAnnotation.NFI));
                 if (m_CommandStroke != null) m_CommandStroke.XmlWrite(pXml);
                 if (m_CommandFill != null) m_CommandFill.XmlWrite(pXml);
                 pXml.WriteEndElement();
@@ -78,13 +79,13 @@ namespace Mirilix.Utilities.Stamp
         {
             try
             {
-                m_iIndex = int.Parse(pNode.Attributes.GetNamedItem("index").Value, TSAnnotation.NFI);
+                m_iIndex = int.Parse(pNode.Attributes.GetNamedItem("Index").Value, TSAnnotation.NFI);
                 // Commands are identified by their index attribute, not by their position. Indexes
                 // other than 0 and 1 are ignored.
-                XmlNodeList nodeList = pNode.SelectNodes("command");
+                XmlNodeList nodeList = pNode.SelectNodes("Command");
                 foreach (XmlNode node in nodeList)
                 {
-                    int index = int.Parse(node.Attributes.GetNamedItem("index").Value, TSAnnotation.NFI);
+                    int index = int.Parse(node.Attributes.GetNamedItem("Index").Value, TSAnnotation.NFI);
                     switch (index)
                     {
                         case 0: //stroke color

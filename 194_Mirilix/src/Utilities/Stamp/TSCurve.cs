@@ -1,4 +1,5 @@
 using System;
+using Mirilix.Brewery.V1;
 using System.Drawing;
 using System.Xml;
 
@@ -197,9 +198,9 @@ namespace Mirilix.Utilities.Stamp
 		{
 			try
 			{
-				pXml.WriteStartElement("TSCURVE");
-				// The "x" attribute carries the index that XmlRead parses back into m_iIndex.
-				pXml.WriteAttributeString("x", m_iIndex.ToString(TSAnnotation.NFI));
+				pXml.WriteStartElement(HL_CURVE);
+				// The "Index" attribute carries the index that XmlRead parses back into m_iIndex.
+				pXml.WriteAttributeString("Index", m_iIndex.ToString(TSAnnotation.NFI));
 				m_cmdPenWidth.XmlWrite(pXml);
 				m_cmdLineCap.XmlWrite(pXml);
 				m_cmdStrokeColor.XmlWrite(pXml);
@@ -224,11 +225,11 @@ namespace Mirilix.Utilities.Stamp
 				// CMD nodes with an unknown id are ignored, and commands with no node keep their
 				// current data. Any parse failure makes this return false, possibly after some
 				// commands were already updated.
-				m_iIndex = int.Parse(pNode.Attributes.GetNamedItem("x").Value, TSAnnotation.NFI);
-				XmlNodeList oList = pNode.SelectNodes("CMD");
+				m_iIndex = int.Parse(pNode.Attributes.GetNamedItem("Index").Value, TSAnnotation.NFI);
+				XmlNodeList oList = pNode.SelectNodes("Command");
 				foreach (XmlNode oNode in oList)
 				{
-					int iCommand = int.Parse(oNode.Attributes.GetNamedItem("x").Value, TSAnnotation.NFI);
+					int iCommand = int.Parse(oNode.Attributes.GetNamedItem("Index").Value, TSAnnotation.NFI);
 					switch (iCommand)
 					{
 						case 0:

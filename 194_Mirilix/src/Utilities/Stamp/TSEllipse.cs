@@ -1,4 +1,5 @@
 using System;
+using Mirilix.Brewery.V1;
 using System.Collections;
 using System.Drawing;
 using System.Drawing.Imaging;
@@ -505,7 +506,7 @@ namespace Mirilix.Utilities.Stamp
                     
             pXml.WriteAttributeString(SR.STR_TSOBJECT_INDEX, m_iIndex.ToString(TSAnnotation.NFI));
             pXml.WriteAttributeString(SR.STR_TSELLIPSE_FILL, m_bFill.ToString());
-            pXml.WriteAttributeString(SR.STR_TSELLIPSE_GRADIENT, m_bIsGradient.ToString());
+            pXml.WriteAttributeString(SR.STR_GRADIENT, m_bIsGradient.ToString());
             pXml.WriteAttributeString(SR.STR_TSELLIPSE_OUTLINE, m_bOutline.ToString());
 
             m_EllipseData.XmlWrite(pXml);
@@ -546,7 +547,7 @@ namespace Mirilix.Utilities.Stamp
             // method return false.
             m_iIndex = int.Parse(pNode.Attributes.GetNamedItem(SR.STR_TSOBJECT_INDEX).Value,TSAnnotation.NFI);
             m_bFill = bool.Parse(pNode.Attributes.GetNamedItem(SR.STR_TSELLIPSE_FILL).Value);
-            m_bIsGradient = bool.Parse(pNode.Attributes.GetNamedItem(SR.STR_TSELLIPSE_GRADIENT).Value);
+            m_bIsGradient = bool.Parse(pNode.Attributes.GetNamedItem(SR.STR_GRADIENT).Value);
             m_bOutline = bool.Parse(pNode.Attributes.GetNamedItem(SR.STR_TSELLIPSE_OUTLINE).Value);
 
             XmlNodeList l_xCommandList = pNode.SelectNodes(SR.STR_TSCOMMAND);

@@ -1,6 +1,7 @@
 namespace Mirilix.Utilities.Stamp
 {
     using System;
+    using Mirilix.Brewery.V1;
     using System.Collections.Generic;
     using System.Drawing;
     using System.Drawing.Text;

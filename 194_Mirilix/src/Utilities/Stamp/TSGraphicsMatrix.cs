@@ -1,4 +1,5 @@
 using System;
+using Mirilix.Brewery.V1;
 using System.Xml;
 
 namespace Mirilix.Utilities.Stamp
@@ -53,7 +54,7 @@ namespace Mirilix.Utilities.Stamp
 			try
 			{
 				pXml.WriteStartElement("GraphicsMatrix");
-				pXml.WriteAttributeString("index", m_iIndex.ToString(TSAnnotation.NFI));
+				pXml.WriteAttributeString("Index", m_iIndex.ToString(TSAnnotation.NFI));
 				m_cmd.XmlWrite(pXml);
 				pXml.WriteEndElement();
 				return true;
@@ -70,8 +71,8 @@ namespace Mirilix.Utilities.Stamp
 			{
 				// If the command read below fails, the index has already been changed even though
 				// false is returned.
-				m_iIndex = int.Parse(pNode.Attributes.GetNamedItem("index").Value, TSAnnotation.NFI);
-				m_cmd.XmlRead(pNode.SelectSingleNode("TSCommand"));
+				m_iIndex = int.Parse(pNode.Attributes.GetNamedItem("Index").Value, TSAnnotation.NFI);
+				m_cmd.XmlRead(pNode.SelectSingleNode("Command"));
 				return true;
 			}
 			catch (Exception)

@@ -1,4 +1,5 @@
 using System;
+using Mirilix.Brewery.V1;
 using System.Xml;
 
 namespace Mirilix.Utilities.Stamp

@@ -1,4 +1,5 @@
 using System;
+using Mirilix.Brewery.V1;
 using System.Collections.Generic;
 using System.Xml;
 using System.Collections;
@@ -390,7 +391,7 @@ namespace Mirilix.Utilities.Stamp
             try
             {
                 pXml.WriteStartElement("LinePath");
-                pXml.WriteAttributeString("ID", m_iIndex.ToString(NFI));
+                pXml.WriteAttributeString("Index", m_iIndex.ToString(NFI));
                 pXml.WriteAttributeString("Closed", m_close.ToString());
                 pXml.WriteAttributeString("Filled", m_fill.ToString());
                 pXml.WriteAttributeString("Gradient", m_gradient.ToString());
@@ -427,7 +428,7 @@ namespace Mirilix.Utilities.Stamp
                 // commands.
                 m_AL.Clear();
                 m_iCommand = 0;
-                m_iIndex = Int32.Parse(pNode.Attributes.GetNamedItem("ID").Value, NFI);
+                m_iIndex = Int32.Parse(pNode.Attributes.GetNamedItem("Index").Value, NFI);
                 m_close = Boolean.Parse(pNode.Attributes.GetNamedItem("Closed").Value);
                 m_fill = Boolean.Parse(pNode.Attributes.GetNamedItem("Filled").Value);
                 m_gradient = Boolean.Parse(pNode.Attributes.GetNamedItem("Gradient").Value);
@@ -435,7 +436,7 @@ namespace Mirilix.Utilities.Stamp
                 XmlNodeList xList = pNode.SelectNodes("Command");
                 foreach (XmlNode node in xList)
                 {
-                    int id = Int32.Parse(node.Attributes.GetNamedItem("ID").Value, NFI);
+                    int id = Int32.Parse(node.Attributes.GetNamedItem("Index").Value, NFI);
                     // Unknown IDs are skipped and are not counted.
                     switch (id)
                     {
@@ -476,11 +477,11 @@ namespace Mirilix.Utilities.Stamp
                 foreach (XmlNode node in xList)
                 {
                     XmlNodeList xList3 = node.SelectNodes("Command");
-                    int zz = Int32.Parse(node.Attributes.GetNamedItem("ID").Value, NFI);
+                    int zz = Int32.Parse(node.Attributes.GetNamedItem("Index").Value, NFI);
                     XYC tempXYC = new XYC(zz);
                     foreach (XmlNode node2 in xList3)
                     {                        
-                        int zz2 = Int32.Parse(node2.Attributes.GetNamedItem("ID").Value, NFI);
+                        int zz2 = Int32.Parse(node2.Attributes.GetNamedItem("Index").Value, NFI);
                         // Every command under a point is counted, including IDs that are otherwise
                         // ignored.
                         m_iCommand++;

@@ -1,4 +1,5 @@
 using System;
+using Mirilix.Brewery.V1;
 using System.Xml;
 
 namespace Mirilix.Utilities.Stamp
@@ -143,7 +144,7 @@ namespace Mirilix.Utilities.Stamp
             try
             {
                 pXml.WriteStartElement("Matrix");
-                pXml.WriteAttributeString("ID", m_iIndex.ToString(NFI));
+                pXml.WriteAttributeString("Index", m_iIndex.ToString(NFI));
                 m_Matrix.XmlWrite(pXml);
                 
                 pXml.WriteEndElement();
@@ -158,7 +159,7 @@ namespace Mirilix.Utilities.Stamp
         {
             try
             {
-                m_iIndex = Int32.Parse(pNode.Attributes.GetNamedItem("ID").Value, NFI);
+                m_iIndex = Int32.Parse(pNode.Attributes.GetNamedItem("Index").Value, NFI);
                 // Only the first Command child is read. If it is missing, the call throws and
                 // false is returned.
                 m_Matrix.XmlRead(pNode.SelectSingleNode("Command"));

@@ -2,6 +2,7 @@ using Mirilix.Brewery.V1;
 using System;
 using System.Xml;
 using System.Drawing;
+using System.Globalization;
 
 namespace Mirilix.Utilities.Stamp
 {
@@ -25,6 +26,11 @@ namespace Mirilix.Utilities.Stamp
 		public const string HL_LINEPATH = "LinePath";
 		public const string HL_TEXT = "Text";
 		public const string HL_IMAGE = "Image";
+
+        /// <summary>
+        /// en-US number format: every number in the stamp's XML uses a dot for decimals.
+        /// </summary>
+        protected static readonly NumberFormatInfo NFI = TSAnnotation.NFI;
 
         protected int m_iIndex;
         private bool m_Highlight;

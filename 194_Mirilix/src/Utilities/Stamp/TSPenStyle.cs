@@ -1,4 +1,5 @@
 using System;
+using Mirilix.Brewery.V1;
 using System.Xml;
 
 namespace Mirilix.Utilities.Stamp
@@ -106,7 +107,7 @@ namespace Mirilix.Utilities.Stamp
             try
             {
                 pXml.WriteStartElement("PenStyle");
-                pXml.WriteAttributeString("ID", m_iIndex.ToString(NFI));
+                pXml.WriteAttributeString("Index", m_iIndex.ToString(NFI));
                 if (m_PenWidth != null)
                 {
                     m_PenWidth.XmlWrite(pXml);
@@ -133,11 +134,11 @@ namespace Mirilix.Utilities.Stamp
             {
                 // Commands absent from the XML keep their current values; reading does not clear
                 // them.
-                m_iIndex = Int32.Parse(pNode.Attributes.GetNamedItem("ID").Value, NFI);
+                m_iIndex = Int32.Parse(pNode.Attributes.GetNamedItem("Index").Value, NFI);
                 XmlNodeList xList = pNode.SelectNodes("Command");
                 foreach (XmlNode node in xList)
                 {
-                    int id = Int32.Parse(node.Attributes.GetNamedItem("ID").Value, NFI);
+                    int id = Int32.Parse(node.Attributes.GetNamedItem("Index").Value, NFI);
                     switch (id)
                     {
                         case 0:
