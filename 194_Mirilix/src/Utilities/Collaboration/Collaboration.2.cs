@@ -1,4 +1,3 @@
-using Mirilix.Networking;
 using System;
 using System.Collections.Generic;
 

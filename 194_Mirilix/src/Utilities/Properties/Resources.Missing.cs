@@ -37,6 +37,7 @@ namespace Mirilix.Utilities.Properties {
         internal static string LocalizingAllSlidesByName => ResourceManager.GetString("LocalizingAllSlidesByName", resourceCulture);
         internal static string LocalizingAllViews => ResourceManager.GetString("LocalizingAllViews", resourceCulture);
         internal static string LocalizingAllViewsByName => ResourceManager.GetString("LocalizingAllViewsByName", resourceCulture);
+        internal static string OfflineErrorMessage => ResourceManager.GetString("OfflineErrorMessage", resourceCulture);
         internal static string LocalizingCurrent => ResourceManager.GetString("LocalizingCurrent", resourceCulture);
         internal static string LocalizingDefault => ResourceManager.GetString("LocalizingDefault", resourceCulture);
         internal static string LocalizingLayout => ResourceManager.GetString("LocalizingLayout", resourceCulture);
