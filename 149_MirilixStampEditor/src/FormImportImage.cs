@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using Mirilix.StampEditor;
-using MirilixPbPub;
 
 
 #endregion
@@ -295,7 +294,7 @@ namespace Mirilix.StampEditor
         private void OnBrowse(object sender, System.EventArgs e)
         {
             // The filter is assigned right before each display of the file dialog.
-            openFileDialog.Filter = Mirilix.StampEditor.Properties.Resources.OpenFileFilterSE;
+            openFileDialog.Filter = Mirilix.StampEditor.Properties.Resources.FileImport_File_Filter;
             if (openFileDialog.ShowDialog(this) == DialogResult.OK)
                 textBoxFileName.Text = openFileDialog.FileName;
         }

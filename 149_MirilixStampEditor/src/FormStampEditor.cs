@@ -183,7 +183,7 @@ namespace Mirilix.StampEditor
 
 			log.Open("StampEditor.log", BrandManager.SubProductStampEditor + " :" + s_version, pSerialNumber);
 
-			bbMsgBox = new BBMsgBox("Mirilix.StampEditor.Properties.Resources", me_assembly, this.getHelpFile(), BrandManager.SubProductStampEditor, log);
+			bbMsgBox = new Mirilix.Core.Utilities.UI.BBMsgBox("Mirilix.StampEditor.Properties.Resources", me_assembly, this.getHelpFile(), BrandManager.SubProductStampEditor, null);
 
 			// Get TemplateFolder
 			RegistryKey theKey = Registry.CurrentUser.CreateSubKey("Software\\Mirilix Software\\Pushbutton PDF\\TextStampEx");
@@ -245,7 +245,7 @@ namespace Mirilix.StampEditor
 			//
 			m_Stamp = new TSAnnotation(new RectangleF(0, 0, 128, 128));
 			m_stampFilePath = "";
-			fileNameText.Text = Properties.Resources.SE_STATUS_UNTITLED_STAMP();
+			fileNameText.Text = Properties.Resources.Untitled;
 			m_Loaded = false;
 			m_Modified = false;
 			this.textBoxXText.Enabled = false;
@@ -263,12 +263,12 @@ namespace Mirilix.StampEditor
 			// Gradient
 			this.m_StartPoint1 = new PointF(0, 0);
 			this.m_EndPoint1 = new PointF(m_Stamp.Size.Width, m_Stamp.Size.Height);
-			this.renderStatusText(Properties.Resources.SE_STATUS_NORMAL_MODE());
+			this.renderStatusText(Properties.Resources.InfoForHelp);
 		}
 
 		public static DialogResult MsgBox(IntPtr Hwnd, string pErrorId)
 		{
-			return bbMsgBox.MsgBox(new WinWrapper(Hwnd), pErrorId, new string[] { "" });
+			return bbMsgBox.MsgBox(new WinWrapper(Hwnd), pErrorId);
 		}
 
 		private void FormStampEditor_Load(object sender, System.EventArgs e)
@@ -321,7 +321,7 @@ namespace Mirilix.StampEditor
 
 					m_Stamp = new TSAnnotation(new RectangleF(0, 0, 128, 128));
 					m_stampFilePath = "";
-					fileNameText.Text = Properties.Resources.SE_STATUS_UNTITLED_STAMP();
+					fileNameText.Text = Properties.Resources.Untitled;
 				}
 			}
 			else
@@ -1725,12 +1725,12 @@ namespace Mirilix.StampEditor
 					}
 				}
 				// use last used Attributes as defaults
-				FormStampAttributes f = new FormStampAttributes(Properties.Resources.SE_TITLE_NEW_STAMP());
+				FormStampAttributes f = new FormStampAttributes(Properties.Resources.TitleNewStamp);
 				if (f.ShowDialog() == DialogResult.OK)
 				{
 					m_Stamp = new TSAnnotation(new RectangleF(0, 0, (float)f.StampWidth, (float)f.StampHeight));
 					m_stampFilePath = "";
-					this.fileNameText.Text = Properties.Resources.SE_STATUS_UNTITLED_STAMP();
+					this.fileNameText.Text = Properties.Resources.Untitled;
 					m_Loaded = false;
 
 					loadStampForEditing();
@@ -2055,7 +2055,7 @@ namespace Mirilix.StampEditor
 				this.resetMode();
 				try
 				{
-					FormStampAttributes f = new FormStampAttributes(Properties.Resources.SE_TITLE_STAMP_ATTRIBUTES(),
+					FormStampAttributes f = new FormStampAttributes(Properties.Resources.TitleStampAttributes,
 						m_Stamp.Size, m_Stamp.TransparentColorSet,
 						Color.FromArgb(m_Stamp.TransparentColorR, m_Stamp.TransparentColorG, m_Stamp.TransparentColorB));
 					if (f.ShowDialog() == DialogResult.OK)
@@ -2084,8 +2084,8 @@ namespace Mirilix.StampEditor
 			{
 				try
 				{
-					FormDynamicText f = new FormDynamicText();
-					f.OnHelp += new FormDynamicText.DynamicTextHandler(myOnHelp);
+					SelviDex.GUI.FormDynamicText f = new SelviDex.GUI.FormDynamicText();
+					f.OnHelp += new SelviDex.GUI.FormDynamicText.DynamicTextHandler(myOnHelp);
 					f.DynamicText = this.textBoxStampText.Text;
 					if (f.ShowDialog() == DialogResult.OK)
 					{
@@ -2261,7 +2261,7 @@ namespace Mirilix.StampEditor
 			{
 				int[] aCodes = {505, 204, 400 };
 				RegStein oRegMgr = new RegStein();
-				SelviDex.PushbuttonPub.ShowAbout(this.Handle, aCodes);
+				SelviDex.PushbuttonPub.ShowAbout(this.Handle, new GUITapAboutInfo());
 			}
 			catch (Exception ex)
 			{
@@ -2276,14 +2276,14 @@ namespace Mirilix.StampEditor
 				string filename;
 				if (m_stampFilePath == "")
 				{
-					filename = Properties.Resources.SE_STATUS_UNTITLED_STAMP();
+					filename = Properties.Resources.Untitled;
 				}
 				else
 				{
 					filename = Path.GetFileName(m_stampFilePath);
 				}
-				string s = String.Format(Properties.Resources.SE_SAVE_CHANGES(), filename);
-				return MessageBox.Show(this, s, Properties.Resources.SE_SAVE_CHANGES_TITLE(), MessageBoxButtons.YesNoCancel);
+				string s = String.Format(Properties.Resources.MsgSaveChanges, filename);
+				return MessageBox.Show(this, s, Properties.Resources.MsgTitleSaveChanges, MessageBoxButtons.YesNoCancel);
 			}
 			return DialogResult.None;
 		}
@@ -2543,7 +2543,7 @@ namespace Mirilix.StampEditor
 					m_PlaceMode = 3;
 					this.panelStampContainer.Cursor = LoadCurosrFromResource("Mirilix.StampEditor.EyeDropper.cur");
 					toolBarButtonDropper.Pushed = true;
-					this.renderStatusText( Properties.Resources.SE_STATUS_PICK_COLOR() );
+					this.renderStatusText( Properties.Resources.InfoEyeDropper );
 					break;
 				}
 			case 1:
@@ -2552,14 +2552,14 @@ namespace Mirilix.StampEditor
 					m_PlaceMode = 12;
 					this.panelStampContainer.Cursor = LoadCurosrFromResource("Mirilix.StampEditor.Pencil.cur");
 					toolBarButtonPencil.Pushed = true;
-					this.renderStatusText( Properties.Resources.SE_STATUS_FREEHAND_DRAW() );
+					this.renderStatusText( Properties.Resources.InfoPencilDrawing );
 					break;
 				}
 			case 2:
 				{
 					m_PlaceMode = 4;
 					this.panelStampContainer.Cursor = LoadCurosrFromResource("Mirilix.StampEditor.CrossHair.cur");
-					this.renderStatusText( Properties.Resources.SE_STATUS_DEFINE_LINE() );
+					this.renderStatusText( Properties.Resources.InfoSelectingPoint1OfLine );
 					toolBarButtonLine.Pushed = true;
 					break;
 				}
@@ -2567,7 +2567,7 @@ namespace Mirilix.StampEditor
 				{
 					m_PlaceMode = 6;
 					this.panelStampContainer.Cursor = LoadCurosrFromResource("Mirilix.StampEditor.CrossHair.cur");
-					this.renderStatusText( Properties.Resources.SE_STATUS_RECTANGLE_DRAW() );
+					this.renderStatusText( Properties.Resources.InfoSelectingPoint1OfRectangle );
 					toolBarButtonRectangle.Pushed = true;
 					break;
 				}
@@ -2575,7 +2575,7 @@ namespace Mirilix.StampEditor
 				{
 					m_PlaceMode = 13;
 					this.panelStampContainer.Cursor = LoadCurosrFromResource("Mirilix.StampEditor.CrossHair.cur");
-					this.renderStatusText( Properties.Resources.SE_STATUS_FACETED_LINE() );
+					this.renderStatusText( Properties.Resources.InfoSelectPointsForPolygon );
 					toolBarButtonPolygon.Pushed = true;
 					break;
 				}
@@ -2583,7 +2583,7 @@ namespace Mirilix.StampEditor
 				{
 					m_PlaceMode = 8;
 					this.panelStampContainer.Cursor = LoadCurosrFromResource("Mirilix.StampEditor.CrossHair.cur");
-					this.renderStatusText( Properties.Resources.SE_STATUS_CURVE_DRAW() );
+					this.renderStatusText( Properties.Resources.InfoSelectingPoint1OfCurve );
 					toolBarButtonCurve.Pushed = true;
 					break;
 				}
@@ -2591,7 +2591,7 @@ namespace Mirilix.StampEditor
 				{
 					m_PlaceMode = 16;
 					this.panelStampContainer.Cursor = LoadCurosrFromResource("Mirilix.StampEditor.CrossHair.cur");
-					this.renderStatusText( Properties.Resources.SE_STATUS_ELLIPSE_DRAW() );
+					this.renderStatusText( Properties.Resources.InfoSelectingPoint1OfEllipse );
 					toolBarButtonEllipse.Pushed = true;
 					break;
 				}
@@ -2619,7 +2619,7 @@ namespace Mirilix.StampEditor
 				FileStream fs = System.IO.File.OpenWrite(file);
 				fs.Write(bytes, 0, bytes.Length);
 				fs.Close();
-				Cursor cur = new Cursor(User32.LoadCursorFromFile(file));
+				Cursor cur = new Cursor(Mirilix.Core.Utilities.Interop.User32.LoadCursorFromFile(file));
 				System.IO.File.Delete(file);
 				return cur;
 			}
@@ -2686,7 +2686,7 @@ namespace Mirilix.StampEditor
 									m_ImportName = Path.GetFileName(importForm.ImageFile);
 									m_PlaceMode = 2; // place image mode
 									this.panelStampContainer.Cursor = LoadCurosrFromResource("Mirilix.StampEditor.ImageCursor.cur");
-									this.renderStatusText(Properties.Resources.SE_STATUS_DROP_IMAGE());
+									this.renderStatusText(Properties.Resources.InfoSelectPointToPlaceStamp);
 								}
 								catch (System.Exception)
 								{
@@ -2890,7 +2890,7 @@ namespace Mirilix.StampEditor
 					this.buttonGradient.BackgroundImage = this.GetGradientBitmap();
 					m_PlaceMode = 14;
 					this.panelStampContainer.Cursor = LoadCurosrFromResource("Mirilix.StampEditor.CrossHair.cur");
-					this.renderStatusText( Properties.Resources.SE_STATUS_GRADIENT_MODE() );
+					this.renderStatusText( Properties.Resources.InfoSelectingPoint1OfGradient );
 				}
 				else if (result == DialogResult.OK)
 				{
@@ -3080,6 +3080,6 @@ namespace Mirilix.StampEditor
 			{
 			}
 		}
-		public static Mirilix.Utilities.GUI.BBMsgBox bbMsgBox;
+		public static Mirilix.Core.Utilities.UI.BBMsgBox bbMsgBox;
 	}
 }

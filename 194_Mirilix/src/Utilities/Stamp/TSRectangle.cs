@@ -1,5 +1,6 @@
 using Mirilix.Brewery.V1;
 using System;
+using System.Drawing;
 using System.Xml;
 
 namespace Mirilix.Utilities.Stamp
@@ -27,6 +28,25 @@ namespace Mirilix.Utilities.Stamp
             m_bFill = false;
             m_bOutline = true;
             m_bGradient = false;
+        }
+
+        /// <summary>
+        /// A rectangle drawn with the given pen, filled with pFillColor when pFill is set.
+        /// </summary>
+        public TSRectangle(int pIndex, RectangleF pRect, int pPenWidth, Color pStrokeColor, Color pFillColor, bool pFill)
+            : this(pIndex)
+        {
+            m_Commands[0] = new TSCommand("PenWidth", pPenWidth.ToString(TSAnnotation.NFI), 0);
+            m_Commands[1] = new TSCommand("StrokeColor", Rgb(pStrokeColor), 1);
+            m_Commands[2] = new TSCommand("FillColor", Rgb(pFillColor), 2);
+            m_Commands[4] = new TSCommand("Rect", pRect.X.ToString("0.0000", TSAnnotation.NFI) + " " + pRect.Y.ToString("0.0000", TSAnnotation.NFI) + " " +
+                                                  pRect.Width.ToString("0.0000", TSAnnotation.NFI) + " " + pRect.Height.ToString("0.0000", TSAnnotation.NFI), 4);
+            m_bFill = pFill;
+        }
+
+        private static string Rgb(Color pColor)
+        {
+            return (pColor.R / 255.0).ToString("0.0000", TSAnnotation.NFI) + " " + (pColor.G / 255.0).ToString("0.0000", TSAnnotation.NFI) + " " + (pColor.B / 255.0).ToString("0.0000", TSAnnotation.NFI);
         }
 
         private TSCommand RectCommand
