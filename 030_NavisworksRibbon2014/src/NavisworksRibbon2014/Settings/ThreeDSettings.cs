@@ -6,8 +6,8 @@ using Mirilix.Core.Utilities.Dependencies;
 using DradeZa;
 using DradeZa.Util;
 using DradeZa.PDFGraphics3D;
-using DradeZa.PDFGraphics3D.Lighting3D;
-using DradeZa.PDFGraphics3D.RenderMode3D;
+using static DradeZa.PDFGraphics3D.Lighting3D;
+using static DradeZa.PDFGraphics3D.RenderMode3D;
 
 namespace NavisworksRibbon2014.Settings
 {
@@ -25,8 +25,8 @@ namespace NavisworksRibbon2014.Settings
         protected float m_fWidth = 11;
         protected float m_fHeight = 8.5f;
         protected BBColor m_oBackground = BBColor.White;
-        protected Lighting3DEnum m_eLighting = Lighting3DEnum.AmbientPlusHeadlamp;
-        protected RenderModeEnum m_eRenderMode = RenderModeEnum.SolidWithEdges;
+        protected Lighting3DEnum m_eLighting = Lighting3DEnum.Headlamp;
+        protected RenderModeEnum m_eRenderMode = RenderModeEnum.SolidWireframe;
         protected View3DAddType m_eView3DAddType = new View3DAddType();
         protected bool m_bLandscape = true;
         protected bool m_bShowInViewer = true;
