@@ -13,6 +13,7 @@ namespace Mirilix.Tests.Hydra
     /// The conversion server's job pipeline: these tests play the Sequencer's part (its conversion step checks
     /// 055's RegStein, the licence) against its stage queues, its job filter and its converter graph.
     /// </summary>
+    [Collection("Sequencer")]
     public class ServerJobTests
     {
         [Fact]

@@ -9,6 +9,8 @@ using Xunit;
 
 namespace Mirilix.Tests.Part058
 {
+    // shares the Sequencer's static converter graph with 029's job tests, which link dwf to ps under another name
+    [Collection("Sequencer")]
     public class WorkerServiceTests
     {
         /// <summary>
