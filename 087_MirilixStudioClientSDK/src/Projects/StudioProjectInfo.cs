@@ -5,6 +5,7 @@ namespace Mirilix.Studio.Client.SDK.Projects
 	using System.Diagnostics;
 	using System.Linq;
 	using System.Runtime.Serialization;
+	using Mirilix.Studio.API.Client.Model.Projects;
 	using Mirilix.Studio.API.Model;
 	using Newtonsoft.Json;
 
@@ -143,7 +144,7 @@ namespace Mirilix.Studio.Client.SDK.Projects
 				dto.OwnerEmail,
 				dto.Created,
 				dto.Guid,
-				dto.UniqueId,
+				null,
 				dto.Sessions,
 				dto.AccessControlMode,
 				dto.ContentHost,
