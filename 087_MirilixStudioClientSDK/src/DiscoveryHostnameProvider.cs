@@ -281,6 +281,11 @@ namespace Mirilix.Studio.Client.SDK
         }
 
         /// <summary>
+        /// Discovery does not name an ADFS server: it is unset unless ADFS authentication is set up.
+        /// </summary>
+        public string ADFSHostname { get; set; }
+
+        /// <summary>
         /// No default exists for this entry, so the result is null when discovery does not name it.
         /// </summary>
         public string AuthSettingsHostname

@@ -56,6 +56,7 @@ namespace Mirilix.Studio.Client.SDK
         /// name is null.
         /// </summary>
         public string AuthSettingsHostname { get; }
+        public string ADFSHostname { get; }
 
         public bool HasAuthSettings { get; }
         public bool HasIdentityServer { get; }
