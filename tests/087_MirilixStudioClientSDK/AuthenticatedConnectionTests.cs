@@ -1,0 +1,205 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Text;
+using System.Threading;
+using Mirilix.Core.Utilities.Dependencies;
+using Mirilix.Studio.API.Model;
+using Mirilix.Studio.Client.SDK;
+using Mirilix.Studio.Client.SDK.Sessions;
+using Mirilix.Studio.Discovery.Models;
+using Mirilix.Windows.Utilities.Dependencies;
+using Newtonsoft.Json;
+using Xunit;
+
+namespace Mirilix.Tests.StudioClientSDK
+{
+    /// <summary>
+    /// The client's jobs against a loopback server of the test's own: the server's address is the one
+    /// setting the client is given; the discovery list, the API's answers and errors are the server's
+    /// own model classes, serialised.
+    /// </summary>
+    public class AuthenticatedConnectionTests
+    {
+        private sealed class Request
+        {
+            public string Method, Path, Authorization, ContentType;
+            public byte[] Body;
+        }
+
+        private sealed class Reply
+        {
+            public int Status = 200;
+            public string Reason;
+            public byte[] Body;
+
+            public static Reply Json(object value) => new Reply { Body = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(value)) };
+        }
+
+        /// <summary>The Studio server at a loopback address: discovery names its REST API under /api.</summary>
+        private sealed class StudioServer : IDisposable
+        {
+            private readonly HttpListener listener = new HttpListener();
+            public readonly string Url;
+            public readonly List<Request> Seen = new List<Request>();
+
+            public StudioServer(Func<Request, Reply> api)
+            {
+                Url = "http://127.0.0.1:" + Loopback.FreePort() + "/";
+                listener.Prefixes.Add(Url);
+                listener.Start();
+                new Thread(() =>
+                {
+                    while (listener.IsListening)
+                    {
+                        HttpListenerContext ctx;
+                        try { ctx = listener.GetContext(); } catch { return; }
+                        var body = new MemoryStream();
+                        ctx.Request.InputStream.CopyTo(body);
+                        var request = new Request
+                        {
+                            Method = ctx.Request.HttpMethod, Path = ctx.Request.Url.PathAndQuery,
+                            Authorization = ctx.Request.Headers["Authorization"], ContentType = ctx.Request.ContentType, Body = body.ToArray()
+                        };
+                        Reply reply = request.Path.StartsWith("/discovery/api")
+                            ? Reply.Json(new List<Api> { new Api { Id = "rest", Name = "RestService1", FullUrl = Url + "api", Protocol = "http" } })
+                            : Track(request, api);
+                        ctx.Response.StatusCode = reply.Status;
+                        if (reply.Reason != null) ctx.Response.StatusDescription = reply.Reason;
+                        ctx.Response.ContentType = "application/json";
+                        ctx.Response.OutputStream.Write(reply.Body ?? new byte[0], 0, (reply.Body ?? new byte[0]).Length);
+                        ctx.Response.Close();
+                    }
+                }) { IsBackground = true }.Start();
+            }
+
+            private Reply Track(Request request, Func<Request, Reply> api)
+            {
+                lock (Seen) Seen.Add(request);
+                return api(request);
+            }
+
+            public AuthenticatedStudioConnection Connect()
+            {
+                if (UtilitiesFactory.Worker == null) WinUtilitiesFactory.Create(true);
+                var endpoint = new StudioEndpoint(Url);
+                return new AuthenticatedStudioConnection(endpoint, new DiscoveryHostnameProvider(endpoint.Value, null), "Revu/21", "en");
+            }
+
+            public void Dispose() { listener.Close(); }
+        }
+
+        private static object Token() => new { token_type = "Bearer", access_token = "t-1", userName = "ann@x", expires_in = 3600 };
+
+        [Fact]
+        public void Signing_in_posts_the_password_grant_and_later_requests_carry_the_token()
+        {
+            using (var server = new StudioServer(r => r.Path == "/api/token" ? Reply.Json(Token()) : Reply.Json(new List<AlertDto>())))
+            {
+                var connection = server.Connect();
+                var token = connection.Authenticate("ann@x", "pw 1").Result;
+
+                Assert.Equal("t-1", token.AccessToken);
+                Assert.Equal("grant_type=password&username=ann%40x&password=pw+1", Encoding.UTF8.GetString(server.Seen[0].Body));
+                connection.GetAlerts().Wait();
+                Assert.Equal("Bearer t-1", server.Seen[1].Authorization);
+            }
+        }
+
+        [Fact]
+        public void Joined_projects_are_read_with_their_sessions()
+        {
+            var project = new ProjectResponseDto
+            {
+                PublicID = "111-222-333", Name = "Tower", OwnerEmail = "ann@x", Created = new DateTime(2026, 1, 2),
+                Guid = Guid.NewGuid(), AccessControlMode = UserAccessControlModeEnum.ClosedAccess, ContentHost = "s3",
+                Sessions = new List<ProjectSessionsResponseDto> { new ProjectSessionsResponseDto { PublicID = "444-555-666" } }
+            };
+            using (var server = new StudioServer(r => Reply.Json(new List<ProjectResponseDto> { project })))
+            {
+                var connection = server.Connect();
+                var projects = connection.GetProjectsJoined().Result.ToList();
+
+                Assert.Equal("GET /api/projects", server.Seen.Single().Method + " " + server.Seen.Single().Path);
+                Assert.Equal("Tower", projects.Single().Name);
+                Assert.Equal(new StudioEndpoint(server.Url), projects[0].Id.Endpoint);
+                Assert.Equal("444-555-666", projects[0].Sessions.Single().PublicID);
+            }
+        }
+
+        [Fact]
+        public void A_server_error_code_in_the_status_comes_back_as_its_typed_exception()
+        {
+            using (var server = new StudioServer(r => new Reply { Status = 404, Reason = "22000 - Project does not exist" }))
+            {
+                var connection = server.Connect();
+                var e = Assert.Throws<AggregateException>(() => connection.GetProjectInfo(new Mirilix.Studio.Client.SDK.Projects.StudioProjectId(new StudioEndpoint(server.Url), "111-222-333")).Wait());
+
+                Assert.IsType<ProjectDoesNotExistException>(e.InnerException);
+                Assert.Equal(22000, ((StudioException)e.InnerException).ErrorCode);
+                Assert.Equal("/api/projects/111-222-333", server.Seen.Single().Path);
+            }
+        }
+
+        [Fact]
+        public void A_document_is_uploaded_to_a_session_as_its_data_and_file_in_one_request()
+        {
+            byte[] pdf = Encoding.ASCII.GetBytes("%PDF-1.4 upload");
+            using (var server = new StudioServer(r => Reply.Json(new SessionDocumentDto { DocumentID = 7, Name = "a.pdf", Size = pdf.Length })))
+            {
+                var connection = server.Connect();
+                var session = new StudioSessionId(new StudioEndpoint(server.Url), "444-555-666");
+                var create = new SessionDocumentCreateDto { FileName = "a.pdf", Size = pdf.Length, CRC = "1A2B", Source = "a.pdf" };
+                var upload = connection.GetSessionDocumentUploadOperation(session, create, CancellationToken.None).Result;
+                var result = upload.Upload(new MemoryStream(pdf)).Result;
+
+                Assert.True(result.Success);
+                Assert.Equal(7, result.Data.DocumentID);
+                var request = server.Seen.Single();
+                Assert.Equal("POST /api/sessions/444-555-666/documents", request.Method + " " + request.Path);
+                Assert.StartsWith("multipart/related", request.ContentType);
+                string body = Encoding.ASCII.GetString(request.Body);
+                Assert.Contains("\"FileName\":\"a.pdf\"", body);
+                Assert.Contains("%PDF-1.4 upload", body);
+            }
+        }
+
+        [Fact]
+        public void A_session_document_is_downloaded_from_its_content()
+        {
+            byte[] pdf = Encoding.ASCII.GetBytes("%PDF-1.4 download");
+            using (var server = new StudioServer(r => r.Path.Contains("/content")
+                ? new Reply { Body = pdf }
+                : Reply.Json(new SessionDocumentDto { DocumentID = 7, Name = "a.pdf", Size = pdf.Length })))
+            {
+                var connection = server.Connect();
+                var session = new StudioSessionId(new StudioEndpoint(server.Url), "444-555-666");
+                var download = connection.GetSessionDocumentDownloadOperation(new StudioSessionDocumentId(session, 7, "a.pdf"), CancellationToken.None).Result;
+                var output = new MemoryStream();
+                long last = 0;
+                download.DownloadProgressEvent += (s, e) => last = e.Transferred;
+
+                Assert.True(download.Download(output).Result);
+                Assert.Equal(pdf, output.ToArray());
+                Assert.Equal(pdf.Length, last);
+                Assert.Equal(new[] { "/api/sessions/444-555-666/documents/7", "/api/sessions/444-555-666/documents/7/content?stream=true" }, server.Seen.Select(r => r.Path));
+            }
+        }
+
+        [Fact]
+        public void Notifications_are_read_as_the_users_alerts()
+        {
+            var alert = new AlertDto { AlertID = 3, SessionPublicID = "444-555-666", Read = false };
+            using (var server = new StudioServer(r => Reply.Json(new List<AlertDto> { alert })))
+            {
+                var alerts = server.Connect().GetAlerts().Result.ToList();
+
+                Assert.Equal("GET /api/alerts", server.Seen.Single().Method + " " + server.Seen.Single().Path);
+                Assert.Equal(3, alerts.Single().AlertID);
+                Assert.Equal("444-555-666", alerts[0].SessionPublicID);
+            }
+        }
+    }
+}
