@@ -11,6 +11,10 @@ namespace Mirilix.Studio.Services.FilingCabinet
         Inactive = 2,
         Processing = 3,
         PendingAudit = 4,
+        Pending = 5,
+        PendingPublish = 6,
+        Published = 7,
+        Completed = 8,
     }
 
     /// <summary>
@@ -21,6 +25,7 @@ namespace Mirilix.Studio.Services.FilingCabinet
         Pending = 1,
         ReadyForReview = 2,
         Published = 3,
-        Failed = 4
+        Failed = 4,
+        NotStarted = 5
     }
 }

@@ -17,6 +17,8 @@ using CacheObjects = Mirilix.Studio.Services.MarkupCache.CacheObjects;
 
 namespace Mirilix.Studio.Services.Markups.MarkupCache
 {
+    using MarkupDtoConverter = Mirilix.Studio.Services.MarkupCache.DtoConverters.MarkupDtoConverter;
+
     public class MarkupCache : AServiceCache, IMarkupCache
     {
         private readonly IServicesClientFactory _servicesClientFactory;
