@@ -8,9 +8,7 @@ using Mirilix.Core.SharedUtilities;
 using Mirilix.Core.Utilities.IO;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.Studio.Log;
-using Mirilix.Studio.API.API;
 using Mirilix.Studio.API.Client.Model;
-using Mirilix.Core.Utilities.DataStructures;
 using Mirilix.Core.Utilities.IO;
 
 namespace Mirilix.Studio.Client.SDK.Drawings

@@ -7,7 +7,6 @@ using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.Studio.FilingCabinet.Info;
 using Mirilix.Studio.Client.SDK.Providers;
 using Mirilix.Studio.Client.SDK.Id;
-using Mirilix.Studio.Client.SDK.Util;
 
 namespace Mirilix.Studio.Client.SDK.Drawings
 {

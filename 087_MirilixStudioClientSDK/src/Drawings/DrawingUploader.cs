@@ -1,6 +1,5 @@
 using Mirilix.Core.Utilities.IO;
 using Mirilix.Core.Utilities.Studio.Log;
-using Mirilix.Studio.API.Client.Model.FilingCabinet;
 using Mirilix.Studio.Services;
 using Mirilix.Studio.Services.Extensions;
 using Mirilix.Studio.Services.FilingCabinet;

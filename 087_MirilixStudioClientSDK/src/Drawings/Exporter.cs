@@ -8,7 +8,6 @@ using Mirilix.Core.Utilities.IO;
 using Mirilix.Core.Utilities.Eventing.Weak;
 using Mirilix.Core.Utilities.IO;
 using Mirilix.Core.Utilities.Studio.Log;
-using Mirilix.Core.Utilities.Studio.Log.Extensions;
 using Mirilix.Studio.Services;
 using Mirilix.Studio.Services.FilingCabinet.DtoModels;
 

@@ -1,5 +1,4 @@
 using System.Threading;
-using Mirilix.Core.Utilities.Common;
 using Mirilix.Studio.Client.SDK.Drawings;
 
 namespace Mirilix.Studio.Client.SDK.Providers

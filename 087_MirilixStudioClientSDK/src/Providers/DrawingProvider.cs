@@ -13,7 +13,6 @@ using Mirilix.Studio.Client.SDK.Drawings;
 using Mirilix.Studio.Client.SDK.Id;
 using Mirilix.Studio.Client.SDK.Projects;
 using Mirilix.Studio.Client.SDK.Sessions.ServerState.Cache;
-using Mirilix.Studio.Client.SDK.Threading;
 using Mirilix.Studio.Services;
 using Mirilix.Studio.Services.FilingCabinet;
 

@@ -1,6 +1,5 @@
 using Mirilix.Core.Utilities.IO;
 using Mirilix.Studio.API.Client.Model;
-using Mirilix.Studio.API.Client.Model.FilingCabinet;
 using Mirilix.Studio.Client.SDK.Drawings;
 using Mirilix.Studio.Services.FilingCabinet;
 using System;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Mirilix.Studio.API.Client.Model.FilingCabinet;
 using Mirilix.Studio.API.Client.Model;
 using Mirilix.Studio.Client.SDK.Id;
 using Mirilix.Studio.Services.FilingCabinet;

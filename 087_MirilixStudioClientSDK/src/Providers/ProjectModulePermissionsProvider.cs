@@ -3,7 +3,6 @@ using System.Net;
 using System.Threading.Tasks;
 using Mirilix.Core.Utilities.Studio.Log;
 using Mirilix.Core.Utilities.Eventing.Weak;
-using Mirilix.Core.Utilities.Studio.Log.Extensions;
 using Mirilix.Core.Utilities.Threading;
 using Mirilix.Core.Utilities.IO;
 using Mirilix.Studio.Client.SDK.Projects;

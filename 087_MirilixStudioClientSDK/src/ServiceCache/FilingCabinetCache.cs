@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Mirilix.Core.Utilities.Common;
 using Mirilix.Studio.Services.FilingCabinet;
 using System.Threading;
 using System.Threading.Tasks;

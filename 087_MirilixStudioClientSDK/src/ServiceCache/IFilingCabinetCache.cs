@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Mirilix.Studio.API.Client.Model.FilingCabinet;
 using Mirilix.Studio.Services;
 using Mirilix.Studio.Services.FilingCabinet;
 
