@@ -1,4 +1,5 @@
 using System.Threading;
+using Mirilix.Core.Utilities.Common;
 using Mirilix.Studio.Client.SDK.Drawings;
 
 namespace Mirilix.Studio.Client.SDK.Providers

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Mirilix.Core.Utilities.Common;
 using Mirilix.Studio.Services.FilingCabinet;
 using System.Threading;
 using System.Threading.Tasks;
