@@ -11,6 +11,8 @@ using System.Net;
 
 namespace Mirilix.Studio.Client.SDK.Sessions.ServerState.SignalR
 {
+	using ConnectionState = Microsoft.AspNet.SignalR.Client.ConnectionState;
+
 	/// <summary>
 	/// Wraps a SignalR hub connection. It keeps subscriber lists so that handlers survive each
 	/// reconnect, and it runs a heartbeat that raises LostSessionConnection when a connection test
@@ -77,7 +79,7 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState.SignalR
 			{
                 UnRegisterErrorHandlers();
 
-				this.m_oHubConnection.Disconnect();
+				this.m_oHubConnection.Stop();
 			}
 
 			this.m_oHubConnection = new HubConnection(this.m_sURL);
@@ -328,7 +330,7 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState.SignalR
 					}
 					catch (Exception e)
 					{
-						logger.DebugException("connectAsync Error on connection start", e);
+						logger.Debug("connectAsync Error on connection start: " + e);
 						// when connection errors out, restore to pre-connection state
 						this.m_oProxy = null;
 					}
@@ -485,7 +487,7 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState.SignalR
 		{
 			try
 			{
-				this.m_oHubConnection.Disconnect();
+				this.m_oHubConnection.Stop();
 
                 UnRegisterErrorHandlers();
 			}
