@@ -167,6 +167,17 @@ namespace Mirilix.Tests.StudioClientSDK
         }
 
         [Fact]
+        public void The_crc_of_a_document_to_upload_is_the_ieee_crc32_of_its_bytes_and_leaves_the_stream_at_its_start()
+        {
+            var stream = new MemoryStream(Encoding.ASCII.GetBytes("123456789"));
+            stream.Position = 4;
+            var crc = new Mirilix.Studio.Client.SDK.Projects.CrcCalculator().Calculate(stream).Result;
+
+            Assert.Equal("cbf43926", crc.AsString);
+            Assert.Equal(0, stream.Position);
+        }
+
+        [Fact]
         public void A_session_document_is_downloaded_from_its_content()
         {
             byte[] pdf = Encoding.ASCII.GetBytes("%PDF-1.4 download");

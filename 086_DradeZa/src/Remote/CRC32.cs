@@ -26,5 +26,18 @@ namespace Mirilix.Core.Utilities.IO
             }
             return ((uint)crc.Value).ToString("x8");
         }
+
+        /// <summary>The CRC32 of the stream's bytes from its position to its end, as the signed value the server keeps.</summary>
+        public static int CalculateCRCStream(Stream pStream)
+        {
+            var crc = new Crc32();
+            var buffer = new byte[81920];
+            int read;
+            while ((read = pStream.Read(buffer, 0, buffer.Length)) > 0)
+            {
+                crc.Update(new ArraySegment<byte>(buffer, 0, read));
+            }
+            return unchecked((int)crc.Value);
+        }
     }
 }
