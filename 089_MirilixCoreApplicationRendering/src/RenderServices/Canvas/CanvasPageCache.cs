@@ -251,7 +251,9 @@ namespace Mirilix.Core.Application.Rendering.RenderServices.Canvas
                     }, RenderSurface = surface, ScreenOffset = offset, ProgressID = request.ProgressID,
                     RequestType = RenderRequestType.DocumentView
                 };
-                renderRequest.DrawParams.DimParams.DimType = request.DimPercent.HasValue ? DimType.DimPDFImage : DimType.NoDim;
+                renderRequest.DrawParams.DimParams = request.DimPercent.HasValue
+                    ? new DimParams { DimType = DimType.ValueBased, Value = (byte)(255 * (100 - request.DimPercent.Value) / 100) }
+                    : DimParams.None;
                 renderRequest.MergeCancellationToken(request.CancellationToken);
                 if (request.InProgressCallback != null)
                 {
@@ -261,7 +263,7 @@ namespace Mirilix.Core.Application.Rendering.RenderServices.Canvas
                     };
                 }
                 RenderServiceResponse response = _renderService.ProcessRenderRequest(renderRequest);
-                if (response.DrawResult == DrawResult.FullDraw)
+                if (response.DrawResult == DrawResult.Success)
                 {
                     bool fullPageIsVisible = false;
                     // The full page fits in this surface only when the visible area covers the

@@ -113,11 +113,11 @@ namespace Mirilix.Core.Application.Rendering.RenderServices.Thumbnails
 
                 void RenderAction(IRenderSurface thumbnail)
                 {
-                    graphics.DrawRenderSurface(thumbnail, request.PageBoundsInSurface, PixelSnapMode.GraphicsViewAware);
+                    graphics.DrawRenderSurface(thumbnail, request.PageBoundsInSurface, PixelSnapMode.Round);
 
                     if (request.Page.Annotations.AnnotationWithRemoteCount > 0) {
                         //we only want to print annotations that are not set to no print/hidden
-                        graphics.PushGS(GSCloneEnum.PDFGraphicsAndSurface);
+                        graphics.PushGS(GSCloneEnum.Full);
                         graphics.TranslateTransform(request.PageBoundsInSurface.X, request.PageBoundsInSurface.Y);
                         // Uses the same aspect fit as the bitmap so annotations line up with it.
                         // For example, bounds of 100x130 on a 612x792 page give min(0.163, 0.164)
@@ -148,7 +148,7 @@ namespace Mirilix.Core.Application.Rendering.RenderServices.Thumbnails
                     var smooting = graphics.SmoothingMode;
                     // The previous smoothing mode is restored afterwards, leaving the caller's
                     // graphics unchanged.
-                    graphics.SmoothingMode = PDFSmoothingMode.Default;
+                    graphics.SmoothingMode = PDFSmoothingMode.None;
                     var rectangle = request.PageBoundsInSurface;
                     // Shrinks the placeholder by 1 px on each side.
                     rectangle.Inflate(-1, -1);
