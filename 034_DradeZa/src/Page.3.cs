@@ -196,6 +196,27 @@ namespace DradeZa
 			return pdi;
 		}
 
+		/// <summary>
+		/// Loads the page, parses its content stream and draws it onto the graphics, as the render
+		/// service's content cache does, without keeping the parsed content. The markups' draw info
+		/// is the render service's work: with DrawAnnotations set the draw answers
+		/// NullAnnotationsFailure.
+		/// </summary>
+		public DrawResult DrawWithResult(APDFGraphics g, BBRectangleF pClipRect, int pProgressID, float pScale, float pBaseScale, DrawParams pDrawParams, CancellationToken cancel)
+		{
+			LoadPage(pProgressID);
+			using (var content = new PDFGraphics.PDFContent())
+			{
+				if (PageContentStream != null
+					&& !new PDFGraphics.PDFContentParse(PageContentStream).ParsePage(content, null, BBRectangleF.Scale(CropBox, 1 / UserUnit), cancel))
+				{
+					return cancel.IsCancellationRequested ? DrawResult.Cancelled : DrawResult.NullContentFailure;
+				}
+				PageDrawInfo pdi = GetPageDrawInfo(content);
+				return pdi == null ? DrawResult.NullContentFailure : pdi.DrawWithResult(g, pClipRect, cancel, pProgressID, pScale, pBaseScale, pDrawParams);
+			}
+		}
+
 		internal bool CheckEncrypted()
 		{
 			// The page counts as encrypted only while the document still wants a password.

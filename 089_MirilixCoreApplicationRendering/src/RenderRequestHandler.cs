@@ -28,7 +28,7 @@ namespace Mirilix.Core.Application.Rendering
             // the crop box is drawn.
             var clipRectangle = request.Frame.IsEmpty ? request.Page.CropBox : BBRectangleF.Intersect(request.Frame, request.Page.CropBox);
             if (!ValidateClipRect(clipRectangle))
-                return new Tuple<DrawResult, IRenderableBitmap>(DrawResult.Error, null);
+                return new Tuple<DrawResult, IRenderableBitmap>(DrawResult.GenericFailure, null);
             
             // At 90 or 270 degrees the page lies on its side, so the clip's width and height swap
             // in the bitmap size; a rotation of 450 counts as 90.
@@ -38,14 +38,14 @@ namespace Mirilix.Core.Application.Rendering
             var clipWidth = (int)Math.Round((isRotated ? clipRectangle.Height : clipRectangle.Width)*request.Scale);
             var clipHeight = (int)Math.Round((isRotated ? clipRectangle.Width : clipRectangle.Height)*request.Scale);
             if (clipWidth < 0 || clipHeight < 0)
-                return new Tuple<DrawResult, IRenderableBitmap>(DrawResult.Error, null);
+                return new Tuple<DrawResult, IRenderableBitmap>(DrawResult.GenericFailure, null);
             
             using (var surface = _factory.CreateRenderSurface(clipWidth, clipHeight))
-            using (var gfx = _factory.CreatePDFGraphics(surface, APDFGraphicsType.Render, 1f))
+            using (var gfx = _factory.CreatePDFGraphics(surface, APDFGraphicsType.Normal, 1f))
             {
                 var page = request.Page;
                 var matrix = BBMatrix.Identity;
-                gfx.PushGS(GSCloneEnum.DeepClone);
+                gfx.PushGS(GSCloneEnum.FullwText);
 
                 // Makes the clip relative to the crop box origin so the translations below work in
                 // page-local units.
