@@ -10,5 +10,6 @@ namespace Microsoft.Office.Interop.Word
 	public interface Window
 	{
 		bool EnvelopeVisible { get; }
+		void GetPoint(out int ScreenPixelsLeft, out int ScreenPixelsTop, out int ScreenPixelsWidth, out int ScreenPixelsHeight, object obj);
 	}
 }

@@ -6,12 +6,12 @@ using Mirilix.Core.Utilities.UI.Support;
 using DradeZa.Forms;
 using Mirilix.Types.Core.Enums;
 using Mirilix.Core.Utilities.Interop;
-
-using Word = Microsoft.Office.Interop.Word;
 using Mirilix.Core.PDF;
 
 namespace Mirilix.DistilleryMS.Word
 {
+    using Word = Microsoft.Office.Interop.Word;
+
     /// <summary>
     /// Describes one Word content control as a PDF form field. Size and indent are filled in later
     /// by GetSizeInWord and GetWordIndent.
@@ -82,7 +82,7 @@ namespace Mirilix.DistilleryMS.Word
                     break;
                 case Word.WdContentControlType.wdContentControlDropdownList:
                 case Word.WdContentControlType.wdContentControlComboBox:
-                    type = FormFieldTypeEnu.Choice;
+                    type = FormFieldTypeEnu.Combobox;
                     var controlText = control.Range.Text;
                     foreach (Word.ContentControlListEntry item in control.DropdownListEntries)
                     {
@@ -90,7 +90,7 @@ namespace Mirilix.DistilleryMS.Word
                         value = value ?? string.Empty;
                         if (display == controlText)
                             chosenIdx = optionIdx;
-                        choice.Add(new AcroFormFieldChoice.ChoiceOptionItem(display: display, export: display));
+                        choice.Add(new AcroFormFieldChoice.ChoiceOptionItem(pExport: display, pOption: display));
                         optionIdx += 1;
                     }
                     // If the shown text matches no entry, it is inserted as option 0 and selected.
@@ -99,11 +99,11 @@ namespace Mirilix.DistilleryMS.Word
                     {
                         chosenIdx = 0;
                         if (!string.IsNullOrEmpty(controlText))
-                            choice.Insert(0, new AcroFormFieldChoice.ChoiceOptionItem(display: controlText, export: controlText));
+                            choice.Insert(0, new AcroFormFieldChoice.ChoiceOptionItem(pExport: controlText, pOption: controlText));
                     }
                     // This last item is not a real option. It carries the selected index as text,
                     // e.g. "2".
-                    choice.Add(new AcroFormFieldChoice.ChoiceOptionItem(display: chosenIdx.ToString(), export: chosenIdx.ToString()));
+                    choice.Add(new AcroFormFieldChoice.ChoiceOptionItem(pExport: chosenIdx.ToString(), pOption: chosenIdx.ToString()));
                     value = choice;
                     break;
                 case Word.WdContentControlType.wdContentControlCheckBox:
@@ -114,7 +114,7 @@ namespace Mirilix.DistilleryMS.Word
                     {
                         checkStyle = GetCheckStyle(text);
                     }
-                    type = FormFieldTypeEnu.CheckBox;
+                    type = FormFieldTypeEnu.Checkbox;
                     value = control.Checked;
                     break;
                 case Word.WdContentControlType.wdContentControlRepeatingSection:
@@ -281,7 +281,7 @@ namespace Mirilix.DistilleryMS.Word
         internal void GetWordIndent(Word.Range range, bool isOffice365)
         {
             Indent = 0f;
-            if (Type == FormFieldTypeEnu.CheckBox)
+            if (Type == FormFieldTypeEnu.Checkbox)
             {
                 Indent = 3f;
             }
@@ -357,7 +357,7 @@ namespace Mirilix.DistilleryMS.Word
 
             switch (Type)
             {
-                case FormFieldTypeEnu.CheckBox:
+                case FormFieldTypeEnu.Checkbox:
                     // Check boxes are padded to at least 7 points wide, e.g. width 5 adds 2, width
                     // 9 adds 0.
                     defaultWidth = Math.Max(7f - wordWidthInInches, 0);
