@@ -5,6 +5,8 @@ using SelviDex;
 using Microsoft.Win32;
 using Mirilix.Utilities;
 using Mirilix.Utilities.GUI;
+using Mirilix.Core.Utilities.UI;
+using Mirilix.Core.Utilities.Dependencies;
 using System.Xml;
 
 namespace TorraBex
@@ -46,12 +48,11 @@ namespace TorraBex
         private static BBMsgBox bbMsgBox;
 
         // Required by Mirilix
-        public InventorPlugin(int[] pProductCodes) : base(pProductCodes)
+        public InventorPlugin(int[] pProductCodes) : base()
         {
             // The log is opened here, before any other member runs, so later calls such as
-            // Initialize can write to it; the serial number is taken from the product codes passed
-            // to the base constructor.
-            PushbuttonPub.log.Open("PbPlusInventor.log", "Inventor v" + PushbuttonPub.GetVersion() + " dll:" + this.Version(), PushbuttonPub.GetSerialNumber(base.ProductCodes));
+            // Initialize can write to it.
+            UtilitiesFactory.Worker.OpenLog(PushbuttonPub.log, "PbPlusInventor.log", "Inventor v" + PushbuttonPub.Version + " dll:" + this.Version());
 
             // The message box holds the help file path read once at construction; a registry
             // change after this point is not picked up.
@@ -127,6 +128,17 @@ namespace TorraBex
         public override string GetProductName()
         {
             return "Inventor";
+        }
+
+        // The plug-in was written for Inventor 2014.
+        public override int GetProductYear()
+        {
+            return 2014;
+        }
+
+        public override pbPluginType PluginType
+        {
+            get { return pbPluginType.Inventor; }
         }
 
         // This does not get hit.

@@ -43,6 +43,11 @@ namespace SelviDex
         /// <summary>
         /// Outlook native application
         /// </summary>
-        Outlook
+        Outlook,
+
+        /// <summary>
+        /// Inventor native application
+        /// </summary>
+        Inventor
     }
 }
