@@ -15,6 +15,8 @@ namespace Microsoft.Office.Core
 	{
 		// Read by the add-ins through late binding as the "Item" property.
 		CommandBar this[object Index] { get; }
+		CommandBar Add([Optional] object Name, [Optional] object Position, [Optional] object MenuBar, [Optional] object Temporary);
+		CommandBarControl FindControl([Optional] object Type, [Optional] object Id, [Optional] object Tag, [Optional] object Visible);
 	}
 
 	public interface CommandBar
@@ -24,6 +26,10 @@ namespace Microsoft.Office.Core
 		void Delete();
 		CommandBarControls Controls { get; }
 		bool Visible { get; set; }
+		int Left { get; set; }
+		int Top { get; set; }
+		MsoBarPosition Position { get; set; }
+		int RowIndex { get; set; }
 	}
 
 	public interface CommandBarControl

@@ -58,6 +58,7 @@ namespace Mirilix.Tests.Part002
 			public bool Visible { get; set; }
 			public CommandBarControl FindControl(object Type, object Id, object Tag, object Visible, object Recursive) => null;
 			public void Delete() { }
+			public int Left { get; set; } public int Top { get; set; } public MsoBarPosition Position { get; set; } public int RowIndex { get; set; } // the stand-in's bar also has its place; unused here
 		}
 
 		public class Bars : CommandBars
@@ -72,6 +73,7 @@ namespace Mirilix.Tests.Part002
 				List.Add(bar);
 				return bar;
 			}
+			public CommandBarControl FindControl(object Type, object Id, object Tag, object Visible) => null;
 		}
 
 		public class RibbonControl : IRibbonControl

@@ -52,6 +52,7 @@ namespace Mirilix.Tests.OfficeLibrary
 			public bool Visible { get; set; }
 			public CommandBarControl FindControl(object Type, object Id, object Tag, object Visible, object Recursive) => null;
 			public void Delete() { }
+			public int Left { get; set; } public int Top { get; set; } public MsoBarPosition Position { get; set; } public int RowIndex { get; set; } // the stand-in's bar also has its place; unused here
 		}
 
 		public class HostBars : CommandBars
@@ -60,6 +61,8 @@ namespace Mirilix.Tests.OfficeLibrary
 			// Like the office programs, an unknown bar name is an error.
 			public CommandBar this[object Index] => List.FirstOrDefault(b => b.Name == (string)Index)
 				?? throw new ArgumentException("No command bar named " + Index);
+			public CommandBar Add(object Name, object Position, object MenuBar, object Temporary) => null; // the stand-in's bars also add and find; unused here
+			public CommandBarControl FindControl(object Type, object Id, object Tag, object Visible) => null;
 		}
 
 		public class HostApp

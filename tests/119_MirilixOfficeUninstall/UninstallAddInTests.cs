@@ -34,6 +34,7 @@ namespace Mirilix.Tests.OfficeUninstall
 		public void Delete() => Bars.List.Remove(this);
 		CommandBarControls CommandBar.Controls => null; // the stand-in's bar also lists its controls and shows; unused here
 		public bool Visible { get; set; }
+		public int Left { get; set; } public int Top { get; set; } public MsoBarPosition Position { get; set; } public int RowIndex { get; set; } // the stand-in's bar also has its place; unused here
 	}
 
 	public class HostBars : CommandBars
@@ -44,6 +45,8 @@ namespace Mirilix.Tests.OfficeUninstall
 		public CommandBar this[object Index] => List.FirstOrDefault(b => b.Name == (string)Index)
 			?? throw new ArgumentException("No command bar named " + Index);
 		public IEnumerable<string> Tags => List.SelectMany(b => b.Controls.Select(c => b.Name + "/" + c.Tag));
+		CommandBar CommandBars.Add(object Name, object Position, object MenuBar, object Temporary) => Add((string)Name); // the stand-in's bars also add and find; FindControl unused here
+		CommandBarControl CommandBars.FindControl(object Type, object Id, object Tag, object Visible) => null;
 	}
 
 	public class WordHost : Microsoft.Office.Interop.Word.Application
@@ -66,6 +69,8 @@ namespace Mirilix.Tests.OfficeUninstall
 		public CommandBars CommandBars { get; set; }
 		public string Version { get; set; }
 		public Microsoft.Office.Interop.Outlook.Explorer ActiveExplorer() => this;
+		public Microsoft.Office.Interop.Outlook.NameSpace Session => null; // the stand-in's explorer also has its session and quit event; unused here
+		public event Microsoft.Office.Interop.Outlook.ApplicationEvents_11_QuitEventHandler Quit { add { } remove { } }
 	}
 
 	[Collection("Assembly resolvers")]

@@ -173,7 +173,7 @@ namespace Mirilix.CalsaNia2 {
     }
 
     protected override void CreatePlugin() {
-      m_oPushbuttonPub = new SDK.PushbuttonPub();
+      m_oPushbuttonPub = new SelviDex.PushbuttonPub();
       m_oPushbuttonPub.SetNativeApp("Outlook", CoreLoc.Translated.SubProductOutlook, m_oOutlookApp);
       // This uses the main window of the first OUTLOOK process. If none is found, m_iHwnd keeps
       // its previous value.
@@ -212,6 +212,27 @@ namespace Mirilix.CalsaNia2 {
     }
 
     #region IDTExtensibility Implementation
+
+    public void OnConnection(object application, ext_ConnectMode connectMode, object addInInst, ref Array custom) {
+      // Every failure is swallowed so that setup problems never stop Outlook from loading.
+      try {
+        m_oApplicationObject = application;
+        m_oAddInInstance = addInInst;
+        m_oOutlookApp = (Outlook.Application)application;
+        m_oOutlookApp.Quit += OutlookQuit;
+
+        // Old items are removed first. An uninstall then removes everything; with the ribbon
+        // (2007 and later) the command-bar items are removed rather than the toolbar created.
+        RemoveOld();
+        if (Uninstall())
+          RemoveAll(HostAppEnum.Outlook, true, m_oOutlookApp.ActiveExplorer().CommandBars);
+        else if (Is2007)
+          RemoveAll(HostAppEnum.Outlook, false, m_oOutlookApp.ActiveExplorer().CommandBars);
+        else
+          DoCreateToolbar();
+      } catch {
+      }
+    }
 
     public void OnDisconnection(ext_DisconnectMode disconnectMode, ref Array custom) {
       AssemblyResolver.Disconnect();
@@ -276,11 +297,11 @@ namespace Mirilix.CalsaNia2 {
 
       // Fields are read by position, so their order must stay in step with SaveToolbar.
       string[] olbarPosValues = oToolbarPosStr.Split(new[] { '|' });
-      m_oToolBar.Left = Convert.ToInt32(olbarPosValues[0]);
-      m_oToolBar.Top = Convert.ToInt32(olbarPosValues[1]);
-      m_oToolBar.Visible = Convert.ToBoolean(olbarPosValues[2]);
-      m_oToolBar.Position = (MsoBarPosition)Convert.ToInt32(olbarPosValues[3]);
-      m_oToolBar.RowIndex = Convert.ToInt32(olbarPosValues[4]);
+      m_oToolBar.Left = System.Convert.ToInt32(olbarPosValues[0]);
+      m_oToolBar.Top = System.Convert.ToInt32(olbarPosValues[1]);
+      m_oToolBar.Visible = System.Convert.ToBoolean(olbarPosValues[2]);
+      m_oToolBar.Position = (MsoBarPosition)System.Convert.ToInt32(olbarPosValues[3]);
+      m_oToolBar.RowIndex = System.Convert.ToInt32(olbarPosValues[4]);
       regKey.Close();
     }
 
