@@ -11,7 +11,9 @@ using Xunit;
 namespace Mirilix.Tests.Registration
 {
     // The older registration line (RegStein) on a machine with no licence. Every key used here is
-    // made up and refused by the key coder; the licensing service is the refusing stand-in.
+    // made up and refused by the key coder; the licensing service is the refusing stand-in. The
+    // Sequencer's licence check (029's job tests) shows its message through the same static box.
+    [Collection("Sequencer")]
     public class RegSteinTests
     {
         private static readonly Assembly Reg = typeof(RegStein).Assembly;
