@@ -29,7 +29,7 @@ namespace Mirilix.WelvoDor
                 // Initialization is needed because the about window is opened through
                 // m_oPushbuttonPub.
                 pbResult initResult = this.Initialize(commandData);
-                if (initResult != pbResult.eSuccess)
+                if (initResult != pbResult.pbSuccess)
                 {
                     message = GetErrorMessageString(initResult);
                     return Result.Failed;

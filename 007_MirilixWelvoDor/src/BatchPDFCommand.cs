@@ -29,7 +29,7 @@ namespace Mirilix.WelvoDor
             {
                 // Must succeed before m_oPushbuttonPub is used below.
                 pbResult initResult = this.Initialize(commandData);
-                if (initResult != pbResult.eSuccess)
+                if (initResult != pbResult.pbSuccess)
                 {
                     message = GetErrorMessageString(initResult);
                     return Result.Failed;

@@ -1,3 +1,4 @@
+using Autodesk.Revit.Attributes;
 using Autodesk.Revit.UI;
 
 namespace Mirilix.WelvoDor
@@ -20,7 +21,7 @@ namespace Mirilix.WelvoDor
             try
             {
                 var result = Initialize(commandData);
-                if (result != SelviDex.pbResult.S_OK)
+                if (result != SelviDex.pbResult.pbSuccess)
                 {
                     message = GetErrorMessageString(result);
                     return Result.Failed;

@@ -1,3 +1,4 @@
+using Autodesk.Revit.Attributes;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.DB;
 using System;
@@ -19,7 +20,7 @@ namespace Mirilix.WelvoDor
             try
             {
                 var result = Initialize(commandData);
-                if (result != SelviDex.pbResult.S_OK)
+                if (result != SelviDex.pbResult.pbSuccess)
                 {
                     message = GetErrorMessageString(result);
                     return Result.Failed;

@@ -8,13 +8,13 @@ using Autodesk.Revit.UI;
 using Mirilix.Core.Analytics;
 using Mirilix.Core.Brand;
 using Mirilix.Core.Graphics;
-using Mirilix.Core.Licensing;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Logger;
 using Mirilix.Core.Registration;
 using Mirilix.Core.SharedUtilities;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Dependencies;
+using Mirilix.Core.Utilities.Interfaces;
 using SelviDex;
 
 #endregion
@@ -96,7 +96,7 @@ namespace Mirilix.WelvoDor
             Process currentProcess = Process.GetCurrentProcess();
             IntPtr windowHandle = currentProcess.MainWindowHandle;
             // m_oApplication must already be set, which requires Initialize to have run first.
-            return PushbuttonPub.ShowRegister(windowHandle, productCodes, false, CoreLoc.Translated.SubProductRevitPlugin + "-" + m_oApplication.Application.VersionName);
+            return PushbuttonPub.ShowRegister(windowHandle, pbPluginType.Revit, false, CoreLoc.Translated.SubProductRevitPlugin + "-" + m_oApplication.Application.VersionName);
         }
 
         /// <summary>
@@ -114,7 +114,7 @@ namespace Mirilix.WelvoDor
         /// </summary>
         protected virtual pbResult Initialize(ExternalCommandData commandData)
         {
-            return pbResult.E_FAIL;
+            return pbResult.pbCreateNativeAppPluginFailed;
         }
 
         //----------------------------------------------------------------------------------
@@ -123,7 +123,7 @@ namespace Mirilix.WelvoDor
             string msgString = string.Empty;
             // The codes are read as offsets from NATIVE_APP_SYSTEM_ERROR: offset 0, 1 or 2 gives a
             // specific text, and every other result, S_OK included, gives "Undefined error.".
-            switch (result - pbResult.NATIVE_APP_SYSTEM_ERROR)
+            switch (result - pbResult.pbCreateNativeAppFailed)
             {
                 case (0):
                     msgString = "Create native application failed.";

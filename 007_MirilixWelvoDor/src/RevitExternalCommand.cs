@@ -3,10 +3,10 @@ using Autodesk.Revit;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.Attributes;
-using Autodesk.Revit.Exceptions;
 using SelviDex;
 using Mirilix.Core;
 using Mirilix.Core.Localization;
+using Mirilix.Core.Registration;
 
 namespace Mirilix.WelvoDor
 {
@@ -23,7 +23,7 @@ namespace Mirilix.WelvoDor
         {
             // Starts as success so an already initialized command returns at once without touching
             // the application again.
-            pbResult result = pbResult.eSuccess;
+            pbResult result = pbResult.pbSuccess;
 
             if (this.IsInitialized())
             {
@@ -32,14 +32,14 @@ namespace Mirilix.WelvoDor
 
             // Runs before the publishing object is created, so every command instance goes through
             // it first.
-            PushbuttonPub.TurnOnRegMutexes();
+            RegistrationCoreVM.TurnOnRegMutexes();
             m_oApplication = commandData.Application;
             m_oPushbuttonPub = new PushbuttonPub();
 
             // Register the host application with the publishing library.
-            result = m_oPushbuttonPub.SetNativeApp("Revit2017", CoreLoc.Translated.SubProductRevitPlugin + "-" + m_oApplication.Application.VersionName, m_oApplication, productCodes);
+            result = m_oPushbuttonPub.SetNativeApp("Revit2017", CoreLoc.Translated.SubProductRevitPlugin + "-" + m_oApplication.Application.VersionName, m_oApplication);
             // On failure m_bPushbuttonPub stays false, so the next command runs the setup again.
-            if (result != pbResult.eSuccess) {
+            if (result != pbResult.pbSuccess) {
                 return result;
             }
             // The host process's main window handle becomes the owner for dialogs opened through

@@ -19,7 +19,7 @@ namespace Mirilix.WelvoDor
             try
             {
                 var result = Initialize(commandData);
-                if (result != SelviDex.pbResult.S_OK)
+                if (result != SelviDex.pbResult.pbSuccess)
                 {
                     message = GetErrorMessageString(result);
                     return Result.Failed;

@@ -34,7 +34,7 @@ namespace Mirilix.WelvoDor
                 // Initialization runs before the registration check, because the check needs the
                 // publishing object.
                 pbResult initResult = this.Initialize(commandData);
-                if (initResult != pbResult.eSuccess)
+                if (initResult != pbResult.pbSuccess)
                 {
                     message = GetErrorMessageString(initResult);
                     return Result.Failed;

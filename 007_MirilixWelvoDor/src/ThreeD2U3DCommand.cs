@@ -34,7 +34,7 @@ namespace Mirilix.WelvoDor
             try
             {
                 pbResult initResult = this.Initialize(commandData);
-                if (initResult != pbResult.eSuccess)
+                if (initResult != pbResult.pbSuccess)
                 {
                     message = GetErrorMessageString(initResult);
                     return Result.Failed;

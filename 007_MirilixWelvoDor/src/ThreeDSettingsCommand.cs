@@ -1,3 +1,4 @@
+using Autodesk.Revit.Attributes;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.DB;
 using System;
@@ -22,7 +23,7 @@ namespace Mirilix.WelvoDor
             try
             {
                 SelviDex.pbResult result = Initialize(commandData);
-                if (result != SelviDex.pbResult.S_OK)
+                if (result != SelviDex.pbResult.pbSuccess)
                 {
                     message = GetErrorMessageString(result);
                     return Result.Failed;

@@ -27,6 +27,9 @@ namespace Mirilix.Core.Registration
         Mac         = 0x327, // 807
         Math        = 0x328, // 808
         Reader      = 0x329, // 809
+        PlumsailForRevit,
+        StudioSolo,
+        Revu,
     }
 
     /// <summary>

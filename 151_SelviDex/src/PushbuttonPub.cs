@@ -192,6 +192,22 @@ namespace SelviDex
         }
 
 
+        /// <summary>
+        /// Ends a use begun with ShowRegister. ShowRegister only checks the entitlement and takes no
+        /// seat, so there is nothing to hand back.
+        /// </summary>
+        public static void ReleaseLicense()
+        {
+        }
+
+        /// <summary>
+        /// Called by a host add-in when its host closes: ends the licence use of the session.
+        /// </summary>
+        public static void OnShutdown()
+        {
+            ReleaseLicense();
+        }
+
         public static System.Windows.Forms.DialogResult MsgBox(
         nint Hwnd, string pMsg
     )
