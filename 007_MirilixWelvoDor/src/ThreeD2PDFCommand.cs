@@ -7,6 +7,7 @@ using System.Runtime.ExceptionServices;
 using Autodesk.Revit;
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
+using View = Autodesk.Revit.DB.View;
 using Autodesk.Revit.UI;
 using SelviDex;
 using Mirilix.WelvoDor.ExternalCommands;

@@ -30,6 +30,7 @@ namespace Autodesk.Revit.DB
         OST_Views = -2000279,
         OST_Sheets = -2003100,
         OST_Viewports = -2000510,
+        OST_SectionBox = -2000301,
     }
 
     public class XYZ
@@ -85,6 +86,14 @@ namespace Autodesk.Revit.DB
         public double Scale => BasisX.GetLength();
         public XYZ OfPoint(XYZ p) => Origin + OfVector(p);
         public XYZ OfVector(XYZ v) => BasisX * v.X + BasisY * v.Y + BasisZ * v.Z;
+        public XYZ get_Basis(int index) => index == 0 ? BasisX : index == 1 ? BasisY : BasisZ;
+        public static Transform CreateRotation(XYZ axis, double angle)
+        {
+            // Rodrigues' rotation of the three unit axes about a unit axis through the origin.
+            XYZ k = axis.Normalize();
+            XYZ Rotate(XYZ v) => v * Math.Cos(angle) + k.CrossProduct(v) * Math.Sin(angle) + k * (k.DotProduct(v) * (1 - Math.Cos(angle)));
+            return new Transform { BasisX = Rotate(XYZ.BasisX), BasisY = Rotate(XYZ.BasisY), BasisZ = Rotate(XYZ.BasisZ) };
+        }
         public Transform Multiply(Transform r)
         {
             var t = new Transform();
@@ -112,6 +121,8 @@ namespace Autodesk.Revit.DB
     public class Color
     {
         public Color(byte red, byte green, byte blue) { Red = red; Green = green; Blue = blue; IsValid = true; }
+        Color() { }
+        public static Color InvalidColorValue => new Color();
         public byte Red { get; set; }
         public byte Green { get; set; }
         public byte Blue { get; set; }
@@ -143,6 +154,8 @@ namespace Autodesk.Revit.DB
         public string Name { get; set; }
         public ElementId Id { get; set; }
         public Material Material { get; set; }
+        public bool AllowsVisibilityControl { get; set; } = true;
+        public bool get_AllowsVisibilityControl(View view) => AllowsVisibilityControl;
     }
 
     public class Element
@@ -157,6 +170,10 @@ namespace Autodesk.Revit.DB
         public virtual BoundingBoxXYZ get_BoundingBox(View view) => null;
         public Parameter LookupParameter(string name) { foreach (Parameter p in Parameters) if (p.Definition?.Name == name) return p; return null; }
         public ElementId GetTypeId() => ElementId.InvalidElementId;
+        public ExternalFileReference ExternalFileReference { get; set; }
+        public ExternalFileReference GetExternalFileReference() => ExternalFileReference;
+        public List<ElementId> HiddenInViews { get; } = new List<ElementId>();
+        public bool IsHidden(View view) => HiddenInViews.Contains(view.Id);
     }
 
     public class Definition { public string Name { get; set; } }
@@ -174,6 +191,7 @@ namespace Autodesk.Revit.DB
         public int AsInteger() => Value is int i ? i : 0;
         public double AsDouble() => Value is double d ? d : 0;
         public ElementId AsElementId() => Value as ElementId;
+        public bool Set(int value) { Value = value; HasValue = true; return true; }
     }
 
     public class ParameterSet : IEnumerable
@@ -234,6 +252,11 @@ namespace Autodesk.Revit.DB
         public Level GenLevel { get; set; }
         public BoundingBoxUV Outline { get; set; }
         public string Title { get; set; }
+        public SunAndShadowSettings SunAndShadowSettings { get; set; } = new SunAndShadowSettings();
+        public Dictionary<int, OverrideGraphicSettings> ElementOverrides { get; } = new Dictionary<int, OverrideGraphicSettings>();
+        public OverrideGraphicSettings GetElementOverrides(ElementId id) => ElementOverrides.TryGetValue(id.IntegerValue, out var o) ? o : new OverrideGraphicSettings();
+        public List<ElementId> HiddenCategories { get; } = new List<ElementId>();
+        public bool GetCategoryHidden(ElementId categoryId) => HiddenCategories.Contains(categoryId);
     }
 
     public class BoundingBoxUV
@@ -249,6 +272,8 @@ namespace Autodesk.Revit.DB
         public bool IsPerspective { get; set; }
         public bool IsSectionBoxActive { get; set; }
         public BoundingBoxXYZ GetSectionBox() => null;
+        public ViewOrientation3D Orientation { get; set; } = new ViewOrientation3D(XYZ.Zero, XYZ.BasisY, -XYZ.BasisZ);
+        public ViewOrientation3D GetOrientation() => Orientation;
     }
 
     public class ViewSheet : View
@@ -323,6 +348,8 @@ namespace Autodesk.Revit.DB
         public Mesh Triangulate() => TriangulatedMesh;
         public Mesh Triangulate(double levelOfDetail) => TriangulatedMesh;
         public Mesh TriangulatedMesh { get; set; }
+        public List<Face> Regions { get; } = new List<Face>();
+        public IList<Face> GetRegions() => Regions;
     }
 
     public class FaceArray : IEnumerable

@@ -35,7 +35,7 @@ namespace Autodesk.Revit.Attributes
 
 namespace Autodesk.Revit.ApplicationServices
 {
-    public class Application
+    public partial class Application
     {
         public string VersionNumber { get; set; }
         public string VersionName { get; set; }

@@ -9,6 +9,8 @@ namespace Autodesk.Revit.DB
         public ModelPath(Guid projectGuid) { ProjectGuid = projectGuid; }
         public Guid ProjectGuid { get; }
         public Guid GetProjectGUID() => ProjectGuid;
+        public ModelPath(string userVisiblePath) { UserVisiblePath = userVisiblePath; }
+        public string UserVisiblePath { get; }
     }
 
     public partial class Document

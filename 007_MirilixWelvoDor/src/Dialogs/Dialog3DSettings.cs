@@ -8,6 +8,7 @@ using System.Windows.Forms;
 
 using DradeZa;
 using Mirilix.Core.Analytics;
+using AnalyticsCategory = Mirilix.Core.Analytics.AnalyticsCategory;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.UI.Framework;
@@ -100,7 +101,7 @@ namespace Mirilix.WelvoDor.Dialogs
                 case UnitsEnu.Inches:
                     labelUnits.Text = Mirilix.WelvoDor.Properties.Resources.StrInches;
                     break;
-                case UnitsEnu.Centimeter:
+                case UnitsEnu.Centimeters:
                     labelUnits.Text = Mirilix.WelvoDor.Properties.Resources.StrCM;
                     break;
             }
@@ -289,17 +290,17 @@ namespace Mirilix.WelvoDor.Dialogs
             PrinterSettings settings = new PrinterSettings();
             settings.PrinterName = UtilitiesFactory.Worker.GetBrand().PrinterName;
 
-            string defaultTemplate = PDF.APreferences.Keg.DefaultTemplateName;
+            string defaultTemplate = APreferences.Keg.DefaultTemplateName;
             comboBoxPageSize.Items.Clear();
 
             comboBoxPageSize.Items.Add(new PageSizeItem("<" + Resources.StrCustom + ">",
-                PDF.APreferences.Keg.DefaultPageWidth, PDF.APreferences.Keg.DefaultPageHeight));
+                APreferences.Keg.DefaultPageWidth, APreferences.Keg.DefaultPageHeight));
 
-            List<PDF.PageSizeItem> pageSizes = new List<PDF.PageSizeItem>();
+            List<PageSizeItem> pageSizes = new List<PageSizeItem>();
 
             foreach (System.Drawing.Printing.PaperSize ps in settings.PaperSizes)
             {
-                pageSizes.Add(new PDF.PageSizeItem(ps));
+                pageSizes.Add(new PageSizeItem(ps));
             }
 
             pageSizes.Sort();
@@ -363,7 +364,7 @@ namespace Mirilix.WelvoDor.Dialogs
                     {
                         case UnitsEnu.Inches:
                             break;
-                        case UnitsEnu.Centimeter:
+                        case UnitsEnu.Centimeters:
                             fValue = fValue / 2.54f;
                             break;
                     }
@@ -394,7 +395,7 @@ namespace Mirilix.WelvoDor.Dialogs
                 case UnitsEnu.Inches:
                     textBoxWidth.Text = m_fWidth.ToString();
                     break;
-                case UnitsEnu.Centimeter:
+                case UnitsEnu.Centimeters:
                     textBoxWidth.Text = (m_fWidth * 2.54f).ToString();
                     break;
             }
@@ -438,7 +439,7 @@ namespace Mirilix.WelvoDor.Dialogs
                     {
                         case UnitsEnu.Inches:
                             break;
-                        case UnitsEnu.Centimeter:
+                        case UnitsEnu.Centimeters:
                             fValue = fValue / 2.54f;
                             break;
                     }
@@ -469,7 +470,7 @@ namespace Mirilix.WelvoDor.Dialogs
                 case UnitsEnu.Inches:
                     textBoxHeight.Text = m_fHeight.ToString();
                     break;
-                case UnitsEnu.Centimeter:
+                case UnitsEnu.Centimeters:
                     textBoxHeight.Text = (m_fHeight * 2.54f).ToString();
                     break;
             }
@@ -621,7 +622,7 @@ namespace Mirilix.WelvoDor.Dialogs
                 {
                     case UnitsEnu.Inches:
                         break;
-                    case UnitsEnu.Centimeter:
+                    case UnitsEnu.Centimeters:
                         fNewWidth = fNewWidth / 2.54f;
                         fNewHeight = fNewHeight / 2.54f;
                         break;

@@ -2,11 +2,11 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Mirilix.WelvoDor.U3D;
 using Mirilix.Core.Localization;
-using Mirilix.Core.SharedUtilities.GUI;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.GUI;
 using Mirilix.Core.Utilities.Dependencies;
 using SelviDex;
+using Mirilix.Windows.Utilities.UI;
 using System;
 using System.Threading;
 using System.Windows.Forms;
@@ -62,8 +62,7 @@ namespace Mirilix.WelvoDor.ExternalCommands
             // Show progress wnd..
             FormProgress formProgress = FormProgress.ProgressShow(new WinWrapper(windowHandle),
                 new WaitCallback(DoProcessGenerateU3DFile),
-                UtilitiesFactory.Worker.GetBrand().ProductNameShort,
-                CoreLoc.Translated.MsgComplete);
+                UtilitiesFactory.Worker.GetBrand().ProductNameShort);
 
             // _context is only set once ExportModel has run. If the callback is missing or fails
             // before that point, this line throws.
@@ -96,14 +95,14 @@ namespace Mirilix.WelvoDor.ExternalCommands
                 }
                 // Set progress callback min and max values.
                 oCallback.Begin(0, 100);
-                oCallback.Result = (int)pbResult.OK;
+                oCallback.Result = (int)PluginResult.OK;
                 // Subscribed on every run; calling Export twice on one instance would export
                 // twice.
                 ExportModelEvent += ExportModel;
                 ((System.Windows.Forms.Form)oCallback).Invoke(ExportModelEvent, new object[] { oCallback });
                 // END is set only after the synchronous Invoke returns, marking the export as
                 // finished.
-                oCallback.Result = (int)pbResult.END;
+                oCallback.Result = (int)PluginResult.END;
                 // A short pause before End so the form can show its final state.
                 System.Threading.Thread.Sleep(100);
             }

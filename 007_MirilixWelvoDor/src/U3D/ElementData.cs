@@ -1,5 +1,3 @@
-using Mirilix.Plugin.Core.Utilities.Log;
-using Mirilix.Plugin.Types.Core;
 using Autodesk.Revit.DB;
 
 namespace Mirilix.WelvoDor.U3D

@@ -8,7 +8,6 @@ using System.Xml;
 using Autodesk.Revit.DB;
 using Mirilix.Core.NORTEVEX;
 using Mirilix.Core.NORTEVEX.BooleanOps;
-using Mirilix.Core.NORTEVEX.SerializationSupport;
 using Mirilix.Core.NORTEVEX.U3D;
 using Mirilix.Core.NORTEVEX.U3D.Blocks;
 using Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes;

@@ -1,11 +1,8 @@
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Mirilix.Core.Utilities;
-using Mirilix.Core.Utilities.Imaging;
 using Mirilix.Core.Utilities.GUI;
-using Mirilix.Plugin.Core.Utilities.Log;
-using Mirilix.Plugin.Types.Core;
-using Mirilix.Plugin.Types.BaseUtilities;
+using Mirilix.Windows.Utilities.UI;
 
 namespace Mirilix.WelvoDor.U3D
 {

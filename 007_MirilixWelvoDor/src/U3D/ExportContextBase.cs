@@ -18,11 +18,10 @@ using Mirilix.Core.NORTEVEX.U3D;
 using Mirilix.Core.NORTEVEX.U3D.Blocks;
 using Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes;
 using Mirilix.Core.SharedUtilities;
-using Mirilix.Core.SharedUtilities.GUI;
 using Mirilix.Core.Utilities;
-using Mirilix.Core.Utilities.Base;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.GUI;
+using Mirilix.Windows.Utilities.UI;
 using Microsoft.Win32;
 
 namespace Mirilix.WelvoDor.U3D
@@ -714,12 +713,12 @@ namespace Mirilix.WelvoDor.U3D
                     // holding just one item.
                     if (parentObject != null && parentObject.Children.Count > 1)
                     {
-                        elementData.Insert3DObject(u3D, parentObject);
+                        elementData.Insert3DObject(u3D, parentObject, null);
                     }
                     else if (parentObject != null && parentObject.Children.Count == 1)
                     {
                         parentObject.Children[0].Parent = null;
-                        elementData.Insert3DObject(u3D, parentObject.Children[0]);
+                        elementData.Insert3DObject(u3D, parentObject.Children[0], null);
                     }
                 }
                 #endregion

@@ -7,5 +7,6 @@ namespace Mirilix.WelvoDor.U3D
     {
         CompleteObject = 0,
         SplitObjectOnMaterial = 1,
+        OnePartObject = 2,
     }
 }

@@ -1,12 +1,13 @@
 using Autodesk.Revit.UI;
 using Mirilix.WelvoDor.Dialogs;
 using Mirilix.Core.SharedUtilities;
-using Mirilix.Core.SharedUtilities.GUI;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.GUI;
 using Mirilix.Core.Utilities.Redline;
 using SelviDex;
+using Mirilix.Windows.Utilities.Redline;
+using Mirilix.Windows.Utilities.UI;
 using Microsoft.Win32;
 using System;
 using System.Diagnostics;
@@ -177,7 +178,7 @@ namespace Mirilix.WelvoDor.U3D
             IntPtr hIntPtr = pProcess.MainWindowHandle;
 
             FormProgress formProgress = FormProgress.ProgressShow(new WW(hIntPtr), DoProcessGeneratePDFFile,
-                BbW.StrSavePDFFile, CoreLoc.Translated.MsgComplete);
+                BbW.StrSavePDFFile);
 
             // A result below zero is a failure and 2 is treated as cancelled; both return false.
             if (formProgress.Result < 0 || formProgress.Result == 2)
@@ -200,7 +201,7 @@ namespace Mirilix.WelvoDor.U3D
             IntPtr hIntPtr = pProcess.MainWindowHandle;
 
             FormProgress formProgress = FormProgress.ProgressShow(new WW(hIntPtr), DoProcessGenerateU3DFile,
-                UtilitiesFactory.Worker.GetBrand().ProductNameShort, CoreLoc.Translated.MsgComplete);
+                UtilitiesFactory.Worker.GetBrand().ProductNameShort);
 
             if (formProgress.Result < 0)
                 return false;

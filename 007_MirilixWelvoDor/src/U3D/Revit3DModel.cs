@@ -20,14 +20,14 @@ using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes;
 using Mesh = Autodesk.Revit.DB.Mesh;
 using View3D = Autodesk.Revit.DB.View3D;
+using View = Autodesk.Revit.DB.View;
 using Mirilix.Core.Graphics;
 using DradeZa.Annotations;
 using DradeZa.PDFGraphics3D;
 using DradeZa.PDFGraphics3DWin;
-using Mirilix.Core.SharedUtilities.GUI;
-using Mirilix.WelvoDor.Resources;
 using DradeZa.Util;
 using SelviDex;
+using Mirilix.Windows.Utilities.UI;
 
 #endregion
 
@@ -187,7 +187,7 @@ namespace Mirilix.WelvoDor.U3D
             U3DFile u3d, U3DBlockModelNode newModelNode, Revit3DObject obj, out BBColor4 diffuseColor)
         {
             //Get the material and shader for our child, parent gets default
-            U3DBlockMaterialResource childMaterialBlock = U3DBlockMaterialResource.GetDefault();
+            U3DBlockMaterialResource childMaterialBlock = U3DBlockMaterialResource.GetDefault(null);
             childMaterialBlock.SetName("material_" + m_iObjCount);
             if (obj.ObjectColor == null)
                 childMaterialBlock.DiffuseColor = new BBColor4(0.5f, 0.5f, 0.5f);
@@ -218,7 +218,7 @@ namespace Mirilix.WelvoDor.U3D
                 shaderIndex = u3d.MaterialResourcePalette.Count - 1;
                 m_oMatterialDescription.Add(matterialIndex, shaderIndex);
                 u3d.MaterialResourcePalette.Add(childMaterialBlock.Name, childMaterialBlock);
-                U3DBlockLitTextureShader childShaderBlock = U3DBlockLitTextureShader.GetDefault();
+                U3DBlockLitTextureShader childShaderBlock = U3DBlockLitTextureShader.GetDefault(null);
                 childShaderBlock.SetName("shader_" + shaderIndex);
                 childShaderBlock.SetMaterialName(childMaterialBlock.Name);
                 u3d.LitTextureShaderResourcePalette.Add(childShaderBlock.Name, childShaderBlock);
@@ -229,7 +229,7 @@ namespace Mirilix.WelvoDor.U3D
             }
             // Both new and reused materials attach the shader by name, so the name format here
             // must match the one at creation.
-            newModelNode.SetShadingModifier("shader_" + shaderIndex, ShaderAttribFlags.ATTR_LIT_TEX);
+            newModelNode.SetShadingModifier("shader_" + shaderIndex, (ShaderAttribFlags) 3);
             return shaderIndex;
         }
 
@@ -489,7 +489,7 @@ namespace Mirilix.WelvoDor.U3D
                 // Check if the object has any points
                 if (pointsCollection.Length > 0)
                 {
-                    U3DBlockLineSet lineSet = (U3DBlockLineSet)U3DBlockLineSet.GetDefault();
+                    U3DBlockLineSet lineSet = (U3DBlockLineSet)U3DBlockLineSet.GetDefault(null);
                     var pointCount = pointsCollection.Length;
                     BBVector3[] points = new BBVector3[pointCount];
                     for (int i = 0; i < pointCount; i++)
@@ -535,7 +535,7 @@ namespace Mirilix.WelvoDor.U3D
                         lineInfo.DiffuseColorIndices[1] = lineInfo.SecondPositionIndex;
                     }
                     U3DShadingDescription sd = new U3DShadingDescription();
-                    sd.Attributes = U3DShadingDescription.ShadingFlags.HAS_SHADER_ID;
+                    sd.Attributes = (U3DShadingDescription.ShadingFlags) 1;
                     sd.OriginalShadingID = (uint)shaderIndex + 1;
                     lineSet.LineSetDescription.AddShadingDescription(sd);
 
@@ -1160,12 +1160,12 @@ namespace Mirilix.WelvoDor.U3D
                 DradeZa.Document doc = docs.CreateNewDocument();
                 var threeDSettings = new ThreeDSettings();
                 threeDSettings.Load();
-                DradeZa.DocumentTransaction tran = doc.TransactionStart("*CreatePDFfromU3DTransaction", DradeZa.DocTransRebuildEnum.NONE, null);
+                DradeZa.DocumentTransaction tran = doc.TransactionStart("*CreatePDFfromU3DTransaction", DradeZa.DocTransRebuildEnum.none, null);
                 try
                 {
                     Application.DoEvents();
                     SelviDex.PushbuttonPub.log.Log("Insert page...");
-                    doc.Pages.Insert(0, threeDSettings.Width, threeDSettings.Height, 1, DradeZa.Page.PageStyleEnum.CONTENT, null, 0);
+                    doc.Pages.Insert(0, threeDSettings.Width, threeDSettings.Height, 1, DradeZa.Page.PageStyleEnum.Blank, null, 0);
 
                     DradeZa.Page page = doc.DocCatalog.Pages[0];
                     if (page != null)
@@ -1188,9 +1188,9 @@ namespace Mirilix.WelvoDor.U3D
 
                             // SetAsDefault is a flag in the view-add setting, so it is tested with
                             // a mask.
-                            bool setAsDefault = (viewType & View3DAddType.SetAsDefault) == View3DAddType.SetAsDefault;
+                            bool setAsDefault = (viewType & View3DAddType.Replace_Views) == View3DAddType.Replace_Views;
                             bool oldRelStyle = false;
-                            var viewList = ViewListBuilder.BuildViews(ann, false, viewType, threeDSettings.Background.ToBBColor(), lightType, renderMode, out oldRelStyle);
+                            var viewList = ViewListBuilder.BuildViews(ann, false, (DradeZa.PDFGraphics3D.View3DAddType)viewType, threeDSettings.Background.ToBBColor(), (Lighting3D.Lighting3DEnum)lightType, (RenderMode3D.RenderModeEnum)renderMode, out oldRelStyle);
                             if (!ann.SetModelViews(setAsDefault, false, oldRelStyle, viewList))
                             {
                                 return false;
@@ -1201,7 +1201,7 @@ namespace Mirilix.WelvoDor.U3D
                         // with the page.
                         page.Annotations.Unload(true);
                         SelviDex.PushbuttonPub.log.Log("Save PDF file...");
-                        var ok = doc.SaveAs(outputPDFFileName, DradeZa.Document.SaveTypeEnum.PDF);
+                        var ok = doc.SaveAs(outputPDFFileName, DradeZa.Document.SaveTypeEnum.Publish, -1);
                         return ok;
                     }
                 }
