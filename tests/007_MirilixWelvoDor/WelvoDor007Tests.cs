@@ -77,5 +77,32 @@ namespace Mirilix.Tests.WelvoDor007
             Assert.Equal(Result.Failed, Run(new W.ShowLogCommand(), out string message));
             Assert.Equal("Could not create Mirilix Plugin for Revit.", message);
         }
+        [Fact]
+        public void ThreeDToPdfCommandStopsWhenNoRevitPlugInIsRegistered()
+        {
+            Assert.Equal(Result.Failed, Run(new W.ThreeD2PDFCommand(), out string message));
+            Assert.Equal("Could not create Mirilix Plugin for Revit.", message);
+        }
+
+        [Fact]
+        public void ThreeDToU3DCommandStopsWhenNoRevitPlugInIsRegistered()
+        {
+            Assert.Equal(Result.Failed, Run(new W.ThreeD2U3DCommand(), out string message));
+            Assert.Equal("Could not create Mirilix Plugin for Revit.", message);
+        }
+
+        [Fact]
+        public void ThreeDToClipboardCommandStopsWhenNoRevitPlugInIsRegistered()
+        {
+            Assert.Equal(Result.Failed, Run(new W.ThreeD2ClipboardCommand(), out string message));
+            Assert.Equal("Could not create Mirilix Plugin for Revit.", message);
+        }
+
+        [Fact]
+        public void ThreeDSettingsCommandStopsWhenNoRevitPlugInIsRegistered()
+        {
+            Assert.Equal(Result.Failed, Run(new W.ThreeDSettingsCommand(), out string message));
+            Assert.Equal("Could not create Mirilix Plugin for Revit.", message);
+        }
     }
 }
