@@ -166,7 +166,8 @@ namespace Autodesk.Revit.DB
         public Category Category { get; set; }
         public string UniqueId { get; set; }
         public ParameterSet Parameters { get; } = new ParameterSet();
-        public virtual GeometryElement get_Geometry(Options options) => null;
+        public GeometryElement Geometry { get; set; }
+        public virtual GeometryElement get_Geometry(Options options) => Geometry;
         public virtual BoundingBoxXYZ get_BoundingBox(View view) => null;
         public Parameter LookupParameter(string name) { foreach (Parameter p in Parameters) if (p.Definition?.Name == name) return p; return null; }
         public ElementId GetTypeId() => ElementId.InvalidElementId;
@@ -271,7 +272,8 @@ namespace Autodesk.Revit.DB
     {
         public bool IsPerspective { get; set; }
         public bool IsSectionBoxActive { get; set; }
-        public BoundingBoxXYZ GetSectionBox() => null;
+        public BoundingBoxXYZ SectionBox { get; set; }
+        public BoundingBoxXYZ GetSectionBox() => SectionBox;
         public ViewOrientation3D Orientation { get; set; } = new ViewOrientation3D(XYZ.Zero, XYZ.BasisY, -XYZ.BasisZ);
         public ViewOrientation3D GetOrientation() => Orientation;
     }

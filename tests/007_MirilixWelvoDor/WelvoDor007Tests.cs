@@ -104,5 +104,44 @@ namespace Mirilix.Tests.WelvoDor007
             Assert.Equal(Result.Failed, Run(new W.ThreeDSettingsCommand(), out string message));
             Assert.Equal("Could not create Mirilix Plugin for Revit.", message);
         }
+        // The U3D export as the host runs it: Revit's CustomExporter walks the active 3D view and
+        // calls the add-in's export context for each element; Finish writes the U3D file.
+        [Fact]
+        public void ExportContextWritesTheActive3DViewToAU3DFile()
+        {
+            var doc = new Document { Title = "Model.rvt" };
+            var view = new View3D { Id = new ElementId(1), Document = doc, Title = "{3D}", ViewDirection = new XYZ(-1, -1, -1) };
+            view.SectionBox = new BoundingBoxXYZ { Min = new XYZ(-1, -1, -1), Max = new XYZ(1, 1, 1) };
+            view.Orientation = new ViewOrientation3D(new XYZ(10, 10, 10), XYZ.BasisZ, new XYZ(-1, -1, -1).Normalize());
+            doc.ActiveView = view;
+            var mesh = new Mesh();
+            mesh.VertexList.AddRange(new[] { XYZ.Zero, XYZ.BasisX, XYZ.BasisY });
+            mesh.TriangleList.Add(new MeshTriangle { Vertices = new[] { XYZ.Zero, XYZ.BasisX, XYZ.BasisY }, Indices = new uint[] { 0, 1, 2 } });
+            var face = new Face { TriangulatedMesh = mesh, Area = 0.5 };
+            var solid = new Solid { Volume = 1 };
+            solid.Faces.Append(face);
+            var geometry = new GeometryElement();
+            geometry.Items.Add(solid);
+            var wall = new Element { Id = new ElementId(2), Document = doc, Name = "Wall", UniqueId = "wall-2", Category = new Category { Name = "Walls", Id = new ElementId(-2000011) }, Geometry = geometry };
+            doc.Elements[2] = wall;
+            string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "WelvoDor007-" + System.Guid.NewGuid() + ".u3d");
+            using (var progress = new Mirilix.Windows.Utilities.UI.FormProgress("U3D"))
+            {
+                progress.Show();
+                var context = new WelvoDor007::Mirilix.WelvoDor.U3D.ExportContext(new UIDocument(doc), file, false, progress);
+                Assert.True(context.Start());
+                context.OnViewBegin(new ViewNode { ViewId = view.Id });
+                context.OnElementBegin(wall.Id);
+                context.OnElementEnd(wall.Id);
+                context.OnViewEnd(view.Id);
+                context.Finish();
+                // a failed write sets -1 on the progress window
+                Assert.NotEqual(-1, progress.Result);
+                progress.Close();
+            }
+            Assert.True(System.IO.File.Exists(file));
+            Assert.True(new System.IO.FileInfo(file).Length > 0);
+            System.IO.File.Delete(file);
+        }
     }
 }
