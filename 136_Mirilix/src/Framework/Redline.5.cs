@@ -948,37 +948,5 @@ namespace Mirilix.Framework
                 while (current != original);
             }
         }
-
-        /// <summary>
-        /// This is the only event here using the standard EventHandler&lt;EventArgs&gt; shape. Its
-        /// accessors still follow the same lock-free combine and swap as the others.
-        /// </summary>
-        public event EventHandler<EventArgs> OnLeftProject
-        {
-            add
-            {
-                EventHandler<EventArgs> current = this.egt;
-                EventHandler<EventArgs> original;
-                do
-                {
-                    original = current;
-                    EventHandler<EventArgs> updated = (EventHandler<EventArgs>)Delegate.Combine(original, value);
-                    current = System.Threading.Interlocked.CompareExchange<EventHandler<EventArgs>>(ref this.egt, updated, original);
-                }
-                while (current != original);
-            }
-            remove
-            {
-                EventHandler<EventArgs> current = this.egt;
-                EventHandler<EventArgs> original;
-                do
-                {
-                    original = current;
-                    EventHandler<EventArgs> updated = (EventHandler<EventArgs>)Delegate.Remove(original, value);
-                    current = System.Threading.Interlocked.CompareExchange<EventHandler<EventArgs>>(ref this.egt, updated, original);
-                }
-                while (current != original);
-            }
-        }
     }
 }

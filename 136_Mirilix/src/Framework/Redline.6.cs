@@ -167,7 +167,7 @@ namespace Mirilix.Framework
         /// </summary>
         /// <remarks>This is used by the spawned process to know that our setting has changed,
         /// so that the floating license will not be released (we are no longer in a project).</remarks>
-        public event EventHandler OnLeftProject;
+        public event EventHandler<EventArgs> OnLeftProject;
 
         public event HandlerCSIDfloat OnAnnotation3DUpdateCrossSectionValues;
 

@@ -49,14 +49,8 @@ namespace Mirilix.Framework
         public const float ZOOM_MINIMUM = 1F / 16F;
         #endregion Declarations
         #region Initialisation
-        public static bool IS_CES_BUILD;
         internal static int sCounter;
-        public static float SystemBaseScaleX;
-        public static float SystemBaseScaleY;
-        public static float BaseScaleX;
-        public static float BaseScaleY;
         internal static bool sFlag;
-        public static bool FullScreen;
         private DradeZa.Handler mHandler1;
         private DradeZa.Handler mHandler2;
         private DradeZa.Handler mHandler3;
