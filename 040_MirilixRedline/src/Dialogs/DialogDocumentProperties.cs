@@ -3,12 +3,11 @@ using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
 
-using Mirilix.Redline.DockTabs;
-using Mirilix.Redline.Dialogs.DocumentPropertyControls;
+using Mirilix.Framework.Dialogs.DocumentPropertyControls;
 
 using DradeZa;
 
-namespace Mirilix.Redline.Dialogs
+namespace Mirilix.Framework.Dialogs
 {
     /// <summary>
     /// Tabbed dialog that shows one Document through six property controls and applies their
@@ -212,23 +211,6 @@ namespace Mirilix.Redline.Dialogs
         }
 		#endregion
 
-        /// <summary>
-        /// Only the general, security and custom controls receive the Redline instance.
-        /// buttonOK_Click later reads m_oRedline to find the measure tab.
-        /// </summary>
-        public override void SetRedline( Redline pRedline )
-        {
-            this.m_oRedline = pRedline;
-
-            base.SetRedline(pRedline);
-
-            this.documentPropertiesControlGeneral.SetRedline(pRedline);
-            this.documentPropertiesControlSecurity.SetRedline(pRedline);
-            this.documentPropertiesControlCustom.SetRedline(pRedline);
-        }
-
-
-
         public DialogDocumentPropertiesTab CurrentTab
         {
             get { return (DialogDocumentPropertiesTab)this.tabControl1.SelectedIndex; }
@@ -288,23 +270,13 @@ namespace Mirilix.Redline.Dialogs
             {
                 // Initial view changes use their own transaction with the page-changed rebuild
                 // flag.
-                this.m_Document.TransactionStart(Properties.Resources.TransactionSetInitialView, DocTransRebuildEnum.Page_Changed, null);
+                this.m_Document.TransactionStart(Properties.Resources.TransactionSetInitialView, DocTransRebuildEnum.page, null);
                 this.documentPropertiesControlInitialValue.ApplyChanges();
             }
             finally
             {
                 this.m_Document.TransactionEnd();
             }
-
-            // Security, metadata and fonts are applied outside any transaction started here.
-            this.documentPropertiesControlSecurity.ApplyChanges();
-            this.documentPropertiesControlMetadata.ApplyChanges();
-            this.documentPropertiesControlFonts.ApplyChanges();
-
-            // The direct cast and call assume the measure dock tab exists. If FindDockTab returns
-            // null, this throws after the changes are already applied.
-            DockTabMeasure2 measureDockTab = (DockTabMeasure2)(this.m_oRedline.DockContainer.FindDockTab(typeof(DockTabMeasure2)));
-            measureDockTab.RefreshDisplay();
         }
     }
 }

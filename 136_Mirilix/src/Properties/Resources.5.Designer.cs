@@ -1440,5 +1440,17 @@ namespace Mirilix.Properties {
                 return ResourceManager.GetString("StrTo", cgr);
             }
         }
+        
+        public static string TransactionSetCustomProperty {
+            get {
+                return ResourceManager.GetString("TransactionSetCustomProperty", cgr);
+            }
+        }
+        
+        public static string TransactionSetInitialView {
+            get {
+                return ResourceManager.GetString("TransactionSetInitialView", cgr);
+            }
+        }
     }
 }
