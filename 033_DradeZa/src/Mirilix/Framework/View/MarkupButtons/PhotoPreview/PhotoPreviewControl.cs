@@ -6,10 +6,11 @@ using System.IO;
 using System.Windows.Forms;
 
 using Mirilix.Framework.Dialogs;
-using Mirilix.Framework.View.MarkupButtons.MarkupButton;
+using DradeZa;
 using DradeZa.Annotations;
 using DradeZa.Util;
 using Mirilix.Properties;
+using Mirilix.Core.Utilities.IO;
 using Mirilix.Utilities.GUI.Support;
 
 namespace Mirilix.Framework.View.MarkupButtons.PhotoPreview
@@ -34,11 +35,19 @@ namespace Mirilix.Framework.View.MarkupButtons.PhotoPreview
         /// </summary>
         public static readonly int PREVIEW_PADDING_VER = FormsUtil.ScaleUIHiRes(3) + TEXT_HEIGHT * 2;
 
+        /// <summary>
+        /// Left offsets of the first three buttons of a row: one padding before the first button
+        /// and between each pair.
+        /// </summary>
+        public static readonly int BUTTON_3_OFFSET = (BUTTON_SIZE * 2) + (BUTTON_PADDING * 3);
+        public static readonly int BUTTON_2_OFFSET = (BUTTON_SIZE) + (BUTTON_PADDING * 2);
+        public static readonly int BUTTON_1_OFFSET = (BUTTON_PADDING);
+
         #endregion
 
         #region Private Variables
 
-        private PhotoPreviewDropDown mDropDown;
+        private CameraDropDown mDropDown;
         private Rectangle mPreviewBounds;
         private Bitmap mPreviewImage;
         private IPhotoPreviewModel mModel;
@@ -51,7 +60,7 @@ namespace Mirilix.Framework.View.MarkupButtons.PhotoPreview
 
         #region Constructor
 
-        public PhotoPreviewControl(PhotoPreviewDropDown pDropDown, DocumentContext pDocumentContext, AnnotationMarkup pAnnMarkup)
+        public PhotoPreviewControl(CameraDropDown pDropDown, DocumentContext pDocumentContext, AnnotationMarkup pAnnMarkup, int pActiveIndex = -1)
         {
             this.AutoScaleMode = AutoScaleMode.None;
             this.DoubleBuffered = true;
@@ -109,6 +118,10 @@ namespace Mirilix.Framework.View.MarkupButtons.PhotoPreview
             // Invalidate and so leads to OnPaint iterating them.
             this.mButtons = mModel.CreateButtons();
 
+            // The drop-down may open on a given attachment; otherwise LoadPreview picks the first.
+            if (pActiveIndex != -1)
+                mModel.ActiveIndex = pActiveIndex;
+
             LoadPreview();
             mModel.RefreshDisplay();
         }
@@ -125,6 +138,21 @@ namespace Mirilix.Framework.View.MarkupButtons.PhotoPreview
             }
         }
 
+        /// <summary>
+        /// Index of the attachment shown; LoadPreview must be called after setting it.
+        /// </summary>
+        public int ActiveIndex
+        {
+            get
+            {
+                return mModel.ActiveIndex;
+            }
+            set
+            {
+                mModel.ActiveIndex = value;
+            }
+        }
+
         #endregion
 
         #region Public Methods
@@ -137,6 +165,42 @@ namespace Mirilix.Framework.View.MarkupButtons.PhotoPreview
         public void OnClose()
         {
             mModel.OnClose();
+        }
+
+        /// <summary>
+        /// Releases the cached preview bitmap while the drop-down shows the camera; LoadPreview
+        /// builds it again.
+        /// </summary>
+        public void StopPreview()
+        {
+            if (mPreviewImage != null)
+            {
+                mPreviewImage.Dispose();
+                mPreviewImage = null;
+            }
+        }
+
+        public void SwitchToCapture()
+        {
+            mDropDown.SetMode(CameraDropDownMode.Capture);
+        }
+
+        /// <summary>
+        /// A click on an item would close the menu at once; the close is cancelled and the menu
+        /// hidden on the next message so the item handler runs first.
+        /// </summary>
+        public void ShowContextMenu(ToolStripDropDown cm, Point point)
+        {
+            cm.OwnerItem = mDropDown.PreviewControlHost;
+            cm.Closing += (sender, e) =>
+            {
+                if (e.CloseReason == ToolStripDropDownCloseReason.ItemClicked)
+                {
+                    e.Cancel = true;
+                    BeginInvoke(new Action(cm.Hide));
+                }
+            };
+            cm.Show(this, point);
         }
 
         public bool ShowingDialog
@@ -212,7 +276,7 @@ namespace Mirilix.Framework.View.MarkupButtons.PhotoPreview
                             // The attachment is extracted to a temporary file so Bitmap can load
                             // it from disk; the file is deleted afterwards whether or not loading
                             // worked.
-                            string sTempFile = PDFUtil.GetTempFile("imagepreview", ext);
+                            string sTempFile = AFileSource.GetTempFile("imagepreview", ext);
                             try
                             {
                                 try
