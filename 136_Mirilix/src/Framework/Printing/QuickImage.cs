@@ -17,7 +17,7 @@ using DradeZa.PDFTypes;
 using Mirilix.Framework.Dialogs;
 using Mirilix.Windows.PDF.PDFGraphicsWin;
 using DradeZa.PDFGraphicsWin.GDI;
-using Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage;
+using DradeZa.Dependencies;
 using Mirilix.Core.Graphics;
 using Mirilix.Properties;
 using static DradeZa.APreferences;
@@ -403,7 +403,7 @@ namespace Mirilix.Framework.Printing
                         break;
                 }
 
-                ADrawImage pBMP = null;
+                PDFBitmap pBMP = null;
                 Bitmap pTiff = null;
                 
                 var fileList = new List<string>();
@@ -445,9 +445,8 @@ namespace Mirilix.Framework.Printing
                         // later pages are appended with SaveAdd, and the base image stays pinned
                         // until Flush.
                         pBMP = LoadDrawPageIntoImage(_pDoc.DocCatalog.Pages[_pSelectedPages[0]], saveType);
-                        fixed (byte* abmp = ((APDFBitmap)pBMP).LockBitsByteArr())
+                        using (PDFBitmapGDI firstBitmap = new PDFBitmapGDI(pBMP))
                         {
-                            PDFBitmapGDI firstBitmap = ((APDFBitmap)pBMP).GetPDFBitmap(new IntPtr(abmp)) as PDFBitmapGDI;
                             pTiff = firstBitmap.Bitmap;
                             pTiff.SetResolution(_dpi, _dpi);
                             pTiff.Save(_filename, encoder, encPrms);
@@ -459,10 +458,9 @@ namespace Mirilix.Framework.Printing
                                 if (_abortProcess)
                                     break;
 
-                                ADrawImage pNextPage = LoadDrawPageIntoImage(_pDoc.DocCatalog.Pages[_pSelectedPages[_currentPage]], saveType);
-                                fixed (byte* abmp2 = ((APDFBitmap)pNextPage).LockBitsByteArr())
+                                PDFBitmap pNextPage = LoadDrawPageIntoImage(_pDoc.DocCatalog.Pages[_pSelectedPages[_currentPage]], saveType);
+                                using (PDFBitmapGDI nextBitmapGdi = new PDFBitmapGDI(pNextPage))
                                 {
-                                    PDFBitmapGDI nextBitmapGdi = ((APDFBitmap)pNextPage).GetPDFBitmap(new IntPtr(abmp2)) as PDFBitmapGDI;
                                     Bitmap nextBitmap = nextBitmapGdi.Bitmap;
                                     nextBitmap.SetResolution(_dpi, _dpi);
                                     if (_abortProcess) break;
@@ -472,8 +470,7 @@ namespace Mirilix.Framework.Printing
                                     encPrms.Param[j] = new EncoderParameter(encEncPrms, (long)EncoderValue.FrameDimensionPage);
                                     pTiff.SaveAdd(nextBitmap, encPrms);
                                 }
-                                ((APDFBitmap)pNextPage).UnlockBitsByteArr();
-                                ((APDFBitmap)pNextPage).Dispose(); pNextPage = null;
+                                pNextPage.Dispose(); pNextPage = null;
                                 _currentPage++;
                             }
                             // Flush finalises the multi-page file. It also runs after a cancel, so
@@ -484,7 +481,6 @@ namespace Mirilix.Framework.Printing
                             pTiff.Dispose();
                             fileList.Add(_filename);
                         }
-                        ((APDFBitmap)pBMP).UnlockBitsByteArr();
                     }
                     else
                     {
@@ -492,12 +488,10 @@ namespace Mirilix.Framework.Printing
                         while (_currentPage < _pageCount)
                         {
                             pBMP = LoadDrawPageIntoImage(_pDoc.DocCatalog.Pages[_pSelectedPages[_currentPage]], saveType);
-                            fixed (byte* abmp3 = ((APDFBitmap)pBMP).LockBitsByteArr())
+                            using (PDFBitmapGDI pageBitmap = new PDFBitmapGDI(pBMP))
                             {
                                 if (_abortProcess)
                                     break;
-
-                                PDFBitmapGDI pageBitmap = ((APDFBitmap)pBMP).GetPDFBitmap(new IntPtr(abmp3)) as PDFBitmapGDI;
                                 pTiff = pageBitmap.Bitmap;
                                 pTiff.SetResolution(_dpi, _dpi);
 
@@ -511,7 +505,6 @@ namespace Mirilix.Framework.Printing
                             GC.Collect();
                             if (_abortProcess) break;
 
-                            ((APDFBitmap)pBMP).UnlockBitsByteArr();
                             _currentPage++;
                         }
                     }
@@ -525,11 +518,10 @@ namespace Mirilix.Framework.Printing
                     while (_currentPage < _pageCount)
                     {
                         pBMP = LoadDrawPageIntoImage(_pDoc.DocCatalog.Pages[_pSelectedPages[_currentPage]], saveType);
-                        fixed (byte* abmp4 = ((APDFBitmap)pBMP).LockBitsByteArr())
+                        using (PDFBitmapGDI bmp = new PDFBitmapGDI(pBMP))
                         {
                             if (_abortProcess)
                                 break;
-                            PDFBitmapGDI bmp = ((APDFBitmap)pBMP).GetPDFBitmap(new IntPtr(abmp4)) as PDFBitmapGDI;
                             pTiff = bmp.Bitmap;
                             pTiff.SetResolution(_dpi, _dpi);
                             string tempFileName = PDFUtil.GetFileNameFormat(_filename, _pageNumbering, _pSelectedPages, _currentPage);
@@ -540,7 +532,6 @@ namespace Mirilix.Framework.Printing
                         GC.Collect();
                         if (_abortProcess) break;
 
-                        ((APDFBitmap)pBMP).UnlockBitsByteArr();
                         _currentPage++;
                     }
                 }
@@ -629,7 +620,7 @@ namespace Mirilix.Framework.Printing
                 ImageCodecInfo encoder = null;
                 var encEncPrms = Encoder.SaveFlag;
                 int chosenColorDepth = 24;
-                ADrawImage pBMP = null;
+                PDFBitmap pBMP = null;
                 Bitmap pTiff = null;
                 var fileList = new List<string>();
                 string encoderType = String.Empty;
@@ -736,7 +727,7 @@ namespace Mirilix.Framework.Printing
                             // the document lock, but OutFiles keeps whatever value it had before.
                             if (pBMP is null)
                                 return;
-                            fixed (byte* abmp3 = ((APDFBitmap)pBMP).LockBitsByteArr())
+                            using (PDFBitmapGDI bmp = new PDFBitmapGDI(pBMP))
                             {
                                 // This break on abort leaves the retry loop, and the abort check
                                 // after the loop then ends the page loop.
@@ -744,10 +735,8 @@ namespace Mirilix.Framework.Printing
                                     break;
 
                                 // The resolution is set after drawing because _dpi may have been
-                                // lowered inside LoadDrawPageIntoImage; both the wrapper and the
-                                // GDI bitmap carry it so the saved file reports the reduced DPI.
-                                pBMP.SetResolution(_dpi, _dpi);
-                                var bmp = pBMP.GetPDFBitmap(new IntPtr(abmp3)) as PDFBitmapGDI;
+                                // lowered inside LoadDrawPageIntoImage; the GDI bitmap carries it
+                                // so the saved file reports the reduced DPI.
                                 pTiff = bmp.Bitmap;
                                 pTiff.SetResolution(_dpi, _dpi);
                                 string tempFileName = PDFUtil.GetFileNameFormat(filename, _pageNumbering, _pSelectedPages, _currentPage);
@@ -788,7 +777,6 @@ namespace Mirilix.Framework.Printing
                     GC.Collect();
                     if (_abortProcess) break;
 
-                    ((APDFBitmap)pBMP).UnlockBitsByteArr();
                     _currentPage++;
                 }
 
@@ -850,7 +838,7 @@ namespace Mirilix.Framework.Printing
         /// <summary>
         /// Draws a page into an image for converting into non-PDF formats
         /// </summary>
-        private ADrawImage LoadDrawPageIntoImage(Page pPage, SaveAsType pSaveAsType)
+        private PDFBitmap LoadDrawPageIntoImage(Page pPage, SaveAsType pSaveAsType)
         {
             return LoadDrawPageIntoImage(pPage, pSaveAsType, true, _drawText, false);
         }
@@ -862,9 +850,9 @@ namespace Mirilix.Framework.Printing
         /// <summary>
         /// Draws a page into an image for converting into non-PDF formats
         /// </summary>
-        private unsafe ADrawImage LoadDrawPageIntoImage(Page pPage, SaveAsType pSaveAsType, bool pDraws, bool pDrawText, bool pThrows = false)
+        private unsafe PDFBitmap LoadDrawPageIntoImage(Page pPage, SaveAsType pSaveAsType, bool pDraws, bool pDrawText, bool pThrows = false)
         {
-            ADrawImage bmp = null;
+            PDFBitmap bmp = null;
             try
             {
                 ReportProgress();
@@ -880,7 +868,7 @@ namespace Mirilix.Framework.Printing
                         // Pixel size is the page size in PDF points (72 per inch) scaled to _dpi,
                         // e.g. a 612 x 792 point page at 300 dpi gives 2550 x 3300 pixels; the
                         // fractional part is truncated.
-                        bmp = ADrawImage.CreateNew(null, null, (int)(pPage.Width / 72f * _dpi), (int)(pPage.Height / 72f * _dpi), PDFPixelFormat.PXL_FORMAT_ARGB32, false, false);
+                        bmp = new PDFBitmap((int)(pPage.Width / 72f * _dpi), (int)(pPage.Height / 72f * _dpi), PDFPixelFormat.Format32bppArgb);
                         break;
                     }
                     catch (OutOfMemoryException)
@@ -903,20 +891,18 @@ namespace Mirilix.Framework.Printing
                     }
                 }
                 
-                fixed (byte* abmp = bmp.LockBitsByteArr())
+                fixed (byte* abmp = bmp.GetBytes())
                 {
-                    PDFBitmapGDI bmp2 = bmp.GetPDFBitmap(new IntPtr(abmp)) as PDFBitmapGDI;
-                    Bitmap b = bmp2.Bitmap;
-                    bmp2.SetResolution(_dpi, _dpi);
+                    IRenderSurface bmp2 = bmp.GetRenderSurface(PDFGraphicsFactoryGDI.Instance, new IntPtr(abmp));
 
                     APDFGraphics g = null;
                     if (OnCreateGraphics != null)
                     {
-                        g = OnCreateGraphics(b, _dpi);
+                        g = OnCreateGraphics(bmp2, _dpi);
                     }
                     else
                     { 
-                        g = DradeZa.PDFGraphics.Rendering.APDFGraphics.FromImage(bmp2, APDFGraphicsType.APDFGraphics);
+                        g = DradeZa.PDFGraphics.Rendering.APDFGraphics.FromImage(bmp2, APDFGraphicsType.Normal);
                         g.IsPresentation = true;
                         g.ScaleTransform(_dpi / 72f, _dpi / 72f);
                     }
@@ -953,13 +939,13 @@ namespace Mirilix.Framework.Printing
                         pPage.DrawAnnotations(g, BBRectangleF.Empty, FILE_SOURCE, 0, 1.0f, 1.0f);
                     }
                     g.Dispose();
-                    b.Dispose();
+                    bmp2.Dispose();
                 }
 
                 switch (_colorSpace)
                 {
                     case ImageColorspace.Color:
-                        bmp.ConvertPixelFormat(PDFPixelFormat.PXL_FORMAT_RGB24);
+                        bmp.ConvertPixelFormat(PDFPixelFormat.Format24bppRgb);
                         break;
                     case ImageColorspace.CMYK:
                         bmp.ConvertToGrayscale();
