@@ -986,8 +986,8 @@ namespace Mirilix.Framework
 
             this.RefreshDocumentAndTabs(pDoc, true);
 
-            if (egu != null)
-                egu(pDoc);
+            if (OnPDFARefresh != null)
+                OnPDFARefresh(pDoc);
         }
 
         /// <summary>

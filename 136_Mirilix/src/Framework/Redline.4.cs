@@ -163,7 +163,7 @@ namespace Mirilix.Framework
                     invoker.BeginInvoke(new Handler(this.RefreshDisplay));
                     return;
                 }
-                this.ehf.DoRefreshDisplay();
+                this._container.DoRefreshDisplay();
                 this.eid.RefreshDisplay();
                 // Each dock tab is refreshed only if it has been loaded; the lookup result is cast
                 // with "as", so it relies on each name mapping to the matching tab type.
@@ -246,7 +246,7 @@ namespace Mirilix.Framework
             APreferences.Keg.ShowRulers = showRulers;
             // Only views whose setting differs are updated, avoiding a redundant property set on
             // views already in the new state.
-            foreach (DocumentView documentView in this.ehf.DocumentViews)
+            foreach (DocumentView documentView in this._container.DocumentViews)
             {
                 if (documentView.ShowRulers != showRulers)
                 {
@@ -256,23 +256,23 @@ namespace Mirilix.Framework
             this.RefreshDisplay();
         }
 
-        public IRedlineContainer Container => this.ehf;
+        public IRedlineContainer Container => this._container;
 
         /// <summary>
         /// Gets a pointer to the parent redline window object.
         /// </summary>
-        public IWin32Window ParentWindow => this.ehf.ParentWindow;
+        public IWin32Window ParentWindow => this._container.ParentWindow;
 
         /// <summary>
         /// Gets a flag that indicates whether the container's parent window has a valid handle.
         /// </summary>
-        public bool ParentWindowHasValidHandle => this.ehf.ParentWindowHasValidHandle;
+        public bool ParentWindowHasValidHandle => this._container.ParentWindowHasValidHandle;
 
         /// <summary>
         /// Gets the MainThreadInvoker.
         /// </summary>
         /// <returns>The MainThreadInvoker.</returns>
-        public IMainThreadInvoker GetInvoker() => this.ehf.GetInvoker();
+        public IMainThreadInvoker GetInvoker() => this._container.GetInvoker();
 
         /// <summary>
         /// Gets the control within the Redline weindow that currently has focus.
@@ -282,7 +282,7 @@ namespace Mirilix.Framework
         {
             // Returns null when the parent window is not a Control; otherwise falls back to the
             // parent itself when no focused descendant is found.
-            Control parent = this.ehf.ParentWindow as Control;
+            Control parent = this._container.ParentWindow as Control;
             if (parent != null)
             {
                 Control control = this.FindFocusedControl(parent);
@@ -304,7 +304,7 @@ namespace Mirilix.Framework
         /// <param name="pUncollapse">if set to <c>true</c> the immediate parent container will be uncollapsed.</param>
         public void AddDockTab(DockTab pDockTab, DockSideEnu pDockSide, bool pFirst, bool pUncollapse)
         {
-            this.ehf.AddDockTab(pDockTab, pDockSide, pFirst, pUncollapse);
+            this._container.AddDockTab(pDockTab, pDockSide, pFirst, pUncollapse);
         }
 
         public void ShowPreferences()
@@ -399,12 +399,12 @@ namespace Mirilix.Framework
 
         public void ResetProgress(DocumentContext pDocumentContext)
         {
-            this.ehf.ResetProgress(pDocumentContext);
+            this._container.ResetProgress(pDocumentContext);
         }
 
         public void SetProgress(DocumentContext pDocumentContext, ProgressModeEnu pProgressMode, Int32 pProgress)
         {
-            this.ehf.SetProgress(pDocumentContext, pProgressMode, pProgress);
+            this._container.SetProgress(pDocumentContext, pProgressMode, pProgress);
         }
 
         /// <summary>
@@ -414,7 +414,7 @@ namespace Mirilix.Framework
         public void Exit()
         {
             Form form = null;
-            Control parent = this.ehf.ParentWindow as Control;
+            Control parent = this._container.ParentWindow as Control;
             if (parent != null)
             {
                 form = parent.FindForm();

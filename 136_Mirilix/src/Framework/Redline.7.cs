@@ -38,7 +38,7 @@ namespace Mirilix.Framework
         {
             // Refresh is suspended while the nesting counter is above zero. Each DoSuspendRefresh
             // must be paired with one DoResumeRefresh, or the count never returns to zero.
-            get { return ehk > 0; }
+            get { return mStateCount > 0; }
         }
 
         /// <summary>
@@ -48,16 +48,16 @@ namespace Mirilix.Framework
         {
             // Once DoClose has set the closing flag, suspend calls are ignored. The counter then
             // stays where it was, so a resume after close does not undo a suspend made before it.
-            if (ehj)
+            if (_bClosing)
             {
                 return;
             }
             // This is a nesting counter, not a flag. Nested suspends stack up, and only the
             // outermost pair signals the change.
-            ehk++;
+            mStateCount++;
             // Listeners are told only on the transition from 0 to 1. With three nested suspends
             // (counts 1, 2, 3), they are signalled once.
-            if (ehk == 1 && egm != null)
+            if (mStateCount == 1 && egm != null)
             {
                 egm();
             }
@@ -68,16 +68,16 @@ namespace Mirilix.Framework
         /// </summary>
         public void DoResumeRefresh()
         {
-            if (ehj)
+            if (_bClosing)
             {
                 return;
             }
             // The counter is not clamped. An unmatched resume drives it negative, and a later
             // suspend then goes from -1 to 0 without signalling.
-            ehk--;
+            mStateCount--;
             // This uses <= rather than == so that a count pushed below zero still refreshes.
             // However, every resume at or below zero refreshes and signals again.
-            if (ehk <= 0)
+            if (mStateCount <= 0)
             {
                 RefreshDisplay();
                 if (egn != null)
@@ -101,11 +101,11 @@ namespace Mirilix.Framework
                 {
                     // The aborted mark is set before the timer stops. Code reading it afterwards
                     // can then tell a cancelled wait from a normal tick.
-                    eii = true;
+                    mTimerFlag = true;
                 }
                 // The timer is stopped whether or not pAbort is set. The aborted flag only adds
                 // information; it does not decide the stop.
-                eih.Stop();
+                mTimer.Stop();
                 if (egl != null)
                 {
                     egl();
@@ -126,7 +126,7 @@ namespace Mirilix.Framework
             {
                 // The timer is stopped first so each start produces a single tick, making the
                 // timer act as a one-shot delay.
-                eih.Stop();
+                mTimer.Stop();
                 if (egk != null)
                 {
                     egk();
@@ -144,7 +144,7 @@ namespace Mirilix.Framework
         public void DoLoad()
         {
             InitializeRedline();
-            ehl = true;
+            mInitialized = true;
             if (eev != null)
             {
                 eev();
@@ -161,7 +161,7 @@ namespace Mirilix.Framework
         {
             // The queued items are executed in the order they were added. The list is not cleared
             // here.
-            foreach (MessageDelayItem steItem in eik)
+            foreach (MessageDelayItem steItem in mMessageDelayItems)
             {
                 // Each item calls the original Do*Message method again. If the window handle is
                 // still not valid, that call adds the item to the same list again while it is
@@ -188,7 +188,7 @@ namespace Mirilix.Framework
         {
             // Refresh requests made while suspended are dropped, not queued. The final
             // DoResumeRefresh is what repaints the display.
-            if (ehj || this.Suspended == true)
+            if (_bClosing || this.Suspended == true)
             {
                 return;
             }
@@ -215,7 +215,7 @@ namespace Mirilix.Framework
         /// </summary>
         public void DoViewRefresh()
         {
-            if (ehj || this.Suspended == true)
+            if (_bClosing || this.Suspended == true)
             {
                 return;
             }
@@ -229,7 +229,7 @@ namespace Mirilix.Framework
             // refreshed.
             if (eez != null)
             {
-                foreach (Mirilix.Framework.View.DocumentView temp in ehf.DocumentViews)
+                foreach (Mirilix.Framework.View.DocumentView temp in _container.DocumentViews)
                 {
                     eez(temp);
                     temp.DocumentCanvas.ClearSelection();
@@ -244,7 +244,7 @@ namespace Mirilix.Framework
         public void DoViewRefresh(Document pDocument)
         {
             // A null document makes the call a no-op, including the display refresh.
-            if (ehj || pDocument == null || this.Suspended == true)
+            if (_bClosing || pDocument == null || this.Suspended == true)
             {
                 return;
             }
@@ -256,7 +256,7 @@ namespace Mirilix.Framework
             }
             if (eez != null)
             {
-                foreach (Mirilix.Framework.View.DocumentView temp in ehf.DocumentViews)
+                foreach (Mirilix.Framework.View.DocumentView temp in _container.DocumentViews)
                 {
                     Mirilix.Framework.View.DocumentContext tempDocContext = temp.DocumentContext;
                     // Views without a context, and views of other documents, are skipped. Only
@@ -277,7 +277,7 @@ namespace Mirilix.Framework
         /// </summary>
         public void DoBeforeViewSwitch(DocumentView pOldDocumentView)
         {
-            if (ehj)
+            if (_bClosing)
             {
                 return;
             }
@@ -295,7 +295,7 @@ namespace Mirilix.Framework
         /// </summary>
         public void DoViewSwitch(Mirilix.Framework.View.DocumentView pDocumentView)
         {
-            if (ehj)
+            if (_bClosing)
             {
                 return;
             }
@@ -313,7 +313,7 @@ namespace Mirilix.Framework
         /// <param name="pNewDocumentContext">The document context that will be activated</param>
         public void DoBeforeDocumentContextSwitch(Mirilix.Framework.View.DocumentContext pOldDocumentContext, Mirilix.Framework.View.DocumentContext pNewDocumentContext)
         {
-            if (ehj)
+            if (_bClosing)
             {
                 return;
             }
@@ -329,7 +329,7 @@ namespace Mirilix.Framework
         /// <param name="pNewDocumentContext">The document context that will be activated</param>
         internal void DoBeforeDocumentContextSwitch(Mirilix.Framework.View.DocumentContext pNewDocumentContext)
         {
-            if (ehj)
+            if (_bClosing)
             {
                 return;
             }
@@ -357,7 +357,7 @@ namespace Mirilix.Framework
         /// <param name="pDocumentContext">The new document context that is now active.</param>
         public void DoDocumentContextSwitch(Mirilix.Framework.View.DocumentContext pDocumentContext)
         {
-            if (ehj)
+            if (_bClosing)
             {
                 return;
             }
@@ -393,7 +393,7 @@ namespace Mirilix.Framework
         /// </summary>
         internal void DoBeforeDocumentContextHaveClosed(Mirilix.Framework.View.DocumentContext pDocumentContext)
         {
-            if (ehj)
+            if (_bClosing)
             {
                 return;
             }
@@ -416,7 +416,7 @@ namespace Mirilix.Framework
         /// </summary>
         internal void DoDocumentContextMinimize(Mirilix.Framework.View.DocumentContext pDocumentContext, bool pMinimize)
         {
-            if (ehj)
+            if (_bClosing)
             {
                 return;
             }
@@ -432,7 +432,7 @@ namespace Mirilix.Framework
         /// <param name="pPackage">the package to be displayed</param>
         public void DoPackageDocumentSwitch(PackageDocument pPackage)
         {
-            if (ehj)
+            if (_bClosing)
             {
                 return;
             }
@@ -447,7 +447,7 @@ namespace Mirilix.Framework
         /// <param name="pPackage">the package about to be closed</param>
         public void DoBeforePackageDocumentClose(PackageDocument pPackage)
         {
-            if (ehj)
+            if (_bClosing)
             {
                 return;
             }
@@ -462,7 +462,7 @@ namespace Mirilix.Framework
         /// </summary>
         internal void DoBeforeActiveDocumentContextClose()
         {
-            if (ehj)
+            if (_bClosing)
             {
                 return;
             }
@@ -478,15 +478,15 @@ namespace Mirilix.Framework
         /// <param name="pDocumentContext">The document context that is being closed.</param>
         internal void DoBeforeDocumentContextClosing(Mirilix.Framework.View.DocumentContext pDocumentContext)
         {
-            if (ehj)
+            if (_bClosing)
             {
                 return;
             }
             if (efl != null)
             {
-                // This asks ehf for the invoker, unlike the other methods here, which call
+                // This asks _container for the invoker, unlike the other methods here, which call
                 // GetInvoker on this instance.
-                IMainThreadInvoker te = ehf.GetInvoker();
+                IMainThreadInvoker te = _container.GetInvoker();
                 if (te.InvokeRequired == true)
                 {
                     // The multicast delegate itself is marshalled. Every listener runs on the UI
@@ -505,7 +505,7 @@ namespace Mirilix.Framework
         /// <param name="pRefreshDisplay">Whether to refresh the display afterwards.</param>
         public void DoBeforeDocumentContextClose(Mirilix.Framework.View.DocumentContext pDocumentContext, bool pRefreshDisplay)
         {
-            if (ehj)
+            if (_bClosing)
             {
                 return;
             }
@@ -525,7 +525,7 @@ namespace Mirilix.Framework
         /// <param name="pDocumentContext">The document context that has been closed.</param>
         public void DoDocumentContextClosed(Mirilix.Framework.View.DocumentContext pDocumentContext)
         {
-            if (ehj)
+            if (_bClosing)
             {
                 return;
             }
@@ -560,7 +560,7 @@ namespace Mirilix.Framework
             {
                 // The closing flag is set first. From here on, most Do* signals return at once, so
                 // listeners are not notified about documents that are being torn down.
-                ehj = true;
+                _bClosing = true;
                 Core.FloatingLicenseRelease();
                 Mirilix.Framework.View.DocumentContext temp = ActiveDocumentContext;
                 if (temp != null)
@@ -576,7 +576,7 @@ namespace Mirilix.Framework
                 // Archived documents are closed only when no open document belongs to the DMS. A
                 // single DMS document keeps them all open.
                 bool closearchived = true;
-                foreach (Document doc in ehg)
+                foreach (Document doc in _documents)
                 {
                     if (doc.DMSDocument != null)
                     {
@@ -584,7 +584,7 @@ namespace Mirilix.Framework
                         break;
                     }
                 }
-                ehg.CloseAll(false, closearchived);
+                _documents.CloseAll(false, closearchived);
                 if (eex != null)
                 {
                     eex();
@@ -632,7 +632,7 @@ namespace Mirilix.Framework
         /// </summary>
         internal void DoDocumentStructureChanged()
         {
-            if (ehj)
+            if (_bClosing)
             {
                 return;
             }
@@ -648,7 +648,7 @@ namespace Mirilix.Framework
         /// </summary>
         internal void DoDocumentMetadataChanged(Document pDocument)
         {
-            if (ehj)
+            if (_bClosing)
             {
                 return;
             }
@@ -767,7 +767,7 @@ namespace Mirilix.Framework
         /// </summary>
         internal void DoAnnotationSelect(List<DradeZa.Annotations.Annotation> pAnnotations)
         {
-            if (ehj)
+            if (_bClosing)
             {
                 return;
             }
@@ -784,7 +784,7 @@ namespace Mirilix.Framework
         /// </summary>
         internal void DoAnnotationCreateDontSave(DradeZa.Annotations.Annotation pAnnotation)
         {
-            if (ehj)
+            if (_bClosing)
             {
                 return;
             }
@@ -800,7 +800,7 @@ namespace Mirilix.Framework
         /// </summary>
         internal void DoAnnotationModified(DradeZa.Annotations.Annotation pAnnotation)
         {
-            if (ehj)
+            if (_bClosing)
             {
                 return;
             }
@@ -817,7 +817,7 @@ namespace Mirilix.Framework
         /// </summary>
         internal void DoAnnotationPlacedIn3DView()
         {
-            if (ehj)
+            if (_bClosing)
             {
                 return;
             }
@@ -833,7 +833,7 @@ namespace Mirilix.Framework
         /// </summary>
         internal void DoPart3DSelected(APart3D pPart, List<APart3D> pParts)
         {
-            if (ehj)
+            if (_bClosing)
             {
                 return;
             }
@@ -859,9 +859,9 @@ namespace Mirilix.Framework
         /// </summary>
         internal void DoCrossSectionValueSet(SectionPlane.CrossSectionValueID pValueID, float pValue)
         {
-            if (egv != null)
+            if (OnAnnotation3DUpdateCrossSectionValues != null)
             {
-                egv(pValueID, pValue);
+                OnAnnotation3DUpdateCrossSectionValues(pValueID, pValue);
             }
         }
 
@@ -904,9 +904,9 @@ namespace Mirilix.Framework
                 // replaced the delegate between the read and the swap.
                 do
                 {
-                    current = eil;
+                    current = mErrMessageHandler;
                 }
-                while (Interlocked.CompareExchange(ref eil, (HandlerErrMessage)Delegate.Combine(current, value), current) != current);
+                while (Interlocked.CompareExchange(ref mErrMessageHandler, (HandlerErrMessage)Delegate.Combine(current, value), current) != current);
             }
             remove
             {
@@ -915,9 +915,9 @@ namespace Mirilix.Framework
                 // added leaves the delegate unchanged.
                 do
                 {
-                    current = eil;
+                    current = mErrMessageHandler;
                 }
-                while (Interlocked.CompareExchange(ref eil, (HandlerErrMessage)Delegate.Remove(current, value), current) != current);
+                while (Interlocked.CompareExchange(ref mErrMessageHandler, (HandlerErrMessage)Delegate.Remove(current, value), current) != current);
             }
         }
 
@@ -994,13 +994,13 @@ namespace Mirilix.Framework
         {
             IMainThreadInvoker te = GetInvoker();
 
-            // The check is made on the shared instance egx, not on this. Messages are held back
+            // The check is made on the shared instance _core, not on this. Messages are held back
             // until the main window exists and are replayed after DoLoad.
-            if (!egx.ParentWindowHasValidHandle)
+            if (!_core.ParentWindowHasValidHandle)
             {
                 // The held item re-enters the single-argument overload. At replay it uses the
                 // current ParentWindow, not the pParentWindow that was passed in.
-                eik.Add(new MessageDelayItem(
+                mMessageDelayItems.Add(new MessageDelayItem(
                                                             new HandlerString(DoErrorMessage), pMsg));
                 return;
             }
@@ -1015,9 +1015,9 @@ namespace Mirilix.Framework
 
             // When an interceptor is attached, no dialog is shown. The interceptor receives the
             // kind and the text only.
-            if (eil != null)
+            if (mErrMessageHandler != null)
             {
-                eil(DialogMessage.DialogMessageEnum.Err, pMsg);
+                mErrMessageHandler(DialogMessage.DialogMessageEnum.Err, pMsg);
             }
             else
             {
@@ -1030,9 +1030,9 @@ namespace Mirilix.Framework
         {
             IMainThreadInvoker te = GetInvoker();
 
-            if (!egx.ParentWindowHasValidHandle)
+            if (!_core.ParentWindowHasValidHandle)
             {
-                eik.Add(new MessageDelayItem(
+                mMessageDelayItems.Add(new MessageDelayItem(
                                                             new HandlerStringString(DoErrorMessage), pMsg, pHelpURL));
                 return;
             }
@@ -1043,10 +1043,10 @@ namespace Mirilix.Framework
                 return;
             }
 
-            if (eil != null)
+            if (mErrMessageHandler != null)
             {
                 // The help address is not passed to the interceptor; only the dialog receives it.
-                eil(DialogMessage.DialogMessageEnum.Err, pMsg);
+                mErrMessageHandler(DialogMessage.DialogMessageEnum.Err, pMsg);
             }
             else
             {
@@ -1067,19 +1067,19 @@ namespace Mirilix.Framework
             // shown.
             DradeZa.Util.PDFUtil.Report.Err(pMsg);
 
-            if (egx != null)
+            if (_core != null)
             {
-                IWin32Window parentWindow = egx.ParentWindow;
+                IWin32Window parentWindow = _core.ParentWindow;
 
-                IMainThreadInvoker te = egx.GetInvoker();
+                IMainThreadInvoker te = _core.GetInvoker();
 
                 // The handle is tested directly here rather than through
                 // ParentWindowHasValidHandle. A held message is replayed through the instance
                 // overload, not the static one.
                 if (parentWindow.Handle == System.IntPtr.Zero)
                 {
-                    egx.eik.Add(new MessageDelayItem(
-                                                                                new HandlerStringString(egx.DoErrorMessage), pMsg, pHelpURL));
+                    _core.mMessageDelayItems.Add(new MessageDelayItem(
+                                                                                new HandlerStringString(_core.DoErrorMessage), pMsg, pHelpURL));
                     return;
                 }
 
@@ -1099,11 +1099,11 @@ namespace Mirilix.Framework
                     return;
                 }
 
-                // This uses the interceptor on Core, not on egx. With no Core or no interceptor,
-                // the dialog is shown.
-                if (Core != null && Core.eil != null)
+                // This uses the interceptor on Core. With no Core or no interceptor, the dialog is
+                // shown.
+                if (Core != null && Core.mErrMessageHandler != null)
                 {
-                    Core.eil(DialogMessage.DialogMessageEnum.Err, pMsg);
+                    Core.mErrMessageHandler(DialogMessage.DialogMessageEnum.Err, pMsg);
                 }
                 else
                 {
@@ -1117,9 +1117,9 @@ namespace Mirilix.Framework
         {
             IMainThreadInvoker te = GetInvoker();
 
-            if (!egx.ParentWindowHasValidHandle)
+            if (!_core.ParentWindowHasValidHandle)
             {
-                eik.Add(new MessageDelayItem(
+                mMessageDelayItems.Add(new MessageDelayItem(
                                                             new HandlerString(DoWarningMessage), pMsg));
                 return;
             }
@@ -1130,9 +1130,9 @@ namespace Mirilix.Framework
                 return;
             }
 
-            if (eil != null)
+            if (mErrMessageHandler != null)
             {
-                eil(DialogMessage.DialogMessageEnum.Warn, pMsg);
+                mErrMessageHandler(DialogMessage.DialogMessageEnum.Warn, pMsg);
             }
             else
             {
@@ -1145,9 +1145,9 @@ namespace Mirilix.Framework
         {
             IMainThreadInvoker te = GetInvoker();
 
-            if (!egx.ParentWindowHasValidHandle)
+            if (!_core.ParentWindowHasValidHandle)
             {
-                eik.Add(new MessageDelayItem(
+                mMessageDelayItems.Add(new MessageDelayItem(
                                                             new HandlerStringString(DoWarningMessage), pMsg, pHelpURL));
                 return;
             }
@@ -1158,9 +1158,9 @@ namespace Mirilix.Framework
                 return;
             }
 
-            if (eil != null)
+            if (mErrMessageHandler != null)
             {
-                eil(DialogMessage.DialogMessageEnum.Warn, pMsg);
+                mErrMessageHandler(DialogMessage.DialogMessageEnum.Warn, pMsg);
             }
             else
             {
@@ -1173,9 +1173,9 @@ namespace Mirilix.Framework
         {
             IMainThreadInvoker te = GetInvoker();
 
-            if (!egx.ParentWindowHasValidHandle)
+            if (!_core.ParentWindowHasValidHandle)
             {
-                eik.Add(new MessageDelayItem(
+                mMessageDelayItems.Add(new MessageDelayItem(
                                                             new HandlerString(DoMessage), pMsg));
                 return;
             }
@@ -1186,9 +1186,9 @@ namespace Mirilix.Framework
                 return;
             }
 
-            if (eil != null)
+            if (mErrMessageHandler != null)
             {
-                eil(DialogMessage.DialogMessageEnum.Msg, pMsg);
+                mErrMessageHandler(DialogMessage.DialogMessageEnum.Msg, pMsg);
             }
             else
             {
@@ -1211,11 +1211,11 @@ namespace Mirilix.Framework
         {
             IMainThreadInvoker te = GetInvoker();
 
-            if (!egx.ParentWindowHasValidHandle)
+            if (!_core.ParentWindowHasValidHandle)
             {
                 // This is replayed with no arguments once the window exists. Until then, the
                 // action has not run when DoAction returns.
-                eik.Add(new MessageDelayItem(pAction, null));
+                mMessageDelayItems.Add(new MessageDelayItem(pAction, null));
                 return;
             }
 
