@@ -13,6 +13,7 @@ using Mirilix.Utilities.Interop;
 using Mirilix.Framework.DMS;
 using DradeZa;
 using DradeZa.Util;
+using Mirilix.Core.Utilities.Interop;
 
 namespace Mirilix.Framework.Dialogs
 {

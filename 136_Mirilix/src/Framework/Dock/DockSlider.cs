@@ -9,6 +9,7 @@ using Mirilix.Utilities.Interop;
 using PDFHandler = DradeZa.Handler;
 using PDFHandlerBool = DradeZa.HandlerBool;
 using Microsoft.Win32;
+using Mirilix.Core.Utilities.Interop;
 
 using Constants = Mirilix.Framework.Constants;
 using SystemEvents = Microsoft.Win32.SystemEvents;

@@ -17,6 +17,7 @@ using DradeZa.Util;
 using Mirilix.Properties;
 using Mirilix.Utilities;
 using Mirilix.Utilities.Interop;
+using Mirilix.Core.Utilities.Interop;
 
 namespace Mirilix.Framework.JavaScript
 {

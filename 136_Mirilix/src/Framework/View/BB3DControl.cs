@@ -17,6 +17,7 @@ using DradeZa.PDFTypes.Extended;
 using DradeZa.PDFGraphics3D;
 using DradeZa.PDFGraphics3D.Scene;
 using DradeZa.PDFGraphics3D.Rendering;
+using Mirilix.Core.Utilities.Interop;
 
 namespace Mirilix.Framework.View
 {

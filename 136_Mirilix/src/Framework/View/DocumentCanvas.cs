@@ -23,6 +23,8 @@ using Mirilix.Utilities.Interop;
 using Mirilix.Utilities.GUI.Support;
 
 using Mirilix.Windows.PDF;
+using GDI32 = Mirilix.Core.Utilities.Interop.GDI32;
+using User32 = Mirilix.Core.Utilities.Interop.User32;
 using SD = System.Drawing;
 
 namespace Mirilix.Framework.View

@@ -30,6 +30,7 @@ using Mirilix.Windows.PDF;
 using Mirilix.Windows.PDF.PDFGraphicsWin;
 using Mirilix.Windows.PDF.PDFGraphicsWin.GDI;
 using DradeZa.PDFGraphicsWin.GDI;
+using Mirilix.Core.Utilities.Interop;
 
 namespace Mirilix.Framework.View
 {

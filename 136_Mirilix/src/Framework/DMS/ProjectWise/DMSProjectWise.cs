@@ -9,6 +9,7 @@ namespace Mirilix.Framework.DMS.ProjectWise
     using DradeZa.Dependencies;
     using DradeZa.Util;
     using Mirilix.Utilities.Interop;
+    using Mirilix.Core.Utilities.Interop;
     using Microsoft.Win32;
     using System;
     using System.Collections.Generic;

@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using Mirilix.Utilities.GUI;
 using Mirilix.Utilities.GUI.Support;
 using Mirilix.Utilities.Interop;
+using Mirilix.Core.Utilities.Interop;
 
 
 namespace Mirilix.Framework.Support.Frame

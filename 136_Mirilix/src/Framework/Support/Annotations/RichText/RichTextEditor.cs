@@ -28,6 +28,7 @@ using Mirilix.Utilities.Interop;
 using System.Timers;
 using DradeZa.Dependencies;
 using DradeZa.Forms;
+using Mirilix.Core.Utilities.Interop;
 using FontStyleEnu = DradeZa.Fonts.Type1.Standard14.Standard14.FontStyleEnu;
 
 namespace Mirilix.Framework.Support.Annotations.RichText

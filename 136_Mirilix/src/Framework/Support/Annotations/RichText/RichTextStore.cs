@@ -13,6 +13,7 @@ using DradeZa.Fonts.RichText.Elements;
 using DradeZa.Util;
 using DradeZa.PDFGraphics.Rendering;
 using Mirilix.Utilities;
+using Mirilix.Core.Utilities.Interop;
 
 namespace Mirilix.Framework.Support.Annotations.RichText
 {

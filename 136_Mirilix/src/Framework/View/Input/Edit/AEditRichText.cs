@@ -1,6 +1,7 @@
 namespace Mirilix.Framework.View.Input.Edit
 {
     using Mirilix.Core.Graphics;
+    using Mirilix.Core.Utilities.Interop;
 
     using Mirilix.Framework.Support.Annotations.RichText;
     using DradeZa;

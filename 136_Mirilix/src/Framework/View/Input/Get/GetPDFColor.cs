@@ -10,6 +10,7 @@ using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using DradeZa.Security;
 using Mirilix.Framework.View.Input;
 using Mirilix.Utilities.Interop;
+using Mirilix.Core.Utilities.Interop;
 
 namespace Mirilix.Framework.View.Input.Get
 {

@@ -21,6 +21,7 @@ namespace Mirilix.Framework.View.Input.Select
 	using DradeZa.Fonts.TextData.TextCommand;
 	using Mirilix.Framework.JavaScript;
 	using Mirilix.Framework.View;
+	using Mirilix.Core.Utilities.Interop;
 
 	/// <summary>
 	/// An extension for text selection
