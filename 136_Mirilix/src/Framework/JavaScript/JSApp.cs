@@ -18,6 +18,7 @@ using Mirilix.Properties;
 using Mirilix.Utilities;
 using Mirilix.Utilities.Interop;
 using Mirilix.Core.Utilities.Interop;
+using Mirilix.JavaScript;
 
 namespace Mirilix.Framework.JavaScript
 {
