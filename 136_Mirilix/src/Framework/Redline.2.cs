@@ -51,13 +51,13 @@ namespace Mirilix.Framework
 
             // Saving is abandoned if the current interaction cannot be reset, so no pending input
             // is left open during the save.
-            if (!_InputManager.SetDefaultInteractionAndClearInputFlags()) { return false; }
+            if (!_inputManager.SetDefaultInteractionAndClearInputFlags()) { return false; }
             bool lIsSaved = false;
             // The shared dialog's filter, default extension and folder are kept here and restored
             // in finally. Later save dialogs then start from their own settings, not this call's.
-            string lSaveFilter = _SaveFileDialog.Filter;
-            string lSaveDefaultExt = _SaveFileDialog.DefaultExt;
-            string lSaveInitialDirectory = _SaveFileDialog.InitialDirectory;
+            string lSaveFilter = _dlgSave.Filter;
+            string lSaveDefaultExt = _dlgSave.DefaultExt;
+            string lSaveInitialDirectory = _dlgSave.InitialDirectory;
 
             try
             {
@@ -114,29 +114,29 @@ namespace Mirilix.Framework
                                 switch (pSaveAsType)
                                 {
                                     case SaveAsType.PDFA:
-                                        _SaveFileDialog.FilterIndex = 2;
+                                        _dlgSave.FilterIndex = 2;
                                         break;
                                     case SaveAsType.BMP:
-                                        _SaveFileDialog.FilterIndex = 8;
+                                        _dlgSave.FilterIndex = 8;
                                         // A null initial name skips the DMS save dialog below and
                                         // opens the plain file dialog, since image exports are not
                                         // offered through the DMS.
                                         lInitialFileName = null;
                                         break;
                                     case SaveAsType.GIF:
-                                        _SaveFileDialog.FilterIndex = 7;
+                                        _dlgSave.FilterIndex = 7;
                                         lInitialFileName = null;
                                         break;
                                     case SaveAsType.JPEG:
-                                        _SaveFileDialog.FilterIndex = 5;
+                                        _dlgSave.FilterIndex = 5;
                                         lInitialFileName = null;
                                         break;
                                     case SaveAsType.PNG:
-                                        _SaveFileDialog.FilterIndex = 6;
+                                        _dlgSave.FilterIndex = 6;
                                         lInitialFileName = null;
                                         break;
                                     case SaveAsType.TIFF:
-                                        _SaveFileDialog.FilterIndex = 4;
+                                        _dlgSave.FilterIndex = 4;
                                         // A multi-page TIFF is one file, so it gets a suggested
                                         // name. Per-page TIFFs leave the name open, as the other
                                         // image types do.
@@ -154,7 +154,7 @@ namespace Mirilix.Framework
                                         // the filter, so no index is set for it here.
                                         if (!pMarkupsOnly)
                                         {
-                                            _SaveFileDialog.FilterIndex = 3;
+                                            _dlgSave.FilterIndex = 3;
                                             lInitialFileName = System.IO.Path.ChangeExtension(lInitialFileName, ".txt");
                                         }
                                         break;
@@ -163,12 +163,12 @@ namespace Mirilix.Framework
                                     case SaveAsType.DOC:
                                         if (lUseExcelWord)
                                         {
-                                            _SaveFileDialog.FilterIndex = 9;
+                                            _dlgSave.FilterIndex = 9;
                                             // A capture rectangle reduces the filter to Word,
                                             // Excel and PowerPoint, so Word sits at index 1 there.
                                             if (pRect != BBRectangle.Empty)
                                             {
-                                                _SaveFileDialog.FilterIndex = 1;
+                                                _dlgSave.FilterIndex = 1;
                                             }
                                             lInitialFileName = System.IO.Path.ChangeExtension(lInitialFileName, ".docx");
                                         }
@@ -176,14 +176,14 @@ namespace Mirilix.Framework
                                     case SaveAsType.RTF:
                                         if (lUseExcelWord)
                                         {
-                                            _SaveFileDialog.FilterIndex = 10;
+                                            _dlgSave.FilterIndex = 10;
                                             lInitialFileName = System.IO.Path.ChangeExtension(lInitialFileName, ".rtf");
                                         }
                                         break;
                                     case SaveAsType.HTML:
                                         if (lUseExcelWord)
                                         {
-                                            _SaveFileDialog.FilterIndex = 11;
+                                            _dlgSave.FilterIndex = 11;
                                             lInitialFileName = null;
                                         }
                                         break;
@@ -191,12 +191,12 @@ namespace Mirilix.Framework
                                     case SaveAsType.XLS:
                                         if (lUseExcelWord)
                                         {
-                                            _SaveFileDialog.FilterIndex = 12;
+                                            _dlgSave.FilterIndex = 12;
                                             // Excel is the second entry in the rectangle-only
                                             // filter.
                                             if (pRect != BBRectangle.Empty)
                                             {
-                                                _SaveFileDialog.FilterIndex = 2;
+                                                _dlgSave.FilterIndex = 2;
                                             }
                                             lInitialFileName = System.IO.Path.ChangeExtension(lInitialFileName, ".xlsx");
                                         }
@@ -204,18 +204,18 @@ namespace Mirilix.Framework
                                     case SaveAsType.PPTX:
                                         if (lUseExcelWord)
                                         {
-                                            _SaveFileDialog.FilterIndex = 13;
+                                            _dlgSave.FilterIndex = 13;
                                             // PowerPoint is the third entry in the rectangle-only
                                             // filter.
                                             if (pRect != BBRectangle.Empty)
                                             {
-                                                _SaveFileDialog.FilterIndex = 3;
+                                                _dlgSave.FilterIndex = 3;
                                             }
                                             lInitialFileName = System.IO.Path.ChangeExtension(lInitialFileName, ".pptx");
                                         }
                                         break;
                                     default:
-                                        _SaveFileDialog.FilterIndex = 1;
+                                        _dlgSave.FilterIndex = 1;
                                         break;
                                 }
 
@@ -225,11 +225,11 @@ namespace Mirilix.Framework
                                 // left out, every later entry moves up one, so TIFF at 4 becomes
                                 // 3. Keep this condition in step with the one that appends
                                 // StrFilterText below.
-                                if (_SaveFileDialog.FilterIndex > 1)
+                                if (_dlgSave.FilterIndex > 1)
                                 {
                                     if (pMarkupsOnly || !pDocument.DocSecurityFlags.CanCopy)
                                     {
-                                        _SaveFileDialog.FilterIndex--;
+                                        _dlgSave.FilterIndex--;
                                     }
                                 }
                             }
@@ -305,8 +305,8 @@ namespace Mirilix.Framework
                     }
                     // PDF-5414 End
 
-                    _SaveFileDialog.Filter = lFilter.ToString();
-                    _SaveFileDialog.DefaultExt = lDefault;
+                    _dlgSave.Filter = lFilter.ToString();
+                    _dlgSave.DefaultExt = lDefault;
 
                     // An unchanged local PDF saved as PDF takes the else branch, which copies the
                     // file as it is. Anything with edits, a remote source, markups only, or
@@ -318,7 +318,7 @@ namespace Mirilix.Framework
                         // not asked again.
                         if (Core.ShowRegistration())
                         {
-                            _SaveFileDialog.FileName = lFilterFileName;
+                            _dlgSave.FileName = lFilterFileName;
                             if (Path.IsPathRooted(lFileName))
                             {
                                 string lTempDir = Path.GetDirectoryName(lFileName);
@@ -327,11 +327,11 @@ namespace Mirilix.Framework
                                 // instead of the temp folder.
                                 if (lTempDir.StartsWith(Path.GetDirectoryName(Path.GetTempPath())))
                                 {
-                                    _SaveFileDialog.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+                                    _dlgSave.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
                                 }
                                 else
                                 {
-                                    _SaveFileDialog.InitialDirectory = lTempDir;
+                                    _dlgSave.InitialDirectory = lTempDir;
                                 }
                             }
 
@@ -354,20 +354,20 @@ namespace Mirilix.Framework
                             // Windows file dialog opens only when the DMS dialog returned Retry or
                             // was skipped. A DMS OK goes straight to saving, and without a prompt
                             // no dialog opens at all.
-                            if ( !pPrompt || lShowSaveResult == DialogResult.OK || lShowSaveResult == DialogResult.Retry && _SaveFileDialog.ShowDialog(_Container.ParentWindow) == DialogResult.OK)
+                            if ( !pPrompt || lShowSaveResult == DialogResult.OK || lShowSaveResult == DialogResult.Retry && _dlgSave.ShowDialog(_container.ParentWindow) == DialogResult.OK)
                             {
                                 // A .pdf picked through the file dialog may still be a SharePoint
                                 // location. If it is, lNewDMSDoc is filled and its local file name
                                 // becomes the target.
-                                if (lShowSaveResult == DialogResult.Retry && APreferences.Keg.DMSTestIfSharePointPath && System.IO.Path.GetExtension(_SaveFileDialog.FileName).ToLower() == ".pdf")
+                                if (lShowSaveResult == DialogResult.Retry && APreferences.Keg.DMSTestIfSharePointPath && System.IO.Path.GetExtension(_dlgSave.FileName).ToLower() == ".pdf")
                                 {
-                                    Core.DMSManager.SaveIfSharePoint(_SaveFileDialog.FileName, pDocument, false, false, out lNewDMSDoc);
+                                    Core.DMSManager.SaveIfSharePoint(_dlgSave.FileName, pDocument, false, false, out lNewDMSDoc);
                                 }
                                 // A DMS save writes to the DMS document's local copy. The dialog
                                 // name is used only when no DMS document is involved.
                                 if (lNewDMSDoc == null)
                                 {
-                                    lFileName = _SaveFileDialog.FileName;
+                                    lFileName = _dlgSave.FileName;
                                 }
                                 else
                                 {
@@ -455,7 +455,7 @@ namespace Mirilix.Framework
                                             lFormData.AddDocument(pDocument);
                                             // Form data from this document is written as CSV or
                                             // XML according to the extension.
-                                            lIsSaved = lFormData.Export(_Documents, lFileName);
+                                            lIsSaved = lFormData.Export(_documents, lFileName);
                                         }
                                         break;
                                     case ".docx":
@@ -511,7 +511,7 @@ namespace Mirilix.Framework
                                                 // FilterIndex 2 is the PDF/A entry, so the extracted
                                                 // file is archived in place only when the user
                                                 // picked PDF/A.
-                                                if (lIsSaved && _SaveFileDialog.FilterIndex == 2)
+                                                if (lIsSaved && _dlgSave.FilterIndex == 2)
                                                 {
                                                     lIsSaved = Core.DocumentPDFArchive(pDocument, lFileName);
                                                 }
@@ -526,13 +526,13 @@ namespace Mirilix.Framework
                                                 // the DMS handling below apply to it.
                                                 pDocument = ExportMarkups(pDocument, lFileName);
                                                 lIsSaved = true;
-                                                if (_SaveFileDialog.FilterIndex == 2)
+                                                if (_dlgSave.FilterIndex == 2)
                                                 {
                                                     lIsSaved = Core.DocumentPDFArchive(pDocument, lFileName);
                                                 }
                                             }
                                         }
-                                        else if (_SaveFileDialog.FilterIndex == 2)
+                                        else if (_dlgSave.FilterIndex == 2)
                                         {
                                             lIsSaved = Core.DocumentPDFArchive(pDocument, lFileName);
                                         }
@@ -608,17 +608,17 @@ namespace Mirilix.Framework
                     {
                         // This branch handles an unchanged local PDF saved as PDF. The path setup
                         // matches the dirty branch.
-                        _SaveFileDialog.FileName = lFilterFileName;
+                        _dlgSave.FileName = lFilterFileName;
                         if (Path.IsPathRooted(lFileName))
                         {
                             string lTempDir = Path.GetDirectoryName(lFileName);
                             if (lTempDir.StartsWith(Path.GetDirectoryName(Path.GetTempPath())))
                             {
-                                _SaveFileDialog.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+                                _dlgSave.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
                             }
                             else
                             {
-                                _SaveFileDialog.InitialDirectory = lTempDir;
+                                _dlgSave.InitialDirectory = lTempDir;
                             }
                         }
 
@@ -635,15 +635,15 @@ namespace Mirilix.Framework
                         // As in the dirty branch, && binds tighter than ||, so the file dialog
                         // opens only after a Retry from the DMS step or when that step was
                         // skipped.
-                        if ( !pPrompt || lShowSaveResult == DialogResult.OK || lShowSaveResult == DialogResult.Retry &&  _SaveFileDialog.ShowDialog(_Container.ParentWindow) == DialogResult.OK)
+                        if ( !pPrompt || lShowSaveResult == DialogResult.OK || lShowSaveResult == DialogResult.Retry &&  _dlgSave.ShowDialog(_container.ParentWindow) == DialogResult.OK)
                         {
-                            if (lShowSaveResult == DialogResult.Retry && APreferences.Keg.DMSTestIfSharePointPath && System.IO.Path.GetExtension(_SaveFileDialog.FileName).ToLower() == ".pdf")
+                            if (lShowSaveResult == DialogResult.Retry && APreferences.Keg.DMSTestIfSharePointPath && System.IO.Path.GetExtension(_dlgSave.FileName).ToLower() == ".pdf")
                             {
-                                Core.DMSManager.SaveIfSharePoint(_SaveFileDialog.FileName, pDocument, false, false, out lNewDMSDoc);
+                                Core.DMSManager.SaveIfSharePoint(_dlgSave.FileName, pDocument, false, false, out lNewDMSDoc);
                             }
                             if (lNewDMSDoc == null)
                             {
-                                lFileName = _SaveFileDialog.FileName;
+                                lFileName = _dlgSave.FileName;
                             }
                             else
                             {
@@ -739,7 +739,7 @@ namespace Mirilix.Framework
                                     {
                                         FormData lFormData = new FormData();
                                         lFormData.AddDocument(pDocument);
-                                        lIsSaved = lFormData.Export(_Documents, lFileName);
+                                        lIsSaved = lFormData.Export(_documents, lFileName);
                                     }
                                     else
                                     {
@@ -782,7 +782,7 @@ namespace Mirilix.Framework
                                     lDirtyFileSave = true;
                                     // PDF/A rewrites the document. Plain PDF copies the unchanged
                                     // file byte for byte.
-                                    if (_SaveFileDialog.FilterIndex == 2)
+                                    if (_dlgSave.FilterIndex == 2)
                                     {
                                         lIsSaved = Core.DocumentPDFArchive(pDocument, lFileName);
                                     }
@@ -839,13 +839,13 @@ namespace Mirilix.Framework
             }
             finally
             {
-                _SaveFileDialog.Filter = lSaveFilter;
-                _SaveFileDialog.DefaultExt = lSaveDefaultExt;
+                _dlgSave.Filter = lSaveFilter;
+                _dlgSave.DefaultExt = lSaveDefaultExt;
                 // The starting folder is restored only on request, so by default the next dialog
                 // opens where this one ended.
                 if (pRestoreDirectory)
                 {
-                    _SaveFileDialog.InitialDirectory = lSaveInitialDirectory;
+                    _dlgSave.InitialDirectory = lSaveInitialDirectory;
                 }
             }
 
@@ -861,7 +861,7 @@ namespace Mirilix.Framework
         {
             try
             {
-                Document rDoc = _Documents.CreateNewDocument();
+                Document rDoc = _documents.CreateNewDocument();
                 if (rDoc != null)
                 {
                     // Blank pages are copied inside one transaction so they are grouped as a
@@ -871,7 +871,7 @@ namespace Mirilix.Framework
                     rDoc.TransactionEnd();
                     // The new document is activated before comments are imported and before the
                     // save, which uses the active view's progress.
-                    _Documents.ActivateNewDocument(rDoc);
+                    _documents.ActivateNewDocument(rDoc);
 
                     // Comments are read from the original's file on disk, so only comments already
                     // in that file are carried over.
@@ -900,13 +900,13 @@ namespace Mirilix.Framework
         {
             bool rIsSet = false;
 
-            string lSaveFilter = _SaveFileDialog.Filter;
-            string lTitle = _SaveFileDialog.Title;
+            string lSaveFilter = _dlgSave.Filter;
+            string lTitle = _dlgSave.Title;
 
             try
             {
                 // The pFilter argument is used as the dialog title, not as its filter.
-                if (pFilter != null) { _SaveFileDialog.Title = pFilter; }
+                if (pFilter != null) { _dlgSave.Title = pFilter; }
                 pExtension = pExtension.ToLower();
                 string lFileName = pFileName;
                 string lDefaultName = Path.GetFileNameWithoutExtension(lFileName);
@@ -919,28 +919,28 @@ namespace Mirilix.Framework
                 lFilter.Append(pExtension);
                 lFilter.Append(")|*");
                 lFilter.Append(pExtension);
-                _SaveFileDialog.Filter = lFilter.ToString();
+                _dlgSave.Filter = lFilter.ToString();
 
                 // A declined registration leaves the dialog unshown and the result false.
                 if (Core.ShowRegistration())
                 {
-                    _SaveFileDialog.FileName = lDefaultName;
+                    _dlgSave.FileName = lDefaultName;
                     if (Path.IsPathRooted(lFileName))
                     {
                         string lTempDir = Path.GetDirectoryName(lFileName);
                         if (lTempDir.StartsWith(Path.GetDirectoryName(Path.GetTempPath())))
                         {
-                            _SaveFileDialog.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+                            _dlgSave.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
                         }
                         else
                         {
-                            _SaveFileDialog.InitialDirectory = lTempDir;
+                            _dlgSave.InitialDirectory = lTempDir;
                         }
                     }
                     // The assignment sets the result to whether the user confirmed.
-                    if (rIsSet = (_SaveFileDialog.ShowDialog(_Container.ParentWindow) == DialogResult.OK))
+                    if (rIsSet = (_dlgSave.ShowDialog(_container.ParentWindow) == DialogResult.OK))
                     {
-                        pFileName = _SaveFileDialog.FileName;
+                        pFileName = _dlgSave.FileName;
                     }
                 }
             }
@@ -953,8 +953,8 @@ namespace Mirilix.Framework
             {
                 // Title and filter are restored on every exit, so other callers are not affected.
                 // The folder is kept.
-                _SaveFileDialog.Title = lTitle;
-                _SaveFileDialog.Filter = lSaveFilter;
+                _dlgSave.Title = lTitle;
+                _dlgSave.Filter = lSaveFilter;
             }
 
             return rIsSet;
@@ -975,14 +975,14 @@ namespace Mirilix.Framework
                 Core.InputManager.SetDefaultInteraction(false);
                 // The previous status message is saved so it can be put back after the save
                 // message.
-                lStatusMessage = _Container.StatusMessage;
+                lStatusMessage = _container.StatusMessage;
 
                 if (pDocument == null) { pDocument = ActiveDocument; }
                 if (pDocument != null)
                 {
                     if (!pSilentSave || (pSilentSave && Core.ShowRegistration()))
                     {
-                        _Container.StatusMessage = string.Format(Properties.Resources.StrSaveMsg, System.IO.Path.GetFileName(pFileName));
+                        _container.StatusMessage = string.Format(Properties.Resources.StrSaveMsg, System.IO.Path.GetFileName(pFileName));
                         rSaved = pDocument.SaveAsText(pPages, pFileName, ActiveDocumentView.DocumentCanvas.ProgressID);
                         // The saved text file is opened even when SaveAsText reported false. An
                         // exception here is reported and the result stays as set.
@@ -1000,7 +1000,7 @@ namespace Mirilix.Framework
                 // it unchanged.
                 if (lStatusMessage != null)
                 {
-                    _Container.StatusMessage = lStatusMessage;
+                    _container.StatusMessage = lStatusMessage;
                 }
             }
 

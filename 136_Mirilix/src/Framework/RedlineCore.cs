@@ -272,10 +272,10 @@ namespace Mirilix.Framework {
                         string fileName = document.FileName;
                         // The suggested name is the source name with "_Published" before the
                         // extension. For example, C:\a\plan.pdf becomes C:\a\plan_Published.pdf.
-                        _saveFileDialog.FileName = Path.Combine(Path.GetDirectoryName(fileName),
+                        _dlgSave.FileName = Path.Combine(Path.GetDirectoryName(fileName),
                             Path.GetFileNameWithoutExtension(fileName) + "_Published" + Path.GetExtension(fileName));
                         ADMSDocument dmsDocument;
-                        var dialogResult = Core.DMSManager.SaveAsDialog(document, _saveFileDialog.FileName, true, true, false, DMSFileFilterType.PDF, out dmsDocument);
+                        var dialogResult = Core.DMSManager.SaveAsDialog(document, _dlgSave.FileName, true, true, false, DMSFileFilterType.PDF, out dmsDocument);
                         // OK means the DMS dialog chose the target. Retry means it deferred to the
                         // plain Windows save dialog. Cancel does nothing, but the view is still
                         // refreshed below.
@@ -303,12 +303,12 @@ namespace Mirilix.Framework {
                                 }
                                 break;
                             case DialogResult.Retry:
-                                if (_saveFileDialog.ShowDialog(_mainForm.ParentWindow) == DialogResult.OK)
+                                if (_dlgSave.ShowDialog(_container.ParentWindow) == DialogResult.OK)
                                 {
                                     // A path chosen in the plain dialog may still be a SharePoint
                                     // location. If so, it is saved through DMS and the document is
                                     // bound to it. Otherwise it publishes straight to the file.
-                                    if (Preferences.Keg.DMSTestIfSharePointPath && Core.DMSManager.SaveIfSharePoint(_saveFileDialog.FileName, document, true, true, out dmsDocument) == true)
+                                    if (Preferences.Keg.DMSTestIfSharePointPath && Core.DMSManager.SaveIfSharePoint(_dlgSave.FileName, document, true, true, out dmsDocument) == true)
                                     {
                                         if (document.PublishAs(dmsDocument.LocalFileName, true, 1))
                                         {
@@ -328,7 +328,7 @@ namespace Mirilix.Framework {
                                     }
                                     else
                                     {
-                                        if (document.PublishAs(_saveFileDialog.FileName, true, 1))
+                                        if (document.PublishAs(_dlgSave.FileName, true, 1))
                                         {
                                             //reset any doc level annotations
                                             ResetActiveAnnotation();
@@ -361,9 +361,9 @@ namespace Mirilix.Framework {
                     if(Core.ShowRegistration() == true)
                     {
                         var    fileName    = document.FileName;
-                        _saveFileDialog.FileName    = Path.Combine(Path.GetDirectoryName(fileName),Path.GetFileNameWithoutExtension(fileName) + "_Published"+ Path.GetExtension(fileName));
+                        _dlgSave.FileName    = Path.Combine(Path.GetDirectoryName(fileName),Path.GetFileNameWithoutExtension(fileName) + "_Published"+ Path.GetExtension(fileName));
                         ADMSDocument dmsDocument;
-                        var dialogResult = Core.DMSManager.SaveAsDialog(document, _saveFileDialog.FileName, true, true, false, DMSFileFilterType.PDF, out dmsDocument);
+                        var dialogResult = Core.DMSManager.SaveAsDialog(document, _dlgSave.FileName, true, true, false, DMSFileFilterType.PDF, out dmsDocument);
                         switch(dialogResult)
                         {
                             case DialogResult.Cancel:
@@ -389,9 +389,9 @@ namespace Mirilix.Framework {
                                 break;
                             
                             case DialogResult.Retry:
-                                if (_saveFileDialog.ShowDialog(_mainForm.ParentWindow) == DialogResult.OK)
+                                if (_dlgSave.ShowDialog(_container.ParentWindow) == DialogResult.OK)
                             {
-                                if (Preferences.Keg.DMSTestIfSharePointPath && Core.DMSManager.SaveIfSharePoint(_saveFileDialog.FileName, document, true, true, out dmsDocument) == true)
+                                if (Preferences.Keg.DMSTestIfSharePointPath && Core.DMSManager.SaveIfSharePoint(_dlgSave.FileName, document, true, true, out dmsDocument) == true)
                                 {
                                     if (document.PublishAs(dmsDocument.LocalFileName, false, 1))
                                     {
@@ -411,7 +411,7 @@ namespace Mirilix.Framework {
                                 }
                                 else
                                 {
-                                    if (document.PublishAs(_saveFileDialog.FileName, false, 1))
+                                    if (document.PublishAs(_dlgSave.FileName, false, 1))
                                     {
                                         //reset any doc level annotations
                                         ResetActiveAnnotation();
@@ -456,12 +456,12 @@ namespace Mirilix.Framework {
                         var    fileName    = document.FileName;
                         // The suggested name adds "_Rev" and the revision number. For example,
                         // plan.pdf with revision 3 becomes plan_Rev3.pdf.
-                        _saveFileDialog.FileName    = Path.Combine(Path.GetDirectoryName(fileName),Path.GetFileNameWithoutExtension(fileName) + "_Rev"+ pRevision + Path.GetExtension(fileName));
-                        if(_saveFileDialog.ShowDialog(_mainForm.ParentWindow) == DialogResult.OK)
+                        _dlgSave.FileName    = Path.Combine(Path.GetDirectoryName(fileName),Path.GetFileNameWithoutExtension(fileName) + "_Rev"+ pRevision + Path.GetExtension(fileName));
+                        if(_dlgSave.ShowDialog(_container.ParentWindow) == DialogResult.OK)
                         {
                             // The revision is written to a new file. The active annotation is
                             // reset only if that succeeds.
-                            if(document.RevertAs(_saveFileDialog.FileName,pRevision) == true)
+                            if(document.RevertAs(_dlgSave.FileName,pRevision) == true)
                             {
                                 ResetActiveAnnotation();
                             }
@@ -518,7 +518,7 @@ namespace Mirilix.Framework {
         {
             get
             {
-                return _saveFileDialog;
+                return _dlgSave;
             }
         }
 
@@ -528,13 +528,13 @@ namespace Mirilix.Framework {
             // The shared dialog's title and filter are saved here and restored in finally, so
             // callers of OpenFileDialog see them unchanged. FileName and InitialDirectory are not
             // restored.
-            string previousFilter = _openFileDialog.Filter;
-            string previousTitle = _openFileDialog.Title;
+            string previousFilter = _dlgOpen.Filter;
+            string previousTitle = _dlgOpen.Title;
             try
             {
                 if (dialogTitle != null)
                 {
-                    _openFileDialog.Title = dialogTitle;
+                    _dlgOpen.Title = dialogTitle;
                 }
 
                 // The filter argument must be an extension with its leading dot, such as ".pdf".
@@ -550,20 +550,20 @@ namespace Mirilix.Framework {
                 sb.Append(filter);
                 sb.Append(")|*");
                 sb.Append(filter);
-                _openFileDialog.Filter = sb.ToString();
+                _dlgOpen.Filter = sb.ToString();
 
-                _openFileDialog.FileName = fileName;
+                _dlgOpen.FileName = fileName;
                 // Only a rooted path sets the start folder. A bare name keeps whatever folder the
                 // dialog last used.
                 if (Path.IsPathRooted(existingFile) == true)
                 {
-                    _openFileDialog.InitialDirectory = Path.GetDirectoryName(existingFile);
+                    _dlgOpen.InitialDirectory = Path.GetDirectoryName(existingFile);
                 }
 
                 // chosenFile is left untouched unless the user confirms.
-                if ((result = ((_openFileDialog.ShowDialog(_mainForm.ParentWindow)) == DialogResult.OK)))
+                if ((result = ((_dlgOpen.ShowDialog(_container.ParentWindow)) == DialogResult.OK)))
                 {
-                    chosenFile = _openFileDialog.FileName;
+                    chosenFile = _dlgOpen.FileName;
                 }
             }
             catch (Exception e)
@@ -573,8 +573,8 @@ namespace Mirilix.Framework {
             }
             finally
             {
-                _openFileDialog.Title = previousTitle;
-                _openFileDialog.Filter = previousFilter;
+                _dlgOpen.Title = previousTitle;
+                _dlgOpen.Filter = previousFilter;
             }
 
             return result;
@@ -584,7 +584,7 @@ namespace Mirilix.Framework {
         {
             get
             {
-                return _openFileDialog;
+                return _dlgOpen;
             }
         }
 
@@ -634,7 +634,7 @@ namespace Mirilix.Framework {
             PrintDialog2 printDialog = new PrintDialog2();
             if (printDialog.Init(pDoc, pActivePageIndex, pSelectedPages, ActiveDocumentCanvas.Dimmer))
             {
-                printDialog.ShowDialog(_mainForm.ParentWindow);
+                printDialog.ShowDialog(_container.ParentWindow);
             }
         }
 
@@ -645,7 +645,7 @@ namespace Mirilix.Framework {
 
             if (printDialog.Init(pPageRangeDocItems))
             {
-                printDialog.ShowDialog(_mainForm.ParentWindow);
+                printDialog.ShowDialog(_container.ParentWindow);
             }
         }
 
