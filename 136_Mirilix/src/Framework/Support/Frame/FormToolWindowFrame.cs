@@ -7,7 +7,8 @@ using System.Windows.Forms;
 using Mirilix.Utilities.GUI;
 using Mirilix.Utilities.GUI.Support;
 using Mirilix.Utilities.Interop;
-using Mirilix.Core.Utilities.Interop;
+using GDI32 = Mirilix.Core.Utilities.Interop.GDI32;
+using User32 = Mirilix.Core.Utilities.Interop.User32;
 
 
 namespace Mirilix.Framework.Support.Frame
