@@ -17,6 +17,8 @@ using DradeZa.Util;
 using Mirilix.Properties;
 using Mirilix.Utilities;
 using Mirilix.Utilities.Interop;
+using Mirilix.Core.Utilities.Interop;
+using Mirilix.JavaScript;
 
 namespace Mirilix.Framework.JavaScript
 {
