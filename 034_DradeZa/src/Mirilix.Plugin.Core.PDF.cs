@@ -878,7 +878,25 @@ namespace DradeZa.Annotations
 		// annotation for them); separate values keep Link's and Popup's names for ToString/Parse.
 		Hyperlink,
 		Annot_Link,
-		popup
+		popup,
+		// Kinds that the collaboration server reads from the stored markups' type names.
+		Undefined,
+		Watermark3DIntent,
+		Rubber,
+		Arrow,
+		Leader,
+		Sticky,
+		ProjectLine,
+		Ellipse,
+		Helix,
+		ProjectPolygon,
+		Rectangle,
+		TextBox,
+		Highlight2,
+		Marker,
+		Stamp2,
+		FreehandGroup,
+		SmudgeTool
     }
     
     /// <summary>

@@ -190,7 +190,7 @@ namespace Mirilix.Studio.Data
 
                     // This runs only when IconType was null, because every non-null value has
                     // already either continued or returned above.
-                    if (_recentMarkup != null && _recentMarkup.Status == MarkupStatus.Visible)
+                    if (_recentMarkup != null && _recentMarkup.Status == MarkupStatus.Active)
                     {
                         try
                         {
@@ -225,7 +225,7 @@ namespace Mirilix.Studio.Data
                 {
                     return _recentMarkup.IconType;
                 }
-                else if (_recentMarkup != null && _recentMarkup.Status == MarkupStatus.Visible)
+                else if (_recentMarkup != null && _recentMarkup.Status == MarkupStatus.Active)
                 {
                     try
                     {

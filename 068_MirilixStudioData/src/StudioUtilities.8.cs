@@ -19,6 +19,9 @@ namespace Mirilix.Studio.Data
 {
     public static partial class StudioUtilities
     {
+        // A public ID as typed: three groups of three digits, apart or joined by spaces or dashes.
+        private static readonly Regex ajt = new Regex(@"(\d{3})[\s-]*(\d{3})[\s-]*(\d{3})", RegexOptions.Compiled);
+
         /// <summary>
         /// Generate a unique user token
         /// </summary>
@@ -347,7 +350,7 @@ namespace Mirilix.Studio.Data
                 throw new StudioException(13001, "Cannot find attendee with specified userID and sessionID");
             }
 
-            attendee.Status = AttendeeStatus.Left;
+            attendee.Status = AttendeeStatus.Out;
             attendee.LastConnected = DateTime.UtcNow;
             // Both timestamps are written in one SaveChanges.
             session.LastConnected = DateTime.UtcNow;
@@ -442,7 +445,7 @@ namespace Mirilix.Studio.Data
                 {
                     // A parse failure is logged and the chat is saved with the generic icon
                     // instead of failing.
-                    ajr.Error("Couldn't parse the Markup to retrieve the Icon type!", ex);
+                    m_log.Error("Couldn't parse the Markup to retrieve the Icon type!", ex);
                     historyDb.IconType = IconType.GenericComment; //For whatever reason? we cant change the markup types?
                 }
             }

@@ -354,12 +354,12 @@ namespace Mirilix.Studio.Data.Authentication
                         _log.Error("FENSAREX Win Identity Resolver was initialized with either an incorrect Active Domain Directories principal or incorrect Active Domain Directories LDAP Uri. Please check settings on 'Manage Domain Integrations' page for" +
                                      " Active Domain Directorie Integration and Active Domain Directory Security.");
                         _log.Error(e);
-                        throw new StudioException(ErrorCode.StudioADPathError, "Error Connecting to Active Directory Domain. Please check to make sure the LDAP url and credentials are correct or Active Directory Services is operational.");
+                        throw new StudioException(CErrorCodes.ERROR_C_ACTIVE_DIRECTORY_UNREACHABLE, "Error Connecting to Active Directory Domain. Please check to make sure the LDAP url and credentials are correct or Active Directory Services is operational.");
                     }
                     catch (PrincipalServerDownException ex)
                     {
                         _log.Error(ex);
-                        throw new StudioException(ErrorCode.StudioADPathError, "Error Connecting to Active Directory Domain. Please check to make sure the LDAP url and credentials are correct or Active Directory Services is operational.");
+                        throw new StudioException(CErrorCodes.ERROR_C_ACTIVE_DIRECTORY_UNREACHABLE, "Error Connecting to Active Directory Domain. Please check to make sure the LDAP url and credentials are correct or Active Directory Services is operational.");
                     }
                 }
             }
@@ -464,7 +464,7 @@ namespace Mirilix.Studio.Data.Authentication
                                     //Throw Exception with reason for rejection: User does not exist in provided Active Directory Domain.
                                     throw new
                                         StudioException(
-                                            ErrorCode.StudioADAuthenticatablePrincipalNotFound,
+                                            CErrorCodes.ERROR_C_ACTIVE_DIRECTORY_USER_NOT_FOUND,
                                             "The user is not a domain user.");
 
                                 }
@@ -478,7 +478,7 @@ namespace Mirilix.Studio.Data.Authentication
                                 validCredentials &= authorizedCheckNoSid(userPrincipal.DistinguishedName);
                                 if (!validCredentials)
                                 {
-                                    throw new StudioException(ErrorCode.ServiceNotAuthorized, "User is not authorized.");
+                                    throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED, "User is not authorized.");
                                 }
                             }
                         }
@@ -489,7 +489,7 @@ namespace Mirilix.Studio.Data.Authentication
                             validCredentials &= UserExistsUnderConfiguredPath(username);
                             if (!validCredentials)
                             {
-                                throw new StudioException(ErrorCode.ServiceNotAuthorized, "User is not authorized.");
+                                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED, "User is not authorized.");
                             }
                         }
                     }
@@ -500,13 +500,13 @@ namespace Mirilix.Studio.Data.Authentication
                 _log.Error("FENSAREX Win Identity Resolver was initialized with either an incorrect Active Domain Directories principal or incorrect Active Domain Directories LDAP Uri. Please check settings on 'Manage Domain Integrations' page for" +
                               " Active Domain Directorie Integration and Active Domain Directory Security.");
                 _log.Error(e);
-                throw new StudioException(ErrorCode.StudioADPathError, "Error Connecting to Active Directory Domain. Please check to make sure the LDAP url and credentials are correct or Active Directory Services is operational.");
+                throw new StudioException(CErrorCodes.ERROR_C_ACTIVE_DIRECTORY_UNREACHABLE, "Error Connecting to Active Directory Domain. Please check to make sure the LDAP url and credentials are correct or Active Directory Services is operational.");
 
             }
             catch (PrincipalServerDownException ex)
             {
                 _log.Error(ex);
-                throw new StudioException(ErrorCode.StudioADPathError, "Error Connecting to Active Directory Domain. Please check to make sure the LDAP url and credentials are correct or Active Directory Services is operational.");
+                throw new StudioException(CErrorCodes.ERROR_C_ACTIVE_DIRECTORY_UNREACHABLE, "Error Connecting to Active Directory Domain. Please check to make sure the LDAP url and credentials are correct or Active Directory Services is operational.");
             }
             return validCredentials;
         }
@@ -571,7 +571,7 @@ namespace Mirilix.Studio.Data.Authentication
                 _log.Error("FENSAREX Win Identity Resolver was initialized with either an incorrect Active Domain Directories principal or incorrect Active Domain Directories LDAP Uri. Please check settings on 'Manage Domain Integrations' page for" +
                               " Active Domain Directorie Integration and Active Domain Directory Security.");
                 _log.Error(e);
-                throw new StudioException(ErrorCode.StudioADPathError, "Error Connecting to Active Directory Domain. Please check to make sure the LDAP url and credentials are correct or Active Directory Services is operational.");
+                throw new StudioException(CErrorCodes.ERROR_C_ACTIVE_DIRECTORY_UNREACHABLE, "Error Connecting to Active Directory Domain. Please check to make sure the LDAP url and credentials are correct or Active Directory Services is operational.");
             }
             catch (Exception ex)
             {
@@ -691,7 +691,7 @@ namespace Mirilix.Studio.Data.Authentication
                         _log.Error("FENSAREX Win Identity Resolver was initialized with either an incorrect Active Domain Directories principal or incorrect Active Domain Directories LDAP Uri. Please check settings on 'Manage Domain Integrations' page for" +
                                      " Active Domain Directorie Integration and Active Domain Directory Security.");
                         _log.Error(e);
-                        throw new StudioException(ErrorCode.StudioADPathError, "Error Connecting to Active Directory Domain. Please check to make sure the LDAP url and credentials are correct or Active Directory Services is operational.");
+                        throw new StudioException(CErrorCodes.ERROR_C_ACTIVE_DIRECTORY_UNREACHABLE, "Error Connecting to Active Directory Domain. Please check to make sure the LDAP url and credentials are correct or Active Directory Services is operational.");
                     }
                 }
             }
@@ -737,12 +737,12 @@ namespace Mirilix.Studio.Data.Authentication
                         _log.Error("FENSAREX Win Identity Resolver was initialized with either an incorrect Active Domain Directories principal or incorrect Active Domain Directories LDAP Uri. Please check settings on 'Manage Domain Integrations' page for" +
                                       " Active Domain Directorie Integration and Active Domain Directory Security.");
                         _log.Error(e);
-                        throw new StudioException(ErrorCode.StudioADPathError, "Error Connecting to Active Directory Domain. Please check to make sure the LDAP url and credentials are correct or Active Directory Services is operational.");
+                        throw new StudioException(CErrorCodes.ERROR_C_ACTIVE_DIRECTORY_UNREACHABLE, "Error Connecting to Active Directory Domain. Please check to make sure the LDAP url and credentials are correct or Active Directory Services is operational.");
                     }
                     catch (PrincipalServerDownException ex)
                     {
                         _log.Error(ex);
-                        throw new StudioException(ErrorCode.StudioADPathError, "Error Connecting to Active Directory Domain. Please check to make sure the LDAP url and credentials are correct or Active Directory Services is operational.");
+                        throw new StudioException(CErrorCodes.ERROR_C_ACTIVE_DIRECTORY_UNREACHABLE, "Error Connecting to Active Directory Domain. Please check to make sure the LDAP url and credentials are correct or Active Directory Services is operational.");
                     }
                 }
             }
@@ -803,12 +803,12 @@ namespace Mirilix.Studio.Data.Authentication
                         _log.Error("FENSAREX Win Identity Resolver was initialized with either an incorrect Active Domain Directories principal or incorrect Active Domain Directories LDAP Uri. Please check settings on 'Manage Domain Integrations' page for" +
                                       " Active Domain Directorie Integration and Active Domain Directory Security.");
                         _log.Error(e);
-                        throw new StudioException(ErrorCode.StudioADPathError, "Error Connecting to Active Directory Domain. Please check to make sure the LDAP url and credentials are correct or Active Directory Services is operational.");
+                        throw new StudioException(CErrorCodes.ERROR_C_ACTIVE_DIRECTORY_UNREACHABLE, "Error Connecting to Active Directory Domain. Please check to make sure the LDAP url and credentials are correct or Active Directory Services is operational.");
                     }
                     catch (PrincipalServerDownException ex)
                     {
                         _log.Error(ex);
-                        throw new StudioException(ErrorCode.StudioADPathError, "Error Connecting to Active Directory Domain. Please check to make sure the LDAP url and credentials are correct or Active Directory Services is operational.");
+                        throw new StudioException(CErrorCodes.ERROR_C_ACTIVE_DIRECTORY_UNREACHABLE, "Error Connecting to Active Directory Domain. Please check to make sure the LDAP url and credentials are correct or Active Directory Services is operational.");
                     }
                 }
             }
