@@ -1,0 +1,37 @@
+using System.Collections.Generic;
+using Mirilix.Studio.Data;
+using Xunit;
+
+namespace Mirilix.Tests.StudioData
+{
+    /// <summary>The request rules of StudioUtilities that need no database.</summary>
+    public class StudioUtilitiesTests
+    {
+        [Fact]
+        public void PublicIdsTypedWithSpacesOrDashesAreCleansedToTheirNineDigits()
+        {
+            // Joining a session or project looks the ID up in this form.
+            Assert.Equal("123456789", StudioUtilities.CleansePublicID("123-456-789"));
+            Assert.Equal("123456789", StudioUtilities.CleansePublicID("123 456 789"));
+            Assert.Equal("abc", StudioUtilities.CleansePublicID("abc"));
+        }
+
+        [Fact]
+        public void EmailAddressesAreCheckedBeforeTheyAreStored()
+        {
+            Assert.True(StudioUtilities.IsEmailAddressValid("ann.lee@example.com"));
+            Assert.False(StudioUtilities.IsEmailAddressValid("ann..lee@example.com"));
+            Assert.False(StudioUtilities.IsEmailAddressValid("ann.lee"));
+        }
+
+        [Fact]
+        public void EmailJobDataSurvivesItsProvisionXml()
+        {
+            var data = new Dictionary<string, string> { { "Name", "A & B <Ltd>" }, { "Url", "http://host/x?a=1&b=2" } };
+            string xml = StudioUtilities.Data2XML(data);
+            Assert.StartsWith("<Provision>", xml);
+            Assert.Equal(data, StudioUtilities.XML2Data(xml));
+            Assert.Equal(xml, StudioUtilities.ByteArray2String(StudioUtilities.String2ByteArray(xml)));
+        }
+    }
+}
