@@ -10,6 +10,10 @@ namespace Mirilix.Studio.Data.EntityModel
         public int GroupID { get; set; }
         public int PermissionType { get; set; }
         public bool Allow { get; set; }
+        /// <summary>
+        /// The permission template the row was copied from; null for a row set on the project itself.
+        /// </summary>
+        public int? TemplateID { get; set; }
 
         public virtual Group Group { get; set; }
         public virtual Project Project { get; set; }

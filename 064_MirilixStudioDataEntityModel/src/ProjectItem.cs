@@ -10,6 +10,11 @@ namespace Mirilix.Studio.Data.EntityModel
     public class ProjectItem
     {
         /// <summary>
+        /// Separates the folders of a project item's path.
+        /// </summary>
+        public const string FOLDER_SEPARATOR = "/";
+
+        /// <summary>
         /// Collections are created empty so a new item can be populated before it is saved.
         /// </summary>
         public ProjectItem()

@@ -149,8 +149,8 @@ namespace Mirilix.Studio.Data
             }
 
             //Upgrade Full Access to Read/Write, if there are RWD files inside children
-            int finalPerm = ((nodeTree[currentNodePID].perm == (int)FolderPermission.FULL_ACCESS) && (childHasRWD == true)) ?
-                (int)FolderPermission.READ_WRITE :
+            int finalPerm = ((nodeTree[currentNodePID].perm == (int)Mirilix.Core.Utilities.Collaboration.ProjectFolderPermissionLevel.ReadWriteDelete) && (childHasRWD == true)) ?
+                (int)Mirilix.Core.Utilities.Collaboration.ProjectFolderPermissionLevel.ReadWrite :
                 nodeTree[currentNodePID].perm;
             
 
@@ -161,7 +161,7 @@ namespace Mirilix.Studio.Data
                 });
 
             //Return true if this folder has rwd or its folder perms allow it to have rwd
-            return (childHasRWD == true || finalPerm != (int)FolderPermission.FULL_ACCESS);
+            return (childHasRWD == true || finalPerm != (int)Mirilix.Core.Utilities.Collaboration.ProjectFolderPermissionLevel.ReadWriteDelete);
         }
 
         private class Node

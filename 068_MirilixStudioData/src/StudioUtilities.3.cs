@@ -17,7 +17,7 @@ namespace Mirilix.Studio.Data
             // extra queries.
             var threeDView = dbContext.Annotation3DView.Include(a => a.Document.Session).FirstOrDefault(a => a.Annotation3DViewID == threeDViewID);
             if (threeDView == null)
-                throw new Mirilix.Core.Utilities.Collaboration.StudioException(Core.Utilities.Collaboration.ErrorCode.ThreeDViewNotFount);
+                throw new Mirilix.Core.Utilities.Collaboration.StudioException(Mirilix.Core.Utilities.Collaboration.CErrorCodes.ERROR_C_INVALID_ARGUMENT);
             return threeDView;
         }
 
@@ -81,7 +81,7 @@ namespace Mirilix.Studio.Data
 
         private static void RestoreSession(EntityModel.Session session)
         {
-            session.Status = SessionStatus.Normal;
+            session.Status = SessionStatus.Active;
             session.Deleted = null;
         }
 

@@ -16,7 +16,7 @@ namespace Mirilix.Studio.Data
         public static List<Document> GetSessionDocumentsToDelete(StudioDbContext dbContext, Session session)
         {
             return (from doc in dbContext.Documents
-                    where (doc.Status == (int)StudioEnums.DocumentStatusValue.PENDING || doc.Status == (int)StudioEnums.DocumentStatusValue.ACTIVE)
+                    where (doc.Status == (int)DocumentStatus.Creating || doc.Status == (int)DocumentStatus.Active)
                     where doc.Session.SessionID.Equals(session.SessionID)
                     select doc).ToList();
         }
@@ -26,7 +26,7 @@ namespace Mirilix.Studio.Data
             // This works on the session's loaded Documents collection, not a database query, so
             // dbContext is not used here.
             var docsToPurge = from docs in session.Documents
-                              where docs.Status == (int)StudioEnums.DocumentStatusValue.DELETED
+                              where docs.Status == (int)DocumentStatus.Deleted
                               && docs.Deleted == session.Deleted
                               select docs;
             return docsToPurge.ToList();
@@ -39,7 +39,7 @@ namespace Mirilix.Studio.Data
         {
             return (from doc in dbContext.Documents
                     where doc.Deleted < expirationDate
-                    where (doc.Status == (int)StudioEnums.DocumentStatusValue.DELETED)
+                    where (doc.Status == (int)DocumentStatus.Deleted)
                     select doc).ToList();
         }
 
@@ -47,10 +47,10 @@ namespace Mirilix.Studio.Data
         {
             // A DELETED session with a Deleted date, or any ONLINE session, may be restored. Every
             // other status throws.
-            if (session.Status != SessionStatus.DELETED
+            if (session.Status != SessionStatus.Deleted
                 || (session.Deleted == null))
             {
-                if(session.Status != SessionStatus.ONLINE)
+                if(session.Status != SessionStatus.Active)
                     throw new InvalidOperationException();
             }
 
@@ -62,10 +62,10 @@ namespace Mirilix.Studio.Data
 
                 foreach (var doc in documents)
                 {
-                    NotifyDocumentRestored(doc);
+                    RestoreSessionDocument(doc);
                 }
 
-                NotifySessionRestored(session);
+                RestoreSession(session);
                 dbContext.SaveChanges();
                 scope.Complete();
             }
@@ -75,7 +75,7 @@ namespace Mirilix.Studio.Data
         {
             var projectItem = dbContext.ProjectItems.Where(l => l.ProjectItemID == projectItemID && l.Project.ProjectID == project.ProjectID).FirstOrDefault();
             if (projectItem == null)
-                throw new StudioException(StudioErrorCode.ProjectItemNotFound);
+                throw new StudioException(CErrorCodes.ERROR_C_PROJECT_INVALID_ITEM);
             return projectItem;
         }
 
@@ -100,7 +100,7 @@ namespace Mirilix.Studio.Data
                 var folder = dbContext.uspCreateProjectItem(projectID, destinationFolderID, fileName, isFolder, (int)status, UserID).First();
                 // Only NOT_STARTED items invalidate the folder permission cache. Items created
                 // with any other status leave it unchanged.
-                if (status == ProjectItemStatus.NOT_STARTED)
+                if (status == ProjectItemStatus.Active)
                 {
                     InvalidateProjectFolderPermissionCache(dbContext, projectID);
                 }
@@ -122,9 +122,9 @@ namespace Mirilix.Studio.Data
                             // A clash with a live item is a real duplicate. A clash with a DELETED
                             // item gets another attempt, because the validation step in the
                             // retried call purges that item before the insert.
-                            var destdoc = dbContext.ProjectItems.Where(di => di.Project.ProjectID == projectID && di.Name.Equals(fileName) && di.Status == (int)ProjectItemStatus.DELETED).FirstOrDefault();
+                            var destdoc = dbContext.ProjectItems.Where(di => di.Project.ProjectID == projectID && di.Name.Equals(fileName) && di.Status == (int)ProjectItemDeletedStatus.Deleted).FirstOrDefault();
                             if (destdoc == null)
-                                throw new StudioException(StudioErrorCode.ErrorDuplicateDocument);
+                                throw new StudioException(CErrorCodes.ERROR_C_PROJECT_ITEM_DUPLICATE_NAME);
                             // Each retry runs both validations again.
                             // ValidateProjectItemFolderName throws ErrorDuplicateDocument when the
                             // deleted item is under a day old and belongs to another user, so
@@ -133,17 +133,17 @@ namespace Mirilix.Studio.Data
                         }
                     }
                 }
-                throw new StudioException(StudioErrorCode.ErrorDatabaseMiscellaneous);
+                throw new StudioException(CErrorCodes.ERROR_C_SQL);
             }
             catch
             {
-                throw new StudioException(StudioErrorCode.ErrorDatabaseMiscellaneous);
+                throw new StudioException(CErrorCodes.ERROR_C_SQL);
             }
         }
 
         private static void ValidateProjectItemFolderName(StudioDbContext dbContext, int projectID, string fileName, int? UserID)
         {
-            var destinationFolder = dbContext.ProjectItems.Where(pi => pi.Project.ProjectID == projectID && pi.Name.Equals(fileName) && pi.Status == (int)ProjectItemStatus.DELETED).FirstOrDefault();
+            var destinationFolder = dbContext.ProjectItems.Where(pi => pi.Project.ProjectID == projectID && pi.Name.Equals(fileName) && pi.Status == (int)ProjectItemDeletedStatus.Deleted).FirstOrDefault();
             if (destinationFolder != null)
             {
                 // A deleted item with the same name is purged,
@@ -153,7 +153,7 @@ namespace Mirilix.Studio.Data
                     if (destinationFolder.UploaderID == null
                         || (UserID != null && destinationFolder.UploaderID != UserID))
                     {
-                        throw new StudioException(StudioErrorCode.ErrorDuplicateDocument);
+                        throw new StudioException(CErrorCodes.ERROR_C_PROJECT_ITEM_DUPLICATE_NAME);
                     }
                 }
 
@@ -174,7 +174,16 @@ namespace Mirilix.Studio.Data
             var folderSeparatorCount = folderPath.EndsWith(ProjectItem.FOLDER_SEPARATOR) ? 0 : 1;
 
             if (folderPath.Length + projectItemName.Length + folderSeparatorCount > 180)
-                throw new StudioException(StudioErrorCode.ErrorMaxFileLength);
+                throw new StudioException(CErrorCodes.ERROR_C_PROJECT_ITEM_PATH_TOO_LONG);
+        }
+
+        /// <summary>
+        /// Refuses an empty name, or one with a character that no file name may hold.
+        /// </summary>
+        private static void ValidateProjectItemNameCharacters(String projectItemName)
+        {
+            if (string.IsNullOrWhiteSpace(projectItemName) || projectItemName.IndexOfAny(System.IO.Path.GetInvalidFileNameChars()) >= 0)
+                throw new StudioException(CErrorCodes.ERROR_C_INVALID_ARGUMENT);
         }
 
         public static String GetProjectItemPath(StudioDbContext dbContext, int projectItemID)
@@ -206,7 +215,7 @@ namespace Mirilix.Studio.Data
                 // second lock.
                 var projectItemLock = dbContext.ProjectItemLocks.FirstOrDefault(pil => pil.ProjectItemID == projectItem.ProjectItemID);
                 if (projectItemLock != null)
-                    throw new StudioException(StudioErrorCode.LockCurrentlySet);
+                    throw new StudioException(CErrorCodes.ERROR_C_PROJECT_ITEM_LOCKED);
                 projectItemLock = new ProjectItemLock()
                 {
                     ProjectItem = projectItem,
@@ -234,10 +243,11 @@ namespace Mirilix.Studio.Data
         {
             switch (perm)
             {
-                case (int)ProjectPermissionType.UPLOAD:
-                case (int)ProjectPermissionType.MARKUP:
-                case (int)ProjectPermissionType.PROCESS:
-                case (int)ProjectPermissionType.APPROVE:
+                // The four old types, 0 to 3, that AddOldProjectPermissionAllow sets.
+                case 0:
+                case 1:
+                case 2:
+                case 3:
                     return true;
                 default:
                     return false;
@@ -257,7 +267,7 @@ namespace Mirilix.Studio.Data
             // The server check-in request needs an existing lock on this document. When there is
             // no lock, this throws DocumentNotFound.
             if (lk == null || lk.Document == null)
-                throw new StudioException(StudioErrorCode.DocumentNotFound);
+                throw new StudioException(CErrorCodes.ERROR_C_NODOCUMENT);
 
             // Set the flag in the document table that will trigger the server lock.
             lk.Document.PendingServerCheckin = true;

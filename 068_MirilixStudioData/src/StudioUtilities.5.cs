@@ -15,17 +15,17 @@ namespace Mirilix.Studio.Data
         {
             // Only the studio service account may clear a pending server check-in.
             if (!IsStudioServiceAccount(user))
-                throw new StudioException(StudioErrorType.StudioServiceAccountOnly);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 
             var item_lock = dbContext.ProjectItemLocks.FirstOrDefault(x => x.ProjectItemID == item.ProjectItemID);
 
             // A lock the server already holds does not count as a user checkout, so it is rejected
             // the same way as no lock at all.
             if (item_lock == null || item_lock.ServerHasLock)
-                throw new StudioException(StudioErrorType.DocumentNotCheckedOut);
+                throw new StudioException(CErrorCodes.ERROR_C_PROJECT_NOT_ITEM_LOCK_OWNER);
 
             if (item_lock.Document == null)
-                throw new StudioException(StudioErrorType.ExpectedDocument);
+                throw new StudioException(CErrorCodes.ERROR_C_PROJECT_INVALID_ITEM);
 
             item_lock.Document.PendingServerCheckin = false;
             dbContext.SaveChanges();
@@ -116,7 +116,7 @@ namespace Mirilix.Studio.Data
             // The folder was not among the walker's results, for example an ID from another
             // project or one that is not a folder.
             if (folderPermission == null)
-                throw new StudioException(StudioErrorType.FolderPermissionNotFound);
+                throw new StudioException(CErrorCodes.ERROR_C_PROJECT_INVALID_FOLDER);
 
             return folderPermission.Permission;
         }

@@ -52,7 +52,7 @@ namespace Mirilix.Studio.Data
                     }).ToList()).ToList();
 
             // map the triplets
-            var folderPermissionSet = new Mirilix.Core.Utilities.ProjFolderPermissionSet();
+            var folderPermissionSet = new ProjFolderPermissionSet();
             folderPermissionSet.ProjectPermission = MapAccess(permissionTriplets).Item2;
             folderPermissionSet.GroupPermissions = new Dictionary<int, ProjectFolderPermissionLevel>();
             folderPermissionSet.UserPermissions = new Dictionary<int, ProjectFolderPermissionLevel>();
@@ -262,7 +262,7 @@ namespace Mirilix.Studio.Data
                 return true;
             }
             // get all the users cached session permissions
-            if (CheckPermissions(dbContext, user, session, Core.Utilities.Collaboration.SessionPermissionType.FullControl))
+            if (CheckPermissions(dbContext, user, session, Mirilix.Core.Utilities.Collaboration.SessionPermissionType.FullControl))
             {
                 // user has full control of the session
                 return true;

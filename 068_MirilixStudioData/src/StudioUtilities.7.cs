@@ -124,27 +124,27 @@ namespace Mirilix.Studio.Data
 			{
 				// In Allow mode, only addresses listed as Allowed get through here; anyone else
 				// falls through to the sysadmin and owner checks below.
-				case UserAccessControlMode.Allow:
-					if (dbContext.SessionRestrictedUsers.Any(s => s.Session.SessionID == session.SessionID && s.Email == user.Email && s.Status == (int)RestrictedUserStatus.Allowed))
+				case UserAccessControlMode.ClosedAccess:
+					if (dbContext.SessionRestrictedUsers.Any(s => s.Session.SessionID == session.SessionID && s.Email == user.Email && s.Status == (int)RestrictedUserStatus.Allow))
 					{
 						return true;
 					}
 					break;
-				case UserAccessControlMode.Block:
+				case UserAccessControlMode.OpenAccess:
 					// In Block mode, everyone gets through unless their address is listed as
 					// Blocked; a blocked user can still reach the session as a sysadmin or an
 					// owner.
-					if (!dbContext.SessionRestrictedUsers.Any(s => s.Session.SessionID == session.SessionID && s.Email == user.Email && s.Status == (int)RestrictedUserStatus.Blocked))
+					if (!dbContext.SessionRestrictedUsers.Any(s => s.Session.SessionID == session.SessionID && s.Email == user.Email && s.Status == (int)RestrictedUserStatus.Deny))
 					{
 						return true;
 					}
 					break;
 			}
-			if(user.UserRoles.FirstOrDefault(u => u.RoleID == (int)Roles.SysAdmin) != null)
+			if(user.UserRoles.FirstOrDefault(u => u.Role.RoleName == "StudioAdmin") != null)
 			{
 				return true;
 			}
-			return UserMeetsAnySessionPermissions(dbContext, user, session, SessionPermissionType.Owner);
+			return UserMeetsAnySessionPermissions(dbContext, user, session, SessionPermissionType.FullControl);
 		}
 
 		#endregion
@@ -178,7 +178,7 @@ namespace Mirilix.Studio.Data
 
 				// Blocking also drops project membership, so a blocked address loses access that
 				// would otherwise come from being a member.
-				if (status == RestrictedUserStatus.Blocked)
+				if (status == RestrictedUserStatus.Deny)
 				{
 					RevokeProjectMembership(dbContext, project, userEmail);
 				}
@@ -256,7 +256,7 @@ namespace Mirilix.Studio.Data
 		public static Dictionary<string, string> GetStudioConfiguration(StudioDbContext dbContext, int userID)
 		{
 			// ToDictionary throws if one UserID has two rows with the same Key.
-			Dictionary<string, string> rv = dbContext.Configurations.AsNoTracking().Where(c => c.UserID == userID).ToDictionary(c => c.Key, c => c.Value);
+			Dictionary<string, string> rv = dbContext.Configurations.AsNoTracking().Where(c => c.UserID == userID).ToDictionary(c => c.Name, c => c.Value);
 
 			return rv;
 		}
@@ -270,7 +270,7 @@ namespace Mirilix.Studio.Data
 			string publicID;
 			do
 			{
-				publicID = ConvertToPublicID(i++);
+				publicID = FormatToken(i++);
 			} while (dbContext.Projects.FirstOrDefault(p => p.PublicID == publicID) != null || dbContext.Sessions.FirstOrDefault(s => s.PublicID == publicID) != null);
 
 			return publicID;

@@ -19,8 +19,9 @@ namespace Mirilix.Studio.Data
 {
     public static partial class StudioUtilities
     {
-        // A public ID as typed: three groups of three digits, apart or joined by spaces or dashes.
-        private static readonly Regex ajt = new Regex(@"(\d{3})[\s-]*(\d{3})[\s-]*(\d{3})", RegexOptions.Compiled);
+        // A public ID ("123-456-789", as FormatToken writes it) with whatever was typed or pasted
+        // around it; the three groups keep the ID alone.
+        private static readonly Regex ajt = new Regex(@"^\D*(\d{3}-)(\d{3}-)(\d{3})\D*$", RegexOptions.Compiled);
 
         /// <summary>
         /// Generate a unique user token

@@ -8,12 +8,12 @@ namespace Mirilix.Tests.StudioData
     public class StudioUtilitiesTests
     {
         [Fact]
-        public void PublicIdsTypedWithSpacesOrDashesAreCleansedToTheirNineDigits()
+        public void PublicIdsPastedWithOtherTextAreCleansedToTheIdAlone()
         {
             // Joining a session or project looks the ID up in this form.
-            Assert.Equal("123456789", StudioUtilities.CleansePublicID("123-456-789"));
-            Assert.Equal("123456789", StudioUtilities.CleansePublicID("123 456 789"));
-            Assert.Equal("abc", StudioUtilities.CleansePublicID("abc"));
+            Assert.Equal("123-456-789", StudioUtilities.CleansePublicID(" Session ID: 123-456-789\n"));
+            Assert.Equal("123-456-789", StudioUtilities.CleansePublicID("123-456-789"));
+            Assert.Equal("12-3456-789", StudioUtilities.CleansePublicID("12-3456-789"));
         }
 
         [Fact]
