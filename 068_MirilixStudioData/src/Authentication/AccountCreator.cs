@@ -339,7 +339,7 @@ namespace Mirilix.Studio.Data.Authentication
                     Token = token,
                     CreateProject = defaultPermissions.CreateProject,
                     CreateSession = defaultPermissions.CreateSession,
-                    UserStatus = defaultPermissions.ServerAccess ? UserStatus.Active : UserStatus.Disabled,
+                    UserStatus = defaultPermissions.ServerAccess ? UserStatus.Active : UserStatus.Suspended,
                 };
 
                 context.Users.Add(newUser);

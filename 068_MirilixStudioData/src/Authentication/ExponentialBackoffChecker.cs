@@ -63,7 +63,7 @@ namespace Mirilix.Studio.Data.Authentication
 
             // A user in Incorrect status is refused even with valid credentials. A recovery email
             // is sent and the attempt counter is left unchanged.
-            if(matchingUser.UserStatus == UserStatus.Incorrect)
+            if(matchingUser.UserStatus == UserStatus.Closed)
             {
                 StudioUtilities.SendRecoverAccountEmail(_context, matchingUser);
                 throw new StudioException(12009);

@@ -71,7 +71,7 @@ namespace Mirilix.Studio.Data.Authentication
 
             if (dbUser == null)
             {
-                throw new StudioException(StudioStatus.INVALID_CREDENTIALS);
+                throw new StudioException(CErrorCodes.ERROR_C_NOMATCH);
             }
 
             // An account with no stored hash can never sign in by password, so the verifier is not
@@ -107,7 +107,7 @@ namespace Mirilix.Studio.Data.Authentication
 
         public virtual void CreateAccount( string clientIP, string userAgent, string language )
         {
-            throw new StudioException(StudioStatus.NOT_IMPLEMENTED);
+            throw new StudioException(CErrorCodes.ERROR_C_OPERATION_FAILED);
         }
 
 		public SecurityAuthority Authority
