@@ -39,7 +39,7 @@ namespace Mirilix.Studio.Data
         public override StudioResponse Execute()
         {
             if (!ValidateClientCompatibility(this.UserAgent))
-                throw new StudioException(StudioException.CLIENT_INCOMPATIBLE);
+                throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
 
             // The check-in work is done by the other half of this partial class; callers get a
             // null response.

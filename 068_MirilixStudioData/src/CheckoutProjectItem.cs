@@ -30,7 +30,7 @@ namespace Mirilix.Studio.Data
         public override StudioResponse Execute()
         {
             if (!ValidateClientCompatibility(this.UserAgent))
-                throw new StudioException(StudioException.CLIENT_INCOMPATIBLE);
+                throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
 
             puddle_CheckoutProjectItem();
             return null;

@@ -36,7 +36,7 @@ namespace Mirilix.Studio.Data
         public override StudioResponse Execute()
         {
             if (!ValidateClientCompatibility(this.UserAgent))
-                throw new StudioException(StudioException.CLIENT_INCOMPATIBLE);
+                throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
 
             return new BasicStudioResponse<MirilixCollaborationResponse>(puddle_CheckoutProjectItemToSession());
         }

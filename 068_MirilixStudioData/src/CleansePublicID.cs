@@ -23,7 +23,7 @@ namespace Mirilix.Studio.Data
         public override StudioResponse Execute()
         {
             if (!this.ValidateClientCompatibility(this.UserAgent))
-                throw new StudioException(StudioException.CLIENT_INCOMPATIBLE);
+                throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
 
             //We don't actually use the user right now, but we want to require a user to call this API.  THink of emitters.
             StudioUtilities.GetUser(this.DbContext, this.Request.UserToken, this.Identity, this.ClientStudioVersion);

@@ -32,7 +32,7 @@ namespace Mirilix.Studio.Data
         public override StudioResponse Execute()
         {
             if (!this.ValidateClientCompatibility(this.UserAgent))
-                throw new StudioException(StudioException.CLIENT_INCOMPATIBLE);
+                throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
 
             // This call always throws NotSupportedException after the compatibility check.
             puddle_AddSessionDocument();

@@ -29,7 +29,7 @@ namespace Mirilix.Studio.Data
         public override StudioResponse Execute()
         {
             if (!this.ValidateClientCompatibility(this.UserAgent))
-                throw new StudioException(StudioException.CLIENT_INCOMPATIBLE);
+                throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
 
             // Resolving the user first means an invalid token fails before the session is looked
             // up.

@@ -23,7 +23,7 @@ namespace Mirilix.Studio.Data
             // The client version is checked before any other work, so an incompatible client gets
             // IncompatibleClient and nothing else.
             if (!ValidateClientCompatibility(this.UserAgent))
-                throw new StudioException(StudioException.IncompatibleClient);
+                throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
 
             return new BasicStudioResponse<ResponseObjects.MirilixCollaborationResponse>(BeginAddSessionDocumentS3());
         }

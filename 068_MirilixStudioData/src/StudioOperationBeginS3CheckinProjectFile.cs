@@ -34,7 +34,7 @@ namespace Mirilix.Studio.Data
             // Incompatible clients are turned away before any work, the same gate the chunked
             // check-in steps use.
             if (!ValidateClientCompatibility(this.UserAgent))
-                throw new StudioException(StudioException.IncompatibleClient);
+                throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
 
             return new BasicStudioResponse<ResponseObjects.MirilixCollaborationResponse>(BeginCheckinProjectFile());
         }

@@ -32,7 +32,7 @@ namespace Mirilix.Studio.Data
         public override StudioResponse Execute()
         {
             if (!ValidateClientCompatibility(this.UserAgent))
-                throw new StudioException(StudioException.IncompatibleClient);
+                throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
 
             InternalExecute();
 

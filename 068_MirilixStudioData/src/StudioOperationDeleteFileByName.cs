@@ -28,7 +28,7 @@ namespace Mirilix.Studio.Data {
 
     public override StudioResponse Execute() {
       if (!ValidateClientCompatibility(UserAgent)) {
-        throw new StudioException(StudioErrorCode.ClientVersionRejected);
+        throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
       }
 
       DeleteFile();

@@ -19,7 +19,7 @@ namespace Mirilix.Studio.Data
         {
             if (!ValidateClientCompatibility(UserAgent))
             {
-                throw (new StudioException(CErrorCodes.CS_ERR_INVALID_CLIENT_VERSION));
+                throw (new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT));
             }
 
             return (new BasicStudioResponse<MirilixCollaborationResponse>(DoExecute()));

@@ -48,7 +48,7 @@ namespace Mirilix.Studio.Data
         {
             if (!ValidateClientCompatibility(UserAgent))
             {
-                throw new StudioException((int)ErrorCode.CLIENT_INCOMPATIBLE);
+                throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
             }
 
             // The result is wrapped in a typed response. Its payload is the folder listing built

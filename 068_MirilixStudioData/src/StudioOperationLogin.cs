@@ -41,7 +41,7 @@ namespace Mirilix.Studio.Data
         public override StudioResponse Execute()
         {
             if (!ValidateClientCompatibility(UserAgent))
-                throw new StudioException(StudioErrorCodes.VersionNotSupported);
+                throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
             return new BasicStudioResponse<LoginResponse>(DoExecute());
         }
 

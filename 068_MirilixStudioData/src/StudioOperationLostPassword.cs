@@ -46,7 +46,7 @@ namespace Mirilix.Studio.Data
             ///* - Make sure the client is compatible
             if (!ValidateClientCompatibility(UserAgent))
             {
-                throw new StudioException((int)ErrorCode.CLIENT_INCOMPATIBLE);
+                throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
             }
 
             try

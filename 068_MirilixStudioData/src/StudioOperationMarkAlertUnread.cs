@@ -58,7 +58,7 @@ namespace Mirilix.Studio.Data
             //* - Make sure the client is compatible
             if (!ValidateClientCompatibility(UserAgent))
             {
-                throw new StudioException((int)ErrorCode.CLIENT_INCOMPATIBLE);
+                throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
             }
 
             // Only alerts received by the token's user are touched. IDs belonging to other users,

@@ -43,7 +43,7 @@ namespace Mirilix.Studio.Data
 		public override StudioResponse Execute()
 		{
 			if (!ValidateClientCompatibility(UserAgent)) {
-				throw new StudioException(ErrorCode.ClientVersionNotCompatible);
+				throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
 			}
 
 			return new BasicStudioResponse<bool>(ProjectExists());

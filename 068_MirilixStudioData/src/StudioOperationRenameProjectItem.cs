@@ -62,7 +62,7 @@ namespace Mirilix.Studio.Data
 		public override StudioResponse Execute()
 		{
 			if (ValidateClientCompatibility(UserAgent) == false) {
-				throw new StudioException(ErrorCode.ClientVersionNotCompatible);
+				throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
 			}
 
 			RenameProjectItem();

@@ -14,7 +14,7 @@ namespace Mirilix.Studio.Data
         public override StudioResponse Execute()
         {
             if (!ValidateClientCompatibility(UserAgent))
-                throw new StudioException(StudioExceptionCode.InvalidClient);
+                throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
 
             var user = StudioUtilities.GetUser(DbContext, Request.UserToken, Identity, ClientStudioVersion);
             if (StudioUtilities.IsStudioServiceAccount(user))

@@ -59,7 +59,7 @@ namespace Mirilix.Studio.Data {
 
         public override StudioResponse Execute() {
             if (!ValidateClientCompatibility(UserAgent)) {
-                throw new StudioException(StudioError.ClientDoesNotMeetMinimumVersionRequirement);
+                throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
             }
 
             return new BasicStudioResponse<int>(UploadMarkupResourceStreamWorker());
@@ -73,7 +73,7 @@ namespace Mirilix.Studio.Data {
             }
 
             if (!ValidateClientCompatibility(UserAgent)) {
-                throw new StudioException(StudioError.ClientDoesNotMeetMinimumVersionRequirement);
+                throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
             }
 
 

@@ -35,7 +35,7 @@ namespace Mirilix.Studio.Data {
 
         public override StudioResponse Execute() {
             if (!ValidateClientCompatibility(UserAgent)) {
-                throw new StudioException(StudioError.ClientDoesNotMeetMinimumVersionRequirement);
+                throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
             }
 
             return new BasicStudioResponse<string>(remarkerAndUploadStart());

@@ -35,7 +35,7 @@ namespace Mirilix.Studio.Data
             // Every operation in this file rejects clients below version 2 compatibility before
             // any database work, so an old client never reaches the permission checks.
             if (!ValidateClientCompatibility(this.UserAgent))
-                throw new StudioException(StudioStatusCode.ClientTooOldToCommunicate);
+                throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
 
             return new BasicStudioResponse<int>(UploadProjectFile());
         }
@@ -144,7 +144,7 @@ namespace Mirilix.Studio.Data
         public override StudioResponse Execute()
         {
             if (!ValidateClientCompatibility(this.UserAgent))
-                throw new StudioException(StudioStatusCode.ClientTooOldToCommunicate);
+                throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
 
             UploadProjectFileChunkCancel();
             return null; // don't actually return anything.
@@ -207,7 +207,7 @@ namespace Mirilix.Studio.Data
         public override StudioResponse Execute()
         {
             if (!ValidateClientCompatibility(this.UserAgent))
-                throw new StudioException(StudioStatusCode.ClientTooOldToCommunicate);
+                throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
 
             UploadProjectFileChunk();
             return null; // don't actually return anything.
@@ -267,7 +267,7 @@ namespace Mirilix.Studio.Data
         public override StudioResponse Execute()
         {
             if (!ValidateClientCompatibility(this.UserAgent))
-                throw new StudioException(StudioStatusCode.ClientTooOldToCommunicate);
+                throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
 
             return new BasicStudioResponse<int>(UploadProjectFileFinalize());
         }
@@ -369,7 +369,7 @@ namespace Mirilix.Studio.Data
         public override StudioResponse Execute()
         {
             if (!ValidateClientCompatibility(this.UserAgent))
-                throw new StudioException(StudioStatusCode.ClientTooOldToCommunicate);
+                throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
 
             return new BasicStudioResponse<string>(UploadProjectFileStart());
         }

@@ -252,7 +252,7 @@ namespace Mirilix.Studio.Data
             // Uploads need both a compatible cloud server and a version 2 client; older clients
             // are refused before any database work.
             if (!ValidateClientCompatibility(this.UserAgent)) {
-                throw new StudioException(StudioErrorCode.StudioIncompatibleClient);
+                throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
             }
             return new BasicStudioResponse<int>(this.ExecuteInternal());
         }

@@ -113,7 +113,7 @@ namespace Mirilix.Studio.Data
         public override StudioResponse Execute()
         {
             if (!ValidateClientCompatibility(this.UserAgent)) {
-                throw new StudioException(StudioErrorCode.StudioIncompatibleClient);
+                throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
             }
             return new BasicStudioResponse<int>(this.ExecuteInternal());
         }

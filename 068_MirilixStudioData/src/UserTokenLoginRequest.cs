@@ -156,7 +156,7 @@ namespace Mirilix.Studio.Data
         public override StudioResponse Execute()
         {
             if (!ValidateClientCompatibility(this.UserAgent)) {
-                throw new StudioException(StudioErrorCode.StudioIncompatibleClient);
+                throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
             }
             return new BasicStudioResponse<UserTokenLoginResponse>(this.ExecuteInternal());
         }
