@@ -39,7 +39,7 @@ namespace Mirilix.Studio.Data
 
             //Check to see if user has access to the session
             if (!StudioUtilities.UserHasAccessToSession(this.DbContext, user, session))
-                throw new StudioException(StudioException.SESSION_NO_ACCESS);
+                throw new StudioException(CErrorCodes.ERROR_C_SESSION_USER_DENIED);
 
             // Only a realtime event is sent; no database state is changed here.
             puddle_WebClientLeaveSession(user, session);

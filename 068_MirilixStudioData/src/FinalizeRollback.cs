@@ -43,7 +43,7 @@ namespace Mirilix.Studio.Data
 
             //Check to see if user has access to the session
             if (!StudioUtilities.UserHasAccessToSession(this.DbContext, u, session))
-                throw new StudioException(StudioException.SESSION_NO_ACCESS);
+                throw new StudioException(CErrorCodes.ERROR_C_SESSION_USER_DENIED);
 
             //Make sure the user can rollback changes.
             if (!StudioUtilities.UserMeetsAnySessionPermissions(this.DbContext, u, session, new SessionPermissionType[] { SessionPermissionType.Create }))

@@ -31,7 +31,7 @@ namespace Mirilix.Studio.Data
 		{
 			if ( !ValidateClientCompatibility( UserAgent ) )
 			{
-				throw new StudioException( (int)StudioDisplayCode.Error_OldStudioClient );
+				throw new StudioException( CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT );
 			}
 
 			return new BasicStudioResponse<MirilixCollaborationResponse>( UploadFile() );

@@ -19,7 +19,7 @@ namespace Mirilix.Studio.Data
 		{
 			if ( !ValidateClientCompatibility( UserAgent ) )
 			{
-				throw new StudioException( (int)StudioDisplayCode.Error_OldStudioClient );
+				throw new StudioException( CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT );
 			}
 
 			UploadChunk();

@@ -24,7 +24,7 @@ namespace Mirilix.Studio.Data
 		{
 			if ( !ValidateClientCompatibility( UserAgent ) )
 			{
-				throw new StudioException( (int)StudioDisplayCode.Error_OldStudioClient );
+				throw new StudioException( CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT );
 			}
 
 			return new BasicStudioResponse<MirilixCollaborationResponse>( UploadFile() );
@@ -34,7 +34,7 @@ namespace Mirilix.Studio.Data
 		{
 			if ( !ValidateClientCompatibility( UserAgent ) )
 			{
-				throw new StudioException( (int)StudioDisplayCode.Error_OldStudioClient );
+				throw new StudioException( CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT );
 			}
 
 			var TransferQueue = new UploadChunkTransfer( Request.UploadKey );

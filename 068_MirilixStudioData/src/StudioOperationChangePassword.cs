@@ -81,7 +81,7 @@ namespace Mirilix.Studio.Data
             // The old password must verify against the stored hash before the new one is checked.
             // A wrong old password is reported as InvalidClientToken.
             if (!this.CredentialProvider.Verify(this.Request.OldPassword, user.PasswordHash))
-                throw new StudioException(StudioException.InvalidClientToken);
+                throw new StudioException(CErrorCodes.ERROR_C_USER_INVALID_TOKEN);
 
             // The error code and message come from the checker, so clients see whichever checker
             // is in use.

@@ -19,7 +19,7 @@ namespace Mirilix.Studio.Data
         {
             if (!ValidateClientCompatibility(UserAgent))
             {
-                throw new StudioException(StudioErrorCode.ObsoleteClientVersion);
+                throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
             }
 
             User u = StudioUtilities.GetUser(DbContext, Request.UserToken, Identity, ClientStudioVersion);

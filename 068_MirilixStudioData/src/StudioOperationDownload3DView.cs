@@ -18,7 +18,7 @@ namespace Mirilix.Studio.Data
       // the user lookup.
       if (!ValidateClientCompatibility(UserAgent))
       {
-        throw new StudioException(StudioResultCodes.BadClientVersion);
+        throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
       }
 
       return new BasicStudioResponse<byte[]>(ExecuteInternal());

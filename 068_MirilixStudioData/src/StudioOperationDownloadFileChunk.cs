@@ -16,7 +16,7 @@ namespace Mirilix.Studio.Data
     {
       if (!ValidateClientCompatibility(UserAgent))
       {
-        throw new StudioException(StudioResultCodes.BadClientVersion);
+        throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
       }
 
       return new BasicStudioResponse<DownloadFileChunkResponse>(ExecuteInternal());

@@ -44,7 +44,7 @@ namespace Mirilix.Studio.Data
 		{
 		    if (!ValidateClientCompatibility(UserAgent))
 		    {
-                throw new StudioException((int)StudioErrorCodes.ERR_NO_SUPPORTED_VERSION);
+                throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
 		    }
 
         return new BasicStudioResponse<byte[]>(DownloadFile());
@@ -133,7 +133,7 @@ namespace Mirilix.Studio.Data
 		{
             if (!ValidateClientCompatibility(UserAgent))
             {
-                throw new StudioException((int)StudioErrorCodes.ERR_NO_SUPPORTED_VERSION);
+                throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
             }
         
             DownloadProjectFileFinalize();
@@ -214,7 +214,7 @@ namespace Mirilix.Studio.Data
 		{
             if (!ValidateClientCompatibility(UserAgent))
             {
-                throw new StudioException((int)StudioErrorCodes.ERR_NO_SUPPORTED_VERSION);
+                throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
             }
             return new BasicStudioResponse<String>(DownloadProjectFileStart());
 		}
@@ -295,7 +295,7 @@ namespace Mirilix.Studio.Data
 		{
             if (!ValidateClientCompatibility(UserAgent))
             {
-                throw new StudioException((int)StudioErrorCodes.ERR_NO_SUPPORTED_VERSION);
+                throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
             }
 			return new BasicStudioResponse<Stream>(DownloadProjectFileStream());
 		}

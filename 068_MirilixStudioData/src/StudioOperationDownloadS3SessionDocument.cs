@@ -46,7 +46,7 @@ namespace Mirilix.Studio.Data
 		{
             if (!ValidateClientCompatibility(UserAgent))
             {
-				throw new StudioException((int) StudioErrorCodes.ERR_NO_SUPPORTED_VERSION);
+				throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
             }
             return new BasicStudioResponse<MirilixCollaborationResponse>(DownloadS3SessionDocument());
 		}

@@ -28,7 +28,7 @@ namespace Mirilix.Studio.Data {
 			Group matchingGroup = user.Groups.Where( g => g.Name == Request.GroupName ).FirstOrDefault();
 
 			if ( matchingGroup == null ) {
-				throw ( new StudioException( CErrorCodes.CS_ERR_GROUP_UNKNOWN ) );
+				throw ( new StudioException( CErrorCodes.ERROR_C_NOGROUP ) );
 			}
 
 			return BuildResponseFromGroup( matchingGroup );

@@ -66,7 +66,7 @@ namespace Mirilix.Studio.Data
 			var fromUserGroup = fromUser.Groups.Where(g=>g.Name == this.Request.OldName).FirstOrDefault();
 			if (fromUserGroup == null) {
 				//If they are trying to rename a group that they dont have, they are frauding or an error has occurred.
-				throw new StudioException(ErrorCode.GroupDoesNotExist);
+				throw new StudioException(CErrorCodes.ERROR_C_NOGROUP);
 			}
 
 			//Do it!

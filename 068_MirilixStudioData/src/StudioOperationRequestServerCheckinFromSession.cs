@@ -37,7 +37,7 @@ namespace Mirilix.Studio.Data
 
             if (!StudioUtilities.UserIsSessionOwnerOrHasFullControl(DbContext, user, session))
             {
-                throw new StudioException(ErrorCode.InsufficientPermissions);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }
 
             // A session whose project is missing or soft-deleted cannot be checked back into it.
@@ -60,12 +60,12 @@ namespace Mirilix.Studio.Data
             var permissions = new[] { ProjectPermissionType.CheckInCheckOut, ProjectPermissionType.EditProjectProperties };
             if (!StudioUtilities.UserMeetsAnyProjectPermissions(DbContext, user, projectItem.Project, permissions))
             {
-                throw new StudioException(ErrorCode.InsufficientPermissions);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }
 
             if (!StudioUtilities.UserMeetsProjectFolderPermissions(DbContext, user, projectItem.Project, projectItem.ProjectItemID, ProjectFolderPermissionLevel.CheckInCheckOut))
             {
-                throw new StudioException(ErrorCode.InsufficientPermissions);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }
 
             // The notification is built before the pending check but only published at the end; it

@@ -22,7 +22,7 @@ namespace Mirilix.Studio.Data
                 var alert = DbContext.Alerts.Where(a => a.AlertID == Request.AlertID).FirstOrDefault();
                 if (alert == null)
                 {
-                    throw new StudioException(StudioExceptionCode.InvalidAlert);
+                    throw new StudioException(CErrorCodes.ERROR_C_INVALID_ARGUMENT);
                 }
 
                 foreach (var subjUpdate in Request.Subjects)

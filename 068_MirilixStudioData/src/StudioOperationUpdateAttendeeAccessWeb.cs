@@ -34,7 +34,7 @@ namespace Mirilix.Studio.Data
                 throw new StudioException(StudioExceptionCode.InvalidAuthenticatedUser);
 
             if (!StudioUtilities.UserMeetsAnySessionPermissions(DbContext, user, session, SessionPermissionType.ManageAttendees))
-                throw new StudioException(StudioExceptionCode.InsufficientPermissions);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 
             string attendeeEmail = Request.AttendeeEmail;
             if (string.IsNullOrEmpty(attendeeEmail))
@@ -58,7 +58,7 @@ namespace Mirilix.Studio.Data
 
             // if the user specified this session's current owner, stop now
             if (attendeeEmail == session.Owner.Email)
-                throw new StudioException(StudioExceptionCode.InsufficientPermissions);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 
             using (var transactionScope = StudioUtilities.CreateTransactionScope())
             {

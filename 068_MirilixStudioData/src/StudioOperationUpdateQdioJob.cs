@@ -26,7 +26,7 @@ namespace Mirilix.Studio.Data
             var user = StudioUtilities.GetUser(DbContext, Request.UserToken, Identity, ClientStudioVersion);
 
             if (!StudioUtilities.IsStudioServiceAccount(user))
-                throw new StudioException(StudioExceptionCode.InsufficientPermissions);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 
             var job = DbContext.QdioJobs.Where(j => j.JobID == Request.JobID).FirstOrDefault();
             if (job == null)

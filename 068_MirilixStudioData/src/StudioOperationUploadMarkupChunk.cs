@@ -22,7 +22,7 @@ namespace Mirilix.Studio.Data
         {
             if (!(ValidateClientCompatibility(UserAgent)))
             {
-                throw new StudioException(CollabExceptionCode.ClientSoftwareUpgradeRequired);
+                throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
             }
 
             UploadMarkupChunk();

@@ -69,7 +69,7 @@ namespace Mirilix.Studio.Data {
             User u = StudioUtilities.GetUser(DbContext, Request.UserToken, Identity, ClientStudioVersion);
             Session session = StudioUtilities.GetSession(DbContext, Request.PublicSessionID);
             if (!StudioUtilities.UserHasAccessToSession(DbContext, u, session)) {
-                throw new StudioException(StudioError.InsufficientPermissions);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }
 
             if (!ValidateClientCompatibility(UserAgent)) {
@@ -109,7 +109,7 @@ namespace Mirilix.Studio.Data {
                 } else {
                     MarkupResource existing = DbContext.MarkupResources.Where(x => x.MarkupResourceID == Request.MarkupResourceID).FirstOrDefault();
                     if (existing != null && existing.SessionID != session.SessionID) {
-                        throw new StudioException(StudioError.InsufficientPermissions);
+                        throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
                     }
 
                     newResource = UpdateMarkupResource(markupResourceBlob);

@@ -46,7 +46,7 @@ namespace Mirilix.Studio.Data {
             var session = StudioUtilities.GetSession(DbContext, Request.PublicSessionID);
 
             if (!StudioUtilities.UserHasAccessToSession(DbContext, user, session)) {
-                throw new StudioException(StudioError.InsufficientPermissions);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }
 
             //Store all of the request parameters into a UploadChunkTransfer

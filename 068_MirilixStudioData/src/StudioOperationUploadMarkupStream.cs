@@ -76,7 +76,7 @@ namespace Mirilix.Studio.Data {
             var document = StudioUtilities.GetSessionDocument(DbContext, session, Request.DocumentID);
 
             if (!StudioUtilities.UserHasAccessToSession(DbContext, user, session)) {
-                throw new StudioException(StudioError.InsufficientPermissions);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }
 
             if (!ValidateClientCompatibility(UserAgent)) {
