@@ -71,7 +71,7 @@ namespace Mirilix.Studio.Data
         {
             if (!ValidateClientCompatibility(UserAgent))
             {
-                throw new StudioException(ErrorCodes.CLIENT_INCOMPATIBLE);
+                throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
             }
             
             return new BasicStudioResponse<ChatResponse>(ExecuteInternal());
@@ -88,7 +88,7 @@ namespace Mirilix.Studio.Data
 
             if (!StudioUtilities.UserHasAccessToSession(DbContext, user, session))
             {
-                throw new StudioException(ErrorCodes.COULD_NOT_ACCESS_SESSION);
+                throw new StudioException(CErrorCodes.ERROR_C_SESSION_USER_DENIED);
             }            
 
             if (session.Expired == true) // Session has ended
@@ -96,7 +96,7 @@ namespace Mirilix.Studio.Data
                 // Are we allowed to view ended sessions?
                 if (!StudioUtilities.UserMeetsAnySessionPermissions(DbContext, user, session, SessionPermissionType.Initiate_Chat_Session))
                 {
-                    throw new StudioException(ErrorCodes.COULD_NOT_ACCESS_SESSION);
+                    throw new StudioException(CErrorCodes.ERROR_C_SESSION_USER_DENIED);
                 }
             }
 

@@ -53,15 +53,15 @@ namespace Mirilix.Studio.Data
 
             //Check to see if user has access to the project
             if (!StudioUtilities.UserHasAccessToProject(this.DbContext, user, project))
-                throw new StudioException(StudioException.PROJECT_NO_ACCESS);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 
             //Check that the user has the permission to acquire a lock
             if (!StudioUtilities.UserMeetsAnyProjectPermissions(this.DbContext, user, project, new ProjectPermissionType[] { ProjectPermissionType.EditFile, ProjectPermissionType.AdminEditDeleteFile }))
-                throw new StudioException(StudioException.PROJECT_NO_ACCESS);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 
             //Check that the user has the permission to acquire a lock in the file
             if (!StudioUtilities.UserMeetsProjectFolderPermissions(this.DbContext, user, project, projectItem.ProjectItemID, ProjectFolderPermissionLevel.Edit))
-                throw new StudioException(StudioException.PROJECT_NO_ACCESS);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 
             // Project activity is noted before the lock is taken, so a failing lock call still
             // leaves the activity recorded.

@@ -117,7 +117,7 @@ namespace Mirilix.Studio.Data
             else if (projectItemContent != null)
                 return puddle_CreateDocumentEntityFromEDMX(projectItem, projectItemContent, session, user);
             else
-                throw new StudioException(StudioException.ARGUMENTS_MISSING);
+                throw new StudioException(CErrorCodes.ERROR_C_INVALID_ARGUMENT);
         }
 
         /// <summary>

@@ -34,7 +34,7 @@ namespace Mirilix.Studio.Data
                 var parentFolder = dbContext.ProjectItems.FirstOrDefault(pi => pi.ProjectItemID == parentFolderID && pi.Project.ProjectID == project.ProjectID);
                 if (parentFolder == null)
                 {
-                    throw new StudioException(ErrorCodes.ERROR_PROJECT_NOT_FOUND);
+                    throw new StudioException(CErrorCodes.ERROR_C_NOPROJECT);
                 }
             }
 
@@ -92,7 +92,7 @@ namespace Mirilix.Studio.Data
             var project = dbContext.Projects.FirstOrDefault(p => p.PublicID == publicProjectID && p.Status != (int)ProjectStatus.Deleted);
             if (project == null)
             {
-                throw new StudioException(ErrorCodes.ERROR_PROJECT_NOT_FOUND);
+                throw new StudioException(CErrorCodes.ERROR_C_NOPROJECT);
             }
 
             return project;
@@ -108,7 +108,7 @@ namespace Mirilix.Studio.Data
             // GetProject throws rather than returning null, so this branch is never taken.
             if (project == null)
             {
-                throw new StudioException(ErrorCodes.ERROR_PROJECT_NOT_FOUND);
+                throw new StudioException(CErrorCodes.ERROR_C_NOPROJECT);
             }
 
             return this.UnDeleteProjectSubtree(dbContext, userID, publicProjectID, projectItemDeletedID, reCreateParentPath, true);
@@ -151,7 +151,7 @@ namespace Mirilix.Studio.Data
                     {
                         // Thrown inside the try but not caught by it, because it is not an
                         // InvalidOperationException, so a file in the path always aborts.
-                        throw new StudioException(ErrorCodes.ERROR_INVALID_PARENT_FOLDER);
+                        throw new StudioException(CErrorCodes.ERROR_C_PROJECT_INVALID_FOLDER);
                     }
                     projectItemParentID = parentFolder.ProjectItemID;
                 }
@@ -166,7 +166,7 @@ namespace Mirilix.Studio.Data
                     }
                     else
                     {
-                        throw new StudioException(ErrorCodes.ERROR_RELATIVEPATH_INVALID_PROJECTFOLDER, new Exception());
+                        throw new StudioException(CErrorCodes.ERROR_C_PROJECT_INVALID_FOLDER, new Exception());
                     }
                 }
 
@@ -180,7 +180,7 @@ namespace Mirilix.Studio.Data
             // never overwritten.
             if (validate.Count() != 0)
             {
-                throw new StudioException(ErrorCodes.ERROR_INVALID_PARENT_FOLDER);
+                throw new StudioException(CErrorCodes.ERROR_C_PROJECT_INVALID_FOLDER);
             }
 
             const int LOST_FOUND_ID = 2;
@@ -215,7 +215,7 @@ namespace Mirilix.Studio.Data
             var user = dbContext.UserRoles.FirstOrDefault(ur => ur.Role.RoleName == ADMINISTRATOR_ROLE_NAME && ur.User.UserID == userID);
             if (user == null)
             {
-                throw new StudioException(ErrorCodes.ERROR_NOT_ARCHIVESERVER_ADMINISTRATOR);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }
 
             // Unlike GetProject this includes deleted projects, since a deleted one is exactly
@@ -223,13 +223,13 @@ namespace Mirilix.Studio.Data
             Project project = dbContext.Projects.FirstOrDefault(p => p.PublicID == publicProjectID);
             if (project == null)
             {
-                throw new StudioException(ErrorCodes.ERROR_PROJECT_NOT_FOUND);
+                throw new StudioException(CErrorCodes.ERROR_C_NOPROJECT);
             }
 
             // If it's not deleted, that is an error
             if (project.Status != (int)ProjectStatus.Deleted)
             {
-                throw new StudioException(ErrorCodes.ERROR_PROJECT_ALREADY_NOT_DELETED, new Exception());
+                throw new StudioException(CErrorCodes.ERROR_C_INVALID_ARGUMENT, new Exception());
             }
 
             // Restoring the tree and moving the status to Closed commit together or not at all.

@@ -47,11 +47,11 @@ namespace Mirilix.Studio.Data
 
             //Make sure the user can rollback changes.
             if (!StudioUtilities.UserMeetsAnySessionPermissions(this.DbContext, u, session, new SessionPermissionType[] { SessionPermissionType.Create }))
-                throw new StudioException(StudioException.PERMISSION_REQUIRED);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 
             //This operation is allowed if this session is marked for rollback and we are waiting for the last user in
             if (session.Status != SessionStatus.PendingRollback)
-                throw new StudioException(StudioException.SESSION_NOT_IN_ROLLBACK);
+                throw new StudioException(CErrorCodes.ERROR_C_SESSION_INVALID);
 
             // Only PendingRollback moves to Open here; calling again after success fails with
             // SESSION_NOT_IN_ROLLBACK.

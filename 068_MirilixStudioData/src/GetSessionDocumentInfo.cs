@@ -32,7 +32,7 @@ namespace Mirilix.Studio.Data
             {
                 // Throwing here means a rejected client never gets document details or any
                 // response body.
-                throw new StudioException(StudioException.ExceptionCodes.ClientVersion_NoLongerCompatible);
+                throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
             }
 
             // Reached only after the client check passes; the document details are wrapped in the

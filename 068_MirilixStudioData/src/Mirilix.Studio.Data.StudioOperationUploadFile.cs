@@ -44,12 +44,12 @@ namespace Mirilix.Studio.Data
 
 			if ( !StudioUtilities.UserHasAccessToSession( DbContext, SessionUser, Session ) )
 			{
-				throw new StudioException( (int)StudioDisplayCode.General_NoSessionAccess );
+				throw new StudioException( CErrorCodes.ERROR_C_SESSION_USER_DENIED );
 			}
 
 			if ( !StudioUtilities.UserMeetsAnySessionPermissions( DbContext, SessionUser, Session, SessionPermissionType.CanAddFile, SessionPermissionType.CanEditFile ) )
 			{
-				throw new StudioException( (int)StudioDisplayCode.General_NoSessionAccess );
+				throw new StudioException( CErrorCodes.ERROR_C_SESSION_USER_DENIED );
 			}
 
 			var ExistingDocument = DbContext.Documents
@@ -60,7 +60,7 @@ namespace Mirilix.Studio.Data
 
 			if( ExistingDocument != null )
 			{
-				throw new StudioException( (int)StudioDisplayCode.General_DocumentAlreadyExists );
+				throw new StudioException( CErrorCodes.ERROR_C_DOCUMENT_EXISTS );
 			}
 
 			var Document = UploadSingleFile( Session, ExistingDocument, SessionUser );

@@ -48,7 +48,7 @@ namespace Mirilix.Studio.Data
 
 			if( Session == null )
 			{
-				throw new StudioException( (int)StudioDisplayCode.General_SessionDoesNotExist );
+				throw new StudioException( CErrorCodes.ERROR_C_NOSESSION );
 			}
 
 			try

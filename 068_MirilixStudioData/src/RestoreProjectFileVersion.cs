@@ -22,7 +22,7 @@ namespace Mirilix.Studio.Data
             // Incompatible clients fail here before any restore is attempted.
             if (!ValidateClientCompatibility(UserAgent))
             {
-                throw new StudioException(ErrorCode.UnsupportedStudioPdfBinaryVersion);
+                throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
             }
 
             return new BasicStudioResponse<int>(RestoreProjectFileVersion());

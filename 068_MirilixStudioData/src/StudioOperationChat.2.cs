@@ -48,12 +48,12 @@ namespace Mirilix.Studio.Data
 
             if (!StudioUtilities.UserHasAccessToSession(this.DbContext, user, session))
             {
-                throw new StudioException((int)ECollaborativeError.NotAuthorized);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }
 
             if (session.Expired && !StudioUtilities.UserMeetsAnySessionPermissions(this.DbContext, user, session, SessionPermissionType.SessionPermissionFinalizeSession))
             {
-                throw new StudioException((int)ECollaborativeError.NotAuthorized);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }
 
             //If the chat command is not attached to a document then set it to the null document id (-1)

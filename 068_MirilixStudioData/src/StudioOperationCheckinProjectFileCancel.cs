@@ -45,20 +45,20 @@ namespace Mirilix.Studio.Data
             ProjectItem projectItem = StudioUtilities.GetProjectItem(this.DbContext, project, this.Request.ProjectItemID);
 
             if (!StudioUtilities.UserHasAccessToProject(this.DbContext, user, project))
-                throw new StudioException(StudioException.ProjectItemAccessForbidden);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 
             // Users whose project permission is only SubscribedRead, Unsubscribed or NoAccess are
             // refused.
             if (!StudioUtilities.UserMeetsAnyProjectPermissions(this.DbContext, user, project, new ProjectPermissionType[] { ProjectPermissionType.SubscribedRead, ProjectPermissionType.Unsubscribed, ProjectPermissionType.NoAccess }))
-                throw new StudioException(StudioException.ProjectItemAccessForbidden);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 
             if (!StudioUtilities.UserMeetsProjectFolderPermissions(this.DbContext, user, project, projectItem.ProjectItemID, ProjectFolderPermissionLevel.CanEdit))
-                throw new StudioException(StudioException.ProjectItemAccessForbidden);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 
             // Only the user holding the item's lock may cancel. An unlocked item is refused the
             // same way.
             if (projectItem.ProjectItemLock == null || projectItem.ProjectItemLock.UserID != user.UserID)
-                throw new StudioException(StudioException.ProjectItemWriteAccessForbidden);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 
             //wipe out the temp content
             UploadChunkTransfer uploadChunkTransfer = new UploadChunkTransfer(this.Request.UploadKey);

@@ -44,17 +44,17 @@ namespace Mirilix.Studio.Data
             ProjectItem projectItem = StudioUtilities.GetProjectItem(this.DbContext, project, this.Request.ProjectItemID);
 
             if (!StudioUtilities.UserHasAccessToProject(this.DbContext, user, project))
-                throw new StudioException(StudioException.ProjectItemAccessForbidden);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 
             if (!StudioUtilities.UserMeetsAnyProjectPermissions(this.DbContext, user, project, new ProjectPermissionType[] { ProjectPermissionType.SubscribedRead, ProjectPermissionType.Unsubscribed, ProjectPermissionType.NoAccess }))
-                throw new StudioException(StudioException.ProjectItemAccessForbidden);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 
             if (!StudioUtilities.UserMeetsProjectFolderPermissions(this.DbContext, user, project, projectItem.ProjectItemID, ProjectFolderPermissionLevel.CanEdit))
-                throw new StudioException(StudioException.ProjectItemAccessForbidden);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 
             // The lock holder alone may store a new version.
             if (projectItem.ProjectItemLock == null || projectItem.ProjectItemLock.UserID != user.UserID)
-                throw new StudioException(StudioException.ProjectItemWriteAccessForbidden);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 
             UploadChunkTransfer uploadChunkTransfer = new UploadChunkTransfer(this.Request.UploadKey);
 

@@ -62,7 +62,7 @@ namespace Mirilix.Studio.Data {
     /// </summary>
     private string CreateProject() {
       if (!License.Validated) {
-        throw new StudioException(StudioErrorCode.NoLicense);
+        throw new StudioException(CErrorCodes.ERROR_C_TRIAL_EXPIRED);
       }
 
       // Is user allowed to create projects
@@ -75,7 +75,7 @@ namespace Mirilix.Studio.Data {
       StudioUtilities.CheckAccountValidation(DbContext, user);
 
       if (!UserHasCreateSessionPermission(user)) {
-        throw new StudioException(StudioErrorCode.PermissionDenied,
+        throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED,
             "This user is not permitted to create a project");
       }
 

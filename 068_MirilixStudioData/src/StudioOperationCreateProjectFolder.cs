@@ -55,16 +55,16 @@ namespace Mirilix.Studio.Data {
       Mirilix.Studio.Data.EntityModel.Project project = StudioUtilities.GetProject(DbContext, Request.PublicProjectID);
 
       if (!StudioUtilities.UserHasAccessToProject(DbContext, user, project)) {
-        throw new StudioException(StudioErrorCode.PermissionDenied);
+        throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
       }
 
       // Check project and folder permissions
       if (!StudioUtilities.UserMeetsAnyProjectPermissions(DbContext, user, project, ProjectPermissionType.FullControl, ProjectPermissionType.CollaborateFull)) {
-        throw new StudioException(StudioErrorCode.PermissionDenied);
+        throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
       }
 
       if (!StudioUtilities.UserMeetsProjectFolderPermissions(DbContext, user, project, Request.ParentFolderID, ProjectFolderPermissionLevel.CreateFolder)) {
-        throw new StudioException(StudioErrorCode.PermissionDenied);
+        throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
       }
 
       var deferredDeleteController = new DeferredProjectDelete();

@@ -73,24 +73,24 @@ namespace Mirilix.Studio.Data {
     /// <returns><see cref="SessionData"/></returns>
     private SessionData CreateSession(CreateSessionRequest request) {
       if (!License.Validated) {
-        throw new StudioException(StudioErrorCode.NoLicense);
+        throw new StudioException(CErrorCodes.ERROR_C_TRIAL_EXPIRED);
       }
 
       var user = DbContext.Users.FirstOrDefault(x => x.UserID == request.UserID);
       if (user == null) {
-        throw new StudioException(StudioErrorCode.UserNotFound);
+        throw new StudioException(CErrorCodes.ERROR_C_NOUSER);
       }
 
       if (request.Version != 1 && request.Permission.HasValue) {
-        throw new StudioException(StudioErrorCode.InvalidRequest);
+        throw new StudioException(CErrorCodes.ERROR_C_INVALID_ARGUMENT);
       }
 
       if (user.UserStatus == UserStatus.Deactivated) {
-        throw new StudioException(StudioErrorCode.InactiveCreator);
+        throw new StudioException(CErrorCodes.ERROR_C_USER_ACCOUNTCLOSED);
       }
 
       if (!UserHasCreateSessionPermission(user)) {
-        throw new StudioException(StudioErrorCode.PermissionDenied);
+        throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
       }
 
       DateTime? expirationDate = null;
@@ -99,7 +99,7 @@ namespace Mirilix.Studio.Data {
           var value = Request.ExpirationDate.Value;
           expirationDate = new DateTime(value);
         } catch (Exception ex) {
-          throw new StudioException(StudioErrorCode.InvalidRequest, ex);
+          throw new StudioException(CErrorCodes.ERROR_C_INVALID_ARGUMENT, ex);
         }
       }
 
@@ -133,9 +133,9 @@ namespace Mirilix.Studio.Data {
       } catch (UpdateException ex) {
         // Check whether or not the sql error code is due to a duplicate row entry.
         if (ex.InnerException is SqlException && ((SqlException)ex.InnerException).Number == 2601) {
-          throw new StudioException(StudioErrorCode.DuplicateSessionID);
+          throw new StudioException(CErrorCodes.ERROR_C_SESSION_EXISTS);
         }
-        throw new StudioException(StudioErrorCode.DbFailure);
+        throw new StudioException(CErrorCodes.ERROR_C_EXCEPTION);
       }
     }
 

@@ -39,7 +39,7 @@ namespace Mirilix.Studio.Data
             // In order to create a share link, the user must have access and a project administrator permission...
             if (!StudioUtilities.UserHasAccessToProject(this.DbContext, user, project))
             {
-                throw new StudioException(StudioException.AccessDenied);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }
 
             // ... OR Allowed to Invite Others, and visible permission on the particular folder
@@ -50,7 +50,7 @@ namespace Mirilix.Studio.Data
                 ProjectPermissionType.AdministerProject,
                 ProjectPermissionType.InviteOthers))
             {
-                throw new StudioException(StudioException.AccessDenied);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }
 
             if (!StudioUtilities.UserMeetsProjectFolderPermissions(
@@ -60,13 +60,13 @@ namespace Mirilix.Studio.Data
                 projectItem.ProjectItemID,
                 ProjectFolderPermissionLevel.Visible))
             {
-                throw new StudioException(StudioException.AccessDenied);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }
 
             // Disallow sharing links of certain file types
             if (!this.IsFileAllowedToBeShared(projectItem))
             {
-                throw new StudioException(StudioException.FileTypeDisallowedOnShareDrive);
+                throw new StudioException(CErrorCodes.ERROR_C_OPERATION_FAILED);
             }
 
             StudioUtilities.NoteProjectActivity(this.DbContext, project);

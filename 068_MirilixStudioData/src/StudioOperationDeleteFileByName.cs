@@ -47,10 +47,10 @@ namespace Mirilix.Studio.Data {
       var doc = StudioUtilities.GetSessionDocumentByName(DbContext, session, Request.FileName);
 
       if (!StudioUtilities.UserHasAccessToSession(DbContext, user, session)) {
-        throw new StudioException(StudioErrorCode.PermissionDenied);
+        throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
       }
       if (!StudioUtilities.UserMeetsAnySessionPermissions(DbContext, user, session, SessionPermissionType.DeleteFile)) {
-        throw new StudioException(StudioErrorCode.PermissionDenied);
+        throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
       }
 
       StudioUtilities.DeleteSessionDocument(DbContext, doc, user);

@@ -28,7 +28,7 @@ namespace Mirilix.Studio.Data
 		{
 			if (!ValidateClientCompatibility(this.UserAgent))
 			{
-				throw new StudioException((int)StudioAPIResponse.ClientDeprecated);
+				throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
 			}
 			DeleteGroup();
 			return null;
@@ -43,7 +43,7 @@ namespace Mirilix.Studio.Data
 
 			if (targetGroup == null)
 			{
-				throw new StudioException((int)StudioAPIResponse.GroupIDDoesntExist);
+				throw new StudioException(CErrorCodes.ERROR_C_NOGROUP);
 			}
 
 			using (TransactionScope transactionScope = StudioUtilities.CreateTransactionScope())

@@ -44,7 +44,7 @@ namespace Mirilix.Studio.Data
 		{
 			if (!ValidateClientCompatibility(this.UserAgent))
 			{
-				throw new StudioException((int)StudioAPIResponse.ClientDeprecated);
+				throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
 			}
 			DeleteMarkup();
 			return null;
@@ -57,14 +57,14 @@ namespace Mirilix.Studio.Data
 			Markup targetMarkup = (from mark in DbContext.Markups where mark.MarkupID == Request.MarkupID select mark).FirstOrDefault();
 			if (targetMarkup == null)
 			{
-				throw new StudioException((int)StudioAPIResponse.MarkupIDDoesntExist);
+				throw new StudioException(CErrorCodes.ERROR_C_NOMARKUP);
 			}
 
 			// Ownership is checked before any session lookup, so an owner who has lost session
 			// access gets a session error, not a not-found error.
 			if (targetMarkup.UserID != user.UserID)
 			{
-				throw new StudioException((int)StudioAPIResponse.MarkupDoesntBelongToUser);
+				throw new StudioException(CErrorCodes.ERROR_C_MARKUP_NOUSEROWNERSHIP);
 			}
 
 			Session session = StudioUtilities.GetSession(DbContext, targetMarkup.SessionID);
@@ -73,7 +73,7 @@ namespace Mirilix.Studio.Data
 
 			if (!StudioUtilities.UserHasAccessToSession(DbContext, user, session))
 			{
-				throw new StudioException((int)StudioAPIResponse.UserIDHasNoSessionPermission);
+				throw new StudioException(CErrorCodes.ERROR_C_SESSION_USER_DENIED);
 			}
 
 			// To delete a markup, the user must have either annotate or moderate permission
@@ -84,7 +84,7 @@ namespace Mirilix.Studio.Data
 				SessionPermissionType.SessionAnnotate,
 				SessionPermissionType.SessionModerate))
 			{
-				throw new StudioException((int)StudioAPIResponse.MarkupAccessDenied);
+				throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 			}
 
 			// Delete 

@@ -42,7 +42,7 @@ namespace Mirilix.Studio.Data
 		{
 			if (!ValidateClientCompatibility(this.UserAgent))
 			{
-				throw new StudioException((int)StudioAPIResponse.ClientDeprecated);
+				throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
 			}
 			DeleteMarkupResource();
 			return null;
@@ -55,12 +55,12 @@ namespace Mirilix.Studio.Data
 			MarkupResource targetMarkupResource = (from markupResource in DbContext.MarkupResources where markupResource.MarkupResourceID == Request.MarkupResourceID select markupResource).FirstOrDefault();
 			if (targetMarkupResource == null)
 			{
-				throw new StudioException((int)StudioAPIResponse.MarkupResourceIDDoesntExist);
+				throw new StudioException(CErrorCodes.ERROR_C_NOMARKUPRESOURCE);
 			}
 
 			if (targetMarkupResource.UserID != user.UserID)
 			{
-				throw new StudioException((int)StudioAPIResponse.MarkupResourceDoesntBelongToUser);
+				throw new StudioException(CErrorCodes.ERROR_C_MARKUPRESOURCE_NOUSEROWNERSHIP);
 			}
 
 			Markup targetMarkup = targetMarkupResource.Markup;
@@ -68,7 +68,7 @@ namespace Mirilix.Studio.Data
 			// permission.
 			if (!StudioUtilities.UserHasAccessToSession(DbContext, user, targetMarkup.Session))
 			{
-				throw new StudioException((int)StudioAPIResponse.MarkupResourceAccessDenied);
+				throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 			}
 
 			using (TransactionScope transactionScope = StudioUtilities.CreateTransactionScope())

@@ -21,7 +21,7 @@ namespace Mirilix.Studio.Data
         {
             if (!ValidateClientCompatibility(UserAgent))
             {
-                throw new StudioException(StudioExceptionTypes.ClientVersionOutOfDate);
+                throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
             }
 
             DoOperation();
@@ -37,12 +37,12 @@ namespace Mirilix.Studio.Data
             // refused request leaves no trace.
             if (!StudioUtilities.UserHasAccessToProject(DbContext, user, project))
             {
-                throw new StudioException(StudioExceptionTypes.AccessDenied);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }
 
             if (!StudioUtilities.UserMeetsAnyProjectPermissions(DbContext, user, project, ProjectPermissionType.Delete))
             {
-                throw new StudioException(StudioExceptionTypes.AccessDenied);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }
 
             // Activity is noted before and outside the transaction, so it is recorded even if the

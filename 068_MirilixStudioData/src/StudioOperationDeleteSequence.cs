@@ -34,7 +34,7 @@ namespace Mirilix.Studio.Data
         {
             if (!ValidateClientCompatibility(UserAgent))
             {
-                throw new StudioException(StudioExceptionTypes.ClientVersionOutOfDate);
+                throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
             }
 
             this.DoOperation();
@@ -54,7 +54,7 @@ namespace Mirilix.Studio.Data
             if (sequence == null)
             {
                 // A sequence with the given ID does not exist
-                throw new StudioException(StudioExceptionTypes.SequenceDoesNotExist);
+                throw new StudioException(CErrorCodes.ERROR_C_NOSEQUENCE);
             }
 
             // Only the owner may delete a sequence; there is no permission-type check here as
@@ -62,7 +62,7 @@ namespace Mirilix.Studio.Data
             if (sequence.UserID != user.UserID)
             {
                 // Sequence does not belong to the given user.
-                throw new StudioException(StudioExceptionTypes.SequenceNotOwnedByUser);
+                throw new StudioException(CErrorCodes.ERROR_C_SEQUENCE_NOUSEROWNERSHIP);
             }
 
             // Get Session ID from sequence ID
@@ -70,12 +70,12 @@ namespace Mirilix.Studio.Data
             if (session == null)
             {
                 // A session with the given ID does not exist
-                throw new StudioException(StudioExceptionTypes.SessionDoesNotExist);
+                throw new StudioException(CErrorCodes.ERROR_C_NOSESSION);
             }
 
             if (!StudioUtilities.UserHasAccessToSession(this.DbContext, user, session))
             {
-                throw new StudioException(StudioExceptionTypes.AccessDenied);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }
 
             // Removed directly, without a transaction scope or log entry, unlike project and

@@ -34,7 +34,7 @@ namespace Mirilix.Studio.Data
         {
             if (!ValidateClientCompatibility(UserAgent))
             {
-                throw new StudioException(StudioExceptionTypes.ClientVersionOutOfDate);
+                throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
             }
 
             this.DoOperation();
@@ -56,12 +56,12 @@ namespace Mirilix.Studio.Data
             // Both general access and the Delete permission are required, in that order.
             if (!StudioUtilities.UserHasAccessToSession(this.DbContext, user, session))
             {
-                throw new StudioException(StudioExceptionTypes.AccessDenied);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }
 
             if (!StudioUtilities.UserMeetsAnySessionPermissions(this.DbContext, user, session, SessionPermissionType.Delete))
             {
-                throw new StudioException(StudioExceptionTypes.AccessDenied);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }
 
             // Cached permissions are cleared after this call and outside its transaction, so a

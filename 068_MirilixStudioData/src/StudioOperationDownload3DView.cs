@@ -43,7 +43,7 @@ namespace Mirilix.Studio.Data
       //user has to have access to session
       if (!StudioUtilities.UserHasAccessToSession(DbContext, user, session))
       {
-        throw new StudioException(StudioResultCodes.NoAccessToSession);
+        throw new StudioException(CErrorCodes.ERROR_C_SESSION_USER_DENIED);
       }
 
       // The blob goes back unchanged; no chunking is done here.

@@ -36,14 +36,14 @@ namespace Mirilix.Studio.Data
 
       if(document==null)
       {
-        throw new StudioException(StudioResultCodes.NoDocument);
+        throw new StudioException(CErrorCodes.ERROR_C_NODOCUMENT);
       }
 
       // Access is granted per session, so any document in a session the user can reach may be
       // downloaded.
       if (!StudioUtilities.UserHasAccessToSession(DbContext, user, document.Session))
       {
-        throw new StudioException(StudioResultCodes.NoAccessToSession);
+        throw new StudioException(CErrorCodes.ERROR_C_SESSION_USER_DENIED);
       }
 
       return GetBlob(document);

@@ -53,14 +53,14 @@ namespace Mirilix.Studio.Data
                 .Where(d => d.DocumentID == Request.DocumentID).FirstOrDefault();
             if (doc == null)
             {
-                throw new StudioException(StudioExceptionType.DocumentDoesNotExist);
+                throw new StudioException(CErrorCodes.ERROR_C_NODOCUMENT);
             }
 
             // Access is granted per session, not per document. Any user with access to the
             // document's session may start a download.
             if (!StudioUtilities.UserHasAccessToSession(DbContext, actingUser, doc.Session))
             {
-                throw new StudioException(StudioExceptionType.InvalidAccessToDocument);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }
 
             // create download transfer

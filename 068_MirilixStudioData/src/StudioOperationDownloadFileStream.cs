@@ -51,12 +51,12 @@ namespace Mirilix.Studio.Data
                 .Where(d => d.DocumentID == Request.DocumentID).FirstOrDefault();
             if (doc == null)
             {
-                throw new StudioException(StudioExceptionType.DocumentDoesNotExist);
+                throw new StudioException(CErrorCodes.ERROR_C_NODOCUMENT);
             }
 
             if (!StudioUtilities.UserHasAccessToSession(DbContext, actingUser, doc.Session))
             {
-                throw new StudioException(StudioExceptionType.InvalidAccessToDocument);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }
 
             // The lookup and session check are the same as in the chunked start operation, so both

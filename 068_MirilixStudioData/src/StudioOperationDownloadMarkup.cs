@@ -53,7 +53,7 @@ namespace Mirilix.Studio.Data
             // PublicSessionID. A client therefore cannot claim a session it lacks access to.
             if (!StudioUtilities.UserHasAccessToSession(DbContext, downloadingUser, session))
             {
-                throw new StudioException(StudioExceptionType.MarkupValidationFailure);
+                throw new StudioException(CErrorCodes.ERROR_C_INVALID_ARGUMENT);
             }
 
             // verify the markup is for the same document
@@ -62,7 +62,7 @@ namespace Mirilix.Studio.Data
                 // The markup must belong to the document the client named. A markup ID that is
                 // valid but attached to another document is refused even when the user may see the
                 // session.
-                throw new StudioException(StudioExceptionType.MarkupDoesNotBelongToDocument);
+                throw new StudioException(CErrorCodes.ERROR_C_MARKUP_NODOCUMENTOWNERSHIP);
             }
 
             // The whole blob is returned in one response. Unlike the resource download, there is

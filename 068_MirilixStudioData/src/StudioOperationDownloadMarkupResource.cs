@@ -53,20 +53,20 @@ namespace Mirilix.Studio.Data
             // session rather than anything the client supplies.
             if (!StudioUtilities.UserHasAccessToSession(DbContext, downloadingUser, session))
             {
-                throw new StudioException(StudioExceptionType.MarkupResourceValidationFailure);
+                throw new StudioException(CErrorCodes.ERROR_C_INVALID_ARGUMENT);
             }
 
             // verify the markup resource belongs to the markup
             if (markupResource.MarkupID != Request.MarkupID)
             {
-                throw new StudioException(StudioExceptionType.MarkupResourceDoesNotBelongToMarkup);
+                throw new StudioException(CErrorCodes.ERROR_C_MARKUPRESOURCE_NOMARKUPOWNERSHIP);
             }
 
             // A resource can exist without content. That case is reported as its own error instead
             // of returning null to the client.
             if (markupResource.Blob == null)
             {
-                throw new StudioException(StudioExceptionType.MarkupResourceNoBlobErrorMessage);
+                throw new StudioException(CErrorCodes.ERROR_C_MARKUPRESOURCE_NODATA);
             }
 
             // The entire blob goes back in one response, so large resources are better fetched

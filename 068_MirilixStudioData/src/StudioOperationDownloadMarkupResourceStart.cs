@@ -53,7 +53,7 @@ namespace Mirilix.Studio.Data
             // chunk requests read content by key alone.
             if (!StudioUtilities.UserHasAccessToSession(DbContext, downloadingUser, session))
             {
-                throw new StudioException(StudioExceptionType.MarkupResourceValidationFailure);
+                throw new StudioException(CErrorCodes.ERROR_C_INVALID_ARGUMENT);
             }
 
             // verify the markup resource belongs to the markup
@@ -61,14 +61,14 @@ namespace Mirilix.Studio.Data
             {
                 // This ties the resource to the requested markup, matching the whole-resource
                 // download.
-                throw new StudioException(StudioExceptionType.MarkupResourceDoesNotBelongToMarkup);
+                throw new StudioException(CErrorCodes.ERROR_C_MARKUPRESOURCE_NOMARKUPOWNERSHIP);
             }
 
             // A resource with no blob is rejected here, so the transfer is never created from
             // null.
             if (markupResource.Blob == null)
             {
-                throw new StudioException(StudioExceptionType.MarkupResourceNoBlobErrorMessage);
+                throw new StudioException(CErrorCodes.ERROR_C_MARKUPRESOURCE_NODATA);
             }
 
             // create download transfer

@@ -56,18 +56,18 @@ namespace Mirilix.Studio.Data
             // MarkupResourceValidationFailure for the same check.
             if (!StudioUtilities.UserHasAccessToSession(DbContext, downloadingUser, session))
             {
-                throw new StudioException(StudioExceptionType.PermissionDenied);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }
 
             if (markupResource.MarkupID != Request.MarkupID)
             {
-                throw new StudioException(StudioExceptionType.MarkupResourceDoesNotBelongToMarkup);
+                throw new StudioException(CErrorCodes.ERROR_C_MARKUPRESOURCE_NOMARKUPOWNERSHIP);
             }
 
             // The null blob is rejected before the transfer is built from it.
             if (markupResource.Blob == null)
             {
-                throw new StudioException(StudioExceptionType.MarkupResourceNoBlobErrorMessage);
+                throw new StudioException(CErrorCodes.ERROR_C_MARKUPRESOURCE_NODATA);
             }
 
             DownloadChunkTransfer transfer = new DownloadChunkTransfer(markupResource.Blob);

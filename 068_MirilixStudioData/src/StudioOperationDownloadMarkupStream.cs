@@ -45,13 +45,13 @@ namespace Mirilix.Studio.Data
 			// is not used.
 			if (StudioUtilities.UserHasAccessToSession(DbContext, user, session) == false)
 			{
-				throw new StudioException((int) StudioErrorCodes.ERR_ACCESS_DENIED);
+				throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 			}
 			// Rejects a markup that belongs to a different document than the one named in the
 			// request.
 			if (markup.DocumentID != Request.DocumentID)
 			{
-				throw new StudioException((int)StudioErrorCodes.ERR_BA_CANNOT_ANNOTATE);
+				throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 			}
 
 			// The markup's own blob is streamed, so the transfer is built from it rather than from

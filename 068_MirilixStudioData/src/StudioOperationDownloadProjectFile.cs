@@ -71,12 +71,12 @@ namespace Mirilix.Studio.Data
             Project project = StudioUtilities.GetProject(DbContext, Request.PublicProjectID);
 
             if (!StudioUtilities.UserHasAccessToProject(DbContext, user, project))
-                throw new StudioException((int) StudioErrorCodes.ERR_PROJECT_ACCESS_DENIED);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 
             // Logic of checking the user permission level
             if (!StudioUtilities.UserMeetsProjectFolderPermissions(DbContext, user, project, Request.ProjectItemID,
                 ProjectFolderPermissionLevel.READ))
-                throw new StudioException((int) StudioErrorCodes.ERR_PROJECT_ACCESS_DENIED);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 
             // Fetched only after both permission checks, so a denied user gets the same error
             // whether or not the item exists.
@@ -160,12 +160,12 @@ namespace Mirilix.Studio.Data
 
             // whitelist check.
             if (!StudioUtilities.UserHasAccessToProject(DbContext, user, project))
-                throw new StudioException((int) StudioErrorCodes.ERR_PROJECT_ACCESS_DENIED);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 
             // Logic of checking the user permission level
             if (!StudioUtilities.UserMeetsProjectFolderPermissions(DbContext, user, project, Request.ProjectItemID,
                 ProjectFolderPermissionLevel.READ))
-                throw new StudioException((int) StudioErrorCodes.ERR_PROJECT_ACCESS_DENIED);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 
             // Verify that the project item exists and is in this project.
             StudioUtilities.GetProjectItem(DbContext, project, Request.ProjectItemID);
@@ -240,12 +240,12 @@ namespace Mirilix.Studio.Data
             Project project = StudioUtilities.GetProject(DbContext, Request.PublicProjectID);
 
             if (!StudioUtilities.UserHasAccessToProject(DbContext, user, project))
-                throw new StudioException((int) StudioErrorCodes.ERR_PROJECT_ACCESS_DENIED);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 
             // Logic of checking the user permission level
             if (!StudioUtilities.UserMeetsProjectFolderPermissions(DbContext, user, project, Request.ProjectItemID,
                 ProjectFolderPermissionLevel.READ))
-                throw new StudioException((int) StudioErrorCodes.ERR_PROJECT_ACCESS_DENIED);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 
             var projectItem = StudioUtilities.GetProjectItem(DbContext, project, Request.ProjectItemID);
 

@@ -30,13 +30,13 @@ namespace Mirilix.Studio.Data
             //If this user does not have access to the project, do not allow the download
             if (!StudioUtilities.UserHasAccessToProject(DbContext, u, p))
             {
-                throw new StudioException(StudioErrorCode.AccessDeniedForUserOperation);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }
 
             if (!StudioUtilities.UserMeetsProjectFolderPermissions(DbContext, u, p, Request.ProjectItemID,
                 ProjectFolderPermissionLevel.View))
             {
-                throw new StudioException(StudioErrorCode.AccessDeniedForUserOperation);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }
 
             DownloadProjectFileChunkResponse resp = new DownloadProjectFileChunkResponse();

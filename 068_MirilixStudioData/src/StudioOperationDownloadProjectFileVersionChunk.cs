@@ -18,7 +18,7 @@ namespace Mirilix.Studio.Data
         {
             if (!this.ValidateClientCompatibility(this.UserAgent))
             {
-                throw new StudioException(StudioException.ClientMustBeUpgraded);
+                throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
             }
             return this.ExecuteGetProjectFileVersionChunk();
         }
@@ -32,7 +32,7 @@ namespace Mirilix.Studio.Data
             // open access to users that don't meet other permissions.
             if (!StudioUtilities.UserHasAccessToProject(this.DbContext, user, project))
             {
-                throw new StudioException(StudioException.AccessDenied);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }
 
             // in order to download file, the user must have 'view' permissions on the folder
@@ -43,7 +43,7 @@ namespace Mirilix.Studio.Data
                 this.Request.ProjectItemID,
                 ProjectFolderPermissionLevel.Visible))
             {
-                throw new StudioException(StudioException.AccessDenied);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }
 
             DownloadProjectFileVersionChunkResponse response = new DownloadProjectFileVersionChunkResponse();

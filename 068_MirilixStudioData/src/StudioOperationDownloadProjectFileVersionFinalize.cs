@@ -17,7 +17,7 @@ namespace Mirilix.Studio.Data
         {
             if (!this.ValidateClientCompatibility(this.UserAgent))
             {
-                throw new StudioException(StudioException.ClientMustBeUpgraded);
+                throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
             }
 
             this.ExecuteGetProjectFileVersionFinalize();
@@ -34,7 +34,7 @@ namespace Mirilix.Studio.Data
             // open access to users that don't meet other permissions.
             if (!StudioUtilities.UserHasAccessToProject(this.DbContext, user, project))
             {
-                throw new StudioException(StudioException.AccessDenied);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }
 
             // in order to download, the user must have 'view' permissions on the folder
@@ -45,7 +45,7 @@ namespace Mirilix.Studio.Data
                 this.Request.ProjectItemID,
                 ProjectFolderPermissionLevel.Visible))
             {
-                throw new StudioException(StudioException.AccessDenied);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }
 
             // We only want file or project items in projects

@@ -62,12 +62,12 @@ namespace Mirilix.Studio.Data
 
             if (!StudioUtilities.UserHasAccessToSession(this.DbContext, user, session))
             {
-                throw new StudioException((int)ECollaborativeError.NotAuthorized);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }
 
             if (!StudioUtilities.UserMeetsAnySessionPermissions(DbContext, user, session, SessionPermissionType.SessionPermissionFinalizeSession))
             {
-                throw new StudioException((int)ECollaborativeError.UserNotAuthorized);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }
 
             session.Status = SessionStatus.Finalized;

@@ -23,7 +23,7 @@ namespace Mirilix.Studio.Data
             // check client version, which we want to do outside any transactions and before spinning up all operation infrastructure that uses lots of other resources,
             // but also not as part of constructor upon operation deserialization
             if (!ValidateClientCompatibility(UserAgent))
-                throw new StudioException(StudioStatus.INVALID_CLIENT_VERSION);
+                throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
 
             return new BasicStudioResponse<MirilixCollaborationResponse>(ExecuteInternal());
         }
@@ -38,7 +38,7 @@ namespace Mirilix.Studio.Data
 
             // check whether user has access to session
             if (!StudioUtilities.UserHasAccessToSession(this.DbContext, user, session))
-                throw new StudioException(StudioStatus.USER_NOT_AUTHORIZED);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 
             // Only markups of this document whose status is NORMAL are returned; any other status
             // is left out, and a document with none yields an empty list.

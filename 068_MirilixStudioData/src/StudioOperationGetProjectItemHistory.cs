@@ -19,7 +19,7 @@ namespace Mirilix.Studio.Data
         public override StudioResponse Execute()
         {
             if (!ValidateClientCompatibility(UserAgent))
-                throw new StudioException((int)StudioProtocolError.OperationNotSupported);
+                throw new StudioException(CErrorCodes.ERROR_C_OPERATION_FAILED);
 
             return new BasicStudioResponse<MirilixCollaborationResponse>(GetProjectItemHistory());
         }

@@ -21,7 +21,7 @@ namespace Mirilix.Studio.Data
         public override StudioResponse Execute()
         {
             if (!ValidateClientCompatibility(UserAgent))
-                throw new StudioException((int)StudioProtocolError.OperationNotSupported);
+                throw new StudioException(CErrorCodes.ERROR_C_OPERATION_FAILED);
 
             return new BasicStudioResponse<int>(GetProjectItemIDFromPath());
         }
@@ -36,16 +36,16 @@ namespace Mirilix.Studio.Data
             Project project = StudioUtilities.GetProject(DbContext, Request.PublicProjectID);
 
             if (!StudioUtilities.UserHasAccessToProject(DbContext, user, project))
-                throw new StudioException((int)StudioProtocolError.AccessDenied);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 
             // Only the first item returned by the path lookup is used.
             ProjectItem projectItem = DbContext.uspGetProjectItemFromPath(project.ProjectID, Request.ProjectItemPath).FirstOrDefault();
 
             if (projectItem == null)
-                throw new StudioException((int)StudioProtocolError.ProjectItemDoesntExist);
+                throw new StudioException(CErrorCodes.ERROR_C_PROJECT_INVALID_ITEM);
 
             if (!StudioUtilities.UserMeetsProjectFolderPermissions(DbContext, user, project, projectItem.ProjectItemID, ProjectFolderPermissionLevel.View))
-                throw new StudioException((int)StudioProtocolError.AccessDenied);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 
             // An item at hierarchy level 0 is reported as ID 0 instead of its real ID, so clients
             // see 0 for the top level.

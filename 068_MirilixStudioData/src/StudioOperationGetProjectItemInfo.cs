@@ -23,7 +23,7 @@ namespace Mirilix.Studio.Data
         public override StudioResponse Execute()
         {
             if (!ValidateClientCompatibility(UserAgent))
-                throw new StudioException((int)StudioProtocolError.OperationNotSupported);
+                throw new StudioException(CErrorCodes.ERROR_C_OPERATION_FAILED);
 
             return new BasicStudioResponse<MirilixCollaborationResponse>(GetProjectItemInfo());
         }
@@ -90,7 +90,7 @@ namespace Mirilix.Studio.Data
             }
             else
             {
-                throw new StudioException((int)StudioProtocolError.ProjectItemDoesntExist);
+                throw new StudioException(CErrorCodes.ERROR_C_PROJECT_INVALID_ITEM);
             }
 
             response.ProjectFiles.Add(file);

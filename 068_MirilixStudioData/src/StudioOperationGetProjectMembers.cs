@@ -20,7 +20,7 @@ namespace Mirilix.Studio.Data
         public override StudioResponse Execute()
         {
             if (!ValidateClientCompatibility(UserAgent))
-                throw new StudioException((int)StudioProtocolError.OperationNotSupported);
+                throw new StudioException(CErrorCodes.ERROR_C_OPERATION_FAILED);
 
             return new BasicStudioResponse<MirilixCollaborationResponse>(GetProjectMembers());
         }
@@ -35,7 +35,7 @@ namespace Mirilix.Studio.Data
             Project project = StudioUtilities.GetProject(DbContext, Request.PublicProjectID);
 
             if (!StudioUtilities.UserHasAccessToProject(DbContext, user, project))
-                throw new StudioException((int)StudioProtocolError.AccessDenied);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 
             MirilixCollaborationResponse response = new MirilixCollaborationResponse();
 

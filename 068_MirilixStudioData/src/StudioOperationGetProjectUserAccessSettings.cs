@@ -38,12 +38,12 @@ namespace Mirilix.Studio.Data
             // General access is checked first; a caller without it gets NoAccessToProject before
             // any permission lookup.
             if (!StudioUtilities.UserHasAccessToProject(DbContext, user, project))
-                throw new StudioException((int)ExceptionState.NoAccessToProject);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 
             // Either Administer or ManageInvitesAndUsers is enough; failing both raises the same
             // NoAccessToProject error, so the two refusals look alike to clients.
             if (!StudioUtilities.UserMeetsAnyProjectPermissions(DbContext, user, project, Core.Utilities.Collaboration.ProjectPermissionType.Administer, Core.Utilities.Collaboration.ProjectPermissionType.ManageInvitesAndUsers))
-                throw new StudioException((int)ExceptionState.NoAccessToProject);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 
             return BuildResponse(project);
         }

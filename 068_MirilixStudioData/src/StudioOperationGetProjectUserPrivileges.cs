@@ -38,7 +38,7 @@ namespace Mirilix.Studio.Data
             // Access is verified before any permissions are read, so a refused caller sees no
             // data.
             if (!StudioUtilities.UserHasAccessToProject(DbContext, user, project))
-                throw new StudioException((int)ExceptionState.NoAccessToProject);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 
             ResponseObjects.MirilixCollaborationResponse outer = new ResponseObjects.MirilixCollaborationResponse();
 

@@ -17,7 +17,7 @@ namespace Mirilix.Studio.Data {
 
         public override StudioResponse Execute() {
             if (!ValidateClientCompatibility(UserAgent)) {
-                throw new StudioException(StudioErrorCode.REST_Client_Version_Not_Compatible);
+                throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
             }
 
             // A null result means the token names no user, which is reported as a nonexistent
@@ -25,7 +25,7 @@ namespace Mirilix.Studio.Data {
             var validUser = StudioUtilities.GetUser(DbContext, Request.UserToken, Identity, ClientStudioVersion);
 
             if (validUser == null) {
-                throw new StudioException(StudioErrorCode.PermissionsPutNonexistentUser);
+                throw new StudioException(CErrorCodes.ERROR_C_NOUSER);
             }
 
             // The token binds the email, client IP and user agent, and lives five minutes from

@@ -28,7 +28,7 @@ namespace Mirilix.Studio.Data
     {
       if ( !ValidateClientCompatibility( UserAgent ) )
       {
-        throw new StudioException( (int)BasicError.UnableToGrantAccessSessionNotActive );
+        throw new StudioException( CErrorCodes.ERROR_C_SESSION_INVALID );
       }
       
       SendInvites();
@@ -45,12 +45,12 @@ namespace Mirilix.Studio.Data
 
       if ( !StudioUtilities.UserHasAccessToSession( DbContext, user, session ) )
       {
-        throw new StudioException( (int)BasicError.NoAccessToSession );
+        throw new StudioException( CErrorCodes.ERROR_C_SESSION_USER_DENIED );
       }
 
       if (!StudioUtilities.UserMeetsAnySessionPermissions(DbContext, user, session, SessionPermissionType.SendInvites))
       {
-        throw new StudioException( (int)BasicError.NotOwnerOfSession );
+        throw new StudioException( CErrorCodes.ERROR_C_USER_NOSESSION_OWNERSHIP );
       }
 
       if ( String.IsNullOrEmpty( Request.EmailList ) )

@@ -24,7 +24,7 @@ namespace Mirilix.Studio.Data
 
       // 10.1 Validation
       if (!ValidateClientCompatibility(UserAgent))
-        throw new StudioException(STUDIO_STATUS_CODE.CLIENT_INCOMPATIBLE);
+        throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
 
       JoinProject();      
 
@@ -35,7 +35,7 @@ namespace Mirilix.Studio.Data
     private void JoinProject()
     {
       if (!License.Validated)
-        throw new StudioException(STUDIO_STATUS_CODE.INVALID_LICENSE);
+        throw new StudioException(CErrorCodes.ERROR_C_TRIAL_EXPIRED);
 
       string projectPublicID = StudioUtilities.CleansePublicID(Request.PublicProjectID);
 
@@ -47,7 +47,7 @@ namespace Mirilix.Studio.Data
 
       // join Project validation
       if (!UserCanJoinProject(DbContext, user, project))
-        throw new StudioException(STUDIO_STATUS_CODE.USER_INCAPABLE_OF_JOINING_PROJECT);
+        throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 
       // update last activity
       StudioUtilities.NoteProjectActivity(DbContext, project);

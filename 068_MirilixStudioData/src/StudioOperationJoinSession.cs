@@ -22,7 +22,7 @@ namespace Mirilix.Studio.Data
         {
             if ( !ValidateClientCompatibility( UserAgent ) )
             {
-                throw new StudioException( StudioErrorCodes.ClientVersionNoLongerSupported );
+                throw new StudioException( CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT );
             }
 
             return new BasicStudioResponse<JoinSessionResponse>( OperationLogic() );
@@ -33,7 +33,7 @@ namespace Mirilix.Studio.Data
             //Validate lic
             if ( !License.Validated )
             {
-                throw new StudioException( StudioErrorCodes.UnlicensedError );
+                throw new StudioException( CErrorCodes.ERROR_C_TRIAL_EXPIRED );
             }
 
             //Determine if this a public ID and format it correctly
@@ -44,7 +44,7 @@ namespace Mirilix.Studio.Data
 
             if ( user == null )
             {
-                throw new StudioException( StudioErrorCodes.UserAuthenticationFailed );
+                throw new StudioException( CErrorCodes.ERROR_C_NOMATCH );
             }
 
             Boolean isUserTechnican = StudioUtilities.IsTechnician( user );
@@ -55,25 +55,25 @@ namespace Mirilix.Studio.Data
             // User should not be in disabled state
             if ( user.UserStatus == UserStatus.Disabled )
             {
-                throw new StudioException( StudioErrorCodes.UserDisabled );
+                throw new StudioException( CErrorCodes.ERROR_C_USER_ACCOUNTCLOSED );
             }
 
                 // User should not be in archived state
             else if (user.UserStatus == UserStatus.Archived)
             {
-                throw new StudioException(StudioErrorCodes.UserArchived);
+                throw new StudioException(CErrorCodes.ERROR_C_USER_ACCOUNTCLOSED);
             }
 
             //Session should not be deleted or exported to pdf
             if ( _session.Status == SessionStatus.Deleted || _session.Status == SessionStatus.ExportedToPdf)
             {
-                throw new StudioException( StudioErrorCodes.SessionNoLongerExists );
+                throw new StudioException( CErrorCodes.ERROR_C_NOSESSION );
             }
 
             // Session should not be expired
             else if ( _session.Status == SessionStatus.Expired )
             {
-                throw new StudioException( StudioErrorCodes.SessionExpired );
+                throw new StudioException( CErrorCodes.ERROR_C_NOSESSION );
             }
 
                 // If session is in hibernation, user must have permission to recover session to rejoin
@@ -81,7 +81,7 @@ namespace Mirilix.Studio.Data
             {
                 if ( !StudioUtilities.UserMeetsAnySessionPermissions( DbContext, user, _session, SessionPermissionType.Recover ) )
                 {
-                    throw new StudioException( StudioErrorCodes.UserSessionAccessDenied );
+                    throw new StudioException( CErrorCodes.ERROR_C_SESSION_USER_DENIED );
                 }
 
                 _session.Status = SessionStatus.None;
@@ -106,7 +106,7 @@ namespace Mirilix.Studio.Data
 
                 if ( ( maximumAttendees >= 0 ) && ( numberOfAttendees >= maximumAttendees ) )
                 {
-                    throw new StudioException( StudioErrorCodes.SessionAttendeeMaximumReached );
+                    throw new StudioException( CErrorCodes.ERROR_C_SESSION_MAXATTENDEESLIMIT );
                 }
 
                 // Do we have someone with this name connected to this session already?
@@ -117,7 +117,7 @@ namespace Mirilix.Studio.Data
                 // The attendee name exists already, and the user isn't the same one. Yikeserson! Bad news.
                 if ( ( attendeeLocal != null ) && ( attendeeLocal.User.UserID != user.UserID ) )
                 {
-                    throw new StudioException( StudioErrorCodes.AttendeeNameExists );
+                    throw new StudioException( CErrorCodes.ERROR_C_ATTENDEE_EXISTS );
                 }
             }
 
@@ -176,7 +176,7 @@ namespace Mirilix.Studio.Data
             }
             catch ( System.Data.Entity.Infrastructure.DbUpdateException )
             {
-                throw new StudioException( StudioErrorCodes.AttendeeNameExists );
+                throw new StudioException( CErrorCodes.ERROR_C_ATTENDEE_EXISTS );
             }
 
             if ( bIsIPadUser && GlobalSettings.QSettings.CreateBulkTileSessionRequestsOnIpadJoin )
@@ -225,7 +225,7 @@ namespace Mirilix.Studio.Data
             {
                 if ( !StudioUtilities.UserMeetsAnySessionPermissions( dc, user, session, SessionPermissionType.Recover ) )
                 {
-                    throw new StudioException( StudioErrorCodes.SessionJoinDeniedPrivateSession );
+                    throw new StudioException( CErrorCodes.ERROR_C_SESSION_USER_DENIED );
                 }
             }
 
@@ -254,7 +254,7 @@ namespace Mirilix.Studio.Data
 
                 dc.SaveChanges();
 
-                throw new StudioException( StudioErrorCodes.SessionJoinRequestRequired );
+                throw new StudioException( CErrorCodes.ERROR_C_SESSION_USER_DENIED );
             }
 
             // Otherwise, determine if they are restricted.  If the user has been restricted,
@@ -268,7 +268,7 @@ namespace Mirilix.Studio.Data
 
                 case RestrictedUserStatus.Restricted:
                     {
-                        throw new StudioException( StudioErrorCodes.SessionJoinDeniedPrivateSession );
+                        throw new StudioException( CErrorCodes.ERROR_C_SESSION_USER_DENIED );
                     }
 
                 case RestrictedUserStatus.Waiting:
@@ -280,12 +280,12 @@ namespace Mirilix.Studio.Data
                             break;
                         }
 
-                        throw new StudioException( StudioErrorCodes.SessionJoinRequestRequired );
+                        throw new StudioException( CErrorCodes.ERROR_C_SESSION_USER_DENIED );
                     }
 
                 default:
                     {
-                        throw new StudioException( StudioErrorCodes.SessionJoinDeniedPrivateSession );
+                        throw new StudioException( CErrorCodes.ERROR_C_SESSION_USER_DENIED );
                     }
             }
         }

@@ -26,7 +26,7 @@ namespace Mirilix.Studio.Data
         {
             if ( !ValidateClientCompatibility( UserAgent ) )
             {
-                throw new StudioException( StudioErrorCodes.ClientVersionNoLongerSupported );
+                throw new StudioException( CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT );
             }
 
             LinkSessionToProject();
@@ -50,13 +50,13 @@ namespace Mirilix.Studio.Data
             if ( !StudioUtilities.UserHasAccessToProject( DbContext, user, project ) ||
                     !StudioUtilities.UserHasAccessToSession( DbContext, user, session ) )
             {
-                throw new StudioException( StudioErrorCodes.UserProjectSessionAccessDenied );
+                throw new StudioException( CErrorCodes.ERROR_C_SESSION_USER_DENIED );
             }
 
             // Step 2: Ensure that the user has proper permissions
             if ( !StudioUtilities.UserMeetsAnyProjectPermissions( DbContext, user, project, ProjectPermissionType.Edit, ProjectPermissionType.LinkSession ) )
             {
-                throw new StudioException( StudioErrorCodes.UserProjectSessionAccessDenied );
+                throw new StudioException( CErrorCodes.ERROR_C_SESSION_USER_DENIED );
             }
 
             // Step 3: validation complete

@@ -81,14 +81,14 @@ namespace Mirilix.Studio.Data
             // refused here, whatever the folder grants.
             if (!StudioUtilities.UserHasAccessToProject(DbContext, user, project))
             {
-                throw new StudioException((int)ErrorCode.INSUFFICIENT_PROJECT_PERMISSIONS);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }
 
             // Download level is the minimum needed to list a folder. FolderItemID 0 is passed
             // through as is, and the root is only resolved later.
             if (!StudioUtilities.UserMeetsProjectFolderPermissions(DbContext, user, project, Request.FolderItemID, ProjectFolderPermissionLevel.Download))
             {
-                throw new StudioException((int)ErrorCode.INSUFFICIENT_PROJECT_PERMISSIONS);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }
 
 
@@ -110,7 +110,7 @@ namespace Mirilix.Studio.Data
                 // Only the S3 and DB content hosts have listing procedures. Any other host value
                 // cannot be served, so it fails as a server error rather than returning an empty
                 // listing.
-                throw new StudioException((int)ErrorCode.INTERNAL_SERVER_ERROR);
+                throw new StudioException(CErrorCodes.ERROR_C_EXCEPTION);
             }
 
             MirilixCollaborationResponse response = new MirilixCollaborationResponse();

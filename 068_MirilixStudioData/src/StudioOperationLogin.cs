@@ -50,10 +50,10 @@ namespace Mirilix.Studio.Data
             var user = StudioUtilities.TryGetUserFromEmail(DbContext, Request.UserEmail);
 
             if (user == null)
-                throw new StudioException(StudioErrorCodes.LoginEmailNotFound);
+                throw new StudioException(CErrorCodes.ERROR_C_NOUSER);
 
             if (!_credentialProvider.Verify(Request.Password, user.PasswordHash))
-                throw new StudioException(StudioErrorCodes.LoginIncorrectPassword);
+                throw new StudioException(CErrorCodes.ERROR_C_NOMATCH);
 
             // check whether the email needs to be validated (account not current)
             // if this fails then do not issue the auth token, but resend the validation email
@@ -69,7 +69,7 @@ namespace Mirilix.Studio.Data
                 if (explorationDays > 0 && timeSinceCreated.Days > explorationDays)
                 {
                         SendUserReValidationEmail(DbContext, user.Email, StudioUtilities.GenerateValidationKey(user, EmailAction.AccountValidation));
-                    throw new StudioException(StudioErrorCodes.LoginEmailNotValidated);
+                    throw new StudioException(CErrorCodes.ERROR_C_USER_EMAIL_VALIDATION_REQUIRED);
                 }
             }
 
@@ -78,11 +78,11 @@ namespace Mirilix.Studio.Data
                 //email user that they are inactive, with timestamp
                 string key = StudioUtilities.GenerateValidationKey(user, EmailAction.AccountRecovery);
                 SendUserReactivationEmail(user.Token, user.Email, key);
-                throw new StudioException(StudioErrorCodes.LoginUserInactive);
+                throw new StudioException(CErrorCodes.ERROR_C_USER_ACCOUNTCLOSED);
             }
             else if(user.UserStatus == UserStatus.Deactivated)
             {
-                throw new StudioException(StudioErrorCodes.LoginUserLockedOut);
+                throw new StudioException(CErrorCodes.ERROR_C_USER_ACCOUNT_TEMPORARILY_BLOCKED);
             }
 
             return new LoginResponse

@@ -101,20 +101,20 @@ namespace Mirilix.Studio.Data
                 switch (currentAuthMode)
                 {
                     case AuthenticationModeEnu.StudioCredentialsOnly:
-                        throw new StudioException((int)ErrorCode.USER_LOGIN_USERNAME_INVALID);
+                        throw new StudioException(CErrorCodes.ERROR_C_NOMATCH);
                     case AuthenticationModeEnu.ActiveDirectoryCredentialsOnly:
-                        throw new StudioException((int)ErrorCode.BAD_REQUEST, Strings.USER_LOGIN_USERNAME_INVALID);
+                        throw new StudioException(CErrorCodes.ERROR_C_INVALID_ARGUMENT, Strings.USER_LOGIN_USERNAME_INVALID);
                     case AuthenticationModeEnu.MixedModeCredentials:
                         //Check to see if the use can be found in the configured AD
                         WindowsIdentityResolver resolver = new WindowsIdentityResolver();
                         bool exists = resolver.UserExistsUnderConfiguredPath(Request.Email);
                         if (exists) //Act as though there was an issue
                         {
-                            throw new StudioException((int)ErrorCode.BAD_REQUEST, Strings.USER_LOGIN_USERNAME_INVALID);
+                            throw new StudioException(CErrorCodes.ERROR_C_INVALID_ARGUMENT, Strings.USER_LOGIN_USERNAME_INVALID);
                         }
                         else
                         {
-                            throw new StudioException((int)ErrorCode.USER_LOGIN_USERNAME_INVALID);
+                            throw new StudioException(CErrorCodes.ERROR_C_NOMATCH);
                         }
                     // In any other mode, user is still null and the status check below throws
                     // NullReferenceException.
@@ -130,18 +130,18 @@ namespace Mirilix.Studio.Data
             {
                 // Pending and disabled accounts get distinct error codes. These codes, unlike the
                 // unknown-user one, are not swallowed by Execute.
-                throw new StudioException((int)ErrorCode.USER_LOGIN_ACCOUNT_PENDING);
+                throw new StudioException(CErrorCodes.ERROR_C_USER_EMAIL_VALIDATION_REQUIRED);
             }
             if (user.UserStatus == UserStatus.Disabled)
             {
-                throw new StudioException((int)ErrorCode.USER_LOGIN_ACCOUNT_DISABLED);
+                throw new StudioException(CErrorCodes.ERROR_C_USER_ACCOUNTCLOSED);
             }
 
 
             //This came from an AD user, have them use the intergrated windows auth link.
             if (user.ActiveDirectoryUser != null)
             {
-                throw new StudioException((int)ErrorCode.BAD_REQUEST, Strings.USER_LOGIN_USERNAME_INVALID);
+                throw new StudioException(CErrorCodes.ERROR_C_INVALID_ARGUMENT, Strings.USER_LOGIN_USERNAME_INVALID);
             }
 
             string templateName = Strings.EMAIL_TEMPLATE_LOST_PASSWORD;

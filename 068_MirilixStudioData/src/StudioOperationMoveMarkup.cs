@@ -19,7 +19,7 @@ namespace Mirilix.Studio.Data
             //check client compatibility before executing
             if (!ValidateClientCompatibility(UserAgent))
             {
-                throw new StudioException((int)StudioErrors.ClientIncompatibleVersion);
+                throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
             }
 
             return new BasicStudioResponse<string>(MoveMarkup());
@@ -33,7 +33,7 @@ namespace Mirilix.Studio.Data
 
             if (result == null)
             {
-                throw new StudioException((int)StudioErrors.SessionMarkupItemIsMissing);
+                throw new StudioException(CErrorCodes.ERROR_C_NOMARKUP);
             }
 
             double afterSortKey = 0; // move to beggining
@@ -44,15 +44,15 @@ namespace Mirilix.Studio.Data
                 afterMarkup = DbContext.Markups.Where(m => m.MarkupID == Request.AfterMarkupID).FirstOrDefault();
                 if (afterMarkup == null)
                 {
-                    throw new StudioException((int)StudioErrors.SessionMarkupItemIsMissing);
+                    throw new StudioException(CErrorCodes.ERROR_C_NOMARKUP);
                 }
                 if (afterMarkup.DocumentID != result.DocumentID)
                 {
-                    throw new StudioException((int)StudioErrors.SessionCorruptError);
+                    throw new StudioException(CErrorCodes.ERROR_C_SESSION_INVALID);
                 }
                 if (afterMarkup.PageNumber != result.PageNumber)
                 {
-                    throw new StudioException((int)StudioErrors.SessionCorruptError);
+                    throw new StudioException(CErrorCodes.ERROR_C_SESSION_INVALID);
                 }
                 afterSortKey = afterMarkup.SortKey;
             }

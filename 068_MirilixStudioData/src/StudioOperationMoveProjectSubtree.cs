@@ -43,12 +43,12 @@ namespace Mirilix.Studio.Data
 
 			// Verify user is member of project
 			if (!StudioUtilities.UserHasAccessToProject(this.DbContext, fromUser, project)) {
-				throw new StudioException(ErrorCode.NoPermissionsForRequestedOperation);
+				throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 			}
 			// Verify the user has create items or project manager permissions
 			if (!StudioUtilities.UserMeetsAnyProjectPermissions(this.DbContext, fromUser, project, 
 				ProjectPermissionType.CanCreateItems, ProjectPermissionType.ProjectManager)) {
-				throw new StudioException(ErrorCode.NoPermissionsForRequestedOperation);
+				throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 			}
 
 			ProjectItem projectItemToMove = StudioUtilities.GetProjectItem(DbContext, project, this.Request.ProjectItemID);
@@ -56,12 +56,12 @@ namespace Mirilix.Studio.Data
 			// Verify the user has permission to delete the item being moved
 			if (!StudioUtilities.UserMeetsProjectFolderPermissions(DbContext, fromUser, project, 
 				projectItemToMove.ProjectItemID, ProjectFolderPermissionLevel.CanDelete)) {				
-				throw new StudioException(ErrorCode.NoPermissionsForRequestedOperation);
+				throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 			}
 			// Verify the user has permission to create things in the destination folder
 			if (!StudioUtilities.UserMeetsProjectFolderPermissions(DbContext, fromUser, project, 
 				this.Request.DestinationFolderID, ProjectFolderPermissionLevel.CanAdd)) {				
-				throw new StudioException(ErrorCode.NoPermissionsForRequestedOperation);
+				throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 			}
 
 			// Record the activity
@@ -78,7 +78,7 @@ namespace Mirilix.Studio.Data
 			// A null result from the lock check counts as locked, so a move only goes ahead when
 			// the procedure returns false.
 			if (hasLockedDependants ?? true) {
-				throw new StudioException(ErrorCode.LockPreventsAction);
+				throw new StudioException(CErrorCodes.ERROR_C_PROJECT_ITEM_LOCKED);
 			}
 						
 			// And lastly, Move the item
@@ -104,7 +104,7 @@ namespace Mirilix.Studio.Data
 					if (userID <= 0) {
 						// A non-positive value from the procedure means the move did not happen.
 						// Throwing here also leaves the scope uncompleted, which rolls it back.
-						throw new StudioException(ErrorCode.GeneralFailure);
+						throw new StudioException(CErrorCodes.ERROR_C_EXCEPTION);
 					}
 
 					// invalidate the permission cache, since things have moved.
@@ -123,7 +123,7 @@ namespace Mirilix.Studio.Data
 				// returns as if it succeeded.
 				SqlException p = ecee.InnerException as SqlException;
 				if (p != null && p.Number == 2627) {
-					throw new StudioException(ErrorCode.UniquenessConstraintPreventedOperation);
+					throw new StudioException(CErrorCodes.ERROR_C_PROJECT_ITEM_DUPLICATE_NAME);
 				}
 			}
 		}
@@ -152,7 +152,7 @@ namespace Mirilix.Studio.Data
 				// tables cannot be changed at this stage, we just have to test if the parent exists for things, and if it does not, we throw 
 				// an exception. 
 				if (destinationFolder == null) {
-					throw new StudioException(ErrorCode.NoSuchFolderFound);
+					throw new StudioException(CErrorCodes.ERROR_C_PROJECT_INVALID_FOLDER);
 				}
 					
 			}

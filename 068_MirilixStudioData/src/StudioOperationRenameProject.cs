@@ -71,11 +71,11 @@ namespace Mirilix.Studio.Data
 
 			// Verify user is member of project
 			if (!StudioUtilities.UserHasAccessToProject(this.DbContext, fromUser, project)) {
-				throw new StudioException(ErrorCode.NoPermissionsForRequestedOperation);
+				throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 			}
 			// Verify the user has project manager permissions
 			if (!StudioUtilities.UserMeetsAnyProjectPermissions(this.DbContext, fromUser, project, Mirilix.Core.Utilities.Collaboration.ProjectPermissionType.ProjectManager)) {
-				throw new StudioException(ErrorCode.NoPermissionsForRequestedOperation);
+				throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 			}
 
 			// Verify the provided project name is okay

@@ -82,11 +82,11 @@ namespace Mirilix.Studio.Data
 
 			// Verify user is member of project
 			if (!StudioUtilities.UserHasAccessToProject(this.DbContext, fromUser, project)) {
-				throw new StudioException(ErrorCode.NoPermissionsForRequestedOperation);
+				throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 			}
 			// Verify the user has project manager or create item permissions
 			if (!StudioUtilities.UserMeetsAnyProjectPermissions(this.DbContext, fromUser, project, ProjectPermissionType.CanCreateItems, ProjectPermissionType.ProjectManager)) {
-				throw new StudioException(ErrorCode.NoPermissionsForRequestedOperation);
+				throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 			}
 
 			ProjectItem projectItem = StudioUtilities.GetProjectItem(DbContext, project, this.Request.ProjectItemID);
@@ -94,7 +94,7 @@ namespace Mirilix.Studio.Data
 			// Verify the User has write permissions on the folder containing the item they are trying to rename
 			if (!StudioUtilities.UserMeetsProjectFolderPermissions(this.DbContext, fromUser, project, 
 				projectItem.ProjectItemID, ProjectFolderPermissionLevel.CanWrite)) {
-				throw new StudioException(ErrorCode.NoPermissionsForRequestedOperation);
+				throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 			}
 
 			// Record the activity
@@ -105,7 +105,7 @@ namespace Mirilix.Studio.Data
 			var lockInDb = DbContext.ProjectItemLocks.Where(pil => pil.ProjectItemID == projectItem.ProjectItemID).FirstOrDefault();
 
 			if (lockInDb != null) {
-				throw new StudioException(ErrorCode.LockPreventsAction);
+				throw new StudioException(CErrorCodes.ERROR_C_PROJECT_ITEM_LOCKED);
 			}
 
 			// Get the folder that the item is in, since we have to be able to edit that folder in order to rename things
@@ -115,7 +115,7 @@ namespace Mirilix.Studio.Data
 			// The rename needs a parent folder to check name uniqueness against. An item the
 			// procedure finds no parent for fails with GeneralFailure.
 			if (parentFolder == null) {
-				throw new StudioException(ErrorCode.GeneralFailure);
+				throw new StudioException(CErrorCodes.ERROR_C_EXCEPTION);
 			}
 
 			// Verify the new item name does not exist and is okay, with the provided name
@@ -130,7 +130,7 @@ namespace Mirilix.Studio.Data
 					fromUser.UserID);
 
 			if (userID <= 0) {
-				throw new StudioException(ErrorCode.GeneralFailure);
+				throw new StudioException(CErrorCodes.ERROR_C_EXCEPTION);
 			}
 
 			// This saves the activity noted above; the rename itself is done by the stored

@@ -18,7 +18,7 @@ namespace Mirilix.Studio.Data
             // Clients failing the version 1 and 2 gateway are rejected before any database work.
             if (!ValidateClientCompatibility(UserAgent))
             {
-                throw new StudioException(ErrorCode.UnsupportedStudioPdfBinaryVersion);
+                throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
             }
 
             RequestCheckinFromSession();            
@@ -29,7 +29,7 @@ namespace Mirilix.Studio.Data
 
         private void RequestCheckinFromSession()
         {
-            if (!GlobalSettings.FeatureSettings.ServerCheckinFromSessionEnabled) throw new StudioException(ErrorCode.FeatureDisabled);
+            if (!GlobalSettings.FeatureSettings.ServerCheckinFromSessionEnabled) throw new StudioException(CErrorCodes.ERROR_C_OPERATION_FAILED);
 
             var user = StudioUtilities.GetUser(DbContext, Request.UserToken, Identity, ClientStudioVersion);
             var session = StudioUtilities.GetSession(DbContext, Request.PublicSessionID);
@@ -43,14 +43,14 @@ namespace Mirilix.Studio.Data
             // A session whose project is missing or soft-deleted cannot be checked back into it.
             if (document.Session.Project == null || document.Session.Project.Deleted != null)
             {
-                throw new StudioException(ErrorCode.SessionMissingProject);
+                throw new StudioException(CErrorCodes.ERROR_C_NOPROJECT);
             }
 
             // Only the first lock on the document is used to find the project item.
             var projectItemLock = document.ProjectItemLock.FirstOrDefault();
             if (projectItemLock == null)
             {
-                throw new StudioException(ErrorCode.ProjectItemLockUnexpectedMissing);
+                throw new StudioException(CErrorCodes.ERROR_C_PROJECT_NOT_ITEM_LOCK_OWNER);
             }
 
             var projectItem = projectItemLock.ProjectItem;
@@ -90,7 +90,7 @@ namespace Mirilix.Studio.Data
             // Make sure a request is not pending.
             if (document.PendingServerCheckin && expirationTime > DateTime.UtcNow)
             {
-                throw new StudioException(ErrorCode.ServerCheckinAlreadyAttempted);
+                throw new StudioException(CErrorCodes.ERROR_C_OPERATION_FAILED);
             }
 
             // The server lock is taken only after every permission and pending check has passed,

@@ -24,7 +24,7 @@ namespace Mirilix.Studio.Data
     {
       if ( !ValidateClientCompatibility( UserAgent ) )
       {
-        throw new StudioException( (int)BasicError.UnableToGrantAccessSessionNotActive );
+        throw new StudioException( CErrorCodes.ERROR_C_SESSION_INVALID );
       }
 
       return new BasicStudioResponse<bool>( SessionExists() );

@@ -36,16 +36,16 @@ namespace Mirilix.Studio.Data
             var session = StudioUtilities.GetSession(DbContext, Request.PublicSessionID);
 
             if (!StudioUtilities.UserHasAccessToSession(DbContext, user, session))
-                throw new StudioException(StudioErrorCodes.AccessInsufficientSessionPermissions);
+                throw new StudioException(CErrorCodes.ERROR_C_SESSION_USER_DENIED);
             if (session.Expired)
             {
                 const SessionPermissionType sufficientStatusMessagePermissions = SessionPermissionType.SessionAdmin;
                 if (!StudioUtilities.UserMeetsAnySessionPermissions(DbContext, user, session, sufficientStatusMessagePermissions))
-                    throw new StudioException(StudioErrorCodes.AccessInsufficientSessionPermissions);
+                    throw new StudioException(CErrorCodes.ERROR_C_SESSION_USER_DENIED);
             }
             var sessionAttendee = DbContext.Attendees.FirstOrDefault(a => a.User.UserID == user.UserID && a.Session.SessionID == session.SessionID);
             if (sessionAttendee == null)
-                throw new StudioException(StudioErrorCodes.AttendeeEntityNotFound);
+                throw new StudioException(CErrorCodes.ERROR_C_NOATTENDEE);
             var newStatusMessage = Request.AttendeeStatusMessage;
             sessionAttendee.StatusMessage = newStatusMessage;
 

@@ -23,15 +23,15 @@ namespace Mirilix.Studio.Data
         private int SetSessionEndDate(SetSessionEndDateWebRequest request)
         {
             if (!License.Validated)
-                throw new StudioException(StudioExceptionCode.Unknown);
+                throw new StudioException(CErrorCodes.ERROR_C_EXCEPTION);
 
             var user = StudioUtilities.GetUser(DbContext, request.UserToken, Identity, ClientStudioVersion);
             if (user == null)
-                throw new StudioException(StudioExceptionCode.InvalidUser);
+                throw new StudioException(CErrorCodes.ERROR_C_NOUSER);
 
             var session = DbContext.Sessions.FirstOrDefault(s => s.PublicID == request.PublicSessionID);
             if (session == null)
-                throw new StudioException(StudioExceptionCode.InvalidSession);
+                throw new StudioException(CErrorCodes.ERROR_C_NOSESSION);
 
             bool isUserOwnerOrFull = StudioUtilities.UserIsSessionOwnerOrHasFullControl(DbContext, user, session);
 

@@ -15,7 +15,7 @@ namespace Mirilix.Studio.Data
         {
             if (!ValidateClientCompatibility(UserAgent))
             {
-                throw new StudioException(ErrorCode.UpgradeClientVersion);
+                throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
             }
 
             UpdateAttendeeAccessResponse response = EditAttendeeAccess();
@@ -31,11 +31,11 @@ namespace Mirilix.Studio.Data
             var session = StudioUtilities.GetSession(DbContext, Request.PublicSessionID);
             if (!StudioUtilities.UserHasAccessToSession(DbContext, user, session))
             {
-                throw new StudioException(ErrorCode.SessionAccessDenied);
+                throw new StudioException(CErrorCodes.ERROR_C_SESSION_USER_DENIED);
             }
             if (!StudioUtilities.UserMeetsAnySessionPermissions(DbContext, user, session, SessionPermissionType.SessionOrganizer))
             {
-                throw new StudioException(ErrorCode.SessionOrganizerPermissionDenied);
+                throw new StudioException(CErrorCodes.ERROR_C_SESSION_USER_DENIED);
             }
 
             //Get the attendee email with the attendee userID; if the attendee userID is not specified, get the first attendee whose user ID is null
@@ -53,7 +53,7 @@ namespace Mirilix.Studio.Data
             //Validate if attendee email is not the owner 
             if (attendeeEmail == session.Owner.Email)
             {
-                throw new StudioException(ErrorCode.SessionAccessDenied);
+                throw new StudioException(CErrorCodes.ERROR_C_SESSION_USER_DENIED);
             }
 
             using (TransactionScope scope = StudioUtilities.CreateTransactionScope())

@@ -31,7 +31,7 @@ namespace Mirilix.Studio.Data
 
             var session = StudioUtilities.GetSession(DbContext, Request.PublicSessionID);
             if (!StudioUtilities.UserHasAccessToSession(DbContext, user, session))
-                throw new StudioException(StudioExceptionCode.InvalidAuthenticatedUser);
+                throw new StudioException(CErrorCodes.ERROR_C_NOMATCH);
 
             if (!StudioUtilities.UserMeetsAnySessionPermissions(DbContext, user, session, SessionPermissionType.ManageAttendees))
                 throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);

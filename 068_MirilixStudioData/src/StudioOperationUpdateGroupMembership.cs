@@ -16,7 +16,7 @@ namespace Mirilix.Studio.Data
         {
             if (!ValidateClientCompatibility(UserAgent))
             {
-                throw new StudioException(ErrorCode.UpgradeClientVersion);
+                throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
             }
 
             UpdateGroupMembership();
@@ -38,7 +38,7 @@ namespace Mirilix.Studio.Data
 
                 if (group == null)
                 {
-                    throw new StudioException(ErrorCode.GroupOwnershipPermissionDenied);
+                    throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
                 }
 
                 if (Request.IsGroupMember)

@@ -24,7 +24,7 @@ namespace Mirilix.Studio.Data
             // Clients outside the version 1 and 2 range are rejected before any database access.
             if (!ValidateClientCompatibility(UserAgent))
             {
-                throw new StudioException(StudioResponseMessage.ProtocolVersionOutOfDate);
+                throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
             }
 
             UpdateMarkup();
@@ -40,15 +40,15 @@ namespace Mirilix.Studio.Data
             var markup = DbContext.Markups.Where(m => m.MarkupID == Request.MarkupID).FirstOrDefault();
 
             if (markup == null) {
-                throw new StudioException(StudioResponseMessage.MarkupDoesNotExist);
+                throw new StudioException(CErrorCodes.ERROR_C_NOMARKUP);
             }
 
             // Ownership is checked before session access, so a non-author gets MarkupForbidden
             // even when the session is also closed to them.
             if (markup.User.UserID != user.UserID) {
-                throw new StudioException(StudioResponseMessage.MarkupForbidden);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             } else if (!StudioUtilities.UserHasAccessToSession(DbContext, user, markup.Session)) {
-                throw new StudioException(StudioResponseMessage.SessionForbidden);
+                throw new StudioException(CErrorCodes.ERROR_C_SESSION_USER_DENIED);
             }
 
             // The popup is replaced outright with the request value, which may be null or empty.

@@ -21,7 +21,7 @@ namespace Mirilix.Studio.Data
         {
             if (!this.ValidateClientCompatibility(this.UserAgent))
             {
-                throw new StudioException(StudioException.ClientMustBeUpgraded);
+                throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
             }
 
             this.UpdateFolderPermissions();
@@ -42,7 +42,7 @@ namespace Mirilix.Studio.Data
             // access. This does not open access to users that don't meet other permissions.
             if (!StudioUtilities.UserHasAccessToProject(this.DbContext, user, project))
             {
-                throw new StudioException(StudioException.AccessDenied);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }
 
             // Only project administrators may change internal permission settings
@@ -52,7 +52,7 @@ namespace Mirilix.Studio.Data
                 project,
                 ProjectPermissionType.AdministerProject))
             {
-                throw new StudioException(StudioException.AccessDenied);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }
 
             StudioUtilities.NoteProjectActivity(this.DbContext, project);
@@ -73,7 +73,7 @@ namespace Mirilix.Studio.Data
                     if (key == projectRoot.ProjectItemID
                         && (kvp.Value == ProjectFolderPermissionLevel.None || kvp.Value == null))
                     {
-                        throw new StudioException(StudioException.AccessDenied);
+                        throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
                     }
 
                     ProjectFolderPermission permission = this.DbContext.ProjectFolderPermissions
@@ -94,7 +94,7 @@ namespace Mirilix.Studio.Data
                             // Non-folder items can't have permissions
                             if (!projectItem.IsFolder)
                             {
-                                throw new StudioException(StudioException.AccessDenied);
+                                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
                             }
 
                             this.DbContext.ProjectFolderPermissions.Add(new ProjectFolderPermission

@@ -28,7 +28,7 @@ namespace Mirilix.Studio.Data
             // Only version 2 compatible clients may change permissions.
             if (!ValidateClientCompatibility(UserAgent))
             {
-                throw new StudioException(StudioResponseMessage.ProtocolVersionOutOfDate);
+                throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
             }
 
             AddOrUpdatePermission();
@@ -42,20 +42,20 @@ namespace Mirilix.Studio.Data
 
             if (!StudioUtilities.UserHasAccessToProject(DbContext, user, project))
             {
-                throw new StudioException(StudioResponseMessage.ProjectForbidden);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }
 
             // Reaching the project is not enough; the user also needs ShareProject or
             // PermissionsTarget.
             if (!StudioUtilities.UserMeetsAnyProjectPermissions(DbContext, user, project, ProjectPermissionType.ShareProject, ProjectPermissionType.PermissionsTarget))
             {
-                throw new StudioException(StudioResponseMessage.ProjectForbidden);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }
 
             // A project on permission version 2 accepts only version 2 requests for non-old
             // permission types, so an older client cannot write a setting it does not understand.
             if (project.PermissionVersion == 2 && (Request.PermissionVersion != 2 || StudioUtilities.IsOldPermission(Request.PermissionType))) {
-                throw new StudioException(StudioResponseMessage.ProtocolVersionOutOfDate);
+                throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
             }
 
             // Activity is noted before the transaction scope is opened, so it falls outside the

@@ -29,7 +29,7 @@ namespace Mirilix.Studio.Data
         {
             if (!ValidateClientCompatibility(UserAgent))
             {
-                throw new StudioException(StudioErrorCode.REST_Client_Version_Not_Compatible);
+                throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
             }
 
             UpdateProjectUserFolderPermission();
@@ -49,12 +49,12 @@ namespace Mirilix.Studio.Data
             Project project = StudioUtilities.GetProject(DbContext, Request.PublicProjectID);
             if (!StudioUtilities.UserHasAccessToProject(DbContext, tokenUser, project))
             {
-                throw new StudioException(StudioErrorCode.folder_permissions_post_insufficient_permission);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }
 
             if (!StudioUtilities.UserMeetsAnyProjectPermissions(DbContext, tokenUser, project, new[] { ProjectPermissionType.SetupPermissions }))
             {
-                throw new StudioException(StudioErrorCode.folder_permissions_post_insufficient_permission);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }
 
             // mark the project as having been active
@@ -71,7 +71,7 @@ namespace Mirilix.Studio.Data
             User targetUser = DbContext.Users.FirstOrDefault(u => u.Email == Request.UserEmail);
             if (targetUser == null)
             {
-                throw new StudioException(StudioErrorCode.PermissionsPutNonexistentUser);
+                throw new StudioException(CErrorCodes.ERROR_C_NOUSER);
             }
 
             // apply folder permissions
@@ -86,7 +86,7 @@ namespace Mirilix.Studio.Data
                     int key = (kvp.Key == 0 ? root.ProjectItemID : kvp.Key);
 
                     // set root folder to "none" - not allowed!
-                    if (key == root.ProjectItemID && kvp.Value == ProjectFolderPermissionLevel.None) { throw new StudioException(StudioErrorCode.folder_permissions_post_insufficient_permission); }
+                    if (key == root.ProjectItemID && kvp.Value == ProjectFolderPermissionLevel.None) { throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED); }
 
                     // load the existing permissions
                     ProjectUserFolderPermission currentPermission = DbContext.ProjectUserFolderPermissions
@@ -109,7 +109,7 @@ namespace Mirilix.Studio.Data
                             // insufficient permission.
                             if (!item.IsFolder)
                             {
-                                throw new StudioException(StudioErrorCode.folder_permissions_post_insufficient_permission);
+                                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
                             }
 
                             DbContext.ProjectUserFolderPermissions.Add(new ProjectUserFolderPermission()

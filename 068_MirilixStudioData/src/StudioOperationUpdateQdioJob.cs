@@ -30,7 +30,7 @@ namespace Mirilix.Studio.Data
 
             var job = DbContext.QdioJobs.Where(j => j.JobID == Request.JobID).FirstOrDefault();
             if (job == null)
-                throw new StudioException(StudioExceptionCode.DbObjectDoesNotExist);
+                throw new StudioException(CErrorCodes.ERROR_C_NODOCUMENT);
 
             job.Status = Request.JobStatus;
 

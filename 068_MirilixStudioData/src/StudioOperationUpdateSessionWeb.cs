@@ -22,7 +22,7 @@ namespace Mirilix.Studio.Data
             // Checks for compatibility
             if (!ValidateClientCompatibility(UserAgent))
             {
-                throw new StudioException(StudioExceptionCode.UnsupportedClientVersion);
+                throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
             }
 
             return new BasicStudioResponse<SessionData>(UpdateSessionWeb());
@@ -35,7 +35,7 @@ namespace Mirilix.Studio.Data
             var lSession = StudioUtilities.GetSession(DbContext, Request.PublicSessionID);
 
             if (!StudioUtilities.UserHasAccessToSession(DbContext, lUser, lSession))
-                throw new StudioException(StudioExceptionCode.SessionAccessDenied);
+                throw new StudioException(CErrorCodes.ERROR_C_SESSION_USER_DENIED);
 
             // Users without the edit permission get no changes saved, but still receive the
             // current session data and the realtime event below.
@@ -76,7 +76,7 @@ namespace Mirilix.Studio.Data
                     // Permissions may only be changed on version 1 sessions; this throws before
                     // SaveChanges, so edits already made to the tracked entity are not saved.
                     if (Request.SessionPermissions != null && lSession.Version != 1)
-                        throw new StudioException(StudioExceptionCode.CannotUpdateSessionPermissions);
+                        throw new StudioException(CErrorCodes.ERROR_C_OPERATION_FAILED);
 
                     if (Request.SessionPermissions != null)
                         lSession.Permission = Request.SessionPermissions.Value;

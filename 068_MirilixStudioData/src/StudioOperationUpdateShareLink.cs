@@ -53,19 +53,19 @@ namespace Mirilix.Studio.Data
                 .FirstOrDefault(i => i.SharedItemID == sharedItemID);
             if (sharedItem == null)
             {
-                throw new StudioException(StudioErrors.SharedItemNotFound); // not found for update
+                throw new StudioException(CErrorCodes.ERROR_C_PROJECT_INVALID_ITEM); // not found for update
             }
 
             Project project = sharedItem.Project;
             if (project == null)
             {
-                throw new StudioException(StudioErrors.ProjectNotFound);
+                throw new StudioException(CErrorCodes.ERROR_C_NOPROJECT);
             }
 
             ProjectItem projectItem = sharedItem.ProjectItem;
             if (projectItem == null)
             {
-                throw new StudioException(StudioErrors.ProjectItemNotFound);
+                throw new StudioException(CErrorCodes.ERROR_C_PROJECT_INVALID_ITEM);
             }
 
             // Service accounts skip every permission check and do not note project activity; all
@@ -121,13 +121,13 @@ namespace Mirilix.Studio.Data
             // two share link permissions, and folder level rights on the file.
             if (!StudioUtilities.UserHasAccessToProject(context, user, project))
             {
-                throw new StudioException(StudioErrors.ProjectAccessDenied);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }
 
             if (!StudioUtilities.UserMeetsAnyProjectPermissions(context, user, project,
                 ProjectPermissionType.CreateShareLinks, ProjectPermissionType.UpdateShareLink))
             {
-                throw new StudioException(StudioErrors.ProjectAccessDenied);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }
 
             // The folder check runs only when the shared item points at a project item; the zero
@@ -135,7 +135,7 @@ namespace Mirilix.Studio.Data
             if (sharedItem.ProjectItemID != null &&
                 !StudioUtilities.UserMeetsProjectFolderPermissions(context, user, project, sharedItem.ProjectItemID ?? 0, ProjectFolderPermissionLevel.ViewerPlusFile))
             {
-                throw new StudioException(StudioErrors.ProjectAccessDenied);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }
 
             // Activity is noted before saving so the same SaveChanges call persists it together

@@ -31,7 +31,7 @@ namespace Mirilix.Studio.Data
             // Older clients are rejected before any user lookup or database work.
             if (!ValidateClientCompatibility(UserAgent))
             {
-                throw new StudioException(StudioErrors.UpgradeToUseThisFeature);
+                throw new StudioException(CErrorCodes.ERROR_C_OPERATION_FAILED);
             }
 
             return new BasicStudioResponse<int>(Upload3DViewInternal());
@@ -48,14 +48,14 @@ namespace Mirilix.Studio.Data
 
             if (!StudioUtilities.UserHasAccessToSession(DbContext, user, session))
             {
-                throw new StudioException(StudioErrors.SessionAccessDenied);
+                throw new StudioException(CErrorCodes.ERROR_C_SESSION_USER_DENIED);
             }
 
             // Holding either annotation permission is enough to store a view.
             if (!StudioUtilities.UserMeetsAnySessionPermissions(DbContext, user, session,
                 SessionPermissionType.ManageVisibleAnnotations, SessionPermissionType.SetAlwaysViewableAnnotations))
             {
-                throw new StudioException(StudioErrors.SessionAccessDenied);
+                throw new StudioException(CErrorCodes.ERROR_C_SESSION_USER_DENIED);
             }
 
             Annotation3DView entry = new Annotation3DView

@@ -26,7 +26,7 @@ namespace Mirilix.Studio.Data
         {
             if (!ValidateClientCompatibility(UserAgent))
             {
-                throw new StudioException(StudioErrors.UpgradeToUseThisFeature);
+                throw new StudioException(CErrorCodes.ERROR_C_OPERATION_FAILED);
             }
 
             Upload3DViewCancelInternal();
@@ -43,13 +43,13 @@ namespace Mirilix.Studio.Data
 
             if (!StudioUtilities.UserHasAccessToSession(DbContext, user, session))
             {
-                throw new StudioException(StudioErrors.SessionAccessDenied);
+                throw new StudioException(CErrorCodes.ERROR_C_SESSION_USER_DENIED);
             }
 
             if (!StudioUtilities.UserMeetsAnySessionPermissions(DbContext, user, session,
                 SessionPermissionType.ManageVisibleAnnotations, SessionPermissionType.SetAlwaysViewableAnnotations))
             {
-                throw new StudioException(StudioErrors.SessionAccessDenied);
+                throw new StudioException(CErrorCodes.ERROR_C_SESSION_USER_DENIED);
             }
 
             // The upload key from the client selects which cached transfer is wiped, and the same

@@ -26,7 +26,7 @@ namespace Mirilix.Studio.Data
         {
             if (!ValidateClientCompatibility(UserAgent))
             {
-                throw new StudioException(StudioErrors.UpgradeToUseThisFeature);
+                throw new StudioException(CErrorCodes.ERROR_C_OPERATION_FAILED);
             }
 
             return new BasicStudioResponse<int>(Upload3DViewFinalizeInternal());
@@ -40,13 +40,13 @@ namespace Mirilix.Studio.Data
 
             if (!StudioUtilities.UserHasAccessToSession(DbContext, user, session))
             {
-                throw new StudioException(StudioErrors.SessionAccessDenied);
+                throw new StudioException(CErrorCodes.ERROR_C_SESSION_USER_DENIED);
             }
 
             if (!StudioUtilities.UserMeetsAnySessionPermissions(DbContext, user, session,
                 SessionPermissionType.ManageVisibleAnnotations, SessionPermissionType.SetAlwaysViewableAnnotations))
             {
-                throw new StudioException(StudioErrors.SessionAccessDenied);
+                throw new StudioException(CErrorCodes.ERROR_C_SESSION_USER_DENIED);
             }
 
             // Get all cached info prior to wiping.

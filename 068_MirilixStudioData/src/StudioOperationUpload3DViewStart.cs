@@ -29,7 +29,7 @@ namespace Mirilix.Studio.Data
         {
             if (!ValidateClientCompatibility(UserAgent))
             {
-                throw new StudioException(StudioErrors.UpgradeToUseThisFeature);
+                throw new StudioException(CErrorCodes.ERROR_C_OPERATION_FAILED);
             }
 
             return new BasicStudioResponse<string>(Upload3DViewStreamInternal());
@@ -43,13 +43,13 @@ namespace Mirilix.Studio.Data
 
             if (!StudioUtilities.UserHasAccessToSession(DbContext, user, session))
             {
-                throw new StudioException(StudioErrors.SessionAccessDenied);
+                throw new StudioException(CErrorCodes.ERROR_C_SESSION_USER_DENIED);
             }
 
             if (!StudioUtilities.UserMeetsAnySessionPermissions(DbContext, user, session,
                 SessionPermissionType.ManageVisibleAnnotations, SessionPermissionType.SetAlwaysViewableAnnotations))
             {
-                throw new StudioException(StudioErrors.SessionAccessDenied);
+                throw new StudioException(CErrorCodes.ERROR_C_SESSION_USER_DENIED);
             }
 
             // Passing the request as object stores it as the transfer's metadata rather than

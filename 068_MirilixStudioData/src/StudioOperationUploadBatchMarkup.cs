@@ -37,7 +37,7 @@ namespace Mirilix.Studio.Data
         {
             if (!ValidateClientCompatibility(UserAgent))
             {
-                throw new StudioException(StudioFaultCode.COREAPI_OLD_VERSION_CLIENT);
+                throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
             }
 
             return new BasicStudioResponse<int>(ExecuteInner());
@@ -50,7 +50,7 @@ namespace Mirilix.Studio.Data
             CreateSessionGateway().ValidateSession(session);
             if (!StudioUtilities.UserHasAccessToSession(DbContext, user, session))
             {
-                throw new StudioException(StudioFaultCode.STUDIOAPI_INVALID_PRIVILEGES);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }
             if (
                 !StudioUtilities.UserMeetsAnySessionPermissions(
@@ -61,7 +61,7 @@ namespace Mirilix.Studio.Data
                     SessionPermissionType.Write
                     ))
             {
-                throw new StudioException(StudioFaultCode.STUDIOAPI_INVALID_PRIVILEGES);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }
 
             Upload3DViewStreamRequestXml restoreData = new Upload3DViewStreamRequestXml()
@@ -171,7 +171,7 @@ namespace Mirilix.Studio.Data
         {
             if (!ValidateClientCompatibility(UserAgent))
             {
-                throw new StudioException(StudioFaultCode.COREAPI_OLD_VERSION_CLIENT);
+                throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
             }
 
             return new BasicStudioResponse<UploadBatchMarkupResponse>(ExecuteInner());
@@ -189,7 +189,7 @@ namespace Mirilix.Studio.Data
             var session = document.Session;
             if (!StudioUtilities.UserHasAccessToSession(DbContext, user, session))
             {
-                throw new StudioException(StudioFaultCode.STUDIOAPI_INVALID_FILE_ID);
+                throw new StudioException(CErrorCodes.ERROR_C_PROJECT_INVALID_ITEM);
             }
             if (
                 !StudioUtilities.UserMeetsAnySessionPermissions(
@@ -200,7 +200,7 @@ namespace Mirilix.Studio.Data
                     SessionPermissionType.Write
                     ))
             {
-                throw new StudioException(StudioFaultCode.STUDIOAPI_INVALID_PRIVILEGES);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }
 
             var response = new UploadBatchMarkupResponse();
@@ -227,7 +227,7 @@ namespace Mirilix.Studio.Data
                         var match = existingMarkups.FirstOrDefault(em => em.MarkupID == subRequest.Item1.MarkupID);
                         if (match == null)
                         {
-                            throw new StudioException(StudioFaultCode.COREAPI_UNKNOWN);
+                            throw new StudioException(CErrorCodes.ERROR_C_EXCEPTION);
                         }
 
                         UpdateMarkup(subRequest, match, user, notifications, session, response);
@@ -399,7 +399,7 @@ namespace Mirilix.Studio.Data
         {
             if (existingMarkup.DeletedUserID.HasValue && existingMarkup.DeletedUserID != userID)
             {
-                throw new StudioException(StudioFaultCode.STUDIOAPI_INVALID_PRIVILEGES);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }
 
             wasDeleted = existingMarkup.Status == MarkupStatus.MARKUP_REMOVED;

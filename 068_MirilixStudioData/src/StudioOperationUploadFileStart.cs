@@ -25,7 +25,7 @@ namespace Mirilix.Studio.Data
             // are turned away without touching the session.
             if (!ValidateClientCompatibility(UserAgent))
             {
-                throw new StudioException((int)StudioErrorCodes.FRESH_DATA_CLIENT_UPDATE_REQUIRED);
+                throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
             }
 
             return new BasicStudioResponse<string>(Handle());
@@ -41,12 +41,12 @@ namespace Mirilix.Studio.Data
             // Remove rights there, so both checks must pass.
             if (!StudioUtilities.UserHasAccessToSession(DbContext, user, session))
             {
-                throw new StudioException((int)StudioErrorCodes.USER_DOES_NOT_HAVE_REQUESTED_PERMISSION);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }
 
             if (!StudioUtilities.UserMeetsAnySessionPermissions(DbContext, user, session, SessionPermissionType.Admin, SessionPermissionType.Remove))
             {
-                throw new StudioException((int)StudioErrorCodes.USER_DOES_NOT_HAVE_REQUESTED_PERMISSION);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }
 
             // Only documents with Status 0 count as clashes, so a name held only by rows with
@@ -56,7 +56,7 @@ namespace Mirilix.Studio.Data
 
             if (document != null)
             {
-                throw new StudioException((int)StudioErrorCodes.DOCUMENT_ALREADY_EXISTS);
+                throw new StudioException(CErrorCodes.ERROR_C_DOCUMENT_EXISTS);
             }
 
             // The user ID goes into the transfer metadata because the document is built in a later

@@ -60,7 +60,7 @@ namespace Mirilix.Studio.Data
         {
             if (!ValidateClientCompatibility(UserAgent))
             {
-                throw new StudioException((int)StudioErrorCodes.FRESH_DATA_CLIENT_UPDATE_REQUIRED);
+                throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
             }
 
             this.Handle();
@@ -77,12 +77,12 @@ namespace Mirilix.Studio.Data
 
             if (!StudioUtilities.UserHasAccessToSession(DbContext, user, session))
             {
-                throw new StudioException((int)StudioErrorCodes.USER_DOES_NOT_HAVE_REQUESTED_PERMISSION);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }
 
             if (!StudioUtilities.UserMeetsAnySessionPermissions(DbContext, user, session, SessionPermissionType.Admin, SessionPermissionType.Remove))
             {
-                throw new StudioException((int)StudioErrorCodes.USER_DOES_NOT_HAVE_REQUESTED_PERMISSION);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }
 
             // Same duplicate-name rule as the chunked start: only Status 0 documents with this
@@ -92,7 +92,7 @@ namespace Mirilix.Studio.Data
 
             if (document != null)
             {
-                throw new StudioException((int)StudioErrorCodes.DOCUMENT_ALREADY_EXISTS);
+                throw new StudioException(CErrorCodes.ERROR_C_DOCUMENT_EXISTS);
             }
 
             UploadFileStreamRequestXml requestXml = new UploadFileStreamRequestXml

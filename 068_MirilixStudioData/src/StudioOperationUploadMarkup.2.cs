@@ -37,12 +37,12 @@ namespace Mirilix.Studio.Data
 
             if( !StudioUtilities.UserHasAccessToSession( DbContext, user, session ) )
             {
-                throw new StudioException( CollabExceptionCode.InvalidSessionAccess );
+                throw new StudioException( CErrorCodes.ERROR_C_SESSION_USER_DENIED );
             }
 
             if( !StudioUtilities.UserMeetsAnySessionPermissions(DbContext, user, session, new[] { SessionPermissionType.Invite, SessionPermissionType.Upload}) )
             {
-                throw new StudioException( CollabExceptionCode.SessionPermissionRequired );
+                throw new StudioException( CErrorCodes.ERROR_C_SESSION_USER_DENIED );
             }
 
             Markup markup = UploadMarkupWorker( Request, user, session, document, DbContext, NotificationPublisher );
@@ -59,7 +59,7 @@ namespace Mirilix.Studio.Data
         {
             if( request.Blob == null || request.Blob.Length == 0 )
             {
-                throw new StudioException( CollabExceptionCode.NullMarkup );
+                throw new StudioException( CErrorCodes.ERROR_C_NOMARKUP );
             }
 
             Markup markup = null;
@@ -149,12 +149,12 @@ namespace Mirilix.Studio.Data
 
             if( markup == null )
             {
-                throw new StudioException( CollabExceptionCode.InvalidSessionAccess );
+                throw new StudioException( CErrorCodes.ERROR_C_SESSION_USER_DENIED );
             }
 
             if( (markup.DeletedUserID != null) && (markup.DeletedUserID != userId))
             {
-                throw new StudioException( CollabExceptionCode.SessionPermissionRequired );
+                throw new StudioException( CErrorCodes.ERROR_C_SESSION_USER_DENIED );
             }
 
             wasMarkupFinalized = ( markup.Status == MarkupStatus.FINALIZED );

@@ -27,12 +27,12 @@ namespace Mirilix.Studio.Data
             Session session = StudioUtilities.GetSession(DbContext, Request.PublicSessionID);
 
             if (!StudioUtilities.UserHasAccessToSession(DbContext, user, session))
-                throw new StudioException(StudioException.eStudioException.eSessionAccessDeniedForSpecifiedUser);
+                throw new StudioException(CErrorCodes.ERROR_C_SESSION_USER_DENIED);
 
             Markup markup = DbContext.Markups.Where(m => m.MarkupID == Request.MarkupID).FirstOrDefault();
 
             if (markup == null)
-                throw new StudioException(StudioException.eStudioException.eMarkupDoesNotExist);
+                throw new StudioException(CErrorCodes.ERROR_C_NOMARKUP);
 
             MarkupResource markupResource;
             int uid;
@@ -85,7 +85,7 @@ namespace Mirilix.Studio.Data
                     markupResource = studioDbContext.MarkupResources.Where(mr => mr.MarkupResourceID == markupResourceID).FirstOrDefault();
 
                     if (markupResource == null || markupResource.MarkupID != markup.MarkupID || markupResource.SessionID != session.SessionID)
-                        throw new StudioException(StudioException.eStudioException.eMarkupDoesNotExist);
+                        throw new StudioException(CErrorCodes.ERROR_C_NOMARKUP);
 
                     markupResource.Blob = uploadMarkupResourceRequest.Blob;
                     markupResource.CRC = CRC32.CRCString(uploadMarkupResourceRequest.Blob);

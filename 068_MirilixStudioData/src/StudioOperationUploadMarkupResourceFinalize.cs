@@ -100,7 +100,7 @@ namespace Mirilix.Studio.Data
 
                 if (markupResource == null || markupResource.MarkupID != metadata.MarkupID || markupResource.SessionID != metadata.SessionID)
                 {
-                    throw new Mirilix.Core.Utilities.Collaboration.StudioException(Mirilix.Core.Utilities.Collaboration.StudioException.eStudioException.eMarkupDoesNotExist);
+                    throw new Mirilix.Core.Utilities.Collaboration.StudioException(CErrorCodes.ERROR_C_NOMARKUP);
                 }
 
                 int originalSize = markupResource.Size;

@@ -61,7 +61,7 @@ namespace Mirilix.Studio.Data
             var session = StudioUtilities.GetSession(DbContext, Request.PublicSessionID);
 
             if (!StudioUtilities.UserHasAccessToSession(DbContext, user, session))
-                throw new StudioException(StudioException.eStudioException.eSessionAccessDeniedForSpecifiedUser);
+                throw new StudioException(CErrorCodes.ERROR_C_SESSION_USER_DENIED);
 
             UploadMarkupResourceXml metadata = new UploadMarkupResourceXml()
             {

@@ -49,16 +49,16 @@ namespace Mirilix.Studio.Data
             User user = StudioUtilities.GetUser(DbContext, Request.UserToken, Identity, ClientStudioVersion);
             Project project = StudioUtilities.GetProject(DbContext, Request.PublicProjectID);
             if (!StudioUtilities.UserHasAccessToProject(DbContext, user, project))
-                throw new StudioException(StudioStatusCode.CannotUploadProjectFile);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             // Either the plan room or the mobile permission is sufficient; the user does not need
             // both.
             if (!StudioUtilities.UserMeetsAnyProjectPermissions(DbContext, user, project, ProjectPermissionType.ProjectPlanRoom, ProjectPermissionType.ProjectMobile))
-                throw new StudioException(StudioStatusCode.CannotUploadProjectFile);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             
             // Write access to the target folder (ReadAddEdit) is required in addition to the
             // project level permission checked above.
             if (!StudioUtilities.UserMeetsProjectFolderPermissions(DbContext, user, project, Request.DestinationFolderID, ProjectFolderPermissionLevel.ReadAddEdit))
-                throw new StudioException(StudioStatusCode.CannotUploadProjectFile);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             
             // Activity is noted before the folder check, so a request for a missing folder still
             // records project activity.
@@ -104,7 +104,7 @@ namespace Mirilix.Studio.Data
             var folder = dbContext.ProjectItems.FirstOrDefault(item => item.ProjectItemID == request.DestinationFolderID
                                                                     && item.Project.ProjectID == project.ProjectID);
             if (folder == null)
-                throw new StudioException(StudioStatusCode.ProjectFolderNotFound);
+                throw new StudioException(CErrorCodes.ERROR_C_PROJECT_INVALID_FOLDER);
         }
 
         /// <summary>
@@ -159,9 +159,9 @@ namespace Mirilix.Studio.Data
             User user = StudioUtilities.GetUser(DbContext, Request.UserToken, Identity, ClientStudioVersion);
             Project project = StudioUtilities.GetProject(DbContext, Request.PublicProjectID);
             if (!StudioUtilities.UserHasAccessToProject(DbContext, user, project))
-                throw new StudioException(StudioStatusCode.CannotUploadProjectFile);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             if (!StudioUtilities.UserMeetsAnyProjectPermissions(DbContext, user, project, ProjectPermissionType.ProjectPlanRoom, ProjectPermissionType.ProjectMobile))
-                throw new StudioException(StudioStatusCode.CannotUploadProjectFile);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 
             // Create a handle on the resulting temp directory.  And wipe that out.
             var transfer = new UploadChunkTransfer(Request.UploadKey);
@@ -169,7 +169,7 @@ namespace Mirilix.Studio.Data
             // GetMetadata returns null for an unknown or already wiped key, which is rejected the
             // same way as a project mismatch.
             if (startRequest == null || StudioUtilities.GetProject(DbContext, startRequest.PublicProjectID).ProjectID != project.ProjectID)
-                throw new StudioException(StudioStatusCode.CannotUploadProjectFile);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             transfer.WipeCache();
         }
 
@@ -218,9 +218,9 @@ namespace Mirilix.Studio.Data
             User user = StudioUtilities.GetUser(DbContext, Request.UserToken, Identity, ClientStudioVersion);
             Project project = StudioUtilities.GetProject(DbContext, Request.PublicProjectID);
             if (!StudioUtilities.UserHasAccessToProject(DbContext, user, project))
-                throw new StudioException(StudioStatusCode.CannotUploadProjectFile);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             if (!StudioUtilities.UserMeetsAnyProjectPermissions(DbContext, user, project, ProjectPermissionType.ProjectPlanRoom, ProjectPermissionType.ProjectMobile))
-                throw new StudioException(StudioStatusCode.CannotUploadProjectFile);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 
             // Handle the data.
             var transfer = new UploadChunkTransfer(Request.UploadKey);
@@ -229,7 +229,7 @@ namespace Mirilix.Studio.Data
             // start metadata points at the caller's authorised project, otherwise the caller could
             // write into another project's pending upload.
             if (startRequest == null || StudioUtilities.GetProject(DbContext, startRequest.PublicProjectID).ProjectID != project.ProjectID)
-                throw new StudioException(StudioStatusCode.CannotUploadProjectFile);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             // Chunks are appended in arrival order; nothing here checks their order or total size,
             // so the client must send them sequentially.
             transfer.AppendChunk(Request.Blob);
@@ -280,9 +280,9 @@ namespace Mirilix.Studio.Data
             User user = StudioUtilities.GetUser(DbContext, Request.UserToken, Identity, ClientStudioVersion);
             Project project = StudioUtilities.GetProject(DbContext, Request.PublicProjectID);
             if (!StudioUtilities.UserHasAccessToProject(DbContext, user, project))
-                throw new StudioException(StudioStatusCode.CannotUploadProjectFile);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             if (!StudioUtilities.UserMeetsAnyProjectPermissions(DbContext, user, project, ProjectPermissionType.ProjectPlanRoom, ProjectPermissionType.ProjectMobile))
-                throw new StudioException(StudioStatusCode.CannotUploadProjectFile);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 
             // Get all of the contents of the now-stored file.
             var transfer = new UploadChunkTransfer(Request.UploadKey);
@@ -291,7 +291,7 @@ namespace Mirilix.Studio.Data
             // at start, not from this request, so finalize trusts only what start recorded for
             // this key.
             if (startRequest == null || StudioUtilities.GetProject(DbContext, startRequest.PublicProjectID).ProjectID != project.ProjectID)
-                throw new StudioException(StudioStatusCode.CannotUploadProjectFile);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 
             // Content is read before the folder permission check; if that check fails the method
             // throws before the try block, so the cached chunks are left in place.
@@ -299,7 +299,7 @@ namespace Mirilix.Studio.Data
             // Folder permission is rechecked at finalize because rights may have changed since
             // start; the folder's existence is not rechecked here, only at start.
             if (!StudioUtilities.UserMeetsProjectFolderPermissions(DbContext, user, project, startRequest.DestinationFolderID, ProjectFolderPermissionLevel.ReadAddEdit))
-                throw new StudioException(StudioStatusCode.CannotUploadProjectFile);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 
             // The finally block runs whether the save succeeds or throws, so temporary chunk data
             // is removed in both cases and a failed finalize cannot be retried with the same key.
@@ -384,11 +384,11 @@ namespace Mirilix.Studio.Data
             Project project = StudioUtilities.GetProject(DbContext, Request.PublicProjectID);
 
             if (!StudioUtilities.UserHasAccessToProject(DbContext, user, project))
-                throw new StudioException(StudioStatusCode.CannotUploadProjectFile);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             if (!StudioUtilities.UserMeetsAnyProjectPermissions(DbContext, user, project, ProjectPermissionType.ProjectPlanRoom, ProjectPermissionType.ProjectMobile))
-                throw new StudioException(StudioStatusCode.CannotUploadProjectFile);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             if (!StudioUtilities.UserMeetsProjectFolderPermissions(DbContext, user, project, Request.DestinationFolderID, ProjectFolderPermissionLevel.ReadAddEdit))
-                throw new StudioException(StudioStatusCode.CannotUploadProjectFile);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 
             // As in the single-shot upload, activity is noted before the folder existence check
             // and before any data arrives.
@@ -410,7 +410,7 @@ namespace Mirilix.Studio.Data
             var folder = dbContext.ProjectItems.FirstOrDefault(item => item.ProjectItemID == request.DestinationFolderID
                                                                     && item.Project.ProjectID == project.ProjectID);
             if (folder == null)
-                throw new StudioException(StudioStatusCode.ProjectFolderNotFound);
+                throw new StudioException(CErrorCodes.ERROR_C_PROJECT_INVALID_FOLDER);
         }
 
         public override bool ValidateClientCompatibility(string userAgent)

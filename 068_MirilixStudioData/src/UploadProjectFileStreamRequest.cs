@@ -275,16 +275,16 @@ namespace Mirilix.Studio.Data
             // is read.
             Project project = StudioUtilities.GetProject(this.DbContext, this.Request.PublicProjectID);
             if (!StudioUtilities.UserHasAccessToProject(this.DbContext, user, project))
-                throw new StudioException(StudioErrorCode.StudioAccessDenied);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 
             // Either add-document permission is enough; the user does not need both.
             if (!StudioUtilities.UserMeetsAnyProjectPermissions(this.DbContext, user, project,
                 ProjectPermissionType.AddProjectEditDocument, ProjectPermissionType.AddProjectReadOnlyDocument))
-                throw new StudioException(StudioErrorCode.StudioAccessDenied);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 
             if (!StudioUtilities.UserMeetsProjectFolderPermissions(this.DbContext, user, project, this.Request.DestinationFolderID,
                 ProjectFolderPermissionLevel.SubmitComments))
-                throw new StudioException(StudioErrorCode.StudioAccessDenied);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 
             // Activity is recorded once the permission checks pass, so it is noted even if the
             // folder lookup or the save fails later.
@@ -373,7 +373,7 @@ namespace Mirilix.Studio.Data
                 && p.Project.ProjectID == project.ProjectID).FirstOrDefault();
 
             if (destinationProjectItem == null)
-                throw new StudioException(StudioErrorCode.ProjectItemNotFound);
+                throw new StudioException(CErrorCodes.ERROR_C_PROJECT_INVALID_ITEM);
         }
 
         public override bool ValidateClientCompatibility(string userAgent)

@@ -134,7 +134,7 @@ namespace Mirilix.Studio.Data
 
             // Ensure that the user has valid permissions
             if (!StudioUtilities.UserHasAccessToSession(this.DbContext, user, session))
-                throw new StudioException(StudioErrorCode.StudioAccessDenied);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 
             Sequence sequence = null;
 
@@ -170,7 +170,7 @@ namespace Mirilix.Studio.Data
                     && s.SessionID == sessionID).FirstOrDefault();
                 // A missing or mismatched sequence reports access denied rather than not found.
                 if (sequence == null)
-                    throw new StudioException(StudioErrorCode.StudioAccessDenied);
+                    throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
                 // Only the XML and LastUpdated change on overwrite; the creator, the session and
                 // Created keep their first values.
                 sequence.Xml = StudioUtilities.String2ByteArray(this.Request.Xml);

@@ -175,7 +175,7 @@ namespace Mirilix.Studio.Data
             var user = StudioUtilities.GetUser(this.DbContext, this.Request.UserToken, this.Identity, StudioServerVersions.Version2_0);
             // The user lookup is done as version 2 whatever version the client reports.
             if (user == null)
-                throw new StudioException(StudioErrorCode.InvalidLogin);
+                throw new StudioException(CErrorCodes.ERROR_C_NOMATCH);
 
             // new accounts need validation
             if (user.EmailValidated == 0)
@@ -192,7 +192,7 @@ namespace Mirilix.Studio.Data
                 {
                     //require revalidation with new code
                     this.SendValidationEmail(this.DbContext, user.Email, StudioUtilities.GenerateValidationKey(user, EmailAction.AccountValidation));
-                    throw new StudioException(StudioErrorCode.ValidationExpired);
+                    throw new StudioException(CErrorCodes.ERROR_C_USER_EMAIL_VALIDATION_REQUIRED);
                 }
             }
             // Recovery and Disabled are checked after the validation rule, so an expired
@@ -204,12 +204,12 @@ namespace Mirilix.Studio.Data
                 SendRecoveryEmail(user.Token, user.Email, StudioUtilities.GenerateValidationKey(user, EmailAction.AccountRecovery));
                 // Recovery is reported as a suspension, while Disabled uses a separate code for
                 // indefinite suspension.
-                throw new StudioException(StudioErrorCode.AccountSuspended);
+                throw new StudioException(CErrorCodes.ERROR_C_USER_ACCOUNTSUSPENDED);
             }
 
             if (user.UserStatus == UserStatus.Disabled)
             {
-                throw new StudioException(StudioErrorCode.AccountSuspendedIndefinitely);
+                throw new StudioException(CErrorCodes.ERROR_C_USER_ACCOUNTSUSPENDED);
             }
 
             // Only profile fields are returned; the token and status are not part of the response.
