@@ -50,7 +50,7 @@ namespace Mirilix.Studio.Data {
       if (!StudioUtilities.UserHasAccessToSession(DbContext, user, session)) {
         throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
       }
-      if (!StudioUtilities.UserMeetsAnySessionPermissions(DbContext, user, session, SessionPermissionType.DeleteFile)) {
+      if (!StudioUtilities.UserMeetsAnySessionPermissions(DbContext, user, session, SessionPermissionType.AddDocuments)) {
         throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
       }
 

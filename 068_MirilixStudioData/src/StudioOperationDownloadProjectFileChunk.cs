@@ -34,7 +34,7 @@ namespace Mirilix.Studio.Data
             }
 
             if (!StudioUtilities.UserMeetsProjectFolderPermissions(DbContext, u, p, Request.ProjectItemID,
-                ProjectFolderPermissionLevel.View))
+                ProjectFolderPermissionLevel.Read))
             {
                 throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }

@@ -43,7 +43,7 @@ namespace Mirilix.Studio.Data
                 user,
                 project,
                 this.Request.ProjectItemID,
-                ProjectFolderPermissionLevel.Visible))
+                ProjectFolderPermissionLevel.Read))
             {
                 throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }

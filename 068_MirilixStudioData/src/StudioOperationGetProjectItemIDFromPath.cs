@@ -44,7 +44,7 @@ namespace Mirilix.Studio.Data
             if (projectItem == null)
                 throw new StudioException(CErrorCodes.ERROR_C_PROJECT_INVALID_ITEM);
 
-            if (!StudioUtilities.UserMeetsProjectFolderPermissions(DbContext, user, project, projectItem.ProjectItemID, ProjectFolderPermissionLevel.View))
+            if (!StudioUtilities.UserMeetsProjectFolderPermissions(DbContext, user, project, projectItem.ProjectItemID, ProjectFolderPermissionLevel.Read))
                 throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 
             // An item at hierarchy level 0 is reported as ID 0 instead of its real ID, so clients

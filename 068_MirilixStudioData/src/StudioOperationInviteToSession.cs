@@ -78,7 +78,7 @@ namespace Mirilix.Studio.Data
             }
 
             if (!StudioUtilities.UserMeetsAnySessionPermissions(
-                this.DbContext, user, session, SessionPermissionType.Whiteboard))
+                this.DbContext, user, session, SessionPermissionType.Invite))
             {
                 throw new StudioException(11002);
             }

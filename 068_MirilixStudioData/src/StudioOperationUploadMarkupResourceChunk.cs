@@ -15,7 +15,7 @@ namespace Mirilix.Studio.Data
         public override StudioResponse Execute()
         {
             if (!ValidateClientCompatibility(UserAgent))
-                throw new Mirilix.Core.Utilities.Collaboration.StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
+                throw new Mirilix.Core.Utilities.Collaboration.StudioException(Mirilix.Core.Utilities.Collaboration.CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
 
             _Execute();
 
