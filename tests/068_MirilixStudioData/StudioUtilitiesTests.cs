@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Mirilix.Studio.Data;
+using Mirilix.Studio.Data.Authentication;
 using Xunit;
 
 namespace Mirilix.Tests.StudioData
@@ -32,6 +33,21 @@ namespace Mirilix.Tests.StudioData
             Assert.StartsWith("<Provision>", xml);
             Assert.Equal(data, StudioUtilities.XML2Data(xml));
             Assert.Equal(xml, StudioUtilities.ByteArray2String(StudioUtilities.String2ByteArray(xml)));
+        }
+
+        [Fact]
+        public void WindowsSignInNamesGiveTheFormsTheDirectoryIsSearchedBy()
+        {
+            var nt = new AccountName();
+            nt.Parse(@"CORP\jo");
+            Assert.Equal("jo", nt.SAMAccountName);
+            Assert.Equal("jo@CORP", nt.UserPrincipalName);
+            var upn = new AccountName();
+            upn.Parse("jo@corp.example.com");
+            Assert.Equal(@"corp.example.com\jo", upn.NTAccountName);
+            var plain = new AccountName();
+            plain.Parse("jo");
+            Assert.Null(plain.UserPrincipalName);
         }
     }
 }
