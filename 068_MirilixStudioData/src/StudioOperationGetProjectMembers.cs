@@ -32,7 +32,7 @@ namespace Mirilix.Studio.Data
         private MirilixCollaborationResponse GetProjectMembers()
         {
             EntityModel.User user = StudioUtilities.GetUser(DbContext, Request.UserToken, Identity, ClientStudioVersion);
-            Project project = StudioUtilities.GetProject(DbContext, Request.PublicProjectID);
+            EntityModel.Project project = StudioUtilities.GetProject(DbContext, Request.PublicProjectID);
 
             if (!StudioUtilities.UserHasAccessToProject(DbContext, user, project))
                 throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);

@@ -66,7 +66,7 @@ namespace Mirilix.Studio.Data
         {
             //Identify the user and session
             EntityModel.User user = StudioUtilities.GetUser(DbContext, Request.UserToken, Identity, this.ClientStudioVersion);
-            Session session = StudioUtilities.GetSession(DbContext, Request.PublicSessionID);
+            EntityModel.Session session = StudioUtilities.GetSession(DbContext, Request.PublicSessionID);
 
             // Access is checked before rights, and both failures raise the same error 16000, so
             // the client cannot tell which check failed.
