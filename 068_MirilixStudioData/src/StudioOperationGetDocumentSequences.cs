@@ -38,14 +38,14 @@ namespace Mirilix.Studio.Data
 
             if (document == null)
             {
-                throw (new StudioException(CErrorCodes.CS_ERR_UNABLE_TO_LOCATE_FILE));
+                throw (new StudioException(CErrorCodes.ERROR_C_NODOCUMENT));
             }
 
             // Access is granted per session, not per document, so any user with access to the
             // session can read every document's sequences.
             if (!StudioUtilities.UserHasAccessToSession(DbContext, user, document.Session))
             {
-                throw (new StudioException(CErrorCodes.CS_ERR_INSUFFICIENT_ACCESS_PERMISSIONS));
+                throw (new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED));
             }
 
             // No order is applied, so sequences come back in whatever order the database yields.

@@ -27,13 +27,13 @@ namespace Mirilix.Studio.Data {
 			Document document = DbContext.Documents.Include( doc => doc.Session ).FirstOrDefault( doc => doc.DocumentID == Request.DocumentID );
 
 			if( document == null ) {
-				throw (new StudioException(CErrorCodes.CS_ERR_UNABLE_TO_LOCATE_FILE));
+				throw (new StudioException(CErrorCodes.ERROR_C_NODOCUMENT));
 			}
 
 			Session session = document.Session;
 
 			if( !StudioUtilities.UserHasAccessToSession( DbContext, user, session ) ) {
-				throw( new StudioException( CErrorCodes.CS_ERR_INSUFFICIENT_ACCESS_PERMISSIONS ) );
+				throw( new StudioException( CErrorCodes.ERROR_C_PERMISSION_DENIED ) );
 			}
 
 			// The source is returned only to users holding the document URL download permission on

@@ -30,7 +30,7 @@ namespace Mirilix.Studio.Data {
 			Session session = markup.Session;
 
 			if ( !StudioUtilities.UserHasAccessToSession( DbContext, user, session ) ) {
-				throw ( new StudioException( CErrorCodes.CS_ERR_INSUFFICIENT_ACCESS_PERMISSIONS ) );
+				throw ( new StudioException( CErrorCodes.ERROR_C_PERMISSION_DENIED ) );
 			}
 
 			List<ResponseObjects.MarkupResource> resources = new List<ResponseObjects.MarkupResource>();
