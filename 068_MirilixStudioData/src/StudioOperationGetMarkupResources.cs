@@ -26,8 +26,8 @@ namespace Mirilix.Studio.Data {
 
 			// The markup is looked up before the access check because the session to check is
 			// taken from it.
-			Markup markup = StudioUtilities.GetSessionMarkup( DbContext, Request.MarkupID );
-			Session session = markup.Session;
+			EntityModel.Markup markup = StudioUtilities.GetSessionMarkup( DbContext, Request.MarkupID );
+			EntityModel.Session session = markup.Session;
 
 			if ( !StudioUtilities.UserHasAccessToSession( DbContext, user, session ) ) {
 				throw ( new StudioException( CErrorCodes.ERROR_C_PERMISSION_DENIED ) );

@@ -88,9 +88,9 @@ namespace Mirilix.Studio.Data
                         case AuthenticationModeEnu.MixedModeCredentials:
                             // we test for domain identity first and if it fails check explicit UI entered login pass
                             // and finally try testing entered login/pass with domain validation
-                            IAuthenticator domainAuthenticatorImplicit = new WindowsIdentityAuthenticator(this.DbContext, windowsIdentity, windowsIdentityResolver);
-                            IAuthenticator studioAuthenticator = new StudioAuthenticator(this.DbContext, this.Request.UserEmail, this.Request.Password);
-                            IAuthenticator domainAuthenticatorExplicit = new DomainCredentialsAuthenticator(this.DbContext, this.Request.UserEmail, this.Request.Password, windowsIdentityResolver);
+                            WindowsIdentityAuthenticator domainAuthenticatorImplicit = new WindowsIdentityAuthenticator(this.DbContext, windowsIdentity, windowsIdentityResolver);
+                            StudioAuthenticator studioAuthenticator = new StudioAuthenticator(this.DbContext, this.Request.UserEmail, this.Request.Password);
+                            DomainCredentialsAuthenticator domainAuthenticatorExplicit = new DomainCredentialsAuthenticator(this.DbContext, this.Request.UserEmail, this.Request.Password, windowsIdentityResolver);
 
                             authenticator = new MixedModeAuthenticator(domainAuthenticatorImplicit, studioAuthenticator, domainAuthenticatorExplicit);
                             break;
