@@ -61,7 +61,7 @@ namespace Mirilix.Studio.Data
 
             // Having access is not enough; the user must also hold at least one of the two
             // session-change permissions.
-            if (!StudioUtilities.UserMeetsAnySessionPermissions(this.DbContext, user, session, SessionPermissionType.ChangeSessionSettings, SessionPermissionType.ChangeSessionPermissions))
+            if (!StudioUtilities.UserMeetsAnySessionPermissions(this.DbContext, user, session, SessionPermissionType.FullControl, SessionPermissionType.ManagePermissions))
             {
                 throw new StudioException(16000);
             }

@@ -44,7 +44,7 @@ namespace Mirilix.Studio.Data
             : base(opsParams)
         {
             // Holds the permissions Files_Check_In and Files_Edit for this check-in.
-            _permissions_exclusive = new[] { ProjectPermissionType.Files_Check_In, ProjectPermissionType.Files_Edit };
+            _permissions_exclusive = new[] { ProjectPermissionType.ReviseFiles, ProjectPermissionType.ReviseFiles };
         }
 
         /// <summary>

@@ -56,11 +56,11 @@ namespace Mirilix.Studio.Data
                 throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 
             //Check that the user has the permission to acquire a lock
-            if (!StudioUtilities.UserMeetsAnyProjectPermissions(this.DbContext, user, project, new ProjectPermissionType[] { ProjectPermissionType.EditFile, ProjectPermissionType.AdminEditDeleteFile }))
+            if (!StudioUtilities.UserMeetsAnyProjectPermissions(this.DbContext, user, project, new ProjectPermissionType[] { ProjectPermissionType.ReviseFiles, ProjectPermissionType.AdminEditDeleteFile }))
                 throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 
             //Check that the user has the permission to acquire a lock in the file
-            if (!StudioUtilities.UserMeetsProjectFolderPermissions(this.DbContext, user, project, projectItem.ProjectItemID, ProjectFolderPermissionLevel.Edit))
+            if (!StudioUtilities.UserMeetsProjectFolderPermissions(this.DbContext, user, project, projectItem.ProjectItemID, ProjectFolderPermissionLevel.ReadWrite))
                 throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 
             // Project activity is noted before the lock is taken, so a failing lock call still

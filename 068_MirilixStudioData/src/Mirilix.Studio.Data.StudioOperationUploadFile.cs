@@ -47,7 +47,7 @@ namespace Mirilix.Studio.Data
 				throw new StudioException( CErrorCodes.ERROR_C_SESSION_USER_DENIED );
 			}
 
-			if ( !StudioUtilities.UserMeetsAnySessionPermissions( DbContext, SessionUser, Session, SessionPermissionType.CanAddFile, SessionPermissionType.CanEditFile ) )
+			if ( !StudioUtilities.UserMeetsAnySessionPermissions( DbContext, SessionUser, Session, SessionPermissionType.AddDocuments, SessionPermissionType.ReplaceDocumentContent ) )
 			{
 				throw new StudioException( CErrorCodes.ERROR_C_SESSION_USER_DENIED );
 			}

@@ -95,7 +95,7 @@ namespace Mirilix.Studio.Data
             }
 
             // Either AddContent or ManageContent is enough.
-            if (!StudioUtilities.UserMeetsAnyProjectPermissions(this.DbContext, user, project, ProjectPermissionType.AddContent, ProjectPermissionType.ManageContent))
+            if (!StudioUtilities.UserMeetsAnyProjectPermissions(this.DbContext, user, project, ProjectPermissionType.AddItems, ProjectPermissionType.ManageContent))
             {
                 throw new StudioException(16000);
             }

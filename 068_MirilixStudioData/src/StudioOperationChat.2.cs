@@ -51,7 +51,7 @@ namespace Mirilix.Studio.Data
                 throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }
 
-            if (session.Expired && !StudioUtilities.UserMeetsAnySessionPermissions(this.DbContext, user, session, SessionPermissionType.SessionPermissionFinalizeSession))
+            if (session.Expired && !StudioUtilities.UserMeetsAnySessionPermissions(this.DbContext, user, session, SessionPermissionType.FullControl))
             {
                 throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }

@@ -49,7 +49,7 @@ namespace Mirilix.Studio.Data
             if (!StudioUtilities.UserMeetsAnyProjectPermissions(this.DbContext, user, project, new ProjectPermissionType[] { ProjectPermissionType.SubscribedRead, ProjectPermissionType.Unsubscribed, ProjectPermissionType.NoAccess }))
                 throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 
-            if (!StudioUtilities.UserMeetsProjectFolderPermissions(this.DbContext, user, project, projectItem.ProjectItemID, ProjectFolderPermissionLevel.CanEdit))
+            if (!StudioUtilities.UserMeetsProjectFolderPermissions(this.DbContext, user, project, projectItem.ProjectItemID, ProjectFolderPermissionLevel.ReadWrite))
                 throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 
             // The lock holder alone may store a new version.

@@ -47,8 +47,8 @@ namespace Mirilix.Studio.Data
                 this.DbContext,
                 user,
                 project,
-                ProjectPermissionType.AdministerProject,
-                ProjectPermissionType.InviteOthers))
+                ProjectPermissionType.FullControl,
+                ProjectPermissionType.Invite))
             {
                 throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }
@@ -58,7 +58,7 @@ namespace Mirilix.Studio.Data
                 user,
                 project,
                 projectItem.ProjectItemID,
-                ProjectFolderPermissionLevel.Visible))
+                ProjectFolderPermissionLevel.Read))
             {
                 throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }

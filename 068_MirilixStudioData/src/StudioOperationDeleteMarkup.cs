@@ -81,8 +81,8 @@ namespace Mirilix.Studio.Data
 				DbContext,
 				user,
 				session,
-				SessionPermissionType.SessionAnnotate,
-				SessionPermissionType.SessionModerate))
+				SessionPermissionType.Markup,
+				SessionPermissionType.FullControl))
 			{
 				throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 			}

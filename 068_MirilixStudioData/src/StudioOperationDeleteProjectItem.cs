@@ -66,7 +66,7 @@ namespace Mirilix.Studio.Data
                 this.DbContext,
                 user,
                 project,
-                ProjectPermissionType.Delete,
+                ProjectPermissionType.DeleteItems,
                 ProjectPermissionType.ManageFolders))
             {
                 throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);

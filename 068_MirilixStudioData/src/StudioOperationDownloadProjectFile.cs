@@ -75,7 +75,7 @@ namespace Mirilix.Studio.Data
 
             // Logic of checking the user permission level
             if (!StudioUtilities.UserMeetsProjectFolderPermissions(DbContext, user, project, Request.ProjectItemID,
-                ProjectFolderPermissionLevel.READ))
+                ProjectFolderPermissionLevel.Read))
                 throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 
             // Fetched only after both permission checks, so a denied user gets the same error
@@ -164,7 +164,7 @@ namespace Mirilix.Studio.Data
 
             // Logic of checking the user permission level
             if (!StudioUtilities.UserMeetsProjectFolderPermissions(DbContext, user, project, Request.ProjectItemID,
-                ProjectFolderPermissionLevel.READ))
+                ProjectFolderPermissionLevel.Read))
                 throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 
             // Verify that the project item exists and is in this project.
@@ -244,7 +244,7 @@ namespace Mirilix.Studio.Data
 
             // Logic of checking the user permission level
             if (!StudioUtilities.UserMeetsProjectFolderPermissions(DbContext, user, project, Request.ProjectItemID,
-                ProjectFolderPermissionLevel.READ))
+                ProjectFolderPermissionLevel.Read))
                 throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 
             var projectItem = StudioUtilities.GetProjectItem(DbContext, project, Request.ProjectItemID);

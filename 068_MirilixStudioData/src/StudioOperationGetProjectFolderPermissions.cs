@@ -25,7 +25,7 @@ namespace Mirilix.Studio.Data {
 
             // Reading folder access requires the same right as changing it; having access to the
             // project is not enough.
-            if (!StudioUtilities.UserMeetsAnyProjectPermissions(DbContext, user, project, ProjectPermissionType.ModifyFolderPermissions)) {
+            if (!StudioUtilities.UserMeetsAnyProjectPermissions(DbContext, user, project, ProjectPermissionType.ManagePermissions)) {
                 throw new StudioException(16000);
             }
 

@@ -48,7 +48,7 @@ namespace Mirilix.Studio.Data
         throw new StudioException( CErrorCodes.ERROR_C_SESSION_USER_DENIED );
       }
 
-      if (!StudioUtilities.UserMeetsAnySessionPermissions(DbContext, user, session, SessionPermissionType.SendInvites))
+      if (!StudioUtilities.UserMeetsAnySessionPermissions(DbContext, user, session, SessionPermissionType.Invite))
       {
         throw new StudioException( CErrorCodes.ERROR_C_USER_NOSESSION_OWNERSHIP );
       }

@@ -81,8 +81,8 @@ namespace Mirilix.Studio.Data
             if (!StudioUtilities.UserMeetsAnyProjectPermissions(
                 this.DbContext, user, project,
                 // In order to invite someone, I must be:
-                ProjectPermissionType.Administrator,    // A project Admin
-                ProjectPermissionType.CanInvite))       // Have invite rights
+                ProjectPermissionType.FullControl,    // A project Admin
+                ProjectPermissionType.Invite))       // Have invite rights
             {
                 throw new StudioException(16000);
             }

@@ -86,7 +86,7 @@ namespace Mirilix.Studio.Data
 
             // Download level is the minimum needed to list a folder. FolderItemID 0 is passed
             // through as is, and the root is only resolved later.
-            if (!StudioUtilities.UserMeetsProjectFolderPermissions(DbContext, user, project, Request.FolderItemID, ProjectFolderPermissionLevel.Download))
+            if (!StudioUtilities.UserMeetsProjectFolderPermissions(DbContext, user, project, Request.FolderItemID, ProjectFolderPermissionLevel.Read))
             {
                 throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }

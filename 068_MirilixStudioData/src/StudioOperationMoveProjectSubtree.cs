@@ -47,7 +47,7 @@ namespace Mirilix.Studio.Data
 			}
 			// Verify the user has create items or project manager permissions
 			if (!StudioUtilities.UserMeetsAnyProjectPermissions(this.DbContext, fromUser, project, 
-				ProjectPermissionType.CanCreateItems, ProjectPermissionType.ProjectManager)) {
+				ProjectPermissionType.AddItems, ProjectPermissionType.FullControl)) {
 				throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 			}
 
@@ -55,7 +55,7 @@ namespace Mirilix.Studio.Data
 
 			// Verify the user has permission to delete the item being moved
 			if (!StudioUtilities.UserMeetsProjectFolderPermissions(DbContext, fromUser, project, 
-				projectItemToMove.ProjectItemID, ProjectFolderPermissionLevel.CanDelete)) {				
+				projectItemToMove.ProjectItemID, ProjectFolderPermissionLevel.ReadWriteDelete)) {				
 				throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 			}
 			// Verify the user has permission to create things in the destination folder

@@ -74,7 +74,7 @@ namespace Mirilix.Studio.Data
 				throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 			}
 			// Verify the user has project manager permissions
-			if (!StudioUtilities.UserMeetsAnyProjectPermissions(this.DbContext, fromUser, project, Mirilix.Core.Utilities.Collaboration.ProjectPermissionType.ProjectManager)) {
+			if (!StudioUtilities.UserMeetsAnyProjectPermissions(this.DbContext, fromUser, project, Mirilix.Core.Utilities.Collaboration.ProjectPermissionType.FullControl)) {
 				throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 			}
 

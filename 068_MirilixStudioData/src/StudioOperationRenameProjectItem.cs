@@ -85,7 +85,7 @@ namespace Mirilix.Studio.Data
 				throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 			}
 			// Verify the user has project manager or create item permissions
-			if (!StudioUtilities.UserMeetsAnyProjectPermissions(this.DbContext, fromUser, project, ProjectPermissionType.CanCreateItems, ProjectPermissionType.ProjectManager)) {
+			if (!StudioUtilities.UserMeetsAnyProjectPermissions(this.DbContext, fromUser, project, ProjectPermissionType.AddItems, ProjectPermissionType.FullControl)) {
 				throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 			}
 
@@ -93,7 +93,7 @@ namespace Mirilix.Studio.Data
 
 			// Verify the User has write permissions on the folder containing the item they are trying to rename
 			if (!StudioUtilities.UserMeetsProjectFolderPermissions(this.DbContext, fromUser, project, 
-				projectItem.ProjectItemID, ProjectFolderPermissionLevel.CanWrite)) {
+				projectItem.ProjectItemID, ProjectFolderPermissionLevel.ReadWrite)) {
 				throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 			}
 

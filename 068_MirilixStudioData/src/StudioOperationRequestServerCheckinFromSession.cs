@@ -57,7 +57,7 @@ namespace Mirilix.Studio.Data
 
             // Holding either permission is enough at project level, but the folder check below
             // must also pass.
-            var permissions = new[] { ProjectPermissionType.CheckInCheckOut, ProjectPermissionType.EditProjectProperties };
+            var permissions = new[] { ProjectPermissionType.ReviseFiles, ProjectPermissionType.EditProjectProperties };
             if (!StudioUtilities.UserMeetsAnyProjectPermissions(DbContext, user, projectItem.Project, permissions))
             {
                 throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);

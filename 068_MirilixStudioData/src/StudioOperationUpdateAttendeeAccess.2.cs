@@ -33,7 +33,7 @@ namespace Mirilix.Studio.Data
             {
                 throw new StudioException(CErrorCodes.ERROR_C_SESSION_USER_DENIED);
             }
-            if (!StudioUtilities.UserMeetsAnySessionPermissions(DbContext, user, session, SessionPermissionType.SessionOrganizer))
+            if (!StudioUtilities.UserMeetsAnySessionPermissions(DbContext, user, session, SessionPermissionType.FullControl))
             {
                 throw new StudioException(CErrorCodes.ERROR_C_SESSION_USER_DENIED);
             }

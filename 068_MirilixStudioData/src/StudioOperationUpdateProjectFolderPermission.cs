@@ -50,7 +50,7 @@ namespace Mirilix.Studio.Data
                 this.DbContext,
                 user,
                 project,
-                ProjectPermissionType.AdministerProject))
+                ProjectPermissionType.FullControl))
             {
                 throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }

@@ -47,7 +47,7 @@ namespace Mirilix.Studio.Data
 
             // Reaching the project is not enough; the user also needs ShareProject or
             // PermissionsTarget.
-            if (!StudioUtilities.UserMeetsAnyProjectPermissions(DbContext, user, project, ProjectPermissionType.ShareProject, ProjectPermissionType.PermissionsTarget))
+            if (!StudioUtilities.UserMeetsAnyProjectPermissions(DbContext, user, project, ProjectPermissionType.ShareItems, ProjectPermissionType.PermissionsTarget))
             {
                 throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }

@@ -56,7 +56,7 @@ namespace Mirilix.Studio.Data
                 throw new StudioException(16000);
             }
             else if (!StudioUtilities.UserMeetsAnyProjectPermissions(
-                this.DbContext, user, project, ProjectPermissionType.AdministerProject))
+                this.DbContext, user, project, ProjectPermissionType.FullControl))
             {
                 // User doesn't have the appropriate permission to modify the Project, so throw an exception
                 throw new StudioException(16000);

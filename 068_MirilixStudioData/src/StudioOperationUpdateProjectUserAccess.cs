@@ -78,7 +78,7 @@ namespace Mirilix.Studio.Data
                 throw new StudioException(16000);
             }
             else if (!StudioUtilities.UserMeetsAnyProjectPermissions(
-                this.DbContext, user, project, ProjectPermissionType.ModerateProjectUsers, ProjectPermissionType.AdministerProject))
+                this.DbContext, user, project, ProjectPermissionType.ManageParticipants, ProjectPermissionType.FullControl))
             {
                 // User doesn't have the appropriate permission to modify Project Members, so throw an exception
                 throw new StudioException(16000);

@@ -52,7 +52,7 @@ namespace Mirilix.Studio.Data
                 throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }
 
-            if (!StudioUtilities.UserMeetsAnyProjectPermissions(DbContext, tokenUser, project, new[] { ProjectPermissionType.SetupPermissions }))
+            if (!StudioUtilities.UserMeetsAnyProjectPermissions(DbContext, tokenUser, project, new[] { ProjectPermissionType.ManagePermissions }))
             {
                 throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }

@@ -125,7 +125,7 @@ namespace Mirilix.Studio.Data
             }
 
             if (!StudioUtilities.UserMeetsAnyProjectPermissions(context, user, project,
-                ProjectPermissionType.CreateShareLinks, ProjectPermissionType.UpdateShareLink))
+                ProjectPermissionType.ShareItems, ProjectPermissionType.ShareItems))
             {
                 throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }
@@ -133,7 +133,7 @@ namespace Mirilix.Studio.Data
             // The folder check runs only when the shared item points at a project item; the zero
             // fallback is never reached because null is tested first.
             if (sharedItem.ProjectItemID != null &&
-                !StudioUtilities.UserMeetsProjectFolderPermissions(context, user, project, sharedItem.ProjectItemID ?? 0, ProjectFolderPermissionLevel.ViewerPlusFile))
+                !StudioUtilities.UserMeetsProjectFolderPermissions(context, user, project, sharedItem.ProjectItemID ?? 0, ProjectFolderPermissionLevel.Read))
             {
                 throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }

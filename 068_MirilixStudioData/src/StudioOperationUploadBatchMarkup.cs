@@ -57,7 +57,7 @@ namespace Mirilix.Studio.Data
                     DbContext,
                     user,
                     session,
-                    SessionPermissionType.Comment,
+                    SessionPermissionType.Markup,
                     SessionPermissionType.Write
                     ))
             {
@@ -196,7 +196,7 @@ namespace Mirilix.Studio.Data
                     DbContext,
                     user,
                     session,
-                    SessionPermissionType.Comment,
+                    SessionPermissionType.Markup,
                     SessionPermissionType.Write
                     ))
             {

@@ -44,7 +44,7 @@ namespace Mirilix.Studio.Data
                 throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }
 
-            if (!StudioUtilities.UserMeetsAnySessionPermissions(DbContext, user, session, SessionPermissionType.Admin, SessionPermissionType.Remove))
+            if (!StudioUtilities.UserMeetsAnySessionPermissions(DbContext, user, session, SessionPermissionType.FullControl, SessionPermissionType.ManageAttendees))
             {
                 throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }

@@ -40,7 +40,7 @@ namespace Mirilix.Studio.Data
                 throw new StudioException( CErrorCodes.ERROR_C_SESSION_USER_DENIED );
             }
 
-            if( !StudioUtilities.UserMeetsAnySessionPermissions(DbContext, user, session, new[] { SessionPermissionType.Invite, SessionPermissionType.Upload}) )
+            if( !StudioUtilities.UserMeetsAnySessionPermissions(DbContext, user, session, new[] { SessionPermissionType.Invite, SessionPermissionType.AddDocuments}) )
             {
                 throw new StudioException( CErrorCodes.ERROR_C_SESSION_USER_DENIED );
             }

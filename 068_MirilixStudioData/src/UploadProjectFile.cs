@@ -57,7 +57,7 @@ namespace Mirilix.Studio.Data
             
             // Write access to the target folder (ReadAddEdit) is required in addition to the
             // project level permission checked above.
-            if (!StudioUtilities.UserMeetsProjectFolderPermissions(DbContext, user, project, Request.DestinationFolderID, ProjectFolderPermissionLevel.ReadAddEdit))
+            if (!StudioUtilities.UserMeetsProjectFolderPermissions(DbContext, user, project, Request.DestinationFolderID, ProjectFolderPermissionLevel.ReadWrite))
                 throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             
             // Activity is noted before the folder check, so a request for a missing folder still
@@ -298,7 +298,7 @@ namespace Mirilix.Studio.Data
             byte[] blob = transfer.GetContent();
             // Folder permission is rechecked at finalize because rights may have changed since
             // start; the folder's existence is not rechecked here, only at start.
-            if (!StudioUtilities.UserMeetsProjectFolderPermissions(DbContext, user, project, startRequest.DestinationFolderID, ProjectFolderPermissionLevel.ReadAddEdit))
+            if (!StudioUtilities.UserMeetsProjectFolderPermissions(DbContext, user, project, startRequest.DestinationFolderID, ProjectFolderPermissionLevel.ReadWrite))
                 throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 
             // The finally block runs whether the save succeeds or throws, so temporary chunk data
@@ -387,7 +387,7 @@ namespace Mirilix.Studio.Data
                 throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             if (!StudioUtilities.UserMeetsAnyProjectPermissions(DbContext, user, project, ProjectPermissionType.ProjectPlanRoom, ProjectPermissionType.ProjectMobile))
                 throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
-            if (!StudioUtilities.UserMeetsProjectFolderPermissions(DbContext, user, project, Request.DestinationFolderID, ProjectFolderPermissionLevel.ReadAddEdit))
+            if (!StudioUtilities.UserMeetsProjectFolderPermissions(DbContext, user, project, Request.DestinationFolderID, ProjectFolderPermissionLevel.ReadWrite))
                 throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 
             // As in the single-shot upload, activity is noted before the folder existence check

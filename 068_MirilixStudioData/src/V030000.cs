@@ -52,7 +52,7 @@ namespace Mirilix.Studio.Data
             // Reading the settings needs ApproveWorkflow or Administrator; holding either one is
             // enough. A failure here throws the same code as having no access. The caller cannot
             // tell a non-member from a member who lacks these permissions.
-            if (!StudioUtilities.UserMeetsAnySessionPermissions(DbContext, user, session, SessionPermissionType.ApproveWorkflow, SessionPermissionType.Administrator))
+            if (!StudioUtilities.UserMeetsAnySessionPermissions(DbContext, user, session, SessionPermissionType.ApproveWorkflow, SessionPermissionType.FullControl))
                 throw new StudioException(16000);
             
             // These three queries are deferred and run only when the loops below enumerate them.
@@ -239,7 +239,7 @@ namespace Mirilix.Studio.Data
             {
                 // deny everything unless the user holds the administrator permission
                 bool canApprove = cachedSessionPermissions.Any(p => 
-                    p.PermissionType == (int)SessionPermissionType.Administrator && p.Allow);
+                    p.PermissionType == (int)SessionPermissionType.FullControl && p.Allow);
 
                 foreach (var p in cachedSessionPermissions)
                 {
