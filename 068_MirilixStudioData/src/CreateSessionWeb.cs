@@ -114,7 +114,7 @@ namespace Mirilix.Studio.Data
                 throw new StudioException( 99996 );
             }
 
-            if( user.UserStatus == UserStatus.Disabled )
+            if( user.UserStatus == UserStatus.Suspended )
             {
                 throw new StudioException( 12008 );
             }

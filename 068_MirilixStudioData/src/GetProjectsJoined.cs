@@ -29,7 +29,7 @@ namespace Mirilix.Studio.Data
 		{
 			// An obsolete client is refused before any user lookup or response is built.
 			if (!ValidateClientCompatibility(UserAgent))
-				throw new Mirilix.Core.Utilities.Collaboration.StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
+				throw new Mirilix.Core.Utilities.Collaboration.StudioException(Mirilix.Core.Utilities.Collaboration.CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
 
 			return new BasicStudioResponse<MirilixCollaborationResponse>(GenerateResponse());
 		}

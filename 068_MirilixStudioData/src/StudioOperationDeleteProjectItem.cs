@@ -35,7 +35,7 @@ namespace Mirilix.Studio.Data
         {
             if (!ValidateClientCompatibility(UserAgent))
             {
-                throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
+                throw new StudioException(Mirilix.Core.Utilities.Collaboration.CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
             }
 
             this.DoOperation();
@@ -57,7 +57,7 @@ namespace Mirilix.Studio.Data
             // Does the user have access to the project?
             if (!StudioUtilities.UserHasAccessToProject(this.DbContext, user, project))
             {
-                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
+                throw new StudioException(Mirilix.Core.Utilities.Collaboration.CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }
 
             // Either Delete or ManageFolders is enough at project level; folder-level Delete is
@@ -69,7 +69,7 @@ namespace Mirilix.Studio.Data
                 ProjectPermissionType.DeleteItems,
                 ProjectPermissionType.ManageFolders))
             {
-                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
+                throw new StudioException(Mirilix.Core.Utilities.Collaboration.CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }
 
             // The item is looked up within the project, so an ID from another project cannot be
@@ -79,7 +79,7 @@ namespace Mirilix.Studio.Data
             // Does the user have delete permission for the containing folder?
             if (!StudioUtilities.UserMeetsProjectFolderPermissions(this.DbContext, user, project, item.ProjectItemID, ProjectFolderPermissionLevel.Delete))
             {
-                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
+                throw new StudioException(Mirilix.Core.Utilities.Collaboration.CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }
 
             StudioUtilities.NoteProjectActivity(this.DbContext, project);
@@ -90,7 +90,7 @@ namespace Mirilix.Studio.Data
             // check gives no answer.
             if (hasLockedDependants == null || (bool)hasLockedDependants)
             {
-                throw new StudioException(CErrorCodes.ERROR_C_PROJECT_ITEM_LOCKED);
+                throw new StudioException(Mirilix.Core.Utilities.Collaboration.CErrorCodes.ERROR_C_PROJECT_ITEM_LOCKED);
             }
 
             using (var ts = StudioUtilities.CreateTransactionScope())

@@ -22,7 +22,7 @@ namespace Mirilix.Studio.Data
 			// The client version is checked first, so an obsolete client gets
 			// STUDIO_ERROR_OBSOLETE_CLIENT even when its token or project is invalid.
 			if (!ValidateClientCompatibility(UserAgent))
-				throw new Mirilix.Core.Utilities.Collaboration.StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
+				throw new Mirilix.Core.Utilities.Collaboration.StudioException(Mirilix.Core.Utilities.Collaboration.CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
 
 			return new BasicStudioResponse<MirilixCollaborationResponse>(GenerateResponse());
 		}
@@ -37,7 +37,7 @@ namespace Mirilix.Studio.Data
 			// Access is checked before the query runs, so sessions of a project the user cannot
 			// reach are never read.
 			if (!StudioUtilities.UserHasAccessToProject(DbContext, user, project))
-				throw new Mirilix.Core.Utilities.Collaboration.StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
+				throw new Mirilix.Core.Utilities.Collaboration.StudioException(Mirilix.Core.Utilities.Collaboration.CErrorCodes.ERROR_C_PERMISSION_DENIED);
 
 			// Only sessions whose status sorts below SESSION_JOINED are listed, so this depends on
 			// the numeric order of SessionStatus values.

@@ -53,7 +53,7 @@ namespace Mirilix.Studio.Data
             CreateSessionGateway().ValidateSession(_session);
 
             // User should not be in disabled state
-            if ( user.UserStatus == UserStatus.Disabled )
+            if ( user.UserStatus == UserStatus.Suspended )
             {
                 throw new StudioException( CErrorCodes.ERROR_C_USER_ACCOUNTCLOSED );
             }

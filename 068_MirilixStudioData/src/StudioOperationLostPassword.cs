@@ -132,7 +132,7 @@ namespace Mirilix.Studio.Data
                 // unknown-user one, are not swallowed by Execute.
                 throw new StudioException(CErrorCodes.ERROR_C_USER_EMAIL_VALIDATION_REQUIRED);
             }
-            if (user.UserStatus == UserStatus.Disabled)
+            if (user.UserStatus == UserStatus.Suspended)
             {
                 throw new StudioException(CErrorCodes.ERROR_C_USER_ACCOUNTCLOSED);
             }

@@ -19,7 +19,7 @@ namespace Mirilix.Studio.Data
         {
             if (!ValidateClientCompatibility(UserAgent))
             {
-                throw new Mirilix.Core.Utilities.Collaboration.StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
+                throw new Mirilix.Core.Utilities.Collaboration.StudioException(Mirilix.Core.Utilities.Collaboration.CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
             }
 
             return new BasicStudioResponse<int>(_Execute());
@@ -29,7 +29,7 @@ namespace Mirilix.Studio.Data
         {
             if (!ValidateClientCompatibility(UserAgent))
             {
-                throw new Mirilix.Core.Utilities.Collaboration.StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
+                throw new Mirilix.Core.Utilities.Collaboration.StudioException(Mirilix.Core.Utilities.Collaboration.CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
             }
 
             var transfer = new UploadChunkTransfer(Request.UploadKey);
@@ -100,7 +100,7 @@ namespace Mirilix.Studio.Data
 
                 if (markupResource == null || markupResource.MarkupID != metadata.MarkupID || markupResource.SessionID != metadata.SessionID)
                 {
-                    throw new Mirilix.Core.Utilities.Collaboration.StudioException(CErrorCodes.ERROR_C_NOMARKUP);
+                    throw new Mirilix.Core.Utilities.Collaboration.StudioException(Mirilix.Core.Utilities.Collaboration.CErrorCodes.ERROR_C_NOMARKUP);
                 }
 
                 int originalSize = markupResource.Size;

@@ -207,7 +207,7 @@ namespace Mirilix.Studio.Data
                 throw new StudioException(CErrorCodes.ERROR_C_USER_ACCOUNTSUSPENDED);
             }
 
-            if (user.UserStatus == UserStatus.Disabled)
+            if (user.UserStatus == UserStatus.Suspended)
             {
                 throw new StudioException(CErrorCodes.ERROR_C_USER_ACCOUNTSUSPENDED);
             }
