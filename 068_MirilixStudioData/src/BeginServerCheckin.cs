@@ -44,7 +44,7 @@ namespace Mirilix.Studio.Data
             : base(opsParams)
         {
             // Holds the permissions Files_Check_In and Files_Edit for this check-in.
-            _permissions_exclusive = new[] { ProjectPermissionType.Files_Check_In, ProjectPermissionType.Files_Edit };
+            _permissions_exclusive = new[] { ProjectPermissionType.ReviseFiles, ProjectPermissionType.ReviseFiles };
         }
 
         /// <summary>
@@ -55,7 +55,7 @@ namespace Mirilix.Studio.Data
         {
             if (!ValidateClientCompatibility(UserAgent))
             {
-                throw new StudioException(ErrorCodes.CLIENT_INCOMPATIBLE);
+                throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
             }
 
             ExecuteInternal();

@@ -29,7 +29,7 @@ namespace Mirilix.Studio.Data
         public override StudioResponse Execute()
         {
             if (!this.ValidateClientCompatibility(this.UserAgent))
-                throw new StudioException(StudioException.CLIENT_INCOMPATIBLE);
+                throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
 
             // Resolving the user first means an invalid token fails before the session is looked
             // up.
@@ -39,7 +39,7 @@ namespace Mirilix.Studio.Data
 
             //Check to see if user has access to the session
             if (!StudioUtilities.UserHasAccessToSession(this.DbContext, user, session))
-                throw new StudioException(StudioException.SESSION_NO_ACCESS);
+                throw new StudioException(CErrorCodes.ERROR_C_SESSION_USER_DENIED);
 
             // Only a realtime event is sent; no database state is changed here.
             puddle_WebClientLeaveSession(user, session);

@@ -29,7 +29,7 @@ namespace Mirilix.Studio.Data
         {
             if (!ValidateClientCompatibility(UserAgent))
             {
-                throw new StudioException((int)ECollaborativeError.DesktopClientOutOfDate);
+                throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
             }
 
             return new BasicStudioResponse<ChatResponse>(AssembleResponse());
@@ -48,12 +48,12 @@ namespace Mirilix.Studio.Data
 
             if (!StudioUtilities.UserHasAccessToSession(this.DbContext, user, session))
             {
-                throw new StudioException((int)ECollaborativeError.NotAuthorized);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }
 
-            if (session.Expired && !StudioUtilities.UserMeetsAnySessionPermissions(this.DbContext, user, session, SessionPermissionType.SessionPermissionFinalizeSession))
+            if (session.Expired && !StudioUtilities.UserMeetsAnySessionPermissions(this.DbContext, user, session, SessionPermissionType.FullControl))
             {
-                throw new StudioException((int)ECollaborativeError.NotAuthorized);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }
 
             //If the chat command is not attached to a document then set it to the null document id (-1)

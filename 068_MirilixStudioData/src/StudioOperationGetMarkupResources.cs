@@ -15,7 +15,7 @@ namespace Mirilix.Studio.Data {
 
 		public override StudioResponse Execute() {
 			if ( !ValidateClientCompatibility( UserAgent ) ) {
-				throw ( new StudioException( CErrorCodes.CS_ERR_INVALID_CLIENT_VERSION ) );
+				throw ( new StudioException( CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT ) );
 			}
 
 			return ( new BasicStudioResponse<MirilixCollaborationResponse>( DoExecute() ) );
@@ -26,11 +26,11 @@ namespace Mirilix.Studio.Data {
 
 			// The markup is looked up before the access check because the session to check is
 			// taken from it.
-			Markup markup = StudioUtilities.GetSessionMarkup( DbContext, Request.MarkupID );
-			Session session = markup.Session;
+			EntityModel.Markup markup = StudioUtilities.GetSessionMarkup( DbContext, Request.MarkupID );
+			EntityModel.Session session = markup.Session;
 
 			if ( !StudioUtilities.UserHasAccessToSession( DbContext, user, session ) ) {
-				throw ( new StudioException( CErrorCodes.CS_ERR_INSUFFICIENT_ACCESS_PERMISSIONS ) );
+				throw ( new StudioException( CErrorCodes.ERROR_C_PERMISSION_DENIED ) );
 			}
 
 			List<ResponseObjects.MarkupResource> resources = new List<ResponseObjects.MarkupResource>();

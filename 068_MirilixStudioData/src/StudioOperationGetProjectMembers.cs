@@ -20,7 +20,7 @@ namespace Mirilix.Studio.Data
         public override StudioResponse Execute()
         {
             if (!ValidateClientCompatibility(UserAgent))
-                throw new StudioException((int)StudioProtocolError.OperationNotSupported);
+                throw new StudioException(CErrorCodes.ERROR_C_OPERATION_FAILED);
 
             return new BasicStudioResponse<MirilixCollaborationResponse>(GetProjectMembers());
         }
@@ -32,10 +32,10 @@ namespace Mirilix.Studio.Data
         private MirilixCollaborationResponse GetProjectMembers()
         {
             EntityModel.User user = StudioUtilities.GetUser(DbContext, Request.UserToken, Identity, ClientStudioVersion);
-            Project project = StudioUtilities.GetProject(DbContext, Request.PublicProjectID);
+            EntityModel.Project project = StudioUtilities.GetProject(DbContext, Request.PublicProjectID);
 
             if (!StudioUtilities.UserHasAccessToProject(DbContext, user, project))
-                throw new StudioException((int)StudioProtocolError.AccessDenied);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 
             MirilixCollaborationResponse response = new MirilixCollaborationResponse();
 

@@ -18,7 +18,7 @@ namespace Mirilix.Studio.Data
         public override StudioResponse Execute()
         {
             if (!ValidateClientCompatibility(UserAgent))
-                throw new StudioException(StudioExceptionCode.InvalidClient);
+                throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
 
             UpdateAttendeeAccess();
 
@@ -31,10 +31,10 @@ namespace Mirilix.Studio.Data
 
             var session = StudioUtilities.GetSession(DbContext, Request.PublicSessionID);
             if (!StudioUtilities.UserHasAccessToSession(DbContext, user, session))
-                throw new StudioException(StudioExceptionCode.InvalidAuthenticatedUser);
+                throw new StudioException(CErrorCodes.ERROR_C_NOMATCH);
 
             if (!StudioUtilities.UserMeetsAnySessionPermissions(DbContext, user, session, SessionPermissionType.ManageAttendees))
-                throw new StudioException(StudioExceptionCode.InsufficientPermissions);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 
             string attendeeEmail = Request.AttendeeEmail;
             if (string.IsNullOrEmpty(attendeeEmail))
@@ -58,7 +58,7 @@ namespace Mirilix.Studio.Data
 
             // if the user specified this session's current owner, stop now
             if (attendeeEmail == session.Owner.Email)
-                throw new StudioException(StudioExceptionCode.InsufficientPermissions);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 
             using (var transactionScope = StudioUtilities.CreateTransactionScope())
             {

@@ -14,7 +14,7 @@ namespace Mirilix.Studio.Data
         public override StudioResponse Execute()
         {
             if (!ValidateClientCompatibility(UserAgent))
-                throw new StudioException(StudioExceptionCode.InvalidClient);
+                throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
 
             UpdateQdioJob();
 
@@ -26,11 +26,11 @@ namespace Mirilix.Studio.Data
             var user = StudioUtilities.GetUser(DbContext, Request.UserToken, Identity, ClientStudioVersion);
 
             if (!StudioUtilities.IsStudioServiceAccount(user))
-                throw new StudioException(StudioExceptionCode.InsufficientPermissions);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 
             var job = DbContext.QdioJobs.Where(j => j.JobID == Request.JobID).FirstOrDefault();
             if (job == null)
-                throw new StudioException(StudioExceptionCode.DbObjectDoesNotExist);
+                throw new StudioException(CErrorCodes.ERROR_C_NODOCUMENT);
 
             job.Status = Request.JobStatus;
 

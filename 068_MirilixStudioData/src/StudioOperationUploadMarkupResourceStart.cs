@@ -49,7 +49,7 @@ namespace Mirilix.Studio.Data
         public override StudioResponse Execute()
         {
             if (!ValidateClientCompatibility(UserAgent))
-                throw new StudioException(StudioException.eStudioException.eeClientVersionTooOld);
+                throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
 
             return new BasicStudioResponse<string>(_Execute());
         }
@@ -61,7 +61,7 @@ namespace Mirilix.Studio.Data
             var session = StudioUtilities.GetSession(DbContext, Request.PublicSessionID);
 
             if (!StudioUtilities.UserHasAccessToSession(DbContext, user, session))
-                throw new StudioException(StudioException.eStudioException.eSessionAccessDeniedForSpecifiedUser);
+                throw new StudioException(CErrorCodes.ERROR_C_SESSION_USER_DENIED);
 
             UploadMarkupResourceXml metadata = new UploadMarkupResourceXml()
             {

@@ -63,7 +63,7 @@ namespace Mirilix.Studio.Data {
 
         public override StudioResponse Execute() {
             if (!ValidateClientCompatibility(UserAgent)) {
-                throw new StudioException(StudioError.ClientDoesNotMeetMinimumVersionRequirement);
+                throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
             }
 
             return new BasicStudioResponse<UploadMarkupStreamResponse>(uploadMarkupStreamWorker());
@@ -76,11 +76,11 @@ namespace Mirilix.Studio.Data {
             var document = StudioUtilities.GetSessionDocument(DbContext, session, Request.DocumentID);
 
             if (!StudioUtilities.UserHasAccessToSession(DbContext, user, session)) {
-                throw new StudioException(StudioError.InsufficientPermissions);
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }
 
             if (!ValidateClientCompatibility(UserAgent)) {
-                throw new StudioException(StudioError.ClientDoesNotMeetMinimumVersionRequirement);
+                throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
             }
 
 

@@ -19,6 +19,10 @@ namespace Mirilix.Studio.Data
 {
     public static partial class StudioUtilities
     {
+        // A public ID ("123-456-789", as FormatToken writes it) with whatever was typed or pasted
+        // around it; the three groups keep the ID alone.
+        private static readonly Regex ajt = new Regex(@"^\D*(\d{3}-)(\d{3}-)(\d{3})\D*$", RegexOptions.Compiled);
+
         /// <summary>
         /// Generate a unique user token
         /// </summary>
@@ -347,7 +351,7 @@ namespace Mirilix.Studio.Data
                 throw new StudioException(13001, "Cannot find attendee with specified userID and sessionID");
             }
 
-            attendee.Status = AttendeeStatus.Left;
+            attendee.Status = AttendeeStatus.Out;
             attendee.LastConnected = DateTime.UtcNow;
             // Both timestamps are written in one SaveChanges.
             session.LastConnected = DateTime.UtcNow;
@@ -442,7 +446,7 @@ namespace Mirilix.Studio.Data
                 {
                     // A parse failure is logged and the chat is saved with the generic icon
                     // instead of failing.
-                    ajr.Error("Couldn't parse the Markup to retrieve the Icon type!", ex);
+                    m_log.Error("Couldn't parse the Markup to retrieve the Icon type!", ex);
                     historyDb.IconType = IconType.GenericComment; //For whatever reason? we cant change the markup types?
                 }
             }
