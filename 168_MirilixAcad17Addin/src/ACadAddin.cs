@@ -8,7 +8,7 @@ using Microsoft.Win32;
 using Mirilix.Interop.acad;
 
 using Mirilix.AcadAddin.Common;
-using Mirilix.Acad17Tasks;
+using Mirilix.Acad17x64Tasks;
 
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.EditorInput;
@@ -16,7 +16,7 @@ using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Runtime;
 using Application = Autodesk.AutoCAD.ApplicationServices.Application;
-using Mirilix.Utilities.Brand;
+using Mirilix.Windows.Utilities.Brand;
 
 namespace Mirilix.Acad17Addin
 {

@@ -42,5 +42,10 @@ namespace Autodesk.AutoCAD.ApplicationServices
         /// <summary>A system variable's value (null for one the host has not set).</summary>
         public static object GetSystemVariable(string name) => s_vars.TryGetValue(name, out var v) ? v : null;
         public static void SetSystemVariable(string name, object value) { s_vars[name] = value; }
+        /// <summary>The host's release (AutoCAD 2017 is 21.0).</summary>
+        public static Version Version { get; set; } = new Version(21, 0);
+        /// <summary>The host's COM application object (late bound); null when no COM server runs.</summary>
+        public static object AcadApplication { get; set; }
+        public static Autodesk.AutoCAD.Windows.Window MainWindow { get; } = new Autodesk.AutoCAD.Windows.Window();
     }
 }

@@ -1,4 +1,4 @@
-using Mirilix.Utilities.Plugin;
+using Mirilix.Windows.Utilities.Plugin;
 using Mirilix.AcadAddin.Common;
 
 namespace Mirilix.Acad17x64Tasks
