@@ -29,7 +29,9 @@ namespace Mirilix.Tests
 
         static DialogResult Run(APlugin host, Type tabType, Action<ATabin> inDialog)
         {
-            string name = "test" + Guid.NewGuid().ToString("N");
+            // only the tab under test is listed: Mono's registry may write back a key deleted by an earlier run
+            Registry.LocalMachine.DeleteSubKeyTree(TabinsKey, false);
+            string name = "test";
             using (var key = Registry.LocalMachine.CreateSubKey(TabinsKey + "\\" + name))
             {
                 key.SetValue("", "1");
