@@ -53,7 +53,7 @@ namespace Mirilix.Acad18Addin
         private void AddTasks()
         {
 
-            Acad18x64Tasks.AcadTasks.AddTasks();
+            Mirilix.Acad18Tasks.AcadTasks.AddTasks();
 
         }
 
@@ -136,7 +136,7 @@ namespace Mirilix.Acad18Addin
         {
             m_oBBPbPub = new PushbuttonPubBridge();
             // The plugin needs the running AutoCAD COM object; 102 is passed through unchanged.
-            m_oBBPbPub.AppConnect2("AutoCAD18", Autodesk.AutoCAD.ApplicationServices.Application.AcadApplication, 102);
+            m_oBBPbPub.AppConnect2("AutoCAD18", Mirilix.Windows.Utilities.Brand.BrandManager.SubProductAcadPlugin + " 18", Autodesk.AutoCAD.ApplicationServices.Application.AcadApplication, 102);
             m_sVersion = m_oBBPbPub.GetVersion2();
 
             // The connected flag is set only after the version has been read. If either call

@@ -1,5 +1,5 @@
 // Stand-in for AutoCAD's Autodesk.AutoCAD.Customization.CustomizationSection (AcCui.dll): AutoCAD is a host program
-// and is not rebuilt. Only the members that 228_MirilixCUIInvoker calls. A section is kept as a small XML file
+// and is not rebuilt. Only the members that 228_MirilixCUIInvoker and 098's add-in call. A section is kept as a small XML file
 // (<CustomizationSection><PartialCuiFile FileName="..."/>...</CustomizationSection>) that lists its partial menus.
 using System;
 using System.IO;
@@ -40,6 +40,12 @@ namespace Autodesk.AutoCAD.Customization
             e.Remove();
             IsModified = true;
             return true;
+        }
+
+        /// <summary>Removes a partial menu given as its own section (the form AutoCAD 2010 takes).</summary>
+        public bool RemovePartialMenu(CustomizationSection partial)
+        {
+            return RemovePartialMenu(partial._file, null);
         }
 
         public bool Save()

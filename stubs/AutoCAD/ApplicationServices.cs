@@ -47,5 +47,25 @@ namespace Autodesk.AutoCAD.ApplicationServices
         /// <summary>The host's COM application object (late bound); null when no COM server runs.</summary>
         public static object AcadApplication { get; set; }
         public static Autodesk.AutoCAD.Windows.Window MainWindow { get; } = new Autodesk.AutoCAD.Windows.Window();
+        public static UserConfigurationManager UserConfigurationManager { get; } = new UserConfigurationManager();
+    }
+
+    public class ProfileEventArgs : EventArgs
+    {
+        public ProfileEventArgs(string profileName) { ProfileName = profileName; }
+        public string ProfileName { get; }
+    }
+
+    public delegate void ProfileEventHandler(object sender, ProfileEventArgs e);
+
+    /// <summary>The user's profiles: the host raises its events when the user resets or changes the current profile.</summary>
+    public class UserConfigurationManager
+    {
+        public event ProfileEventHandler CurrentProfileReset;
+        public event ProfileEventHandler CurrentProfileChanged;
+        /// <summary>The user resets the current profile: the host's part, played by a test.</summary>
+        public void ResetCurrentProfile(string profileName) { CurrentProfileReset?.Invoke(this, new ProfileEventArgs(profileName)); }
+        /// <summary>The user makes another profile current: the host's part, played by a test.</summary>
+        public void ChangeCurrentProfile(string profileName) { CurrentProfileChanged?.Invoke(this, new ProfileEventArgs(profileName)); }
     }
 }
