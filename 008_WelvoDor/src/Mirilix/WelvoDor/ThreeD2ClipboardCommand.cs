@@ -1,7 +1,8 @@
+extern alias WelvoDor007;
 using System;
 using Mirilix.Plugin.Localization;
 using SelviDex;
-using Mirilix.WelvoDor.U3D;
+using WelvoDor007::Mirilix.WelvoDor.U3D;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.Attributes;
@@ -21,7 +22,7 @@ namespace Mirilix.WelvoDor
             try
             {
                 pbResult result = Initialize( commandData );
-                if ( result != pbResult.pbResult_Success )
+                if ( result != pbResult.pbSuccess )
                 {
                     message = GetErrorMessageString( result );
                     return Result.Failed;
@@ -91,7 +92,7 @@ namespace Mirilix.WelvoDor
 
                 // Tracked only once the view passes both checks, so rejected views are not
                 // counted.
-                _analytics?.EventTrack( Core.Analytics.AnalyticsCategory.Tool_ClipboardPrint, "Copy3DToClipboard" );
+                _analytics?.EventTrack( Core.Analytics.AnalyticsCategory.Revit, "Copy3DToClipboard" );
 
                 Revit3DConversion oConvert = new Revit3DConversion( m_oApplication );
 
