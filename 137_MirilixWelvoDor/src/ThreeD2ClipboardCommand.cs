@@ -1,3 +1,4 @@
+extern alias WelvoDor007;
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
@@ -21,7 +22,7 @@ namespace Mirilix.WelvoDor
 			try
 			{
 				pbResult result = this.Initialize(commandData);
-				if (pbResult.pbOk != result)
+				if (pbResult.pbSuccess != result)
 				{
 					message = GetErrorMessageString(result);
                     return Result.Failed;
@@ -78,9 +79,9 @@ namespace Mirilix.WelvoDor
                 }
 
                 // The usage event is sent only after the view checks pass.
-                _analytics?.EventTrack(AnalyticsCategory.RevitPlugin, "Copy3DToClipboard");
+                _analytics?.EventTrack(AnalyticsCategory.Revit, "Copy3DToClipboard");
 
-                Mirilix.WelvoDor.U3D.Revit3DConversion converter = new Mirilix.WelvoDor.U3D.Revit3DConversion(m_oApplication);
+                WelvoDor007::Mirilix.WelvoDor.U3D.Revit3DConversion converter = new WelvoDor007::Mirilix.WelvoDor.U3D.Revit3DConversion(m_oApplication);
 				result = converter.Copy3DToClipboard();
 			}
 			catch (Exception ex)
