@@ -18,7 +18,7 @@ namespace Mirilix.WelvoDor
 			try
 			{
 				pbResult result = this.Initialize(commandData);
-				if (pbResult.pbOk != result)
+				if (pbResult.pbSuccess != result)
 				{
 					message = GetErrorMessageString(result);
 					return Result.Failed;

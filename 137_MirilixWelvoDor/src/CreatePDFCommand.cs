@@ -20,7 +20,7 @@ namespace Mirilix.WelvoDor
 			try
 			{
 				pbResult pbResult = this.Initialize(commandData);
-				if (pbResult.pbOk != pbResult)
+				if (pbResult.pbSuccess != pbResult)
 				{
 					message = GetErrorMessageString(pbResult);
 					return Result.Failed;
