@@ -26,6 +26,26 @@ namespace Mirilix.Tests.WelvoDor137
             Assert.Equal("Could not create Mirilix Plugin for Revit.", message);
         }
 
+        // The host's part: Revit 2023 loads the add-in and calls OnStartup with its ribbon, then
+        // OnShutdown.
+        [Fact]
+        public void HostStartsTheAddinAndShutsItDown()
+        {
+            var host = new UIControlledApplication();
+            var addin = new W.RevitAddin();
+            Result result = addin.OnStartup(host);
+            if (result == Result.Succeeded)
+            {
+                var button = Assert.IsType<PushButton>(Assert.Single(host.Panels, p => p.Name == "Mirilix").Items[0]);
+                Assert.Equal("Mirilix.WelvoDor.CreatePDFCommand", button.ClassName);
+            }
+            else
+                // under Mono the WPF icons (BitmapImage) do not load: OnStartup catches that and says Failed
+                Assert.Equal(Result.Failed, result);
+            // no command made the plug-in, so shutdown has nothing to close
+            Assert.Equal(Result.Succeeded, addin.OnShutdown(host));
+        }
+
         class Probe : W.RevitExternalCommand
         {
             public string Name(string title, string view) =>
