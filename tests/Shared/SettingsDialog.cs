@@ -24,7 +24,20 @@ namespace Mirilix.Tests
 
         public static DialogResult ShowAndOk(APlugin host, Type tabType, Action<ATabin> inDialog)
         {
-            lock (Gate) return Run(host, tabType, inDialog);
+            lock (Gate)
+            {
+                // Mono's dialog now and then ends before its first idle pass (the tab never ran): shown again
+                for (int attempt = 1; ; attempt++)
+                {
+                    try { return Run(host, tabType, inDialog); }
+                    catch (NotShownException) when (attempt < 3) { }
+                }
+            }
+        }
+
+        sealed class NotShownException : InvalidOperationException
+        {
+            public NotShownException() : base("the tab was not shown") { }
         }
 
         static DialogResult Run(APlugin host, Type tabType, Action<ATabin> inDialog)
@@ -73,7 +86,7 @@ namespace Mirilix.Tests
                 guard.Start();
                 var result = (DialogResult)tap.ShowAllTabs(IntPtr.Zero);
                 if (failure != null) throw new InvalidOperationException("in the dialog", failure);
-                if (!done) throw new InvalidOperationException("the tab was not shown");
+                if (!done) throw new NotShownException();
                 return result;
             }
             finally
