@@ -3,7 +3,6 @@
 using System;
 using Mirilix.Core.Graphics;
 using DradeZa.Annotations;
-using BBGraphics = Mirilix.Core.Graphics.IGraphicsBuffered;
 using DradeZa.PDFGraphics;
 using DradeZa.PDFGraphics.Rendering;
 using Mirilix.Core.Framework.View.Input;

@@ -1,10 +1,8 @@
 #region Using Directives
-using PDF = DradeZa;
 using System.Collections.Generic;
 
 using DradeZa.Util;
 using Mirilix.Core.Application.Rendering;
-using Mirilix.Core.Models;
 using Mirilix.Core.Framework.View.Input;
 using Mirilix.Core.Graphics;
 using DradeZa.Fonts;
@@ -21,6 +19,8 @@ using Mirilix.Core.Framework.Support.Annotations;
 //	No PDF objects should be cached in this interface, and access to any logic for creating archival data should be available at any time.
 namespace Mirilix.Core.Framework.DocumentView
 {
+	using PDF = DradeZa;
+
 	/// <summary>
 	/// A view context with no control or event handling; PagePosition reads its page, scale,
 	/// offset, rotation, zoom type and layout.

@@ -5,11 +5,13 @@ using Mirilix.Core.Graphics;
 using Mirilix.Revu.Model.Core.Interfaces.ApplicationModels;
 using DradeZa.Util;
 using Mirilix.Types.Core.Enums;
-using Mirilix.Core.Models;
 using DradeZa.Actions;
 
 namespace Mirilix.Core.Framework.DocumentView
 {
+	using PDF = DradeZa;
+	using PageLayoutEnum = Mirilix.Types.Core.Enums.PageLayoutEnum;
+
 	/// <summary>
 	/// A saved view of one document context, serialised by ToString and rebuilt by the string
 	/// constructor in the same field order.
@@ -72,7 +74,7 @@ namespace Mirilix.Core.Framework.DocumentView
 					if (Enum.IsDefined(typeof(PageLayoutEnum), lvalEnum))
 						m_ePageLayoutType = (PageLayoutEnum)lvalEnum;
 					else
-						m_ePageLayoutType = PageLayoutEnum.Continuous;
+						m_ePageLayoutType = PageLayoutEnum.OneColumn;
 				}
 
 				if (saPieces.Length == 9 || saPieces.Length == 10)
@@ -136,8 +138,8 @@ namespace Mirilix.Core.Framework.DocumentView
 				m_oPageOffset = BBPointF.Empty;
 				m_fPagescale = 1f;
 				m_iPageRotation = 0;
-				m_ePageScaleType = ZoomFitEnu.FitPage;
-				m_ePageLayoutType = PageLayoutEnum.Continuous;
+				m_ePageScaleType = ZoomFitEnu.Page;
+				m_ePageLayoutType = PageLayoutEnum.OneColumn;
 				m_fDisplayWidth = 1024;
 				m_fDisplayHeight = 768;
 				m_fBaseScale = AFramework.BaseScaleX;
@@ -216,7 +218,7 @@ namespace Mirilix.Core.Framework.DocumentView
 				ZoomFitEnu letype = m_ePageScaleType;
 				switch (letype)
 				{
-					case ZoomFitEnu.VisibleRectangle:	//	FitWindow
+					case ZoomFitEnu.Custom:	//	FitWindow
 						// The bottom right screen corner is converted too, and the rectangle uses
 						// min and abs because rotation can swap or flip the axes.
 						BBPointF lpCorner = ScreenToPDF(new BBPointF(lpPDFOffset.X + m_fDisplayWidth, lpPDFOffset.Y + m_fDisplayHeight), pDestinationPage, BBPointF.Empty, m_fPagescale, AFramework.BaseScaleX, AFramework.BaseScaleY, m_iPageRotation);
@@ -228,31 +230,31 @@ namespace Mirilix.Core.Framework.DocumentView
 						if (pEmbeddedDocument != null)
 						{
 							ActionGoToE action = (ActionGoToE)AAction.CreateAction(pSourceDoc, AAction.ActionTypeEnu.GotoE);
-							action.EditFitR(pSourceDoc, pEmbeddedDocument, pDestinationPage, lpFitRect);
+							action.EditFitR(pSourceDoc, pEmbeddedDocument, pDestinationPage, lpFitRect, false);
 							loAction = action;
 						}
 						else
 						{
-							ActionGoTo action = (ActionGoTo)AAction.CreateAction(pSourceDoc, AAction.ActionTypeEnu.GoTo);
+							ActionGoTo action = (ActionGoTo)AAction.CreateAction(pSourceDoc, AAction.ActionTypeEnu.Goto);
 							action.EditFitR(pDestinationPage, lpFitRect);
 							loAction = action;
 						}
 						break;
-					case ZoomFitEnu.FitPage: //	XYZ 100 at this scale
+					case ZoomFitEnu.Page: //	XYZ 100 at this scale
 						if (pEmbeddedDocument != null)
 						{
 							ActionGoToE action = (ActionGoToE)AAction.CreateAction(pSourceDoc, AAction.ActionTypeEnu.GotoE);
-							action.EditXYZ(pSourceDoc, pEmbeddedDocument, pDestinationPage, lpOffset, 1.0f);
+							action.EditXYZ(pSourceDoc, pEmbeddedDocument, pDestinationPage, lpOffset, 1.0f, false);
 							loAction = action;
 						}
 						else
 						{
-							ActionGoTo action = (ActionGoTo)AAction.CreateAction(pSourceDoc, AAction.ActionTypeEnu.GoTo);
+							ActionGoTo action = (ActionGoTo)AAction.CreateAction(pSourceDoc, AAction.ActionTypeEnu.Goto);
 							action.EditXYZ(pDestinationPage, lpOffset, 1.0f);
 							loAction = action;
 						}
 						break;
-					case ZoomFitEnu.FitWidth:	//	FitH
+					case ZoomFitEnu.Width:	//	FitH
 						if (pEmbeddedDocument != null)
 						{
 							ActionGoToE action = (ActionGoToE)AAction.CreateAction(pSourceDoc, AAction.ActionTypeEnu.GotoE);
@@ -262,17 +264,17 @@ namespace Mirilix.Core.Framework.DocumentView
 							{
 								case 90:
 								case 270:
-									action.EditFitH(pSourceDoc, pEmbeddedDocument, pDestinationPage, lpOffset.X);
+									action.EditFitH(pSourceDoc, pEmbeddedDocument, pDestinationPage, lpOffset.X, false);
 									break;
 								default:
-									action.EditFitH(pSourceDoc, pEmbeddedDocument, pDestinationPage, lpOffset.Y);
+									action.EditFitH(pSourceDoc, pEmbeddedDocument, pDestinationPage, lpOffset.Y, false);
 									break;
 							}
 							loAction = action;
 						}
 						else
 						{
-							ActionGoTo action = (ActionGoTo)AAction.CreateAction(pSourceDoc, AAction.ActionTypeEnu.GoTo);
+							ActionGoTo action = (ActionGoTo)AAction.CreateAction(pSourceDoc, AAction.ActionTypeEnu.Goto);
 							switch (pDestinationPage.Rotate % 360)
 							{
 								case 90:
@@ -291,12 +293,12 @@ namespace Mirilix.Core.Framework.DocumentView
 						if (pEmbeddedDocument != null)
 						{
 							ActionGoToE action = (ActionGoToE)AAction.CreateAction(pSourceDoc, AAction.ActionTypeEnu.GotoE);
-							action.EditFit(pSourceDoc, pEmbeddedDocument, pDestinationPage);
+							action.EditFit(pSourceDoc, pEmbeddedDocument, pDestinationPage, false);
 							loAction = action;
 						}
 						else
 						{
-							ActionGoTo action = (ActionGoTo)AAction.CreateAction(pSourceDoc, AAction.ActionTypeEnu.GoTo);
+							ActionGoTo action = (ActionGoTo)AAction.CreateAction(pSourceDoc, AAction.ActionTypeEnu.Goto);
 							action.EditFit(pDestinationPage);
 							loAction = action;
 						}
@@ -331,7 +333,7 @@ namespace Mirilix.Core.Framework.DocumentView
 						{
 							return false;
 						}
-					case ZoomFitEnu.FitWidth:
+					case ZoomFitEnu.Width:
 						// With a changed scale, the saved top offset is scaled by the ratio of
 						// scales before comparing, e.g. offset 100 at 0.5 becomes 200 at 1.0.
 						if (!BBMath.Equals(m_fPagescale, m_oContext.Scale))
@@ -342,13 +344,13 @@ namespace Mirilix.Core.Framework.DocumentView
 						{
 							return m_oPageOffset == lpOther.ScreenOffset;
 						}
-					case ZoomFitEnu.FitHeight:
+					case ZoomFitEnu.Height:
 						return m_oPageOffset == lpOther.ScreenOffset;
-					case ZoomFitEnu.FitPage:
+					case ZoomFitEnu.Page:
 						// Matches only when the saved scale is exactly 1, as CreateAction writes
 						// FitPage links with zoom 1.
 						return m_oPageOffset == lpOther.ScreenOffset && m_fPagescale == lpOther.Scale && m_fPagescale == 1f;
-					case ZoomFitEnu.VisibleRectangle:
+					case ZoomFitEnu.Custom:
 						BBSize lpSize = m_oContext.DocumentCanvas.Size;
 						if (lpSize.Width == m_fDisplayWidth && lpSize.Height == m_fDisplayHeight)
 						{

@@ -249,8 +249,8 @@ namespace Mirilix.Core.Framework.View.Input
                     // The end call sits in finally so the transaction is always closed, even if
                     // UpdatePageSetup throws. Every other page box is passed back unchanged, so
                     // only the art box changes.
-                    activePage.Document.TransactionStart(Properties.Resources.StrResizeStamp, DocTransRebuildEnum.NowRebuildDocument);
-                    activePage.UpdatePageSetup(activePage.MediaBox, activePage.CropBox, activePage.TrimBox, activePage.BleedBox, rctArea, 1, 0, BBPointF.Empty);
+                    activePage.Document.TransactionStart(Properties.Resources.StrResizeStamp, DocTransRebuildEnum.doc);
+                    activePage.UpdatePageSetup(activePage.MediaBox, activePage.CropBox, activePage.TrimBox, activePage.BleedBox, rctArea, 1, 0, BBPointF.Empty, false);
                 }
                 finally
                 {
