@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using DradeZa.Annotations;
 using DradeZa.Util;
-using DradeZa.Forms.FormFields;
 using Mirilix.Core.Graphics;
 
 namespace Mirilix.Core.Application

@@ -87,14 +87,14 @@ namespace Mirilix.Core.Application
                     foreach (var groupAnnot in groupAnnotations)
                     {
                         var newAnnotLocation = new BBPointF(groupAnnot.Location.X + differenceInCenters.X, groupAnnot.Location.Y - differenceInCenters.Y);
-                        groupAnnot.MoveTo(newAnnotLocation);
+                        groupAnnot.MoveTo(newAnnotLocation, true, true);
                     }
                 }
                 else
                 {
                     // Aligns the annotation's own rect center with the page center, for example a
                     // 40 by 20 rect with center (300, 400) goes to (280, 390).
-                    annotation.MoveTo(new BBPointF(center.X - (annotation.Rect.Width / 2), center.Y - (annotation.Rect.Height / 2)), false);
+                    annotation.MoveTo(new BBPointF(center.X - (annotation.Rect.Width / 2), center.Y - (annotation.Rect.Height / 2)), false, true);
                 }
             }
         }

@@ -134,13 +134,13 @@ namespace Mirilix.Core.Application
                         var groupedLocation = groupedAnnot.Rect.Location;
                         // Each member keeps its offset from the group bounds, so the group moves
                         // as one unit.
-                        groupedAnnot.MoveTo(new BBPointF(currentLeft + (groupedLocation.X - annotBounds.X), groupedLocation.Y), true);
+                        groupedAnnot.MoveTo(new BBPointF(currentLeft + (groupedLocation.X - annotBounds.X), groupedLocation.Y), true, true);
                     }
                 }
                 else
                 {
                     var location = annot.Rect.Location;
-                    annot.MoveTo(new BBPointF(currentLeft + (location.X - annotBounds.X), location.Y), false);
+                    annot.MoveTo(new BBPointF(currentLeft + (location.X - annotBounds.X), location.Y), false, true);
                 }
 
                 // Advances by the measured width taken before the move, so the move does not

@@ -54,7 +54,7 @@ namespace Mirilix.Core.Application
                     foreach (var a in groupAnnots)
                     {
                         var location = a.Rect.Location;
-                        a.MoveTo(new Graphics.BBPointF(location.X + delta, location.Y), true);
+                        a.MoveTo(new Graphics.BBPointF(location.X + delta, location.Y), true, true);
                     }
                 }
                 else
@@ -64,7 +64,7 @@ namespace Mirilix.Core.Application
                     // The offset between the control point and Rect is kept, so the drawn left
                     // edge lands on x, not the Rect edge.
                     var annotDelta = upperLeftCP.X - location.X;
-                    annotation.MoveTo(new Graphics.BBPointF(x - annotDelta, location.Y), false);
+                    annotation.MoveTo(new Graphics.BBPointF(x - annotDelta, location.Y), false, true);
                 }
             }
         }

@@ -64,7 +64,7 @@ namespace Mirilix.Core.Application
                     {
                         var location = a.Rect.Location;
 
-                        a.MoveTo(new BBPointF(location.X, location.Y + yDelta), true);
+                        a.MoveTo(new BBPointF(location.X, location.Y + yDelta), true, true);
                     }
                 }
                 else
@@ -81,7 +81,7 @@ namespace Mirilix.Core.Application
                     // Places the Rect so that its control point middle, not its Rect middle, lands
                     // on the primary's middle. With a target of 100, height 20 and an offset of 3,
                     // the new Y is 100 - 10 - 3 = 87.
-                    annotation.MoveTo(new BBPointF(currentMiddle.X, middlePoint.Y - loc.Height / 2 - annotDelta), false);
+                    annotation.MoveTo(new BBPointF(currentMiddle.X, middlePoint.Y - loc.Height / 2 - annotDelta), false, true);
                 }
             }
         }

@@ -54,7 +54,7 @@ namespace Mirilix.Core.Application
                     foreach (var a in groupAnnots)
                     {
                         var location = a.Rect.Location;
-                        a.MoveTo(new Graphics.BBPointF(location.X + delta, location.Y), true);
+                        a.MoveTo(new Graphics.BBPointF(location.X + delta, location.Y), true, true);
                     }
                 }
                 else
@@ -67,7 +67,7 @@ namespace Mirilix.Core.Application
                     var annotDelta = upperRight.X - lowerRightCP.X;
                     // Converts the target right edge back into a left X, since MoveTo takes the
                     // location.
-                    annotation.MoveTo(new Graphics.BBPointF(x + annotDelta - annotation.Rect.Width, upperRight.Y), false);
+                    annotation.MoveTo(new Graphics.BBPointF(x + annotDelta - annotation.Rect.Width, upperRight.Y), false, true);
                 }
             }
         }

@@ -54,7 +54,7 @@ namespace Mirilix.Core.Application
                     foreach (var a in groupAnnots)
                     {
                         var location = a.Rect.Location;
-                        a.MoveTo(new Graphics.BBPointF(location.X, location.Y + delta), true);
+                        a.MoveTo(new Graphics.BBPointF(location.X, location.Y + delta), true, true);
                     }
                 }
                 else
@@ -64,7 +64,7 @@ namespace Mirilix.Core.Application
                     // The offset between the control point and Rect is kept, so the drawn top, not
                     // the Rect top, lands on y.
                     var annotDelta = upperLeftCP.Y - location.Y;
-                    annotation.MoveTo(new Graphics.BBPointF(location.X, y - annotDelta), false);
+                    annotation.MoveTo(new Graphics.BBPointF(location.X, y - annotDelta), false, true);
                 }
             }
         }

@@ -133,13 +133,13 @@ namespace Mirilix.Core.Application
                         var groupedLocation = groupedAnnot.Rect.Location;
                         // Each member keeps its offset from the group bounds, so the group moves
                         // as one unit.
-                        groupedAnnot.MoveTo(new BBPointF(groupedLocation.X, currentUpper + (groupedLocation.Y - annotBounds.Y)), true);
+                        groupedAnnot.MoveTo(new BBPointF(groupedLocation.X, currentUpper + (groupedLocation.Y - annotBounds.Y)), true, true);
                     }
                 }
                 else
                 {
                     var location = annot.Rect.Location;
-                    annot.MoveTo(new BBPointF(location.X, currentUpper + (location.Y - annotBounds.Y)), false);
+                    annot.MoveTo(new BBPointF(location.X, currentUpper + (location.Y - annotBounds.Y)), false, true);
                 }
 
                 // Advances by the height measured before the move.

@@ -81,7 +81,7 @@ namespace Mirilix.Core.Application
 
             // The event is tracked only after every guard has passed, so refused actions are not
             // counted.
-            _analytics.EventTrack(AnalyticsCategory.Snapping, AnnotationAlignmentEnumConverter.GetAlignmentEventName(pAlignment));
+            _analytics.EventTrack(AnalyticsCategory.Alignment, AnnotationAlignmentEnumConverter.GetAlignmentEventName(pAlignment));
 
             var page = documentContext.ActivePage;
 

@@ -13,7 +13,7 @@ namespace Mirilix.Tests.CoreApplication
 {
     // 065's size aligners (the Width/Height/Size buttons of the alignment toolbar) on markups of a document opened with
     // the engine: the first selected markup is the primary, the others take its size. The edge, middle and spacing
-    // aligners and the factory wait (they need the applier / IDocumentContextCore), so the aligners are made directly.
+    // aligners go through the applier (AnnotationAlignmentApplierTests); these size aligners are made directly.
     public class AnnotationAlignerTests : IDisposable
     {
         private readonly string m_sDir = Path.Combine(Path.GetTempPath(), "align-" + Guid.NewGuid().ToString("N"));
