@@ -32,16 +32,16 @@ namespace Mirilix.Framework.Tabs
 		private void HandleTabClosing(object sender, EventArgs e)
 		{
 			// Runs the same steps as a search change so the tab closes with no filter or search
-			// left on the list; all of it happens while cxl is set, and the finally block always
+			// left on the list; all of it happens while bInSearchMode is set, and the finally block always
 			// clears it.
 			try
 			{
 				// Raised for the whole teardown and always lowered in the finally block, even when
 				// the early return below is taken or a step throws.
-				cxl = true;
+				bInSearchMode = true;
 
 				// clearing the search / filter
-				if (cwa == null)
+				if (m_oDocContext == null)
 				{
 					// With no active document there is no filter or node state to undo.
 					return;
@@ -49,7 +49,7 @@ namespace Mirilix.Framework.Tabs
 
 				MarkupFilterInfo filter;
 
-				filter = ᐃ(cwa);
+				filter = ᐃ(m_oDocContext);
 
 				if (filter.FilteringEnabled || filter.FilterAll)
 				{
@@ -67,19 +67,19 @@ namespace Mirilix.Framework.Tabs
 
 					// The list is rebuilt before the view refresh, so the page view redraws
 					// against nodes that no longer carry the filter.
-					RebuildMarkupList(cwa);
+					RebuildMarkupList(m_oDocContext);
 
 					Redline.Core.DoViewRefresh();
 				}
 
 				// Clear the search results
 				bool searchHidden = true;
-				string searchText = cxg.Text;
+				string searchText = m_oSearchBox.Text;
 
 				// Hidden nodes only need testing again when the new text does not extend the last
-				// search (cxk). For example, going from "wal" to "wall" can only hide more nodes,
+				// search (sLastSearchBoxText). For example, going from "wal" to "wall" can only hide more nodes,
 				// so hidden ones stay hidden; going from "wall" to "" must unhide them.
-				if (!string.IsNullOrEmpty(cxk) && searchText.StartsWith(cxk))
+				if (!string.IsNullOrEmpty(sLastSearchBoxText) && searchText.StartsWith(sLastSearchBoxText))
 				{
 					searchHidden = false;
 				}
@@ -89,7 +89,7 @@ namespace Mirilix.Framework.Tabs
 
 				// Only the children of each root node are searched; the root nodes themselves are
 				// never hidden here.
-				foreach (TLNode rootNode in cvv.Nodes)
+				foreach (TLNode rootNode in tlView.Nodes)
 				{
 					foreach (TLNode tlNode in rootNode.Children)
 					{
@@ -106,11 +106,11 @@ namespace Mirilix.Framework.Tabs
 				}
 				// The text is saved only after every node has been checked, so the next call
 				// compares against the search just applied.
-				cxk = searchText;
+				sLastSearchBoxText = searchText;
 
 				// Node positions are recomputed on every pass, because hiding or unhiding rows
 				// shifts the layout even when no annotation visibility changed.
-				cvv.RebuildLocations(true);
+				tlView.RebuildLocations(true);
 
 				// Refresh
 				if (valuesChanged)
@@ -122,7 +122,7 @@ namespace Mirilix.Framework.Tabs
 			}
 			finally
 			{
-				cxl = false;
+				bInSearchMode = false;
 			}
 		}
 
@@ -186,10 +186,10 @@ namespace Mirilix.Framework.Tabs
 		{
 			ContextMenuStrip c = FormsUtil.BuildContextMenu();
 
-			this.cxi = new ToolStripMenuItem(Resources.StrCopy, Resources.copy, new EventHandler(OnCopyClick));
-			this.cxj = new ToolStripMenuItem(Resources.StrExpand, null, new EventHandler(OnExpandClick));
+			this.copyMenuItem = new ToolStripMenuItem(Resources.StrCopy, Resources.copy, new EventHandler(OnCopyClick));
+			this.expandMenuItem = new ToolStripMenuItem(Resources.StrExpand, null, new EventHandler(OnExpandClick));
 
-			c.Items.AddRange(new ToolStripItem[] { this.cxi, this.cxj });
+			c.Items.AddRange(new ToolStripItem[] { this.copyMenuItem, this.expandMenuItem });
 			ColorUtil.UpdateContextMenu(c);
 			return c;
 		}
@@ -207,9 +207,9 @@ namespace Mirilix.Framework.Tabs
 
 		private void OnExpandClick(object sender, EventArgs e)
 		{
-			if (cvv.SelectedNode != null)
+			if (tlView.SelectedNode != null)
 			{
-				cvv.SelectedNode.Collapsed = !cvv.SelectedNode.Collapsed;
+				tlView.SelectedNode.Collapsed = !tlView.SelectedNode.Collapsed;
 			}
 		}
 
@@ -217,7 +217,7 @@ namespace Mirilix.Framework.Tabs
 		{
 			get
 			{
-				return cvv;
+				return tlView;
 			}
 		}
 
@@ -225,12 +225,12 @@ namespace Mirilix.Framework.Tabs
 		{
 			get
 			{
-				return cvz;
+				return bSettingSelectedNodes;
 			}
 
 			set
 			{
-				this.cvz = value;
+				this.bSettingSelectedNodes = value;
 			}
 		}
 		
@@ -238,7 +238,7 @@ namespace Mirilix.Framework.Tabs
 		{
 			get
 			{
-				return cwa;
+				return m_oDocContext;
 			}
 		}
 
@@ -246,7 +246,7 @@ namespace Mirilix.Framework.Tabs
 		{
 			get
 			{
-				return cwt;
+				return lastVisible;
 			}
 		}
 		
@@ -256,7 +256,7 @@ namespace Mirilix.Framework.Tabs
 			{
 				return new List<TLColumn>
 				{
-					cwe, cwf, cwg, cwh, cwi, cwj, cwk, cwl, cwm, ᐖ, cwn, cwo, cwp, cwq, cwr, cws, ᐐ, ᐑ, ᐕ, ᐒ, ᐓ, ᐔ, ᐗ, ᐘ, ᐙ, ᐚ, ᐛ, ᐜ
+					m_oSubject, m_oPage, m_oPageIndex, m_oLock, m_oStatus, m_oCheckmark, m_oAuthor, m_oDate, m_oCreationDate, m_oDepth, m_oColor, m_oDisplayDateX, m_oDisplayDateY, m_oWidth, m_oHeight, m_oComments, m_oLength, m_oArea, m_oWallArea, m_oVolume, m_oCount, m_oMeasurement, m_oLabel, m_oSequence, m_o3D, m_oLayer, m_oSpace, m_oCapture
 				};
 			}
 		}
@@ -265,7 +265,7 @@ namespace Mirilix.Framework.Tabs
 		{
 			get
 			{
-				return this.cvv.SelectedNode;
+				return this.tlView.SelectedNode;
 			}
 		}
 
@@ -279,7 +279,7 @@ namespace Mirilix.Framework.Tabs
 			// row for an annotation it cannot show.
 			if (pGroupMember == null || !(pGroupMember is AnnotationMarkup))
 			{
-				cvv.SelectedNode = null;
+				tlView.SelectedNode = null;
 				return;
 			}
 
@@ -322,8 +322,8 @@ namespace Mirilix.Framework.Tabs
 			TLNode aNode = FindNode(pAnnotation);
 			if (aNode != null)
 			{
-				cvv.SelectedNode = aNode;
-				cvv.ForceNodeVisible(aNode, true);
+				tlView.SelectedNode = aNode;
+				tlView.ForceNodeVisible(aNode, true);
 			}
 		}
 
@@ -331,7 +331,7 @@ namespace Mirilix.Framework.Tabs
 		{
 
 			// pass this onto the zoom window to process
-			Point screenPoint = this.cvv.PointToScreen(e.Location);
+			Point screenPoint = this.tlView.PointToScreen(e.Location);
 			screenPoint = PointToClient(screenPoint);
 			// Returns true without forwarding when the point falls inside this tab's bounds; the
 			// wheel goes to the input manager only when the point is outside.
@@ -340,7 +340,7 @@ namespace Mirilix.Framework.Tabs
 				return true;
 			}
 
-			Redline.Core.InputManager.MouseWheel(cvv, e);
+			Redline.Core.InputManager.MouseWheel(tlView, e);
 			return false;
 		}
 
@@ -352,11 +352,11 @@ namespace Mirilix.Framework.Tabs
 				// The point is converted from the sender's coordinates to the list's own, so
 				// scrolling lands on the right rows whichever child control raised the event.
 				Point mouseClientPt = c.PointToScreen(e.Location);
-				Point convertedPt = this.cvv.PointToClient(mouseClientPt);
+				Point convertedPt = this.tlView.PointToClient(mouseClientPt);
 				e = new MouseEventArgs(e.Button, e.Clicks, convertedPt.X, convertedPt.Y, e.Delta);
 			}
 
-			this.cvv.DoMouseWheel((object)cvv, (MouseEventArgs)e);
+			this.tlView.DoMouseWheel((object)tlView, (MouseEventArgs)e);
 		}
 
 		private void ForwardKeyDown(object sender, KeyEventArgs e)
@@ -397,7 +397,7 @@ namespace Mirilix.Framework.Tabs
 		{
 			get
 			{
-				foreach (TLNode cNode in cvv.AutoNodes)
+				foreach (TLNode cNode in tlView.AutoNodes)
 				{
 					AnnotationRedact annot = cNode.Tag as AnnotationRedact;
 					if (annot != null)
@@ -416,25 +416,25 @@ namespace Mirilix.Framework.Tabs
 		public void ToggleMarkups()
 		{
 			// Clear any search text
-			if (!string.IsNullOrEmpty(cxg.Text))
+			if (!string.IsNullOrEmpty(m_oSearchBox.Text))
 			{
 				// The search text is cleared first so the toggled filter is not combined with an
 				// old search.
-				cxg.Text = string.Empty;
+				m_oSearchBox.Text = string.Empty;
 			}
 
 			// Execute as the user clicking on the 'Filter Mode' button
-			if (cwa != null)
+			if (m_oDocContext != null)
 			{
 				// The active and input annotations are cleared before toggling, since the one
 				// being edited may be filtered out of the list.
-				cwa.ActiveAnnotation = null;
+				m_oDocContext.ActiveAnnotation = null;
 				Redline.Core.InputManager.CurrentInputAnnotation = null;
 
-				MarkupFilterInfo filter = ᐃ(cwa);
+				MarkupFilterInfo filter = ᐃ(m_oDocContext);
 				filter.ToggleMarkups();
 
-				RebuildMarkupList(cwa);
+				RebuildMarkupList(m_oDocContext);
 
 				Redline.Core.DoViewRefresh();
 			}
@@ -470,7 +470,7 @@ namespace Mirilix.Framework.Tabs
 			// The out values stay null when no node exists or no column has the key.
 			if (aMarkupNode == null) { return; }
 
-			foreach (TLColumn aColumn in cvv.TLColumns)
+			foreach (TLColumn aColumn in tlView.TLColumns)
 			{
 				if (aColumn.SerializationKey == pKey)
 				{
@@ -485,14 +485,14 @@ namespace Mirilix.Framework.Tabs
 		{
 			bool changed = false;
 
-			foreach (TLNode aNode in cvv.AutoNodes)
+			foreach (TLNode aNode in tlView.AutoNodes)
 			{
 				AnnotationMarkup aMarkup = aNode.Tag as AnnotationMarkup;
 				if (aMarkup != null && pPage == aMarkup.Page)
 				{
 					// Each markup node is expected to hold a textbox sub-item in the space column;
 					// the cast throws if it does not.
-					TLSubItemTextbox sub = (TLSubItemTextbox)(aNode.GetSubItem(ᐛ));
+					TLSubItemTextbox sub = (TLSubItemTextbox)(aNode.GetSubItem(m_oSpace));
 					string ss = aMarkup.GetSpace();
 					if (ss != sub.Text)
 					{
@@ -506,11 +506,11 @@ namespace Mirilix.Framework.Tabs
 			// and row heights; otherwise a repaint is enough.
 			if (changed)
 			{
-				cvv.Rebuild(true);
+				tlView.Rebuild(true);
 			}
 			else
 			{
-				cvv.Invalidate();
+				tlView.Invalidate();
 			}
 		}
 
@@ -518,12 +518,12 @@ namespace Mirilix.Framework.Tabs
 		{
 			bool changed = false;
 
-			foreach (TLNode aNode in cvv.AutoNodes)
+			foreach (TLNode aNode in tlView.AutoNodes)
 			{
 				AnnotationMarkup aMarkup = aNode.Tag as AnnotationMarkup;
 				if (aMarkup != null)
 				{
-					TLSubItemTextbox sub = (TLSubItemTextbox)(aNode.GetSubItem(ᐛ));
+					TLSubItemTextbox sub = (TLSubItemTextbox)(aNode.GetSubItem(m_oSpace));
 					string ss = aMarkup.GetSpace();
 					if (ss != sub.Text)
 					{
@@ -535,11 +535,11 @@ namespace Mirilix.Framework.Tabs
 
 			if (changed)
 			{
-				cvv.Rebuild(true);
+				tlView.Rebuild(true);
 			}
 			else
 			{
-				cvv.Invalidate();
+				tlView.Invalidate();
 			}
 		}
 
@@ -550,12 +550,12 @@ namespace Mirilix.Framework.Tabs
 		{
 			bool changed = false;
 
-			foreach (TLNode aNode in cvv.AutoNodes)
+			foreach (TLNode aNode in tlView.AutoNodes)
 			{
 				AnnotationMarkup aMarkup = aNode.Tag as AnnotationMarkup;
 				if (aMarkup != null)
 				{
-					TLSubItemTextbox sub = (TLSubItemTextbox)(aNode.GetSubItem(ᐙ));
+					TLSubItemTextbox sub = (TLSubItemTextbox)(aNode.GetSubItem(m_o3D));
 					string ss = aMarkup.View3DName;
 					if (ss != sub.Text)
 					{
@@ -567,11 +567,11 @@ namespace Mirilix.Framework.Tabs
 
 			if (changed)
 			{
-				cvv.Rebuild(true);
+				tlView.Rebuild(true);
 			}
 			else
 			{
-				cvv.Invalidate();
+				tlView.Invalidate();
 			}
 		}
 
@@ -582,7 +582,7 @@ namespace Mirilix.Framework.Tabs
 		{
 			get
 			{
-				return this.cwe;
+				return this.m_oSubject;
 			}
 		}
 
@@ -590,7 +590,7 @@ namespace Mirilix.Framework.Tabs
 		{
 			get
 			{
-				return this.cwf;
+				return this.m_oPage;
 			}
 		}
 
@@ -598,7 +598,7 @@ namespace Mirilix.Framework.Tabs
 		{
 			get
 			{
-				return this.cwg;
+				return this.m_oPageIndex;
 			}
 		}
 
@@ -606,7 +606,7 @@ namespace Mirilix.Framework.Tabs
 		{
 			get
 			{
-				return this.cwh;
+				return this.m_oLock;
 			}
 		}
 
@@ -614,7 +614,7 @@ namespace Mirilix.Framework.Tabs
 		{
 			get
 			{
-				return this.cwi;
+				return this.m_oStatus;
 			}
 		}
 
@@ -622,7 +622,7 @@ namespace Mirilix.Framework.Tabs
 		{
 			get
 			{
-				return this.cwj;
+				return this.m_oCheckmark;
 			}
 		}
 
@@ -630,7 +630,7 @@ namespace Mirilix.Framework.Tabs
 		{
 			get
 			{
-				return this.cwk;
+				return this.m_oAuthor;
 			}
 		}
 
@@ -638,7 +638,7 @@ namespace Mirilix.Framework.Tabs
 		{
 			get
 			{
-				return this.cwl;
+				return this.m_oDate;
 			}
 		}
 
@@ -646,7 +646,7 @@ namespace Mirilix.Framework.Tabs
 		{
 			get
 			{
-				return this.cwm;
+				return this.m_oCreationDate;
 			}
 		}
 
@@ -654,7 +654,7 @@ namespace Mirilix.Framework.Tabs
 		{
 			get
 			{
-				return this.cwn;
+				return this.m_oColor;
 			}
 		}
 
@@ -662,7 +662,7 @@ namespace Mirilix.Framework.Tabs
 		{
 			get
 			{
-				return this.cwo;
+				return this.m_oDisplayDateX;
 			}
 		}
 
@@ -670,7 +670,7 @@ namespace Mirilix.Framework.Tabs
 		{
 			get
 			{
-				return this.cwp;
+				return this.m_oDisplayDateY;
 			}
 		}
 
@@ -678,7 +678,7 @@ namespace Mirilix.Framework.Tabs
 		{
 			get
 			{
-				return this.cwq;
+				return this.m_oWidth;
 			}
 		}
 
@@ -686,7 +686,7 @@ namespace Mirilix.Framework.Tabs
 		{
 			get
 			{
-				return this.cwr;
+				return this.m_oHeight;
 			}
 		}
 
@@ -694,7 +694,7 @@ namespace Mirilix.Framework.Tabs
 		{
 			get
 			{
-				return this.ᐖ;
+				return this.m_oDepth;
 			}
 		}
 
@@ -702,7 +702,7 @@ namespace Mirilix.Framework.Tabs
 		{
 			get
 			{
-				return this.cws;
+				return this.m_oComments;
 			}
 		}
 
@@ -710,7 +710,7 @@ namespace Mirilix.Framework.Tabs
 		{
 			get
 			{
-				return this.ᐐ;
+				return this.m_oLength;
 			}
 		}
 
@@ -718,7 +718,7 @@ namespace Mirilix.Framework.Tabs
 		{
 			get
 			{
-				return this.ᐑ;
+				return this.m_oArea;
 			}
 		}
 
@@ -726,7 +726,7 @@ namespace Mirilix.Framework.Tabs
 		{
 			get
 			{
-				return this.ᐕ;
+				return this.m_oWallArea;
 			}
 		}
 
@@ -734,7 +734,7 @@ namespace Mirilix.Framework.Tabs
 		{
 			get
 			{
-				return this.ᐒ;
+				return this.m_oVolume;
 			}
 		}
 
@@ -742,7 +742,7 @@ namespace Mirilix.Framework.Tabs
 		{
 			get
 			{
-				return this.ᐓ;
+				return this.m_oCount;
 			}
 		}
 
@@ -750,7 +750,7 @@ namespace Mirilix.Framework.Tabs
 		{
 			get
 			{
-				return this.ᐔ;
+				return this.m_oMeasurement;
 			}
 		}
 
@@ -758,7 +758,7 @@ namespace Mirilix.Framework.Tabs
 		{
 			get
 			{
-				return this.ᐗ;
+				return this.m_oLabel;
 			}
 		}
 
@@ -766,7 +766,7 @@ namespace Mirilix.Framework.Tabs
 		{
 			get
 			{
-				return this.ᐘ;
+				return this.m_oSequence;
 			}
 		}
 
@@ -774,7 +774,7 @@ namespace Mirilix.Framework.Tabs
 		{
 			get
 			{
-				return this.ᐙ;
+				return this.m_o3D;
 			}
 		}
 
@@ -782,7 +782,7 @@ namespace Mirilix.Framework.Tabs
 		{
 			get
 			{
-				return this.ᐚ;
+				return this.m_oLayer;
 			}
 		}
 
@@ -790,7 +790,7 @@ namespace Mirilix.Framework.Tabs
 		{
 			get
 			{
-				return this.ᐛ;
+				return this.m_oSpace;
 			}
 		}
 
@@ -798,7 +798,7 @@ namespace Mirilix.Framework.Tabs
 		{
 			get
 			{
-				return this.ᐜ;
+				return this.m_oCapture;
 			}
 		}
 
@@ -806,7 +806,7 @@ namespace Mirilix.Framework.Tabs
 		private void OnBatchAnnotationsProcessed(List<BatchAnnotationManager.AnnEventItem> pItems, string pDescription, bool pInvalid, bool pOption1, bool pOption2)
 		{
 			// Nothing to process when the batch is invalid or no document is active.
-			if (pInvalid || cwa == null)
+			if (pInvalid || m_oDocContext == null)
 			{
 				return;
 			}
@@ -815,7 +815,7 @@ namespace Mirilix.Framework.Tabs
 
 			// Rebuilds are suspended while the whole batch is applied, so N items cost one rebuild
 			// instead of N.
-			cvv.SuspendRebuild();
+			tlView.SuspendRebuild();
 			foreach (BatchAnnotationManager.AnnEventItem item in pItems)
 			{
 				Annotation pAnnotation = item.Annotation;
@@ -827,7 +827,7 @@ namespace Mirilix.Framework.Tabs
 
 				// Items from temporary remote documents are applied even though they belong to a
 				// document other than the active one.
-				if (pAnnotation.Document.IsTempRemote || cwa.Document == pAnnotation.Document)
+				if (pAnnotation.Document.IsTempRemote || m_oDocContext.Document == pAnnotation.Document)
 				{
 					bool triggerRebuild = false;
 					switch (item.ItemType)
@@ -854,28 +854,28 @@ namespace Mirilix.Framework.Tabs
 					wasChange |= triggerRebuild;
 				}
 			}
-			cvv.ResumeRebuild();
+			tlView.ResumeRebuild();
 
 			if (wasChange)
 			{
-				cvv.Rebuild(false);
+				tlView.Rebuild(false);
 			}
 
 			//if an annotation is already selected, we want to make sure that it stays selected after any forced rebuild
-			List<Annotation> activeAnnots = cwa.ActiveAnnotations;
+			List<Annotation> activeAnnots = m_oDocContext.ActiveAnnotations;
 			if (activeAnnots == null || activeAnnots.Count == 0)
 			{
-				cvv.SelectedNode = null;
+				tlView.SelectedNode = null;
 				return;
 			}
 
 			if (Redline.Core.ActiveDocumentContext.SelectedInGroupAnnotationsCount == 0)
 			{
 				List<TLNode> nodes = ᐆ(activeAnnots);
-				cvv.UpdateSelectedNodes(nodes, false);
+				tlView.UpdateSelectedNodes(nodes, false);
 				if (nodes.Count == 1)
 				{
-					cvv.ForceNodeVisible(nodes[0], true);
+					tlView.ForceNodeVisible(nodes[0], true);
 				}
 			}
 			else
@@ -886,14 +886,14 @@ namespace Mirilix.Framework.Tabs
 				{
 					// The selection is replaced only when some group member is not already
 					// selected, so an unchanged selection is not reset.
-					if (!cvv.SelectedNodes.Contains(node))
+					if (!tlView.SelectedNodes.Contains(node))
 					{
 						flag = true;
 					}
 				}
 				if (flag)
 				{
-					cvv.UpdateSelectedNodes(groupNodes, false);
+					tlView.UpdateSelectedNodes(groupNodes, false);
 				}
 			}
 		}
@@ -905,14 +905,14 @@ namespace Mirilix.Framework.Tabs
 		{
 			// The flag is cleared before rebuilding, so work done during the rebuild is not
 			// deferred again.
-			cvx = false;
-			if (cvy)
+			bDeletingAnnot = false;
+			if (bUpdateMarkupList)
 			{
-				RebuildMarkupList(cwa);
+				RebuildMarkupList(m_oDocContext);
 			}
 			else
 			{
-				cvv.Rebuild(false);
+				tlView.Rebuild(false);
 			}
 
 			RefreshDisplay();
@@ -923,8 +923,8 @@ namespace Mirilix.Framework.Tabs
 		/// </summary>
 		private void BeginRebuild()
 		{
-			cvx = true;
-			cvy = false;
+			bDeletingAnnot = true;
+			bUpdateMarkupList = false;
 		}
 
 		/// <summary>
@@ -934,19 +934,19 @@ namespace Mirilix.Framework.Tabs
 		{
 			// The list is scaled from a base of 72 units per inch; for example, a scale of 1.5
 			// gives 108.
-			cvv.UpdateDPI(72 * Redline.BaseScaleX, 72 * Redline.BaseScaleY);
+			tlView.UpdateDPI(72 * Redline.BaseScaleX, 72 * Redline.BaseScaleY);
 			this.Refresh();
 		}
 
 		private void OnPreferencesChanged()
 		{
-			cvv.WordWrap = Keg.MarkupTabWordWrap;
+			tlView.WordWrap = Keg.MarkupTabWordWrap;
 
 			//- Update the user-defined columns, so we can toggle the rich-text support
-			if (cwv != Keg.MarkupTabUseRichText)
+			if (bResizingColumn != Keg.MarkupTabUseRichText)
 			{
-				cwv = Keg.MarkupTabUseRichText;
-				RebuildMarkupList(cwa);
+				bResizingColumn = Keg.MarkupTabUseRichText;
+				RebuildMarkupList(m_oDocContext);
 			}
 		}
 
@@ -958,11 +958,11 @@ namespace Mirilix.Framework.Tabs
 
 		private void OnDocumentRebuildRequested(DradeZa.Document pDocument)
 		{
-			if (this.cwa == null || this.cwa.Document != pDocument)
+			if (this.m_oDocContext == null || this.m_oDocContext.Document != pDocument)
 			{
 				return;
 			}
-			this.RebuildMarkupList(this.cwa);
+			this.RebuildMarkupList(this.m_oDocContext);
 		}
 
 		/// <summary>
@@ -971,7 +971,7 @@ namespace Mirilix.Framework.Tabs
 		/// <param name="pSpace"></param>
 		private void OnSpaceAdded(Space pSpace)
 		{
-			if (this.cwa == null)
+			if (this.m_oDocContext == null)
 			{
 				return;
 			}
@@ -982,7 +982,7 @@ namespace Mirilix.Framework.Tabs
 				return;
 			}
 
-			if (pSpace.Document == this.cwa.Document)
+			if (pSpace.Document == this.m_oDocContext.Document)
 			{
 				this.RefreshSpaces(pSpace.Page);
 			}
@@ -994,12 +994,12 @@ namespace Mirilix.Framework.Tabs
 		/// <param name="pPage"></param>
 		private void OnPageSpacesDeleted(Page pPage)
 		{
-			if (this.cwa == null)
+			if (this.m_oDocContext == null)
 			{
 				return;
 			}
 
-			if (pPage.Document == this.cwa.Document)
+			if (pPage.Document == this.m_oDocContext.Document)
 			{
 				this.RefreshSpaces(pPage);
 			}
@@ -1011,7 +1011,7 @@ namespace Mirilix.Framework.Tabs
 		/// <param name="pSpace"></param>
 		private void OnSpaceDeleted(Space pSpace)
 		{
-			if (this.cwa == null)
+			if (this.m_oDocContext == null)
 			{
 				return;
 			}
@@ -1021,7 +1021,7 @@ namespace Mirilix.Framework.Tabs
 				return;
 			}
 
-			if (pSpace.Document == this.cwa.Document)
+			if (pSpace.Document == this.m_oDocContext.Document)
 			{
 				this.RefreshSpaces(pSpace.Page);
 			}
@@ -1033,7 +1033,7 @@ namespace Mirilix.Framework.Tabs
 		/// <param name="pSpace"></param>
 		private void OnSpaceChanged(Space pSpace)
 		{
-			if (this.cwa == null)
+			if (this.m_oDocContext == null)
 			{
 				return;
 			}
@@ -1043,7 +1043,7 @@ namespace Mirilix.Framework.Tabs
 				return;
 			}
 
-			if (pSpace.Document == this.cwa.Document)
+			if (pSpace.Document == this.m_oDocContext.Document)
 			{
 				this.RefreshSpaces(pSpace.Page);
 			}
@@ -1055,12 +1055,12 @@ namespace Mirilix.Framework.Tabs
 		/// <param name="pPage"></param>
 		private void OnPageMoved(Page pPage)
 		{
-			if (this.cwa == null)
+			if (this.m_oDocContext == null)
 			{
 				return;
 			}
 
-			if (pPage.Document == this.cwa.Document)
+			if (pPage.Document == this.m_oDocContext.Document)
 			{
 				this.RefreshSpaces(pPage);
 			}
@@ -1072,12 +1072,12 @@ namespace Mirilix.Framework.Tabs
 		/// <param name="pDoc"></param>
 		private void OnSpacesRenamed(Document pDoc)
 		{
-			if (this.cwa == null)
+			if (this.m_oDocContext == null)
 			{
 				return;
 			}
 
-			if (pDoc == this.cwa.Document)
+			if (pDoc == this.m_oDocContext.Document)
 			{
 				this.RefreshSpaces();
 			}
@@ -1085,12 +1085,12 @@ namespace Mirilix.Framework.Tabs
 
 		private void OnView3DChanged(Annotation3D pAnnotation, View3D pView)
 		{
-			if (this.cwa == null)
+			if (this.m_oDocContext == null)
 			{
 				return;
 			}
 
-			if (pAnnotation.Document == this.cwa.Document)
+			if (pAnnotation.Document == this.m_oDocContext.Document)
 			{
 				this.RefreshView3D();
 			}
@@ -1103,7 +1103,7 @@ namespace Mirilix.Framework.Tabs
 
 		void OnUnitsChanged(UnitsEnu pUnits)
 		{
-			RebuildMarkupList(cwa);
+			RebuildMarkupList(m_oDocContext);
 		}
 
 		private void OnAnnotationSelectedChanged(List<Annotation> pAnnotations)
@@ -1111,15 +1111,15 @@ namespace Mirilix.Framework.Tabs
 			// Deny recursive calls to annotation selected changed.
 			try
 			{
-				// The cvz guard and the batch check stop this handler from running again while it
+				// The bSettingSelectedNodes guard and the batch check stop this handler from running again while it
 				// is changing the selection, and from running mid-batch; the finally block always
-				// clears cvz.
-				if (cvz || Redline.Core.BatchAnnotationManager.AnyQueing) { return; }
-				cvz = true;
+				// clears bSettingSelectedNodes.
+				if (bSettingSelectedNodes || Redline.Core.BatchAnnotationManager.AnyQueing) { return; }
+				bSettingSelectedNodes = true;
 
 				if (pAnnotations == null || pAnnotations.Count == 0)
 				{
-					cvv.SelectedNode = null;
+					tlView.SelectedNode = null;
 				}
 				else
 				{
@@ -1135,7 +1135,7 @@ namespace Mirilix.Framework.Tabs
 						// Search for ones with tags.
 						foreach (Annotation aMarkup in pAnnotations)
 						{
-							foreach (TLNode aNode in cvv.AutoNodes)
+							foreach (TLNode aNode in tlView.AutoNodes)
 							{
 								if (aNode.Tag == aMarkup && !nodes.Contains(aNode))
 								{
@@ -1147,12 +1147,12 @@ namespace Mirilix.Framework.Tabs
 					}
 
 					// Update the selected nodes.
-					cvv.UpdateSelectedNodes(nodes, false);
+					tlView.UpdateSelectedNodes(nodes, false);
 
 					// Single nodes force visibility.
 					if (nodes.Count == 1)
 					{
-						cvv.ForceNodeVisible(nodes[0], true);
+						tlView.ForceNodeVisible(nodes[0], true);
 					}
 
 					// If all nodes are part of the same group, select the group node if it exists
@@ -1201,8 +1201,8 @@ namespace Mirilix.Framework.Tabs
 					// group's top node.
 					if (sameGroup && lastParent != null)
 					{
-						cvv.UpdateSelectedNodes(new List<TLNode>() { lastParent }, false);
-						cvv.ForceNodeVisible(lastParent, true);
+						tlView.UpdateSelectedNodes(new List<TLNode>() { lastParent }, false);
+						tlView.ForceNodeVisible(lastParent, true);
 					}
 				}
 
@@ -1217,7 +1217,7 @@ namespace Mirilix.Framework.Tabs
 			}
 			finally
 			{
-				cvz = false;
+				bSettingSelectedNodes = false;
 			}
 		}
 
@@ -1231,10 +1231,10 @@ namespace Mirilix.Framework.Tabs
 				remote.OnAnnotationAttached -= new HandlerAnnotation(ᐆ);
 			}
 
-			if (cwa == pContext)
+			if (m_oDocContext == pContext)
 			{
 				ᐉ();
-				cvv.ClearAutoNodes(false);
+				tlView.ClearAutoNodes(false);
 				RefreshDisplay();
 			}
 		}
@@ -1245,15 +1245,15 @@ namespace Mirilix.Framework.Tabs
 			// clear the last one
 			ᐉ();
 			// update, but don't set tag info
-			cwa = pContext;
+			m_oDocContext = pContext;
 			// A context that is set but not yet opened gets no rebuild here; the rebuild waits for
 			// the open event.
-			if (cwa != null && !cwa.Opened)
+			if (m_oDocContext != null && !m_oDocContext.Opened)
 			{
 				return;
 			}
 
-			RebuildMarkupList(cwa);
+			RebuildMarkupList(m_oDocContext);
 			RefreshDisplay();
 		}
 
@@ -1267,8 +1267,8 @@ namespace Mirilix.Framework.Tabs
 
 			if (pActivate)
 			{
-				cwa = pContext;
-				RebuildMarkupList(cwa);
+				m_oDocContext = pContext;
+				RebuildMarkupList(m_oDocContext);
 				RefreshDisplay();
 			}
 		}
@@ -1286,14 +1286,14 @@ namespace Mirilix.Framework.Tabs
 
 		void OnDocumentChanged(Document pDocument)
 		{
-			if (cwa == null)
+			if (m_oDocContext == null)
 			{
 				return;
 			}
 
-			if (pDocument == cwa.Document)
+			if (pDocument == m_oDocContext.Document)
 			{
-				RebuildMarkupList(cwa);
+				RebuildMarkupList(m_oDocContext);
 			}
 		}
 		#endregion
@@ -1335,11 +1335,11 @@ namespace Mirilix.Framework.Tabs
 			// A full rebuild only when the node update says layout changed; otherwise a repaint.
 			if (triggerRebuild)
 			{
-				this.cvv.Rebuild(true);
+				this.tlView.Rebuild(true);
 			}
 			else
 			{
-				this.cvv.Invalidate();
+				this.tlView.Invalidate();
 			}
 		}
 
@@ -1394,11 +1394,11 @@ namespace Mirilix.Framework.Tabs
 			// So, select the annotation if it is not selected.
 			if (!Redline.Core.ActiveDocumentContext.IsAnnotationSelectedInGroup(pAnnotation))
 			{
-				// cxo is set only around the selection call, so handlers can tell a selection made
+				// bSetCheckedMarkupNodeCollapseStates is set only around the selection call, so handlers can tell a selection made
 				// for input from one the user made.
-				cxo = true;
+				bSetCheckedMarkupNodeCollapseStates = true;
 				SelectNodeForAnnotation(pAnnotation);
-				cxo = false;
+				bSetCheckedMarkupNodeCollapseStates = false;
 			}
 		}
 		#endregion

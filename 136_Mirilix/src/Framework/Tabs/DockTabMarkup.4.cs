@@ -55,14 +55,14 @@ namespace Mirilix.Framework.Tabs
                 int iWidth = int.Parse(pNode.FirstChild.Value);
                 pNode = pColumnNode.SelectSingleNode("Visible");
                 bool bVisible = (pNode != null) ? bool.Parse(pNode.FirstChild.Value) : true;
-                this.cvv.SetColumnProperties(iIndex, iWidth, bVisible);
+                this.tlView.SetColumnProperties(iIndex, iWidth, bVisible);
 
                 // The index comes from the settings file and may be outside the current column
                 // list. Out-of-range entries still go to SetColumnProperties, but they are not
                 // cached.
-                if (iIndex >= 0 && iIndex < this.cvv.TLColumns.Count)
+                if (iIndex >= 0 && iIndex < this.tlView.TLColumns.Count)
                 {
-                    TLColumn pColumn = this.cvv.TLColumns[iIndex];
+                    TLColumn pColumn = this.tlView.TLColumns[iIndex];
                     this.SetColumnWidthCache(pColumn.SerializationKey, iWidth);
                 }
             }
@@ -75,7 +75,7 @@ namespace Mirilix.Framework.Tabs
         {
             XmlNode pNode = pXmlNode.SelectSingleNode("ActiveColumn");
             // When no ActiveColumn setting exists, the column at index 1 becomes active.
-            this.cvv.ActiveColumnIndex = (pNode != null) ? int.Parse(pNode.FirstChild.Value) : 1;
+            this.tlView.ActiveColumnIndex = (pNode != null) ? int.Parse(pNode.FirstChild.Value) : 1;
             pNode = pXmlNode.SelectSingleNode("ColumnWidths");
 
             // If the old ColumnWidths element is present, it takes priority. The Columns and
@@ -98,7 +98,7 @@ namespace Mirilix.Framework.Tabs
                 {
                     oSerializationKeyToColumn = new Dictionary<string, TLColumn>();
 
-                    foreach (TLColumn pColumn in this.cvv.TLColumns)
+                    foreach (TLColumn pColumn in this.tlView.TLColumns)
                     {
                         oSerializationKeyToColumn[pColumn.SerializationKey] = pColumn;
                     }
@@ -141,7 +141,7 @@ namespace Mirilix.Framework.Tabs
                 {
                     // The saved order replaces the current order completely. Keys it does not list
                     // are appended by key when RebuildColumnOrder runs.
-                    this.cwu.Clear();
+                    this.columnOrder.Clear();
                     pColumnNodes = pNode.SelectNodes("Column");
 
                     foreach (XmlNode pColumnNode in pColumnNodes)
@@ -150,7 +150,7 @@ namespace Mirilix.Framework.Tabs
 
                         pNode = pColumnNode.Attributes.GetNamedItem("Key");
                         strKey = pNode.FirstChild.Value;
-                        this.cwu.Add(strKey);
+                        this.columnOrder.Add(strKey);
                     }
                 }
             }
@@ -179,14 +179,14 @@ namespace Mirilix.Framework.Tabs
             base.LoadUserSettings(pXmlNode);
 
             // Rebuild
-            if (this.cwa != null)
+            if (this.m_oDocContext != null)
             {
-                this.RebuildMarkupList(this.cwa);
+                this.RebuildMarkupList(this.m_oDocContext);
             }
             else
             {
                 this.RebuildMarkupList(null);
-                this.cvv.RebuildLocations(true);
+                this.tlView.RebuildLocations(true);
             }
         }
 
@@ -195,19 +195,19 @@ namespace Mirilix.Framework.Tabs
         /// </summary>
         public override void SaveUserSettings(XmlTextWriter pXmlTextWriter)
         {
-            pXmlTextWriter.WriteElementString("ActiveColumn", this.cvv.ActiveColumnIndex.ToString());
+            pXmlTextWriter.WriteElementString("ActiveColumn", this.tlView.ActiveColumnIndex.ToString());
 
             // This dictionary is filled but not read while saving.
             Dictionary<string, TLColumn> oSerializationKeyToColumn = new Dictionary<string, TLColumn>();
 
-            foreach (TLColumn pColumn in this.cvv.TLColumns)
+            foreach (TLColumn pColumn in this.tlView.TLColumns)
             {
                 oSerializationKeyToColumn[pColumn.SerializationKey] = pColumn;
             }
 
             pXmlTextWriter.WriteStartElement("Columns");
 
-            foreach (TLColumn pColumn in this.cvv.TLColumns)
+            foreach (TLColumn pColumn in this.tlView.TLColumns)
             {
                 // Remember, the column's Width and Visible properties are the source of truth.
                 // The ColumnWidths and ColumnVisible dictionaries are a vestige from 11.3 builds
@@ -247,7 +247,7 @@ namespace Mirilix.Framework.Tabs
             pXmlTextWriter.WriteStartElement("DisplayOrder");
             // The display order is written as a separate list of keys, so the order survives even
             // for columns that do not exist when the settings are loaded.
-            foreach (string strKey in this.cwu)
+            foreach (string strKey in this.columnOrder)
             {
                 pXmlTextWriter.WriteStartElement("Column");
                 pXmlTextWriter.WriteAttributeString("Key", strKey);
@@ -290,9 +290,9 @@ namespace Mirilix.Framework.Tabs
 
             // With no active context, or with no open documents, the stale context is dropped and
             // the whole tab is disabled before any controls are updated.
-            if (this.cwa == null || Redline.Core.Documents.Count == 0)
+            if (this.m_oDocContext == null || Redline.Core.Documents.Count == 0)
             {
-                this.cwa = null;
+                this.m_oDocContext = null;
                 Redline.Core.FeatureManager["Markup.Hide"].Enabled = false;
 
                 this.Enabled = false;
@@ -301,19 +301,19 @@ namespace Mirilix.Framework.Tabs
             else
             {
                 // If there is an outstanding LoadAnnotations request, then the annotations have not been loaded.  In this case, we need to disable the markup tab.
-                bDocLoadAnnotationsComplete = Redline.Core.AnnotationManager.GetLoadStatus(this.cwa.Document) == AnnotationManager.LoadStatus.Complete;
+                bDocLoadAnnotationsComplete = Redline.Core.AnnotationManager.GetLoadStatus(this.m_oDocContext.Document) == AnnotationManager.LoadStatus.Complete;
                 Redline.Core.FeatureManager["Markup.Hide"].Enabled = bDocLoadAnnotationsComplete;
                 this.Enabled = bDocLoadAnnotationsComplete;
             }
 
             // The previous and next buttons are enabled only when the view reports a neighbouring
             // node in that direction.
-            this.cxc.Enabled = this.cvv.PrevNode != null;
-            this.cxd.Enabled = this.cvv.NextNode != null;
-            this.cxf.Enabled = this.cxe.Checked;
+            this.m_oPrevious.Enabled = this.tlView.PrevNode != null;
+            this.m_oNext.Enabled = this.tlView.NextNode != null;
+            this.m_oClear.Enabled = this.m_oFilter.Checked;
 
             // Set column check marks in dropdown menu
-            foreach (ToolStripItem pSubItem in this.cxh.DropDownItems)
+            foreach (ToolStripItem pSubItem in this.m_oColumnsBtn.DropDownItems)
             {
                 ToolStripMenuItem pToolStripMenu = pSubItem as ToolStripMenuItem;
 
@@ -345,13 +345,13 @@ namespace Mirilix.Framework.Tabs
             // Consolidate columns based on Key
             Dictionary<string, TLColumn> htyColumns = new Dictionary<string, TLColumn>();
 
-            foreach (TLColumn pColumn in this.cvv.TLColumns)
+            foreach (TLColumn pColumn in this.tlView.TLColumns)
             {
                 htyColumns[pColumn.SerializationKey] = pColumn;
             }
 
             // Clear out the display order
-            this.cwu.Clear();
+            this.columnOrder.Clear();
 
             // Set the display order
             for (int i = 0; i < pData.Count; i++)
@@ -361,7 +361,7 @@ namespace Mirilix.Framework.Tabs
 
                 // Every key is kept in the order list, even one with no current column, so that a
                 // column created later is placed by it.
-                this.cwu.Add(strKey);
+                this.columnOrder.Add(strKey);
 
                 // Set visibility
                 bool bVisible = pColumnItem.Visible;
@@ -379,20 +379,20 @@ namespace Mirilix.Framework.Tabs
                 }
             }
 
-            this.RebuildMarkupList(this.cwa);
+            this.RebuildMarkupList(this.m_oDocContext);
             Redline.Core.RefreshDisplay();
         }
 
         private void SetColumnWidthCache(string strKey, int iWidth)
         {
-            this.cwc[strKey] = iWidth;
+            this.dNodeIndex[strKey] = iWidth;
         }
 
         private int GetColumnWidthCache(string strKey)
         {
             int iWidth;
 
-            if (this.cwc.TryGetValue(strKey, out iWidth))
+            if (this.dNodeIndex.TryGetValue(strKey, out iWidth))
             {
                 return iWidth;
             }
@@ -403,7 +403,7 @@ namespace Mirilix.Framework.Tabs
 
         private void SetColumnVisibleCache(string strKey, bool bVisible)
         {
-            this.cwd[strKey] = bVisible;
+            this.dNodeCollapsed[strKey] = bVisible;
         }
 
         /// <summary>
@@ -414,7 +414,7 @@ namespace Mirilix.Framework.Tabs
         {
             bool bVisible;
 
-            if (this.cwd.TryGetValue(pKey, out bVisible))
+            if (this.dNodeCollapsed.TryGetValue(pKey, out bVisible))
             {
                 return bVisible;
             }
@@ -424,15 +424,15 @@ namespace Mirilix.Framework.Tabs
 
         public void RebuildColumnDropDown()
         {
-            this.cxh.DropDownItems.Clear();
+            this.m_oColumnsBtn.DropDownItems.Clear();
 
-            foreach (TLColumn pColumn in this.cvv.TLColumns)
+            foreach (TLColumn pColumn in this.tlView.TLColumns)
             {
                 ToolStripMenuItem pMenuItem = new ToolStripMenuItem(pColumn.Text, null, this.OnColumnMenuItemClick);
                 pMenuItem.ForeColor = ColorUtil.BB_COLOR_TABLE.ForeColor;
                 pMenuItem.Tag = pColumn;
                 pMenuItem.Checked = pColumn.Visible;
-                this.cxh.DropDownItems.Add(pMenuItem);
+                this.m_oColumnsBtn.DropDownItems.Add(pMenuItem);
             }
         }
 
@@ -445,27 +445,27 @@ namespace Mirilix.Framework.Tabs
             TLColumn pColumn = pMenuItem.Tag as TLColumn;
 
             // Can't Hide active column
-            if (this.cvv.ActiveColumn == pColumn)
+            if (this.tlView.ActiveColumn == pColumn)
             {
                 // Change active column
-                foreach (TLColumn pTLColumn in this.cvv.TLColumns)
+                foreach (TLColumn pTLColumn in this.tlView.TLColumns)
                 {
                     if (pTLColumn != pColumn && pTLColumn.Visible)
                     {
-                        this.cvv.ActiveColumn = pTLColumn;
+                        this.tlView.ActiveColumn = pTLColumn;
                         break;
                     }
                 }
             }
 
             // Recheck for active
-            if (this.cvv.ActiveColumn != pColumn)
+            if (this.tlView.ActiveColumn != pColumn)
             {
                 // This toggles the column. The same click shows a hidden column, in which case the
                 // check above never matches.
                 pColumn.Visible = !pColumn.Visible;
 
-                this.cvv.RebuildLocations(true);
+                this.tlView.RebuildLocations(true);
                 this.RefreshDisplayAll();
             }
             else
@@ -483,7 +483,7 @@ namespace Mirilix.Framework.Tabs
             // Consolidate columns based on Key
             Dictionary<string, TLColumn> htyColumns = new Dictionary<string, TLColumn>();
 
-            foreach (TLColumn pColumn in this.cvv.TLColumns)
+            foreach (TLColumn pColumn in this.tlView.TLColumns)
             {
                 htyColumns[pColumn.SerializationKey] = pColumn;
             }
@@ -494,7 +494,7 @@ namespace Mirilix.Framework.Tabs
 
             // Keys that appear more than once, or that match no column, are skipped: a key is
             // removed from the lookup after its first use.
-            foreach (String key in this.cwu)
+            foreach (String key in this.columnOrder)
             {
                 if (htyColumns.TryGetValue(key, out pkColumn))
                 {
@@ -513,7 +513,7 @@ namespace Mirilix.Framework.Tabs
                 colSortedColumns.AddRange(pColumns);
             }
 
-            this.cvv.TLColumns = colSortedColumns;
+            this.tlView.TLColumns = colSortedColumns;
         }
 
         /// <summary>
@@ -522,11 +522,11 @@ namespace Mirilix.Framework.Tabs
         /// </summary>
         private void UpdateDisplayOrderFromColumns()
         {
-            this.cwu.Clear();
+            this.columnOrder.Clear();
 
-            foreach (TLColumn pColumn in this.cvv.TLColumns)
+            foreach (TLColumn pColumn in this.tlView.TLColumns)
             {
-                this.cwu.Add(pColumn.SerializationKey);
+                this.columnOrder.Add(pColumn.SerializationKey);
             }
 
             this.RebuildColumnDropDown();
@@ -548,15 +548,15 @@ namespace Mirilix.Framework.Tabs
         public void RebuildMarkupList(DocumentContext pDocumentContext)
         {
             // Check if currently rebuilding
-            if (this.cvx)
+            if (this.bDeletingAnnot)
             {
                 // Set pending
-                this.cvy = true;
+                this.bUpdateMarkupList = true;
                 return;
             }
 
             // Save the nodes that are expanded so that we can try to restore this state later on
-            List<TLNode> oExpandedNodes = this.cvv.GetExpandedNodes(null);
+            List<TLNode> oExpandedNodes = this.tlView.GetExpandedNodes(null);
 
             HashSet<int> oExpandedGroupHashes = new HashSet<int>();
 
@@ -569,19 +569,19 @@ namespace Mirilix.Framework.Tabs
             }
 
             // Clean out root nodes
-            this.cvv.ClearAutoNodes(false);
+            this.tlView.ClearAutoNodes(false);
 
             // Clear out the markup Array list.
-            this.cwb.Clear();
+            this.lMarkups.Clear();
 
             // (Possibly) clear the search box.
-            if (!this.cxl && !string.IsNullOrEmpty(this.cxg.Text))
+            if (!this.bInSearchMode && !string.IsNullOrEmpty(this.m_oSearchBox.Text))
             {
-                this.cxg.Text = string.Empty;
+                this.m_oSearchBox.Text = string.Empty;
             }
 
             //store the last know width values of the columns
-            foreach (TLColumn oTLColumn in this.cvv.TLColumns)
+            foreach (TLColumn oTLColumn in this.tlView.TLColumns)
             {
                 this.SetColumnWidthCache(oTLColumn.SerializationKey, oTLColumn.Width);
                 this.SetColumnVisibleCache(oTLColumn.SerializationKey, oTLColumn.Visible);
@@ -631,14 +631,14 @@ namespace Mirilix.Framework.Tabs
                     // (DisplayOrder == i), not by key. When the catalog shrinks, only the trailing
                     // columns are dropped and the remaining ones are re-pointed at their new
                     // items.
-                    if (this.cwt.Count > iMarkupListCount)
+                    if (this.lastVisible.Count > iMarkupListCount)
                     {
                         // Remove cols from the end of the list.
-                        for (int i = this.cwt.Count - 1; i >= iMarkupListCount; i--)
+                        for (int i = this.lastVisible.Count - 1; i >= iMarkupListCount; i--)
                         {
-                            TLColumn pRemoveCol = this.cwt[i];
-                            this.cwt.RemoveAt(i);
-                            this.cvv.DeleteColumn(pRemoveCol);
+                            TLColumn pRemoveCol = this.lastVisible[i];
+                            this.lastVisible.RemoveAt(i);
+                            this.tlView.DeleteColumn(pRemoveCol);
                             if (oMarkupFilterInfo != null)
                             {
                                 // Filter data for a deleted column is dropped with the column, so
@@ -656,7 +656,7 @@ namespace Mirilix.Framework.Tabs
 
                         //check to see if the column was already added
                         bool bAlreadyAdded = false;
-                        foreach (TLColumn oTLColumn in this.cvv.TLColumns)
+                        foreach (TLColumn oTLColumn in this.tlView.TLColumns)
                         {
                             pUserDefColumn = oTLColumn as TLColumnUserDefined;
                             if (pUserDefColumn != null && pUserDefColumn.DisplayOrder == i)
@@ -674,8 +674,8 @@ namespace Mirilix.Framework.Tabs
 
                             //add the data to the column list
                             pUserColumn = new TLColumnUserDefined(i, pColumnItem, iUserDefWidth, bVisible, false);
-                            this.cvv.AddColumn(pUserColumn);
-                            this.cwt.Add(pUserColumn);
+                            this.tlView.AddColumn(pUserColumn);
+                            this.lastVisible.Add(pUserColumn);
 
                             if (oMarkupFilterInfo != null)
                             {
@@ -684,14 +684,14 @@ namespace Mirilix.Framework.Tabs
                         }
                     }
                 }
-                else if (this.cwt != null) // No columns
+                else if (this.lastVisible != null) // No columns
                 {
-                    foreach (TLColumn pCol in this.cwt)
+                    foreach (TLColumn pCol in this.lastVisible)
                     {
-                        this.cvv.DeleteColumn(pCol);
+                        this.tlView.DeleteColumn(pCol);
                     }
 
-                    this.cwt.Clear(); //forget the user data columns
+                    this.lastVisible.Clear(); //forget the user data columns
                 }
 
                 // This must run after the user columns are added or removed, so that newly added
@@ -705,7 +705,7 @@ namespace Mirilix.Framework.Tabs
                 if (pDocumentContext == null)
                 {
                     // No context? Clear out markup list into empty list
-                    this.cvv.ClearAutoNodes(true);
+                    this.tlView.ClearAutoNodes(true);
                     return;
                 }
 
@@ -713,12 +713,12 @@ namespace Mirilix.Framework.Tabs
                 // reapplied to the new nodes once Rebuild has run.
                 List<Annotation> oSelectedAnnotations = pDocumentContext.ActiveAnnotations;
 
-                this.cvv.FilteringEnabled = oMarkupFilterInfo.FilteringEnabled;
-                this.cxe.Checked = oMarkupFilterInfo.FilteringEnabled;
-                this.cxe.Enabled = !oMarkupFilterInfo.FilterAll;
+                this.tlView.FilteringEnabled = oMarkupFilterInfo.FilteringEnabled;
+                this.m_oFilter.Checked = oMarkupFilterInfo.FilteringEnabled;
+                this.m_oFilter.Enabled = !oMarkupFilterInfo.FilterAll;
                 Redline.Core.FeatureManager["Markup.Hide"].Checked = oMarkupFilterInfo.FilterAll;
 
-                foreach (TLColumn oColumn in this.cvv.TLColumns)
+                foreach (TLColumn oColumn in this.tlView.TLColumns)
                 {
                     if (oMarkupFilterInfo.FilteringEnabled)
                     {
@@ -792,7 +792,7 @@ namespace Mirilix.Framework.Tabs
                                     this.SetAnnotationFiltered(pAnnMarkup, bHidden);
 
                                     // Add to list
-                                    this.cvv.AddAutoNode(pGroupNode);
+                                    this.tlView.AddAutoNode(pGroupNode);
 
                                     iHashCode = (pGroupNode.NestingNode as GroupNestingNode).GetHashCode();
 
@@ -816,14 +816,14 @@ namespace Mirilix.Framework.Tabs
                                         pNode.Hidden = bHid;
                                         this.SetAnnotationFiltered(pAnnMarkup, bHid);
 
-                                        this.cvv.AddAutoNode(pNode);
+                                        this.tlView.AddAutoNode(pNode);
                                     }
                                 }
 
                                 // Every annotation that passes the first check is recorded,
                                 // including rows that were then hidden by a column filter and rows
                                 // for which CreateNode returned null.
-                                this.cwb.Add(pAnnMarkup);
+                                this.lMarkups.Add(pAnnMarkup);
                             }
                         }
                     }
@@ -833,15 +833,15 @@ namespace Mirilix.Framework.Tabs
                     this.ᐈ();
                 }
 
-                this.cvv.Rebuild(false);
+                this.tlView.Rebuild(false);
 
                 if (oSelectedAnnotations == null || oSelectedAnnotations.Count == 0)
                 {
-                    this.cvv.UpdateSelectedNode(null, false);
+                    this.tlView.UpdateSelectedNode(null, false);
                 }
                 else
                 {
-                    this.cvv.UpdateSelectedNodes(this.ᐆ(oSelectedAnnotations), false);
+                    this.tlView.UpdateSelectedNodes(this.ᐆ(oSelectedAnnotations), false);
                 }
 
                 // Finish rebuild
@@ -856,9 +856,9 @@ namespace Mirilix.Framework.Tabs
         private void OnDocumentLoaded(DradeZa.Document pDocument)
         {
             // Auto refresh markups
-            if (this.cwa != null && this.cwa.Document == pDocument)
+            if (this.m_oDocContext != null && this.m_oDocContext.Document == pDocument)
             {
-                this.RebuildMarkupList(this.cwa);
+                this.RebuildMarkupList(this.m_oDocContext);
                 // RebuildMarkupList already ends with RefreshDisplay, except when it returns early
                 // because a rebuild is in progress; this call still refreshes the controls in that
                 // case.
@@ -903,7 +903,7 @@ namespace Mirilix.Framework.Tabs
             {
                 // The new filter info is sized to the column count at creation time and is stored
                 // on the context, so each document keeps its own filters between rebuilds.
-                pMarkupFilterInfo = new MarkupFilterInfo(this.cvv.TLColumns.Count);
+                pMarkupFilterInfo = new MarkupFilterInfo(this.tlView.TLColumns.Count);
 
                 pDocumentContext.SetData("MarkupTabFilters", pMarkupFilterInfo);
             }

@@ -59,11 +59,11 @@ namespace Mirilix.Framework.Tabs
 			else
 				ᐁ(pLabel, pMarkup);
 
-			bool hidden = ᐁ(cwa, pLabel);
+			bool hidden = ᐁ(m_oDocContext, pLabel);
 			pLabel.Hidden = hidden;
 			ᐁ(pMarkup, hidden);
 
-			cvv.AddAutoNode(pLabel);
+			tlView.AddAutoNode(pLabel);
 
 			AddNestedChildNodes(pMarkup.GroupNesting.ChildNodes, pLabel);
 			// New group rows always start collapsed.
@@ -221,7 +221,7 @@ namespace Mirilix.Framework.Tabs
 								{
 									if(pNode.IsRootNode())
 									{// we want to remove the node before doing any other processing to save time
-										cvv.RemoveAutoNode(pNode, false);
+										tlView.RemoveAutoNode(pNode, false);
 									}
 
 									//Rebuilds the markup's nesting data structure
@@ -236,13 +236,13 @@ namespace Mirilix.Framework.Tabs
 										// The old position is kept so the rebuilt group goes back
 										// where it was instead of to the end; -1 means the group
 										// was not a top-level row and it is appended.
-										insertIndex = cvv.AutoNodes.IndexOf(pBaseLabel);
+										insertIndex = tlView.AutoNodes.IndexOf(pBaseLabel);
 
 										// Every descendant is gathered, including nested group
 										// rows, because selection and expansion are recorded by
 										// their GroupNestingNode and must be read before the rows
 										// are removed.
-										var children = cvv.GetChildNodesRecursive(pBaseLabel, true); // need all of these	because for the nested structure we still need to remove all of them when we dispose them
+										var children = tlView.GetChildNodesRecursive(pBaseLabel, true); // need all of these	because for the nested structure we still need to remove all of them when we dispose them
 
 										foreach(TLNode currentNode in children)
 										{
@@ -252,14 +252,14 @@ namespace Mirilix.Framework.Tabs
 											// carried over.
 											if(currentNode.NestingNode != null && currentNode.NestingNode is GroupNestingNode)
 											{
-												if(cvv.SelectedNodes.Contains(currentNode))
+												if(tlView.SelectedNodes.Contains(currentNode))
 													selectedNodes.Add(currentNode.NestingNode as GroupNestingNode);
 												if(currentNode.Children.Count > 0 && !currentNode.Collapsed)
 													expandedNodes.Add(currentNode.NestingNode as GroupNestingNode);
 											}
 										}
 
-										cvv.RemoveAutoNode(pBaseLabel, false);
+										tlView.RemoveAutoNode(pBaseLabel, false);
 									}
 
 
@@ -271,7 +271,7 @@ namespace Mirilix.Framework.Tabs
 										pBaseLabel = ᐊ(item);
 
 										if(pBaseLabel != null)
-											cvv.RemoveAutoNode(pBaseLabel, false);
+											tlView.RemoveAutoNode(pBaseLabel, false);
 									}
 
 									// The nesting structure may be missing after regrouping; it is
@@ -301,21 +301,21 @@ namespace Mirilix.Framework.Tabs
 										ᐁ(pBaseLabel, pMarkup);
 									
 
-									bool hidden = ᐁ(cwa, pBaseLabel);
+									bool hidden = ᐁ(m_oDocContext, pBaseLabel);
 									pBaseLabel.Hidden = hidden;
 									ᐁ(pMarkup, hidden);
 
 									if(insertIndex >= 0)
-										cvv.InsertAutoNode(insertIndex, pBaseLabel);
+										tlView.InsertAutoNode(insertIndex, pBaseLabel);
 									else
-										cvv.AddAutoNode(pBaseLabel);
+										tlView.AddAutoNode(pBaseLabel);
 									
 									if(pMarkup.GroupNesting != null)
 										AddNestedChildNodes(pMarkup.GroupNesting.ChildNodes, pBaseLabel);
 
 
 									//Handle node re-expanding and re-selecting
-									List<TLNode> allNesetdChildren = cvv.GetChildNodesRecursive(pBaseLabel, true);
+									List<TLNode> allNesetdChildren = tlView.GetChildNodesRecursive(pBaseLabel, true);
 
 									// Rows are matched back through their nesting node rather than
 									// by reference, because all the old TLNode objects were
@@ -336,7 +336,7 @@ namespace Mirilix.Framework.Tabs
 										}
 
 										if(nodesToReSelect.Count > 0)
-											cvv.UpdateSelectedNodes(nodesToReSelect, false);
+											tlView.UpdateSelectedNodes(nodesToReSelect, false);
 									}
 									
 
@@ -358,7 +358,7 @@ namespace Mirilix.Framework.Tabs
 									// move elsewhere; such empty group rows are cleared from the
 									// top level.
 									List<TLNode> nodesToRemove = new List<TLNode>();
-									foreach(TLNode tempNode in cvv.AutoNodes)
+									foreach(TLNode tempNode in tlView.AutoNodes)
 									{
 										if(tempNode.GroupTag != null && tempNode.ChildCount == 0)
 											nodesToRemove.Add(tempNode);
@@ -366,7 +366,7 @@ namespace Mirilix.Framework.Tabs
 
 									foreach(var node in nodesToRemove)
 									{
-										cvv.RemoveAutoNode(node, false);
+										tlView.RemoveAutoNode(node, false);
 									}
 									
 
@@ -380,20 +380,20 @@ namespace Mirilix.Framework.Tabs
 								if(pBaseLabel1 != null)
 								{
 									// If this item becomes a group, get rid of the node reference for it
-									cvv.RemoveAutoNode(pBaseLabel1, false);
+									tlView.RemoveAutoNode(pBaseLabel1, false);
 
 									//when the item becomes a child, we have to take it's children's nodes and add them back to the tree.
 									foreach(ALabel childNode in pBaseLabel1.Children)
 									{
 										AnnotationMarkup childMarkup = childNode.Tag as AnnotationMarkup;
 										if(childMarkup != null && !childMarkup.IsGroupedChild)
-											cvv.AddAutoNode(childNode);
+											tlView.AddAutoNode(childNode);
 									}
 								}
 								else if(pMarkup.InReplyTo == null)
 								{
 									bool found = false;
-									foreach(ALabel autoNode in cvv.AutoNodes)
+									foreach(ALabel autoNode in tlView.AutoNodes)
 									{
 										if(autoNode.ChildCount > 0 && autoNode.Children.Contains(pNode))
 										{
@@ -402,7 +402,7 @@ namespace Mirilix.Framework.Tabs
 										}
 									}
 									if(found)
-										cvv.AddAutoNode(pNode);
+										tlView.AddAutoNode(pNode);
 								}
 							}
 
@@ -411,7 +411,7 @@ namespace Mirilix.Framework.Tabs
 							// Only markups that are not replies, or are grouped children, are checked against the filter
 							if(pMarkup.InReplyTo == null || pMarkup.IsGroupedChild)
 							{
-								bool hidden = Filter3(cwa, pMarkup);
+								bool hidden = Filter3(m_oDocContext, pMarkup);
 								pNode.Hidden = hidden;
 								ᐁ(pMarkup, hidden);
 							}
@@ -423,7 +423,7 @@ namespace Mirilix.Framework.Tabs
 							{
 								bool treeReordered = false;
 
-								ATLSubItem theSubtlabel = pNode.GetSubItem(cvv.ActiveColumnIndex);
+								ATLSubItem theSubtlabel = pNode.GetSubItem(tlView.ActiveColumnIndex);
 								if(theSubtlabel != null)
 								{
 									string text = theSubtlabel.GetCaptionString();
@@ -475,19 +475,19 @@ namespace Mirilix.Framework.Tabs
 						{
 							var existingNode = FindNode(pMarkup);
 							if(existingNode != null)
-								cvv.RemoveAutoNode(existingNode, false);
+								tlView.RemoveAutoNode(existingNode, false);
 							pNode = CreateNode(pMarkup, true);
 							if(pNode != null)
 							{
-								bool hidden = Filter3(cwa, pMarkup);
+								bool hidden = Filter3(m_oDocContext, pMarkup);
 								pNode.Hidden = hidden;
 								ᐁ(pMarkup, hidden);
-								cvv.AddAutoNode(pNode);
+								tlView.AddAutoNode(pNode);
 
 							}
 
-							if (!cwb.Contains(pMarkup))
-								cwb.Add(pMarkup);
+							if (!lMarkups.Contains(pMarkup))
+								lMarkups.Add(pMarkup);
 							return;
 						}
 					}
@@ -495,7 +495,7 @@ namespace Mirilix.Framework.Tabs
 					{
 						TLNode pBaseLabel = ᐊ(pMarkup);
 						if(pBaseLabel != null)
-							cvv.RemoveAutoNode(pBaseLabel, false);
+							tlView.RemoveAutoNode(pBaseLabel, false);
 						// Measure-count parents are shown as an ordinary top-level row with
 						// replies and not as a nested group.
 						if(!(pMarkup is AnnotationMeasureCount))
@@ -520,16 +520,16 @@ namespace Mirilix.Framework.Tabs
 							else
 								ᐁ(pBaseLabel, pMarkup);
 
-							bool hidden = ᐁ(cwa, pBaseLabel);
+							bool hidden = ᐁ(m_oDocContext, pBaseLabel);
 							pBaseLabel.Hidden = hidden;
 							ᐁ(pMarkup, hidden);
 
 							// CachedNodeLocationIndex puts the rebuilt row back at its earlier
 							// position; a negative value appends it.
 							if(CachedNodeLocationIndex >= 0)
-								cvv.InsertAutoNode(CachedNodeLocationIndex, pBaseLabel);
+								tlView.InsertAutoNode(CachedNodeLocationIndex, pBaseLabel);
 							else
-								cvv.AddAutoNode(pBaseLabel);
+								tlView.AddAutoNode(pBaseLabel);
 
 							AddNestedChildNodes(pMarkup.GroupNesting.ChildNodes, pBaseLabel);
 							return;
@@ -539,10 +539,10 @@ namespace Mirilix.Framework.Tabs
 						ALabel pNewNode = CreateNode(pMarkup, true);
 						if(pNewNode != null)
 						{
-							bool hidden = Filter3(cwa, pMarkup);
+							bool hidden = Filter3(m_oDocContext, pMarkup);
 							pNewNode.Hidden = hidden;
 							ᐁ(pMarkup, hidden);
-							cvv.AddAutoNode(pNewNode);
+							tlView.AddAutoNode(pNewNode);
 						}
 					}
 				}
@@ -618,9 +618,9 @@ namespace Mirilix.Framework.Tabs
 					var pNode1 = FindNode(pMarkup);
 					// A leaf markup that still has a top-level row loses it, so the markup is not
 					// listed twice.
-					if(pNode1 != null && cvv.AutoNodes.Contains(pNode1))
+					if(pNode1 != null && tlView.AutoNodes.Contains(pNode1))
 					{
-						cvv.RemoveAutoNode(pNode1, false);
+						tlView.RemoveAutoNode(pNode1, false);
 					}
 					if(pMarkup != null)
 					{

@@ -14,7 +14,7 @@ namespace Mirilix.Framework.Tabs
 	public partial class DockTabMarkup : DockTab
 	{
 		/// <summary>
-		/// Adds one sub-item per column in this.cvv.TLColumns order, so the cells line up with the
+		/// Adds one sub-item per column in this.tlView.TLColumns order, so the cells line up with the
 		/// header; a column that matches no branch adds nothing and shifts every later cell left.
 		/// </summary>
 		private void AddSubItems(Mirilix.Utilities.GUI.TreeListView.TLNode node, DradeZa.Annotations.AnnotationMarkup markup)
@@ -53,9 +53,9 @@ namespace Mirilix.Framework.Tabs
 			float wallAreaValue = 0f;
 			int wallAreaKind;
 			MarkupData.GetMeasureWallArea(markup, out wallAreaText, out wallAreaValue, out wallAreaKind);
-			foreach (Mirilix.Utilities.GUI.TreeListView.TLColumn column in this.cvv.TLColumns)
+			foreach (Mirilix.Utilities.GUI.TreeListView.TLColumn column in this.tlView.TLColumns)
 			{
-				if (column == this.cwe)
+				if (column == this.m_oSubject)
 				{
 					// A non-empty group subject takes precedence over the markup's own subject.
 					if (!(node.GroupSubject == ""))
@@ -67,18 +67,18 @@ namespace Mirilix.Framework.Tabs
 						node.AddSubItem(new Mirilix.Utilities.GUI.TreeListView.TLSubItemTextbox(markup.Subject, false));
 					}
 				}
-				else if (column == this.cwf)
+				else if (column == this.m_oPage)
 				{
 					// Both page cells carry the zero-based page index; only the shown text
 					// differs, here the page label and there the index plus one (index 0 shows
 					// "1").
 					node.AddSubItem(new TLSubItemPageBox(string.Concat(Mirilix.Properties.Resources.StrPage, " ", markup.Page.PageLabel(true)), markup.Page.Index));
 				}
-				else if (column == this.cwg)
+				else if (column == this.m_oPageIndex)
 				{
 					node.AddSubItem(new TLSubItemPageBox((markup.Page.Index + 1).ToString(), markup.Page.Index));
 				}
-				else if (column == this.cwh)
+				else if (column == this.m_oLock)
 				{
 					// A read-only markup shows as locked and its lock box is created read-only as
 					// well.
@@ -91,7 +91,7 @@ namespace Mirilix.Framework.Tabs
 					}
 					node.AddSubItem(lockBox);
 				}
-				else if (column == this.cwi)
+				else if (column == this.m_oStatus)
 				{
 					TLStatusHistoryCombobox statusCombobox = new TLStatusHistoryCombobox(markup);
 					if (markup.IsGroupedChild)
@@ -100,7 +100,7 @@ namespace Mirilix.Framework.Tabs
 					}
 					node.AddSubItem(statusCombobox);
 				}
-				else if (column == this.cwj)
+				else if (column == this.m_oCheckmark)
 				{
 					Mirilix.Utilities.GUI.TreeListView.TLSubItemCheckbox checkbox = new Mirilix.Utilities.GUI.TreeListView.TLSubItemCheckbox(markup.Checked);
 					if (markup.IsGroupedChild)
@@ -109,7 +109,7 @@ namespace Mirilix.Framework.Tabs
 					}
 					node.AddSubItem(checkbox);
 				}
-				else if (column == this.cwk)
+				else if (column == this.m_oAuthor)
 				{
 					Mirilix.Utilities.GUI.TreeListView.TLSubItemTextbox titleTextbox = new Mirilix.Utilities.GUI.TreeListView.TLSubItemTextbox(markup.Title, false);
 					if (markup.IsGroupedChild)
@@ -118,20 +118,20 @@ namespace Mirilix.Framework.Tabs
 					}
 					node.AddSubItem(titleTextbox);
 				}
-				else if (column == this.cwl)
+				else if (column == this.m_oDate)
 				{
 					// Modification and creation dates are always read-only, whatever the grouping.
 					Mirilix.Utilities.GUI.TreeListView.TLSubItemDate modDate = new Mirilix.Utilities.GUI.TreeListView.TLSubItemDate(markup.ModDate);
 					modDate.SetReadonly();
 					node.AddSubItem(modDate);
 				}
-				else if (column == this.cwm)
+				else if (column == this.m_oCreationDate)
 				{
 					Mirilix.Utilities.GUI.TreeListView.TLSubItemDate creationDate = new Mirilix.Utilities.GUI.TreeListView.TLSubItemDate(markup.CreationDate);
 					creationDate.SetReadonly();
 					node.AddSubItem(creationDate);
 				}
-				else if (column == this.cwn)
+				else if (column == this.m_oColor)
 				{
 					Mirilix.Utilities.GUI.TreeListView.TLSubItemColor colorItem = new Mirilix.Utilities.GUI.TreeListView.TLSubItemColor(markup.FilterColor.ToGDIColor());
 					// Only count markups map their count style to a swatch shape; a style not
@@ -174,25 +174,25 @@ namespace Mirilix.Framework.Tabs
 					}
 					node.AddSubItem(colorItem);
 				}
-				else if (column == this.cwo)
+				else if (column == this.m_oDisplayDateX)
 				{
 					// The third argument passes the grouped-child flag, so these cells are
 					// read-only for grouped children.
 					node.AddSubItem(new Mirilix.Utilities.GUI.TreeListView.TLSubItemTextbox(firstText, false, markup.IsGroupedChild));
 				}
-				else if (column == this.cwp)
+				else if (column == this.m_oDisplayDateY)
 				{
 					node.AddSubItem(new Mirilix.Utilities.GUI.TreeListView.TLSubItemTextbox(secondText, false, markup.IsGroupedChild));
 				}
-				else if (column == this.cwq)
+				else if (column == this.m_oWidth)
 				{
 					node.AddSubItem(new Mirilix.Utilities.GUI.TreeListView.TLSubItemTextbox(thirdText, false, markup.IsGroupedChild));
 				}
-				else if (column == this.cwr)
+				else if (column == this.m_oHeight)
 				{
 					node.AddSubItem(new Mirilix.Utilities.GUI.TreeListView.TLSubItemTextbox(fourthText, false, markup.IsGroupedChild));
 				}
-				else if (column == this.cws)
+				else if (column == this.m_oComments)
 				{
 					// The preference picks between plain contents and rich text for the comments
 					// column.
@@ -205,33 +205,33 @@ namespace Mirilix.Framework.Tabs
 						node.AddSubItem(new TLSubItemRichTextbox(markup.RichText, markup.IsGroupedChild));
 					}
 				}
-				else if (column == this.ᐐ)
+				else if (column == this.m_oLength)
 				{
 					node.AddSubItem(new TLSubItemMeasure(lengthText, lengthValue, lengthKind));
 				}
-				else if (column == this.ᐑ)
+				else if (column == this.m_oArea)
 				{
 					node.AddSubItem(new TLSubItemMeasure(areaText, areaValue, areaKind));
 				}
-				else if (column == this.ᐕ)
+				else if (column == this.m_oWallArea)
 				{
 					node.AddSubItem(new TLSubItemMeasure(wallAreaText, wallAreaValue, wallAreaKind));
 				}
-				else if (column != this.ᐖ)
+				else if (column != this.m_oDepth)
 				{
-					if (column == this.ᐒ)
+					if (column == this.m_oVolume)
 					{
 						node.AddSubItem(new TLSubItemMeasure(volumeText, volumeValue, volumeKind));
 					}
-					else if (column == this.ᐓ)
+					else if (column == this.m_oCount)
 					{
 						node.AddSubItem(new TLSubItemMeasure(countText, countValue, countKind));
 					}
-					else if (column == this.ᐔ)
+					else if (column == this.m_oMeasurement)
 					{
 						node.AddSubItem(new TLSubItemMeasure(measureText, measureValue, measureKind));
 					}
-					else if (column == this.ᐗ)
+					else if (column == this.m_oLabel)
 					{
 						bool isMeasure = markup.IsMeasure;
 						// Non-measurement markups show an empty, read-only label.
@@ -242,26 +242,26 @@ namespace Mirilix.Framework.Tabs
 							labelTextbox.SetReadonly();
 						}
 					}
-					else if (column != this.ᐘ)
+					else if (column != this.m_oSequence)
 					{
-						if (column == this.ᐙ)
+						if (column == this.m_o3D)
 						{
 							Mirilix.Utilities.GUI.TreeListView.TLSubItemTextbox viewTextbox = new Mirilix.Utilities.GUI.TreeListView.TLSubItemTextbox(markup.View3DName, false);
 							node.AddSubItem(viewTextbox);
 							viewTextbox.SetReadonly();
 						}
-						else if (column == this.ᐚ)
+						else if (column == this.m_oLayer)
 						{
 							node.AddSubItem(new TLSubItemLayer(markup, false, false, -1));
 						}
-						else if (column == this.ᐛ)
+						else if (column == this.m_oSpace)
 						{
 							string space = markup.GetSpace();
 							Mirilix.Utilities.GUI.TreeListView.TLSubItemTextbox spaceTextbox = new Mirilix.Utilities.GUI.TreeListView.TLSubItemTextbox(space, false);
 							node.AddSubItem(spaceTextbox);
 							spaceTextbox.SetReadonly();
 						}
-						else if (column == this.ᐜ)
+						else if (column == this.m_oCapture)
 						{
 							// Shows only whether any attachment exists, not how many.
 							TLSubItemCaptureBox captureBox = new TLSubItemCaptureBox((markup.Attachments.Count > 0));

@@ -24,12 +24,12 @@ namespace Mirilix.Framework.Tabs
 			// Draws the busy spinner over the list only while its timer runs, centred in the list
 			// and sized to a quarter of the list height, capped at 64; a 400 high list gives 64, a
 			// 200 high list gives 50.
-			if (cxn.Enabled) {
+			if (spinnerTimer.Enabled) {
 				int num = 64;
-				int width = Math.Min(((Control)cvv).Height / 4, num);
-				int x = ((Control)cvv).Width / 2;
-				int y = ((Control)cvv).Height / 2;
-				cxm.Draw(e.Graphics, ColorUtil.BB_COLOR_TABLE.PanelBackground, width, new Point(x, y), null);
+				int width = Math.Min(((Control)tlView).Height / 4, num);
+				int x = ((Control)tlView).Width / 2;
+				int y = ((Control)tlView).Height / 2;
+				spinner.Draw(e.Graphics, ColorUtil.BB_COLOR_TABLE.PanelBackground, width, new Point(x, y), null);
 			}
 		}
 
@@ -38,54 +38,54 @@ namespace Mirilix.Framework.Tabs
 		/// without waiting for the next paint.
 		/// </summary>
 		void OnSpinnerTimerTick(object sender, EventArgs e) {
-			cxm.Tick();
-			((Control)cvv).Refresh();
+			spinner.Tick();
+			((Control)tlView).Refresh();
 		}
 
 		void SuspendMarkupRebuild() {
-			cvv.SuspendRebuild();
+			tlView.SuspendRebuild();
 		}
 
 		void ResumeMarkupRebuild() {
-			cvv.ResumeRebuild();
+			tlView.ResumeRebuild();
 		}
 
 		void OnExpandAllClick(object sender, EventArgs e) {
-			cvv.UnCollapseAll();
+			tlView.UnCollapseAll();
 		}
 
 		void OnCollapseAllClick(object sender, EventArgs e) {
-			cvv.CollapseAll();
+			tlView.CollapseAll();
 		}
 
 		void OnPreviousClick(object sender, EventArgs e) {
-			cvv.Previous();
+			tlView.Previous();
 		}
 
 		void OnNextClick(object sender, EventArgs e) {
-			cvv.Next();
+			tlView.Next();
 		}
 
 		void OnToggleFilterClick(object sender, EventArgs e) {
 			// Clears any search text before flipping the filter, then always rebuilds the list,
 			// even when no document is current.
-			if (!string.IsNullOrEmpty(cxg.Text)) {
-				cxg.Text = string.Empty;
+			if (!string.IsNullOrEmpty(m_oSearchBox.Text)) {
+				m_oSearchBox.Text = string.Empty;
 			}
-			if (cwa != null) {
-				MarkupFilterInfo markupFilterInfo = ᐃ(cwa);
+			if (m_oDocContext != null) {
+				MarkupFilterInfo markupFilterInfo = ᐃ(m_oDocContext);
 				markupFilterInfo.FilteringEnabled = !markupFilterInfo.FilteringEnabled;
 			}
-			RebuildMarkupList(cwa);
+			RebuildMarkupList(m_oDocContext);
 			Redline.Core.DoViewRefresh();
 		}
 
 		void OnClearFilterClick(object sender, EventArgs e) {
 			// Does nothing when there is no current document, since there is no filter to clear.
-			if (cwa != null) {
-				MarkupFilterInfo markupFilterInfo = ᐃ(cwa);
+			if (m_oDocContext != null) {
+				MarkupFilterInfo markupFilterInfo = ᐃ(m_oDocContext);
 				markupFilterInfo.Clear();
-				RebuildMarkupList(cwa);
+				RebuildMarkupList(m_oDocContext);
 				Redline.Core.DoViewRefresh();
 			}
 		}
@@ -93,14 +93,14 @@ namespace Mirilix.Framework.Tabs
 		void OnSearchBoxParentChanged(object sender, EventArgs e) {
 			// The search box look can only be applied once the text box has a parent, so this
 			// waits for the parent to be set.
-			if (cxg.TextBox.Parent != null) {
-				TextBoxSearch.ConvertToSearchBox(cxg.TextBox);
+			if (m_oSearchBox.TextBox.Parent != null) {
+				TextBoxSearch.ConvertToSearchBox(m_oSearchBox.TextBox);
 			}
 		}
 
 		void OnFocusMarkupList(object sender, EventArgs e) {
-			if (!((Control)cvv).Focused) {
-				((Control)cvv).Focus();
+			if (!((Control)tlView).Focused) {
+				((Control)tlView).Focus();
 			}
 		}
 	}
