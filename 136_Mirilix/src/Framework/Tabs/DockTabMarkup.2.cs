@@ -49,7 +49,7 @@ namespace Mirilix.Framework.Tabs
 
 				MarkupFilterInfo filter;
 
-				filter = ᐃ(m_oDocContext);
+				filter = GetMarkupFilterInfo(m_oDocContext);
 
 				if (filter.FilteringEnabled || filter.FilterAll)
 				{
@@ -157,7 +157,7 @@ namespace Mirilix.Framework.Tabs
 					// new state on; group or header nodes change only in the list.
 					pVisibilityChanged = true;
 
-					ᐁ(annotation, hideCurrentNode);
+					SetAnnotationFiltered(annotation, hideCurrentNode);
 				}
 			}
 			bool found = !hideCurrentNode;
@@ -431,7 +431,7 @@ namespace Mirilix.Framework.Tabs
 				m_oDocContext.ActiveAnnotation = null;
 				Redline.Core.InputManager.CurrentInputAnnotation = null;
 
-				MarkupFilterInfo filter = ᐃ(m_oDocContext);
+				MarkupFilterInfo filter = GetMarkupFilterInfo(m_oDocContext);
 				filter.ToggleMarkups();
 
 				RebuildMarkupList(m_oDocContext);
@@ -841,11 +841,11 @@ namespace Mirilix.Framework.Tabs
 							break;
 							
 						case BatchAnnotationManager.AnnEventEnum.Update:
-							ᐃ(pAnnotation, out triggerRebuild);
+							UpdateNode(pAnnotation, out triggerRebuild);
 							break;
 							
 						case BatchAnnotationManager.AnnEventEnum.UpdateParent:
-							ᐃ(pAnnotation, out triggerRebuild);
+							UpdateNode(pAnnotation, out triggerRebuild);
 							break;
 					}
 
@@ -871,7 +871,7 @@ namespace Mirilix.Framework.Tabs
 
 			if (Redline.Core.ActiveDocumentContext.SelectedInGroupAnnotationsCount == 0)
 			{
-				List<TLNode> nodes = ᐆ(activeAnnots);
+				List<TLNode> nodes = FindNodes(activeAnnots);
 				tlView.UpdateSelectedNodes(nodes, false);
 				if (nodes.Count == 1)
 				{
@@ -880,7 +880,7 @@ namespace Mirilix.Framework.Tabs
 			}
 			else
 			{
-				List<TLNode> groupNodes = ᐆ(Redline.Core.ActiveDocumentContext.SelectedInGroupAnnotations);
+				List<TLNode> groupNodes = FindNodes(Redline.Core.ActiveDocumentContext.SelectedInGroupAnnotations);
 				bool flag = false;
 				foreach (TLNode node in groupNodes)
 				{
@@ -1123,7 +1123,7 @@ namespace Mirilix.Framework.Tabs
 				}
 				else
 				{
-					List<TLNode> nodes = ᐆ(pAnnotations);
+					List<TLNode> nodes = FindNodes(pAnnotations);
 					// When the lookup finds nothing, nodes are matched again by tag directly,
 					// taking at most one node per annotation.
 					if (nodes.Count == 0)
@@ -1233,7 +1233,7 @@ namespace Mirilix.Framework.Tabs
 
 			if (m_oDocContext == pContext)
 			{
-				ᐉ();
+				StopRefreshTimer();
 				tlView.ClearAutoNodes(false);
 				RefreshDisplay();
 			}
@@ -1243,7 +1243,7 @@ namespace Mirilix.Framework.Tabs
 		{
 
 			// clear the last one
-			ᐉ();
+			StopRefreshTimer();
 			// update, but don't set tag info
 			m_oDocContext = pContext;
 			// A context that is set but not yet opened gets no rebuild here; the rebuild waits for
@@ -1330,7 +1330,7 @@ namespace Mirilix.Framework.Tabs
 		private void UpdateAnnotationNode(DradeZa.Annotations.Annotation pAnnotation)
 		{
 			bool triggerRebuild;
-			this.ᐃ(pAnnotation, out triggerRebuild);
+			this.UpdateNode(pAnnotation, out triggerRebuild);
 
 			// A full rebuild only when the node update says layout changed; otherwise a repaint.
 			if (triggerRebuild)
@@ -1365,7 +1365,7 @@ namespace Mirilix.Framework.Tabs
 
 		private	void PasteAnnotationNodes(System.Collections.Generic.List<DradeZa.Annotations.Annotation> pAnnotations)
 		{
-			this.ᐅ(pAnnotations);
+			this.AddMarkup(pAnnotations);
 		}
 
 		private void OnAnnotationSelectedForInput(Annotation pAnnotation)

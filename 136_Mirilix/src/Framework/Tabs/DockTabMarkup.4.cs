@@ -735,7 +735,7 @@ namespace Mirilix.Framework.Tabs
                 // Only allow the annotation markup list to use the document content.
                 if (Redline.Core.AnnotationManager.LoadAnnotationsStart(pDoc) == AnnotationManager.LoadStatus.Complete)
                 {
-                    this.ᐉ();
+                    this.StopRefreshTimer();
 
                     foreach (Page pPage in pDoc.DocCatalog.Pages)
                     {
@@ -745,7 +745,7 @@ namespace Mirilix.Framework.Tabs
                         {
                             pAnnMarkup = iAnnot as AnnotationMarkup;
 
-                            if (this.ᐁ(iAnnot, false, false)) // out of filtering
+                            if (this.Matches(iAnnot, false, false)) // out of filtering
                             {
                                 // A grouped parent becomes one expandable row only when it is
                                 // flagged to be treated as a group. Any other annotation,
@@ -777,15 +777,15 @@ namespace Mirilix.Framework.Tabs
                                     // Fill in the cells
                                     if (this.CheckCreateGroupSubItems(pAnnMarkup))
                                     {
-                                        this.ᐁ(pGroupNode, pAnnMarkup.GroupNesting, pAnnMarkup, true);
+                                        this.AddGroupSubItems(pGroupNode, pAnnMarkup.GroupNesting, pAnnMarkup, true);
                                     }
                                     else
                                     {
-                                        this.ᐁ(pGroupNode, pAnnMarkup);
+                                        this.AddSubItems(pGroupNode, pAnnMarkup);
                                     }
 
                                     // Filter
-                                    bHidden = this.ᐁ(pDocumentContext, pGroupNode);
+                                    bHidden = this.Filter(pDocumentContext, pGroupNode);
                                     pGroupNode.Hidden = bHidden;
 
                                     // Filter all grouped children too.
@@ -796,7 +796,7 @@ namespace Mirilix.Framework.Tabs
 
                                     iHashCode = (pGroupNode.NestingNode as GroupNestingNode).GetHashCode();
 
-                                    this.ᐁ(pAnnMarkup.GroupNesting.ChildNodes, pGroupNode, oExpandedGroupHashes);
+                                    this.AddNestedChildNodes(pAnnMarkup.GroupNesting.ChildNodes, pGroupNode, oExpandedGroupHashes);
 
                                     // A group whose nesting node was expanded before the rebuild
                                     // is reopened. All other groups keep the collapsed state the
@@ -830,7 +830,7 @@ namespace Mirilix.Framework.Tabs
                 }
                 else
                 {
-                    this.ᐈ();
+                    this.StartRefreshTimer();
                 }
 
                 this.tlView.Rebuild(false);
@@ -841,7 +841,7 @@ namespace Mirilix.Framework.Tabs
                 }
                 else
                 {
-                    this.tlView.UpdateSelectedNodes(this.ᐆ(oSelectedAnnotations), false);
+                    this.tlView.UpdateSelectedNodes(this.FindNodes(oSelectedAnnotations), false);
                 }
 
                 // Finish rebuild
@@ -920,7 +920,7 @@ namespace Mirilix.Framework.Tabs
         public bool Filter3(DocumentContext pDocumentContext, AnnotationMarkup pAnnMarkup)
         {
             // Pass null in for "except for this column" to signify not to check that filter
-            return this.ᐁ(pDocumentContext, pAnnMarkup, null);
+            return this.Filter(pDocumentContext, pAnnMarkup, null);
         }
     }
 }

@@ -55,13 +55,13 @@ namespace Mirilix.Framework.Tabs
 			// When columns come from the dominant markup or the group is sequenced, the parent's
 			// own values fill the columns instead of the nesting node.
 			if(CheckCreateGroupSubItems(pMarkup))
-				ᐁ(pLabel, pMarkup.GroupNesting, pMarkup, true);
+				AddGroupSubItems(pLabel, pMarkup.GroupNesting, pMarkup, true);
 			else
-				ᐁ(pLabel, pMarkup);
+				AddSubItems(pLabel, pMarkup);
 
-			bool hidden = ᐁ(m_oDocContext, pLabel);
+			bool hidden = Filter(m_oDocContext, pLabel);
 			pLabel.Hidden = hidden;
-			ᐁ(pMarkup, hidden);
+			SetAnnotationFiltered(pMarkup, hidden);
 
 			tlView.AddAutoNode(pLabel);
 
@@ -92,7 +92,7 @@ namespace Mirilix.Framework.Tabs
 				else
 					pLabel.Image = Resources.reply;
 
-				ᐁ(pLabel, pMarkup);
+				AddSubItems(pLabel, pMarkup);
 
 				AnnotationMarkup[] replies = pMarkup.Replies;
 				foreach(AnnotationMarkup item in replies)
@@ -115,7 +115,7 @@ namespace Mirilix.Framework.Tabs
 		{
 			pNeedsLayout = true;
 
-			if(ᐁ(pAnnotation, true, true))
+			if(Matches(pAnnotation, true, true))
 			{
 				ALabel pNode = FindNode(pAnnotation);
 				AnnotationMarkup pMarkup = pAnnotation as AnnotationMarkup;
@@ -151,14 +151,14 @@ namespace Mirilix.Framework.Tabs
 						{
 							// A grouped child has no row of its own at the top level, so the row
 							// under the group parent is updated or created instead.
-							var pNode1 = ᐊ(pMarkup.GroupParent);
+							var pNode1 = FindNode(pMarkup.GroupParent);
 							if(pNode1 != null)
 							{
 								var childItem = pNode1.GetGroupChildNode(pMarkup);
 								if(childItem != null)
 								{
 									childItem.ClearSubItems();
-									ᐁ(childItem, pMarkup);
+									AddSubItems(childItem, pMarkup);
 								}
 								else
 								{
@@ -166,7 +166,7 @@ namespace Mirilix.Framework.Tabs
 									childItem.Tag = pMarkup;
 									childItem.Image = AnnotationImages.GetImage(pMarkup, ColorUtil.USE_ALTERNATE_ICONS, true);
 									childItem.ImageSelected = AnnotationImages.GetImage(pMarkup, true, true);
-									ᐁ(childItem, pMarkup);
+									AddSubItems(childItem, pMarkup);
 
 									pNode1.AddChild(childItem);
 
@@ -184,9 +184,9 @@ namespace Mirilix.Framework.Tabs
 								var groupMarkup = pMarkup.GroupParent as AnnotationMarkup;
 								pNode1.ClearSubItems();
 								if(CheckCreateGroupSubItems(groupMarkup))
-									ᐁ(pNode1, groupMarkup.GroupNesting, groupMarkup, true);
+									AddGroupSubItems(pNode1, groupMarkup.GroupNesting, groupMarkup, true);
 								else
-									ᐁ(pNode1, groupMarkup);
+									AddSubItems(pNode1, groupMarkup);
 
 								var cNodes = pNode1.GetAllGroupNodes();
 
@@ -194,9 +194,9 @@ namespace Mirilix.Framework.Tabs
 								{
 									node.ClearSubItems();
 									if(CheckCreateGroupSubItems(groupMarkup))
-										ᐁ(node, (node.NestingNode as GroupNestingNode), groupMarkup, false);
+										AddGroupSubItems(node, (node.NestingNode as GroupNestingNode), groupMarkup, false);
 									else
-										ᐁ(node, groupMarkup);
+										AddSubItems(node, groupMarkup);
 								}								
 							}
 						}
@@ -225,7 +225,7 @@ namespace Mirilix.Framework.Tabs
 									}
 
 									//Rebuilds the markup's nesting data structure
-									TLNode pBaseLabel = ᐊ(pMarkup);
+									TLNode pBaseLabel = FindNode(pMarkup);
 									List<GroupNestingNode> selectedNodes = new List<GroupNestingNode>();
 									List<GroupNestingNode> expandedNodes = new List<GroupNestingNode>();
 
@@ -268,7 +268,7 @@ namespace Mirilix.Framework.Tabs
 									// the rebuilt group.
 									foreach (var item in pMarkup.GroupChildren)
 									{
-										pBaseLabel = ᐊ(item);
+										pBaseLabel = FindNode(item);
 
 										if(pBaseLabel != null)
 											tlView.RemoveAutoNode(pBaseLabel, false);
@@ -296,14 +296,14 @@ namespace Mirilix.Framework.Tabs
 										pBaseLabel.GroupSubject = Resources.MsgSubjectGroup;
 
 									if(CheckCreateGroupSubItems(pMarkup) && pMarkup.GroupNesting != null)
-										ᐁ(pBaseLabel, pMarkup.GroupNesting, pMarkup, true);
+										AddGroupSubItems(pBaseLabel, pMarkup.GroupNesting, pMarkup, true);
 									else
-										ᐁ(pBaseLabel, pMarkup);
+										AddSubItems(pBaseLabel, pMarkup);
 									
 
-									bool hidden = ᐁ(m_oDocContext, pBaseLabel);
+									bool hidden = Filter(m_oDocContext, pBaseLabel);
 									pBaseLabel.Hidden = hidden;
-									ᐁ(pMarkup, hidden);
+									SetAnnotationFiltered(pMarkup, hidden);
 
 									if(insertIndex >= 0)
 										tlView.InsertAutoNode(insertIndex, pBaseLabel);
@@ -376,7 +376,7 @@ namespace Mirilix.Framework.Tabs
 								// The markup has just become a group member: its old standalone
 								// row goes away and any children that are not grouped are put back
 								// at the top level.
-								ALabel pBaseLabel1 = ᐊ(pMarkup);
+								ALabel pBaseLabel1 = FindNode(pMarkup);
 								if(pBaseLabel1 != null)
 								{
 									// If this item becomes a group, get rid of the node reference for it
@@ -406,14 +406,14 @@ namespace Mirilix.Framework.Tabs
 								}
 							}
 
-							ᐁ(pNode, pNode.Tag as AnnotationMarkup);
+							AddSubItems(pNode, pNode.Tag as AnnotationMarkup);
 
 							// Only markups that are not replies, or are grouped children, are checked against the filter
 							if(pMarkup.InReplyTo == null || pMarkup.IsGroupedChild)
 							{
 								bool hidden = Filter3(m_oDocContext, pMarkup);
 								pNode.Hidden = hidden;
-								ᐁ(pMarkup, hidden);
+								SetAnnotationFiltered(pMarkup, hidden);
 							}
 
 							// The layout is skipped only when visibility is unchanged, the caption
@@ -481,7 +481,7 @@ namespace Mirilix.Framework.Tabs
 							{
 								bool hidden = Filter3(m_oDocContext, pMarkup);
 								pNode.Hidden = hidden;
-								ᐁ(pMarkup, hidden);
+								SetAnnotationFiltered(pMarkup, hidden);
 								tlView.AddAutoNode(pNode);
 
 							}
@@ -493,7 +493,7 @@ namespace Mirilix.Framework.Tabs
 					}
 					else if(((AnnotationMarkup)pMarkup).IsGroupedParent)
 					{
-						TLNode pBaseLabel = ᐊ(pMarkup);
+						TLNode pBaseLabel = FindNode(pMarkup);
 						if(pBaseLabel != null)
 							tlView.RemoveAutoNode(pBaseLabel, false);
 						// Measure-count parents are shown as an ordinary top-level row with
@@ -516,13 +516,13 @@ namespace Mirilix.Framework.Tabs
 								pBaseLabel.GroupSubject = Resources.MsgSubjectGroup;
 
 							if(CheckCreateGroupSubItems(pMarkup))
-								ᐁ(pBaseLabel, pMarkup.GroupNesting, pMarkup, true);
+								AddGroupSubItems(pBaseLabel, pMarkup.GroupNesting, pMarkup, true);
 							else
-								ᐁ(pBaseLabel, pMarkup);
+								AddSubItems(pBaseLabel, pMarkup);
 
-							bool hidden = ᐁ(m_oDocContext, pBaseLabel);
+							bool hidden = Filter(m_oDocContext, pBaseLabel);
 							pBaseLabel.Hidden = hidden;
-							ᐁ(pMarkup, hidden);
+							SetAnnotationFiltered(pMarkup, hidden);
 
 							// CachedNodeLocationIndex puts the rebuilt row back at its earlier
 							// position; a negative value appends it.
@@ -541,7 +541,7 @@ namespace Mirilix.Framework.Tabs
 						{
 							bool hidden = Filter3(m_oDocContext, pMarkup);
 							pNewNode.Hidden = hidden;
-							ᐁ(pMarkup, hidden);
+							SetAnnotationFiltered(pMarkup, hidden);
 							tlView.AddAutoNode(pNewNode);
 						}
 					}
@@ -590,14 +590,14 @@ namespace Mirilix.Framework.Tabs
 						};
 
 					if(CheckCreateGroupSubItems(pParentLabel.Tag as AnnotationMarkup))
-						ᐁ(pNewLabel2, item, pParentLabel.Tag as AnnotationMarkup, false);
+						AddGroupSubItems(pNewLabel2, item, pParentLabel.Tag as AnnotationMarkup, false);
 					else
 					{
 						var temp = pParentLabel.Tag as AnnotationMarkup;
 						// Columns for a grouped child's nesting come from its group parent.
 						if(temp.IsGroupedChild)
 							temp = temp.GroupParent as AnnotationMarkup;
-						ᐁ(pNewLabel2, temp);
+						AddSubItems(pNewLabel2, temp);
 					}
 					pParentLabel.AddChild(pNewLabel2);
 					AddNestedChildNodes(child, pNewLabel2, pExpandedHashes);
@@ -632,7 +632,7 @@ namespace Mirilix.Framework.Tabs
 								NestingNode = item
 							};
 						pParentLabel.AddChild(pNewLabel);
-						ᐁ(pNewLabel, pMarkup);
+						AddSubItems(pNewLabel, pMarkup);
 
 						AnnotationMarkup[] replies = pMarkup.Replies;
 						foreach(var reply in replies)

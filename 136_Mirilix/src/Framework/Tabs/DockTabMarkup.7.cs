@@ -25,8 +25,8 @@ namespace Mirilix.Framework.Tabs
 			string secondText = null;
 			string thirdText = null;
 			string fourthText = null;
-			this.ᐁ(markup, out firstText, out secondText);
-			this.ᐂ(markup, out thirdText, out fourthText);
+			this.GetLayoutLocationText(markup, out firstText, out secondText);
+			this.GetLayoutSizeText(markup, out thirdText, out fourthText);
 			string lengthText = null;
 			float lengthValue = 0f;
 			int lengthKind;
@@ -141,29 +141,29 @@ namespace Mirilix.Framework.Tabs
 						AnnotationMeasureCount measureCount = markup as AnnotationMeasureCount;
 						switch (measureCount.CountStyle)
 						{
-							case MeasureCountStyleEnum.FILLED:
+							case MeasureCountStyleEnum.Square:
 							{
-								colorItem.Shape = Mirilix.Utilities.GUI.TreeListView.TLSubItemColor.ColorShapeEnum.SQUARE;
+								colorItem.Shape = Mirilix.Utilities.GUI.TreeListView.TLSubItemColor.ColorShapeEnum.Square;
 								break;
 							}
-							case MeasureCountStyleEnum.FILLED_CIRCLE:
+							case MeasureCountStyleEnum.Circle:
 							{
-								colorItem.Shape = Mirilix.Utilities.GUI.TreeListView.TLSubItemColor.ColorShapeEnum.CIRCLE;
+								colorItem.Shape = Mirilix.Utilities.GUI.TreeListView.TLSubItemColor.ColorShapeEnum.Circle;
 								break;
 							}
-							case MeasureCountStyleEnum.HOLLOW:
+							case MeasureCountStyleEnum.Triangle:
 							{
-								colorItem.Shape = Mirilix.Utilities.GUI.TreeListView.TLSubItemColor.ColorShapeEnum.HOLLOW_SQUARE;
+								colorItem.Shape = Mirilix.Utilities.GUI.TreeListView.TLSubItemColor.ColorShapeEnum.Triangle;
 								break;
 							}
-							case MeasureCountStyleEnum.HOLLOW_CIRCLE:
+							case MeasureCountStyleEnum.Diamond:
 							{
-								colorItem.Shape = Mirilix.Utilities.GUI.TreeListView.TLSubItemColor.ColorShapeEnum.HOLLOW_CIRCLE;
+								colorItem.Shape = Mirilix.Utilities.GUI.TreeListView.TLSubItemColor.ColorShapeEnum.Diamond;
 								break;
 							}
-							case MeasureCountStyleEnum.HOLLOW_POLYGON:
+							case MeasureCountStyleEnum.Checkmark:
 							{
-								colorItem.Shape = Mirilix.Utilities.GUI.TreeListView.TLSubItemColor.ColorShapeEnum.POLYGON;
+								colorItem.Shape = Mirilix.Utilities.GUI.TreeListView.TLSubItemColor.ColorShapeEnum.Checkmark;
 								break;
 							}
 						}
@@ -279,7 +279,7 @@ namespace Mirilix.Framework.Tabs
 							}
 							switch (userColumn.ColumnItem.Type)
 							{
-								case BSIColumnItem.BSIColumnItemType.CHECKBOX:
+								case BSIColumnItem.BSIColumnItemType.Checkmark:
 								{
 									// Text that does not parse as a boolean, including the empty
 									// string, leaves the box unchecked.
@@ -287,7 +287,7 @@ namespace Mirilix.Framework.Tabs
 									node.AddSubItem(new Mirilix.Utilities.GUI.TreeListView.TLSubItemCheckbox(flag));
 									break;
 								}
-								case BSIColumnItem.BSIColumnItemType.CHOICE:
+								case BSIColumnItem.BSIColumnItemType.Choice:
 								{
 									BSIColumnItemChoice colItem = userColumn.ColumnItem as BSIColumnItemChoice;
 									// Choices depend on the markup's subject, so markups with
@@ -308,7 +308,7 @@ namespace Mirilix.Framework.Tabs
 									node.AddSubItem(combobox);
 									break;
 								}
-								case BSIColumnItem.BSIColumnItemType.DATE:
+								case BSIColumnItem.BSIColumnItemType.Date:
 								{
 									BSIColumnItemDate dateColumnItem = userColumn.ColumnItem as BSIColumnItemDate;
 									Mirilix.Utilities.GUI.TreeListView.TLSubItemDate dateItem = new Mirilix.Utilities.GUI.TreeListView.TLSubItemDate(BSIColumnItemDate.DecodeDate(item));
@@ -316,7 +316,7 @@ namespace Mirilix.Framework.Tabs
 									node.AddSubItem(dateItem);
 									break;
 								}
-								case BSIColumnItem.BSIColumnItemType.NUMBER:
+								case BSIColumnItem.BSIColumnItemType.Number:
 								{
 									// Number columns are shown read-only, while stamp columns
 									// below stay editable.
@@ -330,7 +330,7 @@ namespace Mirilix.Framework.Tabs
 									node.AddSubItem(new TLSubItemNumber(item));
 									break;
 								}
-								case BSIColumnItem.BSIColumnItemType.TEXT:
+								case BSIColumnItem.BSIColumnItemType.Text:
 								{
 									BSIColumnItemText colText = userColumn.ColumnItem as BSIColumnItemText;
 									node.AddSubItem(new Mirilix.Utilities.GUI.TreeListView.TLSubItemTextbox(item, colText.Multiline));

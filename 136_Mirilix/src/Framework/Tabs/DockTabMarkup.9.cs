@@ -73,7 +73,7 @@ namespace Mirilix.Framework.Tabs
 				m_oSearchBox.Text = string.Empty;
 			}
 			if (m_oDocContext != null) {
-				MarkupFilterInfo markupFilterInfo = ᐃ(m_oDocContext);
+				MarkupFilterInfo markupFilterInfo = GetMarkupFilterInfo(m_oDocContext);
 				markupFilterInfo.FilteringEnabled = !markupFilterInfo.FilteringEnabled;
 			}
 			RebuildMarkupList(m_oDocContext);
@@ -83,7 +83,7 @@ namespace Mirilix.Framework.Tabs
 		void OnClearFilterClick(object sender, EventArgs e) {
 			// Does nothing when there is no current document, since there is no filter to clear.
 			if (m_oDocContext != null) {
-				MarkupFilterInfo markupFilterInfo = ᐃ(m_oDocContext);
+				MarkupFilterInfo markupFilterInfo = GetMarkupFilterInfo(m_oDocContext);
 				markupFilterInfo.Clear();
 				RebuildMarkupList(m_oDocContext);
 				Redline.Core.DoViewRefresh();

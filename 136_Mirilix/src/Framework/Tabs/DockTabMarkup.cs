@@ -272,10 +272,10 @@ namespace Mirilix.Framework.Tabs
             bDeletingAnnot = false;
             dNodeIndex = new Dictionary<string, int>();
             dNodeCollapsed = new Dictionary<string, bool>();
-            tlView.OnKeyDownExtra += new KeyEventHandler(tlView_KeyDown);
-            tlView.OnKeyUpExtra += new KeyEventHandler(tlView_KeyUp);
-            tlView.OnBeforeMouseWheel += new TLView.MouseEventBoolHandler(tlView_BeforeMouseWheel);
-            tlView.Paint += new PaintEventHandler(tlView_Paint);
+            tlView.OnKeyDownExtra += new KeyEventHandler(ForwardKeyDown);
+            tlView.OnKeyUpExtra += new KeyEventHandler(ForwardKeyUp);
+            tlView.OnBeforeMouseWheel += new TLView.MouseEventBoolHandler(ForwardMouseWheel);
+            tlView.Paint += new PaintEventHandler(OnMarkupListPaint);
 
             // The context menu uses the shared scaling and renderer so it matches the other docked
             // tabs; UpdateUIColor reapplies the colors when the theme changes.
@@ -287,56 +287,56 @@ namespace Mirilix.Framework.Tabs
             if (Redline.Core != null)
             {
                 Redline.Core.OnColorUpdate += new DradeZa.Handler(UpdateUIColor);
-                Redline.Core.OnDocumentContextSwitch += new HandlerDocumentContext(Core_OnDocumentContextSwitch);
+                Redline.Core.OnDocumentContextSwitch += new HandlerDocumentContext(OnActiveDocumentContextChanged);
                 // Opening a document context clears the list; the list is rebuilt later by the
                 // annotation switch and load events rather than here.
-                Redline.Core.OnDocumentContextOpened += new HandlerDocumentContextBool(ClearMarkupList);            
+                Redline.Core.OnDocumentContextOpened += new HandlerDocumentContextBool(OnDocumentContextOpened);            
 
                 // The list is unloaded before the context closes, while its annotations are still
                 // reachable.
-                Redline.Core.OnBeforeDocumentContextClose += new Mirilix.Framework.View.HandlerDocumentContext(UnloadMarkupList);
+                Redline.Core.OnBeforeDocumentContextClose += new Mirilix.Framework.View.HandlerDocumentContext(OnDocumentContextClosed);
                                 
                 Redline.Core.OnAnnotationsSwitch += new HandlerAnnotationList(RebuildMarkupList);
-                Redline.Core.OnViewRefresh += new HandlerDocumentView(HandleRefresh);
+                Redline.Core.OnViewRefresh += new HandlerDocumentView(OnDocumentViewChanged);
 
-                Redline.Core.OnAnnotationsLoaded += new DradeZa.HandlerDocument(OnAnnotationLoaded);                
+                Redline.Core.OnAnnotationsLoaded += new DradeZa.HandlerDocument(OnDocumentLoaded);                
 
-                APreferences.Keg.OnUnitsChanged += new APreferences.UnitsHandler(Keg_OnUnitsChanged);
+                APreferences.Keg.OnUnitsChanged += new APreferences.UnitsHandler(OnUnitsChanged);
                 
                 // Document Events
                 Documents docs = Redline.Core.Documents;
                 docs.OnAnnotationBeforeAdd += new HandlerPage(docs_OnAnnotationBeforeAdd);
                 docs.OnAnnotationAdd += new HandlerAnnotation(docs_OnAnnotationAdd);
                 docs.OnAnnotationDelete += new HandlerAnnotation(docs_OnAnnotationDelete);
-                docs.OnAnnotationUpdate += new HandlerAnnotation(docs_OnAnnotationUpdate);
-                docs.OnAnnotationParentUpdate += new HandlerAnnotation(docs_OnAnnotationParentUpdate);
-                docs.OnAnnotationPaste += new HandlerAnnotationList(docs_OnAnnotationPaste);
-                docs.OnAnnotationInputSelection += new HandlerAnnotation(docs_OnAnnotationInputSelection);
-                docs.OnImportComments += new HandlerDocument(docs_OnCommentsImported);
-                docs.OnDocClosed += new DradeZa.HandlerDocumentBool(docs_OnDocClosed);
-                docs.OnDocSaved += new DradeZa.HandlerDocument(docs_OnDocSaved);
+                docs.OnAnnotationUpdate += new HandlerAnnotation(OnAnnotationUpdated);
+                docs.OnAnnotationParentUpdate += new HandlerAnnotation(OnAnnotationUpdated);
+                docs.OnAnnotationPaste += new HandlerAnnotationList(OnAnnotationsPasted);
+                docs.OnAnnotationInputSelection += new HandlerAnnotation(OnAnnotationSelectedForInput);
+                docs.OnImportComments += new HandlerDocument(OnDocumentChanged);
+                docs.OnDocClosed += new DradeZa.HandlerDocumentBool(OnDocumentRedraw);
+                docs.OnDocSaved += new DradeZa.HandlerDocument(OnDocumentChanged);
 
                 // Space Events
-                docs.OnSpaceAdded += new HandlerSpace(docs_OnSpaceAddedOrDeleted);
-                docs.OnSpaceDeleted += new HandlerSpace(docs_OnSpaceDeleted);
-                docs.OnSpaceEdited += new HandlerSpace(docs_OnSpaceEdited);
-                docs.OnSpacesBatchTransactionEnd += new HandlerPage(docs_OnSpacesBatchTransactionEnd);
+                docs.OnSpaceAdded += new HandlerSpace(OnSpaceAdded);
+                docs.OnSpaceDeleted += new HandlerSpace(OnSpaceDeleted);
+                docs.OnSpaceEdited += new HandlerSpace(OnSpaceChanged);
+                docs.OnSpacesBatchTransactionEnd += new HandlerPage(RefreshSpaces);
 
                 // Rebuilds of the markup index can be suspended and resumed from the documents
                 // collection, letting large batches avoid a rebuild per change.
-                docs.OnMarkupTabRebuildSuspend += OnRebuildMarkupIndexSuspend;
-                docs.OnMarkupTabRebuildResume += OnRebuildMarkupIndexResume;
+                docs.OnMarkupTabRebuildSuspend += BeginRebuild;
+                docs.OnMarkupTabRebuildResume += EndRebuild;
 
                 // Page collapse states are restored only once loading has completed, so nodes
                 // exist before their collapsed state is applied.
                 Redline.Core.OnRedlineLoadComplete += new DradeZa.Handler(LoadPageCollapseStates);
-                Redline.Core.BatchAnnotationManager.OnEndBatch += new Support.Annotations.BatchAnnotationManager.AnnotationListHandler(Batch_obj_OnEndBatch);
+                Redline.Core.BatchAnnotationManager.OnEndBatch += new Support.Annotations.BatchAnnotationManager.AnnotationListHandler(OnBatchAnnotationsProcessed);
 
-                Redline.Core.OnSuspendRefresh += new DradeZa.Handler(Core_OnSuspendRefresh);
-                Redline.Core.OnResumeRefresh += new DradeZa.Handler(Core_OnResumeRefresh);
+                Redline.Core.OnSuspendRefresh += new DradeZa.Handler(SuspendMarkupRebuild);
+                Redline.Core.OnResumeRefresh += new DradeZa.Handler(ResumeMarkupRebuild);
 
-                Redline.Core.OnSpacesUpdate += new DradeZa.HandlerDocument(Core_OnSpacesUpdate);
-                Redline.Core.Documents.OnAnnotation3DEditView += Documents_OnAnnotation3DEditView;
+                Redline.Core.OnSpacesUpdate += new DradeZa.HandlerDocument(OnSpacesRenamed);
+                Redline.Core.Documents.OnAnnotation3DEditView += OnView3DChanged;
 
                 Redline.Core.Documents.OnAnnotationUngroup += new HandlerAnnotationList(Documents_OnAnnotationUngroup);               
             }
@@ -352,7 +352,7 @@ namespace Mirilix.Framework.Tabs
             tlView.OnColumnReorder +=new TLView.TLHandler(tlView_ColumnReorder);
             
             // Preference Events (not registered with Redline Core)
-            APreferences.Keg.OnPreferencesUpdated += new DradeZa.Handler(Keg_OnPreferencesUpdated);
+            APreferences.Keg.OnPreferencesUpdated += new DradeZa.Handler(OnPreferencesChanged);
 
             // Initialize the spinner progress indicator.
             spinner = new Support.ProgressSpinner();
@@ -434,13 +434,13 @@ namespace Mirilix.Framework.Tabs
             this.copyMenuItem.Image = Properties.Resources.copy;
             this.copyMenuItem.Name = "copyTreeContextMenuToolStripMenuItem";
             resources.ApplyResources(this.copyMenuItem, "copyTreeContextMenuToolStripMenuItem");
-            this.copyMenuItem.Click += new EventHandler(copyMenuItem_Click);
+            this.copyMenuItem.Click += new EventHandler(OnCopyClick);
             // 
             // expandMenuItem
             // 
             this.expandMenuItem.Name = "expandTreeContextMenuToolStripMenuItem";
             resources.ApplyResources(this.expandMenuItem, "expandTreeContextMenuToolStripMenuItem");
-            this.expandMenuItem.Click += new EventHandler(expandMenuItem_Click);
+            this.expandMenuItem.Click += new EventHandler(OnExpandClick);
             // 
             // DockTabMarkup
             // 
@@ -494,32 +494,32 @@ namespace Mirilix.Framework.Tabs
             // Expand
             m_oExpandAll = new ToolStripButton(Properties.Resources.expand);
             m_oExpandAll.ToolTipText = Properties.Resources.StrExpandAll;
-            m_oExpandAll.Click += new EventHandler(ToolStripButtonExpand_Click);
+            m_oExpandAll.Click += new EventHandler(OnExpandAllClick);
 
             // Collapse
             m_oCollapseAll = new ToolStripButton(Properties.Resources.collapse);
             m_oCollapseAll.ToolTipText = Properties.Resources.StrCollapseAll;
-            m_oCollapseAll.Click += new EventHandler(ToolStripButtonCollapse_Click);
+            m_oCollapseAll.Click += new EventHandler(OnCollapseAllClick);
 
             // Previous
             m_oPrevious = new ToolStripButton(Properties.Resources.up);
             m_oPrevious.ToolTipText = Properties.Resources.StrPrevious;
-            m_oPrevious.Click += ToolStripButtonPrevious_Click;
+            m_oPrevious.Click += OnPreviousClick;
 
             // Next
             m_oNext = new ToolStripButton(Properties.Resources.down);
             m_oNext.ToolTipText = Properties.Resources.StrNext;
-            m_oNext.Click += ToolStripButtonNext_Click;
+            m_oNext.Click += OnNextClick;
 
             // Filter
             m_oFilter = new ToolStripButton(Properties.Resources.StrFilter,Properties.Resources.filter);
             m_oFilter.AutoToolTip = false;
-            m_oFilter.Click += ToolStripButtonFilter_Click;
+            m_oFilter.Click += OnToggleFilterClick;
 
             //Clear
             m_oClear = new ToolStripButton(Properties.Resources.trashcan);
             m_oClear.ToolTipText = Properties.Resources.StrClearFilters;
-            m_oClear.Click += ToolStripButtonClear_Click;
+            m_oClear.Click += OnClearFilterClick;
             
             m_oSearchBox = new ToolStripTextBox();
             // AutoSize is turned off so that the fixed width of 100 takes effect.
@@ -531,8 +531,8 @@ namespace Mirilix.Framework.Tabs
             m_oSearchBox.Width = 100;
             // The handler runs when the inner text box changes parent, that is, when the tool
             // strip first hosts it.
-            m_oSearchBox.TextBox.ParentChanged += new EventHandler(ToolStripSearchBox_ParentChanged);
-            m_oSearchBox.TextChanged += new EventHandler(this.SearchCommentsChanged);   
+            m_oSearchBox.TextBox.ParentChanged += new EventHandler(OnSearchBoxParentChanged);
+            m_oSearchBox.TextChanged += new EventHandler(this.HandleTabClosing);   
 
             // Column
             m_oColumnsBtn = new NorraReltripDropDownButton(Properties.Resources.StrColumns, Properties.Resources.columns);
@@ -559,7 +559,7 @@ namespace Mirilix.Framework.Tabs
             tsRet.ForeColor = ColorUtil.BB_COLOR_TABLE.ForeColor;
 
             // Clicks on the tool strip background are handled as well as those on its buttons.
-            tsRet.Click += new EventHandler(Toolstrip_Click);
+            tsRet.Click += new EventHandler(OnFocusMarkupList);
 
             return tsRet;
         }
