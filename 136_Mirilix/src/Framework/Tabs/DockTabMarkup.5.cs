@@ -47,27 +47,27 @@ namespace Mirilix.Framework.Tabs
 			if (!filterInfo.FilteringEnabled) return false;
 			// Passing a column skips its own filter, so a filter being edited on that column does
 			// not decide the result for that column.
-			if (column != mColumnSubject) if (filterInfo.IsColumnFiltered(mColumnSubject)) if (filterInfo.GetFilter3(mColumnSubject).Filter(markup.Subject)) return true;
-			if (column != mColumnPageLabel) {
-				if (filterInfo.IsColumnFiltered(mColumnPageLabel)) {
+			if (column != m_oSubject) if (filterInfo.IsColumnFiltered(m_oSubject)) if (filterInfo.GetFilter3(m_oSubject).Filter(markup.Subject)) return true;
+			if (column != m_oPage) {
+				if (filterInfo.IsColumnFiltered(m_oPage)) {
 					// Compared text is the page prefix plus the label, e.g. "Page 3", so a filter
 					// must match that combined string.
 					String pageText = Resources.StrPage + " " + markup.Page.PageLabel(true);
-					if (filterInfo.GetFilter3(mColumnPageLabel).Filter(pageText)) return true;
+					if (filterInfo.GetFilter3(m_oPage).Filter(pageText)) return true;
 				}
 			}
-			if (column != mColumnPageIndex) {
-				if (filterInfo.IsColumnFiltered(mColumnPageIndex)) {
+			if (column != m_oPageIndex) {
+				if (filterInfo.IsColumnFiltered(m_oPageIndex)) {
 					// Page index is zero-based, so it is shown one-based: index 0 is compared as
 					// "1".
 					String pageText = (markup.Page.Index + 1).ToString();
-					if (filterInfo.GetFilter3(mColumnPageIndex).Filter(pageText)) return true;
+					if (filterInfo.GetFilter3(m_oPageIndex).Filter(pageText)) return true;
 				}
 			}
             // A read-only markup counts as locked here even when its Locked flag is clear.
-            if (column != mColumnLocked) if (filterInfo.IsColumnFiltered(mColumnLocked)) if (filterInfo.GetFilter3(mColumnLocked).Filter(markup.Locked || markup.ReadOnly)) return true;
-            if (column != mColumnStatus) {
-                if (filterInfo.IsColumnFiltered(mColumnStatus)) {
+            if (column != m_oLock) if (filterInfo.IsColumnFiltered(m_oLock)) if (filterInfo.GetFilter3(m_oLock).Filter(markup.Locked || markup.ReadOnly)) return true;
+            if (column != m_oStatus) {
+                if (filterInfo.IsColumnFiltered(m_oStatus)) {
                     // Status is the latest state reply mapped to display text through its state
                     // model. If the model is not found, the raw state string is used.
                     AnnotationText latest = markup.StateLatest;
@@ -80,16 +80,16 @@ namespace Mirilix.Framework.Tabs
                         AStateModel model = ((DocObject)markup).Document.StateModels[defaultModel];
 						current = (model != null) ? model.LookupUIText(model.DefaultState) : string.Empty;
                     }
-                    if (filterInfo.GetFilter3(mColumnStatus).Filter(current)) return true;
+                    if (filterInfo.GetFilter3(m_oStatus).Filter(current)) return true;
                 }
             }
-			if (column != mColumnChecked) if (filterInfo.IsColumnFiltered(mColumnChecked)) if (filterInfo.GetFilter3(mColumnChecked).Filter(markup.Checked)) return true;
+			if (column != m_oCheckmark) if (filterInfo.IsColumnFiltered(m_oCheckmark)) if (filterInfo.GetFilter3(m_oCheckmark).Filter(markup.Checked)) return true;
 			// The author column is filtered on the markup's Title.
-			if (column != mColumnAuthor) if (filterInfo.IsColumnFiltered(mColumnAuthor)) if (filterInfo.GetFilter3(mColumnAuthor).Filter(markup.Title)) return true;
+			if (column != m_oAuthor) if (filterInfo.IsColumnFiltered(m_oAuthor)) if (filterInfo.GetFilter3(m_oAuthor).Filter(markup.Title)) return true;
 
-			if (column != mColumnDate) if (filterInfo.IsColumnFiltered(mColumnDate)) if (filterInfo.GetFilter3(mColumnDate).Filter(markup.ModDate)) return true;
-			if (column != mColumnCreationDate) if (filterInfo.IsColumnFiltered(mColumnCreationDate)) if (filterInfo.GetFilter3(mColumnCreationDate).Filter(markup.CreationDate)) return true;
-			if (column != mColumnColor) if (filterInfo.IsColumnFiltered(mColumnColor)) if (filterInfo.GetFilter3(mColumnColor).Filter(markup.FilterColor)) return true;
+			if (column != m_oDate) if (filterInfo.IsColumnFiltered(m_oDate)) if (filterInfo.GetFilter3(m_oDate).Filter(markup.ModDate)) return true;
+			if (column != m_oCreationDate) if (filterInfo.IsColumnFiltered(m_oCreationDate)) if (filterInfo.GetFilter3(m_oCreationDate).Filter(markup.CreationDate)) return true;
+			if (column != m_oColor) if (filterInfo.IsColumnFiltered(m_oColor)) if (filterInfo.GetFilter3(m_oColor).Filter(markup.FilterColor)) return true;
 
 			string author = null;
 			string note = null;
@@ -105,7 +105,7 @@ namespace Mirilix.Framework.Tabs
 			if (column != mColumnType) if (filterInfo.IsColumnFiltered(mColumnType)) if (filterInfo.GetFilter3(mColumnType).Filter(type)) return true;
 			if (column != mColumnTypeState) if (filterInfo.IsColumnFiltered(mColumnTypeState)) if (filterInfo.GetFilter3(mColumnTypeState).Filter(state)) return true;
 
-			if (column != mColumnComments) if (filterInfo.IsColumnFiltered(mColumnComments)) if (filterInfo.GetFilter3(mColumnComments).Filter(markup.Contents)) return true;
+			if (column != m_oComments) if (filterInfo.IsColumnFiltered(m_oComments)) if (filterInfo.GetFilter3(m_oComments).Filter(markup.Contents)) return true;
 
 			// Each measure block resets unit, measure and precision first. A null unit means the
 			// markup has no such measurement, and the value then compares as an empty string.
@@ -117,47 +117,47 @@ namespace Mirilix.Framework.Tabs
 			// at precision 2 gives "12.35". Unlike the node overload, this uses the raw number and
 			// not the list cell's formatted text.
 			string value = unit != null ? ((float)Math.Round(measure, precision)).ToString() : string.Empty;
-			if (column != mColumnLength) if (filterInfo.IsColumnFiltered(mColumnLength)) if (filterInfo.GetFilter3(mColumnLength).Filter(value)) return true;
+			if (column != m_oLength) if (filterInfo.IsColumnFiltered(m_oLength)) if (filterInfo.GetFilter3(m_oLength).Filter(value)) return true;
 
 			unit = null;
 			measure = 0;
 			precision = 0;
 			MarkupData.GetMeasureArea(markup, out unit, out measure, out precision);
 			value = unit != null ? ((float)Math.Round(measure, precision)).ToString() : string.Empty;
-			if (column != mColumnArea) if (filterInfo.IsColumnFiltered(mColumnArea)) if (filterInfo.GetFilter3(mColumnArea).Filter(value)) return true;
+			if (column != m_oArea) if (filterInfo.IsColumnFiltered(m_oArea)) if (filterInfo.GetFilter3(m_oArea).Filter(value)) return true;
 
 			unit = null;
 			measure = 0;
 			precision = 0;
 			MarkupData.GetMeasureWallArea(markup, out unit, out measure, out precision);
 			value = unit != null ? ((float)Math.Round(measure, precision)).ToString() : string.Empty;
-			if (column != mColumnWallArea) if (filterInfo.IsColumnFiltered(mColumnWallArea)) if (filterInfo.GetFilter3(mColumnWallArea).Filter(value)) return true;
+			if (column != m_oWallArea) if (filterInfo.IsColumnFiltered(m_oWallArea)) if (filterInfo.GetFilter3(m_oWallArea).Filter(value)) return true;
 
 			unit = null;
 			measure = 0;
 			precision = 0;
 			MarkupData.GetMeasureVolume(markup, out unit, out measure, out precision);
 			value = unit != null ? ((float)Math.Round(measure, precision)).ToString() : string.Empty;
-			if (column != mColumnVolume) if (filterInfo.IsColumnFiltered(mColumnVolume)) if (filterInfo.GetFilter3(mColumnVolume).Filter(value)) return true;
+			if (column != m_oVolume) if (filterInfo.IsColumnFiltered(m_oVolume)) if (filterInfo.GetFilter3(m_oVolume).Filter(value)) return true;
 
 			unit = null;
 			measure = 0;
 			precision = 0;
 			MarkupData.GetMeasureCount(markup, out unit, out measure, out precision);
 			value = unit != null ? ((float)Math.Round(measure, precision)).ToString() : string.Empty;
-			if (column != mColumnCount) if (filterInfo.IsColumnFiltered(mColumnCount)) if (filterInfo.GetFilter3(mColumnCount).Filter(value)) return true;
+			if (column != m_oCount) if (filterInfo.IsColumnFiltered(m_oCount)) if (filterInfo.GetFilter3(m_oCount).Filter(value)) return true;
 
 			unit = null;
 			measure = 0;
 			precision = 0;
 			MarkupData.GetMeasure(markup, out unit, out measure, out precision);
 			value = unit != null ? ((float)Math.Round(measure, precision)).ToString() : string.Empty;
-			if (column != mColumnMeasurement) if (filterInfo.IsColumnFiltered(mColumnMeasurement)) if (filterInfo.GetFilter3(mColumnMeasurement).Filter(value)) return true;
+			if (column != m_oMeasurement) if (filterInfo.IsColumnFiltered(m_oMeasurement)) if (filterInfo.GetFilter3(m_oMeasurement).Filter(value)) return true;
 
-			if (column != mColumnLabel) if (filterInfo.IsColumnFiltered(mColumnLabel)) if (filterInfo.GetFilter3(mColumnLabel).Filter(markup.Label)) return true;
+			if (column != m_oLabel) if (filterInfo.IsColumnFiltered(m_oLabel)) if (filterInfo.GetFilter3(m_oLabel).Filter(markup.Label)) return true;
 
-			if (column != mColumnSequence) {
-				if (filterInfo.IsColumnFiltered(mColumnSequence)) {
+			if (column != m_oSequence) {
+				if (filterInfo.IsColumnFiltered(m_oSequence)) {
 					// Only a non-negative sequence index is formatted. Any other case compares as
 					// an empty string.
 					String result = string.Empty;
@@ -166,18 +166,18 @@ namespace Mirilix.Framework.Tabs
 						int sequenceIndex = (int)markup.SequenceIndex;
 						if (sequenceIndex >= 0) result = sequence.Format(sequenceIndex);
 					}
-					if (filterInfo.GetFilter3(mColumnSequence).Filter(result)) return true;
+					if (filterInfo.GetFilter3(m_oSequence).Filter(result)) return true;
 				}
 			}
-			if (column != mColumn3DView) if (filterInfo.IsColumnFiltered(mColumn3DView)) if (filterInfo.GetFilter3(mColumn3DView).Filter(markup.View3DName)) return true;
-			if (column != mColumnLayer) if (filterInfo.IsColumnFiltered(mColumnLayer)) if (filterInfo.GetFilter3(mColumnLayer).Filter(markup.GetOptionalContentGroup())) return true;
-			if (column != mColumnSpace) if (filterInfo.IsColumnFiltered(mColumnSpace)) if (filterInfo.GetFilter3(mColumnSpace).Filter(markup.GetSpace())) return true;
+			if (column != m_o3D) if (filterInfo.IsColumnFiltered(m_o3D)) if (filterInfo.GetFilter3(m_o3D).Filter(markup.View3DName)) return true;
+			if (column != m_oLayer) if (filterInfo.IsColumnFiltered(m_oLayer)) if (filterInfo.GetFilter3(m_oLayer).Filter(markup.GetOptionalContentGroup())) return true;
+			if (column != m_oSpace) if (filterInfo.IsColumnFiltered(m_oSpace)) if (filterInfo.GetFilter3(m_oSpace).Filter(markup.GetSpace())) return true;
 			if (column != mColumnAttachments) if (filterInfo.IsColumnFiltered(mColumnAttachments)) if (filterInfo.GetFilter3(mColumnAttachments).Filter(markup.Attachments.Count > 0)) return true;
 			// User-defined columns are tested only when the document catalogue defines them.
 			BSIColumns bsiColumns = markup.Document.DocCatalog.BSIColumns;
 			if (bsiColumns != null) {
 				List<string> data = markup.BSIColumnData;
-				foreach (TLColumn col in mColumns) 
+				foreach (TLColumn col in tlView.TLColumns) 
 					if (col is TLColumnUserDefined) {
 						TLColumnUserDefined columnUD = (TLColumnUserDefined)col;
 						if (columnUD != column) { //ignore current column value, for efficiency
@@ -199,17 +199,17 @@ namespace Mirilix.Framework.Tabs
 								// The raw string is converted to the column's type so the filter
 								// compares typed values. Other types stay as strings.
 								switch (columnItem.Type) {
-									case BSIColumnItem.BSIColumnItemType.BOOLEAN:
+									case BSIColumnItem.BSIColumnItemType.Checkmark:
 										// An empty value counts as false. Any non-empty text must
 										// be "true" or "false", because bool.Parse throws
 										// otherwise.
 										val = ((!string.IsNullOrEmpty(rawVal)) && bool.Parse(rawVal));
 										break;
-									case BSIColumnItem.BSIColumnItemType.DATE:
+									case BSIColumnItem.BSIColumnItemType.Date:
 										val = BSIColumnItemDate.DecodeDate(rawVal);
 										break;
-									case BSIColumnItem.BSIColumnItemType.NUMBER:
-									case BSIColumnItem.BSIColumnItemType.MATH:
+									case BSIColumnItem.BSIColumnItemType.Number:
+									case BSIColumnItem.BSIColumnItemType.Formula:
 										// Empty or unparsable numbers become null rather than
 										// zero.
 										if (!string.IsNullOrEmpty(rawVal) && BSIColumnItemNumeric.TryParse(rawVal, out decimal dec)) {
@@ -254,30 +254,30 @@ namespace Mirilix.Framework.Tabs
 			AnnotationMarkup markup = node.GroupTag as AnnotationMarkup;
 			
 			if (markup != null) {
-				if (column != mColumnSubject) {
-					if (filterInfo.IsColumnFiltered(mColumnSubject)) {
+				if (column != m_oSubject) {
+					if (filterInfo.IsColumnFiltered(m_oSubject)) {
 						// Subject and most measure columns compare the text already shown in the
 						// node's cell. If that cell is missing or of another kind, the filter does
 						// not match.
-						TLSubItemTextbox subject = node.GetSubItem(TLColumnToIndex(mColumnSubject)) as TLSubItemTextbox;
-						if (subject != null && filterInfo.GetFilter3(mColumnSubject).Filter(subject.Text)) return true;
+						TLSubItemTextbox subject = node.GetSubItem(TLColumnToIndex(m_oSubject)) as TLSubItemTextbox;
+						if (subject != null && filterInfo.GetFilter3(m_oSubject).Filter(subject.Text)) return true;
 					}
 				}
-				if (column != mColumnPageLabel) {
-					if (filterInfo.IsColumnFiltered(mColumnPageLabel)) {
+				if (column != m_oPage) {
+					if (filterInfo.IsColumnFiltered(m_oPage)) {
 						String pageText = Resources.StrPage + " " + markup.Page.PageLabel(true);
-						if (filterInfo.GetFilter3(mColumnPageLabel).Filter(pageText))return true;
+						if (filterInfo.GetFilter3(m_oPage).Filter(pageText))return true;
 					}
 				}
-				if (column != mColumnPageIndex) {
-					if (filterInfo.IsColumnFiltered(mColumnPageIndex)) {
+				if (column != m_oPageIndex) {
+					if (filterInfo.IsColumnFiltered(m_oPageIndex)) {
 						String pageText = (markup.Page.Index + 1).ToString();
-						if (filterInfo.GetFilter3(mColumnPageIndex).Filter(pageText))return true;
+						if (filterInfo.GetFilter3(m_oPageIndex).Filter(pageText))return true;
 					}
 				}
-                if (column != mColumnLocked) if (filterInfo.IsColumnFiltered(mColumnLocked)) if (filterInfo.GetFilter3(mColumnLocked).Filter(markup.Locked || markup.ReadOnly))return true;
-                if (column != mColumnStatus) {
-                    if (filterInfo.IsColumnFiltered(mColumnStatus)) {
+                if (column != m_oLock) if (filterInfo.IsColumnFiltered(m_oLock)) if (filterInfo.GetFilter3(m_oLock).Filter(markup.Locked || markup.ReadOnly))return true;
+                if (column != m_oStatus) {
+                    if (filterInfo.IsColumnFiltered(m_oStatus)) {
                         AnnotationText latest = markup.StateLatest;
                         String current = string.Empty;
                         if (latest != null) {
@@ -288,14 +288,14 @@ namespace Mirilix.Framework.Tabs
                             AStateModel model = markup.Document.StateModels[defaultModel];
                             current = (model != null) ? model.LookupUIText(model.DefaultState) : string.Empty;
                         }
-                        if (filterInfo.GetFilter3(mColumnStatus).Filter(current)) return true;
+                        if (filterInfo.GetFilter3(m_oStatus).Filter(current)) return true;
                     }
                 }
-				if (column != mColumnChecked) if (filterInfo.IsColumnFiltered(mColumnChecked)) if (filterInfo.GetFilter3(mColumnChecked).Filter(markup.Checked)) return true;
-				if (column != mColumnAuthor) if (filterInfo.IsColumnFiltered(mColumnAuthor)) if (filterInfo.GetFilter3(mColumnAuthor).Filter(markup.Title))return true;
-				if (column != mColumnDate) if (filterInfo.IsColumnFiltered(mColumnDate)) if (filterInfo.GetFilter3(mColumnDate).Filter(markup.ModDate))return true;
-				if (column != mColumnCreationDate) if (filterInfo.IsColumnFiltered(mColumnCreationDate)) if (filterInfo.GetFilter3(mColumnCreationDate).Filter(markup.CreationDate))return true;
-				if (column != mColumnColor) if (filterInfo.IsColumnFiltered(mColumnColor)) if (filterInfo.GetFilter3(mColumnColor).Filter(markup.FilterColor))return true;
+				if (column != m_oCheckmark) if (filterInfo.IsColumnFiltered(m_oCheckmark)) if (filterInfo.GetFilter3(m_oCheckmark).Filter(markup.Checked)) return true;
+				if (column != m_oAuthor) if (filterInfo.IsColumnFiltered(m_oAuthor)) if (filterInfo.GetFilter3(m_oAuthor).Filter(markup.Title))return true;
+				if (column != m_oDate) if (filterInfo.IsColumnFiltered(m_oDate)) if (filterInfo.GetFilter3(m_oDate).Filter(markup.ModDate))return true;
+				if (column != m_oCreationDate) if (filterInfo.IsColumnFiltered(m_oCreationDate)) if (filterInfo.GetFilter3(m_oCreationDate).Filter(markup.CreationDate))return true;
+				if (column != m_oColor) if (filterInfo.IsColumnFiltered(m_oColor)) if (filterInfo.GetFilter3(m_oColor).Filter(markup.FilterColor))return true;
 
 				string author = null;
 				string note = null;
@@ -309,71 +309,71 @@ namespace Mirilix.Framework.Tabs
 				if (column != mColumnType) if (filterInfo.IsColumnFiltered(mColumnType)) if (filterInfo.GetFilter3(mColumnType).Filter(type))return true;
 				if (column != mColumnTypeState) if (filterInfo.IsColumnFiltered(mColumnTypeState)) if (filterInfo.GetFilter3(mColumnTypeState).Filter(state))return true;
 
-				if (column != mColumnComments) if (filterInfo.IsColumnFiltered(mColumnComments)) if (filterInfo.GetFilter3(mColumnComments).Filter(markup.Contents))return true;
+				if (column != m_oComments) if (filterInfo.IsColumnFiltered(m_oComments)) if (filterInfo.GetFilter3(m_oComments).Filter(markup.Contents))return true;
 
-				if (column != mColumnLength) {
-					if (filterInfo.IsColumnFiltered(mColumnLength)) {
+				if (column != m_oLength) {
+					if (filterInfo.IsColumnFiltered(m_oLength)) {
 						// TLColumnToIndex returns -1 for a column that is not in the view.
 						// GetSubItem is then given -1.
-						TLSubItemMeasure item = node.GetSubItem(TLColumnToIndex(mColumnLength)) as TLSubItemMeasure;
-						if (item != null && filterInfo.GetFilter3(mColumnLength).Filter(item.FormattedValue))return true;
+						TLSubItemMeasure item = node.GetSubItem(TLColumnToIndex(m_oLength)) as TLSubItemMeasure;
+						if (item != null && filterInfo.GetFilter3(m_oLength).Filter(item.FormattedValue))return true;
 					}
 				}
-				if (column != mColumnArea) {
-					if (filterInfo.IsColumnFiltered(mColumnArea)) {
-						TLSubItemMeasure item = node.GetSubItem(TLColumnToIndex(mColumnArea)) as TLSubItemMeasure;
-						if (item != null && filterInfo.GetFilter3(mColumnArea).Filter(item.FormattedValue))return true;
+				if (column != m_oArea) {
+					if (filterInfo.IsColumnFiltered(m_oArea)) {
+						TLSubItemMeasure item = node.GetSubItem(TLColumnToIndex(m_oArea)) as TLSubItemMeasure;
+						if (item != null && filterInfo.GetFilter3(m_oArea).Filter(item.FormattedValue))return true;
 					}
 				}
-				if (column != mColumnVolume) {
-					if (filterInfo.IsColumnFiltered(mColumnVolume)) {
-						TLSubItemMeasure item = node.GetSubItem(TLColumnToIndex(mColumnVolume)) as TLSubItemMeasure;
-						if (item != null && filterInfo.GetFilter3(mColumnVolume).Filter(item.FormattedValue))return true;
+				if (column != m_oVolume) {
+					if (filterInfo.IsColumnFiltered(m_oVolume)) {
+						TLSubItemMeasure item = node.GetSubItem(TLColumnToIndex(m_oVolume)) as TLSubItemMeasure;
+						if (item != null && filterInfo.GetFilter3(m_oVolume).Filter(item.FormattedValue))return true;
 					}
 				}
 
 				// Count is recomputed from the markup rather than read from the cell, and is
 				// rounded the same way as in the markup overload. No wall-area check is made in
 				// this overload.
-				if (column != mColumnCount) {
-					if (filterInfo.IsColumnFiltered(mColumnCount)) {
+				if (column != m_oCount) {
+					if (filterInfo.IsColumnFiltered(m_oCount)) {
 						string unit = null;
 						float measure = 0;
 						int precision = 0;
 						MarkupData.GetMeasureCount(markup, out unit, out measure, out precision);
 						string value = unit != null ? ((float)Math.Round(measure, precision)).ToString() : string.Empty;
-						if (filterInfo.GetFilter3(mColumnCount).Filter(value))return true;
+						if (filterInfo.GetFilter3(m_oCount).Filter(value))return true;
 					}
 				}
-				if (column != mColumnMeasurement) {
-					if (filterInfo.IsColumnFiltered(mColumnMeasurement)) {
-						TLSubItemMeasure item = node.GetSubItem(TLColumnToIndex(mColumnMeasurement)) as TLSubItemMeasure;
-						if (item != null && filterInfo.GetFilter3(mColumnMeasurement).Filter(item.FormattedValue))return true;
+				if (column != m_oMeasurement) {
+					if (filterInfo.IsColumnFiltered(m_oMeasurement)) {
+						TLSubItemMeasure item = node.GetSubItem(TLColumnToIndex(m_oMeasurement)) as TLSubItemMeasure;
+						if (item != null && filterInfo.GetFilter3(m_oMeasurement).Filter(item.FormattedValue))return true;
 					}
 				}
-				if (column != mColumnLabel) if (filterInfo.IsColumnFiltered(mColumnLabel)) if (filterInfo.GetFilter3(mColumnLabel).Filter(markup.Label))return true;
+				if (column != m_oLabel) if (filterInfo.IsColumnFiltered(m_oLabel)) if (filterInfo.GetFilter3(m_oLabel).Filter(markup.Label))return true;
 
-				if (column != mColumnSequence) {
-					if (filterInfo.IsColumnFiltered(mColumnSequence)) {
+				if (column != m_oSequence) {
+					if (filterInfo.IsColumnFiltered(m_oSequence)) {
 						String result = string.Empty;
 						BSISequenceItem sequence = markup.Sequence;
 						if (sequence != null) {
 							int sequenceIndex = (int)markup.SequenceIndex;
 							if (sequenceIndex >= 0) result = sequence.Format(sequenceIndex);
 						}
-						if (filterInfo.GetFilter3(mColumnSequence).Filter(result))return true;
+						if (filterInfo.GetFilter3(m_oSequence).Filter(result))return true;
 					}
 				}
-				if (column != mColumn3DView) if (filterInfo.IsColumnFiltered(mColumn3DView)) if (filterInfo.GetFilter3(mColumn3DView).Filter(markup.View3DName))return true;
-				if (column != mColumnLayer) if (filterInfo.IsColumnFiltered(mColumnLayer)) if (filterInfo.GetFilter3(mColumnLayer).Filter(markup.GetOptionalContentGroup()))return true;
-				if (column != mColumnSpace) if (filterInfo.IsColumnFiltered(mColumnSpace)) if (filterInfo.GetFilter3(mColumnSpace).Filter(markup.GetSpace()))return true;
+				if (column != m_o3D) if (filterInfo.IsColumnFiltered(m_o3D)) if (filterInfo.GetFilter3(m_o3D).Filter(markup.View3DName))return true;
+				if (column != m_oLayer) if (filterInfo.IsColumnFiltered(m_oLayer)) if (filterInfo.GetFilter3(m_oLayer).Filter(markup.GetOptionalContentGroup()))return true;
+				if (column != m_oSpace) if (filterInfo.IsColumnFiltered(m_oSpace)) if (filterInfo.GetFilter3(m_oSpace).Filter(markup.GetSpace()))return true;
 				if (column != mColumnAttachments) if (filterInfo.IsColumnFiltered(mColumnAttachments)) if (filterInfo.GetFilter3(mColumnAttachments).Filter(markup.Attachments.Count > 0))return true;
 				BSIColumns bsiColumns = markup.Document.DocCatalog.BSIColumns;
 				if (bsiColumns != null) {
 					List<string> data = markup.BSIColumnData;
 					// Same user-defined column conversion as in the markup overload, so the two
 					// must be kept in step.
-					foreach (TLColumn col in mColumns) 
+					foreach (TLColumn col in tlView.TLColumns) 
 						if (col is TLColumnUserDefined) {
 							TLColumnUserDefined columnUD = (TLColumnUserDefined)col;
 							if (columnUD != column) { //ignore current column value, for efficiency
@@ -389,14 +389,14 @@ namespace Mirilix.Framework.Tabs
 									object val = rawVal;
 									BSIColumnItem columnItem = bsiColumns[index];
 									switch (columnItem.Type) {
-										case BSIColumnItem.BSIColumnItemType.BOOLEAN:
+										case BSIColumnItem.BSIColumnItemType.Checkmark:
 											val = ((!string.IsNullOrEmpty(rawVal)) && bool.Parse(rawVal));
 											break;
-										case BSIColumnItem.BSIColumnItemType.DATE:
+										case BSIColumnItem.BSIColumnItemType.Date:
 											val = BSIColumnItemDate.DecodeDate(rawVal);
 											break;
-										case BSIColumnItem.BSIColumnItemType.NUMBER:
-										case BSIColumnItem.BSIColumnItemType.MATH:
+										case BSIColumnItem.BSIColumnItemType.Number:
+										case BSIColumnItem.BSIColumnItemType.Formula:
 											if (!string.IsNullOrEmpty(rawVal) && BSIColumnItemNumeric.TryParse(rawVal, out decimal dec))
 												val = dec; else val = null;
 											break;
@@ -416,8 +416,8 @@ namespace Mirilix.Framework.Tabs
 		/// </summary>
 		private int TLColumnToIndex(TLColumn column)
 		{
-			for (int i = 0; i < mTreeListView.TLColumns.Count; i++) {
-				TLColumn current = mTreeListView.TLColumns[i];
+			for (int i = 0; i < tlView.TLColumns.Count; i++) {
+				TLColumn current = tlView.TLColumns[i];
 				if (current == column) {
 					return i;
 				}
@@ -431,13 +431,13 @@ namespace Mirilix.Framework.Tabs
 		private bool Matches(Annotation annot, bool includeReplies, bool checkDocument)
 		{
 			// With no open document, nothing matches.
-			if (mDocumentContext == null) return false;
+			if (m_oDocContext == null) return false;
 			bool sameDocument = true;
 			if (checkDocument) {
 				// An annotation also belongs to the open document when it sits on a temporary
 				// remote copy whose real remote document is the open one.
-				sameDocument = ((annot.Document == mDocumentContext.Document) ||
-					(annot.Document.IsTempRemote && (annot.Document.RealRemoteDocument.Document == mDocumentContext.Document)));
+				sameDocument = ((annot.Document == m_oDocContext.Document) ||
+					(annot.Document.IsTempRemote && (annot.Document.RealRemoteDocument.Document == m_oDocContext.Document)));
 				if (!sameDocument) return false;
 			}
 			AnnotationMarkup markup = annot as AnnotationMarkup;
@@ -473,7 +473,7 @@ namespace Mirilix.Framework.Tabs
 						TLNode child = FindNode(annot);
 						if (child != null) {
 							if (child.Parent == null) {
-								mTreeListView.AutoNodes.Remove(child);
+								tlView.AutoNodes.Remove(child);
 							} else {
 								child.Parent.RemoveChild(child);
 							}
@@ -482,7 +482,7 @@ namespace Mirilix.Framework.Tabs
 						// well.
 						TLNode threadNode = GetThreadNode(annot);
 						if (threadNode != null) {
-							mTreeListView.AutoNodes.Remove(threadNode);
+							tlView.AutoNodes.Remove(threadNode);
 						}
 					}
 				}
@@ -499,8 +499,8 @@ namespace Mirilix.Framework.Tabs
 
 			// The rebuild runs after all removals and before selection, so the selection applies
 			// to the regrouped tree.
-			mTreeListView.Rebuild(true);
-			mTreeListView.UpdateSelectedNodes(markupNodes, false);
+			tlView.Rebuild(true);
+			tlView.UpdateSelectedNodes(markupNodes, false);
 		}
 	}
 }

@@ -38,8 +38,8 @@ namespace Mirilix.Framework.Tabs {
             string _strMarkupUnit = null;
             string _strMarkupDistance = null;
 
-            GetDistanceAndUnit(pMarkup, out _strDistance, out _strUnit);
-            GetMarkupDistanceAndUnit(pMarkup, out _strMarkupDistance, out _strMarkupUnit);
+            GetLayoutLocationText(pMarkup, out _strDistance, out _strUnit);
+            GetLayoutSizeText(pMarkup, out _strMarkupDistance, out _strMarkupUnit);
 
             String _strMeasureText = null;
             float _flOverallLength = 0;
@@ -48,9 +48,9 @@ namespace Mirilix.Framework.Tabs {
             // Adds exactly one sub-item per column, in column order. Every branch, including the
             // non-markup case, must add one cell, or the cells of later columns shift under the
             // wrong headers.
-            foreach (TLColumn _tlColumn in markupTreeListView.TLColumns)
+            foreach (TLColumn _tlColumn in tlView.TLColumns)
             {
-                if (_tlColumn == tlColumnSubject)
+                if (_tlColumn == m_oSubject)
                 {
                     if (pIsMarkup)
                     {
@@ -93,7 +93,7 @@ namespace Mirilix.Framework.Tabs {
                         else
                             pGroupNode.AddSubItem(new TLSubItemTextbox(pMarkup.Subject, false));
                 }
-                else if (_tlColumn == tlColumnPageLabel)
+                else if (_tlColumn == m_oPage)
                 {
                     if (pIsMarkup)
                     {
@@ -102,7 +102,7 @@ namespace Mirilix.Framework.Tabs {
                     else
                         pGroupNode.AddSubItem(new TLSubItemTextbox(String.Empty, false, true));
                 }
-                else if (_tlColumn == tlColumnPageIndex)
+                else if (_tlColumn == m_oPageIndex)
                 {
                     if (pIsMarkup)
                     {
@@ -111,7 +111,7 @@ namespace Mirilix.Framework.Tabs {
                     else
                         pGroupNode.AddSubItem(new TLSubItemTextbox(String.Empty, false, true));
                 }
-                else if (_tlColumn == tlColumnLock)
+                else if (_tlColumn == m_oLock)
                 {
                     // A read-only markup is always shown as locked, even if its Locked flag is
                     // clear.
@@ -120,7 +120,7 @@ namespace Mirilix.Framework.Tabs {
                     else
                         pGroupNode.AddSubItem(new TLSubItemTextbox(String.Empty, false, true));
                 }
-                else if (_tlColumn == tlColumnStatus)
+                else if (_tlColumn == m_oStatus)
                 {
                     if (pIsMarkup)
                     {
@@ -130,21 +130,21 @@ namespace Mirilix.Framework.Tabs {
                     else
                         pGroupNode.AddSubItem(new TLSubItemTextbox(String.Empty, false, true));
                 }
-                else if (_tlColumn == tlColumnChecked)
+                else if (_tlColumn == m_oCheckmark)
                 {
                     if (pIsMarkup)
                         pGroupNode.AddSubItem(new TLSubItemCheckbox(pMarkup.Checked));
                     else
                         pGroupNode.AddSubItem(new TLSubItemTextbox(String.Empty, false, true));
                 }
-                else if (_tlColumn == tlColumnAuthor)
+                else if (_tlColumn == m_oAuthor)
                 {
                     if (pIsMarkup)
                         pGroupNode.AddSubItem(new TLSubItemTextbox(pMarkup.Title, false));
                     else
                         pGroupNode.AddSubItem(new TLSubItemTextbox(String.Empty, false, true));
                 }
-                else if (_tlColumn == tlColumnModDate)
+                else if (_tlColumn == m_oDate)
                 {
                     if (pIsMarkup)
                     {
@@ -156,7 +156,7 @@ namespace Mirilix.Framework.Tabs {
                     else
                         pGroupNode.AddSubItem(new TLSubItemTextbox(String.Empty, false, true));
                 }
-                else if (_tlColumn == tlColumnCreationDate)
+                else if (_tlColumn == m_oCreationDate)
                 {
                     if (pIsMarkup)
                     {
@@ -168,7 +168,7 @@ namespace Mirilix.Framework.Tabs {
                     else
                         pGroupNode.AddSubItem(new TLSubItemTextbox(String.Empty, false, true));
                 }
-                else if (_tlColumn == tlColumnColor)
+                else if (_tlColumn == m_oColor)
                 {
                     if (pIsMarkup)
                     {
@@ -184,14 +184,14 @@ namespace Mirilix.Framework.Tabs {
                                 case MeasureCountStyleEnum.Circle:
                                     _clrSwatch.Shape = TLSubItemColor.ColorShapeEnum.Circle;
                                     break;
-                                case MeasureCountStyleEnum.Snowflake:
-                                    _clrSwatch.Shape = TLSubItemColor.ColorShapeEnum.Snowflake;
+                                case MeasureCountStyleEnum.Diamond:
+                                    _clrSwatch.Shape = TLSubItemColor.ColorShapeEnum.Diamond;
                                     break;
                                 case MeasureCountStyleEnum.Square:
                                     _clrSwatch.Shape = TLSubItemColor.ColorShapeEnum.Square;
                                     break;
-                                case MeasureCountStyleEnum.Star:
-                                    _clrSwatch.Shape = TLSubItemColor.ColorShapeEnum.Star;
+                                case MeasureCountStyleEnum.Checkmark:
+                                    _clrSwatch.Shape = TLSubItemColor.ColorShapeEnum.Checkmark;
                                     break;
                                 case MeasureCountStyleEnum.Triangle:
                                     _clrSwatch.Shape = TLSubItemColor.ColorShapeEnum.Triangle;
@@ -206,35 +206,35 @@ namespace Mirilix.Framework.Tabs {
                     else
                         pGroupNode.AddSubItem(new TLSubItemTextbox(String.Empty, false, true));
                 }
-                else if (_tlColumn == tlColumnDistance)
+                else if (_tlColumn == m_oDisplayDateX)
                 {
                     if (pIsMarkup)
                         pGroupNode.AddSubItem(new TLSubItemTextbox(_strDistance, false));
                     else
                         pGroupNode.AddSubItem(new TLSubItemTextbox(String.Empty, false, true));
                 }
-                else if (_tlColumn == tlColumnUnit)
+                else if (_tlColumn == m_oDisplayDateY)
                 {
                     if (pIsMarkup)
                         pGroupNode.AddSubItem(new TLSubItemTextbox(_strUnit, false));
                     else
                         pGroupNode.AddSubItem(new TLSubItemTextbox(String.Empty, false, true));
                 }
-                else if (_tlColumn == tlColumnMarkupDistance)
+                else if (_tlColumn == m_oWidth)
                 {
                     if (pIsMarkup)
                         pGroupNode.AddSubItem(new TLSubItemTextbox(_strMarkupDistance, false));
                     else
                         pGroupNode.AddSubItem(new TLSubItemTextbox(String.Empty, false, true));
                 }
-                else if (_tlColumn == tlColumnMarkupUnit)
+                else if (_tlColumn == m_oHeight)
                 {
                     if (pIsMarkup)
                         pGroupNode.AddSubItem(new TLSubItemTextbox(_strMarkupUnit, false));
                     else
                         pGroupNode.AddSubItem(new TLSubItemTextbox(String.Empty, false, true));
                 }
-                else if (_tlColumn == tlColumnComments)
+                else if (_tlColumn == m_oComments)
                 {
                     if (pIsMarkup)
                     {
@@ -248,50 +248,50 @@ namespace Mirilix.Framework.Tabs {
                     else
                         pGroupNode.AddSubItem(new TLSubItemTextbox(String.Empty, false, true));
                 }
-                else if (_tlColumn == tlColumnMeasureLength)
+                else if (_tlColumn == m_oLength)
                 {
                     //TL_MEASURE_L
                     MarkupData.GetGroupMeasureLength(pMarkup, pGroupNestingNode, out _strMeasureText, out _flOverallLength, 
                         out _intOverallChildCount);
                     pGroupNode.AddSubItem(new TLSubItemMeasure(_strMeasureText, _flOverallLength, _intOverallChildCount));
                 }
-                else if (_tlColumn == tlColumnArea)
+                else if (_tlColumn == m_oArea)
                 {
                     //TL_AREA
                     MarkupData.GetGroupMeasureArea(pMarkup, pGroupNestingNode, out _strMeasureText, out _flOverallLength,
                         out _intOverallChildCount);
                     pGroupNode.AddSubItem(new TLSubItemMeasure(_strMeasureText, _flOverallLength, _intOverallChildCount));
                 }
-                else if (_tlColumn == tlColumnWallArea)
+                else if (_tlColumn == m_oWallArea)
                 {
                     //TL_WALL_AREA
                     MarkupData.GetGroupMeasureWallArea(pMarkup, pGroupNestingNode, out _strMeasureText, out _flOverallLength,
                         out _intOverallChildCount);
                     pGroupNode.AddSubItem(new TLSubItemMeasure(_strMeasureText, _flOverallLength, _intOverallChildCount));
                 }
-                else if (_tlColumn == tlColumnVolume)
+                else if (_tlColumn == m_oVolume)
                 {
                     //TL_VOLUME
                     MarkupData.GetGroupMeasureVolume(pMarkup, pGroupNestingNode, out _strMeasureText, out _flOverallLength,
                         out _intOverallChildCount);
                     pGroupNode.AddSubItem(new TLSubItemMeasure(_strMeasureText, _flOverallLength, _intOverallChildCount));
                 }
-                else if (_tlColumn == tlColumnVolumeHeight)
+                else if (_tlColumn == m_oDepth)
                 {
                     pGroupNode.AddSubItem(new TLSubItemTextbox(string.Empty, false));
                 }
-                else if (_tlColumn == tlColumnCount)
+                else if (_tlColumn == m_oCount)
                 {
                     //TL_MEASURE_COUNT
                     MarkupData.GetGroupMeasure(pMarkup, pGroupNestingNode, out _strMeasureText, out _flOverallLength,
                         out _intOverallChildCount);
                     pGroupNode.AddSubItem(new TLSubItemMeasure(_strMeasureText, _flOverallLength, _intOverallChildCount));
                 }
-                else if (_tlColumn == tlColumnBlank)
+                else if (_tlColumn == m_oMeasurement)
                 {
                     pGroupNode.AddSubItem(new TLSubItemTextbox(String.Empty, false, true));
                 }
-                else if (_tlColumn == tlColumnLabel)
+                else if (_tlColumn == m_oLabel)
                 {
                     if (pIsMarkup)
                     {
@@ -307,7 +307,7 @@ namespace Mirilix.Framework.Tabs {
                     else
                         pGroupNode.AddSubItem(new TLSubItemTextbox(String.Empty, false, true));
                 }
-                else if (_tlColumn == tlColumnSequence)
+                else if (_tlColumn == m_oSequence)
                 {
                     if (pIsMarkup)
                     {
@@ -338,7 +338,7 @@ namespace Mirilix.Framework.Tabs {
                         pGroupNode.AddSubItem(new TLSubItemTextbox(String.Empty, false, true));
                     }
                 }
-                else if (_tlColumn == tlColumn3DView)
+                else if (_tlColumn == m_o3D)
                 {
                     if (pIsMarkup)
                     {
@@ -351,7 +351,7 @@ namespace Mirilix.Framework.Tabs {
                         pGroupNode.AddSubItem(new TLSubItemTextbox(String.Empty, false, true));
                     }
                 }
-                else if (_tlColumn == tlColumnLayer)
+                else if (_tlColumn == m_oLayer)
                 {
                     if (pIsMarkup)
                     {
@@ -362,7 +362,7 @@ namespace Mirilix.Framework.Tabs {
                         pGroupNode.AddSubItem(new TLSubItemTextbox(String.Empty, false, true));
                     }
                 }
-                else if (_tlColumn == tlColumnSpace)
+                else if (_tlColumn == m_oSpace)
                 {
                     if (pIsMarkup)
                     {
@@ -376,7 +376,7 @@ namespace Mirilix.Framework.Tabs {
                         pGroupNode.AddSubItem(new TLSubItemTextbox(String.Empty, false, true));
                     }
                 }
-                else if (_tlColumn == tlColumnCapture)
+                else if (_tlColumn == m_oCapture)
                 {
                     if (pIsMarkup)
                     {
@@ -406,7 +406,7 @@ namespace Mirilix.Framework.Tabs {
 
                         switch (_colUserDefined.ColumnItem.Type)
                         {
-                            case BSIColumnItem.BSIColumnItemType.Checkbox:
+                            case BSIColumnItem.BSIColumnItemType.Checkmark:
                                 if (pIsMarkup)
                                 {
                                     Boolean _blnChecked = false;
@@ -478,7 +478,7 @@ namespace Mirilix.Framework.Tabs {
                             // under this group at any depth, whatever pIsMarkup is. Values that
                             // Decimal.TryParse rejects, or that are missing, count as zero. For
                             // example, child values "2", "3.5" and "x" give 5.5.
-                            case BSIColumnItem.BSIColumnItemType.NumberSum:
+                            case BSIColumnItem.BSIColumnItemType.Formula:
                                 {
                                     List<AnnotationMarkup> _childMarkups = new List<AnnotationMarkup>();
                                     _childMarkups.AddRange(pGroupNestingNode.GetChildMarkupsDeep());
@@ -531,7 +531,7 @@ namespace Mirilix.Framework.Tabs {
         /// </summary>
         private TLNode FindGroupNode(Annotation pMarkup) 
         {
-            foreach (TLNode _node in markupTreeListView.AutoNodes)
+            foreach (TLNode _node in tlView.AutoNodes)
             {
                 if (_node.GroupTag == pMarkup)
                     return _node;
@@ -545,15 +545,17 @@ namespace Mirilix.Framework.Tabs {
         /// </summary>
         public int FindGroupNodeIndex(Annotation pAnnotation)
         {
-            foreach (TLNode pNode in markupTreeListView.AutoNodes)
+            foreach (TLNode pNode in tlView.AutoNodes)
             {
                 if (pNode.GroupTag == pAnnotation)
                 {
-                    return markupTreeListView.AutoNodes.IndexOf(pNode);
+                    return tlView.AutoNodes.IndexOf(pNode);
                 }
             }
             return -1;
         }
+
+        private int cachedNodeLocationIndex;
 
         public int CachedNodeLocationIndex
         {
@@ -572,7 +574,7 @@ namespace Mirilix.Framework.Tabs {
         /// </summary>
         public TLNode FindNode(Annotation pAnnotation)
         {
-            foreach (TLNode pNode in markupTreeListView.AutoNodes)
+            foreach (TLNode pNode in tlView.AutoNodes)
             {
                 // Return the node if we found it
                 TLNode node = FindNodeRecursive(pAnnotation, pNode);
@@ -689,7 +691,7 @@ namespace Mirilix.Framework.Tabs {
 
         private void OnCopyToClipboardClick(object pObject, EventArgs pEventArgs)
         {
-            string _clipBoardContents = mnuCopyToClipboard.Tag as string;
+            string _clipBoardContents = copyMenuItem.Tag as string;
 
             if (!String.IsNullOrEmpty(_clipBoardContents))
                 Clipboard.SetText(_clipBoardContents);
@@ -697,7 +699,7 @@ namespace Mirilix.Framework.Tabs {
 
         private void OnToggleCollapseClick(object pObject, EventArgs pEventArgs)
         {
-            ATLSubItem _subItem = mnuToggleCollapse.Tag as ATLSubItem;
+            ATLSubItem _subItem = expandMenuItem.Tag as ATLSubItem;
             // Flips the collapsed state of the parent row of the sub-item stored in the menu Tag
             // when the menu opened.
             _subItem.Parent.Collapsed = !_subItem.Parent.Collapsed;
@@ -707,17 +709,16 @@ namespace Mirilix.Framework.Tabs {
         private void StartRefreshTimer()
         {
             // Start clock
-            refreshStopwatch.Reset();
-            refreshTimer.Start();
+            spinnerTimer.Start();
         }
 
         private void StopRefreshTimer()
         {
             // Stop clock
-            if (refreshTimer.Enabled)
+            if (spinnerTimer.Enabled)
             {
-                refreshTimer.Stop();
-                markupTreeListView.Refresh();
+                spinnerTimer.Stop();
+                tlView.Refresh();
             }
         }
     }
