@@ -30,8 +30,8 @@ namespace Mirilix.Framework.DMS.SharePoint
 		{
 			try
 			{
-				ced = new SharePointDwsSvc(cdc + "_vti_bin/Dws.asmx");
-				ConfigureSoapClient(ced);
+				m_oLockedRequestDwsSvc = new SharePointDwsSvc(m_oSite + "_vti_bin/Dws.asmx");
+				ConfigureSoapClient(m_oLockedRequestDwsSvc);
 				return true;
 			}
 			catch (Exception ex)
@@ -45,8 +45,8 @@ namespace Mirilix.Framework.DMS.SharePoint
 		{
 			try
 			{
-				ceh = new SharePointPeopleSvc(cdc + "_vti_bin/People.asmx");
-				ConfigureSoapClient(ceh);
+				m_oLockedRequestPeopleSvc = new SharePointPeopleSvc(m_oSite + "_vti_bin/People.asmx");
+				ConfigureSoapClient(m_oLockedRequestPeopleSvc);
 				return true;
 			}
 			catch (Exception ex)
@@ -63,12 +63,12 @@ namespace Mirilix.Framework.DMS.SharePoint
 		/// </summary>
 		private void ConfigureSoapClient(SoapHttpClientProtocol pClient)
 		{
-			if (cdj)
+			if (m_bFormAuth)
 			{
-				pClient.CookieContainer = cdt;
-				pClient.Credentials = new NetworkCredential(cdf, cdg);
+				pClient.CookieContainer = m_oClaimsCookieCollection;
+				pClient.Credentials = new NetworkCredential(m_oUserName, m_oPassword);
 			}
-			else if (cdm)
+			else if (m_bCertAuth)
 			{
 				X509Certificate2Enumerator enumerator = ᐁ().GetEnumerator();
 				while (enumerator.MoveNext())
@@ -77,17 +77,17 @@ namespace Mirilix.Framework.DMS.SharePoint
 					pClient.ClientCertificates.Add(x509Certificate2);
 				}
 			}
-			else if (cdi)
+			else if (b_oInitialIntegratedLogin)
 			{
 				pClient.Credentials = CredentialCache.DefaultCredentials;
 			}
-			else if (string.IsNullOrEmpty(cdh))
+			else if (string.IsNullOrEmpty(m_oDomain))
 			{
-				pClient.Credentials = new NetworkCredential(cdf, cdg);
+				pClient.Credentials = new NetworkCredential(m_oUserName, m_oPassword);
 			}
 			else
 			{
-				pClient.Credentials = new NetworkCredential(cdf, cdg, cdh);
+				pClient.Credentials = new NetworkCredential(m_oUserName, m_oPassword, m_oDomain);
 			}
 			pClient.AllowAutoRedirect = true;
 			if (WebUtil.ProxyRequired)
@@ -107,25 +107,25 @@ namespace Mirilix.Framework.DMS.SharePoint
 		public override void Uninitialize()
 		{
 			gca();
-			cdb = false;
+			m_bIsSharePointAuthenticated = false;
 		}
 
 		public override bool Login()
 		{
 			bool cancelled;
 			bool saveCredentials = false;
-			return Login(cdc, string.Empty, string.Empty, string.Empty, out cancelled, false, false, ref saveCredentials);
+			return Login(m_oSite, string.Empty, string.Empty, string.Empty, out cancelled, false, false, ref saveCredentials);
 		}
 
 		private bool Login(out bool pCancelled, bool pSilent, bool pDialogOption)
 		{
 			bool saveCredentials = false;
-			return Login(cdc, string.Empty, string.Empty, string.Empty, out pCancelled, pSilent, pDialogOption, ref saveCredentials);
+			return Login(m_oSite, string.Empty, string.Empty, string.Empty, out pCancelled, pSilent, pDialogOption, ref saveCredentials);
 		}
 
 		private bool Login(string pLoginName, string pDomain, string pPassword, out bool pCancelled, bool pSilent, bool pDialogOption, ref bool pSaveCredentials)
 		{
-			return Login(cdc, pLoginName, pDomain, pPassword, out pCancelled, pSilent, pDialogOption, ref pSaveCredentials);
+			return Login(m_oSite, pLoginName, pDomain, pPassword, out pCancelled, pSilent, pDialogOption, ref pSaveCredentials);
 		}
 
 		private bool Login(string pSite, string pLoginName, string pDomain, string pPassword, out bool pCancelled, bool pSilent, bool pDialogOption, ref bool pSaveCredentials)
@@ -157,39 +157,39 @@ namespace Mirilix.Framework.DMS.SharePoint
 			{
 				if (DMSState != DMSState.loggedIn)
 				{
-					cdc = m_oDMSConfig.Site;
+					m_oSite = m_oDMSConfig.Site;
 					if (!string.IsNullOrEmpty(pLoginName))
 					{
-						cdf = pLoginName;
+						m_oUserName = pLoginName;
 					}
 					else if (!string.IsNullOrEmpty(m_oDMSConfig.LoginNameNoDomain))
 					{
-						cdf = m_oDMSConfig.LoginNameNoDomain;
+						m_oUserName = m_oDMSConfig.LoginNameNoDomain;
 					}
 					if (!string.IsNullOrEmpty(pDomain))
 					{
-						cdh = pDomain;
+						m_oDomain = pDomain;
 					}
 					else if (!string.IsNullOrEmpty(m_oDMSConfig.Domain))
 					{
-						cdh = m_oDMSConfig.Domain;
+						m_oDomain = m_oDMSConfig.Domain;
 					}
 					if (!string.IsNullOrEmpty(pPassword))
 					{
-						cdg = pPassword;
+						m_oPassword = pPassword;
 					}
 					else if (!string.IsNullOrEmpty(m_oDMSConfig.Password))
 					{
-						cdg = m_oDMSConfig.Password;
+						m_oPassword = m_oDMSConfig.Password;
 					}
-					if (string.IsNullOrEmpty(cdc))
+					if (string.IsNullOrEmpty(m_oSite))
 					{
 						DMSState = DMSState.error;
 						PDFUtil.Report.Err("Cannot attempt SharePoint login because no library site is defined!");
 						return false;
 					}
-					cdm = m_oDMSConfig.CertificateAuthentication;
-					bool hasCredentials = !string.IsNullOrEmpty(cdg) && !string.IsNullOrEmpty(cdf);
+					m_bCertAuth = m_oDMSConfig.CertificateAuthentication;
+					bool hasCredentials = !string.IsNullOrEmpty(m_oPassword) && !string.IsNullOrEmpty(m_oUserName);
 					bool credentialsTried = false;
 					int attempt = 0;
 					int maxAttempts = 3;
@@ -205,11 +205,11 @@ namespace Mirilix.Framework.DMS.SharePoint
 					// passes still get their full count.
 					do
 					{
-						if (string.IsNullOrEmpty(cdf) && APreferences.Keg.DMSUseDefaultCredentials)
+						if (string.IsNullOrEmpty(m_oUserName) && APreferences.Keg.DMSUseDefaultCredentials)
 						{
 							if (attempt == 0)
 							{
-								cdi = true;
+								b_oInitialIntegratedLogin = true;
 								maxAttempts++;
 							}
 							else
@@ -223,17 +223,17 @@ namespace Mirilix.Framework.DMS.SharePoint
 						}
 						if (credentialsTried)
 						{
-							cdi = false;
+							b_oInitialIntegratedLogin = false;
 						}
-						if (!cdi)
+						if (!b_oInitialIntegratedLogin)
 						{
 							// The dialog is shown only when there is nothing to try yet or the
 							// previous attempt left the state at error; a first pass with saved
 							// credentials goes straight to the connection attempt.
 							if (!hasCredentials || DMSState == DMSState.error)
 							{
-								DialogSharePointLogin dialogSharePointLogin = new DialogSharePointLogin(cdc, pDialogOption);
-								if (!string.IsNullOrEmpty(cdf))
+								DialogSharePointLogin dialogSharePointLogin = new DialogSharePointLogin(m_oSite, pDialogOption);
+								if (!string.IsNullOrEmpty(m_oUserName))
 								{
 									dialogSharePointLogin.LoginName = ᐅ();
 								}
@@ -245,7 +245,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 									// touching DMSState or pCancelled.
 									if (dialogResult == DialogResult.Ignore)
 									{
-										ᐉ = true;
+										m_bOfflineMode = true;
 										return false;
 									}
 									pCancelled = true;
@@ -255,7 +255,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 								else
 								{
 									ᐄ(dialogSharePointLogin.LoginName);
-									cdg = dialogSharePointLogin.PassWord;
+									m_oPassword = dialogSharePointLogin.PassWord;
 									if (dialogSharePointLogin.SaveCredentials)
 									{
 										pSaveCredentials = true;
@@ -277,13 +277,13 @@ namespace Mirilix.Framework.DMS.SharePoint
 						// Waits on the connection thread for at most DMSWebTimeout seconds; a
 						// value of 30 waits 30000 ms. A timeout or an exception while waiting
 						// counts as an init failure.
-						if (cda != null)
+						if (m_oThread != null)
 						{
 							DradeZa.Handler handler = delegate
 							{
 								try
 								{
-									bInitFailed = !cda.Join(APreferences.Keg.DMSWebTimeout * 1000);
+									bInitFailed = !m_oThread.Join(APreferences.Keg.DMSWebTimeout * 1000);
 								}
 								catch (Exception ex)
 								{
@@ -291,11 +291,11 @@ namespace Mirilix.Framework.DMS.SharePoint
 									bInitFailed = true;
 								}
 							};
-							DialogSharePointProgress.RunProgress(handler, ᐌ);
+							DialogSharePointProgress.RunProgress(handler, m_bSuppressDialogPopups);
 						}
 						// This flag is checked before the timeout result, so when it is false the
 						// method returns without clearing credentials or reporting an error.
-						if (!cdo)
+						if (!m_bCanConnectToServer)
 						{
 							return false;
 						}
@@ -303,9 +303,9 @@ namespace Mirilix.Framework.DMS.SharePoint
 						// retrying values that may be wrong.
 						if (bInitFailed)
 						{
-							cdf = string.Empty;
-							cdh = string.Empty;
-							cdg = string.Empty;
+							m_oUserName = string.Empty;
+							m_oDomain = string.Empty;
+							m_oPassword = string.Empty;
 							Redline.Core.DoErrorMessage(Resources.ErrStrSharePointInitTimeout);
 							DMSState = DMSState.error;
 							return false;
@@ -315,26 +315,26 @@ namespace Mirilix.Framework.DMS.SharePoint
 							// With default credentials the stored name and domain come from the
 							// Windows session, so saving credentials stores those rather than an
 							// empty login name.
-							if (cdi)
+							if (b_oInitialIntegratedLogin)
 							{
-								cdf = Environment.UserName;
-								cdh = Environment.UserDomainName;
+								m_oUserName = Environment.UserName;
+								m_oDomain = Environment.UserDomainName;
 							}
 							if (pSaveCredentials)
 							{
-								m_oDMSConfig.LoginName = cdf;
-								m_oDMSConfig.Domain = cdh;
-								m_oDMSConfig.Password = cdg;
+								m_oDMSConfig.LoginName = m_oUserName;
+								m_oDMSConfig.Domain = m_oDomain;
+								m_oDMSConfig.Password = m_oPassword;
 								m_oDMSConfig.Save();
 							}
 							// An unknown version triggers a server round trip that also logs the
 							// version; a known version is logged only once per login, guarded by
 							// the flag set in UpdateVersion.
-							if (cdp == SharePointVersion.Unknown)
+							if (m_eVersion == SharePointVersion.Unknown)
 							{
 								CheckFileExists(null, true);
 							}
-							else if (!ᐏ)
+							else if (!m_bFixedVersion)
 							{
 								UpdateVersion(true, true);
 							}
@@ -342,7 +342,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 						}
 						// When this flag is false the loop stops without further attempts, and the
 						// error shown below names a bad site instead of bad credentials.
-						if (!cdn)
+						if (!b_oValidSharePointServer)
 						{
 							break;
 						}
@@ -353,22 +353,22 @@ namespace Mirilix.Framework.DMS.SharePoint
 					{
 						if (!pSilent)
 						{
-							cdf = string.Empty;
-							cdg = string.Empty;
-							cdh = string.Empty;
+							m_oUserName = string.Empty;
+							m_oPassword = string.Empty;
+							m_oDomain = string.Empty;
 							// The credential error is shown only once explicit credentials have
 							// been tried, so a failed default-credentials pass alone gives no
 							// message.
-							if (cdn)
+							if (b_oValidSharePointServer)
 							{
 								if (credentialsTried)
 								{
-									Redline.Core.DoErrorMessage(string.Format(Resources.ErrStrLoginSharePoint, cdc));
+									Redline.Core.DoErrorMessage(string.Format(Resources.ErrStrLoginSharePoint, m_oSite));
 								}
 							}
 							else
 							{
-								Redline.Core.DoErrorMessage(string.Format(Resources.ErrStrLoginSharePointBadSite, cdc));
+								Redline.Core.DoErrorMessage(string.Format(Resources.ErrStrLoginSharePointBadSite, m_oSite));
 							}
 						}
 						return false;
@@ -379,9 +379,9 @@ namespace Mirilix.Framework.DMS.SharePoint
 			}
 			catch (Exception ex)
 			{
-				cdf = string.Empty;
-				cdg = string.Empty;
-				cdh = string.Empty;
+				m_oUserName = string.Empty;
+				m_oPassword = string.Empty;
+				m_oDomain = string.Empty;
 				PDFUtil.Report.Err(ex);
 				DMSState = DMSState.error;
 				return false;
@@ -395,7 +395,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 			state.pLogVersion = pLogVersion;
 			state.fuf = this;
 			state.bFileExists = false;
-			DialogSharePointProgress.RunProgress(new DradeZa.Handler(state.fug), ᐌ);
+			DialogSharePointProgress.RunProgress(new DradeZa.Handler(state.fug), m_bSuppressDialogPopups);
 			return state.bFileExists;
 		}
 
@@ -413,14 +413,14 @@ namespace Mirilix.Framework.DMS.SharePoint
 				{
 					prefix = "Successful login... ";
 				}
-				PDFUtil.Report.Msg(string.Format("{0}SharePoint URL: {1} ; SharePoint Version: {2}", prefix, cdc, cdq));
-				ᐏ = true;
+				PDFUtil.Report.Msg(string.Format("{0}SharePoint URL: {1} ; SharePoint Version: {2}", prefix, m_oSite, m_oVersionString));
+				m_bFixedVersion = true;
 			}
-			if (cdp != SharePointVersion.Unknown)
+			if (m_eVersion != SharePointVersion.Unknown)
 			{
 				return;
 			}
-			string majorVersion = cdq.Split(new char[]
+			string majorVersion = m_oVersionString.Split(new char[]
 			{
 				'.'
 			})[0];
@@ -429,32 +429,32 @@ namespace Mirilix.Framework.DMS.SharePoint
 			{
 				if (version == "12")
 				{
-					cdp = SharePointVersion.SP_2007;
+					m_eVersion = SharePointVersion.SP_2007;
 					return;
 				}
 				if (version == "14")
 				{
-					cdp = SharePointVersion.SP_2010;
+					m_eVersion = SharePointVersion.SP_2010;
 					return;
 				}
 				if (version == "15")
 				{
-					cdp = SharePointVersion.SP_2013;
+					m_eVersion = SharePointVersion.SP_2013;
 					return;
 				}
 				if (version == "16")
 				{
-					cdp = SharePointVersion.SP_2013_O365;
+					m_eVersion = SharePointVersion.SP_2013_O365;
 					return;
 				}
 			}
 			int versionNumber;
 			if (int.TryParse(majorVersion, out versionNumber) && versionNumber > 16)
 			{
-				cdp = SharePointVersion.SP_FUTURE;
+				m_eVersion = SharePointVersion.SP_FUTURE;
 				return;
 			}
-			cdp = SharePointVersion.Unknown;
+			m_eVersion = SharePointVersion.Unknown;
 		}
 
 		/// <summary>
@@ -464,20 +464,20 @@ namespace Mirilix.Framework.DMS.SharePoint
 		protected override bool LogoutInternal()
 		{
 			gca();
-			cdc = string.Empty;
-			cdf = string.Empty;
-			cdg = string.Empty;
-			cdh = string.Empty;
-			cde = string.Empty;
-			cdn = false;
-			cdw.Clear();
-			cdv.Clear();
-			cdu.Clear();
+			m_oSite = string.Empty;
+			m_oUserName = string.Empty;
+			m_oPassword = string.Empty;
+			m_oDomain = string.Empty;
+			m_MyRealName = string.Empty;
+			b_oValidSharePointServer = false;
+			m_asContentsCache.Clear();
+			m_asDocLibraryTitles.Clear();
+			m_asDocLibraries.Clear();
 			DMSState = DMSState.loggedOut;
-			ᐊ = false;
-			cea.Clear();
-			cdx.Clear();
-			cdy.Clear();
+			m_bConnectToDesignSpaceCancel = false;
+			m_asDocLibraryCurrentContents.Clear();
+			m_asDocLibraryFiles.Clear();
+			m_asUnderscoreMetadataFileStack.Clear();
 			return true;
 		}
 
@@ -507,7 +507,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 				{
 					// The custom extension is stored lowercase without dots, so ".PDF" becomes
 					// "pdf".
-					pDMS.cds = pCustomExtension.ToLower().Trim(new char[]
+					pDMS.m_oDownloadFileFilterString = pCustomExtension.ToLower().Trim(new char[]
 					{
 						'.'
 					});
@@ -529,9 +529,9 @@ namespace Mirilix.Framework.DMS.SharePoint
 						// library-relative path is passed to the dialog.
 						pInitialDirectory = pInitialDirectory.Substring(3);
 					}
-					if (pInitialDirectory.StartsWith(pDMS.cdc, StringComparison.OrdinalIgnoreCase))
+					if (pInitialDirectory.StartsWith(pDMS.m_oSite, StringComparison.OrdinalIgnoreCase))
 					{
-						pInitialDirectory = pInitialDirectory.Substring(pDMS.cdc.Length).Trim(new char[]
+						pInitialDirectory = pInitialDirectory.Substring(pDMS.m_oSite.Length).Trim(new char[]
 						{
 							'/'
 						});
@@ -761,7 +761,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 					// library-relative folder.
 					pFolder = new DMSSharePointFolder(pDMSSharePoint, DMSSharePoint.SpPathCombine(new string[]
 					{
-						pDMSSharePoint.cdc,
+						pDMSSharePoint.m_oSite,
 						dialogSharePointSelectFolder.LibraryFolder
 					}));
 					return DialogResult.OK;
@@ -789,7 +789,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 
 		private string GetLocalDraftPath(string pFolder, string pFileName)
 		{
-			string siteFolder = cdc.Replace("https://", "").Replace("http://", "").Replace("/", "\\").Replace(":", "__PORT__");
+			string siteFolder = m_oSite.Replace("https://", "").Replace("http://", "").Replace("/", "\\").Replace(":", "__PORT__");
 			string path = Path.Combine(pFolder.Replace("/", "\\"), pFileName);
 			return Path.Combine(LocalDraftsFolder, Path.Combine(siteFolder, path));
 		}

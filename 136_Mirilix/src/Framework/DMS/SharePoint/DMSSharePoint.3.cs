@@ -112,7 +112,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                     if (pDMSFileFilter == DMSFileFilterType.Custom && !string.IsNullOrEmpty(extension))
                     {
                         pDMS.SetFileFilterType(DMSFileFilterType.Custom);
-                        pDMS.cds = extension.ToLower().Trim('.');
+                        pDMS.m_oDownloadFileFilterString = extension.ToLower().Trim('.');
                         saveAsDialog.SetFilesFilter(extension);
                     }
                     else if (extension.ToLower() != ".pdf" || pDMS.GetFileFilterType() == DMSFileFilterType.All)
@@ -390,8 +390,8 @@ namespace Mirilix.Framework.DMS.SharePoint
         {
             // This clears the file-row cache used by OpenFile, so the next open asks the server
             // for the checkout state again.
-            this.cea.Clear();
-            this.ceb = null;
+            this.m_asDocLibraryCurrentContents.Clear();
+            this.m_oDocLibraryCurrentContentsXmlNodeList = null;
             this.m_oDMSConfig.DMSFactory.CacheListsFlag = false;
         }
         #endregion
@@ -458,9 +458,9 @@ namespace Mirilix.Framework.DMS.SharePoint
                 ADMSCheckoutState checkoutState = ADMSCheckoutState.None;
                 // Rows cached by a previous multi-file query provide only the modified time. In
                 // that case checkoutState stays None and no server round trip is made.
-                if (cea.ContainsKey(pFilePath))
+                if (m_asDocLibraryCurrentContents.ContainsKey(pFilePath))
                 {
-                    DataRow fileData = cea[pFilePath];
+                    DataRow fileData = m_asDocLibraryCurrentContents[pFilePath];
                     string lastModified = (string)fileData[SP_DATA_LAST_MODIFIED];
                     DateTime.TryParse(lastModified, out onlineLastModifiedDateTime);
                 }
@@ -495,7 +495,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                 {
                     bOkToCheckout = true;
                 }
-                else if (ᐎ)
+                else if (m_bDownloadFilesSilently)
                 {
                     if (!DownloadFile(strLocalFileName, pFilePath, onlineLastModifiedDateTime))
                     {
@@ -721,7 +721,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                         {
                             if (CheckInFile(pSharePointDocument, commentsDialog.CheckinComments, false, out pCancelled, false, -1))
                             {
-                                ᐋ = false;
+                                m_bDidShowValidateMarksPrompt = false;
                                 // Keeping the file checked out means checking it in and then
                                 // checking it out again. A failure here is only logged, because
                                 // the check-in has already succeeded and the method still returns
@@ -814,7 +814,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                     {
                         try
                         {
-                            bResult = cee.CheckOutFile(pSharePointDocument.RemoteFileName, "false", lastModified);
+                            bResult = m_oLockedRequestListsSvc.CheckOutFile(pSharePointDocument.RemoteFileName, "false", lastModified);
                         }
                         catch (Exception ex)
                         {
@@ -957,42 +957,42 @@ namespace Mirilix.Framework.DMS.SharePoint
                 string userAgentString = (APreferences.Keg.DMSSharePointUseDefaultUserAgent ? null : WebUtilInfo.GetUserAgentString(false));
 
                 // The credential branches are tried in order, and the first match wins. The order
-                // is: credentials with cdt, a certificate, default Windows credentials,
+                // is: credentials with m_oClaimsCookieCollection, a certificate, default Windows credentials,
                 // credentials with a domain, and finally a plain user name and password.
-                if (cdj && cdt != null)
+                if (m_bFormAuth && m_oClaimsCookieCollection != null)
                 {
                     webSuccess = WebUtil.DownloadFile(pServerpath, null, -1, 
 						ref errorMessage, ref responseInfo, fileStream, true, false, -1, iTimeout, 
-                        new NetworkCredential(cdf, cdg), this.cdt, null,
-                        cdk, userAgentString);
+                        new NetworkCredential(m_oUserName, m_oPassword), this.m_oClaimsCookieCollection, null,
+                        m_bOpenConnectionDialog, userAgentString);
                 }
-                else if (cdm && GetCertificateFile() != null)
+                else if (m_bCertAuth && GetCertificateFile() != null)
                 {
                     webSuccess = WebUtil.DownloadFile(pServerpath, null, -1, 
 						ref errorMessage, ref responseInfo, fileStream, true, false, -1, iTimeout, 
-                        null, null, GetCertificateFile(), cdk, 
+                        null, null, GetCertificateFile(), m_bOpenConnectionDialog, 
                         userAgentString);
                 }
-                else if (cdi)
+                else if (b_oInitialIntegratedLogin)
                 {
                     webSuccess = WebUtil.DownloadFile(pServerpath, null, -1, 
 						ref errorMessage, ref responseInfo, fileStream, true, false, -1, iTimeout,
                         CredentialCache.DefaultCredentials, null, null,
-                        cdk, userAgentString);
+                        m_bOpenConnectionDialog, userAgentString);
                 }
-                else if (!string.IsNullOrEmpty(cdh))
+                else if (!string.IsNullOrEmpty(m_oDomain))
                 {
                     webSuccess = WebUtil.DownloadFile(pServerpath, null, -1, 
 						ref errorMessage, ref responseInfo, fileStream, true, false, -1, iTimeout, 
-                        new NetworkCredential(cdf, cdg, cdh), 
-                        null, null, cdk, userAgentString);
+                        new NetworkCredential(m_oUserName, m_oPassword, m_oDomain), 
+                        null, null, m_bOpenConnectionDialog, userAgentString);
                 }
                 else
                 {
                     webSuccess = WebUtil.DownloadFile(pServerpath, null, -1, 
 						ref errorMessage, ref responseInfo, fileStream, true, false, -1, iTimeout, 
-                        new NetworkCredential(cdf, cdg), null, null, 
-                        cdk, userAgentString);
+                        new NetworkCredential(m_oUserName, m_oPassword), null, null, 
+                        m_bOpenConnectionDialog, userAgentString);
                 }
 				// The stream must be closed before the existence check and before the last-write
 				// time is set, because the file is still open for writing until then.

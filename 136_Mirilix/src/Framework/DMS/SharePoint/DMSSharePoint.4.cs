@@ -129,10 +129,10 @@ namespace Mirilix.Framework.DMS.SharePoint
             (
                delegate()
                {
-                  // bIsCheckIn is true when required-metadata entry was cancelled (ᐋ) and the
+                  // bIsCheckIn is true when required-metadata entry was cancelled (m_bDidShowValidateMarksPrompt) and the
                   // document does not require check-in. While it is true, the check-in call below
                   // is skipped.
-                  bool bIsCheckIn = ᐋ && !pSharePointDocument.DMSRequiresCheckInCheckOut;
+                  bool bIsCheckIn = m_bDidShowValidateMarksPrompt && !pSharePointDocument.DMSRequiresCheckInCheckOut;
                   try
                   {
                      if (UploadFileToRemote(pSharePointDocument.LocalFileName, pSharePointDocument.RemoteFileName, out bFileTooLarge, out sUploadError))
@@ -146,27 +146,27 @@ namespace Mirilix.Framework.DMS.SharePoint
                         {
                            if (pSharePointDocument.CanCheckIn(true))
                            {
-                              // cdv maps a library folder to its metadata key. The user is
-                              // prompted only when cdu lists that key, and only for new documents
+                              // m_asDocLibraryTitles maps a library folder to its metadata key. The user is
+                              // prompted only when m_asDocLibraries lists that key, and only for new documents
                               // or when bIsCheckIn is already set.
-                              string sSharePointMetadataKey = cdv[pSharePointDocument.GetLibraryFolder()];
+                              string sSharePointMetadataKey = m_asDocLibraryTitles[pSharePointDocument.GetLibraryFolder()];
 
-                              if (!string.IsNullOrEmpty(sSharePointMetadataKey) && cdu.Contains(sSharePointMetadataKey))
+                              if (!string.IsNullOrEmpty(sSharePointMetadataKey) && m_asDocLibraries.Contains(sSharePointMetadataKey))
                               {
                                  if (pSharePointDocument.NewDocument || bIsCheckIn)
                                  {
                                     DradeZa.Util.PDFUtil.Report.Err(Mirilix.Properties.Resources.ErrStrSharePointEmptyRequiredMetadata);
                                     Redline.Core.DoErrorMessage(Mirilix.Properties.Resources.ErrStrSharePointEmptyRequiredMetadata);
                                     PromptForRequiredMetadata(pSharePointDocument);
-                                    // bIsCheckIn is recomputed because the prompt may set ᐋ if the
+                                    // bIsCheckIn is recomputed because the prompt may set m_bDidShowValidateMarksPrompt if the
                                     // user cancels.
-                                    bIsCheckIn = ᐋ && !pSharePointDocument.DMSRequiresCheckInCheckOut;
+                                    bIsCheckIn = m_bDidShowValidateMarksPrompt && !pSharePointDocument.DMSRequiresCheckInCheckOut;
                                  }
                               }
                               if (!bIsCheckIn)
                               {
                                  bAttemptedCheckin = true;
-                                 bResult = cee.CheckInFile(pSharePointDocument.RemoteFileName, pComments, "0");
+                                 bResult = m_oLockedRequestListsSvc.CheckInFile(pSharePointDocument.RemoteFileName, pComments, "0");
                               }
                            }
                         }
@@ -196,7 +196,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                            DradeZa.Util.PDFUtil.Report.Err(Mirilix.Properties.Resources.ErrStrSharePointEmptyRequiredMetadata);
                            Redline.Core.DoErrorMessage(Mirilix.Properties.Resources.ErrStrSharePointEmptyRequiredMetadata);
                            PromptForRequiredMetadata(pSharePointDocument);
-                           bIsCheckIn = ᐋ && !pSharePointDocument.DMSRequiresCheckInCheckOut;
+                           bIsCheckIn = m_bDidShowValidateMarksPrompt && !pSharePointDocument.DMSRequiresCheckInCheckOut;
                         }
                         else
                            DradeZa.Util.PDFUtil.Report.Err(spException);
@@ -204,7 +204,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                         if (!bIsCheckIn)
                         {
                            bAttemptedCheckin = true;
-                           bResult = cee.CheckInFile(pSharePointDocument.RemoteFileName, pComments, "0");
+                           bResult = m_oLockedRequestListsSvc.CheckInFile(pSharePointDocument.RemoteFileName, pComments, "0");
                         }
                      }
                      catch(Exception ex)
@@ -240,7 +240,7 @@ namespace Mirilix.Framework.DMS.SharePoint
          }
          // A cancelled metadata prompt turns the whole call into a failure, even after a
          // successful upload.
-         if (ᐋ)
+         if (m_bDidShowValidateMarksPrompt)
          {
             PDFUtil.Report.Err("Required metadata entry cancelled by user.  Aborting checkin attempt for file: " + pSharePointDocument.RemoteFileName);
             return false;
@@ -267,9 +267,9 @@ namespace Mirilix.Framework.DMS.SharePoint
             // example 30 becomes 30000.
             int nTimeout = APreferences.Keg.DMSWebTimeout * 1000;
             string sUserAgentString = APreferences.Keg.DMSSharePointUseDefaultUserAgent ? null : Mirilix.Utilities.WebUtilInfo.GetUserAgentString(false); // Only get userAgent if not doing a default Upload User Agent settings.
-            // Credentials are chosen in this order: cdj with cdt, then proxy certificates, then
+            // Credentials are chosen in this order: m_bFormAuth with m_oClaimsCookieCollection, then proxy certificates, then
             // default credentials, then domain credentials, then plain login and password.
-            if (cdj && cdt != null)
+            if (m_bFormAuth && m_oClaimsCookieCollection != null)
             {
                bUploadSucceeded = Mirilix.Core.Utilities.WebUtil.UploadFile(
                   sRemoteFileName,
@@ -280,13 +280,13 @@ namespace Mirilix.Framework.DMS.SharePoint
                   true,
                   false,
                   -1,
-                  new NetworkCredential(cdf, cdg),
-                  cdt,
+                  new NetworkCredential(m_oUserName, m_oPassword),
+                  m_oClaimsCookieCollection,
                   null,
-                  cdk,
+                  m_bOpenConnectionDialog,
                   sUserAgentString);
             }
-            else if (cdm && GetProxyCertificates() != null)
+            else if (m_bCertAuth && GetProxyCertificates() != null)
             {
                bUploadSucceeded = Mirilix.Core.Utilities.WebUtil.UploadFile(
                    sRemoteFileName,
@@ -300,10 +300,10 @@ namespace Mirilix.Framework.DMS.SharePoint
                    null,
                    null,
                    GetProxyCertificates(),
-                   cdk,
+                   m_bOpenConnectionDialog,
                    sUserAgentString);
             }
-            else if (cdi)
+            else if (b_oInitialIntegratedLogin)
             {
                bUploadSucceeded = Mirilix.Core.Utilities.WebUtil.UploadFile(
                    sRemoteFileName,
@@ -317,10 +317,10 @@ namespace Mirilix.Framework.DMS.SharePoint
                    CredentialCache.DefaultCredentials,
                    null,
                    null,
-                   cdk,
+                   m_bOpenConnectionDialog,
                    sUserAgentString);
             }
-            else if(!string.IsNullOrEmpty(cdh))
+            else if(!string.IsNullOrEmpty(m_oDomain))
             {
                bUploadSucceeded = Mirilix.Core.Utilities.WebUtil.UploadFile(
                   sRemoteFileName,
@@ -331,10 +331,10 @@ namespace Mirilix.Framework.DMS.SharePoint
                   true,
                   false,
                   -1,
-                  new NetworkCredential(cdf, cdg, cdh),
+                  new NetworkCredential(m_oUserName, m_oPassword, m_oDomain),
                   null,
                   null,
-                  cdk,
+                  m_bOpenConnectionDialog,
                   sUserAgentString);
             }
             else
@@ -348,10 +348,10 @@ namespace Mirilix.Framework.DMS.SharePoint
                   true,
                   false,
                   -1,
-                  new NetworkCredential(cdf, cdg),
+                  new NetworkCredential(m_oUserName, m_oPassword),
                   null,
                   null,
-                  cdk,
+                  m_bOpenConnectionDialog,
                   sUserAgentString);
             }
             return bUploadSucceeded;
@@ -412,7 +412,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                      try
                      {
                         bAttemtpedUndo = true;
-                        bResult = cee.UndoCheckOut(pSharePointDocument.RemoteFileName);
+                        bResult = m_oLockedRequestListsSvc.UndoCheckOut(pSharePointDocument.RemoteFileName);
                      }
                      catch (Exception ex)
                      {
@@ -687,18 +687,18 @@ namespace Mirilix.Framework.DMS.SharePoint
                sCheckedOutBy = (string)oRow[SP_DATA_CHECKED_OUT_BY];
 
                // Handle domains here
-               if (MirilixLoginMatches(this.cdf, this.cdh, sCheckedOutBy))
+               if (MirilixLoginMatches(this.m_oUserName, this.m_oDomain, sCheckedOutBy))
                   return ADMSCheckoutState.ToMe;
 
-               // The real user name is resolved only once and cached in cde. Every later call
+               // The real user name is resolved only once and cached in m_MyRealName. Every later call
                // reuses it.
-               if (string.IsNullOrEmpty(this.cde))
+               if (string.IsNullOrEmpty(this.m_MyRealName))
                {
-                  sBackup = this.cdh;
+                  sBackup = this.m_oDomain;
                   // With no domain set and no default credentials, the domain is taken from the
                   // last-modified-by value. GetDirectoryName turns "CORP\jsmith" into "CORP",
                   // which only works because the value contains a backslash.
-                  if (string.IsNullOrEmpty(sBackup) && !this.cdi)
+                  if (string.IsNullOrEmpty(sBackup) && !this.b_oInitialIntegratedLogin)
                      if (((string)oRow[SP_DATA_LAST_MODIFIED_BY]).Contains("\\"))
                         sBackup = System.IO.Path.GetDirectoryName((string)oRow[SP_DATA_LAST_MODIFIED_BY]);
                      else
@@ -706,17 +706,17 @@ namespace Mirilix.Framework.DMS.SharePoint
 
                   // With default credentials and no claims support, the login itself is used as
                   // the real name. Otherwise the site is queried, unless an earlier lookup failed
-                  // and set ᐊ.
-                  if (this.cdi && !this.m_oDMSConfig.ClaimsSupported)
-                     cde = this.cdf;
+                  // and set m_bConnectToDesignSpaceCancel.
+                  if (this.b_oInitialIntegratedLogin && !this.m_oDMSConfig.ClaimsSupported)
+                     m_MyRealName = this.m_oUserName;
                   else
-                     if (!this.ᐊ)
-                        SetRealLoggedOnUser(this.cdf, sBackup);
+                     if (!this.m_bConnectToDesignSpaceCancel)
+                        SetRealLoggedOnUser(this.m_oUserName, sBackup);
                }
-               // cde is the name resolved from the site's user data. A checkout counts as ours
+               // m_MyRealName is the name resolved from the site's user data. A checkout counts as ours
                // when it equals the checked-out-by value, even though the login form did not
                // match.
-               if (sCheckedOutBy == this.cde)
+               if (sCheckedOutBy == this.m_MyRealName)
                   return ADMSCheckoutState.ToMe;
                return ADMSCheckoutState.NotMe;
             }
@@ -808,7 +808,7 @@ namespace Mirilix.Framework.DMS.SharePoint
          {
             if (string.IsNullOrEmpty(sDomain))
             {
-               cde = null;
+               m_MyRealName = null;
                return;
             }
             string sDomainResolved = string.Empty;
@@ -842,16 +842,16 @@ namespace Mirilix.Framework.DMS.SharePoint
 
             // With default credentials on SharePoint 2007 or later, the current user's info is
             // asked for directly instead of looking it up by name.
-            if (cdi && cdp >= SharePointVersion.SharePoint2007 )
+            if (b_oInitialIntegratedLogin && m_eVersion >= SharePointVersion.SharePoint2007 )
             {
-               oResults = (XmlElement)cef.GetCurrentUserInfo();
+               oResults = (XmlElement)m_oLockedRequestUserGroupSvc.GetCurrentUserInfo();
             }
             else
             {
                try
                {
                   // Check LoginName for exact match
-                  oResults = (XmlElement)cef.GetUserInfo(sSPUser);
+                  oResults = (XmlElement)m_oLockedRequestUserGroupSvc.GetUserInfo(sSPUser);
                }
                catch(Exception ex)
                {
@@ -863,7 +863,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                         try
                         {
                            string sTest = sSPUser.Substring(0, sSPUser.LastIndexOf("@"));
-                           oResults = (XmlElement)cef.GetUserInfo(sTest);
+                           oResults = (XmlElement)m_oLockedRequestUserGroupSvc.GetUserInfo(sTest);
                            sSPUser  = sTest;
                         }
                         catch
@@ -873,7 +873,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                         if(oResults == null)
                         {
                            sSPUser   = sSPUser.Replace("@", "_");
-                           oResults  = (XmlElement)cef.GetUserInfo(sSPUser);
+                           oResults  = (XmlElement)m_oLockedRequestUserGroupSvc.GetUserInfo(sSPUser);
                         }
                      }
                      else if (sDomainResolved.Contains("."))
@@ -881,7 +881,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                         // For a dotted domain, the retry uses only its first label, as in
                         // "corp\login".
                         sSPUser     = string.Format(@"{0}\{1}", sDomainResolved.Substring(0, sDomainResolved.IndexOf(".")), sDomain);
-                        oResults    = (XmlElement)cef.GetUserInfo(sSPUser);
+                        oResults    = (XmlElement)m_oLockedRequestUserGroupSvc.GetUserInfo(sSPUser);
                      }
                      else
                         throw ex;
@@ -892,13 +892,13 @@ namespace Mirilix.Framework.DMS.SharePoint
                      {
                         // The claims-encoded form of the login is tried last. If that also fails,
                         // the whole site user collection is fetched and searched.
-                        oResults = (XmlElement)cef.GetUserInfo(strClaimsPrefix + sSPUser);
+                        oResults = (XmlElement)m_oLockedRequestUserGroupSvc.GetUserInfo(strClaimsPrefix + sSPUser);
                      }
                      catch
                      {
                         try
                         {
-                           oAltResults = (XmlElement)cef.GetUserCollectionFromSite();
+                           oAltResults = (XmlElement)m_oLockedRequestUserGroupSvc.GetUserCollectionFromSite();
                         }
                         catch
                         {
@@ -997,22 +997,22 @@ namespace Mirilix.Framework.DMS.SharePoint
             }
 
             // A partial match is accepted only when it is unique. With two or more partial
-            // matches, cde keeps its previous value.
-            if((cdi && cdp >=SharePointVersion.SharePoint2007) || bUserFound)
+            // matches, m_MyRealName keeps its previous value.
+            if((b_oInitialIntegratedLogin && m_eVersion >=SharePointVersion.SharePoint2007) || bUserFound)
             {
-               cde = sFlippedName;
+               m_MyRealName = sFlippedName;
             }
             else if (iMultipleMatches == 1)
             {
-               cde = sKey;
+               m_MyRealName = sKey;
             }
          }
          catch (Exception ex)
          {
-            // ᐊ stops GetCheckedOutState from trying this lookup again.
-            ᐊ = true;
+            // m_bConnectToDesignSpaceCancel stops GetCheckedOutState from trying this lookup again.
+            m_bConnectToDesignSpaceCancel = true;
             DradeZa.Util.PDFUtil.Report.Err("NOTE: some SharePoint files checked out to you may show as locked due to restrictions on querying the site for your RealName attribute.");
-            cde = sSPUser;
+            m_MyRealName = sSPUser;
          }
       }
 

@@ -42,7 +42,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 				// parsed directly instead of asking the server again.
 				if (String.IsNullOrEmpty(xmlData))
 				{
-					XmlElement oVersions = (XmlElement)m_oProxy.GetVersions(filePath);
+					XmlElement oVersions = (XmlElement)m_oLockedRequestVersionsSvc.GetVersions(filePath);
 					strXML = oVersions.InnerXml;
 
 					if (APreferences.Keg.DMSSharePointXmlDebug && strXML != null)
@@ -247,7 +247,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 			{
 				try
 				{
-					xOut = (XmlElement)m_oProxy.RestoreVersion(pCurFileName, pVersion);
+					xOut = (XmlElement)m_oLockedRequestVersionsSvc.RestoreVersion(pCurFileName, pVersion);
 				}
 				catch (Exception e)
 				{
@@ -310,7 +310,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 			{
 				try
 				{
-					xOut = (XmlElement)m_oProxy.DeleteVersion(pCurFileName, pVersion);
+					xOut = (XmlElement)m_oLockedRequestVersionsSvc.DeleteVersion(pCurFileName, pVersion);
 				}
 				catch (Exception e)
 				{
@@ -345,7 +345,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 			{
 				try
 				{
-					sRet = m_oDws.CreateFolder(pSubFolder);
+					sRet = m_oLockedRequestDwsSvc.CreateFolder(pSubFolder);
 				}
 				catch (Exception e)
 				{
@@ -375,7 +375,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 			pTooManyResults = false;
 			try
 			{
-				PrincipalInfo[] retList = userinfo.SearchPrincipals(findStr, APreferences.Keg.DMSSharePointPeopleMax, user);
+				PrincipalInfo[] retList = m_oLockedRequestPeopleSvc.SearchPrincipals(findStr, APreferences.Keg.DMSSharePointPeopleMax, user);
 				// Hitting exactly the configured maximum is taken to mean more matches may exist
 				// beyond the ones returned.
 				if (retList.Count() == APreferences.Keg.DMSSharePointPeopleMax)
@@ -416,7 +416,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 			try
 			{
 				string[] inList = new string[]{pToResolve};
-				PrincipalInfo[] usersInfo = userinfo.ResolvePrincipals(inList, peopleRes, true);
+				PrincipalInfo[] usersInfo = m_oLockedRequestPeopleSvc.ResolvePrincipals(inList, peopleRes, true);
 				// Returns -1 on any error, including when nothing resolves and the array is empty.
 				return usersInfo[0].UserInfoID; 
 			}
@@ -474,7 +474,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 						// cancelling the dialog leaves it unchanged.
 						if (pDoc.NewDocument)
 						{
-							m_bUserCanceledDownload = iRet == DialogResult.Cancel;
+							m_bDidShowValidateMarksPrompt = iRet == DialogResult.Cancel;
 						}
 					}
 				}
@@ -508,7 +508,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 				PopulateField(xBatch, oMethod, sKey, data[sKey]);
 			}
 
-			XmlNode xRet = lists.UpdateListItems(onlineFileOrFolder, oBatch);
+			XmlNode xRet = m_oLockedRequestListsSvc.UpdateListItems(onlineFileOrFolder, oBatch);
 			if (APreferences.Keg.DMSSharePointXmlDebug && xRet != null)
 				DumpXml(xRet, "UpdatedProperties", false);
 
@@ -534,9 +534,9 @@ namespace Mirilix.Framework.DMS.SharePoint
 			{
 				// The lock keeps the shared metadata caches consistent; each server path is loaded
 				// only once, and each content type only once across all paths.
-				lock (m_oMetaDataLock)
+				lock (m_oDocLibraryContentsCacheLock)
 				{
-					if (!m_dListDocumentContentTypes.ContainsKey(serverFilePath))
+					if (!m_asDocLibraryTitles.ContainsKey(serverFilePath))
 					{
 						Dictionary<string, List<XmlNode>> oLists = new Dictionary<string, List<XmlNode>>();
 
@@ -545,17 +545,17 @@ namespace Mirilix.Framework.DMS.SharePoint
 
 						foreach (string fileType in fileContentTypes)
 						{
-							if (!m_dSharePointMetaData.ContainsKey(fileType))
+							if (!m_asContentsCache.ContainsKey(fileType))
 							{
 								bool bHasRequired;
-								m_dSharePointMetaData.Add(fileType, GetListContentTypeMetaFields(listUrl, fileType, oLists, choiceLookups, out bHasRequired));
+								m_asContentsCache.Add(fileType, GetListContentTypeMetaFields(listUrl, fileType, oLists, choiceLookups, out bHasRequired));
 
 								if (bHasRequired)
-									m_lRequiredContentTypes.Add(fileType);
+									m_asDocLibraries.Add(fileType);
 							}
 						}
 
-						m_dListDocumentContentTypes.Add(serverFilePath, listName);
+						m_asDocLibraryTitles.Add(serverFilePath, listName);
 					}
 				}
 				return true;
@@ -578,7 +578,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 
 			try
 			{
-				XmlNode listContentTypes = lists.GetListContentTypes(pListUrl, null);
+				XmlNode listContentTypes = m_oLockedRequestListsSvc.GetListContentTypes(pListUrl, null);
 
 				if (listContentTypes != null)
 				{
@@ -662,7 +662,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 			try
 			{
 				// Get the columns
-				XmlNode fields = lists.GetListContentType(listUrl, listName);
+				XmlNode fields = m_oLockedRequestListsSvc.GetListContentType(listUrl, listName);
 				if (fields != null)
 				{
 					// Some of the attributes are assumed fixed and vrys with time, we don't need to show these fields
@@ -727,9 +727,9 @@ namespace Mirilix.Framework.DMS.SharePoint
 																// under a random 8-character key that is not already
 																// in use; the row holds only the key.
 																refKey = System.IO.Path.GetRandomFileName().Substring(0, 8);
-															} while (m_dMultichoices.ContainsKey(refKey));
+															} while (m_asDocLibraryFiles.ContainsKey(refKey));
 															
-															m_dMultichoices.Add(refKey, choices);
+															m_asDocLibraryFiles.Add(refKey, choices);
 															dr[SP_METADATA_CHOICES] = refKey;
 															break;
 														}
@@ -880,14 +880,14 @@ namespace Mirilix.Framework.DMS.SharePoint
 											do
 											{
 												choicesReference = System.IO.Path.GetRandomFileName().Substring(0, 8);
-											} while (m_dMetaCollectionLookups.ContainsKey(choicesReference));
+											} while (m_asUnderscoreMetadataFileStack.ContainsKey(choicesReference));
 
 											// Optional single-value lookups get a "(None)" entry
 											// at key 0; real IDs are positive, so the two never
 											// collide.
 											if (!bReqFound && !bIsCollectionLookup)
 												outputOptions.Add(0, String.Format("({0})", Mirilix.Properties.Resources.StrNone));
-											m_dMetaCollectionLookups.Add(choicesReference, outputOptions);
+											m_asUnderscoreMetadataFileStack.Add(choicesReference, outputOptions);
 											dr[SP_METADATA_CHOICES] = choicesReference;
 										}
 									}

@@ -194,8 +194,8 @@ namespace Mirilix.Framework.DMS.SharePoint
             try
             {
                 string sDirFromSite = string.Empty;
-                if (pSharePointUrl.StartsWith(this.cdc, StringComparison.OrdinalIgnoreCase))
-                    sDirFromSite = Path.GetDirectoryName(pSharePointUrl.Substring(this.cdc.Length));
+                if (pSharePointUrl.StartsWith(this.m_oSite, StringComparison.OrdinalIgnoreCase))
+                    sDirFromSite = Path.GetDirectoryName(pSharePointUrl.Substring(this.m_oSite.Length));
                 if (string.IsNullOrEmpty(sDirFromSite))
                     return sDirFromSite;
                 return sDirFromSite.Trim(new char[] { '\\' }).Replace("\\", "/");
@@ -238,7 +238,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 
                     // Strips the scheme from the site root and uses '\' so it can be compared with
                     // the local folder path.
-                    string sNetBase = this.cdc.Replace("https://", "").Replace("http://", "").Replace("/", "\\").Trim(delims);
+                    string sNetBase = this.m_oSite.Replace("https://", "").Replace("http://", "").Replace("/", "\\").Trim(delims);
 
                     if (sOnlineFolder.StartsWith(sNetBase))
                     {
@@ -246,7 +246,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                         sOnlineFolder = sOnlineFolder.Replace(sNetBase, "").Trim(delims);
                         DateTime onlineLastModifiedDateTime;
 
-                        string sRemoteFileName = SpPathCombine(new String[] { this.cdc, sOnlineFolder, Path.GetFileName(pFilePath) });
+                        string sRemoteFileName = SpPathCombine(new String[] { this.m_oSite, sOnlineFolder, Path.GetFileName(pFilePath) });
                         bool isOnline;
                         
                         // isOnline tells whether the remote file was found; without it no document
@@ -622,7 +622,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                 string sPath = SpPathCombine(new String[] { FolderToBrowse.GetRemotePath(), filename });
                 // Dictionary-style Add would throw on a path already cached, which ends the
                 // caching for this folder.
-                this.cea.Add(sPath, rowDealingData);
+                this.m_asDocLibraryCurrentContents.Add(sPath, rowDealingData);
             }
 
             if (sharePointDocumentList.Count > 0)

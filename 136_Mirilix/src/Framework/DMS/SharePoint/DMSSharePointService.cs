@@ -298,7 +298,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 								// sometimes the "http://" part of the url is shortened to http:/ (one slash) 
 								// which breaks the replacement logic below, so replace "://" with a temp 
 								// marker first.
-								string siteUrlTemp = cdc.Replace("://", "__HTTP_SUFFIX__");
+								string siteUrlTemp = m_oSite.Replace("://", "__HTTP_SUFFIX__");
                                 try
                                 {
                                     // Drops everything up to the first '/', which is the host part
@@ -385,9 +385,9 @@ namespace Mirilix.Framework.DMS.SharePoint
             {
                 if (m_oDMSConfig.DMSFactory.CacheListsFlag)
                 {
-                    if (ceb != null)
+                    if (m_oDocLibraryCurrentContentsXmlNodeList != null)
                     {
-                        return ceb;
+                        return m_oDocLibraryCurrentContentsXmlNodeList;
                     }
                 }
                 cached = false;
@@ -406,18 +406,18 @@ namespace Mirilix.Framework.DMS.SharePoint
                     {
                         try
                         {
-                            oList = cee.GetListCollection();
+                            oList = m_oLockedRequestListsSvc.GetListCollection();
                         }
                         catch (Exception x)
                         {
                             strException = x.Message;
                         }
                     });
-                    DialogSharePointProgress.RunProgress(hdlr, ᐌ);
+                    DialogSharePointProgress.RunProgress(hdlr, m_bSuppressDialogPopups);
                 }
                 else
                 {
-                    oList = cee.GetListCollection();
+                    oList = m_oLockedRequestListsSvc.GetListCollection();
                 }
 
                 // Only the dialog path fills strException. The direct call throws straight to the
@@ -442,7 +442,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                 // earlier cache untouched.
                 if (m_oDMSConfig.DMSFactory.CacheListsFlag)
                 {
-                    ceb = oList;
+                    m_oDocLibraryCurrentContentsXmlNodeList = oList;
                 }
 
                 return oList;
@@ -612,7 +612,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                 // The field name carries its own quotes, because it is inserted directly as the
                 // FieldRef Name attribute value.
                 string strFilename = "'FileLeafRef'";
-                if (cdp > SharePointVersion.SP2010)
+                if (m_eVersion > SharePointVersion.SP2010)
                 {
                     strFilename = "\"LinkFilename\"";
                 }
@@ -645,21 +645,21 @@ namespace Mirilix.Framework.DMS.SharePoint
                     {
                         listQuery.InnerXml = $"<Where><Eq><FieldRef Name={strFilename} /><Value Type='Text'>{GetCamlEscapedString(pFileName)}</Value></Eq></Where>";
                     }
-                    else if (cdr == DMSFileFilterType.SOLDAZA)
+                    else if (m_oDownloadFileFilter == DMSFileFilterType.SOLDAZA)
                     {
                         // Query all *.BEX (SOLDAZA) and PDF files
                         listQuery.InnerXml = "<Where><Or><Or><Eq><FieldRef Name=\"ContentType\" /><Value Type='Text'>Folder</Value></Eq><Eq><FieldRef Name=\"File_x0020_Type\" /><Value Type='Text'>bex</Value></Eq></Or><Eq><FieldRef Name=\"File_x0020_Type\" /><Value Type='Text'>pdf</Value></Eq></Or></Where>";
                     }
-                    else if (cdr == DMSFileFilterType.Image)
+                    else if (m_oDownloadFileFilter == DMSFileFilterType.Image)
                     {
                         // Query all images as defined below
                         listQuery.InnerXml = "<Where><Or><Or><Or><Or><Or><Or><Or><Or><Or><Eq><FieldRef Name=\"ContentType\" /><Value Type='Text'>Folder</Value></Eq><Eq><FieldRef Name=\"File_x0020_Type\" /><Value Type='Text'>png</Value></Eq></Or><Eq><FieldRef Name=\"File_x0020_Type\" /><Value Type='Text'>tif</Value></Eq></Or><Eq><FieldRef Name=\"File_x0020_Type\" /><Value Type='Text'>tiff</Value></Eq></Or><Eq><FieldRef Name=\"File_x0020_Type\" /><Value Type='Text'>jpg</Value></Eq></Or><Eq><FieldRef Name=\"File_x0020_Type\" /><Value Type='Text'>jpeg</Value></Eq></Or><Eq><FieldRef Name=\"File_x0020_Type\" /><Value Type='Text'>jpe</Value></Eq></Or><Eq><FieldRef Name=\"File_x0020_Type\" /><Value Type='Text'>jfif</Value></Eq></Or><Eq><FieldRef Name=\"File_x0020_Type\" /><Value Type='Text'>gif</Value></Eq></Or><Eq><FieldRef Name=\"File_x0020_Type\" /><Value Type='Text'>bmp</Value></Eq></Or></Where>";
                     }
-                    else if (cdr == DMSFileFilterType.Custom && string.IsNullOrEmpty(cds) == false)
+                    else if (m_oDownloadFileFilter == DMSFileFilterType.Custom && string.IsNullOrEmpty(m_oDownloadFileFilterString) == false)
                     {
                         // Get user-defined filter
                         listQuery.InnerXml = "<Where><Or><Eq><FieldRef Name=\"ContentType\" /><Value Type='Text'>Folder</Value></Eq>" +
-                            $"<Eq><FieldRef Name=\"File_x0020_Type\" /><Value Type='Text'>{GetCamlEscapedString(cds)}</Value></Eq></Or></Where>";
+                            $"<Eq><FieldRef Name=\"File_x0020_Type\" /><Value Type='Text'>{GetCamlEscapedString(m_oDownloadFileFilterString)}</Value></Eq></Or></Where>";
                     }
                 }
 
@@ -757,7 +757,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                             Report.Err(x);
                         }
                     });
-                    DialogSharePointProgress.RunProgress(hdlr, ᐌ);
+                    DialogSharePointProgress.RunProgress(hdlr, m_bSuppressDialogPopups);
                 }
                 else
                 {
@@ -810,19 +810,19 @@ namespace Mirilix.Framework.DMS.SharePoint
                 try
                 {
                     if (pListGuid != null)
-                        listItems = cee.GetListItems(pListGuid, string.Empty, listQuery, listViewFields, rowLimit, listQueryOptions, null);
+                        listItems = m_oLockedRequestListsSvc.GetListItems(pListGuid, string.Empty, listQuery, listViewFields, rowLimit, listQueryOptions, null);
                 }
                 catch (SoapException se) // if error is caused by lookup threshold excess, retry without lookups
                 {
                     // Only the lookup-threshold error is repeated with the safer field set. The
-                    // warning is reported once per ᐍ flag.
+                    // warning is reported once per m_bLearnMoreOfflineMode flag.
                     if (se.Detail != null && !string.IsNullOrEmpty(se.Detail.InnerText) && se.Detail.InnerText.Contains("exceeds the lookup column threshold"))
                     {
-                        listItems = cee.GetListItems(pListGuid, string.Empty, listQuery, saferListViewFields, rowLimit, saferListQueryOptions, null);
-                        if (!ᐍ)
+                        listItems = m_oLockedRequestListsSvc.GetListItems(pListGuid, string.Empty, listQuery, saferListViewFields, rowLimit, saferListQueryOptions, null);
+                        if (!m_bLearnMoreOfflineMode)
                         {
                             Report.Err("Warning:  Some SharePoint metadata may be unavailable because the number of lookup columns in the library exceeds the lookup column threshold enforced by the administrator");
-                            ᐍ = true;
+                            m_bLearnMoreOfflineMode = true;
                         }
                     }
                     else
@@ -847,7 +847,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                             listQuery.InnerXml = "";
                             listViewFields.InnerXml = "";
 
-                            listItems = cee.GetListItems(pListGuid, string.Empty, listQuery, listViewFields, rowLimit, listQueryOptions, null);
+                            listItems = m_oLockedRequestListsSvc.GetListItems(pListGuid, string.Empty, listQuery, listViewFields, rowLimit, listQueryOptions, null);
                         }
                     }
                     catch (Exception x)
