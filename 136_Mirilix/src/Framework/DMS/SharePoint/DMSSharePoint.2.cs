@@ -70,7 +70,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 			}
 			else if (m_bCertAuth)
 			{
-				X509Certificate2Enumerator enumerator = ᐁ().GetEnumerator();
+				X509Certificate2Enumerator enumerator = Certificates.GetEnumerator();
 				while (enumerator.MoveNext())
 				{
 					X509Certificate2 x509Certificate2 = enumerator.Current;
@@ -106,7 +106,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 
 		public override void Uninitialize()
 		{
-			gca();
+			ResetServices();
 			m_bIsSharePointAuthenticated = false;
 		}
 
@@ -270,7 +270,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 						case DMSState.error:
 						case DMSState.ready:
 						case DMSState.loggedOut:
-							gbu();
+							BeginInitialize();
 							break;
 						}
 						bool bInitFailed = false;
@@ -463,7 +463,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 		/// </summary>
 		protected override bool LogoutInternal()
 		{
-			gca();
+			ResetServices();
 			m_oSite = string.Empty;
 			m_oUserName = string.Empty;
 			m_oPassword = string.Empty;

@@ -966,11 +966,11 @@ namespace Mirilix.Framework.DMS.SharePoint
                         new NetworkCredential(m_oUserName, m_oPassword), this.m_oClaimsCookieCollection, null,
                         m_bOpenConnectionDialog, userAgentString);
                 }
-                else if (m_bCertAuth && GetCertificateFile() != null)
+                else if (m_bCertAuth && Certificates != null)
                 {
                     webSuccess = WebUtil.DownloadFile(pServerpath, null, -1, 
 						ref errorMessage, ref responseInfo, fileStream, true, false, -1, iTimeout, 
-                        null, null, GetCertificateFile(), m_bOpenConnectionDialog, 
+                        null, null, Certificates, m_bOpenConnectionDialog, 
                         userAgentString);
                 }
                 else if (b_oInitialIntegratedLogin)

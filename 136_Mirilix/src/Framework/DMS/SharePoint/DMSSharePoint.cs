@@ -771,7 +771,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                             if (String.IsNullOrEmpty(oRetDMS.m_oVersionString))
                             {
                                 // version unknown?
-                                oRetDMS.GetSharePointVersion(null, false);
+                                oRetDMS.CheckFileExists(null, false);
                             }
 
                             if (!String.IsNullOrEmpty(oRetDMS.m_oVersionString))
@@ -782,11 +782,11 @@ namespace Mirilix.Framework.DMS.SharePoint
                             }
 
 
-                            // Offline mode is checked before AuthenticateServer so a site already
+                            // Offline mode is checked before Login so a site already
                             // known not to answer as SharePoint is never contacted again.
                             // bFormAuth is passed by ref so a forms result found at one level
                             // carries on to the next.
-                            if (oRetDMS.m_bOfflineMode || !oRetDMS.AuthenticateServer(sUserName,
+                            if (oRetDMS.m_bOfflineMode || !oRetDMS.Login(sUserName,
                                                                                        sDomain,
                                                                                        sPassword,
                                                                                        out bUserCancelled,
@@ -901,13 +901,13 @@ namespace Mirilix.Framework.DMS.SharePoint
             try
             {
                 bool bFound = false;
-                if (!oRetDMS.AuthenticateServer(out bUserCancelled, false, false))
+                if (!oRetDMS.Login(out bUserCancelled, false, false))
                 {
                     return false;
                 }
 
-                XmlElement DocLibraries = oRetDMS.GetDocLibraries(true);
-                Dictionary<string, string> dctTitles = oRetDMS.GetDocLibraryTitles(DocLibraries, false);
+                XmlElement DocLibraries = oRetDMS.GetListCollection(true);
+                Dictionary<string, string> dctTitles = oRetDMS.GetProjectList(DocLibraries, false);
                 Dictionary<string, string> dctTitlesLower = new Dictionary<string, string>();
 
                 foreach (string sKey in dctTitles.Keys)
@@ -925,9 +925,9 @@ namespace Mirilix.Framework.DMS.SharePoint
                         // Titles are looked up through a lower-cased key map so the library lookup
                         // is case-insensitive. A missing key throws, which sends control to the
                         // fallback in the catch block.
-                        sPhysicalPath = dctTitles[dctTitlesLower[UrlPathCombine(SiteUpToFile, oRetDMS.DMSConfig.HiddenLibraryStr).ToLower()]];
+                        sPhysicalPath = dctTitles[dctTitlesLower[SpPathCombine(SiteUpToFile, oRetDMS.DMSConfig.HiddenLibraryStr).ToLower()]];
 
-                        lst = oRetDMS.GetDocLibraryContents(sPhysicalPath, true,
+                        lst = oRetDMS.GetFileFolderInfo(sPhysicalPath, true,
                             GetDirPath(SiteUpToFile, oRetDMS.DMSConfig.HiddenLibraryStr),
                             sFileName, null, null);
                     }
@@ -937,16 +937,16 @@ namespace Mirilix.Framework.DMS.SharePoint
                         // otherwise lst stays null and the empty result below returns false.
                         if (string.IsNullOrEmpty(oRetDMS.DMSConfig.HiddenLibraryStr))
                         {
-                            sHiddenFolder = UrlPathCombine(SiteUpToFile, string.Empty) + "/";
+                            sHiddenFolder = SpPathCombine(SiteUpToFile, string.Empty) + "/";
 
-                            sPhysicalPath = dctTitles[dctTitlesLower[UrlPathCombine(SiteUpToFile, sHiddenFolder).ToLower()]];
-                            lst = oRetDMS.GetDocLibraryContents(sPhysicalPath, true,
+                            sPhysicalPath = dctTitles[dctTitlesLower[SpPathCombine(SiteUpToFile, sHiddenFolder).ToLower()]];
+                            lst = oRetDMS.GetFileFolderInfo(sPhysicalPath, true,
                             GetDirPath(SiteUpToFile, null),
                             sFileName, null, null);
                         }
                     }
 
-                    DataTable dt = oRetDMS.DataRowsFromXMLNodeList(lst, null);
+                    DataTable dt = oRetDMS.GetTableFromDataSet(lst, null);
 
                     if (dt == null)
                     {
@@ -1186,11 +1186,11 @@ namespace Mirilix.Framework.DMS.SharePoint
             {
                 return false;
             }
-            if (!InitializeDwsService())
+            if (!InitDwsService())
             {
                 return false;
             }
-            if (!InitializePeopleService())
+            if (!InitPeopleService())
             {
                 return false;
             }
@@ -1258,7 +1258,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                         if (ClaimsWebAuth.SharePointVersion != null)
                         {
                             m_oVersionString = ClaimsWebAuth.SharePointVersion;
-                            UpdateSharePointVersion(false, false);
+                            UpdateVersion(false, false);
                             ClaimsWebAuth.SharePointVersion = null;
                         }
 
@@ -1330,10 +1330,10 @@ namespace Mirilix.Framework.DMS.SharePoint
             try
             {
                 m_oLockedRequestListsSvc = new SharePointListsSvc(m_oSite + "_vti_bin/Lists.asmx");
-                ConfigureService(m_oLockedRequestListsSvc);
+                ConfigureSoapClient(m_oLockedRequestListsSvc);
                 // Fetching the library list is the live test of the connection; the server is only
                 // marked as valid once this call succeeds.
-                GetDocLibraries(false);
+                GetListCollection(false);
                 b_oValidSharePointServer = true;
                 return true;
             }
@@ -1410,7 +1410,7 @@ namespace Mirilix.Framework.DMS.SharePoint
             try
             {
                 m_oLockedRequestUserGroupSvc = new SharePointUserGroupSvc(m_oSite + "_vti_bin/UserGroup.asmx");
-                ConfigureService(m_oLockedRequestUserGroupSvc);
+                ConfigureSoapClient(m_oLockedRequestUserGroupSvc);
                 return true;
             }
             catch (Exception exc)
@@ -1425,7 +1425,7 @@ namespace Mirilix.Framework.DMS.SharePoint
             try
             {
                 m_oLockedRequestVersionsSvc = new SharePointVersionsSvc(m_oSite + "_vti_bin/Versions.asmx");
-                ConfigureService(m_oLockedRequestVersionsSvc);
+                ConfigureSoapClient(m_oLockedRequestVersionsSvc);
                 return true;
             }
             catch (Exception exc)

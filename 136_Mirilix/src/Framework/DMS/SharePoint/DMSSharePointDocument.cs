@@ -49,7 +49,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 
         public override void RefreshCheckOutState()
         {
-            ((DMSSharePoint) this.m_oDMS).ᐄ(this);
+            ((DMSSharePoint) this.m_oDMS).CheckForUpdatedCheckoutStateOnThread(this);
         }
 
         public override void SetCachedCheckedOutState(ADMSCheckoutState pCheckoutState)
@@ -70,7 +70,7 @@ namespace Mirilix.Framework.DMS.SharePoint
             bool flag = true;
             if (this.CanCheckIn(false))
             {
-                flag = ((DMSSharePoint) this.m_oDMS).ᐁ(this);
+                flag = ((DMSSharePoint) this.m_oDMS).CheckInOnClose(this);
             }
             // Without file caching, a local copy the user could not edit is deleted on close. A
             // delete that fails is ignored so that closing still goes ahead.
@@ -94,7 +94,7 @@ namespace Mirilix.Framework.DMS.SharePoint
         {
             InputManager.SetDefaultInteraction();
             // The local file is only reported as updated when the checkout succeeded.
-            bool pDone = ((DMSSharePoint) this.m_oDMS).ᐁ(this, true, true, false);
+            bool pDone = ((DMSSharePoint) this.m_oDMS).CheckOutDocument(this, true, true, false);
             if (pDone)
             {
                 DMSManager.Get().DoUpdatedLocalFile(this, false);
@@ -110,7 +110,7 @@ namespace Mirilix.Framework.DMS.SharePoint
             DMSManager.Get().DoBeforeCheckIn(this);
 
             bool flag;
-            return ((DMSSharePoint) this.m_oDMS).ᐁ(this, pComments, false, out flag, false, pProgressID);
+            return ((DMSSharePoint) this.m_oDMS).UploadFile(this, pComments, false, out flag, false, pProgressID);
         }
 
         public override bool CheckInCommentDlg(int pProgressID)
@@ -119,13 +119,13 @@ namespace Mirilix.Framework.DMS.SharePoint
             DMSManager.Get().DoBeforeCheckIn(this);
 
             bool flag;
-            return ((DMSSharePoint)this.m_oDMS).ᐁ(this, false, false, out flag, pProgressID);
+            return ((DMSSharePoint)this.m_oDMS).CheckInWithComments(this, false, false, out flag, pProgressID);
         }
 
         public override bool UndoCheckOut()
         {
             InputManager.SetDefaultInteraction();
-            bool flag = ((DMSSharePoint) this.m_oDMS).ᐂ(this);
+            bool flag = ((DMSSharePoint) this.m_oDMS).UndoCheckOutFile(this, false);
             if (flag)
             {
                 // True here, unlike after a checkout, since undoing the checkout replaces the
@@ -138,7 +138,7 @@ namespace Mirilix.Framework.DMS.SharePoint
         public override bool UpdateCheckOut(int pProgressID)
         {
             DMSManager.Get().DoBeforeCheckIn(this);
-            return ((DMSSharePoint) this.m_oDMS).ᐁ(this, true, (string)null, false, pProgressID);
+            return ((DMSSharePoint) this.m_oDMS).CheckInCheckOutUndoCheckOut(this, true, (string)null, false, pProgressID);
         }
 
         public override bool FinalizeSaveAs(bool pCheckSameDoc, int pProgressID)
@@ -148,7 +148,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 
         public override bool CheckForUpdate()
         {
-            return ((DMSSharePoint) this.m_oDMS).ᐃ(this);
+            return ((DMSSharePoint) this.m_oDMS).DownloadIfChanged(this);
         }
 
         private bool FinalizeSaveAsCore(bool pCheckSameDoc, int pProgressID)
@@ -166,9 +166,9 @@ namespace Mirilix.Framework.DMS.SharePoint
                 // place; the upload path below is for a new or renamed target.
                 if (pCheckSameDoc)
                 {
-                    return ((DMSSharePoint) this.m_oDMS).ᐁ(this, true, (string)null, false, pProgressID);
+                    return ((DMSSharePoint) this.m_oDMS).CheckInCheckOutUndoCheckOut(this, true, (string)null, false, pProgressID);
                 }
-                ((DMSSharePoint) this.m_oDMS).ᐁ(this, false, false, out r, pProgressID);
+                ((DMSSharePoint) this.m_oDMS).CheckInWithComments(this, false, false, out r, pProgressID);
                 // r reports whether the upload succeeded; once it has, the document exists
                 // remotely and is no longer treated as new.
                 if (r)
@@ -193,7 +193,7 @@ namespace Mirilix.Framework.DMS.SharePoint
         public override bool AutomatedCheckout(int pProgressID)
         {
             InputManager.SetDefaultInteraction();
-            bool flag = ((DMSSharePoint) this.m_oDMS).ᐁ(this, false, true, false);
+            bool flag = ((DMSSharePoint) this.m_oDMS).CheckOutDocument(this, false, true, false);
             if (flag)
             {
                 DMSManager.Get().DoUpdatedLocalFile(this, false);
@@ -206,24 +206,24 @@ namespace Mirilix.Framework.DMS.SharePoint
             InputManager.SetDefaultInteraction();
             DMSManager.Get().DoBeforeCheckIn(this);
             bool flag;
-            return ((DMSSharePoint) this.m_oDMS).ᐁ(this, pComments, false, out flag, false, pProgressID);
+            return ((DMSSharePoint) this.m_oDMS).UploadFile(this, pComments, false, out flag, false, pProgressID);
         }
 
         public override bool AutomatedUpdateCheckout(int pProgressID, string pComments)
         {
             DMSManager.Get().DoBeforeCheckIn(this);
-            return ((DMSSharePoint) this.m_oDMS).ᐁ(this, true, pComments, true, pProgressID);
+            return ((DMSSharePoint) this.m_oDMS).CheckInCheckOutUndoCheckOut(this, true, pComments, true, pProgressID);
         }
 
         public override bool AutomatedReleaseCheckoutNotModified(int pProgressID)
         {
             InputManager.SetDefaultInteraction();
-            return ((DMSSharePoint) this.m_oDMS).ᐁ(this, true);
+            return ((DMSSharePoint) this.m_oDMS).UndoCheckOutFile(this, true);
         }
 
         public override void ShowProperties()
         {
-            ((DMSSharePoint) this.m_oDMS).gcn(this);
+            ((DMSSharePoint) this.m_oDMS).Properties(this);
         }
 
         public override string RemoteFileName
