@@ -1,11 +1,12 @@
 using System;
+using System.ComponentModel;
 using System.Runtime.InteropServices;
 
 namespace Mirilix.Core.Utilities.Interop
 {
     /// <summary>
-    /// kernel32.dll declarations that the core utilities call (DLL search path, memory and
-    /// processor counts) and the DateTime to SYSTEMTIME conversion CertUtil uses.
+    /// kernel32.dll declarations that the core utilities call (DLL search path, loading a DLL and
+    /// its exports, memory and processor counts) and the DateTime to SYSTEMTIME conversion CertUtil uses.
     /// </summary>
     public static class Kernel32
     {
@@ -43,6 +44,29 @@ namespace Mirilix.Core.Utilities.Interop
 
         [DllImport(KERNEL32_DLL, CharSet = CharSet.Unicode, SetLastError = true)]
         public static extern bool SetDllDirectory(string lpPathName);
+
+        [DllImport(KERNEL32_DLL, CharSet = CharSet.Unicode, SetLastError = true)]
+        public static extern IntPtr LoadLibrary(string lpFileName);
+
+        [DllImport(KERNEL32_DLL, CharSet = CharSet.Ansi, SetLastError = true, ExactSpelling = true)]
+        public static extern IntPtr GetProcAddress(IntPtr hModule, string procName);
+
+        [DllImport(KERNEL32_DLL, SetLastError = true)]
+        public static extern bool FreeLibrary(IntPtr hModule);
+
+        /// <summary>
+        /// Loads the DLL and returns its handle; a DLL that cannot be loaded throws a
+        /// Win32Exception with the system's error code and the file name.
+        /// </summary>
+        public static IntPtr LoadLibraryChecked(string pFileName)
+        {
+            IntPtr hModule = LoadLibrary(pFileName);
+            if (hModule == IntPtr.Zero)
+            {
+                throw new Win32Exception(Marshal.GetLastWin32Error(), pFileName);
+            }
+            return hModule;
+        }
 
         [DllImport(KERNEL32_DLL, SetLastError = true)]
         public static extern bool GlobalMemoryStatusEx([In, Out] MEMORYSTATUSEX lpBuffer);
