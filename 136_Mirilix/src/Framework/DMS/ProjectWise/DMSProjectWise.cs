@@ -2936,7 +2936,7 @@ namespace Mirilix.Framework.DMS.ProjectWise
         private DMSProjectWiseDocument FindExistingDocument(DMSProjectWiseDocument pDocument, string pFilePath)
         {
             CheckSession();
-            int projectId = pDocument.GetProjectId();
+            int projectId = pDocument.GetProjectID();
             string fileName = Path.GetFileName(pFilePath);
             int count = aaApi_SelectDocumentsByNameProp(projectId, fileName, fileName, null, null);
             // A negative count is retried once, and that retry is used up for the whole process.
@@ -2978,7 +2978,7 @@ namespace Mirilix.Framework.DMS.ProjectWise
                 if (pInitialDMSFolder != null && (object)pInitialDMSFolder.DMS == this && pInitialDMSFolder is DMSProjectWiseFolder)
                 {
                     projectId = (pInitialDMSFolder as DMSProjectWiseFolder).ProjectID;
-                    string folderPath = (pInitialDMSFolder as DMSProjectWiseFolder).GetFolderPath();
+                    string folderPath = (pInitialDMSFolder as DMSProjectWiseFolder).Path;
                     // When the folder has no id yet, the id is resolved from its path.
                     if (!string.IsNullOrEmpty(folderPath) && projectId <= 0)
                         projectId = aaApi_GetProjectIdByNamePath(folderPath);
@@ -3073,7 +3073,7 @@ namespace Mirilix.Framework.DMS.ProjectWise
                 ADMSDocument currentDocument = pDocument == null ? null : pDocument.DMSDocument as ADMSDocument;
                 // The save dialog starts in the current document's project when that document
                 // comes from ProjectWise, and otherwise at project 0.
-                int projectId = currentDocument is DMSProjectWiseDocument ? (currentDocument as DMSProjectWiseDocument).GetProjectId() : 0;
+                int projectId = currentDocument is DMSProjectWiseDocument ? (currentDocument as DMSProjectWiseDocument).GetProjectID() : 0;
                 int result = aaApi_SaveDocumentDlg2(hWndParent, Mirilix.Properties.Resources.StrSaveDocumentAs, 0, ref projectId, ref documentId, null, name, description, name, null, IntPtr.Zero, IntPtr.Zero, ref filePath);
                 switch (result)
                 {
@@ -3415,7 +3415,7 @@ namespace Mirilix.Framework.DMS.ProjectWise
                 if (document.DMSDocument is DMSProjectWiseDocument)
                 {
                     DMSProjectWiseDocument pwDocument = document.DMSDocument as DMSProjectWiseDocument;
-                    if (pwDocument.GetProjectId() == pProjectId && pwDocument.GetDocumentId() == pDocumentId)
+                    if (pwDocument.GetProjectID() == pProjectId && pwDocument.GetDocumentID() == pDocumentId)
                         return document;
                 }
             }
@@ -3604,7 +3604,7 @@ namespace Mirilix.Framework.DMS.ProjectWise
         internal bool RefreshDocument(DMSProjectWiseDocument pDocument)
         {
             bool checkedOutToMe;
-            aaApi_IsDocumentCheckedOutToMe(pDocument.GetProjectId(), pDocument.GetDocumentId(), out checkedOutToMe);
+            aaApi_IsDocumentCheckedOutToMe(pDocument.GetProjectID(), pDocument.GetDocumentID(), out checkedOutToMe);
             if (!checkedOutToMe)
             {
                 bool locallyModified;
@@ -3615,7 +3615,7 @@ namespace Mirilix.Framework.DMS.ProjectWise
 
                 uint fetchFlags = checkedOutToMe ? 0u : 2u;
                 string localFileName;
-                if (!aaApi_FetchDocumentFromServer(fetchFlags, pDocument.GetProjectId(), pDocument.GetDocumentId(), null, out localFileName))
+                if (!aaApi_FetchDocumentFromServer(fetchFlags, pDocument.GetProjectID(), pDocument.GetDocumentID(), null, out localFileName))
                 {
                     DMSDisplayErrorMessage();
                     return false;
@@ -3770,7 +3770,7 @@ namespace Mirilix.Framework.DMS.ProjectWise
                             uint fetchFlags = checkedOutToMe ? 0u : 2u;
                             if (aaApi_FetchDocumentFromServer(fetchFlags, projectId, documentId, null, out fileName))
                             {
-                                DMSProjectWiseDocument pwDocument = new DMSProjectWiseDocument(this, checkedOutToMe ? ADMSCheckoutState.ToMe : ADMSCheckoutState.None, projectId, documentId, pFolder.GetFolderPath(), fileName, false);
+                                DMSProjectWiseDocument pwDocument = new DMSProjectWiseDocument(this, checkedOutToMe ? ADMSCheckoutState.ToMe : ADMSCheckoutState.None, projectId, documentId, pFolder.Path, fileName, false);
                                 DradeZa.Document openDocument = Redline.Core.Documents.GetActiveAndInactiveDocument(pwDocument.RemoteFilePath);
                                 if (openDocument != null)
                                     documents.Add(openDocument.DMSDocument as ADMSDocument);
@@ -3882,7 +3882,7 @@ namespace Mirilix.Framework.DMS.ProjectWise
                     return false;
 
                 bool newVersion = false;
-                AADOC_ITEM docItem = pProjectWiseDocument.GetDocItem();
+                AADOC_ITEM docItem = pProjectWiseDocument.ToDocItem();
                 IntPtr hWndParent = ParentForm.Handle;
                 // The comment buffer length passed is 35 characters with a null comment. The
                 // dialog's result is not checked, so the method returns true once the dialog has
@@ -3954,7 +3954,7 @@ namespace Mirilix.Framework.DMS.ProjectWise
                 if (!pwDocument.CanEdit(true))
                 {
                     string localFilename;
-                    bool checkedOut = CheckOut(pwDocument.GetProjectId(), pwDocument.GetDocumentId(), Path.GetDirectoryName(pwDocument.LocalFileName), out localFilename, pShowErrors);
+                    bool checkedOut = CheckOut(pwDocument.GetProjectID(), pwDocument.GetDocumentID(), Path.GetDirectoryName(pwDocument.LocalFileName), out localFilename, pShowErrors);
                     if (checkedOut)
                         pwDocument.UpdateLocalFile(localFilename, ADMSCheckoutState.ToMe);
                     return checkedOut;
@@ -3998,7 +3998,7 @@ namespace Mirilix.Framework.DMS.ProjectWise
                     return false;
 
                 bool checkedOutToMe;
-                if (aaApi_IsDocumentCheckedOutToMe(pProjectWiseDocument.GetProjectId(), pProjectWiseDocument.GetDocumentId(), out checkedOutToMe))
+                if (aaApi_IsDocumentCheckedOutToMe(pProjectWiseDocument.GetProjectID(), pProjectWiseDocument.GetDocumentID(), out checkedOutToMe))
                 {
                     pProjectWiseDocument.SetCachedCheckedOutState(checkedOutToMe ? ADMSCheckoutState.ToMe : ADMSCheckoutState.None);
                     return checkedOutToMe;
@@ -4039,7 +4039,7 @@ namespace Mirilix.Framework.DMS.ProjectWise
                         // changed.
                         ulong serverSize = 0;
                         ulong localSize = 1;
-                        aaApi_GetDocumentFileSize64(pProjectWiseDocument.GetProjectId(), pProjectWiseDocument.GetDocumentId(), out serverSize);
+                        aaApi_GetDocumentFileSize64(pProjectWiseDocument.GetProjectID(), pProjectWiseDocument.GetDocumentID(), out serverSize);
                         try
                         {
                             if (File.Exists(pProjectWiseDocument.LocalFileName))
@@ -4058,7 +4058,7 @@ namespace Mirilix.Framework.DMS.ProjectWise
                     bool success;
                     if (locallyModified)
                     {
-                        success = aaApi_CheckInDocumentLeaveCopy(pProjectWiseDocument.GetProjectId(), pProjectWiseDocument.GetDocumentId());
+                        success = aaApi_CheckInDocumentLeaveCopy(pProjectWiseDocument.GetProjectID(), pProjectWiseDocument.GetDocumentID());
                         if (success)
                             pProjectWiseDocument.SetCachedCheckedOutState(ADMSCheckoutState.None);
                         else
@@ -4066,7 +4066,7 @@ namespace Mirilix.Framework.DMS.ProjectWise
                     }
                     else
                     {
-                        success = aaApi_FreeDocumentLeaveCopy(pProjectWiseDocument.GetProjectId(), pProjectWiseDocument.GetDocumentId(), 0);
+                        success = aaApi_FreeDocumentLeaveCopy(pProjectWiseDocument.GetProjectID(), pProjectWiseDocument.GetDocumentID(), 0);
                         if (success)
                             pProjectWiseDocument.SetCachedCheckedOutState(ADMSCheckoutState.None);
                         else
@@ -4099,7 +4099,7 @@ namespace Mirilix.Framework.DMS.ProjectWise
                     if (document != null && document.IsDirty && !document.Save(APreferences.Keg.DocumentSaveMode, pProgressId))
                         return false;
 
-                    bool success = aaApi_RefreshDocumentServerCopy(pProjectWiseDocument.GetProjectId(), pProjectWiseDocument.GetDocumentId());
+                    bool success = aaApi_RefreshDocumentServerCopy(pProjectWiseDocument.GetProjectID(), pProjectWiseDocument.GetDocumentID());
                     if (!success)
                         DMSDisplayErrorMessage();
                     return success;
@@ -4141,7 +4141,7 @@ namespace Mirilix.Framework.DMS.ProjectWise
                     bool success = false;
                     if (!locallyModified)
                     {
-                        success = aaApi_FreeDocumentLeaveCopy(pProjectWiseDocument.GetProjectId(), pProjectWiseDocument.GetDocumentId(), 0);
+                        success = aaApi_FreeDocumentLeaveCopy(pProjectWiseDocument.GetProjectID(), pProjectWiseDocument.GetDocumentID(), 0);
                         if (!success)
                             DMSDisplayErrorMessage();
 
@@ -4157,11 +4157,11 @@ namespace Mirilix.Framework.DMS.ProjectWise
                     pProjectWiseDocument.ReleaseLocalFile();
                     try
                     {
-                        success = aaApi_FreeDocument(pProjectWiseDocument.GetProjectId(), pProjectWiseDocument.GetDocumentId(), 0);
+                        success = aaApi_FreeDocument(pProjectWiseDocument.GetProjectID(), pProjectWiseDocument.GetDocumentID(), 0);
                         if (success)
                         {
                             string localFileName;
-                            success = aaApi_FetchDocumentFromServer(2u, pProjectWiseDocument.GetProjectId(), pProjectWiseDocument.GetDocumentId(), null, out localFileName);
+                            success = aaApi_FetchDocumentFromServer(2u, pProjectWiseDocument.GetProjectID(), pProjectWiseDocument.GetDocumentID(), null, out localFileName);
                         }
                     }
                     finally
@@ -4202,7 +4202,7 @@ namespace Mirilix.Framework.DMS.ProjectWise
                     aaApi_IsLocalCopyUpToDate(pProjectWiseDocument.LocalFileName, "", "", "", out result, out locallyModified);
                     if (!locallyModified)
                     {
-                        success = aaApi_FreeDocumentLeaveCopy(pProjectWiseDocument.GetProjectId(), pProjectWiseDocument.GetDocumentId(), 0);
+                        success = aaApi_FreeDocumentLeaveCopy(pProjectWiseDocument.GetProjectID(), pProjectWiseDocument.GetDocumentID(), 0);
                         if (!success)
                             DMSDisplayErrorMessage();
                         pProjectWiseDocument.UpdateLocalFile(pProjectWiseDocument.LocalFileName, success ? ADMSCheckoutState.None : ADMSCheckoutState.ToMe);
@@ -4228,7 +4228,7 @@ namespace Mirilix.Framework.DMS.ProjectWise
                 // this document.
                 aaApi_SetAttributeSheetModality(true);
                 aaApi_SetAttributeSheetDocuments(0, IntPtr.Zero, IntPtr.Zero, IntPtr.Zero, 0);
-                aaApi_AttributeSheetModifyDocument(pProjectWiseDocument.GetProjectId(), pProjectWiseDocument.GetDocumentId(), 0);
+                aaApi_AttributeSheetModifyDocument(pProjectWiseDocument.GetProjectID(), pProjectWiseDocument.GetDocumentID(), 0);
             }
             catch (Exception ex)
             {
@@ -4282,10 +4282,10 @@ namespace Mirilix.Framework.DMS.ProjectWise
 
             int projectId;
             if (FindSubProject(parentFolder.ProjectID, pSubFolder, out projectId))
-                return new DMSProjectWiseFolder(this, projectId, Path.Combine(parentFolder.GetFolderPath(), pSubFolder));
+                return new DMSProjectWiseFolder(this, projectId, Path.Combine(parentFolder.Path, pSubFolder));
 
             if (!pCreateOnServer)
-                return new DMSProjectWiseFolder(this, -1, Path.Combine(parentFolder.GetFolderPath(), pSubFolder));
+                return new DMSProjectWiseFolder(this, -1, Path.Combine(parentFolder.Path, pSubFolder));
 
             int storageId = 0;
             // A new project needs exactly one storage for the parent. Any other count reports the
@@ -4303,7 +4303,7 @@ namespace Mirilix.Framework.DMS.ProjectWise
             int userId = GetCurrentUserId();
             // The current user becomes the manager. All other create values are 0.
             if (aaApi_CreateProject(out projectId, parentFolder.ProjectID, storageId, userId, 0, 0, 0, 0, pSubFolder, null))
-                return new DMSProjectWiseFolder(this, projectId, Path.Combine(parentFolder.GetFolderPath(), pSubFolder));
+                return new DMSProjectWiseFolder(this, projectId, Path.Combine(parentFolder.Path, pSubFolder));
 
             PDFUtil.Report.Err(GetLastError());
             return null;
