@@ -833,11 +833,11 @@ namespace Mirilix.Framework.Tabs
 					switch (item.ItemType)
 					{
 						case BatchAnnotationManager.AnnEventEnum.Add:
-							ᐂ(pAnnotation, out triggerRebuild);
+							InternalAnnotationModifiedMarkup(pAnnotation, out triggerRebuild);
 							break;
 							
 						case BatchAnnotationManager.AnnEventEnum.Delete:
-							ᐁ(pAnnotation, out triggerRebuild);
+							InternalAnnotationRemovedMarkup(pAnnotation, out triggerRebuild);
 							break;
 							
 						case BatchAnnotationManager.AnnEventEnum.Update:

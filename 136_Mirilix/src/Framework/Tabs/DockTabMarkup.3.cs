@@ -34,6 +34,16 @@ namespace Mirilix.Framework.Tabs
     /// </summary>
     public partial class DockTabMarkup : DockTab
     {
+        /// <summary>
+        /// The column whose header filter drop-down is open, and the cells offered in it.
+        /// </summary>
+        private TLColumn m_oFilterColumn;
+        private List<ATLSubItem> m_oFilterItems;
+
+        /// <summary>
+        /// Set while a selection made in the list is passed on to the document.
+        /// </summary>
+        private bool m_oTreeList_SubItemsSelectChanged_Cool;
 
         #region Refresh
 
@@ -49,10 +59,10 @@ namespace Mirilix.Framework.Tabs
             {
                 // Any existing node for this markup is dropped first, so re-adding the same
                 // annotation does not leave a duplicate row.
-                TLNode fnode = FindAutoNode(markup);
+                TLNode fnode = FindNode(markup);
                 if (fnode != null)
                 {
-                    m_oTreeList.RemoveAutoNode(fnode);
+                    tlView.RemoveAutoNode(fnode);
                 }
 
                 AnnotationMarkup markupM = markup as AnnotationMarkup;
@@ -66,10 +76,10 @@ namespace Mirilix.Framework.Tabs
                         // group.
                         foreach (AnnotationMarkup sub in markupM.GroupChildren)
                         {
-                            fnode = FindAutoNode(sub);
+                            fnode = FindNode(sub);
                             if (fnode != null)
                             {
-                                m_oTreeList.RemoveAutoNode(fnode);
+                                tlView.RemoveAutoNode(fnode);
                             }
                         }
 
@@ -91,14 +101,14 @@ namespace Mirilix.Framework.Tabs
                         }
 
                         if (CheckCreateGroupSubItems(markupM))
-                            AnnotationNodeInit(node, markupM.GroupNesting, markupM, true);
+                            AddGroupSubItems(node, markupM.GroupNesting, markupM, true);
                         else
-                            AnnotationNodeInit(node, markupM);
+                            AddSubItems(node, markupM);
 
-                        m_oTreeList.AddAutoNode(node);
+                        tlView.AddAutoNode(node);
                         // This dereferences GroupNesting without the null check used above, so a
                         // grouped parent is expected to always carry a nesting.
-                        AddReplies(markupM.GroupNesting.ChildNodes, node, null);
+                        AddNestedChildNodes(markupM.GroupNesting.ChildNodes, node, null);
                     }
                     else if (!markupM.IsGroupedChild)
                     {
@@ -106,15 +116,15 @@ namespace Mirilix.Framework.Tabs
 
                         if (find != null)
                         {
-                            m_oTreeList.RemoveAutoNode(find);
+                            tlView.RemoveAutoNode(find);
                         }
 
-                        m_oTreeList.AddAutoNode(CreateNode(markupM, true));
+                        tlView.AddAutoNode(CreateNode(markupM, true));
                     }
                 }
             }
             // A single rebuild after the loop keeps a multi-markup add to one layout pass.
-            m_oTreeList.Rebuild(true);
+            tlView.Rebuild(true);
         }
 
         /// <summary>
@@ -140,11 +150,11 @@ namespace Mirilix.Framework.Tabs
                     // Tree nodes may only be touched on the UI thread. The event is re-posted
                     // asynchronously and this call returns at once, so the tree updates after the
                     // raising code continues.
-                    this.BeginInvoke(new HandlerAnnotation(InternalAnnotationAdded), new object[] { pAnn });
+                    this.BeginInvoke(new HandlerAnnotation(InternalAnnotationModified), new object[] { pAnn });
                     return;
                 }
 
-                InternalAnnotationAdded(pAnn);
+                InternalAnnotationModified(pAnn);
             }
         }
 
@@ -192,30 +202,30 @@ namespace Mirilix.Framework.Tabs
 
             if (markup != null)
             {
-                if (m_oMarkupList.Contains(markup))
+                if (lMarkups.Contains(markup))
                 {
-                    m_oMarkupList.Remove(markup);
+                    lMarkups.Remove(markup);
                     markupAdded = true;
                 }
             }
 
-            if (m_oTreeList_RefreshTabMarkup != null)
-                m_oTreeList_RefreshTabMarkup();
+            if (OnProcessDelete != null)
+                OnProcessDelete();
 
             // A removed annotation may sit either among the auto nodes or deeper in the tree, so
             // both lookups are tried.
-            TLNode node = FindAutoNode(pAnn);
+            TLNode node = FindNode(pAnn);
             if (node == null)
                 node = FindNode(pAnn);
             if (node != null)
             {
                 // The selection is cleared before the node is removed so the tree is not left
                 // pointing at a detached node.
-                if (node == m_oTreeList.SelectedNode)
+                if (node == tlView.SelectedNode)
                 {
-                    m_oTreeList.SelectedNode = null;
+                    tlView.SelectedNode = null;
                 }
-                m_oTreeList.RemoveAutoNode(node);
+                tlView.RemoveAutoNode(node);
                 markupAdded = true;
             }
 
@@ -273,15 +283,15 @@ namespace Mirilix.Framework.Tabs
             // The node at the top of the visible area and its screen index are captured before the
             // rebuild. Afterwards the list is scrolled back to it, so editing a markup does not
             // make the view jump.
-            TLNode t = m_oTreeList.FindNodeOnScreen(out screenIndex);
+            TLNode t = tlView.FindNodeOnScreen(out screenIndex);
 
             bool markupAdded;
             if (InternalAnnotationModifiedMarkup(pAnn, out markupAdded))
             {
-                m_oTreeList.Rebuild(false);
+                tlView.Rebuild(false);
                 if (t != null)
                 {
-                    m_oTreeList.AvoidScrolling(t, screenIndex);
+                    tlView.AvoidScrolling(t, screenIndex);
                 }
                 RefreshDisplay();
             }
@@ -297,7 +307,7 @@ namespace Mirilix.Framework.Tabs
             AnnotationMarkup markup = pAnn as AnnotationMarkup;
             if (markup != null)
             {
-                if (m_oMarkupListFiltered != null)
+                if (m_oDocContext != null)
                 {
                     // A reply that is not a group child is inserted under its parent node. The
                     // insert uses the reply's position in the parent's Replies array, so the tree
@@ -318,7 +328,7 @@ namespace Mirilix.Framework.Tabs
                             {
                                 TLNode newNode = CreateNode(markup, false);
                                 parentNode.InsertChild(index, newNode);
-                                m_oTreeList.Rebuild(false);
+                                tlView.Rebuild(false);
                                 markupAdded = true;
                             }
                         }
@@ -330,16 +340,16 @@ namespace Mirilix.Framework.Tabs
                         if (markup.InReplyToRoot != null && markup is AnnotationText && (markup as AnnotationText).StateModel != null)
                         {
                             //then we are changin the status of a child, send to parent
-                            InternalAnnotationStateModified(markup.InReplyToRoot, out markupAdded);
+                            UpdateNode(markup.InReplyToRoot, out markupAdded);
                         }
                     }
-                    else if (InternalAnnotationModifiedIsMarkup(markup, false, true))
+                    else if (Matches(markup, false, true))
                     {
                         TLNode node = FindNode(markup);
 
                         if (node != null)
                         {
-                            m_oTreeList.RemoveAutoNode(node);
+                            tlView.RemoveAutoNode(node);
                         }
 
                         // A markup gets its own row unless it is grouped and treated as a group. A
@@ -353,17 +363,17 @@ namespace Mirilix.Framework.Tabs
                                 // The rebuilt node keeps its row but is hidden when the active
                                 // filter excludes it. Selection is synced to the same filtered
                                 // result.
-                                bool filtered = Filter3(m_oMarkupListFiltered, markup);
+                                bool filtered = Filter3(m_oDocContext, markup);
                                 newNode.Hidden = filtered;
-                                SetSelectedMarkup(markup, filtered);
-                                m_oTreeList.AddAutoNode(newNode);
-                                m_oTreeList.Rebuild(false);
+                                SetAnnotationFiltered(markup, filtered);
+                                tlView.AddAutoNode(newNode);
+                                tlView.Rebuild(false);
                                 markupAdded = true;
                             }
 
-                            // This adds to m_oMarkupList without checking Contains, unlike the
+                            // This adds to lMarkups without checking Contains, unlike the
                             // removal path.
-                            m_oMarkupList.Add(markup);
+                            lMarkups.Add(markup);
                         }
                         else if (markup.IsGroupedParent)
                         {
@@ -434,7 +444,7 @@ namespace Mirilix.Framework.Tabs
             {
                 col = docCatalog.CreateBSIColumns();
                 col.LoadFromExisting(sourceCol);
-                RebuildMarkupList(m_oMarkupListFiltered);
+                RebuildMarkupList(m_oDocContext);
                 pDoc.TransactionEnd();
             }
             catch (Exception e)
@@ -473,7 +483,7 @@ namespace Mirilix.Framework.Tabs
                 return;
             }
 
-            if (itemCheckbox.Column == m_cmLayer)
+            if (itemCheckbox.Column == m_oLayer)
             {
                 (itemCheckbox as TLSubItemLayer).ApplyLayerState();
 
@@ -490,8 +500,8 @@ namespace Mirilix.Framework.Tabs
             // Checkbox columns other than the layer column are handled only when an external
             // handler is attached. Without one the change is cancelled, so the checkbox cannot
             // drift from the markup data.
-            if (m_oTreeList_SubItemCheckboxCheckChangedHack != null)
-                m_oTreeList_SubItemCheckboxCheckChangedHack(itemCheckbox, e);
+            if (OnCheckBoxCheckChanged != null)
+                OnCheckBoxCheckChanged(itemCheckbox, e);
             else
                 e.Cancel = true;
         }
@@ -506,51 +516,51 @@ namespace Mirilix.Framework.Tabs
                     // Double-clicking a capture box opens a camera preview only for markups that
                     // already have attachments. Each captured image, video or audio clip is
                     // attached to that markup.
-                    if (annMarkup.Attachments.Count > 0 && m_oMarkupListFiltered != null)
+                    if (annMarkup.Attachments.Count > 0 && m_oDocContext != null)
                     {
                         var cap = new CameraCapture(annMarkup);
-                        cap.OnImageCaptured += pImage => { CameraCapture.AttachImage(pImage, annMarkup, m_oMarkupListFiltered); };
-                        cap.OnVideoCaptured += pFilepath => { CameraCapture.AttachVideo(pFilepath, annMarkup, m_oMarkupListFiltered); };
-                        cap.OnAudioCaptured += pFilepath => { CameraCapture.AttachAudio(pFilepath, annMarkup, m_oMarkupListFiltered); };
+                        cap.OnImageCaptured += pImage => { CameraCapture.AttachImage(pImage, annMarkup, m_oDocContext); };
+                        cap.OnVideoCaptured += pFilepath => { CameraCapture.AttachVideo(pFilepath, annMarkup, m_oDocContext); };
+                        cap.OnAudioCaptured += pFilepath => { CameraCapture.AttachAudio(pFilepath, annMarkup, m_oDocContext); };
                         cap.Begin(CameraDropDownMode.Preview);
                     }
                 }
             }
-            else if (e.Button == MouseButtons.Right && m_oMarkupListFiltered != null)
+            else if (e.Button == MouseButtons.Right && m_oDocContext != null)
             {
                 var copyStr = pItem.GetCopyString(true);
                 // A row whose parent is a TLTree is a group header and gets the group context
                 // menu; ordinary markup rows get the markup menu.
                 if (pItem.Parent is TLTree)
                 {
-                    m_oContextMenuGroup.Tag = pItem;
+                    m_oContextMenu.Tag = pItem;
                     if (!String.IsNullOrEmpty(copyStr))
                     {
-                        m_oToolStripMItemGroupCopy.Enabled = true;
-                        m_oToolStripMItemGroupCopy.Tag = copyStr;
-                        m_oToolStripMItemGroupCopy.Text = String.Format("{0} '{1}'", Properties.Resources.StrCopy, copyStr);
+                        copyMenuItem.Enabled = true;
+                        copyMenuItem.Tag = copyStr;
+                        copyMenuItem.Text = String.Format("{0} '{1}'", Properties.Resources.StrCopy, copyStr);
                     }
                     else
                     {
-                        m_oToolStripMItemGroupCopy.Enabled = false;
-                        m_oToolStripMItemGroupCopy.Tag = null;
-                        m_oToolStripMItemGroupCopy.Text = Properties.Resources.StrCopy;
+                        copyMenuItem.Enabled = false;
+                        copyMenuItem.Tag = null;
+                        copyMenuItem.Text = Properties.Resources.StrCopy;
                     }
 
                     // The menu label reflects the current state: Expand if collapsed, Collapse
                     // otherwise.
-                    this.m_oToolStripMItemGroupExpandCollapse.Text = pItem.Parent.Collapsed ? Properties.Resources.StrExpand : Properties.Resources.StrCollapse;
+                    this.expandMenuItem.Text = pItem.Parent.Collapsed ? Properties.Resources.StrExpand : Properties.Resources.StrCollapse;
 
                     // The menu is shown below the tool strip because the mouse coordinates are
                     // relative to the tree, which sits under it.
-                    m_oContextMenuGroup.Show(this, e.X, e.Y + m_oToolStrip.Height);
+                    m_oContextMenu.Show(this, e.X, e.Y + m_oToolStrip.Height);
                 }
                 else
                 {
                     if (!String.IsNullOrEmpty(copyStr))
                     {
-                        m_oToolStripMItemCopy.Enabled = true;
-                        m_oToolStripMItemCopy.Tag = copyStr;
+                        copyMenuItem.Enabled = true;
+                        copyMenuItem.Tag = copyStr;
                         // The clipboard text kept in Tag stays unchanged. Only the menu label is
                         // flattened and shortened.
                         copyStr = copyStr.Replace('\r', ' ');
@@ -565,21 +575,21 @@ namespace Mirilix.Framework.Tabs
                             copyStr += "...";
                         }
 
-                        m_oToolStripMItemCopy.Text = String.Format("{0} '{1}'", Properties.Resources.StrCopy, copyStr);
+                        copyMenuItem.Text = String.Format("{0} '{1}'", Properties.Resources.StrCopy, copyStr);
                     }
                     else
                     {
-                        m_oToolStripMItemCopy.Enabled = false;
-                        m_oToolStripMItemCopy.Tag = null;
-                        m_oToolStripMItemCopy.Text = Properties.Resources.StrCopy;
+                        copyMenuItem.Enabled = false;
+                        copyMenuItem.Tag = null;
+                        copyMenuItem.Text = Properties.Resources.StrCopy;
                     }
 
-                    this.m_oToolStripMItemExpandCollapse.Text = pItem.Parent.Collapsed ? Properties.Resources.StrExpand : Properties.Resources.StrCollapse;
+                    this.expandMenuItem.Text = pItem.Parent.Collapsed ? Properties.Resources.StrExpand : Properties.Resources.StrCollapse;
                     // Expand/Collapse is disabled for rows without children.
-                    this.m_oToolStripMItemExpandCollapse.Enabled = pItem.Parent.Children.Count > 0;
+                    this.expandMenuItem.Enabled = pItem.Parent.Children.Count > 0;
 
-                    if (m_oTreeList_RowMouseRightDown != null)
-                        m_oTreeList_RowMouseRightDown(pItem, e);
+                    if (OnBeforeContextMenuShow != null)
+                        OnBeforeContextMenuShow(pItem, e);
 
                     m_oContextMenu.Show(this, e.X, e.Y + m_oToolStrip.Height);
                 }
@@ -602,9 +612,9 @@ namespace Mirilix.Framework.Tabs
             {
                 m_oTreeList_SubItemsSelectChanged_Cool = true;
 
-                if (TreeSelectionChangeStart != null)
+                if (OnBeforeSelectedNodesChangedProcessed != null)
                 {
-                    TreeSelectionChangeStart();
+                    OnBeforeSelectedNodesChangedProcessed();
                 }
 
                 var fMarkupView = Core.ActiveDocumentContext;
@@ -622,15 +632,15 @@ namespace Mirilix.Framework.Tabs
                     fOneUsingMarkupGroups = false;
 
                 // Turn all of the selected nodes into Markups now
-                if (pNodes.Count == 1 && pNodes[0].GroupTag != null && !m_oTreeList.AutoNodes.Contains(pNodes[0]))
+                if (pNodes.Count == 1 && pNodes[0].GroupTag != null && !tlView.AutoNodes.Contains(pNodes[0]))
                 {
                     var parentNode = pNodes[0];
-                    var nodesList = m_oTreeList.GetChildNodesRecursive(parentNode, false);  // No subitems selected, no focus
+                    var nodesList = tlView.GetChildNodesRecursive(parentNode, false);  // No subitems selected, no focus
                     pNodes.Clear();
                     pNodes.AddRange(nodesList);
 
-                    nodesList = m_oTreeList.GetChildNodesRecursive(parentNode);
-                    m_oTreeList.UpdateSelectedNodes(nodesList);
+                    nodesList = tlView.GetChildNodesRecursive(parentNode);
+                    tlView.UpdateSelectedNodes(nodesList);
                 }
 
                 foreach (var fNode in pNodes)
@@ -661,7 +671,7 @@ namespace Mirilix.Framework.Tabs
 
                 // The view zooms or jumps only for exactly one markup, and not while the selection
                 // is being changed programmatically.
-                if (fSelectedMarkups.Count == 1 && !m_oTreeList_SubItemsSelectionChanging)
+                if (fSelectedMarkups.Count == 1 && !bSettingSelectedNodes)
                 {
                     if (APreferences.Keg.MarkupTabZoomFit)
                     {
@@ -745,33 +755,33 @@ namespace Mirilix.Framework.Tabs
 
             if (column == m_cmName)
                 val = (unifiedSubItem as TLSubItemTextbox).Text;
-            else if (column == m_cmSubject)
+            else if (column == m_oSubject)
                 val = (unifiedSubItem as TLSubItemTextbox).Text;
             else if (column == m_cmLocation)
                 val = (unifiedSubItem as TLSubItemTextbox).Text;
             else if (column == m_cmApproved)
                 val = (unifiedSubItem as TLSubItemCheckbox).Checked;
-            else if (column == m_cmState)
+            else if (column == m_oStatus)
                 val = (unifiedSubItem as TLStatusHistoryCombobox).StateLatest;
             else if (column == m_cmExcludeFromList)
                 val = (unifiedSubItem as TLSubItemCheckbox).Checked;
-            else if (column == m_cmAuthor)
+            else if (column == m_oAuthor)
                 val = (unifiedSubItem as TLSubItemTextbox).Text;
-            else if (column == m_cmCreationDate)
+            else if (column == m_oCreationDate)
                 val = (unifiedSubItem as TLSubItemDate).DateTime;
-            else if (column == m_cmModifyDate)
+            else if (column == m_oDate)
                 val = (unifiedSubItem as TLSubItemDate).DateTime;
-            else if (column == m_cmColor)
+            else if (column == m_oColor)
                 val = (unifiedSubItem as TLSubItemColor).Color.ToBBColor();
-            else if (column == m_cmPage)
+            else if (column == m_oPageIndex)
                 val = (unifiedSubItem as TLSubItemTextbox).Text;
-            else if (column == m_cmPageLabel)
+            else if (column == m_oPage)
                 val = (unifiedSubItem as TLSubItemTextbox).Text;
-            else if (column == m_cmSpace)
+            else if (column == m_oSpace)
                 val = (unifiedSubItem as TLSubItemTextbox).Text;
             else if (column == m_cmDocument)
                 val = (unifiedSubItem as TLSubItemTextbox).Text;
-            else if (column == m_cmComment)
+            else if (column == m_oComments)
             {
                 // The comment cell type depends on the rich-text preference, which must match how
                 // the rows were built.
@@ -780,15 +790,15 @@ namespace Mirilix.Framework.Tabs
                 else
                     val = (unifiedSubItem as TLSubItemTextbox).Text;
             }
-            else if (column == m_cmLength)
+            else if (column == m_oLength)
                 val = (unifiedSubItem as TLSubItemMeasure).FormattedValue;
-            else if (column == m_cmArea)
+            else if (column == m_oArea)
                 val = (unifiedSubItem as TLSubItemMeasure).FormattedValue;
-            else if (column == m_cmVolume)
+            else if (column == m_oVolume)
                 val = (unifiedSubItem as TLSubItemMeasure).FormattedValue;
             else if (column == m_cmAngle)
                 val = (unifiedSubItem as TLSubItemNumber).ToString();
-            else if (column == m_cmDepth)
+            else if (column == m_oDepth)
                 val = (unifiedSubItem as TLSubItemMeasure).FormattedValue;
             else if (column == m_cmDiameter)
                 val = (unifiedSubItem as TLSubItemMeasure).FormattedValue;
@@ -800,11 +810,11 @@ namespace Mirilix.Framework.Tabs
                 val = (unifiedSubItem as TLSubItemNumber).ToString();
             else if (column == m_cmAttachment)
                 val = (unifiedSubItem as TLSubItemTextbox).Text;
-            else if (column == m_cmLayer)
+            else if (column == m_oLayer)
                 val = (unifiedSubItem as TLSubItemLayer).OCGroup;
             else if (column == m_cmHyperlink)
                 val = (unifiedSubItem as TLSubItemTextbox).Text;
-            else if (column == m_cmCheckmark)
+            else if (column == m_oCheckmark)
                 val = (unifiedSubItem as TLSubItemCheckbox).Checked;
             else if (unifiedSubItem is TLSubItemTextbox)
                 val = (unifiedSubItem as TLSubItemTextbox).Text;
@@ -831,9 +841,9 @@ namespace Mirilix.Framework.Tabs
         /// <param markup="MouseEventArgs"></param>
         private void m_oTreeList_HeaderColumnFilterButtonDown(Rectangle areaRect, TLColumn myColumn, int columnIndex)
         {
-            if (m_oMarkupListFiltered != null)
+            if (m_oDocContext != null)
             {
-                List<TLNode> fNodes = m_oTreeList.AutoNodes;
+                List<TLNode> fNodes = tlView.AutoNodes;
 
                 m_oFilterItems = new List<ATLSubItem>();
 
@@ -848,7 +858,7 @@ namespace Mirilix.Framework.Tabs
                         ATLSubItem fSubItem = item.GetSubItem(columnIndex);
                         if (!m_oFilterItems.Contains(fSubItem))
                         {
-                            if (!IsMarkupFiltered(m_oMarkupListFiltered, fMarkup, myColumn))  // Filtering per Tab
+                            if (!Filter(m_oDocContext, fMarkup, myColumn))  // Filtering per Tab
                             {
                                 m_oFilterItems.Add(fSubItem);  // Adding it to the options if is not filtered
                             }
@@ -859,7 +869,7 @@ namespace Mirilix.Framework.Tabs
                         ATLSubItem fSubItem = item.GetSubItem(columnIndex);
                         if (!m_oFilterItems.Contains(fSubItem))
                         {
-                            if (!IsMarkupFiltered(m_oMarkupListFiltered, item, myColumn))  // Filtering per Tab
+                            if (!Filter(m_oDocContext, item, myColumn))  // Filtering per Tab
                             {
                                 m_oFilterItems.Add(fSubItem);  // Adding it to the options if is not filtered
                             }
@@ -875,7 +885,7 @@ namespace Mirilix.Framework.Tabs
                 // its own.
                 m_oFilterColumn = myColumn;
 
-                BBListBoxDropDown.ShowPopup(m_oTreeList, m_oFilterItems, new Point(myColumn.X, m_oTreeList.StandardTextHeight),
+                BBListBoxDropDown.ShowPopup(tlView, m_oFilterItems, new Point(myColumn.X, tlView.StandardTextHeight),
                                             myColumn.Width, m_oTreeList_HeaderColumnFilterButtonDownRelease);
             }
         }
@@ -884,7 +894,7 @@ namespace Mirilix.Framework.Tabs
         {
             if (pSelectedItem != null)
             {
-                var fChosenMarkupFilterInfo = GetMarkupFilterInfo(m_oMarkupListFiltered);
+                var fChosenMarkupFilterInfo = GetMarkupFilterInfo(m_oDocContext);
 
                 // The Custom entry opens a dialog; cancelling it leaves the filter and the list
                 // untouched.
@@ -922,7 +932,7 @@ namespace Mirilix.Framework.Tabs
                 }
 
                 // Refresh
-                RebuildMarkupList(m_oMarkupListFiltered);
+                RebuildMarkupList(m_oDocContext);
                 Core.DoViewRefresh();
             }
         }
@@ -933,17 +943,17 @@ namespace Mirilix.Framework.Tabs
         /// </summary>
         public bool IsFilteredByAuthor(string pAuthor)
         {
-            if (m_oMarkupListFiltered == null)
+            if (m_oDocContext == null)
                 return false;
 
-            var fMarkupFilter = GetMarkupFilterInfo(m_oMarkupListFiltered);
+            var fMarkupFilter = GetMarkupFilterInfo(m_oDocContext);
             if (!fMarkupFilter.FilteringEnabled)
                 return false;
 
-            if (!fMarkupFilter.IsColumnFiltered(m_cmAuthor))
+            if (!fMarkupFilter.IsColumnFiltered(m_oAuthor))
                 return false;
 
-            var fFilter = fMarkupFilter.GetFilter3(m_cmAuthor);
+            var fFilter = fMarkupFilter.GetFilter3(m_oAuthor);
             // The author counts as filtered when the author-column filter rejects this name.
             return !fFilter.Filter(pAuthor);
         }
@@ -953,10 +963,10 @@ namespace Mirilix.Framework.Tabs
         /// </summary>
         public void FilterByAuthorToggle(string pAuthor)
         {
-            if (m_oMarkupListFiltered == null)
+            if (m_oDocContext == null)
                 return;
 
-            var fMarkupFilter = GetMarkupFilterInfo(m_oMarkupListFiltered);
+            var fMarkupFilter = GetMarkupFilterInfo(m_oDocContext);
             // Toggling off clears every column's filter, not just the author's. Toggling on also
             // replaces any other active filters with a single author filter.
             if (IsFilteredByAuthor(pAuthor))
@@ -969,13 +979,13 @@ namespace Mirilix.Framework.Tabs
                 fMarkupFilter.Clear();
 
                 fMarkupFilter.FilteringEnabled = true;
-                fMarkupFilter.ColumnsFiltered[m_cmAuthor] = true;
+                fMarkupFilter.ColumnsFiltered[m_oAuthor] = true;
                 
                 MarkupFilter fFilter = new MarkupFilter(pAuthor);
-                fMarkupFilter.SetFilter3(m_cmAuthor, fFilter);
+                fMarkupFilter.SetFilter3(m_oAuthor, fFilter);
             }
 
-            RebuildMarkupList(m_oMarkupListFiltered);
+            RebuildMarkupList(m_oDocContext);
             Core.DoViewRefresh();
         }
         #endregion

@@ -306,8 +306,8 @@ namespace Mirilix.Framework.Tabs
                 // Document Events
                 Documents docs = Redline.Core.Documents;
                 docs.OnAnnotationBeforeAdd += new HandlerPage(docs_OnAnnotationBeforeAdd);
-                docs.OnAnnotationAdd += new HandlerAnnotation(docs_OnAnnotationAdd);
-                docs.OnAnnotationDelete += new HandlerAnnotation(docs_OnAnnotationDelete);
+                docs.OnAnnotationAdd += new HandlerAnnotation(DocumentContextEvents_AnnotationAdded);
+                docs.OnAnnotationDelete += new HandlerAnnotation(DocumentContextEvents_AnnotationRemoved);
                 docs.OnAnnotationUpdate += new HandlerAnnotation(OnAnnotationUpdated);
                 docs.OnAnnotationParentUpdate += new HandlerAnnotation(OnAnnotationUpdated);
                 docs.OnAnnotationPaste += new HandlerAnnotationList(OnAnnotationsPasted);
@@ -342,9 +342,9 @@ namespace Mirilix.Framework.Tabs
             }
             
             // Tree View Events         
-            tlView.OnSelectedNodesChanged += new TLView.TLNodeListMethodHandler(tlView_OnSelectedNodesChanged);
-            tlView.OnSubItemMouseDown += new TLView.TLSubItemMouseHandler(tlView_OnSubItemMouseDown);
-            tlView.OnSubItemCheckBoxCheckChanged += new TLView.TLSubItemCheckBoxHandler(tlView_OnSubItemCheckBoxCheckChanged);
+            tlView.OnSelectedNodesChanged += new TLView.TLNodeListMethodHandler(m_oTreeList_SubItemsSelectChanged);
+            tlView.OnSubItemMouseDown += new TLView.TLSubItemMouseHandler(m_oTreeList_RowMouseLeftDown);
+            tlView.OnSubItemCheckBoxCheckChanged += new TLView.TLSubItemCheckBoxHandler(m_oTreeList_SubItemCheckboxCheckChanged);
 
             tlView.OnNodeCollapseChanged += new TLView.TLNodeHandler(tlView_OnNodeCollapseChanged);
             
