@@ -62,7 +62,7 @@ namespace Mirilix.Framework.Tabs
                 TLNode fnode = FindNode(markup);
                 if (fnode != null)
                 {
-                    tlView.RemoveAutoNode(fnode);
+                    tlView.RemoveAutoNode(fnode, false);
                 }
 
                 AnnotationMarkup markupM = markup as AnnotationMarkup;
@@ -79,7 +79,7 @@ namespace Mirilix.Framework.Tabs
                             fnode = FindNode(sub);
                             if (fnode != null)
                             {
-                                tlView.RemoveAutoNode(fnode);
+                                tlView.RemoveAutoNode(fnode, false);
                             }
                         }
 
@@ -116,7 +116,7 @@ namespace Mirilix.Framework.Tabs
 
                         if (find != null)
                         {
-                            tlView.RemoveAutoNode(find);
+                            tlView.RemoveAutoNode(find, false);
                         }
 
                         tlView.AddAutoNode(CreateNode(markupM, true));
@@ -225,7 +225,7 @@ namespace Mirilix.Framework.Tabs
                 {
                     tlView.SelectedNode = null;
                 }
-                tlView.RemoveAutoNode(node);
+                tlView.RemoveAutoNode(node, false);
                 markupAdded = true;
             }
 
@@ -349,7 +349,7 @@ namespace Mirilix.Framework.Tabs
 
                         if (node != null)
                         {
-                            tlView.RemoveAutoNode(node);
+                            tlView.RemoveAutoNode(node, false);
                         }
 
                         // A markup gets its own row unless it is grouped and treated as a group. A
@@ -438,7 +438,7 @@ namespace Mirilix.Framework.Tabs
             // newly create/modify document scope below
             // ---------------------------
 
-            pDoc.TransactionStart(Properties.Resources.StrInitializeCustomColumns, DocTransRebuildEnum.None);
+            pDoc.TransactionStart(Properties.Resources.StrInitializeCustomColumns, DocTransRebuildEnum.none);
 
             try
             {
@@ -639,8 +639,8 @@ namespace Mirilix.Framework.Tabs
                     pNodes.Clear();
                     pNodes.AddRange(nodesList);
 
-                    nodesList = tlView.GetChildNodesRecursive(parentNode);
-                    tlView.UpdateSelectedNodes(nodesList);
+                    nodesList = tlView.GetChildNodesRecursive(parentNode, true);
+                    tlView.UpdateSelectedNodes(nodesList, false);
                 }
 
                 foreach (var fNode in pNodes)
