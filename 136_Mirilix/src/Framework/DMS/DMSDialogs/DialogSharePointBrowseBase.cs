@@ -482,18 +482,18 @@ namespace Mirilix.Framework.DMS.DMSDialogs
                     // otherwise 1 is All.
                     if (this is DialogSharePointOpen)
                     {
-                        if (m_oDMSSharePoint.DMSFilterType == DMSFileFilterType.All)
+                        if (m_oDMSSharePoint.DownloadFileFilter == DMSFileFilterType.All)
                         {
                             comboBoxFileType.SelectedIndex = 2;
                         }
-                        else if (m_oDMSSharePoint.DMSFilterType == DMSFileFilterType.Image)
+                        else if (m_oDMSSharePoint.DownloadFileFilter == DMSFileFilterType.Image)
                         {
                             comboBoxFileType.SelectedIndex = 1;
                         }
                     }
                     else
                     {
-                        if (m_oDMSSharePoint.DMSFilterType == DMSFileFilterType.All)
+                        if (m_oDMSSharePoint.DownloadFileFilter == DMSFileFilterType.All)
                             comboBoxFileType.SelectedIndex = 1;
                     }
                 }
@@ -1032,13 +1032,13 @@ namespace Mirilix.Framework.DMS.DMSDialogs
                 {
                     //defaults to "PDF Files (*.pdf;*.bex)"
                     APreferences.Keg.DMSSharePointDefaultFileFilterPDF = true;
-                    m_oDMSSharePoint.DMSFilterType = DMSFileFilterType.PDF;
+                    m_oDMSSharePoint.DownloadFileFilter = DMSFileFilterType.PDF;
                 }
                 else if (this is DialogSharePointSaveAs || comboBoxFileType.SelectedIndex == 2)
                 {
                     //defaults to "All Files (*.*)"
                     APreferences.Keg.DMSSharePointDefaultFileFilterPDF = false;
-                    m_oDMSSharePoint.DMSFilterType = DMSFileFilterType.All;
+                    m_oDMSSharePoint.DownloadFileFilter = DMSFileFilterType.All;
                 }
             }
         }
@@ -1403,7 +1403,7 @@ namespace Mirilix.Framework.DMS.DMSDialogs
                     // Add throws if the key already exists. This branch is reached only when the
                     // key is missing, so it does not throw here.
                     m_dictDataNodesLibraryCache.Add(m_sLibraryFolderCache, m_lCacheRows);
-                    this.m_dictLibraryFilterCache.Add(m_sLibraryFolderCache, m_oDMSSharePoint.DMSFilterType);
+                    this.m_dictLibraryFilterCache.Add(m_sLibraryFolderCache, m_oDMSSharePoint.DownloadFileFilter);
                 }
 
                 this.m_dtableCacheRows = m_oDMSSharePoint.CreateDataTableFromRows(m_lCacheRows, m_sLibraryFolderCache);
@@ -1440,7 +1440,7 @@ namespace Mirilix.Framework.DMS.DMSDialogs
                 // intentional.
                 if (comboBoxFileType.SelectedIndex == comboBoxFileType.Items.Count - 1) //use All Files from dialog
                 {
-                    m_oDMSSharePoint.DMSFilterType = DMSFileFilterType.All;
+                    m_oDMSSharePoint.DownloadFileFilter = DMSFileFilterType.All;
 
                     if (m_sSelectedDocumentLibrary != null &&
                         m_dictLibraryFilterCache.ContainsKey(m_sSelectedDocumentLibrary) &&
@@ -1451,7 +1451,7 @@ namespace Mirilix.Framework.DMS.DMSDialogs
                 }
                 else if (comboBoxFileType.Items.Count > 2 && comboBoxFileType.SelectedIndex == 1) //use Image Files
                 {
-                    m_oDMSSharePoint.DMSFilterType = DMSFileFilterType.Image;
+                    m_oDMSSharePoint.DownloadFileFilter = DMSFileFilterType.Image;
 
                     if (m_sSelectedDocumentLibrary != null &&
                         m_dictLibraryFilterCache.ContainsKey(m_sSelectedDocumentLibrary) &&
@@ -1463,7 +1463,7 @@ namespace Mirilix.Framework.DMS.DMSDialogs
                 }
                 else
                 {
-                    m_oDMSSharePoint.DMSFilterType = DMSFileFilterType.PDF;
+                    m_oDMSSharePoint.DownloadFileFilter = DMSFileFilterType.PDF;
 
                     if (m_sSelectedDocumentLibrary != null &&
                         m_dictLibraryFilterCache.ContainsKey(m_sSelectedDocumentLibrary))
@@ -1496,7 +1496,7 @@ namespace Mirilix.Framework.DMS.DMSDialogs
                         m_oDMSSharePoint.GetDataCollectionFromQueryResult(m_dictSiteLibraries[m_sSelectedDocumentLibrary], true,
                         m_sLibraryFolderCache, null, null, null);
                     m_dictDataNodesLibraryCache[m_sLibraryFolderCache] = m_lCacheRows;
-                    m_dictLibraryFilterCache[m_sLibraryFolderCache] = m_oDMSSharePoint.DMSFilterType;
+                    m_dictLibraryFilterCache[m_sLibraryFolderCache] = m_oDMSSharePoint.DownloadFileFilter;
 
                     m_dtableCacheRows = m_oDMSSharePoint.CreateDataTableFromRows(m_lCacheRows, m_sLibraryFolderCache);
                     m_dictDataCache.Clear();
@@ -1680,7 +1680,7 @@ namespace Mirilix.Framework.DMS.DMSDialogs
                         this.m_lCacheRows = m_oDMSSharePoint.GetDataCollectionFromQueryResult(
                             m_dictSiteLibraries[m_sSelectedDocumentLibrary], true, m_sLibraryFolderCache, null, null, null);
                         this.m_dictDataNodesLibraryCache[m_sLibraryFolderCache] = m_lCacheRows;
-                        this.m_dictLibraryFilterCache[m_sLibraryFolderCache] = m_oDMSSharePoint.DMSFilterType;
+                        this.m_dictLibraryFilterCache[m_sLibraryFolderCache] = m_oDMSSharePoint.DownloadFileFilter;
 
                         this.m_dtableCacheRows = m_oDMSSharePoint.CreateDataTableFromRows(m_lCacheRows, m_sLibraryFolderCache);
                         this.m_dictDataCache.Add(this.LibraryFolder, m_dtableCacheRows);

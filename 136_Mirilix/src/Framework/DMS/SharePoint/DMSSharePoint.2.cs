@@ -494,15 +494,15 @@ namespace Mirilix.Framework.DMS.SharePoint
 					return DialogResult.Retry;
 				}
 				DialogSharePointOpen dialogSharePointOpen = new DialogSharePointOpen(pReadOnly);
-				if (pDMS.ᐁ() == DMSFileFilterType.All)
+				if (pDMS.DownloadFileFilter == DMSFileFilterType.All)
 				{
 					pFilter = DMSFileFilterType.All;
 				}
 				dialogSharePointOpen.ActiveDMS = pDMS;
 				// The filter is changed only for the dialog's lifetime; a Custom filter is put
 				// back to the previous one once the dialog closes.
-				DMSFileFilterType previousFilter = pDMS.ᐁ();
-				pDMS.ᐁ(pFilter);
+				DMSFileFilterType previousFilter = pDMS.DownloadFileFilter;
+				pDMS.DownloadFileFilter = pFilter;
 				if (pFilter == DMSFileFilterType.Custom && !string.IsNullOrEmpty(pCustomExtension))
 				{
 					// The custom extension is stored lowercase without dots, so ".PDF" becomes
@@ -550,9 +550,9 @@ namespace Mirilix.Framework.DMS.SharePoint
 					dialogSharePointOpen.LibraryFolder = pDMS.DMSConfig.LastAccessedFolder;
 				}
 				DialogResult dialogResult = dialogSharePointOpen.ShowDialog(pDMS.ParentForm);
-				if (pDMS.ᐁ() == DMSFileFilterType.Custom)
+				if (pDMS.DownloadFileFilter == DMSFileFilterType.Custom)
 				{
-					pDMS.ᐁ(previousFilter);
+					pDMS.DownloadFileFilter = previousFilter;
 				}
 				if (dialogResult == DialogResult.OK)
 				{
@@ -565,9 +565,9 @@ namespace Mirilix.Framework.DMS.SharePoint
 					if (APreferences.Keg.DMSStoreLastAccessedFolder)
 					{
 						pConfig.LastAccessedFolder = dialogSharePointOpen.LibraryFolder;
-						if (pConfig.ᐁ() != -1)
+						if (pConfig.ID != -1)
 						{
-							APreferences.Keg.DMSItemLastAccessedFolderSet(pConfig.ᐁ(), pConfig.LastAccessedFolder);
+							APreferences.Keg.DMSItemLastAccessedFolderSet(pConfig.ID, pConfig.LastAccessedFolder);
 						}
 					}
 					List<string> localFileNames = new List<string>();
@@ -617,7 +617,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 									DMSSharePointDocument item = new DMSSharePointDocument(pDMS, checkoutState, localFile, dialogSharePointOpen.LibraryFolderPlusHiddenSegment, false);
 									tempDMSlist.Add(item);
 								}
-								else if (!isOpen && pDMS.ᐁ(localFile, remoteFile, modified, tempFile, out sErrorMessage))
+								else if (!isOpen && pDMS.DownloadFile(localFile, remoteFile, modified, tempFile, out sErrorMessage))
 								{
 									try
 									{
@@ -647,7 +647,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 									DMSSharePointDocument dmssharePointDocument = new DMSSharePointDocument(pDMS, checkoutState, localFile, dialogSharePointOpen.LibraryFolderPlusHiddenSegment, false);
 									// Checkout on open is tried only for PDFs not checked out; a
 									// failure is logged and the document still opens.
-									if (dialogSharePointOpen.CheckoutOnOpen && isPdf && checkoutState == ADMSCheckoutState.None && !pDMS.ᐁ(dmssharePointDocument, false, false, false))
+									if (dialogSharePointOpen.CheckoutOnOpen && isPdf && checkoutState == ADMSCheckoutState.None && !pDMS.CheckOutDocument(dmssharePointDocument, false, false, false))
 									{
 										PDFUtil.Report.Err("Unsuccessful attempt to checkout file: " + remoteFile);
 									}
@@ -723,7 +723,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 				DialogSharePointSelectFolder dialogSharePointSelectFolder = new DialogSharePointSelectFolder();
 				dialogSharePointSelectFolder.ActiveDMS = pDMSSharePoint;
 				DMSSharePointFolder dmssharePointFolder = pInitialFolder as DMSSharePointFolder;
-				string initialPath = (dmssharePointFolder != null) ? dmssharePointFolder.ᐂ() : null;
+				string initialPath = (dmssharePointFolder != null) ? dmssharePointFolder.ParentPath : null;
 				if (pDMSSharePoint != null && !string.IsNullOrEmpty(initialPath))
 				{
 					if (!string.IsNullOrEmpty(pDMSSharePoint.DMSConfig.HiddenLibraryStr) && initialPath.StartsWith(pDMSSharePoint.DMSConfig.HiddenLibraryStr))
@@ -752,9 +752,9 @@ namespace Mirilix.Framework.DMS.SharePoint
 					if (APreferences.Keg.DMSStoreLastAccessedFolder)
 					{
 						pConfig.LastAccessedFolder = dialogSharePointSelectFolder.LibraryFolder;
-						if (pConfig.ᐁ() != -1)
+						if (pConfig.ID != -1)
 						{
-							APreferences.Keg.DMSItemLastAccessedFolderSet(pConfig.ᐁ(), pConfig.LastAccessedFolder);
+							APreferences.Keg.DMSItemLastAccessedFolderSet(pConfig.ID, pConfig.LastAccessedFolder);
 						}
 					}
 					// The returned folder path is absolute, built from the site URL and the

@@ -101,7 +101,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                 saveAsDialog.FileName = Path.GetFileName(pNewFileName);
                 // The filter is remembered so that a Custom filter set for this dialog can be
                 // restored afterwards. Any other filter change made here stays in effect.
-                DMSFileFilterType previousFilter = pDMS.GetFileFilterType();
+                DMSFileFilterType previousFilter = pDMS.DownloadFileFilter;
                 string extension = string.Empty;
                 try
                 {
@@ -111,14 +111,14 @@ namespace Mirilix.Framework.DMS.SharePoint
                     // active All filter, switch the dialog to show all files.
                     if (pDMSFileFilter == DMSFileFilterType.Custom && !string.IsNullOrEmpty(extension))
                     {
-                        pDMS.SetFileFilterType(DMSFileFilterType.Custom);
+                        pDMS.DownloadFileFilter = DMSFileFilterType.Custom;
                         pDMS.m_oDownloadFileFilterString = extension.ToLower().Trim('.');
                         saveAsDialog.SetFilesFilter(extension);
                     }
-                    else if (extension.ToLower() != ".pdf" || pDMS.GetFileFilterType() == DMSFileFilterType.All)
+                    else if (extension.ToLower() != ".pdf" || pDMS.DownloadFileFilter == DMSFileFilterType.All)
                     {
                         saveAsDialog.SetFilesFilter(1);
-                        pDMS.SetFileFilterType(DMSFileFilterType.All);
+                        pDMS.DownloadFileFilter = DMSFileFilterType.All;
                     }
                 }
                 catch
@@ -142,9 +142,9 @@ namespace Mirilix.Framework.DMS.SharePoint
 
                 // A Custom filter applies only to this dialog and is reset so that later dialogs
                 // use the previous filter.
-                if (pDMS.GetFileFilterType() == DMSFileFilterType.Custom)
+                if (pDMS.DownloadFileFilter == DMSFileFilterType.Custom)
                 {
-                    pDMS.SetFileFilterType(previousFilter);
+                    pDMS.DownloadFileFilter = previousFilter;
                 }
 
                 if (result == DialogResult.OK)
@@ -163,9 +163,9 @@ namespace Mirilix.Framework.DMS.SharePoint
                         // The folder is stored in preferences only for configurations that have a
                         // config index. A configuration without one keeps the folder only in
                         // memory.
-                        if (pDMSConfig.GetConfigIndex() != -1)
+                        if (pDMSConfig.ID != -1)
                         {
-                            APreferences.Keg.DMSItemLastAccessedFolderSet(pDMSConfig.GetConfigIndex(), pDMSConfig.LastAccessedFolder);
+                            APreferences.Keg.DMSItemLastAccessedFolderSet(pDMSConfig.ID, pDMSConfig.LastAccessedFolder);
                         }
                     }
 
@@ -174,7 +174,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                     // digits is kept, so "a.docx" stays as typed while "a.x" becomes "a.x.pdf".
                     if (!string.IsNullOrEmpty(extension) && !saveAsDialog.FileName.ToLower().EndsWith(extension.ToLower()))
                     {
-                        if (pDMS.GetFileFilterType() == DMSFileFilterType.Custom || pDMS.GetFileFilterType() == DMSFileFilterType.PDF)
+                        if (pDMS.DownloadFileFilter == DMSFileFilterType.Custom || pDMS.DownloadFileFilter == DMSFileFilterType.PDF)
                         {
                             saveAsDialog.FileName = saveAsDialog.FileName.TrimEnd('.') + extension;
                         }

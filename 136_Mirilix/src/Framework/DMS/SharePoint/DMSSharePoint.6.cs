@@ -483,8 +483,8 @@ namespace Mirilix.Framework.DMS.SharePoint
                     return null;
 
                 string filename = Path.GetFileName(FilePathToUpload);
-                string sFolder = Folder.GetRemotePath();
-                string sFolderPath = Folder.GetLibraryPath();
+                string sFolder = Folder.ServerPath;
+                string sFolderPath = Folder.ParentPath;
                 string sNewRemoteFileName = SpPathCombine(new String[] { sFolder, filename });
                 string sNewLocalFileName = this.GetLocalFileName(sFolderPath, filename);
 
@@ -554,7 +554,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                     // from the document's local file.
                     File.Copy(sFromPath, sToPath, true);
 
-                    DMSSharePointDocument returnDMSDoc = new DMSSharePointDocument(this, ADMSCheckoutState.None, sNewLocalFileName, Folder.GetLibraryPath(), true);
+                    DMSSharePointDocument returnDMSDoc = new DMSSharePointDocument(this, ADMSCheckoutState.None, sNewLocalFileName, Folder.ParentPath, true);
                     bool success;
                     this.CheckIn(returnDMSDoc, String.Empty, false, out success, false, -1);
                     if (success)
@@ -584,8 +584,8 @@ namespace Mirilix.Framework.DMS.SharePoint
             DMSSharePointFolder SharePointFolder = pParentDMSFolder as DMSSharePointFolder;
             if (SharePointFolder != null)
             {
-                string sNewFolder = SpPathCombine(new String[] { SharePointFolder.GetRemotePath(), pSubFolder });
-                string sNewCleanFolder = SpPathCombine(new String[] { SharePointFolder.GetLibraryPath(), pSubFolder });
+                string sNewFolder = SpPathCombine(new String[] { SharePointFolder.ServerPath, pSubFolder });
+                string sNewCleanFolder = SpPathCombine(new String[] { SharePointFolder.ParentPath, pSubFolder });
 
                 bool alreadyExists;
                 // The folder object is only returned when the server folder was created; with
@@ -609,17 +609,17 @@ namespace Mirilix.Framework.DMS.SharePoint
 
             // CAML query - the Xml this web service method returned
             string sCallerLogID;
-            List<XmlNode> versionCollectionNodeXml = this.GetCheckedOutDocCachedOnly(null, FolderToBrowse.GetLibraryPath(), out sCallerLogID, false, arExunts);
+            List<XmlNode> versionCollectionNodeXml = this.GetCheckedOutDocCachedOnly(null, FolderToBrowse.ParentPath, out sCallerLogID, false, arExunts);
             if (versionCollectionNodeXml == null)
                 return null;
 
-            DataTable dataTable = this.BuildDataTable(versionCollectionNodeXml, FolderToBrowse.GetListPath());
+            DataTable dataTable = this.BuildDataTable(versionCollectionNodeXml, FolderToBrowse.RelativeDocumentLibraryName);
 
             List<ADMSDocument> sharePointDocumentList = new List<ADMSDocument>();
             foreach (DataRow rowDealingData in dataTable.Rows)
             {
                 string filename = (string)rowDealingData[SP_DATA_DOCUMENT_NAME];
-                string sPath = SpPathCombine(new String[] { FolderToBrowse.GetRemotePath(), filename });
+                string sPath = SpPathCombine(new String[] { FolderToBrowse.ServerPath, filename });
                 // Dictionary-style Add would throw on a path already cached, which ends the
                 // caching for this folder.
                 this.m_asDocLibraryCurrentContents.Add(sPath, rowDealingData);
@@ -635,11 +635,11 @@ namespace Mirilix.Framework.DMS.SharePoint
         {
             // CAML query - the Xml this web service method returned
             string sCallerLogID;
-            List<XmlNode> versionCollectionNodeXml = this.GetCheckedOutDocCachedOnly(null, pFolderToBrowse.GetLibraryPath(), out sCallerLogID, false, null);
+            List<XmlNode> versionCollectionNodeXml = this.GetCheckedOutDocCachedOnly(null, pFolderToBrowse.ParentPath, out sCallerLogID, false, null);
             if (versionCollectionNodeXml == null)
                 return null;
 
-            DataTable dataTable = this.BuildDataTable(versionCollectionNodeXml, pFolderToBrowse.GetListPath());
+            DataTable dataTable = this.BuildDataTable(versionCollectionNodeXml, pFolderToBrowse.RelativeDocumentLibraryName);
 
             List<ADMSDocument> sharePointDocumentList = new List<ADMSDocument>();
             // dataTable Rows are not API objects, just collections of data
@@ -660,8 +660,8 @@ namespace Mirilix.Framework.DMS.SharePoint
                     {
                         if (string.IsNullOrEmpty(filterBex) || extn.Equals(filterBex, StringComparison.OrdinalIgnoreCase) || extn.Equals(filterBexNoDot, StringComparison.OrdinalIgnoreCase))
                         {
-                            string sPath = SpPathCombine(new String[] { pFolderToBrowse.GetRemotePath(), filename });
-                            this.GetLocalFileName(pFolderToBrowse.GetLibraryPath(), filename);
+                            string sPath = SpPathCombine(new String[] { pFolderToBrowse.ServerPath, filename });
+                            this.GetLocalFileName(pFolderToBrowse.ParentPath, filename);
 
                             // An open document's object is reused before a new lookup is made.
                             Document document = Redline.Core.Documents.GetActiveAndInactiveDocument(sPath);
@@ -687,11 +687,11 @@ namespace Mirilix.Framework.DMS.SharePoint
         {
             // CAML query - the Xml this web service method returned
             string sCallerLogID;
-            List<XmlNode> versionCollectionNodeXml = this.GetCheckedOutDocCachedOnly(null, pFolderToBrowse.GetLibraryPath(), out sCallerLogID, false, null);
+            List<XmlNode> versionCollectionNodeXml = this.GetCheckedOutDocCachedOnly(null, pFolderToBrowse.ParentPath, out sCallerLogID, false, null);
             if (versionCollectionNodeXml == null)
                 return null;
 
-            DataTable dataTable = this.BuildDataTable(versionCollectionNodeXml, pFolderToBrowse.GetListPath());
+            DataTable dataTable = this.BuildDataTable(versionCollectionNodeXml, pFolderToBrowse.RelativeDocumentLibraryName);
 
             List<ADMSFolder> sharePointFolderList = new List<ADMSFolder>();
             // dataTable Rows are not API objects, just collections of data
@@ -700,7 +700,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                 if ((string)rowDealingData[DMSSharePoint.SP_DATA_IS_SUBFOLDER] == DMSSharePoint.SP_DATA_YES)
                 {
                     string sSubfolderName = (string)rowDealingData[DMSSharePoint.SP_DATA_DOCUMENT_NAME];
-                    sharePointFolderList.Add(new DMSSharePointFolder(this, pFolderToBrowse.GetRemotePath() + "/" + sSubfolderName));
+                    sharePointFolderList.Add(new DMSSharePointFolder(this, pFolderToBrowse.ServerPath + "/" + sSubfolderName));
                 }
             }
 
@@ -712,7 +712,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 
         internal bool FileExistsInFolder(DMSSharePointFolder FolderToBrowse, string filename)
         {
-            string sNewFolder = DMSSharePoint.SpPathCombine(new String[] { FolderToBrowse.GetRemotePath(), filename });
+            string sNewFolder = DMSSharePoint.SpPathCombine(new String[] { FolderToBrowse.ServerPath, filename });
             return this.DMSSharePointOpenQuery(sNewFolder, false);
         }
         #endregion Folder Access
