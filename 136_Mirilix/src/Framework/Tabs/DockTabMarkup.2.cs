@@ -820,7 +820,7 @@ namespace Mirilix.Framework.Tabs
 			{
 				Annotation pAnnotation = item.Annotation;
 
-				if (ᐅ(pAnnotation.Document))
+				if (IgnoreDocTemp(pAnnotation.Document))
 				{
 					continue;
 				}
@@ -1228,7 +1228,7 @@ namespace Mirilix.Framework.Tabs
 				StudioRemoteDocument remote = pContext.Document.RemoteDocument as StudioRemoteDocument;
 				// Unsubscribes the handler added when the context opened, so a closed remote
 				// document no longer delivers attached annotations.
-				remote.OnAnnotationAttached -= new HandlerAnnotation(ᐆ);
+				remote.OnAnnotationAttached -= new HandlerAnnotation(DocumentContextEvents_AnnotationAdded);
 			}
 
 			if (m_oDocContext == pContext)
@@ -1262,7 +1262,7 @@ namespace Mirilix.Framework.Tabs
 			if (pContext.Document != null && pContext.Document.RemoteDocument is StudioRemoteDocument)
 			{
 				StudioRemoteDocument remote = pContext.Document.RemoteDocument as StudioRemoteDocument;
-				remote.OnAnnotationAttached += new HandlerAnnotation(ᐆ);
+				remote.OnAnnotationAttached += new HandlerAnnotation(DocumentContextEvents_AnnotationAdded);
 			}
 
 			if (pActivate)
@@ -1303,7 +1303,7 @@ namespace Mirilix.Framework.Tabs
 		private void OnAnnotationUpdated(DradeZa.Annotations.Annotation pAnnotation)
 		{
 			// This event is a NOP during batch transactions. Handled when batch transaction ends.
-			if (Redline.Core.BatchAnnotationManager.AnyQueing || ᐅ(pAnnotation.Document))
+			if (Redline.Core.BatchAnnotationManager.AnyQueing || IgnoreDocTemp(pAnnotation.Document))
 			{
 				return;
 			}

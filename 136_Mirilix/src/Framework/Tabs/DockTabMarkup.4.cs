@@ -644,7 +644,7 @@ namespace Mirilix.Framework.Tabs
                                 // Filter data for a deleted column is dropped with the column, so
                                 // a column added later at the same place does not inherit old
                                 // filter values.
-                                oMarkupFilterInfo.ᐁ(pRemoveCol); // Ensures any stored data is thrown away.
+                                oMarkupFilterInfo.OnPreRemoveColumn(pRemoveCol); // Ensures any stored data is thrown away.
                             }
                         }
                     }
@@ -679,7 +679,7 @@ namespace Mirilix.Framework.Tabs
 
                             if (oMarkupFilterInfo != null)
                             {
-                                oMarkupFilterInfo.ᐂ(pUserColumn); //init the filter values to switched off.
+                                oMarkupFilterInfo.OnPreUpdateColumn(pUserColumn); //init the filter values to switched off.
                             }
                         }
                     }

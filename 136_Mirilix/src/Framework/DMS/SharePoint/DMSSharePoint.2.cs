@@ -235,7 +235,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 								DialogSharePointLogin dialogSharePointLogin = new DialogSharePointLogin(m_oSite, pDialogOption);
 								if (!string.IsNullOrEmpty(m_oUserName))
 								{
-									dialogSharePointLogin.LoginName = ᐅ();
+									dialogSharePointLogin.LoginName = m_oFullPath;
 								}
 								dialogSharePointLogin.SaveCredentials = pSaveCredentials;
 								DialogResult dialogResult = dialogSharePointLogin.ShowDialog(ParentForm);
@@ -254,7 +254,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 								}
 								else
 								{
-									ᐄ(dialogSharePointLogin.LoginName);
+									SetFullPath(dialogSharePointLogin.LoginName);
 									m_oPassword = dialogSharePointLogin.PassWord;
 									if (dialogSharePointLogin.SaveCredentials)
 									{

@@ -398,7 +398,7 @@ namespace Mirilix.Framework.Tabs.PageSet
 
             // This call runs for matched and unmatched items alike, with retValue telling them
             // apart.
-            pPageSetItem.ᐁ(retValue, origField, actualKey);
+            pPageSetItem.SetAddendumInfo(retValue, origField, actualKey);
 
             return retValue;
         }

@@ -474,7 +474,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                                 // we always put the active doc in the set.
                                 if (m_Document == null && !m_FileName.Equals(m_TempFileName, StringComparison.OrdinalIgnoreCase) && oDocument.FullFileName.Equals(m_TempFileName, StringComparison.OrdinalIgnoreCase))
                                 {
-                                    m_PageSetFile.ᐎ();
+                                    m_PageSetFile.EnableTempFileCheck();
                                 }
                                 // A different document is now active, so the old temp copy is
                                 // closed to avoid holding two copies of the same file.
@@ -576,7 +576,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                             Redline.Core.Documents.Close(m_Document);
 
                             if (pCheckInBatch)
-                                m_PageSetFile.ᐂ();
+                                m_PageSetFile.CheckDMSFilesCheckin();
                         }
                     }
                 }
@@ -596,7 +596,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                 if (m_Document == pDocument && pDocument.IsClosed)
                 {
                     m_Document = null;
-                    m_PageSetFile.ᐂ();
+                    m_PageSetFile.CheckDMSFilesCheckin();
                 }
             }
         }
@@ -625,7 +625,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                 }
 
                 // and rebuild it!
-                m_PageSetFile.ᐄ(m_FileName);
+                m_PageSetFile.ShouldRebuildPageSetList(m_FileName);
             }
         }
 

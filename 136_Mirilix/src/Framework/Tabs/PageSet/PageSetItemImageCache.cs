@@ -218,7 +218,7 @@ namespace Mirilix.Framework.Tabs.PageSet
 			bool FromCache = false;
 			if(DrawScale != -1 && DrawScale != m_CurrentScale)
 			{
-				if(!m_PageSetItem.ᐃ())
+				if(!m_PageSetItem.IsDocumentLoaded())
 				{
 					return false;
 				}

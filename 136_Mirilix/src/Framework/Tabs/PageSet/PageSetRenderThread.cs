@@ -237,7 +237,7 @@ namespace Mirilix.Framework.Tabs.PageSet
 		private bool AllRendered()
 		{
 			bool Drawn = true;
-			List<PageSetItem> PSIList = m_View.ᐆ();
+			List<PageSetItem> PSIList = m_View.GetPageSetItemsView();
 			if(PSIList != null && PSIList.Count > 0)
 			{
 				foreach(PageSetItem pPSI in PSIList)
@@ -353,7 +353,7 @@ namespace Mirilix.Framework.Tabs.PageSet
 					Thread.Sleep(10);
 					
 					Forced = true;
-					PSIList = m_View.ᐆ();
+					PSIList = m_View.GetPageSetItemsView();
 					if(PSIList != null)
 					{
 						if(PSIList.Count > 0)
