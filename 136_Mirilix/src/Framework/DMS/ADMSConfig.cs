@@ -492,6 +492,15 @@ namespace Mirilix.Framework.DMS
             }
         }
 
+        /// <summary>
+        /// Whether a file opened from this location is checked out: the hyperlink setting for a
+        /// file opened from a hyperlink, the open setting otherwise.
+        /// </summary>
+        internal bool ShouldCheckoutOnOpen(bool pIsHyperlink)
+        {
+            return pIsHyperlink ? m_bCheckoutOnOpenFromHyperlinks : m_bCheckoutOnOpen;
+        }
+
         public string LoginAndDomainName
         {
             get

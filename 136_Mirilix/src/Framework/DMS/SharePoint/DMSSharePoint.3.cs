@@ -645,11 +645,11 @@ namespace Mirilix.Framework.DMS.SharePoint
                 bool bCancelled;
                 if (result == DialogResult.OK)
                 {
-                    CheckInFile(pSharePointDocument, closeDialog.CheckInComments, true, out bCancelled, false, -1);
+                    UploadFile(pSharePointDocument, closeDialog.CheckInComments, true, out bCancelled, false, -1);
                 }
                 else if (result == DialogResult.Retry)
                 {
-                    if (CheckInFile(pSharePointDocument, closeDialog.CheckInComments, true, out bCancelled, false, -1))
+                    if (UploadFile(pSharePointDocument, closeDialog.CheckInComments, true, out bCancelled, false, -1))
                     {
                         CheckOutDocument(pSharePointDocument, false, false, true);
                     }
@@ -719,7 +719,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 
                         if (commentsDialog.ShowDialog(ParentForm) == DialogResult.OK)
                         {
-                            if (CheckInFile(pSharePointDocument, commentsDialog.CheckinComments, false, out pCancelled, false, -1))
+                            if (UploadFile(pSharePointDocument, commentsDialog.CheckinComments, false, out pCancelled, false, -1))
                             {
                                 m_bDidShowValidateMarksPrompt = false;
                                 // Keeping the file checked out means checking it in and then
@@ -738,7 +738,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                         return false;
                     }
 
-                    return CheckInFile(pSharePointDocument, null, false, out pCancelled, false, -1);
+                    return UploadFile(pSharePointDocument, null, false, out pCancelled, false, -1);
                 }
                 catch (Exception ex)
                 {

@@ -736,7 +736,7 @@ namespace Mirilix.Framework.DMS.SharePoint
             return null;
 
          XmlElement         sInfo          = GetVersionInfo(pbIsWebDAV);
-         Dictionary<string, string>  oLibraries             = GetListCollection(sInfo, false);
+         Dictionary<string, string>  oLibraries             = GetProjectList(sInfo, false);
          Dictionary<string, string>  oCaseInsensitiveLookup = new Dictionary<string, string>();
          foreach (string sKey in oLibraries.Keys)
          {
@@ -747,18 +747,18 @@ namespace Mirilix.Framework.DMS.SharePoint
          // An unknown library key makes the dictionary lookup throw, so callers must catch it.
          pLibraryFolder = oLibraries[oCaseInsensitiveLookup[GetLibraryKey(pRemoteFilePath, DMSConfig.HiddenLibraryStr).ToLower()]];
 
-         Dictionary<string, string> dbo = GetListCollection(sInfo, true);
+         Dictionary<string, string> dbo = GetProjectList(sInfo, true);
          this.GatherAndSetDocXmlMetadataInfo(pLibraryFolder, pRemoteFilePath, dbo);
 
          // A folder list takes priority over the file name. An empty file name lists the whole
          // folder.
          if (pFolders != null)
-            return GetListCollection(pLibraryFolder, pbIsWebDAV, pRemoteFilePath, null, pFolders, null);
+            return GetFileFolderInfo(pLibraryFolder, pbIsWebDAV, pRemoteFilePath, null, pFolders, null);
          if (string.IsNullOrEmpty(pRemoteFileName))
          {
-            return GetListCollection(pLibraryFolder, pbIsWebDAV, pRemoteFilePath, null, null, null);
+            return GetFileFolderInfo(pLibraryFolder, pbIsWebDAV, pRemoteFilePath, null, null, null);
          }
-         return GetListCollection(pLibraryFolder, pbIsWebDAV, pRemoteFilePath, System.IO.Path.GetFileName(pRemoteFileName), null, null);
+         return GetFileFolderInfo(pLibraryFolder, pbIsWebDAV, pRemoteFilePath, System.IO.Path.GetFileName(pRemoteFileName), null, null);
       }
 
       private DataRow GetDataRow(string pRemoteFileName, string pRemoteFilePath, out string pLibraryFolder, bool pbIsWebDAV)

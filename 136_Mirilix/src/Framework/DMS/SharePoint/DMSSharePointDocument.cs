@@ -92,7 +92,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 
         public override bool CheckOut()
         {
-            InputManager.SetDefaultInteraction();
+            Redline.Core.InputManager.SetDefaultInteraction();
             // The local file is only reported as updated when the checkout succeeded.
             bool pDone = ((DMSSharePoint) this.m_oDMS).CheckOutDocument(this, true, true, false);
             if (pDone)
@@ -104,7 +104,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 
         public override bool CheckIn(string pComments, int pProgressID, bool pIsMajor = false)
         {
-            InputManager.SetDefaultInteraction();
+            Redline.Core.InputManager.SetDefaultInteraction();
             // Listeners are told before the check-in so they can act on the local file before it
             // is uploaded.
             DMSManager.Get().DoBeforeCheckIn(this);
@@ -115,7 +115,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 
         public override bool CheckInCommentDlg(int pProgressID)
         {
-            InputManager.SetDefaultInteraction();
+            Redline.Core.InputManager.SetDefaultInteraction();
             DMSManager.Get().DoBeforeCheckIn(this);
 
             bool flag;
@@ -124,7 +124,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 
         public override bool UndoCheckOut()
         {
-            InputManager.SetDefaultInteraction();
+            Redline.Core.InputManager.SetDefaultInteraction();
             bool flag = ((DMSSharePoint) this.m_oDMS).UndoCheckOutFile(this, false);
             if (flag)
             {
@@ -192,7 +192,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 
         public override bool AutomatedCheckout(int pProgressID)
         {
-            InputManager.SetDefaultInteraction();
+            Redline.Core.InputManager.SetDefaultInteraction();
             bool flag = ((DMSSharePoint) this.m_oDMS).CheckOutDocument(this, false, true, false);
             if (flag)
             {
@@ -203,7 +203,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 
         public override bool AutomatedCheckin(int pProgressID, string pComments)
         {
-            InputManager.SetDefaultInteraction();
+            Redline.Core.InputManager.SetDefaultInteraction();
             DMSManager.Get().DoBeforeCheckIn(this);
             bool flag;
             return ((DMSSharePoint) this.m_oDMS).UploadFile(this, pComments, false, out flag, false, pProgressID);
@@ -217,7 +217,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 
         public override bool AutomatedReleaseCheckoutNotModified(int pProgressID)
         {
-            InputManager.SetDefaultInteraction();
+            Redline.Core.InputManager.SetDefaultInteraction();
             return ((DMSSharePoint) this.m_oDMS).UndoCheckOutFile(this, true);
         }
 
