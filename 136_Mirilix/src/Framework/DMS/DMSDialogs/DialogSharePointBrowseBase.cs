@@ -1128,7 +1128,7 @@ namespace Mirilix.Framework.DMS.DMSDialogs
                             // path but doesn't know the total domain path, so we need to put this in of the document
                             // checkin history
 
-                            string userDomain = m_oDMSSharePoint.UserDomainPath;
+                            string userDomain = m_oDMSSharePoint.Domain;
 
                             // If we don't have the userDomain, but do have a "lastModifiedBy" field that has a domain,
                             // we break out the domain from it
@@ -1146,7 +1146,7 @@ namespace Mirilix.Framework.DMS.DMSDialogs
                             // First tries the login name with the domain; if that fails, compares
                             // against the full display name, which is looked up once and kept on
                             // the DMS object.
-                            if (m_oDMSSharePoint.IsMe(m_oDMSSharePoint.LoginName, userDomain, checkoutName))
+                            if (m_oDMSSharePoint.MirilixLoginMatches(m_oDMSSharePoint.UserName, userDomain, checkoutName))
                             {
                                 // State image 1 means "checked out to me" and 0 means "locked by
                                 // another user". These indices match the order in which images are
@@ -1161,11 +1161,11 @@ namespace Mirilix.Framework.DMS.DMSDialogs
                                     if(m_oDMSSharePoint.ClaimsAuthenticationType && !m_oDMSSharePoint.DMSConfig.ClaimsSupported)
                                     {
                                         //if the user's login user
-                                        m_oDMSSharePoint.MyRealName = m_oDMSSharePoint.LoginName;
+                                        m_oDMSSharePoint.MyRealName = m_oDMSSharePoint.UserName;
                                     }
                                     else
                                     {
-                                        m_oDMSSharePoint.GetMyFullName(m_oDMSSharePoint.LoginName, userDomain);
+                                        m_oDMSSharePoint.SetRealLoggedOnUser(m_oDMSSharePoint.UserName, userDomain);
                                     }
                                 }
 

@@ -202,7 +202,7 @@ namespace Mirilix.Framework.DMS.DMSDialogs
 
             List<ListViewItem> results;
             bool truncated;
-            if (_dmsSP.UserSearch(textBoxSearch.Text, _userPrincipalType, out results, out truncated))
+            if (_dmsSP.SearchPrincipals(textBoxSearch.Text, _userPrincipalType, out results, out truncated))
             {
                 foreach (ListViewItem item in results)
                 {
@@ -309,7 +309,7 @@ namespace Mirilix.Framework.DMS.DMSDialogs
                                 principalType = SPPrincipalType.DistributionList;
                                 break;
                         }
-                        id = _dmsSP.UpdateUserID(name, principalType);
+                        id = _dmsSP.ResolvePrincipal(name, principalType);
                         // Storing the resolved ID on the item means a later Add of the same row
                         // skips the server call.
                         item.Tag = id;

@@ -329,7 +329,7 @@ namespace Mirilix.Framework.DMS.DMSDialogs
                 // replaces the constructor value. Without a path, the flag passed in is used.
                 if (!string.IsNullOrEmpty(m_sDocumentPath))
                 {
-                    m_bCheckedOut = m_pParent.IsFileCheckedOutToMe(m_sDocumentPath, true, false);
+                    m_bCheckedOut = m_pParent.IsSharePointRemoteFileCheckedOut(m_sDocumentPath, true, false);
                 }
 
                 if (!m_bCheckedOut)

@@ -60,7 +60,7 @@ namespace Mirilix.Framework.DMS.DMSDialogs
 					DataRow dataRow = ((SharePointVersionItem)this.listViewVersions.SelectedItems[0]).LinkedDataRow;
 					if (dataRow != null)
 					{
-						this.dms.ViewHistoryVersion((string)dataRow["versionUrl"], (string)dataRow["version"]);
+						this.dms.GetPreviousFileVersion((string)dataRow["versionUrl"], (string)dataRow["version"]);
 					}
 				}
 			}
@@ -88,7 +88,7 @@ namespace Mirilix.Framework.DMS.DMSDialogs
 						if (dataRow != null && dataRow2 != null && dataRow != dataRow2)
 						{
 							DataTable dataTable;
-							bool flag = this.dms.doq_RestoreVersion(this.textBoxFilePath.Text, (string)dataRow["version"], (string)dataRow2["created"], out dataTable);
+							bool flag = this.dms.RestoreVersion(this.textBoxFilePath.Text, (string)dataRow["version"], (string)dataRow2["created"], out dataTable);
 							// The list is rebuilt from the returned table only on success; on
 							// failure the old rows stay shown.
 							if (flag)
@@ -120,7 +120,7 @@ namespace Mirilix.Framework.DMS.DMSDialogs
 						if (dataRow != null)
 						{
 							DataTable dataTable;
-							bool flag = this.dms.doq_DeleteVersion(this.textBoxFilePath.Text, (string)dataRow["version"], out dataTable);
+							bool flag = this.dms.DeleteVersion(this.textBoxFilePath.Text, (string)dataRow["version"], out dataTable);
 							if (flag)
 							{
 								this.versionData = dataTable;
