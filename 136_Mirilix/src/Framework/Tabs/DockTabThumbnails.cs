@@ -108,7 +108,7 @@ namespace Mirilix.Framework.Tabs
 		{
 			base.Initialize(pKey, pText, pExtender);
 			// The view gets the context menu field only after base.Initialize has run.
-			this.m_oThumbnailView.Initialize(this.m_oContextMenu);
+			this.m_oThumbnailView.SetContextMenu(this.m_oContextMenu);
 
 			// We now need to make sure the initial state of this tab reflects the active document
 			DocumentContext dCtx = Redline.Core.ActiveDocumentContext;
@@ -238,7 +238,7 @@ namespace Mirilix.Framework.Tabs
         showpageLabel.Checked = bShowLabel;
         // The stored size is logical, so it is scaled for the current DPI here as well as on every
         // resize.
-        m_oThumbnailView.InitializeView(FormsUtil.ScaleUIHiRes(m_iThumbnailSize), bShowLabel);
+        m_oThumbnailView.SetBoxSize(FormsUtil.ScaleUIHiRes(m_iThumbnailSize), bShowLabel);
         base.LoadUserSettings(pXmlNode);
 
         UpdateToolbarState();
@@ -394,7 +394,7 @@ namespace Mirilix.Framework.Tabs
 				//make a new event:
 				e = new MouseEventArgs(e.Button, e.Clicks, loc.X, loc.Y, e.Delta);
 			}
-			this.m_oThumbnailView.HandleMouseWheel(sender, e);
+			this.m_oThumbnailView.OnScroll(sender, e);
 		}
 
     private void vScrollBar_Scroll (Object sender, ScrollEventArgs e)
@@ -419,7 +419,7 @@ namespace Mirilix.Framework.Tabs
       {
         Boolean bShowLabel = showpageLabel.Checked;
         m_iThumbnailSize = m_iThumbnailSize - 16;
-        m_oThumbnailView.InitializeView(FormsUtil.ScaleUIHiRes(m_iThumbnailSize), bShowLabel);
+        m_oThumbnailView.SetBoxSize(FormsUtil.ScaleUIHiRes(m_iThumbnailSize), bShowLabel);
       }
       UpdateToolbarState();
     }
@@ -431,7 +431,7 @@ namespace Mirilix.Framework.Tabs
       {
         Boolean bShowLabel = showpageLabel.Checked;
         m_iThumbnailSize = m_iThumbnailSize + 16;
-        m_oThumbnailView.InitializeView(FormsUtil.ScaleUIHiRes(m_iThumbnailSize), bShowLabel);
+        m_oThumbnailView.SetBoxSize(FormsUtil.ScaleUIHiRes(m_iThumbnailSize), bShowLabel);
       }
       UpdateToolbarState();
     }
@@ -573,7 +573,7 @@ namespace Mirilix.Framework.Tabs
       // The check state is flipped by hand here, and the view is rebuilt with the new label
       // setting.
       showpageLabel.Checked = !showpageLabel.Checked;
-      m_oThumbnailView.InitializeView(FormsUtil.ScaleUIHiRes(m_iThumbnailSize), showpageLabel.Checked);
+      m_oThumbnailView.SetBoxSize(FormsUtil.ScaleUIHiRes(m_iThumbnailSize), showpageLabel.Checked);
 
       UpdateToolbarState();
     }

@@ -265,7 +265,7 @@ namespace Mirilix.Framework.Tabs.Thumbnail
             m_oScrollBar = pScrollBar;
             m_iBoxSize = pBoxSize;
             // Must run before UpdateLayout so the layout uses the new box size and label setting.
-            m_oThumbnailViewInfo.SetThumbnailView(this, pBoxSize, pDisplayLabel);
+            m_oThumbnailViewInfo.SetBoxSize(this, pBoxSize, pDisplayLabel);
 
             if(bDifference)
                 SetPageActivated(pActivePageIndex);
@@ -415,7 +415,7 @@ namespace Mirilix.Framework.Tabs.Thumbnail
         {
             m_iBoxSize = pBoxSize;
             if(m_oThumbnailViewInfo != null)
-                m_oThumbnailViewInfo.SetThumbnailView(this, pBoxSize, pDisplayPageLabel);
+                m_oThumbnailViewInfo.SetBoxSize(this, pBoxSize, pDisplayPageLabel);
             
             // Reopens the edit box so it is repositioned and resized to the new box size.
             if (m_oTxtEditLabel.Visible == true)
@@ -864,7 +864,7 @@ namespace Mirilix.Framework.Tabs.Thumbnail
                 {
                     // When no button is held, the cursor shows a hand over the drag box and an
                     // arrow elsewhere. It is only set when it changes.
-                    if ((m_oThumbnailViewInfo != null) && m_oThumbnailViewInfo.InDragBox(m_oDragEnd))
+                    if ((m_oThumbnailViewInfo != null) && m_oThumbnailViewInfo.IsPageRectangleClicked(m_oDragEnd))
                     {
                         if (Cursor != Cursors.Hand)
                         {
@@ -940,7 +940,7 @@ namespace Mirilix.Framework.Tabs.Thumbnail
 
             // m_oDragEnd holds the last mouse position from MouseMove. It is used to tell a
             // double-click on the page from one on its label.
-            BBRectangle pageRect = cursorPageItem.GetPageBox();
+            BBRectangle pageRect = cursorPageItem.GetImageBounds();
             if (pageRect.Contains(m_oDragEnd))
             {
                 DocumentCanvas activeCanvas = Redline.Core.ActiveDocumentCanvas;
@@ -949,7 +949,7 @@ namespace Mirilix.Framework.Tabs.Thumbnail
                     activeCanvas.ZoomFit(ZoomFitEnu.Page);
                 }
             }
-            else if (cursorPageItem.GetLabelBox().Contains(m_oDragEnd))
+            else if (cursorPageItem.GetLabelBounds().Contains(m_oDragEnd))
             {
                 OpenEditTxtLabel();
             }
@@ -993,7 +993,7 @@ namespace Mirilix.Framework.Tabs.Thumbnail
                     {
                         // Records the drop slot under the pointer. SelectLocationEnd and
                         // GetSelectedLocation return it.
-                        m_iDragPoint = m_oThumbnailViewInfo.CurrentBoxAtPoint(pPoint.ToBB(), true);
+                        m_iDragPoint = m_oThumbnailViewInfo.GetDropIndex(pPoint.ToBB(), true);
                         Invalidate();
                     }
                 }
@@ -1067,7 +1067,7 @@ namespace Mirilix.Framework.Tabs.Thumbnail
                 Redline.Core.RefreshDisplay();
                 break;
             case Keys.A | Keys.Control:
-                m_oThumbnailViewInfo.SelectAll();
+                m_oThumbnailViewInfo.SelectAllPages();
                 Invalidate();
                 Redline.Core.RefreshDisplay();
                 break;
@@ -1284,7 +1284,7 @@ namespace Mirilix.Framework.Tabs.Thumbnail
 
         private void DeselectAll()
         {
-            if (m_oThumbnailViewInfo.DeselectAll(false))
+            if (m_oThumbnailViewInfo.ClearAllSelectedPages(false))
             {
                 DoSelectedPagesUpdate();
             }
@@ -1295,7 +1295,7 @@ namespace Mirilix.Framework.Tabs.Thumbnail
         public List<int> GetSelectedPages()
         {
             if(m_oThumbnailViewInfo != null)
-                return m_oThumbnailViewInfo.GetSelectedPages();
+                return m_oThumbnailViewInfo.SelectedPages();
 
             return null;
         }
@@ -1345,7 +1345,7 @@ namespace Mirilix.Framework.Tabs.Thumbnail
                 m_iDragPoint = -1;
                 m_bDragging = true;
 
-                m_oThumbnailViewInfo.SelectLocationBegin();
+                m_oThumbnailViewInfo.StartShowingDragccursor();
                 Invalidate();
             }
         }
@@ -1366,7 +1366,7 @@ namespace Mirilix.Framework.Tabs.Thumbnail
                 iDragPoint = m_iDragPoint;
                 m_iDragPoint = -1;
 
-                m_oThumbnailViewInfo.SelectLocationEnd();
+                m_oThumbnailViewInfo.StopShowingDragCursor();
                 Invalidate();
             }
 
@@ -1379,7 +1379,7 @@ namespace Mirilix.Framework.Tabs.Thumbnail
         {
             if ((m_oThumbnailViewInfo != null))
             {
-                return (m_oThumbnailViewInfo.SetSelectedPages(pPages));
+                return (m_oThumbnailViewInfo.SelectPages(pPages));
             }
             return false;
         }
@@ -1398,7 +1398,7 @@ namespace Mirilix.Framework.Tabs.Thumbnail
             try {
                 if (m_oThumbnailViewInfo != null)
                 {
-                    String toolTipText = m_oThumbnailViewInfo.CurrentToolTipText(m_oDragEnd);
+                    String toolTipText = m_oThumbnailViewInfo.GetThumbnailHint(m_oDragEnd);
                     if ((toolTipText != null) && (toolTipText != ""))
                     {
                         // The same tooltip text is not shown again within 4 seconds of the last
@@ -1451,7 +1451,7 @@ namespace Mirilix.Framework.Tabs.Thumbnail
                 {
                     Page pPage = Redline.Core.ActivePage;
                     if (pPage != null)
-                        m_iDragPoint = m_oThumbnailViewInfo.GetCurrentBoxAtPoint(pPage.Index, true);
+                        m_iDragPoint = m_oThumbnailViewInfo.GetDropIndex(pPage.Index, true);
                 }
                 Invalidate();
             }

@@ -892,7 +892,7 @@ namespace Mirilix.Framework.Tabs.Thumbnail
 				{
 					if (pageItem.SelectedPage)
 					{
-						pageItem.SetSelected(false);
+						pageItem.SelectedPage = false;
 					}
 					else
 					{
@@ -904,7 +904,7 @@ namespace Mirilix.Framework.Tabs.Thumbnail
 							}
 						}
 
-						pageItem.SetSelected(true);
+						pageItem.SelectedPage = true;
 						selectionwChanged = true;
 					}
 
@@ -912,12 +912,12 @@ namespace Mirilix.Framework.Tabs.Thumbnail
 				}
 				else if (!pAllowShiftClick && !pageItem.SelectedPage)
 				{
-					pageItem.SetSelected(true);
+					pageItem.SelectedPage = true;
 					selectionwChanged = true;
 				}
 				else
 				{
-					pageItem.SetSelected(pAllowShiftClick);
+					pageItem.SelectedPage = pAllowShiftClick;
 					if (pAllowShiftClick)
 					{
 						selectionwChanged = true;
@@ -1090,7 +1090,7 @@ namespace Mirilix.Framework.Tabs.Thumbnail
 			if (i >= 0 && i < this.mPageItems.Count)
 			{
 				ThumbnailItem2 item = this.mPageItems[i];
-				return item.GetHintText(location);
+				return item.GetToolTip(location);
 			}
 			return null;
 		}
