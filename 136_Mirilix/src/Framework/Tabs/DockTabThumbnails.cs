@@ -78,7 +78,7 @@ namespace Mirilix.Framework.Tabs
       {
         // The item metrics are measured with this control's Graphics and Font before any thumbnail
         // is laid out.
-        ThumbnailItem2.InitThumbnailViewSize(g, this.Font);
+        ThumbnailItem2.InitializeLabelMetrics(g, this.Font);
       }
 
       vScrollBar.Width = SystemInformation.VerticalScrollBarWidth;
@@ -296,7 +296,7 @@ namespace Mirilix.Framework.Tabs
 			if (pDocumentContext == Redline.Core.ActiveDocumentContext)
 			{
 				// Only need to update the scrolling position
-				m_oThumbnailView.AutoScroll(pDocumentContext.ActivePageIndex);
+				m_oThumbnailView.SetPageActivated(pDocumentContext.ActivePageIndex);
 				return;
 			}
 			else
@@ -372,7 +372,7 @@ namespace Mirilix.Framework.Tabs
           oViews.ReloadPages(docContext, FormsUtil.ScaleUIHiRes(m_iThumbnailSize), bShowLabel);
 
           // set the active page
-          m_oThumbnailView.AutoScroll(docContext.ActivePageIndex);
+          m_oThumbnailView.SetPageActivated(docContext.ActivePageIndex);
         }
       }
     }

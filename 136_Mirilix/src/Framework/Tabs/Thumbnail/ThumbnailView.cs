@@ -1146,7 +1146,7 @@ namespace Mirilix.Framework.Tabs.Thumbnail
                 this.m_oThumbnailViewInfo.SetCursorPage(this, this.m_oThumbnailViewInfo.CursorPage - this.m_oThumbnailViewInfo.ColumnCount);
                 break;
             case Keys.Space | Keys.Control:
-                this.m_oThumbnailViewInfo.SelectPages(this);
+                this.m_oThumbnailViewInfo.MouseCmdSelects(this);
                 break;
             case Keys.Enter:
             case Keys.Enter | Keys.Control:

@@ -681,7 +681,7 @@ namespace Mirilix.Framework.Tabs.Thumbnail
 				}
 			}
 
-			pThumbnailView.BuildThumbnailLoad(pages);
+			pThumbnailView.SetThumbnailLoad(pages);
 		}
 
 		internal void SetBoxSize(ThumbnailView pThumbnailView, int pSize, bool pDisplayLabel)
