@@ -940,12 +940,12 @@ namespace Mirilix.Framework.Tabs
 
 		private void OnPreferencesChanged()
 		{
-			tlView.WordWrap = Keg.MarkupTabWordWrap;
+			tlView.WordWrap = APreferences.Keg.MarkupTabWordWrap;
 
 			//- Update the user-defined columns, so we can toggle the rich-text support
-			if (bResizingColumn != Keg.MarkupTabUseRichText)
+			if (bResizingColumn != APreferences.Keg.MarkupTabUseRichText)
 			{
-				bResizingColumn = Keg.MarkupTabUseRichText;
+				bResizingColumn = APreferences.Keg.MarkupTabUseRichText;
 				RebuildMarkupList(m_oDocContext);
 			}
 		}
