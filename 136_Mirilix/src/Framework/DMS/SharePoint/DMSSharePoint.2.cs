@@ -444,7 +444,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 				}
 				if (version == "16")
 				{
-					m_eVersion = SharePointVersion.SP_2013_O365;
+					m_eVersion = SharePointVersion.SP_2013;
 					return;
 				}
 			}

@@ -17,6 +17,7 @@ using Mirilix.Framework.DMS;
 using Mirilix.Framework.DMS.DMSDialogs;
 using Mirilix.Framework.Dialogs;
 using Mirilix.Framework.DMS.SharePoint.SoapSupport;
+using WebUtilInfo = Mirilix.Utilities.WebUtilInfo;
 
 namespace Mirilix.Framework.DMS.SharePoint
 {

@@ -842,7 +842,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 
             // With default credentials on SharePoint 2007 or later, the current user's info is
             // asked for directly instead of looking it up by name.
-            if (b_oInitialIntegratedLogin && m_eVersion >= SharePointVersion.SharePoint2007 )
+            if (b_oInitialIntegratedLogin && m_eVersion >= SharePointVersion.SP_2007 )
             {
                oResults = (XmlElement)m_oLockedRequestUserGroupSvc.GetCurrentUserInfo();
             }
@@ -998,7 +998,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 
             // A partial match is accepted only when it is unique. With two or more partial
             // matches, m_MyRealName keeps its previous value.
-            if((b_oInitialIntegratedLogin && m_eVersion >=SharePointVersion.SharePoint2007) || bUserFound)
+            if((b_oInitialIntegratedLogin && m_eVersion >=SharePointVersion.SP_2007) || bUserFound)
             {
                m_MyRealName = sFlippedName;
             }

@@ -12,6 +12,7 @@ using Mirilix.Framework.Printing;
 using DradeZa;
 using DradeZa.Util;
 using Mirilix.Properties;
+using DocumentOpenResultEnu = DradeZa.Documents.DocumentOpenResultEnu;
 
 namespace Mirilix.Framework.DMS.SharePoint
 {

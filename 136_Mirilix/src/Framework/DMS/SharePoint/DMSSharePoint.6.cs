@@ -16,6 +16,7 @@ using DradeZa.Util;
 using Mirilix.Utilities;
 using Mirilix.Core.Utilities;
 using System.Web.Services.Protocols;
+using WebUtilInfo = Mirilix.Utilities.WebUtilInfo;
 
 namespace Mirilix.Framework.DMS.SharePoint
 {

@@ -1273,7 +1273,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                 }
 
                 // Without claims on SharePoint 2010 or later, legacy forms login is not attempted.
-                if (bClaimsNotEnabled && m_eVersion >= SharePointVersion.SharePoint2010)
+                if (bClaimsNotEnabled && m_eVersion >= SharePointVersion.SP_2010)
                 {
                     return false;
                 }

@@ -406,7 +406,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                     {
                         try
                         {
-                            oList = m_oLockedRequestListsSvc.GetListCollection();
+                            oList = (XmlElement)m_oLockedRequestListsSvc.GetListCollection();
                         }
                         catch (Exception x)
                         {
@@ -417,7 +417,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                 }
                 else
                 {
-                    oList = m_oLockedRequestListsSvc.GetListCollection();
+                    oList = (XmlElement)m_oLockedRequestListsSvc.GetListCollection();
                 }
 
                 // Only the dialog path fills strException. The direct call throws straight to the
@@ -612,7 +612,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                 // The field name carries its own quotes, because it is inserted directly as the
                 // FieldRef Name attribute value.
                 string strFilename = "'FileLeafRef'";
-                if (m_eVersion > SharePointVersion.SP2010)
+                if (m_eVersion > SharePointVersion.SP_2010)
                 {
                     strFilename = "\"LinkFilename\"";
                 }

@@ -22,6 +22,7 @@ using DradeZa.Dependencies;
 using DradeZa.Util;
 using Mirilix.Properties;
 using Mirilix.Utilities;
+using DocumentOpenResultEnu = DradeZa.Documents.DocumentOpenResultEnu;
 
 namespace Mirilix.Framework.Tabs.PageSet
 {

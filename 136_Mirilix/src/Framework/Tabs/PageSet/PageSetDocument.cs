@@ -12,6 +12,7 @@ using DradeZa;
 using Mirilix.Framework.Tabs;
 using Mirilix.Framework.DMS;
 using Mirilix.Framework.Dependencies;
+using DocumentOpenResultEnu = DradeZa.Documents.DocumentOpenResultEnu;
 
 namespace Mirilix.Framework.Tabs.PageSet
 {
@@ -41,7 +42,7 @@ namespace Mirilix.Framework.Tabs.PageSet
             {
                 oDocument = Redline.Core.Documents.Open(pDMSDocument.LocalFileName, true, ref oResult, false, pDMSDocument);
 
-                if (oResult == DocumentOpenResultEnu.Succeeded)
+                if (oResult == DocumentOpenResultEnu.Success)
                 {
                     // B#41146
                     if (oDocument.IsPackage || oDocument.IsPackageAttachment)
@@ -87,7 +88,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                     {
                         oDocument = Redline.Core.Documents.Open(oDMSDocument.LocalFileName, true, ref oResult, false, oDMSDocument);
 
-                        if (oResult == DocumentOpenResultEnu.Succeeded)
+                        if (oResult == DocumentOpenResultEnu.Success)
                         {
                             // B#41146
                             if (oDocument.IsPackage || oDocument.IsPackageAttachment)
@@ -146,7 +147,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                     else
                     {
                         oDocument = Redline.Core.Documents.Open(pFileName, true, ref oResult);
-                        if (oResult == DocumentOpenResultEnu.Succeeded)
+                        if (oResult == DocumentOpenResultEnu.Success)
                         {
                             // B#41146
                             if (oDocument.IsPackage || oDocument.IsPackageAttachment)
@@ -373,7 +374,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                                     m_Document = Redline.Core.Documents.Open(m_TempFileName, true, ref oResult);
                                 }
 
-                                if (oResult == DocumentOpenResultEnu.Succeeded)
+                                if (oResult == DocumentOpenResultEnu.Success)
                                     return m_Document;
                             }
                             else
@@ -469,7 +470,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                                 }
                             }
 
-                            if (oResult == DocumentOpenResultEnu.Succeeded)
+                            if (oResult == DocumentOpenResultEnu.Success)
                             {
                                 // we always put the active doc in the set.
                                 if (m_Document == null && !m_FileName.Equals(m_TempFileName, StringComparison.OrdinalIgnoreCase) && oDocument.FullFileName.Equals(m_TempFileName, StringComparison.OrdinalIgnoreCase))
