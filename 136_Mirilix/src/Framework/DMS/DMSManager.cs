@@ -13,7 +13,6 @@ using Mirilix.Framework.DMS.DMSDialogs;
 using Mirilix.Framework.DMS.SharePoint;
 using Mirilix.Core.Utilities;
 using DocumentOpenResultEnu = DradeZa.Documents.DocumentOpenResultEnu;
-using DocumentOpenResultEnu = DradeZa.Documents.DocumentOpenResultEnu;
 
 namespace Mirilix.Framework.DMS
 { 
