@@ -655,11 +655,11 @@ namespace Mirilix.Framework.Tabs
 			pX = "";
 			pY = "";
 			string suffix = " " + APreferences.UnitsEnuToStringAbbreviated(APreferences.Keg.ApplicationUnits);
-			if((pMarkup.SupportedProperties & SupportedPropertyFlags.HasLayoutLocation) == SupportedPropertyFlags.HasLayoutLocation || pMarkup.IsGroupedParent)
+			if((pMarkup.SupportedProperties & AnnotationPropertyEnu.LayoutLocation) == AnnotationPropertyEnu.LayoutLocation || pMarkup.IsGroupedParent)
 			{
 				BBPointF p = pMarkup.LayoutLocation;
-				float x = UnitsManager.ConvertPointsToUnits(p.X);
-				float y = UnitsManager.ConvertPointsToUnits(p.Y);
+				float x = Redline.Core.UnitsManager.ConvertPointsToUnits(p.X);
+				float y = Redline.Core.UnitsManager.ConvertPointsToUnits(p.Y);
 
 				pX = x.ToString("0.0000") + suffix;
 				pY = y.ToString("0.0000") + suffix;
@@ -674,11 +674,11 @@ namespace Mirilix.Framework.Tabs
 			pWidth = "";
 			pHeight = "";
 			string suffix = " " + APreferences.UnitsEnuToStringAbbreviated(APreferences.Keg.ApplicationUnits);
-			if((pMarkup.SupportedProperties & SupportedPropertyFlags.HasLayoutSize) == SupportedPropertyFlags.HasLayoutSize || pMarkup.IsGroupedParent)
+			if((pMarkup.SupportedProperties & AnnotationPropertyEnu.LayoutSize) == AnnotationPropertyEnu.LayoutSize || pMarkup.IsGroupedParent)
 			{
 				BBSizeF p = pMarkup.LayoutSize;
-				float x = UnitsManager.ConvertPointsToUnits(p.Width);
-				float y = UnitsManager.ConvertPointsToUnits(p.Height);
+				float x = Redline.Core.UnitsManager.ConvertPointsToUnits(p.Width);
+				float y = Redline.Core.UnitsManager.ConvertPointsToUnits(p.Height);
 
 				pWidth = x.ToString("0.0000") + suffix;
 				pHeight = y.ToString("0.0000") + suffix;

@@ -296,7 +296,7 @@ namespace Mirilix.Framework.Tabs
                 // reachable.
                 Redline.Core.OnBeforeDocumentContextClose += new Mirilix.Framework.View.HandlerDocumentContext(OnDocumentContextClosed);
                                 
-                Redline.Core.OnAnnotationsSwitch += new HandlerAnnotationList(RebuildMarkupList);
+                Redline.Core.OnAnnotationsSwitch += new HandlerAnnotationList(OnAnnotationSelectedChanged);
                 Redline.Core.OnViewRefresh += new HandlerDocumentView(OnDocumentViewChanged);
 
                 Redline.Core.OnAnnotationsLoaded += new DradeZa.HandlerDocument(OnDocumentLoaded);                
