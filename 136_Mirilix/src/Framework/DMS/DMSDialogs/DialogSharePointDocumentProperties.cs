@@ -796,11 +796,11 @@ namespace Mirilix.Framework.DMS.DMSDialogs
                     if ((string)dr["Type"] == "URL")
                     {
                         DialogSharePointDocPropsHyperlink theHyperlinkDialog = new DialogSharePointDocPropsHyperlink(Mirilix.Properties.Resources.StrEdit, GetFieldDisplayName(theItemToEdit.Text));
-                        theHyperlinkDialog.SetValue(theItemToEdit.SubItems[1].Text);
+                        theHyperlinkDialog.XmlHyperlink = theItemToEdit.SubItems[1].Text;
 
                         if (theHyperlinkDialog.ShowDialog(this) == DialogResult.OK)
                         {
-                            string theValue = theHyperlinkDialog.GetHyperlink();
+                            string theValue = theHyperlinkDialog.XmlHyperlink;
                             // URL and text changes are compared case-insensitively, so an edit
                             // that only changes letter case is discarded.
                             if (String.Compare(theValue, theItemToEdit.SubItems[1].Text, true) != 0)
@@ -829,14 +829,14 @@ namespace Mirilix.Framework.DMS.DMSDialogs
                         }
 
                         DialogSharePointDocPropsText theTextDialog = new DialogSharePointDocPropsText(Mirilix.Properties.Resources.StrEdit, GetFieldDisplayName(theItemToEdit.Text), maxLength, false);
-                        theTextDialog.SetValue(theItemToEdit.SubItems[1].Text);
+                        theTextDialog.Value = theItemToEdit.SubItems[1].Text;
 
                         if (theTextDialog.ShowDialog(this) == DialogResult.OK)
                         {
-                            if (String.Compare(theTextDialog.GetValue(), theItemToEdit.SubItems[1].Text, true) != 0)
+                            if (String.Compare(theTextDialog.Value, theItemToEdit.SubItems[1].Text, true) != 0)
                             {
-                                theItemToEdit.SubItems[1].Text = theTextDialog.GetValue();
-                                m_dictMetaDataFields[theItemToEdit.ToolTipText] = theTextDialog.GetValue();
+                                theItemToEdit.SubItems[1].Text = theTextDialog.Value;
+                                m_dictMetaDataFields[theItemToEdit.ToolTipText] = theTextDialog.Value;
 
                                 if (!m_aModifiedCustomFields.Contains(theItemToEdit.ToolTipText))
                                 {
@@ -884,7 +884,7 @@ namespace Mirilix.Framework.DMS.DMSDialogs
                         {
                             theValue = theValue.TrimEnd(theCharsToTrim).Trim(theCharsToTrim_period);
                         }
-                        theTextDialog.SetValue(theValue);
+                        theTextDialog.Value = theValue;
                         theTextDialog.SetNumeric(theIsPercentage, theMin, theMax);
 
                         if (theTextDialog.ShowDialog(this) == DialogResult.OK)
@@ -894,7 +894,7 @@ namespace Mirilix.Framework.DMS.DMSDialogs
                             string theFieldContent = "";
                             // A blank entry leaves the field content empty, and that empty text is
                             // then stored.
-                            if (!string.IsNullOrWhiteSpace(theTextDialog.GetValue()))
+                            if (!string.IsNullOrWhiteSpace(theTextDialog.Value))
                             {
                                 //Tricky - the charging type has its own formatting rules.
                                 //Currency symbols come from the field list, but the user can type with or without a currency symbol.
@@ -904,7 +904,7 @@ namespace Mirilix.Framework.DMS.DMSDialogs
                                     theItemToEdit.Tag = GetCultureInfo(dr);
                                 }
 
-                                theFieldContent = PrepareMetaDataField(theTextDialog.GetValue(), theBIsChargingType, true, dr, theItemToEdit.Tag);
+                                theFieldContent = PrepareMetaDataField(theTextDialog.Value, theBIsChargingType, true, dr, theItemToEdit.Tag);
                             }
 
                             // The change check is case-insensitive against the shown text.
@@ -917,7 +917,7 @@ namespace Mirilix.Framework.DMS.DMSDialogs
                                 // The raw typed text is stored, not the formatted display string,
                                 // so the saved value carries no currency symbol or percent sign
                                 // that was added by formatting.
-                                m_dictMetaDataFields[theItemToEdit.ToolTipText] = theTextDialog.GetValue();
+                                m_dictMetaDataFields[theItemToEdit.ToolTipText] = theTextDialog.Value;
 
                                 if (!m_aModifiedCustomFields.Contains(theItemToEdit.ToolTipText))
                                 {
