@@ -175,7 +175,7 @@ namespace Mirilix.Framework.DMS.DMSDialogs
                 m_dictMetaDataFields = DMSSharePoint.ParseXmlMetaData((string)m_pData["metaDataFields"], true);
 
                 //Get the field information
-                try { m_pContentTypeInfo = m_pParent.ContentTypeCache[(string)m_pData["contentTypeId"]]; }
+                try { m_pContentTypeInfo = m_pParent.ContentsCache[(string)m_pData["contentTypeId"]]; }
                 catch { }
 
                 //Display the data

@@ -232,6 +232,10 @@ namespace Mirilix.Framework.DMS.SharePoint
         Dictionary<string, string> m_asDocLibraryTitles = new Dictionary<string, string>();
 
         internal Dictionary<string, DataTable> ContentsCache { get { return m_asContentsCache; } }
+        /// <summary>Lookup options of the metadata fields, keyed by the reference their CHOICES column holds.</summary>
+        internal Dictionary<string, SortedDictionary<int, string>> LookupDataCache { get { return m_asUnderscoreMetadataFileStack; } }
+        /// <summary>Choice lists of the metadata fields, keyed by the reference their CHOICES column holds.</summary>
+        internal Dictionary<string, List<string>> ChoiceDataCache { get { return m_asDocLibraryFiles; } }
 
 
         /// <summary>
