@@ -423,7 +423,7 @@ namespace Mirilix.Framework.DMS.DMSDialogs
 
                 // A false result keeps the dialog open, as a thrown exception below does. The
                 // user's edits stay in the form.
-                if (!m_pParent.UpdateDocumentProperties(m_sListId, (string)m_pData["docID"], theMetaFieldsToSet))
+                if (!m_pParent.SetMetadata(m_sListId, (string)m_pData["docID"], theMetaFieldsToSet))
                 {
                     PDFUtil.Report.Err(Mirilix.Properties.Resources.ErrStrSharePointDocPropertiesUpdateFailed);
                     Redline.Core.DoErrorMessage(Mirilix.Properties.Resources.ErrStrSharePointDocPropertiesUpdateFailed);
