@@ -50,8 +50,8 @@ namespace Mirilix.Framework.Tabs
             {
                 Redline.Core.OnColorUpdate += new DradeZa.Handler(OnColorUpdate);
 
-                Redline.Core.OnDocumentContextPageSwitch += new View.HandlerDocumentContext(OnDocumentContextPageSwitch);
-                Redline.Core.OnDocumentContextSwitch += new View.HandlerDocumentContext(OnDocumentContextSwitch);
+                Redline.Core.OnDocumentContextPageSwitch += new Mirilix.Framework.View.HandlerDocumentContext(OnDocumentContextPageSwitch);
+                Redline.Core.OnDocumentContextSwitch += new Mirilix.Framework.View.HandlerDocumentContext(OnDocumentContextSwitch);
 
 
                 // Subscribe for updates to the page set if the document closes.
@@ -717,7 +717,7 @@ namespace Mirilix.Framework.Tabs
 
         private void On_ContextMenuSelectAll(object sender, EventArgs e)
         {
-            pageSetView.PageSetBEXFile.SelectAllPages();
+            pageSetView.PageSetBEXFile.SelectAll();
             pageSetView.Invalidate();
         }
 
@@ -1020,7 +1020,7 @@ namespace Mirilix.Framework.Tabs
         {
             // Changes the selection on screen before printing, so the chosen pages stay selected
             // afterwards.
-            pageSetView.PageSetBEXFile.SelectAllPages();
+            pageSetView.PageSetBEXFile.SelectAll();
             pageSetView.Invalidate();
             OnContextMenuPrintPageSetDocuments();
         }

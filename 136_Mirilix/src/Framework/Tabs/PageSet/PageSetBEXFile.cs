@@ -1145,7 +1145,7 @@ namespace Mirilix.Framework.Tabs.PageSet
          }
       }
 
-      private void RebuildPageSetList( bool pShowProgress )
+      internal void RebuildPageSetList( bool pShowProgress )
       {
          // When a dialog is already showing, for example while loading, the rebuild runs directly
          // on the current worker.

@@ -563,7 +563,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                         // There was no hit
                         if (!_BEXFile.HitPageSetItemAtPoint(p))
                         {
-                            r_psi = _BEXFile.MouseDownSelectPageSetItem(p, adjustSelection, excludeSelection, true);
+                            r_psi = _BEXFile.SelectItem(p, adjustSelection, excludeSelection, true);
                             if (r_psi != null)
                                 Refresh();
                         }
@@ -592,7 +592,7 @@ namespace Mirilix.Framework.Tabs.PageSet
             // mouse moves, the existing dropdown is retargeted instead of recreated.
             if (!_BEXFile.ShowPageThumbnails && this._IsHovering)
             {
-                PageSetItem psi = _BEXFile.GetPageSetItemAtPoint(_CursorPos);
+                PageSetItem psi = _BEXFile.GetItemAt(_CursorPos);
                 if (psi == null)
                 {
                     if (this._PreviewDropDown != null && !this._PreviewDropDown.IsMouseOver)
@@ -730,7 +730,7 @@ namespace Mirilix.Framework.Tabs.PageSet
 
             if (!_BEXFile.ShowPageThumbnails)
             {
-                PageSetItem psi = _BEXFile.GetPageSetItemAtPoint(_CursorPos);
+                PageSetItem psi = _BEXFile.GetItemAt(_CursorPos);
                 if (psi != null)
                 {
                     if (this._PreviewDropDown != null)
@@ -771,7 +771,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                         p.Offset(0, GetScrollingOffset());
                         if (!_BEXFile.HitPageSetItemAtPoint(p))
                         {
-                            PageSetItem psi = _BEXFile.MouseDownSelectPageSetItem(p, adjustSelection, excludeSelection, false);
+                            PageSetItem psi = _BEXFile.SelectItem(p, adjustSelection, excludeSelection, false);
                             if (psi != null)
                             {
                                 Refresh();
