@@ -38,12 +38,12 @@ namespace Mirilix.Framework.DMS.ProjectWise
 
         public override ADMSDocument[] GetDMSDocuments(string pFilterByExt = null)
         {
-            return (m_oDMS as DMSProjectWise).GetDMSDocuments(this, pFilterByExt);
+            return (m_oDMS as DMSProjectWise).GetDocuments(this, pFilterByExt);
         }
 
         public override ADMSFolder[] GetDMSFolders()
         {
-            return (m_oDMS as DMSProjectWise).GetDMSFolders(this);
+            return (m_oDMS as DMSProjectWise).GetSubFolders(this);
         }
 
         /// <summary>
@@ -57,7 +57,7 @@ namespace Mirilix.Framework.DMS.ProjectWise
             if (pFileName.StartsWith(this.Path, StringComparison.OrdinalIgnoreCase))
                 pFileName = pFileName.Substring(this.Path.Length + 1);
 
-            return (m_oDMS as DMSProjectWise).FileExists(this, pFileName);
+            return (m_oDMS as DMSProjectWise).DocumentExists(this, pFileName);
         }
 
         // internal

@@ -105,7 +105,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 
 		public override ADMSDocument CreateNewDocument(string pSourceFileName, bool pOverwrite, bool pShowErrorMsg)
 		{
-			return (m_oDMS as DMSSharePoint).CreateNewDocument(this, pSourceFileName, pOverwrite, pShowErrorMsg);
+			return (m_oDMS as DMSSharePoint).UploadFile(this, pSourceFileName, pOverwrite, pShowErrorMsg);
 		}
 
 		public override ADMSFolder CreateSubFolder(string pSubFolderName, bool pCreateOnServer)
@@ -115,12 +115,12 @@ namespace Mirilix.Framework.DMS.SharePoint
 
 		public override ADMSDocument[] GetDMSDocuments(string pFilterByExt = null)
 		{
-			return (m_oDMS as DMSSharePoint).GetDMSDocuments(this, pFilterByExt);
+			return (m_oDMS as DMSSharePoint).GetDocuments(this, pFilterByExt);
 		}
 
 		public override ADMSFolder[] GetDMSFolders()
 		{
-			return (m_oDMS as DMSSharePoint).GetDMSFolders(this);
+			return (m_oDMS as DMSSharePoint).GetSubFolders(this);
 		}
 
 		public override bool FileExists(string pFileName)
@@ -129,7 +129,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 			// if it starts with our path, we need to strip it off
 			if (pFileName.StartsWith(this.Path, StringComparison.OrdinalIgnoreCase)) { pFileName = pFileName.Substring(this.Path.Length + 1); }
 
-			return (m_oDMS as DMSSharePoint).FileExists(this, pFileName);
+			return (m_oDMS as DMSSharePoint).FileExistsInFolder(this, pFileName);
 		}
 
 		/// <summary>
