@@ -181,7 +181,7 @@ namespace Mirilix.Framework.DMS.ProjectWise
         public override bool CheckForUpdate() 
         {
             DMSProjectWise pw = this.m_oDMS as DMSProjectWise;
-            return pw.HasUpdate(this);
+            return pw.RefreshDocument(this);
         }
 
 
@@ -228,7 +228,7 @@ namespace Mirilix.Framework.DMS.ProjectWise
         {
             Redline.Core.InputManager.SetDefaultInteraction();
             DMSProjectWise pw = this.m_oDMS as DMSProjectWise;
-            return pw.RevertCiekoutNotModified(this);
+            return pw.ReleaseCheckOut(this);
         }
 
 

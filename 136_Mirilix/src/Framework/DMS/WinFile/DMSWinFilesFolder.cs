@@ -47,7 +47,7 @@ namespace Mirilix.Framework.DMS.WinFile
         /// </summary>
         public override string Combine(params string[] pPath)
         {
-            return Path.Combine(pPath);
+            return System.IO.Path.Combine(pPath);
         }
     }
 }
