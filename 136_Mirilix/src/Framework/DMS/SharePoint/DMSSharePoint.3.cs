@@ -220,7 +220,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                         return DialogResult.Cancel;
                     }
 
-                    string localFilePath = pDMS.GetLocalFilePath(libraryFolder, saveAsDialog.FileName);
+                    string localFilePath = pDMS.GetLocalDraftPath(libraryFolder, saveAsDialog.FileName);
                     string localFolder = Path.GetDirectoryName(localFilePath);
                     // When the target is the document's current local file, the existing server
                     // document is checked out and reused, so no new document object is created.
@@ -471,7 +471,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                     checkoutState = GetCheckedOutState(pFilePath, libraryFolder, out onlineLastModifiedDateTime, out fileExists);
                 }
 
-                string strLocalFileName = GetLocalFilePath(libraryFolder, Path.GetFileName(pFilePath));
+                string strLocalFileName = GetLocalDraftPath(libraryFolder, Path.GetFileName(pFilePath));
                 bool localFileIsCurrent = false;
                 // A local copy is reused only when it is not older than the server copy. Otherwise
                 // it is downloaded again.
@@ -485,7 +485,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                 string sErrorMessage = string.Empty;
                 // An already open document is returned as is, with the default open result. No
                 // download or checkout happens for it.
-                if (TryGetOpenDocument(documentKey, strLocalFileName, out pDocument))
+                if (IsDocumentOpen(documentKey, strLocalFileName, out pDocument))
                 {
                     pSharePointDocument = (DMSSharePointDocument)pDocument.DMSDocument;
                     dore = default(Documents.DocumentOpenResultEnu);
@@ -657,7 +657,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                 }
                 else if (result == DialogResult.Ignore)
                 {
-                    if (UndoCheckOut(pSharePointDocument, false))
+                    if (UndoCheckOutFile(pSharePointDocument, false))
                     {
                         try
                         {

@@ -505,10 +505,10 @@ namespace Mirilix.Framework.DMS.SharePoint
                {
                   // After a successful check-in the document is checked out again, so the user can
                   // keep editing.
-                  if (this.CheckInToDMS(pSharePointDocument, true, true, out bLocalUploadedFlag, -1)
+                  if (this.CheckInWithComments(pSharePointDocument, true, true, out bLocalUploadedFlag, -1)
                      && pSharePointDocument.IsAvailable(false))
                   {
-                     if (this.CheckOutFromDMS(pSharePointDocument, false, false, false))
+                     if (this.CheckOutDocument(pSharePointDocument, false, false, false))
                      {
                         bResult = true;
                      }
@@ -532,7 +532,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 
                   if (bUploadSucceeded && pSharePointDocument.IsAvailable(false))
                   {
-                     if (this.CheckOutFromDMS(pSharePointDocument, false, false, false))
+                     if (this.CheckOutDocument(pSharePointDocument, false, false, false))
                      {
                         bResult = true;
                      }

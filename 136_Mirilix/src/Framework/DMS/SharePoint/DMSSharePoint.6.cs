@@ -487,7 +487,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                 string sFolder = Folder.ServerPath;
                 string sFolderPath = Folder.ParentPath;
                 string sNewRemoteFileName = SpPathCombine(new String[] { sFolder, filename });
-                string sNewLocalFileName = this.GetLocalFileName(sFolderPath, filename);
+                string sNewLocalFileName = this.GetLocalDraftPath(sFolderPath, filename);
 
                 // check for duplicates in Remote
                 if (Folder.FileExists(filename))
@@ -521,7 +521,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                             // check-in sends it to the server.
                             File.Copy(System.IO.Path.GetFullPath(FilePathToUpload), returnDMSDoc.LocalFileName, true);
                             bool success;
-                            this.CheckIn(returnDMSDoc, String.Empty, false, out success, false, -1);
+                            this.UploadFile(returnDMSDoc, String.Empty, false, out success, false, -1);
                             if (success)
                                 return returnDMSDoc;
                             return null;
@@ -557,7 +557,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 
                     DMSSharePointDocument returnDMSDoc = new DMSSharePointDocument(this, ADMSCheckoutState.None, sNewLocalFileName, Folder.ParentPath, true);
                     bool success;
-                    this.CheckIn(returnDMSDoc, String.Empty, false, out success, false, -1);
+                    this.UploadFile(returnDMSDoc, String.Empty, false, out success, false, -1);
                     if (success)
                         return returnDMSDoc;
                     else
@@ -662,7 +662,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                         if (string.IsNullOrEmpty(filterBex) || extn.Equals(filterBex, StringComparison.OrdinalIgnoreCase) || extn.Equals(filterBexNoDot, StringComparison.OrdinalIgnoreCase))
                         {
                             string sPath = SpPathCombine(new String[] { pFolderToBrowse.ServerPath, filename });
-                            this.GetLocalFileName(pFolderToBrowse.ParentPath, filename);
+                            this.GetLocalDraftPath(pFolderToBrowse.ParentPath, filename);
 
                             // An open document's object is reused before a new lookup is made.
                             Document document = Redline.Core.Documents.GetActiveAndInactiveDocument(sPath);
