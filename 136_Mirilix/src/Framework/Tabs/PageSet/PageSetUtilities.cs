@@ -54,7 +54,7 @@ namespace Mirilix.Framework.Tabs.PageSet
 		public static string GetDisplayTemplateName(string pTemplateName)
 		{
 			string displayName = pTemplateName;
-			if (displayName == APreferences.Keg.PageSetCategoriesDefaultTemplate_Default)
+			if (displayName == DradeZa.APreferences.Keg.PageSetCategoriesDefaultTemplate_Default)
 			{
 				displayName = Mirilix.Properties.Resources.StrDefaultCategoryTemplate;
 			}
@@ -67,7 +67,7 @@ namespace Mirilix.Framework.Tabs.PageSet
 			string templateName = pDisplayTemplateName;
 			if (templateName == Mirilix.Properties.Resources.StrDefaultCategoryTemplate)
 			{
-				templateName = APreferences.Keg.PageSetCategoriesDefaultTemplate_Default;
+				templateName = DradeZa.APreferences.Keg.PageSetCategoriesDefaultTemplate_Default;
 			}
 			return templateName;
 		}
@@ -92,12 +92,12 @@ namespace Mirilix.Framework.Tabs.PageSet
 				// path, so the returned path keeps its original extension handling.
 				if (path.Contains("\\AIA Standards") )
 				{
-					path = path.Replace("AIA Standards", APreferences.Keg.PageSetCategoriesDefaultTemplate_Default);
+					path = path.Replace("AIA Standards", DradeZa.APreferences.Keg.PageSetCategoriesDefaultTemplate_Default);
 				}
 				
 				if (File.Exists(path))
 				{
-					returnPath = returnPath.Replace("AIA Standards", APreferences.Keg.PageSetCategoriesDefaultTemplate_Default);
+					returnPath = returnPath.Replace("AIA Standards", DradeZa.APreferences.Keg.PageSetCategoriesDefaultTemplate_Default);
 				}
 				else
 				{
