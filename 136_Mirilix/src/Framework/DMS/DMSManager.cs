@@ -1453,8 +1453,8 @@ namespace Mirilix.Framework.DMS
                                 if (okToSkip == false)
                                 {
                                     DialogSharePointPromptForBrowserCheckout dg = new DialogSharePointPromptForBrowserCheckout();
-                                    dg.mFileName = Path.GetFileName(sharePointFile);
-                                    dg.mSite = lMatchConfig.Site;
+                                    dg.m_sFilename = Path.GetFileName(sharePointFile);
+                                    dg.m_sSiteName = lMatchConfig.Site;
 
                                     DialogResult dgR = dg.ShowDialog(ParentForm);
 
@@ -1504,8 +1504,8 @@ namespace Mirilix.Framework.DMS
                             if (okToSkip == false)
                             {
                                 DialogSharePointPromptForBrowserCheckout dg = new DialogSharePointPromptForBrowserCheckout();
-                                dg.mFileName = Path.GetFileName(lDMSSP.RemoteFileName);
-                                dg.mSite = (lDoc.DMSDocument as ADMSDocument).DMS.DMSConfig.Site;
+                                dg.m_sFilename = Path.GetFileName(lDMSSP.RemoteFileName);
+                                dg.m_sSiteName = (lDoc.DMSDocument as ADMSDocument).DMS.DMSConfig.Site;
 
                                 DialogResult dgR = dg.ShowDialog(ParentForm);
 
@@ -1752,8 +1752,8 @@ namespace Mirilix.Framework.DMS
                                 if (okToSkip == false)
                                 {
                                     DialogSharePointPromptForBrowserCheckout dg = new DialogSharePointPromptForBrowserCheckout();
-                                    dg.mFileName = Path.GetFileName(sharePointFile);
-                                    dg.mSite = lMatchConfig.Site;
+                                    dg.m_sFilename = Path.GetFileName(sharePointFile);
+                                    dg.m_sSiteName = lMatchConfig.Site;
 
                                     DialogResult dgR = dg.ShowDialog(ParentForm);
 
@@ -1817,8 +1817,8 @@ namespace Mirilix.Framework.DMS
                         if (okToSkip == false)
                         {
                             DialogSharePointPromptForBrowserCheckout dg = new DialogSharePointPromptForBrowserCheckout();
-                            dg.mFileName = Path.GetFileName(lDoc.DMSDocument.RemoteFileName);
-                            dg.mSite = (((ADMSDocument)lDoc.DMSDocument).DMS as DMSSharePoint).DMSConfig.Site;
+                            dg.m_sFilename = Path.GetFileName(lDoc.DMSDocument.RemoteFileName);
+                            dg.m_sSiteName = (((ADMSDocument)lDoc.DMSDocument).DMS as DMSSharePoint).DMSConfig.Site;
 
                             DialogResult dgR = dg.ShowDialog(ParentForm);
 

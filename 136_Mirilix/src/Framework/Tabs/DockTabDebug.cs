@@ -487,7 +487,7 @@ namespace Mirilix.Framework.Tabs
             // The update is queued with BeginInvoke so any thread may call this; nothing is
             // recorded while the core is absent or either window handle is not yet created, so
             // early readings are dropped.
-            if (Redline.Core != null && Redline.Core.ParentWindow.IsHandleCreated && this.IsHandleCreated)
+            if (Redline.Core != null && Redline.Core.ParentWindowHasValidHandle && this.IsHandleCreated)
             {
                 this.BeginInvoke(new DebugKeyValueHandler(SetInvoke), new object[] { pKey, pValue });
             }
@@ -501,7 +501,7 @@ namespace Mirilix.Framework.Tabs
         {
             // Same rule as Set: text is marshalled to the UI thread and silently dropped until
             // both window handles exist.
-            if (Redline.Core != null && Redline.Core.ParentWindow.IsHandleCreated && this.IsHandleCreated)
+            if (Redline.Core != null && Redline.Core.ParentWindowHasValidHandle && this.IsHandleCreated)
             {
                 this.BeginInvoke(new DebugConsoleHandler(DebugInvoke), new object[] { pDebug });
             }

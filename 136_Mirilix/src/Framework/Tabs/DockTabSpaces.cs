@@ -106,7 +106,7 @@ namespace Mirilix.Framework.Tabs
 
                     if (IsOverButton || IsInProcess)
                     {
-                        g.DrawRectangle(BB_COLOR_TABLE.PenSelectionAlternate, oIconRect);
+                        g.DrawRectangle(ColorUtil.BB_COLOR_TABLE.PenSelectionAlternate, oIconRect);
                     }
 
                     g.DrawImage(ICON, oIconRect);
@@ -1053,8 +1053,8 @@ namespace Mirilix.Framework.Tabs
         public override ColorUtil.MirilixToolStrip BuildToolStrip()
         {
             ColorUtil.MirilixToolStrip oStrip = new ColorUtil.MirilixToolStrip();
-            oStrip.Renderer = BB_RENDERER_TOOLBAR;
-            oStrip.OverflowButton.DropDown.BackColor = BB_COLOR_TABLE.Control;
+            oStrip.Renderer = ColorUtil.BB_RENDERER_TOOLBAR;
+            oStrip.OverflowButton.DropDown.BackColor = ColorUtil.BB_COLOR_TABLE.Control;
 
             #region Base buttons
 
