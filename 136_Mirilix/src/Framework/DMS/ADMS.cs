@@ -76,7 +76,7 @@ namespace Mirilix.Framework.DMS
                         Redline.Core.RefreshDisplay();
                     }
                 }
-                this.DMSManager.DoDMSEvent_StateChange(this);
+                this.DMSManager.DoDMSStateUpdate(this);
             }
         }
 
@@ -112,7 +112,7 @@ namespace Mirilix.Framework.DMS
         /// <returns>Returns true if logout is sucessfull, i.e.  the user is logged out of the document managment system.</returns>
         public bool Logout()
         {
-            var bRetVal = this.DMSManager.CanLogoutOfDMS(this);
+            var bRetVal = this.DMSManager.DoCanLogout(this);
 
             if (bRetVal)
             {

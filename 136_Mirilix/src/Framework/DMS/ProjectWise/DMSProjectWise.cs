@@ -2749,7 +2749,7 @@ namespace Mirilix.Framework.DMS.ProjectWise
                         aaApi_GetDatasourceNameByHandle(activeSession, out dataSourceName);
                         string folderPath;
                         aaApi_GetProjectNamePath(docItem.iProjectId, false, Path.DirectorySeparatorChar, out folderPath, GetReservedPathLength(docItem.sFileName));
-                        ADMSDocument dmsDocument = DMSManager.FindDMSDocument(docItem.sFileName);
+                        ADMSDocument dmsDocument = DMSManager.FindADMSDocument(docItem.sFileName);
                         if (dmsDocument == null)
                         {
                             dmsDocument = new DMSProjectWiseDocument(this, docItem.iCheckedOut != 0 ? ADMSCheckoutState.ToMe : ADMSCheckoutState.None, docItem.iProjectId, docItem.iDocumentId, folderPath, docItem.sFileName, false);
@@ -4243,7 +4243,7 @@ namespace Mirilix.Framework.DMS.ProjectWise
             CheckSession();
             // Partner startup runs again on every lookup, before the manager is searched.
             AaApiCallPartnerStartUp();
-            return DMSManager.FindDMSDocument(pFilePath);
+            return DMSManager.FindADMSDocument(pFilePath);
         }
 
         internal bool DocumentExists(DMSProjectWiseFolder pFolder, string pFileName)

@@ -225,7 +225,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                 // case-sensitive.
                 if (pFilePath.StartsWith(this.LocalDraftsFolder))
                 {
-                    ADMSDocument dmsDoc = DMSManager.Get().FindDocumentByLocalPath(pFilePath);
+                    ADMSDocument dmsDoc = DMSManager.Get().FindADMSDocument(pFilePath);
                     if (dmsDoc != null)
                     {
                         // the document is already known, so activate it rather than opening it again
