@@ -914,7 +914,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 
             if (APreferences.Keg.DMSSharePointXmlDebug && oResults != null)
             {
-               this.PrintXMLDocToLog(oResults, "UserGroupOutput", true);
+               this.logCache(oResults, "UserGroupOutput", true);
             }
 
             XmlDocument oXMLDoc = new XmlDocument();

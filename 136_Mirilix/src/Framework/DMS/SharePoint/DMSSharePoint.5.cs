@@ -47,7 +47,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 					strXML = oVersions.InnerXml;
 
 					if (APreferences.Keg.DMSSharePointXmlDebug && strXML != null)
-						DumpXml(oVersions, "VersionData", true);
+						logCache(oVersions, "VersionData", true);
 				}
 				else
 				{
@@ -511,7 +511,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 
 			XmlNode xRet = m_oLockedRequestListsSvc.UpdateListItems(onlineFileOrFolder, oBatch);
 			if (APreferences.Keg.DMSSharePointXmlDebug && xRet != null)
-				DumpXml(xRet, "UpdatedProperties", false);
+				logCache(xRet, "UpdatedProperties", false);
 
 			// xRet is dereferenced without a null check, so a null reply throws to the caller. Any
 			// ErrorText in the reply is reported as failure.
@@ -619,7 +619,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 						}
 					}
 					if (APreferences.Keg.DMSSharePointXmlDebug)
-						DumpXml(listContentTypes, "ListsContentTypes", true);
+						logCache(listContentTypes, "ListsContentTypes", true);
 				}
 			}
 			catch (Exception e)
@@ -900,7 +900,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 						}			// If Fields contain records
 					}				// Foreach Fields xml sub-node
 					if (APreferences.Keg.DMSSharePointXmlDebug)
-						DumpXml(fields, "ListsContentTypeMetadataFields", true);				// Debug dump of the xml
+						logCache(fields, "ListsContentTypeMetadataFields", true);				// Debug dump of the xml
 				}					// XML is not null
 			}
 			catch (Exception e)

@@ -434,7 +434,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                 {
                     if (debugFlag)
                     {
-                        DebugConvertXmlToFile(oList, "ListCollection", true);
+                        logCache(oList, "ListCollection", true);
                     }
                 }
 
@@ -633,17 +633,17 @@ namespace Mirilix.Framework.DMS.SharePoint
                         {
                             strQuery.Append("<Or>");
                         }
-                        strQuery.Append($"<Eq><FieldRef Name={strFilename} /><Value Type='Text'>{GetCamlEscapedString(pFilenames[0])}</Value></Eq>");
+                        strQuery.Append($"<Eq><FieldRef Name={strFilename} /><Value Type='Text'>{EscapeAmpersands(pFilenames[0])}</Value></Eq>");
                         for (int i = 1; i < pFilenames.Count; i++)
                         {
-                            strQuery.Append($"<Eq><FieldRef Name={strFilename} /><Value Type='Text'>{GetCamlEscapedString(pFilenames[i])}</Value></Eq></Or>");
+                            strQuery.Append($"<Eq><FieldRef Name={strFilename} /><Value Type='Text'>{EscapeAmpersands(pFilenames[i])}</Value></Eq></Or>");
                         }
                         strQuery.Append("</Where>");
                         listQuery.InnerXml = strQuery.ToString();
                     }
                     else if (!string.IsNullOrEmpty(pFileName))
                     {
-                        listQuery.InnerXml = $"<Where><Eq><FieldRef Name={strFilename} /><Value Type='Text'>{GetCamlEscapedString(pFileName)}</Value></Eq></Where>";
+                        listQuery.InnerXml = $"<Where><Eq><FieldRef Name={strFilename} /><Value Type='Text'>{EscapeAmpersands(pFileName)}</Value></Eq></Where>";
                     }
                     else if (m_oDownloadFileFilter == DMSFileFilterType.SOLDAZA)
                     {
@@ -659,7 +659,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                     {
                         // Get user-defined filter
                         listQuery.InnerXml = "<Where><Or><Eq><FieldRef Name=\"ContentType\" /><Value Type='Text'>Folder</Value></Eq>" +
-                            $"<Eq><FieldRef Name=\"File_x0020_Type\" /><Value Type='Text'>{GetCamlEscapedString(m_oDownloadFileFilterString)}</Value></Eq></Or></Where>";
+                            $"<Eq><FieldRef Name=\"File_x0020_Type\" /><Value Type='Text'>{EscapeAmpersands(m_oDownloadFileFilterString)}</Value></Eq></Or></Where>";
                     }
                 }
 
@@ -725,8 +725,8 @@ namespace Mirilix.Framework.DMS.SharePoint
                 saferListQueryOptions.InnerXml += "<DateInUtc>TRUE</DateInUtc>";
                 if (!APreferences.Keg.DMSSharePointLegacyRecursiveQuery)
                 {
-                    listQueryOptions.InnerXml += GetCamlEscapedString($"<Folder>{pFolder}</Folder>");
-                    saferListQueryOptions.InnerXml += GetCamlEscapedString($"<Folder>{pFolder}</Folder>");
+                    listQueryOptions.InnerXml += EscapeAmpersands($"<Folder>{pFolder}</Folder>");
+                    saferListQueryOptions.InnerXml += EscapeAmpersands($"<Folder>{pFolder}</Folder>");
                 }
 
                 // Paging
@@ -770,7 +770,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                 {
                     for (int i = 0; i < nodeList.Count; i++)
                     {
-                        DebugConvertXmlToFile(nodeList[i], $"ListItems_p{i + 1}", false);
+                        logCache(nodeList[i], $"ListItems_p{i + 1}", false);
                     }
                 }
             } // try
