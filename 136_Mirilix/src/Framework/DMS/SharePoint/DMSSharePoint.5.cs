@@ -526,7 +526,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 		{
 			// The value is inserted into the XML as raw text, so it has to be valid XML content
 			// already.
-			batchNode.InnerXml += FormatFieldXml(String.Format("<Field Name='{0}'>{1}</Field>", ConvertFieldName(fieldName, true), val));
+			batchNode.InnerXml += FormatFieldXml(String.Format("<Field Name='{0}'>{1}</Field>", DecodeXmlCName(fieldName, true), val));
 		}
 
 		internal Boolean GetListContentType(string listUrl, string serverFilePath, Dictionary<string, string> choiceLookups)
@@ -703,7 +703,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 											if (!possibleMissingOptionalFields.Contains(att.Value))
 											{
 												bValidEntry = true;
-												dr[SP_METADATA_NAME] = ConvertFieldName(att.Value, false);
+												dr[SP_METADATA_NAME] = DecodeXmlCName(att.Value, false);
 											}
 											break;
 										case SP_METADATA_TYPE:

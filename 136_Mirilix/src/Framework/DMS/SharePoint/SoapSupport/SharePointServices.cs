@@ -80,6 +80,14 @@ namespace Mirilix.Framework.DMS.SharePoint.SoapSupport
         }
 
         /// <remarks/>
+        [SoapDocumentMethod(SoapNamespace + "GetListContentType", RequestNamespace = SoapNamespace, ResponseNamespace = SoapNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+        public XmlNode GetListContentType(string listName, string contentTypeId)
+        {
+            object[] results = Invoke("GetListContentType", new object[] { listName, contentTypeId });
+            return ((XmlNode)(results[0]));
+        }
+
+        /// <remarks/>
         [SoapDocumentMethod(SoapNamespace + "UpdateListItems", RequestNamespace = SoapNamespace, ResponseNamespace = SoapNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
         public XmlNode UpdateListItems(string listName, XmlNode updates)
         {
