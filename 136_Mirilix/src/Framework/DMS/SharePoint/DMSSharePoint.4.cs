@@ -69,7 +69,7 @@ namespace Mirilix.Framework.DMS.SharePoint
             {
                if (!string.IsNullOrEmpty(sErrMsg))
                {
-                  Redline.Core.DoErrorMessage(string.Format(Properties.Resources.ErrStrSharePointFormattedDownloadFailed, sErrMsg));
+                  Redline.Core.DoErrorMessage(string.Format(Mirilix.Properties.Resources.ErrStrSharePointFormattedDownloadFailed, sErrMsg));
                }
             }
             return bDownloadSuccess;
@@ -588,8 +588,8 @@ namespace Mirilix.Framework.DMS.SharePoint
             if ((pSharePointDocument.Document != null && pSharePointDocument.Document.IsDirty) || bChanged)
             {
                DialogQuestion frm = new DialogQuestion();
-               String strMessage = string.Format(Properties.Resources.StrFileHasUnsavedChangesContinue, System.IO.Path.GetFileName(pSharePointDocument.RemoteFileName));
-               frm.SetupQuestion(Properties.Resources.StrDocumentHasChanged, strMessage, DialogQuestion.DialogQuestionEnum.Yes_No);
+               String strMessage = string.Format(Mirilix.Properties.Resources.StrFileHasUnsavedChangesContinue, System.IO.Path.GetFileName(pSharePointDocument.RemoteFileName));
+               frm.SetupQuestion(Mirilix.Properties.Resources.StrDocumentHasChanged, strMessage, DialogQuestion.DialogQuestionEnum.Yes_No);
                if (frm.ShowDialog(ParentForm) != System.Windows.Forms.DialogResult.Yes)
                {
                   return false;

@@ -23,6 +23,7 @@ using DradeZa.Util;
 using Mirilix.Properties;
 using Mirilix.Utilities;
 using DocumentOpenResultEnu = DradeZa.Documents.DocumentOpenResultEnu;
+using Win32Util = Mirilix.Core.Utilities.Win32Util;
 
 namespace Mirilix.Framework.Tabs.PageSet
 {
