@@ -338,7 +338,7 @@ namespace Mirilix.Framework.Tabs
                 Redline.Core.OnSpacesUpdate += new DradeZa.HandlerDocument(OnSpacesRenamed);
                 Redline.Core.Documents.OnAnnotation3DEditView += OnView3DChanged;
 
-                Redline.Core.Documents.OnAnnotationUngroup += new HandlerAnnotationList(Documents_OnAnnotationUngroup);               
+                Redline.Core.Documents.OnAnnotationUngroup += new HandlerAnnotationList(OnAnnotationsPasted);               
             }
             
             // Tree View Events         
@@ -349,7 +349,7 @@ namespace Mirilix.Framework.Tabs
             tlView.OnNodeCollapseChanged += new TLView.TLNodeHandler(tlView_OnNodeCollapseChanged);
             
             tlView.OnDropDownButtonClick +=new TLView.DropDownButtonHander(tlView_OnDropDownButtonClick);
-            tlView.OnColumnReorder +=new TLView.TLHandler(tlView_ColumnReorder);
+            tlView.OnColumnReorder +=new TLView.TLHandler(UpdateDisplayOrderFromColumns);
             
             // Preference Events (not registered with Redline Core)
             APreferences.Keg.OnPreferencesUpdated += new DradeZa.Handler(OnPreferencesChanged);
@@ -477,7 +477,7 @@ namespace Mirilix.Framework.Tabs
             // the theme colors.
             foreach (TLNode tn in tlView.Nodes)
             {
-                RefreshCheckmarkNodes(tn);
+                UpdateNodeImages(tn);
             }
         }
 
