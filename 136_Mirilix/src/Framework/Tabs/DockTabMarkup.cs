@@ -348,7 +348,7 @@ namespace Mirilix.Framework.Tabs
 
             tlView.OnNodeCollapseChanged += new TLView.TLNodeHandler(tlView_OnNodeCollapseChanged);
             
-            tlView.OnDropDownButtonClick +=new TLView.DropDownButtonHander(tlView_OnDropDownButtonClick);
+            tlView.OnDropDownButtonClick +=new TLView.DropDownButtonHander(m_oTreeList_HeaderColumnFilterButtonDown);
             tlView.OnColumnReorder +=new TLView.TLHandler(UpdateDisplayOrderFromColumns);
             
             // Preference Events (not registered with Redline Core)
