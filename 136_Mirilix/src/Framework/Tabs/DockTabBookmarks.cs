@@ -870,16 +870,16 @@ namespace Mirilix.Framework.Tabs
                 // A flag value outside the four cases leaves the font null.
                 switch (m_oOutlineItem.Flags)
                 {
-                    case OutlineItem.OutlineItemFlagEnu.Normal:
+                    case Mirilix.Types.Core.Enums.OutlineItemFlagEnu.Regular:
                         m_oFont = m_oNormalFont;
                         break;
-                    case OutlineItem.OutlineItemFlagEnu.Bold:
+                    case Mirilix.Types.Core.Enums.OutlineItemFlagEnu.Bold:
                         m_oFont = m_oBoldFont;
                         break;
-                    case OutlineItem.OutlineItemFlagEnu.Italic:
+                    case Mirilix.Types.Core.Enums.OutlineItemFlagEnu.Italic:
                         m_oFont = m_oItalicFont;
                         break;
-                    case OutlineItem.OutlineItemFlagEnu.BoldItalic:
+                    case Mirilix.Types.Core.Enums.OutlineItemFlagEnu.ItalicBold:
                         m_oFont = m_oBoldItalicFont;
                         break;
                 }
