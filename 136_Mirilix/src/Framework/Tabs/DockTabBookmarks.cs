@@ -61,7 +61,7 @@ namespace Mirilix.Framework.Tabs
 
             m_bMouseDown = false;
             m_oMouseDownPoint = Point.Empty;
-            m_oSelectionChangedMethod = TLView.ChangeMethodEnum.Programmatic;
+            m_oSelectionChangedMethod = TLView.ChangeMethodEnum.Unknown;
 
             // The 100 ms delay lets a selection change settle before the bookmark's action runs;
             // the timer runs once per enable because the tick handler disables it.
@@ -398,7 +398,7 @@ namespace Mirilix.Framework.Tabs
                 // Both flags are reset on every mouse up, so a later programmatic selection change
                 // is not taken for a click.
                 m_bMouseDown = false;
-                m_oSelectionChangedMethod = TLView.ChangeMethodEnum.Programmatic;
+                m_oSelectionChangedMethod = TLView.ChangeMethodEnum.Unknown;
             }
         }
 
