@@ -674,7 +674,7 @@ namespace Mirilix.Framework.Tabs
         private void InitializeComponent()
         {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(DockTabSignatures));
-            this.collapsePanelCertificate = new Mirilix.Framework.CollapsePanel();
+            this.collapsePanelCertificate = new Mirilix.Framework.Tabs.CollapsePanel();
             this.labelCertContactInfo = new System.Windows.Forms.Label();
             this.labelCertLocation = new System.Windows.Forms.Label();
             this.labelCertReason = new System.Windows.Forms.Label();
@@ -684,7 +684,7 @@ namespace Mirilix.Framework.Tabs
             this.labelCertName = new System.Windows.Forms.Label();
             this.labelCertStatus = new System.Windows.Forms.Label();
             this.pictureBoxCertImage = new System.Windows.Forms.PictureBox();
-            this.collapsePanelSignatures = new Mirilix.Framework.CollapsePanel();
+            this.collapsePanelSignatures = new Mirilix.Framework.Tabs.CollapsePanel();
             this.tlViewSignatures = new Mirilix.Utilities.GUI.TreeListView.TLView();
             this.collapsePanelCertificate.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.pictureBoxCertImage)).BeginInit();
