@@ -505,8 +505,7 @@ namespace Mirilix.Framework.Tabs
                             DigitalSignature sigCert2 = doc2.DocCatalog.PermsDocMDP;
                             if (sigCert2 != null && sigCert2.IsCertification)
                             {
-                                WinSignatureProcessor oSigProcessor = Factory.Worker.GetSignatureProcessor() as WinSignatureProcessor;
-                                oSigProcessor.ShowCertificate(Handle, sigCert2);
+                                DradeZa.Signature.WinSignatureProcessor.ShowCertificate(Handle, sigCert2);
                             }
                         }
                     };
@@ -578,8 +577,7 @@ namespace Mirilix.Framework.Tabs
                             oNode.AddSubItem(
                                 new TLSubItemSignatureDetail(oSB.ToString(), () =>
                                     {
-                                        WinSignatureProcessor oSigProcessor = Factory.Worker.GetSignatureProcessor() as WinSignatureProcessor;
-                                        oSigProcessor.ShowCertificate(
+                                        DradeZa.Signature.WinSignatureProcessor.ShowCertificate(
                                             Redline.Core.ParentWindow.Handle,
                                             oDigSig);
                                     }
