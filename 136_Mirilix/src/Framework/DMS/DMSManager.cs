@@ -267,7 +267,7 @@ namespace Mirilix.Framework.DMS
                 ADMSConfig lItem = null;
                 ADMSFactory lFactory = null;
 
-                string lRegKey = ADMSConfig.GetRegKeyFromIndex(i);
+                string lRegKey = ADMSConfig.GetDMSConfigNameForID(i);
 
                 if (mDMSFactories.TryGetValue(lRegKey, out lFactory))
                 {
@@ -1173,9 +1173,9 @@ namespace Mirilix.Framework.DMS
                 ADMSConfig lMatchConfig;
                 string lWebDavPath;
                 bool lUserCancelled;
-                if (DMSSharePoint.WebDavPathIsSharePoint(pFilePath, false, true, out lWebDavPath, out lMatchConfig, out lUserCancelled) == true)
+                if (DMSSharePoint.WebDavPathIsSharePoint(pFilePath, false, true, out lWebDavPath, out lMatchConfig, out lUserCancelled, true) == true)
                 {
-                    if (DMSSharePoint.SaveAs((DMSSharePoint)lMatchConfig.DMS, pDoc, lWebDavPath, pPromptOverwrite, pUseDocumentNameForOverwrite, DMSFileFilterType.PDF, out pSpDoc, out lMatchConfig, true) == DialogResult.OK)
+                    if (DMSSharePoint.SaveAsDlg((DMSSharePoint)lMatchConfig.DMS, pDoc, lWebDavPath, pPromptOverwrite, pUseDocumentNameForOverwrite, DMSFileFilterType.PDF, out pSpDoc, out lMatchConfig, true) == DialogResult.OK)
                     {
                         ActiveDMSConfig = lMatchConfig;
                         return true;
