@@ -166,7 +166,7 @@ namespace Mirilix.Framework.Tabs
                     pCols = Redline.Core.TempDocument.DocCatalog.CreateBSIColumns();
                 }
 
-                pCols.LoadFromXml(pNode);
+                pCols.LoadFromXml(System.Xml.Linq.XElement.Parse(pNode.OuterXml));
             }
             else
             {

@@ -143,7 +143,7 @@ namespace Mirilix.Framework.DMS.DMSDialogs {
         /// </summary>
         void admsState_HandlerADMSMessage( ADMS admsItem ) {
             if (Redline.Core.GetInvoker().InvokeRequired) {
-                IAsyncResult result = Redline.Core.GetInvoker().BeginInvoke(new HandlerADMS(admsState_HandlerADMSMessage), new object[] { admsItem });
+                Redline.Core.GetInvoker().BeginInvoke(new HandlerADMS(admsState_HandlerADMSMessage), new object[] { admsItem });
                 return;
             }
             if (IsHandleCreated) {
