@@ -1507,7 +1507,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                      }
                      else
                      {
-                        pCurrent.SetPageSetStack( subHitItems );
+                        pCurrent.SetStack( subHitItems );
                         subHitItems.Clear();
 
                         // Items of a collapsed category put y back at the header's bottom, so
@@ -2625,7 +2625,7 @@ namespace Mirilix.Framework.Tabs.PageSet
 
          foreach( PageSetDocument psd in mPageSetDocuments )
          {
-            if( psd.IsStudioDocument() )
+            if( psd.IsStudioProject() )
                return true;
          }
          return false;
@@ -3973,7 +3973,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                   }
 
                   mProgressDialog.Message = string.Format( "{0} {1}...", Resources.StrOpening, Path.GetFileName( dmsDocument.RemoteFilePath ) );
-                  PageSetDocument pageSetDocument = PageSetDocument.CreatePageSetDocument( this, dmsDocument );
+                  PageSetDocument pageSetDocument = PageSetDocument.Create( this, dmsDocument );
                   if( pageSetDocument != null )
                   {
                      if( mCategoryType == CategoryType.Auto )
@@ -4176,7 +4176,7 @@ namespace Mirilix.Framework.Tabs.PageSet
          PageSetItem selectedItem = null;
          foreach( PageSetItem psi in mPageSetList )
          {
-            if( ( hitItem = psi.GetItemAtPoint( pPoint ) ) != null )
+            if( ( hitItem = psi.HitTest( pPoint ) ) != null )
                break;
          }
 
