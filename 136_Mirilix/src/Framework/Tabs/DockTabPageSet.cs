@@ -101,12 +101,12 @@ namespace Mirilix.Framework.Tabs
         void OnUpdatedLocalFile(ADMSDocument pDocument, bool pSave)
         {
             // Queued instead of run inline; the bool returned by CheckForUpdateDMS is dropped.
-            Redline.Core.GetInvoker().BeginInvoke(new HandlerADMSDocumentBoolRetBool(pageSetView.PageSetBEXFile.CheckForUpdateDMS), new object[] { pDocument, pSave });
+            Redline.Core.GetInvoker().BeginInvoke(new Func<ADMSDocument, bool, bool>(pageSetView.PageSetBEXFile.CheckForUpdateDMS), new object[] { pDocument, pSave });
         }
 
         void OnLeftProject(object sender, EventArgs e)
         {
-            if (pageSetView.PageSetBEXFile.HasDMSDocument())
+            if (pageSetView.PageSetBEXFile.HasStudioDocuments())
             {
                 PageSetClose(true);
             }
