@@ -149,7 +149,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                               // m_asDocLibraryTitles maps a library folder to its metadata key. The user is
                               // prompted only when m_asDocLibraries lists that key, and only for new documents
                               // or when bIsCheckIn is already set.
-                              string sSharePointMetadataKey = m_asDocLibraryTitles[pSharePointDocument.GetLibraryFolder()];
+                              string sSharePointMetadataKey = m_asDocLibraryTitles[pSharePointDocument.LibraryFolder];
 
                               if (!string.IsNullOrEmpty(sSharePointMetadataKey) && m_asDocLibraries.Contains(sSharePointMetadataKey))
                               {
@@ -629,7 +629,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 
             DateTime dtLastModified;
             GetCheckedOutState( pSharePointDocument.RemoteFileName
-                              , pSharePointDocument.GetLibraryFolder()
+                              , pSharePointDocument.LibraryFolder
                               , out dtLastModified
                               , out bFileFound );
 

@@ -245,7 +245,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 
         public override void ExploreFilePath()
         {
-            ((DMSSharePoint) this.m_oDMS).gco(this);
+            ((DMSSharePoint) this.m_oDMS).OpenFolderInExplorer(this);
         }
 
         public override string LocalFileName
@@ -266,7 +266,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 
         public override void ShowVersionHistory()
         {
-            ((DMSSharePoint) this.m_oDMS).gcm(this);
+            ((DMSSharePoint) this.m_oDMS).ShowVersionDialogForDMSDocument(this);
         }
 
         public override IDocComponentFactory CreateDocComponentFactory()
