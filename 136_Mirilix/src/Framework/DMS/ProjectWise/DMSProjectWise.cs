@@ -3827,7 +3827,7 @@ namespace Mirilix.Framework.DMS.ProjectWise
                 {
                     projectId = aaApi_GetProjectId(i);
                     string folderPath;
-                    if (projectId != 0 && aaApi_GetProjectNamePath(projectId, false, Path.DirectorySeparatorChar, out folderPath, GetReservedPathLength(null)) && pFolder.IsChildPath(folderPath))
+                    if (projectId != 0 && aaApi_GetProjectNamePath(projectId, false, Path.DirectorySeparatorChar, out folderPath, GetReservedPathLength(null)) && pFolder.EndPathMatches(folderPath))
                         folders.Add(new DMSProjectWiseFolder(this, projectId, folderPath));
                 }
                 return folders.ToArray();
@@ -4263,10 +4263,10 @@ namespace Mirilix.Framework.DMS.ProjectWise
 
             int projectId;
             if (TryGetProjectIdFromPath(pPath, out projectId))
-                return new DMSProjectWiseFolder(this, projectId, DMSProjectWiseFolder.FormatFolderPath(pPath));
+                return new DMSProjectWiseFolder(this, projectId, DMSProjectWiseFolder.GetProjectWisePath(pPath));
 
             if (!pCreateOnServer)
-                return new DMSProjectWiseFolder(this, -1, DMSProjectWiseFolder.FormatFolderPath(pPath));
+                return new DMSProjectWiseFolder(this, -1, DMSProjectWiseFolder.GetProjectWisePath(pPath));
 
             return null;
         }
