@@ -261,8 +261,8 @@ namespace Mirilix.Framework.Tabs
 						list2.Add(oCGroup);
 					}
 				}
-				oCProperties.SetOCGroupState(list2, state: false);
-				oCProperties.SetOCGroupState(list, state: true);
+				oCProperties.SetOCGroupState(list2, pOn: false);
+				oCProperties.SetOCGroupState(list, pOn: true);
 			}
 			Redline.Core.DoViewRefresh();
 		}
@@ -281,7 +281,7 @@ namespace Mirilix.Framework.Tabs
 						list.Add(oCGroup);
 					}
 				}
-				oCProperties.SetOCGroupState(list, state: true);
+				oCProperties.SetOCGroupState(list, pOn: true);
 			}
 			Redline.Core.DoViewRefresh();
 		}
@@ -827,7 +827,7 @@ namespace Mirilix.Framework.Tabs
 		public static LayerSelectionType RebuildTLView(DocumentContext pDocumentContext, TLView pTLView, ComboBox pComboBoxConfigs, bool pReadOnly, bool pHasCheckMark, int pRowHeight = -1)
 		{
 			// The tree is cleared without repainting; one Rebuild at the end redraws it once.
-			pTLView.ClearManualNodes(pRebuildNow: false);
+			pTLView.ClearManualNodes(pInvalidate: false);
 			pComboBoxConfigs.Items.Clear();
 			LayerSelectionType result = LayerSelectionType.NotNone;
 			if (pDocumentContext != null && pDocumentContext.Document != null && pDocumentContext.Document.DocCatalog != null)
