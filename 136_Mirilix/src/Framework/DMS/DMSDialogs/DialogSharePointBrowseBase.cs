@@ -1296,7 +1296,7 @@ namespace Mirilix.Framework.DMS.DMSDialogs
                 // called with null, and a null result is reported below.
                 try //Some sites don't have certain libraries related to them, and the exception breaks
                 {
-                    libraryItems = m_oDMSSharePoint.QueryLibraryItemCollectionData(true);
+                    libraryItems = m_oDMSSharePoint.GetListCollection(true);
                 }
                 catch
                 {
@@ -1397,7 +1397,7 @@ namespace Mirilix.Framework.DMS.DMSDialogs
                         m_oDMSSharePoint.GetAllColumnsForDocumentLibrary(m_dictSiteLibraries[m_sSelectedDocumentLibrary], m_sSelectedDocumentLibrary, m_dictSiteLibrariesLowercase);
                     }
                     m_lCacheRows =
-                        m_oDMSSharePoint.GetDataCollectionFromQueryResult(m_dictSiteLibraries[m_sSelectedDocumentLibrary], true,
+                        m_oDMSSharePoint.GetFileFolderInfo(m_dictSiteLibraries[m_sSelectedDocumentLibrary], true,
                         m_sLibraryFolderCache, null, null, null);
 
                     // Add throws if the key already exists. This branch is reached only when the
@@ -1406,7 +1406,7 @@ namespace Mirilix.Framework.DMS.DMSDialogs
                     this.m_dictLibraryFilterCache.Add(m_sLibraryFolderCache, m_oDMSSharePoint.DownloadFileFilter);
                 }
 
-                this.m_dtableCacheRows = m_oDMSSharePoint.CreateDataTableFromRows(m_lCacheRows, m_sLibraryFolderCache);
+                this.m_dtableCacheRows = m_oDMSSharePoint.GetTableFromDataSet(m_lCacheRows, m_sLibraryFolderCache);
 
                 // Must run after m_dtableCacheRows is set, because it reads the libraryFolder
                 // value of the first row.
@@ -1493,12 +1493,12 @@ namespace Mirilix.Framework.DMS.DMSDialogs
                 if (!string.IsNullOrEmpty(m_sSelectedDocumentLibrary))
                 {
                     m_lCacheRows =
-                        m_oDMSSharePoint.GetDataCollectionFromQueryResult(m_dictSiteLibraries[m_sSelectedDocumentLibrary], true,
+                        m_oDMSSharePoint.GetFileFolderInfo(m_dictSiteLibraries[m_sSelectedDocumentLibrary], true,
                         m_sLibraryFolderCache, null, null, null);
                     m_dictDataNodesLibraryCache[m_sLibraryFolderCache] = m_lCacheRows;
                     m_dictLibraryFilterCache[m_sLibraryFolderCache] = m_oDMSSharePoint.DownloadFileFilter;
 
-                    m_dtableCacheRows = m_oDMSSharePoint.CreateDataTableFromRows(m_lCacheRows, m_sLibraryFolderCache);
+                    m_dtableCacheRows = m_oDMSSharePoint.GetTableFromDataSet(m_lCacheRows, m_sLibraryFolderCache);
                     m_dictDataCache.Clear();
                     m_dictDataCache.Add(m_sLibraryFolderCache, m_dtableCacheRows);
                 }
@@ -1677,12 +1677,12 @@ namespace Mirilix.Framework.DMS.DMSDialogs
                     }
                     else
                     {
-                        this.m_lCacheRows = m_oDMSSharePoint.GetDataCollectionFromQueryResult(
+                        this.m_lCacheRows = m_oDMSSharePoint.GetFileFolderInfo(
                             m_dictSiteLibraries[m_sSelectedDocumentLibrary], true, m_sLibraryFolderCache, null, null, null);
                         this.m_dictDataNodesLibraryCache[m_sLibraryFolderCache] = m_lCacheRows;
                         this.m_dictLibraryFilterCache[m_sLibraryFolderCache] = m_oDMSSharePoint.DownloadFileFilter;
 
-                        this.m_dtableCacheRows = m_oDMSSharePoint.CreateDataTableFromRows(m_lCacheRows, m_sLibraryFolderCache);
+                        this.m_dtableCacheRows = m_oDMSSharePoint.GetTableFromDataSet(m_lCacheRows, m_sLibraryFolderCache);
                         this.m_dictDataCache.Add(this.LibraryFolder, m_dtableCacheRows);
                     }
                     EvalDocLibraryPath();
