@@ -248,7 +248,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                     if (fileExists)
                     {
                         pDMSDocument = new DMSSharePointDocument(pDMS, checkoutState, localFilePath, libraryFolder, true);
-                        if (checkoutState == ADMSCheckoutState.CheckedIn)
+                        if (checkoutState == ADMSCheckoutState.None)
                         {
                             if (pDMS.CheckOutDocument((DMSSharePointDocument)pDMSDocument, true, false, false))
                             {
@@ -567,7 +567,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                                 return;
                             }
                         }
-                        else if (checkoutState == ADMSCheckoutState.CheckedIn)
+                        else if (checkoutState == ADMSCheckoutState.None)
                         {
                             // Only a checked-in file is checked out here. Its modified date is
                             // synced so the local copy matches the version being locked. A failed
@@ -790,7 +790,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                     return true;
                 }
 
-                if (fileExists && checkoutState == ADMSCheckoutState.CheckedIn)
+                if (fileExists && checkoutState == ADMSCheckoutState.None)
                 {
                     // The local copy is refreshed only when the server copy is newer. This keeps
                     // the checked-out working file at the same version the server will lock.
