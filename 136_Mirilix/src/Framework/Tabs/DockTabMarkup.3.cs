@@ -403,7 +403,7 @@ namespace Mirilix.Framework.Tabs
             {
                 // Begin and End bracket the write so the modified event is suppressed through
                 // AnyQueing. End runs even if setting the data throws.
-                Core.BatchAnnotationManager.Begin(pMarkup.Document, pTransactionText);
+                Core.BatchAnnotationManager.Begin(pMarkup.Document, pTransactionText, null);
                 pMarkup.SetBSIColumnData(pIndex, pText);
             }
             finally
