@@ -641,7 +641,7 @@ namespace Mirilix.Framework.Tabs.Thumbnail
                             BBRectangle bbr = BBRectangle.Empty;
                             if (m_oThumbnailViewInfo != null)
                             {
-                                bbr = m_oThumbnailViewInfo.GetThumbnailBox(oPage);
+                                bbr = m_oThumbnailViewInfo.GetThumbnailBox(oPage.Index);
                                 // Invalidates a 6-pixel margin around the box as well as the box
                                 // itself. If no box is found, the whole control is invalidated.
                                 bbr.Inflate(6, 6);
