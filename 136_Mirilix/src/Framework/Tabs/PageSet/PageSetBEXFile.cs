@@ -4401,7 +4401,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                      if( pCurrentDocumentContext.ActivePage.Index != pPageSetItem.PageIndex )
                      {
                         pCurrentDocumentContext.SetPage( pPageSetItem.PageIndex, true );
-                        pCurrentDocumentContext.ZoomFit( ZoomFitEnu.Page );
+                        pCurrentDocumentContext.DocumentCanvas.ZoomFit( ZoomFitEnu.Page, pCurrentDocumentContext );
                      }
 
                      SetPageSetSelection( pPageSetItem );

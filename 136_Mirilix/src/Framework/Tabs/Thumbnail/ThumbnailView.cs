@@ -912,7 +912,7 @@ namespace Mirilix.Framework.Tabs.Thumbnail
                         {
                             // Fit to page, but don't force
                             oDocCtx.SetPage(box, true);                            
-                            oDocCtx.ZoomFit(ZoomFitEnu.Page);
+                            oDocCtx.DocumentCanvas.ZoomFit(ZoomFitEnu.Page, oDocCtx);
                         }
                     }
                     else if (!bCntrlDown && !bShftDown)
@@ -1082,22 +1082,22 @@ namespace Mirilix.Framework.Tabs.Thumbnail
                 // Plain arrows move the active page and fit it. Up and Down move by one row of
                 // ColumnCount pages.
                 dc.SetPage(this.m_oThumbnailViewInfo.CursorPage - 1, true);
-                dc.ZoomFit(ZoomFitEnu.Page);
+                dc.DocumentCanvas.ZoomFit(ZoomFitEnu.Page, dc);
                 break;
             case Keys.Right:
                 pEventArgs.Handled = true;
                 dc.SetPage(this.m_oThumbnailViewInfo.CursorPage + 1, true);
-                dc.ZoomFit(ZoomFitEnu.Page);
+                dc.DocumentCanvas.ZoomFit(ZoomFitEnu.Page, dc);
                 break;
             case Keys.Down:
                 pEventArgs.Handled = true;
                 dc.SetPage(this.m_oThumbnailViewInfo.CursorPage + this.m_oThumbnailViewInfo.ColumnCount, true);
-                dc.ZoomFit(ZoomFitEnu.Page);
+                dc.DocumentCanvas.ZoomFit(ZoomFitEnu.Page, dc);
                 break;
             case Keys.Up:
                 pEventArgs.Handled = true;
                 dc.SetPage(this.m_oThumbnailViewInfo.CursorPage - this.m_oThumbnailViewInfo.ColumnCount, true);
-                dc.ZoomFit(ZoomFitEnu.Page);
+                dc.DocumentCanvas.ZoomFit(ZoomFitEnu.Page, dc);
                 break;
             case Keys.PageDown:
                 pEventArgs.Handled = true;
@@ -1111,7 +1111,7 @@ namespace Mirilix.Framework.Tabs.Thumbnail
                 {
                     dc.SetPage(this.m_oThumbnailViewInfo.ColumnCount * this.m_oThumbnailViewInfo.BottomRow(), true);
                 }
-                dc.ZoomFit(ZoomFitEnu.Page);
+                dc.DocumentCanvas.ZoomFit(ZoomFitEnu.Page, dc);
                 break;
             case Keys.PageUp:
                 pEventArgs.Handled = true;
@@ -1125,7 +1125,7 @@ namespace Mirilix.Framework.Tabs.Thumbnail
                 {
                     dc.SetPage(this.m_oThumbnailViewInfo.ColumnCount * this.m_oThumbnailViewInfo.TopRow(), true);
                 }
-                dc.ZoomFit(ZoomFitEnu.Page);
+                dc.DocumentCanvas.ZoomFit(ZoomFitEnu.Page, dc);
                 break;
             // Ctrl+arrows move only the keyboard cursor and leave the active page unchanged.
             // Ctrl+Space then selects pages.
@@ -1151,7 +1151,7 @@ namespace Mirilix.Framework.Tabs.Thumbnail
             case Keys.Enter:
             case Keys.Enter | Keys.Control:
                 dc.SetPage(this.m_oThumbnailViewInfo.CursorPage, true);
-                dc.ZoomFit(ZoomFitEnu.Page);
+                dc.DocumentCanvas.ZoomFit(ZoomFitEnu.Page, dc);
                 break;
             case Keys.F2:
                 OpenEditTxtLabel();
