@@ -1935,7 +1935,7 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
 			DocumentContext activeDocumentContext = Redline.Core.ActiveDocumentContext;
 			if (activeDocumentContext != null)
 			{
-				activeDocumentContext.ᐁ(m_iStartPageCount);
+				activeDocumentContext.SetPage(m_iStartPageCount, false);
 				if (activeDocumentContext.ScaleType == ZoomFitEnu.Page || activeDocumentContext.ScaleType == ZoomFitEnu.Width)
 				{
 					activeDocumentContext.DocumentCanvas.LightRefresh(refreshMenuBar: false);
