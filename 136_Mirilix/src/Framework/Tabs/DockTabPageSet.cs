@@ -72,7 +72,7 @@ namespace Mirilix.Framework.Tabs
 
             vScrollBarPageSet.Width = SystemInformation.VerticalScrollBarWidth;
             vScrollBarPageSet.MouseCaptureChanged += new EventHandler(vScrollBarPageSet_MouseCaptureChanged);
-            pageSetView.SetSetsTab(this, vScrollBarPageSet);
+            pageSetView.DoInit(this, vScrollBarPageSet);
 
             RefreshDisplay();
         }
@@ -157,7 +157,7 @@ namespace Mirilix.Framework.Tabs
                 // client coordinates so the view scrolls as if it got the event itself.
                 e = new MouseEventArgs(e.Button, e.Clicks, pagesetPoint.X, pagesetPoint.Y, e.Delta);
             }
-            pageSetView.OnMouseWheel(e);
+            pageSetView.GetMouseWheelInfoFromParent(e);
         }
         private void OnDocumentContextPageSwitch(DocumentContext pContext)
         {

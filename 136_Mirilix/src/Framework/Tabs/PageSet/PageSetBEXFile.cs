@@ -2793,7 +2793,7 @@ namespace Mirilix.Framework.Tabs.PageSet
             }
 
             if( mIsNewerVersion && mPageSetView != null )
-               mPageSetView.BeginInvoke( new Handler( mPageSetView.ShowNewerVersionWarning ) );
+               mPageSetView.BeginInvoke( new Handler( mPageSetView.NotifyOfSetFileVersionMismatch ) );
          }
          catch( Exception e )
          {

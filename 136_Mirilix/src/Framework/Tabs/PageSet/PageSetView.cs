@@ -161,7 +161,7 @@ namespace Mirilix.Framework.Tabs.PageSet
             // Item layout metrics depend on the control font and a real Graphics. They must be set
             // before the file object is built and the first display refresh runs.
             Graphics g = this.CreateGraphics();
-            PageSetItem.InitLayouts(g, this.Font);
+            PageSetItem.InitLabelSize(g, this.Font);
             g.Dispose();
 
             _BEXFile = new PageSetBEXFile(this);
