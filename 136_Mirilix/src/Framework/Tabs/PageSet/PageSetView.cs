@@ -1074,7 +1074,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                 Document pDoc = psi.GetDocument(false, false);
                 if (pDoc != null)
                 {
-                    FileSecurity docsec = pDoc.DocSecurityFlags;
+                    DradeZa.Security.DocSecurityFlags docsec = pDoc.DocSecurityFlags;
                     if (docsec.CanEdit)
                     {
                         if (psi != null)
@@ -1109,7 +1109,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                     Document pDoc = psi.GetDocument(false, false);
                     if (pDoc != null)
                     {
-                        FileSecurity docsec = pDoc.DocSecurityFlags;
+                        DradeZa.Security.DocSecurityFlags docsec = pDoc.DocSecurityFlags;
                         if (docsec.CanEdit)
                         {
                             if (accepted)
