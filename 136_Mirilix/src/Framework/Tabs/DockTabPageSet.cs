@@ -816,7 +816,7 @@ namespace Mirilix.Framework.Tabs
                 // DMS documents are checked for newer versions before the dialog shows the set.
                 pageSetView.PageSetBEXFile.CheckForUpdateDMS(true);
                 pageSetView.PageSetBEXFile.SaveCategoryStates();
-                oDialog.SetPageSetBEXFile(pageSetView.PageSetBEXFile);
+                oDialog.Init(pageSetView.PageSetBEXFile);
                 oDialog.ShowDialog(this);
                 pageSetView.PageSetBEXFile.m_bIsEditing = false;
                 RefreshDisplay();

@@ -160,7 +160,7 @@ namespace Mirilix.Framework.Tabs.PageSet
 					if (m_oPageSetBEXFile.m_bRebuildPageSetList)
 					{
 						m_oPageSetBEXFile.m_bRebuildPageSetList = false;
-						m_oPageSetBEXFile.RebuildAllItemsList(false);
+						m_oPageSetBEXFile.RebuildPageSetList(false);
 						m_oPageSetBEXFile.m_bRebuildPageSetList = true;
 					}
 				}

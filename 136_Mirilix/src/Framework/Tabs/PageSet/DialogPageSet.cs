@@ -214,7 +214,7 @@ namespace Mirilix.Framework.Tabs.PageSet
 
             if (checkBoxUseRelativePaths.Checked)
             {
-                sDisplayFilePath = m_pageSetBEXFile.GetRelativePath(sFilePath);
+                sDisplayFilePath = m_pageSetBEXFile.GetRelativeFileName(sFilePath);
             }
             if (!(checkBoxShowPaths.Checked))
             {
@@ -834,7 +834,7 @@ namespace Mirilix.Framework.Tabs.PageSet
             m_pageSetBEXFile.CanCloseDocuments = false;
             m_pageSetBEXFile.CanBatchMatch = m_eRevisionFilter != PageSetBEXFile.RevisionFilter.Off;
             m_pageSetBEXFile.m_eBatchMatchType = PageSetBEXFile.SetsBatchMatchType.SlipSheet;
-            m_pageSetBEXFile.Init(sFiles, sManualCategories, comboBoxCategories.SelectedIndex, m_oDataset);
+            m_pageSetBEXFile.Verify(sFiles, sManualCategories, comboBoxCategories.SelectedIndex, m_oDataset);
             m_pageSetBEXFile.m_eBatchMatchType = PageSetBEXFile.SetsBatchMatchType.None;
             m_pageSetBEXFile.CanBatchMatch = false;
             m_pageSetBEXFile.CanCloseDocuments = previousCanCloseDocuments;

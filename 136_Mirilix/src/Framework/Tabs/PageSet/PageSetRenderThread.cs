@@ -101,7 +101,7 @@ namespace Mirilix.Framework.Tabs.PageSet
 		private void OnAnnotationsRebuild(Document pDoc, string pLayerName)
 		{
 			//Reset an entire document
-			List<PageSetItem> PSI = m_View.PageSetBEXFile.gad(pDoc);
+			List<PageSetItem> PSI = m_View.PageSetBEXFile.GetPageSetItems(pDoc);
 			if(PSI != null && PSI.Count > 0)
 			{
 				foreach(PageSetItem pPSI in PSI)
@@ -215,7 +215,7 @@ namespace Mirilix.Framework.Tabs.PageSet
 			if(pDoc != null)
 			{
 				//Mark the cache as empty
-				List<PageSetItem> PSI = m_View.PageSetBEXFile.gad(pDoc);
+				List<PageSetItem> PSI = m_View.PageSetBEXFile.GetPageSetItems(pDoc);
 				if(PSI != null && PSI.Count > 0)
 				{
 					foreach(PageSetItem pPSI in PSI)
@@ -299,7 +299,7 @@ namespace Mirilix.Framework.Tabs.PageSet
 		{
 			foreach(PageSetItem pPSI in pItems)
 			{
-				PageSetDocument PSD = m_View.PageSetBEXFile.fzt(pPSI.DocumentFileName);
+				PageSetDocument PSD = m_View.PageSetBEXFile.GetPageSetDocument(pPSI.DocumentFileName);
 				if(PSD != null)
 				{
 					PSD.CanClose = pCanClose;
@@ -404,7 +404,7 @@ namespace Mirilix.Framework.Tabs.PageSet
 		//********************************************************************
 		private void ReleaseMemory()
 		{
-			List<PageSetItem> l = m_View.PageSetBEXFile.fzm();
+			List<PageSetItem> l = m_View.PageSetBEXFile.CopyPageSetList();
 			List<PageSetItemImageCache> layerList = new
 				List<PageSetItemImageCache>();
 			int totalBytes = 0;
