@@ -870,7 +870,7 @@ namespace Mirilix.Framework.Tabs
             DialogResult bDialogResult = DialogResult.OK;
             pTemplate = string.Empty;
 
-            if (pageSetView.PageSetBEXFile.GetCategoryType() == PageSetBEXFile.CategoryType.Off
+            if (pageSetView.PageSetBEXFile.GetCategoryType() == PageSetBEXFile.CategoryType.None
                || WinPreferences.Keg.PageSetCategoriesDefaultDisplayTemplatesPrompt == false)
             {
                 return DialogResult.OK;

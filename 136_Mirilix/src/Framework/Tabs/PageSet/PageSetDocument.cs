@@ -207,7 +207,7 @@ namespace Mirilix.Framework.Tabs.PageSet
             m_Document = pDocument;
             m_FileName = pFileName;
 
-            if (pPageSetBEXFile.GetCategoryType() != CategoryType.None)
+            if (pPageSetBEXFile.GetCategoryType() != PageSetBEXFile.CategoryType.None)
                 UpdateCategory(pCategory);
 
             // check other flavors of network paths.
