@@ -166,10 +166,10 @@ namespace Mirilix.Framework.Tabs.PageSet {
             }
             // The cache may be taken over from pSource. Either way its owner is reset to this
             // item, so a shared cache never keeps pointing at the discarded item.
-            if (m_oImageCache.IsReplaceableBy(pSource.m_oImageCache)) {
+            if (m_oImageCache.HasSameScale(pSource.m_oImageCache)) {
                 m_oImageCache = pSource.m_oImageCache;
             }
-            m_oImageCache.SetOwner(this);
+            m_oImageCache.SetPageSetItem(this);
             m_bSelected = pSource.m_bSelected;
         }
         /// <summary>
