@@ -828,7 +828,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                 DocumentCanvas dc = Redline.Core.ActiveDocumentCanvas;
                 if (dc != null)
                 {
-                    dc.DocumentCanvas.ZoomFit(ZoomFitEnu.Page, dc);
+                    dc.ZoomFit(ZoomFitEnu.Page);
                     return;
                 }
             }
