@@ -377,7 +377,7 @@ namespace Mirilix.Framework.Tabs
                         }
                         else if (markup.IsGroupedParent)
                         {
-                            AnnotationNodeInit(markup);
+                            UpdateNode(markup, out markupAdded);
                         }
                     }
                 }
