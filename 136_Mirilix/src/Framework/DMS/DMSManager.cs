@@ -267,7 +267,7 @@ namespace Mirilix.Framework.DMS
                 ADMSConfig lItem = null;
                 ADMSFactory lFactory = null;
 
-                string lRegKey = ADMSConfig.GetRegKeyFromIndex(i);
+                string lRegKey = ADMSConfig.GetDMSConfigNameForID(i);
 
                 if (mDMSFactories.TryGetValue(lRegKey, out lFactory))
                 {
@@ -1173,9 +1173,9 @@ namespace Mirilix.Framework.DMS
                 ADMSConfig lMatchConfig;
                 string lWebDavPath;
                 bool lUserCancelled;
-                if (DMSSharePoint.WebDavPathIsSharePoint(pFilePath, false, true, out lWebDavPath, out lMatchConfig, out lUserCancelled) == true)
+                if (DMSSharePoint.WebDavPathIsSharePoint(pFilePath, false, true, out lWebDavPath, out lMatchConfig, out lUserCancelled, true) == true)
                 {
-                    if (DMSSharePoint.SaveAs((DMSSharePoint)lMatchConfig.DMS, pDoc, lWebDavPath, pPromptOverwrite, pUseDocumentNameForOverwrite, DMSFileFilterType.PDF, out pSpDoc, out lMatchConfig, true) == DialogResult.OK)
+                    if (DMSSharePoint.SaveAsDlg((DMSSharePoint)lMatchConfig.DMS, pDoc, lWebDavPath, pPromptOverwrite, pUseDocumentNameForOverwrite, DMSFileFilterType.PDF, out pSpDoc, out lMatchConfig, true) == DialogResult.OK)
                     {
                         ActiveDMSConfig = lMatchConfig;
                         return true;
@@ -1453,8 +1453,8 @@ namespace Mirilix.Framework.DMS
                                 if (okToSkip == false)
                                 {
                                     DialogSharePointPromptForBrowserCheckout dg = new DialogSharePointPromptForBrowserCheckout();
-                                    dg.mFileName = Path.GetFileName(sharePointFile);
-                                    dg.mSite = lMatchConfig.Site;
+                                    dg.m_sFilename = Path.GetFileName(sharePointFile);
+                                    dg.m_sSiteName = lMatchConfig.Site;
 
                                     DialogResult dgR = dg.ShowDialog(ParentForm);
 
@@ -1504,8 +1504,8 @@ namespace Mirilix.Framework.DMS
                             if (okToSkip == false)
                             {
                                 DialogSharePointPromptForBrowserCheckout dg = new DialogSharePointPromptForBrowserCheckout();
-                                dg.mFileName = Path.GetFileName(lDMSSP.RemoteFileName);
-                                dg.mSite = (lDoc.DMSDocument as ADMSDocument).DMS.DMSConfig.Site;
+                                dg.m_sFilename = Path.GetFileName(lDMSSP.RemoteFileName);
+                                dg.m_sSiteName = (lDoc.DMSDocument as ADMSDocument).DMS.DMSConfig.Site;
 
                                 DialogResult dgR = dg.ShowDialog(ParentForm);
 
@@ -1752,8 +1752,8 @@ namespace Mirilix.Framework.DMS
                                 if (okToSkip == false)
                                 {
                                     DialogSharePointPromptForBrowserCheckout dg = new DialogSharePointPromptForBrowserCheckout();
-                                    dg.mFileName = Path.GetFileName(sharePointFile);
-                                    dg.mSite = lMatchConfig.Site;
+                                    dg.m_sFilename = Path.GetFileName(sharePointFile);
+                                    dg.m_sSiteName = lMatchConfig.Site;
 
                                     DialogResult dgR = dg.ShowDialog(ParentForm);
 
@@ -1817,8 +1817,8 @@ namespace Mirilix.Framework.DMS
                         if (okToSkip == false)
                         {
                             DialogSharePointPromptForBrowserCheckout dg = new DialogSharePointPromptForBrowserCheckout();
-                            dg.mFileName = Path.GetFileName(lDoc.DMSDocument.RemoteFileName);
-                            dg.mSite = (((ADMSDocument)lDoc.DMSDocument).DMS as DMSSharePoint).DMSConfig.Site;
+                            dg.m_sFilename = Path.GetFileName(lDoc.DMSDocument.RemoteFileName);
+                            dg.m_sSiteName = (((ADMSDocument)lDoc.DMSDocument).DMS as DMSSharePoint).DMSConfig.Site;
 
                             DialogResult dgR = dg.ShowDialog(ParentForm);
 

@@ -61,7 +61,7 @@ namespace Mirilix.Framework.Tabs
 
             m_bMouseDown = false;
             m_oMouseDownPoint = Point.Empty;
-            m_oSelectionChangedMethod = TLView.ChangeMethodEnum.Programmatic;
+            m_oSelectionChangedMethod = TLView.ChangeMethodEnum.Unknown;
 
             // The 100 ms delay lets a selection change settle before the bookmark's action runs;
             // the timer runs once per enable because the tick handler disables it.
@@ -398,7 +398,7 @@ namespace Mirilix.Framework.Tabs
                 // Both flags are reset on every mouse up, so a later programmatic selection change
                 // is not taken for a click.
                 m_bMouseDown = false;
-                m_oSelectionChangedMethod = TLView.ChangeMethodEnum.Programmatic;
+                m_oSelectionChangedMethod = TLView.ChangeMethodEnum.Unknown;
             }
         }
 
@@ -870,16 +870,16 @@ namespace Mirilix.Framework.Tabs
                 // A flag value outside the four cases leaves the font null.
                 switch (m_oOutlineItem.Flags)
                 {
-                    case OutlineItem.OutlineItemFlagEnu.Normal:
+                    case Mirilix.Types.Core.Enums.OutlineItemFlagEnu.Regular:
                         m_oFont = m_oNormalFont;
                         break;
-                    case OutlineItem.OutlineItemFlagEnu.Bold:
+                    case Mirilix.Types.Core.Enums.OutlineItemFlagEnu.Bold:
                         m_oFont = m_oBoldFont;
                         break;
-                    case OutlineItem.OutlineItemFlagEnu.Italic:
+                    case Mirilix.Types.Core.Enums.OutlineItemFlagEnu.Italic:
                         m_oFont = m_oItalicFont;
                         break;
-                    case OutlineItem.OutlineItemFlagEnu.BoldItalic:
+                    case Mirilix.Types.Core.Enums.OutlineItemFlagEnu.ItalicBold:
                         m_oFont = m_oBoldItalicFont;
                         break;
                 }

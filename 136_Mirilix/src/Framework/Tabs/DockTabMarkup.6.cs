@@ -55,15 +55,15 @@ namespace Mirilix.Framework.Tabs
 			// When columns come from the dominant markup or the group is sequenced, the parent's
 			// own values fill the columns instead of the nesting node.
 			if(CheckCreateGroupSubItems(pMarkup))
-				ᐁ(pLabel, pMarkup.GroupNesting, pMarkup, true);
+				AddGroupSubItems(pLabel, pMarkup.GroupNesting, pMarkup, true);
 			else
-				ᐁ(pLabel, pMarkup);
+				AddSubItems(pLabel, pMarkup);
 
-			bool hidden = ᐁ(cwa, pLabel);
+			bool hidden = Filter(m_oDocContext, pLabel);
 			pLabel.Hidden = hidden;
-			ᐁ(pMarkup, hidden);
+			SetAnnotationFiltered(pMarkup, hidden);
 
-			cvv.AddAutoNode(pLabel);
+			tlView.AddAutoNode(pLabel);
 
 			AddNestedChildNodes(pMarkup.GroupNesting.ChildNodes, pLabel);
 			// New group rows always start collapsed.
@@ -92,7 +92,7 @@ namespace Mirilix.Framework.Tabs
 				else
 					pLabel.Image = Resources.reply;
 
-				ᐁ(pLabel, pMarkup);
+				AddSubItems(pLabel, pMarkup);
 
 				AnnotationMarkup[] replies = pMarkup.Replies;
 				foreach(AnnotationMarkup item in replies)
@@ -115,7 +115,7 @@ namespace Mirilix.Framework.Tabs
 		{
 			pNeedsLayout = true;
 
-			if(ᐁ(pAnnotation, true, true))
+			if(Matches(pAnnotation, true, true))
 			{
 				ALabel pNode = FindNode(pAnnotation);
 				AnnotationMarkup pMarkup = pAnnotation as AnnotationMarkup;
@@ -151,14 +151,14 @@ namespace Mirilix.Framework.Tabs
 						{
 							// A grouped child has no row of its own at the top level, so the row
 							// under the group parent is updated or created instead.
-							var pNode1 = ᐊ(pMarkup.GroupParent);
+							var pNode1 = FindNode(pMarkup.GroupParent);
 							if(pNode1 != null)
 							{
 								var childItem = pNode1.GetGroupChildNode(pMarkup);
 								if(childItem != null)
 								{
 									childItem.ClearSubItems();
-									ᐁ(childItem, pMarkup);
+									AddSubItems(childItem, pMarkup);
 								}
 								else
 								{
@@ -166,7 +166,7 @@ namespace Mirilix.Framework.Tabs
 									childItem.Tag = pMarkup;
 									childItem.Image = AnnotationImages.GetImage(pMarkup, ColorUtil.USE_ALTERNATE_ICONS, true);
 									childItem.ImageSelected = AnnotationImages.GetImage(pMarkup, true, true);
-									ᐁ(childItem, pMarkup);
+									AddSubItems(childItem, pMarkup);
 
 									pNode1.AddChild(childItem);
 
@@ -184,9 +184,9 @@ namespace Mirilix.Framework.Tabs
 								var groupMarkup = pMarkup.GroupParent as AnnotationMarkup;
 								pNode1.ClearSubItems();
 								if(CheckCreateGroupSubItems(groupMarkup))
-									ᐁ(pNode1, groupMarkup.GroupNesting, groupMarkup, true);
+									AddGroupSubItems(pNode1, groupMarkup.GroupNesting, groupMarkup, true);
 								else
-									ᐁ(pNode1, groupMarkup);
+									AddSubItems(pNode1, groupMarkup);
 
 								var cNodes = pNode1.GetAllGroupNodes();
 
@@ -194,9 +194,9 @@ namespace Mirilix.Framework.Tabs
 								{
 									node.ClearSubItems();
 									if(CheckCreateGroupSubItems(groupMarkup))
-										ᐁ(node, (node.NestingNode as GroupNestingNode), groupMarkup, false);
+										AddGroupSubItems(node, (node.NestingNode as GroupNestingNode), groupMarkup, false);
 									else
-										ᐁ(node, groupMarkup);
+										AddSubItems(node, groupMarkup);
 								}								
 							}
 						}
@@ -221,11 +221,11 @@ namespace Mirilix.Framework.Tabs
 								{
 									if(pNode.IsRootNode())
 									{// we want to remove the node before doing any other processing to save time
-										cvv.RemoveAutoNode(pNode, false);
+										tlView.RemoveAutoNode(pNode, false);
 									}
 
 									//Rebuilds the markup's nesting data structure
-									TLNode pBaseLabel = ᐊ(pMarkup);
+									TLNode pBaseLabel = FindNode(pMarkup);
 									List<GroupNestingNode> selectedNodes = new List<GroupNestingNode>();
 									List<GroupNestingNode> expandedNodes = new List<GroupNestingNode>();
 
@@ -236,13 +236,13 @@ namespace Mirilix.Framework.Tabs
 										// The old position is kept so the rebuilt group goes back
 										// where it was instead of to the end; -1 means the group
 										// was not a top-level row and it is appended.
-										insertIndex = cvv.AutoNodes.IndexOf(pBaseLabel);
+										insertIndex = tlView.AutoNodes.IndexOf(pBaseLabel);
 
 										// Every descendant is gathered, including nested group
 										// rows, because selection and expansion are recorded by
 										// their GroupNestingNode and must be read before the rows
 										// are removed.
-										var children = cvv.GetChildNodesRecursive(pBaseLabel, true); // need all of these	because for the nested structure we still need to remove all of them when we dispose them
+										var children = tlView.GetChildNodesRecursive(pBaseLabel, true); // need all of these	because for the nested structure we still need to remove all of them when we dispose them
 
 										foreach(TLNode currentNode in children)
 										{
@@ -252,14 +252,14 @@ namespace Mirilix.Framework.Tabs
 											// carried over.
 											if(currentNode.NestingNode != null && currentNode.NestingNode is GroupNestingNode)
 											{
-												if(cvv.SelectedNodes.Contains(currentNode))
+												if(tlView.SelectedNodes.Contains(currentNode))
 													selectedNodes.Add(currentNode.NestingNode as GroupNestingNode);
 												if(currentNode.Children.Count > 0 && !currentNode.Collapsed)
 													expandedNodes.Add(currentNode.NestingNode as GroupNestingNode);
 											}
 										}
 
-										cvv.RemoveAutoNode(pBaseLabel, false);
+										tlView.RemoveAutoNode(pBaseLabel, false);
 									}
 
 
@@ -268,10 +268,10 @@ namespace Mirilix.Framework.Tabs
 									// the rebuilt group.
 									foreach (var item in pMarkup.GroupChildren)
 									{
-										pBaseLabel = ᐊ(item);
+										pBaseLabel = FindNode(item);
 
 										if(pBaseLabel != null)
-											cvv.RemoveAutoNode(pBaseLabel, false);
+											tlView.RemoveAutoNode(pBaseLabel, false);
 									}
 
 									// The nesting structure may be missing after regrouping; it is
@@ -296,26 +296,26 @@ namespace Mirilix.Framework.Tabs
 										pBaseLabel.GroupSubject = Resources.MsgSubjectGroup;
 
 									if(CheckCreateGroupSubItems(pMarkup) && pMarkup.GroupNesting != null)
-										ᐁ(pBaseLabel, pMarkup.GroupNesting, pMarkup, true);
+										AddGroupSubItems(pBaseLabel, pMarkup.GroupNesting, pMarkup, true);
 									else
-										ᐁ(pBaseLabel, pMarkup);
+										AddSubItems(pBaseLabel, pMarkup);
 									
 
-									bool hidden = ᐁ(cwa, pBaseLabel);
+									bool hidden = Filter(m_oDocContext, pBaseLabel);
 									pBaseLabel.Hidden = hidden;
-									ᐁ(pMarkup, hidden);
+									SetAnnotationFiltered(pMarkup, hidden);
 
 									if(insertIndex >= 0)
-										cvv.InsertAutoNode(insertIndex, pBaseLabel);
+										tlView.InsertAutoNode(insertIndex, pBaseLabel);
 									else
-										cvv.AddAutoNode(pBaseLabel);
+										tlView.AddAutoNode(pBaseLabel);
 									
 									if(pMarkup.GroupNesting != null)
 										AddNestedChildNodes(pMarkup.GroupNesting.ChildNodes, pBaseLabel);
 
 
 									//Handle node re-expanding and re-selecting
-									List<TLNode> allNesetdChildren = cvv.GetChildNodesRecursive(pBaseLabel, true);
+									List<TLNode> allNesetdChildren = tlView.GetChildNodesRecursive(pBaseLabel, true);
 
 									// Rows are matched back through their nesting node rather than
 									// by reference, because all the old TLNode objects were
@@ -336,7 +336,7 @@ namespace Mirilix.Framework.Tabs
 										}
 
 										if(nodesToReSelect.Count > 0)
-											cvv.UpdateSelectedNodes(nodesToReSelect, false);
+											tlView.UpdateSelectedNodes(nodesToReSelect, false);
 									}
 									
 
@@ -358,7 +358,7 @@ namespace Mirilix.Framework.Tabs
 									// move elsewhere; such empty group rows are cleared from the
 									// top level.
 									List<TLNode> nodesToRemove = new List<TLNode>();
-									foreach(TLNode tempNode in cvv.AutoNodes)
+									foreach(TLNode tempNode in tlView.AutoNodes)
 									{
 										if(tempNode.GroupTag != null && tempNode.ChildCount == 0)
 											nodesToRemove.Add(tempNode);
@@ -366,7 +366,7 @@ namespace Mirilix.Framework.Tabs
 
 									foreach(var node in nodesToRemove)
 									{
-										cvv.RemoveAutoNode(node, false);
+										tlView.RemoveAutoNode(node, false);
 									}
 									
 
@@ -376,24 +376,24 @@ namespace Mirilix.Framework.Tabs
 								// The markup has just become a group member: its old standalone
 								// row goes away and any children that are not grouped are put back
 								// at the top level.
-								ALabel pBaseLabel1 = ᐊ(pMarkup);
+								ALabel pBaseLabel1 = FindNode(pMarkup);
 								if(pBaseLabel1 != null)
 								{
 									// If this item becomes a group, get rid of the node reference for it
-									cvv.RemoveAutoNode(pBaseLabel1, false);
+									tlView.RemoveAutoNode(pBaseLabel1, false);
 
 									//when the item becomes a child, we have to take it's children's nodes and add them back to the tree.
 									foreach(ALabel childNode in pBaseLabel1.Children)
 									{
 										AnnotationMarkup childMarkup = childNode.Tag as AnnotationMarkup;
 										if(childMarkup != null && !childMarkup.IsGroupedChild)
-											cvv.AddAutoNode(childNode);
+											tlView.AddAutoNode(childNode);
 									}
 								}
 								else if(pMarkup.InReplyTo == null)
 								{
 									bool found = false;
-									foreach(ALabel autoNode in cvv.AutoNodes)
+									foreach(ALabel autoNode in tlView.AutoNodes)
 									{
 										if(autoNode.ChildCount > 0 && autoNode.Children.Contains(pNode))
 										{
@@ -402,18 +402,18 @@ namespace Mirilix.Framework.Tabs
 										}
 									}
 									if(found)
-										cvv.AddAutoNode(pNode);
+										tlView.AddAutoNode(pNode);
 								}
 							}
 
-							ᐁ(pNode, pNode.Tag as AnnotationMarkup);
+							AddSubItems(pNode, pNode.Tag as AnnotationMarkup);
 
 							// Only markups that are not replies, or are grouped children, are checked against the filter
 							if(pMarkup.InReplyTo == null || pMarkup.IsGroupedChild)
 							{
-								bool hidden = Filter3(cwa, pMarkup);
+								bool hidden = Filter3(m_oDocContext, pMarkup);
 								pNode.Hidden = hidden;
-								ᐁ(pMarkup, hidden);
+								SetAnnotationFiltered(pMarkup, hidden);
 							}
 
 							// The layout is skipped only when visibility is unchanged, the caption
@@ -423,7 +423,7 @@ namespace Mirilix.Framework.Tabs
 							{
 								bool treeReordered = false;
 
-								ATLSubItem theSubtlabel = pNode.GetSubItem(cvv.ActiveColumnIndex);
+								ATLSubItem theSubtlabel = pNode.GetSubItem(tlView.ActiveColumnIndex);
 								if(theSubtlabel != null)
 								{
 									string text = theSubtlabel.GetCaptionString();
@@ -475,27 +475,27 @@ namespace Mirilix.Framework.Tabs
 						{
 							var existingNode = FindNode(pMarkup);
 							if(existingNode != null)
-								cvv.RemoveAutoNode(existingNode, false);
+								tlView.RemoveAutoNode(existingNode, false);
 							pNode = CreateNode(pMarkup, true);
 							if(pNode != null)
 							{
-								bool hidden = Filter3(cwa, pMarkup);
+								bool hidden = Filter3(m_oDocContext, pMarkup);
 								pNode.Hidden = hidden;
-								ᐁ(pMarkup, hidden);
-								cvv.AddAutoNode(pNode);
+								SetAnnotationFiltered(pMarkup, hidden);
+								tlView.AddAutoNode(pNode);
 
 							}
 
-							if (!cwb.Contains(pMarkup))
-								cwb.Add(pMarkup);
+							if (!lMarkups.Contains(pMarkup))
+								lMarkups.Add(pMarkup);
 							return;
 						}
 					}
 					else if(((AnnotationMarkup)pMarkup).IsGroupedParent)
 					{
-						TLNode pBaseLabel = ᐊ(pMarkup);
+						TLNode pBaseLabel = FindNode(pMarkup);
 						if(pBaseLabel != null)
-							cvv.RemoveAutoNode(pBaseLabel, false);
+							tlView.RemoveAutoNode(pBaseLabel, false);
 						// Measure-count parents are shown as an ordinary top-level row with
 						// replies and not as a nested group.
 						if(!(pMarkup is AnnotationMeasureCount))
@@ -516,20 +516,20 @@ namespace Mirilix.Framework.Tabs
 								pBaseLabel.GroupSubject = Resources.MsgSubjectGroup;
 
 							if(CheckCreateGroupSubItems(pMarkup))
-								ᐁ(pBaseLabel, pMarkup.GroupNesting, pMarkup, true);
+								AddGroupSubItems(pBaseLabel, pMarkup.GroupNesting, pMarkup, true);
 							else
-								ᐁ(pBaseLabel, pMarkup);
+								AddSubItems(pBaseLabel, pMarkup);
 
-							bool hidden = ᐁ(cwa, pBaseLabel);
+							bool hidden = Filter(m_oDocContext, pBaseLabel);
 							pBaseLabel.Hidden = hidden;
-							ᐁ(pMarkup, hidden);
+							SetAnnotationFiltered(pMarkup, hidden);
 
 							// CachedNodeLocationIndex puts the rebuilt row back at its earlier
 							// position; a negative value appends it.
 							if(CachedNodeLocationIndex >= 0)
-								cvv.InsertAutoNode(CachedNodeLocationIndex, pBaseLabel);
+								tlView.InsertAutoNode(CachedNodeLocationIndex, pBaseLabel);
 							else
-								cvv.AddAutoNode(pBaseLabel);
+								tlView.AddAutoNode(pBaseLabel);
 
 							AddNestedChildNodes(pMarkup.GroupNesting.ChildNodes, pBaseLabel);
 							return;
@@ -539,10 +539,10 @@ namespace Mirilix.Framework.Tabs
 						ALabel pNewNode = CreateNode(pMarkup, true);
 						if(pNewNode != null)
 						{
-							bool hidden = Filter3(cwa, pMarkup);
+							bool hidden = Filter3(m_oDocContext, pMarkup);
 							pNewNode.Hidden = hidden;
-							ᐁ(pMarkup, hidden);
-							cvv.AddAutoNode(pNewNode);
+							SetAnnotationFiltered(pMarkup, hidden);
+							tlView.AddAutoNode(pNewNode);
 						}
 					}
 				}
@@ -590,14 +590,14 @@ namespace Mirilix.Framework.Tabs
 						};
 
 					if(CheckCreateGroupSubItems(pParentLabel.Tag as AnnotationMarkup))
-						ᐁ(pNewLabel2, item, pParentLabel.Tag as AnnotationMarkup, false);
+						AddGroupSubItems(pNewLabel2, item, pParentLabel.Tag as AnnotationMarkup, false);
 					else
 					{
 						var temp = pParentLabel.Tag as AnnotationMarkup;
 						// Columns for a grouped child's nesting come from its group parent.
 						if(temp.IsGroupedChild)
 							temp = temp.GroupParent as AnnotationMarkup;
-						ᐁ(pNewLabel2, temp);
+						AddSubItems(pNewLabel2, temp);
 					}
 					pParentLabel.AddChild(pNewLabel2);
 					AddNestedChildNodes(child, pNewLabel2, pExpandedHashes);
@@ -618,9 +618,9 @@ namespace Mirilix.Framework.Tabs
 					var pNode1 = FindNode(pMarkup);
 					// A leaf markup that still has a top-level row loses it, so the markup is not
 					// listed twice.
-					if(pNode1 != null && cvv.AutoNodes.Contains(pNode1))
+					if(pNode1 != null && tlView.AutoNodes.Contains(pNode1))
 					{
-						cvv.RemoveAutoNode(pNode1, false);
+						tlView.RemoveAutoNode(pNode1, false);
 					}
 					if(pMarkup != null)
 					{
@@ -632,7 +632,7 @@ namespace Mirilix.Framework.Tabs
 								NestingNode = item
 							};
 						pParentLabel.AddChild(pNewLabel);
-						ᐁ(pNewLabel, pMarkup);
+						AddSubItems(pNewLabel, pMarkup);
 
 						AnnotationMarkup[] replies = pMarkup.Replies;
 						foreach(var reply in replies)
@@ -655,11 +655,11 @@ namespace Mirilix.Framework.Tabs
 			pX = "";
 			pY = "";
 			string suffix = " " + APreferences.UnitsEnuToStringAbbreviated(APreferences.Keg.ApplicationUnits);
-			if((pMarkup.SupportedProperties & SupportedPropertyFlags.HasLayoutLocation) == SupportedPropertyFlags.HasLayoutLocation || pMarkup.IsGroupedParent)
+			if((pMarkup.SupportedProperties & AnnotationPropertyEnu.LayoutLocation) == AnnotationPropertyEnu.LayoutLocation || pMarkup.IsGroupedParent)
 			{
 				BBPointF p = pMarkup.LayoutLocation;
-				float x = UnitsManager.ConvertPointsToUnits(p.X);
-				float y = UnitsManager.ConvertPointsToUnits(p.Y);
+				float x = Redline.Core.UnitsManager.ConvertPointsToUnits(p.X);
+				float y = Redline.Core.UnitsManager.ConvertPointsToUnits(p.Y);
 
 				pX = x.ToString("0.0000") + suffix;
 				pY = y.ToString("0.0000") + suffix;
@@ -674,11 +674,11 @@ namespace Mirilix.Framework.Tabs
 			pWidth = "";
 			pHeight = "";
 			string suffix = " " + APreferences.UnitsEnuToStringAbbreviated(APreferences.Keg.ApplicationUnits);
-			if((pMarkup.SupportedProperties & SupportedPropertyFlags.HasLayoutSize) == SupportedPropertyFlags.HasLayoutSize || pMarkup.IsGroupedParent)
+			if((pMarkup.SupportedProperties & AnnotationPropertyEnu.LayoutSize) == AnnotationPropertyEnu.LayoutSize || pMarkup.IsGroupedParent)
 			{
 				BBSizeF p = pMarkup.LayoutSize;
-				float x = UnitsManager.ConvertPointsToUnits(p.Width);
-				float y = UnitsManager.ConvertPointsToUnits(p.Height);
+				float x = Redline.Core.UnitsManager.ConvertPointsToUnits(p.Width);
+				float y = Redline.Core.UnitsManager.ConvertPointsToUnits(p.Height);
 
 				pWidth = x.ToString("0.0000") + suffix;
 				pHeight = y.ToString("0.0000") + suffix;

@@ -50,8 +50,8 @@ namespace Mirilix.Framework.Tabs
             {
                 Redline.Core.OnColorUpdate += new DradeZa.Handler(OnColorUpdate);
 
-                Redline.Core.OnDocumentContextPageSwitch += new View.HandlerDocumentContext(OnDocumentContextPageSwitch);
-                Redline.Core.OnDocumentContextSwitch += new View.HandlerDocumentContext(OnDocumentContextSwitch);
+                Redline.Core.OnDocumentContextPageSwitch += new Mirilix.Framework.View.HandlerDocumentContext(OnDocumentContextPageSwitch);
+                Redline.Core.OnDocumentContextSwitch += new Mirilix.Framework.View.HandlerDocumentContext(OnDocumentContextSwitch);
 
 
                 // Subscribe for updates to the page set if the document closes.
@@ -72,7 +72,7 @@ namespace Mirilix.Framework.Tabs
 
             vScrollBarPageSet.Width = SystemInformation.VerticalScrollBarWidth;
             vScrollBarPageSet.MouseCaptureChanged += new EventHandler(vScrollBarPageSet_MouseCaptureChanged);
-            pageSetView.SetSetsTab(this, vScrollBarPageSet);
+            pageSetView.DoInit(this, vScrollBarPageSet);
 
             RefreshDisplay();
         }
@@ -101,12 +101,12 @@ namespace Mirilix.Framework.Tabs
         void OnUpdatedLocalFile(ADMSDocument pDocument, bool pSave)
         {
             // Queued instead of run inline; the bool returned by CheckForUpdateDMS is dropped.
-            Redline.Core.GetInvoker().BeginInvoke(new HandlerADMSDocumentBoolRetBool(pageSetView.PageSetBEXFile.CheckForUpdateDMS), new object[] { pDocument, pSave });
+            Redline.Core.GetInvoker().BeginInvoke(new Func<ADMSDocument, bool, bool>(pageSetView.PageSetBEXFile.CheckForUpdateDMS), new object[] { pDocument, pSave });
         }
 
         void OnLeftProject(object sender, EventArgs e)
         {
-            if (pageSetView.PageSetBEXFile.HasDMSDocument())
+            if (pageSetView.PageSetBEXFile.HasStudioDocuments())
             {
                 PageSetClose(true);
             }
@@ -157,7 +157,7 @@ namespace Mirilix.Framework.Tabs
                 // client coordinates so the view scrolls as if it got the event itself.
                 e = new MouseEventArgs(e.Button, e.Clicks, pagesetPoint.X, pagesetPoint.Y, e.Delta);
             }
-            pageSetView.OnMouseWheel(e);
+            pageSetView.GetMouseWheelInfoFromParent(e);
         }
         private void OnDocumentContextPageSwitch(DocumentContext pContext)
         {
@@ -717,7 +717,7 @@ namespace Mirilix.Framework.Tabs
 
         private void On_ContextMenuSelectAll(object sender, EventArgs e)
         {
-            pageSetView.PageSetBEXFile.SelectAllPages();
+            pageSetView.PageSetBEXFile.SelectAll();
             pageSetView.Invalidate();
         }
 
@@ -816,7 +816,7 @@ namespace Mirilix.Framework.Tabs
                 // DMS documents are checked for newer versions before the dialog shows the set.
                 pageSetView.PageSetBEXFile.CheckForUpdateDMS(true);
                 pageSetView.PageSetBEXFile.SaveCategoryStates();
-                oDialog.SetPageSetBEXFile(pageSetView.PageSetBEXFile);
+                oDialog.Init(pageSetView.PageSetBEXFile);
                 oDialog.ShowDialog(this);
                 pageSetView.PageSetBEXFile.m_bIsEditing = false;
                 RefreshDisplay();
@@ -870,7 +870,7 @@ namespace Mirilix.Framework.Tabs
             DialogResult bDialogResult = DialogResult.OK;
             pTemplate = string.Empty;
 
-            if (pageSetView.PageSetBEXFile.GetCategoryType() == PageSetBEXFile.CategoryType.Off
+            if (pageSetView.PageSetBEXFile.GetCategoryType() == PageSetBEXFile.CategoryType.None
                || WinPreferences.Keg.PageSetCategoriesDefaultDisplayTemplatesPrompt == false)
             {
                 return DialogResult.OK;
@@ -1020,7 +1020,7 @@ namespace Mirilix.Framework.Tabs
         {
             // Changes the selection on screen before printing, so the chosen pages stay selected
             // afterwards.
-            pageSetView.PageSetBEXFile.SelectAllPages();
+            pageSetView.PageSetBEXFile.SelectAll();
             pageSetView.Invalidate();
             OnContextMenuPrintPageSetDocuments();
         }

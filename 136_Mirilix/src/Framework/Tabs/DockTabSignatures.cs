@@ -505,8 +505,7 @@ namespace Mirilix.Framework.Tabs
                             DigitalSignature sigCert2 = doc2.DocCatalog.PermsDocMDP;
                             if (sigCert2 != null && sigCert2.IsCertification)
                             {
-                                WinSignatureProcessor oSigProcessor = Factory.Worker.GetSignatureProcessor() as WinSignatureProcessor;
-                                oSigProcessor.ShowCertificate(Handle, sigCert2);
+                                DradeZa.Signature.WinSignatureProcessor.ShowCertificate(Handle, sigCert2);
                             }
                         }
                     };
@@ -578,8 +577,7 @@ namespace Mirilix.Framework.Tabs
                             oNode.AddSubItem(
                                 new TLSubItemSignatureDetail(oSB.ToString(), () =>
                                     {
-                                        WinSignatureProcessor oSigProcessor = Factory.Worker.GetSignatureProcessor() as WinSignatureProcessor;
-                                        oSigProcessor.ShowCertificate(
+                                        DradeZa.Signature.WinSignatureProcessor.ShowCertificate(
                                             Redline.Core.ParentWindow.Handle,
                                             oDigSig);
                                     }
@@ -674,7 +672,7 @@ namespace Mirilix.Framework.Tabs
         private void InitializeComponent()
         {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(DockTabSignatures));
-            this.collapsePanelCertificate = new Mirilix.Framework.CollapsePanel();
+            this.collapsePanelCertificate = new Mirilix.Framework.Tabs.CollapsePanel();
             this.labelCertContactInfo = new System.Windows.Forms.Label();
             this.labelCertLocation = new System.Windows.Forms.Label();
             this.labelCertReason = new System.Windows.Forms.Label();
@@ -684,7 +682,7 @@ namespace Mirilix.Framework.Tabs
             this.labelCertName = new System.Windows.Forms.Label();
             this.labelCertStatus = new System.Windows.Forms.Label();
             this.pictureBoxCertImage = new System.Windows.Forms.PictureBox();
-            this.collapsePanelSignatures = new Mirilix.Framework.CollapsePanel();
+            this.collapsePanelSignatures = new Mirilix.Framework.Tabs.CollapsePanel();
             this.tlViewSignatures = new Mirilix.Utilities.GUI.TreeListView.TLView();
             this.collapsePanelCertificate.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.pictureBoxCertImage)).BeginInit();

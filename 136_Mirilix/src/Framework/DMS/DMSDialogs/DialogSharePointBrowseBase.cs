@@ -482,18 +482,18 @@ namespace Mirilix.Framework.DMS.DMSDialogs
                     // otherwise 1 is All.
                     if (this is DialogSharePointOpen)
                     {
-                        if (m_oDMSSharePoint.DMSFilterType == DMSFileFilterType.All)
+                        if (m_oDMSSharePoint.DownloadFileFilter == DMSFileFilterType.All)
                         {
                             comboBoxFileType.SelectedIndex = 2;
                         }
-                        else if (m_oDMSSharePoint.DMSFilterType == DMSFileFilterType.Image)
+                        else if (m_oDMSSharePoint.DownloadFileFilter == DMSFileFilterType.Image)
                         {
                             comboBoxFileType.SelectedIndex = 1;
                         }
                     }
                     else
                     {
-                        if (m_oDMSSharePoint.DMSFilterType == DMSFileFilterType.All)
+                        if (m_oDMSSharePoint.DownloadFileFilter == DMSFileFilterType.All)
                             comboBoxFileType.SelectedIndex = 1;
                     }
                 }
@@ -1032,13 +1032,13 @@ namespace Mirilix.Framework.DMS.DMSDialogs
                 {
                     //defaults to "PDF Files (*.pdf;*.bex)"
                     APreferences.Keg.DMSSharePointDefaultFileFilterPDF = true;
-                    m_oDMSSharePoint.DMSFilterType = DMSFileFilterType.PDF;
+                    m_oDMSSharePoint.DownloadFileFilter = DMSFileFilterType.PDF;
                 }
                 else if (this is DialogSharePointSaveAs || comboBoxFileType.SelectedIndex == 2)
                 {
                     //defaults to "All Files (*.*)"
                     APreferences.Keg.DMSSharePointDefaultFileFilterPDF = false;
-                    m_oDMSSharePoint.DMSFilterType = DMSFileFilterType.All;
+                    m_oDMSSharePoint.DownloadFileFilter = DMSFileFilterType.All;
                 }
             }
         }
@@ -1128,7 +1128,7 @@ namespace Mirilix.Framework.DMS.DMSDialogs
                             // path but doesn't know the total domain path, so we need to put this in of the document
                             // checkin history
 
-                            string userDomain = m_oDMSSharePoint.UserDomainPath;
+                            string userDomain = m_oDMSSharePoint.Domain;
 
                             // If we don't have the userDomain, but do have a "lastModifiedBy" field that has a domain,
                             // we break out the domain from it
@@ -1146,7 +1146,7 @@ namespace Mirilix.Framework.DMS.DMSDialogs
                             // First tries the login name with the domain; if that fails, compares
                             // against the full display name, which is looked up once and kept on
                             // the DMS object.
-                            if (m_oDMSSharePoint.IsMe(m_oDMSSharePoint.LoginName, userDomain, checkoutName))
+                            if (m_oDMSSharePoint.MirilixLoginMatches(m_oDMSSharePoint.UserName, userDomain, checkoutName))
                             {
                                 // State image 1 means "checked out to me" and 0 means "locked by
                                 // another user". These indices match the order in which images are
@@ -1161,11 +1161,11 @@ namespace Mirilix.Framework.DMS.DMSDialogs
                                     if(m_oDMSSharePoint.ClaimsAuthenticationType && !m_oDMSSharePoint.DMSConfig.ClaimsSupported)
                                     {
                                         //if the user's login user
-                                        m_oDMSSharePoint.MyRealName = m_oDMSSharePoint.LoginName;
+                                        m_oDMSSharePoint.MyRealName = m_oDMSSharePoint.UserName;
                                     }
                                     else
                                     {
-                                        m_oDMSSharePoint.GetMyFullName(m_oDMSSharePoint.LoginName, userDomain);
+                                        m_oDMSSharePoint.SetRealLoggedOnUser(m_oDMSSharePoint.UserName, userDomain);
                                     }
                                 }
 
@@ -1296,7 +1296,7 @@ namespace Mirilix.Framework.DMS.DMSDialogs
                 // called with null, and a null result is reported below.
                 try //Some sites don't have certain libraries related to them, and the exception breaks
                 {
-                    libraryItems = m_oDMSSharePoint.QueryLibraryItemCollectionData(true);
+                    libraryItems = m_oDMSSharePoint.GetListCollection(true);
                 }
                 catch
                 {
@@ -1397,16 +1397,16 @@ namespace Mirilix.Framework.DMS.DMSDialogs
                         m_oDMSSharePoint.GetAllColumnsForDocumentLibrary(m_dictSiteLibraries[m_sSelectedDocumentLibrary], m_sSelectedDocumentLibrary, m_dictSiteLibrariesLowercase);
                     }
                     m_lCacheRows =
-                        m_oDMSSharePoint.GetDataCollectionFromQueryResult(m_dictSiteLibraries[m_sSelectedDocumentLibrary], true,
+                        m_oDMSSharePoint.GetFileFolderInfo(m_dictSiteLibraries[m_sSelectedDocumentLibrary], true,
                         m_sLibraryFolderCache, null, null, null);
 
                     // Add throws if the key already exists. This branch is reached only when the
                     // key is missing, so it does not throw here.
                     m_dictDataNodesLibraryCache.Add(m_sLibraryFolderCache, m_lCacheRows);
-                    this.m_dictLibraryFilterCache.Add(m_sLibraryFolderCache, m_oDMSSharePoint.DMSFilterType);
+                    this.m_dictLibraryFilterCache.Add(m_sLibraryFolderCache, m_oDMSSharePoint.DownloadFileFilter);
                 }
 
-                this.m_dtableCacheRows = m_oDMSSharePoint.CreateDataTableFromRows(m_lCacheRows, m_sLibraryFolderCache);
+                this.m_dtableCacheRows = m_oDMSSharePoint.GetTableFromDataSet(m_lCacheRows, m_sLibraryFolderCache);
 
                 // Must run after m_dtableCacheRows is set, because it reads the libraryFolder
                 // value of the first row.
@@ -1440,7 +1440,7 @@ namespace Mirilix.Framework.DMS.DMSDialogs
                 // intentional.
                 if (comboBoxFileType.SelectedIndex == comboBoxFileType.Items.Count - 1) //use All Files from dialog
                 {
-                    m_oDMSSharePoint.DMSFilterType = DMSFileFilterType.All;
+                    m_oDMSSharePoint.DownloadFileFilter = DMSFileFilterType.All;
 
                     if (m_sSelectedDocumentLibrary != null &&
                         m_dictLibraryFilterCache.ContainsKey(m_sSelectedDocumentLibrary) &&
@@ -1451,7 +1451,7 @@ namespace Mirilix.Framework.DMS.DMSDialogs
                 }
                 else if (comboBoxFileType.Items.Count > 2 && comboBoxFileType.SelectedIndex == 1) //use Image Files
                 {
-                    m_oDMSSharePoint.DMSFilterType = DMSFileFilterType.Image;
+                    m_oDMSSharePoint.DownloadFileFilter = DMSFileFilterType.Image;
 
                     if (m_sSelectedDocumentLibrary != null &&
                         m_dictLibraryFilterCache.ContainsKey(m_sSelectedDocumentLibrary) &&
@@ -1463,7 +1463,7 @@ namespace Mirilix.Framework.DMS.DMSDialogs
                 }
                 else
                 {
-                    m_oDMSSharePoint.DMSFilterType = DMSFileFilterType.PDF;
+                    m_oDMSSharePoint.DownloadFileFilter = DMSFileFilterType.PDF;
 
                     if (m_sSelectedDocumentLibrary != null &&
                         m_dictLibraryFilterCache.ContainsKey(m_sSelectedDocumentLibrary))
@@ -1493,12 +1493,12 @@ namespace Mirilix.Framework.DMS.DMSDialogs
                 if (!string.IsNullOrEmpty(m_sSelectedDocumentLibrary))
                 {
                     m_lCacheRows =
-                        m_oDMSSharePoint.GetDataCollectionFromQueryResult(m_dictSiteLibraries[m_sSelectedDocumentLibrary], true,
+                        m_oDMSSharePoint.GetFileFolderInfo(m_dictSiteLibraries[m_sSelectedDocumentLibrary], true,
                         m_sLibraryFolderCache, null, null, null);
                     m_dictDataNodesLibraryCache[m_sLibraryFolderCache] = m_lCacheRows;
-                    m_dictLibraryFilterCache[m_sLibraryFolderCache] = m_oDMSSharePoint.DMSFilterType;
+                    m_dictLibraryFilterCache[m_sLibraryFolderCache] = m_oDMSSharePoint.DownloadFileFilter;
 
-                    m_dtableCacheRows = m_oDMSSharePoint.CreateDataTableFromRows(m_lCacheRows, m_sLibraryFolderCache);
+                    m_dtableCacheRows = m_oDMSSharePoint.GetTableFromDataSet(m_lCacheRows, m_sLibraryFolderCache);
                     m_dictDataCache.Clear();
                     m_dictDataCache.Add(m_sLibraryFolderCache, m_dtableCacheRows);
                 }
@@ -1677,12 +1677,12 @@ namespace Mirilix.Framework.DMS.DMSDialogs
                     }
                     else
                     {
-                        this.m_lCacheRows = m_oDMSSharePoint.GetDataCollectionFromQueryResult(
+                        this.m_lCacheRows = m_oDMSSharePoint.GetFileFolderInfo(
                             m_dictSiteLibraries[m_sSelectedDocumentLibrary], true, m_sLibraryFolderCache, null, null, null);
                         this.m_dictDataNodesLibraryCache[m_sLibraryFolderCache] = m_lCacheRows;
-                        this.m_dictLibraryFilterCache[m_sLibraryFolderCache] = m_oDMSSharePoint.DMSFilterType;
+                        this.m_dictLibraryFilterCache[m_sLibraryFolderCache] = m_oDMSSharePoint.DownloadFileFilter;
 
-                        this.m_dtableCacheRows = m_oDMSSharePoint.CreateDataTableFromRows(m_lCacheRows, m_sLibraryFolderCache);
+                        this.m_dtableCacheRows = m_oDMSSharePoint.GetTableFromDataSet(m_lCacheRows, m_sLibraryFolderCache);
                         this.m_dictDataCache.Add(this.LibraryFolder, m_dtableCacheRows);
                     }
                     EvalDocLibraryPath();

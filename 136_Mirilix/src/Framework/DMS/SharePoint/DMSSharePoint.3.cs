@@ -17,6 +17,7 @@ using Mirilix.Framework.DMS;
 using Mirilix.Framework.DMS.DMSDialogs;
 using Mirilix.Framework.Dialogs;
 using Mirilix.Framework.DMS.SharePoint.SoapSupport;
+using WebUtilInfo = Mirilix.Utilities.WebUtilInfo;
 
 namespace Mirilix.Framework.DMS.SharePoint
 {
@@ -101,7 +102,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                 saveAsDialog.FileName = Path.GetFileName(pNewFileName);
                 // The filter is remembered so that a Custom filter set for this dialog can be
                 // restored afterwards. Any other filter change made here stays in effect.
-                DMSFileFilterType previousFilter = pDMS.GetFileFilterType();
+                DMSFileFilterType previousFilter = pDMS.DownloadFileFilter;
                 string extension = string.Empty;
                 try
                 {
@@ -111,14 +112,14 @@ namespace Mirilix.Framework.DMS.SharePoint
                     // active All filter, switch the dialog to show all files.
                     if (pDMSFileFilter == DMSFileFilterType.Custom && !string.IsNullOrEmpty(extension))
                     {
-                        pDMS.SetFileFilterType(DMSFileFilterType.Custom);
-                        pDMS.cds = extension.ToLower().Trim('.');
+                        pDMS.DownloadFileFilter = DMSFileFilterType.Custom;
+                        pDMS.m_oDownloadFileFilterString = extension.ToLower().Trim('.');
                         saveAsDialog.SetFilesFilter(extension);
                     }
-                    else if (extension.ToLower() != ".pdf" || pDMS.GetFileFilterType() == DMSFileFilterType.All)
+                    else if (extension.ToLower() != ".pdf" || pDMS.DownloadFileFilter == DMSFileFilterType.All)
                     {
                         saveAsDialog.SetFilesFilter(1);
-                        pDMS.SetFileFilterType(DMSFileFilterType.All);
+                        pDMS.DownloadFileFilter = DMSFileFilterType.All;
                     }
                 }
                 catch
@@ -142,9 +143,9 @@ namespace Mirilix.Framework.DMS.SharePoint
 
                 // A Custom filter applies only to this dialog and is reset so that later dialogs
                 // use the previous filter.
-                if (pDMS.GetFileFilterType() == DMSFileFilterType.Custom)
+                if (pDMS.DownloadFileFilter == DMSFileFilterType.Custom)
                 {
-                    pDMS.SetFileFilterType(previousFilter);
+                    pDMS.DownloadFileFilter = previousFilter;
                 }
 
                 if (result == DialogResult.OK)
@@ -163,9 +164,9 @@ namespace Mirilix.Framework.DMS.SharePoint
                         // The folder is stored in preferences only for configurations that have a
                         // config index. A configuration without one keeps the folder only in
                         // memory.
-                        if (pDMSConfig.GetConfigIndex() != -1)
+                        if (pDMSConfig.ID != -1)
                         {
-                            APreferences.Keg.DMSItemLastAccessedFolderSet(pDMSConfig.GetConfigIndex(), pDMSConfig.LastAccessedFolder);
+                            APreferences.Keg.DMSItemLastAccessedFolderSet(pDMSConfig.ID, pDMSConfig.LastAccessedFolder);
                         }
                     }
 
@@ -174,7 +175,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                     // digits is kept, so "a.docx" stays as typed while "a.x" becomes "a.x.pdf".
                     if (!string.IsNullOrEmpty(extension) && !saveAsDialog.FileName.ToLower().EndsWith(extension.ToLower()))
                     {
-                        if (pDMS.GetFileFilterType() == DMSFileFilterType.Custom || pDMS.GetFileFilterType() == DMSFileFilterType.PDF)
+                        if (pDMS.DownloadFileFilter == DMSFileFilterType.Custom || pDMS.DownloadFileFilter == DMSFileFilterType.PDF)
                         {
                             saveAsDialog.FileName = saveAsDialog.FileName.TrimEnd('.') + extension;
                         }
@@ -219,7 +220,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                         return DialogResult.Cancel;
                     }
 
-                    string localFilePath = pDMS.GetLocalFilePath(libraryFolder, saveAsDialog.FileName);
+                    string localFilePath = pDMS.GetLocalDraftPath(libraryFolder, saveAsDialog.FileName);
                     string localFolder = Path.GetDirectoryName(localFilePath);
                     // When the target is the document's current local file, the existing server
                     // document is checked out and reused, so no new document object is created.
@@ -247,7 +248,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                     if (fileExists)
                     {
                         pDMSDocument = new DMSSharePointDocument(pDMS, checkoutState, localFilePath, libraryFolder, true);
-                        if (checkoutState == ADMSCheckoutState.CheckedIn)
+                        if (checkoutState == ADMSCheckoutState.None)
                         {
                             if (pDMS.CheckOutDocument((DMSSharePointDocument)pDMSDocument, true, false, false))
                             {
@@ -390,8 +391,8 @@ namespace Mirilix.Framework.DMS.SharePoint
         {
             // This clears the file-row cache used by OpenFile, so the next open asks the server
             // for the checkout state again.
-            this.cea.Clear();
-            this.ceb = null;
+            this.m_asDocLibraryCurrentContents.Clear();
+            this.m_oDocLibraryCurrentContentsXmlNodeList = null;
             this.m_oDMSConfig.DMSFactory.CacheListsFlag = false;
         }
         #endregion
@@ -458,9 +459,9 @@ namespace Mirilix.Framework.DMS.SharePoint
                 ADMSCheckoutState checkoutState = ADMSCheckoutState.None;
                 // Rows cached by a previous multi-file query provide only the modified time. In
                 // that case checkoutState stays None and no server round trip is made.
-                if (cea.ContainsKey(pFilePath))
+                if (m_asDocLibraryCurrentContents.ContainsKey(pFilePath))
                 {
-                    DataRow fileData = cea[pFilePath];
+                    DataRow fileData = m_asDocLibraryCurrentContents[pFilePath];
                     string lastModified = (string)fileData[SP_DATA_LAST_MODIFIED];
                     DateTime.TryParse(lastModified, out onlineLastModifiedDateTime);
                 }
@@ -470,7 +471,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                     checkoutState = GetCheckedOutState(pFilePath, libraryFolder, out onlineLastModifiedDateTime, out fileExists);
                 }
 
-                string strLocalFileName = GetLocalFilePath(libraryFolder, Path.GetFileName(pFilePath));
+                string strLocalFileName = GetLocalDraftPath(libraryFolder, Path.GetFileName(pFilePath));
                 bool localFileIsCurrent = false;
                 // A local copy is reused only when it is not older than the server copy. Otherwise
                 // it is downloaded again.
@@ -484,7 +485,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                 string sErrorMessage = string.Empty;
                 // An already open document is returned as is, with the default open result. No
                 // download or checkout happens for it.
-                if (TryGetOpenDocument(documentKey, strLocalFileName, out pDocument))
+                if (IsDocumentOpen(documentKey, strLocalFileName, out pDocument))
                 {
                     pSharePointDocument = (DMSSharePointDocument)pDocument.DMSDocument;
                     dore = default(Documents.DocumentOpenResultEnu);
@@ -495,7 +496,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                 {
                     bOkToCheckout = true;
                 }
-                else if (ᐎ)
+                else if (m_bDownloadFilesSilently)
                 {
                     if (!DownloadFile(strLocalFileName, pFilePath, onlineLastModifiedDateTime))
                     {
@@ -566,7 +567,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                                 return;
                             }
                         }
-                        else if (checkoutState == ADMSCheckoutState.CheckedIn)
+                        else if (checkoutState == ADMSCheckoutState.None)
                         {
                             // Only a checked-in file is checked out here. Its modified date is
                             // synced so the local copy matches the version being locked. A failed
@@ -645,18 +646,18 @@ namespace Mirilix.Framework.DMS.SharePoint
                 bool bCancelled;
                 if (result == DialogResult.OK)
                 {
-                    CheckInFile(pSharePointDocument, closeDialog.CheckInComments, true, out bCancelled, false, -1);
+                    UploadFile(pSharePointDocument, closeDialog.CheckInComments, true, out bCancelled, false, -1);
                 }
                 else if (result == DialogResult.Retry)
                 {
-                    if (CheckInFile(pSharePointDocument, closeDialog.CheckInComments, true, out bCancelled, false, -1))
+                    if (UploadFile(pSharePointDocument, closeDialog.CheckInComments, true, out bCancelled, false, -1))
                     {
                         CheckOutDocument(pSharePointDocument, false, false, true);
                     }
                 }
                 else if (result == DialogResult.Ignore)
                 {
-                    if (UndoCheckOut(pSharePointDocument, false))
+                    if (UndoCheckOutFile(pSharePointDocument, false))
                     {
                         try
                         {
@@ -719,9 +720,9 @@ namespace Mirilix.Framework.DMS.SharePoint
 
                         if (commentsDialog.ShowDialog(ParentForm) == DialogResult.OK)
                         {
-                            if (CheckInFile(pSharePointDocument, commentsDialog.CheckinComments, false, out pCancelled, false, -1))
+                            if (UploadFile(pSharePointDocument, commentsDialog.CheckinComments, false, out pCancelled, false, -1))
                             {
-                                ᐋ = false;
+                                m_bDidShowValidateMarksPrompt = false;
                                 // Keeping the file checked out means checking it in and then
                                 // checking it out again. A failure here is only logged, because
                                 // the check-in has already succeeded and the method still returns
@@ -738,7 +739,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                         return false;
                     }
 
-                    return CheckInFile(pSharePointDocument, null, false, out pCancelled, false, -1);
+                    return UploadFile(pSharePointDocument, null, false, out pCancelled, false, -1);
                 }
                 catch (Exception ex)
                 {
@@ -789,7 +790,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                     return true;
                 }
 
-                if (fileExists && checkoutState == ADMSCheckoutState.CheckedIn)
+                if (fileExists && checkoutState == ADMSCheckoutState.None)
                 {
                     // The local copy is refreshed only when the server copy is newer. This keeps
                     // the checked-out working file at the same version the server will lock.
@@ -814,7 +815,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                     {
                         try
                         {
-                            bResult = cee.CheckOutFile(pSharePointDocument.RemoteFileName, "false", lastModified);
+                            bResult = m_oLockedRequestListsSvc.CheckOutFile(pSharePointDocument.RemoteFileName, "false", lastModified);
                         }
                         catch (Exception ex)
                         {
@@ -957,42 +958,42 @@ namespace Mirilix.Framework.DMS.SharePoint
                 string userAgentString = (APreferences.Keg.DMSSharePointUseDefaultUserAgent ? null : WebUtilInfo.GetUserAgentString(false));
 
                 // The credential branches are tried in order, and the first match wins. The order
-                // is: credentials with cdt, a certificate, default Windows credentials,
+                // is: credentials with m_oClaimsCookieCollection, a certificate, default Windows credentials,
                 // credentials with a domain, and finally a plain user name and password.
-                if (cdj && cdt != null)
+                if (m_bFormAuth && m_oClaimsCookieCollection != null)
                 {
                     webSuccess = WebUtil.DownloadFile(pServerpath, null, -1, 
 						ref errorMessage, ref responseInfo, fileStream, true, false, -1, iTimeout, 
-                        new NetworkCredential(cdf, cdg), this.cdt, null,
-                        cdk, userAgentString);
+                        new NetworkCredential(m_oUserName, m_oPassword), this.m_oClaimsCookieCollection, null,
+                        m_bOpenConnectionDialog, userAgentString);
                 }
-                else if (cdm && GetCertificateFile() != null)
+                else if (m_bCertAuth && Certificates != null)
                 {
                     webSuccess = WebUtil.DownloadFile(pServerpath, null, -1, 
 						ref errorMessage, ref responseInfo, fileStream, true, false, -1, iTimeout, 
-                        null, null, GetCertificateFile(), cdk, 
+                        null, null, Certificates, m_bOpenConnectionDialog, 
                         userAgentString);
                 }
-                else if (cdi)
+                else if (b_oInitialIntegratedLogin)
                 {
                     webSuccess = WebUtil.DownloadFile(pServerpath, null, -1, 
 						ref errorMessage, ref responseInfo, fileStream, true, false, -1, iTimeout,
                         CredentialCache.DefaultCredentials, null, null,
-                        cdk, userAgentString);
+                        m_bOpenConnectionDialog, userAgentString);
                 }
-                else if (!string.IsNullOrEmpty(cdh))
+                else if (!string.IsNullOrEmpty(m_oDomain))
                 {
                     webSuccess = WebUtil.DownloadFile(pServerpath, null, -1, 
 						ref errorMessage, ref responseInfo, fileStream, true, false, -1, iTimeout, 
-                        new NetworkCredential(cdf, cdg, cdh), 
-                        null, null, cdk, userAgentString);
+                        new NetworkCredential(m_oUserName, m_oPassword, m_oDomain), 
+                        null, null, m_bOpenConnectionDialog, userAgentString);
                 }
                 else
                 {
                     webSuccess = WebUtil.DownloadFile(pServerpath, null, -1, 
 						ref errorMessage, ref responseInfo, fileStream, true, false, -1, iTimeout, 
-                        new NetworkCredential(cdf, cdg), null, null, 
-                        cdk, userAgentString);
+                        new NetworkCredential(m_oUserName, m_oPassword), null, null, 
+                        m_bOpenConnectionDialog, userAgentString);
                 }
 				// The stream must be closed before the existence check and before the last-write
 				// time is set, because the file is still open for writing until then.

@@ -16,6 +16,7 @@ using DradeZa.Util;
 using Mirilix.Utilities;
 using Mirilix.Core.Utilities;
 using System.Web.Services.Protocols;
+using WebUtilInfo = Mirilix.Utilities.WebUtilInfo;
 
 namespace Mirilix.Framework.DMS.SharePoint
 {
@@ -194,8 +195,8 @@ namespace Mirilix.Framework.DMS.SharePoint
             try
             {
                 string sDirFromSite = string.Empty;
-                if (pSharePointUrl.StartsWith(this.cdc, StringComparison.OrdinalIgnoreCase))
-                    sDirFromSite = Path.GetDirectoryName(pSharePointUrl.Substring(this.cdc.Length));
+                if (pSharePointUrl.StartsWith(this.m_oSite, StringComparison.OrdinalIgnoreCase))
+                    sDirFromSite = Path.GetDirectoryName(pSharePointUrl.Substring(this.m_oSite.Length));
                 if (string.IsNullOrEmpty(sDirFromSite))
                     return sDirFromSite;
                 return sDirFromSite.Trim(new char[] { '\\' }).Replace("\\", "/");
@@ -224,7 +225,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                 // case-sensitive.
                 if (pFilePath.StartsWith(this.LocalDraftsFolder))
                 {
-                    ADMSDocument dmsDoc = DMSManager.Get().FindDocumentByLocalPath(pFilePath);
+                    ADMSDocument dmsDoc = DMSManager.Get().FindADMSDocument(pFilePath);
                     if (dmsDoc != null)
                     {
                         // the document is already known, so activate it rather than opening it again
@@ -238,7 +239,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 
                     // Strips the scheme from the site root and uses '\' so it can be compared with
                     // the local folder path.
-                    string sNetBase = this.cdc.Replace("https://", "").Replace("http://", "").Replace("/", "\\").Trim(delims);
+                    string sNetBase = this.m_oSite.Replace("https://", "").Replace("http://", "").Replace("/", "\\").Trim(delims);
 
                     if (sOnlineFolder.StartsWith(sNetBase))
                     {
@@ -246,7 +247,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                         sOnlineFolder = sOnlineFolder.Replace(sNetBase, "").Trim(delims);
                         DateTime onlineLastModifiedDateTime;
 
-                        string sRemoteFileName = SpPathCombine(new String[] { this.cdc, sOnlineFolder, Path.GetFileName(pFilePath) });
+                        string sRemoteFileName = SpPathCombine(new String[] { this.m_oSite, sOnlineFolder, Path.GetFileName(pFilePath) });
                         bool isOnline;
                         
                         // isOnline tells whether the remote file was found; without it no document
@@ -483,10 +484,10 @@ namespace Mirilix.Framework.DMS.SharePoint
                     return null;
 
                 string filename = Path.GetFileName(FilePathToUpload);
-                string sFolder = Folder.GetRemotePath();
-                string sFolderPath = Folder.GetLibraryPath();
+                string sFolder = Folder.ServerPath;
+                string sFolderPath = Folder.ParentPath;
                 string sNewRemoteFileName = SpPathCombine(new String[] { sFolder, filename });
-                string sNewLocalFileName = this.GetLocalFileName(sFolderPath, filename);
+                string sNewLocalFileName = this.GetLocalDraftPath(sFolderPath, filename);
 
                 // check for duplicates in Remote
                 if (Folder.FileExists(filename))
@@ -520,7 +521,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                             // check-in sends it to the server.
                             File.Copy(System.IO.Path.GetFullPath(FilePathToUpload), returnDMSDoc.LocalFileName, true);
                             bool success;
-                            this.CheckIn(returnDMSDoc, String.Empty, false, out success, false, -1);
+                            this.UploadFile(returnDMSDoc, String.Empty, false, out success, false, -1);
                             if (success)
                                 return returnDMSDoc;
                             return null;
@@ -554,9 +555,9 @@ namespace Mirilix.Framework.DMS.SharePoint
                     // from the document's local file.
                     File.Copy(sFromPath, sToPath, true);
 
-                    DMSSharePointDocument returnDMSDoc = new DMSSharePointDocument(this, ADMSCheckoutState.None, sNewLocalFileName, Folder.GetLibraryPath(), true);
+                    DMSSharePointDocument returnDMSDoc = new DMSSharePointDocument(this, ADMSCheckoutState.None, sNewLocalFileName, Folder.ParentPath, true);
                     bool success;
-                    this.CheckIn(returnDMSDoc, String.Empty, false, out success, false, -1);
+                    this.UploadFile(returnDMSDoc, String.Empty, false, out success, false, -1);
                     if (success)
                         return returnDMSDoc;
                     else
@@ -584,8 +585,8 @@ namespace Mirilix.Framework.DMS.SharePoint
             DMSSharePointFolder SharePointFolder = pParentDMSFolder as DMSSharePointFolder;
             if (SharePointFolder != null)
             {
-                string sNewFolder = SpPathCombine(new String[] { SharePointFolder.GetRemotePath(), pSubFolder });
-                string sNewCleanFolder = SpPathCombine(new String[] { SharePointFolder.GetLibraryPath(), pSubFolder });
+                string sNewFolder = SpPathCombine(new String[] { SharePointFolder.ServerPath, pSubFolder });
+                string sNewCleanFolder = SpPathCombine(new String[] { SharePointFolder.ParentPath, pSubFolder });
 
                 bool alreadyExists;
                 // The folder object is only returned when the server folder was created; with
@@ -609,20 +610,20 @@ namespace Mirilix.Framework.DMS.SharePoint
 
             // CAML query - the Xml this web service method returned
             string sCallerLogID;
-            List<XmlNode> versionCollectionNodeXml = this.GetCheckedOutDocCachedOnly(null, FolderToBrowse.GetLibraryPath(), out sCallerLogID, false, arExunts);
+            List<XmlNode> versionCollectionNodeXml = this.GetCheckedOutDocCachedOnly(null, FolderToBrowse.ParentPath, out sCallerLogID, false, arExunts);
             if (versionCollectionNodeXml == null)
                 return null;
 
-            DataTable dataTable = this.BuildDataTable(versionCollectionNodeXml, FolderToBrowse.GetListPath());
+            DataTable dataTable = this.BuildDataTable(versionCollectionNodeXml, FolderToBrowse.RelativeDocumentLibraryName);
 
             List<ADMSDocument> sharePointDocumentList = new List<ADMSDocument>();
             foreach (DataRow rowDealingData in dataTable.Rows)
             {
                 string filename = (string)rowDealingData[SP_DATA_DOCUMENT_NAME];
-                string sPath = SpPathCombine(new String[] { FolderToBrowse.GetRemotePath(), filename });
+                string sPath = SpPathCombine(new String[] { FolderToBrowse.ServerPath, filename });
                 // Dictionary-style Add would throw on a path already cached, which ends the
                 // caching for this folder.
-                this.cea.Add(sPath, rowDealingData);
+                this.m_asDocLibraryCurrentContents.Add(sPath, rowDealingData);
             }
 
             if (sharePointDocumentList.Count > 0)
@@ -635,11 +636,11 @@ namespace Mirilix.Framework.DMS.SharePoint
         {
             // CAML query - the Xml this web service method returned
             string sCallerLogID;
-            List<XmlNode> versionCollectionNodeXml = this.GetCheckedOutDocCachedOnly(null, pFolderToBrowse.GetLibraryPath(), out sCallerLogID, false, null);
+            List<XmlNode> versionCollectionNodeXml = this.GetCheckedOutDocCachedOnly(null, pFolderToBrowse.ParentPath, out sCallerLogID, false, null);
             if (versionCollectionNodeXml == null)
                 return null;
 
-            DataTable dataTable = this.BuildDataTable(versionCollectionNodeXml, pFolderToBrowse.GetListPath());
+            DataTable dataTable = this.BuildDataTable(versionCollectionNodeXml, pFolderToBrowse.RelativeDocumentLibraryName);
 
             List<ADMSDocument> sharePointDocumentList = new List<ADMSDocument>();
             // dataTable Rows are not API objects, just collections of data
@@ -660,8 +661,8 @@ namespace Mirilix.Framework.DMS.SharePoint
                     {
                         if (string.IsNullOrEmpty(filterBex) || extn.Equals(filterBex, StringComparison.OrdinalIgnoreCase) || extn.Equals(filterBexNoDot, StringComparison.OrdinalIgnoreCase))
                         {
-                            string sPath = SpPathCombine(new String[] { pFolderToBrowse.GetRemotePath(), filename });
-                            this.GetLocalFileName(pFolderToBrowse.GetLibraryPath(), filename);
+                            string sPath = SpPathCombine(new String[] { pFolderToBrowse.ServerPath, filename });
+                            this.GetLocalDraftPath(pFolderToBrowse.ParentPath, filename);
 
                             // An open document's object is reused before a new lookup is made.
                             Document document = Redline.Core.Documents.GetActiveAndInactiveDocument(sPath);
@@ -687,11 +688,11 @@ namespace Mirilix.Framework.DMS.SharePoint
         {
             // CAML query - the Xml this web service method returned
             string sCallerLogID;
-            List<XmlNode> versionCollectionNodeXml = this.GetCheckedOutDocCachedOnly(null, pFolderToBrowse.GetLibraryPath(), out sCallerLogID, false, null);
+            List<XmlNode> versionCollectionNodeXml = this.GetCheckedOutDocCachedOnly(null, pFolderToBrowse.ParentPath, out sCallerLogID, false, null);
             if (versionCollectionNodeXml == null)
                 return null;
 
-            DataTable dataTable = this.BuildDataTable(versionCollectionNodeXml, pFolderToBrowse.GetListPath());
+            DataTable dataTable = this.BuildDataTable(versionCollectionNodeXml, pFolderToBrowse.RelativeDocumentLibraryName);
 
             List<ADMSFolder> sharePointFolderList = new List<ADMSFolder>();
             // dataTable Rows are not API objects, just collections of data
@@ -700,7 +701,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                 if ((string)rowDealingData[DMSSharePoint.SP_DATA_IS_SUBFOLDER] == DMSSharePoint.SP_DATA_YES)
                 {
                     string sSubfolderName = (string)rowDealingData[DMSSharePoint.SP_DATA_DOCUMENT_NAME];
-                    sharePointFolderList.Add(new DMSSharePointFolder(this, pFolderToBrowse.GetRemotePath() + "/" + sSubfolderName));
+                    sharePointFolderList.Add(new DMSSharePointFolder(this, pFolderToBrowse.ServerPath + "/" + sSubfolderName));
                 }
             }
 
@@ -712,7 +713,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 
         internal bool FileExistsInFolder(DMSSharePointFolder FolderToBrowse, string filename)
         {
-            string sNewFolder = DMSSharePoint.SpPathCombine(new String[] { FolderToBrowse.GetRemotePath(), filename });
+            string sNewFolder = DMSSharePoint.SpPathCombine(new String[] { FolderToBrowse.ServerPath, filename });
             return this.DMSSharePointOpenQuery(sNewFolder, false);
         }
         #endregion Folder Access

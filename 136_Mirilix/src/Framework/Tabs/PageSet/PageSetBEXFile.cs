@@ -22,6 +22,8 @@ using DradeZa.Dependencies;
 using DradeZa.Util;
 using Mirilix.Properties;
 using Mirilix.Utilities;
+using DocumentOpenResultEnu = DradeZa.Documents.DocumentOpenResultEnu;
+using Win32Util = Mirilix.Core.Utilities.Win32Util;
 
 namespace Mirilix.Framework.Tabs.PageSet
 {
@@ -1144,7 +1146,7 @@ namespace Mirilix.Framework.Tabs.PageSet
          }
       }
 
-      private void RebuildPageSetList( bool pShowProgress )
+      internal void RebuildPageSetList( bool pShowProgress )
       {
          // When a dialog is already showing, for example while loading, the rebuild runs directly
          // on the current worker.
@@ -1505,7 +1507,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                      }
                      else
                      {
-                        pCurrent.SetPageSetStack( subHitItems );
+                        pCurrent.SetStack( subHitItems );
                         subHitItems.Clear();
 
                         // Items of a collapsed category put y back at the header's bottom, so
@@ -2623,7 +2625,7 @@ namespace Mirilix.Framework.Tabs.PageSet
 
          foreach( PageSetDocument psd in mPageSetDocuments )
          {
-            if( psd.IsStudioDocument() )
+            if( psd.IsStudioProject() )
                return true;
          }
          return false;
@@ -2791,7 +2793,7 @@ namespace Mirilix.Framework.Tabs.PageSet
             }
 
             if( mIsNewerVersion && mPageSetView != null )
-               mPageSetView.BeginInvoke( new Handler( mPageSetView.ShowNewerVersionWarning ) );
+               mPageSetView.BeginInvoke( new Handler( mPageSetView.NotifyOfSetFileVersionMismatch ) );
          }
          catch( Exception e )
          {
@@ -3971,7 +3973,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                   }
 
                   mProgressDialog.Message = string.Format( "{0} {1}...", Resources.StrOpening, Path.GetFileName( dmsDocument.RemoteFilePath ) );
-                  PageSetDocument pageSetDocument = PageSetDocument.CreatePageSetDocument( this, dmsDocument );
+                  PageSetDocument pageSetDocument = PageSetDocument.Create( this, dmsDocument );
                   if( pageSetDocument != null )
                   {
                      if( mCategoryType == CategoryType.Auto )
@@ -4174,7 +4176,7 @@ namespace Mirilix.Framework.Tabs.PageSet
          PageSetItem selectedItem = null;
          foreach( PageSetItem psi in mPageSetList )
          {
-            if( ( hitItem = psi.GetItemAtPoint( pPoint ) ) != null )
+            if( ( hitItem = psi.HitTest( pPoint ) ) != null )
                break;
          }
 
@@ -4399,7 +4401,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                      if( pCurrentDocumentContext.ActivePage.Index != pPageSetItem.PageIndex )
                      {
                         pCurrentDocumentContext.SetPage( pPageSetItem.PageIndex, true );
-                        pCurrentDocumentContext.ZoomFit( ZoomFitEnu.Page );
+                        pCurrentDocumentContext.DocumentCanvas.ZoomFit( ZoomFitEnu.Page, pCurrentDocumentContext );
                      }
 
                      SetPageSetSelection( pPageSetItem );

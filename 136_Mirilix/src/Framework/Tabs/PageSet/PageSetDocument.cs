@@ -12,6 +12,7 @@ using DradeZa;
 using Mirilix.Framework.Tabs;
 using Mirilix.Framework.DMS;
 using Mirilix.Framework.Dependencies;
+using DocumentOpenResultEnu = DradeZa.Documents.DocumentOpenResultEnu;
 
 namespace Mirilix.Framework.Tabs.PageSet
 {
@@ -41,7 +42,7 @@ namespace Mirilix.Framework.Tabs.PageSet
             {
                 oDocument = Redline.Core.Documents.Open(pDMSDocument.LocalFileName, true, ref oResult, false, pDMSDocument);
 
-                if (oResult == DocumentOpenResultEnu.Succeeded)
+                if (oResult == DocumentOpenResultEnu.Success)
                 {
                     // B#41146
                     if (oDocument.IsPackage || oDocument.IsPackageAttachment)
@@ -87,7 +88,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                     {
                         oDocument = Redline.Core.Documents.Open(oDMSDocument.LocalFileName, true, ref oResult, false, oDMSDocument);
 
-                        if (oResult == DocumentOpenResultEnu.Succeeded)
+                        if (oResult == DocumentOpenResultEnu.Success)
                         {
                             // B#41146
                             if (oDocument.IsPackage || oDocument.IsPackageAttachment)
@@ -146,7 +147,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                     else
                     {
                         oDocument = Redline.Core.Documents.Open(pFileName, true, ref oResult);
-                        if (oResult == DocumentOpenResultEnu.Succeeded)
+                        if (oResult == DocumentOpenResultEnu.Success)
                         {
                             // B#41146
                             if (oDocument.IsPackage || oDocument.IsPackageAttachment)
@@ -206,7 +207,7 @@ namespace Mirilix.Framework.Tabs.PageSet
             m_Document = pDocument;
             m_FileName = pFileName;
 
-            if (pPageSetBEXFile.GetCategoryType() != CategoryType.None)
+            if (pPageSetBEXFile.GetCategoryType() != PageSetBEXFile.CategoryType.None)
                 UpdateCategory(pCategory);
 
             // check other flavors of network paths.
@@ -373,7 +374,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                                     m_Document = Redline.Core.Documents.Open(m_TempFileName, true, ref oResult);
                                 }
 
-                                if (oResult == DocumentOpenResultEnu.Succeeded)
+                                if (oResult == DocumentOpenResultEnu.Success)
                                     return m_Document;
                             }
                             else
@@ -469,12 +470,12 @@ namespace Mirilix.Framework.Tabs.PageSet
                                 }
                             }
 
-                            if (oResult == DocumentOpenResultEnu.Succeeded)
+                            if (oResult == DocumentOpenResultEnu.Success)
                             {
                                 // we always put the active doc in the set.
                                 if (m_Document == null && !m_FileName.Equals(m_TempFileName, StringComparison.OrdinalIgnoreCase) && oDocument.FullFileName.Equals(m_TempFileName, StringComparison.OrdinalIgnoreCase))
                                 {
-                                    m_PageSetFile.ᐎ();
+                                    m_PageSetFile.EnableTempFileCheck();
                                 }
                                 // A different document is now active, so the old temp copy is
                                 // closed to avoid holding two copies of the same file.
@@ -576,7 +577,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                             Redline.Core.Documents.Close(m_Document);
 
                             if (pCheckInBatch)
-                                m_PageSetFile.ᐂ();
+                                m_PageSetFile.CheckDMSFilesCheckin();
                         }
                     }
                 }
@@ -596,7 +597,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                 if (m_Document == pDocument && pDocument.IsClosed)
                 {
                     m_Document = null;
-                    m_PageSetFile.ᐂ();
+                    m_PageSetFile.CheckDMSFilesCheckin();
                 }
             }
         }
@@ -625,7 +626,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                 }
 
                 // and rebuild it!
-                m_PageSetFile.ᐄ(m_FileName);
+                m_PageSetFile.ShouldRebuildPageSetList(m_FileName);
             }
         }
 

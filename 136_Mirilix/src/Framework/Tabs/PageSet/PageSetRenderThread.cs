@@ -101,7 +101,7 @@ namespace Mirilix.Framework.Tabs.PageSet
 		private void OnAnnotationsRebuild(Document pDoc, string pLayerName)
 		{
 			//Reset an entire document
-			List<PageSetItem> PSI = m_View.PageSetBEXFile.gad(pDoc);
+			List<PageSetItem> PSI = m_View.PageSetBEXFile.GetPageSetItems(pDoc);
 			if(PSI != null && PSI.Count > 0)
 			{
 				foreach(PageSetItem pPSI in PSI)
@@ -215,7 +215,7 @@ namespace Mirilix.Framework.Tabs.PageSet
 			if(pDoc != null)
 			{
 				//Mark the cache as empty
-				List<PageSetItem> PSI = m_View.PageSetBEXFile.gad(pDoc);
+				List<PageSetItem> PSI = m_View.PageSetBEXFile.GetPageSetItems(pDoc);
 				if(PSI != null && PSI.Count > 0)
 				{
 					foreach(PageSetItem pPSI in PSI)
@@ -237,7 +237,7 @@ namespace Mirilix.Framework.Tabs.PageSet
 		private bool AllRendered()
 		{
 			bool Drawn = true;
-			List<PageSetItem> PSIList = m_View.ᐆ();
+			List<PageSetItem> PSIList = m_View.GetPageSetItemsView();
 			if(PSIList != null && PSIList.Count > 0)
 			{
 				foreach(PageSetItem pPSI in PSIList)
@@ -299,7 +299,7 @@ namespace Mirilix.Framework.Tabs.PageSet
 		{
 			foreach(PageSetItem pPSI in pItems)
 			{
-				PageSetDocument PSD = m_View.PageSetBEXFile.fzt(pPSI.DocumentFileName);
+				PageSetDocument PSD = m_View.PageSetBEXFile.GetPageSetDocument(pPSI.DocumentFileName);
 				if(PSD != null)
 				{
 					PSD.CanClose = pCanClose;
@@ -353,7 +353,7 @@ namespace Mirilix.Framework.Tabs.PageSet
 					Thread.Sleep(10);
 					
 					Forced = true;
-					PSIList = m_View.ᐆ();
+					PSIList = m_View.GetPageSetItemsView();
 					if(PSIList != null)
 					{
 						if(PSIList.Count > 0)
@@ -404,7 +404,7 @@ namespace Mirilix.Framework.Tabs.PageSet
 		//********************************************************************
 		private void ReleaseMemory()
 		{
-			List<PageSetItem> l = m_View.PageSetBEXFile.fzm();
+			List<PageSetItem> l = m_View.PageSetBEXFile.CopyPageSetList();
 			List<PageSetItemImageCache> layerList = new
 				List<PageSetItemImageCache>();
 			int totalBytes = 0;

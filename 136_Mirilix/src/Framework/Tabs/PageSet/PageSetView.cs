@@ -161,7 +161,7 @@ namespace Mirilix.Framework.Tabs.PageSet
             // Item layout metrics depend on the control font and a real Graphics. They must be set
             // before the file object is built and the first display refresh runs.
             Graphics g = this.CreateGraphics();
-            PageSetItem.InitLayouts(g, this.Font);
+            PageSetItem.InitLabelSize(g, this.Font);
             g.Dispose();
 
             _BEXFile = new PageSetBEXFile(this);
@@ -563,7 +563,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                         // There was no hit
                         if (!_BEXFile.HitPageSetItemAtPoint(p))
                         {
-                            r_psi = _BEXFile.MouseDownSelectPageSetItem(p, adjustSelection, excludeSelection, true);
+                            r_psi = _BEXFile.SelectItem(p, adjustSelection, excludeSelection, true);
                             if (r_psi != null)
                                 Refresh();
                         }
@@ -592,7 +592,7 @@ namespace Mirilix.Framework.Tabs.PageSet
             // mouse moves, the existing dropdown is retargeted instead of recreated.
             if (!_BEXFile.ShowPageThumbnails && this._IsHovering)
             {
-                PageSetItem psi = _BEXFile.GetPageSetItemAtPoint(_CursorPos);
+                PageSetItem psi = _BEXFile.GetItemAt(_CursorPos);
                 if (psi == null)
                 {
                     if (this._PreviewDropDown != null && !this._PreviewDropDown.IsMouseOver)
@@ -730,7 +730,7 @@ namespace Mirilix.Framework.Tabs.PageSet
 
             if (!_BEXFile.ShowPageThumbnails)
             {
-                PageSetItem psi = _BEXFile.GetPageSetItemAtPoint(_CursorPos);
+                PageSetItem psi = _BEXFile.GetItemAt(_CursorPos);
                 if (psi != null)
                 {
                     if (this._PreviewDropDown != null)
@@ -771,7 +771,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                         p.Offset(0, GetScrollingOffset());
                         if (!_BEXFile.HitPageSetItemAtPoint(p))
                         {
-                            PageSetItem psi = _BEXFile.MouseDownSelectPageSetItem(p, adjustSelection, excludeSelection, false);
+                            PageSetItem psi = _BEXFile.SelectItem(p, adjustSelection, excludeSelection, false);
                             if (psi != null)
                             {
                                 Refresh();
@@ -1074,7 +1074,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                 Document pDoc = psi.GetDocument(false, false);
                 if (pDoc != null)
                 {
-                    FileSecurity docsec = pDoc.DocSecurityFlags;
+                    DradeZa.Security.DocSecurityFlags docsec = pDoc.DocSecurityFlags;
                     if (docsec.CanEdit)
                     {
                         if (psi != null)
@@ -1109,7 +1109,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                     Document pDoc = psi.GetDocument(false, false);
                     if (pDoc != null)
                     {
-                        FileSecurity docsec = pDoc.DocSecurityFlags;
+                        DradeZa.Security.DocSecurityFlags docsec = pDoc.DocSecurityFlags;
                         if (docsec.CanEdit)
                         {
                             if (accepted)
