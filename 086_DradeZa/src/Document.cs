@@ -2229,6 +2229,97 @@ namespace DradeZa
             }
         }
 
+        #region Priority lock
+        // The draw priority that holds the document's pages: a smaller value is more urgent, -1 when
+        // nobody holds it. Page drawing itself is cancelled through the token its caller passes.
+        private readonly object _priorityLockSyncRoot = new object();
+        private float _priority = -1;
+        private List<Page> _priorityPages;
+
+        /// <summary>
+        /// True when a caller of priority pPriority may take the lock over from the holder (the lock is
+        /// free, or held at an equal or less urgent priority).
+        /// </summary>
+        public bool PriorityLockAbort(float pPriority, bool pCancelLoad)
+        {
+            lock (_priorityLockSyncRoot)
+            {
+                return _priority == -1 || _priority >= pPriority;
+            }
+        }
+
+        public bool PriorityLockEnter(float pPriority, bool pCancelLoad)
+        {
+            List<Page> pageList = new List<Page>();
+            for (int i = 0; i < Pages.Count; i++)
+            {
+                pageList.Add(Pages[i]);
+            }
+            return PriorityLockEnter(pPriority, pageList, pCancelLoad);
+        }
+
+        public bool PriorityLockEnter(float pPriority, List<int> pPages, bool pCancelLoad)
+        {
+            List<Page> pageList = new List<Page>();
+            foreach (int index in pPages)
+            {
+                pageList.Add(Pages[index]);
+            }
+            return PriorityLockEnter(pPriority, pageList, pCancelLoad);
+        }
+
+        public bool PriorityLockEnter(float pPriority, Page pPage, bool pCancelLoad)
+        {
+            return PriorityLockEnter(pPriority, new List<Page> { pPage }, pCancelLoad);
+        }
+
+        /// <summary>
+        /// Takes the lock for pPageList when it is free or held at a less urgent priority; at the same
+        /// priority the pages are added to the holder's. Returns false when a more urgent caller holds it.
+        /// </summary>
+        public bool PriorityLockEnter(float pPriority, List<Page> pPageList, bool pCancelLoad)
+        {
+            lock (_priorityLockSyncRoot)
+            {
+                if (_priority == -1 || _priority > pPriority)
+                {
+                    _priority = pPriority;
+                    _priorityPages = new List<Page>(pPageList);
+                    return true;
+                }
+                if (_priority == pPriority)
+                {
+                    foreach (Page page in pPageList)
+                    {
+                        if (page != null && !_priorityPages.Contains(page))
+                        {
+                            _priorityPages.Add(page);
+                        }
+                    }
+                    return true;
+                }
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Frees the lock when pPriority holds it.
+        /// </summary>
+        public bool PriorityLockExit(float pPriority)
+        {
+            lock (_priorityLockSyncRoot)
+            {
+                if (_priority != pPriority)
+                {
+                    return false;
+                }
+                _priority = -1;
+                _priorityPages = null;
+                return true;
+            }
+        }
+        #endregion Priority lock
+
         private ReaderWriterLockSlim _readWriteLockSlim = new ReaderWriterLockSlim(LockRecursionPolicy.SupportsRecursion);
 
         // A thread that wants to write is Monitored

@@ -463,7 +463,7 @@ namespace DradeZa
         /// pFlag3 / pFlag4: the callers pass two more flags whose meaning the callers do not show;
         /// they are accepted and not acted upon.
         /// </summary>
-        public void Close(Document pDocument, bool pExiting, bool pFlag3 = false, bool pFlag4 = false)
+        public void Close(Document pDocument, bool pExiting = false, bool pFlag3 = false, bool pFlag4 = false)
         {
             if (pDocument == null || pDocument.IsClosing)
             {

@@ -48,7 +48,43 @@ namespace DradeZa.JavaScript
             GeneralError,		//Unspecified cause of an error
             RaiseError,
             DeadObjectError,
-            HelpError
+            HelpError,
+
+            // Other names the framework's script objects throw under, each read as one of the errors above.
+            js_BadArgumentError = TypeError,
+            js_NotAnArrayError = TypeError,
+            kInvalidObjectError = TypeError,
+            BadParameters = TypeError,
+            WRONG_TYPE = TypeError,
+            JSObject_ParamIncorrectType = TypeError,
+            PageOutOfBounds = RangeError,
+            js_RefDocDoesNotExistError = ReferenceError,
+            MISSING_ARGUMENT = MissingArgError,
+            JSObject_ParamMissingRequired = MissingArgError,
+            js_WrongArgumentCountError = NumberOfArgsError,
+            js_TooMuchArgumentsError = NumberOfArgsError,
+            EXTENDED_ARGUMENT = NumberOfArgsError,
+            JSObject_ParamTooMany = NumberOfArgsError,
+            mErrReadOnlyProperty = InvalidSetError,
+            AllocationFailed = OutOfMemoryError,
+            NotPermitted = NotAllowedError,
+            ExtensionPrivs = NotAllowedError,
+            JSObject_Permissions = NotAllowedError,
+            js_RestrictedSecurityError = NotAllowedError,
+            js_GeneralError = GeneralError,
+            js_CancelledByUserError = GeneralError,
+            CouldNotGenerateFile = GeneralError,
+            FileNotFound = GeneralError,
+            JSObject_Failure = GeneralError
+        }
+
+        /// <summary>
+        /// Attribute sets for BuildProperty: every property is enumerable; a read-only one ignores assignment.
+        /// </summary>
+        public static class PropertyFlagEnum
+        {
+            public const byte ReadWrite = JavaScriptEngine.JSPROP_ENUMERATE;
+            public const byte ReadOnly = JavaScriptEngine.JSPROP_ENUMERATE | JavaScriptEngine.JSPROP_READONLY;
         }
 
         #endregion Errros

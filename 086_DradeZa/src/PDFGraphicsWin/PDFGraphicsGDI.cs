@@ -442,7 +442,7 @@ namespace DradeZa.PDFGraphicsWin
         /// <summary>
         /// Reset the current clipping area to infinity.
         /// </summary>
-        public virtual void ResetClip()
+        public override void ResetClip()
         {
             m_oBackgroundGraphics.ResetClip();
             m_oClipScan = null;

@@ -21,6 +21,7 @@ using RectangleF = Mirilix.Core.Graphics.BBRectangleF;
 using Size = Mirilix.Core.Graphics.BBSize;
 using PDFDocument = DradeZa.Document;
 using PDFDocuments = DradeZa.Documents;
+using Preferences = DradeZa.APreferences;
 using DradeZa.Actions;
 using DradeZa.Annotations;
 using DradeZa.Dependencies;

@@ -1139,9 +1139,9 @@ namespace Mirilix.Framework.Printing
 						}
 						for (int i = 0; i < numprintjobs; i++)
 						{
-							g.SmoothingMode = PDFSmoothingMode.HighQuality;
+							g.SmoothingMode = PDFSmoothingMode.AntiAlias;
 							g.InterpolationMode = PDFInterpolationMode.HighQualityBicubic;
-							g.PixelOffsetMode = PDFPixelOffsetMode.HighQuality;
+							g.PixelOffsetMode = PDFPixelOffsetMode.Half;
 
 							job.BeginPrint();
 							drawn = job.Draw(g, pages[pagenums+i], rect, i, i == (numprintjobs - 1));

@@ -652,7 +652,7 @@ namespace Mirilix.Framework.View
 				if (showBackground)
 				{
 					PDFSmoothingMode smoothingMode = mBackGraphics.SmoothingMode;
-					mBackGraphics.SmoothingMode = PDFSmoothingMode.HighQuality;
+					mBackGraphics.SmoothingMode = PDFSmoothingMode.AntiAlias;
 					IPDFBrush backgroundBrush = mBackGraphics.CreateBrush(ColorUtil.BB_COLOR_TABLE.DocumentBackground.ToBBColor());
 					mBackGraphics.FillRectangle(backgroundBrush, 0f, 0f, width, height);
 					backgroundBrush.Dispose();
@@ -752,7 +752,7 @@ namespace Mirilix.Framework.View
 						}
 						else if (showBackground)
 						{
-							mBackGraphics.SmoothingMode = PDFSmoothingMode.HighQuality;
+							mBackGraphics.SmoothingMode = PDFSmoothingMode.AntiAlias;
 							mBackGraphics.FillRectangle(pageBrush, offset.X, offset.Y, mDocumentContext.ᐃ(page), mDocumentContext.ᐄ(page));
 						}
 					}
@@ -788,7 +788,7 @@ namespace Mirilix.Framework.View
 					{
 						IPDFPen borderPen = mBackGraphics.CreatePen((page == activePage) ? PDFColors.Black : PDFColors.DarkSlateGrey);
 						PDFSmoothingMode smoothingMode = mBackGraphics.SmoothingMode;
-						mBackGraphics.SmoothingMode = PDFSmoothingMode.HighQuality;
+						mBackGraphics.SmoothingMode = PDFSmoothingMode.AntiAlias;
 						// The border is offset by half a pixel and grown by one so a 1-pixel pen
 						// sits just outside the page on pixel boundaries.
 						mBackGraphics.DrawRectangle(borderPen, pageView.Offset.X - 0.5f, pageView.Offset.Y - 0.5f, pageWidth + 1f, pageHeight + 1f);
@@ -1064,7 +1064,7 @@ namespace Mirilix.Framework.View
 					if (annotationRect.Width < 14400f && annotationRect.Height < 14400f)
 					{
 						PDFSmoothingMode smoothingMode = pG.SmoothingMode;
-						pG.SmoothingMode = PDFSmoothingMode.HighQuality;
+						pG.SmoothingMode = PDFSmoothingMode.AntiAlias;
 						BBRectangleF pRectangle = mDocumentCanvas.PDFToScreen(annotationRect);
 						pRectangle.Inflate(3f, 3f);
 						pG.DrawRectangle(PEN_FOCUS, pRectangle);

@@ -9,6 +9,7 @@ using System.Windows.Forms;
 using Mirilix.Core.Graphics;
 using DradeZa.Annotations;
 using Mirilix.Utilities.GUI.Support;
+using static DradeZa.APreferences;
 
 namespace Mirilix.Framework.View
 {

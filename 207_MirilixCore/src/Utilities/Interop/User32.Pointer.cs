@@ -131,7 +131,7 @@ namespace Mirilix.Core.Utilities.Interop
             public int InputData;
             public uint dwKeyStates;
             public ulong PerformanceCount;
-            public int ButtonChangeType;
+            public POINTER_BUTTON_CHANGE_TYPE ButtonChangeType;
         }
 
         [StructLayout(LayoutKind.Sequential)]

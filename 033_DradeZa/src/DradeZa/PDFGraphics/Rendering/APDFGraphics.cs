@@ -453,6 +453,12 @@ namespace DradeZa.PDFGraphics.Rendering
         public abstract IRenderSurface GetRenderSurface();
         public abstract void InitializeClip();
         public abstract void InitializeClip(BBRectangleF pClipRect);
+        /// <summary>
+        /// Widens the clip back to the whole surface. A graphics whose clip can only be narrowed keeps its clip.
+        /// </summary>
+        public virtual void ResetClip()
+        {
+        }
         public abstract void MultiplyTransform(BBMatrix m);
         public abstract APDFGraphics NewGraphicsLayer(BBRectangleF pClipRect, bool pBuildSmask);
         public abstract void PDFMultiplyTransform(BBMatrix pMatrix);

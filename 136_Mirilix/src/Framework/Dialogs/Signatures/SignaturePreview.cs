@@ -126,9 +126,9 @@ namespace Mirilix.Framework.Dialogs.Signatures {
                     var g = DradeZa.PDFGraphics.Rendering.APDFGraphics.FromImage(bitmap, DradeZa.PDFGraphics.Rendering.APDFGraphicsType.GDIPlus);
                     g.Clear(Core.Graphics.BBColor.Transparent);
 
-                    g.SmoothingMode = DradeZa.PDFGraphics.Rendering.PDFSmoothingMode.AntiAliasHighQuality;
-                    g.InterpolationMode = DradeZa.PDFGraphics.Rendering.PDFInterpolationMode.HighQualityBilinear;
-                    g.PixelOffsetMode = DradeZa.PDFGraphics.Rendering.PDFPixelOffsetMode.HighQuality;
+                    g.SmoothingMode = DradeZa.PDFGraphics.Rendering.PDFSmoothingMode.AntiAlias;
+                    g.InterpolationMode = DradeZa.PDFGraphics.Rendering.PDFInterpolationMode.Bilinear;
+                    g.PixelOffsetMode = DradeZa.PDFGraphics.Rendering.PDFPixelOffsetMode.Half;
 
                     // The new bitmap replaces the shown one only when drawing reports success, so
                     // an aborted render leaves the previous image on screen. The fifth argument is

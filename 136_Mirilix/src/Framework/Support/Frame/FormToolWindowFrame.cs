@@ -531,11 +531,11 @@ namespace Mirilix.Framework.Support.Frame
 							// Computes the maximized position and size from the primary screen,
 							// reduced by the taskbar's thickness. An auto-hidden taskbar gets a
 							// one-pixel gap instead, so it can still be revealed by the mouse.
-							Mirilix.Utilities.Interop.User32.MINMAXINFO mmi = (User32.MINMAXINFO)m.GetLParam(typeof(User32.MINMAXINFO));
-							IntPtr hMonitor = Mirilix.Utilities.Interop.User32.MonitorFromWindow(m.HWnd, Mirilix.Utilities.Interop.User32.MONITOR_DEFAULTTONEAREST);
+							User32.MINMAXINFO mmi = (User32.MINMAXINFO)m.GetLParam(typeof(User32.MINMAXINFO));
+							IntPtr hMonitor = User32.MonitorFromWindow(m.HWnd, User32.MONITOR_DEFAULTTONEAREST);
 
 							User32.MONITORINFO monitorWorkingInfo = new User32.MONITORINFO();
-							if (Mirilix.Utilities.Interop.User32.GetMonitorInfo(hMonitor, monitorWorkingInfo))
+							if (User32.GetMonitorInfo(hMonitor, monitorWorkingInfo))
 							{
 								FormCustomFrame.TaskBarDock dockLoc;
 								bool isAutoHide;
@@ -550,10 +550,10 @@ namespace Mirilix.Framework.Support.Frame
 
 								//------ Code for multi monitor environment
 								// get the monitor location of the taskbar
-								IntPtr hTaskbarMonitor = Mirilix.Utilities.Interop.User32.MonitorFromWindow(hTaskBar, Mirilix.Utilities.Interop.User32.MONITOR_DEFAULTTONEAREST);
+								IntPtr hTaskbarMonitor = User32.MonitorFromWindow(hTaskBar, User32.MONITOR_DEFAULTTONEAREST);
 
 								User32.MONITORINFO taskbarMonitorWorkingInfo = new User32.MONITORINFO();
-								if (Mirilix.Utilities.Interop.User32.GetMonitorInfo(hTaskbarMonitor, taskbarMonitorWorkingInfo))
+								if (User32.GetMonitorInfo(hTaskbarMonitor, taskbarMonitorWorkingInfo))
 								{
 									// Only adjust for taskbar if both monitors are the primary monitor
 									// or Windows is version 8 or newer

@@ -195,7 +195,7 @@ namespace Mirilix.Framework.Support.Units
 				bbpoint.Y++;
 				BBRectangle bbrectangle = new BBRectangle(bbpoint.X - 5, bbpoint.Y - 5, 10, 10);
 				PDFSmoothingMode smoothingMode = pGraphics.SmoothingMode;
-				pGraphics.SmoothingMode = PDFSmoothingMode.HighQuality;
+				pGraphics.SmoothingMode = PDFSmoothingMode.AntiAlias;
 				BBRectangle bbrectangle2 = bbrectangle;
 				bbrectangle2.Inflate(-1, -1);
 				pGraphics.DrawRectangle(pGraphics.CreatePen(PDFColors.Black), bbrectangle2);
@@ -223,7 +223,7 @@ namespace Mirilix.Framework.Support.Units
 			if (this._markupSnapped)
 			{
 				PDFSmoothingMode smoothingMode2 = pGraphics.SmoothingMode;
-				pGraphics.SmoothingMode = PDFSmoothingMode.HighQuality;
+				pGraphics.SmoothingMode = PDFSmoothingMode.AntiAlias;
 				BBPoint bbpoint2 = BBPoint.Round(pDocumentCanvas.PDFToScreen(this._lastMarkupSnapPDFPoint));
 				IPDFPen ipdfpen2 = pGraphics.CreatePen(APreferences.Keg.SnapColor, 1f);
 				ipdfpen2.DashPattern = new float[]

@@ -568,7 +568,7 @@ namespace Mirilix.Framework.View.Input
 
       APDFGraphics oAPDFGraphics = APDFGraphics.FromImage(PDFBmp,APDFGraphicsType.EPDFGraphics);
       oAPDFGraphics.Clear(pBackColor);
-      oAPDFGraphics.SmoothingMode = PDFSmoothingMode.PDFSmoothingModeAntiAlias;
+      oAPDFGraphics.SmoothingMode = PDFSmoothingMode.AntiAlias;
       oAPDFGraphics.ResetClip();
       // The drawing is centred, the Y axis is flipped from PDF coordinates to bitmap coordinates,
       // and the box's lower-left corner is moved to the origin.

@@ -286,7 +286,7 @@ namespace Mirilix.Framework.View.Input
       if (!pPopup.Editing)
       {
         var lPrevSmoothingMode2 = pGraphics.SmoothingMode;
-        pGraphics.SmoothingMode = PDFSmoothingMode.HighQuality;
+        pGraphics.SmoothingMode = PDFSmoothingMode.AntiAlias;
 
         var lRenderMode = lDepressedFilter ? ARTRenderer.RenderModeEnu.InversMarkup : ARTRenderer.RenderModeEnu.Regular;
         pPopup.PopupParent.RichText.Render(

@@ -1,4 +1,5 @@
 using Mirilix.Properties;
+using static DradeZa.APreferences;
 
 namespace Mirilix.Framework.Dialogs.Preferences.Panels
 {

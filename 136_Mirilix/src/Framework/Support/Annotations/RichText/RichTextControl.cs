@@ -540,7 +540,7 @@ namespace Mirilix.Framework.Support.Annotations.RichText
 
             APDFGraphics lGfx = new PDFGraphicsGDI(e.Graphics);
 
-            lGfx.SmoothingMode = PDFSmoothingMode.HighQuality;
+            lGfx.SmoothingMode = PDFSmoothingMode.AntiAlias;
 
             // the following code is basically taken from GeomUtils.PDF.cs annotation
             // it differs because of the editing stuff. For form fields the field fill color is

@@ -222,7 +222,7 @@ namespace Mirilix.Framework.View.Input.Get
         /// <param name="pdfGraphics">PDFGraphics to paint to</param>
         public override void Paint(DocumentCanvas pDocumentCanvas, APDFGraphics pGraphics)
         {
-            pGraphics.SmoothingMode = PDFSmoothingMode.HighQuality;
+            pGraphics.SmoothingMode = PDFSmoothingMode.AntiAlias;
             IPDFBrush pBrush = pGraphics.CreateBrush(oColor);
             // The swatch is a rectangle with corners of radius 6, filled with the current colour
             // and outlined in black.
