@@ -33,6 +33,7 @@ using Mirilix.Utilities.Admin;
 using Mirilix.Framework.DMS;
 using Mirilix.Utilities.Brand;
 using Mirilix.Framework.Dialogs;
+using HighResResourceManager = Mirilix.Core.Utilities.HighResResourceManager;
 
 namespace Mirilix.Framework
 {

@@ -16,6 +16,7 @@ using DradeZa.Util;
 using Mirilix.Utilities.Redline;
 using Mirilix.Utilities;
 using Mirilix.Framework.Dialogs.PagesManagement;
+using PageSizeItem = Mirilix.Framework.Dialogs.PagesManagement.PageSizeItem;
 
 namespace Mirilix.Framework.Dialogs
 {

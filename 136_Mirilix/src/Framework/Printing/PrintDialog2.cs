@@ -25,6 +25,8 @@ using Mirilix.Properties;
 using DradeZa.JavaScript;
 using Mirilix.Utilities;
 using Mirilix.Utilities.GUI.Support;
+using PageSize = Mirilix.Core.Application.Rendering.PDFPrinting.PageSize;
+using LocalizationUtil = Mirilix.Utilities.LocalizationUtil;
 
 namespace Mirilix.Framework.Printing
 {

@@ -89,8 +89,8 @@ namespace Mirilix.Framework.View
             this.showRulers = false;
             this.panelSpacer.BackColor = ColorUtil.BB_COLOR_TABLE.ControlLightLight;
             this.panelSpacer.Paint += new PaintEventHandler(PnCorner_Paint);
-            this.rulerLeft.Init(this);
-            this.rulerTop.Init(this);
+            this.rulerLeft.SetDocumentView(this);
+            this.rulerTop.SetDocumentView(this);
             // Both rulers are made the same thickness so the spacer is a square corner. For
             // example, a left ruler 16 wide and a top ruler 20 high both become 20, and the spacer
             // becomes 20x20.

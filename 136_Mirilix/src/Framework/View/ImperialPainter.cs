@@ -46,7 +46,7 @@ namespace Mirilix.Framework.View
         {
             // One eighth of the on-screen distance between two numbered marks.
             float partSize = (float)pStep * pUnitLength / 8;
-            float f0 = _r.GetTickHeight() - 1;//where the 0 mark should be
+            float f0 = _r.RulerThickness - 1;//where the 0 mark should be
             float fWhole = f0 * 0.6f;
             float fHalf = f0 * 0.4f;
             float fFourth = f0 * 0.25f;
@@ -58,7 +58,7 @@ namespace Mirilix.Framework.View
                     d = 0;
 
                 //paint line and number
-                float x = (float)(_r.GetOriginX() + d * pUnitLength);
+                float x = (float)(_r.PageOffset + d * pUnitLength);
                 // The label is drawn before its tick at the same x.
                 _r.Draw(g, ColorUtil.BB_COLOR_TABLE.BrushForeColor, d.ToString("0.####", CultureInfo.CurrentCulture), x);
                 _r.Draw(g, ColorUtil.BB_COLOR_TABLE.PenForeColor, x, f0 - pFont.Height - 1);

@@ -60,7 +60,7 @@ namespace Mirilix.Framework.View
         {
             // One tenth of the on-screen step width.
             float partSize = (float)pStep * pUnitLength / 10;
-            float f0 = _r.GetTickHeight() - 1;//where the 0 mark should be
+            float f0 = _r.RulerThickness - 1;//where the 0 mark should be
             // An even _step draws tenths with a tall fifth mark. An odd _step draws alternating
             // heights that mark the fifths of the step.
             if ((_step & 1) == 0)
@@ -75,7 +75,7 @@ namespace Mirilix.Framework.View
                         d = 0;
 
                     //paint line and number
-                    float x = (float)(_r.GetOriginX() + d * pUnitLength);
+                    float x = (float)(_r.PageOffset + d * pUnitLength);
                     _r.Draw(g, ColorUtil.BB_COLOR_TABLE.BrushForeColor, d.ToString("0.#####", CultureInfo.CurrentCulture), x);
                     _r.Draw(g, ColorUtil.BB_COLOR_TABLE.PenForeColor, x, f0 - pFont.Height - 1);
                     //draw the tenths
@@ -101,7 +101,7 @@ namespace Mirilix.Framework.View
                         d = 0;
 
                     //paint line and number
-                    float x = (float)(_r.GetOriginX() + d * pUnitLength);
+                    float x = (float)(_r.PageOffset + d * pUnitLength);
                     _r.Draw(g, ColorUtil.BB_COLOR_TABLE.BrushForeColor, d.ToString("0.#####", CultureInfo.CurrentCulture), x);
                     _r.Draw(g, ColorUtil.BB_COLOR_TABLE.PenForeColor, x, f0 - pFont.Height - 1);
                     //draw the tenths

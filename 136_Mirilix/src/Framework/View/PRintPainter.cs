@@ -56,7 +56,7 @@ namespace Mirilix.Framework.View
         {
             // One twelfth of the on-screen step width.
             float partSize = (float)pStep * pUnitLength / 12;
-            float f0 = _r.GetTickHeight() - 1;//where the 0 mark should be
+            float f0 = _r.RulerThickness - 1;//where the 0 mark should be
             float fWhole = f0 * 0.6f;
             float fInterval = f0 * 0.3f;
             for (double d = pLow; d < pHigh; d += pStep)
@@ -69,7 +69,7 @@ namespace Mirilix.Framework.View
                     d = p0; //who cares if it's slightly overshooting left
                 }
                 //paint line and number
-                float x = (float)(_r.GetOriginX() + d * pUnitLength);
+                float x = (float)(_r.PageOffset + d * pUnitLength);
                 if (p0 == d)
                 {
                     _r.Draw(g, ColorUtil.BB_COLOR_TABLE.BrushForeColor, d.ToString("0.#####", CultureInfo.CurrentCulture), x);

@@ -118,7 +118,7 @@ namespace Mirilix.Framework.View
         /// <summary>
         /// Paints a seperator line.
         /// </summary>
-        internal void DrawSeparator(Graphics g, Pen pen, float offset, float size)
+        internal void Draw(Graphics g, Pen pen, float offset, float size)
         {
             // Tick marks grow from the edge next to the page, which is the bottom or the right,
             // inward by size.
@@ -139,7 +139,7 @@ namespace Mirilix.Framework.View
                 g.FillRectangle( brush, 0, start, this.Width, width );
         }
 
-        internal void DrawLabel(Graphics g, Brush brush, string lab, float offset)
+        internal void Draw(Graphics g, Brush brush, string lab, float offset)
         {
             SizeF size = g.MeasureString( lab, rulerFont );
 
@@ -281,10 +281,10 @@ namespace Mirilix.Framework.View
                         DashStyle = DashStyle.Custom,
                         DashPattern = new float[] { FormsUtil.ScaleUIHiRes(2), FormsUtil.ScaleUIHiRes(1) }
                     };
-                    this.DrawSeparator(graphics, pen, (IsHorizontal ? snapPoint.X : snapPoint.Y), RulerThickness);
+                    this.Draw(graphics, pen, (IsHorizontal ? snapPoint.X : snapPoint.Y), RulerThickness);
                 }
                 pen = new Pen(ColorUtil.BB_COLOR_TABLE.SelectionAlternate, FormsUtil.ScaleFactorHiRes * 2f);
-                this.DrawSeparator(graphics, pen, MouseLocation, RulerThickness);
+                this.Draw(graphics, pen, MouseLocation, RulerThickness);
             }
             if (IsHorizontal)
             {

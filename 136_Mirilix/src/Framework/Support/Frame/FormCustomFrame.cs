@@ -19,6 +19,7 @@ using Mirilix.Framework;
 using Message = System.Windows.Forms.Message;
 using Mirilix.Utilities.GUI.Bar;
 using Mirilix.Framework.View;
+using Dwmapi = Mirilix.Core.Utilities.Interop.Dwmapi;
 
 namespace Mirilix.Framework.Support.Frame
 {

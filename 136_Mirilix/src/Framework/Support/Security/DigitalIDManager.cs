@@ -16,6 +16,8 @@ using DradeZa.Forms.Signature;
 using DradeZa.Util;
 using Mirilix.Properties;
 using Mirilix.Utilities;
+using BBFileAccessEnum = Mirilix.Core.Utilities.BBFileAccessEnum;
+using Win32Util = Mirilix.Core.Utilities.Win32Util;
 
 namespace Mirilix.Framework.Support.Security
 {

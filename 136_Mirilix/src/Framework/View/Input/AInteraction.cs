@@ -82,7 +82,7 @@ namespace Mirilix.Framework.View.Input
 				// With no document open, the hint prompts the user to open a PDF.
 				if (lDocumentContext == null)
 				{
-					return CustomLabelLoader.ReplaceCustomLabels(Properties.Resources.StrOpenPDFToMarkup);
+					return Properties.Resources.StrOpenPDFToMarkup;
 				}
 
 				Annotation lAnnotation = lDocumentContext.ActiveAnnotation;
@@ -94,56 +94,56 @@ namespace Mirilix.Framework.View.Input
 						switch (lAnnotationName)
 						{
 							case "DradeZa.Annotations.AnnotationCircle":
-								return CustomLabelLoader.ReplaceCustomLabels(Properties.Resources.StrEditEllipseMsg);
+								return Properties.Resources.StrEditEllipseMsg;
 							case "DradeZa.Annotations.AnnotationMeasureDiameter":
-								return CustomLabelLoader.ReplaceCustomLabels(Properties.Resources.StrEditEllipseMsg);
+								return Properties.Resources.StrEditEllipseMsg;
 							case "DradeZa.Annotations.AnnotationArc":
-								return CustomLabelLoader.ReplaceCustomLabels(Properties.Resources.StrEditArcMsg);
+								return Properties.Resources.StrEditArcMsg;
 							case "DradeZa.Annotations.AnnotationFreeText":
 								if ((lAnnotation as AnnotationFreeText).FreeTextType == AnnotationFreeText.FreeTextTypeEnu.Callout)
 								{
-									return CustomLabelLoader.ReplaceCustomLabels(Properties.Resources.StrEditCalloutMsg);
+									return Properties.Resources.StrEditCalloutMsg;
 								}
 								else if ((lAnnotation as AnnotationFreeText).FreeTextType == AnnotationFreeText.FreeTextTypeEnu.Flag)
 								{
-									return CustomLabelLoader.ReplaceCustomLabels(Properties.Resources.StrEditFlagMsg);
+									return Properties.Resources.StrEditFlagMsg;
 								}
-								return CustomLabelLoader.ReplaceCustomLabels(Properties.Resources.StrEditFreetextMsg);
+								return Properties.Resources.StrEditFreetextMsg;
 							case "DradeZa.Annotations.AnnotationInk":
 								if ((lAnnotation as AnnotationInk).Highlight)
 								{
-									return CustomLabelLoader.ReplaceCustomLabels(Properties.Resources.StrEditInkMsg);
+									return Properties.Resources.StrEditInkMsg;
 								}
-								return CustomLabelLoader.ReplaceCustomLabels(Properties.Resources.StrEditInkMsg);
+								return Properties.Resources.StrEditInkMsg;
 							case "DradeZa.Annotations.AnnotationLine":
 								AnnotationLine.LineTypeEnum lLineType = (lAnnotation as AnnotationLine).LineType;
 								if (lLineType == AnnotationLine.LineTypeEnum.Leader)
 								{
-									return CustomLabelLoader.ReplaceCustomLabels(Properties.Resources.StrEditLeaderLineMsg);
+									return Properties.Resources.StrEditLeaderLineMsg;
 								}
-								return CustomLabelLoader.ReplaceCustomLabels(Properties.Resources.StrEditLineMsg);
+								return Properties.Resources.StrEditLineMsg;
 							case "DradeZa.Annotations.AnnotationPolygon":
 								if ((lAnnotation as AnnotationPolygon).PolygonType == AnnotationPolygon.PolygonTypeEnum.Cloud9)
 								{
-									return CustomLabelLoader.ReplaceCustomLabels(Properties.Resources.StrEditCloudMsg);
+									return Properties.Resources.StrEditCloudMsg;
 								}
 								else if ((lAnnotation as AnnotationPolygon).PolygonType == AnnotationPolygon.PolygonTypeEnum.Cloud)
 								{
-									return CustomLabelLoader.ReplaceCustomLabels(Properties.Resources.StrEditCloudMsg);
+									return Properties.Resources.StrEditCloudMsg;
 								}
-								return CustomLabelLoader.ReplaceCustomLabels(Properties.Resources.StrEditPolygonMsg);
+								return Properties.Resources.StrEditPolygonMsg;
 							case "DradeZa.Annotations.AnnotationMeasurePerimeter":
 							case "DradeZa.Annotations.AnnotationMeasureAngle":
 							case "DradeZa.Annotations.AnnotationPolyline":
-								return CustomLabelLoader.ReplaceCustomLabels(Properties.Resources.StrEditPolylineMsg);
+								return Properties.Resources.StrEditPolylineMsg;
 							case "DradeZa.Annotations.AnnotationSquare":
-								return CustomLabelLoader.ReplaceCustomLabels(Properties.Resources.StrEditRectangleMsg);
+								return Properties.Resources.StrEditRectangleMsg;
 							case "DradeZa.Annotations.AnnotationText":
-								return CustomLabelLoader.ReplaceCustomLabels(Properties.Resources.StrEditPropertiesMsg);
+								return Properties.Resources.StrEditPropertiesMsg;
 							case "DradeZa.Annotations.AnnotationBBImage":
-								return CustomLabelLoader.ReplaceCustomLabels(Properties.Resources.StrEditImageMsg);
+								return Properties.Resources.StrEditImageMsg;
 							case "DradeZa.Annotations.AnnotationMeasureArea":
-								return CustomLabelLoader.ReplaceCustomLabels(Properties.Resources.StrEditMeasureAreaMsg);
+								return Properties.Resources.StrEditMeasureAreaMsg;
 
 							default:
 								break;
@@ -151,7 +151,7 @@ namespace Mirilix.Framework.View.Input
 					}
 				}
 
-				return CustomLabelLoader.ReplaceCustomLabels(Properties.Resources.StrReady);
+				return Properties.Resources.StrReady;
 			}
 		}
 

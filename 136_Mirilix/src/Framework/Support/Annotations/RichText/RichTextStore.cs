@@ -14,6 +14,9 @@ using DradeZa.Util;
 using DradeZa.PDFGraphics.Rendering;
 using Mirilix.Utilities;
 using Mirilix.Core.Utilities.Interop;
+using IEnumTfRanges = Mirilix.Framework.Support.TSF.IEnumTfRanges;
+using IEnumTfPropertyValue = Mirilix.Framework.Support.TSF.IEnumTfPropertyValue;
+using TextStoreDeclarations = Mirilix.Framework.Support.TSF.TextStoreDeclarations;
 
 namespace Mirilix.Framework.Support.Annotations.RichText
 {

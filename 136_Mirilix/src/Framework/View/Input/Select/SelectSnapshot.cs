@@ -15,6 +15,7 @@ using DradeZa.Spaces;
 using DradeZa.Util;
 using DradeZa.Util.Clipping;
 using Mirilix.Windows.PDF.PDFGraphicsWin.GDI;
+using UniqueID = DradeZa.UniqueID;
 
 namespace Mirilix.Framework.View.Input.Select
 {
