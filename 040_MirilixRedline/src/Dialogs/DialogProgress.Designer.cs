@@ -1,13 +1,14 @@
 using System.ComponentModel;
 using System.Windows.Forms;
 
-namespace Mirilix.Redline.Dialogs
+namespace Mirilix.Framework.Dialogs
 {
     partial class DialogProgress
     {
         private IContainer components = null;
         private ProgressBar m_oProgressBar;
         private Label m_oLabelMessage;
+        private Label m_oLabelMessage2;
 
         protected override void Dispose(bool disposing)
         {
@@ -23,6 +24,7 @@ namespace Mirilix.Redline.Dialogs
             var resources = new System.ComponentModel.ComponentResourceManager(typeof(DialogProgress));
             m_oProgressBar = new System.Windows.Forms.ProgressBar();
             m_oLabelMessage = new System.Windows.Forms.Label();
+            m_oLabelMessage2 = new System.Windows.Forms.Label();
             SuspendLayout();
             // 
             // buttonOK
@@ -59,6 +61,14 @@ namespace Mirilix.Redline.Dialogs
             m_oLabelMessage.Font = null;
             m_oLabelMessage.Name = "labelMessage";
             // 
+            // m_oLabelMessage2
+            // 
+            m_oLabelMessage2.AccessibleDescription = null;
+            m_oLabelMessage2.AccessibleName = null;
+            resources.ApplyResources(m_oLabelMessage2, "labelMessage2");
+            m_oLabelMessage2.Font = null;
+            m_oLabelMessage2.Name = "labelMessage2";
+            // 
             // DialogProgress
             // 
             AccessibleDescription = null;
@@ -67,6 +77,7 @@ namespace Mirilix.Redline.Dialogs
             BackgroundImage = null;
             Controls.Add(m_oProgressBar);
             Controls.Add(m_oLabelMessage);
+            Controls.Add(m_oLabelMessage2);
             Font = null;
             Icon = null;
             Name = "DialogProgress";
@@ -74,6 +85,7 @@ namespace Mirilix.Redline.Dialogs
             FormClosing += new System.Windows.Forms.FormClosingEventHandler(DialogProgress_FormClosing);
             Load += new System.EventHandler(DialogProgress_Load);
             Controls.SetChildIndex(m_oLabelMessage, 0);
+            Controls.SetChildIndex(m_oLabelMessage2, 0);
             Controls.SetChildIndex(m_oProgressBar, 0);
             Controls.SetChildIndex(buttonOK, 0);
             Controls.SetChildIndex(buttonCancel, 0);

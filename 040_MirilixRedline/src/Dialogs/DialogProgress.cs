@@ -2,14 +2,14 @@ using System;
 using System.Windows.Forms;
 using System.Threading;
 
-namespace Mirilix.Redline.Dialogs
+namespace Mirilix.Framework.Dialogs
 {
     public partial class DialogProgress : Dialog
     {
         /// <summary>
-        /// One parameterless delegate serves the process, cancel and close events.
+        /// One delegate serves the process, cancel and close events; it receives the dialog.
         /// </summary>
-        public delegate void ProgressProcess();
+        public delegate void ProgressProcess(DialogProgress pDialog);
         private delegate void SetMessageHandler(string pMessage);
         private delegate void SetProgressHandler(float pProgress);
 
@@ -20,6 +20,7 @@ namespace Mirilix.Redline.Dialogs
         private Thread m_oThread = null;
         private string m_sText = null;
         private bool m_bAbortable;
+        private bool m_bCompleted;
 
         public DialogProgress()
         {
@@ -41,6 +42,49 @@ namespace Mirilix.Redline.Dialogs
                 else
                     SetMessage(value);
             }
+        }
+
+        /// <summary>
+        /// The second message line, under the first. The setter may be called from the worker thread.
+        /// </summary>
+        public string Message2
+        {
+            get { return m_oLabelMessage2.Text; }
+            set
+            {
+                if (Created)
+                    BeginInvoke(new SetMessageHandler(SetMessage2), new object[] { value });
+                else
+                    SetMessage2(value);
+            }
+        }
+
+        private void SetMessage2(string pMessage)
+        {
+            m_oLabelMessage2.Text = pMessage;
+            Application.DoEvents();
+        }
+
+        /// <summary>
+        /// Whether the cancel button shows.
+        /// </summary>
+        public bool ShowCancel
+        {
+            get { return buttonCancel.Visible; }
+            set { buttonCancel.Visible = value; }
+        }
+
+        /// <summary>
+        /// Cancels the process as the cancel button does and closes the dialog with Cancel. May be
+        /// called from the worker thread.
+        /// </summary>
+        public void Cancel()
+        {
+            buttonCancel_Click(this, EventArgs.Empty);
+            if (Created)
+                BeginInvoke(new MethodInvoker(delegate { DialogResult = DialogResult.Cancel; }));
+            else
+                DialogResult = DialogResult.Cancel;
         }
 
         private void SetMessage(string pMessage)
@@ -83,7 +127,8 @@ namespace Mirilix.Redline.Dialogs
         private void _Thread()
         {
             if (OnProgressProcess != null)
-                OnProgressProcess();
+                OnProgressProcess(this);
+            m_bCompleted = true;
 
             // This closes the dialog with OK once the process handler returns. An aborted thread
             // never reaches it.
@@ -107,7 +152,7 @@ namespace Mirilix.Redline.Dialogs
                 // The cancel event is raised before any abort. Exceptions from the event or from
                 // Abort are swallowed.
                 if (OnProgressCancel != null)
-                    OnProgressCancel();
+                    OnProgressCancel(this);
 
                 if (Abortable)
                     m_oThread.Abort();
@@ -120,7 +165,15 @@ namespace Mirilix.Redline.Dialogs
         private void DialogProgress_FormClosing(object sender, FormClosingEventArgs e)
         {
             if (OnProgressClose != null)
-                OnProgressClose();
+                OnProgressClose(this);
+        }
+
+        /// <summary>
+        /// True once the process handler has returned.
+        /// </summary>
+        public bool Completed
+        {
+            get { return m_bCompleted; }
         }
 
         /// <summary>
