@@ -164,7 +164,7 @@ namespace Mirilix.Framework
                     return;
                 }
                 this._container.DoRefreshDisplay();
-                this.eid.RefreshDisplay();
+                this.mFeatures.RefreshDisplay();
                 // Each dock tab is refreshed only if it has been loaded; the lookup result is cast
                 // with "as", so it relies on each name mapping to the matching tab type.
                 if (Core.DockTabs.IsLoaded("Thumbnails"))

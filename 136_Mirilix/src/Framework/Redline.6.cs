@@ -332,6 +332,11 @@ namespace Mirilix.Framework
             m_timerCommandsLock.Interval = 250;
             m_timerCommandsLock.Tick += OnCommandsLockTimerTick;
             m_bCommandsLocked = false;
+            // The draw-idle timer: one tick 250 ms after it is started raises OnDrawIdleStart.
+            mTimer = new System.Windows.Forms.Timer();
+            mTimer.Enabled = false;
+            mTimer.Interval = 250;
+            mTimer.Tick += RefreshTimer_Tick;
             _dms = DMSManager.Get();
             APreferences.Keg.OnPreferencesUpdated += HandlePreferencesUpdated;
         }
@@ -369,7 +374,7 @@ namespace Mirilix.Framework
             this._editTextManager        = new EditTextManager();
             //THE FOLLOWING NEED RESOURCES, WHICH ARE NOT AVAILABLE INSIDE A CONSTRUCTOR!
             this.RegisterInteractions();
-            _regFeatures = _container.RegisterFeatures();
+            mFeatures = _container.RegisterFeatures();
             _dockTabs    = _container.RegisterDockTabs();
 
             // The container is initialized only after features and dock tabs are registered, so it
