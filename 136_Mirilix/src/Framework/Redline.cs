@@ -238,7 +238,7 @@ namespace Mirilix.Framework
                 // loop so the canvas can receive the clicks that change Status, and the 50 ms
                 // sleep keeps the wait from spinning the CPU. Re-entrant UI events can run here,
                 // including ones that switch the active document view.
-                while (theGetPoints.Status == Mirilix.Framework.View.Input.Get.GetStatusEnu.Waiting)
+                while (theGetPoints.Status == Mirilix.Framework.View.Input.Get.GetStatusEnu.InProgress)
                 {
                     System.Windows.Forms.Application.DoEvents();
                     System.Threading.Thread.Sleep(50);
@@ -248,7 +248,7 @@ namespace Mirilix.Framework
                 {
                     // A Waiting status cannot reach this point after the loop. Every status other
                     // than Complete, such as an abort, falls through to the null result below.
-                    case Mirilix.Framework.View.Input.Get.GetStatusEnu.Waiting: break;
+                    case Mirilix.Framework.View.Input.Get.GetStatusEnu.InProgress: break;
 
                     case Mirilix.Framework.View.Input.Get.GetStatusEnu.Complete:
                         {
@@ -366,7 +366,7 @@ namespace Mirilix.Framework
 
                 // The same message-pumping wait as in GetPoints: UI events keep running while the
                 // user drags the rectangle.
-                while (theGetRectangle.Status == Mirilix.Framework.View.Input.Get.GetStatusEnu.Waiting)
+                while (theGetRectangle.Status == Mirilix.Framework.View.Input.Get.GetStatusEnu.InProgress)
                 {
                     System.Windows.Forms.Application.DoEvents();
                     System.Threading.Thread.Sleep(50);
@@ -374,7 +374,7 @@ namespace Mirilix.Framework
 
                 switch (theGetRectangle.Status)
                 {
-                    case Mirilix.Framework.View.Input.Get.GetStatusEnu.Waiting: break;
+                    case Mirilix.Framework.View.Input.Get.GetStatusEnu.InProgress: break;
 
                     case Mirilix.Framework.View.Input.Get.GetStatusEnu.Complete:
                         {
@@ -435,7 +435,7 @@ namespace Mirilix.Framework
                 }
                 theSelectRegion.AllowDocumentSwitching = pAllowDocumentSwitching;
 
-                while (theSelectRegion.Status == Mirilix.Framework.View.Input.Get.GetStatusEnu.Waiting)
+                while (theSelectRegion.Status == Mirilix.Framework.View.Input.Get.GetStatusEnu.InProgress)
                 {
                     System.Windows.Forms.Application.DoEvents();
                     System.Threading.Thread.Sleep(50);
@@ -443,7 +443,7 @@ namespace Mirilix.Framework
 
                 switch (theSelectRegion.Status)
                 {
-                    case Mirilix.Framework.View.Input.Get.GetStatusEnu.Waiting: break;
+                    case Mirilix.Framework.View.Input.Get.GetStatusEnu.InProgress: break;
 
                     case Mirilix.Framework.View.Input.Get.GetStatusEnu.Complete:
                         {
@@ -499,7 +499,7 @@ namespace Mirilix.Framework
                     return false;
                 }
 
-                while (theGetPDFColor.Status == Mirilix.Framework.View.Input.Get.GetStatusEnu.Waiting)
+                while (theGetPDFColor.Status == Mirilix.Framework.View.Input.Get.GetStatusEnu.InProgress)
                 {
                     System.Windows.Forms.Application.DoEvents();
                     System.Threading.Thread.Sleep(50);
@@ -507,7 +507,7 @@ namespace Mirilix.Framework
 
                 switch (theGetPDFColor.Status)
                 {
-                    case Mirilix.Framework.View.Input.Get.GetStatusEnu.Waiting:
+                    case Mirilix.Framework.View.Input.Get.GetStatusEnu.InProgress:
                         break;
 
                     case Mirilix.Framework.View.Input.Get.GetStatusEnu.Complete:

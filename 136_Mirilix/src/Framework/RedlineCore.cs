@@ -60,7 +60,7 @@ namespace Mirilix.Framework {
             // The temp file name is derived from the document's own file name, so the converter
             // gets a separate copy and the open document is never handed to it.
             string currentTempPath = pDocument.FullFileName;
-            string tempPath = PDFUtil.GetTempFile(currentTempPath);
+            string tempPath = Mirilix.Core.Utilities.IO.AFileSource.GetTempFile(currentTempPath, Path.GetExtension(currentTempPath));
             bool saveTempSuccess = false;
 
             // Page extraction is used when pages were chosen, or when the document is secured but

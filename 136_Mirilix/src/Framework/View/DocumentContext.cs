@@ -870,7 +870,7 @@ namespace Mirilix.Framework.View
 				// Annotations whose Title equals the user name are selected. With
 				// pExcludeStatusMarkups, text annotations that have a state model are removed
 				// before selecting.
-				foreach (Annotation pAnnotation in pPage.AnnotationsWithRemote) {
+				foreach (Annotation pAnnotation in pPage.Annotations.AnnotationsWithRemote) {
 					if (pAnnotation is AnnotationMarkup) {
 						if ((pAnnotation as AnnotationMarkup).Title == pUserName) {
 							lstAnnotations.Add(pAnnotation);

@@ -252,21 +252,21 @@ namespace Mirilix.Framework.View
 				PEN_SELECTION_SECONDARY = pG.CreatePen(BBColor.FromArgb(192, 96, 96, 96), 1f);
 				PEN_FOCUS = pG.CreatePen(BBColor.FromArgb(0, 0, 0), 1f);
 				PEN_CONTROL_POINT_OUTLINE = pG.CreatePen(BBColor.FromArgb(192, 0, 0, 0), 1f);
-				PEN_SELECTION.DashPattern = new float[]
+				PEN_SELECTION.SetDashPattern(new float[]
 				{
 					3f,
 					2f
-				};
-				PEN_SELECTION_SECONDARY.DashPattern = new float[]
+				});
+				PEN_SELECTION_SECONDARY.SetDashPattern(new float[]
 				{
 					3f,
 					2f
-				};
-				PEN_FOCUS.DashPattern = new float[]
+				});
+				PEN_FOCUS.SetDashPattern(new float[]
 				{
 					1f,
 					1f
-				};
+				});
 				BRUSH_CONTROL_POINT = pG.CreateBrush(BBColor.FromArgb(192, 230, 230, 0));
 				BRUSH_CONTROL_POINT_SECONDARY = pG.CreateBrush(BBColor.FromArgb(192, 115, 200, 0));
 				BRUSH_CONTROL_POINT_GROUP = pG.CreateBrush(BBColor.FromArgb(192, 0, 0, 255));

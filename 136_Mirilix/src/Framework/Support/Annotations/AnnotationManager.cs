@@ -123,7 +123,7 @@ namespace Mirilix.Framework.Support.Annotations
 						{
 							page.LoadAnnotations(false);
 							i++;
-							foreach (Annotation annotation in page.AnnotationsWithRemote)
+							foreach (Annotation annotation in page.Annotations.AnnotationsWithRemote)
 							{
 								if (annotation is AnnotationFileAttachment)
 								{
@@ -162,7 +162,7 @@ namespace Mirilix.Framework.Support.Annotations
 				{
 					Page page = pages[i];
 					page.LoadAnnotations(false);
-					foreach (Annotation annotation in page.AnnotationsWithRemote)
+					foreach (Annotation annotation in page.Annotations.AnnotationsWithRemote)
 					{
 						if (annotation is AnnotationFileAttachment)
 						{

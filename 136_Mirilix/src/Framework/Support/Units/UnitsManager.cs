@@ -226,11 +226,11 @@ namespace Mirilix.Framework.Support.Units
 				pGraphics.SmoothingMode = PDFSmoothingMode.AntiAlias;
 				BBPoint bbpoint2 = BBPoint.Round(pDocumentCanvas.PDFToScreen(this._lastMarkupSnapPDFPoint));
 				IPDFPen ipdfpen2 = pGraphics.CreatePen(APreferences.Keg.SnapColor, 1f);
-				ipdfpen2.DashPattern = new float[]
+				ipdfpen2.SetDashPattern(new float[]
 				{
 					3f,
 					2f
-				};
+				});
 				// There is one dashed line from the snap point to each segment point that the
 				// annotation snap returned.
 				foreach (BBPointF pdfpoint in this._lastMarkupSnapSegmentPoints)

@@ -443,7 +443,7 @@ namespace Mirilix.Framework.View.Input
           // undo step. Only annotations not removed this way reach pNewAnnots.
           if(pPage.Document.RemoteDocument!=null&&!pPage.Document.RemoteDocument.Enable3DMarkupViews)
           {
-            foreach(Annotation oPageAnn in pPage.AnnotationsWithRemote.ToList())
+            foreach(Annotation oPageAnn in pPage.Annotations.AnnotationsWithRemote.ToList())
             {
               if(oPageAnn is Annotation3D)
               {

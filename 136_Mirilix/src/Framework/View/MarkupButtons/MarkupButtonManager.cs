@@ -160,7 +160,7 @@ namespace Mirilix.Framework.View.MarkupButtons
             // handler may not run at all and the method returns false.
             pPage.TryLock(0, new DradeZa.Handler(() =>
             {                
-                foreach (DradeZa.Annotations.Annotation iterator in pPage.AnnotationsWithRemote)
+                foreach (DradeZa.Annotations.Annotation iterator in pPage.Annotations.AnnotationsWithRemote)
                 {
                     DradeZa.Annotations.AnnotationMarkup annotation = iterator as DradeZa.Annotations.AnnotationMarkup;
                     if (annotation != null && HasButtons(annotation) && buffer.gv(annotation))
@@ -255,7 +255,7 @@ namespace Mirilix.Framework.View.MarkupButtons
             {
                 DrawBuffer buffer = pDocumentCanvas.DrawBuffer;
 
-                foreach (DradeZa.Annotations.Annotation iterator in pPage.AnnotationsWithRemote)
+                foreach (DradeZa.Annotations.Annotation iterator in pPage.Annotations.AnnotationsWithRemote)
                 {
                     DradeZa.Annotations.AnnotationMarkup annotation = iterator as DradeZa.Annotations.AnnotationMarkup;
                     if (annotation != null && HasButtons(annotation) && buffer.gv(annotation))
@@ -316,7 +316,7 @@ namespace Mirilix.Framework.View.MarkupButtons
             {
                 DrawBuffer buffer = pDocumentCanvas.DrawBuffer;
 
-                foreach (DradeZa.Annotations.Annotation iterator in pPage.AnnotationsWithRemote)
+                foreach (DradeZa.Annotations.Annotation iterator in pPage.Annotations.AnnotationsWithRemote)
                 {
                     DradeZa.Annotations.AnnotationMarkup annotation = iterator as DradeZa.Annotations.AnnotationMarkup;
                     if (annotation != null && HasButtons(annotation) && buffer.gv(annotation))
@@ -369,7 +369,7 @@ namespace Mirilix.Framework.View.MarkupButtons
             {
                 DrawBuffer buffer = pDocumentCanvas.DrawBuffer;
 
-                foreach (DradeZa.Annotations.Annotation iterator in pPage.AnnotationsWithRemote)
+                foreach (DradeZa.Annotations.Annotation iterator in pPage.Annotations.AnnotationsWithRemote)
                 {
                     DradeZa.Annotations.AnnotationMarkup annotation = iterator as DradeZa.Annotations.AnnotationMarkup;
                     if (annotation != null && HasButtons(annotation) && buffer.gv(annotation))
@@ -406,7 +406,7 @@ namespace Mirilix.Framework.View.MarkupButtons
                 pGraphics.SmoothingMode = PDFSmoothingMode.AntiAlias;
                 pGraphics.PixelOffsetMode = PDFPixelOffsetMode.None;
 
-                foreach (DradeZa.Annotations.Annotation iterator in pPage.AnnotationsWithRemote)
+                foreach (DradeZa.Annotations.Annotation iterator in pPage.Annotations.AnnotationsWithRemote)
                 {
                     DradeZa.Annotations.AnnotationMarkup annotation = iterator as DradeZa.Annotations.AnnotationMarkup;
                     if (annotation != null && HasButtons(annotation) && pDocumentCanvas.DrawBuffer.gv(annotation))

@@ -3380,12 +3380,12 @@ namespace Mirilix.Framework.Support.Annotations.RichText
                                 break;
                             case RichTextStore.DisplayAttributeILineStyleEnu.Dot:
                                 dashStyle = dotLengthAndDashDistance * 3;
-                                linePen.DashPattern = new float[] { dashStyle, dotLengthAndDashDistance * 3 };
+                                linePen.SetDashPattern(new float[] { dashStyle, dotLengthAndDashDistance * 3 });
                                 pGraphics.DrawLine(linePen, x1, lineSpacingY, x2, lineSpacingY);
                                 break;
                             case RichTextStore.DisplayAttributeILineStyleEnu.Dash:
                                 dashStyle = dotLengthAndDashDistance * 6;
-                                linePen.DashPattern = new float[] { dashStyle, dotLengthAndDashDistance * 3 };
+                                linePen.SetDashPattern(new float[] { dashStyle, dotLengthAndDashDistance * 3 });
                                 pGraphics.DrawLine(linePen, x1, lineSpacingY, x2, lineSpacingY);
                                 break;
                             case RichTextStore.DisplayAttributeILineStyleEnu.Squiggle:

@@ -35,7 +35,7 @@ namespace Mirilix.Framework.View.Input.Select {
 
             BBRectangleF lRect = lCanvas.ScreenToPDF(pSelectRect);
             float fraction = APreferences.Keg.MarkupDimFraction;
-            foreach (Annotation a in lPage.AnnotationsWithRemote) {
+            foreach (Annotation a in lPage.Annotations.AnnotationsWithRemote) {
               if (a is AnnotationMarkup && !a.Hidden && !a.NoView) {
                 // Filtered markups can be selected only while they are displayed dimmed, when the
                 // dim fraction is positive.

@@ -1732,7 +1732,7 @@ namespace Mirilix.Framework.View.Input.Select
 
 			// Flatten the previously drawn curve
 			List<BBPointF> pdfPoints = GraphicUtil.FlattenCurve(m_oPDFVerts,
-				GraphicUtil.CurveToleranceQualityEnu.Normal, false);
+				Mirilix.Types.Core.Enums.CurveToleranceQuality.Normal, false);
 
 			PolyPointItem lastPoint = m_oPDFVerts[numVerts - 1];
 			BBPointF firstPoint = m_oPDFVerts[0].Point;
@@ -1755,7 +1755,7 @@ namespace Mirilix.Framework.View.Input.Select
 					lastPoint.ControlPointNext,
 					lastPdfPoint,
 					lastPdfPoint,
-					GraphicUtil.CurveToleranceQualityEnu.Normal,
+					Mirilix.Types.Core.Enums.CurveToleranceQuality.Normal,
 					false);
 			}
 			else
@@ -1776,7 +1776,7 @@ namespace Mirilix.Framework.View.Input.Select
 				foreach (List<PolyPointItem> ptsList in shapes)
 				{
 					pdfPoints = GraphicUtil.FlattenCurve(ptsList,
-						GraphicUtil.CurveToleranceQualityEnu.Normal, true);
+						Mirilix.Types.Core.Enums.CurveToleranceQuality.Normal, true);
 
 					// Close the line
 					crosses = LinesCross(pdfPoints, testPoints, pdfPoints[pdfPoints.Count - 1], pdfPoints[0]);
@@ -1811,7 +1811,7 @@ namespace Mirilix.Framework.View.Input.Select
 
 			// Flatten the previously drawn curve
 			List<BBPointF> pdfPoints = GraphicUtil.FlattenCurve(m_oPDFVerts,
-				GraphicUtil.CurveToleranceQualityEnu.Normal, false);
+				Mirilix.Types.Core.Enums.CurveToleranceQuality.Normal, false);
 
 			PolyPointItem lastPoint = m_oPDFVerts[numVerts - 1];
 			BBPointF firstPoint = m_oPDFVerts[0].Point;
@@ -1829,7 +1829,7 @@ namespace Mirilix.Framework.View.Input.Select
 					lastPoint.ControlPointNext,
 					pPDFEndPoint,
 					pPDFEndPoint,
-					GraphicUtil.CurveToleranceQualityEnu.Normal,
+					Mirilix.Types.Core.Enums.CurveToleranceQuality.Normal,
 					true);
 			}
 			else
@@ -1852,7 +1852,7 @@ namespace Mirilix.Framework.View.Input.Select
 				foreach (List<PolyPointItem> ptsList in shapes)
 				{
 					pdfPoints = GraphicUtil.FlattenCurve(ptsList,
-						GraphicUtil.CurveToleranceQualityEnu.Normal, true);
+						Mirilix.Types.Core.Enums.CurveToleranceQuality.Normal, true);
 
 					// Close the line
 					crosses = LinesCross(pdfPoints, testPoints, pdfPoints[pdfPoints.Count - 1], pdfPoints[0]);
@@ -1908,7 +1908,7 @@ namespace Mirilix.Framework.View.Input.Select
 					endPoint,
 					secondPoint_CP,
 					secondPoint_Point,
-					GraphicUtil.CurveToleranceQualityEnu.Normal,
+					Mirilix.Types.Core.Enums.CurveToleranceQuality.Normal,
 					true);
 
 			BBPointF intersection;
@@ -1959,7 +1959,7 @@ namespace Mirilix.Framework.View.Input.Select
 					endPoint,
 					secondPoint_CP,
 					secondPoint_Point,
-					GraphicUtil.CurveToleranceQualityEnu.Normal,
+					Mirilix.Types.Core.Enums.CurveToleranceQuality.Normal,
 					true);
 
 			for (i = 0; i < finalCurvePoints.Count - 1; i++)
@@ -1999,7 +1999,7 @@ namespace Mirilix.Framework.View.Input.Select
 			List<BBPointF> previousLine =
 				GraphicUtil.FlattenCurve(
 					m_oPDFVerts,
-					GraphicUtil.CurveToleranceQualityEnu.Normal,
+					Mirilix.Types.Core.Enums.CurveToleranceQuality.Normal,
 					1,
 					numVerts);
 
@@ -2023,7 +2023,7 @@ namespace Mirilix.Framework.View.Input.Select
 				{
 					previousLine = GraphicUtil.FlattenCurve(
 						ptsList,
-						GraphicUtil.CurveToleranceQualityEnu.Normal,
+						Mirilix.Types.Core.Enums.CurveToleranceQuality.Normal,
 						true);
 
 					// Close the line
@@ -2090,7 +2090,7 @@ namespace Mirilix.Framework.View.Input.Select
 					c1,
 					c2,
 					p2,
-					GraphicUtil.CurveToleranceQualityEnu.Normal,
+					Mirilix.Types.Core.Enums.CurveToleranceQuality.Normal,
 					true);
 
 			BBPointF intersection;
@@ -2121,7 +2121,7 @@ namespace Mirilix.Framework.View.Input.Select
 				{
 					pdfPoints = GraphicUtil.FlattenCurve(
 						ptsList,
-						GraphicUtil.CurveToleranceQualityEnu.Normal,
+						Mirilix.Types.Core.Enums.CurveToleranceQuality.Normal,
 						true);
 
 					// Close the line
@@ -2149,7 +2149,7 @@ namespace Mirilix.Framework.View.Input.Select
 			// Now flatten the previous vertices
 			pdfPoints = GraphicUtil.FlattenCurve(
 				m_oPDFVerts,
-				GraphicUtil.CurveToleranceQualityEnu.Normal,
+				Mirilix.Types.Core.Enums.CurveToleranceQuality.Normal,
 				0,
 				numVerts - 1);
 
@@ -2191,7 +2191,7 @@ namespace Mirilix.Framework.View.Input.Select
 				foreach (List<PolyPointItem> ptsList in ptsLists)
 				{
 					List<BBPointF> pointsList = GraphicUtil.FlattenCurve(ptsList,
-						GraphicUtil.CurveToleranceQualityEnu.Normal, true);
+						Mirilix.Types.Core.Enums.CurveToleranceQuality.Normal, true);
 
 					foreach (List<BBPointF> pts in lines)
 					{

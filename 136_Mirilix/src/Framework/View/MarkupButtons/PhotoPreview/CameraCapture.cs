@@ -138,7 +138,7 @@ namespace Mirilix.Framework.View.MarkupButtons.PhotoPreview
             if (pImage != null)
             {
                 string photoName = CameraCapture.GetDefaultAttachmentName(pAnnMarkup);
-                string file_path = PDFUtil.GetTempFile(photoName, ".jpg");
+                string file_path = Mirilix.Core.Utilities.IO.AFileSource.GetTempFile(photoName, ".jpg");
 
                 try
                 {
@@ -193,7 +193,7 @@ namespace Mirilix.Framework.View.MarkupButtons.PhotoPreview
             if (!string.IsNullOrEmpty(pFilepath))
             {
                 string photoName = CameraCapture.GetDefaultAttachmentName(pAnnMarkup);
-                string file_path = PDFUtil.GetTempFile(photoName, ".mp4");
+                string file_path = Mirilix.Core.Utilities.IO.AFileSource.GetTempFile(photoName, ".mp4");
 
                 try
                 {
@@ -242,7 +242,7 @@ namespace Mirilix.Framework.View.MarkupButtons.PhotoPreview
             if (!string.IsNullOrEmpty(pFilepath))
             {
                 string photoName = CameraCapture.GetDefaultAttachmentName(pAnnMarkup);
-                string file_path = PDFUtil.GetTempFile(photoName, ".m4a");
+                string file_path = Mirilix.Core.Utilities.IO.AFileSource.GetTempFile(photoName, ".m4a");
 
                 try
                 {
