@@ -15,7 +15,7 @@ namespace Mirilix.Framework.Support.Signatures
 			{
 				// The square is scaled from 32 for the display, then drawn at the origin.
 				int num = FormsUtil.ScaleUIHiRes(32);
-				pGraphics.DrawImage(new PDFBitmapGDI(validationImage, 1f), 0f, 0f, (float)num, (float)num);
+				pGraphics.DrawRenderSurface(new PDFBitmapGDI(validationImage), 0f, 0f, (float)num, (float)num);
 			}
 		}
 	}

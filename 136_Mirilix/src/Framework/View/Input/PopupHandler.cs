@@ -16,6 +16,7 @@ using Mirilix.Properties;
 using Mirilix.Utilities.GUI.Support;
 using Mirilix.Windows.PDF.PDFGraphicsWin;
 using Mirilix.Windows.PDF.PDFGraphicsWin.GDI;
+using PDFBitmapGDI = DradeZa.PDFGraphicsWin.GDI.PDFBitmapGDI;
 
 namespace Mirilix.Framework.View.Input
 {
@@ -318,11 +319,11 @@ namespace Mirilix.Framework.View.Input
       var lPrev = pGraphics.InterpolationMode;
       // Nearest-neighbour interpolation keeps the small icons pixel-aligned instead of blurred.
       pGraphics.InterpolationMode = PDFInterpolationMode.NearestNeighbor;
-      var lImgClose = new PDFBitmapGDI(Resources.file_close_16x16, 1.0f);
-      pGraphics.DrawImage(lImgClose, lCloseRecangle.X, lCloseRecangle.Y, lCloseRecangle.Width, lCloseRecangle.Height);
+      var lImgClose = new PDFBitmapGDI(Resources.file_close_16x16);
+      pGraphics.DrawRenderSurface(lImgClose, lCloseRecangle.X, lCloseRecangle.Y, lCloseRecangle.Width, lCloseRecangle.Height);
 
-      var lImgAnno = new PDFBitmapGDI(AnnotationImages.GetImage(pPopup.PopupParent), 1.0f);
-      pGraphics.DrawImage(lImgAnno, lIconRectangle.X, lIconRectangle.Y, lIconRectangle.Width, lIconRectangle.Height);
+      var lImgAnno = new PDFBitmapGDI(AnnotationImages.GetImage(pPopup.PopupParent));
+      pGraphics.DrawRenderSurface(lImgAnno, lIconRectangle.X, lIconRectangle.Y, lIconRectangle.Width, lIconRectangle.Height);
       pGraphics.InterpolationMode = lPrev;
 
       // text

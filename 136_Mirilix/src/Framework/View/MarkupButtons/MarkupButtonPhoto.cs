@@ -57,8 +57,8 @@ namespace Mirilix.Framework.View.MarkupButtons
             // back afterwards.
             var smoothing_mode = pGraphics.InterpolationMode;
             pGraphics.InterpolationMode = PDFInterpolationMode.Bicubic;
-            PDFBitmapGDI gdi = new PDFBitmapGDI((_photo_button.Value as Bitmap), 1f);
-            pGraphics.DrawImage(gdi, pBoundingBox.X, pBoundingBox.Y, pBoundingBox.Width, pBoundingBox.Height);
+            PDFBitmapGDI gdi = new PDFBitmapGDI((_photo_button.Value as Bitmap));
+            pGraphics.DrawRenderSurface(gdi, pBoundingBox.X, pBoundingBox.Y, pBoundingBox.Width, pBoundingBox.Height);
             pGraphics.InterpolationMode = smoothing_mode;
         }
         /// <summary>

@@ -1820,7 +1820,7 @@ namespace Mirilix.Framework.View.PackageView
 										{
 											// Nested packages get a fixed package icon instead of
 											// a rendering of their first page.
-											aFileAttachment.Preview = new PDFBitmapGDI(Resources.package_50x50, 1.0f);
+											aFileAttachment.Preview = new PDFBitmapGDI(Resources.package_50x50);
 										}
 										else
 										{
@@ -1886,7 +1886,7 @@ namespace Mirilix.Framework.View.PackageView
 									// instead of a rendered page. Failures are swallowed so that
 									// one bad icon does not abort the pass.
 									Bitmap aIconImage = WinFactoryBase.ICONINATOR.GetIcon(aExtension, true) as Bitmap;
-									aFileAttachment.Preview = new PDFBitmapGDI(aIconImage, 1.0f);
+									aFileAttachment.Preview = new PDFBitmapGDI(aIconImage);
 								}
 								catch { }
 							}

@@ -13,6 +13,7 @@ namespace Mirilix.Framework.View.Input.Edit
     using Mirilix.Utilities.Interop;
     using Mirilix.Windows.PDF;
     using Mirilix.Windows.PDF.PDFGraphicsWin.GDI;
+    using PDFBitmapGDI = DradeZa.PDFGraphicsWin.GDI.PDFBitmapGDI;
 
     using System;
     using System.Drawing;
@@ -1420,7 +1421,7 @@ namespace Mirilix.Framework.View.Input.Edit
 
                 if (m_oPenInputLauncherRect.IsEmpty == false)
                 {
-                    pGraphics.DrawImage(new PDFBitmapGDI(penInputLauncher, 1f), (float)m_oPenInputLauncherRect.X, (float)m_oPenInputLauncherRect.Y, (float)m_oPenInputLauncherRect.Width, (float)m_oPenInputLauncherRect.Height);
+                    pGraphics.DrawRenderSurface(new PDFBitmapGDI(penInputLauncher), (float)m_oPenInputLauncherRect.X, (float)m_oPenInputLauncherRect.Y, (float)m_oPenInputLauncherRect.Width, (float)m_oPenInputLauncherRect.Height);
                 } // Button draw
             }
         }
