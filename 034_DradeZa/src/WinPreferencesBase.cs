@@ -889,6 +889,56 @@ namespace DradeZa
             }
         }
 
+        /// <summary>
+        /// Classic (darker) display of the application.
+        /// </summary>
+        public bool UIClassicMode
+        {
+            get => Get("General.UIClassicMode", false);
+            set => Set("General.UIClassicMode", value);
+        }
+
+        /// <summary>
+        /// The traditional menu instead of the ribbon.
+        /// </summary>
+        public bool UIClassicMenu
+        {
+            get => Get("General.UIClassicMenu", false);
+            set => Set("General.UIClassicMenu", value);
+        }
+
+        /// <summary>
+        /// Large icons; always true while UIForceLargeIconsTablet is on. The setter mirrors the
+        /// value into PreferenceCan.UIUseLargeIcons.
+        /// </summary>
+        public bool UIUseLargeIcons
+        {
+            get => UIForceLargeIconsTablet || Get("General.UIUseLargeICons", PreferenceCan.DEFAULT_UI_USE_LARGE_ICONS);
+            set
+            {
+                Set("General.UIUseLargeICons", value);
+                PreferenceCan.UIUseLargeIcons = value;
+            }
+        }
+
+        /// <summary>
+        /// Large icons whenever the device is in tablet mode.
+        /// </summary>
+        public bool UIForceLargeIconsTablet
+        {
+            get => Get("General.UIForceLargeIconsTablet", false);
+            set => Set("General.UIForceLargeIconsTablet", value);
+        }
+
+        /// <summary>
+        /// Whether the splash screen shows when the application starts.
+        /// </summary>
+        public bool ShowSplashScreen
+        {
+            get => Get("General.ShowSplashScreen", true);
+            set => Set("General.ShowSplashScreen", value);
+        }
+
         #endregion UI Preferences
 
         #endregion Property Accessors

@@ -134,11 +134,11 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
             {
                 if (this.checkBoxEnableAutoComplete.Checked)
                 {
-                    AutoCompleteManager.EnableAutoComplete();
+                    Redline.Core.AutoCompleteManager.EnableAutoComplete();
                 }
                 else
                 {
-                    AutoCompleteManager.DisableAutoComplete();
+                    Redline.Core.AutoCompleteManager.DisableAutoComplete();
                 }
             }
 
@@ -178,13 +178,13 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
             if (this.checkBoxClassicMode.Checked != WinPreferences.Keg.UIClassicMode ||
                 !BBMath.Equals(this.Brightness, WinPreferences.Keg.UIBrightness))
             {
-                RedlineApp.SetUIBrightness(
+                Redline.Core.SetUIBrightness(
                     WinPreferences.Keg.UIClassicMode, WinPreferences.Keg.UIBrightness);
             }
 
             if (this.checkBoxClassicMenu.Checked != WinPreferences.Keg.UIClassicMenu)
             {
-                RedlineApp.SetUIClassMenu(WinPreferences.Keg.UIClassicMenu);
+                Redline.Core.SetUIClassMenu(WinPreferences.Keg.UIClassicMenu);
             }
         }
 
@@ -200,7 +200,7 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
             this.labelLight.Enabled = this.labelDark.Enabled = this.labelBrightness.Enabled =
                 this.trackBar.Enabled = !this.checkBoxClassicMode.Checked;
 
-            this.buttonResetShowAgainDialogs.Enabled = DialogShowAgainManager.HasHiddenMessages;
+            this.buttonResetShowAgainDialogs.Enabled = Redline.Core.DialogShowAgainManager.HasHiddenMessages;
 
             // The caller's flag value is saved and restored rather than cleared. A call from
             // LoadSettings then keeps suppressing handlers until the load ends.
@@ -239,7 +239,7 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
             // The timer fires once per burst of scrolling. Stopping it here prevents the
             // brightness from being applied again every 50 ms.
             this.mBrightnessTimer.Stop();
-            RedlineApp.SetUIBrightness(this.checkBoxClassicMode.Checked, this.Brightness);
+            Redline.Core.SetUIBrightness(this.checkBoxClassicMode.Checked, this.Brightness);
         }
 
         /// <summary>
@@ -317,7 +317,7 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
         /// <param name="e">An instance of an <see cref="EventArgs"/> expected by many event handlers.</param>
         private void buttonManageAutoCompleteList_Click(object sender, EventArgs e)
         {
-            AutoCompleteManager.ShowManageDialog();
+            Redline.Core.AutoCompleteManager.ShowManageAutocomplete();
         }
 
         /// <summary>
@@ -334,7 +334,7 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
 
             this.UpdateControls();
             // Toggling classic mode previews the change at once. CancelSettings reverts it.
-            RedlineApp.SetUIBrightness(this.checkBoxClassicMode.Checked, this.Brightness);
+            Redline.Core.SetUIBrightness(this.checkBoxClassicMode.Checked, this.Brightness);
         }
 
         /// <summary>
@@ -351,7 +351,7 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
             
             // The menu change is applied live, and CancelSettings reverts it if the dialog is
             // cancelled.
-            RedlineApp.SetUIClassMenu(this.checkBoxClassicMenu.Checked);
+            Redline.Core.SetUIClassMenu(this.checkBoxClassicMenu.Checked);
         }
 
         /// <summary>
@@ -362,7 +362,7 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
         /// <param name="e">An instance of an EventArgs expected by many event handlers.</param>
         private void buttonResetShowAgainDialogs_Click(object sender, EventArgs e)
         {
-            DialogShowAgainManager.Reset();
+            Redline.Core.DialogShowAgainManager.Reset();
             // The reset button is refreshed because after a reset there may be no hidden messages
             // left.
             this.UpdateControls();
@@ -387,7 +387,7 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
             }
 
             this.mIconWarningShownFlag = true;
-            RedlineApp.DoWarningMessage(Properties.Resources.WarnStrIconSizeRestartNeeded);
+            Redline.Core.DoWarningMessage(Properties.Resources.WarnStrIconSizeRestartNeeded);
         }
 
         private class TabTruncationItem
