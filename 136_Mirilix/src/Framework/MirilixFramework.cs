@@ -54,6 +54,20 @@ namespace Mirilix.Framework
 		/// The supported sizes for the FontSize property.
 		/// </summary>
 		public static readonly string[] SUPPORTED_FONT_SIZES = { "2", "3", "4", "5", "6", "7", "8", "9", "10", "11", "12", "14", "16", "18", "20", "22", "24", "26", "28", "36", "48", "72" };
+		/// <summary>
+		/// WM_NCHITTEST results (winuser.h) that the custom frames return.
+		/// </summary>
+		public const int HTCLIENT = 1;
+		public const int HTCAPTION = 2;
+		public const int HTSYSMENU = 3;
+		public const int HTLEFT = 10;
+		public const int HTRIGHT = 11;
+		public const int HTTOP = 12;
+		public const int HTTOPLEFT = 13;
+		public const int HTTOPRIGHT = 14;
+		public const int HTBOTTOM = 15;
+		public const int HTBOTTOMLEFT = 16;
+		public const int HTBOTTOMRIGHT = 17;
 	}
 }
 

@@ -1930,7 +1930,7 @@ namespace Mirilix.Framework.View
 					case PageLayoutEnum.Continuous:
 					case PageLayoutEnum.ContinuousCoverFacingPage:
 					case PageLayoutEnum.ContinuousReverseFacingPage:
-						switch (APreferences.Keg.DocumentContinuousDisplay)
+						switch ((int)APreferences.Keg.DocumentContinuousDisplay)
 						{
 							case 1:
 								ZoomFit(ZoomFitEnu.Width, pDocumentContext, false);
@@ -1944,7 +1944,7 @@ namespace Mirilix.Framework.View
 						}
 						break;
 					default:
-						switch (APreferences.Keg.DocumentSingleDisplay)
+						switch ((int)APreferences.Keg.DocumentSingleDisplay)
 						{
 							case 1:
 								ZoomFit(ZoomFitEnu.Width, pDocumentContext, false);

@@ -101,7 +101,7 @@ namespace Mirilix.Framework.View
 			// Preference values 0 to 3 force a layout. Value 5 picks single page when any page is
 			// at least 1008 units wide and one column otherwise. Any other value uses the
 			// document's own layout, or pDefaultPageLayout if the document declares none.
-			switch (APreferences.Keg.DocumentPageLayout)
+			switch ((int)APreferences.Keg.DocumentPageLayout)
 			{
 				case 0: {
 					m_enPageLayout = PageLayoutEnum.SinglePage;
@@ -199,7 +199,7 @@ namespace Mirilix.Framework.View
 			m_pointOffset = BBPointF.Empty;
 			m_iRotation = 0;
 
-			switch (APreferences.Keg.DocumentPageLayout) {
+			switch ((int)APreferences.Keg.DocumentPageLayout) {
 				case 0: {
 					m_enPageLayout = PageLayoutEnum.SinglePage;
 					break;

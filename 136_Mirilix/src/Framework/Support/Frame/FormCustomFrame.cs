@@ -180,7 +180,7 @@ namespace Mirilix.Framework.Support.Frame
                                 keyCode |= Keys.Control;
                             }
 
-                            InputManager.KeyDown(new KeyEventArgs(keyCode));
+                            Redline.Core.InputManager.KeyDown(new KeyEventArgs(keyCode));
                         }
 
                         // Returning true stops the message from reaching any control, so the
@@ -211,7 +211,7 @@ namespace Mirilix.Framework.Support.Frame
 
                         if (!menuHandledIt)
                         {
-                            InputManager.KeyUp(new KeyEventArgs(key));
+                            Redline.Core.InputManager.KeyUp(new KeyEventArgs(key));
                         }
 
                         return true;
@@ -339,7 +339,7 @@ namespace Mirilix.Framework.Support.Frame
                 int menuHeight = m_oPanelMenuStrip.Height + 1; // size of menu strip control
                 // Header height is the tallest of caption button, logo and menu, each plus one
                 // pixel. For example, buttons 28, logo 21 and menu 25 give 29.
-                _nextYDock = Math.Max(CaptionButtons._iCaptionButtonHeight+1, Math.Max(buttonHeight, menuHeight)); // compute maximum header height we can have.
+                _nextYDock = Math.Max(CaptionButtons.CAPTION_BUTTON_HEIGHT+1, Math.Max(buttonHeight, menuHeight)); // compute maximum header height we can have.
                 OnResize(this.Width, this.Height, (this.WindowState == FormWindowState.Maximized));
             }
         }
@@ -384,7 +384,7 @@ namespace Mirilix.Framework.Support.Frame
                     m_oPanelMenuStrip.Size = _oMenuBar.MenuControl.PreferredSize;
                     int buttonHeight = 1 + _maxCaptionHeight; // size of the logo.
                     int menuHeight = m_oPanelMenuStrip.Height + 1; // size of menu strip control
-                    _nextYDock = Math.Max(CaptionButtons._iCaptionButtonHeight+1, Math.Max(buttonHeight, menuHeight)); // compute maximum header height we can have.
+                    _nextYDock = Math.Max(CaptionButtons.CAPTION_BUTTON_HEIGHT+1, Math.Max(buttonHeight, menuHeight)); // compute maximum header height we can have.
                     PerformResize();
                 }
             }
@@ -746,7 +746,7 @@ namespace Mirilix.Framework.Support.Frame
                 m_oContent.Bounds = new Rectangle(offset, num, w - offset * 2, h - (num + offset));
 
                 var captionOffset = bMaximized ? offset : CaptionButtons._captionRightOffsetY;
-                _oCaptionButtons.Location = new Point(w - (CaptionButtons._totalButtonWidth + captionOffset), (bMaximized ? offset : 0));
+                _oCaptionButtons.Location = new Point(w - (CaptionButtons.CAPTION_BUTTON_WIDTH + captionOffset), (bMaximized ? offset : 0));
                 // Buttons span the header height, two pixels taller when restored (plus 3, minus
                 // 1). With the menu shown they are capped at the menu panel height.
                 _oCaptionButtons.Height = _nextYDock + (bMaximized ? 0 : 3) - 1;
@@ -1065,7 +1065,7 @@ namespace Mirilix.Framework.Support.Frame
                                     bTop = true;
                                 }
                             }
-                            else if (x < r.Right - (CaptionButtons._totalButtonWidth + audjustX) || x > r.Right - audjustX) // not the caption buttons!
+                            else if (x < r.Right - (CaptionButtons.CAPTION_BUTTON_WIDTH + audjustX) || x > r.Right - audjustX) // not the caption buttons!
                             {
                                 // Still allow a resize on max even when there is a menu shown
                                 int topOffset = bMaximized ? 0 : 3;
@@ -1142,7 +1142,7 @@ namespace Mirilix.Framework.Support.Frame
                         if (result != Constants.HTCLIENT)
                         {
                             // Clear any mouse highlights (since non-client mouse button presses will not trigger a mouse-up)
-                            _oCaptionButtons.SetState(CaptionButtons.ButtonStateEnum.None);
+                            _oCaptionButtons.SetHover(CaptionButtons.ButtonStateEnum.None);
                         }
 
                         m.Result = new IntPtr(result);

@@ -30,7 +30,7 @@ namespace Mirilix.Framework.Support.Frame
 			closeButton = new CloseButton(this);
 			base.Controls.Add(closeButton);
 			// Caption height is the close-button icon plus one pixel plus a three-pixel margin.
-			CAPTION_HEIGHT = CloseButton.iconSize + 1 + 3;
+			CAPTION_HEIGHT = CloseButton.CAPTION_BUTTON_HEIGHT + 1 + 3;
 
 			usingAero = false;
 			// DWM composition exists only on Vista and later (major version 6); on older systems
@@ -388,15 +388,15 @@ namespace Mirilix.Framework.Support.Frame
 
 				// On a window narrower than the button plus 14 pixels, the close button is centred
 				// instead of right-aligned.
-				if (pWidth < CloseButton.buttonSize + 14)
+				if (pWidth < CloseButton.CAPTION_BUTTON_WIDTH + 14)
 				{
-					closeButton.Location = new Point((pWidth-CloseButton.buttonSize)/2, 0);
+					closeButton.Location = new Point((pWidth-CloseButton.CAPTION_BUTTON_WIDTH)/2, 0);
 				}
 				else
 				{
 					// Leaves 7 pixels for the right border unless maximized.
 					int dx = pMaximized ? 0 : 7;
-					closeButton.Location = new Point(pWidth - (CloseButton.buttonSize + dx), 0);
+					closeButton.Location = new Point(pWidth - (CloseButton.CAPTION_BUTTON_WIDTH + dx), 0);
 				}
 
 				SetContentBounds(new Rectangle(borders, infobar, pWidth - borders * 2, pHeight - (infobar + borders)));
@@ -541,7 +541,7 @@ namespace Mirilix.Framework.Support.Frame
 								bool isAutoHide;
 								int taskbarWidth;
 								IntPtr hTaskBar;
-								FormCustomFrame.GetTaskbarLocation(hMonitor, monitorWorkingInfo, out dockLoc, out isAutoHide, out taskbarWidth, out hTaskBar);
+								FormCustomFrame.GetTasbBarRect(hMonitor, monitorWorkingInfo, out dockLoc, out isAutoHide, out taskbarWidth, out hTaskBar);
 
 								int deltaW = 0;
 								int deltaH = 0;

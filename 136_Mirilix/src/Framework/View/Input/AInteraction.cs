@@ -897,7 +897,7 @@ namespace Mirilix.Framework.View.Input
                         case PageLayoutEnum.ContinuousFacing:
                         case PageLayoutEnum.Continuous:
                         case PageLayoutEnum.FacingContinuous:
-                            switch (APreferences.Keg.DocumentContinuousDisplay)
+                            switch ((int)APreferences.Keg.DocumentContinuousDisplay)
                             {
                                 case 0:
                                     break;
@@ -911,7 +911,7 @@ namespace Mirilix.Framework.View.Input
                             ActiveDocumentCanvas.ZoomFit(ZoomFitEnu.Page);
                             return;
                         default:
-                            switch (APreferences.Keg.DocumentSingleDisplay)
+                            switch ((int)APreferences.Keg.DocumentSingleDisplay)
                             {
                                 case 0:
                                     break;
