@@ -139,3 +139,129 @@ namespace Mirilix.Framework.Dialogs
 
     }
 }
+
+namespace Mirilix.Framework.Dialogs
+{
+    /// <summary>
+    /// Single-line input box: a message dialog whose statement is followed by a prompt label and a
+    /// text box. OK closes it with the text in Value.
+    /// </summary>
+    public class DialogInputBox : DialogMessage
+    {
+        private Panel panelInput;
+        private Label labelPrompt;
+        private TextBox textBoxInput;
+
+        /// <summary>
+        /// Constructor with caption.
+        /// </summary>
+        public DialogInputBox(string pCaption)
+            : this(pCaption, string.Empty, string.Empty)
+        {
+        }
+
+        /// <summary>
+        /// Constructor with caption and statement.
+        /// </summary>
+        public DialogInputBox(string pCaption, string pStatement)
+            : this(pCaption, pStatement, string.Empty)
+        {
+        }
+
+        /// <summary>
+        /// Constructor with caption, statement and the prompt before the text box.
+        /// </summary>
+        public DialogInputBox(string pCaption, string pStatement, string pPrompt)
+            : base(DialogMessageEnum.Msg)
+        {
+            labelPrompt = new Label();
+            labelPrompt.AutoSize = true;
+            textBoxInput = new TextBox();
+            panelInput = new Panel();
+            panelInput.Controls.Add(labelPrompt);
+            panelInput.Controls.Add(textBoxInput);
+            panelInput.SetBounds(textBoxStatement.Left, 0, textBoxStatement.Width, textBoxInput.Height + 4);
+            panelInput.Anchor = AnchorStyles.Left | AnchorStyles.Right | AnchorStyles.Top;
+            Controls.Add(panelInput);
+
+            Text = pCaption;
+            Prompt = pPrompt;
+            EnableCancel = true;
+            // Statement places the input panel under the text and grows the form to hold it.
+            Statement = pStatement;
+        }
+
+        /// <summary>
+        /// Constructor that also limits the length of the text.
+        /// </summary>
+        public DialogInputBox(string pCaption, string pStatement, string pPrompt, int pMaxLength)
+            : this(pCaption, pStatement, pPrompt)
+        {
+            textBoxInput.MaxLength = pMaxLength;
+        }
+
+        /// <summary>
+        /// Constructor that hides the typed text when pPassword is true.
+        /// </summary>
+        public DialogInputBox(string pCaption, string pStatement, string pPrompt, bool pPassword)
+            : this(pCaption, pStatement, pPrompt)
+        {
+            textBoxInput.UseSystemPasswordChar = pPassword;
+        }
+
+        #region Properties
+        /// <summary>
+        /// Get/set the label before the text box; the text box takes the rest of the line.
+        /// </summary>
+        public string Prompt
+        {
+            get { return labelPrompt.Text; }
+            set
+            {
+                labelPrompt.Text = value;
+                int left = string.IsNullOrEmpty(value) ? 0 : labelPrompt.PreferredWidth + 4;
+                labelPrompt.Location = new System.Drawing.Point(0, (textBoxInput.Height - labelPrompt.PreferredHeight) / 2);
+                textBoxInput.SetBounds(left, 0, Math.Max(0, panelInput.Width - left), textBoxInput.Height);
+                textBoxInput.Anchor = AnchorStyles.Left | AnchorStyles.Right | AnchorStyles.Top;
+            }
+        }
+
+        /// <summary>
+        /// Get/set the text typed.
+        /// </summary>
+        public string Value
+        {
+            get { return textBoxInput.Text; }
+            set { textBoxInput.Text = value; }
+        }
+
+        /// <summary>
+        /// Get/set whether the typed text shows as password characters.
+        /// </summary>
+        public bool UseSystemPasswordChar
+        {
+            get { return textBoxInput.UseSystemPasswordChar; }
+            set { textBoxInput.UseSystemPasswordChar = value; }
+        }
+        #endregion
+
+        /// <summary>
+        /// Selects the whole text, so typing replaces it.
+        /// </summary>
+        public void SelectAll()
+        {
+            textBoxInput.SelectAll();
+        }
+
+        protected override Control AdditionalControl
+        {
+            get { return panelInput; }
+        }
+
+        protected override void OnShown(EventArgs e)
+        {
+            base.OnShown(e);
+            textBoxInput.Focus();
+        }
+    }
+}
