@@ -374,6 +374,24 @@ namespace DradeZa
             set => Set(KEY_PRINT_OFFSETY, value);
         }
 
+        /// <summary>
+        /// Page setup through the printer driver's dialog instead of the application's own print setup.
+        /// </summary>
+        public bool PrintUseLegacyPrintSettings
+        {
+            get => Get("Print.UseLegacyPrintSettings", false);
+            set => Set("Print.UseLegacyPrintSettings", value);
+        }
+
+        /// <summary>
+        /// Print the current page only (stored under its original key, "Print.CurentPage").
+        /// </summary>
+        public bool PrintCurrentPage
+        {
+            get => Get("Print.CurentPage", false);
+            set => Set("Print.CurentPage", value);
+        }
+
         public string PrintEngineType_Default => DEFAULT_PRINT_ENGINE_TYPE;
         public string PrintEngineType
         {
