@@ -779,10 +779,10 @@ namespace Mirilix.Framework
             inputBox.UseSystemPasswordChar = true;
             inputBox.Image = Dialog.DialogBoxImageEnu.Warning;
 
-            // The user gets eet attempts. Cancelling the dialog, or using up the last attempt,
-            // sets CancelLoad. If eet is zero or less the loop never runs and loading is
+            // The user gets sCounter attempts. Cancelling the dialog, or using up the last attempt,
+            // sets CancelLoad. If sCounter is zero or less the loop never runs and loading is
             // cancelled.
-            for (int tries = 0; tries < eet; tries++)
+            for (int tries = 0; tries < sCounter; tries++)
             {
                 if (inputBox.ShowDialog(ParentWindow) != DialogResult.OK)
                 {
@@ -800,7 +800,7 @@ namespace Mirilix.Framework
                 inputBox.SelectAll();
                 DoErrorMessage(Mirilix.Properties.Resources.StrPasswordIncorrectPleaseVerifyThatCapsLockIsTurnedOff);
 
-                if (tries == eet - 1)
+                if (tries == sCounter - 1)
                 {
                     e.CancelLoad = true;
                     return;

@@ -70,7 +70,7 @@ namespace Mirilix.Framework.Dialogs
 				}
 				catch (Exception ex)
 				{
-					document.ᐁ(RecoverDocument.RecoverDocumentStatus.Remove);
+					document.RecoverStatus = RecoverDocument.RecoverDocumentStatus.Remove;
 					PDFUtil.Report.Err(ex);
 				}
 			}
@@ -83,7 +83,7 @@ namespace Mirilix.Framework.Dialogs
 		private void UpdateItem(ListViewItem item)
 		{
 			RecoverDocument recoverDocument = item.Tag as RecoverDocument;
-			string text = recoverDocument.ᐁ();
+			string text = recoverDocument.FullFileName;
 			// For "<new>" entries the prefix is stripped from the shown name, and the path column
 			// shows StrRecoverPathNew instead of a directory.
 			if (text.StartsWith("<new>"))
@@ -94,17 +94,17 @@ namespace Mirilix.Framework.Dialogs
 				if (item.SubItems.Count < 3)
 				{
 					item.SubItems.Add(Resources.StrRecoverPathNew);
-					item.SubItems.Add(recoverDocument.ᐃ());
+					item.SubItems.Add(recoverDocument.RecoverStateString);
 				}
 				else
 				{
 					item.SubItems[1].Text = Resources.StrRecoverPathNew;
-					item.SubItems[2].Text = recoverDocument.ᐃ();
+					item.SubItems[2].Text = recoverDocument.RecoverStateString;
 				}
 				return;
 			}
-			string text2 = recoverDocument.ᐂ();
-			// When ᐂ() gives a non-empty value, it replaces the path and is shown without its
+			string text2 = recoverDocument.RemoteFileName;
+			// When RemoteFileName gives a non-empty value, it replaces the path and is shown without its
 			// extension, so "C:\a\b.pdf" shows as "b". Otherwise the file name keeps its
 			// extension.
 			if (!string.IsNullOrEmpty(text2))
@@ -119,12 +119,12 @@ namespace Mirilix.Framework.Dialogs
 			if (item.SubItems.Count < 3)
 			{
 				item.SubItems.Add(Path.GetDirectoryName(text));
-				item.SubItems.Add(recoverDocument.ᐃ());
+				item.SubItems.Add(recoverDocument.RecoverStateString);
 			}
 			else
 			{
 				item.SubItems[1].Text = Path.GetDirectoryName(text);
-				item.SubItems[2].Text = recoverDocument.ᐃ();
+				item.SubItems[2].Text = recoverDocument.RecoverStateString;
 			}
 		}
 
@@ -138,7 +138,7 @@ namespace Mirilix.Framework.Dialogs
 				UpdateItem(listViewItem);
 				// Later and Remove are each disabled when the item is already in that state.
 				// Recover is enabled only for Remove and Later.
-				switch ((listViewItem.Tag as RecoverDocument).ᐁ())
+				switch ((listViewItem.Tag as RecoverDocument).RecoverStatus)
 				{
 				case RecoverDocument.RecoverDocumentStatus.None:
 				case RecoverDocument.RecoverDocumentStatus.Closed:
@@ -180,7 +180,7 @@ namespace Mirilix.Framework.Dialogs
 			if (listViewRecoverItems.SelectedItems.Count == 1)
 			{
 				ListViewItem listViewItem = listViewRecoverItems.SelectedItems[0];
-				(listViewItem.Tag as RecoverDocument).ᐁ(RecoverDocument.RecoverDocumentStatus.Later);
+				(listViewItem.Tag as RecoverDocument).RecoverStatus = RecoverDocument.RecoverDocumentStatus.Later;
 				UpdateButtons();
 			}
 		}
@@ -190,7 +190,7 @@ namespace Mirilix.Framework.Dialogs
 			if (listViewRecoverItems.SelectedItems.Count == 1)
 			{
 				ListViewItem listViewItem = listViewRecoverItems.SelectedItems[0];
-				(listViewItem.Tag as RecoverDocument).ᐁ(RecoverDocument.RecoverDocumentStatus.Remove);
+				(listViewItem.Tag as RecoverDocument).RecoverStatus = RecoverDocument.RecoverDocumentStatus.Remove;
 				UpdateButtons();
 			}
 		}
@@ -206,10 +206,10 @@ namespace Mirilix.Framework.Dialogs
 				switch (e.KeyCode)
 				{
 				case Keys.Delete:
-					recoverDocument.ᐁ(RecoverDocument.RecoverDocumentStatus.Remove);
+					recoverDocument.RecoverStatus = RecoverDocument.RecoverDocumentStatus.Remove;
 					break;
 				case Keys.L:
-					recoverDocument.ᐁ(RecoverDocument.RecoverDocumentStatus.Later);
+					recoverDocument.RecoverStatus = RecoverDocument.RecoverDocumentStatus.Later;
 					break;
 				}
 				UpdateButtons();
@@ -227,7 +227,7 @@ namespace Mirilix.Framework.Dialogs
 			{
 				ListViewItem listViewItem = listViewRecoverItems.SelectedItems[0];
 				RecoverDocument recoverDocument = listViewItem.Tag as RecoverDocument;
-				recoverDocument.ᐄ();
+				recoverDocument.ReloadCache();
 				UpdateButtons();
 			}
 		}

@@ -18,7 +18,7 @@ namespace Mirilix.Framework.Dialogs.DocumentPropertyControls
 
 		private void DocumentPropertiesControlSecurity_Load(object sender, EventArgs e)
 		{
-			if (Redline.Core.gdi())
+			if (Redline.Core.IsPlotGDIAnnotHandled())
 			{
 				m_changePasswd.Visible = true;
 			}
@@ -201,7 +201,7 @@ namespace Mirilix.Framework.Dialogs.DocumentPropertyControls
 		{
 			// Security is re-read afterwards so the labels and button state reflect any password
 			// change.
-			Redline.Core.gdk(_pDoc);
+			Redline.Core.DoPlotGDIAnnot(_pDoc);
 			ShowSecurity();
 		}
 

@@ -362,7 +362,7 @@ namespace Mirilix.Framework.Support.Undo
 
                 // Let the RecoverDocument know that it might have something to write out
                 if (m_oRecoverDocument != null)
-                    m_oRecoverDocument.ᐁ(ui);
+                    m_oRecoverDocument.RedoItem(ui);
 
                 return true;
             }
@@ -446,7 +446,7 @@ namespace Mirilix.Framework.Support.Undo
 
                     //--let the recover doc know that it just performed an undo
                     if (m_oRecoverDocument != null)
-                        m_oRecoverDocument.ᐇ();
+                        m_oRecoverDocument.DecrementSaveCheckPoint();
                 }
             }
             catch (Exception exc)
@@ -539,7 +539,7 @@ namespace Mirilix.Framework.Support.Undo
 
                     //--let the recover doc know that it just performed a Redo 
                     if (m_oRecoverDocument != null)
-                        m_oRecoverDocument.ᐈ();
+                        m_oRecoverDocument.IncrementSaveCheckPoint();
 
                     // Has no effect inside a menu-driven run, where m_suppressEnabledCheck is set.
                     UpdateEnabledState();
@@ -603,7 +603,7 @@ namespace Mirilix.Framework.Support.Undo
         {
             // Let the recover document know that there is no need to restore the undo log
             if (m_oRecoverDocument != null)
-                m_oRecoverDocument.ᐅ();
+                m_oRecoverDocument.WriteClosedToCache();
 
             Clear();
 
@@ -618,7 +618,7 @@ namespace Mirilix.Framework.Support.Undo
             // The recovery document is notified before its reference is dropped. Unlike Clear,
             // this does not detach the menu click handlers.
             if (m_oRecoverDocument != null)
-                m_oRecoverDocument.ᐆ();
+                m_oRecoverDocument.UndoneItem();
             m_oRecoverDocument = null;
 
             m_oDocument = null;

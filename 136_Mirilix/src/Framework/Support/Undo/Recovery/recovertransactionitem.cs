@@ -189,11 +189,11 @@ namespace Mirilix.Framework.Support.Undo.Recovery
 
             // The transaction data is always read, even when no recovery document is found for the
             // ID, so the stream ends up past this record and the next one lines up.
-            RecoverDocument dctx = RecoverManager.epc.ᐁ(m_oRecoverDocID);
+            RecoverDocument dctx = RecoverManager.StaticRecoverManager.FindRecoverDocument(m_oRecoverDocID);
             if (m_oDocTransItem != null)
                 m_oDocTransItem.ReadDataRedo(pBinaryReader);
             else if (dctx != null)
-                m_oDocTransItem = DocumentTransactionItem.ReadRedo(dctx.ᐁ(), pBinaryReader);
+                m_oDocTransItem = DocumentTransactionItem.ReadRedo(dctx.Document, pBinaryReader);
             else
                 DocumentTransactionItem.ReadRedo(null, pBinaryReader);
         }
