@@ -590,7 +590,7 @@ namespace Mirilix.Framework
                             if (resolved)
                             {
                                 #region Internal
-                                ActionGoToR aa0 = AAction.CreateAction(page.Document, AAction.ActionTypeEnu.GoToR) as ActionGoToR;
+                                ActionGoToR aa0 = AAction.CreateAction(page.Document, AAction.ActionTypeEnu.GotoR) as ActionGoToR;
                                 aa0.EditRaw(
                                            GetAdjustedPageIndex(newPageIndex, pageIndexes, updateExisting),
                                            ResolvePath, IsRelative, // Save path as relative to current document.
@@ -641,7 +641,7 @@ namespace Mirilix.Framework
                         if (resolved)
                         {
                             #region Internal
-                            ActionGoToR aa0 = AAction.CreateAction(page.Document, AAction.ActionTypeEnu.GoToR) as ActionGoToR;
+                            ActionGoToR aa0 = AAction.CreateAction(page.Document, AAction.ActionTypeEnu.GotoR) as ActionGoToR;
                             aa0.EditRaw(
                                 GetAdjustedPageIndex(destTmp.Page.Index, pageIndexes, updateExisting),
                                 ResolvePath, IsRelative, // Save path as relative to current document.

@@ -2275,7 +2275,7 @@ namespace Mirilix.Framework.View
 		{
 			Page pPage = ActivePage;
 			if (pPage != null) {
-				ActionGoTo pActionGoTo = AAction.CreateAction(pPage.Document, AAction.ActionTypeEnu.GoTo) as ActionGoTo;
+				ActionGoTo pActionGoTo = AAction.CreateAction(pPage.Document, AAction.ActionTypeEnu.Goto) as ActionGoTo;
 				UpdateActionForCurrentView(pPage, pActionGoTo);
 				return pActionGoTo;
 			}
@@ -2573,29 +2573,29 @@ namespace Mirilix.Framework.View
 							BBRectangleF rectFit = new BBRectangleF(fLeft, fBottom, fWidth, fHeight);
 
 							if (pEmbeddedDocument != null) {
-								ActionGoToE pActionGoToE = AAction.CreateAction(pSourceDoc, AAction.ActionTypeEnu.GoToE) as ActionGoToE;
+								ActionGoToE pActionGoToE = AAction.CreateAction(pSourceDoc, AAction.ActionTypeEnu.GotoE) as ActionGoToE;
 								pActionGoToE.EditFitR(pSourceDoc, pEmbeddedDocument, pDestinationPage, rectFit, false);
 								return pActionGoToE;
 							} else {
-								ActionGoTo pActionGoTo = AAction.CreateAction(pSourceDoc, AAction.ActionTypeEnu.GoTo) as ActionGoTo;
+								ActionGoTo pActionGoTo = AAction.CreateAction(pSourceDoc, AAction.ActionTypeEnu.Goto) as ActionGoTo;
 								pActionGoTo.EditFitR(pDestinationPage, rectFit);
 								return pActionGoTo;
 							}
 						}
 						case ZoomFitEnu.Actual: {
 							if (pEmbeddedDocument != null) {
-								ActionGoToE pActionGoToE = AAction.CreateAction(pSourceDoc, AAction.ActionTypeEnu.GoToE) as ActionGoToE;
+								ActionGoToE pActionGoToE = AAction.CreateAction(pSourceDoc, AAction.ActionTypeEnu.GotoE) as ActionGoToE;
 								pActionGoToE.EditXYZ(pSourceDoc, pEmbeddedDocument, pDestinationPage, pPoint, 1, false);
 								return pActionGoToE;
 							} else {
-								ActionGoTo pActionGoTo = AAction.CreateAction(pSourceDoc, AAction.ActionTypeEnu.GoTo) as ActionGoTo;
+								ActionGoTo pActionGoTo = AAction.CreateAction(pSourceDoc, AAction.ActionTypeEnu.Goto) as ActionGoTo;
 								pActionGoTo.EditXYZ(pDestinationPage, pPoint, 1);
 								return pActionGoTo;
 							}
 						}
 						case ZoomFitEnu.Width: {
 							if (pEmbeddedDocument != null) {
-								ActionGoToE pActionGoToE = AAction.CreateAction(pSourceDoc, AAction.ActionTypeEnu.GoToE) as ActionGoToE;
+								ActionGoToE pActionGoToE = AAction.CreateAction(pSourceDoc, AAction.ActionTypeEnu.GotoE) as ActionGoToE;
 								switch (pDestinationPage.Rotate % 360) {
 									case 90:
 									case 270:
@@ -2607,7 +2607,7 @@ namespace Mirilix.Framework.View
 								}
 								return pActionGoToE;
 							} else {
-								ActionGoTo pActionGoTo = AAction.CreateAction(pSourceDoc, AAction.ActionTypeEnu.GoTo) as ActionGoTo;
+								ActionGoTo pActionGoTo = AAction.CreateAction(pSourceDoc, AAction.ActionTypeEnu.Goto) as ActionGoTo;
 								switch (pDestinationPage.Rotate % 360) {
 									case 90:
 									case 270:
@@ -2625,11 +2625,11 @@ namespace Mirilix.Framework.View
 						case ZoomFitEnu.Page:
 						default: {
 							if (pEmbeddedDocument != null) {
-								ActionGoToE pActionGoToE = AAction.CreateAction(pSourceDoc, AAction.ActionTypeEnu.GoToE) as ActionGoToE;
+								ActionGoToE pActionGoToE = AAction.CreateAction(pSourceDoc, AAction.ActionTypeEnu.GotoE) as ActionGoToE;
 								pActionGoToE.EditFit(pSourceDoc, pEmbeddedDocument, pDestinationPage, false);
 								return pActionGoToE;
 							} else {
-								ActionGoTo pActionGoTo = AAction.CreateAction(pSourceDoc, AAction.ActionTypeEnu.GoTo) as ActionGoTo;
+								ActionGoTo pActionGoTo = AAction.CreateAction(pSourceDoc, AAction.ActionTypeEnu.Goto) as ActionGoTo;
 								pActionGoTo.EditFit(pDestinationPage);
 								return pActionGoTo;
 							}

@@ -93,6 +93,10 @@ namespace Mirilix.Framework.DMS
 		/// </summary>
 		PDF = 0,
 		Image = 1,
-		All = 2
+		All = 2,
+		/// <summary>
+		/// The extension the caller passes (e.g. ".bex") is the filter.
+		/// </summary>
+		Custom = 3
 	}
 }

@@ -43,7 +43,7 @@ namespace Mirilix.Framework.Support.Annotations
                         return GetImage(AnnotationTypeEnu.TextInsert, pDark);
                     else if (pAnnotation is AnnotationMeasureCount)
                         return GetImage(AnnotationTypeEnu.MeasureCount, pDark);
-                    else if (pAnnotation is AnnotationFreeText && (pAnnotation as AnnotationFreeText).FreeTextType == AnnotationFreeText.FreeTextTypeEnu.CloudPlus)
+                    else if (pAnnotation is AnnotationFreeText && (pAnnotation as AnnotationFreeText).FreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextCloud9)
                         return GetImage(AnnotationTypeEnu.CloudPlus, pDark);
                     else
                     {
@@ -71,13 +71,13 @@ namespace Mirilix.Framework.Support.Annotations
                         // plain text icon.
                         switch ((pAnnotation as AnnotationFreeText).FreeTextType)
                         {
-                            case AnnotationFreeText.FreeTextTypeEnu.Callout:
+                            case AnnotationFreeText.FreeTextTypeEnu.FreeTextCallout:
                                 return GetImage(AnnotationTypeEnu.Callout, pDark);
-                            case AnnotationFreeText.FreeTextTypeEnu.Typewriter:
+                            case AnnotationFreeText.FreeTextTypeEnu.FreeTextTypewriter:
                                 return GetImage(AnnotationTypeEnu.TypeWriter, pDark);
-                            case AnnotationFreeText.FreeTextTypeEnu.FlagStamp:
+                            case AnnotationFreeText.FreeTextTypeEnu.FreeTextFlag:
                                 return GetImage(AnnotationTypeEnu.Flag, pDark);
-                            case AnnotationFreeText.FreeTextTypeEnu.CloudPlus:
+                            case AnnotationFreeText.FreeTextTypeEnu.FreeTextCloud9:
                                 return GetImage(AnnotationTypeEnu.CloudPlus, pDark);
                             default:
                                 return GetImage(AnnotationTypeEnu.FreeText, pDark);

@@ -260,7 +260,7 @@ namespace Mirilix.Framework.Support.Annotations
 				if (annEventItem.ItemType == BatchAnnotationManager.AnnEventEnum.Add)
 				{
 					AnnotationFreeText annotationFreeText = annEventItem.Annotation as AnnotationFreeText;
-					if (annotationFreeText != null && annotationFreeText.FreeTextType == AnnotationFreeText.FreeTextTypeEnu.Callout)
+					if (annotationFreeText != null && annotationFreeText.FreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextCallout)
 					{
 						flag2 = true;
 					}
@@ -334,7 +334,7 @@ namespace Mirilix.Framework.Support.Annotations
 
 		private void HandleCalloutsScaling(Annotation a)
 		{
-			if (a is AnnotationFreeText && (a as AnnotationFreeText).FreeTextType == AnnotationFreeText.FreeTextTypeEnu.Callout)
+			if (a is AnnotationFreeText && (a as AnnotationFreeText).FreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextCallout)
 			{
 				foreach (DocumentView documentView in Redline.Core.DocumentViews)
 				{

@@ -55,7 +55,7 @@ namespace Mirilix.Framework.Support.Search
 
             if (IsPDF)
             {
-                ActionGoToR gotTo = AAction.CreateAction(pPage.Document, AAction.ActionTypeEnu.GoToR) as ActionGoToR;
+                ActionGoToR gotTo = AAction.CreateAction(pPage.Document, AAction.ActionTypeEnu.GotoR) as ActionGoToR;
                 // PDFs open remotely at page index 0 fitted to view; other files are launched.
                 gotTo.EditRaw(0, FullPathDestination, pRelative, Destination.DestinationTypeEnu.Fit, null, true);
                 return gotTo;
@@ -104,13 +104,13 @@ namespace Mirilix.Framework.Support.Search
                 if (PageIndex < 0 || PageIndex >= (pSourcePage.Document.DocCatalog.Pages.Count))
                     return null;
 
-                ActionGoTo gotTo = AAction.CreateAction(pSourcePage.Document, AAction.ActionTypeEnu.GoTo) as ActionGoTo;
+                ActionGoTo gotTo = AAction.CreateAction(pSourcePage.Document, AAction.ActionTypeEnu.Goto) as ActionGoTo;
                 gotTo.EditRaw(pSourcePage.Document.DocCatalog.Pages[PageIndex], pRelative, Destination.DestinationTypeEnu.Fit, null);
                 return gotTo;
             }
             else
             {
-                ActionGoToR gotToR = AAction.CreateAction(pSourcePage.Document, AAction.ActionTypeEnu.GoToR) as ActionGoToR;
+                ActionGoToR gotToR = AAction.CreateAction(pSourcePage.Document, AAction.ActionTypeEnu.GotoR) as ActionGoToR;
                 // In another file the index is passed on as is, with no range check.
                 gotToR.EditRaw(PageIndex, FullPathDestination, pRelative, Destination.DestinationTypeEnu.Fit, null, true);
                 return gotToR;
@@ -142,13 +142,13 @@ namespace Mirilix.Framework.Support.Search
         {
             if (pPage.Document.FullFileName == FullPathDestination)
             {
-                ActionGoTo gotTo = AAction.CreateAction(pPage.Document, AAction.ActionTypeEnu.GoTo) as ActionGoTo;
+                ActionGoTo gotTo = AAction.CreateAction(pPage.Document, AAction.ActionTypeEnu.Goto) as ActionGoTo;
                 gotTo.EditString(PlaceName);
                 return gotTo;
             }
             else
             {
-                ActionGoToR gotTo = AAction.CreateAction(pPage.Document, AAction.ActionTypeEnu.GoToR) as ActionGoToR;
+                ActionGoToR gotTo = AAction.CreateAction(pPage.Document, AAction.ActionTypeEnu.GotoR) as ActionGoToR;
                 gotTo.EditRaw(PlaceName, FullPathDestination, pRelative);
                 return gotTo;
             }

@@ -100,11 +100,11 @@ namespace Mirilix.Framework.View.Input
 							case "DradeZa.Annotations.AnnotationArc":
 								return Properties.Resources.StrEditArcMsg;
 							case "DradeZa.Annotations.AnnotationFreeText":
-								if ((lAnnotation as AnnotationFreeText).FreeTextType == AnnotationFreeText.FreeTextTypeEnu.Callout)
+								if ((lAnnotation as AnnotationFreeText).FreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextCallout)
 								{
 									return Properties.Resources.StrEditCalloutMsg;
 								}
-								else if ((lAnnotation as AnnotationFreeText).FreeTextType == AnnotationFreeText.FreeTextTypeEnu.Flag)
+								else if ((lAnnotation as AnnotationFreeText).FreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextFlag)
 								{
 									return Properties.Resources.StrEditFlagMsg;
 								}
@@ -509,7 +509,7 @@ namespace Mirilix.Framework.View.Input
 			// Freeform free text and polygons that have a Cloud9Friend keep their own handles
 			// reachable even when grouped, and their group ball handles are tested only at the
 			// end.
-			bool lFreeformFreeText = (pAnnotation is AnnotationFreeText && (pAnnotation as AnnotationFreeText).FreeTextType == AnnotationFreeText.FreeTextTypeEnu.Freeform) || 
+			bool lFreeformFreeText = (pAnnotation is AnnotationFreeText && (pAnnotation as AnnotationFreeText).FreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextCloud9) || 
 				(pAnnotation is AnnotationPolygon && (pAnnotation as AnnotationPolygon).Cloud9Friend != null);
 			Annotation lGroupedMarkup = null;
 

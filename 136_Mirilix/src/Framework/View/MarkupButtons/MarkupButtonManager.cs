@@ -127,7 +127,7 @@ namespace Mirilix.Framework.View.MarkupButtons
             DradeZa.Annotations.AnnotationFreeText cloud = pAnnMarkup as DradeZa.Annotations.AnnotationFreeText;
             // The && binds tighter than ||, so this branch is taken for an ungrouped plain
             // FreeText, or for any FreeText where IsValidCloud9() is true.
-            if (cloud != null && (cloud.FreeTextType == DradeZa.Annotations.AnnotationFreeText.FreeTextTypeEnu.FreeText && 
+            if (cloud != null && (cloud.FreeTextType == DradeZa.Annotations.AnnotationFreeText.FreeTextTypeEnu.None && 
                 !cloud.IsGrouped || cloud.IsValidCloud9()))
             {
                 // The corners are passed through the annotation's matrix before the bounds are

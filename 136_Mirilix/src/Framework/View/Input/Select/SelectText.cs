@@ -63,7 +63,7 @@ namespace Mirilix.Framework.View.Input.Select
 		/// <summary>
 		/// Order of the selection start and the cursor at the last selection update
 		/// </summary>
-		private PDFTextData.CharacterOrderEnum m_ePreviousSelectionOrder = PDFTextData.CharacterOrderEnum.A;
+		private PDFTextData.CharacterOrderEnum m_ePreviousSelectionOrder = PDFTextData.CharacterOrderEnum.Equal;
 
 		/// <summary>
 		/// Simple reentrance control
@@ -166,7 +166,7 @@ namespace Mirilix.Framework.View.Input.Select
 			m_oCursorNode = null;
 			m_oCursorSmart = null;
 			m_oSelectionStartNode = null;
-			m_ePreviousSelectionOrder = PDFTextData.CharacterOrderEnum.A;
+			m_ePreviousSelectionOrder = PDFTextData.CharacterOrderEnum.Equal;
 			m_bSmartSelectionProcessing = false;
 			m_oCursorTimer = new System.Windows.Forms.Timer();
 			// The 500 ms blink is replaced by the system caret blink time in Init when the system
@@ -1101,7 +1101,7 @@ namespace Mirilix.Framework.View.Input.Select
 				// there is a selection - collapse it towards its start
 				PDFTextData.CharacterOrderEnum eOrder = oTextData.CompareOrder(m_oSelectionStartNode, m_oCursorNode);
 				// An unshifted Left with a selection collapses to whichever end comes first.
-				if (PDFTextData.CharacterOrderEnum.B == eOrder)
+				if (PDFTextData.CharacterOrderEnum.Forward == eOrder)
 					pNewPlainCursor = m_oSelectionStartNode;
 				m_bCursorIsAfterCharacter = false;
 				m_bPhantomSelectionStart = false;
@@ -1225,7 +1225,7 @@ namespace Mirilix.Framework.View.Input.Select
 				PDFTextData.CharacterOrderEnum eOrder = oTextData.CompareOrder(m_oSelectionStartNode, m_oCursorNode);
 				// An unshifted Right collapses to whichever end comes last, keeping the phantom
 				// side of that end.
-				if (PDFTextData.CharacterOrderEnum.C == eOrder)
+				if (PDFTextData.CharacterOrderEnum.Backward == eOrder)
 				{
 					pNewPlainCursor = m_oSelectionStartNode;
 					m_bCursorIsAfterCharacter = m_bPhantomSelectionStart;
@@ -1759,7 +1759,7 @@ namespace Mirilix.Framework.View.Input.Select
 				if (null != oCache)
 				{
 					UpdateCursor(oCache, bPhantom);
-					m_ePreviousSelectionOrder = PDFTextData.CharacterOrderEnum.A; // reset key
+					m_ePreviousSelectionOrder = PDFTextData.CharacterOrderEnum.Equal; // reset key
 					m_bSmartSelectionProcessing = false;
 				}
 				ToggleCursorShown();
@@ -1807,7 +1807,7 @@ namespace Mirilix.Framework.View.Input.Select
 						if (null != oCache)
 						{
 							UpdateCursor(oCache, bPhantom);
-							m_ePreviousSelectionOrder = PDFTextData.CharacterOrderEnum.A; // reset key
+							m_ePreviousSelectionOrder = PDFTextData.CharacterOrderEnum.Equal; // reset key
 							m_bSmartSelectionProcessing = false;
 						}
 						// A full refresh is coming, so the flag is marked shown and Paint draws
@@ -2206,7 +2206,7 @@ namespace Mirilix.Framework.View.Input.Select
 				var order = oPageTextData.CompareOrder(pExpandedCursor, pNewCursor);
 				// we actually break up the pMouseTextFlow mode if this is the case - processing is taking too long
 				if (m_bSmartSelectionProcessing &&
-						PDFTextData.CharacterOrderEnum.A == order && !m_bCursorIsAfterCharacter)
+						PDFTextData.CharacterOrderEnum.Equal == order && !m_bCursorIsAfterCharacter)
 					return;
 				// now if we are simply in a re-process of the smart selection, we can return
 				if (m_bSmartSelectionProcessing && m_ePreviousSelectionOrder == order &&
@@ -2232,11 +2232,11 @@ namespace Mirilix.Framework.View.Input.Select
 				// nothing will be selected
 				switch (m_ePreviousSelectionOrder)
 				{
-					case PDFTextData.CharacterOrderEnum.A:
+					case PDFTextData.CharacterOrderEnum.Equal:
 						pNewSelection = pNewCursor; pNewCursor2 = pNewCursor;
 						bSelectPhantom = m_bPhantomSelectionStart || m_bCursorIsAfterCharacter;
 						break;
-					case PDFTextData.CharacterOrderEnum.B:
+					case PDFTextData.CharacterOrderEnum.Forward:
 						pNewSelection = m_oSelectionStartNode; pNewCursor2 = pNewCursor;
 						bSelectPhantom = m_bCursorIsAfterCharacter;
 						// A phantom start means the caret was after the start character. So a
@@ -2250,7 +2250,7 @@ namespace Mirilix.Framework.View.Input.Select
 						}
 						break;
 
-					case PDFTextData.CharacterOrderEnum.C:
+					case PDFTextData.CharacterOrderEnum.Backward:
 						pNewSelection = pNewCursor; pNewCursor2 = m_oSelectionStartNode;
 						bSelectPhantom = m_bPhantomSelectionStart;
 						break;
@@ -2268,7 +2268,7 @@ namespace Mirilix.Framework.View.Input.Select
 					{
 						switch (m_ePreviousSelectionOrder)
 						{
-							case PDFTextData.CharacterOrderEnum.B:
+							case PDFTextData.CharacterOrderEnum.Forward:
 								Find_PDFTextData_Bound_Forward(pNewCursor2, out pBound, out bBoundPhantom);
 								if (null != pBound)
 								{
@@ -2279,7 +2279,7 @@ namespace Mirilix.Framework.View.Input.Select
 									m_oCursorSmart = pNewCursor;
 								}
 								break;
-							case PDFTextData.CharacterOrderEnum.C:
+							case PDFTextData.CharacterOrderEnum.Backward:
 								Find_PDFTextData_Bound(pNewSelection.Previous, out pBound, out bBoundPhantom);
 								if (null != pBound)
 								{
@@ -2313,7 +2313,7 @@ namespace Mirilix.Framework.View.Input.Select
 						switch (m_ePreviousSelectionOrder)
 						{
 							// get another instance in order to force a smart selction on the two new objects
-							case PDFTextData.CharacterOrderEnum.B:
+							case PDFTextData.CharacterOrderEnum.Forward:
 								{
 									// A forward drag only snaps once at least one character lies
 									// past a line break. The start is then pulled back to its run
@@ -2342,7 +2342,7 @@ namespace Mirilix.Framework.View.Input.Select
 									}
 									break;
 								}
-							case PDFTextData.CharacterOrderEnum.C:
+							case PDFTextData.CharacterOrderEnum.Backward:
 								{
 									// A backward drag needs more than one character before the
 									// break before it snaps. The threshold is one higher than for
@@ -2369,7 +2369,7 @@ namespace Mirilix.Framework.View.Input.Select
 									}
 									break;
 								}
-							case PDFTextData.CharacterOrderEnum.A:
+							case PDFTextData.CharacterOrderEnum.Equal:
 								{
 									// Start and caret are the same character. Unless the phantom
 									// makes it a one-character selection, everything is cleared
@@ -2387,7 +2387,7 @@ namespace Mirilix.Framework.View.Input.Select
 					m_oCursorSmart = null;
 					// Same character on the same side of it means an empty selection. The flags
 					// are wiped and the start is dropped so the next move creates a new anchor.
-					if (PDFTextData.CharacterOrderEnum.A == m_ePreviousSelectionOrder && m_bCursorIsAfterCharacter == m_bPhantomSelectionStart)
+					if (PDFTextData.CharacterOrderEnum.Equal == m_ePreviousSelectionOrder && m_bCursorIsAfterCharacter == m_bPhantomSelectionStart)
 					{
 						oPageTextData.ClearTextSelectedFlag();
 						m_oSelectionStartNode = null;
@@ -2597,7 +2597,7 @@ namespace Mirilix.Framework.View.Input.Select
 			PDFTextData.CharacterOrderEnum eOrder = oPageTextData.CompareOrder(pStart, pEnd);
 			// The order is swapped so the walk always goes forward. If pEnd is never reached, the
 			// loop runs to the end of the text.
-			if (PDFTextData.CharacterOrderEnum.C == eOrder)
+			if (PDFTextData.CharacterOrderEnum.Backward == eOrder)
 			{
 				PDFTextChar pHolder = pStart;
 				pStart = pEnd;
