@@ -896,7 +896,25 @@ namespace DradeZa.Annotations
 		Marker,
 		Stamp2,
 		FreehandGroup,
-		SmudgeTool
+		SmudgeTool,
+		// The markup tools whose icons the framework looks up (AnnotationImages) by these names.
+		Annot3D,
+		BubbleBall,
+		Capture,
+		CloudPlus,
+		CloudPlus9,
+		FlattenedMarkup,
+		Highlighter,
+		Image,
+		ImageRaw,
+		Pen,
+		PostIt,
+		RICHTEXT,
+		TextReplace,
+		TextSquigly,
+		TextStrikeOut,
+		TextUnderline,
+		TypeWriter
     }
     
     /// <summary>

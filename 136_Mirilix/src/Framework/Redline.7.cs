@@ -412,6 +412,75 @@ namespace Mirilix.Framework
         }
 
         /// <summary>
+        /// Signal the widgets that wish to know when a document context's page, view or scale
+        /// changed (OnDocumentContextUpdate).
+        /// </summary>
+        internal void OnPageContextChanged(Mirilix.Framework.View.DocumentContext pDocumentContext, bool pFollowing)
+        {
+            if (!_bClosing && efp != null)
+            {
+                efp(pDocumentContext, pFollowing);
+            }
+        }
+
+        /// <summary>
+        /// Signal the widgets that wish to know before the active page of a document context
+        /// changes (OnBeforeDocumentContextPageSwitch).
+        /// </summary>
+        internal void OnPageActiveChanging(Mirilix.Framework.View.DocumentContext pDocumentContext)
+        {
+            if (!_bClosing && efk != null)
+            {
+                efk(pDocumentContext);
+            }
+        }
+
+        /// <summary>
+        /// Signal the widgets that wish to know when the active page of a document context
+        /// changed (OnDocumentContextPageSwitch).
+        /// </summary>
+        internal void OnPageActiveChanged(Mirilix.Framework.View.DocumentContext pDocumentContext)
+        {
+            if (!_bClosing && efl != null)
+            {
+                efl(pDocumentContext);
+            }
+        }
+
+        /// <summary>
+        /// Signal the widgets that wish to know when the selected markups changed (OnAnnotationsSwitch).
+        /// </summary>
+        internal void OnSelectionAnnotationsChanged(List<Annotation> pAnnotations)
+        {
+            if (!_bClosing && efz != null)
+            {
+                efz(pAnnotations);
+            }
+        }
+
+        /// <summary>
+        /// Signal the widgets that wish to know when the focused markup changed (OnFocusedAnnotationSwitch).
+        /// </summary>
+        internal void OnFocusAnnotationChanged(Annotation pAnnotation)
+        {
+            if (!_bClosing && ega != null)
+            {
+                ega(pAnnotation);
+            }
+        }
+
+        /// <summary>
+        /// Signal the widgets that wish to know when the selected 3D content changed (OnAnnotation3DSwitch).
+        /// </summary>
+        internal void OnSelection3DChanged()
+        {
+            if (!_bClosing && egc != null)
+            {
+                egc();
+            }
+        }
+
+        /// <summary>
         /// Signal the widgets that wish to know when a document context is minimized.
         /// </summary>
         internal void DoDocumentContextMinimize(Mirilix.Framework.View.DocumentContext pDocumentContext, bool pMinimize)

@@ -2832,7 +2832,7 @@ namespace Mirilix.Framework.View
 				}
 				if (boolPageChanged) {
 					if (pFireEvents) {
-						Redline.Core.OnPageActiveChanged();
+						Redline.Core.OnPageActiveChanged(m_pDocumentContext);
 					}
 				}
 				if (pFireEvents) {
