@@ -290,7 +290,7 @@ namespace Mirilix.Framework.Support.Annotations.RichText
                 bool rightToLeft = !myRichText.RightToLeft;
                 if (rightToLeft)
                 {
-                    myRichText.SetStyle(PDFRichText.RichTextStyleSetEnu.RichTextStyleSetJustification, HorizontalAlignmentEnum.Right);
+                    myRichText.SetStyle(PDFRichText.RichTextStyleSetEnu.Justification, HorizontalAlignmentEnum.Right);
                 }
                 myRichText.RightToLeft = rightToLeft;
             }
@@ -888,8 +888,8 @@ namespace Mirilix.Framework.Support.Annotations.RichText
             bool needToUpdateSelectionRange = false;
             // Justification and line height act on whole lines, so the range widens to cover every
             // wrapped line touched by the cursor or selection.
-            if (pStyle == PDFRichText.RichTextStyleSetEnu.RichTextStyleSetJustification || 
-                pStyle == PDFRichText.RichTextStyleSetEnu.RichTextStyleSetLineHeight)
+            if (pStyle == PDFRichText.RichTextStyleSetEnu.Justification || 
+                pStyle == PDFRichText.RichTextStyleSetEnu.LineHeight)
             {
                 List<RTLine> lines = this.ActiveLines;
                 if (lines.Count > 0)
@@ -928,8 +928,8 @@ namespace Mirilix.Framework.Support.Annotations.RichText
                     }
                     // if we have sup and sub selected
                     if (
-                        (queue.StyleEnu == PDFRichText.RichTextStyleSetEnu.RichTextStyleSetSubscript && pStyle == PDFRichText.RichTextStyleSetEnu.RichTextStyleSetSuperscript) ||
-                        (queue.StyleEnu == PDFRichText.RichTextStyleSetEnu.RichTextStyleSetSuperscript && pStyle == PDFRichText.RichTextStyleSetEnu.RichTextStyleSetSubscript))
+                        (queue.StyleEnu == PDFRichText.RichTextStyleSetEnu.Subscript && pStyle == PDFRichText.RichTextStyleSetEnu.Superscript) ||
+                        (queue.StyleEnu == PDFRichText.RichTextStyleSetEnu.Superscript && pStyle == PDFRichText.RichTextStyleSetEnu.Subscript))
                     {
                         myStyleQueue[i] = item;
                         Redline.Core.RefreshDisplay();
@@ -1760,7 +1760,7 @@ namespace Mirilix.Framework.Support.Annotations.RichText
                                 {
                                     style1 = style1 | FontStyleEnu.Bold;
                                 }
-                                this.SetStyle(PDFRichText.RichTextStyleSetEnu.RichTextStyleSetFontStyle, style1);
+                                this.SetStyle(PDFRichText.RichTextStyleSetEnu.FontStyle, style1);
                                 e.Handled = true;
                                 break;
                             case Keys.I:
@@ -1773,12 +1773,12 @@ namespace Mirilix.Framework.Support.Annotations.RichText
                                 {
                                     style2 = style2 | FontStyleEnu.Italic;
                                 }
-                                this.SetStyle(PDFRichText.RichTextStyleSetEnu.RichTextStyleSetFontStyle, style2);
+                                this.SetStyle(PDFRichText.RichTextStyleSetEnu.FontStyle, style2);
                                 e.Handled = true;
                                 break;
                             case Keys.U:
                                 // Ctrl+U always sets underline on; it does not toggle.
-                                this.SetStyle(PDFRichText.RichTextStyleSetEnu.RichTextStyleSetUnderline, true);
+                                this.SetStyle(PDFRichText.RichTextStyleSetEnu.Underline, true);
                                 e.Handled = true;
                                 break;
                             case Keys.A:
@@ -1886,7 +1886,7 @@ namespace Mirilix.Framework.Support.Annotations.RichText
             // and Regular when they differ or none are active.
             FontStyleEnu result = FontStyleEnu.Regular;
             object item;
-            if (this.LookupItemInStyleQueue(PDFRichText.RichTextStyleSetEnu.RichTextStyleSetFontStyle, out item))
+            if (this.LookupItemInStyleQueue(PDFRichText.RichTextStyleSetEnu.FontStyle, out item))
             {
                 result = (FontStyleEnu)item;
             }
@@ -2815,11 +2815,11 @@ namespace Mirilix.Framework.Support.Annotations.RichText
                 // and justification, so the caret shows where the next character will go.
                 float pFontSize = myRTRenderer.AutoFontSize != null ? myRTRenderer.AutoFontSize.Value : myRichText.Body.FontSize;
                 object lookup;
-                if (LookupItemInStyleQueue(PDFRichText.RichTextStyleSetEnu.RichTextStyleSetFontSize, out lookup))
+                if (LookupItemInStyleQueue(PDFRichText.RichTextStyleSetEnu.FontSize, out lookup))
                 {
                     pFontSize = (float)lookup;
                 }
-                if (LookupItemInStyleQueue(PDFRichText.RichTextStyleSetEnu.RichTextStyleSetJustification, out lookup))
+                if (LookupItemInStyleQueue(PDFRichText.RichTextStyleSetEnu.Justification, out lookup))
                 {
                     jEnu = (HorizontalAlignmentEnum)lookup;
                 }
@@ -2894,11 +2894,11 @@ namespace Mirilix.Framework.Support.Annotations.RichText
                 HorizontalAlignmentEnum jEnu = myRichText.Body.Justification;
                 float pFontSize = myRTRenderer.AutoFontSize != null ? myRTRenderer.AutoFontSize.Value : myRichText.Body.FontSize;
                 object lookup;
-                if (LookupItemInStyleQueue(PDFRichText.RichTextStyleSetEnu.RichTextStyleSetFontSize, out lookup))
+                if (LookupItemInStyleQueue(PDFRichText.RichTextStyleSetEnu.FontSize, out lookup))
                 {
                     pFontSize = (float)lookup;
                 }
-                if (LookupItemInStyleQueue(PDFRichText.RichTextStyleSetEnu.RichTextStyleSetJustification, out lookup))
+                if (LookupItemInStyleQueue(PDFRichText.RichTextStyleSetEnu.Justification, out lookup))
                 {
                     jEnu = (HorizontalAlignmentEnum)lookup;
                 }
@@ -2950,7 +2950,7 @@ namespace Mirilix.Framework.Support.Annotations.RichText
                         x = rTLine.Location.X;
                         y = rTLine.Location.Y;
                         object lookup;
-                        if (LookupItemInStyleQueue(PDFRichText.RichTextStyleSetEnu.RichTextStyleSetJustification, out lookup))
+                        if (LookupItemInStyleQueue(PDFRichText.RichTextStyleSetEnu.Justification, out lookup))
                         {
                             x = myRTRenderer.GetJustificationPosition((HorizontalAlignmentEnum)lookup);
                         }
@@ -3431,7 +3431,7 @@ namespace Mirilix.Framework.Support.Annotations.RichText
         {
             List<AFontItem> fontItems = new List<AFontItem>();
             object item;
-            if (LookupItemInStyleQueue(PDFRichText.RichTextStyleSetEnu.RichTextStyleSetFontItem, out item))
+            if (LookupItemInStyleQueue(PDFRichText.RichTextStyleSetEnu.Font, out item))
             {
                 fontItems.Add(item as AFontItem);
             }
@@ -3474,7 +3474,7 @@ namespace Mirilix.Framework.Support.Annotations.RichText
                 // SetStyle, so it is queued or applied to the selection.
                 if (pFindItem != null && fontCache.TryFindBetterFont(pFindItem, cJKTypeEnum, ref item2))
                 {
-                    SetStyle(PDFRichText.RichTextStyleSetEnu.RichTextStyleSetFontItem, item2);
+                    SetStyle(PDFRichText.RichTextStyleSetEnu.Font, item2);
                     break;
                 }
             }
@@ -3531,52 +3531,52 @@ namespace Mirilix.Framework.Support.Annotations.RichText
 
         void ITextEditor.SetTextColor(BBColor pColor)
         {
-            this.SetStyle(PDFRichText.RichTextStyleSetEnu.RichTextStyleSetColor, pColor);
+            this.SetStyle(PDFRichText.RichTextStyleSetEnu.TextColor, pColor);
         }
 
         void ITextEditor.SetFont(AFontItem pFontItem)
         {
-            this.SetStyle(PDFRichText.RichTextStyleSetEnu.RichTextStyleSetFontItem, pFontItem);
+            this.SetStyle(PDFRichText.RichTextStyleSetEnu.Font, pFontItem);
         }
 
         void ITextEditor.SetFontStyle(FontStyleEnu pFontStyle)
         {
-            this.SetStyle(PDFRichText.RichTextStyleSetEnu.RichTextStyleSetFontStyle, pFontStyle);
+            this.SetStyle(PDFRichText.RichTextStyleSetEnu.FontStyle, pFontStyle);
         }
 
         void ITextEditor.SetFontSize(float pFontSize)
         {
-            this.SetStyle(PDFRichText.RichTextStyleSetEnu.RichTextStyleSetFontSize, pFontSize);
+            this.SetStyle(PDFRichText.RichTextStyleSetEnu.FontSize, pFontSize);
         }
 
         void ITextEditor.SetFontUnderline(bool pUnderline)
         {
-            this.SetStyle(PDFRichText.RichTextStyleSetEnu.RichTextStyleSetUnderline, pUnderline);
+            this.SetStyle(PDFRichText.RichTextStyleSetEnu.Underline, pUnderline);
         }
 
         void ITextEditor.SetFontStrikeThrough(bool pStrikeThrough)
         {
-            this.SetStyle(PDFRichText.RichTextStyleSetEnu.RichTextStyleSetStrikeThrough, pStrikeThrough);
+            this.SetStyle(PDFRichText.RichTextStyleSetEnu.StrikeThrough, pStrikeThrough);
         }
 
         void ITextEditor.SetSubscript(bool pSubscript)
         {
-            this.SetStyle(PDFRichText.RichTextStyleSetEnu.RichTextStyleSetSubscript, pSubscript);
+            this.SetStyle(PDFRichText.RichTextStyleSetEnu.Subscript, pSubscript);
         }
 
         void ITextEditor.SetSuperscript(bool pSuperscript)
         {
-            this.SetStyle(PDFRichText.RichTextStyleSetEnu.RichTextStyleSetSuperscript, pSuperscript);
+            this.SetStyle(PDFRichText.RichTextStyleSetEnu.Superscript, pSuperscript);
         }
 
         void ITextEditor.SetJustification(HorizontalAlignmentEnum pJustification)
         {
-            this.SetStyle(PDFRichText.RichTextStyleSetEnu.RichTextStyleSetJustification, pJustification);
+            this.SetStyle(PDFRichText.RichTextStyleSetEnu.Justification, pJustification);
         }
 
         void ITextEditor.SetLineHeight(float pLineHeight)
         {
-            this.SetStyle(PDFRichText.RichTextStyleSetEnu.RichTextStyleSetLineHeight, pLineHeight);
+            this.SetStyle(PDFRichText.RichTextStyleSetEnu.LineHeight, pLineHeight);
         }
 
         BBRectangle ITextEditor.ScreenBounds
