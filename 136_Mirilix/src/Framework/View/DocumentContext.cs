@@ -19,6 +19,7 @@ using Mirilix.Windows.PDF;
 using DradeZa.Forms;
 using System.Globalization;
 using System.Text;
+using WinHitTester = DradeZa.Dependencies.WinHitTester;
 
 namespace Mirilix.Framework.View
 {
