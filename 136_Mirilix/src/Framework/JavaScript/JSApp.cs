@@ -278,7 +278,7 @@ namespace Mirilix.Framework.JavaScript
                     str = "11";
                     break;
                 case ViewerEnum.ViewerVersionRevu:
-                    str = Redline.Core.GetVersionNumber();
+                    str = Redline.Core.GetVersionNumberFormatted();
                     break;
             }
             IntPtr jsstr = JavaScriptEngine.JS_NewUCStringCopyZ(cx, str);
@@ -685,7 +685,7 @@ namespace Mirilix.Framework.JavaScript
                             break;
 
                         case "Alert.OverrideMessage":
-                            result = String.Format(Resources.JScript_IDS_STARTUP_CONSOLE_MSG, Redline.Core.GetVersionNumber());
+                            result = String.Format(Resources.JScript_IDS_STARTUP_CONSOLE_MSG, Redline.Core.GetVersionNumberFormatted());
                             break;
 
                     }

@@ -633,7 +633,7 @@ namespace Mirilix.Framework.JavaScript
 				canCreateFile = true;
 				cPath = "";
 			}
-            if (canCreateFile && !Core.PromptOpenFileDialog(Resources.StrImportFDF, ref cPath, ".fdf"))
+            if (canCreateFile && !Core.ShowOpenFileDialog(Resources.StrImportFDF, ref cPath, ".fdf"))
             {
 				return false;
 			}
@@ -684,7 +684,7 @@ namespace Mirilix.Framework.JavaScript
             {
 				return false;
 			}
-            if (canCreateFile && !Core.PromptOpenFileDialog(Resources.StrInsertPages, ref cPath, ".pdf"))
+            if (canCreateFile && !Core.ShowOpenFileDialog(Resources.StrInsertPages, ref cPath, ".pdf"))
             {
 				return false;
 			}
