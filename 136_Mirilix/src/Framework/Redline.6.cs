@@ -273,7 +273,7 @@ namespace Mirilix.Framework
             // Create our managers
             //////////////////////////////////////////////////////////////////
 
-            _lstMessagesToDelay = new List<MessageDelayItem>();
+            mMessageDelayItems = new List<MessageDelayItem>();
 
             // Try to start the log, so that when we create the other managers, they can
             // send log messages without throwing a null pointer exception. 
@@ -290,9 +290,9 @@ namespace Mirilix.Framework
             _documents.OnShowRegistration += new HandlerRetBool(ShowRegistration);
             _documents.OnPromptPassword += new HandlerDocumentPassword(this.DocumentsOnPromptPassword);
             // wire up our helpers to the document
-            _documents.OnDestination += OnDestination;
-            _documents.OnAction += OnAction;
-            _documents.OnAnnotationDeactivate += OnAnnotationDeactivate;
+            _documents.OnDestination += redlineCore_OnExecuteDestinationEvent;
+            _documents.OnAction += redlineCore_OnExecuteActionEvent;
+            _documents.OnAnnotationDeactivate += redlineCore_OnAnnotRemoved;
 
             //////////////////////////////////////////////////////////////////
             // Set up fields for saving/loading documents.
@@ -410,21 +410,21 @@ namespace Mirilix.Framework
         private void RegisterInteractions()
         {
             // Add the interaction factory function of each tool that uses an interaction
-            this._inputManager.RegisterInteraction("ZoomRectangle",        TmLib.Dynamics);
+            this._inputManager.RegisterInteraction("ZoomRectangle",        pKey => new Mirilix.Framework.View.Input.ZoomRectangle(pKey));
             this._inputManager.RegisterInteraction("EditTextFieldContent", EditTextField.Dynamics);
-            this._inputManager.RegisterInteraction("EditComboBoxContent",  EditComboBox.Dynamics);
-            this._inputManager.RegisterInteraction("EditListBoxContent",   EditListBox.Dynamics);
-            this._inputManager.RegisterInteraction("GetColor",             GetColorPicker.Dynamics);
-            this._inputManager.RegisterInteraction("GetPoints",            GetPoints.Dynamics);
-            this._inputManager.RegisterInteraction("GetRectangle",         GetRect.Dynamics);
+            this._inputManager.RegisterInteraction("EditComboBoxContent",  pKey => new Mirilix.Framework.View.Input.Edit.EditFormComboBoxFieldContent(pKey));
+            this._inputManager.RegisterInteraction("EditListBoxContent",   pKey => new Mirilix.Framework.View.Input.Edit.EditFormListBoxFieldContent(pKey));
+            this._inputManager.RegisterInteraction("GetColor",             pKey => new Mirilix.Framework.View.Input.Get.GetPDFColor(pKey));
+            this._inputManager.RegisterInteraction("GetPoints",            pKey => new Mirilix.Framework.View.Input.Get.GetPDFPoints(pKey));
+            this._inputManager.RegisterInteraction("GetRectangle",         pKey => new Mirilix.Framework.View.Input.Get.GetPDFRectangle(pKey));
             this._inputManager.RegisterInteraction("MultiSelect",          TmMultiSelect.Dynamics);
             this._inputManager.RegisterInteraction("Select",               TmPGSelect.Dynamics);
-            this._inputManager.RegisterInteraction("SelectRectangle",      TmRectSelect.Dynamics);
-            this._inputManager.RegisterInteraction("SelectRegion",         TmRegionSelect.Dynamics);
-            this._inputManager.RegisterInteraction("SelectSnapshot",       TmSnapshotSelect.Dynamics);
-            this._inputManager.RegisterInteraction("SelectText",           TmTextSelection.Dynamics);
+            this._inputManager.RegisterInteraction("SelectRectangle",      pKey => new Mirilix.Framework.View.Input.Select.SelectRectangle(pKey));
+            this._inputManager.RegisterInteraction("SelectRegion",         pKey => new Mirilix.Framework.View.Input.Select.SelectRegion(pKey));
+            this._inputManager.RegisterInteraction("SelectSnapshot",       pKey => new Mirilix.Framework.View.Input.Select.SelectSnapshot(pKey));
+            this._inputManager.RegisterInteraction("SelectText",           pKey => new Mirilix.Framework.View.Input.Select.SelectText(pKey));
             this._inputManager.RegisterInteraction("SelectView3DControl",  CreateView3DControlInteraction);
-            this._inputManager.RegisterInteraction("ZoomTablet",           TmTablet.Dynamics);
+            this._inputManager.RegisterInteraction("ZoomTablet",           pKey => new Mirilix.Framework.View.Input.Tablet.ZoomTablet(pKey));
         }
 
         public bool IsRedlineLoadComplete {
@@ -1088,6 +1088,14 @@ namespace Mirilix.Framework
         #endregion
 
         #region singleclickstuff
+
+        /// <summary>
+        /// Ends the 250 ms command lock: the timer is a one-shot that ResetCommandsLock restarts.
+        /// </summary>
+        private void OnCommandsLockTimerTick(object sender, EventArgs e)
+        {
+            this.m_timerCommandsLock.Stop();
+        }
 
         internal void ResetCommandsLock(bool pForce)
         {
