@@ -3,6 +3,7 @@ using DradeZa;
 using DradeZa.Annotations;
 using DradeZa.Measurement.Vector;
 using DradeZa.PDFGraphics.Rendering;
+using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using DradeZa.Util;
 using Mirilix.Framework.View;
 using System;
@@ -85,10 +86,10 @@ namespace Mirilix.Framework.Support.Units
 		{
 			switch (pUnits)
 			{
-			case Mirilix.Types.Core.Enums.UnitsEnu.Imperial:
+			case Mirilix.Types.Core.Enums.UnitsEnu.Inches:
 				return new ImperialPainter(pOwner);
-			case Mirilix.Types.Core.Enums.UnitsEnu.Metric_cm:
-			case Mirilix.Types.Core.Enums.UnitsEnu.Metric_mm:
+			case Mirilix.Types.Core.Enums.UnitsEnu.Centimeters:
+			case Mirilix.Types.Core.Enums.UnitsEnu.Millimeters:
 				return new MetricPainter(pOwner);
 			default:
 				return new PrintPainter(pOwner);
@@ -116,11 +117,11 @@ namespace Mirilix.Framework.Support.Units
 		{
 			switch (pUnits)
 			{
-			case Mirilix.Types.Core.Enums.UnitsEnu.Imperial:
+			case Mirilix.Types.Core.Enums.UnitsEnu.Inches:
 				return 0.013888889f;
-			case Mirilix.Types.Core.Enums.UnitsEnu.Metric_cm:
+			case Mirilix.Types.Core.Enums.UnitsEnu.Centimeters:
 				return 0.035277776f;
-			case Mirilix.Types.Core.Enums.UnitsEnu.Metric_mm:
+			case Mirilix.Types.Core.Enums.UnitsEnu.Millimeters:
 				return 0.35277778f;
 			case Mirilix.Types.Core.Enums.UnitsEnu.Points:
 				return 1f;

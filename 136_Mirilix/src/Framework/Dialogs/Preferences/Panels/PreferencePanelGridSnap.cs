@@ -165,10 +165,10 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
                 this.mAppUnits = item.Units;
             }
 
-            float currentValueInPoints = UnitsManager.ConvertUnitsToPoints(
+            float currentValueInPoints = Redline.Core.UnitsManager.ConvertUnitsToPoints(
                 lastUnits, decimal.ToSingle(this.numericUpDownGridSpacing.Value));
 
-            float currentValue = UnitsManager.ConvertPointsToUnits(this.mAppUnits, currentValueInPoints);
+            float currentValue = Redline.Core.UnitsManager.ConvertPointsToUnits(this.mAppUnits, currentValueInPoints);
 
             this.SetGridSpacing(currentValue);
         }
