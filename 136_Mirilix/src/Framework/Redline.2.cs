@@ -47,7 +47,7 @@ namespace Mirilix.Framework
             List<string> pFDFFieldList, List<int> pSelectedPages, bool pMarkupsOnly, bool pUseActiveDMS,
             bool pDisableDMS, bool pRestoreDirectory, BBRectangleF pRect)
         {
-            Documents.DocumentOpenResultEnu lDocStatus = Documents.DocumentOpenResultEnu.SUCCESS;
+            Documents.DocumentOpenResultEnu lDocStatus = Documents.DocumentOpenResultEnu.Success;
 
             // Saving is abandoned if the current interaction cannot be reset, so no pending input
             // is left open during the save.
@@ -507,7 +507,7 @@ namespace Mirilix.Framework
                                                 // so the DMS handling and the rest of this method
                                                 // work on that document, not the caller's.
                                                 pDocument = Documents.Open(lFileName, ref lDocStatus);
-                                                lIsSaved = lDocStatus == Documents.DocumentOpenResultEnu.SUCCESS;
+                                                lIsSaved = lDocStatus == Documents.DocumentOpenResultEnu.Success;
                                                 // FilterIndex 2 is the PDF/A entry, so the extracted
                                                 // file is archived in place only when the user
                                                 // picked PDF/A.

@@ -874,7 +874,7 @@ namespace Mirilix.Framework.JavaScript
 
             Document doc = Redline.Core.Documents.Open(path, hidden, ref result);
 
-            if (doc != null && result == Documents.DocumentOpenResultEnu.DOC_OPEN_SUCCESS)
+            if (doc != null && result == Documents.DocumentOpenResultEnu.Success)
             {
                 doc.LoadJavaScriptContext();
                 pContext.PushAddedContext(doc.JavaScriptContext);

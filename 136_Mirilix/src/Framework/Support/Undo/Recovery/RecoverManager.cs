@@ -161,7 +161,7 @@ namespace Mirilix.Framework.Support.Undo.Recovery
 		    if (File.Exists(cacheFile) && File.Exists(transactionCacheFile))
 		    {
 		        RecoverDocument.SetFileStream(cacheFile, FileMode.Open);
-		        RecoverTransactionItem.SetFileStream(transactionCacheFile, FileMode.Open);
+		        RecoverTransactionItem.OpenFile(transactionCacheFile, FileMode.Open);
 		        pIsDBInit = true;
 		    }
 		    else
@@ -170,7 +170,7 @@ namespace Mirilix.Framework.Support.Undo.Recovery
 		        RecoverDocument.SetFileStream(cacheFile, FileMode.Create);
 
                 // Contains each transaction.
-		        RecoverTransactionItem.SetFileStream(transactionCacheFile, FileMode.Create);
+		        RecoverTransactionItem.OpenFile(transactionCacheFile, FileMode.Create);
 		    }
 		}
 
@@ -185,7 +185,7 @@ namespace Mirilix.Framework.Support.Undo.Recovery
 		    {
 		        string recoveryDir = Path.GetDirectoryName(RecoverDocument.sRecoverFileName);
 		        RecoverDocument.CloseFileStream();
-		        RecoverTransactionItem.CloseFileStream();
+		        RecoverTransactionItem.CloseFile();
 
 		        if (!pPrimaryProcess)
 		        {
@@ -293,7 +293,7 @@ namespace Mirilix.Framework.Support.Undo.Recovery
 							}
 						}
 
-                        Dictionary<int, List<RecoverTransactionItem>> dictRecoverLog = RecoverTransactionItem.GetRecoverLog();
+                        Dictionary<int, List<RecoverTransactionItem>> dictRecoverLog = RecoverTransactionItem.ReadAll();
 						foreach (RecoverDocument pRD in pRecoverDocDictionary.Values)
 						{
 							List<RecoverTransactionItem> listTransItems;
