@@ -710,7 +710,7 @@ namespace Mirilix.Framework.View.Input.Edit
 						acb.ProcessKeystroke(
 							lastText,
 							null,
-							CommitKeyEnu.None,
+							CommitKeyEnu.NotCommitted,
 							shift,
 							ctrl,
 							ref nextText,
@@ -1250,18 +1250,18 @@ namespace Mirilix.Framework.View.Input.Edit
 			this.m_bCommitted = true;
 
 			// Mouse is the default when the commit mode matches none of the listed cases.
-			CommitKeyEnu key = CommitKeyEnu.MouseDown;
+			CommitKeyEnu key = CommitKeyEnu.CommittedMouse;
 
 			switch (base.m_eCommitMode)
 			{
 				case AEditRichText.CommitModeEnu.Mouse:
-					key = CommitKeyEnu.MouseDown;
+					key = CommitKeyEnu.CommittedMouse;
 					break;
 				case AEditRichText.CommitModeEnu.Enter:
-					key = CommitKeyEnu.Enter;
+					key = CommitKeyEnu.CommittedEnter;
 					break;
 				case AEditRichText.CommitModeEnu.Tab:
-					key = CommitKeyEnu.Tab;
+					key = CommitKeyEnu.CommittedTab;
 					break;
 			}
 
@@ -1293,7 +1293,7 @@ namespace Mirilix.Framework.View.Input.Edit
 			// PostTransformText, which runs them and clears the flags.
 			JSField.DELAY_FOCUS = true;
 
-			return (acb.ProcessKeystroke(value, null, CommitKeyEnu.None, pShift, pCtrl, ref pText, ref commitValue, ref pRichText, ref pSelStart, ref pSelEnd));
+			return (acb.ProcessKeystroke(value, null, CommitKeyEnu.NotCommitted, pShift, pCtrl, ref pText, ref commitValue, ref pRichText, ref pSelStart, ref pSelEnd));
 		}
 
 		public override void PostTransformText()

@@ -286,9 +286,9 @@ namespace Mirilix.Framework.View.Input.Edit
         {
             get 
             {
-                AcroFormFieldChoiceListBox field = _targetWidgetAnnotation.FormField as AcroFormFieldChoiceListBox;
+                AcroFormFieldChoiceListBox @field = _targetWidgetAnnotation.FormField as AcroFormFieldChoiceListBox;
 
-                return GetVPositionForIndex(field.Options.Count); 
+                return GetVPositionForIndex(@field.Options.Count); 
             }
         }
         private BBRectangleF GetBoundsForIndex(int pIndex)
@@ -723,7 +723,7 @@ namespace Mirilix.Framework.View.Input.Edit
 
                 using (IPDFPen pen = pGraphics.CreatePen(BBColor.Black, 1f))
                 {
-                    pen.DashPattern = new float[] { 2, 2 };
+                    pen.SetDashPattern(new float[] { 2, 2 });
                     pGraphics.DrawRectangle(pen, optionFocusBounds);
                 }
             }

@@ -862,11 +862,11 @@ namespace Mirilix.Framework.View.Input.Edit
                         break;
 
                     case CommitModeEnu.Enter: 
-                        commitReason = CommitKeyEnu.Enter;
+                        commitReason = CommitKeyEnu.CommittedEnter;
                         break; 
 
                     case CommitModeEnu.Tab: 
-                        commitReason = CommitKeyEnu.Tab;
+                        commitReason = CommitKeyEnu.CommittedTab;
                         break; 
                 }                     
 
