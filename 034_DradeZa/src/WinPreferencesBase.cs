@@ -374,6 +374,24 @@ namespace DradeZa
             set => Set(KEY_PRINT_OFFSETY, value);
         }
 
+        /// <summary>
+        /// Page setup through the printer driver's dialog instead of the application's own print setup.
+        /// </summary>
+        public bool PrintUseLegacyPrintSettings
+        {
+            get => Get("Print.UseLegacyPrintSettings", false);
+            set => Set("Print.UseLegacyPrintSettings", value);
+        }
+
+        /// <summary>
+        /// Print the current page only (stored under its original key, "Print.CurentPage").
+        /// </summary>
+        public bool PrintCurrentPage
+        {
+            get => Get("Print.CurentPage", false);
+            set => Set("Print.CurentPage", value);
+        }
+
         public string PrintEngineType_Default => DEFAULT_PRINT_ENGINE_TYPE;
         public string PrintEngineType
         {
@@ -887,6 +905,56 @@ namespace DradeZa
                 Set("General.UIUseLargeCursors", ((int)value).ToString());
                 PreferenceCan.UIUseLargeCursors = (int)value;
             }
+        }
+
+        /// <summary>
+        /// Classic (darker) display of the application.
+        /// </summary>
+        public bool UIClassicMode
+        {
+            get => Get("General.UIClassicMode", false);
+            set => Set("General.UIClassicMode", value);
+        }
+
+        /// <summary>
+        /// The traditional menu instead of the ribbon.
+        /// </summary>
+        public bool UIClassicMenu
+        {
+            get => Get("General.UIClassicMenu", false);
+            set => Set("General.UIClassicMenu", value);
+        }
+
+        /// <summary>
+        /// Large icons; always true while UIForceLargeIconsTablet is on. The setter mirrors the
+        /// value into PreferenceCan.UIUseLargeIcons.
+        /// </summary>
+        public bool UIUseLargeIcons
+        {
+            get => UIForceLargeIconsTablet || Get("General.UIUseLargeICons", PreferenceCan.DEFAULT_UI_USE_LARGE_ICONS);
+            set
+            {
+                Set("General.UIUseLargeICons", value);
+                PreferenceCan.UIUseLargeIcons = value;
+            }
+        }
+
+        /// <summary>
+        /// Large icons whenever the device is in tablet mode.
+        /// </summary>
+        public bool UIForceLargeIconsTablet
+        {
+            get => Get("General.UIForceLargeIconsTablet", false);
+            set => Set("General.UIForceLargeIconsTablet", value);
+        }
+
+        /// <summary>
+        /// Whether the splash screen shows when the application starts.
+        /// </summary>
+        public bool ShowSplashScreen
+        {
+            get => Get("General.ShowSplashScreen", true);
+            set => Set("General.ShowSplashScreen", value);
         }
 
         #endregion UI Preferences

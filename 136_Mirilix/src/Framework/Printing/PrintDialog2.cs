@@ -25,6 +25,8 @@ using Mirilix.Properties;
 using DradeZa.JavaScript;
 using Mirilix.Utilities;
 using Mirilix.Utilities.GUI.Support;
+using PageSize = Mirilix.Core.Application.Rendering.PDFPrinting.PageSize;
+using LocalizationUtil = Mirilix.Utilities.LocalizationUtil;
 
 namespace Mirilix.Framework.Printing
 {
@@ -1139,9 +1141,9 @@ namespace Mirilix.Framework.Printing
 						}
 						for (int i = 0; i < numprintjobs; i++)
 						{
-							g.SmoothingMode = PDFSmoothingMode.HighQuality;
+							g.SmoothingMode = PDFSmoothingMode.AntiAlias;
 							g.InterpolationMode = PDFInterpolationMode.HighQualityBicubic;
-							g.PixelOffsetMode = PDFPixelOffsetMode.HighQuality;
+							g.PixelOffsetMode = PDFPixelOffsetMode.Half;
 
 							job.BeginPrint();
 							drawn = job.Draw(g, pages[pagenums+i], rect, i, i == (numprintjobs - 1));

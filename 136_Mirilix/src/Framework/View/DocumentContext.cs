@@ -19,6 +19,7 @@ using Mirilix.Windows.PDF;
 using DradeZa.Forms;
 using System.Globalization;
 using System.Text;
+using WinHitTester = DradeZa.Dependencies.WinHitTester;
 
 namespace Mirilix.Framework.View
 {
@@ -101,7 +102,7 @@ namespace Mirilix.Framework.View
 			// Preference values 0 to 3 force a layout. Value 5 picks single page when any page is
 			// at least 1008 units wide and one column otherwise. Any other value uses the
 			// document's own layout, or pDefaultPageLayout if the document declares none.
-			switch (APreferences.Keg.DocumentPageLayout)
+			switch ((int)APreferences.Keg.DocumentPageLayout)
 			{
 				case 0: {
 					m_enPageLayout = PageLayoutEnum.SinglePage;
@@ -199,7 +200,7 @@ namespace Mirilix.Framework.View
 			m_pointOffset = BBPointF.Empty;
 			m_iRotation = 0;
 
-			switch (APreferences.Keg.DocumentPageLayout) {
+			switch ((int)APreferences.Keg.DocumentPageLayout) {
 				case 0: {
 					m_enPageLayout = PageLayoutEnum.SinglePage;
 					break;
@@ -870,7 +871,7 @@ namespace Mirilix.Framework.View
 				// Annotations whose Title equals the user name are selected. With
 				// pExcludeStatusMarkups, text annotations that have a state model are removed
 				// before selecting.
-				foreach (Annotation pAnnotation in pPage.AnnotationsWithRemote) {
+				foreach (Annotation pAnnotation in pPage.Annotations.AnnotationsWithRemote) {
 					if (pAnnotation is AnnotationMarkup) {
 						if ((pAnnotation as AnnotationMarkup).Title == pUserName) {
 							lstAnnotations.Add(pAnnotation);
@@ -2275,7 +2276,7 @@ namespace Mirilix.Framework.View
 		{
 			Page pPage = ActivePage;
 			if (pPage != null) {
-				ActionGoTo pActionGoTo = AAction.CreateAction(pPage.Document, AAction.ActionTypeEnu.GoTo) as ActionGoTo;
+				ActionGoTo pActionGoTo = AAction.CreateAction(pPage.Document, AAction.ActionTypeEnu.Goto) as ActionGoTo;
 				UpdateActionForCurrentView(pPage, pActionGoTo);
 				return pActionGoTo;
 			}
@@ -2573,29 +2574,29 @@ namespace Mirilix.Framework.View
 							BBRectangleF rectFit = new BBRectangleF(fLeft, fBottom, fWidth, fHeight);
 
 							if (pEmbeddedDocument != null) {
-								ActionGoToE pActionGoToE = AAction.CreateAction(pSourceDoc, AAction.ActionTypeEnu.GoToE) as ActionGoToE;
+								ActionGoToE pActionGoToE = AAction.CreateAction(pSourceDoc, AAction.ActionTypeEnu.GotoE) as ActionGoToE;
 								pActionGoToE.EditFitR(pSourceDoc, pEmbeddedDocument, pDestinationPage, rectFit, false);
 								return pActionGoToE;
 							} else {
-								ActionGoTo pActionGoTo = AAction.CreateAction(pSourceDoc, AAction.ActionTypeEnu.GoTo) as ActionGoTo;
+								ActionGoTo pActionGoTo = AAction.CreateAction(pSourceDoc, AAction.ActionTypeEnu.Goto) as ActionGoTo;
 								pActionGoTo.EditFitR(pDestinationPage, rectFit);
 								return pActionGoTo;
 							}
 						}
 						case ZoomFitEnu.Actual: {
 							if (pEmbeddedDocument != null) {
-								ActionGoToE pActionGoToE = AAction.CreateAction(pSourceDoc, AAction.ActionTypeEnu.GoToE) as ActionGoToE;
+								ActionGoToE pActionGoToE = AAction.CreateAction(pSourceDoc, AAction.ActionTypeEnu.GotoE) as ActionGoToE;
 								pActionGoToE.EditXYZ(pSourceDoc, pEmbeddedDocument, pDestinationPage, pPoint, 1, false);
 								return pActionGoToE;
 							} else {
-								ActionGoTo pActionGoTo = AAction.CreateAction(pSourceDoc, AAction.ActionTypeEnu.GoTo) as ActionGoTo;
+								ActionGoTo pActionGoTo = AAction.CreateAction(pSourceDoc, AAction.ActionTypeEnu.Goto) as ActionGoTo;
 								pActionGoTo.EditXYZ(pDestinationPage, pPoint, 1);
 								return pActionGoTo;
 							}
 						}
 						case ZoomFitEnu.Width: {
 							if (pEmbeddedDocument != null) {
-								ActionGoToE pActionGoToE = AAction.CreateAction(pSourceDoc, AAction.ActionTypeEnu.GoToE) as ActionGoToE;
+								ActionGoToE pActionGoToE = AAction.CreateAction(pSourceDoc, AAction.ActionTypeEnu.GotoE) as ActionGoToE;
 								switch (pDestinationPage.Rotate % 360) {
 									case 90:
 									case 270:
@@ -2607,7 +2608,7 @@ namespace Mirilix.Framework.View
 								}
 								return pActionGoToE;
 							} else {
-								ActionGoTo pActionGoTo = AAction.CreateAction(pSourceDoc, AAction.ActionTypeEnu.GoTo) as ActionGoTo;
+								ActionGoTo pActionGoTo = AAction.CreateAction(pSourceDoc, AAction.ActionTypeEnu.Goto) as ActionGoTo;
 								switch (pDestinationPage.Rotate % 360) {
 									case 90:
 									case 270:
@@ -2625,11 +2626,11 @@ namespace Mirilix.Framework.View
 						case ZoomFitEnu.Page:
 						default: {
 							if (pEmbeddedDocument != null) {
-								ActionGoToE pActionGoToE = AAction.CreateAction(pSourceDoc, AAction.ActionTypeEnu.GoToE) as ActionGoToE;
+								ActionGoToE pActionGoToE = AAction.CreateAction(pSourceDoc, AAction.ActionTypeEnu.GotoE) as ActionGoToE;
 								pActionGoToE.EditFit(pSourceDoc, pEmbeddedDocument, pDestinationPage, false);
 								return pActionGoToE;
 							} else {
-								ActionGoTo pActionGoTo = AAction.CreateAction(pSourceDoc, AAction.ActionTypeEnu.GoTo) as ActionGoTo;
+								ActionGoTo pActionGoTo = AAction.CreateAction(pSourceDoc, AAction.ActionTypeEnu.Goto) as ActionGoTo;
 								pActionGoTo.EditFit(pDestinationPage);
 								return pActionGoTo;
 							}
@@ -2832,7 +2833,7 @@ namespace Mirilix.Framework.View
 				}
 				if (boolPageChanged) {
 					if (pFireEvents) {
-						Redline.Core.OnPageActiveChanged();
+						Redline.Core.OnPageActiveChanged(m_pDocumentContext);
 					}
 				}
 				if (pFireEvents) {

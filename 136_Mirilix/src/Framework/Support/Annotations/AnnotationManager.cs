@@ -123,7 +123,7 @@ namespace Mirilix.Framework.Support.Annotations
 						{
 							page.LoadAnnotations(false);
 							i++;
-							foreach (Annotation annotation in page.AnnotationsWithRemote)
+							foreach (Annotation annotation in page.Annotations.AnnotationsWithRemote)
 							{
 								if (annotation is AnnotationFileAttachment)
 								{
@@ -162,7 +162,7 @@ namespace Mirilix.Framework.Support.Annotations
 				{
 					Page page = pages[i];
 					page.LoadAnnotations(false);
-					foreach (Annotation annotation in page.AnnotationsWithRemote)
+					foreach (Annotation annotation in page.Annotations.AnnotationsWithRemote)
 					{
 						if (annotation is AnnotationFileAttachment)
 						{
@@ -260,7 +260,7 @@ namespace Mirilix.Framework.Support.Annotations
 				if (annEventItem.ItemType == BatchAnnotationManager.AnnEventEnum.Add)
 				{
 					AnnotationFreeText annotationFreeText = annEventItem.Annotation as AnnotationFreeText;
-					if (annotationFreeText != null && annotationFreeText.FreeTextType == AnnotationFreeText.FreeTextTypeEnu.Callout)
+					if (annotationFreeText != null && annotationFreeText.FreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextCallout)
 					{
 						flag2 = true;
 					}
@@ -334,7 +334,7 @@ namespace Mirilix.Framework.Support.Annotations
 
 		private void HandleCalloutsScaling(Annotation a)
 		{
-			if (a is AnnotationFreeText && (a as AnnotationFreeText).FreeTextType == AnnotationFreeText.FreeTextTypeEnu.Callout)
+			if (a is AnnotationFreeText && (a as AnnotationFreeText).FreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextCallout)
 			{
 				foreach (DocumentView documentView in Redline.Core.DocumentViews)
 				{

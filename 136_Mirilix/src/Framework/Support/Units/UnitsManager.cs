@@ -3,6 +3,7 @@ using DradeZa;
 using DradeZa.Annotations;
 using DradeZa.Measurement.Vector;
 using DradeZa.PDFGraphics.Rendering;
+using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using DradeZa.Util;
 using Mirilix.Framework.View;
 using System;
@@ -85,10 +86,10 @@ namespace Mirilix.Framework.Support.Units
 		{
 			switch (pUnits)
 			{
-			case Mirilix.Types.Core.Enums.UnitsEnu.Imperial:
+			case Mirilix.Types.Core.Enums.UnitsEnu.Inches:
 				return new ImperialPainter(pOwner);
-			case Mirilix.Types.Core.Enums.UnitsEnu.Metric_cm:
-			case Mirilix.Types.Core.Enums.UnitsEnu.Metric_mm:
+			case Mirilix.Types.Core.Enums.UnitsEnu.Centimeters:
+			case Mirilix.Types.Core.Enums.UnitsEnu.Millimeters:
 				return new MetricPainter(pOwner);
 			default:
 				return new PrintPainter(pOwner);
@@ -116,11 +117,11 @@ namespace Mirilix.Framework.Support.Units
 		{
 			switch (pUnits)
 			{
-			case Mirilix.Types.Core.Enums.UnitsEnu.Imperial:
+			case Mirilix.Types.Core.Enums.UnitsEnu.Inches:
 				return 0.013888889f;
-			case Mirilix.Types.Core.Enums.UnitsEnu.Metric_cm:
+			case Mirilix.Types.Core.Enums.UnitsEnu.Centimeters:
 				return 0.035277776f;
-			case Mirilix.Types.Core.Enums.UnitsEnu.Metric_mm:
+			case Mirilix.Types.Core.Enums.UnitsEnu.Millimeters:
 				return 0.35277778f;
 			case Mirilix.Types.Core.Enums.UnitsEnu.Points:
 				return 1f;
@@ -195,7 +196,7 @@ namespace Mirilix.Framework.Support.Units
 				bbpoint.Y++;
 				BBRectangle bbrectangle = new BBRectangle(bbpoint.X - 5, bbpoint.Y - 5, 10, 10);
 				PDFSmoothingMode smoothingMode = pGraphics.SmoothingMode;
-				pGraphics.SmoothingMode = PDFSmoothingMode.HighQuality;
+				pGraphics.SmoothingMode = PDFSmoothingMode.AntiAlias;
 				BBRectangle bbrectangle2 = bbrectangle;
 				bbrectangle2.Inflate(-1, -1);
 				pGraphics.DrawRectangle(pGraphics.CreatePen(PDFColors.Black), bbrectangle2);
@@ -223,14 +224,14 @@ namespace Mirilix.Framework.Support.Units
 			if (this._markupSnapped)
 			{
 				PDFSmoothingMode smoothingMode2 = pGraphics.SmoothingMode;
-				pGraphics.SmoothingMode = PDFSmoothingMode.HighQuality;
+				pGraphics.SmoothingMode = PDFSmoothingMode.AntiAlias;
 				BBPoint bbpoint2 = BBPoint.Round(pDocumentCanvas.PDFToScreen(this._lastMarkupSnapPDFPoint));
 				IPDFPen ipdfpen2 = pGraphics.CreatePen(APreferences.Keg.SnapColor, 1f);
-				ipdfpen2.DashPattern = new float[]
+				ipdfpen2.SetDashPattern(new float[]
 				{
 					3f,
 					2f
-				};
+				});
 				// There is one dashed line from the snap point to each segment point that the
 				// annotation snap returned.
 				foreach (BBPointF pdfpoint in this._lastMarkupSnapSegmentPoints)

@@ -82,7 +82,7 @@ namespace Mirilix.Framework.View.Input
 				// With no document open, the hint prompts the user to open a PDF.
 				if (lDocumentContext == null)
 				{
-					return CustomLabelLoader.ReplaceCustomLabels(Properties.Resources.StrOpenPDFToMarkup);
+					return Properties.Resources.StrOpenPDFToMarkup;
 				}
 
 				Annotation lAnnotation = lDocumentContext.ActiveAnnotation;
@@ -94,56 +94,56 @@ namespace Mirilix.Framework.View.Input
 						switch (lAnnotationName)
 						{
 							case "DradeZa.Annotations.AnnotationCircle":
-								return CustomLabelLoader.ReplaceCustomLabels(Properties.Resources.StrEditEllipseMsg);
+								return Properties.Resources.StrEditEllipseMsg;
 							case "DradeZa.Annotations.AnnotationMeasureDiameter":
-								return CustomLabelLoader.ReplaceCustomLabels(Properties.Resources.StrEditEllipseMsg);
+								return Properties.Resources.StrEditEllipseMsg;
 							case "DradeZa.Annotations.AnnotationArc":
-								return CustomLabelLoader.ReplaceCustomLabels(Properties.Resources.StrEditArcMsg);
+								return Properties.Resources.StrEditArcMsg;
 							case "DradeZa.Annotations.AnnotationFreeText":
-								if ((lAnnotation as AnnotationFreeText).FreeTextType == AnnotationFreeText.FreeTextTypeEnu.Callout)
+								if ((lAnnotation as AnnotationFreeText).FreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextCallout)
 								{
-									return CustomLabelLoader.ReplaceCustomLabels(Properties.Resources.StrEditCalloutMsg);
+									return Properties.Resources.StrEditCalloutMsg;
 								}
-								else if ((lAnnotation as AnnotationFreeText).FreeTextType == AnnotationFreeText.FreeTextTypeEnu.Flag)
+								else if ((lAnnotation as AnnotationFreeText).FreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextFlag)
 								{
-									return CustomLabelLoader.ReplaceCustomLabels(Properties.Resources.StrEditFlagMsg);
+									return Properties.Resources.StrEditFlagMsg;
 								}
-								return CustomLabelLoader.ReplaceCustomLabels(Properties.Resources.StrEditFreetextMsg);
+								return Properties.Resources.StrEditFreetextMsg;
 							case "DradeZa.Annotations.AnnotationInk":
 								if ((lAnnotation as AnnotationInk).Highlight)
 								{
-									return CustomLabelLoader.ReplaceCustomLabels(Properties.Resources.StrEditInkMsg);
+									return Properties.Resources.StrEditInkMsg;
 								}
-								return CustomLabelLoader.ReplaceCustomLabels(Properties.Resources.StrEditInkMsg);
+								return Properties.Resources.StrEditInkMsg;
 							case "DradeZa.Annotations.AnnotationLine":
 								AnnotationLine.LineTypeEnum lLineType = (lAnnotation as AnnotationLine).LineType;
 								if (lLineType == AnnotationLine.LineTypeEnum.Leader)
 								{
-									return CustomLabelLoader.ReplaceCustomLabels(Properties.Resources.StrEditLeaderLineMsg);
+									return Properties.Resources.StrEditLeaderLineMsg;
 								}
-								return CustomLabelLoader.ReplaceCustomLabels(Properties.Resources.StrEditLineMsg);
+								return Properties.Resources.StrEditLineMsg;
 							case "DradeZa.Annotations.AnnotationPolygon":
 								if ((lAnnotation as AnnotationPolygon).PolygonType == AnnotationPolygon.PolygonTypeEnum.Cloud9)
 								{
-									return CustomLabelLoader.ReplaceCustomLabels(Properties.Resources.StrEditCloudMsg);
+									return Properties.Resources.StrEditCloudMsg;
 								}
 								else if ((lAnnotation as AnnotationPolygon).PolygonType == AnnotationPolygon.PolygonTypeEnum.Cloud)
 								{
-									return CustomLabelLoader.ReplaceCustomLabels(Properties.Resources.StrEditCloudMsg);
+									return Properties.Resources.StrEditCloudMsg;
 								}
-								return CustomLabelLoader.ReplaceCustomLabels(Properties.Resources.StrEditPolygonMsg);
+								return Properties.Resources.StrEditPolygonMsg;
 							case "DradeZa.Annotations.AnnotationMeasurePerimeter":
 							case "DradeZa.Annotations.AnnotationMeasureAngle":
 							case "DradeZa.Annotations.AnnotationPolyline":
-								return CustomLabelLoader.ReplaceCustomLabels(Properties.Resources.StrEditPolylineMsg);
+								return Properties.Resources.StrEditPolylineMsg;
 							case "DradeZa.Annotations.AnnotationSquare":
-								return CustomLabelLoader.ReplaceCustomLabels(Properties.Resources.StrEditRectangleMsg);
+								return Properties.Resources.StrEditRectangleMsg;
 							case "DradeZa.Annotations.AnnotationText":
-								return CustomLabelLoader.ReplaceCustomLabels(Properties.Resources.StrEditPropertiesMsg);
+								return Properties.Resources.StrEditPropertiesMsg;
 							case "DradeZa.Annotations.AnnotationBBImage":
-								return CustomLabelLoader.ReplaceCustomLabels(Properties.Resources.StrEditImageMsg);
+								return Properties.Resources.StrEditImageMsg;
 							case "DradeZa.Annotations.AnnotationMeasureArea":
-								return CustomLabelLoader.ReplaceCustomLabels(Properties.Resources.StrEditMeasureAreaMsg);
+								return Properties.Resources.StrEditMeasureAreaMsg;
 
 							default:
 								break;
@@ -151,7 +151,7 @@ namespace Mirilix.Framework.View.Input
 					}
 				}
 
-				return CustomLabelLoader.ReplaceCustomLabels(Properties.Resources.StrReady);
+				return Properties.Resources.StrReady;
 			}
 		}
 
@@ -509,7 +509,7 @@ namespace Mirilix.Framework.View.Input
 			// Freeform free text and polygons that have a Cloud9Friend keep their own handles
 			// reachable even when grouped, and their group ball handles are tested only at the
 			// end.
-			bool lFreeformFreeText = (pAnnotation is AnnotationFreeText && (pAnnotation as AnnotationFreeText).FreeTextType == AnnotationFreeText.FreeTextTypeEnu.Freeform) || 
+			bool lFreeformFreeText = (pAnnotation is AnnotationFreeText && (pAnnotation as AnnotationFreeText).FreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextCloud9) || 
 				(pAnnotation is AnnotationPolygon && (pAnnotation as AnnotationPolygon).Cloud9Friend != null);
 			Annotation lGroupedMarkup = null;
 
@@ -897,7 +897,7 @@ namespace Mirilix.Framework.View.Input
                         case PageLayoutEnum.ContinuousFacing:
                         case PageLayoutEnum.Continuous:
                         case PageLayoutEnum.FacingContinuous:
-                            switch (APreferences.Keg.DocumentContinuousDisplay)
+                            switch ((int)APreferences.Keg.DocumentContinuousDisplay)
                             {
                                 case 0:
                                     break;
@@ -911,7 +911,7 @@ namespace Mirilix.Framework.View.Input
                             ActiveDocumentCanvas.ZoomFit(ZoomFitEnu.Page);
                             return;
                         default:
-                            switch (APreferences.Keg.DocumentSingleDisplay)
+                            switch ((int)APreferences.Keg.DocumentSingleDisplay)
                             {
                                 case 0:
                                     break;

@@ -443,7 +443,7 @@ namespace Mirilix.Framework.View.Input
           // undo step. Only annotations not removed this way reach pNewAnnots.
           if(pPage.Document.RemoteDocument!=null&&!pPage.Document.RemoteDocument.Enable3DMarkupViews)
           {
-            foreach(Annotation oPageAnn in pPage.AnnotationsWithRemote.ToList())
+            foreach(Annotation oPageAnn in pPage.Annotations.AnnotationsWithRemote.ToList())
             {
               if(oPageAnn is Annotation3D)
               {
@@ -568,7 +568,7 @@ namespace Mirilix.Framework.View.Input
 
       APDFGraphics oAPDFGraphics = APDFGraphics.FromImage(PDFBmp,APDFGraphicsType.EPDFGraphics);
       oAPDFGraphics.Clear(pBackColor);
-      oAPDFGraphics.SmoothingMode = PDFSmoothingMode.PDFSmoothingModeAntiAlias;
+      oAPDFGraphics.SmoothingMode = PDFSmoothingMode.AntiAlias;
       oAPDFGraphics.ResetClip();
       // The drawing is centred, the Y axis is flipped from PDF coordinates to bitmap coordinates,
       // and the box's lower-left corner is moved to the origin.

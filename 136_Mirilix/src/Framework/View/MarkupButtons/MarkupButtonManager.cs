@@ -127,7 +127,7 @@ namespace Mirilix.Framework.View.MarkupButtons
             DradeZa.Annotations.AnnotationFreeText cloud = pAnnMarkup as DradeZa.Annotations.AnnotationFreeText;
             // The && binds tighter than ||, so this branch is taken for an ungrouped plain
             // FreeText, or for any FreeText where IsValidCloud9() is true.
-            if (cloud != null && (cloud.FreeTextType == DradeZa.Annotations.AnnotationFreeText.FreeTextTypeEnu.FreeText && 
+            if (cloud != null && (cloud.FreeTextType == DradeZa.Annotations.AnnotationFreeText.FreeTextTypeEnu.None && 
                 !cloud.IsGrouped || cloud.IsValidCloud9()))
             {
                 // The corners are passed through the annotation's matrix before the bounds are
@@ -160,7 +160,7 @@ namespace Mirilix.Framework.View.MarkupButtons
             // handler may not run at all and the method returns false.
             pPage.TryLock(0, new DradeZa.Handler(() =>
             {                
-                foreach (DradeZa.Annotations.Annotation iterator in pPage.AnnotationsWithRemote)
+                foreach (DradeZa.Annotations.Annotation iterator in pPage.Annotations.AnnotationsWithRemote)
                 {
                     DradeZa.Annotations.AnnotationMarkup annotation = iterator as DradeZa.Annotations.AnnotationMarkup;
                     if (annotation != null && HasButtons(annotation) && buffer.gv(annotation))
@@ -255,7 +255,7 @@ namespace Mirilix.Framework.View.MarkupButtons
             {
                 DrawBuffer buffer = pDocumentCanvas.DrawBuffer;
 
-                foreach (DradeZa.Annotations.Annotation iterator in pPage.AnnotationsWithRemote)
+                foreach (DradeZa.Annotations.Annotation iterator in pPage.Annotations.AnnotationsWithRemote)
                 {
                     DradeZa.Annotations.AnnotationMarkup annotation = iterator as DradeZa.Annotations.AnnotationMarkup;
                     if (annotation != null && HasButtons(annotation) && buffer.gv(annotation))
@@ -316,7 +316,7 @@ namespace Mirilix.Framework.View.MarkupButtons
             {
                 DrawBuffer buffer = pDocumentCanvas.DrawBuffer;
 
-                foreach (DradeZa.Annotations.Annotation iterator in pPage.AnnotationsWithRemote)
+                foreach (DradeZa.Annotations.Annotation iterator in pPage.Annotations.AnnotationsWithRemote)
                 {
                     DradeZa.Annotations.AnnotationMarkup annotation = iterator as DradeZa.Annotations.AnnotationMarkup;
                     if (annotation != null && HasButtons(annotation) && buffer.gv(annotation))
@@ -369,7 +369,7 @@ namespace Mirilix.Framework.View.MarkupButtons
             {
                 DrawBuffer buffer = pDocumentCanvas.DrawBuffer;
 
-                foreach (DradeZa.Annotations.Annotation iterator in pPage.AnnotationsWithRemote)
+                foreach (DradeZa.Annotations.Annotation iterator in pPage.Annotations.AnnotationsWithRemote)
                 {
                     DradeZa.Annotations.AnnotationMarkup annotation = iterator as DradeZa.Annotations.AnnotationMarkup;
                     if (annotation != null && HasButtons(annotation) && buffer.gv(annotation))
@@ -406,7 +406,7 @@ namespace Mirilix.Framework.View.MarkupButtons
                 pGraphics.SmoothingMode = PDFSmoothingMode.AntiAlias;
                 pGraphics.PixelOffsetMode = PDFPixelOffsetMode.None;
 
-                foreach (DradeZa.Annotations.Annotation iterator in pPage.AnnotationsWithRemote)
+                foreach (DradeZa.Annotations.Annotation iterator in pPage.Annotations.AnnotationsWithRemote)
                 {
                     DradeZa.Annotations.AnnotationMarkup annotation = iterator as DradeZa.Annotations.AnnotationMarkup;
                     if (annotation != null && HasButtons(annotation) && pDocumentCanvas.DrawBuffer.gv(annotation))
