@@ -78,30 +78,6 @@ namespace Mirilix.Core.Utilities.Interop
         public static extern int GetProcessAffinityMask(IntPtr hProcess, out IntPtr lpProcessAffinityMask, out IntPtr lpSystemAffinityMask);
 
         /// <summary>Fills a SYSTEMTIME with the fields of the given DateTime, as they stand.</summary>
-        [DllImport(KERNEL32_DLL, CharSet = CharSet.Unicode, SetLastError = true)]
-        public static extern IntPtr LoadLibrary(string lpFileName);
-
-        [DllImport(KERNEL32_DLL, SetLastError = true)]
-        [return: MarshalAs(UnmanagedType.Bool)]
-        public static extern bool FreeLibrary(IntPtr hModule);
-
-        [DllImport(KERNEL32_DLL, CharSet = CharSet.Ansi, SetLastError = true, ExactSpelling = true)]
-        public static extern IntPtr GetProcAddress(IntPtr hModule, string lpProcName);
-
-        /// <summary>
-        /// Loads the library at pFileName; throws a Win32Exception carrying the system's error when it
-        /// cannot be loaded.
-        /// </summary>
-        public static IntPtr LoadLibraryChecked(string pFileName)
-        {
-            IntPtr handle = LoadLibrary(pFileName);
-            if (handle == IntPtr.Zero)
-            {
-                throw new System.ComponentModel.Win32Exception(Marshal.GetLastWin32Error(), pFileName);
-            }
-            return handle;
-        }
-
         public static SYSTEMTIME ToSystemTime(DateTime pDateTime)
         {
             return new SYSTEMTIME
