@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 using Mirilix.Core.SharedUtilities;
 using Mirilix.Core.Utilities.IO;
 using Mirilix.Core.Utilities.Dependencies;
+using Mirilix.Core.Utilities.DataStructures;
 using Mirilix.Core.Utilities.Studio.Log;
 using Mirilix.Studio.API.Client.Model;
 using Mirilix.Core.Utilities.IO;
@@ -359,7 +360,7 @@ namespace Mirilix.Studio.Client.SDK.Drawings
         private void CheckForTestThrottle()
         {
             // This is a test configure file that, if it exists, contains a wait time in milliseconds. I could easily added more but this is for my testing
-            var configFile = System.IO.Path.Combine(LocalDirectorySource.GetSpecialFolderPath(BBFolders.CommonAppData), TEST_CONFIG);
+            var configFile = System.IO.Path.Combine(LocalDirectorySource.GetSpecialFolderPath(BBFolders.CommonApplicationData), TEST_CONFIG);
             var configFileSource = _fileSourceFactory.Create(configFile);
             _testThrottle = 0;
             // A missing or unparsable file leaves the throttle at 0, meaning no delay between

@@ -95,7 +95,7 @@ namespace Mirilix.Studio.Client.SDK.Drawings
         /// </summary>
         public async Task<byte[]> GetThumbnail()
         {
-            return _latestDrawingSheetVersion == null ? null : await FilingCabinet.GetThumbnail(_latestDrawingSheetVersion);
+            return _latestDrawingSheetVersion == null ? null : await FilingCabinet.GetThumbnail(_latestDrawingSheetVersion, System.Threading.CancellationToken.None);
         }
     }
 }

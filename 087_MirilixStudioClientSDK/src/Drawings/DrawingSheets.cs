@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Mirilix.Core.Utilities.Api.Client.Util;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.Studio.FilingCabinet.Info;
 using Mirilix.Studio.Client.SDK.Providers;

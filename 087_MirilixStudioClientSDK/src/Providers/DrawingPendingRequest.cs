@@ -1,5 +1,5 @@
 using System.Threading;
-using Mirilix.Core.Utilities.Common;
+using JetBrains.Annotations;
 using Mirilix.Studio.Client.SDK.Drawings;
 
 namespace Mirilix.Studio.Client.SDK.Providers

@@ -11,7 +11,7 @@ namespace Mirilix.Studio.Client.SDK.Providers
     /// <summary>
     /// The Drawing Storage class handles reading and managing the local disk cache of drawings
     /// </summary>
-    internal interface IDrawingStorage
+    public interface IDrawingStorage
     {
         /// <summary>
         /// Returns true if the version id has been downloaded and exists on disk

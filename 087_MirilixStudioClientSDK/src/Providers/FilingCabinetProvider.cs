@@ -392,7 +392,7 @@ namespace Mirilix.Studio.Client.SDK.Providers
 		{
 			RaiseUpdateInitiated(new UpdateInitiatedEventArgs(origin));
 
-			var result = UpdateResult.Success;
+			var result = UpdateResult.Ok;
 			Exception exception = null;
 			var hasUpdates = false;
 			try
@@ -404,11 +404,11 @@ namespace Mirilix.Studio.Client.SDK.Providers
 			catch (OperationCanceledException)
 			{
 				// A cancellation is reported through the event but is not rethrown.
-				result = UpdateResult.Canceled;
+				result = UpdateResult.Cancel;
 			}
 			catch (Exception e)
 			{
-				result = UpdateResult.Failure;
+				result = UpdateResult.Error;
 				exception = e;
 				Logger.Error($"Unable to update filing cabinet: {e.Message}");
 				throw;
