@@ -13,7 +13,7 @@ namespace Mirilix.Studio.Client.SDK.ServerManagement
     {
         public bool DefaultRegion { get; set; }
         public CloudRegion CloudRegion { get; }
-        public Func<Task<IHostnameProvider>> GetHostnameProvider { get; }
+        public Func<Task<Mirilix.Core.Utilities.Authenticators.IHostnameProvider>> GetHostnameProvider { get; }
         public Func<Task<string>> GetSignInURL { get; set; }
         public string RegionIcon => CloudRegion.CountryFlagXaml;
         public string RegionName => CloudRegion.RegionName;
@@ -24,7 +24,7 @@ namespace Mirilix.Studio.Client.SDK.ServerManagement
         /// <summary>
         /// Regions start as non-default; callers set DefaultRegion afterwards.
         /// </summary>
-        public RegionConfig(CloudRegion pCloudRegion, Func<Task<IHostnameProvider>> pHostnameProvider)
+        public RegionConfig(CloudRegion pCloudRegion, Func<Task<Mirilix.Core.Utilities.Authenticators.IHostnameProvider>> pHostnameProvider)
         {
             CloudRegion = pCloudRegion;
             GetHostnameProvider = pHostnameProvider;
