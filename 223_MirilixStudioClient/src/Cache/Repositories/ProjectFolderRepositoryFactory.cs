@@ -3,7 +3,6 @@ namespace Mirilix.Studio.Client.Cache.Repositories
     using System.Collections.Generic;
 
     using Mirilix.Studio.Client.Cache.Metadata;
-    using Mirilix.Studio.Client.Cache.Repositories.Security;
     using Mirilix.Studio.Client.Cache.Utilities;
 
     /// <summary>
