@@ -1,0 +1,82 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Http;
+using System.Threading;
+using System.Threading.Tasks;
+using Mirilix.Core.Utilities.Dependencies;
+using Mirilix.Studio.Client.SDK.Drawings;
+using Mirilix.Windows.Utilities.Dependencies;
+using Xunit;
+
+namespace Mirilix.Tests.StudioClientSDK
+{
+    /// <summary>
+    /// The drawings downloader fetching sheets from a loopback server into the drawing cache.
+    /// </summary>
+    public class DrawingDownloaderTests
+    {
+        private static readonly byte[] Sheet = { 0x25, 0x50, 0x44, 0x46, 0x2d, 0x31, 0x2e, 0x37 };
+
+        /// <summary>Answers /sheet with the sheet's bytes and everything else with 404.</summary>
+        private static HttpListener Serve(out string url)
+        {
+            url = "http://127.0.0.1:" + Loopback.FreePort() + "/";
+            var listener = new HttpListener();
+            listener.Prefixes.Add(url);
+            listener.Start();
+            new Thread(() =>
+            {
+                while (listener.IsListening)
+                {
+                    HttpListenerContext ctx;
+                    try { ctx = listener.GetContext(); } catch { return; }
+                    if (ctx.Request.Url.AbsolutePath == "/sheet") ctx.Response.OutputStream.Write(Sheet, 0, Sheet.Length);
+                    else ctx.Response.StatusCode = 404;
+                    ctx.Response.Close();
+                }
+            }) { IsBackground = true }.Start();
+            return listener;
+        }
+
+        private static bool Download(Uri address, Func<Task<Uri>> fallback, string destination)
+        {
+            if (UtilitiesFactory.Worker == null) WinUtilitiesFactory.Create(true);
+            var downloader = new DrawingDownloader(null, () => new HttpClient(), 2);
+            var dest = UtilitiesFactory.Worker.CreateFileSourceFactory().Create(destination);
+            var response = downloader.EnqueueDownload(new DownloadRequest(DownloadPriority.Immediate, "A-101", address, fallback, dest, CancellationToken.None));
+            Assert.True(response.OnDownloadComplete.Wait(TimeSpan.FromSeconds(20)));
+            return response.OnDownloadComplete.Result;
+        }
+
+        [Fact]
+        public void A_sheet_is_downloaded_from_its_address_into_the_drawing_cache()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "g10-drawings-" + Guid.NewGuid().ToString("N"));
+            using (Serve(out string url))
+            {
+                string destination = Path.Combine(dir, "A-101.pdf");
+                Assert.True(Download(new Uri(url + "sheet"), null, destination));
+                Assert.Equal(Sheet, File.ReadAllBytes(destination));
+                Assert.False(File.Exists(destination + ".download"));
+            }
+            Directory.Delete(dir, true);
+        }
+
+        [Fact]
+        public void A_failing_address_is_retried_at_the_fallback_address_and_without_one_nothing_is_written()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "g10-drawings-" + Guid.NewGuid().ToString("N"));
+            using (Serve(out string url))
+            {
+                string destination = Path.Combine(dir, "A-102.pdf");
+                Assert.False(Download(new Uri(url + "expired"), null, destination));
+                Assert.False(File.Exists(destination));
+
+                Assert.True(Download(new Uri(url + "expired"), () => Task.FromResult(new Uri(url + "sheet")), destination));
+                Assert.Equal(Sheet, File.ReadAllBytes(destination));
+            }
+            Directory.Delete(dir, true);
+        }
+    }
+}
