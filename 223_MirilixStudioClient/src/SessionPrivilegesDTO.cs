@@ -1,4 +1,3 @@
-using Mirilix.Revu.ViewModel.Core.Studio.Interfaces;
 
 namespace Mirilix.Studio.Client
 {
