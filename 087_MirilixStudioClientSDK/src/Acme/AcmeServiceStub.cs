@@ -1,10 +1,8 @@
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Authenticators;
 using Mirilix.Core.Utilities.Eventing;
-using Mirilix.Core.Utilities.R;
 using Mirilix.Core.Utilities.Studio;
 using Mirilix.Studio.Client.SDK.Connections;
-using Mirilix.Studio.Client.SDK.Profiles;
 using Mirilix.Studio.Client.SDK.Providers;
 
 namespace Mirilix.Studio.Client.SDK.Acme
