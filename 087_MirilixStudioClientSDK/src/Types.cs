@@ -11,7 +11,9 @@ namespace Mirilix.Studio.Client.SDK
 		GoogleOpenId,
 		Adfs,
 		Mirilix,
-		AzureOpenIdV1
+		AzureOpenIdV1,
+		Default,
+		LegacyUnifiedCredentials
 	}
 	/// <summary>
 	/// Identity source for an account; AdfsAndLdap stands for a setup that uses both.

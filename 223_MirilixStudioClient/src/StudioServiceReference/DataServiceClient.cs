@@ -1,5 +1,6 @@
 namespace Mirilix.Studio.Client.StudioServiceReference {
     using System;
+    using Mirilix.Studio.Data;
     
     
     [System.Diagnostics.DebuggerStepThroughAttribute()]

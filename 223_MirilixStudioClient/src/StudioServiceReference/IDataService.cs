@@ -1,4 +1,5 @@
 namespace Mirilix.Studio.Client.StudioServiceReference {
+    using Mirilix.Studio.Data;
     
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]

@@ -18,7 +18,7 @@ namespace Mirilix.Studio.Client.Cache.Repositories
             m_oUserCodeProvider = pUserCodeProvider;
         }
 
-        public IRepository<AccountKey, AccountInfoMetadata> CreateRepository()
+        public Mirilix.Studio.Client.Cache.IRepository<AccountKey, AccountInfoMetadata> CreateRepository()
         {
             // Switching this to XmlRepository would make files already written unreadable.
             return new JsonDotNetRepository<AccountKey, AccountInfoMetadata>(CreatePathProvider());
