@@ -257,7 +257,7 @@ namespace Mirilix.WelvoDor
             System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(m_FileNames[m_Index]));
             nativedoc.Plugin.OnSaveAsBeginStub(m_FileNames[m_Index]);
             string[] changedSheetArray = { m_whatToPlotList[m_Index] };
-            if (nativedoc.PlotLayoutToPubDoc(pubDoc, changedSheetArray, jopts, true, true, stat, m_FileNames[m_Index]) != AddToPubDocResultEnu.AddToPubDocSuccess)
+            if (nativedoc.PlotLayoutToPubDoc(pubDoc, changedSheetArray, jopts, true, true, stat, m_FileNames[m_Index]) != AddToPubDocResultEnu.pbAddToPubDocSuccessful)
                 return false;
 
             nativedoc.Plugin.OnSaveAsNotifyStub(pubDoc);
@@ -273,21 +273,21 @@ namespace Mirilix.WelvoDor
             }
             else
             {
-                result = PbSaveAsResultEnu.SaveAs_FAILED;
+                result = PbSaveAsResultEnu.ConverterFailed;
             }
 
             #region SaveAs Results Checker
-            if (result == PbSaveAsResultEnu.SaveAs_ERROR_CANCELLED)
+            if (result == PbSaveAsResultEnu.UserCancel)
             {
                 PushbuttonPub.log.Log(string.Empty, "User Cancelled");
                 return false;
             }
-            else if (result == PbSaveAsResultEnu.SaveAs_ERROR_READER_NOT_INSTALLED)
+            else if (result == PbSaveAsResultEnu.ViewerNotInstalled)
             {
                 PushbuttonPub.log.Err(null, "ERROR: READER NOT INSTALLED", null);
                 return false;
             }
-            else if (result == PbSaveAsResultEnu.SaveAs_ERROR_NO_PS_FILES)
+            else if (result == PbSaveAsResultEnu.NoPsFiles)
             {
                 PushbuttonPub.log.Err(null, "ERROR: NO PS FILES", null);
                 return false;

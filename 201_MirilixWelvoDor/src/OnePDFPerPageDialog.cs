@@ -8,11 +8,10 @@ using System.Windows.Forms;
 using Mirilix.WelvoDor;
 using Mirilix.Core.Analytics;
 using Mirilix.Core.Utilities.Dependencies;
-using Mirilix.Plugin.Core.Utilities;
+using Mirilix.Core.Utilities.Interfaces;
 using Mirilix.Plugin.Localization;
 using SelviDex;
 
-using BBLogFile = SelviDex.PushbuttonPub.log;
 
 namespace Mirilix.WelvoDor
 {
@@ -376,7 +375,7 @@ namespace Mirilix.WelvoDor
             string[] pages = new string[1];
             pages[0] = m_whatToPlotList[m_Index];
             AddToPubDocResultEnu res = oRevitNativeDoc.PlotLayoutToPubDoc(oPDFDoc, pages, oJobOpts, true, true, oXMLPlotInfo, m_FileNames[m_Index] );
-            if (res != AddToPubDocResultEnu.LTPD_SUCCESS) {
+            if (res != AddToPubDocResultEnu.pbAddToPubDocSuccessful) {
                 return false;
             }
             oRevitNativeDoc.Plugin.OnSaveAsNotifyStub(oPDFDoc);
@@ -384,30 +383,30 @@ namespace Mirilix.WelvoDor
             if (oPDFDoc.GetPageCount() > 0) {
                 err = oPDFDoc.SaveAs( m_pHwnd, m_FileNames[m_Index], m_revitPlugin.GlobalConversionSettings.AppName);
             } else {
-                err = PbSaveAsResultEnu.SAVEAS_NO_PSFILES;
+                err = PbSaveAsResultEnu.NoPsFiles;
             }
-            if (err == PbSaveAsResultEnu.SAVEAS_ERR_USER_CANCELLED)
+            if (err == PbSaveAsResultEnu.UserCancel)
             {
-                BBLogFile.Log(string.Empty, "User Cancelled");
+                PushbuttonPub.log.Log(string.Empty, "User Cancelled");
                 return false;
             }
-            if (err == PbSaveAsResultEnu.SAVEAS_ERR_READER_NOT_INSTALLED)
+            if (err == PbSaveAsResultEnu.ViewerNotInstalled)
             {
-                BBLogFile.Err(null, "ERROR: READER NOT INSTALLED", null);
+                PushbuttonPub.log.Err(null, "ERROR: READER NOT INSTALLED", null);
                 return false;
             }
-            if (err == PbSaveAsResultEnu.SAVEAS_NO_PSFILES)
+            if (err == PbSaveAsResultEnu.NoPsFiles)
             {
-                BBLogFile.Err(null, "ERROR: NO PS FILES", null);
+                PushbuttonPub.log.Err(null, "ERROR: NO PS FILES", null);
                 return false;
             }
             if ((int)err < 0)
             {
-                BBLogFile.Err(null, "ERROR SAVING PDF FILE: " + ((int)err).ToString() + " : " + err.ToString() + ", " + oPDFDoc.ConverterErrorDescription, null);
+                PushbuttonPub.log.Err(null, "ERROR SAVING PDF FILE: " + ((int)err).ToString() + " : " + err.ToString() + ", " + oPDFDoc.ConverterErrorDescription, null);
                 return false;
             }
             oRevitNativeDoc.Plugin.OnSaveAsEndStub(m_FileNames[m_Index]);
-            BBLogFile.Log(null, "PDF FILE SAVED");
+            PushbuttonPub.log.Log(null, "PDF FILE SAVED");
 
             m_revitPlugin.GlobalConversionSettings.SetString("LastPDFFolder", Path.GetDirectoryName(m_sOutputFileName));
             m_revitPlugin.GlobalConversionSettings.Update();

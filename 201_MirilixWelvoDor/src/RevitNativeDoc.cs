@@ -24,7 +24,8 @@ using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.GUI;
 using Mirilix.Core.Brand;
-using Mirilix.Core.SharedUtilities.GUI;
+using Mirilix.Windows.Utilities.UI;
+using Mirilix.Core.Utilities.Interfaces;
 
 using Mirilix.Brewery;
 
@@ -35,6 +36,7 @@ using SelviDex;
 using Microsoft.Win32;
 
 using View = Autodesk.Revit.DB.View;
+using AnalyticsCategory = Mirilix.Core.Utilities.Dependencies.AnalyticsCategory;
 
 
 namespace Mirilix.WelvoDor
@@ -84,7 +86,7 @@ namespace Mirilix.WelvoDor
         public RevitNativeDoc(APlugin pPlugin)
             : base(pPlugin)
         {
-            PushbuttonPub.log.Debug("WelvoDor.RevitNativeDoc.RevitNativeDoc()");
+            PushbuttonPub.log.Debug("WelvoDor.RevitNativeDoc.RevitNativeDoc()", "Constructor");
 
             //
             // Revit plugin
@@ -94,7 +96,7 @@ namespace Mirilix.WelvoDor
             //
             // Set default
             //
-            m_SelectedPageSetupType = pbPageSetupTypeEnu.Native;
+            m_SelectedPageSetupType = pbPageSetupTypeEnu.pbNativePageSetup;
 
             //
             // Revit Native document
@@ -713,7 +715,7 @@ namespace Mirilix.WelvoDor
 
             _formProgressCancelClicked = false;
 
-            var ok = AddToPubDocResultEnu.Ok;
+            var ok = AddToPubDocResultEnu.pbAddToPubDocSuccessful;
 
             if (pSheetNames != null && pSheetNames.Length > 0)
             {
@@ -727,7 +729,7 @@ namespace Mirilix.WelvoDor
                         ok = roomsCopyManager.CopyLinkedRoomsToHostModel(RevitDoc, pSheetNames);
                     }
                     // don't continue if something fails when copying rooms
-                    if (ok != AddToPubDocResultEnu.Ok)
+                    if (ok != AddToPubDocResultEnu.pbAddToPubDocSuccessful)
                         return ok;
 
                     // get the System printer driver to set the resolution
@@ -765,7 +767,7 @@ namespace Mirilix.WelvoDor
                         ok = PlotLayoutToPubDoc(pubDoc, sheetName, pJobOptions, pSilent, pPlotByView,
                             pXw, out bool psFileExists);
 
-                        if (ok != AddToPubDocResultEnu.Ok)
+                        if (ok != AddToPubDocResultEnu.pbAddToPubDocSuccessful)
                         {
                             FailedToConvertSheetsList.Add(sheetName);
                         }
@@ -1029,6 +1031,41 @@ namespace Mirilix.WelvoDor
                 name = name + ": " + view.Name;
             }
             return name;
+        }
+
+        public override bool GetDoc(ref object pNativeApp, ref object pDoc)
+        {
+            throw new NotSupportedException();
+        }
+
+        public override bool ReleaseDoc()
+        {
+            throw new NotSupportedException();
+        }
+
+        public override bool ExeCmd(string pCmd, string pArgs)
+        {
+            throw new NotSupportedException();
+        }
+
+        public override string CurrentPageType
+        {
+            get
+            {
+                throw new NotSupportedException();
+            }
+        }
+
+        public override PbWindowStateEnu WindowState
+        {
+            get
+            {
+                throw new NotSupportedException();
+            }
+            set
+            {
+                throw new NotSupportedException();
+            }
         }
 
         /// <summary>
@@ -1455,7 +1492,7 @@ namespace Mirilix.WelvoDor
 
             psFileExists = false;
 
-            var ok = AddToPubDocResultEnu.Ok;
+            var ok = AddToPubDocResultEnu.pbAddToPubDocSuccessful;
             Document revitDoc = RevitDoc;
 
             if (String.IsNullOrEmpty(pSheetName))
@@ -1534,7 +1571,7 @@ namespace Mirilix.WelvoDor
 
             // Native paper sizing is taken from the title block, so it applies only to sheets and
             // only when the Native page setup type is chosen.
-            if (theView is ViewSheet && pageSetup.PageSetupType == pbPageSetupTypeEnu.Native)
+            if (theView is ViewSheet && pageSetup.PageSetupType == pbPageSetupTypeEnu.pbNativePageSetup)
             {
                 SetSheetNativeSize(printManager, (ViewSheet)theView, pJobOptions);
             }
@@ -1818,7 +1855,7 @@ namespace Mirilix.WelvoDor
         }
 
         public void CollectTitleBlockParams(View view,
-            Dictionary<int, Tuple<string, string, object>> tagInfo)
+            Dictionary<long, Tuple<string, string, object>> tagInfo)
         {
             var elemLst = new FilteredElementCollector(view.Document)
                 .OwnedByView(view.Id)
@@ -1837,7 +1874,7 @@ namespace Mirilix.WelvoDor
         /// from "True" and "False", so the tag shows a readable value. "Sheet Issue Date" is stored
         /// as "Issue Date".
         /// </summary>
-        private static void AddParameterTagInfo(Dictionary<int, Tuple<string, string, object>> tagInfo,
+        private static void AddParameterTagInfo(Dictionary<long, Tuple<string, string, object>> tagInfo,
             ParameterSet parameterSet)
         {
             foreach (Parameter param in parameterSet)
@@ -1952,8 +1989,8 @@ namespace Mirilix.WelvoDor
         /// </summary>
         private void CreateTags(PubDoc pubDoc, string psFileName, View view)
         {
-            Dictionary<int, Tuple<string, string, object>> tagInfo
-                = new Dictionary<int, Tuple<string, string, object>>();
+            Dictionary<long, Tuple<string, string, object>> tagInfo
+                = new Dictionary<long, Tuple<string, string, object>>();
 
             AddParameterTagInfo(tagInfo, view.Parameters);
 

@@ -21,9 +21,14 @@ using Mirilix;
 using Mirilix.Core.Analytics;
 using SelviDex;
 using Mirilix.Plugin.Localization;
-using Mirilix.Core.SharedUtilities.GUI;
+using Mirilix.Windows.Utilities.UI;
+using Mirilix.Core.Utilities.Interfaces;
 using Mirilix.Brewery;
 using Mirilix.Core.Utilities.Dependencies;
+using AnalyticsCategory = Mirilix.Core.Utilities.Dependencies.AnalyticsCategory;
+using MessageBox = System.Windows.Forms.MessageBox;
+using PbSaveAsResultEnu = SelviDex.PbSaveAsResultEnu;
+using Units = SelviDex.Units;
 
 namespace Mirilix.WelvoDor {
     public class RevitPlugin : APlugin {
@@ -376,7 +381,7 @@ namespace Mirilix.WelvoDor {
                 OnSaveAsBeginStub(sOutputFile);
                 PushbuttonPub.log.Log(null, "PLUGIN STARTING PDF FILE: " + sOutputFile);
 
-                FormProgress progress = FormProgress.ProgressShow(new Mirilix.Core.Utilities.WinWrapper(pHwnd), DoProcessPlotSheets, Mirilix.Plugin.Localization.CoreLoc.Translated.ProgressPlotProgress, Mirilix.Plugin.Localization.CoreLoc.Translated.MsgComplete);
+                FormProgress progress = FormProgress.ProgressShow(new Mirilix.Core.Utilities.WinWrapper(pHwnd), DoProcessPlotSheets, Mirilix.Plugin.Localization.CoreLoc.Translated.ProgressPlotProgress);
                 if (progress.Result == 1) {
                   PushbuttonPub.log.Log("", "User Cancelled");
                   return false;
@@ -414,17 +419,17 @@ namespace Mirilix.WelvoDor {
                 result = pubDoc.SaveAs(pHwnd, sOutputFile, m_oGlobalConversionSettings.AppName);
               }
               else
-                result = PbSaveAsResultEnu.pb_Err_NoFilesToSave;
+                result = PbSaveAsResultEnu.NoPsFiles;
 
-              if (result == PbSaveAsResultEnu.pb_Err_UserCancelled) {
+              if (result == PbSaveAsResultEnu.UserCancel) {
                 PushbuttonPub.log.Log(string.Empty, "User Cancelled");
               }
-              else if (result == PbSaveAsResultEnu.pb_Err_ReaderNotInstalled) {
+              else if (result == PbSaveAsResultEnu.ViewerNotInstalled) {
                 PushbuttonPub.log.Err(null, "ERROR: READER NOT INSTALLED", null);
                 string sErr = string.Format(CoreLoc.Translated.MSG_ERR_READER_NOT_INSTALLED, Path.GetExtension(sOutputFile));
                 PushbuttonPub.MsgBox(Hwnd, sErr);
               }
-              else if (result == PbSaveAsResultEnu.pb_Err_NoFilesToSave) {
+              else if (result == PbSaveAsResultEnu.NoPsFiles) {
                 PushbuttonPub.log.Err(null, "ERROR: NO PS FILES", null);
                 PushbuttonPub.MsgBox(Hwnd, CoreLoc.Translated.MSG_ERR_NO_PS_FILES);
               }
@@ -504,7 +509,7 @@ namespace Mirilix.WelvoDor {
           }
           else {
             //try again
-            FormProgress progress = FormProgress.ProgressShow(new Mirilix.Core.Utilities.WinWrapper(pHwnd), DoProcessFailedPlotSheets, Mirilix.Plugin.Localization.CoreLoc.Translated.ProgressPlotProgress, Mirilix.Plugin.Localization.CoreLoc.Translated.MsgComplete);
+            FormProgress progress = FormProgress.ProgressShow(new Mirilix.Core.Utilities.WinWrapper(pHwnd), DoProcessFailedPlotSheets, Mirilix.Plugin.Localization.CoreLoc.Translated.ProgressPlotProgress);
             // A result of 1 comes from the catch in DoProcessFailedPlotSheets or a cancel; the
             // collections are cleared and the retry loop stops.
             if (progress.Result == 1) {
@@ -636,6 +641,13 @@ namespace Mirilix.WelvoDor {
           return true;
         }
 
+        /// <summary>
+        /// Called when batch ends for revit batch
+        /// </summary>
+        public override bool ResetBatchEnabled() {
+          return true;
+        }
+
         public override string GetProductName() {
           return "Revit";
         }
@@ -676,7 +688,7 @@ namespace Mirilix.WelvoDor {
           }
         }
         public override pbPluginType PluginType {
-          get { return pbPluginType.Arch; }
+          get { return pbPluginType.Revit; }
         }
 
         /// <summary>

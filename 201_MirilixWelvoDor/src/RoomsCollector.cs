@@ -7,7 +7,6 @@ using Autodesk.Revit.DB.Architecture;
 using Autodesk.Revit.Exceptions;
 using SelviDex;
 using Mirilix.Brewery;
-using Mirilix.Plugin.Core.Utilities;
 using PushbuttonPub = SelviDex.PushbuttonPub;
 using System.Runtime.ExceptionServices;
 

@@ -44,7 +44,7 @@ namespace Mirilix.WelvoDor
 			//  Already processed hosted linked document
 			if (_processedLinkedDocumnents.Contains(pHostDoc))
 			{
-				return AddToPubDocResultEnu.eOK;
+				return AddToPubDocResultEnu.pbAddToPubDocSuccessful;
 			}
 			else
 			{
@@ -111,7 +111,7 @@ namespace Mirilix.WelvoDor
 							// Nested links are handled first, so their rooms are already in this
 							// linked document before its own rooms are copied up.
 							var result = CopyLinkedRoomsToHostModel(linkedDoc);
-							if (result != AddToPubDocResultEnu.eOK)
+							if (result != AddToPubDocResultEnu.pbAddToPubDocSuccessful)
 							{
 								return result;
 							}
@@ -129,7 +129,7 @@ namespace Mirilix.WelvoDor
 							{
 								// A cancel stops at once with eERROR; no further instances are
 								// copied.
-								return AddToPubDocResultEnu.eERROR;
+								return AddToPubDocResultEnu.pbRuntimeError;
 							}
 							progressValue += progressDivider;
 							System.Windows.Forms.Application.DoEvents();
@@ -173,7 +173,7 @@ namespace Mirilix.WelvoDor
 				}
 			}
 
-			return AddToPubDocResultEnu.eOK;
+			return AddToPubDocResultEnu.pbAddToPubDocSuccessful;
 		}
 
 		#endregion

@@ -3,6 +3,8 @@
 using Autodesk.Revit.DB;
 using Mirilix.Core.Analytics;
 using Mirilix.Core.Utilities.Dependencies;
+using Mirilix.Core.Utilities.Interfaces;
+using AnalyticsCategory = Mirilix.Core.Utilities.Dependencies.AnalyticsCategory;
 using Mirilix.Core.Utilities.UI.Support;
 using Mirilix.Plugin.Localization;
 using System;
@@ -11,6 +13,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
+using View = Autodesk.Revit.DB.View;
 
 #endregion
 
@@ -744,7 +747,7 @@ namespace Mirilix.WelvoDor
 
         private void buttonOK_Click(object sender, System.EventArgs e)
         {
-            IAnalyticsService analytics = UtilitiesFactory.Worker?.GetAnalytics();
+            IAnalytics analytics = UtilitiesFactory.Worker?.GetAnalytics();
             analytics?.EventTrack(AnalyticsCategory.RevitResources, "SaveViewsSettings");
 
             SaveSelection();

@@ -157,7 +157,7 @@ namespace Mirilix.WelvoDor
             var media = medias?.FirstOrDefault(m => m.MediaName == mediaName);
             // Embedded page setups for sheets take the size from Revit's paper size name, not the
             // stored media name.
-            if (media == null || (viewSheet is ViewSheet || viewToPrint is ViewSheet) && pageSetup.PageSetupType == pbPageSetupTypeEnu.pbPageSetupEmbed)
+            if (media == null || (viewSheet is ViewSheet || viewToPrint is ViewSheet) && pageSetup.PageSetupType == pbPageSetupTypeEnu.pbNativePageSetup)
             {
                 media = medias?.FirstOrDefault(m => m.MediaName == _printParameters.PaperSize.Name);
                 if (media == null)

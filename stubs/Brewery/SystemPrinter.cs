@@ -36,6 +36,10 @@ namespace Mirilix.Brewery
 
         public string GetFormName(int pIndex) { throw NoDevice(); }
 
+        public int GetDPI() { throw NoDevice(); }
+
+        public void SetDPI(int pDPI) { throw NoDevice(); }
+
         private NotSupportedException NoDevice()
         {
             return new NotSupportedException("The printer device (driver '" + m_sDriverName + "') is not available here.");

@@ -33,6 +33,12 @@ namespace Autodesk.Revit.DB
             return this;
         }
 
+        public FilteredElementCollector OwnedByView(ElementId viewId)
+        {
+            items = items.Where(e => e.OwnerViewId == viewId).ToList();
+            return this;
+        }
+
         public FilteredElementCollector WhereElementIsNotElementType()
         {
             items = items.Where(e => !(e is ElementType)).ToList();
@@ -72,6 +78,8 @@ namespace Autodesk.Revit.DB
 
     public abstract class Curve : GeometryObject
     {
+        public abstract XYZ Evaluate(double parameter, bool normalized);
+        public abstract IList<XYZ> Tessellate();
     }
 
     public class Line : Curve
@@ -79,6 +87,8 @@ namespace Autodesk.Revit.DB
         public XYZ Start { get; private set; }
         public XYZ End { get; private set; }
         public static Line CreateBound(XYZ start, XYZ end) => new Line { Start = start, End = end };
+        public override XYZ Evaluate(double parameter, bool normalized) => Start + (End - Start) * parameter;
+        public override IList<XYZ> Tessellate() => new List<XYZ> { Start, End };
     }
 
     public class DetailCurve : Element
@@ -120,6 +130,8 @@ namespace Autodesk.Revit.DB
     {
         public Transform Transform { get; set; } = Transform.Identity;
         public Transform GetTransform() => Transform;
+        public Document LinkDocument { get; set; }
+        public Document GetLinkDocument() => LinkDocument;
     }
 
     public class RevitLinkType : ElementType

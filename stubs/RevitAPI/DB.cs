@@ -31,6 +31,8 @@ namespace Autodesk.Revit.DB
         OST_Sheets = -2003100,
         OST_Viewports = -2000510,
         OST_SectionBox = -2000301,
+        OST_TitleBlocks = -2000280,
+        OST_Viewers = -2000278,
     }
 
     public class XYZ
@@ -115,6 +117,13 @@ namespace Autodesk.Revit.DB
             }
         }
         public static Transform CreateTranslation(XYZ v) => new Transform { Origin = v };
+        public static Transform CreateRotationAtPoint(XYZ axis, double angle, XYZ origin)
+        {
+            // a rotation about the axis through origin: p -> R(p - origin) + origin
+            Transform t = CreateRotation(axis, angle);
+            t.Origin = origin - t.OfVector(origin);
+            return t;
+        }
         public static Transform operator *(Transform a, Transform b) => a.Multiply(b);
     }
 
@@ -146,6 +155,13 @@ namespace Autodesk.Revit.DB
         public View ActiveView { get; set; }
         public Dictionary<int, Element> Elements { get; } = new Dictionary<int, Element>();
         public Element GetElement(ElementId id) => id != null && Elements.TryGetValue(id.IntegerValue, out var e) ? e : null;
+        public Category GetCategory(BuiltInCategory categoryId) => new Category { Id = new ElementId(categoryId), Name = categoryId.ToString() };
+        public DisplayUnit DisplayUnitSystem { get; set; } = DisplayUnit.IMPERIAL;
+        public ProjectInfo ProjectInformation { get; set; } = new ProjectInfo();
+        public Units Units { get; set; } = new Units();
+        public Units GetUnits() => Units;
+        public bool IsClosed { get; private set; }
+        public bool Close(bool saveModified) { IsClosed = true; return true; }
         public void Dispose() { }
     }
 
@@ -155,6 +171,7 @@ namespace Autodesk.Revit.DB
         public ElementId Id { get; set; }
         public Material Material { get; set; }
         public bool AllowsVisibilityControl { get; set; } = true;
+        public static Category GetCategory(Document document, BuiltInCategory categoryId) => document.GetCategory(categoryId);
         public bool get_AllowsVisibilityControl(View view) => AllowsVisibilityControl;
     }
 
@@ -175,6 +192,36 @@ namespace Autodesk.Revit.DB
         public ExternalFileReference GetExternalFileReference() => ExternalFileReference;
         public List<ElementId> HiddenInViews { get; } = new List<ElementId>();
         public bool IsHidden(View view) => HiddenInViews.Contains(view.Id);
+        public ElementId LevelId { get; set; } = ElementId.InvalidElementId;
+        public ElementId OwnerViewId { get; set; } = ElementId.InvalidElementId;
+        public bool ViewSpecific => OwnerViewId != ElementId.InvalidElementId;
+        public Dictionary<BuiltInParameter, Parameter> BuiltInParameters { get; } = new Dictionary<BuiltInParameter, Parameter>();
+        public Parameter get_Parameter(BuiltInParameter parameterId) => BuiltInParameters.TryGetValue(parameterId, out var p) ? p : null;
+    }
+
+    public enum BuiltInParameter
+    {
+        INVALID = -1,
+        ID_PARAM = -1002100,
+        LEVEL_NAME = -1005112,
+        SHEET_NUMBER = -1007401,
+        SHEET_WIDTH = -1007402,
+        SHEET_HEIGHT = -1007403,
+    }
+
+    public class FamilyInstance : Element { }
+
+    public class ProjectInfo : Element
+    {
+        public string Number { get; set; }
+        public string ClientName { get; set; }
+        public string Address { get; set; }
+        public string Author { get; set; }
+        public string BuildingName { get; set; }
+        public string IssueDate { get; set; }
+        public string OrganizationName { get; set; }
+        public string OrganizationDescription { get; set; }
+        public string Status { get; set; }
     }
 
     public class Definition { public string Name { get; set; } }
@@ -183,6 +230,7 @@ namespace Autodesk.Revit.DB
 
     public class Parameter
     {
+        public ElementId Id { get; set; } = ElementId.InvalidElementId;
         public Definition Definition { get; set; }
         public StorageType StorageType { get; set; }
         public bool HasValue { get; set; }
@@ -258,7 +306,17 @@ namespace Autodesk.Revit.DB
         public OverrideGraphicSettings GetElementOverrides(ElementId id) => ElementOverrides.TryGetValue(id.IntegerValue, out var o) ? o : new OverrideGraphicSettings();
         public List<ElementId> HiddenCategories { get; } = new List<ElementId>();
         public bool GetCategoryHidden(ElementId categoryId) => HiddenCategories.Contains(categoryId);
+        public SketchPlane SketchPlane { get; set; }
     }
+
+    public class ViewPlan : View { }
+
+    public class ViewSection : View { }
+
+    public enum PlanViewPlane { TopClipPlane, CutPlane, BottomClipPlane, UnderlayBottom, ViewDepthPlane }
+    public enum ShowHiddenLinesValues { None, ByDiscipline, All }
+    public enum ViewDiscipline { Architectural = 1, Structural = 2, Mechanical = 4, Electrical = 8, Plumbing = 16, Coordination = 4095 }
+    public enum PartsVisibility { ShowPartsOnly, ShowOriginalOnly, ShowPartsAndOriginal }
 
     public class BoundingBoxUV
     {
@@ -295,6 +353,7 @@ namespace Autodesk.Revit.DB
         public XYZ BoxCenter { get; set; } = XYZ.Zero;
         public Outline GetBoxOutline() => BoxOutline;
         public Outline BoxOutline { get; set; }
+        public ViewportRotation Rotation { get; set; }
     }
 
     public class Outline
@@ -352,6 +411,8 @@ namespace Autodesk.Revit.DB
         public Mesh TriangulatedMesh { get; set; }
         public List<Face> Regions { get; } = new List<Face>();
         public IList<Face> GetRegions() => Regions;
+        public EdgeArrayArray EdgeLoops { get; } = new EdgeArrayArray();
+        public FaceIntersectionFaceResult Intersect(Face face) => FaceIntersectionFaceResult.NonIntersecting;
     }
 
     public class FaceArray : IEnumerable

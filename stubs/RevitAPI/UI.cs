@@ -87,6 +87,8 @@ namespace Autodesk.Revit.UI
         public UIDocument(Document document) { Document = document; }
         public Document Document { get; }
         public View ActiveView { get => Document.ActiveView; set => Document.ActiveView = value; }
+        public View ActiveGraphicalView => Document.ActiveView;
+        public Autodesk.Revit.UI.Selection.Selection Selection { get; } = new Autodesk.Revit.UI.Selection.Selection();
     }
 
     public enum TaskDialogResult { None = 0, Ok = 1, Cancel = 2, Retry = 4, Yes = 6, No = 7, Close = 8, CommandLink1 = 1001, CommandLink2 = 1002, CommandLink3 = 1003, CommandLink4 = 1004 }

@@ -124,6 +124,11 @@ namespace Mirilix.Core.Utilities.Dependencies
         SettingsDialog,
 
         // The SolidWorks add-in (079's PushbuttonPlusBase) tracks its batch PDF command under it.
-        Converting
+        Converting,
+
+        // The Revit print plug-in (201) tracks its conversions under the first, its saved view
+        // selections under the second.
+        Conversion,
+        RevitResources
     }
 }
