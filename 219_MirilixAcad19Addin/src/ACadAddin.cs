@@ -138,8 +138,8 @@ namespace Mirilix.Acad19Addin
             m_oBBPbPub = new SelviDex.PushbuttonPub();
             // The host name, branded product name, COM application object and the numeric argument
             // 102 are passed as they stand.
-            m_oBBPbPub.AppConnect("AutoCAD19", Windows.Utilities.Brand.BrandManager.SubProductAcadPlugin + " 19", Autodesk.AutoCAD.ApplicationServices.Application.AcadApplication, 102);
-            m_sVersion = m_oBBPbPub.Version;
+            m_oBBPbPub.AppConnect("AutoCAD19", Windows.Utilities.Brand.BrandManager.SubProductAcadPlugin + " 19", Autodesk.AutoCAD.ApplicationServices.Application.AcadApplication);
+            m_sVersion = SelviDex.PushbuttonPub.Version;
             m_bBBPbPub = true;
         }
 
@@ -362,7 +362,7 @@ namespace Mirilix.Acad19Addin
         {
             try
             {
-                if (m_oBBPbPub.ShowBatch2(AcadWinPtr) != 1)
+                if (m_oBBPbPub.ShowBatchRedux(AcadWinPtr) != 1)
                     CmdLineMessage(Properties.Resources.ERR_STR_DISPLAYING_BATCH);
             }
             catch
@@ -452,7 +452,7 @@ namespace Mirilix.Acad19Addin
         {
             try
             {
-                if (m_oBBPbPub.ShowLog() != 1)
+                if (SelviDex.PushbuttonPub.ShowLog() != 1)
                     CmdLineMessage(Properties.Resources.ERR_STR_DSIPLAYING_LOG);
             }
             catch

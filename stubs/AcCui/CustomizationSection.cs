@@ -1,5 +1,5 @@
 // Stand-in for AutoCAD's Autodesk.AutoCAD.Customization.CustomizationSection (AcCui.dll): AutoCAD is a host program
-// and is not rebuilt. Only the members that 228_MirilixCUIInvoker and 098's add-in call. A section is kept as a small XML file
+// and is not rebuilt. Only the members that 228_MirilixCUIInvoker and 098's, 219's and 190's add-ins call. A section is kept as a small XML file
 // (<CustomizationSection><PartialCuiFile FileName="..."/>...</CustomizationSection>) that lists its partial menus.
 using System;
 using System.IO;
@@ -20,6 +20,24 @@ namespace Autodesk.AutoCAD.Customization
         }
 
         public bool IsModified { get; private set; }
+
+        /// <summary>The file's menu group (its MenuGroup node, made when the file has none).</summary>
+        public MenuGroup MenuGroup
+        {
+            get
+            {
+                XElement group = _doc.Root.Element("MenuGroup");
+                if (group == null) _doc.Root.Add(group = new XElement("MenuGroup"));
+                return new MenuGroup(group);
+            }
+        }
+
+        /// <summary>The element with the given UID anywhere in the menu group, or null.</summary>
+        public object LookupElement(string elementId)
+        {
+            XElement node = _doc.Root.Descendants().FirstOrDefault(e => (string)e.Attribute("UID") == elementId);
+            return node == null ? null : CustomizationElement.From(node, MenuGroup);
+        }
 
         private bool Has(string file) => _doc.Root.Elements("PartialCuiFile").Any(e => string.Equals((string)e.Attribute("FileName"), file, StringComparison.OrdinalIgnoreCase));
 

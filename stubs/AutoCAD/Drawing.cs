@@ -285,5 +285,8 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
         public static Autodesk.AutoCAD.ApplicationServices.DocumentCollection DocumentManager => Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager;
         public static object GetSystemVariable(string name) => Autodesk.AutoCAD.ApplicationServices.Application.GetSystemVariable(name);
         public static void SetSystemVariable(string name, object value) => Autodesk.AutoCAD.ApplicationServices.Application.SetSystemVariable(name, value);
+        public static System.Version Version => Autodesk.AutoCAD.ApplicationServices.Application.Version;
+        public static Autodesk.AutoCAD.Windows.Window MainWindow => Autodesk.AutoCAD.ApplicationServices.Application.MainWindow;
+        public static Autodesk.AutoCAD.ApplicationServices.UserConfigurationManager UserConfigurationManager => Autodesk.AutoCAD.ApplicationServices.Application.UserConfigurationManager;
     }
 }
