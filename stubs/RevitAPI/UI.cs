@@ -223,8 +223,8 @@ namespace Autodesk.Revit.UI.Events
     }
 }
 
-// The Revit API's selection namespace: the add-ins name it in a using only; ObjectType (the kinds of
-// thing a user picks) is the smallest of its types, so that the namespace exists in the stand-in.
+// The Revit API's selection namespace: ObjectType, the kinds of thing a user picks (the selection
+// and the picked box stand in Rooms.cs).
 namespace Autodesk.Revit.UI.Selection
 {
     public enum ObjectType { Nothing, Element, PointOnElement, Edge, Face, LinkedElement, Subelement }
