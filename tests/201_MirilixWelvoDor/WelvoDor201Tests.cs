@@ -116,5 +116,23 @@ namespace Mirilix.Tests.WelvoDor201
             // a code it does not know leaves the host's raster quality as it was
             Assert.Equal(RasterQualityType.Low, p.RasterQuality);
         }
+
+        // A viewport turned on its sheet: the rooms' outlines taken from its view are turned with it,
+        // about the viewport's centre, the way the viewport turns (a quarter turn either way).
+        [Fact]
+        public void RoomOutlinesTurnAboutTheViewportCentreAsTheViewportIsTurned()
+        {
+            var centre = new[] { new System.Drawing.PointF(10, 10) };
+            var points = new[] { new System.Drawing.PointF(12, 10) };
+
+            System.Drawing.PointF clockwise = P.RoomsCollector.RotatePoints(ViewportRotation.Clockwise, points, centre)[0];
+            System.Drawing.PointF counter = P.RoomsCollector.RotatePoints(ViewportRotation.Counterclockwise, points, centre)[0];
+
+            Assert.Equal(10, clockwise.X, 3);
+            Assert.Equal(8, clockwise.Y, 3);
+            Assert.Equal(10, counter.X, 3);
+            Assert.Equal(12, counter.Y, 3);
+            Assert.Same(points, P.RoomsCollector.RotatePoints(ViewportRotation.None, points, centre));
+        }
     }
 }
