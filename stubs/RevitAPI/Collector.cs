@@ -8,8 +8,10 @@ using System.Linq;
 
 namespace Autodesk.Revit.DB
 {
-    public class FilteredElementCollector : IEnumerable<Element>
+    public class FilteredElementCollector : IEnumerable<Element>, IDisposable
     {
+        public void Dispose() { }
+
         IEnumerable<Element> items;
 
         public FilteredElementCollector(Document document)

@@ -82,9 +82,8 @@ namespace Autodesk.Revit.DB
     {
         readonly Document document;
         internal PrintSetup(Document document) { this.document = document; CurrentPrintSetting = InSession; }
-        internal InSessionPrintSetting InSession { get; } = new InSessionPrintSetting();
+        public InSessionPrintSetting InSession { get; } = new InSessionPrintSetting();
         public IPrintSetting CurrentPrintSetting { get; set; }
-        public IPrintSetting InSessionPrintSetting => InSession;
         public bool Save() => true;
         public bool SaveAs(string newName)
         {
@@ -137,6 +136,44 @@ namespace Autodesk.Revit.DB
         public PrintManager PrintManager => printManager ?? (printManager = new PrintManager(this));
         public List<ElementId> PrintSettingIds { get; } = new List<ElementId>();
         public ICollection<ElementId> GetPrintSettingIds() => PrintSettingIds;
+    }
+
+    public enum ExportPaperFormat { Default, ISO_A0, ISO_A1, ISO_A2, ISO_A3, ISO_A4, ANSI_A, ANSI_B, ANSI_C, ANSI_D, ANSI_E }
+    public enum PDFExportQualityType { DPI72, DPI144, DPI300, DPI600, DPI1200, DPI2400, DPI4000 }
+
+    public class PDFExportOptions
+    {
+        public bool Combine { get; set; }
+        public ExportPaperFormat PaperFormat { get; set; }
+        public bool AlwaysUseRaster { get; set; }
+        public bool HideCropBoundaries { get; set; }
+        public bool HideReferencePlane { get; set; }
+        public bool HideScopeBoxes { get; set; }
+        public bool HideUnreferencedViewTags { get; set; }
+        public bool MaskCoincidentLines { get; set; }
+        public ZoomType ZoomType { get; set; }
+        public int ZoomPercentage { get; set; } = 100;
+        public PDFExportQualityType ExportQuality { get; set; }
+        public string FileName { get; set; }
+    }
+
+    /// <summary>One call of the host's PDF export: the folder, the file name and the views it was given.</summary>
+    public class PdfExport
+    {
+        public string Folder { get; set; }
+        public string FileName { get; set; }
+        public List<ElementId> ViewIds { get; set; }
+    }
+
+    public partial class Document
+    {
+        /// <summary>The host's PDF export: the stand-in records each call; it draws no PDF.</summary>
+        public List<PdfExport> PdfExports { get; } = new List<PdfExport>();
+        public bool Export(string folder, IList<ElementId> viewIds, PDFExportOptions options)
+        {
+            PdfExports.Add(new PdfExport { Folder = folder, FileName = options.FileName, ViewIds = new List<ElementId>(viewIds) });
+            return true;
+        }
     }
 
     public class Transaction : IDisposable

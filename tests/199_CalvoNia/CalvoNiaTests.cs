@@ -55,6 +55,22 @@ namespace Mirilix.Tests.CalvoNia
             finally { Directory.Delete(dir, true); }
         }
 
+        // The sheets' PDF export: each selected sheet goes to Revit's own PDF export alone, into the
+        // output folder, under its escaped title.
+        [Fact]
+        public void PrintsEachSheetThroughRevitsPdfExportUnderItsEscapedTitle()
+        {
+            var (doc, sheets) = Sheets((31, "A-101", "Plan/Level 1"), (32, "A-102", "Roof"));
+
+            new SheetsPrintManager().PrintSheets(doc, sheets, "/tmp/out");
+
+            Assert.Equal(2, doc.PdfExports.Count);
+            Assert.All(doc.PdfExports, e => Assert.Equal("/tmp/out", e.Folder));
+            Assert.Equal("A-101 - Plan-Level 1", doc.PdfExports[0].FileName);
+            Assert.Equal(new[] { new ElementId(31) }, doc.PdfExports[0].ViewIds);
+            Assert.Equal("A-102 - Roof", doc.PdfExports[1].FileName);
+        }
+
         static string Token(params (string type, string value)[] claims)
         {
             var list = new List<Claim>();
