@@ -100,6 +100,7 @@ namespace Autodesk.Revit.DB
 
     public class ElementType : Element
     {
+        public string FamilyName { get; set; }
     }
 
     public class OverrideGraphicSettings

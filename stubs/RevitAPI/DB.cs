@@ -207,6 +207,8 @@ namespace Autodesk.Revit.DB
         SHEET_NUMBER = -1007401,
         SHEET_WIDTH = -1007402,
         SHEET_HEIGHT = -1007403,
+        VIEWPORT_SHEET_NUMBER = -1152308,
+        VIEWPORT_VIEW_NAME = -1152309,
     }
 
     public class FamilyInstance : Element { }
@@ -342,7 +344,8 @@ namespace Autodesk.Revit.DB
         public bool IsPlaceholder { get; set; }
         public List<ElementId> ViewportIds { get; } = new List<ElementId>();
         public ICollection<ElementId> GetAllViewports() => ViewportIds;
-        public ICollection<ElementId> GetAllPlacedViews() => new List<ElementId>();
+        public List<ElementId> PlacedViewIds { get; } = new List<ElementId>();
+        public ICollection<ElementId> GetAllPlacedViews() => PlacedViewIds;
     }
 
     public class Viewport : Element

@@ -71,6 +71,32 @@ namespace Mirilix.Tests.CalvoNia
             Assert.Equal("A-102 - Roof", doc.PdfExports[1].FileName);
         }
 
+        // The sheets list of the publish window: printable sheets only, sorted by title; a sheet with a
+        // floor plan placed on it is connected to the model and labelled by its viewport.
+        [Fact]
+        public void LoadsPrintableSheetsSortedAndConnectsThoseShowingAPlanToTheModel()
+        {
+            var (doc, sheets) = Sheets((41, "A-102", "Sections"), (42, "A-101", "Ground floor"), (43, "X-1", "Draft"));
+            sheets[2].ViewSheet.CanBePrinted = false;
+            var plan = new ViewPlan { Id = new ElementId(50), Name = "Level 0", ViewType = ViewType.FloorPlan, Document = doc };
+            var viewport = new Viewport { Id = new ElementId(51), ViewId = plan.Id, SheetId = sheets[1].ViewSheet.Id, Document = doc };
+            viewport.BuiltInParameters[BuiltInParameter.VIEWPORT_SHEET_NUMBER] = new Parameter { Value = "1" };
+            viewport.BuiltInParameters[BuiltInParameter.VIEWPORT_VIEW_NAME] = new Parameter { Value = "Level 0" };
+            doc.Elements[50] = plan;
+            doc.Elements[51] = viewport;
+            sheets[1].ViewSheet.PlacedViewIds.Add(plan.Id);
+            sheets[1].ViewSheet.ViewportIds.Add(viewport.Id);
+
+            List<Sheet> loaded = SheetsLoader.GetSheetsForModel(doc);
+
+            Assert.Equal(new[] { "A-101 - Ground floor", "A-102 - Sections" }, loaded.ConvertAll(l => l.Title));
+            Assert.Equal("Yes", loaded[0].WillBeConnectedToBIMYesNo);
+            Assert.Equal("Model", loaded[0].SheetType);
+            Assert.Equal("1 - Level 0", loaded[0].ConnectedDrawingLabel);
+            Assert.Equal("No", loaded[1].WillBeConnectedToBIMYesNo);
+            Assert.Equal("Other", loaded[1].SheetType);
+        }
+
         static string Token(params (string type, string value)[] claims)
         {
             var list = new List<Claim>();

@@ -6,6 +6,10 @@ namespace Brirario.DomainModels.Model{
         FloorPlan = 0, 
         Other = 1, 
         Section = 2, 
-        Elevation =3
+        Elevation =3,
+        Model = 4,
+        Schedule = 5,
+        Message = 6,
+        Picture = 7
     }
 }

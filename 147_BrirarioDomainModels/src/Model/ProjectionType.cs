@@ -7,6 +7,10 @@ namespace Brirario.DomainModels.Model{
         None = -1,
         FloorPlan = 0,
         Elevation = 1,
-        Section = 2
+        Section = 2,
+        Perspective = 3,
+        DrawingSheet = 4,
+        Orthographic = 5,
+        Unknown = 6
     }
 }

@@ -7,6 +7,7 @@ namespace Brirario.DomainModels.Model
     {
         None = 0,
         Front = 1,
-        Back = -1
+        Back = -1,
+        Forward = 2
     }
 }
