@@ -32,6 +32,9 @@ namespace Autodesk.Revit.DB
         OST_Viewports = -2000510,
         OST_SectionBox = -2000301,
         OST_TitleBlocks = -2000280,
+        OST_Grids = -2000220,
+        OST_TextNotes = -2000300,
+        OST_SectionBoxContext = -2000302,
         OST_Viewers = -2000278,
     }
 
@@ -156,6 +159,7 @@ namespace Autodesk.Revit.DB
         public Dictionary<int, Element> Elements { get; } = new Dictionary<int, Element>();
         public Element GetElement(ElementId id) => id != null && Elements.TryGetValue(id.IntegerValue, out var e) ? e : null;
         public Category GetCategory(BuiltInCategory categoryId) => new Category { Id = new ElementId(categoryId), Name = categoryId.ToString() };
+        public Settings Settings => new Settings(this);
         public DisplayUnit DisplayUnitSystem { get; set; } = DisplayUnit.IMPERIAL;
         public ProjectInfo ProjectInformation { get; set; } = new ProjectInfo();
         public Units Units { get; set; } = new Units();
@@ -165,8 +169,11 @@ namespace Autodesk.Revit.DB
         public void Dispose() { }
     }
 
+    public enum CategoryType { Invalid, Model, Annotation, Internal, AnalyticalModel }
+
     public class Category
     {
+        public CategoryType CategoryType { get; set; } = CategoryType.Model;
         public string Name { get; set; }
         public ElementId Id { get; set; }
         public Material Material { get; set; }
@@ -309,6 +316,26 @@ namespace Autodesk.Revit.DB
         public List<ElementId> HiddenCategories { get; } = new List<ElementId>();
         public bool GetCategoryHidden(ElementId categoryId) => HiddenCategories.Contains(categoryId);
         public SketchPlane SketchPlane { get; set; }
+        public bool CanCategoryBeHidden(ElementId categoryId) => true;
+        public void SetCategoryHidden(ElementId categoryId, bool hide) { HiddenCategories.Remove(categoryId); if (hide) HiddenCategories.Add(categoryId); }
+        public List<ElementId> TemporarilyHidden { get; } = new List<ElementId>();
+        public List<ElementId> TemporarilyIsolatedCategories { get; } = new List<ElementId>();
+        public void HideElementsTemporary(ICollection<ElementId> elementIds) => TemporarilyHidden.AddRange(elementIds);
+        public void IsolateCategoriesTemporary(ICollection<ElementId> categoryIds) => TemporarilyIsolatedCategories.AddRange(categoryIds);
+    }
+
+    /// <summary>The document's settings: its categories, found by their built-in id.</summary>
+    public class Settings
+    {
+        internal Settings(Document document) { Categories = new Categories(document); }
+        public Categories Categories { get; }
+    }
+
+    public class Categories
+    {
+        readonly Document document;
+        internal Categories(Document document) { this.document = document; }
+        public Category this[BuiltInCategory categoryId] => document.GetCategory(categoryId);
     }
 
     public class ViewPlan : View { }

@@ -97,6 +97,24 @@ namespace Mirilix.Tests.CalvoNia
             Assert.Equal("Other", loaded[1].SheetType);
         }
 
+        // Sheet to sheet image, as the drawings' connections are placed: sheet feet become 72-dpi image
+        // points with y running down from the sheet's top edge.
+        [Fact]
+        public void SheetPointsLandOnTheSheetImageAtSeventyTwoDpiWithYDown()
+        {
+            var sheet = new ViewSheet { Outline = new BoundingBoxUV(0, 0, 2, 1) };
+            var helper = new Matching2Dto3DHelper();
+
+            double[] toImage = helper.FindTransformationFromSheetToSheetImage(sheet);
+            XYZ topMiddle = helper.ApplyTransformationOnPoint(new XYZ(1, 1, 0), toImage);
+            XYZ bottomRight = helper.ApplyTransformationOnPoint(new XYZ(2, 0, 0), toImage);
+
+            Assert.Equal(864, topMiddle.X, 3);
+            Assert.Equal(0, topMiddle.Y, 3);
+            Assert.Equal(1728, bottomRight.X, 3);
+            Assert.Equal(864, bottomRight.Y, 3);
+        }
+
         static string Token(params (string type, string value)[] claims)
         {
             var list = new List<Claim>();
