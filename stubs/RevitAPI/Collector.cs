@@ -8,8 +8,10 @@ using System.Linq;
 
 namespace Autodesk.Revit.DB
 {
-    public class FilteredElementCollector : IEnumerable<Element>
+    public class FilteredElementCollector : IEnumerable<Element>, IDisposable
     {
+        public void Dispose() { }
+
         IEnumerable<Element> items;
 
         public FilteredElementCollector(Document document)
@@ -30,6 +32,12 @@ namespace Autodesk.Revit.DB
         public FilteredElementCollector OfCategory(BuiltInCategory category)
         {
             items = items.Where(e => e.Category?.Id?.IntegerValue == (int)category).ToList();
+            return this;
+        }
+
+        public FilteredElementCollector OwnedByView(ElementId viewId)
+        {
+            items = items.Where(e => e.OwnerViewId == viewId).ToList();
             return this;
         }
 
@@ -72,6 +80,8 @@ namespace Autodesk.Revit.DB
 
     public abstract class Curve : GeometryObject
     {
+        public abstract XYZ Evaluate(double parameter, bool normalized);
+        public abstract IList<XYZ> Tessellate();
     }
 
     public class Line : Curve
@@ -79,6 +89,8 @@ namespace Autodesk.Revit.DB
         public XYZ Start { get; private set; }
         public XYZ End { get; private set; }
         public static Line CreateBound(XYZ start, XYZ end) => new Line { Start = start, End = end };
+        public override XYZ Evaluate(double parameter, bool normalized) => Start + (End - Start) * parameter;
+        public override IList<XYZ> Tessellate() => new List<XYZ> { Start, End };
     }
 
     public class DetailCurve : Element
@@ -88,6 +100,7 @@ namespace Autodesk.Revit.DB
 
     public class ElementType : Element
     {
+        public string FamilyName { get; set; }
     }
 
     public class OverrideGraphicSettings
@@ -120,6 +133,8 @@ namespace Autodesk.Revit.DB
     {
         public Transform Transform { get; set; } = Transform.Identity;
         public Transform GetTransform() => Transform;
+        public Document LinkDocument { get; set; }
+        public Document GetLinkDocument() => LinkDocument;
     }
 
     public class RevitLinkType : ElementType

@@ -87,6 +87,8 @@ namespace Autodesk.Revit.UI
         public UIDocument(Document document) { Document = document; }
         public Document Document { get; }
         public View ActiveView { get => Document.ActiveView; set => Document.ActiveView = value; }
+        public View ActiveGraphicalView => Document.ActiveView;
+        public Autodesk.Revit.UI.Selection.Selection Selection { get; } = new Autodesk.Revit.UI.Selection.Selection();
     }
 
     public enum TaskDialogResult { None = 0, Ok = 1, Cancel = 2, Retry = 4, Yes = 6, No = 7, Close = 8, CommandLink1 = 1001, CommandLink2 = 1002, CommandLink3 = 1003, CommandLink4 = 1004 }
@@ -221,8 +223,8 @@ namespace Autodesk.Revit.UI.Events
     }
 }
 
-// The Revit API's selection namespace: the add-ins name it in a using only; ObjectType (the kinds of
-// thing a user picks) is the smallest of its types, so that the namespace exists in the stand-in.
+// The Revit API's selection namespace: ObjectType, the kinds of thing a user picks (the selection
+// and the picked box stand in Rooms.cs).
 namespace Autodesk.Revit.UI.Selection
 {
     public enum ObjectType { Nothing, Element, PointOnElement, Edge, Face, LinkedElement, Subelement }
