@@ -41,37 +41,37 @@ namespace Mirilix.Framework.View.BB3D
 		#region Members
 
 		#region ROTATIONS/TRANSLATIONS
-		protected Part3DMesh m_oCenterSphere;
-		protected Part3DGroup m_oSphereGroup;
-		protected Part3DMesh m_oXCylinder;
-		protected Part3DMesh m_oXArrow;
-		protected Part3DMesh m_oYCylinder;
-		protected Part3DMesh m_oYArrow;
-		protected Part3DMesh m_oZCylinder;
-		protected Part3DMesh m_oZArrow;
-		protected Part3DGroup m_oTranslationParts;
+		protected SceneNode m_oCenterSphere;
+		protected SceneNode m_oSphereGroup;
+		protected SceneNode m_oXCylinder;
+		protected SceneNode m_oXArrow;
+		protected SceneNode m_oYCylinder;
+		protected SceneNode m_oYArrow;
+		protected SceneNode m_oZCylinder;
+		protected SceneNode m_oZArrow;
+		protected SceneNode m_oTranslationParts;
 
-		protected Part3DMesh m_oXHitTest;
-		protected Part3DMesh m_oYHitTest;
-		protected Part3DMesh m_oZHitTest;
-		protected Part3DGroup m_oTranslationHitTestParts;
+		protected SceneNode m_oXHitTest;
+		protected SceneNode m_oYHitTest;
+		protected SceneNode m_oZHitTest;
+		protected SceneNode m_oTranslationHitTestParts;
 
-		protected Part3DMesh m_oXRotation;
-		protected Part3DMesh m_oYRotation;
-		protected Part3DMesh m_oZRotation;
-		protected Part3DGroup m_oRotationParts;
+		protected SceneNode m_oXRotation;
+		protected SceneNode m_oYRotation;
+		protected SceneNode m_oZRotation;
+		protected SceneNode m_oRotationParts;
 
-		protected Part3DMesh m_oXRotationSelected;
-		protected Part3DMesh m_oYRotationSelected;
-		protected Part3DMesh m_oZRotationSelected;
+		protected SceneNode m_oXRotationSelected;
+		protected SceneNode m_oYRotationSelected;
+		protected SceneNode m_oZRotationSelected;
 
-		protected Part3DMesh m_oXRotationHitTest;
-		protected Part3DMesh m_oYRotationHitTest;
-		protected Part3DMesh m_oZRotationHitTest;
-		protected Part3DGroup m_oRotationHitTestParts;
+		protected SceneNode m_oXRotationHitTest;
+		protected SceneNode m_oYRotationHitTest;
+		protected SceneNode m_oZRotationHitTest;
+		protected SceneNode m_oRotationHitTestParts;
 
 		private float m_fRadius;
-		private Part3DLines m_oAxisLine;
+		private SceneNode m_oAxisLine;
 		#endregion
 
 		protected BBMatrix44 m_oXCylinderTransform;
@@ -254,15 +254,15 @@ namespace Mirilix.Framework.View.BB3D
 		{
 			m_oRenderer = pFactory.Renderer;
 
-			List<APart3D> transformParts = new List<APart3D>();
+			List<SceneNode> transformParts = new List<SceneNode>();
 			UpdateCombinedMatrix();
-			m_oCenterSphere = Part3DMesh.CreateSphere(pFactory, "CenterSphere", m_oCombinedRotationAndPosition, m_fRadius, 25, 25, new BBColor4(0.25f, 1.0f, 1.0f, 1.0f));
+			m_oCenterSphere = Part3DMesh.CreateSphere(pFactory, "CenterSphere", m_fRadius, 25, 25, new BBColor4(0.25f, 1.0f, 1.0f, 1.0f)).CreateParentNode(m_oCombinedRotationAndPosition);
 			transformParts.Add(m_oCenterSphere);
 
-			m_oSphereGroup = new Part3DGroup(pFactory.Renderer, null, "SpherePart", transformParts, m_oCombinedRotationAndPosition);
+			m_oSphereGroup = new SceneNode(pFactory.Renderer.Scene, "SpherePart", m_oCombinedRotationAndPosition, transformParts);
 
 			float fTwoPi = (float)Math.PI * 2;
-			transformParts = new List<APart3D>(2);
+			transformParts = new List<SceneNode>(2);
 			// The ring has 25 steps and two vertices per step, one on the outer radius and one at
 			// 0.9 of the radius, which gives 50 vertices in total.
 			List<BBVector3> xzVertices = new List<BBVector3>(25 * 2 + 2);
@@ -318,50 +318,50 @@ namespace Mirilix.Framework.View.BB3D
 
 			A3DMesh rotationTorus = pFactory.CreateTorus(0.75f, m_fRadius, 12, 32);
 
-			transformParts.Add(m_oXRotation = new Part3DMesh(null, "X Rotation", rotationTorus, BBMatrix44.RotationY((float)Math.PI / 2) * m_oCombinedRotationAndPosition, ModelVisible.Both, new List<Shader3D>(1) { new Shader3D(BBColor.Red, 1.0f) }));
-			transformParts.Add(m_oYRotation = new Part3DMesh(null, "Y Rotation", rotationTorus, BBMatrix44.RotationX((float)Math.PI / 2) * m_oCombinedRotationAndPosition, ModelVisible.Both, new List<Shader3D>(1) { new Shader3D(BBColor.LightGreen, 1.0f) }));
-			transformParts.Add(m_oZRotation = new Part3DMesh(null, "Z Rotation", rotationTorus, m_oCombinedRotationAndPosition, ModelVisible.Both, new List<Shader3D>(1) { new Shader3D(BBColor.Blue, 1.0f) }));
+			transformParts.Add(m_oXRotation = new Part3DMesh(null, "X Rotation", rotationTorus, ModelVisible.Both, new List<Shader3D>(1) { new Shader3D(BBColor.Red, 1.0f) }).CreateParentNode(BBMatrix44.RotationY((float)Math.PI / 2) * m_oCombinedRotationAndPosition));
+			transformParts.Add(m_oYRotation = new Part3DMesh(null, "Y Rotation", rotationTorus, ModelVisible.Both, new List<Shader3D>(1) { new Shader3D(BBColor.LightGreen, 1.0f) }).CreateParentNode(BBMatrix44.RotationX((float)Math.PI / 2) * m_oCombinedRotationAndPosition));
+			transformParts.Add(m_oZRotation = new Part3DMesh(null, "Z Rotation", rotationTorus, ModelVisible.Both, new List<Shader3D>(1) { new Shader3D(BBColor.Blue, 1.0f) }).CreateParentNode(m_oCombinedRotationAndPosition));
 
-			m_oRotationParts = new Part3DGroup(pFactory.Renderer, null, "RotationParts", transformParts, m_oCombinedRotationAndPosition);
+			m_oRotationParts = new SceneNode(pFactory.Renderer.Scene, "RotationParts", m_oCombinedRotationAndPosition, transformParts);
 
 			rotationTorus = pFactory.CreateTorus(1.25f, m_fRadius, 12, 32);
 
-			m_oXRotationSelected = new Part3DMesh(null, "X Rotation Selected", rotationTorus, BBMatrix44.RotationY((float)Math.PI / 2) * m_oCombinedRotationAndPosition, ModelVisible.Both, new List<Shader3D>(1) { new Shader3D(BBColor.BB_BLUE10, 1.0f) });
-			m_oYRotationSelected = new Part3DMesh(null, "Y Rotation Selected", rotationTorus, BBMatrix44.RotationX((float)Math.PI / 2) * m_oCombinedRotationAndPosition, ModelVisible.Both, new List<Shader3D>(1) { new Shader3D(BBColor.BB_BLUE10, 1.0f) });
-			m_oZRotationSelected = new Part3DMesh(null, "Z Rotation Selected", rotationTorus, m_oCombinedRotationAndPosition, ModelVisible.Both, new List<Shader3D>(1) { new Shader3D(BBColor.BB_BLUE10, 1.0f) });
+			m_oXRotationSelected = new Part3DMesh(null, "X Rotation Selected", rotationTorus, ModelVisible.Both, new List<Shader3D>(1) { new Shader3D(BBColor.BB_BLUE10, 1.0f) }).CreateParentNode(BBMatrix44.RotationY((float)Math.PI / 2) * m_oCombinedRotationAndPosition);
+			m_oYRotationSelected = new Part3DMesh(null, "Y Rotation Selected", rotationTorus, ModelVisible.Both, new List<Shader3D>(1) { new Shader3D(BBColor.BB_BLUE10, 1.0f) }).CreateParentNode(BBMatrix44.RotationX((float)Math.PI / 2) * m_oCombinedRotationAndPosition);
+			m_oZRotationSelected = new Part3DMesh(null, "Z Rotation Selected", rotationTorus, ModelVisible.Both, new List<Shader3D>(1) { new Shader3D(BBColor.BB_BLUE10, 1.0f) }).CreateParentNode(m_oCombinedRotationAndPosition);
 
 			A3DMesh arrowMesh = pFactory.CreateMesh(arrows, arrowIndices.ToArray());
 
-			transformParts = new List<APart3D>(3);
-			transformParts.Add(m_oXRotationHitTest = new Part3DMesh(null, "X Rotation Hit", arrowMesh, m_oCombinedRotationAndPosition, ModelVisible.Both, null));
-			transformParts.Add(m_oYRotationHitTest = new Part3DMesh(null, "Y Rotation Hit", arrowMesh, BBMatrix44.RotationZ((float)Math.PI / 2) * m_oCombinedRotationAndPosition, ModelVisible.Both, null));
-			transformParts.Add(m_oZRotationHitTest = new Part3DMesh(null, "Z Rotation Hit", arrowMesh, BBMatrix44.RotationY((float)Math.PI / 2) * m_oCombinedRotationAndPosition, ModelVisible.Both, null));
-			m_oRotationHitTestParts = new Part3DGroup(pFactory.Renderer, null, "Rotation Hit Test Parts", transformParts, m_oCombinedRotationAndPosition);
+			transformParts = new List<SceneNode>(3);
+			transformParts.Add(m_oXRotationHitTest = new Part3DMesh(null, "X Rotation Hit", arrowMesh, ModelVisible.Both, null).CreateParentNode(m_oCombinedRotationAndPosition));
+			transformParts.Add(m_oYRotationHitTest = new Part3DMesh(null, "Y Rotation Hit", arrowMesh, ModelVisible.Both, null).CreateParentNode(BBMatrix44.RotationZ((float)Math.PI / 2) * m_oCombinedRotationAndPosition));
+			transformParts.Add(m_oZRotationHitTest = new Part3DMesh(null, "Z Rotation Hit", arrowMesh, ModelVisible.Both, null).CreateParentNode(BBMatrix44.RotationY((float)Math.PI / 2) * m_oCombinedRotationAndPosition));
+			m_oRotationHitTestParts = new SceneNode(pFactory.Renderer.Scene, "Rotation Hit Test Parts", m_oCombinedRotationAndPosition, transformParts);
 
-			transformParts = new List<APart3D>(6);
+			transformParts = new List<SceneNode>(6);
 			float fHitCylinderRadius = 1.0f * 5, fCylinderRadius = 1.0f, fArrowRadius = 1.0f * 2.75f;
 			float fHitCylinderLength = m_fRadius * 1.0f;
 			const uint iSlices = 36;
 
-			transformParts.Add(m_oXCylinder = Part3DMesh.CreateCylinder(pFactory, "X Cylindar", m_oXCylinderTransform * m_oCombinedRotationAndPosition, fCylinderRadius, fCylinderRadius, fHitCylinderLength, (int)iSlices, 1, BBColor.Red));
-			transformParts.Add(m_oXArrow = Part3DMesh.CreateCylinder(pFactory, "X Arrow", m_oXArrowTransform * m_oCombinedRotationAndPosition, fArrowRadius, 0, fArrowRadius * 2.0f, (int)iSlices, 1, BBColor.Red));
-			transformParts.Add(m_oYCylinder = Part3DMesh.CreateCylinder(pFactory, "Y Cylindar", m_oYCylinderTransform * m_oCombinedRotationAndPosition, fCylinderRadius, fCylinderRadius, fHitCylinderLength, (int)iSlices, 1, BBColor.LightGreen));
-			transformParts.Add(m_oYArrow = Part3DMesh.CreateCylinder(pFactory, "Y Arrow", m_oYArrowTransform * m_oCombinedRotationAndPosition, fArrowRadius, 0, fArrowRadius * 2.0f, (int)iSlices, 1, BBColor.LightGreen));
-			transformParts.Add(m_oZCylinder = Part3DMesh.CreateCylinder(pFactory, "Z Cylindar", m_oZCylinderTransform * m_oCombinedRotationAndPosition, fCylinderRadius, fCylinderRadius, fHitCylinderLength, (int)iSlices, 1, BBColor.Blue));
-			transformParts.Add(m_oZArrow = Part3DMesh.CreateCylinder(pFactory, "Z Arrow", m_oZArrowTransform * m_oCombinedRotationAndPosition, fArrowRadius, 0, fArrowRadius * 2.0f, (int)iSlices, 1, BBColor.Blue));
+			transformParts.Add(m_oXCylinder = Part3DMesh.CreateCylinder(pFactory, "X Cylindar", fCylinderRadius, fCylinderRadius, fHitCylinderLength, (int)iSlices, 1, BBColor.Red).CreateParentNode(m_oXCylinderTransform * m_oCombinedRotationAndPosition));
+			transformParts.Add(m_oXArrow = Part3DMesh.CreateCylinder(pFactory, "X Arrow", fArrowRadius, 0, fArrowRadius * 2.0f, (int)iSlices, 1, BBColor.Red).CreateParentNode(m_oXArrowTransform * m_oCombinedRotationAndPosition));
+			transformParts.Add(m_oYCylinder = Part3DMesh.CreateCylinder(pFactory, "Y Cylindar", fCylinderRadius, fCylinderRadius, fHitCylinderLength, (int)iSlices, 1, BBColor.LightGreen).CreateParentNode(m_oYCylinderTransform * m_oCombinedRotationAndPosition));
+			transformParts.Add(m_oYArrow = Part3DMesh.CreateCylinder(pFactory, "Y Arrow", fArrowRadius, 0, fArrowRadius * 2.0f, (int)iSlices, 1, BBColor.LightGreen).CreateParentNode(m_oYArrowTransform * m_oCombinedRotationAndPosition));
+			transformParts.Add(m_oZCylinder = Part3DMesh.CreateCylinder(pFactory, "Z Cylindar", fCylinderRadius, fCylinderRadius, fHitCylinderLength, (int)iSlices, 1, BBColor.Blue).CreateParentNode(m_oZCylinderTransform * m_oCombinedRotationAndPosition));
+			transformParts.Add(m_oZArrow = Part3DMesh.CreateCylinder(pFactory, "Z Arrow", fArrowRadius, 0, fArrowRadius * 2.0f, (int)iSlices, 1, BBColor.Blue).CreateParentNode(m_oZArrowTransform * m_oCombinedRotationAndPosition));
 
-			m_oTranslationParts = new Part3DGroup(pFactory.Renderer, null, "TranslationParts", transformParts, m_oCombinedRotationAndPosition);
+			m_oTranslationParts = new SceneNode(pFactory.Renderer.Scene, "TranslationParts", m_oCombinedRotationAndPosition, transformParts);
 
 			// The hit cylinders are five times thicker than the visible shafts, which makes the
 			// handles easier to pick. They cover the same shaft length.
 			fHitCylinderLength = m_fRadius * 1.0f;
 
-			transformParts = new List<APart3D>(3);
-			transformParts.Add(m_oXHitTest = Part3DMesh.CreateCylinder(pFactory, "X Translate Hit", m_oXCylinderTransform * m_oCombinedRotationAndPosition, fHitCylinderRadius, fHitCylinderRadius, fHitCylinderLength, (int)iSlices, 1, BBColor.Red));
-			transformParts.Add(m_oYHitTest = Part3DMesh.CreateCylinder(pFactory, "Y Translate Hit", m_oYCylinderTransform * m_oCombinedRotationAndPosition, fHitCylinderRadius, fHitCylinderRadius, fHitCylinderLength, (int)iSlices, 1, BBColor.LightGreen));
-			transformParts.Add(m_oZHitTest = Part3DMesh.CreateCylinder(pFactory, "Z Translate Hit", m_oZCylinderTransform * m_oCombinedRotationAndPosition, fHitCylinderRadius, fHitCylinderRadius, fHitCylinderLength, (int)iSlices, 1, BBColor.Blue));
+			transformParts = new List<SceneNode>(3);
+			transformParts.Add(m_oXHitTest = Part3DMesh.CreateCylinder(pFactory, "X Translate Hit", fHitCylinderRadius, fHitCylinderRadius, fHitCylinderLength, (int)iSlices, 1, BBColor.Red).CreateParentNode(m_oXCylinderTransform * m_oCombinedRotationAndPosition));
+			transformParts.Add(m_oYHitTest = Part3DMesh.CreateCylinder(pFactory, "Y Translate Hit", fHitCylinderRadius, fHitCylinderRadius, fHitCylinderLength, (int)iSlices, 1, BBColor.LightGreen).CreateParentNode(m_oYCylinderTransform * m_oCombinedRotationAndPosition));
+			transformParts.Add(m_oZHitTest = Part3DMesh.CreateCylinder(pFactory, "Z Translate Hit", fHitCylinderRadius, fHitCylinderRadius, fHitCylinderLength, (int)iSlices, 1, BBColor.Blue).CreateParentNode(m_oZCylinderTransform * m_oCombinedRotationAndPosition));
 
-			m_oTranslationHitTestParts = new Part3DGroup(pFactory.Renderer, null, "Translation Hit Test Parts", transformParts, m_oCombinedRotationAndPosition);
+			m_oTranslationHitTestParts = new SceneNode(pFactory.Renderer.Scene, "Translation Hit Test Parts", m_oCombinedRotationAndPosition, transformParts);
 
 			UpdateVisibleHandles();
 		}
@@ -462,13 +462,13 @@ namespace Mirilix.Framework.View.BB3D
 			{
 				#region Select different parts when transforming
 				case TransformationType.XRotate:
-					m_oRotationParts.Parts[0] = m_oXRotationSelected;
+					m_oRotationParts.Children[0] = m_oXRotationSelected;
 					break;
 				case TransformationType.YRotate:
-					m_oRotationParts.Parts[1] = m_oYRotationSelected;
+					m_oRotationParts.Children[1] = m_oYRotationSelected;
 					break;
 				case TransformationType.ZRotate:
-					m_oRotationParts.Parts[2] = m_oZRotationSelected;
+					m_oRotationParts.Children[2] = m_oZRotationSelected;
 					break;
 				case TransformationType.XTranslate:
 					// When X and Y translation are combined in local mode, the X handle highlights
@@ -517,13 +517,13 @@ namespace Mirilix.Framework.View.BB3D
 			{
 				#region Reset the parts after drawing
 				case TransformationType.XRotate:
-					m_oRotationParts.Parts[0] = m_oXRotation;
+					m_oRotationParts.Children[0] = m_oXRotation;
 					break;
 				case TransformationType.YRotate:
-					m_oRotationParts.Parts[1] = m_oYRotation;
+					m_oRotationParts.Children[1] = m_oYRotation;
 					break;
 				case TransformationType.ZRotate:
-					m_oRotationParts.Parts[2] = m_oZRotation;
+					m_oRotationParts.Children[2] = m_oZRotation;
 					break;
 				case TransformationType.XTranslate:
 					if (m_bCombineLocalTranslations && !InteractionStart.ShiftDown)
@@ -607,7 +607,7 @@ namespace Mirilix.Framework.View.BB3D
 
 		#region Mouse/Touch
 
-		internal void ApplyTransformationType(APart3D pPart)
+		internal void ApplyTransformationType(SceneNode pPart)
 		{
 			if (pPart == m_oXHitTest)
 			{
@@ -628,7 +628,7 @@ namespace Mirilix.Framework.View.BB3D
 		/// through the centre perpendicular to local Z, so both axes can move at once. Otherwise
 		/// the drag plane contains the axis and faces the camera.
 		/// </summary>
-		internal void UpdateWithNewRenderState(APart3D pPart, RenderState3D pState)
+		internal void UpdateWithNewRenderState(SceneNode pPart, RenderState3D pState)
 		{
 			BBVector3 vPosition = MatrixUtil.GetTranslationVector(m_oCombinedRotationAndPosition);
 			if (pPart == m_oXHitTest)
@@ -674,7 +674,7 @@ namespace Mirilix.Framework.View.BB3D
 			{
 				return true;
 			}
-			APart3D part = pRenderState.CheckOverTransformer(this.m_oTranslationHitTestParts, pPosition.ToBB(), pRenderState.SelectedRenderer.Width, pRenderState.SelectedRenderer.Height);
+			SceneNode part = pRenderState.CheckOverTransformer(this.m_oTranslationHitTestParts, pPosition.ToBB(), pRenderState.SelectedRenderer.Width, pRenderState.SelectedRenderer.Height);
 			this.m_oAxisLineColor = BBColor.IsDark(pRenderState.BackgroundColor) ? BBColor.White : BBColor.Black;
 			if (part != null)
 			{
@@ -996,7 +996,7 @@ namespace Mirilix.Framework.View.BB3D
 					oLinePoints[3] = new PositionColored(pEnd * 100000, this.m_oAxisLineColor);
 				}
 
-				this.m_oAxisLine = new Part3DLines(this.m_oRenderer, null, "snap axis line", oLinePoints, BBMatrix44.Translation(this.m_oPosition));
+				this.m_oAxisLine = new Part3DLines(this.m_oRenderer, "snap axis line", oLinePoints).CreateParentNode(BBMatrix44.Translation(this.m_oPosition));
 
 				return true;
 			}
@@ -1094,7 +1094,7 @@ namespace Mirilix.Framework.View.BB3D
 					oLinePoints[3] = new PositionColored(pNormal * 100000, this.m_oAxisLineColor);
 				}
 
-				this.m_oAxisLine = new Part3DLines(this.m_oRenderer, null, "snap axis line", oLinePoints, BBMatrix44.Translation(this.m_oPosition));
+				this.m_oAxisLine = new Part3DLines(this.m_oRenderer, "snap axis line", oLinePoints).CreateParentNode(BBMatrix44.Translation(this.m_oPosition));
 			}
 		}
 

@@ -56,9 +56,9 @@ namespace Mirilix.Framework.View.BB3D
 
         private Scene3D m_Scene;
 
-        private APart3D m_cubeSelectHelper;
+        private SceneNode m_cubeSelectHelper;
 
-        private APart3D m_sphereSelectHelper;
+        private SceneNode m_sphereSelectHelper;
 
         private BBVector3 m_turnCenter;
 
@@ -260,7 +260,7 @@ namespace Mirilix.Framework.View.BB3D
             this.m_MouseCurrent.Y = y;
         }
 
-        public void OnSelectedNodesChanged(List<APart3D> pSelectedParts)
+        public void OnSelectedNodesChanged(List<SceneNode> pSelectedParts)
         {
             if (this.TransformerEnabled)
             {
@@ -1250,7 +1250,7 @@ namespace Mirilix.Framework.View.BB3D
             return false;
         }
 
-        internal void AddModelRootNode(Part3DGroup pModelGroup, TLView tree)
+        internal void AddModelRootNode(SceneNode pModelGroup, TLView tree)
         {
             TLNode tLNode = new TLNode();
             tLNode.AddSubItem(new TLSubItemModel3DNode(Resources.StrModel, pModelGroup));
@@ -1267,7 +1267,7 @@ namespace Mirilix.Framework.View.BB3D
             }
         }
 
-        internal void AddModelGroupNode(Part3DGroup pModelGroup, TLNode parent)
+        internal void AddModelGroupNode(SceneNode pModelGroup, TLNode parent)
         {
             TLNode tLNode = new TLNode();
             tLNode.AddSubItem(new TLSubItemModel3DNode(pModelGroup.Name, pModelGroup));
@@ -1282,7 +1282,7 @@ namespace Mirilix.Framework.View.BB3D
             }
         }
 
-        public void CreateCSTransformer(SectionPlane pCrossSection, A3DRenderer pRenderer, APart3D pParts, CrossSectionManager.CrossSectionType pMode)
+        public void CreateCSTransformer(SectionPlane pCrossSection, A3DRenderer pRenderer, SceneNode pParts, CrossSectionManager.CrossSectionType pMode)
         {
             CrossSectionTransformer crossSectionTransformer = null;
             // An existing transformer for another renderer only rebuilds its graphics. With the
@@ -1468,7 +1468,7 @@ namespace Mirilix.Framework.View.BB3D
             }
         }
 
-        public void OnPartSelected(APart3D pPart, List<APart3D> pSelectedParts, BBPoint pScreenPoint, BBVector3 pClickedPoint, bool pRightClick)
+        public void OnPartSelected(SceneNode pPart, List<SceneNode> pSelectedParts, BBPoint pScreenPoint, BBVector3 pClickedPoint, bool pRightClick)
         {
             this.ShowSelectedModelNode(pPart, pSelectedParts);
             // Any previous transformer is always released before a new one is built for the
@@ -1494,11 +1494,11 @@ namespace Mirilix.Framework.View.BB3D
 
         public void OnPartsUnselected()
         {
-            this.ShowSelectedModelNode(null, new List<APart3D>());
+            this.ShowSelectedModelNode(null, new List<SceneNode>());
             this.ReleasePartTransformer();
         }
 
-        public void ShowSelectedModelNode(APart3D pPart, List<APart3D> pSelectedParts)
+        public void ShowSelectedModelNode(SceneNode pPart, List<SceneNode> pSelectedParts)
         {
             DockTabModel3DTree dockTabModel3DTree = Redline.Core.DockTabs["3D Model tree"] as DockTabModel3DTree;
             dockTabModel3DTree.ShowSelectedParts(pPart, pSelectedParts);
@@ -1521,6 +1521,17 @@ namespace Mirilix.Framework.View.BB3D
             if (this.m_Transformer != null)
             {
                 this.m_Transformer.DoPartTransformerPivot();
+            }
+        }
+
+        /// <summary>
+        /// True while a box, cube or sphere selection is being dragged.
+        /// </summary>
+        public bool IsMidSelectionInteraction
+        {
+            get
+            {
+                return this.m_cubeSelectHelper != null || this.m_sphereSelectHelper != null;
             }
         }
 
@@ -1564,7 +1575,7 @@ namespace Mirilix.Framework.View.BB3D
         /// <summary>
         /// An empty list is returned rather than null when no transformer exists.
         /// </summary>
-        public IEnumerable<APart3D> TransformingParts
+        public IEnumerable<SceneNode> TransformingParts
         {
             get
             {
@@ -1572,7 +1583,7 @@ namespace Mirilix.Framework.View.BB3D
                 {
                     return this.m_Transformer.Parts;
                 }
-                return new List<APart3D>();
+                return new List<SceneNode>();
             }
         }
 

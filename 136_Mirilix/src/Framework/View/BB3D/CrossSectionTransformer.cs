@@ -3,7 +3,6 @@ using Mirilix.Core.NORTEVEX;
 using DradeZa.PDFGraphics3D.Rendering;
 using DradeZa.PDFGraphics3D.Scene;
 using DradeZa.Util._3D;
-using SlimDX;
 
 namespace Mirilix.Framework.View.BB3D
 {
@@ -14,7 +13,7 @@ namespace Mirilix.Framework.View.BB3D
     public class CrossSectionTransformer : APart3DTransformer
     {
         private SectionPlane m_oCrossSection;
-        private APart3D m_oParts;
+        private SceneNode m_oParts;
         private CrossSectionManager.CrossSectionType m_oMode;
 
         private BBVector3 m_oStartNormal;
@@ -22,7 +21,7 @@ namespace Mirilix.Framework.View.BB3D
 
         public SectionPlane SectionPlane { get { return m_oCrossSection; } }
 
-        public CrossSectionTransformer(A3DRenderer pRenderer, APart3D pParts, SectionPlane pCrossSection, CrossSectionManager.CrossSectionType pMode)
+        public CrossSectionTransformer(A3DRenderer pRenderer, SceneNode pParts, SectionPlane pCrossSection, CrossSectionManager.CrossSectionType pMode)
             : base(pRenderer, pCrossSection.GetRotationMatrix(), pCrossSection.GetRootRotationMatrix(),
                    pCrossSection.Center, pMode == CrossSectionManager.CrossSectionType.MULTIPLE ? 20 : 30, true)
         {
@@ -185,7 +184,7 @@ namespace Mirilix.Framework.View.BB3D
         private bool ClampRotationAngle(BBVector3 pRotationAxis, double pAngle, out float delta)
         {
             delta = -1f;
-            APart3D parts = m_oParts;
+            SceneNode parts = m_oParts;
             double minDistance = 3.0 * m_oCrossSection.GetMaxOffset(parts);
             double offset = m_nStartOffset;
             var center = m_oCrossSection.Center;

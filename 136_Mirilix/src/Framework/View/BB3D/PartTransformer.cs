@@ -3,7 +3,6 @@ using Mirilix.Core.NORTEVEX;
 using DradeZa.PDFGraphics3D.Rendering;
 using DradeZa.PDFGraphics3D.Scene;
 using DradeZa.Util._3D;
-using SlimDX;
 using System;
 
 namespace Mirilix.Framework.View.BB3D
@@ -14,12 +13,12 @@ namespace Mirilix.Framework.View.BB3D
     /// </summary>
     public class PartTransformer : APart3DTransformer
     {
-        private List<APart3D> m_oParts;
+        private List<SceneNode> m_oParts;
         private List<BBMatrix44> m_oStartPartMatrices;
 
-        public IEnumerable<APart3D> Parts { get { return m_oParts; } }
+        public IEnumerable<SceneNode> Parts { get { return m_oParts; } }
 
-        public static PartTransformer CreateFromList(A3DRenderer pRenderer, List<APart3D> pParts)
+        public static PartTransformer CreateFromList(A3DRenderer pRenderer, List<SceneNode> pParts)
         {
             // Null for an empty selection, so callers must check the result.
             if (pParts.Count == 0)
@@ -32,16 +31,16 @@ namespace Mirilix.Framework.View.BB3D
             // Also we only need to transform the leaf parts for usability purposes.
             HashSet<APart3D> leafSet = new HashSet<APart3D>();
 
-            foreach (APart3D part in pParts)
+            foreach (SceneNode part in pParts)
             {
-                IEnumerable<APart3D> leafs = part.GetLeafParts();
+                IEnumerable<APart3D> leafs = part.LeafParts;
                 foreach (APart3D leaf in leafs)
                 {
                     leafSet.Add(leaf);
                 }
             }
 
-            List<APart3D> selectedParts = new List<APart3D>(leafSet.Count);
+            List<SceneNode> selectedParts = new List<SceneNode>(leafSet.Count);
 
             // The parent of each leaf is what gets moved; siblings share one parent, and a parent
             // can appear more than once in the list.
@@ -53,10 +52,6 @@ namespace Mirilix.Framework.View.BB3D
                 {
                     selectedParts.Add(part.Parent);
                 }
-                else
-                {
-                    selectedParts.Add(part);
-                }
             }
 
             BBMatrix44 localRotation = selectedParts[0].GetPosition();
@@ -64,7 +59,7 @@ namespace Mirilix.Framework.View.BB3D
 
             // The handles use the shared rotation only when every selected part has exactly the
             // same position matrix; otherwise they fall back to world axes.
-            foreach (APart3D part in selectedParts)
+            foreach (SceneNode part in selectedParts)
             {
                 if (localRotation != part.GetPosition())
                 {
@@ -75,7 +70,7 @@ namespace Mirilix.Framework.View.BB3D
             localRotation = MatrixUtil.GetRotationOnly(localRotation);
 
             BBVector3 center = BBVector3.Zero;
-            foreach (APart3D part in selectedParts)
+            foreach (SceneNode part in selectedParts)
             {
                 center += part.Center;
             }
@@ -85,14 +80,14 @@ namespace Mirilix.Framework.View.BB3D
             return new PartTransformer(selectedParts, pRenderer, localRotation, globalRotation, center);
         }
 
-        public PartTransformer(A3DRenderer pRenderer, APart3D pPart)
+        public PartTransformer(A3DRenderer pRenderer, SceneNode pPart)
             : base(pRenderer, MatrixUtil.GetRotationOnly(pPart.GetPosition()), BBMatrix44.Identity, pPart.Center, 30f, false)
         {
-            m_oParts = new List<APart3D>(1);
+            m_oParts = new List<SceneNode>(1);
             m_oParts.Add(pPart);
         }
 
-        private PartTransformer(List<APart3D> pParts, A3DRenderer pRenderer, BBMatrix44 pLocalRotation, BBMatrix44 pGlobalRotation, BBVector3 pCenter)
+        private PartTransformer(List<SceneNode> pParts, A3DRenderer pRenderer, BBMatrix44 pLocalRotation, BBMatrix44 pGlobalRotation, BBVector3 pCenter)
             : base(pRenderer, pLocalRotation, pGlobalRotation, pCenter, 30f, false)
         {
             m_oParts = pParts;
@@ -110,7 +105,7 @@ namespace Mirilix.Framework.View.BB3D
             }
 
             BBVector3 center = BBVector3.Zero;
-            foreach (APart3D part in m_oParts)
+            foreach (SceneNode part in m_oParts)
             {
                 center += part.Center;
             }
@@ -122,7 +117,7 @@ namespace Mirilix.Framework.View.BB3D
         private void InitializeStartPartMatrices()
         {
             m_oStartPartMatrices = new List<BBMatrix44>(m_oParts.Count);
-            foreach (APart3D part in m_oParts)
+            foreach (SceneNode part in m_oParts)
             {
                 m_oStartPartMatrices.Add(part.GetPosition());
             }
@@ -148,11 +143,11 @@ namespace Mirilix.Framework.View.BB3D
         {
             for (int j = 0; j < m_oParts.Count; j++)
             {
-                APart3D part = m_oParts[j];
+                SceneNode part = m_oParts[j];
                 // Row-vector order: the start matrix is applied first, then the total drag
                 // translation.
                 part.SetPosition(m_oStartPartMatrices[j] * BBMatrix44.Translation(pTranslation), false);
-                part.UpdateBB(false); // Don't sync visual here because it will be done during mouse up
+                part.UpdateBB(APart3D.BBUpdateMode.Quick, false); // Don't sync visual here because it will be done during mouse up
             }
             return pTranslation;
         }
@@ -171,11 +166,11 @@ namespace Mirilix.Framework.View.BB3D
 
             for (int i = 0; i < m_oParts.Count; i++)
             {
-                APart3D part = m_oParts[i];
+                SceneNode part = m_oParts[i];
                 // Rotates about the center at drag start: move to the origin, rotate, then move
                 // back.
                 part.SetPosition(m_oStartPartMatrices[i] * invCenterTranslate * rotation * centerTranslate, false);
-                part.UpdateBB(false); // Don't sync visual here because it will be done during mouse up
+                part.UpdateBB(APart3D.BBUpdateMode.Quick, false); // Don't sync visual here because it will be done during mouse up
             }
 
             return rotation;
