@@ -16,7 +16,7 @@ namespace Mirilix.Framework.Tabs.Model3D
 		/// <summary>
 		/// The part this node refers to.
 		/// </summary>
-		private APart3D				m_oPart;
+		private SceneNode			m_oPart;
 		/// <summary>
 		/// The name of the part.
 		/// </summary>
@@ -30,7 +30,7 @@ namespace Mirilix.Framework.Tabs.Model3D
 		/// The checkbox starts from the part's visibility, so pPart must not be null. pName may be
 		/// null.
 		/// </summary>
-		public TLSubItemModel3DNode( string pName, APart3D pPart )
+		public TLSubItemModel3DNode( string pName, SceneNode pPart )
 			:
 			base( pPart.Visible )
 		{
@@ -50,7 +50,7 @@ namespace Mirilix.Framework.Tabs.Model3D
 			}
 			this.m_bReadOnly = false;
 		}
-		public APart3D Part
+		public SceneNode Part
 		{
 			get
 			{

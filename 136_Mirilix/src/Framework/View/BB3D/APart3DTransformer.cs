@@ -166,7 +166,7 @@ namespace Mirilix.Framework.View.BB3D
 		/// mouse-down is used instead of the live key, so pressing or releasing Shift mid-drag does
 		/// not switch axes.
 		/// </summary>
-		public bool InLocalMode { get { return (m_eCurrentTransformationType == TransformationType.None && !InputManager.SHIFTDown) || (m_eCurrentTransformationType != TransformationType.None && !InteractionStart.ShiftDown); } }
+		public bool InLocalMode { get { return (m_eCurrentTransformationType == TransformationType.None && !Redline.Core.InputManager.SHIFTDown) || (m_eCurrentTransformationType != TransformationType.None && !InteractionStart.ShiftDown); } }
 
 		public bool InRotation { get { return m_eCurrentTransformationType == TransformationType.XRotate || m_eCurrentTransformationType == TransformationType.YRotate || m_eCurrentTransformationType == TransformationType.ZRotate; } }
 
@@ -318,24 +318,24 @@ namespace Mirilix.Framework.View.BB3D
 
 			A3DMesh rotationTorus = pFactory.CreateTorus(0.75f, m_fRadius, 12, 32);
 
-			transformParts.Add(m_oXRotation = new Part3DMesh(null, "X Rotation", rotationTorus, ModelVisible.Both, new List<Shader3D>(1) { new Shader3D(BBColor.Red, 1.0f) }).CreateParentNode(BBMatrix44.RotationY((float)Math.PI / 2) * m_oCombinedRotationAndPosition));
-			transformParts.Add(m_oYRotation = new Part3DMesh(null, "Y Rotation", rotationTorus, ModelVisible.Both, new List<Shader3D>(1) { new Shader3D(BBColor.LightGreen, 1.0f) }).CreateParentNode(BBMatrix44.RotationX((float)Math.PI / 2) * m_oCombinedRotationAndPosition));
-			transformParts.Add(m_oZRotation = new Part3DMesh(null, "Z Rotation", rotationTorus, ModelVisible.Both, new List<Shader3D>(1) { new Shader3D(BBColor.Blue, 1.0f) }).CreateParentNode(m_oCombinedRotationAndPosition));
+			transformParts.Add(m_oXRotation = new Part3DMesh(null, "X Rotation", rotationTorus, ModelVisible.FrontAndBack, new List<Shader3D>(1) { new Shader3D(BBColor.Red) }).CreateParentNode(BBMatrix44.RotationY((float)Math.PI / 2) * m_oCombinedRotationAndPosition));
+			transformParts.Add(m_oYRotation = new Part3DMesh(null, "Y Rotation", rotationTorus, ModelVisible.FrontAndBack, new List<Shader3D>(1) { new Shader3D(BBColor.LightGreen) }).CreateParentNode(BBMatrix44.RotationX((float)Math.PI / 2) * m_oCombinedRotationAndPosition));
+			transformParts.Add(m_oZRotation = new Part3DMesh(null, "Z Rotation", rotationTorus, ModelVisible.FrontAndBack, new List<Shader3D>(1) { new Shader3D(BBColor.Blue) }).CreateParentNode(m_oCombinedRotationAndPosition));
 
 			m_oRotationParts = new SceneNode(pFactory.Renderer.Scene, "RotationParts", m_oCombinedRotationAndPosition, transformParts);
 
 			rotationTorus = pFactory.CreateTorus(1.25f, m_fRadius, 12, 32);
 
-			m_oXRotationSelected = new Part3DMesh(null, "X Rotation Selected", rotationTorus, ModelVisible.Both, new List<Shader3D>(1) { new Shader3D(BBColor.BB_BLUE10, 1.0f) }).CreateParentNode(BBMatrix44.RotationY((float)Math.PI / 2) * m_oCombinedRotationAndPosition);
-			m_oYRotationSelected = new Part3DMesh(null, "Y Rotation Selected", rotationTorus, ModelVisible.Both, new List<Shader3D>(1) { new Shader3D(BBColor.BB_BLUE10, 1.0f) }).CreateParentNode(BBMatrix44.RotationX((float)Math.PI / 2) * m_oCombinedRotationAndPosition);
-			m_oZRotationSelected = new Part3DMesh(null, "Z Rotation Selected", rotationTorus, ModelVisible.Both, new List<Shader3D>(1) { new Shader3D(BBColor.BB_BLUE10, 1.0f) }).CreateParentNode(m_oCombinedRotationAndPosition);
+			m_oXRotationSelected = new Part3DMesh(null, "X Rotation Selected", rotationTorus, ModelVisible.FrontAndBack, new List<Shader3D>(1) { new Shader3D(BBColor.BB_BLUE10) }).CreateParentNode(BBMatrix44.RotationY((float)Math.PI / 2) * m_oCombinedRotationAndPosition);
+			m_oYRotationSelected = new Part3DMesh(null, "Y Rotation Selected", rotationTorus, ModelVisible.FrontAndBack, new List<Shader3D>(1) { new Shader3D(BBColor.BB_BLUE10) }).CreateParentNode(BBMatrix44.RotationX((float)Math.PI / 2) * m_oCombinedRotationAndPosition);
+			m_oZRotationSelected = new Part3DMesh(null, "Z Rotation Selected", rotationTorus, ModelVisible.FrontAndBack, new List<Shader3D>(1) { new Shader3D(BBColor.BB_BLUE10) }).CreateParentNode(m_oCombinedRotationAndPosition);
 
 			A3DMesh arrowMesh = pFactory.CreateMesh(arrows, arrowIndices.ToArray());
 
 			transformParts = new List<SceneNode>(3);
-			transformParts.Add(m_oXRotationHitTest = new Part3DMesh(null, "X Rotation Hit", arrowMesh, ModelVisible.Both, null).CreateParentNode(m_oCombinedRotationAndPosition));
-			transformParts.Add(m_oYRotationHitTest = new Part3DMesh(null, "Y Rotation Hit", arrowMesh, ModelVisible.Both, null).CreateParentNode(BBMatrix44.RotationZ((float)Math.PI / 2) * m_oCombinedRotationAndPosition));
-			transformParts.Add(m_oZRotationHitTest = new Part3DMesh(null, "Z Rotation Hit", arrowMesh, ModelVisible.Both, null).CreateParentNode(BBMatrix44.RotationY((float)Math.PI / 2) * m_oCombinedRotationAndPosition));
+			transformParts.Add(m_oXRotationHitTest = new Part3DMesh(null, "X Rotation Hit", arrowMesh, ModelVisible.FrontAndBack, null).CreateParentNode(m_oCombinedRotationAndPosition));
+			transformParts.Add(m_oYRotationHitTest = new Part3DMesh(null, "Y Rotation Hit", arrowMesh, ModelVisible.FrontAndBack, null).CreateParentNode(BBMatrix44.RotationZ((float)Math.PI / 2) * m_oCombinedRotationAndPosition));
+			transformParts.Add(m_oZRotationHitTest = new Part3DMesh(null, "Z Rotation Hit", arrowMesh, ModelVisible.FrontAndBack, null).CreateParentNode(BBMatrix44.RotationY((float)Math.PI / 2) * m_oCombinedRotationAndPosition));
 			m_oRotationHitTestParts = new SceneNode(pFactory.Renderer.Scene, "Rotation Hit Test Parts", m_oCombinedRotationAndPosition, transformParts);
 
 			transformParts = new List<SceneNode>(6);
@@ -680,7 +680,7 @@ namespace Mirilix.Framework.View.BB3D
 			{
 				// Shift is captured before the plane is chosen, because UpdateWithNewRenderState
 				// reads this flag.
-				this.m_oInteractionStart.ShiftDown = InputManager.SHIFTDown;
+				this.m_oInteractionStart.ShiftDown = Redline.Core.InputManager.SHIFTDown;
 				if (!pSend)
 				{
 					this.ApplyTransformationType(part);
@@ -689,7 +689,7 @@ namespace Mirilix.Framework.View.BB3D
 				{
 					this.UpdateWithNewRenderState(part, pRenderState);
 					BBVector3 pStart = default(BBVector3), pEnd = default(BBVector3);
-					pRenderState.GetProjectionLine(pRenderState.SelectedRenderer, pPosition.ToBB(), ref pStart, ref pEnd);
+					pRenderState.GetProjectionLine(pRenderState.SelectedRenderer, pPosition.ToBB(), out pStart, out pEnd);
 					BBVector3 oTranslationVector;
 					BBPlane.Intersects(this.m_oTranslationPlane, pStart, pEnd, out oTranslationVector);
 					this.m_oInteractionStart.TranslationVector = oTranslationVector;
@@ -705,7 +705,7 @@ namespace Mirilix.Framework.View.BB3D
 
 			if (part != null)
 			{
-				this.m_oInteractionStart.ShiftDown = InputManager.SHIFTDown;
+				this.m_oInteractionStart.ShiftDown = Redline.Core.InputManager.SHIFTDown;
 				if (part == this.m_oXRotationHitTest)
 				{
 					if (!pSend)
@@ -717,7 +717,7 @@ namespace Mirilix.Framework.View.BB3D
 						m_eCurrentTransformationType = TransformationType.XRotate;
 						this.m_oRotationPlane = new BBPlane(this.m_oPosition, this.XAxis);
 						BBVector3 pStart = default(BBVector3), pEnd = default(BBVector3);
-						pRenderState.GetProjectionLine(pRenderState.SelectedRenderer, pPosition.ToBB(), ref pStart, ref pEnd);
+						pRenderState.GetProjectionLine(pRenderState.SelectedRenderer, pPosition.ToBB(), out pStart, out pEnd);
 						BBVector3 result;
 						BBPlane.Intersects(this.m_oRotationPlane, pStart, pEnd, out result);
 						// This is the direction from the centre to the grab point within the ring
@@ -739,7 +739,7 @@ namespace Mirilix.Framework.View.BB3D
 						m_eCurrentTransformationType = TransformationType.YRotate;
 						this.m_oRotationPlane = new BBPlane(this.m_oPosition, this.YAxis);
 						BBVector3 pStart = default(BBVector3), pEnd = default(BBVector3);
-						pRenderState.GetProjectionLine(pRenderState.SelectedRenderer, pPosition.ToBB(), ref pStart, ref pEnd);
+						pRenderState.GetProjectionLine(pRenderState.SelectedRenderer, pPosition.ToBB(), out pStart, out pEnd);
 						BBVector3 result;
 						BBPlane.Intersects(this.m_oRotationPlane, pStart, pEnd, out result);
 						this.m_oInteractionStart.RotationNormal = BBVector3.Normalize(result - this.m_oPosition);
@@ -759,7 +759,7 @@ namespace Mirilix.Framework.View.BB3D
 						m_eCurrentTransformationType = TransformationType.ZRotate;
 						this.m_oRotationPlane = new BBPlane(this.m_oPosition, this.ZAxis);
 						BBVector3 pStart = default(BBVector3), pEnd = default(BBVector3);
-						pRenderState.GetProjectionLine(pRenderState.SelectedRenderer, pPosition.ToBB(), ref pStart, ref pEnd);
+						pRenderState.GetProjectionLine(pRenderState.SelectedRenderer, pPosition.ToBB(), out pStart, out pEnd);
 						BBVector3 result;
 						BBPlane.Intersects(this.m_oRotationPlane, pStart, pEnd, out result);
 						this.m_oInteractionStart.RotationNormal = BBVector3.Normalize(result - this.m_oPosition);
@@ -806,10 +806,10 @@ namespace Mirilix.Framework.View.BB3D
 		internal void MouseMove(RenderState3D pRenderState, System.Drawing.Point pLastPosition, System.Drawing.Point pPosition)
 		{
 			BBVector3 pLastStart = default(BBVector3), pLastEnd = default(BBVector3);
-			pRenderState.GetProjectionLine(pRenderState.SelectedRenderer, pLastPosition.ToBB(), ref pLastStart, ref pLastEnd);
+			pRenderState.GetProjectionLine(pRenderState.SelectedRenderer, pLastPosition.ToBB(), out pLastStart, out pLastEnd);
 
 			BBVector3 pStart = default(BBVector3), pEnd = default(BBVector3);
-			pRenderState.GetProjectionLine(pRenderState.SelectedRenderer, pPosition.ToBB(), ref pStart, ref pEnd);
+			pRenderState.GetProjectionLine(pRenderState.SelectedRenderer, pPosition.ToBB(), out pStart, out pEnd);
 
 			BBVector3 center = this.m_oPosition;
 

@@ -135,7 +135,7 @@ namespace Mirilix.Framework.View.BB3D
         {
             if (Redline.Core != null)
             {
-                Redline.Core.Documents.OnAnnotation3DModelLoaded += delegate(Annotation3D a)
+                Redline.Core.Documents.OnAnnotation3DModelLoaded += delegate(Annotation3D a, A3DRenderer r)
                 {
                     Redline.Core.DoViewRefresh(a.Document);
                 };
@@ -154,7 +154,7 @@ namespace Mirilix.Framework.View.BB3D
                 };
                 Redline.Core.Documents.OnAnnotation3DAnimationEnd += delegate(Annotation3D a)
                 {
-                    if (a.Scene.InShowMarkups())
+                    if (a.Scene.ShowMarkups)
                     {
                         Redline.Core.DoViewRefresh(a.Document);
                     }
@@ -223,12 +223,12 @@ namespace Mirilix.Framework.View.BB3D
         {
             if (this.m_Transformer != null)
             {
-                this.m_Transformer.Release();
+                this.m_Transformer.DisposeParts();
             }
             this.m_Transformer = null;
             foreach (CrossSectionTransformer current in this.m_CrossSectionTransformers.Values)
             {
-                current.Release();
+                current.DisposeParts();
             }
             if (this.m_cubeSelectHelper != null)
             {
@@ -266,7 +266,7 @@ namespace Mirilix.Framework.View.BB3D
             {
                 if (this.m_Transformer != null)
                 {
-                    this.m_Transformer.Release();
+                    this.m_Transformer.DisposeParts();
                 }
                 this.m_Transformer = PartTransformer.CreateFromList(this.m_Scene.RenderState.SelectedRenderer, pSelectedParts);
             }
@@ -277,7 +277,7 @@ namespace Mirilix.Framework.View.BB3D
             Redline.DoMessageDebug("onselectnavigation");
             if (this.m_Transformer != null)
             {
-                this.m_Transformer.Release();
+                this.m_Transformer.DisposeParts();
                 this.m_Scene.InvalidateAll();
             }
             this.m_Transformer = null;
@@ -312,9 +312,9 @@ namespace Mirilix.Framework.View.BB3D
                     flag = (bB3DControl != null && !bB3DControl.IsDisposed);
                     if (flag)
                     {
-                        view = bB3DControl.Scene.RenderState.BuildView3D((IEnumerable<APart3D>)null, false);
+                        view = bB3DControl.Scene.RenderState.BuildView3D((IEnumerable<SceneNode>)null, false);
                         bB3DControl.Scene.SetAsCurrentView(a.View3D, false);
-                        bB3DControl.Scene.UpdateCurrentView(false);
+                        bB3DControl.Scene.InvalidateAll();
                     }
                 }
             }
@@ -357,19 +357,19 @@ namespace Mirilix.Framework.View.BB3D
             {
                 return;
             }
-            List<APart3D> list = this.m_Scene.PartGroup.GetSelectedParts();
+            List<SceneNode> list = this.m_Scene.PartGroup.GetSelectedParts();
             if (list.Count > 0)
             {
                 if (this.m_Transformer != null)
                 {
-                    this.m_Transformer.Release();
+                    this.m_Transformer.DisposeParts();
                 }
                 this.m_Transformer = PartTransformer.CreateFromList(this.m_Scene.RenderState.SelectedRenderer, list);
                 return;
             }
             if (this.m_Transformer != null)
             {
-                this.m_Transformer.Release();
+                this.m_Transformer.DisposeParts();
             }
             this.m_Transformer = null;
         }
@@ -388,7 +388,7 @@ namespace Mirilix.Framework.View.BB3D
             this.m_TransformerEnabled = a;
             if (this.m_Transformer != null)
             {
-                this.m_Transformer.Release();
+                this.m_Transformer.DisposeParts();
             }
             this.m_Transformer = null;
             if (a)
@@ -415,7 +415,7 @@ namespace Mirilix.Framework.View.BB3D
             this.m_ActiveCrossSectionTransformer = (this.m_Scene.RenderState.CrossSectionManager.IsCrossSectionEnabled ? this.FindCSTransformer(e.Location, true) : null);
             if (this.m_Transformer != null)
             {
-                this.m_Transformer.CheckHandles(this.m_Scene.RenderState, e.Location, true);
+                this.m_Transformer.MouseDown(this.m_Scene.RenderState, e.Location, true);
             }
             this.m_MousePoint = e.Location.ToBB();
             this.m_MouseCurrent = e.Location.ToBB();
@@ -434,16 +434,16 @@ namespace Mirilix.Framework.View.BB3D
             // click handling are all skipped for this release.
             if (this.HasActiveCSTransformer)
             {
-                this.m_ActiveCrossSectionTransformer.EndInteraction();
+                this.m_ActiveCrossSectionTransformer.MouseUp();
                 this.m_ActiveCrossSectionTransformer = null;
                 this.m_Scene.InvalidateAll();
                 return;
             }
             if (this.m_Transformer != null)
             {
-                this.m_Transformer.EndInteraction();
-                this.m_Scene.PartGroup.UpdateBB(false);
-                this.m_Scene.UpdateProjection(false);
+                this.m_Transformer.MouseUp();
+                this.m_Scene.PartGroup.UpdateBB(APart3D.BBUpdateMode.Accurate, false);
+                this.m_Scene.UpdateProjection(this.m_sphereSelectHelper, this.TransformingParts, false);
                 if (this.m_Scene.CrossSectionEnabled)
                 {
                     this.m_Scene.RenderState.CrossSectionManager.Rebuild(this.m_Scene.RenderState.ActiveRenderer, this.m_Scene.PartGroup, this.HasActiveCSTransformer);
@@ -457,7 +457,7 @@ namespace Mirilix.Framework.View.BB3D
                 this.m_cubeSelectHelper.Dispose();
                 this.m_cubeSelectHelper = null;
                 this.m_Scene.InvalidateAll();
-                (this.m_Scene.RenderState.ActiveRenderer.ParentControl as BB3DControl).Focus();
+                this.TryGetActiveBB3DControl().Focus();
                 return;
             }
             if (this.m_sphereSelectHelper != null)
@@ -467,7 +467,7 @@ namespace Mirilix.Framework.View.BB3D
                 this.m_sphereSelectHelper.Dispose();
                 this.m_sphereSelectHelper = null;
                 this.m_Scene.InvalidateAll();
-                (this.m_Scene.RenderState.ActiveRenderer.ParentControl as BB3DControl).Focus();
+                this.TryGetActiveBB3DControl().Focus();
                 return;
             }
             BBPoint bBPoint = e.Location.ToBB();
@@ -483,15 +483,15 @@ namespace Mirilix.Framework.View.BB3D
                         if (Redline.Core.InputManager.ALTDown)
                         {
                             this.m_Scene.SelectPart(bBPoint, false, Redline.Core.InputManager.CTRLDown, Redline.Core.InputManager.SHIFTDown, Redline.Core.InputManager.ALTDown);
-                            List<APart3D> list = this.m_Scene.PartGroup.GetSelectedParts();
+                            List<SceneNode> list = this.m_Scene.PartGroup.GetSelectedParts();
                             if (list.Count > 0)
                             {
                                 if (Redline.Core.InputManager.CTRLDown)
                                 {
-                                    this.m_Scene.FitParts(list);
+                                    this.m_Scene.FitParts(list, this.m_sphereSelectHelper, this.TransformingParts);
                                     return;
                                 }
-                                this.m_Scene.CenterParts(list);
+                                this.m_Scene.CenterParts(list, this.m_sphereSelectHelper, this.TransformingParts);
                                 return;
                             }
                         }
@@ -529,9 +529,9 @@ namespace Mirilix.Framework.View.BB3D
                     {
                         // Intersection parts are released before the parts move, because they
                         // would no longer match the section.
-                        this.m_Scene.RenderState.CrossSectionManager.ReleaseAllIntersectionParts();
-                        this.m_Transformer.ApplyAddTransformations(this.m_Scene.RenderState, this.m_MouseCurrent.ToGDI(), e.Location);
-                        this.m_Scene.UpdateProjection(true);
+                        this.m_Scene.RenderState.CrossSectionManager.Invalidate();
+                        this.m_Transformer.MouseMove(this.m_Scene.RenderState, this.m_MouseCurrent.ToGDI(), e.Location);
+                        this.m_Scene.UpdateProjection(this.m_sphereSelectHelper, this.TransformingParts, true);
                         this.m_Scene.InvalidateAll();
                         break;
                     }
@@ -542,17 +542,17 @@ namespace Mirilix.Framework.View.BB3D
                     }
                     if (this.HasActiveCSTransformer)
                     {
-                        this.m_ActiveCrossSectionTransformer.ApplyAddTransformations(this.m_Scene.RenderState, this.m_MouseCurrent.ToGDI(), e.Location);
-                        this.m_ActiveCrossSectionTransformer.SectionPlane.ResetPlane(true);
-                        this.m_Scene.RenderState.CrossSectionManager.RebuildSectionBox(this.m_Scene.RenderState.SelectedRenderer, this.m_Scene.PartGroup);
+                        this.m_ActiveCrossSectionTransformer.MouseMove(this.m_Scene.RenderState, this.m_MouseCurrent.ToGDI(), e.Location);
+                        this.m_ActiveCrossSectionTransformer.SectionPlane.UpdatePlane();
+                        this.m_Scene.RenderState.CrossSectionManager.Rebuild(this.m_Scene.RenderState.SelectedRenderer, this.m_Scene.PartGroup, true);
                         this.m_MouseCurrent = e.Location.ToBB();
-                        this.m_Scene.UpdateProjection(true);
+                        this.m_Scene.UpdateProjection(this.m_sphereSelectHelper, this.TransformingParts, true);
                         this.m_Scene.InvalidateAll();
                         break;
                     }
                     switch (this.m_Scene.BB3DNavigate)
                     {
-                        case Annotation3D.BB3DNavigateType.Orbit:
+                        case Annotation3D.BB3DNavigateType.Rotate:
                             this.InteractionRotate(e.Location);
                             break;
                         case Annotation3D.BB3DNavigateType.Spin:
@@ -568,7 +568,7 @@ namespace Mirilix.Framework.View.BB3D
                             this.InteractionCamera(e.Location);
                             this.m_bMouseNavMotion = true;
                             break;
-                        case Annotation3D.BB3DNavigateType.MultiSelect:
+                        case Annotation3D.BB3DNavigateType.Select:
                             this.InterationMultiSelect(e.Location);
                             break;
                     }
@@ -588,7 +588,7 @@ namespace Mirilix.Framework.View.BB3D
             // Any actual cursor movement hides the tooltip that OnMouseHover may have shown.
             if (this.m_MouseLastPosition != e.Location.ToBB() && this.m_Scene.RenderState.ActiveRenderer != null)
             {
-                (this.m_Scene.RenderState.ActiveRenderer.ParentControl as BB3DControl).HideToolTip();
+                this.TryGetActiveBB3DControl().HideToolTip();
             }
             this.m_MouseLastPosition = e.Location.ToBB();
         }
@@ -616,13 +616,13 @@ namespace Mirilix.Framework.View.BB3D
                 {
                     this.LastOverMarkupView = view;
                     this.m_strLastOverMarkupViewName = view.InternalName;
-                    (this.m_Scene.RenderState.SelectedRenderer.ParentControl as BB3DControl).Cursor = Cursors.Hand;
+                    this.TryGetActiveBB3DControl().Cursor = Cursors.Hand;
                 }
                 else
                 {
                     this.LastOverMarkupView = null;
                     this.m_strLastOverMarkupViewName = null;
-                    (this.m_Scene.RenderState.SelectedRenderer.ParentControl as BB3DControl).Cursor = Cursors.Default;
+                    this.TryGetActiveBB3DControl().Cursor = Cursors.Default;
                 }
                 this.m_bOverMarkupIndicator = (view != null);
                 this.m_Scene.InvalidateAll();
@@ -631,7 +631,7 @@ namespace Mirilix.Framework.View.BB3D
             {
                 if (g)
                 {
-                    (this.m_Scene.RenderState.SelectedRenderer.ParentControl as BB3DControl).ShowToolTip(this.LastOverMarkupView.ExternalName, a.X + 16, a.Y - 32);
+                    this.TryGetActiveBB3DControl().ShowToolTip(this.LastOverMarkupView.ExternalName, a.X + 16, a.Y - 32);
                 }
                 if (e)
                 {
@@ -663,7 +663,7 @@ namespace Mirilix.Framework.View.BB3D
             {
                 this.m_Scene.InvalidateAll();
             }
-            if (this.m_Transformer != null && this.m_Transformer.CheckHandles(this.m_Scene.RenderState, a, false))
+            if (this.m_Transformer != null && this.m_Transformer.MouseDown(this.m_Scene.RenderState, a, false))
             {
                 this.m_Scene.InvalidateAll();
             }
@@ -825,18 +825,18 @@ namespace Mirilix.Framework.View.BB3D
             float num3 = Redline.Core.InputManager.CTRLDown ? 0.1f : 1f;
             switch (this.m_Scene.RenderState.Projection.Type)
             {
-                case Projection3D.ProjectionTypeEnum.Orthogonal:
+                case Projection3D.ProjectionTypeEnum.Orthographic:
                     // In orthogonal mode the scale factor is 1 + 4*dy/height. For example,
                     // dragging 60 px up in a 600 px viewport scales by 1.4. A drag over a quarter
                     // of the height downward gives a factor of zero or less.
                     num2 = 1f + num / (float)this.m_Scene.RenderState.SelectedRenderer.Height * 4f * num3;
-                    this.m_Scene.RenderState.ScaleProjection(num2);
+                    this.m_Scene.RenderState.ScaleProjection(num2, this.m_sphereSelectHelper, this.TransformingParts);
                     break;
                 case Projection3D.ProjectionTypeEnum.Perspective:
                     // In perspective mode the zoom step is -50*dy/height. Shift is passed through
                     // as false, which changes how ScaledZoom applies the step.
                     num2 = -num / (float)this.m_Scene.RenderState.SelectedRenderer.Height * 50f * num3;
-                    this.m_Scene.RenderState.ScaledZoom(num2, !Redline.Core.InputManager.SHIFTDown);
+                    this.m_Scene.RenderState.ScaledZoom(num2, !Redline.Core.InputManager.SHIFTDown, this.m_sphereSelectHelper, this.TransformingParts);
                     break;
             }
             this.m_MouseCurrent = pMouseLocation.ToBB();
@@ -968,7 +968,7 @@ namespace Mirilix.Framework.View.BB3D
             {
                 this.m_Scene.PartGroup.Selected = false;
             }
-            List<APart3D> list = null;
+            List<SceneNode> list = null;
             if (this.m_MultiSelectShape == CommandCenter3D.MultiSelectShape.Cube)
             {
                 BBVector3 offset = position - this.m_multiSelectCenter.Value;
@@ -997,20 +997,20 @@ namespace Mirilix.Framework.View.BB3D
             else
             {
                 double num4 = BBVector3.Distance(position, this.m_multiSelectCenter.Value);
-                this.m_sphereSelectHelper = Part3DMesh.CreateSphereShiny(this.m_Scene.RenderState.SelectedRenderer, "SelectSphere", BBMatrix44.Translation(this.m_multiSelectCenter.Value), num4, 32, 32, ColorUtil.BB_BLUE10.ToBBColor4());
+                this.m_sphereSelectHelper = Part3DMesh.CreateSphereShiny(this.m_Scene.RenderState.SelectedRenderer, "SelectSphere", num4, 32, 32, ColorUtil.BB_BLUE10.ToBBColor4()).CreateParentNode(BBMatrix44.Translation(this.m_multiSelectCenter.Value));
                 list = this.m_Scene.PartGroup.SelectPartsInBoundingSphere(new BBBoundingSphere(this.m_multiSelectCenter.Value, num4), a.X < this.m_MousePoint.X);
                 if (this.m_Scene.CrossSectionEnabled)
                 {
-                    List<APart3D> list3 = new List<APart3D>(list.Count);
+                    List<SceneNode> list3 = new List<SceneNode>(list.Count);
                     // Only the first section plane is used to trim the sphere result. Parts
                     // outside it are unselected again.
                     BBPlane[] pBoundingPlanes = new BBPlane[]
                     {
                         this.m_Scene.RenderState.CrossSectionManager.GetSectionPlane(0).Plane
                     };
-                    foreach (APart3D apart3D2 in list)
+                    foreach (SceneNode apart3D2 in list)
                     {
-                        if (apart3D2.IsInBoundingPlanes(pBoundingPlanes, true))
+                        if (apart3D2.WorldBB.IsInBoundingPlanes(pBoundingPlanes, true))
                         {
                             list3.Add(apart3D2);
                         }
@@ -1022,7 +1022,7 @@ namespace Mirilix.Framework.View.BB3D
                     list = list3;
                 }
             }
-            this.m_Scene.UpdateProjection(true);
+            this.m_Scene.UpdateProjection(this.m_sphereSelectHelper, this.TransformingParts, true);
             if (list != null && list.Count > 0)
             {
                 flag = true;
@@ -1035,13 +1035,13 @@ namespace Mirilix.Framework.View.BB3D
                 }
                 if (this.m_Scene.Annotation3D != null)
                 {
-                    List<APart3D> list4 = null;
+                    List<SceneNode> list4 = null;
                     if (this.m_Scene.PartGroup != null)
                     {
                         list4 = this.m_Scene.PartGroup.GetSelectedParts();
                     }
                     Redline.Core.ActiveDocumentContext.ActiveAnnotation = null;
-                    Redline.Core.OnPartSelectChanged(null, list4);
+                    Redline.Core.DoPart3DSelected(null, list4);
                 }
                 if (this.TransformerEnabled)
                 {
@@ -1060,10 +1060,10 @@ namespace Mirilix.Framework.View.BB3D
             // depth 0 to draw the rubber band.
             BBVector3 pMin = new BBVector3((double)Math.Min(this.m_MousePoint.X, pMouseLocation.X), (double)Math.Min(this.m_MousePoint.Y, pMouseLocation.Y), 0.0);
             BBVector3 pMin2 = new BBVector3((double)Math.Max(this.m_MousePoint.X, pMouseLocation.X), (double)Math.Max(this.m_MousePoint.Y, pMouseLocation.Y), 0.0);
-            BBVector3 bBVector = BBVector3.Unproject(pMin, (double)this.m_Scene.RenderState.SelectedRenderer.X, (double)this.m_Scene.RenderState.SelectedRenderer.Y, (double)this.m_Scene.RenderState.SelectedRenderer.Width, (double)this.m_Scene.RenderState.SelectedRenderer.Height, this.m_Scene.RenderState.SelectedRenderer.MinZ, this.m_Scene.RenderState.SelectedRenderer.MaxZ, this.m_Scene.RenderState.Projection.MatrixUCS);
-            BBVector3 bBVector2 = BBVector3.Unproject(pMin2, (double)this.m_Scene.RenderState.SelectedRenderer.X, (double)this.m_Scene.RenderState.SelectedRenderer.Y, (double)this.m_Scene.RenderState.SelectedRenderer.Width, (double)this.m_Scene.RenderState.SelectedRenderer.Height, this.m_Scene.RenderState.SelectedRenderer.MinZ, this.m_Scene.RenderState.SelectedRenderer.MaxZ, this.m_Scene.RenderState.Projection.MatrixUCS);
-            this.m_cubeSelectHelper = Part3DMesh.CreateSelectionPlane(this.m_Scene.RenderState.SelectedRenderer, this.m_Scene.Annotation3D, "SelectPlane", new BBPlane(0.0, 0.0, 1.0, 0.0), bBVector, bBVector2, new BBColor4(0.3f, 0f, 0.513f, 0.858f), true, new BBColor4(0f, 0.513f, 0.858f));
-            this.m_Scene.RenderState.SelectedRenderer.ParentControl.Invalidate();
+            BBVector3 bBVector = BBVector3.Unproject(pMin, this.m_Scene.RenderState.SelectedRenderer.X, this.m_Scene.RenderState.SelectedRenderer.Y, this.m_Scene.RenderState.SelectedRenderer.Width, this.m_Scene.RenderState.SelectedRenderer.Height, this.m_Scene.RenderState.SelectedRenderer.MinZ, this.m_Scene.RenderState.SelectedRenderer.MaxZ, this.m_Scene.RenderState.Projection.MatrixUCS);
+            BBVector3 bBVector2 = BBVector3.Unproject(pMin2, this.m_Scene.RenderState.SelectedRenderer.X, this.m_Scene.RenderState.SelectedRenderer.Y, this.m_Scene.RenderState.SelectedRenderer.Width, this.m_Scene.RenderState.SelectedRenderer.Height, this.m_Scene.RenderState.SelectedRenderer.MinZ, this.m_Scene.RenderState.SelectedRenderer.MaxZ, this.m_Scene.RenderState.Projection.MatrixUCS);
+            this.m_cubeSelectHelper = Part3DMesh.CreateSelectionPlane(this.m_Scene.RenderState.SelectedRenderer, "SelectPlane", new BBPlane(0.0, 0.0, 1.0, 0.0), bBVector, bBVector2, new BBColor4(0.3f, 0f, 0.513f, 0.858f), true, new BBColor4(0f, 0.513f, 0.858f));
+            this.m_Scene.InvalidateAll();
             BBVector2 bBVector3 = new BBVector2((double)(pMouseLocation.X - this.m_MousePoint.X), (double)(pMouseLocation.Y - this.m_MousePoint.Y));
             // A band narrower than 4 px in either direction only draws; no selection is attempted
             // until it has area.
@@ -1087,7 +1087,7 @@ namespace Mirilix.Framework.View.BB3D
             // Orthogonal rays are parallel, so the side planes use the view-space axes.
             // Perspective rays diverge, so each side plane's normal is the cross product of its
             // two edge rays.
-            if (this.m_Scene.RenderState.Projection.Type == Projection3D.ProjectionTypeEnum.Orthogonal)
+            if (this.m_Scene.RenderState.Projection.Type == Projection3D.ProjectionTypeEnum.Orthographic)
             {
                 BBMatrix44 bBMatrix = BBMatrix44.Invert(this.m_Scene.RenderState.View);
                 list.Add(new BBPlane(bBRay.Origin, BBVector3.TransformNormal(-BBVector3.UnitX, ref bBMatrix)));
@@ -1122,7 +1122,7 @@ namespace Mirilix.Framework.View.BB3D
                 }
                 // A right-to-left drag passes true, the usual convention for crossing rather than
                 // enclosing selection; the exact meaning depends on SelectPartsInBoundingPlanes.
-                List<APart3D> list2 = this.m_Scene.PartGroup.SelectPartsInBoundingPlanes(list.ToArray(), this.m_MousePoint.X > pMouseLocation.X);
+                List<SceneNode> list2 = this.m_Scene.PartGroup.SelectPartsInBoundingPlanes(list.ToArray(), this.m_MousePoint.X > pMouseLocation.X);
                 if (list2.Count > 0)
                 {
                     flag = true;
@@ -1135,13 +1135,13 @@ namespace Mirilix.Framework.View.BB3D
                     }
                     if (this.m_Scene.Annotation3D != null)
                     {
-                        List<APart3D> list3 = null;
+                        List<SceneNode> list3 = null;
                         if (this.m_Scene.PartGroup != null)
                         {
                             list3 = this.m_Scene.PartGroup.GetSelectedParts();
                         }
                         Redline.Core.ActiveDocumentContext.ActiveAnnotation = null;
-                        Redline.Core.OnPartSelectChanged(null, list3);
+                        Redline.Core.DoPart3DSelected(null, list3);
                     }
                     if (this.TransformerEnabled)
                     {
@@ -1179,7 +1179,7 @@ namespace Mirilix.Framework.View.BB3D
         public void OnShiftDown()
         {
             CrossSectionManager crossSectionManager = this.m_Scene.RenderState.CrossSectionManager;
-            if (crossSectionManager.SectionPlaneList != null && crossSectionManager.CurrentType != CrossSectionManager.CrossSectionType.Box)
+            if (crossSectionManager.SectionPlaneList != null && crossSectionManager.CurrentType != CrossSectionManager.CrossSectionType.SectionBox)
             {
                 bool flag = false;
                 foreach (SectionPlane current in 
@@ -1206,7 +1206,7 @@ namespace Mirilix.Framework.View.BB3D
         public void OnShiftUp()
         {
             CrossSectionManager crossSectionManager = this.m_Scene.RenderState.CrossSectionManager;
-            if (crossSectionManager.SectionPlaneList != null && crossSectionManager.CurrentType != CrossSectionManager.CrossSectionType.Box)
+            if (crossSectionManager.SectionPlaneList != null && crossSectionManager.CurrentType != CrossSectionManager.CrossSectionType.SectionBox)
             {
                 bool flag = false;
                 foreach (SectionPlane current in 
@@ -1255,13 +1255,9 @@ namespace Mirilix.Framework.View.BB3D
             TLNode tLNode = new TLNode();
             tLNode.AddSubItem(new TLSubItemModel3DNode(Resources.StrModel, pModelGroup));
             tree.AddManualNode(tLNode);
-            // The root stays expanded, while group nodes below it start collapsed. Only
-            // Part3DGroup children become tree nodes.
+            // The root stays expanded, while group nodes below it start collapsed.
             tLNode.Collapsed = false;
-            foreach (Part3DGroup current in 
-                from a in pModelGroup.Parts
-                where a is Part3DGroup
-                select a)
+            foreach (SceneNode current in pModelGroup.Children)
             {
                 this.AddModelGroupNode(current, tLNode);
             }
@@ -1273,10 +1269,7 @@ namespace Mirilix.Framework.View.BB3D
             tLNode.AddSubItem(new TLSubItemModel3DNode(pModelGroup.Name, pModelGroup));
             parent.AddChild(tLNode);
             tLNode.SetCollapse(true);
-            foreach (Part3DGroup current in 
-                from a in pModelGroup.Parts
-                where a is Part3DGroup
-                select a)
+            foreach (SceneNode current in pModelGroup.Children)
             {
                 this.AddModelGroupNode(current, tLNode);
             }
@@ -1291,7 +1284,7 @@ namespace Mirilix.Framework.View.BB3D
             {
                 if (crossSectionTransformer.Renderer != pRenderer)
                 {
-                    crossSectionTransformer.ResetGraphics(pRenderer.Factory);
+                    crossSectionTransformer.rebuildForVisiblity(pRenderer.Factory);
                     return;
                 }
             }
@@ -1326,12 +1319,12 @@ namespace Mirilix.Framework.View.BB3D
                 {
                     // In box mode every plane's handles are live; otherwise only selected planes
                     // can be grabbed. The first match in list order wins.
-                    if (current.Selected || crossSectionManager.CurrentType == CrossSectionManager.CrossSectionType.Box)
+                    if (current.Selected || crossSectionManager.CurrentType == CrossSectionManager.CrossSectionType.SectionBox)
                     {
                         CrossSectionTransformer crossSectionTransformer = null;
                         if (this.m_CrossSectionTransformers.TryGetValue(current, out crossSectionTransformer))
                         {
-                            if (crossSectionTransformer.CheckHandles(this.m_Scene.RenderState, a, e))
+                            if (crossSectionTransformer.MouseDown(this.m_Scene.RenderState, a, e))
                             {
                                 return crossSectionTransformer;
                             }
@@ -1365,7 +1358,7 @@ namespace Mirilix.Framework.View.BB3D
             CrossSectionTransformer crossSectionTransformer = null;
             if (this.m_CrossSectionTransformers.TryGetValue(pSectionPlane, out crossSectionTransformer))
             {
-                crossSectionTransformer.SetCenter(pCenter);
+                crossSectionTransformer.UpdatePositionOnly(pCenter);
             }
         }
 
@@ -1392,7 +1385,7 @@ namespace Mirilix.Framework.View.BB3D
             CrossSectionTransformer crossSectionTransformer = null;
             if (this.m_CrossSectionTransformers.TryGetValue(pSectionPlane, out crossSectionTransformer))
             {
-                crossSectionTransformer.Release();
+                crossSectionTransformer.DisposeParts();
                 this.m_CrossSectionTransformers.Remove(pSectionPlane);
             }
         }
@@ -1408,7 +1401,7 @@ namespace Mirilix.Framework.View.BB3D
 
         public void UpdateCSOffset(SectionPlane.CrossSectionValueID pValueID, float pPercent)
         {
-            Redline.Core.UpdateCrossSectionOffset(pValueID, pPercent);
+            Redline.Core.DoCrossSectionValueSet(pValueID, pPercent);
         }
 
         public void UpdateCSTilts(SectionPlane pSectionPlane, float pTilt1, float pTilt2)
@@ -1459,7 +1452,7 @@ namespace Mirilix.Framework.View.BB3D
             BBVector3 bBVector2 = default(BBVector3);
             if (this.m_sphereSelectHelper != null)
             {
-                this.m_sphereSelectHelper.GetBoundingLimits(pRenderState.View, ref bBVector, ref bBVector2);
+                this.m_sphereSelectHelper.WorldBB.GetBoundingLimits(pRenderState.View, out bBVector, out bBVector2);
                 double num = Math.Max(BBVector3.Distance(bBVector2, pCenter), BBVector3.Distance(bBVector, pCenter));
                 if (num > distance)
                 {
@@ -1484,11 +1477,11 @@ namespace Mirilix.Framework.View.BB3D
             if (this.m_Scene.Annotation3D != null)
             {
                 Redline.Core.ActiveDocumentContext.ActiveAnnotation = null;
-                Redline.Core.OnPartSelectChanged(pPart, pSelectedParts);
+                Redline.Core.DoPart3DSelected(pPart, pSelectedParts);
             }
             if (pRightClick)
             {
-                (this.m_Scene.RenderState.SelectedRenderer.ParentControl as BB3DControl).ShowContextMenu(pScreenPoint.ToGDI(), pPart, pClickedPoint);
+                this.TryGetActiveBB3DControl().ShowContextMenu(pScreenPoint.ToGDI(), pPart, pClickedPoint);
             }
         }
 
@@ -1508,7 +1501,7 @@ namespace Mirilix.Framework.View.BB3D
         {
             if (this.m_Transformer != null)
             {
-                this.m_Transformer.Release();
+                this.m_Transformer.DisposeParts();
                 this.m_Transformer = null;
                 this.m_Scene.InvalidateAll();
                 return true;
@@ -1520,7 +1513,7 @@ namespace Mirilix.Framework.View.BB3D
         {
             if (this.m_Transformer != null)
             {
-                this.m_Transformer.DoPartTransformerPivot();
+                this.m_Transformer.Reset();
             }
         }
 
@@ -1553,9 +1546,9 @@ namespace Mirilix.Framework.View.BB3D
             {
                 A3DRenderer currentRenderer = this.m_Scene.RenderState.CurrentRenderer;
                 currentRenderer.Lighting.SelectionMeshLightingOn();
-                this.m_Scene.RenderState.CrossSectionManager.Deactivate(currentRenderer);
-                this.m_sphereSelectHelper.Draw(0, this.m_Scene.RenderState);
-                this.m_Scene.RenderState.CrossSectionManager.Activate(currentRenderer);
+                currentRenderer.DisableClipPlane();
+                this.m_sphereSelectHelper.DrawParts(0, this.m_Scene.RenderState);
+                this.m_Scene.RenderState.CrossSectionManager.PushClippingInfoToRenderer(currentRenderer);
                 currentRenderer.Lighting.LightingReset();
             }
         }
@@ -1610,17 +1603,16 @@ namespace Mirilix.Framework.View.BB3D
             BB3DControl bB3DControl = this.TryGetActiveBB3DControl();
             if (bB3DControl != null)
             {
-                Bitmap image = null;
+                IPDFBitmap image = null;
                 // The bitmap is cloned inside the locked callback, so the returned image does not
                 // share the preview buffer.
                 bB3DControl.ProcessLockedImagePreview(delegate(IPDFBitmap p)
                 {
-                    PDFBitmapGDI pDFBitmapGDI = p as PDFBitmapGDI;
-                    image = (pDFBitmapGDI.Bitmap.Clone() as Bitmap);
+                    image = p.Clone();
                 });
                 if (image != null)
                 {
-                    return new PDFBitmapGDI(image, 1f);
+                    return image;
                 }
             }
             return null;

@@ -23,7 +23,7 @@ namespace Mirilix.Framework.View.BB3D
 
         public CrossSectionTransformer(A3DRenderer pRenderer, SceneNode pParts, SectionPlane pCrossSection, CrossSectionManager.CrossSectionType pMode)
             : base(pRenderer, pCrossSection.GetRotationMatrix(), pCrossSection.GetRootRotationMatrix(),
-                   pCrossSection.Center, pMode == CrossSectionManager.CrossSectionType.MULTIPLE ? 20 : 30, true)
+                   pCrossSection.Center, pMode == CrossSectionManager.CrossSectionType.SectionBox ? 20 : 30, true)
         {
             m_oCrossSection = pCrossSection;
             m_oParts = pParts;
@@ -38,7 +38,7 @@ namespace Mirilix.Framework.View.BB3D
             // Start state is captured once per drag so each Rotate call works from the orientation
             // at mouse down, not from the last frame, which keeps rotation from accumulating.
             m_oStartNormal = -m_oCrossSection.Plane.Normal;
-            m_nStartOffset = m_oCrossSection.GetOffset(m_oParts);
+            m_nStartOffset = m_oCrossSection.GetOffset(m_oParts.WorldBB);
         }
 
         protected override void EndInteraction()
@@ -53,14 +53,14 @@ namespace Mirilix.Framework.View.BB3D
             // Intersection parts are released before the section is reapplied so the new cut is
             // built from scratch.
             m_oCrossSection.ReleaseIntersectionParts();
-            m_oCrossSection.ApplyCrossSection(m_oParts, false);
+            m_oCrossSection.Rebuild(m_oParts, false);
         }
 
         internal override void UpdateVisibleHandles()
         {
             // In SINGLE mode the in-plane spin handle only shows in local mode; MULTIPLE mode
             // hides all of the listed handles.
-            if (m_oMode == CrossSectionManager.CrossSectionType.SINGLE)
+            if (m_oMode == CrossSectionManager.CrossSectionType.SectionPlane)
             {
                 var bVisible = InLocalMode;
                 m_oZRotation.Visible = bVisible;
@@ -98,7 +98,7 @@ namespace Mirilix.Framework.View.BB3D
                 // Snap when within a tenth of the bounding diameter of the center (squared on both
                 // sides to avoid a square root), or when the angle to the normal line is small; a
                 // cosine above 0.95 is roughly 18 degrees.
-                if (BBVector3.DistanceSquared(position, m_oParts.Center) < (m_oParts.BoundingDiameter * m_oParts.BoundingDiameter / 10.0 / 10.0) ||
+                if (BBVector3.DistanceSquared(position, m_oParts.Center) < (m_oParts.WorldBB.Diameter * m_oParts.WorldBB.Diameter / 10.0 / 10.0) ||
                     BBVector3.Dot(BBVector3.Normalize(position - m_oParts.Center), BBVector3.Normalize(closerPosition - m_oParts.Center)) > 0.95)
                 {      //0.95 ~ X degree 0.95 <-> 18 degree
                     pTranslation = closerPosition - InteractionStart.Center;
@@ -110,7 +110,7 @@ namespace Mirilix.Framework.View.BB3D
 
                 // A Z drag snaps straight to the parts' center inside the same tenth-diameter
                 // radius.
-                if (BBVector3.DistanceSquared(position, m_oParts.Center) < (m_oParts.BoundingDiameter * m_oParts.BoundingDiameter / 10.0 / 10.0))
+                if (BBVector3.DistanceSquared(position, m_oParts.Center) < (m_oParts.WorldBB.Diameter * m_oParts.WorldBB.Diameter / 10.0 / 10.0))
                 {
                     pTranslation = m_oParts.Center - InteractionStart.Center;
                 }
@@ -118,10 +118,10 @@ namespace Mirilix.Framework.View.BB3D
 
             // The plane is reset to the drag start before translating because pTranslation is the
             // total offset since mouse down, not a per-frame delta.
-            m_oCrossSection.SetCenter(InteractionStart.Center, m_oParts, false);
+            m_oCrossSection.SetCenter(InteractionStart.Center, m_oParts.WorldBB, false);
             // TranslateCenter may change pTranslation by reference, and the adjusted value is
             // returned so the handles follow where the plane really went.
-            m_oCrossSection.TranslateCenter(ref pTranslation, m_oParts);
+            m_oCrossSection.TranslateCenter(ref pTranslation, m_oParts.WorldBB);
 
             Redline.Core.Documents.DoDebug("CSCenter", m_oCrossSection.Center.ToString());
             return pTranslation;
@@ -167,7 +167,7 @@ namespace Mirilix.Framework.View.BB3D
                 // The rotation is rebuilt from the normal the plane actually accepted, which may
                 // be snapped, so the handles match the plane.
                 rotation = BBMatrix44.RotationAxis(pRotationAxis, CalculateRotationDifference(pRotationAxis, m_oStartNormal, newNormal));
-                m_oCrossSection.UpdateOffsetPercent(newNormal, m_oParts);
+                m_oCrossSection.UpdateOffsetPercent(newNormal, m_oParts.WorldBB);
                 return rotation;
             }
             else
@@ -185,7 +185,7 @@ namespace Mirilix.Framework.View.BB3D
         {
             delta = -1f;
             SceneNode parts = m_oParts;
-            double minDistance = 3.0 * m_oCrossSection.GetMaxOffset(parts);
+            double minDistance = 3.0 * SectionPlane.GetMaxOffset(parts.WorldBB);
             double offset = m_nStartOffset;
             var center = m_oCrossSection.Center;
             var startVec = center - parts.Center;
