@@ -29,94 +29,94 @@ namespace Mirilix.Framework.Tabs {
     /// </summary>
     public const string MODELTREE = "3D Model Tree";
 
-    private int   _updateIndex     = -1;
-    private bool  _bLoading        = false;
-    private Point _mouseDownLoc    = Point.Empty;
-    private int   _mouseDownIdx    = 0;
-    private float _percentViewport = 0.25f;
-    private Point _editStartLoc    = Point.Empty;
-    private bool  _editFlag        = false;
-    private bool  _sending         = false;
-    private Timer _timerUpdate;
+    private int   apd     = -1;
+    private bool  app        = false;
+    private Point apr    = Point.Empty;
+    private int   aps    = 0;
+    private float apt = 0.25f;
+    private Point apu    = Point.Empty;
+    private bool  apv        = false;
+    private bool  apq         = false;
+    private Timer apw;
 
-    private BBVector3 _axis3D;
-    private String _edittedViewName;
-    private View3D _edittedView;
-    private bool _bUnlockEdit;
+    private BBVector3 apx;
+    private String apy;
+    private View3D apz;
+    private bool apo;
 
-    private NorraReltripDropDownButton _defaultDropDown;
-    private NorraReltripDropDownButton _orientationDropDown;
+    private NorraReltripDropDownButton ape;
+    private NorraReltripDropDownButton apf;
 
-    private NorraReltripSplitButton _toolstripSplitButton_UpdateView;
-    private ToolStripButton _toolstripButton_AddView;
+    private NorraReltripSplitButton apg;
+    private ToolStripButton aph;
 
-    private NorraReltripDropDownButton _renderDropDown;
-    private NorraReltripDropDownButton _globalOptionsDropDown;
-    private NorraReltripDropDownButton _axisLocationDropDown;
-    private NorraReltripSplitButton _sls_DeleteAnnots3D;
-    private ToolStripButton _deleteViewOnlyButton;
+    private NorraReltripDropDownButton api;
+    private NorraReltripDropDownButton apj;
+    private NorraReltripDropDownButton apk;
+    private NorraReltripSplitButton apl;
+    private ToolStripButton apm;
 
-    private ToolStripMenuItem _measurementViewSettingsButton;
+    private ToolStripMenuItem apn;
 
-    private IContainer components;
-    private CollapsePanel _classicCollapsePanel_Model;
-    private TLView _tlView_Views;
-    private ColorUtil.MirilixToolStrip _norraReltrip_ManageViewsTree;
-    private ToolStripButton _tsmi_EditAnnot;
-    private ToolStripButton _tsmi_DeleteAnnots;
-    private ToolStripButton _toolStripButton_View1;
-    private ToolStripButton _toolStripButton_View2;
-    private ToolStripButton _toolStripButton_View3;
-    private ToolStripButton _tsb_ViewSettings;
-    private TLView _tlView_Model;
-    private ColorUtil.MirilixToolStrip _norraReltrip_Model3DTree;
-    private CollapsePanel _classicCollapsePanel_Views;
-    private CollapsePanel _classicCollapsePanel_CrossSection;
-    private NumericUpDown _numericUpDown1;
-    private NumericUpDown _numericUpDown2;
-    private NumericUpDown _numericUpDown3;
-    private ComboBox _comboBox1;
-    private Label _label1;
-    private Label _label2;
-    private Label _label3;
-    private Label _label4;
-    private Button _button1;
-    private Label _label5;
-    private Label _label6;
-    private Label _label7;
-    private TextBox _tlTB_NodeName;
-    private CollapsePanel _classicCollapsePanel_Settings;
-    private Label _label8;
-    private NumericUpDown _numericUpDown4;
-    private NumericUpDown _numericUpDown5;
-    private NumericUpDown _numericUpDown6;
-    private NumericUpDown _numericUpDown7;
-    private NumericUpDown _numericUpDown8;
-    private NumericUpDown _numericUpDown9;
-    private Label _label9;
-    private Label _label10;
-    private Label _label11;
-    private Label _label12;
-    private Label _label13;
-    private Button _button2;
-    private Label _label14;
-    private Label _label15;
-    private Label _label16;
-    private Label _label17;
-    private Label _label18;
-    private Label _label19;
-    private Button _button3;
-    private Button _button4;
+    private IContainer aqa;
+    private CollapsePanel aqb;
+    private TLView aqc;
+    private ColorUtil.MirilixToolStrip aqd;
+    private ToolStripButton aqe;
+    private ToolStripButton aqf;
+    private ToolStripButton aqg;
+    private ToolStripButton aqh;
+    private ToolStripButton aqi;
+    private ToolStripButton aqj;
+    private TLView aqk;
+    private ColorUtil.MirilixToolStrip aql;
+    private CollapsePanel aqm;
+    private CollapsePanel aqn;
+    private NumericUpDown aqo;
+    private NumericUpDown aqp;
+    private NumericUpDown aqq;
+    private ComboBox aqr;
+    private Label aqs;
+    private Label aqt;
+    private Label aqu;
+    private Label aqv;
+    private Button aqw;
+    private Label aqx;
+    private Label aqy;
+    private Label aqz;
+    private TextBox ara;
+    private CollapsePanel arb;
+    private Label ard;
+    private NumericUpDown are;
+    private NumericUpDown arf;
+    private NumericUpDown arg;
+    private NumericUpDown arh;
+    private NumericUpDown ari;
+    private NumericUpDown arj;
+    private Label ark;
+    private Label arl;
+    private Label arm;
+    private Label arn;
+    private Label aro;
+    private Button arp;
+    private Label arq;
+    private Label arr;
+    private Label ars;
+    private Label art;
+    private Label aru;
+    private Label arv;
+    private Button arw;
+    private Button arx;
 
     /// <summary>
     /// Returns true if this tab is currently in the middle of loading.
     /// </summary>
-    public bool IsLoading { get { return _bLoading; } }
+    public bool IsLoading { get { return app; } }
 
     /// <summary>
     /// The tree for the View manager.
     /// </summary>
-    public TLView TLViewManageViews { get { return _tlView_Views; } }
+    public TLView TLViewManageViews { get { return aqc; } }
 
     /// <summary>
     /// State variable to determine if annotation3d can be edited.
@@ -124,7 +124,7 @@ namespace Mirilix.Framework.Tabs {
     internal bool _mouseDownTL {
       get {
         // This does not track the mouse. It only reports whether UnlockEdit last succeeded.
-        return _bUnlockEdit;
+        return apo;
       }
     }
 
@@ -146,79 +146,79 @@ namespace Mirilix.Framework.Tabs {
     /// The default constructor.
     /// </summary>
     public DockTabModel3DTree() {
-      _mouseDownIdx       = 0;
-      _percentViewport    = 0.25f;
-      _updateIndex        = -1;
+      aps       = 0;
+      apt    = 0.25f;
+      apd        = -1;
 
       InitializeComponent();
 
-      _sending            = false;
-      _bLoading           = false;
-      _mouseDownLoc       = Point.Empty;
-      _editStartLoc       = Point.Empty;
-      _bUnlockEdit      = false;
+      apq            = false;
+      app           = false;
+      apr       = Point.Empty;
+      apu       = Point.Empty;
+      apo      = false;
 
       // This shared text box stays hidden until a cell is edited. Enter, Escape or losing focus
       // end the edit through these handlers.
-      _tlTB_NodeName.Visible = false;
-      _tlTB_NodeName.KeyDown += new KeyEventHandler( TBox_CellTextBox_KeyDown );
-      _tlTB_NodeName.Leave   += new EventHandler( TBox_CellTextBox_Leave );
+      ara.Visible = false;
+      ara.KeyDown += new KeyEventHandler( TBox_CellTextBox_KeyDown );
+      ara.Leave   += new EventHandler( TBox_CellTextBox_Leave );
 
-      _classicCollapsePanel_CrossSection.BackColor = SystemColors.Control;
-      _classicCollapsePanel_CrossSection.Collapsed = true;
+      aqn.BackColor = SystemColors.Control;
+      aqn.Collapsed = true;
 
-      _norraReltrip_ManageViewsTree.Renderer                    = ColorUtil.BB_RENDERER_TOOLBAR;
-      _norraReltrip_ManageViewsTree.OverflowButton.DropDown.BackColor = ColorUtil.BB_COLOR_TABLE.Control;
-      _norraReltrip_ManageViewsTree.BackColor                   = Color.Transparent;
+      aqd.Renderer                    = ColorUtil.BB_RENDERER_TOOLBAR;
+      aqd.OverflowButton.DropDown.BackColor = ColorUtil.BB_COLOR_TABLE.Control;
+      aqd.BackColor                   = Color.Transparent;
 
-      _norraReltrip_Model3DTree.Renderer                        = ColorUtil.BB_RENDERER_TOOLBAR;
-      _norraReltrip_Model3DTree.OverflowButton.DropDown.BackColor = ColorUtil.BB_COLOR_TABLE.Control;
-      _norraReltrip_Model3DTree.BackColor                       = Color.Transparent;
+      aql.Renderer                        = ColorUtil.BB_RENDERER_TOOLBAR;
+      aql.OverflowButton.DropDown.BackColor = ColorUtil.BB_COLOR_TABLE.Control;
+      aql.BackColor                       = Color.Transparent;
 
-      _tlView_Views.GroupStyle           = TLView.GroupStyleEnum.Tree;
-      _tlView_Views.AllowTreeSelection   = false;
-      _tlView_Views.ShowHeader           = false;
+      aqc.GroupStyle           = TLView.GroupStyleEnum.Tree;
+      aqc.AllowTreeSelection   = false;
+      aqc.ShowHeader           = false;
 
       // The Views column is created editable, unlike the Model column, so view names can be
-      // renamed through _tlTB_NodeName.
-      _tlView_Views.AddColumn( new TLColumn( "Views", 200, true, true ) );
-      _tlView_Views.ActiveColumnIndex    = 0;
+      // renamed through ara.
+      aqc.AddColumn( new TLColumn( "Views", 200, true, true ) );
+      aqc.ActiveColumnIndex    = 0;
 
       // Wheel, key and selection input on both trees first checks for changed data, so the user
       // never scrolls or selects inside a tree that is out of date.
-      _tlView_Views.OnBeforeMouseWheel   += new TLView.MouseEventBoolHandler( CheckForDataChange );
-      _tlView_Views.OnKeyDownExtra       += new KeyEventHandler( CheckForDataChange );
-      _tlView_Views.OnKeyUpExtra         += new KeyEventHandler( TLView_OnKeyUpExtra );
-      _tlView_Views.OnVorHScroll         += new TLView.TLHandler( TLView_OnVorHScroll );
-      _tlView_Views.OnColumnResize       += new TLView.TLHandler( TLView_OnVorHScroll );
-      _tlView_Views.OnSelectedNodesChanged += new TLView.TLNodeListMethodHandler( TLView_OnSelectedNodesChanged );
-      _tlView_Views.MouseDown            += new MouseEventHandler( TLView_OnMouseDown );
-      _tlView_Views.MouseUp              += new MouseEventHandler( TLView_OnMouseUp );
-      _tlView_Views.OnSubItemMouseDown   += new TLView.TLSubItemMouseHandler( TLView_OnSubItemMouseDown );
+      aqc.OnBeforeMouseWheel   += new TLView.MouseEventBoolHandler( CheckForDataChange );
+      aqc.OnKeyDownExtra       += new KeyEventHandler( CheckForDataChange );
+      aqc.OnKeyUpExtra         += new KeyEventHandler( TLView_OnKeyUpExtra );
+      aqc.OnVorHScroll         += new TLView.TLHandler( TLView_OnVorHScroll );
+      aqc.OnColumnResize       += new TLView.TLHandler( TLView_OnVorHScroll );
+      aqc.OnSelectedNodesChanged += new TLView.TLNodeListMethodHandler( TLView_OnSelectedNodesChanged );
+      aqc.MouseDown            += new MouseEventHandler( TLView_OnMouseDown );
+      aqc.MouseUp              += new MouseEventHandler( TLView_OnMouseUp );
+      aqc.OnSubItemMouseDown   += new TLView.TLSubItemMouseHandler( TLView_OnSubItemMouseDown );
 
-      _classicCollapsePanel_Views.HeaderPaddingOffset         = 0;
-      _classicCollapsePanel_CrossSection.HeaderPaddingOffset = 0;
+      aqm.HeaderPaddingOffset         = 0;
+      aqn.HeaderPaddingOffset = 0;
 
       // This timer starts disabled and only enables when other code switches it on. Its 100 ms
       // interval batches updates instead of running one per event.
-      _timerUpdate          = new Timer();
-      _timerUpdate.Interval = 100;
-      _timerUpdate.Tick    += new EventHandler( _timerUpdate_Tick );
-      _timerUpdate.Enabled  = false;
+      apw          = new Timer();
+      apw.Interval = 100;
+      apw.Tick    += new EventHandler( _timerUpdate_Tick );
+      apw.Enabled  = false;
 
-      _tlView_Model.GroupStyle           = TLView.GroupStyleEnum.Tree;
-      _tlView_Model.AllowTreeSelection   = false;
-      _tlView_Model.ShowHeader           = false;
+      aqk.GroupStyle           = TLView.GroupStyleEnum.Tree;
+      aqk.AllowTreeSelection   = false;
+      aqk.ShowHeader           = false;
 
-      _tlView_Model.AddColumn( new TLColumn( "Model", 200, true, false ) );
-      _tlView_Model.ActiveColumnIndex    = 0;
+      aqk.AddColumn( new TLColumn( "Model", 200, true, false ) );
+      aqk.ActiveColumnIndex    = 0;
 
-      _tlView_Model.OnBeforeMouseWheel        += new TLView.MouseEventBoolHandler( CheckForDataChange );
-      _tlView_Model.OnKeyDownExtra            += new KeyEventHandler( CheckForDataChange );
-      _tlView_Model.OnKeyUpExtra              += new KeyEventHandler( TLView_OnKeyUpExtra );
-      _tlView_Model.OnSelectedNodesChanged    += new TLView.TLNodeListMethodHandler( CheckForDataChange );
-      _tlView_Model.OnSubItemCheckBoxCheckChanged +=new TLView.TLSubItemCheckBoxHandler( CheckForDataChange );
-      _tlView_Model.OnSubItemMouseDown           += new TLView.TLSubItemMouseHandler( CheckForDataChange );
+      aqk.OnBeforeMouseWheel        += new TLView.MouseEventBoolHandler( CheckForDataChange );
+      aqk.OnKeyDownExtra            += new KeyEventHandler( CheckForDataChange );
+      aqk.OnKeyUpExtra              += new KeyEventHandler( TLView_OnKeyUpExtra );
+      aqk.OnSelectedNodesChanged    += new TLView.TLNodeListMethodHandler( CheckForDataChange );
+      aqk.OnSubItemCheckBoxCheckChanged +=new TLView.TLSubItemCheckBoxHandler( CheckForDataChange );
+      aqk.OnSubItemMouseDown           += new TLView.TLSubItemMouseHandler( CheckForDataChange );
 
       // Core may be null, for example in the designer. In that case the tab builds its controls
       // but never receives document or annotation events.
@@ -239,19 +239,19 @@ namespace Mirilix.Framework.Tabs {
         Redline.Core.Documents.OnAnnotationDelete       += new HandlerAnnotation( Documents_OnAnnotationDelete );
       }
       
-      _classicCollapsePanel_Views.HeaderPaddingOffset = 0;
-      _classicCollapsePanel_CrossSection.HeaderPaddingOffset = 0;
+      aqm.HeaderPaddingOffset = 0;
+      aqn.HeaderPaddingOffset = 0;
 
       // Runs the selection handler once with the current, normally empty, selection. This puts the
       // toolbar state in step with the views tree before any user input.
-      TLView_OnSelectedNodesChanged( _tlView_Views.GetSelectedNodes() );
+      TLView_OnSelectedNodesChanged( aqc.GetSelectedNodes() );
 
       // The edit tools stay hidden until UnlockEdit succeeds.
-      _tsmi_EditAnnot.Visible = false;
-      _tsmi_DeleteAnnots.Visible = false;
-      _tsb_ViewSettings.Visible = false;
+      aqe.Visible = false;
+      aqf.Visible = false;
+      aqj.Visible = false;
       // The cross-section panel is shown only while the Views panel is expanded.
-      _classicCollapsePanel_CrossSection.Visible = !_classicCollapsePanel_Views.Collapsed;
+      aqn.Visible = !aqm.Collapsed;
       UpdateLights();
       UpdateModelRender();
     }
@@ -309,9 +309,9 @@ namespace Mirilix.Framework.Tabs {
       // An element holding an empty value is skipped and the default is kept.
       if ( xmlNode != null && !String.IsNullOrEmpty( xmlNode.FirstChild.Value ) ) {
         // The saved percentage is written and read with PDFUtil.NFI, so the number format does not
-        // depend on the user's culture. If parsing fails, TryParse sets _percentViewport to 0.
+        // depend on the user's culture. If parsing fails, TryParse sets apt to 0.
         // OnResize would then shrink the Views panel to zero height.
-        Single.TryParse( xmlNode.FirstChild.Value, NumberStyles.Float, PDFUtil.NFI, out _percentViewport );
+        Single.TryParse( xmlNode.FirstChild.Value, NumberStyles.Float, PDFUtil.NFI, out apt );
       }
 
       xmlNode = pXmlNode.SelectSingleNode( "ViewsCollapsed" );
@@ -321,7 +321,7 @@ namespace Mirilix.Framework.Tabs {
         // expanded.
         Boolean.TryParse( xmlNode.FirstChild.Value, out vCollapsed );
       }
-      _classicCollapsePanel_Views.Collapsed = vCollapsed;
+      aqm.Collapsed = vCollapsed;
 
       xmlNode = pXmlNode.SelectSingleNode( "CrossSectionCollapsed" );
       bool csCollapsed = true;
@@ -330,7 +330,7 @@ namespace Mirilix.Framework.Tabs {
         // default of true, so the cross-section panel starts collapsed.
         Boolean.TryParse( xmlNode.FirstChild.Value, out csCollapsed );
       }
-      _classicCollapsePanel_CrossSection.Collapsed = csCollapsed;
+      aqn.Collapsed = csCollapsed;
 
       // The tab's own values are read before the base settings. SaveUserSettings writes them in
       // the same order.
@@ -345,9 +345,9 @@ namespace Mirilix.Framework.Tabs {
     /// </param>
     public override void SaveUserSettings( XmlTextWriter pXmlTextWriter ) {
       // The element names written here must match the names that LoadUserSettings reads back.
-      pXmlTextWriter.WriteElementString( "ViewsPercent", _percentViewport.ToString( PDFUtil.NFI ) );
-      pXmlTextWriter.WriteElementString( "ViewsCollapsed", _classicCollapsePanel_Views.Collapsed.ToString() );
-      pXmlTextWriter.WriteElementString( "CrossSectionCollapsed", _classicCollapsePanel_CrossSection.Collapsed.ToString() );
+      pXmlTextWriter.WriteElementString( "ViewsPercent", apt.ToString( PDFUtil.NFI ) );
+      pXmlTextWriter.WriteElementString( "ViewsCollapsed", aqm.Collapsed.ToString() );
+      pXmlTextWriter.WriteElementString( "CrossSectionCollapsed", aqn.Collapsed.ToString() );
       base.SaveUserSettings( pXmlTextWriter );
     }
 
@@ -361,10 +361,10 @@ namespace Mirilix.Framework.Tabs {
       // The edit and delete annotation buttons and the view settings button are shown only when
       // the key passes this check. Any other key hides them again, and the result also drives
       // _mouseDownTL.
-      _bUnlockEdit = (pKey ^ 0x474e454) == 777777777;
-      _tsmi_EditAnnot.Visible     = _bUnlockEdit;
-      _tsmi_DeleteAnnots.Visible  = _bUnlockEdit;
-      _tsb_ViewSettings.Visible   = _bUnlockEdit;
+      apo = (pKey ^ 0x474e454) == 777777777;
+      aqe.Visible     = apo;
+      aqf.Visible  = apo;
+      aqj.Visible   = apo;
     }    
 
     /// <summary>
@@ -374,11 +374,11 @@ namespace Mirilix.Framework.Tabs {
     /// The e.
     /// </param>
     protected override void OnResize( EventArgs e ) {
-      if ( _classicCollapsePanel_Views != null && Height > 0 ) {
+      if ( aqm != null && Height > 0 ) {
         // The Views panel height is a fraction of the whole tab, so it scales with every resize.
         // With the default 0.25 and a tab 800 pixels high, the panel gets 200 pixels. The Height >
         // 0 check skips sizing while the tab is minimised or not yet laid out.
-        _classicCollapsePanel_Views.SetHeight( (int) (_percentViewport * Height) );
+        aqm.SetHeight( (int) (apt * Height) );
       }
       base.OnResize( e );
     }
