@@ -49,13 +49,13 @@ namespace Mirilix.Framework.Tabs
 
             //Tools Dropdown
             List<ToolStripMenuItem> toolSubItems = new List<ToolStripMenuItem>();
-            var rotateOption = CreateToolOption(Properties.Resources.StrRotate, Properties.Resources._3d_rotate, BB3DNavigateType.Rotate);
+            var rotateOption = GenerateToolStripMenuItem_Tag3DMode(Properties.Resources.StrRotate, Properties.Resources._3d_rotate, Annotation3D.BB3DNavigateType.Rotate);
             toolSubItems.Add(rotateOption);
-            toolSubItems.Add(CreateToolOption(Properties.Resources.StrSpin, Properties.Resources._3d_spin, BB3DNavigateType.Spin));
-            toolSubItems.Add(CreateToolOption(Properties.Resources.StrPan, Properties.Resources._3d_pan, BB3DNavigateType.Pan));
-            toolSubItems.Add(CreateToolOption(Properties.Resources.StrZoom, Properties.Resources._3d_zoom, BB3DNavigateType.Zoom));
-            toolSubItems.Add(CreateToolOption(Properties.Resources.StrCamera, Properties.Resources._3d_camera, BB3DNavigateType.Camera));
-            toolSubItems.Add(CreateToolOption(Properties.Resources.StrSelect, Properties.Resources._3d_select, BB3DNavigateType.Select));
+            toolSubItems.Add(GenerateToolStripMenuItem_Tag3DMode(Properties.Resources.StrSpin, Properties.Resources._3d_spin, Annotation3D.BB3DNavigateType.Spin));
+            toolSubItems.Add(GenerateToolStripMenuItem_Tag3DMode(Properties.Resources.StrPan, Properties.Resources._3d_pan, Annotation3D.BB3DNavigateType.Pan));
+            toolSubItems.Add(GenerateToolStripMenuItem_Tag3DMode(Properties.Resources.StrZoom, Properties.Resources._3d_zoom, Annotation3D.BB3DNavigateType.Zoom));
+            toolSubItems.Add(GenerateToolStripMenuItem_Tag3DMode(Properties.Resources.StrCamera, Properties.Resources._3d_camera, Annotation3D.BB3DNavigateType.Camera));
+            toolSubItems.Add(GenerateToolStripMenuItem_Tag3DMode(Properties.Resources.StrSelect, Properties.Resources._3d_select, Annotation3D.BB3DNavigateType.Select));
 
             // The tools button starts with no text and the spin icon. Its image and text are
             // replaced by the rotate option at the end of the build.
@@ -79,41 +79,41 @@ namespace Mirilix.Framework.Tabs
             
             //RenderMode Dropdown
             List<ToolStripItem> renderSubItems = new List<ToolStripItem>();
-            renderSubItems.Add(CreateRender3DOption(Properties.Resources.StrSolid, RenderMode3D.RenderModeEnum.Solid));
-            renderSubItems.Add(CreateRender3DOption(Properties.Resources.StrTransparent, RenderMode3D.RenderModeEnum.Transparent));
-            renderSubItems.Add(CreateRender3DOption(Properties.Resources.StrSolidWireframe, RenderMode3D.RenderModeEnum.SolidWireframe));
-            renderSubItems.Add(CreateRender3DOption(Properties.Resources.StrSolidOutline, RenderMode3D.RenderModeEnum.SolidOutline));
-            renderSubItems.Add(CreateRender3DOption(Properties.Resources.StrIllustration, RenderMode3D.RenderModeEnum.Illustration));
-            renderSubItems.Add(CreateRender3DOption(Properties.Resources.StrShadedIllustration, RenderMode3D.RenderModeEnum.IllustrationShaded));
+            renderSubItems.Add(GenerateToolStripMenuItem_TagRenderMode(Properties.Resources.StrSolid, RenderMode3D.RenderModeEnum.Solid));
+            renderSubItems.Add(GenerateToolStripMenuItem_TagRenderMode(Properties.Resources.StrTransparent, RenderMode3D.RenderModeEnum.Transparent));
+            renderSubItems.Add(GenerateToolStripMenuItem_TagRenderMode(Properties.Resources.StrSolidWireframe, RenderMode3D.RenderModeEnum.SolidWireframe));
+            renderSubItems.Add(GenerateToolStripMenuItem_TagRenderMode(Properties.Resources.StrSolidOutline, RenderMode3D.RenderModeEnum.SolidOutline));
+            renderSubItems.Add(GenerateToolStripMenuItem_TagRenderMode(Properties.Resources.StrIllustration, RenderMode3D.RenderModeEnum.Illustration));
+            renderSubItems.Add(GenerateToolStripMenuItem_TagRenderMode(Properties.Resources.StrShadedIllustration, RenderMode3D.RenderModeEnum.IllustrationShaded));
             renderSubItems.Add(new ToolStripSeparator());
-            renderSubItems.Add(CreateRender3DOption(Properties.Resources.StrBoundingBox, RenderMode3D.RenderModeEnum.BoundingBox));
-            renderSubItems.Add(CreateRender3DOption(Properties.Resources.StrTransparentBoundingBox, RenderMode3D.RenderModeEnum.BoundingBoxTransparent));
-            renderSubItems.Add(CreateRender3DOption(Properties.Resources.StrTransparentBoundingBoxOutline, RenderMode3D.RenderModeEnum.BoundingBoxTransparentOutline));
-            renderSubItems.Add(CreateRender3DOption(Properties.Resources.StrWireframe, RenderMode3D.RenderModeEnum.Wireframe));
-            renderSubItems.Add(CreateRender3DOption(Properties.Resources.StrShadedWireframe, RenderMode3D.RenderModeEnum.WireframeShaded));
-            renderSubItems.Add(CreateRender3DOption(Properties.Resources.StrTransparentWireframe, RenderMode3D.RenderModeEnum.WireframeTransparent));
-            renderSubItems.Add(CreateRender3DOption(Properties.Resources.StrHiddenWireframe, RenderMode3D.RenderModeEnum.HiddenLineWireframe));
-            renderSubItems.Add(CreateRender3DOption(Properties.Resources.StrVertices, RenderMode3D.RenderModeEnum.Vertex));
-            renderSubItems.Add(CreateRender3DOption(Properties.Resources.StrShadedVertices, RenderMode3D.RenderModeEnum.VertexShaded));
+            renderSubItems.Add(GenerateToolStripMenuItem_TagRenderMode(Properties.Resources.StrBoundingBox, RenderMode3D.RenderModeEnum.BoundingBox));
+            renderSubItems.Add(GenerateToolStripMenuItem_TagRenderMode(Properties.Resources.StrTransparentBoundingBox, RenderMode3D.RenderModeEnum.BoundingBoxTransparent));
+            renderSubItems.Add(GenerateToolStripMenuItem_TagRenderMode(Properties.Resources.StrTransparentBoundingBoxOutline, RenderMode3D.RenderModeEnum.BoundingBoxTransparentOutline));
+            renderSubItems.Add(GenerateToolStripMenuItem_TagRenderMode(Properties.Resources.StrWireframe, RenderMode3D.RenderModeEnum.Wireframe));
+            renderSubItems.Add(GenerateToolStripMenuItem_TagRenderMode(Properties.Resources.StrShadedWireframe, RenderMode3D.RenderModeEnum.WireframeShaded));
+            renderSubItems.Add(GenerateToolStripMenuItem_TagRenderMode(Properties.Resources.StrTransparentWireframe, RenderMode3D.RenderModeEnum.WireframeTransparent));
+            renderSubItems.Add(GenerateToolStripMenuItem_TagRenderMode(Properties.Resources.StrHiddenWireframe, RenderMode3D.RenderModeEnum.HiddenLineWireframe));
+            renderSubItems.Add(GenerateToolStripMenuItem_TagRenderMode(Properties.Resources.StrVertices, RenderMode3D.RenderModeEnum.Vertex));
+            renderSubItems.Add(GenerateToolStripMenuItem_TagRenderMode(Properties.Resources.StrShadedVertices, RenderMode3D.RenderModeEnum.VertexShaded));
             
             api = new NorraReltripDropDownButton(Properties.Resources.StrRenderMode, Properties.Resources._3d_render_mode, renderSubItems.ToArray());
             api.DisplayStyle = ToolStripItemDisplayStyle.Image;
 
             //Lighting Dropdown
             List<ToolStripItem> lightSubItems = new List<ToolStripItem>();
-            lightSubItems.Add(CreateLighting3DOption(Properties.Resources.StrArtwork, Lighting3D.Lighting3DEnum.ModelLights));
+            lightSubItems.Add(GenerateToolStripMenuItem_TagLightSource(Properties.Resources.StrArtwork, Lighting3D.Lighting3DEnum.ModelLights));
             lightSubItems.Add(new ToolStripSeparator());
-            lightSubItems.Add(CreateLighting3DOption(Properties.Resources.StrNoLights, Lighting3D.Lighting3DEnum.NoLights));
-            lightSubItems.Add(CreateLighting3DOption(Properties.Resources.StrWhiteLights, Lighting3D.Lighting3DEnum.WhiteLights));
-            lightSubItems.Add(CreateLighting3DOption(Properties.Resources.StrDayLights, Lighting3D.Lighting3DEnum.DayLights));
-            lightSubItems.Add(CreateLighting3DOption(Properties.Resources.StrBrightLights, Lighting3D.Lighting3DEnum.BrightLights));
-            lightSubItems.Add(CreateLighting3DOption(Properties.Resources.StrPrimaryColorLights, Lighting3D.Lighting3DEnum.PrimaryLights));
-            lightSubItems.Add(CreateLighting3DOption(Properties.Resources.StrNightLights, Lighting3D.Lighting3DEnum.NightLights));
-            lightSubItems.Add(CreateLighting3DOption(Properties.Resources.StrBlueLights, Lighting3D.Lighting3DEnum.BlueLights));
-            lightSubItems.Add(CreateLighting3DOption(Properties.Resources.StrRedLights, Lighting3D.Lighting3DEnum.RedLights));
-            lightSubItems.Add(CreateLighting3DOption(Properties.Resources.StrCubeLights, Lighting3D.Lighting3DEnum.CubeLights));
-            lightSubItems.Add(CreateLighting3DOption(Properties.Resources.StrCADOptimizedLights, Lighting3D.Lighting3DEnum.CADOptimized));
-            lightSubItems.Add(CreateLighting3DOption(Properties.Resources.StrHeadlampLights, Lighting3D.Lighting3DEnum.HeadLamp));
+            lightSubItems.Add(GenerateToolStripMenuItem_TagLightSource(Properties.Resources.StrNoLights, Lighting3D.Lighting3DEnum.NoLights));
+            lightSubItems.Add(GenerateToolStripMenuItem_TagLightSource(Properties.Resources.StrWhiteLights, Lighting3D.Lighting3DEnum.WhiteLights));
+            lightSubItems.Add(GenerateToolStripMenuItem_TagLightSource(Properties.Resources.StrDayLights, Lighting3D.Lighting3DEnum.DayLights));
+            lightSubItems.Add(GenerateToolStripMenuItem_TagLightSource(Properties.Resources.StrBrightLights, Lighting3D.Lighting3DEnum.BrightLights));
+            lightSubItems.Add(GenerateToolStripMenuItem_TagLightSource(Properties.Resources.StrPrimaryColorLights, Lighting3D.Lighting3DEnum.PrimaryLights));
+            lightSubItems.Add(GenerateToolStripMenuItem_TagLightSource(Properties.Resources.StrNightLights, Lighting3D.Lighting3DEnum.NightLights));
+            lightSubItems.Add(GenerateToolStripMenuItem_TagLightSource(Properties.Resources.StrBlueLights, Lighting3D.Lighting3DEnum.BlueLights));
+            lightSubItems.Add(GenerateToolStripMenuItem_TagLightSource(Properties.Resources.StrRedLights, Lighting3D.Lighting3DEnum.RedLights));
+            lightSubItems.Add(GenerateToolStripMenuItem_TagLightSource(Properties.Resources.StrCubeLights, Lighting3D.Lighting3DEnum.CubeLights));
+            lightSubItems.Add(GenerateToolStripMenuItem_TagLightSource(Properties.Resources.StrCADOptimizedLights, Lighting3D.Lighting3DEnum.CADOptimized));
+            lightSubItems.Add(GenerateToolStripMenuItem_TagLightSource(Properties.Resources.StrHeadlampLights, Lighting3D.Lighting3DEnum.HeadLamp));
             apj = new NorraReltripDropDownButton(
                 Properties.Resources.StrLighting, Properties.Resources._3d_lighting, lightSubItems.ToArray());
             apj.DisplayStyle = ToolStripItemDisplayStyle.Image;
@@ -279,9 +279,9 @@ namespace Mirilix.Framework.Tabs
                 if (scene != null)
                 {
                     // The navigation type is taken from the item's Tag. Every item in apf must
-                    // therefore come from CreateToolOption with a BB3DNavigateType tag, or this
+                    // therefore come from CreateToolOption with a Annotation3D.BB3DNavigateType tag, or this
                     // cast throws.
-                    scene.BB3DNavigate = (BB3DNavigateType)item.Tag;
+                    scene.BB3DNavigate = (Annotation3D.BB3DNavigateType)item.Tag;
                     scene.OnSelectNavigation(true);
                 }
 

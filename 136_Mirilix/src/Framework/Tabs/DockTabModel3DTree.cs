@@ -161,8 +161,8 @@ namespace Mirilix.Framework.Tabs {
       // This shared text box stays hidden until a cell is edited. Enter, Escape or losing focus
       // end the edit through these handlers.
       ara.Visible = false;
-      ara.KeyDown += new KeyEventHandler( TBox_CellTextBox_KeyDown );
-      ara.Leave   += new EventHandler( TBox_CellTextBox_Leave );
+      ara.KeyDown += new KeyEventHandler( ᐃ );
+      ara.Leave   += new EventHandler( ᐒ );
 
       aqn.BackColor = SystemColors.Control;
       aqn.Collapsed = true;
@@ -186,15 +186,15 @@ namespace Mirilix.Framework.Tabs {
 
       // Wheel, key and selection input on both trees first checks for changed data, so the user
       // never scrolls or selects inside a tree that is out of date.
-      aqc.OnBeforeMouseWheel   += new TLView.MouseEventBoolHandler( CheckForDataChange );
-      aqc.OnKeyDownExtra       += new KeyEventHandler( CheckForDataChange );
-      aqc.OnKeyUpExtra         += new KeyEventHandler( TLView_OnKeyUpExtra );
-      aqc.OnVorHScroll         += new TLView.TLHandler( TLView_OnVorHScroll );
-      aqc.OnColumnResize       += new TLView.TLHandler( TLView_OnVorHScroll );
-      aqc.OnSelectedNodesChanged += new TLView.TLNodeListMethodHandler( TLView_OnSelectedNodesChanged );
-      aqc.MouseDown            += new MouseEventHandler( TLView_OnMouseDown );
-      aqc.MouseUp              += new MouseEventHandler( TLView_OnMouseUp );
-      aqc.OnSubItemMouseDown   += new TLView.TLSubItemMouseHandler( TLView_OnSubItemMouseDown );
+      aqc.OnBeforeMouseWheel   += new TLView.MouseEventBoolHandler( ᐁ );
+      aqc.OnKeyDownExtra       += new KeyEventHandler( ᐁ );
+      aqc.OnKeyUpExtra         += new KeyEventHandler( ᐂ );
+      aqc.OnVorHScroll         += new TLView.TLHandler( ᐇ );
+      aqc.OnColumnResize       += new TLView.TLHandler( ᐇ );
+      aqc.OnSelectedNodesChanged += new TLView.TLNodeListMethodHandler( ᐂ );
+      aqc.MouseDown            += new MouseEventHandler( ᐅ );
+      aqc.MouseUp              += new MouseEventHandler( ᐇ );
+      aqc.OnSubItemMouseDown   += new TLView.TLSubItemMouseHandler( ᐆ );
 
       aqm.HeaderPaddingOffset         = 0;
       aqn.HeaderPaddingOffset = 0;
@@ -203,7 +203,7 @@ namespace Mirilix.Framework.Tabs {
       // interval batches updates instead of running one per event.
       apw          = new Timer();
       apw.Interval = 100;
-      apw.Tick    += new EventHandler( _timerUpdate_Tick );
+      apw.Tick    += new EventHandler( ᐑ );
       apw.Enabled  = false;
 
       aqk.GroupStyle           = TLView.GroupStyleEnum.Tree;
@@ -213,34 +213,36 @@ namespace Mirilix.Framework.Tabs {
       aqk.AddColumn( new TLColumn( "Model", 200, true, false ) );
       aqk.ActiveColumnIndex    = 0;
 
-      aqk.OnBeforeMouseWheel        += new TLView.MouseEventBoolHandler( CheckForDataChange );
-      aqk.OnKeyDownExtra            += new KeyEventHandler( CheckForDataChange );
-      aqk.OnKeyUpExtra              += new KeyEventHandler( TLView_OnKeyUpExtra );
-      aqk.OnSelectedNodesChanged    += new TLView.TLNodeListMethodHandler( CheckForDataChange );
-      aqk.OnSubItemCheckBoxCheckChanged +=new TLView.TLSubItemCheckBoxHandler( CheckForDataChange );
-      aqk.OnSubItemMouseDown           += new TLView.TLSubItemMouseHandler( CheckForDataChange );
+      aqk.OnBeforeMouseWheel        += new TLView.MouseEventBoolHandler( ᐁ );
+      aqk.OnKeyDownExtra            += new KeyEventHandler( ᐁ );
+      aqk.OnKeyUpExtra              += new KeyEventHandler( ᐂ );
+      aqk.OnSelectedNodesChanged    += new TLView.TLNodeListMethodHandler( ᐁ );
+      aqk.OnSubItemCheckBoxCheckChanged +=new TLView.TLSubItemCheckBoxHandler( ᐁ );
+      aqk.OnSubItemMouseDown           += new TLView.TLSubItemMouseHandler( ᐁ );
 
       // Core may be null, for example in the designer. In that case the tab builds its controls
       // but never receives document or annotation events.
       if ( Redline.Core != null ) {
-        Redline.Core.OnColorUpdate                      += new DradeZa.Handler( Documents_OnColorUpdate );
-        Redline.Core.OnAnnotation3DSwitch               += new DradeZa.Handler( Documents_On3DAnnotationSwitch );
+        Redline.Core.OnColorUpdate                      += new DradeZa.Handler( ᐆ );
+        Redline.Core.OnAnnotation3DSwitch               += new DradeZa.Handler( ᐅ );
         Redline.Core.OnAnnotation3DUpdateCrossSectionValues += new HandlerCSIDfloat( Documents_OnAnnotation3DUpdateCrossSectionValues );
-        // Document, model, view and markup changes all route into CheckForDataChange so the trees
+        // Document, model, view and markup changes all route into the rebuild handlers so the trees
         // are rebuilt from the active scene. Deletions go to their own handler.
-        Redline.Core.OnDocumentContextSwitch            += new HandlerDocumentContext( CheckForDataChange );
-        Redline.Core.Documents.OnDocRebuild             += new HandlerDocument( CheckForDataChange );
-        Redline.Core.Documents.OnAnnotation3DModelLoaded	+= new HandlerAnnotation3D( CheckForDataChange );
-        Redline.Core.Documents.OnAnnotation3DAddView		+= new HandlerAnnotation3DView3D( CheckForDataChange );
-        Redline.Core.Documents.OnAnnotation3DUpdateView		+= new HandlerAnnotation3DBool( CheckForDataChange );
-        Redline.Core.Documents.OnAnnotation3DMarkupChanged	+= new HandlerAnnotation3DAnnotation( CheckForDataChange );
-        Redline.Core.BatchAnnotationManager.OnEndBatch  += new BatchAnnotationManager.AnnotationListHandler( CheckForDataChange );
-        Redline.Core.Documents.OnAnnotationAdd          += new HandlerAnnotation( CheckForDataChange );
-        Redline.Core.Documents.OnAnnotationDelete       += new HandlerAnnotation( Documents_OnAnnotationDelete );
+        Redline.Core.OnDocumentContextSwitch            += new HandlerDocumentContext( ᐁ );
+        Redline.Core.Documents.OnDocRebuild             += new HandlerDocument( ᐁ );
+        Redline.Core.Documents.OnAnnotation3DModelLoaded	+= delegate( Annotation3D a, DradeZa.PDFGraphics3D.Rendering.A3DRenderer r ) { ᐁ( a ); };
+        Redline.Core.Documents.OnAnnotation3DAddView		+= new HandlerAnnotation3DView3D( ᐁ );
+        Redline.Core.Documents.OnAnnotation3DUpdateView		+= new HandlerAnnotation3DBool( ᐁ );
+        Redline.Core.Documents.OnAnnotation3DMarkupChanged	+= new HandlerAnnotation3DAnnotation( ᐁ );
+        Redline.Core.BatchAnnotationManager.OnEndBatch  += new BatchAnnotationManager.AnnotationListHandler( ᐁ );
+        Redline.Core.Documents.OnAnnotationAdd          += new HandlerAnnotation( ᐁ );
+        Redline.Core.Documents.OnAnnotationDelete       += new HandlerAnnotation( ᐂ );
       }
       
       aqm.HeaderPaddingOffset = 0;
       aqn.HeaderPaddingOffset = 0;
+      // The view toolbar is built before the edit buttons below are hidden.
+      BuildViewToolbar();
 
       // Runs the selection handler once with the current, normally empty, selection. This puts the
       // toolbar state in step with the views tree before any user input.
@@ -293,7 +295,7 @@ namespace Mirilix.Framework.Tabs {
       // Without an active document there is nothing to list. The trees are filled later by the
       // document switch event.
       if ( Redline.Core.ActiveDocumentContext != null ) {
-        CheckForDataChange( false );
+        ᐁ( false );
       }
     }
 
@@ -388,14 +390,14 @@ namespace Mirilix.Framework.Tabs {
     private ToolStripMenuItem GenerateToolStripMenuItem_Tag3DMode( String pText, System.Drawing.Image pImage, Annotation3D.BB3DNavigateType pTag ) {
       // The navigation mode is carried in Tag. The shared click handler reads it back, so every
       // item built here must keep a BB3DNavigateType tag.
-      return new ToolStripMenuItem( pText, pImage, new EventHandler( toolStripMenuItem_SwitchNavigationMode_Click ) ) {
+      return new ToolStripMenuItem( pText, pImage, new EventHandler( toolRotateMode_Click ) ) {
         Tag = pTag
       };
     }
 
     private ToolStripMenuItem GenerateToolStripMenuItem_TagRenderMode( String pText, RenderMode3D.RenderModeEnum pTag ) {
       // All render mode items share one handler that reads the RenderModeEnum from Tag.
-      return new ToolStripMenuItem( pText, null, new EventHandler( toolStripMenuItem_SetAnnotation3DRender ) ) {
+      return new ToolStripMenuItem( pText, null, new EventHandler( toolRenderMode_Click ) ) {
         Tag = pTag
       };
     }
@@ -403,7 +405,7 @@ namespace Mirilix.Framework.Tabs {
     private ToolStripMenuItem GenerateToolStripMenuItem_DisabledTagRenderMode( String pText, RenderMode3D.RenderModeEnum pTag ) {
       // This item is listed but starts disabled. Its tag still lets the shared handler treat it
       // like the others once it is enabled.
-      return new ToolStripMenuItem( pText, null, new EventHandler( toolStripMenuItem_SetAnnotation3DRender ) ) {
+      return new ToolStripMenuItem( pText, null, new EventHandler( toolRenderMode_Click ) ) {
         Tag = pTag,
         Enabled = false
       };
@@ -411,7 +413,7 @@ namespace Mirilix.Framework.Tabs {
 
     private ToolStripItem GenerateToolStripMenuItem_TagLightSource( String pText, Lighting3D.Lighting3DEnum pTag ) {
       // All lighting items share one handler that reads the Lighting3DEnum from Tag.
-      return new ToolStripMenuItem( pText, null, new EventHandler( tlsb_LightingMode_button_Click ) ) {
+      return new ToolStripMenuItem( pText, null, new EventHandler( toolLightMode_Click ) ) {
         Tag = pTag
       };
     }
