@@ -173,6 +173,24 @@ namespace DradeZa.PDFGraphics3D.Scene
 			get { return this.m_oAnimationEngine; }
 		}
 
+		private ICommandCenter3D m_oCommandCenter;
+
+		/// <summary>
+		/// The host's command centre for this scene (part and cross-section transformers, selection
+		/// shapes), made by the factory on first use.
+		/// </summary>
+		public ICommandCenter3D CommandCenter
+		{
+			get
+			{
+				if (this.m_oCommandCenter == null)
+				{
+					this.m_oCommandCenter = DradeZa.Dependencies.Factory.Worker.CreateCommandCenter3D(this);
+				}
+				return this.m_oCommandCenter;
+			}
+		}
+
 		public Annotation3D Annotation3D
 		{
 			get { return this.m_oAnnotation3D; }

@@ -34,8 +34,8 @@ namespace Mirilix.Framework.Tabs {
       bb3dcontrol.Scene.PartGroup.Selected = false;
      }
     }
-    APart3D part = null;
-    List<APart3D> list = new List<APart3D>();
+    SceneNode part = null;
+    List<SceneNode> list = new List<SceneNode>();
     foreach (TLNode node in a) {
      TLSubItemModel3DNode node2 = node.GetSubItem(0) as TLSubItemModel3DNode;
      if (node2 != null) {
@@ -47,12 +47,12 @@ namespace Mirilix.Framework.Tabs {
      }
     }
     if (bb3dcontrol != null) {
-     bb3dcontrol.ᐁ(list);
+     bb3dcontrol.CommandCenter.OnSelectedNodesChanged(list);
     }
     // Clears the active annotation so part selection and annotation selection are not both active
     // at once.
     Redline.Core.ActiveDocumentContext.ActiveAnnotation = null;
-    Redline.Core.ᐁ(part, list);
+    Redline.Core.DoPart3DSelected(part, list);
     ᐍ();
    }
   }
@@ -75,7 +75,7 @@ namespace Mirilix.Framework.Tabs {
 
   private void ᐁ(ATLSubItem a, MouseEventArgs e) {
    if (e.Button == MouseButtons.Right) {
-    this.ᐁ(e.Location);
+    this.PartShowContextMenu(e.Location);
    }
   }
 
@@ -104,7 +104,7 @@ namespace Mirilix.Framework.Tabs {
   /// predicate.
   /// </summary>
   private void ᐁ(List<Mirilix.Framework.Support.Annotations.BatchAnnotationManager.AnnEventItem> a, string e, bool g, bool i, bool m) {
-   if (a.Any(ᐁ)) {
+   if (a.Any(IsAnnotation3DEvent)) {
     this.RebuildViews(null);
    }
   }
@@ -166,25 +166,25 @@ namespace Mirilix.Framework.Tabs {
     } else if ((annotation.GetHashCode() != this.apd) || a) {
      this.apd = annotation.GetHashCode();
      if (control != null) {
-      control.CommandCenter.ᐁ(this.aqk);
+      control.CommandCenter.FillModelTree(this.aqk);
      } else {
       this.aqk.ClearManualNodes(false);
      }
      if (annotation.Views.Count > 0) {
       string internalName = null;
       if (scene.RenderState.CurrentView != null) {
-       internalName = scene.CurrentView.InternalName;
+       internalName = scene.RenderState.CurrentView.InternalName;
        if (string.IsNullOrEmpty(internalName)) {
-        internalName = scene.CurrentView.ExternalName;
+        internalName = scene.RenderState.CurrentView.ExternalName;
        }
       }
       this.aqc.ClearManualNodes(false);
       foreach (View3D item in annotation.Views) {
        TLNode node = new TLNode();
        if (item.HasMarkups()) {
-        node.Image = BB3DHoverBar.ᐁ();
+        node.Image = BB3DHoverBar.MarkupIndicatorImage;
        } else {
-        node.Indent = BB3DHoverBar.ᐁ().Width;
+        node.Indent = BB3DHoverBar.MarkupIndicatorImage.Width;
        }
        node.AddSubItem(new TLSubItemView3D(item, false));
        node.Tag = item;
@@ -233,9 +233,9 @@ namespace Mirilix.Framework.Tabs {
       foreach (View3D local2 in local1.Views) {
        TLNode node2 = new TLNode();
        if (local2.HasMarkups()) {
-        node2.Image = BB3DHoverBar.ᐁ();
+        node2.Image = BB3DHoverBar.MarkupIndicatorImage;
        } else {
-        node2.Indent = BB3DHoverBar.ᐁ().Width;
+        node2.Indent = BB3DHoverBar.MarkupIndicatorImage.Width;
        }
        node2.AddSubItem(new TLSubItemView3D(local2, false));
        node2.Tag = local2;
@@ -455,7 +455,7 @@ namespace Mirilix.Framework.Tabs {
   private void ᐂ(List<TLNode> a, TLView.ChangeMethodEnum e) {
    if (!this.app) {
     this.apw.Enabled = false;
-    if ((e == TLView.ChangeMethodEnum.SelectedNodeChanged) && (a.Count == 1)) {
+    if ((e == TLView.ChangeMethodEnum.Mouse) && (a.Count == 1)) {
      this.apw.Enabled = true;
     }
    }
@@ -492,7 +492,7 @@ namespace Mirilix.Framework.Tabs {
      this.apw.Enabled = true;
     }
     if (e.Button == MouseButtons.Right) {
-     this.ᐁ(this.ᐃ(), e.Location);
+     this.CreateViewContextMenu(this.GetActiveScene3D(), e.Location);
     }
    }
   }
@@ -583,7 +583,7 @@ namespace Mirilix.Framework.Tabs {
        try {
         // Renaming runs inside one document transaction; the finally block closes it even if the
         // rename throws.
-        document.TransactionStart(Resources.StrRenameView, DradeZa.DocTransRebuildEnum.Rebuild, null);
+        document.TransactionStart(Resources.StrRenameView, DradeZa.DocTransRebuildEnum.doc, null);
         local.ExternalName = this.ara.Text;
         local.Annotation3D.EditView3DName(local.InternalName);
        } finally {
@@ -646,7 +646,7 @@ namespace Mirilix.Framework.Tabs {
   private void ᐂ(TLNode a) {
    if (a != null) {
     TLSubItemModel3DNode node = a.GetSubItem(0) as TLSubItemModel3DNode;
-    node.ᐁ();
+    node.UpdateNode();
     foreach (TLNode node2 in a.Children) {
      this.ᐂ(node2);
     }

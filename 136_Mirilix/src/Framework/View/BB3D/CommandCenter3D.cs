@@ -184,6 +184,13 @@ namespace Mirilix.Framework.View.BB3D
             {
                 Redline.Core.OnAnnotation3DSwitch += this.OnAnnotation3DSwitch;
             }
+            // The scene reports selection, section activation and graphics release through its
+            // events; the command centre answers them.
+            pScene.PartSelected += this.OnPartSelected;
+            pScene.PartSelectionCleared += this.OnPartsUnselected;
+            pScene.CrossSectionActivated += this.CreateCSTransformer;
+            pScene.CrossSectionReset += this.ReleaseCSTransformer;
+            pScene.ReleasingGraphics += this.ReleaseGraphics;
         }
 
         private void OnAnnotation3DSwitch()
