@@ -89,7 +89,7 @@ namespace Mirilix.Framework.Tabs {
 
   private void ᐁ(Annotation3D a, bool e) {
    ᐋ();
-   ᐊ();
+   RefreshTree();
   }
 
   private void ᐁ(Annotation3D a, Annotation e) {
@@ -632,7 +632,7 @@ namespace Mirilix.Framework.Tabs {
    }
   }
 
-  private void ᐊ() {
+  internal void RefreshTree() {
    foreach (TLNode node in this.aqk.Nodes) {
     this.ᐂ(node);
    }

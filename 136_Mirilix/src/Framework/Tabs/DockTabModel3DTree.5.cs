@@ -508,7 +508,7 @@ namespace Mirilix.Framework.Tabs
 			}
 		}
 
-		internal void SelectNodesOfPart(APart3D selectPart, List<APart3D> allParts)
+		internal void SelectNodesOfPart(SceneNode selectPart, List<SceneNode> allParts)
 		{
 			List<TLNode> list = new List<TLNode>();
 			foreach (TLNode node in aqk.Nodes)
@@ -517,11 +517,11 @@ namespace Mirilix.Framework.Tabs
 			}
 			// pKeepSelection false replaces the previous selection instead of adding to it. An
 			// empty match list clears the selection.
-			aqk.UpdateSelectedNodes(list, pKeepSelection: false);
+			aqk.UpdateSelectedNodes(list, false);
 			aqk.Invalidate();
 		}
 
-		private void FindNodesOfPart(TLNode root, APart3D selectPart, List<APart3D> allParts, List<TLNode> nodesToSelect)
+		private void FindNodesOfPart(TLNode root, SceneNode selectPart, List<SceneNode> allParts, List<TLNode> nodesToSelect)
 		{
 			if (root == null)
 			{
@@ -529,9 +529,8 @@ namespace Mirilix.Framework.Tabs
 			}
 			if (root.GetSubItem(0) is TLSubItemModel3DNode tLSubItemModel3DNode)
 			{
-				// PartInfo decides both matches, not reference identity. A node is selected when
-				// its part's PartInfo appears in allParts.
-				APart3D aPart3D = allParts.Find((APart3D item) => item.PartInfo == tLSubItemModel3DNode.Part.PartInfo);
+				// A node is selected when its part appears in allParts.
+				SceneNode aPart3D = allParts.Find((SceneNode item) => item == tLSubItemModel3DNode.Part);
 				if (aPart3D != null)
 				{
 					nodesToSelect.Add(root);
@@ -539,13 +538,13 @@ namespace Mirilix.Framework.Tabs
 				// For the part to be brought into view, every ancestor is expanded first and the
 				// layout is rebuilt before ForceNodeVisible, so the node has a position to scroll
 				// to.
-				if (selectPart != null && tLSubItemModel3DNode.Part.PartInfo == selectPart.PartInfo)
+				if (selectPart != null && tLSubItemModel3DNode.Part == selectPart)
 				{
 					for (TLNode parent = root.Parent; parent != null; parent = parent.Parent)
 					{
-						parent.SetCollapse(pCollapse: false);
+						parent.SetCollapse(false);
 					}
-					aqk.RebuildLocations(pFireEvents: false);
+					aqk.RebuildLocations(false);
 					aqk.ForceNodeVisible(root, true);
 				}
 			}

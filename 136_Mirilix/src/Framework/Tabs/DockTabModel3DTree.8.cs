@@ -29,7 +29,7 @@ namespace Mirilix.Framework.Tabs
 			else
 			{
 				APreferences.Keg.Annotation3DShowToolbar = true;
-				BB3DControl bB3DControl = ᐄ();
+				BB3DControl bB3DControl = GetActive3DControl();
 				bB3DControl?.ShowHoverToolbar();
 			}
 		}
@@ -48,7 +48,7 @@ namespace Mirilix.Framework.Tabs
 		{
 			if (!app)
 			{
-				Scene3D scene3D = ᐃ();
+				Scene3D scene3D = GetActiveScene3D();
 				if (scene3D != null)
 				{
 					// Unlike the offset handler, this one does not check the plane for null before
@@ -56,7 +56,7 @@ namespace Mirilix.Framework.Tabs
 					SectionPlane sectionPlane = scene3D.RenderState.CrossSectionManager.GetSectionPlane(aps);
 					// The combo box index is cast straight to PlaneAlignment, so the item order in
 					// aqr must match the enum order.
-					sectionPlane.SetAlignmentPlane(scene3D.PartGroup, (SectionPlane.PlaneAlignment)aqr.SelectedIndex);
+					sectionPlane.SetAlignmentPlane((SectionPlane.PlaneAlignment)aqr.SelectedIndex, scene3D.PartGroup.WorldBB.Center);
 					scene3D.InvalidateAll();
 					ᐋ();
 				}
@@ -66,14 +66,14 @@ namespace Mirilix.Framework.Tabs
 
 		public void ToggleCrossSectionPanel()
 		{
-			Scene3D scene3D = ᐃ();
+			Scene3D scene3D = GetActiveScene3D();
 			if (scene3D != null)
 			{
 				SuspendLayout();
 				// Only one of the two panels is shown at a time: aqn in plane mode, arb otherwise.
 				// The collapsed state is copied from the panel being hidden to the one being
 				// shown, so switching modes keeps the section expanded or collapsed as it was.
-				bool flag = scene3D.RenderState.CrossSectionManager.CurrentType == CrossSectionManager.CrossSectionType.Plane;
+				bool flag = scene3D.RenderState.CrossSectionManager.CurrentType == CrossSectionManager.CrossSectionType.SectionPlane;
 				if (flag)
 				{
 					arb.Collapsed = aqn.Collapsed;
@@ -97,13 +97,13 @@ namespace Mirilix.Framework.Tabs
 		{
 			return pID switch
 			{
-				SectionPlane.CrossSectionValueID.Offset => (float)aqq.Value, 
-				SectionPlane.CrossSectionValueID.XPower => (float)arg.Value, 
-				SectionPlane.CrossSectionValueID.YPower => (float)arf.Value, 
-				SectionPlane.CrossSectionValueID.ZPower => (float)are.Value, 
-				SectionPlane.CrossSectionValueID.NXPower => (float)arj.Value, 
-				SectionPlane.CrossSectionValueID.NYPower => (float)ari.Value, 
-				SectionPlane.CrossSectionValueID.NZPower => (float)arh.Value, 
+				SectionPlane.CrossSectionValueID.CrossSection => (float)aqq.Value, 
+				SectionPlane.CrossSectionValueID.PositiveX => (float)arg.Value, 
+				SectionPlane.CrossSectionValueID.PositiveY => (float)arf.Value, 
+				SectionPlane.CrossSectionValueID.PositiveZ => (float)are.Value, 
+				SectionPlane.CrossSectionValueID.NegativeX => (float)arj.Value, 
+				SectionPlane.CrossSectionValueID.NegativeY => (float)ari.Value, 
+				SectionPlane.CrossSectionValueID.NegativeZ => (float)arh.Value, 
 				_ => 0f, 
 			};
 		}
@@ -119,29 +119,29 @@ namespace Mirilix.Framework.Tabs
 			app = true;
 			switch (pID)
 			{
-				case SectionPlane.CrossSectionValueID.Offset:
+				case SectionPlane.CrossSectionValueID.CrossSection:
 					// Only the single-plane offset is clamped, to -300..300; for example 450
 					// becomes 300 and -500 becomes -300. Box face values are passed through
 					// unclamped.
 					pPercent = Math.Max(Math.Min(pPercent, 300f), -300f);
 					aqq.Value = (decimal)pPercent;
 					break;
-				case SectionPlane.CrossSectionValueID.XPower:
+				case SectionPlane.CrossSectionValueID.PositiveX:
 					arg.Value = (decimal)pPercent;
 					break;
-				case SectionPlane.CrossSectionValueID.YPower:
+				case SectionPlane.CrossSectionValueID.PositiveY:
 					arf.Value = (decimal)pPercent;
 					break;
-				case SectionPlane.CrossSectionValueID.ZPower:
+				case SectionPlane.CrossSectionValueID.PositiveZ:
 					are.Value = (decimal)pPercent;
 					break;
-				case SectionPlane.CrossSectionValueID.NXPower:
+				case SectionPlane.CrossSectionValueID.NegativeX:
 					arj.Value = (decimal)pPercent;
 					break;
-				case SectionPlane.CrossSectionValueID.NYPower:
+				case SectionPlane.CrossSectionValueID.NegativeY:
 					ari.Value = (decimal)pPercent;
 					break;
-				case SectionPlane.CrossSectionValueID.NZPower:
+				case SectionPlane.CrossSectionValueID.NegativeZ:
 					arh.Value = (decimal)pPercent;
 					break;
 			}
@@ -186,13 +186,13 @@ namespace Mirilix.Framework.Tabs
 		{
 			if (!app)
 			{
-				Scene3D scene3D = ᐃ();
+				Scene3D scene3D = GetActiveScene3D();
 				if (scene3D != null)
 				{
 					SectionPlane sectionPlane = scene3D.RenderState.CrossSectionManager.GetSectionPlane(aps);
 					if (sectionPlane != null)
 					{
-						sectionPlane.SetOffsetPercent(scene3D.PartGroup, (float)aqq.Value);
+						sectionPlane.SetOffsetPercent(scene3D.PartGroup.WorldBB, (float)aqq.Value);
 						scene3D.InvalidateAll();
 						ᐋ();
 					}
@@ -204,13 +204,13 @@ namespace Mirilix.Framework.Tabs
 		{
 			if (!app)
 			{
-				Scene3D scene3D = ᐃ();
+				Scene3D scene3D = GetActiveScene3D();
 				if (scene3D != null)
 				{
 					SectionPlane sectionPlane = scene3D.RenderState.CrossSectionManager.GetSectionPlane(aps);
-					// Both tilts pass recalcOffsets: true and then move the on-screen transformer,
+					// Both tilts reset the plane and then move the on-screen transformer,
 					// so the handle follows the tilted plane.
-					sectionPlane.SetTilt1(scene3D.PartGroup, (float)aqp.Value, recalcOffsets: true);
+					sectionPlane.SetTilt1((float)aqp.Value);
 					scene3D.CommandCenter.UpdateCSTransformerPosition(sectionPlane);
 					scene3D.InvalidateAll();
 					ᐋ();
@@ -222,11 +222,11 @@ namespace Mirilix.Framework.Tabs
 		{
 			if (!app)
 			{
-				Scene3D scene3D = ᐃ();
+				Scene3D scene3D = GetActiveScene3D();
 				if (scene3D != null)
 				{
 					SectionPlane sectionPlane = scene3D.RenderState.CrossSectionManager.GetSectionPlane(aps);
-					sectionPlane.SetTilt2(scene3D.PartGroup, (float)aqo.Value, recalcOffsets: true);
+					sectionPlane.SetTilt2((float)aqo.Value);
 					scene3D.CommandCenter.UpdateCSTransformerPosition(sectionPlane);
 					scene3D.InvalidateAll();
 					ᐋ();
@@ -238,11 +238,11 @@ namespace Mirilix.Framework.Tabs
 		{
 			if (!app)
 			{
-				Scene3D scene3D = ᐃ();
+				Scene3D scene3D = GetActiveScene3D();
 				if (scene3D != null)
 				{
 					SectionPlane sectionPlane = scene3D.RenderState.CrossSectionManager.SectionBox.CrossSectionPZ;
-					sectionPlane.SetOffsetPercent(scene3D.PartGroup, (float)are.Value);
+					sectionPlane.SetOffsetPercent(scene3D.PartGroup.WorldBB, (float)are.Value);
 					scene3D.CommandCenter.UpdateCSTransformerPosition(sectionPlane);
 					// A box face moves with the other five faces, so the cross-section manager is
 					// rebuilt after the offset changes; the single-plane handlers skip this step.
@@ -257,11 +257,11 @@ namespace Mirilix.Framework.Tabs
 		{
 			if (!app)
 			{
-				Scene3D scene3D = ᐃ();
+				Scene3D scene3D = GetActiveScene3D();
 				if (scene3D != null)
 				{
 					SectionPlane sectionPlane = scene3D.RenderState.CrossSectionManager.SectionBox.CrossSectionPY;
-					sectionPlane.SetOffsetPercent(scene3D.PartGroup, (float)arf.Value);
+					sectionPlane.SetOffsetPercent(scene3D.PartGroup.WorldBB, (float)arf.Value);
 					scene3D.CommandCenter.UpdateCSTransformerPosition(sectionPlane);
 					scene3D.RenderState.CrossSectionManager.Rebuild(scene3D.RenderState.CurrentRenderer, scene3D.PartGroup, false);
 					scene3D.InvalidateAll();
@@ -274,11 +274,11 @@ namespace Mirilix.Framework.Tabs
 		{
 			if (!app)
 			{
-				Scene3D scene3D = ᐃ();
+				Scene3D scene3D = GetActiveScene3D();
 				if (scene3D != null)
 				{
 					SectionPlane sectionPlane = scene3D.RenderState.CrossSectionManager.SectionBox.CrossSectionPX;
-					sectionPlane.SetOffsetPercent(scene3D.PartGroup, (float)arg.Value);
+					sectionPlane.SetOffsetPercent(scene3D.PartGroup.WorldBB, (float)arg.Value);
 					scene3D.CommandCenter.UpdateCSTransformerPosition(sectionPlane);
 					scene3D.RenderState.CrossSectionManager.Rebuild(scene3D.RenderState.CurrentRenderer, scene3D.PartGroup, false);
 					scene3D.InvalidateAll();
@@ -291,11 +291,11 @@ namespace Mirilix.Framework.Tabs
 		{
 			if (!app)
 			{
-				Scene3D scene3D = ᐃ();
+				Scene3D scene3D = GetActiveScene3D();
 				if (scene3D != null)
 				{
 					SectionPlane sectionPlane = scene3D.RenderState.CrossSectionManager.SectionBox.CrossSectionNZ;
-					sectionPlane.SetOffsetPercent(scene3D.PartGroup, (float)arh.Value);
+					sectionPlane.SetOffsetPercent(scene3D.PartGroup.WorldBB, (float)arh.Value);
 					scene3D.CommandCenter.UpdateCSTransformerPosition(sectionPlane);
 					scene3D.RenderState.CrossSectionManager.Rebuild(scene3D.RenderState.CurrentRenderer, scene3D.PartGroup, false);
 					scene3D.InvalidateAll();
@@ -308,11 +308,11 @@ namespace Mirilix.Framework.Tabs
 		{
 			if (!app)
 			{
-				Scene3D scene3D = ᐃ();
+				Scene3D scene3D = GetActiveScene3D();
 				if (scene3D != null)
 				{
 					SectionPlane sectionPlane = scene3D.RenderState.CrossSectionManager.SectionBox.CrossSectionNY;
-					sectionPlane.SetOffsetPercent(scene3D.PartGroup, (float)ari.Value);
+					sectionPlane.SetOffsetPercent(scene3D.PartGroup.WorldBB, (float)ari.Value);
 					scene3D.CommandCenter.UpdateCSTransformerPosition(sectionPlane);
 					scene3D.RenderState.CrossSectionManager.Rebuild(scene3D.RenderState.CurrentRenderer, scene3D.PartGroup, false);
 					scene3D.InvalidateAll();
@@ -325,11 +325,11 @@ namespace Mirilix.Framework.Tabs
 		{
 			if (!app)
 			{
-				Scene3D scene3D = ᐃ();
+				Scene3D scene3D = GetActiveScene3D();
 				if (scene3D != null)
 				{
 					SectionPlane sectionPlane = scene3D.RenderState.CrossSectionManager.SectionBox.CrossSectionNX;
-					sectionPlane.SetOffsetPercent(scene3D.PartGroup, (float)arj.Value);
+					sectionPlane.SetOffsetPercent(scene3D.PartGroup.WorldBB, (float)arj.Value);
 					scene3D.CommandCenter.UpdateCSTransformerPosition(sectionPlane);
 					scene3D.RenderState.CrossSectionManager.Rebuild(scene3D.RenderState.CurrentRenderer, scene3D.PartGroup, false);
 					scene3D.InvalidateAll();
@@ -348,12 +348,12 @@ namespace Mirilix.Framework.Tabs
 			{
 				return;
 			}
-			Scene3D scene3D = ᐃ();
+			Scene3D scene3D = GetActiveScene3D();
 			if (scene3D != null)
 			{
 				DialogCrossSectionProperties dialogCrossSectionProperties = new DialogCrossSectionProperties();
 				List<SectionPlane> list = new List<SectionPlane>(6);
-				if (scene3D.RenderState.CrossSectionManager.CurrentType == CrossSectionManager.CrossSectionType.Plane)
+				if (scene3D.RenderState.CrossSectionManager.CurrentType == CrossSectionManager.CrossSectionType.SectionPlane)
 				{
 					list.Add(scene3D.RenderState.CrossSectionManager.GetSectionPlane(aps));
 				}
@@ -400,22 +400,22 @@ namespace Mirilix.Framework.Tabs
 			{
 				return;
 			}
-			Scene3D scene3D = ᐃ();
+			Scene3D scene3D = GetActiveScene3D();
 			if (scene3D != null)
 			{
 				SectionBox sectionBox = scene3D.RenderState.CrossSectionManager.SectionBox;
 				if (sectionBox != null)
 				{
-					sectionBox.ResetOffsets(scene3D.PartGroup);
+					sectionBox.ResetOffsets(scene3D.PartGroup.WorldBB);
 					// The box offsets are reset in the scene first, and then the defaults are
 					// pushed back to the spinners through Redline.Core, so the controls match the
 					// reset box.
-					Redline.Core.ᐁ(SectionPlane.CrossSectionValueID.XPower, sectionBox.OffsetPXDefault);
-					Redline.Core.ᐁ(SectionPlane.CrossSectionValueID.YPower, sectionBox.OffsetPYDefault);
-					Redline.Core.ᐁ(SectionPlane.CrossSectionValueID.ZPower, sectionBox.OffsetPZDefault);
-					Redline.Core.ᐁ(SectionPlane.CrossSectionValueID.NXPower, sectionBox.OffsetNXDefault);
-					Redline.Core.ᐁ(SectionPlane.CrossSectionValueID.NYPower, sectionBox.OffsetNYDefault);
-					Redline.Core.ᐁ(SectionPlane.CrossSectionValueID.NZPower, sectionBox.OffsetNZDefault);
+					Redline.Core.DoCrossSectionValueSet(SectionPlane.CrossSectionValueID.PositiveX, (float)sectionBox.OffsetPXDefault);
+					Redline.Core.DoCrossSectionValueSet(SectionPlane.CrossSectionValueID.PositiveY, (float)sectionBox.OffsetPYDefault);
+					Redline.Core.DoCrossSectionValueSet(SectionPlane.CrossSectionValueID.PositiveZ, (float)sectionBox.OffsetPZDefault);
+					Redline.Core.DoCrossSectionValueSet(SectionPlane.CrossSectionValueID.NegativeX, (float)sectionBox.OffsetNXDefault);
+					Redline.Core.DoCrossSectionValueSet(SectionPlane.CrossSectionValueID.NegativeY, (float)sectionBox.OffsetNYDefault);
+					Redline.Core.DoCrossSectionValueSet(SectionPlane.CrossSectionValueID.NegativeZ, (float)sectionBox.OffsetNZDefault);
 					scene3D.InvalidateAll();
 					ᐋ();
 				}

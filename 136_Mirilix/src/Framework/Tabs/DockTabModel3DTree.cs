@@ -175,7 +175,7 @@ namespace Mirilix.Framework.Tabs {
       aql.OverflowButton.DropDown.BackColor = ColorUtil.BB_COLOR_TABLE.Control;
       aql.BackColor                       = Color.Transparent;
 
-      aqc.GroupStyle           = TLView.GroupStyleEnum.Tree;
+      aqc.GroupStyle           = TLView.GroupStyleEnum.Manual;
       aqc.AllowTreeSelection   = false;
       aqc.ShowHeader           = false;
 
@@ -206,7 +206,7 @@ namespace Mirilix.Framework.Tabs {
       apw.Tick    += new EventHandler( ᐑ );
       apw.Enabled  = false;
 
-      aqk.GroupStyle           = TLView.GroupStyleEnum.Tree;
+      aqk.GroupStyle           = TLView.GroupStyleEnum.Manual;
       aqk.AllowTreeSelection   = false;
       aqk.ShowHeader           = false;
 
@@ -246,7 +246,7 @@ namespace Mirilix.Framework.Tabs {
 
       // Runs the selection handler once with the current, normally empty, selection. This puts the
       // toolbar state in step with the views tree before any user input.
-      TLView_OnSelectedNodesChanged( aqc.GetSelectedNodes() );
+      TLView_OnSelectedNodesChanged( aqc.SelectedNodes );
 
       // The edit tools stay hidden until UnlockEdit succeeds.
       aqe.Visible = false;

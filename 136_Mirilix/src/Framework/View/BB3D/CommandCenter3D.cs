@@ -1501,7 +1501,7 @@ namespace Mirilix.Framework.View.BB3D
         public void ShowSelectedModelNode(SceneNode pPart, List<SceneNode> pSelectedParts)
         {
             DockTabModel3DTree dockTabModel3DTree = Redline.Core.DockTabs["3D Model tree"] as DockTabModel3DTree;
-            dockTabModel3DTree.ShowSelectedParts(pPart, pSelectedParts);
+            dockTabModel3DTree.SelectNodesOfPart(pPart, pSelectedParts);
         }
 
         public bool ReleasePartTransformer()
