@@ -53,7 +53,7 @@ namespace Mirilix.Framework.Tabs {
     // at once.
     Redline.Core.ActiveDocumentContext.ActiveAnnotation = null;
     Redline.Core.DoPart3DSelected(part, list);
-    ᐍ();
+    UpdateAll3D();
    }
   }
 
@@ -69,7 +69,7 @@ namespace Mirilix.Framework.Tabs {
       item.Checked = a.Checked;
      }
     }
-    ᐍ();
+    UpdateAll3D();
    }
   }
 
@@ -83,19 +83,19 @@ namespace Mirilix.Framework.Tabs {
    DocumentContext activeDocumentContext = Redline.Core.ActiveDocumentContext;
    if (((activeDocumentContext != null) && (activeDocumentContext.ActiveScene3D != null)) && (activeDocumentContext.ActiveScene3D.Annotation3D == a)) {
     RebuildViews(e);
-    ᐌ();
+    RefreshViews();
    }
   }
 
   private void ᐁ(Annotation3D a, bool e) {
-   ᐋ();
+   Update();
    RefreshTree();
   }
 
   private void ᐁ(Annotation3D a, Annotation e) {
    if ((Redline.Core != null) && (e.Document == Redline.Core.ActiveDocument)) {
     RebuildViews(null);
-    ᐌ();
+    RefreshViews();
    }
   }
 
@@ -122,7 +122,7 @@ namespace Mirilix.Framework.Tabs {
     if (a is Annotation3D) {
      this.RebuildViews(null);
      this.ᐁ(true);
-     ᐌ();
+     RefreshViews();
     } else if ((a is AnnotationMarkup) && ((a as AnnotationMarkup).Annotation3D != null)) {
      this.RebuildViews(null);
     }
@@ -200,7 +200,7 @@ namespace Mirilix.Framework.Tabs {
     this.aqk.RebuildLocations(true);
     this.app = false;
     this.ClearTimers();
-    this.ᐋ();
+    this.Update();
     this.Invalidate();
    }
   }
@@ -251,7 +251,7 @@ namespace Mirilix.Framework.Tabs {
       this.aqc.SelectedNode = node;
       this.aqc.ForceNodeVisible(node, false);
      }
-     this.ᐋ();
+     this.Update();
      this.Invalidate();
     }
    }
@@ -424,12 +424,12 @@ namespace Mirilix.Framework.Tabs {
       }
      }
     }
-    ᐍ();
+    UpdateAll3D();
     this.ᐁ(false);
     break;
 
    case Keys.Delete:
-    this.ᐖ(null, null);
+    this.OnButtonDeleteClick(null, null);
     break;
    }
    base.OnKeyDown(a, e);
@@ -504,7 +504,7 @@ namespace Mirilix.Framework.Tabs {
    this.apw.Enabled = false;
    TLNode selectedNode = this.aqc.SelectedNode;
    if (selectedNode != null) {
-    this.ᐁ(selectedNode);
+    this.SetView3DAsCurrent(selectedNode);
    }
   }
 
@@ -590,7 +590,7 @@ namespace Mirilix.Framework.Tabs {
         document.TransactionEnd();
        }
        this.RebuildViews(null);
-       this.ᐌ();
+       this.RefreshViews();
        Redline.Core.RefreshDisplay();
        DockTabMarkup markup = Redline.Core.DockTabs["Markups"] as DockTabMarkup;
        if (markup != null) {
@@ -606,10 +606,10 @@ namespace Mirilix.Framework.Tabs {
   }
 
   public void DoManageViewsAction() {
-   this.ᐁ(this.aqc.SelectedNode);
+   this.SetView3DAsCurrent(this.aqc.SelectedNode);
   }
 
-  private void ᐁ(TLNode a) {
+  private void SetView3DAsCurrent(TLNode a) {
    if (Redline.Core != null) {
     DocumentContext context = Redline.Core.ActiveDocumentContext;
     Annotation3D d3d = null;

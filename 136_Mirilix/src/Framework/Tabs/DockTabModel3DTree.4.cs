@@ -56,7 +56,7 @@ namespace Mirilix.Framework.Tabs
             try
             {
                 //Prevent reentry
-                mSearching = true;
+                app = true;
 
                 DocumentContext oDocCx = (DocumentContext)Redline.Core.ActiveDocumentContext;
 
@@ -66,14 +66,14 @@ namespace Mirilix.Framework.Tabs
                 if (oDocCx != null)
                 {
                     bool bMulti = TLViewManageViews.SelectedNodes.Count > 1;
-                    TLNode oLastSelNode = m_3DTree.SelectedNode;
+                    TLNode oLastSelNode = aqc.SelectedNode;
 
                     // With a multi-selection the selection is kept as it is. With a single
                     // selection it is cleared here and set again only when a node matches the
                     // current view.
                     if (!bMulti)
                     {
-                        m_3DTree.SelectedNode = null;
+                        aqc.SelectedNode = null;
                     }
 
                     if (oDocCx.ActiveScene3D != null)
@@ -86,12 +86,12 @@ namespace Mirilix.Framework.Tabs
                     {
                         // With no annotation the stored hash is reset, so the next annotation
                         // never matches a stale value.
-                        m_nLastDocRef = -1;
+                        apd = -1;
                     }
                     else
-                    if (oAnnot3D.GetHashCode() == m_nLastDocRef)
+                    if (oAnnot3D.GetHashCode() == apd)
                     {
-                        if (!bMulti && m_3DTree.Nodes.Count > 0)
+                        if (!bMulti && aqc.Nodes.Count > 0)
                         {
                             string sCurrViewName = null;
 
@@ -107,7 +107,7 @@ namespace Mirilix.Framework.Tabs
 
                             // The loop does not break, so if several nodes match, the last match
                             // decides the selection.
-                            foreach (TLNode oNewSelNode in m_3DTree.Nodes)
+                            foreach (TLNode oNewSelNode in aqc.Nodes)
                             {
                                 // Every root node's Tag is assumed to be a View3D; a node with
                                 // another Tag would throw here.
@@ -115,15 +115,15 @@ namespace Mirilix.Framework.Tabs
                                 {
                                     if (oNewSelNode == oLastSelNode || oLastSelNode == null)
                                     {
-                                        m_3DTree.SelectedNode = oNewSelNode;
-                                        m_3DTree.ForceNodeVisible(oNewSelNode, false);
+                                        aqc.SelectedNode = oNewSelNode;
+                                        aqc.ForceNodeVisible(oNewSelNode, false);
                                     }
                                     else
                                     {
-                                        m_3DTree.SelectedNode = oLastSelNode;
+                                        aqc.SelectedNode = oLastSelNode;
 
                                         // the animation will cause 2 delayed events, 1 for setting bClear to false and 1 for clearing
-                                        if (m_AnimationTimer.Enabled)
+                                        if (apw.Enabled)
                                         {
                                             bClear = false;
                                         }
@@ -143,49 +143,49 @@ namespace Mirilix.Framework.Tabs
                 bool bCanEdit = oAnnot3D != null && oAnnot3D.Document.DocSecurityFlags.CanEdit;
 
                 {
-                    TLNode oNewSelNode = m_3DTree.SelectedNode;
+                    TLNode oNewSelNode = aqc.SelectedNode;
 
-                    m_oAddParent.Enabled = bCanEdit;
-                    m_oRebuildParentView.Enabled = oAnnot3D != null;
-                    m_oCurrentViewButton.Enabled = oNewSelNode != null && bCanEdit;
+                    aqe.Enabled = bCanEdit;
+                    aqi.Enabled = oAnnot3D != null;
+                    aqj.Enabled = oNewSelNode != null && bCanEdit;
                     // Next is enabled only when a node follows the selection. For example, with 5
                     // nodes, ChildIndex 4 disables it.
-                    m_oCurrentViewNext.Enabled = oNewSelNode != null && oNewSelNode.ChildIndex < m_3DTree.Nodes.Count - 1;
-                    m_oCurrentViewPrevious.Enabled = oNewSelNode != null && oNewSelNode.ChildIndex > 0;
-                    m_oDeleteView.Enabled = oNewSelNode != null && bCanEdit;
+                    aqh.Enabled = oNewSelNode != null && oNewSelNode.ChildIndex < aqc.Nodes.Count - 1;
+                    aqg.Enabled = oNewSelNode != null && oNewSelNode.ChildIndex > 0;
+                    aqf.Enabled = oNewSelNode != null && bCanEdit;
                     m_oSlider.Enabled = oAnnot3D != null;
 
-                    m_oNavigateMode.Enabled = oAnnot3D != null;
-                    m_oAnimationPlay.Enabled = oAnnot3D != null;
-                    m_oProjection.Enabled = oAnnot3D != null;
+                    apf.Enabled = oAnnot3D != null;
+                    apg.Enabled = oAnnot3D != null;
+                    aph.Enabled = oAnnot3D != null;
 
-                    m_oRenderingMode.Enabled = oAnnot3D != null;
-                    m_oLightingMode.Enabled = oAnnot3D != null;
-                    m_oViewOptions.Enabled = oAnnot3D != null;
-                    m_oCrossSection.Enabled = oAnnot3D != null;
-                    m_oTransform.Enabled = oAnnot3D != null;
+                    api.Enabled = oAnnot3D != null;
+                    apj.Enabled = oAnnot3D != null;
+                    ape.Enabled = oAnnot3D != null;
+                    apl.Enabled = oAnnot3D != null;
+                    apm.Enabled = oAnnot3D != null;
 
                     // The cross-section state is read only when a current view exists. Otherwise
                     // both section objects are null and the final else branch resets every section
                     // control.
                     bool bCurrentView = oScene3D != null && oScene3D.RenderState.CurrentView != null;
                     SectionBox oSectionBox = bCurrentView ? oScene3D.RenderState.CrossSectionManager.SectionBox : null;
-                    SectionPlane oSectionPlane = bCurrentView ? oScene3D.RenderState.CrossSectionManager.GetSectionPlane(m_nSectionPlaneIndex) : null;
+                    SectionPlane oSectionPlane = bCurrentView ? oScene3D.RenderState.CrossSectionManager.GetSectionPlane(aps) : null;
 
                     // The box panel is shown only when the box type is active, a box exists and
                     // cross sections are enabled. The plane panel needs the plane type and an
-                    // enabled plane at m_nSectionPlaneIndex.
-                    if (bCurrentView && oScene3D.RenderState.CrossSectionManager.CurrentType == CrossSectionManager.CrossSectionType.CrossBox
+                    // enabled plane at aps.
+                    if (bCurrentView && oScene3D.RenderState.CrossSectionManager.CurrentType == CrossSectionManager.CrossSectionType.SectionBox
                         && oSectionBox != null && oScene3D.RenderState.CrossSectionManager.IsCrossSectionEnabled)
                     {
-                        m_oControlCrossSectionArea.Visible = false;
-                        m_oControlCrossSectionBox.Visible = true;
-                        m_oSliderBoxPXPlane.Value = (decimal)oSectionBox.GetPXOffsetPercent(oScene3D.PartGroup);
-                        m_oSliderBoxNXPlane.Value = (decimal)oSectionBox.GetNXOffsetPercent(oScene3D.PartGroup);
-                        m_oSliderBoxPYPlane.Value = (decimal)oSectionBox.GetPYOffsetPercent(oScene3D.PartGroup);
-                        m_oSliderBoxNYPlane.Value = (decimal)oSectionBox.GetNYOffsetPercent(oScene3D.PartGroup);
-                        m_oSliderBoxPZPlane.Value = (decimal)oSectionBox.GetPZOffsetPercent(oScene3D.PartGroup);
-                        m_oSliderBoxNZPlane.Value = (decimal)oSectionBox.GetNZOffsetPercent(oScene3D.PartGroup);
+                        aqn.Visible = false;
+                        arb.Visible = true;
+                        arg.Value = (decimal)oSectionBox.GetPXOffsetPercent(oScene3D.PartGroup);
+                        arj.Value = (decimal)oSectionBox.GetNXOffsetPercent(oScene3D.PartGroup);
+                        arf.Value = (decimal)oSectionBox.GetPYOffsetPercent(oScene3D.PartGroup);
+                        ari.Value = (decimal)oSectionBox.GetNYOffsetPercent(oScene3D.PartGroup);
+                        are.Value = (decimal)oSectionBox.GetPZOffsetPercent(oScene3D.PartGroup);
+                        arh.Value = (decimal)oSectionBox.GetNZOffsetPercent(oScene3D.PartGroup);
 
                         //Editing Controls
                         m_oBoxAlignYawRotationControl.Enabled = true;
@@ -202,56 +202,56 @@ namespace Mirilix.Framework.Tabs
                         m_oBoxAlignScaleZControl.Enabled = true;
 
                         // Slider
-                        m_oSliderBoxPXPlane.Enabled = true;
-                        m_oSliderBoxNXPlane.Enabled = true;
-                        m_oSliderBoxPYPlane.Enabled = true;
-                        m_oSliderBoxNYPlane.Enabled = true;
-                        m_oSliderBoxPZPlane.Enabled = true;
-                        m_oSliderBoxNZPlane.Enabled = true;
-                        m_oBoxAlignResetButton.Enabled = true;
+                        arg.Enabled = true;
+                        arj.Enabled = true;
+                        arf.Enabled = true;
+                        ari.Enabled = true;
+                        are.Enabled = true;
+                        arh.Enabled = true;
+                        arw.Enabled = true;
                         m_oBoxAlignDefaultButton.Enabled = true;
                     }
                     else if (bCurrentView && oScene3D.RenderState.CrossSectionManager.CurrentType == CrossSectionManager.CrossSectionType.SectionPlane
                         && oSectionPlane != null && oSectionPlane.Enabled)
                     {
-                        m_oControlCrossSectionArea.Visible = true;
-                        m_oControlCrossSectionBox.Visible = false;
+                        aqn.Visible = true;
+                        arb.Visible = false;
 
-                        m_oAlignmentCombobox.SelectedIndex = (int)oSectionPlane.GetAlignmentPlane();
-                        m_oSliderOffset.Value = (decimal)oSectionPlane.GetOffsetPercent(oScene3D.PartGroup);
-                        m_oSliderTilt1.Value = (decimal)oSectionPlane.GetTilt1();
-                        m_oSliderTilt2.Value = (decimal)oSectionPlane.GetTilt2();
-                        m_oLabelSliderTilt1.Text = oSectionPlane.GetTiltLabel1();
-                        m_oLabelSliderTilt2.Text = oSectionPlane.GetTiltLabel2();
+                        aqr.SelectedIndex = (int)oSectionPlane.GetAlignmentPlane();
+                        aqq.Value = (decimal)oSectionPlane.GetOffsetPercent(oScene3D.PartGroup);
+                        aqp.Value = (decimal)oSectionPlane.GetTilt1();
+                        aqo.Value = (decimal)oSectionPlane.GetTilt2();
+                        aqt.Text = oSectionPlane.GetTiltLabel1();
+                        aqs.Text = oSectionPlane.GetTiltLabel2();
 
                         // Update the control states
-                        m_oLabelAlignment.Enabled = true;
-                        m_oLabelSliderOffset.Enabled = true;
-                        m_oLabelSliderTilt1.Enabled = true;
-                        m_oLabelSliderTilt2.Enabled = true;
-                        m_oLabelOffset.Enabled = true;
-                        m_oLabelTilt1.Enabled = true;
-                        m_oLabelTilt2.Enabled = true;
-                        m_oAlignmentCombobox.Enabled = true;
-                        m_oSliderOffset.Enabled = true;
-                        m_oSliderTilt1.Enabled = true;
-                        m_oSliderTilt2.Enabled = true;
-                        m_oButtonResetAlignment.Enabled = true;
+                        aqv.Enabled = true;
+                        aqz.Enabled = true;
+                        aqt.Enabled = true;
+                        aqs.Enabled = true;
+                        aqu.Enabled = true;
+                        aqy.Enabled = true;
+                        aqx.Enabled = true;
+                        aqr.Enabled = true;
+                        aqq.Enabled = true;
+                        aqp.Enabled = true;
+                        aqo.Enabled = true;
+                        arx.Enabled = true;
                         m_oButtonDefaultAlginment.Enabled = true;
                     }
                     else
                     {
-                        m_oControlCrossSectionArea.Visible = true;
-                        m_oControlCrossSectionBox.Visible = false;
+                        aqn.Visible = true;
+                        arb.Visible = false;
 
                         // 100 appears to be the fully open value for each box face slider,
                         // matching the percent getters above; disabled sliders are parked there.
-                        m_oSliderBoxPXPlane.Value = 100;
-                        m_oSliderBoxNXPlane.Value = 100;
-                        m_oSliderBoxPYPlane.Value = 100;
-                        m_oSliderBoxNYPlane.Value = 100;
-                        m_oSliderBoxPZPlane.Value = 100;
-                        m_oSliderBoxNZPlane.Value = 100;
+                        arg.Value = 100;
+                        arj.Value = 100;
+                        arf.Value = 100;
+                        ari.Value = 100;
+                        are.Value = 100;
+                        arh.Value = 100;
 
                         //Editing Controls
                         m_oBoxAlignYawRotationControl.Enabled = false;
@@ -268,49 +268,49 @@ namespace Mirilix.Framework.Tabs
                         m_oBoxAlignScaleZControl.Enabled = false;
 
                         // Slider
-                        m_oSliderBoxPXPlane.Enabled = false;
-                        m_oSliderBoxNXPlane.Enabled = false;
-                        m_oSliderBoxPYPlane.Enabled = false;
-                        m_oSliderBoxNYPlane.Enabled = false;
-                        m_oSliderBoxPZPlane.Enabled = false;
-                        m_oSliderBoxNZPlane.Enabled = false;
-                        m_oBoxAlignResetButton.Enabled = false;
+                        arg.Enabled = false;
+                        arj.Enabled = false;
+                        arf.Enabled = false;
+                        ari.Enabled = false;
+                        are.Enabled = false;
+                        arh.Enabled = false;
+                        arw.Enabled = false;
                         m_oBoxAlignDefaultButton.Enabled = false;
 
                         // An index of -1 leaves the alignment combo box with no selection while
                         // the plane controls are disabled.
-                        m_oAlignmentCombobox.SelectedIndex = -1;
-                        m_oSliderOffset.Value = 0;
-                        m_oSliderTilt1.Value = 0;
-                        m_oSliderTilt2.Value = 0;
+                        aqr.SelectedIndex = -1;
+                        aqq.Value = 0;
+                        aqp.Value = 0;
+                        aqo.Value = 0;
 
                         // Update the control states
-                        m_oLabelAlignment.Enabled = false;
-                        m_oLabelSliderOffset.Enabled = false;
-                        m_oLabelSliderTilt1.Enabled = false;
-                        m_oLabelSliderTilt2.Enabled = false;
-                        m_oLabelOffset.Enabled = false;
-                        m_oLabelTilt1.Enabled = false;
-                        m_oLabelTilt2.Enabled = false;
-                        m_oAlignmentCombobox.Enabled = false;
-                        m_oSliderOffset.Enabled = false;
-                        m_oSliderTilt1.Enabled = false;
-                        m_oSliderTilt2.Enabled = false;
-                        m_oButtonResetAlignment.Enabled = false;
+                        aqv.Enabled = false;
+                        aqz.Enabled = false;
+                        aqt.Enabled = false;
+                        aqs.Enabled = false;
+                        aqu.Enabled = false;
+                        aqy.Enabled = false;
+                        aqx.Enabled = false;
+                        aqr.Enabled = false;
+                        aqq.Enabled = false;
+                        aqp.Enabled = false;
+                        aqo.Enabled = false;
+                        arx.Enabled = false;
                         m_oButtonDefaultAlginment.Enabled = false;
                     }
 
                     if (oScene3D != null)
                     {
-                        foreach (ToolStripMenuItem oChoice in m_oNavigateMode.DropDownItems)
+                        foreach (ToolStripMenuItem oChoice in apf.DropDownItems)
                         {
                             // This is an assignment, not a comparison. Each item's check state is
                             // set, and the item that matches also supplies the button's image and
                             // text.
                             if (oChoice.Checked = (oScene3D.BB3DNavigate == (Annotation3D.BB3DNavigateType)oChoice.Tag))
                             {
-                                m_oNavigateMode.Image = oChoice.Image;
-                                m_oNavigateMode.Text = oChoice.Text;
+                                apf.Image = oChoice.Image;
+                                apf.Text = oChoice.Text;
                             }
                         }
                         
@@ -319,7 +319,7 @@ namespace Mirilix.Framework.Tabs
                             string sAnimationRunningName = oScene3D.AnimationEngine.RunningName;
                             ToolStripMenuItem oState = null;
                             
-                            foreach (ToolStripItem oItem in m_oAnimationPlay.DropDownItems)
+                            foreach (ToolStripItem oItem in apg.DropDownItems)
                             {
                                 oState = oItem as ToolStripMenuItem;
                                
@@ -333,11 +333,11 @@ namespace Mirilix.Framework.Tabs
 
                             if(sAnimationRunningName == null)
                             {
-                                m_oAnimationPlay.Image = Mirilix.Properties.Resources.play;
+                                apg.Image = Mirilix.Properties.Resources.play;
                             }
                             else
                             {
-                                m_oAnimationPlay.Image = Mirilix.Properties.Resources.pause;
+                                apg.Image = Mirilix.Properties.Resources.pause;
                             }
 
                             // This acts on the last menu item in the drop-down, not on every item.
@@ -352,18 +352,18 @@ namespace Mirilix.Framework.Tabs
                             // image unchanged.
                             switch(oScene3D.RenderState.Projection.Type)
                             {
-                                case Projection3D.ProjectionTypeEnum.PERSPECTIVE:
-                                    m_oProjection.Text = SR.StrSwitchToOrthogonal;
-                                    m_oProjection.Image = Mirilix.Properties.Resources._3d_perspective;
+                                case Projection3D.ProjectionTypeEnum.Perspective:
+                                    aph.Text = SR.StrSwitchToOrthogonal;
+                                    aph.Image = Mirilix.Properties.Resources._3d_perspective;
                                     break;
 
-                                case Projection3D.ProjectionTypeEnum.ORTHOGONAL:
-                                    m_oProjection.Text = SR.StrSwitchToPerspective;
-                                    m_oProjection.Image = Mirilix.Properties.Resources._3d_isometric;
+                                case Projection3D.ProjectionTypeEnum.Orthographic:
+                                    aph.Text = SR.StrSwitchToPerspective;
+                                    aph.Image = Mirilix.Properties.Resources._3d_isometric;
                                     break;
                             }
 
-                            foreach (ToolStripItem oItem in m_oRenderingMode.DropDownItems)
+                            foreach (ToolStripItem oItem in api.DropDownItems)
                             {
                                 if (oItem is ToolStripMenuItem)
                                 {
@@ -376,7 +376,7 @@ namespace Mirilix.Framework.Tabs
                             int nIndex = -1;
 
                             //Set Lighting Items
-                            foreach (ToolStripItem oItem in m_oLightingMode.DropDownItems)
+                            foreach (ToolStripItem oItem in apj.DropDownItems)
                             {
                                 nIndex++;
 
@@ -394,8 +394,8 @@ namespace Mirilix.Framework.Tabs
                         }
 
                         // Show markup indicators
-                        m_oSelectedShowMarkupIndicatorsToolStripMenuItem.Checked = APreferences.Keg.Annotation3DShowMarkupIndicators;
-                        m_oViewOptions.Invalidate();
+                        apn.Checked = APreferences.Keg.Annotation3DShowMarkupIndicators;
+                        ape.Invalidate();
 
                         // Show/Hide border
                         bool bShowSectionBox = (oScene3D.CrossSectionEnabled);
@@ -404,37 +404,37 @@ namespace Mirilix.Framework.Tabs
                         {
                             // Both handlers are removed before one is added, so repeated updates
                             // never stack handlers or leave the wrong toggle attached.
-                            m_oCrossSection.ButtonClick -= SectionPlaneToggleButtonClicked;
-                            m_oCrossSection.ButtonClick -= SectionBoxToggleButtonClicked;
+                            apl.ButtonClick -= enableCuttingPlane_Click;
+                            apl.ButtonClick -= enableSectionBox_Click;
 
                             if (oScene3D.RenderState.CrossSectionManager.CurrentType == CrossSectionManager.CrossSectionType.SectionPlane)
                             {
-                                m_oCrossSection.Text = bShowSectionBox ? SR.StrHideCrossSection : SR.StrShowCrossSection;
-                                m_oCrossSection.Image = bShowSectionBox ? Resources._3d_cross_section_show : Resources._3d_cross_section_hide;
+                                apl.Text = bShowSectionBox ? SR.StrHideCrossSection : SR.StrShowCrossSection;
+                                apl.Image = bShowSectionBox ? Resources._3d_cross_section_show : Resources._3d_cross_section_hide;
 
                                 // Drop-down item 0 belongs to the plane and item 1 to the box. The
                                 // item for the active type mirrors the button, while the other
                                 // offers to switch.
-                                m_oCrossSection.DropDownItems[0].Text = m_oCrossSection.Text;
-                                m_oCrossSection.DropDownItems[0].Image = bShowSectionBox ? Resources._3d_cross_section_hide : Resources._3d_cross_section_show;
+                                apl.DropDownItems[0].Text = apl.Text;
+                                apl.DropDownItems[0].Image = bShowSectionBox ? Resources._3d_cross_section_hide : Resources._3d_cross_section_show;
 
-                                m_oCrossSection.DropDownItems[1].Text = SR.StrShowSectionBox;
-                                m_oCrossSection.DropDownItems[1].Image = Resources._3d_selection_box_off;
+                                apl.DropDownItems[1].Text = SR.StrShowSectionBox;
+                                apl.DropDownItems[1].Image = Resources._3d_selection_box_off;
 
-                                m_oCrossSection.ButtonClick += SectionPlaneToggleButtonClicked;
+                                apl.ButtonClick += enableCuttingPlane_Click;
                             }
                             else
                             {
-                                m_oCrossSection.Text = bShowSectionBox ? SR.StrHideSectionBox : SR.StrShowSectionBox;
-                                m_oCrossSection.Image = bShowSectionBox ? Resources._3d_selection_box_off : Resources._3d_selection_box_on;
+                                apl.Text = bShowSectionBox ? SR.StrHideSectionBox : SR.StrShowSectionBox;
+                                apl.Image = bShowSectionBox ? Resources._3d_selection_box_off : Resources._3d_selection_box_on;
 
-                                m_oCrossSection.DropDownItems[0].Text = SR.StrShowCrossSection;
-                                m_oCrossSection.DropDownItems[0].Image = Resources._3d_cross_section_show;
+                                apl.DropDownItems[0].Text = SR.StrShowCrossSection;
+                                apl.DropDownItems[0].Image = Resources._3d_cross_section_show;
 
-                                m_oCrossSection.DropDownItems[1].Text = m_oCrossSection.Text;
-                                m_oCrossSection.DropDownItems[1].Image = bShowSectionBox ? Resources._3d_selection_box_on : Resources._3d_selection_box_off;
+                                apl.DropDownItems[1].Text = apl.Text;
+                                apl.DropDownItems[1].Image = bShowSectionBox ? Resources._3d_selection_box_on : Resources._3d_selection_box_off;
 
-                                m_oCrossSection.ButtonClick += SectionBoxToggleButtonClicked;
+                                apl.ButtonClick += enableSectionBox_Click;
                             }
                         }
 
@@ -442,11 +442,11 @@ namespace Mirilix.Framework.Tabs
                         // shows the "off" image.
                         if (oScene3D.CommandCenter.TransformerEnabled)
                         {
-                            m_oTransform.Image = Resources._3d_transformer_off;
+                            apm.Image = Resources._3d_transformer_off;
                         }
                         else
                         {
-                            m_oTransform.Image = Resources._3d_transformer_on;
+                            apm.Image = Resources._3d_transformer_on;
                         }
                     }
 
@@ -461,7 +461,7 @@ namespace Mirilix.Framework.Tabs
             }
             finally
             {
-                mSearching = false;
+                app = false;
 
                 if (bClear)
                 {
@@ -511,7 +511,7 @@ namespace Mirilix.Framework.Tabs
                     {
                         try
                         {
-                            oAnnot3D.Document.TransactionStart(Resources.StrAdd3DView, DocTransRebuildEnum.NONE, oDocCx.GetPagePosition(oDocCx.ActivePageIndex));
+                            oAnnot3D.Document.TransactionStart(Resources.StrAdd3DView, DocTransRebuildEnum.none, oDocCx.GetPagePosition(oDocCx.ActivePageIndex));
 
                             oAnnot3D.AddNewView3D(oDialogView.GetView3D(true), false);
 
@@ -540,7 +540,7 @@ namespace Mirilix.Framework.Tabs
 
                 if (oAnnot3D != null && oAnnot3D.Document.DocSecurityFlags.CanEdit)
                 {
-                    TLNode oSelNode = m_3DTree.SelectedNode;
+                    TLNode oSelNode = aqc.SelectedNode;
 
                     if (oSelNode != null && oSelNode.Tag is View3D)
                     {
@@ -564,7 +564,7 @@ namespace Mirilix.Framework.Tabs
 
                 if (oAnnot3D != null && oScene3D != null && oAnnot3D.Document.DocSecurityFlags.CanEdit)
                 {
-                    TLNode oSelNode = m_3DTree.SelectedNode;
+                    TLNode oSelNode = aqc.SelectedNode;
 
                     if (oSelNode != null && oSelNode.Tag is View3D)
                     {
@@ -592,7 +592,7 @@ namespace Mirilix.Framework.Tabs
                             {
                                 try
                                 {
-                                    oAnnot3D.Document.TransactionStart(Resources.StrAdd3DView, DocTransRebuildEnum.NONE, oDocCx.GetPagePosition(oDocCx.ActivePageIndex));
+                                    oAnnot3D.Document.TransactionStart(Resources.StrAdd3DView, DocTransRebuildEnum.none, oDocCx.GetPagePosition(oDocCx.ActivePageIndex));
 
                                     bViewAdded = oAnnot3D.EditView3D(oView);
 
@@ -625,7 +625,7 @@ namespace Mirilix.Framework.Tabs
                         case DialogResult.Yes:
                             try
                             {
-                                oAnnot3D.Document.TransactionStart(Resources.StrAdd3DView, DocTransRebuildEnum.NONE, oDocCx.GetPagePosition(oDocCx.ActivePageIndex));
+                                oAnnot3D.Document.TransactionStart(Resources.StrAdd3DView, DocTransRebuildEnum.none, oDocCx.GetPagePosition(oDocCx.ActivePageIndex));
 
                                 oAnnot3D.AddNewView3D(oDialogView.GetView3D(true), false);
 
@@ -668,7 +668,7 @@ namespace Mirilix.Framework.Tabs
 
                 if (oAnnot3D != null && oBB3DCNTRL != null && oAnnot3D.Document.DocSecurityFlags.CanEdit)
                 {
-                    List<TLNode> oSelNodes = m_3DTree.SelectedNodes;
+                    List<TLNode> oSelNodes = aqc.SelectedNodes;
 
                     if (oSelNodes != null && oSelNodes.Count > 0)
                     {
@@ -712,7 +712,7 @@ namespace Mirilix.Framework.Tabs
                             {
                                 try
                                 {
-                                    oAnnot3D.Document.TransactionStart(SR.StrDelete3DView, DocTransRebuildEnum.NONE, oDocCx.GetPagePosition(oDocCx.ActivePageIndex));
+                                    oAnnot3D.Document.TransactionStart(SR.StrDelete3DView, DocTransRebuildEnum.none, oDocCx.GetPagePosition(oDocCx.ActivePageIndex));
 
                                     // All deletions share one transaction, so a failure part way
                                     // through cancels the whole batch.
@@ -759,7 +759,7 @@ namespace Mirilix.Framework.Tabs
 
                 if (oAnnot3D != null && oAnnot3D.Document.DocSecurityFlags.CanEdit)
                 {
-                    TLNode oSelNode = m_3DTree.SelectedNode;
+                    TLNode oSelNode = aqc.SelectedNode;
 
                     if (oSelNode != null && oSelNode.ChildIndex >= 0)
                     {
@@ -790,7 +790,7 @@ namespace Mirilix.Framework.Tabs
 
                             Scene3D oScene3D = GetActiveScene3D();
                             Mirilix.Framework.View.BB3DControl
-                                            oBB = GetActiveBB3D();
+                                            oBB = GetActive3DControl();
 
                             if (oScene3D != null)
                             {
@@ -808,7 +808,7 @@ namespace Mirilix.Framework.Tabs
 
                             // The preview is taken before the transaction starts. If no scene is
                             // active, the bitmap stays null when it is wrapped.
-                            oAnnot3D.Document.TransactionStart(SR.StrSetDefault3DView, DocTransRebuildEnum.NONE, null);
+                            oAnnot3D.Document.TransactionStart(SR.StrSetDefault3DView, DocTransRebuildEnum.none, null);
 
                             oAnnot3D.SetAsDefaultView(oView.InternalName, new PDFBitmapGDI(oBitMap, 1f));
 
@@ -833,23 +833,23 @@ namespace Mirilix.Framework.Tabs
 
         void OnButtonPreviousClick(object sender, EventArgs e)
         {
-            TLNode oSelNode = m_3DTree.SelectedNode;
+            TLNode oSelNode = aqc.SelectedNode;
 
             if (oSelNode != null && oSelNode.ChildIndex > 0)
             {
                 // The assignment moves the tree selection first, then makes the newly selected
                 // node's view current.
-                SetView3DAsCurrent(m_3DTree.SelectedNode = m_3DTree.Nodes[oSelNode.ChildIndex - 1]);
+                SetView3DAsCurrent(aqc.SelectedNode = aqc.Nodes[oSelNode.ChildIndex - 1]);
             }
         }
 
         void OnButtonNextClick(object sender, EventArgs e)
         {
-            TLNode oSelNode = m_3DTree.SelectedNode;
+            TLNode oSelNode = aqc.SelectedNode;
 
-            if (oSelNode != null && oSelNode.ChildIndex < m_3DTree.Nodes.Count - 1)
+            if (oSelNode != null && oSelNode.ChildIndex < aqc.Nodes.Count - 1)
             {
-                SetView3DAsCurrent(m_3DTree.SelectedNode = m_3DTree.Nodes[oSelNode.ChildIndex + 1]);
+                SetView3DAsCurrent(aqc.SelectedNode = aqc.Nodes[oSelNode.ChildIndex + 1]);
             }
         }
 
@@ -858,7 +858,7 @@ namespace Mirilix.Framework.Tabs
         /// </summary>
         void OnButtonDeactivateClick(object sender, EventArgs e)
         {
-            m_3DTree.SelectedNode = null;
+            aqc.SelectedNode = null;
             SetView3DAsCurrent(null );
         }
 
@@ -869,16 +869,16 @@ namespace Mirilix.Framework.Tabs
         #region Component Tree Functions
 
         /// <summary>
-        /// mSearching blocks reentry from control events raised while the 3D control is
+        /// app blocks reentry from control events raised while the 3D control is
         /// invalidating. The finally block makes sure the flag is reset.
         /// </summary>
         void UpdateAll3D()
         {
-            if (!mSearching)
+            if (!app)
             {
                 try
                 {
-                    mSearching = true;
+                    app = true;
 
                     DocumentContext oDocCx = (DocumentContext)Redline.Core.ActiveDocumentContext;
 
@@ -892,7 +892,7 @@ namespace Mirilix.Framework.Tabs
                 }
                 finally
                 {
-                    mSearching = false;
+                    app = false;
                 }
             }
         }
@@ -903,7 +903,7 @@ namespace Mirilix.Framework.Tabs
         /// </summary>
         public void PartsShowAll(bool pShow)
         {
-            List<TLNode> oRootNodes = m_ComponentTree.Nodes;
+            List<TLNode> oRootNodes = aqk.Nodes;
 
             if (oRootNodes != null && oRootNodes.Count > 0)
             {

@@ -37,8 +37,8 @@ namespace Mirilix.Framework.Tabs
 					}
 				}
 			}
-			Redraw();
-			TreeRefresh(fitParent: false);
+			UpdateAll3D();
+			RefreshTree();
 		}
 
 		private void PartsIsolateSelected(bool showAll)
@@ -59,8 +59,8 @@ namespace Mirilix.Framework.Tabs
 					FindSubItemAndSetChecked(item2, showAll);
 				}
 			}
-			Redraw();
-			TreeRefresh(fitParent: false);
+			UpdateAll3D();
+			RefreshTree();
 		}
 
 		private void FindSubItemAndSetChecked(TLNode root, bool pCheck)
@@ -98,8 +98,8 @@ namespace Mirilix.Framework.Tabs
 					}
 				}
 			}
-			Redraw();
-			TreeRefresh(fitParent: false);
+			UpdateAll3D();
+			RefreshTree();
 		}
 
 		private void PartsSetTransparent(bool setTransparent)
@@ -123,8 +123,8 @@ namespace Mirilix.Framework.Tabs
 					}
 				}
 			}
-			Redraw();
-			TreeRefresh(fitParent: false);
+			UpdateAll3D();
+			RefreshTree();
 		}
 
 		private void PartSetRenderMode(RenderMode3D.RenderModeEnum renderMode)
@@ -141,8 +141,8 @@ namespace Mirilix.Framework.Tabs
 					}
 				}
 			}
-			Redraw();
-			TreeRefresh(fitParent: false);
+			UpdateAll3D();
+			RefreshTree();
 		}
 
 		private ToolStripMenuItem CreateRenderModeMenuItem(string pText, RenderMode3D.RenderModeEnum pRenderMode, HashSet<RenderMode3D.RenderModeEnum> pSetRenderModes)
@@ -317,7 +317,7 @@ namespace Mirilix.Framework.Tabs
 		{
 			// Resets the parts the scene's PartGroup reports as selected, which may differ from
 			// the tree's selection.
-			Scene3D fw3d = GetW3D();
+			Scene3D fw3d = GetActiveScene3D();
 			if (fw3d != null)
 			{
 				fw3d.ResetParts(fw3d.PartGroup.GetSelectedParts());
@@ -326,7 +326,7 @@ namespace Mirilix.Framework.Tabs
 
 		private void FrontMenu_Click(object s, EventArgs e)
 		{
-			BB3DControl f3D = GetF3D();
+			BB3DControl f3D = GetActive3DControl();
 			if (f3D != null)
 			{
 				f3D.ViewFront();
@@ -367,7 +367,7 @@ namespace Mirilix.Framework.Tabs
 
 		private void FitMenu_Click(object s, EventArgs e)
 		{
-			Scene3D fw3d = GetW3D();
+			Scene3D fw3d = GetActiveScene3D();
 			List<TLNode> selectedNodes = aqk.SelectedNodes;
 			if (selectedNodes == null || selectedNodes.Count == 0 || fw3d == null)
 			{
@@ -388,7 +388,7 @@ namespace Mirilix.Framework.Tabs
 
 		private void CenterMenu_Click(object s, EventArgs e)
 		{
-			Scene3D fw3d = GetW3D();
+			Scene3D fw3d = GetActiveScene3D();
 			List<TLNode> selectedNodes = aqk.SelectedNodes;
 			if (selectedNodes == null || selectedNodes.Count == 0 || fw3d == null)
 			{
@@ -407,7 +407,7 @@ namespace Mirilix.Framework.Tabs
 
 		private void CenterPointMenu_Click(object s, EventArgs e)
 		{
-			Scene3D fw3d = GetW3D();
+			Scene3D fw3d = GetActiveScene3D();
 			List<TLNode> selectedNodes = aqk.SelectedNodes;
 			if (selectedNodes != null && selectedNodes.Count != 0 && fw3d != null)
 			{
@@ -417,7 +417,7 @@ namespace Mirilix.Framework.Tabs
 
 		private void CopyMenu_Click(object s, EventArgs e)
 		{
-			Scene3D fw3d = GetW3D();
+			Scene3D fw3d = GetActiveScene3D();
 			List<TLNode> selectedNodes = aqk.SelectedNodes;
 			if (selectedNodes == null || selectedNodes.Count == 0 || fw3d == null)
 			{
@@ -438,7 +438,7 @@ namespace Mirilix.Framework.Tabs
 
 		private void CopyIsolateSelectedCollapse_Click(object s, EventArgs e)
 		{
-			Scene3D fw3d = GetW3D();
+			Scene3D fw3d = GetActiveScene3D();
 			List<TLNode> selectedNodes = aqk.SelectedNodes;
 			if (selectedNodes == null || selectedNodes.Count == 0 || fw3d == null)
 			{
@@ -457,7 +457,7 @@ namespace Mirilix.Framework.Tabs
 
 		private void CopyShowCollapse_Click(object s, EventArgs e)
 		{
-			Scene3D fw3d = GetW3D();
+			Scene3D fw3d = GetActiveScene3D();
 			List<TLNode> selectedNodes = aqk.SelectedNodes;
 			if (selectedNodes == null || selectedNodes.Count == 0 || fw3d == null)
 			{
@@ -476,7 +476,7 @@ namespace Mirilix.Framework.Tabs
 
 		private void CopyHideCollapse_Click(object s, EventArgs e)
 		{
-			Scene3D fw3d = GetW3D();
+			Scene3D fw3d = GetActiveScene3D();
 			List<TLNode> selectedNodes = aqk.SelectedNodes;
 			if (selectedNodes == null || selectedNodes.Count == 0 || fw3d == null)
 			{
@@ -495,7 +495,7 @@ namespace Mirilix.Framework.Tabs
 
 		private void ResetView_Click(object s, EventArgs e)
 		{
-			BB3DControl f3D = GetF3D();
+			BB3DControl f3D = GetActive3DControl();
 			f3D.RestoreInitialView();
 			f3D.Invalidate();
 		}

@@ -25,7 +25,7 @@ namespace Mirilix.Framework.Tabs
             dialog.OnProgressProcess += CopyViewsProcess;
             dialog.ShowDialog();
 
-            BB3DControl displayControl = GetBB3DControl();
+            BB3DControl displayControl = GetActive3DControl();
             // apy and apz stay null when no scene was available, in which case nothing is copied.
             if (null != displayControl && apz != null && apy != null)
             {
@@ -44,7 +44,7 @@ namespace Mirilix.Framework.Tabs
 
         private void CopyViewsProcess(DialogProgress dialog)
         {
-            var scene = GetScene3D();
+            var scene = GetActiveScene3D();
             if (null != scene)
             {
                 // Build the hidden View3D first.

@@ -39,9 +39,9 @@ namespace Mirilix.Framework.Tabs
 			APreferences.Keg.Annotation3DShowMarkupIndicators = !APreferences.Keg.Annotation3DShowMarkupIndicators;
 			// After the markup indicator preference is flipped, these three calls run in this
 			// fixed order.
-			ᐌ();
-			ᐍ();
-			ᐋ();
+			RefreshViews();
+			UpdateAll3D();
+			Update();
 		}
 
 		private void OnAlignmentChanged(object a, EventArgs e)
@@ -58,9 +58,9 @@ namespace Mirilix.Framework.Tabs
 					// aqr must match the enum order.
 					sectionPlane.SetAlignmentPlane((SectionPlane.PlaneAlignment)aqr.SelectedIndex, scene3D.PartGroup.WorldBB.Center);
 					scene3D.InvalidateAll();
-					ᐋ();
+					Update();
 				}
-				ᐋ();
+				Update();
 			}
 		}
 
@@ -155,7 +155,7 @@ namespace Mirilix.Framework.Tabs
 		public void SetCurrentCrossSectionIndex(int pIndex)
 		{
 			aps = pIndex;
-			ᐋ();
+			Update();
 		}
 
 		public void SetCrossSectionTilt1(float pDegree)
@@ -194,7 +194,7 @@ namespace Mirilix.Framework.Tabs
 					{
 						sectionPlane.SetOffsetPercent(scene3D.PartGroup.WorldBB, (float)aqq.Value);
 						scene3D.InvalidateAll();
-						ᐋ();
+						Update();
 					}
 				}
 			}
@@ -213,7 +213,7 @@ namespace Mirilix.Framework.Tabs
 					sectionPlane.SetTilt1((float)aqp.Value);
 					scene3D.CommandCenter.UpdateCSTransformerPosition(sectionPlane);
 					scene3D.InvalidateAll();
-					ᐋ();
+					Update();
 				}
 			}
 		}
@@ -229,7 +229,7 @@ namespace Mirilix.Framework.Tabs
 					sectionPlane.SetTilt2((float)aqo.Value);
 					scene3D.CommandCenter.UpdateCSTransformerPosition(sectionPlane);
 					scene3D.InvalidateAll();
-					ᐋ();
+					Update();
 				}
 			}
 		}
@@ -248,7 +248,7 @@ namespace Mirilix.Framework.Tabs
 					// rebuilt after the offset changes; the single-plane handlers skip this step.
 					scene3D.RenderState.CrossSectionManager.Rebuild(scene3D.RenderState.CurrentRenderer, scene3D.PartGroup, false);
 					scene3D.InvalidateAll();
-					ᐋ();
+					Update();
 				}
 			}
 		}
@@ -265,7 +265,7 @@ namespace Mirilix.Framework.Tabs
 					scene3D.CommandCenter.UpdateCSTransformerPosition(sectionPlane);
 					scene3D.RenderState.CrossSectionManager.Rebuild(scene3D.RenderState.CurrentRenderer, scene3D.PartGroup, false);
 					scene3D.InvalidateAll();
-					ᐋ();
+					Update();
 				}
 			}
 		}
@@ -282,7 +282,7 @@ namespace Mirilix.Framework.Tabs
 					scene3D.CommandCenter.UpdateCSTransformerPosition(sectionPlane);
 					scene3D.RenderState.CrossSectionManager.Rebuild(scene3D.RenderState.CurrentRenderer, scene3D.PartGroup, false);
 					scene3D.InvalidateAll();
-					ᐋ();
+					Update();
 				}
 			}
 		}
@@ -299,7 +299,7 @@ namespace Mirilix.Framework.Tabs
 					scene3D.CommandCenter.UpdateCSTransformerPosition(sectionPlane);
 					scene3D.RenderState.CrossSectionManager.Rebuild(scene3D.RenderState.CurrentRenderer, scene3D.PartGroup, false);
 					scene3D.InvalidateAll();
-					ᐋ();
+					Update();
 				}
 			}
 		}
@@ -316,7 +316,7 @@ namespace Mirilix.Framework.Tabs
 					scene3D.CommandCenter.UpdateCSTransformerPosition(sectionPlane);
 					scene3D.RenderState.CrossSectionManager.Rebuild(scene3D.RenderState.CurrentRenderer, scene3D.PartGroup, false);
 					scene3D.InvalidateAll();
-					ᐋ();
+					Update();
 				}
 			}
 		}
@@ -333,7 +333,7 @@ namespace Mirilix.Framework.Tabs
 					scene3D.CommandCenter.UpdateCSTransformerPosition(sectionPlane);
 					scene3D.RenderState.CrossSectionManager.Rebuild(scene3D.RenderState.CurrentRenderer, scene3D.PartGroup, false);
 					scene3D.InvalidateAll();
-					ᐋ();
+					Update();
 				}
 			}
 		}
@@ -364,7 +364,7 @@ namespace Mirilix.Framework.Tabs
 				dialogCrossSectionProperties.Init(scene3D, list);
 				dialogCrossSectionProperties.ShowDialog(Redline.Core.ParentWindow);
 				scene3D.InvalidateAll();
-				ᐋ();
+				Update();
 			}
 		}
 
@@ -417,7 +417,7 @@ namespace Mirilix.Framework.Tabs
 					Redline.Core.DoCrossSectionValueSet(SectionPlane.CrossSectionValueID.NegativeY, (float)sectionBox.OffsetNYDefault);
 					Redline.Core.DoCrossSectionValueSet(SectionPlane.CrossSectionValueID.NegativeZ, (float)sectionBox.OffsetNZDefault);
 					scene3D.InvalidateAll();
-					ᐋ();
+					Update();
 				}
 			}
 		}
