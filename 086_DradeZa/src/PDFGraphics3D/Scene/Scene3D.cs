@@ -191,6 +191,157 @@ namespace DradeZa.PDFGraphics3D.Scene
 			}
 		}
 
+		/// <summary>
+		/// The parts the command centre's transformer is moving, which projection and fitting keep
+		/// in view; null while no command centre exists.
+		/// </summary>
+		private IEnumerable<SceneNode> TransformingParts => this.m_oCommandCenter?.TransformingParts;
+
+		/// <summary>
+		/// Puts every part back to its file position, visibility and overrides; the transformer
+		/// and the section follow the new bounds.
+		/// </summary>
+		public void ResetParts()
+		{
+			if (this.PartGroup != null)
+			{
+				this.PartGroup.Reset(true, false);
+				this.OnPartsReset();
+			}
+		}
+
+		/// <summary>
+		/// Resets only the given parts but recomputes the bounds of the whole group. A null list
+		/// does nothing.
+		/// </summary>
+		public void ResetParts(List<SceneNode> pParts)
+		{
+			if (pParts != null && this.PartGroup != null)
+			{
+				foreach (SceneNode part in pParts)
+				{
+					part.Reset(true, false);
+				}
+				this.OnPartsReset();
+			}
+		}
+
+		private void OnPartsReset()
+		{
+			this.PartGroup.UpdateBB(APart3D.BBUpdateMode.Accurate, false, true);
+			this.m_oCommandCenter?.ReorientPartTransformer();
+			this.m_oRenderState?.CrossSectionManager?.SnapToMaxOffset(this.PartGroup.WorldBB);
+			this.m_oRenderState?.CrossSectionManager?.Invalidate();
+			this.InvalidateAll();
+		}
+
+		/// <summary>
+		/// Hands the render state to every renderer; with pUpdateView the current view is loaded
+		/// again first.
+		/// </summary>
+		public void UpdateCurrentView(bool pUpdateView)
+		{
+			if (pUpdateView && this.m_oRenderState != null)
+			{
+				this.m_oRenderState.LoadView(this.m_oRenderState.CurrentView);
+			}
+			foreach (A3DRenderer r in RenderersCopy)
+			{
+				r.UpdateState(this.m_oRenderState);
+			}
+			this.InvalidateAll();
+		}
+
+		/// <summary>
+		/// Without a model the projection is set against an empty bounding box.
+		/// </summary>
+		public void SetProjectionType(Projection3D.ProjectionTypeEnum pProjectionType)
+		{
+			this.m_oRenderState.SavePrevious();
+			this.m_oRenderState.Projection.SetProjectionType(this.PartGroup?.WorldBB ?? BBBoundingBox.Empty, pProjectionType);
+			this.RenderMetaStateChanged?.Invoke();
+		}
+
+		/// <summary>
+		/// Fits the whole model rather than a selection.
+		/// </summary>
+		public void FitModel()
+		{
+			this.FitParts(null, null, this.TransformingParts);
+		}
+
+		public void CenterPoint(BBVector3 pPoint)
+		{
+			this.m_oRenderState.CenterPoint(pPoint, null, this.TransformingParts);
+			this.m_oAnimationEngine.StartViewTransition(false);
+			this.InvalidateAll();
+		}
+
+		/// <summary>
+		/// The plane is centred on the model's bounds, so nothing happens before a model is loaded.
+		/// </summary>
+		public void EnableSectionPlane(bool pEnable)
+		{
+			if (this.m_oRenderState?.CrossSectionManager != null && this.PartGroup != null)
+			{
+				this.m_oRenderState.CrossSectionManager.EnableSectionPlane(this.PartGroup.WorldBB.Center, pEnable);
+				this.UpdateProjection(null, this.TransformingParts);
+				this.RenderMetaStateChanged?.Invoke();
+			}
+		}
+
+		/// <summary>
+		/// The box is sized to the whole model's bounds.
+		/// </summary>
+		public void EnableSectionBox(bool pEnable)
+		{
+			if (this.m_oRenderState?.CrossSectionManager != null && this.PartGroup != null)
+			{
+				this.m_oRenderState.CrossSectionManager.EnableSectionBox(this.PartGroup.WorldBB, pEnable);
+				this.UpdateProjection(null, this.TransformingParts);
+				this.RenderMetaStateChanged?.Invoke();
+			}
+		}
+
+		public void AlignCameraWithCuttingPlane()
+		{
+			this.m_oRenderState.AlignCameraWithCuttingPlane(null, this.TransformingParts);
+			this.m_oAnimationEngine?.StartViewTransition(false);
+		}
+
+		public void UpdateLighting()
+		{
+			foreach (A3DRenderer r in RenderersCopy)
+			{
+				r.UpdateLighting(this.m_oRenderState.LightingMode);
+			}
+		}
+
+		public void SetLightingMode(Lighting3D.Lighting3DEnum pMode)
+		{
+			if (this.m_oRenderState != null)
+			{
+				this.m_oRenderState.LightingMode = pMode;
+				this.UpdateLighting();
+			}
+		}
+
+		public void SetActiveRenderer(A3DRenderer pRenderer)
+		{
+			if (this.m_oRenderState != null)
+			{
+				this.m_oRenderState.ActiveRenderer = pRenderer;
+			}
+		}
+
+		public void SetSelectedRenderer(A3DRenderer pRenderer)
+		{
+			if (this.m_oRenderState != null)
+			{
+				this.m_oRenderState.SelectedRenderer = pRenderer;
+			}
+		}
+
 		public Annotation3D Annotation3D
 		{
 			get { return this.m_oAnnotation3D; }
@@ -472,7 +623,7 @@ namespace DradeZa.PDFGraphics3D.Scene
 			this.m_oAnnotation3D = pAnn3D;
 		}
 
-		internal void UpdateRendering(bool pInvalidate)
+		public void UpdateRendering(bool pInvalidate)
 		{
 			foreach (A3DRenderer r in RenderersCopy)
 			{

@@ -84,36 +84,36 @@ namespace Mirilix.Framework.Tabs
             renderSubItems.Add(GenerateToolStripMenuItem_TagRenderMode(Properties.Resources.StrSolidWireframe, RenderMode3D.RenderModeEnum.SolidWireframe));
             renderSubItems.Add(GenerateToolStripMenuItem_TagRenderMode(Properties.Resources.StrSolidOutline, RenderMode3D.RenderModeEnum.SolidOutline));
             renderSubItems.Add(GenerateToolStripMenuItem_TagRenderMode(Properties.Resources.StrIllustration, RenderMode3D.RenderModeEnum.Illustration));
-            renderSubItems.Add(GenerateToolStripMenuItem_TagRenderMode(Properties.Resources.StrShadedIllustration, RenderMode3D.RenderModeEnum.IllustrationShaded));
+            renderSubItems.Add(GenerateToolStripMenuItem_TagRenderMode(Properties.Resources.StrShadedIllustration, RenderMode3D.RenderModeEnum.ShadedIllustration));
             renderSubItems.Add(new ToolStripSeparator());
             renderSubItems.Add(GenerateToolStripMenuItem_TagRenderMode(Properties.Resources.StrBoundingBox, RenderMode3D.RenderModeEnum.BoundingBox));
-            renderSubItems.Add(GenerateToolStripMenuItem_TagRenderMode(Properties.Resources.StrTransparentBoundingBox, RenderMode3D.RenderModeEnum.BoundingBoxTransparent));
-            renderSubItems.Add(GenerateToolStripMenuItem_TagRenderMode(Properties.Resources.StrTransparentBoundingBoxOutline, RenderMode3D.RenderModeEnum.BoundingBoxTransparentOutline));
+            renderSubItems.Add(GenerateToolStripMenuItem_TagRenderMode(Properties.Resources.StrTransparentBoundingBox, RenderMode3D.RenderModeEnum.TransparentBoundingBox));
+            renderSubItems.Add(GenerateToolStripMenuItem_TagRenderMode(Properties.Resources.StrTransparentBoundingBoxOutline, RenderMode3D.RenderModeEnum.TransparentBoundingBoxOutline));
             renderSubItems.Add(GenerateToolStripMenuItem_TagRenderMode(Properties.Resources.StrWireframe, RenderMode3D.RenderModeEnum.Wireframe));
-            renderSubItems.Add(GenerateToolStripMenuItem_TagRenderMode(Properties.Resources.StrShadedWireframe, RenderMode3D.RenderModeEnum.WireframeShaded));
-            renderSubItems.Add(GenerateToolStripMenuItem_TagRenderMode(Properties.Resources.StrTransparentWireframe, RenderMode3D.RenderModeEnum.WireframeTransparent));
-            renderSubItems.Add(GenerateToolStripMenuItem_TagRenderMode(Properties.Resources.StrHiddenWireframe, RenderMode3D.RenderModeEnum.HiddenLineWireframe));
-            renderSubItems.Add(GenerateToolStripMenuItem_TagRenderMode(Properties.Resources.StrVertices, RenderMode3D.RenderModeEnum.Vertex));
-            renderSubItems.Add(GenerateToolStripMenuItem_TagRenderMode(Properties.Resources.StrShadedVertices, RenderMode3D.RenderModeEnum.VertexShaded));
+            renderSubItems.Add(GenerateToolStripMenuItem_TagRenderMode(Properties.Resources.StrShadedWireframe, RenderMode3D.RenderModeEnum.ShadedWireframe));
+            renderSubItems.Add(GenerateToolStripMenuItem_TagRenderMode(Properties.Resources.StrTransparentWireframe, RenderMode3D.RenderModeEnum.TransparentWireframe));
+            renderSubItems.Add(GenerateToolStripMenuItem_TagRenderMode(Properties.Resources.StrHiddenWireframe, RenderMode3D.RenderModeEnum.HiddenWireframe));
+            renderSubItems.Add(GenerateToolStripMenuItem_TagRenderMode(Properties.Resources.StrVertices, RenderMode3D.RenderModeEnum.Vertices));
+            renderSubItems.Add(GenerateToolStripMenuItem_TagRenderMode(Properties.Resources.StrShadedVertices, RenderMode3D.RenderModeEnum.ShadedVertices));
             
             api = new NorraReltripDropDownButton(Properties.Resources.StrRenderMode, Properties.Resources._3d_render_mode, renderSubItems.ToArray());
             api.DisplayStyle = ToolStripItemDisplayStyle.Image;
 
             //Lighting Dropdown
             List<ToolStripItem> lightSubItems = new List<ToolStripItem>();
-            lightSubItems.Add(GenerateToolStripMenuItem_TagLightSource(Properties.Resources.StrArtwork, Lighting3D.Lighting3DEnum.ModelLights));
+            lightSubItems.Add(GenerateToolStripMenuItem_TagLightSource(Properties.Resources.StrArtwork, Lighting3D.Lighting3DEnum.Artwork));
             lightSubItems.Add(new ToolStripSeparator());
-            lightSubItems.Add(GenerateToolStripMenuItem_TagLightSource(Properties.Resources.StrNoLights, Lighting3D.Lighting3DEnum.NoLights));
-            lightSubItems.Add(GenerateToolStripMenuItem_TagLightSource(Properties.Resources.StrWhiteLights, Lighting3D.Lighting3DEnum.WhiteLights));
-            lightSubItems.Add(GenerateToolStripMenuItem_TagLightSource(Properties.Resources.StrDayLights, Lighting3D.Lighting3DEnum.DayLights));
-            lightSubItems.Add(GenerateToolStripMenuItem_TagLightSource(Properties.Resources.StrBrightLights, Lighting3D.Lighting3DEnum.BrightLights));
-            lightSubItems.Add(GenerateToolStripMenuItem_TagLightSource(Properties.Resources.StrPrimaryColorLights, Lighting3D.Lighting3DEnum.PrimaryLights));
-            lightSubItems.Add(GenerateToolStripMenuItem_TagLightSource(Properties.Resources.StrNightLights, Lighting3D.Lighting3DEnum.NightLights));
-            lightSubItems.Add(GenerateToolStripMenuItem_TagLightSource(Properties.Resources.StrBlueLights, Lighting3D.Lighting3DEnum.BlueLights));
-            lightSubItems.Add(GenerateToolStripMenuItem_TagLightSource(Properties.Resources.StrRedLights, Lighting3D.Lighting3DEnum.RedLights));
-            lightSubItems.Add(GenerateToolStripMenuItem_TagLightSource(Properties.Resources.StrCubeLights, Lighting3D.Lighting3DEnum.CubeLights));
-            lightSubItems.Add(GenerateToolStripMenuItem_TagLightSource(Properties.Resources.StrCADOptimizedLights, Lighting3D.Lighting3DEnum.CADOptimized));
-            lightSubItems.Add(GenerateToolStripMenuItem_TagLightSource(Properties.Resources.StrHeadlampLights, Lighting3D.Lighting3DEnum.HeadLamp));
+            lightSubItems.Add(GenerateToolStripMenuItem_TagLightSource(Properties.Resources.StrNoLights, Lighting3D.Lighting3DEnum.None));
+            lightSubItems.Add(GenerateToolStripMenuItem_TagLightSource(Properties.Resources.StrWhiteLights, Lighting3D.Lighting3DEnum.White));
+            lightSubItems.Add(GenerateToolStripMenuItem_TagLightSource(Properties.Resources.StrDayLights, Lighting3D.Lighting3DEnum.Day));
+            lightSubItems.Add(GenerateToolStripMenuItem_TagLightSource(Properties.Resources.StrBrightLights, Lighting3D.Lighting3DEnum.Hard));
+            lightSubItems.Add(GenerateToolStripMenuItem_TagLightSource(Properties.Resources.StrPrimaryColorLights, Lighting3D.Lighting3DEnum.Primary));
+            lightSubItems.Add(GenerateToolStripMenuItem_TagLightSource(Properties.Resources.StrNightLights, Lighting3D.Lighting3DEnum.Night));
+            lightSubItems.Add(GenerateToolStripMenuItem_TagLightSource(Properties.Resources.StrBlueLights, Lighting3D.Lighting3DEnum.Blue));
+            lightSubItems.Add(GenerateToolStripMenuItem_TagLightSource(Properties.Resources.StrRedLights, Lighting3D.Lighting3DEnum.Red));
+            lightSubItems.Add(GenerateToolStripMenuItem_TagLightSource(Properties.Resources.StrCubeLights, Lighting3D.Lighting3DEnum.Cube));
+            lightSubItems.Add(GenerateToolStripMenuItem_TagLightSource(Properties.Resources.StrCADOptimizedLights, Lighting3D.Lighting3DEnum.CAD));
+            lightSubItems.Add(GenerateToolStripMenuItem_TagLightSource(Properties.Resources.StrHeadlampLights, Lighting3D.Lighting3DEnum.Headlamp));
             apj = new NorraReltripDropDownButton(
                 Properties.Resources.StrLighting, Properties.Resources._3d_lighting, lightSubItems.ToArray());
             apj.DisplayStyle = ToolStripItemDisplayStyle.Image;
@@ -337,20 +337,20 @@ namespace Mirilix.Framework.Tabs
                 // and button unchanged, though command states are still refreshed.
                 switch (scene.RenderState.Projection.Type)
                 {
-                    case Projection3D.ProjectionTypeEnum.Orthogonal:
+                    case Projection3D.ProjectionTypeEnum.Orthographic:
                         scene.SetProjectionType(Projection3D.ProjectionTypeEnum.Perspective);
                         // After switching to perspective, the button offers the way back to
                         // orthogonal. Its text always names the mode a click will switch to.
                         aph.Text = Properties.Resources.StrSwitchToOrthogonal;
                         aph.Image = Properties.Resources._3d_perspective;
-                        scene.UpdateProjection(true);
+                        scene.UpdateProjection(null, scene.CommandCenter.TransformingParts, true);
                         break;
 
                     case Projection3D.ProjectionTypeEnum.Perspective:
-                        scene.SetProjectionType(Projection3D.ProjectionTypeEnum.Orthogonal);
+                        scene.SetProjectionType(Projection3D.ProjectionTypeEnum.Orthographic);
                         aph.Text = Properties.Resources.StrSwitchToPerspective;
                         aph.Image = Properties.Resources._3d_isometric;
-                        scene.UpdateProjection(true);
+                        scene.UpdateProjection(null, scene.CommandCenter.TransformingParts, true);
                         break;
                 }
 

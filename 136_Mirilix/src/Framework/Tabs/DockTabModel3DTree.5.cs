@@ -114,11 +114,11 @@ namespace Mirilix.Framework.Tabs
 					{
 						if (setTransparent)
 						{
-							tLSubItemModel3DNode.Part.OverrideRenderMode = RenderMode3D.RenderModeEnum.renderModeTransparent;
+							tLSubItemModel3DNode.Part.OverrideRenderMode = RenderMode3D.RenderModeEnum.Transparent;
 						}
 						else
 						{
-							tLSubItemModel3DNode.Part.OverrideRenderMode = RenderMode3D.RenderModeEnum.renderModeOff;
+							tLSubItemModel3DNode.Part.OverrideRenderMode = RenderMode3D.RenderModeEnum.None;
 						}
 					}
 				}
@@ -214,7 +214,7 @@ namespace Mirilix.Framework.Tabs
 							{
 								num++;
 							}
-							if (tLSubItemModel3DNode.Part.RenderModeOverriddenAs(RenderMode3D.RenderModeEnum.renderModeTransparent))
+							if (tLSubItemModel3DNode.Part.RenderModeOverriddenAs(RenderMode3D.RenderModeEnum.Transparent))
 							{
 								num2++;
 							}
@@ -260,23 +260,23 @@ namespace Mirilix.Framework.Tabs
 					}
 					list.Add(toolStripMenuItem);
 					List<ToolStripItem> list2 = new List<ToolStripItem>();
-					list2.Add(CreateRenderModeMenuItem(Resources.StrNone, RenderMode3D.RenderModeEnum.renderModeOff, hashSet));
-					list2.Add(CreateRenderModeMenuItem(Resources.StrSolid, RenderMode3D.RenderModeEnum.renderModeDefault, hashSet));
-					list2.Add(CreateRenderModeMenuItem(Resources.StrTransparent, RenderMode3D.RenderModeEnum.renderModeTransparent, hashSet));
-					list2.Add(CreateRenderModeMenuItem(Resources.StrSolidWireframe, RenderMode3D.RenderModeEnum.renderModeSolidWireframe, hashSet));
-					list2.Add(CreateRenderModeMenuItem(Resources.StrSolidOutline, RenderMode3D.RenderModeEnum.renderModeSolidOutline, hashSet));
-					list2.Add(CreateRenderModeMenuItem(Resources.StrIllustration, RenderMode3D.RenderModeEnum.renderModeSolidWireframeShadedOutline, hashSet));
-					list2.Add(CreateRenderModeMenuItem(Resources.StrShadedIllustration, RenderMode3D.RenderModeEnum.renderModeShadedIllustration, hashSet));
+					list2.Add(CreateRenderModeMenuItem(Resources.StrNone, RenderMode3D.RenderModeEnum.None, hashSet));
+					list2.Add(CreateRenderModeMenuItem(Resources.StrSolid, RenderMode3D.RenderModeEnum.Solid, hashSet));
+					list2.Add(CreateRenderModeMenuItem(Resources.StrTransparent, RenderMode3D.RenderModeEnum.Transparent, hashSet));
+					list2.Add(CreateRenderModeMenuItem(Resources.StrSolidWireframe, RenderMode3D.RenderModeEnum.SolidWireframe, hashSet));
+					list2.Add(CreateRenderModeMenuItem(Resources.StrSolidOutline, RenderMode3D.RenderModeEnum.SolidOutline, hashSet));
+					list2.Add(CreateRenderModeMenuItem(Resources.StrIllustration, RenderMode3D.RenderModeEnum.Illustration, hashSet));
+					list2.Add(CreateRenderModeMenuItem(Resources.StrShadedIllustration, RenderMode3D.RenderModeEnum.ShadedIllustration, hashSet));
 					list2.Add(new ToolStripSeparator());
-					list2.Add(CreateRenderModeMenuItem(Resources.StrBoundingBox, RenderMode3D.RenderModeEnum.renderModeBoundingBox, hashSet));
-					list2.Add(CreateRenderModeMenuItem(Resources.StrTransparentBoundingBox, RenderMode3D.RenderModeEnum.renderModeTransparentBoundingBox, hashSet));
-					list2.Add(CreateRenderModeMenuItem(Resources.StrTransparentBoundingBoxOutline, RenderMode3D.RenderModeEnum.renderModeTransparentBoundingBoxOutline, hashSet));
-					list2.Add(CreateRenderModeMenuItem(Resources.StrWireframe, RenderMode3D.RenderModeEnum.renderModeWireframe, hashSet));
-					list2.Add(CreateRenderModeMenuItem(Resources.StrShadedWireframe, RenderMode3D.RenderModeEnum.renderModeShadedWireframe, hashSet));
-					list2.Add(CreateRenderModeMenuItem(Resources.StrTransparentWireframe, RenderMode3D.RenderModeEnum.renderModeTransparentWireframe, hashSet));
-					list2.Add(CreateRenderModeMenuItem(Resources.StrHiddenWireframe, RenderMode3D.RenderModeEnum.renderModeHiddenWireframe, hashSet));
-					list2.Add(CreateRenderModeMenuItem(Resources.StrVertices, RenderMode3D.RenderModeEnum.renderModeVertices, hashSet));
-					list2.Add(CreateRenderModeMenuItem(Resources.StrShadedVertices, RenderMode3D.RenderModeEnum.renderModeShadedVertices, hashSet));
+					list2.Add(CreateRenderModeMenuItem(Resources.StrBoundingBox, RenderMode3D.RenderModeEnum.BoundingBox, hashSet));
+					list2.Add(CreateRenderModeMenuItem(Resources.StrTransparentBoundingBox, RenderMode3D.RenderModeEnum.TransparentBoundingBox, hashSet));
+					list2.Add(CreateRenderModeMenuItem(Resources.StrTransparentBoundingBoxOutline, RenderMode3D.RenderModeEnum.TransparentBoundingBoxOutline, hashSet));
+					list2.Add(CreateRenderModeMenuItem(Resources.StrWireframe, RenderMode3D.RenderModeEnum.Wireframe, hashSet));
+					list2.Add(CreateRenderModeMenuItem(Resources.StrShadedWireframe, RenderMode3D.RenderModeEnum.ShadedWireframe, hashSet));
+					list2.Add(CreateRenderModeMenuItem(Resources.StrTransparentWireframe, RenderMode3D.RenderModeEnum.TransparentWireframe, hashSet));
+					list2.Add(CreateRenderModeMenuItem(Resources.StrHiddenWireframe, RenderMode3D.RenderModeEnum.HiddenWireframe, hashSet));
+					list2.Add(CreateRenderModeMenuItem(Resources.StrVertices, RenderMode3D.RenderModeEnum.Vertices, hashSet));
+					list2.Add(CreateRenderModeMenuItem(Resources.StrShadedVertices, RenderMode3D.RenderModeEnum.ShadedVertices, hashSet));
 					list.Add(new ToolStripMenuItem(Resources.StrPartRenderMode, null, list2.ToArray()));
 				}
 				else
