@@ -30,19 +30,19 @@ namespace Mirilix.Framework.Tabs
         {
             //Model Dropdown
             List<ToolStripItem> modelSubItems = new List<ToolStripItem>();
-            modelSubItems.Add(new ToolStripMenuItem(Properties.Resources.StrShowAllParts, null, showAllParts_Click));
-            modelSubItems.Add(new ToolStripMenuItem(Properties.Resources.StrResetAllParts, null, resetAllparts_Click));
+            modelSubItems.Add(new ToolStripMenuItem(Properties.Resources.StrShowAllParts, null, ShowAllMenu_Click));
+            modelSubItems.Add(new ToolStripMenuItem(Properties.Resources.StrResetAllParts, null, ResetAllMenu_Click));
             modelSubItems.Add(new ToolStripMenuItem(Properties.Resources.StrFitModel, null, fitModel_Click));
             modelSubItems.Add(new ToolStripMenuItem(Properties.Resources.StrSetSelectionColors, null, toolSettings_Click));
 
-            apn = new ToolStripMenuItem(Properties.Resources.StrMarkupIndicators, null, toolbarMarkupIndicators_Click);
+            apn = new ToolStripMenuItem(Properties.Resources.StrMarkupIndicators, null, OnShowMarkupIndicatorsClick);
             // The check state starts from the saved markup-indicator preference, so the menu
             // matches the stored setting when the panel opens.
             apn.Checked = APreferences.Keg.Annotation3DShowMarkupIndicators;
             modelSubItems.Add(apn);
 
             modelSubItems.Add(new ToolStripSeparator());
-            modelSubItems.Add(new ToolStripMenuItem(Properties.Resources.StrFitToWindow, null, fitToWindow_Click));
+            modelSubItems.Add(new ToolStripMenuItem(Properties.Resources.StrFitToWindow, null, HandleFitAnnotationToCanvasItem));
 
             ape = new NorraReltripDropDownButton(Properties.Resources.StrModel, Properties.Resources._3d_model, modelSubItems.ToArray());
             ape.DisplayStyle = ToolStripItemDisplayStyle.Image;
@@ -130,13 +130,13 @@ namespace Mirilix.Framework.Tabs
             // The button's face is painted over with the current scene background color, so the
             // toolbar shows the active color.
             apk.Paint += toolbarBackgroundColor_Paint;
-            (apk.DropDown as ColorDropDown).OnSelection += new ColorDropDownControl.ColorHandler(ApplyBackgroundColor);
+            (apk.DropDown as ColorDropDown).OnSelection += new Mirilix.Windows.Utilities.UI.DropDown.ColorDropDownControl.ColorHandler(ApplyBackgroundColor);
             //Cross Sections
             List<ToolStripMenuItem> crossSectionsSubItems = new List<ToolStripMenuItem>();
             crossSectionsSubItems.Add(new ToolStripMenuItem(Properties.Resources.StrShowCrossSection, Properties.Resources._3d_cross_section_show, enableCuttingPlane_Click));
             crossSectionsSubItems.Add(new ToolStripMenuItem(Properties.Resources.StrShowSectionBox, Properties.Resources._3d_selection_box_off, enableSectionBox_Click));
             crossSectionsSubItems.Add(new ToolStripMenuItem(Properties.Resources.StrAlignCamaraWithCuttingPlane, null, alignCameraWithCuttingPlane_Click));
-            crossSectionsSubItems.Add(new ToolStripMenuItem(Properties.Resources.StrCrossSectionProperties, null, crossSectionProperties_Click));
+            crossSectionsSubItems.Add(new ToolStripMenuItem(Properties.Resources.StrCrossSectionProperties, null, OnPropertiesClick));
             
             // The split button's main click and its first two menu entries share the cutting plane
             // and section box toggles. Those handlers find the entries by index 0 and 1, so the
@@ -177,7 +177,7 @@ namespace Mirilix.Framework.Tabs
                 // redrawn so the new background shows at once.
                 scene.RenderState.BackgroundColor = c.ToBBColor();
                 scene.InvalidateAll();
-                UpdateCommandStates();
+                Update();
             }
         }
 
@@ -194,7 +194,7 @@ namespace Mirilix.Framework.Tabs
                 // 17 rounded square 3 pixels in from the corner, with a 2 pixel corner radius.
                 int offset = FormsUtil.ScaleUIHiRes(3);
                 int diameter = FormsUtil.ScaleUIHiRes(17);
-                e.Graphics.FillPath(b, WinGraphicUtil.BuildRoundedRectangle(new BBRectangleF(offset, offset, diameter, diameter), FormsUtil.ScaleUIHiRes(2)));
+                e.Graphics.FillPath(b, DradeZa.Util.WinGraphicUtil.BuildRoundedRectangle(new BBRectangleF(offset, offset, diameter, diameter), FormsUtil.ScaleUIHiRes(2)));
                 b.Dispose();
             }
         }
@@ -207,7 +207,7 @@ namespace Mirilix.Framework.Tabs
                 e.Graphics.SmoothingMode = SmoothingMode.AntiAlias;
                 // Unlike the background swatch, these sizes are fixed pixels and are not scaled
                 // for DPI.
-                e.Graphics.FillPath(b, WinGraphicUtil.BuildRoundedRectangle(new BBRectangleF(3, 3, 17, 17), 2));
+                e.Graphics.FillPath(b, DradeZa.Util.WinGraphicUtil.BuildRoundedRectangle(new BBRectangleF(3, 3, 17, 17), 2));
                 b.Dispose();
             }
         }
@@ -287,7 +287,7 @@ namespace Mirilix.Framework.Tabs
 
                 item.Checked = true;
 
-                UpdateCommandStates();
+                Update();
             }
         }
 
@@ -354,7 +354,7 @@ namespace Mirilix.Framework.Tabs
                         break;
                 }
 
-                UpdateCommandStates();
+                Update();
             }
         }
 
@@ -381,7 +381,7 @@ namespace Mirilix.Framework.Tabs
                     scene.RenderState.RenderMode = (RenderMode3D.RenderModeEnum)item.Tag;
                     item.Checked = true;
                     scene.UpdateRendering(true);
-                    UpdateCommandStates();
+                    Update();
                 }
             }
         }
@@ -409,7 +409,7 @@ namespace Mirilix.Framework.Tabs
                     // would repaint with the old lights.
                     scene.UpdateLighting();
                     scene.InvalidateAll();
-                    UpdateCommandStates();
+                    Update();
                 }
             }
         }
@@ -423,7 +423,7 @@ namespace Mirilix.Framework.Tabs
                 // The command center is cast with as and used at once, so a scene whose
                 // CommandCenter is not a CommandCenter3D would raise a null reference here.
                 CommandCenter3D cc3D = scene.CommandCenter as CommandCenter3D;
-                cc3D.Enable3DCommandServices(!cc3D.TransformerEnabled);
+                cc3D.SetTransformerEnabled(!cc3D.TransformerEnabled);
                 bool enable = cc3D.TransformerEnabled;
                 // The image is chosen from TransformerEnabled read after the toggle, so it follows
                 // the real state even if enabling had no effect.
@@ -432,7 +432,7 @@ namespace Mirilix.Framework.Tabs
                 // re-evaluated after every transformer change.
                 UpdateCuttingPlaneBehaviour();
                 scene.InvalidateAll();
-                UpdateCommandStates();
+                Update();
             }
         }
 
@@ -462,7 +462,7 @@ namespace Mirilix.Framework.Tabs
                 apl.ButtonClick += enableCuttingPlane_Click;
                 UpdateCuttingPlaneBehaviour();
                 scene.InvalidateAll();
-                UpdateCommandStates();
+                Update();
             }
         }
 
@@ -491,7 +491,7 @@ namespace Mirilix.Framework.Tabs
                 apl.ButtonClick += enableSectionBox_Click;
                 UpdateCuttingPlaneBehaviour();
                 scene.InvalidateAll();
-                UpdateCommandStates();
+                Update();
             }
         }
 
@@ -512,7 +512,7 @@ namespace Mirilix.Framework.Tabs
 
                     scene.AlignCameraWithCuttingPlane();
                     scene.InvalidateAll();
-                    UpdateCommandStates();
+                    Update();
                 }
             }
         }

@@ -180,12 +180,12 @@ namespace Mirilix.Framework.Tabs
                     {
                         aqn.Visible = false;
                         arb.Visible = true;
-                        arg.Value = (decimal)oSectionBox.GetPXOffsetPercent(oScene3D.PartGroup);
-                        arj.Value = (decimal)oSectionBox.GetNXOffsetPercent(oScene3D.PartGroup);
-                        arf.Value = (decimal)oSectionBox.GetPYOffsetPercent(oScene3D.PartGroup);
-                        ari.Value = (decimal)oSectionBox.GetNYOffsetPercent(oScene3D.PartGroup);
-                        are.Value = (decimal)oSectionBox.GetPZOffsetPercent(oScene3D.PartGroup);
-                        arh.Value = (decimal)oSectionBox.GetNZOffsetPercent(oScene3D.PartGroup);
+                        arg.Value = (decimal)oSectionBox.GetPXOffsetPercent(oScene3D.PartGroup.WorldBB);
+                        arj.Value = (decimal)oSectionBox.GetNXOffsetPercent(oScene3D.PartGroup.WorldBB);
+                        arf.Value = (decimal)oSectionBox.GetPYOffsetPercent(oScene3D.PartGroup.WorldBB);
+                        ari.Value = (decimal)oSectionBox.GetNYOffsetPercent(oScene3D.PartGroup.WorldBB);
+                        are.Value = (decimal)oSectionBox.GetPZOffsetPercent(oScene3D.PartGroup.WorldBB);
+                        arh.Value = (decimal)oSectionBox.GetNZOffsetPercent(oScene3D.PartGroup.WorldBB);
 
                         //Editing Controls
                         m_oBoxAlignYawRotationControl.Enabled = true;
@@ -218,7 +218,7 @@ namespace Mirilix.Framework.Tabs
                         arb.Visible = false;
 
                         aqr.SelectedIndex = (int)oSectionPlane.GetAlignmentPlane();
-                        aqq.Value = (decimal)oSectionPlane.GetOffsetPercent(oScene3D.PartGroup);
+                        aqq.Value = (decimal)oSectionPlane.GetOffsetPercent(oScene3D.PartGroup.WorldBB);
                         aqp.Value = (decimal)oSectionPlane.GetTilt1();
                         aqo.Value = (decimal)oSectionPlane.GetTilt2();
                         aqt.Text = oSectionPlane.GetTiltLabel1();
@@ -611,7 +611,7 @@ namespace Mirilix.Framework.Tabs
                                 {
                                     oScene3D.SetAsCurrentView(oView, true);
 
-                                    oAnnot3D.Document.Documents.DoAnnotation3DEditView(oAnnot3D, oView);
+                                    oAnnot3D.Document.Documents.DoAnnotation3DEditView(oAnnot3D);
                                 }
 
                                 RebuildViews(null);
@@ -948,7 +948,7 @@ namespace Mirilix.Framework.Tabs
         }
 
         //Reset scene
-        void InitialPartVisibilityForScene3d(List<APart3D> pParts)
+        void InitialPartVisibilityForScene3d(List<SceneNode> pParts)
         {
             DocumentContext oDocCx = (DocumentContext)Redline.Core.ActiveDocumentContext;
             Scene3D oScene = oDocCx != null ? oDocCx.ActiveScene3D : null;

@@ -310,7 +310,7 @@ namespace Mirilix.Framework.Tabs
 
 		private void ResetAllMenu_Click(object s, EventArgs e)
 		{
-			PartsResetAll();
+			InitialPartVisibilityForScene3d();
 		}
 
 		private void ResetSelectedMenu_Click(object s, EventArgs e)
@@ -373,7 +373,7 @@ namespace Mirilix.Framework.Tabs
 			{
 				return;
 			}
-			List<APart3D> list = new List<APart3D>();
+			List<SceneNode> list = new List<SceneNode>();
 			// Nodes that are not model nodes are skipped, so the list passed to FitParts can be
 			// empty even when nodes are selected.
 			foreach (TLNode item in selectedNodes)
@@ -383,7 +383,7 @@ namespace Mirilix.Framework.Tabs
 					list.Add(tLSubItemModel3DNode.Part);
 				}
 			}
-			fw3d.FitParts(list);
+			fw3d.FitParts(list, null, fw3d.CommandCenter.TransformingParts);
 		}
 
 		private void CenterMenu_Click(object s, EventArgs e)
@@ -394,7 +394,7 @@ namespace Mirilix.Framework.Tabs
 			{
 				return;
 			}
-			List<APart3D> list = new List<APart3D>();
+			List<SceneNode> list = new List<SceneNode>();
 			foreach (TLNode item in selectedNodes)
 			{
 				if (item.GetSubItem(0) is TLSubItemModel3DNode tLSubItemModel3DNode)
@@ -402,7 +402,7 @@ namespace Mirilix.Framework.Tabs
 					list.Add(tLSubItemModel3DNode.Part);
 				}
 			}
-			fw3d.CenterParts(list);
+			fw3d.CenterParts(list, null, fw3d.CommandCenter.TransformingParts);
 		}
 
 		private void CenterPointMenu_Click(object s, EventArgs e)
@@ -423,14 +423,14 @@ namespace Mirilix.Framework.Tabs
 			{
 				return;
 			}
-			List<APart3D> list = new List<APart3D>();
+			List<SceneNode> list = new List<SceneNode>();
 			foreach (TLNode item in selectedNodes)
 			{
 				// Only group parts that have a First child are collected. Each matching node is
 				// also unchecked, which hides it.
-				if (item.GetSubItem(0) is TLSubItemModel3DNode { Part: Part3DGroup } tLSubItemModel3DNode && ((Part3DGroup)tLSubItemModel3DNode.Part).First != null)
+				if (item.GetSubItem(0) is TLSubItemModel3DNode tLSubItemModel3DNode && tLSubItemModel3DNode.Part.First != null)
 				{
-					list.Add(((Part3DGroup)tLSubItemModel3DNode.Part).First);
+					list.Add(tLSubItemModel3DNode.Part.First);
 					tLSubItemModel3DNode.Checked = false;
 				}
 			}
@@ -444,12 +444,12 @@ namespace Mirilix.Framework.Tabs
 			{
 				return;
 			}
-			List<APart3D> list = new List<APart3D>();
+			List<SceneNode> list = new List<SceneNode>();
 			foreach (TLNode item in selectedNodes)
 			{
-				if (item.GetSubItem(0) is TLSubItemModel3DNode { Part: Part3DGroup } tLSubItemModel3DNode && ((Part3DGroup)tLSubItemModel3DNode.Part).First != null)
+				if (item.GetSubItem(0) is TLSubItemModel3DNode tLSubItemModel3DNode && tLSubItemModel3DNode.Part.First != null)
 				{
-					list.Add(((Part3DGroup)tLSubItemModel3DNode.Part).First);
+					list.Add(tLSubItemModel3DNode.Part.First);
 					tLSubItemModel3DNode.Checked = false;
 				}
 			}
@@ -463,12 +463,12 @@ namespace Mirilix.Framework.Tabs
 			{
 				return;
 			}
-			List<APart3D> list = new List<APart3D>();
+			List<SceneNode> list = new List<SceneNode>();
 			foreach (TLNode item in selectedNodes)
 			{
-				if (item.GetSubItem(0) is TLSubItemModel3DNode { Part: Part3DGroup } tLSubItemModel3DNode && ((Part3DGroup)tLSubItemModel3DNode.Part).First != null)
+				if (item.GetSubItem(0) is TLSubItemModel3DNode tLSubItemModel3DNode && tLSubItemModel3DNode.Part.First != null)
 				{
-					list.Add(((Part3DGroup)tLSubItemModel3DNode.Part).First);
+					list.Add(tLSubItemModel3DNode.Part.First);
 					tLSubItemModel3DNode.Checked = false;
 				}
 			}
@@ -482,12 +482,12 @@ namespace Mirilix.Framework.Tabs
 			{
 				return;
 			}
-			List<APart3D> list = new List<APart3D>();
+			List<SceneNode> list = new List<SceneNode>();
 			foreach (TLNode item in selectedNodes)
 			{
-				if (item.GetSubItem(0) is TLSubItemModel3DNode { Part: Part3DGroup } tLSubItemModel3DNode && ((Part3DGroup)tLSubItemModel3DNode.Part).First != null)
+				if (item.GetSubItem(0) is TLSubItemModel3DNode tLSubItemModel3DNode && tLSubItemModel3DNode.Part.First != null)
 				{
-					list.Add(((Part3DGroup)tLSubItemModel3DNode.Part).First);
+					list.Add(tLSubItemModel3DNode.Part.First);
 					tLSubItemModel3DNode.Checked = false;
 				}
 			}
@@ -572,19 +572,19 @@ namespace Mirilix.Framework.Tabs
 					return;
 				}
 				List<ToolStripItem> list = new List<ToolStripItem>();
-				list.Add(new ToolStripMenuItem(Resources.StrCreateNew, (Image)Resources.plus, CreateNewMenu_Click));
+				list.Add(new ToolStripMenuItem(Resources.StrCreateNew, (Image)Resources.plus, OnButtonAddClick));
 				// Rename and properties act on a single view, so they appear only when exactly one
 				// view is selected. Delete is offered for any number of selected views.
 				if (selectedNodes.Count == 1)
 				{
-					list.Add(new ToolStripMenuItem(Resources.StrRenameView, null, RenameMenu_Click));
-					list.Add(new ToolStripMenuItem(Resources.StrViewProperties, (Image)Resources.properties, EditViewMenu_Click));
+					list.Add(new ToolStripMenuItem(Resources.StrRenameView, null, OnLabelEditClick));
+					list.Add(new ToolStripMenuItem(Resources.StrViewProperties, (Image)Resources.properties, OnButtonEditClick));
 				}
-				list.Add(new ToolStripMenuItem(Resources.StrDelete, (Image)Resources.delete, DeleteMenu_Click));
+				list.Add(new ToolStripMenuItem(Resources.StrDelete, (Image)Resources.delete, OnButtonDeleteClick));
 				if (selectedNodes.Count == 1)
 				{
 					list.Add(new ToolStripSeparator());
-					list.Add(new ToolStripMenuItem(Resources.StrSetAsDefault, null, SetDefaultMenu_Click));
+					list.Add(new ToolStripMenuItem(Resources.StrSetAsDefault, null, OnButtonSetDefaultClick));
 				}
 				m_oContextMenu = FormsUtil.BuildContextMenu();
 				// The whole menu is disabled, not hidden, when the document's security flags do

@@ -48,9 +48,9 @@ namespace Mirilix.Framework.Tabs
             if (null != scene)
             {
                 // Build the hidden View3D first.
-                List<DradeZa.PDFGraphics3D.Scene.APart3D> alWholeParts = scene.PartGroup.GetSelectedParts();
+                List<DradeZa.PDFGraphics3D.Scene.SceneNode> alWholeParts = scene.PartGroup.GetSelectedParts();
                 // Build U3D clip part and export only visible parts.
-                List<DradeZa.PDFGraphics3D.Scene.APart3D> alExportParts;
+                List<DradeZa.PDFGraphics3D.Scene.SceneNode> alExportParts;
                 U3DFile u3dFile = U3DFileBuilder.Build(alWholeParts, scene.RenderState.CrossSectionManager.SectionPlaneList, ((p) =>
                 {
                     dialog.Progress = p;

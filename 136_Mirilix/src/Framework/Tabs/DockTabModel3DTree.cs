@@ -246,7 +246,7 @@ namespace Mirilix.Framework.Tabs {
 
       // Runs the selection handler once with the current, normally empty, selection. This puts the
       // toolbar state in step with the views tree before any user input.
-      TLView_OnSelectedNodesChanged( aqc.SelectedNodes );
+      ᐂ( aqc.SelectedNodes, TLView.ChangeMethodEnum.Unknown );
 
       // The edit tools stay hidden until UnlockEdit succeeds.
       aqe.Visible = false;
