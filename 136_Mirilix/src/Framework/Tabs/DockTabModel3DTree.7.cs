@@ -44,16 +44,16 @@ namespace Mirilix.Framework.Tabs
                 List<ToolStripItem> oContextMenuItems = new List<ToolStripItem>();
                 // Show All is always the first item, whether or not anything is selected in the
                 // tree.
-                oContextMenuItems.Add(new ToolStripMenuItem(Resources.StrShowAllParts, null, new EventHandler(HandleShowAllItem)));
+                oContextMenuItems.Add(new ToolStripMenuItem(Resources.StrShowAllParts, null, new EventHandler(ShowAllMenu_Click)));
 
                 // Get the selected node
-                List<TLNode> oSelectedNodes = m_oModel3DTreeView.SelectedNodes;
+                List<TLNode> oSelectedNodes = aqk.SelectedNodes;
                 // The reset item acts on the tree selection when there is one, and on every part
                 // otherwise.
                 if (oSelectedNodes != null && oSelectedNodes.Count > 0)
-                    oContextMenuItems.Add(new ToolStripMenuItem(Resources.StrResetSelectedParts, null, new EventHandler(HandleResetSelectedPartsItem)));
+                    oContextMenuItems.Add(new ToolStripMenuItem(Resources.StrResetSelectedParts, null, new EventHandler(ResetSelectedMenu_Click)));
                 else
-                    oContextMenuItems.Add(new ToolStripMenuItem(Resources.StrResetAllParts, null, new EventHandler(HandleResetAllPartsItem)));
+                    oContextMenuItems.Add(new ToolStripMenuItem(Resources.StrResetAllParts, null, new EventHandler(ResetAllMenu_Click)));
 
                 ToolStripMenuItem oCopyRenderAsImage = new ToolStripMenuItem(Resources.StrCopyAsImage, null, new EventHandler(HandleCopyRenderAsImageItem));
                 oContextMenuItems.Add(oCopyRenderAsImage);
@@ -70,7 +70,7 @@ namespace Mirilix.Framework.Tabs
                 int totalNodeCount = -1;
 
                 List<ToolStripItem> renderModeOptions = null;
-                HashSet<RenderModeEnum> renderModeSet = new HashSet<RenderModeEnum>();
+                HashSet<RenderMode3D.RenderModeEnum> renderModeSet = new HashSet<RenderMode3D.RenderModeEnum>();
 
                 // All part-specific items, including the per-part render mode submenu, appear only
                 // when at least one tree node is selected.
@@ -90,7 +90,7 @@ namespace Mirilix.Framework.Tabs
                         {
                             if (oModelNode.Checked)
                                 nShowCount++;
-                            if (oModelNode.Part.RenderModeOverriddenAs(RenderModeEnum.Transparent))
+                            if (oModelNode.Part.RenderModeOverriddenAs(RenderMode3D.RenderModeEnum.Transparent))
                                 nTransparencyCount++;
                             // The set collects each distinct override mode across the selection,
                             // so the part render mode submenu can mark every mode in use, not just
@@ -102,31 +102,31 @@ namespace Mirilix.Framework.Tabs
 
                     // The 3D point under the click is stored so that the centring items can use it
                     // after the menu closes.
-                    m_oTools3DToolbarContextMenuPosition = position;
+                    apx = position;
 
                     if (oSelectedNodes.Count > 0)
-                        oContextMenuItems.Add(new ToolStripMenuItem(Resources.StrCopy, null, new EventHandler(HandleCopyMenuItem)));
+                        oContextMenuItems.Add(new ToolStripMenuItem(Resources.StrCopy, null, new EventHandler(CopyMenu_Click)));
                     oContextMenuItems.Add(new ToolStripSeparator());
 
                     // Centre Point, Centre Part and Zoom To Part are offered only with a
                     // selection.
-                    oContextMenuItems.Add(new ToolStripMenuItem(Resources.StrCenterPoint, null, new EventHandler(HandleCenterPointItem)));
-                    oContextMenuItems.Add(new ToolStripMenuItem(Resources.StrCenterPart, null, new EventHandler(HandleCenterPartHereItem)));
-                    oContextMenuItems.Add(new ToolStripMenuItem(Resources.StrZoomToPart, null, new EventHandler(HandleZoomToPartItem)));
+                    oContextMenuItems.Add(new ToolStripMenuItem(Resources.StrCenterPoint, null, new EventHandler(CenterPointMenu_Click)));
+                    oContextMenuItems.Add(new ToolStripMenuItem(Resources.StrCenterPart, null, new EventHandler(CenterMenu_Click)));
+                    oContextMenuItems.Add(new ToolStripMenuItem(Resources.StrZoomToPart, null, new EventHandler(FitMenu_Click)));
 
                     oContextMenuItems.Add(new ToolStripSeparator());
 
                     // Show is offered only when some selected part is unchecked. For example, with
                     // 2 of 3 selected parts checked, both Show and Hide are offered.
                     if (nShowCount < totalNodeCount)
-                        oContextMenuItems.Add(new ToolStripMenuItem(Resources.StrShow, null, new EventHandler(HandleShowItem)));
+                        oContextMenuItems.Add(new ToolStripMenuItem(Resources.StrShow, null, new EventHandler(ShowMenu_Click)));
                     // Hide is offered only when at least one selected part is checked.
                     if(nShowCount > 0)
-                        oContextMenuItems.Add(new ToolStripMenuItem(Resources.StrHide, null, new EventHandler(HandleHide)));
-                    oContextMenuItems.Add(new ToolStripMenuItem(Resources.StrIsolate, null, new EventHandler(HandleIsolateItem)));
-                    oContextMenuItems.Add(new ToolStripMenuItem(Resources.StrIsolatePart, null, new EventHandler(HandleIslatePartItem)));
+                        oContextMenuItems.Add(new ToolStripMenuItem(Resources.StrHide, null, new EventHandler(HideMenu_Click)));
+                    oContextMenuItems.Add(new ToolStripMenuItem(Resources.StrIsolate, null, new EventHandler(IsolateMenu_Click)));
+                    oContextMenuItems.Add(new ToolStripMenuItem(Resources.StrIsolatePart, null, new EventHandler(IsolateParentMenu_Click)));
 
-                    ToolStripMenuItem oPartTransparency = new ToolStripMenuItem(Resources.StrTransparent, null, new EventHandler(HandlePartTransparencyItem));
+                    ToolStripMenuItem oPartTransparency = new ToolStripMenuItem(Resources.StrTransparent, null, new EventHandler(TransparentMenu_Click));
                     // Transparent is tri-state. None transparent gives Unchecked, all of them
                     // gives Checked, and a mix gives Indeterminate. For example, 1 of 3
                     // transparent shows Indeterminate.
@@ -142,23 +142,23 @@ namespace Mirilix.Framework.Tabs
                     // This overload takes the set of modes in use, so each entry can reflect
                     // whether some selected part already uses it. The per-part list starts with
                     // None, which the scene-wide list below does not offer.
-                    renderModeOptions.Add(CreateRenderModeMenuItem(Resources.StrNone, RenderModeEnum.NoRender, renderModeSet));
-                    renderModeOptions.Add(CreateRenderModeMenuItem(Resources.StrSolid, RenderModeEnum.Solid, renderModeSet));
-                    renderModeOptions.Add(CreateRenderModeMenuItem(Resources.StrTransparent, RenderModeEnum.Transparent, renderModeSet));
-                    renderModeOptions.Add(CreateRenderModeMenuItem(Resources.StrSolidWireframe, RenderModeEnum.SolidWireFrame, renderModeSet));
-                    renderModeOptions.Add(CreateRenderModeMenuItem(Resources.StrSolidOutline, RenderModeEnum.SolidOutline, renderModeSet));
-                    renderModeOptions.Add(CreateRenderModeMenuItem(Resources.StrIllustration, RenderModeEnum.Illustration, renderModeSet));
-                    renderModeOptions.Add(CreateRenderModeMenuItem(Resources.StrShadedIllustration, RenderModeEnum.ShadedIllustration, renderModeSet));
+                    renderModeOptions.Add(CreateRenderModeMenuItem(Resources.StrNone, RenderMode3D.RenderModeEnum.None, renderModeSet));
+                    renderModeOptions.Add(CreateRenderModeMenuItem(Resources.StrSolid, RenderMode3D.RenderModeEnum.Solid, renderModeSet));
+                    renderModeOptions.Add(CreateRenderModeMenuItem(Resources.StrTransparent, RenderMode3D.RenderModeEnum.Transparent, renderModeSet));
+                    renderModeOptions.Add(CreateRenderModeMenuItem(Resources.StrSolidWireframe, RenderMode3D.RenderModeEnum.SolidWireframe, renderModeSet));
+                    renderModeOptions.Add(CreateRenderModeMenuItem(Resources.StrSolidOutline, RenderMode3D.RenderModeEnum.SolidOutline, renderModeSet));
+                    renderModeOptions.Add(CreateRenderModeMenuItem(Resources.StrIllustration, RenderMode3D.RenderModeEnum.Illustration, renderModeSet));
+                    renderModeOptions.Add(CreateRenderModeMenuItem(Resources.StrShadedIllustration, RenderMode3D.RenderModeEnum.ShadedIllustration, renderModeSet));
                     renderModeOptions.Add(new ToolStripSeparator());
-                    renderModeOptions.Add(CreateRenderModeMenuItem(Resources.StrBoundingBox, RenderModeEnum.BoundingBox, renderModeSet));
-                    renderModeOptions.Add(CreateRenderModeMenuItem(Resources.StrTransparentBoundingBox, RenderModeEnum.BoundingBoxTransparent, renderModeSet));
-                    renderModeOptions.Add(CreateRenderModeMenuItem(Resources.StrTransparentBoundingBoxOutline, RenderModeEnum.BoundingBoxOutline, renderModeSet));
-                    renderModeOptions.Add(CreateRenderModeMenuItem(Resources.StrWireframe, RenderModeEnum.WireFrame, renderModeSet));
-                    renderModeOptions.Add(CreateRenderModeMenuItem(Resources.StrShadedWireframe, RenderModeEnum.ShadedWireFrame, renderModeSet));
-                    renderModeOptions.Add(CreateRenderModeMenuItem(Resources.StrTransparentWireframe, RenderModeEnum.TransparentWireframe, renderModeSet));
-                    renderModeOptions.Add(CreateRenderModeMenuItem(Resources.StrHiddenWireframe, RenderModeEnum.HiddenWireFrame, renderModeSet));
-                    renderModeOptions.Add(CreateRenderModeMenuItem(Resources.StrVertices, RenderModeEnum.Vertices, renderModeSet));
-                    renderModeOptions.Add(CreateRenderModeMenuItem(Resources.StrShadedVertices, RenderModeEnum.ShadedVertices, renderModeSet));
+                    renderModeOptions.Add(CreateRenderModeMenuItem(Resources.StrBoundingBox, RenderMode3D.RenderModeEnum.BoundingBox, renderModeSet));
+                    renderModeOptions.Add(CreateRenderModeMenuItem(Resources.StrTransparentBoundingBox, RenderMode3D.RenderModeEnum.TransparentBoundingBox, renderModeSet));
+                    renderModeOptions.Add(CreateRenderModeMenuItem(Resources.StrTransparentBoundingBoxOutline, RenderMode3D.RenderModeEnum.TransparentBoundingBoxOutline, renderModeSet));
+                    renderModeOptions.Add(CreateRenderModeMenuItem(Resources.StrWireframe, RenderMode3D.RenderModeEnum.Wireframe, renderModeSet));
+                    renderModeOptions.Add(CreateRenderModeMenuItem(Resources.StrShadedWireframe, RenderMode3D.RenderModeEnum.ShadedWireframe, renderModeSet));
+                    renderModeOptions.Add(CreateRenderModeMenuItem(Resources.StrTransparentWireframe, RenderMode3D.RenderModeEnum.TransparentWireframe, renderModeSet));
+                    renderModeOptions.Add(CreateRenderModeMenuItem(Resources.StrHiddenWireframe, RenderMode3D.RenderModeEnum.HiddenWireframe, renderModeSet));
+                    renderModeOptions.Add(CreateRenderModeMenuItem(Resources.StrVertices, RenderMode3D.RenderModeEnum.Vertices, renderModeSet));
+                    renderModeOptions.Add(CreateRenderModeMenuItem(Resources.StrShadedVertices, RenderMode3D.RenderModeEnum.ShadedVertices, renderModeSet));
 
                     // The per-part submenu is added only inside the selection branch; the same
                     // variable is rebuilt later for the scene-wide list.
@@ -171,14 +171,14 @@ namespace Mirilix.Framework.Tabs
 
                 List<ToolStripMenuItem> oToolMenuItems = new List<ToolStripMenuItem>();
                 // The navigation tools are offered whether or not a part is selected.
-                oToolMenuItems.Add(CreateToolMenuItem(Resources.StrRotate, Resources._3d_rotate, Annotation3D.BB3DNavigateType.Rotate));
-                oToolMenuItems.Add(CreateToolMenuItem(Resources.StrSpin, Resources._3d_spin, Annotation3D.BB3DNavigateType.Spin));
-                oToolMenuItems.Add(CreateToolMenuItem(Resources.StrPan, Resources._3d_pan, Annotation3D.BB3DNavigateType.Pan));
-                oToolMenuItems.Add(CreateToolMenuItem(Resources.StrZoom, Resources._3d_zoom, Annotation3D.BB3DNavigateType.Zoom));
-                oToolMenuItems.Add(CreateToolMenuItem(Resources.StrCamera, Resources._3d_camera, Annotation3D.BB3DNavigateType.Camera));
-                oToolMenuItems.Add(CreateToolMenuItem(Resources.StrSelect, Resources._3d_select, Annotation3D.BB3DNavigateType.Select));
+                oToolMenuItems.Add(GenerateToolStripMenuItem_Tag3DMode(Resources.StrRotate, Resources._3d_rotate, Annotation3D.BB3DNavigateType.Rotate));
+                oToolMenuItems.Add(GenerateToolStripMenuItem_Tag3DMode(Resources.StrSpin, Resources._3d_spin, Annotation3D.BB3DNavigateType.Spin));
+                oToolMenuItems.Add(GenerateToolStripMenuItem_Tag3DMode(Resources.StrPan, Resources._3d_pan, Annotation3D.BB3DNavigateType.Pan));
+                oToolMenuItems.Add(GenerateToolStripMenuItem_Tag3DMode(Resources.StrZoom, Resources._3d_zoom, Annotation3D.BB3DNavigateType.Zoom));
+                oToolMenuItems.Add(GenerateToolStripMenuItem_Tag3DMode(Resources.StrCamera, Resources._3d_camera, Annotation3D.BB3DNavigateType.Camera));
+                oToolMenuItems.Add(GenerateToolStripMenuItem_Tag3DMode(Resources.StrSelect, Resources._3d_select, Annotation3D.BB3DNavigateType.Select));
 
-                oContextMenuItems.Add(new ToolStripMenuItem(Resources.StrTools, m_oTools3DToolbarToolbarDropDown.Image, oToolMenuItems.ToArray()));
+                oContextMenuItems.Add(new ToolStripMenuItem(Resources.StrTools, apf.Image, oToolMenuItems.ToArray()));
 
                 // View menu
                 if (sender.Annotation3D != null)
@@ -211,32 +211,32 @@ namespace Mirilix.Framework.Tabs
                     // two adds no switch item.
                     switch (oParentScene.RenderState.Projection.Type)
                     {
-                        case ProjectionTypeEnum.Orthogonal:
-                            viewOptionsMenuItems.Add(new ToolStripMenuItem(Resources.StrSwitchToPerspective, Resources._3d_perspective, new EventHandler(HandleSwitchProjectionItem)));
+                        case Projection3D.ProjectionTypeEnum.Orthographic:
+                            viewOptionsMenuItems.Add(new ToolStripMenuItem(Resources.StrSwitchToPerspective, Resources._3d_perspective, new EventHandler(toggleProjectionMode_Click)));
                             break;
-                        case ProjectionTypeEnum.Perspective:
-                            viewOptionsMenuItems.Add(new ToolStripMenuItem(Resources.StrSwitchToOrthogonal, Resources._3d_isometric, new EventHandler(HandleSwitchProjectionItem)));
+                        case Projection3D.ProjectionTypeEnum.Perspective:
+                            viewOptionsMenuItems.Add(new ToolStripMenuItem(Resources.StrSwitchToOrthogonal, Resources._3d_isometric, new EventHandler(toggleProjectionMode_Click)));
                             break;
                     }
 
                     // This is the scene-wide render mode list, which has no None entry.
                     renderModeOptions = new List<ToolStripItem>();
-                    renderModeOptions.Add(CreateRenderModeMenuItem(Resources.StrSolid, RenderModeEnum.Solid));
-                    renderModeOptions.Add(CreateRenderModeMenuItem(Resources.StrTransparent, RenderModeEnum.Transparent));
-                    renderModeOptions.Add(CreateRenderModeMenuItem(Resources.StrSolidWireframe, RenderModeEnum.SolidWireFrame));
-                    renderModeOptions.Add(CreateRenderModeMenuItem(Resources.StrSolidOutline, RenderModeEnum.SolidOutline));
-                    renderModeOptions.Add(CreateRenderModeMenuItem(Resources.StrIllustration, RenderModeEnum.Illustration));
-                    renderModeOptions.Add(CreateRenderModeMenuItem(Resources.StrShadedIllustration, RenderModeEnum.ShadedIllustration));
+                    renderModeOptions.Add(GenerateToolStripMenuItem_TagRenderMode(Resources.StrSolid, RenderMode3D.RenderModeEnum.Solid));
+                    renderModeOptions.Add(GenerateToolStripMenuItem_TagRenderMode(Resources.StrTransparent, RenderMode3D.RenderModeEnum.Transparent));
+                    renderModeOptions.Add(GenerateToolStripMenuItem_TagRenderMode(Resources.StrSolidWireframe, RenderMode3D.RenderModeEnum.SolidWireframe));
+                    renderModeOptions.Add(GenerateToolStripMenuItem_TagRenderMode(Resources.StrSolidOutline, RenderMode3D.RenderModeEnum.SolidOutline));
+                    renderModeOptions.Add(GenerateToolStripMenuItem_TagRenderMode(Resources.StrIllustration, RenderMode3D.RenderModeEnum.Illustration));
+                    renderModeOptions.Add(GenerateToolStripMenuItem_TagRenderMode(Resources.StrShadedIllustration, RenderMode3D.RenderModeEnum.ShadedIllustration));
                     renderModeOptions.Add(new ToolStripSeparator());
-                    renderModeOptions.Add(CreateRenderModeMenuItem(Resources.StrBoundingBox, RenderModeEnum.BoundingBox));
-                    renderModeOptions.Add(CreateRenderModeMenuItem(Resources.StrTransparentBoundingBox, RenderModeEnum.BoundingBoxTransparent));
-                    renderModeOptions.Add(CreateRenderModeMenuItem(Resources.StrTransparentBoundingBoxOutline, RenderModeEnum.BoundingBoxOutline));
-                    renderModeOptions.Add(CreateRenderModeMenuItem(Resources.StrWireframe, RenderModeEnum.WireFrame));
-                    renderModeOptions.Add(CreateRenderModeMenuItem(Resources.StrShadedWireframe, RenderModeEnum.ShadedWireFrame));
-                    renderModeOptions.Add(CreateRenderModeMenuItem(Resources.StrTransparentWireframe, RenderModeEnum.TransparentWireframe));
-                    renderModeOptions.Add(CreateRenderModeMenuItem(Resources.StrHiddenWireframe, RenderModeEnum.HiddenWireFrame));
-                    renderModeOptions.Add(CreateRenderModeMenuItem(Resources.StrVertices, RenderModeEnum.Vertices));
-                    renderModeOptions.Add(CreateRenderModeMenuItem(Resources.StrShadedVertices, RenderModeEnum.ShadedVertices));
+                    renderModeOptions.Add(GenerateToolStripMenuItem_TagRenderMode(Resources.StrBoundingBox, RenderMode3D.RenderModeEnum.BoundingBox));
+                    renderModeOptions.Add(GenerateToolStripMenuItem_TagRenderMode(Resources.StrTransparentBoundingBox, RenderMode3D.RenderModeEnum.TransparentBoundingBox));
+                    renderModeOptions.Add(GenerateToolStripMenuItem_TagRenderMode(Resources.StrTransparentBoundingBoxOutline, RenderMode3D.RenderModeEnum.TransparentBoundingBoxOutline));
+                    renderModeOptions.Add(GenerateToolStripMenuItem_TagRenderMode(Resources.StrWireframe, RenderMode3D.RenderModeEnum.Wireframe));
+                    renderModeOptions.Add(GenerateToolStripMenuItem_TagRenderMode(Resources.StrShadedWireframe, RenderMode3D.RenderModeEnum.ShadedWireframe));
+                    renderModeOptions.Add(GenerateToolStripMenuItem_TagRenderMode(Resources.StrTransparentWireframe, RenderMode3D.RenderModeEnum.TransparentWireframe));
+                    renderModeOptions.Add(GenerateToolStripMenuItem_TagRenderMode(Resources.StrHiddenWireframe, RenderMode3D.RenderModeEnum.HiddenWireframe));
+                    renderModeOptions.Add(GenerateToolStripMenuItem_TagRenderMode(Resources.StrVertices, RenderMode3D.RenderModeEnum.Vertices));
+                    renderModeOptions.Add(GenerateToolStripMenuItem_TagRenderMode(Resources.StrShadedVertices, RenderMode3D.RenderModeEnum.ShadedVertices));
 
                     foreach (ToolStripItem s in renderModeOptions)
                     {
@@ -244,7 +244,7 @@ namespace Mirilix.Framework.Tabs
                         // are skipped by the type test, and a Tag of another type would throw and
                         // be reported by the outer catch. Exactly the item matching the scene's
                         // current mode is checked.
-                        if (s is ToolStripMenuItem && (RenderModeEnum)(s as ToolStripMenuItem).Tag == oParentScene.RenderState.RenderMode)
+                        if (s is ToolStripMenuItem && (RenderMode3D.RenderModeEnum)(s as ToolStripMenuItem).Tag == oParentScene.RenderState.RenderMode)
                             (s as ToolStripMenuItem).Checked = true;
                     }
                     
@@ -255,26 +255,26 @@ namespace Mirilix.Framework.Tabs
                     // carries its own artwork lights.
                     if (oParentScene.ArtWorkLights != null)
                     {
-                        lightingModes.Add(CreateLightingMenuItem(Resources.StrArtwork, Lighting3DEnum.ArtworkLights));
+                        lightingModes.Add(GenerateToolStripMenuItem_TagLightSource(Resources.StrArtwork, Lighting3D.Lighting3DEnum.Artwork));
                         lightingModes.Add(new ToolStripSeparator());
                     }
-                    lightingModes.Add(CreateLightingMenuItem(Resources.StrNoLights, Lighting3DEnum.NoLights));
-                    lightingModes.Add(CreateLightingMenuItem(Resources.StrWhiteLights, Lighting3DEnum.WhiteLights));
-                    lightingModes.Add(CreateLightingMenuItem(Resources.StrDayLights, Lighting3DEnum.DayLights));
-                    lightingModes.Add(CreateLightingMenuItem(Resources.StrBrightLights, Lighting3DEnum.BrightLights));
-                    lightingModes.Add(CreateLightingMenuItem(Resources.StrPrimaryColorLights, Lighting3DEnum.WhiteHighlights));
-                    lightingModes.Add(CreateLightingMenuItem(Resources.StrNightLights, Lighting3DEnum.NightLights));
-                    lightingModes.Add(CreateLightingMenuItem(Resources.StrBlueLights, Lighting3DEnum.BlueLights));
-                    lightingModes.Add(CreateLightingMenuItem(Resources.StrRedLights, Lighting3DEnum.RedLights));
-                    lightingModes.Add(CreateLightingMenuItem(Resources.StrCubeLights, Lighting3DEnum.CubeLights));
-                    lightingModes.Add(CreateLightingMenuItem(Resources.StrCADOptimizedLights, Lighting3DEnum.CADOptimized));
-                    lightingModes.Add(CreateLightingMenuItem(Resources.StrHeadlampLights, Lighting3DEnum.HeadLampLights));
+                    lightingModes.Add(GenerateToolStripMenuItem_TagLightSource(Resources.StrNoLights, Lighting3D.Lighting3DEnum.None));
+                    lightingModes.Add(GenerateToolStripMenuItem_TagLightSource(Resources.StrWhiteLights, Lighting3D.Lighting3DEnum.White));
+                    lightingModes.Add(GenerateToolStripMenuItem_TagLightSource(Resources.StrDayLights, Lighting3D.Lighting3DEnum.Day));
+                    lightingModes.Add(GenerateToolStripMenuItem_TagLightSource(Resources.StrBrightLights, Lighting3D.Lighting3DEnum.Hard));
+                    lightingModes.Add(GenerateToolStripMenuItem_TagLightSource(Resources.StrPrimaryColorLights, Lighting3D.Lighting3DEnum.Primary));
+                    lightingModes.Add(GenerateToolStripMenuItem_TagLightSource(Resources.StrNightLights, Lighting3D.Lighting3DEnum.Night));
+                    lightingModes.Add(GenerateToolStripMenuItem_TagLightSource(Resources.StrBlueLights, Lighting3D.Lighting3DEnum.Blue));
+                    lightingModes.Add(GenerateToolStripMenuItem_TagLightSource(Resources.StrRedLights, Lighting3D.Lighting3DEnum.Red));
+                    lightingModes.Add(GenerateToolStripMenuItem_TagLightSource(Resources.StrCubeLights, Lighting3D.Lighting3DEnum.Cube));
+                    lightingModes.Add(GenerateToolStripMenuItem_TagLightSource(Resources.StrCADOptimizedLights, Lighting3D.Lighting3DEnum.CAD));
+                    lightingModes.Add(GenerateToolStripMenuItem_TagLightSource(Resources.StrHeadlampLights, Lighting3D.Lighting3DEnum.Headlamp));
 
                     foreach (ToolStripItem s in lightingModes)
                     {
-                        // As with render modes, the Tag must hold a Lighting3DEnum, and only the
+                        // As with render modes, the Tag must hold a Lighting3D.Lighting3DEnum, and only the
                         // item for the scene's current lighting mode is checked.
-                        if (s is ToolStripMenuItem && (Lighting3DEnum)(s as ToolStripMenuItem).Tag == oParentScene.RenderState.LightingMode)
+                        if (s is ToolStripMenuItem && (Lighting3D.Lighting3DEnum)(s as ToolStripMenuItem).Tag == oParentScene.RenderState.LightingMode)
                             (s as ToolStripMenuItem).Checked = true;
                     }
                     
@@ -291,21 +291,21 @@ namespace Mirilix.Framework.Tabs
                     // The same item toggles the plane. Its text and icon show the action a click
                     // will take, not the current state.
                     sectionViewItems.Add(new ToolStripMenuItem(isSectionPlaneEnabled ? Resources.StrHideCrossSection : Resources.StrShowCrossSection,
-                        isSectionPlaneEnabled ? Resources._3d_cross_section_hide : Resources._3d_cross_section_show, new EventHandler(HandleShowHideCrossSectionItem)));
+                        isSectionPlaneEnabled ? Resources._3d_cross_section_hide : Resources._3d_cross_section_show, new EventHandler(enableCuttingPlane_Click)));
                     sectionViewItems.Add(new ToolStripMenuItem(isSectionBoxEnabled ? Resources.StrHideSectionBox : Resources.StrShowSectionBox,
-                        isSectionBoxEnabled ? Resources._3d_selection_box_on : Resources._3d_selection_box_off, new EventHandler(HandleShowHideSectionBoxItem)));
-                    sectionViewItems.Add(new ToolStripMenuItem(Resources.StrAlignCamaraWithCuttingPlane, null, new EventHandler(HandleAlignCameraToSectionItem)));
+                        isSectionBoxEnabled ? Resources._3d_selection_box_on : Resources._3d_selection_box_off, new EventHandler(enableSectionBox_Click)));
+                    sectionViewItems.Add(new ToolStripMenuItem(Resources.StrAlignCamaraWithCuttingPlane, null, new EventHandler(alignCameraWithCuttingPlane_Click)));
                     sectionViewItems.Add(new ToolStripMenuItem(Resources.StrCrossSectionProperties, null, new EventHandler(HandleDisplayCrossSectionPropertyItem)));
 
                     // The icon on the Cross Section parent follows the active cross-section type:
                     // the planar type uses the plane state, and any other type uses the box state.
-                    if (oParentScene.RenderState.CrossSectionManager.CurrentType == CrossSectionManager.CrossSectionType.Planar)
+                    if (oParentScene.RenderState.CrossSectionManager.CurrentType == CrossSectionManager.CrossSectionType.SectionPlane)
                         viewOptionsMenuItems.Add(new ToolStripMenuItem(Resources.StrCrossSection, isSectionPlaneEnabled ? Resources._3d_cross_section_show : Resources._3d_cross_section_hide, sectionViewItems.ToArray()));
                     else
                         viewOptionsMenuItems.Add(new ToolStripMenuItem(Resources.StrCrossSection, isSectionBoxEnabled ? Resources._3d_selection_box_off : Resources._3d_selection_box_on, sectionViewItems.ToArray()));
 
                     // Markup indicators
-                    ToolStripMenuItem oMarkupIndicators = new ToolStripMenuItem(Resources.StrMarkupIndicators, null, new EventHandler(HandleMarkupIndicatorsPressed));
+                    ToolStripMenuItem oMarkupIndicators = new ToolStripMenuItem(Resources.StrMarkupIndicators, null, new EventHandler(OnShowMarkupIndicatorsClick));
                     // The check mark mirrors the stored preference at the time the menu is built.
                     oMarkupIndicators.Checked = APreferences.Keg.Annotation3DShowMarkupIndicators;
                     viewOptionsMenuItems.Add(oMarkupIndicators);
@@ -315,9 +315,9 @@ namespace Mirilix.Framework.Tabs
                     // The label offers the opposite of the stored toolbar preference, and both
                     // labels use the same toggle handler.
                     if (APreferences.Keg.Annotation3DShowToolbar == true)
-                        viewOptionsMenuItems.Add(new ToolStripMenuItem(Resources.StrHide3DHoverToolbar, null, new EventHandler(HandleShowHide3DAnnotationToolbar)));
+                        viewOptionsMenuItems.Add(new ToolStripMenuItem(Resources.StrHide3DHoverToolbar, null, new EventHandler(OnShowToolbarClick)));
                     else
-                        viewOptionsMenuItems.Add(new ToolStripMenuItem(Resources.StrShow3DHoverToolbar, null, new EventHandler(HandleShowHide3DAnnotationToolbar)));
+                        viewOptionsMenuItems.Add(new ToolStripMenuItem(Resources.StrShow3DHoverToolbar, null, new EventHandler(OnShowToolbarClick)));
 
                     oContextMenuItems.Add(new ToolStripMenuItem(Resources.StrViewOptions, null, viewOptionsMenuItems.ToArray()));
 
@@ -340,7 +340,7 @@ namespace Mirilix.Framework.Tabs
                 Control oCurrentControl = sender;
                 // The Closed handler is attached before Show, so closing is observed even if the
                 // menu closes at once.
-                m_oContextMenu.Closed += new ToolStripDropDownClosedEventHandler(HandleContextMenuClosed);
+                m_oContextMenu.Closed += new ToolStripDropDownClosedEventHandler(ContextMenu_Closed);
                 m_oContextMenu.Show(oCurrentControl, p);
             }
             catch (Exception ex)
@@ -415,8 +415,8 @@ namespace Mirilix.Framework.Tabs
 
                             // The view is redrawn with the new colour first, then the other tabs
                             // are updated.
-                            RefreshView();
-                            UpdateAllTabs(false);
+                            UpdateAll3D();
+                            Update();
                         }
                     }
                 }
@@ -442,8 +442,8 @@ namespace Mirilix.Framework.Tabs
             // The tab is shown first, then both panels are expanded so the cross-section
             // properties are visible at once.
             ShowTab();
-            m_oModelPartPanel.Collapsed = false;
-            m_oModelViewsPanel.Collapsed = false;
+            aqb.Collapsed = false;
+            aqm.Collapsed = false;
         }
 
         /// <summary>
