@@ -88,7 +88,7 @@ namespace Mirilix.Framework.Tabs.Model3D
                 m_checkBoxIgnoreSelectedParts.Checked = pSectionPlane.GetIgnoreSelectedParts();
                 // The transparency option applies only to the simple cross-section type. For other
                 // types the box is disabled and its check state is left as it was.
-                if (m_eCrossSectionType == CrossSectionManager.CrossSectionType.CrossSectionSimple)
+                if (m_eCrossSectionType == CrossSectionManager.CrossSectionType.SectionPlane)
                     m_checkBoxShowClippedAsTransparent.Checked = pSectionPlane.GetShowClippedAsTransparent();
                 else
                     m_checkBoxShowClippedAsTransparent.Enabled = false;
@@ -122,10 +122,10 @@ namespace Mirilix.Framework.Tabs.Model3D
             if (m_bIgnoreEvents || m_oSectionPlanes == null || m_oSectionPlanes.Count <= 0)
                 return;
             foreach (SectionPlane oSectionPlane in m_oSectionPlanes)
-                oSectionPlane.SetPlaneColor((APart3D)m_oScene.PartGroup, pColor.ToBBColor());
+                oSectionPlane.SetPlaneColor(pColor.ToBBColor());
             // The manager is rebuilt once, after all planes are changed, and the scene is then
             // invalidated so it redraws.
-            m_oScene.RenderState.CrossSectionManager.Rebuild(m_oScene.RenderState.CurrentRenderer, (APart3D)m_oScene.PartGroup, false);
+            m_oScene.RenderState.CrossSectionManager.Rebuild(m_oScene.RenderState.CurrentRenderer, m_oScene.PartGroup, false);
             m_oScene.InvalidateAll();
             // Refreshes the controls from the first plane so they show what was actually stored.
             UpdateFormFromInternals();
@@ -141,11 +141,11 @@ namespace Mirilix.Framework.Tabs.Model3D
                 return;
             foreach (SectionPlane oSectionPlane in m_oSectionPlanes)
             {
-                oSectionPlane.SetIntersectionColor((APart3D)m_oScene.PartGroup, pColor.ToBBColor());
+                oSectionPlane.SetIntersectionColor(pColor.ToBBColor());
                 // Here each plane is also rebuilt on its own before the manager rebuild.
-                oSectionPlane.Rebuild((APart3D)m_oScene.PartGroup, false);
+                oSectionPlane.Rebuild(m_oScene.PartGroup, false);
             }
-            m_oScene.RenderState.CrossSectionManager.Rebuild(m_oScene.RenderState.CurrentRenderer, (APart3D)m_oScene.PartGroup, false);
+            m_oScene.RenderState.CrossSectionManager.Rebuild(m_oScene.RenderState.CurrentRenderer, m_oScene.PartGroup, false);
             m_oScene.InvalidateAll();
             UpdateFormFromInternals();
         }
@@ -160,8 +160,8 @@ namespace Mirilix.Framework.Tabs.Model3D
             if (m_bIgnoreEvents || m_oSectionPlanes == null || m_oSectionPlanes.Count <= 0)
                 return;
             foreach (SectionPlane oSectionPlane in m_oSectionPlanes)
-                oSectionPlane.SetOpacityPercent((APart3D)m_oScene.PartGroup, (float)m_numericUpDownOpacity.Value);
-            m_oScene.RenderState.CrossSectionManager.Rebuild(m_oScene.RenderState.CurrentRenderer, (APart3D)m_oScene.PartGroup, false);
+                oSectionPlane.SetOpacityPercent((float)m_numericUpDownOpacity.Value);
+            m_oScene.RenderState.CrossSectionManager.Rebuild(m_oScene.RenderState.CurrentRenderer, m_oScene.PartGroup, false);
             m_oScene.InvalidateAll();
             UpdateFormFromInternals();
         }
@@ -209,7 +209,7 @@ namespace Mirilix.Framework.Tabs.Model3D
             foreach (SectionPlane oSectionPlane in m_oSectionPlanes)
                 oSectionPlane.SetAddSectionCaps(m_checkBoxAddSectionCaps.Checked);
             // Caps change the geometry, so the cross-sections are rebuilt.
-            m_oScene.RenderState.CrossSectionManager.Rebuild(m_oScene.RenderState.CurrentRenderer, (APart3D)m_oScene.PartGroup, false);
+            m_oScene.RenderState.CrossSectionManager.Rebuild(m_oScene.RenderState.CurrentRenderer, m_oScene.PartGroup, false);
             m_oScene.InvalidateAll();
             UpdateFormFromInternals();
         }
