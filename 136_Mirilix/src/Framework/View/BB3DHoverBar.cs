@@ -509,7 +509,7 @@ namespace Mirilix.Framework.View
          {
             //new 3D Navigations
             (menuRotate = this.AddNavigateMenuItem(Resources.StrRotate, Resources._3d_rotate, Annotation3D.BB3DNavigateType.Rotate)),
-            (menuSpin = this.AddNavigateMenuItem(Resources.StrSpin, Resources._3d_spin, Annotation3D.BB3DNavigateType.Orbit)),
+            (menuSpin = this.AddNavigateMenuItem(Resources.StrSpin, Resources._3d_spin, Annotation3D.BB3DNavigateType.Spin)),
             (menuPan = this.AddNavigateMenuItem(Resources.StrPan, Resources._3d_pan, Annotation3D.BB3DNavigateType.Pan)),
             (menuZoom = this.AddNavigateMenuItem(Resources.StrZoom, Resources._3d_zoom, Annotation3D.BB3DNavigateType.Zoom)),
             (menuCam = this.AddNavigateMenuItem(Resources.StrCamera, Resources._3d_camera, Annotation3D.BB3DNavigateType.Camera)),
@@ -558,11 +558,11 @@ namespace Mirilix.Framework.View
          List<ToolStripItem> rgRenderModes = new List<ToolStripItem>();
          {
             rgRenderModes.Add(this.AddItemRenderMode(Resources.StrSolid, RenderMode3D.RenderModeEnum.Solid));
-            rgRenderModes.Add(this.AddItemRenderMode(Resources.StrTransparent, RenderMode3D.RenderModeEnum.TransparentSolid));
+            rgRenderModes.Add(this.AddItemRenderMode(Resources.StrTransparent, RenderMode3D.RenderModeEnum.Transparent));
             rgRenderModes.Add(this.AddItemRenderMode(Resources.StrSolidWireframe, RenderMode3D.RenderModeEnum.SolidWireframe));
-            rgRenderModes.Add(this.AddItemRenderMode(Resources.StrSolidOutline, RenderMode3D.RenderModeEnum.SolidEdge));
-            rgRenderModes.Add(this.AddItemRenderMode(Resources.StrIllustration, RenderMode3D.RenderModeEnum.SolidEdgeIso));
-            rgRenderModes.Add(this.AddItemRenderMode(Resources.StrShadedIllustration, RenderMode3D.RenderModeEnum.ShadedSolidEdgeIso));
+            rgRenderModes.Add(this.AddItemRenderMode(Resources.StrSolidOutline, RenderMode3D.RenderModeEnum.SolidOutline));
+            rgRenderModes.Add(this.AddItemRenderMode(Resources.StrIllustration, RenderMode3D.RenderModeEnum.Illustration));
+            rgRenderModes.Add(this.AddItemRenderMode(Resources.StrShadedIllustration, RenderMode3D.RenderModeEnum.ShadedIllustration));
             rgRenderModes.Add(new ToolStripSeparator());
             rgRenderModes.Add(this.AddItemRenderMode(Resources.StrBoundingBox, RenderMode3D.RenderModeEnum.BoundingBox));
             rgRenderModes.Add(this.AddItemRenderMode(Resources.StrTransparentBoundingBox, RenderMode3D.RenderModeEnum.TransparentBoundingBox));
@@ -571,8 +571,8 @@ namespace Mirilix.Framework.View
             rgRenderModes.Add(this.AddItemRenderMode(Resources.StrShadedWireframe, RenderMode3D.RenderModeEnum.ShadedWireframe));
             rgRenderModes.Add(this.AddItemRenderMode(Resources.StrTransparentWireframe, RenderMode3D.RenderModeEnum.TransparentWireframe));
             rgRenderModes.Add(this.AddItemRenderMode(Resources.StrHiddenWireframe, RenderMode3D.RenderModeEnum.HiddenWireframe));
-            rgRenderModes.Add(this.AddItemRenderMode(Resources.StrVertices, RenderMode3D.RenderModeEnum.VertexRender));
-            rgRenderModes.Add(this.AddItemRenderMode(Resources.StrShadedVertices, RenderMode3D.RenderModeEnum.ShadedVertexRender));
+            rgRenderModes.Add(this.AddItemRenderMode(Resources.StrVertices, RenderMode3D.RenderModeEnum.Vertices));
+            rgRenderModes.Add(this.AddItemRenderMode(Resources.StrShadedVertices, RenderMode3D.RenderModeEnum.ShadedVertices));
          }
          BBrenderMode = new NorraReltripDropDownButton(string.Empty, Resources._3d_render_mode, rgRenderModes.ToArray());
          BBrenderMode.DropDownOpened += new EventHandler(SetBBToRunning);
@@ -583,18 +583,18 @@ namespace Mirilix.Framework.View
          //
          List<ToolStripItem> rgLightingModes = new List<ToolStripItem>();
          {
-            rgLightingModes.Add(this.AddItemLightingMode(Resources.StrArtwork, Lighting3D.Lighting3DEnum.RenderModelLights));
+            rgLightingModes.Add(this.AddItemLightingMode(Resources.StrArtwork, Lighting3D.Lighting3DEnum.Artwork));
             rgLightingModes.Add(new ToolStripSeparator());
-            rgLightingModes.Add(this.AddItemLightingMode(Resources.StrNoLights, Lighting3D.Lighting3DEnum.NoLights));
-            rgLightingModes.Add(this.AddItemLightingMode(Resources.StrWhiteLights, Lighting3D.Lighting3DEnum.ShineWhite));
-            rgLightingModes.Add(this.AddItemLightingMode(Resources.StrDayLights, Lighting3D.Lighting3DEnum.Daylight));
-            rgLightingModes.Add(this.AddItemLightingMode(Resources.StrBrightLights, Lighting3D.Lighting3DEnum.ShineBright));
-            rgLightingModes.Add(this.AddItemLightingMode(Resources.StrPrimaryColorLights, Lighting3D.Lighting3DEnum.ShinePrimaryColors));
-            rgLightingModes.Add(this.AddItemLightingMode(Resources.StrNightLights, Lighting3D.Lighting3DEnum.FromTheBlack));
-            rgLightingModes.Add(this.AddItemLightingMode(Resources.StrBlueLights, Lighting3D.Lighting3DEnum.ShineBlue));
-            rgLightingModes.Add(this.AddItemLightingMode(Resources.StrRedLights, Lighting3D.Lighting3DEnum.ShineRed));
-            rgLightingModes.Add(this.AddItemLightingMode(Resources.StrCubeLights, Lighting3D.Lighting3DEnum.ShineCube));
-            rgLightingModes.Add(this.AddItemLightingMode(Resources.StrCADOptimizedLights, Lighting3D.Lighting3DEnum.ShineCAD));
+            rgLightingModes.Add(this.AddItemLightingMode(Resources.StrNoLights, Lighting3D.Lighting3DEnum.None));
+            rgLightingModes.Add(this.AddItemLightingMode(Resources.StrWhiteLights, Lighting3D.Lighting3DEnum.White));
+            rgLightingModes.Add(this.AddItemLightingMode(Resources.StrDayLights, Lighting3D.Lighting3DEnum.Day));
+            rgLightingModes.Add(this.AddItemLightingMode(Resources.StrBrightLights, Lighting3D.Lighting3DEnum.Hard));
+            rgLightingModes.Add(this.AddItemLightingMode(Resources.StrPrimaryColorLights, Lighting3D.Lighting3DEnum.Primary));
+            rgLightingModes.Add(this.AddItemLightingMode(Resources.StrNightLights, Lighting3D.Lighting3DEnum.Night));
+            rgLightingModes.Add(this.AddItemLightingMode(Resources.StrBlueLights, Lighting3D.Lighting3DEnum.Blue));
+            rgLightingModes.Add(this.AddItemLightingMode(Resources.StrRedLights, Lighting3D.Lighting3DEnum.Red));
+            rgLightingModes.Add(this.AddItemLightingMode(Resources.StrCubeLights, Lighting3D.Lighting3DEnum.Cube));
+            rgLightingModes.Add(this.AddItemLightingMode(Resources.StrCADOptimizedLights, Lighting3D.Lighting3DEnum.CAD));
             rgLightingModes.Add(this.AddItemLightingMode(Resources.StrHeadlampLights, Lighting3D.Lighting3DEnum.Headlamp));
          }
          BBlightingMode = new NorraReltripDropDownButton(string.Empty, Resources._3d_lighting, rgLightingModes.ToArray());
@@ -612,7 +612,7 @@ namespace Mirilix.Framework.View
          bgButton.DropDownOpened += new EventHandler(SetBBToRunning);
          bgButton.DropDownClosed += new EventHandler(SetBBToStop);
          bgButton.Paint += new PaintEventHandler(BBbgColor_Paint);
-         ((ColorDropDown)bgButton.DropDown).OnSelection += new ColorDropDownControl.ColorHandler(ColorDropDown_OnSelection);
+         ((ColorDropDown)bgButton.DropDown).OnSelection += new Mirilix.Windows.Utilities.UI.DropDown.ColorDropDownControl.ColorHandler(ColorDropDown_OnSelection);
 
          //
          // Cross section
@@ -694,7 +694,7 @@ namespace Mirilix.Framework.View
                   this.ChangeNavigateModel(menuRotate, null);
                   break;
 
-               case Annotation3D.BB3DNavigateType.Orbit:
+               case Annotation3D.BB3DNavigateType.Spin:
                   this.ChangeNavigateModel(menuSpin, null);
                   break;
 
@@ -1035,7 +1035,7 @@ namespace Mirilix.Framework.View
             //
             // Projection button
             //
-            Scene.RenderState3D rs3D = this.m_BB3DControl.Scene.RenderState;
+            DradeZa.PDFGraphics3D.Scene.RenderState3D rs3D = this.m_BB3DControl.Scene.RenderState;
             if (rs3D != null)
             {
                switch (rs3D.Projection.Type)
@@ -1081,37 +1081,37 @@ namespace Mirilix.Framework.View
                   // Reordering that list requires updating these numbers.
                   switch (rs3D.LightingMode)
                   {
-                     case Lighting3D.Lighting3DEnum.RenderModelLights:
+                     case Lighting3D.Lighting3DEnum.Artwork:
                         (BBlightingMode.DropDownItems[0] as ToolStripMenuItem).Checked = true;
                         break;
-                     case Lighting3D.Lighting3DEnum.NoLights:
+                     case Lighting3D.Lighting3DEnum.None:
                         (BBlightingMode.DropDownItems[2] as ToolStripMenuItem).Checked = true;
                         break;
-                     case Lighting3D.Lighting3DEnum.ShineWhite:
+                     case Lighting3D.Lighting3DEnum.White:
                         (BBlightingMode.DropDownItems[3] as ToolStripMenuItem).Checked = true;
                         break;
-                     case Lighting3D.Lighting3DEnum.Daylight:
+                     case Lighting3D.Lighting3DEnum.Day:
                         (BBlightingMode.DropDownItems[4] as ToolStripMenuItem).Checked = true;
                         break;
-                     case Lighting3D.Lighting3DEnum.ShineBright:
+                     case Lighting3D.Lighting3DEnum.Hard:
                         (BBlightingMode.DropDownItems[5] as ToolStripMenuItem).Checked = true;
                         break;
-                     case Lighting3D.Lighting3DEnum.ShinePrimaryColors:
+                     case Lighting3D.Lighting3DEnum.Primary:
                         (BBlightingMode.DropDownItems[6] as ToolStripMenuItem).Checked = true;
                         break;
-                     case Lighting3D.Lighting3DEnum.FromTheBlack:
+                     case Lighting3D.Lighting3DEnum.Night:
                         (BBlightingMode.DropDownItems[7] as ToolStripMenuItem).Checked = true;
                         break;
-                     case Lighting3D.Lighting3DEnum.ShineBlue:
+                     case Lighting3D.Lighting3DEnum.Blue:
                         (BBlightingMode.DropDownItems[8] as ToolStripMenuItem).Checked = true;
                         break;
-                     case Lighting3D.Lighting3DEnum.ShineRed:
+                     case Lighting3D.Lighting3DEnum.Red:
                         (BBlightingMode.DropDownItems[9] as ToolStripMenuItem).Checked = true;
                         break;
-                     case Lighting3D.Lighting3DEnum.ShineCube:
+                     case Lighting3D.Lighting3DEnum.Cube:
                         (BBlightingMode.DropDownItems[10] as ToolStripMenuItem).Checked = true;
                         break;
-                     case Lighting3D.Lighting3DEnum.ShineCAD:
+                     case Lighting3D.Lighting3DEnum.CAD:
                         (BBlightingMode.DropDownItems[11] as ToolStripMenuItem).Checked = true;
                         break;
                      case Lighting3D.Lighting3DEnum.Headlamp:
@@ -1142,7 +1142,7 @@ namespace Mirilix.Framework.View
                         }
                         break;
 
-                     case RenderMode3D.RenderModeEnum.TransparentSolid:
+                     case RenderMode3D.RenderModeEnum.Transparent:
                         {
                            (BBrenderMode.DropDownItems[1] as ToolStripMenuItem).Checked = true;
                         }
@@ -1154,19 +1154,19 @@ namespace Mirilix.Framework.View
                         }
                         break;
 
-                     case RenderMode3D.RenderModeEnum.SolidEdge:
+                     case RenderMode3D.RenderModeEnum.SolidOutline:
                         {
                            (BBrenderMode.DropDownItems[3] as ToolStripMenuItem).Checked = true;
                         }
                         break;
 
-                     case RenderMode3D.RenderModeEnum.SolidEdgeIso:
+                     case RenderMode3D.RenderModeEnum.Illustration:
                         {
                            (BBrenderMode.DropDownItems[4] as ToolStripMenuItem).Checked = true;
                         }
                         break;
 
-                     case RenderMode3D.RenderModeEnum.ShadedSolidEdgeIso:
+                     case RenderMode3D.RenderModeEnum.ShadedIllustration:
                         {
                            (BBrenderMode.DropDownItems[5] as ToolStripMenuItem).Checked = true;
                         }
@@ -1214,13 +1214,13 @@ namespace Mirilix.Framework.View
                         }
                         break;
 
-                     case RenderMode3D.RenderModeEnum.VertexRender:
+                     case RenderMode3D.RenderModeEnum.Vertices:
                         {
                            (BBrenderMode.DropDownItems[14] as ToolStripMenuItem).Checked = true;
                         }
                         break;
 
-                     case RenderMode3D.RenderModeEnum.ShadedVertexRender:
+                     case RenderMode3D.RenderModeEnum.ShadedVertices:
                         {
                            (BBrenderMode.DropDownItems[15] as ToolStripMenuItem).Checked = true;
                         }
@@ -1253,7 +1253,7 @@ namespace Mirilix.Framework.View
                // Cross Section
                //
                if (m_BB3DControl.CommandCenter == null ||
-                   m_BB3DControl.Scene.RenderState.CrossSectionManager.CurrentType == Scene.CrossSectionManager.CrossSectionType.ClippingPlane)
+                   m_BB3DControl.Scene.RenderState.CrossSectionManager.CurrentType == DradeZa.PDFGraphics3D.Scene.CrossSectionManager.CrossSectionType.SectionPlane)
                {
                   BBcrosssection.Text = enabled ? Resources.StrHideCrossSection : Resources.StrShowCrossSection;
                   BBcrosssection.Image = enabled ? Resources._3d_cross_section_show : Resources._3d_cross_section_hide;
@@ -1434,7 +1434,7 @@ namespace Mirilix.Framework.View
                   BBprojectionType.Text = Resources.StrSwitchToOrthogonal;
                   BBprojectionType.Image = Resources._3d_perspective;
 
-                  m_BB3DControl.Scene.UpdateProjection(true);
+                  m_BB3DControl.Scene.UpdateProjection(null, m_BB3DControl.CommandCenter.TransformingParts, true);
                }
                break;
 
@@ -1445,7 +1445,7 @@ namespace Mirilix.Framework.View
                   BBprojectionType.Text = Resources.StrSwitchToPerspective;
                   BBprojectionType.Image = Resources._3d_isometric;
 
-                  m_BB3DControl.Scene.UpdateProjection(true);
+                  m_BB3DControl.Scene.UpdateProjection(null, m_BB3DControl.CommandCenter.TransformingParts, true);
                }
                break;
          }
@@ -1505,7 +1505,7 @@ namespace Mirilix.Framework.View
          {
             // The state is read back after toggling rather than assumed, so the icon matches what
             // CommandCenter actually did.
-            m_BB3DControl.CommandCenter.ShowTransformer(!m_BB3DControl.CommandCenter.TransformerEnabled);
+            m_BB3DControl.CommandCenter.SetTransformerEnabled(!m_BB3DControl.CommandCenter.TransformerEnabled);
             bool bTransformerShowing = m_BB3DControl.CommandCenter.TransformerEnabled;
 
             //Update the image to match current state of the transformer
@@ -1573,13 +1573,13 @@ namespace Mirilix.Framework.View
       void ManageViews_Click(object sender, EventArgs e)
       {
          DockTabModel3DTree mytree = Redline.Core.DockTabs["3D Model tree"] as DockTabModel3DTree;
-         mytree?.OpenManageViews();
+         mytree?.ShowTabExpanded();
       }
 
       void BBcrosssectionprops_Click(object sender, EventArgs e)
       {
          DockTabModel3DTree mytree = Redline.Core.DockTabs["3D Model tree"] as DockTabModel3DTree;
-         mytree?.ShowCrossSectionProperties();
+         mytree?.HandleDisplayCrossSectionPropertyItem();
       }
 
       void BBalign_Click(object sender, EventArgs e)
@@ -1685,7 +1685,7 @@ namespace Mirilix.Framework.View
       private void UpdateModelTree()
       {
          DockTabModel3DTree mytree = Redline.Core.DockTabs["3D Model tree"] as DockTabModel3DTree;
-         mytree?.UpdateView(false);
+         mytree?.Update();
       }
    }
 }
