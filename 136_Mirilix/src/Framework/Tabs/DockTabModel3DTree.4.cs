@@ -134,7 +134,7 @@ namespace Mirilix.Framework.Tabs
                     }
                     else
                     {
-                        UpdateToolStrips(false);
+                        RefreshViews();
                     }
                 }
 
@@ -914,7 +914,7 @@ namespace Mirilix.Framework.Tabs
             }
 
             UpdateAll3D();
-            UpdateToolStrips(false);
+            RefreshViews();
         }
 
         /// <summary>

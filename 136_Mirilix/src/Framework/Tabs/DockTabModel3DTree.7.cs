@@ -30,7 +30,7 @@ namespace Mirilix.Framework.Tabs
         /// <param name="p">The location of the click</param>
         /// <param name="selectedPart">The part under the click</param>
         /// <param name="position">The 3D position of the click</param>
-        internal void HandleBB3DControlContextMenu(BB3DControl sender, System.Drawing.Point p, SceneNode selectedPart, BBVector3 position)
+        internal void ShowBB3DControlContextMenu(BB3DControl sender, System.Drawing.Point p, SceneNode selectedPart, BBVector3 position)
         {
             // Any exception while building or showing the menu is caught below and reported, so a
             // failure shows no menu rather than ending the right-click handler with an error.
