@@ -190,6 +190,7 @@ namespace Mirilix.Framework.View.BB3D
             pScene.PartSelectionCleared += this.OnPartsUnselected;
             pScene.CrossSectionActivated += this.CreateCSTransformer;
             pScene.CrossSectionReset += this.ReleaseCSTransformer;
+            pScene.CrossSectionUpdated += this.OnCrossSectionUpdated;
             pScene.ReleasingGraphics += this.ReleaseGraphics;
         }
 
@@ -1348,6 +1349,22 @@ namespace Mirilix.Framework.View.BB3D
             if (this.m_CrossSectionTransformers.TryGetValue(pCrossSection, out crossSectionTransformer))
             {
                 crossSectionTransformer.TranslateLocal(pTranslation);
+            }
+        }
+
+        /// <summary>
+        /// A section plane moved or turned outside a handle drag (panel values, alignment): its
+        /// handles follow by the same step.
+        /// </summary>
+        private void OnCrossSectionUpdated(SectionPlane pSectionPlane, CrossSectionManager.UpdateType pType, BBVector3 pDirection, float pMagnitude)
+        {
+            if (pType == CrossSectionManager.UpdateType.Translate)
+            {
+                this.TranslateCSTransformer(pSectionPlane, pDirection * pMagnitude);
+            }
+            else
+            {
+                this.RotateCSTransformer(pSectionPlane, pDirection, pMagnitude);
             }
         }
 
