@@ -35,6 +35,7 @@ namespace DradeZa
         public event HandlerAnnotation3D OnAnnotation3DModelBuilt;
         public event HandlerAnnotation3DRenderer OnAnnotation3DModelLoaded;
         public event HandlerAnnotation3D OnAnnotation3DModelUnLoaded;
+        public event HandlerAnnotation3DBool OnAnnotation3DUpdate2DMarkupMode;
         public event HandlerAnnotation3DBool OnAnnotation3DUpdateView;
         public event HandlerAnnotation OnAnnotationAdd;
         public event HandlerAnnotation OnAnnotationAddCancel;
@@ -239,6 +240,18 @@ namespace DradeZa
             if (oHandler != null)
             {
                 oHandler(pAnnotation3D);
+            }
+        }
+
+        /// <summary>
+        /// Tells listeners that the 3D annotation's markups are now shown (true) or hidden (false) in its 2D view.
+        /// </summary>
+        public void DoAnnotation3DUpdate2DMarkupMode(Annotation3D pAnnotation3D, bool pShowMarkups)
+        {
+            var oHandler = OnAnnotation3DUpdate2DMarkupMode;
+            if (oHandler != null)
+            {
+                oHandler(pAnnotation3D, pShowMarkups);
             }
         }
 

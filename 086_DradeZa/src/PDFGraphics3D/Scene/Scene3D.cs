@@ -309,6 +309,41 @@ namespace DradeZa.PDFGraphics3D.Scene
 			this.m_oAnimationEngine?.StartViewTransition(false);
 		}
 
+		/// <summary>
+		/// Applies a position string (camera, lighting, render mode, background); true when it
+		/// changed anything. With pAnimate the view moves there from the current one. Nothing
+		/// happens before a model is loaded.
+		/// </summary>
+		public bool Apply3DPosition(string p3DPosition, bool pAnimate)
+		{
+			if (this.m_oRenderState == null || this.PartGroup == null)
+			{
+				return false;
+			}
+			if (pAnimate)
+			{
+				this.m_oRenderState.SavePrevious();
+			}
+			bool projectionChanged;
+			bool lightingChanged;
+			bool renderModeChanged;
+			bool backgroundChanged;
+			this.m_oRenderState.Apply3DPosition(p3DPosition, null, this.TransformingParts, out projectionChanged, out lightingChanged, out renderModeChanged, out backgroundChanged);
+			if (lightingChanged)
+			{
+				this.UpdateLighting();
+			}
+			if (pAnimate)
+			{
+				this.m_oAnimationEngine?.StartViewTransition(false);
+			}
+			else
+			{
+				this.InvalidateAll();
+			}
+			return projectionChanged || lightingChanged || renderModeChanged || backgroundChanged;
+		}
+
 		public void UpdateLighting()
 		{
 			foreach (A3DRenderer r in RenderersCopy)
