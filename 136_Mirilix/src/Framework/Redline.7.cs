@@ -831,7 +831,7 @@ namespace Mirilix.Framework
         /// <summary>
         /// Signal widgets that wish to know when 3D parts have been selected.
         /// </summary>
-        internal void DoPart3DSelected(APart3D pPart, List<APart3D> pParts)
+        internal void DoPart3DSelected(SceneNode pPart, List<SceneNode> pParts)
         {
             if (_bClosing)
             {

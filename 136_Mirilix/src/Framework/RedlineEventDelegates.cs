@@ -36,5 +36,5 @@ namespace Mirilix.Framework
     /// <summary>
     /// Reports the 3D part that was selected, with all the parts selected now.
     /// </summary>
-    public delegate void HandlerAnnotation3DPartSelected(APart3D part, List<APart3D> selectedParts);
+    public delegate void HandlerAnnotation3DPartSelected(SceneNode part, List<SceneNode> selectedParts);
 }

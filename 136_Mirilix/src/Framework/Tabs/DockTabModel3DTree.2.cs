@@ -521,6 +521,53 @@ namespace Mirilix.Framework.Tabs
         /// Returns null when there is no active document or it has no active 3D scene. Every
         /// handler checks for null and does nothing in that case.
         /// </summary>
+        /// <summary>
+        /// Checks the lighting entry of the active scene's lighting mode; with no scene none is checked.
+        /// </summary>
+        private void UpdateLights()
+        {
+            Scene3D scene = GetActiveScene3D();
+            foreach (ToolStripItem entry in apj.DropDownItems)
+            {
+                if (entry is ToolStripMenuItem)
+                {
+                    (entry as ToolStripMenuItem).Checked = scene != null && scene.RenderState != null && (Lighting3D.Lighting3DEnum)entry.Tag == scene.RenderState.LightingMode;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Checks the render-mode entry of the active scene's render mode; with no scene none is checked.
+        /// </summary>
+        private void UpdateModelRender()
+        {
+            Scene3D scene = GetActiveScene3D();
+            foreach (ToolStripItem entry in api.DropDownItems)
+            {
+                if (entry is ToolStripMenuItem)
+                {
+                    (entry as ToolStripMenuItem).Checked = scene != null && scene.RenderState != null && (RenderMode3D.RenderModeEnum)entry.Tag == scene.RenderState.RenderMode;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Aligning the camera with the cutting plane is offered only while a section is shown.
+        /// </summary>
+        private void UpdateCuttingPlaneBehaviour()
+        {
+            Scene3D scene = GetActiveScene3D();
+            apl.DropDownItems[2].Enabled = scene != null && scene.CrossSectionEnabled;
+        }
+
+        /// <summary>
+        /// True when the active document shows a 3D model whose views this tab manages.
+        /// </summary>
+        internal bool HasPDFBeamDoc()
+        {
+            return GetActiveScene3D() != null;
+        }
+
         private Scene3D GetActiveScene3D()
         {
             DocumentContext activeContext = Redline.Core.ActiveDocumentContext;

@@ -618,7 +618,8 @@ namespace Mirilix.Framework.Tabs {
      scene = context.ActiveScene3D;
      d3d = scene.Annotation3D;
      if ((d3d != null) && (scene != null)) {
-      d3d.ExitPreview();
+      BB3DControl control = context.DocumentCanvas.TryGet3DControl(d3d);
+      if (control != null) control.ShowMarkups = false;
       scene.SetAsCurrentView(((a != null) ? (a.Tag as View3D) : null), true);
       // Going back to the default view also resets the parts.
       if (d3d.IsDefaultView3D(scene.RenderState.CurrentView.InternalName)) {

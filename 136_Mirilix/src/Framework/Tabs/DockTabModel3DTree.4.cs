@@ -803,14 +803,14 @@ namespace Mirilix.Framework.Tabs
                                 // it and not the earlier view.
                                 oScene3D.UpdateCurrentView(true);
 
-                                oBitMap = oBB.GetPreview(oAnnot3D, oBB.Size.ToBB(), false, false);
+                                oBitMap = oBB.GetImage(oAnnot3D, oBB.Size.ToBB(), false, false);
                             }
 
                             // The preview is taken before the transaction starts. If no scene is
                             // active, the bitmap stays null when it is wrapped.
                             oAnnot3D.Document.TransactionStart(SR.StrSetDefault3DView, DocTransRebuildEnum.none, null);
 
-                            oAnnot3D.SetAsDefaultView(oView.InternalName, new PDFBitmapGDI(oBitMap, 1f));
+                            oAnnot3D.SetAsDefaultView(oView.InternalName, oBitMap.ToPDFBitmap());
 
                             oAnnot3D.Document.TransactionEnd();
                         }

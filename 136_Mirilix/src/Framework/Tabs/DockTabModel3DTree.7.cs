@@ -358,6 +358,16 @@ namespace Mirilix.Framework.Tabs
         }
 
         /// <summary>
+        /// Copies the active 3D view, rendered as an image, to the clipboard.
+        /// </summary>
+        private void HandleCopyRenderAsImageItem(object sender, EventArgs e)
+        {
+            BB3DControl control = GetActive3DControl();
+            if (control != null)
+                control.CopySnapShotToClipboard();
+        }
+
+        /// <summary>
         /// Handles when a preset view has been chosen by the user
         /// </summary>
         /// <param name="sender">The sender</param>

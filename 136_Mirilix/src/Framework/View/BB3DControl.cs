@@ -32,9 +32,9 @@ namespace Mirilix.Framework.View
 		public static BB3DHoverBar BB3DHoverBar;
 		private static int iControlID = 0;
 		private static readonly int iSNAPSHOT_TEXTURE_SIZE = 3000;
-		private static IPDFBitmap closeButtonImage = new Mirilix.Windows.PDF.PDFGraphicsWin.GDI.PDFBitmapGDI(Mirilix.Properties.Resources.exit_3d_mode, 1f);
-		private static IPDFBitmap closeButtonHoverImage = new Mirilix.Windows.PDF.PDFGraphicsWin.GDI.PDFBitmapGDI(Mirilix.Properties.Resources.exit_3d_mode_hover, 1f);
-		private static IPDFBitmap closeButtonDownImage = new Mirilix.Windows.PDF.PDFGraphicsWin.GDI.PDFBitmapGDI(Mirilix.Properties.Resources.exit_3d_mode_down, 1f);
+		private static PDFBitmap closeButtonImage = Mirilix.Properties.Resources.exit_3d_mode.ToPDFBitmap();
+		private static PDFBitmap closeButtonHoverImage = Mirilix.Properties.Resources.exit_3d_mode_hover.ToPDFBitmap();
+		private static PDFBitmap closeButtonDownImage = Mirilix.Properties.Resources.exit_3d_mode_down.ToPDFBitmap();
 		private int iMouseStart;
 		private float rotateAngle;
 		private RectangleF closeButtonRectangle = new RectangleF();
@@ -47,7 +47,7 @@ namespace Mirilix.Framework.View
 		private A3DRenderer renderer;
 		private Scene3D scene;
 		private BB3D.CommandCenter3D commandCenter;
-		private List<APart3D> selectedNodes;
+		private List<SceneNode> selectedNodes;
 		private string originalInteractionMode;
 		private bool intersectsParent;
 		private DateTime lastPreviewTime;
@@ -116,8 +116,8 @@ namespace Mirilix.Framework.View
 					if (annotation3D != null) {
 						// Handlers are removed before being added again, so repeated
 						// initialization never subscribes twice.
-						annotation3D.Document.Documents.OnAnnotation3DModelLoaded -= new DradeZa.HandlerAnnotation3D(OnAnnotation3DModelLoaded);
-						annotation3D.Document.Documents.OnAnnotation3DViewChanged -= new DradeZa.HandlerAnnotation3D(OnAnnotation3DViewChanged);
+						annotation3D.Document.Documents.OnAnnotation3DModelLoaded -= new DradeZa.HandlerAnnotation3DRenderer(OnAnnotation3DModelLoaded);
+						annotation3D.Document.Documents.OnAnnotation3DUpdateView -= new DradeZa.HandlerAnnotation3DBool(OnAnnotation3DViewChanged);
 						annotation3D.Document.Documents.OnAnnotation3DMarkupChanged -= new DradeZa.HandlerAnnotation3DAnnotation(OnAnnotation3DMarkupChanged);
 						annotation3D.Document.Documents.OnAnnotationDelete -= new DradeZa.HandlerAnnotation(OnAnnotationDelete);
 
@@ -127,8 +127,8 @@ namespace Mirilix.Framework.View
 						}
 
 						if (pAttachEvents) {
-							annotation3D.Document.Documents.OnAnnotation3DModelLoaded += new DradeZa.HandlerAnnotation3D(OnAnnotation3DModelLoaded);
-							annotation3D.Document.Documents.OnAnnotation3DViewChanged += new DradeZa.HandlerAnnotation3D(OnAnnotation3DViewChanged);
+							annotation3D.Document.Documents.OnAnnotation3DModelLoaded += new DradeZa.HandlerAnnotation3DRenderer(OnAnnotation3DModelLoaded);
+							annotation3D.Document.Documents.OnAnnotation3DUpdateView += new DradeZa.HandlerAnnotation3DBool(OnAnnotation3DViewChanged);
 							annotation3D.Document.Documents.OnAnnotation3DMarkupChanged += new DradeZa.HandlerAnnotation3DAnnotation(OnAnnotation3DMarkupChanged);
 							annotation3D.Document.Documents.OnAnnotationDelete += new DradeZa.HandlerAnnotation(OnAnnotationDelete);
 							if (Redline.Core != null) {
@@ -149,11 +149,48 @@ namespace Mirilix.Framework.View
 			System.Threading.Tasks.Task.Factory.StartNew(BackgroundDispose);
 		}
 
+		/// <summary>
+		/// Stops the scene's view transition, so a view still settling no longer redraws this control.
+		/// </summary>
+		public void StopSettlingTimer()
+		{
+			if (scene != null && scene.AnimationEngine != null) {
+				scene.AnimationEngine.Stop();
+			}
+		}
+
+		/// <summary>
+		/// Moves this control and its scene state (current view, parts) over to the annotation that
+		/// replaced the one it shows.
+		/// </summary>
+		public void LinkToAnnotation(Annotation3D pAnnotation3D)
+		{
+			if (scene != null) {
+				scene.ApplyAnn3DMigration(pAnnotation3D);
+				scene.UpdateCurrentView(false);
+			}
+			annotation3D = pAnnotation3D;
+		}
+
+		/// <summary>
+		/// Lets go of the closing document: its events and the selected parts.
+		/// </summary>
+		public void DisposeReferences()
+		{
+			if (annotation3D != null) {
+				annotation3D.Document.Documents.OnAnnotation3DModelLoaded -= new DradeZa.HandlerAnnotation3DRenderer(OnAnnotation3DModelLoaded);
+				annotation3D.Document.Documents.OnAnnotation3DUpdateView -= new DradeZa.HandlerAnnotation3DBool(OnAnnotation3DViewChanged);
+				annotation3D.Document.Documents.OnAnnotation3DMarkupChanged -= new DradeZa.HandlerAnnotation3DAnnotation(OnAnnotation3DMarkupChanged);
+				annotation3D.Document.Documents.OnAnnotationDelete -= new DradeZa.HandlerAnnotation(OnAnnotationDelete);
+			}
+			ClearSelectedNodes();
+		}
+
 		protected override void Dispose(bool disposing)
 		{
 			if (annotation3D != null) {
-				annotation3D.Document.Documents.OnAnnotation3DModelLoaded -= new DradeZa.HandlerAnnotation3D(OnAnnotation3DModelLoaded);
-				annotation3D.Document.Documents.OnAnnotation3DViewChanged -= new DradeZa.HandlerAnnotation3D(OnAnnotation3DViewChanged);
+				annotation3D.Document.Documents.OnAnnotation3DModelLoaded -= new DradeZa.HandlerAnnotation3DRenderer(OnAnnotation3DModelLoaded);
+				annotation3D.Document.Documents.OnAnnotation3DUpdateView -= new DradeZa.HandlerAnnotation3DBool(OnAnnotation3DViewChanged);
 				annotation3D.Document.Documents.OnAnnotation3DMarkupChanged -= new DradeZa.HandlerAnnotation3DAnnotation(OnAnnotation3DMarkupChanged);
 				annotation3D.Document.Documents.OnAnnotationDelete -= new DradeZa.HandlerAnnotation(OnAnnotationDelete);
 			}
@@ -164,7 +201,7 @@ namespace Mirilix.Framework.View
 
 			// A load still running or never started is marked Canceled before disposal, so the
 			// loader can see it should stop.
-			if (LoadStatus == A3DRenderer.Load3DStatus.Loading || LoadStatus == A3DRenderer.Load3DStatus.NotLoaded) {
+			if (LoadStatus == A3DRenderer.Load3DStatus.Loading || LoadStatus == A3DRenderer.Load3DStatus.Start) {
 				LoadStatus = A3DRenderer.Load3DStatus.Canceled;
 			}
 			// The Disposed status guards against a second disposal. It is set first, so a
@@ -174,7 +211,7 @@ namespace Mirilix.Framework.View
 					LoadStatus = A3DRenderer.Load3DStatus.Disposed;
 
 					if (preview != null) {
-						preview.SafeDispose();
+						preview.Cleanup();
 					}
 					preview = null;
 					if (BB3DHoverBar != null) {
@@ -202,7 +239,7 @@ namespace Mirilix.Framework.View
 			}
 		}
 
-		public IBBFont Font { get { return new Mirilix.Windows.PDF.PDFGraphicsWin.GDI.BBFontGDI(base.Font); } }
+		public IBBFont Font { get { return DradeZa.Dependencies.PDFGraphicsFactoryGDI.Instance.CreateFont(base.Font.Name, base.Font.Size); } }
 
 		public bool IsActive
 		{
@@ -408,7 +445,7 @@ namespace Mirilix.Framework.View
 			base.OnMouseMove(e);
 		}
 
-		public void ShowContextMenu(Point pPoint, APart3D pPart, Mirilix.Core.NORTEVEX.BBVector3 pIntersection)
+		public void ShowContextMenu(Point pPoint, SceneNode pPart, Mirilix.Core.NORTEVEX.BBVector3 pIntersection)
 		{
 			Tabs.DockTabModel3DTree modelTreeTab = Redline.Core.DockTabs["3D Model tree"] as Tabs.DockTabModel3DTree;
 			modelTreeTab.ShowBB3DControlContextMenu(this, pPoint, pPart, pIntersection);
@@ -598,7 +635,7 @@ namespace Mirilix.Framework.View
 					// projection.
 					scaler = delta / 1200f * stepMod;
 					scaler++;
-					scene.RenderState.ScaleProjection(scaler);
+					scene.RenderState.ScaleProjection(scaler, null, commandCenter.TransformingParts);
 					
 					break;
 				case Projection3D.ProjectionTypeEnum.Orthographic:
@@ -606,7 +643,7 @@ namespace Mirilix.Framework.View
 					// The sign is inverted so that wheel direction matches the perspective case.
 					// One notch without CTRL is a zoom step of -1.
 					scaler = (-delta / 120f);
-					scene.RenderState.ScaledZoom(scaler * stepMod, !Redline.Core.InputManager.SHIFTDown);
+					scene.RenderState.ScaledZoom(scaler * stepMod, !Redline.Core.InputManager.SHIFTDown, null, commandCenter.TransformingParts);
 					
 					break;
 			}
@@ -625,10 +662,10 @@ namespace Mirilix.Framework.View
 				case Projection3D.ProjectionTypeEnum.Perspective:
 					scaler *= -0.1f;
 					scaler++;
-					scene.RenderState.ScaleProjection(scaler);
+					scene.RenderState.ScaleProjection(scaler, null, commandCenter.TransformingParts);
 					break;
 				case Projection3D.ProjectionTypeEnum.Orthographic:
-					scene.RenderState.ScaledZoom(scaler, true);
+					scene.RenderState.ScaledZoom(scaler, true, null, commandCenter.TransformingParts);
 					break;
 			}
 
@@ -744,8 +781,8 @@ namespace Mirilix.Framework.View
 			if (renderer != null) {
 				renderer.Resize(this.Width, this.Height);
 				if (scene != null) {
-					scene.UpdateProjection(true);
-					scene.RenderState.CrossSectionManager.Activate(scene.PartGroup, true);
+					scene.UpdateProjection(null, commandCenter.TransformingParts, true);
+					scene.RenderState.CrossSectionManager.PushClippingInfoToRenderer(renderer);
 				}
 			}
 		}
@@ -754,6 +791,31 @@ namespace Mirilix.Framework.View
 		{
 			if (scene != null) {
 				scene.FitModel();
+			}
+		}
+
+		/// <summary>
+		/// Looks at the model from the front (along +Y, Z up) and fits it to the control.
+		/// </summary>
+		public void ViewFront()
+		{
+			if (scene != null && scene.PartGroup != null) {
+				Mirilix.Core.NORTEVEX.BBVector3 center = scene.PartGroup.Center;
+				Mirilix.Core.NORTEVEX.BBVector3 eye = center;
+				eye.Y -= 1000;
+				scene.RenderState.View = Mirilix.Core.NORTEVEX.BBMatrix44.LookAtLH(eye, center, Mirilix.Core.NORTEVEX.BBVector3.UnitZ);
+				scene.FitModel();
+				InvalidateAll();
+			}
+		}
+
+		/// <summary>
+		/// Goes back to the view the annotation opens with.
+		/// </summary>
+		public void RestoreInitialView()
+		{
+			if (scene != null && annotation3D != null) {
+				scene.SetAsCurrentView(annotation3D.DefaultView);
 			}
 		}
 
@@ -790,7 +852,7 @@ namespace Mirilix.Framework.View
 			}
 		}
 		
-		private void OnAnnotation3DViewChanged(Annotation3D pAn3D)
+		private void OnAnnotation3DViewChanged(Annotation3D pAn3D, bool pAnimate)
 		{
 			if (pAn3D == annotation3D) {
 				if (scene.RenderState.CurrentRenderer == null) {
@@ -827,7 +889,7 @@ namespace Mirilix.Framework.View
 			bool lastV = Visible;
 			// The control is hidden while the scene shows markups, when it lies outside its
 			// parent, or when it has zero size.
-			Visible = intersectsParent && !scene.InShowMarkups() && Size.Width > 0 && Size.Height > 0;
+			Visible = intersectsParent && !scene.ShowMarkups && Size.Width > 0 && Size.Height > 0;
 			if (lastV != Visible) {
 				InvalidateAll();
 			}
@@ -836,7 +898,7 @@ namespace Mirilix.Framework.View
 		public void CheckPreview()
 		{
 			if (preview != null) {
-				preview.CheckPreview();
+				preview.Draw();
 			}
 		}
 
@@ -852,7 +914,7 @@ namespace Mirilix.Framework.View
 
 					Tabs.DockTabModel3DTree modelTreeTab = Redline.Core.DockTabs["3D Model tree"] as Tabs.DockTabModel3DTree;
 
-					modelTreeTab.CheckModelTreeForCurrentView();
+					modelTreeTab.Update();
 					
 					return;
 				}
@@ -864,7 +926,7 @@ namespace Mirilix.Framework.View
 			}
 		}
 
-		private void OnAnnotation3DModelLoaded(Annotation3D pAnnotation3D)
+		private void OnAnnotation3DModelLoaded(Annotation3D pAnnotation3D, A3DRenderer pRenderer)
 		{
 			if (requested3DPosition != null) {
 				Apply3DPosition(requested3DPosition, requested3DPositionAnimate);
@@ -884,7 +946,7 @@ namespace Mirilix.Framework.View
 			InitializeRenderer(false, true);
 
 			intersectsParent = pParentBounds.IntersectsWith(pRectangle);
-			Visible = intersectsParent && !scene.InShowMarkups();
+			Visible = intersectsParent && !scene.ShowMarkups;
 
 			if (!Visible) {
 				return;
@@ -946,7 +1008,7 @@ namespace Mirilix.Framework.View
 				if (documentContexts == null || documentContexts.Count == 1) { //if there are no document contexts or only 1 context with 3D, invalidate this control
 					if (preview != null) {
 						if (pForcePreviewReset) {
-							preview.ResetPreview();
+							preview.InvalidateImage();
 						}
 					}
 					this.Invalidate();
@@ -959,7 +1021,7 @@ namespace Mirilix.Framework.View
 							if (control3D != null) {
 								if (control3D.preview != null) {
 									if (pForcePreviewReset) {
-										control3D.preview.ResetPreview();
+										control3D.preview.InvalidateImage();
 									}
 								}
 								control3D.Invalidate();
@@ -978,8 +1040,8 @@ namespace Mirilix.Framework.View
 		{
 			// While markups are shown, the parent repaints using the preview instead of the hidden
 			// control.
-			if (!Visible && scene.InShowMarkups()) {
-				preview.CheckPreview();
+			if (!Visible && scene.ShowMarkups) {
+				preview.Draw();
 				if (Parent != null) {
 					BeginInvoke(new DradeZa.Handler(Parent.Invalidate));
 				}
@@ -1098,10 +1160,10 @@ namespace Mirilix.Framework.View
 						renderer.PrepareOffscreenBuffer(width, height);
 					}
 
-					scene.RenderState.CrossSectionManager.Activate(scene.PartGroup, true);
+					scene.RenderState.CrossSectionManager.PushClippingInfoToRenderer(renderer);
 					scene.Render(renderer, true);
 
-					Bitmap image = ((renderer.ToImage(pFlipImage) as Mirilix.Windows.PDF.PDFGraphicsWin.GDI.PDFBitmapGDI).Bitmap);
+					Bitmap image = new DradeZa.PDFGraphicsWin.GDI.PDFBitmapGDI(renderer.ToImage(pFlipImage)).Bitmap;
 
 					if (resetProjection) {
 						renderer.CleanUpOffscreenBuffer();
@@ -1173,24 +1235,24 @@ namespace Mirilix.Framework.View
 
 		internal void CheckTransparentBackgroundMode()
 		{
-			if (scene.InShowMarkups()) {
+			if (scene.ShowMarkups) {
 				Redline.Core.DoViewRefresh(annotation3D.Document);
 			}
 		}
 
 		public void ProcessLockedImagePreview(Action<IPDFBitmap> pImageProcessor)
 		{
-			ProcessLockedImagePreview(Size.ToBB(), pImageProcessor);
+			ProcessLockedImagePreview(Size.ToBB(), (p) => { pImageProcessor(DradeZa.Dependencies.Factory.Worker.CreatePDFBitmap(p.Width, p.Height, p.PDFPixelFormat, p.GetBytes(), null)); });
 		}
 
-		public void ProcessLockedImagePreview(BBSize pSize, Action<IPDFBitmap> pImageProcessor)
+		public void ProcessLockedImagePreview(BBSize pSize, Action<PDFBitmap> pImageProcessor)
 		{
 			if (preview != null && scene.PartGroup != null) {
 				// Part and cross-section selection is cleared so that selection highlighting does
 				// not appear in the preview image.
 				scene.PartGroup.Selected = false;
 				scene.RenderState.CrossSectionManager.Deselect();
-				preview.ProcessLockedImagePreview(pImageProcessor, pSize);
+				preview.PerformFrame(pImageProcessor, pSize);
 			}
 		}
 
@@ -1200,7 +1262,7 @@ namespace Mirilix.Framework.View
 				// Throttles resets: the cached preview is dropped only when it has not been drawn
 				// for over a minute.
 				if (lastPreviewTime < DateTime.Now.AddMinutes(-1)) {
-					preview.ResetPreview();
+					preview.InvalidateImage();
 				}
 			}
 		}
@@ -1223,7 +1285,7 @@ namespace Mirilix.Framework.View
 			// (2*Y + H - 1) - y maps Y to Y + H - 1 and Y + H - 1 to Y. For Y = 10 and H = 100 the
 			// offset is 119.
 			g.Transform = new BBMatrix(1, 0, 0, -1, 0, (2 * controlBox.Location.Y) + controlBox.Size.Height - 1);
-			ProcessLockedImagePreview(BBSize.Round(controlBox.Size), (p) => { g.DrawImage(p, controlBox.X, controlBox.Y, controlBox.Width, controlBox.Height); });
+			ProcessLockedImagePreview(BBSize.Round(controlBox.Size), (p) => { DrawBitmap(g, p, controlBox); });
 			
 			g.InterpolationMode = savedInterpolation;
 			g.PixelOffsetMode = savedPixelOffsetMode;
@@ -1255,13 +1317,13 @@ namespace Mirilix.Framework.View
 
 				switch (closeButtonState) {
 					case Mirilix.Framework.View.MarkupButtons.ButtonStateEnu.Normal:
-						g.DrawImage(closeButtonImage, p.X, p.Y, s.Width, s.Height);
+						DrawBitmap(g, closeButtonImage, new BBRectangleF(p.X, p.Y, s.Width, s.Height));
 						break;
 					case Mirilix.Framework.View.MarkupButtons.ButtonStateEnu.MouseDown:
-						g.DrawImage(closeButtonDownImage, p.X, p.Y, s.Width, s.Height);
+						DrawBitmap(g, closeButtonDownImage, new BBRectangleF(p.X, p.Y, s.Width, s.Height));
 						break;
 					case Mirilix.Framework.View.MarkupButtons.ButtonStateEnu.MouseOver:
-						g.DrawImage(closeButtonHoverImage, p.X, p.Y, s.Width, s.Height);
+						DrawBitmap(g, closeButtonHoverImage, new BBRectangleF(p.X, p.Y, s.Width, s.Height));
 						break;
 				}
 
@@ -1283,10 +1345,10 @@ namespace Mirilix.Framework.View
 			scene.UpdateCurrentView(false);
 		}
 
-		internal void AddSelectedNode(APart3D pNode)
+		internal void AddSelectedNode(SceneNode pNode)
 		{
 			if (selectedNodes == null) {
-				selectedNodes = new List<APart3D>();
+				selectedNodes = new List<SceneNode>();
 			}
 			selectedNodes.Add(pNode);
 		}
@@ -1299,9 +1361,19 @@ namespace Mirilix.Framework.View
 			}
 		}
 
-		internal void OnSelectedNodesChanged(List<APart3D> pSelParts)
+		internal void OnSelectedNodesChanged(List<SceneNode> pSelParts)
 		{
 			commandCenter.OnSelectedNodesChanged(pSelParts);
+		}
+
+		/// <summary>
+		/// Draws the bitmap stretched over pRect through the graphics' own renderable form of it.
+		/// </summary>
+		private static void DrawBitmap(APDFGraphics g, PDFBitmap pBitmap, BBRectangleF pRect)
+		{
+			using (IRenderableBitmap renderable = g.PDFGraphicsFactory.CreateRenderableBitmap(pBitmap)) {
+				g.DrawImage(renderable, pRect);
+			}
 		}
 
 		#region Interface methods

@@ -28,7 +28,7 @@ namespace Mirilix.Framework.View
     private BBSize m_NextRealViewSize;
     private A3DRenderer.Load3DStatus m_RenderState_LoadState;
     private string m_RenderState_View;
-    private List<APart3D> m_RenderState_SelectedParts;
+    private List<SceneNode> m_RenderState_SelectedParts;
     private BBColor m_RenderState_Background;
     private RenderMode3D.RenderModeEnum m_RenderState_RenderMode;
     private Lighting3D.Lighting3DEnum m_RenderState_Lighting;
@@ -54,8 +54,8 @@ namespace Mirilix.Framework.View
       m_LastRealViewSize = BBSize.Empty;
 
       //Render State
-      m_RenderState_LoadState = A3DRenderer.Load3DStatus.Uninitialised;
-      m_RenderState_SelectedParts = new List<APart3D>();
+      m_RenderState_LoadState = A3DRenderer.Load3DStatus.Start;
+      m_RenderState_SelectedParts = new List<SceneNode>();
 
       m_NextRealViewSize = BBSize.Empty;
 
@@ -101,7 +101,7 @@ namespace Mirilix.Framework.View
     /// Compares references in order, so the same parts selected in a different order still count as
     /// a change.
     /// </summary>
-    private bool CompareSelectedParts( List<APart3D> pParts )
+    private bool CompareSelectedParts( List<SceneNode> pParts )
     {
       if( m_RenderState_SelectedParts.Count != pParts.Count )
       {
@@ -180,7 +180,7 @@ namespace Mirilix.Framework.View
           {
             if( spList[ i ] != null )
             {
-              if( m_CrossSectionInfo[ i ].Offset != spList[ i ].GetOffset( m_BB3DControl.Scene.PartGroup ) ||
+              if( m_CrossSectionInfo[ i ].Offset != spList[ i ].GetOffset( m_BB3DControl.Scene.PartGroup.WorldBB ) ||
                 m_CrossSectionInfo[ i ].OpacityPercent != spList[ i ].GetOpacityPercent() ||
                 m_CrossSectionInfo[ i ].Tilt1 != spList[ i ].GetTilt1() ||
                 m_CrossSectionInfo[ i ].Tilt2 != spList[ i ].GetTilt2() ||
@@ -213,7 +213,7 @@ namespace Mirilix.Framework.View
     /// </summary>
     /// <param name="pAction"></param>
     /// <param name="pTargetSize"></param>
-    internal void PerformFrame( System.Action<DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IPDFBitmap> pAction, BBSize pTargetSize )
+    internal void PerformFrame( System.Action<DradeZa.PDFGraphics.Rendering.PDFBitmap> pAction, BBSize pTargetSize )
     {
       BBSize targetSize = pTargetSize;
       // A changed view matrix forces a redraw straight away, not just an invalidation.
@@ -228,7 +228,7 @@ namespace Mirilix.Framework.View
         // the same object.
         lock( m_Image )
         {
-          pAction( new PDFBitmapGDI( m_Image, 1f ) );
+          pAction( m_Image.ToPDFBitmap() );
         }
       }
     }
@@ -277,7 +277,7 @@ namespace Mirilix.Framework.View
           if( sp != null )
           {
             m_CrossSectionInfo[ i ].Enabled = sp.Enabled;
-            m_CrossSectionInfo[ i ].Offset = sp.GetOffset( m_BB3DControl.Scene.PartGroup );
+            m_CrossSectionInfo[ i ].Offset = sp.GetOffset( m_BB3DControl.Scene.PartGroup.WorldBB );
             m_CrossSectionInfo[ i ].OpacityPercent = sp.GetOpacityPercent();
             m_CrossSectionInfo[ i ].Tilt1 = sp.GetTilt1();
             m_CrossSectionInfo[ i ].Tilt2 = sp.GetTilt2();
@@ -293,7 +293,7 @@ namespace Mirilix.Framework.View
         }
       }
 
-      m_Image = m_BB3DControl.DrawToImage( m_BB3DControl.Annotation3D, pSize, true, true );
+      m_Image = m_BB3DControl.GetImage( m_BB3DControl.Annotation3D, pSize, true, true );
       // The document canvas must repaint to show the new image.
       Redline.Core.ActiveDocumentCanvas.Invalidate();
     }
