@@ -153,7 +153,7 @@ namespace Mirilix.Framework.Tabs
                     aqh.Enabled = oNewSelNode != null && oNewSelNode.ChildIndex < aqc.Nodes.Count - 1;
                     aqg.Enabled = oNewSelNode != null && oNewSelNode.ChildIndex > 0;
                     aqf.Enabled = oNewSelNode != null && bCanEdit;
-                    m_oSlider.Enabled = oAnnot3D != null;
+                    aqc.Enabled = oAnnot3D != null;
 
                     apf.Enabled = oAnnot3D != null;
                     apg.Enabled = oAnnot3D != null;
@@ -188,18 +188,18 @@ namespace Mirilix.Framework.Tabs
                         arh.Value = (decimal)oSectionBox.GetNZOffsetPercent(oScene3D.PartGroup.WorldBB);
 
                         //Editing Controls
-                        m_oBoxAlignYawRotationControl.Enabled = true;
-                        m_oBoxAlignPitchRotationControl.Enabled = true;
-                        m_oBoxAlignRollRotationControl.Enabled = true;
-                        m_oBoxAlignMoveXControl.Enabled = true;
-                        m_oBoxAlignMoveYControl.Enabled = true;
-                        m_oBoxAlignMoveZControl.Enabled = true;
-                        m_oBoxAlignDirectionXControl.Enabled = true;
-                        m_oBoxAlignDirectionYControl.Enabled = true;
-                        m_oBoxAlignDirectionZControl.Enabled = true;
-                        m_oBoxAlignScaleXControl.Enabled = true;
-                        m_oBoxAlignScaleYControl.Enabled = true;
-                        m_oBoxAlignScaleZControl.Enabled = true;
+                        ark.Enabled = true;
+                        arm.Enabled = true;
+                        arl.Enabled = true;
+                        ard.Enabled = true;
+                        aro.Enabled = true;
+                        arn.Enabled = true;
+                        arq.Enabled = true;
+                        arr.Enabled = true;
+                        ars.Enabled = true;
+                        arv.Enabled = true;
+                        aru.Enabled = true;
+                        art.Enabled = true;
 
                         // Slider
                         arg.Enabled = true;
@@ -209,7 +209,7 @@ namespace Mirilix.Framework.Tabs
                         are.Enabled = true;
                         arh.Enabled = true;
                         arw.Enabled = true;
-                        m_oBoxAlignDefaultButton.Enabled = true;
+                        arp.Enabled = true;
                     }
                     else if (bCurrentView && oScene3D.RenderState.CrossSectionManager.CurrentType == CrossSectionManager.CrossSectionType.SectionPlane
                         && oSectionPlane != null && oSectionPlane.Enabled)
@@ -237,7 +237,7 @@ namespace Mirilix.Framework.Tabs
                         aqp.Enabled = true;
                         aqo.Enabled = true;
                         arx.Enabled = true;
-                        m_oButtonDefaultAlginment.Enabled = true;
+                        aqw.Enabled = true;
                     }
                     else
                     {
@@ -254,18 +254,18 @@ namespace Mirilix.Framework.Tabs
                         arh.Value = 100;
 
                         //Editing Controls
-                        m_oBoxAlignYawRotationControl.Enabled = false;
-                        m_oBoxAlignPitchRotationControl.Enabled = false;
-                        m_oBoxAlignRollRotationControl.Enabled = false;
-                        m_oBoxAlignMoveXControl.Enabled = false;
-                        m_oBoxAlignMoveYControl.Enabled = false;
-                        m_oBoxAlignMoveZControl.Enabled = false;
-                        m_oBoxAlignDirectionXControl.Enabled = false;
-                        m_oBoxAlignDirectionYControl.Enabled = false;
-                        m_oBoxAlignDirectionZControl.Enabled = false;
-                        m_oBoxAlignScaleXControl.Enabled = false;
-                        m_oBoxAlignScaleYControl.Enabled = false;
-                        m_oBoxAlignScaleZControl.Enabled = false;
+                        ark.Enabled = false;
+                        arm.Enabled = false;
+                        arl.Enabled = false;
+                        ard.Enabled = false;
+                        aro.Enabled = false;
+                        arn.Enabled = false;
+                        arq.Enabled = false;
+                        arr.Enabled = false;
+                        ars.Enabled = false;
+                        arv.Enabled = false;
+                        aru.Enabled = false;
+                        art.Enabled = false;
 
                         // Slider
                         arg.Enabled = false;
@@ -275,7 +275,7 @@ namespace Mirilix.Framework.Tabs
                         are.Enabled = false;
                         arh.Enabled = false;
                         arw.Enabled = false;
-                        m_oBoxAlignDefaultButton.Enabled = false;
+                        arp.Enabled = false;
 
                         // An index of -1 leaves the alignment combo box with no selection while
                         // the plane controls are disabled.
@@ -297,7 +297,7 @@ namespace Mirilix.Framework.Tabs
                         aqp.Enabled = false;
                         aqo.Enabled = false;
                         arx.Enabled = false;
-                        m_oButtonDefaultAlginment.Enabled = false;
+                        aqw.Enabled = false;
                     }
 
                     if (oScene3D != null)
