@@ -30,32 +30,32 @@ namespace Mirilix.Framework.Tabs
         {
             //Model Dropdown
             List<ToolStripItem> modelSubItems = new List<ToolStripItem>();
-            modelSubItems.Add(new ToolStripMenuItem(Properties.Resources.StrShowAllParts, null, showAllParts_Click));
-            modelSubItems.Add(new ToolStripMenuItem(Properties.Resources.StrResetAllParts, null, resetAllparts_Click));
+            modelSubItems.Add(new ToolStripMenuItem(Properties.Resources.StrShowAllParts, null, ShowAllMenu_Click));
+            modelSubItems.Add(new ToolStripMenuItem(Properties.Resources.StrResetAllParts, null, ResetAllMenu_Click));
             modelSubItems.Add(new ToolStripMenuItem(Properties.Resources.StrFitModel, null, fitModel_Click));
             modelSubItems.Add(new ToolStripMenuItem(Properties.Resources.StrSetSelectionColors, null, toolSettings_Click));
 
-            apn = new ToolStripMenuItem(Properties.Resources.StrMarkupIndicators, null, toolbarMarkupIndicators_Click);
+            apn = new ToolStripMenuItem(Properties.Resources.StrMarkupIndicators, null, OnShowMarkupIndicatorsClick);
             // The check state starts from the saved markup-indicator preference, so the menu
             // matches the stored setting when the panel opens.
             apn.Checked = APreferences.Keg.Annotation3DShowMarkupIndicators;
             modelSubItems.Add(apn);
 
             modelSubItems.Add(new ToolStripSeparator());
-            modelSubItems.Add(new ToolStripMenuItem(Properties.Resources.StrFitToWindow, null, fitToWindow_Click));
+            modelSubItems.Add(new ToolStripMenuItem(Properties.Resources.StrFitToWindow, null, HandleFitAnnotationToCanvasItem));
 
             ape = new NorraReltripDropDownButton(Properties.Resources.StrModel, Properties.Resources._3d_model, modelSubItems.ToArray());
             ape.DisplayStyle = ToolStripItemDisplayStyle.Image;
 
             //Tools Dropdown
             List<ToolStripMenuItem> toolSubItems = new List<ToolStripMenuItem>();
-            var rotateOption = CreateToolOption(Properties.Resources.StrRotate, Properties.Resources._3d_rotate, BB3DNavigateType.Rotate);
+            var rotateOption = GenerateToolStripMenuItem_Tag3DMode(Properties.Resources.StrRotate, Properties.Resources._3d_rotate, Annotation3D.BB3DNavigateType.Rotate);
             toolSubItems.Add(rotateOption);
-            toolSubItems.Add(CreateToolOption(Properties.Resources.StrSpin, Properties.Resources._3d_spin, BB3DNavigateType.Spin));
-            toolSubItems.Add(CreateToolOption(Properties.Resources.StrPan, Properties.Resources._3d_pan, BB3DNavigateType.Pan));
-            toolSubItems.Add(CreateToolOption(Properties.Resources.StrZoom, Properties.Resources._3d_zoom, BB3DNavigateType.Zoom));
-            toolSubItems.Add(CreateToolOption(Properties.Resources.StrCamera, Properties.Resources._3d_camera, BB3DNavigateType.Camera));
-            toolSubItems.Add(CreateToolOption(Properties.Resources.StrSelect, Properties.Resources._3d_select, BB3DNavigateType.Select));
+            toolSubItems.Add(GenerateToolStripMenuItem_Tag3DMode(Properties.Resources.StrSpin, Properties.Resources._3d_spin, Annotation3D.BB3DNavigateType.Spin));
+            toolSubItems.Add(GenerateToolStripMenuItem_Tag3DMode(Properties.Resources.StrPan, Properties.Resources._3d_pan, Annotation3D.BB3DNavigateType.Pan));
+            toolSubItems.Add(GenerateToolStripMenuItem_Tag3DMode(Properties.Resources.StrZoom, Properties.Resources._3d_zoom, Annotation3D.BB3DNavigateType.Zoom));
+            toolSubItems.Add(GenerateToolStripMenuItem_Tag3DMode(Properties.Resources.StrCamera, Properties.Resources._3d_camera, Annotation3D.BB3DNavigateType.Camera));
+            toolSubItems.Add(GenerateToolStripMenuItem_Tag3DMode(Properties.Resources.StrSelect, Properties.Resources._3d_select, Annotation3D.BB3DNavigateType.Select));
 
             // The tools button starts with no text and the spin icon. Its image and text are
             // replaced by the rotate option at the end of the build.
@@ -79,41 +79,41 @@ namespace Mirilix.Framework.Tabs
             
             //RenderMode Dropdown
             List<ToolStripItem> renderSubItems = new List<ToolStripItem>();
-            renderSubItems.Add(CreateRender3DOption(Properties.Resources.StrSolid, RenderMode3D.RenderModeEnum.Solid));
-            renderSubItems.Add(CreateRender3DOption(Properties.Resources.StrTransparent, RenderMode3D.RenderModeEnum.Transparent));
-            renderSubItems.Add(CreateRender3DOption(Properties.Resources.StrSolidWireframe, RenderMode3D.RenderModeEnum.SolidWireframe));
-            renderSubItems.Add(CreateRender3DOption(Properties.Resources.StrSolidOutline, RenderMode3D.RenderModeEnum.SolidOutline));
-            renderSubItems.Add(CreateRender3DOption(Properties.Resources.StrIllustration, RenderMode3D.RenderModeEnum.Illustration));
-            renderSubItems.Add(CreateRender3DOption(Properties.Resources.StrShadedIllustration, RenderMode3D.RenderModeEnum.IllustrationShaded));
+            renderSubItems.Add(GenerateToolStripMenuItem_TagRenderMode(Properties.Resources.StrSolid, RenderMode3D.RenderModeEnum.Solid));
+            renderSubItems.Add(GenerateToolStripMenuItem_TagRenderMode(Properties.Resources.StrTransparent, RenderMode3D.RenderModeEnum.Transparent));
+            renderSubItems.Add(GenerateToolStripMenuItem_TagRenderMode(Properties.Resources.StrSolidWireframe, RenderMode3D.RenderModeEnum.SolidWireframe));
+            renderSubItems.Add(GenerateToolStripMenuItem_TagRenderMode(Properties.Resources.StrSolidOutline, RenderMode3D.RenderModeEnum.SolidOutline));
+            renderSubItems.Add(GenerateToolStripMenuItem_TagRenderMode(Properties.Resources.StrIllustration, RenderMode3D.RenderModeEnum.Illustration));
+            renderSubItems.Add(GenerateToolStripMenuItem_TagRenderMode(Properties.Resources.StrShadedIllustration, RenderMode3D.RenderModeEnum.ShadedIllustration));
             renderSubItems.Add(new ToolStripSeparator());
-            renderSubItems.Add(CreateRender3DOption(Properties.Resources.StrBoundingBox, RenderMode3D.RenderModeEnum.BoundingBox));
-            renderSubItems.Add(CreateRender3DOption(Properties.Resources.StrTransparentBoundingBox, RenderMode3D.RenderModeEnum.BoundingBoxTransparent));
-            renderSubItems.Add(CreateRender3DOption(Properties.Resources.StrTransparentBoundingBoxOutline, RenderMode3D.RenderModeEnum.BoundingBoxTransparentOutline));
-            renderSubItems.Add(CreateRender3DOption(Properties.Resources.StrWireframe, RenderMode3D.RenderModeEnum.Wireframe));
-            renderSubItems.Add(CreateRender3DOption(Properties.Resources.StrShadedWireframe, RenderMode3D.RenderModeEnum.WireframeShaded));
-            renderSubItems.Add(CreateRender3DOption(Properties.Resources.StrTransparentWireframe, RenderMode3D.RenderModeEnum.WireframeTransparent));
-            renderSubItems.Add(CreateRender3DOption(Properties.Resources.StrHiddenWireframe, RenderMode3D.RenderModeEnum.HiddenLineWireframe));
-            renderSubItems.Add(CreateRender3DOption(Properties.Resources.StrVertices, RenderMode3D.RenderModeEnum.Vertex));
-            renderSubItems.Add(CreateRender3DOption(Properties.Resources.StrShadedVertices, RenderMode3D.RenderModeEnum.VertexShaded));
+            renderSubItems.Add(GenerateToolStripMenuItem_TagRenderMode(Properties.Resources.StrBoundingBox, RenderMode3D.RenderModeEnum.BoundingBox));
+            renderSubItems.Add(GenerateToolStripMenuItem_TagRenderMode(Properties.Resources.StrTransparentBoundingBox, RenderMode3D.RenderModeEnum.TransparentBoundingBox));
+            renderSubItems.Add(GenerateToolStripMenuItem_TagRenderMode(Properties.Resources.StrTransparentBoundingBoxOutline, RenderMode3D.RenderModeEnum.TransparentBoundingBoxOutline));
+            renderSubItems.Add(GenerateToolStripMenuItem_TagRenderMode(Properties.Resources.StrWireframe, RenderMode3D.RenderModeEnum.Wireframe));
+            renderSubItems.Add(GenerateToolStripMenuItem_TagRenderMode(Properties.Resources.StrShadedWireframe, RenderMode3D.RenderModeEnum.ShadedWireframe));
+            renderSubItems.Add(GenerateToolStripMenuItem_TagRenderMode(Properties.Resources.StrTransparentWireframe, RenderMode3D.RenderModeEnum.TransparentWireframe));
+            renderSubItems.Add(GenerateToolStripMenuItem_TagRenderMode(Properties.Resources.StrHiddenWireframe, RenderMode3D.RenderModeEnum.HiddenWireframe));
+            renderSubItems.Add(GenerateToolStripMenuItem_TagRenderMode(Properties.Resources.StrVertices, RenderMode3D.RenderModeEnum.Vertices));
+            renderSubItems.Add(GenerateToolStripMenuItem_TagRenderMode(Properties.Resources.StrShadedVertices, RenderMode3D.RenderModeEnum.ShadedVertices));
             
             api = new NorraReltripDropDownButton(Properties.Resources.StrRenderMode, Properties.Resources._3d_render_mode, renderSubItems.ToArray());
             api.DisplayStyle = ToolStripItemDisplayStyle.Image;
 
             //Lighting Dropdown
             List<ToolStripItem> lightSubItems = new List<ToolStripItem>();
-            lightSubItems.Add(CreateLighting3DOption(Properties.Resources.StrArtwork, Lighting3D.Lighting3DEnum.ModelLights));
+            lightSubItems.Add(GenerateToolStripMenuItem_TagLightSource(Properties.Resources.StrArtwork, Lighting3D.Lighting3DEnum.Artwork));
             lightSubItems.Add(new ToolStripSeparator());
-            lightSubItems.Add(CreateLighting3DOption(Properties.Resources.StrNoLights, Lighting3D.Lighting3DEnum.NoLights));
-            lightSubItems.Add(CreateLighting3DOption(Properties.Resources.StrWhiteLights, Lighting3D.Lighting3DEnum.WhiteLights));
-            lightSubItems.Add(CreateLighting3DOption(Properties.Resources.StrDayLights, Lighting3D.Lighting3DEnum.DayLights));
-            lightSubItems.Add(CreateLighting3DOption(Properties.Resources.StrBrightLights, Lighting3D.Lighting3DEnum.BrightLights));
-            lightSubItems.Add(CreateLighting3DOption(Properties.Resources.StrPrimaryColorLights, Lighting3D.Lighting3DEnum.PrimaryLights));
-            lightSubItems.Add(CreateLighting3DOption(Properties.Resources.StrNightLights, Lighting3D.Lighting3DEnum.NightLights));
-            lightSubItems.Add(CreateLighting3DOption(Properties.Resources.StrBlueLights, Lighting3D.Lighting3DEnum.BlueLights));
-            lightSubItems.Add(CreateLighting3DOption(Properties.Resources.StrRedLights, Lighting3D.Lighting3DEnum.RedLights));
-            lightSubItems.Add(CreateLighting3DOption(Properties.Resources.StrCubeLights, Lighting3D.Lighting3DEnum.CubeLights));
-            lightSubItems.Add(CreateLighting3DOption(Properties.Resources.StrCADOptimizedLights, Lighting3D.Lighting3DEnum.CADOptimized));
-            lightSubItems.Add(CreateLighting3DOption(Properties.Resources.StrHeadlampLights, Lighting3D.Lighting3DEnum.HeadLamp));
+            lightSubItems.Add(GenerateToolStripMenuItem_TagLightSource(Properties.Resources.StrNoLights, Lighting3D.Lighting3DEnum.None));
+            lightSubItems.Add(GenerateToolStripMenuItem_TagLightSource(Properties.Resources.StrWhiteLights, Lighting3D.Lighting3DEnum.White));
+            lightSubItems.Add(GenerateToolStripMenuItem_TagLightSource(Properties.Resources.StrDayLights, Lighting3D.Lighting3DEnum.Day));
+            lightSubItems.Add(GenerateToolStripMenuItem_TagLightSource(Properties.Resources.StrBrightLights, Lighting3D.Lighting3DEnum.Hard));
+            lightSubItems.Add(GenerateToolStripMenuItem_TagLightSource(Properties.Resources.StrPrimaryColorLights, Lighting3D.Lighting3DEnum.Primary));
+            lightSubItems.Add(GenerateToolStripMenuItem_TagLightSource(Properties.Resources.StrNightLights, Lighting3D.Lighting3DEnum.Night));
+            lightSubItems.Add(GenerateToolStripMenuItem_TagLightSource(Properties.Resources.StrBlueLights, Lighting3D.Lighting3DEnum.Blue));
+            lightSubItems.Add(GenerateToolStripMenuItem_TagLightSource(Properties.Resources.StrRedLights, Lighting3D.Lighting3DEnum.Red));
+            lightSubItems.Add(GenerateToolStripMenuItem_TagLightSource(Properties.Resources.StrCubeLights, Lighting3D.Lighting3DEnum.Cube));
+            lightSubItems.Add(GenerateToolStripMenuItem_TagLightSource(Properties.Resources.StrCADOptimizedLights, Lighting3D.Lighting3DEnum.CAD));
+            lightSubItems.Add(GenerateToolStripMenuItem_TagLightSource(Properties.Resources.StrHeadlampLights, Lighting3D.Lighting3DEnum.Headlamp));
             apj = new NorraReltripDropDownButton(
                 Properties.Resources.StrLighting, Properties.Resources._3d_lighting, lightSubItems.ToArray());
             apj.DisplayStyle = ToolStripItemDisplayStyle.Image;
@@ -130,13 +130,13 @@ namespace Mirilix.Framework.Tabs
             // The button's face is painted over with the current scene background color, so the
             // toolbar shows the active color.
             apk.Paint += toolbarBackgroundColor_Paint;
-            (apk.DropDown as ColorDropDown).OnSelection += new ColorDropDownControl.ColorHandler(ApplyBackgroundColor);
+            (apk.DropDown as ColorDropDown).OnSelection += new Mirilix.Windows.Utilities.UI.DropDown.ColorDropDownControl.ColorHandler(ApplyBackgroundColor);
             //Cross Sections
             List<ToolStripMenuItem> crossSectionsSubItems = new List<ToolStripMenuItem>();
             crossSectionsSubItems.Add(new ToolStripMenuItem(Properties.Resources.StrShowCrossSection, Properties.Resources._3d_cross_section_show, enableCuttingPlane_Click));
             crossSectionsSubItems.Add(new ToolStripMenuItem(Properties.Resources.StrShowSectionBox, Properties.Resources._3d_selection_box_off, enableSectionBox_Click));
             crossSectionsSubItems.Add(new ToolStripMenuItem(Properties.Resources.StrAlignCamaraWithCuttingPlane, null, alignCameraWithCuttingPlane_Click));
-            crossSectionsSubItems.Add(new ToolStripMenuItem(Properties.Resources.StrCrossSectionProperties, null, crossSectionProperties_Click));
+            crossSectionsSubItems.Add(new ToolStripMenuItem(Properties.Resources.StrCrossSectionProperties, null, OnPropertiesClick));
             
             // The split button's main click and its first two menu entries share the cutting plane
             // and section box toggles. Those handlers find the entries by index 0 and 1, so the
@@ -177,7 +177,7 @@ namespace Mirilix.Framework.Tabs
                 // redrawn so the new background shows at once.
                 scene.RenderState.BackgroundColor = c.ToBBColor();
                 scene.InvalidateAll();
-                UpdateCommandStates();
+                Update();
             }
         }
 
@@ -194,7 +194,7 @@ namespace Mirilix.Framework.Tabs
                 // 17 rounded square 3 pixels in from the corner, with a 2 pixel corner radius.
                 int offset = FormsUtil.ScaleUIHiRes(3);
                 int diameter = FormsUtil.ScaleUIHiRes(17);
-                e.Graphics.FillPath(b, WinGraphicUtil.BuildRoundedRectangle(new BBRectangleF(offset, offset, diameter, diameter), FormsUtil.ScaleUIHiRes(2)));
+                e.Graphics.FillPath(b, DradeZa.Util.WinGraphicUtil.BuildRoundedRectangle(new BBRectangleF(offset, offset, diameter, diameter), FormsUtil.ScaleUIHiRes(2)));
                 b.Dispose();
             }
         }
@@ -207,7 +207,7 @@ namespace Mirilix.Framework.Tabs
                 e.Graphics.SmoothingMode = SmoothingMode.AntiAlias;
                 // Unlike the background swatch, these sizes are fixed pixels and are not scaled
                 // for DPI.
-                e.Graphics.FillPath(b, WinGraphicUtil.BuildRoundedRectangle(new BBRectangleF(3, 3, 17, 17), 2));
+                e.Graphics.FillPath(b, DradeZa.Util.WinGraphicUtil.BuildRoundedRectangle(new BBRectangleF(3, 3, 17, 17), 2));
                 b.Dispose();
             }
         }
@@ -279,15 +279,15 @@ namespace Mirilix.Framework.Tabs
                 if (scene != null)
                 {
                     // The navigation type is taken from the item's Tag. Every item in apf must
-                    // therefore come from CreateToolOption with a BB3DNavigateType tag, or this
+                    // therefore come from CreateToolOption with a Annotation3D.BB3DNavigateType tag, or this
                     // cast throws.
-                    scene.BB3DNavigate = (BB3DNavigateType)item.Tag;
+                    scene.BB3DNavigate = (Annotation3D.BB3DNavigateType)item.Tag;
                     scene.OnSelectNavigation(true);
                 }
 
                 item.Checked = true;
 
-                UpdateCommandStates();
+                Update();
             }
         }
 
@@ -337,24 +337,24 @@ namespace Mirilix.Framework.Tabs
                 // and button unchanged, though command states are still refreshed.
                 switch (scene.RenderState.Projection.Type)
                 {
-                    case Projection3D.ProjectionTypeEnum.Orthogonal:
+                    case Projection3D.ProjectionTypeEnum.Orthographic:
                         scene.SetProjectionType(Projection3D.ProjectionTypeEnum.Perspective);
                         // After switching to perspective, the button offers the way back to
                         // orthogonal. Its text always names the mode a click will switch to.
                         aph.Text = Properties.Resources.StrSwitchToOrthogonal;
                         aph.Image = Properties.Resources._3d_perspective;
-                        scene.UpdateProjection(true);
+                        scene.UpdateProjection(null, scene.CommandCenter.TransformingParts, true);
                         break;
 
                     case Projection3D.ProjectionTypeEnum.Perspective:
-                        scene.SetProjectionType(Projection3D.ProjectionTypeEnum.Orthogonal);
+                        scene.SetProjectionType(Projection3D.ProjectionTypeEnum.Orthographic);
                         aph.Text = Properties.Resources.StrSwitchToPerspective;
                         aph.Image = Properties.Resources._3d_isometric;
-                        scene.UpdateProjection(true);
+                        scene.UpdateProjection(null, scene.CommandCenter.TransformingParts, true);
                         break;
                 }
 
-                UpdateCommandStates();
+                Update();
             }
         }
 
@@ -381,7 +381,7 @@ namespace Mirilix.Framework.Tabs
                     scene.RenderState.RenderMode = (RenderMode3D.RenderModeEnum)item.Tag;
                     item.Checked = true;
                     scene.UpdateRendering(true);
-                    UpdateCommandStates();
+                    Update();
                 }
             }
         }
@@ -409,7 +409,7 @@ namespace Mirilix.Framework.Tabs
                     // would repaint with the old lights.
                     scene.UpdateLighting();
                     scene.InvalidateAll();
-                    UpdateCommandStates();
+                    Update();
                 }
             }
         }
@@ -423,7 +423,7 @@ namespace Mirilix.Framework.Tabs
                 // The command center is cast with as and used at once, so a scene whose
                 // CommandCenter is not a CommandCenter3D would raise a null reference here.
                 CommandCenter3D cc3D = scene.CommandCenter as CommandCenter3D;
-                cc3D.Enable3DCommandServices(!cc3D.TransformerEnabled);
+                cc3D.SetTransformerEnabled(!cc3D.TransformerEnabled);
                 bool enable = cc3D.TransformerEnabled;
                 // The image is chosen from TransformerEnabled read after the toggle, so it follows
                 // the real state even if enabling had no effect.
@@ -432,7 +432,7 @@ namespace Mirilix.Framework.Tabs
                 // re-evaluated after every transformer change.
                 UpdateCuttingPlaneBehaviour();
                 scene.InvalidateAll();
-                UpdateCommandStates();
+                Update();
             }
         }
 
@@ -462,7 +462,7 @@ namespace Mirilix.Framework.Tabs
                 apl.ButtonClick += enableCuttingPlane_Click;
                 UpdateCuttingPlaneBehaviour();
                 scene.InvalidateAll();
-                UpdateCommandStates();
+                Update();
             }
         }
 
@@ -491,7 +491,7 @@ namespace Mirilix.Framework.Tabs
                 apl.ButtonClick += enableSectionBox_Click;
                 UpdateCuttingPlaneBehaviour();
                 scene.InvalidateAll();
-                UpdateCommandStates();
+                Update();
             }
         }
 
@@ -512,7 +512,7 @@ namespace Mirilix.Framework.Tabs
 
                     scene.AlignCameraWithCuttingPlane();
                     scene.InvalidateAll();
-                    UpdateCommandStates();
+                    Update();
                 }
             }
         }
@@ -521,6 +521,53 @@ namespace Mirilix.Framework.Tabs
         /// Returns null when there is no active document or it has no active 3D scene. Every
         /// handler checks for null and does nothing in that case.
         /// </summary>
+        /// <summary>
+        /// Checks the lighting entry of the active scene's lighting mode; with no scene none is checked.
+        /// </summary>
+        private void UpdateLights()
+        {
+            Scene3D scene = GetActiveScene3D();
+            foreach (ToolStripItem entry in apj.DropDownItems)
+            {
+                if (entry is ToolStripMenuItem)
+                {
+                    (entry as ToolStripMenuItem).Checked = scene != null && scene.RenderState != null && (Lighting3D.Lighting3DEnum)entry.Tag == scene.RenderState.LightingMode;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Checks the render-mode entry of the active scene's render mode; with no scene none is checked.
+        /// </summary>
+        private void UpdateModelRender()
+        {
+            Scene3D scene = GetActiveScene3D();
+            foreach (ToolStripItem entry in api.DropDownItems)
+            {
+                if (entry is ToolStripMenuItem)
+                {
+                    (entry as ToolStripMenuItem).Checked = scene != null && scene.RenderState != null && (RenderMode3D.RenderModeEnum)entry.Tag == scene.RenderState.RenderMode;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Aligning the camera with the cutting plane is offered only while a section is shown.
+        /// </summary>
+        private void UpdateCuttingPlaneBehaviour()
+        {
+            Scene3D scene = GetActiveScene3D();
+            apl.DropDownItems[2].Enabled = scene != null && scene.CrossSectionEnabled;
+        }
+
+        /// <summary>
+        /// True when the active document shows a 3D model whose views this tab manages.
+        /// </summary>
+        internal bool HasPDFBeamDoc()
+        {
+            return GetActiveScene3D() != null;
+        }
+
         private Scene3D GetActiveScene3D()
         {
             DocumentContext activeContext = Redline.Core.ActiveDocumentContext;

@@ -34,8 +34,8 @@ namespace Mirilix.Framework.Tabs {
       bb3dcontrol.Scene.PartGroup.Selected = false;
      }
     }
-    APart3D part = null;
-    List<APart3D> list = new List<APart3D>();
+    SceneNode part = null;
+    List<SceneNode> list = new List<SceneNode>();
     foreach (TLNode node in a) {
      TLSubItemModel3DNode node2 = node.GetSubItem(0) as TLSubItemModel3DNode;
      if (node2 != null) {
@@ -47,13 +47,13 @@ namespace Mirilix.Framework.Tabs {
      }
     }
     if (bb3dcontrol != null) {
-     bb3dcontrol.ᐁ(list);
+     bb3dcontrol.CommandCenter.OnSelectedNodesChanged(list);
     }
     // Clears the active annotation so part selection and annotation selection are not both active
     // at once.
     Redline.Core.ActiveDocumentContext.ActiveAnnotation = null;
-    Redline.Core.ᐁ(part, list);
-    ᐍ();
+    Redline.Core.DoPart3DSelected(part, list);
+    UpdateAll3D();
    }
   }
 
@@ -69,13 +69,13 @@ namespace Mirilix.Framework.Tabs {
       item.Checked = a.Checked;
      }
     }
-    ᐍ();
+    UpdateAll3D();
    }
   }
 
   private void ᐁ(ATLSubItem a, MouseEventArgs e) {
    if (e.Button == MouseButtons.Right) {
-    this.ᐁ(e.Location);
+    this.PartShowContextMenu(e.Location);
    }
   }
 
@@ -83,19 +83,19 @@ namespace Mirilix.Framework.Tabs {
    DocumentContext activeDocumentContext = Redline.Core.ActiveDocumentContext;
    if (((activeDocumentContext != null) && (activeDocumentContext.ActiveScene3D != null)) && (activeDocumentContext.ActiveScene3D.Annotation3D == a)) {
     RebuildViews(e);
-    ᐌ();
+    RefreshViews();
    }
   }
 
   private void ᐁ(Annotation3D a, bool e) {
-   ᐋ();
-   ᐊ();
+   Update();
+   RefreshTree();
   }
 
   private void ᐁ(Annotation3D a, Annotation e) {
    if ((Redline.Core != null) && (e.Document == Redline.Core.ActiveDocument)) {
     RebuildViews(null);
-    ᐌ();
+    RefreshViews();
    }
   }
 
@@ -104,7 +104,7 @@ namespace Mirilix.Framework.Tabs {
   /// predicate.
   /// </summary>
   private void ᐁ(List<Mirilix.Framework.Support.Annotations.BatchAnnotationManager.AnnEventItem> a, string e, bool g, bool i, bool m) {
-   if (a.Any(ᐁ)) {
+   if (a.Any(IsAnnotation3DEvent)) {
     this.RebuildViews(null);
    }
   }
@@ -122,7 +122,7 @@ namespace Mirilix.Framework.Tabs {
     if (a is Annotation3D) {
      this.RebuildViews(null);
      this.ᐁ(true);
-     ᐌ();
+     RefreshViews();
     } else if ((a is AnnotationMarkup) && ((a as AnnotationMarkup).Annotation3D != null)) {
      this.RebuildViews(null);
     }
@@ -166,25 +166,25 @@ namespace Mirilix.Framework.Tabs {
     } else if ((annotation.GetHashCode() != this.apd) || a) {
      this.apd = annotation.GetHashCode();
      if (control != null) {
-      control.CommandCenter.ᐁ(this.aqk);
+      control.CommandCenter.FillModelTree(this.aqk);
      } else {
       this.aqk.ClearManualNodes(false);
      }
      if (annotation.Views.Count > 0) {
       string internalName = null;
       if (scene.RenderState.CurrentView != null) {
-       internalName = scene.CurrentView.InternalName;
+       internalName = scene.RenderState.CurrentView.InternalName;
        if (string.IsNullOrEmpty(internalName)) {
-        internalName = scene.CurrentView.ExternalName;
+        internalName = scene.RenderState.CurrentView.ExternalName;
        }
       }
       this.aqc.ClearManualNodes(false);
       foreach (View3D item in annotation.Views) {
        TLNode node = new TLNode();
        if (item.HasMarkups()) {
-        node.Image = BB3DHoverBar.ᐁ();
+        node.Image = BB3DHoverBar.MarkupIndicatorImage;
        } else {
-        node.Indent = BB3DHoverBar.ᐁ().Width;
+        node.Indent = BB3DHoverBar.MarkupIndicatorImage.Width;
        }
        node.AddSubItem(new TLSubItemView3D(item, false));
        node.Tag = item;
@@ -200,7 +200,7 @@ namespace Mirilix.Framework.Tabs {
     this.aqk.RebuildLocations(true);
     this.app = false;
     this.ClearTimers();
-    this.ᐋ();
+    this.Update();
     this.Invalidate();
    }
   }
@@ -233,9 +233,9 @@ namespace Mirilix.Framework.Tabs {
       foreach (View3D local2 in local1.Views) {
        TLNode node2 = new TLNode();
        if (local2.HasMarkups()) {
-        node2.Image = BB3DHoverBar.ᐁ();
+        node2.Image = BB3DHoverBar.MarkupIndicatorImage;
        } else {
-        node2.Indent = BB3DHoverBar.ᐁ().Width;
+        node2.Indent = BB3DHoverBar.MarkupIndicatorImage.Width;
        }
        node2.AddSubItem(new TLSubItemView3D(local2, false));
        node2.Tag = local2;
@@ -251,7 +251,7 @@ namespace Mirilix.Framework.Tabs {
       this.aqc.SelectedNode = node;
       this.aqc.ForceNodeVisible(node, false);
      }
-     this.ᐋ();
+     this.Update();
      this.Invalidate();
     }
    }
@@ -424,12 +424,12 @@ namespace Mirilix.Framework.Tabs {
       }
      }
     }
-    ᐍ();
+    UpdateAll3D();
     this.ᐁ(false);
     break;
 
    case Keys.Delete:
-    this.ᐖ(null, null);
+    this.OnButtonDeleteClick(null, null);
     break;
    }
    base.OnKeyDown(a, e);
@@ -455,7 +455,7 @@ namespace Mirilix.Framework.Tabs {
   private void ᐂ(List<TLNode> a, TLView.ChangeMethodEnum e) {
    if (!this.app) {
     this.apw.Enabled = false;
-    if ((e == TLView.ChangeMethodEnum.SelectedNodeChanged) && (a.Count == 1)) {
+    if ((e == TLView.ChangeMethodEnum.Mouse) && (a.Count == 1)) {
      this.apw.Enabled = true;
     }
    }
@@ -492,7 +492,7 @@ namespace Mirilix.Framework.Tabs {
      this.apw.Enabled = true;
     }
     if (e.Button == MouseButtons.Right) {
-     this.ᐁ(this.ᐃ(), e.Location);
+     this.CreateViewContextMenu(this.GetActiveScene3D(), e.Location);
     }
    }
   }
@@ -504,7 +504,7 @@ namespace Mirilix.Framework.Tabs {
    this.apw.Enabled = false;
    TLNode selectedNode = this.aqc.SelectedNode;
    if (selectedNode != null) {
-    this.ᐁ(selectedNode);
+    this.SetView3DAsCurrent(selectedNode);
    }
   }
 
@@ -583,14 +583,14 @@ namespace Mirilix.Framework.Tabs {
        try {
         // Renaming runs inside one document transaction; the finally block closes it even if the
         // rename throws.
-        document.TransactionStart(Resources.StrRenameView, DradeZa.DocTransRebuildEnum.Rebuild, null);
+        document.TransactionStart(Resources.StrRenameView, DradeZa.DocTransRebuildEnum.doc, null);
         local.ExternalName = this.ara.Text;
         local.Annotation3D.EditView3DName(local.InternalName);
        } finally {
         document.TransactionEnd();
        }
        this.RebuildViews(null);
-       this.ᐌ();
+       this.RefreshViews();
        Redline.Core.RefreshDisplay();
        DockTabMarkup markup = Redline.Core.DockTabs["Markups"] as DockTabMarkup;
        if (markup != null) {
@@ -606,10 +606,10 @@ namespace Mirilix.Framework.Tabs {
   }
 
   public void DoManageViewsAction() {
-   this.ᐁ(this.aqc.SelectedNode);
+   this.SetView3DAsCurrent(this.aqc.SelectedNode);
   }
 
-  private void ᐁ(TLNode a) {
+  private void SetView3DAsCurrent(TLNode a) {
    if (Redline.Core != null) {
     DocumentContext context = Redline.Core.ActiveDocumentContext;
     Annotation3D d3d = null;
@@ -618,7 +618,8 @@ namespace Mirilix.Framework.Tabs {
      scene = context.ActiveScene3D;
      d3d = scene.Annotation3D;
      if ((d3d != null) && (scene != null)) {
-      d3d.ExitPreview();
+      BB3DControl control = context.DocumentCanvas.TryGet3DControl(d3d);
+      if (control != null) control.ShowMarkups = false;
       scene.SetAsCurrentView(((a != null) ? (a.Tag as View3D) : null), true);
       // Going back to the default view also resets the parts.
       if (d3d.IsDefaultView3D(scene.RenderState.CurrentView.InternalName)) {
@@ -632,7 +633,7 @@ namespace Mirilix.Framework.Tabs {
    }
   }
 
-  private void ᐊ() {
+  internal void RefreshTree() {
    foreach (TLNode node in this.aqk.Nodes) {
     this.ᐂ(node);
    }
@@ -646,7 +647,7 @@ namespace Mirilix.Framework.Tabs {
   private void ᐂ(TLNode a) {
    if (a != null) {
     TLSubItemModel3DNode node = a.GetSubItem(0) as TLSubItemModel3DNode;
-    node.ᐁ();
+    node.UpdateNode();
     foreach (TLNode node2 in a.Children) {
      this.ᐂ(node2);
     }

@@ -37,8 +37,8 @@ namespace Mirilix.Framework.Tabs
 					}
 				}
 			}
-			Redraw();
-			TreeRefresh(fitParent: false);
+			UpdateAll3D();
+			RefreshTree();
 		}
 
 		private void PartsIsolateSelected(bool showAll)
@@ -59,8 +59,8 @@ namespace Mirilix.Framework.Tabs
 					FindSubItemAndSetChecked(item2, showAll);
 				}
 			}
-			Redraw();
-			TreeRefresh(fitParent: false);
+			UpdateAll3D();
+			RefreshTree();
 		}
 
 		private void FindSubItemAndSetChecked(TLNode root, bool pCheck)
@@ -98,8 +98,8 @@ namespace Mirilix.Framework.Tabs
 					}
 				}
 			}
-			Redraw();
-			TreeRefresh(fitParent: false);
+			UpdateAll3D();
+			RefreshTree();
 		}
 
 		private void PartsSetTransparent(bool setTransparent)
@@ -114,17 +114,17 @@ namespace Mirilix.Framework.Tabs
 					{
 						if (setTransparent)
 						{
-							tLSubItemModel3DNode.Part.OverrideRenderMode = RenderMode3D.RenderModeEnum.renderModeTransparent;
+							tLSubItemModel3DNode.Part.OverrideRenderMode = RenderMode3D.RenderModeEnum.Transparent;
 						}
 						else
 						{
-							tLSubItemModel3DNode.Part.OverrideRenderMode = RenderMode3D.RenderModeEnum.renderModeOff;
+							tLSubItemModel3DNode.Part.OverrideRenderMode = RenderMode3D.RenderModeEnum.None;
 						}
 					}
 				}
 			}
-			Redraw();
-			TreeRefresh(fitParent: false);
+			UpdateAll3D();
+			RefreshTree();
 		}
 
 		private void PartSetRenderMode(RenderMode3D.RenderModeEnum renderMode)
@@ -141,8 +141,8 @@ namespace Mirilix.Framework.Tabs
 					}
 				}
 			}
-			Redraw();
-			TreeRefresh(fitParent: false);
+			UpdateAll3D();
+			RefreshTree();
 		}
 
 		private ToolStripMenuItem CreateRenderModeMenuItem(string pText, RenderMode3D.RenderModeEnum pRenderMode, HashSet<RenderMode3D.RenderModeEnum> pSetRenderModes)
@@ -214,7 +214,7 @@ namespace Mirilix.Framework.Tabs
 							{
 								num++;
 							}
-							if (tLSubItemModel3DNode.Part.RenderModeOverriddenAs(RenderMode3D.RenderModeEnum.renderModeTransparent))
+							if (tLSubItemModel3DNode.Part.RenderModeOverriddenAs(RenderMode3D.RenderModeEnum.Transparent))
 							{
 								num2++;
 							}
@@ -260,23 +260,23 @@ namespace Mirilix.Framework.Tabs
 					}
 					list.Add(toolStripMenuItem);
 					List<ToolStripItem> list2 = new List<ToolStripItem>();
-					list2.Add(CreateRenderModeMenuItem(Resources.StrNone, RenderMode3D.RenderModeEnum.renderModeOff, hashSet));
-					list2.Add(CreateRenderModeMenuItem(Resources.StrSolid, RenderMode3D.RenderModeEnum.renderModeDefault, hashSet));
-					list2.Add(CreateRenderModeMenuItem(Resources.StrTransparent, RenderMode3D.RenderModeEnum.renderModeTransparent, hashSet));
-					list2.Add(CreateRenderModeMenuItem(Resources.StrSolidWireframe, RenderMode3D.RenderModeEnum.renderModeSolidWireframe, hashSet));
-					list2.Add(CreateRenderModeMenuItem(Resources.StrSolidOutline, RenderMode3D.RenderModeEnum.renderModeSolidOutline, hashSet));
-					list2.Add(CreateRenderModeMenuItem(Resources.StrIllustration, RenderMode3D.RenderModeEnum.renderModeSolidWireframeShadedOutline, hashSet));
-					list2.Add(CreateRenderModeMenuItem(Resources.StrShadedIllustration, RenderMode3D.RenderModeEnum.renderModeShadedIllustration, hashSet));
+					list2.Add(CreateRenderModeMenuItem(Resources.StrNone, RenderMode3D.RenderModeEnum.None, hashSet));
+					list2.Add(CreateRenderModeMenuItem(Resources.StrSolid, RenderMode3D.RenderModeEnum.Solid, hashSet));
+					list2.Add(CreateRenderModeMenuItem(Resources.StrTransparent, RenderMode3D.RenderModeEnum.Transparent, hashSet));
+					list2.Add(CreateRenderModeMenuItem(Resources.StrSolidWireframe, RenderMode3D.RenderModeEnum.SolidWireframe, hashSet));
+					list2.Add(CreateRenderModeMenuItem(Resources.StrSolidOutline, RenderMode3D.RenderModeEnum.SolidOutline, hashSet));
+					list2.Add(CreateRenderModeMenuItem(Resources.StrIllustration, RenderMode3D.RenderModeEnum.Illustration, hashSet));
+					list2.Add(CreateRenderModeMenuItem(Resources.StrShadedIllustration, RenderMode3D.RenderModeEnum.ShadedIllustration, hashSet));
 					list2.Add(new ToolStripSeparator());
-					list2.Add(CreateRenderModeMenuItem(Resources.StrBoundingBox, RenderMode3D.RenderModeEnum.renderModeBoundingBox, hashSet));
-					list2.Add(CreateRenderModeMenuItem(Resources.StrTransparentBoundingBox, RenderMode3D.RenderModeEnum.renderModeTransparentBoundingBox, hashSet));
-					list2.Add(CreateRenderModeMenuItem(Resources.StrTransparentBoundingBoxOutline, RenderMode3D.RenderModeEnum.renderModeTransparentBoundingBoxOutline, hashSet));
-					list2.Add(CreateRenderModeMenuItem(Resources.StrWireframe, RenderMode3D.RenderModeEnum.renderModeWireframe, hashSet));
-					list2.Add(CreateRenderModeMenuItem(Resources.StrShadedWireframe, RenderMode3D.RenderModeEnum.renderModeShadedWireframe, hashSet));
-					list2.Add(CreateRenderModeMenuItem(Resources.StrTransparentWireframe, RenderMode3D.RenderModeEnum.renderModeTransparentWireframe, hashSet));
-					list2.Add(CreateRenderModeMenuItem(Resources.StrHiddenWireframe, RenderMode3D.RenderModeEnum.renderModeHiddenWireframe, hashSet));
-					list2.Add(CreateRenderModeMenuItem(Resources.StrVertices, RenderMode3D.RenderModeEnum.renderModeVertices, hashSet));
-					list2.Add(CreateRenderModeMenuItem(Resources.StrShadedVertices, RenderMode3D.RenderModeEnum.renderModeShadedVertices, hashSet));
+					list2.Add(CreateRenderModeMenuItem(Resources.StrBoundingBox, RenderMode3D.RenderModeEnum.BoundingBox, hashSet));
+					list2.Add(CreateRenderModeMenuItem(Resources.StrTransparentBoundingBox, RenderMode3D.RenderModeEnum.TransparentBoundingBox, hashSet));
+					list2.Add(CreateRenderModeMenuItem(Resources.StrTransparentBoundingBoxOutline, RenderMode3D.RenderModeEnum.TransparentBoundingBoxOutline, hashSet));
+					list2.Add(CreateRenderModeMenuItem(Resources.StrWireframe, RenderMode3D.RenderModeEnum.Wireframe, hashSet));
+					list2.Add(CreateRenderModeMenuItem(Resources.StrShadedWireframe, RenderMode3D.RenderModeEnum.ShadedWireframe, hashSet));
+					list2.Add(CreateRenderModeMenuItem(Resources.StrTransparentWireframe, RenderMode3D.RenderModeEnum.TransparentWireframe, hashSet));
+					list2.Add(CreateRenderModeMenuItem(Resources.StrHiddenWireframe, RenderMode3D.RenderModeEnum.HiddenWireframe, hashSet));
+					list2.Add(CreateRenderModeMenuItem(Resources.StrVertices, RenderMode3D.RenderModeEnum.Vertices, hashSet));
+					list2.Add(CreateRenderModeMenuItem(Resources.StrShadedVertices, RenderMode3D.RenderModeEnum.ShadedVertices, hashSet));
 					list.Add(new ToolStripMenuItem(Resources.StrPartRenderMode, null, list2.ToArray()));
 				}
 				else
@@ -310,14 +310,14 @@ namespace Mirilix.Framework.Tabs
 
 		private void ResetAllMenu_Click(object s, EventArgs e)
 		{
-			PartsResetAll();
+			InitialPartVisibilityForScene3d();
 		}
 
 		private void ResetSelectedMenu_Click(object s, EventArgs e)
 		{
 			// Resets the parts the scene's PartGroup reports as selected, which may differ from
 			// the tree's selection.
-			Scene3D fw3d = GetW3D();
+			Scene3D fw3d = GetActiveScene3D();
 			if (fw3d != null)
 			{
 				fw3d.ResetParts(fw3d.PartGroup.GetSelectedParts());
@@ -326,7 +326,7 @@ namespace Mirilix.Framework.Tabs
 
 		private void FrontMenu_Click(object s, EventArgs e)
 		{
-			BB3DControl f3D = GetF3D();
+			BB3DControl f3D = GetActive3DControl();
 			if (f3D != null)
 			{
 				f3D.ViewFront();
@@ -367,13 +367,13 @@ namespace Mirilix.Framework.Tabs
 
 		private void FitMenu_Click(object s, EventArgs e)
 		{
-			Scene3D fw3d = GetW3D();
+			Scene3D fw3d = GetActiveScene3D();
 			List<TLNode> selectedNodes = aqk.SelectedNodes;
 			if (selectedNodes == null || selectedNodes.Count == 0 || fw3d == null)
 			{
 				return;
 			}
-			List<APart3D> list = new List<APart3D>();
+			List<SceneNode> list = new List<SceneNode>();
 			// Nodes that are not model nodes are skipped, so the list passed to FitParts can be
 			// empty even when nodes are selected.
 			foreach (TLNode item in selectedNodes)
@@ -383,18 +383,18 @@ namespace Mirilix.Framework.Tabs
 					list.Add(tLSubItemModel3DNode.Part);
 				}
 			}
-			fw3d.FitParts(list);
+			fw3d.FitParts(list, null, fw3d.CommandCenter.TransformingParts);
 		}
 
 		private void CenterMenu_Click(object s, EventArgs e)
 		{
-			Scene3D fw3d = GetW3D();
+			Scene3D fw3d = GetActiveScene3D();
 			List<TLNode> selectedNodes = aqk.SelectedNodes;
 			if (selectedNodes == null || selectedNodes.Count == 0 || fw3d == null)
 			{
 				return;
 			}
-			List<APart3D> list = new List<APart3D>();
+			List<SceneNode> list = new List<SceneNode>();
 			foreach (TLNode item in selectedNodes)
 			{
 				if (item.GetSubItem(0) is TLSubItemModel3DNode tLSubItemModel3DNode)
@@ -402,12 +402,12 @@ namespace Mirilix.Framework.Tabs
 					list.Add(tLSubItemModel3DNode.Part);
 				}
 			}
-			fw3d.CenterParts(list);
+			fw3d.CenterParts(list, null, fw3d.CommandCenter.TransformingParts);
 		}
 
 		private void CenterPointMenu_Click(object s, EventArgs e)
 		{
-			Scene3D fw3d = GetW3D();
+			Scene3D fw3d = GetActiveScene3D();
 			List<TLNode> selectedNodes = aqk.SelectedNodes;
 			if (selectedNodes != null && selectedNodes.Count != 0 && fw3d != null)
 			{
@@ -417,20 +417,20 @@ namespace Mirilix.Framework.Tabs
 
 		private void CopyMenu_Click(object s, EventArgs e)
 		{
-			Scene3D fw3d = GetW3D();
+			Scene3D fw3d = GetActiveScene3D();
 			List<TLNode> selectedNodes = aqk.SelectedNodes;
 			if (selectedNodes == null || selectedNodes.Count == 0 || fw3d == null)
 			{
 				return;
 			}
-			List<APart3D> list = new List<APart3D>();
+			List<SceneNode> list = new List<SceneNode>();
 			foreach (TLNode item in selectedNodes)
 			{
 				// Only group parts that have a First child are collected. Each matching node is
 				// also unchecked, which hides it.
-				if (item.GetSubItem(0) is TLSubItemModel3DNode { Part: Part3DGroup } tLSubItemModel3DNode && ((Part3DGroup)tLSubItemModel3DNode.Part).First != null)
+				if (item.GetSubItem(0) is TLSubItemModel3DNode tLSubItemModel3DNode && tLSubItemModel3DNode.Part.First != null)
 				{
-					list.Add(((Part3DGroup)tLSubItemModel3DNode.Part).First);
+					list.Add(tLSubItemModel3DNode.Part.First);
 					tLSubItemModel3DNode.Checked = false;
 				}
 			}
@@ -438,18 +438,18 @@ namespace Mirilix.Framework.Tabs
 
 		private void CopyIsolateSelectedCollapse_Click(object s, EventArgs e)
 		{
-			Scene3D fw3d = GetW3D();
+			Scene3D fw3d = GetActiveScene3D();
 			List<TLNode> selectedNodes = aqk.SelectedNodes;
 			if (selectedNodes == null || selectedNodes.Count == 0 || fw3d == null)
 			{
 				return;
 			}
-			List<APart3D> list = new List<APart3D>();
+			List<SceneNode> list = new List<SceneNode>();
 			foreach (TLNode item in selectedNodes)
 			{
-				if (item.GetSubItem(0) is TLSubItemModel3DNode { Part: Part3DGroup } tLSubItemModel3DNode && ((Part3DGroup)tLSubItemModel3DNode.Part).First != null)
+				if (item.GetSubItem(0) is TLSubItemModel3DNode tLSubItemModel3DNode && tLSubItemModel3DNode.Part.First != null)
 				{
-					list.Add(((Part3DGroup)tLSubItemModel3DNode.Part).First);
+					list.Add(tLSubItemModel3DNode.Part.First);
 					tLSubItemModel3DNode.Checked = false;
 				}
 			}
@@ -457,18 +457,18 @@ namespace Mirilix.Framework.Tabs
 
 		private void CopyShowCollapse_Click(object s, EventArgs e)
 		{
-			Scene3D fw3d = GetW3D();
+			Scene3D fw3d = GetActiveScene3D();
 			List<TLNode> selectedNodes = aqk.SelectedNodes;
 			if (selectedNodes == null || selectedNodes.Count == 0 || fw3d == null)
 			{
 				return;
 			}
-			List<APart3D> list = new List<APart3D>();
+			List<SceneNode> list = new List<SceneNode>();
 			foreach (TLNode item in selectedNodes)
 			{
-				if (item.GetSubItem(0) is TLSubItemModel3DNode { Part: Part3DGroup } tLSubItemModel3DNode && ((Part3DGroup)tLSubItemModel3DNode.Part).First != null)
+				if (item.GetSubItem(0) is TLSubItemModel3DNode tLSubItemModel3DNode && tLSubItemModel3DNode.Part.First != null)
 				{
-					list.Add(((Part3DGroup)tLSubItemModel3DNode.Part).First);
+					list.Add(tLSubItemModel3DNode.Part.First);
 					tLSubItemModel3DNode.Checked = false;
 				}
 			}
@@ -476,18 +476,18 @@ namespace Mirilix.Framework.Tabs
 
 		private void CopyHideCollapse_Click(object s, EventArgs e)
 		{
-			Scene3D fw3d = GetW3D();
+			Scene3D fw3d = GetActiveScene3D();
 			List<TLNode> selectedNodes = aqk.SelectedNodes;
 			if (selectedNodes == null || selectedNodes.Count == 0 || fw3d == null)
 			{
 				return;
 			}
-			List<APart3D> list = new List<APart3D>();
+			List<SceneNode> list = new List<SceneNode>();
 			foreach (TLNode item in selectedNodes)
 			{
-				if (item.GetSubItem(0) is TLSubItemModel3DNode { Part: Part3DGroup } tLSubItemModel3DNode && ((Part3DGroup)tLSubItemModel3DNode.Part).First != null)
+				if (item.GetSubItem(0) is TLSubItemModel3DNode tLSubItemModel3DNode && tLSubItemModel3DNode.Part.First != null)
 				{
-					list.Add(((Part3DGroup)tLSubItemModel3DNode.Part).First);
+					list.Add(tLSubItemModel3DNode.Part.First);
 					tLSubItemModel3DNode.Checked = false;
 				}
 			}
@@ -495,7 +495,7 @@ namespace Mirilix.Framework.Tabs
 
 		private void ResetView_Click(object s, EventArgs e)
 		{
-			BB3DControl f3D = GetF3D();
+			BB3DControl f3D = GetActive3DControl();
 			f3D.RestoreInitialView();
 			f3D.Invalidate();
 		}
@@ -508,7 +508,7 @@ namespace Mirilix.Framework.Tabs
 			}
 		}
 
-		internal void SelectNodesOfPart(APart3D selectPart, List<APart3D> allParts)
+		internal void SelectNodesOfPart(SceneNode selectPart, List<SceneNode> allParts)
 		{
 			List<TLNode> list = new List<TLNode>();
 			foreach (TLNode node in aqk.Nodes)
@@ -517,11 +517,11 @@ namespace Mirilix.Framework.Tabs
 			}
 			// pKeepSelection false replaces the previous selection instead of adding to it. An
 			// empty match list clears the selection.
-			aqk.UpdateSelectedNodes(list, pKeepSelection: false);
+			aqk.UpdateSelectedNodes(list, false);
 			aqk.Invalidate();
 		}
 
-		private void FindNodesOfPart(TLNode root, APart3D selectPart, List<APart3D> allParts, List<TLNode> nodesToSelect)
+		private void FindNodesOfPart(TLNode root, SceneNode selectPart, List<SceneNode> allParts, List<TLNode> nodesToSelect)
 		{
 			if (root == null)
 			{
@@ -529,9 +529,8 @@ namespace Mirilix.Framework.Tabs
 			}
 			if (root.GetSubItem(0) is TLSubItemModel3DNode tLSubItemModel3DNode)
 			{
-				// PartInfo decides both matches, not reference identity. A node is selected when
-				// its part's PartInfo appears in allParts.
-				APart3D aPart3D = allParts.Find((APart3D item) => item.PartInfo == tLSubItemModel3DNode.Part.PartInfo);
+				// A node is selected when its part appears in allParts.
+				SceneNode aPart3D = allParts.Find((SceneNode item) => item == tLSubItemModel3DNode.Part);
 				if (aPart3D != null)
 				{
 					nodesToSelect.Add(root);
@@ -539,13 +538,13 @@ namespace Mirilix.Framework.Tabs
 				// For the part to be brought into view, every ancestor is expanded first and the
 				// layout is rebuilt before ForceNodeVisible, so the node has a position to scroll
 				// to.
-				if (selectPart != null && tLSubItemModel3DNode.Part.PartInfo == selectPart.PartInfo)
+				if (selectPart != null && tLSubItemModel3DNode.Part == selectPart)
 				{
 					for (TLNode parent = root.Parent; parent != null; parent = parent.Parent)
 					{
-						parent.SetCollapse(pCollapse: false);
+						parent.SetCollapse(false);
 					}
-					aqk.RebuildLocations(pFireEvents: false);
+					aqk.RebuildLocations(false);
 					aqk.ForceNodeVisible(root, true);
 				}
 			}
@@ -573,19 +572,19 @@ namespace Mirilix.Framework.Tabs
 					return;
 				}
 				List<ToolStripItem> list = new List<ToolStripItem>();
-				list.Add(new ToolStripMenuItem(Resources.StrCreateNew, (Image)Resources.plus, CreateNewMenu_Click));
+				list.Add(new ToolStripMenuItem(Resources.StrCreateNew, (Image)Resources.plus, OnButtonAddClick));
 				// Rename and properties act on a single view, so they appear only when exactly one
 				// view is selected. Delete is offered for any number of selected views.
 				if (selectedNodes.Count == 1)
 				{
-					list.Add(new ToolStripMenuItem(Resources.StrRenameView, null, RenameMenu_Click));
-					list.Add(new ToolStripMenuItem(Resources.StrViewProperties, (Image)Resources.properties, EditViewMenu_Click));
+					list.Add(new ToolStripMenuItem(Resources.StrRenameView, null, OnLabelEditClick));
+					list.Add(new ToolStripMenuItem(Resources.StrViewProperties, (Image)Resources.properties, OnButtonEditClick));
 				}
-				list.Add(new ToolStripMenuItem(Resources.StrDelete, (Image)Resources.delete, DeleteMenu_Click));
+				list.Add(new ToolStripMenuItem(Resources.StrDelete, (Image)Resources.delete, OnButtonDeleteClick));
 				if (selectedNodes.Count == 1)
 				{
 					list.Add(new ToolStripSeparator());
-					list.Add(new ToolStripMenuItem(Resources.StrSetAsDefault, null, SetDefaultMenu_Click));
+					list.Add(new ToolStripMenuItem(Resources.StrSetAsDefault, null, OnButtonSetDefaultClick));
 				}
 				m_oContextMenu = FormsUtil.BuildContextMenu();
 				// The whole menu is disabled, not hidden, when the document's security flags do

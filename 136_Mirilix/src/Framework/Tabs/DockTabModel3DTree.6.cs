@@ -25,7 +25,7 @@ namespace Mirilix.Framework.Tabs
             dialog.OnProgressProcess += CopyViewsProcess;
             dialog.ShowDialog();
 
-            BB3DControl displayControl = GetBB3DControl();
+            BB3DControl displayControl = GetActive3DControl();
             // apy and apz stay null when no scene was available, in which case nothing is copied.
             if (null != displayControl && apz != null && apy != null)
             {
@@ -44,13 +44,13 @@ namespace Mirilix.Framework.Tabs
 
         private void CopyViewsProcess(DialogProgress dialog)
         {
-            var scene = GetScene3D();
+            var scene = GetActiveScene3D();
             if (null != scene)
             {
                 // Build the hidden View3D first.
-                List<DradeZa.PDFGraphics3D.Scene.APart3D> alWholeParts = scene.PartGroup.GetSelectedParts();
+                List<DradeZa.PDFGraphics3D.Scene.SceneNode> alWholeParts = scene.PartGroup.GetSelectedParts();
                 // Build U3D clip part and export only visible parts.
-                List<DradeZa.PDFGraphics3D.Scene.APart3D> alExportParts;
+                List<DradeZa.PDFGraphics3D.Scene.SceneNode> alExportParts;
                 U3DFile u3dFile = U3DFileBuilder.Build(alWholeParts, scene.RenderState.CrossSectionManager.SectionPlaneList, ((p) =>
                 {
                     dialog.Progress = p;
