@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 
 using DradeZa.Util.Report;
-using DradeZa.Util.Report.ReportBuilder;
+using static DradeZa.Util.Report.ReportBuilder;
 using Mirilix.Windows.PDF.Properties;
 
 namespace Mirilix.Windows.PDF.Dependencies
@@ -22,11 +22,11 @@ namespace Mirilix.Windows.PDF.Dependencies
 		{
 			switch (pIcon)
 			{
-				case ReportIconEnum.Report:
+				case ReportIconEnum.CapturePlayOverlay:
 					// The lazy check has no lock, so two threads may each create a loader; either
 					// one works.
 					if (mReportIcon == null)
-						mReportIcon = new IconLoader(delegate { return Resources.ReportIcon; });
+						mReportIcon = new IconLoader(delegate { return Resources.capture_play_overlay; });
 					return mReportIcon;
 			}
 
