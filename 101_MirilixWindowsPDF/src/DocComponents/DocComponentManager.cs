@@ -124,7 +124,7 @@ namespace Mirilix.Windows.PDF.DocComponents
                            },
                        {
                            typeof(IDocOpenInterceptor),
-                           factory.CreateDocOpenInterceptor
+                           target => (IObjectComponent<DradeZa.Document>)factory.CreateDocOpenInterceptor(target)
                            },
                        {
                            typeof(IStudioProjectDocComponent),

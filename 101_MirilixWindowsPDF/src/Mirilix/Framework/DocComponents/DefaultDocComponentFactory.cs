@@ -11,7 +11,7 @@ namespace Mirilix.Framework.DocComponents
     {
         #region IDocComponentFactory Members
 
-        public ITitleBuilderDocComponent CreateTitleBuilder(PDF.Document target)
+        public ITitleBuilderDocComponent CreateTitleBuilder(DradeZa.Document target)
         {
             return new StandardPDFDocumentTitleBuilder(target);
         }
@@ -19,17 +19,17 @@ namespace Mirilix.Framework.DocComponents
         /// <summary>
         /// Always null; callers must handle a missing context menu builder.
         /// </summary>
-        public IContextMenuBuilderDocComponent CreateContextMenuBuilder(PDF.Document target)
+        public IContextMenuBuilderDocComponent CreateContextMenuBuilder(DradeZa.Document target)
         {
             return null;
         }
 
-        public IDocOpenInterceptor CreateDocOpenInterceptor(PDF.Document target)
+        public IDocOpenInterceptor CreateDocOpenInterceptor(DradeZa.Document target)
         {
-            return new DefaultDocOpenInterceptor(target);
+            return new Mirilix.Windows.PDF.DocComponents.DefaultDocOpenInterceptor(target);
         }
 
-        public IStudioProjectDocComponent CreateStudioProjectComponent(PDF.Document target)
+        public IStudioProjectDocComponent CreateStudioProjectComponent(DradeZa.Document target)
         {
             return null;
         }
