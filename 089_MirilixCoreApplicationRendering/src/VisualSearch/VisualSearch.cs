@@ -7,6 +7,7 @@ using System.Text;
 
 using Mirilix.Core.Application.Rendering.RenderServices;
 using Mirilix.Core.Application.Rendering;
+using Mirilix;
 using Mirilix.Core.Graphics;
 using DradeZa;
 using DradeZa.Dependencies;
@@ -45,19 +46,19 @@ namespace Mirilix.Core.Application.Rendering.VisualSearch
             int iWidth = (int)(oPage.Width * oScale);
             int iHeight = (int)(oPage.Height * oScale);
 
-            PDFBitmap bitmap = new PDFBitmap(iWidth, iHeight, PDFPixelFormat.Format32bppARGB);
+            PDFBitmap bitmap = new PDFBitmap(iWidth, iHeight, PDFPixelFormat.Format32bppArgb);
             bitmap.AsPDFGraphics(PDFFactory.Worker.GetActiveGraphicsFactory(), (APDFGraphics g) =>
             {
                 g.Clear(BBColor.Transparent);
-                g.SmoothingMode = PDFSmoothingMode.HighQuality;
-                g.InterpolationMode = PDFInterpolationMode.High;
-                g.PixelOffsetMode = PDFPixelOffsetMode.HighQuality;
+                g.SmoothingMode = PDFSmoothingMode.AntiAlias;
+                g.InterpolationMode = PDFInterpolationMode.HighQualityBicubic;
+                g.PixelOffsetMode = PDFPixelOffsetMode.Half;
 
                 DrawParams oDrawParams = new DrawParams();
                 oDrawParams.NoSmoothing = true;
                 oDrawParams.AnnotationDimInfo = pAnnotationDimInfo;
 
-                RenderServiceRequest request = new RenderServiceRequest(oPage)
+                var request = new RenderServices.RenderServiceRequest(oPage)
                 {
                     Graphics = g,
                     ClipRect = BBRectangleF.Empty,
@@ -116,7 +117,7 @@ namespace Mirilix.Core.Application.Rendering.VisualSearch
                 imHeight = t;
             }
 
-            PDFBitmap bitmap = new PDFBitmap(imWidth, imHeight, PDFPixelFormat.Format32bppARGB);
+            PDFBitmap bitmap = new PDFBitmap(imWidth, imHeight, PDFPixelFormat.Format32bppArgb);
             bitmap.AsPDFGraphics(PDFFactory.Worker.GetActiveGraphicsFactory(), (APDFGraphics g) =>
             {
                 g.Clear(BBColor.Transparent);
@@ -145,15 +146,15 @@ namespace Mirilix.Core.Application.Rendering.VisualSearch
                         break;
                 }
 
-                g.SmoothingMode = PDFSmoothingMode.HighQuality;
-                g.InterpolationMode = PDFInterpolationMode.High;
-                g.PixelOffsetMode = PDFPixelOffsetMode.HighQuality;
+                g.SmoothingMode = PDFSmoothingMode.AntiAlias;
+                g.InterpolationMode = PDFInterpolationMode.HighQualityBicubic;
+                g.PixelOffsetMode = PDFPixelOffsetMode.Half;
 
                 DrawParams oDrawParams = new DrawParams();
                 oDrawParams.NoSmoothing = pNoClipping;
                 oDrawParams.AnnotationDimInfo = pAnnotationDimInfo;
 
-                RenderServiceRequest request = new RenderServiceRequest(oPage)
+                var request = new RenderServices.RenderServiceRequest(oPage)
                 {
                     Graphics = g,
                     ClipRect = BBRectangleF.Empty,
@@ -647,6 +648,17 @@ namespace Mirilix.Core.Application.Rendering.VisualSearch
             }
 
             return pResult;
+        }
+
+        /// <summary>
+        /// Convert a rendered page bitmap into a byte array, through a GDI copy of it
+        /// </summary>
+        private byte[,] ConvertImage(PDFBitmap pBitmap)
+        {
+            using (Bitmap oBitmap = pBitmap.CopyToBitmap())
+            {
+                return ConvertImage(oBitmap);
+            }
         }
 
         /// <summary>
