@@ -16,14 +16,14 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels
             _document = document;
         }
 
-        public void Begin(string transactionText, TransactionType transactionType = TransactionType.Immediate)
+        public void Begin(string transactionText, TransactionType transactionType = TransactionType.Document)
         {			
             // An immediate transaction rebuilds both the list and the pages, while a delayed one
             // rebuilds pages only.
-            var vDocRebuild = DocTransRebuildEnum.ListAndPages;
-            if (transactionType == TransactionType.Delayed)
+            var vDocRebuild = DocTransRebuildEnum.doc;
+            if (transactionType == TransactionType.Annotation)
             {
-                vDocRebuild = DocTransRebuildEnum.PagesOnly;
+                vDocRebuild = DocTransRebuildEnum.page;
             }
             _document.TransactionStart(transactionText, vDocRebuild, null);
         }
