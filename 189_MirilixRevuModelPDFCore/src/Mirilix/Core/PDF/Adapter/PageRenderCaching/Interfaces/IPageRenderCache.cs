@@ -129,8 +129,8 @@ namespace Mirilix.Core.PDF.Adapter.PageRenderCaching.Interfaces
     public interface IForegroundRenderLayer : IDisposable
     {
         /// <summary>
-        /// Flags default to NoRefreshFlags, so callers may omit them.
+        /// Flags default to None, so callers may omit them.
         /// </summary>
-        bool Draw(IGraphicsContext graphics, Viewport viewport, BBRectangle clipRect, RefreshFlags flags = RefreshFlags.NoRefreshFlags);
+        bool Draw(IGraphicsContext graphics, Viewport viewport, BBRectangle clipRect, RefreshFlags flags = RefreshFlags.None);
     }
 }
