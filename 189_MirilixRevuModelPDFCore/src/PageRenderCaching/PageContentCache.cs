@@ -297,7 +297,7 @@ namespace Mirilix.Revu.Model.PDF.Core.PageRenderCaching
 
 			// HasFlag with a combined mask is true only when all three flags are set together, so
 			// a single flag on its own does not invalidate the cache here.
-			var refresh = flags.HasFlag(RefreshFlags.Force | RefreshFlags.SkipCache | RefreshFlags.RefreshAnnotations);
+			var refresh = flags.HasFlag(RefreshFlags.Force | RefreshFlags.SkipCache | RefreshFlags.Annotations);
 			// A null surface always means invalid, even when scale, rotation and area all match.
 			return RenderSurface != null && !scale && !rotation && !location && !refresh;
 		}

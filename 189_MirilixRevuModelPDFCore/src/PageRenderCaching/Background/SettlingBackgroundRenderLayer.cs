@@ -86,7 +86,7 @@ namespace Mirilix.Revu.Model.PDF.Core.PageRenderCaching.Background
                 bool activePageChanged = _frontBufferCache.ActivePageIndex != viewport.ActivePageView.RenderAdapter.Index;
                 bool rotationChanged = _frontBufferCache.Rotation != viewport.Rotation;
                 bool resizeSurface = viewport.ScreenBounds.Size != _frontBufferCache.RenderSurface?.Size;
-                bool needsRedraw = flags.HasFlag(RefreshFlags.Content) || (flags.HasFlag(RefreshFlags.Annotations) || !_frontBufferCache.ActiveAnnotationsMatchCache(viewport.ActivePageView.RenderAdapter.ActiveAnnotations));
+                bool needsRedraw = flags.HasFlag(RefreshFlags.PageContent) || (flags.HasFlag(RefreshFlags.Annotations) || !_frontBufferCache.ActiveAnnotationsMatchCache(viewport.ActivePageView.RenderAdapter.ActiveAnnotations));
                 bool requestDraw = offsetChanged ||
                                     scaleChanged ||
                                     needsRedraw  ||

@@ -60,7 +60,7 @@ namespace Mirilix.Revu.Model.PDF.Core.PageRenderCaching.Background
             // Covers clip regions outside what the cache last rendered, even when the view itself
             // has not moved.
             bool regionNotCached = !_cache.RenderedBounds.Contains(clipRect);
-            bool needsRedraw = flags.HasFlag(RefreshFlags.Content) || (flags.HasFlag(RefreshFlags.Annotations) || !_cache.ActiveAnnotationsMatchCache(viewport.ActivePageView.RenderAdapter.ActiveAnnotations));
+            bool needsRedraw = flags.HasFlag(RefreshFlags.PageContent) || (flags.HasFlag(RefreshFlags.Annotations) || !_cache.ActiveAnnotationsMatchCache(viewport.ActivePageView.RenderAdapter.ActiveAnnotations));
             
             if(needsRedraw || activePageChanged || rotationChanged || offsetChanged || scaleChanged || resizeSurface || _pageContentRenderLayer.WantsToDraw || regionNotCached)
             {

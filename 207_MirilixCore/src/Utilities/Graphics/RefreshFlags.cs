@@ -12,6 +12,10 @@ namespace Mirilix.Core.Utilities.Graphics
         None        = 0,
         UI          = 1,
         Annotations = 3,
-        PageContent = 7
+        PageContent = 7,
+        // Redraw even when the cached render still matches.
+        Force       = 8,
+        // Render without reading or filling the cache.
+        SkipCache   = 16
     };
 }
