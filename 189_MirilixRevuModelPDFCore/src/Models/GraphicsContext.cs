@@ -49,7 +49,7 @@ namespace Mirilix.Revu.Model.PDF.Core.Models
         /// </summary>
         public void PushTransform()
         {
-            _g.PushGS(GSCloneEnum.GS_MATRIX);
+            _g.PushGS(GSCloneEnum.Matrix);
         }
 
         public void ApplyTransform(BBMatrix transform)
@@ -109,7 +109,7 @@ namespace Mirilix.Revu.Model.PDF.Core.Models
         /// </summary>
         public void PushClipState()
         {
-            _g.PushGS(GSCloneEnum.GS_MATRIX | GSCloneEnum.GS_CLIP);
+            _g.PushGS(GSCloneEnum.Full);
         }
 
         public void ClipPathIntersect(BBRectangle clipRect)

@@ -19,11 +19,11 @@ namespace Mirilix.Revu.Model.PDF.Core.Models
     public static class StrokeFlagsExtensions
     {
         /// <summary>
-        /// HighQuality antialiases everything; without it only lines are antialiased.
+        /// AntiAliased antialiases everything; without it nothing is antialiased.
         /// </summary>
         public static PDFSmoothingMode ToSmoothingMode(this StrokeFlags flags)
         {
-            return flags.HasFlag(StrokeFlags.HighQuality) ? PDFSmoothingMode.AntiAlias : PDFSmoothingMode.AntiAliasLines;
+            return flags.HasFlag(StrokeFlags.AntiAliased) ? PDFSmoothingMode.AntiAlias : PDFSmoothingMode.None;
         }
     }   
 }
