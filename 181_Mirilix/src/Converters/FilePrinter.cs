@@ -1,7 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using Mirilix.Core.Brand;
+using Mirilix.Core.Utilities.Brand;
 using Mirilix.Core.Utilities.Dependencies;
 
 namespace Mirilix.Converters
@@ -73,7 +73,7 @@ namespace Mirilix.Converters
          printData.ret = command.Error;
          if (printData.ret != null)
             return null;
-         BrandProperties prop = UtilitiesFactory.Worker.GetBrand();
+         IBrandManager prop = UtilitiesFactory.Worker.GetBrand();
          string printerName = prop.PrinterName;
          // The file name replaces "%1" and the brand's printer name replaces "%2", both inserted
          // as is. Any quoting has to come from the registered Arguments template.

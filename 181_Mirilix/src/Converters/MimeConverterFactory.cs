@@ -148,6 +148,11 @@ namespace Mirilix.Converters
             return true;
         }
 
+        public List<string> Convert(List<string> inputFileNames, string outputFileName, IJob job, int subJobIndex)
+        {
+            throw new NotSupportedException();
+        }
+
         #region IConvert Members
 
         private string inputFileName, outputFileName;
@@ -397,6 +402,35 @@ namespace Mirilix.Converters
 			return true;
 		}
         
+        /// <summary>
+        /// The print command that the file type registers under HKEY_CLASSES_ROOT (its print verb,
+        /// failing that its printto verb), split into the program and its arguments: "%1" stands
+        /// for the file, "%2" for the printer.
+        /// </summary>
+        public static ConvertCommand GetCommand(string inputExtension)
+        {
+            if (!SupportsInputTypeStatic(inputExtension))
+            {
+                return new ConvertCommand() { Error = $"{nameof(MimeConverterFactory)}, GetCommand : Not supported files of type " + inputExtension };
+            }
+            string sFileProgId = RegistryConfiguration.Open("." + inputExtension, RegistryConfiguration.RegistryHive.ClassesRoot).DefaultString;
+            IConfiguration iConfigCommand = RegistryConfiguration.Open(sFileProgId + "\\shell\\print\\command", RegistryConfiguration.RegistryHive.ClassesRoot)
+                ?? RegistryConfiguration.Open(sFileProgId + "\\shell\\printto\\command", RegistryConfiguration.RegistryHive.ClassesRoot);
+            // A quoted program path ends at its closing quote, an unquoted one at the first space.
+            string sCommand = iConfigCommand.DefaultString.Trim();
+            int iSplit = sCommand.StartsWith("\"") ? sCommand.IndexOf('"', 1) + 1 : sCommand.IndexOf(' ');
+            if (iSplit <= 0)
+            {
+                iSplit = sCommand.Length;
+            }
+            return new ConvertCommand()
+            {
+                ExeName         = sCommand.Substring(0, iSplit).Trim('"'),
+                Arguments       = sCommand.Substring(iSplit).Trim(),
+                UseShellExecute = false,
+            };
+        }
+
         public static bool SupportsOutputTypeStatic(string type)
 		{
             return ((string.Compare(type, "ps", true) == 0));

@@ -5,10 +5,8 @@ using SelviDex;
 using System.Runtime.InteropServices;
 using System.Diagnostics;
 using Mirilix.Configuration;
-using Mirilix.Core.Utilities.Entitlements;
 using System.Windows.Forms;
 using System.Runtime.ExceptionServices;
-using ApplicationException = Mirilix.Exceptions.ApplicationException;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -25,7 +23,7 @@ namespace Mirilix.Converters
 	public class PluginConverterFactory : MarshalByRefObject, IConverterFactory, IConfigurable, IFactory {
 
 		internal PluginDescriptor descriptor;
-		internal SDK.PushbuttonPub pbPub;
+		internal PushbuttonPub pbPub;
 		internal object pbPubLock;
 		internal bool bMightBeDisposing;
 		internal int priority = 1;
@@ -813,6 +811,21 @@ namespace Mirilix.Converters
 				// The pid is not used. The returned process may never have started, and then it is
 				// also not tracked.
 				int dummy = StartHelper(bbp, wait);
+			} catch(Exception) {
+			}
+			return bbp;
+		}
+
+		/// <summary>
+		/// Starts the print command that the file type's registered converter gives; the
+		/// returned process may never have started, and then it is not tracked.
+		/// </summary>
+		public Process StartPrint(ProcessStartInfo processStartInfo, bool wait, bool sleep) {
+			BBProcess bbp = null;
+			try {
+				bbp = new BBProcess();
+				bbp.StartInfo = processStartInfo;
+				StartHelper(bbp, wait, sleep);
 			} catch(Exception) {
 			}
 			return bbp;
