@@ -94,6 +94,7 @@ namespace Mirilix.Core.Localization {
         public string SubProductOutlook => Resources.SubProductOutlook;
         public string SubProductPlugin => Resources.SubProductPlugin;
         public string SubProductPowerPoint => Resources.SubProductPowerPoint;
+        public string SubProductDirectConverter => Resources.SubProductDirectConverter;
         public string SubProductPSEngine => Resources.SubProductPSEngine;
         public string SubProductRevitPlugin => Resources.SubProductRevitPlugin;
         public string SubProductScriptEngine => Resources.SubProductScriptEngine;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Diagnostics;              // Process
 using Mirilix.Core.Logger;
+using static Mirilix.Converters.Logger;
 
 namespace Mirilix.Converters
 {
@@ -125,7 +126,7 @@ namespace Mirilix.Converters
                 WindowStyle     = cmd.WindowStyle,
                 CreateNoWindow  = cmd.CreateNoWindow
             };
-            FilePrinter.ProcessStart(processStartInfo, printData);
+            FilePrinter.ProcessStart(processStartInfo, printData, false, true);
             // Any start failure reported by ProcessStart becomes the command's error, which
             // Convert checks before using the process.
             cmd.Error = printData.ret;

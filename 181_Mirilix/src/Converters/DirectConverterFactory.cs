@@ -6,6 +6,7 @@ using System.Diagnostics.CodeAnalysis;
 
 using Mirilix.Configuration;
 using Mirilix.Core.Logger;
+using static Mirilix.Converters.Logger;
 using Mirilix.Core.Localization;
 using System.Linq;
 using System.Threading;

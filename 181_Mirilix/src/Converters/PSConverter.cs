@@ -11,7 +11,6 @@ namespace Mirilix.Converters
     using System.IO;
     using System.Windows.Forms;
     using Mirilix.Core.Utilities.GUI;
-    using PbPsBm;
 
     public class PSConverter : MarshalByRefObject, IConverter, IDisposable
     {
@@ -397,7 +396,7 @@ namespace Mirilix.Converters
                 //use dialog box to get the file to saveas (use false so that we go right into the convert
                 bool disposing = false;
                 // disposing is passed as false here.
-                string saved = psDoc.ShowSaveAs(null, inputName, iDriver, ghostScriptFile, disposing, out outputOptions);
+                string saved = psDoc.DoShowSaveAs(null, inputName, iDriver, ghostScriptFile, disposing, out outputOptions);
 
                 if (promptCheck != null)
                 {
@@ -496,7 +495,7 @@ namespace Mirilix.Converters
                         var psbMetaData = (PSBOptions)PSBOptions.Load(inputFilename);
                         if (inputOptions.Name == "Revu Document.joboptions" && inputOptions.Orient == PbPsOrientationEnu.Auto && psbMetaData.IsLandscape)
                         {
-                            inputOptions.Orient = PbPsOrientationEnu.Landscape;
+                            inputOptions.Orient = PbPsOrientationEnu.Orientation90;
                         }
 
                         // For the "DWF Drawing" options, a file name ending in "_3" forces
@@ -504,11 +503,11 @@ namespace Mirilix.Converters
                         // the current orientation.
                         if (inputOptions != null && inputOptions.Name == "DWF Drawing.joboptions" && Path.GetFileNameWithoutExtension(inputFilename).EndsWith("_3"))
                         {
-                            inputOptions.Orient = PbPsOrientationEnu.Landscape;
+                            inputOptions.Orient = PbPsOrientationEnu.Orientation90;
                         }
                         else if (inputOptions != null && inputOptions.Name == "DWF Drawing.joboptions" && Path.GetFileNameWithoutExtension(inputFilename).EndsWith("_0"))
                         {
-                            inputOptions.Orient = PbPsOrientationEnu.Portrait;
+                            inputOptions.Orient = PbPsOrientationEnu.Orientation0;
                         }
                         // Each file gets its own copy of the options, so later orientation changes
                         // do not alter files that were already added.
@@ -557,7 +556,7 @@ namespace Mirilix.Converters
                             // For example, 75 becomes 0.75. Page numbers passed to the stamp call
                             // start at 1.
                             float opacity = ((float)key.Opacity) / 100.0f;
-                            psDoc.AddBrxStamp2(brxFilename, ri + 1, (float)key.X, (float)key.Y, opacity, key.BlendMode, (float)key.Rotation, key.StampScale / 100.0f);
+                            psDoc.DoAddBrxStamp2(brxFilename, ri + 1, (float)key.X, (float)key.Y, opacity, (int)key.BlendMode, (float)key.Rotation, key.StampScale / 100.0f);
                         }
                     }
                     for (int ski = 0; ski < j.SubJobs[subJobIndex].Stamps.Count; ski++)
@@ -574,7 +573,7 @@ namespace Mirilix.Converters
                         }
 
                         float opacity = ((float)key.Opacity) / 100.0f;
-                        psDoc.AddBrxStamp2(brxFilename, key.Page, (float)key.X, (float)key.Y, opacity, key.BlendMode, (float)key.Rotation, key.StampScale / 100.0f);
+                        psDoc.DoAddBrxStamp2(brxFilename, key.Page, (float)key.X, (float)key.Y, opacity, (int)key.BlendMode, (float)key.Rotation, key.StampScale / 100.0f);
                     }
                 }
                 #endregion
@@ -641,7 +640,7 @@ namespace Mirilix.Converters
 
             // On a cancel, the remembered SaveAs folder is removed. Any failure here is ignored,
             // including a missing key that comes back as null.
-            if (result1 == PbSaveAsResultEnu.UserCanceled)//cancelled
+            if (result1 == PbSaveAsResultEnu.UserCancel)//cancelled
             {
                 #region if the user cancels dont save SaveAsFolder
                 try
@@ -658,11 +657,11 @@ namespace Mirilix.Converters
                 #endregion
             }
 
-            if (result1 != PbSaveAsResultEnu.Success)
+            if (result1 != PbSaveAsResultEnu.SaveAsSuccessful)
             {
                 // ApplicationError is reported as the secure-file error, and every other failure
                 // as the default error.
-                if (result1 == PbSaveAsResultEnu.ApplicationError)
+                if (result1 == PbSaveAsResultEnu.ConverterFailedOnSecureFile)
                 {
                     j.LastError = SECURITY_ERROR_STR;
                 }
@@ -686,7 +685,7 @@ namespace Mirilix.Converters
             options.ImageResolution = job.Dpi;
             if (sub.BlendMode != BlendModeEnumCore.None)
             {
-                options.BlendMode = sub.BlendMode;
+                options.BlendMode = (Mirilix.Brewery.PDFMark.ApBlendModeEnum)sub.BlendMode;
             }
         }
 
@@ -769,7 +768,7 @@ namespace Mirilix.Converters
                 promptCheck = config.GetString(REG_PROMPT_FOR_FILENAME);
                 config.SetString(REG_PROMPT_FOR_FILENAME, "0");
 
-                String oFilename = psDoc.ShowSaveAs(null, outputfilename, PRINTER_DRIVER, "", false, out savedOptions);
+                String oFilename = psDoc.DoShowSaveAs(null, outputfilename, PRINTER_DRIVER, "", false, out savedOptions);
 
                 if (promptCheck != null)
                 {

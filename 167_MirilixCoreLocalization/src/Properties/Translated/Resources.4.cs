@@ -326,6 +326,12 @@ namespace Mirilix.Core.Localization.Properties.Translated {
             }
         }
         
+        public static string SubProductDirectConverter {
+            get {
+                return ResourceManager.GetString("SubProductDirectConverter", resourceCulture);
+            }
+        }
+        
         public static string SubProductPSEngine {
             get {
                 return ResourceManager.GetString("SubProductPSEngine", resourceCulture);
