@@ -168,7 +168,7 @@ namespace Mirilix.Hydra.LightProgrammaticInterface
 
         private void AddRectangle(RectangleF pRectangle, int pLineWidth, System.Drawing.Color pStrokeColor, System.Drawing.Color pFillColor, bool pUseFillColor, System.Drawing.PointF pGradientPoint1, System.Drawing.PointF pGradientPoint2, System.Drawing.Color pGradientColor1, System.Drawing.Color pGradientColor2, bool pUseGradient)
         {
-            Mirilix.Utilities.Stamp.TSRectangle oRect = new Mirilix.Utilities.Stamp.TSRectangle(m_oTSAnnotation.NextAvailableIndex, pRectangle, pUseFillColor);
+            Mirilix.Utilities.Stamp.TSRectangle oRect = new Mirilix.Utilities.Stamp.TSRectangle(m_oTSAnnotation.NextAvailableIndex, pRectangle, pLineWidth, pStrokeColor, pFillColor, pUseFillColor);
 
             if (pUseFillColor)
             {
@@ -251,7 +251,7 @@ namespace Mirilix.Hydra.LightProgrammaticInterface
 
         public void AddImage(PointF pPoint, string pImagePath, Size pSize)
         {
-            Mirilix.Utilities.Stamp.TSImage oImage = new Mirilix.Utilities.Stamp.TSImage(m_oTSAnnotation.NextAvailableIndex, pPoint, pImagePath, pSize);
+            Mirilix.Utilities.Stamp.TSImage oImage = new Mirilix.Utilities.Stamp.TSImage(m_oTSAnnotation.NextAvailableIndex, pPoint, pImagePath);
             // Keeps only the file name, e.g. "dir\logo.png" gives "logo.png".
             oImage.RealImageName = System.IO.Path.GetFileName(pImagePath);
             m_oTSAnnotation.AddObject(oImage);

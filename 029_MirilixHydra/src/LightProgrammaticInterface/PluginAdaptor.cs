@@ -52,11 +52,11 @@ namespace Mirilix.Hydra.LightProgrammaticInterface
 		{
 			get
 			{
-				return m_oSelf.Orientation;
+				return (BbOrientation)m_oSelf.Orientation;
 			}
 			set
 			{
-				m_oSelf.Orientation = value;
+				m_oSelf.Orientation = (Mirilix.Adaptors.BbOrientation)value;
 			}
 		}
 
@@ -64,11 +64,11 @@ namespace Mirilix.Hydra.LightProgrammaticInterface
 		{
 			get
 			{
-				return m_oSelf.ScaleType;
+				return (BbScaleType)m_oSelf.ScaleType;
 			}
 			set
 			{
-				m_oSelf.ScaleType = value;
+				m_oSelf.ScaleType = (Mirilix.Adaptors.BbScaleType)value;
 			}
 		}
 
@@ -204,7 +204,7 @@ namespace Mirilix.Hydra.LightProgrammaticInterface
 
 		public void SetCustomPageSize(string name, double width, double height)
 		{
-			m_oSelf.PageSize = PageSize.CustomPageSize(name, width, height);
+			m_oSelf.PageSize = Mirilix.Adaptors.PageSize.CustomPageSize(name, width, height);
 		}
 
 		/// <summary>
@@ -232,130 +232,130 @@ namespace Mirilix.Hydra.LightProgrammaticInterface
 			{
 				switch (value)
 				{
-					case PageSizeEnum.LETTER:
-						m_oSelf.PageSize = PageSize.Letter;
+					case PageSizeEnum.Letter:
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.Letter;
 						break;
-					case PageSizeEnum.TABLOID:
-						m_oSelf.PageSize = PageSize.Tabloid;
+					case PageSizeEnum.Tabloid:
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.Tabloid;
 						break;
-					case PageSizeEnum.LEDGER:
-						m_oSelf.PageSize = PageSize.Ledger;
+					case PageSizeEnum.Ledger:
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.Ledger;
 						break;
-					case PageSizeEnum.LEGAL:
-						m_oSelf.PageSize = PageSize.Legal;
+					case PageSizeEnum.Legal:
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.Legal;
 						break;
-					case PageSizeEnum.EXECUTIVE:
-						m_oSelf.PageSize = PageSize.Executive;
+					case PageSizeEnum.Executive:
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.Executive;
 						break;
 					case PageSizeEnum.ANSI_A:
-						m_oSelf.PageSize = PageSize.ANSI_A;
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.ANSI_A;
 						break;
 					case PageSizeEnum.ANSI_B:
-						m_oSelf.PageSize = PageSize.ANSI_B;
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.ANSI_B;
 						break;
 					case PageSizeEnum.ANSI_C:
-						m_oSelf.PageSize = PageSize.ANSI_C;
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.ANSI_C;
 						break;
 					case PageSizeEnum.ANSI_D:
-						m_oSelf.PageSize = PageSize.ANSI_D;
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.ANSI_D;
 						break;
 					case PageSizeEnum.ANSI_E:
-						m_oSelf.PageSize = PageSize.ANSI_E;
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.ANSI_E;
 						break;
 					case PageSizeEnum.ANSI_J4:
-						m_oSelf.PageSize = PageSize.ANSI_J4;
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.ANSI_J4;
 						break;
 					case PageSizeEnum.ANSI_J6:
-						m_oSelf.PageSize = PageSize.ANSI_J6;
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.ANSI_J6;
 						break;
 					case PageSizeEnum.ARCH_C:
-						m_oSelf.PageSize = PageSize.ARCH_C;
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.ARCH_C;
 						break;
 					case PageSizeEnum.ARCH_D:
-						m_oSelf.PageSize = PageSize.ARCH_D;
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.ARCH_D;
 						break;
 					case PageSizeEnum.ARCH_E:
-						m_oSelf.PageSize = PageSize.ARCH_E;
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.ARCH_E;
 						break;
 					case PageSizeEnum.ARCH_E1:
-						m_oSelf.PageSize = PageSize.ARCH_E1;
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.ARCH_E1;
 						break;
 					case PageSizeEnum.ISO_A0:
-						m_oSelf.PageSize = PageSize.ISO_A0;
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.ISO_A0;
 						break;
 					case PageSizeEnum.ISO_A1:
-						m_oSelf.PageSize = PageSize.ISO_A1;
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.ISO_A1;
 						break;
 					case PageSizeEnum.ISO_A2:
-						m_oSelf.PageSize = PageSize.ISO_A2;
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.ISO_A2;
 						break;
 					case PageSizeEnum.ISO_A3:
-						m_oSelf.PageSize = PageSize.ISO_A3;
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.ISO_A3;
 						break;
 					case PageSizeEnum.ISO_A4:
-						m_oSelf.PageSize = PageSize.ISO_A4;
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.ISO_A4;
 						break;
 					case PageSizeEnum.BIND_ANSI_D:
-						m_oSelf.PageSize = PageSize.BIND_ANSI_D;
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.BIND_ANSI_D;
 						break;
 					case PageSizeEnum.BIND_ARCH_D:
-						m_oSelf.PageSize = PageSize.BIND_ARCH_D;
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.BIND_ARCH_D;
 						break;
 					case PageSizeEnum.BIND_ANSI_E:
-						m_oSelf.PageSize = PageSize.BIND_ANSI_E;
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.BIND_ANSI_E;
 						break;
 					case PageSizeEnum.BIND_ARCH_E:
-						m_oSelf.PageSize = PageSize.BIND_ARCH_E;
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.BIND_ARCH_E;
 						break;
 					case PageSizeEnum.ARCH_E1_H:
-						m_oSelf.PageSize = PageSize.ARCH_E1_H;
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.ARCH_E1_H;
 						break;
 					case PageSizeEnum.ISO_A0_24:
-						m_oSelf.PageSize = PageSize.ISO_A0_24;
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.ISO_A0_24;
 						break;
 					case PageSizeEnum.ISO_A0_26:
-						m_oSelf.PageSize = PageSize.ISO_A0_26;
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.ISO_A0_26;
 						break;
 					case PageSizeEnum.ISO_B0:
-						m_oSelf.PageSize = PageSize.ISO_B0;
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.ISO_B0;
 						break;
 					case PageSizeEnum.ISO_B1:
-						m_oSelf.PageSize = PageSize.ISO_B1;
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.ISO_B1;
 						break;
 					case PageSizeEnum.ISO_B2:
-						m_oSelf.PageSize = PageSize.ISO_B2;
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.ISO_B2;
 						break;
 					case PageSizeEnum.ISO_B3:
-						m_oSelf.PageSize = PageSize.ISO_B3;
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.ISO_B3;
 						break;
 					case PageSizeEnum.ISO_B4:
-						m_oSelf.PageSize = PageSize.ISO_B4;
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.ISO_B4;
 						break;
 					case PageSizeEnum.ISO_C0:
-						m_oSelf.PageSize = PageSize.ISO_C0;
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.ISO_C0;
 						break;
 					case PageSizeEnum.ISO_C1:
-						m_oSelf.PageSize = PageSize.ISO_C1;
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.ISO_C1;
 						break;
 					case PageSizeEnum.ISO_C2:
-						m_oSelf.PageSize = PageSize.ISO_C2;
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.ISO_C2;
 						break;
 					case PageSizeEnum.ISO_C3:
-						m_oSelf.PageSize = PageSize.ISO_C3;
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.ISO_C3;
 						break;
 					case PageSizeEnum.ISO_C4:
-						m_oSelf.PageSize = PageSize.ISO_C4;
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.ISO_C4;
 						break;
 
                     case PageSizeEnum.ARCH_A:
-                        m_oSelf.PageSize = PageSize.ARCH_A;
+                        m_oSelf.PageSize = Mirilix.Adaptors.PageSize.ARCH_A;
                         break;
                     case PageSizeEnum.ARCH_B:
-                        m_oSelf.PageSize = PageSize.ARCH_B;
+                        m_oSelf.PageSize = Mirilix.Adaptors.PageSize.ARCH_B;
                         break;
 
                     case PageSizeEnum.SLIDE:
-                        m_oSelf.PageSize = PageSize.SLIDE;
+                        m_oSelf.PageSize = Mirilix.Adaptors.PageSize.SLIDE;
 						break;
 
 					default:
@@ -376,128 +376,128 @@ namespace Mirilix.Hydra.LightProgrammaticInterface
 			{
 				switch (value)
 				{
-					case PageSizeEnum.LETTER:
-						m_oSelf.PageSize = PageSize.Letter;
+					case PageSizeEnum.Letter:
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.Letter;
 						break;
-					case PageSizeEnum.TABLOID:
-						m_oSelf.PageSize = PageSize.Tabloid;
+					case PageSizeEnum.Tabloid:
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.Tabloid;
 						break;
-					case PageSizeEnum.LEDGER:
-						m_oSelf.PageSize = PageSize.Ledger;
+					case PageSizeEnum.Ledger:
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.Ledger;
 						break;
-					case PageSizeEnum.LEGAL:
-						m_oSelf.PageSize = PageSize.Legal;
+					case PageSizeEnum.Legal:
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.Legal;
 						break;
-					case PageSizeEnum.EXECUTIVE:
-						m_oSelf.PageSize = PageSize.Executive;
+					case PageSizeEnum.Executive:
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.Executive;
 						break;
 					case PageSizeEnum.ANSI_A:
-						m_oSelf.PageSize = PageSize.HEIDI_ANSI_A;
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.HEIDI_ANSI_A;
 						break;
 					case PageSizeEnum.ANSI_B:
-						m_oSelf.PageSize = PageSize.HEIDI_ANSI_B;
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.HEIDI_ANSI_B;
 						break;
 					case PageSizeEnum.ANSI_C:
-						m_oSelf.PageSize = PageSize.HEIDI_ANSI_C;
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.HEIDI_ANSI_C;
 						break;
 					case PageSizeEnum.ANSI_D:
-						m_oSelf.PageSize = PageSize.HEIDI_ANSI_D;
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.HEIDI_ANSI_D;
 						break;
 					case PageSizeEnum.ANSI_E:
-						m_oSelf.PageSize = PageSize.HEIDI_ANSI_E;
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.HEIDI_ANSI_E;
 						break;
 					case PageSizeEnum.ANSI_J4:
-						m_oSelf.PageSize = PageSize.HEIDI_ANSI_J4;
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.HEIDI_ANSI_J4;
 						break;
 					case PageSizeEnum.ANSI_J6:
-						m_oSelf.PageSize = PageSize.HEIDI_ANSI_J6;
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.HEIDI_ANSI_J6;
 						break;
                     case PageSizeEnum.ARCH_A:
-                        m_oSelf.PageSize = PageSize.HEIDI_ARCH_A;
+                        m_oSelf.PageSize = Mirilix.Adaptors.PageSize.HEIDI_ARCH_A;
                         break;
                     case PageSizeEnum.ARCH_B:
-                        m_oSelf.PageSize = PageSize.HEIDI_ARCH_B;
+                        m_oSelf.PageSize = Mirilix.Adaptors.PageSize.HEIDI_ARCH_B;
                         break;
 					case PageSizeEnum.ARCH_C:
-						m_oSelf.PageSize = PageSize.HEIDI_ARCH_C;
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.HEIDI_ARCH_C;
 						break;
 					case PageSizeEnum.ARCH_D:
-						m_oSelf.PageSize = PageSize.HEIDI_ARCH_D;
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.HEIDI_ARCH_D;
 						break;
 					case PageSizeEnum.ARCH_E:
-						m_oSelf.PageSize = PageSize.HEIDI_ARCH_E;
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.HEIDI_ARCH_E;
 						break;
 					case PageSizeEnum.ARCH_E1:
-						m_oSelf.PageSize = PageSize.HEIDI_ARCH_E1;
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.HEIDI_ARCH_E1;
 						break;
 					case PageSizeEnum.ARCH_E1_H:
-						m_oSelf.PageSize = PageSize.HEIDI_ARCH_E1_H;
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.HEIDI_ARCH_E1_H;
 						break;
 					case PageSizeEnum.ISO_A0:
-						m_oSelf.PageSize = PageSize.HEIDI_ISO_A0;
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.HEIDI_ISO_A0;
 						break;
 					case PageSizeEnum.ISO_A1:
-						m_oSelf.PageSize = PageSize.HEIDI_ISO_A1;
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.HEIDI_ISO_A1;
 						break;
 					case PageSizeEnum.ISO_A2:
-						m_oSelf.PageSize = PageSize.HEIDI_ISO_A2;
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.HEIDI_ISO_A2;
 						break;
 					case PageSizeEnum.ISO_A3:
-						m_oSelf.PageSize = PageSize.HEIDI_ISO_A3;
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.HEIDI_ISO_A3;
 						break;
 					case PageSizeEnum.ISO_A4:
-						m_oSelf.PageSize = PageSize.HEIDI_ISO_A4;
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.HEIDI_ISO_A4;
 						break;
 					case PageSizeEnum.BIND_ANSI_D:
-						m_oSelf.PageSize = PageSize.HEIDI_BIND_ANSI_D;
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.HEIDI_BIND_ANSI_D;
 						break;
 					case PageSizeEnum.BIND_ARCH_D:
-						m_oSelf.PageSize = PageSize.HEIDI_BIND_ARCH_D;
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.HEIDI_BIND_ARCH_D;
 						break;
 					case PageSizeEnum.BIND_ANSI_E:
-						m_oSelf.PageSize = PageSize.HEIDI_BIND_ANSI_E;
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.HEIDI_BIND_ANSI_E;
 						break;
 					case PageSizeEnum.BIND_ARCH_E:
-						m_oSelf.PageSize = PageSize.HEIDI_BIND_ARCH_E;
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.HEIDI_BIND_ARCH_E;
 						break;
 					case PageSizeEnum.ISO_A0_24:
-						m_oSelf.PageSize = PageSize.HEIDI_ISO_A0_24;
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.HEIDI_ISO_A0_24;
 						break;
 					case PageSizeEnum.ISO_A0_26:
-						m_oSelf.PageSize = PageSize.HEIDI_ISO_A0_26;
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.HEIDI_ISO_A0_26;
 						break;
 					case PageSizeEnum.ISO_B0:
-						m_oSelf.PageSize = PageSize.HEIDI_ISO_B0;
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.HEIDI_ISO_B0;
 						break;
 					case PageSizeEnum.ISO_B1:
-						m_oSelf.PageSize = PageSize.HEIDI_ISO_B1;
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.HEIDI_ISO_B1;
 						break;
 					case PageSizeEnum.ISO_B2:
-						m_oSelf.PageSize = PageSize.HEIDI_ISO_B2;
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.HEIDI_ISO_B2;
 						break;
 					case PageSizeEnum.ISO_B3:
-						m_oSelf.PageSize = PageSize.HEIDI_ISO_B3;
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.HEIDI_ISO_B3;
 						break;
 					case PageSizeEnum.ISO_B4:
-						m_oSelf.PageSize = PageSize.HEIDI_ISO_B4;
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.HEIDI_ISO_B4;
 						break;
 					case PageSizeEnum.ISO_C0:
-						m_oSelf.PageSize = PageSize.HEIDI_ISO_C0;
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.HEIDI_ISO_C0;
 						break;
 					case PageSizeEnum.ISO_C1:
-						m_oSelf.PageSize = PageSize.HEIDI_ISO_C1;
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.HEIDI_ISO_C1;
 						break;
 					case PageSizeEnum.ISO_C2:
-						m_oSelf.PageSize = PageSize.HEIDI_ISO_C2;
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.HEIDI_ISO_C2;
 						break;
 					case PageSizeEnum.ISO_C3:
-						m_oSelf.PageSize = PageSize.HEIDI_ISO_C3;
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.HEIDI_ISO_C3;
 						break;
 					case PageSizeEnum.ISO_C4:
-						m_oSelf.PageSize = PageSize.HEIDI_ISO_C4;
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.HEIDI_ISO_C4;
 						break;
 					case PageSizeEnum.SLIDE:
-						m_oSelf.PageSize = PageSize.SLIDE;
+						m_oSelf.PageSize = Mirilix.Adaptors.PageSize.SLIDE;
 						break;
 					default:
 						break;

@@ -6,13 +6,7 @@ using System.Runtime.Remoting.Channels;
 using Mirilix.Hydra.Acquisition;
 using Mirilix.Converters;
 using Mirilix.Hydra.LightProgrammaticInterface.Implementation;
-using Mirilix.Hydra.Adaptors;
 using Mirilix.Hydra.Conversion;
-using Mirilix.Hydra.Adaptors.Implementation;
-using Mirilix.Converters.Exceptions;
-using Mirilix.Hydra.Brewery.Convert;
-using Mirilix.Hydra.Brewery.Advanced;
-using Mirilix.Hydra.Adaptors.Execution;
 using System.Runtime.CompilerServices;
 using Mirilix.Hydra.LightProgrammaticInterface;
 
@@ -21,7 +15,7 @@ namespace Mirilix.Hydra.LightProgrammaticInterface
     public delegate bool boolDelegate();
     public delegate string stringDelegate();
     public delegate string string2Delegate(String name);
-    public delegate void bssDelegate(String name, String value);
+    public delegate bool bssDelegate(String name, String value);
     public delegate object objectDelegate();
 	public  class TaskController :MarshalByRefObject, ITaskController
 	{

@@ -157,7 +157,7 @@ namespace Mirilix.Hydra.LightProgrammaticInterface.Implementation
                 newSubJob.OriginalFileName = newSubJob.InputFileName = subJob.Path;
                 newSubJob.JobOptions = Brewery.JobOptions.Load(input.JobOption);
                 if (newSubJob.JobOptions != null)
-                    newSubJob.JobOptions.BlendMode = input.BlendMode;
+                    newSubJob.JobOptions.BlendMode = (Mirilix.Brewery.PDFMark.ApBlendModeEnum)input.BlendMode;
                 
                 job.SubJobs.Add(newSubJob);
             }
@@ -244,13 +244,13 @@ namespace Mirilix.Hydra.LightProgrammaticInterface.Implementation
         private static Mirilix.Converters.StampCore IStampToStampCore(IStamp stamp)
         {
             Mirilix.Converters.StampCore core = new Mirilix.Converters.StampCore();
-            core.BlendMode = stamp.BlendMode;
+            core.BlendMode = (BlendModeEnumCore)stamp.BlendMode;
             core.BRXFilename = stamp.BRXFilename;
             core.Opacity = stamp.Opacity;
             core.Page = stamp.Page;
-            core.PageOrigin = stamp.PageOrigin;
+            core.PageOrigin = (OriginEnumCore)stamp.PageOrigin;
             core.Rotation = stamp.Rotation;
-            core.StampOrigin = stamp.StampOrigin;
+            core.StampOrigin = (OriginEnumCore)stamp.StampOrigin;
             core.X = stamp.X;
             core.Y = stamp.Y;
             return core;

@@ -44,6 +44,29 @@ namespace Mirilix.Utilities.Stamp
             m_bFill = pFill;
         }
 
+        public Color FillColor
+        {
+            set { m_Commands[2] = new TSCommand("FillColor", Rgb(value), 2); }
+        }
+
+        public bool Outline
+        {
+            get { return m_bOutline; }
+            set { m_bOutline = value; }
+        }
+
+        /// <summary>
+        /// A gradient from c1 at p1 to c2 at p2, written in the Gradient command's order (the two
+        /// points, the two colours, the outline flag); turns the gradient on.
+        /// </summary>
+        public void SetGradient(PointF p1, PointF p2, Color c1, Color c2)
+        {
+            m_Commands[3] = new TSCommand("Gradient", p1.X.ToString("0.0000", TSAnnotation.NFI) + " " + p1.Y.ToString("0.0000", TSAnnotation.NFI) + " " +
+                                                      p2.X.ToString("0.0000", TSAnnotation.NFI) + " " + p2.Y.ToString("0.0000", TSAnnotation.NFI) + " " +
+                                                      Rgb(c1) + " " + Rgb(c2) + " " + m_bOutline, 3);
+            m_bGradient = true;
+        }
+
         private static string Rgb(Color pColor)
         {
             return (pColor.R / 255.0).ToString("0.0000", TSAnnotation.NFI) + " " + (pColor.G / 255.0).ToString("0.0000", TSAnnotation.NFI) + " " + (pColor.B / 255.0).ToString("0.0000", TSAnnotation.NFI);

@@ -26,6 +26,19 @@ namespace Mirilix.Utilities.Stamp
             m_TextEnd = new TSCommand("TextEnd", "", 3);
         }
 
+        /// <summary>
+        /// A line of text at pLocation in the given font and size, filled with the colour r g b
+        /// (each from 0 to 1).
+        /// </summary>
+        public TSText(int pIndex, PointF pLocation, string pFontName, double pFontSize, string pText, double pR, double pG, double pB)
+            : this(pIndex)
+        {
+            m_ColorFill = new TSCommand("FillColor", pR.ToString("0.0000", TSAnnotation.NFI) + " " + pG.ToString("0.0000", TSAnnotation.NFI) + " " + pB.ToString("0.0000", TSAnnotation.NFI), 0);
+            m_TextBegin = new TSCommand("TextBegin", pLocation.X.ToString("0.0000", TSAnnotation.NFI) + " " + pLocation.Y.ToString("0.0000", TSAnnotation.NFI) + " " +
+                                                     WebUtil.BBUrlEncode(pFontName) + " " + pFontSize.ToString(TSAnnotation.NFI), 1);
+            Text = pText;
+        }
+
         public string Text
         {
             get { return m_TextWrite.Data.Length > 0 ? WebUtil.BBUrlDecode(m_TextWrite.Data[0]) : ""; }
