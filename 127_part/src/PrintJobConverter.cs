@@ -4,6 +4,8 @@ using Mirilix.Utilities;
 using System;
 using System.IO;
 using System.Windows.Forms;
+using pbSaveAsResultEnu = Mirilix.Brewery.pbSaveAsResultEnu;
+using pbColorDepthEnu = Mirilix.Brewery.pbColorDepthEnu;
 
 class PrintJobConverter
 {
@@ -31,12 +33,12 @@ class PrintJobConverter
     public static void ConvertAndSave(string inputPath, string outputPath, string extension, string jobName, string iniPath, string color)
     {
         Lager log = new Lager();
-        log.Open("PortMonitorHelper.log", "PortMonitorHelper");
+        log.Open("PortMonitorHelper.log", "PortMonitorHelper", "");
         try
         {
             jobName = Path.GetFileName(jobName);
 
-            PsDoc psDoc = new PsDoc();
+            PsDoc psDoc = new PsDoc(null, null);
 
             outputPath = Path.ChangeExtension(outputPath, extension);
 
@@ -51,15 +53,15 @@ class PrintJobConverter
 
             pbAddPsFileResultEnu result = (pbAddPsFileResultEnu)psDoc.AddPsFile(inputPath, jObj);
 
-            if (result != pbAddPsFileResultEnu.pbAddPsFileResult_OK)
-                log.Err("DisplayClient_ConvertAndSaveEvent", "AddPsFile error");
+            if (result != pbAddPsFileResultEnu.Success)
+                log.Err("DisplayClient_ConvertAndSaveEvent", "AddPsFile error", null);
 
-            psDoc.AddCustomInfo("Creator", "Contoso PDF Writer " + PushbuttonPub.GetVersionNumber(400));
+            psDoc.AddCustomInfo("Creator", "Contoso PDF Writer " + PushbuttonPub.Version);
 
-            pbSaveAsResultEnu sResult = pbSaveAsResultEnu.pbSaveAsResult_Cancel;
+            pbSaveAsResultEnu sResult = pbSaveAsResultEnu.UserCancel;
             for (int i = 0; i < 5; i++)
             {
-                pbFileTypeEnu fileType = pbFileTypeEnu.pbFileTypeEnu_PDF;
+                pbFileTypeEnu fileType = pbFileTypeEnu.PDF;
                 Utilities util = new Utilities();
 
                 // Unknown extensions fall back to the PDF file type, while the output path keeps
@@ -72,9 +74,9 @@ class PrintJobConverter
                 // Up to five save attempts; sResult stays Cancel if every attempt fails, which the
                 // check after cleanup reports. The color argument must parse as an integer or
                 // int.Parse throws into the catch below.
-                sResult = psDoc.SaveAsEx(null, outputPath, new int[] { 400 }, pbConverterEnu.pbConverterEnu_NotSet, fileType, (pbColorDepthEnu)int.Parse(color), true, true,
+                sResult = psDoc.SaveAsEx(null, outputPath, new int[] { 400 }, pbConverterEnu.NotSet, fileType, (pbColorDepthEnu)int.Parse(color), true, true,
                     true, false, true, jObj);
-                if (sResult == pbSaveAsResultEnu.pbSaveAsResult_OK)
+                if (sResult == pbSaveAsResultEnu.SaveAsSuccessful)
                     break;
             }
 
@@ -82,9 +84,9 @@ class PrintJobConverter
             for (int i = 0; i < psDoc.InputFileCount(); i++)
                 psDoc.GetInputFile(i).DeleteSourceFiles();
 
-            if (sResult != pbSaveAsResultEnu.pbSaveAsResult_OK)
+            if (sResult != pbSaveAsResultEnu.SaveAsSuccessful)
             {
-                log.Err("DisplayClient_ConvertAndSaveEvent", "SaveAs error");
+                log.Err("DisplayClient_ConvertAndSaveEvent", "SaveAs error", null);
                 return;
             }
         }

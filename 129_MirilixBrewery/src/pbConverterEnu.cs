@@ -6,6 +6,10 @@ namespace Mirilix.Brewery {
 		/// <summary>
 		/// Converts Mirilix PDF's converted PostScript file into PDF
 		/// </summary>
-		MirilixConverter
+		MirilixConverter,
+		/// <summary>
+		/// No converter chosen: the save picks it
+		/// </summary>
+		NotSet
 	}
 }
