@@ -30,7 +30,8 @@ namespace Mirilix.Converters
 		/// Appending after LogToDB leaves earlier values unchanged; inserting anywhere else shifts
 		/// every value after the insertion point.
 		/// </summary>
-		LogToDB
+		LogToDB,
+		JobOptions
 	}
 
 	/// <summary>

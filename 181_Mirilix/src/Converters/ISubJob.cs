@@ -281,6 +281,11 @@ namespace Mirilix.Converters
         event JobAfterStageEventHandler AfterStageEnd;
 
         /// <summary>
+        /// Triggered when the conversion throws: the exceptions are raised on the sub-job's job
+        /// </summary>
+        event JobExceptionEventHandler ExceptionThrown;
+
+        /// <summary>
         /// Starts the conversion
         /// </summary>
 		void StartingConversion();

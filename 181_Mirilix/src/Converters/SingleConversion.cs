@@ -326,6 +326,15 @@ namespace Mirilix.Converters
         public event JobAfterStageEventHandler AfterStageEnd;
 
         /// <summary>
+        /// The parent job's ExceptionThrown: a conversion's exceptions are raised on its job.
+        /// </summary>
+        public event JobExceptionEventHandler ExceptionThrown
+        {
+            add { m_oParent.ExceptionThrown += value; }
+            remove { m_oParent.ExceptionThrown -= value; }
+        }
+
+        /// <summary>
         /// Starts the conversion
         /// </summary>
         public void StartingConversion()
