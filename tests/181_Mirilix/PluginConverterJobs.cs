@@ -9,6 +9,8 @@ namespace Mirilix.Tests.Converters
     // host program run on the converter's own command thread. No host program is installed here.
     public class PluginConverterJobs
     {
+        public PluginConverterJobs() { Mirilix.Windows.Utilities.Dependencies.WinUtilitiesFactory.Create(true); }   // as the worker's start does
+
         private static PluginConverterFactory Factory()
         {
             return new PluginConverterFactory
