@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
-using Mirilix.Utilities.Interop;
+using Mirilix.Core.Utilities.Interop;
+using GDI32 = Mirilix.Hydra.Job.WindowHandler.gdi32;
 
 namespace Mirilix.Hydra.Job.WindowHandler
 {
@@ -40,7 +41,7 @@ namespace Mirilix.Hydra.Job.WindowHandler
             rect = win.Info.rcWindow;
             IntPtr hdesktop = User32.GetDesktopWindow();
 
-            return Window(hdesktop, rect.left, rect.top, rect.Width, rect.Height);
+            return Window(hdesktop, rect.Left, rect.Top, rect.Right - rect.Left, rect.Bottom - rect.Top);
         }
 
         public static Bitmap GetDesktopImage()
@@ -52,8 +53,8 @@ namespace Mirilix.Hydra.Job.WindowHandler
             IntPtr hDC = User32.GetDC(User32.GetDesktopWindow());
             IntPtr hMemDC = GDI32.CreateCompatibleDC(hDC);
 
-            size.cx = User32.GetSystemMetrics(User32.SystemMetrics.SM_CXSCREEN);
-            size.cy = User32.GetSystemMetrics(User32.SystemMetrics.SM_CYSCREEN);
+            size.cx = User32.GetSystemMetrics(User32.SystemMetric.SM_CXSCREEN);
+            size.cy = User32.GetSystemMetrics(User32.SystemMetric.SM_CYSCREEN);
 
             hBitmap = GDI32.CreateCompatibleBitmap(hDC, size.cx, size.cy);
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections;
 using System.Text;
-using Mirilix.Utilities.Interop;
+using Mirilix.Core.Utilities.Interop;
 
 namespace Mirilix.Hydra.Job.WindowHandler
 {
