@@ -816,7 +816,7 @@ namespace WindowSelector {
 				formCaptureWindowScreen.TopMost = true;
 
 				formCaptureWindowScreen.ScreenPreview.Image = screenBitmap;
-				formCaptureWindowScreen.Windows(ax);
+				formCaptureWindowScreen.Windows = ax;
 				formCaptureWindowScreen.Closed += new EventHandler(this.formCaptureWindowScreen_Closed);
 
 				formCaptureWindowScreen.Show();
@@ -830,9 +830,9 @@ namespace WindowSelector {
 		/// </summary>
 		private void formCaptureWindowScreen_Closed(object sender, EventArgs e) {
 			formCaptureWindowScreen.TopMost = false;
-			if(formCaptureWindowScreen.SelectedWindow()!=null) {
+			if(formCaptureWindowScreen.SelectedWindow!=null) {
 				waitForWindowForm = new Form3();
-				waitForWindowForm.Window = formCaptureWindowScreen.SelectedWindow();
+				waitForWindowForm.Window = formCaptureWindowScreen.SelectedWindow;
 				waitForWindowForm.Closed +=new EventHandler(this.DoneGettingRecoveryOptions);
 				waitForWindowForm.Show();
 			}
@@ -902,7 +902,7 @@ namespace WindowSelector {
 			// The type starts as Unknown and the repeat count as 1. A blank or unrecognised
 			// interaction name makes the parse below throw, and the swallowed exception leaves the
 			// type as Unknown.
-			newAction = new WindowHandlerConfig.actionType(null,formCaptureWindowScreen.ResultWindow(),waitForWindowForm.TextToSend,ActionType.Unknown,1,formCaptureWindowScreen.Capture(),"",currentMacro);
+			newAction = new WindowHandlerConfig.actionType(null,formCaptureWindowScreen.ResultWindow,waitForWindowForm.TextToSend,ActionType.Unknown,1,formCaptureWindowScreen.Capture,"",currentMacro);
 
 			try{
 				newAction.type = (ActionType)Enum.Parse(typeof(ActionType),waitForWindowForm.Interaction,true);
@@ -912,10 +912,10 @@ namespace WindowSelector {
 			// This chains the captured windows into a nested path, each window becoming a child of
 			// the one before it. Given windows A, B and C, the path starts at A, A.windows holds
 			// B, and B.windows holds C.
-			newAction.path = new WindowHandlerConfig.actionTypePath(formCaptureWindowScreen.ResultWindows()[0]);
-			for(int index = 1; index < formCaptureWindowScreen.ResultWindows().Count; index++) {
-				WindowHandlerConfig.windowType parent = formCaptureWindowScreen.ResultWindows()[index-1];
-				parent.windows.Add(formCaptureWindowScreen.ResultWindows()[index]);
+			newAction.path = new WindowHandlerConfig.actionTypePath(formCaptureWindowScreen.ResultWindows[0]);
+			for(int index = 1; index < formCaptureWindowScreen.ResultWindows.Count; index++) {
+				WindowHandlerConfig.windowType parent = formCaptureWindowScreen.ResultWindows[index-1];
+				parent.windows.Add(formCaptureWindowScreen.ResultWindows[index]);
 			}
 			currentMacro.actions.Add(newAction);
 			// Selecting the macro node raises AfterSelect, which reloads the action list and so

@@ -11,7 +11,7 @@ namespace Mirilix.Hydra.Job.WindowHandler
 {
 	/// <summary>
 	/// A window on the desktop, by its handle: its title (as read when it was listed), class name,
-	/// program and placement; its visible child windows; and the actions the window handler's
+	/// program and placement (window info, region); its visible child windows; and the actions the window handler's
 	/// macros take on it (clicks, key entry, close, hide, show, minimize, maximize).
 	/// </summary>
 	public class Window : IEnumerable<Window>
@@ -85,6 +85,18 @@ namespace Mirilix.Hydra.Job.WindowHandler
 				info.cbSize = Marshal.SizeOf(typeof(User32.WINDOWINFO));
 				User32.GetWindowInfo(m_hWnd, ref info);
 				return info;
+			}
+		}
+
+		/// <summary>
+		/// The window's rectangle on the screen.
+		/// </summary>
+		public System.Drawing.Rectangle WindowRegion
+		{
+			get
+			{
+				User32.RECT r = Info.rcWindow;
+				return System.Drawing.Rectangle.FromLTRB(r.Left, r.Top, r.Right, r.Bottom);
 			}
 		}
 

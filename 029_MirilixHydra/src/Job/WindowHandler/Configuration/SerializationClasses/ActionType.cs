@@ -43,5 +43,8 @@ namespace Mirilix.Hydra.Job.WindowHandler.Configuration.SerializationClasses {
         
         /// <remarks/>
         maximizeWindow,
+        
+        /// <remarks>An action whose interaction is not known yet: the window handler does nothing for it.</remarks>
+        Unknown,
     }
 }
