@@ -447,14 +447,14 @@ namespace Mirilix.Tab
 					}
 					break;
 			}
-			thin = textBoxThin.Data;
-			normal = textBoxNormal.Data;
-			thick = textBoxThick.Data;
-			thick2 = textBoxThick2.Data;
-			thick3 = textBoxThick3.Data;
-			thick4 = textBoxThick4.Data;
-			thick5 = textBoxThick5.Data;
-			thick6 = textBoxThick6.Data;
+			thin = (double)textBoxThin.Data;
+			normal = (double)textBoxNormal.Data;
+			thick = (double)textBoxThick.Data;
+			thick2 = (double)textBoxThick2.Data;
+			thick3 = (double)textBoxThick3.Data;
+			thick4 = (double)textBoxThick4.Data;
+			thick5 = (double)textBoxThick5.Data;
+			thick6 = (double)textBoxThick6.Data;
 			// Each weight must lie in 5e-05..0.004 inclusive. On failure, DialogResult.None keeps
 			// the dialog open.
 			if (thin < 5e-05 || thin > 0.004 ||
@@ -493,8 +493,8 @@ namespace Mirilix.Tab
 			{
 				// The limit applies to the stored value, not to the typed one. Stored 1..129 is
 				// about 0.0254..3.2766 in text box units (1 / 39.370079 and 129 / 39.370079).
-				paperWidth = textBoxWidth.Data * 39.370079;
-				paperHeight = textBoxHeight.Data * 39.370079;
+				paperWidth = (double)textBoxWidth.Data * 39.370079;
+				paperHeight = (double)textBoxHeight.Data * 39.370079;
 				if (paperWidth < 1 || paperWidth > 129 ||
 					paperHeight < 1 || paperHeight > 129)
 				{
@@ -585,8 +585,8 @@ namespace Mirilix.Tab
 				case 2:
 					// This is the same conversion as the check above, where the range was already
 					// enforced.
-					paperWidth = textBoxWidth.Data * 39.370079;
-					paperHeight = textBoxHeight.Data * 39.370079;
+					paperWidth = (double)textBoxWidth.Data * 39.370079;
+					paperHeight = (double)textBoxHeight.Data * 39.370079;
 					base.PageSetup.Set(PAPER_WIDTH, paperWidth);
 					base.PageSetup.Set(PAPER_HEIGHT, paperHeight);
 					break;
