@@ -116,9 +116,12 @@ namespace Mirilix.Tests
         public SettingsDoc Doc;
         public string Unit = "";
 
-        public static SettingsHost Make(string pluginName, string appName = "Test")
+        public static SettingsHost Make(string pluginName, string appName = "Test") => Make<SettingsHost>(pluginName, appName);
+
+        // The same for a host that plays more of its program's part (a subclass).
+        public static T Make<T>(string pluginName, string appName = "Test") where T : SettingsHost
         {
-            var host = (SettingsHost)FormatterServices.GetUninitializedObject(typeof(SettingsHost));
+            var host = (T)FormatterServices.GetUninitializedObject(typeof(T));
             host.Doc = new SettingsDoc(host);
             var pub = new PushbuttonPub();
             typeof(PushbuttonPub).GetField("m_szPluginName", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
