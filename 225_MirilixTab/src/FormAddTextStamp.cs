@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using Mirilix.Windows.Utilities;
 using Mirilix.Windows.Utilities.UI;
 using Mirilix.Core.Utilities;
+using LocalizationUtil = Mirilix.Windows.Utilities.LocalizationUtil;
 using System.Text;
 using Mirilix.Windows.Utilities.Stamp;
 using System.IO;
@@ -885,7 +886,7 @@ namespace Mirilix.Tab
 			{
 				PushbuttonPub.log.Begin("Mirilix.Tab.FormAddTextStamp.buttonEditStamps_Click");
 
-				string sRevuPath = StampUtil.GetRevuPath();
+				string sRevuPath = Mirilix.Utilities.Stamp.StampUtil.GetRevuPath();
 				ProcessStartInfo oProcInfo = new ProcessStartInfo();
 				oProcInfo.FileName = sRevuPath;
 

@@ -4,6 +4,7 @@ using System.Windows.Forms;
 
 using DradeZa;
 using Mirilix.Core.Utilities.Graphics;
+using Mirilix.Core.Utilities.GraphicsUtil;
 
 using Mirilix.Windows.StampPreviewer;
 using Mirilix.Windows.Utilities;
