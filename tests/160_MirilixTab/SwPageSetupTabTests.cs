@@ -26,29 +26,11 @@ namespace Mirilix.Tests.Part160
             }
         }
 
-        public class SwSetup : APageSetup
-        {
-            public int Updates;
-            public override bool Initialize(ANativeDoc pNativeDoc) => true;
-            public override bool Initialize(ANativeDoc pNativeDoc, pbPageSetupTypeEnu pPageSetupType) => true;
-            protected override bool Update(ANativeDoc pNativeDoc) { Updates++; return true; }
-            public override void Restore() { }
-            public override void SetMedia(Media pMedia) { }
-            public override string NativePageSetupName => "SolidWorks";
-            public override string GlobalXMLFileName => "SwPageSetupTests.xml";
-            public override string CurrentPageType => "";
-        }
-
-        public class SwDoc : SettingsDoc
-        {
-            public SwDoc(APlugin plugin, APageSetup setup) : base(plugin) { m_oPageSetup = setup; }
-        }
-
         [Fact]
         public void OkSavesTheDrawingScaleIntoThePageSetupAndTheNextDialogShowsIt()
         {
             var host = SettingsHost.Make<SwHost>("SwPlugin", "SwPageSetup" + System.Guid.NewGuid().ToString("N"));
-            var setup = new SwSetup();
+            var setup = new SettingsPageSetup();
             setup.Set("Medias", new List<Media>());
             setup.Set("UsePageSetup", 1);
             setup.Set("UseScaleToFit", false);
@@ -60,7 +42,7 @@ namespace Mirilix.Tests.Part160
             setup.Set("UseStandardMargins", true);
             foreach (var key in new[] { "Thin", "Normal", "Thick", "Thick2", "Thick3", "Thick4", "Thick5", "Thick6" })
                 setup.Set(key + "Weight", 0.0005);
-            host.Doc = new SwDoc(host, setup);
+            host.Doc = new SettingsPageSetupDoc(host, setup);
             try
             {
                 SettingsDialog.ShowAndOk(host, typeof(Mirilix.Tab.SwPageSetupTab), tab =>
