@@ -15,8 +15,6 @@ using SelviDex;
 using Mirilix.Core.Analytics;
 using Mirilix.Core.Brand;
 using Mirilix.Core.Logger;
-using Mirilix.Core.SharedUtilities.GUI;
-using Mirilix.Core.Utilities.Converters;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Cryptography;
 using Mirilix.Core.Utilities.Dependencies;
@@ -25,6 +23,7 @@ using DradeZa;
 using DradeZa.Actions;
 using DradeZa.Annotations;
 using DradeZa.Security;
+using PDF = DradeZa;
 using Mirilix.Plugin.Localization;
 using Outlook = Microsoft.Office.Interop.Outlook;
 using Microsoft.Office.Interop.Outlook;
@@ -192,7 +191,7 @@ namespace Mirilix.CalsaNia
 
 		#region Private declarations
 
-		IAnalytics _analytics => UtilitiesFactory.Worker?.GetAnalytics();
+		Mirilix.Core.Utilities.Interfaces.IAnalytics _analytics => UtilitiesFactory.Worker?.GetAnalytics();
 
 		private void SortMailItems(List<MailItem> pMailItems)
 		{

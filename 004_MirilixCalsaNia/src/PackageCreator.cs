@@ -2,9 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 
-using Res = Mirilix.Plugin.Localization.CoreLoc.Translated;
+using Mirilix.Plugin.Localization;
 using PDF = DradeZa.Util.PDFUtil;
-using UT = Mirilix.Plugin.Core.Utilities;
 using WG = Mirilix.Core.Utilities.UI.Framework;
 using WF = System.Windows.Forms;
 
@@ -124,7 +123,7 @@ namespace Mirilix.CalsaNia
                 // The dialog is not abortable, but _progressCanceled is still raised by its cancel
                 // and close events.
                 _dialogProgress.Abortable = false;
-                _dialogProgress.Message = Res.StrAddingFiles;
+                _dialogProgress.Message = CoreLoc.Translated.StrAddingFiles;
                 _dialogProgress.OnProgressProcess += DialogProgress_OnProgressProcess;
                 _dialogProgress.OnProgressCancel += DialogProgress_OnProgressCancel;
                 _dialogProgress.OnProgressClose += DialogProgress_OnProgressClose;
@@ -142,7 +141,7 @@ namespace Mirilix.CalsaNia
             List<PbPDF.FileAttachment> fileAttachmentList = new List<PbPDF.FileAttachment>();
             try
             {
-                _document.TransactionStart(Res.StrAddFileAttachment, PbPDF.DocTransRebuildEnum.TransactionRebuild, null);
+                _document.TransactionStart(CoreLoc.Translated.StrAddFileAttachment, PbPDF.DocTransRebuildEnum.doc, null);
                 newFolder = AddExistingFolder_loopInner(packageFolder, path, fileAttachmentList);
                 // When cancelled, the transaction is left without TransactionEnd after the folder
                 // is removed.
@@ -277,7 +276,7 @@ namespace Mirilix.CalsaNia
                 List<PbPDF.PackageFolder> packageFolders = new List<PbPDF.PackageFolder>();
                 try
                 {
-                    _document.TransactionStart(Res.StrAddFileAttachment, PbPDF.DocTransRebuildEnum.TransactionRebuild, null);
+                    _document.TransactionStart(CoreLoc.Translated.StrAddFileAttachment, PbPDF.DocTransRebuildEnum.doc, null);
 
                     AddFileAttachments_LoopInner(files, fileAttachmentList, packageFolders);
                     if (_progressCanceled)

@@ -1,5 +1,6 @@
 // Stand-in for the office suite's Word API (Microsoft.Office.Interop.Word): the host
-// application object handed to an add-in. Only the members the project's add-ins read.
+// application object handed to an add-in, and the options, dialogs and alert levels of Word. Only the members the project's add-ins read,
+// with the API's enum values.
 using Microsoft.Office.Core;
 
 namespace Microsoft.Office.Interop.Word
@@ -8,5 +9,57 @@ namespace Microsoft.Office.Interop.Word
 	{
 		CommandBars CommandBars { get; }
 		string Version { get; }
+	}
+
+	public interface Options
+	{
+		WdMeasurementUnits MeasurementUnit { get; }
+	}
+
+	public interface Dialogs
+	{
+		Dialog this[WdWordDialog Index] { get; }
+	}
+
+	public interface Dialog
+	{
+		int Show(ref object TimeOut);
+	}
+
+	public enum WdMeasurementUnits
+	{
+		wdInches = 0,
+		wdCentimeters = 1,
+		wdMillimeters = 2,
+		wdPoints = 3,
+		wdPicas = 4
+	}
+
+	public enum WdWordDialog
+	{
+		wdDialogFilePrintSetup = 97
+	}
+
+	public enum WdAlertLevel
+	{
+		wdAlertsNone = 0,
+		wdAlertsAll = -1,
+		wdAlertsMessageBox = -2
+	}
+}
+
+namespace Microsoft.Office.Interop.Word
+{
+	/// <summary>Starts Word: Word is not installed here, so creating it fails as COM does for a class that is not
+	/// registered, and no member is ever reached.</summary>
+	public class ApplicationClass : Application
+	{
+		public ApplicationClass()
+		{
+			throw new System.Runtime.InteropServices.COMException("Word is not installed.", unchecked((int)0x80040154));
+		}
+
+		public CommandBars CommandBars => null;
+		public string Version => null;
 	}
 }

@@ -1,15 +1,175 @@
-// Stand-in for the office suite's Word API (Microsoft.Office.Interop.Word): a document and the window showing it.
-// Only the members the project's add-ins read.
+// Stand-in for the office suite's Word API (Microsoft.Office.Interop.Word): a document, its collection, its page
+// setup, sections, tables and hyperlinks, and the window showing it. Only the members the project's add-ins read,
+// with the API's enum values.
+using System.Collections;
+
 namespace Microsoft.Office.Interop.Word
 {
-	public interface Document
+	public interface _Document
 	{
 		string FullName { get; }
+		string Name { get; }
+		Application Application { get; }
+		PageSetup PageSetup { get; }
+		Sections Sections { get; }
+		Tables Tables { get; }
+		InlineShapes InlineShapes { get; }
+		Hyperlinks Hyperlinks { get; }
+		Range Content { get; }
+		object BuiltInDocumentProperties { get; }
+		Range Range(ref object Start, ref object End);
+		int ComputeStatistics(WdStatistic Statistic, ref object IncludeFootnotesAndEndnotes);
+		void FitToPages();
+		void Close(ref object SaveChanges, ref object OriginalFormat, ref object RouteDocument);
+		void PrintOut(ref object Background, ref object Append, ref object Range, ref object OutputFileName, ref object From, ref object To,
+			ref object Item, ref object Copies, ref object Pages, ref object PageType, ref object PrintToFile, ref object Collate,
+			ref object ActivePrinterMacGX, ref object ManualDuplexPrint, ref object PrintZoomColumn, ref object PrintZoomRow,
+			ref object PrintZoomPaperWidth, ref object PrintZoomPaperHeight);
+		void SaveAs(ref object FileName, ref object FileFormat, ref object LockComments, ref object Password, ref object AddToRecentFiles,
+			ref object WritePassword, ref object ReadOnlyRecommended, ref object EmbedTrueTypeFonts, ref object SaveNativePictureFormat,
+			ref object SaveFormsData, ref object SaveAsAOCELetter, ref object Encoding, ref object InsertLineBreaks, ref object AllowSubstitutions,
+			ref object LineEnding, ref object AddBiDiMarks);
+	}
+
+	public interface Document : _Document
+	{
+	}
+
+	public interface Documents
+	{
+		Document Open(ref object FileName, ref object ConfirmConversions, ref object ReadOnly, ref object AddToRecentFiles, ref object PasswordDocument,
+			ref object PasswordTemplate, ref object Revert, ref object WritePasswordDocument, ref object WritePasswordTemplate, ref object Format,
+			ref object Encoding, ref object Visible, ref object OpenAndRepair, ref object DocumentDirection, ref object NoEncodingDialog, ref object XMLTransform);
+		Document Add(ref object Template, ref object NewTemplate, ref object DocumentType, ref object Visible);
+	}
+
+	public interface PageSetup
+	{
+		float PageWidth { get; set; }
+		float PageHeight { get; set; }
+		float LeftMargin { get; set; }
+		float RightMargin { get; set; }
+		float TopMargin { get; set; }
+		float BottomMargin { get; set; }
+		WdOrientation Orientation { get; set; }
+		WdPaperSize PaperSize { get; set; }
+		bool GutterPos { get; }
+		WdSectionStart SectionStart { get; set; }
+	}
+
+	public interface Sections : IEnumerable
+	{
+		int Count { get; }
+		Section First { get; }
+		Section this[int Index] { get; }
+	}
+
+	public interface Section
+	{
+		int Index { get; }
+		Range Range { get; }
+		PageSetup PageSetup { get; }
+		Application Application { get; }
+	}
+
+	public interface Tables : IEnumerable
+	{
+		int Count { get; }
+		Table this[int Index] { get; }
+		Table Add(Range Range, int NumRows, int NumColumns, ref object DefaultTableBehavior, ref object AutoFitBehavior);
+	}
+
+	public interface Table
+	{
+		int NestingLevel { get; }
+		float PreferredWidth { get; set; }
+		bool AllowAutoFit { get; set; }
+		Columns Columns { get; }
+		Tables Tables { get; }
+		void AutoFitBehavior(WdAutoFitBehavior Behavior);
+	}
+
+	public interface Columns
+	{
+		float Width { get; set; }
+	}
+
+	public interface Cell
+	{
+		Range Range { get; }
+	}
+
+	public interface InlineShapes : IEnumerable
+	{
+		int Count { get; }
+	}
+
+	public interface Hyperlinks : IEnumerable
+	{
+		int Count { get; }
+	}
+
+	public interface Hyperlink
+	{
+		string Address { get; }
+		string SubAddress { get; }
+		Range Range { get; }
 	}
 
 	public interface Window
 	{
 		bool EnvelopeVisible { get; }
 		void GetPoint(out int ScreenPixelsLeft, out int ScreenPixelsTop, out int ScreenPixelsWidth, out int ScreenPixelsHeight, object obj);
+	}
+
+	public enum WdOrientation
+	{
+		wdOrientPortrait = 0,
+		wdOrientLandscape = 1
+	}
+
+	public enum WdPaperSize
+	{
+		wdPaperLetter = 2,
+		wdPaperCustom = 41
+	}
+
+	public enum WdGutterStyle
+	{
+		wdGutterPosLeft = 0,
+		wdGutterPosTop = 1,
+		wdGutterPosRight = 2
+	}
+
+	public enum WdAutoFitBehavior
+	{
+		wdAutoFitFixed = 0,
+		wdAutoFitContent = 1,
+		wdAutoFitWindow = 2
+	}
+
+	public enum WdBuiltInProperty
+	{
+		wdPropertyAuthor = 3
+	}
+
+	public enum WdPrintOutRange
+	{
+		wdPrintAllDocument = 0
+	}
+
+	public enum WdPrintOutItem
+	{
+		wdPrintDocumentContent = 0
+	}
+
+	public enum WdPrintOutPages
+	{
+		wdPrintAllPages = 0
+	}
+
+	public enum WdSaveFormat
+	{
+		wdFormatPDF = 17
 	}
 }

@@ -62,7 +62,9 @@ namespace Microsoft.Office.Interop.Word
 		wdActiveEndAdjustedPageNumber = 1,
 		wdActiveEndSectionNumber = 2,
 		wdActiveEndPageNumber = 3,
-		wdHorizontalPositionRelativeToPage = 5
+		wdHorizontalPositionRelativeToPage = 5,
+		wdVerticalPositionRelativeToPage = 6,
+		wdHorizontalPositionRelativeToTextBoundary = 7
 	}
 
 	public enum WdStatistic

@@ -4,6 +4,8 @@ namespace Microsoft.Office.Interop.Word
 {
 	public enum WdSectionStart
 	{
+		wdSectionContinuous = 0,
+		wdSectionNewColumn = 1,
 		wdSectionNewPage = 2,
 		wdSectionEvenPage = 3,
 		wdSectionOddPage = 4
