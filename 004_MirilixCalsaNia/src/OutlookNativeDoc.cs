@@ -40,10 +40,13 @@ namespace Mirilix.CalsaNia
     private bool m_bCanFastSave = false;
     private bool m_bIsSingleDigest = false;
     private const string ATTACHMENTS = "Attachments:";
+    // Native data keys carry this prefix and their values are joined with this separator, as in the other office plug-ins.
+    private const string BSI = "BSI";
+    private const char BSI_SEPARATOR = 'þ';
     public OutlookNativeDoc(OutlookPlugin pPlugin)
       : base(pPlugin)
     {
-      PushbuttonPub.log.Debug($"{CLASS_NAME}OutlookNativeDoc()");
+      PushbuttonPub.log.Debug($"{CLASS_NAME}OutlookNativeDoc()", null);
 
       m_sPrinterPrev = String.Empty;
       m_oWordDoc = null;
@@ -237,7 +240,7 @@ namespace Mirilix.CalsaNia
       IProgressCallback pProgressCallback, double pProgressStepTo, string lastFolder)
     {
       PushbuttonPub.log.Begin($"{CLASS_NAME}PlotLayoutToPubDocOutlook()");
-      AddToPubDocResultEnu eResult = AddToPubDocResultEnu.Success;
+      AddToPubDocResultEnu eResult = AddToPubDocResultEnu.pbAddToPubDocSuccessful;
 
       if (pProgressCallback != null)
       {
@@ -247,7 +250,7 @@ namespace Mirilix.CalsaNia
 
         if (pProgressCallback.IsAborting)
         {
-          return AddToPubDocResultEnu.Canceled;
+          return AddToPubDocResultEnu.pbUserCancelled;
         }
       }
 
@@ -294,7 +297,7 @@ namespace Mirilix.CalsaNia
       catch (Exception ex)
       {
         PushbuttonPub.log.Err(null, null, ex);
-        eResult = AddToPubDocResultEnu.Error;
+        eResult = AddToPubDocResultEnu.pbRuntimeError;
       }
       finally
       {
@@ -325,7 +328,7 @@ namespace Mirilix.CalsaNia
 
       if (!hasAddedAttachments)
       {
-        eResult = AddToPubDocResultEnu.Error;
+        eResult = AddToPubDocResultEnu.pbRuntimeError;
       }
 
       if (!CanFastSave)
@@ -661,7 +664,7 @@ namespace Mirilix.CalsaNia
       if (CanFastSave)
       {
         mainReferences = new Documents(null);
-        Documents.DocumentOpenResultEnu returnCode = Documents.DocumentOpenResultEnu.OpenErr;
+        Documents.DocumentOpenResultEnu returnCode = Documents.DocumentOpenResultEnu.FileNotAccessible;
         oFastSaveDoc = mainReferences.Open(pPDFFileName, out returnCode);
         if (oFastSaveDoc == null || returnCode != Documents.DocumentOpenResultEnu.Success)
         {
@@ -705,7 +708,7 @@ namespace Mirilix.CalsaNia
       if (CanFastSave)
       {
         // An incremental save appends the embedded files to the PDF that Word wrote.
-        oFastSaveDoc.SaveAs(pPDFFileName, DradeZa.Document.SaveTypeEnum.SaveIncremental, 0);
+        oFastSaveDoc.SaveAs(pPDFFileName, DradeZa.Document.SaveTypeEnum.IncrimentalUpdate, 0);
         mainReferences.Close(oFastSaveDoc, false, false, false);
       }
       return true;
@@ -826,7 +829,7 @@ namespace Mirilix.CalsaNia
 
     public override AddToPubDocResultEnu PlotLayoutToPubDoc(PubDoc pubDoc, string[] pSheetNames, JobOpts pJobOptions, bool pSilent, bool pPlotByView, System.Xml.XmlTextWriter pXw, string pOutFile)
     {
-      return AddToPubDocResultEnu.Success;
+      return AddToPubDocResultEnu.pbAddToPubDocSuccessful;
     }
 
     public override bool Refresh()
@@ -940,7 +943,7 @@ namespace Mirilix.CalsaNia
 
     public override PbWindowStateEnu WindowState
     {
-      get { return PbWindowStateEnu.Normal; }
+      get { return PbWindowStateEnu.pbNorm; }
       set { }
     }
 

@@ -191,21 +191,21 @@ namespace Mirilix.CalsaNia
 
                 switch (m_epbPageSetupType)
                 {
-                    case pbPageSetupTypeEnu.Default:
+                    case pbPageSetupTypeEnu.pbNativePageSetup:
                         m_bIsInitialed = 
                             GetNativePageSetup((OutlookNativeDoc)pNativeDoc, m_iSection);
 
                         Set("UsePageSetup", DEFAULT_USE_PAGE_SETUP);
                         break;
 
-                    case pbPageSetupTypeEnu.Custom:
+                    case pbPageSetupTypeEnu.pbCustomPageSetup:
                         m_bIsInitialed = 
                             GetCustomPageSetup((OutlookNativeDoc)pNativeDoc);
 
                         Set("UsePageSetup", "1");
                         break;
 
-                    case pbPageSetupTypeEnu.Global:
+                    case pbPageSetupTypeEnu.pbGlobalPageSetup:
                         string sGlobalName = GetString("GlobalPageSetupSelected");
 
                         // An empty, null or unknown selected name falls back to the setup named
@@ -267,7 +267,7 @@ namespace Mirilix.CalsaNia
 
             if (GetGlobalPageSetup(pName))
             {
-                m_epbPageSetupType = pbPageSetupTypeEnu.Global;
+                m_epbPageSetupType = pbPageSetupTypeEnu.pbGlobalPageSetup;
 
                 Set("UsePageSetup", "2");
                 Set("GlobalPageSetupSelected", pName);
@@ -330,16 +330,16 @@ namespace Mirilix.CalsaNia
 
             switch (m_epbPageSetupType)
             {
-                case pbPageSetupTypeEnu.Custom:
+                case pbPageSetupTypeEnu.pbCustomPageSetup:
                     bResult = SaveCustomPageSetup(pOutlookNativeDoc);
                     break;
 
-                case pbPageSetupTypeEnu.Global:
+                case pbPageSetupTypeEnu.pbGlobalPageSetup:
                     SetGlobalPageSetup(m_sCurrentPageSetup);
                     bResult = SaveGlobalPageSetups(pNativeDoc);
                     break;
 
-                case pbPageSetupTypeEnu.Default:
+                case pbPageSetupTypeEnu.pbNativePageSetup:
                     bResult = true;
                     break;
             }
@@ -370,11 +370,11 @@ namespace Mirilix.CalsaNia
 
                     if (sUsePageSetup == "0")
                     {
-                        m_epbPageSetupType = pbPageSetupTypeEnu.Default;
+                        m_epbPageSetupType = pbPageSetupTypeEnu.pbNativePageSetup;
                     }
                     else if (sUsePageSetup == "2")
                     {
-                        m_epbPageSetupType = pbPageSetupTypeEnu.Global;
+                        m_epbPageSetupType = pbPageSetupTypeEnu.pbGlobalPageSetup;
 
                         string sGlobalName = "Global";
 
@@ -387,17 +387,17 @@ namespace Mirilix.CalsaNia
                     }
                     else
                     {
-                        m_epbPageSetupType = pbPageSetupTypeEnu.Custom;
+                        m_epbPageSetupType = pbPageSetupTypeEnu.pbCustomPageSetup;
                     }
                 }
                 else
                 {
-                    m_epbPageSetupType = pbPageSetupTypeEnu.Default;
+                    m_epbPageSetupType = pbPageSetupTypeEnu.pbNativePageSetup;
                 }
             }
             else
             {
-                m_epbPageSetupType = pbPageSetupTypeEnu.Global;
+                m_epbPageSetupType = pbPageSetupTypeEnu.pbGlobalPageSetup;
             }
         }
 
@@ -414,15 +414,15 @@ namespace Mirilix.CalsaNia
 
                 if (sUsePageSetup == "0")
                 {
-                    m_epbPageSetupType = pbPageSetupTypeEnu.Default;
+                    m_epbPageSetupType = pbPageSetupTypeEnu.pbNativePageSetup;
                 }
                 else if (sUsePageSetup == "2")
                 {
-                    m_epbPageSetupType = pbPageSetupTypeEnu.Global;
+                    m_epbPageSetupType = pbPageSetupTypeEnu.pbGlobalPageSetup;
                 }
                 else
                 {
-                    m_epbPageSetupType = pbPageSetupTypeEnu.Custom;
+                    m_epbPageSetupType = pbPageSetupTypeEnu.pbCustomPageSetup;
                 }
 
                 rgsArgs[0] = sUsePageSetup;
@@ -436,7 +436,7 @@ namespace Mirilix.CalsaNia
         {
             try
             {
-                m_epbPageSetupType = pbPageSetupTypeEnu.Custom;
+                m_epbPageSetupType = pbPageSetupTypeEnu.pbCustomPageSetup;
 
                 // Slot 0 is written empty and never read back; slots 1 to 15 must stay in the same
                 // order as in GetCustomPageSetup.
@@ -524,7 +524,7 @@ namespace Mirilix.CalsaNia
         /// </summary>
         internal bool UseNativePageSize()
         {
-            if (m_epbPageSetupType == pbPageSetupTypeEnu.Default)
+            if (m_epbPageSetupType == pbPageSetupTypeEnu.pbNativePageSetup)
             {
                 return true;
             }

@@ -19,6 +19,7 @@ using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Cryptography;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.GUI;
+using Mirilix.Windows.Utilities.UI;
 using DradeZa;
 using DradeZa.Actions;
 using DradeZa.Annotations;
@@ -339,7 +340,7 @@ namespace Mirilix.CalsaNia
 			{
 				ConvertToPDF(m_oOutlookHwnd, null, null, null, false);
 
-				if (m_SaveAsResult == PbSaveAsResultEnu.pbSARESUCCESS)
+				if (m_SaveAsResult == PbSaveAsResultEnu.SaveAsSuccessful)
 				{
 					OpenInViewer(m_sPDFFileName);
 				}
@@ -397,7 +398,7 @@ namespace Mirilix.CalsaNia
 		{
 			get
 			{
-				return pbPluginType.pbPlusOutlook;
+				return pbPluginType.Outlook;
 			}
 		}
 
@@ -629,7 +630,7 @@ namespace Mirilix.CalsaNia
 				PushbuttonPub.log.Err("Initialize", "Unable to set TLS 1.2", ex);
 			}
 
-			_analytics.Start(new KeyValuePair<string, string>("pluginVer", GetOfficeVersion()));
+			_analytics.Start(new[] { new KeyValuePair<string, string>("pluginVer", GetOfficeVersion()) });
 			openedAnalytics = true;
 
 			if (m_oOutlookNativeDoc == null)
@@ -800,17 +801,17 @@ namespace Mirilix.CalsaNia
 			}
 
 			var pdfDocuments = new Documents(null);
-			var resultEnu = Documents.DocumentOpenResultEnu.BBPDF_E_UNKNOWN;
+			var resultEnu = Documents.DocumentOpenResultEnu.FileNotAccessible;
 			var doc = pdfDocuments.Open(m_sPDFFileName, out resultEnu);
 
 			// Exit if PDF document cannot be found
-			if (doc == null || resultEnu != Documents.DocumentOpenResultEnu.BBPDF_S_OK)
+			if (doc == null || resultEnu != Documents.DocumentOpenResultEnu.Success)
 			{
 				return false;
 			}
 
 			SetDocSecurityPrivilegeFlags(doc);
-			doc.SaveAs(m_sPDFFileName, Document.SaveTypeEnum.SparseModifiedObjects, 0);
+			doc.SaveAs(m_sPDFFileName, Document.SaveTypeEnum.IncrimentalUpdate, 0);
 			pdfDocuments.Close(doc, false, false, false);
 			return true;
 		}
@@ -944,7 +945,7 @@ namespace Mirilix.CalsaNia
 				return;
 			}
 
-			var jsAction = DradeZa.Actions.AAction.CreateAction(pdfDocDest, DradeZa.Actions.AAction.ActionTypeEnu.ActionTypeJavaScript) as ActionJavaScript;
+			var jsAction = DradeZa.Actions.AAction.CreateAction(pdfDocDest, DradeZa.Actions.AAction.ActionTypeEnu.JavaScript) as ActionJavaScript;
 			var jsActionCode = "this.exportDataObject({cName:\"" + attachmentFileName + "\", nLaunch:2 });";
 			jsAction.EditJavaScriptCode(jsActionCode);
 
@@ -1106,11 +1107,11 @@ namespace Mirilix.CalsaNia
 			PushbuttonPub.log.Log("AddStampsAndAttachments", "Can AddStampsAndAttachments");
 
 			var pdfDocuments = new Documents(null);
-			var resultEnu = Documents.DocumentOpenResultEnu.BBPDF_E_UNKNOWN;
+			var resultEnu = Documents.DocumentOpenResultEnu.FileNotAccessible;
 			var doc = pdfDocuments.Open(m_sPDFFileName, out resultEnu);
 
 			// Exit if PDF document cannot be found
-			if (doc == null || resultEnu != Documents.DocumentOpenResultEnu.BBPDF_S_OK)
+			if (doc == null || resultEnu != Documents.DocumentOpenResultEnu.Success)
 			{
 				return;
 			}
@@ -1118,7 +1119,7 @@ namespace Mirilix.CalsaNia
 			AddStamps(doc);
 			DoAddAttachments(doc, pMailItems, pFolderPath);
 
-			doc.SaveAs(m_sPDFFileName, Document.SaveTypeEnum.SparseModifiedObjects, 0);
+			doc.SaveAs(m_sPDFFileName, Document.SaveTypeEnum.IncrimentalUpdate, 0);
 			pdfDocuments.Close(doc, false, false, false);
 		}
 
@@ -1240,7 +1241,7 @@ namespace Mirilix.CalsaNia
 
 		private void SaveAs(string pPdfFileName)
 		{
-			m_SaveAsResult = PbSaveAsResultEnu.pbSARESFALSE;
+			m_SaveAsResult = PbSaveAsResultEnu.StartValue;
 			if (!string.IsNullOrEmpty(pPdfFileName))
 			{
 				bool bAppend = (!m_bIsMassArchiving && !m_bformProgressCancelClicked);
@@ -1251,13 +1252,13 @@ namespace Mirilix.CalsaNia
                 m_SaveAsResult = m_oPubDoc.SaveAsEx(m_oOutlookHwnd, pPdfFileName, "Outlook.plugin", bShowCancel, bAppend, !m_bIsMassArchiving);
 			}
 
-			if (m_SaveAsResult == PbSaveAsResultEnu.pbSARESUSERCANCEL)
+			if (m_SaveAsResult == PbSaveAsResultEnu.UserCancel)
 			{
 				PushbuttonPub.log.Log("", "User Cancelled");
 				return;
 			}
 
-			if (m_SaveAsResult == PbSaveAsResultEnu.pbSARESERRREADERNOTINSTALLED)
+			if (m_SaveAsResult == PbSaveAsResultEnu.ViewerNotInstalled)
 			{
 				PushbuttonPub.log.Err(null, "Reader Not Installed", null);
 				var sMsg = string.Format(CoreLoc.Translated.MSG_ERR_READER_NOT_INSTALLED, Path.GetExtension(pPdfFileName));
@@ -1600,13 +1601,13 @@ namespace Mirilix.CalsaNia
 
 		private void DoConvertToPDF(IntPtr pHwnd)
 		{
-			_analytics?.EventTrack(AnalyticsCategory.Outlook, "ConvertToPDF");
+			_analytics?.EventTrack(Mirilix.Core.Analytics.AnalyticsCategory.OfficeOutlook, "ConvertToPDF");
 			// Add the member settings in the conversion data
 
 			// Do not allow fast save when the CanFastSave returns false
 			m_oOutlookNativeDoc.CanFastSave = CanFastSave();
 			m_oOutlookNativeDoc.IsSingleDigest = m_oObjects.Count > 1 && m_oPushbuttonPub.Plugin.GlobalConversionSettings.GetBool("SingleDigest");
-			FormProgress progressDialog = new FormProgress(CoreLoc.Translated.ProgressPlotProgress, CoreLoc.Translated.MsgComplete);
+			FormProgress progressDialog = new FormProgress(CoreLoc.Translated.ProgressPlotProgress);
 			progressDialog.AutoEllipsis = true;
 			progressDialog.EnableTimer = false;
 
@@ -1817,8 +1818,8 @@ namespace Mirilix.CalsaNia
 			}
 			else
 			{
-				Documents.DocumentOpenResultEnu resultEnu = Documents.DocumentOpenResultEnu.BBPDF_E_UNKNOWN;
-				packageDoc = pDocuments.Open(m_sPDFPackageFileName, true, out resultEnu, false, null, null, default(CancellationToken), true, false);
+				Documents.DocumentOpenResultEnu resultEnu = Documents.DocumentOpenResultEnu.FileNotAccessible;
+				packageDoc = pDocuments.Open(m_sPDFPackageFileName, true, out resultEnu, null, default(CancellationToken), true, false);
 			}
 
 			return packageDoc;
@@ -1837,42 +1838,42 @@ namespace Mirilix.CalsaNia
 
 			if (bExtract)
 			{
-				pPrivilegesFlags |= PrivilegesFlags.ExtractContents | PrivilegesFlags.CopyContents;
+				pPrivilegesFlags |= PrivilegesFlags.CopyFrom;
 			}
 
 			if (bExtractAccessible)
 			{
-				pPrivilegesFlags |= PrivilegesFlags.ExtractAccessibility;
+				pPrivilegesFlags |= PrivilegesFlags.CopyFromWAccess;
 			}
 
 			if (bEnablePrinting)
 			{
-				pPrivilegesFlags |= PrivilegesFlags.AllowPrint;
+				pPrivilegesFlags |= PrivilegesFlags.PrintDoc;
 			}
 
 			if (bEnablePrinting & bPrintingQuality)
 			{
-				pPrivilegesFlags |= PrivilegesFlags.AllowPrint | PrivilegesFlags.AllowPrintHighQuality;
+				pPrivilegesFlags |= PrivilegesFlags.PrintDoc | PrivilegesFlags.PrintDocHigh;
 			}
 
 			if (bModify)
 			{
-				pPrivilegesFlags |= PrivilegesFlags.AllowModifyContents | PrivilegesFlags.AllowAddOrModifyFormFields | PrivilegesFlags.AllowModifyAnnotations;
+				pPrivilegesFlags |= PrivilegesFlags.ModifyDoc | PrivilegesFlags.Commenting;
 			}
 
 			if (bAnnotation)
 			{
-				pPrivilegesFlags |= PrivilegesFlags.AllowModifyAnnotations | PrivilegesFlags.AllowFillInFormFields;
+				pPrivilegesFlags |= PrivilegesFlags.Commenting | PrivilegesFlags.FillFormFields;
 			}
 
 			if (bSigning)
 			{
-				pPrivilegesFlags |= PrivilegesFlags.AllowFillInFormFields;
+				pPrivilegesFlags |= PrivilegesFlags.FillFormFields;
 			}
 
 			if (bAssembly)
 			{
-				pPrivilegesFlags |= PrivilegesFlags.AllowAssemblyDocument;
+				pPrivilegesFlags |= PrivilegesFlags.AssembleDoc;
 			}
 		}
 
@@ -1899,7 +1900,7 @@ namespace Mirilix.CalsaNia
 				var privilegesFlags = (PrivilegesFlags)4294963392;
 				UpdatePrivilegesFlags(encryptKey, ref privilegesFlags);
 
-				doc.SetSecurityPrivilegeFlags(PDF.Security.EncryptionLevelEnum.BadEncryption, permissionsPw, ownerPw, privilegesFlags);
+				doc.SetSecurityPrivilegeFlags(PDF.Security.EncryptionLevelEnum.RC4, permissionsPw, ownerPw, privilegesFlags);
 			}
 
 			encryptKey.Close();
@@ -1941,11 +1942,11 @@ namespace Mirilix.CalsaNia
 			//save package
 			if (newPDFPackage)
 			{
-				packageDoc.SaveAs(m_sPDFPackageFileName, Document.SaveTypeEnum.SparseModifiedObjects, 0);
+				packageDoc.SaveAs(m_sPDFPackageFileName, Document.SaveTypeEnum.IncrimentalUpdate, 0);
 			}
 			else
 			{
-				packageDoc.Save(Document.SaveTypeEnum.SparseModifiedObjects, 0);
+				packageDoc.Save(Document.SaveTypeEnum.IncrimentalUpdate, 0);
 			}
 
 			pdfDocuments.Close(packageDoc, false, false, false);

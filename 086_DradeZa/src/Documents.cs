@@ -435,6 +435,14 @@ namespace DradeZa
             return oDoc;
         }
 
+        /// <summary>A new, empty PDF package (a portfolio, no page) with a file name of its own in TempPath.</summary>
+        public Document CreateNewPackage()
+        {
+            Document oDoc = new Document(this, Path.Combine(TempPath, Guid.NewGuid().ToString("N") + ".pdf"), true, false, false, true);
+            AddDocument(oDoc, false, false);
+            return oDoc;
+        }
+
         /// <summary>A new, empty temporary document named pFileName in TempPath, kept inactive.</summary>
         public Document CreateTempDocument(string pFileName)
         {

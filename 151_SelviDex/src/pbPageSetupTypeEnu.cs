@@ -10,6 +10,8 @@ namespace SelviDex
         pbNativePageSetup,
         pbCustomPageSetup,
         pbGlobalPageSetup,
-        pbApplicationCustomPageSetup
+        pbApplicationCustomPageSetup,
+        /// <summary>The mail's own page setup (the Outlook plug-in's).</summary>
+        Mail
     }
 }

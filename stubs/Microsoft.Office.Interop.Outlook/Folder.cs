@@ -21,6 +21,8 @@ namespace Microsoft.Office.Interop.Outlook
 		string FullFolderPath { get; }
 		OlItemType DefaultItemType { get; }
 		Folders Folders { get; }
+		string FolderPath { get; }
+		Items Items { get; }
 	}
 
 	public interface Folder : MAPIFolder
@@ -30,5 +32,6 @@ namespace Microsoft.Office.Interop.Outlook
 	public interface Folders : IEnumerable
 	{
 		int Count { get; }
+		MAPIFolder GetFirst();
 	}
 }

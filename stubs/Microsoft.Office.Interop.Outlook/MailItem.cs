@@ -38,7 +38,7 @@ namespace Microsoft.Office.Interop.Outlook
 		int Size { get; }
 		DateTime SentOn { get; }
 		DateTime ReceivedTime { get; }
-		OlBodyFormat BodyFormat { get; }
+		OlBodyFormat BodyFormat { get; set; }
 		Attachments Attachments { get; }
 		object Parent { get; }
 		void SaveAs(string Path, object Type);

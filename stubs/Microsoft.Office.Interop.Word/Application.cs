@@ -5,10 +5,21 @@ using Microsoft.Office.Core;
 
 namespace Microsoft.Office.Interop.Word
 {
-	public interface Application
+	public interface _Application
 	{
 		CommandBars CommandBars { get; }
 		string Version { get; }
+		Documents Documents { get; }
+		Options Options { get; }
+		Dialogs Dialogs { get; }
+		string ActivePrinter { get; set; }
+		bool ScreenUpdating { get; set; }
+		WdAlertLevel DisplayAlerts { get; set; }
+		void Quit(ref object SaveChanges, ref object OriginalFormat, ref object RouteDocument);
+	}
+
+	public interface Application : _Application
+	{
 	}
 
 	public interface Options
@@ -23,7 +34,6 @@ namespace Microsoft.Office.Interop.Word
 
 	public interface Dialog
 	{
-		int Show(ref object TimeOut);
 	}
 
 	public enum WdMeasurementUnits
@@ -61,5 +71,12 @@ namespace Microsoft.Office.Interop.Word
 
 		public CommandBars CommandBars => null;
 		public string Version => null;
+		public Documents Documents => null;
+		public Options Options => null;
+		public Dialogs Dialogs => null;
+		public string ActivePrinter { get; set; }
+		public bool ScreenUpdating { get; set; }
+		public WdAlertLevel DisplayAlerts { get; set; }
+		public void Quit(ref object SaveChanges, ref object OriginalFormat, ref object RouteDocument) { }
 	}
 }

@@ -53,7 +53,8 @@ namespace Microsoft.Office.Interop.Word
 		float BottomMargin { get; set; }
 		WdOrientation Orientation { get; set; }
 		WdPaperSize PaperSize { get; set; }
-		bool GutterPos { get; }
+		float Gutter { get; set; }
+		WdGutterStyle GutterPos { get; set; }
 		WdSectionStart SectionStart { get; set; }
 	}
 
@@ -81,7 +82,10 @@ namespace Microsoft.Office.Interop.Word
 
 	public interface Table
 	{
+		string ID { get; set; }
 		int NestingLevel { get; }
+		Rows Rows { get; }
+		Cell Cell(int Row, int Column);
 		float PreferredWidth { get; set; }
 		bool AllowAutoFit { get; set; }
 		Columns Columns { get; }
@@ -91,17 +95,31 @@ namespace Microsoft.Office.Interop.Word
 
 	public interface Columns
 	{
+		int Count { get; }
 		float Width { get; set; }
+	}
+
+	public interface Rows
+	{
+		int Count { get; }
 	}
 
 	public interface Cell
 	{
 		Range Range { get; }
+		Cell Next { get; }
+		Tables Tables { get; }
 	}
 
 	public interface InlineShapes : IEnumerable
 	{
 		int Count { get; }
+		InlineShape this[int Index] { get; }
+	}
+
+	public interface InlineShape
+	{
+		float Width { get; set; }
 	}
 
 	public interface Hyperlinks : IEnumerable
@@ -111,6 +129,7 @@ namespace Microsoft.Office.Interop.Word
 
 	public interface Hyperlink
 	{
+		string TextToDisplay { get; }
 		string Address { get; }
 		string SubAddress { get; }
 		Range Range { get; }

@@ -13,6 +13,11 @@ namespace Microsoft.Office.Interop.Word
 		Paragraphs Paragraphs { get; }
 		ParagraphFormat ParagraphFormat { get; }
 		ListFormat ListFormat { get; }
+		int Start { get; set; }
+		int End { get; set; }
+		Words Words { get; }
+		Range Duplicate { get; }
+		PageSetup PageSetup { get; }
 		int ComputeStatistics(WdStatistic Statistic);
 		object get_Information(WdInformation Type);
 	}
@@ -23,8 +28,14 @@ namespace Microsoft.Office.Interop.Word
 		Range this[int Index] { get; }
 	}
 
+	public interface Words : IEnumerable
+	{
+		int Count { get; }
+	}
+
 	public interface Font
 	{
+		WdColor Color { get; set; }
 		string Name { get; set; }
 		int Bold { get; }
 		int Italic { get; }

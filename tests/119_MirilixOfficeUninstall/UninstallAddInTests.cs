@@ -53,6 +53,10 @@ namespace Mirilix.Tests.OfficeUninstall
 	{
 		public CommandBars CommandBars { get; set; }
 		public string Version { get; set; }
+		// Word's documents, options and dialogs are not reached here.
+		public Microsoft.Office.Interop.Word.Documents Documents => null; public Microsoft.Office.Interop.Word.Options Options => null; public Microsoft.Office.Interop.Word.Dialogs Dialogs => null;
+		public string ActivePrinter { get; set; } public bool ScreenUpdating { get; set; } public Microsoft.Office.Interop.Word.WdAlertLevel DisplayAlerts { get; set; }
+		public void Quit(ref object SaveChanges, ref object OriginalFormat, ref object RouteDocument) { }
 	}
 
 	public class ExcelHost : Microsoft.Office.Interop.Excel.Application
@@ -70,6 +74,7 @@ namespace Mirilix.Tests.OfficeUninstall
 		public string Version { get; set; }
 		public Microsoft.Office.Interop.Outlook.Explorer ActiveExplorer() => this;
 		public Microsoft.Office.Interop.Outlook.NameSpace Session => null; // the stand-in's explorer also has its session and quit event; unused here
+		public object ActiveWindow() => this; public Microsoft.Office.Interop.Outlook.Selection Selection => null; public Microsoft.Office.Interop.Outlook.MAPIFolder CurrentFolder => null;
 		public event Microsoft.Office.Interop.Outlook.ApplicationEvents_11_QuitEventHandler Quit { add { } remove { } }
 	}
 

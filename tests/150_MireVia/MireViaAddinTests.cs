@@ -14,6 +14,10 @@ namespace Mirilix.Tests.Part150
 		public CommandBars CommandBars => Bars;
 		public string Version { get; set; } = "11.0";
 		public string Caption { get; set; } = "Document1 - Word";
+		// Word's documents, options and dialogs are not reached here.
+		public Microsoft.Office.Interop.Word.Documents Documents => null; public Microsoft.Office.Interop.Word.Options Options => null; public Microsoft.Office.Interop.Word.Dialogs Dialogs => null;
+		public string ActivePrinter { get; set; } public bool ScreenUpdating { get; set; } public Microsoft.Office.Interop.Word.WdAlertLevel DisplayAlerts { get; set; }
+		public void Quit(ref object SaveChanges, ref object OriginalFormat, ref object RouteDocument) { }
 	}
 
 	// The add-in hooks its assembly resolver on creation; 013's resolver test must not run beside it.

@@ -16,6 +16,9 @@ namespace Mirilix.Tests.Part172
 		public string Version { get; set; } = "11.0";
 		public Microsoft.Office.Interop.Outlook.Explorer ActiveExplorer() => this;
 		public NameSpace Session => null;
+		public object ActiveWindow() => this;
+		public Selection Selection => null;
+		public MAPIFolder CurrentFolder => null;
 		public event ApplicationEvents_11_QuitEventHandler Quit;
 		public void DoQuit() => Quit?.Invoke();
 	}

@@ -15,6 +15,8 @@ namespace Mirilix.Core.Utilities.UI.Framework
         public event ProgressProcess OnProgressProcess;
         /// <summary>Raised when the user presses Cancel (on the window's thread).</summary>
         public event ProgressProcess OnProgressCancel;
+        /// <summary>Raised when the window has closed.</summary>
+        public event ProgressProcess OnProgressClose;
 
         private readonly Label m_oLabel;
         private readonly ProgressBar m_oBar;
@@ -66,6 +68,12 @@ namespace Mirilix.Core.Utilities.UI.Framework
             oWorker.SetApartmentState(ApartmentState);
             oWorker.IsBackground = true;
             oWorker.Start();
+        }
+
+        protected override void OnFormClosed(FormClosedEventArgs e)
+        {
+            base.OnFormClosed(e);
+            OnProgressClose?.Invoke(this);
         }
 
         private void OnUi(Action pAction)
