@@ -187,19 +187,19 @@ namespace Mirilix.Framework.Dialogs
 
             this.buttonBackgroundColor.BackColor = DradeZa.APreferences.Keg.Annotation3DAddBackgroundColor.ToGDIColor();
 
-            // The stored preference is cast through Byte to the enum. The three special values map
-            // to indices 4 to 6 and any other value is used directly as the index, which matches
+            // The stored preference is cast through Byte to the enum. Artwork, None and White map
+            // to indices 0 to 2 and any other value is used directly as the index, which matches
             // the write-back in buttonOK_Click.
             switch ((Lighting3D.Lighting3DEnum)(Byte)DradeZa.APreferences.Keg.Annotation3DAddLightingMode)
             {
-                case Lighting3D.Lighting3DEnum.Unknown:
-                    this.comboBoxDefaultLighting.SelectedIndex = 4;
+                case Lighting3D.Lighting3DEnum.Artwork:
+                    this.comboBoxDefaultLighting.SelectedIndex = 0;
                     break;
-                case Lighting3D.Lighting3DEnum.NoLighting:
-                    this.comboBoxDefaultLighting.SelectedIndex = 5;
+                case Lighting3D.Lighting3DEnum.None:
+                    this.comboBoxDefaultLighting.SelectedIndex = 1;
                     break;
                 case Lighting3D.Lighting3DEnum.White:
-                    this.comboBoxDefaultLighting.SelectedIndex = 6;
+                    this.comboBoxDefaultLighting.SelectedIndex = 2;
                     break;
                 default:
                     this.comboBoxDefaultLighting.SelectedIndex = DradeZa.APreferences.Keg.Annotation3DAddLightingMode;
@@ -207,7 +207,7 @@ namespace Mirilix.Framework.Dialogs
             }
 
             // Combo indices follow the item order in the resources, not the enum order
-            // (BoundingBox is 4 and Vectors is 5). Unknown values fall back to Solid at index 0.
+            // (BoundingBox is 4 and Vertices is 5). Unknown values fall back to Solid at index 0.
             switch ((RenderMode3D.RenderModeEnum)(Byte)DradeZa.APreferences.Keg.Annotation3DRenderMode)
             {
                 case RenderMode3D.RenderModeEnum.Solid:
@@ -222,37 +222,37 @@ namespace Mirilix.Framework.Dialogs
                 case RenderMode3D.RenderModeEnum.Transparent:
                     this.comboBoxDefaultRenderingMode.SelectedIndex = 3;
                     break;
-                case RenderMode3D.RenderModeEnum.Vectors:
+                case RenderMode3D.RenderModeEnum.Vertices:
                     this.comboBoxDefaultRenderingMode.SelectedIndex = 5;
                     break;
                 case RenderMode3D.RenderModeEnum.BoundingBox:
                     this.comboBoxDefaultRenderingMode.SelectedIndex = 4;
                     break;
-                case RenderMode3D.RenderModeEnum.VectorLines:
+                case RenderMode3D.RenderModeEnum.Illustration:
                     this.comboBoxDefaultRenderingMode.SelectedIndex = 6;
                     break;
-                case RenderMode3D.RenderModeEnum.HiddenVectorLines:
+                case RenderMode3D.RenderModeEnum.SolidOutline:
                     this.comboBoxDefaultRenderingMode.SelectedIndex = 7;
                     break;
-                case RenderMode3D.RenderModeEnum.WireframeVectorLines:
+                case RenderMode3D.RenderModeEnum.TransparentWireframe:
                     this.comboBoxDefaultRenderingMode.SelectedIndex = 8;
                     break;
-                case RenderMode3D.RenderModeEnum.WireframeVectors:
+                case RenderMode3D.RenderModeEnum.TransparentBoundingBoxOutline:
                     this.comboBoxDefaultRenderingMode.SelectedIndex = 9;
                     break;
-                case RenderMode3D.RenderModeEnum.HiddenWireframeVectorLines:
+                case RenderMode3D.RenderModeEnum.HiddenWireframe:
                     this.comboBoxDefaultRenderingMode.SelectedIndex = 10;
                     break;
-                case RenderMode3D.RenderModeEnum.HiddenWireframeVectors:
+                case RenderMode3D.RenderModeEnum.TransparentBoundingBox:
                     this.comboBoxDefaultRenderingMode.SelectedIndex = 11;
                     break;
-                case RenderMode3D.RenderModeEnum.ShadedWireframeVectors:
+                case RenderMode3D.RenderModeEnum.ShadedWireframe:
                     this.comboBoxDefaultRenderingMode.SelectedIndex = 12;
                     break;
-                case RenderMode3D.RenderModeEnum.ShadedWireframeVectorLines:
+                case RenderMode3D.RenderModeEnum.ShadedIllustration:
                     this.comboBoxDefaultRenderingMode.SelectedIndex = 13;
                     break;
-                case RenderMode3D.RenderModeEnum.ShadedVectors:
+                case RenderMode3D.RenderModeEnum.ShadedVertices:
                     this.comboBoxDefaultRenderingMode.SelectedIndex = 14;
                     break;
                 default:
@@ -369,18 +369,18 @@ namespace Mirilix.Framework.Dialogs
             // The colour is an ARGB integer such as Color.ToArgb produces.
             this.buttonBackgroundColor.BackColor = Color.FromArgb(pBackgroundColor);
 
-            // The lighting mapping is the same as in the first Init, so indices 4 to 6 are the
+            // The lighting mapping is the same as in the first Init, so indices 0 to 2 are the
             // special values.
             switch ((Lighting3D.Lighting3DEnum)(Byte)pLightingMode)
             {
-                case Lighting3D.Lighting3DEnum.Unknown:
-                    this.comboBoxDefaultLighting.SelectedIndex = 4;
+                case Lighting3D.Lighting3DEnum.Artwork:
+                    this.comboBoxDefaultLighting.SelectedIndex = 0;
                     break;
-                case Lighting3D.Lighting3DEnum.NoLighting:
-                    this.comboBoxDefaultLighting.SelectedIndex = 5;
+                case Lighting3D.Lighting3DEnum.None:
+                    this.comboBoxDefaultLighting.SelectedIndex = 1;
                     break;
                 case Lighting3D.Lighting3DEnum.White:
-                    this.comboBoxDefaultLighting.SelectedIndex = 6;
+                    this.comboBoxDefaultLighting.SelectedIndex = 2;
                     break;
                 default:
                     this.comboBoxDefaultLighting.SelectedIndex = pLightingMode;
@@ -401,37 +401,37 @@ namespace Mirilix.Framework.Dialogs
                 case RenderMode3D.RenderModeEnum.Transparent:
                     this.comboBoxDefaultRenderingMode.SelectedIndex = 3;
                     break;
-                case RenderMode3D.RenderModeEnum.Vectors:
+                case RenderMode3D.RenderModeEnum.Vertices:
                     this.comboBoxDefaultRenderingMode.SelectedIndex = 5;
                     break;
                 case RenderMode3D.RenderModeEnum.BoundingBox:
                     this.comboBoxDefaultRenderingMode.SelectedIndex = 4;
                     break;
-                case RenderMode3D.RenderModeEnum.VectorLines:
+                case RenderMode3D.RenderModeEnum.Illustration:
                     this.comboBoxDefaultRenderingMode.SelectedIndex = 6;
                     break;
-                case RenderMode3D.RenderModeEnum.HiddenVectorLines:
+                case RenderMode3D.RenderModeEnum.SolidOutline:
                     this.comboBoxDefaultRenderingMode.SelectedIndex = 7;
                     break;
-                case RenderMode3D.RenderModeEnum.WireframeVectorLines:
+                case RenderMode3D.RenderModeEnum.TransparentWireframe:
                     this.comboBoxDefaultRenderingMode.SelectedIndex = 8;
                     break;
-                case RenderMode3D.RenderModeEnum.WireframeVectors:
+                case RenderMode3D.RenderModeEnum.TransparentBoundingBoxOutline:
                     this.comboBoxDefaultRenderingMode.SelectedIndex = 9;
                     break;
-                case RenderMode3D.RenderModeEnum.HiddenWireframeVectorLines:
+                case RenderMode3D.RenderModeEnum.HiddenWireframe:
                     this.comboBoxDefaultRenderingMode.SelectedIndex = 10;
                     break;
-                case RenderMode3D.RenderModeEnum.HiddenWireframeVectors:
+                case RenderMode3D.RenderModeEnum.TransparentBoundingBox:
                     this.comboBoxDefaultRenderingMode.SelectedIndex = 11;
                     break;
-                case RenderMode3D.RenderModeEnum.ShadedWireframeVectors:
+                case RenderMode3D.RenderModeEnum.ShadedWireframe:
                     this.comboBoxDefaultRenderingMode.SelectedIndex = 12;
                     break;
-                case RenderMode3D.RenderModeEnum.ShadedWireframeVectorLines:
+                case RenderMode3D.RenderModeEnum.ShadedIllustration:
                     this.comboBoxDefaultRenderingMode.SelectedIndex = 13;
                     break;
-                case RenderMode3D.RenderModeEnum.ShadedVectors:
+                case RenderMode3D.RenderModeEnum.ShadedVertices:
                     this.comboBoxDefaultRenderingMode.SelectedIndex = 14;
                     break;
                 default:
@@ -519,14 +519,14 @@ namespace Mirilix.Framework.Dialogs
 
             switch (mScene.RenderState.CurrentView.Lighting.LightingType)
             {
-                case DradeZa.PDFGraphics3D.Lighting3D.Lighting3DEnum.Unknown:
-                    this.comboBoxDefaultLighting.SelectedIndex = 4;
+                case DradeZa.PDFGraphics3D.Lighting3D.Lighting3DEnum.Artwork:
+                    this.comboBoxDefaultLighting.SelectedIndex = 0;
                     break;
-                case DradeZa.PDFGraphics3D.Lighting3D.Lighting3DEnum.NoLighting:
-                    this.comboBoxDefaultLighting.SelectedIndex = 5;
+                case DradeZa.PDFGraphics3D.Lighting3D.Lighting3DEnum.None:
+                    this.comboBoxDefaultLighting.SelectedIndex = 1;
                     break;
                 case DradeZa.PDFGraphics3D.Lighting3D.Lighting3DEnum.White:
-                    this.comboBoxDefaultLighting.SelectedIndex = 6;
+                    this.comboBoxDefaultLighting.SelectedIndex = 2;
                     break;
                 default:
                     // For lighting types other than the three special ones, the enum value is used
@@ -549,37 +549,37 @@ namespace Mirilix.Framework.Dialogs
                 case DradeZa.PDFGraphics3D.RenderMode3D.RenderModeEnum.Transparent:
                     this.comboBoxDefaultRenderingMode.SelectedIndex = 3;
                     break;
-                case DradeZa.PDFGraphics3D.RenderMode3D.RenderModeEnum.Vectors:
+                case DradeZa.PDFGraphics3D.RenderMode3D.RenderModeEnum.Vertices:
                     this.comboBoxDefaultRenderingMode.SelectedIndex = 5;
                     break;
                 case DradeZa.PDFGraphics3D.RenderMode3D.RenderModeEnum.BoundingBox:
                     this.comboBoxDefaultRenderingMode.SelectedIndex = 4;
                     break;
-                case DradeZa.PDFGraphics3D.RenderMode3D.RenderModeEnum.VectorLines:
+                case DradeZa.PDFGraphics3D.RenderMode3D.RenderModeEnum.Illustration:
                     this.comboBoxDefaultRenderingMode.SelectedIndex = 6;
                     break;
-                case DradeZa.PDFGraphics3D.RenderMode3D.RenderModeEnum.HiddenVectorLines:
+                case DradeZa.PDFGraphics3D.RenderMode3D.RenderModeEnum.SolidOutline:
                     this.comboBoxDefaultRenderingMode.SelectedIndex = 7;
                     break;
-                case DradeZa.PDFGraphics3D.RenderMode3D.RenderModeEnum.WireframeVectorLines:
+                case DradeZa.PDFGraphics3D.RenderMode3D.RenderModeEnum.TransparentWireframe:
                     this.comboBoxDefaultRenderingMode.SelectedIndex = 8;
                     break;
-                case DradeZa.PDFGraphics3D.RenderMode3D.RenderModeEnum.WireframeVectors:
+                case DradeZa.PDFGraphics3D.RenderMode3D.RenderModeEnum.TransparentBoundingBoxOutline:
                     this.comboBoxDefaultRenderingMode.SelectedIndex = 9;
                     break;
-                case DradeZa.PDFGraphics3D.RenderMode3D.RenderModeEnum.HiddenWireframeVectorLines:
+                case DradeZa.PDFGraphics3D.RenderMode3D.RenderModeEnum.HiddenWireframe:
                     this.comboBoxDefaultRenderingMode.SelectedIndex = 10;
                     break;
-                case DradeZa.PDFGraphics3D.RenderMode3D.RenderModeEnum.HiddenWireframeVectors:
+                case DradeZa.PDFGraphics3D.RenderMode3D.RenderModeEnum.TransparentBoundingBox:
                     this.comboBoxDefaultRenderingMode.SelectedIndex = 11;
                     break;
-                case DradeZa.PDFGraphics3D.RenderMode3D.RenderModeEnum.ShadedWireframeVectors:
+                case DradeZa.PDFGraphics3D.RenderMode3D.RenderModeEnum.ShadedWireframe:
                     this.comboBoxDefaultRenderingMode.SelectedIndex = 12;
                     break;
-                case DradeZa.PDFGraphics3D.RenderMode3D.RenderModeEnum.ShadedWireframeVectorLines:
+                case DradeZa.PDFGraphics3D.RenderMode3D.RenderModeEnum.ShadedIllustration:
                     this.comboBoxDefaultRenderingMode.SelectedIndex = 13;
                     break;
-                case DradeZa.PDFGraphics3D.RenderMode3D.RenderModeEnum.ShadedVectors:
+                case DradeZa.PDFGraphics3D.RenderMode3D.RenderModeEnum.ShadedVertices:
                     this.comboBoxDefaultRenderingMode.SelectedIndex = 14;
                     break;
                 default:
@@ -1116,7 +1116,7 @@ namespace Mirilix.Framework.Dialogs
                 // Every document change below runs inside this transaction. The finally block ends
                 // it only when result is true and cancels it otherwise, including the early return
                 // for a missing clipboard file.
-                mActiveDocument.TransactionStart(module, DocTransRebuildEnum.DocTransNone, null);
+                mActiveDocument.TransactionStart(module, DocTransRebuildEnum.none, null);
 
                 try
                 {
@@ -1154,29 +1154,29 @@ namespace Mirilix.Framework.Dialogs
                         filename = string.Empty;
                     }
 
-                    // This is the inverse of the lighting mapping in Init. Combo indices 4, 5 and
-                    // 6 stand for Unknown, NoLighting and White. Every other index is cast
+                    // This is the inverse of the lighting mapping in Init. Combo indices 0, 1 and
+                    // 2 stand for Artwork, None and White. Every other index is cast
                     // straight to the enum's byte value, so both tables must change together.
-                    Lighting3D.Lighting3DEnum lightingMode = Lighting3D.Lighting3DEnum.Unknown;
+                    Lighting3D.Lighting3DEnum lightingMode = Lighting3D.Lighting3DEnum.Artwork;
                     switch (this.comboBoxDefaultLighting.SelectedIndex)
                     {
                         default:
                             lightingMode = (Lighting3D.Lighting3DEnum)((byte)this.comboBoxDefaultLighting.SelectedIndex);
                             break;
-                        case 4:
-                            lightingMode = Lighting3D.Lighting3DEnum.Unknown;
+                        case 0:
+                            lightingMode = Lighting3D.Lighting3DEnum.Artwork;
                             break;
-                        case 5:
-                            lightingMode = Lighting3D.Lighting3DEnum.NoLighting;
+                        case 1:
+                            lightingMode = Lighting3D.Lighting3DEnum.None;
                             break;
-                        case 6:
+                        case 2:
                             lightingMode = Lighting3D.Lighting3DEnum.White;
                             break;
                     }
 
                     RenderMode3D.RenderModeEnum renderMode = RenderMode3D.RenderModeEnum.Solid;
                     // This is the inverse of the render-mode mapping in Init. Index 4 is
-                    // BoundingBox and index 5 is Vectors, which is not the enum order, so the
+                    // BoundingBox and index 5 is Vertices, which is not the enum order, so the
                     // combo items, these cases and the Init switches must stay in step.
                     switch (this.comboBoxDefaultRenderingMode.SelectedIndex)
                     {
@@ -1196,34 +1196,34 @@ namespace Mirilix.Framework.Dialogs
                             renderMode = RenderMode3D.RenderModeEnum.BoundingBox;
                             break;
                         case 5:
-                            renderMode = RenderMode3D.RenderModeEnum.Vectors;
+                            renderMode = RenderMode3D.RenderModeEnum.Vertices;
                             break;
                         case 6:
-                            renderMode = RenderMode3D.RenderModeEnum.VectorLines;
+                            renderMode = RenderMode3D.RenderModeEnum.Illustration;
                             break;
                         case 7:
-                            renderMode = RenderMode3D.RenderModeEnum.HiddenVectorLines;
+                            renderMode = RenderMode3D.RenderModeEnum.SolidOutline;
                             break;
                         case 8:
-                            renderMode = RenderMode3D.RenderModeEnum.WireframeVectorLines;
+                            renderMode = RenderMode3D.RenderModeEnum.TransparentWireframe;
                             break;
                         case 9:
-                            renderMode = RenderMode3D.RenderModeEnum.WireframeVectors;
+                            renderMode = RenderMode3D.RenderModeEnum.TransparentBoundingBoxOutline;
                             break;
                         case 10:
-                            renderMode = RenderMode3D.RenderModeEnum.HiddenWireframeVectorLines;
+                            renderMode = RenderMode3D.RenderModeEnum.HiddenWireframe;
                             break;
                         case 11:
-                            renderMode = RenderMode3D.RenderModeEnum.HiddenWireframeVectors;
+                            renderMode = RenderMode3D.RenderModeEnum.TransparentBoundingBox;
                             break;
                         case 12:
-                            renderMode = RenderMode3D.RenderModeEnum.ShadedWireframeVectors;
+                            renderMode = RenderMode3D.RenderModeEnum.ShadedWireframe;
                             break;
                         case 13:
-                            renderMode = RenderMode3D.RenderModeEnum.ShadedWireframeVectorLines;
+                            renderMode = RenderMode3D.RenderModeEnum.ShadedIllustration;
                             break;
                         case 14:
-                            renderMode = RenderMode3D.RenderModeEnum.ShadedVectors;
+                            renderMode = RenderMode3D.RenderModeEnum.ShadedVertices;
                             break;
                     }
 
@@ -1237,19 +1237,19 @@ namespace Mirilix.Framework.Dialogs
                     switch (this.comboBoxAddStandardViews.SelectedIndex)
                     {
                         case 1:
-                            view3DAddType = View3DAddType.LeftPerspective | View3DAddType.TopPerspective | View3DAddType.FrontPerspective | View3DAddType.IsometricPerspective;
+                            view3DAddType = View3DAddType.Left_Perspective | View3DAddType.Top_Perspective | View3DAddType.Front_Perspective | View3DAddType.Iso_Perspective;
                             break;
                         case 2:
-                            view3DAddType = View3DAddType.LeftOrthographic | View3DAddType.TopOrthographic | View3DAddType.FrontOrthographic | View3DAddType.IsometricOrthographic;
+                            view3DAddType = View3DAddType.Left_Orthoginal | View3DAddType.Top_Orthoginal | View3DAddType.Front_Orthoginal | View3DAddType.Iso_Orthoginal;
                             break;
                         case 3:
-                            view3DAddType = View3DAddType.LeftPerspective | View3DAddType.TopPerspective | View3DAddType.FrontPerspective | View3DAddType.IsometricOrthographic;
+                            view3DAddType = View3DAddType.Left_Perspective | View3DAddType.Top_Perspective | View3DAddType.Front_Perspective | View3DAddType.Iso_Orthoginal;
                             break;
                         case 4:
-                            view3DAddType = View3DAddType.LeftOrthographic | View3DAddType.TopOrthographic | View3DAddType.FrontOrthographic | View3DAddType.IsometricPerspective;
+                            view3DAddType = View3DAddType.Left_Orthoginal | View3DAddType.Top_Orthoginal | View3DAddType.Front_Orthoginal | View3DAddType.Iso_Perspective;
                             break;
                         case 5:
-                            view3DAddType = View3DAddType.LeftPerspective | View3DAddType.TopPerspective | View3DAddType.FrontPerspective | View3DAddType.RightPerspective | View3DAddType.BackPerspective | View3DAddType.BottomPerspective;
+                            view3DAddType = View3DAddType.Left_Perspective | View3DAddType.Top_Perspective | View3DAddType.Front_Perspective | View3DAddType.Right_Perspective | View3DAddType.Back_Perspective | View3DAddType.Bottom_Perspective;
                             break;
                         case 6:
                             useIso = true;
@@ -1258,7 +1258,7 @@ namespace Mirilix.Framework.Dialogs
 
                     if (this.checkBoxReplaceViews.Checked)
                     {
-                        view3DAddType |= View3DAddType.ReplaceCustomViews;
+                        view3DAddType |= View3DAddType.Replace_Views;
                     }
 
                     // The form is disabled while the model is loaded and the views are built, so
@@ -1336,6 +1336,21 @@ namespace Mirilix.Framework.Dialogs
 
         #region Static Methods
 
+        /// <summary>
+        /// Loads the model file into the annotation. An empty file name keeps the annotation's
+        /// existing model and only resets its rectangle.
+        /// </summary>
+        private static bool SetModelData(DradeZa.Annotations.Annotation3D pAnn3D, string pFileName, Core.Graphics.BBRectangleF pBBox)
+        {
+            if (string.IsNullOrEmpty(pFileName))
+                return pAnn3D.SetModelData(null, pBBox);
+
+            using (FileStream stream = File.OpenRead(pFileName))
+            {
+                return pAnn3D.SetModelData(stream, pBBox);
+            }
+        }
+
         public static bool ApplyInsert3DPage(Document pDoc, int pLocation, float pWidth, float pHeight, string pFileName, bool pAddFileViews, View3DAddType pView3DAddType, Core.Graphics.BBColor pBackground, Lighting3D.Lighting3DEnum pLighting, RenderMode3D.RenderModeEnum pRenderMode)
         {
             try
@@ -1345,22 +1360,22 @@ namespace Mirilix.Framework.Dialogs
                 if (pDoc == null || pLocation < 0 || pLocation > pDoc.DocCatalog.Pages.Count || pWidth < 1.0f || pHeight < 1.0f)
                     return false;
 
-                pDoc.DocCatalog.PageInsert(pLocation, pWidth, pHeight, 1, DradeZa.Page.PageStyleEnum.PageStyleNone);
-                // After PageInsert the new page sits at pLocation.
+                pDoc.DocCatalog.Pages.Insert(pLocation, pWidth, pHeight, 1, DradeZa.Page.PageStyleEnum.Blank);
+                // After Insert the new page sits at pLocation.
                 DradeZa.Page page = pDoc.DocCatalog.Pages[pLocation];
                 if (page != null)
                 {
-                    Annotation3D ann3D = page.AddAnnotation(AnnotationTypeEnu.Annot3D) as Annotation3D;
+                    Annotation3D ann3D = page.Annotations.Add(AnnotationTypeEnu.ThreeD, null) as Annotation3D;
                     if (ann3D != null)
                     {
                         // The annotation fills the whole new page.
-                        if (!ann3D.SetModelData(pFileName, new Core.Graphics.BBRectangleF(0, 0, page.Width, page.Height)))
+                        if (!SetModelData(ann3D, pFileName, new Core.Graphics.BBRectangleF(0, 0, page.Width, page.Height)))
                         {
                             return false;
                         }
 
                         // The ReplaceCustomViews bit is what SetModelViews receives as has3DData.
-                        bool has3DData = ((pView3DAddType & View3DAddType.ReplaceCustomViews) == View3DAddType.ReplaceCustomViews);
+                        bool has3DData = ((pView3DAddType & View3DAddType.Replace_Views) == View3DAddType.Replace_Views);
 
                         bool hasFileViews = false;
                         List<View3D> view3DList = BuildViews(ann3D, pAddFileViews, pView3DAddType, pBackground, pLighting, pRenderMode, out hasFileViews);
@@ -1372,7 +1387,7 @@ namespace Mirilix.Framework.Dialogs
                         ann3D.BorderWidth = 0;
                     }
                     // This runs once the annotation is set up, whether or not it was created.
-                    page.UnloadAnnotations(true);
+                    page.Annotations.Unload(true);
                 }
             }
             catch (Exception ex)
@@ -1395,15 +1410,15 @@ namespace Mirilix.Framework.Dialogs
                 DradeZa.Page page = pDoc.DocCatalog.Pages[pLocation];
                 if (page != null)
                 {
-                    Annotation3D ann3D = page.AddAnnotation(AnnotationTypeEnu.Annot3D) as Annotation3D;
+                    Annotation3D ann3D = page.Annotations.Add(AnnotationTypeEnu.ThreeD, null) as Annotation3D;
                     if (ann3D != null)
                     {
-                        if (!ann3D.SetModelData(pFileName, pBBox))
+                        if (!SetModelData(ann3D, pFileName, pBBox))
                         {
                             return false;
                         }
 
-                        bool has3DData = ((pView3DAddType & View3DAddType.ReplaceCustomViews) == View3DAddType.ReplaceCustomViews);
+                        bool has3DData = ((pView3DAddType & View3DAddType.Replace_Views) == View3DAddType.Replace_Views);
 
                         bool hasFileViews = false;
                         List<View3D> view3DList = BuildViews(ann3D, pAddFileViews, pView3DAddType, pBackground, pLighting, pRenderMode, out hasFileViews, pViewDictString);
@@ -1435,12 +1450,12 @@ namespace Mirilix.Framework.Dialogs
                     return false;
 
                 // The existing rectangle is kept, and an empty pFileName keeps the current model.
-                if (!pAnn3D.SetModelData(pFileName, pAnn3D.Rect))
+                if (!SetModelData(pAnn3D, pFileName, pAnn3D.Rect))
                 {
                     return false;
                 }
 
-                bool has3DData = ((pView3DAddType & View3DAddType.ReplaceCustomViews) == View3DAddType.ReplaceCustomViews);
+                bool has3DData = ((pView3DAddType & View3DAddType.Replace_Views) == View3DAddType.Replace_Views);
 
                 bool hasFileViews = false;
                 List<View3D> view3DList = BuildViews(pAnn3D, pAddFileViews, pView3DAddType, pBackground, pLighting, pRenderMode, out hasFileViews);
@@ -1476,7 +1491,7 @@ namespace Mirilix.Framework.Dialogs
             {
                 bb3DControl.Size = new System.Drawing.Size(100, 100);
                 bb3DControl.Initialize(pScene, null, false);
-                bb3DControl.SetZoomFactor(false, false);
+                bb3DControl.InitializeRenderer(false, false);
 
                 // With no parts to fit, an empty list is returned, without even the fallback view.
                 if (pScene.PartGroup == null)
@@ -1503,81 +1518,81 @@ namespace Mirilix.Framework.Dialogs
 
                 // Generated views are added in a fixed order whatever order the flags were set in:
                 // left, top, front, right, bottom, back, then isometric.
-                if ((pView3DAddType & View3DAddType.LeftPerspective) == View3DAddType.LeftPerspective)
+                if ((pView3DAddType & View3DAddType.Left_Perspective) == View3DAddType.Left_Perspective)
                 {
-                    ret.Add(BuildView(bb3DControl, pAnn3D, View3DAddType.LeftPerspective, pBackground, pLighting, pRenderMode));
+                    ret.Add(BuildView(bb3DControl, pAnn3D, View3DAddType.Left_Perspective, pBackground, pLighting, pRenderMode));
                 }
 
-                if ((pView3DAddType & View3DAddType.LeftOrthographic) == View3DAddType.LeftOrthographic)
+                if ((pView3DAddType & View3DAddType.Left_Orthoginal) == View3DAddType.Left_Orthoginal)
                 {
-                    ret.Add(BuildView(bb3DControl, pAnn3D, View3DAddType.LeftOrthographic, pBackground, pLighting, pRenderMode));
+                    ret.Add(BuildView(bb3DControl, pAnn3D, View3DAddType.Left_Orthoginal, pBackground, pLighting, pRenderMode));
                 }
 
-                if ((pView3DAddType & View3DAddType.TopPerspective) == View3DAddType.TopPerspective)
+                if ((pView3DAddType & View3DAddType.Top_Perspective) == View3DAddType.Top_Perspective)
                 {
-                    ret.Add(BuildView(bb3DControl, pAnn3D, View3DAddType.TopPerspective, pBackground, pLighting, pRenderMode));
+                    ret.Add(BuildView(bb3DControl, pAnn3D, View3DAddType.Top_Perspective, pBackground, pLighting, pRenderMode));
                 }
 
-                if ((pView3DAddType & View3DAddType.TopOrthographic) == View3DAddType.TopOrthographic)
+                if ((pView3DAddType & View3DAddType.Top_Orthoginal) == View3DAddType.Top_Orthoginal)
                 {
-                    ret.Add(BuildView(bb3DControl, pAnn3D, View3DAddType.TopOrthographic, pBackground, pLighting, pRenderMode));
+                    ret.Add(BuildView(bb3DControl, pAnn3D, View3DAddType.Top_Orthoginal, pBackground, pLighting, pRenderMode));
                 }
 
-                if ((pView3DAddType & View3DAddType.FrontPerspective) == View3DAddType.FrontPerspective)
+                if ((pView3DAddType & View3DAddType.Front_Perspective) == View3DAddType.Front_Perspective)
                 {
-                    ret.Add(BuildView(bb3DControl, pAnn3D, View3DAddType.FrontPerspective, pBackground, pLighting, pRenderMode));
+                    ret.Add(BuildView(bb3DControl, pAnn3D, View3DAddType.Front_Perspective, pBackground, pLighting, pRenderMode));
                 }
 
-                if ((pView3DAddType & View3DAddType.FrontOrthographic) == View3DAddType.FrontOrthographic)
+                if ((pView3DAddType & View3DAddType.Front_Orthoginal) == View3DAddType.Front_Orthoginal)
                 {
-                    ret.Add(BuildView(bb3DControl, pAnn3D, View3DAddType.FrontOrthographic, pBackground, pLighting, pRenderMode));
+                    ret.Add(BuildView(bb3DControl, pAnn3D, View3DAddType.Front_Orthoginal, pBackground, pLighting, pRenderMode));
                 }
 
-                if ((pView3DAddType & View3DAddType.RightPerspective) == View3DAddType.RightPerspective)
+                if ((pView3DAddType & View3DAddType.Right_Perspective) == View3DAddType.Right_Perspective)
                 {
-                    ret.Add(BuildView(bb3DControl, pAnn3D, View3DAddType.RightPerspective, pBackground, pLighting, pRenderMode));
+                    ret.Add(BuildView(bb3DControl, pAnn3D, View3DAddType.Right_Perspective, pBackground, pLighting, pRenderMode));
                 }
 
-                if ((pView3DAddType & View3DAddType.RightOrthographic) == View3DAddType.RightOrthographic)
+                if ((pView3DAddType & View3DAddType.Right_Orthoginal) == View3DAddType.Right_Orthoginal)
                 {
-                    ret.Add(BuildView(bb3DControl, pAnn3D, View3DAddType.RightOrthographic, pBackground, pLighting, pRenderMode));
+                    ret.Add(BuildView(bb3DControl, pAnn3D, View3DAddType.Right_Orthoginal, pBackground, pLighting, pRenderMode));
                 }
 
-                if ((pView3DAddType & View3DAddType.BottomPerspective) == View3DAddType.BottomPerspective)
+                if ((pView3DAddType & View3DAddType.Bottom_Perspective) == View3DAddType.Bottom_Perspective)
                 {
-                    ret.Add(BuildView(bb3DControl, pAnn3D, View3DAddType.BottomPerspective, pBackground, pLighting, pRenderMode));
+                    ret.Add(BuildView(bb3DControl, pAnn3D, View3DAddType.Bottom_Perspective, pBackground, pLighting, pRenderMode));
                 }
 
-                if ((pView3DAddType & View3DAddType.BottomOrthographic) == View3DAddType.BottomOrthographic)
+                if ((pView3DAddType & View3DAddType.Bottom_Orthoginal) == View3DAddType.Bottom_Orthoginal)
                 {
-                    ret.Add(BuildView(bb3DControl, pAnn3D, View3DAddType.BottomOrthographic, pBackground, pLighting, pRenderMode));
+                    ret.Add(BuildView(bb3DControl, pAnn3D, View3DAddType.Bottom_Orthoginal, pBackground, pLighting, pRenderMode));
                 }
 
-                if ((pView3DAddType & View3DAddType.BackPerspective) == View3DAddType.BackPerspective)
+                if ((pView3DAddType & View3DAddType.Back_Perspective) == View3DAddType.Back_Perspective)
                 {
-                    ret.Add(BuildView(bb3DControl, pAnn3D, View3DAddType.BackPerspective, pBackground, pLighting, pRenderMode));
+                    ret.Add(BuildView(bb3DControl, pAnn3D, View3DAddType.Back_Perspective, pBackground, pLighting, pRenderMode));
                 }
 
-                if ((pView3DAddType & View3DAddType.BackOrthographic) == View3DAddType.BackOrthographic)
+                if ((pView3DAddType & View3DAddType.Back_Orthoginal) == View3DAddType.Back_Orthoginal)
                 {
-                    ret.Add(BuildView(bb3DControl, pAnn3D, View3DAddType.BackOrthographic, pBackground, pLighting, pRenderMode));
+                    ret.Add(BuildView(bb3DControl, pAnn3D, View3DAddType.Back_Orthoginal, pBackground, pLighting, pRenderMode));
                 }
 
-                if ((pView3DAddType & View3DAddType.IsometricPerspective) == View3DAddType.IsometricPerspective)
+                if ((pView3DAddType & View3DAddType.Iso_Perspective) == View3DAddType.Iso_Perspective)
                 {
-                    ret.Add(BuildView(bb3DControl, pAnn3D, View3DAddType.IsometricPerspective, pBackground, pLighting, pRenderMode));
+                    ret.Add(BuildView(bb3DControl, pAnn3D, View3DAddType.Iso_Perspective, pBackground, pLighting, pRenderMode));
                 }
 
-                if ((pView3DAddType & View3DAddType.IsometricOrthographic) == View3DAddType.IsometricOrthographic)
+                if ((pView3DAddType & View3DAddType.Iso_Orthoginal) == View3DAddType.Iso_Orthoginal)
                 {
-                    ret.Add(BuildView(bb3DControl, pAnn3D, View3DAddType.IsometricOrthographic, pBackground, pLighting, pRenderMode));
+                    ret.Add(BuildView(bb3DControl, pAnn3D, View3DAddType.Iso_Orthoginal, pBackground, pLighting, pRenderMode));
                 }
 
                 // If nothing else was added, a single isometric orthographic view is used so that
                 // the annotation has at least one view.
                 if (ret.Count == 0)
                 {
-                    ret.Add(BuildView(bb3DControl, pAnn3D, View3DAddType.IsometricOrthographic, pBackground, pLighting, pRenderMode));
+                    ret.Add(BuildView(bb3DControl, pAnn3D, View3DAddType.Iso_Orthoginal, pBackground, pLighting, pRenderMode));
                 }
             }
             return ret;
@@ -1596,9 +1611,9 @@ namespace Mirilix.Framework.Dialogs
         {
             // The file's camera matrix is inverted and turned half a turn (π) about yaw before
             // use, to convert it for this viewer.
-            BB3D.BBMatrix44 view = pData.Camera;
+            Mirilix.Core.NORTEVEX.BBMatrix44 view = pData.Camera;
             view.Invert();
-            view *= BB3D.BBMatrix44.RotationYawPitchRoll((float)Math.PI, 0, 0);
+            view *= Mirilix.Core.NORTEVEX.BBMatrix44.RotationYawPitchRoll((float)Math.PI, 0, 0);
             float cod = (float)pAnn3D.Scene.ComputeCenterOfOrbitDistance(pBB3DControl.Renderer, view);
             Projection3D projection = new Projection3D(pAnn3D, null, pData);
             // Cameras from this resource are refitted to the parts with no margin (factor 1)
@@ -1627,16 +1642,16 @@ namespace Mirilix.Framework.Dialogs
 
             switch (pType)
             {
-                case View3DAddType.LeftPerspective:
-                case View3DAddType.LeftOrthographic:
+                case View3DAddType.Left_Perspective:
+                case View3DAddType.Left_Orthoginal:
                     {
                         eye.Y -= offset;
                         up = BBVector3.UnitX;
                         name = Properties.Resources.StrLeft;
                         break;
                     }
-                case View3DAddType.BackPerspective:
-                case View3DAddType.BackOrthographic:
+                case View3DAddType.Back_Perspective:
+                case View3DAddType.Back_Orthoginal:
                     {
                         // Back and right use the same eye as front and differ only in the up
                         // vector.
@@ -1645,32 +1660,32 @@ namespace Mirilix.Framework.Dialogs
                         name = Properties.Resources.StrBack;
                         break;
                     }
-                case View3DAddType.RightPerspective:
-                case View3DAddType.RightOrthographic:
+                case View3DAddType.Right_Perspective:
+                case View3DAddType.Right_Orthoginal:
                     {
                         eye.Y -= offset;
                         up = -BBVector3.UnitX;
                         name = Properties.Resources.StrRight;
                         break;
                     }
-                case View3DAddType.TopPerspective:
-                case View3DAddType.TopOrthographic:
+                case View3DAddType.Top_Perspective:
+                case View3DAddType.Top_Orthoginal:
                     {
                         eye.Z += offset;
                         up = BBVector3.UnitY;
                         name = Properties.Resources.StrTop;
                         break;
                     }
-                case View3DAddType.BottomPerspective:
-                case View3DAddType.BottomOrthographic:
+                case View3DAddType.Bottom_Perspective:
+                case View3DAddType.Bottom_Orthoginal:
                     {
                         eye.Z -= offset;
                         up = -BBVector3.UnitY;
                         name = Properties.Resources.StrBottom;
                         break;
                     }
-                case View3DAddType.IsometricPerspective:
-                case View3DAddType.IsometricOrthographic:
+                case View3DAddType.Iso_Perspective:
+                case View3DAddType.Iso_Orthoginal:
                     {
                         // Isometric puts the eye 200 units up and 1000 units back along −Y, with a
                         // tilted up vector.
@@ -1681,8 +1696,8 @@ namespace Mirilix.Framework.Dialogs
                         name = Properties.Resources.StrIso;
                         break;
                     }
-                case View3DAddType.FrontPerspective:
-                case View3DAddType.FrontOrthographic:
+                case View3DAddType.Front_Perspective:
+                case View3DAddType.Front_Orthoginal:
                 // Unrecognised types fall back to the front view.
                 default:
                     {
@@ -1699,13 +1714,13 @@ namespace Mirilix.Framework.Dialogs
             // Any type not listed here is orthographic.
             switch (pType)
             {
-                case View3DAddType.LeftPerspective:
-                case View3DAddType.TopPerspective:
-                case View3DAddType.FrontPerspective:
-                case View3DAddType.IsometricPerspective:
-                case View3DAddType.RightPerspective:
-                case View3DAddType.BackPerspective:
-                case View3DAddType.BottomPerspective:
+                case View3DAddType.Left_Perspective:
+                case View3DAddType.Top_Perspective:
+                case View3DAddType.Front_Perspective:
+                case View3DAddType.Iso_Perspective:
+                case View3DAddType.Right_Perspective:
+                case View3DAddType.Back_Perspective:
+                case View3DAddType.Bottom_Perspective:
                     {
                         projType = Projection3D.ProjectionTypeEnum.Perspective;
                         break;

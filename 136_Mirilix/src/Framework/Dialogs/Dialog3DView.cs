@@ -169,8 +169,8 @@ namespace Mirilix.Framework.Dialogs
 			this.buttonBackgroundColor.BackColor = this.renderState.BackgroundColor.ToGDIColor();
 			this.checkBoxLighting.Checked = this.renderState.CurrentView.HasLighting;
 			// When the scene has no artwork lights, the first lighting entry is removed and every
-			// index moves down by one. For example, USER_ARTWORK_LIGHTS maps to index 1 normally
-			// but to 0 without that entry. FIXED_MIRILIX_ID then maps to -1, which leaves nothing
+			// index moves down by one. For example, None maps to index 1 normally
+			// but to 0 without that entry. Artwork then maps to -1, which leaves nothing
 			// selected.
 			int num = 0;
 			if (this.scene.ArtWorkLights == null)
@@ -180,40 +180,40 @@ namespace Mirilix.Framework.Dialogs
 			}
 			switch (this.renderState.LightingMode)
 			{
-			case Lighting3D.Lighting3DEnum.FIXED_MIRILIX_ID:
+			case Lighting3D.Lighting3DEnum.Artwork:
 				this.comboBoxLighting.SelectedIndex = num;
 				break;
-			case Lighting3D.Lighting3DEnum.USER_ARTWORK_LIGHTS:
+			case Lighting3D.Lighting3DEnum.None:
 				this.comboBoxLighting.SelectedIndex = num + 1;
 				break;
-			case Lighting3D.Lighting3DEnum.USER_ADDITIONAL_LIGHT1:
+			case Lighting3D.Lighting3DEnum.White:
 				this.comboBoxLighting.SelectedIndex = num + 2;
 				break;
-			case Lighting3D.Lighting3DEnum.USER_ADDITIONAL_LIGHT2:
+			case Lighting3D.Lighting3DEnum.Day:
 				this.comboBoxLighting.SelectedIndex = num + 3;
 				break;
-			case Lighting3D.Lighting3DEnum.USER_CAMERA_LIGHTS:
+			case Lighting3D.Lighting3DEnum.Night:
 				this.comboBoxLighting.SelectedIndex = num + 4;
 				break;
-			case Lighting3D.Lighting3DEnum.USER_CAMERA1_LIGHT1:
+			case Lighting3D.Lighting3DEnum.Hard:
 				this.comboBoxLighting.SelectedIndex = num + 5;
 				break;
-			case Lighting3D.Lighting3DEnum.USER_GRAY_GLOBE:
+			case Lighting3D.Lighting3DEnum.Primary:
 				this.comboBoxLighting.SelectedIndex = num + 6;
 				break;
-			case Lighting3D.Lighting3DEnum.USER_MONOCHROME_GLOBE:
+			case Lighting3D.Lighting3DEnum.Blue:
 				this.comboBoxLighting.SelectedIndex = num + 7;
 				break;
-			case Lighting3D.Lighting3DEnum.USER_HEADLAMP:
+			case Lighting3D.Lighting3DEnum.Red:
 				this.comboBoxLighting.SelectedIndex = num + 8;
 				break;
-			case Lighting3D.Lighting3DEnum.USER_ARTWORK_LIGHTS_COLOUR_COMPLEMENT:
+			case Lighting3D.Lighting3DEnum.Cube:
 				this.comboBoxLighting.SelectedIndex = num + 9;
 				break;
-			case Lighting3D.Lighting3DEnum.USER_CAMERA_DIRECTION:
+			case Lighting3D.Lighting3DEnum.CAD:
 				this.comboBoxLighting.SelectedIndex = num + 10;
 				break;
-			case Lighting3D.Lighting3DEnum.USER_CAMERA1_LIGHT2:
+			case Lighting3D.Lighting3DEnum.Headlamp:
 				this.comboBoxLighting.SelectedIndex = num + 11;
 				break;
 			}
@@ -222,49 +222,49 @@ namespace Mirilix.Framework.Dialogs
 			// the one in buttonOK_Click and must match the resource item order.
 			switch (this.renderState.RenderMode)
 			{
-			case RenderMode3D.RenderModeEnum.SOLID:
+			case RenderMode3D.RenderModeEnum.Solid:
 				this.comboBoxRenderMode.SelectedIndex = 0;
 				break;
-			case RenderMode3D.RenderModeEnum.SOLID_OUTLINE:
+			case RenderMode3D.RenderModeEnum.SolidOutline:
 				this.comboBoxRenderMode.SelectedIndex = 2;
 				break;
-			case RenderMode3D.RenderModeEnum.SOLID_WIRE_FRAME:
+			case RenderMode3D.RenderModeEnum.SolidWireframe:
 				this.comboBoxRenderMode.SelectedIndex = 1;
 				break;
-			case RenderMode3D.RenderModeEnum.ILLUSTRATION:
+			case RenderMode3D.RenderModeEnum.Illustration:
 				this.comboBoxRenderMode.SelectedIndex = 11;
 				break;
-			case RenderMode3D.RenderModeEnum.WIRE_FRAME:
+			case RenderMode3D.RenderModeEnum.Wireframe:
 				this.comboBoxRenderMode.SelectedIndex = 6;
 				break;
-			case RenderMode3D.RenderModeEnum.WIRE_FRAME_SOLID_FRONT:
+			case RenderMode3D.RenderModeEnum.ShadedWireframe:
 				this.comboBoxRenderMode.SelectedIndex = 7;
 				break;
-			case RenderMode3D.RenderModeEnum.WIRE_FRAME_HIDDEN_LINES:
+			case RenderMode3D.RenderModeEnum.HiddenWireframe:
 				this.comboBoxRenderMode.SelectedIndex = 8;
 				break;
-			case RenderMode3D.RenderModeEnum.WIRE_FRAME_TRANSPARENT:
+			case RenderMode3D.RenderModeEnum.TransparentWireframe:
 				this.comboBoxRenderMode.SelectedIndex = 9;
 				break;
-			case RenderMode3D.RenderModeEnum.WIRE_FRAME_DISTANCE:
+			case RenderMode3D.RenderModeEnum.BoundingBox:
 				this.comboBoxRenderMode.SelectedIndex = 10;
 				break;
-			case RenderMode3D.RenderModeEnum.ILLUSTRATION_WIRE_FRAME:
+			case RenderMode3D.RenderModeEnum.ShadedIllustration:
 				this.comboBoxRenderMode.SelectedIndex = 12;
 				break;
-			case RenderMode3D.RenderModeEnum.ILLUSTRATION_WIRE_FRAME_SOLID_FRONT:
+			case RenderMode3D.RenderModeEnum.TransparentBoundingBox:
 				this.comboBoxRenderMode.SelectedIndex = 13;
 				break;
-			case RenderMode3D.RenderModeEnum.ILLUSTRATION_WIRE_FRAME_TRANSPARENT:
+			case RenderMode3D.RenderModeEnum.TransparentBoundingBoxOutline:
 				this.comboBoxRenderMode.SelectedIndex = 14;
 				break;
-			case RenderMode3D.RenderModeEnum.SHADED_DISTANCE:
+			case RenderMode3D.RenderModeEnum.Vertices:
 				this.comboBoxRenderMode.SelectedIndex = 4;
 				break;
-			case RenderMode3D.RenderModeEnum.SHADED:
+			case RenderMode3D.RenderModeEnum.ShadedVertices:
 				this.comboBoxRenderMode.SelectedIndex = 3;
 				break;
-			case RenderMode3D.RenderModeEnum.TRANSPARENT:
+			case RenderMode3D.RenderModeEnum.Transparent:
 				this.comboBoxRenderMode.SelectedIndex = 5;
 				break;
 			}
@@ -338,10 +338,10 @@ namespace Mirilix.Framework.Dialogs
 			switch (this.comboBoxProjection.SelectedIndex)
 			{
 			case 1:
-				this.renderState.Projection.SetProjectionType(this.scene.PartGroup, Projection3D.ProjectionTypeEnum.Orthogonal);
+				this.renderState.Projection.SetProjectionType(this.scene.PartGroup.WorldBB, Projection3D.ProjectionTypeEnum.Orthographic);
 				break;
 			default:
-				this.renderState.Projection.SetProjectionType(this.scene.PartGroup, Projection3D.ProjectionTypeEnum.Perspective);
+				this.renderState.Projection.SetProjectionType(this.scene.PartGroup.WorldBB, Projection3D.ProjectionTypeEnum.Perspective);
 				break;
 			}
 			// Each Has* flag records its checkbox even when unchecked, while the underlying value
@@ -362,40 +362,40 @@ namespace Mirilix.Framework.Dialogs
 				switch (num)
 				{
 				case 0:
-					this.renderState.LightingMode = Lighting3D.Lighting3DEnum.FIXED_MIRILIX_ID;
+					this.renderState.LightingMode = Lighting3D.Lighting3DEnum.Artwork;
 					break;
 				case 1:
-					this.renderState.LightingMode = Lighting3D.Lighting3DEnum.USER_ARTWORK_LIGHTS;
+					this.renderState.LightingMode = Lighting3D.Lighting3DEnum.None;
 					break;
 				case 2:
-					this.renderState.LightingMode = Lighting3D.Lighting3DEnum.USER_ADDITIONAL_LIGHT1;
+					this.renderState.LightingMode = Lighting3D.Lighting3DEnum.White;
 					break;
 				case 3:
-					this.renderState.LightingMode = Lighting3D.Lighting3DEnum.USER_ADDITIONAL_LIGHT2;
+					this.renderState.LightingMode = Lighting3D.Lighting3DEnum.Day;
 					break;
 				case 4:
-					this.renderState.LightingMode = Lighting3D.Lighting3DEnum.USER_CAMERA_LIGHTS;
+					this.renderState.LightingMode = Lighting3D.Lighting3DEnum.Night;
 					break;
 				case 5:
-					this.renderState.LightingMode = Lighting3D.Lighting3DEnum.USER_CAMERA1_LIGHT1;
+					this.renderState.LightingMode = Lighting3D.Lighting3DEnum.Hard;
 					break;
 				case 6:
-					this.renderState.LightingMode = Lighting3D.Lighting3DEnum.USER_GRAY_GLOBE;
+					this.renderState.LightingMode = Lighting3D.Lighting3DEnum.Primary;
 					break;
 				case 7:
-					this.renderState.LightingMode = Lighting3D.Lighting3DEnum.USER_MONOCHROME_GLOBE;
+					this.renderState.LightingMode = Lighting3D.Lighting3DEnum.Blue;
 					break;
 				case 8:
-					this.renderState.LightingMode = Lighting3D.Lighting3DEnum.USER_HEADLAMP;
+					this.renderState.LightingMode = Lighting3D.Lighting3DEnum.Red;
 					break;
 				case 9:
-					this.renderState.LightingMode = Lighting3D.Lighting3DEnum.USER_ARTWORK_LIGHTS_COLOUR_COMPLEMENT;
+					this.renderState.LightingMode = Lighting3D.Lighting3DEnum.Cube;
 					break;
 				case 10:
-					this.renderState.LightingMode = Lighting3D.Lighting3DEnum.USER_CAMERA_DIRECTION;
+					this.renderState.LightingMode = Lighting3D.Lighting3DEnum.CAD;
 					break;
 				case 11:
-					this.renderState.LightingMode = Lighting3D.Lighting3DEnum.USER_CAMERA1_LIGHT2;
+					this.renderState.LightingMode = Lighting3D.Lighting3DEnum.Headlamp;
 					break;
 				}
 			}
@@ -405,49 +405,49 @@ namespace Mirilix.Framework.Dialogs
 				switch (this.comboBoxRenderMode.SelectedIndex)
 				{
 				case 0:
-					this.renderState.RenderMode = RenderMode3D.RenderModeEnum.SOLID;
+					this.renderState.SetRenderMode(RenderMode3D.RenderModeEnum.Solid);
 					break;
 				case 2:
-					this.renderState.RenderMode = RenderMode3D.RenderModeEnum.SOLID_OUTLINE;
+					this.renderState.SetRenderMode(RenderMode3D.RenderModeEnum.SolidOutline);
 					break;
 				case 1:
-					this.renderState.RenderMode = RenderMode3D.RenderModeEnum.SOLID_WIRE_FRAME;
+					this.renderState.SetRenderMode(RenderMode3D.RenderModeEnum.SolidWireframe);
 					break;
 				case 11:
-					this.renderState.RenderMode = RenderMode3D.RenderModeEnum.ILLUSTRATION;
+					this.renderState.SetRenderMode(RenderMode3D.RenderModeEnum.Illustration);
 					break;
 				case 6:
-					this.renderState.RenderMode = RenderMode3D.RenderModeEnum.WIRE_FRAME;
+					this.renderState.SetRenderMode(RenderMode3D.RenderModeEnum.Wireframe);
 					break;
 				case 7:
-					this.renderState.RenderMode = RenderMode3D.RenderModeEnum.WIRE_FRAME_SOLID_FRONT;
+					this.renderState.SetRenderMode(RenderMode3D.RenderModeEnum.ShadedWireframe);
 					break;
 				case 8:
-					this.renderState.RenderMode = RenderMode3D.RenderModeEnum.WIRE_FRAME_HIDDEN_LINES;
+					this.renderState.SetRenderMode(RenderMode3D.RenderModeEnum.HiddenWireframe);
 					break;
 				case 9:
-					this.renderState.RenderMode = RenderMode3D.RenderModeEnum.WIRE_FRAME_TRANSPARENT;
+					this.renderState.SetRenderMode(RenderMode3D.RenderModeEnum.TransparentWireframe);
 					break;
 				case 10:
-					this.renderState.RenderMode = RenderMode3D.RenderModeEnum.WIRE_FRAME_DISTANCE;
+					this.renderState.SetRenderMode(RenderMode3D.RenderModeEnum.BoundingBox);
 					break;
 				case 12:
-					this.renderState.RenderMode = RenderMode3D.RenderModeEnum.ILLUSTRATION_WIRE_FRAME;
+					this.renderState.SetRenderMode(RenderMode3D.RenderModeEnum.ShadedIllustration);
 					break;
 				case 13:
-					this.renderState.RenderMode = RenderMode3D.RenderModeEnum.ILLUSTRATION_WIRE_FRAME_SOLID_FRONT;
+					this.renderState.SetRenderMode(RenderMode3D.RenderModeEnum.TransparentBoundingBox);
 					break;
 				case 14:
-					this.renderState.RenderMode = RenderMode3D.RenderModeEnum.ILLUSTRATION_WIRE_FRAME_TRANSPARENT;
+					this.renderState.SetRenderMode(RenderMode3D.RenderModeEnum.TransparentBoundingBoxOutline);
 					break;
 				case 4:
-					this.renderState.RenderMode = RenderMode3D.RenderModeEnum.SHADED_DISTANCE;
+					this.renderState.SetRenderMode(RenderMode3D.RenderModeEnum.Vertices);
 					break;
 				case 3:
-					this.renderState.RenderMode = RenderMode3D.RenderModeEnum.SHADED;
+					this.renderState.SetRenderMode(RenderMode3D.RenderModeEnum.ShadedVertices);
 					break;
 				case 5:
-					this.renderState.RenderMode = RenderMode3D.RenderModeEnum.TRANSPARENT;
+					this.renderState.SetRenderMode(RenderMode3D.RenderModeEnum.Transparent);
 					break;
 				}
 			}
