@@ -378,7 +378,7 @@ namespace Mirilix.Framework.Tabs
                     // The Tag holds the RenderModeEnum set by CreateRender3DOption. The check mark
                     // is set only when there is a scene, so with no scene all items stay
                     // unchecked.
-                    scene.RenderState.RenderMode = (RenderMode3D.RenderModeEnum)item.Tag;
+                    scene.RenderState.SetRenderMode((RenderMode3D.RenderModeEnum)item.Tag);
                     item.Checked = true;
                     scene.UpdateRendering(true);
                     Update();

@@ -1066,7 +1066,8 @@ namespace Mirilix.Framework.View
 					else {
 						base.OnPaint(pPaintEventArgs);
 					}
-					documentContext.DocumentCanvas.DrawBuffer.SwapBuffers();
+					// The renderer presents its own frame; the canvas settles after it.
+					documentContext.DocumentCanvas.DrawBuffer.RestartSettlingTimer();
 				}
 				catch (Exception e) {
 					// A lost device unloads this 3D control from the canvas instead of reporting

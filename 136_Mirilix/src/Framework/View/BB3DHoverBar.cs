@@ -1468,7 +1468,7 @@ namespace Mirilix.Framework.View
 
             // The Tag holds the RenderModeEnum value set in AddItemRenderMode; the menu order does
             // not matter here.
-            m_BB3DControl.Scene.RenderState.RenderMode = (RenderMode3D.RenderModeEnum)tsmiSender.Tag;
+            m_BB3DControl.Scene.RenderState.SetRenderMode((RenderMode3D.RenderModeEnum)tsmiSender.Tag);
             tsmiSender.Checked = true;
 
             m_BB3DControl.InvalidateAll(false);
