@@ -159,6 +159,15 @@ namespace DradeZa
         }
 
         /// <summary>
+        /// When off, views change at once instead of animating over the transition time.
+        /// </summary>
+        public bool Annotation3DViewtransitions
+        {
+            get { return Get(KEY_ANNOTATION3D_VIEW_TRANSITIONS, DEFAULT_ANNOTATION3D_VIEW_TRANSITIONS); }
+            set { Set(KEY_ANNOTATION3D_VIEW_TRANSITIONS, value); }
+        }
+
+        /// <summary>
         /// The frame rate is persisted as the enum's int value, and its default comes from a shared
         /// constant used by both the getter and the _Default property.
         /// </summary>

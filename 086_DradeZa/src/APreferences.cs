@@ -2102,6 +2102,14 @@ public partial class APreferences : WeakPropertyChangedNotifier, IFlagSettings, 
     /// Default value for property.
     /// </summary>
     private static readonly float DEFAULT_ANNOTATION3D_VIEW_TRANSITION_TIME = 0.0f;
+    /// <summary>
+    /// Property key.
+    /// </summary>
+    private const string KEY_ANNOTATION3D_VIEW_TRANSITIONS = "Annotation3D.ViewTransitions";
+    /// <summary>
+    /// Default value for property.
+    /// </summary>
+    private static readonly bool DEFAULT_ANNOTATION3D_VIEW_TRANSITIONS = true;
 
     /// <summary>
     /// Property key.

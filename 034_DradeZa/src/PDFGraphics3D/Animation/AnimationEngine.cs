@@ -98,8 +98,10 @@ namespace DradeZa.PDFGraphics3D.Animation
                     AnimationBegun();
                 }
 
-                // The preference is in seconds, so 0.5 becomes 500 ms.
-                m_oCurrentAnimation = new AnimationViewTransition(m_oScene, (long)(APreferences.Keg.Annotation3DViewTransitionTime * 1000.0f), pViewSelected );
+                // The preference is in seconds, so 0.5 becomes 500 ms; with transitions off the
+                // view changes at once.
+                float transitionTime = APreferences.Keg.Annotation3DViewtransitions ? APreferences.Keg.Annotation3DViewTransitionTime : 0f;
+                m_oCurrentAnimation = new AnimationViewTransition(m_oScene, (long)(transitionTime * 1000.0f), pViewSelected );
 
                 return StartTimer();
             }
