@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using DradeZa.Annotations;
 using DradeZa.PDFGraphics3D.Scene;
+using DradeZa.PDFGraphics3DWin.RSharpDX;
 using SharpDX.DXGI;
 using SharpDX.Direct3D11;
 using SharpDX.Direct3D;
@@ -36,15 +37,20 @@ namespace Mirilix.Windows.PDF.PDFGraphics3DWin.RSharpDX
         /// <param name="pScene">The Scene3D to be rendererd by this renderer.</param>
         /// <param name="pParentControl">The control into which to render.</param>
         public SharpDXSwapChainRenderer(Scene3D pScene, IBB3DControl pParentControl)
-            : base(pScene, pParentControl)
+            : base(pScene, pParentControl.Font)
         {
-
+            m_oParentControl = pParentControl;
         }
+
+        /// <summary>
+        /// The control whose window the swap chain presents to.
+        /// </summary>
+        private IBB3DControl m_oParentControl;
 
         /// <summary>
         /// Disposes the SwapChain and all other DirectX objects.
         /// </summary>
-        public override void Dispose()
+        protected override void Dispose(bool disposing)
         {
             // Runs under the render lock so no frame can Present or copy the back buffer while the
             // swap chain and device are torn down.
@@ -71,7 +77,7 @@ namespace Mirilix.Windows.PDF.PDFGraphics3DWin.RSharpDX
                 m_oDevice = null;
             }
             // Base cleanup runs after the device is gone, outside the lock.
-            base.Dispose();
+            base.Dispose(disposing);
         }
 
         /// <summary>
@@ -175,10 +181,10 @@ namespace Mirilix.Windows.PDF.PDFGraphics3DWin.RSharpDX
         {
             // All back buffer views must be released before ResizeBuffers, which fails while
             // references to the swap chain buffers remain.
-            Utilities.Dispose(ref m_oBackBuffer);
-            Utilities.Dispose(ref m_oRenderView);
-            Utilities.Dispose(ref m_oDepthBuffer);
-            Utilities.Dispose(ref m_oDepthView);
+            SharpDX.Utilities.Dispose(ref m_oBackBuffer);
+            SharpDX.Utilities.Dispose(ref m_oRenderView);
+            SharpDX.Utilities.Dispose(ref m_oDepthBuffer);
+            SharpDX.Utilities.Dispose(ref m_oDepthView);
         }
 
         /// <summary>
@@ -228,7 +234,7 @@ namespace Mirilix.Windows.PDF.PDFGraphics3DWin.RSharpDX
         /// Returns a texture that has been copied from the ActiveBackBuffer
         /// </summary>
         /// <returns></returns>
-        internal override Texture2D GetBackBufferGPUTexture()
+        public override Texture2D GetBackBufferGPUTexture()
         {
             Texture2D oTempTexture;
 
