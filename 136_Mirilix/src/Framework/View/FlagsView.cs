@@ -1101,16 +1101,16 @@ namespace Mirilix.Framework.View
                     Font flagFont = this.Font;
                     switch (f.FontStyle)
                     {
-                        case OutlineItem.OutlineItemFlagEnu.Bold:
+                        case Mirilix.Types.Core.Enums.OutlineItemFlagEnu.Bold:
                             flagFont = DockTabBookmarks.styleBold;
                             break;
-                        case OutlineItem.OutlineItemFlagEnu.BoldItalic:
+                        case Mirilix.Types.Core.Enums.OutlineItemFlagEnu.ItalicBold:
                             flagFont = DockTabBookmarks.styleBoldItalic;
                             break;
-                        case OutlineItem.OutlineItemFlagEnu.Italic:
+                        case Mirilix.Types.Core.Enums.OutlineItemFlagEnu.Italic:
                             flagFont = DockTabBookmarks.styleItalic;
                             break;
-                        case OutlineItem.OutlineItemFlagEnu.Normal:
+                        case Mirilix.Types.Core.Enums.OutlineItemFlagEnu.Regular:
                             flagFont = DockTabBookmarks.styleNormal;
                             break;
                     }

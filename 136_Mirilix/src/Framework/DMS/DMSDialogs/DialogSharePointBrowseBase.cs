@@ -19,6 +19,7 @@ using Mirilix.Utilities.Windows;
 using Mirilix.Utilities.GUI.Support;
 using System.Xml;
 using System.IO;
+using IconIndex = Mirilix.Core.Utilities.IconIndex;
 
 namespace Mirilix.Framework.DMS.DMSDialogs
 {
@@ -500,7 +501,7 @@ namespace Mirilix.Framework.DMS.DMSDialogs
 
                 CustomLoadActions();
 
-                listViewSharePointBrowse.SmallImageList = WinFactoryBase.ICONINATOR.IconImageListSmall;
+                listViewSharePointBrowse.SmallImageList = DradeZa.Dependencies.WinPDFFactoryBase.ICONINATOR.IconImageListSmall;
                 // Add order sets the state indices: 0 is the lock image (checked out to someone
                 // else) and 1 is the checkmark (checked out to me). Changing this order breaks
                 // RefreshCurrentFolder and the checkout-state properties.
@@ -1075,7 +1076,7 @@ namespace Mirilix.Framework.DMS.DMSDialogs
                     if ((string)dtableRow["IsSubFolder"] == "Yes")
                     {
                         newItem.IsFolder = true;
-                        iconIndex = WinFactoryBase.ICONINATOR.GetIconIndex(true, null);
+                        iconIndex = DradeZa.Dependencies.WinPDFFactoryBase.ICONINATOR.GetIconIndex(true, null);
                         newItem.ImageIndex = iconIndex.SmallIcon;
                     }
                     else
@@ -1186,7 +1187,7 @@ namespace Mirilix.Framework.DMS.DMSDialogs
                             }
                         }
 
-                        iconIndex = WinFactoryBase.ICONINATOR.GetIconIndex(false, ("." + sFileType));
+                        iconIndex = DradeZa.Dependencies.WinPDFFactoryBase.ICONINATOR.GetIconIndex(false, ("." + sFileType));
                         newItem.ImageIndex = iconIndex.SmallIcon;
                     }
 

@@ -242,7 +242,7 @@ public class ThumbnailItem2
             // The highlight extends 3 pixels past the image on each side; the focus cursor below
             // is drawn one pixel further out so it stays visible around the highlight.
             var rect = new Mirilix.Core.Graphics.BBRectangle(br.Left - 3, br.Top - 3, br.Width + 5, br.Height + 5);
-            g2.SmoothingMode = PDFSmoothingMode.HighQuality;
+            g2.SmoothingMode = PDFSmoothingMode.AntiAlias;
             g2.FillRectangle(g2.CreateBrush(PDFColors.Selection), rect);
             g2.SmoothingMode = oldSmooth;
         }
@@ -254,7 +254,7 @@ public class ThumbnailItem2
                 1.0f, 1.0f
             };
             var rect = new Mirilix.Core.Graphics.BBRectangle(br.Left - 4, br.Top - 4, br.Width + 9, br.Height + 9);
-            g2.SmoothingMode = PDFSmoothingMode.HighQuality;
+            g2.SmoothingMode = PDFSmoothingMode.AntiAlias;
             g2.DrawRectangle(pen, rect);
             g2.SmoothingMode = oldSmooth;
             pen.Dispose();
@@ -275,7 +275,7 @@ public class ThumbnailItem2
         {
             // Without a cached thumbnail a filled placeholder, inset by one pixel, is drawn and
             // drawComplete stays true.
-            g2.SmoothingMode = PDFSmoothingMode.HighQuality;
+            g2.SmoothingMode = PDFSmoothingMode.AntiAlias;
             var iRect2 = br;
             iRect2.Inflate(-1, -1);
             g2.FillRectangle(g2.CreateBrush(PDFColors.Highlight), iRect2);
@@ -324,7 +324,7 @@ public class ThumbnailItem2
         {
             if (!mSelected)
             {
-                g2.SmoothingMode = PDFSmoothingMode.HighQuality;
+                g2.SmoothingMode = PDFSmoothingMode.AntiAlias;
                 DrawBorder(g2, g2.CreatePen(PDFColors.ControlBorder), br);
                 g2.SmoothingMode = oldSmooth;
             }
@@ -357,7 +357,7 @@ public class ThumbnailItem2
             if (iViewRect.Location != iRect.Location || Math.Abs(iViewRect.Width - iRect.Width) > 1 || Math.Abs(iViewRect.Height - iRect.Height) > 1)
             {
                 var oldSmooth = pGraphics.SmoothingMode;
-                pGraphics.SmoothingMode = PDFSmoothingMode.HighQuality;
+                pGraphics.SmoothingMode = PDFSmoothingMode.AntiAlias;
                 var gPath = pGraphics.CreateGraphicsPath();
                 gPath.AddRectangle(iRect);
                 // Adding both rectangles to one path shades only the ring between them under the

@@ -627,8 +627,8 @@ namespace Mirilix.Framework.Tabs.Thumbnail
 					}
 				}
 				
-				g2.SmoothingMode = PDFSmoothingMode.HighQuality;
-				g2.PixelOffsetMode = PDFPixelOffsetMode.HighQuality;
+				g2.SmoothingMode = PDFSmoothingMode.AntiAlias;
+				g2.PixelOffsetMode = PDFPixelOffsetMode.Half;
 				g2.InterpolationMode = PDFInterpolationMode.High;
 
 				if (!pageItem.Draw(g2, pageItem.PageIndex == mCursorPage))

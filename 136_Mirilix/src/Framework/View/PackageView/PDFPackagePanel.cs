@@ -1885,7 +1885,7 @@ namespace Mirilix.Framework.View.PackageView
 									// Non-PDF attachments get the system icon for their extension
 									// instead of a rendered page. Failures are swallowed so that
 									// one bad icon does not abort the pass.
-									Bitmap aIconImage = WinFactoryBase.ICONINATOR.GetIcon(aExtension, true) as Bitmap;
+									Bitmap aIconImage = DradeZa.Dependencies.WinPDFFactoryBase.ICONINATOR.GetIcon(aExtension, true) as Bitmap;
 									aFileAttachment.Preview = new PDFBitmapGDI(aIconImage);
 								}
 								catch { }
