@@ -318,8 +318,8 @@ namespace Mirilix.Framework.User
                 if (activeDocumentContext9 != null)
                 {
                     // Sets layout and fit together. RefreshDisplay checks this command only when
-                    // both match: Page fit with SINGLE_PAGE.
-                    activeDocumentContext9.DocumentView.SetViewModeParams(PageLayoutEnum.SINGLE_PAGE, Mirilix.Framework.View.ZoomFitEnu.Page);
+                    // both match: Page fit with SinglePage.
+                    activeDocumentContext9.DocumentView.SetViewModeParams(PageLayoutEnum.SinglePage, Mirilix.Framework.View.ZoomFitEnu.Page);
                 }
             });
             pFeatureManager.Register(ViewScrollingPages, Mirilix.Properties.Resources.StrFeatureScrollingPages, Mirilix.Properties.Resources.view_scrollingpages, delegate
@@ -327,8 +327,8 @@ namespace Mirilix.Framework.User
                 Mirilix.Framework.View.DocumentContext activeDocumentContext = Redline.Core.ActiveDocumentContext;
                 if (activeDocumentContext != null)
                 {
-                    // Checked in RefreshDisplay only for Width fit together with TWO_COLUMN.
-                    activeDocumentContext.DocumentView.SetViewModeParams(PageLayoutEnum.TWO_COLUMN, Mirilix.Framework.View.ZoomFitEnu.Width);
+                    // Checked in RefreshDisplay only for Width fit together with OneColumn.
+                    activeDocumentContext.DocumentView.SetViewModeParams(PageLayoutEnum.OneColumn, Mirilix.Framework.View.ZoomFitEnu.Width);
                 }
             });
             pFeatureManager.Register(ViewActualSize, Mirilix.Properties.Resources.StrFeatureActualSize, Mirilix.Properties.Resources.view_actual, delegate
@@ -344,7 +344,7 @@ namespace Mirilix.Framework.User
                 Mirilix.Framework.View.DocumentContext activeDocumentContext = Redline.Core.ActiveDocumentContext;
                 if (activeDocumentContext != null)
                 {
-                    activeDocumentContext.DocumentView.PageLayout = PageLayoutEnum.TWO_COLUMN;
+                    activeDocumentContext.DocumentView.PageLayout = PageLayoutEnum.OneColumn;
                 }
             }, Keys.Space | Keys.ShiftKey | Keys.Control | Keys.MButton | Keys.LButton, Keys.Control | Keys.NumPad5);
             pFeatureManager.Register(ViewFitPage, Mirilix.Properties.Resources.StrFeatureFitPage, Mirilix.Properties.Resources.view_fit_to_page, delegate
@@ -376,11 +376,11 @@ namespace Mirilix.Framework.User
                     // choice ViewShowCoverPageInSideBySide makes.
                     if (APreferences.Keg.DocumentShowCoverPageSideBySide)
                     {
-                        activeDocumentContext.DocumentView.PageLayout = PageLayoutEnum.TWO_COLUMN_RIGHT;
+                        activeDocumentContext.DocumentView.PageLayout = PageLayoutEnum.TwoColumnRight;
                     }
                     else
                     {
-                        activeDocumentContext.DocumentView.PageLayout = PageLayoutEnum.TWO_COLUMN_LEFT;
+                        activeDocumentContext.DocumentView.PageLayout = PageLayoutEnum.TwoColumnLeft;
                     }
                 }
             }, Keys.Space | Keys.ShiftKey | Keys.Control | Keys.MButton | Keys.LButton | Keys.RButton, Keys.Control | Keys.NumPad7);
@@ -395,27 +395,27 @@ namespace Mirilix.Framework.User
                     // The layout changes only when a side-by-side layout is already showing.
                     // Single and continuous layouts keep their mode, and only the stored
                     // preference changes.
-                    if (pageLayout == PageLayoutEnum.TWO_PAGE_LEFT || pageLayout == PageLayoutEnum.TWO_PAGE_RIGHT)
+                    if (pageLayout == PageLayoutEnum.TwoPageLeft || pageLayout == PageLayoutEnum.TwoPageRight)
                     {
                         // With the cover page shown, the RIGHT variant of the current family is
                         // used; otherwise the LEFT one. Paged stays paged and continuous stays
                         // continuous.
                         if (APreferences.Keg.DocumentShowCoverPageSideBySide)
                         {
-                            activeDocumentContext.DocumentView.PageLayout = PageLayoutEnum.TWO_PAGE_RIGHT;
+                            activeDocumentContext.DocumentView.PageLayout = PageLayoutEnum.TwoPageRight;
                             return;
                         }
-                        activeDocumentContext.DocumentView.PageLayout = PageLayoutEnum.TWO_PAGE_LEFT;
+                        activeDocumentContext.DocumentView.PageLayout = PageLayoutEnum.TwoPageLeft;
                         return;
                     }
-                    else if (pageLayout == PageLayoutEnum.TWO_COLUMN_LEFT || pageLayout == PageLayoutEnum.TWO_COLUMN_RIGHT)
+                    else if (pageLayout == PageLayoutEnum.TwoColumnLeft || pageLayout == PageLayoutEnum.TwoColumnRight)
                     {
                         if (APreferences.Keg.DocumentShowCoverPageSideBySide)
                         {
-                            activeDocumentContext.DocumentView.PageLayout = PageLayoutEnum.TWO_COLUMN_RIGHT;
+                            activeDocumentContext.DocumentView.PageLayout = PageLayoutEnum.TwoColumnRight;
                             return;
                         }
-                        activeDocumentContext.DocumentView.PageLayout = PageLayoutEnum.TWO_COLUMN_LEFT;
+                        activeDocumentContext.DocumentView.PageLayout = PageLayoutEnum.TwoColumnLeft;
                     }
                 }
             });
@@ -475,10 +475,10 @@ namespace Mirilix.Framework.User
                 {
                     if (APreferences.Keg.DocumentShowCoverPageSideBySide)
                     {
-                        activeDocumentContext.DocumentView.PageLayout = PageLayoutEnum.TWO_PAGE_RIGHT;
+                        activeDocumentContext.DocumentView.PageLayout = PageLayoutEnum.TwoPageRight;
                         return;
                     }
-                    activeDocumentContext.DocumentView.PageLayout = PageLayoutEnum.TWO_PAGE_LEFT;
+                    activeDocumentContext.DocumentView.PageLayout = PageLayoutEnum.TwoPageLeft;
                 }
             }, Keys.Control | Keys.Space | Keys.ShiftKey | Keys.MButton | Keys.RButton, Keys.Control | Keys.NumPad6);
             pFeatureManager.Register(ViewSingle, Mirilix.Properties.Resources.StrFeatureSinglePageMode, Mirilix.Properties.Resources.view_single, delegate
@@ -486,7 +486,7 @@ namespace Mirilix.Framework.User
                 Mirilix.Framework.View.DocumentContext activeDocumentContext = Redline.Core.ActiveDocumentContext;
                 if (activeDocumentContext != null)
                 {
-                    activeDocumentContext.DocumentView.PageLayout = PageLayoutEnum.SINGLE_PAGE;
+                    activeDocumentContext.DocumentView.PageLayout = PageLayoutEnum.SinglePage;
                 }
             }, Keys.Control | Keys.Space | Keys.ShiftKey | Keys.MButton, Keys.Control | Keys.NumPad4);
             pFeatureManager.Register(ViewLineWeights, Mirilix.Properties.Resources.StrFeatureDisableLineWeights, Mirilix.Properties.Resources.disable_line_weights, delegate
@@ -574,13 +574,13 @@ namespace Mirilix.Framework.User
             features[ToggleSnapToContent].Checked = APreferences.Keg.SnapToContent;
             features[ToggleSnapToMarkup].Checked = APreferences.Keg.SnapToMarkup;
             Mirilix.Framework.View.ZoomFitEnu zoomFitEnu = (Mirilix.Framework.View.ZoomFitEnu)((activeDocumentContext != null) ? ((int)activeDocumentContext.ScaleType) : 4);
-            PageLayoutEnum pageLayoutEnum = ((activeDocumentContext != null) ? activeDocumentContext.DocumentView.PageLayout : PageLayoutEnum.UNKNOWN);
+            PageLayoutEnum pageLayoutEnum = ((activeDocumentContext != null) ? activeDocumentContext.DocumentView.PageLayout : PageLayoutEnum.None);
             features[ViewOneFullPage].Enabled = flag;
-            // One full page is checked only when the fit is Page and the layout is SINGLE_PAGE, so
+            // One full page is checked only when the fit is Page and the layout is SinglePage, so
             // Fit Page can be checked on its own.
-            features[ViewOneFullPage].Checked = zoomFitEnu == Mirilix.Framework.View.ZoomFitEnu.Page && pageLayoutEnum == PageLayoutEnum.SINGLE_PAGE;
+            features[ViewOneFullPage].Checked = zoomFitEnu == Mirilix.Framework.View.ZoomFitEnu.Page && pageLayoutEnum == PageLayoutEnum.SinglePage;
             features[ViewScrollingPages].Enabled = flag;
-            features[ViewScrollingPages].Checked = zoomFitEnu == Mirilix.Framework.View.ZoomFitEnu.Width && pageLayoutEnum == PageLayoutEnum.TWO_COLUMN;
+            features[ViewScrollingPages].Checked = zoomFitEnu == Mirilix.Framework.View.ZoomFitEnu.Width && pageLayoutEnum == PageLayoutEnum.OneColumn;
             features[ViewActualSize].Enabled = flag;
             features[ViewActualSize].Checked = zoomFitEnu == Mirilix.Framework.View.ZoomFitEnu.Actual;
             features[ViewFitPage].Enabled = flag;
@@ -591,13 +591,13 @@ namespace Mirilix.Framework.User
             features[ViewSingle].Enabled = flag;
             features[ViewLineWeights].Checked = !APreferences.Keg.LineWeightsOn;
             features[ViewLineWeights].Enabled = flag;
-            features[ViewSingle].Checked = pageLayoutEnum == PageLayoutEnum.SINGLE_PAGE;
+            features[ViewSingle].Checked = pageLayoutEnum == PageLayoutEnum.SinglePage;
             features[ViewContinuous].Enabled = flag;
-            features[ViewContinuous].Checked = pageLayoutEnum == PageLayoutEnum.TWO_COLUMN;
+            features[ViewContinuous].Checked = pageLayoutEnum == PageLayoutEnum.OneColumn;
             features[ViewSideBySide].Enabled = flag;
-            features[ViewSideBySide].Checked = pageLayoutEnum == PageLayoutEnum.TWO_PAGE_RIGHT || pageLayoutEnum == PageLayoutEnum.TWO_PAGE_LEFT;
+            features[ViewSideBySide].Checked = pageLayoutEnum == PageLayoutEnum.TwoPageRight || pageLayoutEnum == PageLayoutEnum.TwoPageLeft;
             features[ViewSideBySideContinuous].Enabled = flag;
-            features[ViewSideBySideContinuous].Checked = pageLayoutEnum == PageLayoutEnum.TWO_COLUMN_RIGHT || pageLayoutEnum == PageLayoutEnum.TWO_COLUMN_LEFT;
+            features[ViewSideBySideContinuous].Checked = pageLayoutEnum == PageLayoutEnum.TwoColumnRight || pageLayoutEnum == PageLayoutEnum.TwoColumnLeft;
             features[ViewShowCoverPageInSideBySide].Enabled = flag;
             features[ViewShowCoverPageInSideBySide].Checked = APreferences.Keg.DocumentShowCoverPageSideBySide;
             int num = activeDocumentContext != null ? activeDocumentContext.ActivePageIndex : 0;

@@ -482,7 +482,7 @@ namespace Mirilix.Framework.View
 			// Keep the left/right margins consistent when at fit width
 			if (mDocumentContext.ScaleType == ZoomFitEnu.Width && APreferences.Keg.LockPanningInFitWidth)
 			{
-				if (mDocumentContext.PageLayout == PageLayoutEnum.Continuous || mDocumentContext.PageLayout == PageLayoutEnum.ContinuousCoverFacingPage || mDocumentContext.PageLayout == PageLayoutEnum.ContinuousReverseFacingPage)
+				if (mDocumentContext.PageLayout == PageLayoutEnum.OneColumn || mDocumentContext.PageLayout == PageLayoutEnum.TwoColumnRight || mDocumentContext.PageLayout == PageLayoutEnum.TwoColumnLeft)
 				{
 					float scale = mDocumentContext.Scale * Redline.BaseScaleY;
 					Page activePage = mDocumentContext.ActivePage;
@@ -535,13 +535,13 @@ namespace Mirilix.Framework.View
 				bool evenPage = true;
 				switch (mDocumentContext.PageLayout)
 				{
-					case PageLayoutEnum.CoverFacingPage:
-					case PageLayoutEnum.ContinuousCoverFacingPage:
+					case PageLayoutEnum.TwoPageRight:
+					case PageLayoutEnum.TwoColumnRight:
 						evenPage = (mDocumentContext.ActivePageIndex % 2) == 0 ? true : false;
 						break;
 
-					case PageLayoutEnum.ReverseFacingPage:
-					case PageLayoutEnum.ContinuousReverseFacingPage:
+					case PageLayoutEnum.TwoPageLeft:
+					case PageLayoutEnum.TwoColumnLeft:
 						evenPage = (mDocumentContext.ActivePageIndex % 2) == 1 ? true : false;
 						break;
 				}
@@ -1269,17 +1269,17 @@ namespace Mirilix.Framework.View
 
 			switch (pDocumentContext.PageLayout)
 			{
-				case PageLayoutEnum.Single:
-				case PageLayoutEnum.Continuous:
-				case PageLayoutEnum.Two:
+				case PageLayoutEnum.SinglePage:
+				case PageLayoutEnum.OneColumn:
+				case PageLayoutEnum.None:
 					documentWidth = pDocumentContext.Width * Redline.BaseScaleX;
 					documentHeight = pDocumentContext.Height * Redline.BaseScaleY;
 					break;
 
-				case PageLayoutEnum.CoverFacingPage:
-				case PageLayoutEnum.ContinuousCoverFacingPage:
-				case PageLayoutEnum.ReverseFacingPage:
-				case PageLayoutEnum.ContinuousReverseFacingPage:
+				case PageLayoutEnum.TwoPageRight:
+				case PageLayoutEnum.TwoColumnRight:
+				case PageLayoutEnum.TwoPageLeft:
+				case PageLayoutEnum.TwoColumnLeft:
 				{
 					// The starting values are tiny rather than 0, so an empty page list still
 					// yields non-zero sizes.
@@ -1359,10 +1359,10 @@ namespace Mirilix.Framework.View
 			//because we need to know the scale
 			int pad = 0;
 			
-			if (pDocumentContext.PageLayout == PageLayoutEnum.CoverFacingPage || pDocumentContext.PageLayout == PageLayoutEnum.ReverseFacingPage || 
-				pDocumentContext.PageLayout == PageLayoutEnum.ContinuousCoverFacingPage || pDocumentContext.PageLayout == PageLayoutEnum.ContinuousReverseFacingPage)
+			if (pDocumentContext.PageLayout == PageLayoutEnum.TwoPageRight || pDocumentContext.PageLayout == PageLayoutEnum.TwoPageLeft || 
+				pDocumentContext.PageLayout == PageLayoutEnum.TwoColumnRight || pDocumentContext.PageLayout == PageLayoutEnum.TwoColumnLeft)
 			{
-				if (pDocumentContext.PageLayout == PageLayoutEnum.CoverFacingPage || pDocumentContext.PageLayout == PageLayoutEnum.ContinuousCoverFacingPage)
+				if (pDocumentContext.PageLayout == PageLayoutEnum.TwoPageRight || pDocumentContext.PageLayout == PageLayoutEnum.TwoColumnRight)
 				{
 					pad = 1;
 				}	
@@ -1755,7 +1755,7 @@ namespace Mirilix.Framework.View
 
 		private void OnPageChange(DocumentContext pDocumentContext)
 		{
-			if (pDocumentContext != null && pDocumentContext.PageLayout == PageLayoutEnum.Single)
+			if (pDocumentContext != null && pDocumentContext.PageLayout == PageLayoutEnum.SinglePage)
 			{
 				// While refresh is suspended, a resize is recorded and performed by EndRefresh
 				// instead of being run now.
@@ -1927,9 +1927,9 @@ namespace Mirilix.Framework.View
 					// Continuous layouts use the continuous display preference and others the
 					// single display preference: 1 fits width, 2 is actual size, and anything else
 					// fits the page.
-					case PageLayoutEnum.Continuous:
-					case PageLayoutEnum.ContinuousCoverFacingPage:
-					case PageLayoutEnum.ContinuousReverseFacingPage:
+					case PageLayoutEnum.OneColumn:
+					case PageLayoutEnum.TwoColumnRight:
+					case PageLayoutEnum.TwoColumnLeft:
 						switch ((int)APreferences.Keg.DocumentContinuousDisplay)
 						{
 							case 1:

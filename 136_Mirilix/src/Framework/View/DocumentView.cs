@@ -109,7 +109,7 @@ namespace Mirilix.Framework.View
             this.flagsView.Visible = false;
             this.flagsView.Init(this);
 
-            this.lastPageLayout = PageLayoutEnum.Single;
+            this.lastPageLayout = PageLayoutEnum.SinglePage;
             this.cornerButtonHandler = null;
             this.vScrollBarOnLeft = false;
 
@@ -290,7 +290,7 @@ namespace Mirilix.Framework.View
         /// gets or sets the page layout
         /// </summary>
         /// <remarks>
-        /// setting this to anything except PageLayoutEnum.Single during edit text will cause a revert to Single.
+        /// setting this to anything except PageLayoutEnum.SinglePage during edit text will cause a revert to Single.
         /// </remarks>
         [Browsable(false)]
         public PageLayoutEnum PageLayout
@@ -303,9 +303,8 @@ namespace Mirilix.Framework.View
                 PageLayoutEnum p = (cxt == null) ? this.lastPageLayout : cxt.PageLayout;
                 switch (p)
                 {
-                    case PageLayoutEnum.Spread:
-                    case PageLayoutEnum.SingleSpread:
-                    case PageLayoutEnum.SpreadCover:
+                    case PageLayoutEnum.TwoPageLeft:
+                    case PageLayoutEnum.TwoPageRight:
                         this.scrollTimer.Interval = 10;
                         break;
                     default:
@@ -328,7 +327,7 @@ namespace Mirilix.Framework.View
                 // Single.
                 if (Redline.Core.InputManager.CurrentInteraction.Key == "EditText")
                 {
-                    value = PageLayoutEnum.Single;
+                    value = PageLayoutEnum.SinglePage;
                 }
                 // Nothing happens when the layout is unchanged, so setting the same value does not
                 // refit or redraw.
@@ -338,9 +337,8 @@ namespace Mirilix.Framework.View
                     this.lastPageLayout = value;
                     switch (cxt.PageLayout)
                     {
-                        case PageLayoutEnum.Spread:
-                        case PageLayoutEnum.SingleSpread:
-                        case PageLayoutEnum.SpreadCover:
+                        case PageLayoutEnum.TwoPageLeft:
+                        case PageLayoutEnum.TwoPageRight:
                             this.scrollTimer.Interval = 10;
                             break;
                         default:
@@ -401,9 +399,8 @@ namespace Mirilix.Framework.View
                     this.lastPageLayout = iLayout;
                     switch (cxt.PageLayout)
                     {
-                        case PageLayoutEnum.Spread:
-                        case PageLayoutEnum.SingleSpread:
-                        case PageLayoutEnum.SpreadCover:
+                        case PageLayoutEnum.TwoPageLeft:
+                        case PageLayoutEnum.TwoPageRight:
                             this.scrollTimer.Interval = 10;
                             break;
                         default:
@@ -666,9 +663,9 @@ namespace Mirilix.Framework.View
                 {
                     switch (pageLayout)
                     {
-                        case PageLayoutEnum.Single:
-                        case PageLayoutEnum.Continuous:
-                        case PageLayoutEnum.ContinuousSpread:
+                        case PageLayoutEnum.SinglePage:
+                        case PageLayoutEnum.OneColumn:
+                        case PageLayoutEnum.TwoColumnLeft:
                             if (e.Type == ScrollEventType.EndScroll)
                             {
                                 if (this.thumbTracking)
@@ -736,9 +733,9 @@ namespace Mirilix.Framework.View
 
                 switch (pageLayout)
                 {
-                    case PageLayoutEnum.Single:
-                    case PageLayoutEnum.Continuous:
-                    case PageLayoutEnum.ContinuousSpread:
+                    case PageLayoutEnum.SinglePage:
+                    case PageLayoutEnum.OneColumn:
+                    case PageLayoutEnum.TwoColumnLeft:
                         switch (e.Type)
                         {
                             // In single or continuous layouts, dragging only does a quick redraw
@@ -935,9 +932,9 @@ namespace Mirilix.Framework.View
                 this.documentCanvas.BeginRefresh();
                 switch (pageLayout)
                 {
-                    case PageLayoutEnum.Single:
-                    case PageLayoutEnum.Continuous:
-                    case PageLayoutEnum.ContinuousSpread:
+                    case PageLayoutEnum.SinglePage:
+                    case PageLayoutEnum.OneColumn:
+                    case PageLayoutEnum.TwoColumnLeft:
                         // The visibility flags are read before any page change, so they describe
                         // the page the scroll started on.
                         bool b = cxt.ActivePageBottomVisible;
@@ -1130,9 +1127,9 @@ namespace Mirilix.Framework.View
                 }
                 switch (cxt.PageLayout)
                 {
-                    case PageLayoutEnum.Single:
-                    case PageLayoutEnum.Continuous:
-                    case PageLayoutEnum.ContinuousSpread:
+                    case PageLayoutEnum.SinglePage:
+                    case PageLayoutEnum.OneColumn:
+                    case PageLayoutEnum.TwoColumnLeft:
                         // In single or continuous layouts, while the active page top is visible,
                         // the target can go up to Maximum instead of Maximum minus LargeChange.
                         if (cxt.ActivePageTopVisible)
@@ -1202,8 +1199,8 @@ namespace Mirilix.Framework.View
                                 // flip is done at the bottom.
                                 switch (cxt.PageLayout)
                                 {
-                                    case PageLayoutEnum.Continuous:
-                                    case PageLayoutEnum.ContinuousSpread:
+                                    case PageLayoutEnum.OneColumn:
+                                    case PageLayoutEnum.TwoColumnLeft:
                                         break;
                                     default:
                                         if (cxt.ActivePageIndex < cxt.PageCount - 1)

@@ -134,7 +134,7 @@ namespace Mirilix.Framework.Dialogs.DocumentPropertyControls
 					this.comboBoxWindowShow.SelectedIndex = value.DocCatalog.DisplayDocTitle ? 1 : 0;
 					switch (value.DocCatalog.PageLayout)
 					{
-						case PageLayoutEnum.Single:
+						case PageLayoutEnum.SinglePage:
 							this.comboBoxPageLayout.SelectedIndex = 0;
 							break;
 						case PageLayoutEnum.OneColumn:
@@ -144,14 +144,9 @@ namespace Mirilix.Framework.Dialogs.DocumentPropertyControls
 							this.comboBoxPageLayout.SelectedIndex = 2;
 							break;
 						case PageLayoutEnum.TwoPageLeft:
-						// Both legacy values map to the same entries as their current
-						// counterparts; saving writes only TwoPageLeft or TwoPageRight, so
-						// reopening and applying replaces the legacy value.
-						case PageLayoutEnum.TwoColumnDeprecated2:
 							this.comboBoxPageLayout.SelectedIndex = 3;
 							break;
 						case PageLayoutEnum.TwoPageRight:
-						case PageLayoutEnum.TwoColumnDeprecated1:
 							this.comboBoxPageLayout.SelectedIndex = 4;
 							break;
 					}
@@ -329,7 +324,7 @@ namespace Mirilix.Framework.Dialogs.DocumentPropertyControls
 			switch (this.comboBoxPageLayout.SelectedIndex)
 			{
 				case 0:
-					this.m_document.DocCatalog.PageLayout = PageLayoutEnum.Single;
+					this.m_document.DocCatalog.PageLayout = PageLayoutEnum.SinglePage;
 					break;
 				case 1:
 					this.m_document.DocCatalog.PageLayout = PageLayoutEnum.OneColumn;

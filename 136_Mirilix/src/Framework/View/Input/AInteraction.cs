@@ -894,9 +894,9 @@ namespace Mirilix.Framework.View.Input
                 {
                     switch (lDC.PageLayout)
                     {
-                        case PageLayoutEnum.ContinuousFacing:
-                        case PageLayoutEnum.Continuous:
-                        case PageLayoutEnum.FacingContinuous:
+                        case PageLayoutEnum.TwoColumnLeft:
+                        case PageLayoutEnum.OneColumn:
+                        case PageLayoutEnum.TwoColumnRight:
                             switch ((int)APreferences.Keg.DocumentContinuousDisplay)
                             {
                                 case 0:

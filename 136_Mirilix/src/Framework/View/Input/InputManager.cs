@@ -1032,9 +1032,9 @@ public class InputManager
             var layout = Redline.Core.ActiveDocumentView.PageLayout;
             switch (layout)
             {
-                case PageLayoutEnum.Single:
-                case PageLayoutEnum.Facing:
-                case PageLayoutEnum.TwoColumnFacing:
+                case PageLayoutEnum.SinglePage:
+                case PageLayoutEnum.TwoPageLeft:
+                case PageLayoutEnum.TwoPageRight:
                     switch (APreferences.Keg.MouseWheelZoomSingle)
                     {
                         case 0:
@@ -1047,9 +1047,9 @@ public class InputManager
                     }
                     break;
 
-                case PageLayoutEnum.Continuous:
-                case PageLayoutEnum.ContinuousFacing:
-                case PageLayoutEnum.ContinuousTwoColumnFacing:
+                case PageLayoutEnum.OneColumn:
+                case PageLayoutEnum.TwoColumnLeft:
+                case PageLayoutEnum.TwoColumnRight:
                     switch (APreferences.Keg.MouseWheelZoomContinuous)
                     {
                         case 0:
