@@ -506,7 +506,7 @@ namespace Mirilix.Framework
                                                 // pDocument is replaced by the newly opened extract,
                                                 // so the DMS handling and the rest of this method
                                                 // work on that document, not the caller's.
-                                                pDocument = Documents.Open(lFileName, ref lDocStatus);
+                                                pDocument = Documents.Open(lFileName, out lDocStatus);
                                                 lIsSaved = lDocStatus == Documents.DocumentOpenResultEnu.Success;
                                                 // FilterIndex 2 is the PDF/A entry, so the extracted
                                                 // file is archived in place only when the user

@@ -580,7 +580,7 @@ namespace Mirilix.Framework
                             bool IsRelative = relativePaths;
                             bool resolved = true;
                             string ResolvePath = Factory.Worker.GetPathResolver().ResolveActionDestinationPath(
-                                page, destinationFileName, relativePaths, spi.FileName, ref IsRelative, ref resolved);
+                                page, destinationFileName, relativePaths, spi.FileName, out IsRelative, out resolved);
                             #endregion
 
                             // When the resolver can express the target path, the link becomes a
@@ -634,7 +634,7 @@ namespace Mirilix.Framework
                         bool IsRelative = relativePaths;
                         bool resolved = true;
                         string ResolvePath = Factory.Worker.GetPathResolver().ResolveActionDestinationPath(page,
-                            fileName, relativePaths, doc.FileName, ref IsRelative, ref resolved);
+                            fileName, relativePaths, doc.FileName, out IsRelative, out resolved);
                         #endregion
                         #endregion
 

@@ -80,14 +80,14 @@ namespace Mirilix.Framework {
                 List<string> fileNameList = new List<string>();
                 fileNameList.Add(tempPath);
 
-                if (Core.ExtractPages(pDocument, pSelectedPages, null, fileNameList))
+                if (Core.ExtractPages(pDocument, pSelectedPages, null, fileNameList, false, -1, null, false, false, true))
                 {
                     saveTempSuccess = true;
                 }
             }
             else
             {
-                saveTempSuccess = pDocument.SaveAsTempFile(tempPath, Document.SaveTypeEnum.Full);
+                saveTempSuccess = pDocument.SaveAsTempFile(tempPath, Document.SaveTypeEnum.Publish);
             }
 
 
@@ -287,9 +287,9 @@ namespace Mirilix.Framework {
                             case DialogResult.OK:
                                 // The second argument true makes this the compressed publish. The
                                 // Uncompressed variant differs only in passing false.
-                                if (document.PublishAs(dmsDocument.LocalFileName, true, 1))
+                                if (document.PublishAs(dmsDocument.LocalFileName, Document.SaveTypeEnum.PublishCompressed_1_5, 1))
                                 {
-                                    if (dmsDocument != null && dmsDocument.FinalizeSaveAs())
+                                    if (dmsDocument != null && dmsDocument.FinalizeSaveAs(false, -1))
                                     {
                                         //release old dms doc
                                         if (document.DMSDocument != null && dmsDocument != document.DMSDocument)
@@ -311,9 +311,9 @@ namespace Mirilix.Framework {
                                     // bound to it. Otherwise it publishes straight to the file.
                                     if (Preferences.Keg.DMSTestIfSharePointPath && Core.DMSManager.SaveIfSharePoint(_dlgSave.FileName, document, true, true, out dmsDocument) == true)
                                     {
-                                        if (document.PublishAs(dmsDocument.LocalFileName, true, 1))
+                                        if (document.PublishAs(dmsDocument.LocalFileName, Document.SaveTypeEnum.PublishCompressed_1_5, 1))
                                         {
-                                            if (dmsDocument != null && dmsDocument.FinalizeSaveAs())
+                                            if (dmsDocument != null && dmsDocument.FinalizeSaveAs(false, -1))
                                             {
                                                 //release old dms doc
                                                 if (document.DMSDocument != null && document.DMSDocument != dmsDocument)
@@ -329,7 +329,7 @@ namespace Mirilix.Framework {
                                     }
                                     else
                                     {
-                                        if (document.PublishAs(_dlgSave.FileName, true, 1))
+                                        if (document.PublishAs(_dlgSave.FileName, Document.SaveTypeEnum.PublishCompressed_1_5, 1))
                                         {
                                             //reset any doc level annotations
                                             ResetActiveAnnotation();
@@ -372,9 +372,9 @@ namespace Mirilix.Framework {
                             case DialogResult.OK:
                                 // false selects the uncompressed publish. The rest mirrors
                                 // PublishCompressed.
-                                if (document.PublishAs(dmsDocument.LocalFileName, false, 1))
+                                if (document.PublishAs(dmsDocument.LocalFileName, Document.SaveTypeEnum.Publish, 1))
                                 {
-                                    if (dmsDocument != null && dmsDocument.FinalizeSaveAs())
+                                    if (dmsDocument != null && dmsDocument.FinalizeSaveAs(false, -1))
                                     {
                                         //release old dms doc
                                         if (document.DMSDocument != null && dmsDocument != document.DMSDocument)
@@ -394,9 +394,9 @@ namespace Mirilix.Framework {
                             {
                                 if (Preferences.Keg.DMSTestIfSharePointPath && Core.DMSManager.SaveIfSharePoint(_dlgSave.FileName, document, true, true, out dmsDocument) == true)
                                 {
-                                    if (document.PublishAs(dmsDocument.LocalFileName, false, 1))
+                                    if (document.PublishAs(dmsDocument.LocalFileName, Document.SaveTypeEnum.Publish, 1))
                                     {
-                                        if (dmsDocument != null && dmsDocument.FinalizeSaveAs())
+                                        if (dmsDocument != null && dmsDocument.FinalizeSaveAs(false, -1))
                                         {
                                             //release old dms doc
                                             if (document.DMSDocument != null && document.DMSDocument != dmsDocument)
@@ -412,7 +412,7 @@ namespace Mirilix.Framework {
                                 }
                                 else
                                 {
-                                    if (document.PublishAs(_dlgSave.FileName, false, 1))
+                                    if (document.PublishAs(_dlgSave.FileName, Document.SaveTypeEnum.Publish, 1))
                                     {
                                         //reset any doc level annotations
                                         ResetActiveAnnotation();
@@ -485,7 +485,7 @@ namespace Mirilix.Framework {
             {
                 // The dialog is shown only if the archive copy could be prepared. The tabs and
                 // PDF/A status are refreshed either way, and the dialog's Success is returned.
-                if (dialogPDFA.CreateDocument(pDocument, pFilename))
+                if (dialogPDFA.Initialize(pDocument, pFilename))
                 {
                     dialogPDFA.ShowDialog(ParentWindow);
                 }
@@ -888,7 +888,7 @@ namespace Mirilix.Framework {
                                 docContext.SetPage(pDestination.Page.Index, dest, true, scale, true);
                                 if (scale <= 0)
                                 {
-                                    docCanvas.LightRefresh();
+                                    docCanvas.LightRefresh(false);
                                 }
 
                                 RefreshDisplay();
@@ -1026,7 +1026,7 @@ namespace Mirilix.Framework {
                                 docContext.SetPage(pPage.Index, dest, true, scale, true);
                                 if (scale <= 0)
                                 {
-                                    docCanvas.LightRefresh();
+                                    docCanvas.LightRefresh(false);
                                 }
 
                                 RefreshDisplay();

@@ -1214,7 +1214,7 @@ namespace Mirilix.Framework.DMS
                         Documents lDocs = new Documents(false);
                         DocumentOpenResultEnu lOpenDocResult = default(DocumentOpenResultEnu);
 
-                        Document lTempDoc = lDocs.Open(localTempLatePath, ref lOpenDocResult);
+                        Document lTempDoc = lDocs.Open(localTempLatePath, out lOpenDocResult);
 
                         if (lOpenDocResult == DradeZa.Documents.DocumentOpenResultEnu.Success)
                         {

@@ -331,7 +331,7 @@ namespace Mirilix.Framework.Dialogs
                             {
                                 bDMSMatch = dmsDoc == theDocument.DMSDocument;
                                 if (!bDMSMatch)
-                                    bSaved = dmsDoc.FinalizeSaveAs(false);
+                                    bSaved = dmsDoc.FinalizeSaveAs(false, -1);
                             }
 
                             if (bSaved && !bDMSMatch)

@@ -249,7 +249,7 @@ namespace Mirilix.Framework.JavaScript
         {
             BBColor color = default(BBColor);
 
-            if (TryParseColor(cx, vp, ref color))
+            if (TryParseColor(cx, vp, out color))
             {
                 AcroFormField.SetHighlightColor(color);
                 return true;
@@ -872,7 +872,7 @@ namespace Mirilix.Framework.JavaScript
 
             Documents.DocumentOpenResultEnu result = default(Documents.DocumentOpenResultEnu);
 
-            Document doc = Redline.Core.Documents.Open(path, hidden, ref result);
+            Document doc = Redline.Core.Documents.Open(path, hidden, out result);
 
             if (doc != null && result == Documents.DocumentOpenResultEnu.Success)
             {

@@ -521,7 +521,7 @@ namespace Mirilix.Framework.JavaScript
 			}
 
             bool canCreateFile = false;
-            if (!JSObject.GetFileNameFromArgs(cx, m_parentDoc.Document, mapp, "cPath", "", ".fdf", true, ref canCreateFile, ref cPath))
+            if (!JSObject.GetFileNameFromArgs(cx, m_parentDoc.Document, mapp, "cPath", "", ".fdf", true, out canCreateFile, out cPath))
             {
 				return false;
 			}
@@ -627,7 +627,7 @@ namespace Mirilix.Framework.JavaScript
 
 			string cPath = null;
 			bool canCreateFile = false;
-            JSObject.GetFileNameFromArgs(cx, m_parentDoc.Document, mapp, "cPath", "", ".fdf", false, ref canCreateFile, ref cPath);
+            JSObject.GetFileNameFromArgs(cx, m_parentDoc.Document, mapp, "cPath", "", ".fdf", false, out canCreateFile, out cPath);
 			if (!System.IO.File.Exists(cPath))
 			{
 				canCreateFile = true;
@@ -680,7 +680,7 @@ namespace Mirilix.Framework.JavaScript
 
 			string cPath = null;
 			bool canCreateFile = false;
-            if (!JSObject.GetFileNameFromArgs(cx, m_parentDoc.Document, mapp, "cPath", null, ".pdf", true, ref canCreateFile, ref cPath))
+            if (!JSObject.GetFileNameFromArgs(cx, m_parentDoc.Document, mapp, "cPath", null, ".pdf", true, out canCreateFile, out cPath))
             {
 				return false;
 			}
@@ -696,7 +696,7 @@ namespace Mirilix.Framework.JavaScript
 				Documents.DocumentOpenResultEnu docOpenResult = default(Documents.DocumentOpenResultEnu);
 				try
 				{
-					Document newDoc = docs.Open(cPath, ref docOpenResult);
+					Document newDoc = docs.Open(cPath, out docOpenResult);
 					if (docOpenResult == Documents.DocumentOpenResultEnu.Ok)
 					{
 						int insStart = 0;

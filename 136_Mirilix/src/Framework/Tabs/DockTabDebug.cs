@@ -585,7 +585,7 @@ namespace Mirilix.Framework.Tabs
         private void Open()
         {
             DradeZa.Documents.DocumentOpenResultEnu lDocumentOpenResult = default(DradeZa.Documents.DocumentOpenResultEnu);
-            Redline.Core.Documents.Open(mOpenClosePath, ref lDocumentOpenResult);
+            Redline.Core.Documents.Open(mOpenClosePath, out lDocumentOpenResult);
             Redline.Core.RefreshDisplay();
         }
 

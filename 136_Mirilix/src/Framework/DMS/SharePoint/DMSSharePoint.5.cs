@@ -195,7 +195,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 					{
 						case ".pdf":
 							DocumentOpenResultEnu oResult = default(DocumentOpenResultEnu);
-							oDoc = Redline.Core.Documents.Open(oldVerFileName, ref oResult);
+							oDoc = Redline.Core.Documents.Open(oldVerFileName, out oResult);
 							break;
 						case ".bex":
 						case ".bfx":

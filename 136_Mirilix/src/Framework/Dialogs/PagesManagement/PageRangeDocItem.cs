@@ -1264,7 +1264,7 @@ namespace Mirilix.Framework.Dialogs.PagesManagement
                                         StringBuilder sbNewText = new StringBuilder();
                                         foreach (string sLabel in sLabels)
                                         {
-                                            if (pDoc.DocCatalog.Pages.GetPageIndex(sLabel, ref iLabelStartPageIndex) == false)
+                                            if (pDoc.DocCatalog.Pages.GetPageIndex(sLabel, out iLabelStartPageIndex) == false)
                                             {
                                                 // Strip out the parenthesis chars when we're not able to get
                                                 // an index match.
@@ -1286,7 +1286,7 @@ namespace Mirilix.Framework.Dialogs.PagesManagement
                                     }
                                     else
                                     {
-                                        if (pDoc.DocCatalog.Pages.GetPageIndex(sPageText, ref iLabelStartPageIndex) == false)
+                                        if (pDoc.DocCatalog.Pages.GetPageIndex(sPageText, out iLabelStartPageIndex) == false)
                                         {
                                             // Strip out the parenthesis chars when we're not able to get
                                             // an index match.
@@ -1312,10 +1312,10 @@ namespace Mirilix.Framework.Dialogs.PagesManagement
                                         // label, which yields a 0-based index directly. Only the
                                         // numeric sides get decremented below, so "(iii)-5" mixes
                                         // a label index with a number converted from 5 to 4.
-                                        if ((bIsStartRangeANumber = int.TryParse(range[0], out iStart)) || pDoc.DocCatalog.Pages.GetPageIndex(range[0], ref iStart))
+                                        if ((bIsStartRangeANumber = int.TryParse(range[0], out iStart)) || pDoc.DocCatalog.Pages.GetPageIndex(range[0], out iStart))
                                         {
                                             // We have the start range
-                                            if ((bIsEndRangeANumber = int.TryParse(range[1], out iEnd)) || pDoc.DocCatalog.Pages.GetPageIndex(range[1], ref iEnd))
+                                            if ((bIsEndRangeANumber = int.TryParse(range[1], out iEnd)) || pDoc.DocCatalog.Pages.GetPageIndex(range[1], out iEnd))
                                             {
 
                                                 // Convert the page numbers (iStart and iEnd) to zero based index since they
@@ -1375,7 +1375,7 @@ namespace Mirilix.Framework.Dialogs.PagesManagement
                                         if (!String.IsNullOrEmpty(range[0]))
                                         {
                                             // We can at least test the first half of the string
-                                            if ((bIsStartRangeANumber = int.TryParse(range[0], out iStart)) || pDoc.DocCatalog.Pages.GetPageIndex(range[0], ref iStart))
+                                            if ((bIsStartRangeANumber = int.TryParse(range[0], out iStart)) || pDoc.DocCatalog.Pages.GetPageIndex(range[0], out iStart))
                                             {
                                                 if (bIsStartRangeANumber)
                                                 {
@@ -1391,7 +1391,7 @@ namespace Mirilix.Framework.Dialogs.PagesManagement
                                         if (!String.IsNullOrEmpty(range[1]))
                                         {
                                             // We can at least test the second half of the string
-                                            if ((bIsEndRangeANumber = int.TryParse(range[1], out iEnd)) || pDoc.DocCatalog.Pages.GetPageIndex(range[1], ref iEnd))
+                                            if ((bIsEndRangeANumber = int.TryParse(range[1], out iEnd)) || pDoc.DocCatalog.Pages.GetPageIndex(range[1], out iEnd))
                                             {
                                                 if (bIsEndRangeANumber)
                                                 {
@@ -1409,7 +1409,7 @@ namespace Mirilix.Framework.Dialogs.PagesManagement
                                         if (!bRangeFound)
                                         {
                                             // We haven't found a range and therefore we need to test for the label for the complete text
-                                            if (pDoc.DocCatalog.Pages.GetPageIndex(sPageText, ref iStart))
+                                            if (pDoc.DocCatalog.Pages.GetPageIndex(sPageText, out iStart))
                                             {
                                                 if (iStart >= 0 && iStart < docPageCount)
                                                 {
@@ -1426,7 +1426,7 @@ namespace Mirilix.Framework.Dialogs.PagesManagement
                                     // We only need a start value
                                     m_oTempSelectedPages.Add(--iStart);
                                 }
-                                else if (pDoc.DocCatalog.Pages.GetPageIndex(sPageText, ref iStart))
+                                else if (pDoc.DocCatalog.Pages.GetPageIndex(sPageText, out iStart))
                                 {
                                     if (iStart >= 0 && iStart < docPageCount)
                                     {

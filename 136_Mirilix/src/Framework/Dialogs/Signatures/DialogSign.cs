@@ -506,7 +506,7 @@ namespace Mirilix.Framework.Dialogs.Signatures
 					if(outDoc != null)
 					{
 						if (_Document.DMSDocument == outDoc) done = true;
-						else finalize = outDoc.FinalizeSaveAs(false);
+						else finalize = outDoc.FinalizeSaveAs(false, -1);
 					}
 
 					if(finalize && !done)

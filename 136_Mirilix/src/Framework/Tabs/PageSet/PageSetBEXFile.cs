@@ -957,7 +957,7 @@ namespace Mirilix.Framework.Tabs.PageSet
          tempFileName = Path.Combine( TempPath, tempFileName );
 
          DocumentOpenResultEnu docOpenRes = default( DocumentOpenResultEnu );
-         Document pdf = Redline.Core.Documents.Open( tempFileName, true, ref docOpenRes );
+         Document pdf = Redline.Core.Documents.Open( tempFileName, true, out docOpenRes );
          if( pdf != null )
          {
             shouldRebuild = !PagesMatch( pdf, pFileName );

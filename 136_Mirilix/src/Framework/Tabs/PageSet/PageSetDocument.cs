@@ -146,7 +146,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                     }
                     else
                     {
-                        oDocument = Redline.Core.Documents.Open(pFileName, true, ref oResult);
+                        oDocument = Redline.Core.Documents.Open(pFileName, true, out oResult);
                         if (oResult == DocumentOpenResultEnu.Success)
                         {
                             // B#41146
@@ -371,7 +371,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                                     // The temp copy is built before this open, so the temp path is
                                     // opened rather than a read-only file when the temp folder
                                     // differs from the source folder.
-                                    m_Document = Redline.Core.Documents.Open(m_TempFileName, true, ref oResult);
+                                    m_Document = Redline.Core.Documents.Open(m_TempFileName, true, out oResult);
                                 }
 
                                 if (oResult == DocumentOpenResultEnu.Success)
@@ -466,7 +466,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                                     // With no temp download allowed, the set's copy destination is
                                     // never opened here; oResult stays -1 so the document counts
                                     // as not opened.
-                                    oDocument = Redline.Core.Documents.Open(pAllowTemp ? m_TempFileName : m_FileName, true, ref oResult);
+                                    oDocument = Redline.Core.Documents.Open(pAllowTemp ? m_TempFileName : m_FileName, true, out oResult);
                                 }
                             }
 

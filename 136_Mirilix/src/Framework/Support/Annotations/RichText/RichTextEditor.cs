@@ -3472,7 +3472,7 @@ namespace Mirilix.Framework.Support.Annotations.RichText
             {
                 // Only the first font with a better match for the language is applied, through
                 // SetStyle, so it is queued or applied to the selection.
-                if (pFindItem != null && fontCache.TryFindBetterFont(pFindItem, cJKTypeEnum, ref item2))
+                if (pFindItem != null && fontCache.TryFindBetterFont(pFindItem, cJKTypeEnum, out item2))
                 {
                     SetStyle(PDFRichText.RichTextStyleSetEnu.Font, item2);
                     break;

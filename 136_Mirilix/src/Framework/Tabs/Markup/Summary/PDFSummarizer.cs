@@ -1030,7 +1030,7 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
 			string fontName = null;
 			for (int j = 0; j < fonts.Count; j++)
 			{
-				fonts[j] = (AFontItem)pReportBuilder.GetFont(fonts[j], GetCharacterSet(list, j), ref fontName);
+				fonts[j] = (AFontItem)pReportBuilder.GetFont(fonts[j], GetCharacterSet(list, j), out fontName);
 				pFontNames[j] = fontName;
 			}
 			return list;
