@@ -29,11 +29,11 @@ namespace Mirilix.Framework.Dialogs
 				switch (this.comboBoxExportColorspace.SelectedIndex)
 				{
 					case 1:
-						return ImageColorspace.Grayscale;
+						return ImageColorspace.Grayscale8bit;
 					case 2:
-						return ImageColorspace.ColorSeparation;
+						return ImageColorspace.Color8bit;
 					case 3:
-						return ImageColorspace.ColorRGB;
+						return ImageColorspace.TrueColor;
 					case 0:
 					default:
 						return ImageColorspace.Monochrome;
@@ -45,13 +45,13 @@ namespace Mirilix.Framework.Dialogs
 				// read back as Monochrome.
 				switch (value)
 				{
-					case ImageColorspace.Grayscale:
+					case ImageColorspace.Grayscale8bit:
 						this.comboBoxExportColorspace.SelectedIndex = 1;
 						break;
-					case ImageColorspace.ColorSeparation:
+					case ImageColorspace.Color8bit:
 						this.comboBoxExportColorspace.SelectedIndex = 2;
 						break;
-					case ImageColorspace.ColorRGB:
+					case ImageColorspace.TrueColor:
 						this.comboBoxExportColorspace.SelectedIndex = 3;
 						break;
 					case ImageColorspace.Monochrome:

@@ -61,7 +61,7 @@ namespace Mirilix.Framework.Printing
             _destPath             = null;
             _filename             = null;
             _dpi                  = 120;
-            _colorSpace           = ImageColorspace.Auto;
+            _colorSpace           = ImageColorspace.DetermineAutomatically;
             _dlgProgress          = null;
             _bwCompression        = 0;
             _openInViewer         = false;
@@ -108,14 +108,14 @@ namespace Mirilix.Framework.Printing
 
 
             _destPath = Path.GetDirectoryName(_filename);
-            _dpi = APreferences.Keg.ExportImageDPI;
+            _dpi = (int)APreferences.Keg.ExportImageDPI;
             // A missing or non-positive preference falls back to 120 dpi.
             if (_dpi <= 0)
                 _dpi = 120;
             _pageNumbering = APreferences.Keg.ExportImagePageNumbering;
             _multipageTiffs = APreferences.Keg.ExportCreateMultiPageTIFFs;
             _colorSpace = APreferences.Keg.ExportImageColorspace;
-            _bwCompression = APreferences.Keg.ExportImageMonochromeTiffCompression;
+            _bwCompression = (int)APreferences.Keg.ExportImageMonochromeTiffCompression;
             _openInViewer = APreferences.Keg.ExportImageOpenInViewer;
 
             _dlgProgress = new DialogProgress();
@@ -126,16 +126,16 @@ namespace Mirilix.Framework.Printing
 
             _pDoc.Documents.OnProgressDraw += new HandlerPageProgress(ProgressPageDraw);
             _pDoc.Documents.OnProgressLoad += new HandlerPageProgress(ProgressPageLoad);
-            // Optional content is forced to SetDefaultWithVisOCMD for the export, and the previous
+            // Optional content is forced to Export for the export, and the previous
             // mode is restored in finally even if the dialog throws.
-            OCProperties ocProps = null; OCOverrideEnum oldState = OCOverrideEnum.SetDefaultOnly;
+            OCProperties ocProps = null; OCOverrideEnum oldState = OCOverrideEnum.None;
             try
             {
                 ocProps = _pDoc.DocCatalog.OCProperties;
                 if (ocProps != null)
                 {
                     oldState = ocProps.Override;
-                    ocProps.Override = OCOverrideEnum.SetDefaultWithVisOCMD;
+                    ocProps.Override = OCOverrideEnum.Export;
                 }
                 _errorString = null;
                 // The conversion runs through the progress dialog's OnProgressProcess handler;
@@ -193,8 +193,8 @@ namespace Mirilix.Framework.Printing
             _destPath = Path.GetDirectoryName(_filename);
             _dpi = 300;
             _pageNumbering = APreferences.Keg.ExportImagePageNumbering;
-            _colorSpace = ImageColorspace.Auto;
-            _bwCompression = APreferences.Keg.ExportImageMonochromeTiffCompression;
+            _colorSpace = ImageColorspace.DetermineAutomatically;
+            _bwCompression = (int)APreferences.Keg.ExportImageMonochromeTiffCompression;
             // The viewer setting is turned off for the silent run and restored in finally, so an
             // OCR pass never opens files.
             bool settingOpenInViewer = _openInViewer;
@@ -209,14 +209,14 @@ namespace Mirilix.Framework.Printing
 
             _pDoc.Documents.OnProgressDraw += new HandlerPageProgress(ProgressPageDraw);
             _pDoc.Documents.OnProgressLoad += new HandlerPageProgress(ProgressPageLoad);
-            OCProperties ocProps = null; OCOverrideEnum oldState = OCOverrideEnum.SetDefaultOnly;
+            OCProperties ocProps = null; OCOverrideEnum oldState = OCOverrideEnum.None;
             try
             {
                 ocProps = _pDoc.DocCatalog.OCProperties;
                 if (ocProps != null)
                 {
                     oldState = ocProps.Override;
-                    ocProps.Override = OCOverrideEnum.SetDefaultWithVisOCMD;
+                    ocProps.Override = OCOverrideEnum.Export;
                 }
                 _errorString = null;
                 DialogResult response = _dlgProgress.ShowDialog(Redline.Core.ParentWindow);
@@ -381,19 +381,19 @@ namespace Mirilix.Framework.Printing
                 int chosenColorDepth = 24;
                 switch (_colorSpace)
                 {
-                    case ImageColorspace.Auto:
+                    case ImageColorspace.DetermineAutomatically:
                         // In Auto or Color mode, rendered pages are always 24 bit. The format
                         // default (32 bit for TIFF or PNG) is only used when annotations alone are
                         // drawn, which keeps their transparent background.
                         chosenColorDepth = (_pRenderPages ? 24 : colorDepth);
                         if (chosenColorDepth == 24)
-                            _colorSpace = ImageColorspace.Color;
+                            _colorSpace = ImageColorspace.TrueColor;
                         break;
-                    case ImageColorspace.Color:
+                    case ImageColorspace.TrueColor:
                         chosenColorDepth = (_pRenderPages ? 24 : colorDepth);
                         break;
-                    case ImageColorspace.Grayscale:
-                    case ImageColorspace.CMYK:
+                    case ImageColorspace.Grayscale8bit:
+                    case ImageColorspace.Color8bit:
                         chosenColorDepth = 8;
                         break;
                     case ImageColorspace.Monochrome:
@@ -697,7 +697,7 @@ namespace Mirilix.Framework.Printing
                     }
                     else
                     {
-                        _colorSpace = ImageColorspace.Color; // jpg
+                        _colorSpace = ImageColorspace.TrueColor; // jpg
                     }
                     // Output names are built from _filename plus a zero-based page counter and an
                     // extension, e.g. "scan_page0.jpg", before GetFileNameFormat applies the
@@ -944,13 +944,13 @@ namespace Mirilix.Framework.Printing
 
                 switch (_colorSpace)
                 {
-                    case ImageColorspace.Color:
+                    case ImageColorspace.TrueColor:
                         bmp.ConvertPixelFormat(PDFPixelFormat.Format24bppRgb);
                         break;
-                    case ImageColorspace.CMYK:
+                    case ImageColorspace.Color8bit:
                         bmp.ConvertToGrayscale();
                         break;
-                    case ImageColorspace.Grayscale:
+                    case ImageColorspace.Grayscale8bit:
                         bmp.ConvertToGrayscale();
                         break;
                     case ImageColorspace.Monochrome:

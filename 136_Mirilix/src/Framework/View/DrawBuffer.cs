@@ -193,9 +193,9 @@ namespace Mirilix.Framework.View
 			// Pens and brushes are rebuilt only when the render engine preference has changed
 			// since the last build, because they come from the graphics object of that engine. A
 			// null graphics object leaves the existing set in place.
-			if (pG != null && sRenderEngine != APreferences.Keg.RenderEngine)
+			if (pG != null && sRenderEngine != (int)APreferences.Keg.RenderEngine)
 			{
-				sRenderEngine = APreferences.Keg.RenderEngine;
+				sRenderEngine = (int)APreferences.Keg.RenderEngine;
 				if (PEN_SELECTION != null)
 				{
 					PEN_SELECTION.Dispose();

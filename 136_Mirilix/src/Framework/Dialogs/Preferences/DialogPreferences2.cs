@@ -294,11 +294,11 @@ namespace Mirilix.Framework.Dialogs.Preferences
 						}
 						break;
 
-					case APreferences.PreferenceImportResultEnu.Exception:
+					case APreferences.PreferenceImportResultEnu.ErrorException:
 						Redline.Core.DoErrorMessage(Properties.Resources.ErrStrExceptionImportingPreferences);
 						break;
 
-					case APreferences.PreferenceImportResultEnu.InvalidVersion:
+					case APreferences.PreferenceImportResultEnu.ErrorNewVersion:
 						Redline.Core.DoErrorMessage(Properties.Resources.ErrStrErrorImportingPreferencesWrongVersion);
 						break;
 				}

@@ -94,16 +94,14 @@ namespace Mirilix.Framework.Support.Annotations
                     case "DradeZa.Annotations.AnnotationLine":
                         switch ((pAnnotation as AnnotationLine).LineType)
                         {
-                            case AnnotationLine.LineTypeEnum.Shape:
+                            case AnnotationLine.LineTypeEnum.None:
                                 return GetImage(AnnotationTypeEnu.Line, pDark);
-                            case AnnotationLine.LineTypeEnum.Leader:
+                            case AnnotationLine.LineTypeEnum.LineArrow:
                                 // A leader line that measures is shown as a length measurement.
                                 if ((pAnnotation as AnnotationLine).IsMeasure == true)
                                     return GetImage(AnnotationTypeEnu.MeasureLength, pDark);
                                 else
                                     return GetImage(AnnotationTypeEnu.Leader, pDark);
-                            case AnnotationLine.LineTypeEnum.BubbleBall:
-                                return GetImage(AnnotationTypeEnu.BubbleBall, pDark);
                             default:
                                 return GetImage(AnnotationTypeEnu.Line, pDark);
                         }
@@ -112,9 +110,9 @@ namespace Mirilix.Framework.Support.Annotations
                     case "DradeZa.Annotations.AnnotationPolygon":
                         // A CloudPlus polygon maps to CloudPlus9, while a CloudPlus free text maps
                         // to CloudPlus. Both load the same bitmap.
-                        if ((pAnnotation as AnnotationPolygon).PolygonType == AnnotationPolygon.PolygonTypeEnum.Cloud)
+                        if ((pAnnotation as AnnotationPolygon).PolygonType == AnnotationPolygon.PolygonTypeEnum.PolygonCloud)
                             return GetImage(AnnotationTypeEnu.Cloud, pDark);
-                        else if ((pAnnotation as AnnotationPolygon).PolygonType == AnnotationPolygon.PolygonTypeEnum.CloudPlus)
+                        else if ((pAnnotation as AnnotationPolygon).PolygonType == AnnotationPolygon.PolygonTypeEnum.PolygonCloud9)
                             return GetImage(AnnotationTypeEnu.CloudPlus9, pDark);
                         else
                             return GetImage(AnnotationTypeEnu.Polygon, pDark);
@@ -123,7 +121,7 @@ namespace Mirilix.Framework.Support.Annotations
                     case "DradeZa.Annotations.AnnotationMeasurePerimeter":
                         switch ((pAnnotation as AnnotationMeasurePerimeter).MeasureIntent)
                         {
-                            case PolylineMeasureIntentEnum.Sketch:
+                            case PolylineMeasureIntentEnum.PolylineSketchToScale:
                                 return GetImage(AnnotationTypeEnu.PolylineSketchToScale, pDark);
                             default:
                                 return GetImage(AnnotationTypeEnu.MeasurePerimeter, pDark);
@@ -142,18 +140,18 @@ namespace Mirilix.Framework.Support.Annotations
                         return GetImage(AnnotationTypeEnu.Image, pDark);
                     case "DradeZa.Annotations.AnnotationMeasureArea":
                         // An intent with no case of its own falls back to the area icon, the same
-                        // as AreaDimension.
+                        // as MeasureArea.
                         switch ((pAnnotation as AnnotationMeasureArea).MeasureIntent)
                         {
-                            case PolygonMeasureIntentEnum.Volume:
+                            case PolygonMeasureIntentEnum.MeasureVolume:
                                 return GetImage(AnnotationTypeEnu.MeasureVolume, pDark);
-                            case PolygonMeasureIntentEnum.AreaDimension:
+                            case PolygonMeasureIntentEnum.MeasureArea:
                                 return GetImage(AnnotationTypeEnu.MeasureArea, pDark);
-                            case PolygonMeasureIntentEnum.Sketch:
+                            case PolygonMeasureIntentEnum.SketchToScalePolygon:
                                 return GetImage(AnnotationTypeEnu.PolygonSketchToScale, pDark);
-                            case PolygonMeasureIntentEnum.Rectangle:
+                            case PolygonMeasureIntentEnum.SketchToScaleRectangle:
                                 return GetImage(AnnotationTypeEnu.RectangleSketchToScale, pDark);
-                            case PolygonMeasureIntentEnum.Ellipse:
+                            case PolygonMeasureIntentEnum.SketchToScaleEllipse:
                                 return GetImage(AnnotationTypeEnu.EllipseSketchToScale, pDark);
                             default:
                                 return GetImage(AnnotationTypeEnu.MeasureArea, pDark);
@@ -172,9 +170,9 @@ namespace Mirilix.Framework.Support.Annotations
                     case "DradeZa.Annotations.AnnotationHighlight":
                         return GetImage(AnnotationTypeEnu.TextHighlight, pDark);
                     case "DradeZa.Annotations.AnnotationUnderline":
-                        // Underline in Insert mode is a plain underline. Every other mode is shown
+                        // Underline mode is a plain underline. Every other mode is shown
                         // as squiggly.
-                        if ((pAnnotation as AnnotationUnderline).Mode == AnnotationUnderline.UnderlineModeEnum.Insert)
+                        if ((pAnnotation as AnnotationUnderline).Mode == AnnotationUnderline.UnderlineModeEnum.Underline)
                             return GetImage(AnnotationTypeEnu.TextUnderline, pDark);
                         else
                             return GetImage(AnnotationTypeEnu.TextSquigly, pDark);

@@ -73,14 +73,14 @@ namespace Mirilix.Framework.Support.PageMan
             // notification reports a different engine.
             if (renderEngine == -1)
             {
-                renderEngine = APreferences.Keg.RenderEngine;
+                renderEngine = (int)APreferences.Keg.RenderEngine;
             }
             else
             {
-                if (renderEngine != APreferences.Keg.RenderEngine)
+                if (renderEngine != (int)APreferences.Keg.RenderEngine)
                 {
                     // engine changed: unload all pages and text datas
-                    renderEngine = APreferences.Keg.RenderEngine;
+                    renderEngine = (int)APreferences.Keg.RenderEngine;
                     UnloadAllPages();
                     // Refreshes after everything has been unloaded so that pages are drawn again
                     // with the new engine.

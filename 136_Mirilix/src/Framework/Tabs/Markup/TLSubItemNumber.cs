@@ -110,7 +110,7 @@ namespace Mirilix.Framework.Tabs.Markup
                 if (m_oColumnItemNumeric != null)
                 {
                     int iPrecision = m_oColumnItemNumeric.Precision;
-                    if (m_oColumnItemNumeric.Format == BSIColumnItemNumeric.BSIColumnItemNumberFormat.Percent)
+                    if (m_oColumnItemNumeric.Format == BSIColumnItemNumeric.BSIColumnItemNumberFormat.Percentage)
                     {
                         // Percent values are stored as fractions, so two more decimal places are
                         // needed. For example, precision 1 shown as 12.5% needs 0.125, which has 3
@@ -263,7 +263,7 @@ namespace Mirilix.Framework.Tabs.Markup
 
             if (m_oColumnItemNumeric != null)
             {
-                if (m_oColumnItemNumeric.Format == BSIColumnItemNumeric.BSIColumnItemNumberFormat.Percent)
+                if (m_oColumnItemNumeric.Format == BSIColumnItemNumeric.BSIColumnItemNumberFormat.Percentage)
                 {
                     outvalue *= 100;
                     precision -= precision >= 2 ? 2 : 0;

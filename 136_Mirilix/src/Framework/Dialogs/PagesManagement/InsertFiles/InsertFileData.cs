@@ -18,7 +18,7 @@ namespace Mirilix.Framework.Dialogs.PagesManagement.InsertFiles
     {
         private Document mDoc = (Document)null;
         private List<int> mPageList = new List<int>();
-        private PageRangeEnum mPageRangeType = PageRangeEnum.Current;
+        private PageRangeEnum mPageRangeType = PageRangeEnum.CurrentPage;
         private DocumentLayerItem mDocumentLayerItem = (DocumentLayerItem)null;
 
         public InsertFileData(Document pDoc, PageRangeEnum pPageRangeType, params int[] pPages)

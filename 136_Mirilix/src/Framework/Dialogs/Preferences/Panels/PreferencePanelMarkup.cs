@@ -199,7 +199,7 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
             numericUpDownPopupOpacity.Value = Keg.PrintPopupsOpacity;
             checkBoxCopySelectedTextIntoTextMarkups.Checked = Keg.CopyTextIntoTextMarkups;
             checkBoxRetainLayerInfo.Checked = Keg.MarkupRetainLayerInfoOnCopy;
-            comboBoxDragBehaviorForShapes.SelectedIndex = Keg.DragBehaviorForShapes;
+            comboBoxDragBehaviorForShapes.SelectedIndex = (int)Keg.DragBehaviorForShapes;
             // The combo item order must match the numeric values of ImageTypeEnum, because the
             // enum is cast straight to an index here and back in SaveSettings.
             comboBoxDefaultImageEncoding.SelectedIndex = (int) Keg.DefaultImageEncoding;
@@ -225,7 +225,7 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
             // An unselected combo (index -1) would be cast to an enum value that the combo never
             // produces.
             Keg.DefaultImageEncoding = (DradeZa.PDFTypes.ImageTypeEnum) this.comboBoxDefaultImageEncoding.SelectedIndex;
-            Keg.DragBehaviorForShapes = this.comboBoxDragBehaviorForShapes.SelectedIndex;
+            Keg.DragBehaviorForShapes = (DragBehaviorForShapesEnum)this.comboBoxDragBehaviorForShapes.SelectedIndex;
         }
     }
 }

@@ -74,7 +74,7 @@ namespace Mirilix.Framework.Support.Annotations.RichText
 
             if (Redline.Core != null)
             {
-                mRichTextEditor = new RichTextEditor(this, ARTRenderer.DisplayModeEnu.RealFlow, ARTRenderer.WordWrapModeEnu.WordWrap);
+                mRichTextEditor = new RichTextEditor(this, ARTRenderer.DisplayModeEnu.Editor, ARTRenderer.WordWrapModeEnu.Normal);
                 mRichTextEditor.OnForceUnregister += PrivateForceLeave;
             }
         }
@@ -296,7 +296,7 @@ namespace Mirilix.Framework.Support.Annotations.RichText
         {
             if (mRichTextEditor != null && this.RichText != null )
             {
-                BBSizeF lSize = mRichTextEditor.GetPreferredSize(ARTRenderer.WordWrapModeEnu.WordWrap);
+                BBSizeF lSize = mRichTextEditor.GetPreferredSize(ARTRenderer.WordWrapModeEnu.Normal);
 
                 float lHeightF = lSize.Height;
 
@@ -576,7 +576,7 @@ namespace Mirilix.Framework.Support.Annotations.RichText
                 lGfx.TranslateTransform( 0, -mVScrollValue );
                 lGfx.ScaleTransform(Redline.BaseScaleX, Redline.BaseScaleY);
 
-                mRichTextEditor.Paint(lGfx, lEnabled ? ARTRenderer.RenderModeEnu.Edit : ARTRenderer.RenderModeEnu.Unedit );
+                mRichTextEditor.Paint(lGfx, lEnabled ? ARTRenderer.RenderModeEnu.Normal : ARTRenderer.RenderModeEnu.Disabled );
 
                 mRichTextEditor.PostPaint( e.Graphics );
 
@@ -726,7 +726,7 @@ namespace Mirilix.Framework.Support.Annotations.RichText
         {
             get
             {
-                BBSizeF lSF = mRichTextEditor.GetPreferredSize(ARTRenderer.WordWrapModeEnu.WordWrap);
+                BBSizeF lSF = mRichTextEditor.GetPreferredSize(ARTRenderer.WordWrapModeEnu.Normal);
 
                 float lH = lSF.Height;
 

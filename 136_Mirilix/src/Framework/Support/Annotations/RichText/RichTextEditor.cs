@@ -1139,7 +1139,7 @@ namespace Mirilix.Framework.Support.Annotations.RichText
                         }
                         myRichText = value;
                         LanguageID regLang = Redline.Core.EditTextManager.TextStore.Language;
-                        CJKTypeEnum cjkType = CJKTypeEnum.none;
+                        CJKTypeEnum cjkType = CJKTypeEnum.Unknown;
                         // The input-method language picks the CJK type used when converting the
                         // text to Unicode; other languages use none.
                         switch (regLang)
@@ -1151,10 +1151,10 @@ namespace Mirilix.Framework.Support.Annotations.RichText
                                 cjkType = CJKTypeEnum.Korean;
                                 break;
                             case LanguageID.ChineseSimplified:
-                                cjkType = CJKTypeEnum.SimplifiedChinese;
+                                cjkType = CJKTypeEnum.ChineseSimplified;
                                 break;
                             case LanguageID.ChineseTraditional:
-                                cjkType = CJKTypeEnum.TraditionalChinese;
+                                cjkType = CJKTypeEnum.ChineseTraditional;
                                 break;
                         }
                         myRichText.MigrateToUnicode(cjkType);
@@ -1883,8 +1883,8 @@ namespace Mirilix.Framework.Support.Annotations.RichText
         private FontStyleEnu LookupCurrentFontStyle()
         {
             // A queued font style wins; otherwise the style shared by all active elements is used,
-            // and Regular when they differ or none are active.
-            FontStyleEnu result = FontStyleEnu.Regular;
+            // and None when they differ or none are active.
+            FontStyleEnu result = FontStyleEnu.None;
             object item;
             if (this.LookupItemInStyleQueue(PDFRichText.RichTextStyleSetEnu.FontStyle, out item))
             {
@@ -1903,7 +1903,7 @@ namespace Mirilix.Framework.Support.Annotations.RichText
                     }
                     else if (fontStyle != result)
                     {
-                        result = FontStyleEnu.Regular;
+                        result = FontStyleEnu.None;
                         break;
                     }
                 }
@@ -3057,7 +3057,7 @@ namespace Mirilix.Framework.Support.Annotations.RichText
             }
 
             IPDFGraphicsPath output = new PDFGraphicsPathGDI();
-            output.FillMode = PDFFillMode.FillModeWinding;
+            output.FillMode = PDFFillMode.Winding;
             bool marginSet = myRichText.Body.MarginSet;
             List<RTLine> wordWrapList = myRTRenderer.WordWrappedLines;
             int lineStart = 0;
@@ -3389,7 +3389,7 @@ namespace Mirilix.Framework.Support.Annotations.RichText
                                 pGraphics.DrawLine(linePen, x1, lineSpacingY, x2, lineSpacingY);
                                 break;
                             case RichTextStore.DisplayAttributeILineStyleEnu.Squiggle:
-                                linePen.DashStyle = PDFDashStyle.DashStyleSolid;
+                                linePen.SetDashPattern(PDFDashStyle.Solid);
                                 dashStyle = 2 * dotLengthAndDashDistance;
                                 using (squigglePath = pGraphics.CreateGraphicsPath())
                                 {
@@ -3450,7 +3450,7 @@ namespace Mirilix.Framework.Support.Annotations.RichText
                 }
             }
             AFontItem item2 = null;
-            CJKTypeEnum cJKTypeEnum = CJKTypeEnum.none;
+            CJKTypeEnum cJKTypeEnum = CJKTypeEnum.Unknown;
             switch (pLanguage)
             {
                 case LanguageID.Japanese:
@@ -3460,10 +3460,10 @@ namespace Mirilix.Framework.Support.Annotations.RichText
                     cJKTypeEnum = CJKTypeEnum.Korean;
                     break;
                 case LanguageID.ChineseSimplified:
-                    cJKTypeEnum = CJKTypeEnum.SimplifiedChinese;
+                    cJKTypeEnum = CJKTypeEnum.ChineseSimplified;
                     break;
                 case LanguageID.ChineseTraditional:
-                    cJKTypeEnum = CJKTypeEnum.TraditionalChinese;
+                    cJKTypeEnum = CJKTypeEnum.ChineseTraditional;
                     break;
             }
 

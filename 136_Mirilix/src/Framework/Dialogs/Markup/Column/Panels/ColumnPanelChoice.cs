@@ -160,7 +160,7 @@ namespace Mirilix.Framework.Dialogs.Markup.Column.Panels
             //format
             if (!pData.TryGetValue("Format", out _Format))
             {
-                _Format = DradeZa.Columns.BSIColumnItemNumeric.BSIColumnItemNumberFormat.Number.ToString();
+                _Format = DradeZa.Columns.BSIColumnItemNumeric.BSIColumnItemNumberFormat.Normal.ToString();
             }
 
             //precision

@@ -19,9 +19,9 @@ namespace Mirilix.Framework.Dialogs.Markup.Column.Panels.Choice
 
          // Only these three formats are offered, while the currency list below takes every enum
          // value.
-         comboBoxFormat.Items.Add(new AColumnPanelNumeric.FormatItem(BSIColumnItemNumeric.BSIColumnItemNumberFormat.Generic));
+         comboBoxFormat.Items.Add(new AColumnPanelNumeric.FormatItem(BSIColumnItemNumeric.BSIColumnItemNumberFormat.Normal));
          comboBoxFormat.Items.Add(new AColumnPanelNumeric.FormatItem(BSIColumnItemNumeric.BSIColumnItemNumberFormat.Currency));
-         comboBoxFormat.Items.Add(new AColumnPanelNumeric.FormatItem(BSIColumnItemNumeric.BSIColumnItemNumberFormat.Percent));
+         comboBoxFormat.Items.Add(new AColumnPanelNumeric.FormatItem(BSIColumnItemNumeric.BSIColumnItemNumberFormat.Percentage));
 
          // Items are strings "0" to "8", and Precision selects by string equality, so "2.0" or "
          // 2" matches no item.
@@ -51,7 +51,7 @@ namespace Mirilix.Framework.Dialogs.Markup.Column.Panels.Choice
          }
          set
          {
-            BSIColumnItemNumeric.BSIColumnItemNumberFormat format = BSIColumnItemNumeric.BSIColumnItemNumberFormat.Generic;
+            BSIColumnItemNumeric.BSIColumnItemNumberFormat format = BSIColumnItemNumeric.BSIColumnItemNumberFormat.Normal;
 
             if (!string.IsNullOrEmpty(value))
             {
