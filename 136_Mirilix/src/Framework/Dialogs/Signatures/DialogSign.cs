@@ -39,11 +39,11 @@ namespace Mirilix.Framework.Dialogs.Signatures
             {
                 switch (_SignatureType)
                 {
-                    case DigitalSignatureType.CertifyNoChangesAllowed:
+                    case DigitalSignatureType.CertDocMDPNoChangesAllowed:
                         return Resources.StrNoChangesAllowed;
-                    case DigitalSignatureType.CertifyFormsAllowed:
+                    case DigitalSignatureType.CertDocMDPFillFormFields:
                         return Resources.StrFillInFormsAndDigitalSignatures;
-                    case DigitalSignatureType.CertifyFormsAndMarkupsAllowed:
+                    case DigitalSignatureType.CertDocMDPFillFormFieldsAndMarkup:
                         return Resources.StrMarkupsFillInFormsAndDigitalSignatures;
                     default:
                         return Resources.StrDigitalSignature;
@@ -104,9 +104,9 @@ namespace Mirilix.Framework.Dialogs.Signatures
 			textBoxPassword.Enabled = false;
 			buttonOK.Enabled = false;
 			buttonLogin.Enabled = false;
-			comboBoxCertifyPermissions.Items.Add( new CertifyPermissionItem(DigitalSignatureType.CertifyNoChangesAllowed) );
-            comboBoxCertifyPermissions.Items.Add(new CertifyPermissionItem(DigitalSignatureType.CertifyFormsAllowed));
-            comboBoxCertifyPermissions.Items.Add(new CertifyPermissionItem(DigitalSignatureType.CertifyFormsAndMarkupsAllowed));
+			comboBoxCertifyPermissions.Items.Add( new CertifyPermissionItem(DigitalSignatureType.CertDocMDPNoChangesAllowed) );
+            comboBoxCertifyPermissions.Items.Add(new CertifyPermissionItem(DigitalSignatureType.CertDocMDPFillFormFields));
+            comboBoxCertifyPermissions.Items.Add(new CertifyPermissionItem(DigitalSignatureType.CertDocMDPFillFormFieldsAndMarkup));
 			// Default to allowing forms and signatures until the stored preference is applied in
 			// InitializeValues.
 			comboBoxCertifyPermissions.SelectedIndex = 1;
@@ -536,7 +536,7 @@ namespace Mirilix.Framework.Dialogs.Signatures
         private DigitalSignatureType GetDocumentPermissions()
         {
             return radioButtonTypeDigitalSignature.Checked
-                ? DigitalSignatureType.SignatureOnly
+                ? DigitalSignatureType.DigitalSignature
                 : (comboBoxCertifyPermissions.SelectedItem as CertifyPermissionItem).SignatureType;
         }
 

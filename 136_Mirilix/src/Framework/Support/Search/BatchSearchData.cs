@@ -252,7 +252,7 @@ namespace Mirilix.Framework.Support.Search
                     // Look for the document in the already open but temp doc collection otherwise create it
                     Documents.DocumentOpenResultEnu pOpenResult;
                     lGdiDoc = pTempDocuments.Open(pDMSDoc.LocalFileName, true, out pOpenResult, false, pDMSDoc);
-                    if (pOpenResult != Documents.DocumentOpenResultEnu.OK)
+                    if (pOpenResult != Documents.DocumentOpenResultEnu.Success)
                         return null;
                 }
                 else

@@ -3,6 +3,7 @@ using System.IO;
 using System.Windows.Forms;
 using System.Xml;
 using Mirilix.Framework.DMS;
+using DocumentOpenResultEnu = DradeZa.Documents.DocumentOpenResultEnu;
 
 namespace Mirilix.Framework.Support.Search
 {
@@ -160,7 +161,7 @@ namespace Mirilix.Framework.Support.Search
                     DocumentOpenResultEnu openResult;
                     DMSDocument = Redline.Core.DMSManager.OpenDMSDocument("/dmsreadonly:" + Path, false, false, true, out openResult, false, false, int.MaxValue);
 
-                    if (openResult != DocumentOpenResultEnu.OK)
+                    if (openResult != DocumentOpenResultEnu.Success)
                     {
                         DMSDocument = null;
                         Type = LocationType.Invalid;

@@ -63,7 +63,7 @@ namespace Mirilix.Framework.Support.Search
                     this.alreadyOpen = false;
                     this.document = Redline.Core.DMSManager.Open(this.filePath, false, false, out result, pTempDocuments, false);
 
-                    if (result != DradeZa.Documents.DocumentOpenResultEnu.OK)
+                    if (result != DradeZa.Documents.DocumentOpenResultEnu.Success)
                         return null;
 
                     // Packages cannot be linked, so one opened here is closed again.

@@ -34,39 +34,39 @@ namespace Mirilix.Framework.Support.Signatures
 			DigitalSignature.ValidationEnum validationEnum = pValidation;
 			switch (validationEnum)
 			{
-			case DigitalSignature.ValidationEnum.SignatureValid:
+			case DigitalSignature.ValidationEnum.ValidSignature:
 				result = Resources.digsig_valid_32x32;
 				break;
-			case DigitalSignature.ValidationEnum.SignatureCertifiedValid:
+			case DigitalSignature.ValidationEnum.ValidCertification:
 				result = Resources.digsig_certified_valid_32x32;
 				break;
-			case DigitalSignature.ValidationEnum.SignatureValidChangedView:
+			case DigitalSignature.ValidationEnum.ValidWithChanges:
 				result = Resources.digsig_valid_changedview_32x32;
 				break;
-			case DigitalSignature.ValidationEnum.SignatureUnknownIdentity:
+			case DigitalSignature.ValidationEnum.IdentityUnknown:
 				result = Resources.digsig_unknown3_32x32;
 				break;
-			case DigitalSignature.ValidationEnum.SignatureUnknownRevocation:
+			case DigitalSignature.ValidationEnum.NotVerifiable:
 				result = Resources.digsig_unknown2_32x32;
 				break;
-			case DigitalSignature.ValidationEnum.SignatureUnknown:
+			case DigitalSignature.ValidationEnum.NotYetVerified:
 				result = Resources.digsig_unknown1_32x32;
 				break;
-			// All invalid states share one icon. SignatureInvalidSigner uses the same icon as
-			// SignatureUnknownIdentity.
-			case DigitalSignature.ValidationEnum.SignatureInvalidDocumentEdited:
+			// All invalid states share one icon. IdentiityUnknownWithChanges uses the same icon as
+			// IdentityUnknown.
+			case DigitalSignature.ValidationEnum.InvalidSignatureAltered:
 				result = Resources.digsig_invalid_32x32;
 				break;
-			case DigitalSignature.ValidationEnum.SignatureInvalidInvalid:
+			case DigitalSignature.ValidationEnum.InvalidSignature:
 				result = Resources.digsig_invalid_32x32;
 				break;
-			case DigitalSignature.ValidationEnum.SignatureInvalidContentsSiganture:
+			case DigitalSignature.ValidationEnum.InvalidCertificationAltered:
 				result = Resources.digsig_invalid_32x32;
 				break;
-			case DigitalSignature.ValidationEnum.SignatureInvalidContentsPollution:
+			case DigitalSignature.ValidationEnum.InvalidSignatureRevoked:
 				result = Resources.digsig_invalid_32x32;
 				break;
-			case DigitalSignature.ValidationEnum.SignatureInvalidSigner:
+			case DigitalSignature.ValidationEnum.IdentiityUnknownWithChanges:
 				result = Resources.digsig_unknown3_32x32;
 				break;
 			}
@@ -84,37 +84,37 @@ namespace Mirilix.Framework.Support.Signatures
 			DigitalSignature.ValidationEnum validationEnum = pValidation;
 			switch (validationEnum)
 			{
-			case DigitalSignature.ValidationEnum.SignatureValid:
+			case DigitalSignature.ValidationEnum.ValidSignature:
 				result = Resources.digsig_valid;
 				break;
-			case DigitalSignature.ValidationEnum.SignatureCertifiedValid:
+			case DigitalSignature.ValidationEnum.ValidCertification:
 				result = Resources.digsig_certified_valid;
 				break;
-			case DigitalSignature.ValidationEnum.SignatureValidChangedView:
+			case DigitalSignature.ValidationEnum.ValidWithChanges:
 				result = Resources.digsig_valid_changedview;
 				break;
-			case DigitalSignature.ValidationEnum.SignatureUnknownIdentity:
+			case DigitalSignature.ValidationEnum.IdentityUnknown:
 				result = Resources.digsig_unknown_3;
 				break;
-			case DigitalSignature.ValidationEnum.SignatureUnknownRevocation:
+			case DigitalSignature.ValidationEnum.NotVerifiable:
 				result = Resources.digsig_unknown_2;
 				break;
-			case DigitalSignature.ValidationEnum.SignatureUnknown:
+			case DigitalSignature.ValidationEnum.NotYetVerified:
 				result = Resources.digsig_unknown_1;
 				break;
-			case DigitalSignature.ValidationEnum.SignatureInvalidDocumentEdited:
+			case DigitalSignature.ValidationEnum.InvalidSignatureAltered:
 				result = Resources.digsig_invalid;
 				break;
-			case DigitalSignature.ValidationEnum.SignatureInvalidInvalid:
+			case DigitalSignature.ValidationEnum.InvalidSignature:
 				result = Resources.digsig_invalid;
 				break;
-			case DigitalSignature.ValidationEnum.SignatureInvalidContentsSiganture:
+			case DigitalSignature.ValidationEnum.InvalidCertificationAltered:
 				result = Resources.digsig_invalid;
 				break;
-			case DigitalSignature.ValidationEnum.SignatureInvalidContentsPollution:
+			case DigitalSignature.ValidationEnum.InvalidSignatureRevoked:
 				result = Resources.digsig_invalid;
 				break;
-			case DigitalSignature.ValidationEnum.SignatureInvalidSigner:
+			case DigitalSignature.ValidationEnum.IdentiityUnknownWithChanges:
 				result = Resources.digsig_unknown_3;
 				break;
 			}
