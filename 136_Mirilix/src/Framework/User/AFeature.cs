@@ -377,7 +377,7 @@ new ToolStripMenuItemPinnable.PinGetDropDownHandler(Redline.Core.Container.GetPi
             }
             
             if (null != m_oListItem) {
-                m_oListItem.SetDisplayString();
+                m_oListItem.UpdateSubItems();
             }
         }
         #endregion

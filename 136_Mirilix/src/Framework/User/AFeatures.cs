@@ -53,7 +53,7 @@ namespace Mirilix.Framework.User
                 Mirilix.Framework.View.DocumentContext activeDocumentContext2 = Redline.Core.ActiveDocumentContext;
                 if (activeDocumentContext2 != null)
                 {
-                    activeDocumentContext2.JumpToNextMarkup();
+                    activeDocumentContext2.SelectNextAnnotation();
                 }
             }, Keys.Tab);
             pFeatureManager.Register(MarkupPrevious, string.Empty, delegate
@@ -61,7 +61,7 @@ namespace Mirilix.Framework.User
                 Mirilix.Framework.View.DocumentContext activeDocumentContext = Redline.Core.ActiveDocumentContext;
                 if (activeDocumentContext != null)
                 {
-                    activeDocumentContext.JumpToPreviousMarkup();
+                    activeDocumentContext.SelectPreviousAnnotation();
                 }
             }, Keys.Shift | Keys.LButton | Keys.Back);
             pFeatureManager.Register(MarkupHide, Mirilix.Properties.Resources.StrHideMarkups, Mirilix.Properties.Resources.hide_markups, delegate
@@ -188,8 +188,7 @@ namespace Mirilix.Framework.User
                     // Anything else does nothing.
                     if (acroFormFieldSignature != null && acroFormFieldSignature.Signature != null)
                     {
-                        Mirilix.Windows.PDF.Signature.WinSignatureProcessor winSignatureProcessor = (DradeZa.Dependencies.Factory.Worker.GetSignatureProcessor() as Mirilix.Windows.PDF.Signature.WinSignatureProcessor);
-                        winSignatureProcessor.ShowCertificate(Redline.Core.ParentWindow.Handle, acroFormFieldSignature.Signature);
+                        DradeZa.Signature.WinSignatureProcessor.ShowCertificate(Redline.Core.ParentWindow.Handle, acroFormFieldSignature.Signature);
                     }
                 }
             });
@@ -319,7 +318,7 @@ namespace Mirilix.Framework.User
                 {
                     // Sets layout and fit together. RefreshDisplay checks this command only when
                     // both match: Page fit with SinglePage.
-                    activeDocumentContext9.DocumentView.SetViewModeParams(PageLayoutEnum.SinglePage, Mirilix.Framework.View.ZoomFitEnu.Page);
+                    activeDocumentContext9.DocumentView.SetupUI(PageLayoutEnum.SinglePage, Mirilix.Framework.View.ZoomFitEnu.Page);
                 }
             });
             pFeatureManager.Register(ViewScrollingPages, Mirilix.Properties.Resources.StrFeatureScrollingPages, Mirilix.Properties.Resources.view_scrollingpages, delegate
@@ -328,7 +327,7 @@ namespace Mirilix.Framework.User
                 if (activeDocumentContext != null)
                 {
                     // Checked in RefreshDisplay only for Width fit together with OneColumn.
-                    activeDocumentContext.DocumentView.SetViewModeParams(PageLayoutEnum.OneColumn, Mirilix.Framework.View.ZoomFitEnu.Width);
+                    activeDocumentContext.DocumentView.SetupUI(PageLayoutEnum.OneColumn, Mirilix.Framework.View.ZoomFitEnu.Width);
                 }
             });
             pFeatureManager.Register(ViewActualSize, Mirilix.Properties.Resources.StrFeatureActualSize, Mirilix.Properties.Resources.view_actual, delegate
@@ -422,7 +421,7 @@ namespace Mirilix.Framework.User
             pFeatureManager.Register(ViewPageDown, Mirilix.Properties.Resources.StrFeaturePageDown, delegate
             {
                 // Unlike most commands here, this calls the active view with no null check.
-                Redline.Core.ActiveDocumentView.ScrollPageDown();
+                Redline.Core.ActiveDocumentView.pageDown();
             }, Keys.Next);
             pFeatureManager.Register(ViewPageFirst, Mirilix.Properties.Resources.StrFeatureFirstPage, Mirilix.Properties.Resources.nav_begin, delegate
             {
@@ -458,7 +457,7 @@ namespace Mirilix.Framework.User
             }, Keys.Control | Keys.MButton | Keys.LButton | Keys.Space);
             pFeatureManager.Register(ViewPageUp, Mirilix.Properties.Resources.StrFeaturePageUp, delegate
             {
-                Redline.Core.ActiveDocumentView.ScrollPageUp();
+                Redline.Core.ActiveDocumentView.pageUp();
             }, Keys.Prior);
             pFeatureManager.Register(ViewRotateClockwise, Mirilix.Properties.Resources.StrFeatureRotateViewClockwise, Mirilix.Properties.Resources.rotate_cw, delegate
             {
