@@ -266,7 +266,7 @@ namespace Mirilix.Framework
         /// <summary>
         /// Gets a flag that indicates whether the container's parent window has a valid handle.
         /// </summary>
-        public bool ParentWindowHasValidHandle => this._container.ParentWindowHasValidHandle;
+        public bool ParentWindowHasValidHandle => this._container.ParentWindow is Control lParent && lParent.IsHandleCreated;
 
         /// <summary>
         /// Gets the MainThreadInvoker.
@@ -446,7 +446,7 @@ namespace Mirilix.Framework
             // The converter receives the application window handle as a decimal integer first,
             // then the quoted source path, destination path and boolean-operation flag, in that
             // order.
-            stringBuilder.Append(new IntPtr(Redline.Core.Container.ApplicationHandle).ToInt64().ToString());
+            stringBuilder.Append(Redline.Core.Container.ApplicationHandle.ToInt64().ToString());
             stringBuilder.Append(' ');
             stringBuilder.Append('"');
             stringBuilder.Append(pSourceFile);
@@ -457,9 +457,9 @@ namespace Mirilix.Framework
             stringBuilder.Append('"');
             stringBuilder.Append(' ');
             stringBuilder.Append('"');
-            // The flag is "0" only when ApplyBooleanOperation is Disabled; any other state passes
+            // The flag is "0" only when ApplyBooleanOperation is 0 (disabled); any other state passes
             // "1".
-            string value = (APreferences.Keg.ApplyBooleanOperation == EnableStateEnum.Disabled) ? "0" : "1";
+            string value = (APreferences.Keg.ApplyBooleanOperation == 0) ? "0" : "1";
             stringBuilder.Append(value);
             stringBuilder.Append('"');
             Process process = new Process
