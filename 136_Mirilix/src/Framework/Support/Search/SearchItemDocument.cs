@@ -18,6 +18,11 @@ namespace Mirilix.Framework.Support.Search
         private bool isInFileSet;
         private bool isDMSCheckedOut;
 
+        public SearchItemDocument(Document pDocument, bool pIsInSet = false)
+            : this(pDocument, pDocument.DocCatalog.Pages.Select(p => p.Index), pIsInSet)
+        {
+        }
+
         public SearchItemDocument(Document pDocument, IEnumerable<int> pPageRange, bool pIsInSet = false)
         {
             this.document = pDocument;
@@ -34,7 +39,7 @@ namespace Mirilix.Framework.Support.Search
              if (Redline.Core.DockTabs.IsLoaded("Sets"))
             {
                 var setDock = Redline.Core.DockTabs["Sets"] as DockTabPageSet;
-                PageSet.PageSetBEXFile setFile = setDock.PageSetBEXFile;
+                Tabs.PageSet.PageSetBEXFile setFile = setDock.PageSetBEXFile;
                 if (setFile != null)
                 {
                     this.isInFileSet = setFile.ContainsDocument(pDocument);
@@ -113,7 +118,7 @@ namespace Mirilix.Framework.Support.Search
             {
                 if (this.document.IsDirty)
                 {
-                    this.document.Save(DradeZa.APreferences.Keg.DocumentSaveMode);
+                    this.document.Save(DradeZa.APreferences.Keg.DocumentSaveMode, -1);
                     if (!this.isInFileSet && !this.isDMSCheckedOut)
                     {
                         if (this.document.DMSDocument != null && pCheckInToken != null)

@@ -81,7 +81,7 @@ namespace Mirilix.Framework.Support.Search
                     if (Redline.Core.DockTabs.IsLoaded("Sets"))
                     {
                         var setDock = Redline.Core.DockTabs["Sets"] as DockTabPageSet;
-                        PageSet.PageSetBEXFile setFile = setDock.PageSetBEXFile;
+                        Tabs.PageSet.PageSetBEXFile setFile = setDock.PageSetBEXFile;
                         if (setFile != null)
                         {
                             this.isInFileSet = setFile.ContainsDocument(this.document);
@@ -157,7 +157,7 @@ namespace Mirilix.Framework.Support.Search
             {
                 if (this.document.IsDirty)
                 {
-                    this.document.Save(DradeZa.APreferences.Keg.DocumentSaveMode);
+                    this.document.Save(DradeZa.APreferences.Keg.DocumentSaveMode, -1);
                     // Set documents and checkouts the user already held are saved but left open
                     // and checked out.
                     if (!this.isInFileSet && !this.isDMSCheckedOut)
