@@ -163,13 +163,13 @@ namespace Mirilix.Framework.Dialogs.DocumentPropertyControls
 						case PageModeEnum.UseThumbs:
 							this.comboBoxDocumentShow.SelectedIndex = 2;
 							break;
-						case PageModeEnum.UseLayer:
+						case PageModeEnum.UseOC:
 							this.comboBoxDocumentShow.SelectedIndex = 3;
 							break;
 						case PageModeEnum.UseAttachments:
 							this.comboBoxDocumentShow.SelectedIndex = 4;
 							break;
-						case PageModeEnum.UseFullScreen:
+						case PageModeEnum.FullScreen:
 							// In full screen the list has only four entries (no attachments), so
 							// the mode used outside full screen is shown instead, and anything
 							// else falls back to index 0.
@@ -184,7 +184,7 @@ namespace Mirilix.Framework.Dialogs.DocumentPropertyControls
 								case PageModeEnum.UseThumbs:
 									this.comboBoxDocumentShow.SelectedIndex = 2;
 									break;
-								case PageModeEnum.UseLayer:
+								case PageModeEnum.UseOC:
 									this.comboBoxDocumentShow.SelectedIndex = 3;
 									break;
 								// Attachments cannot be shown here because index 4 does not exist
@@ -358,7 +358,7 @@ namespace Mirilix.Framework.Dialogs.DocumentPropertyControls
 						this.m_document.DocCatalog.PageMode = PageModeEnum.UseThumbs;
 						break;
 					case 3:
-						this.m_document.DocCatalog.PageMode = PageModeEnum.UseLayer;
+						this.m_document.DocCatalog.PageMode = PageModeEnum.UseOC;
 						break;
 					default:
 						break;
@@ -377,7 +377,7 @@ namespace Mirilix.Framework.Dialogs.DocumentPropertyControls
 						this.m_document.DocCatalog.PageMode = PageModeEnum.UseThumbs;
 						break;
 					case 3:
-						this.m_document.DocCatalog.PageMode = PageModeEnum.UseLayer;
+						this.m_document.DocCatalog.PageMode = PageModeEnum.UseOC;
 						break;
 					case 4:
 						this.m_document.DocCatalog.PageMode = PageModeEnum.UseAttachments;

@@ -305,7 +305,7 @@ namespace Mirilix.Framework.Dialogs.PagesManagement {
 								// checkout is released before closing.
 								if (document.Documents == TmpDocuments) {
 									if (document.DMSDocument != null)
-										document.DMSDocument.AutomatedReleaseCheckoutNotModified();
+										document.DMSDocument.AutomatedReleaseCheckoutNotModified(-1);
 
 									TmpDocuments.Close(document, false);
 								}
@@ -577,7 +577,7 @@ namespace Mirilix.Framework.Dialogs.PagesManagement {
 								// operation saves. A failed checkout is reported, but the document
 								// is still re-tested below.
 								if (doc.DMSDocument != null && !doc.DMSDocument.CanEdit(true) && m_bRequiresSave) {
-									if (!doc.DMSDocument.AutomatedCheckout()) {
+									if (!doc.DMSDocument.AutomatedCheckout(-1)) {
 										string msg = string.Format(Properties.Resources.StrCannotCheckOutFileForEdits, Redline.Core.DMSManager.GetFileName(doc.DMSDocument.FileNameOnly));
 										Redline.Core.DoErrorMessage(msg);
 									}
@@ -780,7 +780,7 @@ namespace Mirilix.Framework.Dialogs.PagesManagement {
 					//allowed to close a document in other editor instances, and we do not want to close 
                     if (fileitem.Document.Documents != Redline.Core.Documents) {
 						if (fileitem.Document.DMSDocument != null)
-							fileitem.Document.DMSDocument.AutomatedReleaseCheckoutNotModified();
+							fileitem.Document.DMSDocument.AutomatedReleaseCheckoutNotModified(-1);
 						fileitem.Document.Documents.Close(fileitem.Document, false);
                     }
                 }
