@@ -98,12 +98,12 @@ namespace Mirilix.Framework.Printing
 			comboBoxSubset.SelectedIndex = 0;
 
 			comboBoxPageScaling.Items.Add(new PageScalingContainer(PageScalingEnum.None));
-			comboBoxPageScaling.Items.Add(new PageScalingContainer(PageScalingEnum.ShrinkToFitNoClip));
-			comboBoxPageScaling.Items.Add(new PageScalingContainer(PageScalingEnum.ShrinkToFit));
-			comboBoxPageScaling.Items.Add(new PageScalingContainer(PageScalingEnum.Custom));
+			comboBoxPageScaling.Items.Add(new PageScalingContainer(PageScalingEnum.ShrinkLargeImagesToMargins));
+			comboBoxPageScaling.Items.Add(new PageScalingContainer(PageScalingEnum.ShrinkLargeImages));
+			comboBoxPageScaling.Items.Add(new PageScalingContainer(PageScalingEnum.CustomScalePages));
 			comboBoxPageScaling.Items.Add(new PageScalingContainer(PageScalingEnum.CropOrLeaveCenter));
 			comboBoxPageScaling.Items.Add(new PageScalingContainer(PageScalingEnum.CropOrCenter));
-			comboBoxPageScaling.Items.Add(new PageScalingContainer(PageScalingEnum.PagesPerSheet));
+			comboBoxPageScaling.Items.Add(new PageScalingContainer(PageScalingEnum.MultiplePagesPerSheet));
 			comboBoxPageScaling.SelectedIndex = 2;
 
 			toolStripNavigation.BackColor = SystemColors.Control;
@@ -385,13 +385,11 @@ namespace Mirilix.Framework.Printing
 
 			switch (pJSPrintParams.PageHandling)
 			{
-				case JSPrintParams.HandlingEnum.fitToPage:
-				case JSPrintParams.HandlingEnum.asStamp:
-					fPDFPrintSetup.PageScaling.PageScale = PageScalingEnum.ShrinkToFitNoClip;
+				case JSPrintParams.HandlingEnum.fit:
+					fPDFPrintSetup.PageScaling.PageScale = PageScalingEnum.ShrinkLargeImagesToMargins;
 					break;
-				case JSPrintParams.HandlingEnum.shrinkToPage:
-				case JSPrintParams.HandlingEnum.reduceToPage:
-					fPDFPrintSetup.PageScaling.PageScale = PageScalingEnum.ShrinkToFit;
+				case JSPrintParams.HandlingEnum.shrink:
+					fPDFPrintSetup.PageScaling.PageScale = PageScalingEnum.ShrinkLargeImages;
 					break;
 				default:
 					fPDFPrintSetup.PageScaling.PageScale = PageScalingEnum.None;
@@ -461,7 +459,7 @@ namespace Mirilix.Framework.Printing
 
 			if (pbShrinkToFit == true)
 			{
-				fPDFPrintSetup.PageScaling.PageScale = PageScalingEnum.ShrinkToFit;
+				fPDFPrintSetup.PageScaling.PageScale = PageScalingEnum.ShrinkLargeImages;
 			}
 
 			//for whatever reason javascript likes asking for colorspace so we are just making it printAsImage
@@ -858,14 +856,14 @@ namespace Mirilix.Framework.Printing
 						case PageScalingEnum.None:
 							comboBoxPageScaling.SelectedIndex = 0;
 							break;
-						case PageScalingEnum.ShrinkToFitNoClip:
+						case PageScalingEnum.ShrinkLargeImagesToMargins:
 							comboBoxPageScaling.SelectedIndex = 1;
 							break;
-						case PageScalingEnum.ShrinkToFit:
+						case PageScalingEnum.ShrinkLargeImages:
 						default:
 							comboBoxPageScaling.SelectedIndex = 2;
 							break;
-						case PageScalingEnum.Custom:
+						case PageScalingEnum.CustomScalePages:
 							comboBoxPageScaling.SelectedIndex = 3;
 							cv = true;
 							break;
@@ -875,12 +873,12 @@ namespace Mirilix.Framework.Printing
 						case PageScalingEnum.CropOrCenter:
 							comboBoxPageScaling.SelectedIndex = 5;
 							break;
-						case PageScalingEnum.PagesPerSheet:
+						case PageScalingEnum.MultiplePagesPerSheet:
 							comboBoxPageScaling.SelectedIndex = 6;
 							break;
 					}
 
-					bool pps = (fPDFPrintSetup.PageScaling.PageScale == PageScalingEnum.PagesPerSheet);
+					bool pps = (fPDFPrintSetup.PageScaling.PageScale == PageScalingEnum.MultiplePagesPerSheet);
 					panelMultiplePagesPerSheet.Visible = pps;
 					checkBoxCenter.Visible = !pps;
 					numericUpDownOffsetX.Visible = !pps;
@@ -998,7 +996,7 @@ namespace Mirilix.Framework.Printing
 
 					int cpi = CurrentDocItem.CurrentPageIndex;
 
-					if (fPDFPrintSetup.PageScaling.PageScale == PageScalingEnum.PagesPerSheet)
+					if (fPDFPrintSetup.PageScaling.PageScale == PageScalingEnum.MultiplePagesPerSheet)
 					{
 						int ppssc = fPDFPrintSetup.GetPagesPerSheetCount();
 						toolStripButtonNext.Enabled = (((cpi / ppssc) < ((l2.Count-1) / ppssc)));
@@ -1132,7 +1130,7 @@ namespace Mirilix.Framework.Printing
 						//for pages per sheet preview, first show the first few pages
 						int numprintjobs = 1;
 						int pagenums = Math.Max(pages.IndexOf(page.Index), 0);
-						if (printsetup.PageScaling.PageScale == PageScalingEnum.PagesPerSheet)
+						if (printsetup.PageScaling.PageScale == PageScalingEnum.MultiplePagesPerSheet)
 						{
 							int ppssc = printsetup.GetPagesPerSheetCount();
 							int pagenums_m_ppssc = pages.IndexOf(page.Index);
@@ -1943,7 +1941,7 @@ namespace Mirilix.Framework.Printing
 		{
 			if (CurrentDocItem.CurrentPageIndex > 0)
 			{
-				if (fPDFPrintSetup.PageScaling.PageScale == PageScalingEnum.PagesPerSheet)
+				if (fPDFPrintSetup.PageScaling.PageScale == PageScalingEnum.MultiplePagesPerSheet)
 				{
 					int ppssc = fPDFPrintSetup.GetPagesPerSheetCount();
 					CurrentDocItem.CurrentPageIndex = Math.Max(0, CurrentDocItem.CurrentPageIndex-ppssc);
@@ -1960,7 +1958,7 @@ namespace Mirilix.Framework.Printing
 		{
 			if (CurrentDocItem.CurrentPageIndex < (CurrentDocItem.Pages.Count - 1))
 			{
-				if (fPDFPrintSetup.PageScaling.PageScale == PageScalingEnum.PagesPerSheet)
+				if (fPDFPrintSetup.PageScaling.PageScale == PageScalingEnum.MultiplePagesPerSheet)
 				{
 					int ppssc = fPDFPrintSetup.GetPagesPerSheetCount();
 					CurrentDocItem.CurrentPageIndex = Math.Min(CurrentDocItem.Pages.Count-1, CurrentDocItem.CurrentPageIndex + ppssc);
