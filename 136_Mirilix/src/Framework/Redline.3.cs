@@ -250,7 +250,7 @@ namespace Mirilix.Framework
                     case ActionNamed.ActionNamedEnu.SendMail:
                         actionNamed.DoSendMail();
                         break;
-                    case ActionNamed.ActionNamedEnu.GoToOrFromPage:
+                    case ActionNamed.ActionNamedEnu.GoToPage:
                         GoToPage();
                         break;
                     default:

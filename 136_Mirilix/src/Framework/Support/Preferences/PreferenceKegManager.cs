@@ -80,7 +80,7 @@ namespace Mirilix.Framework.Support.Preferences
 
             // User settings are loaded first, so that a newer shared preferences file imported
             // below overrides them.
-            APreferences.Keg.LoadUserSettings(pXmlNode, false);
+            APreferences.Keg.LoadUserSettings(System.Xml.Linq.XElement.Parse(pXmlNode.OuterXml), false);
 
             string appPath = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
             string sharedPref = Path.Combine(appPath + "\\Mirilix Software\\Mirilix Revu\\Revu", "RevuPreferences.xml");

@@ -95,7 +95,7 @@ namespace Mirilix.Framework.Support.ReduceFileSize
                 foreach (XmlNode node in nodeList)
                 {
                     ReduceFileSizeOptions option = new ReduceFileSizeOptions();
-                    option.LoadUserSettings(node);
+                    option.LoadUserSettings(System.Xml.Linq.XElement.Parse(node.OuterXml));
                     // Items that load without a name are dropped. If two items share a name, the
                     // later one replaces the earlier one.
                     if (string.IsNullOrEmpty(option.Name) == false)

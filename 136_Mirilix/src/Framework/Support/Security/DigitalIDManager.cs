@@ -144,7 +144,7 @@ namespace Mirilix.Framework.Support.Security
 
 			if ( oDialogNewDigitalID.ShowDialog( pOwner ) == DialogResult.OK )
 			{
-				DialogNewDigitalID.NewDigitalIDTypeEnu meNewDigitalIDType = oDialogNewDigitalID.NewDigitalIDType;
+				DialogNewDigitalID.NewDigitalIDTypeEnu meNewDigitalIDType = oDialogNewDigitalID.Type;
 
 				switch ( meNewDigitalIDType )
 				{
@@ -190,7 +190,7 @@ namespace Mirilix.Framework.Support.Security
 
 						try
 						{
-							string sFilePath = oDialogNewDigitalID.Filename;
+							string sFilePath = oDialogNewDigitalID.PFXFilePath;
 							string sDirectory = Path.GetDirectoryName( sFilePath );
 							// CertUtil.CreatePFX is given a path whose folder is made to exist
 							// first.
@@ -204,15 +204,15 @@ namespace Mirilix.Framework.Support.Security
 							int iExitCode = Mirilix.Utilities.CertUtil.CreatePFX(
 								oDN.Name ,
 								sFilePath ,
-								oDialogNewDigitalID.PFXPassword ,
+								oDialogNewDigitalID.Password ,
 								oDialogNewDigitalID.DaysValid ,
-								oDialogNewDigitalID.KeyStrength );
+								oDialogNewDigitalID.KeyAlgorithmBits );
 
 							// Only exit code 0 counts as success. The new file is then opened with
 							// the password just set.
 							if ( iExitCode == 0 )
 							{
-								X509Certificate2 oCert = new X509Certificate2( sFilePath , oDialogNewDigitalID.PFXPassword );
+								X509Certificate2 oCert = new X509Certificate2( sFilePath , oDialogNewDigitalID.Password );
 
 								pDigitalID = new DigitalIDPFX( this , sFilePath );
 								pDigitalID.UpdateCertificate( oCert );
@@ -255,7 +255,7 @@ namespace Mirilix.Framework.Support.Security
 						if ( Mirilix.Utilities.CertUtil.CreateWindowsStore(
 								oWindowsCertDN.Name ,
 								oDialogNewDigitalID.DaysValid ,
-								oDialogNewDigitalID.KeyStrength ) == 0 )
+								oDialogNewDigitalID.KeyAlgorithmBits ) == 0 )
 						{
 							X509Certificate2 oCert = m_oX509Store.Certificates[m_oX509Store.Certificates.Count - 1];
 							pDigitalID = new DigitalIDWindowsStore( this , oCert );
@@ -356,11 +356,11 @@ namespace Mirilix.Framework.Support.Security
 		private DistinguishedName BuildDistinguishedName( DialogNewDigitalID pDialogBox )
 		{
 			Dictionary<string, string> oDNElements = new Dictionary<string, string>();
-			oDNElements.Add( "CN" , pDialogBox.TextMyName );
-			oDNElements.Add( "OU" , pDialogBox.TextOrgUnit );
-			oDNElements.Add( "O" , pDialogBox.TextOrgName );
-			oDNElements.Add( "E" , pDialogBox.TextEmailAddress );
-			oDNElements.Add( "C" , pDialogBox.TextCountry );
+			oDNElements.Add( "CN" , pDialogBox.CommonName );
+			oDNElements.Add( "OU" , pDialogBox.OrganizationUnit );
+			oDNElements.Add( "O" , pDialogBox.OrganizationName );
+			oDNElements.Add( "E" , pDialogBox.EmailAddress );
+			oDNElements.Add( "C" , pDialogBox.CountryRegionCode );
 
 			return new DistinguishedName( oDNElements );
 		}
@@ -386,7 +386,7 @@ namespace Mirilix.Framework.Support.Security
 			// opens read-only.
 			switch ( DradeZa.Dependencies.Factory.Worker.GetFileAccess(APreferences.Keg.SignatureDigitalIDsPath) )
 			{
-				case BBFileAccessEnum.FullAccess:
+				case BBFileAccessEnum.FileReadWrite:
 					eOpenMode = DigitalIDManagerOpenMode.ReadWrite;
 					break;
 				default:
@@ -794,7 +794,7 @@ namespace Mirilix.Framework.Support.Security
 				XmlNodeList oAppearanceNodes = pNode.SelectNodes( "Appearance" );
 				foreach ( XmlNode oNode in oAppearanceNodes )
 				{
-					m_oAppearances.Add( new SignatureAppearance( oNode ) );
+					m_oAppearances.Add( new SignatureAppearance( System.Xml.Linq.XElement.Parse( oNode.OuterXml ) ) );
 				}
 			}
 

@@ -421,7 +421,7 @@ namespace Mirilix.Framework.Dialogs.Markup.Column
 								{
 									bSIColumns = this.pdfDoc.DocCatalog.CreateBSIColumns();
 								}
-								bSIColumns.LoadFromXml(xmlNode);
+								bSIColumns.LoadFromXml(System.Xml.Linq.XElement.Parse(xmlNode.OuterXml));
 							}
 							finally
 							{
