@@ -374,7 +374,7 @@ namespace Mirilix.Framework.Support.Undo
 							return true;
 						case AInteraction.UndoRedoRetVal.No:
 							return false;
-						case AInteraction.UndoRedoRetVal.Ignored:
+						case AInteraction.UndoRedoRetVal.Default:
 						default:
 							break;
 					}
@@ -422,7 +422,7 @@ namespace Mirilix.Framework.Support.Undo
 							return true;
 						case AInteraction.UndoRedoRetVal.No:
 							return false;
-						case AInteraction.UndoRedoRetVal.Ignored:
+						case AInteraction.UndoRedoRetVal.Default:
 						default:
 							break;
 					}

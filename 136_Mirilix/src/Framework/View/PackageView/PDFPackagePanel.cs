@@ -645,7 +645,7 @@ namespace Mirilix.Framework.View.PackageView
 			
 			try
 			{
-				mDocument.TransactionStart(Resources.StrAddFileAttachment, DocTransRebuildEnum.None);
+				mDocument.TransactionStart(Resources.StrAddFileAttachment, DocTransRebuildEnum.none);
 				AddFilesFromFileNames(pFiles, aFileAttachments, aFolders);
 				// On cancel, everything added in this run is deleted before the transaction is
 				// cancelled, so the catalog ends up as it was before the add.
@@ -697,7 +697,7 @@ namespace Mirilix.Framework.View.PackageView
 
 			try
 			{
-				mDocument.TransactionStart(Resources.StrAddFileAttachment, DocTransRebuildEnum.None);
+				mDocument.TransactionStart(Resources.StrAddFileAttachment, DocTransRebuildEnum.none);
 				AddFilesFromDMS(pInitialFiles, aFileAttachments, aFolders);
 				if (mAddFilesCancelled)
 				{
@@ -839,7 +839,7 @@ namespace Mirilix.Framework.View.PackageView
 			List<FileAttachment> aFileAttachments = new List<FileAttachment>();
 			try
 			{
-				mDocument.TransactionStart(Resources.StrAddFileAttachment, DocTransRebuildEnum.None);
+				mDocument.TransactionStart(Resources.StrAddFileAttachment, DocTransRebuildEnum.none);
 				aCreatedFolder = AddFolder(pFolder, pPath, aFileAttachments);
 				if (mAddFilesCancelled)
 				{
@@ -979,7 +979,7 @@ namespace Mirilix.Framework.View.PackageView
 					{
 						try
 						{
-							mDocument.TransactionStart(Resources.StrDeleteFileAttachments, DocTransRebuildEnum.None);
+							mDocument.TransactionStart(Resources.StrDeleteFileAttachments, DocTransRebuildEnum.none);
 							foreach (FARow aSelectedRow in aSelectedRows)
 							{
 								if (aSelectedRow.IsFileAttachment)
@@ -1045,7 +1045,7 @@ namespace Mirilix.Framework.View.PackageView
 				{
 					try
 					{
-						mDocument.TransactionStart(Resources.StrFileAttachmentDescription, DocTransRebuildEnum.None);
+						mDocument.TransactionStart(Resources.StrFileAttachmentDescription, DocTransRebuildEnum.none);
 						if (aRow.IsFileAttachment)
 						{
 							// Each property is assigned only when it has changed, so an unchanged
@@ -2151,7 +2151,7 @@ namespace Mirilix.Framework.View.PackageView
 							{
 								try
 								{
-									mDocument.TransactionStart(Resources.StrPackageMoveFiles, DocTransRebuildEnum.None);
+									mDocument.TransactionStart(Resources.StrPackageMoveFiles, DocTransRebuildEnum.none);
 									List<FARow> pRows = (List<FARow>)pDragData;
 									foreach (FARow pMoveRow in pRows)
 									{

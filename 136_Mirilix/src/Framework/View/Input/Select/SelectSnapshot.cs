@@ -16,6 +16,7 @@ using DradeZa.Util;
 using DradeZa.Util.Clipping;
 using Mirilix.Windows.PDF.PDFGraphicsWin.GDI;
 using UniqueID = DradeZa.UniqueID;
+using PDFBitmapGDI = DradeZa.PDFGraphicsWin.GDI.PDFBitmapGDI;
 
 namespace Mirilix.Framework.View.Input.Select
 {
@@ -551,7 +552,7 @@ namespace Mirilix.Framework.View.Input.Select
           switch (page.Rotate)
           {
             case 0: // Rotation == 0
-              bm = new PDFBitmapGDI(w, h, PDFPixelFormat.PixelFormat32bppARGB, 1);
+              bm = new PDFBitmapGDI(w, h, PDFPixelFormat.Format32bppArgb);
               bm.SetResolution(resolution, resolution);
               gr = APDFGraphics.FromImage(bm, APDFGraphicsType.NRT);
               gr.Clear(BBColor.White);
@@ -561,7 +562,7 @@ namespace Mirilix.Framework.View.Input.Select
             case 90: // Rotation == 90
               // At 90 and 270 degrees the bitmap width and height are swapped, because the
               // rendered area is rotated a quarter turn relative to the page.
-              bm = new PDFBitmapGDI(h, w, PDFPixelFormat.PixelFormat32bppARGB, 1);
+              bm = new PDFBitmapGDI(h, w, PDFPixelFormat.Format32bppArgb);
               bm.SetResolution(resolution, resolution);
               gr = APDFGraphics.FromImage(bm, APDFGraphicsType.NRT);
               gr.Clear(BBColor.White);
@@ -569,7 +570,7 @@ namespace Mirilix.Framework.View.Input.Select
               gr.TranslateTransform(-bbSelected.X, -(page.Height - bbSelected.Y));
               break;
             case 180: // Rotation == 180
-              bm = new PDFBitmapGDI(w, h, PDFPixelFormat.PixelFormat32bppARGB, 1);
+              bm = new PDFBitmapGDI(w, h, PDFPixelFormat.Format32bppArgb);
               bm.SetResolution(resolution, resolution);
               gr = APDFGraphics.FromImage(bm, APDFGraphicsType.NRT);
               gr.Clear(BBColor.White);
@@ -577,7 +578,7 @@ namespace Mirilix.Framework.View.Input.Select
               gr.TranslateTransform(-bbSelected.X + bbSelected.Width, -(page.Height - bbSelected.Y));
               break;
             case 270: // Rotation == 270
-              bm = new PDFBitmapGDI(h, w, PDFPixelFormat.PixelFormat32bppARGB, 1);
+              bm = new PDFBitmapGDI(h, w, PDFPixelFormat.Format32bppArgb);
               bm.SetResolution(resolution, resolution);
               gr = APDFGraphics.FromImage(bm, APDFGraphicsType.NRT);
               gr.Clear(BBColor.White);
