@@ -135,7 +135,7 @@ namespace Mirilix.Framework.View.Input
         // A popup without a parent is always drawn; otherwise its markup must be viewable, not
         // hidden, and either unfiltered or shown dimmed because the dim fraction is non-zero.
         if (oPopupParent == null || (!oPopupParent.NoView && !oPopupParent.Hidden && 
-            (!oPopupParent.Filtered || !lMarkupDimFraction.IsZero())))
+            (!oPopupParent.Filtered || !BBMath.IsZero(lMarkupDimFraction))))
         {
           if (lPopup.Open && !lPopup.Moving)
           {

@@ -734,7 +734,7 @@ namespace Mirilix.Framework.View.Input.Select
                     // dimensionless rectangles are not allowed, a zero width or height also counts
                     // as a click. Example: 4x5 is a click, 4x10 is a selection.
                     if ((Math.Abs(rect.Width) < 6 && Math.Abs(rect.Height) < 6) ||
-                        (!AllowDimensionlessRect && (rect.Width.IsZero() || rect.Height.IsZero())))
+                        (!AllowDimensionlessRect && (BBMath.IsZero(rect.Width) || BBMath.IsZero(rect.Height))))
                     {
                         // The single-click flag stays set when SingleClick returns false. The
                         // interaction then keeps m_bGettingRectangle true, and later moves are
