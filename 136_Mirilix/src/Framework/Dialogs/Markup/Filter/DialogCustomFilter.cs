@@ -40,7 +40,7 @@ namespace Mirilix.Framework.Dialogs.Markup.Filter
             subItems        = pSubItems;
             // Values are populated before OnLoad reloads the filter, so stored values can be
             // matched to sub-items.
-            customFilterBuilder.PopulateValues(pSubItems);
+            customFilterBuilder.SetupSubItems(pSubItems);
             filter          = pFilter;
 
             groupBox.Text   = pColumn.Text;
@@ -59,7 +59,7 @@ namespace Mirilix.Framework.Dialogs.Markup.Filter
         private void GenerateStatement()
         {
             StringBuilder builder = new StringBuilder();
-            customFilterBuilder.GetStatementString(builder);
+            customFilterBuilder.BuildString(builder);
             labelStatement.Text = builder.ToString();
             // The label uses AutoEllipsis, so the tooltip holds the full text only when the
             // statement is cut off.
@@ -88,13 +88,13 @@ namespace Mirilix.Framework.Dialogs.Markup.Filter
                     // Existing builder rows are reused in order and new ones are added only when
                     // the filter has more groups. Rows beyond the filter's count are left as they
                     // are.
-                    if (andIndex < customFilterBuilder.GetAndConditions().Count)
+                    if (andIndex < customFilterBuilder.AndConditions.Count)
                     {
-                        andBuilder = customFilterBuilder.GetAndConditions()[andIndex];
+                        andBuilder = customFilterBuilder.AndConditions[andIndex];
                     }
                     else
                     {
-                        andBuilder = customFilterBuilder.AddAndCondition();
+                        andBuilder = customFilterBuilder.AddCondition();
                     }
 
                     int orIndex = 0;
@@ -109,7 +109,7 @@ namespace Mirilix.Framework.Dialogs.Markup.Filter
                         }
                         else
                         {
-                            orBuilder = andBuilder.AddOrCondition();
+                            orBuilder = andBuilder.OnOrClickHandler();
                         }
 
                         orBuilder.Test = MarkupFilter.MarkupFilterTestToString(orCondition.Test);
@@ -217,7 +217,7 @@ namespace Mirilix.Framework.Dialogs.Markup.Filter
         private void OnOK(object o, EventArgs ea)
         {
             // verify argument are non-null
-            foreach (CustomFilterAndCondition andBuilder in customFilterBuilder.GetAndConditions())
+            foreach (CustomFilterAndCondition andBuilder in customFilterBuilder.AndConditions)
             {
                 foreach (CustomFilterOrCondition orBuilder in andBuilder.OrConditions)
                 {
@@ -237,7 +237,7 @@ namespace Mirilix.Framework.Dialogs.Markup.Filter
             // The filter is replaced only after every condition has passed the check. Cancelling,
             // or a rejected OK, leaves the filter that was passed in.
             this.filter = new MarkupFilter();
-            foreach (CustomFilterAndCondition andBuilder in customFilterBuilder.GetAndConditions())
+            foreach (CustomFilterAndCondition andBuilder in customFilterBuilder.AndConditions)
             {
                 FilterAndCondition andCondition = new FilterAndCondition();
 
@@ -257,7 +257,7 @@ namespace Mirilix.Framework.Dialogs.Markup.Filter
 
         private void OnReset(object o, EventArgs ea)
         {
-            customFilterBuilder.Clear();
+            customFilterBuilder.Reset();
             GenerateStatement();
         }
 
