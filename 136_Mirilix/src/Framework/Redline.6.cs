@@ -286,7 +286,7 @@ namespace Mirilix.Framework
             MFCamera.LogMessage += LogCameraMessage;
 
             //we move this here so that we have access to the registration or Resources, which are expensive to init
-            _documents = new DradeZa.Documents(false);
+            _documents = new DradeZa.Documents();
             _documents.OnShowRegistration += new HandlerRetBool(ShowRegistration);
             _documents.OnPromptPassword += new HandlerDocumentPassword(this.DocumentsOnPromptPassword);
             // wire up our helpers to the document

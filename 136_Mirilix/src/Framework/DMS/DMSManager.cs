@@ -1211,7 +1211,7 @@ namespace Mirilix.Framework.DMS
                         Document lNewDoc = null;
                         // Opened in a separate collection, which is always closed in the finally
                         // block, so the template never appears as an open document.
-                        Documents lDocs = new Documents(false);
+                        Documents lDocs = new Documents();
                         DocumentOpenResultEnu lOpenDocResult = default(DocumentOpenResultEnu);
 
                         Document lTempDoc = lDocs.Open(localTempLatePath, out lOpenDocResult);

@@ -692,7 +692,7 @@ namespace Mirilix.Framework.JavaScript
 			Documents docs;
 			if (System.IO.File.Exists(cPath))
 			{
-				docs = new Documents(false);
+				docs = new Documents();
 				Documents.DocumentOpenResultEnu docOpenResult = default(Documents.DocumentOpenResultEnu);
 				try
 				{

@@ -311,7 +311,7 @@ namespace Mirilix.Framework.Dialogs.PagesManagement {
                 // The list is created lazily, so CleanUp and other code can tell "never used"
                 // (null) apart from an empty list.
                 if (m_TmpDocuments == null) {
-                    m_TmpDocuments = new Documents(false);
+                    m_TmpDocuments = new Documents();
                 }
                 return m_TmpDocuments;
             }

@@ -1772,7 +1772,7 @@ namespace Mirilix.Framework.View.PackageView
 		/// </summary>
 		private void GenerateThumbnails()
 		{
-			DradeZa.Documents aDocuments = new DradeZa.Documents(false);
+			DradeZa.Documents aDocuments = new DradeZa.Documents();
 			try
 			{
 				List<FileAttachment> aFileAttachments = mDocument.DocCatalog.FileAttachments;
