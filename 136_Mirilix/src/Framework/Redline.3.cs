@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.ComponentModel;
 using System.Data;
 using System.Diagnostics;
@@ -249,7 +250,7 @@ namespace Mirilix.Framework
                     case ActionNamed.ActionNamedEnu.SendMail:
                         actionNamed.DoSendMail();
                         break;
-                    case ActionNamed.ActionNamedEnu.GoToOrFromPage:
+                    case ActionNamed.ActionNamedEnu.GoToPage:
                         GoToPage();
                         break;
                     default:
@@ -580,7 +581,7 @@ namespace Mirilix.Framework
                             bool IsRelative = relativePaths;
                             bool resolved = true;
                             string ResolvePath = Factory.Worker.GetPathResolver().ResolveActionDestinationPath(
-                                page, destinationFileName, relativePaths, spi.FileName, ref IsRelative, ref resolved);
+                                page, destinationFileName, relativePaths, spi.FileName, out IsRelative, out resolved);
                             #endregion
 
                             // When the resolver can express the target path, the link becomes a
@@ -634,7 +635,7 @@ namespace Mirilix.Framework
                         bool IsRelative = relativePaths;
                         bool resolved = true;
                         string ResolvePath = Factory.Worker.GetPathResolver().ResolveActionDestinationPath(page,
-                            fileName, relativePaths, doc.FileName, ref IsRelative, ref resolved);
+                            fileName, relativePaths, doc.FileName, out IsRelative, out resolved);
                         #endregion
                         #endregion
 

@@ -134,7 +134,7 @@ namespace Mirilix.Framework.Dialogs.DocumentPropertyControls
 					this.comboBoxWindowShow.SelectedIndex = value.DocCatalog.DisplayDocTitle ? 1 : 0;
 					switch (value.DocCatalog.PageLayout)
 					{
-						case PageLayoutEnum.Single:
+						case PageLayoutEnum.SinglePage:
 							this.comboBoxPageLayout.SelectedIndex = 0;
 							break;
 						case PageLayoutEnum.OneColumn:
@@ -144,14 +144,9 @@ namespace Mirilix.Framework.Dialogs.DocumentPropertyControls
 							this.comboBoxPageLayout.SelectedIndex = 2;
 							break;
 						case PageLayoutEnum.TwoPageLeft:
-						// Both legacy values map to the same entries as their current
-						// counterparts; saving writes only TwoPageLeft or TwoPageRight, so
-						// reopening and applying replaces the legacy value.
-						case PageLayoutEnum.TwoColumnDeprecated2:
 							this.comboBoxPageLayout.SelectedIndex = 3;
 							break;
 						case PageLayoutEnum.TwoPageRight:
-						case PageLayoutEnum.TwoColumnDeprecated1:
 							this.comboBoxPageLayout.SelectedIndex = 4;
 							break;
 					}
@@ -168,13 +163,13 @@ namespace Mirilix.Framework.Dialogs.DocumentPropertyControls
 						case PageModeEnum.UseThumbs:
 							this.comboBoxDocumentShow.SelectedIndex = 2;
 							break;
-						case PageModeEnum.UseLayer:
+						case PageModeEnum.UseOC:
 							this.comboBoxDocumentShow.SelectedIndex = 3;
 							break;
 						case PageModeEnum.UseAttachments:
 							this.comboBoxDocumentShow.SelectedIndex = 4;
 							break;
-						case PageModeEnum.UseFullScreen:
+						case PageModeEnum.FullScreen:
 							// In full screen the list has only four entries (no attachments), so
 							// the mode used outside full screen is shown instead, and anything
 							// else falls back to index 0.
@@ -189,7 +184,7 @@ namespace Mirilix.Framework.Dialogs.DocumentPropertyControls
 								case PageModeEnum.UseThumbs:
 									this.comboBoxDocumentShow.SelectedIndex = 2;
 									break;
-								case PageModeEnum.UseLayer:
+								case PageModeEnum.UseOC:
 									this.comboBoxDocumentShow.SelectedIndex = 3;
 									break;
 								// Attachments cannot be shown here because index 4 does not exist
@@ -329,7 +324,7 @@ namespace Mirilix.Framework.Dialogs.DocumentPropertyControls
 			switch (this.comboBoxPageLayout.SelectedIndex)
 			{
 				case 0:
-					this.m_document.DocCatalog.PageLayout = PageLayoutEnum.Single;
+					this.m_document.DocCatalog.PageLayout = PageLayoutEnum.SinglePage;
 					break;
 				case 1:
 					this.m_document.DocCatalog.PageLayout = PageLayoutEnum.OneColumn;
@@ -363,7 +358,7 @@ namespace Mirilix.Framework.Dialogs.DocumentPropertyControls
 						this.m_document.DocCatalog.PageMode = PageModeEnum.UseThumbs;
 						break;
 					case 3:
-						this.m_document.DocCatalog.PageMode = PageModeEnum.UseLayer;
+						this.m_document.DocCatalog.PageMode = PageModeEnum.UseOC;
 						break;
 					default:
 						break;
@@ -382,7 +377,7 @@ namespace Mirilix.Framework.Dialogs.DocumentPropertyControls
 						this.m_document.DocCatalog.PageMode = PageModeEnum.UseThumbs;
 						break;
 					case 3:
-						this.m_document.DocCatalog.PageMode = PageModeEnum.UseLayer;
+						this.m_document.DocCatalog.PageMode = PageModeEnum.UseOC;
 						break;
 					case 4:
 						this.m_document.DocCatalog.PageMode = PageModeEnum.UseAttachments;
