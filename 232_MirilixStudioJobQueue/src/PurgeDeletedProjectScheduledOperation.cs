@@ -5,6 +5,7 @@ using System.Transactions;
 
 using Mirilix.Studio.Data;
 using Mirilix.Studio.Data.EntityModel;
+using Mirilix.Core.Utilities.Collaboration;
 
 namespace Mirilix.Studio.JobQueue
 {
@@ -312,7 +313,7 @@ namespace Mirilix.Studio.JobQueue
                 // Only projects in the LockedDeleted status that also have a Deleted time qualify.
                 // A project with a deletion time but another status is never purged.
                 var projectsToPurge = context.Projects.Where(
-                    x => x.Status == (int)ProjectStatus.LockedDeleted && x.Deleted.HasValue && x.Deleted.Value <= purgeBeforeDateTime
+                    x => x.Status == (int)ProjectStatus.Deleted && x.Deleted.HasValue && x.Deleted.Value <= purgeBeforeDateTime
                 ).Take(purgeLimit).ToList();
 
                 // Hard delete the projects

@@ -74,7 +74,7 @@ namespace Mirilix.Studio.JobQueue
 
                             EmailDispatcher.QueueEmail(Demeanor.StringEncryptor.ᐁ("ᒺᓍᓒᓘᒯᓒᓗᓊᓕᓒᓣᓎᒯᓊᓒᓕᓎᓍ"), user.Email, session.SessionID, user.UserID, templateParams, null);
 
-                            job.Status = (int)QdioJobStatus.ErrorNotifcationSent;
+                            job.Status = (int)QdioJobStatus.NotifiedError;
                             // Each job's outcome is saved on its own, so a failure on a later job
                             // does not undo notices already recorded.
                             context.SaveChanges();
@@ -86,7 +86,7 @@ namespace Mirilix.Studio.JobQueue
                             _log.ErrorFormat(ex.Message);
                             // Both the sent and failed statuses leave the Error state, so the
                             // query above never picks the job up again and it is not retried.
-                            job.Status = (int)QdioJobStatus.ErrorNotifcationFailed;
+                            job.Status = (int)QdioJobStatus.SkippedNotifyError;
                             context.SaveChanges();
                         }
                     }
