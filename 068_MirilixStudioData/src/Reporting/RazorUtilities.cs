@@ -3,6 +3,7 @@ using System.CodeDom.Compiler;
 using System.IO;
 using System.Reflection;
 using Microsoft.CSharp;
+using System.Web.Razor;
 
 namespace Mirilix.Studio.Data.Reporting
 {
