@@ -56,7 +56,7 @@ namespace Mirilix.Studio.Data
                 throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 
             //Check that the user has the permission to acquire a lock
-            if (!StudioUtilities.UserMeetsAnyProjectPermissions(this.DbContext, user, project, new ProjectPermissionType[] { ProjectPermissionType.ReviseFiles, ProjectPermissionType.AdminEditDeleteFile }))
+            if (!StudioUtilities.UserMeetsAnyProjectPermissions(this.DbContext, user, project, new ProjectPermissionType[] { ProjectPermissionType.ReviseFiles, ProjectPermissionType.FullControl }))
                 throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 
             //Check that the user has the permission to acquire a lock in the file

@@ -58,7 +58,7 @@ namespace Mirilix.Studio.Data
 
     public ISessionGateway CreateSessionGateway()
     {
-      return new SessionGatewayRequiredVersion(StudioServerVersions.RefreshedPermissions);
+      return new SessionGatewayRequiredVersion(StudioServerVersions.Version2_0);
     }
   }
 

@@ -72,7 +72,7 @@ namespace Mirilix.Studio.Data
         /// </summary>
         public ISessionGateway CreateSessionGateway()
         {
-            return new SessionGatewayComposite();
+            return new SessionGatewayComposite(new ISessionGateway[0]);
         }
 
         #endregion

@@ -70,7 +70,7 @@ namespace Mirilix.Studio.Data
                 throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }
 
-            session.Status = SessionStatus.Finalized;
+            session.Status = SessionStatus.Finalizing;
 
             this.DbContext.SaveChanges();
         }

@@ -43,7 +43,7 @@ namespace Mirilix.Studio.Data
             // Only markups of this document whose status is NORMAL are returned; any other status
             // is left out, and a document with none yields an empty list.
             var markups = this.DbContext.Markups.AsNoTracking()
-                .Where(m => m.Document.DocumentID == this.Request.DocumentID).Where(m => (int)m.Status == (int)MarkupStatus.NORMAL)
+                .Where(m => m.Document.DocumentID == this.Request.DocumentID).Where(m => (int)m.Status == (int)MarkupStatus.Active)
                 .Select(m => new
                     {
                         MarkupID = m.MarkupID,
@@ -69,7 +69,7 @@ namespace Mirilix.Studio.Data
                                 Size = r.Size,
                                 UserID = r.UserID
                             }).ToList()
-                    }).ToList().Select(m => new Markup()
+                    }).ToList().Select(m => new ResponseObjects.Markup()
                     {
                         MarkupID = m.MarkupID,
                         Size = m.Size,
@@ -82,7 +82,7 @@ namespace Mirilix.Studio.Data
                         ResourceSize = m.ResourceSize,
                         SortKey = m.SortKey,
                         Popup = m.Popup,
-                        MarkupResources = m.MarkupResources.Select(r => new MarkupResource()
+                        MarkupResources = m.MarkupResources.Select(r => new ResponseObjects.MarkupResource()
                         {
                             CRC = r.CRC,
                             DocumentID = r.DocumentID,

@@ -54,7 +54,7 @@ namespace Mirilix.Studio.Data
             }
 
             // Step 2: Ensure that the user has proper permissions
-            if ( !StudioUtilities.UserMeetsAnyProjectPermissions( DbContext, user, project, ProjectPermissionType.Edit, ProjectPermissionType.CreateSessions ) )
+            if ( !StudioUtilities.UserMeetsAnyProjectPermissions( DbContext, user, project, ProjectPermissionType.ReviseFiles, ProjectPermissionType.CreateSessions ) )
             {
                 throw new StudioException( CErrorCodes.ERROR_C_SESSION_USER_DENIED );
             }

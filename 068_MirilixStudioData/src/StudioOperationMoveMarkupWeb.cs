@@ -139,7 +139,7 @@ namespace Mirilix.Studio.Data
             realtimeParams["UserID"] = userID.ToString();
             realtimeParams["SessionID"] = sessionID.ToString();
 
-            realtimeParams.SetDictionary("MarkupMovements", edits);
+            CCommands.SetDictionary(realtimeParams, "MarkupMovements", edits);
 
             RealtimeEventForwarder.FireEvent("DocumentMarkupModifyEvent", realtimeParams);
         }

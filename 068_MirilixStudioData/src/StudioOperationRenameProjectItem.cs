@@ -119,7 +119,7 @@ namespace Mirilix.Studio.Data
 			}
 
 			// Verify the new item name does not exist and is okay, with the provided name
-			StudioUtilities.ValidateFoldername(DbContext, parentFolder.ProjectItemID, this.Request.NewName);
+			StudioUtilities.ValidateProjectItemName(DbContext, parentFolder.ProjectItemID, this.Request.NewName);
 			
 			// And lastly, Move the item, which we use primarily because the name has to be unique within the folder
 			int userID = this.DbContext.uspMoveProjectSubtree(

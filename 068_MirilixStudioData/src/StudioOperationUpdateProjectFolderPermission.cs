@@ -71,7 +71,7 @@ namespace Mirilix.Studio.Data
                     int key = kvp.Key == 0 ? projectRoot.ProjectItemID : kvp.Key;
 
                     if (key == projectRoot.ProjectItemID
-                        && (kvp.Value == ProjectFolderPermissionLevel.None || kvp.Value == null))
+                        && (kvp.Value == ProjectFolderPermissionLevel.Hidden || kvp.Value == null))
                     {
                         throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
                     }
@@ -109,7 +109,7 @@ namespace Mirilix.Studio.Data
                     {
                         // Null permission indicates that this is an "erase" request, in which case we want this
                         // permission to not exist in the database. If a folder should be completely blocked
-                        // instead, its permission is set to ProjectFolderPermissionLevel.None
+                        // instead, its permission is set to ProjectFolderPermissionLevel.Hidden
 
                         // Erase permissions if they exist
                         if (permission != null)

@@ -86,7 +86,7 @@ namespace Mirilix.Studio.Data
                     int key = (kvp.Key == 0 ? root.ProjectItemID : kvp.Key);
 
                     // set root folder to "none" - not allowed!
-                    if (key == root.ProjectItemID && kvp.Value == ProjectFolderPermissionLevel.None) { throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED); }
+                    if (key == root.ProjectItemID && kvp.Value == ProjectFolderPermissionLevel.Hidden) { throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED); }
 
                     // load the existing permissions
                     ProjectUserFolderPermission currentPermission = DbContext.ProjectUserFolderPermissions
