@@ -51,7 +51,7 @@ namespace Mirilix.Studio.JobQueue
             var email = _dbContext.Emails.FirstOrDefault(e => e.EmailID == emailID);
             if (email != null)
             {
-                email.Status = EmailStatus.Queued;
+                email.Status = EmailStatus.Sending;
                 _dbContext.SaveChanges();
             }
         }
@@ -62,7 +62,7 @@ namespace Mirilix.Studio.JobQueue
             var email = _dbContext.Emails.FirstOrDefault(e => e.EmailID == emailID);
             if (email != null)
             {
-                email.Status = EmailStatus.Aborted;
+                email.Status = EmailStatus.Error;
                 // The message is stored as UTF-8 bytes because ErrorMessage is a byte array.
                 email.ErrorMessage = Encoding.UTF8.GetBytes(message);
                 _dbContext.SaveChanges();
@@ -93,11 +93,11 @@ namespace Mirilix.Studio.JobQueue
             {
                 // Requiring Queued status skips e-mails whose state changed since they were
                 // queued, so each ID is sent at most once per pass.
-                var email = _dbContext.Emails.FirstOrDefault(e => e.EmailID == emailID && e.Status == EmailStatus.Queued);
+                var email = _dbContext.Emails.FirstOrDefault(e => e.EmailID == emailID && e.Status == EmailStatus.Sending);
                 if (email == null)
                     return;
 
-                EmailDispatcher.SendEmail(emailID, ref retryCount, ref lastErrorMessage);
+                EmailDispatcher.SendEmail(emailID, out retryCount, out lastErrorMessage);
                 Log.InfoFormat("Email sent for {0} to {1}", email.EmailTemplateName, email.EmailAddress);
             }
             catch (Exception e)
@@ -120,17 +120,17 @@ namespace Mirilix.Studio.JobQueue
             // Only IDs are loaded; each e-mail is read again when sent so its current status is
             // checked.
             var emails = _dbContext.Emails
-                .Where(e => e.Status == EmailStatus.NotSent)
+                .Where(e => e.Status == EmailStatus.Pending)
                 .Select(e => e.EmailID).ToList();
             return emails;
         }
 
         public void UpdateEmails_Sending2Pending()
         {
-            var readyOrErrorList = _dbContext.Emails.Where(e => e.Status == EmailStatus.Queued);
+            var readyOrErrorList = _dbContext.Emails.Where(e => e.Status == EmailStatus.Sending);
             foreach (var email in readyOrErrorList)
             {
-                email.Status = EmailStatus.NotSent;
+                email.Status = EmailStatus.Pending;
             }
             _dbContext.SaveChanges();
         }

@@ -36,6 +36,22 @@ namespace Mirilix.Tests.StudioData
             Assert.Throws<StudioException>(() => new SessionGatewayVersionIsLessOrEqual(StudioServerVersions.Version1_0).ValidateSession(v2));
         }
 
+        private const string Agent = "STUDIO-2.5.5_216_1A";
+
+        [Fact]
+        public void ThreeDViewDownloadsRefuseOlderSessionsWhileS3DocumentDownloadsTakeAny()
+        {
+            var v1 = new Session { Version = 1 };
+            var v2 = new Session { Version = 2 };
+            var threeD = new StudioOperationDownload3DView(new StudioOperationParams<Download3DViewRequest> { UserAgent = Agent }).CreateSessionGateway();
+            threeD.ValidateSession(v2);
+            var e = Assert.Throws<StudioException>(() => threeD.ValidateSession(v1));
+            Assert.Equal(CErrorCodes.ERROR_C_SESSION_INCOMPATIBLE, e.ErrorCode);
+            var s3 = new StudioOperationDownloadS3SessionDocument(new StudioOperationParams<DownloadS3SessionDocumentRequest> { UserAgent = Agent }).CreateSessionGateway();
+            s3.ValidateSession(v1);
+            s3.ValidateSession(v2);
+        }
+
         [Fact]
         public void StoredPasswordsAreSaltedHashesThatOnlyTheRightPasswordMatches()
         {

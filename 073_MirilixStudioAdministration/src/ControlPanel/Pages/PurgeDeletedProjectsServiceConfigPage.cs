@@ -131,12 +131,11 @@ namespace Mirilix.Studio.Administration.ControlPanel.Pages
         // global settings; reversing the order would save the previous values.
         ApplyChanges();
 
-        var settings = GlobalSettings.PurgeProjectSettings;
-        settings.ProjectPurgingEnabled = ModelToUse.ProjectPurgingEnabled;
-        settings.PurgeProjectAfterDays = ModelToUse.PurgeProjectAfterDays;
-        settings.PurgeProjectItemAfterDays = ModelToUse.PurgeProjectItemAfterDays;
-        settings.RevisionManagementEnabled = ModelToUse.RevisionManagementEnabled;
-        settings.MaximumProjectItemRevisionsToKeep = ModelToUse.MaximumProjectItemRevisionsToKeep;
+        GlobalSettings.PurgeProjectSettings.ProjectPurgingEnabled = ModelToUse.ProjectPurgingEnabled;
+        GlobalSettings.PurgeProjectSettings.PurgeProjectAfterDays = ModelToUse.PurgeProjectAfterDays;
+        GlobalSettings.PurgeProjectSettings.PurgeProjectItemAfterDays = ModelToUse.PurgeProjectItemAfterDays;
+        GlobalSettings.PurgeProjectSettings.RevisionManagementEnabled = ModelToUse.RevisionManagementEnabled;
+        GlobalSettings.PurgeProjectSettings.MaximumProjectItemRevisionsToKeep = ModelToUse.MaximumProjectItemRevisionsToKeep;
         // Clearing Dirty disables the Apply button again after a successful save.
         Dirty = false;
 
