@@ -59,11 +59,11 @@ namespace Mirilix.Studio.Data {
       }
 
       // Check project and folder permissions
-      if (!StudioUtilities.UserMeetsAnyProjectPermissions(DbContext, user, project, ProjectPermissionType.FullControl, ProjectPermissionType.CollaborateFull)) {
+      if (!StudioUtilities.UserMeetsAnyProjectPermissions(DbContext, user, project, ProjectPermissionType.FullControl, ProjectPermissionType.AddItems)) {
         throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
       }
 
-      if (!StudioUtilities.UserMeetsProjectFolderPermissions(DbContext, user, project, Request.ParentFolderID, ProjectFolderPermissionLevel.CreateFolder)) {
+      if (!StudioUtilities.UserMeetsProjectFolderPermissions(DbContext, user, project, Request.ParentFolderID, ProjectFolderPermissionLevel.ReadWrite)) {
         throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
       }
 

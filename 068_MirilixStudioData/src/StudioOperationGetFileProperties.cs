@@ -30,7 +30,7 @@ namespace Mirilix.Studio.Data {
 				throw (new StudioException(CErrorCodes.ERROR_C_NODOCUMENT));
 			}
 
-			Session session = document.Session;
+			EntityModel.Session session = document.Session;
 
 			if( !StudioUtilities.UserHasAccessToSession( DbContext, user, session ) ) {
 				throw( new StudioException( CErrorCodes.ERROR_C_PERMISSION_DENIED ) );
@@ -39,7 +39,7 @@ namespace Mirilix.Studio.Data {
 			// The source is returned only to users holding the document URL download permission on
 			// the session. Everyone else gets an empty string, so clients cannot tell a hidden
 			// source from an empty one.
-			bool  retreiveSource = StudioUtilities.UserMeetsAnySessionPermissions(DbContext, user, session, SessionPermissionType.DocumentURLDownload);
+			bool  retreiveSource = StudioUtilities.UserMeetsAnySessionPermissions(DbContext, user, session, SessionPermissionType.SaveCopy);
 			string  source = retreiveSource ? document.Source : string.Empty;
 
 			var fileDocument =  new FileProperty();

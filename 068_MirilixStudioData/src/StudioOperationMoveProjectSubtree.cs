@@ -60,7 +60,7 @@ namespace Mirilix.Studio.Data
 			}
 			// Verify the user has permission to create things in the destination folder
 			if (!StudioUtilities.UserMeetsProjectFolderPermissions(DbContext, fromUser, project, 
-				this.Request.DestinationFolderID, ProjectFolderPermissionLevel.CanAdd)) {				
+				this.Request.DestinationFolderID, ProjectFolderPermissionLevel.ReadWrite)) {				
 				throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 			}
 
@@ -71,7 +71,7 @@ namespace Mirilix.Studio.Data
 			DestinationForMoveItemMustBeValid(DbContext, project, this.Request.DestinationFolderID);
 
 			// Verify the new folder name does not exist and is okay, with the provided name
-			StudioUtilities.ValidateFoldername(DbContext, this.Request.DestinationFolderID, this.Request.NewItemName);
+			StudioUtilities.ValidateProjectItemName(DbContext, this.Request.DestinationFolderID, this.Request.NewItemName);
 			
 			// Verify the item being moved does not have locked dependents
 			bool? hasLockedDependants = this.DbContext.uspProjectItemHasLockedDependants(this.Request.ProjectItemID).First();
