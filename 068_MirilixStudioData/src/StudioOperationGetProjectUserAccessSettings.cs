@@ -42,7 +42,7 @@ namespace Mirilix.Studio.Data
 
             // Either Administer or ManageInvitesAndUsers is enough; failing both raises the same
             // NoAccessToProject error, so the two refusals look alike to clients.
-            if (!StudioUtilities.UserMeetsAnyProjectPermissions(DbContext, user, project, Core.Utilities.Collaboration.ProjectPermissionType.Administer, Core.Utilities.Collaboration.ProjectPermissionType.ManageInvitesAndUsers))
+            if (!StudioUtilities.UserMeetsAnyProjectPermissions(DbContext, user, project, Mirilix.Core.Utilities.Collaboration.ProjectPermissionType.FullControl, Mirilix.Core.Utilities.Collaboration.ProjectPermissionType.ManageParticipants))
                 throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 
             return BuildResponse(project);

@@ -73,7 +73,7 @@ namespace Mirilix.Studio.Data
               {
                 Email = email,
                 Session = session,
-                Status = (int)RestrictedUserStatus.Invited,
+                Status = (int)RestrictedUserStatus.Pending,
                 Message = String.Empty
               };
               DbContext.SessionRestrictedUsers.Add( pendingInvitee );
@@ -108,7 +108,7 @@ namespace Mirilix.Studio.Data
         {StringEncryptor.ᐁ("ᓜᓎᓜᓜᓒᓘᓗᓒᓍ"), session.PublicID},
         {StringEncryptor.ᐁ("ᓖᓎᓜᓜᓊᓐᓎ"), Request.Message}
       };
-        EmailDispatcher.QueueEmail( notificationBody, email, session.SessionID, invitationID: -1, subsData: subsData, userIP: ClientIP );
+        EmailDispatcher.QueueEmail( notificationBody, email, session.SessionID, -1, subsData, ClientIP );
       }
     }
 
