@@ -99,11 +99,11 @@ namespace Mirilix.Framework.Tabs
 			mouseDown = false;
 			mouseDownPoint = Point.Empty;
 			textBoxPhantom.Visible = false;
-			tlView.GroupStyle = TLView.GroupStyleEnum.Flat;
+			tlView.GroupStyle = TLView.GroupStyleEnum.Manual;
 			tlView.AllowTreeSelection = false;
 			tlView.SortItems = APreferences.Keg.LayersSortAlphabetically;
 			tlView.ShowHeader = false;
-			tlView.AddColumn(new TLColumn(Resources.StrLayer, 200, resize: true, hideCheck: false));
+			tlView.AddColumn(new TLColumn(Resources.StrLayer, 200, true, false));
 			tlView.ActiveColumnIndex = 0;
 			tlView.UpdateUITheme();
 			isRefreshingState = false;
@@ -778,10 +778,10 @@ namespace Mirilix.Framework.Tabs
 			{
 				// This value is overwritten a few lines below, so in practice the picker stays
 				// enabled whenever properties exist.
-				comboBoxConfigs.Enabled = oCProperties.Override == OCOverrideEnum.ocDisabled;
-				menuItemShowPrintLayers.Checked = oCProperties.Override == OCOverrideEnum.ociPrint;
-				menuItemShowExportLayers.Checked = oCProperties.Override == OCOverrideEnum.ociExport;
-				menuItemShowAllLayers.Checked = oCProperties.Override == OCOverrideEnum.ocAll;
+				comboBoxConfigs.Enabled = oCProperties.Override == OCOverrideEnum.None;
+				menuItemShowPrintLayers.Checked = oCProperties.Override == OCOverrideEnum.Print;
+				menuItemShowExportLayers.Checked = oCProperties.Override == OCOverrideEnum.Export;
+				menuItemShowAllLayers.Checked = oCProperties.Override == OCOverrideEnum.All;
 				menuItemLayersOnPageOnly.Checked = APreferences.Keg.LayersOnPageOnly;
 				menuItemSortAlphabetically.Checked = APreferences.Keg.LayersSortAlphabetically;
 				comboBoxConfigs.Enabled = true;
@@ -916,9 +916,9 @@ namespace Mirilix.Framework.Tabs
 							}
 							isFirst = false;
 						}
-						// A mix that includes unlayered markups gives NoneAndSome. All unlayered
+						// A mix that includes unlayered markups gives Both. All unlayered
 						// gives None. Any other case gives NotNone.
-						result = ((!checkmarkSimple) ? (hasNoLayer ? LayerSelectionType.NoneAndSome : LayerSelectionType.NotNone) : (hasNoLayer ? LayerSelectionType.None : LayerSelectionType.NotNone));
+						result = ((!checkmarkSimple) ? (hasNoLayer ? LayerSelectionType.Both : LayerSelectionType.NotNone) : (hasNoLayer ? LayerSelectionType.None : LayerSelectionType.NotNone));
 					}
 					OCOrder order = oCConfiguration.Order;
 					if (order != null)
@@ -957,7 +957,7 @@ namespace Mirilix.Framework.Tabs
 				tLNode = new TLNode();
 				tLNode.AddSubItem(new TLSubItemLayerGroup(pOrder));
 				break;
-			case OCOrder.OrderTypeEnum.OCG:
+			case OCOrder.OrderTypeEnum.Normal:
 				tLNode = new TLNode();
 				tLSubItemLayer = new TLSubItemLayer(pOrder, pHasCheckMark, pReadOnly, pRowHeight);
 				if (pHasCheckMark)
@@ -1107,7 +1107,7 @@ namespace Mirilix.Framework.Tabs
 			{
 				switch (oCOrder.OrderType)
 				{
-				case OCOrder.OrderTypeEnum.OCG:
+				case OCOrder.OrderTypeEnum.Normal:
 				{
 					OCGroup oCGroup = oCOrder.OCGroup;
 					if (oCGroup != null)
@@ -1169,7 +1169,7 @@ namespace Mirilix.Framework.Tabs
 				{
 					// Wrapped in a document transaction so the change becomes one undoable step;
 					// TransactionEnd runs even if the save throws.
-					document.TransactionStart(Resources.StrSaveLayerConfiguration, DocTransRebuildEnum.TypeChanged, null);
+					document.TransactionStart(Resources.StrSaveLayerConfiguration, DocTransRebuildEnum.doc, null);
 					currentConfig.OCProperties.SaveConfiguration(currentConfig);
 				}
 				finally
@@ -1190,7 +1190,7 @@ namespace Mirilix.Framework.Tabs
 				OCConfiguration oCConfiguration = null;
 				try
 				{
-					document.TransactionStart(Resources.StrNewLayerConfiguration, DocTransRebuildEnum.TypeChanged, null);
+					document.TransactionStart(Resources.StrNewLayerConfiguration, DocTransRebuildEnum.doc, null);
 					oCConfiguration = currentConfig.OCProperties.CreateConfiguration(dialogInputBox.Value);
 				}
 				finally
@@ -1215,7 +1215,7 @@ namespace Mirilix.Framework.Tabs
 				Document document = currentConfig.OCProperties.Document;
 				try
 				{
-					document.TransactionStart(Resources.StrDeleteLayerConfiguration, DocTransRebuildEnum.TypeChanged, null);
+					document.TransactionStart(Resources.StrDeleteLayerConfiguration, DocTransRebuildEnum.doc, null);
 					currentConfig.OCProperties.DeleteConfiguration(currentConfig);
 				}
 				finally
@@ -1250,7 +1250,7 @@ namespace Mirilix.Framework.Tabs
 			{
 				// Reset clears any view override and then reapplies the selected configuration, so
 				// every layer returns to that configuration's stored state.
-				oCProperties.Override = OCOverrideEnum.ocDisabled;
+				oCProperties.Override = OCOverrideEnum.None;
 				if (comboBoxConfigs.SelectedItem is OCConfiguration configuration)
 				{
 					oCProperties.ApplyConfiguration(configuration);
@@ -1271,13 +1271,13 @@ namespace Mirilix.Framework.Tabs
 			{
 				// Each override item toggles: choosing the active override turns overrides off,
 				// and choosing another one replaces it.
-				if (oCProperties.Override == OCOverrideEnum.ociPrint)
+				if (oCProperties.Override == OCOverrideEnum.Print)
 				{
-					oCProperties.Override = OCOverrideEnum.ocDisabled;
+					oCProperties.Override = OCOverrideEnum.None;
 				}
 				else
 				{
-					oCProperties.Override = OCOverrideEnum.ociPrint;
+					oCProperties.Override = OCOverrideEnum.Print;
 				}
 				Redline.Core.DoViewRefresh();
 			}
@@ -1293,13 +1293,13 @@ namespace Mirilix.Framework.Tabs
 			OCProperties oCProperties = activeDocument.DocCatalog.OCProperties;
 			if (oCProperties != null)
 			{
-				if (oCProperties.Override == OCOverrideEnum.ociExport)
+				if (oCProperties.Override == OCOverrideEnum.Export)
 				{
-					oCProperties.Override = OCOverrideEnum.ocDisabled;
+					oCProperties.Override = OCOverrideEnum.None;
 				}
 				else
 				{
-					oCProperties.Override = OCOverrideEnum.ociExport;
+					oCProperties.Override = OCOverrideEnum.Export;
 				}
 				Redline.Core.DoViewRefresh();
 			}
@@ -1315,13 +1315,13 @@ namespace Mirilix.Framework.Tabs
 			OCProperties oCProperties = activeDocument.DocCatalog.OCProperties;
 			if (oCProperties != null)
 			{
-				if (oCProperties.Override == OCOverrideEnum.ocAll)
+				if (oCProperties.Override == OCOverrideEnum.All)
 				{
-					oCProperties.Override = OCOverrideEnum.ocDisabled;
+					oCProperties.Override = OCOverrideEnum.None;
 				}
 				else
 				{
-					oCProperties.Override = OCOverrideEnum.ocAll;
+					oCProperties.Override = OCOverrideEnum.All;
 				}
 				Redline.Core.DoViewRefresh();
 			}
@@ -1451,19 +1451,19 @@ namespace Mirilix.Framework.Tabs
 					{
 						switch (oCOrder.OrderType)
 						{
-						case OCOrder.OrderTypeEnum.OCG:
+						case OCOrder.OrderTypeEnum.Normal:
 						{
 							OCGroup oCGroup = oCOrder.OCGroup;
 							if (oCGroup != null)
 							{
-								document.TransactionStart(Resources.StrRenameLayer, DocTransRebuildEnum.TypeChanged, null);
+								document.TransactionStart(Resources.StrRenameLayer, DocTransRebuildEnum.doc, null);
 								oCGroup.Name = textBoxPhantom.Text;
 								oCGroup.Rebuild();
 							}
 							break;
 						}
 						case OCOrder.OrderTypeEnum.Group:
-							document.TransactionStart(Resources.StrRenameLayerGroup, DocTransRebuildEnum.TypeChanged, null);
+							document.TransactionStart(Resources.StrRenameLayerGroup, DocTransRebuildEnum.doc, null);
 							oCOrder.SetTitle(textBoxPhantom.Text);
 							oCOrder.OCConfiguration.Rebuild();
 							break;
@@ -1508,7 +1508,7 @@ namespace Mirilix.Framework.Tabs
 			{
 				try
 				{
-					activeDocument.TransactionStart(Resources.StrNewLayer, DocTransRebuildEnum.TypeChanged, null);
+					activeDocument.TransactionStart(Resources.StrNewLayer, DocTransRebuildEnum.doc, null);
 					// This call and SetSelectedAnnotationsLayer run inside one outer transaction,
 					// so creating the layer and moving the markups onto it happen together; on
 					// error the transaction is cancelled.
@@ -1558,9 +1558,9 @@ namespace Mirilix.Framework.Tabs
 				{
 					try
 					{
-						activeDocument.TransactionStart(Resources.StrNewLayer, DocTransRebuildEnum.TypeChanged, null);
+						activeDocument.TransactionStart(Resources.StrNewLayer, DocTransRebuildEnum.doc, null);
 						activeDocument.DocCatalog.CreateOCProperties();
-						pOCGroup = activeDocument.DocCatalog.OCProperties.CreateOCGroup(dialogInputBox.Value, on: true, on_print: true, lock_on: false, pLookupExisting);
+						pOCGroup = activeDocument.DocCatalog.OCProperties.CreateOCGroup(dialogInputBox.Value, true, true, false, pLookupExisting);
 						activeDocument.TransactionEnd();
 					}
 					catch (Exception e)
@@ -1645,7 +1645,7 @@ namespace Mirilix.Framework.Tabs
 							return item;
 						}
 						break;
-					case OCOrder.OrderTypeEnum.OCG:
+					case OCOrder.OrderTypeEnum.Normal:
 						if (oCOrder.OCGroup != null && pOrder.OCGroup != null)
 						{
 							int? iD = oCOrder.OCGroup.ID;

@@ -66,7 +66,7 @@ namespace Mirilix.Framework.Tabs.Layers
             m_bNoMouseClickTracking = false;
             m_bMouseDragging = false;
 
-            tlViewLayers.GroupStyle = TLView.GroupStyleEnum.Highlight;
+            tlViewLayers.GroupStyle = TLView.GroupStyleEnum.Manual;
             tlViewLayers.AllowTreeSelection = false;
             tlViewLayers.ShowHeader = false;
             tlViewLayers.AddColumn(new TLColumn("Layer", 220, true, false));
@@ -292,7 +292,7 @@ namespace Mirilix.Framework.Tabs.Layers
             if (null != pSelected
                 && false == m_bNoMouseClickTracking
                 && false == m_bMouseDragging
-                && ((pSelected.Tag as OCOrder)).OrderType != OCOrder.OrderTypeEnum.Invalid)//layer must not be invalid
+                && ((pSelected.Tag as OCOrder)).OrderType != OCOrder.OrderTypeEnum.Group)//layer must not be invalid
             {
                 Point oMouseUpLocation = tlViewLayers.PointToScreen(e.Location);
                 if (Math.Abs(m_oMouseDownLocation.X - oMouseUpLocation.X) < 2 && Math.Abs(m_oMouseDownLocation.Y - oMouseUpLocation.Y) < 2)
@@ -322,7 +322,7 @@ namespace Mirilix.Framework.Tabs.Layers
                 if (oRect.Contains(pMouseLocation))
                 {
                     bFoundNode = true;
-                    if ((pNode.Tag as OCOrder).OrderType != OCOrder.OrderTypeEnum.Invalid)
+                    if ((pNode.Tag as OCOrder).OrderType != OCOrder.OrderTypeEnum.Group)
                     {
                         tlViewLayers.SelectedNode = pNode;
                     }

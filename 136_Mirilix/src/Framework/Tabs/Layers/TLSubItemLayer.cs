@@ -218,7 +218,7 @@ namespace Mirilix.Framework.Tabs.Layers
 		public override Boolean CheckAllowSelection(Point pPoint)
 		{
 			// Rows for Link annotations can never be selected.
-			if (m_oAnnotation is Link)
+			if (m_oAnnotation is AnnotationHyperlink)
 			{
 				return false;
 			}

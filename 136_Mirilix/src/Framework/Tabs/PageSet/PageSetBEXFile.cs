@@ -9,6 +9,7 @@ using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
+using Mirilix.Core.SharedUtilities;
 using Mirilix.Core.Utilities;
 using Mirilix.Framework.Dependencies;
 using Mirilix.Framework.Dialogs;
@@ -1218,9 +1219,9 @@ namespace Mirilix.Framework.Tabs.PageSet
                mProgressDialog.Message2 = Path.GetFileName( pageSetDocument.FileName );
             }
 
-            // A document is re-read only when its CheckDirty reports a change since the last save
+            // A document is re-read only when its HasFileBeenUpdated reports a change since the last save
             // time. Clean documents keep their existing items.
-            if( pageSetDocument.CheckDirty( mDateLastSaved ) )
+            if( pageSetDocument.HasFileBeenUpdated( mDateLastSaved ) )
             {
                deletePSI.Clear();
                foreach( PageSetItem psi in mPageSetList )
@@ -1338,7 +1339,7 @@ namespace Mirilix.Framework.Tabs.PageSet
             {
                for( int i = 0; i < mPageSetList.Count; i++ )
                {
-                  mPageSetList[ i ].UpdateMatchedValues( false, string.Empty, string.Empty );
+                  mPageSetList[ i ].SetAddendumInfo( false, string.Empty, string.Empty );
                }
             }
 
@@ -1532,7 +1533,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                         // up 6 pixels.
                         if( pCurrent.SelectionBox.Top > pRev.SelectionBox.Bottom )
                         {
-                           pCurrent.OffsetThumb( -6 );
+                           pCurrent.OffsetY( -6 );
                            y -= 6;
                         }
 
@@ -1649,7 +1650,7 @@ namespace Mirilix.Framework.Tabs.PageSet
 
          // The page index is looked up by label in the document, so it may differ from the item's
          // stored index.
-         int pageIndex = doc.FindPageIndex( pPageSetItem.Page.PageLabel() );
+         int pageIndex = doc.Pages.FindPageIndex( pPageSetItem.Page.PageLabel() );
 
          pPageIndices.Add( pageIndex );
 
@@ -1965,7 +1966,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                         ++i;
                      }
 
-                     mPageSetList[i].AddToPageSetStack( pPageSetItem );
+                     mPageSetList[i].SetCurrentStackItem( pPageSetItem );
                   }
                   else
                   {
@@ -2022,7 +2023,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                         ++index;
                      }
 
-                     mPageSetList[index].AddToPageSetStack( pageSetItem );
+                     mPageSetList[index].SetCurrentStackItem( pageSetItem );
                   }
                   else
                   {
@@ -3150,7 +3151,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                if( batchSearchNode != null )
                {
                   mBatchSearchData = new BatchSearchData() { PageSet = this };
-                  mBatchSearchData.Load( batchSearchNode );
+                  mBatchSearchData.ReadXml( batchSearchNode );
                }
             }
          }
@@ -3515,7 +3516,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                return false;
 
             if( mBatchSearchData != null )
-               mBatchSearchData.Save( writer );
+               mBatchSearchData.WriteXml( writer );
 
             WriteCategoryStates( writer );
             WriteCategoryTable( writer );
@@ -4161,7 +4162,7 @@ namespace Mirilix.Framework.Tabs.PageSet
 
          foreach( PageSetItem psi in mPageSetList )
          {
-            if( psi.ContainsPoint( pPoint ) )
+            if( psi.SelectionBox.Contains( pPoint ) )
                return true;
          }
          return false;
@@ -4190,7 +4191,7 @@ namespace Mirilix.Framework.Tabs.PageSet
          {
             foreach( PageSetItem psi in mPageSetList )
             {
-               PageSetItem item = psi.HitTest( pPoint, pControl );
+               PageSetItem item = psi.SelectAt( pPoint, pControl );
                if( item != null )
                   selectedItem = item;
             }
@@ -4419,7 +4420,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                            ( psiDocument.DMSDocument as ADMSDocument ).RefreshCheckOutState();
                         }
 
-                        Redline.Core.Documents.ActivateNewDocument( psiDocument, false );
+                        Redline.Core.Documents.ActivateNewDocument( psiDocument );
                         psiDocumentContext = Redline.Core.FindDocumentContext( psiDocument );
                         if( psiDocumentContext == null )
                         {

@@ -676,6 +676,14 @@ namespace Mirilix.Framework.Tabs.PageSet
         }
 
         /// <summary>
+        /// True when the open document's DMS copy is checked out to the current user.
+        /// </summary>
+        internal bool IsCheckedOut()
+        {
+            return m_Document != null && m_Document.DMSDocument is ADMSDocument oDMSDocument && oDMSDocument.CanCheckIn();
+        }
+
+        /// <summary>
         /// Reports busy when the lock cannot be taken at once; the lock is released straight away
         /// otherwise.
         /// </summary>

@@ -1282,11 +1282,11 @@ namespace Mirilix.Framework.Tabs.PageSet {
                 string sDirectory = System.IO.Path.GetDirectoryName(m_sFileName);
                 string sName = System.IO.Path.GetFileNameWithoutExtension(m_sFileName);
                 System.Text.StringBuilder oBuilder = new System.Text.StringBuilder();
-                oBuilder.Append(Mirilix.Core.Utilities.StringUtil.GetHashCode(sDirectory).ToString("X"));
+                oBuilder.Append(Mirilix.Core.SharedUtilities.StringUtil.GetHashCode(sDirectory).ToString("X"));
                 oBuilder.Append('-');
                 oBuilder.Append(sDirectory.Length.ToString("X"));
                 oBuilder.Append('-');
-                oBuilder.Append(Mirilix.Core.Utilities.StringUtil.GetHashCode(sName).ToString("X"));
+                oBuilder.Append(Mirilix.Core.SharedUtilities.StringUtil.GetHashCode(sName).ToString("X"));
                 oBuilder.Append('-');
                 oBuilder.Append(m_iPageIndex.ToString());
                 oBuilder.Append(".bxc");
@@ -1294,7 +1294,8 @@ namespace Mirilix.Framework.Tabs.PageSet {
             }
         }
         internal bool IsDocumentLoaded() {
-            return m_oPageSetBEXFile.IsDocumentLoaded(m_sFileName);
+            PageSetDocument oPageSetDocument = m_oPageSetBEXFile.GetPageSetDocument(m_sFileName);
+            return oPageSetDocument != null && oPageSetDocument.IsOpen();
         }
         public string Category {
             get {

@@ -91,7 +91,7 @@ namespace Mirilix.Framework.Tabs.PageSet
 		{
 			//Reset an entire document
 			if(pDoc != null && !pDoc.IsTemp &&
-				pMode != OCChangedModeEnum.Selection)
+				pMode != OCChangedModeEnum.NoVisualChange)
 			{
 				ClearDocument(pDoc, true);
 			}

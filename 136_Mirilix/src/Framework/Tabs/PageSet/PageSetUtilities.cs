@@ -7,6 +7,7 @@ using System.Text;
 using System.Windows.Forms;
 using System.Xml;
 
+using Mirilix.Core.SharedUtilities;
 using Mirilix.Core.Utilities;
 using Mirilix.Framework.Dialogs;
 using Mirilix.Utilities.Redline;
@@ -54,7 +55,7 @@ namespace Mirilix.Framework.Tabs.PageSet
 		public static string GetDisplayTemplateName(string pTemplateName)
 		{
 			string displayName = pTemplateName;
-			if (displayName == DradeZa.APreferences.Keg.PageSetCategoriesDefaultTemplate_Default)
+			if (displayName == Mirilix.Framework.Dependencies.WinPreferences.Keg.PageSetCategoriesDefaultTemplate_Default)
 			{
 				displayName = Mirilix.Properties.Resources.StrDefaultCategoryTemplate;
 			}
@@ -67,7 +68,7 @@ namespace Mirilix.Framework.Tabs.PageSet
 			string templateName = pDisplayTemplateName;
 			if (templateName == Mirilix.Properties.Resources.StrDefaultCategoryTemplate)
 			{
-				templateName = DradeZa.APreferences.Keg.PageSetCategoriesDefaultTemplate_Default;
+				templateName = Mirilix.Framework.Dependencies.WinPreferences.Keg.PageSetCategoriesDefaultTemplate_Default;
 			}
 			return templateName;
 		}
@@ -92,12 +93,12 @@ namespace Mirilix.Framework.Tabs.PageSet
 				// path, so the returned path keeps its original extension handling.
 				if (path.Contains("\\AIA Standards") )
 				{
-					path = path.Replace("AIA Standards", DradeZa.APreferences.Keg.PageSetCategoriesDefaultTemplate_Default);
+					path = path.Replace("AIA Standards", Mirilix.Framework.Dependencies.WinPreferences.Keg.PageSetCategoriesDefaultTemplate_Default);
 				}
 				
 				if (File.Exists(path))
 				{
-					returnPath = returnPath.Replace("AIA Standards", DradeZa.APreferences.Keg.PageSetCategoriesDefaultTemplate_Default);
+					returnPath = returnPath.Replace("AIA Standards", Mirilix.Framework.Dependencies.WinPreferences.Keg.PageSetCategoriesDefaultTemplate_Default);
 				}
 				else
 				{
