@@ -124,7 +124,7 @@ namespace Mirilix.Framework.Tabs
             {
                 return;
             }
-            if (pDocTrans.CheckDocTransRebuildType(DocTransRebuildEnum.DocumentStructure) &&
+            if (pDocTrans.CheckDocTransRebuildType(DocTransRebuildEnum.doc) &&
                 pageSetView.PageSetBEXFile.ContainsDocument(pDocument))
             {
                 // Both calls are queued in this order, so the flag from ShouldRebuildPageSetList
@@ -163,14 +163,14 @@ namespace Mirilix.Framework.Tabs
         {
             if (pContext != null)
             {
-                pageSetView.SetActiveDocument(pContext.Document.FullFileName, pContext.ActivePageIndex);
+                pageSetView.ActivateDocumentAndPage(pContext.Document.FullFileName, pContext.ActivePageIndex);
             }
         }
         private void OnDocumentContextSwitch(DocumentContext pContext)
         {
             if (pContext != null)
             {
-                pageSetView.SetActiveDocument(pContext.Document.FullFileName, pContext.ActivePageIndex);
+                pageSetView.ActivateDocumentAndPage(pContext.Document.FullFileName, pContext.ActivePageIndex);
             }
         }
 
@@ -243,7 +243,7 @@ namespace Mirilix.Framework.Tabs
 
         private void OnPreferencesUpdated()
         {
-            pageSetView.PageSetBEXFile.RefreshSetItems(false);
+            pageSetView.PageSetBEXFile.UpdateThumbnailLayout(false);
             RefreshDisplay();
         }
 
@@ -594,7 +594,7 @@ namespace Mirilix.Framework.Tabs
         internal void On_ContextMenuRemoveFiles()
         {
             // Warn before removing
-            List<String> files = pageSetView.PageSetBEXFile.GetRemoveFiles();
+            List<String> files = pageSetView.PageSetBEXFile.GetSelectedFileNames();
             if (files != null && files.Count > 0)
             {
                 StringBuilder sb = new StringBuilder();
@@ -607,7 +607,7 @@ namespace Mirilix.Framework.Tabs
                 dq.SetupQuestion(Resources.StrPageSetRemoveFiles, string.Format(Resources.StrPageSetRemoveFilesQuestion, sb.ToString()), DialogQuestion.DialogQuestionEnum.Yes_No);
                 if (dq.ShowDialog(this) == System.Windows.Forms.DialogResult.Yes)
                 {
-                    pageSetView.PageSetBEXFile.RemoveFilesFromSet(files);
+                    pageSetView.PageSetBEXFile.RemoveFiles(files);
                     RefreshDisplay();
                 }
             }
@@ -762,7 +762,7 @@ namespace Mirilix.Framework.Tabs
                 // The flag is set only while items open in tabs; finally clears it even if opening
                 // throws, so IsInPageSet does not keep returning false.
                 m_bDisableOpenInPlace = true;
-                pageSetView.PageSetBEXFile.OpenItemsInTab();
+                pageSetView.PageSetBEXFile.SelectVisible();
             }
             finally
             {
@@ -829,7 +829,7 @@ namespace Mirilix.Framework.Tabs
         {
             // Two or more selected documents use batch matching; the match type is set only for
             // the call and then put back to None.
-            if (pageSetView.PageSetBEXFile.GetSelectedDocuments().Count > 1)
+            if (pageSetView.PageSetBEXFile.GetSelectedPageSetItems().Count > 1)
             {
                 pageSetView.PageSetBEXFile.m_eBatchMatchType = PageSetBEXFile.SetsBatchMatchType.OverlayPages;
                 Redline.Core.DoPageSetBatchMatch(pageSetView.PageSetBEXFile);
@@ -1099,7 +1099,7 @@ namespace Mirilix.Framework.Tabs
         private bool CanMatchUnlockedDocuments()
         {
             bool bCanBatchMatch = true;
-            List<PageSetItem> oSelectedDocs = pageSetView.PageSetBEXFile.GetSelectedDocuments();
+            List<PageSetItem> oSelectedDocs = pageSetView.PageSetBEXFile.GetSelectedPageSetItems();
             foreach (PageSetItem oPageSetItem in oSelectedDocs)
             {
                 if (!oPageSetItem.IsAddendum || oPageSetItem.IsPreviousRevision || oPageSetItem.GetPageSelectionCount() < 1 || AddendaNotAssemblable(oPageSetItem))
@@ -1177,7 +1177,7 @@ namespace Mirilix.Framework.Tabs
                 pageSetView.PageSetBEXFile.ShowPageThumbnails = (WinPreferences.Keg.PageSetShowPageThumbnail = !WinPreferences.Keg.PageSetShowPageThumbnail);
                 // Avoid multiple refreshes.
                 pageSetView.PageSetBEXFile.m_bRebuildPageSetList = false;
-                pageSetView.PageSetBEXFile.RefreshSetItems(false);
+                pageSetView.PageSetBEXFile.UpdateThumbnailLayout(false);
                 pageSetView.PageSetBEXFile.m_bRebuildPageSetList = true;
 
                 pageSetView.RefreshDisplay(true);

@@ -751,7 +751,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                 }
             }
 
-            if (!m_pageSetBEXFile.UpdateDMSCheckoutStateForEdits())
+            if (!m_pageSetBEXFile.CheckOutForEdit())
             {
                 DialogResult = DialogResult.None;
                 string str = string.Format(Mirilix.Properties.Resources.StrCannotCheckOutFileForEdits, Path.GetFileName(m_pageSetBEXFile.DMSRemoteFileName));

@@ -1921,6 +1921,17 @@ namespace Mirilix.Framework.Tabs.PageSet
          }
       }
 
+      /// <summary>
+      /// Lets each set document drop its reference to a document that has closed.
+      /// </summary>
+      internal void OnDocClosed( Document pDocument )
+      {
+         foreach( PageSetDocument psd in mPageSetDocuments )
+         {
+            psd.OnDocumentClosed( pDocument );
+         }
+      }
+
       internal void ClearSelection( Document pDocument )
       {
          foreach( PageSetDocument pageSetDocument in mPageSetDocuments )
@@ -4168,6 +4179,23 @@ namespace Mirilix.Framework.Tabs.PageSet
          return false;
       }
 
+      /// <summary>
+      /// True when the point hits a stack arrow of an item; the arrow click is consumed there and
+      /// the point is not also used for selection.
+      /// </summary>
+      internal bool HitPageSetItemAtPoint( Point pPoint )
+      {
+         if( mPageSetList == null )
+            return false;
+
+         foreach( PageSetItem psi in mPageSetList )
+         {
+            if( psi.HandleStackArrowClick( pPoint ) )
+               return true;
+         }
+         return false;
+      }
+
       internal PageSetItem SelectItem( Point pPoint, bool pControl, bool pShift, bool pKeepSelection )
       {
          if( mPageSetList == null )
@@ -4582,7 +4610,7 @@ namespace Mirilix.Framework.Tabs.PageSet
             p.Offset( 0, DY );
             foreach( PageSetItem pageSetItem in mPageSetList )
             {
-               pShowLegacy |= pageSetItem.GetItemMouseInfo( p );
+               pShowLegacy |= pageSetItem.UpdateMouseOver( p );
             }
          }
 
@@ -4959,7 +4987,7 @@ namespace Mirilix.Framework.Tabs.PageSet
          }
       }
 
-      private bool CheckOutForEdit()
+      internal bool CheckOutForEdit()
       {
          // Before an edit, a server-held set must be refreshed and checked out. If that fails, the
          // edit is refused.

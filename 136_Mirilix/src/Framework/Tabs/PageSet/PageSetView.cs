@@ -286,10 +286,10 @@ namespace Mirilix.Framework.Tabs.PageSet
                     {
                         // A false result means the item list is out of date. It is rebuilt and
                         // painted once more, with no further retry.
-                        if (!_BEXFile.PaintMode(e, Font, GetScrollingOffset()))
+                        if (!_BEXFile.Draw(e, Font, GetScrollingOffset()))
                         {
                             _BEXFile.RebuildPageSetList(false);
-                            _BEXFile.PaintMode(e, Font, GetScrollingOffset());
+                            _BEXFile.Draw(e, Font, GetScrollingOffset());
                         }
                     }
                 }
@@ -330,7 +330,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                 case Keys.Left:
                 case Keys.Left | Keys.Control:
                     e.Handled = true;
-                    if (_BEXFile.MoveCursorPrevious())
+                    if (_BEXFile.ShowContents(_BEXFile.GetPosition(_BEXFile.CursorPageSetItem) - 1, true, false))
                     {
                         _SmoothScrolltimer.Start();
                     }
@@ -339,7 +339,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                 case Keys.Right:
                 case Keys.Right | Keys.Control:
                     e.Handled = true;
-                    if (_BEXFile.MoveCursorNext())
+                    if (_BEXFile.ShowContents(_BEXFile.GetPosition(_BEXFile.CursorPageSetItem) + 1, true, true))
                     {
                         _SmoothScrolltimer.Start();
                     }
@@ -350,7 +350,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                     PageSetItem pIdown = _BEXFile.CursorPageSetItem;
                     // When the cursor cannot move, a small bounce past the edge signals that the
                     // end was reached.
-                    if (_BEXFile.SetOnlyCursorAt(_BEXFile.IndexOfPageSetItem(pIdown) + 1, true, true))
+                    if (_BEXFile.ShowContents(_BEXFile.GetPosition(pIdown) + 1, true, true))
                         UpdateScrollPos();
                     else
                     {
@@ -362,7 +362,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                 case Keys.Up:
                     e.Handled = true;
                     PageSetItem pIup = _BEXFile.CursorPageSetItem;
-                    if (_BEXFile.SetOnlyCursorAt(_BEXFile.IndexOfPageSetItem(pIup) - 1, true, false))
+                    if (_BEXFile.ShowContents(_BEXFile.GetPosition(pIup) - 1, true, false))
                         UpdateScrollPos();
                     else
                     {
@@ -390,7 +390,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                         }
                         pInext = _BEXFile.PageSetItemBottomVisible(_ScrollBar.Value + this.Height);
                     }
-                    if (_BEXFile.SetOnlyCursorAt(pInext, true, false))
+                    if (_BEXFile.ShowContents(_BEXFile.GetPosition(pInext), true, false))
                         UpdateScrollPos();
                     break;
 
@@ -412,14 +412,14 @@ namespace Mirilix.Framework.Tabs.PageSet
                         }
                         pIprior = _BEXFile.PageSetItemTopVisible(_ScrollBar.Value);
                     }
-                    if (_BEXFile.SetOnlyCursorAt(pIprior, true, false))
+                    if (_BEXFile.ShowContents(_BEXFile.GetPosition(pIprior), true, false))
                         UpdateScrollPos();
                     break;
 
                 case Keys.Down | Keys.Control:
                     e.Handled = true;
                     PageSetItem pIctrldown = _BEXFile.CursorPageSetItem;
-                    if (_BEXFile.SetOnlyCursorAt(_BEXFile.IndexOfPageSetItem(pIctrldown) + 1, false, true))
+                    if (_BEXFile.ShowContents(_BEXFile.GetPosition(pIctrldown) + 1, false, true))
                         UpdateScrollPos();
                     else
                     {
@@ -431,7 +431,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                 case Keys.Up | Keys.Control:
                     e.Handled = true;
                     PageSetItem pIctrlup = _BEXFile.CursorPageSetItem;
-                    if (_BEXFile.SetOnlyCursorAt(_BEXFile.IndexOfPageSetItem(pIctrlup) - 1, false, false))
+                    if (_BEXFile.ShowContents(_BEXFile.GetPosition(pIctrlup) - 1, false, false))
                         UpdateScrollPos();
                     else
                     {
@@ -483,11 +483,11 @@ namespace Mirilix.Framework.Tabs.PageSet
                         // Index 0 is skipped when it is a category header or hidden, because the
                         // cursor cannot rest there.
                         int zero = 0;
-                        PageSetItem psi_p1 = _BEXFile.GetItem(0, true);
+                        PageSetItem psi_p1 = _BEXFile.GetPageSetItemAt(0, true);
                         if (psi_p1 != null)
                             if (psi_p1.IsCategoryItem() || !psi_p1.m_bIsVisible)
                                 zero = 1;
-                        if (_BEXFile.SetOnlyCursorAt(zero, true, false))
+                        if (_BEXFile.ShowContents(zero, true, false))
                             UpdateScrollPos();
                         else
                         {
@@ -499,7 +499,7 @@ namespace Mirilix.Framework.Tabs.PageSet
 
                 case Keys.End:
                     e.Handled = true;
-                    if (_BEXFile.SetOnlyCursorAt(_BEXFile.GetTotalNumRelevantPageSetItems() - 1, true, false))
+                    if (_BEXFile.ShowContents(_BEXFile.GetPageSetListCount() - 1, true, false))
                         UpdateScrollPos();
                     else
                     {
@@ -572,7 +572,7 @@ namespace Mirilix.Framework.Tabs.PageSet
 
                         // The context menu opens even when no item was returned, so r_psi may be
                         // null.
-                        _DockTab.ShowContextMenu(PointToScreen(e.Location), r_psi);
+                        _DockTab.PageSetRightClick(PointToScreen(e.Location), r_psi);
                     }
                     break;
 
@@ -675,7 +675,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                 case MouseButtons.None:
                     // A plain move updates hover highlighting and repaints only when something
                     // changed.
-                    if (_BEXFile.HitRelevantPageSetItems(e.Location, GetScrollingOffset()))
+                    if (_BEXFile.GetItemMouseInfo(e.Location, GetScrollingOffset()))
                         Invalidate();
                     break;
             }
@@ -692,7 +692,7 @@ namespace Mirilix.Framework.Tabs.PageSet
             // state is recomputed at the current mouse position.
             this._PreviewDropDown.PageSetItem.IsPreviewed = false;
             this._PreviewDropDown = null;
-            this._BEXFile.HitRelevantPageSetItems(this.PointToClient(Control.MousePosition), this.GetScrollingOffset());
+            this._BEXFile.GetItemMouseInfo(this.PointToClient(Control.MousePosition), this.GetScrollingOffset());
             this.Invalidate();
         }
 
@@ -874,7 +874,7 @@ namespace Mirilix.Framework.Tabs.PageSet
         {
             base.OnMouseLeave(e);
             // Point.Empty with offset 0 clears the hover highlight.
-            if (this._BEXFile.HitRelevantPageSetItems(Point.Empty, 0))
+            if (this._BEXFile.GetItemMouseInfo(Point.Empty, 0))
                 Invalidate();
 
             if (this._PreviewDropDown != null && !this._PreviewDropDown.IsMouseOver)
@@ -889,12 +889,12 @@ namespace Mirilix.Framework.Tabs.PageSet
         private void ESCKeyPressed()
         {
             if (_BEXFile != null)
-                _BEXFile.SelectDeactiveItem();
+                _BEXFile.ClearSelection();
         }
 
         internal void ActivateDocumentAndPage(string filePath, int pageIndex)
         {
-            if (_BEXFile.ActivateDocument(filePath, pageIndex, true, true))
+            if (_BEXFile.ShowContents(filePath, pageIndex, true, true))
             {
                 UpdateScrollPos();
             }
@@ -941,7 +941,7 @@ namespace Mirilix.Framework.Tabs.PageSet
         internal List<PageSetItem> GetPageSetItemsView()
         {
             if (_BEXFile != null)
-                return _BEXFile.GetRelevantPageSetItemsInPointRange(_ScrollBar.Value, _ScrollBar.Value + this.Height);
+                return _BEXFile.GetPageSetItemsInRange(_ScrollBar.Value, _ScrollBar.Value + this.Height);
             return null;
         }
 
@@ -981,7 +981,7 @@ namespace Mirilix.Framework.Tabs.PageSet
             try
             {
                 // prevents cleanup code from running when not neccessary.
-                if (PageSetItemImageCache._UseVectorCaching == false)
+                if (PageSetItemImageCache.DiskCacheWritten == false)
                     return;
 
                 string tempPath = _BEXFile.TempPathBase;
@@ -1120,7 +1120,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                                     // The edit runs as one undoable transaction. It is ended only
                                     // when SetPageLabels succeeds, and cancelled otherwise,
                                     // including when an exception is thrown.
-                                    pDoc.TransactionStart(Mirilix.Properties.Resources.StrEditPageLabel, DradeZa.DocTransRebuildEnum.Navigation);
+                                    pDoc.TransactionStart(Mirilix.Properties.Resources.StrEditPageLabel, DradeZa.DocTransRebuildEnum.doc);
                                     bool success = false;
                                     try
                                     {
@@ -1128,7 +1128,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                                         pgSeq.Add(psi.PageIndex);
                                         // The label restarts at this single page, so later pages
                                         // keep their own labels.
-                                        if (pDoc.DocCatalog.SetPageLabels(pgSeq, SequenceBuilder.SequenceStyle.RestartNAtPages, _textBoxEditLabel.Text, 0))
+                                        if (pDoc.DocCatalog.SetPageLabels(pgSeq, Mirilix.Types.Core.SequenceStyle.None, _textBoxEditLabel.Text, 0, false))
                                             success = true;
 
                                         Redline.Core.RefreshDocument();
