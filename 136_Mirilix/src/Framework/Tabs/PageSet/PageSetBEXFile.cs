@@ -1882,7 +1882,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                   // Only the first file from each directory is opened without a known directory.
                   // Later files in the same directory pass true.
                   bool shouldDownload = previousDirectories.Contains( directory );
-                  PageSetDocument page = PageSetDocument.CreatePageSetDocument( this, fileName, shouldDownload, category );
+                  PageSetDocument page = PageSetDocument.Create( this, fileName, shouldDownload, category );
                   if( page != null )
                   {
                      if( !shouldDownload )
@@ -3135,7 +3135,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                   // it.
                   if( !mFileHasCategories || mBlockUserOnDownload )
                   {
-                     pageSetDocument = PageSetDocument.CreatePageSetDocument( this, fileName, knownDirectory, "" );
+                     pageSetDocument = PageSetDocument.Create( this, fileName, knownDirectory, "" );
                   }
                   else if( Redline.Core.DMSManager.IsADMS( fileName ) || File.Exists( fileName ) )
                   {
@@ -3878,7 +3878,7 @@ namespace Mirilix.Framework.Tabs.PageSet
 
                      string directory = Redline.Core.DMSManager.GetDirectory( fileName );
                      bool knownDirectory = previousDirectories.Contains( directory );
-                     PageSetDocument pageSetDocument = PageSetDocument.CreatePageSetDocument( this, fileName, knownDirectory, category );
+                     PageSetDocument pageSetDocument = PageSetDocument.Create( this, fileName, knownDirectory, category );
                      if( pageSetDocument != null )
                      {
                         if( !knownDirectory )
@@ -4904,6 +4904,14 @@ namespace Mirilix.Framework.Tabs.PageSet
       internal bool IsFileName( string pFileName )
       {
          return mFileName.Equals( pFileName, StringComparison.OrdinalIgnoreCase );
+      }
+
+      /// <summary>
+      /// True while the given set file is being loaded (its progress dialog is up).
+      /// </summary>
+      internal bool LoadingSetFile( string pFileName )
+      {
+         return IsInProgress && IsFileName( pFileName );
       }
 
       internal bool IsDocumentCheckedOut( string pFileName )
