@@ -292,7 +292,7 @@ namespace Mirilix.Framework.Tabs.Layers
             if (null != pSelected
                 && false == m_bNoMouseClickTracking
                 && false == m_bMouseDragging
-                && ((pSelected.Tag as OCOrder)).OrderType != OCOrder.OrderTypeEnum.Group)//layer must not be invalid
+                && ((pSelected.Tag as OCOrder)).OrderType != OCOrder.OrderTypeEnum.Group)//a group row is no layer
             {
                 Point oMouseUpLocation = tlViewLayers.PointToScreen(e.Location);
                 if (Math.Abs(m_oMouseDownLocation.X - oMouseUpLocation.X) < 2 && Math.Abs(m_oMouseDownLocation.Y - oMouseUpLocation.Y) < 2)
