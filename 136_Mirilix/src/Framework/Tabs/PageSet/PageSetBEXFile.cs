@@ -9,6 +9,7 @@ using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
+using Mirilix.Core.SharedUtilities;
 using Mirilix.Core.Utilities;
 using Mirilix.Framework.Dependencies;
 using Mirilix.Framework.Dialogs;
@@ -1218,9 +1219,9 @@ namespace Mirilix.Framework.Tabs.PageSet
                mProgressDialog.Message2 = Path.GetFileName( pageSetDocument.FileName );
             }
 
-            // A document is re-read only when its CheckDirty reports a change since the last save
+            // A document is re-read only when its HasFileBeenUpdated reports a change since the last save
             // time. Clean documents keep their existing items.
-            if( pageSetDocument.CheckDirty( mDateLastSaved ) )
+            if( pageSetDocument.HasFileBeenUpdated( mDateLastSaved ) )
             {
                deletePSI.Clear();
                foreach( PageSetItem psi in mPageSetList )
@@ -1338,7 +1339,7 @@ namespace Mirilix.Framework.Tabs.PageSet
             {
                for( int i = 0; i < mPageSetList.Count; i++ )
                {
-                  mPageSetList[ i ].UpdateMatchedValues( false, string.Empty, string.Empty );
+                  mPageSetList[ i ].SetAddendumInfo( false, string.Empty, string.Empty );
                }
             }
 
@@ -1532,7 +1533,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                         // up 6 pixels.
                         if( pCurrent.SelectionBox.Top > pRev.SelectionBox.Bottom )
                         {
-                           pCurrent.OffsetThumb( -6 );
+                           pCurrent.OffsetY( -6 );
                            y -= 6;
                         }
 
@@ -1649,7 +1650,7 @@ namespace Mirilix.Framework.Tabs.PageSet
 
          // The page index is looked up by label in the document, so it may differ from the item's
          // stored index.
-         int pageIndex = doc.FindPageIndex( pPageSetItem.Page.PageLabel() );
+         int pageIndex = doc.Pages.FindPageIndex( pPageSetItem.Page.PageLabel() );
 
          pPageIndices.Add( pageIndex );
 
@@ -1881,7 +1882,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                   // Only the first file from each directory is opened without a known directory.
                   // Later files in the same directory pass true.
                   bool shouldDownload = previousDirectories.Contains( directory );
-                  PageSetDocument page = PageSetDocument.CreatePageSetDocument( this, fileName, shouldDownload, category );
+                  PageSetDocument page = PageSetDocument.Create( this, fileName, shouldDownload, category );
                   if( page != null )
                   {
                      if( !shouldDownload )
@@ -1917,6 +1918,17 @@ namespace Mirilix.Framework.Tabs.PageSet
          {
             Redline.Core.DMSManager.ClearMultipleDMSDocInformationCache();
             Redline.Core.DMSManager.SetListCachingFlag( false );
+         }
+      }
+
+      /// <summary>
+      /// Lets each set document drop its reference to a document that has closed.
+      /// </summary>
+      internal void OnDocClosed( Document pDocument )
+      {
+         foreach( PageSetDocument psd in mPageSetDocuments )
+         {
+            psd.OnDocumentClosed( pDocument );
          }
       }
 
@@ -1965,7 +1977,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                         ++i;
                      }
 
-                     mPageSetList[i].AddToPageSetStack( pPageSetItem );
+                     mPageSetList[i].SetCurrentStackItem( pPageSetItem );
                   }
                   else
                   {
@@ -2022,7 +2034,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                         ++index;
                      }
 
-                     mPageSetList[index].AddToPageSetStack( pageSetItem );
+                     mPageSetList[index].SetCurrentStackItem( pageSetItem );
                   }
                   else
                   {
@@ -3123,7 +3135,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                   // it.
                   if( !mFileHasCategories || mBlockUserOnDownload )
                   {
-                     pageSetDocument = PageSetDocument.CreatePageSetDocument( this, fileName, knownDirectory, "" );
+                     pageSetDocument = PageSetDocument.Create( this, fileName, knownDirectory, "" );
                   }
                   else if( Redline.Core.DMSManager.IsADMS( fileName ) || File.Exists( fileName ) )
                   {
@@ -3150,7 +3162,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                if( batchSearchNode != null )
                {
                   mBatchSearchData = new BatchSearchData() { PageSet = this };
-                  mBatchSearchData.Load( batchSearchNode );
+                  mBatchSearchData.ReadXml( batchSearchNode );
                }
             }
          }
@@ -3515,7 +3527,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                return false;
 
             if( mBatchSearchData != null )
-               mBatchSearchData.Save( writer );
+               mBatchSearchData.WriteXml( writer );
 
             WriteCategoryStates( writer );
             WriteCategoryTable( writer );
@@ -3866,7 +3878,7 @@ namespace Mirilix.Framework.Tabs.PageSet
 
                      string directory = Redline.Core.DMSManager.GetDirectory( fileName );
                      bool knownDirectory = previousDirectories.Contains( directory );
-                     PageSetDocument pageSetDocument = PageSetDocument.CreatePageSetDocument( this, fileName, knownDirectory, category );
+                     PageSetDocument pageSetDocument = PageSetDocument.Create( this, fileName, knownDirectory, category );
                      if( pageSetDocument != null )
                      {
                         if( !knownDirectory )
@@ -4161,7 +4173,24 @@ namespace Mirilix.Framework.Tabs.PageSet
 
          foreach( PageSetItem psi in mPageSetList )
          {
-            if( psi.ContainsPoint( pPoint ) )
+            if( psi.SelectionBox.Contains( pPoint ) )
+               return true;
+         }
+         return false;
+      }
+
+      /// <summary>
+      /// True when the point hits a stack arrow of an item; the arrow click is consumed there and
+      /// the point is not also used for selection.
+      /// </summary>
+      internal bool HitPageSetItemAtPoint( Point pPoint )
+      {
+         if( mPageSetList == null )
+            return false;
+
+         foreach( PageSetItem psi in mPageSetList )
+         {
+            if( psi.HandleStackArrowClick( pPoint ) )
                return true;
          }
          return false;
@@ -4190,7 +4219,7 @@ namespace Mirilix.Framework.Tabs.PageSet
          {
             foreach( PageSetItem psi in mPageSetList )
             {
-               PageSetItem item = psi.HitTest( pPoint, pControl );
+               PageSetItem item = psi.SelectAt( pPoint, pControl );
                if( item != null )
                   selectedItem = item;
             }
@@ -4419,7 +4448,7 @@ namespace Mirilix.Framework.Tabs.PageSet
                            ( psiDocument.DMSDocument as ADMSDocument ).RefreshCheckOutState();
                         }
 
-                        Redline.Core.Documents.ActivateNewDocument( psiDocument, false );
+                        Redline.Core.Documents.ActivateNewDocument( psiDocument );
                         psiDocumentContext = Redline.Core.FindDocumentContext( psiDocument );
                         if( psiDocumentContext == null )
                         {
@@ -4581,7 +4610,7 @@ namespace Mirilix.Framework.Tabs.PageSet
             p.Offset( 0, DY );
             foreach( PageSetItem pageSetItem in mPageSetList )
             {
-               pShowLegacy |= pageSetItem.GetItemMouseInfo( p );
+               pShowLegacy |= pageSetItem.UpdateMouseOver( p );
             }
          }
 
@@ -4877,6 +4906,14 @@ namespace Mirilix.Framework.Tabs.PageSet
          return mFileName.Equals( pFileName, StringComparison.OrdinalIgnoreCase );
       }
 
+      /// <summary>
+      /// True while the given set file is being loaded (its progress dialog is up).
+      /// </summary>
+      internal bool LoadingSetFile( string pFileName )
+      {
+         return IsInProgress && IsFileName( pFileName );
+      }
+
       internal bool IsDocumentCheckedOut( string pFileName )
       {
          foreach( PageSetDocument psd in mPageSetDocuments )
@@ -4958,7 +4995,7 @@ namespace Mirilix.Framework.Tabs.PageSet
          }
       }
 
-      private bool CheckOutForEdit()
+      internal bool CheckOutForEdit()
       {
          // Before an edit, a server-held set must be refreshed and checked out. If that fails, the
          // edit is refused.
