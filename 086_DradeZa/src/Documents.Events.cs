@@ -47,6 +47,7 @@ namespace DradeZa
         public event HandlerAnnotation OnAnnotationDelete;
         public event HandlerAnnotation OnAnnotationDeleteTransactionEnd;
         public event HandlerAnnotation OnAnnotationGroup;
+        public event HandlerAnnotation OnAnnotationInputSelection;
         public event HandlerAnnotation OnAnnotationIntentionChanged;
         public event HandlerAnnotationList OnAnnotationPaste;
         public event HandlerAnnotation OnAnnotationParentUpdate;
@@ -297,6 +298,15 @@ namespace DradeZa
             if (oHandler != null)
             {
                 oHandler(pPage);
+            }
+        }
+
+        public void DoAnnotationSelectForInput(Annotation pAnnotation)
+        {
+            var oHandler = OnAnnotationInputSelection;
+            if (oHandler != null)
+            {
+                oHandler(pAnnotation);
             }
         }
 

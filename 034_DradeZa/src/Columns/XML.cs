@@ -20,7 +20,8 @@ namespace DradeZa.Columns {
             Choice = 2,
             Date = 3,
             Formula = 4,
-            Number = 5
+            Number = 5,
+            STAMP = 6
         }
         #endregion
         #region Static Entities and Constructors

@@ -73,7 +73,7 @@ namespace Mirilix.Framework.Tabs
             tlView.OnBeforeMouseWheel += new TLView.MouseEventBoolHandler(tlView_OnBeforeMouseWheel);
             tlView.OnKeyDownExtra += new KeyEventHandler(tlView_OnKeyDownExtra);
             tlView.OnKeyUpExtra += new KeyEventHandler(tlView_OnKeyUpExtra);
-            tlView.GroupStyle = TLView.GroupStyleEnum.Body;
+            tlView.GroupStyle = TLView.GroupStyleEnum.Manual;
             tlView.AllowTreeSelection = false;
             tlView.ShowHeader = false;
             tlView.AddColumn(new TLColumn("Bookmark", 200, true, false));
@@ -703,12 +703,12 @@ namespace Mirilix.Framework.Tabs
                         // the action is skipped entirely.
                         if (vAction is ActionJavaScript)
                         {
-                            JavaScriptContext vJavaScriptContext = vDocumentContext.Document.JavaScriptContext;
+                            AJavaScriptContext vJavaScriptContext = vDocumentContext.Document.JavaScriptContext;
                             if (vJavaScriptContext == null)
                             {
                                 return;
                             }
-                            vJavaScriptEvent = new JavaScriptEvent(vJavaScriptContext, EventTypeEnu.Bookmark);
+                            vJavaScriptEvent = new JavaScriptEvent(vJavaScriptContext, EventTypeEnu.Bookmark_MouseUp);
                             vJavaScriptEvent.Target = IntPtr.Zero;
                         }
                         Redline.Core.DoAction(vAction, vJavaScriptEvent, false);

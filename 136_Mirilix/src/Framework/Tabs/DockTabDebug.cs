@@ -591,7 +591,7 @@ namespace Mirilix.Framework.Tabs
 
         private void Close()
         {
-            Redline.Core.Documents.Close(mOpenClosePath, false);
+            Redline.Core.Documents.Close(Redline.Core.Documents[mOpenClosePath], false);
             Redline.Core.RefreshDisplay();
         }
 

@@ -152,12 +152,12 @@ namespace Mirilix.Framework.Tabs
                     if (string.IsNullOrEmpty(lCode))
                         return;
 
-                    JavaScriptContext lContext = Redline.Core.ActiveDocument.JavaScriptContext;
+                    AJavaScriptContext lContext = Redline.Core.ActiveDocument.JavaScriptContext;
                     if (lContext == null)
                         return;
 
                     string lReturnValue;
-                    JavaScriptEvent lEvent = new JavaScriptEvent(lContext, EventTypeEnu.RedlineJavaScript);
+                    JavaScriptEvent lEvent = new JavaScriptEvent(lContext, EventTypeEnu.Console_Exec);
                     lContext.Run(lEvent, lCode, out lReturnValue);
 
                     // A script with no value prints "undefined" so every run leaves a visible

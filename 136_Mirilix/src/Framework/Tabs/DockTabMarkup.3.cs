@@ -74,7 +74,7 @@ namespace Mirilix.Framework.Tabs
                         // Children of a group must lose their own top-level rows before the group
                         // node is added. Otherwise they would show both on their own and under the
                         // group.
-                        foreach (AnnotationMarkup sub in markupM.GroupChildren)
+                        foreach (AnnotationMarkup sub in markupM.GetGroupChildren())
                         {
                             fnode = FindNode(sub);
                             if (fnode != null)
@@ -490,7 +490,7 @@ namespace Mirilix.Framework.Tabs
                 // For a temporary remote document, the refresh goes to the real remote document's
                 // view, which is the one actually displayed.
                 if (markup.Document.IsTempRemote)
-                    Core.DoViewRefresh(markup.Document.RealRemoteDocument.Document);
+                    Core.DoViewRefresh(markup.Document.RemoteDocument.Document);
                 else
                     Core.DoViewRefresh(markup.Document);
 

@@ -741,7 +741,7 @@ namespace Mirilix.Framework.Tabs
                     {
                         pPage.Annotations.Load(false);
 
-                        foreach (Annotation iAnnot in pPage.AnnotationsWithRemote)
+                        foreach (Annotation iAnnot in pPage.Annotations.AnnotationsWithRemote)
                         {
                             pAnnMarkup = iAnnot as AnnotationMarkup;
 
@@ -879,7 +879,7 @@ namespace Mirilix.Framework.Tabs
                 pInnerAnnot.Filtered = pHide;
 
                 // Filter all grouped children
-                List<AnnotationMarkup> oGroupedChildren = pInnerAnnot.GroupChildren;
+                IReadOnlyList<AnnotationMarkup> oGroupedChildren = pInnerAnnot.GetGroupChildren();
                 foreach (AnnotationMarkup oGroupChildAnnot in oGroupedChildren)
                 {
                     oGroupChildAnnot.Filtered = pHide;

@@ -437,7 +437,7 @@ namespace Mirilix.Framework.Tabs
 				// An annotation also belongs to the open document when it sits on a temporary
 				// remote copy whose real remote document is the open one.
 				sameDocument = ((annot.Document == m_oDocContext.Document) ||
-					(annot.Document.IsTempRemote && (annot.Document.RealRemoteDocument.Document == m_oDocContext.Document)));
+					(annot.Document.IsTempRemote && (annot.Document.RemoteDocument.Document == m_oDocContext.Document)));
 				if (!sameDocument) return false;
 			}
 			AnnotationMarkup markup = annot as AnnotationMarkup;

@@ -266,7 +266,7 @@ namespace Mirilix.Framework.Tabs
 									// Children that still have their own top-level rows are
 									// removed, otherwise they would appear both loose and inside
 									// the rebuilt group.
-									foreach (var item in pMarkup.GroupChildren)
+									foreach (var item in pMarkup.GetGroupChildren())
 									{
 										pBaseLabel = FindNode(item);
 
@@ -471,7 +471,7 @@ namespace Mirilix.Framework.Tabs
 					{
 						// Only markups still listed on their page get a row; a markup removed from
 						// its page is not added back.
-						if(pMarkup.Page != null && pMarkup.Page.AnnotationMarkups.Contains(pMarkup))
+						if(pMarkup.Page != null && pMarkup.Page.Annotations.Markups.Contains(pMarkup))
 						{
 							var existingNode = FindNode(pMarkup);
 							if(existingNode != null)

@@ -305,7 +305,7 @@ namespace Mirilix.Framework.Tabs
                 
                 // Document Events
                 Documents docs = Redline.Core.Documents;
-                docs.OnAnnotationBeforeAdd += new HandlerPage(docs_OnAnnotationBeforeAdd);
+                docs.OnAnnotationBeforeAdd += new HandlerPage(DocumentContextEvents_ColumnsChanged);
                 docs.OnAnnotationAdd += new HandlerAnnotation(DocumentContextEvents_AnnotationAdded);
                 docs.OnAnnotationDelete += new HandlerAnnotation(DocumentContextEvents_AnnotationRemoved);
                 docs.OnAnnotationUpdate += new HandlerAnnotation(OnAnnotationUpdated);
@@ -327,16 +327,15 @@ namespace Mirilix.Framework.Tabs
                 docs.OnMarkupTabRebuildSuspend += BeginRebuild;
                 docs.OnMarkupTabRebuildResume += EndRebuild;
 
-                // Page collapse states are restored only once loading has completed, so nodes
-                // exist before their collapsed state is applied.
-                Redline.Core.OnRedlineLoadComplete += new DradeZa.Handler(LoadPageCollapseStates);
+                // The list is scaled to the display once loading has completed.
+                Redline.Core.OnRedlineLoadComplete += new DradeZa.Handler(UpdateDpi);
                 Redline.Core.BatchAnnotationManager.OnEndBatch += new Support.Annotations.BatchAnnotationManager.AnnotationListHandler(OnBatchAnnotationsProcessed);
 
                 Redline.Core.OnSuspendRefresh += new DradeZa.Handler(SuspendMarkupRebuild);
                 Redline.Core.OnResumeRefresh += new DradeZa.Handler(ResumeMarkupRebuild);
 
                 Redline.Core.OnSpacesUpdate += new DradeZa.HandlerDocument(OnSpacesRenamed);
-                Redline.Core.Documents.OnAnnotation3DEditView += OnView3DChanged;
+                Redline.Core.Documents.OnAnnotation3DEditView += pAnnotation => OnView3DChanged(pAnnotation, null);
 
                 Redline.Core.Documents.OnAnnotationUngroup += new HandlerAnnotationList(OnAnnotationsPasted);               
             }
@@ -346,7 +345,7 @@ namespace Mirilix.Framework.Tabs
             tlView.OnSubItemMouseDown += new TLView.TLSubItemMouseHandler(m_oTreeList_RowMouseLeftDown);
             tlView.OnSubItemCheckBoxCheckChanged += new TLView.TLSubItemCheckBoxHandler(m_oTreeList_SubItemCheckboxCheckChanged);
 
-            tlView.OnNodeCollapseChanged += new TLView.TLNodeHandler(tlView_OnNodeCollapseChanged);
+            tlView.OnNodeCollapseChanged += new TLView.TLNodeHandler(TreeListChanged);
             
             tlView.OnDropDownButtonClick +=new TLView.DropDownButtonHander(m_oTreeList_HeaderColumnFilterButtonDown);
             tlView.OnColumnReorder +=new TLView.TLHandler(UpdateDisplayOrderFromColumns);

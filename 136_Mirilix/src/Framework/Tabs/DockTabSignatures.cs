@@ -68,7 +68,7 @@ namespace Mirilix.Framework.Tabs
             tlViewSignatures.MouseMove += tlViewSignatures_MouseMove;
             tlViewSignatures.MouseLeave += tlViewSignatures_MouseLeave;
             tlViewSignatures.MouseUp += tlViewSignatures_MouseUp;
-            tlViewSignatures.GroupStyle = TLView.GroupStyleEnum.Highlight;
+            tlViewSignatures.GroupStyle = TLView.GroupStyleEnum.Manual;
             tlViewSignatures.AllowTreeSelection = false;
             tlViewSignatures.ShowHeader = false;
             tlViewSignatures.AddColumn(new TLColumn(Resources.StrPreferencePanelSignature, 200, true, true));
@@ -283,7 +283,7 @@ namespace Mirilix.Framework.Tabs
             TLNode oNode = tlViewSignatures.FindNodeFromPoint(e.Location, out oIgnore);
             // The out value, not oNode, tells whether the point is over a node. oNode is only
             // dereferenced when the position is not None.
-            if (oIgnore != TLView.MouseNodePositionEnum.None)
+            if (oIgnore == TLView.MouseNodePositionEnum.FirstHalf || oIgnore == TLView.MouseNodePositionEnum.LastHalf)
             {
                 TLSubItemSignatureDetail oItem = oNode.GetSubItem(0) as TLSubItemSignatureDetail;
                 // When the hovered subitem changes, the old one is told to leave before the new

@@ -180,7 +180,7 @@ namespace Mirilix.Framework.Tabs
         {
             this.InitializeComponent();
 
-            tlView.GroupStyle = TLView.GroupStyleEnum.GroupWithCheck;
+            tlView.GroupStyle = TLView.GroupStyleEnum.Manual;
             tlView.AllowTreeSelection = false;
             tlView.ShowHeader = false;
             tlView.SortChildren = true;
@@ -315,7 +315,7 @@ namespace Mirilix.Framework.Tabs
             // A hit on any part of a row counts. The node's first sub-item becomes the hover
             // target and the previous target gets MouseLeave first, so at most one item is ever
             // marked as hovered.
-            if (position != TLView.MouseNodePositionEnum.None)
+            if (position == TLView.MouseNodePositionEnum.FirstHalf || position == TLView.MouseNodePositionEnum.LastHalf)
             {
                 TLSubItemSpace oNewMouse = node.GetSubItem(0) as TLSubItemSpace;
 

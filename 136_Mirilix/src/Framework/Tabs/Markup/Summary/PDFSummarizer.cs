@@ -1829,7 +1829,7 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
 			{
 				List<Annotation> list = new List<Annotation>();
 				list.Add(pTarget);
-				list.AddRange(pTarget.GroupChildren.ToArray());
+				list.AddRange(pTarget.GetGroupChildren());
 				bBRectangleF = Annotation.FindBoundingBoxControlPoints(list, true, true);
 			}
 			BBRectangleF bBRectangleF2 = bBRectangleF;
