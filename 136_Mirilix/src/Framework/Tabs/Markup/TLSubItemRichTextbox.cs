@@ -32,7 +32,7 @@ namespace Mirilix.Framework.Tabs.Markup
         public TLSubItemRichTextbox(PDFRichText pRichText)
         {
             m_richText = pRichText;
-            m_renderer = new DeviceRTRenderer(m_richText, ARTRenderer.DisplayModeEnu.PlainText);
+            m_renderer = new DeviceRTRenderer(m_richText, ARTRenderer.DisplayModeEnu.Editor);
         }
 
         /// <summary>
@@ -43,7 +43,7 @@ namespace Mirilix.Framework.Tabs.Markup
         public TLSubItemRichTextbox(PDFRichText pRichText, bool bReadOnly)
         {
             m_richText = pRichText;
-            m_renderer = new DeviceRTRenderer(m_richText, ARTRenderer.DisplayModeEnu.PlainText);
+            m_renderer = new DeviceRTRenderer(m_richText, ARTRenderer.DisplayModeEnu.Editor);
             m_bReadOnly = bReadOnly;
         }
         
@@ -73,7 +73,7 @@ namespace Mirilix.Framework.Tabs.Markup
                 // depends on the width alone.
                 var bbRectangleF = new BBRectangleF(0, 0, Width / Redline.BaseScaleX, float.MaxValue);
                 m_renderer.RectangleF = bbRectangleF;
-                BBSizeF size = m_renderer.GetPreferredSize(ARTRenderer.WordWrapModeEnu.WordWrapping);
+                BBSizeF size = m_renderer.GetPreferredSize(ARTRenderer.WordWrapModeEnu.Normal);
                 // This cached height is reused by Paint and copied by Clone, so Height must run
                 // before Paint to keep the height current.
                 m_iReferenceHeight = size.Height;
@@ -118,7 +118,7 @@ namespace Mirilix.Framework.Tabs.Markup
             }
             else
             {
-                var pPDFGraphics = new Mirilix.Windows.PDF.PDFGraphicsWin.PDFGraphicsGDI(g, DradeZa.PDFGraphics.Rendering.APDFGraphicsType.Screen);
+                var pPDFGraphics = new DradeZa.PDFGraphicsWin.PDFGraphicsGDI(g, DradeZa.PDFGraphics.Rendering.APDFGraphicsType.Normal);
                 pPDFGraphics.SmoothingMode = PDFSmoothingMode.AntiAlias;
                 // The transform is restored after rendering so later painting on the shared
                 // Graphics is not translated or scaled.
@@ -128,13 +128,13 @@ namespace Mirilix.Framework.Tabs.Markup
                 pPDFGraphics.TranslateTransform(point.X, point.Y);
                 pPDFGraphics.ScaleTransform(Redline.BaseScaleX, Redline.BaseScaleY);
 
-                m_renderer.WordWrapMode = m_oTLView.WordWrap ? ARTRenderer.WordWrapModeEnu.WordWrapping : ARTRenderer.WordWrapModeEnu.LooseView;
+                m_renderer.WordWrapMode = m_oTLView.WordWrap ? ARTRenderer.WordWrapModeEnu.Normal : ARTRenderer.WordWrapModeEnu.LineReturnsOnly;
                 // m_iReferenceHeight is already in unscaled units, so dividing it by the Y scale
                 // again shrinks the layout height whenever the scale is not 1.
                 m_renderer.RectangleF = new BBRectangleF(0, 0, Width / Redline.BaseScaleX, m_iReferenceHeight / Redline.BaseScaleY);
-                m_renderer.Render(pPDFGraphics, pActive ? ARTRenderer.RenderModeEnu.Selection : ARTRenderer.RenderModeEnu.None);
+                m_renderer.Render(pPDFGraphics, pActive ? ARTRenderer.RenderModeEnu.Selected : ARTRenderer.RenderModeEnu.Normal);
 
-                pPDFGraphics.SmoothingMode = PDFSmoothingMode.HighSpeed;
+                pPDFGraphics.SmoothingMode = PDFSmoothingMode.None;
                 pPDFGraphics.Transform = previousTransfrom;
             }
         }
@@ -188,7 +188,7 @@ namespace Mirilix.Framework.Tabs.Markup
         {
             // Loose view measures without wrapping, giving the full single-line width scaled to
             // pixels.
-            return (int) Math.Ceiling(m_renderer.GetPreferredSize(ARTRenderer.WordWrapModeEnu.LooseView).Width * Redline.BaseScaleX);
+            return (int) Math.Ceiling(m_renderer.GetPreferredSize(ARTRenderer.WordWrapModeEnu.LineReturnsOnly).Width * Redline.BaseScaleX);
         }
 
         /// <summary>

@@ -243,16 +243,16 @@ public class ThumbnailItem2
             // is drawn one pixel further out so it stays visible around the highlight.
             var rect = new Mirilix.Core.Graphics.BBRectangle(br.Left - 3, br.Top - 3, br.Width + 5, br.Height + 5);
             g2.SmoothingMode = PDFSmoothingMode.AntiAlias;
-            g2.FillRectangle(g2.CreateBrush(PDFColors.Selection), rect);
+            g2.FillRectangle(g2.CreateBrush(PDFColors.BB_SELECT), rect);
             g2.SmoothingMode = oldSmooth;
         }
         if (pDrawCursor)
         {
             var pen = g2.CreatePen(WinExtentions.ToBBColor(SystemColors.ControlText), 1.0f);
-            pen.DashPattern = new float[]
+            pen.SetDashPattern(new float[]
             {
                 1.0f, 1.0f
-            };
+            });
             var rect = new Mirilix.Core.Graphics.BBRectangle(br.Left - 4, br.Top - 4, br.Width + 9, br.Height + 9);
             g2.SmoothingMode = PDFSmoothingMode.AntiAlias;
             g2.DrawRectangle(pen, rect);
@@ -262,7 +262,7 @@ public class ThumbnailItem2
         var iRect = br;
         // Clipping to the image rectangle keeps the cached image or placeholder from spilling into
         // the highlight or label.
-        g2.ClipPath = g2.CreateClipPath(iRect);
+        g2.IntersectClip(iRect);
         var drawComplete = true;
         if (mPage.HasCachedImage(PageCachedImageType.Thumbnail))
         {
@@ -278,7 +278,7 @@ public class ThumbnailItem2
             g2.SmoothingMode = PDFSmoothingMode.AntiAlias;
             var iRect2 = br;
             iRect2.Inflate(-1, -1);
-            g2.FillRectangle(g2.CreateBrush(PDFColors.Highlight), iRect2);
+            g2.FillRectangle(g2.CreateBrush(PDFColors.BB_SELECT_LIGHT), iRect2);
             g2.SmoothingMode = oldSmooth;
         }
         g2.ResetClip();
@@ -325,7 +325,7 @@ public class ThumbnailItem2
             if (!mSelected)
             {
                 g2.SmoothingMode = PDFSmoothingMode.AntiAlias;
-                DrawBorder(g2, g2.CreatePen(PDFColors.ControlBorder), br);
+                DrawBorder(g2, g2.CreatePen(PDFColors.ControlDark), br);
                 g2.SmoothingMode = oldSmooth;
             }
         }
@@ -363,8 +363,8 @@ public class ThumbnailItem2
                 // Adding both rectangles to one path shades only the ring between them under the
                 // default alternate fill.
                 gPath.AddRectangle(iViewRect);
-                pGraphics.FillPath(pGraphics.CreateBrush(PDFColors.Overlay), gPath);
-                DrawBorder(pGraphics, pGraphics.CreatePen(PDFColors.Render), iViewRect);
+                pGraphics.FillPath(pGraphics.CreateBrush(PDFColors.BB_SELECT_LIGHT), gPath);
+                DrawBorder(pGraphics, pGraphics.CreatePen(PDFColors.BB_BLUE10), iViewRect);
                 pGraphics.SmoothingMode = oldSmooth;
             }
             return iViewRect;

@@ -247,8 +247,8 @@ namespace Mirilix.Framework.Tabs.Thumbnail
                     m_ofBuffer = null;
                 }
 
-                m_ofBuffer = new PDFBitmapGDI(this.Width, this.Height, PDFPixelFormat.PixelFormat32bppArgb, 1.0f);
-                m_oAGFBuffer = APDFGraphics.FromImage(m_ofBuffer, APDFGraphicsType.PDFGraphicsTypeGDI);
+                m_ofBuffer = new PDFBitmapGDI(this.Width, this.Height, PDFPixelFormat.Format32bppArgb);
+                m_oAGFBuffer = APDFGraphics.FromImage(m_ofBuffer, APDFGraphicsType.Normal);
             }
         }
 
@@ -723,7 +723,7 @@ namespace Mirilix.Framework.Tabs.Thumbnail
                         bCntrlDown = oInputManager.CTRLDown;
                         bShftDown = oInputManager.SHIFTDown;
 
-                        m_oThumbnailViewInfo.UpdateSelectedThumbnails(pMouseEvent.Location.ToBB(), bCntrlDown, bShftDown, true);
+                        m_oThumbnailViewInfo.GetThumbnailIndexForPoint(pMouseEvent.Location.ToBB(), bCntrlDown, bShftDown, true);
                         Invalidate();
 
                         if (m_oContextMenu != null)
@@ -731,9 +731,8 @@ namespace Mirilix.Framework.Tabs.Thumbnail
                             m_oContextMenu.Show(PointToScreen(pMouseEvent.Location));
                         }
 
-                        // Passes a null event through so the main canvas updates its own mouse
-                        // state after the menu.
-                        oInputManager.OnMouseMove(Redline.Core.ActiveDocumentCanvas, null);
+                        // The main canvas updates its own mouse state after the menu.
+                        oInputManager.SimulateMouseMove();
                     }
                 }
                 break;
@@ -762,11 +761,11 @@ namespace Mirilix.Framework.Tabs.Thumbnail
                             if (oDocCtx == null)
                                 break;
 
-                            BBRectangle rectView = m_oThumbnailViewInfo.GetRectView();
+                            BBRectangle rectView = m_oThumbnailViewInfo.PageHighlightRectangle;
                             // Converts thumbnail pixels to document units. For example, if this
                             // works out to 0.1, a 10-pixel drag moves the document offset by 100
                             // units.
-                            float scale = m_oThumbnailViewInfo.ScaleView() / oDocCtx.Scale / Redline.BaseScaleX;
+                            float scale = m_oThumbnailViewInfo.PageHighlightScale / oDocCtx.Scale / Redline.BaseScaleX;
                             float fltOffsetX = 0.0f;
                             float fltOffsetY = 0.0f;
                             float fltMinScrollX = 0.0f, fltMinScrollY = 0.0f, fltMaxScrollX = 0.0f, fltMaxScrollY = 0.0f;
@@ -836,7 +835,7 @@ namespace Mirilix.Framework.Tabs.Thumbnail
                             if (m_oThumbnailViewInfo == null)
                                 break;
 
-                            int iDragItemIndex = m_oThumbnailViewInfo.UpdateSelectedThumbnails(m_oDragStart, bCntrlDown, bShftDown, true); 
+                            int iDragItemIndex = m_oThumbnailViewInfo.GetThumbnailIndexForPoint(m_oDragStart, bCntrlDown, bShftDown, true); 
                             Invalidate();
 
                             List<int> selectedPages = GetSelectedPages();
@@ -899,7 +898,7 @@ namespace Mirilix.Framework.Tabs.Thumbnail
 
                     // Passing false finalises the selection on release, where the press passed
                     // true.
-                    int box = this.m_oThumbnailViewInfo.UpdateSelectedThumbnails(pMouseEvent.Location.ToBB(), bCntrlDown, bShftDown, false);
+                    int box = this.m_oThumbnailViewInfo.GetThumbnailIndexForPoint(pMouseEvent.Location.ToBB(), bCntrlDown, bShftDown, false);
                     Invalidate();
                     
                     if (box > -1)
@@ -1224,14 +1223,14 @@ namespace Mirilix.Framework.Tabs.Thumbnail
                             // label.
                             if (m_oTxtEditLabel.Text != doc.DocCatalog.Pages[iPageAffected].PageLabel(true))
                             {
-                                doc.TransactionStart(Resources.StrEditPageLabel, DocTransRebuildEnum.Rebuild_NONE, null);
+                                doc.TransactionStart(Resources.StrEditPageLabel, DocTransRebuildEnum.none, null);
                                 bool bCancel = false;
 
                                 try
                                 {
                                     List<int> pageArray = new List<int>();
                                     pageArray.Add(iPageAffected);
-                                    bCancel = doc.DocCatalog.SetPageLabels(pageArray, SequenceBuilder.SequenceStyle.ssNone,
+                                    bCancel = doc.DocCatalog.SetPageLabels(pageArray, Mirilix.Types.Core.SequenceStyle.None,
                                         m_oTxtEditLabel.Text, 0, false);
 
                                     Redline.Core.RefreshDocument();

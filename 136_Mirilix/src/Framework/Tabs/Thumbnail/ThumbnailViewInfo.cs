@@ -391,7 +391,7 @@ namespace Mirilix.Framework.Tabs.Thumbnail
 
 			// Hands the pages just laid out to the page manager, so only visible thumbnails are
 			// touched.
-			Redline.Core.PageManager.PokePage(pages);
+			Redline.Core.PageManager.UpdateThumbnailPages(pages);
 		}
 
 		void EnsureThumbnailShown(ThumbnailView pThumbnailView)
@@ -629,7 +629,7 @@ namespace Mirilix.Framework.Tabs.Thumbnail
 				
 				g2.SmoothingMode = PDFSmoothingMode.AntiAlias;
 				g2.PixelOffsetMode = PDFPixelOffsetMode.Half;
-				g2.InterpolationMode = PDFInterpolationMode.High;
+				g2.InterpolationMode = PDFInterpolationMode.HighQualityBicubic;
 
 				if (!pageItem.Draw(g2, pageItem.PageIndex == mCursorPage))
 				{
@@ -639,7 +639,7 @@ namespace Mirilix.Framework.Tabs.Thumbnail
                 if (pageItem.ActivatePage)
                 {
 					mPageHighlighScale = pageItem.Scale;
-					mPageThumbnailHighlightRect = pageItem.GetViewHighlightRectangle(g2, Redline.Core.ActiveDocumentCanvas.PDFPageViewRectangleNoOffset);
+					mPageThumbnailHighlightRect = pageItem.DrawViewRect(g2, Redline.Core.ActiveDocumentCanvas.PDFPageViewRectangleNoOffset);
                 }
 			}
 
@@ -661,7 +661,7 @@ namespace Mirilix.Framework.Tabs.Thumbnail
 					pTopPoint    = new BBPoint((mDropLocation.X - 20), mDropLocation.Y);
 					pBottomPoint = new BBPoint((mDropLocation.X + 20), mDropLocation.Y);
 				}
-				PDFGraphicsTypes.IPDFPen pen = g2.CreatePen(BBColor.BB_BLUE10, 3.0f);
+				DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IPDFPen pen = g2.CreatePen(BBColor.BB_BLUE10, 3.0f);
 				g2.DrawLine(pen, pTopPoint, pBottomPoint);
 				pen.Dispose();
 			}
