@@ -264,9 +264,9 @@ public class ThumbnailItem2
         // the highlight or label.
         g2.IntersectClip(iRect);
         var drawComplete = true;
-        if (mPage.HasCachedImage(PageCachedImageType.Thumbnail))
+        if (mPage.HasCachedImage(PageCachedImageType.Thumb))
         {
-            if (!mPage.DrawCachedImage(g2, br.Location, mImageScale, Redline.BaseScaleX, true, PageCachedImageType.Thumbnail))
+            if (!mPage.DrawCachedImage(g2, br.Location, mImageScale, Redline.BaseScaleX, true, PageCachedImageType.Thumb))
             {
                 drawComplete = false;
             }

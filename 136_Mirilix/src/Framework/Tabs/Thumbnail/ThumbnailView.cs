@@ -636,7 +636,7 @@ namespace Mirilix.Framework.Tabs.Thumbnail
                         // lock was obtained and the abort flag was reset.
                         if (bPriorityResult == true && oPage.ResetAbortDrawing() == true &&
                             oPage.BuildCachedImage(iBoxSize,
-                            m_oThumbnailViewInfo.CachedRotation, PageCachedImageType.PDFPageCachedImageForThumbnail) == true)
+                            m_oThumbnailViewInfo.CachedRotation, PageCachedImageType.Thumb) == true)
                         {
                             BBRectangle bbr = BBRectangle.Empty;
                             if (m_oThumbnailViewInfo != null)

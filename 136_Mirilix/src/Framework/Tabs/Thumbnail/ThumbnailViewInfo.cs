@@ -581,7 +581,7 @@ namespace Mirilix.Framework.Tabs.Thumbnail
 			for (int i = this.mStartIndex; i < this.mEndIndex; i++)
 			{
 				ThumbnailItem2 pageItem = this.mPageItems[i];
-				if (!pageItem.Page.HasCachedImage(PageCachedImageType.Thumbnail) || (pageItem.Scale - pageItem.Page.GetCachedImageScale(PageCachedImageType.Thumbnail) > 0.001f))
+				if (!pageItem.Page.HasCachedImage(PageCachedImageType.Thumb) || (pageItem.Scale - pageItem.Page.GetCachedImageScale(PageCachedImageType.Thumb) > 0.001f))
 				{
 					return true;
 				}
@@ -675,7 +675,7 @@ namespace Mirilix.Framework.Tabs.Thumbnail
 			for (int i = this.mStartIndex; i < this.mEndIndex; i++)
 			{
 				ThumbnailItem2 pageItem = this.mPageItems[i];
-				if (!pageItem.Page.HasCachedImage(PageCachedImageType.Thumbnail) || (pageItem.Scale - pageItem.Page.GetCachedImageScale(PageCachedImageType.Thumbnail) > 0.001f))
+				if (!pageItem.Page.HasCachedImage(PageCachedImageType.Thumb) || (pageItem.Scale - pageItem.Page.GetCachedImageScale(PageCachedImageType.Thumb) > 0.001f))
 				{
 					pages.Add(pageItem.Page);
 				}
