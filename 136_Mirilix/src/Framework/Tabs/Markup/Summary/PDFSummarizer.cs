@@ -12,6 +12,7 @@ using DradeZa.Annotations;
 using DradeZa.Capture;
 using DradeZa.Util.Report;
 using DradeZa.Fonts.Cache.FontItem;
+using DradeZa.Fonts.Builders;
 using DradeZa.PDFGraphics;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
@@ -438,7 +439,7 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
 			FontMappedString title = MapString(m_oReportBuilder, m_sTitle, false, out var fontNames);
 			m_oReportBuilder.PCB.BeginText();
 			m_oReportBuilder.PCB.TextStartLine(m_fMarginLeft, m_fCurrentY);
-			m_oReportBuilder.PCB.TextShow(title, fontNames, 18f);
+			m_oReportBuilder.TextShow(title, 18f);
 			m_oReportBuilder.PCB.EndText();
 			m_fCurrentY -= 7.2f;
 		}
@@ -492,7 +493,7 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
 			}
 			else
 			{
-				invoker.Invoke(new HandlerDocumentBool(m_oDoc.Documents.Close), m_oDoc, false);
+				invoker.Invoke(new HandlerDocumentBool((pDoc, pExiting) => m_oDoc.Documents.Close(pDoc, pExiting)), m_oDoc, false);
 			}
 			Application.DoEvents();
 		}
@@ -505,7 +506,7 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
 			pCB.SetStrokeRGB(BBColor.FromArgb(106, 176, 43));
 			pCB.SetLineWidth(0.4f);
 			// The arrow is drawn on a grid of sixths of the box, around its centre.
-			BBPointF bBPointF = pRect.FindCenter();
+			BBPointF bBPointF = pRect.CenterPoint;
 			float num = pRect.Width / 6f;
 			float num2 = pRect.Height / 6f;
 			pCB.MoveTo(bBPointF.X + 2f * num, bBPointF.Y);
@@ -879,7 +880,7 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
 			string fontName;
 			// The font is requested with the text it must cover, so the font subset contains every
 			// glyph drawn.
-			PDFFontItem font = m_oReportBuilder.GetFont("Helvetica", "Normal", "Bold", stringBuilder.ToString(), out fontName);
+			IBuilderFont font = m_oReportBuilder.GetFont("Helvetica", "Normal", "Bold", stringBuilder.ToString(), out fontName);
 			foreach (string item2 in pTotalsHeader)
 			{
 				num += FontRenderer.MeasureStringWidth(font.Font, item2, 10) * 10f;
@@ -890,7 +891,7 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
 				stringBuilder.Append(pTotalsValue);
 			}
 			string fontName2;
-			PDFFontItem font2 = m_oReportBuilder.GetFont("Helvetica", "Normal", "Normal", stringBuilder.ToString(), out fontName2);
+			IBuilderFont font2 = m_oReportBuilder.GetFont("Helvetica", "Normal", "Normal", stringBuilder.ToString(), out fontName2);
 			foreach (string pTotalsValue2 in pTotalsValues)
 			{
 				num += FontRenderer.MeasureStringWidth(font2.Font, pTotalsValue2, 10) * 10f;
@@ -922,10 +923,10 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
 				FontMappedString fontMappedString = pCellHeader[i];
 				if (fontMappedString.Text.Length > 0)
 				{
-					m_oReportBuilder.PCB.TextShow(fontMappedString, pFontsHdr, 9f);
+					m_oReportBuilder.TextShow(fontMappedString, 9f);
 				}
 				FontMappedString fontMappedString2 = pCell[i];
-				m_oReportBuilder.PCB.TextShow(fontMappedString2, pFontsCell, 9f);
+				m_oReportBuilder.TextShow(fontMappedString2, 9f);
 				if (i != pCell.Count - 1)
 				{
 					m_oReportBuilder.PCB.TextStartLine(0f, -9f * m_fLineSpacing);
@@ -933,7 +934,7 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
 			}
 		}
 
-		private void DrawCellText(List<string> pCell, List<string> pCellHeader, string pFontBold, PDFFontItem pNameBold, string pFontSmall, PDFFontItem pNameSmall)
+		private void DrawCellText(List<string> pCell, List<string> pCellHeader, string pFontBold, IBuilderFont pNameBold, string pFontSmall, IBuilderFont pNameSmall)
 		{
 			for (int i = 0; i < pCell.Count; i++)
 			{
@@ -1171,13 +1172,13 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
 					}
 					else
 					{
-						pRT = new PDFRichText(annotationMarkup, "font: Helvetica,sans-serif 9.0pt; text-align:left; color:#000000", isPlainText: false);
+						pRT = new PDFRichText(annotationMarkup, "font: Helvetica,sans-serif 9.0pt; text-align:left; color:#000000", false, true);
 						pRT.Add(annotationMarkup.Contents);
 					}
 					if (pRT != null && pRT.Count > 0)
 					{
-						pCBRTRenderer = new PCBRTRenderer(pRT, pRectangle, m_oReportBuilder.PCB, PCBRTRenderer.DisplayModeEnu.Static);
-						BBSizeF preferredSize = pCBRTRenderer.GetPreferredSize();
+						pCBRTRenderer = new PCBRTRenderer(pRT, pRectangle, m_oReportBuilder.PCB, PCBRTRenderer.DisplayModeEnu.FreeText);
+						BBSizeF preferredSize = pCBRTRenderer.GetPreferredSize(ARTRenderer.WordWrapModeEnu.Normal);
 						float height = preferredSize.Height;
 						pRectangle.Height = height;
 						pRectangle.Y = m_fCurrentY - height - 8f;
@@ -1217,8 +1218,8 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
 					if (pCBRTRenderer != null)
 					{
 						pRectangle = new BBRectangleF(num2, m_fCurrentY, num3, m_fPreviewHeight - 8f);
-						pCBRTRenderer = new PCBRTRenderer(pRT, pRectangle, m_oReportBuilder.PCB, PCBRTRenderer.DisplayModeEnu.Static);
-						BBSizeF preferredSize2 = pCBRTRenderer.GetPreferredSize();
+						pCBRTRenderer = new PCBRTRenderer(pRT, pRectangle, m_oReportBuilder.PCB, PCBRTRenderer.DisplayModeEnu.FreeText);
+						BBSizeF preferredSize2 = pCBRTRenderer.GetPreferredSize(ARTRenderer.WordWrapModeEnu.Normal);
 						float height2 = preferredSize2.Height;
 						pRectangle.Height = height2;
 						pRectangle.Y = m_fCurrentY - height2 - 8f;
@@ -1432,7 +1433,7 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
 					}
 				}
 				string text = string.Empty;
-				PDFFontItem pNameBold = m_oReportBuilder.GetFont("Helvetica", "Normal", "Bold", stringBuilder.ToString(), out text);
+				IBuilderFont pNameBold = m_oReportBuilder.GetFont("Helvetica", "Normal", "Bold", stringBuilder.ToString(), out text);
 				stringBuilder.Length = 0;
 				foreach (string item3 in list)
 				{
@@ -1442,7 +1443,7 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
 					}
 				}
 				string text2 = string.Empty;
-				PDFFontItem pFont = m_oReportBuilder.GetFont("Helvetica", "Normal", "Normal", stringBuilder.ToString(), out text2);
+				IBuilderFont pFont = m_oReportBuilder.GetFont("Helvetica", "Normal", "Normal", stringBuilder.ToString(), out text2);
 				WordWrap(list2, list, flag, pNameBold, pFont);
 				// The property text column is 252 pt wide, or 144 pt when a 108 pt photo column is
 				// reserved. With the defaults (36 pt margin, 72 pt preview), the comment box
@@ -1472,13 +1473,13 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
 					}
 					else
 					{
-						pRT = new PDFRichText(annotationMarkup, "font: Helvetica,sans-serif 9.0pt; text-align:left; color:#000000", isPlainText: false);
+						pRT = new PDFRichText(annotationMarkup, "font: Helvetica,sans-serif 9.0pt; text-align:left; color:#000000", false, true);
 						pRT.Add(annotationMarkup.Contents);
 					}
 					if (pRT != null && pRT.Count > 0)
 					{
-						pCBRTRenderer = new PCBRTRenderer(pRT, pRectangle, m_oReportBuilder.PCB, PCBRTRenderer.DisplayModeEnu.Static);
-						BBSizeF preferredSize = pCBRTRenderer.GetPreferredSize();
+						pCBRTRenderer = new PCBRTRenderer(pRT, pRectangle, m_oReportBuilder.PCB, PCBRTRenderer.DisplayModeEnu.FreeText);
+						BBSizeF preferredSize = pCBRTRenderer.GetPreferredSize(ARTRenderer.WordWrapModeEnu.Normal);
 						float height = preferredSize.Height;
 						pRectangle.Height = height;
 						pRectangle.Y = m_fCurrentY - height - 8f;
@@ -1511,18 +1512,18 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
 						m_fCurrentY -= 10f;
 					}
 					Page page = m_oReportBuilder.Page;
-					PDFFontItem font = m_oReportBuilder.GetFont("Helvetica", "Normal", "Bold", string.Empty, out var fontName);
+					IBuilderFont font = m_oReportBuilder.GetFont("Helvetica", "Normal", "Bold", string.Empty, out var fontName);
 					string fontName2 = string.Empty;
-					PDFFontItem font2 = m_oReportBuilder.GetFont("Helvetica", "Normal", "Normal", string.Empty, out fontName2);
+					IBuilderFont font2 = m_oReportBuilder.GetFont("Helvetica", "Normal", "Normal", string.Empty, out fontName2);
 					// The font items chosen before the break are registered on the new page, so
 					// the already encoded strings and font names (text, text2) stay valid there.
 					if (font2 != pFont)
 					{
-						page.ReuseFont(pFont, out text2);
+						text2 = pFont.AddDependency(page);
 					}
 					if (font != pNameBold)
 					{
-						page.ReuseFont(pNameBold, out text);
+						text = pNameBold.AddDependency(page);
 					}
 					// The caller's group header is moved to the new page, so the header and its
 					// first item stay together.
@@ -1531,8 +1532,8 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
 					if (pCBRTRenderer != null)
 					{
 						pRectangle = new BBRectangleF(num2, m_fCurrentY, num3, m_fPreviewHeight - 8f);
-						pCBRTRenderer = new PCBRTRenderer(pRT, pRectangle, m_oReportBuilder.PCB, PCBRTRenderer.DisplayModeEnu.Static);
-						BBSizeF preferredSize2 = pCBRTRenderer.GetPreferredSize();
+						pCBRTRenderer = new PCBRTRenderer(pRT, pRectangle, m_oReportBuilder.PCB, PCBRTRenderer.DisplayModeEnu.FreeText);
+						BBSizeF preferredSize2 = pCBRTRenderer.GetPreferredSize(ARTRenderer.WordWrapModeEnu.Normal);
 						float height2 = preferredSize2.Height;
 						pRectangle.Height = height2;
 						pRectangle.Y = m_fCurrentY - height2 - 8f;
@@ -1692,7 +1693,7 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
 			{
 				// The preview stream is closed straight away. Only the bitmap is used, and it is
 				// disposed after it has been added to the page.
-				IPDFBitmap iPDFBitmap = fileAttachmentPreviewer.BuildPreview(pFileAttachment, out preview);
+				PDFBitmap iPDFBitmap = fileAttachmentPreviewer.BuildPreview(pFileAttachment, out preview);
 				if (preview != null)
 				{
 					preview.Close();
@@ -1765,7 +1766,7 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
 			}
 		}
 
-		protected virtual void WordWrap(List<int> pWordWraps, List<string> pDataText, bool pHasPhotos, PDFFontItem pBoldFont, PDFFontItem pFont)
+		protected virtual void WordWrap(List<int> pWordWraps, List<string> pDataText, bool pHasPhotos, IBuilderFont pBoldFont, IBuilderFont pFont)
 		{
 			// Walks from the last row to the first, so that inserting wrapped lines never shifts a
 			// row that is still to be wrapped. The colour row index is bumped whenever a line is
@@ -1823,7 +1824,7 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
 		{
 			AnnotationHyperlink annotationHyperlink = pPage.Annotations.Add(AnnotationTypeEnu.Link) as AnnotationHyperlink;
 			annotationHyperlink.RectangleF = pRect;
-			ActionGoTo actionGoTo = AAction.CreateAction(pPage.Document, AAction.ActionTypeEnu.GoTo) as ActionGoTo;
+			ActionGoTo actionGoTo = AAction.CreateAction(pPage.Document, AAction.ActionTypeEnu.Goto) as ActionGoTo;
 			BBRectangleF bBRectangleF = pTarget.Rect;
 			if (pTarget.IsGroupedParent)
 			{
@@ -1843,7 +1844,7 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
 			// For 3D markups a chained action then restores the saved 3D view.
 			if (pTarget.Annotation3D != null)
 			{
-				ActionGoTo3DView actionGoTo3DView = AAction.CreateAction(pPage.Document, AAction.ActionTypeEnu.GoTo3DView) as ActionGoTo3DView;
+				ActionGoTo3DView actionGoTo3DView = AAction.CreateAction(pPage.Document, AAction.ActionTypeEnu.Goto3DView) as ActionGoTo3DView;
 				actionGoTo3DView.Edit(pTarget.Annotation3D, pTarget.View3D);
 				actionGoTo.Next = actionGoTo3DView;
 			}
@@ -1884,19 +1885,14 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
 					PageHeaderFooter[] even = new PageHeaderFooter[3]
 					{
 						null,
-						new PageHeaderFooter(m_oDoc, "<<Page 1 of n>>", PageHeaderFooter.PageHeaderFooterJustificationEnum.Center),
+						new PageHeaderFooter(m_oDoc, "<<Page 1 of n>>", PageHeaderFooter.PageHeaderFooterJustificationEnum.BottomCenter),
 						null
 					};
 					// SelectedPages is a 1-based range string, while the list below holds 0-based
 					// indices. Both cover only the pages added after m_iStartPageCount.
 					PageRangeData settings = new PageRangeData
 					{
-						PageRangeFilterAll = true,
-						PageRangeFilterOdd = false,
-						PageRangeFilterEven = false,
-						PageRangeFilterSize = 0,
-						AllPagesSelected = false,
-						PageRangeType = 4,
+						PageRangeInfo = Mirilix.Types.Core.Enums.PageRangeFlags.Selection,
 						SelectedPages = (m_iStartPageCount + 1).ToString() + "-" + m_oDoc.DocCatalog.Pages.Count
 					};
 					Margins margins = new Margins();
@@ -1907,7 +1903,7 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
 					{
 						list.Add(i);
 					}
-					m_oDoc.AddHeaderFooters(odd, even, new HeaderFooterDefaults(), settings, margins, font, 9f, BBColor.Black, bIncludeImageData: false, bIncludeIcon: false, 0, list, null, null);
+					m_oDoc.DocCatalog.Pages.AddHeaderFooters(odd, even, new HeaderFooterDefaults(), settings, margins, font, 9f, BBColor.Black, false, false, 0, list, null, null);
 				}
 			}
 			return true;
@@ -1938,7 +1934,7 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
 				activeDocumentContext.SetPage(m_iStartPageCount, false);
 				if (activeDocumentContext.ScaleType == ZoomFitEnu.Page || activeDocumentContext.ScaleType == ZoomFitEnu.Width)
 				{
-					activeDocumentContext.DocumentCanvas.LightRefresh(refreshMenuBar: false);
+					activeDocumentContext.DocumentCanvas.LightRefresh(false);
 				}
 				else if (activeDocumentContext.PageLayout == PageLayoutEnum.OneColumn)
 				{

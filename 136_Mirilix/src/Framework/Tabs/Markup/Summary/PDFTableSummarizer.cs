@@ -6,6 +6,7 @@ using Mirilix.Utilities.GUI.TreeListView;
 using DradeZa.Fonts;
 using DradeZa.Fonts.Cache;
 using DradeZa.Fonts.Cache.FontItem;
+using DradeZa.Fonts.Builders;
 using System.Drawing;
 using Mirilix.Utilities.GUI.Support;
 using Mirilix.Core.Graphics;
@@ -86,7 +87,7 @@ namespace Mirilix.Framework.Tabs.Markup.Summary
         #endregion
 
         #region Header Methods
-        protected override void WordWrap(List<int> pWordWraps, List<string> pDataText, bool pHasPhotos, PDFFontItem pBoldFont, PDFFontItem pFont)
+        protected override void WordWrap(List<int> pWordWraps, List<string> pDataText, bool pHasPhotos, IBuilderFont pBoldFont, IBuilderFont pFont)
         {
             // We don't need this anymore since we are not drawing lines around everything. So we will just let the header autowrap
         }
