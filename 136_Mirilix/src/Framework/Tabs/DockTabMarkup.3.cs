@@ -485,7 +485,7 @@ namespace Mirilix.Framework.Tabs
 
             if (itemCheckbox.Column == m_oLayer)
             {
-                (itemCheckbox as TLSubItemLayer).CheckLayerStateChange();
+                (itemCheckbox as TLSubItemLayer).ApplyLayerState();
 
                 // For a temporary remote document, the refresh goes to the real remote document's
                 // view, which is the one actually displayed.
@@ -753,10 +753,18 @@ namespace Mirilix.Framework.Tabs
             TLColumn column = unifiedSubItem.Column;
             object val = null;
 
-            if (column == m_oSubject)
+            if (column == m_cmName)
                 val = (unifiedSubItem as TLSubItemTextbox).Text;
+            else if (column == m_oSubject)
+                val = (unifiedSubItem as TLSubItemTextbox).Text;
+            else if (column == m_cmLocation)
+                val = (unifiedSubItem as TLSubItemTextbox).Text;
+            else if (column == m_cmApproved)
+                val = (unifiedSubItem as TLSubItemCheckbox).Checked;
             else if (column == m_oStatus)
                 val = (unifiedSubItem as TLStatusHistoryCombobox).StateLatest;
+            else if (column == m_cmExcludeFromList)
+                val = (unifiedSubItem as TLSubItemCheckbox).Checked;
             else if (column == m_oAuthor)
                 val = (unifiedSubItem as TLSubItemTextbox).Text;
             else if (column == m_oCreationDate)
@@ -770,6 +778,8 @@ namespace Mirilix.Framework.Tabs
             else if (column == m_oPage)
                 val = (unifiedSubItem as TLSubItemTextbox).Text;
             else if (column == m_oSpace)
+                val = (unifiedSubItem as TLSubItemTextbox).Text;
+            else if (column == m_cmDocument)
                 val = (unifiedSubItem as TLSubItemTextbox).Text;
             else if (column == m_oComments)
             {
@@ -786,10 +796,24 @@ namespace Mirilix.Framework.Tabs
                 val = (unifiedSubItem as TLSubItemMeasure).FormattedValue;
             else if (column == m_oVolume)
                 val = (unifiedSubItem as TLSubItemMeasure).FormattedValue;
+            else if (column == m_cmAngle)
+                val = (unifiedSubItem as TLSubItemNumber).ToString();
             else if (column == m_oDepth)
                 val = (unifiedSubItem as TLSubItemMeasure).FormattedValue;
+            else if (column == m_cmDiameter)
+                val = (unifiedSubItem as TLSubItemMeasure).FormattedValue;
+            else if (column == m_cmRadius)
+                val = (unifiedSubItem as TLSubItemMeasure).FormattedValue;
+            else if (column == m_cmStamp)
+                val = (unifiedSubItem as TLSubItemTextbox).Text;
+            else if (column == m_cmMarkupNumber)
+                val = (unifiedSubItem as TLSubItemNumber).ToString();
+            else if (column == m_cmAttachment)
+                val = (unifiedSubItem as TLSubItemTextbox).Text;
             else if (column == m_oLayer)
                 val = (unifiedSubItem as TLSubItemLayer).OCGroup;
+            else if (column == m_cmHyperlink)
+                val = (unifiedSubItem as TLSubItemTextbox).Text;
             else if (column == m_oCheckmark)
                 val = (unifiedSubItem as TLSubItemCheckbox).Checked;
             else if (unifiedSubItem is TLSubItemTextbox)
@@ -886,7 +910,7 @@ namespace Mirilix.Framework.Tabs
                     if (fDialog.ShowDialog(this) == DialogResult.OK)
                     {
                         fChosenMarkupFilterInfo.ColumnsFiltered[m_oFilterColumn] = true;
-                        fChosenMarkupFilterInfo.SetFilter3(m_oFilterColumn, fDialog.GetMarkupFilter());
+                        fChosenMarkupFilterInfo.SetFilter3(m_oFilterColumn, fDialog.GetFilter());
                     }
                     else
                         return;

@@ -91,6 +91,20 @@ namespace Mirilix.Framework.Tabs
 			if (column != m_oCreationDate) if (filterInfo.IsColumnFiltered(m_oCreationDate)) if (filterInfo.GetFilter3(m_oCreationDate).Filter(markup.CreationDate)) return true;
 			if (column != m_oColor) if (filterInfo.IsColumnFiltered(m_oColor)) if (filterInfo.GetFilter3(m_oColor).Filter(markup.FilterColor)) return true;
 
+			string author = null;
+			string note = null;
+			// Summary author and note are computed once for both summary columns.
+			GetSummary(markup, out author, out note);
+			if (column != mColumnSummaryAuthor) if (filterInfo.IsColumnFiltered(mColumnSummaryAuthor)) if (filterInfo.GetFilter3(mColumnSummaryAuthor).Filter(author)) return true;
+			if (column != mColumnSummaryNote) if (filterInfo.IsColumnFiltered(mColumnSummaryNote)) if (filterInfo.GetFilter3(mColumnSummaryNote).Filter(note)) return true;
+
+			string type = null;
+			string state = null;
+			// Type and type-state are computed once and shared by the two type columns.
+			GetMarkupType(markup, out type, out state);
+			if (column != mColumnType) if (filterInfo.IsColumnFiltered(mColumnType)) if (filterInfo.GetFilter3(mColumnType).Filter(type)) return true;
+			if (column != mColumnTypeState) if (filterInfo.IsColumnFiltered(mColumnTypeState)) if (filterInfo.GetFilter3(mColumnTypeState).Filter(state)) return true;
+
 			if (column != m_oComments) if (filterInfo.IsColumnFiltered(m_oComments)) if (filterInfo.GetFilter3(m_oComments).Filter(markup.Contents)) return true;
 
 			// Each measure block resets unit, measure and precision first. A null unit means the
@@ -158,6 +172,7 @@ namespace Mirilix.Framework.Tabs
 			if (column != m_o3D) if (filterInfo.IsColumnFiltered(m_o3D)) if (filterInfo.GetFilter3(m_o3D).Filter(markup.View3DName)) return true;
 			if (column != m_oLayer) if (filterInfo.IsColumnFiltered(m_oLayer)) if (filterInfo.GetFilter3(m_oLayer).Filter(markup.GetOptionalContentGroup())) return true;
 			if (column != m_oSpace) if (filterInfo.IsColumnFiltered(m_oSpace)) if (filterInfo.GetFilter3(m_oSpace).Filter(markup.GetSpace())) return true;
+			if (column != mColumnAttachments) if (filterInfo.IsColumnFiltered(mColumnAttachments)) if (filterInfo.GetFilter3(mColumnAttachments).Filter(markup.Attachments.Count > 0)) return true;
 			// User-defined columns are tested only when the document catalogue defines them.
 			BSIColumns bsiColumns = markup.Document.DocCatalog.BSIColumns;
 			if (bsiColumns != null) {
@@ -282,6 +297,18 @@ namespace Mirilix.Framework.Tabs
 				if (column != m_oCreationDate) if (filterInfo.IsColumnFiltered(m_oCreationDate)) if (filterInfo.GetFilter3(m_oCreationDate).Filter(markup.CreationDate))return true;
 				if (column != m_oColor) if (filterInfo.IsColumnFiltered(m_oColor)) if (filterInfo.GetFilter3(m_oColor).Filter(markup.FilterColor))return true;
 
+				string author = null;
+				string note = null;
+				GetSummary(markup, out author, out note);
+				if (column != mColumnSummaryAuthor) if (filterInfo.IsColumnFiltered(mColumnSummaryAuthor)) if (filterInfo.GetFilter3(mColumnSummaryAuthor).Filter(author))return true;
+				if (column != mColumnSummaryNote) if (filterInfo.IsColumnFiltered(mColumnSummaryNote)) if (filterInfo.GetFilter3(mColumnSummaryNote).Filter(note))return true;
+
+				string type = null;
+				string state = null;
+				GetMarkupType(markup, out type, out state);
+				if (column != mColumnType) if (filterInfo.IsColumnFiltered(mColumnType)) if (filterInfo.GetFilter3(mColumnType).Filter(type))return true;
+				if (column != mColumnTypeState) if (filterInfo.IsColumnFiltered(mColumnTypeState)) if (filterInfo.GetFilter3(mColumnTypeState).Filter(state))return true;
+
 				if (column != m_oComments) if (filterInfo.IsColumnFiltered(m_oComments)) if (filterInfo.GetFilter3(m_oComments).Filter(markup.Contents))return true;
 
 				if (column != m_oLength) {
@@ -340,6 +367,7 @@ namespace Mirilix.Framework.Tabs
 				if (column != m_o3D) if (filterInfo.IsColumnFiltered(m_o3D)) if (filterInfo.GetFilter3(m_o3D).Filter(markup.View3DName))return true;
 				if (column != m_oLayer) if (filterInfo.IsColumnFiltered(m_oLayer)) if (filterInfo.GetFilter3(m_oLayer).Filter(markup.GetOptionalContentGroup()))return true;
 				if (column != m_oSpace) if (filterInfo.IsColumnFiltered(m_oSpace)) if (filterInfo.GetFilter3(m_oSpace).Filter(markup.GetSpace()))return true;
+				if (column != mColumnAttachments) if (filterInfo.IsColumnFiltered(mColumnAttachments)) if (filterInfo.GetFilter3(mColumnAttachments).Filter(markup.Attachments.Count > 0))return true;
 				BSIColumns bsiColumns = markup.Document.DocCatalog.BSIColumns;
 				if (bsiColumns != null) {
 					List<string> data = markup.BSIColumnData;
@@ -452,7 +480,7 @@ namespace Mirilix.Framework.Tabs
 						}
 						// Any thread node for the grouped child is removed from the top level as
 						// well.
-						TLNode threadNode = FindGroupNode(annot);
+						TLNode threadNode = GetThreadNode(annot);
 						if (threadNode != null) {
 							tlView.AutoNodes.Remove(threadNode);
 						}
@@ -464,7 +492,7 @@ namespace Mirilix.Framework.Tabs
 			foreach (AnnotationMarkup otherMarkup in groupParents) {
 				// Free-text parents that are valid Cloud9 items are left out of the selection.
 				if (!(otherMarkup is AnnotationFreeText) || !(otherMarkup as AnnotationFreeText).IsValidCloud9()) {
-					TLNode lastMarkupWithRefersTo = FindNode(otherMarkup);
+					TLNode lastMarkupWithRefersTo = GetLastReplyNode(otherMarkup);
 					markupNodes.Add(lastMarkupWithRefersTo);
 				}
 			}
