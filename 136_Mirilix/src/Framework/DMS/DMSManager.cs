@@ -1112,7 +1112,7 @@ namespace Mirilix.Framework.DMS
                         {
                             // A document that replaces an inactive one is made the active
                             // document.
-                            pDoc.Documents.ActivateNewDocument(pDoc, false);
+                            pDoc.Documents.ActivateNewDocument(pDoc);
                         }
 
                         return true;
@@ -1150,7 +1150,7 @@ namespace Mirilix.Framework.DMS
 
                         if (pDMSDocument.Document != null && pDMSDocument.Document.Documents.IsInactive(pDMSDocument.Document) == true)
                         {
-                            pDMSDocument.Document.Documents.ActivateNewDocument(pDMSDocument.Document, false);
+                            pDMSDocument.Document.Documents.ActivateNewDocument(pDMSDocument.Document);
                         }
 
                         return true;
@@ -1292,7 +1292,7 @@ namespace Mirilix.Framework.DMS
                 Mirilix.Framework.View.DocumentContext lContext = Redline.Core.FindDocumentContext(pDoc);
                 if (lContext == null)
                 {
-                    pDoc.Documents.ActivateNewDocument(pDoc, false);
+                    pDoc.Documents.ActivateNewDocument(pDoc);
                 }
 
                 // Activates the document only when it is not already active.

@@ -97,6 +97,10 @@ namespace Mirilix.Framework.DMS
 		/// <summary>
 		/// The extension the caller passes (e.g. ".bex") is the filter.
 		/// </summary>
-		Custom = 3
+		Custom = 3,
+		/// <summary>
+		/// Page-set files (*.bex) and PDF files.
+		/// </summary>
+		SOLDAZA = 4
 	}
 }

@@ -798,7 +798,7 @@ namespace Mirilix.Framework.DMS.DMSDialogs
                         DialogSharePointDocumentProperties diag =
                             new DialogSharePointDocumentProperties(m_oDMSSharePoint, sLibraryFolderPath, rRow,
                                 this.m_sSelectedDocumentLibrary, bIsCheckedOut);
-                        if (diag.ShowDialog(this) == DialogResult.OK && diag.IsTerms)
+                        if (diag.ShowDialog(this) == DialogResult.OK && diag.IsDirty)
                         {
                             // Only refresh data if there is data related to this control to return
                             LoadRemoteData(false);
@@ -1816,7 +1816,7 @@ namespace Mirilix.Framework.DMS.DMSDialogs
                     // it was actually created, not when it already existed.
                     string newFolder = LibraryFolder + "/" + diag.NewFolderName;
                     bool folderExists;
-                    if (m_oDMSSharePoint.CreateFolder(newFolder, out folderExists) == true)
+                    if (m_oDMSSharePoint.NewSubFolder(newFolder, out folderExists) == true)
                     {
                         //Only refresh the folder list if success in adding new folder
                         if (!folderExists)

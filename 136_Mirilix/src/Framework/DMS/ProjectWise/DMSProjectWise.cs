@@ -3657,7 +3657,7 @@ namespace Mirilix.Framework.DMS.ProjectWise
             {
                 if (pOverwrite)
                 {
-                    DradeZa.Document document = Redline.Core.Documents.GetActiveAndInactiveDocument(folder.BuildRemoteFilePath(documentId, fileName));
+                    DradeZa.Document document = Redline.Core.Documents.GetActiveAndInactiveDocument(folder.GetLocalPath(documentId, fileName));
                     if (document != null)
                     {
                         // An open document is overwritten on the UI thread, because it checks out

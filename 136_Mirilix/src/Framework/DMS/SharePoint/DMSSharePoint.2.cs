@@ -606,7 +606,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 								{
 									checkoutState = ADMSCheckoutState.None;
 								}
-								string tempFile = PDFUtil.GetTempFile(Guid.NewGuid().ToString());
+								string tempFile = Mirilix.Core.Utilities.IO.AFileSource.GetTempFile(Guid.NewGuid().ToString(), ".pdf");
 								DradeZa.Document document;
 								bool isOpen = DMSSharePoint.IsDocumentOpen(remoteFile, localFile, out document);
 								// An existing local draft is reused without downloading when the

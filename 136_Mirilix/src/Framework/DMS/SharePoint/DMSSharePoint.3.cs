@@ -264,7 +264,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                     // New documents are first written to a temporary file with save type 1.
                     if (pDocument != null && pDocument.IsNew)
                     {
-                        string tempFile = PDFUtil.GetTempFile(Guid.NewGuid().ToString());
+                        string tempFile = Mirilix.Core.Utilities.IO.AFileSource.GetTempFile(Guid.NewGuid().ToString(), ".pdf");
                         pDocument.SaveAsTempFile(tempFile, (Document.SaveTypeEnum)1);
                     }
 
@@ -516,7 +516,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                     {
                         try
                         {
-                            string tempFile = PDFUtil.GetTempFile(Guid.NewGuid().ToString());
+                            string tempFile = Mirilix.Core.Utilities.IO.AFileSource.GetTempFile(Guid.NewGuid().ToString(), ".pdf");
                             bOkToCheckout = this.DownloadFile(strLocalFileName, pFilePath, onlineLastModifiedDateTime,
                                 tempFile, out sErrorMessage);
                             if (bOkToCheckout)
@@ -607,7 +607,7 @@ namespace Mirilix.Framework.DMS.SharePoint
         /// </summary>
         private bool DownloadFile(String pLocalpath, String pServerpath, DateTime pModifiedDate)
         {
-            string tempFile = PDFUtil.GetTempFile(Guid.NewGuid().ToString());
+            string tempFile = Mirilix.Core.Utilities.IO.AFileSource.GetTempFile(Guid.NewGuid().ToString(), ".pdf");
             string errorMessage;
             bool success = false;
             if (DownloadFile(pLocalpath, pServerpath, pModifiedDate, tempFile, out errorMessage))

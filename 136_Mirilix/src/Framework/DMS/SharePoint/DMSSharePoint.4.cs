@@ -37,7 +37,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 
             // The download goes to a temp file first. The local file is replaced only after the
             // download has succeeded.
-            string sTempFileName = PDFUtil.GetTempFile(System.Guid.NewGuid().ToString());
+            string sTempFileName = Mirilix.Core.Utilities.IO.AFileSource.GetTempFile(System.Guid.NewGuid().ToString(), ".pdf");
             DialogSharePointProgress.RunProgress(
                delegate()
                {

@@ -591,7 +591,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                 bool alreadyExists;
                 // The folder object is only returned when the server folder was created; with
                 // pCreateOnServer false this always returns null.
-                if (pCreateOnServer && this.CreateServerFolder(sNewCleanFolder, out alreadyExists))
+                if (pCreateOnServer && this.NewSubFolder(sNewCleanFolder, out alreadyExists))
                     return CreateFolder(sNewFolder, false);
                 else
                     return null;
