@@ -34,7 +34,8 @@ namespace DradeZa
             FileNotFound,
             PasswordFailure,
             FileLocked,
-            FileNotAccessible
+            FileNotAccessible,
+            Exception
         }
 
         public enum SelectFileFilter

@@ -135,7 +135,7 @@ namespace Mirilix.Framework.Printing
 				if (fRunning == false)
 				{
 					OCProperties ocProps = null;
-					OCOverrideEnum previousOCOverride = OCOverrideEnum.AsIs;
+					OCOverrideEnum previousOCOverride = OCOverrideEnum.None;
 					try
 					{
 						fRunning = true;
@@ -144,7 +144,7 @@ namespace Mirilix.Framework.Printing
 						if (ocProps != null)
 						{
 							previousOCOverride = ocProps.Override;
-							ocProps.Override = OCOverrideEnum.AsDefined;
+							ocProps.Override = OCOverrideEnum.Print;
 						}
 
 						//reset the view rect avail for printing in case the preview windows sizes have been changed. 
@@ -246,7 +246,7 @@ namespace Mirilix.Framework.Printing
 		/// <returns>Success.</returns>
 		public bool Init(Document pDocument, int pActivePage, List<int> pSelectedPages, bool pDimPageContent)
 		{
-			if (base.Init(pDocument, pActivePage, pSelectedPages, PageRangeEnum.CurrentView | PageRangeEnum.AllPages | PageRangeEnum.SelectedPages | PageRangeEnum.FilteredPages | PageRangeEnum.CurrentPage) == false)
+			if (base.Init(pDocument, pActivePage, pSelectedPages, PageRangeEnum.CurrentView | PageRangeEnum.AllPages | PageRangeEnum.SelectedPages | PageRangeEnum.CurrentPage) == false)
 			{
 				CleanUp();
 				return false;
@@ -722,8 +722,8 @@ namespace Mirilix.Framework.Printing
 					DocumentContext docCtx = Redline.Core.ActiveDocumentContext;
 
 					fPDFPrintSetup.Pages = CurrentDocItem.Pages;
-					fPDFPrintSetup.PrintRange = CurrentDocItem.PageRangeType;
-					if (fPDFPrintSetup.PrintRange == PrintRange.Selected)
+					fPDFPrintSetup.PrintRange = (Mirilix.Types.Core.Enums.PageRangeFlags)CurrentDocItem.PageRangeType;
+					if (fPDFPrintSetup.PrintRange == Mirilix.Types.Core.Enums.PageRangeFlags.CurrentView)
 					{
 						//attempt to find a pdf view?
 						if ((docCtx != null) && (docCtx.Document == CurrentDocItem.Document))
@@ -1418,14 +1418,14 @@ namespace Mirilix.Framework.Printing
 				{
 					nextjob.PDFPrintSetup.PrintPagePassCount = 1;
 					nextjob.PDFPrintSetup.PrintPagePassGridCount = 0;
-					if (nextjob.Cancel == true)
+					if (nextjob.IsCancelled == true)
 					{
 						break;												
 					}
 
 					nextjob.Print(Redline.Core.GetInvoker());
 
-					if (nextjob.Cancel == true)
+					if (nextjob.IsCancelled == true)
 					{
 						break;
 					}
@@ -1455,7 +1455,7 @@ namespace Mirilix.Framework.Printing
             RenderProgressDialog dialog = sender as RenderProgressDialog;
 			foreach (PDFPrintJob job in dialog.Jobs)
 			{
-				job.Cancel = true;
+				job.Cancel();
 				DradeZa.Pages ps = job.Document.DocCatalog.Pages;
 				foreach (DradeZa.Page p in ps)
 				{

@@ -631,8 +631,7 @@ namespace Mirilix.Framework.Printing
                 {
                     switch (_exportTypeSettings[_currentPage])
                     {
-                        case ImageTypeEnum.Grayscale:
-                        case ImageTypeEnum.Color:
+                        case ImageTypeEnum.JPEG:
                             saveType = SaveAsType.JPEG;
                             saveTypeName = "jpeg";
                             break;
@@ -670,10 +669,10 @@ namespace Mirilix.Framework.Printing
                     }
                     else
                     {
-                        // ImageTypeEnum.CMYK is treated here as the monochrome case: it gets three
+                        // ImageTypeEnum.BitmapMono is the monochrome case: it gets three
                         // encoder parameters (1 bit depth, CCITT4 compression, multiframe flag),
                         // and every other TIFF page gets two (24 bit depth and multiframe).
-                        var jcount = _exportTypeSettings[_currentPage] == ImageTypeEnum.CMYK ? 3 : 2;
+                        var jcount = _exportTypeSettings[_currentPage] == ImageTypeEnum.BitmapMono ? 3 : 2;
                         encPrms = new EncoderParameters(jcount);
                         // chosenColorDepth is reset per page because it is shared across
                         // iterations; otherwise a 1 bit value left by an earlier monochrome page
@@ -691,7 +690,7 @@ namespace Mirilix.Framework.Printing
 
                     // _colorSpace is switched per page because LoadDrawPageIntoImage uses it to
                     // pick the pixel conversion after drawing.
-                    if (_exportTypeSettings[_currentPage] == ImageTypeEnum.CMYK)
+                    if (_exportTypeSettings[_currentPage] == ImageTypeEnum.BitmapMono)
                     {
                         _colorSpace = ImageColorspace.Monochrome;
                     }

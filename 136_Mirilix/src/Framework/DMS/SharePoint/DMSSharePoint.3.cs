@@ -953,47 +953,42 @@ namespace Mirilix.Framework.DMS.SharePoint
                 // example, 30 becomes 30000.
                 int iTimeout = APreferences.Keg.DMSWebTimeout * 1000;
 
-                // A null user agent leaves the default agent in place when the preference asks for
-                // it.
-                string userAgentString = (APreferences.Keg.DMSSharePointUseDefaultUserAgent ? null : WebUtilInfo.GetUserAgentString(false));
-
                 // The credential branches are tried in order, and the first match wins. The order
                 // is: credentials with m_oClaimsCookieCollection, a certificate, default Windows credentials,
                 // credentials with a domain, and finally a plain user name and password.
                 if (m_bFormAuth && m_oClaimsCookieCollection != null)
                 {
                     webSuccess = WebUtil.DownloadFile(pServerpath, null, -1, 
-						ref errorMessage, ref responseInfo, fileStream, true, false, -1, iTimeout, 
+						out errorMessage, out responseInfo, fileStream, true, false, -1, iTimeout, 
                         new NetworkCredential(m_oUserName, m_oPassword), this.m_oClaimsCookieCollection, null,
-                        m_bOpenConnectionDialog, userAgentString);
+                        m_bOpenConnectionDialog);
                 }
                 else if (m_bCertAuth && Certificates != null)
                 {
                     webSuccess = WebUtil.DownloadFile(pServerpath, null, -1, 
-						ref errorMessage, ref responseInfo, fileStream, true, false, -1, iTimeout, 
-                        null, null, Certificates, m_bOpenConnectionDialog, 
-                        userAgentString);
+						out errorMessage, out responseInfo, fileStream, true, false, -1, iTimeout, 
+                        null, null, Certificates, m_bOpenConnectionDialog);
                 }
                 else if (b_oInitialIntegratedLogin)
                 {
                     webSuccess = WebUtil.DownloadFile(pServerpath, null, -1, 
-						ref errorMessage, ref responseInfo, fileStream, true, false, -1, iTimeout,
+						out errorMessage, out responseInfo, fileStream, true, false, -1, iTimeout,
                         CredentialCache.DefaultCredentials, null, null,
-                        m_bOpenConnectionDialog, userAgentString);
+                        m_bOpenConnectionDialog);
                 }
                 else if (!string.IsNullOrEmpty(m_oDomain))
                 {
                     webSuccess = WebUtil.DownloadFile(pServerpath, null, -1, 
-						ref errorMessage, ref responseInfo, fileStream, true, false, -1, iTimeout, 
+						out errorMessage, out responseInfo, fileStream, true, false, -1, iTimeout, 
                         new NetworkCredential(m_oUserName, m_oPassword, m_oDomain), 
-                        null, null, m_bOpenConnectionDialog, userAgentString);
+                        null, null, m_bOpenConnectionDialog);
                 }
                 else
                 {
                     webSuccess = WebUtil.DownloadFile(pServerpath, null, -1, 
-						ref errorMessage, ref responseInfo, fileStream, true, false, -1, iTimeout, 
+						out errorMessage, out responseInfo, fileStream, true, false, -1, iTimeout, 
                         new NetworkCredential(m_oUserName, m_oPassword), null, null, 
-                        m_bOpenConnectionDialog, userAgentString);
+                        m_bOpenConnectionDialog);
                 }
 				// The stream must be closed before the existence check and before the last-write
 				// time is set, because the file is still open for writing until then.
