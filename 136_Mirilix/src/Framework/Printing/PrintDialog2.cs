@@ -16,6 +16,7 @@ using DradeZa.PDFGraphicsWin.GDI;
 using DradeZa;
 using DradeZa.Util;
 using DradeZa.OptionalContent;
+using DradeZa.PDFPrinting;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using Mirilix.Framework.View;
@@ -253,7 +254,7 @@ namespace Mirilix.Framework.Printing
 			}
 			PDFPrintSetupInitDefault();
 
-			fPDFPrintSetup.PrintContent = PrintContentEnum.Document;
+			fPDFPrintSetup.PrintContent = PrintContentEnum.DocumentAndMarkups;
 			fPDFPrintSetup.NumberOfCopies = 1;
 
 			Redline.Core.Documents.OnProgressLoad += SetExportProgressLoad;
@@ -281,7 +282,7 @@ namespace Mirilix.Framework.Printing
 			}
 			PDFPrintSetupInitDefault();
 
-			fPDFPrintSetup.PrintContent = PrintContentEnum.Document;
+			fPDFPrintSetup.PrintContent = PrintContentEnum.DocumentAndMarkups;
 			fPDFPrintSetup.NumberOfCopies = 1;
 
 			Redline.Core.Documents.OnProgressLoad += SetExportProgressLoad;
@@ -368,7 +369,7 @@ namespace Mirilix.Framework.Printing
 			PrintEngineEnum prevPrintEngineType = fPDFPrintSetup.PrintEngineType;
 			if (pJSPrintParams.PrintAsImage == true)
 			{
-				fPDFPrintSetup.PrintEngineType = PrintEngineEnum.RasterImage;
+				fPDFPrintSetup.PrintEngineType = PrintEngineEnum.Image;
 			}
 
 			if (pJSPrintParams.ColorOverride == JSPrintParams.ColorOverridesEnum.Disable || pJSPrintParams.ColorOverride == JSPrintParams.ColorOverridesEnum.Simulation)
@@ -466,7 +467,7 @@ namespace Mirilix.Framework.Printing
 			PrintEngineEnum prevPrintEngineType = fPDFPrintSetup.PrintEngineType;
 			if (pbPrintAsImage == true)
 			{
-				fPDFPrintSetup.PrintEngineType = PrintEngineEnum.RasterImage;
+				fPDFPrintSetup.PrintEngineType = PrintEngineEnum.Image;
 			}
 
 			if (pbReverse == true)
@@ -640,15 +641,15 @@ namespace Mirilix.Framework.Printing
 			{
 				string print_engine = WinPreferences.Keg.PrintEngineTypeGet(printer);
 				pSetup.PrintEngineType = (PrintEngineEnum)(Enum.Parse(typeof(PrintEngineEnum), print_engine));
-				if (pSetup.PrintEngineType > PrintEngineEnum.Escher)
+				if (pSetup.PrintEngineType > PrintEngineEnum.ImageVectorGridFlattener)
 				{
-					//PrintEngineEnum.Escher is the highest level that can be used here
-					pSetup.PrintEngineType = PrintEngineEnum.Escher;
+					//PrintEngineEnum.ImageVectorGridFlattener is the highest level that can be used here
+					pSetup.PrintEngineType = PrintEngineEnum.ImageVectorGridFlattener;
 				}
 			}
 			catch
 			{
-				pSetup.PrintEngineType = PrintEngineEnum.Escher;
+				pSetup.PrintEngineType = PrintEngineEnum.ImageVectorGridFlattener;
 			}
 			pSetup.PrintDataType = WinPreferences.Keg.PrintDataTypeGet(printer);
 			pSetup.UseLegacyPrintSettings = WinPreferences.Keg.PrintUseLegacyPrintSettings;
@@ -890,7 +891,7 @@ namespace Mirilix.Framework.Printing
 					comboBoxPagesLayout.SelectedIndex = (int)fPDFPrintSetup.PagesPerSheetLayout;
 					checkBoxPagesPerSheetPrintBorder.Checked = fPDFPrintSetup.PagesPerSheetPrintBorder;
 
-					if (fPDFPrintSetup.PagesPerSheet == PDFPrintSetup.PagesPerSheetEnum.Custom)
+					if (fPDFPrintSetup.PagesPerSheet == PagesPerSheetEnum.Custom)
 					{
 						labelPagesPerPageBy.Enabled = true;
 						textBoxPagesPerWidth.Enabled = true;
@@ -1672,7 +1673,7 @@ namespace Mirilix.Framework.Printing
 		{
 			if (fBusyRefreshingDisplay || (fPDFPrintSetup == null)) { return; }
 
-			fPDFPrintSetup.PagesPerSheet = (PDFPrintSetup.PagesPerSheetEnum)(comboBoxPagesPerSheet.SelectedIndex);
+			fPDFPrintSetup.PagesPerSheet = (PagesPerSheetEnum)(comboBoxPagesPerSheet.SelectedIndex);
 
 			RefreshDisplay();
 		}
@@ -1710,7 +1711,7 @@ namespace Mirilix.Framework.Printing
 		{
 			if (fBusyRefreshingDisplay || (fPDFPrintSetup == null)) { return; }
 
-			fPDFPrintSetup.PagesPerSheetLayout = (PDFPrintSetup.PagesPerSheetLayoutEnum)(comboBoxPagesLayout.SelectedIndex);
+			fPDFPrintSetup.PagesPerSheetLayout = (PagesPerSheetLayoutEnum)(comboBoxPagesLayout.SelectedIndex);
 			RefreshDisplay();
 		}
 		private void checkBoxPagesPerSheetPrintBorder_CheckedChanged(object sender, EventArgs e)
