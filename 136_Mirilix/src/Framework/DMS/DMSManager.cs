@@ -1985,7 +1985,7 @@ namespace Mirilix.Framework.DMS
         {
             // Only plain network paths are rewritten, and only when advanced SharePoint detection
             // is on. Paths already in DMS form or local paths pass through unchanged.
-            if (IsADMS(pFilePath) == false && APreferences.Keg.DMSAdvancedTestIfSharePointPath && !PDFUtil.IsFilePathLocal(pFilePath))
+            if (IsADMS(pFilePath) == false && APreferences.Keg.DMSAdvancedTestIfSharePointPath && !Mirilix.Utilities.BBFileAccess.IsLocal(pFilePath))
             {
                 //If the file path doesn't exist then it might be a UNC path.
                 string lPathUpper = pFilePath.ToLower();

@@ -1849,7 +1849,7 @@ namespace Mirilix.Framework.Printing
 			if (sender is ToolStripTextBox)
 			{
 				//access doc item page list directly for speed
-				int ind = CurrentDocItem.Document.FindPageIndex(toolStripTextBoxPage.Text);
+				int ind = CurrentDocItem.Document.DocCatalog.Pages.FindPageIndex(toolStripTextBoxPage.Text);
 				if ((ind != -1) && (fPDFPrintSetup.Pages.Contains(ind)))
 				{
 					//update page value, select and redraw
