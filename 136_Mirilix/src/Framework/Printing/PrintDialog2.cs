@@ -1113,15 +1113,15 @@ namespace Mirilix.Framework.Printing
 						(fPreviewPDFPrintSetup.Equals(printsetup) == false)
 						)
 					{
-						PDFPrintJob job = new PDFPrintJob(sDisplayJobIndex, page.Document, printsetup);
+						PDFPrintJob job = new PDFPrintJob(new Mirilix.Core.Application.Rendering.RenderServices.RenderService(), sDisplayJobIndex, page.Document, null, printsetup);
 
 						//resize the image to something that can fit into the preview box
 						Size maxSize = new Size(size.Width - 4, size.Height - 4);
 
 						Size adjustedsize = job.GetImageSize(maxSize);
 
-						PDFBitmapGDI pdfimage = new PDFBitmapGDI(adjustedsize.Width, adjustedsize.Height, PDFPixelFormat.Format24bppRgb, 1f);
-						APDFGraphics g = APDFGraphics.FromImage(pdfimage, APDFGraphicsType.GDIPlus);
+						PDFBitmapGDI pdfimage = new PDFBitmapGDI(adjustedsize.Width, adjustedsize.Height, PDFPixelFormat.Format24bppRgb);
+						APDFGraphics g = APDFGraphics.FromImage(pdfimage, APDFGraphicsType.Normal);
 						g.ResetTransform();
 						g.ResetClip();
 						g.Clear(BBColor.Transparent);
@@ -1354,7 +1354,7 @@ namespace Mirilix.Framework.Printing
 					origDocs.Add(docItem.Document.Documents);
 				}
 
-				printJobs.Add(new PDFPrintJob(sDisplayJobIndex, docItem.Document, thisSetup));
+				printJobs.Add(new PDFPrintJob(new Mirilix.Core.Application.Rendering.RenderServices.RenderService(), sDisplayJobIndex, docItem.Document, null, thisSetup));
 			}
 
 			try
