@@ -1112,7 +1112,7 @@ namespace Mirilix.Framework.DMS
                         {
                             // A document that replaces an inactive one is made the active
                             // document.
-                            pDoc.Documents.ActivateNewDocument(pDoc, false);
+                            pDoc.Documents.ActivateNewDocument(pDoc);
                         }
 
                         return true;
@@ -1150,7 +1150,7 @@ namespace Mirilix.Framework.DMS
 
                         if (pDMSDocument.Document != null && pDMSDocument.Document.Documents.IsInactive(pDMSDocument.Document) == true)
                         {
-                            pDMSDocument.Document.Documents.ActivateNewDocument(pDMSDocument.Document, false);
+                            pDMSDocument.Document.Documents.ActivateNewDocument(pDMSDocument.Document);
                         }
 
                         return true;
@@ -1292,7 +1292,7 @@ namespace Mirilix.Framework.DMS
                 Mirilix.Framework.View.DocumentContext lContext = Redline.Core.FindDocumentContext(pDoc);
                 if (lContext == null)
                 {
-                    pDoc.Documents.ActivateNewDocument(pDoc, false);
+                    pDoc.Documents.ActivateNewDocument(pDoc);
                 }
 
                 // Activates the document only when it is not already active.
@@ -1985,7 +1985,7 @@ namespace Mirilix.Framework.DMS
         {
             // Only plain network paths are rewritten, and only when advanced SharePoint detection
             // is on. Paths already in DMS form or local paths pass through unchanged.
-            if (IsADMS(pFilePath) == false && APreferences.Keg.DMSAdvancedTestIfSharePointPath && !PDFUtil.IsFilePathLocal(pFilePath))
+            if (IsADMS(pFilePath) == false && APreferences.Keg.DMSAdvancedTestIfSharePointPath && !Mirilix.Utilities.BBFileAccess.IsLocal(pFilePath))
             {
                 //If the file path doesn't exist then it might be a UNC path.
                 string lPathUpper = pFilePath.ToLower();

@@ -16,6 +16,7 @@ using DradeZa.PDFGraphicsWin.GDI;
 using DradeZa;
 using DradeZa.Util;
 using DradeZa.OptionalContent;
+using DradeZa.PDFPrinting;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using Mirilix.Framework.View;
@@ -135,7 +136,7 @@ namespace Mirilix.Framework.Printing
 				if (fRunning == false)
 				{
 					OCProperties ocProps = null;
-					OCOverrideEnum previousOCOverride = OCOverrideEnum.AsIs;
+					OCOverrideEnum previousOCOverride = OCOverrideEnum.None;
 					try
 					{
 						fRunning = true;
@@ -144,7 +145,7 @@ namespace Mirilix.Framework.Printing
 						if (ocProps != null)
 						{
 							previousOCOverride = ocProps.Override;
-							ocProps.Override = OCOverrideEnum.AsDefined;
+							ocProps.Override = OCOverrideEnum.Print;
 						}
 
 						//reset the view rect avail for printing in case the preview windows sizes have been changed. 
@@ -246,14 +247,14 @@ namespace Mirilix.Framework.Printing
 		/// <returns>Success.</returns>
 		public bool Init(Document pDocument, int pActivePage, List<int> pSelectedPages, bool pDimPageContent)
 		{
-			if (base.Init(pDocument, pActivePage, pSelectedPages, PageRangeEnum.CurrentView | PageRangeEnum.AllPages | PageRangeEnum.SelectedPages | PageRangeEnum.FilteredPages | PageRangeEnum.CurrentPage) == false)
+			if (base.Init(pDocument, pActivePage, pSelectedPages, PageRangeEnum.CurrentView | PageRangeEnum.AllPages | PageRangeEnum.SelectedPages | PageRangeEnum.CurrentPage) == false)
 			{
 				CleanUp();
 				return false;
 			}
 			PDFPrintSetupInitDefault();
 
-			fPDFPrintSetup.PrintContent = PrintContentEnum.Document;
+			fPDFPrintSetup.PrintContent = PrintContentEnum.DocumentAndMarkups;
 			fPDFPrintSetup.NumberOfCopies = 1;
 
 			Redline.Core.Documents.OnProgressLoad += SetExportProgressLoad;
@@ -281,7 +282,7 @@ namespace Mirilix.Framework.Printing
 			}
 			PDFPrintSetupInitDefault();
 
-			fPDFPrintSetup.PrintContent = PrintContentEnum.Document;
+			fPDFPrintSetup.PrintContent = PrintContentEnum.DocumentAndMarkups;
 			fPDFPrintSetup.NumberOfCopies = 1;
 
 			Redline.Core.Documents.OnProgressLoad += SetExportProgressLoad;
@@ -368,7 +369,7 @@ namespace Mirilix.Framework.Printing
 			PrintEngineEnum prevPrintEngineType = fPDFPrintSetup.PrintEngineType;
 			if (pJSPrintParams.PrintAsImage == true)
 			{
-				fPDFPrintSetup.PrintEngineType = PrintEngineEnum.RasterImage;
+				fPDFPrintSetup.PrintEngineType = PrintEngineEnum.Image;
 			}
 
 			if (pJSPrintParams.ColorOverride == JSPrintParams.ColorOverridesEnum.Disable || pJSPrintParams.ColorOverride == JSPrintParams.ColorOverridesEnum.Simulation)
@@ -466,7 +467,7 @@ namespace Mirilix.Framework.Printing
 			PrintEngineEnum prevPrintEngineType = fPDFPrintSetup.PrintEngineType;
 			if (pbPrintAsImage == true)
 			{
-				fPDFPrintSetup.PrintEngineType = PrintEngineEnum.RasterImage;
+				fPDFPrintSetup.PrintEngineType = PrintEngineEnum.Image;
 			}
 
 			if (pbReverse == true)
@@ -640,15 +641,15 @@ namespace Mirilix.Framework.Printing
 			{
 				string print_engine = WinPreferences.Keg.PrintEngineTypeGet(printer);
 				pSetup.PrintEngineType = (PrintEngineEnum)(Enum.Parse(typeof(PrintEngineEnum), print_engine));
-				if (pSetup.PrintEngineType > PrintEngineEnum.Escher)
+				if (pSetup.PrintEngineType > PrintEngineEnum.ImageVectorGridFlattener)
 				{
-					//PrintEngineEnum.Escher is the highest level that can be used here
-					pSetup.PrintEngineType = PrintEngineEnum.Escher;
+					//PrintEngineEnum.ImageVectorGridFlattener is the highest level that can be used here
+					pSetup.PrintEngineType = PrintEngineEnum.ImageVectorGridFlattener;
 				}
 			}
 			catch
 			{
-				pSetup.PrintEngineType = PrintEngineEnum.Escher;
+				pSetup.PrintEngineType = PrintEngineEnum.ImageVectorGridFlattener;
 			}
 			pSetup.PrintDataType = WinPreferences.Keg.PrintDataTypeGet(printer);
 			pSetup.UseLegacyPrintSettings = WinPreferences.Keg.PrintUseLegacyPrintSettings;
@@ -722,8 +723,8 @@ namespace Mirilix.Framework.Printing
 					DocumentContext docCtx = Redline.Core.ActiveDocumentContext;
 
 					fPDFPrintSetup.Pages = CurrentDocItem.Pages;
-					fPDFPrintSetup.PrintRange = CurrentDocItem.PageRangeType;
-					if (fPDFPrintSetup.PrintRange == PrintRange.Selected)
+					fPDFPrintSetup.PrintRange = (Mirilix.Types.Core.Enums.PageRangeFlags)CurrentDocItem.PageRangeType;
+					if (fPDFPrintSetup.PrintRange == Mirilix.Types.Core.Enums.PageRangeFlags.CurrentView)
 					{
 						//attempt to find a pdf view?
 						if ((docCtx != null) && (docCtx.Document == CurrentDocItem.Document))
@@ -890,7 +891,7 @@ namespace Mirilix.Framework.Printing
 					comboBoxPagesLayout.SelectedIndex = (int)fPDFPrintSetup.PagesPerSheetLayout;
 					checkBoxPagesPerSheetPrintBorder.Checked = fPDFPrintSetup.PagesPerSheetPrintBorder;
 
-					if (fPDFPrintSetup.PagesPerSheet == PDFPrintSetup.PagesPerSheetEnum.Custom)
+					if (fPDFPrintSetup.PagesPerSheet == PagesPerSheetEnum.Custom)
 					{
 						labelPagesPerPageBy.Enabled = true;
 						textBoxPagesPerWidth.Enabled = true;
@@ -1112,15 +1113,15 @@ namespace Mirilix.Framework.Printing
 						(fPreviewPDFPrintSetup.Equals(printsetup) == false)
 						)
 					{
-						PDFPrintJob job = new PDFPrintJob(sDisplayJobIndex, page.Document, printsetup);
+						PDFPrintJob job = new PDFPrintJob(new Mirilix.Core.Application.Rendering.RenderServices.RenderService(), sDisplayJobIndex, page.Document, null, printsetup);
 
 						//resize the image to something that can fit into the preview box
 						Size maxSize = new Size(size.Width - 4, size.Height - 4);
 
 						Size adjustedsize = job.GetImageSize(maxSize);
 
-						PDFBitmapGDI pdfimage = new PDFBitmapGDI(adjustedsize.Width, adjustedsize.Height, PDFPixelFormat.Format24bppRgb, 1f);
-						APDFGraphics g = APDFGraphics.FromImage(pdfimage, APDFGraphicsType.GDIPlus);
+						PDFBitmapGDI pdfimage = new PDFBitmapGDI(adjustedsize.Width, adjustedsize.Height, PDFPixelFormat.Format24bppRgb);
+						APDFGraphics g = APDFGraphics.FromImage(pdfimage, APDFGraphicsType.Normal);
 						g.ResetTransform();
 						g.ResetClip();
 						g.Clear(BBColor.Transparent);
@@ -1353,7 +1354,7 @@ namespace Mirilix.Framework.Printing
 					origDocs.Add(docItem.Document.Documents);
 				}
 
-				printJobs.Add(new PDFPrintJob(sDisplayJobIndex, docItem.Document, thisSetup));
+				printJobs.Add(new PDFPrintJob(new Mirilix.Core.Application.Rendering.RenderServices.RenderService(), sDisplayJobIndex, docItem.Document, null, thisSetup));
 			}
 
 			try
@@ -1418,14 +1419,14 @@ namespace Mirilix.Framework.Printing
 				{
 					nextjob.PDFPrintSetup.PrintPagePassCount = 1;
 					nextjob.PDFPrintSetup.PrintPagePassGridCount = 0;
-					if (nextjob.Cancel == true)
+					if (nextjob.IsCancelled == true)
 					{
 						break;												
 					}
 
 					nextjob.Print(Redline.Core.GetInvoker());
 
-					if (nextjob.Cancel == true)
+					if (nextjob.IsCancelled == true)
 					{
 						break;
 					}
@@ -1455,7 +1456,7 @@ namespace Mirilix.Framework.Printing
             RenderProgressDialog dialog = sender as RenderProgressDialog;
 			foreach (PDFPrintJob job in dialog.Jobs)
 			{
-				job.Cancel = true;
+				job.Cancel();
 				DradeZa.Pages ps = job.Document.DocCatalog.Pages;
 				foreach (DradeZa.Page p in ps)
 				{
@@ -1672,7 +1673,7 @@ namespace Mirilix.Framework.Printing
 		{
 			if (fBusyRefreshingDisplay || (fPDFPrintSetup == null)) { return; }
 
-			fPDFPrintSetup.PagesPerSheet = (PDFPrintSetup.PagesPerSheetEnum)(comboBoxPagesPerSheet.SelectedIndex);
+			fPDFPrintSetup.PagesPerSheet = (PagesPerSheetEnum)(comboBoxPagesPerSheet.SelectedIndex);
 
 			RefreshDisplay();
 		}
@@ -1710,7 +1711,7 @@ namespace Mirilix.Framework.Printing
 		{
 			if (fBusyRefreshingDisplay || (fPDFPrintSetup == null)) { return; }
 
-			fPDFPrintSetup.PagesPerSheetLayout = (PDFPrintSetup.PagesPerSheetLayoutEnum)(comboBoxPagesLayout.SelectedIndex);
+			fPDFPrintSetup.PagesPerSheetLayout = (PagesPerSheetLayoutEnum)(comboBoxPagesLayout.SelectedIndex);
 			RefreshDisplay();
 		}
 		private void checkBoxPagesPerSheetPrintBorder_CheckedChanged(object sender, EventArgs e)
@@ -1848,7 +1849,7 @@ namespace Mirilix.Framework.Printing
 			if (sender is ToolStripTextBox)
 			{
 				//access doc item page list directly for speed
-				int ind = CurrentDocItem.Document.FindPageIndex(toolStripTextBoxPage.Text);
+				int ind = CurrentDocItem.Document.DocCatalog.Pages.FindPageIndex(toolStripTextBoxPage.Text);
 				if ((ind != -1) && (fPDFPrintSetup.Pages.Contains(ind)))
 				{
 					//update page value, select and redraw
