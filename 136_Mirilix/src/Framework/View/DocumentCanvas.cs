@@ -486,8 +486,8 @@ namespace Mirilix.Framework.View
 				{
 					float scale = mDocumentContext.Scale * Redline.BaseScaleY;
 					Page activePage = mDocumentContext.ActivePage;
-					BBSizeF summedSize = mDocumentContext.Document.GetSummedSize(activePage, 10f, scale, mDocumentContext.PageLayout, mDocumentContext.Rotation);
-					BBPointF pageOffset = mDocumentContext.Document.GetPageOffset(activePage, 10f, scale, mDocumentContext.PageLayout, mDocumentContext.Rotation);
+					BBSizeF summedSize = mDocumentContext.Document.Pages.GetSummedSize(activePage, 10f, scale, mDocumentContext.PageLayout, mDocumentContext.Rotation);
+					BBPointF pageOffset = mDocumentContext.Document.Pages.GetPageOffset(activePage, 10f, scale, mDocumentContext.PageLayout, mDocumentContext.Rotation);
 
 					// In continuous layouts, a downward scroll is clamped so the bottom of the
 					// summed page stack does not rise above the canvas bottom. The correction is
@@ -1727,7 +1727,7 @@ namespace Mirilix.Framework.View
 
 						m3DControls.Remove(pAnnotation3D);
 						Controls.Remove(pControl);
-						pControl.LoadStatus = A3DRenderer.Load3DStatus.SCENE_NONE;
+						pControl.LoadStatus = A3DRenderer.Load3DStatus.Start;
 						pControl.StopSettlingTimer();
 						pControl.SafeDispose();
 						pControl = null;
@@ -1746,7 +1746,7 @@ namespace Mirilix.Framework.View
 			{
 				m3DControls.Remove(pAnnotation3D);
 				Controls.Remove(pControl);
-				pControl.LoadStatus = A3DRenderer.Load3DStatus.SCENE_NONE;
+				pControl.LoadStatus = A3DRenderer.Load3DStatus.Start;
 				pControl.StopSettlingTimer();
 				pControl.SafeDispose();
 				pControl = null;
@@ -1855,7 +1855,7 @@ namespace Mirilix.Framework.View
 									// favour of the existing one, which is relinked so its scene
 									// state carries over.
 									Controls.Remove(pControl);
-									pControl.LoadStatus = A3DRenderer.Load3DStatus.SCENE_NONE;
+									pControl.LoadStatus = A3DRenderer.Load3DStatus.Start;
 									pControl.SafeDispose();
 									pControl = null;
 								}

@@ -1087,7 +1087,7 @@ namespace Mirilix.Framework.View
 				foreach (PageView pPageView in lstFitPages) {
 					if (pPageView.DisplayRectangleF.Contains(pointScreen)) {
 						pPage = pPageView.Page;
-						pPDFPoint = pPageView.ConvertScreenPointToPDF(this, pointScreen);
+						pPDFPoint = pPageView.ConvertToPDF(this, pointScreen);
 						return true;
 					}
 				}

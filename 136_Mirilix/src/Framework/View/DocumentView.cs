@@ -84,7 +84,7 @@ namespace Mirilix.Framework.View
             // layouts and 30 ms for the others.
             this.scrollTimer.Interval = 10;
             this.scrollTimer.Tick += new EventHandler(PnDisplay_Tick);
-            this.documentCanvas.Init(this);
+            this.documentCanvas.SetDocumentView(this);
 
             this.showRulers = false;
             this.panelSpacer.BackColor = ColorUtil.BB_COLOR_TABLE.ControlLightLight;
@@ -107,7 +107,7 @@ namespace Mirilix.Framework.View
 
             this.flagsCollapsed = true;
             this.flagsView.Visible = false;
-            this.flagsView.Init(this);
+            this.flagsView.SetDocumentView(this);
 
             this.lastPageLayout = PageLayoutEnum.SinglePage;
             this.cornerButtonHandler = null;
@@ -409,7 +409,7 @@ namespace Mirilix.Framework.View
                     }
                     // The scale type must be stored before ZoomFit or the redraw below so that
                     // they use the new value.
-                    cxt.DoSetScaleType(iScale);
+                    cxt.SetScaleType(iScale);
                     switch (iScale)
                     {
                         case ZoomFitEnu.Page:
@@ -571,8 +571,8 @@ namespace Mirilix.Framework.View
                 // and the view drift apart.
                 float scale = cxt.Scale * Redline.BaseScaleY;
                 DradeZa.Page pge = cxt.ActivePage;
-                BBSizeF sze = cxt.Document.GetSummedSize(pge, 10f, scale, this.PageLayout, cxt.Rotation);
-                BBPointF pt = cxt.Document.GetPageOffset(pge, 10f, scale, this.PageLayout, cxt.Rotation);
+                BBSizeF sze = cxt.Document.Pages.GetSummedSize(pge, 10f, scale, this.PageLayout, cxt.Rotation);
+                BBPointF pt = cxt.Document.Pages.GetPageOffset(pge, 10f, scale, this.PageLayout, cxt.Rotation);
 
                 BBPointF offset = cxt.Offset;
 
@@ -852,7 +852,7 @@ namespace Mirilix.Framework.View
                 float scale = cxt.Scale * Redline.BaseScaleY;
                 PageLayoutEnum pageLayout = this.PageLayout;
 
-                float curX = cxt.Document.GetPageOffset(pge, 10f, scale, pageLayout, cxt.Rotation).X;
+                float curX = cxt.Document.Pages.GetPageOffset(pge, 10f, scale, pageLayout, cxt.Rotation).X;
 
                 // The bar value counts pixels scrolled past the active page's left edge, so the
                 // view X offset is the page offset minus that value. The Y offset is kept.
@@ -879,7 +879,7 @@ namespace Mirilix.Framework.View
                 return 0;
             }
 
-            int spreadSize = cxt.getSpreadSize();
+            int spreadSize = cxt.GetPageOffsetCount();
             Pages pgs = cxt.Document.DocCatalog.Pages;
             // Spread layouts show spreadSize pages per row, so the value is scaled up before
             // walking single page heights. It is divided by the same amount again in the bottom
@@ -891,7 +891,7 @@ namespace Mirilix.Framework.View
             // not negative in normal use. This makes i at least 0.
             while (cntr <= vwV)
             {
-                cntr += (int)(cxt.getScaledPageHeight(pgs[++i]) + 10f);
+                cntr += (int)(cxt.GetScaledTrueHeight(pgs[++i]) + 10f);
             }
             if (i == -1)
             {
@@ -957,7 +957,7 @@ namespace Mirilix.Framework.View
                                 do
                                 {
                                     this.pendingScroll -= ((int)(visH + 10f));
-                                    scrolled = cxt.ActivateNextPage();
+                                    scrolled = cxt.GoToNextPage();
                                     visH = (int)cxt.GetScaledHeight();
                                 } while (this.pendingScroll > visH);
                                 if (scrolled && !p)
@@ -990,7 +990,7 @@ namespace Mirilix.Framework.View
                                     // This steps back a page and then adds that page's height plus
                                     // the gap, so the height used is the height of the page being
                                     // entered.
-                                    scrolled = cxt.ActivatePreviousPage();
+                                    scrolled = cxt.GoToPrevPage();
                                     visH = (int)cxt.GetScaledHeight();
                                     this.pendingScroll += ((int)(visH + 10f));
                                 } while (this.pendingScroll < -visH);
@@ -1032,7 +1032,7 @@ namespace Mirilix.Framework.View
                         // The page edge is not reached, so this scrolls within the active page.
                         // The offset is taken from the bar value, which OnVScroll has not moved
                         // back.
-                        pgOffset = cxt.Document.GetPageOffset(pge, 10f, scale, pageLayout, cxt.Rotation).Y;
+                        pgOffset = cxt.Document.Pages.GetPageOffset(pge, 10f, scale, pageLayout, cxt.Rotation).Y;
                         float yOffset = pgOffset - this.vScrollBar.Value;
                         p2 = new BBPointF(cxt.Offset.X, yOffset);
                         cxt.SetOffset(p2, false);
@@ -1063,7 +1063,7 @@ namespace Mirilix.Framework.View
                     // is shown, and within one view of the bottom the last page is shown,
                     // bottom-aligned.
                     default:
-                        pgOffset = cxt.Document.GetPageOffset(pge, 10f, scale, pageLayout, cxt.Rotation).Y;
+                        pgOffset = cxt.Document.Pages.GetPageOffset(pge, 10f, scale, pageLayout, cxt.Rotation).Y;
                         if (this.vScrollBar.Value == this.vScrollBar.Minimum)
                         {
                             cxt.ActivePageIndex = 0;
@@ -1332,7 +1332,7 @@ namespace Mirilix.Framework.View
         }
         internal void UpdateFlagsView()
         {
-            this.flagsView.UpdateDocContext(this.DocumentContext);
+            this.flagsView.OnDocumentContext(this.DocumentContext);
         }
 
         /// <summary>
@@ -1341,7 +1341,7 @@ namespace Mirilix.Framework.View
         /// <param name="pDocumentContext">a new document context or null</param>
         public void UpdateFlagsVisible(DocumentContext pDocumentContext)
         {
-            this.flagsView.UpdateDocContext(pDocumentContext);
+            this.flagsView.OnDocumentContext(pDocumentContext);
             if (pDocumentContext != null)
             {
                 // With no document, the panel stays hidden whatever the collapsed flag says.

@@ -284,8 +284,8 @@ namespace Mirilix.Framework.View
 			// Buffering runs at a priority 0.1 above drawing, so the two kinds of work hold
 			// distinct priority locks on the document and can abort each other through
 			// PriorityLockAbort.
-			mDrawPriority = 2f + pDocumentCanvas.exk;
-			mBufferPriority = 2.1f + pDocumentCanvas.exk;
+			mDrawPriority = 2f + pDocumentCanvas.mCanvasIndex;
+			mBufferPriority = 2.1f + pDocumentCanvas.mCanvasIndex;
 			mDrawLock = new object();
 			mPageBuffers = new Dictionary<Page, PageBuffer>();
 			mUseSweetener = pUseSweetener;
@@ -329,7 +329,7 @@ namespace Mirilix.Framework.View
 				// A zero width or height never allocates.
 				if ((mBackBitmap == null || !(mBackGraphics is PDFGraphicsGDIBuffered) || mBackDIBSection == IntPtr.Zero || pWidth > mBackBitmap.Width || pHeight > mBackBitmap.Height) && (pWidth != 0 && pHeight != 0))
 				{
-					mDocumentCanvas.ᐁ(false);
+					mDocumentCanvas.SetDoubleBuffered(false);
 					if (mBackGraphics != null)
 					{
 						mBackGraphics.OnUpdate3DControl -= mDocumentCanvas.Update3DControl;
@@ -375,7 +375,7 @@ namespace Mirilix.Framework.View
 				{
 					if (pWidth != 0 && pHeight != 0)
 					{
-						mDocumentCanvas.ᐁ(true);
+						mDocumentCanvas.SetDoubleBuffered(true);
 						if (this.mBackGraphics != null && !(this.mBackGraphics is PDFGraphicsDXBuffered))
 						{
 							this.mBackGraphics.OnUpdate3DControl -= mDocumentCanvas.Update3DControl;
@@ -508,7 +508,7 @@ namespace Mirilix.Framework.View
 		/// </summary>
 		private void OnOptionalContentChanged(Document pDocument, OCChangedModeEnum pMode)
 		{
-			if (pDocument == mDocument && mPageBuffers != null && pMode != OCChangedModeEnum.External)
+			if (pDocument == mDocument && mPageBuffers != null && pMode != OCChangedModeEnum.NoVisualChange)
 			{
 				foreach (PageBuffer pageBuffer in mPageBuffers.Values)
 				{
@@ -620,7 +620,7 @@ namespace Mirilix.Framework.View
 
 		internal void Paint(PaintEventArgs pPaintEventArg)
 		{
-			Redline.Core.ᐂ(false);
+			Redline.Core.StopRefreshTimer(false);
 			List<PageView> pages = null;
 			bool locked = false;
 			bool priorityLocked = false;
@@ -634,7 +634,7 @@ namespace Mirilix.Framework.View
 			{
 				Page activePage = mDocumentContext.ActivePage;
 				BBRectangle rect = pPaintEventArg.ClipRectangle.ToBB();
-				BBRectangle visibleRectangle = mDocumentCanvas.ᐇ();
+				BBRectangle visibleRectangle = mDocumentCanvas.GetClientBBRectangle();
 				BBRectangle documentRectangle = new BBRectangle((int)mDocumentContext.Offset.X, (int)mDocumentContext.Offset.Y, (int)((float)mDocumentContext.Width * Redline.BaseScaleX * mDocumentContext.Scale), (int)((float)mDocumentContext.Height * Redline.BaseScaleY * mDocumentContext.Scale));
 				// The document background is painted only when the document does not cover the
 				// whole visible area; otherwise a white clear suffices.
@@ -753,7 +753,7 @@ namespace Mirilix.Framework.View
 						else if (showBackground)
 						{
 							mBackGraphics.SmoothingMode = PDFSmoothingMode.AntiAlias;
-							mBackGraphics.FillRectangle(pageBrush, offset.X, offset.Y, mDocumentContext.ᐃ(page), mDocumentContext.ᐄ(page));
+							mBackGraphics.FillRectangle(pageBrush, offset.X, offset.Y, mDocumentContext.GetScaledTrueWidth(page), mDocumentContext.GetScaledTrueHeight(page));
 						}
 					}
 					pageBrush.Dispose();
@@ -782,11 +782,11 @@ namespace Mirilix.Framework.View
 							pageBuffer.DrawBuffer(mBackGraphics, mDocumentContext.Scale / pageBuffer.BufferScale, rect, pIsZoomedIn);
 						}
 					}
-					float pageWidth = mDocumentContext.ᐃ(page);
-					float pageHeight = mDocumentContext.ᐄ(page);
+					float pageWidth = mDocumentContext.GetScaledTrueWidth(page);
+					float pageHeight = mDocumentContext.GetScaledTrueHeight(page);
 					if (showBackground)
 					{
-						IPDFPen borderPen = mBackGraphics.CreatePen((page == activePage) ? PDFColors.Black : PDFColors.DarkSlateGrey);
+						IPDFPen borderPen = mBackGraphics.CreatePen((page == activePage) ? PDFColors.Black : PDFColors.DarkGray);
 						PDFSmoothingMode smoothingMode = mBackGraphics.SmoothingMode;
 						mBackGraphics.SmoothingMode = PDFSmoothingMode.AntiAlias;
 						// The border is offset by half a pixel and grown by one so a 1-pixel pen
@@ -797,7 +797,7 @@ namespace Mirilix.Framework.View
 					}
 					if (priorityLocked && locked)
 					{
-						this.DrawAnnotations(mBackGraphics, pageView, pageView.ᐁ(mDocumentContext, (BBRectangleF)rect));
+						this.DrawAnnotations(mBackGraphics, pageView, pageView.ConvertToPDF(mDocumentContext, (BBRectangleF)rect));
 					}
 					if (!APreferences.Keg.ShowGrid)
 					{
@@ -928,7 +928,7 @@ namespace Mirilix.Framework.View
 			}
 			if (pages != null)
 			{
-				Redline.Core.PageManager.ᐁ(mDocumentContext.DocumentView, pages);
+				Redline.Core.PageManager.UpdateViewedPages(mDocumentContext.DocumentView, pages);
 			}
 		}
 
@@ -1037,7 +1037,7 @@ namespace Mirilix.Framework.View
 				{
 					foreach (ViewPort viewPort in page.ViewPorts)
 					{
-						if (viewPort.Measure.MeasureType == Measure.MeasureTypeEnu.Rectilinear)
+						if (viewPort.Measure.MeasureType == Measure.MeasureTypeEnu.Rectlinear)
 						{
 							this.DrawViewPort(pG, viewPort);
 						}
@@ -1206,7 +1206,7 @@ namespace Mirilix.Framework.View
 							BBPointF point = mDocumentCanvas.PDFToScreen(groupPoint.GetScaledPointF(scale, scale));
 							BBRectangleF pointRectangle = new BBRectangleF(point.X - (float)ControlPoint.CONTROL_POINT_DISPLAY_RADIUS, point.Y - (float)ControlPoint.CONTROL_POINT_DISPLAY_RADIUS, ControlPoint.CONTROL_POINT_DISPLAY_RADIUS * 2, ControlPoint.CONTROL_POINT_DISPLAY_RADIUS * 2);
 							ControlPoint.TypeEnum ballType = groupPoint.BallType;
-							if (ballType != ControlPoint.TypeEnum.ROTATION)
+							if (ballType != ControlPoint.TypeEnum.Rotation)
 							{
 								pG.FillEllipse(isReadOnly ? BRUSH_CONTROL_POINT_READONLY : BRUSH_CONTROL_POINT_GROUP, pointRectangle);
 							}
@@ -1262,7 +1262,7 @@ namespace Mirilix.Framework.View
 							default:
 								// Non-normal handles in this branch are drawn as squares one pixel
 								// smaller per side than the ball.
-								if (controlPoint.BallType != ControlPoint.TypeEnum.NORMAL)
+								if (controlPoint.BallType != ControlPoint.TypeEnum.Normal)
 								{
 									isEllipse = false;
 									pointRectangle.Inflate(-1f, -1f);
@@ -1283,7 +1283,7 @@ namespace Mirilix.Framework.View
 							case ControlPoint.TypeEnum.GROUP:
 								pBrush2 = BRUSH_CONTROL_POINT_GROUP;
 								break;
-							case ControlPoint.TypeEnum.ROTATION:
+							case ControlPoint.TypeEnum.Rotation:
 								if (!controlPoint.CaptionRotation)
 								{
 									if (annotation is AnnotationMarkup rotationMarkup)
@@ -1605,7 +1605,7 @@ namespace Mirilix.Framework.View
 					if (mPageBuffers.TryGetValue(page, out pageBuffer))
 					{
 						System.Drawing.Rectangle clientRectangle = new System.Drawing.Rectangle(0, 0, mDocumentCanvas.Width, mDocumentCanvas.Height);
-						System.Drawing.Rectangle pageRectangle = new System.Drawing.Rectangle((int)pageView.Offset.X, (int)pageView.Offset.Y, (int)mDocumentContext.ᐃ(page), (int)mDocumentContext.ᐄ(page));
+						System.Drawing.Rectangle pageRectangle = new System.Drawing.Rectangle((int)pageView.Offset.X, (int)pageView.Offset.Y, (int)mDocumentContext.GetScaledTrueWidth(page), (int)mDocumentContext.GetScaledTrueHeight(page));
 						System.Drawing.Rectangle visibleRectangle = System.Drawing.Rectangle.Intersect(clientRectangle, pageRectangle);
 						// Only the part of a page that lies in the client area is rendered. A page
 						// covered entirely is marked full, which scrolling does not invalidate.

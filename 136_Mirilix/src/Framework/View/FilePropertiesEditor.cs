@@ -130,7 +130,7 @@ using Mirilix.Properties;
                             // becomes a single undo step.
                             if (!transactionStarted)
                             {
-                                consumedDocument.TransactionStart(Resources.StrDeletedDocumentProperties, DocTransRebuildEnum.AutoRebuild, null);
+                                consumedDocument.TransactionStart(Resources.StrDeletedDocumentProperties, DocTransRebuildEnum.info, null);
                                 transactionStarted = true;
                             }
                             consumedDocument.DocumentInfo.RemoveCustomInfo(pair.Key);
@@ -178,7 +178,7 @@ using Mirilix.Properties;
             {
                 if (WebUtil.IsUrl(rowvalue))
                 {
-                    Redline.Core.Container.LaunchURL(rowvalue);
+                    Redline.Core.Container.LaunchURL(rowvalue, null, false);
                 }
                 return;
             }
@@ -326,7 +326,7 @@ using Mirilix.Properties;
                     // Pending deletes are removed together inside a single transaction.
                     if (deletes.Count > 0)
                     {
-                        consumedDocument.TransactionStart(Resources.StrDeletedDocumentProperties, DocTransRebuildEnum.AutoRebuild, null);
+                        consumedDocument.TransactionStart(Resources.StrDeletedDocumentProperties, DocTransRebuildEnum.info, null);
                         for (int i = 0; i < deletes.Count; i++)
                         {
                             consumedDocument.DocumentInfo.RemoveCustomInfo(deletes[i]);
@@ -368,7 +368,7 @@ using Mirilix.Properties;
                 // transaction.
                 if (consumedDocument.DocumentInfo.GetInfo(pair.Key) != pair.Value)
                 {
-                    consumedDocument.TransactionStart(Resources.StrUpdatedDocumentProperties, DocTransRebuildEnum.AutoRebuild, null);
+                    consumedDocument.TransactionStart(Resources.StrUpdatedDocumentProperties, DocTransRebuildEnum.info, null);
                     consumedDocument.DocumentInfo.SetCustomInfo(pair.Key, pair.Value);
                     consumedDocument.TransactionEnd();
                     Redline.Core.RefreshDisplay();

@@ -1102,16 +1102,16 @@ namespace Mirilix.Framework.View
                     switch (f.FontStyle)
                     {
                         case Mirilix.Types.Core.Enums.OutlineItemFlagEnu.Bold:
-                            flagFont = DockTabBookmarks.styleBold;
+                            flagFont = DockTabBookmarks.m_oBoldFont;
                             break;
                         case Mirilix.Types.Core.Enums.OutlineItemFlagEnu.ItalicBold:
-                            flagFont = DockTabBookmarks.styleBoldItalic;
+                            flagFont = DockTabBookmarks.m_oBoldItalicFont;
                             break;
                         case Mirilix.Types.Core.Enums.OutlineItemFlagEnu.Italic:
-                            flagFont = DockTabBookmarks.styleItalic;
+                            flagFont = DockTabBookmarks.m_oItalicFont;
                             break;
                         case Mirilix.Types.Core.Enums.OutlineItemFlagEnu.Regular:
-                            flagFont = DockTabBookmarks.styleNormal;
+                            flagFont = DockTabBookmarks.m_oNormalFont;
                             break;
                     }
 
@@ -1257,7 +1257,7 @@ namespace Mirilix.Framework.View
                             // Make the change!
                             try
                             {
-                                doc.TransactionStart(Mirilix.Properties.Resources.StrReorderFlags, DocTransRebuildEnum.Normal);
+                                doc.TransactionStart(Mirilix.Properties.Resources.StrReorderFlags, DocTransRebuildEnum.none);
                                 flags.MoveFlag(pItem.Flag, targetIndex);
                             }
                             finally

@@ -407,12 +407,12 @@ namespace Mirilix.Framework.View
             {
                 documentOffset = new BBPointF(documentContext.Offset.X, documentContext.Offset.Y);
             }
-            BBSizeF size = new BBSizeF(documentContext.PDFPageUnrotatedWidth(documentContext.ActivePage), documentContext.PDFPageUnrotatedHeight(documentContext.ActivePage));
+            BBSizeF size = new BBSizeF(documentContext.GetScaledTrueWidth(documentContext.ActivePage), documentContext.GetScaledTrueHeight(documentContext.ActivePage));
             if (pageSize != size)
             {
                 pageSize = size;
             }
-            size = new BBSizeF(documentContext.PDFPageViewWidth(documentContext.ActivePage), documentContext.PDFPageViewHeight(documentContext.ActivePage));
+            size = new BBSizeF(documentContext.GetTrueWidth(documentContext.ActivePage), documentContext.GetTrueHeight(documentContext.ActivePage));
             if (pageViewSize != size)
             {
                 pageViewSize = size;

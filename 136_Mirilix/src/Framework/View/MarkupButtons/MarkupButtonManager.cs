@@ -440,17 +440,17 @@ namespace Mirilix.Framework.View.MarkupButtons
                                 {
                                     case ButtonStateEnu.Normal:
                                         {
-                                            pen_outline = pGraphics.CreatePen(DradeZa.PDFGraphics.Rendering.PDFColors.AC_Black);
+                                            pen_outline = pGraphics.CreatePen(DradeZa.PDFGraphics.Rendering.PDFColors.Black);
                                         }
                                         break;
                                     case ButtonStateEnu.MouseOver:
                                         {
-                                            pen_outline = pGraphics.CreatePen(DradeZa.PDFGraphics.Rendering.PDFColors.PDFU_DarkBlue);
+                                            pen_outline = pGraphics.CreatePen(DradeZa.PDFGraphics.Rendering.PDFColors.DarkBlue);
                                         }
                                         break;
                                     case ButtonStateEnu.MouseDown:
                                         {
-                                            pen_outline = pGraphics.CreatePen(DradeZa.PDFGraphics.Rendering.PDFColors.PDFU_DarkBlue);
+                                            pen_outline = pGraphics.CreatePen(DradeZa.PDFGraphics.Rendering.PDFColors.DarkBlue);
                                         }
                                         break;
                                 }
