@@ -98,6 +98,8 @@ namespace DradeZa
         public event HandlerPage OnPageLoaded;
         public event HandlerDocument OnPageLabelsUpdated;
         public event HandlerPage OnPageRotate;
+        public event HandlerPage OnPageVisible;
+        public event HandlerPage OnPageNotVisible;
         public event HandlerPageTextData OnPageTextDataLoaded;
         public event HandlerPage OnPageTextDataUnloaded;
         public event HandlerPage OnPageTextProtect;
@@ -807,6 +809,24 @@ namespace DradeZa
         public void DoPageRotate(Page pPage)
         {
             var oHandler = OnPageRotate;
+            if (oHandler != null)
+            {
+                oHandler(pPage);
+            }
+        }
+
+        public void DoPageVisible(Page pPage)
+        {
+            var oHandler = OnPageVisible;
+            if (oHandler != null)
+            {
+                oHandler(pPage);
+            }
+        }
+
+        public void DoPageNotVisible(Page pPage)
+        {
+            var oHandler = OnPageNotVisible;
             if (oHandler != null)
             {
                 oHandler(pPage);

@@ -273,7 +273,7 @@ namespace Mirilix.Framework.View
 				// are marshalled.
 				if (InvokeRequired) 
 				{
-					Invoke(new HandlerControl(Controls.Add), new object[] {control3D});
+					Invoke(new Action<Control>(Controls.Add), new object[] {control3D});
 				} 
 				else 
 				{
@@ -461,8 +461,8 @@ namespace Mirilix.Framework.View
 			Redline.Core.InputManager.CurrentInteraction.OnBeforeLightRefresh();
 
 			Invalidate();
-			mDocumentView.UpdateScrollBars();
-			mDocumentView.UpdateRulers();
+			mDocumentView.syncScrollBars();
+			mDocumentView.DoRefreshRulers();
 			if (pUpdateScale)
 				Redline.Core.UpdateScaleDisplay(mDocumentContext);
 		}
@@ -1036,7 +1036,7 @@ namespace Mirilix.Framework.View
 
 			// A temporary remote copy counts as the same document when it maps back to the one
 			// shown here.
-			bool sameDoc = mDocumentContext.Document == pAnnotation.Document || pAnnotation.Document.IsTempRemote && pAnnotation.Document.RealRemoteDocument.Document == mDocumentContext.Document;
+			bool sameDoc = mDocumentContext.Document == pAnnotation.Document || pAnnotation.Document.IsTempRemote && ((PhantomDocument)pAnnotation.Document).RealDocument == mDocumentContext.Document;
 
 			if (!sameDoc)
 			{
@@ -1173,7 +1173,7 @@ namespace Mirilix.Framework.View
 				return;
 			}
 
-			bool sameDoc = mDocumentContext.Document == pAnnotation.Document || pAnnotation.Document.IsTempRemote && pAnnotation.Document.RealRemoteDocument.Document == mDocumentContext.Document;
+			bool sameDoc = mDocumentContext.Document == pAnnotation.Document || pAnnotation.Document.IsTempRemote && ((PhantomDocument)pAnnotation.Document).RealDocument == mDocumentContext.Document;
 
 			if (!sameDoc) 
 			{
@@ -1843,7 +1843,7 @@ namespace Mirilix.Framework.View
 						// new annotation object at the same page index. Controls whose annotation
 						// vanished, or whose page index is now out of range, are unloaded.
 						Page pPage = pDocument.DocCatalog.Pages[annotation3D.Page.Index];
-						Annotation3D pAnnotation3D = pPage.FindAnnotation(annotation3D) as Annotation3D;
+						Annotation3D pAnnotation3D = pPage.Annotations.Find(annotation3D) as Annotation3D;
 						if (pAnnotation3D != null) 
 						{
 							if (pAnnotation3D != annotation3D) 
@@ -2073,7 +2073,7 @@ namespace Mirilix.Framework.View
 			// Keys it eats are not passed to WinForms.
 			if (Redline.Core.EditTextManager.ActiveEditor != null)
 			{
-                BBTextStore textStore = Redline.Core.EditTextManager.TextStore;
+                Mirilix.Framework.Support.Annotations.RichText.RichTextStore textStore = Redline.Core.EditTextManager.TextStore;
                 ITfKeystrokeMgr keystrokeMgr = textStore.KeystrokeMgr;
 
 				if (keystrokeMgr != null)
@@ -2134,7 +2134,7 @@ namespace Mirilix.Framework.View
             {
                 if( IsWin8Tablet)
                 {
-                    if (WinPreferencesBase.Keg.TabletTouchPanZoom == WinPreferencesBase.TabletTouchMode.Always)
+                    if (WinPreferencesBase.Keg.TabletTouchPanZoom == WinPreferencesBase.TabletTouchMode.PanZoom)
                     {
                         return true;
                     }
@@ -3244,7 +3244,7 @@ namespace Mirilix.Framework.View
 		{
 			Mirilix.Framework.View.Input.InputManager pManager = Redline.Core.InputManager;
 			pManager.MouseLeave(this);
-			mDocumentView.OnCanvasMouseLeave(this);
+			mDocumentView.DoMouseLeaveRulers(this);
 			Redline.Core.UnitsManager.Reset(this);
 		}
 

@@ -459,7 +459,7 @@ namespace Mirilix.Framework.View
 
 					// focus with tab, select text
 					if (!pMouse && pAEdit != null)
-						pAEdit.RTF.SelectAll();
+						pAEdit.Editor.SelectAll();
 				}
 
 				Redline.Core.OnFocusAnnotationChanged(m_pFocusedAnnotation);
@@ -569,7 +569,7 @@ namespace Mirilix.Framework.View
 						if (m_lstActiveAnnotations.Count > 1) {
 							m_lstActiveAnnotations[1].Activate();
 						}
-						Redline.Core.OnSelectionAnnotationsChanged(value);
+						Redline.Core.OnSelectionAnnotationsChanged(m_lstActiveAnnotations);
 						return;
 					} else {
 						for (int iIndex = 0; iIndex < m_lstActiveAnnotations.Count; iIndex++) {
@@ -593,7 +593,7 @@ namespace Mirilix.Framework.View
 					if (value is AnnotationMarkup) {
 						AnnotationMarkup objParentAnnotation = value as AnnotationMarkup;
 						// Get any child annotations, but also check that this annotation is not a child itself
-						lstRelatedAnnotations = objParentAnnotation.GroupChildren;
+						lstRelatedAnnotations = objParentAnnotation.GetGroupChildren().ToList();
 						// An annotation with no children may itself be a child. In that case the
 						// parent and all its siblings are selected instead. The parent comes
 						// first, and the children are added without Activate.
@@ -601,7 +601,7 @@ namespace Mirilix.Framework.View
 							AnnotationMarkup pParentMarkup = objParentAnnotation.GroupParent as AnnotationMarkup;
 							if (pParentMarkup != null) {
 								value = pParentMarkup;
-								lstRelatedAnnotations = pParentMarkup.GroupChildren;
+								lstRelatedAnnotations = pParentMarkup.GetGroupChildren().ToList();
 							}
 						}
 					}
@@ -736,7 +736,7 @@ namespace Mirilix.Framework.View
 				if(item.IsGroupedParent)
 				{
 					AnnotationMarkup pGroupParentMarkup = item as AnnotationMarkup;
-					foreach (Annotation child in pGroupParentMarkup.GroupChildren)
+					foreach (Annotation child in pGroupParentMarkup.GetGroupChildren())
 					{
 						lstCacheAnnotation.Add(child);
 					}
@@ -796,12 +796,12 @@ namespace Mirilix.Framework.View
 			AnnotationMarkup pParentMarkup = pAnnotation as AnnotationMarkup;
 			// Toggling any member of a group toggles the parent together with all of its children.
 			if (pParentMarkup != null) {
-				lstRelatedAnnotations = pParentMarkup.GroupChildren;
+				lstRelatedAnnotations = pParentMarkup.GetGroupChildren().ToList();
 				if (lstRelatedAnnotations.Count == 0) {
 					AnnotationMarkup pGroupParentMarkup = pParentMarkup.GroupParent as AnnotationMarkup;
 					if (pGroupParentMarkup != null) {
 						pAnnotation = pGroupParentMarkup;
-						lstRelatedAnnotations = pGroupParentMarkup.GroupChildren;
+						lstRelatedAnnotations = pGroupParentMarkup.GetGroupChildren().ToList();
 					}
 				}
 			}
@@ -1244,7 +1244,7 @@ namespace Mirilix.Framework.View
 				// visible item.
 				PageSetItem pPreviousPageSetItem = pageSetBexFile.GetPageSetItem(ActivePage, true);
 				do {
-					pageSetItem = pageSetBexFile.GetPreviousPageSetItem(pPreviousPageSetItem, true);
+					pageSetItem = pageSetBexFile.PreviousPageSetItem(pPreviousPageSetItem, true);
 					pPreviousPageSetItem = pageSetItem;
 				} while (pageSetItem != null && (pageSetItem.IsCategoryItem() || !pageSetItem.m_bIsVisible));
 				if (pageSetItem != null) {
@@ -1267,7 +1267,7 @@ namespace Mirilix.Framework.View
 				PageSetItem pageSetItem = null;
 				PageSetItem pNextPageSetItem = pageSetBexFile.GetPageSetItem(ActivePage, true);
 				do {
-					pageSetItem = pageSetBexFile.GetNextPageSetItem(pNextPageSetItem, true);
+					pageSetItem = pageSetBexFile.NextPageSetItem(pNextPageSetItem, true);
 					pNextPageSetItem = pageSetItem;
 				} while (pageSetItem != null && (pageSetItem.IsCategoryItem() || !pageSetItem.m_bIsVisible));
 				if (pageSetItem != null) {
@@ -1289,9 +1289,9 @@ namespace Mirilix.Framework.View
 				PageSetBEXFile pageSetBexFile = pDockTabPageSet.PageSetBEXFile;
 				// Only one leading category item is skipped here. A second category item in a row
 				// would be activated as it is.
-				PageSetItem pageSetItem = pageSetBexFile.GetFirstPageSetItem(true);
+				PageSetItem pageSetItem = pageSetBexFile.FirstPageSetItem(true);
 				if ((pageSetItem != null) && pageSetItem.IsCategoryItem()) {
-					pageSetItem = pageSetBexFile.GetNextPageSetItem(pageSetItem, true);
+					pageSetItem = pageSetBexFile.NextPageSetItem(pageSetItem, true);
 				}
 				if (pageSetItem != null) {
 					pageSetBexFile.ActivatePageSetItem(pageSetItem);
@@ -1309,7 +1309,7 @@ namespace Mirilix.Framework.View
 			DockTabPageSet pDockTabPageSet = Redline.Core.DockTabs["Sets"] as DockTabPageSet;
 			if ((pDockTabPageSet != null) && pDockTabPageSet.IsInPageSet(m_pDocument)) {
 				PageSetBEXFile pageSetBexFile = pDockTabPageSet.PageSetBEXFile;
-				PageSetItem pageSetItem = pageSetBexFile.GetLastIncludedPageSetItem();
+				PageSetItem pageSetItem = pageSetBexFile.LastPageSetItem();
 				if (pageSetItem != null) {
 					pageSetBexFile.ActivatePageSetItem(pageSetItem);
 				}
@@ -2202,7 +2202,7 @@ namespace Mirilix.Framework.View
 			Annotation pNewAnnotation = null;
 
 			if (m_pFocusedAnnotation != null) {
-				pNewAnnotation = m_pDocument.DocCatalog.NextFocusedAnnotation(ActivePage, m_pFocusedAnnotation);
+				pNewAnnotation = m_pDocument.Annotations.NextFocused(ActivePage, m_pFocusedAnnotation);
 				// Focus navigation runs through the whole catalog and may change page first,
 				// without a refresh. Selection navigation stays on the active page.
 				if ((pNewAnnotation != null) && (pNewAnnotation.Page != ActivePage)) {
@@ -2210,10 +2210,10 @@ namespace Mirilix.Framework.View
 				}
 				SetFocusedAnnotation(pNewAnnotation, false);
 			} else if (pActiveAnnotation != null) {
-				pNewAnnotation = ActivePage.NextAnnotation(ActiveAnnotation);
+				pNewAnnotation = ActivePage.Annotations.Next(ActiveAnnotation);
 				ActiveAnnotation = pNewAnnotation;
 			} else {
-				Annotation pFirstFocusedAnnotation = m_pDocument.DocCatalog.NextFocusedAnnotation(ActivePage, null);
+				Annotation pFirstFocusedAnnotation = m_pDocument.Annotations.NextFocused(ActivePage, null);
 				if (pFirstFocusedAnnotation != null) {
 					if (pFirstFocusedAnnotation.Page != ActivePage) {
 						SetPage(pFirstFocusedAnnotation.Page.Index, false);
@@ -2221,7 +2221,7 @@ namespace Mirilix.Framework.View
 					pNewAnnotation = pFirstFocusedAnnotation;
 					SetFocusedAnnotation(pNewAnnotation, false);
 				} else {
-					pNewAnnotation = ActivePage.NextAnnotation(null);
+					pNewAnnotation = ActivePage.Annotations.Next(null);
 					ActiveAnnotation = pNewAnnotation;
 				}
 			}
@@ -2242,16 +2242,16 @@ namespace Mirilix.Framework.View
 			Annotation pNewAnnotation = null;
 
 			if (m_pFocusedAnnotation != null) {
-				pNewAnnotation = m_pDocument.DocCatalog.PrevFocusedAnnotation(ActivePage, m_pFocusedAnnotation);
+				pNewAnnotation = m_pDocument.Annotations.PrevFocused(ActivePage, m_pFocusedAnnotation);
 				if ((pNewAnnotation != null) && (pNewAnnotation.Page != ActivePage)) {
 					SetPage(pNewAnnotation.Page.Index, false);
 				}
 				SetFocusedAnnotation(pNewAnnotation, false);
 			} else if (pActiveAnnotation != null) {
-				pNewAnnotation = ActivePage.PreviousAnnotation(ActiveAnnotation);
+				pNewAnnotation = ActivePage.Annotations.Previous(ActiveAnnotation);
 				ActiveAnnotation = pNewAnnotation;
 			} else {
-				Annotation pFirstFocusedAnnotation = m_pDocument.DocCatalog.PrevFocusedAnnotation(ActivePage, null);
+				Annotation pFirstFocusedAnnotation = m_pDocument.Annotations.PrevFocused(ActivePage, null);
 				if (pFirstFocusedAnnotation != null) {
 					if (pFirstFocusedAnnotation.Page != ActivePage) {
 						SetPage(pFirstFocusedAnnotation.Page.Index, false);
@@ -2259,7 +2259,7 @@ namespace Mirilix.Framework.View
 					pNewAnnotation = pFirstFocusedAnnotation;
 					SetFocusedAnnotation(pNewAnnotation, false);
 				} else {
-					pNewAnnotation = ActivePage.PreviousAnnotation(null);
+					pNewAnnotation = ActivePage.Annotations.Previous(null);
 					ActiveAnnotation = pNewAnnotation;
 				}
 			}
@@ -2325,7 +2325,7 @@ namespace Mirilix.Framework.View
 		{
 			Annotation pActiveAnnotation = ActiveAnnotation;
 			if (pActiveAnnotation != null) {
-				Annotation pNewActiveAnnotation = ActivePage.NextAnnotation(pActiveAnnotation);
+				Annotation pNewActiveAnnotation = ActivePage.Annotations.Next(pActiveAnnotation);
 				// If the next annotation is the same one, it is the only annotation, and nothing
 				// is left to select after the deletion.
 				if (pNewActiveAnnotation == pActiveAnnotation) {
@@ -2359,7 +2359,7 @@ namespace Mirilix.Framework.View
 					//delete annotation  and get next annotation
 					if (pActiveAnnotation == null)
 					{
-						pActiveAnnotation = ActivePage.NextAnnotation(pAnnotation);
+						pActiveAnnotation = ActivePage.Annotations.Next(pAnnotation);
 						if (lstAnnotations.Contains(pActiveAnnotation))
 						{
 							pActiveAnnotation = null;
@@ -2386,7 +2386,7 @@ namespace Mirilix.Framework.View
 		}
 
 		internal void AutoPageFit(ZoomFitEnu zoomType) {
-			BBRectangle pRectangle = m_pDocumentCanvas.GetCanvas();
+			BBRectangle pRectangle = m_pDocumentCanvas.GetClientBBRectangle();
 			Page pActivePage = ActivePage;
 			if (pActivePage != null) {
 				var lstFitPages = GetFitPages();

@@ -138,7 +138,7 @@ namespace Mirilix.Framework.View.MarkupButtons
 
             //Draw the lightning bolt.
             using (IPDFBrush brush = pGraphics.CreateBrush(PDFColors.Yellow))
-            using (var polyLine = new Mirilix.Windows.PDF.PDFGraphicsWin.GDI.PDFGraphicsPathGDI(Mirilix.Windows.PDF.Util.WinGraphicUtil.BuildLightning(pBoundingBox)))
+            using (var polyLine = new DradeZa.PDFGraphicsWin.GDI.PDFGraphicsPathGDI(DradeZa.Util.WinGraphicUtil.BuildLightning(pBoundingBox)))
             {
                 // The fill comes first, so the outline stroke is drawn on top of it.
                 pGraphics.FillPath(brush, polyLine);

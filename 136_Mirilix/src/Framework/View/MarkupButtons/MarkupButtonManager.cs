@@ -143,7 +143,7 @@ namespace Mirilix.Framework.View.MarkupButtons
 
             // All other markups anchor to the rectangle returned by the draw buffer, which is
             // already in screen space.
-            BBRectangleF rtn = pDocumentCanvas.DrawBuffer.gel(pAnnMarkup);
+            BBRectangleF rtn = pDocumentCanvas.DrawBuffer.GetAnnotationScreenRectangle(pAnnMarkup);
             return new BBRectangleF(rtn.Right - box_offset, rtn.Bottom + inter_box_offset, box_width, box_width);
         }
         /// <summary>
@@ -163,7 +163,7 @@ namespace Mirilix.Framework.View.MarkupButtons
                 foreach (DradeZa.Annotations.Annotation iterator in pPage.Annotations.AnnotationsWithRemote)
                 {
                     DradeZa.Annotations.AnnotationMarkup annotation = iterator as DradeZa.Annotations.AnnotationMarkup;
-                    if (annotation != null && HasButtons(annotation) && buffer.gv(annotation))
+                    if (annotation != null && HasButtons(annotation) && buffer.IsMarkupVisible(annotation))
                     {
                         bool needs_update = false;
                         try
@@ -258,7 +258,7 @@ namespace Mirilix.Framework.View.MarkupButtons
                 foreach (DradeZa.Annotations.Annotation iterator in pPage.Annotations.AnnotationsWithRemote)
                 {
                     DradeZa.Annotations.AnnotationMarkup annotation = iterator as DradeZa.Annotations.AnnotationMarkup;
-                    if (annotation != null && HasButtons(annotation) && buffer.gv(annotation))
+                    if (annotation != null && HasButtons(annotation) && buffer.IsMarkupVisible(annotation))
                     {
                         bool needs_update = false;
                         try
@@ -319,7 +319,7 @@ namespace Mirilix.Framework.View.MarkupButtons
                 foreach (DradeZa.Annotations.Annotation iterator in pPage.Annotations.AnnotationsWithRemote)
                 {
                     DradeZa.Annotations.AnnotationMarkup annotation = iterator as DradeZa.Annotations.AnnotationMarkup;
-                    if (annotation != null && HasButtons(annotation) && buffer.gv(annotation))
+                    if (annotation != null && HasButtons(annotation) && buffer.IsMarkupVisible(annotation))
                     {
                         foreach (AMarkupButton button in _markup_buttons)
                         {
@@ -372,7 +372,7 @@ namespace Mirilix.Framework.View.MarkupButtons
                 foreach (DradeZa.Annotations.Annotation iterator in pPage.Annotations.AnnotationsWithRemote)
                 {
                     DradeZa.Annotations.AnnotationMarkup annotation = iterator as DradeZa.Annotations.AnnotationMarkup;
-                    if (annotation != null && HasButtons(annotation) && buffer.gv(annotation))
+                    if (annotation != null && HasButtons(annotation) && buffer.IsMarkupVisible(annotation))
                     {
                         foreach (AMarkupButton button in _markup_buttons)
                         {
@@ -421,7 +421,7 @@ namespace Mirilix.Framework.View.MarkupButtons
                         {
                             if (button.IsSupported(annotation))
                             {
-                                DradeZa.Annotations.AnnotationMarkup.ActionTypeEnu action_type = annotation.Action;
+                                DradeZa.Actions.BSIActionItem action_type = annotation.Action;
                                 // The box is rounded to whole pixels so the fill and the outline
                                 // line up. The icon box is then shrunk by 2 px on each side to
                                 // leave a margin inside the frame.

@@ -56,7 +56,7 @@ namespace Mirilix.Framework.View.MarkupButtons
             // Bicubic interpolation is set only for the icon scaling, and the previous mode is put
             // back afterwards.
             var smoothing_mode = pGraphics.InterpolationMode;
-            pGraphics.InterpolationMode = PDFInterpolationMode.Bicubic;
+            pGraphics.InterpolationMode = PDFInterpolationMode.HighQualityBicubic;
             PDFBitmapGDI gdi = new PDFBitmapGDI((_photo_button.Value as Bitmap));
             pGraphics.DrawRenderSurface(gdi, pBoundingBox.X, pBoundingBox.Y, pBoundingBox.Width, pBoundingBox.Height);
             pGraphics.InterpolationMode = smoothing_mode;

@@ -170,7 +170,7 @@ namespace Mirilix.Framework.View.PackageView
 				mColumns.Add(new FAColumn(Resources.StrModified, (int)(APreferences.Keg.PackageColumn4Width * FormsUtil.ScaleFactorHiRes), FAColumnSort.modified, true, true, true));
 				// The saved row size is applied through the thumbnail column, which sets the row
 				// height.
-				FAColumn.SetRowSize((FAColumn.RowSizeEnum)APreferences.Keg.PackageRowSize, mColumns[0]);
+				FAColumn.SetSize((FAColumn.RowSizeEnum)APreferences.Keg.PackageRowSize, mColumns[0]);
 
 				RefreshTable(false);
 
@@ -1105,7 +1105,7 @@ namespace Mirilix.Framework.View.PackageView
 				aGraphics.InterpolationMode = InterpolationMode.HighQualityBicubic;
 				// The title, the document info and the action buttons lie above the first row.
 				// They are drawn only when the top of the content is scrolled into view.
-				if (aDirty.Y < FAColumn.RowBegin)
+				if (aDirty.Y < FAColumn.GetRowOffset(0))
 				{
 					aGraphics.DrawString(Resources.StrPackage, mTitleFont, ColorUtil.BB_COLOR_TABLE.BrushForeColor, new System.Drawing.PointF(FormsUtil.ScaleUIHiRes(20), FormsUtil.ScaleUIHiRes(25)));
 					if(mDocument != null && !mSaving)
@@ -1158,7 +1158,7 @@ namespace Mirilix.Framework.View.PackageView
 					{
 						if (aColumn.HeaderRect.IntersectsWith(aDirty))
 						{
-							aColumn.DrawHeader(aGraphics, mTextFont);
+							aColumn.Draw(aGraphics, mTextFont);
 						}
 					}
 				}
@@ -1176,18 +1176,18 @@ namespace Mirilix.Framework.View.PackageView
 							// Remembers whether any visible row still lacks a preview. If so, a
 							// background thumbnail pass is started after the rows are drawn.
 							aDrawImages |= aRow.NeedsPreview;
-							mColumns[0].DrawImage(aGraphics, (System.Drawing.Image)aRow.Preview, aRow);
-							mColumns[1].DrawString(aGraphics, mTextFont, aRow.FileName, aRow, false);
-							mColumns[2].DrawString(aGraphics, mTextFont, aRow.Description, aRow, true);
-							mColumns[3].DrawString(aGraphics, mTextFont, aRow.FileSizeFormated, aRow);
-							mColumns[4].DrawString(aGraphics, mTextFont, aRow.ModDateFormated, aRow);
+							mColumns[0].DrawFile(aGraphics, (System.Drawing.Image)aRow.Preview, aRow);
+							mColumns[1].DrawText(aGraphics, mTextFont, aRow.FileName, aRow, false);
+							mColumns[2].DrawText(aGraphics, mTextFont, aRow.Description, aRow, true);
+							mColumns[3].DrawNumber(aGraphics, mTextFont, aRow.FileSizeFormated, aRow);
+							mColumns[4].DrawNumber(aGraphics, mTextFont, aRow.ModDateFormated, aRow);
 						}
 					}
 					vScrollBar.LargeChange = aDirty.Height;
 					vScrollBar.SmallChange = FAColumn.RowHeight;
 					// The vertical range is recomputed on every paint from the current row count
 					// and row height.
-					vScrollBar.Maximum = FAColumn.BrowserHeight(mRows.Count);
+					vScrollBar.Maximum = FAColumn.GetRowOffset(mRows.Count);
 					if (aDrawImages)
 					{
 						UpdateProportion();
@@ -1409,11 +1409,11 @@ namespace Mirilix.Framework.View.PackageView
 			{
 				foreach (FAColumn aColumn in mColumns)
 				{
-					if (aColumn.HitTestSizeCursor(aOffNature))
+					if (aColumn.HitTestResize(aOffNature))
 					{
 						aCursor = Cursors.SizeWE;
 					}
-					else if (aColumn.HitTestHandCursor(aOffNature))
+					else if (aColumn.HitTestSort(aOffNature))
 					{
 						aCursor = Cursors.Hand;
 					}
@@ -1529,7 +1529,7 @@ namespace Mirilix.Framework.View.PackageView
 				{
 					foreach (FAColumn aColumn in mColumns)
 					{
-						if (aColumn.HitTestSizeCursor(aOffNature))
+						if (aColumn.HitTestResize(aOffNature))
 						{
 							mSizingColumn = aColumn;
 						}
@@ -1587,9 +1587,9 @@ namespace Mirilix.Framework.View.PackageView
 					{
 						foreach (FAColumn aColumn in mColumns)
 						{
-							if (aColumn.HitTestHandCursor(aOffNature))
+							if (aColumn.HitTestSort(aOffNature))
 							{
-								aColumn.SortToggle();
+								aColumn.PerformSort();
 								RefreshTable(false);
 								Invalidate();
 							}
@@ -1909,13 +1909,13 @@ namespace Mirilix.Framework.View.PackageView
         {
             if (mColumns != null)
             {
-                switch (FAColumn.RowSize)
+                switch (FAColumn.m_rowsize)
                 {
                     case FAColumn.RowSizeEnum.medium:
-                        FAColumn.SetRowSize(FAColumn.RowSizeEnum.small, mColumns[0]);
+                        FAColumn.SetSize(FAColumn.RowSizeEnum.small, mColumns[0]);
                         break;
                     case FAColumn.RowSizeEnum.large:
-                        FAColumn.SetRowSize(FAColumn.RowSizeEnum.medium, mColumns[0]);
+                        FAColumn.SetSize(FAColumn.RowSizeEnum.medium, mColumns[0]);
                         break;
                 }
                 RefreshTable(true);
@@ -1927,13 +1927,13 @@ namespace Mirilix.Framework.View.PackageView
         {
             if (mColumns != null)
             {
-                switch (FAColumn.RowSize)
+                switch (FAColumn.m_rowsize)
                 {
                     case FAColumn.RowSizeEnum.medium:
-                        FAColumn.SetRowSize(FAColumn.RowSizeEnum.large, mColumns[0]);
+                        FAColumn.SetSize(FAColumn.RowSizeEnum.large, mColumns[0]);
                         break;
                     case FAColumn.RowSizeEnum.small:
-                        FAColumn.SetRowSize(FAColumn.RowSizeEnum.medium, mColumns[0]);
+                        FAColumn.SetSize(FAColumn.RowSizeEnum.medium, mColumns[0]);
                         break;
                 }
                 RefreshTable(true);
@@ -1949,7 +1949,7 @@ namespace Mirilix.Framework.View.PackageView
         {
             get
             {
-                switch (FAColumn.RowSize)
+                switch (FAColumn.m_rowsize)
                 {
                     case FAColumn.RowSizeEnum.medium:
                     case FAColumn.RowSizeEnum.large:
@@ -1964,7 +1964,7 @@ namespace Mirilix.Framework.View.PackageView
         {
             get
             {
-                switch (FAColumn.RowSize)
+                switch (FAColumn.m_rowsize)
                 {
                     case FAColumn.RowSizeEnum.small:
                     case FAColumn.RowSizeEnum.medium:

@@ -39,7 +39,7 @@ namespace Mirilix.Framework.View.MarkupButtons.PhotoPreview
             // Device and flip settings are read from preferences before showing. A successful
             // image or video capture writes the device used back into preferences.
             CameraDropDown preview = new CameraDropDown(pMode, Redline.Core.ActiveDocumentContext, _annotation, -1);
-            preview.FlipOnPortrait = Windows.PDF.WinPreferencesBase.Keg.CameraToolReverseOnPortrait;
+            preview.FlipOnPortrait = DradeZa.APreferences.Keg.CameraToolReverseOnPortrait;
             preview.OnImageCaptured += OnImageCaptured_internal;
             preview.OnVideoCaptured += OnVideCaptured_internal;
             preview.OnAudioCaptured += OnAudioCaptured_internal;

@@ -48,7 +48,7 @@ namespace Mirilix.Framework.View.MarkupButtons.PhotoPreview
             // The size is read from previewControl, not from the host. Per ControlSize, both
             // controls share that size.
             Size size = ControlSize;
-            BBPointF center = docContext.DocumentCanvas.Bounds.ToBB().FindCenter();
+            BBPointF center = GraphicUtil.FindCenter(docContext.DocumentCanvas.Bounds.ToBB());
             // The top-left corner is offset by half the size to center the dropdown. For example,
             // a center of (800, 600) and a size of 640x543 give (480, 328.5), which Point.Round
             // turns into (480, 328).

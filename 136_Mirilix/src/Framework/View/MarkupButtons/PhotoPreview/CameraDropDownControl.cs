@@ -142,7 +142,7 @@ namespace Mirilix.Framework.View.MarkupButtons.PhotoPreview
         var error = pnlPreview.StartPreview(pPreacquired);
         // Recording stays blocked while the device is busy. The Snapshot button is re-enabled only
         // when State is next set to Preview.
-        if (error == MFCameraAPI.BBMFError.MF_E_DEVICE_IN_USE)
+        if (error == MFCameraAPI.BBMFError.DeviceInUse)
         {
            ShowDialog(OnDeviceInUse);
            buttonList[CameraToolButtonType.Snapshot].Enabled = false;
@@ -457,9 +457,9 @@ namespace Mirilix.Framework.View.MarkupButtons.PhotoPreview
         var resolution = WinPreferencesBase.Keg.CameraToolResolution;
         switch (resolution)
         {
-          case WinPreferencesBase.CameraToolResolutionEnu.Low: CaptureResolution = CameraResolution.LowResolution; break;
-          case WinPreferencesBase.CameraToolResolutionEnu.Medium: CaptureResolution = CameraResolution.MediumResolution; break;
-          case WinPreferencesBase.CameraToolResolutionEnu.High: CaptureResolution = CameraResolution.HighResolution; break;
+          case WinPreferencesBase.CameraToolResolutionEnu.Low: CaptureResolution = CameraResolution.Low; break;
+          case WinPreferencesBase.CameraToolResolutionEnu.Medium: CaptureResolution = CameraResolution.Medium; break;
+          case WinPreferencesBase.CameraToolResolutionEnu.High: CaptureResolution = CameraResolution.High; break;
         }
       }
       if (mediaState == CaptureMediaType.Video)
@@ -467,9 +467,9 @@ namespace Mirilix.Framework.View.MarkupButtons.PhotoPreview
         var resolution = WinPreferencesBase.Keg.VideoToolResolution;
         switch (resolution)
         {
-          case WinPreferencesBase.CameraToolResolutionEnu.Low: CaptureResolution = CameraResolution.LowResolution; break;
-          case WinPreferencesBase.CameraToolResolutionEnu.Medium: CaptureResolution = CameraResolution.MediumResolution; break;
-          case WinPreferencesBase.CameraToolResolutionEnu.High: CaptureResolution = CameraResolution.HighResolution; break;
+          case WinPreferencesBase.CameraToolResolutionEnu.Low: CaptureResolution = CameraResolution.Low; break;
+          case WinPreferencesBase.CameraToolResolutionEnu.Medium: CaptureResolution = CameraResolution.Medium; break;
+          case WinPreferencesBase.CameraToolResolutionEnu.High: CaptureResolution = CameraResolution.High; break;
         }
       }
 
@@ -667,7 +667,7 @@ namespace Mirilix.Framework.View.MarkupButtons.PhotoPreview
       this.pnlPreview.BackColor = System.Drawing.Color.Black;
       this.pnlPreview.CameraDeviceName = "";
       this.pnlPreview.Name = "pnlPreview";
-      this.pnlPreview.Resolution = Mirilix.Utilities.MediaFoundation.CameraResolution.LowResolution;
+      this.pnlPreview.Resolution = Mirilix.Utilities.MediaFoundation.CameraResolution.Low;
       // 
       // CameraDropDownControl
       // 
