@@ -215,7 +215,7 @@ namespace Mirilix.Framework.View
 			sRenderSmooth = renderStyle > 0;
 			if (mDrawBuffer != null)
 			{
-				mDrawBuffer.UpdateRenderSettings(sRenderBest, sRenderSmooth, APreferences.Keg.RenderRate);
+				mDrawBuffer.SetRenderOptions(sRenderBest, sRenderSmooth, APreferences.Keg.RenderRate);
 			}
 
 			UsePointerApi = UseTabletTouchToPanZoom;
@@ -3175,7 +3175,7 @@ namespace Mirilix.Framework.View
 			if (mDrawBuffer != null)
 			{
 				if (pForceReload)
-					mDrawBuffer.ForceReload();
+					mDrawBuffer.Reset();
 				Refresh();
 			}
 		}

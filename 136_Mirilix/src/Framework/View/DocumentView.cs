@@ -356,7 +356,7 @@ namespace Mirilix.Framework.View
                             this.DocumentCanvas.ZoomFit(cxt.ScaleType);
                             break;
                         default:
-                            this.DocumentCanvas.DrawBuffer.InvalidateBitmapArray();
+                            this.DocumentCanvas.DrawBuffer.Reset();
                             this.DocumentCanvas.LightRefresh(true);
                             Redline.Core.RefreshDisplay();
                             break;
@@ -419,7 +419,7 @@ namespace Mirilix.Framework.View
                             this.DocumentCanvas.ZoomFit(iScale);
                             break;
                         default:
-                            this.DocumentCanvas.DrawBuffer.InvalidateBitmapArray();
+                            this.DocumentCanvas.DrawBuffer.Reset();
                             this.DocumentCanvas.LightRefresh(true);
                             Redline.Core.RefreshDisplay();
                             break;

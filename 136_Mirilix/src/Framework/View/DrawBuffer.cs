@@ -31,6 +31,7 @@ using Mirilix.Windows.PDF.PDFGraphicsWin;
 using Mirilix.Windows.PDF.PDFGraphicsWin.GDI;
 using DradeZa.PDFGraphicsWin.GDI;
 using Mirilix.Core.Utilities.Interop;
+using PDFGraphicsGDIBuffered = DradeZa.PDFGraphicsWin.PDFGraphicsGDIBuffered;
 
 namespace Mirilix.Framework.View
 {
@@ -1807,7 +1808,7 @@ namespace Mirilix.Framework.View
 				if (pPage.HasTransparency || pPage.EnableBlending || pPage.HasGSSMask)
 				{
 					bitmap = (mProgressBitmap.Clone() as Bitmap);
-					PDFGraphicsGDIBuffered.RemoveTransparency(bitmap, new BBRectangle(BBPoint.Empty, mProgressBitmap.Size.ToBB()));
+					PDFGraphicsGDIBuffered.RemoveTransparency(bitmap, new BBRectangle(BBPoint.Empty, mProgressBitmap.Size.ToBB()), Color.White);
 					graphics.DrawImageUnscaled(bitmap, new System.Drawing.Rectangle(System.Drawing.Point.Empty, bitmap.Size));
 					bitmap.Dispose();
 				}

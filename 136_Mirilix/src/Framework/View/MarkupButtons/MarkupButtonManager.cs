@@ -409,7 +409,7 @@ namespace Mirilix.Framework.View.MarkupButtons
                 foreach (DradeZa.Annotations.Annotation iterator in pPage.Annotations.AnnotationsWithRemote)
                 {
                     DradeZa.Annotations.AnnotationMarkup annotation = iterator as DradeZa.Annotations.AnnotationMarkup;
-                    if (annotation != null && HasButtons(annotation) && pDocumentCanvas.DrawBuffer.gv(annotation))
+                    if (annotation != null && HasButtons(annotation) && pDocumentCanvas.DrawBuffer.IsMarkupVisible(annotation))
                     {
                         MarkupButtonState state = annotation.GetComponent<MarkupButtonState>();
                         if (state == null)

@@ -220,7 +220,7 @@ namespace Mirilix.Framework.View.PackageView
 				{
 					String[] names = mCurrentFolder.FolderPath.Split('\\');
 					mPathButtons = new PanelButton[names.Length];
-					aStart = FAColumn.RowStart;
+					aStart = FAColumn.SortBarHeight;
 					for (int i = 0; i < names.Length; ++i)
 					{
 						mPathButtons[i] = new PanelButton(aGraphics, mButtonFont, names[i], aStart, FormsUtil.ScaleUIHiRes(150), null, false, i != names.Length - 1);
@@ -237,12 +237,12 @@ namespace Mirilix.Framework.View.PackageView
 				// each column. The result is the total table width, which is used both for each
 				// row's width and for the background rectangle.
 				int pTotalHeight = 0;
-				aStart = FAColumn.RowStart;
+				aStart = FAColumn.SortBarHeight;
 				if(mColumns != null)
 				{
 					foreach(FAColumn aColumn in mColumns)
 					{
-						aColumn.Start = aStart;
+						aColumn.SetLocationInternal(aStart);
 						aStart += aColumn.Width + 2;
 						pTotalHeight += aColumn.Width + 2;
 					}
@@ -344,7 +344,7 @@ namespace Mirilix.Framework.View.PackageView
 				// The table background extends 10 pixels beyond the rows on every side, hence the
 				// -10 offset and the +20 on each dimension. Its height grows by one row height per
 				// row.
-				mTableRectangle = new BBRectangle(FAColumn.RowStart - FormsUtil.ScaleUIHiRes(10), FAColumn.RowBegin - FormsUtil.ScaleUIHiRes(10), pTotalHeight + FormsUtil.ScaleUIHiRes(20), FAColumn.RowEnd + (mRows != null ? mRows.Count : 0) * FAColumn.RowHeight + FormsUtil.ScaleUIHiRes(20));
+				mTableRectangle = new BBRectangle(FAColumn.SortBarHeight - FormsUtil.ScaleUIHiRes(10), FAColumn.TitleBarY - FormsUtil.ScaleUIHiRes(10), pTotalHeight + FormsUtil.ScaleUIHiRes(20), FAColumn.TitleHeight + (mRows != null ? mRows.Count : 0) * FAColumn.RowHeight + FormsUtil.ScaleUIHiRes(20));
 				if(pRefreshDisplay)
 				{
 					this.Refresh();
@@ -1105,7 +1105,7 @@ namespace Mirilix.Framework.View.PackageView
 				aGraphics.InterpolationMode = InterpolationMode.HighQualityBicubic;
 				// The title, the document info and the action buttons lie above the first row.
 				// They are drawn only when the top of the content is scrolled into view.
-				if (aDirty.Y < FAColumn.GetRowOffset(0))
+				if (aDirty.Y < FAColumn.TitleBarY)
 				{
 					aGraphics.DrawString(Resources.StrPackage, mTitleFont, ColorUtil.BB_COLOR_TABLE.BrushForeColor, new System.Drawing.PointF(FormsUtil.ScaleUIHiRes(20), FormsUtil.ScaleUIHiRes(25)));
 					if(mDocument != null && !mSaving)
