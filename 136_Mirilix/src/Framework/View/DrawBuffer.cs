@@ -1808,7 +1808,7 @@ namespace Mirilix.Framework.View
 				if (pPage.HasTransparency || pPage.EnableBlending || pPage.HasGSSMask)
 				{
 					bitmap = (mProgressBitmap.Clone() as Bitmap);
-					PDFGraphicsGDIBuffered.RemoveTransparency(bitmap, new BBRectangle(BBPoint.Empty, mProgressBitmap.Size.ToBB()), Color.White);
+					PDFGraphicsGDIBuffered.RemoveTransparency(bitmap, new BBRectangle(BBPoint.Empty, mProgressBitmap.Size.ToBB()), BBColor.White);
 					graphics.DrawImageUnscaled(bitmap, new System.Drawing.Rectangle(System.Drawing.Point.Empty, bitmap.Size));
 					bitmap.Dispose();
 				}
