@@ -215,7 +215,7 @@ namespace Mirilix.Framework.View
 			sRenderSmooth = renderStyle > 0;
 			if (mDrawBuffer != null)
 			{
-				mDrawBuffer.UpdateRenderSettings(sRenderBest, sRenderSmooth, APreferences.Keg.RenderRate);
+				mDrawBuffer.SetRenderOptions(sRenderBest, sRenderSmooth, APreferences.Keg.RenderRate);
 			}
 
 			UsePointerApi = UseTabletTouchToPanZoom;
@@ -273,7 +273,7 @@ namespace Mirilix.Framework.View
 				// are marshalled.
 				if (InvokeRequired) 
 				{
-					Invoke(new HandlerControl(Controls.Add), new object[] {control3D});
+					Invoke(new Action<Control>(Controls.Add), new object[] {control3D});
 				} 
 				else 
 				{
@@ -461,8 +461,8 @@ namespace Mirilix.Framework.View
 			Redline.Core.InputManager.CurrentInteraction.OnBeforeLightRefresh();
 
 			Invalidate();
-			mDocumentView.UpdateScrollBars();
-			mDocumentView.UpdateRulers();
+			mDocumentView.syncScrollBars();
+			mDocumentView.DoRefreshRulers();
 			if (pUpdateScale)
 				Redline.Core.UpdateScaleDisplay(mDocumentContext);
 		}
@@ -486,8 +486,8 @@ namespace Mirilix.Framework.View
 				{
 					float scale = mDocumentContext.Scale * Redline.BaseScaleY;
 					Page activePage = mDocumentContext.ActivePage;
-					BBSizeF summedSize = mDocumentContext.Document.GetSummedSize(activePage, 10f, scale, mDocumentContext.PageLayout, mDocumentContext.Rotation);
-					BBPointF pageOffset = mDocumentContext.Document.GetPageOffset(activePage, 10f, scale, mDocumentContext.PageLayout, mDocumentContext.Rotation);
+					BBSizeF summedSize = mDocumentContext.Document.Pages.GetSummedSize(activePage, 10f, scale, mDocumentContext.PageLayout, mDocumentContext.Rotation);
+					BBPointF pageOffset = mDocumentContext.Document.Pages.GetPageOffset(activePage, 10f, scale, mDocumentContext.PageLayout, mDocumentContext.Rotation);
 
 					// In continuous layouts, a downward scroll is clamped so the bottom of the
 					// summed page stack does not rise above the canvas bottom. The correction is
@@ -1036,7 +1036,7 @@ namespace Mirilix.Framework.View
 
 			// A temporary remote copy counts as the same document when it maps back to the one
 			// shown here.
-			bool sameDoc = mDocumentContext.Document == pAnnotation.Document || pAnnotation.Document.IsTempRemote && pAnnotation.Document.RealRemoteDocument.Document == mDocumentContext.Document;
+			bool sameDoc = mDocumentContext.Document == pAnnotation.Document || pAnnotation.Document.IsTempRemote && ((PhantomDocument)pAnnotation.Document).RealDocument == mDocumentContext.Document;
 
 			if (!sameDoc)
 			{
@@ -1173,7 +1173,7 @@ namespace Mirilix.Framework.View
 				return;
 			}
 
-			bool sameDoc = mDocumentContext.Document == pAnnotation.Document || pAnnotation.Document.IsTempRemote && pAnnotation.Document.RealRemoteDocument.Document == mDocumentContext.Document;
+			bool sameDoc = mDocumentContext.Document == pAnnotation.Document || pAnnotation.Document.IsTempRemote && ((PhantomDocument)pAnnotation.Document).RealDocument == mDocumentContext.Document;
 
 			if (!sameDoc) 
 			{
@@ -1727,7 +1727,7 @@ namespace Mirilix.Framework.View
 
 						m3DControls.Remove(pAnnotation3D);
 						Controls.Remove(pControl);
-						pControl.LoadStatus = A3DRenderer.Load3DStatus.SCENE_NONE;
+						pControl.LoadStatus = A3DRenderer.Load3DStatus.Start;
 						pControl.StopSettlingTimer();
 						pControl.SafeDispose();
 						pControl = null;
@@ -1746,7 +1746,7 @@ namespace Mirilix.Framework.View
 			{
 				m3DControls.Remove(pAnnotation3D);
 				Controls.Remove(pControl);
-				pControl.LoadStatus = A3DRenderer.Load3DStatus.SCENE_NONE;
+				pControl.LoadStatus = A3DRenderer.Load3DStatus.Start;
 				pControl.StopSettlingTimer();
 				pControl.SafeDispose();
 				pControl = null;
@@ -1843,7 +1843,7 @@ namespace Mirilix.Framework.View
 						// new annotation object at the same page index. Controls whose annotation
 						// vanished, or whose page index is now out of range, are unloaded.
 						Page pPage = pDocument.DocCatalog.Pages[annotation3D.Page.Index];
-						Annotation3D pAnnotation3D = pPage.FindAnnotation(annotation3D) as Annotation3D;
+						Annotation3D pAnnotation3D = pPage.Annotations.Find(annotation3D) as Annotation3D;
 						if (pAnnotation3D != null) 
 						{
 							if (pAnnotation3D != annotation3D) 
@@ -1855,7 +1855,7 @@ namespace Mirilix.Framework.View
 									// favour of the existing one, which is relinked so its scene
 									// state carries over.
 									Controls.Remove(pControl);
-									pControl.LoadStatus = A3DRenderer.Load3DStatus.SCENE_NONE;
+									pControl.LoadStatus = A3DRenderer.Load3DStatus.Start;
 									pControl.SafeDispose();
 									pControl = null;
 								}
@@ -2073,7 +2073,7 @@ namespace Mirilix.Framework.View
 			// Keys it eats are not passed to WinForms.
 			if (Redline.Core.EditTextManager.ActiveEditor != null)
 			{
-                BBTextStore textStore = Redline.Core.EditTextManager.TextStore;
+                Mirilix.Framework.Support.Annotations.RichText.RichTextStore textStore = Redline.Core.EditTextManager.TextStore;
                 ITfKeystrokeMgr keystrokeMgr = textStore.KeystrokeMgr;
 
 				if (keystrokeMgr != null)
@@ -2134,7 +2134,7 @@ namespace Mirilix.Framework.View
             {
                 if( IsWin8Tablet)
                 {
-                    if (WinPreferencesBase.Keg.TabletTouchPanZoom == WinPreferencesBase.TabletTouchMode.Always)
+                    if (WinPreferencesBase.Keg.TabletTouchPanZoom == WinPreferencesBase.TabletTouchMode.PanZoom)
                     {
                         return true;
                     }
@@ -3175,7 +3175,7 @@ namespace Mirilix.Framework.View
 			if (mDrawBuffer != null)
 			{
 				if (pForceReload)
-					mDrawBuffer.ForceReload();
+					mDrawBuffer.Reset();
 				Refresh();
 			}
 		}
@@ -3244,7 +3244,7 @@ namespace Mirilix.Framework.View
 		{
 			Mirilix.Framework.View.Input.InputManager pManager = Redline.Core.InputManager;
 			pManager.MouseLeave(this);
-			mDocumentView.OnCanvasMouseLeave(this);
+			mDocumentView.DoMouseLeaveRulers(this);
 			Redline.Core.UnitsManager.Reset(this);
 		}
 
