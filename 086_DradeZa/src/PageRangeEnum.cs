@@ -28,6 +28,9 @@ namespace DradeZa
         /// <summary> Includes the set of pages that are currently being viewed on the users monitor </summary>
         CurrentView = 16,
 
+        /// <summary> The pages that the active page filter leaves shown </summary>
+        FilteredPages = 32,
+
         /// <summary>
         /// Allows PageRange parsing but within the scope of the application at hand.
         /// </summary>

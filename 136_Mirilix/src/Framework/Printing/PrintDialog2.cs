@@ -247,7 +247,7 @@ namespace Mirilix.Framework.Printing
 		/// <returns>Success.</returns>
 		public bool Init(Document pDocument, int pActivePage, List<int> pSelectedPages, bool pDimPageContent)
 		{
-			if (base.Init(pDocument, pActivePage, pSelectedPages, PageRangeEnum.CurrentView | PageRangeEnum.AllPages | PageRangeEnum.SelectedPages | PageRangeEnum.CurrentPage) == false)
+			if (base.Init(pDocument, pActivePage, pSelectedPages, PageRangeEnum.CurrentView | PageRangeEnum.AllPages | PageRangeEnum.SelectedPages | PageRangeEnum.FilteredPages | PageRangeEnum.CurrentPage) == false)
 			{
 				CleanUp();
 				return false;
