@@ -19,6 +19,7 @@ using Mirilix.Utilities;
 using Mirilix.Utilities.Interop;
 using Mirilix.Core.Utilities.Interop;
 using Mirilix.JavaScript;
+using Mirilix.Core.Localization;
 
 namespace Mirilix.Framework.JavaScript
 {
@@ -579,7 +580,7 @@ namespace Mirilix.Framework.JavaScript
                 JavaScriptEngine.JS_LockGCThing(cx, dialog);
 
                 DialogRootElement root = new DialogRootElement(cx, dialogobj, jsdialog);
-                jsdialog.SetRoot(root);
+                jsdialog._SetRootElement(root);
 
                 if (!root.Parse(dialogbarobj, null))
                     return false;
@@ -645,47 +646,47 @@ namespace Mirilix.Framework.JavaScript
                     switch (key)
                     {
                         case "Doc.respectfullyRefusesToObtainAndScriptCopyright":
-                            result = Resources.JScript_IDS_GREATER_THAN;
+                            result = CoreLoc.Translated.JScript_IDS_GREATER_THAN;
                             break;
 
                         case "Doc.cannotScriptSnark":
-                            result = Resources.JScript_IDS_GT_AND_LT;
+                            result = CoreLoc.Translated.JScript_IDS_GT_AND_LT;
                             break;
 
                         case "Doc.glibGlom":
-                            result = Resources.JScript_IDS_LESS_THAN;
+                            result = CoreLoc.Translated.JScript_IDS_LESS_THAN;
                             break;
 
                         case "Util.printf.badMonth":
-                            result = Resources.JScript_IDS_INVALID_MONTH;
+                            result = CoreLoc.Translated.JScript_IDS_INVALID_MONTH;
                             break;
 
                         case "Util.printf.badDate":
-                            result = Resources.JScript_IDS_INVALID_DATE;
+                            result = CoreLoc.Translated.JScript_IDS_INVALID_DATE;
                             break;
 
                         case "Util.printf.badDate2":
-                            result = Resources.JScript_IDS_INVALID_DATE2;
+                            result = CoreLoc.Translated.JScript_IDS_INVALID_DATE2;
                             break;
 
                         case "Util.printf.badVal":
-                            result = Resources.JScript_IDS_INVALID_VALUE;
+                            result = CoreLoc.Translated.JScript_IDS_INVALID_VALUE;
                             break;
 
                         case "Util.printd.AM":
-                            result = Resources.JScript_IDS_AM;
+                            result = CoreLoc.Translated.JScript_IDS_AM;
                             break;
 
                         case "Util.printd.PM":
-                            result = Resources.JScript_IDS_PM;
+                            result = CoreLoc.Translated.JScript_IDS_PM;
                             break;
 
                         case "Util.printd.monthInfo":
-                            result = Resources.JScript_IDS_MONTH_INFO;
+                            result = CoreLoc.Translated.JScript_IDS_MONTH_INFO;
                             break;
 
                         case "Alert.OverrideMessage":
-                            result = String.Format(Resources.JScript_IDS_STARTUP_CONSOLE_MSG, Redline.Core.GetVersionNumberFormatted());
+                            result = String.Format(CoreLoc.Translated.JScript_IDS_STARTUP_CONSOLE_MSG, Redline.Core.GetVersionNumberFormatted());
                             break;
 
                     }
@@ -1231,7 +1232,7 @@ namespace Mirilix.Framework.JavaScript
                                                                              "cExpr", "nMilliSecs" });
 
             String cExpr = GetArg(optionals, "cExpr", "", cx);
-            Int32 nMilliSecs = GetArg<Int32>(optionals, "nMilliSecs", 0);
+            Int32 nMilliSecs = GetArg(optionals, "nMilliSecs", 0);
 
             JSTimeOut timeout = new JSTimeOut(pContext, cExpr, nMilliSecs, bStart);
             IntPtr returnObj = ((JSObject)timeout).JSNewObject(cx, IntPtr.Zero, IntPtr.Zero);
@@ -1308,8 +1309,8 @@ namespace Mirilix.Framework.JavaScript
             Dictionary<string, IntPtr> optionals = ProcessOptionalParameters(cx, argc, argv, new String[] {
                                                                         "cUrl", "bForceNewWindow" });
 
-            String cUrl = GetArg<String>(optionals, "cUrl", "", cx);
-            Boolean bForceNewWindow = GetArg<Boolean>(optionals, "bForceNewWindow", false);
+            String cUrl = GetArg(optionals, "cUrl", "", cx);
+            Boolean bForceNewWindow = GetArg(optionals, "bForceNewWindow", false);
 
 
             if (!pContext.HasPrivileges())

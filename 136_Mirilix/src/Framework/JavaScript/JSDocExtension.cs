@@ -534,8 +534,8 @@ namespace Mirilix.Framework.JavaScript
 			if (m_parentDoc.Document.DocSecurityFlags.CanFillFormFields)
 			{
 				SaveAsType exportMode = (bAnnotations)
-					? (SaveAsType.SaveAsTypeFDF | SaveAsType.SaveAsTypeFDFExcludeFormFields)
-					: SaveAsType.SaveAsTypeFDF;
+					? SaveAsType.FDF_FORMS_AND_ANNOTS
+					: SaveAsType.FDF_FORMS;
 				Core.SaveAs(m_parentDoc.Document, exportMode, canCreateFile, cPath, bNoPassword, aFields, null, false, false, false, false);
 			}
 			else
@@ -697,7 +697,7 @@ namespace Mirilix.Framework.JavaScript
 				try
 				{
 					Document newDoc = docs.Open(cPath, out docOpenResult);
-					if (docOpenResult == Documents.DocumentOpenResultEnu.Ok)
+					if (docOpenResult == Documents.DocumentOpenResultEnu.Success)
 					{
 						int insStart = 0;
 						int insEnd = newDoc.DocCatalog.Pages.Count - 1;
@@ -791,8 +791,8 @@ namespace Mirilix.Framework.JavaScript
 
 			try
 			{
-				string tempFile = PDFUtil.GetTempFile(pdfDoc.FullFileName);
-                if (pdfDoc.SaveAsTempFile(tempFile, Document.SaveTypeEnum.SaveType_TempFile))
+				string tempFile = Mirilix.Core.Utilities.IO.AFileSource.GetTempFile(pdfDoc.FullFileName, ".pdf");
+                if (pdfDoc.SaveAsTempFile(tempFile, Document.SaveTypeEnum.Publish))
 				{
 					List<string> Mail_To = null;
 					if (!String.IsNullOrEmpty(cTo))
@@ -871,7 +871,7 @@ namespace Mirilix.Framework.JavaScript
 			}
 			try
 			{
-				string tempFile = PDFUtil.GetTempFile(pdfDoc.FullFileName);
+				string tempFile = Mirilix.Core.Utilities.IO.AFileSource.GetTempFile(pdfDoc.FullFileName, ".pdf");
 				FDFDocument fdfDoc = new FDFDocument(pdfDoc);
 				if (fdfDoc.Export(tempFile, true, false, true, false, null, false))
 				{
@@ -981,12 +981,12 @@ namespace Mirilix.Framework.JavaScript
 						bAnnotations = JavaScript.JSVAL_TO_BOOLEAN(mapp["bAnnotations"]);
 					}
 
-					return Core.PrintJS(m_parentDoc.Document, bUI, nStart, nEnd, bSilent, bShrinkToFit, bPrintAsImage, bReverse, bAnnotations);
+					return Core.Print(m_parentDoc.Document, bUI, nStart, nEnd, bSilent, bShrinkToFit, bPrintAsImage, bReverse, bAnnotations);
 				}
 			}
 			if (pPrintParams != null)
 			{
-				if (pPrintParams.Interactive == JSPrintParams.InteractionLevelEnum.Automatic)
+				if (pPrintParams.Interactive == JSPrintParams.InteractionLevelEnum.automatic)
 				{
 					if (!m_parentDoc.Document.JavaScriptContext.HasPrivileges())
 					{
@@ -999,7 +999,7 @@ namespace Mirilix.Framework.JavaScript
 						}
 					}
 				}
-				return Core.PrintJS(m_parentDoc.Document, pPrintParams);
+				return Core.Print(m_parentDoc.Document, pPrintParams);
 			}
 			return true;
 		}

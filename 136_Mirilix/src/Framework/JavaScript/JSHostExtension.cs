@@ -85,7 +85,7 @@ namespace Mirilix.Framework.JavaScript
                 if (Dict.ContainsKey("bAnnotations"))
                     Annotations = JavaScriptEngine.JSVAL_TO_BOOLEAN(Dict["bAnnotations"]);
 
-                return Redline.Core.PrintMirilix(this.m_JSHost.Document,  ShowUI,
+                return Redline.Core.Print(this.m_JSHost.Document,  ShowUI,
                     Start, End, Silent, ShrinkToFit, PrintAsImage, Reverse, Annotations);
             }
             else
@@ -100,7 +100,7 @@ namespace Mirilix.Framework.JavaScript
                     if (DQ.ShowDialog(Redline.Core.ParentWindow) != System.Windows.Forms.DialogResult.Yes)
                         return JSObject.ThrowError(pContext, JSObject.JSErrorEnum.ExtensionPrivs);
                 }
-                return Redline.Core.PrintMirilix(this.m_JSHost.Document, PrintParams);
+                return Redline.Core.Print(this.m_JSHost.Document, PrintParams);
             }
         }
     }

@@ -135,13 +135,13 @@ namespace Mirilix.Framework.JavaScript.ExecDialog
                 if (bold)
                 {
                     if (italic)
-                        m_oControl.Font = m_oDialog.GetBoldItalicFont();
+                        m_oControl.Font = m_oDialog._GetBoldItalicFont();
                     else
-                        m_oControl.Font = m_oDialog.GetBoldFont();
+                        m_oControl.Font = m_oDialog._GetHeaderFont();
                 }
                 else if (italic)
                 {
-                    m_oControl.Font = m_oDialog.GetItalicFont();
+                    m_oControl.Font = m_oDialog._GetItalicFont();
                 }
 
                 // Zero or negative sizes, including an absent property, keep the control's own

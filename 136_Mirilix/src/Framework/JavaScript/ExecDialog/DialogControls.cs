@@ -1012,7 +1012,7 @@ namespace Mirilix.Framework.JavaScript.ExecDialog
 
             // The radio joins its group before the base parse, so OnRadioChanged can find every
             // sibling.
-            m_oDialog.AddRadioSibling(this, m_sGroupID);
+            m_oDialog._RegisterRadioElement(this, m_sGroupID);
 
             return base.Parse(pObjPtr, pParentAlignment);
         }
@@ -1084,7 +1084,7 @@ namespace Mirilix.Framework.JavaScript.ExecDialog
                 return;
             }
             List<DialogRadioElement> vList;
-            if (m_oDialog.TryGetRadioGroup(m_sGroupID, out vList))
+            if (m_oDialog._TryFindRadioElements(m_sGroupID, out vList))
             {
                 foreach (DialogRadioElement vRadiobutton in vList)
                 {

@@ -131,7 +131,7 @@ namespace Mirilix.Framework.JavaScript.ExecDialog
             JavaScriptEngine.JS_DestroyIdArray(cx, enum_info);
 
 
-            return _root_element.TryEnableLayout(active_log);
+            return _root_element.ApplyDialogEnables(active_log);
         }
 
         /// <summary>
@@ -215,7 +215,7 @@ namespace Mirilix.Framework.JavaScript.ExecDialog
 
             JavaScriptEngine.JS_DestroyIdArray(cx, enum_info);
 
-            return _root_element.TryLoadContent(test);
+            return _root_element.SetFromResults(test);
         }
 
         /// <summary>
@@ -228,7 +228,7 @@ namespace Mirilix.Framework.JavaScript.ExecDialog
                 return DradeZa.JavaScript.JSObject.ThrowError(cx, DradeZa.JavaScript.JSObject.JSErrorEnum.EXTENDED_ARGUMENT);
 
             Dictionary<string, jsval> test = new Dictionary<string, jsval>();
-            if (!_root_element.TryStoreContent(test))
+            if (!_root_element.PopulateResults(test))
                 return false;
 
             var content = JavaScriptEngine.JS_NewObject(cx, IntPtr.Zero, IntPtr.Zero, IntPtr.Zero);
