@@ -696,7 +696,7 @@ namespace Mirilix.Framework
                 (pages.Count >= pDoc.DocCatalog.Pages.Count && !pAllowAllPages))
                 return false;
 
-            pDoc.DocCatalog.PageDelete(pages, false, pAllowAllPages);
+            pDoc.DocCatalog.Pages.Delete(pages, false, out _, pAllowAllPages);
             return true;
         }
 

@@ -168,7 +168,7 @@ namespace Mirilix.Framework.Dialogs
             }
             else
             {
-                treeViewArchiveReport.Nodes.Add(new Mirilix.Framework.Dependencies.FormatterMessage(FormatterMessageType.Skipped, string.Format(Mirilix.Properties.Resources.StrVerifiedPDFA, Path.GetFileName(theDocument.FileName))));
+                treeViewArchiveReport.Nodes.Add(new Mirilix.Framework.Dependencies.FormatterMessage(FormatterMessageType.Verified, string.Format(Mirilix.Properties.Resources.StrVerifiedPDFA, Path.GetFileName(theDocument.FileName))));
             }
 
             pdfA1b.Finish();
@@ -306,9 +306,9 @@ namespace Mirilix.Framework.Dialogs
                         // The save runs only when Format reported no errors, and m_bSuccess takes
                         // the SaveAsPDFA result, so Success is true only after a completed write.
                         // The progress ID is -1 when no DocumentContext exists for the document.
-                        if (m_bSuccess = theDocument.SaveAsPDFA(strFilename, Document.SaveTypeEnum.BestForPDFArchive, (dc != null) ? dc.DocumentCanvas.ProgressID : -1))
+                        if (m_bSuccess = theDocument.SaveAsPDFA(strFilename, Document.SaveTypeEnum.Publish, (dc != null) ? dc.DocumentCanvas.ProgressID : -1))
                         {
-                            resultMessage = new FormatterMessage(FormatterMessageType.Save, string.Format(Mirilix.Properties.Resources.StrSavedAsPDFA, Path.GetFileName(theDocument.FileName)));
+                            resultMessage = new FormatterMessage(FormatterMessageType.Saved, string.Format(Mirilix.Properties.Resources.StrSavedAsPDFA, Path.GetFileName(theDocument.FileName)));
 
                             // After a successful save the dialog can only be closed, so OK is
                             // hidden and Cancel becomes Close, resized for longer localized text.

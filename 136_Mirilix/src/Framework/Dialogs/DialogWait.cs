@@ -27,6 +27,22 @@ namespace Mirilix.Framework.Dialogs
         private const int animHeight = 30;
         private const int animTipeDistance = 23;
 
+        /// <summary>
+        /// System menu command of the close box (SC_CLOSE).
+        /// </summary>
+        private enum SystemMenuFlag
+        {
+            Close = 0xF060
+        }
+
+        /// <summary>
+        /// Window class style without a close box (CS_NOCLOSE).
+        /// </summary>
+        private enum ClassStyle
+        {
+            NoClose = 0x0200
+        }
+
         private ProgressSpinner m_ProgressSpinner;
         private System.Windows.Forms.Timer m_timer;
         private string m_strMessage;

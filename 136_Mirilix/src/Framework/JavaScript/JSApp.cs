@@ -478,7 +478,7 @@ namespace Mirilix.Framework.JavaScript
             if (obj_arg != IntPtr.Zero)
             {
                 IntPtr boolval = JavaScriptEngine.BOOLEAN_TO_JSVAL(dialog.CheckBoxValue);
-                JavaScriptEngine.JS_SetUCProperty(cx, obj_arg, "bCheckboxChecked", ref boolval);
+                JavaScriptEngine.JS_SetUCProperty(cx, obj_arg, "bCheckboxChecked", boolval);
             }
 
             rval = JavaScriptEngine.INT_TO_JSVAL(intVal);
@@ -674,11 +674,11 @@ namespace Mirilix.Framework.JavaScript
                             break;
 
                         case "Util.printd.AM":
-                            result = CoreLoc.Translated.JScript_IDS_AM;
+                            result = CoreLoc.Regional.JScript_IDS_AM;
                             break;
 
                         case "Util.printd.PM":
-                            result = CoreLoc.Translated.JScript_IDS_PM;
+                            result = CoreLoc.Regional.JScript_IDS_PM;
                             break;
 
                         case "Util.printd.monthInfo":
@@ -801,7 +801,7 @@ namespace Mirilix.Framework.JavaScript
             if (optionals.TryGetValue("oDoc", out val))
             {
                 IntPtr jsobj = IntPtr.Zero;
-                if (!JavaScriptEngine.JS_ValueToObject(cx, val, ref jsobj))
+                if (!JavaScriptEngine.JS_ValueToObject(cx, JavaScriptEngine.CreateJSValue(val), ref jsobj))
                 {
                     return ThrowError(cx, JSErrorEnum.js_BadArgumentError);
                 }
@@ -935,7 +935,7 @@ namespace Mirilix.Framework.JavaScript
                 if (JavaScriptEngine.JSVAL_IS_OBJECT(arg))
                 {
                     IntPtr arrayPtr = IntPtr.Zero;
-                    JavaScriptEngine.JS_ValueToObject(cx, arg, ref arrayPtr);
+                    JavaScriptEngine.JS_ValueToObject(cx, JavaScriptEngine.CreateJSValue(arg), ref arrayPtr);
                     UInt32 length = 0;
                     JavaScriptEngine.JS_GetArrayLength(cx, arrayPtr, ref length);
                     if (length > 0)

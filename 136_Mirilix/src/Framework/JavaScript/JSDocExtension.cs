@@ -448,7 +448,7 @@ namespace Mirilix.Framework.JavaScript
 			try
 			{
 				doc.TransactionStart("*");
-				return doc.DocCatalog.PageDelete(delPgs, false);
+				return doc.DocCatalog.Pages.Delete(delPgs, false, out _);
 			}
 			finally
 			{

@@ -385,7 +385,7 @@ namespace Mirilix.Framework.Dialogs.DocumentPropertyControls
 				}
 
 			// Open to page
-			int pageIndex = this.m_document.FindPageIndex(this.textBoxOpenTo.Text);
+			int pageIndex = this.m_document.DocCatalog.Pages.FindPageIndex(this.textBoxOpenTo.Text);
 
 			// ValidateChanges is expected to run first; an unknown page label here silently leaves
 			// the open action unchanged.
@@ -467,7 +467,7 @@ namespace Mirilix.Framework.Dialogs.DocumentPropertyControls
 		{
 			// Uses the same lookup as ApplyChanges so that an accepted label always resolves there
 			// too.
-			int pageIndex = this.m_document.FindPageIndex(this.textBoxOpenTo.Text);
+			int pageIndex = this.m_document.DocCatalog.Pages.FindPageIndex(this.textBoxOpenTo.Text);
 			if (pageIndex == -1)
 			{
 				Redline.Core.DoErrorMessage(

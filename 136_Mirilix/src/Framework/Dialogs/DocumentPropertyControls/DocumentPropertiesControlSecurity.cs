@@ -63,7 +63,7 @@ namespace Mirilix.Framework.Dialogs.DocumentPropertyControls
 
 			if (_pDoc != null)
 			{
-				Security.DocSecurityFlags flags = _pDoc.DocSecurityFlags;
+				DradeZa.Security.DocSecurityFlags flags = _pDoc.DocSecurityFlags;
 				if (_pDoc.IsPackageAttachment)
 				{
 					Document packageDoc = _pDoc.ParentPackageDocument.PackageDoc;

@@ -145,7 +145,7 @@ namespace Mirilix.Framework.Dialogs.PagesManagement {
         /// <returns><see langword="true"/> if successful</returns>
         protected bool ShowPageRange(IWin32Window pHandle, bool pOpenDialog, bool pShowCurrentPageAndView) {
             DialogPageRange d = new DialogPageRange();
-            if (d.Show(pHandle, TmpDocuments, m_PageRangeDocItemList, ref m_PageRangeDocItemListIndex, pOpenDialog, this.Text, pShowCurrentPageAndView, m_bRequiresSave, new HandlerDocumentRetBool(SecurityCheck), AllowProcessingLockedFiles)) {
+            if (d.DoDialogShow(pHandle, TmpDocuments, m_PageRangeDocItemList, ref m_PageRangeDocItemListIndex, pOpenDialog, this.Text, pShowCurrentPageAndView, m_bRequiresSave, new HandlerDocumentRetBool(SecurityCheck), AllowProcessingLockedFiles)) {
                 // The page range dialog may move the index by ref, so the current item is read
                 // again from the list only after it returns.
                 CurrentDocItem = m_PageRangeDocItemList[m_PageRangeDocItemListIndex];
@@ -545,7 +545,7 @@ namespace Mirilix.Framework.Dialogs.PagesManagement {
                         PageRangeDocItem doc = m_PageRangeDocItemList[nCurDoc];
                         //active document is assigned to the DocList which manages multiple documents
                         if (doc.Document.Documents == Redline.Core.Documents && !Redline.Core.Documents.Contains(doc.Document) && !doc.Document.IsTemp) {
-                            Redline.Core.Documents.ActivateNewDocument(doc.Document, false);
+                            Redline.Core.Documents.ActivateNewDocument(doc.Document);
                         }
                         // Checkout is only tried when the document cannot be edited yet, so
                         // documents already checked out are not checked out again.

@@ -682,7 +682,7 @@ namespace Mirilix.Framework.Dialogs.PagesManagement {
         private void SortBy(PageRangeDocItem.SortByEnum eSortBy) {
             // The sort key is static, so it also affects how PageRangeDocItem compares items
             // everywhere else until it is set again.
-            PageRangeDocItem.eSortBy = eSortBy;
+            PageRangeDocItem.SortBy = eSortBy;
 
             List<PageRangeDocItem> SortItems = new List<PageRangeDocItem>();
             foreach (PageRangeDocItem pageRangeDocItem in listViewInsertFiles.Items)

@@ -420,7 +420,7 @@ namespace Mirilix.Framework.Dialogs.PagesManagement
         /// </remarks>
         public string ShortFileName
         {
-            get { return m_oDoc.GetComponent<ITitleBuilderDocComponent>().BuildShortFileName(); }
+            get { return m_oDoc.TitleBuilder.BuildShortFileName(); }
         }
 
         /// <summary>
@@ -435,7 +435,7 @@ namespace Mirilix.Framework.Dialogs.PagesManagement
         {
             get
             {
-                return m_oDoc.GetComponent<ITitleBuilderDocComponent>().BuildUniqueDocumentIdentifier();
+                return m_oDoc.TitleBuilder.BuildUniqueDocumentIdentifier();
             }
         }
 
@@ -443,7 +443,7 @@ namespace Mirilix.Framework.Dialogs.PagesManagement
         {
             get
             {
-                return m_oDoc.GetComponent<ITitleBuilderDocComponent>().BuildFullyQualifiedFriendlyTitle();
+                return m_oDoc.TitleBuilder.BuildFullyQualifiedFriendlyTitle();
             }
         }
 

@@ -50,7 +50,7 @@ namespace Mirilix.Framework.Dialogs.Markup.Column
 
          // ColumnType reads SelectedItem without a null check, so it requires a selected type.
          // OnLoad makes that selection.
-         comboBoxType.Items.AddRange(DialogManageColumns.PossibleColumnAddTypes.ToArray());
+         comboBoxType.Items.AddRange(DialogManageColumns.BSIColumnItemTypeList.ToArray());
       }
 
       public string ColumnName
@@ -259,7 +259,7 @@ namespace Mirilix.Framework.Dialogs.Markup.Column
          timer.Start();
 
          // This raises comboBoxType_SelectedIndexChanged, which creates and shows the first panel.
-         comboBoxType.SelectedItem = DialogManageColumns.GetTypeItem(_woInitType);
+         comboBoxType.SelectedItem = DialogManageColumns.FindBSIColumnItemByType(_woInitType);
       }
 
       private void InitializeComponent()

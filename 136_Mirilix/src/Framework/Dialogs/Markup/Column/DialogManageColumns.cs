@@ -591,7 +591,7 @@ namespace Mirilix.Framework.Dialogs.Markup.Column
 		private void LoadColumnSettings()
 		{
 			this.listViewColumns.Items.Clear();
-			List<TLColumn> list = this.dockTab.TreeListView.TLColumns;
+			List<TLColumn> list = this.dockTab.TLView.TLColumns;
 			foreach (TLColumn current in list)
 			{
 				this.AddColumnItemFromTLColumn(current);

@@ -244,7 +244,7 @@ namespace Mirilix.Framework.Dialogs.Markup.Summary
         /// </summary>
         private void ProgressHandle(DialogProgress pDialog)
         {
-            TLView oView = m_oDockTabMarkup.TreeListViewMarkups;
+            TLView oView = m_oDockTabMarkup.TLView;
 
             // With no summarizer the handler does nothing and reports success.
             m_bSuccess = true;
