@@ -831,7 +831,7 @@ namespace Mirilix.Framework
                 dialog.Document = this.ActiveDocument;
                 dialog.CurrentTab = pTab;
                 dialog.ShowDialog(this.Container.ParentWindow);
-                this.RefreshDocumentProperties();
+                this.DoDocumentStructureChanged();
                 this.RefreshDisplay();
             }
             catch (Exception e)

@@ -28,7 +28,7 @@ using Mirilix.Utilities.GUI.Support;
 using System.Drawing;
 using Mirilix.Properties;
 using Mirilix.Utilities;
-using Mirilix.Utilities.MediaFoundation;
+using Mirilix.Core.Utilities.MediaFoundation;
 using Mirilix.Utilities.Admin;
 using Mirilix.Framework.DMS;
 using Mirilix.Utilities.Brand;
@@ -277,13 +277,13 @@ namespace Mirilix.Framework
 
             // Try to start the log, so that when we create the other managers, they can
             // send log messages without throwing a null pointer exception. 
-            PDFUtil.Report.StartLog(_container.LogFileName, _container.Title, _sVersionNumberRedline, _sCoreSerialNumber, true);
+            PDFUtil.Report.StartLog(_container.LogFileName, _container.Title + " " + _sVersionNumberRedline, true);
 
             // Static event, so one subscription per process; Initialize guarantees only one
             // instance subscribes.
             RegistrationCoreVM.OnLicenseStatusChange += OnLicenseStatusChanged;
 
-            MFCamera.LogMessage += LogCameraMessage;
+            MFCamera.LogMessage += MFCamera_LogMessage;
 
             //we move this here so that we have access to the registration or Resources, which are expensive to init
             _documents = new DradeZa.Documents();
@@ -411,19 +411,19 @@ namespace Mirilix.Framework
         {
             // Add the interaction factory function of each tool that uses an interaction
             this._inputManager.RegisterInteraction("ZoomRectangle",        pKey => new Mirilix.Framework.View.Input.ZoomRectangle(pKey));
-            this._inputManager.RegisterInteraction("EditTextFieldContent", EditTextField.Dynamics);
+            this._inputManager.RegisterInteraction("EditTextFieldContent", pKey => new Mirilix.Framework.View.Input.Edit.EditFormTextFieldRichTextContent(pKey));
             this._inputManager.RegisterInteraction("EditComboBoxContent",  pKey => new Mirilix.Framework.View.Input.Edit.EditFormComboBoxFieldContent(pKey));
             this._inputManager.RegisterInteraction("EditListBoxContent",   pKey => new Mirilix.Framework.View.Input.Edit.EditFormListBoxFieldContent(pKey));
             this._inputManager.RegisterInteraction("GetColor",             pKey => new Mirilix.Framework.View.Input.Get.GetPDFColor(pKey));
             this._inputManager.RegisterInteraction("GetPoints",            pKey => new Mirilix.Framework.View.Input.Get.GetPDFPoints(pKey));
             this._inputManager.RegisterInteraction("GetRectangle",         pKey => new Mirilix.Framework.View.Input.Get.GetPDFRectangle(pKey));
-            this._inputManager.RegisterInteraction("MultiSelect",          TmMultiSelect.Dynamics);
-            this._inputManager.RegisterInteraction("Select",               TmPGSelect.Dynamics);
+            this._inputManager.RegisterInteraction("MultiSelect",          pKey => new Mirilix.Framework.View.Input.Select.SelectMulti(pKey, false));
+            this._inputManager.RegisterInteraction("Select",               pKey => new Mirilix.Framework.View.Input.Select.SelectMulti(pKey, true));
             this._inputManager.RegisterInteraction("SelectRectangle",      pKey => new Mirilix.Framework.View.Input.Select.SelectRectangle(pKey));
             this._inputManager.RegisterInteraction("SelectRegion",         pKey => new Mirilix.Framework.View.Input.Select.SelectRegion(pKey));
             this._inputManager.RegisterInteraction("SelectSnapshot",       pKey => new Mirilix.Framework.View.Input.Select.SelectSnapshot(pKey));
             this._inputManager.RegisterInteraction("SelectText",           pKey => new Mirilix.Framework.View.Input.Select.SelectText(pKey));
-            this._inputManager.RegisterInteraction("SelectView3DControl",  CreateView3DControlInteraction);
+            this._inputManager.RegisterInteraction("SelectView3DControl",  pKey => new Mirilix.Framework.View.Input.Select.SelectView3DControl(pKey));
             this._inputManager.RegisterInteraction("ZoomTablet",           pKey => new Mirilix.Framework.View.Input.Tablet.ZoomTablet(pKey));
         }
 

@@ -20,7 +20,7 @@ using DradeZa.Annotations;
 using DradeZa.JavaScript;
 using DradeZa.PDFGraphics3D.Scene;
 using DradeZa.Util;
-using Mirilix.Utilities.MediaFoundation;
+using Mirilix.Core.Utilities.MediaFoundation;
 
 namespace Mirilix.Framework
 {
