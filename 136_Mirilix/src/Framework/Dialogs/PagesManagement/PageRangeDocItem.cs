@@ -1485,12 +1485,13 @@ namespace Mirilix.Framework.Dialogs.PagesManagement
         {
             return new DradeZa.HeaderFooter.PageRangeData
             {
-                PageRangeFilterAll = m_ePageRangeFilter == PageRangeFilterEnum.All,
-                PageRangeFilterOdd = m_ePageRangeFilter == PageRangeFilterEnum.Odd,
-                PageRangeFilterEven = m_ePageRangeFilter == PageRangeFilterEnum.Even,
-                PageRangeFilterSize = (int)m_ePageRangeFilterSize,
-                AllPagesSelected = this.m_ePageRange == PageRangeEnum.AllPages,
-                PageRangeType = (byte)m_ePageRange,
+                // The page range kinds share their bits with the flags (a typed range is a custom
+                // one); the filters add theirs.
+                PageRangeInfo = (m_ePageRange == PageRangeEnum.PageRange ? Mirilix.Types.Core.Enums.PageRangeFlags.Custom : (Mirilix.Types.Core.Enums.PageRangeFlags)m_ePageRange)
+                    | (m_ePageRangeFilter == PageRangeFilterEnum.Odd ? Mirilix.Types.Core.Enums.PageRangeFlags.Odd : 0)
+                    | (m_ePageRangeFilter == PageRangeFilterEnum.Even ? Mirilix.Types.Core.Enums.PageRangeFlags.Even : 0)
+                    | (m_ePageRangeFilterSize == PageRangeFilterSizeEnum.Landscape ? Mirilix.Types.Core.Enums.PageRangeFlags.Landscape : 0)
+                    | (m_ePageRangeFilterSize == PageRangeFilterSizeEnum.Portrait ? Mirilix.Types.Core.Enums.PageRangeFlags.Portrait : 0),
                 SelectedPages = this.SelectedPagesText
             };
         }

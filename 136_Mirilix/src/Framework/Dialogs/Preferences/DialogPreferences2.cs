@@ -73,7 +73,7 @@ namespace Mirilix.Framework.Dialogs.Preferences
 
 				#region Plugin Preference Panels
 
-				Redline.Core.AddPluginPreferencePanels(panel_);
+				Redline.Core.DoPreferencePanelListAdd(panel_);
 
 				#endregion
 

@@ -64,7 +64,7 @@ namespace Mirilix.Framework.Dialogs.Signatures {
             m_CurrentCert = pCert;
             // The appearance must already be set; the data is applied to the current appearance
             // before the refresh is scheduled.
-            m_PreviewAppearance.SetData(pCert, pContactInfo, pLocation, pReason);
+            m_PreviewAppearance.SetData(pCert?.Subject, pCert?.SubjectName.Name, pContactInfo, pLocation, pReason);
 
             if(m_PreviewBitmap!=null){
                 m_PreviewBitmap.Dispose();

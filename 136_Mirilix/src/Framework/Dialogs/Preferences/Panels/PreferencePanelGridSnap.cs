@@ -34,7 +34,7 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
 
             // The colour drop-down is attached to the button, and the chosen colour is kept in the
             // button's BackColor. Load and Save read and write it there.
-            ColorDropDown.AttachButton(this.buttonSnapColor, false, true, false);
+            ColorDropDown.AttachButton(this.buttonSnapColor, false, true, false, null);
         }
 
         protected override void OnLoad(EventArgs e)

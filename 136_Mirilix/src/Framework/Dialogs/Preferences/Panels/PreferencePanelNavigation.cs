@@ -107,7 +107,7 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels {
             checkBox3DMouseActive.Checked = DradeZa.APreferences.Keg.Mouse3D;
             // The box is hidden when no 3D input device exists, but its stored value is still
             // loaded and saved unchanged.
-            checkBox3DMouseActive.Visible = Input3D.Exists;
+            checkBox3DMouseActive.Visible = Redline.Core.InputManager.Input3D.Exists;
         }
 
         public override void SaveSettings() {
