@@ -867,7 +867,7 @@ namespace Mirilix.Framework
                     // Blank pages are copied inside one transaction so they are grouped as a
                     // single change.
                     rDoc.TransactionStart("*");
-                    rDoc.DocCatalog.CopyPagesBlank(pOriginalDoc);
+                    rDoc.DocCatalog.Pages.CopyBlank(pOriginalDoc);
                     rDoc.TransactionEnd();
                     // The new document is activated before comments are imported and before the
                     // save, which uses the active view's progress.
@@ -875,7 +875,7 @@ namespace Mirilix.Framework
 
                     // Comments are read from the original's file on disk, so only comments already
                     // in that file are carried over.
-                    rDoc.ImportComments(pOriginalDoc.LocalFileName, false, false);
+                    rDoc.Annotations.ImportComments(pOriginalDoc.LocalFileName, false, false);
 
                     // PDF-7730
                     rDoc.SaveAs(pOutFileName, APreferences.Keg.DocumentSaveMode, ActiveDocumentView.DocumentCanvas.ProgressID);

@@ -1095,7 +1095,7 @@ namespace Mirilix.Framework
             {
                 DocumentContext dctx = this.ActiveDocumentContext;
                 if (dctx != null)
-                    dctx.Document.DocCatalog.Pages.UnloadPages();
+                    dctx.Document.DocCatalog.Pages.Unload();
             }
 
             if (this.Suspended)

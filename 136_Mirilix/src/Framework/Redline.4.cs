@@ -169,7 +169,7 @@ namespace Mirilix.Framework
                 // with "as", so it relies on each name mapping to the matching tab type.
                 if (Core.DockTabs.IsLoaded("Thumbnails"))
                 {
-                    (Core.DockTabs["Thumbnails"] as DockTabThumbnails).ᐄ();
+                    (Core.DockTabs["Thumbnails"] as DockTabThumbnails).RefreshDisplay(this.ActiveDocumentContext);
                 }
                 if (Core.DockTabs.IsLoaded("Markups"))
                 {

@@ -599,10 +599,10 @@ namespace Mirilix.Framework.JavaScript
 				}
 			}
 			pdfDoc.TransactionStart("*");
-			MeltMarkupOptions m_meltMarkupOptions = new MeltMarkupOptions(pdfDoc.Documents, false, true);
+			FlattenMarkupOptions m_meltMarkupOptions = new FlattenMarkupOptions(pdfDoc.Documents, false, true);
 			for (int i = 0; i < pageList.Count; ++i)
 			{
-				pdfDoc.DocCatalog.Pages[pageList[i]].MeltMarkups(m_meltMarkupOptions, true, -1, false, null);
+				pdfDoc.DocCatalog.Pages[pageList[i]].FlattenMarkups(m_meltMarkupOptions, true, -1, false, null);
 			}
 
 			pdfDoc.TransactionEnd();
