@@ -92,7 +92,7 @@ namespace Mirilix.Framework.JavaScript
             {
                 // A forced interaction level from a script without privileges needs the same Yes
                 // answer as a silent print.
-                if (PrintParams.Interactive == JSPrintParams.InteractionLevelEnum.Forced && this.m_JSHost.Document.JavaScriptContext.HasPrivileges() == false)
+                if (PrintParams.Interactive == JSPrintParams.InteractionLevelEnum.automatic && this.m_JSHost.Document.JavaScriptContext.HasPrivileges() == false)
                 {
                     var DQ = new Dialogs.DialogQuestion();
                     DQ.SetupQuestion(Properties.Resources.StrSecurityWarning, Properties.Resources.WarnStrDocTryingToPrint, Dialogs.DialogQuestion.DialogQuestionEnum.Yes_No);

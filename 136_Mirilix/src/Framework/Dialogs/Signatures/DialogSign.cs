@@ -493,7 +493,7 @@ namespace Mirilix.Framework.Dialogs.Signatures
 					appearance = comboBoxAppearances.SelectedItem as SignatureAppearance;
 				}
 
-				if( _Field.SignAs(new WinSigner(id.Certificate), GetDocumentPermissions(), appearance, tempFilename, textBoxLocation.Text, comboBoxReason.Text, textBoxContactInfo.Text) )
+				if( _Field.SignAs(new WinSigner(id.Certificate, () => Redline.Core.DoErrorMessage(Mirilix.Core.Localization.CoreLoc.Translated.ErrStrSignatureCertRevoked)), GetDocumentPermissions(), appearance, tempFilename, textBoxLocation.Text, comboBoxReason.Text, textBoxContactInfo.Text, -1) )
 				{
 					Redline.Core.DoViewRefresh();
 					_Document.TransactionEnd();
