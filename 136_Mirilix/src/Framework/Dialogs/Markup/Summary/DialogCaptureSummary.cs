@@ -119,7 +119,7 @@ namespace Mirilix.Framework.Dialogs.Markup.Summary
 			float fWidth, fHeight;
 			// Width and height depend on the page size and orientation currently shown in the
 			// dialog, not the saved ones, so the margin dialog uses the current choices.
-			APreferences.Keg.GetMarkupSummaryPageDimensions( comboBoxPageSize.SelectedIndex, radioButtonLandscape.Checked, out fWidth, out fHeight );
+			APreferences.Keg.GetReportPageDimensions( comboBoxPageSize.SelectedIndex, radioButtonLandscape.Checked, out fWidth, out fHeight );
 
 			DialogPDFSummaryMargins pFrm		= new DialogPDFSummaryMargins(fHeight);
 			pFrm.ShowDialog( this );
@@ -172,7 +172,7 @@ namespace Mirilix.Framework.Dialogs.Markup.Summary
 			float fWidth, fHeight;
 			// This overload reads the saved page size and orientation, which were just written
 			// above.
-			APreferences.Keg.GetMarkupSummaryPageDimensions(out fWidth, out fHeight);
+			APreferences.Keg.GetReportPageDimensions(out fWidth, out fHeight);
 			m_pCaptureSummarizer.Width							= fWidth;
 			m_pCaptureSummarizer.Height							= fHeight;
 			// Stored margins are multiplied by 72 to give points; for example 0.5 becomes 36.

@@ -329,7 +329,7 @@ namespace Mirilix.Framework.Dialogs.Markup.Summary
 
 		private void GetPageDimensions(out float pWidth, out float pHeight)
 		{
-			APreferences.Keg.GetMarkupSummaryPageDimensions(comboBoxPageSize.SelectedIndex, radioButtonLandscape.Checked, out pWidth, out pHeight);
+			APreferences.Keg.GetReportPageDimensions(comboBoxPageSize.SelectedIndex, radioButtonLandscape.Checked, out pWidth, out pHeight);
 		}
 
 		protected virtual void OverridePDFSummaryOptions(PDFSummarizer pSummarizer)
