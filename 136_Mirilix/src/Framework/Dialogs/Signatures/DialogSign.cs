@@ -14,6 +14,7 @@ using DradeZa.Forms.Signature;
 using DradeZa.Signature;
 using ADigitalID = Mirilix.Framework.Support.Security.DigitalIDManager.ADigitalID;
 using DigitalIDPFX = Mirilix.Framework.Support.Security.DigitalIDManager.DigitalIDPFX;
+using DigitalSignatureType = Mirilix.Types.Core.Enums.DigitalSignatureType;
 
 namespace Mirilix.Framework.Dialogs.Signatures
 {
