@@ -151,7 +151,7 @@ namespace Mirilix.Framework.Dialogs.Markup.Filter
             // always resolve to the earliest entry in the list.
             foreach (ATLSubItem subItem in subItems)
             {
-                object testConv = docktabmarkup.GetConvertedValue(subItem);
+                object testConv = docktabmarkup.GetSubItemValue(subItem);
 
                 if (testConv is string && ((testConv as string).Equals(value as string)))
                 {
@@ -247,7 +247,7 @@ namespace Mirilix.Framework.Dialogs.Markup.Filter
                     string customString = orBuilder.CustomValue;
                     // Custom text takes precedence over the selected sub-item and is stored
                     // without conversion.
-                    object convertedValue = customString != null ? (object)customString : (object)docktabmarkup.GetConvertedValue(orBuilder.Value);
+                    object convertedValue = customString != null ? (object)customString : (object)docktabmarkup.GetSubItemValue(orBuilder.Value);
                     andCondition.AddCondition(new FilterCondition(test, convertedValue));
                 }
 
