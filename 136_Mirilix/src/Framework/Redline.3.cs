@@ -696,7 +696,7 @@ namespace Mirilix.Framework
                 (pages.Count >= pDoc.DocCatalog.Pages.Count && !pAllowAllPages))
                 return false;
 
-            pDoc.DocCatalog.PageDelete(pages, false, pAllowAllPages);
+            pDoc.DocCatalog.Pages.Delete(pages, false, out _, pAllowAllPages);
             return true;
         }
 
@@ -831,7 +831,7 @@ namespace Mirilix.Framework
                 dialog.Document = this.ActiveDocument;
                 dialog.CurrentTab = pTab;
                 dialog.ShowDialog(this.Container.ParentWindow);
-                this.RefreshDocumentProperties();
+                this.DoDocumentStructureChanged();
                 this.RefreshDisplay();
             }
             catch (Exception e)
@@ -1095,7 +1095,7 @@ namespace Mirilix.Framework
             {
                 DocumentContext dctx = this.ActiveDocumentContext;
                 if (dctx != null)
-                    dctx.Document.DocCatalog.Pages.UnloadPages();
+                    dctx.Document.DocCatalog.Pages.Unload();
             }
 
             if (this.Suspended)

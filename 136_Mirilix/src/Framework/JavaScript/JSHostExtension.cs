@@ -85,14 +85,14 @@ namespace Mirilix.Framework.JavaScript
                 if (Dict.ContainsKey("bAnnotations"))
                     Annotations = JavaScriptEngine.JSVAL_TO_BOOLEAN(Dict["bAnnotations"]);
 
-                return Redline.Core.PrintMirilix(this.m_JSHost.Document,  ShowUI,
+                return Redline.Core.Print(this.m_JSHost.Document,  ShowUI,
                     Start, End, Silent, ShrinkToFit, PrintAsImage, Reverse, Annotations);
             }
             else
             {
                 // A forced interaction level from a script without privileges needs the same Yes
                 // answer as a silent print.
-                if (PrintParams.Interactive == JSPrintParams.InteractionLevelEnum.Forced && this.m_JSHost.Document.JavaScriptContext.HasPrivileges() == false)
+                if (PrintParams.Interactive == JSPrintParams.InteractionLevelEnum.automatic && this.m_JSHost.Document.JavaScriptContext.HasPrivileges() == false)
                 {
                     var DQ = new Dialogs.DialogQuestion();
                     DQ.SetupQuestion(Properties.Resources.StrSecurityWarning, Properties.Resources.WarnStrDocTryingToPrint, Dialogs.DialogQuestion.DialogQuestionEnum.Yes_No);
@@ -100,7 +100,7 @@ namespace Mirilix.Framework.JavaScript
                     if (DQ.ShowDialog(Redline.Core.ParentWindow) != System.Windows.Forms.DialogResult.Yes)
                         return JSObject.ThrowError(pContext, JSObject.JSErrorEnum.ExtensionPrivs);
                 }
-                return Redline.Core.PrintMirilix(this.m_JSHost.Document, PrintParams);
+                return Redline.Core.Print(this.m_JSHost.Document, PrintParams);
             }
         }
     }

@@ -14,6 +14,7 @@ using DradeZa.Forms.Signature;
 using DradeZa.Signature;
 using ADigitalID = Mirilix.Framework.Support.Security.DigitalIDManager.ADigitalID;
 using DigitalIDPFX = Mirilix.Framework.Support.Security.DigitalIDManager.DigitalIDPFX;
+using DigitalSignatureType = Mirilix.Types.Core.Enums.DigitalSignatureType;
 
 namespace Mirilix.Framework.Dialogs.Signatures
 {
@@ -493,7 +494,7 @@ namespace Mirilix.Framework.Dialogs.Signatures
 					appearance = comboBoxAppearances.SelectedItem as SignatureAppearance;
 				}
 
-				if( _Field.SignAs(new WinSigner(id.Certificate), GetDocumentPermissions(), appearance, tempFilename, textBoxLocation.Text, comboBoxReason.Text, textBoxContactInfo.Text) )
+				if( _Field.SignAs(new WinSigner(id.Certificate, () => Redline.Core.DoErrorMessage(Mirilix.Core.Localization.CoreLoc.Translated.ErrStrSignatureCertRevoked)), GetDocumentPermissions(), appearance, tempFilename, textBoxLocation.Text, comboBoxReason.Text, textBoxContactInfo.Text, -1) )
 				{
 					Redline.Core.DoViewRefresh();
 					_Document.TransactionEnd();
