@@ -108,7 +108,7 @@ namespace Mirilix.Framework.Support.Undo
 				m_pRecover.CheckRecoveryDialog();
 		}
 
-		private void OnRedlineClosing() { if (m_pRecover != null) m_pRecover.SaveRecoveryFile(); }
+		private void OnRedlineClosing() { if (m_pRecover != null) m_pRecover.Terminate(); }
 
 		#endregion Recovery
 
@@ -119,7 +119,7 @@ namespace Mirilix.Framework.Support.Undo
 				UndoDocument docUndo = new UndoDocument(pDoc);
 				m_pDictionary[pDoc] = docUndo;
 				if (m_pRecover != null)
-					m_pRecover.CheckDocChange(docUndo);
+					m_pRecover.AssociateRecoverDocumentWriterDocument(docUndo);
 			}
 			catch (Exception e) { PDFUtil.Report.Err(e); }
 		}
@@ -138,7 +138,7 @@ namespace Mirilix.Framework.Support.Undo
 					docUndo = new UndoDocument(pDoc);
 					m_pDictionary[pDoc] = docUndo;
 					if (m_pRecover != null)
-						m_pRecover.CheckDocChange(docUndo);
+						m_pRecover.AssociateRecoverDocumentWriterDocument(docUndo);
 				}
 				// Record the pending transaction of a new doc once it is opened
 				if (m_pDocTxn != null && pDoc == m_pDocTxn.Document && pDoc.IsNew)
@@ -157,7 +157,7 @@ namespace Mirilix.Framework.Support.Undo
 			{
 				UndoDocument docUndo;
 				if (m_pDictionary.TryGetValue(pDoc, out docUndo))
-					docUndo.DocSaved();
+					docUndo.ClearUndoLog();
 				// Saving can release large undo data, so a collection is forced afterwards.
 				GC.Collect();
 			}
@@ -171,7 +171,7 @@ namespace Mirilix.Framework.Support.Undo
 				UndoDocument docUndo;
 				if (m_pDictionary.TryGetValue(pDoc, out docUndo))
 				{
-					docUndo.Clean();
+					docUndo.Destroy();
 					m_pDictionary.Remove(pDoc);
 				}
 			}
@@ -196,11 +196,11 @@ namespace Mirilix.Framework.Support.Undo
 					// stepped back past.
 					if (txn.Text.StartsWith("*")) // transaction flagged as a no-mod txn
 					{
-						docUndo.AddNewTransaction(txn);
-						docUndo.ClearUndoHistoryForRelevantDocument();
+						docUndo.AddTransaction(txn);
+						docUndo.Clear();
 					}
 					else
-						docUndo.AddNewTransaction(txn);
+						docUndo.AddTransaction(txn);
 				}
 				else if (pDoc.IsNew)
 					m_pDocTxn = txn;
@@ -218,7 +218,7 @@ namespace Mirilix.Framework.Support.Undo
 				//Create Transaction
 				DocumentContext docContext = Redline.Core.FindDocumentContext(pPage.Document);
 				DocumentContext.PagePosition pos = docContext?.GetPagePosition();
-				pPage.Document.TransactionStart(Resources.StrAddMarkup, DocTransRebuildEnum.AfterTransClose, pos);
+				pPage.Document.TransactionStart(Resources.StrAddMarkup, DocTransRebuildEnum.annot, pos);
 			}
 		}
 
@@ -241,9 +241,7 @@ namespace Mirilix.Framework.Support.Undo
 				{
 					// The markup's image, if any, is attached to the step for display in the undo
 					// menu.
-					Bitmap bm = Gei.GetImage(pAnnot);
-					PDFBitmapGDI bmp = (bm == null) ? null : new PDFBitmapGDI(bm, 1.0f);
-					doc.TransactionEnd(String.Format(Resources.StrAddX, pAnnot.DisplayText), bmp);
+					doc.TransactionEnd(String.Format(Resources.StrAddX, pAnnot.DisplayText), pAnnot.TYPE.ToString());
 				}
 			}
 		}
@@ -257,7 +255,7 @@ namespace Mirilix.Framework.Support.Undo
 				{
 					DocumentContext docContext = Redline.Core.FindDocumentContext(doc);
 					DocumentContext.PagePosition pos = docContext?.GetPagePosition();
-					doc.TransactionStart(String.Format(Resources.StrEditX, pAnnot.DisplayText), DocTransRebuildEnum.AfterTransClose, pos);
+					doc.TransactionStart(String.Format(Resources.StrEditX, pAnnot.DisplayText), DocTransRebuildEnum.annot, pos);
 				}
 			}
 		}
@@ -280,7 +278,7 @@ namespace Mirilix.Framework.Support.Undo
 			{
 				DocumentContext docContext = Redline.Core.FindDocumentContext(doc);
 				DocumentContext.PagePosition pos = docContext?.GetPagePosition();
-				DocumentTransaction txn = doc.TransactionStart(fieldName, DocTransRebuildEnum.AfterTransClose, pos);
+				DocumentTransaction txn = doc.TransactionStart(fieldName, DocTransRebuildEnum.annot, pos);
 				// Multiline field edits are recorded but hidden from the menus.
 				txn.Visible = !multiline;
 			}
@@ -318,7 +316,7 @@ namespace Mirilix.Framework.Support.Undo
 				{
 					DocumentContext dc = Redline.Core.FindDocumentContext(doc);
 					DocumentContext.PagePosition pos = dc?.GetPagePosition();
-					doc.TransactionStart(String.Format(Resources.StrDeleteX, pAnnot.DisplayText), DocTransRebuildEnum.AfterTransClose, pos);
+					doc.TransactionStart(String.Format(Resources.StrDeleteX, pAnnot.DisplayText), DocTransRebuildEnum.annot, pos);
 				}
 			}
 		}
@@ -388,7 +386,7 @@ namespace Mirilix.Framework.Support.Undo
 
 				if (m_pDictionary.TryGetValue(pDocument, out back))
 				{
-					return back.CanUndoWithRealTransactions();
+					return back.CanUndo;
 				}
 			}
 			return false;
@@ -432,7 +430,7 @@ namespace Mirilix.Framework.Support.Undo
 
 				if (m_pDictionary.TryGetValue(pDocument, out back))
 				{
-					return back.CanRedoWithRealTransactions();
+					return back.CanRedo;
 				}
 			}
 			return false;
@@ -498,7 +496,7 @@ namespace Mirilix.Framework.Support.Undo
 			{
 				UndoDocument doc;
 				if (m_pDictionary.TryGetValue(pDoc, out doc))
-					doc.UndoMenu(pToolStripButton);
+					doc.BuildUndoMenu(pToolStripButton);
 				else if (pToolStripButton.DropDownItems != null)
 					pToolStripButton.DropDownItems.Clear();
 			}
@@ -523,7 +521,7 @@ namespace Mirilix.Framework.Support.Undo
 			{
 				UndoDocument doc;
 				if (m_pDictionary.TryGetValue(pDoc, out doc))
-					doc.RedoMenu(pToolStripButton);
+					doc.BuildRedoMenu(pToolStripButton);
 				else if (pToolStripButton.DropDownItems != null)
 					pToolStripButton.DropDownItems.Clear();
 			}
@@ -534,7 +532,7 @@ namespace Mirilix.Framework.Support.Undo
 		{
 			UndoDocument undoDoc;
 			if (m_pDictionary.TryGetValue(doc, out undoDoc))
-				undoDoc.ClearUndoHistoryForRelevantDocument();
+				undoDoc.Clear();
 		}
 	}
 }

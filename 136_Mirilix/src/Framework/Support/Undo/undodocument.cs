@@ -298,7 +298,7 @@ namespace Mirilix.Framework.Support.Undo
         {
             //When undoing or redoing operations that cause the document to restructure the annotations grouping
             //and ordering, the annotation manager needs to be reset to match the new state of the document.
-            if (reb.HasFlag(DocTransRebuildEnum.All) || reb.HasFlag(DocTransRebuildEnum.Annotations))
+            if (reb.HasFlag(DocTransRebuildEnum.doc) || reb.HasFlag(DocTransRebuildEnum.annot))
             {
                 Redline.Core.AnnotationManager.LoadAnnotationsReset(m_oDocument);
             }

@@ -100,12 +100,11 @@ namespace Mirilix.Framework.Support.Undo
         {
             get
             {
-                // Transactions without a bitmap show a text-only menu entry.
-                if (this.m_oDocTrans.TranactionBmp == null)
+                // Transactions without an image show a text-only menu entry.
+                if (String.IsNullOrEmpty(this.m_oDocTrans.TransactionImageName))
                     return null;
-                // Assumes the bitmap is a PDFBitmapGDI; any other type makes the cast yield null
-                // and the property throws.
-                return (m_oDocTrans.TranactionBmp as PDFBitmapGDI).Bitmap;
+                // The image name is the markup type the step was recorded for.
+                return Mirilix.Framework.Support.Annotations.AnnotationImages.GetImage((DradeZa.Annotations.AnnotationTypeEnu)Enum.Parse(typeof(DradeZa.Annotations.AnnotationTypeEnu), m_oDocTrans.TransactionImageName));
             }
         }
 

@@ -515,9 +515,9 @@ namespace Mirilix.Framework.Support.Undo.Recovery
             }
             WriteStatus(true);
             DocumentTransaction pDocTrans = pUndoItem.DocumentTransaction;
-            foreach (DocumentTransactionItem pTransItem in pDocTrans.TransactionItems)
+            foreach (ADocumentTransactionItem pTransItem in pDocTrans.TransactionItems)
             {
-                RecoverTransactionItem.Push(pTransItem, pFileIndex, pItemsSinceVersion, pUnsavedChanges);
+                RecoverTransactionItem.Create(pTransItem, pFileIndex, pItemsSinceVersion, pUnsavedChanges);
             }
         }
 

@@ -6,6 +6,7 @@ using Mirilix.Framework.Dialogs;
 using DradeZa;
 using DradeZa.Util;
 using Mirilix.Properties;
+using DocumentOpenResultEnu = DradeZa.Documents.DocumentOpenResultEnu;
 
 namespace Mirilix.Framework.Support.Undo.Recovery
 {
@@ -226,7 +227,7 @@ namespace Mirilix.Framework.Support.Undo.Recovery
 				if (pRecoverList != null && pRecoverList.Count > 0)
 				{
 					DialogRecoverDocuments pDialog = new DialogRecoverDocuments();
-					if (pDialog.AddRecoverables(pRecoverList) && pDialog.ShowDialog(Core.ParentWindow) == DialogResult.OK)
+					if (pDialog.LoadDocuments(pRecoverList) && pDialog.ShowDialog(Core.ParentWindow) == DialogResult.OK)
 					{
 						pRecoverDocDictionary = new Dictionary<int, RecoverDocument>();
 
@@ -251,21 +252,23 @@ namespace Mirilix.Framework.Support.Undo.Recovery
 										}
 										else
 										{
-											pDoc = Core.Documents.Open(pRD.FullFileName, true, ref pResult);
+											pDoc = Core.Documents.Open(pRD.FullFileName, true, out pResult);
 										}
 										switch (pResult)
 										{
 											// A failed or cancelled open keeps the logs so the
 											// document can be offered again later.
-											case DocumentOpenResultEnu.UserAbort:
-											case DocumentOpenResultEnu.Fail:
+											case DocumentOpenResultEnu.PasswordFailure:
+											case DocumentOpenResultEnu.FileNotFound:
+											case DocumentOpenResultEnu.FileLocked:
+											case DocumentOpenResultEnu.FileNotAccessible:
 												pLogsValid = false;
 												continue;
 											default:
 												if (pDoc == null)
 													continue;
 												pDoc.RecoverSetup();
-												pUndoManager.AddUndoDocument(pDoc);
+												pUndoManager.Add(pDoc);
 												break;
 										}
 									}
@@ -275,7 +278,7 @@ namespace Mirilix.Framework.Support.Undo.Recovery
 										// Substring(5) drops the "<new>" prefix.
 										Document pDoc = Core.Documents.CreateNewDocument(pRD.FullFileName.Substring(5), true);
 										pDoc.RecoverSetup();
-										pUndoManager.AddUndoDocument(pDoc);
+										pUndoManager.Add(pDoc);
 									}
 										break;
 									case RecoverDocument.RecoverDocumentStatus.NotFound:
@@ -301,8 +304,8 @@ namespace Mirilix.Framework.Support.Undo.Recovery
 							{
 								int pSaves = 0;
 								int pCheck = 0;
-								DocumentTransaction pDocTrans = DocumentTransaction.Recover(pRD.RecoverPrimaryFileIndex, 
-									DocTransRebuildEnum.Automatic_DVDBH);
+								DocumentTransaction pDocTrans = DocumentTransaction.Recover(pRD.RecoverDocumentToWriteTo.Document, 
+									DocTransRebuildEnum.doc);
 								// Every log item is replayed unless the checkpoint is negative;
 								// then trailing groups of items with the same Index are dropped,
 								// one group for each step below the save. Example: checkpoint -1
@@ -332,15 +335,15 @@ namespace Mirilix.Framework.Support.Undo.Recovery
 
 							//Set states
 							pRD.SetItemStatus(pSaves, pCheck);
-							pRD.RecoverDocumentToWriteTo.SetTransaction(pDocTrans);
+							pRD.RecoverDocumentToWriteTo.AddRedoTransaction(pDocTrans);
 							pRD.RecoverDocumentToWriteTo.Redo();
-							pRD.RecoverDocumentToWriteTo.Rebuild();
+							pRD.RecoverDocumentToWriteTo.Document.Rebuild();
 							switch (pRD.RecoverStatus)
 							{
 								case RecoverDocument.RecoverDocumentStatus.New:
 									{
 										//reset so that save with a &quot;save as&quot; when it's done -- similar to LogRedoActionSituation
-										pRD.RecoverDocumentToWriteTo.IncrementVersionID();
+										pRD.RecoverDocumentToWriteTo.Clear();
 									}
 									break;
 							}
@@ -382,14 +385,14 @@ namespace Mirilix.Framework.Support.Undo.Recovery
                              pRecoverWriter.FullFileName.Substring(5) == pDoc.FullFileName) ||
                              pRecoverWriter.FullFileName == pDoc.LocalFileName)
                         {
-                            pUndo.ReassociateCache(pRecoverWriter);
+                            pUndo.SetRecoverDocument(pRecoverWriter);
                             pRecoverWriter.SetUndoDocument(pUndo);
                             pRecoverWriter = null;
                             return;
                         }
                     }
                     RecoverDocument pNewRecoverWriter = new RecoverDocument(pUndo);
-                    pUndo.ReassociateCache(pNewRecoverWriter);
+                    pUndo.SetRecoverDocument(pNewRecoverWriter);
                 }
             }
         }

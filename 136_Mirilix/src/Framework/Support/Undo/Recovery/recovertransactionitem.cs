@@ -60,7 +60,7 @@ namespace Mirilix.Framework.Support.Undo.Recovery
         /// Gets the document transaction item.
         /// </summary>
         /// <value>The document transaction item.</value>
-        public DocumentTransactionItem DocumentTransactionItem
+        public ADocumentTransactionItem DocumentTransactionItem
         {
             get { return m_oDocTransItem; }
         }
@@ -193,9 +193,9 @@ namespace Mirilix.Framework.Support.Undo.Recovery
             if (m_oDocTransItem != null)
                 m_oDocTransItem.ReadDataRedo(pBinaryReader);
             else if (dctx != null)
-                m_oDocTransItem = DocumentTransactionItem.ReadRedo(dctx.Document, pBinaryReader);
+                m_oDocTransItem = ADocumentTransactionItem.ReadRedo(dctx.Document, pBinaryReader);
             else
-                DocumentTransactionItem.ReadRedo(null, pBinaryReader);
+                ADocumentTransactionItem.ReadRedo(null, pBinaryReader);
         }
 
         /// <summary>
@@ -226,7 +226,7 @@ namespace Mirilix.Framework.Support.Undo.Recovery
         /// <param name="pTransItemIndex">Index of the p trans item.</param>
         /// <param name="pTransGeneration">The p trans generation.</param>
         /// <returns></returns>
-        internal static RecoverTransactionItem Create(DocumentTransactionItem pDocTransItem, int pRecoverDocID, int pTransItemIndex, int pTransGeneration)
+        internal static RecoverTransactionItem Create(ADocumentTransactionItem pDocTransItem, int pRecoverDocID, int pTransItemIndex, int pTransGeneration)
         {
             RecoverTransactionItem rti = new RecoverTransactionItem(pDocTransItem, pRecoverDocID, pTransItemIndex, pTransGeneration);
             return rti;
@@ -238,7 +238,7 @@ namespace Mirilix.Framework.Support.Undo.Recovery
         /// <param name="pDocTransItem">The p doc trans item.</param>
         /// <param name="pRecoverDocID">The p recover doc ID.</param>
         /// Feature:Undo/Redo
-        private RecoverTransactionItem(DocumentTransactionItem pDocTransItem, int pRecoverDocID, int pTransItemIndex, int pTransGeneration)
+        private RecoverTransactionItem(ADocumentTransactionItem pDocTransItem, int pRecoverDocID, int pTransItemIndex, int pTransGeneration)
         {
             m_oRecoverDocID = pRecoverDocID;
             m_oTransactionItemIndex = pTransItemIndex;
@@ -310,7 +310,7 @@ namespace Mirilix.Framework.Support.Undo.Recovery
         /// <summary>
         /// The m_o doc trans item
         /// </summary>
-        DocumentTransactionItem m_oDocTransItem;
+        ADocumentTransactionItem m_oDocTransItem;
 
         #endregion
     }
