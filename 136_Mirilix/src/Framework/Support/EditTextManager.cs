@@ -208,7 +208,7 @@ namespace Mirilix.Framework.Support
             {
                 if (mTempMarkup == null)
                 {
-                    mTempMarkup = Redline.Core.TempPage.AddAnnotation(DradeZa.Annotations.AnnotationTypeEnu.RICHTEXT) as AnnotationMarkup;
+                    mTempMarkup = Redline.Core.TempPage.Annotations.Add(DradeZa.Annotations.AnnotationTypeEnu.RICHTEXT, null) as AnnotationMarkup;
                     mTempMarkup.Rebuild();
                 }
                 return mTempMarkup;
@@ -258,7 +258,7 @@ namespace Mirilix.Framework.Support
             mActiveEditor = pTextEditor;
             // The text store is pointed at the new editor before EditorActivated fires and before
             // SetFocus, so listeners and the focus call both see the new editor already attached.
-            mTextStore.SetEditor(mActiveEditor);
+            mTextStore.SetEditor(mActiveEditor as Framework.Support.Annotations.RichText.RichTextEditor);
 
             mActiveEditor.Enabled = true;
             mActiveEditor.RefreshRequested += new Action(OnRefreshRequested);

@@ -177,6 +177,12 @@ namespace Mirilix.Core.Utilities.Interop
         [DllImport("user32.dll")]
         public static extern uint GetCaretBlinkTime();
 
+        /// <summary>
+        /// The COLORREF of a system display element (COLOR_* index).
+        /// </summary>
+        [DllImport("user32.dll")]
+        public static extern uint GetSysColor(int nIndex);
+
         [DllImport("user32.dll")]
         [return: MarshalAs(UnmanagedType.Bool)]
         public static extern bool CloseGestureInfoHandle(IntPtr hGestureInfo);

@@ -258,6 +258,12 @@ namespace Mirilix.Framework.Support.Annotations.RichText
          *  Vars.
          */
 
+        // Class ids of the text services' display attribute manager, category manager and input
+        // processor profiles (msctf.h).
+        private const string DisplayAttributeManagerGuid = "3CE74DE4-53D3-4D74-8B83-431B3828BA53";
+        private const string ProcessCategoryManagerGuid = "A4B544A1-438D-4B41-9325-869523E2D6C7";
+        private const string ProcessInputProcessorProfilesGuid = "33C53A50-F456-4884-B049-85FD643ECFED";
+
         private ITfThreadMgr _threadMgr;
         private ITfDocumentMgr _documentMgr;
         private ITfContext _context;
@@ -494,7 +500,7 @@ namespace Mirilix.Framework.Support.Annotations.RichText
                 pSelection[0].acpStart = tSelectionPos;
                 pSelection[0].acpEnd = pCursorPos;
                 pSelection[0].style.ase = tSelEnd;
-                pSelection[0].style.fInterimChar = _editor.InterimSelection;
+                pSelection[0].style.fInterimChar = _editor.IsInterimSelection;
                 DoDebug("GetSelection start: " + tSelectionPos.ToString() + " end:" + pCursorPos.ToString() + " AE:" + tSelEnd.ToString());
             }
             else
@@ -526,7 +532,7 @@ namespace Mirilix.Framework.Support.Annotations.RichText
             if (_editor != null)
             {
                 _editor.UpdateCursor(tCursorPos, tSelectionPos, false, false, true, pSelection.style.fInterimChar);
-                _editor.UpdateForControlWords(false);
+                _editor.PostKeyPress(false);
             }
         }
 
@@ -731,7 +737,7 @@ namespace Mirilix.Framework.Support.Annotations.RichText
 
             // Reports the range as start..start+cch with the old end, matching the TS_TEXTCHANGE
             // filled in below.
-            tRichText.DoTextChanged(PDFRichText.TextChangeSourceEnu.FrameworkInsert, tSelectionPos, tSelectionPos + (int)cch, tCursorBeforePos);
+            tRichText.DoTextChanged(PDFRichText.TextChangeSourceEnu.TSF, tSelectionPos, tSelectionPos + (int)cch, tCursorBeforePos);
 
             _editor.SetDirty();
             // After a replacing delete the cursor was moved to the start, so adding cch puts it
@@ -759,7 +765,7 @@ namespace Mirilix.Framework.Support.Annotations.RichText
             if (tSelectionPos == pCursorPos)
                 tSelectionPos = -1;
             _editor.UpdateCursor(pCursorPos, tSelectionPos, false, false, true, false);
-            _editor.UpdateForControlWords(tHasAttributes);
+            _editor.PostKeyPress(tHasAttributes);
         }
 
         public void InsertEmbeddedAtSelection(TF_IAS dwFlags, System.Runtime.InteropServices.ComTypes.IDataObject pDataObject, out int pacpStart, out int pacpEnd, out TS_TEXTCHANGE pChange)
@@ -853,7 +859,7 @@ namespace Mirilix.Framework.Support.Annotations.RichText
                 }
                 else
                 {
-                    DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IPDFGraphicsPath tPath = _editor.GetTextRect(acpStart, acpEnd, true);
+                    DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IPDFGraphicsPath tPath = _editor.GetSelectionPath(acpStart, acpEnd, true);
                     BBRectangle tRect = BBRectangle.Round(tPath.GetBounds());
 
                     tUs = new BBPoint(tRect.X, tRect.Y);
@@ -920,7 +926,7 @@ namespace Mirilix.Framework.Support.Annotations.RichText
         {
             if (_editor != null)
             {
-                _editor.OnDirty();
+                _editor.SetDirty();
             }
 
             pfOk = true;
@@ -967,7 +973,7 @@ namespace Mirilix.Framework.Support.Annotations.RichText
             if (_editor != null)
             {
                 // When TransformText handles the completed range it is assumed to raise its own
-                // update, so OnCipherTextChanged runs only when it did not.
+                // update, so PostKeyPress runs only when it did not.
                 bool tCipherTextUpdate = true;
                 // Both ends must be set by OnEndComposition; -1 means no range was read, and an
                 // end of 0 means an empty range at the start, so neither is transformed.
@@ -983,7 +989,7 @@ namespace Mirilix.Framework.Support.Annotations.RichText
                 }
 
                 if (tCipherTextUpdate)
-                    _editor.OnCipherTextChanged();
+                    _editor.PostKeyPress(true);
             }
         }
 
@@ -1005,7 +1011,7 @@ namespace Mirilix.Framework.Support.Annotations.RichText
         {
             if (_editor != null)
             {
-                _editor.OnLanguageChanged(_lastLanguage);
+                _editor.UpdateLanguage(_lastLanguage);
             }
         }
 
@@ -1251,7 +1257,7 @@ namespace Mirilix.Framework.Support.Annotations.RichText
                     case TF_DA_COLORTYPE.TF_CT_NONE:
                         return System.Drawing.Color.Black;
                     case TF_DA_COLORTYPE.TF_CT_SYSCOLOR:
-                        tColor = Utilities.Interop.User32.GetSystemColor(pColor.indexSystemColor);
+                        tColor = Mirilix.Core.Utilities.Interop.User32.GetSysColor(pColor.nIndex);
                         break;
                     case TF_DA_COLORTYPE.TF_CT_COLORREF:
                         tColor = pColor.cr;
