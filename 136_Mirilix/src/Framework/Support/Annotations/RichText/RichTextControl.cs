@@ -538,7 +538,7 @@ namespace Mirilix.Framework.Support.Annotations.RichText
             int lW = ScrollBarAdjustedWidth;
             int lH = this.Height;
 
-            APDFGraphics lGfx = new PDFGraphicsGDI(e.Graphics);
+            APDFGraphics lGfx = new DradeZa.PDFGraphicsWin.PDFGraphicsGDI(e.Graphics, APDFGraphicsType.Normal);
 
             lGfx.SmoothingMode = PDFSmoothingMode.AntiAlias;
 
@@ -559,13 +559,13 @@ namespace Mirilix.Framework.Support.Annotations.RichText
                 }
                 else
                 {
-                    lGfx.FillRectangle(lGfx.CreateBrush(PDFColors.Mintcork),
+                    lGfx.FillRectangle(lGfx.CreateBrush(PDFColors.White),
                         0, 0, lW, lH);
                 }
             }
             else
             {
-                lGfx.FillRectangle(lGfx.CreateBrush(PDFColors.Gainsboro),
+                lGfx.FillRectangle(lGfx.CreateBrush(new BBColor(Color.Gainsboro)),
                     0, 0, lW, lH);
             }
 

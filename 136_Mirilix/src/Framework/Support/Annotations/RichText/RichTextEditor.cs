@@ -1542,7 +1542,7 @@ namespace Mirilix.Framework.Support.Annotations.RichText
             // Reconversion items from the input method
             {
                 // The input method's reconversion items go after the spelling items.
-                BBTextStore.Reconverter reconverter = Redline.Core.EditTextManager.TextStore.GetReconverter(5);
+                RichTextStore.Reconverter reconverter = Redline.Core.EditTextManager.TextStore.GetReconverter(5);
                 if (reconverter != null)
                 {
                     List<ToolStripMenuItem> items = reconverter.CreateMenuItems(menu);
@@ -2283,7 +2283,7 @@ namespace Mirilix.Framework.Support.Annotations.RichText
 
                 // A token at the cursor takes its styles from the previous character, unless that
                 // is a line break.
-                if (item != null && item.CharType == RTChar.CharTypeEnu.Token &&
+                if (item != null && item.CharType == RTChar.CharTypeEnu.InterstitialSpan &&
                     myCursorPos > 0)
                 {
                     RTChar prevItem = myRichText[myCursorPos - 1];
@@ -2824,7 +2824,7 @@ namespace Mirilix.Framework.Support.Annotations.RichText
                     jEnu = (HorizontalAlignmentEnum)lookup;
                 }
 
-                return myRTRenderer.GetInitialCursorPosition(jEnu, myRichText.Body.VJustification, pFontSize, myRichText.Body.FontItem, myRichText.Body.Margin, myRichText.Body.MarginSet);
+                return myRTRenderer.GetInitialCursorPosition(jEnu, myRichText.Body.VJustification, pFontSize, myRichText.Body.FontItem, myRichText.Body.MarginSet);
             }
             else
             {
@@ -2903,7 +2903,7 @@ namespace Mirilix.Framework.Support.Annotations.RichText
                     jEnu = (HorizontalAlignmentEnum)lookup;
                 }
 
-                var pos = myRTRenderer.GetInitialCursorPosition(jEnu, myRichText.Body.VJustification, pFontSize, myRichText.Body.FontItem, myRichText.Body.Margin, myRichText.Body.MarginSet);
+                var pos = myRTRenderer.GetInitialCursorPosition(jEnu, myRichText.Body.VJustification, pFontSize, myRichText.Body.FontItem, myRichText.Body.MarginSet);
                 x = pos.X;
                 y = pos.Y;
             }
@@ -3056,7 +3056,7 @@ namespace Mirilix.Framework.Support.Annotations.RichText
                 pSelectionEnd = temp;
             }
 
-            IPDFGraphicsPath output = new PDFGraphicsPathGDI();
+            IPDFGraphicsPath output = new DradeZa.PDFGraphicsWin.GDI.PDFGraphicsPathGDI();
             output.FillMode = PDFFillMode.Winding;
             bool marginSet = myRichText.Body.MarginSet;
             List<RTLine> wordWrapList = myRTRenderer.WordWrappedLines;
@@ -3297,7 +3297,7 @@ namespace Mirilix.Framework.Support.Annotations.RichText
                     IntPtr brush = GDI32.CreateSolidBrush(ColorTranslator.ToWin32(System.Drawing.Color.White));
                     IntPtr oldBrush = GDI32.SelectObject(hdc, brush);
                     // Filling white with XOR inverts the pixels under the box.
-                    GDI32.SetROP2(hdc, (int)GDI32.BINARYROP2.R2_XORPEN);
+                    GDI32.SetROP2(hdc, GDI32.R2_XORPEN);
                     GDI32.FillPath(hdc);
                     // The previous brush is selected back before the new one is deleted, as GDI
                     // requires for objects still selected.
