@@ -47,7 +47,7 @@ namespace Mirilix.Framework.Support
                 {
                     Page page = context.ActivePage;
 
-                    if (page != null && page.Drawn && page.IsTextLoaded)
+                    if (page != null && page.Loaded && page.IsTextLoaded)
                     {
                         PDFTextData pTDA = page.TextData;
 
@@ -146,7 +146,7 @@ namespace Mirilix.Framework.Support
                 if (page != null)
                 {
                     // Unlike HotWord, either a loaded text layer or a drawn page is enough here.
-                    if (page.IsTextLoaded || page.Drawn)
+                    if (page.IsTextLoaded || page.Loaded)
                     {
                         pTDA = page.TextData;
                     }
@@ -232,7 +232,7 @@ namespace Mirilix.Framework.Support
                         WritingModeEnum pWriteMode = pTC.WritingMode;
                         // For bottom-to-top text the down-shifted point is used; for every other
                         // writing mode the probe is moved 8 screen units right instead.
-                        BBPointF pLeft = (pWriteMode == WritingModeEnum.TB_DownUp) ? pPoint : context.ScreenToPDF(new BBPointF(pLocation.X + 8, pLocation.Y));
+                        BBPointF pLeft = (pWriteMode == WritingModeEnum.Vertical) ? pPoint : context.ScreenToPDF(new BBPointF(pLocation.X + 8, pLocation.Y));
                         bool filter;
                         float dist = pTC.GetDistanceFromPoint(pLeft, out filter);
                         // A command that reports filter takes priority over all unfiltered ones
@@ -259,7 +259,7 @@ namespace Mirilix.Framework.Support
                     if (pMinCommand != null)
                     {
                         WritingModeEnum pWriteMode = pMinCommand.WritingMode;
-                        BBPointF pLeft = (pWriteMode == WritingModeEnum.TB_DownUp) ? pPoint : context.ScreenToPDF(new BBPointF(pLocation.X + 8, pLocation.Y));
+                        BBPointF pLeft = (pWriteMode == WritingModeEnum.Vertical) ? pPoint : context.ScreenToPDF(new BBPointF(pLocation.X + 8, pLocation.Y));
                         bool onLastChar;
                         // Passing true here allows a character to be taken from the nearest
                         // command even without an exact hit, unlike the first pass.

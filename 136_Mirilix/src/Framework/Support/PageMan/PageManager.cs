@@ -388,7 +388,7 @@ namespace Mirilix.Framework.Support.PageMan
             RegisterPage(pPage, new TimeSpan(0));
         }
 
-        private void OnPageTextDataLoaded(Page pPage)
+        private void OnPageTextDataLoaded(Page pPage, DradeZa.Fonts.TextData.PDFTextData pTextData)
         {
             RegisterPage(pPage, new TimeSpan(0));
         }

@@ -148,11 +148,11 @@ namespace Mirilix.Framework.Support.SpellCheck {
             // as arrows and math operators; callers use it to skip words containing them.
             UnicodeRangeEnu unicodeID = CharCatalog.LookupUnicodeRange(a);
             switch (unicodeID) {
-                case UnicodeRangeEnu.Superscripts_and_Subscripts:
-                case UnicodeRangeEnu.Letterlike_Symbols:
-                case UnicodeRangeEnu.Number_Forms:
+                case UnicodeRangeEnu.SuperscriptsAndSubscripts:
+                case UnicodeRangeEnu.LetterlikeSymbols:
+                case UnicodeRangeEnu.NumberForms:
                 case UnicodeRangeEnu.Arrows:
-                case UnicodeRangeEnu.Mathematical_Operators:
+                case UnicodeRangeEnu.MathematicalOperators:
                     return true;
             }
 

@@ -354,9 +354,9 @@ namespace Mirilix.Framework.Support.Units
 			// override to be on.
 			bool flag = this._usingContentSnapping && pContentSnapping;
 			bool flag2 = this._usingMarkupSnapping && pMarkupSnapping;
-			// Markup segments are passed to the content search only for the Segments snap type.
+			// Markup segments are passed to the content search only for the Markup snap type.
 			// Other markup types are handled by TrySnapAnnotation.
-			bool pIncludeSegments = flag2 && this._snapTypeMarkup == SnapData.SnapTypeEnum.Segments;
+			bool pIncludeSegments = flag2 && this._snapTypeMarkup == SnapData.SnapTypeEnum.Markup;
 			BBPointF pSnapResult;
 			bool pGuidePoints;
 			if (pPage.TrySnapContent(pSourcePDFPoint, pSnapAngle, flag, pIncludeSegments, pRotate, pWidgetSize, pScale, out pSnapResult, out pGuidePoints))
@@ -371,7 +371,7 @@ namespace Mirilix.Framework.Support.Units
 			// The annotation search receives both the raw point and the grid-snapped point. When
 			// it fails, the snap flags are left as they were, and the callers clear them
 			// afterwards.
-			if (flag2 && pPage.TrySnapAnnotation(this._snapTypeMarkup, pSnapAngle, this._additionalSnapPoints, pSourcePDFPoint, pSnapPDFPoint, pWidgetSize, ref pSnapResult, ref list))
+			if (flag2 && pPage.TrySnapAnnotation(this._snapTypeMarkup, pSnapAngle, this._additionalSnapPoints, pSourcePDFPoint, pSnapPDFPoint, pWidgetSize, out pSnapResult, out list, out _))
 			{
 				this._contentSnapped = false;
 				this._markupSnapped = true;
