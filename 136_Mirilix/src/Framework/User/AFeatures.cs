@@ -87,7 +87,7 @@ namespace Mirilix.Framework.User
                     Framework.Tabs.DockTabPageSet dockTabPageSet3 = Redline.Core.DockTabs["Sets"] as Framework.Tabs.DockTabPageSet;
                     if (dockTabPageSet3 != null)
                     {
-                        dockTabPageSet3.AddCurrentDocumentToSet();
+                        dockTabPageSet3.PageSetBEXFile.AddFiles(new string[] { Redline.Core.ActiveDocument.FullFileName });
                     }
                 });
                 // Registered with a null icon, unlike the other page-set commands.
@@ -96,7 +96,7 @@ namespace Mirilix.Framework.User
                     Framework.Tabs.DockTabPageSet dockTabPageSet2 = Redline.Core.DockTabs["Sets"] as Framework.Tabs.DockTabPageSet;
                     if (dockTabPageSet2 != null)
                     {
-                        dockTabPageSet2.RemoveCurrentDocumentFromSet();
+                        dockTabPageSet2.On_ContextMenuRemoveFiles();
                     }
                 });
                 pFeatureManager.Register(PageSetClose, Mirilix.Properties.Resources.StrPageSetClose, Mirilix.Properties.Resources.sets_close, delegate
@@ -120,7 +120,7 @@ namespace Mirilix.Framework.User
                     Framework.Tabs.DockTabPageSet dockTabPageSet15 = Redline.Core.DockTabs["Sets"] as Framework.Tabs.DockTabPageSet;
                     if (dockTabPageSet15 != null)
                     {
-                        dockTabPageSet15.PageSetNew();
+                        dockTabPageSet15.On_ContextMenuNewSet();
                     }
                 });
                 pFeatureManager.Register(PageSetOpen, Mirilix.Properties.Resources.StrPageSetOpen, Mirilix.Properties.Resources.sets_open, delegate
@@ -136,7 +136,7 @@ namespace Mirilix.Framework.User
                     Framework.Tabs.DockTabPageSet dockTabPageSet13 = Redline.Core.DockTabs["Sets"] as Framework.Tabs.DockTabPageSet;
                     if (dockTabPageSet13 != null)
                     {
-                        dockTabPageSet13.DocumentPrintPageSet();
+                        dockTabPageSet13.OnContextMenuPrintPageSetDocuments();
                     }
                 });
                 pFeatureManager.Register(PageSetSave, Mirilix.Properties.Resources.StrPageSetSave, Mirilix.Properties.Resources.sets_save, delegate
@@ -624,7 +624,7 @@ namespace Mirilix.Framework.User
                 // hidden items. Next is enabled only if some visible page item follows.
                 do
                 {
-                    pageSetItem2 = pageSetBEXFile.GetHighestLevelNextPageSetItem(pageSetItem2, true);
+                    pageSetItem2 = pageSetBEXFile.NextPageSetItem(pageSetItem2, true);
                 }
                 while (pageSetItem2 != null && (pageSetItem2.IsCategoryItem() || !pageSetItem2.m_bIsVisible));
                 flag2 = pageSetItem2 != null;
@@ -634,22 +634,22 @@ namespace Mirilix.Framework.User
                 // the same item again.
                 do
                 {
-                    pageSetItem3 = pageSetBEXFile.GetHighestLevelPreviousPageSetItem(pageSetItem, true);
+                    pageSetItem3 = pageSetBEXFile.PreviousPageSetItem(pageSetItem, true);
                     pageSetItem = pageSetItem3;
                 }
                 while (pageSetItem3 != null && (pageSetItem3.IsCategoryItem() || !pageSetItem3.m_bIsVisible));
                 flag3 = pageSetItem3 != null;
                 // Only one category item at the head of the set is skipped here. If the next item
                 // is also a category, or is hidden, flag4 ends up false.
-                pageSetItem = pageSetBEXFile.GetFirstPageSetItem(true);
+                pageSetItem = pageSetBEXFile.FirstPageSetItem(true);
                 if (pageSetItem != null && pageSetItem.IsCategoryItem())
                 {
-                    pageSetItem = pageSetBEXFile.GetHighestLevelNextPageSetItem(pageSetItem, true);
+                    pageSetItem = pageSetBEXFile.NextPageSetItem(pageSetItem, true);
                 }
                 flag4 = pageSetItem != null && !pageSetItem.IsCategoryItem() && pageSetItem.m_bIsVisible;
                 // The last item gets no skipping at all. If it is a category item or hidden, flag5
                 // is false.
-                pageSetItem = pageSetBEXFile.GetLastPageSetItem();
+                pageSetItem = pageSetBEXFile.LastPageSetItem();
                 flag5 = pageSetItem != null && !pageSetItem.IsCategoryItem() && pageSetItem.m_bIsVisible;
             }
             features[ViewPagePrevious].Enabled = flag3;

@@ -13,6 +13,7 @@ using Mirilix.Framework.Dialogs.Signatures;
 using DradeZa;
 using DradeZa.Dependencies;
 using DradeZa.Forms.Signature;
+using static DradeZa.Forms.Signature.TrustedIdentities;
 using DradeZa.Util;
 using Mirilix.Properties;
 using Mirilix.Utilities;
