@@ -533,7 +533,7 @@ namespace Mirilix.Framework.Support.ReduceFileSize
                             // Every change made by Apply goes into this transaction. The finally
                             // block either ends it and saves, or cancels it and rebuilds, even if
                             // Apply throws.
-                            lDocument.TransactionStart(Properties.Resources.StrReduceFileSize, DocTransRebuildEnum.All);
+                            lDocument.TransactionStart(Properties.Resources.StrReduceFileSize, DocTransRebuildEnum.doc);
 
                             try
                             {
@@ -556,7 +556,7 @@ namespace Mirilix.Framework.Support.ReduceFileSize
                                 {
                                     lDocument.TransactionEnd();
 
-                                    Document.SaveTypeEnum shouldSaveAs = Document.SaveTypeEnum.SaveAs;
+                                    Document.SaveTypeEnum shouldSaveAs = Document.SaveTypeEnum.Publish;
 
                                     pProcDialog.Message = string.Format(Properties.Resources.StrSaveMsg, Path.GetFileName(lDocument.FileName));
 
@@ -579,7 +579,7 @@ namespace Mirilix.Framework.Support.ReduceFileSize
                                         fileName = dmsFolder.GetTempFileName(fileName);
                                     }
 
-                                    success = lDocument.SaveAsInvoke(Redline.Core.GetInvoker(), fileName, shouldSaveAs, Redline.Core.ActiveDocumentCanvas.ProgressID);
+                                    success = Redline.Core.GetInvoker().Invoke(() => lDocument.SaveAs(fileName, shouldSaveAs, Redline.Core.ActiveDocumentCanvas.ProgressID));
 
                                     if (success)
                                     {
@@ -622,7 +622,7 @@ namespace Mirilix.Framework.Support.ReduceFileSize
                                                     Redline.Core.GetInvoker().Invoke(new HandlerRetBool(lDocument.DMSDocument.Closed), null);
                                                 }
 
-                                                lDocument.SetDMSDocumentInvoke(this.cFOverrideDMSDocument);
+                                                Redline.Core.GetInvoker().Invoke(new HandlerADMSDocument(lDocument.SetDMSDocument), this.cFOverrideDMSDocument);
                                             }
 
                                             this.cFOverrideDMSDocument = null;
@@ -636,7 +636,7 @@ namespace Mirilix.Framework.Support.ReduceFileSize
                                         // state.
                                         Redline.Core.GetInvoker().BeginInvoke(new Handler(delegate
                                             {
-                                                Redline.Core.RebuildDocument(lDocument, DocTransRebuildEnum.All, false, "");
+                                                Redline.Core.RebuildDocument(lDocument, DocTransRebuildEnum.doc, false, "");
                                             }), new object[0]);
                                     }
                                 }
@@ -645,7 +645,7 @@ namespace Mirilix.Framework.Support.ReduceFileSize
                                     lDocument.TransactionCancelInvoke(Redline.Core.GetInvoker(), true);
                                     Redline.Core.GetInvoker().BeginInvoke(new Handler(delegate
                                         {
-                                            Redline.Core.RebuildDocument(lDocument, DocTransRebuildEnum.All, false, "");
+                                            Redline.Core.RebuildDocument(lDocument, DocTransRebuildEnum.doc, false, "");
                                         }), new object[0]);
                                 }
 
@@ -785,7 +785,7 @@ namespace Mirilix.Framework.Support.ReduceFileSize
                         if (lCurrentBItem.Document.Documents == Redline.Core.Documents && !Redline.Core.Documents.Contains(lCurrentBItem.Document) && !lCurrentBItem.Document.IsTemp)
                         {
                             //This will open the document if it is currently closed.
-                            Redline.Core.Documents.ActivateNewDocument(lCurrentBItem.Document, false);
+                            Redline.Core.Documents.ActivateNewDocument(lCurrentBItem.Document);
                         }
 
                         //At this point it doesn't matter if the Document is active or not.
