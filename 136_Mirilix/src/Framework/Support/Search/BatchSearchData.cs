@@ -132,7 +132,7 @@ namespace Mirilix.Framework.Support.Search
             // Maps each display string to a HyperlinkBehaviorEnum value for a bound list control.
             HyperlinkBehaviorTypeList = new Dictionary<string, int>();
             HyperlinkBehaviorTypeList.Add(Resources.StrOverwriteExisting, (int)HyperlinkBehaviorEnum.OverwriteExisting);
-            HyperlinkBehaviorTypeList.Add(Resources.StrMaintainExisting, (int)HyperlinkBehaviorEnum.IgnoreExisting);
+            HyperlinkBehaviorTypeList.Add(Resources.StrMaintainExisting, (int)HyperlinkBehaviorEnum.MaintainExisting);
 
             SearchActions.ListChanged += new ListChangedEventHandler(this.ObSearchActionList);
 
@@ -251,9 +251,10 @@ namespace Mirilix.Framework.Support.Search
                 {
                     // Look for the document in the already open but temp doc collection otherwise create it
                     Documents.DocumentOpenResultEnu pOpenResult;
-                    lGdiDoc = pTempDocuments.Open(pDMSDoc.LocalFileName, true, out pOpenResult, false, pDMSDoc);
+                    lGdiDoc = pTempDocuments.Open(pDMSDoc.LocalFileName, true, out pOpenResult);
                     if (pOpenResult != Documents.DocumentOpenResultEnu.Success)
                         return null;
+                    lGdiDoc.SetDMSDocument(pDMSDoc);
                 }
                 else
                 {
@@ -284,7 +285,7 @@ namespace Mirilix.Framework.Support.Search
         {
             if (PageSet != null)
             {
-                Document firstDoc = PageSet.GetValidPageSetItems().Select(psi => psi.GetDocument(false, true)).FirstOrDefault(d => d != null);
+                Document firstDoc = PageSet.GetLatestRevisionsPageSetItems(false).Select(psi => psi.GetDocument(false, true)).FirstOrDefault(d => d != null);
                 //It's a null doc, that way we don't just report it as "0/0/0", and we will correctly
                 //report an error. Also, it shouldn't be a virtual document. If we do that, when
                 //GetSampleSearchItem is called, we will login to Studio Server if we are currently logged out,
@@ -404,7 +405,7 @@ namespace Mirilix.Framework.Support.Search
                 // Groups pages by document so each document is searched once. For example, items
                 // (A,0), (B,2) and (A,3) give A with pages 0 and 3, and B with page 2.
                 Dictionary<Document, List<int>> searchCollection = new Dictionary<Document, List<int>>();
-                var latestRevisionOfPageSet = PageSet.GetLatestRevisionsPageSetItems();
+                var latestRevisionOfPageSet = PageSet.GetLatestRevisionsPageSetItems(false);
 
                 // Batch connect page sets by document
                 foreach (PageSetItem item in latestRevisionOfPageSet)
@@ -664,7 +665,7 @@ namespace Mirilix.Framework.Support.Search
                 writer.WriteStartElement("Locations");
                 foreach (BatchSearchLocation location in this.SearchLocations)
                 {
-                    location.WriteXml(writer); 
+                    location.ToXML(writer); 
                 }
                 writer.WriteEndElement();
             }
@@ -674,7 +675,7 @@ namespace Mirilix.Framework.Support.Search
                 writer.WriteStartElement("SearchActions");
                 foreach (BatchSearchAction action in this.SearchActions)
                 {
-                    action.WriteXml(writer);
+                    action.ToXml(writer);
                 }
                 writer.WriteEndElement();
             }

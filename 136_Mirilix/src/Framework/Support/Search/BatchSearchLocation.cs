@@ -64,7 +64,7 @@ namespace Mirilix.Framework.Support.Search
                 // Folder contents are fetched once through the invoker and cached; Clone shares
                 // the cache.
                 if (m_DMSFolderDocs == null)
-                    m_DMSFolderDocs = (ADMSDocument[])Redline.Core.GetInvoker().Invoke(new HandlerStringRetADMSDocs(DMSFolder.GetDMSDocuments), ".pdf");
+                    m_DMSFolderDocs = (ADMSDocument[])Redline.Core.GetInvoker().Invoke(new Func<string, ADMSDocument[]>(DMSFolder.GetDMSDocuments), ".pdf");
                 return m_DMSFolderDocs;
             }
         }
