@@ -112,8 +112,8 @@ namespace Mirilix
                     // null node goes straight to BBCopyItem.
                     XmlNode xNode = rXMLDoc.SelectSingleNode("MarkupCopyItem");
 
-                    // The copy-item counters are reset before every paste.
-                    Mirilix.Framework.View.Input.BBCopyItem.ResetCounters(this.m_oScriptEngine.AppSettings);
+                    // The copy item is pointed at the script's documents before every paste.
+                    Mirilix.Framework.View.Input.BBCopyItem.Init(this.m_oScriptEngine.Documents);
                     BBCopyItem rCopyItem = new Mirilix.Framework.View.Input.BBCopyItem(xNode);
 
                     List<Annotation> pAnnotations = new List<Annotation>();

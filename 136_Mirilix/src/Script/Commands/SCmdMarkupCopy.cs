@@ -104,7 +104,7 @@ namespace Mirilix.Script.Commands
 
             if (oMarkup.IsGroupedParent == true)
             {
-                foreach (Annotation oChild in oMarkup.GroupChildren)
+                foreach (Annotation oChild in oMarkup.GetGroupChildren())
                 {
                     oAnnots.Add(oChild);
                 }
@@ -114,7 +114,7 @@ namespace Mirilix.Script.Commands
             BBRectangleF oEntireBounds = Annotation.FindBoundingBoxControlPoints(oAnnots);
 
             // now yet another copysession!
-            BBCopyItem.SetProjectStatic(m_oScriptEngine.EngineProject);
+            BBCopyItem.Init(m_oScriptEngine.Documents);
 
             BBCopyItem oCopyItem = new BBCopyItem();
 

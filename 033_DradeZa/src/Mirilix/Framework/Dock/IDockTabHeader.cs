@@ -13,7 +13,12 @@ namespace Mirilix.Framework.Dock
 		/// Horizontal = 0 is the default orientation.
 		/// </summary>
 		Horizontal,
-		Vertical
+		Vertical,
+		/// <summary>
+		/// Tabs along the top of a dock, or along the bottom of a dock docked at the bottom.
+		/// </summary>
+		Top,
+		Bottom
 	}
 	#endregion //Tab Orientation Enu
 

@@ -121,7 +121,7 @@ namespace Mirilix.Framework.Support.Annotations
 						// attempt fails the same page is tried again on the next pass of the loop.
 						Handler @delegate = delegate()
 						{
-							page.LoadAnnotations(false);
+							page.Annotations.Load(false);
 							i++;
 							foreach (Annotation annotation in page.Annotations.AnnotationsWithRemote)
 							{
@@ -161,7 +161,7 @@ namespace Mirilix.Framework.Support.Annotations
 				while (i < pages.Count)
 				{
 					Page page = pages[i];
-					page.LoadAnnotations(false);
+					page.Annotations.Load(false);
 					foreach (Annotation annotation in page.Annotations.AnnotationsWithRemote)
 					{
 						if (annotation is AnnotationFileAttachment)

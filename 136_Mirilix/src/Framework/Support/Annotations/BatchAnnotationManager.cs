@@ -217,11 +217,11 @@ namespace Mirilix.Framework.Support.Annotations
 				{
 					if (pDoc != null)
 					{
-						// The thumbnail form is used only when text and image are both given; the
-						// image is used as a Bitmap.
+						// The text is set only when text and image are both given; the step keeps
+						// no image name.
 						if (pText != null && pImage != null)
 						{
-							pDoc.TransactionEnd(pText, new PDFBitmapGDI(pImage as Bitmap, 1f));
+							pDoc.TransactionEnd(pText, null);
 						}
 						else
 						{
@@ -278,7 +278,7 @@ namespace Mirilix.Framework.Support.Annotations
 				{
 					// Defaults to a full document rebuild, used when there is no document to
 					// report a narrower level.
-					DocTransRebuildEnum docTransRebuildEnum = DocTransRebuildEnum.Document;
+					DocTransRebuildEnum docTransRebuildEnum = DocTransRebuildEnum.doc;
 					if (pDoc != null)
 					{
 						docTransRebuildEnum = pDoc.TransactionCancelInvoke(Redline.Core.GetInvoker(), true);
@@ -321,10 +321,10 @@ namespace Mirilix.Framework.Support.Annotations
 				// starts an annotation-level transaction.
 				if (batchRebuildType == BatchAnnotationManager.BatchRebuildType.DocumentRebuild)
 				{
-					this.m_doc.TransactionStart(pTransaction, DocTransRebuildEnum.Document, pPagePos);
+					this.m_doc.TransactionStart(pTransaction, DocTransRebuildEnum.doc, pPagePos);
 					return;
 				}
-				this.m_doc.TransactionStart(pTransaction, DocTransRebuildEnum.Annotations, pPagePos);
+				this.m_doc.TransactionStart(pTransaction, DocTransRebuildEnum.annot, pPagePos);
 			}
 
 			public Document Document
