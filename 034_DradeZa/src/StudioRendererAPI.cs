@@ -72,6 +72,19 @@ namespace DradeZa
         }
 
         /// <summary>
+        /// Returns the name of the markup that the named markup on the page is in reply to (its
+        /// parent), or null when the markup is not found or has no parent.
+        /// </summary>
+        /// <param name="pMarkupName"> The name of the markup </param>
+        /// <param name="pPage"> page </param>
+        /// <returns> the parent's name or null </returns>
+        public static string FindParentName(string pMarkupName, Page pPage)
+        {
+            AnnotationMarkup markup = pPage.Annotations.Find(pMarkupName) as AnnotationMarkup;
+            return markup?.InReplyTo?.NameID;
+        }
+
+        /// <summary>
         /// Expose the markup dict from an annotation markup.
         /// </summary>
         /// <param name="pMarkup"> The annotation markup </param>
