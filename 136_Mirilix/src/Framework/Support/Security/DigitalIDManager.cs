@@ -206,8 +206,8 @@ namespace Mirilix.Framework.Support.Security
 								oDN.Name ,
 								sFilePath ,
 								oDialogNewDigitalID.Password ,
-								oDialogNewDigitalID.DaysValid ,
-								oDialogNewDigitalID.KeyAlgorithmBits );
+								oDialogNewDigitalID.KeyAlgorithmBits ,
+								oDialogNewDigitalID.KeyUsageFlags );
 
 							// Only exit code 0 counts as success. The new file is then opened with
 							// the password just set.
@@ -255,8 +255,8 @@ namespace Mirilix.Framework.Support.Security
 
 						if ( Mirilix.Utilities.CertUtil.CreateWindowsStore(
 								oWindowsCertDN.Name ,
-								oDialogNewDigitalID.DaysValid ,
-								oDialogNewDigitalID.KeyAlgorithmBits ) == 0 )
+								oDialogNewDigitalID.KeyAlgorithmBits ,
+								oDialogNewDigitalID.KeyUsageFlags ) == 0 )
 						{
 							X509Certificate2 oCert = m_oX509Store.Certificates[m_oX509Store.Certificates.Count - 1];
 							pDigitalID = new DigitalIDWindowsStore( this , oCert );
