@@ -1,0 +1,49 @@
+using System;
+using System.IO;
+using DradeZa;
+using DradeZa.Dependencies;
+using Mirilix.Windows.Utilities.Dependencies;
+using Xunit;
+
+namespace Mirilix.Tests.Engine
+{
+    // The script command FindMarkupParent asks the engine for the name of the markup that a named
+    // markup on a page replies to.
+    public class StudioRendererJobs : IDisposable
+    {
+        private readonly string m_sDir = Path.Combine(Path.GetTempPath(), "studio-" + Guid.NewGuid().ToString("N"));
+
+        public StudioRendererJobs()
+        {
+            WinUtilitiesFactory.Create(true);
+            WinPDFFactoryBase.Create(true);
+            Directory.CreateDirectory(m_sDir);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(m_sDir, true);
+        }
+
+        [Fact]
+        public void AReplyNamesItsParentAndAMarkupWithoutParentOrNameGivesNull()
+        {
+            string path = SamplePdf.Write(Path.Combine(m_sDir, "reply.pdf"), new[]
+            {
+                "<< /Type /Catalog /Pages 2 0 R >>",
+                "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] /Annots [4 0 R 5 0 R] >>",
+                "<< /Type /Annot /Subtype /Square /NM (parent-1) /Rect [100 20 180 80] /Contents (first note) >>",
+                "<< /Type /Annot /Subtype /Text /NM (reply-1) /IRT 4 0 R /Rect [100 20 120 40] /Contents (a reply) >>",
+            }, 0, "");
+            Document doc = new Documents().Open(path, true, out Documents.DocumentOpenResultEnu result);
+            Assert.Equal(Documents.DocumentOpenResultEnu.Success, result);
+            Page page = doc.Pages[0];
+            page.Annotations.Load(false, true);
+
+            Assert.Equal("parent-1", StudioRendererAPI.FindParentName("reply-1", page));
+            Assert.Null(StudioRendererAPI.FindParentName("parent-1", page));
+            Assert.Null(StudioRendererAPI.FindParentName("no-such-markup", page));
+        }
+    }
+}
