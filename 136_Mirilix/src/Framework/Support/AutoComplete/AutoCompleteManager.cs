@@ -317,4 +317,131 @@ namespace Mirilix.Framework.Support.AutoComplete
             }
         }
     }
+    /// <summary>
+    /// Lists the stored auto-complete words of each category; words can be added to the chosen
+    /// category, deleted one at a time, or all cleared.
+    /// </summary>
+    public class DialogManageAutoComplete : Dialog
+    {
+        private ComboBox comboBoxCategory;
+        private ListBox listBoxWords;
+        private TextBox textBoxWord;
+        private Button buttonAdd;
+        private Button buttonDelete;
+        private Button buttonClear;
+        private Button buttonClose;
+        private AutoCompleteManager m_oManager;
+
+        public DialogManageAutoComplete()
+        {
+            m_oManager = Redline.Core.AutoCompleteManager;
+
+            comboBoxCategory = new ComboBox();
+            comboBoxCategory.DropDownStyle = ComboBoxStyle.DropDownList;
+            comboBoxCategory.SetBounds(12, 12, 260, 21);
+            listBoxWords = new ListBox();
+            listBoxWords.SetBounds(12, 42, 260, 180);
+            textBoxWord = new TextBox();
+            textBoxWord.SetBounds(12, 230, 180, 20);
+            buttonAdd = new Button();
+            buttonAdd.SetBounds(198, 228, 74, 23);
+            buttonAdd.Text = Mirilix.Properties.Resources.StrAdd;
+            buttonDelete = new Button();
+            buttonDelete.SetBounds(12, 260, 84, 23);
+            buttonDelete.Text = Mirilix.Properties.Resources.StrDelete;
+            buttonClear = new Button();
+            buttonClear.SetBounds(102, 260, 84, 23);
+            buttonClear.Text = "Clear All";
+            buttonClose = new Button();
+            buttonClose.SetBounds(198, 260, 74, 23);
+            buttonClose.DialogResult = DialogResult.OK;
+            buttonClose.Text = Mirilix.Properties.Resources.StrOK;
+            Controls.AddRange(new Control[] { comboBoxCategory, listBoxWords, textBoxWord, buttonAdd, buttonDelete, buttonClear, buttonClose });
+            AcceptButton = buttonClose;
+            ClientSize = new System.Drawing.Size(284, 295);
+            FormBorderStyle = FormBorderStyle.FixedDialog;
+            StartPosition = FormStartPosition.CenterParent;
+
+            // Every category the manager holds, shown by its name.
+            foreach (String key in m_oManager.Keys)
+                comboBoxCategory.Items.Add(new CategoryItem(key));
+            comboBoxCategory.SelectedIndexChanged += delegate { FillWords(); };
+            buttonAdd.Click += delegate { AddWord(); };
+            buttonDelete.Click += delegate { DeleteWord(); };
+            buttonClear.Click += delegate { m_oManager.ClearList(); FillWords(); };
+            if (comboBoxCategory.Items.Count > 0)
+                comboBoxCategory.SelectedIndex = 0;
+        }
+
+        private AutoCompleteStringCollection SelectedCollection
+        {
+            get
+            {
+                CategoryItem item = comboBoxCategory.SelectedItem as CategoryItem;
+                return (item == null) ? null : m_oManager.GetAutoCompleteCollection(item.Key);
+            }
+        }
+
+        private void FillWords()
+        {
+            listBoxWords.Items.Clear();
+            AutoCompleteStringCollection collection = SelectedCollection;
+            if (collection != null)
+                foreach (String word in collection)
+                    listBoxWords.Items.Add(word);
+            buttonClear.Enabled = !m_oManager.IsEmpty;
+        }
+
+        private void AddWord()
+        {
+            AutoCompleteStringCollection collection = SelectedCollection;
+            if (collection == null || String.IsNullOrEmpty(textBoxWord.Text))
+                return;
+            // A word already in the category is reported and not added twice.
+            if (collection.Contains(textBoxWord.Text))
+            {
+                Redline.Core.DoWarningMessage(Mirilix.Properties.Resources.StrMsgAutoCompleteWordAlreadyDefined);
+                return;
+            }
+            collection.Add(textBoxWord.Text);
+            textBoxWord.Text = String.Empty;
+            FillWords();
+        }
+
+        private void DeleteWord()
+        {
+            AutoCompleteStringCollection collection = SelectedCollection;
+            if (collection != null && listBoxWords.SelectedItem != null)
+            {
+                collection.Remove((String)listBoxWords.SelectedItem);
+                FillWords();
+            }
+        }
+
+        /// <summary>
+        /// A category of the combo box: the manager's key, shown by its category name.
+        /// </summary>
+        private class CategoryItem
+        {
+            internal CategoryItem(String pKey)
+            {
+                Key = pKey;
+            }
+
+            internal String Key { get; private set; }
+
+            public override String ToString()
+            {
+                switch (Key)
+                {
+                    case AutoCompleteManager.KEY_SUBJECT: return Mirilix.Properties.Resources.StrAutoCompleteCategorySubject;
+                    case AutoCompleteManager.KEY_AUTHOR: return Mirilix.Properties.Resources.StrAutoCompleteCategoryAuthor;
+                    case AutoCompleteManager.KEY_LABEL: return Mirilix.Properties.Resources.StrAutoCompleteCategoryLabel;
+                    case AutoCompleteManager.KEY_SEARCH: return Mirilix.Properties.Resources.StrAutoCompleteCategorySearch;
+                    case AutoCompleteManager.KEY_EMAIL: return Mirilix.Properties.Resources.StrAutoCompleteCategoryEmail;
+                    default: return Mirilix.Properties.Resources.StrAutoCompleteCategoryCustom;
+                }
+            }
+        }
+    }
 }
