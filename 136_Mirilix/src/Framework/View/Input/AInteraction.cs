@@ -373,7 +373,7 @@ namespace Mirilix.Framework.View.Input
 
 		protected AInteraction GetPreviousInteraction()
 		{
-			return Redline.Core.InputManager.GetPreviousInteraction(this);
+			return Redline.Core.InputManager.getMaskedInteraction(this);
 		}
 
 		public virtual bool SupportSnapToGrid
@@ -1187,7 +1187,7 @@ namespace Mirilix.Framework.View.Input
 		{
             int lDelta = e.Delta;
             float lValue = Math.Abs(lDelta / 120f);
-            if (Redline.Core.InputManager.IsZoomScrollMethod() && !ActiveDocumentCanvas.TouchPointerActive)
+            if (Redline.Core.InputManager.MouseWheelZoom && !ActiveDocumentCanvas.TouchPointerActive)
             {
                 float lStep = APreferences.Keg.MouseWheelSensitivity / 10f;
                 float lZoomStep = lStep * 0.5f;
@@ -1408,7 +1408,7 @@ namespace Mirilix.Framework.View.Input
 		{
 			get
 			{
-				if (Redline.Core.InputManager.IsZoomScrollMethod())
+				if (Redline.Core.InputManager.MouseWheelZoom)
 				{
 					return CURSOR_HANDWHEEL_ZOOM;
 				}

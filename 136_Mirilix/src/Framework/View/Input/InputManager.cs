@@ -412,17 +412,15 @@ public class InputManager
                     {
                         foreach (var bb3d in dc.Get3DControls(pg))
                         {
-                            var rectangle = bb3d.ButtonBoundsScreenCoords();
+                            var rectangle = bb3d.CloseButtonRectangle;
                             if (rectangle.Contains(e.Location))
                             {
-                                bb3d.ChangeButtonState(MarkupButtons.ButtonStateEnu.MouseDown);
+                                bb3d.CloseButtonState = MarkupButtons.ButtonStateEnu.MouseDown;
                                 ctx.DocumentCanvas.Invalidate(Rectangle.Round(rectangle));
                                 return;
                             }
                         }
                     }
-
-                    var factory = DradeZa.Dependencies.Factory.Worker as WinFactoryBase;
 
                     if (pg != null && ctx != null && CurrentInteraction.AllowAnnotationSelection)
                     {
@@ -433,14 +431,14 @@ public class InputManager
                         }
 
                         //Process trigger
-                        var triggerItem = new TriggerItem(mousePos, TriggerItem.TriggerItemEnu.MouseDown, factory.GetBBMouseEventArgs(e), pIsTouch);
+                        var triggerItem = new TriggerItem(mousePos, TriggerItem.TriggerItemEnu.MouseDown, GetBBMouseEventArgs(e), pIsTouch);
 
                         List<Annotation> selectedAnnots = null;
                         if (Redline.Core.ActiveDocumentContext != null)
                         {
                             selectedAnnots = Redline.Core.ActiveDocumentContext.SelectedInGroupAnnotations;
                         }
-                        var newInputAnnot = pg.ProcessTrigger(triggerItem, ctx.Rotation, ctx.Scale * Redline.BaseScaleX, ctx.Scale * Redline.BaseScaleY, Redline.BaseScaleX, Redline.BaseScaleY, SHIFTDown, CTRLDown, ALTDown, selectedAnnots);
+                        var newInputAnnot = pg.Annotations.ProcessTrigger(triggerItem, ctx.Rotation, ctx.Scale * Redline.BaseScaleX, ctx.Scale * Redline.BaseScaleY, Redline.BaseScaleX, Redline.BaseScaleY, SHIFTDown, CTRLDown, ALTDown, selectedAnnots);
                         inputAnnotation = newInputAnnot;
                         // A click on a popup selects the markup that owns it, not the popup.
                         if (inputAnnotation is AnnotationPopup)
@@ -505,7 +503,7 @@ public class InputManager
             if (CurrentInteraction.AllowAnnotationSelection)
             {
                 // ctx is dereferenced here before the null check below.
-                var newInputAnnot = ctx.ActivePage.OverAnnotation(mousePos, ctx.Rotation, ctx.Scale * Redline.BaseScaleX, Redline.BaseScaleX);
+                var newInputAnnot = ctx.ActivePage.Annotations.OverAnnotation(mousePos, ctx.Rotation, ctx.Scale * Redline.BaseScaleX, Redline.BaseScaleX);
                 inputAnnotation = newInputAnnot;
                 if (ctx != null)
                 {
@@ -591,16 +589,16 @@ public class InputManager
 
                     foreach (var bb3d in dc.Get3DControls(page))
                     {
-                        var rectangle = bb3d.ButtonBoundsScreenCoords();
+                        var rectangle = bb3d.CloseButtonRectangle;
                         var isClicked = false;
                         if (rectangle.Contains(e.Location))
                         {
-                            isClicked = (bb3d.ButtonState == MarkupButtons.ButtonStateEnu.MouseDown);
+                            isClicked = (bb3d.CloseButtonState == MarkupButtons.ButtonStateEnu.MouseDown);
                         }
 
-                        if (bb3d.ButtonState != MarkupButtons.ButtonStateEnu.None)
+                        if (bb3d.CloseButtonState != MarkupButtons.ButtonStateEnu.Normal)
                         {
-                            bb3d.ChangeButtonState(MarkupButtons.ButtonStateEnu.Normal);
+                            bb3d.CloseButtonState = MarkupButtons.ButtonStateEnu.Normal;
                             ctx.DocumentCanvas.Invalidate(Rectangle.Round(rectangle));
                         }
 
@@ -615,12 +613,10 @@ public class InputManager
                     }
                     #endregion
 
-                    var factory = DradeZa.Dependencies.Factory.Worker as WinFactoryBase;
-
                     Annotation newInputAnnot = null;
 
                     var mousePos = dc.ScreenToPDF(e.Location.ToBB());
-                    var triggerItem = new TriggerItem(mousePos, TriggerItem.TriggerItemEnu.MouseUp, factory.GetBBMouseEventArgs(e), pIsTouch);
+                    var triggerItem = new TriggerItem(mousePos, TriggerItem.TriggerItemEnu.MouseUp, GetBBMouseEventArgs(e), pIsTouch);
                     var interaction = CurrentInteraction;
 
                     // Start - Process trigger for rollovers
@@ -633,7 +629,7 @@ public class InputManager
                             selectedAnnots = Redline.Core.ActiveDocumentContext.SelectedInGroupAnnotations;
                         }
 
-                        triggerTest = page.ProcessTrigger(triggerItem, ctx.Rotation, ctx.Scale * Redline.BaseScaleX, ctx.Scale * Redline.BaseScaleY, Redline.BaseScaleX, Redline.BaseScaleY, SHIFTDown, CTRLDown, ALTDown, selectedAnnots);
+                        triggerTest = page.Annotations.ProcessTrigger(triggerItem, ctx.Rotation, ctx.Scale * Redline.BaseScaleX, ctx.Scale * Redline.BaseScaleY, Redline.BaseScaleX, Redline.BaseScaleY, SHIFTDown, CTRLDown, ALTDown, selectedAnnots);
                     }
                     // End - Process trigger for rollovers
 
@@ -667,13 +663,13 @@ public class InputManager
                             if (newInputAnnot == null && CurrentInteraction.AllowAnnotationSelection)
                             {
                                 mousePos = dc.ScreenToPDF(e.Location.ToBB());
-                                triggerItem = new TriggerItem(mousePos, TriggerItem.TriggerItemEnu.MouseUp, factory.GetBBMouseEventArgs(e), pIsTouch);
+                                triggerItem = new TriggerItem(mousePos, TriggerItem.TriggerItemEnu.MouseUp, GetBBMouseEventArgs(e), pIsTouch);
                                 List<Annotation> selectedAnnots = null;
                                 if (Redline.Core.ActiveDocumentContext != null)
                                 {
                                     selectedAnnots = Redline.Core.ActiveDocumentContext.SelectedInGroupAnnotations;
                                 }
-                                newInputAnnot = page.ProcessTrigger(triggerItem, ctx.Rotation, ctx.Scale * Redline.BaseScaleX, ctx.Scale * Redline.BaseScaleY, Redline.BaseScaleX, Redline.BaseScaleY, SHIFTDown, CTRLDown, ALTDown, selectedAnnots);
+                                newInputAnnot = page.Annotations.ProcessTrigger(triggerItem, ctx.Rotation, ctx.Scale * Redline.BaseScaleX, ctx.Scale * Redline.BaseScaleY, Redline.BaseScaleX, Redline.BaseScaleY, SHIFTDown, CTRLDown, ALTDown, selectedAnnots);
                             }
                             if (newInputAnnot != null && !skipProcessMultiSelect)
                             {
@@ -694,6 +690,15 @@ public class InputManager
 
         if ((e.Button & MouseButtons.Right) == MouseButtons.Right)
             CurrentInteraction.MouseUpRight(e, inputAnnotation);
+    }
+
+    /// <summary>
+    /// Copies a WinForms mouse event into the engine's mouse args: button, clicks, position and
+    /// wheel delta (the button values are the same flags).
+    /// </summary>
+    private static DradeZa.Dependencies.BBMouseEventArgs GetBBMouseEventArgs(MouseEventArgs e)
+    {
+        return new DradeZa.Dependencies.BBMouseEventArgs((DradeZa.Dependencies.BBMouseButtons)e.Button, e.Clicks, e.X, e.Y, e.Delta);
     }
 
     public void SimulateMouseMove()
@@ -737,7 +742,7 @@ public class InputManager
         if (!isPanning)
         {
             doMouseMove_Autopan(dc, e);
-            var pt = dc.ScreenToPDF(pPos);
+            BBPointF pt = dc.ScreenToPDF(pPos);
             pt = page.RemovePageOffset(pt);
             pt = page.ConvertPointToFlippedAxis(pt, false);
             Redline.Core.Container.SetStatusXY(pt.ToGDI());
@@ -758,13 +763,13 @@ public class InputManager
                 var isMarkupButtonHover = false;
                 foreach (var bb3d in dc.Get3DControls(page))
                 {
-                    if (bb3d.ButtonState != MarkupButtons.ButtonStateEnu.MouseDown)
+                    if (bb3d.CloseButtonState != MarkupButtons.ButtonStateEnu.MouseDown)
                     {
-                        var rectangle = bb3d.ButtonBoundsScreenCoords();
-                        var buttonState = rectangle.Contains(e.Location) ? MarkupButtons.ButtonStateEnu.MouseOver : MarkupButtons.ButtonStateEnu.None;
-                        if (bb3d.ButtonState != buttonState)
+                        var rectangle = bb3d.CloseButtonRectangle;
+                        var buttonState = rectangle.Contains(e.Location) ? MarkupButtons.ButtonStateEnu.MouseOver : MarkupButtons.ButtonStateEnu.Normal;
+                        if (bb3d.CloseButtonState != buttonState)
                         {
-                            bb3d.ChangeButtonState(buttonState);
+                            bb3d.CloseButtonState = buttonState;
                             ctx.DocumentCanvas.Invalidate(Rectangle.Round(rectangle));
                         }
                         if (buttonState == MarkupButtons.ButtonStateEnu.MouseOver)
@@ -786,14 +791,13 @@ public class InputManager
                 }
             }
 
-            var factory = DradeZa.Dependencies.Factory.Worker as WinFactoryBase;
-            var triggerItem = new TriggerItem(mouseLocation, TriggerItem.TriggerItemEnu.MouseMove, factory.GetBBMouseEventArgs(e), pIsTouch);
+            var triggerItem = new TriggerItem(mouseLocation, TriggerItem.TriggerItemEnu.MouseMove, GetBBMouseEventArgs(e), pIsTouch);
             List<Annotation> selectedAnnots = null;
             if (Redline.Core.ActiveDocumentContext != null)
             {
                 selectedAnnots = Redline.Core.ActiveDocumentContext.SelectedInGroupAnnotations;
             }
-            var triggerTest = page.ProcessTrigger(triggerItem, ctx.Rotation, ctx.Scale * Redline.BaseScaleX, ctx.Scale * Redline.BaseScaleY, Redline.BaseScaleX, Redline.BaseScaleY, SHIFTDown, CTRLDown, ALTDown, selectedAnnots);
+            var triggerTest = page.Annotations.ProcessTrigger(triggerItem, ctx.Rotation, ctx.Scale * Redline.BaseScaleX, ctx.Scale * Redline.BaseScaleY, Redline.BaseScaleX, Redline.BaseScaleY, SHIFTDown, CTRLDown, ALTDown, selectedAnnots);
             // mouseOver only changes while the tool allows selection. Otherwise the last hovered
             // markup is kept.
             if (CurrentInteraction.AllowAnnotationSelection)
@@ -924,7 +928,7 @@ public class InputManager
 
             if (page != null && ctx != null && interAction.AllowAnnotationSelection)
             {
-                hoverAnnot = page.OverAnnotation(mouseLocation, ctx.Rotation, ctx.Scale * Redline.BaseScaleX, Redline.BaseScaleX);
+                hoverAnnot = page.Annotations.OverAnnotation(mouseLocation, ctx.Rotation, ctx.Scale * Redline.BaseScaleX, Redline.BaseScaleX);
             }
 
             var tooltipMarkup = hoverAnnot as AnnotationMarkup;
@@ -936,7 +940,7 @@ public class InputManager
             var toolTipText = (hoverAnnot != null) ? hoverAnnot.ToolTipText : null;
 
             var foundToolTip = false;
-            foreach (AnnotationPopup popup in page.AnnotationPopupsWithRemote)
+            foreach (AnnotationPopup popup in page.Annotations.PopupsWithRemote)
             {
                 if (popup.PopupParent == hoverAnnot && popup.Open)
                 {
@@ -946,7 +950,7 @@ public class InputManager
             }
 
             if (!foundToolTip && (!string.IsNullOrEmpty(toolTipText)) && !(hoverAnnot is AnnotationFreeText) &&
-                !(hoverAnnot is AnnotationLine && (hoverAnnot as AnnotationLine).LineType == AnnotationLine.LineTypeEnum.Dimension))
+                !(hoverAnnot is AnnotationLine && (hoverAnnot as AnnotationLine).LineType == AnnotationLine.LineTypeEnum.LineDimension))
             {
                 // A return on the same markup avoids showing the tooltip again on every hover
                 // event.
@@ -1035,7 +1039,7 @@ public class InputManager
                 case PageLayoutEnum.SinglePage:
                 case PageLayoutEnum.TwoPageLeft:
                 case PageLayoutEnum.TwoPageRight:
-                    switch (APreferences.Keg.MouseWheelZoomSingle)
+                    switch ((int)APreferences.Keg.MouseWheelZoomSingle)
                     {
                         case 0:
                             zoom = false;
@@ -1050,7 +1054,7 @@ public class InputManager
                 case PageLayoutEnum.OneColumn:
                 case PageLayoutEnum.TwoColumnLeft:
                 case PageLayoutEnum.TwoColumnRight:
-                    switch (APreferences.Keg.MouseWheelZoomContinuous)
+                    switch ((int)APreferences.Keg.MouseWheelZoomContinuous)
                     {
                         case 0:
                             zoom = false;
@@ -1341,7 +1345,7 @@ public class InputManager
                         {
                             ctx.SelectAnnotations(null);
                         }
-                        key.DeselectAllText(setInvalidate: false);
+                        key.DeselectAllText(pRefresh: false);
                         SetDefaultInteraction();
                         if (wasActive)
                         {
@@ -1399,7 +1403,7 @@ public class InputManager
 
         // The feature manager gets the key only when the tool does not handle it.
         if (!CurrentInteraction.KeyDown(e))
-            Redline.Core.FeatureManager.ProcessKeyDown(e);
+            Redline.Core.FeatureManager.TryHandleKeyPress(e);
 
         if (invalidate)
             dc.Invalidate();
@@ -2160,6 +2164,6 @@ public class InputManager
         if (!docsec.CanCopy)
             return;
 
-        CurrentInteraction.DeselectAllText(setInvalidate: true);
+        CurrentInteraction.DeselectAllText(pRefresh: true);
     }
 }

@@ -530,7 +530,7 @@ namespace Mirilix.Framework.View.Input.Select
 			// keeps the selection start.
 			m_bInsertMode = true;
 			Redline.Core.PageManager.ProtectTextPage(null);
-			if (m_bClearUpDown && this.DeselectAllText())
+			if (m_bClearUpDown && this.DeselectAllText(true))
 			{
 				m_oSelectionStartNode = null;
 			}
@@ -1163,16 +1163,16 @@ namespace Mirilix.Framework.View.Input.Select
 			{
 				// Walk back to the previous boundary character. The target is the character just
 				// after it, unless that one is itself a line mark or allows an after position.
-				if (prevChar.SpecialType.HasFlag(PDFTextChar.SpecialCharTypeEnu.MulitLineLocation) ||
-					prevChar.SpecialType.HasFlag(PDFTextChar.SpecialCharTypeEnu.SingleLineLocation) ||
-					prevChar.SpecialType.HasFlag(PDFTextChar.SpecialCharTypeEnu.NonCollatedWord) ||
-					prevChar.SpecialType.HasFlag(PDFTextChar.SpecialCharTypeEnu.NonCollatedCharacter))
+				if (prevChar.SpecialType.HasFlag(PDFTextChar.SpecialCharTypeEnu.Space) ||
+					prevChar.SpecialType.HasFlag(PDFTextChar.SpecialCharTypeEnu.Punctuation) ||
+					prevChar.SpecialType.HasFlag(PDFTextChar.SpecialCharTypeEnu.EndOfLine) ||
+					prevChar.SpecialType.HasFlag(PDFTextChar.SpecialCharTypeEnu.PhantomSpace))
 				{
 					if (prevChar.Next != currChar)
 					{
 						var prevNearChar = prevChar.Next;
-						if (!prevNearChar.SpecialType.HasFlag(PDFTextChar.SpecialCharTypeEnu.MulitLineLocation) &&
-							!prevNearChar.SpecialType.HasFlag(PDFTextChar.SpecialCharTypeEnu.SingleLineLocation) &&
+						if (!prevNearChar.SpecialType.HasFlag(PDFTextChar.SpecialCharTypeEnu.Space) &&
+							!prevNearChar.SpecialType.HasFlag(PDFTextChar.SpecialCharTypeEnu.Punctuation) &&
 							!prevNearChar.AllowsCursorToBeAfter)
 						{
 							prevChar = prevNearChar;
@@ -1289,13 +1289,13 @@ namespace Mirilix.Framework.View.Input.Select
 				{
 					// Stop at a line end. Otherwise skip the boundary run and stop at the first
 					// ordinary character after it.
-					if (pSearchCharacter.SpecialType.HasFlag(PDFTextChar.SpecialCharTypeEnu.NonCollatedWord))
+					if (pSearchCharacter.SpecialType.HasFlag(PDFTextChar.SpecialCharTypeEnu.EndOfLine))
 					{
 						break; // we've reached the end of the first parragraph
 					}
-					if (pSearchCharacter.SpecialType.HasFlag(PDFTextChar.SpecialCharTypeEnu.MulitLineLocation) ||
-						pSearchCharacter.SpecialType.HasFlag(PDFTextChar.SpecialCharTypeEnu.SingleLineLocation) ||
-						pSearchCharacter.SpecialType.HasFlag(PDFTextChar.SpecialCharTypeEnu.NonCollatedCharacter))
+					if (pSearchCharacter.SpecialType.HasFlag(PDFTextChar.SpecialCharTypeEnu.Space) ||
+						pSearchCharacter.SpecialType.HasFlag(PDFTextChar.SpecialCharTypeEnu.Punctuation) ||
+						pSearchCharacter.SpecialType.HasFlag(PDFTextChar.SpecialCharTypeEnu.PhantomSpace))
 					{
 						// we don't want to stop here, but we need to remember that we've seen it
 						bNonWhiteSpaceFlag = true;
@@ -1359,9 +1359,9 @@ namespace Mirilix.Framework.View.Input.Select
 			PDFTextChar pSearchCharacter = m_oCursorNode;
 			// The caret may sit on its own line end, so the search starts one character back. That
 			// way the end of the previous line is found, not this one.
-			if (pSearchCharacter.SpecialType.HasFlag(PDFTextChar.SpecialCharTypeEnu.NonCollatedWord))
+			if (pSearchCharacter.SpecialType.HasFlag(PDFTextChar.SpecialCharTypeEnu.EndOfLine))
 				pSearchCharacter = pSearchCharacter.Previous;
-			while (null != pSearchCharacter && !pSearchCharacter.SpecialType.HasFlag(PDFTextChar.SpecialCharTypeEnu.NonCollatedWord))
+			while (null != pSearchCharacter && !pSearchCharacter.SpecialType.HasFlag(PDFTextChar.SpecialCharTypeEnu.EndOfLine))
 			{
 				pSearchCharacter = pSearchCharacter.Previous;
 			}
@@ -1382,7 +1382,7 @@ namespace Mirilix.Framework.View.Input.Select
 					}
 					// Reaching the line end before that one means the previous line is shorter
 					// than the column, so the caret goes to its first character.
-					if (pSearchCharacter != pLineEnd && pSearchCharacter.SpecialType.HasFlag(PDFTextChar.SpecialCharTypeEnu.NonCollatedWord))
+					if (pSearchCharacter != pLineEnd && pSearchCharacter.SpecialType.HasFlag(PDFTextChar.SpecialCharTypeEnu.EndOfLine))
 					{
 						pSearchCharacter = pSearchCharacter.Next;
 						break;
@@ -1437,7 +1437,7 @@ namespace Mirilix.Framework.View.Input.Select
 			}
 			// find the line break that ends the current line
 			PDFTextChar pSearchCharacter = m_oCursorNode;
-			while (null != pSearchCharacter && !pSearchCharacter.SpecialType.HasFlag(PDFTextChar.SpecialCharTypeEnu.NonCollatedWord))
+			while (null != pSearchCharacter && !pSearchCharacter.SpecialType.HasFlag(PDFTextChar.SpecialCharTypeEnu.EndOfLine))
 			{
 				pSearchCharacter = pSearchCharacter.Next;
 			}
@@ -1556,7 +1556,7 @@ namespace Mirilix.Framework.View.Input.Select
 			PDFTextChar pSearchCharacter = m_oCursorNode;
 			// The line end is the next character that ends a line. If there is none, it is the
 			// last character of the page.
-			while (null != pSearchCharacter && !pSearchCharacter.SpecialType.HasFlag(PDFTextChar.SpecialCharTypeEnu.NonCollatedWord))
+			while (null != pSearchCharacter && !pSearchCharacter.SpecialType.HasFlag(PDFTextChar.SpecialCharTypeEnu.EndOfLine))
 			{
 				pSearchCharacter = pSearchCharacter.Next; // while keep going forward
 			}
@@ -1591,11 +1591,11 @@ namespace Mirilix.Framework.View.Input.Select
 			PDFTextChar pSearchCharacter = m_oCursorNode;
 			// The caret may be on the line end itself, so the backward search starts one character
 			// earlier. That way the start of this line is found.
-			if (pSearchCharacter.SpecialType.HasFlag(PDFTextChar.SpecialCharTypeEnu.NonCollatedWord))
+			if (pSearchCharacter.SpecialType.HasFlag(PDFTextChar.SpecialCharTypeEnu.EndOfLine))
 			{
 				pSearchCharacter = pSearchCharacter.Previous;
 			}
-			while (null != pSearchCharacter && !pSearchCharacter.SpecialType.HasFlag(PDFTextChar.SpecialCharTypeEnu.NonCollatedWord))
+			while (null != pSearchCharacter && !pSearchCharacter.SpecialType.HasFlag(PDFTextChar.SpecialCharTypeEnu.EndOfLine))
 			{
 				pSearchCharacter = pSearchCharacter.Previous; // while keep going forward (backwards in terms of characters)
 			}
@@ -1755,7 +1755,7 @@ namespace Mirilix.Framework.View.Input.Select
 				bool bPhantom;
 				// Right-click moves the caret to the clicked point only in text flow with no
 				// selection, so the context menu acts on an existing selection.
-				PDFTextChar oCache = Redline.Core.TextManager.GetCharacterFromPoint(e.Location.ToBB(), out bPhantom);
+				PDFTextChar oCache = Redline.Core.TextManager.FindCharAtLocation(e.Location.ToBB(), out bPhantom);
 				if (null != oCache)
 				{
 					UpdateCursor(oCache, bPhantom);
@@ -1803,7 +1803,7 @@ namespace Mirilix.Framework.View.Input.Select
 						// redraw of the caret.
 						bool oPhantom = DeselectAllText(false);
 						bool bPhantom;
-						PDFTextChar oCache = Redline.Core.TextManager.GetCharacterFromPoint(m_oMouseDown, out bPhantom);
+						PDFTextChar oCache = Redline.Core.TextManager.FindCharAtLocation(m_oMouseDown, out bPhantom);
 						if (null != oCache)
 						{
 							UpdateCursor(oCache, bPhantom);
@@ -1832,19 +1832,19 @@ namespace Mirilix.Framework.View.Input.Select
 						ScreenTempPoint = new BBPointF(e.X, e.Y);
 						m_bGettingRectangle = true;
 						// must deselect text to not deal with blue-selection
-						DeselectAllText();
+						DeselectAllText(true);
 						break;
 					}
 				case SelectionTypeEnu.None:
 					m_oSelectionStartNode = null;
 					m_bPhantomSelectionStart = false;
-					DeselectAllText();
+					DeselectAllText(true);
 					base.MouseDownLeft(e, pAnnotation);
 					break;
 				case SelectionTypeEnu.Generic:
 					m_oSelectionStartNode = null;
 					m_bPhantomSelectionStart = false;
-					DeselectAllText();
+					DeselectAllText(true);
 					base.MouseDownLeft(e, pAnnotation);
 					break;
 				case SelectionTypeEnu.Image:
@@ -1999,13 +1999,13 @@ namespace Mirilix.Framework.View.Input.Select
 							BBRectangleF rectToCount;
 							switch (oCommand.WritingMode)
 							{
-								case WritingModeEnum.VerticalRL:
+								case WritingModeEnum.Vertical:
 									{
 										pointToCount = mousePointPDF;
 										rectToCount = new BBRectangleF(pointToCount.X - 18, pointToCount.Y - 18, 36, 36);
 										break;
 									}
-								case WritingModeEnum.HorizontalTB:
+								case WritingModeEnum.Horizontal:
 								default:
 									{
 										pointToCount = mousePointPDF;
@@ -2088,7 +2088,7 @@ namespace Mirilix.Framework.View.Input.Select
 						}
 						bool bPhantom;
 						var p = e.Location.ToBB();
-						PDFTextChar oCache = Redline.Core.TextManager.GetCharacterFromPoint(p, out bPhantom);
+						PDFTextChar oCache = Redline.Core.TextManager.FindCharAtLocation(p, out bPhantom);
 						if (null != oCache)
 						{
 							m_bCursorIsAfterCharacter = bPhantom;
@@ -2303,8 +2303,8 @@ namespace Mirilix.Framework.View.Input.Select
 						{
 							if (bLineBreak) ++iAfterBreak;
 							else ++iBeforeBreak;
-							if (pContinueLast.SpecialType.HasFlag(PDFTextChar.SpecialCharTypeEnu.MulitLineLocation) ||
-									pContinueLast.SpecialType.HasFlag(PDFTextChar.SpecialCharTypeEnu.SingleLineLocation))
+							if (pContinueLast.SpecialType.HasFlag(PDFTextChar.SpecialCharTypeEnu.Space) ||
+									pContinueLast.SpecialType.HasFlag(PDFTextChar.SpecialCharTypeEnu.Punctuation))
 							{
 								bLineBreak = true;
 							}
@@ -2469,10 +2469,10 @@ namespace Mirilix.Framework.View.Input.Select
 			PDFTextChar pSearchChar = pCurrentTest;
 			while (null != pSearchChar)
 			{
-				if (pSearchChar.SpecialType.HasFlag(PDFTextChar.SpecialCharTypeEnu.MulitLineLocation) ||
-						pSearchChar.SpecialType.HasFlag(PDFTextChar.SpecialCharTypeEnu.SingleLineLocation) ||
-						pSearchChar.SpecialType.HasFlag(PDFTextChar.SpecialCharTypeEnu.NonCollatedWord) ||
-						pSearchChar.SpecialType.HasFlag(PDFTextChar.SpecialCharTypeEnu.NonCollatedCharacter))
+				if (pSearchChar.SpecialType.HasFlag(PDFTextChar.SpecialCharTypeEnu.Space) ||
+						pSearchChar.SpecialType.HasFlag(PDFTextChar.SpecialCharTypeEnu.Punctuation) ||
+						pSearchChar.SpecialType.HasFlag(PDFTextChar.SpecialCharTypeEnu.EndOfLine) ||
+						pSearchChar.SpecialType.HasFlag(PDFTextChar.SpecialCharTypeEnu.PhantomSpace))
 				{ //character
 					break; // we've reached the end of the first parragraph
 				}
@@ -2502,10 +2502,10 @@ namespace Mirilix.Framework.View.Input.Select
 			PDFTextChar pSearchChar = pCurrentTest;
 			while (null != pSearchChar)
 			{
-				if (pSearchChar.SpecialType.HasFlag(PDFTextChar.SpecialCharTypeEnu.MulitLineLocation) ||
-						pSearchChar.SpecialType.HasFlag(PDFTextChar.SpecialCharTypeEnu.SingleLineLocation) ||
-						pSearchChar.SpecialType.HasFlag(PDFTextChar.SpecialCharTypeEnu.NonCollatedWord) ||
-						pSearchChar.SpecialType.HasFlag(PDFTextChar.SpecialCharTypeEnu.NonCollatedCharacter))
+				if (pSearchChar.SpecialType.HasFlag(PDFTextChar.SpecialCharTypeEnu.Space) ||
+						pSearchChar.SpecialType.HasFlag(PDFTextChar.SpecialCharTypeEnu.Punctuation) ||
+						pSearchChar.SpecialType.HasFlag(PDFTextChar.SpecialCharTypeEnu.EndOfLine) ||
+						pSearchChar.SpecialType.HasFlag(PDFTextChar.SpecialCharTypeEnu.PhantomSpace))
 				{ //character
 					break; // we've reached the end of the first parragraph
 				}
@@ -2526,8 +2526,8 @@ namespace Mirilix.Framework.View.Input.Select
 					pExpandedCursor = pSearchChar;
 					// The caret goes after the bound only if it is not a line mark and allows an
 					// after position.
-					if (!pExpandedCursor.SpecialType.HasFlag(PDFTextChar.SpecialCharTypeEnu.MulitLineLocation) &&
-						!pExpandedCursor.SpecialType.HasFlag(PDFTextChar.SpecialCharTypeEnu.SingleLineLocation) &&
+					if (!pExpandedCursor.SpecialType.HasFlag(PDFTextChar.SpecialCharTypeEnu.Space) &&
+						!pExpandedCursor.SpecialType.HasFlag(PDFTextChar.SpecialCharTypeEnu.Punctuation) &&
 						pExpandedCursor.AllowsCursorToBeAfter) pIsPhantom = true;
 					else pIsPhantom = false;
 				}
@@ -2681,7 +2681,7 @@ namespace Mirilix.Framework.View.Input.Select
 			if ((m_oMouseLeftTimerScrollingPoint.Y < rect.Top && document.ActivePageTopVisible) || (m_oMouseLeftTimerScrollingPoint.Y > rect.Bottom && document.ActivePageBottomVisible))
 			{ m_oMouseTimerScrolling.Stop(); return; }
 			bool bPhantom;
-			PDFTextChar oCache = Redline.Core.TextManager.GetCharacterFromPoint(m_oMouseLeftTimerScrollingPoint, out bPhantom);
+			PDFTextChar oCache = Redline.Core.TextManager.FindCharAtLocation(m_oMouseLeftTimerScrollingPoint, out bPhantom);
 			if (null != oCache)
 			{
 				m_bCursorIsAfterCharacter = bPhantom;

@@ -85,18 +85,29 @@ namespace Mirilix.Framework.View.Input.Select
             }
         }
 
+        /// <summary>
+        /// The 3D control of the active document's active scene, or null when none is shown.
+        /// </summary>
+        private BB3DControl GetBB3DControl()
+        {
+            DocumentContext context = base.ActiveDocumentCanvas.DocumentContext;
+            if (context == null || context.ActiveScene3D == null)
+                return null;
+            return base.ActiveDocumentCanvas.TryGet3DControl(context.ActiveScene3D.Annotation3D);
+        }
+
         public override void HMouseWheel(MouseEventArgs e, Annotation pAnnotation)
         {
-            var control = base.ActiveDocumentCanvas.GetBB3DControl();
+            var control = GetBB3DControl();
             if (control != null)
-                control.OnMouseWheelH(e);
+                control.ProcessPointerWheelChanged(e);
         }
 
         public override void MouseWheel(MouseEventArgs e, Annotation pAnnotation)
         {
-            var control = base.ActiveDocumentCanvas.GetBB3DControl();
+            var control = GetBB3DControl();
             if (control != null)
-                control.OnMouseWheelV(e);
+                control.ProcessMouseWheelChanged(e);
         }
 
         /// <summary>
@@ -105,7 +116,7 @@ namespace Mirilix.Framework.View.Input.Select
         /// </summary>
         public override void On3DButtonDown(int pButton)
         {
-            var control = base.ActiveDocumentCanvas.GetBB3DControl();
+            var control = GetBB3DControl();
             if (control != null)
                 control.FitModel();
         }
@@ -115,9 +126,9 @@ namespace Mirilix.Framework.View.Input.Select
         /// </summary>
         public override void On3DSensorInput(double pX, double pY, double pZ, double pRX, double pRY, double pRZ)
         {
-            var control = base.ActiveDocumentCanvas.GetBB3DControl();
+            var control = GetBB3DControl();
             if (control != null)
-                control.On3DSensorInput(pX, pY, pZ, pRX, pRY, pRZ);
+                control.ProcessPointerMovedInfo(pX, pY, pZ, pRX, pRY, pRZ);
         }
         #endregion
     }
