@@ -117,17 +117,17 @@ namespace Mirilix.Framework.View.Input
 								return Properties.Resources.StrEditInkMsg;
 							case "DradeZa.Annotations.AnnotationLine":
 								AnnotationLine.LineTypeEnum lLineType = (lAnnotation as AnnotationLine).LineType;
-								if (lLineType == AnnotationLine.LineTypeEnum.Leader)
+								if (lLineType == AnnotationLine.LineTypeEnum.LineArrow)
 								{
 									return Properties.Resources.StrEditLeaderLineMsg;
 								}
 								return Properties.Resources.StrEditLineMsg;
 							case "DradeZa.Annotations.AnnotationPolygon":
-								if ((lAnnotation as AnnotationPolygon).PolygonType == AnnotationPolygon.PolygonTypeEnum.Cloud9)
+								if ((lAnnotation as AnnotationPolygon).PolygonType == AnnotationPolygon.PolygonTypeEnum.PolygonCloud9)
 								{
 									return Properties.Resources.StrEditCloudMsg;
 								}
-								else if ((lAnnotation as AnnotationPolygon).PolygonType == AnnotationPolygon.PolygonTypeEnum.Cloud)
+								else if ((lAnnotation as AnnotationPolygon).PolygonType == AnnotationPolygon.PolygonTypeEnum.PolygonCloud)
 								{
 									return Properties.Resources.StrEditCloudMsg;
 								}
@@ -274,7 +274,7 @@ namespace Mirilix.Framework.View.Input
 		public DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IPDFPen GetSelectPen(APDFGraphics pPDFGraphics)
 		{
 			DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IPDFPen lPen = pPDFGraphics.CreatePen(BBColor.Blue, 1f);
-			lPen.DashStyle = DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFDashStyle.Dash;
+			lPen.SetDashPattern(DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFDashStyle.GDI_Dash);
 			return lPen;
 		}
 
@@ -398,7 +398,7 @@ namespace Mirilix.Framework.View.Input
 
 		public virtual SnapData.SnapTypeEnum SnapToMarkupType
 		{
-			get { return SnapData.SnapTypeEnum.New; }
+			get { return SnapData.SnapTypeEnum.Markup; }
 		}
 
 		internal protected virtual AutoPanTypeEnu AutoPan
@@ -551,7 +551,7 @@ namespace Mirilix.Framework.View.Input
 				// Otherwise they are deferred to the final pass.
 				if (!lFreeformFreeText || CTRLDown)
 				{
-					List<ControlPoint> lTempControlPointsGroup = lGroupedMarkup.ControlPointsGroup;
+					IReadOnlyList<ControlPoint> lTempControlPointsGroup = lGroupedMarkup.ControlPointsGroup;
 					if (lTempControlPointsGroup != null)
 					{
 						foreach (ControlPoint lControlPoint in lTempControlPointsGroup)
@@ -580,7 +580,7 @@ namespace Mirilix.Framework.View.Input
 				{
 					foreach (ControlPoint lControlPoint in lControlPoints)
 					{
-						if (lControlPoint.BallType == ControlPoint.TypeEnum.Ball)
+						if (lControlPoint.BallType == ControlPoint.TypeEnum.Rotation)
 						{
 							BBPointF lCP = ActiveDocumentCanvas.PDFToScreen(lControlPoint.GetScaledPointF(lScale, lScale));
 							BBRectangleF lMouseHit = new BBRectangleF(lCP.X - ControlPoint.CONTROL_POINT_SELECTION_RADIUS - 2f, lCP.Y - ControlPoint.CONTROL_POINT_SELECTION_RADIUS - 2f, ControlPoint.CONTROL_POINT_SELECTION_RADIUS * 2 + 4, ControlPoint.CONTROL_POINT_SELECTION_RADIUS * 2 + 4);
@@ -628,12 +628,12 @@ namespace Mirilix.Framework.View.Input
 			{
 				if (lFreeformFreeText)
 				{
-					List<ControlPoint> lTempControlPointsGroup = lGroupedMarkup.ControlPointsGroup;
+					IReadOnlyList<ControlPoint> lTempControlPointsGroup = lGroupedMarkup.ControlPointsGroup;
 					if (lTempControlPointsGroup != null)
 					{
 						foreach (ControlPoint lControlPoint in lTempControlPointsGroup)
 						{
-							if (lControlPoint.BallType == ControlPoint.TypeEnum.Ball)
+							if (lControlPoint.BallType == ControlPoint.TypeEnum.Rotation)
 							{
 								BBPointF lCP = ActiveDocumentCanvas.PDFToScreen(lControlPoint.GetScaledPointF(lScale, lScale));
 								BBRectangleF lMouseHit = new BBRectangleF(lCP.X - ControlPoint.CONTROL_POINT_SELECTION_RADIUS - 2f, lCP.Y - ControlPoint.CONTROL_POINT_SELECTION_RADIUS - 2f, ControlPoint.CONTROL_POINT_SELECTION_RADIUS * 2 + 4, ControlPoint.CONTROL_POINT_SELECTION_RADIUS * 2 + 4);
@@ -801,7 +801,7 @@ namespace Mirilix.Framework.View.Input
 								}
 								break;
 							case 2:
-                                if (Mirilix.Windows.PDF.WinPreferencesBase.Keg.TabletEnableZoomFeature)
+                                if (DradeZa.WinPreferencesBase.Keg.TabletEnableZoomFeature)
 								{
 									Redline.Core.InputManager.SetCurrentInteraction("ZoomTablet");
 								}
@@ -1389,7 +1389,7 @@ namespace Mirilix.Framework.View.Input
 
 		public virtual void QuickPaint(System.Drawing.Graphics pGraphics)
 		{
-            Redline.Core.ActiveDocumentView.QuickPaintDocuments(pGraphics);
+            Redline.Core.ActiveDocumentView.PaintOverlay(pGraphics);
 		}
 
 		#endregion
@@ -1470,14 +1470,14 @@ namespace Mirilix.Framework.View.Input
 			// Vertical
 			if (lSlope < 0.5f)
 			{
-				pSnapAngle = DradeZa.Measurement.Vector.PDFVectorDataSnapAngle.Vertical;
+				pSnapAngle = DradeZa.Measurement.Vector.PDFVectorDataSnapAngle.Degree90;
 				return new BBPointF(pStartPoint.X, pPoint.Y);
 			}
 
 			// Horizontal
 			if (lSlope > 2f)
 			{
-				pSnapAngle = DradeZa.Measurement.Vector.PDFVectorDataSnapAngle.Horizontal;
+				pSnapAngle = DradeZa.Measurement.Vector.PDFVectorDataSnapAngle.Degree0;
 				return new BBPointF(pPoint.X, pStartPoint.Y);
 			}
 
@@ -1488,25 +1488,25 @@ namespace Mirilix.Framework.View.Input
 			// Forward Slope
 			if (lDX > 0 && lDY > 0)
 			{
-				pSnapAngle = DradeZa.Measurement.Vector.PDFVectorDataSnapAngle.Forward;
+				pSnapAngle = DradeZa.Measurement.Vector.PDFVectorDataSnapAngle.Degree45;
 				lPoint = (lDX + lDY) / 2;
 			}
 			// Back Slope
 			else if (lDX < 0 && lDY > 0)
 			{
-				pSnapAngle = DradeZa.Measurement.Vector.PDFVectorDataSnapAngle.Back;
+				pSnapAngle = DradeZa.Measurement.Vector.PDFVectorDataSnapAngle.DegreeMinus45;
 				lPoint = (-lDX + lDY) / 2;
 				return new BBPointF(pStartPoint.X - lPoint, pStartPoint.Y + lPoint);
 			}
 			else if (lDX > 0 && lDY < 0)
 			{
-				pSnapAngle = DradeZa.Measurement.Vector.PDFVectorDataSnapAngle.Back;
+				pSnapAngle = DradeZa.Measurement.Vector.PDFVectorDataSnapAngle.DegreeMinus45;
 				lPoint = (lDX - lDY) / 2;
 				return new BBPointF(pStartPoint.X + lPoint, pStartPoint.Y - lPoint);
 			}
 			else
 			{
-				pSnapAngle = DradeZa.Measurement.Vector.PDFVectorDataSnapAngle.Forward;
+				pSnapAngle = DradeZa.Measurement.Vector.PDFVectorDataSnapAngle.Degree45;
 				lPoint = (lDX + lDY) / 2;
 			}
 

@@ -168,7 +168,7 @@ namespace Mirilix.Framework.View.Input.Select
 				if (SHIFTDown)
 				{
                     BBPointF p = pDocumentCanvas.ScreenToPDF(new BBPointF(e.X, e.Y));
-					BBVector v = PDFStartPoint;
+					BBPointF v = PDFStartPoint;
                     PDFVectorDataSnapAngle it;
                     BBPointF p2 = GetShiftPoint(p, v, out it);
                     m_ptfTemp = Redline.Core.UnitsManager.GetSnapPointPDF(pDocumentCanvas, p2, it, true, true, true);
@@ -267,7 +267,7 @@ namespace Mirilix.Framework.View.Input.Select
                 if (SHIFTDown)
                 {
                     BBPointF ptfPDF = documentCanvas.ScreenToPDF(ptfScreen);
-                    BBVector vEnd = PDFStartPoint;
+                    BBPointF vEnd = PDFStartPoint;
                     PDFVectorDataSnapAngle it;
                     BBPointF p2 = GetShiftPoint(ptfPDF, vEnd, out it);
                     m_ptfTemp = Redline.Core.UnitsManager.GetSnapPointPDF(documentCanvas, p2, it, true, true, true);
@@ -303,7 +303,7 @@ namespace Mirilix.Framework.View.Input.Select
 			{
                 using (IPDFPen p = pGraphics.CreatePen(BBColor.Blue))
                 {
-                    p.DashStyle = PDFDashStyle.PDFDashCustom;
+                    p.SetDashPattern(PDFDashStyle.Custom);
                     pGraphics.DrawLine(p, ScreenStartPoint, ScreenTempPoint);
                 }
 			}

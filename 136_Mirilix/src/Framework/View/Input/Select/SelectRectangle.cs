@@ -1219,12 +1219,12 @@ namespace Mirilix.Framework.View.Input.Select
                 if (fYDiff < 0)
                 { 
                     fYDiff = -fDiff;
-                    pSnapAngle = PDFVectorDataSnapAngle.NorthWest;
+                    pSnapAngle = PDFVectorDataSnapAngle.Degree45;
                 }
                 else
                 {
                     fYDiff = fDiff;
-                    pSnapAngle = PDFVectorDataSnapAngle.SouthWest;
+                    pSnapAngle = PDFVectorDataSnapAngle.DegreeMinus45;
                 }
             }
             else
@@ -1233,12 +1233,12 @@ namespace Mirilix.Framework.View.Input.Select
                 if (fYDiff < 0)
                 {
                     fYDiff = -fDiff;
-                    pSnapAngle = PDFVectorDataSnapAngle.SouthWest;
+                    pSnapAngle = PDFVectorDataSnapAngle.DegreeMinus45;
                 }
                 else
                 {
                     fYDiff = fDiff;
-                    pSnapAngle = PDFVectorDataSnapAngle.NorthWest;
+                    pSnapAngle = PDFVectorDataSnapAngle.Degree45;
                 }
             }
 

@@ -251,7 +251,7 @@ namespace Mirilix.Framework.View.Input.Tablet
 
             IPDFBrush pdfBrush = pGraphics.CreateBrush(BBColor.FromArgb(37, 0, 159, 197));
             IPDFPen pdfActionPen = pGraphics.CreatePen(BBColor.BB_DARKBLUE, 2);
-            pdfActionPen.DashPattern = new[] { 2f, 1f };
+            pdfActionPen.SetDashPattern(new[] { 2f, 1f });
 
             IPDFGraphicsPath pdfGraphicsPath = pGraphics.CreateGraphicsPath();
             int x = zoomArea.X;
