@@ -129,7 +129,7 @@ namespace Mirilix.Framework.View.Input
       var lMarkupDimFraction = APreferences.Keg.MarkupDimFraction;
       AnnotationPopup lActivePopup = null;
       AnnotationMarkup oPopupParent;
-      foreach (var lPopup in pPage.AnnotationPopupsWithRemote)
+      foreach (AnnotationPopup lPopup in pPage.Annotations.PopupsWithRemote)
       {
         oPopupParent = lPopup.PopupParent;
         // A popup without a parent is always drawn; otherwise its markup must be viewable, not
@@ -217,13 +217,13 @@ namespace Mirilix.Framework.View.Input
 
       var lPopupShape = pGraphics.CreateGraphicsPathRoundedRectangle(lPopupRectangle, 3);
 
-      var lClipPath = pGraphics.CreateClipPath();
-      // Xor with an infinite region leaves everything except the popup shape, so the shadow shows
-      // only around the outside.
-      lClipPath.MakeInfinite();
-      (lClipPath as IPDFClipPathWinows).Xor(lPopupShape);
+      var lClipPath = pGraphics.CreateGraphicsPath();
+      // The visible area with the popup shape inside (alternate fill) leaves everything except the
+      // popup shape, so the shadow shows only around the outside.
+      lClipPath.AddRectangle(pGraphics.ClipBounds);
+      lClipPath.AddPath(lPopupShape, false);
 
-      var lDepressedFilter = pPopup.PopupParent.ActivationState == Annotation.ActivationStateEnu.Depressed;
+      var lDepressedFilter = pPopup.PopupParent.ActivationState == Annotation.ActivationStateEnu.Activated;
       const int lInactiveFilterAlpha = 224;
       const int lActiveFilterAlpha = 255;
       // A depressed parent draws fully opaque; otherwise the popup is drawn at alpha 224.
@@ -242,9 +242,9 @@ namespace Mirilix.Framework.View.Input
       // clip.
       pGraphics.ResetClip();
 
-      var lClipWrinchPath = pGraphics.CreateClipPath();
-      lClipWrinchPath.MakeInfinite();
-      (lClipWrinchPath as IPDFClipPathWinows).Xor(lRichTextRectangle);
+      var lClipWrinchPath = pGraphics.CreateGraphicsPath();
+      lClipWrinchPath.AddRectangle(pGraphics.ClipBounds);
+      lClipWrinchPath.AddRectangle(lRichTextRectangle);
 
       var lFilteredPopupColor = BBColor.FromArgb(lFilterColorAlpha, pPopup.PopupParent.FilterColor);
 
@@ -257,7 +257,7 @@ namespace Mirilix.Framework.View.Input
       pGraphics.SmoothingMode = lPrevSmoothingMode;
 
       //Clip the rich text to the inside of the popup
-      pGraphics.ClipPath = pGraphics.CreateClipPath(lRichTextRectangle);
+      pGraphics.IntersectClip(lRichTextRectangle);
 
       // RTF rendering
       lRichTextRectangle.Width = lRichTextRectangle.Width - DocumentViewVScrollBar.DEFAULT_SCROLLBAR_WIDTH;
@@ -289,9 +289,9 @@ namespace Mirilix.Framework.View.Input
         var lPrevSmoothingMode2 = pGraphics.SmoothingMode;
         pGraphics.SmoothingMode = PDFSmoothingMode.AntiAlias;
 
-        var lRenderMode = lDepressedFilter ? ARTRenderer.RenderModeEnu.InversMarkup : ARTRenderer.RenderModeEnu.Regular;
+        var lRenderMode = lDepressedFilter ? ARTRenderer.RenderModeEnu.Selected : ARTRenderer.RenderModeEnu.Normal;
         pPopup.PopupParent.RichText.Render(
-          pGraphics, lAdjustedRect, lRenderMode, ARTRenderer.DisplayModeEnu.FitScale);
+          pGraphics, lAdjustedRect, lRenderMode, ARTRenderer.DisplayModeEnu.LeaderLine);
 
         pGraphics.SmoothingMode = lPrevSmoothingMode2;
       }
@@ -314,7 +314,7 @@ namespace Mirilix.Framework.View.Input
       }
 
       // close icon and annotation icon
-      var lInvertColor = lFilteredPopupColor.IsDark();
+      var lInvertColor = BBColor.IsDark(lFilteredPopupColor);
 
       var lPrev = pGraphics.InterpolationMode;
       // Nearest-neighbour interpolation keeps the small icons pixel-aligned instead of blurred.
@@ -357,7 +357,7 @@ namespace Mirilix.Framework.View.Input
       }
 
       var lBrush = pGraphics.CreateBrush(lColor);
-      pGraphics.DrawString(pPopup.PopupParent.Subject, new BBFontGDI(pDocumentCanvas.Font), lBrush, lRect, lFlags);
+      pGraphics.DrawString(pPopup.PopupParent.Subject, pGraphics.PDFGraphicsFactory.CreateFont(pDocumentCanvas.Font.Name, pDocumentCanvas.Font.Size), lBrush, lRect, lFlags);
 
       // author & date
       if (APreferences.Keg.ShowAuthorAndDateInPopups)
@@ -366,13 +366,13 @@ namespace Mirilix.Framework.View.Input
         // Author and date split the second row in half, with the date right-aligned in its half.
         var lHalfWidth = lAuthorWidth / 2;
         var lAuthor = new BBRectangle(x, lTop + ICON_SIZE_HEIGHT, lHalfWidth, h);
-        pGraphics.DrawString(pPopup.PopupParent.Title, new BBFontGDI(pDocumentCanvas.Font), lBrush, lAuthor, lFlags);
+        pGraphics.DrawString(pPopup.PopupParent.Title, pGraphics.PDFGraphicsFactory.CreateFont(pDocumentCanvas.Font.Name, pDocumentCanvas.Font.Size), lBrush, lAuthor, lFlags);
 
         var lFlags2 = lFlags | BBTextFormatFlags.Right;
         var lDateR = new BBRectangle(x + lHalfWidth, lTop + ICON_SIZE_HEIGHT, lHalfWidth, h);
         var date = pPopup.PopupParent.ModDate;
         var lDateS = date.ToShortDateString() + " " + date.ToShortTimeString();
-        pGraphics.DrawString(lDateS, new BBFontGDI(pDocumentCanvas.Font), lBrush, lDateR, lFlags2);
+        pGraphics.DrawString(lDateS, pGraphics.PDFGraphicsFactory.CreateFont(pDocumentCanvas.Font.Name, pDocumentCanvas.Font.Size), lBrush, lDateR, lFlags2);
       }
 
       if (pGraphics.RawGraphics is System.Drawing.Graphics)
@@ -407,19 +407,19 @@ namespace Mirilix.Framework.View.Input
       }
 
       // clip out the popup for the rest of the lines. Do this only if the markup is drawn
-      var lPopupConnectionClipPath = pGraphics.CreateClipPath();
-      lPopupConnectionClipPath.MakeInfinite();
+      var lPopupConnectionClipPath = pGraphics.CreateGraphicsPath();
+      lPopupConnectionClipPath.AddRectangle(pGraphics.ClipBounds);
       var lBoundingPath = pGraphics.CreateGraphicsPath();
-      // The markup outline and the popup rectangle are both xored out, so the connector shows only
+      // The markup outline and the popup rectangle are both cut out (alternate fill), so the connector shows only
       // in the space between them.
       lBoundingPath.AddLines(lPointsPath);
       lBoundingPath.CloseFigure();
-      (lPopupConnectionClipPath as IPDFClipPathWinows).Xor(lBoundingPath);
+      lPopupConnectionClipPath.AddPath(lBoundingPath, false);
       lBoundingPath.Dispose();
 
-      (lPopupConnectionClipPath as IPDFClipPathWinows).Xor(lPopupRectangle);
+      lPopupConnectionClipPath.AddRectangle(lPopupRectangle);
 
-      pGraphics.ClipPath = lPopupConnectionClipPath;
+      pGraphics.IntersectClip(lPopupConnectionClipPath);
 
       var lBoundingBoxCenter = GraphicUtil.FindCenter(lBounds);
       var lPopupCenterPoint = (BBPointF)GraphicUtil.FindCenter(lPopupRectangle);

@@ -1322,7 +1322,7 @@ namespace Mirilix.Framework.View.Input.Edit
             // half its width and its stroke is centered on that rect.
             oBoardArea.Inflate(fBorderWidth / 2, fBorderWidth / 2);
             
-            pGraphics.ClipPath = pGraphics.CreateClipPath(oBoardArea);
+            pGraphics.IntersectClip(oBoardArea);
 
             // Background
             BBColor backgroundColor = this.InteriorColor;
@@ -1378,7 +1378,7 @@ namespace Mirilix.Framework.View.Input.Edit
                 oBoardArea = oTextArea;
                 oBoardArea.Inflate(-fBorderWidth, -fBorderWidth);
 
-                pGraphics.ClipPath = pGraphics.CreateClipPath(oBoardArea);
+                pGraphics.IntersectClip(oBoardArea);
             }
 
             BBMatrix oDefaultMatrix = pGraphics.Transform;

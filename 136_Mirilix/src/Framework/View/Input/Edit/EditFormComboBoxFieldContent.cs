@@ -1059,7 +1059,7 @@ namespace Mirilix.Framework.View.Input.Edit
 				{
 					// The highlight is clipped to the list so a partly scrolled-off row does not
 					// paint over the widget.
-					pGraphics.ClipPath = pGraphics.CreateClipPath(ddcBox);
+					pGraphics.IntersectClip(ddcBox);
 
 					BBRectangleF highlightRect = pDocumentCanvas.PDFToScreen(this.GetOptionRect(this.m_iSelectedIndex));
 					IPDFBrush highlight = pGraphics.CreateBrush(BBColor.BB_LIGHTBLUE);
@@ -1075,7 +1075,7 @@ namespace Mirilix.Framework.View.Input.Edit
 				pGraphics.DrawRectangle(ddcPen, ddcBox);
 				ddcPen.Dispose();
 
-				pGraphics.ClipPath = pGraphics.CreateClipPath(ddcBox);
+				pGraphics.IntersectClip(ddcBox);
 
 				//Draw text
 				BBMatrix savedTransform = pGraphics.Transform;

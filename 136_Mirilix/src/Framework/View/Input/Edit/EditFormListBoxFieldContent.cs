@@ -697,7 +697,7 @@ namespace Mirilix.Framework.View.Input.Edit
             }
 
             // Option background
-            pGraphics.ClipPath = pGraphics.CreateClipPath(fieldInsetBounds);
+            pGraphics.IntersectClip(fieldInsetBounds);
             foreach (int index in _selectedIndices)
             {
                 BBRectangleF optionBounds = pDocumentCanvas.PDFToScreen(GetBoundsForIndex(index));
@@ -729,7 +729,7 @@ namespace Mirilix.Framework.View.Input.Edit
             }
 
 
-            pGraphics.ClipPath = pGraphics.CreateClipPath(fieldInsetBounds);
+            pGraphics.IntersectClip(fieldInsetBounds);
             
             BBMatrix currentTransform = pGraphics.Transform;
 
