@@ -14,6 +14,7 @@ namespace Mirilix.Framework.View.Input.Edit
     using Mirilix.Windows.PDF;
     using Mirilix.Windows.PDF.PDFGraphicsWin.GDI;
     using PDFBitmapGDI = DradeZa.PDFGraphicsWin.GDI.PDFBitmapGDI;
+    using PDFGraphicsTypes = DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 
     using System;
     using System.Drawing;
@@ -1155,7 +1156,7 @@ namespace Mirilix.Framework.View.Input.Edit
             BBRectangleF oRect = this.RectangleF;
 
             // The editor gets the unrotated PDF size before the invalid region is built.
-            m_oRichTextEditor.SetPDFArea(oRect);
+            m_oRichTextEditor.UpdateRectangleF(oRect);
 
             BBRectangleF oScreenRect = ScreenTextArea;
             // The 10 pixel margin covers the border and cursor drawn at the edges.

@@ -702,7 +702,7 @@ namespace Mirilix.Framework.View.Input.Edit
 						string commitValue = acb.Options[hit].Value;
 						int selStart = -1;
 						int selEnd = -1;
-						RichTextCopyItem rtci = null;
+						IRichTextCopyItem rtci = null;
 
 						// Option clicks run through the field's keystroke script with the display
 						// text and export value, so script formatting and validation apply as for
@@ -1080,7 +1080,7 @@ namespace Mirilix.Framework.View.Input.Edit
 				//Draw text
 				BBMatrix savedTransform = pGraphics.Transform;
 				AcroComboBox fakecb = this.m_oWidget.FormField as AcroComboBox;
-				FontItem.AFontItem bfont = this.m_oWidget.FontItem;
+				DradeZa.Fonts.Cache.FontItem.AFontItem bfont = this.m_oWidget.FontItem;
 				Mirilix.Fonts.AFont font = bfont.Font;
 				float fsize = this.m_oWidget.FontSize;
 				float rh = fsize * scale;
@@ -1275,12 +1275,12 @@ namespace Mirilix.Framework.View.Input.Edit
 
 		public override ARTRenderer.DisplayModeEnu DisplayMode
 		{
-			get { return (ARTRenderer.DisplayModeEnu.Font); }
+			get { return (ARTRenderer.DisplayModeEnu.FormField); }
 		}
 
 		public override ARTRenderer.WordWrapModeEnu WordWrapMode
 		{
-			get { return (ARTRenderer.WordWrapModeEnu.Greedy); }
+			get { return (ARTRenderer.WordWrapModeEnu.Normal); }
 		}
 
 		public override bool TransformText(bool pShift, bool pCtrl, ref string pText, ref RichTextCopyItem pRichText, ref int pSelStart, ref int pSelEnd)
@@ -1341,11 +1341,11 @@ namespace Mirilix.Framework.View.Input.Edit
 			{
 				if (pShift)
 				{
-					dc.Pan_SelectPrev();
+					dc.SelectPreviousAnnotation();
 				}
 				else
 				{
-					dc.Pan_SelectNext();
+					dc.SelectNextAnnotation();
 				}
 			}
 		}

@@ -432,9 +432,9 @@ namespace Mirilix.Framework.View.Input.Edit
 
                 int selStart = -1;
                 int selEnd = -1;
-                RichTextCopyItem valueCopyItal = null;
+                IRichTextCopyItem valueCopyItal = null;
                 
-                field.ProcessKeystroke(currentOptionValue, valueCopyItal, CommitKeyEnu.EVENT_MOUSE_WHEEL, shiftDown, controlDown, ref optionName, ref optionValue, ref valueCopyItal, ref selStart, ref selEnd);
+                field.ProcessKeystroke(currentOptionValue, valueCopyItal, CommitKeyEnu.NotCommitted, shiftDown, controlDown, ref optionName, ref optionValue, ref valueCopyItal, ref selStart, ref selEnd);
 
                 _findEndIndex = optionIndex;
 
@@ -600,12 +600,12 @@ namespace Mirilix.Framework.View.Input.Edit
 
                 int selStart = -1;
                 int selEnd = -1;
-                RichTextCopyItem valueCopyItem = null;
+                IRichTextCopyItem valueCopyItem = null;
 
                 string optionName = field.Options[optionIndex].Option;
                 string optionValue = field.Options[optionIndex].Value;
 
-                field.ProcessKeystroke(currentOptionValue, null, DradeZa.JavaScript.CommitKeyEnu.EVENT_MOUSE_WHEEL, shiftDown, controlDown, ref optionName, ref optionValue, ref valueCopyItem, ref selStart, ref selEnd);
+                field.ProcessKeystroke(currentOptionValue, null, DradeZa.JavaScript.CommitKeyEnu.NotCommitted, shiftDown, controlDown, ref optionName, ref optionValue, ref valueCopyItem, ref selStart, ref selEnd);
 
                 _findEndIndex = optionIndex;
 
@@ -763,7 +763,7 @@ namespace Mirilix.Framework.View.Input.Edit
 
                 // Draw the text
                 using (IPDFBrush textBrush = pGraphics.CreateBrush(_targetWidgetAnnotation.TextColor))
-                using (IPDFBrush reverseTextBrush = pGraphics.CreateBrush(PDFColors.BLACK))
+                using (IPDFBrush reverseTextBrush = pGraphics.CreateBrush(PDFColors.Black))
                 {
 
                     for (int i = 0; i < field.Options.Count; i++)

@@ -104,7 +104,7 @@ namespace Mirilix.Framework.View.Input.Edit
             {
                 // The chosen date is written to the XFA field as yyyy-MM-dd, whatever the field's
                 // own display format.
-                m_oModifiedXFAField.SetValue(args.ToString("yyyy-MM-dd"), true, false);
+                m_oModifiedXFAField.SetValue(args.ToString("yyyy-MM-dd"));
             }
 
             // Close context menu after processing user input.
@@ -120,7 +120,7 @@ namespace Mirilix.Framework.View.Input.Edit
             // highlighted date before it is confirmed.
             if (m_oModifiedXFAField != null)
             {
-                m_oModifiedXFAField.SetValue(args.ToString("yyyy-MM-dd"), true, false);
+                m_oModifiedXFAField.SetValue(args.ToString("yyyy-MM-dd"));
             }
         }
 
@@ -183,11 +183,11 @@ namespace Mirilix.Framework.View.Input.Edit
                 // commit scripts reject the value, the user stays in this field.
                 if (pShift)
                 {
-                    oDocumentContext.SelectPrevField();
+                    oDocumentContext.SelectPreviousAnnotation();
                 }
                 else
                 {
-                    oDocumentContext.SelectNextField();
+                    oDocumentContext.SelectNextAnnotation();
                 }
             }
         }
@@ -561,7 +561,7 @@ namespace Mirilix.Framework.View.Input.Edit
             if (bDidShift == true)
             {
                 // Recalculate the area since it's changed
-                m_pWidget.InvalidateAppearance();
+                m_pWidget.ReloadAppearances();
                 this.InvalidateRichText(false);
             }
         }
@@ -615,7 +615,7 @@ namespace Mirilix.Framework.View.Input.Edit
             }
 
             // Adjust frame for wrap mode.
-            BBSizeF textSize = m_oRichTextEditor.GetPreferredSize(ARTRenderer.WordWrapModeEnu.WrapLines);
+            BBSizeF textSize = m_oRichTextEditor.GetPreferredSize(ARTRenderer.WordWrapModeEnu.Normal);
 
             float fHeight = textSize.Height * fAxialScale;
 
@@ -734,7 +734,7 @@ namespace Mirilix.Framework.View.Input.Edit
 
                 // Calculate the size of the text so that we have a target size needed to fit.
                 // This is needed for multiline fields that wrap lines.
-                BBSizeF textSize = m_oRichTextEditor.GetPreferredSize(ARTRenderer.WordWrapModeEnu.WrapLines);
+                BBSizeF textSize = m_oRichTextEditor.GetPreferredSize(ARTRenderer.WordWrapModeEnu.Normal);
                 float fWidth;
                 float fHeight;
                 // The measured text size is turned to page axes before it is compared with the
@@ -854,11 +854,11 @@ namespace Mirilix.Framework.View.Input.Edit
             if (m_pWidget != null)
             {
                 // Fixup the value type for the target event.
-                CommitKeyEnu commitReason = CommitKeyEnu.Exit;
+                CommitKeyEnu commitReason = CommitKeyEnu.CommittedMouse;
                 switch (m_eCommitMode)
                 {
                     case CommitModeEnu.Mouse: 
-                        commitReason = CommitKeyEnu.Exit;
+                        commitReason = CommitKeyEnu.CommittedMouse;
                         break;
 
                     case CommitModeEnu.Enter: 
@@ -886,7 +886,7 @@ namespace Mirilix.Framework.View.Input.Edit
         /// </summary>
         public override ARTRenderer.DisplayModeEnu DisplayMode
         {
-            get { return ARTRenderer.DisplayModeEnu.DoNotHighlightInvalidGlyphs; }
+            get { return ARTRenderer.DisplayModeEnu.FormField; }
         }
 
         /// <summary>
@@ -894,7 +894,7 @@ namespace Mirilix.Framework.View.Input.Edit
         /// </summary>
         public override ARTRenderer.WordWrapModeEnu WordWrapMode
         {
-            get { return ARTRenderer.WordWrapModeEnu.WrapLines; }
+            get { return ARTRenderer.WordWrapModeEnu.Normal; }
         }
 
         /// <summary>
@@ -914,7 +914,7 @@ namespace Mirilix.Framework.View.Input.Edit
             // scripts see the value from before the change.
             String  content = RichText.GetFlatText(); // Get current contents before clearing input.
             // The old rich text stays null unless the field supports rich text.
-            RichTextCopyItem oldRichText = null; // Fake null, but needed to get around callback logic.
+            IRichTextCopyItem oldRichText = null; // Fake null, but needed to get around callback logic.
 
             // If supporting rich text, get new value.
             if (SupporRichTextTransform) 
@@ -927,7 +927,7 @@ namespace Mirilix.Framework.View.Input.Edit
             // While keystroke scripts run, focus requests are held in DELAY_FOCUS_FIELD.
             // PostTransformText applies them and clears both values.
             JSField.DELAY_FOCUS = true;
-            bool changedText = formField.ProcessKeystroke(content, oldRichText, CommitKeyEnu.Invalid, pShift, pCtrl,
+            bool changedText = formField.ProcessKeystroke(content, oldRichText, CommitKeyEnu.NotCommitted, pShift, pCtrl,
                                            ref pText, ref fixupText, ref pRichText, ref pSelStart, ref pSelEnd);
 
             return changedText;
