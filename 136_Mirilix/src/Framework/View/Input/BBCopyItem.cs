@@ -35,7 +35,7 @@ namespace Mirilix.Framework.View.Input
     internal static void Init(Documents pDocuments)
     {
       s_oDocuments = pDocuments;
-      BBCopyItemItem.Init(s_oDocuments);
+      BBCopyItemItem.SetPage(s_oDocuments);
     }
 
     /// <summary>
@@ -80,7 +80,7 @@ namespace Mirilix.Framework.View.Input
       m_oOffset = pItem.m_oOffset;
       // Children are cloned with this new instance as their owner, and the resource dictionary is
       // copied, so the clone does not share either list with the source.
-      foreach(BBCopyItemItem oChild in pItem.m_oCIIList) m_oCIIList.Add(oChild.Clone(this));
+      foreach(BBCopyItemItem oChild in pItem.m_oCIIList) m_oCIIList.Add(oChild.Copy(this));
 
       if(pItem.m_oGlobalResourceData == null) m_oGlobalResourceData = new Dictionary<String, String>();
       else                                    m_oGlobalResourceData = new Dictionary<String, String>(pItem.m_oGlobalResourceData);
@@ -255,7 +255,7 @@ namespace Mirilix.Framework.View.Input
     /// <summary>删除CopyItem中的所有注释</summary>
     public void Delete()
     {
-      foreach(BBCopyItemItem oItem in m_oCIIList) oItem.Delete();
+      foreach(BBCopyItemItem oItem in m_oCIIList) oItem.RemoveFromPage();
     }
 
     /// <summary>保存CopyItem到指定的XML Writer</summary>
@@ -451,7 +451,7 @@ namespace Mirilix.Framework.View.Input
                 {
                   if (pTransaction) Redline.Core.BatchAnnotationManager.Cancel(pDocument);
                   oRestore = true;
-                  pPage.DeleteAnnotation(oAnn);
+                  pPage.Annotations.Delete(oAnn);
                   if (pTransaction) Redline.Core.BatchAnnotationManager.Begin(pDocument,pTransactionText,pSilent,oPP);
                   break;
                 }
@@ -465,7 +465,7 @@ namespace Mirilix.Framework.View.Input
         }
         // Group structure is rebuilt from the annotations actually added, after any removed by the
         // 3D check are left out.
-        AnnotationMarkup.BuildGroupStructure(pNewAnnots);
+        foreach (AnnotationMarkup oMarkup in pNewAnnots.OfType<AnnotationMarkup>()) oMarkup.BuildNestedGroupStructure();
         if(pSupplementalProcessor != null) pSupplementalProcessor(pNewAnnots);
         if(pDocumentContext != null)  pDocumentContext.ActiveAnnotation = null;
 
@@ -564,9 +564,9 @@ namespace Mirilix.Framework.View.Input
       float fScale        = (fScaleX > fScaleY ? fScaleY : fScaleX);
       float fNewWidth     = fWidth  * fScale;
       float fNewHeight    = fHeight * fScale;
-      PDFBitmapGDI PDFBmp = new PDFBitmapGDI(pSize.Width, pSize.Height,PDFPixelFormat.PDFPixelFormat32bppPreMultARGB,1);
+      PDFBitmapGDI PDFBmp = new PDFBitmapGDI(pSize.Width, pSize.Height,PDFPixelFormat.Format32bppPArgb);
 
-      APDFGraphics oAPDFGraphics = APDFGraphics.FromImage(PDFBmp,APDFGraphicsType.EPDFGraphics);
+      APDFGraphics oAPDFGraphics = APDFGraphics.FromImage(PDFBmp,APDFGraphicsType.Normal);
       oAPDFGraphics.Clear(pBackColor);
       oAPDFGraphics.SmoothingMode = PDFSmoothingMode.AntiAlias;
       oAPDFGraphics.ResetClip();
@@ -605,7 +605,7 @@ namespace Mirilix.Framework.View.Input
         bool match = false;
         for(int j = 0; j < bBCopyItem.m_oCIIList.Count; j++)
         {
-          if(m_oCIIList[i].CompareDataProperties(bBCopyItem.m_oCIIList[j])) match = true;
+          if(m_oCIIList[i].CompareDataString(bBCopyItem.m_oCIIList[j])) match = true;
         }
         if(!match) return false;
       }
@@ -632,7 +632,7 @@ namespace Mirilix.Framework.View.Input
       // until drawing ends and is released after the metafile graphics is disposed.
       System.Drawing.Imaging.Metafile oMetafileConvert = new System.Drawing.Imaging.Metafile(oMemoryStream, oGraphics.GetHdc());
       System.Drawing.Graphics oGDIGraphics = System.Drawing.Graphics.FromImage(oMetafileConvert);
-      APDFGraphics oAPDFGraphics = new DradeZa.PDFGraphicsWin.PDFGraphicsGDI(oGDIGraphics, APDFGraphicsType.EPDFGraphics);
+      APDFGraphics oAPDFGraphics = new DradeZa.PDFGraphicsWin.PDFGraphicsGDI(oGDIGraphics, APDFGraphicsType.Normal);
 
       oAPDFGraphics.ScaleTransform(1.0f,-1.0f);
       oAPDFGraphics.TranslateTransform(-oBBox.X,-oBBox.Height-oBBox.Y);
@@ -656,7 +656,7 @@ namespace Mirilix.Framework.View.Input
       {
         // Items include their own resource size only when no global resources are stored;
         // otherwise those resources are counted once below by their string length.
-        iEstimatedSize += oCII.ComputeSize(iGlobalCount == 0);
+        iEstimatedSize += oCII.GetLength(iGlobalCount == 0);
       }
 
       if(iGlobalCount > 0)

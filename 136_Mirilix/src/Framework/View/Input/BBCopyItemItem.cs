@@ -214,7 +214,7 @@ namespace Mirilix.Framework.View.Input
       switch (pType)
       {
         case "AcroFormFieldButtonPushbutton":
-          AcroFormFieldButtonPushbutton buttonPushbutton = pAcroForm.AddField(DradeZa.Forms.FormFieldTypeEnu.Button_Pushbutton, pPage) as AcroFormFieldButtonPushbutton;
+          AcroFormFieldButtonPushbutton buttonPushbutton = pAcroForm.AddField(DradeZa.Forms.FormFieldTypeEnu.Pushbutton, pPage) as AcroFormFieldButtonPushbutton;
           pChoiceName = ((AcroFormField) buttonPushbutton).NameFull;
           pAnnotationWidget = ((AcroFormField) buttonPushbutton).Widget;
           ((AcroFormField) buttonPushbutton).SetData(pData);
@@ -234,7 +234,7 @@ namespace Mirilix.Framework.View.Input
           ((Annotation) pAnnotationWidget).Rebuild();
           break;
         case "AcroFormFieldChoiceListBox":
-          AcroFormFieldChoiceListBox choiceListBox = pAcroForm.AddField(DradeZa.Forms.FormFieldTypeEnu.Choice_ListBox, pPage) as AcroFormFieldChoiceListBox;
+          AcroFormFieldChoiceListBox choiceListBox = pAcroForm.AddField(DradeZa.Forms.FormFieldTypeEnu.Listbox, pPage) as AcroFormFieldChoiceListBox;
           pChoiceName = ((AcroFormField) choiceListBox).NameFull;
           pAnnotationWidget = ((AcroFormField) choiceListBox).Widget;
           ((AcroFormField) choiceListBox).SetData(pData);
@@ -244,7 +244,7 @@ namespace Mirilix.Framework.View.Input
           ((Annotation) pAnnotationWidget).Rebuild();
           break;
         case "AcroFormFieldChoiceComboBox":
-          AcroFormFieldChoiceComboBox choiceComboBox = pAcroForm.AddField(DradeZa.Forms.FormFieldTypeEnu.Choice_ComboBox, pPage) as AcroFormFieldChoiceComboBox;
+          AcroFormFieldChoiceComboBox choiceComboBox = pAcroForm.AddField(DradeZa.Forms.FormFieldTypeEnu.Combobox, pPage) as AcroFormFieldChoiceComboBox;
           pChoiceName = ((AcroFormField) choiceComboBox).NameFull;
           pAnnotationWidget = ((AcroFormField) choiceComboBox).Widget;
           ((AcroFormField) choiceComboBox).SetData(pData);
@@ -260,12 +260,12 @@ namespace Mirilix.Framework.View.Input
           AcroFormFieldButtonCheckBox formFieldButtonCheckBox;
           if (!this.m_bRadioButton)
           {
-            formFieldButtonCheckBox = pAcroForm.AddField(DradeZa.Forms.FormFieldTypeEnu.Button_CheckBox, pPage) as AcroFormFieldButtonCheckBox;
+            formFieldButtonCheckBox = pAcroForm.AddField(DradeZa.Forms.FormFieldTypeEnu.Checkbox, pPage) as AcroFormFieldButtonCheckBox;
             pFullName = ((AcroFormField) formFieldButtonCheckBox).NameFull;
           }
           else
           {
-            formFieldButtonCheckBox = pAcroForm.AddField(DradeZa.Forms.FormFieldTypeEnu.Button_RadioButton, pPage) as AcroFormFieldButtonCheckBox;
+            formFieldButtonCheckBox = pAcroForm.AddField(DradeZa.Forms.FormFieldTypeEnu.Radiobutton, pPage) as AcroFormFieldButtonCheckBox;
             pChoiceName = pAcroForm.GenerateChoice(pAcroForm.Fields, Mirilix.Properties.Resources.StrAcroformRadioButtonChoiceName);
           }
           pAnnotationWidget = ((AcroFormField) formFieldButtonCheckBox).Widget;

@@ -262,7 +262,7 @@ namespace Mirilix.Framework.View.Input.Get
                 {
                     var page = Redline.Core.ActivePage;
                     var matrix = BBMatrix.Identity;
-                    matrix.RotateAt(rotation, page.CropBox.FindCenter());
+                    matrix.RotateAt(rotation, GraphicUtil.FindCenter(page.CropBox));
 
                     var tmpPts = new BBPointF[1];
                     for (int i = 0; i < pointsList.Count; i++)
