@@ -295,7 +295,7 @@ namespace Mirilix.Framework.View.Input.Select
     {
       if (pSelectedPages != null && pSelectedPages.Count > 0)
       {
-        Redline.Core.ActiveDocumentContext.SwitchPage(pSelectedPages[0]);
+        Redline.Core.ActiveDocumentContext.SetPage(pSelectedPages[0], true);
       }
       TakeSnapshot(null);
       restoreDefaultInteraction = true;
@@ -307,7 +307,7 @@ namespace Mirilix.Framework.View.Input.Select
     /// </summary>
     public void SelectSpace(Space pSpace)
     {
-      Redline.Core.ActiveDocumentContext.SwitchPage(pSpace.Page.Index);
+      Redline.Core.ActiveDocumentContext.SetPage(pSpace.Page.Index, true);
       selectedSpace = pSpace;
 
       if (GraphicUtil.IsRectangle(pSpace.Path))
@@ -321,7 +321,7 @@ namespace Mirilix.Framework.View.Input.Select
       }
       else
       {
-        List<BBPointF> curvePath = GraphicUtil.FlattenCurve(pSpace.Path, GraphicUtil.CurveToleranceQualityEnu.Quality);
+        List<BBPointF> curvePath = GraphicUtil.FlattenCurve(pSpace.Path, Mirilix.Types.Core.Enums.CurveToleranceQuality.High);
         TakeSnapshot(curvePath);
       }
       restoreDefaultInteraction = true;
@@ -554,7 +554,7 @@ namespace Mirilix.Framework.View.Input.Select
             case 0: // Rotation == 0
               bm = new PDFBitmapGDI(w, h, PDFPixelFormat.Format32bppArgb);
               bm.SetResolution(resolution, resolution);
-              gr = APDFGraphics.FromImage(bm, APDFGraphicsType.NRT);
+              gr = APDFGraphics.FromImage(bm, APDFGraphicsType.Normal);
               gr.Clear(BBColor.White);
               gr.ScaleTransform(scale, scale);
               gr.TranslateTransform(-bbSelected.X, -(page.Height - bbSelected.Y - bbSelected.Height));
@@ -564,7 +564,7 @@ namespace Mirilix.Framework.View.Input.Select
               // rendered area is rotated a quarter turn relative to the page.
               bm = new PDFBitmapGDI(h, w, PDFPixelFormat.Format32bppArgb);
               bm.SetResolution(resolution, resolution);
-              gr = APDFGraphics.FromImage(bm, APDFGraphicsType.NRT);
+              gr = APDFGraphics.FromImage(bm, APDFGraphicsType.Normal);
               gr.Clear(BBColor.White);
               gr.ScaleTransform(scale, scale);
               gr.TranslateTransform(-bbSelected.X, -(page.Height - bbSelected.Y));
@@ -572,7 +572,7 @@ namespace Mirilix.Framework.View.Input.Select
             case 180: // Rotation == 180
               bm = new PDFBitmapGDI(w, h, PDFPixelFormat.Format32bppArgb);
               bm.SetResolution(resolution, resolution);
-              gr = APDFGraphics.FromImage(bm, APDFGraphicsType.NRT);
+              gr = APDFGraphics.FromImage(bm, APDFGraphicsType.Normal);
               gr.Clear(BBColor.White);
               gr.ScaleTransform(scale, scale);
               gr.TranslateTransform(-bbSelected.X + bbSelected.Width, -(page.Height - bbSelected.Y));
@@ -580,7 +580,7 @@ namespace Mirilix.Framework.View.Input.Select
             case 270: // Rotation == 270
               bm = new PDFBitmapGDI(h, w, PDFPixelFormat.Format32bppArgb);
               bm.SetResolution(resolution, resolution);
-              gr = APDFGraphics.FromImage(bm, APDFGraphicsType.NRT);
+              gr = APDFGraphics.FromImage(bm, APDFGraphicsType.Normal);
               gr.Clear(BBColor.White);
               gr.ScaleTransform(scale, scale);
               gr.TranslateTransform(-bbSelected.X + bbSelected.Height, -(page.Height - bbSelected.Y - bbSelected.Width));
@@ -620,14 +620,13 @@ namespace Mirilix.Framework.View.Input.Select
           }
           clip.CloseFigure();
 
-          IPDFClipPath path = gr.CreateClipPath(clip);
-          clip.Dispose();
           // Apply transform to it
-          path.Transform(m);
+          clip.Transform(m);
 
           // Setup graphics and draw
           gr.InitializeClip();
-          gr.ClipPath = path;
+          gr.IntersectClip(clip);
+          clip.Dispose();
           bool succeeded = false;
           try
           {
