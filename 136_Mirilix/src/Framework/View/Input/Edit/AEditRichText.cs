@@ -14,6 +14,7 @@ namespace Mirilix.Framework.View.Input.Edit
     using Mirilix.Windows.PDF;
     using Mirilix.Windows.PDF.PDFGraphicsWin.GDI;
     using PDFBitmapGDI = DradeZa.PDFGraphicsWin.GDI.PDFBitmapGDI;
+    using PDFGraphicsTypes = DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 
     using System;
     using System.Drawing;
@@ -1155,7 +1156,7 @@ namespace Mirilix.Framework.View.Input.Edit
             BBRectangleF oRect = this.RectangleF;
 
             // The editor gets the unrotated PDF size before the invalid region is built.
-            m_oRichTextEditor.SetPDFArea(oRect);
+            m_oRichTextEditor.UpdateRectangleF(oRect);
 
             BBRectangleF oScreenRect = ScreenTextArea;
             // The 10 pixel margin covers the border and cursor drawn at the edges.
@@ -1322,7 +1323,7 @@ namespace Mirilix.Framework.View.Input.Edit
             // half its width and its stroke is centered on that rect.
             oBoardArea.Inflate(fBorderWidth / 2, fBorderWidth / 2);
             
-            pGraphics.ClipPath = pGraphics.CreateClipPath(oBoardArea);
+            pGraphics.IntersectClip(oBoardArea);
 
             // Background
             BBColor backgroundColor = this.InteriorColor;
@@ -1378,7 +1379,7 @@ namespace Mirilix.Framework.View.Input.Edit
                 oBoardArea = oTextArea;
                 oBoardArea.Inflate(-fBorderWidth, -fBorderWidth);
 
-                pGraphics.ClipPath = pGraphics.CreateClipPath(oBoardArea);
+                pGraphics.IntersectClip(oBoardArea);
             }
 
             BBMatrix oDefaultMatrix = pGraphics.Transform;
