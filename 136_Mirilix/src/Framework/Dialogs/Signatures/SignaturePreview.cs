@@ -123,7 +123,7 @@ namespace Mirilix.Framework.Dialogs.Signatures {
                 // If the preview size changed, or no longer valid
                 if (!m_PreviewAppearance.PreviewValid || m_PreviewBitmap == null || m_PreviewBitmap.Width != this.Width || m_PreviewBitmap.Height != this.Height) {
                     var bitmap = new DradeZa.PDFGraphicsWin.GDI.PDFBitmapGDI(this.Width, this.Height, DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Format24bppRgb);
-                    var g = DradeZa.PDFGraphics.Rendering.APDFGraphics.FromImage(bitmap, DradeZa.PDFGraphics.Rendering.APDFGraphicsType.GDIPlus);
+                    var g = DradeZa.PDFGraphics.Rendering.APDFGraphics.FromImage(bitmap, DradeZa.PDFGraphics.Rendering.APDFGraphicsType.Normal);
                     g.Clear(Core.Graphics.BBColor.Transparent);
 
                     g.SmoothingMode = DradeZa.PDFGraphics.Rendering.PDFSmoothingMode.AntiAlias;

@@ -150,7 +150,7 @@ namespace Mirilix.Framework.Dialogs.Markup.Filter
 				// The draw index is read from subItems, which only matches the combo's items while
 				// comboBoxValues holds exactly subItems in the same order.
 				ATLSubItem aTLSubItem = subItems[e.Index];
-				aTLSubItem.PaintPopup(e.Graphics, e.Bounds, e.ForeColor, pIsControl: false, pIsSelected: false);
+				aTLSubItem.PaintPopup(e.Graphics, e.Bounds, e.ForeColor, false, false);
 			}
 			e.DrawFocusRectangle();
 		}
@@ -160,7 +160,7 @@ namespace Mirilix.Framework.Dialogs.Markup.Filter
 			e.DrawBackground();
 			if (e.Index >= 0)
 			{
-				DrawingUtil.DrawText(e.Graphics, comboBoxCondition.Font, comboBoxCondition.Items[e.Index] as string, e.Bounds, e.ForeColor, pIsEnabled: true, pIsRightToLeft: false);
+				DrawingUtil.DrawText(e.Graphics, comboBoxCondition.Font, comboBoxCondition.Items[e.Index] as string, e.Bounds, e.ForeColor, true, false);
 			}
 			e.DrawFocusRectangle();
 		}
@@ -246,7 +246,7 @@ namespace Mirilix.Framework.Dialogs.Markup.Filter
 				if (value != null)
 				{
 					// Colour items use their summary string instead of ToString.
-					text2 = ((!(value is TLSubItemColor)) ? value.ToString() : value.GetSummaryString(pWorkAround: true));
+					text2 = ((!(value is TLSubItemColor)) ? value.ToString() : value.GetSummaryString(true));
 				}
 				else
 				{
