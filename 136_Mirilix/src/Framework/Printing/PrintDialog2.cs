@@ -372,7 +372,7 @@ namespace Mirilix.Framework.Printing
 				fPDFPrintSetup.PrintEngineType = PrintEngineEnum.Image;
 			}
 
-			if (pJSPrintParams.ColorOverride == JSPrintParams.ColorOverridesEnum.Disable || pJSPrintParams.ColorOverride == JSPrintParams.ColorOverridesEnum.Simulation)
+			if (pJSPrintParams.ColorOverride == JSPrintParams.ColorOverridesEnum.gray || pJSPrintParams.ColorOverride == JSPrintParams.ColorOverridesEnum.mono)
 			{
 				fPDFPrintSetup.DimPageContent = true;
 			}
