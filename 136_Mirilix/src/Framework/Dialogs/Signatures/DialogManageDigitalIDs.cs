@@ -713,7 +713,7 @@ namespace Mirilix.Framework.Dialogs.Signatures
                 dlg.RestoreDirectory = true;
                 // UpdatePath runs only when the user confirms a file. Location, status and tooltip
                 // are rewritten only if the manager accepts the new path.
-                if (dlg.ShowDialog(this) == DialogResult.OK && PFXCert.UpdatePath(this, dlg.FileName))
+                if (dlg.ShowDialog(this) == DialogResult.OK && PFXCert.ChangePath(this, dlg.FileName))
                 {
                     LVI.SubItems[1] = new ListViewItem.ListViewSubItem(LVI, PFXCert.Path);
                     LVI.SubItems[2] = new ListViewItem.ListViewSubItem(LVI, PFXCert.StatusDisplay);

@@ -152,7 +152,7 @@ namespace Mirilix.Framework.Dialogs.PagesManagement.InsertFiles
                 return BBMatrix.Identity;
             // A base that is not InsertFileData casts to null, so insertFileData.DocumentLayerItem
             // throws here.
-            return this.mDocumentLayerItem.BuildTransform(insertFileData.DocumentLayerItem, this.Document, pBasePageIndex, pPageIndex, pAddToActivePage);
+            return this.mDocumentLayerItem.ComputeAffineTransform(insertFileData.DocumentLayerItem, this.Document, pBasePageIndex, pPageIndex, pAddToActivePage);
         }
 
         /// <summary>
