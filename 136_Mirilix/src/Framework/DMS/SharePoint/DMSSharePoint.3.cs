@@ -781,7 +781,7 @@ namespace Mirilix.Framework.DMS.SharePoint
             try
             {
                 DateTime onlineLastModified;
-                checkoutState = GetCheckedOutState(pSharePointDocument.RemoteFileName, pSharePointDocument.GetRemoteFolder(),
+                checkoutState = GetCheckedOutState(pSharePointDocument.RemoteFileName, pSharePointDocument.LibraryFolder,
                     out onlineLastModified, out fileExists);
                 // A document already checked out to the current user counts as success. No server
                 // call is made, and the cached state is left unchanged.
