@@ -118,6 +118,31 @@ namespace Mirilix.Framework
         }
 
         /// <summary>
+        /// Restarts the refresh timer, so widgets are told the drawing is idle 250 ms after the last call.
+        /// </summary>
+        /// <param name="pUnlock">Clears the aborted mark; while it is set the timer is not started</param>
+        internal void StartRefreshTimer(bool pUnlock)
+        {
+            try
+            {
+                if (pUnlock)
+                {
+                    mTimerFlag = false;
+                }
+                if (mTimerFlag)
+                {
+                    return;
+                }
+                mTimer.Stop();
+                mTimer.Start();
+            }
+            catch (Exception exception)
+            {
+                PDFUtil.Report.Err(exception);
+            }
+        }
+
+        /// <summary>
         /// Tick of the refresh timer.
         /// </summary>
         private void RefreshTimer_Tick(object sender, EventArgs e)
@@ -348,6 +373,28 @@ namespace Mirilix.Framework
             if (efc != null)
             {
                 efc(pDocumentContext);
+            }
+        }
+
+        /// <summary>
+        /// Signal widgets that wish to know when a document context has finished drawing.
+        /// </summary>
+        /// <param name="pDocumentContext">The document context that has settled</param>
+        internal void DoDocumentContextSettled(Mirilix.Framework.View.DocumentContext pDocumentContext)
+        {
+            if (_bClosing)
+            {
+                return;
+            }
+            IMainThreadInvoker te = GetInvoker();
+            if (te.InvokeRequired == true)
+            {
+                te.BeginInvoke(new HandlerDocumentContext(DoDocumentContextSettled), pDocumentContext);
+                return;
+            }
+            if (efo != null)
+            {
+                efo(pDocumentContext);
             }
         }
 

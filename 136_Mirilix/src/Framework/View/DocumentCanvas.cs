@@ -464,7 +464,7 @@ namespace Mirilix.Framework.View
 			mDocumentView.syncScrollBars();
 			mDocumentView.DoRefreshRulers();
 			if (pUpdateScale)
-				Redline.Core.UpdateScaleDisplay(mDocumentContext);
+				Redline.Core.DoDocumentContextChanging(mDocumentContext);
 		}
 
 		internal bool RefreshSuspended

@@ -911,7 +911,7 @@ namespace Mirilix.Framework.View
 					}
 					else if (mDocumentCanvas != null)
 					{
-						mDocumentCanvas.BeginInvoke(new HandlerBool(Redline.Core.ᐁ), false);
+						mDocumentCanvas.BeginInvoke(new HandlerBool(Redline.Core.StartRefreshTimer), false);
 					}
 				}
 				this.RestartSettlingTimer();
@@ -1430,7 +1430,7 @@ namespace Mirilix.Framework.View
 		private void OnSettlingTimerElapsed(object sender, ElapsedEventArgs e)
 		{
 			this.mSettlingTimer.Enabled = false;
-			Redline.Core.ᐂ(mDocumentContext);
+			Redline.Core.DoDocumentContextSettled(mDocumentContext);
 		}
 
 		internal void RestartSettlingTimer()
