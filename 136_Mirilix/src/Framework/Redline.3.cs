@@ -1009,14 +1009,14 @@ namespace Mirilix.Framework
             {
                 info = dctx.GetData("Thumbnails") as ThumbnailViewInfo;
                 if (info != null)
-                    info.LoadData(dctx);
+                    info.DocCatalogUpdated(dctx);
 
                 // Distrory the document outline thumbnail info, causes Bookmarks to update on
                 // the next query.
                 dctx.SetData("Bookmarks", null);
 
                 // Clear the raster tiles bufffer, since we have changed the document.
-                dctx.DocumentView.ClearBitmapItems();
+                dctx.DocumentView.DocumentCanvas.Refresh(true);
             }
 
             #endregion
@@ -1078,8 +1078,7 @@ namespace Mirilix.Framework
                 //Ensure document canvas size is updated 
                 //for drawings and text boxes before first refresh
                 this.ActiveDocumentView.DocumentCanvas.RefreshSize(true);
-                this.ActiveDocumentView.ResetScrollBar();
-                this.ActiveDocumentView.ResizeScrollbar();
+                this.ActiveDocumentView.syncScrollBars();
             }
         }
 

@@ -168,7 +168,7 @@ namespace Mirilix.Framework
         /// </summary>
         public void DoLoad()
         {
-            InitializeRedline();
+            UpdateBaseScale();
             mInitialized = true;
             if (eev != null)
             {
@@ -1483,7 +1483,7 @@ namespace Mirilix.Framework
             pDocument.DocCatalog.ReloadFlags();
             foreach (DocumentView dv in DocumentViews)
             {
-                dv.UpdateUndoRedoToolTip();
+                dv.UpdateFlagsView();
             }
         }
 
