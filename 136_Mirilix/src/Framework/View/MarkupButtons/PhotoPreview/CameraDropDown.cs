@@ -158,7 +158,7 @@ namespace Mirilix.Framework.View.MarkupButtons.PhotoPreview
             {
                 case CameraDropDownMode.Capture:
                     captureControl.StartPreview();
-                    captureControl.ResetPanelAnimation();
+                    captureControl.ResetZoom();
                     break;
                 case CameraDropDownMode.Preview:
                     previewControl.LoadPreview();
@@ -262,7 +262,7 @@ namespace Mirilix.Framework.View.MarkupButtons.PhotoPreview
                 case CameraDropDownMode.Capture:
                     CaptureControlHost.Visible = true;
                     captureControl.StartPreview();
-                    captureControl.ResetPanelAnimation();
+                    captureControl.ResetZoom();
                     break;
                 case CameraDropDownMode.Preview:
                     PreviewControlHost.Visible = true;
