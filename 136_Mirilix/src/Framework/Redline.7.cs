@@ -231,7 +231,7 @@ namespace Mirilix.Framework
             }
             // Selection is cleared only after listeners have seen the view, so they can still read
             // the selection that is being discarded.
-            pDocumentView.DocumentCanvas.ClearSelection();
+            pDocumentView.DocumentCanvas.Refresh(true);
             this.RefreshDisplay();
         }
 
@@ -257,7 +257,7 @@ namespace Mirilix.Framework
                 foreach (Mirilix.Framework.View.DocumentView temp in _container.DocumentViews)
                 {
                     eez(temp);
-                    temp.DocumentCanvas.ClearSelection();
+                    temp.DocumentCanvas.Refresh(true);
                 }
             }
             this.RefreshDisplay();
@@ -291,7 +291,7 @@ namespace Mirilix.Framework
                         continue;
                     }
                     eez(temp);
-                    temp.DocumentCanvas.ClearSelection();
+                    temp.DocumentCanvas.Refresh(true);
                 }
             }
             RefreshDisplay();
