@@ -944,7 +944,7 @@ namespace Mirilix.Framework
             if (this.Documents.Contains(pDoc))
             {
                 this.RefreshDocumentAndTabs(pDoc);
-                this.RefreshDocumentInfo();
+                this.OnPageActiveChanged(this.ActiveDocumentContext);
             }
         }
 
@@ -954,7 +954,7 @@ namespace Mirilix.Framework
         public void RefreshDocument()
         {
             this.RefreshDocumentAndTabs(this.ActiveDocument);
-            this.RefreshDocumentInfo();
+            this.OnPageActiveChanged(this.ActiveDocumentContext);
         }
 
         /// <summary>
