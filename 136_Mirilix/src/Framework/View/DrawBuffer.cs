@@ -649,7 +649,7 @@ namespace Mirilix.Framework.View
 				{
 					(mBackGraphics as PDFGraphicsDX).BeginDraw();
 				}
-				mBackGraphics.ClipPath = mBackGraphics.CreateClipPath((BBRectangleF)rect);
+				mBackGraphics.InitializeClip((BBRectangleF)rect);
 				if (showBackground)
 				{
 					PDFSmoothingMode smoothingMode = mBackGraphics.SmoothingMode;
@@ -1355,8 +1355,8 @@ namespace Mirilix.Framework.View
 				IPDFBrush fillBrush = pG.CreateBrush(GraphicUtil.SELECT_COLOR_LIGHT);
 				pG.FillPath(fillBrush, viewPortPath);
 				fillBrush.Dispose();
-				IPDFClipPath clipPath = pG.ClipPath;
-				pG.ClipPath = pG.CreateClipPath(viewPortPath);
+				BBRectangleF clipBounds = pG.ClipBounds;
+				pG.IntersectClip(viewPortPath);
 				IFontCache fontCache = Factory.Worker.GetFontCache();
 				int fontSize = 12;
 				BBRectangleF bounds = viewPortPath.GetBounds();
@@ -1399,7 +1399,7 @@ namespace Mirilix.Framework.View
 					pG.SmoothingMode = smoothingMode;
 					pG.Transform = transform;
 				}
-				pG.ClipPath = clipPath;
+				pG.InitializeClip(clipBounds);
 			}
 		}
 
