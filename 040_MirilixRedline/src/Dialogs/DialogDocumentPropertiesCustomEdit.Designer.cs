@@ -1,4 +1,4 @@
-namespace Mirilix.Redline.Dialogs
+namespace Mirilix.Framework.Dialogs
 {
 	partial class DialogDocumentPropertiesCustomEdit
 	{

@@ -1,6 +1,6 @@
 using System.Windows.Forms;
 
-namespace Mirilix.Redline.Dialogs
+namespace Mirilix.Framework.Dialogs
 {
 	public partial class DialogDocumentPropertiesCustomEdit : Dialog
 	{

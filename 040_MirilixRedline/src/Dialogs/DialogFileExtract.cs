@@ -3,10 +3,10 @@ using System.ComponentModel;
 using System.Windows.Forms;
 
 using DradeZa;
-using Mirilix.Redline.Properties;
-using Mirilix.Redline.View.DocumentTab.PDFTab;
+using Mirilix.Properties;
+using Mirilix.Framework.View;
 
-namespace Mirilix.Redline.Dialogs
+namespace Mirilix.Framework.Dialogs
 {
 	public class DialogFileExtract : Dialog
 	{
@@ -31,11 +31,10 @@ namespace Mirilix.Redline.Dialogs
 
 		#region Methods
 
-		public void SetFileAttachment(Redline pRedline, FileAttachment pFileAttach)
+		public void SetFileAttachment(FileAttachment pFileAttach)
 		{
-			m_oRedline = pRedline;
 			_oFileAttach = pFileAttach;
-			Text = Resources.ExtractToDiskCaption + " " + _oFileAttach.FileName;
+			Text = Resources.StrOpenFileAttachment + " " + _oFileAttach.FileName;
 		}
 
 		public bool OpenFile()
@@ -46,19 +45,19 @@ namespace Mirilix.Redline.Dialogs
 			if (System.IO.Path.GetExtension(strTemp).ToLower() == ".pdf")
 			{
 				// Try to find the document in this Redline application
-				pdfdoc = _oFileAttach.Doc.Documents[strTemp];
+				pdfdoc = _oFileAttach.Document.Documents[strTemp];
 				if (pdfdoc != null)
 				{
-					PDFDocumentTab tab = m_oRedline.FindPDFDocumentTab(pdfdoc);
+					DocumentContext tab = Redline.Core.FindDocumentContext(pdfdoc);
 					if (tab != null)
 					{
-						tab.TabControl.ActiveTab = tab;
+						Redline.Core.ActivateDocumentContext(tab, false);
 						return true;
 					}
 				}
 			}
 			// If not, just fall through to the default logic, save it and open in the same application
-			return _oFileAttach.OpenFile(m_oRedline.Documents);
+			return _oFileAttach.OpenFile(Redline.Core.Documents);
 		}
 
 		public bool SaveFile()
@@ -67,7 +66,7 @@ namespace Mirilix.Redline.Dialogs
 			// the last folder chosen while this dialog lives.
 			if (_strLastDirectory == null)
 			{
-				_strLastDirectory = System.IO.Path.GetDirectoryName(_oFileAttach.Doc.FileName);
+				_strLastDirectory = System.IO.Path.GetDirectoryName(_oFileAttach.Document.FileName);
 			}
 			m_oSaveFileDialog.FileName = _oFileAttach.FileName;
 			m_oSaveFileDialog.InitialDirectory = _strLastDirectory;

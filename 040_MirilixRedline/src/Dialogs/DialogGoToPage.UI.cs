@@ -1,4 +1,4 @@
-namespace Mirilix.Redline.Dialogs
+namespace Mirilix.Framework.Dialogs
 {
     using System.ComponentModel;
     using System.Windows.Forms;

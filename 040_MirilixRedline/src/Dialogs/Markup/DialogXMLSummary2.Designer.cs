@@ -1,11 +1,11 @@
 using System;
-using Mirilix.Redline.DockTabs.Markup.Summary;
+using Mirilix.Framework.Tabs.Markup.Summary;
 using System.Windows.Forms;
 using Mirilix.Utilities;
 using DradeZa;
 using DradeZa.Util;
 
-namespace Mirilix.Redline.Dialogs.Markup
+namespace Mirilix.Framework.Dialogs.Markup.Summary
 {
 	public partial class DialogXMLSummary2
 	{

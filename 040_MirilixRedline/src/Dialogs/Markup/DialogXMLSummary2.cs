@@ -1,13 +1,13 @@
 using System;
 using System.Collections.Generic;
-using Mirilix.Redline.DockTabs.Markup.Summary;
+using Mirilix.Framework.Tabs.Markup.Summary;
 using System.Windows.Forms;
 using Mirilix.Utilities;
 using DradeZa;
 using DradeZa.Util;
 using System.IO;
 
-namespace Mirilix.Redline.Dialogs.Markup
+namespace Mirilix.Framework.Dialogs.Markup.Summary
 {
 	public partial class DialogXMLSummary2 : DialogMarkupSummary
 	{
@@ -16,26 +16,23 @@ namespace Mirilix.Redline.Dialogs.Markup
 			InitializeComponent();
 		}
 
-		internal override bool Init(Redline pRedline, Document pActiveDocument, int pActivePage, List<int> pSelectedPages)
+		public override bool Init(Document pActiveDocument, int pActivePage, List<int> pSelectedPages)
 		{
-			base.Init(pRedline, pActiveDocument, pActivePage, pSelectedPages);
+			base.Init(pActiveDocument, pActivePage, pSelectedPages);
 
-			this.Text = Mirilix.Redline.Properties.Resources.XMLSummariesText();
-
-			if (pSelectedPages == null)
-				this.radioButtonAllPages2.Checked = true;
+			this.Text = Mirilix.Properties.Resources.StrXMLSummary;
 
 			return true;
 		}
 
 		protected override string ProgressMessage
 		{
-			get { return Mirilix.Redline.Properties.Resources.XMLSummariesCreateReportDialogText(); }
+			get { return Mirilix.Properties.Resources.StrGeneratingXMLSummary; }
 		}
 
 		private void MyButtonOKClick(object sender, System.EventArgs e)
 		{
-			Document _Pdf = m_oCurrentDocItem.Document;
+			Document _Pdf = CurrentDocItem.Document;
 
 			String _FileName = null;
 			// A remote document suggests only the file name, so the save dialog does not point at
@@ -74,15 +71,14 @@ namespace Mirilix.Redline.Dialogs.Markup
 			// written.
 			if (_PageList.Count == 0)
 			{
-				DialogMessage _Dialog = new DialogMessage(m_oRedline,
-					 DialogMessage.DialogMessageEnum.Msg);
-				_Dialog.Statement = Mirilix.Redline.Properties.Resources.OneOfThePagesShouldBe();
+				DialogMessage _Dialog = new DialogMessage(DialogMessage.DialogMessageEnum.Msg);
+				_Dialog.Statement = Mirilix.Properties.Resources.StrErrNoPagesToSummarize;
 				_Dialog.ShowDialog(this);
 				DialogResult = DialogResult.None;
 				return;
 			}
 
-			XMLSummarizer _Summarizer = new XMLSummarizer(_Pdf, _FileName, _PageList);
+			XMLSummarizer _Summarizer = new XMLSummarizer(this, _Pdf, _FileName, _PageList);
 			_Summarizer.ExcludeFilteredMarkups = checkBoxExcludeFilteredMarkups.Checked;
 			_Summarizer.ExcludeHiddenColumns = checkBoxExcludeHiddenColumns.Checked;
 			m_oSummarizer = _Summarizer;

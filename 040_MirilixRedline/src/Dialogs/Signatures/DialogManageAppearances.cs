@@ -2,11 +2,11 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 using Mirilix.Utilities.GUI.Support;
-using Mirilix.Redline.Support.Security.DigitalIDManager;
+using static Mirilix.Framework.Support.Security.DigitalIDManager;
 using DradeZa.Forms.Signature;
-using Mirilix.Redline.Properties;
+using Mirilix.Properties;
 
-namespace Mirilix.Redline.Dialogs.Signatures
+namespace Mirilix.Framework.Dialogs.Signatures
 {
     /// <summary>
     /// Lists the signature appearances of one digital ID. Add, edit and delete change
@@ -67,7 +67,7 @@ namespace Mirilix.Redline.Dialogs.Signatures
             this.columnHeaderAppearances});
             this.listView.Name = "listView";
             this.listView.UseCompatibleStateImageBehavior = false;
-            this.listView.View = View.Details;
+            this.listView.View = System.Windows.Forms.View.Details;
             this.listView.SelectedIndexChanged += new System.EventHandler(listView_SelectedIndexChanged);
             this.listView.MouseDown += new MouseEventHandler(listView_DoubleClick);
             // 
@@ -78,7 +78,7 @@ namespace Mirilix.Redline.Dialogs.Signatures
             // buttonAdd
             // 
             resources.ApplyResources(this.buttonAdd, "buttonAdd");
-            this.buttonAdd.Image = Mirilix.Redline.Properties.Resources.button_add;
+            this.buttonAdd.Image = Mirilix.Properties.Resources.plus;
             this.buttonAdd.Name = "buttonAdd";
             this.toolTip.SetToolTip(this.buttonAdd, resources.GetString("buttonAdd.ToolTip"));
             this.buttonAdd.UseVisualStyleBackColor = true;
@@ -87,7 +87,7 @@ namespace Mirilix.Redline.Dialogs.Signatures
             // buttonEdit
             // 
             resources.ApplyResources(this.buttonEdit, "buttonEdit");
-            this.buttonEdit.Image = Mirilix.Redline.Properties.Resources.button_edit;
+            this.buttonEdit.Image = Mirilix.Properties.Resources.properties;
             this.buttonEdit.Name = "buttonEdit";
             this.toolTip.SetToolTip(this.buttonEdit, resources.GetString("buttonEdit.ToolTip"));
             this.buttonEdit.UseVisualStyleBackColor = true;
@@ -96,7 +96,7 @@ namespace Mirilix.Redline.Dialogs.Signatures
             // buttonDelete
             // 
             resources.ApplyResources(this.buttonDelete, "buttonDelete");
-            this.buttonDelete.Image = Mirilix.Redline.Properties.Resources.button_delete;
+            this.buttonDelete.Image = Mirilix.Properties.Resources.delete;
             this.buttonDelete.Name = "buttonDelete";
             this.toolTip.SetToolTip(this.buttonDelete, resources.GetString("buttonDelete.ToolTip"));
             this.buttonDelete.UseVisualStyleBackColor = true;
@@ -125,11 +125,18 @@ namespace Mirilix.Redline.Dialogs.Signatures
 
         #region constructor
 
-        public DialogManageAppearances(ADigitalID pDigitalID)
+        public DialogManageAppearances()
         {
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// Lists the appearances of the given ID; called before the dialog is shown.
+        /// </summary>
+        public void SetID(ADigitalID pDigitalID)
+        {
             _digitalID = pDigitalID;
-            Text = pDigitalID.Subject.CommonName + " " + Resources.DialogManageDIDAPs_Title;
+            Text = string.Format(Resources.StrDialogManageAppearancesTitleFormat, pDigitalID.Subject.CommonName);
             LoadAppearances();
         }
         #endregion
@@ -169,8 +176,8 @@ namespace Mirilix.Redline.Dialogs.Signatures
 
         private void EditAppearance(SignatureAppearance pAppearance)
         {
-            DialogSignatureAppearance dialog = new DialogSignatureAppearance(_digitalID, pAppearance);
-            dialog.SetRedline(m_oRedline);
+            DialogSignatureAppearance dialog = new DialogSignatureAppearance();
+            dialog.SetIDAndAppearance(_digitalID, pAppearance);
             if (dialog.ShowDialog(this) == DialogResult.OK)
             {
                 // The appearance is edited in place, so only the list text needs refreshing.
@@ -211,8 +218,8 @@ namespace Mirilix.Redline.Dialogs.Signatures
             // The new appearance joins the ID only if the dialog returns OK; otherwise it is
             // discarded.
             SignatureAppearance appearance = new SignatureAppearance();
-            DialogSignatureAppearance dialog = new DialogSignatureAppearance(_digitalID, appearance);
-            dialog.SetRedline(m_oRedline);
+            DialogSignatureAppearance dialog = new DialogSignatureAppearance();
+            dialog.SetIDAndAppearance(_digitalID, appearance);
             if (dialog.ShowDialog(this) == DialogResult.OK)
             {
                 _digitalID.Appearances.Add(appearance);

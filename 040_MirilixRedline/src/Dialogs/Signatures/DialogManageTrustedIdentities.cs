@@ -1,11 +1,11 @@
 using System;
 
-namespace Mirilix.Redline.Dialogs.Signatures
+namespace Mirilix.Framework.Dialogs.Signatures
 {
     using DradeZa.Forms.Signature;
-    using DradeZa.Forms.Signature.TrustedIdentities;
+    using static DradeZa.Forms.Signature.TrustedIdentities;
     using DradeZa.Util;
-    using Mirilix.Redline.Properties;
+    using Mirilix.Properties;
     using Mirilix.Utilities.GUI.Support;
     using System.ComponentModel;
     using System.Drawing;
@@ -66,7 +66,7 @@ namespace Mirilix.Redline.Dialogs.Signatures
             if (id != null)
             {
                 // Delete is enabled only when the store was opened writable.
-                edit = (Identities.OpenMode == TrustedIdentityOpenMode.READ_ONLY) ? false : true;
+                edit = (Identities.OpenMode == TrustedIdentityOpenMode.ReadOnly) ? false : true;
             }
 
             this.buttonProperties.Enabled = id != null;
@@ -76,7 +76,7 @@ namespace Mirilix.Redline.Dialogs.Signatures
         private void AddIdentity()
         {
             OpenFileDialog dialog = new OpenFileDialog();
-            dialog.Filter = Resources.STR_CERT_FILTER;
+            dialog.Filter = Resources.StrFilterCertificate;
             if (dialog.ShowDialog(this) == DialogResult.OK)
             {
                 try
@@ -131,10 +131,9 @@ namespace Mirilix.Redline.Dialogs.Signatures
             if (selectedID != null)
             {
                 DialogQuestion dq = new DialogQuestion();
-                dq.SetRedline(m_oRedline);
                 dq.DiaglogMsgType = DialogMessage.DialogMessageEnum.Warn;
-                dq.SetupQuestion(Resources.STR_CONFIRM_DELETE, string.Format(
-                    Resources.STR_CONFIRM_DELETE_CERT, selectedID.Subject.CommonName),
+                dq.SetupQuestion(Resources.StrConfirmDelete, string.Format(
+                    Resources.MsgStrConfirmDelete, selectedID.Subject.CommonName),
                     DialogQuestion.DialogQuestionEnum.Yes_No);
                 if (dq.ShowDialog(this) != DialogResult.Yes)
                 {
@@ -154,14 +153,14 @@ namespace Mirilix.Redline.Dialogs.Signatures
         {
             // Read-write is tried first. Read-only is the fallback, and it keeps the store
             // viewable while blocking changes.
-            if (!Identities.Open(TrustedIdentityOpenMode.READ_WRITE))
+            if (!Identities.Open(TrustedIdentityOpenMode.ReadWrite))
             {
-                if (!Identities.Open(TrustedIdentityOpenMode.READ_ONLY))
+                if (!Identities.Open(TrustedIdentityOpenMode.ReadOnly))
                 {
                     m_load_error = true;
                     // With neither mode available, the dialog reports the error and closes without
                     // filling the list.
-                    m_oRedline.DoErrorMessage(Resources.STR_ERROR_CERTIFICATE_STORE);
+                    Redline.Core.DoErrorMessage(Resources.ErrStrErrorLoadingTrustedIDs);
                     base.Close();
                     return;
                 }
@@ -284,7 +283,7 @@ namespace Mirilix.Redline.Dialogs.Signatures
             // buttonAdd
             // 
             resources.ApplyResources(this.buttonAdd, "buttonAdd");
-            this.buttonAdd.Image = global::Mirilix.Redline.Properties.Resources.STDMENU_OPEN_IL;
+            this.buttonAdd.Image = global::Mirilix.Properties.Resources.plus;
             this.buttonAdd.Name = "buttonAdd";
             this.toolTip1.SetToolTip(this.buttonAdd, resources.GetString("buttonAdd.ToolTip"));
             this.buttonAdd.UseVisualStyleBackColor = true;
@@ -293,7 +292,7 @@ namespace Mirilix.Redline.Dialogs.Signatures
             // buttonProperties
             // 
             resources.ApplyResources(this.buttonProperties, "buttonProperties");
-            this.buttonProperties.Image = global::Mirilix.Redline.Properties.Resources.TypeProperties_16x;
+            this.buttonProperties.Image = global::Mirilix.Properties.Resources.properties;
             this.buttonProperties.Name = "buttonProperties";
             this.toolTip1.SetToolTip(this.buttonProperties, resources.GetString("buttonProperties.ToolTip"));
             this.buttonProperties.UseVisualStyleBackColor = true;
@@ -302,7 +301,7 @@ namespace Mirilix.Redline.Dialogs.Signatures
             // buttonDelete
             // 
             resources.ApplyResources(this.buttonDelete, "buttonDelete");
-            this.buttonDelete.Image = global::Mirilix.Redline.Properties.Resources.DELETE_HS;
+            this.buttonDelete.Image = global::Mirilix.Properties.Resources.delete;
             this.buttonDelete.Name = "buttonDelete";
             this.toolTip1.SetToolTip(this.buttonDelete, resources.GetString("buttonDelete.ToolTip"));
             this.buttonDelete.UseVisualStyleBackColor = true;

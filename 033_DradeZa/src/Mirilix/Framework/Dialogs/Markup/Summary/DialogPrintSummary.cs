@@ -42,15 +42,15 @@ namespace Mirilix.Framework.Dialogs.Markup.Summary
 		protected override void LoadSettings()
 		{
 			base.BaseLoadSettings();
-			this.checkBoxIncludePageContent.Checked = PreferenceKeg.MarkupSummaryIncludePageContent;
-			this.checkBoxIncludeTotals.Checked = PreferenceKeg.MarkupSummaryIncludeTotals;
+			this.checkBoxIncludePageContent.Checked = APreferences.Keg.MarkupSummaryIncludePageContent;
+			this.checkBoxIncludeTotals.Checked = APreferences.Keg.MarkupSummaryIncludeTotals;
 			// The page size follows the unit setting, A4 for metric and Letter otherwise, instead
 			// of the saved preference.
-			this.comboBoxPageSize.SelectedIndex = (PreferenceKeg.UnitsAreMetric(PreferenceKeg.ApplicationUnits) ? 4 : 0);
-			this.checkBoxUseCurrentColumnWidths.Checked = PreferenceKeg.MarkupSummaryUseCurrentColumnWidths;
+			this.comboBoxPageSize.SelectedIndex = (APreferences.UnitsAreMetric(APreferences.Keg.ApplicationUnits) ? 4 : 0);
+			this.checkBoxUseCurrentColumnWidths.Checked = APreferences.Keg.MarkupSummaryUseCurrentColumnWidths;
 			// Set last, because its change handler fills the preview list and resets the
 			// orientation.
-			this.comboBoxStyle.SelectedIndex = PreferenceKeg.MarkupSummaryStyle;
+			this.comboBoxStyle.SelectedIndex = APreferences.Keg.MarkupSummaryStyle;
 		}
 
 		/// <summary>
@@ -60,11 +60,11 @@ namespace Mirilix.Framework.Dialogs.Markup.Summary
 		protected override void SaveSettings()
 		{
 			base.BaseSaveSettings();
-			PreferenceKeg.MarkupSummaryIncludePageContent = this.checkBoxIncludePageContent.Checked;
-			PreferenceKeg.MarkupSummaryIncludeTotals = this.checkBoxIncludeTotals.Checked;
-			PreferenceKeg.MarkupSummaryPreviewSize = this.comboBoxPreviewSize.SelectedIndex;
-			PreferenceKeg.MarkupSummaryUseCurrentColumnWidths = this.checkBoxUseCurrentColumnWidths.Checked;
-			PreferenceKeg.MarkupSummaryStyle = this.comboBoxStyle.SelectedIndex;
+			APreferences.Keg.MarkupSummaryIncludePageContent = this.checkBoxIncludePageContent.Checked;
+			APreferences.Keg.MarkupSummaryIncludeTotals = this.checkBoxIncludeTotals.Checked;
+			APreferences.Keg.MarkupSummaryPreviewSize = this.comboBoxPreviewSize.SelectedIndex;
+			APreferences.Keg.MarkupSummaryUseCurrentColumnWidths = this.checkBoxUseCurrentColumnWidths.Checked;
+			APreferences.Keg.MarkupSummaryStyle = this.comboBoxStyle.SelectedIndex;
 		}
 
 		protected override PDFSummarizer CreatePDFSummarizer(string pFileName, List<int> pPages)
@@ -72,11 +72,11 @@ namespace Mirilix.Framework.Dialogs.Markup.Summary
 			PDFSummarizer result;
 			if (this.comboBoxStyle.SelectedIndex == 0)
 			{
-				result = new PrintSummarizer(this.m_oDockTabMarkup, base.CurrentDocItem.Document, pFileName, pPages);
+				result = new PrintSummarizer(this, this.m_oDockTabMarkup, base.CurrentDocItem.Document, pFileName, pPages);
 			}
 			else
 			{
-				result = new PrintTableSummarizer(this.m_oDockTabMarkup, base.CurrentDocItem.Document, pFileName, pPages);
+				result = new PrintTableSummarizer(this, this.m_oDockTabMarkup, base.CurrentDocItem.Document, pFileName, pPages);
 			}
 			return result;
 		}
