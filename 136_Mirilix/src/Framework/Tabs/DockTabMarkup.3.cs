@@ -485,7 +485,7 @@ namespace Mirilix.Framework.Tabs
 
             if (itemCheckbox.Column == m_oLayer)
             {
-                (itemCheckbox as TLSubItemLayer).ApplyLayerState();
+                (itemCheckbox as TLSubItemLayer).CheckLayerStateChange();
 
                 // For a temporary remote document, the refresh goes to the real remote document's
                 // view, which is the one actually displayed.
@@ -910,7 +910,7 @@ namespace Mirilix.Framework.Tabs
                     if (fDialog.ShowDialog(this) == DialogResult.OK)
                     {
                         fChosenMarkupFilterInfo.ColumnsFiltered[m_oFilterColumn] = true;
-                        fChosenMarkupFilterInfo.SetFilter3(m_oFilterColumn, fDialog.GetFilter());
+                        fChosenMarkupFilterInfo.SetFilter3(m_oFilterColumn, fDialog.GetMarkupFilter());
                     }
                     else
                         return;

@@ -480,7 +480,7 @@ namespace Mirilix.Framework.Tabs
 						}
 						// Any thread node for the grouped child is removed from the top level as
 						// well.
-						TLNode threadNode = GetThreadNode(annot);
+						TLNode threadNode = FindGroupNode(annot);
 						if (threadNode != null) {
 							tlView.AutoNodes.Remove(threadNode);
 						}
@@ -492,7 +492,7 @@ namespace Mirilix.Framework.Tabs
 			foreach (AnnotationMarkup otherMarkup in groupParents) {
 				// Free-text parents that are valid Cloud9 items are left out of the selection.
 				if (!(otherMarkup is AnnotationFreeText) || !(otherMarkup as AnnotationFreeText).IsValidCloud9()) {
-					TLNode lastMarkupWithRefersTo = GetLastReplyNode(otherMarkup);
+					TLNode lastMarkupWithRefersTo = FindNode(otherMarkup);
 					markupNodes.Add(lastMarkupWithRefersTo);
 				}
 			}
@@ -501,6 +501,27 @@ namespace Mirilix.Framework.Tabs
 			// to the regrouped tree.
 			tlView.Rebuild(true);
 			tlView.UpdateSelectedNodes(markupNodes, false);
+		}
+
+		/// <summary>
+		/// The summary of a markup's thread: the author and note of its newest reply, or its own
+		/// when it has no replies.
+		/// </summary>
+		private void GetSummary(AnnotationMarkup markup, out string author, out string note) {
+			AnnotationMarkup[] replies = markup.Replies;
+			AnnotationMarkup latest = replies.Length > 0 ? replies[replies.Length - 1] : markup;
+			author = latest.Title;
+			note = latest.Contents;
+		}
+
+		/// <summary>
+		/// The markup's type (its PDF subtype) and the state of its latest review status, or null
+		/// when no status was set.
+		/// </summary>
+		private void GetMarkupType(AnnotationMarkup markup, out string type, out string state) {
+			type = markup.SubType;
+			AnnotationText latest = markup.StateLatest;
+			state = latest == null ? null : latest.State;
 		}
 	}
 }

@@ -132,6 +132,61 @@ namespace Mirilix.Framework.Tabs
             Properties.Resources.StrCapture, 100, false, true);
 
         /// <summary>
+        /// Columns the filters and the cell reader test; they are not added to tlView, so no cell
+        /// holds them and their filters stay inactive.
+        /// </summary>
+        private TLColumn m_cmName = new TLColumn("Name",
+            Properties.Resources.StrName, 150, false, false);
+
+        private TLColumn m_cmLocation = new TLColumn("Location",
+            Properties.Resources.StrLocation, 150, false, true);
+
+        private TLColumn m_cmApproved = new TLColumn("Approved",
+            "Approved", 75, false, false);
+
+        private TLColumn m_cmExcludeFromList = new TLColumn("Exclude From List",
+            "Exclude From List", 75, false, false);
+
+        private TLColumn m_cmDocument = new TLColumn("Document",
+            Properties.Resources.StrDocument, 150, false, true);
+
+        private TLColumn m_cmAngle = new TLColumn("Angle",
+            "Angle", 50, false, true);
+
+        private TLColumn m_cmDiameter = new TLColumn("Diameter",
+            "Diameter", 50, false, true);
+
+        private TLColumn m_cmRadius = new TLColumn("Radius",
+            "Radius", 50, false, true);
+
+        private TLColumn m_cmStamp = new TLColumn("Stamp",
+            "Stamp", 100, false, true);
+
+        private TLColumn m_cmMarkupNumber = new TLColumn("Markup Number",
+            "Markup Number", 50, false, true);
+
+        private TLColumn m_cmAttachment = new TLColumn("Attachment",
+            "Attachment", 100, false, true);
+
+        private TLColumn m_cmHyperlink = new TLColumn("Hyperlink",
+            "Hyperlink", 150, false, true);
+
+        private TLColumn mColumnSummaryAuthor = new TLColumn("Summary Author",
+            "Summary Author", 150, false, true);
+
+        private TLColumn mColumnSummaryNote = new TLColumn("Summary Note",
+            "Summary Note", 200, false, true);
+
+        private TLColumn mColumnType = new TLColumn("Type",
+            Properties.Resources.StrType, 100, false, true);
+
+        private TLColumn mColumnTypeState = new TLColumn("Type State",
+            "Type State", 100, false, true);
+
+        private TLColumn mColumnAttachments = new TLColumn("Attachments",
+            "Attachments", 75, false, true);
+
+        /// <summary>
         /// lastVisible and columnOrder hold column state separately from tlView, so a column added
         /// to the constructor is also picked up by columnOrder automatically.
         /// </summary>
