@@ -1113,7 +1113,7 @@ namespace Mirilix.Framework.Tabs
 
         internal void PageSetRightClick(Point p, PageSetItem pItem)
         {
-            m_oOpenDocumentInTabButton.Visible = WinPreferences.Keg.PageSetOpenDocumentOption == CommandPageSetOpenDocuments.PageSetOpenDocumentOptionEnum.OpenInTab;
+            m_oOpenDocumentInTabButton.Visible = WinPreferences.Keg.PageSetOpenDocumentOption != 0;
             // Reader containers hide compare and overlay rather than disabling them.
             if (Redline.Core != null && Redline.Core.Container.Reader)
             {
@@ -1166,11 +1166,11 @@ namespace Mirilix.Framework.Tabs
         #region Page Set Menus
         public void PageSetToggleThumbnails()
         {
-            List<PageSetItem> itemList = pageSetView.GetItemsForRightClick();
+            List<PageSetItem> itemList = pageSetView.GetPageSetItemsView();
             if (itemList != null && itemList.Count > 0)
             {                
                 // want to refocus on the right document.
-                int anchorIndex = pageSetView.PageSetBEXFile.GetTopLevelSetItems().IndexOf(itemList[0]);
+                int anchorIndex = pageSetView.PageSetBEXFile.PageSetList.IndexOf(itemList[0]);
                 // Flips the user preference and copies the new value onto the open set in one
                 // step, so the stored preference and the displayed set always agree after a
                 // toggle.
@@ -1188,14 +1188,14 @@ namespace Mirilix.Framework.Tabs
                 if (itemList.Count > 0)
                 {
                     // only reset the top level if the previously previewed item is not part of an expanded addendum.
-                    refocusItems = pageSetView.GetItemsForRightClick();
+                    refocusItems = pageSetView.GetPageSetItemsView();
                     // The first right-click item is still visible after the refresh, so the view
                     // is left where it is; the top level is reset only when that item has dropped
                     // out of the visible list.
                     if (refocusItems.IndexOf(itemList[0]) < 0)
                     {
                         // refocus on the item.
-                        pageSetView.ResetTopLevelTo(pageSetView.PageSetBEXFile.GetTopLevelSetItems()[anchorIndex]);
+                        pageSetView.VerifyPageVisible(pageSetView.PageSetBEXFile.PageSetList[anchorIndex]);
                     }
                 }
                 pageSetView.Invalidate();
