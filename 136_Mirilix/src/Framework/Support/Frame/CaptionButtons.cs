@@ -19,6 +19,8 @@ namespace Mirilix.Framework.Support.Frame
     internal static int CAPTION_BUTTON_GLYPH_CONTENT_WIDTH = 12;
     internal static int CAPTION_BUTTON_GLYPH_CONTENT_HEIGHT = 16;
     internal static int CAPTION_BUTTON_HIGHLIGHT_HEIGHT = 3;
+    // Space between the buttons and the frame's right edge while the frame is restored: its border.
+    internal static int _captionRightOffsetY = 3;
 
     private FormCustomFrame m_parentFrame;
 
