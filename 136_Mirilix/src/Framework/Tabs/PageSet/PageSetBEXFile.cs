@@ -5036,6 +5036,16 @@ namespace Mirilix.Framework.Tabs.PageSet
          return mCategoryDataSet != null;
       }
 
+      /// <summary>
+      /// The categories of the set's category data set, or null when the set has none.
+      /// </summary>
+      public List<string> GetSetCategoryValues()
+      {
+         if( mCategoryDataSet == null || mCategoryDataSet.Tables == null || mCategoryDataSet.Tables.Count == 0 )
+            return null;
+         return PageSetUtilities.CategoriesToList( mCategoryDataSet.Tables[ 0 ] );
+      }
+
       public CategoryType GetCategoryType()
       {
          return mCategoryType;
