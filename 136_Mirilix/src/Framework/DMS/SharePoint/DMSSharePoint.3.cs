@@ -364,7 +364,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                     }
 
 
-                    List<ADMSDocument> retDocs = queryFileInformationAndBuildDMSDocuments(
+                    List<ADMSDocument> retDocs = CacheFolderRows(
                         spFolderDMSDoc, subArrayOfFilePaths, out pUserCancelled);
                     if (pUserCancelled)
                     {
@@ -478,7 +478,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                 if (File.Exists(strLocalFileName))
                 {
                     DateTime localLastModified = File.GetLastWriteTime(strLocalFileName);
-                    localFileIsCurrent = !IsLocalFileOutdated(localLastModified, onlineLastModifiedDateTime);
+                    localFileIsCurrent = !isOnlineFileStillOlder(localLastModified, onlineLastModifiedDateTime);
                 }
 
                 bool bOkToCheckout = false;
@@ -798,9 +798,9 @@ namespace Mirilix.Framework.DMS.SharePoint
                     {
                         DateTime localLastModified = File.GetLastWriteTime(pSharePointDocument.LocalFileName);
                         bool bRefreshLocal;
-                        if (CompareModifiedDates(localLastModified, onlineLastModified, out bRefreshLocal) && bRefreshLocal)
+                        if (isDifferentFile(localLastModified, onlineLastModified, out bRefreshLocal) && bRefreshLocal)
                         {
-                            RefreshLocalFile(pSharePointDocument, onlineLastModified);
+                            CheckOutFromProgress(pSharePointDocument, onlineLastModified);
                         }
                     }
 

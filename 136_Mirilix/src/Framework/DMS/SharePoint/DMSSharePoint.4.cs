@@ -41,7 +41,7 @@ namespace Mirilix.Framework.DMS.SharePoint
             DialogSharePointProgress.RunProgress(
                delegate()
                {
-                  bDownloadSuccess = CheckOutFileToLocal
+                  bDownloadSuccess = DownloadFile
                   (
                      pSharePointDocument.LocalFileName
                      , pSharePointDocument.RemoteFileName
@@ -157,7 +157,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                                  {
                                     DradeZa.Util.PDFUtil.Report.Err(Mirilix.Properties.Resources.ErrStrSharePointEmptyRequiredMetadata);
                                     Redline.Core.DoErrorMessage(Mirilix.Properties.Resources.ErrStrSharePointEmptyRequiredMetadata);
-                                    PromptForRequiredMetadata(pSharePointDocument);
+                                    Properties(pSharePointDocument);
                                     // bIsCheckIn is recomputed because the prompt may set m_bDidShowValidateMarksPrompt if the
                                     // user cancels.
                                     bIsCheckIn = m_bDidShowValidateMarksPrompt && !pSharePointDocument.DMSRequiresCheckInCheckOut;
@@ -195,7 +195,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                         {
                            DradeZa.Util.PDFUtil.Report.Err(Mirilix.Properties.Resources.ErrStrSharePointEmptyRequiredMetadata);
                            Redline.Core.DoErrorMessage(Mirilix.Properties.Resources.ErrStrSharePointEmptyRequiredMetadata);
-                           PromptForRequiredMetadata(pSharePointDocument);
+                           Properties(pSharePointDocument);
                            bIsCheckIn = m_bDidShowValidateMarksPrompt && !pSharePointDocument.DMSRequiresCheckInCheckOut;
                         }
                         else
@@ -398,7 +398,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                                            , out dtSharePointLastModified
                                            , out bFileFound);
                DateTime dtLocalLastModifiedDate = System.IO.File.GetLastWriteTime(pSharePointDocument.LocalFileName);
-               bChanged = CheckDateForChanges(dtLocalLastModifiedDate, dtSharePointLastModified, out bFileFound);
+               bChanged = isDifferentFile(dtLocalLastModifiedDate, dtSharePointLastModified, out bFileFound);
             }
 
             bool bAttemtpedUndo = false;
@@ -581,7 +581,7 @@ namespace Mirilix.Framework.DMS.SharePoint
             DateTime dtLocalLastModifiedDate = System.IO.File.GetLastWriteTime(pSharePointDocument.LocalFileName);
             // The local write time is compared with the server's modified date to decide whether a
             // newer copy exists.
-            bChanged = CheckDateForChanges(dtLocalLastModifiedDate, dtLastModified, out bFileFound);
+            bChanged = isDifferentFile(dtLocalLastModifiedDate, dtLastModified, out bFileFound);
 
             // Local unsaved edits or a newer server copy both need the user's consent before they
             // are discarded.
@@ -637,7 +637,7 @@ namespace Mirilix.Framework.DMS.SharePoint
             {
                DateTime dtLocalLastModifiedDate = System.IO.File.GetLastWriteTime(pSharePointDocument.LocalFileName);
                bool bFileExists;
-               if (CheckDateForChanges(dtLocalLastModifiedDate, dtLastModified, out bFileExists))
+               if (isDifferentFile(dtLocalLastModifiedDate, dtLastModified, out bFileExists))
                {
                   // The file is downloaded only when the server copy is newer and still exists.
                   if (bFileExists && CheckOutFromProgress(pSharePointDocument, dtLastModified))
@@ -735,7 +735,7 @@ namespace Mirilix.Framework.DMS.SharePoint
          if (!Login())
             return null;
 
-         XmlElement         sInfo          = GetVersionInfo(pbIsWebDAV);
+         XmlElement         sInfo          = GetListCollection(pbIsWebDAV);
          Dictionary<string, string>  oLibraries             = GetProjectList(sInfo, false);
          Dictionary<string, string>  oCaseInsensitiveLookup = new Dictionary<string, string>();
          foreach (string sKey in oLibraries.Keys)
@@ -745,10 +745,10 @@ namespace Mirilix.Framework.DMS.SharePoint
             oCaseInsensitiveLookup.Add(sKey.ToLower(), sKey);
          }
          // An unknown library key makes the dictionary lookup throw, so callers must catch it.
-         pLibraryFolder = oLibraries[oCaseInsensitiveLookup[GetLibraryKey(pRemoteFilePath, DMSConfig.HiddenLibraryStr).ToLower()]];
+         pLibraryFolder = oLibraries[oCaseInsensitiveLookup[GetSubFolderPath(pRemoteFilePath, DMSConfig.HiddenLibraryStr).ToLower()]];
 
          Dictionary<string, string> dbo = GetProjectList(sInfo, true);
-         this.GatherAndSetDocXmlMetadataInfo(pLibraryFolder, pRemoteFilePath, dbo);
+         this.GetListContentType(pLibraryFolder, pRemoteFilePath, dbo);
 
          // A folder list takes priority over the file name. An empty file name lists the whole
          // folder.
@@ -773,7 +773,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                return null;
             }
 
-            DataTable dt = GetDataTableFromNodeList(docLibraries, pRemoteFilePath);
+            DataTable dt = GetTableFromDataSet(docLibraries, pRemoteFilePath);
             foreach (DataRow row in dt.Rows)
             {
                string checkoutFile = System.IO.Path.GetFileName(pRemoteFileName);

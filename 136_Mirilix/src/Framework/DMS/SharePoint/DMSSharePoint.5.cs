@@ -291,7 +291,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 					{
 						if (String.Compare(doc.DMSDocument.RemoteFileName, pCurFileName, true) == 0)
 						{
-							DocumentPropertiesUpdate((doc.DMSDocument as DMSSharePointDocument), oRootFileWrite);
+							CheckOutFromProgress((doc.DMSDocument as DMSSharePointDocument), oRootFileWrite);
 							break;
 						}
 					}
@@ -526,7 +526,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 		{
 			// The value is inserted into the XML as raw text, so it has to be valid XML content
 			// already.
-			batchNode.InnerXml += FormatFieldXml(String.Format("<Field Name='{0}'>{1}</Field>", DecodeXmlCName(fieldName, true), val));
+			batchNode.InnerXml += EscapeAmpersands(String.Format("<Field Name='{0}'>{1}</Field>", DecodeXmlCName(fieldName, true), val));
 		}
 
 		internal Boolean GetListContentType(string listUrl, string serverFilePath, Dictionary<string, string> choiceLookups)
@@ -869,7 +869,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 										}
 										else
 										{
-											collectionLookup = GetListData(sLookupFieldDisplayName, true, sLookupFieldStaticName, null, null, (String)dr[SP_METADATA_SHOW_FIELD]);
+											collectionLookup = GetFileFolderInfo(sLookupFieldDisplayName, true, sLookupFieldStaticName, null, null, (String)dr[SP_METADATA_SHOW_FIELD]);
 											oLists.Add(sList, collectionLookup);
 										}
 

@@ -388,14 +388,14 @@ namespace Mirilix.Framework.DMS.SharePoint
 
             bool acceptFailure = true;
             int failCount;
-            // Two passes: the second passes true to CleanFilePath to clean the path more deeply
+            // Two passes: the second converts a WebDAV path to its https URL instead of http
             // when the first pass gave no match.
             for (
                 failCount = 0;
                 failCount < 2;
                 failCount++)
             {
-                pCleanedFilePath = DMSManager.CleanFilePath(WebUtilInfo.GetUNCPath(pFilePath), failCount==1, out bool bDeepCleaned, out bool bHandlerApplied);
+                pCleanedFilePath = DMSManager.ConvertSharePointCountryCode(WebUtilInfo.GetUNCPath(pFilePath), failCount==1, out bool bDeepCleaned, out bool bHandlerApplied);
                 // An "@SSL" marker in the path means the site uses HTTPS, so the marker is removed
                 // and the scheme is switched.
                 if (pCleanedFilePath.ToUpper().Contains("@SSL"))
@@ -610,11 +610,11 @@ namespace Mirilix.Framework.DMS.SharePoint
 
             // CAML query - the Xml this web service method returned
             string sCallerLogID;
-            List<XmlNode> versionCollectionNodeXml = this.GetCheckedOutDocCachedOnly(null, FolderToBrowse.ParentPath, out sCallerLogID, false, arExunts);
+            List<XmlNode> versionCollectionNodeXml = this.GetLibraryCollection(null, FolderToBrowse.ParentPath, out sCallerLogID, false, arExunts);
             if (versionCollectionNodeXml == null)
                 return null;
 
-            DataTable dataTable = this.BuildDataTable(versionCollectionNodeXml, FolderToBrowse.RelativeDocumentLibraryName);
+            DataTable dataTable = this.GetTableFromDataSet(versionCollectionNodeXml, FolderToBrowse.RelativeDocumentLibraryName);
 
             List<ADMSDocument> sharePointDocumentList = new List<ADMSDocument>();
             foreach (DataRow rowDealingData in dataTable.Rows)
@@ -636,11 +636,11 @@ namespace Mirilix.Framework.DMS.SharePoint
         {
             // CAML query - the Xml this web service method returned
             string sCallerLogID;
-            List<XmlNode> versionCollectionNodeXml = this.GetCheckedOutDocCachedOnly(null, pFolderToBrowse.ParentPath, out sCallerLogID, false, null);
+            List<XmlNode> versionCollectionNodeXml = this.GetLibraryCollection(null, pFolderToBrowse.ParentPath, out sCallerLogID, false, null);
             if (versionCollectionNodeXml == null)
                 return null;
 
-            DataTable dataTable = this.BuildDataTable(versionCollectionNodeXml, pFolderToBrowse.RelativeDocumentLibraryName);
+            DataTable dataTable = this.GetTableFromDataSet(versionCollectionNodeXml, pFolderToBrowse.RelativeDocumentLibraryName);
 
             List<ADMSDocument> sharePointDocumentList = new List<ADMSDocument>();
             // dataTable Rows are not API objects, just collections of data
@@ -670,7 +670,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                             if (document != null && document.DMSDocument != null)
                                 doc = document.DMSDocument as DMSSharePointDocument;
                             else
-                                FindSPDoc(sPath, false, out doc);
+                                OpenFile(sPath, false, out doc);
                             if (doc != null)
                                sharePointDocumentList.Add(doc);
                         }
@@ -688,11 +688,11 @@ namespace Mirilix.Framework.DMS.SharePoint
         {
             // CAML query - the Xml this web service method returned
             string sCallerLogID;
-            List<XmlNode> versionCollectionNodeXml = this.GetCheckedOutDocCachedOnly(null, pFolderToBrowse.ParentPath, out sCallerLogID, false, null);
+            List<XmlNode> versionCollectionNodeXml = this.GetLibraryCollection(null, pFolderToBrowse.ParentPath, out sCallerLogID, false, null);
             if (versionCollectionNodeXml == null)
                 return null;
 
-            DataTable dataTable = this.BuildDataTable(versionCollectionNodeXml, pFolderToBrowse.RelativeDocumentLibraryName);
+            DataTable dataTable = this.GetTableFromDataSet(versionCollectionNodeXml, pFolderToBrowse.RelativeDocumentLibraryName);
 
             List<ADMSFolder> sharePointFolderList = new List<ADMSFolder>();
             // dataTable Rows are not API objects, just collections of data
@@ -714,7 +714,7 @@ namespace Mirilix.Framework.DMS.SharePoint
         internal bool FileExistsInFolder(DMSSharePointFolder FolderToBrowse, string filename)
         {
             string sNewFolder = DMSSharePoint.SpPathCombine(new String[] { FolderToBrowse.ServerPath, filename });
-            return this.DMSSharePointOpenQuery(sNewFolder, false);
+            return this.CheckFileExists(sNewFolder, false);
         }
         #endregion Folder Access
         #endregion Folders Documents

@@ -280,7 +280,7 @@ namespace Mirilix.Framework.DMS.SharePoint
         /// </summary>
         static DMSSharePoint()
         {
-            PDFUtil.Report.OnInterceptException += HandleInterceptedException;
+            PDFUtil.Report.OnInterceptException += AppendSoapExceptionDetail;
         }
 
         /// <summary>
@@ -1438,5 +1438,368 @@ namespace Mirilix.Framework.DMS.SharePoint
                 return false;
             }
         }
+
+        #region Library paths
+
+        /// <summary>
+        /// The folder of a remote file relative to the site, with '/' separators; for example
+        /// "http://host/site/Shared Documents/F/a.pdf" gives "Shared Documents/F". A path outside
+        /// this site gives an empty folder.
+        /// </summary>
+        internal string GetLibraryFolder(string pRemoteFileName)
+        {
+            try
+            {
+                string sFolder = string.Empty;
+                if (pRemoteFileName.StartsWith(m_oSite, StringComparison.OrdinalIgnoreCase))
+                {
+                    sFolder = Path.GetDirectoryName(pRemoteFileName.Substring(m_oSite.Length));
+                }
+                if (string.IsNullOrEmpty(sFolder))
+                {
+                    return sFolder;
+                }
+                return sFolder.Trim(new char[] { '\\' }).Replace("\\", "/");
+            }
+            catch
+            {
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// The library segment of a site-relative folder: the hidden segment is removed and the
+        /// first segment is kept, so "/Hidden/Lib/F/" with hidden "Hidden/" gives "Lib".
+        /// </summary>
+        internal static string GetSubFolderPath(string pLibraryFolder, string pHiddenFolder)
+        {
+            if (string.IsNullOrEmpty(pLibraryFolder))
+            {
+                return pLibraryFolder;
+            }
+            pLibraryFolder = pLibraryFolder.Trim(new char[] { '/' });
+            if (!string.IsNullOrEmpty(pHiddenFolder) && pLibraryFolder.StartsWith(pHiddenFolder))
+            {
+                pLibraryFolder = pLibraryFolder.Replace(pHiddenFolder, string.Empty);
+            }
+            int idx = pLibraryFolder.IndexOf('/');
+            if (idx < 0)
+            {
+                idx = pLibraryFolder.IndexOf('\\');
+            }
+            if (idx > 0)
+            {
+                return pLibraryFolder.Substring(0, idx);
+            }
+            return pLibraryFolder;
+        }
+
+        /// <summary>
+        /// The folder part of a site-relative path, without the hidden segment; only a path that
+        /// ends in a file name is cut to its folder, so "Lib/F/a.pdf" gives "Lib/F".
+        /// </summary>
+        internal static string GetDirPath(string pSitePath, string pHiddenFolder)
+        {
+            if (string.IsNullOrEmpty(pSitePath))
+            {
+                return pSitePath;
+            }
+            pSitePath = pSitePath.Trim(new char[] { '/' });
+            if (!string.IsNullOrEmpty(pHiddenFolder) && pSitePath.StartsWith(pHiddenFolder))
+            {
+                pSitePath = pSitePath.Replace(pHiddenFolder, string.Empty);
+            }
+            if (Path.HasExtension(pSitePath))
+            {
+                return Path.GetDirectoryName(pSitePath).Replace("\\", "/");
+            }
+            return pSitePath;
+        }
+
+        #endregion Library paths
+
+        #region Documents
+
+        /// <summary>
+        /// The library row of a remote file or folder; pListName gets the name of its list.
+        /// Returns null when the item is not found.
+        /// </summary>
+        private DataRow GetDocument(string pRemoteFileName, string pVersion, out string pListName, bool pShowDialog)
+        {
+            return GetDataRow(pRemoteFileName, GetLibraryFolder(pRemoteFileName), out pListName, pShowDialog);
+        }
+
+        /// <summary>
+        /// The server's current version label of a file, e.g. "3.0"; null when the versions cannot
+        /// be read.
+        /// </summary>
+        private string GetFileVersion(string pRemoteFileName)
+        {
+            DataTable oVersions = GetVersionData(pRemoteFileName, null);
+            if (oVersions != null)
+            {
+                foreach (DataRow dr in oVersions.Rows)
+                {
+                    if ((string)dr[SP_VERSIONDATA_IS_LATEST] == SP_DATA_YES)
+                    {
+                        return (string)dr[SP_VERSIONDATA_VERSION];
+                    }
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Shows the properties dialog of a file in a library folder; the metadata can be edited
+        /// only when the file is checked out to the user.
+        /// </summary>
+        internal void GetDocumentProperties(string pRemoteFileName, string pLibraryFolder, bool pCheckedOutToMe)
+        {
+            try
+            {
+                if (!Login())
+                    return;
+                string sListName;
+                DataRow drDocument = GetDataRow(pRemoteFileName, pLibraryFolder, out sListName, true);
+                if (drDocument != null)
+                {
+                    DMSDialogs.DialogSharePointDocumentProperties oDlg = new DMSDialogs.DialogSharePointDocumentProperties(this, sListName, drDocument, pLibraryFolder, pCheckedOutToMe);
+                    oDlg.ShowDialog(ParentForm);
+                }
+            }
+            catch (Exception e)
+            {
+                PDFUtil.Report.Err(e);
+            }
+        }
+
+        /// <summary>
+        /// True when a file opened from the browser is already checked out, to the user or to
+        /// someone else, so there is no checkout to offer.
+        /// </summary>
+        internal bool FileIsReadOnlyAndNotCheckedOutIE(string pRemoteFileName)
+        {
+            return IsSharePointRemoteFileCheckedOut(pRemoteFileName, false, false);
+        }
+
+        internal bool FileIsReadOnlyAndNotCheckedOutIE(DMSSharePointDocument pSharePointDocument)
+        {
+            return pSharePointDocument.GetCheckoutState(true) != ADMSCheckoutState.None;
+        }
+
+        /// <summary>
+        /// Whether the site is reached with the Windows user's own credentials.
+        /// </summary>
+        internal bool ClaimsAuthenticationType
+        {
+            get
+            {
+                return b_oInitialIntegratedLogin;
+            }
+        }
+
+        #endregion Documents
+
+        #region Server check
+
+        /// <summary>
+        /// Sends a HEAD request for a file (or the site when pFile is null) with the site's
+        /// credentials, reads the server version from the MicrosoftSharePointTeamServices header
+        /// and sets bFileExists when the server answers OK.
+        /// </summary>
+        internal sealed class ba
+        {
+            public string pFile;
+            public bool pLogVersion;
+            public DMSSharePoint fuf;
+            public bool bFileExists;
+
+            internal void fug()
+            {
+                HttpWebResponse oResponse = null;
+                try
+                {
+                    HttpWebRequest oRequest = (HttpWebRequest)WebRequest.Create(string.IsNullOrEmpty(pFile) ? fuf.m_oSite : pFile);
+                    oRequest.Method = "HEAD";
+                    oRequest.Timeout = APreferences.Keg.DMSWebTimeout * 1000;
+                    if (WebUtil.ProxyRequired)
+                    {
+                        oRequest.Proxy = WebRequest.GetSystemWebProxy();
+                    }
+                    // Same credential order as the downloads: claims cookies, certificate, Windows
+                    // user, domain login, plain login.
+                    if (fuf.m_bFormAuth && fuf.m_oClaimsCookieCollection != null)
+                    {
+                        oRequest.CookieContainer = fuf.m_oClaimsCookieCollection;
+                    }
+                    else if (fuf.m_bCertAuth && Certificates != null)
+                    {
+                        oRequest.ClientCertificates.AddRange(Certificates);
+                    }
+                    else if (fuf.b_oInitialIntegratedLogin)
+                    {
+                        oRequest.Credentials = CredentialCache.DefaultCredentials;
+                    }
+                    else if (!string.IsNullOrEmpty(fuf.m_oDomain))
+                    {
+                        oRequest.Credentials = new NetworkCredential(fuf.m_oUserName, fuf.m_oPassword, fuf.m_oDomain);
+                    }
+                    else
+                    {
+                        oRequest.Credentials = new NetworkCredential(fuf.m_oUserName, fuf.m_oPassword);
+                    }
+                    oResponse = (HttpWebResponse)oRequest.GetResponse();
+                    bFileExists = oResponse.StatusCode == HttpStatusCode.OK;
+                }
+                catch (WebException exc)
+                {
+                    // An error answer (e.g. 401 or 404) still carries the version header.
+                    oResponse = exc.Response as HttpWebResponse;
+                    bFileExists = false;
+                }
+                catch (Exception exc)
+                {
+                    PDFUtil.Report.Err(exc);
+                    bFileExists = false;
+                }
+                if (oResponse != null)
+                {
+                    string sVersion = oResponse.Headers["MicrosoftSharePointTeamServices"];
+                    oResponse.Close();
+                    if (!string.IsNullOrEmpty(sVersion))
+                    {
+                        fuf.m_oVersionString = sVersion;
+                        fuf.UpdateVersion(pLogVersion, false);
+                    }
+                }
+            }
+        }
+
+        #endregion Server check
+
+        #region Claims sign-in
+
+        /// <summary>
+        /// Claims (federated) sign-in: the site names its login page in the
+        /// X-Forms_Based_Auth_Required header; that page is shown in a browser window and, once
+        /// it returns to the site, the authentication cookies the browser got are handed back.
+        /// </summary>
+        private static class ClaimClientContext
+        {
+            internal static CookieCollection GetAuthenticatedCookies(string pTargetSite, int pWidth, int pHeight)
+            {
+                ClaimsWebAuth oAuth = new ClaimsWebAuth(pTargetSite);
+                return oAuth.Show(pWidth, pHeight);
+            }
+        }
+
+        private class ClaimsWebAuth
+        {
+            /// <summary>The server version read from the last sign-in request, or null.</summary>
+            internal static string SharePointVersion;
+
+            /// <summary>Set when the site answered without asking for forms sign-in.</summary>
+            internal static bool FormsConfirmedOff;
+
+            string m_sLoginUrl;
+            string m_sNavigationEndUrl;
+            Uri m_oTargetSite;
+            CookieCollection m_oCookies;
+
+            internal ClaimsWebAuth(string pTargetSite)
+            {
+                m_oTargetSite = new Uri(pTargetSite);
+                HttpWebResponse oResponse = null;
+                try
+                {
+                    HttpWebRequest oRequest = (HttpWebRequest)WebRequest.Create(m_oTargetSite);
+                    oRequest.Method = "OPTIONS";
+                    oResponse = (HttpWebResponse)oRequest.GetResponse();
+                }
+                catch (WebException exc)
+                {
+                    oResponse = exc.Response as HttpWebResponse;
+                }
+                if (oResponse != null)
+                {
+                    SharePointVersion = oResponse.Headers["MicrosoftSharePointTeamServices"];
+                    m_sLoginUrl = oResponse.Headers["X-Forms_Based_Auth_Required"];
+                    m_sNavigationEndUrl = oResponse.Headers["X-Forms_Based_Auth_Return_Url"];
+                    FormsConfirmedOff = string.IsNullOrEmpty(m_sLoginUrl);
+                    oResponse.Close();
+                }
+                if (string.IsNullOrEmpty(m_sLoginUrl))
+                {
+                    throw new Exception("The requested site does not appear to have claims enabled or the Login Url has not been set.");
+                }
+                if (string.IsNullOrEmpty(m_sNavigationEndUrl))
+                {
+                    m_sNavigationEndUrl = m_oTargetSite.ToString();
+                }
+            }
+
+            internal CookieCollection Show(int pWidth, int pHeight)
+            {
+                using (System.Windows.Forms.Form oForm = new System.Windows.Forms.Form())
+                using (System.Windows.Forms.WebBrowser oBrowser = new System.Windows.Forms.WebBrowser())
+                {
+                    oForm.Width = pWidth;
+                    oForm.Height = pHeight;
+                    oForm.Text = m_oTargetSite.Host;
+                    oForm.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
+                    oBrowser.Dock = System.Windows.Forms.DockStyle.Fill;
+                    oBrowser.ScriptErrorsSuppressed = true;
+                    oBrowser.Navigated += delegate(object sender, System.Windows.Forms.WebBrowserNavigatedEventArgs e)
+                    {
+                        // Back at the return page: the sign-in is done and the cookies are set.
+                        if (e.Url.ToString().StartsWith(m_sNavigationEndUrl, StringComparison.OrdinalIgnoreCase))
+                        {
+                            m_oCookies = ReadBrowserCookies(m_oTargetSite);
+                            oForm.DialogResult = System.Windows.Forms.DialogResult.OK;
+                        }
+                    };
+                    oForm.Controls.Add(oBrowser);
+                    oBrowser.Navigate(m_sLoginUrl);
+                    oForm.ShowDialog();
+                }
+                if (m_oCookies == null || m_oCookies.Count == 0)
+                {
+                    throw new Exception("The claims sign-in was not completed.");
+                }
+                return m_oCookies;
+            }
+
+            /// <summary>
+            /// The browser's cookies for the site, HttpOnly ones included (FedAuth, rtFa).
+            /// </summary>
+            private static CookieCollection ReadBrowserCookies(Uri pSite)
+            {
+                CookieCollection oCookies = new CookieCollection();
+                int iSize = 0;
+                int iFlags = (int)Mirilix.Core.Utilities.Interop.Wininet.CookieDataFlagEnum.INTERNET_COOKIE_HTTPONLY;
+                if (!Mirilix.Core.Utilities.Interop.Wininet.InternetGetCookieEx(pSite.ToString(), null, null, ref iSize, iFlags, IntPtr.Zero) || iSize <= 0)
+                {
+                    return oCookies;
+                }
+                System.Text.StringBuilder sbData = new System.Text.StringBuilder(iSize);
+                if (!Mirilix.Core.Utilities.Interop.Wininet.InternetGetCookieEx(pSite.ToString(), null, sbData, ref iSize, iFlags, IntPtr.Zero))
+                {
+                    return oCookies;
+                }
+                foreach (string sPair in sbData.ToString().Split(';'))
+                {
+                    int idx = sPair.IndexOf('=');
+                    if (idx > 0)
+                    {
+                        Cookie oCookie = new Cookie(sPair.Substring(0, idx).Trim(), sPair.Substring(idx + 1).Trim(), "/", pSite.Host);
+                        oCookie.HttpOnly = true;
+                        oCookies.Add(oCookie);
+                    }
+                }
+                return oCookies;
+            }
+        }
+
+        #endregion Claims sign-in
     }
 }

@@ -165,7 +165,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                     bool bIsBadName = false;
                     
                     // pSkipFileCheck avoids the server round trip and trusts the prefix match.
-                    if (pSkipFileCheck || (this.DMS as DMSSharePoint).FileExists(sFileName, sRemainder, out bIsBadName))
+                    if (pSkipFileCheck || DMSSharePoint.TestFileMerge(this.DMS as DMSSharePoint, sFileName, sRemainder, out bIsBadName))
                     {
                         return (m_sSite.Length);
                     }

@@ -32,6 +32,39 @@ namespace Mirilix.Framework.DMS.SharePoint
             }
         }
 
+        /// <summary>
+        /// Set when saving to the server checked the file out; the upload then has to check it in
+        /// again, or undo the checkout when the upload fails.
+        /// </summary>
+        internal bool CheckedOutOnSave
+        {
+            get { return pretendCheckingOut; }
+            set { pretendCheckingOut = value; }
+        }
+
+        internal bool MustCheckIn
+        {
+            get { return pretendCheckingOut; }
+            set { pretendCheckingOut = value; }
+        }
+
+        /// <summary>
+        /// Set when the user confirmed the properties dialog, so the document's metadata was entered.
+        /// </summary>
+        internal bool OnlyDownload
+        {
+            get { return internalFlag; }
+            set { internalFlag = value; }
+        }
+
+        /// <summary>
+        /// Whether the metadata was entered, so a cancelled required-metadata prompt does not stop the check-in.
+        /// </summary>
+        internal bool DMSRequiresCheckInCheckOut
+        {
+            get { return internalFlag; }
+        }
+
         public DMSSharePointDocument(DMSSharePoint pDMS, ADMSCheckoutState pCheckedOutState, string pLocalPath, string pLibraryFolder, bool pNewDocument) : base(pDMS, pCheckedOutState, pLocalPath, pNewDocument)
         {
             // Only this constructor sets the library folder, and it stores the decoded form; the

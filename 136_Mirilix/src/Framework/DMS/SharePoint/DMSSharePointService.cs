@@ -344,9 +344,9 @@ namespace Mirilix.Framework.DMS.SharePoint
                                     dr[SP_DATA_CHECKED_OUT] = SP_DATA_NO;
                                 }
 
-                                // Only the names of the extra fields are stored in the row, not
-                                // their values.
-                                dr[SP_DATA_METADATA_FIELDS] = GetMetaDataFieldNamesFromDictionary(dictMetaData);
+                                // The extra fields are stored in the row as one {"name":"value",...} text,
+                                // which the properties dialog reads back with ParseConnectionString.
+                                dr[SP_DATA_METADATA_FIELDS] = SerializeJson(dictMetaData);
 
                                 // Add and commit the row to the main table adapter
                                 tableList.Rows.Add(dr);
@@ -1020,7 +1020,7 @@ namespace Mirilix.Framework.DMS.SharePoint
         /// </summary>
         internal DataTable CallGetRepositoryFileMetaData(string filePath)
         {
-            return CallGetRepositoryFileMetaData(filePath, null);
+            return GetVersionData(filePath, null);
         }
 
         #endregion
