@@ -685,9 +685,9 @@ namespace Mirilix.Framework.DMS.SharePoint
         }
 
         internal bool CheckInWithComments(DMSSharePointDocument pSharePointDocument, bool pKeepCheckedOut,
-            bool pForceCheckout, out bool pCancelled, int pReserved)
+            bool pForceCheckout, out bool pUploaded, int pReserved)
         {
-            pCancelled = false;
+            pUploaded = false;
             // Dialogs must run on the UI thread. When called from another thread, the call is
             // marshalled through the invoker and this method runs again there. Only the boolean
             // result comes back to the caller.
@@ -720,7 +720,7 @@ namespace Mirilix.Framework.DMS.SharePoint
 
                         if (commentsDialog.ShowDialog(ParentForm) == DialogResult.OK)
                         {
-                            if (UploadFile(pSharePointDocument, commentsDialog.CheckinComments, false, out pCancelled, false, -1))
+                            if (UploadFile(pSharePointDocument, commentsDialog.CheckinComments, false, out pUploaded, false, -1))
                             {
                                 m_bDidShowValidateMarksPrompt = false;
                                 // Keeping the file checked out means checking it in and then
@@ -739,7 +739,7 @@ namespace Mirilix.Framework.DMS.SharePoint
                         return false;
                     }
 
-                    return UploadFile(pSharePointDocument, null, false, out pCancelled, false, -1);
+                    return UploadFile(pSharePointDocument, null, false, out pUploaded, false, -1);
                 }
                 catch (Exception ex)
                 {
@@ -750,7 +750,7 @@ namespace Mirilix.Framework.DMS.SharePoint
             else
             {
                 return (bool)Redline.Core.GetInvoker().Invoke(new HandlerCheckInComments(CheckInWithComments),
-                    new object[] { pSharePointDocument, pKeepCheckedOut, pForceCheckout, pCancelled, pReserved });
+                    new object[] { pSharePointDocument, pKeepCheckedOut, pForceCheckout, pUploaded, pReserved });
             }
         }
 
