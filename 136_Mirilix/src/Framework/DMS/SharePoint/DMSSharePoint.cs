@@ -1588,6 +1588,28 @@ namespace Mirilix.Framework.DMS.SharePoint
         }
 
         /// <summary>
+        /// Opens an older version given by its version-history URL, e.g.
+        /// ".../_vti_history/1026/Shared Documents/a.pdf". The number there is the version id
+        /// (major * 512 + minor), so 1026 with separator "_" is version "2_2".
+        /// </summary>
+        internal Document GetVersionHistoryFileDocument(string pRemotePath, string pSeparator)
+        {
+            string sVersion = string.Empty;
+            int idx = pRemotePath.IndexOf(VTI_HISTORY + "/", StringComparison.OrdinalIgnoreCase);
+            if (idx >= 0)
+            {
+                string sRest = pRemotePath.Substring(idx + VTI_HISTORY.Length + 1);
+                int iSlash = sRest.IndexOf('/');
+                int iVersionId;
+                if (iSlash > 0 && int.TryParse(sRest.Substring(0, iSlash), out iVersionId))
+                {
+                    sVersion = (iVersionId / 512) + pSeparator + (iVersionId % 512);
+                }
+            }
+            return GetPreviousFileVersion(pRemotePath, sVersion);
+        }
+
+        /// <summary>
         /// Whether the site is reached with the Windows user's own credentials.
         /// </summary>
         internal bool ClaimsAuthenticationType
