@@ -28,5 +28,9 @@ namespace Mirilix.Adaptors {
 		Percent25 = 5,
 		
 		Custom = 6,
+		
+		FileDefined = 7,
+		
+		DrawingToPlot = 8,
 	}
 }

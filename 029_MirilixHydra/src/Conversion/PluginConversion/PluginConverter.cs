@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using System.Collections;
-using System.Collections.Specialized;
+using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Threading;
 using SelviDex;
@@ -9,23 +9,34 @@ using Mirilix.Utilities;
 using Mirilix.Adaptors;
 using Demeanor;
 using Mirilix.Registration;
-using Logger = Mirilix.Utilities.Logger;
+using Mirilix.Core.Utilities.Server;
+using Logger = Mirilix.Converters.Logger;
 using Mirilix.Brewery;
-using Mirilix.Hydra.Jobs;
 
-namespace Mirilix.Hydra.Conversion.PluginConversion
+namespace Mirilix.Converters
 {
     /// <summary>
     /// Converts one file at a time through the native application held by the factory, so every
-    /// converter from the same factory shares that application and its conversion count.
+    /// converter from the same factory shares that application and its conversion count. The calls
+    /// into the application run as commands on one STA command thread.
     /// </summary>
-    internal class PluginConverter : IConverter
+    public class PluginConverter : MarshalByRefObject, IConverter
     {
         private PluginConverterFactory pluginFactory;
+        private ThreadCommandProcessor m_oTCP;
 
         #region Constructor
 
-        public PluginConverter(PluginConverterFactory pluginFactory) { this.pluginFactory = pluginFactory; }
+        public PluginConverter(PluginConverterFactory pluginFactory)
+        {
+            this.pluginFactory = pluginFactory;
+            m_oTCP = new ThreadCommandProcessor();
+            m_oTCP.RegisterCommand("convert", p => ConvertCmd((string)p[0], (string)p[1], (IJob)p[2], (int)p[3]));
+            m_oTCP.RegisterCommand("preconvert", p => PreConvertCmd((string)p[0], (string)p[1], (IJob)p[2], (int)p[3]));
+            m_oTCP.RegisterCommand("doconvert", p => DoConvertCmd());
+            m_oTCP.RegisterCommand("postconvert", p => PostConvertCmd());
+            m_oTCP.Initialize(ApartmentState.STA);
+        }
 
         #endregion
 
@@ -40,12 +51,12 @@ namespace Mirilix.Hydra.Conversion.PluginConversion
             return pluginFactory.descriptor.InputTypes.Contains(type);
         }
 
-        public ArrayList InputTypes()
+        public List<string> InputTypes()
         {
             return pluginFactory.descriptor.InputTypes;
         }
 
-        public ArrayList OutputTypes()
+        public List<string> OutputTypes()
         {
             return pluginFactory.descriptor.OutputTypes;
         }
@@ -84,6 +95,24 @@ namespace Mirilix.Hydra.Conversion.PluginConversion
         }
 
         /// <summary>
+        /// Drops the commands still registered on the command thread: a converter the factory
+        /// has replaced runs no further calls into the shared application.
+        /// </summary>
+        public void ClearTCPCommands()
+        {
+            m_oTCP.CommandsClear();
+        }
+
+        /// <summary>
+        /// Quits the shared application and ends the command thread.
+        /// </summary>
+        public void DisposeFromFactory()
+        {
+            Dispose();
+            m_oTCP.Close();
+        }
+
+        /// <summary>
         /// Creates the shared pushbutton only when none exists, after killing every executable
         /// named in KillExeList. The input file passed is always job[0]'s, whatever sub-job is
         /// being converted.
@@ -98,10 +127,12 @@ namespace Mirilix.Hydra.Conversion.PluginConversion
                 try
                 {
                     foreach (string kill in pluginFactory.descriptor.KillExeList)
-                        HydraServer.KillExe(kill);
+                        foreach (System.Diagnostics.Process p in System.Diagnostics.Process.GetProcessesByName(kill))
+                            if (p.Id != System.Diagnostics.Process.GetCurrentProcess().Id)
+                                try { p.Kill(); } catch { }
 
                     RegStein regstein = new RegStein();
-                    pluginFactory.pbPub = PushbuttonPub.GetRemotePbPub(pluginNames, appName, job[0].InputFileName, new int[] { 400 });
+                    pluginFactory.pbPub = PushbuttonPub.GetRemotePbPub(pluginNames, pluginFactory.descriptor.ProductName, appName, job.SubJobs[0].InputFileName);
                 }
                 finally { Monitor.Exit(pluginFactory.pbPubLock); }
             }
@@ -110,7 +141,12 @@ namespace Mirilix.Hydra.Conversion.PluginConversion
 
 
         // Primary constraint of SingleToSingle implementations
-        public StringCollection Convert(string inputFileName, string outputFileName, IJob j, int subJobIndex)
+        public List<string> Convert(string inputFileName, string outputFileName, IJob j, int subJobIndex)
+        {
+            return (List<string>)m_oTCP.Execute("convert", inputFileName, outputFileName, j, subJobIndex);
+        }
+
+        private List<string> ConvertCmd(string inputFileName, string outputFileName, IJob j, int subJobIndex)
         {
 
             // A failed first attempt disposes the shared application and retries once with a new
@@ -124,7 +160,7 @@ namespace Mirilix.Hydra.Conversion.PluginConversion
                     worked = ProcessConversion(inputFileName, outputFileName, j, subJobIndex);
                 }
 
-                StringCollection finalFile = new StringCollection();
+                List<string> finalFile = new List<string>();
                 if (worked)
                 {
                     finalFile.Add(outputFileName);
@@ -142,7 +178,7 @@ namespace Mirilix.Hydra.Conversion.PluginConversion
             return null;
         }
 
-        public StringCollection Convert(StringCollection inputFileNames, string outputFileName, IJob job, int subJobIndex)
+        public List<string> Convert(List<string> inputFileNames, string outputFileName, IJob job, int subJobIndex)
         {
             throw new NotImplementedException(@"WorordLibraryConverter.Convert(inputFileNames, <filepath: tempdir>ConvertResult.tmp.pdf, job, subJobIndex) The intermediary function expects a nonnull StringCollection as input and null StringCollection as output for multiple To single conversions but this function should never be called that way.");
         }
@@ -159,7 +195,7 @@ namespace Mirilix.Hydra.Conversion.PluginConversion
                 Logger.SysLog.Debug(ClassName, @"PluginConverter.ProcessConversion", "ENTERING");
 
                 // Returning false here lets Convert dispose and retry.
-                if (!PreConvert(inputFileName, outputFileName, j, subJobIndex))
+                if (!PreConvertCmd(inputFileName, outputFileName, j, subJobIndex))
                     return false;
 
                 Logger.SysLog.Debug(ClassName, @"PluginConverter.ProcessConversion", "Setting global options");
@@ -171,14 +207,14 @@ namespace Mirilix.Hydra.Conversion.PluginConversion
 
                 // The page size is matched by exact, case-sensitive name. When no name matches,
                 // the adaptor keeps its current size and no error is recorded.
-                if (j[subJobIndex].PageSize != null && j[subJobIndex].PageSize != @"")
+                if (j.SubJobs[subJobIndex].PageSize != null && j.SubJobs[subJobIndex].PageSize != @"")
                 {
                     try
                     {
                         PageSize[] pageSizes = adaptor.PageSizes;
                         foreach (PageSize paperSize in pageSizes)
                         {
-                            if (paperSize.Name == j[subJobIndex].PageSize)
+                            if (paperSize.Name == j.SubJobs[subJobIndex].PageSize)
                             {
                                 adaptor.PageSize = paperSize;
                                 break;
@@ -187,37 +223,37 @@ namespace Mirilix.Hydra.Conversion.PluginConversion
                     }
                     catch
                     {
-                        j.LastError = "Unable to find the page size '" + j[subJobIndex].PageSize + "'. Page size will not be transferred.";
+                        j.LastError = "Unable to find the page size '" + j.SubJobs[subJobIndex].PageSize + "'. Page size will not be transferred.";
                     }
                 }
 
-                if (j[subJobIndex].Orientation != null && j[subJobIndex].Orientation.Length > 0)
+                if (j.SubJobs[subJobIndex].Orientation != null && j.SubJobs[subJobIndex].Orientation.Length > 0)
                 {
                     try
                     {
                         // The enum type comes from the adaptor's current value, and Enum.Parse is
                         // case-sensitive here.
-                        adaptor.Orientation = (BbOrientation)Enum.Parse(adaptor.Orientation.GetType(), j[subJobIndex].Orientation);
+                        adaptor.Orientation = (BbOrientation)Enum.Parse(adaptor.Orientation.GetType(), j.SubJobs[subJobIndex].Orientation);
                     }
                     catch
                     {
-                        j.LastError = "Unable to find the orientation type '" + j[subJobIndex].Orientation + "'. Orientation will not be transfered.";
+                        j.LastError = "Unable to find the orientation type '" + j.SubJobs[subJobIndex].Orientation + "'. Orientation will not be transfered.";
                     }
                 }
 
-                if (j[subJobIndex].Scale != null && j[subJobIndex].Scale.Length > 0)
+                if (j.SubJobs[subJobIndex].Scale != null && j.SubJobs[subJobIndex].Scale.Length > 0)
                 {
                     // For Visio, only "File Default" selects the file's own scale; any other
                     // value, numeric or not, selects drawing-to-plot.
                     if (string.Compare(this.Name, @"Microsoft Visio", true) == 0)
                     {
-                        if (j[subJobIndex].Scale == @"File Default")
+                        if (j.SubJobs[subJobIndex].Scale == @"File Default")
                         {
-                            adaptor.ScaleType = BbScaleType.bbScaleFileDefined;
+                            adaptor.ScaleType = BbScaleType.FileDefined;
                         }
                         else
                         {
-                            adaptor.ScaleType = BbScaleType.bbScaleDrawingToPlot;
+                            adaptor.ScaleType = BbScaleType.DrawingToPlot;
                         }
                     }
                     else
@@ -229,31 +265,31 @@ namespace Mirilix.Hydra.Conversion.PluginConversion
                                 // A numeric scale is a percentage: "75" gives CustomScale 0.75. It
                                 // is parsed with the current culture; a non-numeric value falls
                                 // through to a named scale type.
-                                adaptor.ScaleType = BbScaleType.bbScaleCustom;
-                                adaptor.CustomScale = double.Parse(j[subJobIndex].Scale) / 100d;
+                                adaptor.ScaleType = BbScaleType.Custom;
+                                adaptor.CustomScale = double.Parse(j.SubJobs[subJobIndex].Scale) / 100d;
                             }
                             catch
                             {
-                                adaptor.ScaleType = (BbScaleType)Enum.Parse(adaptor.ScaleType.GetType(), j[subJobIndex].Scale);
+                                adaptor.ScaleType = (BbScaleType)Enum.Parse(adaptor.ScaleType.GetType(), j.SubJobs[subJobIndex].Scale);
                             }
                         }
                         catch
                         {
-                            j.LastError = "Unable to find the scale setting '" + j[subJobIndex].Scale + "'. Scale will not be transferred.";
+                            j.LastError = "Unable to find the scale setting '" + j.SubJobs[subJobIndex].Scale + "'. Scale will not be transferred.";
                         }
                     }
                 }
 
-                adaptor.TransferBookmarks = j[subJobIndex].TransferBookmarks;
-                adaptor.TransferFileProperties = j[subJobIndex].TransferFileProperties;
-                adaptor.TransferHyperlinks = j[subJobIndex].TransferHyperlinks;
+                adaptor.TransferBookmarks = j.SubJobs[subJobIndex].TransferBookmarks;
+                adaptor.TransferFileProperties = j.SubJobs[subJobIndex].TransferFileProperties;
+                adaptor.TransferHyperlinks = j.SubJobs[subJobIndex].TransferHyperlinks;
 
                 Logger.SysLog.Debug(ClassName, @"PluginConverter.ProcessConversion", @"Rescuing set options");
                 // Old values are kept only for entries with restore set and a matching plugin name
                 // (case-insensitive). Hashtable.Add throws on a repeated name, which makes the
                 // whole conversion return false.
                 Hashtable rescuedSetOptions = new Hashtable();
-                foreach (SetStruct setStruct in j[subJobIndex].SetList)
+                foreach (SetStruct setStruct in j.SubJobs[subJobIndex].SetList)
                 {
                     if (string.Compare(setStruct.plugin, this.Name, true) == 0)
                     {
@@ -267,10 +303,10 @@ namespace Mirilix.Hydra.Conversion.PluginConversion
 
                 Logger.SysLog.Debug(ClassName, @"PluginConverter.ProcessConversion", @"Doing the convert.");
 
-                retVal = DoConvert();
+                retVal = DoConvertCmd();
                 Logger.SysLog.Debug(ClassName, @"PluginConverter.ProcessConversion", @"Reverting set options");
                 // Only options rescued above are written back, and only after the export.
-                foreach (SetStruct setStruct in j[subJobIndex].SetList)
+                foreach (SetStruct setStruct in j.SubJobs[subJobIndex].SetList)
                 {
                     if (string.Compare(setStruct.plugin, this.Name, true) == 0 && setStruct.restore)
                         adaptor.Set(setStruct.name, rescuedSetOptions[setStruct.name]);
@@ -279,7 +315,7 @@ namespace Mirilix.Hydra.Conversion.PluginConversion
 
                 Logger.SysLog.Debug(ClassName, @"PluginConverter.ProcessConversion", @"Post-convert.");
 
-                if (PostConvert().Count == 0)
+                if (PostConvertCmd().Count == 0)
                     retVal = false;
 
                 Logger.SysLog.Debug(ClassName, @"PluginConverter.ProcessConversion", @"EXITING");
@@ -301,22 +337,22 @@ namespace Mirilix.Hydra.Conversion.PluginConversion
         /// Chosen by exact application name; any other application yields null, and the cast and
         /// calls in ProcessConversion then throw and end in a false result.
         /// </summary>
-        internal object Adaptor
+        public object Adaptor
         {
             get
             {
                 switch (p_oPbPub.Plugin.GlobalConversionSettings.AppName)
                 {
                     case @"Solidworks Professional":
-                        return new SWAdaptor(p_oPbPub.Plugin, (Lager)Logger.SysLog.Lager);
+                        return new SWAdaptor(p_oPbPub.Plugin, Logger.SysLog.Log);
                     case @"AutoCAD":
-                        return new AcadAdaptor(p_oPbPub.Plugin, (Lager)Logger.SysLog.Lager);
+                        return new AcadAdaptor(p_oPbPub.Plugin, Logger.SysLog.Log);
                     case @"Microsoft Word":
-                        return new WordAdaptor(p_oPbPub.Plugin, (Lager)Logger.SysLog.Lager);
+                        return new WordAdaptor(p_oPbPub.Plugin, Logger.SysLog.Log);
                     case @"Microsoft Excel":
-                        return new ExcelAdaptor(p_oPbPub.Plugin, (Lager)Logger.SysLog.Lager);
+                        return new ExcelAdaptor(p_oPbPub.Plugin, Logger.SysLog.Log);
                     case @"Microsoft PowerPoint":
-                        return new PPTAdaptor(p_oPbPub.Plugin, (Lager)Logger.SysLog.Lager);
+                        return new PPTAdaptor(p_oPbPub.Plugin, Logger.SysLog.Log);
                     default:
                         return null;
                 }
@@ -341,6 +377,21 @@ namespace Mirilix.Hydra.Conversion.PluginConversion
         /// </summary>
         public bool PreConvert(string inputFileName, string outputFileName, IJob j, int subJobIndex)
         {
+            return (bool)m_oTCP.Execute("preconvert", inputFileName, outputFileName, j, subJobIndex);
+        }
+
+        public bool DoConvert()
+        {
+            return (bool)m_oTCP.Execute("doconvert");
+        }
+
+        public List<string> PostConvert()
+        {
+            return (List<string>)m_oTCP.Execute("postconvert");
+        }
+
+        private bool PreConvertCmd(string inputFileName, string outputFileName, IJob j, int subJobIndex)
+        {
             try
             {
                 ijob = j;
@@ -349,7 +400,7 @@ namespace Mirilix.Hydra.Conversion.PluginConversion
 
                 p_oPbPub = null;
 
-                string[] names = pluginFactory.descriptor.CodeNames;
+                string[] names = pluginFactory.descriptor.CodeNames.ToArray();
                 string appName = pluginFactory.descriptor.AppName;
                 p_oPbPub = this.getPushbutonPub(names, appName, j);
                 if (p_oPbPub == null)
@@ -390,18 +441,16 @@ namespace Mirilix.Hydra.Conversion.PluginConversion
 
         }
 
-        public bool DoConvert()
+        private bool DoConvertCmd()
         {
             bool retVal = true;
             try
             {
-                int Version = p_oPbPub.Version;
-
                 Logger.SysLog.Debug(ClassName, @"PluginConverter.DoConvert", @"Running OnSaveAsBeginStub");
 
                 p_oPbPub.Plugin.OnSaveAsBeginStub(outputFileName);
 
-                AddToPubDocResultEnu resultEnu = AddToPubDocResultEnu.bbAddToPubDocEnuSuccess;
+                AddToPubDocResultEnu resultEnu = AddToPubDocResultEnu.pbAddToPubDocSuccessful;
 
                 ArrayList containingLayouts = new ArrayList();
 
@@ -413,7 +462,7 @@ namespace Mirilix.Hydra.Conversion.PluginConversion
                 foreach (string layoutFilter in ijob.Layouts)
                 {
                     // A sheet matched by several filters is added once per match.
-                    string[] layouts = (string[])doc.FilterSheets(layoutFilter).ToArray(typeof(System.String));
+                    string[] layouts = doc.FilterSheets(layoutFilter).ToArray();
                     foreach (string foundlayout in layouts)
                     {
                         containingLayouts.Add(foundlayout);
@@ -422,7 +471,7 @@ namespace Mirilix.Hydra.Conversion.PluginConversion
 
                 try
                 {
-                    resultEnu = doc.PlotLayoutToPubDoc2(pubDoc, (string[])containingLayouts.ToArray(typeof(System.String)), jobOpts, HydraServer.VisibleMode, false);
+                    resultEnu = doc.PlotLayoutToPubDoc2(pubDoc, (string[])containingLayouts.ToArray(typeof(System.String)), jobOpts, false, false);
                 }
                 catch (Exception exp)
                 {
@@ -430,7 +479,7 @@ namespace Mirilix.Hydra.Conversion.PluginConversion
                 }
                 // A failed plot is logged and reported as false, but the document is still saved
                 // below.
-                if (resultEnu != AddToPubDocResultEnu.bbAddToPubDocEnuSuccess)
+                if (resultEnu != AddToPubDocResultEnu.pbAddToPubDocSuccessful)
                 {
                     Logger.SysLog.Error(ClassName, @"PluginConverter.DoConvert", resultEnu.ToString() + @" occurred during conversion: Please attempt to export this document without Hydra to see if a modal dialog will appear.");
                     retVal = false;
@@ -452,8 +501,7 @@ namespace Mirilix.Hydra.Conversion.PluginConversion
                 {
                     globalSettings.Set(@"CleanupPubDoc", @"Y");
                     globalSettings.Update();
-                    // Gets the same array as the one passed to GetRemotePbPub.
-                    pubDoc.SaveAsEx(0, new int[] { 400 }, outputFileName, p_oPbPub.Plugin.GlobalConversionSettings.AppName, true);
+                    pubDoc.SaveAsEx(IntPtr.Zero, outputFileName, p_oPbPub.Plugin.GlobalConversionSettings.AppName, true);
                 }
                 finally
                 {
@@ -479,9 +527,9 @@ namespace Mirilix.Hydra.Conversion.PluginConversion
         /// application once the count reaches ConversionsBeforeReload. With a limit of 5, the fifth
         /// conversion quits it, and Dispose sets the count back to 0.
         /// </summary>
-        public StringCollection PostConvert()
+        private List<string> PostConvertCmd()
         {
-            StringCollection finalFile = new StringCollection();
+            List<string> finalFile = new List<string>();
             try
             {
                 if (doc != null)
@@ -549,6 +597,14 @@ namespace Mirilix.Hydra.Conversion.PluginConversion
         public string Name
         {
             get { return p_oPbPub.Plugin.GlobalConversionSettings.AppName; }
+        }
+
+        /// <summary>
+        /// Makes no change to the job's settings.
+        /// </summary>
+        public bool UpdatePluginSettings()
+        {
+            return false;
         }
         #endregion RefactoredPluginConverter
 
