@@ -141,6 +141,26 @@ namespace Mirilix.Framework.Support.SpellCheck {
         }
 
         /// <summary>
+        /// Word-break flags of a page character, from the types the text engine gives it: a
+        /// phantom space or line end falls after the character (a soft boundary, the character
+        /// stays in the word); a punctuation character ends the word before it (flagged UpperCase,
+        /// so apostrophes and '@' can be let through); a space or tab ends it as punctuation
+        /// does; ':' and '/' join the parts of a web address.
+        /// </summary>
+        private static PDFTextCharFlags GetTextCharFlags(PDFTextChar pChar) {
+            PDFTextCharFlags flags = 0;
+            if (pChar.IsEOL || pChar.IsPhantomSpace)
+                flags |= PDFTextCharFlags.SoftWordBoundaryChar;
+            if (pChar.IsPunctuation)
+                flags |= PDFTextCharFlags.UpperCase;
+            if (pChar.IsSpace || pChar.IsTab)
+                flags |= PDFTextCharFlags.Punctuation;
+            if (pChar.Unicode == ":" || pChar.Unicode == "/")
+                flags |= PDFTextCharFlags.HTTPChar;
+            return flags;
+        }
+
+        /// <summary>
         /// Tests whether a given character lies in a symbol-like unicode range.
         /// </summary>
         private static bool IsCharUppercase(char a) {
@@ -501,7 +521,7 @@ namespace Mirilix.Framework.Support.SpellCheck {
             bool uppercaseAllowed = DradeZa.APreferences.Keg.SpellingCheckUppercase;
 
             while (endNode != null) {
-                PDFTextCharFlags specialChar = endNode.SpecialType;
+                PDFTextCharFlags specialChar = GetTextCharFlags(endNode);
 
                 foundChar = ((specialChar & PDFTextCharFlags.SoftWordBoundaryChar) == PDFTextCharFlags.SoftWordBoundaryChar);
                 // Apostrophes and '@' carrying the UpperCase flag do not end the word, and no
@@ -545,8 +565,8 @@ namespace Mirilix.Framework.Support.SpellCheck {
 
                             // A character is left out only when it is both a soft word boundary
                             // and an HTTP character.
-                            if ((currNode.SpecialType & PDFTextCharFlags.SoftWordBoundaryChar) != PDFTextCharFlags.SoftWordBoundaryChar ||
-                                (currNode.SpecialType & PDFTextCharFlags.HTTPChar) != PDFTextCharFlags.HTTPChar)
+                            if ((GetTextCharFlags(currNode) & PDFTextCharFlags.SoftWordBoundaryChar) != PDFTextCharFlags.SoftWordBoundaryChar ||
+                                (GetTextCharFlags(currNode) & PDFTextCharFlags.HTTPChar) != PDFTextCharFlags.HTTPChar)
                                 charBuilder.Append(strChar);
                         }
 
@@ -640,5 +660,16 @@ namespace Mirilix.Framework.Support.SpellCheck {
         }
 
         #endregion
+    }
+
+    /// <summary>
+    /// Word-break flags of a page character, as the spell check of page text reads them.
+    /// </summary>
+    [Flags]
+    public enum PDFTextCharFlags {
+        SoftWordBoundaryChar = 0x1,
+        UpperCase = 0x2,
+        Punctuation = 0x4,
+        HTTPChar = 0x8
     }
 }

@@ -202,7 +202,7 @@ namespace Mirilix.Framework.Support.Annotations.RichText
         /// With no handler installed, the text passes through unchanged and the method reports
         /// true.
         /// </summary>
-        public bool TransformText(bool pShift, bool pCtrl, ref string pText, ref RichTextCopyItem pRichText, ref int pSelStart, ref int pSelEnd)
+        public bool TransformText(bool pShift, bool pCtrl, ref string pText, ref IRichTextCopyItem pRichText, ref int pSelStart, ref int pSelEnd)
         {
             if (mTransformTextHandler == null)
             {

@@ -13,7 +13,7 @@ using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using System.Drawing;
 using DradeZa.Util;
-using RichTextCopyItem = DradeZa.Fonts.RichText.RichTextCopyItem;
+using RichTextCopyItem = DradeZa.Util.RichTextCopyItem;
 using DradeZa.Fonts;
 using DradeZa.Fonts.Cache;
 using DradeZa.Fonts.Cache.FontItem;
@@ -78,7 +78,7 @@ namespace Mirilix.Framework.Support.Annotations.RichText
         /// <summary>
         /// Delegate for transform text events
         /// </summary>
-        public delegate bool TransformTextHandler(bool pShift, bool pCtrl, ref string pText, ref RichTextCopyItem pRichText, ref int pSelStart, ref int pSelEnd);
+        public delegate bool TransformTextHandler(bool pShift, bool pCtrl, ref string pText, ref IRichTextCopyItem pRichText, ref int pSelStart, ref int pSelEnd);
 
         /// <summary>
         /// on text changed event
@@ -525,7 +525,7 @@ namespace Mirilix.Framework.Support.Annotations.RichText
                 DataObject dataObj = new DataObject();
                 // Copy takes the cursor and selection anchor in either order; the rich item and
                 // its RTF form go on the clipboard together.
-                RichTextCopyItem rti = myRichText.Copy(myCursorPos, mySelStart);
+                IRichTextCopyItem rti = myRichText.Copy(myCursorPos, mySelStart);
                 if (rti != null)
                 {
                     dataObj.SetData("DradeZa.Fonts.RichText.RichTextCopyItem", rti);
@@ -674,8 +674,8 @@ namespace Mirilix.Framework.Support.Annotations.RichText
                         selEnd = swap;
                     }
                     string textOld = text;
-                    RichTextCopyItem rtci = CreateRichTextCopyItem(text);
-                    RichTextCopyItem rtciOld = rtci;
+                    IRichTextCopyItem rtci = CreateRichTextCopyItem(text);
+                    IRichTextCopyItem rtciOld = rtci;
                     if (myContainer.TransformText(false, false, ref text, ref rtci, ref selectionStart, ref selEnd))
                     {
                         // if there is a richtext update our paste
@@ -738,8 +738,8 @@ namespace Mirilix.Framework.Support.Annotations.RichText
             }
             // Copy the range [pStart, pStart+pLength) so the container can transform it; the
             // selection bounds are ordered first as in Paste.
-            RichTextCopyItem rti = myRichText.Copy(pStart, end);
-            RichTextCopyItem rtiTemp = rti;
+            IRichTextCopyItem rti = myRichText.Copy(pStart, end);
+            IRichTextCopyItem rtiTemp = rti;
             string text = rti.GetText();
             string textOld = text;
             if (myContainer.TransformText(false, false, ref text, ref rti, ref y1, ref y2))
@@ -1365,8 +1365,8 @@ namespace Mirilix.Framework.Support.Annotations.RichText
                 y2 = swap;
             }
             string textOld = text;
-            RichTextCopyItem rtci = CreateRichTextCopyItem(text);
-            RichTextCopyItem rtciOld = rtci;
+            IRichTextCopyItem rtci = CreateRichTextCopyItem(text);
+            IRichTextCopyItem rtciOld = rtci;
             if (myContainer.TransformText(false, false, ref text, ref rtci, ref y1, ref y2))
             {
                 // if there is a richtext update
@@ -1980,8 +1980,8 @@ namespace Mirilix.Framework.Support.Annotations.RichText
                         }
                         transformed = true;
                         string strOld = keyString;
-                        RichTextCopyItem rtci = CreateRichTextCopyItem(keyString);
-                        RichTextCopyItem rtciOld = rtci;
+                        IRichTextCopyItem rtci = CreateRichTextCopyItem(keyString);
+                        IRichTextCopyItem rtciOld = rtci;
                         if (myContainer.TransformText(myShift, myCtrl, ref keyString, ref rtci, ref newStart, ref newEnd))
                         {
                             int newCursorPos = myCursorPos;

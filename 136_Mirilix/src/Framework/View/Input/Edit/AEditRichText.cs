@@ -1219,7 +1219,7 @@ namespace Mirilix.Framework.View.Input.Edit
         /// Args are in/out.  Start and end are the selection point in the string.
         /// PDFRichText is instance of text dragged from the testing box
         /// </summary>
-        public virtual bool TransformText(bool pShift, bool pCtrl, ref string pText, ref DradeZa.Fonts.RichText.RichTextCopyItem pRichText, ref int pSelStart, ref int pSelEnd)
+        public virtual bool TransformText(bool pShift, bool pCtrl, ref string pText, ref DradeZa.Fonts.RichText.IRichTextCopyItem pRichText, ref int pSelStart, ref int pSelEnd)
         {
             return true;
         }

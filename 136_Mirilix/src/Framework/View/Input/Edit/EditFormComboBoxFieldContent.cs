@@ -1283,7 +1283,7 @@ namespace Mirilix.Framework.View.Input.Edit
 			get { return (ARTRenderer.WordWrapModeEnu.Normal); }
 		}
 
-		public override bool TransformText(bool pShift, bool pCtrl, ref string pText, ref RichTextCopyItem pRichText, ref int pSelStart, ref int pSelEnd)
+		public override bool TransformText(bool pShift, bool pCtrl, ref string pText, ref IRichTextCopyItem pRichText, ref int pSelStart, ref int pSelEnd)
 		{
 			AcroComboBox acb = this.m_oWidget.FormField as AcroComboBox;
 			string value = this.RichText.GetFlatText();

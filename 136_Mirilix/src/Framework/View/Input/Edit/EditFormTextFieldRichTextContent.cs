@@ -906,7 +906,7 @@ namespace Mirilix.Framework.View.Input.Edit
         /// <param name="pRichText">Complete RichText string.</param>
         /// <param name="pSelStart">Caret position.</param>
         /// <param name="pSelEnd">Anchor position.</param>
-        public override bool TransformText(bool pShift, bool pCtrl, ref string pText, ref RichTextCopyItem pRichText, ref int pSelStart, ref int pSelEnd)
+        public override bool TransformText(bool pShift, bool pCtrl, ref string pText, ref IRichTextCopyItem pRichText, ref int pSelStart, ref int pSelEnd)
         {
             AcroFormFieldText formField = m_pWidget.FormField as AcroFormFieldText;
             

@@ -54,7 +54,7 @@ namespace Mirilix.Framework.Support.Annotations.RichText
 		/// The text, rich-text copy and selection bounds are passed by ref, so the container may
 		/// replace any of them. The bool result is returned alongside these changes.
 		/// </summary>
-		bool TransformText(bool pShift, bool pCtrl, ref string pText, ref RichTextCopyItem pRichText, ref int pSelStart, ref int pSelEnd);
+		bool TransformText(bool pShift, bool pCtrl, ref string pText, ref IRichTextCopyItem pRichText, ref int pSelStart, ref int pSelEnd);
 
 		/// <summary>
 		/// The member name is kept with its spelling as declared. Implementers must match it
