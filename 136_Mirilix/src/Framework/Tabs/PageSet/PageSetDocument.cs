@@ -588,6 +588,20 @@ namespace Mirilix.Framework.Tabs.PageSet
             }
         }
 
+        /// <summary>
+        /// Unselects the set's pages of this document when it is the given document.
+        /// </summary>
+        internal void ClearSelection(Document pDocument)
+        {
+            if (m_Document == null || m_Document != pDocument || m_PageSetFile.PageSetList == null)
+                return;
+            foreach (PageSetItem item in m_PageSetFile.PageSetList)
+            {
+                if (!item.IsCategoryItem() && string.Equals(item.DocumentFileName, m_FileName, StringComparison.OrdinalIgnoreCase))
+                    item.Selected = false;
+            }
+        }
+
         internal void OnDocumentClosed(Document pDocument)
         {
             lock (m_Lock)

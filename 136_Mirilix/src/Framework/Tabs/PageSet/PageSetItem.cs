@@ -1326,6 +1326,34 @@ namespace Mirilix.Framework.Tabs.PageSet {
         public bool IsCategoryItem() {
             return m_bCategoryItem;
         }
+        /// <summary>
+        /// Number of selected pages this item stands for: an item is one page.
+        /// </summary>
+        internal int GetPageSelectionCount() {
+            return m_bSelected && !m_bCategoryItem ? 1 : 0;
+        }
+        /// <summary>
+        /// True when a page of this item's category is selected.
+        /// </summary>
+        internal bool HasSelectedCategory() {
+            return HasCategoryPage(true);
+        }
+        /// <summary>
+        /// True when a page of this item's category is not selected.
+        /// </summary>
+        internal bool HasUnselectedCategory() {
+            return HasCategoryPage(false);
+        }
+        private bool HasCategoryPage(bool pSelected) {
+            System.Collections.Generic.List<PageSetItem> items = m_oPageSetBEXFile.PageSetList;
+            if (items != null) {
+                foreach (PageSetItem item in items) {
+                    if (!item.IsCategoryItem() && item.m_sCategory == m_sCategory && item.Selected == pSelected)
+                        return true;
+                }
+            }
+            return false;
+        }
         public virtual void Update(PageSetItem pPageSetItem, PageSetItem pCategoryItemPrev, bool pUpdateY) {
         }
     }

@@ -40,6 +40,7 @@ namespace Mirilix.Framework.Tabs.PageSet
         private PageSetRenderThread _RenderThread;
         private PageSetPreviewDropDown _PreviewDropDown;
         private bool _IsHovering;
+        private PageSetItem _LastActivatedPageSetItem;
 
         public PageSetView()
         {
@@ -225,6 +226,14 @@ namespace Mirilix.Framework.Tabs.PageSet
             {
                 Invalidate();
             }
+        }
+
+        /// <summary>
+        /// Remembers the item whose page was activated last.
+        /// </summary>
+        internal void SetLastActivatedPageSetItem(PageSetItem pPageSetItem)
+        {
+            _LastActivatedPageSetItem = pPageSetItem;
         }
 
         public PageSetBEXFile PageSetBEXFile
