@@ -1537,6 +1537,18 @@ namespace DradeZa.Properties {
             }
         }
         
+        internal static string PDFPrintSetupTypeCropOrCenter {
+            get {
+                return ResourceManager.GetString("PDFPrintSetupTypeCropOrCenter", resourceCulture);
+            }
+        }
+        
+        internal static string PDFPrintSetupTypeCropOrLeaveCenter {
+            get {
+                return ResourceManager.GetString("PDFPrintSetupTypeCropOrLeaveCenter", resourceCulture);
+            }
+        }
+        
         internal static string PDFPrintSetupTypeNone {
             get {
                 return ResourceManager.GetString("PDFPrintSetupTypeNone", resourceCulture);

@@ -692,6 +692,12 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
                 {
                     fDefaultZoom = m_oPDFPrintSetup.CustomScale;
                 }
+
+                // The crop modes print at actual size; what overhangs the paper is cut off.
+                if (scale == PageScalingEnum.CropOrLeaveCenter || scale == PageScalingEnum.CropOrCenter)
+                {
+                    fDefaultZoom = 1f;
+                }
             }
 
             // Acrobat does this page scaling, we must too

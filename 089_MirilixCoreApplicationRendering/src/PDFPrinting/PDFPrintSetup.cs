@@ -711,7 +711,8 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
 
             // Rotation and offsets are recomputed only if at least one automatic option is on.
             // Otherwise the stored RotateBy and offsets stay as the user set them.
-            if (m_eAutoRotate != AutoRotationEnum.None || m_bAutoPaperSize || m_bCenter)
+            if (m_eAutoRotate != AutoRotationEnum.None || m_bAutoPaperSize || m_bCenter ||
+                m_oPageScaling.PageScale == PageScalingEnum.CropOrLeaveCenter || m_oPageScaling.PageScale == PageScalingEnum.CropOrCenter)
             {
                PageSize pageSize = this.PageSize;
                if (pageSize == null)
@@ -874,6 +875,12 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
                   {
                      scaleFactor = this.m_fCustomScale;
                   }
+
+                  // The crop modes print at actual size.
+                  if (scale == PageScalingEnum.CropOrLeaveCenter || scale == PageScalingEnum.CropOrCenter)
+                  {
+                     scaleFactor = 1;
+                  }
                }
 
                // Offsets are in points and center the scaled page in the image area. Example: a
@@ -884,6 +891,20 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
                {
                   this.m_fXOffset = -((nonRotatedWidth * scaleFactor) - pageImageWidth) / 2.0f * 72.0f;
                   this.m_fYOffset = -((nonRotatedHeight * scaleFactor) - pageImageHeight) / 2.0f * 72.0f;
+               }
+
+               // A side of the page longer than the paper is cropped equally at both ends. A shorter
+               // side is centered by CropOrCenter and keeps its offset with CropOrLeaveCenter.
+               if (scale == PageScalingEnum.CropOrLeaveCenter || scale == PageScalingEnum.CropOrCenter)
+               {
+                  if (nonRotatedWidth > pageImageWidth || scale == PageScalingEnum.CropOrCenter)
+                  {
+                     this.m_fXOffset = -(nonRotatedWidth - pageImageWidth) / 2.0f * 72.0f;
+                  }
+                  if (nonRotatedHeight > pageImageHeight || scale == PageScalingEnum.CropOrCenter)
+                  {
+                     this.m_fYOffset = -(nonRotatedHeight - pageImageHeight) / 2.0f * 72.0f;
+                  }
                }
             }
          }

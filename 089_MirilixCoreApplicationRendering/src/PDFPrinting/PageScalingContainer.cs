@@ -47,6 +47,10 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
                     return Resources.PDFPrintSetupTypeShrinkLargeImagesMargins;
                 case PageScalingEnum.MultiplePagesPerSheet:
                     return Resources.PDFPrintSetupTypeMultiplePagesPerSheet;
+                case PageScalingEnum.CropOrLeaveCenter:
+                    return Resources.PDFPrintSetupTypeCropOrLeaveCenter;
+                case PageScalingEnum.CropOrCenter:
+                    return Resources.PDFPrintSetupTypeCropOrCenter;
                 // Values not listed here, such as ones cast from an int, show the same label as
                 // None instead of throwing.
                 default:

@@ -50,6 +50,16 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
         /// <summary>
         /// Multiple pages per sheet
         /// </summary>
-        MultiplePagesPerSheet = 0x08
+        MultiplePagesPerSheet = 0x08,
+
+        /// <summary>
+        /// Page is not scaled. A page larger than the paper is cropped around its center; a smaller page keeps its offset.
+        /// </summary>
+        CropOrLeaveCenter = 0x09,
+
+        /// <summary>
+        /// Page is not scaled. A page larger than the paper is cropped around its center; a smaller page is centered.
+        /// </summary>
+        CropOrCenter = 0x0A
     }
 }

@@ -517,6 +517,18 @@ namespace Mirilix.Framework.Dependencies
 		}
 		#endregion
 
+		#region Print
+
+		/// <summary>
+		/// Default of PrintUseLegacyPrintSettings: page setup through the application's own print setup.
+		/// </summary>
+		public bool PrintUseLegacyPrintSettings_Default
+		{
+			get { return false; }
+		}
+
+		#endregion
+
 		#region Translation
 
 		/// <summary>

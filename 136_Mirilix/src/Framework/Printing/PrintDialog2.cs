@@ -933,10 +933,10 @@ namespace Mirilix.Framework.Printing
 							}
 
 							break;
-						case PDFPrintSetup.AutoRotationEnum.Force:
+						case PDFPrintSetup.AutoRotationEnum.AutoRotateNeg90:
 							comboBoxRotate.SelectedIndex = 4;
 							break;
-						case PDFPrintSetup.AutoRotationEnum.Limit:
+						case PDFPrintSetup.AutoRotationEnum.AutoRotate90:
 							comboBoxRotate.SelectedIndex = 5;
 							break;
 					}
@@ -1745,10 +1745,10 @@ namespace Mirilix.Framework.Printing
 					fPDFPrintSetup.AutoRotate = PDFPrintSetup.AutoRotationEnum.None;
 					break;
 				case 4:
-					fPDFPrintSetup.AutoRotate = PDFPrintSetup.AutoRotationEnum.Force;
+					fPDFPrintSetup.AutoRotate = PDFPrintSetup.AutoRotationEnum.AutoRotateNeg90;
 					break;
 				case 5:
-					fPDFPrintSetup.AutoRotate = PDFPrintSetup.AutoRotationEnum.Limit;
+					fPDFPrintSetup.AutoRotate = PDFPrintSetup.AutoRotationEnum.AutoRotate90;
 					break;
 			}
 
