@@ -13,7 +13,17 @@ namespace Mirilix.Core.Registration
 		Extreme,
 		Q,
     Vu,
-    Unknown
+    Unknown,
+    // Editions of the earlier product line, used by the application's open filters, export and
+    // about screens. GetEdition and FindEdition never return them.
+    Reader,
+    Editor,
+    CapForm,
+    ProForm,
+    QEDITION,
+    Mirilix_Universe,
+    EDGE,
+    RLXTREME
 	}
 
 	public enum EnumLicenseStatus

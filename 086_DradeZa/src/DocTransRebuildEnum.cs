@@ -20,5 +20,19 @@ public enum DocTransRebuildEnum
 	status = 0x20,
 	space = 0x40,
 	page = 0x80, // rebuild of the page only (a remote document's font change); compared and passed only
-	bsiseq = 0x100 // appended: the sequences (BSISequences) to rebuild; passed to TransactionStart only
+	bsiseq = 0x100, // appended: the sequences (BSISequences) to rebuild; passed to TransactionStart only
+	// Screen-level flags: the transaction keeps them and hands them back on undo/redo, where the
+	// application's RebuildDocument refreshes the matching tab or view.
+	Markup = 0x200,
+	Markup_Select_Changed = 0x400,
+	Thumbnails = 0x800,
+	Bookmarks = 0x1000,
+	Layer = 0x2000,
+	Security = 0x4000,
+	JavaScript = 0x8000,
+	FullRefresh = 0x10000,
+	ALL_RESOURCES = 0x20000,
+	Redraw = 0x40000,
+	RebuildBitmap = 0x80000,
+	RebuildInvalidateLinks = 0x100000
 }

@@ -124,6 +124,7 @@ namespace DradeZa
         public event HandlerSequence OnSequenceUpdated;
         public event HandlerDocumentBool OnSequencesUpdated;
         public event HandlerShouldClearDigitalSignatures OnShouldClearSignatures;
+        public event HandlerRetBool OnShowRegistration;
         public event Handler OnSignatureCertificationFoundError;
         public event HandlerSpace OnSpaceAdded;
         public event HandlerSpace OnSpaceDeleted;

@@ -18,6 +18,20 @@ namespace Microsoft.Ink
             return new Stroke((Point[])points.Clone());
         }
 
+        private readonly Strokes m_strokes = new Strokes();
+
+        /// <summary>The strokes collected into this ink.</summary>
+        public Strokes Strokes { get { return m_strokes; } }
+
+        public Ink Clone()
+        {
+            Ink copy = new Ink();
+            copy.m_strokes.AddRange(m_strokes);
+            return copy;
+        }
+
+        public void DeleteStrokes() { m_strokes.Clear(); }
+
         public void Dispose() { }
     }
 

@@ -83,6 +83,18 @@ namespace Mirilix.Tests.Engine
         }
 
         [Fact]
+        public void AScreenRebuildFlagGivenAtTheStartComesBackWhenTheTransactionIsUndone()
+        {
+            Document doc = Open(WriteSample());
+
+            doc.TransactionStart("reset form", DocTransRebuildEnum.Markup | DocTransRebuildEnum.Layer);
+            DocTransRebuildEnum rebuild = doc.TransactionCancel(true);
+
+            Assert.Equal(DocTransRebuildEnum.Markup | DocTransRebuildEnum.Layer, rebuild);
+            Assert.False(rebuild.HasFlag(DocTransRebuildEnum.security));
+        }
+
+        [Fact]
         public void AFileWhoseCrossReferenceOffsetsAreStaleIsStillRead()
         {
             Document doc = Open(WriteSample(7));

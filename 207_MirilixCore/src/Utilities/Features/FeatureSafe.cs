@@ -112,6 +112,17 @@ namespace Mirilix.Core.Utilities.Features
 			return FEATURE_SAFE;
 		}
 		///////////////////////////////////////////////////////////////////////////////
+		//Function:		FeatureSafe
+		//Description:	An empty read-only safe: every feature is off and nothing is
+		//				read or written
+		///////////////////////////////////////////////////////////////////////////////
+		public FeatureSafe()
+		{
+			m_eMode = FeatureSafeCreateModeEnu.Read;
+			m_eFeatures = FeatureSafeEnu.None;
+			m_oDate = DateTime.MinValue;
+		}
+		///////////////////////////////////////////////////////////////////////////////
 		//Function:		FeatureSafe (private)
 		//Description:	Constructor of a feature safe
 		//NOTES:		use FeatureSafe::Create

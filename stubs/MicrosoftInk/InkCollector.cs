@@ -1,0 +1,103 @@
+// Stand-in for the ink collection and handwriting recognition classes of Microsoft.Ink (the Tablet PC
+// ink API of Windows), which no package serves. Only the members that the pen input dialog calls.
+// There is no Tablet PC runtime here: the collector collects no ink and raises no events, and no
+// handwriting recognizer is installed, so recognition always reports ProcessFailed.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Windows.Forms;
+
+namespace Microsoft.Ink
+{
+    public enum CollectionMode
+    {
+        InkOnly = 0,
+        GestureOnly = 1,
+        InkAndGesture = 2
+    }
+
+    public class DrawingAttributes
+    {
+        public bool AntiAliased { get; set; }
+        public bool IgnorePressure { get; set; }
+        public bool FitToCurve { get; set; }
+    }
+
+    public class InkCollectorStrokeEventArgs : EventArgs
+    {
+        public InkCollectorStrokeEventArgs(Stroke stroke) { Stroke = stroke; }
+        public Stroke Stroke { get; }
+        public bool Cancel { get; set; }
+    }
+
+    public class InkCollectorCursorDownEventArgs : EventArgs
+    {
+        public InkCollectorCursorDownEventArgs(Stroke stroke) { Stroke = stroke; }
+        public Stroke Stroke { get; }
+    }
+
+    public delegate void InkCollectorStrokeEventHandler(object sender, InkCollectorStrokeEventArgs e);
+
+    public delegate void InkCollectorCursorDownEventHandler(object sender, InkCollectorCursorDownEventArgs e);
+
+    /// <summary>Collects ink drawn on a control. Without a Tablet PC runtime nothing is collected.</summary>
+    public class InkCollector : IDisposable
+    {
+        private readonly Control m_control;
+
+        public InkCollector(Control attachedControl)
+        {
+            m_control = attachedControl;
+            Ink = new Ink();
+            DefaultDrawingAttributes = new DrawingAttributes();
+        }
+
+        public Control AttachedControl { get { return m_control; } }
+        public Ink Ink { get; set; }
+        public DrawingAttributes DefaultDrawingAttributes { get; set; }
+        public CollectionMode CollectionMode { get; set; }
+        public bool Enabled { get; set; }
+
+        public event InkCollectorStrokeEventHandler Stroke { add { } remove { } }
+        public event InkCollectorCursorDownEventHandler CursorDown { add { } remove { } }
+
+        public void Dispose() { Enabled = false; }
+    }
+
+    public class Strokes : IEnumerable<Stroke>
+    {
+        private readonly List<Stroke> m_strokes = new List<Stroke>();
+        public int Count { get { return m_strokes.Count; } }
+        internal void AddRange(Strokes strokes) { m_strokes.AddRange(strokes.m_strokes); }
+        internal void Clear() { m_strokes.Clear(); }
+        public IEnumerator<Stroke> GetEnumerator() { return m_strokes.GetEnumerator(); }
+        IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
+    }
+
+    public enum RecognitionStatus
+    {
+        NoError = 0,
+        Interrupted = 1,
+        ProcessFailed = 2
+    }
+
+    public class RecognitionResult
+    {
+        internal RecognitionResult(string topString) { TopString = topString; }
+        public string TopString { get; }
+    }
+
+    /// <summary>Recognizes handwriting in strokes. No recognizer is installed: every call fails.</summary>
+    public class RecognizerContext : IDisposable
+    {
+        public Strokes Strokes { get; set; }
+
+        public RecognitionResult Recognize(out RecognitionStatus status)
+        {
+            status = RecognitionStatus.ProcessFailed;
+            return null;
+        }
+
+        public void Dispose() { }
+    }
+}
