@@ -19,6 +19,7 @@ using Mirilix.Windows.PDF;
 using Mirilix.Utilities;
 using Mirilix.Core.Registration;
 using Mirilix.Core.Utilities;
+using Mirilix.Core.Utilities.Features;
 using DradeZa.Dependencies;
 using DradeZa.FDF;
 using DradeZa.Forms;
@@ -86,7 +87,7 @@ namespace Mirilix.Framework
 
                     // Office, RTF and HTML export needs a non-Reader container, an edition other
                     // than Mirilix_Universe, a full-content save and the ExcelWordExport feature.
-                    bool lUseExcelWord = !Container.Reader && Edition != EditionEnum.Mirilix_Universe && !pMarkupsOnly && Redline.FeatureSafe.GetFeature(FeatureSafe.FeatureSafeEnu.ExcelWordExport);
+                    bool lUseExcelWord = !Container.Reader && Edition != EditionEnum.Mirilix_Universe && !pMarkupsOnly && Redline.FeatureSafe.GetFeature(FeatureSafe.FeatureSafeEnu.ExportToOffice);
 
                     StringBuilder lFilter = new StringBuilder();
 
@@ -1040,6 +1041,44 @@ namespace Mirilix.Framework
         {
             BBRectangleF lRect = BBRectangleF.Empty;
             return SaveAsText(pDocument, pPages, pFileName, lRect);
+        }
+
+        /// <summary>
+        /// The checks a save makes first: there must be a document, and unapplied redactions
+        /// in the markups list need the user's confirmation (No cancels the save).
+        /// </summary>
+        public bool ValidateDocumentToSave(Document pDocument)
+        {
+            if (pDocument == null)
+                return false;
+
+            DockTabMarkup lMarkupsTab = DockTabs["Markups"] as DockTabMarkup;
+            if (lMarkupsTab != null && lMarkupsTab.ContainsRedactMarkup)
+            {
+                DialogQuestion lUnsavedRedactDialog = new DialogQuestion();
+                lUnsavedRedactDialog.SetupQuestion(Properties.Resources.StrUnappliedRedactions,
+                    Properties.Resources.WarnStrRedactAnnotSave, DialogQuestion.DialogQuestionEnum.Yes_No);
+                lUnsavedRedactDialog.DiaglogMsgType = DialogMessage.DialogMessageEnum.Warn;
+                if (lUnsavedRedactDialog.ShowDialog() == DialogResult.No)
+                    return false;
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// After the custom columns of a document changed: rebuilds the markups list and its
+        /// column menu, and redraws the views of every open document.
+        /// </summary>
+        public void PropagateColumnChangesToAllDocuments(Document pDocument)
+        {
+            DockTabMarkup lMarkupsTab = DockTabs["Markups"] as DockTabMarkup;
+            if (lMarkupsTab != null)
+            {
+                lMarkupsTab.RebuildMarkupList(this.ActiveDocumentContext);
+                lMarkupsTab.RebuildColumnDropDown();
+            }
+            foreach (Document lDocument in this.Documents)
+                DoViewRefresh(lDocument);
         }
 
         #endregion

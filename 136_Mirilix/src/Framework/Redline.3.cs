@@ -466,6 +466,131 @@ namespace Mirilix.Framework
         }
 
         /// <summary>
+        /// Extract pages from one PDF to create other PDFs. With one file name every page goes
+        /// into that file; with several, the file at each position receives the page at the
+        /// same position.
+        /// </summary>
+        /// <param name="pCancel">Checked after each file of a multi-file extract: when set, the
+        /// remaining files are skipped and false is returned.</param>
+        /// <param name="pExcludeLayersWithoutMarkup">Leave out the layers that hold no markup.</param>
+        /// <returns>Whether or not the extract (and the delete, when asked) was successful.</returns>
+        public bool ExtractPages(Document pDoc, List<int> pages, ADMSFolder pDMSFolder, List<string> filenames,
+            bool pDeletePages, int pProgressID, ref bool pCancel, List<SplitItem> pSplitItems, bool pUpdateToRelativePaths,
+            bool pUpdateExistingRelativePaths, bool pOverwriteExistingFiles, bool pExcludeLayersWithoutMarkup)
+        {
+            try
+            {
+                if (pDoc == null || pages == null || filenames == null || filenames.Count == 0)
+                    return false;
+                if (filenames.Count > 1 && filenames.Count != pages.Count)
+                    return false;
+
+                Mirilix.Core.Utilities.IMainThreadInvoker invoker = GetInvoker();
+                DradeZa.Documents docs = new DradeZa.Documents();
+                // Only the single-file save decides the result; a multi-file extract goes on.
+                bool saved = true;
+                if (filenames.Count > 1)
+                {
+                    for (int i = 0; i < pages.Count; i++)
+                    {
+                        bool stored, fileSaved;
+                        if (!ExtractPagesToFile(docs, pDoc, new List<int> { pages[i] }, pDMSFolder, filenames[i], pDeletePages, pProgressID,
+                            pSplitItems, pUpdateToRelativePaths, pUpdateExistingRelativePaths, pOverwriteExistingFiles, pExcludeLayersWithoutMarkup, out fileSaved, out stored))
+                            return false;
+                        // A file the DMS folder did not take is blanked, so the caller can tell
+                        // which files are missing.
+                        if (!stored)
+                            filenames[i] = string.Empty;
+                        if (pCancel)
+                            return false;
+                    }
+                    invoker.Invoke(() => docs.CloseAll(false, true));
+                }
+                else
+                {
+                    bool stored;
+                    if (!ExtractPagesToFile(docs, pDoc, pages, pDMSFolder, filenames[0], pDeletePages, pProgressID,
+                        pSplitItems, pUpdateToRelativePaths, pUpdateExistingRelativePaths, pOverwriteExistingFiles, pExcludeLayersWithoutMarkup, out saved, out stored))
+                        return false;
+                    invoker.Invoke(() => docs.CloseAll(false, true));
+                    if (!stored)
+                        return false;
+                }
+                if (!saved)
+                    return false;
+
+                if (pDeletePages)
+                {
+                    // Deleting every page is refused; the extracted files stay.
+                    if (pages.Count >= pDoc.DocCatalog.Pages.Count || !DeletePages(pDoc, pages))
+                        return false;
+                    invoker.Invoke(() => RefreshDocumentAndTabs(pDoc));
+                }
+                return true;
+            }
+            catch (Exception ex)
+            {
+                PDFUtil.Report.Err(ex);
+                DoErrorMessage(ex.Message);
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Writes the given pages of pDoc to one new file (through a temporary file when a DMS
+        /// folder is given), fixing its links. Returns false when the pages could not be copied;
+        /// pSaved tells whether the save succeeded, pStored whether the file reached its DMS folder.
+        /// </summary>
+        private bool ExtractPagesToFile(DradeZa.Documents pDocs, Document pDoc, List<int> pPages, ADMSFolder pDMSFolder,
+            string pFileName, bool pDeletePages, int pProgressID, List<SplitItem> pSplitItems, bool pUpdateToRelativePaths,
+            bool pUpdateExistingRelativePaths, bool pOverwriteExistingFiles, bool pExcludeLayersWithoutMarkup, out bool pSaved, out bool pStored)
+        {
+            pSaved = false;
+            pStored = true;
+            Mirilix.Core.Utilities.IMainThreadInvoker invoker = GetInvoker();
+            string fileName = pDMSFolder != null ? pDMSFolder.GetTempFileName(pFileName) : pFileName;
+
+            Document doc = pDocs.CreateNewDocument(fileName, false);
+            doc.CopyDocDataForExtract(pDoc, pExcludeLayersWithoutMarkup);
+            if (!doc.DocCatalog.Pages.Insert(0, pDoc, pPages, false, false, false, true, false, pProgressID))
+                return false;
+
+            // A link that cannot be fixed is reported silently; the pages are still saved.
+            try
+            {
+                UpdateSplitItemLinks(doc.DocCatalog.Pages[0], pFileName, pSplitItems, pUpdateToRelativePaths, pPages, pDoc, pDeletePages);
+            }
+            catch (Exception ex)
+            {
+                PDFUtil.Report.ErrSilent(ex);
+            }
+            if (pUpdateExistingRelativePaths)
+            {
+                try
+                {
+                    UpdateHyperlinkPageMap pageMap = new UpdateHyperlinkPageMap();
+                    for (int i = 0; i < doc.DocCatalog.Pages.Count; i++)
+                        pageMap.AddPageMapEntry(pDoc.DocCatalog.Pages[pPages[i]], doc.DocCatalog.Pages[i]);
+                    UpdateHyperlinks.InsertPages_RebuildHyperlinks(doc, pDocs, pageMap, null, null, false);
+                }
+                catch (Exception ex)
+                {
+                    PDFUtil.Report.ErrSilent(ex);
+                }
+            }
+
+            // The markups of a remote source are committed for these pages before the save.
+            if (pDoc.RemoteDocument != null)
+                invoker.Invoke(() => pDoc.RemoteDocument.CommitMarkups(doc, pPages));
+            pSaved = invoker.Invoke(() => doc.Save(APreferences.Keg.DocumentSaveMode, -1));
+            invoker.Invoke(() => pDocs.Close(doc, true, false, false));
+
+            if (pDMSFolder != null)
+                pStored = invoker.Invoke(() => pDMSFolder.CreateNewDocument(fileName, pOverwriteExistingFiles, true)) != null;
+            return true;
+        }
+
+        /// <summary>
         /// Maps a page index in the source document to its index once the pages in e are gone. Only
         /// indices in e that come before a are counted, so e must be ascending. For example, with a
         /// = 7 and e = {2, 4, 9}, two removed pages come before it and the result is 5. If a itself
@@ -928,6 +1053,85 @@ namespace Mirilix.Framework
 
             // The dirty state is updated last, after every requested part has been rebuilt.
             pDoc.DoDirtyUpdate(false);
+        }
+
+        /// <summary>
+        /// Tells the listeners that the markups of the given document were rebuilt, rebuilds the
+        /// markups list when the document is the active one and redraws its views.
+        /// </summary>
+        public void RebuildMarkups(Document pDoc, string pText)
+        {
+            if (FindDocumentContext(pDoc) == null)
+                return;
+
+            if (egf != null)
+                egf(pDoc, pText);
+
+            if (pDoc == this.ActiveDocument)
+            {
+                DockTabMarkup markups = DockTabs["Markups"] as DockTabMarkup;
+                if (markups != null)
+                    markups.RebuildMarkupList(this.ActiveDocumentContext);
+            }
+            DoViewRefresh(pDoc);
+        }
+
+        /// <summary>
+        /// Updates the markups list nodes of the selected markups of the given document and
+        /// redraws its views.
+        /// </summary>
+        public void RebuildMarkupSelectionChanged(Document pDoc, string pText)
+        {
+            DocumentContext dctx = FindDocumentContext(pDoc);
+            if (dctx == null)
+                return;
+
+            if (pDoc == this.ActiveDocument)
+            {
+                DockTabMarkup markups = DockTabs["Markups"] as DockTabMarkup;
+                if (markups != null)
+                {
+                    foreach (Annotation annot in dctx.ActiveAnnotations)
+                        markups.ProcessAnnotationUpdate(annot);
+                }
+            }
+            DoViewRefresh(pDoc);
+        }
+
+        /// <summary>
+        /// Updates the thumbnail data of every view of the given document and refreshes the
+        /// thumbnails tab when the document is the active one.
+        /// </summary>
+        public void RebuildThumbnails(Document pDoc)
+        {
+            foreach (DocumentContext dctx in this.GetDocumentContexts(pDoc))
+            {
+                ThumbnailViewInfo info = dctx.GetData("Thumbnails") as ThumbnailViewInfo;
+                if (info != null)
+                    info.DocCatalogUpdated(dctx);
+            }
+
+            if (pDoc == this.ActiveDocument)
+            {
+                DockTabThumbnails thumbnails = DockTabs["Thumbnails"] as DockTabThumbnails;
+                if (thumbnails != null)
+                    thumbnails.RefreshDisplay(this.ActiveDocumentContext);
+            }
+        }
+
+        /// <summary>
+        /// Rebuilds the layers tab when the given document is the active one and redraws its
+        /// views, since layer states decide what is drawn.
+        /// </summary>
+        public void RebuildLayers(Document pDoc)
+        {
+            if (pDoc == this.ActiveDocument)
+            {
+                DockTabLayers layers = DockTabs["Layers"] as DockTabLayers;
+                if (layers != null)
+                    layers.Rebuild(this.ActiveDocumentContext);
+            }
+            DoViewRefresh(pDoc);
         }
 
         #endregion

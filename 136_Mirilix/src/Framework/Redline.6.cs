@@ -8,6 +8,7 @@ using System.IO;
 using Mirilix.Framework.Support.Preferences;
 using Mirilix.Framework.User;
 using Mirilix.Core.Utilities;
+using Mirilix.Core.Utilities.Features;
 using System.Collections.Generic;
 using Mirilix.Framework.JavaScript;
 using DradeZa.Dependencies;
@@ -540,7 +541,7 @@ namespace Mirilix.Framework
             lock (Reg) //to ensure the the code length isnt changed by another object half way through the method
             {
                 productCodes = _container.ProductCodes;
-                bRetVal = Reg.ShowInProcess(_container.ParentWindow, false, productCodes, pForceDisplay, Mirilix.Utilities.Brand.BrandManager.ProductNameShort, ApplicationContextType.eAppOther);
+                bRetVal = Reg.ShowInProcess(new Mirilix.Core.Utilities.WinWrapper(_container.ParentWindow.Handle), false, productCodes, pForceDisplay, Mirilix.Utilities.Brand.BrandManager.ProductNameShort, ApplicationContextType.eAppOther);
                 // Updates the cache after the dialog, because the user may have registered or
                 // changed codes in it.
                 m_oIsRegistered = Reg.IsRegistered(productCodes);
@@ -563,7 +564,7 @@ namespace Mirilix.Framework
                 // Limits the dialog and the cached registered flag to this one code, so
                 // IsRegistered now reflects only this product until refreshed.
                 productCodes = new int[] { pProductCode };
-                bRetVal = Reg.ShowInProcess(_container.ParentWindow, false, productCodes, pForceDisplay, Mirilix.Utilities.Brand.BrandManager.ProductNameShort, ApplicationContextType.eAppOther);
+                bRetVal = Reg.ShowInProcess(new Mirilix.Core.Utilities.WinWrapper(_container.ParentWindow.Handle), false, productCodes, pForceDisplay, Mirilix.Utilities.Brand.BrandManager.ProductNameShort, ApplicationContextType.eAppOther);
                 m_oIsRegistered = Reg.IsRegistered(productCodes);
             }
             return bRetVal;
@@ -589,7 +590,7 @@ namespace Mirilix.Framework
                 // true is still returned.
                 if (oLicenseStatus == EnumLicenseStatus.ELS_LICENSE_REGISTERED)
                 {
-                    bSuccessfullUnReg = Reg.Unregister(_container.ParentWindow, nBestCode, true);
+                    bSuccessfullUnReg = Reg.Unregister(new Mirilix.Core.Utilities.WinWrapper(_container.ParentWindow.Handle), nBestCode, true);
                     //Errors are shown in reg
                 }
 
@@ -657,7 +658,7 @@ namespace Mirilix.Framework
                 // License status changes can be reported off the UI thread. BeginInvoke queues the
                 // check on the UI thread and returns at once, so the check itself runs later,
                 // outside this lock.
-                GetInvoker().BeginInvoke(new HandlerFloatingLicenseEventStatus(Core.CheckFloatingLicenseStatus), poLicense, penuFLStatus, psMessage);
+                GetInvoker().BeginInvoke(new RegistrationCoreVM.LicenseEventHandler(Core.CheckFloatingLicenseStatus), poLicense, penuFLStatus, psMessage);
             }
         }
 

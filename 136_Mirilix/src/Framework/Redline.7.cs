@@ -1456,7 +1456,7 @@ namespace Mirilix.Framework
             pDocument.DocCatalog.ReloadSequences();
             pDocument.DocCatalog.ReloadActions();
             pDocument.DocCatalog.ReloadStatus();
-            pDocument.RebuildAnnotations(reloadFilterString);
+            pDocument.Annotations.Rebuild(false, reloadFilterString);
             if (ege != null)
             {
                 ege();

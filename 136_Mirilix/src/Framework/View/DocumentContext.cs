@@ -350,7 +350,12 @@ namespace Mirilix.Framework.View
 		public Region GetAnnotationSelectableRegion(Annotation ann) {
 			WinHitTester hitTester;
 			hitTester = ann.GetHitTester(m_iRotation, m_fScale * Redline.BaseScaleX, Redline.BaseScaleX) as WinHitTester;
-			return hitTester.Region;
+			// The hit tester keeps its area as a cluster of regions: their scans make up one region.
+			Region region = new Region();
+			region.MakeEmpty();
+			foreach (RectangleF scan in hitTester.RegionCluster.GetRegionScans(new System.Drawing.Drawing2D.Matrix()))
+				region.Union(scan);
+			return region;
 		}
 
 		public PagePosition GetPagePosition(int pPageIndex)

@@ -1375,6 +1375,39 @@ namespace Mirilix.Framework.View
         }
 
         /// <summary>
+        /// Redraws the canvas so free text callouts are drawn again at the current scale. Markup
+        /// events may come from other threads, so the redraw is posted to the UI thread.
+        /// </summary>
+        internal void InvokeCalloutsScaled()
+        {
+            if (this.InvokeRequired)
+            {
+                if (this.IsHandleCreated)
+                    this.BeginInvoke(new MethodInvoker(this.documentCanvas.Invalidate));
+                return;
+            }
+            this.documentCanvas.Invalidate();
+        }
+
+        /// <summary>
+        /// Redraws the annotation outlines shown over the canvas after the selection or the
+        /// visible area changed.
+        /// </summary>
+        internal void ShowAnnotationOutlines_OnSelectionChanged()
+        {
+            this.documentCanvas.Invalidate();
+        }
+
+        /// <summary>
+        /// Redraws the text edit zones shown over the canvas after the selection or the visible
+        /// area changed.
+        /// </summary>
+        internal void ShowTextEditZones_OnSelectionChanged()
+        {
+            this.documentCanvas.Invalidate();
+        }
+
+        /// <summary>
         /// This draws the "x of y" badge only while the thumb is dragged. The page shown is 1-based
         /// and comes from the same index that EndScroll will jump to.
         /// </summary>

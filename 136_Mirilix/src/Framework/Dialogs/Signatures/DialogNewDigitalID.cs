@@ -430,7 +430,7 @@ namespace Mirilix.Framework.Dialogs.Signatures
             bool lockedDown = Redline.Core.DigitalIDManager.OpenMode == Mirilix.Framework.Support.Security.DigitalIDManager.DigitalIDManagerOpenMode.ReadOnly;
             radioButtonBrowseForExisting.Enabled = !lockedDown;
 
-            bool allowsDigitalIdWrite = Redline.FeatureSafe.GetFeature(Mirilix.Utilities.Features.FeatureSafe.FeatureSafeEnu.NewDigitalID);
+            bool allowsDigitalIdWrite = Redline.FeatureSafe.GetFeature(Mirilix.Core.Utilities.Features.FeatureSafe.FeatureSafeEnu.SelfSignCertificates);
             // In read-only mode the PFX option is off whatever the feature says. The Windows store
             // option depends only on the feature.
             labelPFXDescription.Enabled = radioButtonCreatePFX.Enabled = lockedDown ? false : allowsDigitalIdWrite;

@@ -126,7 +126,6 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
         {
             APreferences.Keg.UserName = this.textBoxUserName.Text;
             APreferences.Keg.DocumentRecovery = this.checkBoxEnableDocumentRecovery.Checked;
-            APreferences.Keg.MultiRevu = this.checkBoxMultiRevu.Checked;
 
             // Autocomplete is switched on or off only when the setting actually changes, so a save
             // with nothing changed does not call the manager.

@@ -1,4 +1,5 @@
 using DradeZa.PDFTypes;
+using static DradeZa.APreferences;
 
 namespace Mirilix.Framework.Dialogs.Preferences.Panels
 {
@@ -80,15 +81,15 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
             // unrecognised value both show as item 0.
             switch (Keg.ImportImageColorspace)
             {
-                case ImageColorspace.Gray:
+                case ImageColorspace.Grayscale8bit:
                     comboBoxImportColorspace.SelectedIndex = 1;
                     break;
 
-                case ImageColorspace.ColorOrGray:
+                case ImageColorspace.Color8bit:
                     comboBoxImportColorspace.SelectedIndex = 2;
                     break;
 
-                case ImageColorspace.JPEG:
+                case ImageColorspace.TrueColor:
                     comboBoxImportColorspace.SelectedIndex = 3;
                     break;
 
@@ -100,7 +101,7 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
             // Rounds a stored DPI up to the next listed value. For example, 110 shows as item 4
             // and is saved back as 120. Any negative value shows item 0, which saves as -1. A
             // value of 0 shows item 1 and is saved as 72.
-            int num = Keg.ImportImageDPI;
+            int num = (int)Keg.ImportImageDPI;
             // Each bound here must equal the value the same index writes in SaveSettings (0x48 =
             // 72, 0x60 = 96, 0x4b0 = 1200). Otherwise a load-and-save round trip changes the
             // stored value.
@@ -169,15 +170,15 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
             checkBoxOpenFileAfterExport.Checked = Keg.ExportImageOpenInViewer;
 
             exportImageColorspace = Keg.ExportImageColorspace;
-            exportImageDpi = Keg.ExportImageDPI;
+            exportImageDpi = (int)Keg.ExportImageDPI;
             exportImagePageNumbering = Keg.ExportImagePageNumbering;
-            exportImageTiffCompression = Keg.ExportImageMonochromeTiffCompression;
+            exportImageTiffCompression = (int)Keg.ExportImageMonochromeTiffCompression;
             exportCreateMultiPageTiffs = Keg.ExportCreateMultiPageTIFFs;
-            excelWorksheetMode = Keg.ExportExcelWorksheetMode;
+            excelWorksheetMode = (int)Keg.ExportExcelWorksheetMode;
             excelIncludeNonTableContent = Keg.ExportExcelIncludeNonTableContent;
             excelCombineTables = Keg.ExportExcelCombineTables;
-            excelThousandsSeparator = Keg.ExportExcelThousandsSeparator;
-            excelDecimalSymbol = Keg.ExportExcelDecimalSymbol;
+            excelThousandsSeparator = (int)Keg.ExportExcelThousandsSeparator;
+            excelDecimalSymbol = (int)Keg.ExportExcelDecimalSymbol;
             pptDetectLists = Keg.ExportPptDetectLists;
             pptIncludeMarkups = Keg.ExportPptIncludeMarkups;
             wordReconstructionMode = Keg.ExportWordReconstructionMode;
@@ -186,7 +187,7 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
             wordIncludeMarkups = Keg.ExportWordIncludeMarkups;
             // The combo has three items, so larger stored values are clamped to the last one. A
             // negative stored value is not clamped and would make the SelectedIndex setter throw.
-            comboBoxTextRecovery.SelectedIndex = Math.Min(2, Keg.ExportOfficeOcrUsage);
+            comboBoxTextRecovery.SelectedIndex = Math.Min(2, (int)Keg.ExportOfficeOcrUsage);
             checkBoxKeepInvisibleText.Checked = Keg.ExportOfficeKeepInvisibleText;
         }
 
@@ -196,18 +197,18 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
         private void ExcelPreferencesButton_Click(object sender, EventArgs e)
         {
             DialogExportExcelPrefs prefs = new DialogExportExcelPrefs();
-            prefs.WorksheetMode = excelWorksheetMode;
-            prefs.IncludeNonTableContent = excelIncludeNonTableContent;
-            prefs.CombineTables = excelCombineTables;
-            prefs.ThousandsSeparator = excelThousandsSeparator;
-            prefs.DecimalSymbol = excelDecimalSymbol;
+            prefs.ExcelNumberSets = excelWorksheetMode;
+            prefs.ExcelIncludeNonTables = excelIncludeNonTableContent;
+            prefs.ExcelCombineTables = excelCombineTables;
+            prefs.ExcelThousandsSeparator = excelThousandsSeparator;
+            prefs.ExcelDecimalSymbol = excelDecimalSymbol;
             if (prefs.ShowDialog(this) == DialogResult.OK)
             {
-                excelWorksheetMode = prefs.WorksheetMode;
-                excelIncludeNonTableContent = prefs.IncludeNonTableContent;
-                excelCombineTables = prefs.CombineTables;
-                excelThousandsSeparator = prefs.ThousandsSeparator;
-                excelDecimalSymbol = prefs.DecimalSymbol;
+                excelWorksheetMode = prefs.ExcelNumberSets;
+                excelIncludeNonTableContent = prefs.ExcelIncludeNonTables;
+                excelCombineTables = prefs.ExcelCombineTables;
+                excelThousandsSeparator = prefs.ExcelThousandsSeparator;
+                excelDecimalSymbol = prefs.ExcelDecimalSymbol;
             }
         }
 
@@ -217,18 +218,18 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
         private void ImagePreferencesButton_Click(object sender, EventArgs e)
         {
             DialogExportImagePrefs prefs = new DialogExportImagePrefs();
-            prefs.DefaultColorspace = exportImageColorspace;
-            prefs.DefaultDPI = exportImageDpi;
-            prefs.PageNumbering = exportImagePageNumbering;
-            prefs.TiffCompressionType = exportImageTiffCompression;
-            prefs.CreateMultiPageTIFFs = exportCreateMultiPageTiffs;
+            prefs.OutputColorspace = exportImageColorspace;
+            prefs.OutputResolution = exportImageDpi;
+            prefs.ExportFileNamingFormat = exportImagePageNumbering;
+            prefs.MonochromeTiffCompression = exportImageTiffCompression;
+            prefs.MultiPageTiffsSingleFile = exportCreateMultiPageTiffs;
             if (prefs.ShowDialog(this) == DialogResult.OK)
             {                
-                exportImageColorspace = prefs.DefaultColorspace;
-                exportImageDpi = prefs.DefaultDPI;
-                exportImagePageNumbering = prefs.PageNumbering;
-                exportImageTiffCompression = prefs.TiffCompressionType;
-                exportCreateMultiPageTiffs = prefs.CreateMultiPageTIFFs;
+                exportImageColorspace = prefs.OutputColorspace;
+                exportImageDpi = prefs.OutputResolution;
+                exportImagePageNumbering = prefs.ExportFileNamingFormat;
+                exportImageTiffCompression = prefs.MonochromeTiffCompression;
+                exportCreateMultiPageTiffs = prefs.MultiPageTiffsSingleFile;
             }
         }
 
@@ -238,12 +239,12 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
         private void PowerPointPreferencesButton_Click(object sender, EventArgs e)
         {
             DialogExportPowerPointPrefs prefs = new DialogExportPowerPointPrefs();
-            prefs.DetectLists = pptDetectLists;
-            prefs.IncludeMarkups = pptIncludeMarkups;
+            prefs.PowerPointSplitTextIntoLinesParagraphs = pptDetectLists;
+            prefs.PptIncludeMarkups = pptIncludeMarkups;
             if (prefs.ShowDialog(this) == DialogResult.OK)
             {
-                pptDetectLists = prefs.DetectLists;
-                pptIncludeMarkups = prefs.IncludeMarkups;
+                pptDetectLists = prefs.PowerPointSplitTextIntoLinesParagraphs;
+                pptIncludeMarkups = prefs.PptIncludeMarkups;
             }
         }
 
@@ -265,19 +266,19 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
             switch (comboBoxImportColorspace.SelectedIndex)
             {
                 case 1:
-                    Keg.ImportImageColorspace = ImageColorspace.Gray;
+                    Keg.ImportImageColorspace = ImageColorspace.Grayscale8bit;
                     break;
 
                 case 2:
-                    Keg.ImportImageColorspace = ImageColorspace.ColorOrGray;
+                    Keg.ImportImageColorspace = ImageColorspace.Color8bit;
                     break;
 
                 case 3:
-                    Keg.ImportImageColorspace = ImageColorspace.JPEG;
+                    Keg.ImportImageColorspace = ImageColorspace.TrueColor;
                     break;
 
                 default:
-                    Keg.ImportImageColorspace = ImageColorspace.Auto;
+                    Keg.ImportImageColorspace = ImageColorspace.DetermineAutomatically;
                     break;
             }
             // Index 0 and an unselected combo (index -1) both store -1. Keep the values in step
@@ -285,83 +286,83 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
             switch (comboBoxImportResolution.SelectedIndex)
             {
                 case 0:
-                    Keg.ImportImageDPI = -1;
+                    Keg.ImportImageDPI = (ResolutionEnu)(-1);
                     break;
 
                 case 1:
-                    Keg.ImportImageDPI = 0x48;
+                    Keg.ImportImageDPI = (ResolutionEnu)0x48;
                     break;
 
                 case 2:
-                    Keg.ImportImageDPI = 0x60;
+                    Keg.ImportImageDPI = (ResolutionEnu)0x60;
                     break;
 
                 case 3:
-                    Keg.ImportImageDPI = 100;
+                    Keg.ImportImageDPI = (ResolutionEnu)100;
                     break;
 
                 case 4:
-                    Keg.ImportImageDPI = 120;
+                    Keg.ImportImageDPI = (ResolutionEnu)120;
                     break;
 
                 case 5:
-                    Keg.ImportImageDPI = 150;
+                    Keg.ImportImageDPI = (ResolutionEnu)150;
                     break;
 
                 case 6:
-                    Keg.ImportImageDPI = 200;
+                    Keg.ImportImageDPI = (ResolutionEnu)200;
                     break;
 
                 case 7:
-                    Keg.ImportImageDPI = 250;
+                    Keg.ImportImageDPI = (ResolutionEnu)250;
                     break;
 
                 case 8:
-                    Keg.ImportImageDPI = 300;
+                    Keg.ImportImageDPI = (ResolutionEnu)300;
                     break;
 
                 case 9:
-                    Keg.ImportImageDPI = 350;
+                    Keg.ImportImageDPI = (ResolutionEnu)350;
                     break;
 
                 case 10:
-                    Keg.ImportImageDPI = 400;
+                    Keg.ImportImageDPI = (ResolutionEnu)400;
                     break;
 
                 case 11:
-                    Keg.ImportImageDPI = 450;
+                    Keg.ImportImageDPI = (ResolutionEnu)450;
                     break;
 
                 case 12:
-                    Keg.ImportImageDPI = 600;
+                    Keg.ImportImageDPI = (ResolutionEnu)600;
                     break;
 
                 case 13:
-                    Keg.ImportImageDPI = 0x4b0;
+                    Keg.ImportImageDPI = (ResolutionEnu)0x4b0;
                     break;
 
                 case 14:
-                    Keg.ImportImageDPI = 0x960;
+                    Keg.ImportImageDPI = (ResolutionEnu)0x960;
                     break;
 
                 default:
-                    Keg.ImportImageDPI = -1;
+                    Keg.ImportImageDPI = (ResolutionEnu)(-1);
                     break;
             }
             Keg.ImportScanImageAsJPEG = checkBoxScanColorImagesAsJPEG.Checked;
             Keg.ExportImageOpenInViewer = checkBoxOpenFileAfterExport.Checked;
 
             Keg.ExportImageColorspace = exportImageColorspace;
-            Keg.ExportImageDPI = exportImageDpi;
+            Keg.ExportImageDPI = (ResolutionEnu)exportImageDpi;
             Keg.ExportImagePageNumbering = exportImagePageNumbering;
-            Keg.ExportImageMonochromeTiffCompression = exportImageTiffCompression;
+            Keg.ExportImageMonochromeTiffCompression = (CompressionEnu)exportImageTiffCompression;
             Keg.ExportCreateMultiPageTIFFs = exportCreateMultiPageTiffs;
 
-            Keg.ExportExcelWorksheetMode = excelWorksheetMode;
+            Keg.ExportExcelWorksheetMode = (WorkbookSettingsEnu)excelWorksheetMode;
             Keg.ExportExcelIncludeNonTableContent = excelIncludeNonTableContent;
             Keg.ExportExcelCombineTables = excelCombineTables;
-            Keg.ExportExcelThousandsSeparator = excelThousandsSeparator;
-            Keg.ExportExcelDecimalSymbol = excelDecimalSymbol;
+            Keg.ExportExcelThousandsSeparator = (ThousandsEnu)excelThousandsSeparator;
+            Keg.ExportExcelDecimalSymbol = (SymbolEnu)excelDecimalSymbol;
 
             Keg.ExportPptDetectLists = pptDetectLists;
             Keg.ExportPptIncludeMarkups = pptIncludeMarkups;
@@ -371,7 +372,7 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
             Keg.ExportWordDetectLists = wordDetectLists;
             Keg.ExportWordIncludeMarkups = wordIncludeMarkups;
             // Stores the raw index 0 to 2. LoadSettings clamps it on the way back in.
-            Keg.ExportOfficeOcrUsage = this.comboBoxTextRecovery.SelectedIndex;
+            Keg.ExportOfficeOcrUsage = (RecoveryTypeEnu)this.comboBoxTextRecovery.SelectedIndex;
             Keg.ExportOfficeKeepInvisibleText = checkBoxKeepInvisibleText.Checked;
         }
 
@@ -487,16 +488,16 @@ namespace Mirilix.Framework.Dialogs.Preferences.Panels
         private void WordPreferencesButton_Click(object sender, EventArgs e)
         {
             DialogExportWordPrefs prefs = new DialogExportWordPrefs();
-            prefs.ReconstructionMode = wordReconstructionMode;
-            prefs.HeadersFooters = wordHeadersFooters;
-            prefs.DetectLists = wordDetectLists;
-            prefs.IncludeMarkups = wordIncludeMarkups;
+            prefs.WordReconstructionMode = wordReconstructionMode;
+            prefs.WordHeadersFootersMode = wordHeadersFooters;
+            prefs.WordCreateTables = wordDetectLists;
+            prefs.DocIncludeMarkups = wordIncludeMarkups;
             if (prefs.ShowDialog(this) == DialogResult.OK)
             {
-                wordReconstructionMode = prefs.ReconstructionMode;
-                wordHeadersFooters = prefs.HeadersFooters;
-                wordDetectLists = prefs.DetectLists;
-                wordIncludeMarkups = prefs.IncludeMarkups;
+                wordReconstructionMode = prefs.WordReconstructionMode;
+                wordHeadersFooters = prefs.WordHeadersFootersMode;
+                wordDetectLists = prefs.WordCreateTables;
+                wordIncludeMarkups = prefs.DocIncludeMarkups;
             }
         }
     }
