@@ -472,7 +472,7 @@ namespace Mirilix.Framework
                                                 // area.
                                                 if (pRect != BBRectangleF.Empty)
                                                 {
-                                                    lIsSaved = SaveAsText(pDocument, pSelectedPages, lFileName, pRect);
+                                                    lIsSaved = ExportAsDocument(pDocument, pSelectedPages, lFileName, pRect);
                                                 }
                                                 else
                                                 {
@@ -761,7 +761,7 @@ namespace Mirilix.Framework
                                         {
                                             if (pRect != BBRectangleF.Empty)
                                             {
-                                                lIsSaved = SaveAsText(pDocument, pSelectedPages, lFileName, pRect);
+                                                lIsSaved = ExportAsDocument(pDocument, pSelectedPages, lFileName, pRect);
                                             }
                                             else
                                             {
@@ -1040,7 +1040,7 @@ namespace Mirilix.Framework
         internal bool SaveAsText(Document pDocument, List<int> pPages, string pFileName)
         {
             BBRectangleF lRect = BBRectangleF.Empty;
-            return SaveAsText(pDocument, pPages, pFileName, lRect);
+            return ExportAsDocument(pDocument, pPages, pFileName, lRect);
         }
 
         /// <summary>
