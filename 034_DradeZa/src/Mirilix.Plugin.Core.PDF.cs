@@ -624,7 +624,32 @@ namespace DradeZa
         /// <summary>
         /// Cache all images.
         /// </summary>
-        All
+        All,
+
+        /// <summary>
+        /// Low resolution page image shown in the document view while the page draws.
+        /// </summary>
+        DocumentPrewview,
+
+        /// <summary>
+        /// Page image of the interactive view buffer.
+        /// </summary>
+        Interactive,
+
+        /// <summary>
+        /// Thumbnail image (the same image as Thumb).
+        /// </summary>
+        Thumbnail,
+
+        /// <summary>
+        /// Page image (the same image as Page).
+        /// </summary>
+        PageImage,
+
+        /// <summary>
+        /// Page image kept while a text search highlights the page.
+        /// </summary>
+        BeforeTextSearch
     }
 
     /// <summary>

@@ -1977,6 +1977,17 @@ namespace DradeZa
 		}
 
 		/// <summary>
+		/// Frees the cached images of the type on every page (All frees every cached image).
+		/// </summary>
+		public void ClearCachedImages(PageCachedImageType pPageCachedImageType)
+		{
+			foreach (Page page in this)
+			{
+				page.ClearCachedImages(pPageCachedImageType);
+			}
+		}
+
+		/// <summary>
 		/// Returns the top-left position of pPage in the scrolled view for the same layout,
 		/// spacing, scale and rotation used by GetSummedSize. The horizontal centring and the
 		/// facing-page alignment read the widths that GetSummedSize cached, so it must have run for

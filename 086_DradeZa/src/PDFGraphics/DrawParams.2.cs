@@ -106,6 +106,18 @@ namespace DradeZa.PDFGraphics
             Initialize = pInitialize;
         }
 
+        /// <summary>
+        /// Params for a page render. pNoClip is not passed on: pages drawn this way always clip
+        /// to the crop box.
+        /// </summary>
+        /// <param name="pDim">True to dim the page.</param>
+        /// <param name="pNoClip">Not used.</param>
+        /// <param name="pNoSmoothing">True if SmoothingMode should be set to None (thumbnails and the like).</param>
+        public static DrawParams Page(bool pDim, bool pNoClip, bool pNoSmoothing)
+        {
+            return new DrawParams { Dim = pDim, NoSmoothing = pNoSmoothing };
+        }
+
         public DrawParams Clone()
         {
             // Reference fields such as AnnotationsToDraw, ClipPath and ContentFilter are shared

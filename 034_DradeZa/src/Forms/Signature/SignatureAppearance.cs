@@ -365,6 +365,27 @@ namespace DradeZa.Forms.Signature
             m_bPreviewValid = false;
         }
 
+        /// <summary>
+        /// Draws the appearance (its content page, built by GetContentPage) fitted and centred in
+        /// the graphics' background rectangle, keeping its aspect ratio.
+        /// </summary>
+        /// <returns>false if the draw was aborted or failed</returns>
+        public bool DrawAppearance(Documents pDocuments, APDFGraphics pGraphics, BBSizeF pSize, float pBaseScale, bool pPreview, int pProgressID)
+        {
+            Page contentPage = GetContentPage(pDocuments, pSize, pPreview, pProgressID);
+            float width = pGraphics.BackgroundRectangle.Width;
+            float height = pGraphics.BackgroundRectangle.Height;
+            BBRectangleF cropBox = contentPage.CropBox;
+            float scale = Math.Min(width / cropBox.Width, height / cropBox.Height);
+
+            // center the appearance
+            pGraphics.TranslateTransform((width - cropBox.Width * scale) / 2, (height - cropBox.Height * scale) / 2);
+            pGraphics.ScaleTransform(scale, scale);
+
+            var drawParams = new DrawParams { DrawPageBackgroundsTransparent = true };
+            return contentPage.Draw(pGraphics, cropBox, pProgressID, 0, 1f, pBaseScale, true, true, false, false, drawParams, false);
+        }
+
         /// <summary>Only use this method if it is known the returned page will be unloaded.</summary>
         public Page GetContentPage(Documents pDocuments, BBSizeF pSize, bool pPreview, int pProgressID)
         {
