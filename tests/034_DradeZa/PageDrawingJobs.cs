@@ -1,0 +1,107 @@
+using System;
+using System.Drawing;
+using System.IO;
+using DradeZa;
+using DradeZa.Dependencies;
+using DradeZa.PDFGraphics.Rendering;
+using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
+using DradeZa.PDFGraphicsWin.GDI;
+using Mirilix.Core.Graphics;
+using Mirilix.Windows.Utilities.Dependencies;
+using Xunit;
+
+namespace Mirilix.Tests.Engine
+{
+    // The page's own draw calls as the view, thumbnails and exports make them: Page.Draw onto a
+    // graphics, and the page images cached for quick redraws.
+    public class PageDrawingJobs : IDisposable
+    {
+        private readonly string m_sDir = Path.Combine(Path.GetTempPath(), "pagedraw-" + Guid.NewGuid().ToString("N"));
+        private readonly Documents m_oDocuments;
+
+        public PageDrawingJobs()
+        {
+            WinUtilitiesFactory.Create(true);
+            WinPDFFactoryBase.Create(true);
+            Directory.CreateDirectory(m_sDir);
+            m_oDocuments = new Documents();
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(m_sDir, true);
+        }
+
+        // A 200x100 page: a red rectangle in the content and one blue square markup.
+        private Page OpenSamplePage()
+        {
+            string path = SamplePdf.Write(Path.Combine(m_sDir, "sample.pdf"), new[]
+            {
+                "<< /Type /Catalog /Pages 2 0 R >>",
+                "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] /Contents 4 0 R /Annots [5 0 R] >>",
+                "<< /Length 26 >>\nstream\n1 0 0 rg 10 10 50 30 re f\nendstream",
+                "<< /Type /Annot /Subtype /Square /Rect [100 20 180 80] /Contents (first note) /C [0 0 1] >>",
+            }, 0, "");
+            Document doc = m_oDocuments.Open(path, true, out Documents.DocumentOpenResultEnu result);
+            Assert.Equal(Documents.DocumentOpenResultEnu.Success, result);
+            return doc.Pages[0];
+        }
+
+        private static Bitmap DrawOnSurface(int pWidth, int pHeight, Func<APDFGraphics, bool> pDraw)
+        {
+            IRenderSurface surface = PDFFactory.Worker.GetActiveGraphicsFactory().CreateRenderSurface(pWidth, pHeight);
+            using (APDFGraphics g = APDFGraphics.FromImage(surface))
+            {
+                Assert.True(pDraw(g));
+            }
+            return ((PDFBitmapGDI)surface).Bitmap;
+        }
+
+        [Fact]
+        public void APageIsDrawnWithItsMarkups()
+        {
+            Page page = OpenSamplePage();
+
+            Bitmap bitmap = DrawOnSurface(200, 100, g => page.Draw(g, -1, 1f, 1f, true, false));
+
+            Assert.Equal(Color.FromArgb(255, 255, 0, 0).ToArgb(), bitmap.GetPixel(30, 75).ToArgb());   // the content's red rectangle
+            Assert.Equal(Color.FromArgb(255, 0, 0, 255).ToArgb(), bitmap.GetPixel(100, 50).ToArgb());  // the square's left border
+            Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(140, 50).ToArgb());
+        }
+
+        [Fact]
+        public void AThumbnailIsCachedAndDrawnFromTheCache()
+        {
+            Page page = OpenSamplePage();
+
+            // At most 100 pixels a side: the 200x100 page is cached at half scale, without markups.
+            Assert.True(page.BuildCachedImage(100, 0, PageCachedImageType.Thumb));
+            Assert.True(page.HasCachedImage(PageCachedImageType.Thumbnail));
+            Assert.Equal(0.5f, page.GetCachedImageScale(PageCachedImageType.Thumb));
+            Assert.Equal(new BBSize(100, 50), page.ThumbnailSize);
+
+            Bitmap bitmap = DrawOnSurface(200, 100, g => page.DrawCachedImage(g, BBPointF.Empty, 1f, 1f, false, PageCachedImageType.Thumb));
+            Assert.Equal(Color.FromArgb(255, 255, 0, 0).ToArgb(), bitmap.GetPixel(30, 75).ToArgb());
+            Assert.NotEqual(Color.FromArgb(255, 0, 0, 255).ToArgb(), bitmap.GetPixel(100, 50).ToArgb());
+
+            page.UnloadThumbnail();
+            Assert.False(page.HasCachedImage(PageCachedImageType.Thumb));
+            Assert.Equal(DateTime.MinValue, page.ThumbnailDate);
+        }
+
+        [Fact]
+        public void AnAbortStopsTheNextCacheBuildOnceAndIsConsumed()
+        {
+            Page page = OpenSamplePage();
+
+            page.AbortDrawing(false);
+            Assert.True(page.IsDrawingAborted());
+            Assert.False(page.BuildCachedImage(100, 0, PageCachedImageType.Thumb));
+            Assert.False(page.IsDrawingAborted());
+            Assert.False(page.HasCachedImage(PageCachedImageType.Thumb));
+
+            Assert.True(page.BuildCachedImage(100, 0, PageCachedImageType.Thumb));
+        }
+    }
+}
