@@ -499,7 +499,10 @@ namespace DradeZa
 				float nScale = pScale / cached.RenderedScale;
 				PDFInterpolationMode interpolation = g2.InterpolationMode;
 				g2.InterpolationMode = pHighQuality ? PDFInterpolationMode.HighQualityBicubic : PDFInterpolationMode.Bilinear;
-				g2.DrawImage(g2.PDFGraphicsFactory.CreateRenderableBitmap(cached.Bitmap), new BBRectangleF(pOffset.X, pOffset.Y, cached.Bitmap.Width * nScale, cached.Bitmap.Height * nScale));
+				using (IRenderableBitmap image = g2.PDFGraphicsFactory.CreateRenderableBitmap(cached.Bitmap))
+				{
+					g2.DrawImage(image, new BBRectangleF(pOffset.X, pOffset.Y, cached.Bitmap.Width * nScale, cached.Bitmap.Height * nScale));
+				}
 				g2.InterpolationMode = interpolation;
 				return true;
 			}
