@@ -186,8 +186,16 @@ namespace DradeZa
 		public bool Draw(APDFGraphics g, BBRectangleF pRectangle, int pProgressID, int pDocRotation, float pScale, float pBaseScale, bool pHighQuality, bool pDimPage)
 		{
 			DrawParams drawParams = DrawParams.Page(pDimPage, false, false);
+			PDFInterpolationMode interpolation = g.InterpolationMode;
 			g.InterpolationMode = pHighQuality ? PDFInterpolationMode.HighQualityBicubic : PDFInterpolationMode.Bilinear;
-			return Draw(g, pRectangle, pProgressID, pDocRotation, pScale, pBaseScale, true, false, false, false, drawParams, false);
+			try
+			{
+				return Draw(g, pRectangle, pProgressID, pDocRotation, pScale, pBaseScale, true, false, false, false, drawParams, false);
+			}
+			finally
+			{
+				g.InterpolationMode = interpolation;
+			}
 		}
 
 		public bool Draw(APDFGraphics g, BBRectangleF pRectangle, int pProgressID, int pDocRotation, float pScale, float pBaseScale, bool pDrawAnnotations, bool pDimPage, bool pNoClip)
