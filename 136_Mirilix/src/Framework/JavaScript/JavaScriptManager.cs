@@ -14,16 +14,10 @@ namespace Mirilix.Framework.JavaScript
             DradeZa.Documents.OnConstructJSExtender += new DradeZa.HandlerConstructJSExtender(this.ConstructExtender);
         }
 
+        // The document and identity objects are extended by the engine through
+        // IJSAppProvider.JSExtenders; only JSObject-based objects come through here.
         private IJSExtender ConstructExtender(JSObject a_0)
         {
-            if (a_0 is JSDoc)
-            {
-                return new JSDocExtension(a_0 as JSDoc);
-            }
-            if (a_0 is JSIdentity)
-            {
-                return new JSIdentityExtension(a_0 as JSIdentity);
-            }
             if (a_0 is JSHost)
             {
                 return new JSHostExtension(a_0 as JSHost);
