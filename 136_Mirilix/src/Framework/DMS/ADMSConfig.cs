@@ -293,6 +293,18 @@ namespace Mirilix.Framework.DMS
             }
         }
 
+        /// <summary>
+        /// Closes this configuration's connection, when one was made, without asking the user.
+        /// The DMS manager calls it for every configuration as the program closes.
+        /// </summary>
+        public void DeleteTimedOutFilesWithoutUserPrompt()
+        {
+            if (m_oDMS != null)
+            {
+                m_oDMS.Uninitialize();
+            }
+        }
+
         public bool ToolbarIntegrationOnly
         {
             get { return m_oDMSFactory.ToolbarIntegration; }

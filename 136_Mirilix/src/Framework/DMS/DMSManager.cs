@@ -1233,7 +1233,7 @@ namespace Mirilix.Framework.DMS
 
                                 // All template pages are inserted inside one transaction, and
                                 // TransactionEnd runs even if the insert throws.
-                                lNewDoc.TransactionStart("*", DocTransRebuildEnum.OriginalOrder, null);
+                                lNewDoc.TransactionStart("*", DocTransRebuildEnum.doc, null);
 
                                 try
                                 {
@@ -1243,7 +1243,7 @@ namespace Mirilix.Framework.DMS
                                         lPageList.Add(i);
                                     }
 
-                                    lNewDoc.DocCatalog.PageInsert(0, lTempDoc, lPageList, false, false, false, true, false, -1);
+                                    lNewDoc.DocCatalog.Pages.Insert(0, lTempDoc, lPageList, false, false, false, true, false, -1);
 
                                     lGoodBegun = true;
 
@@ -2436,6 +2436,31 @@ namespace Mirilix.Framework.DMS
         public bool IsSharePointVersionHistory(string pFileName)
         {
             return(pFileName.ToLower().Contains("_vti_history"));
+        }
+
+        /// <summary>
+        /// True when the file name is a document GUID name, either URL-encoded as
+        /// D%7b10D8AD9B-98AB-4586-8B6E-E8177F912612%7d or as D{10D8AD9B-98AB-4586-8B6E-E8177F912612};
+        /// pGuid then gets the 36 characters of the GUID.
+        /// </summary>
+        public bool TryGetDocumentGuid(string pFileName, out string pGuid)
+        {
+            pGuid = null;
+            string lName = System.IO.Path.GetFileName(pFileName);
+
+            if (lName.StartsWith("D%7b") && lName.EndsWith("%7d"))
+            {
+                pGuid = lName.Substring(4, lName.Length - 7);
+                return true;
+            }
+
+            if (lName.StartsWith("D{") && lName.EndsWith("}"))
+            {
+                pGuid = lName.Substring(2, lName.Length - 3);
+                return true;
+            }
+
+            return false;
         }
 
         public bool SiteNameExits(ADMSFactory pDMSFactory, string pNewSite, ADMSConfig pDMSItem)

@@ -702,7 +702,7 @@ namespace Mirilix.Framework.DMS.DMSDialogs
         {
             try
             {
-                DataTable dtblFileVersionInfo = m_oDMSSharePoint.GetFileVersions(FullFilePath);
+                DataTable dtblFileVersionInfo = m_oDMSSharePoint.GetVersionData(FullFilePath, null);
 
                 if (dtblFileVersionInfo != null)
                 {
@@ -1562,7 +1562,7 @@ namespace Mirilix.Framework.DMS.DMSDialogs
         {
             if (comboBoxFileType.Items.Count == 1)
             {
-                if (pExtension.ToLower() == m_oDMSSharePoint.GetFilterExtension().ToLower())
+                if (pExtension.ToLower() == m_oDMSSharePoint.DownloadFileFilterString.ToLower())
                 {
                     return true;
                 }
@@ -2223,8 +2223,8 @@ namespace Mirilix.Framework.DMS.DMSDialogs
                 {
                     sp.LoginName = string.Empty;
                     sp.Password = string.Empty;
-                    (sp.DMS as DMSSharePoint).LoginNameCredentialCache = string.Empty;
-                    (sp.DMS as DMSSharePoint).PasswordCredentialCache = string.Empty;
+                    (sp.DMS as DMSSharePoint).UserName = string.Empty;
+                    (sp.DMS as DMSSharePoint).Password = string.Empty;
                     if ((sp.DMS as DMSSharePoint).Login())
                         done = true;
                 }

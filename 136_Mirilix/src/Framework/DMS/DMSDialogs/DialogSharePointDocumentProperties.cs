@@ -885,7 +885,7 @@ namespace Mirilix.Framework.DMS.DMSDialogs
                             theValue = theValue.TrimEnd(theCharsToTrim).Trim(theCharsToTrim_period);
                         }
                         theTextDialog.Value = theValue;
-                        theTextDialog.SetNumeric(theIsPercentage, theMin, theMax);
+                        theTextDialog.SetValidationRanges(theIsPercentage, theMin, theMax);
 
                         if (theTextDialog.ShowDialog(this) == DialogResult.OK)
                         {

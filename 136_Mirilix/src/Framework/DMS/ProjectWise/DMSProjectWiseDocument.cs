@@ -282,7 +282,7 @@ namespace Mirilix.Framework.DMS.ProjectWise
 		{
 			try
 			{
-				string sFilename = Path.Combine(DMSProjectWise.Path_PWC, "pwc.exe");
+				string sFilename = Path.Combine(DMSProjectWise.s_dllLocation, "pwc.exe");
 				{
 					// The source path is quoted so that a path containing spaces reaches the
 					// client as one argument. Failures to start it are swallowed.
