@@ -1426,7 +1426,7 @@ namespace Mirilix.Framework.DMS
                             DMSSharePoint lSPDMS = lMatchConfig.DMS as DMSSharePoint;
                             if (lSPDMS != null)
                             {
-                                lDoc = lSPDMS.GetVersionHistoryFileDocument(lFilePath.Substring("SP:".Length), "_");
+                                lDoc = lSPDMS.GetPreviousFileVersion(lFilePath.Substring("SP:".Length), "_");
                             }
                         }
                         else
@@ -1733,7 +1733,7 @@ namespace Mirilix.Framework.DMS
                             DMSSharePoint lSPDMS = lMatchConfig.DMS as DMSSharePoint;
                             if(lSPDMS != null)
                             {
-                                lDoc = lSPDMS.GetVersionHistoryFileDocument(pFilePath.Substring("SP:".Length), "_");
+                                lDoc = lSPDMS.GetPreviousFileVersion(pFilePath.Substring("SP:".Length), "_");
                                 // lDoc.DMSDocument is read without a null check, so the
                                 // version-history loader must return a document here.
                                 lDMSDoc = lDoc.DMSDocument as ADMSDocument;

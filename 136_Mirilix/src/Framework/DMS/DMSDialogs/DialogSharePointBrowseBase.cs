@@ -943,7 +943,7 @@ namespace Mirilix.Framework.DMS.DMSDialogs
                 if (WebUtil.IsUrl(textBoxFileName.Text))
                 {
                     textBoxFileName.Text = WebUtil.BBUrlDecode(textBoxFileName.Text, true);
-                    ADMSConfig siteConfig = DMSSharePoint.FindDocIDAndFolderFromFilePath(textBoxFileName.Text, true, false,
+                    ADMSConfig siteConfig = DMSSharePoint.IdentifySiteRoot(textBoxFileName.Text, true, false,
                         out bIsHTTPSiteName, out bLibraryFound, out bLibraryExists, false);
 
                     if (siteConfig != null)
@@ -1304,8 +1304,8 @@ namespace Mirilix.Framework.DMS.DMSDialogs
                     //Do nothing if the site doesn't have those libraries - continue anyway
                 }
 
-                m_dictSiteLibraries = m_oDMSSharePoint.GetSiteLibraries(libraryItems, false);
-                m_dictSiteLibrariesLowercase = m_oDMSSharePoint.GetSiteLibraries(libraryItems, true);
+                m_dictSiteLibraries = m_oDMSSharePoint.GetProjectList(libraryItems, false);
+                m_dictSiteLibrariesLowercase = m_oDMSSharePoint.GetProjectList(libraryItems, true);
 
                 if (!(m_dictSiteLibraries == null))
                 {
@@ -1395,7 +1395,7 @@ namespace Mirilix.Framework.DMS.DMSDialogs
                     // saving, before the rows are queried.
                     if (APreferences.Keg.DMSSharePointAlwaysGetMetadata || this is DialogSharePointSaveAs)
                     {
-                        m_oDMSSharePoint.GetAllColumnsForDocumentLibrary(m_dictSiteLibraries[m_sSelectedDocumentLibrary], m_sSelectedDocumentLibrary, m_dictSiteLibrariesLowercase);
+                        m_oDMSSharePoint.GetListContentType(m_dictSiteLibraries[m_sSelectedDocumentLibrary], m_sSelectedDocumentLibrary, m_dictSiteLibrariesLowercase);
                     }
                     m_lCacheRows =
                         m_oDMSSharePoint.GetFileFolderInfo(m_dictSiteLibraries[m_sSelectedDocumentLibrary], true,

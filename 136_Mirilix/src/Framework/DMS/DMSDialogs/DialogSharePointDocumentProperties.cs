@@ -172,7 +172,7 @@ namespace Mirilix.Framework.DMS.DMSDialogs
                 }
 
                 //Metadata - get the doc's data and fill in the listview
-                m_dictMetaDataFields = DMSSharePoint.ParseXmlMetaData((string)m_pData["metaDataFields"], true);
+                m_dictMetaDataFields = DMSSharePoint.ParseConnectionString((string)m_pData["metaDataFields"], true);
 
                 //Get the field information
                 try { m_pContentTypeInfo = m_pParent.ContentsCache[(string)m_pData["contentTypeId"]]; }
