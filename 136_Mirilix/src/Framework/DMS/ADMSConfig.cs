@@ -294,8 +294,9 @@ namespace Mirilix.Framework.DMS
         }
 
         /// <summary>
-        /// Closes this configuration's connection, when one was made, without asking the user.
-        /// The DMS manager calls it for every configuration as the program closes.
+        /// Closes this configuration's connection, when one was made, without logging out first
+        /// (a logout raises CanLogout, whose handlers may ask the user). The DMS manager calls it
+        /// for every configuration as the program closes.
         /// </summary>
         public void DeleteTimedOutFilesWithoutUserPrompt()
         {
