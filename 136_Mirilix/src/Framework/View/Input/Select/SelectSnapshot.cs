@@ -803,6 +803,30 @@ namespace Mirilix.Framework.View.Input.Select
     }
 
 
+    private void CopyVectorSnapshot(DocumentContext pDocumentContext, BBRectangleF pBounds, List<BBPointF> pPoints, Bitmap pBitmap)
+    {
+      // The markups lying wholly inside the snapshot polygon go on the clipboard as one copy item,
+      // with the area's bitmap beside them.
+      Page page = pDocumentContext.ActivePage;
+      BBCopyItem copyItem = new BBCopyItem(page, pBounds);
+      using (System.Drawing.Drawing2D.GraphicsPath polygon = new System.Drawing.Drawing2D.GraphicsPath())
+      {
+        polygon.AddPolygon(pPoints.ConvertAll(p => new PointF(p.X, p.Y)).ToArray());
+        foreach (Annotation annotation in page.Annotations)
+        {
+          BBRectangleF r = annotation.Rect;
+          if (polygon.IsVisible(r.Left, r.Top) && polygon.IsVisible(r.Right, r.Top) &&
+              polygon.IsVisible(r.Left, r.Bottom) && polygon.IsVisible(r.Right, r.Bottom))
+          {
+            copyItem.AddItem(annotation, pBounds);
+          }
+        }
+      }
+      copyItem.SortAnnotations();
+      copyItem.StoreGlobalResources();
+      SetClipboardVector(copyItem, pBitmap);
+    }
+
     private delegate void SetVectorDelegate(BBCopyItem pCPI, Bitmap pImage);
 
     private void SetClipboardVector(BBCopyItem pCopyItem, Bitmap pBitmap)
