@@ -182,7 +182,9 @@ namespace DradeZa.Annotations
             // handles that move the whole markup, one vertex, or an arrow (newer callers)
             Move,
             Vertex,
-            MoveArrow
+            MoveArrow,
+            // handle of a group of markups
+            GROUP
         }
 
         public enum CursorTypeEnum : byte

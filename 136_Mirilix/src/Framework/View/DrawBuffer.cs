@@ -46,6 +46,11 @@ namespace Mirilix.Framework.View
 
 		internal delegate void RefreshHandler();
 
+		/// <summary>
+		/// Whether the EDT drawing mode is used; the script app reads and sets it.
+		/// </summary>
+		public static bool useEDT;
+
 		public static IPDFPen PEN_SELECTION;
 
 		protected static IPDFPen PEN_SELECTION_SECONDARY;
@@ -364,7 +369,7 @@ namespace Mirilix.Framework.View
 					IntPtr hdc = GDI32.CreateCompatibleDC(IntPtr.Zero);
 					mBackDIBSection = GDI32.CreateDIBSection(hdc, ref bitmapInfo, 0u, out bits, IntPtr.Zero, 0u);
 					this.mBackBitmap = new PDFBitmapGDI(pWidth, pHeight, 4 * pWidth, PDFPixelFormat.Format32bppPArgb, bits, null);
-					this.mBackGraphics = APDFGraphics.FromImage(mBackBitmap, APDFGraphicsType.GDI);
+					this.mBackGraphics = APDFGraphics.FromImage(mBackBitmap, APDFGraphicsType.Normal);
 					this.mBackGraphics.OnUpdate3DControl += mDocumentCanvas.Update3DControl;
 				}
 			}
@@ -399,7 +404,7 @@ namespace Mirilix.Framework.View
 						}
 						else
 						{
-							this.mBackGraphics = PDFGraphicsDXBuffered.Create(APDFGraphicsType.GDI, pWidth, pHeight, Redline.BaseScaleX);
+							this.mBackGraphics = PDFGraphicsDXBuffered.Create(APDFGraphicsType.Normal, pWidth, pHeight, Redline.BaseScaleX);
 						}
 						// If DX creation fails, the preference is forced to GDI and the method
 						// recurses once into the GDI branch, which does not fall back again.
@@ -1613,7 +1618,7 @@ namespace Mirilix.Framework.View
 						if (visibleRectangle.Width != 0 && visibleRectangle.Height != 0)
 						{
 							bool isFull = visibleRectangle == pageRectangle;
-							IPDFBitmap bitmap = null;
+							IRenderSurface bitmap = null;
 							BBPointF rectPos = new BBPointF((float)Math.Max(clientRectangle.X, pageRectangle.X), (float)Math.Max(clientRectangle.Y, pageRectangle.Y));
 							BBPointF offset = pageView.Offset;
 							float scale = mDocumentContext.Scale;
@@ -1634,15 +1639,15 @@ namespace Mirilix.Framework.View
 									// GDI renders into a new bitmap each time and disposes the
 									// graphics after. The DX graphics object is kept and resized
 									// between pages.
-									bitmap = new PDFBitmapGDI(visibleRectangle.Width, visibleRectangle.Height, PDFPixelFormat.Format32bppPArgb, 1f);
-									mPageGraphics = APDFGraphics.FromImage(bitmap, APDFGraphicsType.GDI);
+									bitmap = new PDFBitmapGDI(visibleRectangle.Width, visibleRectangle.Height, PDFPixelFormat.Format32bppPArgb);
+									mPageGraphics = APDFGraphics.FromImage(bitmap, APDFGraphicsType.Normal);
 								}
 								else
 								{
 									bitmap = null;
 									if (mPageGraphics == null)
 									{
-										mPageGraphics = PDFGraphicsDXBuffered.Create(APDFGraphicsType.GDI, visibleRectangle.Width, visibleRectangle.Height, Redline.BaseScaleX);
+										mPageGraphics = PDFGraphicsDXBuffered.Create(APDFGraphicsType.Normal, visibleRectangle.Width, visibleRectangle.Height, Redline.BaseScaleX);
 									}
 									else
 									{

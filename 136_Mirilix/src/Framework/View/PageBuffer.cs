@@ -7,7 +7,7 @@ namespace Mirilix.Framework.View
     public class PageBuffer
     {
         private DradeZa.Page _Page;
-        private DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IPDFBitmap _Buffer;
+        private DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IRenderSurface _Buffer;
         private Object _SyncObject;
         private bool _Full;
         private bool _Valid;
@@ -118,7 +118,7 @@ namespace Mirilix.Framework.View
         /// Takes ownership of the bitmap; the previous bitmap is disposed before the new one is
         /// stored.
         /// </summary>
-        public void SetImage(DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IPDFBitmap pBuffer, bool pFull, float pScale, bool pCacheInPage)
+        public void SetImage(DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IRenderSurface pBuffer, bool pFull, float pScale, bool pCacheInPage)
         {
             lock (this._SyncObject)
             {
@@ -179,13 +179,13 @@ namespace Mirilix.Framework.View
                         float clipWidth = pClipRect.Width /pBufferScale;
                         float clipHeight = pClipRect.Height /pBufferScale;
                         Mirilix.Core.Graphics.BBRectangleF topBufferRectangle = new Mirilix.Core.Graphics.BBRectangleF(clipX, clipY, clipWidth, clipHeight);
-                        g2.DrawImage(this._Buffer, pClipRect, topBufferRectangle);
+                        ((DradeZa.PDFGraphicsWin.PDFGraphicsGDI)g2).DrawRenderSurface(this._Buffer, pClipRect, topBufferRectangle);
                     }
                     else
                     {
                         // A clip that reaches past the buffer draws the whole image at its scaled
                         // size.
-                        g2.DrawImage(this._Buffer, this._BufferOffset.X, this._BufferOffset.Y, bufferWidth, bufferHeight);
+                        g2.DrawRenderSurface(this._Buffer, this._BufferOffset.X, this._BufferOffset.Y, bufferWidth, bufferHeight);
                     }
                     // The caller's interpolation mode is restored so later drawing on g2 is not
                     // affected.

@@ -7,6 +7,7 @@ using DradeZa.PDFGraphics.Rendering;
 using DradeZa.Util;
 using DradeZa.Annotations;
 using DradeZa;
+using PDFGraphicsTypes = DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 
 namespace Mirilix.Framework.Tabs.PageSet
 {
@@ -242,9 +243,9 @@ namespace Mirilix.Framework.Tabs.PageSet
 							if(DrawScale != m_CurrentScale || m_PageBitmap == null)
 							{
 								NewBmp = new PDFBitmapGDI(m_PageBmpSize.Width, m_PageBmpSize.Height,
-									PDFGraphicsTypes.PDFPixelFormat.RGB, 1);
+									PDFGraphicsTypes.PDFPixelFormat.Format24bppRgb);
 								Gfx = APDFGraphics.FromImage(NewBmp,
-									APDFGraphicsType.Render);
+									APDFGraphicsType.Normal);
 
 								m_IsDrawing = true;
 								DateTime StartTime = DateTime.Now;
@@ -285,7 +286,7 @@ namespace Mirilix.Framework.Tabs.PageSet
 												NewBmp = (PDFBitmapGDI)m_PageBitmap.Clone();
 											}
 											Gfx = APDFGraphics.FromImage(NewBmp,
-												APDFGraphicsType.Render);
+												APDFGraphicsType.Normal);
 
 											if((Rendered = Page.DrawAnnotations(Gfx,
 												Page.CropBox, DrawScale, 1)))
@@ -343,7 +344,7 @@ namespace Mirilix.Framework.Tabs.PageSet
 									NewBmp = (PDFBitmapGDI)m_PageBitmap.Clone();
 								}
 								Gfx = APDFGraphics.FromImage(NewBmp,
-									APDFGraphicsType.Render);
+									APDFGraphicsType.Normal);
 
 								if((Rendered = Page.DrawAnnotations(Gfx,
 									Page.CropBox, DrawScale, 1)))
@@ -416,7 +417,7 @@ namespace Mirilix.Framework.Tabs.PageSet
 							// with 0xAA. LoadFromDisk reads the same layout.
 							byte[] cy = BitConverter.GetBytes(m_DiskScale);
 							cv.Write(cy, 0, cy.Length);
-							m_PageBitmap.Save(cv, PDFGraphicsTypes.PDFImageFormat.PNG);
+							m_PageBitmap.Save(cv, PDFGraphicsTypes.PDFImageFormat.Png);
 						}
 
 						// Memory is cleared after encoding and before the file name is set,

@@ -1850,8 +1850,8 @@ namespace Mirilix.Framework.View.PackageView
 													{
 														aScale = 100.0f / aPageWidth;
 													}
-													PDFBitmapGDI aBitmap = new PDFBitmapGDI((int)Math.Round(aPageWidth * aScale), (int)Math.Round(aPageHeight * aScale), PDFPixelFormat.RGB888X, 1.0f);
-													APDFGraphics aGraphics = APDFGraphics.FromImage(aBitmap, APDFGraphicsType.Mixed);
+													PDFBitmapGDI aBitmap = new PDFBitmapGDI((int)Math.Round(aPageWidth * aScale), (int)Math.Round(aPageHeight * aScale), PDFPixelFormat.Format32bppRgb);
+													APDFGraphics aGraphics = APDFGraphics.FromImage(aBitmap, APDFGraphicsType.Normal);
 													aGraphics.Clear(BBColor.WhiteSmoke);
 													aPage.Draw(aGraphics, -1, aScale, 1.667f, true, false);
 													aGraphics.Dispose();
