@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Threading;
 
 using Mirilix.Core.Graphics;
 using DradeZa;
@@ -10,7 +11,10 @@ using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using Mirilix.Windows.PDF.PDFGraphicsWin.DX;
 using Mirilix.Windows.PDF.PDFGraphicsWin.GDI;
-using Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage;
+using DradeZa.PDFGraphics;
+using DradeZa.PDFTypes.Extended;
+using DradeZa.PDFGraphicsWin.GDI;
+using Mirilix.Types.Core.Enums;
 
 using SharpDX;
 using SharpDX.Direct2D1;
@@ -62,7 +66,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
         /// disposed by this object.
         /// </summary>
         protected PDFGraphicsDX(SharpDX.Direct2D1.DeviceContext pDeviceContext, APDFGraphicsType pPDFGraphicsType, int pWidth, int pHeight, float pBaseScale)
-            : base(pPDFGraphicsType)
+            : base(PDFGraphicsFactoryGDI.Instance, pPDFGraphicsType)
         {
             mFontPointToDoc = pBaseScale;
 
@@ -140,10 +144,39 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
         ///<summary>
         /// Return the Background to the Memory DC
         ///</summary>
-        public override DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IPDFBitmap GetBackgroundBuffer()
+        public virtual IRenderSurface GetBackgroundBuffer()
         {
             // This surface has no readable background buffer, so callers always get null.
             return null;
+        }
+
+        ///<summary>
+        /// The surface drawn to is a Direct2D target, not a render surface, so this is null.
+        ///</summary>
+        public override IRenderSurface GetRenderSurface()
+        {
+            return null;
+        }
+
+        ///<summary>
+        /// Bounds of the current clip path, or the render bounds when no clip is set
+        ///</summary>
+        public override BBRectangleF ClipBounds
+        {
+            get { return this.ClipPath != null ? this.GetBounds(this.ClipPath) : m_oRenderBounds; }
+        }
+
+        ///<summary>
+        /// Direct2D draws strokes of any width, so lines and rectangles have no minimum width.
+        ///</summary>
+        public override float MinimumLineWidth
+        {
+            get { return 0f; }
+        }
+
+        public override float MinimumRectangleWidth
+        {
+            get { return 0f; }
         }
 
         #region public methods
@@ -176,6 +209,13 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
         {
             // The gradient points and end color are ignored. The brush is a solid fill in pColor1.
             return new PDFBrushDX(DeviceContext2D, pColor1);
+        }
+
+        public override IPDFBrush CreateBrush(IRenderSurface pTileBMP, float pXScale, float pYScale)
+        {
+            // Tiled brushes cannot be created here. Callers get null and must handle that.
+            IPDFNotImplemented();
+            return null;
         }
 
         public override IPDFBrush CreateBrush(IPDFGraphicsPath pGradiantPath, BBColor pColor, BBColor[] pSuroundColors, BBPointF pFocusScales)
@@ -251,7 +291,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
             return new PDFGraphicsPathDX(Factory2D, pRect, pRadius);
         }
 
-        public override IPDFGraphicsPath CreateGraphicsPathEndPoint(BBPointF pStartPoint, BBPointF pEndPoint, Annotation.LineEndEnum pLineEnd, float pScale)
+        public override IPDFGraphicsPath CreateGraphicsPathEndPoint(BBPointF pStartPoint, BBPointF pEndPoint, LineEndEnum pLineEnd, float pScale)
         {
             return new PDFGraphicsPathDX(Factory2D, pStartPoint, pEndPoint, pLineEnd, pScale);
         }
@@ -259,7 +299,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
         ///<summary>
         /// Create a Graphics Path for Clip
         ///</summary>
-        public override IPDFClipPath CreateClipPath()
+        public IPDFClipPath CreateClipPath()
         {
             // Clip paths take this graphics object so they can reach its factory and transform.
             return new PDFClipPathDX(this);
@@ -269,7 +309,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
         /// Create a Graphics Path for Clip
         ///</summary>
         ///<param name="pRect">Rectangle</param>
-        public override IPDFClipPath CreateClipPath(BBRectangleF pRect)
+        public IPDFClipPath CreateClipPath(BBRectangleF pRect)
         {
             return new PDFClipPathDX(this, pRect);
         }
@@ -278,7 +318,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
         /// Create a Graphics Path for Clip
         /// </summary>
         /// <param name="pPath">Path to use for clip</param>
-        public override IPDFClipPath CreateClipPath(IPDFGraphicsPath pPath)
+        public IPDFClipPath CreateClipPath(IPDFGraphicsPath pPath)
         {
             return new PDFClipPathDX(this, pPath);
         }
@@ -293,7 +333,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
         /// </summary>
         /// <param name="pFontFamilyName">Font Family Name</param>
         /// <param name="pFontSize">Font Size</param>
-        public override IBBFont CreateFont(string pFontFamilyName, float pFontSize)
+        public IBBFont CreateFont(string pFontFamilyName, float pFontSize)
         {
             // Fonts cannot be created here. Callers get null and must handle that.
             IPDFNotImplemented();
@@ -304,7 +344,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
         /// Return the Bound of the Clip Path
         ///</summary>
         ///<param name="pClipPath">Clip Path</param>
-        public override BBRectangleF GetBounds(IPDFClipPath pClipPath)
+        public BBRectangleF GetBounds(IPDFClipPath pClipPath)
         {
             // Clip paths of any other type have no bounds this class can read, so they yield
             // BBRectangleF.Empty.
@@ -336,7 +376,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
         /// <summary>
         /// Get an HDC
         /// </summary>
-        public override IntPtr GetHdc()
+        public virtual IntPtr GetHdc()
         {
             // Direct2D provides no HDC here, so callers get IntPtr.Zero and must not release or
             // draw to it.
@@ -347,7 +387,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
         /// <summary>
         /// Release an HDC
         /// </summary>
-        public override void ReleaseHdc(IntPtr pHdc)
+        public void ReleaseHdc(IntPtr pHdc)
         {
             IPDFNotImplemented();
             return;
@@ -459,7 +499,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
             var p = CreateClipPath(pClipRect) as PDFClipPathDX;
             if (clip != null) clip.Update(p);
             else clip = new Mirilix.Windows.PDF.PDFGraphicsWin.DX.ClipDX(this, p);
-            m_oCurrentGraphicsState.ClipPath = p;
+            ((PDFGraphicsStateDX)m_oCurrentGraphicsState).ClipPath = p;
         }
 
         /// <summary>
@@ -475,9 +515,9 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
         /// <summary>
         /// Sets the Clip Path to the Clip Path
         /// </summary>
-        public override IPDFClipPath ClipPath
+        public IPDFClipPath ClipPath
         {
-            get { return m_oCurrentGraphicsState.ClipPath; }
+            get { return ((PDFGraphicsStateDX)m_oCurrentGraphicsState).ClipPath; }
             // A value that is not a PDFClipPathDX becomes null, and that null is passed to the
             // clip layer and stored in the state.
             set
@@ -485,7 +525,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
                 var p = (value as PDFClipPathDX);
                 if (clip != null) clip.Update(p);
                 else clip = new Mirilix.Windows.PDF.PDFGraphicsWin.DX.ClipDX(this, p);
-                m_oCurrentGraphicsState.ClipPath = p;
+                ((PDFGraphicsStateDX)m_oCurrentGraphicsState).ClipPath = p;
             }
         }
 
@@ -493,34 +533,34 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
         /// Intersects the Clip with Rectangle
         /// </summary>
         /// <param name="pRect">Rectangle</param>
-        public override void ClipPathIntersect(BBRectangleF pRect)
+        public override void IntersectClip(BBRectangleF pRect)
         {
             // The existing state path is changed in place when it is present. Any other graphics
             // state that holds the same object sees the narrower clip too.
-            var p = m_oCurrentGraphicsState.ClipPath as PDFClipPathDX;
+            var p = ((PDFGraphicsStateDX)m_oCurrentGraphicsState).ClipPath as PDFClipPathDX;
             // The first intersection, with no current clip, starts a new clip from the rectangle
             // alone.
             if (p != null) p.Intersect(pRect);
             else p = new PDFClipPathDX(this, pRect);
             if (clip != null) clip.Update(p);
             else clip = new Mirilix.Windows.PDF.PDFGraphicsWin.DX.ClipDX(this, p);
-            m_oCurrentGraphicsState.ClipPath = p;
+            ((PDFGraphicsStateDX)m_oCurrentGraphicsState).ClipPath = p;
         }
 
         /// <summary>
         /// Intersects the Clip with Path
         /// </summary>
         /// <param name="pPDFGraphicsPath">path</param>
-        public override void ClipPathIntersect(IPDFGraphicsPath pPDFGraphicsPath)
+        public override void IntersectClip(IPDFGraphicsPath pPDFGraphicsPath)
         {
             // Same in-place rule as the rectangle overload. The state's own clip path object is
             // narrowed.
-            var p = m_oCurrentGraphicsState.ClipPath as PDFClipPathDX;
+            var p = ((PDFGraphicsStateDX)m_oCurrentGraphicsState).ClipPath as PDFClipPathDX;
             if (p != null) p.Intersect(pPDFGraphicsPath);
             else p = new PDFClipPathDX(this, pPDFGraphicsPath);
             if (clip != null) clip.Update(p);
             else clip = new Mirilix.Windows.PDF.PDFGraphicsWin.DX.ClipDX(this, p);
-            m_oCurrentGraphicsState.ClipPath = p;
+            ((PDFGraphicsStateDX)m_oCurrentGraphicsState).ClipPath = p;
         }
 
         /// <summary>
@@ -831,7 +871,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
         /// Convert a font to a DirectWrite text format.
         /// </summary>
         /// <param name="fontData">Font to convert.</param>
-        private SharpDX.DirectWrite.TextFormat ConvertFont(System.Drawing.Font fontData)
+        private SharpDX.DirectWrite.TextFormat ConvertFont(IBBFont fontData)
         {
            
             // Only Bold and Italic carry over from the GDI font. Stretch is always Normal.
@@ -841,7 +881,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
 
             // The GDI font size is scaled by mFontPointToDoc. With the default 72/54, a 12-point
             // font becomes 16 units.
-            var result = new SharpDX.DirectWrite.TextFormat(FactoryDWrite, fontData.FontFamily.Name, weight, style, stretch, fontData.Size * mFontPointToDoc);
+            var result = new SharpDX.DirectWrite.TextFormat(FactoryDWrite, fontData.Name, weight, style, stretch, fontData.Size * mFontPointToDoc);
             return result;
 
         }
@@ -849,7 +889,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
         {
             // The font must be a BBFontGDI. The format flags and brush type are not checked. The
             // TextFormat is created and disposed on every call.
-            SharpDX.DirectWrite.TextFormat format = ConvertFont((font as Mirilix.Windows.PDF.PDFGraphicsWin.GDI.BBFontGDI).Font);
+            SharpDX.DirectWrite.TextFormat format = ConvertFont(font);
             var pRect = new RectangleF(rect.X, rect.Y, rect.Width, rect.Height);
             DeviceContext2D.DrawText(text, format, pRect, (brush as PDFBrushDX).Brush);
             // Disposed right after drawing because each call creates a new TextFormat.
@@ -1031,7 +1071,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
         /// </summary>
         /// <param name="pPDFBitmap">Bitmap</param>
         /// <param name="pDimValue">Direction of frame to scale in or 0/None/None to scale to actual size</param>
-        public override void DrawImage(IPDFBitmap pPDFBitmap, int pDimValue)
+        public override void DrawImage(IRenderableBitmap pPDFBitmap, DimParams pDimParams, Action pProgressUpdate = null, CancellationToken? pCancel = null)
         {
             IPDFNotImplemented();
         }
@@ -1039,15 +1079,9 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
         /// Draw the Image Actuall size
         /// </summary>
         /// <param name="pPDFBitmap">Image</param>
-        public override void DrawImage(IPDFBitmap pPDFBitmap)
+        public override void DrawImage(IRenderableBitmap pPDFBitmap, Action pProgressUpdate = null, CancellationToken? pCancel = null)
         {
-            // Only ADrawImage knows how to draw itself at actual size onto the background
-            // rectangle. Other bitmaps are reported.
-            if (pPDFBitmap is ADrawImage)
-            {
-                (pPDFBitmap as ADrawImage).Draw(DeviceContext2D, this.m_oBackgroundRect);
-                return;
-            }
+            // Image objects draw themselves through GDI only, so they are reported here.
             IPDFNotImplemented();
         }
 
@@ -1057,19 +1091,13 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
         /// <param name="pPDFBitmap">Image</param>
         /// <param name="pDimValue">Direction of Frame to Scale to Fit</param>
         /// <param name="pIndex">Frame to draw</param>
-        public override void DrawImageIndex(IPDFBitmap pPDFBitmap, int pIndex, int pDimValue) 
+        public override void DrawImageIndex(IRenderableBitmap pPDFBitmap, int pIndex, DimParams pDimParams) 
         {
             // Drawing happens only while the m_bOCFlag flag is set. Otherwise the call does
             // nothing at all.
             if (m_bOCFlag)
             {
-                // Tiled large images can draw any frame index. Other ADrawImage types support only
-                // frame 0.
-                if (pPDFBitmap is DrawImageLarge2)           // for tiled big images
-                    (pPDFBitmap as DrawImageLarge2).DrawToOne(this, TransformElements, pDimValue, pIndex);
-                else if (pPDFBitmap is ADrawImage && pIndex == 0)
-                    (pPDFBitmap as ADrawImage).DrawTo(this, TransformElements, pDimValue, true);
-                else IPDFNotImplemented();
+                IPDFNotImplemented();
             }
         }
         /// <summary>
@@ -1077,17 +1105,11 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
         /// </summary>
         /// <param name="pPDFBitmap">Image</param>
         /// <param name="pIndex">Frame to draw</param>
-        public override void DrawImageIndex(IPDFBitmap pPDFBitmap, int pIndex)
+        public override void DrawImageIndex(IRenderableBitmap pPDFBitmap, int pIndex)
         {
             if (m_bOCFlag)
             {
-                // -1 for pDimValue means no scale-to-fit direction, the same as the overload
-                // without one.
-                if (pPDFBitmap is DrawImageLarge2)           // for tiled big images
-                    (pPDFBitmap as DrawImageLarge2).DrawToOne(this, TransformElements, -1, pIndex);
-                else if (pPDFBitmap is ADrawImage && pIndex == 0)
-                    (pPDFBitmap as ADrawImage).DrawTo(this, TransformElements, -1, true);
-                else IPDFNotImplemented();
+                IPDFNotImplemented();
             }
         }
 
@@ -1099,7 +1121,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
         ///<param name="y"> PointF y</param>
         ///<param name="width">Width</param>
         ///<param name="height">Height</param>
-        public override void DrawImage(IPDFBitmap pPDFBitmap, float x, float y, float width, float height)
+        public override void DrawRenderSurface(IRenderSurface pPDFBitmap, float x, float y, float width, float height)
         {
             // Only Direct2D bitmaps are drawn. Any other bitmap type is skipped without a report.
             if (pPDFBitmap is PDFBitmapDX)
@@ -1129,7 +1151,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
         ///<param name="pDestRect"> Destination Rectangle</param>
         ///<param name="pSourceRect">Source Rectangle</param>
 
-        public override void DrawImage(IPDFBitmap pPDFBitmap, BBRectangle pDestRect, BBRectangleF pSourceRect)
+        public virtual void DrawRenderSurface(IRenderSurface pPDFBitmap, BBRectangle pDestRect, BBRectangleF pSourceRect)
         {
             if (pPDFBitmap is PDFBitmapDX)
             {
@@ -1158,7 +1180,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
         ///</summary>
         ///<param name="pPDFBitmap">Bitmap</param>
         ///<param name="destPoints">Destination Points</param>
-        public override void DrawImage(IPDFBitmap pPDFBitmap, BBPointF[] destPoints)
+        public override void DrawRenderSurface(IRenderSurface pPDFBitmap, BBPointF[] destPoints)
         {
             // destPoints must hold at least three points: upper-left, upper-right and lower-left,
             // the same as GDI+ parallelogram drawing.
@@ -1217,30 +1239,21 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
         ///<param name="pPDFBitmap">Bitmap</param>
         ///<param name="pDrawToRect">Destination Rectangle</param>
         ///<param name="pWidenRect">Destination Rectangle</param>
-        public override void DrawImage(IPDFBitmap pPDFBitmap, BBRectangleF pDrawToRect, bool pWidenRect = true)
+        public override void DrawImage(IRenderableBitmap pPDFBitmap, BBRectangleF pDrawToRect, Action pProgressUpdate = null, CancellationToken? pCancel = null, PixelSnapMode pSnapMode = PixelSnapMode.Grow)
         {
-            // ADrawImage is drawn with a temporary matrix mapping the unit square onto
-            // pDrawToRect. Its own points are restored afterwards, even if Draw throws.
-            if (pPDFBitmap is ADrawImage)
-            {
-                var dib = pPDFBitmap as ADrawImage;
-                var drawPoint = dib.DrawPoints;
+            // Image objects draw themselves through GDI only, so they are reported here.
+            IPDFNotImplemented();
+        }
 
-
-                try
-                {
-                    // Elements (a,b,c,d,e,f) scale the unit square to the rectangle size and move
-                    // it to the rectangle origin.
-                    var points = new float[6] { pDrawToRect.Width, 0, 0, pDrawToRect.Height, pDrawToRect.X, pDrawToRect.Y };
-                    dib.ResetTransformPoints(points);
-                    dib.Draw(DeviceContext2D, m_oBackgroundRect);
-                }
-                finally
-                {
-                    dib.ResetPoints(drawPoint);
-                }
-            }
-            else if (pPDFBitmap is PDFBitmapDX)
+        ///<summary>
+        /// Draw a Direct2D bitmap mapped onto the rectangle
+        ///</summary>
+        ///<param name="pPDFBitmap">Bitmap</param>
+        ///<param name="pDrawToRect">Destination Rectangle</param>
+        ///<param name="pSnapMode">Pixel snapping (Direct2D places the bitmap as mapped)</param>
+        public override void DrawRenderSurface(IRenderSurface pPDFBitmap, BBRectangleF pDrawToRect, PixelSnapMode pSnapMode = PixelSnapMode.Grow)
+        {
+            if (pPDFBitmap is PDFBitmapDX)
             {
                 if (pPDFBitmap is PDFBitmapDX)
                 {
@@ -1290,17 +1303,27 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
         ///</summary>
         ///<param name="pPDFBmp">Bitmap</param>
         ///<param name="point">Point at which to draw the image.</param> 
-        public override void DrawImageUnscaled(IPDFBitmap pPDFBmp, BBPoint point)
+        public override void DrawImageUnscaled(IRenderableBitmap pPDFBmp, BBPoint point)
         {
             // Unscaled and mask drawing are not supported and draw nothing.
             IPDFNotImplemented();
         }
 
         ///<summary>
+        /// Draw a Direct2D bitmap at its own size
+        ///</summary>
+        ///<param name="pPDFBmp">Bitmap</param>
+        ///<param name="point">Point at which to draw the image.</param> 
+        public override void DrawRenderSurfaceUnscaled(IRenderSurface pPDFBmp, BBPoint point)
+        {
+            DrawRenderSurface(pPDFBmp, point.X, point.Y, pPDFBmp.Width, pPDFBmp.Height);
+        }
+
+        ///<summary>
         /// Draw Mask
         ///</summary>
         ///<param name="pPDFBmp">Bitmap to draw using the brush</param>
-        public override void DrawMask(IPDFBitmap pPDFBmp)
+        public override void DrawMask(IRenderableBitmap pPDFBmp)
         {
             IPDFNotImplemented();
         }
@@ -1328,7 +1351,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
             (this.DeviceContext2D as RenderTarget).FillRectangle(rect, new SharpDX.Direct2D1.SolidColorBrush(this.DeviceContext2D, (Color4)new SharpDX.Color(pClearColor.ToArgb())));
         }
 
-        public override void RemoveTransparency()
+        public override void RemoveTransparency(BBColor pBackgroundColor)
         {
             IPDFNotImplemented();
         }
@@ -1346,7 +1369,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
             {
                 p = GetGraphicPath(p);
             }
-            (m_oFillBrush as PDFBrushDX).Draw(DeviceContext2D, p as PDFGraphicsPathDX);
+            (m_oFillBrush as PDFBrushDX).FillPath(DeviceContext2D, p as PDFGraphicsPathDX);
         }
 
         ///<summary>
@@ -1362,7 +1385,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
             }
             PDFBrushDX brush = b as PDFBrushDX;
             PDFGraphicsPathDX gp = p as PDFGraphicsPathDX;
-            brush.Draw(DeviceContext2D, gp);
+            brush.FillPath(DeviceContext2D, gp);
         }
 
         /// <summary>
@@ -1375,7 +1398,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
         public override void FillRectangle(float x, float y, float width, float height)
         {
             var rect = new RectangleF(x, y, width, height);
-            (m_oFillBrush as PDFBrushDX).Draw(DeviceContext2D, rect);
+            (m_oFillBrush as PDFBrushDX).FillRectangle(DeviceContext2D, rect);
         }
 
         /// <summary>
@@ -1390,7 +1413,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
         {
             var rect = new RectangleF(x, y, width, height);
             var bb = b as PDFBrushDX;
-            bb.Draw(DeviceContext2D, rect);
+            bb.FillRectangle(DeviceContext2D, rect);
         }
 
         /// <summary>
@@ -1400,7 +1423,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
         public override void FillRectangle(BBRectangleF rect)
         {
             var rectangleF = new RectangleF(rect.X, rect.Y, rect.Width, rect.Height);
-            (m_oFillBrush as PDFBrushDX).Draw(DeviceContext2D, rectangleF);
+            (m_oFillBrush as PDFBrushDX).FillRectangle(DeviceContext2D, rectangleF);
         }
 
         /// <summary>
@@ -1412,7 +1435,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
         {
             var rectangleF = new RectangleF(rect.X, rect.Y, rect.Width, rect.Height);
             var bb = brush as PDFBrushDX;
-            bb.Draw(DeviceContext2D, rectangleF);
+            bb.FillRectangle(DeviceContext2D, rectangleF);
         }
 
         ///<summary>
@@ -1475,7 +1498,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
         /// Fill Regin with the Brush
         /// </summary>
         /// <param name="pPath">Clip to use</param>
-        public override void FillRegion(IPDFClipPath pPath)
+        public void FillRegion(IPDFClipPath pPath)
         {
             // Region fills are not supported and draw nothing.
             IPDFNotImplemented();
@@ -1485,7 +1508,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
         /// </summary>
         /// <param name="b">Brush to fill with.</param>
         /// <param name="pPath">Clip to use</param>
-        public override void FillRegion(IPDFBrush b, IPDFClipPath pPath)
+        public void FillRegion(IPDFBrush b, IPDFClipPath pPath)
         {
             IPDFNotImplemented();
         }
@@ -1497,12 +1520,12 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
         /// Transparency groups are not supported. NewGraphicsLayer returns null, so callers must
         /// not build layers on this surface.
         /// </summary>
-        public override void FlatenLayer(APDFGraphics topLayer, BBRectangleF pClipRect)
+        public override void FlattenLayer(APDFGraphics topLayer, BBRectangleF pClipRect, IRenderableBitmap pMask = null)
         {
             IPDFNotImplemented();
         }
 
-        public override APDFGraphics NewGraphicsLayer(BBRectangleF pClipRect, DradeZa.Page pPage, bool pBuildSmask)
+        public override APDFGraphics NewGraphicsLayer(BBRectangleF pClipRect, bool pBuildSmask)
         {
             IPDFNotImplemented();
             return null;

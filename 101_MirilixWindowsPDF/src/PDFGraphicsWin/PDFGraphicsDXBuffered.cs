@@ -6,6 +6,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
     using DradeZa.Util;
     using Mirilix.Windows.PDF.PDFGraphicsWin.DX;
     using Mirilix.Windows.PDF.PDFGraphicsWin.GDI;
+    using DradeZa.PDFGraphicsWin.GDI;
     using SharpDX;
     using SharpDX.Direct2D1;
     using SharpDX.DXGI;
@@ -34,7 +35,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
             SharpDX.Direct2D1.DeviceContext deviceContext2D = null;
             // RenderEngine 1 selects the factory mode; a null factory or device context makes
             // Create return null instead of throwing.
-            var deviceContextFactoryDX = DeviceContextFactoryDX.Instance(APreferences.Keg.RenderEngine == 1);
+            var deviceContextFactoryDX = DeviceContextFactoryDX.Get((int)APreferences.Keg.RenderEngine == 1);
             if (deviceContextFactoryDX != null)
             {
                 if ((deviceContext2D = deviceContextFactoryDX.CreateDeviceContext()) != null)
@@ -151,7 +152,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
             // valid while that mapping holds.
             m_oBitmap1.Unmap();
             PDFUtil.Report.TimerEnd("CopyImage.Total");
-            return new PDFBitmapGDI(oReturnValue, 1f);
+            return new PDFBitmapGDI(oReturnValue);
         }
 
         public override IntPtr GetHdc()
@@ -160,7 +161,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
             return IntPtr.Zero;
         }
 
-        public IPDFBitmap GetPDFBitmapDX(PDFGraphicsDX pDestGraphics)
+        public IRenderSurface GetPDFBitmapDX(PDFGraphicsDX pDestGraphics)
         {
             #region copy image data
 
@@ -196,7 +197,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
             }
         }
 
-        public override IPDFBitmap GetBackgroundBuffer()
+        public override IRenderSurface GetBackgroundBuffer()
         {
             return GetPDFBitmapDX(this);
 

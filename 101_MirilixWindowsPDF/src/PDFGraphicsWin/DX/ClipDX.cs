@@ -50,13 +50,13 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
 			if (pClipPath.IsRectangle)
 			{
 				_pClipState = ClipState.Axis;
-				pClipPath.ExtractPath();
+				pClipPath.Preprocess();
 				_pPDFGraphicsDX.DeviceContext2D.PushAxisAlignedClip(pClipPath.GetBoundsDX(), SharpDX.Direct2D1.AntialiasMode.PerPrimitive);
 			}
 			else
 			{
 				_pClipState = ClipState.Layer;
-				pClipPath.ExtractPath();
+				pClipPath.Preprocess();
 				_layerParameters.ContentBounds = pClipPath.GetBoundsDX();
 				_layerParameters.GeometricMask = pClipPath.Path;
 

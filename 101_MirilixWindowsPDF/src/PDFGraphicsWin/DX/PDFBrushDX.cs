@@ -62,14 +62,14 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
                 case PDFColors.Transparent: Brush = new SolidColorBrush(pDeviceContext2D, SharpDX.Color.Transparent); break;
                 // System colors are read when the brush is made, so a later theme change does not
                 // reach an existing brush.
-                case PDFColors.WindowBackground: Brush = new SolidColorBrush(pDeviceContext2D, new SharpDX.Color(System.Drawing.SystemColors.Window.ToArgb())); break;
-                case PDFColors.FormBackground: Brush = new SolidColorBrush(pDeviceContext2D, new SharpDX.Color(System.Drawing.SystemColors.Control.ToArgb())); break;
-                case PDFColors.FormBorder: Brush = new SolidColorBrush(pDeviceContext2D, new SharpDX.Color(System.Drawing.SystemColors.ControlDark.ToArgb())); break;
-                case PDFColors.BB_SELECT: Brush = new SolidColorBrush(pDeviceContext2D, new SharpDX.Color(ColorUtil.BB_BLUE10.ToArgb())); break;
-                case PDFColors.Mirilix_Select: Brush = new SolidColorBrush(pDeviceContext2D, new SharpDX.Color(DradeZa.Util.GraphicUtil.SELECT_COLOR.ToArgb())); break;
-                case PDFColors.Mirilix_Select_Light: Brush = new SolidColorBrush(pDeviceContext2D, new SharpDX.Color(DradeZa.Util.GraphicUtil.SELECT_COLOR_LIGHT.ToArgb())); break;
-                case PDFColors.BB_ForeColor: Brush = new SolidColorBrush(pDeviceContext2D, new SharpDX.Color(ColorUtil.BB_COLOR_TABLE.ForeColor.ToArgb())); break;
-                case PDFColors.BB_ControlDark_DarkDark: Brush = new SolidColorBrush(pDeviceContext2D, new SharpDX.Color(ColorUtil.BB_COLOR_TABLE.ControlDarkDarkDark.ToArgb())); break;
+                case PDFColors.Window: Brush = new SolidColorBrush(pDeviceContext2D, new SharpDX.Color(System.Drawing.SystemColors.Window.ToArgb())); break;
+                case PDFColors.Control: Brush = new SolidColorBrush(pDeviceContext2D, new SharpDX.Color(System.Drawing.SystemColors.Control.ToArgb())); break;
+                case PDFColors.ControlDark: Brush = new SolidColorBrush(pDeviceContext2D, new SharpDX.Color(System.Drawing.SystemColors.ControlDark.ToArgb())); break;
+                case PDFColors.BB_BLUE10: Brush = new SolidColorBrush(pDeviceContext2D, new SharpDX.Color(ColorUtil.BB_BLUE10.ToArgb())); break;
+                case PDFColors.BB_SELECT: Brush = new SolidColorBrush(pDeviceContext2D, new SharpDX.Color(DradeZa.Util.GraphicUtil.SELECT_COLOR.ToArgb())); break;
+                case PDFColors.BB_SELECT_LIGHT: Brush = new SolidColorBrush(pDeviceContext2D, new SharpDX.Color(DradeZa.Util.GraphicUtil.SELECT_COLOR_LIGHT.ToArgb())); break;
+                case PDFColors.BB_TableForeColor: Brush = new SolidColorBrush(pDeviceContext2D, new SharpDX.Color(ColorUtil.BB_COLOR_TABLE.ForeColor.ToArgb())); break;
+                case PDFColors.BB_TableControlDarkDark: Brush = new SolidColorBrush(pDeviceContext2D, new SharpDX.Color(ColorUtil.BB_COLOR_TABLE.ControlDarkDarkDark.ToArgb())); break;
 
                 case PDFColors.Black:
                 default:
@@ -98,7 +98,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
                     var lColor = sBrush.Color;
                     // Converts back to 0..255 by truncation, so a channel that is not an exact
                     // multiple of 1/255 can come back one step lower than it went in.
-                    return Core.Graphics.BBColor.FromArgb((int)(lColor.Alpha * 255), (int)(lColor.Red * 255), (int)(lColor.Green * 255), (int)(lColor.Blue * 255));
+                    return Core.Graphics.BBColor.FromArgb((int)(lColor.A * 255), (int)(lColor.R * 255), (int)(lColor.G * 255), (int)(lColor.B * 255));
                 }
                 else
                     return Mirilix.Core.Graphics.BBColor.Black;

@@ -53,7 +53,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
                 sink.Close();
 
                 myIsRectangle = false;
-                myBounds = myPath.GetBounds();
+                myBounds = myPath.GetBounds().ToRectangleF();
             }
             else
             {
@@ -75,8 +75,8 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
             myMatrix3x2 = myPDFGraphics.Transform3x2;
 
             // The bounds are taken from the geometry, so they always describe the path's extent.
-            myPath = myPDFGraphics.GetPathDXFromIPDFGraphicsPath(pPath).GetPathGeometry();
-            myBounds = myPath.GetBounds();
+            myPath = myPDFGraphics.GetGraphicPath(pPath).GetPathGeometry();
+            myBounds = myPath.GetBounds().ToRectangleF();
 
             myNumber = ID = ID + 1; 
             myDisposed = false;
@@ -89,7 +89,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
             myMatrix3x2 = myPDFGraphics.Transform3x2;
 
             myPath = pPath;
-            myBounds = myPath.GetBounds();
+            myBounds = myPath.GetBounds().ToRectangleF();
 
             myNumber = ID = ID + 1; 
             myDisposed = false;
@@ -203,7 +203,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
                     // The temporary TransformedGeometry is used only to measure the bounds, so it
                     // is disposed straight away.
                     SharpDX.Direct2D1.Geometry aDrawPath = new SharpDX.Direct2D1.TransformedGeometry(myPDFGraphics.Factory2D, myPath, aMatrix3x2);
-                    SharpDX.RectangleF aBounds = aDrawPath.GetBounds();
+                    SharpDX.RectangleF aBounds = aDrawPath.GetBounds().ToRectangleF();
                     aDrawPath.Dispose();
                     return new Core.Graphics.BBRectangleF(aBounds.X, aBounds.Y, aBounds.Width, aBounds.Height);
                 }
@@ -213,7 +213,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
                     {
                         PDFGraphicsPathDX aPath = new PDFGraphicsPathDX(myPDFGraphics.Factory2D, myBounds);
                         SharpDX.Direct2D1.Geometry aDrawPath = new SharpDX.Direct2D1.TransformedGeometry(myPDFGraphics.Factory2D, aPath.GetPathGeometry(), aMatrix3x2);
-                        SharpDX.RectangleF aBounds = aDrawPath.GetBounds();
+                        SharpDX.RectangleF aBounds = aDrawPath.GetBounds().ToRectangleF();
                         aDrawPath.Dispose();
                         return new Core.Graphics.BBRectangleF(aBounds.X, aBounds.Y, aBounds.Width, aBounds.Height);
                     }
@@ -285,7 +285,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
                 if (!myIsRectangle)
                 {
                     myPath = new SharpDX.Direct2D1.TransformedGeometry(myPDFGraphics.Factory2D, myPath, myMatrix3x2);
-                    myBounds = myPath.GetBounds();
+                    myBounds = myPath.GetBounds().ToRectangleF();
                 }
                 else
                 {
@@ -294,7 +294,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
                         PDFGraphicsPathDX aPath = new PDFGraphicsPathDX(myPDFGraphics.Factory2D, myBounds);
                         myPath = new SharpDX.Direct2D1.TransformedGeometry(myPDFGraphics.Factory2D, aPath.GetPathGeometry(), myMatrix3x2);
                         myIsRectangle = false;
-                        myBounds = myPath.GetBounds();
+                        myBounds = myPath.GetBounds().ToRectangleF();
                     }
                     else
                     {
@@ -339,7 +339,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
                 sink.Close();
 
                 path1.Dispose();
-                myBounds = myPath.GetBounds();
+                myBounds = myPath.GetBounds().ToRectangleF();
                 myIsRectangle = false;
                 
             }
@@ -355,7 +355,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
                 sink.Close();
 
                 path1.Dispose();
-                myBounds = myPath.GetBounds();
+                myBounds = myPath.GetBounds().ToRectangleF();
                 myIsRectangle = false;
 
             }
@@ -382,7 +382,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
                 // The result is in current user space, so the stored transform is updated to match
                 // it.
                 myMatrix3x2 = myPDFGraphics.Transform3x2;
-                myBounds = myPath.GetBounds();
+                myBounds = myPath.GetBounds().ToRectangleF();
                 myIsRectangle = false;
                 
             }
@@ -402,7 +402,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
 
                     path1.Dispose();
                     myMatrix3x2 = myPDFGraphics.Transform3x2;
-                    myBounds = myPath.GetBounds();
+                    myBounds = myPath.GetBounds().ToRectangleF();
                     myIsRectangle = false;
                 }
                 else
@@ -453,7 +453,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
 
                 path1.Dispose();
                 myMatrix3x2 = myPDFGraphics.Transform3x2;
-                myBounds = myPath.GetBounds();
+                myBounds = myPath.GetBounds().ToRectangleF();
                 myIsRectangle = false;
                 
             }
@@ -470,7 +470,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
 
                 path1.Dispose();
                 myMatrix3x2 = myPDFGraphics.Transform3x2;
-                myBounds = myPath.GetBounds();
+                myBounds = myPath.GetBounds().ToRectangleF();
                 myIsRectangle = false;
 
             }
@@ -539,7 +539,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
                 // The previous geometry becomes the source of the TransformedGeometry, so it is
                 // wrapped rather than released.
                 myPath = new SharpDX.Direct2D1.TransformedGeometry(myPDFGraphics.Factory2D, myPath, aMatrix3x2);
-                myBounds = myPath.GetBounds();
+                myBounds = myPath.GetBounds().ToRectangleF();
             }
             else
             {
@@ -550,7 +550,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
                     PDFGraphicsPathDX aPath = new PDFGraphicsPathDX(myPDFGraphics.Factory2D, myBounds);
                     myPath = new SharpDX.Direct2D1.TransformedGeometry(myPDFGraphics.Factory2D, aPath.GetPathGeometry(), aMatrix3x2);
                     myIsRectangle = false;
-                    myBounds = myPath.GetBounds();
+                    myBounds = myPath.GetBounds().ToRectangleF();
                 }
                 else
                 {
@@ -611,7 +611,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
                 sink.Close();
 
                 path1.Dispose();
-                myBounds = myPath.GetBounds();
+                myBounds = myPath.GetBounds().ToRectangleF();
                 myIsRectangle = false;
             }
             else
@@ -626,7 +626,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
                 sink.Close();
 
                 path1.Dispose();
-                myBounds = myPath.GetBounds();
+                myBounds = myPath.GetBounds().ToRectangleF();
                 myIsRectangle = false;
             }
         }
@@ -648,7 +648,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
 
                 path1.Dispose();
                 myMatrix3x2 = myPDFGraphics.Transform3x2;
-                myBounds = myPath.GetBounds();
+                myBounds = myPath.GetBounds().ToRectangleF();
                 myIsRectangle = false;
             }
             else
@@ -665,7 +665,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
 
                 path1.Dispose();
                 myMatrix3x2 = myPDFGraphics.Transform3x2;
-                myBounds = myPath.GetBounds();
+                myBounds = myPath.GetBounds().ToRectangleF();
                 myIsRectangle = false;
             }
         }

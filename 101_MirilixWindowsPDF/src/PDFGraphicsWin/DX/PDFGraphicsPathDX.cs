@@ -7,9 +7,10 @@ using DradeZa.PDFTypes.Extended;
 using DradeZa.Util;
 using System.Drawing;
 using System.Drawing.Drawing2D;
-using Mirilix.Windows.Utilities.UIConversionExtensions;
 using Mirilix.Windows.PDF.PDFGraphicsWin.GDI;
+using Mirilix.Types.Core.Enums;
 using SharpDX;
+using SharpDX.Mathematics.Interop;
 using SharpDX.Direct2D1;
 
 namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
@@ -30,7 +31,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
 		public PDFGraphicsPathDX(Factory pFactory2D)
 		{
 			m_Direct2DFactory = pFactory2D;
-			m_EvenOdd = PDFFillMode.NonZero;
+			m_EvenOdd = PDFFillMode.Winding;
 			m_PathGeometry = new PathGeometry(m_Direct2DFactory);
 			m_Sink = m_PathGeometry.Open();
 			m_IsAFigure = false;
@@ -40,7 +41,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
 		public PDFGraphicsPathDX(Factory pFactory2D,PDFPath pPDFPath)
 		{
 			m_Direct2DFactory = pFactory2D;
-			m_EvenOdd = PDFFillMode.NonZero;
+			m_EvenOdd = PDFFillMode.Winding;
 			m_PathGeometry = new PathGeometry(m_Direct2DFactory);
 			m_Sink = m_PathGeometry.Open();
 			m_IsAFigure = false;
@@ -51,7 +52,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
 		public PDFGraphicsPathDX(Factory pFactory2D, BBRectangleF pRect)
 		{
 			m_Direct2DFactory = pFactory2D;
-			m_EvenOdd = PDFFillMode.NonZero;
+			m_EvenOdd = PDFFillMode.Winding;
 			m_PathGeometry = new PathGeometry(m_Direct2DFactory);
 			m_Sink = m_PathGeometry.Open();
             m_Sink.BeginFigure(new Vector2(pRect.X, pRect.Y), FigureBegin.Filled);
@@ -65,7 +66,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
         public PDFGraphicsPathDX(Factory pFactory2D, SharpDX.RectangleF pRect)
         {
             m_Direct2DFactory = pFactory2D;
-            m_EvenOdd = PDFFillMode.NonZero;
+            m_EvenOdd = PDFFillMode.Winding;
             m_PathGeometry = new PathGeometry(m_Direct2DFactory);
             m_Sink = m_PathGeometry.Open();
             m_Sink.BeginFigure(new Vector2(pRect.X, pRect.Y), FigureBegin.Filled);
@@ -80,18 +81,18 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
 		public PDFGraphicsPathDX(Factory pFactory2D, BBPointF[] pPoints, byte[] pTypes)
 		{
 			m_Direct2DFactory = pFactory2D;
-			m_EvenOdd = PDFFillMode.NonZero;
+			m_EvenOdd = PDFFillMode.Winding;
 			m_PathGeometry = new PathGeometry(m_Direct2DFactory);
 			m_Sink = m_PathGeometry.Open();
 			m_IsAFigure = false;
 			m_IsRectangle = false;
-			AddGraphicsPath(pPoints, pTypes, PDFFillMode.NonZero);
+			AddGraphicsPath(pPoints, pTypes, PDFFillMode.Winding);
 		}
 
 		public PDFGraphicsPathDX(Factory pFactory2D, BBRectangleF pRect, float pRadius)
 		{
 			m_Direct2DFactory = pFactory2D;
-			m_EvenOdd = PDFFillMode.NonZero;
+			m_EvenOdd = PDFFillMode.Winding;
 			m_PathGeometry = new PathGeometry(m_Direct2DFactory);
 			m_Sink = m_PathGeometry.Open();
 			AddRoundedRect(pRect, pRadius);
@@ -99,9 +100,9 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
 			m_IsRectangle = false;
 		}
 
-        public PDFGraphicsPathDX(Factory pFactory2D, BBPointF pStartPoint, BBPointF pEndPoint, Annotation.LineEndEnum pLineEnd, float pScale)
+        public PDFGraphicsPathDX(Factory pFactory2D, BBPointF pStartPoint, BBPointF pEndPoint, LineEndEnum pLineEnd, float pScale)
         {
-            m_EvenOdd = PDFFillMode.NonZero;
+            m_EvenOdd = PDFFillMode.Winding;
             m_Direct2DFactory = pFactory2D;
             m_PathGeometry = new PathGeometry(m_Direct2DFactory);
             m_Sink = m_PathGeometry.Open();
@@ -113,7 +114,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
 
         public PDFGraphicsPathDX(Factory pFactory2D, GraphicsPath pGraphicsPath)
 		{
-			m_EvenOdd = PDFFillMode.NonZero;
+			m_EvenOdd = PDFFillMode.Winding;
 
 			m_Direct2DFactory = pFactory2D;
 			m_PathGeometry = new PathGeometry(m_Direct2DFactory);
@@ -159,8 +160,8 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
                         // together.
                         switch(value)
                         {
-                            case PDFFillMode.EvenOdd: m_Sink.SetFillMode(SharpDX.Direct2D1.FillMode.Winding); m_EvenOdd = value; break;
-                            case PDFFillMode.NonZero:
+                            case PDFFillMode.Alternate: m_Sink.SetFillMode(SharpDX.Direct2D1.FillMode.Winding); m_EvenOdd = value; break;
+                            case PDFFillMode.Winding:
                             default: m_Sink.SetFillMode(SharpDX.Direct2D1.FillMode.Alternate); m_EvenOdd = value; break;
                         }
                     }
@@ -473,7 +474,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
 
 					// The first point is the start or connection point, so the remaining Length -
 					// 1 points become line targets.
-					SharpDX.Vector2[] lines = new Vector2[points.Length - 1];
+					RawVector2[] lines = new RawVector2[points.Length - 1];
 
 					for (int i = 1; i < points.Length; i++)
 					{
@@ -501,7 +502,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
 						m_Sink.AddLine(new Vector2(points[0].X, points[0].Y));
 					}
 
-					SharpDX.Vector2[] lines = new Vector2[points.Length - 1];
+					RawVector2[] lines = new RawVector2[points.Length - 1];
 
 					for (int i = 1; i < points.Length; i++)
 					{
@@ -555,7 +556,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
                     }
                     m_Sink.BeginFigure(new Vector2((float)points[0].X, (float)points[0].Y), FigureBegin.Filled);
 
-					SharpDX.Vector2[] lines = new Vector2[points.Length - 1];
+					RawVector2[] lines = new RawVector2[points.Length - 1];
 
 					for (int i = 1; i < points.Length; i++)
 					{
@@ -581,7 +582,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
                     }
                     m_Sink.BeginFigure(new Vector2(points[0].X, points[0].Y), FigureBegin.Filled);
 
-					SharpDX.Vector2[] lines = new Vector2[points.Length - 1];
+					RawVector2[] lines = new RawVector2[points.Length - 1];
 
 					for (int i = 1; i < points.Length; i++)
 					{
@@ -673,12 +674,12 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
             if (pGraphicsPath == null || pGraphicsPath.PointCount == 0)
                 return;
 
-		    PDFFillMode fillMode = PDFFillMode.NonZero;
+		    PDFFillMode fillMode = PDFFillMode.Winding;
 			// The source fill mode is translated crosswise here as well, matching the mapping in
 			// FillMode.
 			if (pGraphicsPath.FillMode == System.Drawing.Drawing2D.FillMode.Winding)
 			{
-				fillMode = PDFFillMode.EvenOdd;
+				fillMode = PDFFillMode.Alternate;
 			}
 
 			// The points are converted and handed on with the source's type bytes, one byte per
@@ -991,21 +992,21 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
 		public BBRectangleF GetBounds()
 		{
 		    Flatten2();
-			var rect = m_PathGeometry.GetBounds();
+			var rect = m_PathGeometry.GetBounds().ToRectangleF();
 			return new BBRectangleF(rect.X,rect.Y,rect.Width,rect.Height);
 		}
 
         public SharpDX.RectangleF GetBoundsDX()
         {
             // Does not close the sink before reading bounds.
-            return m_PathGeometry.GetBounds();
+            return m_PathGeometry.GetBounds().ToRectangleF();
         }
 
 		public BBRectangleF GetBounds(BBMatrix matrix)
 		{
 			var mat = new Matrix3x2(matrix.Elements);
             Flatten2();
-			var rect = m_PathGeometry.GetBounds(mat);
+			var rect = m_PathGeometry.GetBounds(mat).ToRectangleF();
 			return new BBRectangleF(rect.X,rect.Y,rect.Width,rect.Height);
 		}
 
@@ -1014,7 +1015,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
 			var mat = new Matrix3x2(matrix.Elements);
 			var strokeStyle = (pen as PDFPenDX).StrokeStyle;
 			// Assumes the pen is a PDFPenDX; any other pen type makes strokeStyle throw.
-			var rect = m_PathGeometry.GetWidenedBounds(pen.Width, strokeStyle, mat, m_PathGeometry.FlatteningTolerance);
+			var rect = m_PathGeometry.GetWidenedBounds(pen.Width, strokeStyle, mat, m_PathGeometry.FlatteningTolerance).ToRectangleF();
 			return new BBRectangleF(rect.X,rect.Y,rect.Width,rect.Height);
 		}
 
@@ -1038,6 +1039,16 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
 			Dispose();
 			m_PathGeometry = holdGeo;
 			m_Sink = holdSink;
+		}
+
+		/// <summary>
+		/// Ends any open figure as open and begins a new one at the point.
+		/// </summary>
+		public void MoveTo(BBPointF pPoint)
+		{
+			StartFigure();
+			m_Sink.BeginFigure(new Vector2(pPoint.X, pPoint.Y), FigureBegin.Filled);
+			m_IsAFigure = true;
 		}
 
 		public void StartFigure()
@@ -1064,6 +1075,11 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
 			m_PathGeometry = holdGeo;
 			m_Sink = holdSink;
             PDFUtil.Report.MsgSilent("PDFGraphicsPathDX.Transform", "Try using TransformedGeometry"); 
+		}
+
+		public void Widen(IPDFPen pen, bool closeFigure = false)
+		{
+            PDFUtil.Report.MsgSilent("PDFGraphicsPathDX", "Not Implemented");
 		}
 
 		public void Widen(IPDFPen pen)
@@ -1154,12 +1170,41 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
             PDFUtil.Report.MsgSilent("PDFGraphicsPathDX", "Not Implemented");
         }
 
+        /// <summary>
+        /// Setting a path rebuilds the geometry from it, as the constructor taking a PDFPath does.
+        /// </summary>
         public PDFPath PDFPath
         {
             get
             {
                 NOTIMPLEMENTED();
                 return null;
+            }
+            set
+            {
+                Reset();
+                value.SaveToPDFGraphcisPath(this);
+            }
+        }
+
+        /// <summary>
+        /// A Direct2D geometry does not hand back its points, so these are empty.
+        /// </summary>
+        public BBPointF[] PathPoints
+        {
+            get
+            {
+                NOTIMPLEMENTED();
+                return new BBPointF[0];
+            }
+        }
+
+        public byte[] PathTypes
+        {
+            get
+            {
+                NOTIMPLEMENTED();
+                return new byte[0];
             }
         }
 

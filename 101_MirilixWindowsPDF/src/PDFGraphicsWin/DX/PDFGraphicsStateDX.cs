@@ -1,9 +1,11 @@
 namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
 {
 	using System;
+	using System.Linq;
 
 	using Mirilix.Core.Utilities.Graphics;
 	using Mirilix.Core.Graphics;
+	using Mirilix.Core.Utilities.GraphicsUtil;
 	using DradeZa;
 	using DradeZa.PDFGraphics;
 	using DradeZa.PDFGraphics.Rendering;
@@ -64,16 +66,18 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
 
 			switch (pCloneEnum)
 			{
-				case GSCloneEnum.CloneAll:
-				case GSCloneEnum.CloneClipAndMatrix:
-				case GSCloneEnum.CloneClip:
-				case GSCloneEnum.CloneMatrix:
+				case GSCloneEnum.Full:
+				case GSCloneEnum.FullwText:
+				case GSCloneEnum.MatrixwText:
+				case GSCloneEnum.MatrixValue:
+				case GSCloneEnum.Value:
+				case GSCloneEnum.Matrix:
 					// Each copy gets its own clip clone, because Dispose on either state disposes
 					// the clip it holds.
 					this._Clip = pCopy._Clip != null ? pCopy._Clip.Clone() : null;
 					this._Matrix = pCopy._Matrix;
 					break;
-				case GSCloneEnum.CloneNone:
+				case GSCloneEnum.None:
 				default:
 					break;
 			}
@@ -129,7 +133,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
             // -1 means no saved non-dashed width.
             this._NonDashedScale = -1;
 
-			this._CloneEnum = GSCloneEnum.CloneClipAndMatrix;
+			this._CloneEnum = GSCloneEnum.Matrix;
 
 			this._BlendMode = BlendModeEnum.Normal;
 			this._SMaskData = null;
@@ -419,14 +423,13 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
 			pPen.StrokeLineCap = this._StrokeLineCap;
 			pPen.StrokeLineJoin = this._StrokeLineJoin;
 			pPen.MiterLimit = this._StrokeMiterLimit;
-			pPen.DashStyle = this._StrokeDashStyle;
+			pPen.SetDashPattern(this._StrokeDashStyle);
 
 			// With no pattern the pen keeps whatever pattern it already had.
 			if (this._StrokeDashPattern != null)
 			{
-				pPen.DashPattern = this._StrokeDashPattern;
+				pPen.SetDashPattern(this._StrokeDashPattern, this._StrokeDashOffset);
 			}
-			pPen.DashOffset = this._StrokeDashOffset;
 
 			// Only the brush and pen change when false; the drawing surface keeps its transform
 			// and clip.
@@ -437,7 +440,40 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
 				pPDFGraphics.ResetClip();
 				(pPDFGraphics as PDFGraphicsDX).Transform3x2 = this._Matrix;
 
-				pPDFGraphics.ClipPath = this._Clip;
+				(pPDFGraphics as PDFGraphicsDX).ClipPath = this._Clip;
+			}
+		}
+
+		/// <summary>
+		/// Sets the pen to the stroke width and dashes divided by the text scale, so they come out at
+		/// their intended size once the text matrix scales them up.
+		/// </summary>
+		public void NormalizeFontLineWidths(APDFGraphics pPDFGraphics, IPDFPen pPen, float pTextScale)
+		{
+			pPen.Width = this._StrokeWidth / pTextScale;
+			if (this._StrokeDashStyle == PDFDashStyle.Custom)
+			{
+				pPen.SetDashPattern(this._StrokeDashPattern?.Select(f => f / pTextScale).ToArray(), this._StrokeDashOffset / pTextScale);
+			}
+			else if (this._StrokeDashStyle != PDFDashStyle.Solid)
+			{
+				pPen.SetDashPattern(this._StrokeDashStyle);
+			}
+		}
+
+		/// <summary>
+		/// Sets the pen to the stroke width and dash style of this state.
+		/// </summary>
+		public void NormalizeLineWidths(APDFGraphics pPDFGraphics, IPDFPen pPen)
+		{
+			pPen.Width = this._StrokeWidth;
+			if (this._StrokeDashStyle == PDFDashStyle.Custom)
+			{
+				pPen.SetDashPattern(this._StrokeDashPattern, this._StrokeDashOffset);
+			}
+			else
+			{
+				pPen.SetDashPattern(this._StrokeDashStyle);
 			}
 		}
 

@@ -13,7 +13,6 @@ using Mirilix.Utilities;
 using Mirilix.Utilities.GUI.Support;
 using Mirilix.Core.Graphics;
 using DradeZa.PDFGraphics.Rendering;
-using Mirilix.Utilities.GUI.Winforms;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using DradeZa.Util;
 
@@ -115,72 +114,72 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
 
             switch (pColor)
             {
-                case PDFColors.COLOR_BLACK:
+                case PDFColors.Black:
                     Brush = new D2D.SolidColorBrush(pDeviceContext2D, (Color4)SharpDX.Color.Black);
                     break;
-                case PDFColors.COLOR_WHITE:
+                case PDFColors.White:
                     Brush = new D2D.SolidColorBrush(pDeviceContext2D, (Color4)SharpDX.Color.White);
                     break;
-                case PDFColors.COLOR_GRAY:
+                case PDFColors.Gray:
                     Brush = new D2D.SolidColorBrush(pDeviceContext2D, (Color4)SharpDX.Color.Gray);
                     break;
-                case PDFColors.COLOR_LIGHTGRAY:
+                case PDFColors.LightGray:
                     Brush = new D2D.SolidColorBrush(pDeviceContext2D, (Color4)SharpDX.Color.LightGray);
                     break;
-                case PDFColors.COLOR_DARKGRAY:
+                case PDFColors.DarkGray:
                     Brush = new D2D.SolidColorBrush(pDeviceContext2D, (Color4)SharpDX.Color.DarkGray);
                     break;
-                case PDFColors.COLOR_RED:
+                case PDFColors.Red:
                     this.Brush = new D2D.SolidColorBrush(pDeviceContext2D, (Color4)SharpDX.Color.Red);
                     break;
-                case PDFColors.COLOR_GREEN:
+                case PDFColors.Green:
                     this.Brush = new D2D.SolidColorBrush(pDeviceContext2D, (Color4)SharpDX.Color.Green);
                     break;
-                case PDFColors.COLOR_BLUE:
+                case PDFColors.Blue:
                     this.Brush = new D2D.SolidColorBrush(pDeviceContext2D, (Color4)SharpDX.Color.Blue);
                     break;
-                case PDFColors.COLOR_DARKBLUE:
+                case PDFColors.DarkBlue:
                     this.Brush = new D2D.SolidColorBrush(pDeviceContext2D, (Color4)SharpDX.Color.DarkBlue);
                     break;
-                case PDFColors.COLOR_CYAN:
+                case PDFColors.Cyan:
                     this.Brush = new D2D.SolidColorBrush(pDeviceContext2D, (Color4)SharpDX.Color.Cyan);
                     break;
-                case PDFColors.COLOR_MAGENTA:
+                case PDFColors.Magenta:
                     this.Brush = new D2D.SolidColorBrush(pDeviceContext2D, (Color4)SharpDX.Color.Magenta);
                     break;
-                case PDFColors.COLOR_YELLOW:
+                case PDFColors.Yellow:
                     this.Brush = new D2D.SolidColorBrush(pDeviceContext2D, (Color4)SharpDX.Color.Yellow);
                     break;
-                case PDFColors.COLOR_ALICEBLUE:
+                case PDFColors.AliceBlue:
                     this.Brush = new D2D.SolidColorBrush(pDeviceContext2D, (Color4)SharpDX.Color.AliceBlue);
                     break;
-                case PDFColors.COLOR_TRANSPARENT:
+                case PDFColors.Transparent:
                     this.Brush = new D2D.SolidColorBrush(pDeviceContext2D, (Color4)SharpDX.Color.Transparent);
                     break;
-                case PDFColors.FORM_PANEL:
+                case PDFColors.Window:
                     // System colours are read when the pen is created, so a later theme change
                     // does not affect an existing pen.
                     this.Brush = new D2D.SolidColorBrush(pDeviceContext2D, (Color4)new SharpDX.Color(System.Drawing.SystemColors.Window.ToArgb()));
                     break;
-                case PDFColors.FORM_BUTTON_BG:
+                case PDFColors.Control:
                     this.Brush = new D2D.SolidColorBrush(pDeviceContext2D, (Color4)new SharpDX.Color(System.Drawing.SystemColors.Control.ToArgb()));
                     break;
-                case PDFColors.FORM_BUTTON_HIGHLIGHETED_BG:
+                case PDFColors.ControlDark:
                     this.Brush = new D2D.SolidColorBrush(pDeviceContext2D, (Color4)new SharpDX.Color(System.Drawing.SystemColors.ControlDark.ToArgb()));
                     break;
                 case PDFColors.BB_BLUE10:
                     this.Brush = new D2D.SolidColorBrush(pDeviceContext2D, (Color4)new SharpDX.Color(ColorUtil.BB_BLUE10.ToArgb()));
                     break;
-                case PDFColors.MARKUP_SELECT:
+                case PDFColors.BB_SELECT:
                     this.Brush = new D2D.SolidColorBrush(pDeviceContext2D, (Color4)new SharpDX.Color(GraphicUtil.SELECT_COLOR.ToArgb()));
                     break;
-                case PDFColors.MARKUP_SELECT_LIGHT:
+                case PDFColors.BB_SELECT_LIGHT:
                     this.Brush = new D2D.SolidColorBrush(pDeviceContext2D, (Color4)new SharpDX.Color(GraphicUtil.SELECT_COLOR_LIGHT.ToArgb()));
                     break;
-                case PDFColors.FORM_NORMAL_FORE:
+                case PDFColors.BB_TableForeColor:
                     this.Brush = new D2D.SolidColorBrush(pDeviceContext2D, (Color4)new SharpDX.Color(ColorUtil.BB_COLOR_TABLE.ForeColor.ToArgb()));
                     break;
-                case PDFColors.FORM_CONTROL_DARK_DARK_DARK:
+                case PDFColors.BB_TableControlDarkDark:
                     this.Brush = new D2D.SolidColorBrush(pDeviceContext2D, (Color4)new SharpDX.Color(ColorUtil.BB_COLOR_TABLE.ControlDarkDarkDark.ToArgb()));
                     break;
                 default:
@@ -242,31 +241,31 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
                 switch (m_PenStyle.LineJoin)
                 {
                     case D2D.LineJoin.Round:
-                        return PDFLineJoin.ROUND;
+                        return PDFLineJoin.Round;
                     case D2D.LineJoin.Miter:
-                        return PDFLineJoin.MITTER;
+                        return PDFLineJoin.Miter;
                     // MiterOrBevel, the constructor default, reads back as MITTER, but writing
                     // MITTER stores plain Miter. Reading a value and writing it back therefore
                     // changes how long miters are drawn.
                     case D2D.LineJoin.MiterOrBevel:
-                        return PDFLineJoin.MITTER;
+                        return PDFLineJoin.Miter;
                     case D2D.LineJoin.Bevel:
-                        return PDFLineJoin.BEVEL;
+                        return PDFLineJoin.Bevel;
                     default:
-                        return PDFLineJoin.MITTER;
+                        return PDFLineJoin.Miter;
                 }
             }
             set
             {
                 switch (value)
                 {
-                    case PDFLineJoin.MITTER:
+                    case PDFLineJoin.Miter:
                         m_PenStyle.LineJoin = D2D.LineJoin.Miter;
                         break;
-                    case PDFLineJoin.ROUND:
+                    case PDFLineJoin.Round:
                         m_PenStyle.LineJoin = D2D.LineJoin.Round;
                         break;
-                    case PDFLineJoin.BEVEL:
+                    case PDFLineJoin.Bevel:
                         m_PenStyle.LineJoin = D2D.LineJoin.Bevel;
                         break;
                     default:
@@ -301,18 +300,18 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
                 switch (m_PenStyle.DashStyle)
                 {
                     case D2D.DashStyle.Custom:
-                        return PDFDashStyle.DASHSTYLE_CUSTOM;
+                        return PDFDashStyle.Custom;
                     case D2D.DashStyle.Dash:
-                        return PDFDashStyle.DASHSTYLE_DASH;
+                        return PDFDashStyle.GDI_Dash;
                     case D2D.DashStyle.DashDot:
-                        return PDFDashStyle.DASHSTYLE_DASHDOT;
+                        return PDFDashStyle.GDI_DashDot;
                     case D2D.DashStyle.DashDotDot:
-                        return PDFDashStyle.DASHSTYLE_DASHDOTDOT;
+                        return PDFDashStyle.GDI_DashDotDot;
                     case D2D.DashStyle.Dot:
-                        return PDFDashStyle.DASHSTYLE_DOT;
+                        return PDFDashStyle.GDI_Dot;
                     case D2D.DashStyle.Solid:
                     default:
-                        return PDFDashStyle.DASHSTYLE_SOLID;
+                        return PDFDashStyle.Solid;
                 }
             }
             set
@@ -320,50 +319,50 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
 
                 switch (value)
                 {
-                    case PDFDashStyle.DASHSTYLE_SOLID:
+                    case PDFDashStyle.Solid:
                         m_PenStyle.DashStyle = D2D.DashStyle.Solid;
                         m_PenStyle.DashOffset = 0;
                         m_dashPattern = null;
                         break;
-                    case PDFDashStyle.DASHSTYLE_PATTERN1:
+                    case PDFDashStyle.Dash3On3Off:
                         m_PenStyle.DashStyle = D2D.DashStyle.Custom;
                         m_PenStyle.DashOffset = 0;
                         // Dash and gap lengths in a custom pattern are in multiples of the stroke
                         // width, so {3, 3} on a 2-unit pen draws 6-unit dashes with 6-unit gaps.
                         m_dashPattern = new float[2] { 3, 3 };
                         break;
-                    case PDFDashStyle.DASHSTYLE_PATTERN2:
+                    case PDFDashStyle.Dash1On2Off2On:
                         m_PenStyle.DashStyle = D2D.DashStyle.Custom;
                         m_PenStyle.DashOffset = 1;
                         m_dashPattern = new float[2] { 2, 2 };
                         break;
-                    case PDFDashStyle.DASHSTYLE_PATTERN3:
+                    case PDFDashStyle.Dash2On1Off:
                         m_PenStyle.DashStyle = D2D.DashStyle.Custom;
                         m_PenStyle.DashOffset = 0;
                         m_dashPattern = new float[2] { 2, 1 };
                         break;
                     //This is not correct pattern, this is just an approximation 
-                    case PDFDashStyle.DASHSTYLE_PATTERN4:
+                    case PDFDashStyle.Dash2Off3On:
                         m_PenStyle.DashStyle = D2D.DashStyle.Custom;
                         m_PenStyle.DashOffset = 6;
                         m_dashPattern = new float[2] { 3, 5 };
                         break;
                     //This is not correct pattern, this is just an approximation 
-                    case PDFDashStyle.DASHSTYLE_PATTERN5:
+                    case PDFDashStyle.Dash1On3Off2On:
                         m_PenStyle.DashStyle = D2D.DashStyle.Custom;
                         m_PenStyle.DashOffset = 11;
                         m_dashPattern = new float[2] { 2, 3 };
                         break;
-                    case PDFDashStyle.DASHSTYLE_DASH:
+                    case PDFDashStyle.GDI_Dash:
                         m_PenStyle.DashStyle = D2D.DashStyle.Dash;
                         break;
-                    case PDFDashStyle.DASHSTYLE_DASHDOT:
+                    case PDFDashStyle.GDI_DashDot:
                         m_PenStyle.DashStyle = D2D.DashStyle.DashDot;
                         break;
-                    case PDFDashStyle.DASHSTYLE_DASHDOTDOT:
+                    case PDFDashStyle.GDI_DashDotDot:
                         m_PenStyle.DashStyle = D2D.DashStyle.DashDotDot;
                         break;
-                    case PDFDashStyle.DASHSTYLE_DOT:
+                    case PDFDashStyle.GDI_Dot:
                         m_PenStyle.DashStyle = D2D.DashStyle.Dot;
                         break;
                     default:
@@ -387,16 +386,16 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
                 {
                     case D2D.CapStyle.Flat:
                     case D2D.CapStyle.Triangle:
-                        return PDFLineCap.BUTT;
+                        return PDFLineCap.Butt;
 
                     case D2D.CapStyle.Square:
-                        return PDFLineCap.SQUARE;
+                        return PDFLineCap.Square;
 
                     case D2D.CapStyle.Round:
-                        return PDFLineCap.ROUND;
+                        return PDFLineCap.Round;
 
                     default:
-                        return PDFLineCap.BUTT;
+                        return PDFLineCap.Butt;
 
                 }
             }
@@ -404,17 +403,17 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
             {
                 switch (value)
                 {
-                    case PDFLineCap.BUTT:
+                    case PDFLineCap.Butt:
                         m_PenStyle.StartCap = D2D.CapStyle.Flat;
                         m_PenStyle.EndCap = D2D.CapStyle.Flat;
                         m_PenStyle.DashCap = D2D.CapStyle.Flat;
                         break;
-                    case PDFLineCap.ROUND:
+                    case PDFLineCap.Round:
                         m_PenStyle.StartCap = D2D.CapStyle.Round;
                         m_PenStyle.EndCap = D2D.CapStyle.Round;
                         m_PenStyle.DashCap = D2D.CapStyle.Round;
                         break;
-                    case PDFLineCap.SQUARE:
+                    case PDFLineCap.Square:
                         m_PenStyle.StartCap = D2D.CapStyle.Square;
                         m_PenStyle.EndCap = D2D.CapStyle.Square;
                         m_PenStyle.DashCap = D2D.CapStyle.Square;
@@ -436,6 +435,53 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
         {
             get { return m_PenStyle.DashOffset; }
             set { m_PenStyle.DashOffset = value; }
+        }
+
+        /// <summary>
+        /// Sets one of the named dash styles.
+        /// </summary>
+        public void SetDashPattern(PDFDashStyle style)
+        {
+            DashStyle = style;
+        }
+
+        /// <summary>
+        /// Sets a custom dash pattern and the offset it starts at. Direct2D scales dashes by the
+        /// stroke width itself, so no minimum dash size is applied.
+        /// </summary>
+        public void SetDashPattern(float[] pattern, float offset = 0, float minSize = 0)
+        {
+            DashPattern = pattern;
+            DashOffset = offset;
+        }
+
+        /// <summary>
+        /// Width is in the target's current transform units, so it scales with that transform.
+        /// </summary>
+        internal void Draw(D2D.DeviceContext pTarget, Vector2 pLineStart, Vector2 pLineEnd)
+        {
+            pTarget.DrawLine(pLineStart, pLineEnd, Brush, m_width, StrokeStyle);
+        }
+
+        internal void Draw(D2D.DeviceContext pTarget, RectangleF pRectangle)
+        {
+            pTarget.DrawRectangle(pRectangle, Brush, m_width, StrokeStyle);
+        }
+
+        internal void Draw(D2D.DeviceContext pTarget, D2D.Ellipse pEllipse)
+        {
+            pTarget.DrawEllipse(pEllipse, Brush, m_width, StrokeStyle);
+        }
+
+        /// <summary>
+        /// A null path draws nothing instead of failing.
+        /// </summary>
+        internal void Draw(D2D.DeviceContext pTarget, PDFGraphicsPathDX pPath)
+        {
+            if (pPath != null)
+            {
+                pTarget.DrawGeometry(pPath.GetPathGeometry(), Brush, m_width, StrokeStyle);
+            }
         }
 
         public void Dispose()

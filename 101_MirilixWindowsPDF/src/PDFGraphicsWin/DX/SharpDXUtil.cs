@@ -9,6 +9,22 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
 {
     public static class SharpDXUtil
     {
+        /// <summary>
+        /// Bounds as Direct2D returns them (left, top, right, bottom) as a rectangle of position and size.
+        /// </summary>
+        public static RectangleF ToRectangleF(this RawRectangleF pRect)
+        {
+            return new RectangleF(pRect.Left, pRect.Top, pRect.Right - pRect.Left, pRect.Bottom - pRect.Top);
+        }
+
+        /// <summary>
+        /// The six elements of a Direct2D transform in the order M11, M12, M21, M22, M31, M32.
+        /// </summary>
+        public static float[] ToArray(this RawMatrix3x2 pMatrix)
+        {
+            return new float[] { pMatrix.M11, pMatrix.M12, pMatrix.M21, pMatrix.M22, pMatrix.M31, pMatrix.M32 };
+        }
+
         public static RectangleF GetBoundingRect(BBPointF[] points)
         {
             // Null or empty input yields an empty rectangle instead of throwing.

@@ -1145,7 +1145,7 @@ namespace Mirilix.Framework.Printing
 							g.PixelOffsetMode = PDFPixelOffsetMode.Half;
 
 							job.BeginPrint();
-							drawn = job.Draw((DradeZa.PDFGraphicsWin.PDFGraphicsGDI)g, pages[pagenums+i], rect, i, i == (numprintjobs - 1));
+							drawn = job.Draw((DradeZa.PDFGraphicsWin.PDFGraphicsGDI)g, pages[pagenums+i], rect, i, i == (numprintjobs - 1)).Result;
 							if (drawn == false)
 							{
 								break;

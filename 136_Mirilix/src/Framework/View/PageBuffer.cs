@@ -179,7 +179,10 @@ namespace Mirilix.Framework.View
                         float clipWidth = pClipRect.Width /pBufferScale;
                         float clipHeight = pClipRect.Height /pBufferScale;
                         Mirilix.Core.Graphics.BBRectangleF topBufferRectangle = new Mirilix.Core.Graphics.BBRectangleF(clipX, clipY, clipWidth, clipHeight);
-                        ((DradeZa.PDFGraphicsWin.PDFGraphicsGDI)g2).DrawRenderSurface(this._Buffer, pClipRect, topBufferRectangle);
+                        if (g2 is Mirilix.Windows.PDF.PDFGraphicsWin.PDFGraphicsDX)
+                            ((Mirilix.Windows.PDF.PDFGraphicsWin.PDFGraphicsDX)g2).DrawRenderSurface(this._Buffer, pClipRect, topBufferRectangle);
+                        else
+                            ((DradeZa.PDFGraphicsWin.PDFGraphicsGDI)g2).DrawRenderSurface(this._Buffer, pClipRect, topBufferRectangle);
                     }
                     else
                     {
