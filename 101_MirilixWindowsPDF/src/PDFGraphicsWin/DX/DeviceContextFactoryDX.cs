@@ -33,6 +33,9 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
 					_singleInstance = new DeviceContextFactoryDX(DriverType.Hardware);
 				else
 					_singleInstance = new DeviceContextFactoryDX(DriverType.Warp);
+				// A factory without a 2D device cannot make device contexts, so none is handed out.
+				if (_singleInstance._pDevice2D1 == null)
+					_singleInstance = null;
 			}
 
 			if (_singleInstance != null)
@@ -87,6 +90,10 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
 
 			//-----------------------------------------------
 			
+			// Neither driver could make a device (no Direct3D here), so the factory stays without devices.
+			if (pReferenceDevice == null)
+				return;
+
 			_pDevice3D = pReferenceDevice.QueryInterfaceOrNull<SharpDX.Direct3D11.Device1>();
 			_pDeviceDXGI = _pDevice3D.QueryInterfaceOrNull<SharpDX.DXGI.Device1>();
 
