@@ -136,7 +136,7 @@ namespace Mirilix.Framework.View
                     // would not stand for the whole page.
                     if (pFull && this._Page != null)
                     {
-                        this._Page.SetCachedImage(this._Buffer, pScale, DradeZa.PageCachedImageType.Interactive);
+                        this._Page.SetCachedImage(new DradeZa.CachedPDFBitmap(this._Buffer.GetPDFBitmap(), pScale), DradeZa.PageCachedImageType.Interactive);
                     }
                 }
             }
