@@ -76,7 +76,7 @@ namespace Mirilix.Framework.View
     {
       //Creates an instance of our implementation of APDFGraphicsDX that uses DirectX, This is not the only implementation of PDFGraphicsDX that a program can use.
       //They can create their own implementation of APDFGraphicsDX if they feel like it
-      m_PDFGraphicsDX_2D = PDFGraphicsDXBuffered.Create( APDFGraphicsType.DX2D, this.Width, this.Height, Redline.BaseScaleX );
+      m_PDFGraphicsDX_2D = PDFGraphicsDXBuffered.Create( APDFGraphicsType.Normal, this.Width, this.Height, Redline.BaseScaleX );
     }
 
     //After we have loaded a page into the control we can set the page for the control to look at;
@@ -129,7 +129,7 @@ namespace Mirilix.Framework.View
 
           // The old bitmap is disposed only inside the lock, so OnPaint cannot draw one that has
           // been freed.
-          IPDFBitmap bitmap = m_PDFGraphicsDX_2D.GetPDFBitmap();
+          IRenderSurface bitmap = m_PDFGraphicsDX_2D.GetPDFBitmap();
           lock( objectLock )
           {
             if( m_PDFBitmapGDI != null )
