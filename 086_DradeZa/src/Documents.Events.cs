@@ -113,6 +113,7 @@ namespace DradeZa
         public event HandlerRemoteDocumentProgress OnProgressDownload;
         public event HandlerRemoteDocumentProgress OnProgressDownloadReset;
         public event HandlerPageProgress OnProgressDraw;
+        public event HandlerPageProgress OnProgressFlatten;
         public event HandlerPageProgress OnProgressLoad;
         public event HandlerRemoteDocumentProgress OnProgressPost;
         public event HandlerRemoteDocumentProgress OnProgressPostReset;
@@ -945,6 +946,15 @@ namespace DradeZa
         public void DoProgressDraw(Page pPage, float pProgress, int pProgressID)
         {
             var oHandler = OnProgressDraw;
+            if (oHandler != null)
+            {
+                oHandler(pPage, pProgress, pProgressID);
+            }
+        }
+
+        public void DoProgressFlatten(Page pPage, float pProgress, int pProgressID)
+        {
+            var oHandler = OnProgressFlatten;
             if (oHandler != null)
             {
                 oHandler(pPage, pProgress, pProgressID);

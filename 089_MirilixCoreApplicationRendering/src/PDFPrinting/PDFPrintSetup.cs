@@ -171,6 +171,11 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
       private PrintDataType m_ePrintDataType;
 
       /// <summary>
+      /// Use the legacy printer settings
+      /// </summary>
+      private bool m_bUseLegacyPrintSettings;
+
+      /// <summary>
       /// If using banding the number of bands
       /// </summary>
       private int m_iImageBandLimit;
@@ -444,6 +449,7 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
          ts.m_oDevmode = m_oDevmode.Clone();  //clone the devmode to the new setup object
          ts.m_ePrintEngineType = this.m_ePrintEngineType;
          ts.m_ePrintDataType = this.m_ePrintDataType;
+         ts.m_bUseLegacyPrintSettings = this.m_bUseLegacyPrintSettings;
          ts.m_iImageBandLimit = this.m_iImageBandLimit;
          ts.m_iImageBandSize = this.m_iImageBandSize;
          ts.m_fGridSize = this.m_fGridSize;
@@ -2092,6 +2098,21 @@ namespace Mirilix.Core.Application.Rendering.PDFPrinting
          set
          {
             m_ePrintDataType = value;
+         }
+      }
+
+      /// <summary>
+      /// Gets or sets whether the legacy printer settings are used
+      /// </summary>
+      public bool UseLegacyPrintSettings
+      {
+         get
+         {
+            return m_bUseLegacyPrintSettings;
+         }
+         set
+         {
+            m_bUseLegacyPrintSettings = value;
          }
       }
 

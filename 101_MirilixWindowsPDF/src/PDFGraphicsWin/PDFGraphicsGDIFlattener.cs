@@ -973,6 +973,7 @@ namespace DradeZa.PDFGraphicsWin
 				g.PostProcess(this, m_oFlatGraphicStateList, pRasterLevel);
 				
 				page.Document.Documents.DoProgressDraw(page, ++count / iterations, printJob.ID);
+				page.Document.Documents.DoProgressFlatten(page, count / iterations, printJob.ID);
 
 				if (printJob.IsCancelled)
 				{

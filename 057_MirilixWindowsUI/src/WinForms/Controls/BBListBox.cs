@@ -188,6 +188,18 @@ namespace Mirilix.Windows.UI.WinForms.Controls
             return BBTheme.Theme.PrimaryTextColor;
         }
 
+        /// <summary>
+        /// The list's "Custom" entry, when the list offers one (null otherwise).
+        /// </summary>
+        [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public object CustomItem { get; set; }
+
+        /// <summary>
+        /// The list's "All" entry, when the list offers one (null otherwise).
+        /// </summary>
+        [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public object AllItem { get; set; }
+
         #region Layout
 
         protected override void OnLayout(LayoutEventArgs levent)

@@ -3251,6 +3251,18 @@ namespace Mirilix.Framework.Tabs.PageSet
          }
       }
 
+      /// <summary>
+      /// Writes the open set as the previous set file (Previous.bex in the sets folder), so the set
+      /// as it stood when the program closed stays on disk. A set with no documents writes nothing.
+      /// </summary>
+      public bool SavePreviousSetFile()
+      {
+         if( mPageSetDocuments == null || mPageSetDocuments.Count == 0 )
+            return false;
+
+         return SaveAs( Path.Combine( TempPathBase, "Previous.bex" ), null, null );
+      }
+
       public bool Save()
       {
          return SaveAs( mFileName, mDMSDocument, new Func<bool>( DMSCheckinDocument ) );

@@ -41,6 +41,9 @@ namespace Mirilix.Framework.Tabs.PageSet
         private PageSetPreviewDropDown _PreviewDropDown;
         private bool _IsHovering;
         private PageSetItem _LastActivatedPageSetItem;
+        private string _PreviousSetFileName;
+        private string _PreviousPageFileName;
+        private int _PreviousPageIndex = -1;
 
         public PageSetView()
         {
@@ -234,6 +237,27 @@ namespace Mirilix.Framework.Tabs.PageSet
         internal void SetLastActivatedPageSetItem(PageSetItem pPageSetItem)
         {
             _LastActivatedPageSetItem = pPageSetItem;
+        }
+
+        /// <summary>
+        /// Applies a page label still open in the label editor, so the page label ranges of the
+        /// document and the labels the set writes match what the view shows.
+        /// </summary>
+        internal void SetPageRangesBasedOnMenu()
+        {
+            CheckPageLabelChanged(true);
+        }
+
+        /// <summary>
+        /// Keeps the set file and the page under the cursor (or the page activated last), for the
+        /// next open of the set.
+        /// </summary>
+        internal void SetPreviousPageInfo()
+        {
+            PageSetItem psi = _BEXFile.CursorPageSetItem ?? _LastActivatedPageSetItem;
+            _PreviousSetFileName = _BEXFile.FileName;
+            _PreviousPageFileName = psi != null ? psi.DocumentFileName : null;
+            _PreviousPageIndex = psi != null ? psi.PageIndex : -1;
         }
 
         public PageSetBEXFile PageSetBEXFile
