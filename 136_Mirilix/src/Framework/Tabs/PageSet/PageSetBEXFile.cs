@@ -3254,13 +3254,21 @@ namespace Mirilix.Framework.Tabs.PageSet
       /// <summary>
       /// Writes the open set as the previous set file (Previous.bex in the sets folder), so the set
       /// as it stood when the program closed stays on disk. A set with no documents writes nothing.
+      /// The set keeps its own file, server document and dirty state.
       /// </summary>
       public bool SavePreviousSetFile()
       {
          if( mPageSetDocuments == null || mPageSetDocuments.Count == 0 )
             return false;
 
-         return SaveAs( Path.Combine( TempPathBase, "Previous.bex" ), null, null );
+         string fileName = mFileName;
+         ADMSDocument dmsDocument = mDMSDocument;
+         bool dirty = mDirty;
+         bool saved = SaveAs( Path.Combine( TempPathBase, "Previous.bex" ), null, null );
+         mFileName = fileName;
+         mDMSDocument = dmsDocument;
+         mDirty = dirty;
+         return saved;
       }
 
       public bool Save()
