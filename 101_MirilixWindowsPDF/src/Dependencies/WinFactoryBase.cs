@@ -12,8 +12,8 @@ namespace Mirilix.Windows.PDF.Dependencies
     using Mirilix.Windows.PDF.PDFGraphics3DWin.RSharpDX;
     using Mirilix.Windows.PDF.PDFGraphicsWin;
     using Mirilix.Windows.PDF.PDFGraphicsWin.GDI;
-    using Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage;
-    using Mirilix.Utilities.Interop;
+    using DradeZa.PDFGraphicsWin;
+    using Mirilix.Core.Utilities.Interop;
     using Mirilix.Windows.Registration.Dependencies;
     using Mirilix.Windows.Utilities.Dependencies;
     using Mirilix.Core.Utilities;
@@ -22,15 +22,10 @@ namespace Mirilix.Windows.PDF.Dependencies
     using DradeZa.Fonts;
     using DradeZa.Annotations;
     using Mirilix.Core.Registration.Dependencies;
-    using DradeZa.Dependencies.Commands;
     using Mirilix.Utilities.GUI.Support;
     using DradeZa.PDFGraphics.ColorSpace.Patterns.Hatch;
-    using Mirilix.Utilities.Win32;
     using Mirilix.Utilities.Windows;
-    using Mirilix.Utilities.Win32.Input;
     using Mirilix.Windows.PDF.DocComponents;
-    using DradeZa.PDF;
-    using Mirilix.Windows.PDF.Signature;
     using DradeZa.Forms;
     using Mirilix.Utilities.Redline;
     using Mirilix.Core.Graphics;
@@ -38,6 +33,10 @@ namespace Mirilix.Windows.PDF.Dependencies
     using Mirilix.JavaScript.Interfaces;
     using DradeZa.Util.Report;
     using Mirilix.Windows.Utilities;
+    using Iconinator = Mirilix.Core.Utilities.Iconinator;
+    using IconIndex = Mirilix.Core.Utilities.IconIndex;
+    using BBFileAccessEnum = Mirilix.Core.Utilities.BBFileAccessEnum;
+    using ISynchronousTimer = DradeZa.Dependencies.ISynchronousTimer;
 
     /// <summary>
     /// Windows implementation of the PDF dependency factory. Most services are created lazily once
@@ -48,11 +47,11 @@ namespace Mirilix.Windows.PDF.Dependencies
         #region Private Members
 
         private Lazy<WinMIMETypeResolver> mWinMIMETypeResolver;
-        private Lazy<FontServiceProvider> mFontServiceProvider;
+        private DradeZa.Dependencies.WinPDFFactoryBase mPDFFactory;
         private Lazy<WinPathResolverBase> mPathResolver;
         private Lazy<WinHitTestFactory> mHitTestFactory;
         private Lazy<WinFormUtility> mFormUtility;
-        private Lazy<WinSignatureProcessor> mSignatureProcessor;
+        private Lazy<WinSignatureProcessorDefault> mSignatureProcessor;
         private Lazy<WinDllLoader> mDllLoader;
         private Lazy<WinProductInformationBase> mProductInformation;
         private Lazy<WinJSAppProviderBase> mJSAppProvider;
@@ -69,11 +68,10 @@ namespace Mirilix.Windows.PDF.Dependencies
             // Lazy defaults to thread-safe execution and publication, so each service is built at
             // most once even when first requested from several threads at the same time.
             mWinMIMETypeResolver = new Lazy<WinMIMETypeResolver>(() => new WinMIMETypeResolver());
-            mFontServiceProvider = new Lazy<FontServiceProvider>(() => new FontServiceProvider());
             mPathResolver = new Lazy<WinPathResolverBase>(() => new WinPathResolverBase());
             mHitTestFactory = new Lazy<WinHitTestFactory>(() => new WinHitTestFactory());
             mFormUtility = new Lazy<WinFormUtility>(() => new WinFormUtility());
-            mSignatureProcessor = new Lazy<WinSignatureProcessor>(() => new WinSignatureProcessor());
+            mSignatureProcessor = new Lazy<WinSignatureProcessorDefault>(() => new WinSignatureProcessorDefault());
             mDllLoader = new Lazy<WinDllLoader>(() => new WinDllLoader());
             mProductInformation = new Lazy<WinProductInformationBase>(() => new WinProductInformationBase());
             mJSAppProvider = new Lazy<WinJSAppProviderBase>(() => new WinJSAppProviderBase());
@@ -85,9 +83,9 @@ namespace Mirilix.Windows.PDF.Dependencies
             // on every construction.
             if (Mirilix.Core.Registration.Dependencies.Factory.Worker == null)
                 Mirilix.Core.Registration.Dependencies.Factory.Create(new Mirilix.Windows.Registration.Dependencies.WinFactory());
-            if (Mirilix.Core.Utilities.Dependencies.Factory.Worker == null)
-                Mirilix.Core.Utilities.Dependencies.Factory.Create(new Mirilix.Windows.Utilities.Dependencies.WinFactory());
-            DradeZa.Dependencies.Factory.CreateInternalFactory(new WinCoreInternalFactory());
+            if (Mirilix.Core.Utilities.Dependencies.UtilitiesFactory.Worker == null)
+                Mirilix.Windows.Utilities.Dependencies.WinUtilitiesFactory.Create(true);
+            mPDFFactory = DradeZa.Dependencies.WinPDFFactoryBase.Create(false);
         }
 
         #endregion Constructors
@@ -103,7 +101,7 @@ namespace Mirilix.Windows.PDF.Dependencies
 
         public override IFontServiceProvider GetFontServiceProvider()
         {
-            return mFontServiceProvider.Value;
+            return mPDFFactory.GetFontServiceProvider();
         }
 
         public override IPathResolver GetPathResolver()
@@ -117,17 +115,17 @@ namespace Mirilix.Windows.PDF.Dependencies
 
         public override DradeZa.PDFGraphics.Rendering.APDFGraphics CreatePDFGraphics(DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IPDFBitmap bitmap, DradeZa.PDFGraphics.Rendering.APDFGraphicsType pPDFGraphicType)
         {
-            return new PDFGraphicsGDIBuffered(bitmap, pPDFGraphicType);
+            return new PDFGraphicsGDIBuffered((DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IRenderSurface)bitmap, pPDFGraphicType);
         }
 
         public override DradeZa.PDFGraphics.Rendering.APDFGraphics CreatePDFGraphics(DradeZa.PDFGraphics.Rendering.APDFGraphics pBasePDFGraphics, bool pUsedTileGraphicsState, DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IPDFBitmap bitmap, DradeZa.PDFGraphics.Rendering.APDFGraphicsType pPDFGraphicType)
         {
-            return new PDFGraphicsGDIBuffered(pBasePDFGraphics, pUsedTileGraphicsState, bitmap, pPDFGraphicType);
+            return new PDFGraphicsGDIBuffered(pBasePDFGraphics, pUsedTileGraphicsState, (DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IRenderSurface)bitmap, pPDFGraphicType);
         }
 
         public override DradeZa.PDFGraphics.Rendering.APDFGraphics CreatePDFGraphicsExtended(DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IPDFBitmap bitmap, DradeZa.PDFGraphics.Rendering.APDFGraphicsType pPDFGraphicType)
         {
-            return new PDFGraphicsGDIBufferedExtended(bitmap, pPDFGraphicType);
+            return new PDFGraphicsGDIBufferedExtended((DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IRenderSurface)bitmap, pPDFGraphicType);
         }
 
         #endregion Create PDFGraphics
@@ -138,13 +136,13 @@ namespace Mirilix.Windows.PDF.Dependencies
         {
             // The 'as' cast gives a null bitmap if the file decodes to a non-Bitmap image, such as
             // a metafile.
-            return new PDFBitmapGDI(System.Drawing.Image.FromFile(pFileName) as System.Drawing.Bitmap, 1.0f);
+            throw new NotSupportedException("The engine's bitmaps are render surfaces: PDFFactory.Worker.GetActiveGraphicsFactory() creates them.");
         }
 
         public override DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IPDFBitmap CreatePDFBitmap(Stream pStream)
         {
             // GDI+ requires the stream to stay open for the bitmap's lifetime.
-            return new PDFBitmapGDI(new System.Drawing.Bitmap(pStream), 1.0f);
+            throw new NotSupportedException("The engine's bitmaps are render surfaces: PDFFactory.Worker.GetActiveGraphicsFactory() creates them.");
         }
 
         public override DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IPDFBitmap CreatePDFBitmap(bool pIsFolder, String pFileExt)
@@ -153,7 +151,7 @@ namespace Mirilix.Windows.PDF.Dependencies
             // would affect every other caller.
             IconIndex lIconIndex = ICONINATOR.GetIconIndex(pIsFolder,pFileExt);
             System.Drawing.Bitmap lBitmap = (ICONINATOR.IconImageListLarge.Images[lIconIndex.LargeIcon] as System.Drawing.Bitmap);
-            return new PDFBitmapGDI(lBitmap, 1.0f);
+            throw new NotSupportedException("The engine's bitmaps are render surfaces: PDFFactory.Worker.GetActiveGraphicsFactory() creates them.");
         }
         /// <summary>
         /// Lazily created process-wide instance, with no locking, so concurrent first use can build
@@ -173,53 +171,61 @@ namespace Mirilix.Windows.PDF.Dependencies
         }
         public override DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IPDFBitmap CreatePDFBitmap(int pWidth, int pHeight, DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat pPixelFormat, float pRenderScale = 1.0f)
         {
-            return new PDFBitmapGDI(pWidth, pHeight, pPixelFormat, pRenderScale);
+            throw new NotSupportedException("The engine's bitmaps are render surfaces: PDFFactory.Worker.GetActiveGraphicsFactory() creates them.");
         }
 
         public override DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IPDFBitmap CreatePDFBitmap(int pWidth, int pHeight, DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat pPixelFormat, byte[] pData, System.Int32[] pPaletteEntries = null)
         {
-            return new PDFBitmapGDI(pWidth, pHeight, pPixelFormat, pData, pPaletteEntries);
+            throw new NotSupportedException("The engine's bitmaps are render surfaces: PDFFactory.Worker.GetActiveGraphicsFactory() creates them.");
         }
 
         public override DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IPDFBitmap CreatePDFBitmap(int pWidth, int pHeight, int pStride, DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat pPDFPixelFormat, IntPtr pFixedDataPtr, int[] pPaletteEntries = null)
         {
-            return new PDFBitmapGDI(pWidth, pHeight, pStride, pPDFPixelFormat, pFixedDataPtr, pPaletteEntries);
+            throw new NotSupportedException("The engine's bitmaps are render surfaces: PDFFactory.Worker.GetActiveGraphicsFactory() creates them.");
         }
 
         public override DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IPDFBitmap CreatePDFBitmap(DradeZa.Page pPage, DradeZa.PDFGraphics.PDFContent pPDFContent, int pWidth, int pHeight, DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat pPDFPixelFormat, bool pAllowStripping, bool pInterpolate)
         {
-            return ADrawImage.CreateNew(pPage, pPDFContent, pWidth, pHeight, pPDFPixelFormat, pAllowStripping, pInterpolate);
+            throw new NotSupportedException("The engine's bitmaps are render surfaces: PDFFactory.Worker.GetActiveGraphicsFactory() creates them.");
         }
 
         public override DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IPDFBitmap CreatePDFBitmapNoInterpolation(int pWidth, int pHeight, DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat pPDFPixelFormat)
         {
-            return new DrawImageTiny(pWidth, pHeight, pPDFPixelFormat);
+            throw new NotSupportedException("The engine's bitmaps are render surfaces: PDFFactory.Worker.GetActiveGraphicsFactory() creates them.");
         }
 
         public override DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IPDFBitmap Get3DImageStatic(Annotation3D pAnnotation3D, int pWidth, int pHeight, bool pFlipImage)
         {
-            return SharpDXTextureRenderer.CreateImage3D(pAnnotation3D, pWidth, pHeight, pFlipImage); 
+            throw new NotSupportedException("The engine's bitmaps are render surfaces: PDFFactory.Worker.GetActiveGraphicsFactory() creates them.");
         }
 
         #endregion Create PDFBitmap
+
+        /// <summary>
+        /// No hatch pattern renderer at this level: the application's factory supplies one.
+        /// </summary>
+        public override IHatchPatternRenderer CreateHatchPatternRenderer(HatchPattern pHatchPattern)
+        {
+            return null;
+        }
 
         #region Create PDFGraphicsPath
 
         public override DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IPDFGraphicsPath CreateGraphicsPathDynamic()
         {
-            return new PDFGraphicsPathGDIDynamic();
+            return PDFGraphicsFactoryGDI.Instance.CreateGraphicsPath();
         }
 
         #endregion Create PDFGraphicsPath
 
         public override IFontServiceProvider CreatePDFFontServiceProvider(PDFFont pFont)
         {
-            return new PDFFontServiceProvider(pFont);
+            throw new NotSupportedException("The engine's bitmaps are render surfaces: PDFFactory.Worker.GetActiveGraphicsFactory() creates them.");
         }
 
         public override ICommandCenter3D CreateCommandCenter3D(DradeZa.PDFGraphics3D.Scene.Scene3D pScene)
         {
-            return new WinCommandCenter3DDefault(pScene);
+            return null;
         }
 
         public override DradeZa.APreferences CreatePreferences()
@@ -281,7 +287,7 @@ namespace Mirilix.Windows.PDF.Dependencies
             try
             {
                 Shell32.ITEMIDLIST pidl;
-                if (Shell32.SHGetSpecialFolderLocation(IntPtr.Zero, Shell32.CSIDL_FONTS, out pidl) == 0)
+                if (Shell32.SHGetSpecialFolderLocation(IntPtr.Zero, (int)Environment.SpecialFolder.Fonts, out pidl) == 0)
                 {
                     // The pidl comes from the shell allocator and is not freed here.
                     if (Shell32.SHGetPathFromIDList(pidl.mkid.cb, lBuf) != false)
@@ -323,7 +329,7 @@ namespace Mirilix.Windows.PDF.Dependencies
         /// </summary>
         public BBMouseEventArgs GetBBMouseEventArgs(System.Windows.Forms.MouseEventArgs e)
         {
-            BBMouseEventArgs lBBMouseEventArgs = new BBMouseEventArgs(e.Button,
+            BBMouseEventArgs lBBMouseEventArgs = new BBMouseEventArgs((BBMouseButtons)e.Button,
                                                                       e.Clicks,
                                                                       e.X,
                                                                       e.Y,
@@ -343,12 +349,12 @@ namespace Mirilix.Windows.PDF.Dependencies
 
         public override BBFileAccessEnum GetFileAccess(string pFilePath)
         {
-            return BBFileAccess.GetFileAccess(pFilePath);
+            return (BBFileAccessEnum)BBFileAccess.GetFileAccess(pFilePath);
         }
 
         public override IPreviewClientPipeChecker CreatePreviewClientPipeChecker(string pFileName)
         {
-            return new WinPreviewClientPipeChecker(pFileName);
+            return new WinPreviewClientPipeChecker(Mirilix.Core.Utilities.Dependencies.UtilitiesFactory.Worker.CreateFileSourceFactory().Create(pFileName));
         }
 
         public override void PreviewShareFileClearPreview(string pOpenSharedID, string pFileName)

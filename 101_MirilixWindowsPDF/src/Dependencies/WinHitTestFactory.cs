@@ -71,16 +71,7 @@ namespace Mirilix.Windows.PDF.Dependencies
 		/// </summary>
 		public IHitTester CreateEllipseWithHoleHitTester(BBRectangleF pOuterEllipse, BBRectangleF pInnerEllipse, BBMatrix pTransform)
 		{
-			// The cast relies on CreateEllipseHitTester always returning a WinHitTester.
-			var hitTester = CreateEllipseHitTester(pOuterEllipse, pTransform) as WinHitTester;
-			using (var gp = new GraphicsPath())
-			{
-				gp.AddEllipse(pInnerEllipse.ToGDI());
-				gp.Transform(pTransform.ToGDI());
-				hitTester.Region.Xor(gp);
-			}
-
-			return hitTester;
+			return DradeZa.Dependencies.WinHitTestFactory.CreateEllipseWithHoleHitTester(pOuterEllipse, pInnerEllipse, pTransform);
 		}
 
 		/// <summary>

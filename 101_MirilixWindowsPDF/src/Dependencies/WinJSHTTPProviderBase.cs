@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using DradeZa.Dependencies;
 using DradeZa.Util;
 using DradeZa.JavaScript;
+using HTTPHandler = DradeZa.JavaScript.HTTPHandler;
 using Mirilix.Utilities;
 using Mirilix.Core.Utilities;
 
@@ -53,11 +54,11 @@ namespace Mirilix.Windows.PDF.Dependencies
 				{
 					// The WebException status is cast straight onto HTTPStatus, so the two enums
 					// must share values.
-					var status = (HTTPStatus)we.Status;
+					var status = (int)we.Status;
 					switch (status)
 					{
-						case HTTPStatus.NameResolutionFailure:
-							status = HTTPStatus.UnknownHost;
+						case (int)WebExceptionStatus.NameResolutionFailure:
+							status = -6;
 							break;
 					}
 					pHandler(new MemoryStream(), null, new HTTPException(status, null), null);
@@ -100,7 +101,7 @@ namespace Mirilix.Windows.PDF.Dependencies
 				// Any status other than 200, including other 2xx codes, is passed on as an
 				// HTTPException.
 				if (resp.StatusCode != HttpStatusCode.OK)
-					ex = new HTTPException((HTTPStatus)resp.StatusCode, resp.StatusDescription);
+					ex = new HTTPException((int)resp.StatusCode, resp.StatusDescription);
 
 				headers = new List<Tuple<string, string>>();
 				foreach (var key in resp.Headers.AllKeys)
