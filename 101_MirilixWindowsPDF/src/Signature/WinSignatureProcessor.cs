@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Mirilix.Core.Utilities.Cryptography;
 using DradeZa;
 using DradeZa.Forms.Signature;
+using DradeZa.Forms.Signature.TrustedIdentities;
 using DradeZa.Util;
 using Mirilix.Utilities;
 using System.Security.Cryptography;
