@@ -9,6 +9,7 @@ using Mirilix.Core.Registration.Dependencies;
 using Mirilix.Framework.DMS;
 using DradeZa;
 using DradeZa.Dependencies;
+using DocumentOpenResultEnu = DradeZa.Documents.DocumentOpenResultEnu;
 using DradeZa.Forms;
 using DradeZa.Util;
 using Mirilix.Properties;
@@ -21,7 +22,7 @@ namespace Mirilix.Framework.Dependencies
     /// on the local file system as well those managed in remote content repositorires (DMS and for legacy 
     /// ProjectWise Content Server repositories).
     /// </summary>
-    public class WinPathResolver : WinPathResolverBase
+    public class WinPathResolver : Mirilix.Windows.PDF.Dependencies.WinPathResolverBase
     {
         /// <summary>
         /// Converts an absolute path to a relative path that can be sent to the host program (or process)

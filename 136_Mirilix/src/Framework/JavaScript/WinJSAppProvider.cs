@@ -1,3 +1,4 @@
+extern alias v8;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -24,6 +25,8 @@ using Mirilix.Framework.JavaScript.ExecDialog;
 using Mirilix.Framework.Tabs;
 using Mirilix.Utilities;
 using BBAnnots = DradeZa.Annotations;
+using JSError = v8::Mirilix.JavaScript.JSError;
+using JSErrorEnum = v8::Mirilix.JavaScript.JSErrorEnum;
 
 namespace Mirilix.Framework.JavaScript
 {
@@ -115,10 +118,10 @@ namespace Mirilix.Framework.JavaScript
                 case AlertImageTypeEnum.Warning:
                     dialogbox_image = Dialog.DialogBoxImageEnu.Warning;
                     break;
-                case AlertImageTypeEnum.Question:
+                case AlertImageTypeEnum.Message:
                     dialogbox_image = Dialog.DialogBoxImageEnu.Message;
                     break;
-                case AlertImageTypeEnum.Status:
+                case AlertImageTypeEnum.None:
                     dialogbox_image = Dialog.DialogBoxImageEnu.None;
                     break;
                 default:
@@ -273,14 +276,14 @@ namespace Mirilix.Framework.JavaScript
         /// <summary>
         /// Executes a command defined in the application UI Resources
         /// </summary>
-        public override bool ExecuteCommand(JavaScriptContext pContext, IntPtr cx, string pCommand)
+        public override bool ExecuteCommand(AJavaScriptContext pContext, string pCommand)
         {
             switch (pCommand)
             {
                 case "SaveAs":
                     if (!pContext.JSDoc.Document.DocSecurityFlags.CanSave)
                     {
-                        return JSObject.ThrowError(cx, JSObject.JSErrorEnum.JSObject_Permissions);
+                        throw new JSError(JSErrorEnum.NotAllowedError);
                     }
 
                     Redline.Core.SaveAs();
@@ -327,7 +330,7 @@ namespace Mirilix.Framework.JavaScript
         /// <summary>
         /// Opens a PDF document with the given document's file path or uri
         /// </summary>
-        public override bool Open(JavaScriptContext pContext, IntPtr cx, DradeZa.Document pRelativeDoc, string pPath, bool pHidden, string pDestination, ref IntPtr rval)
+        public override JSDoc Open(AJavaScriptContext pContext, DradeZa.Document pRelativeDoc, string pPath, bool pHidden, string pDestination)
         {
             try
             {
@@ -338,19 +341,20 @@ namespace Mirilix.Framework.JavaScript
             }
             catch
             {
-                return JSObject.ThrowError(cx, JSObject.JSErrorEnum.JSObject_Failure);
+                throw new JSError(JSErrorEnum.GeneralError);
             }
 
-            Documents.DocumentOpenResultEnu result = Documents.DocumentOpenResultEnu.ReadAccess;
+            Documents.DocumentOpenResultEnu result;
 
-            DradeZa.Document doc = Redline.Core.Documents.Open(pPath, pHidden, ref result);
+            DradeZa.Document doc = Redline.Core.Documents.Open(pPath, pHidden, out result);
+            JSDoc rval = null;
 
             if (doc != null && result == Documents.DocumentOpenResultEnu.Success)
             {
                 doc.LoadJavaScriptContext();
                 pContext.PushAddedContext(doc.JavaScriptContext);
 
-                rval = JavaScriptEngine.OBJECT_TO_JSVAL(doc.JavaScriptContext.JSDoc.Pointer);
+                rval = doc.JavaScriptContext.JSDoc;
 
                 if (!pHidden && !String.IsNullOrEmpty(pDestination))
                 {
@@ -367,81 +371,63 @@ namespace Mirilix.Framework.JavaScript
                     }
                 }
             }
-            return true;
+            return rval;
         }
 
         /// <summary>
         /// Display a Pop-up menu
         /// </summary>
-        public override bool PopUpMenu(IntPtr cx, IntPtr obj, uint argc, IntPtr[] argv, ref IntPtr rval)
+        public override string PopUpMenu(object[] args)
         {
             ContextMenu ctx_menu = new ContextMenu();
 
             Dictionary<int, MenuItem> dict = new Dictionary<int, MenuItem>();
-            BuildMenu(dict, ctx_menu.Handle, ctx_menu.MenuItems, cx, argc, argv);
+            BuildMenu(dict, ctx_menu.Handle, ctx_menu.MenuItems, args);
 
-            int cmd_id = Mirilix.Utilities.Interop.User32.TrackPopupMenu(ctx_menu.Handle, Mirilix.Utilities.Interop.Constants.TPM_LEFTALIGN | Mirilix.Utilities.Interop.Constants.TPM_RETURNCMD,
+            int cmd_id = Mirilix.Core.Utilities.Interop.User32.TrackPopupMenu(ctx_menu.Handle, Mirilix.Core.Utilities.Interop.User32.TPM_RETURNCMD,
                 Cursor.Position.X, Cursor.Position.Y, 0, Redline.Core.ParentWindow.Handle, IntPtr.Zero);
 
             if (cmd_id > 0)
             {
                 var menu_item = dict[cmd_id];
-                string ret_val = menu_item.Text;
-
-                JavaScriptEngine.JS_NewUCStringCopyZ(cx, ret_val);
-                JavaScriptEngine.SetStringRVal(cx, ret_val, ref rval);
+                return menu_item.Text;
             }
-            else
-            {
-                JavaScriptEngine.SetNullRVal(cx, ref rval);
-            }
-            return true;
+            return null;
         }
 
         /// <summary>
         /// Service for building the pop up menu.
         /// </summary>
-        private void BuildMenu(Dictionary<int, MenuItem> dict, IntPtr hMenu, Menu.MenuItemCollection menuItems, IntPtr cx, uint argc, IntPtr[] argv)
+        private void BuildMenu(Dictionary<int, MenuItem> dict, IntPtr hMenu, Menu.MenuItemCollection menuItems, object[] argv)
         {
-            for (int i = 0; i < argc; i++)
+            for (int i = 0; i < argv.Length; i++)
             {
                 var arg = argv[i];
-                if (JavaScriptEngine.JSVAL_IS_OBJECT(arg))
+                if (arg is IList<object>)
                 {
-                    IntPtr arg_obj_ptr = IntPtr.Zero;
-                    JavaScriptEngine.JS_ValueToObject(cx, JavaScriptEngine.CreateJSValue(arg), ref arg_obj_ptr);
-
-                    uint array_len = 0;
-
-                    JavaScriptEngine.JS_GetArrayLength(cx, arg_obj_ptr, ref array_len);
+                    var arg_list = (IList<object>)arg;
+                    int array_len = arg_list.Count;
 
                     if (array_len > 0)
                     {
-                        IntPtr list_obj_ptr = IntPtr.Zero;
-                        JavaScriptEngine.JS_GetElement(cx, arg_obj_ptr, 0, ref list_obj_ptr);
-
-                        var str_ptr = JavaScriptEngine.JS_ValueToString(cx, list_obj_ptr);
-                        var item_str = JavaScriptEngine.JS_GetStringBytes(cx, str_ptr);
+                        var item_str = arg_list[0].ToString();
 
                         var new_menu_item = new BBMenuItem(item_str);
                         menuItems.Add(new_menu_item);
                         dict.Add(new_menu_item.GetID(), new_menu_item);
 
-                        IntPtr[] args = new IntPtr[array_len - 1];
+                        object[] args = new object[array_len - 1];
                         for (int c = 1; c < array_len; ++c)
                         {
-                            IntPtr tmp_str = IntPtr.Zero;
-                            JavaScriptEngine.JS_GetElement(cx, arg_obj_ptr, c, ref tmp_str);
-                            args[c - 1] = tmp_str;
+                            args[c - 1] = arg_list[c];
                         }
 
-                        BuildMenu(dict, new_menu_item.Handle, new_menu_item.MenuItems, cx, (uint)array_len - 1, args);
+                        BuildMenu(dict, new_menu_item.Handle, new_menu_item.MenuItems, args);
                     }
                 }
                 else
                 {
-                    var str_ptr = JavaScriptEngine.JS_ValueToString(cx, arg);
-                    var item_str = JavaScriptEngine.JS_GetStringBytes(cx, str_ptr);
+                    var item_str = arg.ToString();
 
                     var new_menu_item = new BBMenuItem(item_str);
                     menuItems.Add(new_menu_item);
@@ -469,7 +455,7 @@ namespace Mirilix.Framework.JavaScript
                 return JSObject.ThrowError(cx, JSObject.JSErrorEnum.JSObject_Failure);
             }
 
-            int cmd_id = Mirilix.Utilities.Interop.User32.TrackPopupMenu(ctx_menu.Handle, Mirilix.Utilities.Interop.Constants.TPM_LEFTALIGN | Mirilix.Utilities.Interop.Constants.TPM_RETURNCMD,
+            int cmd_id = Mirilix.Core.Utilities.Interop.User32.TrackPopupMenu(ctx_menu.Handle, Mirilix.Core.Utilities.Interop.User32.TPM_RETURNCMD,
                 Cursor.Position.X, Cursor.Position.Y, 0, Redline.Core.ParentWindow.Handle, IntPtr.Zero);
 
             if (cmd_id > 0)
@@ -673,7 +659,7 @@ namespace Mirilix.Framework.JavaScript
         /// <summary>
         /// Loads the destination URL
         /// </summary>
-        public override bool LaunchURL(JavaScriptContext pContext, IntPtr cx, string pURL)
+        public override void LaunchURL(AJavaScriptContext pContext, string pURL)
         {
             if (!pContext.HasPrivileges())
             {
@@ -683,19 +669,17 @@ namespace Mirilix.Framework.JavaScript
 
                 if (dlg.ShowDialog(Redline.Core.ParentWindow) != DialogResult.OK)
                 {
-                    return JSObject.ThrowError(cx, JSObject.JSErrorEnum.JSObject_Permissions);
+                    throw new JSError(JSErrorEnum.NotAllowedError);
                 }
             }
 
             var ux_url = pURL.ToLower();
             if (ux_url.StartsWith("file") || ux_url.StartsWith("javascript"))
             {
-                return JSObject.ThrowError(cx, JSObject.JSErrorEnum.JSObject_Permissions);
+                throw new JSError(JSErrorEnum.NotAllowedError);
             }
 
-            Redline.Core.Container.LaunchURL(pURL);
-            
-            return true;
+            Redline.Core.Container.LaunchURL(pURL, null, false);
         }
     }
 }
