@@ -220,9 +220,12 @@ namespace Mirilix.Windows.PDF.Dependencies
 
         public override IFontServiceProvider CreatePDFFontServiceProvider(PDFFont pFont)
         {
-            throw new NotSupportedException("The engine's bitmaps are render surfaces: PDFFactory.Worker.GetActiveGraphicsFactory() creates them.");
+            throw new NotSupportedException("The engine keeps its per-font service provider to itself.");
         }
 
+        /// <summary>
+        /// No 3D command centre at this level: the application's factory supplies one.
+        /// </summary>
         public override ICommandCenter3D CreateCommandCenter3D(DradeZa.PDFGraphics3D.Scene.Scene3D pScene)
         {
             return null;
