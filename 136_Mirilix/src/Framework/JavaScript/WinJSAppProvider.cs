@@ -439,20 +439,20 @@ namespace Mirilix.Framework.JavaScript
         /// <summary>
         /// Display a Pop-up menu
         /// </summary>
-        public override bool PopupMenuEx(IntPtr cx, IntPtr obj, uint argc, IntPtr[] argv, ref IntPtr rval)
+        public override string PopupMenuEx(object[] argv)
         {
-            if (argc == 0)
+            if (argv.Length == 0)
             {
-                return JSObject.ThrowError(cx, JSObject.JSErrorEnum.JSObject_ParamMissingRequired);
+                throw new JSError(JSErrorEnum.MissingArgError);
             }
 
             ContextMenu ctx_menu = new ContextMenu();
 
             Dictionary<int, MenuItem> dict = new Dictionary<int, MenuItem>();
 
-            if(!this.BuildMenuEx(dict, ctx_menu.Handle, ctx_menu.MenuItems, cx, argc, argv))
+            if(!this.BuildMenuEx(dict, ctx_menu.Handle, ctx_menu.MenuItems, argv))
             {
-                return JSObject.ThrowError(cx, JSObject.JSErrorEnum.JSObject_Failure);
+                throw new JSError(JSErrorEnum.GeneralError);
             }
 
             int cmd_id = Mirilix.Core.Utilities.Interop.User32.TrackPopupMenu(ctx_menu.Handle, Mirilix.Core.Utilities.Interop.User32.TPM_RETURNCMD,
@@ -461,88 +461,72 @@ namespace Mirilix.Framework.JavaScript
             if (cmd_id > 0)
             {
                 var menu_item = dict[cmd_id] as BBMenuItem;
-                var ret_val = menu_item.RetVal;
-
-                var ret_ptr = JavaScriptEngine.JS_NewUCStringCopyZ(cx, ret_val);
-                rval = JavaScriptEngine.STRING_TO_JSVAL(ret_ptr);
+                return menu_item.RetVal;
             }
-            else
-            {
-                rval = JavaScriptEngine.JSVAL_NULL;
-            }
-            return true;
+            return null;
         }
 
         /// <summary>
         /// Service for building the pop up menu.
         /// </summary>
-        private bool BuildMenuEx(Dictionary<int, MenuItem> dict, IntPtr hMenu, Menu.MenuItemCollection menuItems, IntPtr cx, uint argc, IntPtr[] argv)
+        private bool BuildMenuEx(Dictionary<int, MenuItem> dict, IntPtr hMenu, Menu.MenuItemCollection menuItems, object[] argv)
         {
-            for (int i = 0; i < argc; i++)
+            for (int i = 0; i < argv.Length; i++)
             {
-                var arg = argv[i];
-                if (!JavaScriptEngine.JSVAL_IS_OBJECT(arg))
+                var arg_obj = argv[i] as IDictionary<string, object>;
+                if (arg_obj == null)
                 {
                     return false;
                 }
 
-                var arg_obj_ptr = JavaScriptEngine.JSVAL_TO_OBJECT(arg);
-
-                IntPtr val = IntPtr.Zero;
+                object val;
 
                 /*[cName] A required text string containing the icon name or menu item 
                  * label or label number, depending on the value of cReturn. To group 
                  * items together, make this an array of strings.*/
-                JavaScriptEngine.JS_LookupUCProperty(cx, arg_obj_ptr, "cName", ref val);
-
-                if (JavaScriptEngine.JSVAL_IS_VOID(val))
+                if (!arg_obj.TryGetValue("cName", out val))
                 {
                     return false;
                 }
 
-                if(!JavaScriptEngine.JSVAL_IS_STRING(val))
+                if(!(val is string))
                 {
                     return false;
                 }
 
-                var str_ptr = JavaScriptEngine.JS_ValueToString(cx, val);
-                var item_str = JavaScriptEngine.JS_GetStringBytes(cx, str_ptr);
+                var item_str = (string)val;
 
                 bool check_mark_enabled = false;
 
-                val = IntPtr.Zero;
-                JavaScriptEngine.JS_LookupUCProperty(cx, arg_obj_ptr, "bMarked", ref val);
 
                 /*[bMarked] A boolean value that sets whether the menu item appears 
                  * with a check mark. To create a nonmarkable menu item, use a keyword 
                  * listed under Drawing letters and symbols using Zapf Dingbats with 
                  * Name*/
-                if (!JavaScriptEngine.JSVAL_IS_VOID(val))
+                if (arg_obj.TryGetValue("bMarked", out val))
                 {
-                    if (!JavaScriptEngine.JSVAL_IS_BOOLEAN(val))
+                    if (!(val is bool))
                     {
                         return false;
                     }
 
-                    check_mark_enabled = JavaScriptEngine.JSVAL_TO_BOOLEAN(val);
+                    check_mark_enabled = (bool)val;
                 }
 
                 bool enabled = true;
 
-                val = IntPtr.Zero;
-                JavaScriptEngine.JS_LookupUCProperty(cx, arg_obj_ptr, "bEnabled", ref val);
 
                 /*[bEnabled] A boolean value that specifies whether the menu item is enabled and 
                  * can be chosen by the user. If false, the menu item label is 
                  * greyed out.*/
-                if (!JavaScriptEngine.JSVAL_IS_VOID(val))
+                if (arg_obj.TryGetValue("bEnabled", out val))
                 {
-                    if (!JavaScriptEngine.JSVAL_IS_BOOLEAN(val))
+                    if (!(val is bool))
                     {
                         return false;
                     }
 
-                    enabled = JavaScriptEngine.JSVAL_TO_BOOLEAN(val);
+                    enabled = (bool)val;
                 }
 
                 /*[cReturn] The string to be returned from the popupMenu method. Can either 
@@ -550,17 +534,14 @@ namespace Mirilix.Framework.JavaScript
                  * name.*/
                 var ret_val = item_str;
 
-                val = IntPtr.Zero;
-                JavaScriptEngine.JS_LookupUCProperty(cx, arg_obj_ptr, "cReturn", ref val);
-                if (!JavaScriptEngine.JSVAL_IS_VOID(val))
+                if (arg_obj.TryGetValue("cReturn", out val))
                 {
-                    if (!JavaScriptEngine.JSVAL_IS_STRING(val))
+                    if (!(val is string))
                     {
                         return false;
                     }
 
-                    var ret_val_str = JavaScriptEngine.JS_ValueToString(cx, val);
-                    ret_val = JavaScriptEngine.JS_GetStringBytes(cx, ret_val_str);
+                    ret_val = (string)val;
                 }
 
                 var new_menu_item = new BBMenuItem(item_str, ret_val);
@@ -570,51 +551,26 @@ namespace Mirilix.Framework.JavaScript
                 menuItems.Add(new_menu_item);                               
                 dict.Add(new_menu_item.GetID(), new_menu_item);             
 
-                val = IntPtr.Zero;
                 /*[oSubMenu] An object from Using an item's oSubMenu to specify submenus 
                  * into a single, multilevel menu.*/
-                JavaScriptEngine.JS_LookupUCProperty(cx, arg_obj_ptr, "oSubMenu", ref val);
-
-                if(!JavaScriptEngine.JSVAL_IS_VOID(val))
+                if(arg_obj.TryGetValue("oSubMenu", out val))
                 {
-                    if (!JavaScriptEngine.JSVAL_IS_OBJECT(val))
+                    if (val == null)
                     {
                         return false;
                     }
 
-                    var sub_obj_ptr = JavaScriptEngine.JSVAL_TO_OBJECT(val);
-
-                    if (JavaScriptEngine.JS_IsArrayObject(cx, sub_obj_ptr))
+                    if (val is IList<object>)
                     {
-                        uint array_len = 0;
-
-                        if (JavaScriptEngine.JS_GetArrayLength(cx, sub_obj_ptr, ref array_len))
-                        {
-                            IntPtr[] args = new IntPtr[array_len];
-                            for (int c = 0; c < array_len; ++c)
-                            {
-                                IntPtr tmp_arg = IntPtr.Zero;
-
-                                if (!JavaScriptEngine.JS_GetElement(cx, sub_obj_ptr, c, ref tmp_arg))
-                                {
-                                    return false;
-                                }
-
-                                args[c] = tmp_arg;
-                            }
-                            if (!this.BuildMenuEx(dict, hMenu, new_menu_item.MenuItems, cx, array_len, args))
-                            {
-                                return false;
-                            }
-                        }
-                        else
+                        var args = ((IList<object>)val).ToArray();
+                        if (!this.BuildMenuEx(dict, hMenu, new_menu_item.MenuItems, args))
                         {
                             return false;
                         }
                     }
                     else
                     {
-                        if(!this.BuildMenuEx(dict, hMenu, new_menu_item.MenuItems, cx, 1, new IntPtr[]{val}))
+                        if(!this.BuildMenuEx(dict, hMenu, new_menu_item.MenuItems, new object[]{val}))
                         {
                             return false;
                         }
