@@ -245,9 +245,9 @@ namespace Mirilix.Framework.JavaScript
 
             var dlg_root_elem = new DialogRootElement(cx, monitor_obj_ptr, js_dlg);
 
-            js_dlg.SetRootElem(dlg_root_elem);
+            js_dlg._SetRootElement(dlg_root_elem);
 
-            if (!dlg_root_elem.Parse(descript_obj_ptr))
+            if (!dlg_root_elem.Parse(descript_obj_ptr, null))
             {
                 JavaScriptEngine.JS_RemoveObjectRoot(cx, ref js_dlg_ptr);
                 return JSObject.ThrowError(cx, JSObject.JSErrorEnum.JSObject_Failure);
