@@ -1,3 +1,4 @@
+extern alias v8;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -24,6 +25,8 @@ using Mirilix.Framework.JavaScript.ExecDialog;
 using Mirilix.Framework.Tabs;
 using Mirilix.Utilities;
 using BBAnnots = DradeZa.Annotations;
+using JSError = v8::Mirilix.JavaScript.JSError;
+using JSErrorEnum = v8::Mirilix.JavaScript.JSErrorEnum;
 
 namespace Mirilix.Framework.JavaScript
 {
@@ -115,10 +118,10 @@ namespace Mirilix.Framework.JavaScript
                 case AlertImageTypeEnum.Warning:
                     dialogbox_image = Dialog.DialogBoxImageEnu.Warning;
                     break;
-                case AlertImageTypeEnum.Question:
+                case AlertImageTypeEnum.Message:
                     dialogbox_image = Dialog.DialogBoxImageEnu.Message;
                     break;
-                case AlertImageTypeEnum.Status:
+                case AlertImageTypeEnum.None:
                     dialogbox_image = Dialog.DialogBoxImageEnu.None;
                     break;
                 default:
@@ -242,9 +245,9 @@ namespace Mirilix.Framework.JavaScript
 
             var dlg_root_elem = new DialogRootElement(cx, monitor_obj_ptr, js_dlg);
 
-            js_dlg.SetRootElem(dlg_root_elem);
+            js_dlg._SetRootElement(dlg_root_elem);
 
-            if (!dlg_root_elem.Parse(descript_obj_ptr))
+            if (!dlg_root_elem.Parse(descript_obj_ptr, null))
             {
                 JavaScriptEngine.JS_RemoveObjectRoot(cx, ref js_dlg_ptr);
                 return JSObject.ThrowError(cx, JSObject.JSErrorEnum.JSObject_Failure);
@@ -273,14 +276,14 @@ namespace Mirilix.Framework.JavaScript
         /// <summary>
         /// Executes a command defined in the application UI Resources
         /// </summary>
-        public override bool ExecuteCommand(JavaScriptContext pContext, IntPtr cx, string pCommand)
+        public override bool ExecuteCommand(AJavaScriptContext pContext, string pCommand)
         {
             switch (pCommand)
             {
                 case "SaveAs":
                     if (!pContext.JSDoc.Document.DocSecurityFlags.CanSave)
                     {
-                        return JSObject.ThrowError(cx, JSObject.JSErrorEnum.JSObject_Permissions);
+                        throw new JSError(JSErrorEnum.NotAllowedError);
                     }
 
                     Redline.Core.SaveAs();
@@ -327,7 +330,7 @@ namespace Mirilix.Framework.JavaScript
         /// <summary>
         /// Opens a PDF document with the given document's file path or uri
         /// </summary>
-        public override bool Open(JavaScriptContext pContext, IntPtr cx, DradeZa.Document pRelativeDoc, string pPath, bool pHidden, string pDestination, ref IntPtr rval)
+        public override JSDoc Open(AJavaScriptContext pContext, DradeZa.Document pRelativeDoc, string pPath, bool pHidden, string pDestination)
         {
             try
             {
@@ -338,19 +341,20 @@ namespace Mirilix.Framework.JavaScript
             }
             catch
             {
-                return JSObject.ThrowError(cx, JSObject.JSErrorEnum.JSObject_Failure);
+                throw new JSError(JSErrorEnum.GeneralError);
             }
 
-            Documents.DocumentOpenResultEnu result = Documents.DocumentOpenResultEnu.ReadAccess;
+            Documents.DocumentOpenResultEnu result;
 
-            DradeZa.Document doc = Redline.Core.Documents.Open(pPath, pHidden, ref result);
+            DradeZa.Document doc = Redline.Core.Documents.Open(pPath, pHidden, out result);
+            JSDoc rval = null;
 
             if (doc != null && result == Documents.DocumentOpenResultEnu.Success)
             {
                 doc.LoadJavaScriptContext();
                 pContext.PushAddedContext(doc.JavaScriptContext);
 
-                rval = JavaScriptEngine.OBJECT_TO_JSVAL(doc.JavaScriptContext.JSDoc.Pointer);
+                rval = doc.JavaScriptContext.JSDoc;
 
                 if (!pHidden && !String.IsNullOrEmpty(pDestination))
                 {
@@ -367,81 +371,63 @@ namespace Mirilix.Framework.JavaScript
                     }
                 }
             }
-            return true;
+            return rval;
         }
 
         /// <summary>
         /// Display a Pop-up menu
         /// </summary>
-        public override bool PopUpMenu(IntPtr cx, IntPtr obj, uint argc, IntPtr[] argv, ref IntPtr rval)
+        public override string PopUpMenu(object[] args)
         {
             ContextMenu ctx_menu = new ContextMenu();
 
             Dictionary<int, MenuItem> dict = new Dictionary<int, MenuItem>();
-            BuildMenu(dict, ctx_menu.Handle, ctx_menu.MenuItems, cx, argc, argv);
+            BuildMenu(dict, ctx_menu.Handle, ctx_menu.MenuItems, args);
 
-            int cmd_id = Mirilix.Utilities.Interop.User32.TrackPopupMenu(ctx_menu.Handle, Mirilix.Utilities.Interop.Constants.TPM_LEFTALIGN | Mirilix.Utilities.Interop.Constants.TPM_RETURNCMD,
+            int cmd_id = Mirilix.Core.Utilities.Interop.User32.TrackPopupMenu(ctx_menu.Handle, Mirilix.Core.Utilities.Interop.User32.TPM_RETURNCMD,
                 Cursor.Position.X, Cursor.Position.Y, 0, Redline.Core.ParentWindow.Handle, IntPtr.Zero);
 
             if (cmd_id > 0)
             {
                 var menu_item = dict[cmd_id];
-                string ret_val = menu_item.Text;
-
-                JavaScriptEngine.JS_NewUCStringCopyZ(cx, ret_val);
-                JavaScriptEngine.SetStringRVal(cx, ret_val, ref rval);
+                return menu_item.Text;
             }
-            else
-            {
-                JavaScriptEngine.SetNullRVal(cx, ref rval);
-            }
-            return true;
+            return null;
         }
 
         /// <summary>
         /// Service for building the pop up menu.
         /// </summary>
-        private void BuildMenu(Dictionary<int, MenuItem> dict, IntPtr hMenu, Menu.MenuItemCollection menuItems, IntPtr cx, uint argc, IntPtr[] argv)
+        private void BuildMenu(Dictionary<int, MenuItem> dict, IntPtr hMenu, Menu.MenuItemCollection menuItems, object[] argv)
         {
-            for (int i = 0; i < argc; i++)
+            for (int i = 0; i < argv.Length; i++)
             {
                 var arg = argv[i];
-                if (JavaScriptEngine.JSVAL_IS_OBJECT(arg))
+                if (arg is IList<object>)
                 {
-                    IntPtr arg_obj_ptr = IntPtr.Zero;
-                    JavaScriptEngine.JS_ValueToObject(cx, JavaScriptEngine.CreateJSValue(arg), ref arg_obj_ptr);
-
-                    uint array_len = 0;
-
-                    JavaScriptEngine.JS_GetArrayLength(cx, arg_obj_ptr, ref array_len);
+                    var arg_list = (IList<object>)arg;
+                    int array_len = arg_list.Count;
 
                     if (array_len > 0)
                     {
-                        IntPtr list_obj_ptr = IntPtr.Zero;
-                        JavaScriptEngine.JS_GetElement(cx, arg_obj_ptr, 0, ref list_obj_ptr);
-
-                        var str_ptr = JavaScriptEngine.JS_ValueToString(cx, list_obj_ptr);
-                        var item_str = JavaScriptEngine.JS_GetStringBytes(cx, str_ptr);
+                        var item_str = arg_list[0].ToString();
 
                         var new_menu_item = new BBMenuItem(item_str);
                         menuItems.Add(new_menu_item);
                         dict.Add(new_menu_item.GetID(), new_menu_item);
 
-                        IntPtr[] args = new IntPtr[array_len - 1];
+                        object[] args = new object[array_len - 1];
                         for (int c = 1; c < array_len; ++c)
                         {
-                            IntPtr tmp_str = IntPtr.Zero;
-                            JavaScriptEngine.JS_GetElement(cx, arg_obj_ptr, c, ref tmp_str);
-                            args[c - 1] = tmp_str;
+                            args[c - 1] = arg_list[c];
                         }
 
-                        BuildMenu(dict, new_menu_item.Handle, new_menu_item.MenuItems, cx, (uint)array_len - 1, args);
+                        BuildMenu(dict, new_menu_item.Handle, new_menu_item.MenuItems, args);
                     }
                 }
                 else
                 {
-                    var str_ptr = JavaScriptEngine.JS_ValueToString(cx, arg);
-                    var item_str = JavaScriptEngine.JS_GetStringBytes(cx, str_ptr);
+                    var item_str = arg.ToString();
 
                     var new_menu_item = new BBMenuItem(item_str);
                     menuItems.Add(new_menu_item);
@@ -453,110 +439,94 @@ namespace Mirilix.Framework.JavaScript
         /// <summary>
         /// Display a Pop-up menu
         /// </summary>
-        public override bool PopupMenuEx(IntPtr cx, IntPtr obj, uint argc, IntPtr[] argv, ref IntPtr rval)
+        public override string PopupMenuEx(object[] argv)
         {
-            if (argc == 0)
+            if (argv.Length == 0)
             {
-                return JSObject.ThrowError(cx, JSObject.JSErrorEnum.JSObject_ParamMissingRequired);
+                throw new JSError(JSErrorEnum.MissingArgError);
             }
 
             ContextMenu ctx_menu = new ContextMenu();
 
             Dictionary<int, MenuItem> dict = new Dictionary<int, MenuItem>();
 
-            if(!this.BuildMenuEx(dict, ctx_menu.Handle, ctx_menu.MenuItems, cx, argc, argv))
+            if(!this.BuildMenuEx(dict, ctx_menu.Handle, ctx_menu.MenuItems, argv))
             {
-                return JSObject.ThrowError(cx, JSObject.JSErrorEnum.JSObject_Failure);
+                throw new JSError(JSErrorEnum.GeneralError);
             }
 
-            int cmd_id = Mirilix.Utilities.Interop.User32.TrackPopupMenu(ctx_menu.Handle, Mirilix.Utilities.Interop.Constants.TPM_LEFTALIGN | Mirilix.Utilities.Interop.Constants.TPM_RETURNCMD,
+            int cmd_id = Mirilix.Core.Utilities.Interop.User32.TrackPopupMenu(ctx_menu.Handle, Mirilix.Core.Utilities.Interop.User32.TPM_RETURNCMD,
                 Cursor.Position.X, Cursor.Position.Y, 0, Redline.Core.ParentWindow.Handle, IntPtr.Zero);
 
             if (cmd_id > 0)
             {
                 var menu_item = dict[cmd_id] as BBMenuItem;
-                var ret_val = menu_item.RetVal;
-
-                var ret_ptr = JavaScriptEngine.JS_NewUCStringCopyZ(cx, ret_val);
-                rval = JavaScriptEngine.STRING_TO_JSVAL(ret_ptr);
+                return menu_item.RetVal;
             }
-            else
-            {
-                rval = JavaScriptEngine.JSVAL_NULL;
-            }
-            return true;
+            return null;
         }
 
         /// <summary>
         /// Service for building the pop up menu.
         /// </summary>
-        private bool BuildMenuEx(Dictionary<int, MenuItem> dict, IntPtr hMenu, Menu.MenuItemCollection menuItems, IntPtr cx, uint argc, IntPtr[] argv)
+        private bool BuildMenuEx(Dictionary<int, MenuItem> dict, IntPtr hMenu, Menu.MenuItemCollection menuItems, object[] argv)
         {
-            for (int i = 0; i < argc; i++)
+            for (int i = 0; i < argv.Length; i++)
             {
-                var arg = argv[i];
-                if (!JavaScriptEngine.JSVAL_IS_OBJECT(arg))
+                var arg_obj = argv[i] as IDictionary<string, object>;
+                if (arg_obj == null)
                 {
                     return false;
                 }
 
-                var arg_obj_ptr = JavaScriptEngine.JSVAL_TO_OBJECT(arg);
-
-                IntPtr val = IntPtr.Zero;
+                object val;
 
                 /*[cName] A required text string containing the icon name or menu item 
                  * label or label number, depending on the value of cReturn. To group 
                  * items together, make this an array of strings.*/
-                JavaScriptEngine.JS_LookupUCProperty(cx, arg_obj_ptr, "cName", ref val);
-
-                if (JavaScriptEngine.JSVAL_IS_VOID(val))
+                if (!arg_obj.TryGetValue("cName", out val))
                 {
                     return false;
                 }
 
-                if(!JavaScriptEngine.JSVAL_IS_STRING(val))
+                if(!(val is string))
                 {
                     return false;
                 }
 
-                var str_ptr = JavaScriptEngine.JS_ValueToString(cx, val);
-                var item_str = JavaScriptEngine.JS_GetStringBytes(cx, str_ptr);
+                var item_str = (string)val;
 
                 bool check_mark_enabled = false;
 
-                val = IntPtr.Zero;
-                JavaScriptEngine.JS_LookupUCProperty(cx, arg_obj_ptr, "bMarked", ref val);
 
                 /*[bMarked] A boolean value that sets whether the menu item appears 
                  * with a check mark. To create a nonmarkable menu item, use a keyword 
                  * listed under Drawing letters and symbols using Zapf Dingbats with 
                  * Name*/
-                if (!JavaScriptEngine.JSVAL_IS_VOID(val))
+                if (arg_obj.TryGetValue("bMarked", out val))
                 {
-                    if (!JavaScriptEngine.JSVAL_IS_BOOLEAN(val))
+                    if (!(val is bool))
                     {
                         return false;
                     }
 
-                    check_mark_enabled = JavaScriptEngine.JSVAL_TO_BOOLEAN(val);
+                    check_mark_enabled = (bool)val;
                 }
 
                 bool enabled = true;
 
-                val = IntPtr.Zero;
-                JavaScriptEngine.JS_LookupUCProperty(cx, arg_obj_ptr, "bEnabled", ref val);
 
                 /*[bEnabled] A boolean value that specifies whether the menu item is enabled and 
                  * can be chosen by the user. If false, the menu item label is 
                  * greyed out.*/
-                if (!JavaScriptEngine.JSVAL_IS_VOID(val))
+                if (arg_obj.TryGetValue("bEnabled", out val))
                 {
-                    if (!JavaScriptEngine.JSVAL_IS_BOOLEAN(val))
+                    if (!(val is bool))
                     {
                         return false;
                     }
 
-                    enabled = JavaScriptEngine.JSVAL_TO_BOOLEAN(val);
+                    enabled = (bool)val;
                 }
 
                 /*[cReturn] The string to be returned from the popupMenu method. Can either 
@@ -564,17 +534,14 @@ namespace Mirilix.Framework.JavaScript
                  * name.*/
                 var ret_val = item_str;
 
-                val = IntPtr.Zero;
-                JavaScriptEngine.JS_LookupUCProperty(cx, arg_obj_ptr, "cReturn", ref val);
-                if (!JavaScriptEngine.JSVAL_IS_VOID(val))
+                if (arg_obj.TryGetValue("cReturn", out val))
                 {
-                    if (!JavaScriptEngine.JSVAL_IS_STRING(val))
+                    if (!(val is string))
                     {
                         return false;
                     }
 
-                    var ret_val_str = JavaScriptEngine.JS_ValueToString(cx, val);
-                    ret_val = JavaScriptEngine.JS_GetStringBytes(cx, ret_val_str);
+                    ret_val = (string)val;
                 }
 
                 var new_menu_item = new BBMenuItem(item_str, ret_val);
@@ -584,51 +551,26 @@ namespace Mirilix.Framework.JavaScript
                 menuItems.Add(new_menu_item);                               
                 dict.Add(new_menu_item.GetID(), new_menu_item);             
 
-                val = IntPtr.Zero;
                 /*[oSubMenu] An object from Using an item's oSubMenu to specify submenus 
                  * into a single, multilevel menu.*/
-                JavaScriptEngine.JS_LookupUCProperty(cx, arg_obj_ptr, "oSubMenu", ref val);
-
-                if(!JavaScriptEngine.JSVAL_IS_VOID(val))
+                if(arg_obj.TryGetValue("oSubMenu", out val))
                 {
-                    if (!JavaScriptEngine.JSVAL_IS_OBJECT(val))
+                    if (val == null)
                     {
                         return false;
                     }
 
-                    var sub_obj_ptr = JavaScriptEngine.JSVAL_TO_OBJECT(val);
-
-                    if (JavaScriptEngine.JS_IsArrayObject(cx, sub_obj_ptr))
+                    if (val is IList<object>)
                     {
-                        uint array_len = 0;
-
-                        if (JavaScriptEngine.JS_GetArrayLength(cx, sub_obj_ptr, ref array_len))
-                        {
-                            IntPtr[] args = new IntPtr[array_len];
-                            for (int c = 0; c < array_len; ++c)
-                            {
-                                IntPtr tmp_arg = IntPtr.Zero;
-
-                                if (!JavaScriptEngine.JS_GetElement(cx, sub_obj_ptr, c, ref tmp_arg))
-                                {
-                                    return false;
-                                }
-
-                                args[c] = tmp_arg;
-                            }
-                            if (!this.BuildMenuEx(dict, hMenu, new_menu_item.MenuItems, cx, array_len, args))
-                            {
-                                return false;
-                            }
-                        }
-                        else
+                        var args = ((IList<object>)val).ToArray();
+                        if (!this.BuildMenuEx(dict, hMenu, new_menu_item.MenuItems, args))
                         {
                             return false;
                         }
                     }
                     else
                     {
-                        if(!this.BuildMenuEx(dict, hMenu, new_menu_item.MenuItems, cx, 1, new IntPtr[]{val}))
+                        if(!this.BuildMenuEx(dict, hMenu, new_menu_item.MenuItems, new object[]{val}))
                         {
                             return false;
                         }
@@ -673,7 +615,7 @@ namespace Mirilix.Framework.JavaScript
         /// <summary>
         /// Loads the destination URL
         /// </summary>
-        public override bool LaunchURL(JavaScriptContext pContext, IntPtr cx, string pURL)
+        public override void LaunchURL(AJavaScriptContext pContext, string pURL)
         {
             if (!pContext.HasPrivileges())
             {
@@ -683,19 +625,17 @@ namespace Mirilix.Framework.JavaScript
 
                 if (dlg.ShowDialog(Redline.Core.ParentWindow) != DialogResult.OK)
                 {
-                    return JSObject.ThrowError(cx, JSObject.JSErrorEnum.JSObject_Permissions);
+                    throw new JSError(JSErrorEnum.NotAllowedError);
                 }
             }
 
             var ux_url = pURL.ToLower();
             if (ux_url.StartsWith("file") || ux_url.StartsWith("javascript"))
             {
-                return JSObject.ThrowError(cx, JSObject.JSErrorEnum.JSObject_Permissions);
+                throw new JSError(JSErrorEnum.NotAllowedError);
             }
 
-            Redline.Core.Container.LaunchURL(pURL);
-            
-            return true;
+            Redline.Core.Container.LaunchURL(pURL, null, false);
         }
     }
 }
