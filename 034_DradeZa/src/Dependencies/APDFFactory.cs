@@ -131,6 +131,30 @@ namespace DradeZa.Dependencies
         }
 
         /// <summary>
+        /// The base factory has no main thread of its own: its timers are made and switched on the
+        /// calling thread.
+        /// </summary>
+        public virtual IMainThreadTimeFactory GetTimeFactory()
+        {
+            return m_oTimeFactory;
+        }
+
+        private readonly IMainThreadTimeFactory m_oTimeFactory = new CallingThreadTimeFactory();
+
+        private class CallingThreadTimeFactory : IMainThreadTimeFactory
+        {
+            public Task<global::Mirilix.Core.Utilities.ISynchronousTimer> CreateTimer()
+            {
+                return Task.FromResult<global::Mirilix.Core.Utilities.ISynchronousTimer>(new global::Mirilix.Core.Utilities.WinSynchronousTimer());
+            }
+
+            public void EnableTimer(global::Mirilix.Core.Utilities.ISynchronousTimer timer, bool value)
+            {
+                timer.Enabled = value;
+            }
+        }
+
+        /// <summary>
         /// The base factory knows no line styles, hatch patterns or built-in patterns and returns
         /// null. Callers must allow for null unless a subclass overrides these.
         /// </summary>

@@ -9,6 +9,7 @@ using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Extensions;
 using System.Threading.Tasks;
 using Mirilix.Core.Utilities.Redline;
+using ISynchronousTimer = Mirilix.Core.Utilities.ISynchronousTimer;
 
 namespace Mirilix.Windows.Dependencies
 {

@@ -1,5 +1,6 @@
+extern alias v8;
 using System;
-using Mirilix.JavaScript;
+using IJSExtender = v8::Mirilix.JavaScript.IJSExtender;
 using DradeZa.JavaScript;
 using Mirilix.Windows.View.Input;
 using Microsoft.ClearScript;

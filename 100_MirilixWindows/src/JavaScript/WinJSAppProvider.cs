@@ -1,8 +1,10 @@
+extern alias v8;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Interop;
 using Mirilix.Core.Utilities.UI.Support;
 using Mirilix.JavaScript;
+using IJSExtender = v8::Mirilix.JavaScript.IJSExtender;
 using DradeZa;
 using DradeZa.Actions;
 using DradeZa.Dependencies;
