@@ -117,7 +117,7 @@ namespace Mirilix.Windows.Dependencies
             return pDocument.EventualFileName;
         }
 
-        public override string GetURIForStamp(PDF.Document pDocument, string pPath)
+        public override string GetURIForStamp(Document pDocument, string pPath)
         {
             if (pDocument.DMSDocument != null)
             {
@@ -129,7 +129,7 @@ namespace Mirilix.Windows.Dependencies
             }
         }
 
-        public override bool LaunchPath(PDF.Document pDocument, string pTarget, string pParameters, bool pIsOpenAction,
+        public override bool LaunchPath(Document pDocument, string pTarget, string pParameters, bool pIsOpenAction,
             out DocumentOpenResultEnu pOpenResult)
         {
             pOpenResult = DocumentOpenResultEnu.Success;
@@ -263,7 +263,7 @@ namespace Mirilix.Windows.Dependencies
         public override string ResolveActionDestinationPath(Page pSourcePage, string pSourceFileName, bool pRelativeRequested, string pTargetFileName, out bool pIsRelative, out bool pSupportsGoToR)
         {
             var dmsManager = DMSManager.Get();
-            PDF.Document pDocument = pSourcePage.Document;
+            Document pDocument = pSourcePage.Document;
 
             ADMS pSourceDoc = null;
             if (pDocument.DMSDocument != null)
@@ -515,7 +515,7 @@ namespace Mirilix.Windows.Dependencies
         /// <summary>
         /// FL_PDF-2001 - [Launch Document] Associated acrobat action not working
         /// </summary>
-        private string GetAbsolutePathFromRelativeTowardsDocument(PDF.Document doc, string fileName)
+        private string GetAbsolutePathFromRelativeTowardsDocument(Document doc, string fileName)
         {
             // If the fileName isn't rooted or can't be found then check relative to the document.
             // If we know the input fileName is relative and the following scenario works, it wouldn't break...

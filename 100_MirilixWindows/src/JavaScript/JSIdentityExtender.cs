@@ -32,7 +32,7 @@ namespace Mirilix.Windows.JavaScript
                     }
                     else
                     {
-                        throw new JSError( JSErrorEnum.Properties );
+                        throw new JSError( JSErrorEnum.InvalidSetError );
                     }
                 } );
 

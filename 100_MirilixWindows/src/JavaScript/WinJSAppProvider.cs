@@ -12,7 +12,6 @@ using DradeZa.JavaScript;
 using DradeZa.Util;
 using Mirilix.Windows.Dialogs;
 using Mirilix.Windows.JavaScript.ExecDialog;
-using Translated = Mirilix.Core.Localization.CoreLoc.Translated;
 using DialogBoxImageEnu = Mirilix.Windows.Dialogs.Dialog.DialogBoxImageEnu;
 using Microsoft.ClearScript;
 using System;
@@ -512,8 +511,8 @@ namespace Mirilix.Windows.JavaScript
             {
                 var question = new DialogQuestion();
                 question.SetupQuestion(
-                        Translated.StrSecurityWarning,
-                        string.Format( Translated.WarnStrLaunchURL, pURL ),
+                        CoreLoc.Translated.StrSecurityWarning,
+                        string.Format( CoreLoc.Translated.WarnStrLaunchURL, pURL ),
                         DialogQuestion.DialogQuestionEnum.Allow_Block
                         );
                 question.Image = DialogBoxImageEnu.Warning;
