@@ -458,7 +458,7 @@ namespace Mirilix.Windows
 		{
 			if (PDFFactory.Worker == null)
 			{
-				PDFFactory.Create(WinPDFFactoryRevu.Create(true));
+				PDFFactory.Create(WinPDFFactory.Create(true));
 			}
 			XFAFactory.Factory = new XFAFactoryImp();
 			ScriptCommandRegistration.RegisterScriptCommands();
