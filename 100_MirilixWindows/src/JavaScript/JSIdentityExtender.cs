@@ -1,4 +1,5 @@
-using Mirilix.JavaScript;
+extern alias v8;
+using v8::Mirilix.JavaScript;
 using DradeZa;
 using System;
 
@@ -31,7 +32,7 @@ namespace Mirilix.Windows.JavaScript
                     }
                     else
                     {
-                        throw new JSError( JSErrorEnum.Properties );
+                        throw new JSError( JSErrorEnum.InvalidSetError );
                     }
                 } );
 
