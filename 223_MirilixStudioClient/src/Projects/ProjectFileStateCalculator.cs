@@ -47,8 +47,8 @@ namespace Mirilix.Studio.Client.Projects
 
                 if (lIsLocked)
                 {
-                    // CheckedIn here means locked by another user, not merely unlocked.
-                    lState = lLockedByCurrentUser ? ProjectFileState.CheckedOut : ProjectFileState.CheckedIn;
+                    // A lock held by another user is CheckedOut; the current user's own lock is CheckedOutByMe.
+                    lState = lLockedByCurrentUser ? ProjectFileState.CheckedOutByMe : ProjectFileState.CheckedOut;
                 }
                 else
                 {
