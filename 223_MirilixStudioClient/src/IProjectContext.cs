@@ -4,15 +4,9 @@ using System.Collections.Generic;
 using System.Net.Http;
 
 using DradeZa;
-using Mirilix.Security;
-using Mirilix.Studio.API.Common;
-using Mirilix.Studio.API.Common.Data;
+using PDF = DradeZa;
 using Mirilix.Studio.Client.Cache;
-using Mirilix.Studio.Client.Internal.ServiceProxies;
-using Mirilix.Studio.Client.SDK.Contracts;
 using Mirilix.Studio.Client.SDK.Data;
-using Mirilix.Studio.Client.Util;
-using Mirilix.Studio.Client.Internal;
 
 namespace Mirilix.Studio.Client
 {

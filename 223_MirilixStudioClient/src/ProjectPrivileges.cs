@@ -31,13 +31,13 @@ namespace Mirilix.Studio.Client
 				// its values.
 				switch ((ProjectPermissionType)permission.Type)
 				{
-					case ProjectPermissionType.Add:
+					case ProjectPermissionType.AddItems:
 						this.AddItems = permission.Allow;
 						break;
-					case ProjectPermissionType.Create:
+					case ProjectPermissionType.CreateSessions:
 						this.CreateSessions = permission.Allow;
 						break;
-					case ProjectPermissionType.Delete:
+					case ProjectPermissionType.DeleteItems:
 						this.DeleteItems = permission.Allow;
 						break;
 					case ProjectPermissionType.FullControl:
@@ -52,13 +52,13 @@ namespace Mirilix.Studio.Client
 					case ProjectPermissionType.ManagePermissions:
 						this.ManagePermissions = permission.Allow;
 						break;
-					case ProjectPermissionType.Rename:
+					case ProjectPermissionType.RenameItems:
 						this.RenameItems = permission.Allow;
 						break;
-					case ProjectPermissionType.Revise:
+					case ProjectPermissionType.ReviseFiles:
 						this.ReviseFiles = permission.Allow;
 						break;
-					case ProjectPermissionType.Undo:
+					case ProjectPermissionType.UndoCheckouts:
 						this.UndoCheckouts = permission.Allow;
 						break;
 					case ProjectPermissionType.ShareItems:

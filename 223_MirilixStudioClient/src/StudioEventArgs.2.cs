@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Mirilix.Studio.Client.Utilities;
 using Mirilix.Studio.Client.SDK.Data;
+using Mirilix.Utilities.Collaboration;
 
 namespace Mirilix.Studio.Client
 {
@@ -308,7 +309,7 @@ namespace Mirilix.Studio.Client
 
     public class ChatReceivedEventArgs : EventArgs
     {
-        private readonly Utilities.CCommands.ChatTypeEnum m_oChatType;
+        private readonly CCommands.ChatTypeEnum m_oChatType;
         private readonly DateTime m_oTimeStamp;
         private readonly int m_iUserID;
         private readonly int m_iChatID;

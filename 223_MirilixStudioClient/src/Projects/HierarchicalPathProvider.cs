@@ -6,6 +6,7 @@ namespace Mirilix.Studio.Client.Projects
     using System;
     using System.IO;
     using System.Linq;
+    using IHostnameProvider = Mirilix.Studio.Client.Cache.IHostnameProvider;
 
     /// <summary>
     /// A PathProvider that produces paths to active files in the hierarchy normally presented in the File
