@@ -1,4 +1,3 @@
-using Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents;
 using System;
 using System.IO;
 using System.Linq;
