@@ -8,6 +8,7 @@ using Mirilix.Studio.API.Client.Model;
 using Mirilix.Studio.API.Client.Model.SessionMarkups;
 using Mirilix.Studio.API.Client.Model.Sessions;
 using Mirilix.Studio.Client.Projects;
+using StudioRestService;
 
 namespace Mirilix.Studio.Client
 {

@@ -18,6 +18,7 @@ using Mirilix.Studio.Client.Serialization;
 using Mirilix.Studio.API.Model.Sessions;
 using Mirilix.Studio.API.Model.SessionMarkups;
 using Feature = Mirilix.Studio.Client.Feature;
+using Mirilix.Studio.API.Common;
 
 namespace Mirilix.Studio.Client.Cache
 {

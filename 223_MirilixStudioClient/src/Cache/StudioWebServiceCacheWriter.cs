@@ -7,6 +7,7 @@ using Mirilix.Studio.API.Model;
 using Mirilix.Studio.API.Model.Sessions;
 using Mirilix.Studio.API.Model.SessionMarkups;
 using Mirilix.Studio.Client.Iterators;
+using Mirilix.Studio.Client.Markups;
 using Mirilix.Studio.Client.Projects;
 using Mirilix.Studio.Client.SDK.Data;
 using Mirilix.Studio.Client.StudioRestService;

@@ -1,3 +1,4 @@
+using Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents;
 using System;
 using System.IO;
 using System.Linq;
