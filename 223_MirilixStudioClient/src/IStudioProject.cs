@@ -21,7 +21,7 @@ namespace Mirilix.Studio.Client
         String Name { get; set; }
         DateTime Created { get; set; }
         String OwnerEmail { get; set; }
-        StorageLocationType StorageLocation { get; }
+        SDK.Projects.StorageLocationType StorageLocation { get; }
         Guid Guid { get; set; }
         List<Session> Sessions { get; }
         /// <summary>

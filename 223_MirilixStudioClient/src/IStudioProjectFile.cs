@@ -11,7 +11,7 @@ namespace Mirilix.Studio.Client
     public interface IStudioProjectFile : IStudioProjectItem
     {
         ProjectFileState State { get; }
-        StorageLocationType StorageLocation { get; }
+        SDK.Projects.StorageLocationType StorageLocation { get; }
 
         Boolean IsPDF { get; }
         /// <summary>

@@ -80,9 +80,9 @@ namespace Mirilix.Studio.Client.Projects
         {
             switch (type)
             {
-                case SDK.Data.ProjectItemOperationType.Added:
+                case SDK.Data.ProjectItemOperationType.Add:
                     return ProjectItemHistoryRecordType.Added;
-                case SDK.Data.ProjectItemOperationType.CheckedIn:
+                case SDK.Data.ProjectItemOperationType.CheckIn:
                     return ProjectItemHistoryRecordType.CheckedIn;
                 case SDK.Data.ProjectItemOperationType.Copy:
                     return ProjectItemHistoryRecordType.Copy;

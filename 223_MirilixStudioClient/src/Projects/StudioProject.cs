@@ -35,10 +35,10 @@ namespace Mirilix.Studio.Client.Projects
                 // Only "db" in any case selects database storage; any other non-null value means
                 // S3.
                 if(source.ContentHost.ToLower() == "db"){
-                    StorageLocation = SDK.Projects.StorageLocationType.Database;
+                    StorageLocation = SDK.Projects.StorageLocationType.StudioServerDB;
                 }
                 else{
-                    StorageLocation = SDK.Projects.StorageLocationType.S3;
+                    StorageLocation = SDK.Projects.StorageLocationType.AmazonS3Cloud;
                 }
             }
         }
