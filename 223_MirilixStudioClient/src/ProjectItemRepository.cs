@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using Mirilix.Core.Application.ViewModels.Studio.Utils;
 
 namespace Mirilix.Studio.Client
 {

@@ -1,6 +1,7 @@
 using Mirilix.Studio.Client.Cache.Metadata;
 using Mirilix.Studio.Client.SDK.Data;
 using Mirilix.Studio.Client.SDK.Projects;
+using Mirilix.Core.Application.ViewModels.Studio.Utils;
 
 namespace Mirilix.Studio.Client.Projects.PendingChanges
 {
@@ -51,7 +52,7 @@ namespace Mirilix.Studio.Client.Projects.PendingChanges
             {
                 // For a plain edit, a changed CRC means the file was modified since the edit
                 // began; a checkout or session by someone else is always a conflict.
-                case PendingChangeState.Edit:
+                case PendingChangeState.RogueEdit:
 
                     if (state == ProjectFileState.Available || state == ProjectFileState.CheckedOutByMe)
                     {
