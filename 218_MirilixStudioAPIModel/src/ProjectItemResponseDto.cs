@@ -25,6 +25,7 @@ namespace Mirilix.Studio.API.Model
         public string LockOwnerName { get; set; }
         public int? Permission { get; set; }
         public string VersionNumber { get; set; }
+        public int? RevisionID { get; set; }
         public AWSAccessKeyDto AccessKey { get; set; }
         public S3ObjectDto S3Object { get; set; }
         public S3TiledObjectDto S3TiledObject { get; set; }
