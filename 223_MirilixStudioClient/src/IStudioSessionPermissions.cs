@@ -1,9 +1,4 @@
 using System.Collections.Generic;
-using Mirilix.Studio.Client.Classes;
-using Mirilix.Studio.CommonLibCore.AbstractClasses;
-using Mirilix.Studio.Communications.HTTP.Body.Session;
-using Mirilix.Studio.Communications.HTTP.Body.Logan;
-using Mirilix.Studio.Communications.HTTP.Request;
 
 namespace Mirilix.Studio.Client
 {
