@@ -23,6 +23,49 @@ namespace Mirilix.Studio.Data
         }
 
         /// <summary>
+        /// The link's public view. A password-protected link hands out its download link only
+        /// with the right password (a wrong one fails with ERROR_C_INVALID_PASSWORD); each
+        /// handed-out download link counts as a download.
+        /// </summary>
+        public PublicShareLinkResponse GetLink()
+        {
+            var sharedItem = DbContext.SharedItems.Where(w => w.ShareLink == Request.LinkID).FirstOrDefault();
+            if (sharedItem == null)
+            {
+                throw new Mirilix.Core.Utilities.Collaboration.StudioException(Mirilix.Core.Utilities.Collaboration.CErrorCodes.ERROR_C_PROJECT_INVALID_ITEM);
+            }
+
+            bool unlocked = !sharedItem.PasswordProtected;
+            if (!unlocked && !string.IsNullOrEmpty(Request.Password))
+            {
+                if (!Verify(Request.Password))
+                {
+                    throw new Mirilix.Core.Utilities.Collaboration.StudioException(Mirilix.Core.Utilities.Collaboration.CErrorCodes.ERROR_C_INVALID_PASSWORD);
+                }
+                unlocked = true;
+            }
+
+            if (unlocked && sharedItem.Enabled)
+            {
+                IncrementLinkDownload(Request.LinkID);
+            }
+
+            return new PublicShareLinkResponse
+            {
+                SharingUserName = sharedItem.SharingUser != null ? sharedItem.SharingUser.DefaultName : null,
+                Filename = sharedItem.ProjectItem != null ? sharedItem.ProjectItem.Name : null,
+                ShareLink = sharedItem.ShareLink,
+                DownloadLink = unlocked ? sharedItem.DownloadLink : null,
+                Enabled = sharedItem.Enabled,
+                Expired = sharedItem.Expires.HasValue && sharedItem.Expires < DateTime.UtcNow,
+                Expires = sharedItem.Expires,
+                PasswordProtected = sharedItem.PasswordProtected,
+                Flattened = sharedItem.Flattened,
+                FlattenPending = sharedItem.FlattenState == (int)FlattenState.WaitingForMetadataExtraction
+            };
+        }
+
+        /// <summary>
         /// Verifies a password against a hash
         /// </summary>
         /// <param name="pw">Input password to test against</param>
