@@ -1,4 +1,5 @@
 using System.Data.Common;
+using System.Linq;
 using System.Resources;
 using System.Runtime.Serialization;
 using System.ServiceModel;
@@ -37,6 +38,40 @@ namespace Mirilix.Studio.Data
 		public override bool ValidateClientCompatibility(string userAgent)
 		{
 			return BasicClientVersionCompatibilityGateway.Version2Compatible.ValidateClientCompatibility(userAgent);
+		}
+
+		/// <summary>
+		/// The projects the user is a member of (not forgotten) and does not own, with their
+		/// sessions; deleted projects are left out.
+		/// </summary>
+		private MirilixCollaborationResponse GenerateResponse()
+		{
+			var user = StudioUtilities.GetUser(DbContext, Request.UserToken, Identity, ClientStudioVersion);
+
+			var projects = (from m in DbContext.ProjectMembers
+							where m.UserID == user.UserID && !m.Forgotten
+								&& m.Project.UserID != user.UserID && m.Project.Status != (int)Mirilix.Core.Utilities.Collaboration.ProjectStatus.Deleted
+							select m.Project).ToList();
+
+			var response = new MirilixCollaborationResponse();
+			foreach (var p in projects)
+			{
+				response.Projects.Add(new ResponseObjects.Project
+				{
+					Name = p.Name,
+					PublicID = p.PublicID,
+					OwnerEmail = p.Owner.Email,
+					Created = p.Created,
+					Notifications = false,
+					AccessControlMode = (Mirilix.Core.Utilities.Collaboration.UserAccessControlMode)p.AccessControlMode,
+					Guid = p.Guid,
+					ContentHost = p.ContentHost,
+					Version = p.Version,
+					Sessions = p.Sessions.Select(ProjectToSession).ToList()
+				});
+			}
+
+			return response;
 		}
 
 		/// <summary>

@@ -44,7 +44,7 @@ namespace Mirilix.Studio.Data
 			var sessions = from s in DbContext.Sessions
 				join u in DbContext.Users on s.Owner equals u
 				where	s.Project.ProjectID == project.ProjectID
-						&& (int) s.Status < (int) Mirilix.Studio.Data.EntityModel.Session.SessionStatus.SESSION_JOINED
+						&& (int) s.Status < (int) SessionStatus.Deleted
 				select new ResponseObjects.Session
 				{
 					Created = s.Created,
