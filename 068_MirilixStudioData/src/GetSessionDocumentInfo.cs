@@ -44,6 +44,39 @@ namespace Mirilix.Studio.Data
         /// Reports whether the given user agent may use this operation; here it accepts only what
         /// the version 1 and 2 gateway accepts.
         /// </summary>
+        /// <summary>
+        /// One document of the session, for a user with access to the session; a document of
+        /// another session fails with ERROR_C_DOCUMENT_SESSION_NOMATCH.
+        /// </summary>
+        private MirilixCollaborationResponse BuildSessionDocumentInfoResponse()
+        {
+            var user = StudioUtilities.GetUser(DbContext, Request.UserToken, Identity, ClientStudioVersion);
+            var session = StudioUtilities.GetSession(DbContext, Request.PublicSessionID);
+
+            if (!StudioUtilities.UserHasAccessToSession(DbContext, user, session))
+                throw new StudioException(CErrorCodes.ERROR_C_SESSION_USER_DENIED);
+
+            var document = StudioUtilities.GetSessionDocument(DbContext, Request.DocumentID);
+            if (document.Session.SessionID != session.SessionID)
+                throw new StudioException(CErrorCodes.ERROR_C_DOCUMENT_SESSION_NOMATCH);
+
+            var response = new MirilixCollaborationResponse();
+            response.SessionDocuments.Add(new SessionDocument()
+            {
+                CRC = document.CRC,
+                Created = document.Created,
+                DocumentID = document.DocumentID,
+                Guid = document.Guid,
+                Location = document.Location,
+                Name = document.Name,
+                Size = document.Size,
+                Source = document.Source,
+                Status = (DocumentStatus)document.Status,
+                Uploaded = document.Uploaded
+            });
+            return response;
+        }
+
         public override bool ValidateClientCompatibility(string userAgent)
         {
             return BasicClientVersionCompatibilityGateway.Version1And2Compatible.ValidateClientCompatibility(userAgent);

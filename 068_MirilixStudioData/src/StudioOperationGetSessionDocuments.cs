@@ -1,3 +1,4 @@
+using System.Linq;
 using Mirilix.Core.Utilities.Collaboration;
 using Mirilix.Studio.Data.EntityModel;
 using Mirilix.Studio.Data.ResponseObjects;
@@ -58,6 +59,43 @@ namespace Mirilix.Studio.Data
         /// This operation accepts both version 1 and version 2 clients, unlike the groups
         /// operation, which accepts only version 2.
         /// </summary>
+        /// <summary>
+        /// The session's documents that are not deleted, for a user with access to the session.
+        /// </summary>
+        private MirilixCollaborationResponse GetSessionDocuments()
+        {
+            var user = StudioUtilities.GetUser(DbContext, Request.UserToken, Identity, ClientStudioVersion);
+            var session = StudioUtilities.GetSession(DbContext, Request.SessionID);
+
+            if (!StudioUtilities.UserHasAccessToSession(DbContext, user, session))
+                throw new StudioException(CErrorCodes.ERROR_C_SESSION_USER_DENIED);
+
+            var response = new MirilixCollaborationResponse();
+            foreach (var document in DbContext.Documents.Where(d => d.Session.SessionID == session.SessionID && d.Status != (int)DocumentStatus.Deleted).ToList())
+            {
+                response.SessionDocuments.Add(ToSessionDocument(document));
+            }
+
+            return response;
+        }
+
+        private static SessionDocument ToSessionDocument(Document d)
+        {
+            return new SessionDocument()
+            {
+                CRC = d.CRC,
+                Created = d.Created,
+                DocumentID = d.DocumentID,
+                Guid = d.Guid,
+                Location = d.Location,
+                Name = d.Name,
+                Size = d.Size,
+                Source = d.Source,
+                Status = (DocumentStatus)d.Status,
+                Uploaded = d.Uploaded
+            };
+        }
+
         public override bool ValidateClientCompatibility(string userAgent)
         {
             return BasicClientVersionCompatibilityGateway.Version1And2Compatible.ValidateClientCompatibility(userAgent);
