@@ -3,6 +3,7 @@ using Session = Mirilix.Studio.Data.EntityModel.Session;
 using Mirilix.Studio.Data.ResponseObjects;
 using Mirilix.Core.Utilities.Collaboration;
 using System;
+using System.Linq;
 
 namespace Mirilix.Studio.Data
 {
@@ -31,6 +32,39 @@ namespace Mirilix.Studio.Data
         /// <summary>
         /// Builds a folder-only response; ParentFolderID is 0 when there is no parent folder.
         /// </summary>
+        /// <summary>
+        /// The item's details for a member who may see it: a folder as a folder, a file with its
+        /// lock, the session it is checked out to, and its content's CRC and size.
+        /// </summary>
+        private MirilixCollaborationResponse GetProjectItemInfo()
+        {
+            var user = StudioUtilities.GetUser(DbContext, Request.UserToken, Identity, ClientStudioVersion);
+            var project = StudioUtilities.GetProject(DbContext, Request.PublicProjectID);
+            var projectItem = StudioUtilities.GetProjectItem(DbContext, project, Request.ProjectItemID);
+
+            if (!StudioUtilities.UserHasAccessToProject(DbContext, user, project))
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
+
+            if (!StudioUtilities.UserMeetsProjectFolderPermissions(DbContext, user, project, projectItem.ProjectItemID, ProjectFolderPermissionLevel.Read))
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
+
+            var parentFolder = DbContext.uspGetProjectItemParentFolder(projectItem.ProjectItemID).FirstOrDefault();
+            var path = StudioUtilities.GetProjectItemPath(DbContext, projectItem.ProjectItemID);
+            var userPermission = StudioUtilities.GetProjectItemPermission(DbContext, user, project, projectItem.ProjectItemID);
+
+            if (projectItem.IsFolder)
+                return MapSyntheticFolderInfoToResponse(projectItem, parentFolder, path, userPermission);
+
+            var projectItemLock = DbContext.ProjectItemLocks.FirstOrDefault(pil => pil.ProjectItemID == projectItem.ProjectItemID);
+            var lockedByUser = projectItemLock != null ? projectItemLock.User : null;
+            var session = projectItemLock != null && projectItemLock.Document != null ? projectItemLock.Document.Session : null;
+            var dbContentInfo = projectItem.ProjectItemContent != null
+                ? new DBContentInfo { CRC = projectItem.ProjectItemContent.CRC, Size = projectItem.ProjectItemContent.Size }
+                : null;
+
+            return MapProjectItemInfoToResponse(projectItem, parentFolder, projectItemLock, lockedByUser, session, projectItem.ProjectItemS3Content, dbContentInfo, path, userPermission);
+        }
+
         private MirilixCollaborationResponse MapSyntheticFolderInfoToResponse(ProjectItem projectItem, ProjectItem parentFolder, string path, int? userPermission)
         {
             MirilixCollaborationResponse response = new MirilixCollaborationResponse();
