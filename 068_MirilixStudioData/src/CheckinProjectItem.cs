@@ -1,5 +1,6 @@
 using Mirilix.Core.Utilities.Collaboration;
 using System.Data.Entity;
+using System.Linq;
 using System.Web;
 using System.Security.Cryptography;
 using Mirilix.Studio.Data.EntityModel;
@@ -45,6 +46,38 @@ namespace Mirilix.Studio.Data
             // null response.
             puddle_CheckInProjectItem();
             return null;
+        }
+
+        /// <summary>
+        /// Checks the locked file back in: the caller must hold the item's lock, have access to
+        /// the project, one of the operation's project permissions (ReviseFiles or FullControl
+        /// when it was given none) and write access to the item's folder. The new content
+        /// becomes the item's, the old one stays with the previous revision, and the lock goes.
+        /// </summary>
+        private void puddle_CheckInProjectItem()
+        {
+            User user = StudioUtilities.GetUser(this.DbContext, this.Request.UserToken, this.Identity, this.ClientStudioVersion);
+            Project project = StudioUtilities.GetProject(DbContext, this.Request.PublicProjectID);
+            ProjectItem projectItem = StudioUtilities.GetProjectItem(DbContext, project, Request.ProjectItemID);
+
+            if (!StudioUtilities.UserHasAccessToProject(this.DbContext, user, project))
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
+
+            var permissions = projectPermissions != null && projectPermissions.Length > 0
+                ? projectPermissions
+                : new[] { ProjectPermissionType.ReviseFiles, ProjectPermissionType.FullControl };
+            if (!StudioUtilities.UserMeetsAnyProjectPermissions(this.DbContext, user, project, permissions))
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
+
+            if (!StudioUtilities.UserMeetsProjectFolderPermissions(this.DbContext, user, project, projectItem.ProjectItemID, ProjectFolderPermissionLevel.ReadWrite))
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
+
+            var projectItemLock = DbContext.ProjectItemLocks.FirstOrDefault(pil => pil.ProjectItemID == projectItem.ProjectItemID);
+            if (projectItemLock == null || projectItemLock.UserID != user.UserID)
+                throw new StudioException(CErrorCodes.ERROR_C_PROJECT_NOT_ITEM_LOCK_OWNER);
+
+            StudioUtilities.NoteProjectActivity(this.DbContext, project);
+            StudioUtilities.UpdateProjectItem(this.DbContext, projectItem, user, this.Request.Blob, this.Request.CRC, this.Request.Comment);
         }
 
         public override bool ValidateClientCompatibility(string userAgent)
