@@ -31,6 +31,13 @@ namespace Mirilix.Studio.Data
             return new BasicStudioResponse<byte[]>( GetFileInformation() );    
         }  
         
+        private byte[] GetFileInformation()
+        {
+            var user = StudioUtilities.GetUser(DbContext, Request.UserToken, Identity, ClientStudioVersion);
+            ValidateRequest();
+            return StudioUtilities.GetProjectFileRevisionBlob(DbContext, user, Request.PublicProjectID, Request.ProjectItemID, Request.RevisionID);
+        }
+
         private void ValidateRequest()
         {
             // Only the latest revision of the item is accepted. The newest history row must carry

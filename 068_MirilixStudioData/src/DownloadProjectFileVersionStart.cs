@@ -30,6 +30,17 @@ namespace Mirilix.Studio.Data
             return new BasicStudioResponse<string>(GetPublicPath());
         }
         
+        /// <summary>
+        /// Starts a chunked download of the revision; only the transfer's key leaves the server.
+        /// </summary>
+        private string GetPublicPath()
+        {
+            var user = StudioUtilities.GetUser(DbContext, Request.UserToken, Identity, ClientStudioVersion);
+            ValidateRequest();
+            var blob = StudioUtilities.GetProjectFileRevisionBlob(DbContext, user, Request.PublicProjectID, Request.ProjectItemID, Request.RevisionID);
+            return new Mirilix.Studio.Data.Core.DownloadChunkTransfer(blob).TransferKey;
+        }
+
         private void ValidateRequest()
         {
             // Passes only when the newest history row for the item (highest ProjectItemHistoryID)

@@ -38,6 +38,19 @@ namespace Mirilix.Studio.Data
         /// Same rule as the start and fetch operations: the cloud server check must pass, and the
         /// client must pass the Version2 gateway.
         /// </summary>
+        /// <summary>
+        /// The revision as a stream, its transfer cleaned up when the request completes.
+        /// </summary>
+        private Stream PerformOperation()
+        {
+            var user = StudioUtilities.GetUser(DbContext, Request.UserToken, Identity, ClientStudioVersion);
+            var blob = StudioUtilities.GetProjectFileRevisionBlob(DbContext, user, Request.PublicProjectID, Request.ProjectItemID, Request.RevisionID);
+            var transfer = new Mirilix.Studio.Data.Core.DownloadChunkTransfer(blob);
+            Stream contentStream = transfer.GetContentStream();
+            CleanupOnRequestCompleted(transfer, contentStream);
+            return contentStream;
+        }
+
         public override bool ValidateClientCompatibility(string userAgent)
         {
             return ValidateCloudServerCompatibility() && BasicClientVersionCompatibilityGateway.Version2Compatible.ValidateClientCompatibility(userAgent);

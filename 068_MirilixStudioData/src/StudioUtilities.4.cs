@@ -79,6 +79,26 @@ namespace Mirilix.Studio.Data
             return projectItem;
         }
 
+        /// <summary>
+        /// The content of one revision of a project file, for a reader of the project: each
+        /// revision keeps its content, the newest one's is the item's own. An unknown revision
+        /// fails with ERROR_C_PROJECT_INVALID_ITEM.
+        /// </summary>
+        public static byte[] GetProjectFileRevisionBlob(StudioDbContext dbContext, User user, string publicProjectID, int projectItemID, int revisionID)
+        {
+            var project = GetProject(dbContext, publicProjectID);
+            if (!UserHasAccessToProject(dbContext, user, project)
+                || !UserMeetsProjectFolderPermissions(dbContext, user, project, projectItemID, ProjectFolderPermissionLevel.Read))
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
+
+            var projectItem = GetProjectItem(dbContext, project, projectItemID);
+            var history = dbContext.ProjectItemHistories.FirstOrDefault(h => h.ProjectItemHistoryID == revisionID && h.ProjectItemID == projectItem.ProjectItemID);
+            var content = history == null ? null : (history.ProjectItemContent ?? projectItem.ProjectItemContent);
+            if (content == null)
+                throw new StudioException(CErrorCodes.ERROR_C_PROJECT_INVALID_ITEM);
+            return content.Blob;
+        }
+
         public static ProjectItem CreateProjectItem
             (
             StudioDbContext dbContext,
