@@ -206,6 +206,30 @@ namespace Mirilix.Studio.Data
                 throw new StudioException(CErrorCodes.ERROR_C_INVALID_ARGUMENT);
         }
 
+        /// <summary>
+        /// A project's name follows the rule for item names: not empty, no character that no
+        /// file name may hold.
+        /// </summary>
+        public static void ValidateProjectName(String projectName)
+        {
+            ValidateProjectItemNameCharacters(projectName);
+        }
+
+        /// <summary>
+        /// The bytes the user's data takes in the database: every stored content (all revisions)
+        /// of the items of the projects the user owns, and the documents of the user's sessions.
+        /// </summary>
+        public static long GetUserStorageFootprintDB(StudioDbContext dbContext, User user)
+        {
+            long projectBytes = (from c in dbContext.ProjectItemContents
+                                 join i in dbContext.ProjectItems on c.ProjectItemID equals i.ProjectItemID
+                                 where i.Project.UserID == user.UserID
+                                 select (long?)c.Size).Sum() ?? 0;
+            long sessionBytes = dbContext.Documents.Where(d => d.Session.UserID == user.UserID)
+                                 .Select(d => (long?)d.Size).Sum() ?? 0;
+            return projectBytes + sessionBytes;
+        }
+
         public static String GetProjectItemPath(StudioDbContext dbContext, int projectItemID)
         {
             System.Data.Entity.Core.Objects.ObjectParameter folderPathParam = new System.Data.Entity.Core.Objects.ObjectParameter("projectItemPath", typeof(string));
