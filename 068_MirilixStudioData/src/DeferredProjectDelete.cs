@@ -193,7 +193,7 @@ namespace Mirilix.Studio.Data
             StudioUtilities.InvalidateProjectFolderPermissionCache(dbContext, projectItemDeleted.ProjectID);
 
             // We should fix the permission before we have code operate with it.
-            if (project.PermissionVersion == (int)StudioServerVersions.V2)
+            if (project.PermissionVersion == 2)
             {
                 var permission = new ProjectFolderPermission
                 {

@@ -32,7 +32,7 @@ namespace Mirilix.Studio.Data {
             var fpVersion = project.PermissionVersion;
             // Any stored version other than StartedUsingVersioning, including none, takes the
             // legacy path below, which reports every level against the root folder only.
-            if (fpVersion == null || fpVersion != (int)FolderPermissionVersion.StartedUsingVersioning) {
+            if (fpVersion == null || fpVersion != 2) {
                 var response = new MirilixCollaborationResponse();
 
                 var projPermissions = new ProjectFolderPermissions {

@@ -47,7 +47,7 @@ namespace Mirilix.Studio.Data
 				throw new StudioException(16000);
 			}
 
-			if (!StudioUtilities.UserMeetsAnyProjectPermissions(DbContext, user, project, ActionProjectPermissions.Required.ViewPermissions))
+			if (!StudioUtilities.UserMeetsAnyProjectPermissions(DbContext, user, project, ProjectPermissionType.ManagePermissions, ProjectPermissionType.FullControl))
 			{
 				throw new StudioException(16000);
 			}

@@ -122,7 +122,7 @@ namespace Mirilix.Studio.Data
                 {request.FolderItemID, new ProjectFolder()}
             };
 
-            if (project.PermissionVersion == (int)PermissionVersion.V2)
+            if (project.PermissionVersion == 2)
             {
                 //Get all perms on the folder contents for this user 
                 //(do one query to get all, and execute join logic in C#
