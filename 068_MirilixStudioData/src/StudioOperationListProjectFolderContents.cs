@@ -141,7 +141,7 @@ namespace Mirilix.Studio.Data
 
                 // Only users with the ManageDocuments permission see every file. All other users
                 // get just the files they can download.
-                bool showOnlyDownloadableFiles = !StudioUtilities.UserMeetsAnyProjectPermissions(DbContext, user, project, new[] {ProjectPermissionType.ManageDocuments});
+                bool showOnlyDownloadableFiles = !StudioUtilities.UserMeetsAnyProjectPermissions(DbContext, user, project, new[] {ProjectPermissionType.FullControl});
                 //Get the main results, created from the storage procedure
                 List<uspListProjectFolderWithPermContentsS3_Result> result = GetFolderContent(project, request, user, folderItemID, showOnlyDownloadableFiles);
 
