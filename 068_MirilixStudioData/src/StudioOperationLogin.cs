@@ -73,14 +73,14 @@ namespace Mirilix.Studio.Data
                 }
             }
 
-            if(user.UserStatus  == UserStatus.Inactive)
+            if(user.UserStatus  == UserStatus.Closed)
             {
                 //email user that they are inactive, with timestamp
                 string key = StudioUtilities.GenerateValidationKey(user, EmailAction.AccountRecovery);
                 SendUserReactivationEmail(user.Token, user.Email, key);
                 throw new StudioException(CErrorCodes.ERROR_C_USER_ACCOUNTCLOSED);
             }
-            else if(user.UserStatus == UserStatus.Deactivated)
+            else if(user.UserStatus == UserStatus.Suspended)
             {
                 throw new StudioException(CErrorCodes.ERROR_C_USER_ACCOUNT_TEMPORARILY_BLOCKED);
             }
@@ -109,7 +109,7 @@ namespace Mirilix.Studio.Data
                                    { "ValidationKey", validationKey }
                                };
 
-            EmailDispatcher.QueueEmail(template, emailAddress, relevantBeamerID: -1, relevantSessionID: -1, templateReplacements: replacements);
+            EmailDispatcher.QueueEmail(template, emailAddress, sessionID: -1, userID: -1, emailData: replacements);
         }
 
         private void SendUserReactivationEmail(string userToken, string emailAddress, string validationKey)
@@ -123,7 +123,7 @@ namespace Mirilix.Studio.Data
                                    { "Token", userToken }
                                };
 
-            EmailDispatcher.QueueEmail(template, emailAddress, relevantBeamerID: -1, relevantSessionID: -1, templateReplacements: replacements);
+            EmailDispatcher.QueueEmail(template, emailAddress, sessionID: -1, userID: -1, emailData: replacements);
         }
     }
 }
