@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Data.Entity;
 using System;
 using System.Linq;
+using User = Mirilix.Studio.Data.EntityModel.User;
 
 namespace Mirilix.Studio.Data
 {
@@ -58,7 +59,7 @@ namespace Mirilix.Studio.Data
             catch (StudioException x)
             {
                 //b#55253 - Request new password behavior change.  No and error if email address not associated with studio account
-                if (x.ErrorCode == (int)ErrorCode.USER_LOGIN_USERNAME_INVALID)
+                if (x.ErrorCode == CErrorCodes.ERROR_C_NOMATCH)
                 {
                     //Log an info so we have some reference that this happend, but don't return that there was an error
                     this.Log.InfoFormat(
@@ -126,7 +127,7 @@ namespace Mirilix.Studio.Data
 
             //Active users is our criteria for allowing users to get a temp passwords.  If this user account is in 
             //any other state, report it as if the password requested was invalid so we don't give away sensitive information.
-            if (user.UserStatus == UserStatus.Pending)
+            if (user.EmailValidated == 0)
             {
                 // Pending and disabled accounts get distinct error codes. These codes, unlike the
                 // unknown-user one, are not swallowed by Execute.
@@ -148,8 +149,8 @@ namespace Mirilix.Studio.Data
             string toEmail = user.Email;
 
             // A value of -1 is passed where there is no project and no sending user.
-            Int32? projectID = -1;
-            Int32? fromUserID = -1;
+            Int32 projectID = -1;
+            Int32 fromUserID = -1;
             Dictionary<string, string> parameters = new Dictionary<string, string>();
             parameters.Add(Strings.PARAMETER_EMAIL, user.Email);
             // A validation key tied to this user and the LostPassword action goes into the e-mail.
