@@ -118,14 +118,14 @@ namespace Mirilix.Studio.Data
       {
         switch ((RestrictedUserStatus)restrictedUser.Status)
         {
-          case RestrictedUserStatus.Active:
+          case RestrictedUserStatus.Allow:
             return true;
-          case RestrictedUserStatus.Declined:
+          case RestrictedUserStatus.Deny:
             return false;
         }
       }
 
-      return (EnumAccessControlMode)project.AccessControlMode == EnumAccessControlMode.PUBLIC ? true : false;
+      return (UserAccessControlMode)project.AccessControlMode == UserAccessControlMode.OpenAccess ? true : false;
     }
 
     public override bool ValidateClientCompatibility(string userAgent)

@@ -197,7 +197,7 @@ namespace Mirilix.Studio.Data
             }
             // Recovery and Disabled are checked after the validation rule, so an expired
             // unvalidated account gets the validation error first.
-            if (user.UserStatus == UserStatus.Recovery)
+            if (user.UserStatus == UserStatus.Closed)
             {
                 // Every login in the recovery state queues another recovery email, which carries
                 // the user's token along with the key.
