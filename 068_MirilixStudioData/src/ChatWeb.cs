@@ -94,7 +94,7 @@ namespace Mirilix.Studio.Data
             if (session.Expired == true) // Session has ended
             {
                 // Are we allowed to view ended sessions?
-                if (!StudioUtilities.UserMeetsAnySessionPermissions(DbContext, user, session, SessionPermissionType.Initiate_Chat_Session))
+                if (!StudioUtilities.UserMeetsAnySessionPermissions(DbContext, user, session, SessionPermissionType.FullControl))
                 {
                     throw new StudioException(CErrorCodes.ERROR_C_SESSION_USER_DENIED);
                 }
@@ -223,7 +223,7 @@ namespace Mirilix.Studio.Data
 
             var lastChat = DbContext.HistoryChats.Where(x => x.Session.SessionID == session.SessionID).OrderByDescending(x => x.TimeStamp).FirstOrDefault();
             if (lastChat != null && 
-                lastChat.Type == (int)ChatTypeEnum.General && 
+                lastChat.Type == (int)ChatTypeEnum.Chat && 
                 lastChat.UserID == userID && 
                 lastChat.ChatText == chatMessage && 
                 lastChat.DocumentID == documentID)

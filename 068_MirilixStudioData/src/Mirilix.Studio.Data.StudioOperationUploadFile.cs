@@ -83,7 +83,7 @@ namespace Mirilix.Studio.Data
 								Uploaded = Document.Uploaded
 							}
 						},
-					UploadErrorCode = (int)UploadError.None
+					UploadErrorCode = 0
 				};
 
 			return Response;

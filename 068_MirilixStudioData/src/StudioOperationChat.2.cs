@@ -129,7 +129,7 @@ namespace Mirilix.Studio.Data
                 .OrderByDescending(x => x.TimeStamp).FirstOrDefault();
 
             if (lastMessage != null
-                && lastMessage.Type == (int)PushSource.Chat
+                && lastMessage.Type == (int)ChatTypeEnum.Chat
                 && lastMessage.UserID == userID
                 && lastMessage.ChatText == newChatText
                 && lastMessage.DocumentID== documentID)

@@ -50,7 +50,7 @@ namespace Mirilix.Studio.Data
             if (!StudioUtilities.UserHasAccessToProject(this.DbContext, user, project))
                 throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 
-            if (!StudioUtilities.UserMeetsAnyProjectPermissions(this.DbContext, user, project, new ProjectPermissionType[] { ProjectPermissionType.SubscribedRead, ProjectPermissionType.Unsubscribed, ProjectPermissionType.NoAccess }))
+            if (!StudioUtilities.UserMeetsAnyProjectPermissions(this.DbContext, user, project, new ProjectPermissionType[] { ProjectPermissionType.ReviseFiles, ProjectPermissionType.FullControl }))
                 throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 
             if (!StudioUtilities.UserMeetsProjectFolderPermissions(this.DbContext, user, project, projectItem.ProjectItemID, ProjectFolderPermissionLevel.ReadWrite))

@@ -94,7 +94,7 @@ namespace Mirilix.Studio.Data
             dataForEvent["RestrictedUserEmail"] = email;
             dataForEvent["Status"] = userStatus.ToString();
 
-            RealtimeEventForwarder.FireEvent(RealtimeEventType.UpdateAttendeeAccess, dataForEvent);
+            RealtimeEventForwarder.FireEvent("UpdateAttendeeAccess", dataForEvent);
         }
 
         public override bool ValidateClientCompatibility(string userAgent)

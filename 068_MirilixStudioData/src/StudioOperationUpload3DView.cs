@@ -53,7 +53,7 @@ namespace Mirilix.Studio.Data
 
             // Holding either annotation permission is enough to store a view.
             if (!StudioUtilities.UserMeetsAnySessionPermissions(DbContext, user, session,
-                SessionPermissionType.ManageVisibleAnnotations, SessionPermissionType.SetAlwaysViewableAnnotations))
+                SessionPermissionType.Markup, SessionPermissionType.FullControl))
             {
                 throw new StudioException(CErrorCodes.ERROR_C_SESSION_USER_DENIED);
             }
@@ -79,7 +79,7 @@ namespace Mirilix.Studio.Data
 
         public ISessionGateway CreateSessionGateway()
         {
-            return new SessionGatewayRequiredVersion(StudioServerVersions.NextGen);
+            return new SessionGatewayRequiredVersion(StudioServerVersions.Version2_0);
         }
     }
 }

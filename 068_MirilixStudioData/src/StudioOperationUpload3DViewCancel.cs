@@ -47,7 +47,7 @@ namespace Mirilix.Studio.Data
             }
 
             if (!StudioUtilities.UserMeetsAnySessionPermissions(DbContext, user, session,
-                SessionPermissionType.ManageVisibleAnnotations, SessionPermissionType.SetAlwaysViewableAnnotations))
+                SessionPermissionType.Markup, SessionPermissionType.FullControl))
             {
                 throw new StudioException(CErrorCodes.ERROR_C_SESSION_USER_DENIED);
             }
@@ -65,7 +65,7 @@ namespace Mirilix.Studio.Data
 
         public ISessionGateway CreateSessionGateway()
         {
-            return new SessionGatewayRequiredVersion(StudioServerVersions.NextGen);
+            return new SessionGatewayRequiredVersion(StudioServerVersions.Version2_0);
         }
     }
 }
