@@ -46,7 +46,7 @@ namespace Mirilix.Studio.Data
                 throw new StudioException(CErrorCodes.ERROR_C_SESSION_USER_DENIED);
 
             //Make sure the user can rollback changes.
-            if (!StudioUtilities.UserMeetsAnySessionPermissions(this.DbContext, u, session, new SessionPermissionType[] { SessionPermissionType.Create }))
+            if (!StudioUtilities.UserMeetsAnySessionPermissions(this.DbContext, u, session, new SessionPermissionType[] { SessionPermissionType.FullControl }))
                 throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 
             //This operation is allowed if this session is marked for rollback and we are waiting for the last user in
@@ -55,7 +55,7 @@ namespace Mirilix.Studio.Data
 
             // Only PendingRollback moves to Open here; calling again after success fails with
             // SESSION_NOT_IN_ROLLBACK.
-            session.Status = SessionStatus.Open;
+            session.Status = SessionStatus.Active;
             // The status change is not persisted until this save succeeds.
             DbContext.SaveChanges();
         }

@@ -6,7 +6,7 @@ namespace Mirilix.Studio.Data {
   public class SessionReportBuilder {
     public bool IsUserConnected(int userID, int sessionID) {
       using (var context = StudioUtilities.CreateStudioDbContext()) {
-        return context.Attendees.Any(a => a.Status == 1 && a.User.UserID == userID && a.Session.SessionID == sessionID);
+        return context.Attendees.Any(a => a.Status == AttendeeStatus.In && a.User.UserID == userID && a.Session.SessionID == sessionID);
       }
     }
 
@@ -39,7 +39,7 @@ namespace Mirilix.Studio.Data {
 
       using (var context = StudioUtilities.CreateStudioDbContext()) {
         // Status 1 is the value every query here treats as a connected attendee.
-        var attendees = context.Attendees.Where(a => a.Status == 1);
+        var attendees = context.Attendees.Where(a => a.Status == AttendeeStatus.In);
         var sessions = attendees.Select(a => a.Session.SessionID);
 
         // Distinct is needed because a session with several connected attendees would otherwise be
@@ -54,7 +54,7 @@ namespace Mirilix.Studio.Data {
       int count = 0;
 
       using (var context = StudioUtilities.CreateStudioDbContext()) {
-        var attendees = context.Attendees.Where(a => a.Status == 1);
+        var attendees = context.Attendees.Where(a => a.Status == AttendeeStatus.In);
         var sessions = attendees.Select(a => a.Session.SessionID);
 
         // Without Distinct this counts connected attendee rows, so a user in two sessions counts

@@ -76,7 +76,7 @@ namespace Mirilix.Studio.Data
             }
 
             //If this user has the permissions to view the talk with every one, he also can lock the session
-            if (StudioUtilities.UserMeetsAnySessionPermissions(this.DbContext, user, session, SessionPermissionType.VIEW_TALK_WITH_EVERYONE) == false)
+            if (StudioUtilities.UserMeetsAnySessionPermissions(this.DbContext, user, session, SessionPermissionType.FullControl) == false)
             {
                 // Access to the session alone is not enough to lock it. The user must also hold
                 // VIEW_TALK_WITH_EVERYONE, or the request fails with 11002 and the status stays
@@ -86,7 +86,7 @@ namespace Mirilix.Studio.Data
 
             // The lock is only set in the tracked entity here. It does not reach the database
             // until SaveChanges below.
-            session.Status = SessionStatus.LOCKED;
+            session.Status = SessionStatus.Finalizing;
 
             //Save the new database state - this will mark that shiny session as locked.
             this.DbContext.SaveChanges();

@@ -35,7 +35,7 @@ namespace Mirilix.Studio.Data
             // Beyond project access, the caller must hold at least one of the administrator, user
             // or viewer permissions; failing either check gives the same 16000.
             if (!StudioUtilities.UserMeetsAnyProjectPermissions(DbContext, user, project,
-                    ProjectPermissionType.StudioAdministrator, ProjectPermissionType.StudioUser, ProjectPermissionType.StudioViewer))
+                    ProjectPermissionType.FullControl, ProjectPermissionType.ManageParticipants, ProjectPermissionType.Invite))
                 throw new StudioException(16000);
 
             // Groups are matched by the project owner's ID and the requested name, so members of

@@ -55,9 +55,9 @@ namespace Mirilix.Studio.Data
             // Holding any one of the three listed permissions is enough; a user with only write
             // permission on groups can still read members.
             if (!StudioUtilities.UserMeetsAnySessionPermissions(DbContext, user, session,
-                SessionPermissionType.GroupsRead,
-                SessionPermissionType.FullySecuredSession,
-                SessionPermissionType.GroupsWrite))
+                SessionPermissionType.ManageAttendees,
+                SessionPermissionType.FullControl,
+                SessionPermissionType.Invite))
             {
                 throw new StudioException(16000);
             }

@@ -157,7 +157,7 @@ namespace Mirilix.Studio.Data
                 throw new StudioException( CErrorCodes.ERROR_C_SESSION_USER_DENIED );
             }
 
-            wasMarkupFinalized = ( markup.Status == MarkupStatus.FINALIZED );
+            wasMarkupFinalized = ( markup.Status == MarkupStatus.Deleted );
 
             markup.PageNumber = request.PageNumber;
             markup.Size = request.Size;
@@ -165,7 +165,7 @@ namespace Mirilix.Studio.Data
             markup.Blob = request.Blob;
             markup.Modified = DateTime.UtcNow;
 
-            markup.Status = MarkupStatus.PENDING;
+            markup.Status = MarkupStatus.Active;
             markup.Deleted = null;
             markup.DeletedUser = null;
 

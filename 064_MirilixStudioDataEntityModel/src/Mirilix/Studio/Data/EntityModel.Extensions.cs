@@ -73,7 +73,11 @@ namespace Mirilix.Studio.Data
         /// </summary>
         Finalizing = 3,
         Deleted = 4,
-        Purged = 5
+        Purged = 5,
+        /// <summary>
+        /// A rollback waits for the last user to come in; FinalizeRollback then reopens the session.
+        /// </summary>
+        PendingRollback = 6
     }
 
     /// <summary>
