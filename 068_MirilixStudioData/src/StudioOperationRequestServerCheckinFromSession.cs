@@ -57,13 +57,13 @@ namespace Mirilix.Studio.Data
 
             // Holding either permission is enough at project level, but the folder check below
             // must also pass.
-            var permissions = new[] { ProjectPermissionType.ReviseFiles, ProjectPermissionType.EditProjectProperties };
+            var permissions = new[] { ProjectPermissionType.ReviseFiles, ProjectPermissionType.FullControl };
             if (!StudioUtilities.UserMeetsAnyProjectPermissions(DbContext, user, projectItem.Project, permissions))
             {
                 throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }
 
-            if (!StudioUtilities.UserMeetsProjectFolderPermissions(DbContext, user, projectItem.Project, projectItem.ProjectItemID, ProjectFolderPermissionLevel.CheckInCheckOut))
+            if (!StudioUtilities.UserMeetsProjectFolderPermissions(DbContext, user, projectItem.Project, projectItem.ProjectItemID, ProjectFolderPermissionLevel.ReadWrite))
             {
                 throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }

@@ -47,7 +47,7 @@ namespace Mirilix.Studio.Data
 
             // Reaching the project is not enough; the user also needs ShareProject or
             // PermissionsTarget.
-            if (!StudioUtilities.UserMeetsAnyProjectPermissions(DbContext, user, project, ProjectPermissionType.ShareItems, ProjectPermissionType.PermissionsTarget))
+            if (!StudioUtilities.UserMeetsAnyProjectPermissions(DbContext, user, project, ProjectPermissionType.ShareItems, ProjectPermissionType.ManagePermissions))
             {
                 throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }
@@ -71,7 +71,7 @@ namespace Mirilix.Studio.Data
                 // Unspecified, or add it only when a setting is given.
                 if (permission != null)
                 {
-                    if (Request.PermissionSetting != PermissionSetting.Unspecified)
+                    if (Request.PermissionSetting != PermissionSetting.Default)
                     {
                         permission.Allow = (Request.PermissionSetting == PermissionSetting.Allow);
                     }
@@ -80,7 +80,7 @@ namespace Mirilix.Studio.Data
                         DbContext.ProjectPermissions.Remove(permission);
                     }
                 }
-                else if (Request.PermissionSetting != PermissionSetting.Unspecified)
+                else if (Request.PermissionSetting != PermissionSetting.Default)
                 {
                     DbContext.ProjectPermissions.Add(new ProjectPermission
                     {
