@@ -2,6 +2,10 @@ namespace Mirilix.Studio.Data.EntityModel
 {
     public partial class UserNotificationSubscription
     {
+        /// <summary>
+        /// The watched property of a session's subscribers (the notifications' [WatchProperty]).
+        /// </summary>
+        public const string PROP_SESSION_ID = "SessionID";
 
         public UserNotificationSubscription()
         {

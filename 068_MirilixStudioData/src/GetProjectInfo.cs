@@ -60,7 +60,7 @@ namespace Mirilix.Studio.Data
             var nsc = new NotificationSubscriptionController(DbContext);
             // The subscription is looked up for the requesting user, not the project owner, so
             // different callers can see different Notifications values.
-            bool subscribed = nsc.IsSubscribed(user.UserID, Notifications.Constants.NotificationName.PROJECT_NEW, project.ProjectID);
+            bool subscribed = nsc.IsSubscribed(user.UserID, "ProjectID", project.ProjectID);
 
             var response = new MirilixCollaborationResponse();
 

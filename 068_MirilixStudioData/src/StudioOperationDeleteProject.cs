@@ -58,7 +58,7 @@ namespace Mirilix.Studio.Data
                 this.RemoveLocksForProject(project);
 
                 // Item ID 0 with the true flag targets the whole project rather than one item.
-                DbContext.uspDeleteProjectSubtree(project.ProjectID, 0, utcNow, user.UserID, true, constInt.ApiVersion2);
+                DbContext.uspDeleteProjectSubtree(project.ProjectID, 0, utcNow, user.UserID, true, 2);
 
                 // uspDeleteProjectSubtree fails to remove all notification subscriptions
                 project.Status = 4;
@@ -69,7 +69,7 @@ namespace Mirilix.Studio.Data
                 DbContext.SaveChanges();
 
                 var notificationSubscriptionController = new NotificationSubscriptionController(DbContext);
-                notificationSubscriptionController.Remove(NotificationTypes.PROJECT_CHANGE, project.ProjectID);
+                notificationSubscriptionController.Remove("ProjectID", project.ProjectID);
 
                 // Remove cached permissions
                 DbContext.CachedProjectPermissions.RemoveRange(project.CachedProjectPermissions);

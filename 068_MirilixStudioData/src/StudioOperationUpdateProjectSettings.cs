@@ -93,7 +93,7 @@ namespace Mirilix.Studio.Data
             var notificationController = new NotificationSubscriptionController(DbContext);
             // The subscription is always written for the calling user, whether or not the access
             // mode changed.
-            notificationController.Set(user.UserID, Constants.SecurityChange, project.ProjectID, userNotifications);
+            notificationController.Set(user.UserID, "ProjectID", project.ProjectID, userNotifications);
 
             // Nothing is persisted until this call, so a throw from the member filter or the
             // subscription update leaves the project unchanged.
