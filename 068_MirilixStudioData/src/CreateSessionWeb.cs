@@ -18,6 +18,16 @@ namespace Mirilix.Studio.Data
 
     public abstract class AStudioOperationSession<T> : AStudioOperation<T>
     {
+        /// <summary>
+        /// The watched property of a session's subscribers.
+        /// </summary>
+        protected const string CNST_SESSION_TYPE = UserNotificationSubscription.PROP_SESSION_ID;
+
+        /// <summary>
+        /// New session documents keep their content in the database.
+        /// </summary>
+        protected const string CNST_DEFAULT_FILE_LOCATION = DocumentUtils.LOCATION_DB;
+
         protected AStudioOperationSession(StudioOperationParams<T> opParams)
             : base(opParams)
         {
@@ -101,7 +111,7 @@ namespace Mirilix.Studio.Data
                 throw new StudioException( 20000 );
             }
 
-            User user = this.StudioUtilities.GetUser( DbContext, Request.UserToken, Identity, ClientStudioVersion );
+            User user = StudioUtilities.GetUser( DbContext, Request.UserToken, Identity, ClientStudioVersion );
             if( user == null )
             {
                 throw new StudioException( 12001 );
@@ -141,18 +151,18 @@ namespace Mirilix.Studio.Data
             }
 
             // The name is checked before the session is built, so a rejected name creates nothing.
-            this.StudioUtilities.KeywordCheck(Request.Name);
+            StudioUtilities.CheckSessionName(Request.Name);
             Session session = new Session
             {
                 Owner = user,
                 Name = Request.Name,
-                PublicID = this.StudioUtilities.GenerateUniquePublicID( DbContext ),
+                PublicID = StudioUtilities.GenerateUniquePublicID( DbContext ),
                 Permission = Request.Permission != null ? (int)Request.Permission : 0,
                 Type = Request.Type,
                 Created = DateTime.UtcNow,
                 LastConnected = DateTime.UtcNow,
                 Version = Request.Version,
-                ContentHost = this.StudioUtilities.GetHostString( Request.Version ),
+                ContentHost = StudioUtilities.ContentHostForStudioVersion( Request.Version ),
                 SessionEndDate = expirationDate,
                 ExpirationReminderCount = 0,
             };

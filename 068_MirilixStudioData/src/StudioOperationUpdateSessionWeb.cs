@@ -69,7 +69,7 @@ namespace Mirilix.Studio.Data
 
                     if (!String.IsNullOrEmpty(Request.SessionName))
                     {
-                        StudioUtilities.ThrowIfInvalidSessionName(Request.SessionName);
+                        StudioUtilities.CheckSessionName(Request.SessionName);
                         lSession.Name = Request.SessionName;
                     }
 

@@ -216,6 +216,24 @@ namespace Mirilix.Studio.Data
         }
 
         /// <summary>
+        /// Refuses an empty session name before a session is created or renamed.
+        /// </summary>
+        public static void CheckSessionName(String sessionName)
+        {
+            if (string.IsNullOrWhiteSpace(sessionName))
+                throw new StudioException(CErrorCodes.ERROR_C_INVALID_ARGUMENT);
+        }
+
+        /// <summary>
+        /// Where a new session keeps its documents: version 1 sessions in the database, later
+        /// ones in cloud storage.
+        /// </summary>
+        public static string ContentHostForStudioVersion(int version)
+        {
+            return version >= (int)StudioServerVersions.Version2_0 ? DocumentUtils.LOCATION_CS_AWS : DocumentUtils.LOCATION_DB;
+        }
+
+        /// <summary>
         /// The bytes the user's data takes in the database: every stored content (all revisions)
         /// of the items of the projects the user owns, and the documents of the user's sessions.
         /// </summary>
