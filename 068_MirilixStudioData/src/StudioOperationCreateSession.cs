@@ -85,7 +85,7 @@ namespace Mirilix.Studio.Data {
         throw new StudioException(CErrorCodes.ERROR_C_INVALID_ARGUMENT);
       }
 
-      if (user.UserStatus == UserStatus.Deactivated) {
+      if (user.UserStatus == UserStatus.Suspended) {
         throw new StudioException(CErrorCodes.ERROR_C_USER_ACCOUNTCLOSED);
       }
 
@@ -109,7 +109,7 @@ namespace Mirilix.Studio.Data {
           Owner = user,
           Name = request.Name,
           PublicID = StudioUtilities.GenerateUniquePublicID(DbContext),
-          Permission = request.Permission ?? (int)SessionPermission.ReadWrite,
+          Permission = request.Permission ?? 0,
           Type = request.Type,
           Created = DateTime.UtcNow,
           LastConnected = DateTime.UtcNow,
@@ -123,9 +123,9 @@ namespace Mirilix.Studio.Data {
         DbContext.Sessions.Add(session);
         DbContext.SaveChanges();
 
-        if (Request.Notification == (int)NotificationType.Local) {
+        if (Request.Notification == 1) {
           var subController = new NotificationSubscriptionController(DbContext);
-          subController.Add(user.UserID, NotificationChannel.SessionActivity, session.SessionID);
+          subController.Add(user.UserID, UserNotificationSubscription.PROP_SESSION_ID, session.SessionID);
         }
 
         var response = BuildSessionDataFromEntity(session, user.UserID);
