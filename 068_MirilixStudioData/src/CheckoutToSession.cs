@@ -42,6 +42,50 @@ namespace Mirilix.Studio.Data
         }
 
         /// <summary>
+        /// Checks the project file out into the session: the caller needs access to both, ReviseFiles
+        /// or FullControl and write access to the item's folder. The item is locked to the caller,
+        /// a session document is made from its content and tied to the lock, and the document is
+        /// returned. A session that already has a document of that name fails with
+        /// ERROR_C_DOCUMENT_EXISTS.
+        /// </summary>
+        private MirilixCollaborationResponse puddle_CheckoutProjectItemToSession()
+        {
+            User user = StudioUtilities.GetUser(this.DbContext, this.Request.UserToken, this.Identity, this.ClientStudioVersion);
+            EntityModel.Project project = StudioUtilities.GetProject(DbContext, this.Request.PublicProjectID);
+            ProjectItem projectItem = StudioUtilities.GetProjectItem(DbContext, project, Request.ProjectItemID);
+            Session session = StudioUtilities.GetSession(DbContext, Request.PublicSessionID);
+
+            if (!StudioUtilities.UserHasAccessToProject(this.DbContext, user, project) || !StudioUtilities.UserHasAccessToSession(this.DbContext, user, session))
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
+
+            if (!StudioUtilities.UserMeetsAnyProjectPermissions(this.DbContext, user, project, ProjectPermissionType.ReviseFiles, ProjectPermissionType.FullControl))
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
+
+            if (!StudioUtilities.UserMeetsProjectFolderPermissions(this.DbContext, user, project, projectItem.ProjectItemID, ProjectFolderPermissionLevel.ReadWrite))
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
+
+            if (puddle_SessionHasDocumentNamed(DbContext, session, projectItem.Name))
+                throw new StudioException(CErrorCodes.ERROR_C_DOCUMENT_EXISTS);
+
+            using (var transaction = StudioUtilities.CreateTransactionScope())
+            {
+                StudioUtilities.NoteProjectActivity(this.DbContext, project);
+                ProjectItemLock projectItemLock = StudioUtilities.AcquireProjectItemLock(this.DbContext, projectItem, user);
+
+                Document document = puddle_CreateDocumentEntityFromFile(projectItem, projectItem.ProjectItemContent, projectItem.ProjectItemS3Content, session, user);
+                DbContext.Documents.Add(document);
+                projectItemLock.Document = document;
+                DbContext.SaveChanges();
+
+                if (projectItem.ProjectItemS3Content != null)
+                    puddle_WriteSessionDocumentToS3(projectItem, projectItem.ProjectItemS3Content, document);
+
+                transaction.Complete();
+                return puddle_CreateResponseFromDocument(document);
+            }
+        }
+
+        /// <summary>
         /// Checks to see if a document with the same name has been checked into the session.  This is for client compatibility.
         /// </summary>
         private bool puddle_SessionHasDocumentNamed(StudioDbContext DbContext, Session session, string documentName)
