@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Data.Entity;
 using System.Linq;
-using MarkupType = Mirilix.Core.Utilities.Collaboration.MarkupType;
 using SessionPermissionType = Mirilix.Core.Utilities.Collaboration.SessionPermissionType;
 using StudioException = Mirilix.Core.Utilities.Collaboration.StudioException;
+using CErrorCodes = Mirilix.Core.Utilities.Collaboration.CErrorCodes;
 using Mirilix.Studio.Data.EntityModel;
 using Attendee = Mirilix.Studio.Data.EntityModel.Attendee;
 
@@ -39,7 +39,7 @@ namespace Mirilix.Studio.Data
                 throw new StudioException(CErrorCodes.ERROR_C_SESSION_USER_DENIED);
             if (session.Expired)
             {
-                const SessionPermissionType sufficientStatusMessagePermissions = SessionPermissionType.SessionAdmin;
+                const SessionPermissionType sufficientStatusMessagePermissions = SessionPermissionType.FullControl;
                 if (!StudioUtilities.UserMeetsAnySessionPermissions(DbContext, user, session, sufficientStatusMessagePermissions))
                     throw new StudioException(CErrorCodes.ERROR_C_SESSION_USER_DENIED);
             }
@@ -63,7 +63,7 @@ namespace Mirilix.Studio.Data
 
             var message = "changed their Attendee Status to: " + (string.IsNullOrEmpty(newStatusMessage) ? "Cleared" : newStatusMessage);
 
-            var statusMessageChatHistoryID = StudioUtilities.AppendChatHistory(DbContext, user.UserID, session, message, -1, "", (int)MarkupType.None);
+            var statusMessageChatHistoryID = StudioUtilities.AppendChatHistory(DbContext, user.UserID, session, message, -1, "", (int)ChatTypeEnum.Attendee, null, null);
 
             SendRealtimeNotification(user, session, newStatusMessage, statusMessageChatHistoryID);
 

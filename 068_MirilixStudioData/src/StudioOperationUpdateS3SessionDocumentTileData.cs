@@ -1,5 +1,7 @@
 using System;
+using System.Linq;
 using System.Web;
+using Mirilix.Core.Utilities.Collaboration;
 using Mirilix.Studio.Data.EntityModel;
 
 #pragma warning disable 1591
@@ -22,6 +24,32 @@ namespace Mirilix.Studio.Data
             : base(opParams)
         {
 
+        }
+        #endregion
+
+        #region Execution
+        /// <summary>
+        /// Records where the rendered tiles of a cloud-stored session document are and how far
+        /// their rendering got; the caller needs access to the session.
+        /// </summary>
+        public override StudioResponse Execute()
+        {
+            if (!ValidateClientCompatibility(UserAgent))
+                throw new StudioException(CErrorCodes.ERROR_C_INCOMPATIBLE_CLIENT);
+
+            User user = StudioUtilities.GetUser(DbContext, Request.UserToken, Identity, ClientStudioVersion);
+            Session session = StudioUtilities.GetSession(DbContext, Request.PublicSessionID);
+            if (!StudioUtilities.UserHasAccessToSession(DbContext, user, session))
+                throw new StudioException(CErrorCodes.ERROR_C_SESSION_USER_DENIED);
+
+            Document document = StudioUtilities.GetSessionDocument(DbContext, session, Request.DocumentID);
+            if (document.DocumentS3Content == null)
+                throw new StudioException(CErrorCodes.ERROR_C_NODOCUMENT);
+
+            document.DocumentS3Content.TileManifestURL = Request.TileManifestURL;
+            document.DocumentS3Content.TileRenderState = Request.TileRenderState;
+            DbContext.SaveChanges();
+            return null;
         }
         #endregion
 
