@@ -69,6 +69,45 @@ namespace Mirilix.Studio.Data
 			return null;
 		}
 
+		/// <summary>
+		/// Reads the uploaded file from the input stream, MaximumChunkSizeInBytes at a time, and
+		/// checks it in over the caller's lock: the caller needs access to the project, ReviseFiles
+		/// or FullControl and write access to the item's folder.
+		/// </summary>
+		private void CheckinProjectFileStreamOperation()
+		{
+			User user = StudioUtilities.GetUser(this.DbContext, this.Request.UserToken, this.Identity, this.ClientStudioVersion);
+			Project project = StudioUtilities.GetProject(this.DbContext, this.Request.PublicProjectID);
+			ProjectItem projectItem = StudioUtilities.GetProjectItem(this.DbContext, project, this.Request.ProjectItemID);
+
+			if (!StudioUtilities.UserHasAccessToProject(this.DbContext, user, project)
+				|| !StudioUtilities.UserMeetsAnyProjectPermissions(this.DbContext, user, project, ProjectPermissionType.ReviseFiles, ProjectPermissionType.FullControl)
+				|| !StudioUtilities.UserMeetsProjectFolderPermissions(this.DbContext, user, project, projectItem.ProjectItemID, ProjectFolderPermissionLevel.ReadWrite))
+				throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
+
+			if (projectItem.ProjectItemLock == null || projectItem.ProjectItemLock.UserID != user.UserID)
+				throw new StudioException(CErrorCodes.ERROR_C_PROJECT_NOT_ITEM_LOCK_OWNER);
+
+			int crc;
+			if (this.Request.InputStream == null || !int.TryParse(this.Request.CRC, out crc))
+				throw new StudioException(CErrorCodes.ERROR_C_INVALID_ARGUMENT);
+
+			byte[] blob;
+			using (var content = new MemoryStream())
+			{
+				var buffer = new byte[MaximumChunkSizeInBytes];
+				int read;
+				while ((read = this.Request.InputStream.Read(buffer, 0, buffer.Length)) > 0)
+				{
+					content.Write(buffer, 0, read);
+				}
+				blob = content.ToArray();
+			}
+
+			StudioUtilities.NoteProjectActivity(this.DbContext, project);
+			StudioUtilities.UpdateProjectItem(this.DbContext, projectItem, user, blob, crc, this.Request.Comment);
+		}
+
 		#region Compatibility Methods
 
 		public override bool ValidateClientCompatibility(string userAgent)

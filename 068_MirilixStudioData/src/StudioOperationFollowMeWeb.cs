@@ -91,12 +91,12 @@ namespace Mirilix.Studio.Data
             var data = new Dictionary<string, string>();
             // Keys come from Field constants, so listeners must read the same names. The ids are
             // sent as strings.
-            data[Field.SourceUserID] = user.UserID.ToString();
-            data[Field.SourceSessionID] = session.SessionID.ToString();
+            data["SourceUserID"] = user.UserID.ToString();
+            data["SourceSessionID"] = session.SessionID.ToString();
 
             // Nothing is written to the database. The announcement through RealtimeEventForwarder
             // is the whole effect of this request.
-            RealtimeEventForwarder.FireEvent(Event.HostParticipatedInFollowMe, data);
+            RealtimeEventForwarder.FireEvent("HostParticipatedInFollowMe", data);
         }
 
         /// <summary>
