@@ -47,8 +47,8 @@ namespace Mirilix.Studio.Data
                 DbContext,
                 sender,
                 session,
-                SessionPermissionType.PresentationMode,
-                SessionPermissionType.LoginData))
+                SessionPermissionType.MarkupAlert,
+                SessionPermissionType.FullControl))
             {
                 throw new StudioException(16000);
             }

@@ -13,7 +13,11 @@ namespace Mirilix.Studio.Data
         /// Deleted is 4 here and in ChatHistoryItemStatus, MarkupStatus and SessionStatus. Keep the
         /// value the same across all of them.
         /// </summary>
-        Deleted = 4
+        Deleted = 4,
+        /// <summary>
+        /// The attendee's access to the session is restricted; alerts do not reach it.
+        /// </summary>
+        Restricted = 5
     }
 
     /// <summary>
