@@ -79,7 +79,7 @@ namespace Mirilix.Studio.JobQueue
         {
             // Only Completed sessions qualify, and PurgeSession sets Status to Deleted, so a
             // purged session is not picked up again on the next run.
-            var sessions = dbContext.Sessions.Where(s => s.Status == SessionStatus.Completed
+            var sessions = dbContext.Sessions.Where(s => s.Status == SessionStatus.Deleted
                                                          && s.Deleted < expirationDate).ToList();
             return sessions;
         }
@@ -155,7 +155,7 @@ namespace Mirilix.Studio.JobQueue
             dbContext.SaveChanges();
 
             var controller = new Notifications.NotificationSubscriptionController(dbContext);
-            controller.Remove(NotificationSubscriptionServiceStatic.SubscribeResourceTypes.Session, session.SessionID);
+            controller.Remove(UserNotificationSubscription.PROP_SESSION_ID, session.SessionID);
 
             // The cached permissions are only marked for removal here; the final SaveChanges below
             // is what commits them along with the subscription removal.
@@ -167,12 +167,12 @@ namespace Mirilix.Studio.JobQueue
 
         private static void PurgeDocument(Document document)
         {
-            document.Status = (int)DocumentStatus.Deleted;
+            document.Status = (int)Mirilix.Core.Utilities.Collaboration.DocumentStatus.Deleted;
             document.Blob = null;
         }
         private static void PurgeSession(Session session)
         {
-            session.Status = SessionStatus.Deleted;
+            session.Status = SessionStatus.Purged;
         }
     }
 }
