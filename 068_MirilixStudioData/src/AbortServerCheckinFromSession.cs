@@ -53,6 +53,19 @@ namespace Mirilix.Studio.Data
             return null;
         }
 
+        /// <summary>
+        /// The studio service account drops a pending server check-in of the item's session
+        /// document (StudioUtilities.RemoveCheckedOutDocumentServerLock).
+        /// </summary>
+        private void ExecuteInternal()
+        {
+            User user = StudioUtilities.GetUser(DbContext, Request.UserToken, Identity, ClientStudioVersion);
+            Project project = StudioUtilities.GetProject(DbContext, Request.PublicProjectID);
+            ProjectItem projectItem = StudioUtilities.GetProjectItem(DbContext, project, Request.ProjectItemID);
+
+            StudioUtilities.RemoveCheckedOutDocumentServerLock(DbContext, projectItem, user);
+        }
+
         public override bool ValidateClientCompatibility(string userAgent)
         {
             return BasicClientVersionCompatibilityGateway.Version2Compatible.ValidateClientCompatibility(userAgent);
