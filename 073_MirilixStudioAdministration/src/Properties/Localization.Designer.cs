@@ -50,6 +50,24 @@ namespace Mirilix.Studio.Administration.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Session Settings
+        /// </summary>
+        internal static string StudioMeetingSettings {
+            get {
+                return ResourceManager.GetString("StudioMeetingSettings", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to User Notifier Settings
+        /// </summary>
+        internal static string UserNotifierSettings {
+            get {
+                return ResourceManager.GetString("UserNotifierSettings", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to The database server must be given.
         /// </summary>
         internal static string DatabaseServerCannotBeNull {

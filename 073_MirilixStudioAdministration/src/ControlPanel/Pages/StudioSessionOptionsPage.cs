@@ -46,7 +46,7 @@ namespace Mirilix.Studio.Administration.ControlPanel.Pages {
     public StudioSessionOptionsPage (IPreferences pPreferences, StudioSessionOptionsModel pModel)
       : this() {
       Preferences = pPreferences;
-      Title = GUIResources._ltStudioMeetingSettings;
+      Title = Properties.Localization.StudioMeetingSettings;
       Model = pModel;
 
       // Assigning properties does not raise ValueChanged, but the flag is reset here so the page

@@ -54,7 +54,7 @@ namespace Mirilix.Studio.Administration.ControlPanel.Pages {
     public UserNotifierServiceConfigPage (IPreferences pPreferences, UserNotifierServiceConfigModel pModel)
       : this() {
       this.Preferences = pPreferences;
-      Title = Resources.stringUserNotifierSettings;
+      Title = Properties.Localization.UserNotifierSettings;
       Model = pModel;
 
       _dirty = false;
