@@ -68,8 +68,8 @@ namespace Mirilix.Studio.Data
         private void ProcessRequest()
         {
             // validate that the user has permissions to invite people to this project
-            User user = StudioUtilities.GetUser(this.DbContext, this.Request.UserToken, this.Identity, this.ClientStudioVersion);
-            Project project = StudioUtilities.GetProject(this.DbContext, this.Request.PublicProjectID);
+            EntityModel.User user = StudioUtilities.GetUser(this.DbContext, this.Request.UserToken, this.Identity, this.ClientStudioVersion);
+            EntityModel.Project project = StudioUtilities.GetProject(this.DbContext, this.Request.PublicProjectID);
 
             // make sure the inviter has access to the project
             if (!StudioUtilities.UserHasAccessToProject(this.DbContext, user, project))
