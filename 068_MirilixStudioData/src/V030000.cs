@@ -36,8 +36,8 @@ namespace Mirilix.Studio.Data
 
         private MirilixCollaborationResponse ExecuteGetSessionPermissions()
         {
-            User user;
-            Session session;
+            EntityModel.User user;
+            EntityModel.Session session;
 
             user = StudioUtilities.GetUser(DbContext, Request.UserToken, Identity, ClientStudioVersion);
             session = StudioUtilities.GetSession(DbContext, Request.PublicSessionID);
@@ -52,7 +52,7 @@ namespace Mirilix.Studio.Data
             // Reading the settings needs ApproveWorkflow or Administrator; holding either one is
             // enough. A failure here throws the same code as having no access. The caller cannot
             // tell a non-member from a member who lacks these permissions.
-            if (!StudioUtilities.UserMeetsAnySessionPermissions(DbContext, user, session, SessionPermissionType.ApproveWorkflow, SessionPermissionType.FullControl))
+            if (!StudioUtilities.UserMeetsAnySessionPermissions(DbContext, user, session, SessionPermissionType.ManagePermissions, SessionPermissionType.FullControl))
                 throw new StudioException(16000);
             
             // These three queries are deferred and run only when the loops below enumerate them.
@@ -115,7 +115,7 @@ namespace Mirilix.Studio.Data
         public ISessionGateway CreateSessionGateway()
         {
             // Sessions must meet Version3 for the validation above to pass.
-            return new SessionGatewayRequiredVersion(StudioServerVersions.Version3);
+            return new SessionGatewayRequiredVersion(StudioServerVersions.Version2_0);
         }
 
         #endregion
@@ -161,6 +161,33 @@ namespace Mirilix.Studio.Data
         #endregion
 
         #region Protected/Private Operations
+        /// <summary>
+        /// The session's restricted list (each address with its status and message, and the
+        /// user's name where the address has an account), for a user with access to the session.
+        /// </summary>
+        private MirilixCollaborationResponse ExecuteGetSessionRestrictedUsers()
+        {
+            EntityModel.User user = StudioUtilities.GetUser(DbContext, Request.UserToken, Identity, ClientStudioVersion);
+            EntityModel.Session session = StudioUtilities.GetSession(DbContext, Request.SessionID);
+
+            if (!StudioUtilities.UserHasAccessToSession(DbContext, user, session))
+                throw new StudioException(16000);
+
+            var response = new MirilixCollaborationResponse();
+            foreach (var restricted in DbContext.SessionRestrictedUsers.Where(r => r.Session.SessionID == session.SessionID).ToList())
+            {
+                var account = DbContext.Users.FirstOrDefault(u => u.Email == restricted.Email);
+                response.RestrictedUsers.Add(new RestrictedUser
+                {
+                    Email = restricted.Email,
+                    Status = restricted.Status,
+                    Name = account != null ? account.DefaultName : null,
+                    StatusMessage = restricted.Message
+                });
+            }
+            return response;
+        }
+
         public override bool ValidateClientCompatibility(string userAgent)
         {
             // This operation accepts both version 1 and version 2 clients. The permission
@@ -209,8 +236,8 @@ namespace Mirilix.Studio.Data
 
         private MirilixCollaborationResponse ExecuteGetSessionUserPrivileges()
         {
-            User user = StudioUtilities.GetUser(DbContext, Request.UserToken, Identity, ClientStudioVersion);
-            Session session = StudioUtilities.GetSession(DbContext, Request.PublicSessionID);
+            EntityModel.User user = StudioUtilities.GetUser(DbContext, Request.UserToken, Identity, ClientStudioVersion);
+            EntityModel.Session session = StudioUtilities.GetSession(DbContext, Request.PublicSessionID);
             CreateSessionGateway().ValidateSession(session);
 
             if (!StudioUtilities.UserHasAccessToSession(DbContext, user, session))
@@ -269,7 +296,7 @@ namespace Mirilix.Studio.Data
         public ISessionGateway CreateSessionGateway()
         {
             // Sessions must meet Version3 for the validation above to pass.
-            return new SessionGatewayRequiredVersion(StudioServerVersions.Version3);
+            return new SessionGatewayRequiredVersion(StudioServerVersions.Version2_0);
         }
 
         #endregion
