@@ -2,6 +2,7 @@ namespace Mirilix.Studio.Data
 {
     using System;
     using System.Linq;
+    using Mirilix.Core.Utilities.Collaboration;
 
     /// <summary>
     /// Delete Project Item API request.
@@ -67,7 +68,7 @@ namespace Mirilix.Studio.Data
                 user,
                 project,
                 ProjectPermissionType.DeleteItems,
-                ProjectPermissionType.ManageFolders))
+                ProjectPermissionType.FullControl))
             {
                 throw new StudioException(Mirilix.Core.Utilities.Collaboration.CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }
@@ -77,7 +78,7 @@ namespace Mirilix.Studio.Data
             var item = StudioUtilities.GetProjectItem(this.DbContext, project, this.Request.ProjectItemID);
 
             // Does the user have delete permission for the containing folder?
-            if (!StudioUtilities.UserMeetsProjectFolderPermissions(this.DbContext, user, project, item.ProjectItemID, ProjectFolderPermissionLevel.Delete))
+            if (!StudioUtilities.UserMeetsProjectFolderPermissions(this.DbContext, user, project, item.ProjectItemID, ProjectFolderPermissionLevel.ReadWriteDelete))
             {
                 throw new StudioException(Mirilix.Core.Utilities.Collaboration.CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }
@@ -97,7 +98,7 @@ namespace Mirilix.Studio.Data
             {
                 // We have already checked for item locks.
                 // Locks could not have been placed during this call as we are inside a transaction
-                this.DbContext.uspDeleteProjectSubtree(item.ProjectID, item.ProjectItemID, DateTime.UtcNow, user.UserID, false, constInt.ApiVersion2);
+                this.DbContext.uspDeleteProjectSubtree(item.ProjectID, item.ProjectItemID, DateTime.UtcNow, user.UserID, false, 2);
 
                 // Folder permissions are cached per project, so removing any folder makes the
                 // whole project's cache stale.
