@@ -1,3 +1,4 @@
+using System.Linq;
 using Mirilix.Core.PDF;
 using Mirilix.Core.Utilities.Collaboration;
 using Mirilix.Studio.Data.EntityModel;
@@ -49,6 +50,47 @@ namespace Mirilix.Studio.Data
         }
 
         /// <summary>
+        /// The sessions the user attends (one when the request names its public ID) that are
+        /// not deleted: the session's name, status and dates, whether the user owns it, and the
+        /// user's own name and status message in it. Active and suspended sessions carry the date
+        /// the session manager will archive them.
+        /// </summary>
+        private MirilixCollaborationResponse ProcessRequest()
+        {
+            var user = StudioUtilities.GetUser(DbContext, Request.UserToken, Identity, ClientStudioVersion);
+            int archiveDays = GlobalSettings.SessionManagerSettings.ArchiveSessionAfterDays;
+
+            var attendances = DbContext.Attendees.Where(a => a.UserID == user.UserID && !a.Forgotten
+                && a.Session.Status != SessionStatus.Deleted && a.Session.Status != SessionStatus.Purged);
+            if (!string.IsNullOrEmpty(Request.SessionID))
+            {
+                attendances = attendances.Where(a => a.Session.PublicID == Request.SessionID);
+            }
+
+            var response = new MirilixCollaborationResponse();
+            foreach (var attendee in attendances.ToList())
+            {
+                Session session = attendee.Session;
+                response.SessionNodes.Add(new SessionNode
+                {
+                    Name = session.Name,
+                    PublicID = session.PublicID,
+                    Owner = session.UserID == user.UserID ? 1 : 0,
+                    LastConnected = session.LastConnected.Ticks,
+                    LastActivity = attendee.LastConnected.Ticks,
+                    ExpirationDate = ComputeAutoArchiveDate(session, archiveDays, archiveDays),
+                    AttendeeName = attendee.Name,
+                    Status = (int)session.Status,
+                    StatusMessage = attendee.StatusMessage,
+                    Version = session.Version,
+                    SessionEndDate = ComputeSessionEndDate(session)
+                });
+            }
+
+            return response;
+        }
+
+        /// <summary>
         /// Returns the end date as DateTime ticks, or null while the session has no end date.
         /// </summary>
         private static long? ComputeSessionEndDate(Session session)
@@ -70,11 +112,11 @@ namespace Mirilix.Studio.Data
             var AutoArchiveDays = 0;
 
             //Don't auto-archive INITIALIZED, ARCHIVED, or UNINITIALIZED sessions
-            if (session.Status == SessionStatus.ACTIVE)
+            if (session.Status == SessionStatus.Active)
             {
                 AutoArchiveDays = activeAutoArchiveDays;
             }
-            if (session.Status == SessionStatus.INACTIVE)
+            if (session.Status == SessionStatus.Suspended)
             { 
                 AutoArchiveDays = inactiveAutoArchiveDays;
             }
