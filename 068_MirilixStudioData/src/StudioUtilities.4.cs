@@ -79,6 +79,26 @@ namespace Mirilix.Studio.Data
             return projectItem;
         }
 
+        /// <summary>
+        /// The content of one revision of a project file, for a reader of the project: each
+        /// revision keeps its content, the newest one's is the item's own. An unknown revision
+        /// fails with ERROR_C_PROJECT_INVALID_ITEM.
+        /// </summary>
+        public static byte[] GetProjectFileRevisionBlob(StudioDbContext dbContext, User user, string publicProjectID, int projectItemID, int revisionID)
+        {
+            var project = GetProject(dbContext, publicProjectID);
+            if (!UserHasAccessToProject(dbContext, user, project)
+                || !UserMeetsProjectFolderPermissions(dbContext, user, project, projectItemID, ProjectFolderPermissionLevel.Read))
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
+
+            var projectItem = GetProjectItem(dbContext, project, projectItemID);
+            var history = dbContext.ProjectItemHistories.FirstOrDefault(h => h.ProjectItemHistoryID == revisionID && h.ProjectItemID == projectItem.ProjectItemID);
+            var content = history == null ? null : (history.ProjectItemContent ?? projectItem.ProjectItemContent);
+            if (content == null)
+                throw new StudioException(CErrorCodes.ERROR_C_PROJECT_INVALID_ITEM);
+            return content.Blob;
+        }
+
         public static ProjectItem CreateProjectItem
             (
             StudioDbContext dbContext,
@@ -184,6 +204,48 @@ namespace Mirilix.Studio.Data
         {
             if (string.IsNullOrWhiteSpace(projectItemName) || projectItemName.IndexOfAny(System.IO.Path.GetInvalidFileNameChars()) >= 0)
                 throw new StudioException(CErrorCodes.ERROR_C_INVALID_ARGUMENT);
+        }
+
+        /// <summary>
+        /// A project's name follows the rule for item names: not empty, no character that no
+        /// file name may hold.
+        /// </summary>
+        public static void ValidateProjectName(String projectName)
+        {
+            ValidateProjectItemNameCharacters(projectName);
+        }
+
+        /// <summary>
+        /// Refuses an empty session name before a session is created or renamed.
+        /// </summary>
+        public static void CheckSessionName(String sessionName)
+        {
+            if (string.IsNullOrWhiteSpace(sessionName))
+                throw new StudioException(CErrorCodes.ERROR_C_INVALID_ARGUMENT);
+        }
+
+        /// <summary>
+        /// Where a new session keeps its documents: version 1 sessions in the database, later
+        /// ones in cloud storage.
+        /// </summary>
+        public static string ContentHostForStudioVersion(int version)
+        {
+            return version >= (int)StudioServerVersions.Version2_0 ? DocumentUtils.LOCATION_CS_AWS : DocumentUtils.LOCATION_DB;
+        }
+
+        /// <summary>
+        /// The bytes the user's data takes in the database: every stored content (all revisions)
+        /// of the items of the projects the user owns, and the documents of the user's sessions.
+        /// </summary>
+        public static long GetUserStorageFootprintDB(StudioDbContext dbContext, User user)
+        {
+            long projectBytes = (from c in dbContext.ProjectItemContents
+                                 join i in dbContext.ProjectItems on c.ProjectItemID equals i.ProjectItemID
+                                 where i.Project.UserID == user.UserID
+                                 select (long?)c.Size).Sum() ?? 0;
+            long sessionBytes = dbContext.Documents.Where(d => d.Session.UserID == user.UserID)
+                                 .Select(d => (long?)d.Size).Sum() ?? 0;
+            return projectBytes + sessionBytes;
         }
 
         public static String GetProjectItemPath(StudioDbContext dbContext, int projectItemID)
