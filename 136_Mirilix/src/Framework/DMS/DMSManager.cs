@@ -2439,6 +2439,28 @@ namespace Mirilix.Framework.DMS
         }
 
         /// <summary>
+        /// Whether the path names a file of a GUID database site, whose files are kept under
+        /// their definition's GUID (D{GUID}, or D%7bGUID%7d encoded) and are downloaded and
+        /// converted before they open. pGuid takes the GUID text of the base name.
+        /// </summary>
+        public bool SiteNeedsXLConversion(string pFilePath, out string pGuid)
+        {
+            pGuid = null;
+            string lBaseName = Path.GetFileName(pFilePath);
+            if (lBaseName.StartsWith("D%7b") && lBaseName.EndsWith("%7d"))
+            {
+                pGuid = lBaseName.Substring(4, lBaseName.Length - 7);
+                return true;
+            }
+            if (lBaseName.StartsWith("D{") && lBaseName.EndsWith("}"))
+            {
+                pGuid = lBaseName.Substring(2, lBaseName.Length - 3);
+                return true;
+            }
+            return false;
+        }
+
+        /// <summary>
         /// True when the file name is a document GUID name, either URL-encoded as
         /// D%7b10D8AD9B-98AB-4586-8B6E-E8177F912612%7d or as D{10D8AD9B-98AB-4586-8B6E-E8177F912612};
         /// pGuid then gets the 36 characters of the GUID.

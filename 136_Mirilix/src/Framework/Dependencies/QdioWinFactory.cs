@@ -68,7 +68,7 @@ namespace Mirilix.Framework.Dependencies
 		{
 			if (DMSManager.Get().IsProjectWise(pFilename))
 			{
-				pFilename = DMSManager.Get().ResolveProjectWiseFilename(pFilename);
+				pFilename = DMSManager.Get().GetDisplayFilePath(pFilename);
 				// If resolution fails, null is returned so that the base cleansing never runs on
 				// an unresolved name.
 				if (pFilename == null)

@@ -109,7 +109,7 @@ namespace Mirilix.Framework.Dependencies
 				// becomes "plan.pdf". A null display path returns null.
 				if (DMSManager.Get().IsProjectWise(pFilename))
 				{
-					pFilename = DMSManager.Get().GetDisplayPath(pFilename);
+					pFilename = DMSManager.Get().GetDisplayFilePath(pFilename);
 					if (pFilename == null)
 						return null;
 					pFilename = pFilename.ToLower();

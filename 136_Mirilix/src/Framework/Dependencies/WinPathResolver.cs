@@ -600,7 +600,7 @@ namespace Mirilix.Framework.Dependencies
                         string convFileExt = System.IO.Path.GetExtension(doc.LocalFileName).ToLower();
                         if (convFileExt == ".pdf")
                         {
-                            Redline.Core.DMSManager.Open(doc.LocalFileName, false, true, out docStatus, doc, false);
+                            Redline.Core.Documents.Open(doc.LocalFileName, false, ref docStatus, false, doc);
                             // Only the converted PDF case returns early. The other conversion
                             // outcomes fall through, and the DMS path is opened a second time
                             // below.
@@ -614,7 +614,8 @@ namespace Mirilix.Framework.Dependencies
                         {
                             for (int x = 0; x < convertedFiles.Count; x++)
                             {
-                                Redline.Core.DMSManager.Open(convertedFiles[x].LocalFileName, false, true, out DocumentOpenResultEnu ignore, convertedFiles[x], false);
+                                DocumentOpenResultEnu ignore = default(DocumentOpenResultEnu);
+                                Redline.Core.Documents.Open(convertedFiles[x].LocalFileName, false, ref ignore, false, convertedFiles[x]);
                             }
                         }
                     }
@@ -639,7 +640,8 @@ namespace Mirilix.Framework.Dependencies
                 {
                     for (int x = 0; x < files.Count; x++)
                     {
-                        Redline.Core.DMSManager.Open(files[x].LocalFileName, false, true, out DocumentOpenResultEnu ignore, files[x], false);
+                        DocumentOpenResultEnu ignore = default(DocumentOpenResultEnu);
+                        Redline.Core.Documents.Open(files[x].LocalFileName, false, ref ignore, false, files[x]);
                     }
                 }
             }
@@ -679,8 +681,8 @@ namespace Mirilix.Framework.Dependencies
                         {
                             for (int x = 0; x < files.Count; x++)
                             {
-                                DocumentOpenResultEnu docOpenResultEnu;
-                                Redline.Core.DMSManager.Open(files[x].LocalFileName, false, true, out docOpenResultEnu, files[x], false);
+                                DocumentOpenResultEnu docOpenResultEnu = default(DocumentOpenResultEnu);
+                                Redline.Core.Documents.Open(files[x].LocalFileName, false, ref docOpenResultEnu, false, files[x]);
                             }
                         }
                         // The relative branch always reports success, whatever the opens did.
