@@ -2,7 +2,7 @@ using Mirilix.Core.Utilities;
 using DradeZa;
 using DradeZa.Util;
 using Mirilix.Properties;
-using Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage;
+using ADrawImage = DradeZa.PDFGraphicsWin.DrawImage.DrawImageTiny;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
