@@ -72,11 +72,11 @@ namespace Mirilix.Framework.JavaScript
         {
             get
             {
-                return DrawBuffer.ShouldDrawFocusOnPDF;
+                return DrawBuffer.ShowFocusRectangle;
             }
             set
             {
-                DrawBuffer.ShouldDrawFocusOnPDF = value;
+                DrawBuffer.ShowFocusRectangle = value;
                 Redline.Core.DoViewRefresh();
             }
         }
@@ -192,6 +192,7 @@ namespace Mirilix.Framework.JavaScript
             return button_clicked;
         }
 
+#if REPEATED_DECLARATION // repeats ExecDialog of 100_MirilixWindows/src/JavaScript/WinJSAppProvider.cs, the newer ClearScript form over the built engine's ExecDialog(JSApp, ScriptObject, ...), which waits there; this one is the SpiderMonkey form (cx/argv/rval) over this part's SpiderMonkey ExecDialog folder
         /// <summary>
         /// Executes a dialog box as defined by the dialog box object.
         /// </summary>
@@ -272,6 +273,7 @@ namespace Mirilix.Framework.JavaScript
             JavaScriptEngine.SetStringRVal(cx, result, ref rval);
             return true;
         }
+#endif
 
         /// <summary>
         /// Executes a command defined in the application UI Resources
