@@ -4,7 +4,6 @@ using Mirilix.Revu.Model.Core;
 using Mirilix.Revu.Model.Core.Interfaces;
 using Mirilix.Types.Core.Enums;
 using System.Collections.Generic;
-using VolumeFormat = DradeZa.Measurement.VolumeFormat;
 
 namespace Mirilix.Revu.Model.PDF.Core
 {

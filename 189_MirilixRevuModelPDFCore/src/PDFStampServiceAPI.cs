@@ -6,6 +6,7 @@ using DradeZa;
 using DradeZa.Stamp;
 using DradeZa.Util;
 using Mirilix.Revu.Model.Core.Interfaces;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace Mirilix.Revu.Model.PDF.Core
 {

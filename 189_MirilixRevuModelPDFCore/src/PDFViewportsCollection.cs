@@ -13,7 +13,6 @@ using DradeZa.Annotations;
 using DradeZa.Measurement;
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels;
 using Mirilix.Revu.Model.PDF.Core.DocumentModels;
-using Mirilix.Types.Core.Logger;
 using Mirilix.Types.Core.Measurements;
 
 namespace Mirilix.Revu.Model.PDF.Core

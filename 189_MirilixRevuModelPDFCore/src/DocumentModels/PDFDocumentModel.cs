@@ -2,16 +2,11 @@ using System;
 using System.Linq;
 using Mirilix.Core.Utilities.Collections;
 using DradeZa;
-using DradeZa.Enums;
-using Mirilix.Revu.Model.Core.Definitions.FileImport;
-using Mirilix.Revu.Model.Core.Definitions.FileImport.PDF;
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels;
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations;
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Layers;
 using Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations;
-using Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations.Definitions;
 using Mirilix.Revu.Model.PDF.Core.DocumentModels.Layers;
-using Mirilix.Revu.Model.PDF.Core.DocumentModels.Watermarks;
 
 namespace Mirilix.Revu.Model.PDF.Core.DocumentModels
 {

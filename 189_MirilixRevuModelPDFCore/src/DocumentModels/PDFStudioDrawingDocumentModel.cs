@@ -2,11 +2,9 @@ using System;
 using System.Collections.Generic;
 using Mirilix.Core.Utilities.Eventing;
 using DradeZa;
-using Mirilix.Revu.Model.Core.DocumentModels.Sorting;
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels;
-using Mirilix.Studio.Client.SDK.Providers;
+using Mirilix.Core.Utilities.Studio.FilingCabinet.Info;
 using Mirilix.Core.Localization;
-using Mirilix.Studio.Services.FilingCabinet;
 
 namespace Mirilix.Revu.Model.PDF.Core.DocumentModels
 {

@@ -3,24 +3,12 @@ using System;
 using Mirilix.Revu.Model.Core.Enums;
 using Mirilix.Revu.Model.Core.Enums.Annotations;
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations;
-using Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations.Properties;
-using Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations.ContentData;
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels;
 using DradeZa.Dependencies;
 using Mirilix.Core.Graphics;
 using Mirilix.Types.Core.Enums;
 using Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations.LineStyles;
-using DradeZa.Types.MeasureDefinition.Utils;
-using DradeZa.Types.MeasureData.Utils;
-using DradeZa.Types.MeasureData.Axial;
-using DradeZa.Types.MeasureDefinition.Axial;
-using DradeZa.Types.MeasureData.Distance;
-using DradeZa.Types.MeasureDefinition.Distance;
-using DradeZa.Types.MeasureData.Linear;
-using DradeZa.Types.MeasureDefinition.Linear;
-using DradeZa.Types.MeasureData.Utils.CalibrationClasses;
 using DradeZa.Annotations;
-using DradeZa.Types.RichText;
 
 namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
 {

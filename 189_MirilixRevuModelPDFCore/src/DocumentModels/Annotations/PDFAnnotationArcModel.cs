@@ -1,30 +1,16 @@
 using Mirilix.Core.Graphics;
 using DradeZa.Annotations;
 using DradeZa.Dependencies;
-using DradeZa.Types.MeasureData.Axial;
-using DradeZa.Types.MeasureData.Distance;
-using DradeZa.Types.MeasureData.Linear;
-using DradeZa.Types.MeasureData.Utils;
-using DradeZa.Types.MeasureData.Utils.CalibrationClasses;
-using DradeZa.Types.MeasureDefinition.Axial;
-using DradeZa.Types.MeasureDefinition.Distance;
-using DradeZa.Types.MeasureDefinition.Linear;
-using DradeZa.Types.MeasureDefinition.Utils;
-using DradeZa.Types.RichText;
 using Mirilix.Revu.Model.Core.Enums;
 using Mirilix.Revu.Model.Core.Enums.Annotations;
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations;
-using Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations.ContentData;
 using Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations.LineStyles;
-using Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations.Properties;
-using Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations.References;
 using Mirilix.Types.Core.Enums;
 using System;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations.Definitions;
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels;
-using Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations.Properties.Distance;
 
 namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
 {

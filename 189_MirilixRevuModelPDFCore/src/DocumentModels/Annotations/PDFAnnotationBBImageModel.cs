@@ -1,15 +1,10 @@
 using Mirilix.Core.Graphics;
 using DradeZa.Annotations;
 using DradeZa.Dependencies;
-using DradeZa.Types.MeasureData.Utils;
-using DradeZa.Types.RichText;
 using Mirilix.Revu.Model.Core.Enums;
 using Mirilix.Revu.Model.Core.Enums.Annotations;
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations;
-using Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations.ContentData;
 using Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations.LineStyles;
-using Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations.Properties;
-using Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations.References;
 using Mirilix.Types.Core.Enums;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
@@ -18,7 +13,6 @@ using Mirilix.Revu.Model.Core.Interfaces.DocumentModels;
 using DradeZa.PDFGraphics.Line;
 using System;
 using System.Dynamic;
-using Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations.Properties.Distance;
 
 namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
 {

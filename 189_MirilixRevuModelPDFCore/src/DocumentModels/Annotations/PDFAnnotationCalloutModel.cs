@@ -1,7 +1,4 @@
 using DradeZa.Annotations;
-using DradeZa.PDFDataModels;
-using DradeZa.PDFGraphics.FontManager;
-using DradeZa.PDFObjects;
 using Mirilix.Revu.Model.Core.Enums.Annotations;
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations;
 using Mirilix.Types.Core.Enums;

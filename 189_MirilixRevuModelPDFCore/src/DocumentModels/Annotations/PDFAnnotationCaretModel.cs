@@ -1,12 +1,8 @@
 using Mirilix.Core.Graphics;
 using DradeZa.Annotations;
-using DradeZa.Types.MeasureData.Utils;
-using DradeZa.Types.RichText;
 using Mirilix.Revu.Model.Core.Enums;
 using Mirilix.Revu.Model.Core.Enums.Annotations;
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations;
-using Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations.ContentData;
-using Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations.Properties;
 using Mirilix.Types.Core.Enums;
 
 namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations

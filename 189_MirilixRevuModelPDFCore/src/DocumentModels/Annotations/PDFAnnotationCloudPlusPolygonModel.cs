@@ -2,8 +2,6 @@ using DradeZa.Annotations;
 using Mirilix.Revu.Model.Core.Enums.Annotations;
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations;
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations.Definitions;
-using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.NotificationEvents;
-using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.ViewBases.NotificationEvents;
 
 namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations;
 

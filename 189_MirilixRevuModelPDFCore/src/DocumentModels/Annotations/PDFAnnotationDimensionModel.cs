@@ -1,13 +1,8 @@
 using System.Runtime.CompilerServices;
 using DradeZa.Annotations;
 using Mirilix.Revu.Model.Core.Enums.Annotations;
-using Mirilix.Revu.Model.Core.Enums.DocumentModels.Fonts;
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations;
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations.Definitions;
-using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations.Definitions.ValueTypes;
-using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.NotificationEvents;
-using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.ViewBases.NotificationEvents;
-using Mirilix.Revu.Model.Core.Interfaces.MVVM.Enums;
 using Mirilix.Revu.Model.PDF.Core.DocumentModels.Fonts;
 using Mirilix.Types.Core.Enums;
 using Mirilix.Types.Core.Interfaces;

@@ -2,41 +2,26 @@ using System;
 using System.Collections.Generic;
 
 using Mirilix.Core.Graphics;
-using Mirilix.Core.HelperUtilities;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Logger;
 using Mirilix.Core.Utilities.Collections;
 using Mirilix.Fonts;
-using Mirilix.Fonts.Helpers;
 using DradeZa;
 using DradeZa.Annotations;
 using DradeZa.Dependencies;
-using DradeZa.Details;
 using DradeZa.Fonts.Cache.FontItem;
 using DradeZa.Fonts.Type1.Standard14;
 using DradeZa.Legend;
 using DradeZa.OptionalContent;
 using DradeZa.Util;
 using Mirilix.Revu.Model.Core.ApplicationModel;
-using Mirilix.Revu.Model.Core.DocumentModel;
 using Mirilix.Revu.Model.Core.Enums.Annotations;
-using Mirilix.Revu.Model.Core.Interfaces.DataModels;
+using Mirilix.Revu.Model.Core.DocumentModel;
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels;
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations;
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations.Definitions;
-using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations.Details;
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Layers;
-using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Scales;
-using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Spaces;
-using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Viewports;
-using Mirilix.Revu.Model.Core.Interfaces.Events;
-using Mirilix.Revu.Model.Core.Interfaces.StandardDataModels;
-using Mirilix.Revu.Model.Core.Measurements.Serialization;
-using Mirilix.Revu.Model.Core.TemplateModel;
 using Mirilix.Revu.Model.PDF.Core.DocumentModels.Layers;
-using Mirilix.Revu.Model.PDF.Core.Utilities;
-using Mirilix.Revu.Model.PDF.Services;
-using Mirilix.Revu.Model.PDF.Utilities;
 using Mirilix.Types.Core.Enums;
 
 namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
@@ -691,6 +676,10 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
         /// </summary>
         public bool IsTitleBold
         {
+            get
+            {
+                return ((ActiveMarkupLegend?.TitleFontStyle ?? Standard14.FontStyleEnu.None) & Standard14.FontStyleEnu.Bold) == Standard14.FontStyleEnu.Bold;
+            }
             set
             {
                 // Only the italic bit of the current title style is kept, and bold is added or
@@ -732,6 +721,10 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
         /// </summary>
         public bool IsTitleItalic
         {
+            get
+            {
+                return ((ActiveMarkupLegend?.TitleFontStyle ?? Standard14.FontStyleEnu.None) & Standard14.FontStyleEnu.Italic) == Standard14.FontStyleEnu.Italic;
+            }
             set
             {
                 // Only the bold bit of the current title style is kept, and italic is added or
@@ -905,6 +898,10 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
         /// </summary>
         public bool IsCellBold
         {
+            get
+            {
+                return ((ActiveMarkupLegend?.BodyFontStyle ?? Standard14.FontStyleEnu.None) & Standard14.FontStyleEnu.Bold) == Standard14.FontStyleEnu.Bold;
+            }
             set
             {
                 // Only the italic bit of the current body style is kept, and bold follows the
@@ -942,6 +939,10 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
         /// </summary>
         public bool IsCellItalic
         {
+            get
+            {
+                return ((ActiveMarkupLegend?.BodyFontStyle ?? Standard14.FontStyleEnu.None) & Standard14.FontStyleEnu.Italic) == Standard14.FontStyleEnu.Italic;
+            }
             set
             {
                 // Only the bold bit of the current body style is kept, and italic follows the
@@ -1113,6 +1114,10 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
         /// </summary>
         public bool IsColumnHeaderBold
         {
+            get
+            {
+                return ((ActiveMarkupLegend?.HeaderFontStyle ?? Standard14.FontStyleEnu.None) & Standard14.FontStyleEnu.Bold) == Standard14.FontStyleEnu.Bold;
+            }
             set
             {
                 // Only the italic bit of the current header style is kept, and bold follows the
@@ -1150,6 +1155,10 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
         /// </summary>
         public bool IsColumnHeaderItalic
         {
+            get
+            {
+                return ((ActiveMarkupLegend?.HeaderFontStyle ?? Standard14.FontStyleEnu.None) & Standard14.FontStyleEnu.Italic) == Standard14.FontStyleEnu.Italic;
+            }
             set
             {
                 // Only the bold bit of the current header style is kept, and italic follows the

@@ -8,7 +8,6 @@ using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations;
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations.Definitions;
 using Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations.LineStyles;
 using Mirilix.Types.Core.Enums;
-using Mirilix.Types.Core.Graphics;
 using Mirilix.Types.Core.Interfaces;
 using System;
 using System.ComponentModel;

@@ -8,9 +8,7 @@ using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations.Definitions;
 using Mirilix.Revu.Model.PDF.Core.DocumentModels.Fonts;
 using Mirilix.Revu.Model.PDF.Core.Measurements;
 using Mirilix.Types.Core.Enums;
-using Mirilix.Types.Core.Graphics;
 using Mirilix.Types.Core.Measurements;
-using Mirilix.Types.Core.Text;
 using Mirilix.Core.Utilities;
 
 namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations

@@ -1,5 +1,4 @@
 using DradeZa.Annotations;
-using DradeZa.Graphics;
 using Mirilix.Revu.Model.Core.Enums.Annotations;
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations;
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations.Definitions;

@@ -99,15 +99,15 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
             }
         }
 
-        public MeasureCountStyleEnum Style
+        public Mirilix.Types.Core.Enums.MeasureCountStyleEnum Style
         {
-            get { return AnnotationMeasureCount.CountStyle; }
+            get { return (Mirilix.Types.Core.Enums.MeasureCountStyleEnum)AnnotationMeasureCount.CountStyle; }
             set
             {
-                if (AnnotationMeasureCount.CountStyle != value)
+                if (AnnotationMeasureCount.CountStyle != (DradeZa.Annotations.MeasureCountStyleEnum)value)
                 {
                     StartEdit();
-                    AnnotationMeasureCount.CountStyle = value;
+                    AnnotationMeasureCount.CountStyle = (DradeZa.Annotations.MeasureCountStyleEnum)value;
                     EndEdit();
                 }
             }

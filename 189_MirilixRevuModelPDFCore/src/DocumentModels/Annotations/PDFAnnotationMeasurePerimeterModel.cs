@@ -2,16 +2,11 @@
 
     using DradeZa.Annotations;
     using DradeZa.Measurement;
-    using Mirilix.Revu.Model.Core.DocumentModels;
     using Mirilix.Revu.Model.Core.Enums.Annotations;
-    using Mirilix.Revu.Model.Core.Exceptions;
     using Mirilix.Revu.Model.Core.Interfaces.DocumentModels;
     using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations;
     using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations.Definitions;
-    using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations.Definitions.Fonts;
     using Mirilix.Revu.Model.PDF.Core.DocumentModels.Fonts;
-    using Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations.PDFTypeSet;
-    using Mirilix.Revu.Model.PDF.Core.Extensions;
     using Mirilix.Revu.Model.PDF.Core.Measurements;
     using Mirilix.Types.Core.Enums;
     using Mirilix.Types.Core.Measurements;

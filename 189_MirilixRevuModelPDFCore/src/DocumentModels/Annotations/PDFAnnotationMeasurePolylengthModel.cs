@@ -1,9 +1,7 @@
 #region Includes
 
     using DradeZa.Annotations;
-    using Mirilix.Revu.Model.Core.DocumentModels;
     using Mirilix.Revu.Model.Core.Enums.Annotations;
-    using Mirilix.Revu.Model.Core.Exceptions;
     using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations;
     using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations.Definitions;
     using Mirilix.Types.Core.Enums;

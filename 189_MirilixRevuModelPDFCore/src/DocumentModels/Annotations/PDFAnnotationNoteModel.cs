@@ -2,6 +2,7 @@ using System;
 using Mirilix.Core.Graphics;
 using DradeZa.Annotations;
 using Mirilix.Revu.Model.Core.Enums.Annotations;
+using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations;
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations.Definitions;
 
 namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations

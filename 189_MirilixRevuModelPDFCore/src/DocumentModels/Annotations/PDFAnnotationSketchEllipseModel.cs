@@ -3,7 +3,6 @@ using DradeZa.Annotations;
 using Mirilix.Types.Core.Enums;
 using Mirilix.Revu.Model.Core.Enums.Annotations;
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations;
-using Mirilix.Revu.Model.PDF.Core.DocumentModels.Authors;
 
 namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
 {

@@ -2,7 +2,6 @@ using Mirilix.Core.Graphics;
 using DradeZa.Annotations;
 using Mirilix.Revu.Model.Core.Enums.Annotations;
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations;
-using Mirilix.Revu.Model.PDF.Core.DocumentModels.Authors;
 
 namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
 {

@@ -10,6 +10,7 @@ using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations.Definitions;
 using Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations.LineStyles;
 using Mirilix.Types.Core.Interfaces;
 using System.Runtime.CompilerServices;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
 {

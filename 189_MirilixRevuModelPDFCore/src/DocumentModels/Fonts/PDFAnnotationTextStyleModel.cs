@@ -9,7 +9,6 @@ using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations;
 using Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations;
 using Mirilix.Core.Logger;
 using DradeZa.Dependencies;
-using DradeZa.Annotations.MeasurementTypes;
 using DradeZa.Fonts.Cache.FontItem;
 using Mirilix.Fonts;
 using DradeZa.Fonts.RichText;

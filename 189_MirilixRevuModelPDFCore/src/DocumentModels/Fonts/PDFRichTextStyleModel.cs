@@ -21,7 +21,6 @@ using Mirilix.Revu.Model.Core.Interfaces;
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels;
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations;
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations.Definitions;
-using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Fonts;
 
 namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Fonts
 {

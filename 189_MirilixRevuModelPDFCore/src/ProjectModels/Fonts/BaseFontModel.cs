@@ -1,6 +1,5 @@
 using Mirilix.Fonts;
 using DradeZa.Fonts.Cache.FontItem;
-using Mirilix.Revu.Model.Core.Interfaces.ProjectModels;
 
 namespace Mirilix.Revu.Model.PDF.Core.ProjectModels.Fonts
 {

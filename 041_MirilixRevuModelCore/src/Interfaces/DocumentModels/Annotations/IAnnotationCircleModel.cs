@@ -1,0 +1,8 @@
+namespace Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations;
+
+/// <summary>
+///     Interface representing an ellipse annotation.
+/// </summary>
+public interface IAnnotationCircleModel : IAnnotationMarkupModel
+{
+}

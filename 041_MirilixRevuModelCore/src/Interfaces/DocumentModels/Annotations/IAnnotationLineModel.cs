@@ -1,0 +1,8 @@
+namespace Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations;
+
+/// <summary>
+///     Interface representing a line annotation.
+/// </summary>
+public interface IAnnotationLineModel : IAnnotationMarkupModel
+{
+}

@@ -1,0 +1,8 @@
+namespace Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations;
+
+/// <summary>
+///     Interface representing an angle measurement.
+/// </summary>
+public interface IAnnotationMeasureAngleModel : IAnnotationPolylineModel
+{
+}

@@ -1,0 +1,8 @@
+namespace Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations;
+
+/// <summary>
+///     Interface representing an area measurement.
+/// </summary>
+public interface IAnnotationMeasureAreaModel : IAnnotationPolygonModel
+{
+}

@@ -1,0 +1,8 @@
+namespace Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations;
+
+/// <summary>
+///     Interface representing a diameter measurement.
+/// </summary>
+public interface IAnnotationMeasureDiameterModel : IAnnotationCircleModel
+{
+}

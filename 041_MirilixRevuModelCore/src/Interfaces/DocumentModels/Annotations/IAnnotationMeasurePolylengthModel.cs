@@ -1,0 +1,8 @@
+namespace Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations;
+
+/// <summary>
+///     Interface representing a polylength measurement.
+/// </summary>
+public interface IAnnotationMeasurePolylengthModel : IAnnotationMeasurePerimeterModel
+{
+}
