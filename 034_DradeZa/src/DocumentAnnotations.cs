@@ -31,6 +31,12 @@ namespace DradeZa
         public event Action Rebuilt;
 
         /// <summary>
+        /// Raised when markups of 3D annotations were moved onto the pages, so views refresh
+        /// which markups are hidden.
+        /// </summary>
+        public event Action Migrated3DAnnot;
+
+        /// <summary>
         /// Constructs the annotation collection for the given document
         /// </summary>
         /// <param name="pDocument">The parent document</param>

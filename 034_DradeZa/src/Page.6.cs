@@ -845,6 +845,7 @@ namespace DradeZa
 			// pages node.
 			m_oDict[KEY_PARENT] = (m_oParent as DradeZa.PDFPages).PDFXRefPtr;
 			m_oSpaces = null;
+			m_oDoc.Documents.DoSpacesRebuild(m_oDoc);
 		}
 
 		private void LoadSpaces()

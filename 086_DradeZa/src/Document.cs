@@ -811,6 +811,12 @@ namespace DradeZa
             }
         }
 
+        /// <summary>
+        /// The document's draw lock: one view at a time renders the document's pages for the
+        /// first time.
+        /// </summary>
+        public SemaphoreSlim DrawSync { get; } = new SemaphoreSlim(1, 1);
+
         public DocCatalog DocCatalog
         {
             get

@@ -547,6 +547,53 @@ namespace DradeZa
             return result;
         }
 
+        /// <summary>
+        /// Draws the given markups alone (no page content, selection or spaces) over what g holds,
+        /// in this page's transform at the given document rotation and zoom.
+        /// </summary>
+        public void PrepAndDrawAnnotations(APDFGraphics g, BBRectangleF pClipRect, CancellationToken cancel, int pDocRotation, float pScale, float pBaseScale, IEnumerable<AnnotationDrawInfo> pAnnotationsToDraw)
+        {
+            DrawParams drawParams = new DrawParams()
+            {
+                DocRotation = pDocRotation,
+                DrawPage = false,
+                DrawAnnotations = true,
+            };
+            g.InitializeGS(pScale);
+            try
+            {
+                PrepareTransform(g, pScale, pBaseScale, pDocRotation, drawParams.PostTransformMatrix);
+                g.SmoothingMode = PDFSmoothingMode.AntiAlias;
+                g.PixelOffsetMode = PDFPixelOffsetMode.Half;
+                g.InterpolationMode = PDFInterpolationMode.Bilinear;
+                DrawAnnotations(g, pClipRect, cancel, pScale, pBaseScale, pAnnotationsToDraw, drawParams);
+            }
+            finally
+            {
+                g.FinalizeGS();
+            }
+        }
+
+        /// <summary>
+        /// Draws the given markups with the text selection (and the spaces, if asked) over what g
+        /// holds, without the page content.
+        /// </summary>
+        /// <returns>true if text of the page is selected</returns>
+        public bool DrawAnnotationsAndTextSelection(APDFGraphics g, BBRectangleF pClipRect, CancellationToken cancel, int pProgressID, int pDocRotation, float pScale, float pBaseScale, bool pDrawSpaces, List<Annotation> pAnnotationsToDraw)
+        {
+            DrawParams drawParams = new DrawParams()
+            {
+                DocRotation = pDocRotation,
+                DrawPage = false,
+                DrawAnnotations = true,
+                DrawTextSelection = true,
+                DrawSpaces = pDrawSpaces,
+                AnnotationsToDraw = pAnnotationsToDraw,
+            };
+            DrawWithResult(g, pClipRect, cancel, pProgressID, pScale, pBaseScale, drawParams);
+            return TextData != null && TextData.IsTextSelected;
+        }
+
         public void Dispose()
         {
             if (Content != null)

@@ -35,6 +35,10 @@ namespace DradeZa.OptionalContent
         /// a group that is off (OCCollection)
         /// </summary>
         OCGroup,
-        OCCollection
+        OCCollection,
+        /// <summary>
+        /// Groups were loaded or unloaded; what shows does not change
+        /// </summary>
+        OCLoadStateChanged
     }
 }

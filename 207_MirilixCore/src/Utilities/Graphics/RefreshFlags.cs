@@ -16,6 +16,10 @@ namespace Mirilix.Core.Utilities.Graphics
         // Redraw even when the cached render still matches.
         Force       = 8,
         // Render without reading or filling the cache.
-        SkipCache   = 16
+        SkipCache   = 16,
+        // The parsed page content was replaced.
+        Contents    = 32,
+        // Every part of the page: content, markups, UI and the parsed content.
+        All         = PageContent | Contents
     };
 }
