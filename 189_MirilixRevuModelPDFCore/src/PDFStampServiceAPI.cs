@@ -31,7 +31,7 @@ namespace Mirilix.Revu.Model.PDF.Core
             try
             {
                 // The finally block always ends the transaction, even if a SetInfo call throws.
-                _doc.TransactionStart(CoreLoc.Translated.StrEditStampProperties, DocTransRebuildEnum.DocTransRebuildCatalog);
+                _doc.TransactionStart(CoreLoc.Translated.StrEditStampProperties, DocTransRebuildEnum.info);
                 _doc.DocumentInfo.SetInfo(DocumentInfo.DocumentInfoStandardEnu.Title, pSubject);
                 _doc.DocumentInfo.SetInfo(DocumentInfo.DocumentInfoStandardEnu.Author, pAuthor);
                 // The blend mode is stored under its enum member name.
