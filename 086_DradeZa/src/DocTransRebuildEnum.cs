@@ -34,5 +34,7 @@ public enum DocTransRebuildEnum
 	ALL_RESOURCES = 0x20000,
 	Redraw = 0x40000,
 	RebuildBitmap = 0x80000,
-	RebuildInvalidateLinks = 0x100000
+	RebuildInvalidateLinks = 0x100000,
+	// Pages were inserted or removed: the page list and what shows it are rebuilt.
+	DocTransRebuildPages = 0x200000
 }

@@ -71,7 +71,7 @@ namespace Mirilix.Revu.Model.PDF.Core
 
             doc.TransactionStart("*", DocTransRebuildEnum.DocTransRebuildPages);
             // Page size is given in inches here, which is why the point values are divided by 72.
-            doc.DocCatalog.Pages.Insert(0, w / 72f, h / 72f, 1, Page.PageStyleEnum.PageStyleAsFirstPage, null, ImageTypeEnum.FLATE);
+            doc.DocCatalog.Pages.Insert(0, w / 72f, h / 72f, 1, Page.PageStyleEnum.Blank, null, ImageTypeEnum.Bitmap_ZIP);
             StampTemplateItem stampTemplateItem = new StampTemplateItem(pTemplate);
 
             Page page = doc.DocCatalog.Pages[0];
@@ -113,16 +113,16 @@ namespace Mirilix.Revu.Model.PDF.Core
                 switch (m_eType)
                 {
                     // With None the page has no annotations at all, only the stamp-sized crop box.
-                    case StampTemplateEnum.None:
+                    case StampTemplateEnum.blank:
                         return;
-                    case StampTemplateEnum.News:
+                    case StampTemplateEnum.text:
                         // Text is inset vertically by the padding at the top and at the bottom,
                         // which takes 9 pt off the height.
                         BBRectangleF newsRect = new BBRectangleF(pX, pY + padding, pWidth, pHeight - (padding * 2));
                         AddText(pPage, newsRect, pText, true, pTextColor);
                         break;
-                    case StampTemplateEnum.Official:
-                        AnnotationSquare official = pPage.Annotations.Add(AnnotationTypeEnu.AnnotationTypeSquare) as AnnotationSquare;
+                    case StampTemplateEnum.textWithBorder:
+                        AnnotationSquare official = pPage.Annotations.Add(AnnotationTypeEnu.Square) as AnnotationSquare;
                         official.Color = pLineColor;
                         official.BorderWidth = GetBestBorderWidth(pHeight);
                         official.RectangleF = new BBRectangleF(pX, pY, pWidth, pHeight);
@@ -130,13 +130,13 @@ namespace Mirilix.Revu.Model.PDF.Core
                         BBRectangleF newRect = new BBRectangleF(pX, pY + padding, pWidth, pHeight - (padding * 2));
                         AddText(pPage, newRect, pText, true, pTextColor);
                         break;
-                    case StampTemplateEnum.Round:
+                    case StampTemplateEnum.textWithRoundedBorder:
                         float borderWidth = GetBestBorderWidth(pHeight);
                         float bHalfWidth = borderWidth / 2f;
                         // The outline is inset by half the border width, so the stroke stays
                         // inside the stamp rectangle.
                         BBRectangleF bRect = new BBRectangleF(pX + bHalfWidth, pY + bHalfWidth, pWidth - borderWidth, pHeight - borderWidth);
-                        AnnotationPolygon round = pPage.Annotations.Add(AnnotationTypeEnu.AnnotationTypePolygon) as AnnotationPolygon;
+                        AnnotationPolygon round = pPage.Annotations.Add(AnnotationTypeEnu.Polygon) as AnnotationPolygon;
                         round.Color = pLineColor;
                         round.BorderWidth = borderWidth;
                         // The corner radius is a quarter of the full height, so the rounding grows
@@ -183,8 +183,8 @@ namespace Mirilix.Revu.Model.PDF.Core
                         BBRectangleF roundRect = new BBRectangleF(pX, pY + padding, pWidth, pHeight - (padding * 2));
                         AddText(pPage, roundRect, pText, true, pTextColor);
                         break;
-                    case StampTemplateEnum.Witness:
-                        AnnotationSquare witness = pPage.Annotations.Add(AnnotationTypeEnu.AnnotationTypeSquare) as AnnotationSquare;
+                    case StampTemplateEnum.textWithDateAndBorder:
+                        AnnotationSquare witness = pPage.Annotations.Add(AnnotationTypeEnu.Square) as AnnotationSquare;
                         witness.Color = pLineColor;
                         witness.BorderWidth = GetBestBorderWidth(pHeight);
                         witness.RectangleF = new BBRectangleF(pX, pY, pWidth, pHeight);
@@ -209,19 +209,19 @@ namespace Mirilix.Revu.Model.PDF.Core
 
             private void AddText(Page pPage, BBRectangleF pBoundingRectangleF, string pText, bool pBold, BBColor pColor)
             {
-                AnnotationFreeText textAnnot = pPage.Annotations.Add(AnnotationTypeEnu.AnnotationTypeFreeText) as AnnotationFreeText;
+                AnnotationFreeText textAnnot = pPage.Annotations.Add(AnnotationTypeEnu.FreeText) as AnnotationFreeText;
                 // The free-text box has a transparent colour and zero border, so only the glyphs
                 // show.
                 textAnnot.Color = BBColor.Transparent;
                 textAnnot.BorderWidth = 0f;
                 textAnnot.Contents = pText;
-                textAnnot.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.FontType, PDFFactory.Worker.GetFontCache().Helvetica);
+                textAnnot.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.Font, PDFFactory.Worker.GetFontCache().Helvetica);
                 if (pBold)
                 {
                     textAnnot.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.FontStyle, DradeZa.Fonts.Type1.Standard14.Standard14.FontStyleEnu.Bold);
                 }
                 textAnnot.RichText.LoadFlatText(pText);
-                FontItem.AFontItem fontItem = textAnnot.RichText.GetDefaultFontItem(false);
+                DradeZa.Fonts.Cache.FontItem.AFontItem fontItem = textAnnot.RichText.GetDefaultFontItem(false);
                 // The width ratio is how many times the string fits in the box at size 1. A
                 // zero-width measurement makes this ratio infinite, which maps to 72.
                 float bestByWidth = GetBestTextSize(pBoundingRectangleF.Width / FontRenderer.MeasureStringWidth(fontItem.Font, pText, 0));
@@ -229,9 +229,9 @@ namespace Mirilix.Revu.Model.PDF.Core
                 // The font size is the smaller of the fit by width and the fit by height, so the
                 // text fits both ways.
                 float bestSize = Math.Min(bestByWidth, bestByHeight);
-                textAnnot.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.TextSize, bestSize);
-                textAnnot.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.FillColor, pColor);
-                textAnnot.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.RichTextHorizontalAlignment, HorizontalAlignmentEnum.Center);
+                textAnnot.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.FontSize, bestSize);
+                textAnnot.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.TextColor, pColor);
+                textAnnot.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.Justification, HorizontalAlignmentEnum.Center);
                 textAnnot.RichText.Body.Margin = 0;
                 float textSize = bestSize;
                 // The annotation is exactly one text size tall and centred vertically in the
