@@ -49,6 +49,10 @@ namespace Mirilix.Revu.Model.PDF.Core.Models
             get { return (int)_page.Height; }
         }
 
+        float IAnnotatable.Width => _page.Width;
+
+        float IAnnotatable.Height => _page.Height;
+
         /// <summary>
         /// Taken modulo 360, so 450 reports as 90; a negative Rotate stays negative and matches
         /// none of the branches in Draw.
