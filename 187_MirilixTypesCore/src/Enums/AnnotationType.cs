@@ -13,6 +13,16 @@ namespace Mirilix.Types.Core.Enums
         /// <summary>
         /// Type of markup tool for Cloud mode
         /// </summary>
-        Cloud
+        Cloud,
+
+        /// <summary>
+        /// Type of markup tool for angle measurement mode
+        /// </summary>
+        Angle,
+
+        /// <summary>
+        /// Type of markup tool for count measurement mode
+        /// </summary>
+        Count
     }
 }

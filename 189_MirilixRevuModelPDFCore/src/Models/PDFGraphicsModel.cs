@@ -27,7 +27,7 @@ namespace Mirilix.Revu.Model.PDF.Core.Models
 		/// <summary>
 		/// PDFBitmap that is backed in the PDF Graphics class.
 		/// </summary>
-		private readonly IPDFBitmap _pdfBitmap;
+		private readonly IRenderSurface _pdfBitmap;
 
 		#region Constructor
 		/// <summary>
@@ -45,7 +45,7 @@ namespace Mirilix.Revu.Model.PDF.Core.Models
 			_pdfGraphicsFactory = pPDFGraphicsFactory;
 			// Bitmap size is the logical size times the scale, truncated; e.g. 612 x 792 at scale
 			// 1.5 gives 918 x 1188 pixels.
-			_pdfBitmap = _pdfGraphicsFactory.CreatePDFBitmap((int)(pWidth * pScale), (int)(pHeight * pScale), PDFGraphicsTypes.PDFPixelFormat.Format32bppArgb);
+			_pdfBitmap = _pdfGraphicsFactory.CreateRenderSurface((int)(pWidth * pScale), (int)(pHeight * pScale));
 		}
 		#endregion
 
@@ -82,7 +82,7 @@ namespace Mirilix.Revu.Model.PDF.Core.Models
 			get
 			{
 				// Fixed to match the Format32bppArgb bitmap created in the constructor.
-				return PixelFormat.PixelFormat32bppARGB;
+				return PixelFormat.Format32;
 			}
 		}
 
@@ -93,7 +93,7 @@ namespace Mirilix.Revu.Model.PDF.Core.Models
 		public byte[] GetBytes()
 		{
 			// Byte layout follows the bitmap's 32-bit ARGB format.
-			return _pdfBitmap.LockBitsByteArr();
+			return _pdfBitmap.GetPDFBitmap().GetBytes();
 		}
 		#endregion
 
@@ -107,7 +107,7 @@ namespace Mirilix.Revu.Model.PDF.Core.Models
 		public APDFGraphics CreatePDFGraphics(BBMatrix pTransform, BBSizeF pPageSize)
 		{
 			// this will be the object you will use to draw on the bitmap
-			var pdfGraphics = _pdfGraphicsFactory.CreatePDFGraphics(_pdfBitmap, APDFGraphicsType.Mushroom);
+			var pdfGraphics = _pdfGraphicsFactory.CreatePDFGraphics(_pdfBitmap, APDFGraphicsType.Normal);
 
 			// Cloned so the prepend below does not alter the caller's matrix.
 			BBMatrix transform = pTransform.Clone();
@@ -119,9 +119,9 @@ namespace Mirilix.Revu.Model.PDF.Core.Models
 				transform.MultiplyPrepend(new BBMatrix(1, 0, 0, -1, 0, pPageSize.Height * _scale));
 			}
 
-			pdfGraphics.SmoothingMode = PDFSmoothingMode.HighQuality;
+			pdfGraphics.SmoothingMode = PDFSmoothingMode.AntiAlias;
 			pdfGraphics.InterpolationMode = PDFInterpolationMode.HighQualityBicubic;
-			pdfGraphics.PixelOffsetMode = PDFPixelOffsetMode.HighQuality;
+			pdfGraphics.PixelOffsetMode = PDFPixelOffsetMode.Half;
 			pdfGraphics.Transform = transform;
 
 			// Clear the graphics context
@@ -138,7 +138,7 @@ namespace Mirilix.Revu.Model.PDF.Core.Models
 		{
 			// call the save method on our PDFBitmap
 			//this method will save the file using a common format
-			_pdfBitmap.Save(pPath, PDFGraphicsTypes.PDFImageFormat.Png);
+			_pdfBitmap.Save(pPath, PDFImageFormat.Png);
 		}
 
 		/// <summary>

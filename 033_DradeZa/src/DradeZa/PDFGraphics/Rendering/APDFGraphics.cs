@@ -43,6 +43,12 @@ namespace DradeZa.PDFGraphics.Rendering
 
         public bool IsThumbnail { get { return m_ePDFGraphicsType == APDFGraphicsType.Thumbnail; } }
 
+        /// <summary>
+        /// The corner of the target where its device space starts; raster targets start at the
+        /// top left.
+        /// </summary>
+        public virtual APDFGraphicsOrigin Origin { get { return APDFGraphicsOrigin.TopLeft; } }
+
         public bool IsPrinting { get { return ((m_ePDFGraphicsType & APDFGraphicsType.Print) > 0); } }
 
         public bool IsPrintPreview { get { return ((m_ePDFGraphicsType & APDFGraphicsType.PrintPreviewOnly) > 0); } }
