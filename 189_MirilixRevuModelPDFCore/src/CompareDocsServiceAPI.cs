@@ -9,6 +9,7 @@ using Mirilix.Revu.Model.PDF.Core.Models;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 
 namespace Mirilix.Revu.Model.PDF.Core
 {
@@ -199,7 +200,7 @@ namespace Mirilix.Revu.Model.PDF.Core
 				// Exceptions, including the one for a null or empty name, are swallowed and
 				// reported as null.
 				var doc = GetDocument(pFileName);
-				var fileSource = doc?.FileSource;
+				var fileSource = doc?.FileSource as AFileSource;
 				return fileSource;
 			}
 			catch(Exception)
@@ -261,11 +262,11 @@ namespace Mirilix.Revu.Model.PDF.Core
 			Documents.DocumentOpenResultEnu res = default(Documents.DocumentOpenResultEnu);
 
 			// Do we have a password for the document we are trying to open
-			doc = pPW != null ? _externalDocuments.Open(pFileName, pPW, ref res) : _externalDocuments.Open(pFileName, ref res);
+			doc = pPW != null ? _externalDocuments.Open(pFileName, false, out res, pPW, CancellationToken.None, false, false) : _externalDocuments.Open(pFileName, out res);
 
 			// Any open result other than OpenedNormally yields null, even if a document object was
 			// returned.
-			return (res == Documents.DocumentOpenResultEnu.OpenedNormally) ? doc : null;
+			return (res == Documents.DocumentOpenResultEnu.Success) ? doc : null;
 		}
 
 		/// <summary>
@@ -325,17 +326,17 @@ namespace Mirilix.Revu.Model.PDF.Core
 			}
 
 			Document newDoc = null;
-			Documents.DocumentOpenResultEnu result = Documents.DocumentOpenResultEnu.OpenedNormally;
+			Documents.DocumentOpenResultEnu result = Documents.DocumentOpenResultEnu.Success;
 			// The reopen goes into the host collection, not the external one, and must run on the
 			// main thread; newDoc and result are read only after this call.
-			_mainThreadInvoker.RunOnMainThread(() =>
+			_mainThreadInvoker.Invoke(() =>
 			{
 				//open the file again
-				newDoc = cachedPW != null ? _documents.Open(pFileName, cachedPW, ref result) : _documents.Open(pFileName, ref result);
+				newDoc = cachedPW != null ? _documents.Open(pFileName, false, out result, cachedPW, CancellationToken.None, false, false) : _documents.Open(pFileName, out result);
 			});
 			pDoc = newDoc;
 			// Both a normal result and a non-null document are required for success.
-			return result == Documents.DocumentOpenResultEnu.OpenedNormally && pDoc != null;
+			return result == Documents.DocumentOpenResultEnu.Success && pDoc != null;
 		}
 
 
@@ -359,7 +360,7 @@ namespace Mirilix.Revu.Model.PDF.Core
 			}
 
 			// Only host documents can be activated; external ones return false.
-			_documents.Activate(doc);
+			_documents.ActivateNewDocument(doc);
 			return true;
 		}
 
@@ -467,7 +468,7 @@ namespace Mirilix.Revu.Model.PDF.Core
 			}
 
 			// Save the document.
-			return doc?.Save(Document.SaveTypeEnum.Save, -1) ?? false;
+			return doc?.Save(Document.SaveTypeEnum.IncrimentalUpdate, -1) ?? false;
 		}
 
 		/// <summary>
@@ -486,15 +487,15 @@ namespace Mirilix.Revu.Model.PDF.Core
 				var source = GetDocument(pSource);
 				string retVal = null;
 
-				_mainThreadInvoker.RunOnMainThread(() =>
+				_mainThreadInvoker.Invoke(() =>
 				{
 					var destDoc = _documents.CreateNewDocument(pDesiredDest);
 					destDoc.CopyDocDataForExtract(source);
 
 					// Copy over pages, but keep annots
-					if(destDoc.DocCatalog.Pages.Insert(0, source, pIndicies))
+					if(destDoc.DocCatalog.Pages.Insert(0, source, pIndicies, false, false, false, false, false, -1))
 					{
-						_documents.ActivateNewDocument(destDoc, true);
+						_documents.ActivateNewDocument(destDoc);
 
 						// Saving here ensures that the file is actully on disk.
 						var success = SaveFile(destDoc.FullFileName);
@@ -526,7 +527,7 @@ namespace Mirilix.Revu.Model.PDF.Core
 				throw new ArgumentException(pFileName + " does not exist");
 			}
 
-			var result = doc.SaveAs(pTarget, Document.SaveTypeEnum.Save, -1);
+			var result = doc.SaveAs(pTarget, Document.SaveTypeEnum.IncrimentalUpdate, -1);
 
 			return result;
 		}
