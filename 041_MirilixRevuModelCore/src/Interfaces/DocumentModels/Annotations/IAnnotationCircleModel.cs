@@ -1,8 +1,10 @@
+using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations.Definitions;
+
 namespace Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations;
 
 /// <summary>
 ///     Interface representing an ellipse annotation.
 /// </summary>
-public interface IAnnotationCircleModel : IAnnotationMarkupModel
+public interface IAnnotationCircleModel : IAnnotationMarkupModel, ILineStyleable
 {
 }

@@ -1,8 +1,10 @@
+using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations.Definitions;
+
 namespace Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations;
 
 /// <summary>
 ///     Interface representing a rectangle annotation.
 /// </summary>
-public interface IAnnotationSquareModel : IAnnotationRectBaseModel
+public interface IAnnotationSquareModel : IAnnotationRectBaseModel, ILineStyleable
 {
 }
