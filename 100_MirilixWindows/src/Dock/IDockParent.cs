@@ -1,4 +1,5 @@
 using System.Windows.Forms;
+using Mirilix.Framework.Dock;
 
 namespace Mirilix.Windows.Dock
 {
