@@ -41,7 +41,7 @@ namespace Mirilix.Windows.Support.Annotations.ComboBoxItems
 			var height = Math.Max((int)(size * m_oHatchPattern.ScaleY), 1);
 
 			var bmp = new System.Drawing.Bitmap(width, height);
-			var g = PDFGraphicsFactoryGDI.Instance.CreatePDFGraphics(new PDFBitmapGDI(bmp));
+			var g = PDFGraphicsFactoryGDI.Instance.CreatePDFGraphics(new PDFBitmapGDI(bmp), APDFGraphicsType.Normal);
 			g.SmoothingMode = PDFSmoothingMode.AntiAlias;
 
 			var pen = g.CreatePen(pForeColor.ToBBColor(), m_oHatchPattern.LineWidth);
