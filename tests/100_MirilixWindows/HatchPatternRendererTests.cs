@@ -1,6 +1,7 @@
 extern alias revu100;
 using System.Drawing;
 using Mirilix.Core.Graphics;
+using DradeZa.Dependencies;
 using DradeZa.PDFGraphics.ColorSpace.Patterns.Hatch;
 using revu100::Mirilix.Windows.Support.Annotations.ComboBoxItems;
 using Xunit;
@@ -16,6 +17,8 @@ namespace Mirilix.Tests.Part100
         [Fact]
         public void PreviewTileDrawsTheLineAcrossTheCellInTheForeColor()
         {
+            Mirilix.Windows.Utilities.Dependencies.WinUtilitiesFactory.Create(true);
+            WinPDFFactoryBase.Create(true);
             var pattern = new HatchPattern("Lines", null);
             pattern.AddLine(new BBPointF(0f, 0.25f), new BBPointF(1f, 0.25f));
             using (var renderer = new HatchPatternRenderer(pattern))
