@@ -1108,6 +1108,19 @@ namespace Mirilix.Windows.Properties {
         /// <summary>
         ///   Looks up a localized System.Drawing.Bitmap similar to (Bitmap).
         /// </summary>
+        public static string StrFilename {
+            get {
+                return ResourceManager.GetString("StrFilename", resourceCulture);
+            }
+        }
+        
+        public static System.Drawing.Bitmap toolsets_upload {
+            get {
+                object obj = ResourceManager.GetObject("toolsets_upload", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
         public static System.Drawing.Bitmap studio {
             get {
                 object obj = ResourceManager.GetObject("studio", resourceCulture);

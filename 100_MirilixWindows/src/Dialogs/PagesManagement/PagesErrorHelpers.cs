@@ -52,7 +52,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                 error = CoreLoc.Translated.StrErrDeletingPages;
             }
 
-            var dlg = new MessageBoxViewModel(CoreLoc.Translated.strError, error, AlertButtons.OK, AlertIcons.Error, false, null, BBDialogResult.OK);
+            var dlg = new MessageBoxViewModel(CoreLoc.Translated.strError, error, AlertButtons.Ok, AlertIcons.Error, false, null, Mirilix.Core.Utilities.GUI.BBDialogResult.OK);
             dlg.DialogService.ShowModal(dlg, null);
         }
     }

@@ -142,7 +142,7 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
             if (DigitalIDs != APreferences.Keg.SignatureDigitalIDsPath && !File.Exists(DigitalIDs))
             {
                 DialogService.ShowAlert(CoreLoc.Translated.StrMirilixRevu,
-                    CoreLoc.Translated.ErrStrErrorLoadingDigitalIDs, AlertButtons.OK, AlertIcons.Error);
+                    CoreLoc.Translated.ErrStrErrorLoadingDigitalIDs, AlertButtons.Ok, AlertIcons.Error);
                 return false;
             }
 
@@ -150,7 +150,7 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
                 !File.Exists(TrustedIdentities))
             {
                 DialogService.ShowAlert(CoreLoc.Translated.StrMirilixRevu,
-                    CoreLoc.Translated.ErrStrErrorLoadingTrustedIDs, AlertButtons.OK, AlertIcons.Error);
+                    CoreLoc.Translated.ErrStrErrorLoadingTrustedIDs, AlertButtons.Ok, AlertIcons.Error);
                 return false;
             }
 
