@@ -341,6 +341,12 @@ namespace Mirilix.Core.Localization {
             }
         }
         
+        public string StrSubset {
+            get {
+                return global::Mirilix.Core.Localization.Properties.Translated.Resources.StrSubset;
+            }
+        }
+        
         public string StrEmbeddedFilesColon {
             get {
                 return global::Mirilix.Core.Localization.Properties.Translated.Resources.StrEmbeddedFilesColon;
