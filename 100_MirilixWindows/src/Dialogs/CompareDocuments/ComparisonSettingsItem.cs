@@ -95,7 +95,7 @@ namespace Mirilix.Windows.Dialogs.CompareDocuments {
         private const float DEFAULT_COMPARE_MARKUP_WIDTH = 1f;
         private const bool DEFAULT_COMPARE_MARKUP_CLOUD = true;
 		private const bool DEFAULT_COMPARE_MARKUP_LOCK = true;
-        private const MarkupApplyEnu DEFAULT_COMPARE_MARKUP_APPLY_ENU = MarkupApplyEnu.Both;
+        private const MarkupApplyEnu DEFAULT_COMPARE_MARKUP_APPLY_ENU = MarkupApplyEnu.DocAandB;
         private const int DEFAULT_COMPARE_BATCH_MARKUP_APPLY = 0;
         private const bool DEFAULT_COMPARE_USE_CUSTOM_SAVE_PATH = false;
         private const string DEFAULT_COMPARE_CUSTOM_SAVE_PATH = "";

@@ -21,15 +21,15 @@ namespace Mirilix.Windows.Dialogs.CompareDocuments
                 // the undefined label rather than throwing, so the list can still render.
                 switch (Unit)
                 {
-                    case UnitsEnu.cme:
+                    case UnitsEnu.Centimeters:
                         return CoreLoc.Translated.StrCentimeters;
-                    case UnitsEnu.inch:
+                    case UnitsEnu.Inches:
                         return CoreLoc.Translated.strInches;
-                    case UnitsEnu.mme:
+                    case UnitsEnu.Millimeters:
                         return CoreLoc.Translated.StrMillimeters;
-                    case UnitsEnu.pca:
+                    case UnitsEnu.Picas:
                         return CoreLoc.Translated.StrPicas;
-                    case UnitsEnu.pte:
+                    case UnitsEnu.Points:
                         return CoreLoc.Translated.StrPoints;
                     default:
                         return CoreLoc.Translated.StrUndefined;

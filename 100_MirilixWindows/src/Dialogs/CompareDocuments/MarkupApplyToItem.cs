@@ -19,15 +19,15 @@ namespace Mirilix.Windows.Dialogs.CompareDocuments
                 // Modes without a case show the undefined text.
                 switch (Mode)
                 {
-                    case MarkupApplyEnu.Copy:
+                    case MarkupApplyEnu.NewCopyDocA:
                         return CoreLoc.Translated.StrNewCopyCurrentPage;
-                    case MarkupApplyEnu.CopyRev:
+                    case MarkupApplyEnu.NewCopyDocB:
                         return CoreLoc.Translated.StrNewCopyRevisedPage;
-                    case MarkupApplyEnu.CopyBoth:
+                    case MarkupApplyEnu.DocAandB:
                         return CoreLoc.Translated.StrCurrentAndRevisedPages;
-                    case MarkupApplyEnu.Current:
+                    case MarkupApplyEnu.DocA:
                         return CoreLoc.Translated.StrCurrentPageOnly;
-                    case MarkupApplyEnu.Revision:
+                    case MarkupApplyEnu.DocB:
                         return CoreLoc.Translated.StrRevisedPageOnly;
                     default:
                         return CoreLoc.Translated.StrUndefined;
