@@ -24,6 +24,48 @@ namespace Mirilix.Studio.Data
             return new BasicStudioResponse<MirilixCollaborationResponse>(GetProjectItemHistory());
         }
 
+        /// <summary>
+        /// The item's history, oldest first, for a reader of the project. Entries that keep their own
+        /// content can be downloaded; the newest revision's content is the item's own.
+        /// </summary>
+        private MirilixCollaborationResponse GetProjectItemHistory()
+        {
+            var user = StudioUtilities.GetUser(DbContext, Request.UserToken, Identity, ClientStudioVersion);
+            var project = StudioUtilities.GetProject(DbContext, Request.PublicProjectID);
+            if (!StudioUtilities.UserHasAccessToProject(DbContext, user, project)
+                || !StudioUtilities.UserMeetsProjectFolderPermissions(DbContext, user, project, Request.ProjectItemID, ProjectFolderPermissionLevel.Read))
+                throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
+
+            var projectItem = StudioUtilities.GetProjectItem(DbContext, project, Request.ProjectItemID);
+
+            List<ProjectItemHistory> historyItems = DbContext.ProjectItemHistories
+                .Where(h => h.ProjectItemID == projectItem.ProjectItemID)
+                .OrderBy(h => h.ProjectItemHistoryID)
+                .ToList()
+                .Select(h => new ProjectItemHistory
+                {
+                    OperationType = (ProjectItemOperationType)h.OperationType,
+                    Timestamp = h.Timestamp,
+                    UserEmail = h.User == null ? null : h.User.Email,
+                    UserName = h.User == null ? null : h.User.DefaultName,
+                    Comment = h.Comment,
+                    RevisionID = h.ProjectItemHistoryID,
+                    RevisionNumber = h.RevisionNumber ?? 0,
+                    RevisionAvailable = h.ProjectItemContent != null,
+                    RevisionRestorable = h.ProjectItemContent != null && h.ProjectItemBlobID != projectItem.ProjectItemBlobID,
+                    CRC = h.ProjectItemContent == null ? 0 : h.ProjectItemContent.CRC,
+                    Size = h.ProjectItemContent == null ? 0 : h.ProjectItemContent.Size
+                })
+                .ToList();
+
+            if (historyItems.Count > 0 && projectItem.ProjectItemBlobID.HasValue)
+            {
+                CorrectHistory(historyItems, projectItem.ProjectItemBlobID.Value);
+            }
+
+            return MapHistoryItemsToResponse(historyItems);
+        }
+
         private MirilixCollaborationResponse MapHistoryItemsToResponse(IEnumerable<ProjectItemHistory> historyItems)
         {
             MirilixCollaborationResponse response = new MirilixCollaborationResponse();

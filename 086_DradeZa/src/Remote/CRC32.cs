@@ -27,6 +27,14 @@ namespace Mirilix.Core.Utilities.IO
             return ((uint)crc.Value).ToString("x8");
         }
 
+        /// <summary>The CRC32 of the bytes as eight lowercase hex digits.</summary>
+        public static string CRCString(byte[] pBytes)
+        {
+            var crc = new Crc32();
+            crc.Update(pBytes);
+            return ((uint)crc.Value).ToString("x8");
+        }
+
         /// <summary>The CRC32 of the stream's bytes from its position to its end, as the signed value the server keeps.</summary>
         public static int CalculateCRCStream(Stream pStream)
         {

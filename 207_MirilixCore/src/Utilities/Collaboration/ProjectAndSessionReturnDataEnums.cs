@@ -68,6 +68,10 @@ namespace Mirilix.Core.Utilities.Collaboration
 		/// <summary>
 		/// Move operation
 		/// </summary>
-		Move = 3
+		Move = 3,
+		/// <summary>
+		/// Delete operation
+		/// </summary>
+		Delete = 4
 	}
 }
