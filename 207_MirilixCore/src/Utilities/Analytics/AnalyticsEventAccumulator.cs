@@ -70,14 +70,15 @@ namespace Mirilix.Core.Utilities.Analytics
         }
 
         /// <summary>
-        /// Sets the field's value, or appends it to the value already set, separated by a comma.
+        /// Sets the field's value, or appends it to the value already set, separated by a semicolon
+        /// (commas are reserved by the analytics log).
         /// </summary>
         public void AddOrAppend(string pKey, object pValue)
         {
             string value;
             if (_values.TryGetValue(pKey, out value) && value != null)
             {
-                Add(pKey, value + "," + string.Format(CultureInfo.InvariantCulture, "{0}", pValue));
+                Add(pKey, value + ";" + string.Format(CultureInfo.InvariantCulture, "{0}", pValue));
             }
             else
             {
