@@ -19,6 +19,9 @@ namespace Mirilix.Forms.CLI
             int nResult = -100;
             string sWarning = string.Empty;
 
+            // The alternate folder is read for the brand's product year, which the utilities factory holds.
+            Mirilix.Windows.Utilities.Dependencies.WinUtilitiesFactory.Create(true);
+
             // Runs before any PDF or script setup so later library loads use the alternate folder.
             sWarning = Win32Util.SetAlternateSystem32DllFolder();
 			WinPDFFactoryBase.Create(true);

@@ -20,7 +20,7 @@ namespace Mirilix
             /// Pastes markups from XML produced by MarkupCopy onto a page at a given point, and
             /// returns the IDs of the new markups.
             /// </summary>
-            internal class SCmdMarkupPaste : ASCmd
+            public class SCmdMarkupPaste : ASCmd
             {
                 #region Constants
                 public const String NAME = "MarkupPaste";
@@ -56,6 +56,21 @@ namespace Mirilix
                     rRet.AddExample(SCmdExampleType.Script, "MarkupPaste(1, \"< ... Raw XML returned from MarkupCopy( ... ) ...>\", 144, 72)");
 
                     return rRet;
+                }
+
+                /// <summary>
+                /// Adds the command's help to the script command list and creates the command when a script names it.
+                /// </summary>
+                public static void Register()
+                {
+                    ASCmd.CommandList[NAME_LOWER] = _AddHelpInfo();
+                    ASCmd.OnCreateCommand += (pScriptEngine, pCmd, pParms, pReturnCommands) =>
+                    {
+                        if (pCmd.ToLower() == NAME_LOWER)
+                        {
+                            pReturnCommands.Add(new SCmdMarkupPaste(pScriptEngine, pCmd, pParms));
+                        }
+                    };
                 }
                 #endregion Class Methods
 

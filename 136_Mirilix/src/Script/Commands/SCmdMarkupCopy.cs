@@ -18,7 +18,7 @@ namespace Mirilix.Script.Commands
     /// Script command that serializes a markup, and its group children when it is a group parent,
     /// into an XML string for MarkupPaste.
     /// </summary>
-    class SCmdMarkupCopy : ASCmd
+    public class SCmdMarkupCopy : ASCmd
     {
         public const string NAME = "MarkupCopy";
         public const string NAME_LOWER = "markupcopy";
@@ -40,6 +40,21 @@ namespace Mirilix.Script.Commands
             help.AddExample(SCmdExampleType.Script, "MarkupCopy(1, “YIBKQIOZSROMNDGD”)");
 
             return (help);
+        }
+
+        /// <summary>
+        /// Adds the command's help to the script command list and creates the command when a script names it.
+        /// </summary>
+        public static void Register()
+        {
+            ASCmd.CommandList[NAME_LOWER] = GetHelp();
+            ASCmd.OnCreateCommand += (pScriptEngine, pCmd, pParms, pReturnCommands) =>
+            {
+                if (pCmd.ToLower() == NAME_LOWER)
+                {
+                    pReturnCommands.Add(new SCmdMarkupCopy(pScriptEngine, pCmd, pParms));
+                }
+            };
         }
 
         public SCmdMarkupCopy(ScriptEngine pScriptEngine, String pCmd, List<String> pParms)

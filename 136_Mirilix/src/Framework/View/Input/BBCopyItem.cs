@@ -508,9 +508,9 @@ namespace Mirilix.Framework.View.Input
           if(!pSelect) Redline.Core.InputManager.TempStickyInteractionMode=oPreStickyMode;
         }
       }
-      // The paste notification is raised only for the active document context; it runs after the
-      // batch has closed.
-      if(pDocumentContext == Redline.Core.ActiveDocumentContext)
+      // The paste notification is raised only for the active document context of the program; it
+      // runs after the batch has closed.
+      if(Redline.Core != null && pDocumentContext == Redline.Core.ActiveDocumentContext)
       {
         Redline.Core.Documents.DoAnnotationPaste(pNewAnnots);
       }

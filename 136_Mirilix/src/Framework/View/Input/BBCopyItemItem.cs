@@ -62,6 +62,7 @@ namespace Mirilix.Framework.View.Input
       if (BBCopyItemItem.s_oTempDocument != null)
         return;
       BBCopyItemItem.s_oTempDocument = documents.CreateTempDocument("Filename.pdf");
+      BBCopyItemItem.s_oTempDocument.DocCatalog.Pages.Insert(0, 10f, 10f, 1, Page.PageStyleEnum.Blank, null, ImageTypeEnum.None);
       BBCopyItemItem.s_oTempPage = BBCopyItemItem.s_oTempDocument.DocCatalog.Pages[0];
     }
 
