@@ -26,10 +26,14 @@ using System.IO;
 using System.Diagnostics;
 using System.Threading;
 using Mirilix.Core.Utilities;
+using Mirilix;
 using Mirilix.Framework.Dependencies;
 using DocumentContext = Mirilix.Framework.View.DocumentContext;
 using DocumentView = Mirilix.Framework.View.DocumentView;
 using WinPreferences = Mirilix.Framework.Dependencies.WinPreferences;
+using Win32Util = Mirilix.Windows.Utilities.Win32Util;
+using LocalizationUtil = Mirilix.Windows.Utilities.LocalizationUtil;
+using HighResResourceManager = Mirilix.Windows.Utilities.UI.Support.HighResResourceManager;
 
 namespace DradeZa
 {
@@ -85,23 +89,24 @@ namespace DradeZa
 
         public PreviewControl()
         {
+            // The utilities read the brand (language, registry paths) from the factories, so they come first.
+            InitializeFactories();
             System.Globalization.CultureInfo culture;
             // The UI culture has to be set before any localized resources are loaded further down.
             if (LocalizationUtil.TryProcessLanguage(out culture))
             {
                 System.Globalization.CultureInfo.DefaultThreadCurrentUICulture = culture;
             }
-            Win32Util.SetAlternateSystem32DllFolder(false);
+            Win32Util.SetAlternateSystem32DllFolder();
             HighResResourceManager.Initialize(typeof(Properties.Resources), "DradeZa.Properties.Resources");
-            InitializeFactories();
             // Set before the framework is initialized, because that setup can call back into this
             // instance.
             Application = this;
-            Framework.Redline.LoadRegistrationData(this.ProductCodes);
+            Mirilix.Framework.Redline.LoadRegistrationData(this.ProductCodes);
             // Viewer edition runs in reader mode, and preferences are initialized for that mode.
-            m_bReader = Framework.Redline.Edition == Core.Registration.EditionEnum.Viewer;
-            Windows.Utilities.Redline.PreferenceCan.Initialize(m_bReader);
-            Framework.Redline.Initialize(this);
+            m_bReader = Mirilix.Framework.Redline.Edition == Mirilix.Core.Registration.EditionEnum.Reader;
+            Mirilix.Utilities.Redline.PreferenceCan.Initialize(m_bReader);
+            Mirilix.Framework.Redline.Initialize(this);
 
             bool changeDock = WinPreferences.Keg.UIClassicMode;
             float brush = WinPreferences.Keg.UIBrightness;
@@ -129,7 +134,7 @@ namespace DradeZa
 
         internal static void InitializeFactories()
         {
-            WinRegistrationFactory.Create(true);
+            Mirilix.Core.Registration.Dependencies.Factory.Create(new Mirilix.Windows.Registration.Dependencies.WinFactory());
             WinUtilitiesFactory.Create(true);
         }//end method
 
@@ -176,7 +181,7 @@ namespace DradeZa
         {
             // The framework is closed after the controls are disposed.
             base.Dispose(disposing);
-            Framework.Redline.Core.DoClose(false);
+            Mirilix.Framework.Redline.Core.DoClose(false);
         }//end method
 
 
@@ -230,7 +235,7 @@ namespace DradeZa
                 var ctx = ActiveDocumentContext;
                 // Keeps the current fit mode after a resize. Does nothing when no document is
                 // loaded.
-                ctx?.ZoomFit(ctx.ScaleType, true);
+                ctx?.DocumentCanvas.ZoomFit(ctx.ScaleType, ctx, true);
             }//end if
         }//end method
 
@@ -241,7 +246,7 @@ namespace DradeZa
         public void ProcessLoad(string pPath, string pPagePosition)
         {
             // Only one document is open at a time; any existing one is closed first.
-            if (Framework.Redline.Core.Documents.Count > 0) 
+            if (Mirilix.Framework.Redline.Core.Documents.Count > 0) 
             {
                 ProcessUnload();
             }//end if
@@ -249,7 +254,7 @@ namespace DradeZa
             Documents.DocumentOpenResultEnu result;
             // Opened under this instance's pipe ID. On any result other than Success, state is
             // left unchanged and the file is not watched.
-            Document doc = Framework.Redline.Core.Documents.OpenShared(m_sID, pPath, false, out result);
+            Document doc = Mirilix.Framework.Redline.Core.Documents.OpenShared(m_sID, pPath, false, out result);
 
             if (result == Documents.DocumentOpenResultEnu.Success)
             {
@@ -268,7 +273,7 @@ namespace DradeZa
                 {
                     canvas.BeginRefresh();
 
-                    Framework.Redline.Core.DoBeforeDocumentContextSwitch(null, docCtx);
+                    Mirilix.Framework.Redline.Core.DoBeforeDocumentContextSwitch(null, docCtx);
 
                     documentView.FlagsCollapsed = true;
 
@@ -282,15 +287,15 @@ namespace DradeZa
                     }//end if
                     else
                     {
-                        var pos = new PagePosition(docCtx, pPagePosition);
-                        docCtx.ApplyPagePosition(pos, false, false);
+                        var pos = new DocumentContext.PagePosition(docCtx, pPagePosition);
+                        pos.ApplyPosition(false, false);
                     }//end else
 
                     documentView.UpdateFlagsVisible(docCtx);
 
-                    Framework.Redline.Core.DoDocumentContextSwitch(docCtx);
+                    Mirilix.Framework.Redline.Core.DoDocumentContextSwitch(docCtx);
 
-                    Framework.Redline.Core.DoDocumentContextOpened(docCtx, true);
+                    Mirilix.Framework.Redline.Core.DoDocumentContextOpened(docCtx, true);
                 }//end try
                 finally
                 {
@@ -324,8 +329,8 @@ namespace DradeZa
             if (docCtx != null)
             {
                 m_sFilePath = null;
-                Framework.Redline.Core.Documents.CloseAll(false, false);
-                Framework.Redline.Core.RefreshDisplay();
+                Mirilix.Framework.Redline.Core.Documents.CloseAll(false, false);
+                Mirilix.Framework.Redline.Core.RefreshDisplay();
             }//end if
         }//end method
 
@@ -378,14 +383,14 @@ namespace DradeZa
             get { return this.IsHandleCreated; }
         }//end property
         
-        public Core.Utilities.IMainThreadInvoker GetInvoker()
+        public Mirilix.Core.Utilities.IMainThreadInvoker GetInvoker()
         {
             return new WinMainThreadInvoker(this);
         }//end method
         
         public void OnInitialize()
         {
-            Framework.Redline.Core.Documents.OnDocClose += new HandlerDocument(Documents_OnDocClose);
+            Mirilix.Framework.Redline.Core.Documents.OnDocClose += new HandlerDocument(Documents_OnDocClose);
         }//end method
 
         /// <summary>
@@ -643,7 +648,7 @@ namespace DradeZa
             Rectangle pageCountRect = new Rectangle(16, pDocumentCanvas.Height - 16 - texsize.Height - 8, (texsize.Width + 8), (texsize.Height + 8));
 
             // Alpha 192 makes the background partly see-through over the page.
-            var brush = pGraphics.CreateBrush(BBColor.FromArgb(192, ColorUtil.BB_COLOR_TABLE.ControlDarkDark.ToBBColor()));
+            var brush = pGraphics.CreateBrush(BBColor.FromArgb(192, Mirilix.Utilities.GUI.Support.ColorUtil.BB_COLOR_TABLE.ControlDarkDark.ToBBColor()));
 
             pGraphics.SmoothingMode = PDFSmoothingMode.AntiAlias;
            
@@ -655,7 +660,7 @@ namespace DradeZa
 
             Rectangle textRect = new Rectangle(pageCountRect.X + 4, pageCountRect.Y + 4, texsize.Width, texsize.Height);
 
-            pGraphics.DrawString(pageCountString, new BBFontGDI(this.Font), pGraphics.CreateBrush(PDFColors.White), textRect.ToBB(), true, false);
+            pGraphics.DrawString(pageCountString, pGraphics.PDFGraphicsFactory.CreateFont(this.Font.Name, this.Font.Size), pGraphics.CreateBrush(PDFColors.White), textRect.ToBB(), true, false);
         }//end method
 
 
@@ -721,9 +726,9 @@ namespace DradeZa
             if (m_oPageContextMenu != null)
                 return;
 
-            m_oPageContextMenu = FormsUtil.BuildContextMenu();
+            m_oPageContextMenu = Mirilix.Utilities.GUI.Support.FormsUtil.BuildContextMenu();
 
-            FeatureManager oFeatureManager = Framework.Redline.Core.FeatureManager;
+            FeatureManager oFeatureManager = Mirilix.Framework.Redline.Core.FeatureManager;
             List<ToolStripItem> oItems = new List<ToolStripItem>();
             oItems.Add(oFeatureManager["Edit.SelectText"].BuildMenuItem());
             oItems.Add(oFeatureManager["Snapshot"].BuildMenuItem());
@@ -743,7 +748,7 @@ namespace DradeZa
             if (m_oTextContextMenu != null)
                 return;
 
-            m_oTextContextMenu = FormsUtil.BuildContextMenu();
+            m_oTextContextMenu = Mirilix.Utilities.GUI.Support.FormsUtil.BuildContextMenu();
 
             FeatureManager oFeatureManager = Mirilix.Framework.Redline.Core.FeatureManager;
             List<ToolStripItem> oItems = new List<ToolStripItem>();
@@ -754,12 +759,12 @@ namespace DradeZa
         }//end method
        
     
-        public Framework.User.AFeatures RegisterFeatures()
+        public Mirilix.Framework.User.AFeatures RegisterFeatures()
 	    {
-		    return new Features(Framework.Redline.Core.FeatureManager);
+		    return new Features(Mirilix.Framework.Redline.Core.FeatureManager);
 	    }//end method
 
-        public Framework.Dock.ADockTabs RegisterDockTabs()
+        public Mirilix.Framework.Dock.ADockTabs RegisterDockTabs()
 	    {
 		    return new DradeZa.DockTabs();
 	    }//end method
@@ -780,8 +785,8 @@ namespace DradeZa
         public void CloseDocument(Document pDocument, bool pbNoSave)
         {
             // Closes the document without saving, whatever pbNoSave says.
-            Framework.Redline.Core.Documents.Close(pDocument, false);
-            Framework.Redline.Core.RefreshDisplay();
+            Mirilix.Framework.Redline.Core.Documents.Close(pDocument, false);
+            Mirilix.Framework.Redline.Core.RefreshDisplay();
         }//end method
 
 
@@ -789,7 +794,7 @@ namespace DradeZa
 
         public bool CopyItem()
         {
-            Framework.Redline.Core.FeatureManager[Features.EditCopy].Execute();
+            Mirilix.Framework.Redline.Core.FeatureManager[Features.EditCopy].Execute();
             return true;
         }//end method
         
@@ -876,9 +881,9 @@ namespace DradeZa
         }
 
 
-        public Dependencies.IPDFFactory CreateFactory()
+        public Dependencies.IFactory CreateFactory()
         {
-            return WinPDFFactory.Create(true);
+            return new Mirilix.Windows.PDF.Dependencies.WinFactoryBase();
         }
 
         public void DoFocus()
