@@ -423,7 +423,7 @@ namespace Mirilix.Core.Registration
         // owned here so that SetLog and the finalizer close it.
         if (m_Log == null || !m_Log.IsAvailable())
         {
-          m_Log = Utilities.Dependencies.Factory.Worker.GetLogger();
+          m_Log = Utilities.Dependencies.UtilitiesFactory.Worker.GetLogger();
           m_Log.Open("Registration.log", "Mirilix Registration v2  dll:" + GetAssemblyVersion(), "NA", "Mirilix Registration", GetAssemblyVersion(), null);
           m_bExternalLog = true;
         }

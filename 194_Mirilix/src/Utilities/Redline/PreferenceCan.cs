@@ -97,7 +97,7 @@ namespace Mirilix.Utilities.Redline
 
             // Touch detection applies only on Windows 6.2 (Windows 8) and later. On older systems
             // all three large-icon and tablet defaults end up false.
-            if (Environment.OSVersion.Version >= new Version(6, 2))
+            if (Environment.OSVersion.Platform == PlatformID.Win32NT && Environment.OSVersion.Version >= new Version(6, 2))
             {
                 User32.Digitizer oDigitizer = (User32.Digitizer)User32.GetSystemMetrics(User32.SystemMetrics.SM_DIGITIZER);
                 if ((oDigitizer & User32.Digitizer.NID_INTEGRATED_TOUCH) == User32.Digitizer.NID_INTEGRATED_TOUCH)

@@ -53,7 +53,15 @@ namespace Mirilix.Framework.Support.Annotations.RichText
 
         public void Init() //Initialize the text framework thread manager.
         {
-            TextFrameworkFunctions.TF_CreateThreadMgr(out _threadMgr);
+            try
+            {
+                TextFrameworkFunctions.TF_CreateThreadMgr(out _threadMgr);
+            }
+            catch (DllNotFoundException)
+            {
+                // No text services framework on this system (msctf): no thread manager, as when none is created.
+                _threadMgr = null;
+            }
 
             if (_threadMgr != null)
             {

@@ -1,0 +1,195 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Windows.Forms;
+using DradeZa;
+using DradeZa.Actions;
+using DradeZa.Annotations;
+using DradeZa.Dependencies;
+using DradeZa.Dependencies.DocComponents;
+using DradeZa.PDFGraphics.Rendering;
+using Mirilix.Core.Utilities;
+using Mirilix.Framework;
+using Mirilix.Framework.DocComponents;
+using Mirilix.Framework.Dependencies;
+using Mirilix.Framework.Dock;
+using Mirilix.Framework.User;
+using Mirilix.Framework.View;
+using Mirilix.Windows.PDF.Dependencies;
+using Mirilix.Windows.Utilities.Dependencies;
+
+namespace Mirilix.Tests.Framework
+{
+    using Redline = Mirilix.Framework.Redline;
+
+    // The smallest host of the framework, in the form of the preview control (096), the newest
+    // container: one document view, no dock tabs of its own, the framework's base features.
+    // Redline.Initialize takes it once per process; every framework test shares it.
+    internal class RedlineContainer : UserControl, IRedlineContainer
+    {
+        private static RedlineContainer s_oHost;
+        private static readonly object s_oLock = new object();
+        private readonly DocumentView m_oDocumentView;
+
+        private class HostFeatures : AFeatures
+        {
+            public HostFeatures(FeatureManager pFeatureManager) : base(pFeatureManager) { }
+        }
+
+        private class HostDockTabs : ADockTabs
+        {
+        }
+
+        // The program's start: the utilities and PDF factories, the preference folders, then the framework.
+        public static RedlineContainer Host
+        {
+            get
+            {
+                lock (s_oLock)
+                {
+                    if (s_oHost == null)
+                    {
+                        WinUtilitiesFactory.Create(true);
+                        WinPDFFactoryBase.Create(true);
+                        Mirilix.Utilities.Redline.PreferenceCan.Initialize(false);
+                        Mirilix.Utilities.Redline.PreferenceCan.COMMON_FILES_LOCATION = Install();
+                        s_oHost = new RedlineContainer();
+                        Redline.Initialize(s_oHost);
+                        s_oHost.CreateControl();
+                    }
+                    return s_oHost;
+                }
+            }
+        }
+
+        // The installed defaults the preferences are first copied from: an empty preference file.
+        private static string Install()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "t136-install-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(Path.Combine(dir, "UserPreferences.xml"), "<RevuUserPreferences Version=\"2.0\" />");
+            return dir;
+        }
+
+        private RedlineContainer()
+        {
+            m_oDocumentView = new DocumentView();
+            m_oDocumentView.Dock = DockStyle.Fill;
+            Size = new Size(400, 300);
+            Controls.Add(m_oDocumentView);
+        }
+
+        public DocumentView View => m_oDocumentView;
+
+        public string Title => "Framework test host";
+        public string LogFileName => Path.Combine(Path.GetTempPath(), "t136-framework.log");
+        public int[] ProductCodes => new[] { 370, 505, 204, 400, 170 };
+        public IWin32Window ParentWindow => this;
+        public IMainThreadInvoker GetInvoker() { return new WinMainThreadInvoker(this); }
+        public IFactory CreateFactory() { return new WinFactoryBase(); }
+        public IDocComponentFactory CreateDocComponentFactory() { return new DefaultDocComponentFactory(); }
+        public void OnInitialize() { }
+        public string StatusMessage { get; set; }
+        public void SetStatusXY(PointF pPoint) { }
+        public void DoRefreshDisplay() { }
+        public bool DrawCrosshairs => false;
+        public DocumentContext ActiveDocumentContext => m_oDocumentView.DocumentContext;
+        public Document ActivePackage => null;
+
+        public List<Document> GetDocuments()
+        {
+            var ctx = m_oDocumentView.DocumentContext;
+            return ctx != null ? new List<Document> { ctx.Document } : new List<Document>();
+        }
+
+        public List<DocumentContext> GetDocumentContexts(Document pDoc)
+        {
+            var ctx = m_oDocumentView.DocumentContext;
+            return ctx != null && ctx.Document == pDoc ? new List<DocumentContext> { ctx } : new List<DocumentContext>();
+        }
+
+        public List<DocumentContext> GetInactiveDocumentContexts(Document pDoc) { return null; }
+
+        public DocumentContext FindDocumentContext(Document pDoc)
+        {
+            var ctx = m_oDocumentView.DocumentContext;
+            return ctx != null && ctx.Document == pDoc ? ctx : null;
+        }
+
+        public void ResetProgress(DocumentContext pDocumentContext) { }
+        public void SetProgress(DocumentContext pDocumentContext, ProgressModeEnu pProgressMode, int pProgress) { }
+        public DocumentView ActiveDocumentView => m_oDocumentView;
+        public IEnumerable<DocumentView> DocumentViews => new List<DocumentView> { m_oDocumentView };
+        public void DoActivate(DocumentView pDocumentView) { }
+        public void ActivateDocument(Document pDocument) { }
+        public void ActivateDocument(Document pDocument, bool pFocus) { }
+        public void ActivateDocumentContext(DocumentContext pDocumentContext, bool pFocus) { }
+        public void AddDockTab(DockTab pDockTab, DockSideEnu pDockSide, bool pFirst, bool pUncollapse) { }
+        public IDockTabHeader BuildDockTabHeader(ADockTabs.DockTabItem pDockTab) { return null; }
+        public void PreviousView() { }
+        public void NextView() { }
+        public bool RedirectActionToURL => false;
+        public bool LaunchURL(string pUrl, bool? bNewWindow, bool pResolveRelativePaths) { return false; }
+        public string ConfigurationPath => Path.Combine(Path.GetTempPath(), "t136-framework") + Path.DirectorySeparatorChar;
+        public bool ProcessMouseWheel(MouseEventArgs e, Point pScreenPoint) { return false; }
+        public bool ProcessMouseMove(DocumentCanvas pDocumentCanvas, MouseEventArgs e, Annotation pAnnotation) { return false; }
+        public bool ProcessMouseDownLeft(MouseEventArgs e, Annotation pAnnotation) { return false; }
+        public bool ProcessMouseUpLeft(MouseEventArgs e, Annotation pAnnotation) { return false; }
+        public bool ProcessMouseMoveLeft(MouseEventArgs e, Annotation pAnnotation) { return false; }
+        public bool ProcessMouseUpRight(MouseEventArgs e, Annotation pAnnotation) { return false; }
+        public void ProcessShift(bool pDown) { }
+        public void ProcessPaint(DocumentCanvas pDocumentCanvas, APDFGraphics pGraphics) { }
+        public void ProcessMouseEnter(DocumentCanvas pDocumentCanvas) { }
+        public DocumentCanvas GetDocumentCanvasFromPoint(Point pScreenPoint) { return null; }
+        public bool SnapToContentOverride => false;
+        public void ShowContextMenu(ContextMenuEnu pContextMenu, Point pPoint) { }
+        public AFeatures RegisterFeatures() { return new HostFeatures(Redline.Core.FeatureManager); }
+        public ADockTabs RegisterDockTabs() { return new HostDockTabs(); }
+        public void RefreshDocument(Document pDoc, bool pClearSearchResults) { }
+        public bool ExecuteNamedAction(ActionNamed pNamedAction) { return false; }
+        public void CloseDocument(Document pDocument, bool pbNoSave) { Redline.Core.Documents.Close(pDocument, false); }
+        public bool CopyItem() { return false; }
+        public void PasteItem(bool pUseCurrentPossition) { }
+        public void ProcessInteractionModeSwitch(string pLastInteraction, string pInteraction) { }
+        public void ProcessSelectAll() { }
+        public bool CanPinFeature(string pFeature) { return false; }
+        public ToolStripDropDownMenu GetPinDropDown(string pFeature) { return null; }
+        public bool Reader => false;
+        public void CancelKeyboardAccelerators() { }
+        public IntPtr ApplicationHandle => Handle;
+        public void DoFocus() { }
+
+        // The preview control's load: the document opened through the framework's Documents, put
+        // into a context on the view's canvas, and the framework told of the switch and the open.
+        public DocumentContext Load(string pPath)
+        {
+            Document doc = Redline.Core.Documents.Open(pPath, false, out Documents.DocumentOpenResultEnu result);
+            if (result != Documents.DocumentOpenResultEnu.Success)
+            {
+                throw new InvalidOperationException("open: " + result);
+            }
+            DocumentCanvas canvas = m_oDocumentView.DocumentCanvas;
+            var docCtx = new DocumentContext(canvas, doc, m_oDocumentView.LastSetPageLayout);
+            try
+            {
+                canvas.BeginRefresh();
+                Redline.Core.DoBeforeDocumentContextSwitch(null, docCtx);
+                canvas.UpdateDocumentContext(docCtx);
+                canvas.ProcessZoomOpen(docCtx);
+                Redline.Core.DoDocumentContextSwitch(docCtx);
+                Redline.Core.DoDocumentContextOpened(docCtx, true);
+            }
+            finally
+            {
+                canvas.EndRefresh();
+            }
+            return docCtx;
+        }
+
+        public void Unload()
+        {
+            Redline.Core.Documents.CloseAll(false, false);
+        }
+    }
+}
