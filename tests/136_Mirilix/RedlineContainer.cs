@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.Reflection;
 using System.Windows.Forms;
 using DradeZa;
 using DradeZa.Actions;
@@ -30,7 +31,7 @@ namespace Mirilix.Tests.Framework
     {
         private static RedlineContainer s_oHost;
         private static readonly object s_oLock = new object();
-        private readonly DocumentView m_oDocumentView;
+        private DocumentView m_oDocumentView;
 
         private class HostFeatures : AFeatures
         {
@@ -51,15 +52,33 @@ namespace Mirilix.Tests.Framework
                     if (s_oHost == null)
                     {
                         WinUtilitiesFactory.Create(true);
-                        WinPDFFactoryBase.Create(true);
+                        InstallPDFFactory();
                         Mirilix.Utilities.Redline.PreferenceCan.Initialize(false);
                         Mirilix.Utilities.Redline.PreferenceCan.COMMON_FILES_LOCATION = Install();
                         s_oHost = new RedlineContainer();
                         Redline.Initialize(s_oHost);
+                        s_oHost.InitializeComponent();
                         s_oHost.CreateControl();
                     }
                     return s_oHost;
                 }
+            }
+        }
+
+        // The program's PDF factory (100's WinPDFFactory, in the form it takes there) hands out the
+        // framework's preferences; preferences made earlier in this process by another factory are
+        // dropped so the next read makes the framework's.
+        private class HostPDFFactory : WinPDFFactoryBase
+        {
+            public override APreferences CreatePreferences() { return new WinPreferences(); }
+        }
+
+        private static void InstallPDFFactory()
+        {
+            PDFFactory.Create(new HostPDFFactory());
+            if (!(APreferences.Keg is WinPreferences))
+            {
+                typeof(APreferences).GetField("s_oKeg", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
             }
         }
 
@@ -72,7 +91,8 @@ namespace Mirilix.Tests.Framework
             return dir;
         }
 
-        private RedlineContainer()
+        // As the preview control, the view is made once the framework stands.
+        private void InitializeComponent()
         {
             m_oDocumentView = new DocumentView();
             m_oDocumentView.Dock = DockStyle.Fill;
@@ -160,8 +180,10 @@ namespace Mirilix.Tests.Framework
         public IntPtr ApplicationHandle => Handle;
         public void DoFocus() { }
 
-        // The preview control's load: the document opened through the framework's Documents, put
-        // into a context on the view's canvas, and the framework told of the switch and the open.
+        // The preview control's load up to the canvas: the document opened through the framework's
+        // Documents and put into a context for the view's canvas. (The canvas's own update makes its
+        // draw buffer, whose GDI back buffer is a Windows DIB section: CreateCompatibleDC/
+        // CreateDIBSection, which do not run under Mono.)
         public DocumentContext Load(string pPath)
         {
             Document doc = Redline.Core.Documents.Open(pPath, false, out Documents.DocumentOpenResultEnu result);
@@ -169,22 +191,7 @@ namespace Mirilix.Tests.Framework
             {
                 throw new InvalidOperationException("open: " + result);
             }
-            DocumentCanvas canvas = m_oDocumentView.DocumentCanvas;
-            var docCtx = new DocumentContext(canvas, doc, m_oDocumentView.LastSetPageLayout);
-            try
-            {
-                canvas.BeginRefresh();
-                Redline.Core.DoBeforeDocumentContextSwitch(null, docCtx);
-                canvas.UpdateDocumentContext(docCtx);
-                canvas.ProcessZoomOpen(docCtx);
-                Redline.Core.DoDocumentContextSwitch(docCtx);
-                Redline.Core.DoDocumentContextOpened(docCtx, true);
-            }
-            finally
-            {
-                canvas.EndRefresh();
-            }
-            return docCtx;
+            return new DocumentContext(m_oDocumentView.DocumentCanvas, doc, m_oDocumentView.LastSetPageLayout);
         }
 
         public void Unload()

@@ -1,6 +1,11 @@
 using System;
+using System.Drawing;
 using System.IO;
+using System.Windows.Forms;
+using DradeZa;
 using Mirilix.Framework;
+using Mirilix.Framework.Tabs.Thumbnail;
+using Mirilix.Framework.View;
 using Xunit;
 
 namespace Mirilix.Tests.Framework
@@ -40,6 +45,62 @@ namespace Mirilix.Tests.Framework
             Assert.False(core.IsRegistered());
             Assert.Null(core.GetSerialNumber());
             Assert.Throws<Exception>(() => Redline.Initialize(m_oHost));
+        }
+
+        // A 200x100 page: a red rectangle in the content and one blue square markup.
+        private string WriteSample()
+        {
+            return SamplePdf.Write(Path.Combine(m_sDir, "sample.pdf"), new[]
+            {
+                "<< /Type /Catalog /Pages 2 0 R >>",
+                "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] /Contents 4 0 R /Annots [5 0 R] >>",
+                "<< /Length 26 >>\nstream\n1 0 0 rg 10 10 50 30 re f\nendstream",
+                "<< /Type /Annot /Subtype /Square /Rect [100 20 180 80] /Contents (first note) /C [0 0 1] >>",
+            });
+        }
+
+        [Fact]
+        public void A_PDF_opens_into_a_document_context_on_its_first_page()
+        {
+            DocumentContext opened = null;
+            HandlerDocumentContextBool onOpened = (c, active) => opened = c;
+            Redline.Core.OnDocumentContextOpened += onOpened;
+            try
+            {
+                DocumentContext ctx = m_oHost.Load(WriteSample());
+                Redline.Core.DoDocumentContextOpened(ctx, true);
+
+                Assert.Same(ctx, opened);
+                Assert.Equal(1, Redline.Core.Documents.Count);
+                Assert.Equal(1, ctx.Document.Pages.Count);
+                Assert.Equal(0, ctx.ActivePageIndex);
+                Assert.Same(ctx.Document.Pages[0], ctx.ActivePage);
+            }
+            finally
+            {
+                Redline.Core.OnDocumentContextOpened -= onOpened;
+            }
+        }
+
+        [Fact]
+        public void The_thumbnails_tab_caches_a_page_image()
+        {
+            DocumentContext ctx = m_oHost.Load(WriteSample());
+            Page page = ctx.Document.Pages[0];
+
+            using (var view = new ThumbnailView())
+            {
+                var info = new ThumbnailViewInfo(view, ctx, 100, false, view.Font);
+                view.SetThumbnailViewInfo(info, new VScrollBar(), 100, false, 0);
+                view.GetType().GetField("m_oLoadingPage", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(view, page);
+
+                // The worker the tab's idle timer queues for each page waiting for its thumbnail.
+                Internals.Call(view, "OnTimerLoadPage", new object[] { null });
+
+                Assert.True(page.HasCachedImage(PageCachedImageType.Thumb));
+                Assert.Equal(0.5f, page.GetCachedImageScale(PageCachedImageType.Thumb));
+            }
         }
     }
 }

@@ -114,7 +114,6 @@ namespace Mirilix.Framework
         private static int sRegistrationValue;
         private static EditionEnum sEdition;
         public static readonly FeatureSafe FeatureSafe = new FeatureSafe();
-        private IRedlineContainer mContainer;
         private Documents mDocuments;
         private SaveFileDialog mSaveFileDialog;
         private OpenFileDialog mOpenFileDialog;
@@ -129,7 +128,6 @@ namespace Mirilix.Framework
         private UnitsManager mUnitsManager;
         private DialogShowAgainManager mDialogShowAgainManager;
         private FeatureManager mFeatureManager;
-        private InputManager mInputManager;
         private PreferenceManager mPreferenceManager;
         private PreferenceKegManager mPreferenceKegManager;
         private AnnotationManager mAnnotationManager;
@@ -219,9 +217,9 @@ namespace Mirilix.Framework
 
                 // The interaction is looked up by name and then type-checked. If the manager does
                 // not yield a GetPDFPoints, the method returns false without waiting.
-                mInputManager.SetCurrentInteraction("GetPoints");
+                _inputManager.SetCurrentInteraction("GetPoints");
 
-                Mirilix.Framework.View.Input.Get.GetPDFPoints theGetPoints = mInputManager.CurrentInteraction as Mirilix.Framework.View.Input.Get.GetPDFPoints;
+                Mirilix.Framework.View.Input.Get.GetPDFPoints theGetPoints = _inputManager.CurrentInteraction as Mirilix.Framework.View.Input.Get.GetPDFPoints;
                 if (theGetPoints == null)
                 {
                     pPage = null;
@@ -354,7 +352,7 @@ namespace Mirilix.Framework
                 // as the interaction produced it, with no UserUnit scaling.
                 Core.InputManager.SetCurrentInteraction("GetRectangle");
 
-                Mirilix.Framework.View.Input.Get.GetPDFRectangle theGetRectangle = mInputManager.CurrentInteraction as Mirilix.Framework.View.Input.Get.GetPDFRectangle;
+                Mirilix.Framework.View.Input.Get.GetPDFRectangle theGetRectangle = _inputManager.CurrentInteraction as Mirilix.Framework.View.Input.Get.GetPDFRectangle;
                 if (theGetRectangle == null)
                 {
                     pPage = null;
@@ -426,7 +424,7 @@ namespace Mirilix.Framework
                 // returned without UserUnit scaling.
                 Core.InputManager.SetCurrentInteraction("SelectRegion");
 
-                SelectRegion theSelectRegion = mInputManager.CurrentInteraction as SelectRegion;
+                SelectRegion theSelectRegion = _inputManager.CurrentInteraction as SelectRegion;
                 if (theSelectRegion == null)
                 {
                     pPage = null;
@@ -492,7 +490,7 @@ namespace Mirilix.Framework
                 // The canvas is repainted so it shows the colour-picking state right away.
                 canvas.Invalidate();
 
-                Mirilix.Framework.View.Input.Get.GetPDFColor theGetPDFColor = mInputManager.CurrentInteraction as Mirilix.Framework.View.Input.Get.GetPDFColor;
+                Mirilix.Framework.View.Input.Get.GetPDFColor theGetPDFColor = _inputManager.CurrentInteraction as Mirilix.Framework.View.Input.Get.GetPDFColor;
                 if (theGetPDFColor == null)
                 {
                     pColor = BBColor.Transparent;
@@ -533,7 +531,7 @@ namespace Mirilix.Framework
             {
                 // The pop happens only when the colour interaction is still on top, so an
                 // interaction that replaced it during the wait is not removed.
-                if (mInputManager.CurrentInteraction is Mirilix.Framework.View.Input.Get.GetPDFColor)
+                if (_inputManager.CurrentInteraction is Mirilix.Framework.View.Input.Get.GetPDFColor)
                     Core.InputManager.PopInteraction();
 
                 // The view is refreshed on every exit, so any colour-pick display is cleared.
@@ -551,13 +549,13 @@ namespace Mirilix.Framework
 
                 // An active view context takes priority. Without one, an active package document
                 // is returned, and null when neither exists.
-                Mirilix.Framework.View.DocumentContext context = mContainer.ActiveDocumentContext;
+                Mirilix.Framework.View.DocumentContext context = _container.ActiveDocumentContext;
                 if (context != null)
                 {
                     return context.Document;
                 }
 
-                Document LIdoc = mContainer.ActivePackage;
+                Document LIdoc = _container.ActivePackage;
                 if (LIdoc != null)
                 {
                     return LIdoc;
@@ -572,7 +570,7 @@ namespace Mirilix.Framework
             {
                 // There is no initialisation guard here, unlike ActiveDocument; the container is
                 // read directly.
-                Mirilix.Framework.View.DocumentContext LIdocumentContext = mContainer.ActiveDocumentContext;
+                Mirilix.Framework.View.DocumentContext LIdocumentContext = _container.ActiveDocumentContext;
                 if (LIdocumentContext == null)
                 {
                     return null;
@@ -596,7 +594,7 @@ namespace Mirilix.Framework
         /// <param name="pDocument"></param>
         public void ActivateDocument(Document pDocument)
         {
-            mContainer.ActivateDocument(pDocument);
+            _container.ActivateDocument(pDocument);
         }
 
         /// <summary>
@@ -606,32 +604,32 @@ namespace Mirilix.Framework
         /// <param name="pFocus"></param>
         public void ActivateDocument(Document pDocument, bool pFocus)
         {
-            mContainer.ActivateDocument(pDocument, pFocus);
+            _container.ActivateDocument(pDocument, pFocus);
         }
 
         public void ActivateDocumentContext(Mirilix.Framework.View.DocumentContext pDocumentContext, bool pFocus)
         {
-            mContainer.ActivateDocumentContext(pDocumentContext, pFocus);
+            _container.ActivateDocumentContext(pDocumentContext, pFocus);
         }
 
         public Mirilix.Framework.View.DocumentView ActiveDocumentView
         {
             get
             {
-                return mContainer.ActiveDocumentView;
+                return _container.ActiveDocumentView;
             }
         }
 
-        public IEnumerable<Mirilix.Framework.View.DocumentView> DocumentViews { get { return mContainer.DocumentViews; } }
+        public IEnumerable<Mirilix.Framework.View.DocumentView> DocumentViews { get { return _container.DocumentViews; } }
 
         public void DoActivate(Mirilix.Framework.View.DocumentView pDocumentView)
         {
-            mContainer.DoActivate(pDocumentView);
+            _container.DoActivate(pDocumentView);
         }
 
         public List<Document> GetDocuments()
         {
-            return mContainer.GetDocuments();
+            return _container.GetDocuments();
         }
 
         public Mirilix.Framework.View.DocumentContext ActiveDocumentContext
@@ -641,20 +639,20 @@ namespace Mirilix.Framework
                 // Before initialisation this returns null, which matches ActiveDocument.
                 if (mInitialized == false) { return null; }
 
-                return mContainer.ActiveDocumentContext;
+                return _container.ActiveDocumentContext;
             }
         }
         public List<Mirilix.Framework.View.DocumentContext> GetDocumentContexts(Document pDocument)
         {
-            return mContainer.GetDocumentContexts(pDocument);
+            return _container.GetDocumentContexts(pDocument);
         }
         public List<Mirilix.Framework.View.DocumentContext> GetInactiveDocumentContexts(Document pDocument)
         {
-            return mContainer.GetInactiveDocumentContexts(pDocument);
+            return _container.GetInactiveDocumentContexts(pDocument);
         }
         public Mirilix.Framework.View.DocumentContext FindDocumentContext(Document pDoc)
         {
-            return mContainer.FindDocumentContext(pDoc);
+            return _container.FindDocumentContext(pDoc);
         }
         #endregion
         #region Save
@@ -682,8 +680,8 @@ namespace Mirilix.Framework
         {
             // Pending input is ended first, so an interaction in progress does not remain active
             // during the save.
-            mInputManager.SetDefaultInteractionAndClearInputFlags();
-            mContainer.DoFocus();
+            _inputManager.SetDefaultInteractionAndClearInputFlags();
+            _container.DoFocus();
             bool retValue = false;
             Document LIdocument = ActiveDocument;
             // This cast assumes the "Markups" tab exists and is a DockTabMarkup; otherwise

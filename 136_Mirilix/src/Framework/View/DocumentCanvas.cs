@@ -2116,7 +2116,7 @@ namespace Mirilix.Framework.View
             {
                 // A tablet is reported only on Windows 8 (6.2) or later with a digitizer that is
                 // ready and has both an integrated pen and integrated touch.
-                if (Environment.OSVersion.Version >= new Version(6, 2))
+                if (Environment.OSVersion.Platform == PlatformID.Win32NT && Environment.OSVersion.Version >= new Version(6, 2))
                 {
                     User32.Digitizer flags = (User32.Digitizer)User32.GetSystemMetrics(User32.SystemMetrics.SM_DIGITIZER);
                     if (!flags.HasFlag(User32.Digitizer.NID_READY)) { return false; }
