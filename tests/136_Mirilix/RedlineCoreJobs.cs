@@ -3,6 +3,8 @@ using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 using DradeZa;
+using DradeZa.Annotations;
+using Mirilix.Framework.Support.Annotations;
 using Mirilix.Framework;
 using Mirilix.Framework.Tabs.Thumbnail;
 using Mirilix.Framework.View;
@@ -101,6 +103,44 @@ namespace Mirilix.Tests.Framework
                 Assert.True(page.HasCachedImage(PageCachedImageType.Thumb));
                 Assert.Equal(0.5f, page.GetCachedImageScale(PageCachedImageType.Thumb));
             }
+        }
+
+        [Fact]
+        public void A_markup_added_and_changed_in_a_framework_batch_is_saved_and_read_back()
+        {
+            DocumentContext ctx = m_oHost.Load(WriteSample());
+            Document doc = ctx.Document;
+            Page page = doc.Pages[0];
+            BatchAnnotationManager batch = Redline.Core.BatchAnnotationManager;
+            bool ended = false;
+            BatchAnnotationManager.AnnotationListHandler onEnd = (annots, text, silent, cancelled, remote) => ended = !cancelled;
+            batch.OnEndBatch += onEnd;
+            try
+            {
+                // One undoable transaction around the add and the change, as the markup tools make it.
+                batch.Begin(doc, "Add circle", ctx.GetPagePosition());
+                Annotation circle = page.Annotations.Add(AnnotationTypeEnu.Circle, "<< /Subtype /Circle /Rect [20 50 60 80] /Contents (second note) /C [0 1 0] >>");
+                // The canvas's edit of a markup's text: Edit, the new contents, Rebuild.
+                m_oHost.View.DocumentCanvas.UpdateAnnotationContents(circle, "changed note");
+                batch.End(doc);
+            }
+            finally
+            {
+                batch.OnEndBatch -= onEnd;
+            }
+            Assert.True(ended);
+
+            // Saving is behind the licence check (Redline.Save asks ShowRegistration first): the
+            // document's own save that it calls is run here, to a new file.
+            string saved = Path.Combine(m_sDir, "saved.pdf");
+            Assert.True(doc.SaveAs(saved, Document.SaveTypeEnum.Publish, -1));
+
+            Document reread = Redline.Core.Documents.Open(saved, false, out Documents.DocumentOpenResultEnu result);
+            Assert.Equal(Documents.DocumentOpenResultEnu.Success, result);
+            Page rereadPage = reread.Pages[0];
+            rereadPage.Annotations.Load(false, true);
+            Assert.Equal(2, rereadPage.Annotations.Count);
+            Assert.Equal("changed note", rereadPage.Annotations[1].Contents);
         }
     }
 }
