@@ -19,6 +19,7 @@ using Mirilix.Framework.User;
 using Mirilix.Framework.View;
 using Mirilix.Windows.PDF.Dependencies;
 using Mirilix.Windows.Utilities.Dependencies;
+using Xunit;
 
 namespace Mirilix.Tests.Framework
 {
@@ -52,6 +53,8 @@ namespace Mirilix.Tests.Framework
                     if (s_oHost == null)
                     {
                         WinUtilitiesFactory.Create(true);
+                        // The process's registration, made once on the refusing licensing stand-in.
+                        Assert.NotNull(Mirilix.Tests.CoreRegistration.RegistrationHost.Registration);
                         InstallPDFFactory();
                         Mirilix.Utilities.Redline.PreferenceCan.Initialize(false);
                         Mirilix.Utilities.Redline.PreferenceCan.COMMON_FILES_LOCATION = Install();
