@@ -134,11 +134,14 @@ namespace Mirilix.Tests.Framework
 
         public List<DocumentContext> GetInactiveDocumentContexts(Document pDoc) { return null; }
 
+        // The view's context, or (as the canvas cannot take one under Mono) the one last loaded.
         public DocumentContext FindDocumentContext(Document pDoc)
         {
-            var ctx = m_oDocumentView.DocumentContext;
+            var ctx = m_oDocumentView.DocumentContext ?? m_oLoaded;
             return ctx != null && ctx.Document == pDoc ? ctx : null;
         }
+
+        private DocumentContext m_oLoaded;
 
         public void ResetProgress(DocumentContext pDocumentContext) { }
         public void SetProgress(DocumentContext pDocumentContext, ProgressModeEnu pProgressMode, int pProgress) { }
@@ -194,11 +197,13 @@ namespace Mirilix.Tests.Framework
             {
                 throw new InvalidOperationException("open: " + result);
             }
-            return new DocumentContext(m_oDocumentView.DocumentCanvas, doc, m_oDocumentView.LastSetPageLayout);
+            m_oLoaded = new DocumentContext(m_oDocumentView.DocumentCanvas, doc, m_oDocumentView.LastSetPageLayout);
+            return m_oLoaded;
         }
 
         public void Unload()
         {
+            m_oLoaded = null;
             Redline.Core.Documents.CloseAll(false, false);
         }
     }

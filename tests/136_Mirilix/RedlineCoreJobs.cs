@@ -142,5 +142,26 @@ namespace Mirilix.Tests.Framework
             Assert.Equal(2, rereadPage.Annotations.Count);
             Assert.Equal("changed note", rereadPage.Annotations[1].Contents);
         }
+
+        [Fact]
+        public void The_rebuild_flags_an_undone_transaction_hands_back_reach_the_markup_listeners()
+        {
+            DocumentContext ctx = m_oHost.Load(WriteSample());
+            Document doc = ctx.Document;
+            string rebuilt = null;
+            HandlerDocumentString onRebuild = (d, text) => rebuilt = text;
+            Redline.Core.OnAnnotationsRebuild += onRebuild;
+            try
+            {
+                doc.TransactionStart("reset form", DocTransRebuildEnum.Markup | DocTransRebuildEnum.Layer);
+                DocTransRebuildEnum flags = doc.TransactionCancel(true);
+                Redline.Core.RebuildDocument(doc, flags, true, "reset form");
+            }
+            finally
+            {
+                Redline.Core.OnAnnotationsRebuild -= onRebuild;
+            }
+            Assert.Equal("reset form", rebuilt);
+        }
     }
 }
