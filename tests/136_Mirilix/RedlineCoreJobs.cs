@@ -1,0 +1,167 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Windows.Forms;
+using DradeZa;
+using DradeZa.Annotations;
+using Mirilix.Framework.Support.Annotations;
+using Mirilix.Framework;
+using Mirilix.Framework.Tabs.Thumbnail;
+using Mirilix.Framework.View;
+using Xunit;
+
+namespace Mirilix.Tests.Framework
+{
+    using Redline = Mirilix.Framework.Redline;
+
+    // The framework's jobs as the program joins them: Redline.Initialize with the program's container,
+    // then documents opened into contexts on the container's view.
+    [Collection("Redline.Core")]
+    public class RedlineCoreJobs : IDisposable
+    {
+        private readonly string m_sDir = Path.Combine(Path.GetTempPath(), "t136-redline-" + Guid.NewGuid().ToString("N"));
+        private readonly RedlineContainer m_oHost;
+
+        public RedlineCoreJobs()
+        {
+            m_oHost = RedlineContainer.Host;
+            Directory.CreateDirectory(m_sDir);
+        }
+
+        public void Dispose()
+        {
+            m_oHost.Unload();
+            Directory.Delete(m_sDir, true);
+        }
+
+        [Fact]
+        public void The_framework_is_created_with_its_managers_and_goes_the_unregistered_way()
+        {
+            Redline core = Redline.Core;
+            Assert.NotNull(core);
+            Assert.Same(m_oHost, core.Container);
+            Assert.NotNull(core.AnnotationManager);
+            Assert.NotNull(core.PageManager);
+            Assert.NotNull(core.InputManager);
+            // No key: the licence stays in force.
+            Assert.False(core.IsRegistered());
+            Assert.Null(core.GetSerialNumber());
+            Assert.Throws<Exception>(() => Redline.Initialize(m_oHost));
+        }
+
+        // A 200x100 page: a red rectangle in the content and one blue square markup.
+        private string WriteSample()
+        {
+            return SamplePdf.Write(Path.Combine(m_sDir, "sample.pdf"), new[]
+            {
+                "<< /Type /Catalog /Pages 2 0 R >>",
+                "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] /Contents 4 0 R /Annots [5 0 R] >>",
+                "<< /Length 26 >>\nstream\n1 0 0 rg 10 10 50 30 re f\nendstream",
+                "<< /Type /Annot /Subtype /Square /Rect [100 20 180 80] /Contents (first note) /C [0 0 1] >>",
+            });
+        }
+
+        [Fact]
+        public void A_PDF_opens_into_a_document_context_on_its_first_page()
+        {
+            DocumentContext opened = null;
+            HandlerDocumentContextBool onOpened = (c, active) => opened = c;
+            Redline.Core.OnDocumentContextOpened += onOpened;
+            try
+            {
+                DocumentContext ctx = m_oHost.Load(WriteSample());
+                Redline.Core.DoDocumentContextOpened(ctx, true);
+
+                Assert.Same(ctx, opened);
+                Assert.Equal(1, Redline.Core.Documents.Count);
+                Assert.Equal(1, ctx.Document.Pages.Count);
+                Assert.Equal(0, ctx.ActivePageIndex);
+                Assert.Same(ctx.Document.Pages[0], ctx.ActivePage);
+            }
+            finally
+            {
+                Redline.Core.OnDocumentContextOpened -= onOpened;
+            }
+        }
+
+        [Fact]
+        public void The_thumbnails_tab_caches_a_page_image()
+        {
+            DocumentContext ctx = m_oHost.Load(WriteSample());
+            Page page = ctx.Document.Pages[0];
+
+            using (var view = new ThumbnailView())
+            {
+                var info = new ThumbnailViewInfo(view, ctx, 100, false, view.Font);
+                view.SetThumbnailViewInfo(info, new VScrollBar(), 100, false, 0);
+                view.GetType().GetField("m_oLoadingPage", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(view, page);
+
+                // The worker the tab's idle timer queues for each page waiting for its thumbnail.
+                Internals.Call(view, "OnTimerLoadPage", new object[] { null });
+
+                Assert.True(page.HasCachedImage(PageCachedImageType.Thumb));
+                Assert.Equal(0.5f, page.GetCachedImageScale(PageCachedImageType.Thumb));
+            }
+        }
+
+        [Fact]
+        public void A_markup_added_and_changed_in_a_framework_batch_is_saved_and_read_back()
+        {
+            DocumentContext ctx = m_oHost.Load(WriteSample());
+            Document doc = ctx.Document;
+            Page page = doc.Pages[0];
+            BatchAnnotationManager batch = Redline.Core.BatchAnnotationManager;
+            bool ended = false;
+            BatchAnnotationManager.AnnotationListHandler onEnd = (annots, text, silent, cancelled, remote) => ended = !cancelled;
+            batch.OnEndBatch += onEnd;
+            try
+            {
+                // One undoable transaction around the add and the change, as the markup tools make it.
+                batch.Begin(doc, "Add circle", ctx.GetPagePosition());
+                Annotation circle = page.Annotations.Add(AnnotationTypeEnu.Circle, "<< /Subtype /Circle /Rect [20 50 60 80] /Contents (second note) /C [0 1 0] >>");
+                // The canvas's edit of a markup's text: Edit, the new contents, Rebuild.
+                m_oHost.View.DocumentCanvas.UpdateAnnotationContents(circle, "changed note");
+                batch.End(doc);
+            }
+            finally
+            {
+                batch.OnEndBatch -= onEnd;
+            }
+            Assert.True(ended);
+
+            // Saving is behind the licence check (Redline.Save asks ShowRegistration first): the
+            // document's own save that it calls is run here, to a new file.
+            string saved = Path.Combine(m_sDir, "saved.pdf");
+            Assert.True(doc.SaveAs(saved, Document.SaveTypeEnum.Publish, -1));
+
+            Document reread = Redline.Core.Documents.Open(saved, false, out Documents.DocumentOpenResultEnu result);
+            Assert.Equal(Documents.DocumentOpenResultEnu.Success, result);
+            Page rereadPage = reread.Pages[0];
+            rereadPage.Annotations.Load(false, true);
+            Assert.Equal(2, rereadPage.Annotations.Count);
+            Assert.Equal("changed note", rereadPage.Annotations[1].Contents);
+        }
+
+        [Fact]
+        public void The_rebuild_flags_an_undone_transaction_hands_back_reach_the_markup_listeners()
+        {
+            DocumentContext ctx = m_oHost.Load(WriteSample());
+            Document doc = ctx.Document;
+            string rebuilt = null;
+            HandlerDocumentString onRebuild = (d, text) => rebuilt = text;
+            Redline.Core.OnAnnotationsRebuild += onRebuild;
+            try
+            {
+                doc.TransactionStart("reset form", DocTransRebuildEnum.Markup | DocTransRebuildEnum.Layer);
+                DocTransRebuildEnum flags = doc.TransactionCancel(true);
+                Redline.Core.RebuildDocument(doc, flags, true, "reset form");
+            }
+            finally
+            {
+                Redline.Core.OnAnnotationsRebuild -= onRebuild;
+            }
+            Assert.Equal("reset form", rebuilt);
+        }
+    }
+}
