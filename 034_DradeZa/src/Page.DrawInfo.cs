@@ -46,15 +46,8 @@ namespace DradeZa
 					}
 
 					var contents = new List<PDFContent>();
-					pdi.AnnotationsDrawInfo = new PageAnnotationsDrawInfo
-					{
-						AnnotationsToDraw = GetAnnotationDrawInfos(m_oAnnotations.AnnotationsWithRemote, pdi, pFactory, contents, CancellationToken.None),
-						PopupsToDraw = GetAnnotationDrawInfos(m_oAnnotations.PopupsWithRemote, pdi, pFactory, contents, CancellationToken.None),
-					};
-
-					m_bHasTransparency = pdi.HasTransparency;
-					m_bEnableBlending = pdi.EnableBlending;
-					m_bHasGSSMask = pdi.HasGSSMask;
+					pdi.AnnotationsDrawInfo = GetPageAnnotationsDrawInfo(pdi, pFactory, contents, CancellationToken.None);
+					KeepContentFlags(pdi);
 
 					KeyValuePair<PageDrawInfo, List<PDFContent>> old;
 					lock (m_oLoadedDrawInfosLock)

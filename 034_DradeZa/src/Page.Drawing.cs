@@ -253,18 +253,12 @@ namespace DradeZa
 					}
 					if (drawAnnotations)
 					{
-						pdi.AnnotationsDrawInfo = new PageAnnotationsDrawInfo
-						{
-							AnnotationsToDraw = GetAnnotationDrawInfos(m_oAnnotations.AnnotationsWithRemote, pdi, g.PDFGraphicsFactory, contents, cancel),
-							PopupsToDraw = GetAnnotationDrawInfos(m_oAnnotations.PopupsWithRemote, pdi, g.PDFGraphicsFactory, contents, cancel),
-						};
+						pdi.AnnotationsDrawInfo = GetPageAnnotationsDrawInfo(pdi, g.PDFGraphicsFactory, contents, cancel);
 					}
 
 					if (pDrawPage)
 					{
-						m_bHasTransparency = pdi.HasTransparency;
-						m_bEnableBlending = pdi.EnableBlending;
-						m_bHasGSSMask = pdi.HasGSSMask;
+						KeepContentFlags(pdi);
 					}
 
 					return pdi.DrawWithResult(g, pRectangle, cancel, pProgressID, pScale, pBaseScale, pDrawParams) == DrawResult.Success;
@@ -295,6 +289,29 @@ namespace DradeZa
 		{
 			DrawParams drawParams = DrawParams.Page(false, false, false);
 			return Draw(g, pRectangle, pProgressID, pDocRotation, pScale, pBaseScale, false, true, false, true, drawParams, pDrawSpaces);
+		}
+
+		/// <summary>
+		/// The draw infos of the page's markups and pop-ups; their parsed appearance contents are
+		/// added to pContents.
+		/// </summary>
+		private PageAnnotationsDrawInfo GetPageAnnotationsDrawInfo(PageDrawInfo pPageInfo, IPDFGraphicsFactory pFactory, List<PDFContent> pContents, CancellationToken cancel)
+		{
+			return new PageAnnotationsDrawInfo
+			{
+				AnnotationsToDraw = GetAnnotationDrawInfos(m_oAnnotations.AnnotationsWithRemote, pPageInfo, pFactory, pContents, cancel),
+				PopupsToDraw = GetAnnotationDrawInfos(m_oAnnotations.PopupsWithRemote, pPageInfo, pFactory, pContents, cancel),
+			};
+		}
+
+		/// <summary>
+		/// Keeps the transparency and soft-mask flags of the content drawn last.
+		/// </summary>
+		private void KeepContentFlags(PageDrawInfo pPageInfo)
+		{
+			m_bHasTransparency = pPageInfo.HasTransparency;
+			m_bEnableBlending = pPageInfo.EnableBlending;
+			m_bHasGSSMask = pPageInfo.HasGSSMask;
 		}
 
 		/// <summary>
