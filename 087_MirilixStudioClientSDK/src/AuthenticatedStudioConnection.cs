@@ -98,5 +98,34 @@ namespace Mirilix.Studio.Client.SDK
         {
             return this.GetAsync<IEnumerable<AlertDto>>("alerts");
         }
+
+        public Task<IEnumerable<SessionAttendeeDto>> GetAttendees(StudioSessionId id)
+        {
+            return this.GetAsync<IEnumerable<SessionAttendeeDto>>($"sessions/{id.Value}/attendees");
+        }
+
+        public Task<IEnumerable<ChatDto>> GetChats(StudioSessionId id)
+        {
+            return this.GetAsync<IEnumerable<ChatDto>>($"sessions/{id.Value}/history");
+        }
+
+        /// <summary>
+        /// One page of the session's chat history: the paging options the server takes as query
+        /// parameters (fromID, count, desc).
+        /// </summary>
+        public Task<IEnumerable<ChatDto>> GetChats(StudioSessionId pID, int? pFromID, int? pCount, bool pDescending)
+        {
+            return this.GetAsync<IEnumerable<ChatDto>>($"sessions/{pID.Value}/history" + GetParamString(pFromID, pCount, pDescending));
+        }
+
+        public Task SendChat(StudioSessionId id, ChatCreateDto chat)
+        {
+            return this.PostAsync($"sessions/{id.Value}/history", chat);
+        }
+
+        public Task<IEnumerable<SessionMarkupDto>> GetMarkups(StudioSessionDocumentId documentId)
+        {
+            return this.GetAsync<IEnumerable<SessionMarkupDto>>($"documents/{documentId.value}/markups");
+        }
     }
 }

@@ -212,5 +212,68 @@ namespace Mirilix.Tests.StudioClientSDK
                 Assert.Equal("444-555-666", alerts[0].SessionPublicID);
             }
         }
+
+        [Fact]
+        public void A_chat_is_posted_to_the_sessions_history_and_read_back_a_page_at_a_time()
+        {
+            var chat = new ChatDto { HistoryID = 12, ChatText = "see sheet 3", UserName = "ann@x", UserID = 4 };
+            using (var server = new StudioServer(r => r.Method == "POST"
+                ? Reply.Json(new ChatCreateResponseDto { ChatID = 12, TimeStamp = new DateTime(2026, 1, 2) })
+                : Reply.Json(new List<ChatDto> { chat })))
+            {
+                var connection = server.Connect();
+                var session = new StudioSessionId(new StudioEndpoint(server.Url), "444-555-666");
+                connection.SendChat(session, new ChatCreateDto { ChatType = "0", ChatMessage = "see sheet 3", MarkupIDs = new[] { 9 } }).Wait();
+                var read = connection.GetChats(session, 5, 10, true).Result.ToList();
+
+                Assert.Equal("POST /api/sessions/444-555-666/history", server.Seen[0].Method + " " + server.Seen[0].Path);
+                var sent = JsonConvert.DeserializeObject<ChatCreateDto>(Encoding.UTF8.GetString(server.Seen[0].Body));
+                Assert.Equal("see sheet 3", sent.ChatMessage);
+                Assert.Equal(new[] { 9 }, sent.MarkupIDs);
+                Assert.Equal("/api/sessions/444-555-666/history?fromID=5&count=10&desc=True", server.Seen[1].Path);
+                Assert.Equal(12, read.Single().HistoryID);
+                Assert.Equal("ann@x", read[0].UserName);
+            }
+        }
+
+        [Fact]
+        public void The_markups_of_a_session_document_are_read_with_their_resources()
+        {
+            var markup = new SessionMarkupDto
+            {
+                MarkupID = 31, PageNumber = 2, Type = "Cloud", CRC = "1a2b", SortKey = 1.5,
+                MarkupResources = new List<SessionMarkupResourceDto> { new SessionMarkupResourceDto { MarkupResourceID = 8 } }
+            };
+            using (var server = new StudioServer(r => Reply.Json(new List<SessionMarkupDto> { markup })))
+            {
+                var session = new StudioSessionId(new StudioEndpoint(server.Url), "444-555-666");
+                var markups = server.Connect().GetMarkups(new StudioSessionDocumentId(session, 7, "a.pdf")).Result.ToList();
+
+                Assert.Equal("GET /api/documents/7/markups", server.Seen.Single().Method + " " + server.Seen.Single().Path);
+                Assert.Equal(31, markups.Single().MarkupID);
+                Assert.Equal(2, markups[0].PageNumber);
+                Assert.Equal(8, markups[0].MarkupResources.Single().MarkupResourceID);
+            }
+        }
+
+        [Fact]
+        public void The_attendees_of_a_joined_session_are_read_with_their_host_and_status()
+        {
+            var attendees = new List<SessionAttendeeDto>
+            {
+                new SessionAttendeeDto { Email = "ann@x", UserID = 4, Host = 1, Self = 1, Status = 1, SessionName = "Tower review" },
+                new SessionAttendeeDto { Email = "bob@x", UserID = 5, Status = 0, StatusMessage = "away" }
+            };
+            using (var server = new StudioServer(r => Reply.Json(attendees)))
+            {
+                var session = new StudioSessionId(new StudioEndpoint(server.Url), "444-555-666");
+                var read = server.Connect().GetAttendees(session).Result.ToList();
+
+                Assert.Equal("GET /api/sessions/444-555-666/attendees", server.Seen.Single().Method + " " + server.Seen.Single().Path);
+                Assert.Equal(new[] { "ann@x", "bob@x" }, read.Select(a => a.Email));
+                Assert.Equal(1, read[0].Host);
+                Assert.Equal("away", read[1].StatusMessage);
+            }
+        }
     }
 }
