@@ -99,6 +99,14 @@ namespace Mirilix.Studio.Client.SDK
             return this.GetAsync<IEnumerable<AlertDto>>("alerts");
         }
 
+        /// <summary>
+        /// The server's settings by name (limits, feature switches, its type and version).
+        /// </summary>
+        public Task<IEnumerable<ConfigurationDto>> GetConfiguration()
+        {
+            return this.GetAsync<IEnumerable<ConfigurationDto>>("configuration");
+        }
+
         public Task<IEnumerable<SessionAttendeeDto>> GetAttendees(StudioSessionId id)
         {
             return this.GetAsync<IEnumerable<SessionAttendeeDto>>($"sessions/{id.Value}/attendees");

@@ -7,6 +7,7 @@ namespace Mirilix.Studio.Client.SDK
     {
         StudioCredentialsOnly,
         MixedModeCredentials,
-        ExternalCredentialsOnly
+        ExternalCredentialsOnly,
+        disabled
     }
 }

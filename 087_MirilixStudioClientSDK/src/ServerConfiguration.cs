@@ -2,9 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using Mirilix.Core.Utilities.Collaboration.UserAgent;
 using Mirilix.Core.Utilities.Studio.Log;
 using Mirilix.Studio.API.Client.Model;
 using Mirilix.Studio.API.Model;
+using BytePrinter = Mirilix.Studio.API.Client.Model.BytePrinter;
 
 namespace Mirilix.Studio.Client.SDK
 {
@@ -262,7 +264,7 @@ namespace Mirilix.Studio.Client.SDK
         /// IncompatibleServerVersion when the version can't be found or is too old, and the
         /// settings already loaded stay in place.
         /// </summary>
-        public async Task Update(IAuthenticatedStudioConnection pAuthConnection)
+        public async Task Update(AuthenticatedStudioConnection pAuthConnection)
         {
             var task = await pAuthConnection.GetConfiguration();
             var configurations = task;

@@ -275,5 +275,35 @@ namespace Mirilix.Tests.StudioClientSDK
                 Assert.Equal("away", read[1].StatusMessage);
             }
         }
+        private static List<ConfigurationDto> Settings(string version) => new List<ConfigurationDto>
+        {
+            new ConfigurationDto { Name = "MaxFileSize", Value = "2048" },
+            new ConfigurationDto { Name = "AuthenticationMode", Value = "MixedModeCredentials" },
+            new ConfigurationDto { Name = "ServerType", Value = "Studio" },
+            new ConfigurationDto { Name = "ServerVersion", Value = version },
+            new ConfigurationDto { Name = "StudioProvider", Value = "Studio Enterprise" }
+        };
+
+        [Fact]
+        public void The_servers_settings_are_read_and_an_enterprise_server_older_than_3_is_refused()
+        {
+            string version = "3.1";
+            using (var server = new StudioServer(r => Reply.Json(Settings(version))))
+            {
+                var connection = server.Connect();
+                var configuration = new ServerConfiguration(new StudioLogger(m => { }));
+                configuration.Update(connection).Wait();
+
+                Assert.Equal("GET /api/configuration", server.Seen.Single().Method + " " + server.Seen.Single().Path);
+                Assert.Equal(2048, configuration.MaxFileSize);
+                Assert.Equal(AuthenticationMode.MixedModeCredentials, configuration.AuthenticationMode);
+                Assert.True(configuration.IsEnterprise);
+                Assert.Equal(32, configuration.SessionAttendeeLimit);
+
+                version = "2.5";
+                var e = Assert.Throws<AggregateException>(() => configuration.Update(connection).Wait());
+                Assert.Equal(Exceptions.IncompatibleServer, ((StudioException)e.InnerException).ErrorCode);
+            }
+        }
     }
 }

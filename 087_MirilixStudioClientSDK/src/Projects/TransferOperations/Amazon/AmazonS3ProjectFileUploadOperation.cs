@@ -6,6 +6,7 @@ using Amazon.S3.Transfer;
 using Mirilix.Core.Utilities.Studio.Log;
 using Mirilix.Studio.API.Client.Model;
 using Mirilix.Studio.API.Model;
+using Mirilix.Studio.Client.SDK.Sessions.ServerState.TransferOperations;
 using System;
 using System.IO;
 using System.Net;
