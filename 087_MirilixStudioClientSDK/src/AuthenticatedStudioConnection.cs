@@ -135,5 +135,19 @@ namespace Mirilix.Studio.Client.SDK
         {
             return this.GetAsync<IEnumerable<SessionMarkupDto>>($"documents/{documentId.value}/markups");
         }
+
+        /// <summary>
+        /// A body with the popup alone: the server updates the popup's text and leaves the markup
+        /// as it is.
+        /// </summary>
+        public Task UpdateMarkupPopup(SessionMarkupId sessionMarkupId, string popup)
+        {
+            return this.PutAsync($"documents/{sessionMarkupId.document.value}/markups/{sessionMarkupId.value}", new SessionMarkupUpdateDto { Popup = popup });
+        }
+
+        public Task DeleteMarkup(SessionMarkupId sessionMarkupId)
+        {
+            return this.DeleteAsync($"documents/{sessionMarkupId.document.value}/markups/{sessionMarkupId.value}");
+        }
     }
 }

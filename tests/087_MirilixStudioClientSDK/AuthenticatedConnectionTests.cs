@@ -257,6 +257,24 @@ namespace Mirilix.Tests.StudioClientSDK
         }
 
         [Fact]
+        public void A_markups_popup_is_updated_and_a_markup_deleted_at_its_documents_route()
+        {
+            using (var server = new StudioServer(r => new Reply()))
+            {
+                var connection = server.Connect();
+                var session = new StudioSessionId(new StudioEndpoint(server.Url), "444-555-666");
+                var markup = new SessionMarkupId(new StudioSessionDocumentId(session, 7, "a.pdf"), 31);
+                connection.UpdateMarkupPopup(markup, "checked").Wait();
+                connection.DeleteMarkup(markup).Wait();
+
+                Assert.Equal(new[] { "PUT /api/documents/7/markups/31", "DELETE /api/documents/7/markups/31" }, server.Seen.Select(r => r.Method + " " + r.Path));
+                var sent = JsonConvert.DeserializeObject<SessionMarkupUpdateDto>(Encoding.UTF8.GetString(server.Seen[0].Body));
+                Assert.Equal("checked", sent.Popup);
+                Assert.Null(sent.AfterMarkupID);
+            }
+        }
+
+        [Fact]
         public void The_attendees_of_a_joined_session_are_read_with_their_host_and_status()
         {
             var attendees = new List<SessionAttendeeDto>
