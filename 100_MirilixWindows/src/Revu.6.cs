@@ -71,6 +71,7 @@ using Mirilix.Windows.Web;
 using Mirilix.Windows.Model.Support.Action;
 using Mirilix.Windows.Dialogs.Certify;
 using Mirilix.MIP;
+using ContextMenuEnu = Mirilix.Framework.ContextMenuEnu;
 
 namespace Mirilix.Windows
 {

@@ -35,6 +35,7 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
+using ContextMenuEnu = Mirilix.Framework.ContextMenuEnu;
 
 namespace Mirilix.Windows
 {

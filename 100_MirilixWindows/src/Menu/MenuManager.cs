@@ -46,6 +46,7 @@ using Mirilix.Core.Entitlement;
 using Mirilix.Windows.PDFTemplates;
 using Mirilix.Windows.Web;
 using Mirilix.Windows.User;
+using ContextMenuEnu = Mirilix.Framework.ContextMenuEnu;
 
 namespace Mirilix.Windows.Menu {
     /// <summary>

@@ -48,6 +48,7 @@ using Mirilix.Core.Utilities.Eventing;
 using Mirilix.Windows.User.FeatureElements;
 using Mirilix.Core.Session;
 using System.Diagnostics.CodeAnalysis;
+using ContextMenuEnu = Mirilix.Framework.ContextMenuEnu;
 
 namespace Mirilix.Windows.User
 {

@@ -55,6 +55,7 @@ using OpenTK.Graphics;
 using OpenTK.Platform;
 using Cursor = System.Windows.Forms.Cursor;
 using RenderingEngine2D = DradeZa.APreferences.RenderingEngine2D;
+using ContextMenuEnu = Mirilix.Framework.ContextMenuEnu;
 
 namespace Mirilix.Windows.View
 {

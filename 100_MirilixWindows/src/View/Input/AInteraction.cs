@@ -24,6 +24,7 @@ using Mirilix.Windows.Dialogs;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Windows.Support.Units;
 using Mirilix.Windows.UI.Utilities;
+using ContextMenuEnu = Mirilix.Framework.ContextMenuEnu;
 
 namespace Mirilix.Windows.View.Input
 {

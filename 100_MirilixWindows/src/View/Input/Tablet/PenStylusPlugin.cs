@@ -19,6 +19,7 @@ using Mirilix.Core.Utilities.Interop;
 using Mirilix.Windows.View.Input.Add;
 using Mirilix.Revu.Model.Core.ApplicationModel;
 using Mirilix.Windows.View.Input;
+using ContextMenuEnu = Mirilix.Framework.ContextMenuEnu;
 
 namespace Mirilix.Windows.View.Input.Tablet
 {

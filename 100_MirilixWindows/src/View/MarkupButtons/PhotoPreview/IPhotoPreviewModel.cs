@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Mirilix.Core.Application;
 using DradeZa.Annotations;
-using DradeZa.Document;
 using DradeZa.PDFGraphics;
 using Mirilix.Core.Entitlement;
 using Mirilix.Types.Core.Enums;

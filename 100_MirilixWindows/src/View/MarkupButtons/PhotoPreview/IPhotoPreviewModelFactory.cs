@@ -1,5 +1,4 @@
 using DradeZa.Annotations;
-using DradeZa.Document;
 
 namespace Mirilix.Windows.View.MarkupButtons.PhotoPreview {
   /// <summary>
