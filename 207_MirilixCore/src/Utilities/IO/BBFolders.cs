@@ -15,4 +15,5 @@ public enum BBFolders
     BBUserData,
     BBProgramData,
     LocalApplicationDataMirilixRevuVersion,
+    RevuCommon,             //"Mirilix Software\Revu" under the user's roaming application data, shared by every version
 }

@@ -9,7 +9,8 @@ public static class LocalDirectorySource
 {
     /// <summary>
     /// The path of a known folder. The product's own folders are "Mirilix Software\Revu\[year]"
-    /// under the user's roaming, the machine's common or the user's local application data.
+    /// under the user's roaming, the machine's common or the user's local application data;
+    /// RevuCommon is "Mirilix Software\Revu" under the user's roaming data, for every version.
     /// </summary>
     public static string GetSpecialFolderPath(BBFolders folder)
     {
@@ -25,6 +26,7 @@ public static class LocalDirectorySource
             case BBFolders.BBUserData: return ProductFolder(Environment.SpecialFolder.ApplicationData);
             case BBFolders.BBProgramData: return ProductFolder(Environment.SpecialFolder.CommonApplicationData);
             case BBFolders.LocalApplicationDataMirilixRevuVersion: return ProductFolder(Environment.SpecialFolder.LocalApplicationData);
+            case BBFolders.RevuCommon: return System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Mirilix Software", "Revu");
             default: throw new ArgumentOutOfRangeException(nameof(folder), folder, null);
         }
     }
