@@ -256,7 +256,7 @@ namespace Mirilix.Windows
                         // with no AutomationId anywhere on the path.
                         if (sender.GetType().FullName != "System.Windows.Controls.Primitives.PopupRoot" && !string.IsNullOrEmpty(elementId))
                         {
-                            var category = AnalyticsCategory.IETClickTracking;
+                            var category = AnalyticsCategory.CaptureUserClick;
                             Analytics.EventTrack(category, elementId);
                         }
                     }
@@ -291,7 +291,7 @@ namespace Mirilix.Windows
             do
             {
             }
-            while (ARGUMENT_MUTEX.WaitOneTimed(25, 3) != MutexState.Signaled);
+            while (ARGUMENT_MUTEX.WaitOneTimed(25, 3) != MutexState.Locked);
 
             bool isPrimary = false;
             bool revuAnalyticsStarted = false;
@@ -300,7 +300,7 @@ namespace Mirilix.Windows
             {
                 // A zero timeout means this only tests the mutex. The first process to get it
                 // becomes primary and holds it until the finally block below.
-                if (MUTEX.WaitOneTimed(0, 3) == MutexState.Signaled)
+                if (MUTEX.WaitOneTimed(0, 3) == MutexState.Locked)
                 {
                     isPrimary = true;
                 }
@@ -374,7 +374,7 @@ namespace Mirilix.Windows
 
                             // The log is started before analytics so that WebView2 and analytics
                             // errors are recorded.
-                            PDFUtil.Report.StartLog(LogFileName, Title + " " + UtilitiesFactory.Worker.GetBrand().BuildVersion, true, GenericRegistryValues.GetDebugLoggingFlag(), false);
+                            PDFUtil.Report.StartLog(LogFileName, Title + " " + UtilitiesFactory.Worker.GetBrand().BuildVersion, true, GenericRegistryValues.GetDebugLoggingFlag());
 
                             String webViewRuntimeVersion;
                             Exception getVersionException;
@@ -482,7 +482,7 @@ namespace Mirilix.Windows
             try
             {
                 //Start the log
-                PDFUtil.Report.StartLog(LogFileName, Title + " " + UtilitiesFactory.Worker.GetBrand().BuildVersion, true, GenericRegistryValues.GetDebugLoggingFlag(), true);
+                PDFUtil.Report.StartLog(LogFileName, Title + " " + UtilitiesFactory.Worker.GetBrand().BuildVersion, true, GenericRegistryValues.GetDebugLoggingFlag());
 
             using (System.Windows.Forms.Control parent = new System.Windows.Forms.Control())
             {
@@ -551,7 +551,7 @@ namespace Mirilix.Windows
             try
             {
                 //Start the log
-                PDFUtil.Report.StartLog(LogFileName, Title + " " + UtilitiesFactory.Worker.GetBrand().BuildVersion, true, GenericRegistryValues.GetDebugLoggingFlag(), true);
+                PDFUtil.Report.StartLog(LogFileName, Title + " " + UtilitiesFactory.Worker.GetBrand().BuildVersion, true, GenericRegistryValues.GetDebugLoggingFlag());
 
             using (System.Windows.Forms.Control parent = new System.Windows.Forms.Control())
             {

@@ -10,14 +10,14 @@ using Mirilix.Core.Utilities.Dependencies;
 using OpenTK.Graphics;
 using OpenTK.Platform;
 using Pref = DradeZa.APreferences;
-using PDFHandler = DradeZa.Handler;
+using PDFHandler = Mirilix.Windows.PDF.Handler;
 
 using Mirilix.Windows.View;
 
 using Form    = System.Windows.Forms.Form;
 using ApplicationContext = System.Windows.Forms.ApplicationContext;
 
-using Util = DradeZa.Util.PDFUtil;
+using PDFUtil = DradeZa.Util.PDFUtil;
 
 namespace Mirilix.Windows
 {
@@ -80,12 +80,12 @@ namespace Mirilix.Windows
 			GraphicsContext context = null;
 			try
 			{
-				windowInfo = Utilities.CreateWindowsWindowInfo(m_oSplash.Handle);
+				windowInfo = OpenTK.Platform.Utilities.CreateWindowsWindowInfo(m_oSplash.Handle);
 				context = new GraphicsContext(OpenGLHelper.CreateGraphicsMode(), windowInfo);
 			}
 			catch (Exception e)
 			{
-				Util.Report.ErrSilent(e);
+				PDFUtil.Report.ErrSilent(e);
 			}
 			finally
 			{
@@ -102,7 +102,7 @@ namespace Mirilix.Windows
                 m_oMain = new FormRedline( cmdLineArgs);
                 m_oMain.OnRedlineLoadComplete += new PDFHandler(SplashContext_OnRedlineLoadComplete); //hook the load complete step
 				m_oMain.OnRevuWindowShown += new PDFHandler(SplashContext_OnRevuWindowShown);
-				if (Pref.Keg.RenderEngine == Pref.RenderingEngine2D.OpenGL)
+				if (Pref.Keg.RenderEngine == Pref.RenderingEngine2D.SkiaGpu)
 				{
 					PreInitializeOpenGLContext();
 				}
@@ -187,7 +187,7 @@ namespace Mirilix.Windows
             }
             catch (Exception ex)
             {
-                Util.Report?.Err(ex);
+                PDFUtil.Report?.Err(ex);
             }
 
        }

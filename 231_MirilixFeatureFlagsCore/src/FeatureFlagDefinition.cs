@@ -27,5 +27,7 @@ namespace Mirilix.FeatureFlags.Core
         RevuCloudToolSets,
 
         RevuStudioThreatDetection,
+
+        IETClickTracking,
     }
 }

@@ -1114,6 +1114,13 @@ namespace Mirilix.Windows.Properties {
             }
         }
         
+        public static System.Drawing.Bitmap Splash {
+            get {
+                object obj = ResourceManager.GetObject("Splash", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
         public static System.Drawing.Bitmap toolsets_upload {
             get {
                 object obj = ResourceManager.GetObject("toolsets_upload", resourceCulture);

@@ -129,6 +129,12 @@ namespace Mirilix.Core.Utilities.Dependencies
         // The Revit print plug-in (201) tracks its conversions under the first, its saved view
         // selections under the second.
         Conversion,
-        RevitResources
+        RevitResources,
+
+        // The main program's start tracks the plug-in manager's and the Excel quantity link's logged events
+        // under the first two, the theme and colours it starts with under the third.
+        PluginManager,
+        ExcelQuantityLinking,
+        RevuStartup
     }
 }
