@@ -1,6 +1,10 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
 using System.Net.Http;
+using System.Threading;
+using System.Threading.Tasks;
+using Mirilix.Core.Utilities.Dependencies;
 
 namespace Mirilix.Core.Utilities.Client
 {
@@ -11,6 +15,7 @@ namespace Mirilix.Core.Utilities.Client
         /// it, such as auto-redirect, applies to all of them.
         /// </summary>
         private readonly HttpClientHandler _httpClientHandler;
+        private IProxyCredentialsProvider _proxyCredentialsProvider;
 
         public HttpClientFactory()
         {
@@ -20,12 +25,17 @@ namespace Mirilix.Core.Utilities.Client
         public HttpClient Create()
         {
             // The handler is not disposed with the client because other clients still use it.
-            return new HttpClient(_httpClientHandler, disposeHandler: false);
+            return new HttpClient(new ProxyAuthenticationHandler(this) { InnerHandler = _httpClientHandler }, disposeHandler: false);
         }
 
         public HttpClient Create(IEnumerable<DelegatingHandler> handlers)
         {
-            return new HttpClient(CreatePipeline(_httpClientHandler, handlers), disposeHandler: false);
+            return new HttpClient(CreatePipeline(new ProxyAuthenticationHandler(this) { InnerHandler = _httpClientHandler }, handlers), disposeHandler: false);
+        }
+
+        public void SetProxyCredentialsProvider(IProxyCredentialsProvider provider)
+        {
+            _proxyCredentialsProvider = provider;
         }
 
         /// <summary>
@@ -73,6 +83,42 @@ namespace Mirilix.Core.Utilities.Client
             }
 
             return handler;
+        }
+
+        /// <summary>
+        /// Sits next to the shared handler: when the proxy answers 407 and a provider is set, the
+        /// provider's credentials are put on the proxy and the request is sent once more.
+        /// </summary>
+        private class ProxyAuthenticationHandler : DelegatingHandler
+        {
+            private readonly HttpClientFactory _factory;
+
+            public ProxyAuthenticationHandler(HttpClientFactory factory)
+            {
+                _factory = factory;
+            }
+
+            protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+            {
+                HttpResponseMessage response = await base.SendAsync(request, cancellationToken).ConfigureAwait(false);
+                IProxyCredentialsProvider provider = _factory._proxyCredentialsProvider;
+                if (response.StatusCode != HttpStatusCode.ProxyAuthenticationRequired || provider == null)
+                {
+                    return response;
+                }
+
+                // With no proxy of its own the handler goes through the system's default proxy.
+                IWebProxy proxy = _factory._httpClientHandler.Proxy ?? WebRequest.DefaultWebProxy;
+                ICredentials credentials = await provider.GetProxyCredentials().ConfigureAwait(false);
+                if (proxy == null || credentials == null)
+                {
+                    return response;
+                }
+
+                proxy.Credentials = credentials;
+                response.Dispose();
+                return await base.SendAsync(request, cancellationToken).ConfigureAwait(false);
+            }
         }
     }
 }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Net.Http;
+using Mirilix.Core.Utilities.Dependencies;
 
 namespace Mirilix.Core.Utilities.Client
 {
@@ -13,5 +14,10 @@ namespace Mirilix.Core.Utilities.Client
         /// Handlers are chained in the order they are enumerated.
         /// </summary>
         HttpClient Create(IEnumerable<DelegatingHandler> handlers);
+        /// <summary>
+        /// Who is asked for credentials when the proxy answers 407; the clients made before and after
+        /// this call all ask it.
+        /// </summary>
+        void SetProxyCredentialsProvider(IProxyCredentialsProvider provider);
     }
 }
