@@ -37,6 +37,10 @@ namespace Mirilix.Windows.PDF.Dependencies
     using IconIndex = Mirilix.Core.Utilities.IconIndex;
     using BBFileAccessEnum = Mirilix.Core.Utilities.BBFileAccessEnum;
     using ISynchronousTimer = DradeZa.Dependencies.ISynchronousTimer;
+    using BitmapGDI = Mirilix.Windows.PDF.PDFGraphicsWin.GDI.PDFBitmapGDI;
+    using IRenderSurface = DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IRenderSurface;
+    using APDFGraphics = DradeZa.PDFGraphics.Rendering.APDFGraphics;
+    using APDFGraphicsType = DradeZa.PDFGraphics.Rendering.APDFGraphicsType;
 
     /// <summary>
     /// Windows implementation of the PDF dependency factory. Most services are created lazily once
@@ -115,17 +119,27 @@ namespace Mirilix.Windows.PDF.Dependencies
 
         public override DradeZa.PDFGraphics.Rendering.APDFGraphics CreatePDFGraphics(DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IPDFBitmap bitmap, DradeZa.PDFGraphics.Rendering.APDFGraphicsType pPDFGraphicType)
         {
-            return new PDFGraphicsGDIBuffered((DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IRenderSurface)bitmap, pPDFGraphicType);
+            return new PDFGraphicsGDIBuffered(AsRenderSurface(bitmap), pPDFGraphicType);
         }
 
         public override DradeZa.PDFGraphics.Rendering.APDFGraphics CreatePDFGraphics(DradeZa.PDFGraphics.Rendering.APDFGraphics pBasePDFGraphics, bool pUsedTileGraphicsState, DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IPDFBitmap bitmap, DradeZa.PDFGraphics.Rendering.APDFGraphicsType pPDFGraphicType)
         {
-            return new PDFGraphicsGDIBuffered(pBasePDFGraphics, pUsedTileGraphicsState, (DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IRenderSurface)bitmap, pPDFGraphicType);
+            return new PDFGraphicsGDIBuffered(pBasePDFGraphics, pUsedTileGraphicsState, AsRenderSurface(bitmap), pPDFGraphicType);
         }
 
         public override DradeZa.PDFGraphics.Rendering.APDFGraphics CreatePDFGraphicsExtended(DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IPDFBitmap bitmap, DradeZa.PDFGraphics.Rendering.APDFGraphicsType pPDFGraphicType)
         {
-            return new PDFGraphicsGDIBufferedExtended((DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IRenderSurface)bitmap, pPDFGraphicType);
+            return new PDFGraphicsGDIBufferedExtended(AsRenderSurface(bitmap), pPDFGraphicType);
+        }
+
+        /// <summary>
+        /// The GDI render surface over the same System.Drawing bitmap, so what is drawn lands in
+        /// the factory's bitmap.
+        /// </summary>
+        private static IRenderSurface AsRenderSurface(DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IPDFBitmap bitmap)
+        {
+            BitmapGDI lBitmap = bitmap as BitmapGDI;
+            return lBitmap != null ? new DradeZa.PDFGraphicsWin.GDI.PDFBitmapGDI(lBitmap.Bitmap) : (IRenderSurface)bitmap;
         }
 
         #endregion Create PDFGraphics
@@ -136,13 +150,13 @@ namespace Mirilix.Windows.PDF.Dependencies
         {
             // The 'as' cast gives a null bitmap if the file decodes to a non-Bitmap image, such as
             // a metafile.
-            throw new NotSupportedException("The engine's bitmaps are render surfaces: PDFFactory.Worker.GetActiveGraphicsFactory() creates them.");
+            return new BitmapGDI(System.Drawing.Image.FromFile(pFileName) as System.Drawing.Bitmap, 1.0f);
         }
 
         public override DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IPDFBitmap CreatePDFBitmap(Stream pStream)
         {
             // GDI+ requires the stream to stay open for the bitmap's lifetime.
-            throw new NotSupportedException("The engine's bitmaps are render surfaces: PDFFactory.Worker.GetActiveGraphicsFactory() creates them.");
+            return new BitmapGDI(new System.Drawing.Bitmap(pStream), 1.0f);
         }
 
         public override DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IPDFBitmap CreatePDFBitmap(bool pIsFolder, String pFileExt)
@@ -151,7 +165,7 @@ namespace Mirilix.Windows.PDF.Dependencies
             // would affect every other caller.
             IconIndex lIconIndex = ICONINATOR.GetIconIndex(pIsFolder,pFileExt);
             System.Drawing.Bitmap lBitmap = (ICONINATOR.IconImageListLarge.Images[lIconIndex.LargeIcon] as System.Drawing.Bitmap);
-            throw new NotSupportedException("The engine's bitmaps are render surfaces: PDFFactory.Worker.GetActiveGraphicsFactory() creates them.");
+            return new BitmapGDI(lBitmap, 1.0f);
         }
         /// <summary>
         /// Lazily created process-wide instance, with no locking, so concurrent first use can build
@@ -171,32 +185,43 @@ namespace Mirilix.Windows.PDF.Dependencies
         }
         public override DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IPDFBitmap CreatePDFBitmap(int pWidth, int pHeight, DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat pPixelFormat, float pRenderScale = 1.0f)
         {
-            throw new NotSupportedException("The engine's bitmaps are render surfaces: PDFFactory.Worker.GetActiveGraphicsFactory() creates them.");
+            return new BitmapGDI(pWidth, pHeight, pPixelFormat, pRenderScale);
         }
 
         public override DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IPDFBitmap CreatePDFBitmap(int pWidth, int pHeight, DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat pPixelFormat, byte[] pData, System.Int32[] pPaletteEntries = null)
         {
-            throw new NotSupportedException("The engine's bitmaps are render surfaces: PDFFactory.Worker.GetActiveGraphicsFactory() creates them.");
+            return new BitmapGDI(pWidth, pHeight, pPixelFormat, pData, pPaletteEntries);
         }
 
         public override DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IPDFBitmap CreatePDFBitmap(int pWidth, int pHeight, int pStride, DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat pPDFPixelFormat, IntPtr pFixedDataPtr, int[] pPaletteEntries = null)
         {
-            throw new NotSupportedException("The engine's bitmaps are render surfaces: PDFFactory.Worker.GetActiveGraphicsFactory() creates them.");
+            return new BitmapGDI(pWidth, pHeight, pStride, pPDFPixelFormat, pFixedDataPtr, pPaletteEntries);
         }
 
         public override DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IPDFBitmap CreatePDFBitmap(DradeZa.Page pPage, DradeZa.PDFGraphics.PDFContent pPDFContent, int pWidth, int pHeight, DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat pPDFPixelFormat, bool pAllowStripping, bool pInterpolate)
         {
-            throw new NotSupportedException("The engine's bitmaps are render surfaces: PDFFactory.Worker.GetActiveGraphicsFactory() creates them.");
+            // The content is drawn by the active graphics factory onto a render surface of the size
+            // asked for; its pixels come back as a GDI bitmap in the pixel format asked for.
+            IPDFGraphicsFactory lFactory = PDFFactory.Worker.GetActiveGraphicsFactory();
+            using (IRenderSurface lSurface = lFactory.CreateRenderSurface(pWidth, pHeight))
+            {
+                using (APDFGraphics lGraphics = lFactory.CreatePDFGraphics(lSurface, APDFGraphicsType.Normal))
+                    pPDFContent.Draw(lGraphics, System.Threading.CancellationToken.None, null);
+                BitmapGDI lBitmap = new BitmapGDI(lSurface.GetPDFBitmap().CopyToBitmap(), 1.0f);
+                if (lBitmap.PDFPixelFormat != pPDFPixelFormat)
+                    lBitmap.ConvertPixelFormat(pPDFPixelFormat);
+                return lBitmap;
+            }
         }
 
         public override DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IPDFBitmap CreatePDFBitmapNoInterpolation(int pWidth, int pHeight, DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat pPDFPixelFormat)
         {
-            throw new NotSupportedException("The engine's bitmaps are render surfaces: PDFFactory.Worker.GetActiveGraphicsFactory() creates them.");
+            return new BitmapGDI(pWidth, pHeight, pPDFPixelFormat, 1.0f);
         }
 
         public override DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IPDFBitmap Get3DImageStatic(Annotation3D pAnnotation3D, int pWidth, int pHeight, bool pFlipImage)
         {
-            throw new NotSupportedException("The engine's bitmaps are render surfaces: PDFFactory.Worker.GetActiveGraphicsFactory() creates them.");
+            throw new NotSupportedException("No static 3D image here: 3D views draw through the SharpDX renderer.");
         }
 
         #endregion Create PDFBitmap

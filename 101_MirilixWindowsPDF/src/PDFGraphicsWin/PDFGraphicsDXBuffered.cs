@@ -6,7 +6,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin
     using DradeZa.Util;
     using Mirilix.Windows.PDF.PDFGraphicsWin.DX;
     using Mirilix.Windows.PDF.PDFGraphicsWin.GDI;
-    using DradeZa.PDFGraphicsWin.GDI;
+    using PDFBitmapGDI = DradeZa.PDFGraphicsWin.GDI.PDFBitmapGDI;
     using SharpDX;
     using SharpDX.Direct2D1;
     using SharpDX.DXGI;

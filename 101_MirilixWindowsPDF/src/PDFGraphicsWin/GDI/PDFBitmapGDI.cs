@@ -3,7 +3,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.GDI {
  /// Wraps a System.Drawing.Bitmap as an APDFBitmap. m_BitmapData is non-null only while the bitmap
  /// is locked. m_PixelData holds the managed buffer when the bitmap was built from a byte array.
  /// </summary>
- public class PDFBitmapGDI : DradeZa.PDFGraphics.Rendering.APDFBitmap {
+ public partial class PDFBitmapGDI : DradeZa.PDFGraphics.Rendering.APDFBitmap {
   private System.Drawing.Bitmap m_Bitmap;
   private System.Drawing.Imaging.BitmapData m_BitmapData;
   private byte[] m_PixelData;
@@ -37,7 +37,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.GDI {
    System.Drawing.Bitmap bitmap = System.Drawing.Image.FromStream(pStream) as System.Drawing.Bitmap;
    return new PDFBitmapGDI(bitmap, 1f);
   }
-  public PDFBitmapGDI(int pWidth, int pHeight, DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat pPixelFormat, float pRenderScale = 1f) : base(pWidth, pHeight, pPixelFormat, pRenderScale) {
+  public PDFBitmapGDI(int pWidth, int pHeight, DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat pPixelFormat, float pRenderScale = 1f) : base(DradeZa.Dependencies.PDFGraphicsFactoryGDI.Instance, pWidth, pHeight, pPixelFormat, pRenderScale) {
    this.m_Bitmap = new System.Drawing.Bitmap(pWidth, pHeight, ToGDIPixelFormat(pPixelFormat));
    this.m_BitmapData = null;
   }
@@ -45,7 +45,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.GDI {
   /// GDI+ does not copy the memory behind pPixelData. The caller must keep that buffer alive and
   /// unmoved for as long as this bitmap is used.
   /// </summary>
-  public PDFBitmapGDI(int pWidth, int pHeight, int pStride, DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat pPixelFormat, System.IntPtr pPixelData, int[] pPaletteEntries = null) : base(pWidth, pHeight, pPixelFormat, 1f) {
+  public PDFBitmapGDI(int pWidth, int pHeight, int pStride, DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat pPixelFormat, System.IntPtr pPixelData, int[] pPaletteEntries = null) : base(DradeZa.Dependencies.PDFGraphicsFactoryGDI.Instance, pWidth, pHeight, pPixelFormat, 1f) {
    this.m_BitmapData = null;
    this.m_Bitmap = new System.Drawing.Bitmap(pWidth, pHeight, pStride, ToGDIPixelFormat(pPixelFormat), pPixelData);
    // Only the indexed formats carry a palette. For every other format the palette argument is
@@ -54,19 +54,19 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.GDI {
    {
     default:
      return;
-    case DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Indexed1BPP:
-    case DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Indexed8BPP:
+    case DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Format1bppIndexed:
+    case DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Format8bppIndexed:
      if (pPaletteEntries != null) {
       this.m_Bitmap.Palette = PaletteFromIntArray(this.m_Bitmap.Palette, pPaletteEntries);
      }
      return;
    }
   }
-  public PDFBitmapGDI(System.Drawing.Bitmap pBmp, float pRenderScale = 1f) : base(pBmp.Width, pBmp.Height, ToPDFPixelFormat(pBmp.PixelFormat), pRenderScale) {
+  public PDFBitmapGDI(System.Drawing.Bitmap pBmp, float pRenderScale = 1f) : base(DradeZa.Dependencies.PDFGraphicsFactoryGDI.Instance, pBmp.Width, pBmp.Height, ToPDFPixelFormat(pBmp.PixelFormat), pRenderScale) {
    this.m_BitmapData = null;
    this.m_Bitmap = pBmp;
   }
-  public unsafe PDFBitmapGDI(int pWidth, int pHeight, DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat pPixelFormat, byte[] pData, int[] pPaletteEntries = null) : base(pWidth, pHeight, pPixelFormat, 1f) {
+  public unsafe PDFBitmapGDI(int pWidth, int pHeight, DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat pPixelFormat, byte[] pData, int[] pPaletteEntries = null) : base(DradeZa.Dependencies.PDFGraphicsFactoryGDI.Instance, pWidth, pHeight, pPixelFormat, 1f) {
    this.m_BitmapData = null;
    // The input array is cloned so later changes by the caller do not reach the bitmap. The clone
    // is kept in a field so it stays referenced. Rows are read with the base-class stride, so pData
@@ -79,8 +79,8 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.GDI {
    {
     default:
      return;
-    case DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Indexed1BPP:
-    case DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Indexed8BPP:
+    case DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Format1bppIndexed:
+    case DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Format8bppIndexed:
      if (pPaletteEntries != null) {
       this.m_Bitmap.Palette = PaletteFromIntArray(this.m_Bitmap.Palette, pPaletteEntries);
      }
@@ -173,24 +173,24 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.GDI {
    switch (pFormat)
    {
     case System.Drawing.Imaging.PixelFormat.Format1bppIndexed:
-     return DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Indexed1BPP;
+     return DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Format1bppIndexed;
     case System.Drawing.Imaging.PixelFormat.Format8bppIndexed:
-     return DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Indexed8BPP;
+     return DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Format8bppIndexed;
     case System.Drawing.Imaging.PixelFormat.Format24bppRgb:
-     return DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.ARGB24;
+     return DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Format24bppRgb;
     case System.Drawing.Imaging.PixelFormat.Format32bppArgb:
     default:
-     return DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.ARGB32;
+     return DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Format32bppArgb;
    }
   }
   private static System.Drawing.Imaging.PixelFormat ToGDIPixelFormat(DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat pFormat) {
    switch (pFormat)
    {
-    case DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Indexed1BPP:
+    case DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Format1bppIndexed:
      return System.Drawing.Imaging.PixelFormat.Format1bppIndexed;
-    case DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Indexed8BPP:
+    case DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Format8bppIndexed:
      return System.Drawing.Imaging.PixelFormat.Format8bppIndexed;
-    case DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.ARGB24:
+    case DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Format24bppRgb:
      return System.Drawing.Imaging.PixelFormat.Format24bppRgb;
     default:
      return System.Drawing.Imaging.PixelFormat.Format32bppArgb;
@@ -199,15 +199,15 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.GDI {
   private static System.Drawing.Imaging.ImageFormat ToGDIImageFormat(DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFImageFormat pImageFormat) {
    switch (pImageFormat)
    {
-    case DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFImageFormat.GIF:
+    case DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFImageFormat.Gif:
      return System.Drawing.Imaging.ImageFormat.Gif;
-    case DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFImageFormat.JPEG:
+    case DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFImageFormat.Jpeg:
      return System.Drawing.Imaging.ImageFormat.Jpeg;
-    case DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFImageFormat.PNG:
+    case DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFImageFormat.Png:
      return System.Drawing.Imaging.ImageFormat.Png;
-    case DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFImageFormat.TIF:
+    case DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFImageFormat.Tiff:
      return System.Drawing.Imaging.ImageFormat.Tiff;
-    case DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFImageFormat.BMP:
+    case DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFImageFormat.Bmp:
     default:
      return System.Drawing.Imaging.ImageFormat.Bmp;
    }
@@ -291,13 +291,13 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.GDI {
   }
   public override void FillPath(Mirilix.Core.Graphics.BBColor pColor, DradeZa.PDFGraphics.PathBuilder.PDFPath pPath) {
    System.Drawing.Graphics graphics = System.Drawing.Graphics.FromImage(this.m_Bitmap);
-   PDFGraphicsPathGDI path = new PDFGraphicsPathGDI(pPath);
+   DradeZa.PDFGraphicsWin.GDI.PDFGraphicsPathGDI path = new DradeZa.PDFGraphicsWin.GDI.PDFGraphicsPathGDI(pPath);
    graphics.FillPath(new System.Drawing.SolidBrush(pColor.ToGDIColor()), path.GraphicsPath);
    graphics.Dispose();
   }
   public override void FillPath(Mirilix.Core.Graphics.BBColor pColor, DradeZa.PDFGraphics.PathBuilder.PDFPath pPath, Mirilix.Core.Graphics.BBMatrix pMatrix) {
    System.Drawing.Graphics graphics = System.Drawing.Graphics.FromImage(this.m_Bitmap);
-   PDFGraphicsPathGDI path = new PDFGraphicsPathGDI(pPath);
+   DradeZa.PDFGraphicsWin.GDI.PDFGraphicsPathGDI path = new DradeZa.PDFGraphicsWin.GDI.PDFGraphicsPathGDI(pPath);
    graphics.Transform = pMatrix.ToGDI();
    graphics.FillPath(new System.Drawing.SolidBrush(pColor.ToGDIColor()), (System.Drawing.Drawing2D.GraphicsPath)path);
    graphics.Dispose();
@@ -314,7 +314,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.GDI {
   public override string ComputeChecksum() {
    try {
     byte[] data = this.LockBitsByteArr();
-    byte[] hash = Mirilix.Core.Utilities.Cryptography.BBMD5.ComputeHash(data);
+    byte[] hash = Mirilix.Utilities.Cryptography.BBMD5.ComputeHash(data);
     return System.Convert.ToBase64String(hash);
    } finally {
     this.UnlockBitsByteArr();
@@ -325,10 +325,10 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.GDI {
   /// to extract here, so they give null.
   /// </summary>
   public override unsafe DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IPDFBitmap GetSMask() {
-   if (this.m_ePDFPixelFormat != DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.ARGB32) {
+   if (this.m_ePDFPixelFormat != DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Format32bppArgb) {
     return null;
    }
-   Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage.DrawImageTiny mask = Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage.ADrawImage.CreateNew(null, null, this.m_iWidth, this.m_iHeight, DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Indexed8BPP, false, false) as Mirilix.Windows.PDF.PDFGraphicsWin.DrawImage.DrawImageTiny;
+   PDFBitmapGDI mask = new PDFBitmapGDI(this.m_iWidth, this.m_iHeight, DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Format8bppIndexed);
    mask.BuildGreyScalePalette();
    try {
     this.LockBits();
@@ -346,6 +346,8 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.GDI {
       maskData[maskIndex++] = source[col + alphaOffset];
      }
     }
+    // The mask's bytes were filled in a copy: they become the mask's pixels.
+    mask = new PDFBitmapGDI(this.m_iWidth, this.m_iHeight, DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Format8bppIndexed, maskData, mask.PaletteEntries);
    } finally {
     this.UnlockBits();
     mask.UnlockBitsByteArr();
@@ -363,8 +365,8 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.GDI {
    System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(this.m_iWidth, this.m_iHeight, this.m_iStride, ToGDIPixelFormat(this.m_ePDFPixelFormat), pFixedDataPtr);
    switch (this.m_ePDFPixelFormat)
    {
-    case DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Indexed1BPP:
-    case DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Indexed8BPP:
+    case DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Format1bppIndexed:
+    case DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.PDFPixelFormat.Format8bppIndexed:
      bitmap.Palette = PaletteFromIntArray(bitmap.Palette, PaletteToIntArray(this.m_Bitmap.Palette));
      break;
    }

@@ -32,6 +32,7 @@ using Mirilix.Windows.PDF.PDFGraphicsWin.GDI;
 using DradeZa.PDFGraphicsWin.GDI;
 using Mirilix.Core.Utilities.Interop;
 using PDFGraphicsGDIBuffered = DradeZa.PDFGraphicsWin.PDFGraphicsGDIBuffered;
+using PDFBitmapGDI = DradeZa.PDFGraphicsWin.GDI.PDFBitmapGDI;
 
 namespace Mirilix.Framework.View
 {

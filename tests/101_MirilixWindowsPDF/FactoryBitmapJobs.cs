@@ -1,0 +1,71 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Threading;
+using DradeZa;
+using DradeZa.Dependencies;
+using DradeZa.PDFGraphics;
+using DradeZa.PDFGraphics.Rendering;
+using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
+using Mirilix.Core.Graphics;
+using Mirilix.Windows.PDF.Dependencies;
+using Mirilix.Windows.Utilities.Dependencies;
+using Xunit;
+
+namespace Mirilix.Tests.WindowsPDF
+{
+    /// <summary>The Windows factory's bitmaps: a page drawn into one through the factory's own graphics, and saved.</summary>
+    public class FactoryBitmapJobs : IDisposable
+    {
+        private readonly string m_sDir = Path.Combine(Path.GetTempPath(), "factorybitmap-" + Guid.NewGuid().ToString("N"));
+
+        public FactoryBitmapJobs()
+        {
+            WinUtilitiesFactory.Create(true);
+            WinPDFFactoryBase.Create(true);
+            Directory.CreateDirectory(m_sDir);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(m_sDir, true);
+        }
+
+        [Fact]
+        public void APageIsDrawnIntoTheFactorysBitmapAndSaved()
+        {
+            Factory.Create(new WinFactoryBase());
+            string path = SamplePdf.Write(Path.Combine(m_sDir, "sample.pdf"), new[]
+            {
+                "<< /Type /Catalog /Pages 2 0 R >>",
+                "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] /Contents 4 0 R >>",
+                "<< /Length 26 >>\nstream\n1 0 0 rg 10 10 50 30 re f\nendstream",
+            });
+            Document doc = new Documents().Open(path, true, out Documents.DocumentOpenResultEnu result);
+            Assert.Equal(Documents.DocumentOpenResultEnu.Success, result);
+            Page page = doc.Pages[0];
+            page.LoadPage(-1);
+            var content = new PDFContent(default(IImageCache));
+            Assert.True(new PDFContentParse(page.PageContentStream).ParsePage(content, null, page.CropBox, CancellationToken.None));
+            string png = Path.Combine(m_sDir, "page.png");
+
+            using (IPDFBitmap bitmap = Factory.Worker.CreatePDFBitmap(200, 100, PDFPixelFormat.Format24bppRgb, 1f))
+            {
+                using (APDFGraphics g = Factory.Worker.CreatePDFGraphics(bitmap, APDFGraphicsType.Normal))
+                {
+                    g.Clear(BBColor.White);
+                    Assert.True(page.GetPageDrawInfo(content).Draw(g, BBRectangleF.Empty, CancellationToken.None, -1, 1f, 1f, new DrawParams { DrawAnnotations = false }));
+                }
+                Assert.False(bitmap.IsSolidColor(out BBColor solid));
+                bitmap.Save(png, PDFImageFormat.Png);
+            }
+
+            using (var saved = new Bitmap(png))
+            {
+                Assert.Equal(Color.FromArgb(255, 255, 0, 0).ToArgb(), saved.GetPixel(30, 75).ToArgb());   // the red rectangle (y 10..40 from the bottom)
+                Assert.Equal(Color.White.ToArgb(), saved.GetPixel(150, 50).ToArgb());
+            }
+        }
+    }
+}
