@@ -341,6 +341,18 @@ namespace Mirilix.Core.Localization {
             }
         }
         
+        public string StrStatus {
+            get {
+                return global::Mirilix.Core.Localization.Properties.Translated.Resources.StrStatus;
+            }
+        }
+        
+        public string StrStoreScale {
+            get {
+                return global::Mirilix.Core.Localization.Properties.Translated.Resources.StrStoreScale;
+            }
+        }
+        
         public string StrSubset {
             get {
                 return global::Mirilix.Core.Localization.Properties.Translated.Resources.StrSubset;

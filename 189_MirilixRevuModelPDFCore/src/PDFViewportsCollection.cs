@@ -392,7 +392,7 @@ namespace Mirilix.Revu.Model.PDF.Core
             {
                 _addingViewport = true;
 
-                document.TransactionStart(CoreLoc.Translated.StrApplyScaleToViewport, DocTransRebuildEnum.DTR_Annotation, null);
+                document.TransactionStart(CoreLoc.Translated.StrApplyScaleToViewport, DocTransRebuildEnum.annot, null);
 
                 // Add new Viewport
                 vp = page.AddViewport();
@@ -444,7 +444,7 @@ namespace Mirilix.Revu.Model.PDF.Core
                 // catch block.
                 RecalculateAnnotations(vp);
 
-                UtilitiesFactory.Worker.GetAnalytics()?.EventTrack(AnalyticsCategory.Measure, "CreateViewport");
+                UtilitiesFactory.Worker.GetAnalytics()?.EventTrack(AnalyticsCategory.Measurement, "CreateViewport");
 
                 document.TransactionEnd();
 
@@ -507,7 +507,7 @@ namespace Mirilix.Revu.Model.PDF.Core
             try
             {
                 // Allows viewport measure annotations to be recalculated
-                document.TransactionStart(CoreLoc.Translated.StrMove + CoreLoc.Translated.StrViewport, DocTransRebuildEnum.DTR_Annotation, null);
+                document.TransactionStart(CoreLoc.Translated.StrMove + CoreLoc.Translated.StrViewport, DocTransRebuildEnum.annot, null);
 
                 // Moves the Viewport in the page
                 bool moved = page.MoveViewport(oldIndex, newIndex);
@@ -560,7 +560,7 @@ namespace Mirilix.Revu.Model.PDF.Core
             try
             {
                 // Allows viewport measure annotations to be recalculated
-                document.TransactionStart(CoreLoc.Translated.StrRemove + CoreLoc.Translated.StrViewport, DocTransRebuildEnum.DTR_Annotation, null);
+                document.TransactionStart(CoreLoc.Translated.StrRemove + CoreLoc.Translated.StrViewport, DocTransRebuildEnum.annot, null);
 
                 // Stores reference to the viewport being removed for future invalidation
                 _cachedViewport = page.ViewPorts.Find(obj => obj.Key == model?.Key);

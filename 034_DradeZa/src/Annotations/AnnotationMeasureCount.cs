@@ -197,7 +197,7 @@ namespace DradeZa.Annotations
         /// The Width of the count in the media box coordinate space.
         /// This updates the annotation dictionary to include "Width"
         /// </summary>
-        internal float PDFWidth
+        public float PDFWidth
         {
             get;
             set;
@@ -207,7 +207,7 @@ namespace DradeZa.Annotations
         /// The Height of the count in the media box coordinate space.
         /// This updates the annotation dictionary to include "Height"
         /// </summary>
-        internal float PDFHeight
+        public float PDFHeight
         {
             get;
             set;

@@ -210,7 +210,7 @@ namespace DradeZa.Legend
         /// Reads only the stored settings; the items have no markups, so callers must not write
         /// keys or sums back from this instance (see UpdateOptions.LegendMarkupsAreUninitialized).
         /// </summary>
-        internal MarkupLegend(AnnotationBRXStamp stamp)
+        public MarkupLegend(AnnotationBRXStamp stamp)
         {
             Load(stamp);
 

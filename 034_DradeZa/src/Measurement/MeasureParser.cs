@@ -64,7 +64,7 @@ namespace DradeZa.Measurement
 		/// chain's own, found in the fraction or decimal list as the target unit is fractional or
 		/// not. A side whose units are not in the lists gives a null definition.
 		/// </summary>
-		public static MeasureDefinitionBundle MeasureDefinitionsFromMeasure(Measure pMeasure)
+		public static MeasureDefinitionBundle MeasureDefinitionsFromMeasure(this Measure pMeasure)
 		{
 			string sRatio = pMeasure?.DisplayRatio;
 			if (string.IsNullOrEmpty(sRatio))
@@ -80,6 +80,41 @@ namespace DradeZa.Measurement
 
 			return new MeasureDefinitionBundle(DefinitionFromRatio(sX, pMeasure.XFormat),
 				sY == null || !pMeasure.HasSeparateVerticalScale ? null : DefinitionFromRatio(sY, pMeasure.YFormat));
+		}
+
+		/// <summary>
+		/// The scale definition of one axis: the scale's values and units, with the precision given.
+		/// A null scale gives a null definition.
+		/// </summary>
+		public static MeasureDefinition MeasureDefinitionFromScale(Scale pScale, APrecision pPrecision)
+		{
+			if (pScale == null)
+				return null;
+			return new MeasureDefinition(pScale.BaseUnit, pScale.TargetUnit,
+				pScale.BaseValue.ToString(System.Globalization.CultureInfo.InvariantCulture),
+				pScale.TargetValue.ToString(System.Globalization.CultureInfo.InvariantCulture), pPrecision);
+		}
+
+		/// <summary>
+		/// The X and Y scales of a measure, from its scale definitions (MeasureDefinitionsFromMeasure);
+		/// a side that can't be read is null. With pYFromX a missing Y scale is the X scale.
+		/// </summary>
+		public static Tuple<Scale, Scale> GetScaleFromMeasure(this Measure pMeasure, bool pYFromX = false)
+		{
+			MeasureDefinitionBundle oBundle = MeasureDefinitionsFromMeasure(pMeasure);
+			Scale oX = ScaleFromDefinition(oBundle.XMeasureDefinition);
+			Scale oY = ScaleFromDefinition(oBundle.YMeasureDefinition);
+			return Tuple.Create(oX, oY ?? (pYFromX ? oX : null));
+		}
+
+		private static Scale ScaleFromDefinition(MeasureDefinition pDefinition)
+		{
+			float fBase, fTarget;
+			if (pDefinition == null
+				|| !Measure.TryParseNumber(pDefinition.BaseScale, out fBase, true)
+				|| !Measure.TryParseNumber(pDefinition.TargetScale, out fTarget, true))
+				return null;
+			return new Scale(fBase, pDefinition.BaseUnit, fTarget, pDefinition.TargetUnit);
 		}
 
 		private static MeasureDefinition DefinitionFromRatio(string pRatio, NumberFormatChain pFormat)

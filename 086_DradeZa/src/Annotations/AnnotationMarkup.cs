@@ -6548,7 +6548,7 @@ namespace DradeZa.Annotations
         /// The space name is valid only during this reformat. The finally block clears it even if
         /// the rebuild throws, so later evaluations look the space up again.
         /// </summary>
-        internal void EditReformatMeasureRebuild() { Edit(); ReformatMeasure(); Rebuild(); }
+        public void EditReformatMeasureRebuild() { Edit(); ReformatMeasure(); Rebuild(); }
 
         public void UpdateSpaceNameInCaption()
         {

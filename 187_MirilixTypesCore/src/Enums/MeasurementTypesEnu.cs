@@ -83,6 +83,18 @@ namespace Mirilix.Types.Core.Enums
         /// <summary>
         /// The count
         /// </summary>
-        Count = 1 << 13
+        Count = 1 << 13,
+        AlignmentAngle = 1 << 14,
+        Custom = 1 << 15,
+        DisplaySep = 1 << 16,
+        Distance = 1 << 17,
+        Elevation = 1 << 18,
+        HorizontalEquivalent = 1 << 19,
+        Perimeter = 1 << 20,
+        PitchRise = 1 << 21,
+        Ratio = 1 << 22,
+        SectionArea = 1 << 23,
+        SlopeDistance = 1 << 24,
+        VerticalEquivalent = 1 << 25
     }
 }

@@ -209,7 +209,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels
                 (ACustomColumnNumeric.NumberFormat)
                     System.Enum.Parse(typeof(ACustomColumnNumeric.NumberFormat), pData["Format"]);
             int precision = int.Parse(pData["Precision"]);
-            ACustomColumnNumeric.Currency currency = ACustomColumnNumeric.Currency.USD;
+            ACustomColumnNumeric.Currency currency = ACustomColumnNumeric.Currency.Dollar;
             if (pData.ContainsKey("Currency"))
             {
                 currency =
@@ -275,8 +275,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels
 
             if (pData.ContainsKey("DefaultValue"))
             {
-                PDFDate date = new PDFDate(pData["DefaultValue"]);
-                dateTime = date.DateTime;
+                dateTime = DradeZa.Columns.BSIColumnItemDate.DecodeDate(pData["DefaultValue"]);
             }
             return new CustomColumnDate(pName, pDisplayIndex, ColumnLoadStatus.Loaded, pOriginalIndex, format,
                 defaultStyle, dateTime);
@@ -295,10 +294,9 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels
 
             // The date is stored only for the ManualDate style; for other styles the reader uses
             // the current time instead.
-            if (pColumn.SelectedDefaultStyle == CustomColumnDate.DefaultStyle.ManualDate)
+            if (pColumn.SelectedDefaultStyle == CustomColumnDate.DefaultStyle.Custom)
             {
-                PDFDate tempDate = new PDFDate(pColumn.CustomDate);
-                string dateString = tempDate.DateString.Value;
+                string dateString = DradeZa.Columns.BSIColumnItemDate.EncodeDate(pColumn.CustomDate);
 
                 data.Add("DefaultValue", dateString);
             }
@@ -320,7 +318,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels
                 (ACustomColumnNumeric.NumberFormat)
                     System.Enum.Parse(typeof(ACustomColumnNumeric.NumberFormat), pData["Format"]);
             int precision = int.Parse(pData["Precision"]);
-            ACustomColumnNumeric.Currency currency = ACustomColumnNumeric.Currency.USD;
+            ACustomColumnNumeric.Currency currency = ACustomColumnNumeric.Currency.Dollar;
             if (pData.ContainsKey("Currency"))
             {
                 currency =
@@ -370,7 +368,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels
                 (ACustomColumnNumeric.NumberFormat)
                     System.Enum.Parse(typeof(ACustomColumnNumeric.NumberFormat), pData["Format"]);
             int precision = int.Parse(pData["Precision"]);
-            ACustomColumnNumeric.Currency currency = ACustomColumnNumeric.Currency.USD;
+            ACustomColumnNumeric.Currency currency = ACustomColumnNumeric.Currency.Dollar;
             if (pData.ContainsKey("Currency"))
             {
                 currency =

@@ -111,9 +111,9 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels
 					// Columns with any other load status are skipped here.
 					switch (modifiedColumn.LoadStatus)
 					{
-						case ColumnLoadStatus.Created:
+						case ColumnLoadStatus.Added:
 							bsiColumns.Add(oldDictionary);
-							UtilitiesFactory.Worker.GetAnalytics().EventTrack(AnalyticsCategory.Data, $@"CreateCustom{oldDictionary["Subtype"]}");
+							UtilitiesFactory.Worker.GetAnalytics().EventTrack(AnalyticsCategory.CustomColumns, $@"CreateCustom{oldDictionary["Subtype"]}");
 							break;
 						case ColumnLoadStatus.Loaded:
 							// Matching is by original index, not by reference, because the edited

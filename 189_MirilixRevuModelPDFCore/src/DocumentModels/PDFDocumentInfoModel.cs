@@ -33,10 +33,10 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels
 					NotifyPropertyChanged(nameof(Author));
 					break;
 				// Source property names are mapped onto this model's differently named properties.
-				case nameof(DocumentInfo.CreationDate):
+				case "CreationDate":
 					NotifyPropertyChanged(nameof(Created));
 					break;
-				case nameof(DocumentInfo.ModDate):
+				case "ModDate":
 					NotifyPropertyChanged(nameof(LastModified));
 					break;
 			}
@@ -81,17 +81,17 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels
 		public long FileSize => Document?.FileSource?.GetFileSize() ?? 0;
 		public string Author
 		{
-			get { return Document?.DocumentInfo?.GetInfo(DocumentInfo.DocumentInfoStandardEnu.iePDF_DOCINFO_AUTHOR); }
+			get { return Document?.DocumentInfo?.GetInfo(DocumentInfo.DocumentInfoStandardEnu.Author); }
 			set
 			{
 				// Setting the same value does nothing, so no change is raised.
-				if (string.Equals(value, Document.DocumentInfo.GetInfo(DocumentInfo.DocumentInfoStandardEnu.iePDF_DOCINFO_AUTHOR))) 
+				if (string.Equals(value, Document.DocumentInfo.GetInfo(DocumentInfo.DocumentInfoStandardEnu.Author))) 
 					return;
 
 				// The source's own change notice is suppressed during the write, so the single
 				// notify below is the only one.
 				SuspendPropertyChanged(nameof(Author));
-				Document.DocumentInfo.SetInfo(DocumentInfo.DocumentInfoStandardEnu.iePDF_DOCINFO_AUTHOR, value);
+				Document.DocumentInfo.SetInfo(DocumentInfo.DocumentInfoStandardEnu.Author, value);
 				ResumePropertyChanged(nameof(Author));
 				NotifyPropertyChanged(nameof(Author));
 			}

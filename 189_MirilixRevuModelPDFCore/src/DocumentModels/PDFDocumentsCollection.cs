@@ -21,7 +21,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels
     /// model. _sync guards both lists and TempDocument. It does not recurse, so no method may call
     /// Find while holding the write lock.
     /// </summary>
-    public class PDFDocumentsCollection : BasePDFModel, IDocumentsCollection
+    public class PDFDocumentsCollection : BasePDFModel, IDocumentsCollection, IDocumentModelServices, IDocumentLocator
     {
         private readonly Documents _documents;
 
@@ -76,7 +76,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels
         /// </summary>
         private IDocumentModel GetNewDocumentModel(Document pDocument)
         {
-            if (pDocument?.RemoteDocument is IStudioSessionRemoteDocument)
+            if (pDocument?.RemoteDocument is DradeZa.Remote.StudioRemoteDocument)
                 return new PDFStudioSessionDocumentModel(this, pDocument);
             if (pDocument?.DMSDocument is IStudioProjectDocumentSource)
                 return new PDFStudioProjectDocumentModel(this, pDocument);
@@ -91,7 +91,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels
         {
             var pDocument = (pDocumentModel as PDFDocumentModel)?.GetInternalDocument();
             
-            if (pDocument?.RemoteDocument is IStudioSessionRemoteDocument)
+            if (pDocument?.RemoteDocument is DradeZa.Remote.StudioRemoteDocument)
                 return pDocumentModel is PDFStudioSessionDocumentModel;
             if (pDocument?.DMSDocument is IStudioProjectDocumentSource)
                 return pDocumentModel is PDFStudioProjectDocumentModel;

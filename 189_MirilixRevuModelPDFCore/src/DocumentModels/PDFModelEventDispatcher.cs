@@ -260,8 +260,8 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels
 
                 // reload cloud option after edit
                 (selectedAnnotation as PDFAnnotationModel)?.UpdateCloudOptions();
-                (selectedAnnotation as PDFAnnotationModel)?.OnSourcePropertyChanged();
-                ((selectedAnnotation as ITextStyleable)?.TextStyle as PDFAnnotationTextStyleModel)?.OnSourcePropertyChanged();
+                (selectedAnnotation as PDFAnnotationModel)?.OnSourcePropertyChanged(null);
+                ((selectedAnnotation as ITextStyleable)?.TextStyle as PDFAnnotationTextStyleModel)?.OnSourcePropertyChanged(null);
             }
         }
 

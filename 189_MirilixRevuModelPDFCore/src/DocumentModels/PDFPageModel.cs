@@ -28,7 +28,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels
         private Dictionary<AnnotationType, AnnotationTypeEnu> enumDict = new Dictionary<AnnotationType, AnnotationTypeEnu>()
         {
             { AnnotationType.Cloud, AnnotationTypeEnu.Cloud },
-            { AnnotationType.PolygonCloud, AnnotationTypeEnu.PolygonCloud },
+            { AnnotationType.Polygon, AnnotationTypeEnu.Polygon },
         };
 
         internal PDFPageModel(Page pPage, PDFDocumentModel pDocumentModel)
@@ -277,7 +277,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels
                         // The work runs in one transaction so the scale change and the markup
                         // refresh undo together. The finally block ends the transaction even if a
                         // step throws.
-                        _page.Document.TransactionStart(CoreLoc.Translated.StrStoreScale, DocTransRebuildEnum.Disabled, null);
+                        _page.Document.TransactionStart(CoreLoc.Translated.StrStoreScale, DocTransRebuildEnum.none, null);
 
                         // A page with no scale yet gets a whole-page viewport created to hold the
                         // measure.
@@ -336,7 +336,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels
 
                     try
                     {
-                        _page.Document.TransactionStart(CoreLoc.Translated.StrStoreScale, DocTransRebuildEnum.Disabled, null);
+                        _page.Document.TransactionStart(CoreLoc.Translated.StrStoreScale, DocTransRebuildEnum.none, null);
 
                         var vp = this._page.ViewPortWholePage ?? this._page.AddViewPortWholePage();
 
@@ -375,7 +375,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels
 
                         try
                         {
-                            _page.Document.TransactionStart(CoreLoc.Translated.StrSetPrecision, DocTransRebuildEnum.Disabled, null);
+                            _page.Document.TransactionStart(CoreLoc.Translated.StrSetPrecision, DocTransRebuildEnum.none, null);
 
                             var vp = this._page.ViewPortWholePage ?? this._page.AddViewPortWholePage();
 

@@ -30,7 +30,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels
         /// <summary>
         /// When there is no sheet, discipline id 0 and a null name are passed to the lookup.
         /// </summary>
-        public string Discipline => LocalizedDisciplineTitleLookup.GetLocalizedDiscipline(_drawingRemoteDoc?.Sheet?.DisciplineId ?? 0, _drawingRemoteDoc?.Sheet?.Discipline);
+        public string Discipline => Mirilix.Studio.Client.SDK.Providers.LocalizedDisciplineTitleLookup.GetLocalizedDiscipline(_drawingRemoteDoc?.Sheet?.DisciplineId ?? 0, _drawingRemoteDoc?.Sheet?.Discipline);
 
         public string Title => _drawingRemoteDoc?.Sheet?.Title;
 
@@ -43,9 +43,9 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels
         /// </summary>
         public long FileSize => _drawingRemoteDoc?.Sheet?.PdfFileSizeInBytes ?? 0;
 
-        public DateTimeOffset? Modified => _drawingRemoteDoc?.Sheet?.ModifiedUtc;
+        public DateTimeOffset? Modified => _drawingRemoteDoc?.Sheet?.Modified;
 
-        public DateTimeOffset? Issued => _drawingRemoteDoc?.Sheet?.IssuedUtc;
+        public DateTimeOffset? Issued => _drawingRemoteDoc?.Sheet?.Issued;
 
         /// <summary>
         /// False when there is no remote document.

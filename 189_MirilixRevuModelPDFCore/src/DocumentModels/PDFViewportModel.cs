@@ -41,7 +41,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels
             if (!ReferenceEquals(_viewport, viewport))
             {
                 _viewport = viewport;
-                NotifyPropertyChanged(propertyName: null);
+                NotifyPropertyChanged(null);
             }
         }
 
@@ -66,7 +66,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels
                 if (!string.Equals(value, Name))
                 {
                     _viewport.Document.TransactionStart(CoreLoc.Translated.StrRenameViewport,
-                                                        DocTransRebuildEnum.RebuildForDrawing);
+                                                        DradeZa.DocTransRebuildEnum.Redraw);
                     try
                     {
                         _viewport.Name = value;
@@ -133,7 +133,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels
 
                     try
                     {
-                        _viewport.Document.TransactionStart(CoreLoc.Translated.StrStoreScale, DocTransRebuildEnum.RebuildForDrawing);
+                        _viewport.Document.TransactionStart(CoreLoc.Translated.StrStoreScale, DradeZa.DocTransRebuildEnum.Redraw);
                         // The Y definition is read before the measure is rewritten, so it reflects
                         // the old state.
                         var ydef = YScale == null ? null : MeasureParser.MeasureDefinitionFromScale(YScale, Precision);
@@ -197,7 +197,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels
 
                     try
                     {
-                        _viewport.Document.TransactionStart(CoreLoc.Translated.StrStoreScale, DocTransRebuildEnum.RebuildForDrawing);
+                        _viewport.Document.TransactionStart(CoreLoc.Translated.StrStoreScale, DradeZa.DocTransRebuildEnum.Redraw);
 
                         // Unrotated pages keep the current precision. On rotated pages the new
                         // vertical value is stored first, with the precision that may have been
@@ -262,7 +262,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels
 
                         try
                         {
-                            _viewport.Document.TransactionStart(CoreLoc.Translated.StrSetPrecision, DocTransRebuildEnum.RebuildForDrawing);
+                            _viewport.Document.TransactionStart(CoreLoc.Translated.StrSetPrecision, DradeZa.DocTransRebuildEnum.Redraw);
                             if (_rotation == 0 || _rotation == 180 || YScale == null)
                                 Measure.PopulateMeasure(_viewport.Measure, MeasureParser.MeasureDefinitionFromScale(XScale, value), MeasureParser.MeasureDefinitionFromScale(YScale, value), null, null, null);
                             else

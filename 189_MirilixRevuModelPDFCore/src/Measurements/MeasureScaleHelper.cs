@@ -10,7 +10,7 @@ namespace Mirilix.Revu.Model.PDF.Core.Measurements
     /// </summary>
     public static class MeasureScaleHelper
     {
-        public static APrecision TranslateMeasurePrecisionToAPrecision(Measure measure, PrecisionType type)
+        public static APrecision TranslateMeasurePrecisionToAPrecision(this Measure measure, PrecisionType type)
         {
             if (measure == null)
             {

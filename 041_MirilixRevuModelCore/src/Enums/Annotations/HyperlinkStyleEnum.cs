@@ -11,6 +11,7 @@ namespace Mirilix.Revu.Model.Core.Enums.Annotations
         Solid,
         Dashed,
         Underline,
-        Fill
+        Fill,
+        Inset
     }
 }

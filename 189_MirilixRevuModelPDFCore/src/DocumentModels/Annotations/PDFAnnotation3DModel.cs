@@ -28,6 +28,6 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
         /// <summary>
         /// Type of annotation
         /// </summary>
-        public override AnnotationTypeEnum AnnotationType => AnnotationTypeEnum.ANNOT_3D;
+        public override AnnotationTypeEnum AnnotationType => AnnotationTypeEnum.Model3D;
     }
 }

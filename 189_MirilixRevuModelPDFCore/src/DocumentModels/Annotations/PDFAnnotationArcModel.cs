@@ -93,7 +93,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
         /// <summary>
         /// Type of annotation
         /// </summary>
-        public override AnnotationTypeEnum AnnotationType => AnnotationTypeEnum.ANNOT_ARC;
+        public override AnnotationTypeEnum AnnotationType => AnnotationTypeEnum.Arc;
         #endregion IAnnotationArcModel Implementation
     }
 }

@@ -25,6 +25,6 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
         /// <summary>
         /// Type of annotation
         /// </summary>
-        public override AnnotationTypeEnum AnnotationType => AnnotationTypeEnum.ANNOT_ARROW;
+        public override AnnotationTypeEnum AnnotationType => AnnotationTypeEnum.Arrow;
     }
 }

@@ -140,7 +140,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
         /// <summary>
         /// Type of annotation
         /// </summary>
-        public override AnnotationTypeEnum AnnotationType => AnnotationTypeEnum.ANNOT_BBIMAGE;
+        public override AnnotationTypeEnum AnnotationType => AnnotationTypeEnum.Image;
 
         /// <summary>
         /// LineWeight of annotation

@@ -66,6 +66,6 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
       }
     }
 
-    public override AnnotationTypeEnum AnnotationType => AnnotationTypeEnum.PDFAnnotationTypeFreeTextCallout;
+    public override AnnotationTypeEnum AnnotationType => AnnotationTypeEnum.Callout;
   }
 }

@@ -29,7 +29,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
         /// <summary>
         /// Type of annotation
         /// </summary>
-        public override AnnotationTypeEnum AnnotationType => AnnotationTypeEnum.ANNOT_CARET;
+        public override AnnotationTypeEnum AnnotationType => AnnotationTypeEnum.Caret;
 
         #endregion IAnnotationCaretModel Implementation
     }

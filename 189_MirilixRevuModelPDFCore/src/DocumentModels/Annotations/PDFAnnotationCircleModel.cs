@@ -204,7 +204,7 @@ public class PDFAnnotationCircleModel : PDFAnnotationMarkupModel, IAnnotationCir
             {
                 var tBorderStyle = this.Annotation.BorderPattern;
 
-                if (PDFFactory.Worker.GetBuiltInLineStyle(tBorderStyle, this.Annotation.BorderEffect == DradeZa.Annotations.Annotation.BorderEffectEnum.Cloud ? this.Annotation.BorderEffectIntensity : -1f) is LineStyleBuiltIn lineStyle)
+                if (PDFFactory.Worker.GetBuiltInLineStyle(tBorderStyle, this.Annotation.BorderEffect == DradeZa.Annotations.Annotation.BorderEffectEnum.Cloudy ? this.Annotation.BorderEffectIntensity : -1f) is LineStyleBuiltIn lineStyle)
                 {
                     // The looked-up built-in style is given this annotation's own cloud intensity
                     // and inversion before it is wrapped.
@@ -320,13 +320,13 @@ public class PDFAnnotationCircleModel : PDFAnnotationMarkupModel, IAnnotationCir
     {
         // Highlight means Multiply blending; clearing it sets Normal, so any other blend mode
         // reads as false.
-        get => this.Annotation.BlendMode == GraphicsUtil.BlendModeEnum.Multiply;
+        get => this.Annotation.BlendMode == Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Multiply;
         set
         {
             if (this.Highlight == value) return;
 
             this.StartEdit();
-            this.Annotation.BlendMode = value ? GraphicsUtil.BlendModeEnum.Multiply : GraphicsUtil.BlendModeEnum.Normal;
+            this.Annotation.BlendMode = value ? Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Multiply : Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal;
             this.EndEdit();
         }
     }

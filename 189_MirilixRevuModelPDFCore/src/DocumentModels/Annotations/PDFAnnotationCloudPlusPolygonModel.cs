@@ -16,5 +16,5 @@ public class PDFAnnotationCloudPlusPolygonModel : PDFAnnotationPolygonModel, IAn
     /// </summary>
     public IAnnotationCloudPlusCalloutModel Partner => this.GroupParent?.Children[0] as IAnnotationCloudPlusCalloutModel;
 
-    public override AnnotationTypeEnum AnnotationType => AnnotationTypeEnum.CloudPlusPolygon;
+    public override AnnotationTypeEnum AnnotationType => AnnotationTypeEnum.CloudPlusCloud;
 }

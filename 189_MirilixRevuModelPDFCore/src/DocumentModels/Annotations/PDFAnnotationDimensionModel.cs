@@ -62,7 +62,7 @@ public class PDFAnnotationDimensionModel : PDFAnnotationLineModel, IAnnotationDi
     /// <summary>
     /// No caption types by default; subclasses override this to offer them.
     /// </summary>
-    public virtual MeasurementTypesEnu SupportedCaptionTypes => MeasurementTypesEnu.NotSet;
+    public virtual MeasurementTypesEnu SupportedCaptionTypes => MeasurementTypesEnu.None;
 
     #endregion
 

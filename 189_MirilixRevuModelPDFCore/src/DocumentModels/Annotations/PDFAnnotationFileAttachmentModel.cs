@@ -105,7 +105,7 @@ public class PDFAnnotationFileAttachmentModel : PDFAnnotationMarkupModel, IAnnot
     #region IAnnotationModel Members
 
     /// <summary>The type of annotation, this corresponds to the enum present in revu itself</summary>
-    public override AnnotationTypeEnum AnnotationType => AnnotationTypeEnum.FileAttachment;
+    public override AnnotationTypeEnum AnnotationType => AnnotationTypeEnum.Attachment;
 
     #endregion
 

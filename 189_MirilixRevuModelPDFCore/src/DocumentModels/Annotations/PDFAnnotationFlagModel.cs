@@ -174,7 +174,7 @@ public class PDFAnnotationFlagModel : PDFAnnotationMarkupModel, IAnnotationFlagM
         {
             // Passing -1 for a non-cloudy border makes the built-in lookup return a plain style.
             var ls = PDFFactory.Worker.GetBuiltInLineStyle(AnnotationFreeText.BorderPattern,
-                AnnotationFreeText.BorderEffect == AnnotationFreeText.BorderEffectEnum.ePDFBorderEffectCloudy
+                AnnotationFreeText.BorderEffect == AnnotationFreeText.BorderEffectEnum.Cloudy
                     ? AnnotationFreeText.BorderEffectIntensity
                     : -1f) as LineStyleBuiltIn;
 

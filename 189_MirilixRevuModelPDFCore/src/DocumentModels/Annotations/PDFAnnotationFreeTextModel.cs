@@ -179,7 +179,7 @@ public class PDFAnnotationFreeTextModel : PDFAnnotationMarkupModel, IAnnotationF
             // Passing -1 for a non-cloudy border makes the built-in lookup return a plain style.
             var ls = PDFFactory.Worker.GetBuiltInLineStyle(
                 AnnotationFreeText.BorderPattern,
-                AnnotationFreeText.BorderEffect == AnnotationFreeText.BorderEffectEnum.ePDFBorderEffectCloudy
+                AnnotationFreeText.BorderEffect == AnnotationFreeText.BorderEffectEnum.Cloudy
                     ? AnnotationFreeText.BorderEffectIntensity
                     : -1f) as LineStyleBuiltIn;
 
@@ -415,7 +415,7 @@ public class PDFAnnotationFreeTextModel : PDFAnnotationMarkupModel, IAnnotationF
     ///This will return either FreeText or callout depending on if it should be treated as a callout
     ///If it should be your can grab it as an <see cref="IAnnotationCalloutModel "/> and access its lineEnd methods </summary>
     public override AnnotationTypeEnum AnnotationType =>
-        AnnotationFreeText.HasCallout ? AnnotationTypeEnum.Callout : AnnotationTypeEnum.FreeText;
+        AnnotationFreeText.HasCallout ? AnnotationTypeEnum.Callout : AnnotationTypeEnum.TextBox;
 
     #endregion
 }

@@ -78,7 +78,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
             {
                 ((GroupParentMarkup as PDFAnnotationMarkupModel).AnnotationMarkup as PDF.Annotations.Annotation).Rebuild();
                 ResumeAndNotifyPropertyChanged();
-                Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.Annotation);
+                Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.DataAndAppearance);
             }
             BatchDataManager.End(Page.DocumentModel);
         }
@@ -93,7 +93,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
             {
                 ((GroupParentMarkup as PDFAnnotationMarkupModel).AnnotationMarkup as PDF.Annotations.Annotation).Rebuild();
                 ResumeAndNotifyPropertyChanged();
-                Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.Annotation);
+                Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.DataAndAppearance);
             }
             PDFUtil.Report.ErrSilent(e);
             BatchDataManager.Cancel(Page.DocumentModel);

@@ -26,6 +26,6 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
         /// </summary>
         public float LineWeight { get; set; }
         public float LineOpacity { get => SourceAnnotation.Opacity; set { if (!value.Equals(LineOpacity)) { StartEdit(); SourceAnnotation.Opacity = value; EndEdit(); } } }
-        public override AnnotationTypeEnum AnnotationType => AnnotationTypeEnum.Highlight;
+        public override AnnotationTypeEnum AnnotationType => AnnotationTypeEnum.TextHighlight;
     }
 }

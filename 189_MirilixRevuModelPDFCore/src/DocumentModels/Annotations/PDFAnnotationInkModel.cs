@@ -63,7 +63,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
         public bool Highlight
         {
             // On as a highlight only for the Multiply blend mode; any other mode reads as off.
-            get => Annotation.BlendMode == GraphicsUtil.BlendModeEnum.Multiply;
+            get => Annotation.BlendMode == Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Multiply;
             set
             {
                 if (Highlight != value)
@@ -71,7 +71,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
                     StartEdit();
                     // Turning it off always sets Normal, so any other blend mode that was there is
                     // lost.
-                    Annotation.BlendMode = value ? GraphicsUtil.BlendModeEnum.Multiply : GraphicsUtil.BlendModeEnum.Normal;
+                    Annotation.BlendMode = value ? Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Multiply : Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal;
                     EndEdit();
                 }
             }

@@ -147,14 +147,14 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
                                 // the page while the legend's size changes. Every setter below
                                 // uses the same anchor, so linked copies grow down and to the
                                 // right.
-                                legend.RebuildStamp(AnnotationBRXStamp.PreservePositionAnchor.TOP_LEFT);
+                                legend.RebuildStamp(AnnotationBRXStamp.PreservePositionAnchor.UpperLeft);
                             }
                             SourceAnnotation.Document.TransactionEnd();
 
                             // The refresh is requested after the transaction closes, so the view
                             // redraws from the committed state of every linked copy, not a
                             // half-applied one.
-                            Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.Layout);
+                            Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.DataAndAppearance);
                         }
                     }
 
@@ -188,7 +188,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
                     foreach(MarkupLegend legend in linkedLegends)
                     {
                         legend.Stamp.Subject = value;
-                        legend.RebuildStamp(AnnotationBRXStamp.PreservePositionAnchor.TOP_LEFT);
+                        legend.RebuildStamp(AnnotationBRXStamp.PreservePositionAnchor.UpperLeft);
                     }
 
                     SourceAnnotation.Document.TransactionEnd();
@@ -199,7 +199,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
 
                     // This refresh uses the default refresh type, while the other setters ask for
                     // a Layout refresh.
-                    Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel);
+                    Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.Data);
                 }
             }
         }
@@ -227,14 +227,14 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
                     foreach(MarkupLegend legend in linkedLegends)
                     {
                         legend.FontColor = value;
-                        legend.RebuildStamp(AnnotationBRXStamp.PreservePositionAnchor.TOP_LEFT);
+                        legend.RebuildStamp(AnnotationBRXStamp.PreservePositionAnchor.UpperLeft);
                     }
 
                     SourceAnnotation.Document.TransactionEnd();
 
                     ResumeAndNotifyPropertyChanged(nameof(IAnnotationLegendModel.FontColor));
 
-                    Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.Layout);
+                    Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.DataAndAppearance);
                 }
             }
         }
@@ -261,14 +261,14 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
                     foreach(MarkupLegend legend in linkedLegends)
                     {
                         legend.LineWidth = value;
-                        legend.RebuildStamp(AnnotationBRXStamp.PreservePositionAnchor.TOP_LEFT);
+                        legend.RebuildStamp(AnnotationBRXStamp.PreservePositionAnchor.UpperLeft);
                     }
 
                     SourceAnnotation.Document.TransactionEnd();
 
                     ResumeAndNotifyPropertyChanged(nameof(IAnnotationLegendModel.LineWeight));
 
-                    Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.Layout);
+                    Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.DataAndAppearance);
                 }
             }
         }
@@ -294,14 +294,14 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
                     foreach(MarkupLegend legend in linkedLegends)
                     {
                         legend.FillColor = value;
-                        legend.RebuildStamp(AnnotationBRXStamp.PreservePositionAnchor.TOP_LEFT);
+                        legend.RebuildStamp(AnnotationBRXStamp.PreservePositionAnchor.UpperLeft);
                     }
 
                     SourceAnnotation.Document.TransactionEnd();
 
                     ResumeAndNotifyPropertyChanged(nameof(IFillColorable.FillColor));
 
-                    Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.Layout);
+                    Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.DataAndAppearance);
                 }
             }
         }
@@ -328,14 +328,14 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
                     foreach(MarkupLegend legend in linkedLegends)
                     {
                         legend.FillOpacity = value;
-                        legend.RebuildStamp(AnnotationBRXStamp.PreservePositionAnchor.TOP_LEFT);
+                        legend.RebuildStamp(AnnotationBRXStamp.PreservePositionAnchor.UpperLeft);
                     }
 
                     SourceAnnotation.Document.TransactionEnd();
 
                     ResumeAndNotifyPropertyChanged(nameof(IFillOpacitable.FillOpacity));
 
-                    Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.Layout);
+                    Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.DataAndAppearance);
                 }
             }
         }
@@ -361,14 +361,14 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
                     foreach(MarkupLegend legend in linkedLegends)
                     {
                         legend.Stamp.Color = value;
-                        legend.RebuildStamp(AnnotationBRXStamp.PreservePositionAnchor.TOP_LEFT);
+                        legend.RebuildStamp(AnnotationBRXStamp.PreservePositionAnchor.UpperLeft);
                     }
 
                     SourceAnnotation.Document.TransactionEnd();
 
                     ResumeAndNotifyPropertyChanged(nameof(ILineColorable.LineColor));
 
-                    Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.Layout);
+                    Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.DataAndAppearance);
                 }
             }
         }
@@ -395,14 +395,14 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
                     foreach(MarkupLegend legend in linkedLegends)
                     {
                         legend.Opacity = value;
-                        legend.RebuildStamp(AnnotationBRXStamp.PreservePositionAnchor.TOP_LEFT);
+                        legend.RebuildStamp(AnnotationBRXStamp.PreservePositionAnchor.UpperLeft);
                     }
 
                     SourceAnnotation.Document.TransactionEnd();
 
                     ResumeAndNotifyPropertyChanged(nameof(IOpacitable.Opacity));
 
-                    Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.Layout);
+                    Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.DataAndAppearance);
                 }
             }
         }
@@ -429,14 +429,14 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
                     foreach(MarkupLegend legend in linkedLegends)
                     {
                         legend.SymbolScale = value;
-                        legend.RebuildStamp(AnnotationBRXStamp.PreservePositionAnchor.TOP_LEFT);
+                        legend.RebuildStamp(AnnotationBRXStamp.PreservePositionAnchor.UpperLeft);
                     }
 
                     SourceAnnotation.Document.TransactionEnd();
 
                     ResumeAndNotifyPropertyChanged(nameof(IAnnotationLegendModel.SymbolScale));
 
-                    Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.Layout);
+                    Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.DataAndAppearance);
                 }
             }
         }
@@ -449,7 +449,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
             get
             {
                 // A missing table style reads as the default style.
-                return ActiveMarkupLegend?.TableStyle ?? LegendTableStyle.Default;
+                return ActiveMarkupLegend?.TableStyle ?? LegendTableStyle.Gridlines;
             }
             set
             {
@@ -463,14 +463,14 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
                     foreach(MarkupLegend legend in linkedLegends)
                     {
                         legend.TableStyle = value;
-                        legend.RebuildStamp(AnnotationBRXStamp.PreservePositionAnchor.TOP_LEFT);
+                        legend.RebuildStamp(AnnotationBRXStamp.PreservePositionAnchor.UpperLeft);
                     }
 
                     SourceAnnotation.Document.TransactionEnd();
 
                     ResumeAndNotifyPropertyChanged(nameof(IAnnotationLegendModel.TableStyle));
 
-                    Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.Layout);
+                    Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.DataAndAppearance);
                 }
             }
         }
@@ -533,7 +533,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
                             // appearance matches the new fonts.
                             legend.Stamp.Edit();
                             legend.SetFonts(fonts);
-                            legend.RebuildStamp(AnnotationBRXStamp.PreservePositionAnchor.TOP_LEFT);
+                            legend.RebuildStamp(AnnotationBRXStamp.PreservePositionAnchor.UpperLeft);
                             legend.Stamp.Rebuild();
                         }
 
@@ -541,7 +541,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
 
                         ResumeAndNotifyPropertyChanged(nameof(IAnnotationLegendModel.Font));
 
-                        Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.Layout);
+                        Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.DataAndAppearance);
                     }
                 }
             }
@@ -579,7 +579,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
                         }
 
                         legend.Title = value;
-                        legend.RebuildStamp(AnnotationBRXStamp.PreservePositionAnchor.TOP_LEFT);
+                        legend.RebuildStamp(AnnotationBRXStamp.PreservePositionAnchor.UpperLeft);
                     }
 
                     if(retrigMeasurements)
@@ -594,7 +594,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
 
                     ResumeAndNotifyPropertyChanged(nameof(IAnnotationLegendModel.Title));
 
-                    Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.Layout);
+                    Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.DataAndAppearance);
                 }
             }
         }
@@ -621,14 +621,14 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
                     foreach(MarkupLegend legend in linkedLegends)
                     {
                         legend.ShowTitle = value;
-                        legend.RebuildStamp(AnnotationBRXStamp.PreservePositionAnchor.TOP_LEFT);
+                        legend.RebuildStamp(AnnotationBRXStamp.PreservePositionAnchor.UpperLeft);
                     }
 
                     SourceAnnotation.Document.TransactionEnd();
 
                     ResumeAndNotifyPropertyChanged(nameof(IAnnotationLegendModel.ShowTitle));
 
-                    Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.Layout);
+                    Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.DataAndAppearance);
                 }
             }
         }
@@ -659,14 +659,14 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
                     foreach(MarkupLegend legend in linkedLegends)
                     {
                         legend.TitleFontSize = value;
-                        legend.RebuildStamp(AnnotationBRXStamp.PreservePositionAnchor.TOP_LEFT);
+                        legend.RebuildStamp(AnnotationBRXStamp.PreservePositionAnchor.UpperLeft);
                     }
 
                     SourceAnnotation.Document.TransactionEnd();
 
                     ResumeAndNotifyPropertyChanged(nameof(IAnnotationLegendModel.TitleFontSize));
 
-                    Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.Layout);
+                    Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.DataAndAppearance);
                 }
             }
         }
@@ -704,14 +704,14 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
                         // The same combined style is written to every linked copy, so copies that
                         // differed before end up identical.
                         legend.TitleFontStyle = fontStyle;
-                        legend.RebuildStamp(AnnotationBRXStamp.PreservePositionAnchor.TOP_LEFT);
+                        legend.RebuildStamp(AnnotationBRXStamp.PreservePositionAnchor.UpperLeft);
                     }
 
                     SourceAnnotation.Document.TransactionEnd();
 
                     ResumeAndNotifyPropertyChanged(nameof(IAnnotationLegendModel.IsTitleBold));
 
-                    Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.Layout);
+                    Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.DataAndAppearance);
                 }
             }
         }
@@ -745,14 +745,14 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
                     foreach(MarkupLegend legend in linkedLegends)
                     {
                         legend.TitleFontStyle = fontStyle;
-                        legend.RebuildStamp(AnnotationBRXStamp.PreservePositionAnchor.TOP_LEFT);
+                        legend.RebuildStamp(AnnotationBRXStamp.PreservePositionAnchor.UpperLeft);
                     }
 
                     SourceAnnotation.Document.TransactionEnd();
 
                     ResumeAndNotifyPropertyChanged(nameof(IAnnotationLegendModel.IsTitleItalic));
 
-                    Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.Layout);
+                    Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.DataAndAppearance);
                 }
             }
         }
@@ -780,14 +780,14 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
                     foreach(MarkupLegend legend in linkedLegends)
                     {
                         legend.TitleUnderline = value;
-                        legend.RebuildStamp(AnnotationBRXStamp.PreservePositionAnchor.TOP_LEFT);
+                        legend.RebuildStamp(AnnotationBRXStamp.PreservePositionAnchor.UpperLeft);
                     }
 
                     SourceAnnotation.Document.TransactionEnd();
 
                     ResumeAndNotifyPropertyChanged(nameof(IAnnotationLegendModel.IsTitleUnderline));
 
-                    Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.Layout);
+                    Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.DataAndAppearance);
                 }
             }
         }
@@ -813,14 +813,14 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
                     foreach(MarkupLegend legend in linkedLegends)
                     {
                         legend.TitleStrikethrough = value;
-                        legend.RebuildStamp(AnnotationBRXStamp.PreservePositionAnchor.TOP_LEFT);
+                        legend.RebuildStamp(AnnotationBRXStamp.PreservePositionAnchor.UpperLeft);
                     }
 
                     SourceAnnotation.Document.TransactionEnd();
 
                     ResumeAndNotifyPropertyChanged(nameof(IAnnotationLegendModel.IsTitleStrikeThrough));
 
-                    Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.Layout);
+                    Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.DataAndAppearance);
                 }
             }
         }
@@ -847,14 +847,14 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
                     foreach(MarkupLegend legend in linkedLegends)
                     {
                         legend.BodyFontSize = value;
-                        legend.RebuildStamp(AnnotationBRXStamp.PreservePositionAnchor.TOP_LEFT);
+                        legend.RebuildStamp(AnnotationBRXStamp.PreservePositionAnchor.UpperLeft);
                     }
 
                     SourceAnnotation.Document.TransactionEnd();
 
                     ResumeAndNotifyPropertyChanged(nameof(IAnnotationLegendModel.CellFontSize));
 
-                    Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.Layout);
+                    Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.DataAndAppearance);
                 }
             }
         }
@@ -881,14 +881,14 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
                     foreach(MarkupLegend legend in linkedLegends)
                     {
                         legend.Alignment = value;
-                        legend.RebuildStamp(AnnotationBRXStamp.PreservePositionAnchor.TOP_LEFT);
+                        legend.RebuildStamp(AnnotationBRXStamp.PreservePositionAnchor.UpperLeft);
                     }
 
                     SourceAnnotation.Document.TransactionEnd();
 
                     ResumeAndNotifyPropertyChanged(nameof(IAnnotationLegendModel.CellHorizontalAlignment));
 
-                    Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.Layout);
+                    Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.DataAndAppearance);
                 }
             }
         }
@@ -922,14 +922,14 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
                     foreach(MarkupLegend legend in linkedLegends)
                     {
                         legend.BodyFontStyle = fontStyle;
-                        legend.RebuildStamp(AnnotationBRXStamp.PreservePositionAnchor.TOP_LEFT);
+                        legend.RebuildStamp(AnnotationBRXStamp.PreservePositionAnchor.UpperLeft);
                     }
 
                     SourceAnnotation.Document.TransactionEnd();
 
                     ResumeAndNotifyPropertyChanged(nameof(IAnnotationLegendModel.IsCellBold));
 
-                    Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.Layout);
+                    Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.DataAndAppearance);
                 }
             }
         }
@@ -963,14 +963,14 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
                     foreach(MarkupLegend legend in linkedLegends)
                     {
                         legend.BodyFontStyle = fontStyle;
-                        legend.RebuildStamp(AnnotationBRXStamp.PreservePositionAnchor.TOP_LEFT);
+                        legend.RebuildStamp(AnnotationBRXStamp.PreservePositionAnchor.UpperLeft);
                     }
 
                     SourceAnnotation.Document.TransactionEnd();
 
                     ResumeAndNotifyPropertyChanged(nameof(IAnnotationLegendModel.IsCellItalic));
 
-                    Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.Layout);
+                    Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.DataAndAppearance);
                 }
             }
         }
@@ -996,14 +996,14 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
                     foreach(MarkupLegend legend in linkedLegends)
                     {
                         legend.BodyUnderline = value;
-                        legend.RebuildStamp(AnnotationBRXStamp.PreservePositionAnchor.TOP_LEFT);
+                        legend.RebuildStamp(AnnotationBRXStamp.PreservePositionAnchor.UpperLeft);
                     }
 
                     SourceAnnotation.Document.TransactionEnd();
 
                     ResumeAndNotifyPropertyChanged(nameof(IAnnotationLegendModel.IsCellUnderline));
 
-                    Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.Layout);
+                    Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.DataAndAppearance);
                 }
             }
         }
@@ -1029,14 +1029,14 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
                     foreach(MarkupLegend legend in linkedLegends)
                     {
                         legend.BodyStrikethrough = value;
-                        legend.RebuildStamp(AnnotationBRXStamp.PreservePositionAnchor.TOP_LEFT);
+                        legend.RebuildStamp(AnnotationBRXStamp.PreservePositionAnchor.UpperLeft);
                     }
 
                     SourceAnnotation.Document.TransactionEnd();
 
                     ResumeAndNotifyPropertyChanged(nameof(IAnnotationLegendModel.IsCellStrikeThrough));
 
-                    Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.Layout);
+                    Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.DataAndAppearance);
                 }
             }
         }
@@ -1063,14 +1063,14 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
                     foreach(MarkupLegend legend in linkedLegends)
                     {
                         legend.Margin = value;
-                        legend.RebuildStamp(AnnotationBRXStamp.PreservePositionAnchor.TOP_LEFT);
+                        legend.RebuildStamp(AnnotationBRXStamp.PreservePositionAnchor.UpperLeft);
                     }
 
                     SourceAnnotation.Document.TransactionEnd();
 
                     ResumeAndNotifyPropertyChanged(nameof(IAnnotationLegendModel.Margin));
 
-                    Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.Layout);
+                    Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.DataAndAppearance);
                 }
             }
         }
@@ -1097,14 +1097,14 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
                     foreach(MarkupLegend legend in linkedLegends)
                     {
                         legend.HeaderFontSize = value;
-                        legend.RebuildStamp(AnnotationBRXStamp.PreservePositionAnchor.TOP_LEFT);
+                        legend.RebuildStamp(AnnotationBRXStamp.PreservePositionAnchor.UpperLeft);
                     }
 
                     SourceAnnotation.Document.TransactionEnd();
 
                     ResumeAndNotifyPropertyChanged(nameof(IAnnotationLegendModel.ColumnHeaderFontSize));
 
-                    Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.Layout);
+                    Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.DataAndAppearance);
                 }
             }
         }
@@ -1138,14 +1138,14 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
                     foreach(MarkupLegend legend in linkedLegends)
                     {
                         legend.HeaderFontStyle = fontStyle;
-                        legend.RebuildStamp(AnnotationBRXStamp.PreservePositionAnchor.TOP_LEFT);
+                        legend.RebuildStamp(AnnotationBRXStamp.PreservePositionAnchor.UpperLeft);
                     }
 
                     SourceAnnotation.Document.TransactionEnd();
 
                     ResumeAndNotifyPropertyChanged(nameof(IAnnotationLegendModel.IsColumnHeaderBold));
 
-                    Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.Layout);
+                    Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.DataAndAppearance);
                 }
             }
         }
@@ -1179,14 +1179,14 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
                     foreach(MarkupLegend legend in linkedLegends)
                     {
                         legend.HeaderFontStyle = fontStyle;
-                        legend.RebuildStamp(AnnotationBRXStamp.PreservePositionAnchor.TOP_LEFT);
+                        legend.RebuildStamp(AnnotationBRXStamp.PreservePositionAnchor.UpperLeft);
                     }
 
                     SourceAnnotation.Document.TransactionEnd();
 
                     ResumeAndNotifyPropertyChanged(nameof(IAnnotationLegendModel.IsColumnHeaderItalic));
 
-                    Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.Layout);
+                    Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.DataAndAppearance);
                 }
             }
         }
@@ -1212,14 +1212,14 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
                     foreach(MarkupLegend legend in linkedLegends)
                     {
                         legend.HeaderUnderline = value;
-                        legend.RebuildStamp(AnnotationBRXStamp.PreservePositionAnchor.TOP_LEFT);
+                        legend.RebuildStamp(AnnotationBRXStamp.PreservePositionAnchor.UpperLeft);
                     }
 
                     SourceAnnotation.Document.TransactionEnd();
 
                     ResumeAndNotifyPropertyChanged(nameof(IAnnotationLegendModel.IsColumnHeaderUnderline));
 
-                    Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.Layout);
+                    Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.DataAndAppearance);
                 }
             }
         }
@@ -1245,14 +1245,14 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
                     foreach(MarkupLegend legend in linkedLegends)
                     {
                         legend.HeaderStrikethrough = value;
-                        legend.RebuildStamp(AnnotationBRXStamp.PreservePositionAnchor.TOP_LEFT);
+                        legend.RebuildStamp(AnnotationBRXStamp.PreservePositionAnchor.UpperLeft);
                     }
 
                     SourceAnnotation.Document.TransactionEnd();
 
                     ResumeAndNotifyPropertyChanged(nameof(IAnnotationLegendModel.IsColumnHeaderStrikeThrough));
 
-                    Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.Layout);
+                    Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.DataAndAppearance);
                 }
             }
         }
@@ -1282,13 +1282,13 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
                         // The display item is turned back into its stored key for each copy. An
                         // item whose column type has no mapping yields a null key.
                         legend.SetDescriptionKey(KeyFromDescriptionDisplay(value));
-                        legend.RebuildStamp(AnnotationBRXStamp.PreservePositionAnchor.TOP_LEFT);
+                        legend.RebuildStamp(AnnotationBRXStamp.PreservePositionAnchor.UpperLeft);
                     }
                     SourceAnnotation.Document.TransactionEnd();
 
                     ResumeAndNotifyPropertyChanged(nameof(IAnnotationLegendModel.DescriptionDisplay));
 
-                    Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.Layout);
+                    Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.DataAndAppearance);
                 }
             }
         }
@@ -1315,7 +1315,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
                 {
                     // The page list is converted once into the range string stored by the legend.
                     // All linked copies then get the same text.
-                    string customPagesStr = PDFUtil.ParsePageListToRanges(value);
+                    string customPagesStr = PDFUtil.ParsePageListToRanges(value, string.Empty, string.Empty);
                     SuspendPropertyChanged(nameof(IAnnotationLegendModel.CustomSourcePages));
 
                     SourceAnnotation.Document.TransactionStart(string.Format(CoreLoc.Translated.StrEditX, SourceAnnotation.DisplayText));
@@ -1325,7 +1325,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
                         // Setting a custom page list always switches the range type to Custom,
                         // whatever type was active before.
                         legend.SetPageRange(Mirilix.Types.Core.Enums.PageRangeFlags.Custom, customPagesStr);
-                        legend.RebuildStamp(AnnotationBRXStamp.PreservePositionAnchor.TOP_LEFT);
+                        legend.RebuildStamp(AnnotationBRXStamp.PreservePositionAnchor.UpperLeft);
                     }
                     SourceAnnotation.Document.TransactionEnd();
 
@@ -1337,7 +1337,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
                     // Update the rest of the legend properties, as they need to change too
                     NotifyPropertyChanged(null);
 
-                    Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.Layout);
+                    Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.DataAndAppearance);
                 }
             }
         }
@@ -1388,8 +1388,8 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
                         // For Custom, the current custom pages are re-encoded so switching type
                         // keeps the existing page list. For All or Current, the range string is
                         // empty.
-                        legend.SetPageRange(pageRange, pageRange == PageRangeFlags.Custom ? PDFUtil.ParsePageListToRanges(CustomSourcePages ?? new List<int>()) : string.Empty);
-                        legend.RebuildStamp(AnnotationBRXStamp.PreservePositionAnchor.TOP_LEFT);
+                        legend.SetPageRange(pageRange, pageRange == PageRangeFlags.Custom ? PDFUtil.ParsePageListToRanges(CustomSourcePages ?? new List<int>(), string.Empty, string.Empty) : string.Empty);
+                        legend.RebuildStamp(AnnotationBRXStamp.PreservePositionAnchor.UpperLeft);
                     }
 
                     SourceAnnotation.Document.TransactionEnd();
@@ -1400,7 +1400,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
                     // Update the rest of the legend properties, as they need to change too
                     NotifyPropertyChanged(null);
 
-                    Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.Layout);
+                    Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.DataAndAppearance);
                 }
             }
         }
@@ -1427,14 +1427,14 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
                     foreach(MarkupLegend legend in linkedLegends)
                     {
                         legend.ShowColumnHeaders = value;
-                        legend.RebuildStamp(AnnotationBRXStamp.PreservePositionAnchor.TOP_LEFT);
+                        legend.RebuildStamp(AnnotationBRXStamp.PreservePositionAnchor.UpperLeft);
                     }
 
                     SourceAnnotation.Document.TransactionEnd();
 
                     ResumeAndNotifyPropertyChanged(nameof(IAnnotationLegendModel.ShowColumnHeaders));
 
-                    Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.Layout);
+                    Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.DataAndAppearance);
                 }
             }
         }
@@ -1524,7 +1524,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
                 // Any key not listed above, including null, is treated as a custom column. Its
                 // display name comes from the document's markup data, and the raw key is kept so
                 // it can be written back unchanged.
-                return new LegendDescriptionDisplayItem(LegendDescriptionDisplayEnum.CustomColumn, MarkupData.SerializationKeyToColumnName(key, _annotation.Document), key);
+                return new LegendDescriptionDisplayItem(LegendDescriptionDisplayEnum.Custom, MarkupData.SerializationKeyToColumnName(key, _annotation.Document), key);
             }
         }
 
@@ -1572,7 +1572,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
                     return "Depth";
                 case LegendDescriptionDisplayEnum.Capture:
                     return "Capture";
-                case LegendDescriptionDisplayEnum.CustomColumn:
+                case LegendDescriptionDisplayEnum.Custom:
                     return value.CustomColumnKey;
                 default:
                     return null;

@@ -428,14 +428,14 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
 		{
 			// Highlight is stored as the Multiply blend mode. Turning it off sets Normal, which
 			// replaces any other blend mode.
-			get { return AnnotationLine.BlendMode == GraphicsUtil.BlendModeEnum.Multiply; }
+			get { return AnnotationLine.BlendMode == Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Multiply; }
 			set
 			{
 				if (Highlight != value)
 				{
 					StartEdit();
 
-					AnnotationLine.BlendMode = value ? GraphicsUtil.BlendModeEnum.Multiply : GraphicsUtil.BlendModeEnum.Normal;
+					AnnotationLine.BlendMode = value ? Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Multiply : Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal;
 
 					EndEdit();
 				}

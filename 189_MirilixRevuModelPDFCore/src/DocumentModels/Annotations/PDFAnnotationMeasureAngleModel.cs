@@ -168,7 +168,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
 		/// </value>
 		public override AnnotationTypeEnum AnnotationType
 		{
-			get { return AnnotationTypeEnum.MeasureAngle; }
+			get { return AnnotationTypeEnum.Angle; }
 		}
 
 		public void RecalcuateScaleBasedOffPosition()

@@ -12,7 +12,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
     /// The area markup model adds segment display, centroid, slope and pitch on top of the shared
     /// area base model.
     /// </summary>
-    public class PDFAnnotationMeasureAreaModel : PDFAnnotationMeasureAreaBaseModel, IAnnotationMeasureAreaModel
+    public class PDFAnnotationMeasureAreaModel : PDFAnnotationMeasureAreaBaseModel, IAnnotationMeasureAreaModel, ISupportsSlope
     {
         #region Construction
 
@@ -151,7 +151,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
         #endregion
 
         #region Accessors
-        public override AnnotationTypeEnum AnnotationType => AnnotationTypeEnum.MeasureArea;
+        public override AnnotationTypeEnum AnnotationType => AnnotationTypeEnum.Area;
         #endregion
 
         #region Overrides

@@ -213,7 +213,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
                         // A null unit is passed through as null. Any other unit is copied, so the
                         // caller's instance is not shared.
                         var measureUnit = value == null ? null : new MeasureUnit(value);
-                        AnnotationMeasureCount.Measure.PopulateMeasure(measureDef.XMeasureDefinition, measureDef.YMeasureDefinition, LengthUnit, AreaUnit, measureUnit);
+                        DradeZa.Measurement.Measure.PopulateMeasure(AnnotationMeasureCount.Measure, measureDef.XMeasureDefinition, measureDef.YMeasureDefinition, LengthUnit, AreaUnit, measureUnit);
                         AnnotationMeasureCount.ReformatMeasure();
                     }
                     finally
@@ -238,7 +238,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
                         var measureUnit = value == null ? null : new MeasureUnit(value);
                         // The length and volume units stay as they are; only the area unit is
                         // replaced.
-                        AnnotationMeasureCount.Measure.PopulateMeasure(measureDef.XMeasureDefinition, measureDef.YMeasureDefinition, LengthUnit, measureUnit, VolumeUnit);
+                        DradeZa.Measurement.Measure.PopulateMeasure(AnnotationMeasureCount.Measure, measureDef.XMeasureDefinition, measureDef.YMeasureDefinition, LengthUnit, measureUnit, VolumeUnit);
                         AnnotationMeasureCount.ReformatMeasure();
                     }
                     finally
@@ -262,7 +262,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
                         var measureDef = AnnotationMeasureCount.Measure.MeasureDefinitionsFromMeasure();
                         var measureUnit = value == null ? null : new MeasureUnit(value);
                         // The area and volume units are kept, so only the length unit changes.
-                        AnnotationMeasureCount.Measure.PopulateMeasure(measureDef.XMeasureDefinition, measureDef.YMeasureDefinition, measureUnit, AreaUnit, VolumeUnit);
+                        DradeZa.Measurement.Measure.PopulateMeasure(AnnotationMeasureCount.Measure, measureDef.XMeasureDefinition, measureDef.YMeasureDefinition, measureUnit, AreaUnit, VolumeUnit);
                         AnnotationMeasureCount.ReformatMeasure();
                     }
                     finally
@@ -313,7 +313,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
             }
         }
 
-        public override AnnotationTypeEnum AnnotationType => AnnotationTypeEnum.MeasureCount;
+        public override AnnotationTypeEnum AnnotationType => AnnotationTypeEnum.Count;
 
         /// <summary>
         /// This is the count held by the annotation, with no scale applied.

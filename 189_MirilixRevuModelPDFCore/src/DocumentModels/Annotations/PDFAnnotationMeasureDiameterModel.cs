@@ -420,7 +420,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
 		#endregion
 
 		/// <inheritdoc />
-		public override AnnotationTypeEnum AnnotationType => AnnotationTypeEnum.MeasureDiameter;
+		public override AnnotationTypeEnum AnnotationType => AnnotationTypeEnum.Diameter;
 
 		public APrecision Precision => AnnotationMeasureDiameter.GetAnnotationMeasure()
 			.TranslateMeasurePrecisionToAPrecision(PrecisionType.Area);

@@ -13,7 +13,7 @@ using Mirilix.Types.Core.Measurements;
 
 namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations;
 
-public class PDFAnnotationMeasureLengthModel : PDFAnnotationDimensionModel, IAnnotationMeasureLengthModel
+public class PDFAnnotationMeasureLengthModel : PDFAnnotationDimensionModel, IAnnotationMeasureLengthModel, ISupportsSlope
 {
     private AnnotationLine LengthMeasurement => _annotation as AnnotationLine;
 

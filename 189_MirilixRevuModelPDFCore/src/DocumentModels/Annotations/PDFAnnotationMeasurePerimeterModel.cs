@@ -90,9 +90,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
 
             // Unlike the property setters, this also updates positions, so the scale follows where
             // the measurement sits.
-            AnnotationMeasurePerimeter.ReformatMeasure(
-                pEditContent: false,
-                pUpdatePositions: true);
+            AnnotationMeasurePerimeter.ReformatMeasure(forceUpdate: true);
 
             EndEdit();
         }
@@ -123,7 +121,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
                     AnnotationMeasurePerimeter.Label = value;
                     // The label is part of the formatted measure text, so the measure is
                     // reformatted inside the same edit.
-                    AnnotationMeasurePerimeter.ReformatMeasure(pEditContent: false);
+                    AnnotationMeasurePerimeter.ReformatMeasure();
                     EndEdit();
                 }
             }
@@ -197,7 +195,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
                     AnnotationMeasurePerimeter.MeasurementTypes = (uint)value;
                     // A caption type change alters the formatted text, so the measure is
                     // reformatted.
-                    AnnotationMeasurePerimeter.ReformatMeasure(pEditContent: false);
+                    AnnotationMeasurePerimeter.ReformatMeasure();
                     EndEdit();
                 }
             }
@@ -228,7 +226,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
 
                     AnnotationMeasurePerimeter.Depth = value;
                     // Depth feeds the wall area, so the measure is reformatted with the new value.
-                    AnnotationMeasurePerimeter.ReformatMeasure(pEditContent: false);
+                    AnnotationMeasurePerimeter.ReformatMeasure();
 
                     EndEdit();
 
@@ -266,8 +264,8 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
                         // Here value must be non-null, because its FirstMeasureUnit supplies the
                         // scale and label unit for the depth format chain.
                         AnnotationMeasurePerimeter.DepthUnit =
-                            AnnotationMeasurePerimeter.Measure.CreateNumberFormatChain(pScale: value.FirstMeasureUnit.Conversion, pLabelUnit: value.FirstMeasureUnit.Unit, pPrecision: 100);
-                        AnnotationMeasurePerimeter.ReformatMeasure(pEditContent: false);
+                            AnnotationMeasurePerimeter.Measure.CreateNumberFormatChain(pConversion: value.FirstMeasureUnit.Conversion, pUnit: value.FirstMeasureUnit.Unit, pPrecision: 100);
+                        AnnotationMeasurePerimeter.ReformatMeasure();
                     }
                     finally
                     {
@@ -307,7 +305,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
         public MeasureUnit AreaUnit
         {
             // A null Measure passes null to the unit lookup.
-            get => MeasureUnitHelper.FindMatchingUnit((MeasureUnit)AnnotationMeasurePerimeter.Measure?.AreaMeasureUnit, MeasureUnitHelper.AreaMeasureUnits);
+            get => MeasureUnitHelper.FindMatchingUnit(AnnotationMeasurePerimeter.Measure?.AreaMeasureUnit, MeasureUnitHelper.AreaMeasureUnits);
             set
             {
                 if (!Equals(value, AreaUnit))
@@ -327,7 +325,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
                             LengthUnit, vAreaUnit, null);
                         // The reformat runs before EndEdit, so listeners see the new unit and text
                         // together.
-                        AnnotationMeasurePerimeter.ReformatMeasure(pEditContent: false);
+                        AnnotationMeasurePerimeter.ReformatMeasure();
                     }
                     finally
                     {
@@ -348,7 +346,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
         /// </summary>
         public MeasureUnit LengthUnit
         {
-            get => MeasureUnitHelper.FindMatchingUnit((MeasureUnit)AnnotationMeasurePerimeter.Measure?.GetCulturallyInvariantDistanceUnit(), MeasureUnitHelper.TargetMeasureUnits);
+            get => MeasureUnitHelper.FindMatchingUnit(AnnotationMeasurePerimeter.Measure?.GetCulturallyInvariantDistanceUnit(), MeasureUnitHelper.TargetMeasureUnits);
             set
             {
                 if (!Equals(value, LengthUnit))
@@ -362,7 +360,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
                         // contents, so the existing area unit is kept.
                         Measure.PopulateMeasure(AnnotationMeasurePerimeter.Measure, vDefinitionBundle.XMeasureDefinition, vDefinitionBundle.YMeasureDefinition,
                             vLengthUnit, AreaUnit, null);
-                        AnnotationMeasurePerimeter.ReformatMeasure(pEditContent: false);
+                        AnnotationMeasurePerimeter.ReformatMeasure();
                     }
                     finally
                     {
@@ -410,7 +408,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
         /// <summary>
         /// Gets the <see cref="IAnnotationModel"/> subtype for this model
         /// </summary>
-        public override AnnotationTypeEnum AnnotationType => AnnotationTypeEnum.MeasurePerimeter;
+        public override AnnotationTypeEnum AnnotationType => AnnotationTypeEnum.Perimeter;
 
         /// <summary>
         /// Gets the precision.

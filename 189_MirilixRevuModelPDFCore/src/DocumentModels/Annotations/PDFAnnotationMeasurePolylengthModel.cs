@@ -65,7 +65,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
                         // The display value is divided back to stored units. For example, 6 with a
                         // conversion of 0.5 stores 12, so the getter returns 6 again.
                         AnnotationMeasurePolylength.RiseDrop = value / AnnotationMeasurePolylength.Measure.DistanceFormat[0].Conversion;
-                        AnnotationMeasurePolylength.ReformatMeasure(pEditContent: false);
+                        AnnotationMeasurePolylength.ReformatMeasure();
                         EndEdit();
 
                         // The rebuild runs after EndEdit, only for formulas that use RiseDrop or
@@ -94,7 +94,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
         /// <summary>
         /// Gets the <see cref="IAnnotationModel"/> subtype for this model
         /// </summary>
-        public override AnnotationTypeEnum AnnotationType => AnnotationTypeEnum.MeasurePolyline;
+        public override AnnotationTypeEnum AnnotationType => AnnotationTypeEnum.Polylength;
 
         #endregion Interface Methods
     }

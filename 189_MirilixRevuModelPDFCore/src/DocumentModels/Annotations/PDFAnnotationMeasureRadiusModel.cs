@@ -171,7 +171,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
 		{
 			get
 			{
-				return AnnotationTypeEnum.AnnotationMeasureRadius;
+				return AnnotationTypeEnum.Radius;
 			}
 		}
 

@@ -55,7 +55,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
 			}
 		}
 
-		public override AnnotationTypeEnum AnnotationType => AnnotationTypeEnum.AnnotationMeasureVolume;
+		public override AnnotationTypeEnum AnnotationType => AnnotationTypeEnum.Volume;
 
 		public APrecision Precision
 		{

@@ -51,10 +51,10 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
 
 						if (freetext.IsFlag) return new PDFAnnotationFlagModel(freetext);
 
-						if (freetext.FreeTextType == AnnotationFreeText.FreeTextTypeEnu.TypeWriter)
+						if (freetext.FreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextTypewriter)
 							return new PDFAnnotationTypeWriterModel(freetext);
 
-						if (freetext.FreeTextType == AnnotationFreeText.FreeTextTypeEnu.Callout)
+						if (freetext.FreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextCloud9)
 							return new PDFAnnotationCloudPlusCalloutModel(freetext);
 
 						return new PDFAnnotationFreeTextModel(x as AnnotationFreeText);
@@ -73,10 +73,10 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
 
 						switch (line.LineType)
 						{
-							case AnnotationLine.LineTypeEnum.Arrow:
+							case AnnotationLine.LineTypeEnum.LineArrow:
 								return new PDFAnnotationArrowModel(line);
 
-							case AnnotationLine.LineTypeEnum.Dimension:
+							case AnnotationLine.LineTypeEnum.LineDimension:
 								return new PDFAnnotationDimensionModel(line);
 
 							default:
@@ -92,16 +92,16 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
 						// sketch shape, and any other intent stays a plain area measurement.
 						switch ((x as AnnotationMeasureArea).MeasureIntent)
 						{
-							case PolygonMeasureIntentEnum.Volume:
+							case PolygonMeasureIntentEnum.MeasureVolume:
 								return new PDFAnnotationMeasureVolumeModel(x as AnnotationMeasureArea);
 
-							case PolygonMeasureIntentEnum.Elliptical:
+							case PolygonMeasureIntentEnum.SketchToScaleEllipse:
 								return new PDFAnnotationSketchEllipseModel(x as AnnotationMeasureArea);
 
-							case PolygonMeasureIntentEnum.FreehandPolygon:
+							case PolygonMeasureIntentEnum.SketchToScalePolygon:
 								return new PDFAnnotationSketchPolygonModel(x as AnnotationMeasureArea);
 
-							case PolygonMeasureIntentEnum.Rectangular:
+							case PolygonMeasureIntentEnum.SketchToScaleRectangle:
 								return new PDFAnnotationSketchRectangleModel(x as AnnotationMeasureArea);
 
 							default:
@@ -116,7 +116,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
 					{
 						// Only a freehand polyline intent becomes a sketch; every other intent is
 						// a perimeter measurement.
-						if ((x as AnnotationMeasurePerimeter).MeasureIntent == PolylineMeasureIntentEnum.FreehandPolyline)
+						if ((x as AnnotationMeasurePerimeter).MeasureIntent == PolylineMeasureIntentEnum.PolylineSketchToScale)
 							return new PDFAnnotationSketchPolylineModel(x as AnnotationMeasurePerimeter);
 
 						return new PDFAnnotationMeasurePerimeterModel(x as AnnotationMeasurePerimeter);
@@ -132,10 +132,10 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
 
 						// Two cloud styles map to different models; any other polygon type is a
 						// plain polygon.
-						if (polygon.PolygonType == AnnotationPolygon.PolygonTypeEnum.Bcloud)
+						if (polygon.PolygonType == AnnotationPolygon.PolygonTypeEnum.PolygonCloud)
 							return new PDFAnnotationCloudModel(polygon);
 
-						if (polygon.PolygonType == AnnotationPolygon.PolygonTypeEnum.Cloudy)
+						if (polygon.PolygonType == AnnotationPolygon.PolygonTypeEnum.PolygonCloud9)
 							return new PDFAnnotationCloudPlusPolygonModel(polygon);
 
 						return new PDFAnnotationPolygonModel(polygon);
@@ -262,7 +262,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
 
 				// Let the Document's anno manager know that the document is dirty
 				Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel,
-					RefreshTypeEnum.Markups);
+					RefreshTypeEnum.DataAndAppearance);
 			}
 
 			// The batch is closed even when nested, matching the Begin in StartEdit.
@@ -277,7 +277,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
 		/// </summary>
 		public bool IsEditable => !_annotation.ReadOnly && !_annotation.Locked && _annotation.Document.DocSecurityFlags.CanComment;
 
-		public bool IsCreatedByMe => _annotation.IsCreatedByMe;
+		public bool IsCreatedByMe => (_annotation as AnnotationMarkup)?.RemoteMarkup?.CreatedByMe ?? true;
 
 		public ILayerModel Layer
 		{

@@ -72,7 +72,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
 		/// </summary>
 		private NoteIconEnum IconStringToEnum(string icon)
 		{
-			if (string.Equals(icon, "Check")) return NoteIconEnum.Check;
+			if (string.Equals(icon, "Check")) return NoteIconEnum.Checkmark;
 			if (string.Equals(icon, "Circle")) return NoteIconEnum.Circle;
 			if (string.Equals(icon, "Comment")) return NoteIconEnum.Comment;
 			if (string.Equals(icon, "Cross")) return NoteIconEnum.Cross;
@@ -87,14 +87,14 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
 			if (string.Equals(icon, "Star")) return NoteIconEnum.Star;
 			if (string.Equals(icon, "UpArrow")) return NoteIconEnum.UpArrow;
 			if (string.Equals(icon, "UpLeftArrow")) return NoteIconEnum.UpLeftArrow;
-			return NoteIconEnum.User;
+			return NoteIconEnum.Unknown;
 		}
 
 		private string IconEnumToString(NoteIconEnum enu)
 		{
 			switch (enu)
 			{
-				case NoteIconEnum.Check:
+				case NoteIconEnum.Checkmark:
 					return "Check";
 				case NoteIconEnum.Circle:
 					return "Circle";

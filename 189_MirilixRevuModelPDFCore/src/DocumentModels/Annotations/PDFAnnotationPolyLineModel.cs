@@ -98,14 +98,14 @@ public class PDFAnnotationPolylineModel : PDFAnnotationPolyBaseModel, IAnnotatio
     {
         // Only Create and Hide raise LineStyleOptions. Update rebuilds the options through
         // ReSyncModel.
-        switch (CloudLineStyleOptionsState(this))
+        switch (this.CloudLineStyleOptionsState())
         {
             case CloudOptionsState.Create:
                 _lineStyleOptions = new PDFCloudLineStyleOptionsModel(this, Annotation);
                 NotifyPropertyChanged(nameof(LineStyleOptions));
                 break;
             case CloudOptionsState.Update:
-                ReSyncModel(Annotation);
+                ReSyncModel(Annotation, default(ReSyncModelOptions));
                 break;
             case CloudOptionsState.Hide:
                 _lineStyleOptions = null;
@@ -338,7 +338,7 @@ public class PDFAnnotationPolylineModel : PDFAnnotationPolyBaseModel, IAnnotatio
         {
             // Only Modulate counts as highlight. Clearing it sets None, which replaces any other
             // blend mode.
-            return Annotation.BlendMode == BlendModeEnum.Modulate;
+            return Annotation.BlendMode == BlendModeEnum.Multiply;
         }
 
         set
@@ -346,7 +346,7 @@ public class PDFAnnotationPolylineModel : PDFAnnotationPolyBaseModel, IAnnotatio
             if (Highlight != value)
             {
                 StartEdit();
-                Annotation.BlendMode = value ? BlendModeEnum.Modulate : BlendModeEnum.None;
+                Annotation.BlendMode = value ? BlendModeEnum.Multiply : BlendModeEnum.Normal;
                 EndEdit();
             }
         }

@@ -93,14 +93,14 @@ public class PDFAnnotationPolygonModel : PDFAnnotationPolyBaseModel, IAnnotation
     {
         // Create and Hide raise LineStyleOptions because the object itself changes. Update
         // rebuilds the options through ReSyncModel and raises nothing here.
-        switch (CloudLineStyleOptionsState(this))
+        switch (this.CloudLineStyleOptionsState())
         {
             case CloudOptionsState.Create:
                 _lineStyleOptions = new PDFCloudLineStyleOptionsModel(this, Annotation);
                 NotifyPropertyChanged(nameof(LineStyleOptions));
                 break;
             case CloudOptionsState.Update:
-                ReSyncModel(Annotation);
+                ReSyncModel(Annotation, default(ReSyncModelOptions));
                 break;
             case CloudOptionsState.Hide:
                 _lineStyleOptions = null;
@@ -296,7 +296,7 @@ public class PDFAnnotationPolygonModel : PDFAnnotationPolyBaseModel, IAnnotation
         {
             // Only Modulate counts as highlight. Turning it off sets None, so any other blend mode
             // is lost on the first change.
-            return Annotation.BlendMode == BlendModeEnum.Modulate;
+            return Annotation.BlendMode == BlendModeEnum.Multiply;
         }
 
         set
@@ -304,7 +304,7 @@ public class PDFAnnotationPolygonModel : PDFAnnotationPolyBaseModel, IAnnotation
             if (Highlight != value)
             {
                 StartEdit();
-                Annotation.BlendMode = value ? BlendModeEnum.Modulate : BlendModeEnum.None;
+                Annotation.BlendMode = value ? BlendModeEnum.Multiply : BlendModeEnum.Normal;
                 EndEdit();
             }
         }

@@ -38,7 +38,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
 		{
 			// Ellipse shares the area measurement base with polygon and rectangle; this value
 			// alone tells them apart.
-			get { return AnnotationTypeEnum.SketchEllipse; }
+			get { return AnnotationTypeEnum.SketchToScaleEllipse; }
 		}
 	}
 }

@@ -37,7 +37,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
 		{
 			// Polygon shares the area base with ellipse and rectangle; only this value
 			// distinguishes the three.
-			get { return AnnotationTypeEnum.SketchPolygon; }
+			get { return AnnotationTypeEnum.SketchToScalePolygon; }
 		}
 	}
 }

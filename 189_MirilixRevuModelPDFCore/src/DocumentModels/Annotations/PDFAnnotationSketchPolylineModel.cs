@@ -26,7 +26,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
 		{
 			// Built on the perimeter measurement base, not the area one, and gives no caption set
 			// override, so its supported captions come from the perimeter base class.
-			get { return AnnotationTypeEnum.SketchPolyline; }
+			get { return AnnotationTypeEnum.SketchToScalePolyline; }
 		}
 	}
 }

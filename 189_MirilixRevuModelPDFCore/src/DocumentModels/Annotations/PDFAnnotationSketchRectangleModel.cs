@@ -37,7 +37,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
 		{
 			// Rectangle shares the area base with ellipse and polygon; this value is the only
 			// thing that separates them.
-			get { return AnnotationTypeEnum.SketchRectangle; }
+			get { return AnnotationTypeEnum.SketchToScaleRectangle; }
 		}
 	}
 }

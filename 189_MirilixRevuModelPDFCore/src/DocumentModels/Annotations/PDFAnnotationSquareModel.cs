@@ -203,7 +203,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
                 {
                     // The line style is built in
                     if (PDFFactory.Worker.GetBuiltInLineStyle(Annotation.BorderPattern,
-                                                              Annotation.BorderEffect == DradeZa.Annotations.Annotation.BorderEffectEnum.BE_Cloudy
+                                                              Annotation.BorderEffect == DradeZa.Annotations.Annotation.BorderEffectEnum.Cloudy
                                                                   ? Annotation.BorderEffectIntensity
                                                                   : -1f) is LineStyleBuiltIn lLineStyleData)
                     {
@@ -350,7 +350,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
         {
             // Highlight is true exactly when the blend mode is Multiply; any other mode reads as
             // false.
-            get => Annotation.BlendMode == GraphicsUtil.BlendModeEnum.Multiply;
+            get => Annotation.BlendMode == Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Multiply;
             set
             {
                 if (Highlight != value)
@@ -358,7 +358,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
                     StartEdit();
                     // Turning highlight off always sets Normal, replacing any other blend mode
                     // that was set.
-                    Annotation.BlendMode = value ? GraphicsUtil.BlendModeEnum.Multiply : GraphicsUtil.BlendModeEnum.Normal;
+                    Annotation.BlendMode = value ? Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Multiply : Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum.Normal;
                     EndEdit();
                 }
             }
@@ -407,7 +407,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
                 }
                 else
                 {
-                    return new PDFHatchPatternModel(Annotation.HatchName);
+                    return new PDFHatchPatternModel(Annotation.HatchName, null);
                 }
             }
             set
@@ -445,7 +445,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
         /// <summary>
         /// Identifies this model as a square annotation.
         /// </summary>
-        public override AnnotationTypeEnum AnnotationType => AnnotationTypeEnum.Square;
+        public override AnnotationTypeEnum AnnotationType => AnnotationTypeEnum.Rectangle;
 
         #endregion IAnnotationBaseModel implementation
 

@@ -176,7 +176,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
                 // Stamps have no named line styles; only the built-in lookup from pattern and
                 // effect is used.
                 if (PDFFactory.Worker.GetBuiltInLineStyle(Annotation.BorderPattern,
-                                                          Annotation.BorderEffect == DradeZa.Annotations.Annotation.BorderEffectEnum.BE_Cloudy
+                                                          Annotation.BorderEffect == DradeZa.Annotations.Annotation.BorderEffectEnum.Cloudy
                                                               ? Annotation.BorderEffectIntensity
                                                               : -1f) is LineStyleBuiltIn lLineStyleData)
                 {

@@ -17,6 +17,6 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
     /// <summary>
     /// The only difference from the base model is the annotation type it reports.
     /// </summary>
-    public override AnnotationTypeEnum AnnotationType => AnnotationTypeEnum.PDFAnnotationTypeBoxTextBox;
+    public override AnnotationTypeEnum AnnotationType => AnnotationTypeEnum.TextBox;
   }
 }

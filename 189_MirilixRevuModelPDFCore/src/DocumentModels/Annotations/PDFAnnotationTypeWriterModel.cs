@@ -30,7 +30,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
         /// <summary>
         /// This override is the only thing setting it apart from a free text model.
         /// </summary>
-        public override AnnotationTypeEnum AnnotationType => AnnotationTypeEnum.TypeWriter;
+        public override AnnotationTypeEnum AnnotationType => AnnotationTypeEnum.Typewriter;
 
         #endregion IAnnotationBaseModel implementation
 

@@ -23,6 +23,6 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
         /// <summary>
         /// Callers switch on this value, so it must stay Underline for this wrapper.
         /// </summary>
-        public override AnnotationTypeEnum AnnotationType => AnnotationTypeEnum.AnnotationUnderline;
+        public override AnnotationTypeEnum AnnotationType => AnnotationTypeEnum.Underline;
     }
 }

@@ -18,6 +18,6 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
 
         }
 
-        public override AnnotationTypeEnum AnnotationType => AnnotationTypeEnum.AnnotationWidget;
+        public override AnnotationTypeEnum AnnotationType => AnnotationTypeEnum.Widget;
     }
 }

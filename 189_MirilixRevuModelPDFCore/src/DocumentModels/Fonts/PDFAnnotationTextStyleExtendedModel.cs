@@ -81,7 +81,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Fonts
                 {
                     this.AnnotationMarkupModel.StartEdit(nameof(this.LineHeight));
 
-                    this.AnnotationMarkup.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.RTFormat_LineHeight, value.Value);
+                    this.AnnotationMarkup.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.LineHeight, value.Value);
 
                     this.AnnotationMarkup.ReformatMeasure();
                 }
@@ -110,7 +110,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Fonts
                 {
                     this.AnnotationMarkupModel.StartEdit(nameof(this.Justification));
 
-                    this.AnnotationMarkup.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.RTFormat_Justification, value.Value);
+                    this.AnnotationMarkup.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.Justification, value.Value);
 
                     this.AnnotationMarkup.ReformatMeasure();
                 }

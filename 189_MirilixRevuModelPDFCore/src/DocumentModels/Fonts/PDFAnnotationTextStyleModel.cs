@@ -70,7 +70,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Fonts
                 try
                 {
                     AnnotationMarkupModel.StartEdit("FontItem");
-                    AnnotationMarkup.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.FontItem, value);
+                    AnnotationMarkup.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.Font, value);
                     AnnotationMarkup.ReformatMeasure(false, false);
                 }
                 finally
@@ -137,7 +137,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Fonts
                 try
                 {
                     AnnotationMarkupModel.StartEdit("Color");
-                    AnnotationMarkup.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.Color, value.Value);
+                    AnnotationMarkup.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.TextColor, value.Value);
                     AnnotationMarkup.ReformatMeasure(false, false);
                 }
                 finally

@@ -209,7 +209,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Fonts
             // Justify and LineHeight work on whole lines. Example: two lines covering chars 0–4
             // and 5–9 with the cursor at 7 give start 5 and end 9, raised to 10 because 9 is the
             // last char of the text.
-            if (pStyle == PDFRichText.RichTextStyleSetEnu.Justify || pStyle == PDFRichText.RichTextStyleSetEnu.LineHeight)
+            if (pStyle == PDFRichText.RichTextStyleSetEnu.Justification || pStyle == PDFRichText.RichTextStyleSetEnu.LineHeight)
             {
                 List<RTLine> oActiveLines = ActiveLines;
                 if (oActiveLines.Count > 0)
@@ -279,7 +279,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Fonts
             // A queued FontStyle wins. Otherwise the result is the style shared by all active
             // elements, and mixed styles or no active elements give Regular. Setting Bold on a
             // range mixing italic and plain text therefore yields Bold without Italic.
-            Standard14.FontStyleEnu eFontStyle = Standard14.FontStyleEnu.Regular;
+            Standard14.FontStyleEnu eFontStyle = Standard14.FontStyleEnu.None;
             object o;
             if (LookupItemInStyleQueue(PDFRichText.RichTextStyleSetEnu.FontStyle, out o))
             {
@@ -294,7 +294,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Fonts
                     if (bFirst)
                     {
                         if (fs != eFontStyle)
-                            return Standard14.FontStyleEnu.Regular;
+                            return Standard14.FontStyleEnu.None;
                     }
                     eFontStyle = fs;
                     bFirst = true;                    
@@ -877,7 +877,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Fonts
                 }
 
                 // Element, not a CR or LF in case that is what we are using to the point the cursor to to load the style from
-                if (rtChar.CharType == RTChar.CharTypeEnu.Element)
+                if (rtChar.CharType == RTChar.CharTypeEnu.Normal)
                 {
                     // An element char takes its style from the char before the cursor, unless that
                     // char is '\r'.
@@ -1372,7 +1372,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Fonts
                 if (LookupItemInStyleQueue(PDFRichText.RichTextStyleSetEnu.FontSize, out oStyle))
                     fFontSize = (float)oStyle;
 
-                if (LookupItemInStyleQueue(PDFRichText.RichTextStyleSetEnu.Justify, out oStyle))
+                if (LookupItemInStyleQueue(PDFRichText.RichTextStyleSetEnu.Justification, out oStyle))
                     hae = (HorizontalAlignmentEnum)oStyle;
 
                 return m_oRichTextRenderer.GetInitialCursorPosition(hae, RichText.Body.VJustification, fFontSize, 
@@ -1454,13 +1454,13 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Fonts
             { 
                 // No chars - use the principle values from the body text rectangle
                 HorizontalAlignmentEnum hae = RichText.Body.Justification;
-                float fFontSize = m_oRichTextRenderer.AutoFontSize.HasValue ? m_oRichTextRenderer.AutoFontSize.Value : RichText.Body.FontSize;
+                float fBodyFontSize = m_oRichTextRenderer.AutoFontSize.HasValue ? m_oRichTextRenderer.AutoFontSize.Value : RichText.Body.FontSize;
                 object oStyle;
                 if (LookupItemInStyleQueue(PDFRichText.RichTextStyleSetEnu.FontSize, out oStyle))
-                    fFontSize = (float)oStyle;
-                if (LookupItemInStyleQueue(PDFRichText.RichTextStyleSetEnu.Justify, out oStyle))
+                    fBodyFontSize = (float)oStyle;
+                if (LookupItemInStyleQueue(PDFRichText.RichTextStyleSetEnu.Justification, out oStyle))
                     hae = (HorizontalAlignmentEnum)oStyle;
-                BBPointF ptf = m_oRichTextRenderer.GetInitialCursorPosition(hae, RichText.Body.VJustification, fFontSize, RichText.Body.FontItem, RichText.Body.MarginSet);
+                BBPointF ptf = m_oRichTextRenderer.GetInitialCursorPosition(hae, RichText.Body.VJustification, fBodyFontSize, RichText.Body.FontItem, RichText.Body.MarginSet);
                 fX = ptf.X;
                 fY = ptf.Y;
             }
@@ -1502,7 +1502,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Fonts
                     fX = rtl.Location.X;
                     fY = rtl.Location.Y;
                     object oJust;
-                    if (LookupItemInStyleQueue(PDFRichText.RichTextStyleSetEnu.Justify, out oJust))
+                    if (LookupItemInStyleQueue(PDFRichText.RichTextStyleSetEnu.Justification, out oJust))
                     {
                         fX = m_oRichTextRenderer.GetJustificationPosition((HorizontalAlignmentEnum)oJust);
                     }
@@ -1900,7 +1900,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Fonts
 
             // Reports pStart to pStart + pTextLength together with pOldEnd, the cursor before the
             // composition.
-            RichText.DoTextChanged(PDFRichText.TextChangeSourceEnu.IMEComposition, pStart, pStart + (int)pTextLength, pOldEnd); // Tell anyone who needs to know that we changed the text
+            RichText.DoTextChanged(PDFRichText.TextChangeSourceEnu.TSF, pStart, pStart + (int)pTextLength, pOldEnd); // Tell anyone who needs to know that we changed the text
 
             SetDirty(); // Set the editable text field as dirty
 
@@ -1922,7 +1922,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Fonts
             IDocumentModel oDocModel = _documentsCollection?.FindKey(RichText?.Host?.Document?.Key);
             if (oDocModel != null)
             {
-                _documentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(oDocModel, Revu.Model.Core.ApplicationModel.RefreshTypeEnum.ModelChanged);
+                _documentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(oDocModel, Revu.Model.Core.ApplicationModel.RefreshTypeEnum.Data);
             }
         }
 
@@ -1939,7 +1939,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Fonts
             {
                 IFontItem oItem = null;
                 object oStyle;
-                if (LookupItemInStyleQueue(PDFRichText.RichTextStyleSetEnu.FontName, out oStyle))
+                if (LookupItemInStyleQueue(PDFRichText.RichTextStyleSetEnu.Font, out oStyle))
                 {
                     oItem = (IFontItem)oStyle;
                 }
@@ -1970,7 +1970,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Fonts
                 // one family.
                 if (f != null && FontItem.FamilyName == value.FamilyName)
                     return; // don't do anything if the font family is the same
-                SetStyle(PDFRichText.RichTextStyleSetEnu.FontName, value);
+                SetStyle(PDFRichText.RichTextStyleSetEnu.Font, value);
                 NotifyPropertyChangedRefresh();
             }
         }
@@ -2021,7 +2021,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Fonts
             {
                 BBColor? oResult = null;
                 object oStyle;
-                if (LookupItemInStyleQueue(PDFRichText.RichTextStyleSetEnu.Color, out oStyle))
+                if (LookupItemInStyleQueue(PDFRichText.RichTextStyleSetEnu.TextColor, out oStyle))
                 {
                     // Queued colours are read back as ARGB ints.
                     oResult = BBColor.FromArgb((int)oStyle);
@@ -2045,7 +2045,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Fonts
             {
                 if (Color == value || !value.HasValue)
                     return;
-                SetStyle(PDFRichText.RichTextStyleSetEnu.Color, value);
+                SetStyle(PDFRichText.RichTextStyleSetEnu.TextColor, value);
                 NotifyPropertyChangedRefresh();
             }
         }
@@ -2313,7 +2313,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Fonts
             {
                 HorizontalAlignmentEnum? eResult = null;
                 object oStyle;
-                if (LookupItemInStyleQueue(PDFRichText.RichTextStyleSetEnu.Justify, out oStyle))
+                if (LookupItemInStyleQueue(PDFRichText.RichTextStyleSetEnu.Justification, out oStyle))
                 {
                     eResult = (HorizontalAlignmentEnum)oStyle;
                 }
@@ -2336,7 +2336,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Fonts
             {
                 if (Justification != value && value != null)
                 {
-                    SetStyle(PDFRichText.RichTextStyleSetEnu.Justify, value);
+                    SetStyle(PDFRichText.RichTextStyleSetEnu.Justification, value);
                     NotifyPropertyChangedRefresh();
                 }
             }

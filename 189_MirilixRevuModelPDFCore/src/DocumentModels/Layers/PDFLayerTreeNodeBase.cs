@@ -98,7 +98,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Layers
                             {
                                 // Group entries become base nodes, and every other order type
                                 // becomes a PDFLayerTreeNode.
-                                if (lOrder.OrderType == OCOrder.OrderTypeEnum.OCOT_GROUP)
+                                if (lOrder.OrderType == OCOrder.OrderTypeEnum.Group)
                                 {
                                     _children.Add(new PDFLayerTreeNodeBase(lOrder, _layersModel));
                                 }
@@ -163,16 +163,16 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Layers
 
                 switch (pLayerAddLocation)
                 {
-                    case LayerAddAtEnum.AtTop:
+                    case LayerAddAtEnum.Before:
                         // true places the entry before this node and false places it after; Inside
                         // makes it a child of this node.
-                        _ocOrder.OCConfiguration.AddSibling(_ocOrder, lSibling, true);
+                        _ocOrder.OCConfiguration.AddSibling(_ocOrder, lSibling, true, true);
                         return true;
-                    case LayerAddAtEnum.AtBottom:
-                        _ocOrder.OCConfiguration.AddSibling(_ocOrder, lSibling, false);
+                    case LayerAddAtEnum.After:
+                        _ocOrder.OCConfiguration.AddSibling(_ocOrder, lSibling, false, true);
                         return true;
-                    case LayerAddAtEnum.Inside:
-                        _ocOrder.OCConfiguration.AddChild(_ocOrder, lSibling);
+                    case LayerAddAtEnum.AsChild:
+                        _ocOrder.OCConfiguration.AddChild(_ocOrder, lSibling, true);
                         return true;
                 }
             }

@@ -315,13 +315,13 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Layers
 
             try
             {
-                lDocument.TransactionStart(Mirilix.Core.Localization.CoreLoc.Translated.StrNewLayer, DocTransRebuildEnum.DRB_DEFAULT);
+                lDocument.TransactionStart(Mirilix.Core.Localization.CoreLoc.Translated.StrNewLayer, DocTransRebuildEnum.Layer);
 
-                OCPropertiesDict lProperties = lDocument.DocCatalog?.CreateOCProperties();
+                OCProperties lProperties = lDocument.DocCatalog?.CreateOCProperties();
 
                 // If the catalog is null, lProperties is null, and the throw is caught by the
                 // handler below.
-                OCGroup lGroup = lProperties.CreateOCGroup(pLayerName);
+                OCGroup lGroup = lProperties.CreateOCGroup(pLayerName, pLayerTreeNode == null, true, false, false);
 
                 if (pLayerTreeNode != null)
                 {

@@ -83,7 +83,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Spaces
 
         public string FullTitle => _space.FullTitle;
 
-        public string FullTitleWithPage => _space.GetFullTitle();
+        public string FullTitleWithPage => _space.GetFullTitle(true);
 
         public float FillOpacity
         {

@@ -24,7 +24,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Spaces
             _spaces = new SortedObservableCollection<ISpaceModel>(new PDFSpaceModelComparer(),
                                                                   x => string.Equals(x, nameof(ISpaceModel.Title)));
             _spaces.CollectionChanged += Spaces_CollectionChanged;
-            _spaces.PropertyChanged += Spaces_PropertyChanged;
+            ((System.ComponentModel.INotifyPropertyChanged)_spaces).PropertyChanged += Spaces_PropertyChanged;
 
             Add(pSpaces);
         }
@@ -33,7 +33,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Spaces
         public override void Dispose()
         {
             _spaces.CollectionChanged -= Spaces_CollectionChanged;
-            _spaces.PropertyChanged -= Spaces_PropertyChanged;
+            ((System.ComponentModel.INotifyPropertyChanged)_spaces).PropertyChanged -= Spaces_PropertyChanged;
         }
 
         internal void ReSyncModel(IEnumerable<Space> pSpaces)

@@ -11,6 +11,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations.LineStyles
             Create,
             Hide,
             Update,
+            None,
         }
 
         /// <summary>

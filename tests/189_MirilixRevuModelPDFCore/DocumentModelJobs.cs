@@ -1,0 +1,59 @@
+using System;
+using System.IO;
+using System.Linq;
+using DradeZa;
+using DradeZa.Dependencies;
+using Mirilix.Revu.Model.Core.Enums.Annotations;
+using Mirilix.Revu.Model.Core.Interfaces.DocumentModels;
+using Mirilix.Revu.Model.PDF.Core.DocumentModels;
+using Mirilix.Windows.Utilities.Dependencies;
+using Xunit;
+
+namespace Mirilix.Tests.RevuModelPDFCore
+{
+    // A document opened by the engine shows up in the model collection, with its pages and, once a page's
+    // markups are loaded, one markup model per markup, each of its own kind.
+    public class DocumentModelJobs : IDisposable
+    {
+        private readonly string m_sDir = Path.Combine(Path.GetTempPath(), "docmodel-" + Guid.NewGuid().ToString("N"));
+
+        public DocumentModelJobs()
+        {
+            WinUtilitiesFactory.Create(true);
+            WinPDFFactoryBase.Create(true);
+            Directory.CreateDirectory(m_sDir);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(m_sDir, true);
+        }
+
+        [Fact]
+        public void AnOpenedDocumentListsItsPagesAndMarkups()
+        {
+            string path = SamplePdf.Write(Path.Combine(m_sDir, "two-pages.pdf"), new[]
+            {
+                "<< /Type /Catalog /Pages 2 0 R >>",
+                "<< /Type /Pages /Kids [3 0 R 4 0 R] /Count 2 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] /Annots [5 0 R 6 0 R] >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] >>",
+                "<< /Type /Annot /Subtype /Square /Rect [100 20 180 80] /Contents (a box) /C [0 0 1] >>",
+                "<< /Type /Annot /Subtype /Text /Rect [10 10 30 30] /Contents (a note) /Name /Comment >>",
+            });
+            var documents = new Documents();
+            var models = new PDFDocumentsCollection(documents);
+            Document doc = documents.Open(path, true, out Documents.DocumentOpenResultEnu result);
+            Assert.Equal(Documents.DocumentOpenResultEnu.Success, result);
+            doc.Pages[0].Annotations.Load(false);
+
+            IDocumentModel model = models.Find(doc);
+            Assert.NotNull(model);
+            Assert.Equal(2, model.Pages.Count);
+            Assert.Equal(new[] { 0, 1 }, model.Pages.Select(p => p.PageIndex).ToArray());
+            Assert.Equal(new[] { AnnotationTypeEnum.Rectangle, AnnotationTypeEnum.Note },
+                model.Pages[0].Annotations.Select(a => a.AnnotationType).ToArray());
+            Assert.Empty(model.Pages[1].Annotations);
+        }
+    }
+}
