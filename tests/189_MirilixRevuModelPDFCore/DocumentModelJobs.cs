@@ -55,5 +55,28 @@ namespace Mirilix.Tests.RevuModelPDFCore
                 model.Pages[0].Annotations.Select(a => a.AnnotationType).ToArray());
             Assert.Empty(model.Pages[1].Annotations);
         }
+        [Fact]
+        public void EachMarkupGetsTheModelOfItsIntent()
+        {
+            // Lines and polygons share an engine type each; their intent (/IT) picks the markup model.
+            string path = SamplePdf.Write(Path.Combine(m_sDir, "intents.pdf"), new[]
+            {
+                "<< /Type /Catalog /Pages 2 0 R >>",
+                "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] /Annots [4 0 R 5 0 R 6 0 R 7 0 R] >>",
+                "<< /Type /Annot /Subtype /Line /Rect [0 0 100 50] /L [10 10 90 40] /IT /LineArrow >>",
+                "<< /Type /Annot /Subtype /Line /Rect [0 0 100 50] /L [10 10 90 10] /IT /LineDimension >>",
+                "<< /Type /Annot /Subtype /Polygon /Rect [100 0 200 100] /Vertices [110 10 190 10 150 90] /IT /PolygonCloud >>",
+                "<< /Type /Annot /Subtype /Polygon /Rect [100 0 200 100] /Vertices [110 10 190 10 150 90] >>",
+            });
+            var documents = new Documents();
+            var models = new PDFDocumentsCollection(documents);
+            Document doc = documents.Open(path, true, out Documents.DocumentOpenResultEnu result);
+            Assert.Equal(Documents.DocumentOpenResultEnu.Success, result);
+            doc.Pages[0].Annotations.Load(false);
+
+            Assert.Equal(new[] { AnnotationTypeEnum.Arrow, AnnotationTypeEnum.Dimension, AnnotationTypeEnum.Cloud, AnnotationTypeEnum.Polygon },
+                models.Find(doc).Pages[0].Annotations.Select(a => a.AnnotationType).ToArray());
+        }
     }
 }
