@@ -52,9 +52,9 @@ namespace Mirilix.Tests.WindowsPDF
 
             using (IPDFBitmap bitmap = Factory.Worker.CreatePDFBitmap(200, 100, PDFPixelFormat.Format24bppRgb, 1f))
             {
+                bitmap.Clear(BBColor.White);
                 using (APDFGraphics g = Factory.Worker.CreatePDFGraphics(bitmap, APDFGraphicsType.Normal))
                 {
-                    g.Clear(BBColor.White);
                     Assert.True(page.GetPageDrawInfo(content).Draw(g, BBRectangleF.Empty, CancellationToken.None, -1, 1f, 1f, new DrawParams { DrawAnnotations = false }));
                 }
                 Assert.False(bitmap.IsSolidColor(out BBColor solid));

@@ -286,7 +286,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.GDI {
   }
   public override void Clear(Mirilix.Core.Graphics.BBColor pColor) {
    System.Drawing.Graphics graphics = System.Drawing.Graphics.FromImage(this.m_Bitmap);
-   graphics.Clear(System.Drawing.Color.HotPink);
+   graphics.Clear(pColor.ToGDIColor());
    graphics.Dispose();
   }
   public override void FillPath(Mirilix.Core.Graphics.BBColor pColor, DradeZa.PDFGraphics.PathBuilder.PDFPath pPath) {
