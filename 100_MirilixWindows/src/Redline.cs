@@ -774,6 +774,18 @@ namespace Mirilix.Windows
 
 		public abstract void UpdateActiveUserData();
 
+		public abstract event Handler OnColorUpdate;
+
+		public abstract bool ParentWindowHasValidHandle { get; }
+
+		public abstract void ResetActiveAnnotation();
+
+		public abstract void DocumentsOnPromptPassword(DradeZa.Document pDocument, PromptPasswordEventArgs e);
+
+		public abstract void ProcessComboBoxNumberEntryKeyPress(string pCurrentText, KeyPressEventArgs e);
+
+		public abstract bool ExtractPagesLayers(DradeZa.Document pDoc, List<int> pages, HashSet<DradeZa.OptionalContent.OCGroup> pOCGroups, string pFilename, int pProgressID);
+
 		public void HelpReportIssue()
 		{
 			try
