@@ -221,7 +221,7 @@ namespace Mirilix.Windows
 
 		void ResetActiveAnnotation();
 
-		void DocumentsOnPromptPassword(DradeZa.Document pDocument, PromptPasswordEventArgs e);
+		void DocumentsOnPromptPassword(DradeZa.Document pDocument, Documents.PromptPasswordEventArgs e);
 
 		void ProcessComboBoxNumberEntryKeyPress(string pCurrentText, KeyPressEventArgs e);
 

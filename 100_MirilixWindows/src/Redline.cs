@@ -643,9 +643,9 @@ namespace Mirilix.Windows
 			private set;
 		}
 
-		public PDF.Document TempDocument { get; }
+		public DradeZa.Document TempDocument { get; }
 
-		public PDF.Page TempPage
+		public DradeZa.Page TempPage
 		{
 			get
 			{
@@ -736,9 +736,9 @@ namespace Mirilix.Windows
 			}
 		}
 
-		public abstract void ActivateDocument(PDF.Document pDocument);
+		public abstract void ActivateDocument(DradeZa.Document pDocument);
 
-		public abstract void ActivateDocument(PDF.Document pDocument, bool pFocus);
+		public abstract void ActivateDocument(DradeZa.Document pDocument, bool pFocus);
 
 		public abstract void ActivateDocumentContext(DocumentContext pDocumentContext, bool pFocus);
 
@@ -746,11 +746,11 @@ namespace Mirilix.Windows
 
 		public abstract DocumentContext ActiveDocumentContext { get; }
 
-		public abstract List<DocumentContext> GetDocumentContexts(PDF.Document pDocument);
+		public abstract List<DocumentContext> GetDocumentContexts(DradeZa.Document pDocument);
 
-		public abstract List<DocumentContext> GetInactiveDocumentContexts(PDF.Document pDocument);
+		public abstract List<DocumentContext> GetInactiveDocumentContexts(DradeZa.Document pDocument);
 
-		public abstract DocumentContext FindDocumentContext(PDF.Document pDoc);
+		public abstract DocumentContext FindDocumentContext(DradeZa.Document pDoc);
 
 		public abstract IMainThreadInvoker GetInvoker();
 
@@ -762,7 +762,7 @@ namespace Mirilix.Windows
 
 		public abstract string StatusMessage { get; set; }
 
-		public abstract PDF.Document ActivePackage { get; }
+		public abstract DradeZa.Document ActivePackage { get; }
 
 		public abstract bool IsInViewMode { get; }
 
@@ -780,7 +780,7 @@ namespace Mirilix.Windows
 
 		public abstract void ResetActiveAnnotation();
 
-		public abstract void DocumentsOnPromptPassword(DradeZa.Document pDocument, PromptPasswordEventArgs e);
+		public abstract void DocumentsOnPromptPassword(DradeZa.Document pDocument, Documents.PromptPasswordEventArgs e);
 
 		public abstract void ProcessComboBoxNumberEntryKeyPress(string pCurrentText, KeyPressEventArgs e);
 
@@ -920,7 +920,7 @@ namespace Mirilix.Windows
 			}
 		}
 
-		public abstract List<PDF.Document> GetDocuments();
+		public abstract List<DradeZa.Document> GetDocuments();
 
 		public abstract void DoActivate(DocumentView pDocumentView);
 
@@ -934,7 +934,7 @@ namespace Mirilix.Windows
 			}
 		}
 
-		public PDF.Document ActiveDocument
+		public DradeZa.Document ActiveDocument
 		{
 			get
 			{
@@ -949,7 +949,7 @@ namespace Mirilix.Windows
 				{
 					return activeDocumentContext.Document;
 				}
-				PDF.Document activePackage = this.ActivePackage;
+				DradeZa.Document activePackage = this.ActivePackage;
 				if (activePackage != null)
 				{
 					return activePackage;
@@ -958,7 +958,7 @@ namespace Mirilix.Windows
 			}
 		}
 
-		public PDF.Page ActivePage
+		public DradeZa.Page ActivePage
 		{
 			get
 			{
@@ -1748,7 +1748,7 @@ namespace Mirilix.Windows
 		{
 			try
 			{
-				PDF.Document document = this._documents.CreateNewDocument();
+				DradeZa.Document document = this._documents.CreateNewDocument();
 				if (document != null)
 				{
 					// Blank copies of the pages are made in one transaction, then comments are
@@ -2776,7 +2776,7 @@ namespace Mirilix.Windows
 
 		internal void RebuildSpacesEvent(DradeZa.Document pDoc)
 		{
-			foreach (PDF.Page current in pDoc.DocCatalog.Pages)
+			foreach (DradeZa.Page current in pDoc.DocCatalog.Pages)
 			{
 				current.RebuildSpaces();
 			}
@@ -3786,7 +3786,7 @@ namespace Mirilix.Windows
 			}
 		}
 
-		public void DoPageInActiveView(PDF.Page pPage)
+		public void DoPageInActiveView(DradeZa.Page pPage)
 		{
 			if (this.OnPageInActiveView != null)
 			{
@@ -3794,7 +3794,7 @@ namespace Mirilix.Windows
 			}
 		}
 
-		public void DoPageNotInActiveView(PDF.Page pPage)
+		public void DoPageNotInActiveView(DradeZa.Page pPage)
 		{
 			if (this.OnPageNotInActiveView != null)
 			{

@@ -12,7 +12,7 @@ namespace Mirilix.Windows.Support
     /// The handler receives token factories as async functions, so tokens are fetched when called,
     /// not passed as values.
     /// </summary>
-    public delegate void HandlerOnLogin(Func<Task<string>> getUserToken, Func<Task<Tuple<string,string>>> getUserIdTokenAndAccessToken, IHostnameProvider discovery);
+    public delegate void HandlerOnLogin(Func<Task<string>> getUserToken, Func<Task<Tuple<string,string>>> getUserIdTokenAndAccessToken, Mirilix.Core.Utilities.Authenticators.IHostnameProvider discovery);
 
     public interface INamedUserTokenCache
     {
