@@ -238,11 +238,11 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                                         {
                                             switch (_checkinToken.CheckInMode)
                                             {
-                                                case CheckInMode.CheckIn:
+                                                case Mirilix.Framework.DMS.CheckInMode.CheckIn:
                                                     doc.DMSDocument.AutomatedCheckin(-1, _checkinToken.Comment);
                                                     break;
 
-                                                case CheckInMode.UpdateServerCopy:
+                                                case Mirilix.Framework.DMS.CheckInMode.UpdateServerCopy:
                                                     doc.DMSDocument.AutomatedUpdateCheckout(-1, _checkinToken.Comment);
                                                     break;
                                             }
