@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using DradeZa.Annotations;
+using Mirilix.Windows.View;
 
 namespace Mirilix.Windows
 {

@@ -1,16 +1,12 @@
 using System;
 using System.Collections.Generic;
-using System.Threading.Tasks;
 using System.Windows.Forms;
 using DradeZa;
-using DradeZa.Annotations;
 using DradeZa.PDFGraphics3D.Scene;
-using Mirilix.Core.Application;
 using Mirilix.Core.Framework.DocumentView;
 using Mirilix.Core.Utilities;
-using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Revu.Model.Core.Interfaces.ApplicationModels;
-using Mirilix.Studio.Client.SDK.Authentication;
+using Mirilix.Types.Core.Interfaces;
 using Mirilix.Windows.Dock;
 using Mirilix.Windows.Support;
 using Mirilix.Windows.Support.Annotations;
