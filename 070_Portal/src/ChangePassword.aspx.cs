@@ -87,7 +87,7 @@ public class ChangePassword : StudioPortalPage
             Response.Redirect("PermissionError.aspx", endResponse: true);
         }
 
-        if (lostpass.obj.Action != EmailAction.ResetPassword)
+        if (lostpass.obj.Action != EmailAction.LostPassword)
         {
             this.panelError.Visible = true;
             this.lblErrorMessage.Text = "Error: Provided credentials do not match.";

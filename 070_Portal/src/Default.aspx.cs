@@ -6,10 +6,8 @@ using System.Reflection;
 using Mirilix.Core.Utilities.Collaboration;
 using Mirilix.Studio.Portal;
 using Mirilix.Studio.WebControls;
-using Mirilix.Studio.HtmlUtilities;
 using Mirilix.Studio.Data;
 using Mirilix.Studio.Data.EntityModel;
-using Mirilix.Studio.Notifications.Providers;
 using Mirilix.Studio.Notifications;
 #endregion
 
@@ -55,7 +53,7 @@ public partial class _Default : Mirilix.Studio.Portal.StudioPortalPage
         {
             string errorMessage = string.Empty;
             int errorCode = 0;
-            var user = GetUserByToken(userToken, StudioServerVersions.V94, out errorCode, out errorMessage);
+            var user = GetUserByToken(userToken, StudioServerVersions.Version2_0, out errorCode, out errorMessage);
 
             if (user != null)
             {

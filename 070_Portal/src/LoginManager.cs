@@ -71,7 +71,7 @@ internal class LoginManager
         if (authenticated)
         {
             // if they are logging in using a domain creds account and the email is not the domain email
-            if (authMode != AuthenticationModeEnu.Studio && authenticator.Authority == SecurityAuthority.ActiveDirectory)
+            if (authMode != AuthenticationModeEnu.StudioCredentialsOnly && authenticator.Authority == SecurityAuthority.ActiveDirectory)
             {
                 // try to convert to StudioDB email
                 var resolver = new WindowsIdentityResolver();
@@ -206,16 +206,16 @@ internal class LoginManager
         // Any other mode leaves the authenticator null, and Login would then fail on it.
         switch (authMode)
         {
-            case AuthenticationModeEnu.Windows:
+            case AuthenticationModeEnu.ActiveDirectoryCredentialsOnly:
                 authenticator = new DomainCredentialsAuthenticator(this.dbContext, userEmail, password);
                 break;
-            case AuthenticationModeEnu.Studio:
+            case AuthenticationModeEnu.StudioCredentialsOnly:
                 authenticator = new StudioAuthenticator(this.dbContext, userEmail, password);
                 break;
-            case AuthenticationModeEnu.Mixed:
+            case AuthenticationModeEnu.MixedModeCredentials:
                 // Mixed mode hands the choice between the three authenticators to
                 // MixedModeAuthenticator.
-                var winAuthenticator = new WindowsIdentityAuthenticator(this.dbContext);
+                var winAuthenticator = new WindowsIdentityAuthenticator(this.dbContext, HttpContext.Current.Request.LogonUserIdentity);
                 var studioAuthenticator = new StudioAuthenticator(this.dbContext, userEmail, password);
                 var domainAuthenticator = new DomainCredentialsAuthenticator(this.dbContext, userEmail, password);
                 authenticator = new MixedModeAuthenticator(winAuthenticator, studioAuthenticator, domainAuthenticator);

@@ -43,7 +43,7 @@ public partial class RecoverAccount : Mirilix.Studio.Portal.StudioPortalPage
         }
         
         if(!validationKey.Valid()
-           || validationKey.obj.Action != EmailAction.RecoverAccount
+           || validationKey.obj.Action != EmailAction.AccountRecovery
            || userData.Email != validationKey.obj.Email
            || userData.UserID != validationKey.obj.UserID
            || userData.Token != userToken)

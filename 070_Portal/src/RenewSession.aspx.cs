@@ -5,9 +5,6 @@ using System.Web;
 using Mirilix.Studio.Data;
 using Mirilix.Studio.Data.EntityModel;
 using Mirilix.Studio.Notifications;
-using Mirilix.Studio.Notifications.Providers;
-using Mirilix.Studio.Utilities;
-using Mirilix.Studio.VTK.Data;
 
 public partial class RenewSession : Mirilix.Studio.Portal.StudioPortalPage
 {
@@ -50,7 +47,7 @@ public partial class RenewSession : Mirilix.Studio.Portal.StudioPortalPage
         }
 
 
-        if (!validationKey.Valid() || validationKey.obj.Action != EmailAction.RenewSessionLink ||
+        if (!validationKey.Valid() || validationKey.obj.Action != EmailAction.SessionRenewal ||
             m_oUser.Email != validationKey.obj.Email ||
             m_oUser.UserID != validationKey.obj.UserID)
         {

@@ -3,7 +3,6 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using Mirilix.Studio.WebControls;
-using Mirilix.Studio.HtmlUtilities;
 using Mirilix.Studio.Data;
 
 public partial class SessionDetails : Mirilix.Studio.Portal.StudioPortalPage

@@ -1,5 +1,4 @@
 using Mirilix.Core.Utilities;
-using Mirilix.Portal.Utilities;
 using Mirilix.Studio.Data;
 using System;
 using System.Collections.Generic;

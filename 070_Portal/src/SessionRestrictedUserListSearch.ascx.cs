@@ -1,5 +1,4 @@
 using Mirilix.Core.Utilities;
-using Mirilix.Portal.Utilities;
 using System;
 using System.Web;
 using System.Web.UI;

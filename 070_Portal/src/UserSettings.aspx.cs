@@ -4,7 +4,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 
 using Mirilix.Studio.WebControls;
-using Mirilix.Studio.HtmlUtilities;
 
 public partial class UserSettings : Mirilix.Studio.Portal.StudioPortalPage
 {

@@ -4,8 +4,6 @@ using System.Linq;
 using Mirilix.Studio.Notifications;
 using Mirilix.Studio.Data;
 using Mirilix.Studio.Data.EntityModel;
-using Mirilix.Studio.Notifications.Providers;
-using Mirilix.Studio.Utilities;
 using Token = Mirilix.Studio.Data.Token<Mirilix.Studio.Data.EmailTokenContent>;
 
 public partial class Validation : Mirilix.Studio.Portal.StudioPortalPage
@@ -43,7 +41,7 @@ public partial class Validation : Mirilix.Studio.Portal.StudioPortalPage
             }
 
             if (validationKey.Valid() &&
-                validationKey.obj.Action == EmailAction.EmailValidation &&
+                validationKey.obj.Action == EmailAction.AccountValidation &&
                 user.Email == validationKey.obj.Email &&
                 user.UserID == validationKey.obj.UserID)
             {
@@ -56,7 +54,7 @@ public partial class Validation : Mirilix.Studio.Portal.StudioPortalPage
                     }
                     else if (choice == "2")
                     {
-                        user.UserStatus = UserStatus.Inactive;
+                        user.UserStatus = UserStatus.Closed;
 
                         lblHeaderText.Text = "User account";
                         lblSuccessText.Text = "The account '"+user.Email+"'has been closed.";
@@ -65,7 +63,7 @@ public partial class Validation : Mirilix.Studio.Portal.StudioPortalPage
                         values["email"] = user.Email;
                         var validationKeyNew = new Token(
                             new EmailTokenContent {
-                                Action = EmailAction.RecoverAccount,
+                                Action = EmailAction.AccountRecovery,
                                 Email = user.Email,
                                 Expires = DateTime.UtcNow + TimeSpan.FromDays(1),
                                 UserID = user.UserID
@@ -96,7 +94,7 @@ public partial class Validation : Mirilix.Studio.Portal.StudioPortalPage
                     
                     EmailDispatcher.QueueEmail("EmailValidation", user.Email, -1, -1,
                                                new Dictionary<string, string>{
-                                                   {"email", user.Email},{"validationkey", StudioUtilities.GenerateValidationKey(user,EmailAction.EmailValidation) }},
+                                                   {"email", user.Email},{"validationkey", StudioUtilities.GenerateValidationKey(user,EmailAction.AccountValidation) }},
                                                null);
                     panelSuccess.Visible = true;
 

@@ -76,7 +76,7 @@ public partial class Controls_documentdata : System.Web.UI.UserControl
             }
 
             // Only moves Failed to Available; the file itself is not touched here.
-            document.Status = (int)DocumentStatus.Available;
+            document.Status = (int)DocumentStatus.Active;
             db.SaveChanges();
 
             ButtonRecover.Visible = false;

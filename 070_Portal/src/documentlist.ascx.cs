@@ -7,6 +7,7 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using Mirilix.Core.Utilities;
+using Mirilix.Core.Utilities.Collaboration;
 using Mirilix.Studio.Data;
 using Mirilix.Studio.Data.EntityModel;
 
@@ -353,7 +354,7 @@ public class Controls_documentlist : System.Web.UI.UserControl
 
         // This filter is applied whether or not a search is active. Documents marked HardDeleted
         // by DeleteSelectedDocuments therefore drop out of the list.
-        docQuery = docQuery.Where((DocListItem dl) => dl.Status == (int)DocumentStatus.Available);
+        docQuery = docQuery.Where((DocListItem dl) => dl.Status == (int)DocumentStatus.Active);
 
         string field = (string)Session["dlv_f"];
         string dir = (string)Session["dlv_dir"];
@@ -597,7 +598,7 @@ public class Controls_documentlist : System.Web.UI.UserControl
                     // The document row is kept and marked HardDeleted, with its blob cleared. Its
                     // markups are handled the same way, but markup resources and sequences are
                     // removed outright.
-                    sessionDoc.Status = (int)DocumentStatus.HardDeleted;
+                    sessionDoc.Status = (int)DocumentStatus.Purged;
                     sessionDoc.Blob = null;
 
                     var markups = sessionDoc.Markups;

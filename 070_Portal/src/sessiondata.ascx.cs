@@ -62,7 +62,7 @@ public class Controls_sessiondata : System.Web.UI.UserControl
 
                         statusDropDownList.Items.Add(new ListItem("Active", ((int)SessionStatus.Active).ToString(CultureInfo.InvariantCulture)));
                         statusDropDownList.Items.Add(new ListItem("Suspended", ((int)SessionStatus.Suspended).ToString(CultureInfo.InvariantCulture)));
-                        statusDropDownList.Items.Add(new ListItem("Archived",  ((int)SessionStatus.Archive).ToString(CultureInfo.InvariantCulture)));
+                        statusDropDownList.Items.Add(new ListItem("Archived",  ((int)SessionStatus.Archived).ToString(CultureInfo.InvariantCulture)));
                         statusDropDownList.Items.Add(new ListItem("Finalizing",((int)SessionStatus.Finalizing).ToString(CultureInfo.InvariantCulture)));
                         statusDropDownList.Items.Add(new ListItem("Deleted",   ((int)SessionStatus.Deleted).ToString(CultureInfo.InvariantCulture)));
 
@@ -74,7 +74,7 @@ public class Controls_sessiondata : System.Web.UI.UserControl
                         {
                             statusDropDownList.SelectedIndex = 1;
                         }
-                        else if (session.Status == SessionStatus.Archive)
+                        else if (session.Status == SessionStatus.Archived)
                         {
                             statusDropDownList.SelectedIndex = 2;
                         }

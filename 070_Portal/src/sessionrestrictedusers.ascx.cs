@@ -7,11 +7,9 @@ using System.Data.Odbc;
 using System.Data.SqlClient;
 
 using Mirilix.Studio;
-using Mirilix.Studio.Data.ActiveDirectory;
 using Mirilix.Studio.Data.Authentication;
 using Mirilix.Studio.Data;
 using Mirilix.Studio.Data.EntityModel;
-using Mirilix.Studio.Data.DataUtilities;
 
 public partial class Controls_sessionrestrictedusers : System.Web.UI.UserControl
 {

@@ -4,7 +4,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 
 using Mirilix.Studio.Data;
-using Mirilix.Studio.Data.ActiveDirectory;
 using Mirilix.Studio.Data.EntityModel;
 using System.Linq;
 using System.Data.Entity;

@@ -8,7 +8,6 @@ using System.Linq;
 
 using Mirilix.Studio.Data;
 using Mirilix.Studio.Data.Authentication;
-using Mirilix.Studio.Data.DataUtilities;
 using Mirilix.Studio.Data.EntityModel;
 
 public partial class Controls_userchangepassword : System.Web.UI.UserControl

@@ -40,6 +40,16 @@ namespace Mirilix.Studio.Notifications
             return context.SaveChanges();
         }
 
+        /// <summary>
+        /// Drops every subscription of the user; 0 when there were none.
+        /// </summary>
+        public int Remove(int userID)
+        {
+            var subscriptions = context.UserNotificationSubscriptions.Where(s => s.UserID == userID);
+            context.UserNotificationSubscriptions.RemoveRange(subscriptions);
+            return context.SaveChanges();
+        }
+
         public int Set(int userID, string watchProperty, int watchValue, bool isSubscribed)
         {
             if (isSubscribed)

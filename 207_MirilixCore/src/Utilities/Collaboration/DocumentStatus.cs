@@ -22,7 +22,11 @@ namespace Mirilix.Core.Utilities.Collaboration
 		/// <summary>
 		/// The document has been removed
 		/// </summary>
-		Purged = 6
+		Purged = 6,
+		/// <summary>
+		/// The document could not be processed after upload
+		/// </summary>
+		Failed = 7
 	}
 
 }

@@ -17,7 +17,11 @@ namespace Mirilix.Studio.Data
         /// <summary>
         /// The attendee's access to the session is restricted; alerts do not reach it.
         /// </summary>
-        Restricted = 5
+        Restricted = 5,
+        /// <summary>
+        /// The attendee was added to the session by its owner and has not joined yet.
+        /// </summary>
+        Invited = 6
     }
 
     /// <summary>
@@ -60,7 +64,11 @@ namespace Mirilix.Studio.Data
     public enum MarkupStatus
     {
         Active = 0,
-        Deleted = 4
+        Deleted = 4,
+        /// <summary>
+        /// The row is kept with its content cleared; it cannot be restored.
+        /// </summary>
+        HardDeleted = 5
     }
 
     /// <summary>
@@ -81,7 +89,11 @@ namespace Mirilix.Studio.Data
         /// <summary>
         /// A rollback waits for the last user to come in; FinalizeRollback then reopens the session.
         /// </summary>
-        PendingRollback = 6
+        PendingRollback = 6,
+        /// <summary>
+        /// Archiving the session failed; the session can still be renewed.
+        /// </summary>
+        ArchiveFailed = 7
     }
 
     /// <summary>
@@ -91,6 +103,14 @@ namespace Mirilix.Studio.Data
     {
         Active = 0,
         Suspended = 1,
-        Closed = 2
+        Closed = 2,
+        /// <summary>
+        /// The user may only reach what it is explicitly given; it receives no notifications.
+        /// </summary>
+        Restricted = 3,
+        /// <summary>
+        /// The user has not followed its e-mail validation link yet.
+        /// </summary>
+        Unvalidated = 4
     }
 }

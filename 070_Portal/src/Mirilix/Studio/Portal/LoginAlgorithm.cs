@@ -10,7 +10,6 @@ namespace Mirilix.Studio.Portal
     using System.Web.SessionState;
 
     using Mirilix.Core.Utilities.Collaboration;
-    using Mirilix.Core.Utilities.Database;
     using Mirilix.Studio.Data;
     using Mirilix.Studio.Data.EntityModel;
 
@@ -38,7 +37,7 @@ namespace Mirilix.Studio.Portal
                         this.dbContext,
                         usertoken,
                         null,
-                        StudioServerVersions.V94);
+                        StudioServerVersions.Version2_0);
                 if (user != null)
                 {
                     this.Using(user);
