@@ -1,6 +1,5 @@
 using Mirilix.Studio.AdminPortal.Core;
 using Mirilix.Studio.AdminPortal.Models;
-using Mirilix.Studio.AdminPortal.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -68,7 +68,7 @@ namespace Mirilix.Studio.AdminPortal.Controllers
                 SettingsModel settings = settingsManager.GetSettings(ref triggerCacheReset);
                 if (triggerCacheReset)
                     this.ValidateConnectionSettings(settings);
-                if(settings.ConnectionSettings.AuthenticationMode == AuthenticationModeEnu.StudioCredsOnly)
+                if(settings.ConnectionSettings.AuthenticationMode == AuthenticationModeEnu.StudioCredentialsOnly)
                 {
                     ModelState.Clear();
                 }
@@ -201,8 +201,8 @@ namespace Mirilix.Studio.AdminPortal.Controllers
                 bool existingConfigChange = !settingsManager.IsExstingConfiguration(settingsModel.ConnectionSettings, false);
 
                 // Check whether the authentication mode is moving from mixed mode to domain only
-                bool authModeChanged = settingsModel.ConnectionSettings.AuthenticationMode == AuthenticationModeEnu.DomainOnly
-                                            && settingsManager.AuthenticationMode == AuthenticationModeEnu.MixedMode;
+                bool authModeChanged = settingsModel.ConnectionSettings.AuthenticationMode == AuthenticationModeEnu.ActiveDirectoryCredentialsOnly
+                                            && settingsManager.AuthenticationMode == AuthenticationModeEnu.MixedModeCredentials;
 
                 if (existingConfigChange || authModeChanged || settingsModel.ConnectionSettings.ChangePrincipal)
                     this.ValidateConnectionSettings(settingsModel, settingsModel.ConnectionSettings.ValidateLdap);
@@ -225,7 +225,7 @@ namespace Mirilix.Studio.AdminPortal.Controllers
                     DomainAccountRepository dar = new DomainAccountRepository();
                     if (dar.IntegrationConfigured())
                     {
-                        settingsModel.RestrictedAuthModes = new List<AuthenticationModeEnu>() { AuthenticationModeEnu.StudioCredsOnly };
+                        settingsModel.RestrictedAuthModes = new List<AuthenticationModeEnu>() { AuthenticationModeEnu.StudioCredentialsOnly };
                     }
                 }
 
@@ -460,8 +460,8 @@ namespace Mirilix.Studio.AdminPortal.Controllers
             var authMode = settings.AuthenticationMode;
 
             // Checks if user has selected domain only, but originally was at mixed mode
-            var changedToDomainOnly = settingsModel.ConnectionSettings.AuthenticationMode == AuthenticationModeEnu.DomainOnly
-                && authMode == AuthenticationModeEnu.MixedMode;
+            var changedToDomainOnly = settingsModel.ConnectionSettings.AuthenticationMode == AuthenticationModeEnu.ActiveDirectoryCredentialsOnly
+                && authMode == AuthenticationModeEnu.MixedModeCredentials;
 
             // Checks if the user has changed the connection settings
             var groupsReset = !settings.IsExstingConfiguration(settingsModel.ConnectionSettings,
@@ -497,7 +497,7 @@ namespace Mirilix.Studio.AdminPortal.Controllers
                     // Domain only mode requires that admins are integrated into the domain.
                     // Configuration changes are not allowed to be processed if no admin
                     // would remain mapped under the new configuration.
-                    case AuthenticationModeEnu.DomainOnly:
+                    case AuthenticationModeEnu.ActiveDirectoryCredentialsOnly:
                         // If the admin user is changing connection settings, we
                         // need to check if there are any mapped admins to the new configuration
                         // if not, we do not allow the change to take place.
@@ -553,7 +553,7 @@ namespace Mirilix.Studio.AdminPortal.Controllers
 
                     // Mixed mode must contain either an administrator mapped to the new principal
                     // or an admin that is unmapped overall
-                    case AuthenticationModeEnu.MixedMode:
+                    case AuthenticationModeEnu.MixedModeCredentials:
                         // We want to see if the current configuration will cause the system to lose all admin access
                         // If there will remain admin access, we display a warning. Otherwise we prevent, the user from
                         // finalizing their changes.
@@ -603,7 +603,7 @@ namespace Mirilix.Studio.AdminPortal.Controllers
                         break;
 
                     // Studio credentials only, no special requirements
-                    case AuthenticationModeEnu.StudioCredsOnly:
+                    case AuthenticationModeEnu.StudioCredentialsOnly:
                         break;
                 }
             }
@@ -665,7 +665,7 @@ namespace Mirilix.Studio.AdminPortal.Controllers
                 {
                     ValidateDomainGroups(settingsModel.AuthorizedGroups, settingsManager);
 
-                    if (settingsModel.ConnectionSettings.AuthenticationMode == AuthenticationModeEnu.MixedMode)
+                    if (settingsModel.ConnectionSettings.AuthenticationMode == AuthenticationModeEnu.MixedModeCredentials)
                     {
                         // Check if there are any unmapped admin accounts
                         unmappedAdmin = settingsManager.UnmappedAdminUserExists();
@@ -681,7 +681,7 @@ namespace Mirilix.Studio.AdminPortal.Controllers
                         }
 
                     }
-                    if (settingsModel.ConnectionSettings.AuthenticationMode == AuthenticationModeEnu.DomainOnly)
+                    if (settingsModel.ConnectionSettings.AuthenticationMode == AuthenticationModeEnu.ActiveDirectoryCredentialsOnly)
                     {
                         // Check that there is at least one admin user that is domain mapped and a member of the selected groups
                         mappedAdminMemberOfSelectedGroups = settingsManager.MappedAdminUserIsMemberOf(settingsModel.AuthorizedGroups);
@@ -701,7 +701,7 @@ namespace Mirilix.Studio.AdminPortal.Controllers
             }
             else
             {
-                if (settingsModel.ConnectionSettings.AuthenticationMode == AuthenticationModeEnu.MixedMode)
+                if (settingsModel.ConnectionSettings.AuthenticationMode == AuthenticationModeEnu.MixedModeCredentials)
                 {
                     // Check if there are any unmapped admin accounts
                     unmappedAdmin = settingsManager.UnmappedAdminUserExists();
@@ -715,7 +715,7 @@ namespace Mirilix.Studio.AdminPortal.Controllers
                     }
                 }
 
-                if (settingsModel.ConnectionSettings.AuthenticationMode == AuthenticationModeEnu.DomainOnly)
+                if (settingsModel.ConnectionSettings.AuthenticationMode == AuthenticationModeEnu.ActiveDirectoryCredentialsOnly)
                 {
                     // Check if there are any mapped admin accounts that exists in the selected provider path and groups as not enforced
                     if (!settingsManager.MappedAdminUserExists(settingsModel.ConnectionSettings.LdapProvider, settingsModel.ConnectionSettings.UseGroups))
@@ -832,6 +832,16 @@ namespace Mirilix.Studio.AdminPortal.Controllers
         }
         #endregion
         #region Private Methods
+        /// <summary>
+        /// The file the auto-map report logger's file appender writes to; empty when it has none.
+        /// </summary>
+        private string GetAutoMapLogFilePath()
+        {
+            var logger = autoMapLog.Logger as log4net.Repository.Hierarchy.Logger;
+            var appender = logger == null ? null : logger.Appenders.OfType<log4net.Appender.FileAppender>().FirstOrDefault();
+            return appender != null ? appender.File : string.Empty;
+        }
+
         private void LogReport(AutoMapReportModel model)
         {
             try

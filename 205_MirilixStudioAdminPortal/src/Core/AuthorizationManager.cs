@@ -1,5 +1,4 @@
 using Mirilix.Studio.Data.EntityModel;
-using Mirilix.Studio.Utilities;
 using log4net;
 using System;
 using System.DirectoryServices;
@@ -27,7 +26,7 @@ namespace Mirilix.Studio.AdminPortal.Core
             get
             {
                 if (m_oUserAccountRepository == null)
-                    m_oUserAccountRepository = new Data.EntityModel.StudioAccountRepository();
+                    m_oUserAccountRepository = new StudioAccountRepository();
                 return m_oUserAccountRepository;
             }
             set { m_oUserAccountRepository = value; }
@@ -39,7 +38,7 @@ namespace Mirilix.Studio.AdminPortal.Core
             get
             {
                 if (m_oDomainAccountRepository == null)
-                    m_oDomainAccountRepository = new Data.EntityModel.DomainAccountRepository();
+                    m_oDomainAccountRepository = new DomainAccountRepository();
                 return m_oDomainAccountRepository;
             }
             set { m_oDomainAccountRepository = value; }

@@ -762,7 +762,7 @@ namespace Mirilix.Studio.AdminPortal.Core
             Boolean configured = true;
 
             // User is not using AD Integration
-            configured &= (GlobalSettings.ActiveDirectoryIntegrationSettings.AuthenticationMode != AuthenticationModeEnu.UserDefined);
+            configured &= (GlobalSettings.ActiveDirectoryIntegrationSettings.AuthenticationMode != AuthenticationModeEnu.StudioCredentialsOnly);
 
             // User has not registered an AD Domain
             configured &= this.DbContext.DomainConfigurations.Any();

@@ -35,7 +35,7 @@ namespace Mirilix.Studio.AdminPortal.Core
             settingsModel.ConnectionSettings = new DomainConnectionSettingsModel();
             settingsModel.ConnectionSettings.AuthenticationMode = GlobalSettings.ActiveDirectoryIntegrationSettings.AuthenticationMode;
 
-            if (settingsModel.ConnectionSettings.AuthenticationMode != AuthenticationModeEnu.Studio)
+            if (settingsModel.ConnectionSettings.AuthenticationMode != AuthenticationModeEnu.StudioCredentialsOnly)
             {
                 //Set connection settings
                 settingsModel.ConnectionSettings.ValidateLdap = true;
@@ -67,7 +67,7 @@ namespace Mirilix.Studio.AdminPortal.Core
                 }
 
                 //Set auth mode options
-                settingsModel.RestrictedAuthModes = new List<AuthenticationModeEnu>() { AuthenticationModeEnu.Studio };
+                settingsModel.RestrictedAuthModes = new List<AuthenticationModeEnu>() { AuthenticationModeEnu.StudioCredentialsOnly };
 
                 //Set AD groups
                 try
@@ -93,7 +93,7 @@ namespace Mirilix.Studio.AdminPortal.Core
             else
             {
                 // While in Studio mode, pure ActiveDirectory mode is the one held back.
-                settingsModel.RestrictedAuthModes = new List<AuthenticationModeEnu>() { AuthenticationModeEnu.ActiveDirectory };
+                settingsModel.RestrictedAuthModes = new List<AuthenticationModeEnu>() { AuthenticationModeEnu.ActiveDirectoryCredentialsOnly };
             }
 
             return settingsModel;
@@ -142,7 +142,7 @@ namespace Mirilix.Studio.AdminPortal.Core
         {
             // A request for Studio mode is accepted only when the server is already in Studio
             // mode; every other mode is always accepted.
-            return authMode != AuthenticationModeEnu.Studio || AuthenticationMode == AuthenticationModeEnu.Studio;
+            return authMode != AuthenticationModeEnu.StudioCredentialsOnly || AuthenticationMode == AuthenticationModeEnu.StudioCredentialsOnly;
         }
 
         internal class AdminUserAccountMapping
@@ -546,7 +546,7 @@ namespace Mirilix.Studio.AdminPortal.Core
                     //ATTENTION: Groups are used for filtering AD profiles - so config is usually required too, see WindowsIdentityResolver
                     DomainConfiguration groupConfig = _dbContext.DomainConfigurations.FirstOrDefault(dc => dc.ConfigID == groupConfigId);
 
-                    if (authEnum == AuthenticationModeEnu.ActiveDirectory)
+                    if (authEnum == AuthenticationModeEnu.ActiveDirectoryCredentialsOnly)
                     {
                         // The list already excludes the group being removed. If other groups
                         // remain, a mapped administrator must belong to one of them. If none
@@ -554,7 +554,7 @@ namespace Mirilix.Studio.AdminPortal.Core
                         // back to any mapped administrator under the configuration's LDAP path.
                         result = groups.Any() ? MappedAdminUserIsMemberOf(groups) : MappedAdminUserExists(groupConfig.LdapProvider, false);
                     }
-                    else if(authEnum == AuthenticationModeEnu.AutomaticMapping)
+                    else if(authEnum == AuthenticationModeEnu.MixedModeCredentials)
                     {
                         var unmapped = UnmappedAdminUserExists();
 
@@ -600,7 +600,7 @@ namespace Mirilix.Studio.AdminPortal.Core
 
             // AutomaticMapping is neither Studio nor ActiveDirectory, so it returns both the
             // directory and the local permission lists.
-            if (permissionsDto.AuthenticationMode != AuthenticationModeEnu.Studio)
+            if (permissionsDto.AuthenticationMode != AuthenticationModeEnu.StudioCredentialsOnly)
             {
                 IQueryable<Permission> adPermissions =
                     _dbContext.DefaultUserPermissions
@@ -634,7 +634,7 @@ namespace Mirilix.Studio.AdminPortal.Core
                 permissionsDto.Permissions.Add(adPermission);
             }
 
-            if(permissionsDto.AuthenticationMode != AuthenticationModeEnu.ActiveDirectory)
+            if(permissionsDto.AuthenticationMode != AuthenticationModeEnu.ActiveDirectoryCredentialsOnly)
             {
                 IQueryable<Permission> studioPermissions =
                     _dbContext.DefaultUserPermissions.Where(perm => perm.UserType == studioUser)
@@ -661,7 +661,7 @@ namespace Mirilix.Studio.AdminPortal.Core
                         CreateSession = false,
                     };
 
-                    if(permissionsDto.AuthenticationMode == AuthenticationModeEnu.Studio)
+                    if(permissionsDto.AuthenticationMode == AuthenticationModeEnu.StudioCredentialsOnly)
                     {
                         studioPermission.CreateSession = true;
                         studioPermission.CreateProject = true;
@@ -725,7 +725,7 @@ namespace Mirilix.Studio.AdminPortal.Core
 
                 switch (authMode)
                 {
-                    case AuthenticationModeEnu.ActiveDirectory:
+                    case AuthenticationModeEnu.ActiveDirectoryCredentialsOnly:
                         adPermission.ServerAccess = true;
                         adPermission.CreateProject = true;
                         adPermission.CreateSession = true;
@@ -736,7 +736,7 @@ namespace Mirilix.Studio.AdminPortal.Core
                         studioPermission.CreateProject = false;
                         studioPermission.CreateSession = false;
                         break;
-                    case AuthenticationModeEnu.AutomaticMapping:
+                    case AuthenticationModeEnu.MixedModeCredentials:
                         adPermission.ServerAccess = true;
                         adPermission.CreateProject = true;
                         adPermission.CreateSession = true;
@@ -754,7 +754,7 @@ namespace Mirilix.Studio.AdminPortal.Core
                         break;
                     // Studio mode changes only the directory row. The local row keeps its stored
                     // values, or the all-true defaults when it is new.
-                    case AuthenticationModeEnu.Studio:
+                    case AuthenticationModeEnu.StudioCredentialsOnly:
                         adPermission.ServerAccess = false;
                         adPermission.CreateProject = false;
                         adPermission.CreateSession = false;

@@ -191,7 +191,7 @@ namespace Mirilix.Studio.AdminPortal.Core
                 var userToUnmap = DbContext.ActiveDirectoryUsers.FirstOrDefault(adu => adu.UserGuid == userGuid);
                 // This is true only when the AuthenticationMode configuration row holds the
                 // ActiveDirectory enum name. In that mode the last-administrator check is skipped.
-                bool isADEnabled = DbContext.Configurations.Any(c => c.Name == "AuthenticationMode" && c.Value == (AuthenticationModeEnu.ActiveDirectory).ToString());
+                bool isADEnabled = DbContext.Configurations.Any(c => c.Name == "AuthenticationMode" && c.Value == (AuthenticationModeEnu.ActiveDirectoryCredentialsOnly).ToString());
 
                 // If we are in AD Only mode, then we don't have to worry about this last user being an admin and locking us out
                 if (userToUnmap != null && (isADEnabled || CanUnmapUser(userToUnmap)))

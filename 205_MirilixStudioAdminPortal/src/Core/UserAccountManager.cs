@@ -1,11 +1,9 @@
 using Mirilix.Studio.AdminPortal.Models;
-using Mirilix.Studio.Managers;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.DirectoryServices;
 using System.Net.Mail;
-using Mirilix.Studio.Utilities;
 using Mirilix.Studio.Data.Authentication;
 using Mirilix.Studio.Data.EntityModel;
 using Mirilix.Studio.Data;
@@ -612,7 +610,7 @@ namespace Mirilix.Studio.AdminPortal.Core
 
 			List<ActiveDirectoryUser> usersToBatchCreate = new List<ActiveDirectoryUser>();
 
-			DefaultUserPermissions permissions = StudioAccountRepository.GetDefaultPermissions(UserType.Default);
+			DefaultUserPermissions permissions = StudioAccountRepository.GetDefaultPermissions(UserType.Studio);
 
 			// Without stored defaults, new users get full server, project and session rights for
 			// any domain.
@@ -624,7 +622,7 @@ namespace Mirilix.Studio.AdminPortal.Core
 					ServerAccess = true,
 					CreateProject = true,
 					CreateSession = true,
-					UserType = UserType.Default.ToString()
+					UserType = UserType.Studio.ToString()
 				};
 			}
 			
