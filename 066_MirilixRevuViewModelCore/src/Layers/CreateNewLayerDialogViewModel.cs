@@ -42,7 +42,7 @@ namespace Mirilix.Revu.ViewModel.Core.Layers
         protected override void OnOkExecute(object arg)
         {
             // The layer is created only on OK, so cancelling leaves the document unchanged.
-            ILayerModel layer = _documentModel.Layers.CreateLayer(null, LayerAddAtEnum.Top, LayerName);
+            ILayerModel layer = _documentModel.Layers.CreateLayer(null, LayerAddAtEnum.Before, LayerName);
             _layerable.Layer = layer;
             base.OnOkExecute(arg);
         }

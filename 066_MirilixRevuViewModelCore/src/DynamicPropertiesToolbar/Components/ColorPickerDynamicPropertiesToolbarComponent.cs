@@ -15,8 +15,8 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Components
                                                             string tooltipText,
                                                             object canEditSource,
                                                             ITransactionManager transactionManager, 
-                                                            bool allowTransparent, 
-                                                            ColorSourceEnum colorSource) : base(sourceObject, bindingPath, canEditPath, tooltipText)
+                                                            bool allowTransparent = false, 
+                                                            ColorSourceEnum colorSource = ColorSourceEnum.None) : base(sourceObject, bindingPath, canEditPath, tooltipText)
         {
             CanEditSource = canEditSource;
             TransactionManager = transactionManager;
