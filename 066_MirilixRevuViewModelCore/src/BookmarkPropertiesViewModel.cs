@@ -190,7 +190,7 @@ namespace Mirilix.Revu.ViewModel.Core
                     pIsItalic = true;
                     break;
 
-                case OutlineItemFlagEnu.BoldItalic:
+                case OutlineItemFlagEnu.ItalicBold:
                     pIsBold = true;
                     pIsItalic = true;
                     break;
@@ -239,7 +239,7 @@ namespace Mirilix.Revu.ViewModel.Core
         {
             pAreFlagsSet = false;
 
-            OutlineItemFlagEnu flags = OutlineItemFlagEnu.None;
+            OutlineItemFlagEnu flags = OutlineItemFlagEnu.Regular;
             foreach(IBookmarkVisual item in pOutlineItems)
             {
                 var itemFlags = item.Flags;
@@ -252,7 +252,7 @@ namespace Mirilix.Revu.ViewModel.Core
                 else if(flags != itemFlags)
                 {
                     pAreFlagsSet = false;
-                    flags = OutlineItemFlagEnu.None;
+                    flags = OutlineItemFlagEnu.Regular;
                     break;
                 }
             }

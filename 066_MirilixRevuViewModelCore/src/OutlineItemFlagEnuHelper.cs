@@ -5,11 +5,11 @@ namespace Mirilix.Revu.ViewModel.Core
     public static class OutlineItemFlagEnuHelper
     {
         /// <summary>
-        /// Maps the two style booleans onto flags; both false gives NoState.
+        /// Maps the two style booleans onto flags; both false gives Regular.
         /// </summary>
         public static OutlineItemFlagEnu BuildFlags(bool pIsBold, bool pIsItalic)
         {
-            OutlineItemFlagEnu uFlags = OutlineItemFlagEnu.NoState;
+            OutlineItemFlagEnu uFlags = OutlineItemFlagEnu.Regular;
 
             if (pIsBold && pIsItalic)
             {

@@ -24,7 +24,7 @@ namespace Mirilix.Revu.ViewModel.Core.PageRange
         /// <summary>
         /// Create options: All, current, selected and custom
         /// </summary>
-        public const PageRangeFlags ALL_OPTIONS = PageRangeFlags.All | PageRangeFlags.Current | PageRangeFlags.Selected | PageRangeFlags.Custom;//15
+        public const PageRangeFlags ALL_OPTIONS = PageRangeFlags.All | PageRangeFlags.Current | PageRangeFlags.Selection | PageRangeFlags.Custom;//15
 
         /// <summary>
         /// What sections to  show
@@ -90,7 +90,7 @@ namespace Mirilix.Revu.ViewModel.Core.PageRange
             CurrentPageIndex = pDocumentContextModel.ActivePageIndex;
             // Without the Selected flag the selection is ignored and the dropdown starts on the
             // Current entry.
-            if ((pOptions & PageRangeFlags.Selected) == 0)
+            if ((pOptions & PageRangeFlags.Selection) == 0)
             {
                 SetSelectedPageRange(PageRangeFlags.Current);
                 return;
@@ -119,7 +119,7 @@ namespace Mirilix.Revu.ViewModel.Core.PageRange
             // When more than one page is selected, this setter also switches RangeType to
             // Selected.
             SelectedPages = pDocumentContextModel.SelectedPageIndexes;
-            SetSelectedPageRange(PageRangeFlags.Selected);
+            SetSelectedPageRange(PageRangeFlags.Selection);
         }
 
         /// <summary>
@@ -139,9 +139,9 @@ namespace Mirilix.Revu.ViewModel.Core.PageRange
             {
                 _rangeType = PageRangeFlags.Current;
             }
-            else if (pOptions.HasFlag(PageRangeFlags.Selected))
+            else if (pOptions.HasFlag(PageRangeFlags.Selection))
             {
-                _rangeType = PageRangeFlags.Selected;
+                _rangeType = PageRangeFlags.Selection;
             }
             else if (pOptions.HasFlag(PageRangeFlags.Custom))
             {
@@ -176,7 +176,7 @@ namespace Mirilix.Revu.ViewModel.Core.PageRange
         public string CurrentLabel => CoreLoc.Translated.StrCurrent;
 
         /// <summary>
-        /// Localized string for the <see cref="PageRangeFlags.Selected"/> label
+        /// Localized string for the <see cref="PageRangeFlags.Selection"/> label
         /// </summary>
         public string SelectedLabel => CoreLoc.Translated.StrSelected;
 
@@ -342,7 +342,7 @@ namespace Mirilix.Revu.ViewModel.Core.PageRange
                 // type.
                 if (_selectedPages.Count > 1)
                 {
-                    RangeType = PageRangeFlags.Selected;
+                    RangeType = PageRangeFlags.Selection;
                 }
 
                 RaisePropertyChanged("SelectedPages");
@@ -420,9 +420,9 @@ namespace Mirilix.Revu.ViewModel.Core.PageRange
             {
                 options.Add(new DropDownItem<PageRangeFlags>(PageRangeFlags.Current, CoreLoc.Translated.StrCurrent + " (" + (CurrentPageIndex + 1) + ")"));
             }
-            if (!String.IsNullOrEmpty(SelectedPagesText) && (_allowedRanges & PageRangeFlags.Selected) == PageRangeFlags.Selected)
+            if (!String.IsNullOrEmpty(SelectedPagesText) && (_allowedRanges & PageRangeFlags.Selection) == PageRangeFlags.Selection)
             {
-                options.Add(new DropDownItem<PageRangeFlags>(PageRangeFlags.Selected, SelectedPagesText));
+                options.Add(new DropDownItem<PageRangeFlags>(PageRangeFlags.Selection, SelectedPagesText));
             }
             if ((_allowedRanges & PageRangeFlags.Custom) == PageRangeFlags.Custom)
             {
@@ -469,7 +469,7 @@ namespace Mirilix.Revu.ViewModel.Core.PageRange
                 case PageRangeFlags.Current:
                     pageListTemp.Add(CurrentPageIndex);
                     break;
-                case PageRangeFlags.Selected:
+                case PageRangeFlags.Selection:
                     pageListTemp.AddRange(SelectedPages);
                     break;
             }

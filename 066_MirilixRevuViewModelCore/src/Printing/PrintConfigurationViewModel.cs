@@ -57,11 +57,11 @@ namespace Mirilix.Revu.ViewModel.Core.Printing
             _scale = new TextFieldViewModel<int>(Int32Formatter.Default, new Int32Validator(MIN_SCALE, MAX_SCALE), 0);
             _scale.Value = 100;
 
-            _scaleType = PrintScaleTypes.FitPage;
-            _alignmentType = PrintAlignmentTypes.Center;
+            _scaleType = PrintScaleTypes.FitToPaper;
+            _alignmentType = PrintAlignmentTypes.Centered;
 
             // First throws if AutoRotate90 is ever removed from _rotationTypes.
-            _selectedRotationType = _rotationTypes.First(x => x.Value == PrintRotationTypes.AutoRotate90);
+            _selectedRotationType = _rotationTypes.First(x => x.Value == PrintRotationTypes.Auto90);
         }
 
         public TextFieldViewModel<float> X
@@ -159,12 +159,12 @@ namespace Mirilix.Revu.ViewModel.Core.Printing
         /// </summary>
         static IEnumerable<DropDownItem<PrintRotationTypes>> _rotationTypes =new List<DropDownItem<PrintRotationTypes>>()
             {
-                new DropDownItem<PrintRotationTypes>(PrintRotationTypes.Rotate270, "-90"),
-                new DropDownItem<PrintRotationTypes>(PrintRotationTypes.None, "0"),
-                new DropDownItem<PrintRotationTypes>(PrintRotationTypes.Rotate90, "90"),
-                new DropDownItem<PrintRotationTypes>(PrintRotationTypes.Rotate180, "180"),
-                new DropDownItem<PrintRotationTypes>(PrintRotationTypes.AutoRotate90, CoreLoc.Translated.StrAutoRotate901),
-                new DropDownItem<PrintRotationTypes>(PrintRotationTypes.AutoRotateMinus90, CoreLoc.Translated.StrAutoRotate90)
+                new DropDownItem<PrintRotationTypes>(PrintRotationTypes._270, "-90"),
+                new DropDownItem<PrintRotationTypes>(PrintRotationTypes._0, "0"),
+                new DropDownItem<PrintRotationTypes>(PrintRotationTypes._90, "90"),
+                new DropDownItem<PrintRotationTypes>(PrintRotationTypes._180, "180"),
+                new DropDownItem<PrintRotationTypes>(PrintRotationTypes.Auto90, CoreLoc.Translated.StrAutoRotate901),
+                new DropDownItem<PrintRotationTypes>(PrintRotationTypes.Auto270, CoreLoc.Translated.StrAutoRotate90)
             };
     }
 }
