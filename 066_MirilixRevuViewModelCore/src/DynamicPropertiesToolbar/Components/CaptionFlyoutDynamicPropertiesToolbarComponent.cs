@@ -1,5 +1,4 @@
 using Mirilix.Revu.ViewModel.Core.Measurements.Captions;
-using Mirilix.Revu.ViewModel.Core.Measurements.Captions.ViewModels;
 
 namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Components
 {
