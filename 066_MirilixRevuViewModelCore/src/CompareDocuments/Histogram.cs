@@ -171,11 +171,11 @@ namespace Mirilix.Revu.ViewModel.Core.CompareDocuments
 
             byte[] byteArray = new byte[lowestWidth * lowestHeight * 4];
 
-            OutputImageContainer outputImage = new OutputImageContainer(byteArray, lowestWidth, lowestHeight,Types.Core.Enums.PixelFormat.Format32bppArgb);
+            OutputImageContainer outputImage = new OutputImageContainer(byteArray, lowestWidth, lowestHeight,Types.Core.Enums.PixelFormat.Format32);
 
             // The margin setting is in points and is converted to inches and then multiplied by
             // DPI to get pixels; for example 36 points is 0.5 inch, which is 75 pixels at 150 DPI.
-            int ignoreMarginPixels = (int)(_unitConverter.ConvertPointsToUnits(UnitsEnu.Inch, _settings.MarginIgnore) * _settings.Dpi);
+            int ignoreMarginPixels = (int)(_unitConverter.ConvertPointsToUnits(UnitsEnu.Inches, _settings.MarginIgnore) * _settings.Dpi);
 
             // Progress is reported as a fraction per row, so the increments add up to 1.0 when
             // every row completes.
