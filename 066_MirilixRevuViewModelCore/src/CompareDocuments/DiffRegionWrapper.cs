@@ -1,5 +1,3 @@
-using Mirilix.Revu.Model.Core.Helpers;
-
 namespace Mirilix.Revu.ViewModel.Core.CompareDocuments
 {
     /// <summary>

@@ -69,7 +69,7 @@ namespace Mirilix.Revu.ViewModel.Core.CompareDocuments
                         // A cell below the density threshold that has a dense cell to its left may
                         // be the top-left corner of a hole. Corners already on a traced border are
                         // skipped so each hole is traced only once.
-                        BBPointF pixelDiffPoint = pHistogram.Converter.GridToPixel(col, row, CornerX.LEFT, CornerY.TOP);
+                        BBPointF pixelDiffPoint = pHistogram.Converter.GridToPixel(col, row, CornerX.Left, CornerY.Top);
                         // If left is in bounds
                         if (col > 0)
                         {
@@ -118,7 +118,7 @@ namespace Mirilix.Revu.ViewModel.Core.CompareDocuments
         private CloudInfo CreateCloud(BBPoint pStartIsland, Histogram pHistogram, int pId, int pDensity)
         {
             // Convert to outer pixel coords
-            BBPointF perimeterPixelStart = pHistogram.Converter.GridToPixel(pStartIsland.X, pStartIsland.Y, CornerX.LEFT, CornerY.TOP);
+            BBPointF perimeterPixelStart = pHistogram.Converter.GridToPixel(pStartIsland.X, pStartIsland.Y, CornerX.Left, CornerY.Top);
             // Find Perimeter
             List<BBPointF> clouter = _rightHug.GetPerimeter(perimeterPixelStart, pHistogram, new DiffRegionWrapper(pHistogram, pDensity));
             CloudInfo info = new(pId, clouter);
