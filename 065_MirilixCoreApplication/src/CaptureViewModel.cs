@@ -6,7 +6,6 @@ using DradeZa.Annotations;
 using System;
 using System.Linq;
 using System.Windows.Input;
-using Keg = DradeZa.APreferences.Keg;
 
 namespace Mirilix.Core.Application
 {

@@ -11,11 +11,11 @@ using Mirilix.Core.Framework;
 using Mirilix.Core.Framework.ViewModels;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Dependencies;
+using Mirilix.Core.Utilities.Eventing;
 using DradeZa;
 using DradeZa.Annotations;
 using static DradeZa.APreferences;
 using DradeZa.Util;
-using Keg = DradeZa.APreferences.Keg;
 
 namespace Mirilix.Core.Application
 {

@@ -49,7 +49,7 @@ namespace Mirilix.Core.Application
         /// </summary>
         protected virtual bool PublishAsDocumentFunction(Document pDocument, String pFilePath, Boolean pCompress, Int32 pProgressID)
         {
-            return pDocument.PublishAs(pFilePath, pCompress, pProgressID);
+            return pDocument.PublishAs(pFilePath, pCompress ? Document.SaveTypeEnum.PublishCompressed_1_5 : Document.SaveTypeEnum.Publish, pProgressID);
         }
 
         public bool Save(Document pDocument)

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using Foundation;
-using AppKit;
 using DradeZa;
 using Newtonsoft.Json;
 

@@ -42,7 +42,7 @@ namespace Mirilix.Core.Application.InAppUpdate
             {
                 if (string.IsNullOrEmpty(filePath) || !File.Exists(filePath))
                 {
-                    analytics?.EventTrack(AnalyticsCategory.AutomaticUpdate, "VerifyDownloadWrongFile");
+                    analytics?.EventTrack(AnalyticsCategory.InAppUpdates, "VerifyDownloadWrongFile");
                     return false;
                 }
 
@@ -53,7 +53,7 @@ namespace Mirilix.Core.Application.InAppUpdate
                     var arr = compareToHash.Split('-');
                     if (arr.Length < 2 || !int.TryParse(arr[1], out int parts) || parts <= 0)
                     {
-                        analytics?.EventTrack(AnalyticsCategory.AutomaticUpdate, "VerifyDownloadHashIsWrongFormat");
+                        analytics?.EventTrack(AnalyticsCategory.InAppUpdates, "VerifyDownloadHashIsWrongFormat");
                         return false;
                     }
 
@@ -73,7 +73,7 @@ namespace Mirilix.Core.Application.InAppUpdate
             var isSame = newHash.Equals(compareToHash, StringComparison.OrdinalIgnoreCase);
             if (!isSame)
             {
-                analytics?.EventTrack(AnalyticsCategory.AutomaticUpdate, "VerifyDownloadFailed");
+                analytics?.EventTrack(AnalyticsCategory.InAppUpdates, "VerifyDownloadFailed");
             }
             return isSame;
         }

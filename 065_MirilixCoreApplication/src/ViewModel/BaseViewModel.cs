@@ -16,6 +16,13 @@ namespace Mirilix.Core.Application.ViewModel
             _mainThreadInvoker = pMainThreadInvoker;
         }
 
+        /// <summary>
+        /// Notifies through the main-thread invoker of the process's engine factory.
+        /// </summary>
+        public BaseViewModel() : this(DradeZa.Dependencies.Factory.Worker.GetInvoker())
+        {
+        }
+
         public event EventHandler RequerySuggested;
 
         public virtual ICommandManager CommandManager
