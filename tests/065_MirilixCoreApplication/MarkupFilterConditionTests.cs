@@ -1,0 +1,40 @@
+using Mirilix.Core.Application;
+using Mirilix.Core.Application.MarkupList.Filter;
+using Xunit;
+
+namespace Mirilix.Tests.CoreApplication
+{
+    // The markup list's column filter: a column's conditions (FilterAndCondition, any one of them matching)
+    // tested against each markup's value in that column, text by text tests and measurements by number.
+    public class MarkupFilterConditionTests
+    {
+        [Fact]
+        public void A_column_filter_matches_a_markup_when_any_of_its_conditions_does()
+        {
+            var filter = new FilterAndCondition();
+            Assert.False(filter.MatchCondition("Cloud"));                               // no condition: nothing matches
+
+            filter.AddCondition(new FilterCondition(MarkupFilterTestEnum.BeginsWith, "Cl"));
+            filter.AddCondition(new FilterCondition(MarkupFilterTestEnum.Equals, "Arrow"));
+            Assert.True(filter.MatchCondition("Cloud"));
+            Assert.True(filter.MatchCondition("Arrow"));
+            Assert.False(filter.MatchCondition("Line"));
+            Assert.False(filter.MatchCondition("cloud"));                               // the text tests are case-sensitive
+            Assert.True(new FilterCondition(MarkupFilterTestEnum.NotContains, "x").MatchCondition(null));
+        }
+
+        [Fact]
+        public void Measurements_compare_as_numbers_at_their_precision_and_a_zero_measurement_is_out_of_range_tests()
+        {
+            var atLeastTwo = new FilterCondition(MarkupFilterTestEnum.GreaterThanOrEqual, new DecimalValue(2f, 2));
+            Assert.True(atLeastTwo.MatchCondition(new DecimalValue(2.5f, 2)));
+            Assert.True(atLeastTwo.MatchCondition(new DecimalValue(1.999999f, 2)));   // 2.00 as shown
+            Assert.False(atLeastTwo.MatchCondition(new DecimalValue(1.5f, 2)));
+
+            var belowTwo = new FilterCondition(MarkupFilterTestEnum.LessThan, new DecimalValue(2f, 2));
+            Assert.True(belowTwo.MatchCondition(new DecimalValue(1.5f, 2)));
+            Assert.False(belowTwo.MatchCondition(new DecimalValue(0f, 2)));            // a zero (blank) measurement
+            Assert.True(new FilterCondition(MarkupFilterTestEnum.NotEquals, new DecimalValue(2f, 2)).MatchCondition(new DecimalValue(2.25f, 2)));
+        }
+    }
+}
