@@ -7,7 +7,6 @@ using Mirilix.Core.Localization;
 using DradeZa.Annotations;
 using DradeZa.Columns;
 using DradeZa.OptionalContent;
-using Mirilix.Studio.API.Client.V1.Markup;
 using Mirilix.Types.Core.Measurements;
 using Newtonsoft.Json;
 
