@@ -152,8 +152,8 @@ namespace Mirilix.Core.Application.MarkupList
                     DisplayOrder = -1;
                     DateFormat = null;
                     Totals = false;
-                    Format = BSIColumnItemNumeric.BSIColumnItemNumberFormat.Number;
-                    Currency = BSIColumnItemNumeric.BSIColumnItemNumberCurrency.USDOLLARS;
+                    Format = BSIColumnItemNumeric.BSIColumnItemNumberFormat.Normal;
+                    Currency = BSIColumnItemNumeric.BSIColumnItemNumberCurrency.Dollar;
                     Precision = 0;
                     Max = Decimal.MaxValue;
                     Min = Decimal.MinValue;
@@ -189,7 +189,7 @@ namespace Mirilix.Core.Application.MarkupList
                 case BSIColumnItem.BSIColumnItemType.Text:
                     return MarkupListColumnType.Text;
 
-                case BSIColumnItem.BSIColumnItemType.CheckBox:
+                case BSIColumnItem.BSIColumnItemType.Checkmark:
                     return MarkupListColumnType.CheckBox;
 
                 case BSIColumnItem.BSIColumnItemType.Choice:
@@ -201,7 +201,6 @@ namespace Mirilix.Core.Application.MarkupList
                 // Both numeric item types share Number sorting and display. Unlisted types fall
                 // back to Text.
                 case BSIColumnItem.BSIColumnItemType.Number:
-                case BSIColumnItem.BSIColumnItemType.Numeric:
                     return MarkupListColumnType.Number;
 
                 default:
