@@ -186,22 +186,22 @@ namespace Mirilix.Core.Application
                 xel = pXel.Element(KEY_HEADER_LEFT);
                 // Each loaded template gets a fresh temporary document from the getter, and its
                 // justification is fixed by the key it came from.
-                m_oHeaderData[0] = xel != null ? new PageHeaderFooter(_tempDocGetter.Invoke(), xel.Value, PageHeaderFooter.PageHeaderFooterJustificationEnum.LEFT_HEADER) : m_oHeaderData[0];
+                m_oHeaderData[0] = xel != null ? new PageHeaderFooter(_tempDocGetter.Invoke(), xel.Value, PageHeaderFooter.PageHeaderFooterJustificationEnum.TopLeft) : m_oHeaderData[0];
 
                 xel = pXel.Element(KEY_HEADER_CENTER);
-                m_oHeaderData[1] = xel != null ? new PageHeaderFooter(_tempDocGetter.Invoke(), xel.Value, PageHeaderFooter.PageHeaderFooterJustificationEnum.CENTER_HEADER) : m_oHeaderData[1];
+                m_oHeaderData[1] = xel != null ? new PageHeaderFooter(_tempDocGetter.Invoke(), xel.Value, PageHeaderFooter.PageHeaderFooterJustificationEnum.TopCenter) : m_oHeaderData[1];
 
                 xel = pXel.Element(KEY_HEADER_RIGHT);
-                m_oHeaderData[2] = xel != null ? new PageHeaderFooter(_tempDocGetter.Invoke(), xel.Value, PageHeaderFooter.PageHeaderFooterJustificationEnum.RIGHT_HEADER) : m_oHeaderData[2];
+                m_oHeaderData[2] = xel != null ? new PageHeaderFooter(_tempDocGetter.Invoke(), xel.Value, PageHeaderFooter.PageHeaderFooterJustificationEnum.TopRight) : m_oHeaderData[2];
 
                 xel = pXel.Element(KEY_FOOTER_LEFT);
-                m_oFooterData[0] = xel != null ? new PageHeaderFooter(_tempDocGetter.Invoke(), xel.Value, PageHeaderFooter.PageHeaderFooterJustificationEnum.LEFT_FOOTER) : m_oFooterData[0];
+                m_oFooterData[0] = xel != null ? new PageHeaderFooter(_tempDocGetter.Invoke(), xel.Value, PageHeaderFooter.PageHeaderFooterJustificationEnum.BottomLeft) : m_oFooterData[0];
 
                 xel = pXel.Element(KEY_FOOTER_CENTER);
-                m_oFooterData[1] = xel != null ? new PageHeaderFooter(_tempDocGetter.Invoke(), xel.Value, PageHeaderFooter.PageHeaderFooterJustificationEnum.CENTER_FOOTER) : m_oFooterData[1];
+                m_oFooterData[1] = xel != null ? new PageHeaderFooter(_tempDocGetter.Invoke(), xel.Value, PageHeaderFooter.PageHeaderFooterJustificationEnum.BottomCenter) : m_oFooterData[1];
 
                 xel = pXel.Element(KEY_FOOTER_RIGHT);
-                m_oFooterData[2] = xel != null ? new PageHeaderFooter(_tempDocGetter.Invoke(), xel.Value, PageHeaderFooter.PageHeaderFooterJustificationEnum.RIGHT_FOOTER) : m_oFooterData[2];
+                m_oFooterData[2] = xel != null ? new PageHeaderFooter(_tempDocGetter.Invoke(), xel.Value, PageHeaderFooter.PageHeaderFooterJustificationEnum.BottomRight) : m_oFooterData[2];
 
                 xel = pXel.Element(KEY_NAME);
                 m_sName = xel != null ? xel.Value : m_sName;

@@ -4,7 +4,6 @@ using DradeZa.HeaderFooter;
 using Mirilix.Types.Core.Enums;
 using System.Xml.Linq;
 using Mirilix.Types.Core.Interfaces;
-using DradeZa.Settings;
 
 namespace Mirilix.Core.Application
 {
@@ -320,7 +319,7 @@ namespace Mirilix.Core.Application
             m_oHeaderFooterXml.GetPageRangeInfo(out pageRangeType,
                 out pageRange);
             pCurrentDocItem.SelectedFlags = pageRangeType;
-            pCurrentDocItem.UpdateSelection(pageRange);
+            pCurrentDocItem.UpdateSelection(pageRange, false);
         }
 
         public void UpdateHeaderFooterTemplatesFromXml()
