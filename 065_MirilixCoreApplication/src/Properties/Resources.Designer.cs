@@ -150,6 +150,24 @@ namespace Mirilix.Core.Application.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Allowed.
+        /// </summary>
+        internal static string StrAllowed {
+            get {
+                return ResourceManager.GetString("StrAllowed", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Restricted.
+        /// </summary>
+        internal static string StrRestricted {
+            get {
+                return ResourceManager.GetString("StrRestricted", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Date.
         /// </summary>
         internal static string StrDate {

@@ -187,7 +187,7 @@ namespace Mirilix.Core.Application.ViewModel
             }
             if (_document.DMSDocument != null)
             {
-                pIsDocumentUnlocked &= _document.DMSDocument.CanEdit(pIncludeApproved: false);
+                pIsDocumentUnlocked &= _document.DMSDocument.CanEdit();
             }
             // Levels -1 and 2 to 6 honour the form-filling and copy-with-access flags; level 1
             // honours only copy, commenting, modify and print.
@@ -320,7 +320,7 @@ namespace Mirilix.Core.Application.ViewModel
                 }
                 if (_document.DMSDocument != null)
                 {
-                    pIsDocumentUnlocked &= _document.DMSDocument.CanEdit(pIncludeApproved: false);
+                    pIsDocumentUnlocked &= _document.DMSDocument.CanEdit();
                 }
                 return !_document.IsRemote && pIsDocumentUnlocked && !_document.DocCatalog.PDFArchiveFormatIsLocked;
             }
