@@ -6,7 +6,7 @@ using System.IO;
 
 namespace Mirilix.Redline.Dialogs
 {
-    public class DialogPromptSave : Mirilix.Redline.Dialog
+    public class DialogPromptSave : Mirilix.Framework.Dialogs.Dialog
     {
 		private System.Windows.Forms.Label labelPrompt;
 		private System.Windows.Forms.ListView listViewFiles;
@@ -14,10 +14,9 @@ namespace Mirilix.Redline.Dialogs
 		private System.Windows.Forms.ColumnHeader columnHeaderFile;
 		private System.Windows.Forms.ColumnHeader columnHeaderPath;
 		private System.ComponentModel.IContainer components;
-		public DialogPromptSave(Mirilix.Redline.Redline pRedline, string[] pFiles)
+		public DialogPromptSave(Mirilix.Framework.Redline pRedline, string[] pFiles)
 		{
 			this.InitializeComponent();
-			base.SetRedline(pRedline);
 			System.Windows.Forms.ListViewItem listViewItem;
 			string[] files = pFiles;
 			for (int i = 0; i < files.Length; i++)

@@ -1,4 +1,5 @@
 using System.Windows.Forms;
+using Mirilix.Framework.Dialogs;
 
 namespace Mirilix.Redline.Dialogs.PagesManagement.HeaderFooter
 {
