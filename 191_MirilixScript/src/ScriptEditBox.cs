@@ -13,6 +13,7 @@ using Mirilix.Core.Utilities;
 using Mirilix.Script.Properties;
 using Mirilix.Core.Utilities.UI.Support;
 using Mirilix.Core.Utilities.Interop;
+using Mirilix.Fonts;
 
 namespace Mirilix.Script
 {
