@@ -35,7 +35,7 @@ namespace Mirilix.Script
     //-------------------------------------------------
     // Events
     //-------------------------------------------------
-    public event PDF.Handler OnTextChange;
+    public event DradeZa.Handler OnTextChange;
 
     //-------------------------------------------------
     // Constructor
@@ -293,7 +293,7 @@ namespace Mirilix.Script
         //-------------
         DialogQuestionWinForms oQuestionDialog = new DialogQuestionWinForms();
         String sQuestion = String.Format( "Do you want to save changes to {0}?" , Path.GetFileName( m_sFileName ) );
-        oQuestionDialog.SetupQuestion( "Save Script" , sQuestion , DialogQuestionWinForms.DialogQuestionEnum.YesNoCancel );
+        oQuestionDialog.SetupQuestion( "Save Script" , sQuestion , DialogQuestionWinForms.DialogQuestionEnum.Yes_No_Cancel );
         DialogResult oResult = oQuestionDialog.ShowDialog( m_oParentForm );
 
         // Cancel operation
