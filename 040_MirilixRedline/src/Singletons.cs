@@ -3,6 +3,8 @@ using System.Xml;
 
 namespace Mirilix.Redline
 {
+	using Redline = Mirilix.Framework.Redline;
+
 	/// <summary>
 	/// The interface which controls that will appear in the Tool Settings are required to implement
 	/// </summary>
