@@ -1,4 +1,5 @@
 using Mirilix.Studio.API.Client;
+using Mirilix.Core.Utilities.Collaboration.UserAgent;
 using Mirilix.Studio.API.Model;
 using System;
 using System.Collections.Generic;
