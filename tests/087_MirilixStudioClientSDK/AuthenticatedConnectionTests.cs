@@ -323,5 +323,32 @@ namespace Mirilix.Tests.StudioClientSDK
                 Assert.Equal(Exceptions.IncompatibleServer, ((StudioException)e.InnerException).ErrorCode);
             }
         }
+
+        [Fact]
+        public void The_sdk_wide_settings_are_read_and_a_server_naming_no_provider_is_refused_after_they_apply()
+        {
+            var settings = new List<ConfigurationDto>
+            {
+                new ConfigurationDto { Name = "MaxFileSize", Value = "4096" },
+                new ConfigurationDto { Name = "RevisioningEnabled", Value = "True" },
+                new ConfigurationDto { Name = "StudioProvider", Value = "Mirilix-Studio-Enterprise/3.2" }
+            };
+            using (var server = new StudioServer(r => Reply.Json(settings)))
+            {
+                if (UtilitiesFactory.Worker == null) WinUtilitiesFactory.Create(true);
+                var client = new Mirilix.Studio.API.Client.RestAPIClient(server.Url + "api/", server.Url + "api/", "Revu/21", "en");
+                ServerConfigurationManager.Instance.Initialize(client).Wait();
+
+                Assert.Equal("GET /api/configuration", server.Seen.Single().Method + " " + server.Seen.Single().Path);
+                Assert.Equal(4096, ServerConfigurationManager.FILE_SIZE_LIMIT);
+                Assert.True(ServerConfigurationManager.RevisioningEnabled);
+                Assert.Equal("Mirilix-Studio-Enterprise/3.2", ServerConfigurationManager.StudioProvider);
+
+                settings.RemoveAt(2);
+                var e = Assert.Throws<AggregateException>(() => ServerConfigurationManager.Instance.Initialize(client).Wait());
+                Assert.Equal(Exceptions.IncompatibleServer, ((StudioException)e.InnerException).ErrorCode);
+                Assert.Null(ServerConfigurationManager.StudioProvider);
+            }
+        }
     }
 }
