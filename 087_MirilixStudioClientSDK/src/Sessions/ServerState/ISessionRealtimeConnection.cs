@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Concurrent;
 using System.Threading.Tasks;
-using Mirilix.Core.Utilities.Timeouts;
 using Mirilix.Studio.API.Model;
 using Mirilix.Studio.API.Model;
 using Mirilix.Studio.API.Client.Model.SessionMarkupResources;
 using Mirilix.Studio.API.Client.Model.SessionMarkups;
 using Mirilix.Studio.API.Client.Model.SessionSequences;
-using Mirilix.Studio.API.Client.Model.SessionViews;
 using Mirilix.Studio.Client.SDK.Sessions.ServerState.SignalR;
 
 namespace Mirilix.Studio.Client.SDK.Sessions.ServerState
