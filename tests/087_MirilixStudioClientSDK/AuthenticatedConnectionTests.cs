@@ -350,5 +350,28 @@ namespace Mirilix.Tests.StudioClientSDK
                 Assert.Null(ServerConfigurationManager.StudioProvider);
             }
         }
+
+        [Fact]
+        public void A_sessions_groups_are_read_with_their_members_and_a_member_is_added_under_the_encoded_group_name()
+        {
+            var groups = new List<GroupDto>
+            {
+                new GroupDto { Name = "Site team", GroupMembers = new List<GroupUserDto> { new GroupUserDto { Email = "ann@x", DefaultName = "Ann" }, new GroupUserDto { Email = "bob@x" } } },
+                new GroupDto { Name = "Empty" }
+            };
+            using (var server = new StudioServer(r => r.Method == "GET" ? Reply.Json(groups) : new Reply()))
+            {
+                var connection = server.Connect();
+                var session = new StudioSessionId(new StudioEndpoint(server.Url), "444-555-666");
+                var read = connection.GetSessionGroups(session).Result.ToList();
+                connection.AddGroupMember("Site team", new StudioGroupMember("cy@x")).Wait();
+
+                Assert.Equal("GET /api/sessions/444-555-666/groups", server.Seen[0].Method + " " + server.Seen[0].Path);
+                Assert.Equal(new[] { 2, 0 }, read.Select(g => g.Count));
+                Assert.Equal("Ann", read[0].GroupMembers[0].DefaultName);
+                Assert.Equal("POST /api/groups/" + RestStringEncoding.RestStringEncode("Site team") + "/members", server.Seen[1].Method + " " + server.Seen[1].Path);
+                Assert.Equal("cy@x", JsonConvert.DeserializeObject<GroupUserDto>(Encoding.UTF8.GetString(server.Seen[1].Body)).Email);
+            }
+        }
     }
 }
