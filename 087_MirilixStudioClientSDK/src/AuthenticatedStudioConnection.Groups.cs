@@ -1,4 +1,5 @@
 using Mirilix.Studio.API.Model;
+using Mirilix.Studio.Client.SDK.Projects;
 using Mirilix.Studio.Client.SDK.Sessions;
 using System.Collections.Generic;
 using System.Linq;
@@ -7,7 +8,7 @@ using System.Threading.Tasks;
 namespace Mirilix.Studio.Client.SDK
 {
     /// <summary>
-    /// The user's groups and a session's groups. Group names and member emails travel in the
+    /// The user's groups and a session's or project's groups. Group names and member emails travel in the
     /// route in the server's REST string encoding.
     /// </summary>
     public partial class AuthenticatedStudioConnection
@@ -26,7 +27,7 @@ namespace Mirilix.Studio.Client.SDK
 
         /// <summary>
         /// The session's groups with their members; each group's count is the number of members
-        /// the server lists, so getCounts asks nothing more of the server.
+        /// the server lists, so getCounts asks nothing more of the server (as for a project's).
         /// </summary>
         public async Task<IEnumerable<StudioGroup>> GetSessionGroups(StudioSessionId pId, bool getCounts = false)
         {
@@ -37,6 +38,18 @@ namespace Mirilix.Studio.Client.SDK
         public async Task<StudioGroup> GetSessionGroup(StudioSessionId id, string groupName)
         {
             var dto = await this.GetAsync<GroupDto>($"sessions/{id.Value}/groups/" + RestStringEncoding.RestStringEncode(groupName)).ConfigureAwait(false);
+            return dto == null ? null : new StudioGroup(dto);
+        }
+
+        public async Task<IEnumerable<StudioGroup>> GetProjectGroups(StudioProjectId id, bool getCounts = false)
+        {
+            var groups = await this.GetAsync<List<GroupDto>>($"projects/{id.Value}/groups").ConfigureAwait(false);
+            return groups.Select(dto => new StudioGroup(dto)).ToList();
+        }
+
+        public async Task<StudioGroup> GetProjectGroup(StudioProjectId id, string name)
+        {
+            var dto = await this.GetAsync<GroupDto>($"projects/{id.Value}/groups/" + RestStringEncoding.RestStringEncode(name)).ConfigureAwait(false);
             return dto == null ? null : new StudioGroup(dto);
         }
 
