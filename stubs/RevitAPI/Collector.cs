@@ -41,6 +41,12 @@ namespace Autodesk.Revit.DB
             return this;
         }
 
+        public FilteredElementCollector WherePasses(ElementFilter filter)
+        {
+            items = items.Where(filter.PassesFilter).ToList();
+            return this;
+        }
+
         public FilteredElementCollector WhereElementIsNotElementType()
         {
             items = items.Where(e => !(e is ElementType)).ToList();
@@ -80,6 +86,7 @@ namespace Autodesk.Revit.DB
 
     public abstract class Curve : GeometryObject
     {
+        public XYZ GetEndPoint(int index) => Evaluate(index == 0 ? 0 : 1, true);
         public abstract XYZ Evaluate(double parameter, bool normalized);
         public abstract IList<XYZ> Tessellate();
     }

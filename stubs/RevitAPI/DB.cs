@@ -12,6 +12,7 @@ namespace Autodesk.Revit.DB
         public ElementId(int id) { IntegerValue = id; }
         public ElementId(long id) { IntegerValue = (int)id; }
         public ElementId(BuiltInCategory id) { IntegerValue = (int)id; }
+        public ElementId(BuiltInParameter id) { IntegerValue = (int)id; }
         public int IntegerValue { get; }
         public long Value => IntegerValue;
         public int CompareTo(ElementId other) => IntegerValue.CompareTo(other.IntegerValue);
@@ -61,6 +62,7 @@ namespace Autodesk.Revit.DB
         public XYZ Divide(double d) => new XYZ(X / d, Y / d, Z / d);
         public XYZ Negate() => new XYZ(-X, -Y, -Z);
         public bool IsAlmostEqualTo(XYZ o) => DistanceTo(o) < 1e-9;
+        public bool IsAlmostEqualTo(XYZ o, double tolerance) => DistanceTo(o) < tolerance;
         public static XYZ operator +(XYZ a, XYZ b) => new XYZ(a.X + b.X, a.Y + b.Y, a.Z + b.Z);
         public static XYZ operator -(XYZ a, XYZ b) => new XYZ(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
         public static XYZ operator -(XYZ a) => a.Negate();
@@ -178,6 +180,7 @@ namespace Autodesk.Revit.DB
         public ElementId Id { get; set; }
         public Material Material { get; set; }
         public bool AllowsVisibilityControl { get; set; } = true;
+        public Color LineColor { get; set; } = Color.InvalidColorValue;
         public static Category GetCategory(Document document, BuiltInCategory categoryId) => document.GetCategory(categoryId);
         public bool get_AllowsVisibilityControl(View view) => AllowsVisibilityControl;
     }
@@ -203,6 +206,8 @@ namespace Autodesk.Revit.DB
         public ElementId OwnerViewId { get; set; } = ElementId.InvalidElementId;
         public bool ViewSpecific => OwnerViewId != ElementId.InvalidElementId;
         public Dictionary<BuiltInParameter, Parameter> BuiltInParameters { get; } = new Dictionary<BuiltInParameter, Parameter>();
+        public List<ElementId> MaterialIds { get; } = new List<ElementId>();
+        public ICollection<ElementId> GetMaterialIds(bool returnPaintMaterials) => MaterialIds;
         public Parameter get_Parameter(BuiltInParameter parameterId) => BuiltInParameters.TryGetValue(parameterId, out var p) ? p : null;
     }
 
@@ -216,6 +221,12 @@ namespace Autodesk.Revit.DB
         SHEET_HEIGHT = -1007403,
         VIEWPORT_SHEET_NUMBER = -1152308,
         VIEWPORT_VIEW_NAME = -1152309,
+        VIEW_NAME = -1005100,
+        VIEW_SCALE = -1005101,
+        VIEW_FAMILY_AND_TYPE = -1005102,
+        VIEWPORT_DETAIL_NUMBER = -1152310,
+        FAMILY_LEVEL_PARAM = -1001352,
+        RBS_START_LEVEL_PARAM = -1140362,
     }
 
     public class FamilyInstance : Element { }
@@ -291,6 +302,8 @@ namespace Autodesk.Revit.DB
     {
         public double Elevation { get; set; }
         public double ProjectElevation { get; set; }
+        public Dictionary<int, IList<Curve>> CurvesInViews { get; } = new Dictionary<int, IList<Curve>>();
+        public IList<Curve> GetCurvesInView(DatumExtentType extentMode, View view) => CurvesInViews.TryGetValue(view.Id.IntegerValue, out var c) ? c : new List<Curve>();
     }
 
     public enum ViewType { Undefined, FloorPlan, CeilingPlan, Elevation, ThreeD, Schedule, DrawingSheet, ProjectBrowser, Report, DraftingView, Legend, EngineeringPlan, AreaPlan, Section, Detail, CostReport, LoadsReport, PresureLossReport, ColumnSchedule, PanelSchedule, Walkthrough, Rendering, SystemBrowser, Internal }
@@ -298,6 +311,7 @@ namespace Autodesk.Revit.DB
     public class View : Element
     {
         public ViewType ViewType { get; set; }
+        public ViewDiscipline Discipline { get; set; } = ViewDiscipline.Architectural;
         public bool IsTemplate { get; set; }
         public int Scale { get; set; } = 1;
         public XYZ Origin { get; set; } = XYZ.Zero;
@@ -406,7 +420,7 @@ namespace Autodesk.Revit.DB
     public abstract class GeometryObject
     {
         public ElementId GraphicsStyleId { get; set; } = ElementId.InvalidElementId;
-        public bool Visibility { get; set; } = true;
+        public Visibility Visibility { get; set; } = Visibility.Visible;
     }
 
     public class GeometryElement : GeometryObject, IEnumerable<GeometryObject>

@@ -10,6 +10,9 @@ namespace Brirario.DomainModels.Model{
         Model = 4,
         Schedule = 5,
         Message = 6,
-        Picture = 7
+        Picture = 7,
+        FloorPlanView = 8,
+        SectionView = 9,
+        DraftingView = 10
     }
 }

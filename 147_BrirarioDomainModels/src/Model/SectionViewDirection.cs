@@ -8,6 +8,8 @@ namespace Brirario.DomainModels.Model
         None = 0,
         Front = 1,
         Back = -1,
-        Forward = 2
+        Forward = 2,
+        Undefined = 3,
+        Backwards = 4
     }
 }

@@ -9,6 +9,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Point = Brirario.DomainModels.Model.Point;
+using Level = Autodesk.Revit.DB.Level;
 
 namespace CalvoNia.Sheet
 {
