@@ -1,0 +1,336 @@
+// Replacement for Aspose.Words' document object model (only the members the callers use): a document is
+// sections of bodies of paragraphs of runs, read from a .docx by WordprocessingLoader.
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+
+namespace Aspose.Words
+{
+    public enum NodeType
+    {
+        Any,
+        Document,
+        Section,
+        Body,
+        Paragraph,
+        Run,
+        SpecialChar,
+        FieldStart,
+        FieldSeparator,
+        FieldEnd,
+        FormField,
+        Footnote
+    }
+
+    public enum VisitorAction
+    {
+        Continue,
+        SkipThisNode,
+        Stop
+    }
+
+    public abstract class Node
+    {
+        public abstract NodeType NodeType { get; }
+
+        public CompositeNode ParentNode { get; internal set; }
+
+        public Node PreviousSibling
+        {
+            get
+            {
+                if (ParentNode == null)
+                    return null;
+                int index = ParentNode.Children.IndexOf(this);
+                return index > 0 ? ParentNode.Children[index - 1] : null;
+            }
+        }
+
+        public Node NextSibling
+        {
+            get
+            {
+                if (ParentNode == null)
+                    return null;
+                int index = ParentNode.Children.IndexOf(this);
+                return index + 1 < ParentNode.Children.Count ? ParentNode.Children[index + 1] : null;
+            }
+        }
+
+        public Document Document
+        {
+            get { return ParentNode == null ? this as Document : ParentNode.Document; }
+        }
+
+        public virtual string GetText()
+        {
+            return string.Empty;
+        }
+
+        public abstract bool Accept(DocumentVisitor visitor);
+    }
+
+    public abstract class CompositeNode : Node
+    {
+        internal readonly List<Node> Children = new List<Node>();
+
+        public Node FirstChild
+        {
+            get { return Children.FirstOrDefault(); }
+        }
+
+        public Node LastChild
+        {
+            get { return Children.LastOrDefault(); }
+        }
+
+        public Node AppendChild(Node node)
+        {
+            node.ParentNode?.Children.Remove(node);
+            node.ParentNode = this;
+            Children.Add(node);
+            return node;
+        }
+
+        public override string GetText()
+        {
+            var text = new StringBuilder();
+            foreach (Node child in Children)
+                text.Append(child.GetText());
+            return text.ToString();
+        }
+
+        /// <summary>Visits the children in order; false when the visitor asked to stop.</summary>
+        protected bool AcceptChildren(DocumentVisitor visitor)
+        {
+            foreach (Node child in Children.ToList())
+            {
+                if (!child.Accept(visitor))
+                    return false;
+            }
+            return true;
+        }
+
+        /// <summary>Runs start, children and end visits; false when the visitor asked to stop.</summary>
+        protected static bool AcceptComposite(VisitorAction start, System.Func<bool> children, System.Func<VisitorAction> end)
+        {
+            if (start == VisitorAction.Stop)
+                return false;
+            if (start == VisitorAction.Continue && !children())
+                return false;
+            return end() != VisitorAction.Stop;
+        }
+    }
+
+    public class Font
+    {
+        public string Name { get; set; } = "Times New Roman";
+
+        /// <summary>Size in points.</summary>
+        public double Size { get; set; } = 12;
+
+        public bool Bold { get; set; }
+
+        public bool Italic { get; set; }
+
+        /// <summary>Width scaling in percent of the normal character width.</summary>
+        public int Scaling { get; set; } = 100;
+    }
+
+    public class Style
+    {
+        public string Name { get; set; } = "Normal";
+
+        public Font Font { get; } = new Font();
+    }
+
+    public class ParagraphFormat
+    {
+        public Style Style { get; set; } = new Style();
+
+        /// <summary>Space before and after the paragraph, in points.</summary>
+        public double SpaceBefore { get; set; }
+
+        public double SpaceAfter { get; set; }
+    }
+
+    public class Body : CompositeNode
+    {
+        public override NodeType NodeType => NodeType.Body;
+
+        public IEnumerable<Paragraph> Paragraphs => Children.OfType<Paragraph>();
+
+        public override bool Accept(DocumentVisitor visitor)
+        {
+            return AcceptComposite(visitor.VisitBodyStart(this), () => AcceptChildren(visitor), () => visitor.VisitBodyEnd(this));
+        }
+    }
+
+    public class Paragraph : CompositeNode
+    {
+        public override NodeType NodeType => NodeType.Paragraph;
+
+        public ParagraphFormat ParagraphFormat { get; } = new ParagraphFormat();
+
+        /// <summary>The font of the paragraph mark.</summary>
+        public Font ParagraphBreakFont { get; } = new Font();
+
+        public override string GetText()
+        {
+            return base.GetText() + "\r";
+        }
+
+        public override bool Accept(DocumentVisitor visitor)
+        {
+            return AcceptComposite(visitor.VisitParagraphStart(this), () => AcceptChildren(visitor), () => visitor.VisitParagraphEnd(this));
+        }
+    }
+
+    /// <summary>A piece of text in one font.</summary>
+    public class Run : Node
+    {
+        public Run(string text)
+        {
+            Text = text;
+        }
+
+        public override NodeType NodeType => NodeType.Run;
+
+        public string Text { get; set; }
+
+        public Font Font { get; } = new Font();
+
+        public override string GetText()
+        {
+            return Text ?? string.Empty;
+        }
+
+        public override bool Accept(DocumentVisitor visitor)
+        {
+            return visitor.VisitRun(this) != VisitorAction.Stop;
+        }
+    }
+
+    /// <summary>A control character: a tab, a line, page or column break.</summary>
+    public class SpecialChar : Node
+    {
+        public SpecialChar(char character)
+        {
+            Character = character;
+        }
+
+        public override NodeType NodeType => NodeType.SpecialChar;
+
+        public char Character { get; }
+
+        public Font Font { get; } = new Font();
+
+        public override string GetText()
+        {
+            return Character.ToString();
+        }
+
+        public override bool Accept(DocumentVisitor visitor)
+        {
+            return visitor.VisitSpecialChar(this) != VisitorAction.Stop;
+        }
+    }
+
+    /// <summary>Visits a document's nodes; every visit continues unless overridden.</summary>
+    public abstract class DocumentVisitor
+    {
+        public virtual VisitorAction VisitDocumentStart(Document doc) => VisitorAction.Continue;
+        public virtual VisitorAction VisitDocumentEnd(Document doc) => VisitorAction.Continue;
+        public virtual VisitorAction VisitSectionStart(Section section) => VisitorAction.Continue;
+        public virtual VisitorAction VisitSectionEnd(Section section) => VisitorAction.Continue;
+        public virtual VisitorAction VisitBodyStart(Body body) => VisitorAction.Continue;
+        public virtual VisitorAction VisitBodyEnd(Body body) => VisitorAction.Continue;
+        public virtual VisitorAction VisitParagraphStart(Paragraph paragraph) => VisitorAction.Continue;
+        public virtual VisitorAction VisitParagraphEnd(Paragraph paragraph) => VisitorAction.Continue;
+        public virtual VisitorAction VisitRun(Run run) => VisitorAction.Continue;
+        public virtual VisitorAction VisitSpecialChar(SpecialChar specialChar) => VisitorAction.Continue;
+        public virtual VisitorAction VisitFieldStart(Fields.FieldStart fieldStart) => VisitorAction.Continue;
+        public virtual VisitorAction VisitFieldSeparator(Fields.FieldSeparator fieldSeparator) => VisitorAction.Continue;
+        public virtual VisitorAction VisitFieldEnd(Fields.FieldEnd fieldEnd) => VisitorAction.Continue;
+        public virtual VisitorAction VisitFormField(Fields.FormField formField) => VisitorAction.Continue;
+        public virtual VisitorAction VisitFootnoteStart(Notes.Footnote footnote) => VisitorAction.Continue;
+        public virtual VisitorAction VisitFootnoteEnd(Notes.Footnote footnote) => VisitorAction.Continue;
+    }
+}
+
+namespace Aspose.Words.Fields
+{
+    public class FieldStart : SpecialChar
+    {
+        public FieldStart() : base('\u0013') { }
+
+        public override NodeType NodeType => NodeType.FieldStart;
+
+        public override bool Accept(DocumentVisitor visitor)
+        {
+            return visitor.VisitFieldStart(this) != VisitorAction.Stop;
+        }
+    }
+
+    public class FieldSeparator : SpecialChar
+    {
+        public FieldSeparator() : base('\u0014') { }
+
+        public override NodeType NodeType => NodeType.FieldSeparator;
+
+        public override bool Accept(DocumentVisitor visitor)
+        {
+            return visitor.VisitFieldSeparator(this) != VisitorAction.Stop;
+        }
+    }
+
+    public class FieldEnd : SpecialChar
+    {
+        public FieldEnd() : base('\u0015') { }
+
+        public override NodeType NodeType => NodeType.FieldEnd;
+
+        public override bool Accept(DocumentVisitor visitor)
+        {
+            return visitor.VisitFieldEnd(this) != VisitorAction.Stop;
+        }
+    }
+
+    /// <summary>A legacy form field (text input, check box or drop-down) in a paragraph.</summary>
+    public class FormField : SpecialChar
+    {
+        public FormField() : base('\u0001') { }
+
+        public override NodeType NodeType => NodeType.FormField;
+
+        public string Name { get; set; }
+
+        public string Result { get; set; }
+
+        public override string GetText()
+        {
+            return Result ?? string.Empty;
+        }
+
+        public override bool Accept(DocumentVisitor visitor)
+        {
+            return visitor.VisitFormField(this) != VisitorAction.Stop;
+        }
+    }
+}
+
+namespace Aspose.Words.Notes
+{
+    /// <summary>A footnote: the paragraphs of its text, anchored at its place in a paragraph.</summary>
+    public class Footnote : CompositeNode
+    {
+        public override NodeType NodeType => NodeType.Footnote;
+
+        public Font Font { get; } = new Font();
+
+        public override bool Accept(DocumentVisitor visitor)
+        {
+            return AcceptComposite(visitor.VisitFootnoteStart(this), () => AcceptChildren(visitor), () => visitor.VisitFootnoteEnd(this));
+        }
+    }
+}
