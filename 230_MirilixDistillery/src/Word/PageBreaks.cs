@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using SelviDex;
 using Aspose.Words;
+using Mirilix.DistilleryMS;
 
 namespace Mirilix.Distillery.Word
 {
@@ -26,7 +27,7 @@ namespace Mirilix.Distillery.Word
         public void AdjustAsposePagesToFitWordDoc(Document pDoc, ConversionSettings pSettings)
         {
             // dont bother to adjust if we are preserving the size of the doc instead of the PDF
-            if (pSettings?.PageSetup is null || pSettings?.PageSetup?.PageSetupType != PageSetupType.DefaultDocumentSize)
+            if (pSettings?.PageSetup is null || pSettings?.PageSetup?.PageSetupType != pbPageSetupTypeEnu.pbNativePageSetup)
             {
                 return;
             }

@@ -53,6 +53,22 @@ namespace Aspose.Words
 
         public PageSetup PageSetup { get; } = new PageSetup();
 
+        protected override Node CloneNode()
+        {
+            var copy = new Section();
+            copy.Children.Clear();
+            copy.PageSetup.SectionStart = PageSetup.SectionStart;
+            copy.PageSetup.RestartPageNumbering = PageSetup.RestartPageNumbering;
+            copy.PageSetup.PageStartingNumber = PageSetup.PageStartingNumber;
+            copy.PageSetup.PageWidth = PageSetup.PageWidth;
+            copy.PageSetup.PageHeight = PageSetup.PageHeight;
+            copy.PageSetup.LeftMargin = PageSetup.LeftMargin;
+            copy.PageSetup.RightMargin = PageSetup.RightMargin;
+            copy.PageSetup.TopMargin = PageSetup.TopMargin;
+            copy.PageSetup.BottomMargin = PageSetup.BottomMargin;
+            return copy;
+        }
+
         public override bool Accept(DocumentVisitor visitor)
         {
             return AcceptComposite(visitor.VisitSectionStart(this), () => AcceptChildren(visitor), () => visitor.VisitSectionEnd(this));
@@ -130,6 +146,24 @@ namespace Aspose.Words
             _layout = null;
         }
 
+        public Properties.BuiltInDocumentProperties BuiltInDocumentProperties { get; } = new Properties.BuiltInDocumentProperties();
+
+        /// <summary>Counts the words, characters and paragraphs into BuiltInDocumentProperties.</summary>
+        public void UpdateWordCount()
+        {
+            string text = GetText();
+            BuiltInDocumentProperties.Words = text.Split(new[] { ' ', '\t', '\r', '\n', '\v', '\f' }, StringSplitOptions.RemoveEmptyEntries).Length;
+            BuiltInDocumentProperties.Characters = text.Count(c => !char.IsControl(c) && c != ' ');
+            BuiltInDocumentProperties.Paragraphs = text.Count(c => c == '\r');
+        }
+
+        protected override Node CloneNode()
+        {
+            var copy = new Document();
+            copy.Children.Clear();
+            return copy;
+        }
+
         public override bool Accept(DocumentVisitor visitor)
         {
             return AcceptComposite(visitor.VisitDocumentStart(this), () => AcceptChildren(visitor), () => visitor.VisitDocumentEnd(this));
@@ -153,6 +187,18 @@ namespace Aspose.Words
                 throw new NotSupportedException("Only PDF output is written.");
             Layout.WritePdf(stream, pdfOptions);
         }
+    }
+}
+
+namespace Aspose.Words.Properties
+{
+    public class BuiltInDocumentProperties
+    {
+        public int Words { get; set; }
+
+        public int Characters { get; set; }
+
+        public int Paragraphs { get; set; }
     }
 }
 

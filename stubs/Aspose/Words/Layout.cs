@@ -47,6 +47,8 @@ namespace Aspose.Words.Layout
                 double width = setup.PageWidth - setup.LeftMargin - setup.RightMargin;
                 foreach (Paragraph paragraph in section.Body.Paragraphs)
                 {
+                    if (paragraph.ParagraphFormat.PageBreakBefore && y > setup.TopMargin)
+                        StartPage(setup, ref y);
                     y += paragraph.ParagraphFormat.SpaceBefore;
                     double size = paragraph.Children.OfType<Run>().Select(r => r.Font.Size).DefaultIfEmpty(paragraph.ParagraphFormat.Style.Font.Size).Max();
                     int scaling = paragraph.Children.OfType<Run>().Select(r => r.Font.Scaling).DefaultIfEmpty(100).Max();

@@ -19,7 +19,8 @@ namespace Aspose.Words
         FieldSeparator,
         FieldEnd,
         FormField,
-        Footnote
+        Footnote,
+        BookmarkStart
     }
 
     public enum VisitorAction
@@ -67,7 +68,40 @@ namespace Aspose.Words
             return string.Empty;
         }
 
+        public Range Range => new Range(this);
+
         public abstract bool Accept(DocumentVisitor visitor);
+
+        /// <summary>A copy of the node, not in any parent; with copies of its children when isCloneChildren.</summary>
+        public Node Clone(bool isCloneChildren)
+        {
+            Node copy = CloneNode();
+            if (isCloneChildren && this is CompositeNode composite)
+            {
+                foreach (Node child in composite.Children)
+                    ((CompositeNode)copy).AppendChild(child.Clone(true));
+            }
+            return copy;
+        }
+
+        /// <summary>A copy of this node alone (no parent, no children).</summary>
+        protected abstract Node CloneNode();
+
+        public void Remove()
+        {
+            ParentNode?.Children.Remove(this);
+            ParentNode = null;
+        }
+    }
+
+    /// <summary>The control characters of a document's text.</summary>
+    public static class ControlChar
+    {
+        public const string Tab = "\t";
+        public const string LineBreak = "\v";
+        public const string PageBreak = "\f";
+        public const string ColumnBreak = "\u000e";
+        public const string ParagraphBreak = "\r";
     }
 
     public abstract class CompositeNode : Node
@@ -133,8 +167,20 @@ namespace Aspose.Words
 
         public bool Italic { get; set; }
 
+        public bool Hidden { get; set; }
+
         /// <summary>Width scaling in percent of the normal character width.</summary>
         public int Scaling { get; set; } = 100;
+
+        internal void CopyTo(Font other)
+        {
+            other.Name = Name;
+            other.Size = Size;
+            other.Bold = Bold;
+            other.Italic = Italic;
+            other.Hidden = Hidden;
+            other.Scaling = Scaling;
+        }
     }
 
     public class Style
@@ -152,6 +198,8 @@ namespace Aspose.Words
         public double SpaceBefore { get; set; }
 
         public double SpaceAfter { get; set; }
+
+        public bool PageBreakBefore { get; set; }
     }
 
     public class Body : CompositeNode
@@ -159,6 +207,11 @@ namespace Aspose.Words
         public override NodeType NodeType => NodeType.Body;
 
         public IEnumerable<Paragraph> Paragraphs => Children.OfType<Paragraph>();
+
+        protected override Node CloneNode()
+        {
+            return new Body();
+        }
 
         public override bool Accept(DocumentVisitor visitor)
         {
@@ -174,6 +227,19 @@ namespace Aspose.Words
 
         /// <summary>The font of the paragraph mark.</summary>
         public Font ParagraphBreakFont { get; } = new Font();
+
+        public RunCollection Runs => new RunCollection(this);
+
+        protected override Node CloneNode()
+        {
+            var copy = new Paragraph();
+            copy.ParagraphFormat.Style = ParagraphFormat.Style;
+            copy.ParagraphFormat.SpaceBefore = ParagraphFormat.SpaceBefore;
+            copy.ParagraphFormat.SpaceAfter = ParagraphFormat.SpaceAfter;
+            copy.ParagraphFormat.PageBreakBefore = ParagraphFormat.PageBreakBefore;
+            ParagraphBreakFont.CopyTo(copy.ParagraphBreakFont);
+            return copy;
+        }
 
         public override string GetText()
         {
@@ -205,6 +271,13 @@ namespace Aspose.Words
             return Text ?? string.Empty;
         }
 
+        protected override Node CloneNode()
+        {
+            var copy = new Run(Text);
+            Font.CopyTo(copy.Font);
+            return copy;
+        }
+
         public override bool Accept(DocumentVisitor visitor)
         {
             return visitor.VisitRun(this) != VisitorAction.Stop;
@@ -230,9 +303,133 @@ namespace Aspose.Words
             return Character.ToString();
         }
 
+        protected override Node CloneNode()
+        {
+            return (Node)MemberwiseClone();
+        }
+
         public override bool Accept(DocumentVisitor visitor)
         {
             return visitor.VisitSpecialChar(this) != VisitorAction.Stop;
+        }
+    }
+
+    /// <summary>The runs of a paragraph, in order; an index counts runs only.</summary>
+    public class RunCollection
+    {
+        private readonly Paragraph _paragraph;
+
+        internal RunCollection(Paragraph paragraph)
+        {
+            _paragraph = paragraph;
+        }
+
+        private List<Run> Runs => _paragraph.Children.OfType<Run>().ToList();
+
+        public int Count => Runs.Count;
+
+        public Run this[int index] => Runs[index];
+
+        public void Add(Run run)
+        {
+            _paragraph.AppendChild(run);
+        }
+
+        /// <summary>Puts the run before the run now at index (at the end when index is Count).</summary>
+        public void Insert(int index, Run run)
+        {
+            List<Run> runs = Runs;
+            if (index >= runs.Count)
+            {
+                Add(run);
+                return;
+            }
+            run.ParentNode?.Children.Remove(run);
+            run.ParentNode = _paragraph;
+            _paragraph.Children.Insert(_paragraph.Children.IndexOf(runs[index]), run);
+        }
+    }
+
+    /// <summary>Where a bookmark starts in a paragraph.</summary>
+    public class BookmarkStart : Node
+    {
+        public BookmarkStart(string name)
+        {
+            Name = name;
+        }
+
+        public override NodeType NodeType => NodeType.BookmarkStart;
+
+        public string Name { get; set; }
+
+        protected override Node CloneNode()
+        {
+            return new BookmarkStart(Name);
+        }
+
+        public override bool Accept(DocumentVisitor visitor)
+        {
+            return visitor.VisitBookmarkStart(this) != VisitorAction.Stop;
+        }
+    }
+
+    public class Bookmark
+    {
+        internal Bookmark(BookmarkStart start)
+        {
+            BookmarkStart = start;
+        }
+
+        public string Name => BookmarkStart.Name;
+
+        public BookmarkStart BookmarkStart { get; }
+
+        /// <summary>Takes the bookmark out of the document; its text stays.</summary>
+        public void Remove()
+        {
+            BookmarkStart.Remove();
+        }
+    }
+
+    public class BookmarkCollection
+    {
+        private readonly List<Bookmark> _bookmarks;
+
+        internal BookmarkCollection(IEnumerable<BookmarkStart> starts)
+        {
+            _bookmarks = starts.Select(s => new Bookmark(s)).ToList();
+        }
+
+        public int Count => _bookmarks.Count;
+
+        public Bookmark this[int index] => _bookmarks[index];
+    }
+
+    /// <summary>The text and bookmarks of a node and its descendants.</summary>
+    public class Range
+    {
+        private readonly Node _node;
+
+        internal Range(Node node)
+        {
+            _node = node;
+        }
+
+        public string Text => _node.GetText();
+
+        public BookmarkCollection Bookmarks => new BookmarkCollection(Descendants(_node).OfType<BookmarkStart>());
+
+        private static IEnumerable<Node> Descendants(Node node)
+        {
+            yield return node;
+            if (node is CompositeNode composite)
+            {
+                foreach (Node child in composite.Children)
+                {
+                    foreach (Node inner in Descendants(child))
+                        yield return inner;
+                }
+            }
         }
     }
 
@@ -255,6 +452,7 @@ namespace Aspose.Words
         public virtual VisitorAction VisitFormField(Fields.FormField formField) => VisitorAction.Continue;
         public virtual VisitorAction VisitFootnoteStart(Notes.Footnote footnote) => VisitorAction.Continue;
         public virtual VisitorAction VisitFootnoteEnd(Notes.Footnote footnote) => VisitorAction.Continue;
+        public virtual VisitorAction VisitBookmarkStart(BookmarkStart bookmarkStart) => VisitorAction.Continue;
     }
 }
 
@@ -327,6 +525,13 @@ namespace Aspose.Words.Notes
         public override NodeType NodeType => NodeType.Footnote;
 
         public Font Font { get; } = new Font();
+
+        protected override Node CloneNode()
+        {
+            var copy = new Footnote();
+            Font.CopyTo(copy.Font);
+            return copy;
+        }
 
         public override bool Accept(DocumentVisitor visitor)
         {

@@ -63,28 +63,32 @@ namespace Aspose.Words
                 paragraph.ParagraphFormat.SpaceBefore = before / TwipsPerPoint;
             if (spacing?.After?.Value != null && double.TryParse(spacing.After.Value, out double after))
                 paragraph.ParagraphFormat.SpaceAfter = after / TwipsPerPoint;
-            foreach (var r in p.Descendants<W.Run>())
+            paragraph.ParagraphFormat.PageBreakBefore = p.ParagraphProperties?.PageBreakBefore != null;
+            paragraph.ParagraphBreakFont.Hidden = p.ParagraphProperties?.ParagraphMarkRunProperties?.GetFirstChild<W.Vanish>() != null;
+            foreach (var child in p.Descendants())
             {
-                foreach (var child in r.ChildElements)
+                W.RunProperties props = (child.Parent as W.Run)?.RunProperties;
+                if (child is W.BookmarkStart bookmark && bookmark.Name?.Value != null)
                 {
-                    if (child is W.Text text)
-                    {
-                        var run = new Run(text.Text);
-                        W.RunProperties props = r.RunProperties;
-                        if (props?.FontSize?.Val?.Value != null && double.TryParse(props.FontSize.Val.Value, out double halfPoints))
-                            run.Font.Size = halfPoints / 2;
-                        run.Font.Bold = props?.Bold != null;
-                        run.Font.Italic = props?.Italic != null;
-                        paragraph.AppendChild(run);
-                    }
-                    else if (child is W.TabChar)
-                    {
-                        paragraph.AppendChild(new SpecialChar('\t'));
-                    }
-                    else if (child is W.Break br)
-                    {
-                        paragraph.AppendChild(new SpecialChar(br.Type?.Value == W.BreakValues.Page ? '\f' : '\v'));
-                    }
+                    paragraph.AppendChild(new BookmarkStart(bookmark.Name.Value));
+                }
+                else if (child is W.Text text && child.Parent is W.Run)
+                {
+                    var run = new Run(text.Text);
+                    if (props?.FontSize?.Val?.Value != null && double.TryParse(props.FontSize.Val.Value, out double halfPoints))
+                        run.Font.Size = halfPoints / 2;
+                    run.Font.Bold = props?.Bold != null;
+                    run.Font.Italic = props?.Italic != null;
+                    run.Font.Hidden = props?.Vanish != null;
+                    paragraph.AppendChild(run);
+                }
+                else if (child is W.TabChar && child.Parent is W.Run)
+                {
+                    paragraph.AppendChild(new SpecialChar('\t'));
+                }
+                else if (child is W.Break br)
+                {
+                    paragraph.AppendChild(new SpecialChar(br.Type?.Value == W.BreakValues.Page ? '\f' : '\v'));
                 }
             }
             return paragraph;
