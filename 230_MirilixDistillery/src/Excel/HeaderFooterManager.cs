@@ -1,7 +1,5 @@
 using Aspose.Cells;
 
-using Mirilix.Core.Utilities.ExternalApplications.Office2010;
-using Mirilix.Core.Utilities.ExternalApplications.Office2010.Excel;
 
 using System;
 using System.Collections.Generic;
