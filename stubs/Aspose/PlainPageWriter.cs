@@ -1,13 +1,28 @@
-// Replacement for Aspose's PDF rendering of office documents: writes lines of text on pages with PdfSharpCore, in
-// a fixed-pitch font whose character width is known, so that the plain layouts can wrap lines without measuring.
+// Replacement for Aspose's PDF rendering of office documents: writes lines of text on pages as a PDF file in the
+// standard fixed-pitch font Courier (one of the fonts every PDF reader has, so none is embedded), whose character
+// width is known, so that the plain layouts can wrap lines without measuring.
 using System;
 using System.Collections.Generic;
 using System.IO;
-using PdfSharpCore.Drawing;
-using PdfSharpCore.Pdf;
+using System.Globalization;
+using System.Text;
 
 namespace Aspose
 {
+    /// <summary>A page's width and height in points.</summary>
+    internal struct PageSize
+    {
+        public PageSize(double width, double height)
+        {
+            Width = width;
+            Height = height;
+        }
+
+        public double Width { get; }
+
+        public double Height { get; }
+    }
+
     internal class PlainLine
     {
         public int Page;
@@ -23,9 +38,6 @@ namespace Aspose
         public const double CharWidthEm = 0.6;
 
         public const double LineHeightEm = 1.2;
-
-        public static string FontFamily =>
-            Environment.OSVersion.Platform == PlatformID.Win32NT ? "Courier New" : "DejaVu Sans Mono";
 
         /// <summary>Characters of the given size that fit in the width (at least one).</summary>
         public static int CharsPerLine(double width, double fontSize, int scalingPercent = 100)
@@ -61,7 +73,7 @@ namespace Aspose
         }
 
         /// <summary>Writes the pages (size in points) from firstPage on, count pages, with their lines.</summary>
-        public static void Write(Stream stream, IList<XSize> pageSizes, IEnumerable<PlainLine> lines, int firstPage, int count)
+        public static void Write(Stream stream, IList<PageSize> pageSizes, IEnumerable<PlainLine> lines, int firstPage, int count)
         {
             var byPage = new Dictionary<int, List<PlainLine>>();
             foreach (PlainLine line in lines)
@@ -70,32 +82,83 @@ namespace Aspose
                     byPage[line.Page] = list = new List<PlainLine>();
                 list.Add(line);
             }
-            using (var pdf = new PdfDocument())
+            int last = (int)Math.Min(pageSizes.Count, (long)firstPage + count);
+            var pages = new List<int>();
+            for (int index = Math.Max(0, firstPage); index < last; index++)
+                pages.Add(index);
+
+            // Objects: 1 catalog, 2 page tree, 3 font, then a page and its content for each page.
+            var objects = new List<string>();
+            objects.Add("<< /Type /Catalog /Pages 2 0 R >>");
+            var kids = new StringBuilder();
+            for (int i = 0; i < Math.Max(1, pages.Count); i++)
+                kids.Append(4 + 2 * i).Append(" 0 R ");
+            objects.Add("<< /Type /Pages /Kids [" + kids.ToString().Trim() + "] /Count " + Math.Max(1, pages.Count) + " >>");
+            objects.Add("<< /Type /Font /Subtype /Type1 /BaseFont /Courier /Encoding /WinAnsiEncoding >>");
+            if (pages.Count == 0)
+                pages.Add(-1);
+            for (int i = 0; i < pages.Count; i++)
             {
-                int last = (int)Math.Min(pageSizes.Count, (long)firstPage + count);
-                for (int index = Math.Max(0, firstPage); index < last; index++)
+                PageSize size = pages[i] < 0 ? new PageSize(612, 792) : pageSizes[pages[i]];
+                var content = new StringBuilder();
+                if (pages[i] >= 0 && byPage.TryGetValue(pages[i], out var pageLines))
                 {
-                    PdfPage page = pdf.AddPage();
-                    page.Width = XUnit.FromPoint(pageSizes[index].Width);
-                    page.Height = XUnit.FromPoint(pageSizes[index].Height);
-                    if (!byPage.TryGetValue(index, out var pageLines))
-                        continue;
-                    using (XGraphics gfx = XGraphics.FromPdfPage(page))
+                    foreach (PlainLine line in pageLines)
                     {
-                        foreach (PlainLine line in pageLines)
-                        {
-                            if (line.Text.Length == 0)
-                                continue;
-                            var font = new XFont(FontFamily, line.FontSize);
-                            gfx.DrawString(line.Text, font, XBrushes.Black,
-                                new XPoint(line.Left, line.Top + line.FontSize), XStringFormats.Default);
-                        }
+                        if (line.Text.Length == 0)
+                            continue;
+                        // PDF puts the origin at the bottom left; a line's baseline is one font size below its top.
+                        content.Append("BT /F1 ").Append(Number(line.FontSize)).Append(" Tf ")
+                            .Append(Number(line.Left)).Append(' ').Append(Number(size.Height - line.Top - line.FontSize))
+                            .Append(" Td (").Append(Escape(line.Text)).Append(") Tj ET\n");
                     }
                 }
-                if (pdf.PageCount == 0)
-                    pdf.AddPage();
-                pdf.Save(stream, false);
+                objects.Add("<< /Type /Page /Parent 2 0 R /MediaBox [0 0 " + Number(size.Width) + " " + Number(size.Height)
+                    + "] /Resources << /Font << /F1 3 0 R >> >> /Contents " + (5 + 2 * i) + " 0 R >>");
+                string text = content.ToString();
+                objects.Add("<< /Length " + Latin1.GetByteCount(text) + " >>\nstream\n" + text + "endstream");
             }
+
+            var output = new MemoryStream();
+            Action<string> put = t => { byte[] b = Latin1.GetBytes(t); output.Write(b, 0, b.Length); };
+            put("%PDF-1.4\n");
+            var offsets = new List<long>();
+            for (int i = 0; i < objects.Count; i++)
+            {
+                offsets.Add(output.Position);
+                put((i + 1) + " 0 obj\n" + objects[i] + "\nendobj\n");
+            }
+            long xref = output.Position;
+            var table = new StringBuilder();
+            table.Append("xref\n0 ").Append(objects.Count + 1).Append("\n0000000000 65535 f \n");
+            foreach (long offset in offsets)
+                table.Append(offset.ToString("D10", CultureInfo.InvariantCulture)).Append(" 00000 n \n");
+            table.Append("trailer\n<< /Size ").Append(objects.Count + 1).Append(" /Root 1 0 R >>\nstartxref\n")
+                .Append(xref.ToString(CultureInfo.InvariantCulture)).Append("\n%%EOF\n");
+            put(table.ToString());
+            output.Position = 0;
+            output.CopyTo(stream);
+        }
+
+        private static readonly Encoding Latin1 = Encoding.GetEncoding("iso-8859-1");
+
+        private static string Number(double value)
+        {
+            return value.ToString("0.##", CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>A PDF string's text: backslash, parentheses escaped; what WinAnsi lacks becomes '?'.</summary>
+        private static string Escape(string text)
+        {
+            var escaped = new StringBuilder();
+            foreach (char c in text)
+            {
+                char ch = Latin1.GetString(Latin1.GetBytes(c.ToString()))[0] == c ? c : '?';
+                if (ch == '\\' || ch == '(' || ch == ')')
+                    escaped.Append('\\');
+                escaped.Append(ch);
+            }
+            return escaped.ToString();
         }
     }
 }

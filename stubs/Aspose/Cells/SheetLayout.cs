@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using PdfSharpCore.Drawing;
 
 namespace Aspose.Cells.Rendering
 {
@@ -91,21 +90,21 @@ namespace Aspose.Cells.Rendering
         }
 
         /// <summary>Adds this sheet's pages (one blank page for an empty sheet) and their lines of text.</summary>
-        public void AddPages(List<XSize> sizes, List<PlainLine> lines)
+        public void AddPages(List<PageSize> sizes, List<PlainLine> lines)
         {
             PageSetup setup = _sheet.PageSetup;
             double left = setup.LeftMargin * PointsPerCm;
             double top = setup.TopMargin * PointsPerCm;
             if (Pages.Count == 0)
             {
-                sizes.Add(new XSize(_pageWidth, _pageHeight));
+                sizes.Add(new PageSize(_pageWidth, _pageHeight));
                 return;
             }
             Cells cells = _sheet.Cells;
             foreach (CellArea page in Pages)
             {
                 int pageIndex = sizes.Count;
-                sizes.Add(new XSize(_pageWidth, _pageHeight));
+                sizes.Add(new PageSize(_pageWidth, _pageHeight));
                 double y = top;
                 for (int row = page.StartRow; row <= page.EndRow; row++)
                 {

@@ -1,7 +1,7 @@
 // Replacement for Aspose.Cells' workbook model (only the members the callers use): the sheets of an .xlsx read
 // with DocumentFormat.OpenXml (cell text, row heights, column widths, hidden rows and columns, page setup,
-// headers and footers, manual page breaks); pages are laid out plainly (SheetLayout) and saved as PDF through
-// PdfSharpCore.
+// headers and footers, manual page breaks); pages are laid out plainly (SheetLayout) and saved as PDF
+// (PlainPageWriter).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -54,7 +54,7 @@ namespace Aspose.Cells
         {
             if (format != SaveFormat.Pdf)
                 throw new NotSupportedException("Only PDF output is written.");
-            var sizes = new List<PdfSharpCore.Drawing.XSize>();
+            var sizes = new List<PageSize>();
             var lines = new List<PlainLine>();
             foreach (Worksheet sheet in Worksheets.Where(s => s.IsVisible))
                 new Rendering.SheetLayout(sheet).AddPages(sizes, lines);

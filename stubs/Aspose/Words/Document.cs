@@ -1,6 +1,6 @@
 // Replacement for Aspose.Words' Document, Section and PageSetup (only the members the callers use). A .docx is
 // read with DocumentFormat.OpenXml (its paragraphs, runs, breaks and section properties); saving as PDF lays
-// its text out as plain pages (PlainPageLayout) and writes them with PdfSharpCore.
+// its text out as plain pages (PlainPageLayout) and writes them as PDF (PlainPageWriter).
 using System;
 using System.Collections;
 using System.Collections.Generic;

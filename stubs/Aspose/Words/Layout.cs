@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using PdfSharpCore.Drawing;
 
 namespace Aspose.Words.Layout
 {
@@ -23,7 +22,7 @@ namespace Aspose.Words.Layout
 
     internal class PlainPageLayout
     {
-        public readonly List<XSize> Pages = new List<XSize>();
+        public readonly List<PageSize> Pages = new List<PageSize>();
         public readonly List<LayoutLine> Lines = new List<LayoutLine>();
         public readonly Dictionary<Paragraph, LayoutSpan> Spans = new Dictionary<Paragraph, LayoutSpan>();
         public readonly Dictionary<Section, Tuple<int, int>> SectionPages = new Dictionary<Section, Tuple<int, int>>();
@@ -84,7 +83,7 @@ namespace Aspose.Words.Layout
 
         private void StartPage(PageSetup setup, ref double y)
         {
-            Pages.Add(new XSize(setup.PageWidth, setup.PageHeight));
+            Pages.Add(new PageSize(setup.PageWidth, setup.PageHeight));
             y = setup.TopMargin;
         }
 
