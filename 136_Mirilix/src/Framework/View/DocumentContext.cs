@@ -23,7 +23,7 @@ using WinHitTester = DradeZa.Dependencies.WinHitTester;
 
 namespace Mirilix.Framework.View
 {
-	public class DocumentContext
+	public partial class DocumentContext
 	{
 
 		#region Private members
