@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using DradeZa.Annotations;
-using Mirilix.Windows.View;
 
 namespace Mirilix.Windows
 {
