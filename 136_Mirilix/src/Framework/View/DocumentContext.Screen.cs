@@ -28,6 +28,14 @@ namespace Mirilix.Framework.View
 			m_pDocumentCanvas.MoveRelative(pX, pY);
 		}
 
+		/// <summary>
+		/// Zooms to the given scale about the middle of the canvas.
+		/// </summary>
+		public void ZoomToCenterScreen(float pScale)
+		{
+			m_pDocumentCanvas.ZoomToCenterScreen(pScale);
+		}
+
 		public void SetActivePageIndex(int pPageIndex)
 		{
 			SetPageIndex(pPageIndex);
