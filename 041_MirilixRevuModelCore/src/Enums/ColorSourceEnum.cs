@@ -8,6 +8,15 @@ namespace Mirilix.Revu.Model.Core.Enums
 		None,
 		Line,
 		Fill,
-		Text
+		Text,
+		Opacity,
+		FontColor,
+		Disabled,
+		DocumentColors,
+		Flyout,
+		Font,
+		MarkupLineColor,
+		Palette,
+		Default
 	}
 }

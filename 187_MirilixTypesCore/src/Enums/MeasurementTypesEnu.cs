@@ -95,6 +95,7 @@ namespace Mirilix.Types.Core.Enums
         Ratio = 1 << 22,
         SectionArea = 1 << 23,
         SlopeDistance = 1 << 24,
-        VerticalEquivalent = 1 << 25
+        VerticalEquivalent = 1 << 25,
+        Centroid = 1 << 26
     }
 }

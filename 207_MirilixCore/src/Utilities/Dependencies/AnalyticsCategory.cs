@@ -135,6 +135,9 @@ namespace Mirilix.Core.Utilities.Dependencies
         // under the first two, the theme and colours it starts with under the third.
         PluginManager,
         ExcelQuantityLinking,
-        RevuStartup
+        RevuStartup,
+
+        // The sign-in web window tracks how long the sign-in took, and how it ended, under it.
+        SignInTiming
     }
 }

@@ -12,5 +12,6 @@ public enum BBDialogResult
     Ignore = 5,
     Yes = 6,
     No = 7,
-    Finish = 8 // compared by the engine (Document, file-locked prompt); no WinForms DialogResult has 8
+    Finish = 8, // compared by the engine (Document, file-locked prompt); no WinForms DialogResult has 8
+    Error = 9 // a dialog that failed to give an answer (the scale picker is shown again); no WinForms DialogResult has 9
 }

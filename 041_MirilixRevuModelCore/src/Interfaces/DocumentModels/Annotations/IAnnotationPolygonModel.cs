@@ -9,6 +9,7 @@ namespace Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations;
 /// <summary>
 ///     Interface representing a polygon annotation.
 /// </summary>
-public interface IAnnotationPolygonModel : IAnnotationShapeBaseModel, ILineStyleable
+public interface IAnnotationPolygonModel : IAnnotationShapeBaseModel, ILineStyleable, ILineColorable, ILineOpacitable,
+    ILineWeightable, IFillColorable, IFillOpacitable, IHatchPatternable, IHighlightable
 {
 }
