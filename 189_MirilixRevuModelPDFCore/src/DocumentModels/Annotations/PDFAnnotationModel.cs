@@ -245,7 +245,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
 			// notification off and rely on the assumption that the other batching scheme delegates to this
 			// one.  If your changes are not part of an annotation edit, do not go through this mechanism
 			// (instead, you would call NotifyPropertyChanged();)
-			if (SuspendPropertyChanged()) _annotation.Edit();
+			if (SuspendPropertyChanged(null)) _annotation.Edit();
 		}
 
 		/// <summary>
@@ -255,10 +255,10 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
 		internal virtual void EndEdit([CallerMemberName] string pPropertyName = null)
 		{
 			// general properties
-			if (ResumePropertyChangedCheck())
+			if (ResumePropertyChangedCheck(null))
 			{
 				_annotation.Rebuild();
-				ResumeAndNotifyPropertyChanged();
+				ResumeAndNotifyPropertyChanged(null);
 
 				// Let the Document's anno manager know that the document is dirty
 				Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel,
