@@ -55,17 +55,17 @@ namespace Mirilix.Revu.ViewModel.Core.Printing
 
             switch (pRotType)
             {
-                case PrintRotationTypes.None:
+                case PrintRotationTypes._0:
                     return 0;
-                case PrintRotationTypes.Rotate90:
+                case PrintRotationTypes._90:
                     return 90;
-                case PrintRotationTypes.Rotate180:
+                case PrintRotationTypes._180:
                     return 180;
-                case PrintRotationTypes.Rotate270:
+                case PrintRotationTypes._270:
                     return 270;
-                case PrintRotationTypes.AutoRotate90:
+                case PrintRotationTypes.Auto90:
                     return pageAndPaperOpposite ? 90 : 0;
-                case PrintRotationTypes.AutoRotateMinus90:
+                case PrintRotationTypes.Auto270:
                     return pageAndPaperOpposite ? 270 : 0;
                 default:
                     return 0;
@@ -80,14 +80,14 @@ namespace Mirilix.Revu.ViewModel.Core.Printing
 
             switch (pConfig.PrintScaleType)
             {
-                case PrintScaleTypes.CustomScale:
+                case PrintScaleTypes.Custom:
                     // Scale is a percentage, so 150 gives 1.5.
                     return pConfig.Scale.Value / 100f;
-                case PrintScaleTypes.FillPage:
+                case PrintScaleTypes.FillPaper:
                     // Covers the paper in both directions, so one side may run past the edge and
                     // get a negative centred offset.
                     return Math.Max(scaleX, scaleY);
-                case PrintScaleTypes.ShrinkToFit:
+                case PrintScaleTypes.ReduceToPaper:
                     // Only shrinks a page. For example, a 200x300 page on 612x792 paper stays at 1
                     // rather than 2.64.
                     if (scaleX > 1 && scaleY > 1)
@@ -106,7 +106,7 @@ namespace Mirilix.Revu.ViewModel.Core.Printing
         private Tuple<float, float> GetAdjustedPositionPts(IPrintConfigurationViewModel pConfig, float pPageWidth,
             float pPageHeight, float pPaperWidth, float pPaperHeight, float pScale)
         {
-            if (pConfig.PrintAlignmentType == PrintAlignmentTypes.Custom)
+            if (pConfig.PrintAlignmentType == PrintAlignmentTypes.Positioned)
             {
                 // Custom offsets are taken as given in points. They ignore the scale and rotation.
                 return new Tuple<float, float>(_unitConverter.ConvertUnitsToPoints(pConfig.X.Value),
