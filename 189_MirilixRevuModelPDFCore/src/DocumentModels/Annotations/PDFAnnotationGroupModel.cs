@@ -64,7 +64,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
         internal virtual void StartEdit(string pEditMessage = null, [CallerMemberName] string pPropertyName = null)
         {
             BatchDataManager.Begin(Page.DocumentModel, pEditMessage ?? CoreLoc.Translated.StrEditMarkups);
-            if (SuspendPropertyChanged())
+            if (SuspendPropertyChanged(null))
                 ((GroupParentMarkup as PDFAnnotationMarkupModel).AnnotationMarkup as PDF.Annotations.Annotation).Edit();
         }
 
@@ -74,10 +74,10 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
         /// </summary>
         internal virtual void EndEdit([CallerMemberName] string pPropertyName = null)
         {
-            if (ResumePropertyChangedCheck())
+            if (ResumePropertyChangedCheck(null))
             {
                 ((GroupParentMarkup as PDFAnnotationMarkupModel).AnnotationMarkup as PDF.Annotations.Annotation).Rebuild();
-                ResumeAndNotifyPropertyChanged();
+                ResumeAndNotifyPropertyChanged(null);
                 Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.DataAndAppearance);
             }
             BatchDataManager.End(Page.DocumentModel);
@@ -89,10 +89,10 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
         /// </summary>
         internal virtual void CancelEdit(Exception e, [CallerMemberName] string pPropertyName = null)
         {
-            if (ResumePropertyChangedCheck())
+            if (ResumePropertyChangedCheck(null))
             {
                 ((GroupParentMarkup as PDFAnnotationMarkupModel).AnnotationMarkup as PDF.Annotations.Annotation).Rebuild();
-                ResumeAndNotifyPropertyChanged();
+                ResumeAndNotifyPropertyChanged(null);
                 Page.DocumentModel.DocumentsCollection.DocumentModelServices.RefreshViewDispatcher.Refresh(Page.DocumentModel, RefreshTypeEnum.DataAndAppearance);
             }
             PDFUtil.Report.ErrSilent(e);

@@ -39,10 +39,10 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
         #region IBaseModel
 
         [SuppressMessage(SuppressMessageCategories.PerformanceCategory, SuppressMessageChecks.HotPathChecks, Justification = "CallerMemberName doesn't actually boxed.")]
-        internal override void StartEdit([CallerMemberName] string pPropertyName = null) { (TextStyle as PDFAnnotationTextStyleModel).SuspendPropertyChanged(); base.StartEdit(pPropertyName);}
+        internal override void StartEdit([CallerMemberName] string pPropertyName = null) { (TextStyle as PDFAnnotationTextStyleModel).SuspendPropertyChanged(null); base.StartEdit(pPropertyName);}
         
         [SuppressMessage(SuppressMessageCategories.PerformanceCategory, SuppressMessageChecks.HotPathChecks, Justification = "CallerMemberName doesn't actually boxed.")]
-        internal override void EndEdit([CallerMemberName] string pPropertyName = null) { (TextStyle as PDFAnnotationTextStyleModel).ResumePropertyChanged(); base.EndEdit(pPropertyName);}
+        internal override void EndEdit([CallerMemberName] string pPropertyName = null) { (TextStyle as PDFAnnotationTextStyleModel).ResumePropertyChanged(null); base.EndEdit(pPropertyName);}
         #endregion
 
         #region ITextStyleable

@@ -60,7 +60,7 @@ public class PDFAnnotationPolygonModel : PDFAnnotationPolyBaseModel, IAnnotation
     /// <inheritdoc/>
     internal override void StartEdit([CallerMemberName] string pPropertyName = null)
     {
-        (_lineStyleOptions as PDFCloudLineStyleOptionsModel)?.SuspendPropertyChanged();
+        (_lineStyleOptions as PDFCloudLineStyleOptionsModel)?.SuspendPropertyChanged(null);
         // Cloud options stop raising their own change events before the base edit begins, so one
         // edit produces a single round of notifications.
         base.StartEdit(pPropertyName);
@@ -69,7 +69,7 @@ public class PDFAnnotationPolygonModel : PDFAnnotationPolyBaseModel, IAnnotation
     /// <inheritdoc/>
     internal override void EndEdit([CallerMemberName] string pPropertyName = null)
     {
-        (_lineStyleOptions as PDFCloudLineStyleOptionsModel)?.ResumePropertyChanged();
+        (_lineStyleOptions as PDFCloudLineStyleOptionsModel)?.ResumePropertyChanged(null);
         // Cloud options resume their events before the base edit closes, which mirrors StartEdit.
         base.EndEdit(pPropertyName);
     }

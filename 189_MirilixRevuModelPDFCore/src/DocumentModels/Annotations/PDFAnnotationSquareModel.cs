@@ -76,7 +76,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
 
         internal override void StartEdit([CallerMemberName] string pPropertyName = null)
         {
-            (_lineStyleOptions as PDFCloudLineStyleOptionsModel)?.SuspendPropertyChanged();
+            (_lineStyleOptions as PDFCloudLineStyleOptionsModel)?.SuspendPropertyChanged(null);
 
             // Cloud options notifications are suspended before the base edit starts, so property
             // changes made during the edit do not raise them one by one.
@@ -85,7 +85,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
 
         internal override void EndEdit([CallerMemberName] string pPropertyName = null)
         {
-            (_lineStyleOptions as PDFCloudLineStyleOptionsModel)?.ResumePropertyChanged();
+            (_lineStyleOptions as PDFCloudLineStyleOptionsModel)?.ResumePropertyChanged(null);
 
             // Resumed before the base edit ends, pairing with the suspend in StartEdit; every
             // StartEdit here is followed by EndEdit.
