@@ -22,6 +22,19 @@ namespace CalvoNia
 
     public class Main : IExternalApplication
     {
+        /// <summary>
+        /// Adds the add-in's ribbon panel with the button that runs the publish command.
+        /// </summary>
+        public Result OnStartup(UIControlledApplication application)
+        {
+            RibbonPanel panel = application.CreateRibbonPanel("CalvoNia");
+            PushButtonData publishButton = new PushButtonData("Publish", "Publish", typeof(MainProcessor).Assembly.Location, typeof(MainProcessor).FullName);
+            publishButton.ToolTip = "Publish the model and its sheets";
+            panel.AddItem(publishButton);
+
+            return Result.Succeeded;
+        }
+
         public Result OnShutdown(UIControlledApplication application)
         {
             return Result.Succeeded;

@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using Autodesk.Revit.DB;
 using CalvoNia.Utils;
+using Color = System.Drawing.Color;
 
 namespace CalvoNia.Controls
 {

@@ -4,6 +4,8 @@ using System.IO;
 using System.Linq;
 
 using Autodesk.Revit.DB;
+using CalvoNia.Config;
+using Newtonsoft.Json;
 
 namespace CalvoNia.Utils
 {
@@ -33,6 +35,21 @@ namespace CalvoNia.Utils
             }
         }
 
+        /// <summary>
+        /// The add-in's settings (service addresses, sign-in, disciplines); read by Initialize.
+        /// </summary>
+        public PluginConfig Config { get; private set; }
+
+        /// <summary>
+        /// Reads the settings from Config\PluginConfig.json beside the add-in assembly; without
+        /// that file the defaults of PluginConfig hold.
+        /// </summary>
+        public void Initialize()
+        {
+            string configFile = Path.Combine(Path.GetDirectoryName(typeof(WelvoDorSystem).Assembly.Location), "Config", "PluginConfig.json");
+            Config = File.Exists(configFile) ? JsonConvert.DeserializeObject<PluginConfig>(File.ReadAllText(configFile)) : new PluginConfig();
+        }
+
         public string ProjectId { get; set; }
         public string ModelId { get; set; }
 
@@ -49,6 +66,19 @@ namespace CalvoNia.Utils
         public Document GetDocument()
         {
             return document;
+        }
+
+        /// <summary>
+        /// True for a project model (.rvt), false for a family.
+        /// </summary>
+        public bool IsRevitFile()
+        {
+            return !document.IsFamilyDocument;
+        }
+
+        public string GetRevitFilePathandName()
+        {
+            return document.PathName;
         }
 
         public void SetRevitApplication(ref Autodesk.Revit.ApplicationServices.Application application)
