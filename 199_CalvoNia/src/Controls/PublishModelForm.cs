@@ -54,7 +54,7 @@ namespace CalvoNia.Controls
 
             this.ReloadProjectsDropDown(projects);
             foreach (Sheet.Sheet sheet in sheets)
-                this.sheetsListBox.Items.Add(sheet, sheet.WillBeConnectedToBIM);
+                this.sheetsListBox.Items.Add(sheet);
         }
 
         public void ReloadProjectsDropDown(List<Project.Project> projects)
