@@ -38,6 +38,7 @@ using static DradeZa.Documents;
 using Rectangle = System.Drawing.Rectangle;
 using Document = Aspose.Pdf.Document;
 using Image = System.Drawing.Image;
+using PDF = DradeZa;
 
 namespace Mirilix.Distillery
 {
@@ -426,7 +427,7 @@ namespace Mirilix.Distillery
 
             // Aspose pages are 1-based. The conversion changes the caller's document and saves it,
             // so it stays grayscale after the export.
-            if (colorDepth == ConverterColorDepth.Mono)
+            if (colorDepth == ConverterColorDepth.cMonochrome)
             {
                 var converter = new RgbToDeviceGrayConversionStrategy();
                 for (int i = 1; i <= pdf.Pages.Count; ++i)
@@ -442,9 +443,9 @@ namespace Mirilix.Distillery
 
             if (colorDepth == ConverterColorDepth.Color32)
                 depth = ColorDepth.Format1bpp;
-            else if (colorDepth == ConverterColorDepth.Color24)
+            else if (colorDepth == ConverterColorDepth.c24BitColor)
                 depth = ColorDepth.Format4bpp;
-            else if (colorDepth == ConverterColorDepth.Gray8 || colorDepth == ConverterColorDepth.Mono)
+            else if (colorDepth == ConverterColorDepth.cGrayScale || colorDepth == ConverterColorDepth.cMonochrome)
                 depth = ColorDepth.Format8bpp;
 
             // CCITT4 compression is used only for Color32; every other depth is written
@@ -507,9 +508,9 @@ namespace Mirilix.Distillery
             };
 
             var depth = ColorDepth.Default;
-            if (colorDepth == ConverterColorDepth.Color24 || colorDepth == ConverterColorDepth.Color32)
+            if (colorDepth == ConverterColorDepth.c24BitColor || colorDepth == ConverterColorDepth.Color32)
                 depth = ColorDepth.Format4bpp;
-            else if (colorDepth == ConverterColorDepth.Gray8 || colorDepth == ConverterColorDepth.Mono)
+            else if (colorDepth == ConverterColorDepth.cGrayScale || colorDepth == ConverterColorDepth.cMonochrome)
                 depth = ColorDepth.Format8bpp;
             var settings = new TiffSettings();
             settings.Depth = depth;
@@ -545,7 +546,7 @@ namespace Mirilix.Distillery
                     float[][] convMatrix = null;
                     if (colorDepth == ConverterColorDepth.Color32)
                         convMatrix = clrRGB;
-                    else if (colorDepth == ConverterColorDepth.Mono)
+                    else if (colorDepth == ConverterColorDepth.cMonochrome)
                         convMatrix = clrGrey;
                     ConvertTiffToOtherImageFormats(fullImagePath, tiffImage, imgFormat, convMatrix, colorDepth);
                 }
@@ -649,7 +650,7 @@ namespace Mirilix.Distillery
                             // above 0.75.
                             imageAttributes.SetThreshold(0.75f);
                         }
-                        else if (colorDepth == ConverterColorDepth.Mono)
+                        else if (colorDepth == ConverterColorDepth.cMonochrome)
                             imageAttributes.SetColorMatrix(new ColorMatrix(convMatrix));
                     }
 

@@ -10,5 +10,10 @@ namespace Mirilix.Core.Utilities
 		c16Color = 2,
 		c256Color = 3,
 		c24BitColor = 4,
+		Color32 = 5,
+		/// <summary>
+		/// The output keeps the renderer's own colour depth.
+		/// </summary>
+		Default = 6,
 	}
 }
