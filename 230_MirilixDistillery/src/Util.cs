@@ -27,6 +27,7 @@ using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.GUI;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Entitlement;
+using Mirilix.Windows.Utilities.UI;
 using SelviDex;
 
 using Microsoft.Win32;
@@ -39,6 +40,7 @@ using Rectangle = System.Drawing.Rectangle;
 using Document = Aspose.Pdf.Document;
 using Image = System.Drawing.Image;
 using PDF = DradeZa;
+using IBBRegistryKey = SelviDex.IBBRegistryKey;
 
 namespace Mirilix.Distillery
 {
@@ -56,11 +58,11 @@ namespace Mirilix.Distillery
         {
             ConverterFileType.PDF,
             ConverterFileType.TIFF,
-            ConverterFileType.JPG,
+            ConverterFileType.JPEG,
             ConverterFileType.PNG,
             ConverterFileType.BMP,
             ConverterFileType.GIF,
-            ConverterFileType.PS
+            ConverterFileType.Postscript
         };
         
         /// <summary>
@@ -68,7 +70,7 @@ namespace Mirilix.Distillery
         /// </summary>
         private static HashSet<ConverterFileType> _supportedImageFormats = new HashSet<ConverterFileType>
         {
-            ConverterFileType.JPG,
+            ConverterFileType.JPEG,
             ConverterFileType.PNG,
             ConverterFileType.BMP,
             ConverterFileType.GIF,
@@ -83,11 +85,11 @@ namespace Mirilix.Distillery
         {
             { ConverterFileType.PDF , new Tuple<string, string>(CoreLoc.Translated.FileDescriptionPDF, "*.pdf") },
             { ConverterFileType.TIFF, new Tuple<string, string>(CoreLoc.Translated.FileDescriptionTIFF, "*.tif;*.tiff") },
-            { ConverterFileType.JPG , new Tuple<string, string>(CoreLoc.Translated.FileDescriptionJPG, "*.jpg;*.jpeg;*.jpe") },
+            { ConverterFileType.JPEG , new Tuple<string, string>(CoreLoc.Translated.FileDescriptionJPG, "*.jpg;*.jpeg;*.jpe") },
             { ConverterFileType.PNG , new Tuple<string, string>(CoreLoc.Translated.FileDescriptionPNG, "*.png") },
             { ConverterFileType.BMP , new Tuple<string, string>(CoreLoc.Translated.FileDescriptionBMP, "*.bmp") },
             { ConverterFileType.GIF , new Tuple<string, string>(CoreLoc.Translated.FileDescriptionGIF, "*.gif") },
-            { ConverterFileType.PS  , new Tuple<string, string>(CoreLoc.Translated.FileDescriptionPS, "*.ps") }
+            { ConverterFileType.Postscript  , new Tuple<string, string>(CoreLoc.Translated.FileDescriptionPS, "*.ps") }
         };
 
         public static Dictionary<ConverterFileType, Tuple<string, string>> FileFormatDictionary =>
@@ -135,7 +137,7 @@ namespace Mirilix.Distillery
         {
             FormProgress formProgress = 
                 FormProgress.ProgressShow(
-                    owner, callback, title, CoreLoc.Translated.MsgComplete);
+                    owner, callback, title);
             // A dialog result of 2 means cancel; any other value is cast directly to
             // DistilleryResult.
             return formProgress.Result == 2 ? 
@@ -226,26 +228,26 @@ namespace Mirilix.Distillery
         public static bool AppendPrepend(
             ConverterAppendMode mode, string targetPath, string sourcePath, string pwd)
         {
-            if (mode == ConverterAppendMode.None) return false;
+            if (mode == ConverterAppendMode.Overwrite) return false;
 
             bool result = false;
 
             DocumentOpenResultEnu openResult;
             var docsClass = new Documents(null);
-            DradeZa.Document targetDoc = docsClass.Open(targetPath, pwd, true, out openResult);
-            if (targetDoc != null && openResult == DocumentOpenResultEnu.DOCUMENT_OPEN_OK)
+            DradeZa.Document targetDoc = docsClass.Open(targetPath, true, out openResult, pwd, default, false, false);
+            if (targetDoc != null && openResult == DocumentOpenResultEnu.Success)
             {
                 try
                 {
-                    PDF.Document sourceDoc = docsClass.Open(sourcePath, pwd, true, out openResult);
-                    if (sourceDoc != null && openResult == DocumentOpenResultEnu.DOCUMENT_OPEN_OK)
+                    PDF.Document sourceDoc = docsClass.Open(sourcePath, true, out openResult, pwd, default, false, false);
+                    if (sourceDoc != null && openResult == DocumentOpenResultEnu.Success)
                     {
                         try
                         {
                             int pageNumber = mode == ConverterAppendMode.Append ? targetDoc.DocCatalog.Pages.Count : 0;
                             // Saves incrementally, and only when the insert succeeds.
                             if (targetDoc.Pages.Insert(pageNumber, sourceDoc, true, true, true,true, true, -1, false))
-                                result = targetDoc.Save(PDF.Document.SaveTypeEnum.DOCUMENT_SAVE_TYPE_INCREMENTAL, -1);
+                                result = targetDoc.Save(PDF.Document.SaveTypeEnum.IncrimentalUpdate, -1);
                         }
                         finally { docsClass.Close(sourceDoc, false, false, false); }
                     }
@@ -282,8 +284,8 @@ namespace Mirilix.Distillery
 
             DocumentOpenResultEnu openResult;
             var docsClass = new Documents(null);
-            DradeZa.Document doc = docsClass.Open(pathPdfFile, pwd, true, out openResult);
-            if (doc != null && openResult == DocumentOpenResultEnu.DOCUMENT_OPEN_OK)
+            DradeZa.Document doc = docsClass.Open(pathPdfFile, true, out openResult, pwd, default, false, false);
+            if (doc != null && openResult == DocumentOpenResultEnu.Success)
             {
                 // If it can be opened, then permissions to the PDF are granted.
                 result = true;
@@ -373,10 +375,10 @@ namespace Mirilix.Distillery
             switch (format)
             {
                 case ConverterFileType.PDF: pdf.Save(filename); break;
-                case ConverterFileType.PS: return ExportAsPostscript(pdf, filename);
+                case ConverterFileType.Postscript: return ExportAsPostscript(pdf, filename);
                 case ConverterFileType.TIFF: return ExportAsMultipageTiff(pdf, filename, resolution, colorDepth);
 
-                case ConverterFileType.JPG:
+                case ConverterFileType.JPEG:
                 case ConverterFileType.PNG:
                 case ConverterFileType.BMP:
                 case ConverterFileType.GIF:
@@ -520,7 +522,7 @@ namespace Mirilix.Distillery
             switch (format)
             {
                 case ConverterFileType.PNG: imgFormat = ImageFormat.Png; break;
-                case ConverterFileType.JPG: imgFormat = ImageFormat.Jpeg; break;
+                case ConverterFileType.JPEG: imgFormat = ImageFormat.Jpeg; break;
                 case ConverterFileType.BMP: imgFormat = ImageFormat.Bmp; break;
                 case ConverterFileType.GIF: imgFormat = ImageFormat.Gif; break;
                 default: break;
