@@ -17,10 +17,8 @@ using Aspose.Pdf.Devices;
 using Aspose.Pdf.Facades;
 using Aspose.Pdf.Printing;
 using Aspose.Slides;
-using Aspose.Words.Drawing;
 
 using DradeZa;
-using DradeZa.Assoc;
 using DradeZa.Util;
 using Mirilix.Core.Logger;
 using Mirilix.Core.Utilities;
