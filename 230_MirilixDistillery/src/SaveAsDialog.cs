@@ -7,6 +7,7 @@ using SelviDex;
 using Microsoft.WindowsAPICodePack.Dialogs;
 using Microsoft.WindowsAPICodePack.Dialogs.Controls;
 using Microsoft.Win32;
+using IBBRegistryKey = SelviDex.IBBRegistryKey;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -37,11 +38,11 @@ namespace Mirilix.Distillery {
         private Dictionary<ConverterColorDepth, string> _colorDepthNames =
             new Dictionary<ConverterColorDepth, string>
                 {
-                    { ConverterColorDepth.Color24, CoreLoc.Translated.ColorSettingTrue },
-                    { ConverterColorDepth.Color256, CoreLoc.Translated.ColorSetting256 },
-                    { ConverterColorDepth.Color16, CoreLoc.Translated.ColorSetting16 },
-                    { ConverterColorDepth.Grayscale, CoreLoc.Translated.ColorSettingGray },
-                    { ConverterColorDepth.Monochrome, CoreLoc.Translated.ColorSettingMono }
+                    { ConverterColorDepth.c24BitColor, CoreLoc.Translated.ColorSettingTrue },
+                    { ConverterColorDepth.c256Color, CoreLoc.Translated.ColorSetting256 },
+                    { ConverterColorDepth.c16Color, CoreLoc.Translated.ColorSetting16 },
+                    { ConverterColorDepth.cGrayScale, CoreLoc.Translated.ColorSettingGray },
+                    { ConverterColorDepth.cMonochrome, CoreLoc.Translated.ColorSettingMono }
                 };
 
         private Dictionary<int, ConverterColorDepth> _currentColorDepths = new Dictionary<int, ConverterColorDepth>();
@@ -867,7 +868,7 @@ namespace Mirilix.Distillery {
 
                 case ConverterFileType.PPTX:
 					 case ConverterFileType.PPT:
-                case ConverterFileType.PS:
+                case ConverterFileType.Postscript:
                 case ConverterFileType.TXT:
                 case ConverterFileType.CSV:
                 case ConverterFileType.XLS:
