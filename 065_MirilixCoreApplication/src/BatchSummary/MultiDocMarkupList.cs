@@ -3,7 +3,6 @@ using Mirilix.Core.Application.MarkupList;
 using Mirilix.Core.Localization;
 using DradeZa;
 using DradeZa.Columns;
-using DradeZa.Markup;
 using DradeZa.Security;
 using DradeZa.Spaces;
 using Mirilix.Revu.Model.Core.Interfaces;

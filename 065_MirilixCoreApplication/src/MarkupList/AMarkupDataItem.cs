@@ -3,7 +3,6 @@ using System;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities.Text;
-using Mirilix.Studio.Sharing.Settings.Collaboration;
 
 namespace Mirilix.Core.Application.MarkupList
 {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities.Text;
-using Mirilix.Studio.Sharing.Settings.Collaboration;
 
 namespace Mirilix.Core.Application.MarkupList
 {

@@ -1,12 +1,7 @@
 namespace Mirilix.Core.Application.MarkupList
 {
     using Mirilix.Core.Application.Annotations.Measurements;
-    using Mirilix.Core.Application.DocumentMarkups;
     using Mirilix.Core.Application.MarkupList.Filter;
-    using Mirilix.Core.Application.MarkupList.Interfaces;
-    using Mirilix.Core.Application.MarkupList.Permissions;
-    using Mirilix.Core.Application.MarkupList.Summary;
-    using Mirilix.Core.Application.Utilities;
     using Mirilix.Core.Graphics;
     using Mirilix.Core.Localization;
     using Mirilix.Core.Utilities.Text;
@@ -27,6 +22,14 @@ namespace Mirilix.Core.Application.MarkupList
     using System.Globalization;
     using System.Linq;
     using System.Threading.Tasks;
+    using NORLANIAColumnItem = DradeZa.Columns.BSIColumnItem;
+    using NORLANIAColumnItemChoice = DradeZa.Columns.BSIColumnItemChoice;
+    using NORLANIAColumnItemDate = DradeZa.Columns.BSIColumnItemDate;
+    using NORLANIAColumnItemNumber = DradeZa.Columns.BSIColumnItemNumber;
+    using NORLANIAColumnItemText = DradeZa.Columns.BSIColumnItemText;
+    using NORLANIAColumns = DradeZa.Columns.BSIColumns;
+    using NORLANIASequenceItem = DradeZa.Sequences.BSISequenceItem;
+    using IColumnItem = Mirilix.Types.Core.Interfaces.IColumnItem;
 
     /// <summary>
     /// This class is the 'backing' data model for the markups list.
@@ -439,7 +442,7 @@ namespace Mirilix.Core.Application.MarkupList
                             p.Annotations.Load(false, true);
                         }
 
-                        this._document.LegendCollection.Refresh(this._document);
+                        this._document.LegendCollection.Refresh(this._document, null);
 
                         foreach (Page p in this._document.DocCatalog.Pages)
                         {
@@ -514,7 +517,7 @@ namespace Mirilix.Core.Application.MarkupList
 
             if (doc != null && doc.DocCatalog != null)
             {
-                cols = doc.DocCatalog.NORLANIAColumns;
+                cols = doc.DocCatalog.BSIColumns;
                 bool isRemote = doc.IsRemote;
             }
 
@@ -999,7 +1002,7 @@ namespace Mirilix.Core.Application.MarkupList
                 pNode.Data.Add("Space", new MarkupTextDataItem(annMarkup.GetSpace(), this.Columns["Space"]));
                 pNode.Data.Add("Capture", new MarkupCaptureDataItem((annMarkup.Attachments.Count > 0), this.Columns["Capture"]));
 
-                List<string> customData = annMarkup.NORLANIAColumnData;
+                List<string> customData = annMarkup.BSIColumnData;
                 // Custom values are read by the definition's DisplayOrder, which is the position
                 // in the annotation's custom column data. A missing or shorter list leaves the
                 // cell empty.
@@ -1016,7 +1019,7 @@ namespace Mirilix.Core.Application.MarkupList
                             NORLANIAColumnItem col = this._customColumns[customDef.SerializationKey];
                             switch (col.Type)
                             {
-                                case NORLANIAColumnItem.NORLANIAColumnItemType.CheckBox:
+                                case NORLANIAColumnItem.BSIColumnItemType.Checkmark:
                                     {
                                         bool data = false;
                                         if (!string.IsNullOrEmpty(customKeyData))
@@ -1034,7 +1037,7 @@ namespace Mirilix.Core.Application.MarkupList
                                     }
                                     break;
 
-                                case NORLANIAColumnItem.NORLANIAColumnItemType.Choice:
+                                case NORLANIAColumnItem.BSIColumnItemType.Choice:
                                     NORLANIAColumnItemChoice choice = col as NORLANIAColumnItemChoice;
 
                                     List<string> labels;
@@ -1049,7 +1052,7 @@ namespace Mirilix.Core.Application.MarkupList
                                     pNode.Data.Add(customDef.Key, new MarkupComboDataItem(customDef, labels, customDimSel, choice.AllowCustomText, customKeyData));
                                     break;
 
-                                case NORLANIAColumnItem.NORLANIAColumnItemType.Date:
+                                case NORLANIAColumnItem.BSIColumnItemType.Date:
                                     NORLANIAColumnItemDate colDate = col as NORLANIAColumnItemDate;
                                     MarkupDateDataItem date = new MarkupDateDataItem(NORLANIAColumnItemDate.DecodeDate(customKeyData), customDef);
                                     date.Format = colDate.Format;
@@ -1057,7 +1060,7 @@ namespace Mirilix.Core.Application.MarkupList
                                     pNode.Data.Add(customDef.Key, date);
                                     break;
 
-                                case NORLANIAColumnItem.NORLANIAColumnItemType.Summation:
+                                case NORLANIAColumnItem.BSIColumnItemType.Formula:
                                     {
                                         decimal decimalValue;
                                         // Summation cells are parsed with the invariant culture,
@@ -1074,7 +1077,7 @@ namespace Mirilix.Core.Application.MarkupList
                                         }
                                         break;
                                     }
-                                case NORLANIAColumnItem.NORLANIAColumnItemType.Number:
+                                case NORLANIAColumnItem.BSIColumnItemType.Number:
                                 {
                                     var colNum = col as NORLANIAColumnItemNumber;
                                     if (colNum != null)
@@ -1104,7 +1107,7 @@ namespace Mirilix.Core.Application.MarkupList
                                     
                                     break;
                                 }
-                                case NORLANIAColumnItem.NORLANIAColumnItemType.Text:
+                                case NORLANIAColumnItem.BSIColumnItemType.Text:
                                     NORLANIAColumnItemText colText = col as NORLANIAColumnItemText;
 
                                     pNode.Data.Add(customDef.Key, new MarkupTextDataItem(customKeyData, customDef) { Multiline = colText.Multiline, IsReadOnly = false });
@@ -1338,7 +1341,7 @@ namespace Mirilix.Core.Application.MarkupList
                     pNode.Data.Add("Count", new MarkupNumberDataItem((double)countValue.NumericValue, this.Columns["Count"]));
                     pNode.Data.Add("Measurement", new MarkupMeasureDataItem(measurementValue, unit, this.Columns["Measurement"]));
 
-                    List<string> customData = mark.NORLANIAColumnData;
+                    List<string> customData = mark.BSIColumnData;
                     foreach (MarkupListColumnDefinition def in this._columnDefinitions)
                     {
                         MarkupListUserDefinedColumnDefinition customDef = def as MarkupListUserDefinedColumnDefinition;
@@ -1353,7 +1356,7 @@ namespace Mirilix.Core.Application.MarkupList
 
                                 switch (col.Type)
                                 {
-                                    case NORLANIAColumnItem.NORLANIAColumnItemType.CheckBox:
+                                    case NORLANIAColumnItem.BSIColumnItemType.Checkmark:
                                         if (isRoot)
                                         {
                                             bool data = false;
@@ -1370,7 +1373,7 @@ namespace Mirilix.Core.Application.MarkupList
                                         }
                                         break;
 
-                                    case NORLANIAColumnItem.NORLANIAColumnItemType.Choice:
+                                    case NORLANIAColumnItem.BSIColumnItemType.Choice:
                                         if (isRoot)
                                         {
                                             NORLANIAColumnItemChoice choice = col as NORLANIAColumnItemChoice;
@@ -1385,7 +1388,7 @@ namespace Mirilix.Core.Application.MarkupList
                                         }
                                         break;
 
-                                    case NORLANIAColumnItem.NORLANIAColumnItemType.Date:
+                                    case NORLANIAColumnItem.BSIColumnItemType.Date:
                                         if (isRoot)
                                         {
                                             NORLANIAColumnItemDate colDate = col as NORLANIAColumnItemDate;
@@ -1400,15 +1403,15 @@ namespace Mirilix.Core.Application.MarkupList
                                     // of the invariant-parsed values of all nested child markups.
                                     // Values that do not parse add 0. Non-root headers get this
                                     // too.
-                                    case NORLANIAColumnItem.NORLANIAColumnItemType.Summation:
-                                    case NORLANIAColumnItem.NORLANIAColumnItemType.Number:
+                                    case NORLANIAColumnItem.BSIColumnItemType.Formula:
+                                    case NORLANIAColumnItem.BSIColumnItemType.Number:
                                         {
                                             decimal sum = 0;
                                             var children = pNode.GroupNesting.GetChildMarkupsDeep();
 
                                             foreach (var child in children)
                                             {
-                                                List<string> childData = child.NORLANIAColumnData;
+                                                List<string> childData = child.BSIColumnData;
 
                                                 string childValue = "";
                                                 if (childData != null && customDef.DisplayOrder < childData.Count)
@@ -1425,7 +1428,7 @@ namespace Mirilix.Core.Application.MarkupList
                                                 new MarkupNumberDataItem(sum, customDef) { IsReadOnly = true });
                                             break;
                                         }
-                                    case NORLANIAColumnItem.NORLANIAColumnItemType.Text:
+                                    case NORLANIAColumnItem.BSIColumnItemType.Text:
                                         if (isRoot)
                                         {
                                             NORLANIAColumnItemText colText = col as NORLANIAColumnItemText;
@@ -1471,8 +1474,8 @@ namespace Mirilix.Core.Application.MarkupList
             // number is formatted with the current culture, so the decimal separator can differ.
             string unitAbbrev = " " + APreferences.UnitsEnuToStringAbbreviated(APreferences.Keg.ApplicationUnits);
 
-            if (pAnnMarkup.SupportedProperties.HasFlag(AnnotationPropertyEnu.Rectangle)
-                || pAnnMarkup.SupportedProperties.HasFlag(AnnotationPropertyEnu.RectangleOrigin)
+            if (pAnnMarkup.SupportedProperties.HasFlag(AnnotationPropertyEnu.LayoutLocation)
+                || pAnnMarkup.SupportedProperties.HasFlag(AnnotationPropertyEnu.LayoutSize)
                 || pAnnMarkup.IsGroupedParent)
             {
                 BBPointF topLeft = pAnnMarkup.LayoutLocation;
@@ -1531,7 +1534,7 @@ namespace Mirilix.Core.Application.MarkupList
                 pDisplayXCenter = ((x + (width / 2)).ToString(LAYOUT_FORMAT)) + unitAbbrev;
                 pDisplayYCenter = ((y + (height / 2)).ToString(LAYOUT_FORMAT)) + unitAbbrev;
             }
-            else if (pAnnMarkup.SupportedProperties.HasFlag(AnnotationPropertyEnu.LayoutLocation2) && pAnnMarkup is AnnotationLine)
+            else if (pAnnMarkup.SupportedProperties.HasFlag(AnnotationPropertyEnu.LayoutLocation) && pAnnMarkup is AnnotationLine)
             {
                 BBPointF point1 = pAnnMarkup.LayoutLocation;
                 BBPointF point2 = (pAnnMarkup as AnnotationLine).LayoutLocation2;
@@ -2106,7 +2109,7 @@ namespace Mirilix.Core.Application.MarkupList
                 }
                 else
                 {
-                    filter = new MarkupFilter(fSel.Data.Data);
+                    filter = new MarkupFilter(((AMarkupDataItem)fSel.Data).Data);
                 }
                 this.FilterInfo.SetFilter3(fSel.Column, filter);
                 this.RebuildMarkupList(this._document, true);
@@ -2324,9 +2327,9 @@ namespace Mirilix.Core.Application.MarkupList
                 float fltMeasureWidth;
                 int unitHundredsWidth;
                 MarkupData.GetMeasureWidthOrHeight(item.Annotation, true, out widthUnit, out fltMeasureWidth, out unitHundredsWidth);
-                var widthValue = new DecimalValue(fltMeasureWidth, MeasureUnitHelper.FindMatchingUnit(widthUnit, MeasureUnitHelper.TargetMeasureUnits), unitHundredsWidth);
+                var measureWidthValue = new DecimalValue(fltMeasureWidth, MeasureUnitHelper.FindMatchingUnit(widthUnit, MeasureUnitHelper.TargetMeasureUnits), unitHundredsWidth);
 
-                if (FilterInfo.GetFilter3(this._defaultColumnDefinitions["Measurement Width"]).Filter(widthValue))
+                if (FilterInfo.GetFilter3(this._defaultColumnDefinitions["Measurement Width"]).Filter(measureWidthValue))
                     return true;
             }
 
@@ -2336,9 +2339,9 @@ namespace Mirilix.Core.Application.MarkupList
                 float fltMeasureHeight;
                 int unitHundredsHeight;
                 MarkupData.GetMeasureWidthOrHeight(item.Annotation, false, out heightUnit, out fltMeasureHeight, out unitHundredsHeight);
-                var heightValue = new DecimalValue(fltMeasureHeight, MeasureUnitHelper.FindMatchingUnit(heightUnit, MeasureUnitHelper.TargetMeasureUnits), unitHundredsHeight);
+                var measureHeightValue = new DecimalValue(fltMeasureHeight, MeasureUnitHelper.FindMatchingUnit(heightUnit, MeasureUnitHelper.TargetMeasureUnits), unitHundredsHeight);
 
-                if (FilterInfo.GetFilter3(this._defaultColumnDefinitions["Measurement Height"]).Filter(heightValue))
+                if (FilterInfo.GetFilter3(this._defaultColumnDefinitions["Measurement Height"]).Filter(measureHeightValue))
                     return true;
             }
 

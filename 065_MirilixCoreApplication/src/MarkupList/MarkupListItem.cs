@@ -20,7 +20,6 @@ using DradeZa.Util;
 using DradeZa.Util.Report;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Core.Application.BatchSummary;
-using Mirilix.Core.Application.Compare;
 
 namespace Mirilix.Core.Application.MarkupList
 {
@@ -390,19 +389,19 @@ namespace Mirilix.Core.Application.MarkupList
                             case MarkupListColumnType.CheckBox:
                                 // Check box cells must hold a bool and date cells a DateTime, or
                                 // these casts throw.
-                                Annotation.SetBSIColumnData(udColumn.DisplayOrder, ((bool)Data[pKey].Data).ToString(), false);
+                                Annotation.SetBSIColumnData(udColumn.DisplayOrder, ((bool)Data[pKey].Data).ToString());
                                 break;
                             case MarkupListColumnType.Text:
                             case MarkupListColumnType.Choice:
-                                Annotation.SetBSIColumnData(udColumn.DisplayOrder, Data[pKey].Data.ToString(), false);
+                                Annotation.SetBSIColumnData(udColumn.DisplayOrder, Data[pKey].Data.ToString());
                                 break;
 
                             case MarkupListColumnType.Number:
-                                Annotation.SetBSIColumnData(udColumn.DisplayOrder, Data[pKey].Data.ToString(), false);
+                                Annotation.SetBSIColumnData(udColumn.DisplayOrder, Data[pKey].Data.ToString());
                                 break;
 
                             case MarkupListColumnType.Date:
-                                Annotation.SetBSIColumnData(udColumn.DisplayOrder, BSIColumnItemDate.EncodeDate((DateTime)Data[pKey].Data), false);
+                                Annotation.SetBSIColumnData(udColumn.DisplayOrder, BSIColumnItemDate.EncodeDate((DateTime)Data[pKey].Data));
                                 break;
                         }
                     }
@@ -417,9 +416,9 @@ namespace Mirilix.Core.Application.MarkupList
                         case "Color":
                             // Free text that isn't circled takes its color through the rich text
                             // style, not the markup color.
-                            if (Annotation is AnnotationFreeText && (Annotation as AnnotationFreeText).FreeTextType != AnnotationFreeText.FreeTextTypeEnu.Circled)
+                            if (Annotation is AnnotationFreeText && (Annotation as AnnotationFreeText).FreeTextType != AnnotationFreeText.FreeTextTypeEnu.FreeTextCloud9)
                             {
-                                Annotation.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.Color, (BBColor)Data["Color"].Data);
+                                Annotation.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.TextColor, (BBColor)Data["Color"].Data);
                             }
                             else
                             {
@@ -517,7 +516,7 @@ namespace Mirilix.Core.Application.MarkupList
                                 // PolyArea child needs a measure item in it, since its area is
                                 // multiplied by the count: area 12 with count 3 adds 36.
                                 MarkupMeasureDataItem countKeyItem = childNode.Data["Count"] as MarkupMeasureDataItem;
-                                if (childNode.AnnotationType == AnnotationTypeEnu.PolyArea) // Measure Area DA calcs Count * Area
+                                if (childNode.AnnotationType == AnnotationTypeEnu.MeasureArea) // Measure Area DA calcs Count * Area
                                 {
                                     nodeValue = (columnKeyItem.DecimalValue.NumericValue * (float)countKeyItem.DecimalValue.NumericValue);
                                 }
@@ -973,7 +972,7 @@ namespace Mirilix.Core.Application.MarkupList
                     pageRange.Add(Annotation.Page.Index);
                     // The markup's page is inserted at index 0, which is why the copy is later
                     // read back as Pages[0].
-                    tempDoc.DocCatalog.Pages.Insert(0, Annotation.Document, pageRange);
+                    tempDoc.DocCatalog.Pages.Insert(0, Annotation.Document, pageRange, false, false, false, false, false, -1);
 
                     if (Annotation.Document.RemoteDocument != null)
                     {

@@ -3,9 +3,7 @@ using System;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities.Text;
-using Mirilix.Studio.Sharing.Settings.Collaboration;
 using DradeZa.Measurement;
-using DradeZa.Utilities;
 
 namespace Mirilix.Core.Application.MarkupList
 {

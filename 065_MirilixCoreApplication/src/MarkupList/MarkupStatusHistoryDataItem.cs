@@ -8,7 +8,6 @@ using Mirilix.Core.Utilities.Text;
 using DradeZa;
 using DradeZa.Annotations;
 using DradeZa.Annotations.Status;
-using Mirilix.Studio.Sharing.Settings.Collaboration;
 
 namespace Mirilix.Core.Application.MarkupList
 {
