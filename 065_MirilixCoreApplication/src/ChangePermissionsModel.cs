@@ -1,5 +1,6 @@
 using System.Xml.Linq;
 using System;
+using DradeZa;
 using DradeZa.Security;
 using DradeZa.Util;
 using static DradeZa.APreferences;

@@ -576,46 +576,46 @@ namespace Mirilix.Core.Application
         {
             // Starts from the default flag set with every print, change and copy bit cleared, then
             // adds back only the bits the dialog allows.
-            PrivilegesFlags flags = PrivilegesFlags.PrivilegesDefaultAuthAllSaving;
-            flags &= ~(PrivilegesFlags.AllowPrintDoc | PrivilegesFlags.AllowPrintDocHigh
-                     | PrivilegesFlags.AllowModifyDoc | PrivilegesFlags.AllowCommenting | PrivilegesFlags.AllowFillFormFields | PrivilegesFlags.AllowAssembleDoc
-                     | PrivilegesFlags.AllowCopyFrom | PrivilegesFlags.AllowCopyFromWAccess);
+            PrivilegesFlags flags = DocSecurityManager.PrivilegesAll;
+            flags &= ~(PrivilegesFlags.PrintDoc | PrivilegesFlags.PrintDocHigh
+                     | PrivilegesFlags.ModifyDoc | PrivilegesFlags.Commenting | PrivilegesFlags.FillFormFields | PrivilegesFlags.AssembleDoc
+                     | PrivilegesFlags.CopyFrom | PrivilegesFlags.CopyFromWAccess);
 
             if (_allowCopying)
             {
                 // Copying also grants the accessibility copy bit, matching the rule that copying
                 // implies extracting.
-                flags |= PrivilegesFlags.AllowCopyFrom | PrivilegesFlags.AllowCopyFromWAccess;
+                flags |= PrivilegesFlags.CopyFrom | PrivilegesFlags.CopyFromWAccess;
             }
 
             if (_allowExtracting)
             {
-                flags |= PrivilegesFlags.AllowCopyFromWAccess;
+                flags |= PrivilegesFlags.CopyFromWAccess;
             }
 
             switch (_changeType)
             {
                 case Changes.FormFieldsAndMarkups:
-                    flags |= PrivilegesFlags.AllowCommenting | PrivilegesFlags.AllowFillFormFields;
+                    flags |= PrivilegesFlags.Commenting | PrivilegesFlags.FillFormFields;
                     break;
                 case Changes.FormFields:
-                    flags |= PrivilegesFlags.AllowFillFormFields;
+                    flags |= PrivilegesFlags.FillFormFields;
                     break;
                 case Changes.AllExceptExtract:
-                    flags |= PrivilegesFlags.AllowCommenting | PrivilegesFlags.AllowModifyDoc | PrivilegesFlags.AllowFillFormFields;
+                    flags |= PrivilegesFlags.Commenting | PrivilegesFlags.ModifyDoc | PrivilegesFlags.FillFormFields;
                     break;
                 case Changes.InsertDeleteRotate:
-                    flags |= PrivilegesFlags.AllowAssembleDoc;
+                    flags |= PrivilegesFlags.AssembleDoc;
                     break;
             }
 
             switch (_printingQuality)
             {
                 case Printing.HighRes:
-                    flags |= PrivilegesFlags.AllowPrintDocHigh | PrivilegesFlags.AllowPrintDoc;
+                    flags |= PrivilegesFlags.PrintDocHigh | PrivilegesFlags.PrintDoc;
                     break;
                 case Printing.LowRes:
-                    flags |= PrivilegesFlags.AllowPrintDoc;
+                    flags |= PrivilegesFlags.PrintDoc;
                     break;
             }
 
@@ -628,7 +628,7 @@ namespace Mirilix.Core.Application
 
                 if (pDoc.SecurityOwnerPasswordEntered == null)
                 {
-                    if (flags != PrivilegesFlags.PrivilegesDefaultAuthAllSaving)
+                    if (flags != DocSecurityManager.PrivilegesAll)
                     {
                         DialogService.PresentWarning(Core.Application.Properties.Resources.StrMasterPasswordMustBeSetToChangePermissions);
                         return false;
@@ -668,7 +668,7 @@ namespace Mirilix.Core.Application
             // defaults.
             if (_masterPassword == string.Empty)
             {
-                flags = PrivilegesFlags.PrivilegesDefaultAuthAllSaving;
+                flags = DocSecurityManager.PrivilegesAll;
             }
 
 

@@ -168,6 +168,69 @@ namespace Mirilix.Core.Application.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Enter a user password.
+        /// </summary>
+        internal static string StrEnterAUserPassword {
+            get {
+                return ResourceManager.GetString("StrEnterAUserPassword", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The open passwords do not match.
+        /// </summary>
+        internal static string StrOpenPasswordsDoNotMatch {
+            get {
+                return ResourceManager.GetString("StrOpenPasswordsDoNotMatch", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Enter a master password.
+        /// </summary>
+        internal static string StrEnterAMasterPassword {
+            get {
+                return ResourceManager.GetString("StrEnterAMasterPassword", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The master passwords do not match.
+        /// </summary>
+        internal static string StrMasterPasswordsDoNotMatch {
+            get {
+                return ResourceManager.GetString("StrMasterPasswordsDoNotMatch", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The open password and the master password must not be the same.
+        /// </summary>
+        internal static string StrOpenAndMasterPasswordsMustNotMatch {
+            get {
+                return ResourceManager.GetString("StrOpenAndMasterPasswordsMustNotMatch", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The master password must be entered to change the permissions.
+        /// </summary>
+        internal static string StrMasterPasswordMustBeSetToChangePermissions {
+            get {
+                return ResourceManager.GetString("StrMasterPasswordMustBeSetToChangePermissions", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The open password must be entered to lock the document.
+        /// </summary>
+        internal static string StrOpenPasswordMustBeSetToLockDocument {
+            get {
+                return ResourceManager.GetString("StrOpenPasswordMustBeSetToLockDocument", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Date.
         /// </summary>
         internal static string StrDate {
