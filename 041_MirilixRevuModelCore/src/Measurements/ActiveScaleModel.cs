@@ -1,0 +1,139 @@
+using System.ComponentModel;
+using Mirilix.Core.Graphics;
+using Mirilix.Core.Utilities.Events;
+using Mirilix.Revu.Model.Core.Interfaces;
+using Mirilix.Revu.Model.Core.Interfaces.ApplicationModels;
+using Mirilix.Revu.Model.Core.Interfaces.DocumentModels;
+using Mirilix.Revu.Model.Core.Structs;
+using Mirilix.Types.Core.Measurements;
+
+namespace Mirilix.Revu.Model.Core.Measurements
+{
+    /// <summary>
+    /// The scale in force for the active page of the application: the selected viewport's scale
+    /// when a viewport is selected, else the active page's own scale. Changes of the active
+    /// document, page or viewport are raised as a change of every property (null name).
+    /// </summary>
+    public class ActiveScaleModel : PropertyChangedNotifier, IScaleSource
+    {
+        private readonly IRevuContextModel _revuContextModel;
+        private IDocumentContextModel _documentContextModel;
+        private IPageModel _pageModel;
+        private IViewportModel _selectedViewport;
+
+        public ActiveScaleModel(IRevuContextModel pRevuContextModel)
+        {
+            _revuContextModel = pRevuContextModel;
+            _revuContextModel.PropertyChanged += OnRevuContextModelPropertyChanged;
+        }
+
+        /// <summary>
+        /// Gets or sets the viewport whose scale is in force; null when the page's scale is.
+        /// </summary>
+        public IViewportModel SelectedViewport
+        {
+            get { return _selectedViewport; }
+            set
+            {
+                if (_selectedViewport == value)
+                    return;
+                if (_selectedViewport != null)
+                    _selectedViewport.PropertyChanged -= OnScaleSourcePropertyChanged;
+                _selectedViewport = value;
+                if (_selectedViewport != null)
+                    _selectedViewport.PropertyChanged += OnScaleSourcePropertyChanged;
+                NotifyPropertyChanged(null);
+            }
+        }
+
+        /// <summary>Gets the source whose scale is in force, or null with no active page.</summary>
+        private IScaleSource Source
+        {
+            get { return (IScaleSource)_selectedViewport ?? _revuContextModel.ActiveDocumentContextModel?.ActivePageModel; }
+        }
+
+        public Scale XScale
+        {
+            get { return Source?.XScale; }
+            set
+            {
+                var source = Source;
+                if (source != null)
+                    source.XScale = value;
+            }
+        }
+
+        public Scale YScale
+        {
+            get { return Source?.YScale; }
+            set
+            {
+                var source = Source;
+                if (source != null)
+                    source.YScale = value;
+            }
+        }
+
+        public APrecision Precision
+        {
+            get { return Source?.Precision; }
+            set
+            {
+                var source = Source;
+                if (source != null)
+                    source.Precision = value;
+            }
+        }
+
+        /// <summary>
+        /// Returns the scale in force at a point of a page (a viewport's scale inside the viewport),
+        /// or null with no page.
+        /// </summary>
+        public PageScaleSnapshot FindScaleAt(IPageModel pPageModel, BBPointF pPoint)
+        {
+            return pPageModel?.FindScaleAt(pPoint);
+        }
+
+        private void OnRevuContextModelPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName != null && e.PropertyName != nameof(IRevuContextModel.ActiveDocumentContextModel))
+                return;
+            var documentContextModel = _revuContextModel.ActiveDocumentContextModel;
+            if (_documentContextModel == documentContextModel)
+                return;
+            if (_documentContextModel != null)
+                _documentContextModel.PropertyChanged -= OnDocumentContextModelPropertyChanged;
+            _documentContextModel = documentContextModel;
+            if (_documentContextModel != null)
+                _documentContextModel.PropertyChanged += OnDocumentContextModelPropertyChanged;
+            OnActivePageChanged();
+        }
+
+        private void OnDocumentContextModelPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == null || e.PropertyName == nameof(IDocumentContextModel.ActivePageModel))
+                OnActivePageChanged();
+        }
+
+        private void OnActivePageChanged()
+        {
+            var pageModel = _documentContextModel?.ActivePageModel;
+            if (_pageModel == pageModel)
+                return;
+            if (_pageModel != null)
+                _pageModel.PropertyChanged -= OnScaleSourcePropertyChanged;
+            _pageModel = pageModel;
+            if (_pageModel != null)
+                _pageModel.PropertyChanged += OnScaleSourcePropertyChanged;
+            // A viewport belongs to one page, so the selection ends with the page.
+            SelectedViewport = null;
+            NotifyPropertyChanged(null);
+        }
+
+        private void OnScaleSourcePropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == null || e.PropertyName == nameof(XScale) || e.PropertyName == nameof(YScale) || e.PropertyName == nameof(Precision))
+                NotifyPropertyChanged(e.PropertyName);
+        }
+    }
+}
