@@ -65,7 +65,7 @@ namespace Mirilix.Revu.ViewModel.Core.AnalyticsHelpers
             bool isMeasuredAnnotation = annotationModel is IMeasurable;
             // Sketch to scale is tested first, so a markup that is both sketch to scale and
             // IMeasurable is reported as SketchToScale.
-            if (ApplicationModel.ActiveAnnotationsMeasurementProperties.AnnotationIsSketchToScale(annotationModel))
+            if (Model.Core.ApplicationModel.ActiveAnnotationsMeasurementProperties.AnnotationIsSketchToScale(annotationModel))
                 markupClass = MARKUP_CLASS_SKETCH_TO_SCALE;
             else if (isMeasuredAnnotation)
                 markupClass = MARKUP_CLASS_MEASUREMENT;

@@ -6,7 +6,6 @@ using System.Linq;
 using Mirilix.Revu.Model.Core.Interfaces.ApplicationModels;
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
-using Mirilix.Revu.ViewModel.Core.Interfaces.DocumentViewModels;
 
 namespace Mirilix.Revu.ViewModel.Core.Spaces
 {

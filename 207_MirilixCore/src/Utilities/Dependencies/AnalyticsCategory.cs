@@ -138,6 +138,9 @@ namespace Mirilix.Core.Utilities.Dependencies
         RevuStartup,
 
         // The sign-in web window tracks how long the sign-in took, and how it ended, under it.
-        SignInTiming
+        SignInTiming,
+
+        // The markup properties toolbar tracks unit and value edits of the selected measurements under it.
+        AnnotationAction
     }
 }
