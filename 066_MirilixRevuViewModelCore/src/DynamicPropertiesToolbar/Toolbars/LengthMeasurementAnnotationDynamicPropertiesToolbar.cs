@@ -35,7 +35,7 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Toolbars
                 new CaptionFlyoutDynamicPropertiesToolbarComponent(length, "IsEditable", CoreLoc.Translated.StrShowCaption, "ShowCaption", new CaptionOptionsDataSource(length, batchManager, batchSource),
                     "CaptionOptions"),
                 new CompositeFontStyleDynamicPropertiesToolbarComponent(length, "IsEditable", "TextStyle.FontItem", "TextStyle.Size", "TextStyle.Color",
-                    length, batchSource.TransactionManager, systemColorsOnly: false, hasColorFlyout: true, "ShowCaption"),
+                    length, batchSource.TransactionManager, false, true, new[] { "ShowCaption" }),
                 new SimpleFontStyleDynamicPropertiesToolbarComponent(length, "IsEditable",
                     "TextStyle.IsBold", "TextStyle.IsItalic", "TextStyle.IsUnderline", "TextStyle.IsStrikeThrough", length, "ShowCaption")
             };
