@@ -72,13 +72,13 @@ public class PDFAnnotationDimensionModel : PDFAnnotationLineModel, IAnnotationDi
     /// </summary>
     internal override void StartEdit([CallerMemberName] string pPropertyName = null)
     {
-        (this.TextStyle as PDFAnnotationTextStyleModel).SuspendPropertyChanged();
+        (this.TextStyle as PDFAnnotationTextStyleModel).SuspendPropertyChanged(null);
         base.StartEdit(pPropertyName);
     }
 
     internal override void EndEdit([CallerMemberName] string pPropertyName = null)
     {
-        (this.TextStyle as PDFAnnotationTextStyleModel).ResumePropertyChanged();
+        (this.TextStyle as PDFAnnotationTextStyleModel).ResumePropertyChanged(null);
         base.EndEdit(pPropertyName);
     }
 

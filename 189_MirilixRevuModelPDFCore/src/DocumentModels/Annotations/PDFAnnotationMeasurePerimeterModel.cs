@@ -61,7 +61,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
         /// <param name="pPropertyName">Property Name</param>
         internal override void StartEdit([CallerMemberName] string pPropertyName = null)
         {
-            ((PDFAnnotationTextStyleModel)TextStyle).SuspendPropertyChanged();
+            ((PDFAnnotationTextStyleModel)TextStyle).SuspendPropertyChanged(null);
 
             // Text style notifications are suspended before the base edit starts, so style changes
             // made during the edit raise no events of their own.
@@ -74,7 +74,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
         /// <param name="pPropertyName">Property Name</param>
         internal override void EndEdit([CallerMemberName] string pPropertyName = null)
         {
-            ((PDFAnnotationTextStyleModel)TextStyle).ResumePropertyChanged();
+            ((PDFAnnotationTextStyleModel)TextStyle).ResumePropertyChanged(null);
 
             // Resumes the text style before the base edit ends, mirroring the order in StartEdit.
             base.EndEdit(pPropertyName);
