@@ -13,44 +13,38 @@ namespace Mirilix.Studio.Client.SDK
     /// </summary>
     public partial class AuthenticatedStudioConnection
     {
-        public async Task<IEnumerable<StudioGroup>> GetGroups()
+        public Task<IEnumerable<StudioGroup>> GetGroups()
         {
-            var groups = await this.GetAsync<List<GroupDto>>("groups").ConfigureAwait(false);
-            return groups.Select(dto => new StudioGroup(dto)).ToList();
+            return GetGroupsAt("groups");
         }
 
-        public async Task<StudioGroup> GetGroup(string groupName)
+        public Task<StudioGroup> GetGroup(string groupName)
         {
-            var dto = await this.GetAsync<GroupDto>("groups/" + RestStringEncoding.RestStringEncode(groupName)).ConfigureAwait(false);
-            return dto == null ? null : new StudioGroup(dto);
+            return GetGroupAt(GroupRoute(groupName));
         }
 
         /// <summary>
         /// The session's groups with their members; each group's count is the number of members
         /// the server lists, so getCounts asks nothing more of the server (as for a project's).
         /// </summary>
-        public async Task<IEnumerable<StudioGroup>> GetSessionGroups(StudioSessionId pId, bool getCounts = false)
+        public Task<IEnumerable<StudioGroup>> GetSessionGroups(StudioSessionId pId, bool getCounts = false)
         {
-            var groups = await this.GetAsync<List<GroupDto>>($"sessions/{pId.Value}/groups").ConfigureAwait(false);
-            return groups.Select(dto => new StudioGroup(dto)).ToList();
+            return GetGroupsAt($"sessions/{pId.Value}/groups");
         }
 
-        public async Task<StudioGroup> GetSessionGroup(StudioSessionId id, string groupName)
+        public Task<StudioGroup> GetSessionGroup(StudioSessionId id, string groupName)
         {
-            var dto = await this.GetAsync<GroupDto>($"sessions/{id.Value}/groups/" + RestStringEncoding.RestStringEncode(groupName)).ConfigureAwait(false);
-            return dto == null ? null : new StudioGroup(dto);
+            return GetGroupAt($"sessions/{id.Value}/" + GroupRoute(groupName));
         }
 
-        public async Task<IEnumerable<StudioGroup>> GetProjectGroups(StudioProjectId id, bool getCounts = false)
+        public Task<IEnumerable<StudioGroup>> GetProjectGroups(StudioProjectId id, bool getCounts = false)
         {
-            var groups = await this.GetAsync<List<GroupDto>>($"projects/{id.Value}/groups").ConfigureAwait(false);
-            return groups.Select(dto => new StudioGroup(dto)).ToList();
+            return GetGroupsAt($"projects/{id.Value}/groups");
         }
 
-        public async Task<StudioGroup> GetProjectGroup(StudioProjectId id, string name)
+        public Task<StudioGroup> GetProjectGroup(StudioProjectId id, string name)
         {
-            var dto = await this.GetAsync<GroupDto>($"projects/{id.Value}/groups/" + RestStringEncoding.RestStringEncode(name)).ConfigureAwait(false);
-            return dto == null ? null : new StudioGroup(dto);
+            return GetGroupAt($"projects/{id.Value}/" + GroupRoute(name));
         }
 
         public Task CreateGroup(StudioGroup group)
@@ -60,22 +54,39 @@ namespace Mirilix.Studio.Client.SDK
 
         public Task AddGroupMember(string groupName, StudioGroupMember groupMember)
         {
-            return this.PostAsync("groups/" + RestStringEncoding.RestStringEncode(groupName) + "/members", groupMember.ToDto());
+            return this.PostAsync(GroupRoute(groupName) + "/members", groupMember.ToDto());
         }
 
         public Task RemoveGroupMember(string groupName, string email)
         {
-            return this.DeleteAsync("groups/" + RestStringEncoding.RestStringEncode(groupName) + "/members/" + RestStringEncoding.RestStringEncode(email));
+            return this.DeleteAsync(GroupRoute(groupName) + "/members/" + RestStringEncoding.RestStringEncode(email));
         }
 
         public Task DeleteGroup(string groupName)
         {
-            return this.DeleteAsync("groups/" + RestStringEncoding.RestStringEncode(groupName));
+            return this.DeleteAsync(GroupRoute(groupName));
         }
 
         public Task RenameGroup(string pGroupName, string pNewGroupName)
         {
-            return this.PutAsync("groups/" + RestStringEncoding.RestStringEncode(pGroupName), new GroupUpdateDto { Name = pNewGroupName });
+            return this.PutAsync(GroupRoute(pGroupName), new GroupUpdateDto { Name = pNewGroupName });
+        }
+
+        private async Task<IEnumerable<StudioGroup>> GetGroupsAt(string route)
+        {
+            var groups = await this.GetAsync<List<GroupDto>>(route).ConfigureAwait(false);
+            return groups.Select(dto => new StudioGroup(dto)).ToList();
+        }
+
+        private async Task<StudioGroup> GetGroupAt(string route)
+        {
+            var dto = await this.GetAsync<GroupDto>(route).ConfigureAwait(false);
+            return dto == null ? null : new StudioGroup(dto);
+        }
+
+        private static string GroupRoute(string groupName)
+        {
+            return "groups/" + RestStringEncoding.RestStringEncode(groupName);
         }
     }
 }

@@ -86,17 +86,17 @@ namespace Aspose
             var pages = new List<int>();
             for (int index = Math.Max(0, firstPage); index < last; index++)
                 pages.Add(index);
+            if (pages.Count == 0)
+                pages.Add(-1);
 
             // Objects: 1 catalog, 2 page tree, 3 font, then a page and its content for each page.
             var objects = new List<string>();
             objects.Add("<< /Type /Catalog /Pages 2 0 R >>");
             var kids = new StringBuilder();
-            for (int i = 0; i < Math.Max(1, pages.Count); i++)
+            for (int i = 0; i < pages.Count; i++)
                 kids.Append(4 + 2 * i).Append(" 0 R ");
-            objects.Add("<< /Type /Pages /Kids [" + kids.ToString().Trim() + "] /Count " + Math.Max(1, pages.Count) + " >>");
+            objects.Add("<< /Type /Pages /Kids [" + kids.ToString().Trim() + "] /Count " + pages.Count + " >>");
             objects.Add("<< /Type /Font /Subtype /Type1 /BaseFont /Courier /Encoding /WinAnsiEncoding >>");
-            if (pages.Count == 0)
-                pages.Add(-1);
             for (int i = 0; i < pages.Count; i++)
             {
                 PageSize size = pages[i] < 0 ? new PageSize(612, 792) : pageSizes[pages[i]];
@@ -153,7 +153,7 @@ namespace Aspose
             var escaped = new StringBuilder();
             foreach (char c in text)
             {
-                char ch = Latin1.GetString(Latin1.GetBytes(c.ToString()))[0] == c ? c : '?';
+                char ch = c <= '\u00FF' ? c : '?';
                 if (ch == '\\' || ch == '(' || ch == ')')
                     escaped.Append('\\');
                 escaped.Append(ch);

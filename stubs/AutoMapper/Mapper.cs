@@ -102,6 +102,7 @@ namespace AutoMapper
                 throw new AutoMapperMappingException("Missing type map configuration: " + source.GetType().Name + " -> " + destination.Name);
             }
             object result = Activator.CreateInstance(destination);
+            PropertyInfo[] readable = source.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance);
             foreach (PropertyInfo property in destination.GetProperties(BindingFlags.Public | BindingFlags.Instance).Where(p => p.CanWrite && p.GetIndexParameters().Length == 0))
             {
                 if (map.Ignored.Contains(property.Name)) continue;
@@ -112,8 +113,7 @@ namespace AutoMapper
                 }
                 else
                 {
-                    PropertyInfo read = source.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance)
-                        .FirstOrDefault(p => p.CanRead && p.GetIndexParameters().Length == 0 && string.Equals(p.Name, property.Name, StringComparison.OrdinalIgnoreCase));
+                    PropertyInfo read = readable.FirstOrDefault(p => p.CanRead && p.GetIndexParameters().Length == 0 && string.Equals(p.Name, property.Name, StringComparison.OrdinalIgnoreCase));
                     if (read == null) continue;
                     value = read.GetValue(source);
                 }

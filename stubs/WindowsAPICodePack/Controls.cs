@@ -42,9 +42,7 @@ namespace Microsoft.WindowsAPICodePack.Dialogs.Controls
     {
         public CommonFileDialogButton(string name, string text) : base(name, text) { }
 
-        public event EventHandler Click;
-
-        internal void RaiseClick() { Click?.Invoke(this, EventArgs.Empty); }
+        public event EventHandler Click { add { } remove { } }
     }
 
     public class CommonFileDialogCheckBox : CommonFileDialogControl

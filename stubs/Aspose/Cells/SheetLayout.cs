@@ -42,10 +42,11 @@ namespace Aspose.Cells.Rendering
             _pageWidth = width;
             _pageHeight = height;
             Cells cells = sheet.Cells;
-            if (cells.MaxDataRow < 0)
+            int maxDataRow = cells.MaxDataRow;
+            if (maxDataRow < 0)
                 return;
             Range area = setup.PrintArea == null
-                ? cells.CreateRange(0, 0, cells.MaxDataRow + 1, cells.MaxDataColumn + 1)
+                ? cells.CreateRange(0, 0, maxDataRow + 1, cells.MaxDataColumn + 1)
                 : cells.CreateRange(setup.PrintArea);
             double printableWidth = width - (setup.LeftMargin + setup.RightMargin) * PointsPerCm;
             double printableHeight = height - (setup.TopMargin + setup.BottomMargin) * PointsPerCm;

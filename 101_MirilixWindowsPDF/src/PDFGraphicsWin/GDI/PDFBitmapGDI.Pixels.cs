@@ -19,8 +19,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.GDI {
   /// A copy of the pixels (and palette, for indexed formats) as the engine's bitmap.
   /// </summary>
   public PDFBitmap ToEngineBitmap() {
-   int[] palette = m_Bitmap.PixelFormat.HasFlag(System.Drawing.Imaging.PixelFormat.Indexed) ? PaletteToIntArray(m_Bitmap.Palette) : null;
-   return new PDFBitmap(m_iWidth, m_iHeight, m_ePDFPixelFormat, palette, LockBitsByteArr());
+   return new PDFBitmap(m_iWidth, m_iHeight, m_ePDFPixelFormat, PaletteEntries, LockBitsByteArr());
   }
 
   private void TakePixels(PDFBitmap pBitmap) {

@@ -25,12 +25,17 @@ namespace Mirilix.Core.Utilities.Client
         public HttpClient Create()
         {
             // The handler is not disposed with the client because other clients still use it.
-            return new HttpClient(new ProxyAuthenticationHandler(this) { InnerHandler = _httpClientHandler }, disposeHandler: false);
+            return new HttpClient(CreateProxyAuthenticationHandler(), disposeHandler: false);
         }
 
         public HttpClient Create(IEnumerable<DelegatingHandler> handlers)
         {
-            return new HttpClient(CreatePipeline(new ProxyAuthenticationHandler(this) { InnerHandler = _httpClientHandler }, handlers), disposeHandler: false);
+            return new HttpClient(CreatePipeline(CreateProxyAuthenticationHandler(), handlers), disposeHandler: false);
+        }
+
+        private HttpMessageHandler CreateProxyAuthenticationHandler()
+        {
+            return new ProxyAuthenticationHandler(this) { InnerHandler = _httpClientHandler };
         }
 
         public void SetProxyCredentialsProvider(IProxyCredentialsProvider provider)
