@@ -1,5 +1,6 @@
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
+using Mirilix.Core.Utilities.Events;
 
 namespace Mirilix.Revu.Model.Core
 {
@@ -8,7 +9,7 @@ namespace Mirilix.Revu.Model.Core
     /// message. IsChanged compares the values with those last accepted; RejectChanges puts the
     /// accepted values back.
     /// </summary>
-    public class EmailTemplateModel : INotifyPropertyChanged, IRevertibleChangeTracking
+    public class EmailTemplateModel : PropertyChangedNotifier, IRevertibleChangeTracking
     {
         private string _name;
         private string _toEmail;
@@ -18,8 +19,6 @@ namespace Mirilix.Revu.Model.Core
         private string _message;
 
         private string[] _accepted = new string[6];
-
-        public event PropertyChangedEventHandler PropertyChanged;
 
         public string Name
         {
@@ -74,7 +73,7 @@ namespace Mirilix.Revu.Model.Core
         public void AcceptChanges()
         {
             _accepted = Values();
-            OnPropertyChanged(nameof(IsChanged));
+            NotifyPropertyChanged(nameof(IsChanged));
         }
 
         public void RejectChanges()
@@ -98,13 +97,8 @@ namespace Mirilix.Revu.Model.Core
                 return;
 
             pField = pValue;
-            OnPropertyChanged(pPropertyName);
-            OnPropertyChanged(nameof(IsChanged));
-        }
-
-        private void OnPropertyChanged(string pPropertyName)
-        {
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(pPropertyName));
+            NotifyPropertyChanged(pPropertyName);
+            NotifyPropertyChanged(nameof(IsChanged));
         }
     }
 }
