@@ -1,6 +1,7 @@
 // Stand-in for the Bim2glTF writer of Bim2glTFWrapper (the product's C++/CLI glTF writer): the members
-// that 199's RvtTranslator_glTF_Cpp calls. Each saved geometry becomes a node with one triangle mesh in
-// its color; WriteglTFFile writes them with SharpGLTF (binary .glb when the file name says so, else
+// that 199's RvtTranslator_glTF_Cpp and RvtTranslator call. Each saved geometry is one triangle mesh in
+// its color; each entity placement of it (SaveEntityGeometryId) is a node with its matrix, and a geometry
+// placed nowhere is a node of its own. WriteglTFFile writes them with SharpGLTF (binary .glb when the file name says so, else
 // .gltf with its buffer beside it).
 using System;
 using System.Collections.Generic;
@@ -19,8 +20,17 @@ namespace Bim2glTFWrapper
             public Vector4 Color;
         }
 
+        class Placement
+        {
+            public string EntityId;
+            public string GeometryId;
+            public Matrix4x4 Matrix;
+        }
+
         string fileName;
         readonly List<Geometry> geometries = new List<Geometry>();
+        readonly List<Placement> placements = new List<Placement>();
+        readonly List<string> rooms = new List<string>();
 
         /// <summary>
         /// Starts a new file: the name is an ASCII, zero-terminated string.
@@ -28,7 +38,37 @@ namespace Bim2glTFWrapper
         public unsafe void Initialize(sbyte* filename)
         {
             fileName = Marshal.PtrToStringAnsi((IntPtr)filename);
+            ClearData();
+        }
+
+        /// <summary>
+        /// Drops the geometries, placements and rooms saved so far.
+        /// </summary>
+        public void ClearData()
+        {
             geometries.Clear();
+            placements.Clear();
+            rooms.Clear();
+        }
+
+        public unsafe void AddRoom(sbyte* id)
+        {
+            rooms.Add(Marshal.PtrToStringAnsi((IntPtr)id));
+        }
+
+        /// <summary>
+        /// Places a saved geometry in an entity with a column-major 4x4 matrix (translation in m12..m14).
+        /// </summary>
+        public unsafe void SaveEntityGeometryId(sbyte* entityid, sbyte* geomid,
+            float m0, float m1, float m2, float m3, float m4, float m5, float m6, float m7,
+            float m8, float m9, float m10, float m11, float m12, float m13, float m14, float m15)
+        {
+            placements.Add(new Placement
+            {
+                EntityId = Marshal.PtrToStringAnsi((IntPtr)entityid),
+                GeometryId = Marshal.PtrToStringAnsi((IntPtr)geomid),
+                Matrix = new Matrix4x4(m0, m1, m2, m3, m4, m5, m6, m7, m8, m9, m10, m11, m12, m13, m14, m15)
+            });
         }
 
         /// <summary>
@@ -67,7 +107,15 @@ namespace Bim2glTFWrapper
                 primitive.DrawPrimitiveType = PrimitiveType.TRIANGLES;
                 primitive.Material = material;
 
-                scene.CreateNode(geometry.Id).Mesh = mesh;
+                List<Placement> placed = placements.FindAll(p => p.GeometryId == geometry.Id);
+                if (placed.Count == 0)
+                    scene.CreateNode(geometry.Id).Mesh = mesh;
+                foreach (Placement placement in placed)
+                {
+                    Node node = scene.CreateNode(placement.EntityId);
+                    node.Mesh = mesh;
+                    node.LocalMatrix = placement.Matrix;
+                }
             }
 
             if (fileName.EndsWith(".glb", StringComparison.OrdinalIgnoreCase))

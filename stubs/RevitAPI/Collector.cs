@@ -23,6 +23,11 @@ namespace Autodesk.Revit.DB
         {
         }
 
+        public FilteredElementCollector(Document document, ICollection<ElementId> elementIds)
+        {
+            items = elementIds.Select(document.GetElement).Where(e => e != null).ToList();
+        }
+
         public FilteredElementCollector OfClass(Type type)
         {
             items = items.Where(e => type.IsInstanceOfType(e)).ToList();
@@ -222,6 +227,15 @@ namespace Autodesk.Revit.ApplicationServices
     public partial class Application
     {
         public Autodesk.Revit.DB.DocumentSet Documents { get; } = new Autodesk.Revit.DB.DocumentSet();
+        public Autodesk.Revit.Creation.Application Create { get; } = new Autodesk.Revit.Creation.Application();
+    }
+}
+
+namespace Autodesk.Revit.Creation
+{
+    public class Application
+    {
+        public Autodesk.Revit.DB.Options NewGeometryOptions() => new Autodesk.Revit.DB.Options();
     }
 }
 

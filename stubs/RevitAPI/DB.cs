@@ -3,6 +3,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Autodesk.Revit.DB
 {
@@ -195,7 +196,48 @@ namespace Autodesk.Revit.DB
         public ParameterSet Parameters { get; } = new ParameterSet();
         public GeometryElement Geometry { get; set; }
         public virtual GeometryElement get_Geometry(Options options) => Geometry;
-        public virtual BoundingBoxXYZ get_BoundingBox(View view) => null;
+        /// <summary>
+        /// The box around the element's triangulated geometry; null for an element without geometry.
+        /// </summary>
+        public virtual BoundingBoxXYZ get_BoundingBox(View view)
+        {
+            var points = new List<XYZ>();
+            if (Geometry != null)
+                AddPoints(Geometry, points);
+            if (points.Count == 0)
+                return null;
+            return new BoundingBoxXYZ
+            {
+                Min = new XYZ(points.Min(p => p.X), points.Min(p => p.Y), points.Min(p => p.Z)),
+                Max = new XYZ(points.Max(p => p.X), points.Max(p => p.Y), points.Max(p => p.Z))
+            };
+        }
+
+        static void AddPoints(GeometryElement geometry, List<XYZ> points)
+        {
+            foreach (var geometryObject in geometry)
+            {
+                if (geometryObject is Solid solid)
+                    foreach (Face face in solid.Faces)
+                        AddPoints(face.Triangulate(), points);
+                else if (geometryObject is Face face)
+                    AddPoints(face.Triangulate(), points);
+                else if (geometryObject is Mesh mesh)
+                    AddPoints(mesh, points);
+                else if (geometryObject is GeometryInstance instance)
+                    AddPoints(instance.GetInstanceGeometry(), points);
+            }
+        }
+
+        static void AddPoints(Mesh mesh, List<XYZ> points)
+        {
+            if (mesh == null)
+                return;
+            foreach (var triangle in mesh.TriangleList)
+                points.AddRange(triangle.Vertices);
+        }
+        public ElementId CreatedPhaseId { get; set; } = ElementId.InvalidElementId;
+        public ElementId DemolishedPhaseId { get; set; } = ElementId.InvalidElementId;
         public Parameter LookupParameter(string name) { foreach (Parameter p in Parameters) if (p.Definition?.Name == name) return p; return null; }
         public ElementId GetTypeId() => ElementId.InvalidElementId;
         public ExternalFileReference ExternalFileReference { get; set; }
@@ -219,6 +261,7 @@ namespace Autodesk.Revit.DB
         SHEET_NUMBER = -1007401,
         SHEET_WIDTH = -1007402,
         SHEET_HEIGHT = -1007403,
+        SHEET_NAME = -1007404,
         VIEWPORT_SHEET_NUMBER = -1152308,
         VIEWPORT_VIEW_NAME = -1152309,
         VIEW_NAME = -1005100,
@@ -229,7 +272,10 @@ namespace Autodesk.Revit.DB
         RBS_START_LEVEL_PARAM = -1140362,
     }
 
-    public class FamilyInstance : Element { }
+    public class FamilyInstance : Element
+    {
+        public Autodesk.Revit.DB.Structure.StructuralType StructuralType { get; set; } = Autodesk.Revit.DB.Structure.StructuralType.NonStructural;
+    }
 
     public class ProjectInfo : Element
     {
@@ -244,7 +290,38 @@ namespace Autodesk.Revit.DB
         public string Status { get; set; }
     }
 
-    public class Definition { public string Name { get; set; } }
+    public class Definition
+    {
+        public string Name { get; set; }
+        public BuiltInParameterGroup ParameterGroup { get; set; } = BuiltInParameterGroup.INVALID;
+        public ForgeTypeId DataType { get; set; } = new ForgeTypeId("");
+        public ForgeTypeId GetDataType() => DataType;
+    }
+
+    public enum BuiltInParameterGroup { INVALID = -1, PG_IDENTITY_DATA = -5000100, PG_CONSTRAINTS = -5000101, PG_GEOMETRY = -5000102, PG_MATERIALS = -5000103, PG_PHASING = -5000104 }
+
+    /// <summary>
+    /// The display names of parameter groups, as the English user interface shows them.
+    /// </summary>
+    public static class LabelUtils
+    {
+        public static string GetLabelFor(BuiltInParameterGroup group)
+        {
+            switch (group)
+            {
+                case BuiltInParameterGroup.PG_IDENTITY_DATA: return "Identity Data";
+                case BuiltInParameterGroup.PG_CONSTRAINTS: return "Constraints";
+                case BuiltInParameterGroup.PG_GEOMETRY: return "Dimensions";
+                case BuiltInParameterGroup.PG_MATERIALS: return "Materials and Finishes";
+                case BuiltInParameterGroup.PG_PHASING: return "Phasing";
+                default: return "Other";
+            }
+        }
+    }
+
+    public class Phase : Element { }
+
+    public class ImportInstance : Element { }
 
     public enum StorageType { None, Integer, Double, String, ElementId }
 
@@ -329,6 +406,9 @@ namespace Autodesk.Revit.DB
         public OverrideGraphicSettings GetElementOverrides(ElementId id) => ElementOverrides.TryGetValue(id.IntegerValue, out var o) ? o : new OverrideGraphicSettings();
         public List<ElementId> HiddenCategories { get; } = new List<ElementId>();
         public bool GetCategoryHidden(ElementId categoryId) => HiddenCategories.Contains(categoryId);
+        public Dictionary<int, OverrideGraphicSettings> CategoryOverrides { get; } = new Dictionary<int, OverrideGraphicSettings>();
+        public OverrideGraphicSettings GetCategoryOverrides(ElementId categoryId) => CategoryOverrides.TryGetValue(categoryId.IntegerValue, out var o) ? o : new OverrideGraphicSettings();
+        public ViewDetailLevel DetailLevel { get; set; } = ViewDetailLevel.Medium;
         public SketchPlane SketchPlane { get; set; }
         public bool CanCategoryBeHidden(ElementId categoryId) => true;
         public void SetCategoryHidden(ElementId categoryId, bool hide) { HiddenCategories.Remove(categoryId); if (hide) HiddenCategories.Add(categoryId); }
@@ -349,7 +429,10 @@ namespace Autodesk.Revit.DB
     {
         readonly Document document;
         internal Categories(Document document) { this.document = document; }
+        [System.Runtime.CompilerServices.IndexerName("Category")]
         public Category this[BuiltInCategory categoryId] => document.GetCategory(categoryId);
+        public Category get_Item(BuiltInCategory categoryId) => document.GetCategory(categoryId);
+        public int Size => Enum.GetValues(typeof(BuiltInCategory)).Length;
     }
 
     public class ViewPlan : View { }

@@ -1,6 +1,7 @@
 // Stand-in for the Revit API (RevitAPI.dll, namespace Autodesk.Revit.DB): the element filters and
 // parameter filter rules that the add-ins pass to FilteredElementCollector.WherePasses, and the
 // datum and geometry visibility enums. Only the members the project's Revit add-ins call.
+using System;
 using System.Collections.Generic;
 
 namespace Autodesk.Revit.DB
@@ -17,6 +18,13 @@ namespace Autodesk.Revit.DB
     public abstract class ElementFilter
     {
         public abstract bool PassesFilter(Element element);
+    }
+
+    public class ElementClassFilter : ElementFilter
+    {
+        readonly Type type;
+        public ElementClassFilter(Type type) { this.type = type; }
+        public override bool PassesFilter(Element element) => type.IsInstanceOfType(element);
     }
 
     public class ElementLevelFilter : ElementFilter
@@ -66,4 +74,9 @@ namespace Autodesk.Revit.DB
         public ElementParameterFilter(FilterRule rule) { this.rule = rule; }
         public override bool PassesFilter(Element element) => rule.ElementPasses(element);
     }
+}
+
+namespace Autodesk.Revit.DB.Structure
+{
+    public enum StructuralType { NonStructural, Beam, Brace, Column, Footing, UnknownFraming }
 }

@@ -31,16 +31,63 @@ namespace Autodesk.Revit.DB
         public ForgeTypeId(string typeId) { TypeId = typeId; }
         public string TypeId { get; }
         public override string ToString() => TypeId;
+        public bool Empty() => string.IsNullOrEmpty(TypeId);
     }
 
     public static class SpecTypeId
     {
         public static ForgeTypeId Length { get; } = new ForgeTypeId("autodesk.spec.aec:length-2.0.0");
+        public static ForgeTypeId Number { get; } = new ForgeTypeId("autodesk.spec.aec:number-2.0.0");
+        public static ForgeTypeId Moment { get; } = new ForgeTypeId("autodesk.spec.aec.structural:moment-2.0.0");
+        public static ForgeTypeId AreaForce { get; } = new ForgeTypeId("autodesk.spec.aec.structural:areaForce-2.0.0");
+        public static ForgeTypeId LinearForce { get; } = new ForgeTypeId("autodesk.spec.aec.structural:linearForce-2.0.0");
+        public static ForgeTypeId Force { get; } = new ForgeTypeId("autodesk.spec.aec.structural:force-2.0.0");
+        public static ForgeTypeId Angle { get; } = new ForgeTypeId("autodesk.spec.aec:angle-2.0.0");
+        public static ForgeTypeId Volume { get; } = new ForgeTypeId("autodesk.spec.aec:volume-2.0.0");
+        public static ForgeTypeId Area { get; } = new ForgeTypeId("autodesk.spec.aec:area-2.0.0");
+        public static ForgeTypeId Slope { get; } = new ForgeTypeId("autodesk.spec.aec:slope-2.0.0");
+
+        public static class Boolean
+        {
+            public static ForgeTypeId YesNo { get; } = new ForgeTypeId("autodesk.spec:spec.bool-1.0.0");
+        }
+
+        public static class String
+        {
+            public static ForgeTypeId Text { get; } = new ForgeTypeId("autodesk.spec:spec.string-2.0.0");
+            public static ForgeTypeId Url { get; } = new ForgeTypeId("autodesk.spec.string:url-2.0.0");
+        }
+
+        public static class Int
+        {
+            public static ForgeTypeId Integer { get; } = new ForgeTypeId("autodesk.spec:spec.int64-2.0.0");
+        }
+
+        public static class Reference
+        {
+            public static ForgeTypeId Material { get; } = new ForgeTypeId("autodesk.spec.reference:material-1.0.0");
+        }
     }
 
     public static class UnitTypeId
     {
         public static ForgeTypeId Feet { get; } = new ForgeTypeId("autodesk.unit.unit:feet-1.0.1");
+        public static ForgeTypeId Millimeters { get; } = new ForgeTypeId("autodesk.unit.unit:millimeters-1.0.1");
+    }
+
+    /// <summary>
+    /// Conversion from the host's internal length unit, feet.
+    /// </summary>
+    public static class UnitUtils
+    {
+        public static double ConvertFromInternalUnits(double value, ForgeTypeId unitTypeId)
+        {
+            if (unitTypeId == UnitTypeId.Millimeters)
+                return value * 304.8;
+            if (unitTypeId == UnitTypeId.Feet)
+                return value;
+            throw new ArgumentException("Unit not supported: " + unitTypeId);
+        }
     }
 
     public class FormatOptions

@@ -11,6 +11,8 @@ namespace Brirario.DomainModels.Model{
         Perspective = 3,
         DrawingSheet = 4,
         Orthographic = 5,
-        Unknown = 6
+        Unknown = 6,
+        Floorplan = 7,
+        Invalid = 8
     }
 }

@@ -10,6 +10,7 @@ namespace Brirario.DomainModels.Model{
         Model = 4,
         Schedule = 5,
         Message = 6,
-        Picture = 7
+        Picture = 7,
+        FloorPlans = 8
     }
 }

@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 
 namespace CalvoNia.Sheet
@@ -17,6 +18,46 @@ namespace CalvoNia.Sheet
             this.rvtDocument = rvtDocument;
             this.sheet = sheet;
         }
+
+		/// <summary>
+		/// Writes the callout lines of the section, elevation and callout markers in the sheet's
+		/// views, as sheet image coordinates, to "number - name-callouts.csv" in the sheets folder.
+		/// Returns false, and writes nothing, when the sheet has no callout lines.
+		/// </summary>
+		public bool GenerateCalloutsFile() {
+			Matching2Dto3DHelper matchingHelper = new Matching2Dto3DHelper();
+			double[] matrixFromSheetToSheetImg = matchingHelper.FindTransformationFromSheetToSheetImage(sheet);
+			List<string> records = new List<string>();
+			foreach(ElementId viewId in sheet.GetAllPlacedViews()) {
+				View view = rvtDocument.GetElement(viewId) as View;
+				Transform viewTransformation = matchingHelper.GetViewTransformation(view);
+				double[] matrixFromModelToSheet = matchingHelper.CalculateInverse(matchingHelper.FindTransformationFromSheetToModelInFeets(rvtDocument, sheet, view));
+
+				IList<Element> markers = new FilteredElementCollector(rvtDocument, view.Id).OfCategory(BuiltInCategory.OST_Viewers).ToElements();
+				foreach(Element marker in markers) {
+					GeometryElement geomElem = marker.get_Geometry(new Options { View = view });
+					if(geomElem == null) {
+						continue;
+					}
+					List<Tuple<XYZ, XYZ>> lines = new List<Tuple<XYZ, XYZ>>();
+					List<XYZ> bubbles = new List<XYZ>();
+					GetCalloutlineGeometry(ref geomElem, ref lines, ref bubbles);
+					if(lines.Count == 0) {
+						continue;
+					}
+					foreach(Tuple<Tuple<XYZ, XYZ>, XYZ> path in ProcessCalloutLines(ref lines, ref bubbles)) {
+						CalloutLine calloutLine = CalculateCalloutLine(marker.Name, path, matchingHelper, viewTransformation, matrixFromModelToSheet, matrixFromSheetToSheetImg);
+						records.Add(GetCalloutlineStringCsvRecord(calloutLine, marker.Name));
+					}
+				}
+			}
+			if(records.Count == 0) {
+				return false;
+			}
+			string filename = Utils.EscapeCharsUtil.GetFilenameEscaped(sheet.SheetNumber + " - " + sheet.Name) + "-callouts.csv";
+			File.WriteAllLines(Utils.WelvoDorSystem.Instance.PluginOutputDir + "\\sheets\\" + filename, records);
+			return true;
+		}
 
 		#region Help methods
 		/// <summary>

@@ -16,7 +16,6 @@ using System.Security.AccessControl;
 using Brirario.DomainModels.Bim;
 using Brirario.DomainModels.Bim.Colorize;
 using CalvoNia.Sheet.Connection;
-using CalvoNia.Sheet.Labels.BibPlanNumbers;
 using Autodesk.Revit.Attributes;
 
 namespace CalvoNia.Utils
