@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
-using System.Net;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Architecture;
 using Autodesk.Revit.UI;
@@ -42,7 +41,8 @@ namespace Mirilix.Tests.CalvoNia
             var doc = new Document { Title = name + ".rvt", PathName = "/models/" + name + ".rvt" };
             var level = new Level { Id = new ElementId(100), Name = "Level 1", Elevation = 0, Document = doc };
             doc.Elements[100] = level;
-            doc.Elements[200] = new View3D { Id = new ElementId(200), Name = "{3D}", Document = doc };
+            doc.ActiveView = new View3D { Id = new ElementId(200), Name = "{3D}", Document = doc };
+            doc.Elements[200] = doc.ActiveView;
             var floor = new Autodesk.Revit.DB.Mesh();
             floor.TriangleList.Add(new MeshTriangle { Vertices = new[] { new XYZ(0, 0, 0), new XYZ(10, 0, 0), new XYZ(10, 5, 0) } });
             floor.TriangleList.Add(new MeshTriangle { Vertices = new[] { new XYZ(0, 0, 0), new XYZ(10, 5, 0), new XYZ(0, 5, 0) } });
@@ -118,7 +118,10 @@ namespace Mirilix.Tests.CalvoNia
                     {
                         Node node = ModelRoot.Load(glb).LogicalNodes.Single();
                         Assert.Equal((string)bimObject["ObjectId"], node.Name);
-                        Assert.Equal(6, node.Mesh.Primitives.Single().GetVertexAccessor("POSITION").Count);
+                        MeshPrimitive primitive = node.Mesh.Primitives.Single();
+                        Assert.Equal(6, primitive.GetVertexAccessor("POSITION").Count);
+                        // the room's default colour is opaque
+                        Assert.Equal(1f, primitive.Material.FindChannel("BaseColor").Value.Parameter.W);
                         Assert.Equal(304.8f, node.LocalMatrix.M11, 2);
                     }
                     finally { File.Delete(glb); }

@@ -239,26 +239,15 @@ namespace CalvoNia.Utils
         }
 
         /// <summary>
-        /// Writes model.json: the model's id, names, creation date, disciplines, its glb file, the
-        /// shared coordinate system, levels and zone.
+        /// Writes model.json: the model's id, names, creation date, disciplines, its glb file (in
+        /// shared coordinates, millimetres), levels and zone.
         /// </summary>
         public void GenerateModelJsonFile()
         {
-            List<float> survey = new List<float>();
-            GetMatrixfromSharedPoint(ref survey);
-            CoordinateSystem sharedCoordinates = new CoordinateSystem
-            {
-                Type = "Shared",
-                Origin = new double[] { survey[12] * 304.8, survey[13] * 304.8, survey[14] * 304.8 }
-            };
-            ModelFile modelFile = new ModelFile
-            {
-                Name = (ModelId ?? "model") + ".glb",
-                CreationDate = DateTime.UtcNow.ToString("o"),
-                TranformationMatrix = survey.Select(value => (double)value).ToArray()
-            };
-            ModelData modelData = new ModelData(ModelId, ModelName, ModelFileName, modelFile.CreationDate, Disciplines,
-                new List<ModelFile> { modelFile }, new List<CoordinateSystem> { sharedCoordinates }, Levels,
+            string creationDate = DateTime.UtcNow.ToString("o");
+            ModelFile modelFile = new ModelFile { Name = (ModelId ?? "model") + ".glb", CreationDate = creationDate };
+            ModelData modelData = new ModelData(ModelId, ModelName, ModelFileName, creationDate, Disciplines,
+                new List<ModelFile> { modelFile }, new List<CoordinateSystem>(), Levels,
                 new List<Zone> { new Zone(DefaultZoneName) }, ExportType.Revit);
             WriteJsonFile("model.json", modelData);
         }
