@@ -5,7 +5,6 @@ namespace Brirario.DomainModels.Model{
     public enum ExportType{
         NAVISWORKS,
         REVIT,
-        IFC,
-        Revit
+        IFC
     }
 }

@@ -12,7 +12,6 @@ namespace Brirario.DomainModels.Model{
         DrawingSheet = 4,
         Orthographic = 5,
         Unknown = 6,
-        Floorplan = 7,
-        Invalid = 8
+        Invalid = 7
     }
 }

@@ -10,7 +10,6 @@ namespace Brirario.DomainModels.Model{
         Model = 4,
         Schedule = 5,
         Message = 6,
-        Picture = 7,
-        FloorPlans = 8
+        Picture = 7
     }
 }

@@ -310,7 +310,7 @@ namespace CalvoNia.Utils
                                     string projectionImagePdfFileName = projectionImageTitle + Constants.PDF_EXTENSION;
                                     string shapeImageFileName = "Shape_Image_" + title + Constants.PNG_EXTENSION;
 
-                                    var projection = new ProjectionImage(pId, projectionSvgFileName, discipline, level.Name, new List<double>(), null, pImgPdfId, projectionImagePdfFileName, pImgAiId, projectionImagePngFileName, WelvoDorSystem.Instance.DefaultZoneName, ProjectionType.Floorplan);
+                                    var projection = new ProjectionImage(pId, projectionSvgFileName, discipline, level.Name, new List<double>(), null, pImgPdfId, projectionImagePdfFileName, pImgAiId, projectionImagePngFileName, WelvoDorSystem.Instance.DefaultZoneName, ProjectionType.FloorPlan);
                                     var shape = new ShapeImage(sId, shapeImageFileName, discipline, level.Name, new List<double>(), projection.Id, null, WelvoDorSystem.Instance.DefaultZoneName);
 
                                     projections.Add(projection);
@@ -421,7 +421,7 @@ namespace CalvoNia.Utils
                 {
                     Matching2Dto3D matching2Dto3D = sheet.Matching2Dto3D;
                     // Only floor-plan projections carry the default zone name.
-                    string floor = projectionType == ProjectionType.Floorplan ? WelvoDorSystem.Instance.DefaultZoneName : null;
+                    string floor = projectionType == ProjectionType.FloorPlan ? WelvoDorSystem.Instance.DefaultZoneName : null;
                     string title = EscapeCharsUtil.GetFilenameEscaped(sheet.SheetTitle);
                     var projection = new ProjectionImage(matching2Dto3D.ProjectionId, matching2Dto3D.ProjectionImageFileName, sheet.Discipline, sheet.LevelName, matching2Dto3D.ProjectionSvgViewBox, title, null, null, Guid.NewGuid().ToString(), matching2Dto3D.ProjectionImageRasterFileName, floor, projectionType);
                     var shape = new ShapeImage(Guid.NewGuid().ToString(), matching2Dto3D.ShapeImageFileName, sheet.Discipline, sheet.LevelName, matching2Dto3D.ProjectionSvgViewBox, projection.Id, sheet.SheetTitle, floor);
@@ -472,7 +472,7 @@ namespace CalvoNia.Utils
         private SheetPdf BuildSheetPdf(SheetMetadata sheetMetadata)
         {
             string sheetId = Guid.NewGuid().ToString();
-            string zoneName = sheetMetadata.SheetType == SheetType.FloorPlans ? WelvoDorSystem.Instance.DefaultZoneName: null;
+            string zoneName = sheetMetadata.SheetType == SheetType.FloorPlan ? WelvoDorSystem.Instance.DefaultZoneName: null;
             //PDF
             string pdfName = sheetMetadata.SheetNumber + " - " + sheetMetadata.SheetName;
             string pdfFileName = pdfName + Constants.PDF_EXTENSION;
@@ -482,7 +482,7 @@ namespace CalvoNia.Utils
         private SheetDrawing BuildSheetDrawing(SheetMetadata sheetMetadata, string sourcePdfId, string sourcePdfName)
         {
             string id = Guid.NewGuid().ToString();
-            string zoneName = sheetMetadata.SheetType == SheetType.FloorPlans ? WelvoDorSystem.Instance.DefaultZoneName : null;
+            string zoneName = sheetMetadata.SheetType == SheetType.FloorPlan ? WelvoDorSystem.Instance.DefaultZoneName : null;
             string pdfName = sheetMetadata.SheetNumber + " - " + sheetMetadata.SheetName;
             string rasterFileFileId = Guid.NewGuid().ToString();
             string rasterFileFileName = EscapeCharsUtil.GetFilenameEscaped(pdfName) + Constants.PNG_EXTENSION;
@@ -509,7 +509,7 @@ namespace CalvoNia.Utils
                     levelSymbolsExporter.GenerateLevelSymbolsFile(sourceSheetDrawing.Id);
                 }
 
-                if (sheet.SheetType == SheetType.FloorPlans || sheet.SheetType == SheetType.Section || sheet.SheetType == SheetType.Elevation)
+                if (sheet.SheetType == SheetType.FloorPlan || sheet.SheetType == SheetType.Section || sheet.SheetType == SheetType.Elevation)
                 {
                     Application.DoEvents();
                     SheetDrawing sourceSheetDrawing = sheetDrawings.Find(sheetDrawing => (sheetDrawing.SheetNumber.Equals(sheet.SheetNumber)));
@@ -533,7 +533,7 @@ namespace CalvoNia.Utils
         {
             foreach (var sheet in sheets)
             {
-                if (sheet.SheetType == SheetType.FloorPlans)
+                if (sheet.SheetType == SheetType.FloorPlan)
                 {
                     BimSheetHelper bimSheetHelper = new BimSheetHelper(doc, sheet.ViewSheet);
                     List<Element> connectionElements = bimSheetHelper.GetSectionAndElevationElements();
@@ -666,7 +666,7 @@ namespace CalvoNia.Utils
             additionalPayload.Add("modelFileName", WelvoDorSystem.Instance.ModelFileName);
             additionalPayload.Add("dbAccessMode", dbAccessMode.ToString());
             // The "d" format sends the enum's numeric value, not its name.
-            additionalPayload.Add("exportType", ExportType.Revit.ToString("d"));
+            additionalPayload.Add("exportType", ExportType.REVIT.ToString("d"));
             // Sent as "True" or "False".
             additionalPayload.Add("areSheetsExported", hasSheets.ToString());
 

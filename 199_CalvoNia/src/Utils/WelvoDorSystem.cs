@@ -248,7 +248,7 @@ namespace CalvoNia.Utils
             ModelFile modelFile = new ModelFile { Name = (ModelId ?? "model") + ".glb", CreationDate = creationDate };
             ModelData modelData = new ModelData(ModelId, ModelName, ModelFileName, creationDate, Disciplines,
                 new List<ModelFile> { modelFile }, new List<CoordinateSystem>(), Levels,
-                new List<Zone> { new Zone(DefaultZoneName) }, ExportType.Revit);
+                new List<Zone> { new Zone(DefaultZoneName) }, ExportType.REVIT);
             WriteJsonFile("model.json", modelData);
         }
 
