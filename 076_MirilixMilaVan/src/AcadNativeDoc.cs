@@ -10,6 +10,7 @@ using System.Windows.Forms;
 using System.Drawing.Printing;
 using SelviDex.Properties;
 using Mirilix.Core.SharedUtilities;
+using Mirilix.Core.Utilities;
 using Mirilix.Plugin.Localization;
 using System.Collections;
 using Mirilix.Core.Brand;
@@ -116,11 +117,11 @@ namespace Mirilix.MilaVan
         /// <param name="pPlugin">	The plugin. </param>
         public AcadNativeDoc(APlugin pPlugin) : base(pPlugin)
         {
-            PushbuttonPub.log.Debug("MilaVan.AcadNativeDoc.AcadNativeDoc()");
+            PushbuttonPub.log.Debug("MilaVan.AcadNativeDoc.AcadNativeDoc()", null);
             m_bIsInitialized = false;
             m_oAcadPlugin = (AcadPlugin) pPlugin;
 
-            m_SelectedPageSetupType = pbPageSetupTypeEnu.PlotterDefaults;
+            m_SelectedPageSetupType = pbPageSetupTypeEnu.pbNativePageSetup;
 
             m_oAcadDoc = null;
 
@@ -326,7 +327,7 @@ namespace Mirilix.MilaVan
         {
             // Plots each named sheet in order and returns the result of the last one. USER_CANCEL
             // is returned before any sheet is plotted if the entity pre-pass is cancelled.
-            AddToPubDocResultEnu retVal =  AddToPubDocResultEnu.OK;
+            AddToPubDocResultEnu retVal =  AddToPubDocResultEnu.pbAddToPubDocSuccessful;
 
             SetDocProperties(pubDoc);
 
@@ -335,7 +336,7 @@ namespace Mirilix.MilaVan
             ProcessDrawingEntities task = new ProcessDrawingEntities(this, pSheetNames, pSilent);
             if (!task.Process())
             {
-                return retVal = AddToPubDocResultEnu.USER_CANCEL;
+                return retVal = AddToPubDocResultEnu.pbUserCancelled;
             }
 
             foreach (string sheetName in pSheetNames)
@@ -374,9 +375,9 @@ namespace Mirilix.MilaVan
                 // returned immediately.
                 if ((int)retVal < 0)
                 {
-                    if (pPlotByView && retVal == AddToPubDocResultEnu.ERR_VIEW_NOT_LAYOUT)
+                    if (pPlotByView && retVal == AddToPubDocResultEnu.pbAcadSetViewFailed)
                     {
-                        retVal = AddToPubDocResultEnu.OK;
+                        retVal = AddToPubDocResultEnu.pbAddToPubDocSuccessful;
                         continue;
                     }
                     return retVal;
@@ -401,7 +402,7 @@ namespace Mirilix.MilaVan
                 m_oAcadPlugin.Operator.ProcessSHXText();
             }
 
-            if (!m_oAcadPlugin.BatchIsExecuting)
+            if (!m_oAcadPlugin.IsBatchEnabled)
                 BuildLayoutMapping(pSheetNames);           
         }
 
@@ -439,7 +440,7 @@ namespace Mirilix.MilaVan
         private AddToPubDocResultEnu PlotLayoutToPubDoc(PubDoc pubDoc, string pSheetName,
              JobOpts pJobOptions, bool Silent, bool PlotByView, System.Xml.XmlTextWriter pXw)
         {
-            AddToPubDocResultEnu iOutCode = AddToPubDocResultEnu.OK;
+            AddToPubDocResultEnu iOutCode = AddToPubDocResultEnu.pbAddToPubDocSuccessful;
 
             PushbuttonPub.log.Begin("MilaVan.AcadNativeDoc.PlotLayoutToPubDoc()");
 
@@ -456,7 +457,7 @@ namespace Mirilix.MilaVan
                             CoreLoc.Translated.MSG_ERR_PS_DRIVER_NOT_FOUND);
                     }
                     PushbuttonPub.log.Err(null, "AcadPlugin.VerifPSPrinter failed!", null);
-                    return iOutCode = AddToPubDocResultEnu.ERR_PS_DRIVER_NOT_FOUND;
+                    return iOutCode = AddToPubDocResultEnu.pbAcadPsPrinterDriverNotAvail;
                 }
 
                 Acad.AcadLayout oLayout = null;
@@ -513,7 +514,7 @@ namespace Mirilix.MilaVan
                 catch (Exception exc)
                 {
                     PushbuttonPub.log.Err(null, null, exc);
-                    return iOutCode = AddToPubDocResultEnu.ERR_LAYOUT_DOESNT_EXIST;
+                    return iOutCode = AddToPubDocResultEnu.pbLayoutNotExist;
                 }
 
                 CurrentLayout = oLayout.Name;
@@ -528,7 +529,7 @@ namespace Mirilix.MilaVan
                 AcadPageSetup tempPgStgs = CreatePageSetup();
                 try
                 {
-                    if (!tempPgStgs.Initialize(this, pbPageSetupTypeEnu.PlotterDefaults))
+                    if (!tempPgStgs.Initialize(this, pbPageSetupTypeEnu.pbNativePageSetup))
                     {
                         if (!Silent)
                         {
@@ -539,12 +540,12 @@ namespace Mirilix.MilaVan
                         // A failed Initialize only aborts the plot when the object stayed
                         // uninitialized. A partial failure shows the message and carries on.
                         if (false == tempPgStgs.IsInitiallized)
-                            return iOutCode = AddToPubDocResultEnu.ERR_PGTYPE_NA;
+                            return iOutCode = AddToPubDocResultEnu.pbNativePlotSettingsNotExist;
                     }
 
                     if (!m_oAcadPlugin.AcadSetPrefs(Silent))
                     {
-                        return iOutCode = AddToPubDocResultEnu.ERR_SET_PREFS_NA;
+                        return iOutCode = AddToPubDocResultEnu.pbAcadSetPlotterSearchFolderFailed;
                     }
 
                     PushbuttonPub.log.Log(null, "Use " + originalApplPageSetup.PageSetupType.ToString() + 
@@ -562,7 +563,7 @@ namespace Mirilix.MilaVan
                         if (!originalApplPageSetup.ShowPageSizeSelection(
                                                     m_oPlugin.Hwnd))
                         {
-                            return iOutCode = AddToPubDocResultEnu.USER_CANCEL;
+                            return iOutCode = AddToPubDocResultEnu.pbUserCancelled;
                         }
                     }
 
@@ -576,7 +577,7 @@ namespace Mirilix.MilaVan
                         // on when not silent, so silent runs continue with the unapplied setup.
                         if (DialogResult.Abort == confirm && !Silent)
                         {
-                            return iOutCode = AddToPubDocResultEnu.DocErr;
+                            return iOutCode = AddToPubDocResultEnu.pbRuntimeError;
                         }
                     }
 
@@ -589,35 +590,35 @@ namespace Mirilix.MilaVan
                     m_oAcadPlugin.GetMirilixPrinter());
                     int saveResult = originalApplPageSetup.SaveNativePageSetup(m_oAcadPlugin.Hwnd,
                         oLayout, PlotByView, Silent, false, 
-                        m_oAcadPlugin.GetAutocadVersion(), false);
+                        m_oAcadPlugin.GetAutocadVersion());
 
                     switch (saveResult)
                     {
                         case AcadPageSetup.ERR_UNABLE_TO_CONFIGURE_PAGE_SETTINGS:
-                            return iOutCode = AddToPubDocResultEnu.DocErr;
+                            return iOutCode = AddToPubDocResultEnu.pbRuntimeError;
                         case AcadPageSetup.ERR_USERCANCEL:
-                            return iOutCode = AddToPubDocResultEnu.USER_CANCEL;
+                            return iOutCode = AddToPubDocResultEnu.pbUserCancelled;
                         case AcadPageSetup.ERR_NO_PLOTTERS:
                             if (!Silent)
                             {
                                 PushbuttonPub.MsgBox(m_oAcadPlugin.Hwnd,
                                     CoreLoc.Translated.MSG_ERR_FAILED_NO_PLOTTERS);
                             }
-                            return iOutCode = AddToPubDocResultEnu.ERR_SAVE_PAGE_SETUP_FAILED_NO_PLOTTERS;
+                            return iOutCode = AddToPubDocResultEnu.pbAcadSetPlotterFailed;
                         case AcadPageSetup.ERR_MEDIA_NO_EXIST:
                             if (!Silent)
                             {
                                 PushbuttonPub.MsgBox(m_oAcadPlugin.Hwnd,
                                     CoreLoc.Translated.MSG_ERR_MEDIA_NO_EXIST);
                             }
-                            return iOutCode = AddToPubDocResultEnu.ERR_SAVE_PAGE_SETUP_FAILED_NO_MEDIA;
+                            return iOutCode = AddToPubDocResultEnu.pbAcadSetMediaFailed;
                         case AcadPageSetup.ERR_VIEW_NOT_LAYOUT:
                             if (!Silent)
                             {
                                 PushbuttonPub.MsgBox(m_oAcadPlugin.Hwnd,
                                     CoreLoc.Translated.MSG_ERR_VIEW_NOT_LAYOUT);
                             }
-                            return iOutCode = AddToPubDocResultEnu.ERR_VIEW_NOT_LAYOUT;
+                            return iOutCode = AddToPubDocResultEnu.pbAcadSetViewFailed;
                         // A missing view is reported with its own message but returns the same
                         // code as a view that isn't a layout, so the caller's plot-by-view skip
                         // covers both cases.
@@ -627,7 +628,7 @@ namespace Mirilix.MilaVan
                                 PushbuttonPub.MsgBox(m_oAcadPlugin.Hwnd,
                                     CoreLoc.Translated.MSG_ERR_VIEW_NOT_EXIST);
                             }
-                            return iOutCode = AddToPubDocResultEnu.ERR_VIEW_NOT_LAYOUT;
+                            return iOutCode = AddToPubDocResultEnu.pbAcadSetViewFailed;
                         default:
                             break;
                     }
@@ -642,7 +643,7 @@ namespace Mirilix.MilaVan
                         catch (Exception exc)
                         {
                             PushbuttonPub.log.Err(null, null, exc);
-                            return iOutCode = AddToPubDocResultEnu.ERR_VIEW_NOT_LAYOUT;
+                            return iOutCode = AddToPubDocResultEnu.pbAcadSetViewFailed;
                         }
                     }
 
@@ -683,7 +684,7 @@ namespace Mirilix.MilaVan
                         // error.
                         if (!iRetVal)
                         {
-                            return iOutCode = AddToPubDocResultEnu.USER_CANCEL;
+                            return iOutCode = AddToPubDocResultEnu.pbUserCancelled;
                         }
 
                         // Issue #5518: Support >4GB Page Counts
@@ -715,7 +716,7 @@ namespace Mirilix.MilaVan
                     {
                         PushbuttonPub.log.Err(null, null, exc);
 
-                        return iOutCode = AddToPubDocResultEnu.DocErr;
+                        return iOutCode = AddToPubDocResultEnu.pbRuntimeError;
                     }
                     int error = 0;
                     pJobOptions.Height = paperHeight;
@@ -751,7 +752,7 @@ namespace Mirilix.MilaVan
                         {
                             PushbuttonPub.ShowLog();
                         }
-                        return iOutCode = AddToPubDocResultEnu.ERR_UNKNOWN;
+                        return iOutCode = AddToPubDocResultEnu.pbRuntimeError;
                     }
 
                     // If the offsets can't be worked out, the page is still added, but entity
@@ -763,7 +764,7 @@ namespace Mirilix.MilaVan
 
                         if (!acadEntities.process(pubDoc, oLayout.Block.Name))
                         {
-                            return iOutCode = AddToPubDocResultEnu.USER_CANCEL;
+                            return iOutCode = AddToPubDocResultEnu.pbUserCancelled;
                         }
 
                         m_oPlugin.OnAddPageStub(pubDoc, oLayout.Name, Silent);
@@ -773,12 +774,12 @@ namespace Mirilix.MilaVan
                         m_bTranslateCoordinatesEnabled = false;
                     }
 
-                    return AddToPubDocResultEnu.OK;
+                    return AddToPubDocResultEnu.pbAddToPubDocSuccessful;
                 }
                 catch (Exception exc)
                 {
                     PushbuttonPub.log.Err(null, null, exc);
-                    return iOutCode = AddToPubDocResultEnu.DocErr;
+                    return iOutCode = AddToPubDocResultEnu.pbRuntimeError;
                 }
                 finally
                 {
@@ -797,7 +798,7 @@ namespace Mirilix.MilaVan
 
                     // Batch mode always suppresses the dialogs from the restore step, even if the
                     // caller asked for non-silent mode.
-                    if (epbPluginMode.Batch == m_oPlugin.PluginMode)
+                    if (epbPluginMode.BATCH == m_oPlugin.PluginMode)
                     {
                         Silent = true;
                     }
@@ -810,7 +811,7 @@ namespace Mirilix.MilaVan
                         // sheet's layout set above.
                         error = tempPgStgs.SaveNativePageSetup(m_oAcadPlugin.Hwnd, 
                             m_oAcadDoc.ActiveLayout, false, Silent, true, 
-                            m_oAcadPlugin.GetAutocadVersion(), false);                      
+                            m_oAcadPlugin.GetAutocadVersion());                      
                     }
 
                     // The MEDIA_NO_EXIST notice stays shown unless the user answers No, which
@@ -1163,19 +1164,19 @@ namespace Mirilix.MilaVan
         {
             get
             {
-                PbWindowStateEnu iWinState = PbWindowStateEnu.Normal;
+                PbWindowStateEnu iWinState = PbWindowStateEnu.pbNorm;
                 if (m_oAcadDoc != null)
                 {
                     switch (m_oAcadDoc.WindowState)
                     {
                         case Acad.AcWindowState.acMax:
-                            iWinState = PbWindowStateEnu.Maximized;
+                            iWinState = PbWindowStateEnu.pbMax;
                             break;
                         case Acad.AcWindowState.acMin:
-                            iWinState = PbWindowStateEnu.Minimized;
+                            iWinState = PbWindowStateEnu.pbMin;
                             break;
                         case Acad.AcWindowState.acNorm:
-                            iWinState = PbWindowStateEnu.Normal;
+                            iWinState = PbWindowStateEnu.pbNorm;
                             break;
                     }
                 }
@@ -1188,13 +1189,13 @@ namespace Mirilix.MilaVan
                 {
                     switch (value)
                     {
-                        case PbWindowStateEnu.Maximized:
+                        case PbWindowStateEnu.pbMax:
                             m_oAcadDoc.WindowState = Acad.AcWindowState.acMax;
                             break;
-                        case PbWindowStateEnu.Minimized:
+                        case PbWindowStateEnu.pbMin:
                             m_oAcadDoc.WindowState = Acad.AcWindowState.acMin;
                             break;
-                        case PbWindowStateEnu.Normal:
+                        case PbWindowStateEnu.pbNorm:
                             m_oAcadDoc.WindowState = Acad.AcWindowState.acNorm;
                             break;
                     }
@@ -1513,7 +1514,7 @@ namespace Mirilix.MilaVan
 
                     string[] retVal = null;
 
-                    AcadDoc.Dictionaries.GetXData(sWatermarkKey, ref icod, ref azs);
+                    AcadDoc.Dictionaries.GetXData(sWatermarkKey, out icod, out azs);
                     if (azs != null)
                     {
                         // Element 0 of the stored xdata is the "BBSI_" app name, so it is removed

@@ -23,7 +23,7 @@ namespace Mirilix.MilaVan
             if (!AutocadPlugin.AcadResetPrefs())
             {
                 var message = string.Format(CoreLoc.Translated.MSG_ERR_NO_RESET_PLOTTER_FOLDER, AcadDoc.Application.Preferences.Files.PrinterConfigPath);
-                PushbuttonPub.log.Err(null, message);
+                PushbuttonPub.log.Err(null, message, null);
             }
         }
     }

@@ -10,7 +10,11 @@ using Mirilix.Interop.acad;
 using Mirilix.Plugin.Localization;
 using SelviDex;
 using Acwa = Mirilix.Interop.acad.Utilities;
-using ASLib;
+using LayoutKey = Mirilix.Core.Utilities.Plugin.LayoutKey;
+using HyperLinkData = Mirilix.Core.Utilities.Plugin.HyperLinkData;
+using LayoutKeyComparer = Mirilix.Core.Utilities.Plugin.LayoutKeyComparer;
+using TextData = Mirilix.Core.Utilities.Plugin.TextData;
+using TextFragment = Mirilix.Core.Utilities.Plugin.TextFragment;
 
 namespace Mirilix.MilaVan
 {
@@ -97,7 +101,7 @@ namespace Mirilix.MilaVan
                         System.Threading.Thread.Sleep(100);
                         // The dialog path returns here, so the silent-path calls below and the
                         // end-of-processing log line do not run for it.
-                        return Result == ERes.OK;
+                        return Result == (int)System.Windows.Forms.DialogResult.OK;
                     }
 
                     // Silent mode runs the same steps as DoWork, but on the calling thread with no
@@ -391,7 +395,7 @@ namespace Mirilix.MilaVan
                     for (int i = 0; i < count; i++)
                     {
                         String key;
-                        object val;
+                        String val;
                         summInfo.GetCustomByIndex(i, out key, out val);
                         // Values that are not strings make the cast throw, and the whole loop
                         // stops after logging.
@@ -431,7 +435,7 @@ namespace Mirilix.MilaVan
                             outer.TranslateCoordinates((double)LLcoords[0], (double)LLcoords[1], out x1, out y1, false);
                             outer.TranslateCoordinates((double)URcoords[0], (double)URcoords[1], out x2, out y2, false);
 
-                            String URL = links.Item((object)0).URL;
+                            String URL = links.Item(0).URL;
 
                             HyperLinkData data = HyperLinkData.CreateHyperLink(x1, y1, x2, y2, URL, outer.CurrentLayout);
                             this.CreateHyperlinks(data, x1, y1, x2, y2);

@@ -29,6 +29,10 @@ namespace SelviDex
         private const String CLASS_NAME = "PushButtonPub.";
         public static NumberFormatInfo NFI;
         public const String DOUBLE_FORMAT = "0.0000";
+        /// <summary>PDF points in an inch.</summary>
+        public const double INCH_TO_POINTS = 72.0;
+        /// <summary>PDF points in a millimetre.</summary>
+        public const double MM_TO_POINTS = 72.0 / 25.4;
 
         private static BBMsgBox bbMsgBox;
 

@@ -63,6 +63,62 @@ namespace Mirilix.Interop.acad
         {
             get { return new AcadUtility(m_oThis.GetType().InvokeMember("Utility", BindingFlags.GetProperty, null, m_oThis, null)); }
         }
+
+        // The members below are what 076's AcadPlugin, AcadPageSetup and AcadNativeDoc (the main program's AutoCAD
+        // plug-in) call on the document; they bind late by name, as the members above do.
+        private object GetProperty(string name)
+        {
+            return m_oThis.GetType().InvokeMember(name, BindingFlags.GetProperty, null, m_oThis, null);
+        }
+        private void SetProperty(string name, object value)
+        {
+            m_oThis.GetType().InvokeMember(name, BindingFlags.SetProperty, null, m_oThis, new object[] { value });
+        }
+        private object InvokeMethod(string name, params object[] args)
+        {
+            return m_oThis.GetType().InvokeMember(name, BindingFlags.InvokeMethod, null, m_oThis, args);
+        }
+        /// <summary>The drawing's file name without its folder.</summary>
+        public virtual string Name { get { return (string)GetProperty("Name"); } }
+        /// <summary>The drawing's file name with its folder (empty while the drawing was never saved).</summary>
+        public virtual string FullName { get { return (string)GetProperty("FullName"); } }
+        public virtual bool Active { get { return (bool)GetProperty("Active"); } }
+        public virtual bool Saved { get { return (bool)GetProperty("Saved"); } }
+        public virtual long HWND { get { return Convert.ToInt64(GetProperty("HWND")); } }
+        /// <summary>The drawing limits: lower-left x, y and upper-right x, y.</summary>
+        public virtual object Limits { get { return GetProperty("Limits"); } }
+        public virtual AcadApplication Application { get { return new AcadApplication(GetProperty("Application")); } }
+        public virtual AcadLayouts Layouts { get { return new AcadLayouts(GetProperty("Layouts")); } }
+        public virtual AcadLayout ActiveLayout
+        {
+            get { return new AcadLayout(GetProperty("ActiveLayout")); }
+            set { SetProperty("ActiveLayout", value.MirilixInteropHandle); }
+        }
+        public virtual AcActiveSpace ActiveSpace
+        {
+            get { return (AcActiveSpace)Convert.ToInt32(GetProperty("ActiveSpace")); }
+            set { SetProperty("ActiveSpace", value); }
+        }
+        public virtual AcWindowState WindowState
+        {
+            get { return (AcWindowState)Convert.ToInt32(GetProperty("WindowState")); }
+            set { SetProperty("WindowState", value); }
+        }
+        public virtual AcadBlocks Blocks { get { return new AcadBlocks(GetProperty("Blocks")); } }
+        public virtual AcadModelSpace ModelSpace { get { return new AcadModelSpace(GetProperty("ModelSpace")); } }
+        public virtual AcadPaperSpace PaperSpace { get { return new AcadPaperSpace(GetProperty("PaperSpace")); } }
+        public virtual AcadViews Views { get { return new AcadViews(GetProperty("Views")); } }
+        public virtual AcadDictionaries Dictionaries { get { return new AcadDictionaries(GetProperty("Dictionaries")); } }
+        public virtual AcadSummaryInfo SummaryInfo { get { return new AcadSummaryInfo(GetProperty("SummaryInfo")); } }
+        public virtual AcadPlotConfigurations PlotConfigurations { get { return new AcadPlotConfigurations(GetProperty("PlotConfigurations")); } }
+        public virtual AcadPlot Plot { get { return new AcadPlot(GetProperty("Plot")); } }
+        /// <summary>The value of a system variable.</summary>
+        public virtual object GetVariable(string Name) { return InvokeMethod("GetVariable", Name); }
+        public virtual void SetVariable(string Name, object Value) { InvokeMethod("SetVariable", Name, Value); }
+        public virtual void Regen(AcRegenType WhichViewports) { InvokeMethod("Regen", WhichViewports); }
+        /// <summary>Checks the drawing; true also fixes the errors found.</summary>
+        public virtual void AuditInfo(bool FixErr) { InvokeMethod("AuditInfo", FixErr); }
+        public virtual void Close(object SaveChanges, object FileName) { InvokeMethod("Close", SaveChanges, FileName); }
     }
 
     /// <summary>Holds a host object; the wrappers' explicit casts build a wrapper around Value.</summary>
