@@ -1,6 +1,6 @@
 // Names of AutoCAD's sheet-set type library (AcSmComponents) that the interface declarations of
-// Mirilix.MilaVan.Interfaces231 use as base, parameter and return types. No built file calls a member of
-// them, so each is declared plain, with no members and no Guid or COM attribute.
+// Mirilix.MilaVan.Interfaces231 use as base, parameter and return types, with no Guid or COM attribute. A coclass
+// name that AcadPlugin231's sheet-set walk calls members on derives from its default interface(s).
 namespace Mirilix.MilaVan.Interfaces231
 {
     // Interfaces named as base, parameter or return types; derived interfaces redeclare every member they need.
@@ -11,18 +11,20 @@ namespace Mirilix.MilaVan.Interfaces231
     // The type library's coclass names, used as parameter and return types.
     public interface AcSmAcDbBlockRecordReference { }
     public interface AcSmAcDbDatabase { }
-    public interface AcSmAcDbLayoutReference { }
+    public interface AcSmAcDbLayoutReference : IAcSmAcDbLayoutReference { }
     public interface AcSmAcDbViewReference { }
     public interface AcSmCustomPropertyBag { }
     public interface AcSmCustomPropertyValue { }
     public interface AcSmDSTFiler { }
-    public interface AcSmDatabase { }
+    public interface AcSmDatabase : IAcSmDatabase { }
     public interface AcSmPublishOptions { }
     public interface AcSmResources { }
     public interface AcSmSheet { }
     public interface AcSmSheetSelSet { }
     public interface AcSmSheetSelSets { }
-    public interface AcSmSheetSet { }
+    public interface AcSmSheetSet : IAcSmSheetSet { }
+    public interface AcSmSubset : IAcSmSubset, IAcSmSubset2 { }
+    public interface AcSmFileReference : IAcSmFileReference { }
     public interface AcSmSheetView { }
     public interface AcSmSheetViews { }
     public interface AcSmViewCategories { }
