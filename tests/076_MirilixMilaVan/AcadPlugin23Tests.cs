@@ -29,9 +29,21 @@ namespace Mirilix.Tests.Part076
             public int Count { get { return Items.Count; } }
             public IEnumerator GetEnumerator() { return Items.GetEnumerator(); }
         }
+        // The drawing's extended data, kept by application name (the first item of each record).
         public class HostDictionaries
         {
-            public void GetXData(string appName, out object types, out object values) { types = null; values = null; }
+            public Dictionary<string, KeyValuePair<short[], object[]>> XData = new Dictionary<string, KeyValuePair<short[], object[]>>();
+            public void GetXData(string appName, out object types, out object values)
+            {
+                KeyValuePair<short[], object[]> record;
+                bool found = XData.TryGetValue(appName, out record);
+                types = found ? record.Key : null;
+                values = found ? record.Value : null;
+            }
+            public void SetXData(object types, object values)
+            {
+                XData[(string)((object[])values)[0]] = new KeyValuePair<short[], object[]>((short[])types, (object[])values);
+            }
         }
         public class HostDocument
         {
@@ -84,6 +96,29 @@ namespace Mirilix.Tests.Part076
             Assert.Equal(new[] { "A101", "A102" }, doc.FilterSheets(AcadNativeDoc.ALL_LAYOUTS));
             Assert.Equal(new[] { "Model", "A101", "A102" }, doc.FilterSheets(AcadNativeDoc.MODEL_LAYOUTS));
             Assert.Equal(new[] { "A102" }, doc.FilterSheets("A102"));
+        }
+
+        // The plug-in keeps its settings for a drawing (here its page setup choice: a global setup by name) in the
+        // drawing's extended data under its own application name, the values as text items, and reads them back.
+        [Fact]
+        public void TheDrawingKeepsThePlugInsSettingsAsExtendedData()
+        {
+            var host = new HostApplication();
+            var drawing = new HostDocument { Name = "tower.dwg", FullName = "C:\\plans\\tower.dwg" };
+            drawing.Layouts.Items.Add(new HostLayout { Name = "Model", TabOrder = 0 });
+            drawing.ActiveLayout = drawing.Layouts.Items[0];
+            host.Documents.Items.Add(drawing);
+            var plugin = new AcadPlugin23();
+            Assert.Throws<NotSupportedException>(() => plugin.Initialize(new AcadApplication(host)));
+            ANativeDoc doc = plugin.GetActiveDoc();
+            Assert.Null(doc.GetNativeData("PltSel"));
+
+            Assert.True(doc.SetNativeData("PltSel", new[] { "2", "Plans" }));
+
+            KeyValuePair<short[], object[]> record = drawing.Dictionaries.XData["BBSI_PltSel"];
+            Assert.Equal(new short[] { 1001, 1, 1 }, record.Key);
+            Assert.Equal(new object[] { "BBSI_PltSel", "2", "Plans" }, record.Value);
+            Assert.Equal(new[] { "2", "Plans" }, doc.GetNativeData("PltSel"));
         }
     }
 }
