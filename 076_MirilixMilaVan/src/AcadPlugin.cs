@@ -148,8 +148,8 @@ namespace Mirilix.MilaVan
                 PushbuttonPub.log.Begin(CLASS_NAME+"Initialize()");
 
                 // A native application object means the plug-in runs inside the host. A null
-                // object means a hidden instance is started, but only after confirming that an
-                // "R16." registry key exists for the current user.
+                // object means a hidden instance is started, but only after confirming that a
+                // registry key of this release (RevisionPrefix) exists for the current user.
                 if (pNativeApp != null)//we're in the parent app!
                 {
                     m_bIsChild = false;
