@@ -27,7 +27,6 @@ namespace Mirilix.MilaVan {
 		private const string PMP_FILE_HEIDI = "Mirilix.pmp";
 		#endregion
 		#region PC3 Files
-		internal const string PMP_DWF_FILE = "Mirilix DWF.pmp";
 
 		// The results of SaveNativePageSetup (0 is success)
 		internal const int ERR_UNABLE_TO_CONFIGURE_PAGE_SETTINGS = -1;
@@ -109,7 +108,6 @@ namespace Mirilix.MilaVan {
 		private const string DEFAULT_GLOBAL_WIN_UPPERRIGHT_X				= "0";
 		private const string DEFAULT_GLOBAL_WIN_UPPERRIGHT_Y				= "0";
 		private const string DEFAULT_GLOBAL_VIEW_TO_PLOT						= "";
-		private const string DEFAULT_USE_PAGE_SETUP									= "0";
 		private const string ACAD_PAGE_SETUP	= "Plots";
 		private const string ACAD_USE_PAGE_SETUP	= "PltSel";
 

@@ -24,7 +24,6 @@ namespace Mirilix.MilaVan
 
         const string CLASS_NAME = "MilaVan.AcadPlugin.";
         public const string APP_REG_KEY  = @"Software\Mirilix Software\Pushbutton PDF\AutoCAD";
-        public const string PBPDF_REG_KEY = @"Software\Mirilix Software\Pushbutton PDF";
 
         const string KEY_BACKGROUNDPLOT = "BackgroundPlot";
         const string KEY_UPDATETHUMBNAIL = "UpdateThumbNail";
@@ -280,43 +279,6 @@ namespace Mirilix.MilaVan
         public override string PageDescriptor
         { 
             get{ return "Layout";}
-        }
-
-        internal void OnDocNewX()
-        {
-            try
-            {
-                ANativeDoc oDoc = GetActiveDoc();
-                OnDocOpenStub(oDoc.FullName);
-            }
-            catch (Exception oEx)
-            {
-                PushbuttonPub.log.Err(CLASS_NAME + "OnDocNewX", null, oEx);
-            }
-        }
-
-        internal void OnDocOpenX(string pFileName)
-        {
-            try
-            {
-                ANativeDoc oDoc = GetActiveDoc();
-                // The open event is handled only when the opened file is the active document. The
-                // comparison ignores case.
-                if (oDoc.FullName.ToLower() == pFileName.ToLower())
-                {
-                    OnDocOpenStub(pFileName);
-                }
-            }
-            catch (Exception oEx)
-            {
-                PushbuttonPub.log.Err(CLASS_NAME + "OnDocOpenX", null, oEx);
-            }
-        }
-
-        internal void OnDocBeginSave(string FileName)
-        {
-            OnDocSaveStub(FileName);
-
         }
      
         void AcadPlugin_OnSaveAsBegin(string FileName)
@@ -1061,35 +1023,6 @@ namespace Mirilix.MilaVan
                 oRegKey.Close();
             }
         }
-        
-
-        public string GetAppFolder()
-        {
-            string rResult = "";
-            string sRegKey = AcadPlugin.APP_REG_KEY;
-            RegistryKey oRegKey = Registry.LocalMachine.OpenSubKey(sRegKey);
-            if (oRegKey != null)
-            {
-                rResult = (string)oRegKey.GetValue("InstallFolder");
-                oRegKey.Close();
-            }
-
-            return rResult;
-        }
-
-        public string GetSettingsFolder()
-        {
-            string rResult = "";
-            string sRegKey = AcadPlugin.APP_REG_KEY;
-            RegistryKey oRegKey = Registry.LocalMachine.OpenSubKey(sRegKey);
-            if (oRegKey != null)
-            {
-                rResult = (string)oRegKey.GetValue("SettingsFolder");
-                oRegKey.Close();
-            }
-
-            return rResult;
-        }
 
 
 
@@ -1101,20 +1034,6 @@ namespace Mirilix.MilaVan
             if (oRegKey != null)
             {
                 rResult = (string)oRegKey.GetValue("RoamableRootFolder");
-                oRegKey.Close();
-            }
-            return rResult;
-
-        }
-
-        public string GetAutoCadLocation()
-        {
-            string rResult = "";
-            string sRegKey = @"Software\Autodesk\AutoCAD\" + GetCurVerPath();
-            RegistryKey oRegKey = Registry.LocalMachine.OpenSubKey(sRegKey);
-            if (oRegKey != null)
-            {
-                rResult = (string)oRegKey.GetValue("AcadLocation");
                 oRegKey.Close();
             }
             return rResult;
