@@ -4,7 +4,7 @@ using Mirilix.Framework.Dock;
 using Mirilix.Framework.Tabs;
 using Mirilix.Utilities.GUI.Support;
 using Mirilix.Windows.Properties;
-using static Mirilix.Framework.Redline.Core;
+using Mirilix.Framework.User;
 
 namespace Mirilix.Windows.Tabs
 {
@@ -17,7 +17,7 @@ namespace Mirilix.Windows.Tabs
         public override ColorUtil.MirilixToolStrip BuildToolStrip()
         {
             ColorUtil.MirilixToolStrip toolStrip = base.BuildToolStrip();
-            FeatureManager fMgr = FeatureManager;
+            FeatureManager fMgr = Framework.Redline.Core.FeatureManager;
             // Signing buttons come first, ahead of the base items, at fixed positions 0 to 2.
             toolStrip.Items.Insert(0, fMgr["Document.Sign"].BuildToolbarButton());
             toolStrip.Items.Insert(1, fMgr["Markup.DigitalSignature"].BuildToolbarButton());
@@ -65,7 +65,7 @@ namespace Mirilix.Windows.Tabs
                     _csmPanelCert.Renderer = ColorUtil.BB_RENDERER;
                     _csmPanelCert.ForeColor = ColorUtil.BB_COLOR_TABLE.ForeColor;
 
-                    _csmPanelCert.Items.Add(FeatureManager["Signature.Clear"].BuildMenuItem(Resources.StrFeatureClearCertificate, null));
+                    _csmPanelCert.Items.Add(Framework.Redline.Core.FeatureManager["Signature.Clear"].BuildMenuItem(Resources.StrFeatureClearCertificate, null));
                 }
 
                 _panelCertificate.Focus();
