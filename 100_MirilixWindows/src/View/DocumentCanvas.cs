@@ -43,7 +43,6 @@ using Mirilix.Types.Core.Enums;
 using Mirilix.Types.Core.Interfaces;
 using Mirilix.Windows;
 using Mirilix.Windows.Dialogs.PreferencePanels;
-using Mirilix.Windows.User.FeatureElements;
 using SkiaSharp;
 using Control = System.Windows.Forms.Control;
 using Screen = System.Windows.Forms.Screen;

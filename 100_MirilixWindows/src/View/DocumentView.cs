@@ -18,6 +18,8 @@ using Mirilix.Types.Core.Enums;
 using Mirilix.Windows.UI.Themes;
 using Mirilix.Windows.View.Input;
 using DockStyle = System.Windows.Forms.DockStyle;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
+using PageLayoutEnum = DradeZa.PageLayoutEnum;
 using ScrollEventArgs = System.Windows.Forms.ScrollEventArgs;
 using ScrollEventType = System.Windows.Forms.ScrollEventType;
 

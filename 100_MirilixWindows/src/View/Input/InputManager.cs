@@ -29,7 +29,6 @@ using Mirilix.Revu.Model.Core.Interfaces.ApplicationModels.Interactions.Add;
 using Mirilix.Revu.ViewModel.Core.Measurements;
 
 using Mirilix.Types.Core.Enums;
-using Mirilix.Windows.Dependencies;
 using Mirilix.Windows.Tabs;
 using Mirilix.Windows.Tabs.Measurement;
 using Mirilix.Windows.UI.Utilities;
@@ -42,10 +41,16 @@ using BBPointF = Mirilix.Core.Graphics.BBPointF;
 using BBRectangle = Mirilix.Core.Graphics.BBRectangle;
 using BBRectangleF = Mirilix.Core.Graphics.BBRectangleF;
 using BBMath = Mirilix.Core.Graphics.BBMath;
+using Input3D = Mirilix.Framework.View.Input.Input3D;
 
 
 namespace Mirilix.Windows.View.Input
 {
+	/// <summary>
+	/// Makes the interaction registered under a key when it is first asked for.
+	/// </summary>
+	public delegate AInteraction HandlerStringRetInteractionMode(string pKey);
+
 	public class InputManager : WeakPropertyChangedNotifier, IInteractionManager, IInputManager
 	{
 		public event HandlerStringStringBool OnBeforeInteractionModeSwitch;
