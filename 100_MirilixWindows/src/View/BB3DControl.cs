@@ -6,15 +6,11 @@ using System.Windows.Forms;
 using System.Threading.Tasks;
 using System.Runtime.InteropServices;
 
-using Revu;
-using Revu.Types;
 using Mirilix.Core;
 using Mirilix.Core.NORTEVEX;
 using Mirilix.Core.Graphics;
 using DradeZa;
-using DradeZa.Const;
 using DradeZa.Util;
-using DradeZa.View;
 using DradeZa.Annotations;
 using DradeZa.Dependencies;
 using DradeZa.PDFGraphics;

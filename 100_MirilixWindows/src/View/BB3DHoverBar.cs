@@ -15,7 +15,6 @@ using DradeZa.Annotations;
 using DradeZa.PDFGraphics3D;
 using Mirilix.Fonts;
 using Mirilix.Windows.Tabs.Model3D;
-using Mirilix.Core.Utilities.Services;
 using Mirilix.Core.Utilities.Interfaces;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.Interop;

@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 using Mirilix.Core.Application.Rendering.RenderServices;
 using Mirilix.Core.Application.Rendering.RenderServices.Bitmap;
 using Mirilix.Core.Utilities;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 using Mirilix.Core.Graphics;
 using DradeZa;
 using DradeZa.Dependencies;
