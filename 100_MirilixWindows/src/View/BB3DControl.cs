@@ -30,7 +30,6 @@ using Mirilix.Core.Application.Rendering.BB3D;
 using Mirilix.Core.Framework.DocumentView;
 using Mirilix.Windows.UI.Themes;
 using Mirilix.Windows.View.BB3D;
-using Mirilix.Windows.View.DocumentTab.PDFTab;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.UI.Support;
 using Mirilix.Core.Utilities.Interop;
