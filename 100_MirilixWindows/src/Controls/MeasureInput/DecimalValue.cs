@@ -1,4 +1,4 @@
-using Mirilix.Windows.Tabs.Measurement;
+using Mirilix.Types.Core.Measurements;
 using System;
 using System.Linq;
 using System.Text;

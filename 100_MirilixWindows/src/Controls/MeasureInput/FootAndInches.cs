@@ -1,5 +1,6 @@
 using System;
 using System.Text;
+using Mirilix.Types.Core.Measurements;
 
 namespace Mirilix.Windows.Controls.MeasureInput
 {
