@@ -1,4 +1,4 @@
-using Mirilix.Types.Core.Measurements;
+using Mirilix.Windows.Tabs.Measurement;
 using System;
 using System.Linq;
 using System.Text;

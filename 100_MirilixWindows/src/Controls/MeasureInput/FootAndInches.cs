@@ -1,6 +1,5 @@
 using System;
 using System.Text;
-using Mirilix.Types.Core.Measurements;
 
 namespace Mirilix.Windows.Controls.MeasureInput
 {

@@ -1,4 +1,4 @@
-using Mirilix.Types.Core.Measurements;
+using Mirilix.Windows.Tabs.Measurement;
 
 namespace Mirilix.Windows.Controls.MeasureInput
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Mirilix.Core.Utilities.Parser;
-using Mirilix.Types.Core.Measurements;
+using Mirilix.Windows.Tabs.Measurement;
 
 namespace Mirilix.Windows.Controls.MeasureInput
 {
