@@ -7,7 +7,6 @@ using Mirilix.Revu.Model.Core.Interfaces;
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels;
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations;
 using Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Components;
-using Mirilix.Revu.ViewModel.Core.ViewModels;
 using Mirilix.Types.Core.Enums;
 using Mirilix.Types.Core.Measurements;
 

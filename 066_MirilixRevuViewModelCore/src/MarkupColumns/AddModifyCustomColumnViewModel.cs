@@ -4,7 +4,6 @@ using Mirilix.Core.Localization;
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
 using Mirilix.Revu.ViewModel.Core.MarkupColumns.CustomColumns;
-using Mirilix.Revu.ViewModel.Core.MarkupColumns.Interfaces;
 
 namespace Mirilix.Revu.ViewModel.Core.MarkupColumns
 {

@@ -11,8 +11,6 @@ using Mirilix.Core.Utilities.Eventing;
 using Mirilix.Core.Utilities.GUI;
 using Mirilix.Core.Utilities.Interfaces;
 using Mirilix.Core.Localization;
-using Mirilix.Types.Core.Debug;
-using Mirilix.Types.Core.Framework;
 using Mirilix.Types.Core.Measurements;
 using Mirilix.Types.Core.Interfaces;
 using Mirilix.Revu.ViewModel.Core.Interfaces;

@@ -1,9 +1,7 @@
 using System;
 using Mirilix.Core.Graphics;
-using Mirilix.Core.Graphics.Geometry;
 using Mirilix.Revu.Model.Core;
 using Mirilix.Revu.Model.Core.Interfaces;
-using Mirilix.Revu.Model.Core.Interfaces.Measurements;
 using Mirilix.Types.Core.Interfaces;
 
 namespace Mirilix.Revu.ViewModel.Core.Measurements

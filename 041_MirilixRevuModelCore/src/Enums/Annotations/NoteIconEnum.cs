@@ -20,6 +20,11 @@ namespace Mirilix.Revu.Model.Core.Enums.Annotations
 		Star,
 		UpArrow,
 		UpLeftArrow,
-		Unknown
+		Unknown,
+		Check,
+		Checked,
+		CheckMark,
+		CrossHairs,
+		Expansion
 	}
 }

@@ -13,6 +13,8 @@ namespace Mirilix.Revu.Model.Core.Interfaces.DocumentModels
 		/// Columns were retrieved from a profile.
 		/// </summary>
 		Loaded,
-		None
+		None,
+		LockedIn,
+		Unmodified
 	}
 }

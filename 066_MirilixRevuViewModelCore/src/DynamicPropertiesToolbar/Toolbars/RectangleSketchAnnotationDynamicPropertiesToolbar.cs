@@ -12,10 +12,8 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Toolbars
 
     using global::Mirilix.Revu.Model.Core.Interfaces.DocumentModels;
     using global::Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations;
-    using global::Mirilix.Revu.Model.Core.Interfaces.Types;
     using global::Mirilix.Revu.ViewModel.Core.Interfaces;
     using global::Mirilix.Revu.ViewModel.Core.Measurements.Captions;
-    using global::Mirilix.Revu.ViewModel.Core.Tools.Annotations.Tools.Data;
 
     /// <summary>
     /// Dynamic properties toolbar for rectangle sketch annotations

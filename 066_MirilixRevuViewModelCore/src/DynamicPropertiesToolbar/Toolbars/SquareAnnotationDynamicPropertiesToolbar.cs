@@ -8,7 +8,6 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Toolbars
     using global::Mirilix.Revu.Model.Core.Interfaces.DocumentModels;
     using global::Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations;
     using global::Mirilix.Revu.ViewModel.Core.Interfaces;
-    using global::Mirilix.Revu.ViewModel.Core.Tools.Annotations.Tools.Data;
     using Layers;
 
     /// <summary>

@@ -22,8 +22,8 @@ namespace Mirilix.Revu.ViewModel.Core.MarkupColumns.CustomColumns
         private static readonly IEnumerable<DropDownItem<CustomColumnCheckmark.CheckmarkValue>> _defaultValueOptions =
             new[]
             {
-                new DropDownItem<CustomColumnCheckmark.CheckmarkValue>(CustomColumnCheckmark.CheckmarkValue.unchecked_, CustomColumnCheckmark.CheckmarkValue.unchecked_.ToUIString()),
-                new DropDownItem<CustomColumnCheckmark.CheckmarkValue>(CustomColumnCheckmark.CheckmarkValue.checked_, CustomColumnCheckmark.CheckmarkValue.checked_.ToUIString())
+                new DropDownItem<CustomColumnCheckmark.CheckmarkValue>(CustomColumnCheckmark.CheckmarkValue.Unchecked, CustomColumnCheckmark.CheckmarkValue.Unchecked.ToUIString()),
+                new DropDownItem<CustomColumnCheckmark.CheckmarkValue>(CustomColumnCheckmark.CheckmarkValue.Checked, CustomColumnCheckmark.CheckmarkValue.Checked.ToUIString())
             };
 
         #endregion
@@ -50,7 +50,7 @@ namespace Mirilix.Revu.ViewModel.Core.MarkupColumns.CustomColumns
         public CreateCustomColumnCheckmarkViewModel()
         {
             // New checkmark columns default to checked.
-            DefaultValue = CustomColumnCheckmark.CheckmarkValue.checked_;
+            DefaultValue = CustomColumnCheckmark.CheckmarkValue.Checked;
         }
 
 

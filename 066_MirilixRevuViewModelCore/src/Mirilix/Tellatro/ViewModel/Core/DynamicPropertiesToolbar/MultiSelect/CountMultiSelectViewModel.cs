@@ -8,8 +8,6 @@ using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations;
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations.Definitions;
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Layers;
 using Mirilix.Revu.ViewModel.Core.Measurements.Captions;
-using Mirilix.Revu.ViewModel.Core.MultiSelectPropertiesPane;
-using Mirilix.Types.Core.ComponentModel;
 using Mirilix.Types.Core.Enums;
 
 namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.MultiSelect
