@@ -1,7 +1,6 @@
 using Mirilix.Core.Application.Annotations;
 using Mirilix.Core.Framework.DocumentView;
 using DradeZa.Annotations;
-using DradeZa.Commands;
 using System;
 using System.Linq;
 
@@ -79,7 +78,7 @@ namespace Mirilix.Core.Application
 
                     // Only markups that declare Flip support are mirrored; all others are left
                     // unchanged.
-                    if ((markup.SupportedProperties & AnnotationEnums.Property.Flip) == AnnotationEnums.Property.Flip)
+                    if ((markup.SupportedProperties & AnnotationPropertyEnu.Mirror) == AnnotationPropertyEnu.Mirror)
                     {
                         markup.Edit();
                         markup.Mirror(MirrorModeEnum);

@@ -3,9 +3,7 @@ using Mirilix.Core.Framework.DocumentView;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.Extensions;
-using Mirilix.Core.Utilities.Utilities;
 using DradeZa.Annotations;
-using DradeZa.Annotations.AnnotationMarkup;
 
 namespace Mirilix.Core.Application
 {
@@ -19,11 +17,11 @@ namespace Mirilix.Core.Application
         {
             switch (pMirrorEnum)
             {
-                case AnnotationMarkup.MirrorModeEnum.MirrorHorizontal:
+                case AnnotationMarkup.MirrorModeEnum.Horizontal:
 
                     return new AnnotationFlipperHorizontal(pDocumentContext, pBatchAnnotationManager);
 
-                case AnnotationMarkup.MirrorModeEnum.MirrorVertical:
+                case AnnotationMarkup.MirrorModeEnum.Vertical:
 
                     return new AnnotationFlipperVertical(pDocumentContext, pBatchAnnotationManager);
             }
