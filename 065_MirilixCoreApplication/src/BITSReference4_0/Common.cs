@@ -83,6 +83,8 @@ namespace BITSReference4_0
 	]
 	public interface IBackgroundCopyError
 	{
+		void _VtblGap1_2();
+
 		void GetErrorDescription
 		(
 		  [In] UInt32 LanguageId,
