@@ -64,7 +64,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
         /// <inheritdoc/>
         internal override void StartEdit([CallerMemberName] string pPropertyName = null)
         {
-            (_lineStyleOptions as PDFCloudLineStyleOptionsModel)?.SuspendPropertyChanged();
+            (_lineStyleOptions as PDFCloudLineStyleOptionsModel)?.SuspendPropertyChanged(null);
 
             // Option change notifications are suspended before the base edit starts and resumed in
             // EndEdit, so option changes made during an edit do not fire partway through it.
@@ -74,7 +74,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
         /// <inheritdoc/>
         internal override void EndEdit([CallerMemberName] string pPropertyName = null)
         {
-            (_lineStyleOptions as PDFCloudLineStyleOptionsModel)?.ResumePropertyChanged();
+            (_lineStyleOptions as PDFCloudLineStyleOptionsModel)?.ResumePropertyChanged(null);
 
             base.EndEdit(pPropertyName);
         }

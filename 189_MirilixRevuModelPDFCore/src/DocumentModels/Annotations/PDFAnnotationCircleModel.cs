@@ -61,13 +61,13 @@ public class PDFAnnotationCircleModel : PDFAnnotationMarkupModel, IAnnotationCir
     /// </summary>
     internal override void StartEdit([CallerMemberName] string pPropertyName = null)
     {
-        (this._lineStyleOptions as PDFCloudLineStyleOptionsModel)?.SuspendPropertyChanged();
+        (this._lineStyleOptions as PDFCloudLineStyleOptionsModel)?.SuspendPropertyChanged(null);
         base.StartEdit(pPropertyName);
     }
 
     internal override void EndEdit([CallerMemberName] string pPropertyName = null)
     {
-        (this._lineStyleOptions as PDFCloudLineStyleOptionsModel)?.ResumePropertyChanged();
+        (this._lineStyleOptions as PDFCloudLineStyleOptionsModel)?.ResumePropertyChanged(null);
         base.EndEdit(pPropertyName);
     }
 

@@ -59,8 +59,8 @@ public class PDFAnnotationFreeTextModel : PDFAnnotationMarkupModel, IAnnotationF
     /// <param name="pPropertyName">Name of the p property.</param>
     internal override void StartEdit([CallerMemberName] string pPropertyName = null)
     {
-        (_lineStyleOptions as PDFCloudLineStyleOptionsModel)?.SuspendPropertyChanged();
-        (TextStyleExtended as PDFAnnotationTextStyleExtendedModel)?.SuspendPropertyChanged();
+        (_lineStyleOptions as PDFCloudLineStyleOptionsModel)?.SuspendPropertyChanged(null);
+        (TextStyleExtended as PDFAnnotationTextStyleExtendedModel)?.SuspendPropertyChanged(null);
         // Child models are suspended first so the base edit step raises one notification instead
         // of one per child property.
         base.StartEdit(pPropertyName);
@@ -70,8 +70,8 @@ public class PDFAnnotationFreeTextModel : PDFAnnotationMarkupModel, IAnnotationF
     /// <param name="pPropertyName">Name of the p property.</param>
     internal override void EndEdit([CallerMemberName] string pPropertyName = null)
     {
-        (_lineStyleOptions as PDFCloudLineStyleOptionsModel)?.ResumePropertyChanged();
-        (TextStyleExtended as PDFAnnotationTextStyleExtendedModel)?.ResumePropertyChanged();
+        (_lineStyleOptions as PDFCloudLineStyleOptionsModel)?.ResumePropertyChanged(null);
+        (TextStyleExtended as PDFAnnotationTextStyleExtendedModel)?.ResumePropertyChanged(null);
         // Children resume before the base ends the step, so their pending changes settle within
         // the same edit.
         base.EndEdit(pPropertyName);

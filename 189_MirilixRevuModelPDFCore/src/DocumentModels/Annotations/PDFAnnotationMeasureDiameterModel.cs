@@ -32,7 +32,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
 		/// </summary>
 		internal override void StartEdit([CallerMemberName]string pPropertyName = null)
 		{
-			(TextStyle as PDFAnnotationTextStyleModel).SuspendPropertyChanged();
+			(TextStyle as PDFAnnotationTextStyleModel).SuspendPropertyChanged(null);
 			base.StartEdit(pPropertyName);
 		}
 
@@ -41,7 +41,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
 		/// </summary>
 		internal override void EndEdit([CallerMemberName]string pPropertyName = null)
 		{
-			(TextStyle as PDFAnnotationTextStyleModel).ResumePropertyChanged();
+			(TextStyle as PDFAnnotationTextStyleModel).ResumePropertyChanged(null);
 			base.EndEdit(pPropertyName);
 		}
 

@@ -68,7 +68,7 @@ public class PDFAnnotationPolylineModel : PDFAnnotationPolyBaseModel, IAnnotatio
     /// <inheritdoc/>
     internal override void StartEdit([CallerMemberName] string pPropertyName = null)
     {
-        (_lineStyleOptions as PDFCloudLineStyleOptionsModel)?.SuspendPropertyChanged();
+        (_lineStyleOptions as PDFCloudLineStyleOptionsModel)?.SuspendPropertyChanged(null);
         // Cloud options are suspended first, so one edit raises a single round of notifications.
         base.StartEdit(pPropertyName);
     }
@@ -76,7 +76,7 @@ public class PDFAnnotationPolylineModel : PDFAnnotationPolyBaseModel, IAnnotatio
     /// <inheritdoc/>
     internal override void EndEdit([CallerMemberName] string pPropertyName = null)
     {
-        (_lineStyleOptions as PDFCloudLineStyleOptionsModel)?.ResumePropertyChanged();
+        (_lineStyleOptions as PDFCloudLineStyleOptionsModel)?.ResumePropertyChanged(null);
         base.EndEdit(pPropertyName);
     }
 

@@ -72,7 +72,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
 
         internal override void StartEdit([CallerMemberName] string pPropertyName = null)
         {
-            (_lineStyleOptions as PDFCloudLineStyleOptionsModel)?.SuspendPropertyChanged();
+            (_lineStyleOptions as PDFCloudLineStyleOptionsModel)?.SuspendPropertyChanged(null);
 
             // Cloud options notifications are suspended for the duration of each edit and resumed
             // in EndEdit.
@@ -81,7 +81,7 @@ namespace Mirilix.Revu.Model.PDF.Core.DocumentModels.Annotations
 
         internal override void EndEdit([CallerMemberName] string pPropertyName = null)
         {
-            (_lineStyleOptions as PDFCloudLineStyleOptionsModel)?.ResumePropertyChanged();
+            (_lineStyleOptions as PDFCloudLineStyleOptionsModel)?.ResumePropertyChanged(null);
 
             base.EndEdit(pPropertyName);
         }
