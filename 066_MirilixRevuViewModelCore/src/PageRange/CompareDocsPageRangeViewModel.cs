@@ -49,7 +49,7 @@ namespace Mirilix.Revu.ViewModel.Core.PageRange
                     if (formattedValue != string.Empty && _serviceApi.CanOpen(formattedValue) == false)
                     {
                         string errorString = $"Could not open file at {value}.";
-                        DialogService.ShowAlert(null, errorString, Revu.ViewModel.Core.Interfaces.AlertButtons.Ok, Revu.ViewModel.Core.Interfaces.AlertIcons.Error, null);
+                        DialogService.ShowAlert(null, errorString, Revu.ViewModel.Core.Interfaces.AlertButtons.Ok, Revu.ViewModel.Core.Interfaces.AlertIcons.Error);
                     }
                     else
                     {

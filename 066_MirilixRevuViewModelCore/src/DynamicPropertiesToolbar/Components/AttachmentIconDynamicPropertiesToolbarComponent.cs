@@ -32,11 +32,11 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Components
             // The icons offered, in the order they appear in the picker.
             Items = new List<FileAttachmentIconEnum>
             {
-                FileAttachmentIconEnum.Pushpin,
+                FileAttachmentIconEnum.PushPin,
                 FileAttachmentIconEnum.Paperclip,
                 FileAttachmentIconEnum.Graph,
                 FileAttachmentIconEnum.Tag,
-                FileAttachmentIconEnum.Attachment,
+                FileAttachmentIconEnum.FileIcon,
             };
         }
 
