@@ -2,6 +2,7 @@ using System;
 using Mirilix.Core.Graphics;
 using Mirilix.Revu.Model.Core;
 using Mirilix.Revu.Model.Core.Interfaces;
+using Mirilix.Types.Core.Enums;
 using Mirilix.Types.Core.Interfaces;
 
 namespace Mirilix.Revu.ViewModel.Core.Measurements
@@ -135,7 +136,7 @@ namespace Mirilix.Revu.ViewModel.Core.Measurements
                 // The bezier is approximated by the polyline returned from FlattenCurve, and its
                 // length is the sum of the segment lengths. With fewer than two points the loop
                 // does not run and the length stays zero.
-                var pts = _measurementUtility.FlattenCurve(pStartPoint, pControlPoint1, pControlPoint2, pEndPoint, true);
+                var pts = _measurementUtility.FlattenCurve(pStartPoint, pControlPoint1, pControlPoint2, pEndPoint, true, CurveToleranceQuality.High);
 
                 for (int i = 0; i < pts.Count - 1; i++)
                 {
@@ -241,7 +242,7 @@ namespace Mirilix.Revu.ViewModel.Core.Measurements
                 // Only the stretch from vertex 1 onward is flattened. The two segments touching
                 // vertex 0 are added separately with the dragged control points pPrev and pNext in
                 // place of the stored ones.
-                var pts = _measurementUtility.FlattenCurve(pVerts, 1, pVerts.Count);
+                var pts = _measurementUtility.FlattenCurve(pVerts, 1, pVerts.Count, CurveToleranceQuality.High);
 
                 float currentLength = 0f;
 
@@ -273,7 +274,7 @@ namespace Mirilix.Revu.ViewModel.Core.Measurements
             {
                 // The last vertex is left out of flattening because its incoming segment is
                 // rebuilt below with the dragged control point pPrev.
-                var pts = _measurementUtility.FlattenCurve(pVerts, 0, pVerts.Count - 1);
+                var pts = _measurementUtility.FlattenCurve(pVerts, 0, pVerts.Count - 1, CurveToleranceQuality.High);
 
                 float currentLength = 0f;
 
