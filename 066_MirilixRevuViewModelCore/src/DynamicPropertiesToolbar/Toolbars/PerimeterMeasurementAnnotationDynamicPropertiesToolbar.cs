@@ -62,7 +62,7 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Toolbars
                 new LayersDataSource(activeDocument),
                 new CreateNewLayerDialogViewModel(activeDocument, perimeter),
                 SubjectLayerFlyoutDynamicPropertiesToolbarComponent.FlyoutImageType.Perimeter,
-                nameof(IAnnotationSubjectable.Subject), nameof(ILayerable.Layer),
+                nameof(IAnnotationMarkupModel.Subject), nameof(ILayerable.Layer),
                 nameof(SubjectLayerFlyoutDynamicPropertiesToolbarComponent.Items),
                 nameof(ILabelable.Label),
                 canAddToToolChest,
@@ -92,7 +92,7 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Toolbars
             // settings apply only while a caption or segment text is shown.
             comps.Add(new CompositeFontStyleDynamicPropertiesToolbarComponent(perimeter, editPropName,
                 TextStyleFontItemProp, TextStyleFontSizeProp,
-                TextStyleColorProp, perimeter, batchSource.TransactionManager, false, true, ShowCaptionProp, ShowSegmentsProp));
+                TextStyleColorProp, perimeter, batchSource.TransactionManager, false, true, new[] { ShowCaptionProp, ShowSegmentsProp }));
             comps.Add(new SimpleFontStyleDynamicPropertiesToolbarComponent(perimeter, editPropName,
                 TextStyleFontBoldProp, TextStyleFontItalicProp,
                 TextStyleFontUnderlineProp, TextStyleFontStrikeThroughProp,

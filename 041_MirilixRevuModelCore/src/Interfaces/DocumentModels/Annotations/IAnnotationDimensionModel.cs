@@ -3,6 +3,6 @@ namespace Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations;
 /// <summary>
 ///     Interface representing a dimension line annotation.
 /// </summary>
-public interface IAnnotationDimensionModel : IAnnotationLineModel
+public interface IAnnotationDimensionModel : IAnnotationLineModel, Definitions.ICaptionable
 {
 }
