@@ -41,8 +41,8 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Toolbars
                                                                  CoreLoc.Translated.StrFontColor, flag, transactionManager, false, ColorSourceEnum.Flyout),
                 new ComplexFontStyleDynamicPropertiesToolbarComponent(textStyleModel, nameof(IAnnotationFlagModel.IsEditable), nameof(ITextStyleModel.IsBold), 
                                                                       nameof(ITextStyleModel.IsItalic), nameof(ITextStyleModel.IsUnderline), nameof(ITextStyleModel.IsStrikeThrough), 
-                                                                      nameof(ITextStyleModel.Justification), nameof(ITextStyleModel.VerticalAlignment), nameof(ITextStyleModel.IsSuperScript), 
-                                                                      nameof(ITextStyleModel.IsSubscript), nameof(ITextStyleModel.LineHeight), nameof(ITextStyleModel.Margin), true, flag, 
+                                                                      nameof(ITextStyleExtendedModel.Justification), nameof(ITextStyleExtendedModel.VerticalAlignment), nameof(ITextStyleModel.IsSuperScript), 
+                                                                      nameof(ITextStyleModel.IsSubscript), nameof(ITextStyleExtendedModel.LineHeight), nameof(ITextStyleExtendedModel.Margin), true, flag, 
                                                                       transactionManager, flag, false, false),
                 new FlagDirectionDynamicPropertiesToolbarComponent(flag, nameof(IAnnotationFlagModel.FlagDirection), nameof(IAnnotationFlagModel.IsEditable))
             };
