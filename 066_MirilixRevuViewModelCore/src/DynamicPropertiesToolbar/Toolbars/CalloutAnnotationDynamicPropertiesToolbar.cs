@@ -47,8 +47,8 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Toolbars
                 new LineEndingsDynamicPropertiesToolbarComponent(
                     callout,
                     nameof(IAnnotationCalloutModel.IsEditable),
-                    explicitStart:null,
-                    explicitEnd:null,
+                    startStylePath:null,
+                    startScalePath:null,
                     nameof(IAnnotationCalloutModel.LineEndStyle),
                     nameof(IAnnotationCalloutModel.LineEndScale),
                     nameof(IAnnotationCalloutModel.LineEndColor),
