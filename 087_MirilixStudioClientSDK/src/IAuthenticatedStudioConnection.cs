@@ -23,6 +23,15 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using Mirilix.Core.Utilities.Studio.Log;
+using PermissionDto = Mirilix.Studio.API.Model.PermissionDto;
+using SequenceCreateResponseDto = Mirilix.Studio.API.Model.SequenceCreateResponseDto;
+using SequenceDto = Mirilix.Studio.API.Client.Model.SessionSequences.SequenceDto;
+using SessionCreateDto = Mirilix.Studio.API.Model.SessionCreateDto;
+using SessionMarkupDto = Mirilix.Studio.API.Client.Model.SessionMarkups.SessionMarkupDto;
+using SessionMarkupResourceContentsDto = Mirilix.Studio.API.Client.Model.SessionMarkupResources.SessionMarkupResourceContentsDto;
+using SessionMarkupResourceDto = Mirilix.Studio.API.Client.Model.SessionMarkupResources.SessionMarkupResourceDto;
+using SessionPermissionDto = Mirilix.Studio.API.Model.SessionPermissionDto;
+using SessionPermissionUpdateDto = Mirilix.Studio.API.Model.SessionPermissionUpdateDto;
 
 namespace Mirilix.Studio.Client.SDK
 {

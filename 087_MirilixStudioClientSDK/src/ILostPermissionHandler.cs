@@ -1,4 +1,4 @@
-using Mirilix.Studio.Client.SDK.Sessions.StudioSessionDocuments;
+using static Mirilix.Studio.Client.SDK.Sessions.StudioSessionDocuments;
 using System.Threading.Tasks;
 
 namespace Mirilix.Studio.Client.SDK

@@ -3,6 +3,7 @@ using System.Runtime.Serialization;
 using System.Threading.Tasks;
 using Mirilix.Studio.API.Client.Model;
 using Mirilix.Studio.API.Client.Model.ProjectPermissions;
+using Mirilix.Studio.API.Model;
 using Newtonsoft.Json;
 
 

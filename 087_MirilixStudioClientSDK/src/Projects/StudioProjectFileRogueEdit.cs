@@ -7,6 +7,7 @@ namespace Mirilix.Studio.Client.SDK.Projects
 
   using Mirilix.Studio.API.Client.Model;
   using Mirilix.Studio.API.Model;
+  using TransferEventArgs = Mirilix.Studio.API.Client.Model.TransferEventArgs;
 
   /// <summary>
   /// Represents an item belonging to a project.

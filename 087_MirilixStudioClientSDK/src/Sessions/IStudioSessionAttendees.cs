@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Mirilix.Studio.API.Model;
-using Mirilix.Studio.Client.SDK.Sessions.ServerState.AttendeeState;
+using static Mirilix.Studio.Client.SDK.Sessions.ServerState.AttendeeState;
 
 namespace Mirilix.Studio.Client.SDK.Sessions
 {

@@ -15,6 +15,11 @@ using Mirilix.Studio.API.Model;
 using Mirilix.Studio.API.Client.Model.SharedLinks;
 using Mirilix.Studio.API.Client.Services.Studio;
 using Newtonsoft.Json;
+using SequenceDto = Mirilix.Studio.API.Client.Model.SessionSequences.SequenceDto;
+using SessionCreateResponseDto = Mirilix.Studio.API.Model.SessionCreateResponseDto;
+using SessionDto = Mirilix.Studio.API.Client.Model.Sessions.SessionDto;
+using SessionMarkupDto = Mirilix.Studio.API.Client.Model.SessionMarkups.SessionMarkupDto;
+using SessionMarkupResourceDto = Mirilix.Studio.API.Client.Model.SessionMarkupResources.SessionMarkupResourceDto;
 
 namespace Mirilix.Studio.Client.SDK.Sessions
 {

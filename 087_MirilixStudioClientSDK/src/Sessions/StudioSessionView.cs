@@ -2,8 +2,8 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Mirilix.Studio.API.Model;
 using Mirilix.Studio.Client.SDK.Sessions.ServerState;
-using Mirilix.Studio.Client.SDK.Sessions.ServerState.DocumentState;
-using Mirilix.Studio.Client.SDK.Sessions.ServerState.DocumentState.DynamicContent;
+using static Mirilix.Studio.Client.SDK.Sessions.ServerState.DocumentState;
+using static Mirilix.Studio.Client.SDK.Sessions.ServerState.DocumentState.DynamicContent;
 
 namespace Mirilix.Studio.Client.SDK.Sessions
 {

@@ -14,6 +14,9 @@ using Mirilix.Studio.API.Client.Model.SessionSequences;
 using Mirilix.Studio.API.Client.Model.Sessions;
 using Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending.PendingItems;
 using Newtonsoft.Json;
+using SequenceDto = Mirilix.Studio.API.Client.Model.SessionSequences.SequenceDto;
+using SessionMarkupDto = Mirilix.Studio.API.Client.Model.SessionMarkups.SessionMarkupDto;
+using SessionMarkupResourceDto = Mirilix.Studio.API.Client.Model.SessionMarkupResources.SessionMarkupResourceDto;
 
 namespace Mirilix.Studio.Client.SDK.Sessions.ServerState
 {

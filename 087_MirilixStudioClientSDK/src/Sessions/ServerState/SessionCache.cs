@@ -21,6 +21,8 @@ using Mirilix.Studio.Client.SDK.Sessions.ServerState.Cache;
 using System.Runtime.Serialization;
 using Mirilix.Core.Utilities.DB.Sqlite;
 using Mirilix.Core.Utilities.Extensions;
+using PermissionDto = Mirilix.Studio.API.Model.PermissionDto;
+using SessionMarkupDto = Mirilix.Studio.API.Client.Model.SessionMarkups.SessionMarkupDto;
 
 namespace Mirilix.Studio.Client.SDK.Sessions.ServerState
 {

@@ -12,6 +12,7 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState
 	using Mirilix.Studio.API.Model;
 	using Mirilix.Studio.API.Client.Model.SessionMarkupResources;
 	using Mirilix.Studio.Client.SDK.Sessions.ServerState.Cache.Repositories;
+	using SessionMarkupResourceContentsDto = Mirilix.Studio.API.Client.Model.SessionMarkupResources.SessionMarkupResourceContentsDto;
 
 	/// <summary>
 	/// Keeps one repository per session document, opened lazily at the path given by the

@@ -2,6 +2,7 @@ using Mirilix.Core.Utilities.Studio.Collections.Algorithms;
 using Mirilix.Core.Utilities.Studio.Log;
 using Mirilix.Studio.API.Client.Model;
 using Mirilix.Studio.API.Client.Model.SessionPermissions;
+using RESTPermissionSetting = Mirilix.Studio.API.Model.RESTPermissionSetting;
 using System;
 using System.Linq;
 using System.Threading.Tasks;

@@ -6,7 +6,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Runtime.Serialization;
 using System.Linq;
-using Mirilix.Studio.Client.SDK.Sessions.ServerState.DocumentState.DynamicContent;
+using static Mirilix.Studio.Client.SDK.Sessions.ServerState.DocumentState.DynamicContent;
 
 namespace Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending.PendingItems
 {

@@ -5,7 +5,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System;
 using System.Runtime.Serialization;
-using Mirilix.Studio.Client.SDK.Sessions.ServerState.DocumentState.DynamicContent;
+using static Mirilix.Studio.Client.SDK.Sessions.ServerState.DocumentState.DynamicContent;
 
 namespace Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending.PendingItems
 {
