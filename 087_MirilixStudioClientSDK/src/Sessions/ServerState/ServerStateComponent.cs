@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using Mirilix.Core.Utilities.Studio.Log;
 
@@ -25,9 +26,14 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState
             Logger = serverState.Logger.GetSubsystemLogger(name);
         }
 
-        protected StudioSession Session => serverState.Session;
+        public StudioSession Session => serverState.Session;
 
-        protected IStudioLogger Logger { get; }
+        internal IStudioLogger Logger { get; }
+
+        /// <summary>
+        /// The refresher's sync lock: held while a refresh runs and while a change is applied.
+        /// </summary>
+        public SemaphoreSlim SyncLock => refresher.SyncLock;
 
         public Task Refresh()
         {
