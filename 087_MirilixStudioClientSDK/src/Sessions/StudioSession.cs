@@ -26,14 +26,13 @@ namespace Mirilix.Studio.Client.SDK.Sessions
 
         private Task<SessionRestrictedUsers> restrictedUsers;
 
-        public StudioSession(StudioUser user, StudioSessionId id, StudioSessionInfo info,
-                             SessionPathsProvider pathsProvider, PendingItemFactory pendingItemFactory)
+        public StudioSession(StudioUser user, StudioSessionId id, StudioSessionInfo info, SessionPathsProvider pathsProvider)
         {
             this.user = user ?? throw new ArgumentNullException(nameof(user));
             Id = id ?? throw new ArgumentNullException(nameof(id));
             Info = info;
             PathsProvider = pathsProvider;
-            PendingItemFactory = pendingItemFactory;
+            PendingItemFactory = new PendingItemFactory(this);
             Logger = user.Logger.GetSubsystemLogger("Session " + id.Value);
 
             Data = new SessionServerState(this);
