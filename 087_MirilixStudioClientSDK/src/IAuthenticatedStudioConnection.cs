@@ -10,7 +10,6 @@ using Mirilix.Studio.API.Model;
 using Mirilix.Studio.API.Model;
 using Mirilix.Studio.API.Client.Model.SessionMarkupResources;
 using Mirilix.Studio.API.Client.Model.SessionMarkups;
-using Mirilix.Studio.API.Client.Model.SessionMarkups.FileUpload;
 using Mirilix.Studio.API.Client.Model.SessionPermissions;
 using Mirilix.Studio.API.Client.Model.SessionSequences;
 using Mirilix.Studio.API.Client.Model.Sessions;

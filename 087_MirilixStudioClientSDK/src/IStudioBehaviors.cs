@@ -2,6 +2,7 @@ using Mirilix.Core.Utilities.Authenticators;
 using Mirilix.Studio.Client.SDK.Projects;
 using Mirilix.Studio.Client.SDK.StudioGo;
 using Mirilix.Types.Core.Interfaces;
+using IExpiringAuthenticator = Mirilix.Core.Utilities.Authenticators.IExpiringAuthenticator;
 using System;
 using System.IO;
 

@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.IO;
 using Mirilix.Core.Utilities.Studio.Log;
-using Mirilix.Core.Utilities.Studio.Log.Factory;
 using Mirilix.Studio.API.Client;
 using Mirilix.Studio.API.Client.Model;
 using Mirilix.Studio.API.Model;

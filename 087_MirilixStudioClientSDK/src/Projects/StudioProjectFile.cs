@@ -12,6 +12,7 @@ using Mirilix.Studio.API.Model;
 namespace Mirilix.Studio.Client.SDK.Projects
 {
     using Mirilix.Studio.API.Model;
+    using TransferEventArgs = Mirilix.Studio.API.Client.Model.TransferEventArgs;
 
     /// <summary>
     /// Provides information about, and exposes operations to operate on a Studio project item that is a file.

@@ -8,7 +8,6 @@ using Mirilix.Core.Utilities.Studio.Log;
 using Mirilix.Studio.API.Client.Model.SessionMarkups;
 using Mirilix.Studio.Client.SDK.Sessions.ServerState.Cache.Repositories;
 using Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending.PendingItems;
-using Mirilix.Studio.Client.SDK.Sessions.ServerState.Sync.Change;
 
 namespace Mirilix.Studio.Client.SDK.Sessions.ServerState
 {

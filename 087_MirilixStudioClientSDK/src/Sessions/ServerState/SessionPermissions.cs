@@ -1,4 +1,3 @@
-using Mirilix.Core.Utilities.Studio.Collections.Algorithms;
 using Mirilix.Core.Utilities.Studio.Log;
 using Mirilix.Studio.API.Client.Model;
 using Mirilix.Studio.API.Client.Model.SessionPermissions;

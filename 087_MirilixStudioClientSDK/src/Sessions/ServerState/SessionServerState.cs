@@ -1,15 +1,8 @@
 using Mirilix.Core.Localization;
-using Mirilix.Core.Utilities.Studio.Diagnostics;
 using Mirilix.Core.Utilities.Studio.Log;
-using Mirilix.Studio.API.Client.Rest;
-using Mirilix.Studio.Api.Context.V1.Session;
-using Mirilix.Studio.Api.Context.V2.Session;
-using Mirilix.Studio.Client.SDK.Common.Behaviors;
 using Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending;
 using Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending.PendingItems;
 using Mirilix.Studio.Client.SDK.Sessions.ServerState.SignalR;
-using Mirilix.Studio.Types.Core.Version;
-using Mirilix.Studio.Types.Sessions.Attendees;
 using System;
 using System.Collections.Generic;
 using System.Linq;

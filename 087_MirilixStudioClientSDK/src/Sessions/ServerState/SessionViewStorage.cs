@@ -1,5 +1,4 @@
 using Mirilix.Core.Utilities.Studio.Log;
-using Mirilix.Studio.API.Client.Models.Sessions;
 using Mirilix.Studio.Client.SDK.Sessions.ServerState.Cache;
 using System;
 using System.Collections.Generic;

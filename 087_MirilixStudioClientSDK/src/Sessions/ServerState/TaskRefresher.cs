@@ -8,7 +8,7 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState
     /// Runs a state's refresh under its sync lock, one refresh at a time. InitialRefresh finishes
     /// when the first refresh has run to its end, or faults with the first refresh's error.
     /// </summary>
-    public class TaskRefresher
+    public class TaskRefresher : IRefresher
     {
         private readonly Func<Task> refresh;
         private readonly TaskCompletionSource<bool> initialRefresh = new TaskCompletionSource<bool>();

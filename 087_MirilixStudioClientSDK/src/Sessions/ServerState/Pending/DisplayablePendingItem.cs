@@ -4,7 +4,6 @@ using Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending.PendingItems;
 
 namespace Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending
 {
-  using Studio.API.Client.Model.SessionHistory;
 
   /// <summary>
   /// This class describes a pending item to be displayed to the user in a light, JSON-friendly format.

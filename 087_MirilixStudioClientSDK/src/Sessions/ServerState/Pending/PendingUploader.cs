@@ -7,11 +7,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Mirilix.Core.Utilities.Studio.Errors;
 using Mirilix.Core.Utilities.Studio.Log;
-using Mirilix.Studio.API.Client.ImagesRenderAPI;
-using Mirilix.Studio.API.Client.IncrementalChangesAPI;
-using Mirilix.Studio.API.Client.IncrementalChangesAPI.IncludeViewStateAPI;
-using Mirilix.Studio.API.Client.SessionsAPI;
-using Mirilix.Studio.API.Client.SessionsAPI.SessionDocumentsAPI;
 using Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending.PendingItems;
 
 namespace Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending

@@ -1,8 +1,7 @@
 using Mirilix.Studio.API.Client.Model.Sessions;
 using Mirilix.Studio.API.Client.Model.SessionMarkups;
 using Mirilix.Studio.API.Client.Model.SessionMarkupResources;
-using Mirilix.Studio.Client.SDK.Sessions.DocumentState.DynamicContent;
-using Mirilix.Studio.Client.SDK.Utilities;
+using static Mirilix.Studio.Client.SDK.Sessions.ServerState.DocumentState.DynamicContent;
 using System;
 using System.Collections.Generic;
 using System.Linq;
