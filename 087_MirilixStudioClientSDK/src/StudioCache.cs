@@ -24,6 +24,15 @@ namespace Mirilix.Studio.Client.SDK
             }
 
             /// <summary>
+            /// A provider with no root: the path is the key's path alone (a file name to put
+            /// under a folder of the caller's).
+            /// </summary>
+            public ConstructablePathProvider(Func<TKey, string> getSubPath)
+                : this(() => string.Empty, getSubPath)
+            {
+            }
+
+            /// <summary>
             /// A root that gives an empty string leaves the key's path as it is (a bare file
             /// name, for one).
             /// </summary>

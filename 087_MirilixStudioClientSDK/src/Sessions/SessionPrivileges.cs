@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.Serialization;
 using System.Threading.Tasks;
-using Mirilix.Studio.API.Client.Model.SessionPermissions;
+using Mirilix.Studio.API.Model;
 using Mirilix.Studio.Client.SDK.Sessions.ServerState;
 using Mirilix.Studio.Client.SDK.Sessions.ServerState.SignalR;
 using Newtonsoft.Json;

@@ -17,6 +17,7 @@ using SessionCreateResponseDto = Mirilix.Studio.API.Model.SessionCreateResponseD
 using SessionDto = Mirilix.Studio.API.Client.Model.Sessions.SessionDto;
 using SessionMarkupDto = Mirilix.Studio.API.Client.Model.SessionMarkups.SessionMarkupDto;
 using SessionMarkupResourceDto = Mirilix.Studio.API.Client.Model.SessionMarkupResources.SessionMarkupResourceDto;
+using SessionMarkupResourceWithContent = Mirilix.Studio.API.Client.Model.SessionMarkupResources.SessionMarkupResourceWithContent;
 
 namespace Mirilix.Studio.Client.SDK.Sessions
 {

@@ -17,6 +17,7 @@ using Newtonsoft.Json;
 using SequenceDto = Mirilix.Studio.API.Client.Model.SessionSequences.SequenceDto;
 using SessionMarkupDto = Mirilix.Studio.API.Client.Model.SessionMarkups.SessionMarkupDto;
 using SessionMarkupResourceDto = Mirilix.Studio.API.Client.Model.SessionMarkupResources.SessionMarkupResourceDto;
+using SessionMarkupResourceContentsDto = Mirilix.Studio.API.Client.Model.SessionMarkupResources.SessionMarkupResourceContentsDto;
 
 namespace Mirilix.Studio.Client.SDK.Sessions.ServerState
 {

@@ -1,7 +1,6 @@
 using Mirilix.Core.Utilities.Studio.Log;
 using Mirilix.Studio.API.Client.Model;
-using Mirilix.Studio.API.Client.Model.SessionPermissions;
-using RESTPermissionSetting = Mirilix.Studio.API.Model.RESTPermissionSetting;
+using Mirilix.Studio.API.Model;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
