@@ -1,5 +1,6 @@
 using System;
 using Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending.PendingItems;
+using Mirilix.Studio.API.Model;
 
 
 namespace Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending
