@@ -6,9 +6,9 @@ namespace Mirilix.Studio.Client.SDK.Sessions
 	/// A markup of a session document: its id on the server (-1 while it has none). One not yet uploaded is marked with its upload guid (<see cref="SetPending"/>); keys of two
 	/// pending ones with the same placeholder id differ by that guid.
 	/// </summary>
-	public class SessionMarkupId : Id, IEquatable<SessionMarkupId>
+	public class SessionMarkupId : LongId, IEquatable<SessionMarkupId>
 	{
-		public SessionMarkupId(StudioSessionDocumentId pDocument, int pMarkupId)
+		public SessionMarkupId(StudioSessionDocumentId pDocument, long pMarkupId)
 		{
 			this.document = pDocument ?? throw new ArgumentNullException(nameof(pDocument));
 			this.value = pMarkupId;
@@ -16,7 +16,7 @@ namespace Mirilix.Studio.Client.SDK.Sessions
 
 		public StudioSessionDocumentId document { get; }
 
-		public int value { get; }
+		public long value { get; }
 
 		public Guid PendingUploadGuid { get; set; }
 
@@ -30,6 +30,6 @@ namespace Mirilix.Studio.Client.SDK.Sessions
 		public override bool Equals(object obj) => this.Equals(obj as SessionMarkupId);
 
 		// the upload guid is set on keys already stored, so it stays out of the hash
-		public override int GetHashCode() => this.document.GetHashCode() ^ this.value;
+		public override int GetHashCode() => this.document.GetHashCode() ^ this.value.GetHashCode();
 	}
 }

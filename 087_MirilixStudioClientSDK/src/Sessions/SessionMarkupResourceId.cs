@@ -8,7 +8,7 @@ namespace Mirilix.Studio.Client.SDK.Sessions
 	/// </summary>
 	public class SessionMarkupResourceId : IEquatable<SessionMarkupResourceId>
 	{
-		public SessionMarkupResourceId(SessionMarkupId pMarkup, int pResourceId, string pName)
+		public SessionMarkupResourceId(SessionMarkupId pMarkup, long pResourceId, string pName)
 		{
 			this.markup = pMarkup ?? throw new ArgumentNullException(nameof(pMarkup));
 			this.value = pResourceId;
@@ -17,7 +17,7 @@ namespace Mirilix.Studio.Client.SDK.Sessions
 
 		public SessionMarkupId markup { get; }
 
-		public int value { get; }
+		public long value { get; }
 
 		public string name { get; }
 
@@ -26,6 +26,6 @@ namespace Mirilix.Studio.Client.SDK.Sessions
 
 		public override bool Equals(object obj) => this.Equals(obj as SessionMarkupResourceId);
 
-		public override int GetHashCode() => this.markup.GetHashCode() ^ this.value;
+		public override int GetHashCode() => this.markup.GetHashCode() ^ this.value.GetHashCode();
 	}
 }

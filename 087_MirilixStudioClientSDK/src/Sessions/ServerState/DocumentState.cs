@@ -139,6 +139,57 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState
                 private readonly DynamicContent parent;
 
                 /// <summary>
+                /// Online, the server's markups are read and cached; otherwise the cached ones are
+                /// taken. Markups whose deletion is queued are then dropped, queued markups added,
+                /// and queued popup changes put on the markups they belong to.
+                /// </summary>
+                public MarkupState(DynamicContent parent)
+                    : base(parent.documentState.serverState, "Markups " + parent.documentId.value)
+                {
+                    this.parent = parent;
+                    NewMarkupIds = new ConcurrentDictionary<Guid, SessionMarkupId>();
+
+                    refresher = new TaskRefresher(async () =>
+                    {
+                        List<SessionMarkupDto> latest = null;
+
+                        if (serverState.ConnectionState == ConnectionState.SignedInOnline)
+                        {
+                            try
+                            {
+                                latest = (await serverState.Connection.GetMarkups(documentId)).ToList();
+                                await serverState.Cache.Update(documentId, latest, true);
+                            }
+                            catch (Exception e)
+                            {
+                                Logger.ErrorException("Refreshing Error", e);
+                            }
+                        }
+
+                        if (latest == null)
+                        {
+                            latest = await serverState.Cache.GetMarkups(documentId);
+                        }
+
+                        var pendingDeletions = new HashSet<SessionMarkupId>(await getPendingMarkupDeletions());
+                        latest.RemoveAll(markup => pendingDeletions.Contains(GetKey(markup)));
+                        latest.AddRange(await getPendingMarkups());
+
+                        foreach (var popupUpdate in await getPopupUpdates())
+                        {
+                            var markup = latest.FirstOrDefault(item => GetKey(item).Equals(popupUpdate.popupData.markupId));
+                            if (markup != null)
+                            {
+                                markup.Popup = popupUpdate.popupData.popup;
+                            }
+                        }
+
+                        Update(latest);
+                    });
+                    InitialRefresh = refresher.InitialRefresh;
+                }
+
+                /// <summary>
                 /// Takes the sync lock so the hash is computed over a state that no refresh or
                 /// notification is changing at the same time.
                 /// </summary>
@@ -848,6 +899,43 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState
             {
                 private readonly DynamicContent parent;
 
+                /// <summary>
+                /// Online, the server's sequences are read and cached; otherwise the cached ones are
+                /// taken. Queued sequences are added.
+                /// </summary>
+                public SequenceState(DynamicContent parent)
+                    : base(parent.documentState.serverState, "Sequences " + parent.documentId.value)
+                {
+                    this.parent = parent;
+
+                    refresher = new TaskRefresher(async () =>
+                    {
+                        List<SequenceDto> latest = null;
+
+                        if (serverState.ConnectionState == ConnectionState.SignedInOnline)
+                        {
+                            try
+                            {
+                                latest = (await serverState.Connection.GetSequences(documentId)).ToList();
+                                await serverState.Cache.Update(documentId, latest);
+                            }
+                            catch (Exception e)
+                            {
+                                Logger.ErrorException("Refreshing Error", e);
+                            }
+                        }
+
+                        if (latest == null)
+                        {
+                            latest = await serverState.Cache.GetSequences(documentId);
+                        }
+
+                        latest.AddRange(await getPendingSequences());
+                        Update(latest);
+                    });
+                    InitialRefresh = refresher.InitialRefresh;
+                }
+
                 #region Properties
                 private StudioSessionDocumentId documentId
                 {
@@ -899,6 +987,43 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState
             public class ViewState : ServerStateComponent<SessionViewId, ThreeDViewDto>
             {
                 private readonly DynamicContent parent;
+
+                /// <summary>
+                /// Online, the server's views are read and cached; otherwise the cached ones are
+                /// taken. Queued views are added.
+                /// </summary>
+                public ViewState(DynamicContent parent)
+                    : base(parent.documentState.serverState, "Views " + parent.documentId.value)
+                {
+                    this.parent = parent;
+
+                    refresher = new TaskRefresher(async () =>
+                    {
+                        List<ThreeDViewDto> latest = null;
+
+                        if (serverState.ConnectionState == ConnectionState.SignedInOnline)
+                        {
+                            try
+                            {
+                                latest = await serverState.Connection.GetViews(documentId);
+                                await serverState.Cache.Update(documentId, latest);
+                            }
+                            catch (Exception e)
+                            {
+                                Logger.ErrorException("Refreshing Error", e);
+                            }
+                        }
+
+                        if (latest == null)
+                        {
+                            latest = await serverState.Cache.GetViews(documentId);
+                        }
+
+                        latest.AddRange(await getPendingViews());
+                        Update(latest);
+                    });
+                    InitialRefresh = refresher.InitialRefresh;
+                }
 
                 #region Properties
 
