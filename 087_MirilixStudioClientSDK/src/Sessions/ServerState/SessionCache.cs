@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using FENSAREX.Tracker.API.Common;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Studio.Log;
 using Mirilix.Studio.API.Model;
@@ -16,7 +15,6 @@ using FileSequenceDto = Mirilix.Studio.API.Client.Model.SessionSequences.Sequenc
 using Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending;
 using System.Threading.Tasks;
 using System.Linq;
-using Mirilix.Core.Utilities.JsonUtilities;
 using Mirilix.Studio.Client.SDK.Sessions.ServerState.Cache;
 using System.Runtime.Serialization;
 using Mirilix.Core.Utilities.DB.Sqlite;
@@ -31,7 +29,7 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState
         private readonly DataModelRepo<int, AttendeeCacheObject> attendeesRepo;
         private readonly DataModelRepo<int, SessionDocumentCacheObject> documentsRepo;
         private readonly Func<StudioSessionDocumentId, MarkupCache> GetMarkupsRepo;
-        private readonly Dictionary<StudioSessionDocumentId, MarkupCache> MarkupCaches = new Dictionary<FENSAREX.Tracker.API.Common.StudioSessionDocumentId, MarkupCache>();
+        private readonly Dictionary<StudioSessionDocumentId, MarkupCache> MarkupCaches = new Dictionary<StudioSessionDocumentId, MarkupCache>();
         private readonly DataModelRepo<int, SessionSequenceCacheObject> sequencesRepo;
         private readonly DataModelRepo<int, ThreeDViewCacheObject> viewsRepo;
         private readonly DataModelRepo<int, ChatCacheObject> historyRepo;

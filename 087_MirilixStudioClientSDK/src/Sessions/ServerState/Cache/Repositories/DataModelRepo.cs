@@ -105,6 +105,14 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState.Cache.Repositories
             }
         }
 
+        /// <summary>
+        /// One row, stored under the key its [PrimaryKey] column holds.
+        /// </summary>
+        public void CreateOrReplace(TMetadata metadata)
+        {
+            CreateOrReplace(new[] { metadata });
+        }
+
         public void CreateOrReplace(IEnumerable<TMetadata> metadata)
         {
             if (metadata == null) throw new ArgumentNullException(nameof(metadata));
