@@ -6,15 +6,18 @@ using System.Net.Http;
 using System.Runtime.Serialization;
 using System.Security.Principal;
 using System.Threading.Tasks;
-using Mirilix.Studio.API.Client.Common.Exception;
 using Mirilix.Studio.API.Client.Model.Sessions;
 using Mirilix.Studio.API.Client.Model.SessionMarkups;
 using Mirilix.Studio.API.Client.Model.SessionMarkupResources;
 using Mirilix.Studio.API.Client.Model.SessionSequences;
 using Mirilix.Studio.API.Model;
-using Mirilix.Studio.API.Client.Model.SharedLinks;
-using Mirilix.Studio.API.Client.Services.Studio;
 using Newtonsoft.Json;
+using SequenceDto = Mirilix.Studio.API.Client.Model.SessionSequences.SequenceDto;
+using SessionCreateResponseDto = Mirilix.Studio.API.Model.SessionCreateResponseDto;
+using SessionDto = Mirilix.Studio.API.Client.Model.Sessions.SessionDto;
+using SessionMarkupDto = Mirilix.Studio.API.Client.Model.SessionMarkups.SessionMarkupDto;
+using SessionMarkupResourceDto = Mirilix.Studio.API.Client.Model.SessionMarkupResources.SessionMarkupResourceDto;
+using SessionMarkupResourceWithContent = Mirilix.Studio.API.Client.Model.SessionMarkupResources.SessionMarkupResourceWithContent;
 
 namespace Mirilix.Studio.Client.SDK.Sessions
 {

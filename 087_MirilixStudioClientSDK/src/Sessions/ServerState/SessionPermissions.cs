@@ -1,7 +1,6 @@
-using Mirilix.Core.Utilities.Studio.Collections.Algorithms;
 using Mirilix.Core.Utilities.Studio.Log;
 using Mirilix.Studio.API.Client.Model;
-using Mirilix.Studio.API.Client.Model.SessionPermissions;
+using Mirilix.Studio.API.Model;
 using System;
 using System.Linq;
 using System.Threading.Tasks;

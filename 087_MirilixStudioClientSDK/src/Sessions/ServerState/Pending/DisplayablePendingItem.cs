@@ -1,10 +1,10 @@
 using System;
 using Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending.PendingItems;
+using Mirilix.Studio.API.Model;
 
 
 namespace Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending
 {
-  using Studio.API.Client.Model.SessionHistory;
 
   /// <summary>
   /// This class describes a pending item to be displayed to the user in a light, JSON-friendly format.
