@@ -104,13 +104,11 @@ namespace Mirilix.Tests.WelvoDor007
             Assert.Equal(Result.Failed, Run(new W.ThreeDSettingsCommand(), out string message));
             Assert.Equal("Could not create Mirilix Plugin for Revit.", message);
         }
-        // The U3D export as the host runs it: Revit's CustomExporter walks the active 3D view and
-        // calls the add-in's export context for each element; Finish writes the U3D file.
-        [Fact]
-        public void ExportContextWritesTheActive3DViewToAU3DFile()
+        // A stand-in model: one wall (a one-triangle mesh) in the active 3D view.
+        static Element Model(out View3D view)
         {
             var doc = new Document { Title = "Model.rvt" };
-            var view = new View3D { Id = new ElementId(1), Document = doc, Title = "{3D}", ViewDirection = new XYZ(-1, -1, -1) };
+            view = new View3D { Id = new ElementId(1), Document = doc, Title = "{3D}", ViewDirection = new XYZ(-1, -1, -1) };
             view.SectionBox = new BoundingBoxXYZ { Min = new XYZ(-1, -1, -1), Max = new XYZ(1, 1, 1) };
             view.Orientation = new ViewOrientation3D(new XYZ(10, 10, 10), XYZ.BasisZ, new XYZ(-1, -1, -1).Normalize());
             doc.ActiveView = view;
@@ -124,11 +122,20 @@ namespace Mirilix.Tests.WelvoDor007
             geometry.Items.Add(solid);
             var wall = new Element { Id = new ElementId(2), Document = doc, Name = "Wall", UniqueId = "wall-2", Category = new Category { Name = "Walls", Id = new ElementId(-2000011) }, Geometry = geometry };
             doc.Elements[2] = wall;
+            return wall;
+        }
+
+        // The U3D export as the host runs it: Revit's CustomExporter walks the active 3D view and
+        // calls the add-in's export context for each element; Finish writes the U3D file.
+        [Fact]
+        public void ExportContextWritesTheActive3DViewToAU3DFile()
+        {
+            Element wall = Model(out View3D view);
             string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "WelvoDor007-" + System.Guid.NewGuid() + ".u3d");
             using (var progress = new Mirilix.Windows.Utilities.UI.FormProgress("U3D"))
             {
                 progress.Show();
-                var context = new WelvoDor007::Mirilix.WelvoDor.U3D.ExportContext(new UIDocument(doc), file, false, progress);
+                var context = new WelvoDor007::Mirilix.WelvoDor.U3D.ExportContext(new UIDocument(view.Document), file, false, progress);
                 Assert.True(context.Start());
                 context.OnViewBegin(new ViewNode { ViewId = view.Id });
                 context.OnElementBegin(wall.Id);
@@ -142,6 +149,53 @@ namespace Mirilix.Tests.WelvoDor007
             Assert.True(System.IO.File.Exists(file));
             Assert.True(new System.IO.FileInfo(file).Length > 0);
             System.IO.File.Delete(file);
+        }
+
+        // 3D to PDF behind the command's licence check, as the command's export runs it: the export
+        // context writes the model beside the PDF as "<pdf>.u3d" and the add-in hands the 3D helper
+        // program (019) its request file; the helper, past its own entitlement check, reads the
+        // request and makes the one-page PDF holding the model as a 3D annotation.
+        [Fact]
+        public void ThreeDToPdfWritesTheModelAndTheHelperMakesThePdfFromTheRequest()
+        {
+            Element wall = Model(out View3D view);
+            string pdf = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "WelvoDor007-" + System.Guid.NewGuid() + ".pdf");
+            string request = null;
+            try
+            {
+                using (var progress = new Mirilix.Windows.Utilities.UI.FormProgress("U3D"))
+                {
+                    progress.Show();
+                    var context = new WelvoDor007::Mirilix.WelvoDor.U3D.ExportContext(new UIDocument(view.Document), pdf, true, progress);
+                    Assert.True(context.Start());
+                    context.OnViewBegin(new ViewNode { ViewId = view.Id });
+                    context.OnElementBegin(wall.Id);
+                    context.OnElementEnd(wall.Id);
+                    context.OnViewEnd(view.Id);
+                    context.Finish();
+                    Assert.NotEqual(-1, progress.Result);
+                    progress.Close();
+                    request = context.SaveInput2Xml(pdf + ".u3d", pdf);
+                }
+                Assert.False(System.IO.File.Exists(pdf));
+
+                var configuration = new Mirilix.U3D2PDF.ConverterConfiguration();
+                configuration.LoadFromXMLFile(request);
+                Assert.Equal(pdf + ".u3d", configuration.U3DFileName);
+                Assert.Equal(pdf, configuration.PDFFileName);
+                DradeZa.Dependencies.WinPDFFactoryBase.Create(true);
+                Assert.True(Mirilix.ThreeD.U3D2PDF.U3D2PDFConverter.GeneratePDFFromU3D(configuration.U3DFileName, configuration.PDFFileName));
+
+                string text = System.Text.Encoding.GetEncoding("ISO-8859-1").GetString(System.IO.File.ReadAllBytes(pdf));
+                Assert.StartsWith("%PDF-", text);
+                Assert.Contains("/U3D", text);
+            }
+            finally
+            {
+                foreach (string f in new[] { pdf, pdf + ".u3d", request })
+                    if (f != null)
+                        System.IO.File.Delete(f);
+            }
         }
     }
 }
