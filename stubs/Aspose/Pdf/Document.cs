@@ -1,0 +1,141 @@
+// Replacement for Aspose.Pdf's Document, page collection and page: a PDF file opened with the PDF engine DradeZa
+// (the core project). Pages are numbered from 1, as in Aspose.Pdf.
+using System;
+using System.IO;
+
+using DradeZa;
+
+namespace Aspose.Pdf
+{
+    public class Document : IDisposable
+    {
+        private static readonly Documents s_oDocuments = new Documents();
+
+        private readonly string m_sFileName;
+        private readonly Stream m_oStream;
+        private readonly bool m_bTempFile;
+        private DradeZa.Document m_oDoc;
+
+        /// <summary>A new document with no page; saving it needs a file name.</summary>
+        public Document()
+        {
+            m_oDoc = s_oDocuments.CreateNewDocument();
+            Pages = new PageCollection(this);
+        }
+
+        /// <summary>The PDF file fileName; Save() writes back to it.</summary>
+        public Document(string fileName)
+        {
+            m_sFileName = fileName;
+            m_oDoc = OpenEngineDocument(fileName);
+            Pages = new PageCollection(this);
+        }
+
+        /// <summary>The PDF read from stream (copied to a temporary file for the engine); Save() writes back to the stream.</summary>
+        public Document(Stream stream)
+        {
+            m_oStream = stream;
+            m_sFileName = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".pdf");
+            m_bTempFile = true;
+            using (var oFile = File.Create(m_sFileName))
+            {
+                if (stream.CanSeek)
+                    stream.Position = 0;
+                stream.CopyTo(oFile);
+            }
+            m_oDoc = OpenEngineDocument(m_sFileName);
+            Pages = new PageCollection(this);
+        }
+
+        public PageCollection Pages { get; }
+
+        internal DradeZa.Document EngineDocument => m_oDoc;
+
+        /// <summary>Numbers of the pages turned to gray: they are rendered in gray.</summary>
+        internal System.Collections.Generic.HashSet<int> GrayPages { get; } = new System.Collections.Generic.HashSet<int>();
+
+        private static DradeZa.Document OpenEngineDocument(string fileName)
+        {
+            DradeZa.Document oDoc = s_oDocuments.Open(fileName, true, out Documents.DocumentOpenResultEnu eResult);
+            if (oDoc == null || eResult != Documents.DocumentOpenResultEnu.Success)
+                throw new InvalidPdfFileFormatException(fileName + ": " + eResult);
+            return oDoc;
+        }
+
+        /// <summary>Writes the document to the file or stream it was read from.</summary>
+        public void Save()
+        {
+            if (m_sFileName == null)
+                throw new InvalidOperationException("A new document needs a file name to be saved.");
+            if (!m_oDoc.Save(DradeZa.Document.SaveTypeEnum.Publish, -1))
+                throw new IOException("The document could not be saved to " + m_sFileName + ".");
+            if (m_oStream != null)
+            {
+                m_oStream.SetLength(0);
+                using (var oFile = File.OpenRead(m_sFileName))
+                    oFile.CopyTo(m_oStream);
+                m_oStream.Flush();
+            }
+        }
+
+        /// <summary>Writes the whole document as the PDF file outputFileName.</summary>
+        public void Save(string outputFileName)
+        {
+            if (!m_oDoc.SaveAs(Path.GetFullPath(outputFileName), DradeZa.Document.SaveTypeEnum.Publish, -1))
+                throw new IOException("The document could not be saved to " + outputFileName + ".");
+        }
+
+        public void Dispose()
+        {
+            if (m_oDoc == null)
+                return;
+            s_oDocuments.Close(m_oDoc);
+            m_oDoc = null;
+            if (m_bTempFile)
+                File.Delete(m_sFileName);
+        }
+    }
+
+    public class PageCollection
+    {
+        private readonly Document m_oOwner;
+
+        internal PageCollection(Document owner)
+        {
+            m_oOwner = owner;
+        }
+
+        public int Count => m_oOwner.EngineDocument.Pages.Count;
+
+        /// <summary>Page number, from 1 to Count.</summary>
+        public Page this[int number]
+        {
+            get
+            {
+                if (number < 1 || number > Count)
+                    throw new IndexOutOfRangeException("Page " + number + " of " + Count + ".");
+                return new Page(m_oOwner, number);
+            }
+        }
+    }
+
+    public class Page
+    {
+        private readonly Document m_oOwner;
+
+        internal Page(Document owner, int number)
+        {
+            m_oOwner = owner;
+            Number = number;
+        }
+
+        public int Number { get; }
+
+        internal Document Owner => m_oOwner;
+    }
+
+    public class InvalidPdfFileFormatException : Exception
+    {
+        public InvalidPdfFileFormatException(string message) : base(message) { }
+    }
+}
