@@ -35,7 +35,8 @@ namespace DradeZa
             PasswordFailure,
             FileLocked,
             FileNotAccessible,
-            Exception
+            Exception,
+            l_Unknown
         }
 
         public enum SelectFileFilter

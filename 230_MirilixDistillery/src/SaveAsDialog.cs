@@ -279,13 +279,13 @@ namespace Mirilix.Distillery {
         /// </summary>
         public ConverterImageCompression ImageCompression {
             get {
-                var imageCompression = ConverterImageCompression.NotSet;
+                var imageCompression = ConverterImageCompression.Default;
 
                 // Radio order is Jpeg = 0, Flate = 1, Default/NotSet = 2. The setter below must
                 // keep the same mapping as the item order in Initialize.
                 switch(_compressionRadioList.SelectedIndex) {
                     case 0:
-                    imageCompression = ConverterImageCompression.Jpeg;
+                    imageCompression = ConverterImageCompression.JPEG;
                     break;
 
                     case 1:
@@ -293,7 +293,7 @@ namespace Mirilix.Distillery {
                     break;
 
                     default:
-                    imageCompression = ConverterImageCompression.NotSet;
+                    imageCompression = ConverterImageCompression.Default;
                     break;
                 }
 
@@ -303,11 +303,11 @@ namespace Mirilix.Distillery {
             set {
                 // Values other than these three leave the selection unchanged.
                 switch(value) {
-                    case ConverterImageCompression.NotSet:
+                    case ConverterImageCompression.Default:
                     _compressionRadioList.SelectedIndex = 2;
                     break;
 
-                    case ConverterImageCompression.Jpeg:
+                    case ConverterImageCompression.JPEG:
                     _compressionRadioList.SelectedIndex = 0;
                     break;
 
@@ -495,7 +495,7 @@ namespace Mirilix.Distillery {
 
         /// <summary>
         /// Checks if an existing output file can be appended or prepended to when the append mode is not
-        /// overwrite (appendMode != ConverterAppendMode.NotSet). Offers the user a warning if they try to convert this file.
+        /// overwrite (appendMode != ConverterAppendMode.Overwrite). Offers the user a warning if they try to convert this file.
         /// </summary>
         /// <returns>True if the resulting file can be saved.</returns>
         private bool CanSaveAs() {
@@ -506,7 +506,7 @@ namespace Mirilix.Distillery {
             bool foundSamePath = true;
             // Overwriting, or writing to a file that does not exist yet, needs no check of the
             // existing document.
-            if(AppendMode == ConverterAppendMode.NotSet || !File.Exists(FileName)) {
+            if(AppendMode == ConverterAppendMode.Overwrite || !File.Exists(FileName)) {
                 return foundSamePath;
             }
 

@@ -36,6 +36,7 @@ using static DradeZa.Documents;
 
 using Rectangle = System.Drawing.Rectangle;
 using Document = Aspose.Pdf.Document;
+using ColorDepth = Aspose.Pdf.Devices.ColorDepth;
 using Image = System.Drawing.Image;
 using PDF = DradeZa;
 using IBBRegistryKey = SelviDex.IBBRegistryKey;
@@ -92,6 +93,8 @@ namespace Mirilix.Distillery
 
         public static Dictionary<ConverterFileType, Tuple<string, string>> FileFormatDictionary =>
             Util._fileTypeDescriptions;
+
+        public static List<ConverterFileType> FileFormatList => Util._fileTypeList;
 
         private static void LogAsposeVersions(ILogger log)
         {
@@ -614,7 +617,7 @@ namespace Mirilix.Distillery
             if (jo == null)
                 jo = new JobOpts();
 
-            var saveAsDialog = new Mirilix.DistilleryMS.SaveAsDialog(app, initialPath, jo, colorDepths);
+            var saveAsDialog = new SaveAsDialog(app, initialPath, jo, colorDepths);
             saveAsDialog.ShowPrintQuality = false;
             saveAsDialog.RequireFileExtension = true;
             string result;

@@ -22,5 +22,13 @@ namespace Mirilix.Core.Utilities
 		EMF = 15,
 		EXIF = 16,
 		WMF = 17,
+		TARGA = 18,
+		PPTX = 19,
+		PPT = 20,
+		TXT = 21,
+		CSV = 22,
+		XLS = 23,
+		XLSX = 24,
+		DOCX = 25,
 	}
 }

@@ -7,6 +7,12 @@ namespace Mirilix.Core.Utilities.UI.Framework
 {
     public class DialogWinForms : Form
     {
+        public enum DialogBoxImageEnu
+        {
+            eImageNone,
+            eImageWarning
+        }
+
         protected Button buttonOK;
         protected Button buttonCancel;
 
