@@ -10,8 +10,6 @@ using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.GUI;
 using Mirilix.DistilleryMS;
 
-using MirilixPbPub;
-using MirilixPbPub.Services;
 
 
 using Mirilix.Core.Utilities.Dependencies;
