@@ -1,11 +1,13 @@
 // Replacement for Aspose.Pdf.Devices' TIFF device: each page is rendered with the PDF engine DradeZa (PageRenderer),
-// brought to the colour depth asked for, and written as one frame of a TIFF file.
+// brought to the colour depth asked for, and written as one page of a TIFF file (with BitMiracle's LibTiff.NET).
 using System;
-using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
+
+using BitMiracle.LibTiff.Classic;
 
 namespace Aspose.Pdf.Devices
 {
@@ -79,74 +81,115 @@ namespace Aspose.Pdf.Devices
             m_oSettings = settings ?? new TiffSettings();
         }
 
+        /// <summary>One TIFF page (directory) for each page rendered, at the settings' colour depth and compression.</summary>
         public override void Process(Document document, int fromPage, int toPage, Stream output)
         {
-            var aPages = new List<Bitmap>();
-            try
+            using (Tiff oTiff = Tiff.ClientOpen("page.tif", "w", output, new TiffStream()))
             {
                 for (int i = fromPage; i <= toPage; i++)
                 {
-                    Bitmap oPage = PageRenderer.Render(document, i, m_oResolution.X);
-                    ReduceColors(oPage, m_oSettings.Depth);
-                    aPages.Add(oPage);
+                    using (Bitmap oPage = PageRenderer.Render(document, i, m_oResolution.X))
+                        WritePage(oTiff, oPage, (short)(i - fromPage), (short)(toPage - fromPage + 1));
                 }
-                WriteTiff(aPages, output);
+            }
+        }
+
+        /// <summary>8 bpp gives gray, 4 bpp the nearest of 16 colours, 1 bpp black or white (with CCITT compression only
+        /// this depth can be written, so it is taken); Default keeps 24-bit colour.</summary>
+        private void WritePage(Tiff tiff, Bitmap page, short pageIndex, short pageCount)
+        {
+            Compression eCompression;
+            switch (m_oSettings.Compression)
+            {
+                case CompressionType.CCITT4: eCompression = Compression.CCITTFAX4; break;
+                case CompressionType.CCITT3: eCompression = Compression.CCITTFAX3; break;
+                case CompressionType.RLE: eCompression = Compression.CCITTRLE; break;
+                case CompressionType.None: eCompression = Compression.NONE; break;
+                default: eCompression = Compression.LZW; break;
+            }
+            bool bCcitt = eCompression != Compression.NONE && eCompression != Compression.LZW;
+            ColorDepth eDepth = bCcitt ? ColorDepth.Format1bpp : m_oSettings.Depth;
+            int nBits = eDepth == ColorDepth.Format1bpp ? 1 : eDepth == ColorDepth.Format4bpp ? 4 : 8;
+            int nSamples = eDepth == ColorDepth.Default ? 3 : 1;
+
+            tiff.SetField(TiffTag.IMAGEWIDTH, page.Width);
+            tiff.SetField(TiffTag.IMAGELENGTH, page.Height);
+            tiff.SetField(TiffTag.BITSPERSAMPLE, nBits);
+            tiff.SetField(TiffTag.SAMPLESPERPIXEL, nSamples);
+            tiff.SetField(TiffTag.COMPRESSION, eCompression);
+            tiff.SetField(TiffTag.PLANARCONFIG, PlanarConfig.CONTIG);
+            tiff.SetField(TiffTag.ROWSPERSTRIP, page.Height);
+            tiff.SetField(TiffTag.XRESOLUTION, (float)m_oResolution.X);
+            tiff.SetField(TiffTag.YRESOLUTION, (float)m_oResolution.Y);
+            tiff.SetField(TiffTag.RESOLUTIONUNIT, ResUnit.INCH);
+            tiff.SetField(TiffTag.SUBFILETYPE, FileType.PAGE);
+            tiff.SetField(TiffTag.PAGENUMBER, pageIndex, pageCount);
+            if (eDepth == ColorDepth.Default)
+                tiff.SetField(TiffTag.PHOTOMETRIC, Photometric.RGB);
+            else if (eDepth == ColorDepth.Format4bpp)
+            {
+                tiff.SetField(TiffTag.PHOTOMETRIC, Photometric.PALETTE);
+                tiff.SetField(TiffTag.COLORMAP,
+                    s_aPalette16.Select(c => (short)(c.R * 257)).ToArray(),
+                    s_aPalette16.Select(c => (short)(c.G * 257)).ToArray(),
+                    s_aPalette16.Select(c => (short)(c.B * 257)).ToArray());
+            }
+            else
+                tiff.SetField(TiffTag.PHOTOMETRIC, Photometric.MINISBLACK);
+
+            var oData = page.LockBits(new Rectangle(0, 0, page.Width, page.Height), ImageLockMode.ReadOnly, PixelFormat.Format24bppRgb);
+            try
+            {
+                var aRow = new byte[oData.Stride];
+                var aLine = new byte[(page.Width * nSamples * nBits + 7) / 8];
+                for (int y = 0; y < page.Height; y++)
+                {
+                    Marshal.Copy(oData.Scan0 + y * oData.Stride, aRow, 0, aRow.Length);
+                    Array.Clear(aLine, 0, aLine.Length);
+                    for (int x = 0; x < page.Width; x++)
+                    {
+                        byte b = aRow[x * 3], g = aRow[x * 3 + 1], r = aRow[x * 3 + 2];
+                        int nGray = (r * 299 + g * 587 + b * 114) / 1000;
+                        if (eDepth == ColorDepth.Default)
+                        {
+                            aLine[x * 3] = r;
+                            aLine[x * 3 + 1] = g;
+                            aLine[x * 3 + 2] = b;
+                        }
+                        else if (eDepth == ColorDepth.Format8bpp)
+                            aLine[x] = (byte)nGray;
+                        else if (eDepth == ColorDepth.Format1bpp)
+                        {
+                            if (nGray >= 128)
+                                aLine[x / 8] |= (byte)(0x80 >> (x % 8));
+                        }
+                        else
+                            aLine[x / 2] |= (byte)(NearestOf16(r, g, b) << (x % 2 == 0 ? 4 : 0));
+                    }
+                    tiff.WriteScanline(aLine, y);
+                }
             }
             finally
             {
-                aPages.ForEach(p => p.Dispose());
+                page.UnlockBits(oData);
             }
+            tiff.WriteDirectory();
         }
 
-        /// <summary>8 bpp gives gray, 4 bpp the nearest of 16 colours, 1 bpp black or white; Default keeps the colours.</summary>
-        private static void ReduceColors(Bitmap page, ColorDepth depth)
+        private static int NearestOf16(int r, int g, int b)
         {
-            if (depth == ColorDepth.Default)
-                return;
-            for (int y = 0; y < page.Height; y++)
+            int nBest = 0, nBestDistance = int.MaxValue;
+            for (int i = 0; i < s_aPalette16.Length; i++)
             {
-                for (int x = 0; x < page.Width; x++)
+                Color c = s_aPalette16[i];
+                int nDistance = (c.R - r) * (c.R - r) + (c.G - g) * (c.G - g) + (c.B - b) * (c.B - b);
+                if (nDistance < nBestDistance)
                 {
-                    Color c = page.GetPixel(x, y);
-                    int nGray = (c.R * 299 + c.G * 587 + c.B * 114) / 1000;
-                    Color oNew;
-                    if (depth == ColorDepth.Format8bpp)
-                        oNew = Color.FromArgb(nGray, nGray, nGray);
-                    else if (depth == ColorDepth.Format1bpp)
-                        oNew = nGray >= 128 ? Color.White : Color.Black;
-                    else
-                        oNew = s_aPalette16.OrderBy(p => (p.R - c.R) * (p.R - c.R) + (p.G - c.G) * (p.G - c.G) + (p.B - c.B) * (p.B - c.B)).First();
-                    page.SetPixel(x, y, oNew);
+                    nBest = i;
+                    nBestDistance = nDistance;
                 }
             }
-        }
-
-        private void WriteTiff(List<Bitmap> pages, Stream output)
-        {
-            if (pages.Count == 0)
-                return;
-            ImageCodecInfo oCodec = ImageCodecInfo.GetImageEncoders().First(e => e.FormatID == ImageFormat.Tiff.Guid);
-            EncoderValue eCompression;
-            switch (m_oSettings.Compression)
-            {
-                case CompressionType.CCITT4: eCompression = EncoderValue.CompressionCCITT4; break;
-                case CompressionType.CCITT3: eCompression = EncoderValue.CompressionCCITT3; break;
-                case CompressionType.RLE: eCompression = EncoderValue.CompressionRle; break;
-                case CompressionType.None: eCompression = EncoderValue.CompressionNone; break;
-                default: eCompression = EncoderValue.CompressionLZW; break;
-            }
-            var oParams = new EncoderParameters(2);
-            oParams.Param[0] = new EncoderParameter(Encoder.Compression, (long)eCompression);
-            oParams.Param[1] = new EncoderParameter(Encoder.SaveFlag, (long)EncoderValue.MultiFrame);
-            Bitmap oFirst = pages[0];
-            oFirst.Save(output, oCodec, oParams);
-            for (int i = 1; i < pages.Count; i++)
-            {
-                oParams.Param[1] = new EncoderParameter(Encoder.SaveFlag, (long)EncoderValue.FrameDimensionPage);
-                oFirst.SaveAdd(pages[i], oParams);
-            }
-            oParams.Param[1] = new EncoderParameter(Encoder.SaveFlag, (long)EncoderValue.Flush);
-            oFirst.SaveAdd(oParams);
+            return nBest;
         }
     }
 }
