@@ -56,6 +56,9 @@ namespace Mirilix.Distillery
 			}
 			catch (Exception e)
 			{
+				// As in RunWithProgress: a DistilleryException keeps its code, any other failure
+				// is an unknown conversion error, so a failed run never reports the earlier success.
+				res = e is DistilleryException de ? de.Result : DistilleryResult.UnknownConversionError;
 				Log.Err(null, null, e);
 			}
 			finally
