@@ -111,17 +111,36 @@ namespace Mirilix.Tests.Part230
             Assert.Equal(2, PageCount(kept));
         }
 
+        // Monochrome turns the pages' colours to gray in the PDF itself (saved back) before the
+        // pages are written as one TIFF page each.
         [Fact]
-        public void TiffExportWritesOneFramePerPage()
+        public void MonochromeTiffExportGraysThePdfAndWritesOnePagePerPage()
         {
-            string output = Path.Combine(m_sDir, "pages.tif");
-            using (var pdf = new Aspose.Pdf.Document(Pdf("three.pdf", 200, 200, 200)))
-                Assert.Equal(DistilleryResult.Success, Util.ExportPdf(pdf, Util.GetFileType(output), output, 72, ConverterColorDepth.cGrayScale));
-
-            using (var tiff = Image.FromFile(output))
+            string source = SamplePdf.Write(Path.Combine(m_sDir, "red.pdf"), new[]
             {
-                Assert.Equal(3, tiff.GetFrameCount(FrameDimension.Page));
+                "<< /Type /Catalog /Pages 2 0 R >>",
+                "<< /Type /Pages /Kids [3 0 R 5 0 R] /Count 2 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] /Contents 4 0 R >>",
+                "<< /Length 26 >>\nstream\n1 0 0 rg 10 10 50 30 re f\nendstream",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] /Contents 4 0 R >>",
+            });
+            string output = Path.Combine(m_sDir, "pages.tif");
+            using (var pdf = new Aspose.Pdf.Document(source))
+                Assert.Equal(DistilleryResult.Success, Util.ExportPdf(pdf, Util.GetFileType(output), output, 72, ConverterColorDepth.cMonochrome));
+            using (var tiff = new Bitmap(output))
+            {
+                Assert.Equal(2, tiff.GetFrameCount(FrameDimension.Page));
                 Assert.Equal(200, tiff.Width);
+            }
+
+            // The saved PDF, exported again in full colour, shows the red rectangle in gray.
+            string colour = Path.Combine(m_sDir, "colour.tif");
+            using (var pdf = new Aspose.Pdf.Document(source))
+                Util.ExportPdf(pdf, ConverterFileType.TIFF, colour, 72, ConverterColorDepth.Default);
+            using (var tiff = new Bitmap(colour))
+            {
+                System.Drawing.Color rectangle = tiff.GetPixel(30, 75);
+                Assert.True(rectangle.R == rectangle.G && rectangle.G == rectangle.B && rectangle.R < 200, rectangle.ToString());
             }
         }
 

@@ -51,9 +51,6 @@ namespace Aspose.Pdf
 
         internal DradeZa.Document EngineDocument => m_oDoc;
 
-        /// <summary>Numbers of the pages turned to gray: they are rendered in gray.</summary>
-        internal System.Collections.Generic.HashSet<int> GrayPages { get; } = new System.Collections.Generic.HashSet<int>();
-
         private static DradeZa.Document OpenEngineDocument(string fileName)
         {
             DradeZa.Document oDoc = s_oDocuments.Open(fileName, true, out Documents.DocumentOpenResultEnu eResult);
@@ -62,12 +59,12 @@ namespace Aspose.Pdf
             return oDoc;
         }
 
-        /// <summary>Writes the document to the file or stream it was read from.</summary>
+        /// <summary>Writes the changes to the file or stream the document was read from, as an incremental update.</summary>
         public void Save()
         {
             if (m_sFileName == null)
                 throw new InvalidOperationException("A new document needs a file name to be saved.");
-            if (!m_oDoc.Save(DradeZa.Document.SaveTypeEnum.Publish, -1))
+            if (!m_oDoc.Save(DradeZa.Document.SaveTypeEnum.IncrimentalUpdate, -1))
                 throw new IOException("The document could not be saved to " + m_sFileName + ".");
             if (m_oStream != null)
             {
@@ -131,7 +128,7 @@ namespace Aspose.Pdf
 
         public int Number { get; }
 
-        internal Document Owner => m_oOwner;
+        internal DradeZa.Page EnginePage => m_oOwner.EngineDocument.Pages[Number - 1];
     }
 
     public class InvalidPdfFileFormatException : Exception

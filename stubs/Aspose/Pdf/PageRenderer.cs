@@ -16,7 +16,7 @@ namespace Aspose.Pdf
 {
     internal static class PageRenderer
     {
-        /// <summary>Page number (from 1) at dpi dots per inch, 24-bit colour, or gray for a page turned gray.</summary>
+        /// <summary>Page number (from 1) at dpi dots per inch, in 24-bit colour.</summary>
         internal static Bitmap Render(Document document, int number, int dpi)
         {
             if (Factory.Worker == null)
@@ -40,8 +40,6 @@ namespace Aspose.Pdf
                         if (!oInfo.Draw(g, BBRectangleF.Empty, CancellationToken.None, -1, fScale, fScale, new DrawParams { DrawAnnotations = false }))
                             throw new InvalidOperationException("Page " + number + " could not be drawn.");
                     }
-                    if (document.GrayPages.Contains(number))
-                        oBitmap.ConvertToGrayscale();
                     var oPng = new MemoryStream();
                     oBitmap.Save(oPng, PDFImageFormat.Png);
                     oPng.Position = 0;
