@@ -9,7 +9,7 @@ namespace Mirilix.Distillery.Excel
 	using Mirilix.Core.Utilities.GUI;
 	using SelviDex;
 	using SelviDex.Batch;
-	using Mirilix.Plugin.Localization.CoreLoc;
+	using Mirilix.Plugin.Localization;
 
 	// Aspose conversion of Excel files to PDF
 	public class CreateExcelDocOperation : ADistilleryOperation
