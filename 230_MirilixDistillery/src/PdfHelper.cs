@@ -47,7 +47,7 @@ namespace Mirilix.Distillery
 		public bool Open(string password = "")
 		{
 			_docs = new Documents(null);
-			_doc = _docs.Open(_pathPdf, password, true, out var result);
+			_doc = _docs.Open(_pathPdf, true, out var result, password, default, false, false);
 			return _doc != null && result == Documents.DocumentOpenResultEnu.Success;
 		}
 
@@ -72,7 +72,7 @@ namespace Mirilix.Distillery
 			AnnotationFileAttachment annotationFileAttachment = page2.Annotations.Add(AnnotationTypeEnu.FileAttachment) as AnnotationFileAttachment;
 			if (annotationFileAttachment.AttachFile(filename))
 			{
-				annotationFileAttachment.Icon = FileAttachmentIconEnum.Attachment;
+				annotationFileAttachment.Icon = FileAttachmentIconEnum.Paperclip;
 				annotationFileAttachment.ShowFileName = true;
 				// The flip below reads Rect.Height, so the icon and file-name settings are rebuilt
 				// first. The last Rebuild applies the move.
@@ -130,7 +130,7 @@ namespace Mirilix.Distillery
 			}
 			page.Annotations.Load(false, true);
 			// blendMode is cast straight to the enum with no range check.
-			AnnotationBRXStamp.StampAppearance stampAppearance = new AnnotationBRXStamp.StampAppearance(size, x, y, rotation, scale, opacity, AnchorPosition.Center, (GraphicsUtil.BlendModeEnum)blendMode);
+			AnnotationBRXStamp.StampAppearance stampAppearance = new AnnotationBRXStamp.StampAppearance(size, x, y, rotation, scale, opacity, AnchorPosition.Center, (Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum)blendMode);
 			StampWrapper stampWrapper2 = null;
 			bool alignToArtBox = false;
 			AnnotationBRXStamp.ApplyStamp(page, filename, stampAppearance, alignToArtBox, stampWrapper2);
@@ -148,44 +148,44 @@ namespace Mirilix.Distillery
 			bool result = false;
 			// Without permission settings this base value is used as is. With them, a different
 			// base is taken and each enabled permission is ORed in. The level is always Low128.
-			PrivilegesFlags privilegesFlags = (PrivilegesFlags)(-4);
+			PrivilegesFlags privilegesFlags = unchecked((PrivilegesFlags)(-4));
 			if (settings.HasPermissionsEnable)
 			{
-				privilegesFlags = (PrivilegesFlags)(-3904);
+				privilegesFlags = unchecked((PrivilegesFlags)(-3904));
 				if (settings.HasEnablePrintingPermission)
 				{
-					privilegesFlags |= PrivilegesFlags.PrintDocument;
+					privilegesFlags |= PrivilegesFlags.PrintDoc;
 				}
 				if (settings.HasPrintQualityPermission)
 				{
-					privilegesFlags |= PrivilegesFlags.AccurateDigitalPrint;
+					privilegesFlags |= PrivilegesFlags.PrintDocHigh;
 				}
 				if (settings.HasCopyPermission)
 				{
-					privilegesFlags |= PrivilegesFlags.ContentCopy;
+					privilegesFlags |= PrivilegesFlags.CopyFrom;
 				}
 				if (settings.HasCopyForAccessPermission)
 				{
-					privilegesFlags |= PrivilegesFlags.ForAccessibilityContent;
+					privilegesFlags |= PrivilegesFlags.CopyFromWAccess;
 				}
 				if (settings.HasSignPermission)
 				{
-					privilegesFlags |= PrivilegesFlags.SignForms;
+					privilegesFlags |= PrivilegesFlags.FillFormFields;
 				}
 				if (settings.HasInsertPermission)
 				{
-					privilegesFlags |= PrivilegesFlags.PageModification;
+					privilegesFlags |= PrivilegesFlags.AssembleDoc;
 				}
 				if (settings.HasAnnotationsPermission)
 				{
-					privilegesFlags |= PrivilegesFlags.AnnotationsandFormFields;
+					privilegesFlags |= PrivilegesFlags.Commenting;
 				}
 				if (settings.HasModifyPermission)
 				{
-					privilegesFlags |= PrivilegesFlags.ModifyDocument;
+					privilegesFlags |= PrivilegesFlags.ModifyDoc;
 				}
 			}
-			_doc.SetSecurityPrivilegeFlags(EncryptionLevelEnum.Low128, settings.PermissionsPassword, settings.OwnerPassword, privilegesFlags);
+			_doc.SetSecurityPrivilegeFlags(EncryptionLevelEnum.RC4, settings.PermissionsPassword, settings.OwnerPassword, privilegesFlags);
 			return result;
 		}
 
@@ -232,13 +232,13 @@ namespace Mirilix.Distillery
 		{
 			// Vector colours are converted to grayscale here, also for both 1-bit depths, before
 			// any image recompression.
-			if (grayscale || settings.ColorDepth == ConverterColorDepth.Grayscale1Bit || settings.ColorDepth == ConverterColorDepth.BlackWhite1Bit)
+			if (grayscale || settings.ColorDepth == ConverterColorDepth.cGrayScale || settings.ColorDepth == ConverterColorDepth.cMonochrome)
 			{
 				ConvertToGrayscale();
 			}
 			// For full colour, lossy, JPEG quality of at least 75 and at least 300 dpi, images are
 			// left as they are.
-			if (settings.ColorDepth == ConverterColorDepth.FullColor && settings.ImageCompression == ConverterImageCompression.Lossy && settings.JpegQuality >= 75 && settings.ImageResolution >= 300)
+			if (settings.ColorDepth == ConverterColorDepth.c24BitColor && settings.ImageCompression == ConverterImageCompression.JPEG && settings.JpegQuality >= 75 && settings.ImageResolution >= 300)
 			{
 				return;
 			}
@@ -263,13 +263,13 @@ namespace Mirilix.Distillery
 			reduceFileSizeOptions.ConvertFullColorFlag = false;
 			reduceFileSizeOptions.ConvertGrayscaleFlag = false;
 			reduceFileSizeOptions.ConvertMonochromeFlag = false;
-			reduceFileSizeOptions.Convert8BitColor = ReduceImageFormat.None;
-			reduceFileSizeOptions.ConvertFullColor = ReduceImageFormat.None;
-			reduceFileSizeOptions.ConvertGrayscale = ReduceImageFormat.None;
-			reduceFileSizeOptions.ConvertMonochrome = ReduceImageFormat.None;
-			reduceFileSizeOptions.ColorDepthFullColor = ReduceColorDepthEnum.None;
-			reduceFileSizeOptions.ColorDepth8BitColor = ReduceColorDepthEnum.None;
-			reduceFileSizeOptions.ColorDepthGrayscale = ReduceColorDepthEnum.None;
+			reduceFileSizeOptions.Convert8BitColor = ReduceImageFormat.NoChange;
+			reduceFileSizeOptions.ConvertFullColor = ReduceImageFormat.NoChange;
+			reduceFileSizeOptions.ConvertGrayscale = ReduceImageFormat.NoChange;
+			reduceFileSizeOptions.ConvertMonochrome = ReduceImageFormat.NoChange;
+			reduceFileSizeOptions.ColorDepthFullColor = ReduceColorDepthEnum.NoChange;
+			reduceFileSizeOptions.ColorDepth8BitColor = ReduceColorDepthEnum.NoChange;
+			reduceFileSizeOptions.ColorDepthGrayscale = ReduceColorDepthEnum.NoChange;
 			ReduceFileSizeOptions reduceFileSizeOptions2 = reduceFileSizeOptions;
 			if (grayscale)
 			{
@@ -280,25 +280,25 @@ namespace Mirilix.Distillery
 			}
 			switch (settings.ImageCompression)
 			{
-			case ConverterImageCompression.None:
+			case ConverterImageCompression.Flate:
 				reduceFileSizeOptions2.Convert8BitColorFlag = true;
 				reduceFileSizeOptions2.ConvertFullColorFlag = true;
 				reduceFileSizeOptions2.ConvertGrayscaleFlag = true;
 				reduceFileSizeOptions2.ConvertMonochromeFlag = true;
-				reduceFileSizeOptions2.Convert8BitColor = ReduceImageFormat.Flate;
-				reduceFileSizeOptions2.ConvertFullColor = ReduceImageFormat.Flate;
-				reduceFileSizeOptions2.ConvertGrayscale = ReduceImageFormat.Flate;
-				reduceFileSizeOptions2.ConvertMonochrome = ReduceImageFormat.Flate;
+				reduceFileSizeOptions2.Convert8BitColor = ReduceImageFormat.PNG;
+				reduceFileSizeOptions2.ConvertFullColor = ReduceImageFormat.PNG;
+				reduceFileSizeOptions2.ConvertGrayscale = ReduceImageFormat.PNG;
+				reduceFileSizeOptions2.ConvertMonochrome = ReduceImageFormat.PNG;
 				break;
-			case ConverterImageCompression.Lossy:
+			case ConverterImageCompression.JPEG:
 				reduceFileSizeOptions2.Convert8BitColorFlag = true;
 				reduceFileSizeOptions2.ConvertFullColorFlag = true;
 				reduceFileSizeOptions2.ConvertGrayscaleFlag = true;
 				reduceFileSizeOptions2.ConvertMonochromeFlag = true;
-				reduceFileSizeOptions2.Convert8BitColor = ReduceImageFormat.Jpeg;
-				reduceFileSizeOptions2.ConvertFullColor = ReduceImageFormat.Jpeg;
-				reduceFileSizeOptions2.ConvertGrayscale = ReduceImageFormat.Jpeg;
-				reduceFileSizeOptions2.ConvertMonochrome = ReduceImageFormat.Jpeg;
+				reduceFileSizeOptions2.Convert8BitColor = ReduceImageFormat.JPEG;
+				reduceFileSizeOptions2.ConvertFullColor = ReduceImageFormat.JPEG;
+				reduceFileSizeOptions2.ConvertGrayscale = ReduceImageFormat.JPEG;
+				reduceFileSizeOptions2.ConvertMonochrome = ReduceImageFormat.JPEG;
 				break;
 			}
 			reduceFileSizeOptions2.MaxFullColorDPI = settings.ImageResolution;
@@ -322,7 +322,7 @@ namespace Mirilix.Distillery
 			BBColor whiteColor = BBColor.White;
 			foreach (Page page in _doc.DocCatalog.Pages)
 			{
-				PDFCleanseColorProcess pDFCleanseColorProcess = page.ProcessColorBegin();
+				PDFCleanseColorProcess pDFCleanseColorProcess = page.ProcessColorBegin(-1);
 				ColorInterpolation colorScale = new ColorInterpolation(blackColor, whiteColor);
 				foreach (CleanseColorItem value in pDFCleanseColorProcess.ColorDictionary.Values)
 				{
@@ -339,7 +339,7 @@ namespace Mirilix.Distillery
 			BBColor toWhiteColor = BBColor.White;
 			foreach (Page page in _doc.DocCatalog.Pages)
 			{
-				PDFCleanseColorProcess pDFCleanseColorProcess = page.ProcessColorBegin();
+				PDFCleanseColorProcess pDFCleanseColorProcess = page.ProcessColorBegin(-1);
 				ColorInterpolation colorScale = new ColorInterpolation(toBlackColor, toWhiteColor);
 				int num = toBlackColor.ToArgb();
 				foreach (CleanseColorItem value in pDFCleanseColorProcess.ColorDictionary.Values)
@@ -412,7 +412,7 @@ namespace Mirilix.Distillery
 			// art box is dropped.
 			BBRectangleF artBox2 = (bleedBox = (trimBox = (cropBox = mediaBox)));
 			artBox = artBox2;
-			page.UpdatePageSetup(mediaBox, cropBox, trimBox, bleedBox, artBox, zoom, 0f, pageOffset);
+			page.UpdatePageSetup(mediaBox, cropBox, trimBox, bleedBox, artBox, zoom, 0f, pageOffset, false);
 		}
 
 		public void FixRelativePathHyperlinks()
@@ -524,7 +524,7 @@ namespace Mirilix.Distillery
 				Page page = Util.GetPdfPageFromPseudoLink(link.Item2, _doc);
 				if (page != null)
 				{
-					AAction aAction = AAction.CreateAction(_doc, AAction.ActionTypeEnu.GoTo);
+					AAction aAction = AAction.CreateAction(_doc, AAction.ActionTypeEnu.Goto);
 					((ActionGoTo)aAction).EditXYZ(page);
 					outlineItem.AddChild(link.Item1, aAction);
 					continue;
@@ -542,7 +542,7 @@ namespace Mirilix.Distillery
 		/// not conform. A failed conversion throws CannotCreatePDFA. The finally block clears both
 		/// references even on an exception.
 		/// </summary>
-		public void Close(PDFVersion version)
+		public void Close(Mirilix.DistilleryMS.PDFVersion version)
 		{
 			try
 			{
@@ -554,24 +554,18 @@ namespace Mirilix.Distillery
 				switch (version)
 				{
 				default:
-					saveType = Document.SaveTypeEnum.ST_FULLSAVE;
+					saveType = Document.SaveTypeEnum.Publish;
 					break;
-				case PDFVersion.PDF_1_4:
-					saveType = Document.SaveTypeEnum.ST_FULLSAVE_SLIMEXPORT;
+				case Mirilix.DistilleryMS.PDFVersion.v1_4:
+					saveType = Document.SaveTypeEnum.Publish;
 					break;
-				case PDFVersion.PDF_A_1b:
-					saveType = Document.SaveTypeEnum.ST_FULLSAVE;
-					break;
-				case PDFVersion.PDF_X1a:
-					saveType = Document.SaveTypeEnum.ST_FULLSAVE_PDFX1A;
-					break;
-				case PDFVersion.PDF_X3:
-					saveType = Document.SaveTypeEnum.ST_FULLSAVE_PDFX3;
+				case Mirilix.DistilleryMS.PDFVersion.vA_1b:
+					saveType = Document.SaveTypeEnum.Publish;
 					break;
 				}
 				_doc.Save(saveType, -1);
 				_docs.Close(_doc);
-				if (version == PDFVersion.PDF_A_1b)
+				if (version == Mirilix.DistilleryMS.PDFVersion.vA_1b)
 				{
 					string fullFileName = _doc.FullFileName;
 					if (File.Exists(fullFileName))

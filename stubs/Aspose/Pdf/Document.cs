@@ -82,6 +82,51 @@ namespace Aspose.Pdf
                 throw new IOException("The document could not be saved to " + outputFileName + ".");
         }
 
+        /// <summary>Writes the whole document to outputStream.</summary>
+        public void Save(Stream outputStream)
+        {
+            string sTempFile = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".pdf");
+            try
+            {
+                Save(sTempFile);
+                outputStream.SetLength(0);
+                using (var oFile = File.OpenRead(sTempFile))
+                    oFile.CopyTo(outputStream);
+                outputStream.Flush();
+            }
+            finally
+            {
+                File.Delete(sTempFile);
+            }
+        }
+
+        /// <summary>
+        /// Brings the document to the archive format with the engine's PDF/A-1b formatter, which mends what does not conform;
+        /// the formatter's messages are written to outputLog. False when an error is left.
+        /// </summary>
+        public bool Convert(Stream outputLog, PdfFormat format, ConvertErrorAction action)
+        {
+            if (format != PdfFormat.PDF_A_1B)
+                throw new NotSupportedException("Only PDF/A-1b conversion is supported.");
+            var oFormatter = new DradeZa.ArchiveFormats.FormatterPDFA1b(m_oDoc);
+            bool bError = false;
+            try
+            {
+                var oLog = new StreamWriter(outputLog);
+                foreach (DradeZa.Dependencies.IMessageItem oMessage in oFormatter.Format() ?? new System.Collections.Generic.List<DradeZa.Dependencies.IMessageItem>())
+                {
+                    bError |= oMessage.CheckForErrors();
+                    oLog.WriteLine(oMessage.ToFormattedString());
+                }
+                oLog.Flush();
+            }
+            finally
+            {
+                oFormatter.Finish();
+            }
+            return !bError;
+        }
+
         public void Dispose()
         {
             if (m_oDoc == null)
@@ -129,6 +174,16 @@ namespace Aspose.Pdf
         public int Number { get; }
 
         internal DradeZa.Page EnginePage => m_oOwner.EngineDocument.Pages[Number - 1];
+    }
+
+    public enum PdfFormat
+    {
+        PDF_A_1B
+    }
+
+    public enum ConvertErrorAction
+    {
+        Delete
     }
 
     public class InvalidPdfFileFormatException : Exception
