@@ -256,7 +256,7 @@ namespace Mirilix.Distillery
 				}
 				Util.ProgressBarInc(callback, 1);
 
-				if (_settings.PageSetup != null && _settings.PageSetup.PageSetupType != SelviDex.pbPageSetupTypeEnu.pbPageSetupNone) {
+				if (_settings.PageSetup != null && _settings.PageSetup.PageSetupType != SelviDex.pbPageSetupTypeEnu.pbNoPageSetup) {
 					// The orientation is read from the page setup's "PageOrientation" entry and
 					// mapped by NativeToBBOrientation, which subclasses may override.
 					pdfHelper.ResizePages(_settings.PageSetup, NativeToBBOrientation(((SelviDex.DataHash)_settings.PageSetup).GetInt("PageOrientation")));

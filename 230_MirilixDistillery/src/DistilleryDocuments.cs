@@ -35,7 +35,7 @@ namespace Mirilix.Distillery
 		public int DoSaveAs(IWin32Window pOwner, string pFileName, string pAppName, bool pReadOpenInViewer, bool pSilent, bool pApplySecurity)
 		{
 			if (this.NumberOfDocs == 1)
-				return this.PrimaryDocument.DoSaveAs(pOwner, pFileName, pAppName, pReadOpenInViewer, pSilent, pApplySecurity);
+				return this.PrimaryDocument.DoSaveAs(pOwner, pFileName, pAppName, pReadOpenInViewer, pSilent, pApplySecurity, true);
 
 			List<string> temporaryPdfs = new List<string>();
 			// write out the temporary files
@@ -43,7 +43,7 @@ namespace Mirilix.Distillery
 			{
 				// finalize is false and the type is Unknown, so each document produces only its
 				// temporary PDF. Viewing and the final output are left to the merge.
-				doc.DoSaveAs(pOwner, pFileName, pAppName, false, pSilent, pApplySecurity, false, Mirilix.Core.Utilities.ConverterFileType.Unknown);
+				doc.DoSaveAs(pOwner, pFileName, pAppName, false, pSilent, pApplySecurity, false, Mirilix.Core.Utilities.ConverterFileType.PDF);
 				temporaryPdfs.Add(doc.TemporaryFilename);
 			}
 

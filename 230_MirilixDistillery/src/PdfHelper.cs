@@ -11,6 +11,7 @@ using Mirilix.DistilleryMS;
 using DradeZa;
 using DradeZa.Actions;
 using DradeZa.Annotations;
+using DradeZa.Forms;
 using DradeZa.Outlines;
 using DradeZa.PDFGraphics;
 using DradeZa.PDFGraphics.Cleanse;
@@ -88,6 +89,39 @@ namespace Mirilix.Distillery
 				annotationFileAttachment.CancelAdd();
 				return false;
 			}
+			return true;
+		}
+
+		/// <summary>
+		/// Adds an empty signature field on the zero-based page, its corners measured like the file
+		/// attachment's position (Y from the top). The name becomes the field's name and the
+		/// description its alternate name (tool tip); an empty name keeps the generated one.
+		/// </summary>
+		public bool AddDigSig(int page, float x1, float y1, float x2, float y2, string name, string description)
+		{
+			if (page < 0 || page >= _doc.DocCatalog.Pages.Count())
+			{
+				return false;
+			}
+			Page page2 = _doc.DocCatalog.Pages[page];
+			AcroFormFieldSignature field = _doc.DocCatalog.CreateAcroForm().AddField(FormFieldTypeEnu.Signature, page2) as AcroFormFieldSignature;
+			if (field == null)
+			{
+				return false;
+			}
+			if (!string.IsNullOrEmpty(name))
+			{
+				field.NamePartial = name;
+				field.NameFull = name;
+			}
+			field.NameAlternate = description;
+			field.Rebuild();
+			float height = Math.Abs(y2 - y1);
+			BBPointF pt = FlipVerticalOrientation(page2, height, new BBPointF(Math.Min(x1, x2), Math.Min(y1, y2)));
+			AnnotationWidget widget = field.Widget;
+			widget.Edit();
+			widget.RectangleF = new BBRectangleF(pt.X, pt.Y, Math.Abs(x2 - x1), height);
+			widget.Rebuild();
 			return true;
 		}
 

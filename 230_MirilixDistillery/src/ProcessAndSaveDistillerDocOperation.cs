@@ -178,7 +178,7 @@ namespace Mirilix.Distillery
 				string text2 = Util.OpenInViewer(false, text);
 				if (!string.IsNullOrEmpty(text2))
 				{
-					Log.Err("ProcessAndSaveDistillerDocOperation.OpenInViewer", text2);
+					Log.Err("ProcessAndSaveDistillerDocOperation.OpenInViewer", text2, null);
 				}
 			}
 			catch (Exception ex)
