@@ -2503,7 +2503,7 @@ namespace DradeZa
 
                     pOld = (m_oDocSecurityHandlerNew ?? m_oDocSecurityHandler);
 
-                    using (Stream pStreamWrite = pTmp.OpenFile(BBFileMode.Create, BBFileAccess.Write))
+                    using (Stream pStreamWrite = pTmp.OpenFile(BBFileMode.Create, BBFileAccess.ReadWrite))
                     {
                         if ((pXFATmp != null) && (pXFATmp.FileExists()))
                         {
