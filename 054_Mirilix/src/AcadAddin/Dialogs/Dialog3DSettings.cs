@@ -1,6 +1,7 @@
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.UI;
 using Mirilix.Core.Utilities.UI.DropDown;
+using Mirilix.Windows.Utilities.UI.DropDown;
 using DradeZa;
 using Mirilix.Plugin.Localization;
 using System;
@@ -85,7 +86,7 @@ namespace Mirilix.AcadAddin.Dialogs
                         labelUnits.Text = CoreLoc.Translated.UtilMsgUnitsInches;
                         break;
                     }
-                case UnitsEnu.Cm:
+                case UnitsEnu.Centimeters:
                     {
                         labelUnits.Text = CoreLoc.Translated.StrCM;
                         break;
@@ -311,7 +312,7 @@ namespace Mirilix.AcadAddin.Dialogs
                             {
                                 break;
                             }
-                        case UnitsEnu.Cm:
+                        case UnitsEnu.Centimeters:
                             {
                                 // Cm input is converted to inches: 21 cm / 2.54 = 8.2677 in.
                                 w /= 2.54f;
@@ -347,7 +348,7 @@ namespace Mirilix.AcadAddin.Dialogs
                         textboxWidth.Text = _width.ToString();
                         break;
                     }
-                case UnitsEnu.Cm:
+                case UnitsEnu.Centimeters:
                     {
                         textboxWidth.Text = (_width * 2.54f).ToString();
                         break;
@@ -392,7 +393,7 @@ namespace Mirilix.AcadAddin.Dialogs
                             {
                                 break;
                             }
-                        case UnitsEnu.Cm:
+                        case UnitsEnu.Centimeters:
                             {
                                 h /= 2.54f;
                                 break;
@@ -426,7 +427,7 @@ namespace Mirilix.AcadAddin.Dialogs
                         textboxHeight.Text = _height.ToString();
                         break;
                     }
-                case UnitsEnu.Cm:
+                case UnitsEnu.Centimeters:
                     {
                         textboxHeight.Text = (_height * 2.54f).ToString();
                         break;
@@ -468,7 +469,7 @@ namespace Mirilix.AcadAddin.Dialogs
                         {
                             break;
                         }
-                    case UnitsEnu.Cm:
+                    case UnitsEnu.Centimeters:
                         {
                             width /= 2.54f;
                             height /= 2.54f;
