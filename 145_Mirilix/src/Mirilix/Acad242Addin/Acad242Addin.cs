@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Mirilix.Brewery.BrandInterfaces.AcadPbPDF;
 
 namespace Mirilix.Acad242Addin
 {
