@@ -86,6 +86,17 @@ namespace Mirilix.Revu.Model.Core.Measurements
         }
 
         /// <summary>
+        /// True when the scale in force on the page is not the page's own: the page is the active
+        /// one, no viewport is selected, and the active X scale differs from the scale the page holds.
+        /// </summary>
+        public bool PageHasTempScale(IPageModel pPageModel)
+        {
+            return pPageModel != null && _selectedViewport == null &&
+                pPageModel == _revuContextModel.ActiveDocumentContextModel?.ActivePageModel &&
+                !Equals(XScale, pPageModel.XScale);
+        }
+
+        /// <summary>
         /// Returns the scale in force at a point of a page (a viewport's scale inside the viewport),
         /// or null with no page.
         /// </summary>

@@ -8,6 +8,7 @@ using Mirilix.Revu.Model.Core.Interfaces.DocumentModels;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
 using Mirilix.Types.Core.Measurements;
 using Mirilix.Core.Localization;
+using IPageRangeViewModel = Mirilix.Revu.ViewModel.Core.Interfaces.IPageRangeViewModel;
 
 namespace Mirilix.Revu.ViewModel.Core.Measurements
 {

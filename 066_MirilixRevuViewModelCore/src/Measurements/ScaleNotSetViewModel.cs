@@ -22,6 +22,7 @@ using Mirilix.Revu.Model.Core.Measurements;
 using Mirilix.Revu.Model.Core.Structs;
 using Mirilix.Types.Core.Enums;
 using Mirilix.Revu.ViewModel.Core.PageRange;
+using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
 
 namespace Mirilix.Revu.ViewModel.Core.Measurements;
 
@@ -62,24 +63,24 @@ public class ScaleNotSetViewModel : WindowViewModel, ISetScale, ISuccessfulCalib
             // option.
             if (!_saveScaleInPage)
             {
-                CurrentPageRangeViewModel = new PageRangeViewModel(pDocumentContextModel.DocumentModel.Pages.Count, PageRangeFlags.Selected)
+                CurrentPageRangeViewModel = new PageRangeViewModel(pDocumentContextModel.DocumentModel.Pages.Count, PageRangeFlags.Selection)
                 {
                     CurrentPageIndex = pDocumentContextModel.ActivePageIndex
                 };
-                CurrentPageRangeViewModel.SetSelectedPageRange(PageRangeFlags.Selected);
+                CurrentPageRangeViewModel.SetSelectedPageRange(PageRangeFlags.Selection);
             }
             else if (pLimitPages)
             {
-                var flags = PageRangeFlags.CurrentOnly | PageRangeFlags.Selected;
+                var flags = PageRangeFlags.Current | PageRangeFlags.Selection;
                 if (_entitlementService.IsFeatureEnabled("Automation.MultipageSetScale"))
                 {
-                    flags |= PageRangeFlags.AllOfDocument;
+                    flags |= PageRangeFlags.All;
                 }
                 CurrentPageRangeViewModel = new PageRangeViewModel(pDocumentContextModel.DocumentModel.Pages.Count, flags)
                 {
                     CurrentPageIndex = pDocumentContextModel.ActivePageIndex
                 };
-                CurrentPageRangeViewModel.SetSelectedPageRange(PageRangeFlags.Selected);
+                CurrentPageRangeViewModel.SetSelectedPageRange(PageRangeFlags.Selection);
                 // With RequireCurrentPage set, a range that leaves out the current page is
                 // invalid, and OnOkExecute then shows StrCurrentPageRequired.
                 CurrentPageRangeViewModel.RequireCurrentPage = true;
@@ -90,7 +91,7 @@ public class ScaleNotSetViewModel : WindowViewModel, ISetScale, ISuccessfulCalib
                 // option and current-or-selected only.
                 CurrentPageRangeViewModel = _entitlementService.IsFeatureEnabled("Automation.MultipageSetScale")
                     ? new PageRangeViewModel(pDocumentContextModel, PageRangeFlags.All) 
-                    : new PageRangeViewModel(pDocumentContextModel, PageRangeFlags.CurrentOnly | PageRangeFlags.Selected);                    
+                    : new PageRangeViewModel(pDocumentContextModel, PageRangeFlags.Current | PageRangeFlags.Selection);                    
             }
         }
         CanPageRange = true;
@@ -172,7 +173,7 @@ public class ScaleNotSetViewModel : WindowViewModel, ISetScale, ISuccessfulCalib
         SetCustomScale = new RelayCommand<object>(
             x =>
             {
-                _analytics.EventTrack(AnalyticsCategory.Measurements, "SetScaleChoseInput");
+                _analytics.EventTrack(AnalyticsCategory.Measurement, "SetScaleChoseInput");
                 // Custom1 closes the dialog for custom scale input. Custom2 (see
                 // DoPerformCalibrate) closes it for calibration.
                 RequestClose(BBDialogResult.Custom1);
@@ -348,7 +349,7 @@ public class ScaleNotSetViewModel : WindowViewModel, ISetScale, ISuccessfulCalib
     {
         // Handlers run before validation, so they run even when the checks below keep the dialog
         // open.
-        BeforeOkCommandExecute?.Invoke(this, EventArgs.Empty);
+        BeforeOkCommandExecute?.Invoke(this, System.EventArgs.Empty);
 
         // An invalid page range blocks applying, and the dialog stays open.
         if (CurrentPageRangeViewModel != null && !CurrentPageRangeViewModel.IsValidRange)
@@ -391,7 +392,7 @@ public class ScaleNotSetViewModel : WindowViewModel, ISetScale, ISuccessfulCalib
             evList.Add(new KeyValuePair<string, string>("IsYPreset", (UseYPreset && PresetScales.Contains(SelectedYScale)).ToString()));
         }
 
-        _analytics.EventTrack(AnalyticsCategory.Measurements, evList);
+        _analytics.EventTrack(AnalyticsCategory.Measurement, evList);
 
         // Only indexes that are found are saved. A scale missing from the presets leaves the
         // previous index in place.
@@ -774,7 +775,7 @@ public class ScaleNotSetViewModel : WindowViewModel, ISetScale, ISuccessfulCalib
     /// </summary>
     private void DoPerformCalibrate(bool pUpdateYScale)
     {
-        _analytics.EventTrack(AnalyticsCategory.Measurements, "SetScaleChoseCalibrate");
+        _analytics.EventTrack(AnalyticsCategory.Measurement, "SetScaleChoseCalibrate");
         _performCalibrateRequested = true;
         if (CheckScale != null)
         {

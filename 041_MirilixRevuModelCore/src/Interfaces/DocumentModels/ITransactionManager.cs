@@ -14,5 +14,6 @@ public interface ITransactionManager
 public enum TransactionType
 {
     Document,
-    Annotation
+    Annotation,
+    Query
 }

@@ -141,6 +141,12 @@ namespace Mirilix.Core.Utilities.Dependencies
         SignInTiming,
 
         // The markup properties toolbar tracks unit and value edits of the selected measurements under it.
-        AnnotationAction
+        AnnotationAction,
+
+        // Preset scale list edits are tracked under it.
+        PresetScales,
+
+        // Page scale and precision writes are tracked under it.
+        Settings
     }
 }
