@@ -86,6 +86,16 @@ namespace Mirilix.Revu.Model.Core.Measurements
         }
 
         /// <summary>
+        /// Writes the snapshot's scales and precision to the viewport.
+        /// </summary>
+        public void SetViewportScale(IViewportModel pViewportModel, PageScaleSnapshot pScale)
+        {
+            pViewportModel.XScale = pScale.XScale;
+            pViewportModel.YScale = pScale.YScale;
+            pViewportModel.Precision = pScale.Precision;
+        }
+
+        /// <summary>
         /// True when the scale in force on the page is not the page's own: the page is the active
         /// one, no viewport is selected, and the active X scale differs from the scale the page holds.
         /// </summary>
