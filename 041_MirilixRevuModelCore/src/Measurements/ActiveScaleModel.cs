@@ -86,6 +86,28 @@ namespace Mirilix.Revu.Model.Core.Measurements
         }
 
         /// <summary>
+        /// Returns the viewport's scales and precision as one snapshot.
+        /// </summary>
+        public PageScaleSnapshot GetViewportScale(IViewportModel pViewportModel)
+        {
+            return new PageScaleSnapshot(pViewportModel.XScale, pViewportModel.YScale, pViewportModel.Precision);
+        }
+
+        public void SetViewportName(IViewportModel pViewportModel, string pName)
+        {
+            pViewportModel.Name = pName;
+        }
+
+        /// <summary>
+        /// True when the viewport is the selected one and the active X scale differs from the
+        /// scale the viewport holds.
+        /// </summary>
+        public bool ViewportHasTempScale(IViewportModel pViewportModel)
+        {
+            return pViewportModel != null && pViewportModel == _selectedViewport && !Equals(XScale, pViewportModel.XScale);
+        }
+
+        /// <summary>
         /// Writes the snapshot's scales and precision to the viewport.
         /// </summary>
         public void SetViewportScale(IViewportModel pViewportModel, PageScaleSnapshot pScale)
