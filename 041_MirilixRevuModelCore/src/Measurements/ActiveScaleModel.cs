@@ -86,6 +86,49 @@ namespace Mirilix.Revu.Model.Core.Measurements
         }
 
         /// <summary>
+        /// Returns the viewport's scales and precision as one snapshot.
+        /// </summary>
+        public PageScaleSnapshot GetViewportScale(IViewportModel pViewportModel)
+        {
+            return new PageScaleSnapshot(pViewportModel.XScale, pViewportModel.YScale, pViewportModel.Precision);
+        }
+
+        public void SetViewportName(IViewportModel pViewportModel, string pName)
+        {
+            pViewportModel.Name = pName;
+        }
+
+        /// <summary>
+        /// True when the viewport is the selected one and the active X scale differs from the
+        /// scale the viewport holds.
+        /// </summary>
+        public bool ViewportHasTempScale(IViewportModel pViewportModel)
+        {
+            return pViewportModel != null && pViewportModel == _selectedViewport && !Equals(XScale, pViewportModel.XScale);
+        }
+
+        /// <summary>
+        /// Writes the snapshot's scales and precision to the viewport.
+        /// </summary>
+        public void SetViewportScale(IViewportModel pViewportModel, PageScaleSnapshot pScale)
+        {
+            pViewportModel.XScale = pScale.XScale;
+            pViewportModel.YScale = pScale.YScale;
+            pViewportModel.Precision = pScale.Precision;
+        }
+
+        /// <summary>
+        /// True when the scale in force on the page is not the page's own: the page is the active
+        /// one, no viewport is selected, and the active X scale differs from the scale the page holds.
+        /// </summary>
+        public bool PageHasTempScale(IPageModel pPageModel)
+        {
+            return pPageModel != null && _selectedViewport == null &&
+                pPageModel == _revuContextModel.ActiveDocumentContextModel?.ActivePageModel &&
+                !Equals(XScale, pPageModel.XScale);
+        }
+
+        /// <summary>
         /// Returns the scale in force at a point of a page (a viewport's scale inside the viewport),
         /// or null with no page.
         /// </summary>
