@@ -10,6 +10,7 @@ using DradeZa.Dependencies;
 using DradeZa.PDFGraphics;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using DradeZa.Util;
+using Mirilix.Core.Application.Rendering.RenderServices;
 using Timer = Mirilix.Core.Utilities.Threading.Timer;
 
 namespace Mirilix.Core.Application.Rendering
@@ -279,7 +280,7 @@ namespace Mirilix.Core.Application.Rendering
             // factory is used instead.
             if (_usingGpu)
             {
-                _renderService.ProcessTask(new ActionRequest(() =>
+                _renderService.ProcessTask(new RenderServices.ActionRequest(() =>
                 {
                     surface = _createRenderSurfaceOverride(factory, new BBSize(renderWidth, renderHeight));
                 }, RenderRequestType.DocumentView));
@@ -294,7 +295,7 @@ namespace Mirilix.Core.Application.Rendering
                 surface = factory.CreateRenderSurface(renderWidth, renderHeight);
             }
 
-            RenderServiceRequest renderRequest = new RenderServiceRequest()
+            RenderServices.RenderServiceRequest renderRequest = new RenderServices.RenderServiceRequest(page)
             {
                 ClipRect = BBRectangleF.Empty,
                 Scale = scale,
@@ -307,7 +308,6 @@ namespace Mirilix.Core.Application.Rendering
                 },
                 RenderSurface = surface,
                 ScreenOffset = screenOffset,
-                Page = page,
                 ProgressID = request.ProgressID,
                 RequestType = RenderRequestType.DocumentView
             };
@@ -320,7 +320,7 @@ namespace Mirilix.Core.Application.Rendering
                 };
             }
 
-            DrawResult drawResult = _renderService.ProcessRenderRequest(renderRequest);
+            DrawResult drawResult = _renderService.ProcessRenderRequest(renderRequest).DrawResult;
 
             if (drawResult == DrawResult.Success)
             {
@@ -337,7 +337,7 @@ namespace Mirilix.Core.Application.Rendering
                     // The entry is swapped on the render service's thread because the surface it
                     // replaces may be disposed there. The entry is added to the dictionary first
                     // and the Unloaded handler is attached only once, at creation.
-                    _renderService.ProcessTask(new ActionRequest(() =>
+                    _renderService.ProcessTask(new RenderServices.ActionRequest(() =>
                     {
                         entry.UpdateRenderCache(surface, scale, request, fullPageIsVisible, _usingGpu);
                     }, RenderRequestType.DocumentView));
@@ -346,7 +346,7 @@ namespace Mirilix.Core.Application.Rendering
             }
             else if (surface.GpuBacked)
             {
-                _renderService.ProcessTask(new ActionRequest(() =>
+                _renderService.ProcessTask(new RenderServices.ActionRequest(() =>
                 {
                     surface.Dispose();
                 }, RenderRequestType.DocumentView));
@@ -679,35 +679,35 @@ namespace Mirilix.Core.Application.Rendering
 
         public void QueueRenderRequest(RenderToBitmapRequest request, Action<RenderToBitmapResponse> onCompleted)
         {
-            RenderServiceRequest renderServiceRequest = BuildRenderServiceRequest(request);
+            RenderServices.RenderServiceRequest renderServiceRequest = BuildRenderServiceRequest(request);
             _renderService.QueueRenderRequest(renderServiceRequest, result =>
             {
-                onCompleted(new RenderToBitmapResponse(request, renderServiceRequest.RenderSurface, renderServiceRequest.Graphics, result.Result));
+                onCompleted(new RenderToBitmapResponse(request, renderServiceRequest.RenderSurface, renderServiceRequest.Graphics, result.DrawResult));
             });
         }
 
         public void QueueRenderRequest(BatchRenderToBitmapRequest requests, Action<BatchRenderToBitmapResponse> onCompleted)
         {
-            List<RenderServiceRequest> serviceRequests = new List<RenderServiceRequest>();
+            List<RenderServices.RenderServiceRequest> serviceRequests = new List<RenderServices.RenderServiceRequest>();
             foreach (RenderToBitmapRequest request in requests.RenderRequests)
             {
                 serviceRequests.Add(BuildRenderServiceRequest(request));
             }
 
-            BatchRenderServiceRequest batchRenderServiceRequest = new BatchRenderServiceRequest(serviceRequests);
+            RenderServices.BatchRenderServiceRequest batchRenderServiceRequest = new RenderServices.BatchRenderServiceRequest(serviceRequests, requests.RequestType);
             batchRenderServiceRequest.MergeCancellationToken(requests.CancellationToken);
 
             _renderService.QueueRenderRequest(batchRenderServiceRequest,
                 response =>
                 {
                     IEnumerable<RenderToBitmapResponse> results =
-                        response.Responses.Select(r => new RenderToBitmapResponse(r.Request.Tag as RenderToBitmapRequest, r.Request.RenderSurface, r.Request.Graphics, r.Result));
+                        response.Responses.Select(r => new RenderToBitmapResponse(r.Request.Tag as RenderToBitmapRequest, r.Request.RenderSurface, r.Request.Graphics, r.DrawResult));
 
                     onCompleted(new BatchRenderToBitmapResponse(requests, results));
                 });
         }
 
-        private static RenderServiceRequest BuildRenderServiceRequest(RenderToBitmapRequest request)
+        private static RenderServices.RenderServiceRequest BuildRenderServiceRequest(RenderToBitmapRequest request)
         {
             // An empty Frame means the whole crop box. Otherwise the frame is clipped to the crop
             // box.
@@ -752,11 +752,10 @@ namespace Mirilix.Core.Application.Rendering
             // PostTransformMatrix is replaced.
             request.DrawParams.PostTransformMatrix = pretransform;
 
-            RenderServiceRequest renderRequest = new RenderServiceRequest()
+            RenderServices.RenderServiceRequest renderRequest = new RenderServices.RenderServiceRequest(request.Page)
             {
                 RenderSurface = renderSurface,
                 ScreenOffset = request.ScreenOffset,
-                Page = request.Page,
                 ClipRect = frame,
                 Scale = request.Scale,
                 BaseScale = request.BaseScale,

@@ -50,6 +50,12 @@ namespace Mirilix.Core.Application.Rendering.RenderServices
         /// GetNextTask hands out nothing.
         /// </summary>
         private bool _allowProcessingTheQueue = true;
+
+        /// <summary>
+        /// The GPU context of the surfaces drawn here, if any. Canvas caches turn GPU drawing off
+        /// when it reports MakeCurrentFailed.
+        /// </summary>
+        public IGpuContext GpuContext;
         #endregion
 
         #region [Construction]
@@ -797,6 +803,15 @@ namespace Mirilix.Core.Application.Rendering.RenderServices
         }
 
         #endregion Private Methods
+
+        /// <summary>
+        /// Runs the action through the queue at its request type and waits for it, so calling this
+        /// from the worker thread would never return.
+        /// </summary>
+        public void ProcessTask(ActionRequest request)
+        {
+            this.QueueTask(request).Wait();
+        }
 
         #region ITaskRunner
 
