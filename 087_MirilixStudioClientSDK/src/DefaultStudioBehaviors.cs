@@ -1,6 +1,5 @@
 using System;
 using Mirilix.Core.Localization;
-using Mirilix.Studio.API.Dto;
 using Mirilix.Studio.Client.SDK.Projects;
 using Mirilix.Core.Utilities.Authenticators;
 using System.Threading.Tasks;

@@ -7,7 +7,7 @@ namespace Mirilix.Studio.Client.SDK
     /// reach instead of reusing another. ADFSHostname is optional and may be unset when ADFS
     /// authentication is not used.
     /// </summary>
-    public interface IHostnameProvider
+    public interface IHostnameProvider : Mirilix.Core.Utilities.Authenticators.IHostnameProvider
     {
         /// <summary>
         /// Display name for the surface we connected to

@@ -39,7 +39,7 @@ namespace Mirilix.Studio.Client.SDK
 		Func<StudioUserId, string> GetUserCodeFromUserId { get; set; }
 		IAlternateAuthenticator ImplicitCredentials { get; set; }
 		IOpenIdAuthenticator GoogleOpenIDAuthenticator { get; set; }
-		IExpiringAuthenticator ADFSAuthenticator { get; set; }
+		Mirilix.Core.Utilities.Authenticators.IExpiringAuthenticator ADFSAuthenticator { get; set; }
 		IBroadcastMessageReceiver BroadcastHandler { get; set; }
 		IFollowRequestHandler FollowRequestHandler { get; set; }
 		IStudioConnection ConnectionOverride { get; set; }

@@ -8,11 +8,7 @@ using System.Threading;
 using System.Threading.Tasks;
 
 using Mirilix.Core.Utilities.Dependencies;
-using Mirilix.Core.Utilities.Exception;
 using Mirilix.Core.Utilities.Studio.Log;
-using Mirilix.Studio.Client.SDK.Notifications;
-using Mirilix.Studio.Client.SDK.ResponseModel;
-using Mirilix.Studio.Client.SDK.Session;
 using Mirilix.Studio.Client.SDK.Sessions;
 
 namespace Mirilix.Studio.Client.SDK.Projects

@@ -11,6 +11,7 @@ using Mirilix.Studio.Services;
 using Mirilix.Studio.Services.Extensions;
 using Mirilix.Studio.Services.FilingCabinet;
 using Mirilix.Studio.Services.Permissions;
+using IDrawingPermissions = Mirilix.Studio.Services.Permissions.IDrawingPermissions;
 
 namespace Mirilix.Studio.Client.SDK.Providers
 {

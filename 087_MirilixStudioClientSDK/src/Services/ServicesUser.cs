@@ -38,7 +38,7 @@ namespace Mirilix.Studio.Client.SDK.Services
         public string UserAgent => _user.UserAgent;
 
         /// <inheritdoc />
-        public IHostnameProvider HostnameProvider =>
+        public Mirilix.Core.Utilities.Authenticators.IHostnameProvider HostnameProvider =>
             _user.AuthenticatedConnection?.HostnameProvider ??
             throw new StudioOfflineException("HostnameProvider not available offline");
 

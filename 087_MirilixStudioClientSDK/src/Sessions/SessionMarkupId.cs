@@ -16,13 +16,26 @@ namespace Mirilix.Studio.Client.SDK.Sessions
 
 		public StudioSessionDocumentId document { get; }
 
-		public long value { get; }
+		public long value { get; private set; }
 
 		public Guid PendingUploadGuid { get; set; }
 
 		public bool IsPending => this.PendingUploadGuid != Guid.Empty;
 
 		public void SetPending(Guid pGuid) => this.PendingUploadGuid = pGuid;
+
+		/// <summary>The markup got its server id: the key takes it in place and is no longer pending.</summary>
+		public void SetNonPending(long pMarkupId)
+		{
+			this.value = pMarkupId;
+			this.PendingUploadGuid = Guid.Empty;
+		}
+
+		/// <summary>The CRC of the blob the last download attempt brought.</summary>
+		public string PreviousTryCRC { get; set; }
+
+		/// <summary>How many download attempts in a row brought that same wrong blob.</summary>
+		public int RetryCount { get; set; }
 
 		public bool Equals(SessionMarkupId other) =>
 			other != null && this.document.Equals(other.document) && this.value == other.value && this.PendingUploadGuid == other.PendingUploadGuid;

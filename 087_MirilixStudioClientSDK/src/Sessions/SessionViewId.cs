@@ -16,13 +16,20 @@ namespace Mirilix.Studio.Client.SDK.Sessions
 
 		public StudioSessionDocumentId document { get; }
 
-		public int value { get; }
+		public int value { get; private set; }
 
 		public Guid PendingUploadGuid { get; private set; }
 
 		public bool IsPending => this.PendingUploadGuid != Guid.Empty;
 
 		public void SetPending(Guid pGuid) => this.PendingUploadGuid = pGuid;
+
+		/// <summary>The upload is done: the key takes the server's number in place and is no longer pending.</summary>
+		public void SetNonPending(int pViewId)
+		{
+			this.value = pViewId;
+			this.PendingUploadGuid = Guid.Empty;
+		}
 
 		public bool Equals(SessionViewId other) =>
 			other != null && this.document.Equals(other.document) && this.value == other.value && this.PendingUploadGuid == other.PendingUploadGuid;

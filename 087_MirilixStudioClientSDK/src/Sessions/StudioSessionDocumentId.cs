@@ -18,7 +18,7 @@ namespace Mirilix.Studio.Client.SDK.Sessions
 
 		public StudioSessionId sessionId { get; }
 
-		public int value { get; }
+		public int value { get; private set; }
 
 		public string name { get; }
 
@@ -27,6 +27,13 @@ namespace Mirilix.Studio.Client.SDK.Sessions
 		public bool IsPending => this.PendingUploadGuid != Guid.Empty;
 
 		public void SetPending(Guid pGuid) => this.PendingUploadGuid = pGuid;
+
+		/// <summary>The upload is done: the key takes the server's number in place and is no longer pending.</summary>
+		public void SetNonPending(int pDocumentId)
+		{
+			this.value = pDocumentId;
+			this.PendingUploadGuid = Guid.Empty;
+		}
 
 		public bool Equals(StudioSessionDocumentId other) =>
 			other != null && this.sessionId.Equals(other.sessionId) && this.value == other.value && this.PendingUploadGuid == other.PendingUploadGuid;

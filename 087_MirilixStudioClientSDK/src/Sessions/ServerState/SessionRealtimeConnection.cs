@@ -12,6 +12,7 @@ using Mirilix.Studio.API.Client.Model.SessionMarkups;
 using Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending.PendingItems;
 using Mirilix.Studio.Client.SDK.Sessions.ServerState.SignalR;
 using Newtonsoft.Json;
+using SignalRClient = Mirilix.Core.Utilities.Studio.Sessions.ServerState.SignalR.SignalRClient;
 
 namespace Mirilix.Studio.Client.SDK.Sessions.ServerState
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Mirilix.Studio.Client.Cache.Metadata;
-using Mirilix.Studio.Client.Cache.Repositories;
 using Mirilix.Studio.Client.SDK.Projects;
 using Newtonsoft.Json;
 
