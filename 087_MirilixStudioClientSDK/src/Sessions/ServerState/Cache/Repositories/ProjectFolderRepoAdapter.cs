@@ -446,10 +446,10 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState.Cache.Repositories
             info.Size = metadata.Size;
             info.CRC = new StudioCRC(metadata.CRC);
             info.LockOwner = metadata.LockOwnerEmail;
-            // InSession takes precedence over lock state. A locked file is CheckedOut when the
-            // lock owner equals the current user ignoring case, otherwise CheckedOutByOther. An
-            // unlocked file is CheckedIn.
-            info.Status = metadata.InSession ? ProjectFileState.InSession : (metadata.IsLocked ? (string.Equals(metadata.LockOwnerEmail, Project.UserId.Value, StringComparison.CurrentCultureIgnoreCase) ? ProjectFileState.CheckedOut : ProjectFileState.CheckedOutByOther) : ProjectFileState.CheckedIn);
+            // InSession takes precedence over lock state. A locked file is CheckedOutByMe when the
+            // lock owner equals the current user ignoring case, otherwise CheckedOut. An
+            // unlocked file is Available.
+            info.Status = metadata.InSession ? ProjectFileState.InSession : (metadata.IsLocked ? (string.Equals(metadata.LockOwnerEmail, Project.UserId.Value, StringComparison.CurrentCultureIgnoreCase) ? ProjectFileState.CheckedOutByMe : ProjectFileState.CheckedOut) : ProjectFileState.Available);
             info.StorageLocation = metadata.ContentLocation;
             info.Permission = metadata.Permission;
             info.RevisionID = metadata.RevisionID;
@@ -548,7 +548,7 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState.Cache.Repositories
                 Path = file.Info.Path,
                 ParentFolderID = file.Info.ParentFolderId == null ? -1 : file.Info.ParentFolderId.Value,
                 Guid = JsonConvert.SerializeObject(file.Info.Guid),
-                IsLocked = file.Info.Status != ProjectFileState.CheckedIn,
+                IsLocked = file.Info.Status != ProjectFileState.Available,
                 InSession = file.Info.Status == ProjectFileState.InSession,
                 SessionID = file.Info.SessionId?.Value,
                 SessionName = file.Info.SessionName,
