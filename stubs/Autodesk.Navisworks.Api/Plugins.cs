@@ -58,6 +58,8 @@ namespace Autodesk.Navisworks.Api.Plugins
 	public abstract class Plugin
 	{
 		public string Name => (Attribute.GetCustomAttribute(GetType(), typeof(PluginAttribute)) as PluginAttribute)?.Name;
+		protected virtual void OnLoaded() { }
+		protected virtual void OnUnloading() { }
 	}
 
 	public abstract class AddInPlugin : Plugin

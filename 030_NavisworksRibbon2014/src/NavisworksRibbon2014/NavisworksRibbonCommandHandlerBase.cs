@@ -11,14 +11,14 @@ using Microsoft.Win32;
 using System.Diagnostics;
 
 using Mirilix.Core.SharedUtilities;
-using Mirilix.Core.SharedUtilities.GUI;
-using Mirilix.Core.SharedUtilities.IO;
+using Mirilix.Windows.Utilities.UI;
 using Mirilix.Core.Utilities.GUI;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Redline;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Registration;
 using Mirilix.Core.Analytics;
+using Mirilix.Core.Utilities.Interfaces;
 using Mirilix.Core.Brand;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Logger;

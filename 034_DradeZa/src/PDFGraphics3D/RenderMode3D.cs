@@ -30,7 +30,36 @@ namespace DradeZa.PDFGraphics3D
             ShadedIllustration,
             ViewGlass, // appended (wave 3): override modes named by 086's APart3D, which only compares them
             Xray,
-            Default
+            Default,
+            Hidden,
+            Optimized,
+            FlatShaded,
+            GouraudShaded,
+            FlatShadedWithWireframe,
+            GouraudShadedWithWireframe,
+            DarkLines,
+            Presentation,
+            ConceptualHiddenLineFlatShading,
+            LightPreviewHiddenLineGourandShading,
+            Custom_HiddenLineVisible,
+            Custom_ShadedInvisible,
+            Custom_BinaryRendering,
+            Shaded,
+            eWireframe,
+            eHiddenWireframe,
+            eShaded,
+            eShadedHoFEdges,
+            eShadedWEdges,
+            eShadedWEdgesMaterial,
+            eShadedWEdgesHiddenEdges,
+            eShadedWEdgesHiddenEdgesFaceColor,
+            eShadedWEdgesHiddenEdgesFaceLines,
+            eShadedWEdgesHiddenEdgesFacesLinesMaterial,
+            eShadedWEdgesHiddenEdgesLines,
+            eShadedWEdgesHiddenEdgesLinesMaterial,
+            eShadedWEdgesHiddenEdgesMaterial,
+            eShadedWEdgesHiddenEdgesMaterialLines,
+            eShadedWEdgesHiddenEdgesMaterialLinesOff
         }
 
         private const string KEY_TYPE = "Type";

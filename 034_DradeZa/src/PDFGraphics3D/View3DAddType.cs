@@ -28,6 +28,19 @@ namespace DradeZa.PDFGraphics3D
         Bottom_Orthoginal     = 0x00001000,
         Bottom_Perspective    = 0x00002000,
         Displaying            = 0x00004000,
+        /// <summary>
+        /// Single views and sets chosen in the CAD add-ins' 3D settings.
+        /// </summary>
+        Iso                   = 0x00008000,
+        Front                 = 0x00010000,
+        Back                  = 0x00020000,
+        Right                 = 0x00040000,
+        Left                  = 0x00080000,
+        All                   = 0x00100000,
+        StandardAxisViewsWithBothPerspAndParall = 0x00200000,
+        Top                   = 0x00400000,
+        Side                  = 0x00800000,
+        AllViews              = 0x01000000,
         
         //When enabled, indicates the Top, Left, Front Iso will replace the views already in the PDF, otherwise the
         //above views types will be added to the docuemnt or verified to exist.

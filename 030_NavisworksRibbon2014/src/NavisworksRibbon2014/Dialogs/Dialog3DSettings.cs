@@ -1,5 +1,6 @@
 using Mirilix.Core.Utilities.Redline;
 using Mirilix.Core.Utilities.UI.DropDown;
+using Mirilix.Windows.Utilities.UI.DropDown;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
@@ -47,12 +48,12 @@ namespace NavisworksRibbon2014.Dialogs
 
       switch (m_eCurrentUnits)
       {
-        case Mirilix.Types.Core.Enums.UnitsEnu.Inch:
+        case Mirilix.Types.Core.Enums.UnitsEnu.Inches:
           {
             labelUnits.Text = NavisworksRibbon.Properties.Resources.strInches;
             break;
           }
-        case Mirilix.Types.Core.Enums.UnitsEnu.CM:
+        case Mirilix.Types.Core.Enums.UnitsEnu.Centimeters:
           {
             labelUnits.Text = NavisworksRibbon.Properties.Resources.strCM;
             break;
@@ -304,9 +305,9 @@ namespace NavisworksRibbon2014.Dialogs
           temp = float.Parse(textBoxWidth.Text);
           switch (m_eCurrentUnits)
           {
-            case Mirilix.Types.Core.Enums.UnitsEnu.Inch:
+            case Mirilix.Types.Core.Enums.UnitsEnu.Inches:
               break;
-            case Mirilix.Types.Core.Enums.UnitsEnu.CM:
+            case Mirilix.Types.Core.Enums.UnitsEnu.Centimeters:
               // Centimetres are converted to inches so the range check and the stored value share
               // one unit. For example, 29.7 cm becomes about 11.69 in.
               temp = temp / 2.54f;
@@ -334,10 +335,10 @@ namespace NavisworksRibbon2014.Dialogs
       m_bDisableUpdates = true;
       switch (m_eCurrentUnits)
       {
-        case Mirilix.Types.Core.Enums.UnitsEnu.Inch:
+        case Mirilix.Types.Core.Enums.UnitsEnu.Inches:
           textBoxWidth.Text = m_fWidth.ToString();
           break;
-        case Mirilix.Types.Core.Enums.UnitsEnu.CM:
+        case Mirilix.Types.Core.Enums.UnitsEnu.Centimeters:
           // The stored width is in inches, so it is multiplied back to centimetres for display.
           // For example, 11.69 in shows as about 29.69 cm.
           textBoxWidth.Text = (m_fWidth * 2.54f).ToString();
@@ -374,9 +375,9 @@ namespace NavisworksRibbon2014.Dialogs
           temp = float.Parse(textBoxHeight.Text);
           switch (m_eCurrentUnits)
           {
-            case Mirilix.Types.Core.Enums.UnitsEnu.Inch:
+            case Mirilix.Types.Core.Enums.UnitsEnu.Inches:
               break;
-            case Mirilix.Types.Core.Enums.UnitsEnu.CM:
+            case Mirilix.Types.Core.Enums.UnitsEnu.Centimeters:
               temp = temp / 2.54f;
               break;
           }
@@ -399,10 +400,10 @@ namespace NavisworksRibbon2014.Dialogs
       m_bDisableUpdates = true;
       switch (m_eCurrentUnits)
       {
-        case Mirilix.Types.Core.Enums.UnitsEnu.Inch:
+        case Mirilix.Types.Core.Enums.UnitsEnu.Inches:
           textBoxHeight.Text = m_fHeight.ToString();
           break;
-        case Mirilix.Types.Core.Enums.UnitsEnu.CM:
+        case Mirilix.Types.Core.Enums.UnitsEnu.Centimeters:
           textBoxHeight.Text = (m_fHeight * 2.54f).ToString();
           break;
       }
@@ -543,9 +544,9 @@ namespace NavisworksRibbon2014.Dialogs
         float height = float.Parse(textBoxHeight.Text);
         switch (m_eCurrentUnits)
         {
-          case Mirilix.Types.Core.Enums.UnitsEnu.Inch:
+          case Mirilix.Types.Core.Enums.UnitsEnu.Inches:
             break;
-          case Mirilix.Types.Core.Enums.UnitsEnu.CM:
+          case Mirilix.Types.Core.Enums.UnitsEnu.Centimeters:
             width = width / 2.54f;
             height = height / 2.54f;
             break;

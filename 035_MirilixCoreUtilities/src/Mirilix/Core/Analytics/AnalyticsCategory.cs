@@ -54,6 +54,7 @@ namespace Mirilix.Core.Analytics
         DocumentView = 40,
         UndoManager = 41,
         RadiusMeasurement = 42,
+        Export3D = 43,
 
         // MRC 50-60 sets are reserved for Studio
         StudioProjects = 51,
