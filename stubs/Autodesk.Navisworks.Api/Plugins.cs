@@ -58,7 +58,6 @@ namespace Autodesk.Navisworks.Api.Plugins
 	public abstract class Plugin
 	{
 		public string Name => (Attribute.GetCustomAttribute(GetType(), typeof(PluginAttribute)) as PluginAttribute)?.Name;
-		protected virtual void OnLoaded() { }
 		protected virtual void OnUnloading() { }
 	}
 
