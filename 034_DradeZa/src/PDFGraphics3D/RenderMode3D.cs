@@ -44,7 +44,19 @@ namespace DradeZa.PDFGraphics3D
             Custom_HiddenLineVisible,
             Custom_ShadedInvisible,
             Custom_BinaryRendering,
-            Shaded
+            Shaded,
+            eShadedHoFEdges,
+            eShadedWEdges,
+            eShadedWEdgesMaterial,
+            eShadedWEdgesHiddenEdges,
+            eShadedWEdgesHiddenEdgesFaceColor,
+            eShadedWEdgesHiddenEdgesFaceLines,
+            eShadedWEdgesHiddenEdgesFacesLinesMaterial,
+            eShadedWEdgesHiddenEdgesLines,
+            eShadedWEdgesHiddenEdgesLinesMaterial,
+            eShadedWEdgesHiddenEdgesMaterial,
+            eShadedWEdgesHiddenEdgesMaterialLines,
+            eShadedWEdgesHiddenEdgesMaterialLinesOff
         }
 
         private const string KEY_TYPE = "Type";

@@ -38,6 +38,8 @@ namespace DradeZa.PDFGraphics3D
         Left                  = 0x00080000,
         All                   = 0x00100000,
         StandardAxisViewsWithBothPerspAndParall = 0x00200000,
+        Top                   = 0x00400000,
+        Side                  = 0x00800000,
         
         //When enabled, indicates the Top, Left, Front Iso will replace the views already in the PDF, otherwise the
         //above views types will be added to the docuemnt or verified to exist.

@@ -1,5 +1,6 @@
 using Mirilix.Core.Utilities.Redline;
 using Mirilix.Core.Utilities.UI.DropDown;
+using Mirilix.Windows.Utilities.UI.DropDown;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
@@ -47,12 +48,12 @@ namespace NavisworksRibbon2014.Dialogs
 
       switch (m_eCurrentUnits)
       {
-        case Mirilix.Types.Core.Enums.UnitsEnu.Inch:
+        case Mirilix.Types.Core.Enums.UnitsEnu.Inches:
           {
             labelUnits.Text = NavisworksRibbon.Properties.Resources.strInches;
             break;
           }
-        case Mirilix.Types.Core.Enums.UnitsEnu.CM:
+        case Mirilix.Types.Core.Enums.UnitsEnu.Centimeters:
           {
             labelUnits.Text = NavisworksRibbon.Properties.Resources.strCM;
             break;
@@ -84,7 +85,7 @@ namespace NavisworksRibbon2014.Dialogs
             cur_index = 4;
             break;
           }
-        case DradeZa.PDFGraphics3D.View3DAddType.AllViews:
+        case DradeZa.PDFGraphics3D.View3DAddType.All:
           {
             cur_index = 5;
             break;
@@ -110,17 +111,17 @@ namespace NavisworksRibbon2014.Dialogs
       // fifteen designer items.
       switch (threeDSettings.RenderMode)
       {
-        case DradeZa.PDFGraphics3D.RenderMode3D.RenderModeEnum.eWireframe:
+        case DradeZa.PDFGraphics3D.RenderMode3D.RenderModeEnum.Wireframe:
           {
             cur_index = 0;
             break;
           }
-        case DradeZa.PDFGraphics3D.RenderMode3D.RenderModeEnum.eHiddenWireframe:
+        case DradeZa.PDFGraphics3D.RenderMode3D.RenderModeEnum.HiddenWireframe:
           {
             cur_index = 1;
             break;
           }
-        case DradeZa.PDFGraphics3D.RenderMode3D.RenderModeEnum.eShaded:
+        case DradeZa.PDFGraphics3D.RenderMode3D.RenderModeEnum.Shaded:
           {
             cur_index = 2;
             break;
@@ -304,9 +305,9 @@ namespace NavisworksRibbon2014.Dialogs
           temp = float.Parse(textBoxWidth.Text);
           switch (m_eCurrentUnits)
           {
-            case Mirilix.Types.Core.Enums.UnitsEnu.Inch:
+            case Mirilix.Types.Core.Enums.UnitsEnu.Inches:
               break;
-            case Mirilix.Types.Core.Enums.UnitsEnu.CM:
+            case Mirilix.Types.Core.Enums.UnitsEnu.Centimeters:
               // Centimetres are converted to inches so the range check and the stored value share
               // one unit. For example, 29.7 cm becomes about 11.69 in.
               temp = temp / 2.54f;
@@ -334,10 +335,10 @@ namespace NavisworksRibbon2014.Dialogs
       m_bDisableUpdates = true;
       switch (m_eCurrentUnits)
       {
-        case Mirilix.Types.Core.Enums.UnitsEnu.Inch:
+        case Mirilix.Types.Core.Enums.UnitsEnu.Inches:
           textBoxWidth.Text = m_fWidth.ToString();
           break;
-        case Mirilix.Types.Core.Enums.UnitsEnu.CM:
+        case Mirilix.Types.Core.Enums.UnitsEnu.Centimeters:
           // The stored width is in inches, so it is multiplied back to centimetres for display.
           // For example, 11.69 in shows as about 29.69 cm.
           textBoxWidth.Text = (m_fWidth * 2.54f).ToString();
@@ -374,9 +375,9 @@ namespace NavisworksRibbon2014.Dialogs
           temp = float.Parse(textBoxHeight.Text);
           switch (m_eCurrentUnits)
           {
-            case Mirilix.Types.Core.Enums.UnitsEnu.Inch:
+            case Mirilix.Types.Core.Enums.UnitsEnu.Inches:
               break;
-            case Mirilix.Types.Core.Enums.UnitsEnu.CM:
+            case Mirilix.Types.Core.Enums.UnitsEnu.Centimeters:
               temp = temp / 2.54f;
               break;
           }
@@ -399,10 +400,10 @@ namespace NavisworksRibbon2014.Dialogs
       m_bDisableUpdates = true;
       switch (m_eCurrentUnits)
       {
-        case Mirilix.Types.Core.Enums.UnitsEnu.Inch:
+        case Mirilix.Types.Core.Enums.UnitsEnu.Inches:
           textBoxHeight.Text = m_fHeight.ToString();
           break;
-        case Mirilix.Types.Core.Enums.UnitsEnu.CM:
+        case Mirilix.Types.Core.Enums.UnitsEnu.Centimeters:
           textBoxHeight.Text = (m_fHeight * 2.54f).ToString();
           break;
       }
@@ -543,9 +544,9 @@ namespace NavisworksRibbon2014.Dialogs
         float height = float.Parse(textBoxHeight.Text);
         switch (m_eCurrentUnits)
         {
-          case Mirilix.Types.Core.Enums.UnitsEnu.Inch:
+          case Mirilix.Types.Core.Enums.UnitsEnu.Inches:
             break;
-          case Mirilix.Types.Core.Enums.UnitsEnu.CM:
+          case Mirilix.Types.Core.Enums.UnitsEnu.Centimeters:
             width = width / 2.54f;
             height = height / 2.54f;
             break;
@@ -556,15 +557,15 @@ namespace NavisworksRibbon2014.Dialogs
         try
         {
           // Rendering mode
-          DradeZa.PDFGraphics3D.RenderMode3D.RenderModeEnum rendermode = DradeZa.PDFGraphics3D.RenderMode3D.RenderModeEnum.eWireframe;
+          DradeZa.PDFGraphics3D.RenderMode3D.RenderModeEnum rendermode = DradeZa.PDFGraphics3D.RenderMode3D.RenderModeEnum.Wireframe;
           switch (comboBoxDefaultRenderingMode.SelectedIndex)
           {
             case 0:
-              rendermode = DradeZa.PDFGraphics3D.RenderMode3D.RenderModeEnum.eWireframe; break;
+              rendermode = DradeZa.PDFGraphics3D.RenderMode3D.RenderModeEnum.Wireframe; break;
             case 1:
-              rendermode = DradeZa.PDFGraphics3D.RenderMode3D.RenderModeEnum.eHiddenWireframe; break;
+              rendermode = DradeZa.PDFGraphics3D.RenderMode3D.RenderModeEnum.HiddenWireframe; break;
             case 2:
-              rendermode = DradeZa.PDFGraphics3D.RenderMode3D.RenderModeEnum.eShaded; break;
+              rendermode = DradeZa.PDFGraphics3D.RenderMode3D.RenderModeEnum.Shaded; break;
             case 3:
               rendermode = DradeZa.PDFGraphics3D.RenderMode3D.RenderModeEnum.eShadedWEdges; break;
             case 4:
@@ -608,7 +609,7 @@ namespace NavisworksRibbon2014.Dialogs
               viewType = DradeZa.PDFGraphics3D.View3DAddType.Back;
               break;
             case 5:
-              viewType = DradeZa.PDFGraphics3D.View3DAddType.AllViews;
+              viewType = DradeZa.PDFGraphics3D.View3DAddType.All;
               break;
           }
 
