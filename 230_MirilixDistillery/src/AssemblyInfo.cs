@@ -77,7 +77,9 @@ namespace Mirilix.Distillery
         /// <summary>The target file was unable to be overwritten for Excel and PowerPoint converting</summary>
         UnableToOverwrite = -11,
         /// <summary>Unable to create a PDFA compliant output file</summary>
-        CannotCreatePDFA = -12
+        CannotCreatePDFA = -12,
+        /// <summary>Unable to convert the output file to the chosen PDF version</summary>
+        ErrorPdfVersionConversion = -13
     }
 
     /// <summary>

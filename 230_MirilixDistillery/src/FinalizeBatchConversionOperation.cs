@@ -63,7 +63,7 @@ namespace Mirilix.Distillery
 			}).ToList();
 
 			// Any recognised non-PDF type is exported. Append mode does not apply to that path.
-			if (_outputFileType != ConverterFileType.Unknown)
+			if (_outputFileType != ConverterFileType.PDF)
 				return ExportToNonPdf(callback, pdfs);
 
 			// For an existing target, Overwrite deletes it first and a failed delete returns
@@ -79,7 +79,7 @@ namespace Mirilix.Distillery
 				else
 				{
 					var existing = new Document(_targetFilename);
-					if (_settings.AppendMode == ConverterAppendMode.PrependOriginal)
+					if (_settings.AppendMode == ConverterAppendMode.Prepend)
 					{
 						pdfs.Insert(0, existing);
 					}
@@ -109,7 +109,7 @@ namespace Mirilix.Distillery
 			Document concatDoc = Util.ConcatenatePdfs(docs);
 			Util.ProgressBarInc(callback, 1);
 
-			Util.ExportPdf(concatDoc, _outputFileType, _targetFilename, _settings.ImageResolution,  ConverterColorDepth.Bpp32);
+			Util.ExportPdf(concatDoc, _outputFileType, _targetFilename, _settings.ImageResolution,  ConverterColorDepth.c24BitColor);
 			// Image formats produce one file per page, and that count is needed by the existence
 			// check.
 			if (Util.IsImageFormat(_outputFileType))
@@ -119,19 +119,19 @@ namespace Mirilix.Distillery
 			return DistilleryResult.Success;
 		}
 
-		private static void SavePdf(Document doc, PDFVersion version, string filename)
+		private static void SavePdf(Document doc, Mirilix.DistilleryMS.PDFVersion version, string filename)
 		{
 			// Default and PDFA convert the document in place to PDF 1.7 or PDF/A-1b before saving.
 			// Objects that do not conform are deleted. The stream only receives Aspose's
 			// conversion log, which is not kept. Other versions are saved without conversion.
-			if (version == PDFVersion.Default || version == PDFVersion.PDFA)
+			if (version == Mirilix.DistilleryMS.PDFVersion.v1_7 || version == Mirilix.DistilleryMS.PDFVersion.vA_1b)
 			{
-				bool isPdfA1B = (version == PDFVersion.PDFA);
+				bool isPdfA1B = (version == Mirilix.DistilleryMS.PDFVersion.vA_1b);
 				PdfFormat format = isPdfA1B ? PdfFormat.PDF_A_1B : PdfFormat.v_1_7;
 				System.IO.Stream memStream = new System.IO.MemoryStream();
 
 				if (!doc.Convert(memStream, format,Aspose.Pdf.ConvertErrorAction.Delete))
-					throw new DistilleryException(  isPdfA1B ? DistilleryResult.ErrorPdfaConversion : DistilleryResult.ErrorPdfVersionConversion);
+					throw new DistilleryException(  isPdfA1B ? DistilleryResult.CannotCreatePDFA : DistilleryResult.ErrorPdfVersionConversion);
 			}
 
 			doc.Save(filename);

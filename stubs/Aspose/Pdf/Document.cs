@@ -15,6 +15,7 @@ namespace Aspose.Pdf
         private readonly Stream m_oStream;
         private readonly bool m_bTempFile;
         private DradeZa.Document m_oDoc;
+        private DradeZa.Document.SaveTypeEnum m_eSaveType = DradeZa.Document.SaveTypeEnum.Publish;
 
         /// <summary>A new document with no page; saving it needs a file name.</summary>
         public Document()
@@ -78,7 +79,7 @@ namespace Aspose.Pdf
         /// <summary>Writes the whole document as the PDF file outputFileName.</summary>
         public void Save(string outputFileName)
         {
-            if (!m_oDoc.SaveAs(Path.GetFullPath(outputFileName), DradeZa.Document.SaveTypeEnum.Publish, -1))
+            if (!m_oDoc.SaveAs(Path.GetFullPath(outputFileName), m_eSaveType, -1))
                 throw new IOException("The document could not be saved to " + outputFileName + ".");
         }
 
@@ -103,11 +104,15 @@ namespace Aspose.Pdf
         /// <summary>
         /// Brings the document to the archive format with the engine's PDF/A-1b formatter, which mends what does not conform;
         /// the formatter's messages are written to outputLog. False when an error is left.
+        /// PDF 1.7: the later saves to a file write the document as PDF 1.7.
         /// </summary>
         public bool Convert(Stream outputLog, PdfFormat format, ConvertErrorAction action)
         {
-            if (format != PdfFormat.PDF_A_1B)
-                throw new NotSupportedException("Only PDF/A-1b conversion is supported.");
+            if (format == PdfFormat.v_1_7)
+            {
+                m_eSaveType = DradeZa.Document.SaveTypeEnum.PublishCompressed_1_7;
+                return true;
+            }
             var oFormatter = new DradeZa.ArchiveFormats.FormatterPDFA1b(m_oDoc);
             bool bError = false;
             try
@@ -178,7 +183,8 @@ namespace Aspose.Pdf
 
     public enum PdfFormat
     {
-        PDF_A_1B
+        PDF_A_1B,
+        v_1_7
     }
 
     public enum ConvertErrorAction
