@@ -7,6 +7,7 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Toolbars
     using global::Mirilix.Core.Localization;
     using global::Mirilix.Revu.Model.Core.Interfaces.DocumentModels;
     using global::Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations;
+    using global::Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations.Definitions;
     using global::Mirilix.Revu.ViewModel.Core.Interfaces;
     using Layers;
 
@@ -38,57 +39,57 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Toolbars
                 // Layers
                 new SubjectLayerFlyoutDynamicPropertiesToolbarComponent(
                     square,
-                    isEditableBindingPath: "IsEditable",
-                    subject: CoreLoc.Translated.StrRectangle,
-                    layersDataSource: new LayersDataSource(activeDocument),
-                    createNewLayersDialogViewModel: new CreateNewLayerDialogViewModel(activeDocument, square),
-                    subjectFlyoutImageType: SubjectLayerFlyoutDynamicPropertiesToolbarComponent.FlyoutImageType.Rectangle,
+                    canEditPath: "IsEditable",
+                    tooltipText: CoreLoc.Translated.StrRectangle,
+                    layersDataSourceObject: new LayersDataSource(activeDocument),
+                    createNewLayerDialogViewModel: new CreateNewLayerDialogViewModel(activeDocument, square),
+                    imageType: SubjectLayerFlyoutDynamicPropertiesToolbarComponent.FlyoutImageType.Rectangle,
                     // NOTE: Hardcoded bind paths
-                    subjectBindingPath: "Subject",
-                    layerBindingPath: "Layer",
-                    layersCollectionBindingPath: "Items",
+                    subjectProperty: "Subject",
+                    layerProperty: "Layer",
+                    collectionProperty: "Items",
                     canAddToToolChest: canAddToToolChest,
                     canSelectLayer: canSelectLayer,
-                    showlabel: !(activeDocument is IStudioSessionDocumentModel),
-                    showChangeColoredAreasToStampColors: true
+                    canSelectSubject: !(activeDocument is IStudioSessionDocumentModel),
+                    canSetAsDefault: true
                 ),
 
                 // Line Style
                 new CompositeLineStyleDynamicPropertiesToolbarComponent(
-                    subject: square,
-                    isEditableBindingPath: "IsEditable",
-                    colorPickerBindingPath: nameof(IHasLineColor.LineColor),
-                    lineStyleFlyoutBindingPath: nameof(IHasLineStyle.LineStyle),
-                    lineStyleOptionsBindingPath: "LineStyleOptions",
-                    opacityPickerBindingPath: nameof(IHasLineColor.LineOpacity),
-                    thicknessPickerBindingPath: nameof(IHasLineStyle.LineWeight),
+                    sourceObject: square,
+                    canEditPath: "IsEditable",
+                    colorPath: nameof(ILineColorable.LineColor),
+                    lineStylePath: nameof(ILineStyleable.LineStyle),
+                    lineStyleOptionsPath: "LineStyleOptions",
+                    opacityPath: nameof(ILineOpacitable.LineOpacity),
+                    lineThicknessPath: nameof(ILineWeightable.LineWeight),
                     transactionManager: transactionManager
                 ),
 
                 // Fill Style
                 new CompositeFillStyleDynamicPropertiesToolbarComponent(
-                    subject: square,
-                    isEditableBindingPath: "IsEditable",
-                    colorPickerBindingPath: nameof(IHasFillColor.FillColor),
-                    opacityPickerBindingPath: nameof(IHasFillColor.FillOpacity),
+                    sourceObject: square,
+                    canEditPath: "IsEditable",
+                    colorPath: nameof(IFillColorable.FillColor),
+                    opacityPath: nameof(IFillOpacitable.FillOpacity),
                     transactionManager: transactionManager
                 ),
 
                 // Hatch Pattern
                 new HatchPatternDynamicPropertiesToolbarComponent(
-                    subject: square,
-                    hatchPatternFlyoutBindingPath: nameof(IHasHatchStyle.HatchPattern),
-                    isEditableBindingPath: "IsEditable",
-                    colorPickerBindingPath: nameof(IHasHatchStyle.HatchColor),
-                    scalePickerBindingPath: nameof(IHasHatchStyle.HatchScale),
+                    sourceObject: square,
+                    bindingPath: nameof(IHatchPatternable.HatchPattern),
+                    canEditPath: "IsEditable",
+                    colorPath: nameof(IHatchPatternable.HatchColor),
+                    scalePath: nameof(IHatchPatternable.HatchScale),
                     transactionManager: transactionManager
                 ),
 
                 // Highlight
                 new HighlightDynamicPropertiesToolbarComponent(
-                    subject: square,
-                    highlightTextBindingPath: nameof(IBackgroundHighlightEnabled.Highlight),
-                    isEditableBindingPath: "IsEditable"
+                    sourceObject: square,
+                    bindingPath: nameof(IHighlightable.Highlight),
+                    canEditPath: "IsEditable"
                 )
             };
         }
