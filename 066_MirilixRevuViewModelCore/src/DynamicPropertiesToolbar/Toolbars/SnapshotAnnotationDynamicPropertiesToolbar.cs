@@ -8,6 +8,7 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Toolbars
     using global::Mirilix.Revu.Model.Core.Enums;
     using global::Mirilix.Revu.Model.Core.Interfaces.DocumentModels;
     using global::Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations;
+    using global::Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations.Definitions;
     using Layers;
 
     /// <summary>
@@ -38,19 +39,19 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Toolbars
                 // Layers
                 new SubjectLayerFlyoutDynamicPropertiesToolbarComponent(
                     snapshot,
-                    isEditableBindingPath: "IsEditable",
-                    subject: CoreLoc.Translated.StrSnapshot,
-                    layersDataSource: new LayersDataSource(activeDocument),
-                    createNewLayersDialogViewModel: new CreateNewLayerDialogViewModel(activeDocument, snapshot),
-                    subjectFlyoutImageType: SubjectLayerFlyoutDynamicPropertiesToolbarComponent.FlyoutImageType.Snapshot,
+                    canEditPath: "IsEditable",
+                    tooltipText: CoreLoc.Translated.StrSnapshot,
+                    layersDataSourceObject: new LayersDataSource(activeDocument),
+                    createNewLayerDialogViewModel: new CreateNewLayerDialogViewModel(activeDocument, snapshot),
+                    imageType: SubjectLayerFlyoutDynamicPropertiesToolbarComponent.FlyoutImageType.Snapshot,
                     // NOTE: Hardcoded bind paths
-                    subjectBindingPath: "Subject",
-                    layerBindingPath: "Layer",
-                    layersCollectionBindingPath: "Items",
+                    subjectProperty: "Subject",
+                    layerProperty: "Layer",
+                    collectionProperty: "Items",
                     canAddToToolChest: canAddToToolChest,
                     canSelectLayer: canSelectLayer,
-                    showlabel: canSelectLayer,
-                    showChangeColoredAreasToStampColors: false
+                    canSelectSubject: canSelectLayer,
+                    canSetAsDefault: false
                 ),
 
                 // Line Color 
@@ -61,54 +62,54 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Toolbars
                     snapshot
                 ),
                 new ColorPickerDynamicPropertiesToolbarComponent(
-                    subject: snapshot,
-                    colorBindingPath: nameof(IHasLineColor.LineColor),
-                    isEditableBindingPath: "IsEditable",
-                    title: CoreLoc.Translated.StrLineColor,
-                    colorObject: snapshot,
+                    sourceObject: snapshot,
+                    bindingPath: nameof(ILineColorable.LineColor),
+                    canEditPath: "IsEditable",
+                    tooltipText: CoreLoc.Translated.StrLineColor,
+                    canEditSource: snapshot,
                     transactionManager: transactionManager,
-                    defaultToTransparency: false,
-                    defaultToFillColor: ColorSourceEnum.MarkupLineColor
+                    allowTransparent: false,
+                    colorSource: ColorSourceEnum.MarkupLineColor
                 ),
 
                 // Line Style
                 new LineStyleDynamicPropertiesToolbarComponent(
-                    subject: snapshot,
-                    lineStyleFlyoutBindingPath: nameof(IHasLineStyle.LineStyle),
-                    isEditableBindingPath: "IsEditable",
-                    title: CoreLoc.Translated.StrLineStyle,
-                    lineStyleOptionsBindingPath: "LineStyleOptions"
+                    sourceObject: snapshot,
+                    bindingPath: nameof(ILineStyleable.LineStyle),
+                    canEditPath: "IsEditable",
+                    tooltipText: CoreLoc.Translated.StrLineStyle,
+                    lineStyleOptionsPath: "LineStyleOptions"
                 ),
 
                 // Line Weight
                 new LineThicknessDynamicProperitesToolbarComponent(
-                    subject: snapshot,
-                    thicknessPickerBindingPath: nameof(IHasLineStyle.LineWeight),
-                    isEditableBindingPath: "IsEditable",
-                    title: CoreLoc.Translated.StrLineWeight,
+                    sourceObject: snapshot,
+                    bindingPath: nameof(ILineWeightable.LineWeight),
+                    canEditPath: "IsEditable",
+                    tooltipText: CoreLoc.Translated.StrLineWeight,
                     transactionManager: transactionManager
                 ),
 
                 // Fill Style
                 new CompositeFillStyleDynamicPropertiesToolbarComponent(
-                    subject: snapshot,
-                    isEditableBindingPath: "IsEditable",
-                    colorPickerBindingPath: nameof(IHasFillColor.FillColor),
-                    opacityPickerBindingPath: "Opacity",
+                    sourceObject: snapshot,
+                    canEditPath: "IsEditable",
+                    colorPath: nameof(IFillColorable.FillColor),
+                    opacityPath: "Opacity",
                     transactionManager: transactionManager
                 ),
 
                 // Change Stamp Colors
                 new ChangeStampColorsDynamicPropertiesToolbarComponent(
-                    subject: snapshot,
-                    isEditableBindingPath: "IsEditable"
+                    sourceObject: snapshot,
+                    canEditPath: "IsEditable"
                 ),
 
                 // Blending Mode
                 new CompositeBlendModeDynamicPropertiesToolbarComponent(
-                    subject: snapshot,
-                    isEditableBindingPath: "IsEditable",
-                    blendModeFlyoutBindingPath: "BlendMode"
+                    sourceObject: snapshot,
+                    canEditPath: "IsEditable",
+                    blendModePath: "BlendMode"
 
                 )
             };

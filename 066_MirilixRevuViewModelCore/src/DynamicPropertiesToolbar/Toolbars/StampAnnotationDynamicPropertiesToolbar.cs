@@ -11,6 +11,7 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Toolbars
 
     using global::Mirilix.Revu.Model.Core.Interfaces.DocumentModels;
     using global::Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations;
+    using global::Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations.Definitions;
 
     using Layers;
 
@@ -42,19 +43,19 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Toolbars
                 // Layers
                 new SubjectLayerFlyoutDynamicPropertiesToolbarComponent(
                     stamp,
-                    isEditableBindingPath: "IsEditable",
-                    subject: CoreLoc.Translated.StrFlattenStamp,
-                    layersDataSource: new LayersDataSource(activeDocument),
-                    createNewLayersDialogViewModel: new CreateNewLayerDialogViewModel(activeDocument, stamp),
-                    subjectFlyoutImageType: SubjectLayerFlyoutDynamicPropertiesToolbarComponent.FlyoutImageType.Stamp,
+                    canEditPath: "IsEditable",
+                    tooltipText: CoreLoc.Translated.StrFlattenStamp,
+                    layersDataSourceObject: new LayersDataSource(activeDocument),
+                    createNewLayerDialogViewModel: new CreateNewLayerDialogViewModel(activeDocument, stamp),
+                    imageType: SubjectLayerFlyoutDynamicPropertiesToolbarComponent.FlyoutImageType.Stamp,
                     // NOTE: Hardcoded bind paths
-                    subjectBindingPath: "Subject",
-                    layerBindingPath: "Layer",
-                    layersCollectionBindingPath: "Items",
+                    subjectProperty: "Subject",
+                    layerProperty: "Layer",
+                    collectionProperty: "Items",
                     canAddToToolChest: canAddToToolChest,
                     canSelectLayer: canSelectLayer,
-                    showlabel: !(activeDocument is IStudioSessionDocumentModel),
-                    showChangeColoredAreasToStampColors: true
+                    canSelectSubject: !(activeDocument is IStudioSessionDocumentModel),
+                    canSetAsDefault: true
                 ),
 
                 // Line Color 
@@ -65,54 +66,54 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Toolbars
                     stamp
                 ),
                 new ColorPickerDynamicPropertiesToolbarComponent(
-                    subject: stamp,
-                    colorBindingPath: nameof(IHasLineColor.LineColor),
-                    isEditableBindingPath: "IsEditable",
-                    title: CoreLoc.Translated.StrLineColor,
-                    colorObject: stamp,
+                    sourceObject: stamp,
+                    bindingPath: nameof(ILineColorable.LineColor),
+                    canEditPath: "IsEditable",
+                    tooltipText: CoreLoc.Translated.StrLineColor,
+                    canEditSource: stamp,
                     transactionManager: transactionManager,
-                    defaultToTransparency: false,
-                    defaultToFillColor: ColorSourceEnum.MarkupLineColor
+                    allowTransparent: false,
+                    colorSource: ColorSourceEnum.MarkupLineColor
                 ),
 
                 // Line Style
                 new LineStyleDynamicPropertiesToolbarComponent(
-                    subject: stamp,
-                    lineStyleFlyoutBindingPath: nameof(IHasLineStyle.LineStyle),
-                    isEditableBindingPath: "IsEditable",
-                    title: CoreLoc.Translated.StrLineStyle,
-                    lineStyleOptionsBindingPath: "LineStyleOptions"
+                    sourceObject: stamp,
+                    bindingPath: nameof(ILineStyleable.LineStyle),
+                    canEditPath: "IsEditable",
+                    tooltipText: CoreLoc.Translated.StrLineStyle,
+                    lineStyleOptionsPath: "LineStyleOptions"
                 ),
 
                 // Line Weight
                 new LineThicknessDynamicProperitesToolbarComponent(
-                    subject: stamp,
-                    thicknessPickerBindingPath: nameof(IHasLineStyle.LineWeight),
-                    isEditableBindingPath: "IsEditable",
-                    title: CoreLoc.Translated.StrLineWeight,
+                    sourceObject: stamp,
+                    bindingPath: nameof(ILineWeightable.LineWeight),
+                    canEditPath: "IsEditable",
+                    tooltipText: CoreLoc.Translated.StrLineWeight,
                     transactionManager: transactionManager
                 ),
 
                 // Fill Style
                 new CompositeFillStyleDynamicPropertiesToolbarComponent(
-                    subject: stamp,
-                    isEditableBindingPath: "IsEditable",
-                    colorPickerBindingPath: nameof(IHasFillColor.FillColor),
-                    opacityPickerBindingPath: "Opacity",
+                    sourceObject: stamp,
+                    canEditPath: "IsEditable",
+                    colorPath: nameof(IFillColorable.FillColor),
+                    opacityPath: "Opacity",
                     transactionManager: transactionManager
                 ),
 
                 // Change Stamp Colors
                 new ChangeStampColorsDynamicPropertiesToolbarComponent(
-                    subject: stamp,
-                    isEditableBindingPath: "IsEditable"
+                    sourceObject: stamp,
+                    canEditPath: "IsEditable"
                 ),
 
                 // Blending Mode
                 new CompositeBlendModeDynamicPropertiesToolbarComponent(
-                    subject: stamp,
-                    isEditableBindingPath: "IsEditable",
-                    blendModeFlyoutBindingPath: "BlendMode"
+                    sourceObject: stamp,
+                    canEditPath: "IsEditable",
+                    blendModePath: "BlendMode"
 
                 )
             };
