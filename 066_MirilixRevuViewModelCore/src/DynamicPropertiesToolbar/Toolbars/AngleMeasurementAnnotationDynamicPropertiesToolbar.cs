@@ -34,10 +34,10 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Toolbars
 					new LayersDataSource(activeDocument),
 					new CreateNewLayerDialogViewModel(activeDocument, angle),
 					FlyoutImageType.Angle,
-					nameof(SubjectLayerDataItemSource.Subject),
-					nameof(SubjectLayerDataItemSource.Layer),
-					nameof(SubjectLayerDataItemSource.Items),
-					nameof(SubjectLayerDataItemSource.Label),
+					nameof(IAnnotationMarkupModel.Subject),
+					nameof(ILayerable.Layer),
+					"Items",
+					"Label",
                     canAddToToolChest,
 					canSelectLayer,
                     !(activeDocument is IStudioSessionDocumentModel)),
@@ -70,7 +70,7 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Toolbars
 					"IsEditable",
 					"TextStyle.FontItem",
 					"TextStyle.Size",
-					"TextStyle.Color", angle, batchSource.TransactionManager, hideAccent: false, hideHover: true,styleBindingPath:"ShowCaption"),
+					"TextStyle.Color", angle, batchSource.TransactionManager, false, true, new[] { "ShowCaption" }),
 				new SimpleFontStyleDynamicPropertiesToolbarComponent(
 					angle,
 					"IsEditable",
@@ -79,7 +79,7 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Toolbars
 					"TextStyle.IsUnderline",
 					"TextStyle.IsStrikeThrough",
 					angle,
-					styleBindingPath: "ShowCaption")
+					"ShowCaption")
 			};
 		}
 
