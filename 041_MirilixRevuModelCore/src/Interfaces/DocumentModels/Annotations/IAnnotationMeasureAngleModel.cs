@@ -1,8 +1,10 @@
+using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations.Definitions;
+
 namespace Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations;
 
 /// <summary>
 ///     Interface representing an angle measurement.
 /// </summary>
-public interface IAnnotationMeasureAngleModel : IAnnotationPolylineModel
+public interface IAnnotationMeasureAngleModel : IAnnotationPolylineModel, ICaptionable
 {
 }
