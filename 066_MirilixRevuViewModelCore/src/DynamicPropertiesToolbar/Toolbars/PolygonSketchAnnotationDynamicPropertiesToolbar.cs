@@ -59,7 +59,7 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Toolbars
                 new LayersDataSource(activeDocument),
                 new CreateNewLayerDialogViewModel(activeDocument, polygon),
                 SubjectLayerFlyoutDynamicPropertiesToolbarComponent.FlyoutImageType.PolygonSketchToScale,
-                nameof(IAnnotationSubjectable.Subject), nameof(ILayerable.Layer),
+                nameof(IAnnotationMarkupModel.Subject), nameof(ILayerable.Layer),
                 nameof(SubjectLayerFlyoutDynamicPropertiesToolbarComponent.Items),
                 nameof(ILabelable.Label),
                 canAddToToolChest,
@@ -87,7 +87,7 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Toolbars
 
             comps.Add(new CompositeFontStyleDynamicPropertiesToolbarComponent(polygon, editPropName,
                 TextStyleFontItemProp, TextStyleFontSizeProp,
-                TextStyleColorProp, polygon, batchSource.TransactionManager, false, true, ShowCaptionProp, ShowSegmentsProp));
+                TextStyleColorProp, polygon, batchSource.TransactionManager, false, true, new[] { ShowCaptionProp, ShowSegmentsProp }));
             comps.Add(new SimpleFontStyleDynamicPropertiesToolbarComponent(polygon, editPropName,
                 TextStyleFontBoldProp, TextStyleFontItalicProp,
                 TextStyleFontUnderlineProp, TextStyleFontStrikeThroughProp,
