@@ -93,7 +93,7 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Toolbars
                                                                                      CoreLoc.Translated.StrShowCaption,
                                                                                      nameof(IAnnotationSketchEllipseModel.ShowCaption),
                                                                                      new CaptionOptionsDataSource(ellipse, batchManager, batchSource),
-                                                                                     nameof(IAnnotationSketchEllipseModel.CaptionOptions)));
+                                                                                     "CaptionOptions"));
 
             // The font controls depend on ShowCaption and ShowSegments. They are visible only when
             // one of these sibling flags is true and hidden when it is false, because font
@@ -105,10 +105,10 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Toolbars
                                                                                           nameof(IAnnotationSketchEllipseModel.TextStyle) + "." + nameof(ITextStyleModel.Color),
                                                                                           ellipse,
                                                                                           batchSource.TransactionManager,
-                                                                                          visibleWhenSiblingFalse: false,
-                                                                                          visibleWhenSiblingTrue: true,
-                                                                                          nameof(IAnnotationSketchEllipseModel.ShowCaption),
-                                                                                          nameof(IAnnotationSketchEllipseModel.ShowSegments)));
+                                                                                          false,
+                                                                                          true,
+                                                                                          new[] { nameof(IAnnotationSketchEllipseModel.ShowCaption),
+                                                                                          nameof(IAnnotationSketchEllipseModel.ShowSegments) }));
 
             dynamicComponents.Add(new SimpleFontStyleDynamicPropertiesToolbarComponent(ellipse,
                                                                                        nameof(IAnnotationSketchEllipseModel.IsEditable),
