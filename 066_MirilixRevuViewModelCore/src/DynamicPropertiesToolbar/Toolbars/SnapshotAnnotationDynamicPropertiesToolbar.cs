@@ -50,8 +50,7 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Toolbars
                     collectionProperty: "Items",
                     canAddToToolChest: canAddToToolChest,
                     canSelectLayer: canSelectLayer,
-                    canSelectSubject: canSelectLayer,
-                    canSetAsDefault: false
+                    canSelectSubject: canSelectLayer
                 ),
 
                 // Line Color 

@@ -54,8 +54,7 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Toolbars
                     collectionProperty: "Items",
                     canAddToToolChest: canAddToToolChest,
                     canSelectLayer: canSelectLayer,
-                    canSelectSubject: !(activeDocument is IStudioSessionDocumentModel),
-                    canSetAsDefault: true
+                    canSelectSubject: !(activeDocument is IStudioSessionDocumentModel)
                 ),
 
                 // Line Color 
