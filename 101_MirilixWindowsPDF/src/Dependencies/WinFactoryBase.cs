@@ -219,7 +219,7 @@ namespace Mirilix.Windows.PDF.Dependencies
             return new BitmapGDI(pWidth, pHeight, pPDFPixelFormat, 1.0f);
         }
 
-        public override DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IPDFBitmap Get3DImageStatic(Annotation3D pAnnotation3D, int pWidth, int pHeight, bool pFlipImage)
+        public override DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes.IPDFBitmap Get3DImageStatic(DradeZa.Annotations.Annotation3D pAnnotation3D, int pWidth, int pHeight, bool pFlipImage)
         {
             throw new NotSupportedException("No static 3D image here: 3D views draw through the SharpDX renderer.");
         }
@@ -248,12 +248,9 @@ namespace Mirilix.Windows.PDF.Dependencies
             throw new NotSupportedException("The engine keeps its per-font service provider to itself.");
         }
 
-        /// <summary>
-        /// No 3D command centre at this level: the application's factory supplies one.
-        /// </summary>
         public override ICommandCenter3D CreateCommandCenter3D(DradeZa.PDFGraphics3D.Scene.Scene3D pScene)
         {
-            return null;
+            return new Annotation3D.WinCommandCenter3DDefault(pScene);
         }
 
         public override DradeZa.APreferences CreatePreferences()

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-using Mirilix.NORTEVEX;
+using Mirilix.Core.NORTEVEX;
 using Mirilix.Core.Graphics;
 using DradeZa;
 using DradeZa.Annotations;
@@ -73,13 +73,13 @@ namespace Mirilix.Windows.PDF.Dependencies.Annotation3D
         /// permitted for all three parts to be applied translation, the first two
         /// parts to be applied rotation and the last one only to be applied isolation.
         /// </summary>
-        public IEnumerable<APart3D> TransformingParts
+        public IEnumerable<SceneNode> TransformingParts
         {
             get
             {
                 // Builds a new empty list on every read. Callers get no parts and share no state
                 // through it.
-                return new List<APart3D>();
+                return new List<SceneNode>();
             }
         }
 
@@ -94,6 +94,19 @@ namespace Mirilix.Windows.PDF.Dependencies.Annotation3D
             get
             {
                 // Always false: the transformation cube is never reported as on.
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Accessor for the status of a selection drag.
+        /// </summary>
+        /// <value>True while a selection drag is under way, otherwise false.</value>
+        public bool IsMidSelectionInteraction
+        {
+            // Always false: this command center never reports a selection drag in progress.
+            get
+            {
                 return false;
             }
         }
@@ -129,7 +142,7 @@ namespace Mirilix.Windows.PDF.Dependencies.Annotation3D
         /// <param name="pScreenPoint">Screen space point where the click was</param>
         /// <param name="pClickedPoint">World space point where the click occurred.</param>
         /// <param name="pRightClick">Flag for whether or not this was a right click event</param>
-        public void OnPartSelected(APart3D pPart, List<APart3D> pSelectedParts, BBPoint pScreenPoint, BBVector3 pClickedPoint, bool pRightClick)
+        public void OnPartSelected(SceneNode pPart, List<SceneNode> pSelectedParts, BBPoint pScreenPoint, BBVector3 pClickedPoint, bool pRightClick)
         {
 
         }
@@ -190,7 +203,7 @@ namespace Mirilix.Windows.PDF.Dependencies.Annotation3D
         /// <param name="pRenderer">Renderer with needed context.</param>
         /// <param name="pParts">Parts we are going to transform.</param>
         /// <param name="pMode">Crossection mode - transformer is different based on 2 or 3D crossectioning.</param>
-        public void CreateCSTransformer(SectionPlane pCrossSection, A3DRenderer pRenderer, APart3D pParts, CrossSectionManager.CrossSectionType pMode)
+        public void CreateCSTransformer(SectionPlane pCrossSection, A3DRenderer pRenderer, SceneNode pParts, CrossSectionManager.CrossSectionType pMode)
         {
 
         }
@@ -318,7 +331,23 @@ namespace Mirilix.Windows.PDF.Dependencies.Annotation3D
         /// <summary>
         /// Always null, whatever annotation, box or flip flag is given.
         /// </summary>
-        public IPDFBitmap GetImageStatic(Annotation3D pAnnoation3D, BBRectangleF pControlBox, bool pFlipImage)
+        public IPDFBitmap GetImageStatic(DradeZa.Annotations.Annotation3D pAnnoation3D, BBRectangleF pControlBox, bool pFlipImage)
+        {
+            return null;
+        }
+
+        /// <summary>
+        /// Always false: this command center has no converter, so no IFC file is converted to U3D here.
+        /// </summary>
+        public bool ConvertToU3D(string pIFCFilename, string pU3DFilename)
+        {
+            return false;
+        }
+
+        /// <summary>
+        /// Always null: this command center has no live 3D control.
+        /// </summary>
+        public IBB3DControl TryGetActiveBB3DControl()
         {
             return null;
         }
