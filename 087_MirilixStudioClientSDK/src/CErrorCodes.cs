@@ -15,6 +15,11 @@ namespace Mirilix.Studio.Client.SDK
         // Generic Errors
         //
 
+        /// <summary>
+        /// The code of an answer that carries no error.
+        /// </summary>
+        public const int NoError = 0;
+
         public const int ERROR_SEND_AND_WAIT_TIMEOUT			= 10;
         public const int ERROR_CONNECTION_FAILED				= 20;
         public const int ERROR_MISSING_CREDENTIALS				= 30;

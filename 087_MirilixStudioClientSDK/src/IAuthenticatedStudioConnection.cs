@@ -53,7 +53,7 @@ namespace Mirilix.Studio.Client.SDK
         /// <summary>
         /// Authenticator whose credentials can expire and be renewed.
         /// </summary>
-        IExpiringAuthenticator ExpiringAuthenticator { get; }
+        Mirilix.Core.Utilities.Authenticators.IExpiringAuthenticator ExpiringAuthenticator { get; }
 
         /// <summary>
         /// Event handler invoked when the connection reports a state change to offline/online

@@ -276,6 +276,16 @@ namespace Mirilix.Studio.Client.SDK
             VerifyServerSupport(configurations);
         }
 
+        /// <summary>
+        /// Update(AuthenticatedStudioConnection) for the connection a session holds.
+        /// </summary>
+        public async Task Update(IAuthenticatedStudioConnection pAuthConnection)
+        {
+            var configurations = await pAuthConnection.GetConfiguration();
+            Update(configurations);
+            VerifyServerSupport(configurations);
+        }
+
         private void Update(IEnumerable<ConfigurationDto> pConfigs)
         {
             // Resetting first means a setting missing from this response goes back to its default

@@ -109,6 +109,14 @@ namespace Mirilix.Studio.Client.SDK
         }
 
         /// <summary>
+        /// From(int) for an error the SDK names.
+        /// </summary>
+        public static StudioException From(StudioError error)
+        {
+            return From((int)error);
+        }
+
+        /// <summary>
         /// Like From(int), but keeps the underlying cause as the inner exception.
         /// </summary>
         public static StudioException From(int errorCode, Exception innerException)

@@ -521,4 +521,15 @@ namespace Mirilix.Studio.Client.SDK
         {
         }
     }
+
+    /// <summary>
+    /// Raised when a project item's bytes did not reach the server (CErrorCodes.ERROR_C_PROJECT_ITEM_UPLOAD_FAILED).
+    /// </summary>
+    public sealed class FileUploadFailedException : StudioException
+    {
+        public FileUploadFailedException(string message)
+            : base(CErrorCodes.ERROR_C_PROJECT_ITEM_UPLOAD_FAILED, message)
+        {
+        }
+    }
 }

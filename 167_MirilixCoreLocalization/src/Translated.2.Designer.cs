@@ -2,6 +2,7 @@ namespace Mirilix.Core.Localization {
     public sealed partial class Translated {
         
         public string ErrStrStudioSessionLostAccess1 => Mirilix.Core.Localization.Properties.Translated.Resources.ErrStrStudioSessionLostAccess1;
+        public string StrStudioShutdownForMaintenance => Mirilix.Core.Localization.Properties.Translated.Resources.StrStudioShutdownForMaintenance;
         
         public string ErrStrSubjectNameContainsInvalidCharacters => Mirilix.Core.Localization.Properties.Translated.Resources.ErrStrSubjectNameContainsInvalidCharacters;
         

@@ -9,6 +9,13 @@ namespace Mirilix.Studio.API.Model
         Hidden = 1,
         Read = 2,
         ReadWrite = 3,
-        ReadWriteDelete = 4
+        ReadWriteDelete = 4,
+        // The SDK's names for the same wire values (087 ProjectPermissions.GetPermissionLevel maps 0 to 4 onto them;
+        // its checks read Access, 3, and above as writable)
+        FullControl = 0,
+        ReadOnly = 1,
+        Review = 2,
+        Access = 3,
+        DeleteFolder = 4
     }
 }

@@ -16,6 +16,13 @@ namespace Mirilix.Studio.API.Model
         ManagePermissions = 8,
         FullControl = 9,
         SaveCopy = 10,
-        ShareItems = 11
+        ShareItems = 11,
+        // The SDK's project permissions (087 ProjectPermissions) check these names
+        CreateItems = 12,
+        InviteParticipantsProjectLevel = 13,
+        ManageParticipantsProjectLevel = 14,
+        CreateSessionInProject = 15,
+        RevokeCheckouts = 16,
+        Rename = 17
     }
 }

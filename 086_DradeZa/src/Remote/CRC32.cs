@@ -35,6 +35,22 @@ namespace Mirilix.Core.Utilities.IO
             return ((uint)crc.Value).ToString("x8");
         }
 
+        /// <summary>The CRC32 of the bytes, as the signed value the server keeps.</summary>
+        public static int CalculateCRC(byte[] pBytes)
+        {
+            var crc = new Crc32();
+            crc.Update(pBytes);
+            return unchecked((int)crc.Value);
+        }
+
+        /// <summary>The CRC32 of the bytes (format it "x8" for the server's string form).</summary>
+        public static uint Compute(byte[] pBytes)
+        {
+            var crc = new Crc32();
+            crc.Update(pBytes);
+            return (uint)crc.Value;
+        }
+
         /// <summary>The CRC32 of the stream's bytes from its position to its end, as the signed value the server keeps.</summary>
         public static int CalculateCRCStream(Stream pStream)
         {

@@ -242,8 +242,8 @@ namespace Mirilix.Studio.Client.SDK.Projects
 			{
 				// The backup is made read-only to guard it, while the working copy is left
 				// writable for editing.
-				origFile.CopyFile(projectFile);
-				projectFile.SetAttributes(BBFileAttributes.ReadOnly);
+				origFile.CopyFile(projectFile, false);
+				projectFile.SetAttributes(BBFileAttributes.Readonly);
 				origFile.SetAttributes(BBFileAttributes.Normal);
 			}
 		}
@@ -269,8 +269,8 @@ namespace Mirilix.Studio.Client.SDK.Projects
                     deletedFile.DeleteFile();
                 }
 
-                origFile.CopyFile(deletedFile);
-                deletedFile.SetAttributes(BBFileAttributes.ReadOnly);
+                origFile.CopyFile(deletedFile, false);
+                deletedFile.SetAttributes(BBFileAttributes.Readonly);
             }
         }
 
@@ -295,8 +295,8 @@ namespace Mirilix.Studio.Client.SDK.Projects
                     crFile.DeleteFile();
                 }
 
-                origFile.CopyFile(crFile);
-                crFile.SetAttributes(BBFileAttributes.ReadOnly);
+                origFile.CopyFile(crFile, false);
+                crFile.SetAttributes(BBFileAttributes.Readonly);
             }
         }
 
@@ -368,9 +368,9 @@ namespace Mirilix.Studio.Client.SDK.Projects
 
 			if(projectFile.FileExists())
 			{
-				projectFile.CopyFile(workingFile);
+				projectFile.CopyFile(workingFile, false);
 				// Unlike BackupWorkingCopy, the restored working copy is left read-only.
-				workingFile.SetAttributes(BBFileAttributes.ReadOnly);
+				workingFile.SetAttributes(BBFileAttributes.Readonly);
 			}
 		}
 

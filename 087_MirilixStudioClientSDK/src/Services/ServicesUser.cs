@@ -48,7 +48,7 @@ namespace Mirilix.Studio.Client.SDK.Services
             // The null check happens before awaiting, so when offline the exception is thrown
             // synchronously inside the method and surfaces as a faulted task; no token request is
             // ever made.
-            var userTokenResult = await (_user.AuthenticatedConnection?.ExpiringAuthenticator.GetUserTokenAndEmail(_user.AuthenticatedConnection.HostnameProvider) ??
+            var userTokenResult = await (_user.AuthenticatedConnection?.ExpiringAuthenticator.GetUserTokenAndEmail(_user.AuthenticatedConnection.HostnameProvider, false) ??
                     throw new StudioOfflineException("GetAuthenticationToken not available offline"))
                 .ConfigureAwait(false);
 

@@ -7,7 +7,7 @@ namespace Mirilix.Studio.Client.SDK.Sessions
 	/// not yet uploaded is marked with its upload guid (<see cref="SetPending"/>); keys of two pending documents
 	/// with the same placeholder number differ by that guid.
 	/// </summary>
-	public class StudioSessionDocumentId : Id, IEquatable<StudioSessionDocumentId>
+	public class StudioSessionDocumentId : Id, IEquatable<StudioSessionDocumentId>, IComparable<StudioSessionDocumentId>
 	{
 		public StudioSessionDocumentId(StudioSessionId pSessionId, int pDocumentId, string pName)
 		{
@@ -39,6 +39,14 @@ namespace Mirilix.Studio.Client.SDK.Sessions
 			other != null && this.sessionId.Equals(other.sessionId) && this.value == other.value && this.PendingUploadGuid == other.PendingUploadGuid;
 
 		public override bool Equals(object obj) => this.Equals(obj as StudioSessionDocumentId);
+
+		/// <summary>Documents sort by their number on the server, those without one (-1) first; equal numbers by name.</summary>
+		public int CompareTo(StudioSessionDocumentId other)
+		{
+			if (other == null) return 1;
+			var byValue = this.value.CompareTo(other.value);
+			return byValue != 0 ? byValue : string.CompareOrdinal(this.name, other.name);
+		}
 
 		// the upload guid is set on keys already stored, so it stays out of the hash
 		public override int GetHashCode() => this.sessionId.GetHashCode() ^ this.value;

@@ -147,6 +147,10 @@ namespace Mirilix.Core.Utilities.Dependencies
         PresetScales,
 
         // Page scale and precision writes are tracked under it.
-        Settings
+        Settings,
+
+        // The collaboration SDK tracks project file check-ins under the first, session follow requests under the second.
+        StudioCheckIn,
+        REALTIME_COLLAB
     }
 }

@@ -82,7 +82,7 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending.PendingItems
                 // Writes the resolved markup id into the first alert subject, so the alert is sent
                 // pointing at the server-side markup. This getter has a side effect and throws if
                 // Subjects is empty.
-                AlertData.Alert.Subjects.First().Value = AlertData.SessionMarkupId.value;
+                AlertData.Alert.Subjects.First().Value = (int)AlertData.SessionMarkupId.value;
                 return true;
             }
         }

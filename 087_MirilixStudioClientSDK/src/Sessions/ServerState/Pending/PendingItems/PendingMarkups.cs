@@ -174,7 +174,7 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending.PendingItems
             var uploadArgs = await BuildUploadArgs();
             await markupState.Execute(async () =>
             {
-                response = await connection.UploadMarkupBatch(uploadArgs);
+                response = await connection.UploadMarkupBatch(uploadArgs, null);
 
                 // First we must loop through the results and get the SessionMarkupId we expect to use to get the true markup id
 
