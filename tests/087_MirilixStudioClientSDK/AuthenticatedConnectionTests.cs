@@ -8,6 +8,7 @@ using System.Threading;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Studio.API.Model;
 using Mirilix.Studio.Client.SDK;
+using Mirilix.Studio.Client.SDK.Projects;
 using Mirilix.Studio.Client.SDK.Sessions;
 using Mirilix.Studio.Discovery.Models;
 using Mirilix.Windows.Utilities.Dependencies;
@@ -371,6 +372,83 @@ namespace Mirilix.Tests.StudioClientSDK
                 Assert.Equal("Ann", read[0].GroupMembers[0].DefaultName);
                 Assert.Equal("POST /api/groups/" + RestStringEncoding.RestStringEncode("Site team") + "/members", server.Seen[1].Method + " " + server.Seen[1].Path);
                 Assert.Equal("cy@x", JsonConvert.DeserializeObject<GroupUserDto>(Encoding.UTF8.GetString(server.Seen[1].Body)).Email);
+            }
+        }
+
+        private sealed class CacheRoot : ICacheRootPathProvider
+        {
+            private readonly string path;
+            public CacheRoot(string path) { this.path = path; }
+            public string GetBasePath() => path;
+        }
+
+        [Fact]
+        public void A_project_is_joined_online_with_its_info_privileges_and_folder_tree_read_from_the_server()
+        {
+            Mirilix.Tests.StudioServices.NativeSqlite.Preload();
+            var cacheDir = Path.Combine(Path.GetTempPath(), "sdk-join-" + Guid.NewGuid().ToString("N"));
+            var projectDto = new ProjectResponseDto
+            {
+                PublicID = "111-222-333", Name = "Tower B", OwnerEmail = "bob@x", Created = new DateTime(2026, 1, 2),
+                Guid = Guid.NewGuid(), AccessControlMode = UserAccessControlModeEnum.OpenAccess, ContentHost = "db", PermissionVersion = 2
+            };
+            var privileges = new UserPermissionDto
+            {
+                Email = "ann@x",
+                Permissions = new List<PermissionDto> { new PermissionDto { Type = (int)RESTProjectPermissionType.ShareItems, Allow = true } }
+            };
+            var tree = new ProjectFolderResponseDto
+            {
+                ID = 0, Name = "Tower B", Path = "/Tower B",
+                ProjectFolders = new List<ProjectFolderResponseDto>
+                {
+                    new ProjectFolderResponseDto
+                    {
+                        ID = 5, ParentFolderID = 0, Name = "Drawings", Path = "/Tower B/Drawings", Permission = 3,
+                        ProjectFiles = new List<ProjectItemResponseDto>
+                        {
+                            new ProjectItemResponseDto { ID = 9, ParentFolderID = 5, Name = "A-101.pdf", Path = "/Tower B/Drawings/A-101.pdf", CRC = 77, Size = 2048, ContentLocation = "db", IsLocked = true, LockOwnerEmail = "ann@x" }
+                        }
+                    }
+                }
+            };
+            using (var server = new StudioServer(r =>
+                r.Path.EndsWith("/join") ? new Reply() :
+                r.Path.EndsWith("/permissions/privileges") ? Reply.Json(privileges) :
+                r.Path.Contains("/folder-contents") ? Reply.Json(tree) :
+                Reply.Json(projectDto)))
+            {
+                try
+                {
+                    var connection = server.Connect();
+                    var endpoint = new StudioEndpoint(server.Url);
+                    var user = new StudioUserId(endpoint, "ann@x");
+                    connection.UserInfo = new StudioUserInfo(user, 7, "Ann");
+                    var behaviors = new DefaultStudioBehaviors { ProjectCacheRootPathProvider = new CacheRoot(cacheDir) };
+                    var project = new StudioProject(user, new StudioProjectInfo(endpoint, new ProjectResponseDto { PublicID = "111-222-333", Name = "Tower", ContentHost = "db" }),
+                        connection, new StudioLogger(m => { }), new StudioProjectItemFactory(), behaviors);
+
+                    project.JoinOnline().Wait();
+
+                    Assert.Equal(new[]
+                    {
+                        "POST /api/projects/111-222-333/join", "GET /api/projects/111-222-333", "GET /api/projects/111-222-333/permissions/privileges",
+                        "GET /api/projects/111-222-333/items/0/folder-contents?recursive=true"
+                    }, server.Seen.Select(r => r.Method + " " + r.Path));
+                    Assert.True(project.Online());
+                    Assert.Equal("Tower B", project.Info.Name);
+                    Assert.True(project.Permissions.CanShareItems());
+                    Assert.False(project.Permissions.CanDeleteItems());
+                    var folder = Assert.Single(project.GetRootFolder().Result.GetFolders());
+                    Assert.Equal("/Tower B/Drawings", folder.Info.Path);
+                    var file = Assert.Single(folder.GetFiles());
+                    Assert.Equal(ProjectFileState.CheckedOutByMe, file.Info.Status);
+                    Assert.True(project.Permissions.CanWrite(folder));
+                }
+                finally
+                {
+                    try { Directory.Delete(cacheDir, true); } catch { }
+                }
             }
         }
     }

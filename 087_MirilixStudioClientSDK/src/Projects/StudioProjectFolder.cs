@@ -234,14 +234,25 @@ namespace Mirilix.Studio.Client.SDK.Projects
 		}
 
 		/// <summary>
-		/// Creates the item on the server, uploads its bytes and confirms it (or aborts it when the
-		/// upload fails), then adds the new file to this folder.
+		/// In a project whose files the server keeps in its database, the file is sent in one upload
+		/// that creates the item. Otherwise the item is created on the server, its bytes uploaded to
+		/// S3 and the item confirmed (or aborted when the upload fails). The new file is added to this
+		/// folder.
 		/// </summary>
 		public async Task<IStudioProjectFile> AddFile(string fileName, Stream stream, CommentDto comment, CancellationToken cancelToken, TimeSpan timeout, EventHandler<TransferEventArgs> pProgressHandler)
 		{
 			var start = stream.Position;
 			var crc = await new CrcCalculator().Calculate(stream);
 			stream.Position = start;
+
+			if (Project.Info.StorageLocation == StorageLocationType.StudioServerDB)
+			{
+				var itemId = await OnlineConnection.UploadStudioDBProjectFile(Project.Info.Id, Info.Id.Value, stream, fileName, crc.AsInt, timeout, pProgressHandler);
+				var itemInfo = await Connection.GetProjectItemInfo(new StudioProjectItemId(Project.Info.Id, itemId));
+				var dbFile = Project.ProjectItemFactory.GetProjectCopy(Project, Connection, new StudioProjectFileInfo(Project.Info.Id, Connection.UserInfo.Id, itemInfo.Item));
+				AddFile(dbFile);
+				return dbFile;
+			}
 
 			var createDto = new ProjectItemCreateDto
 			{
