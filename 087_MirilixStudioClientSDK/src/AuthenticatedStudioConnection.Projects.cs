@@ -25,11 +25,17 @@ namespace Mirilix.Studio.Client.SDK
     /// </summary>
     public partial class AuthenticatedStudioConnection : IStudioProjectConnection
     {
-        public IStudioLogger Logger { get; set; }
+        /// <summary>
+        /// Until the host sets its own, messages go nowhere.
+        /// </summary>
+        public IStudioLogger Logger { get; set; } = new StudioLogger(nameof(AuthenticatedStudioConnection));
 
         public IStudioBehaviors Behaviors { get; set; }
 
-        public ServerConfiguration ServerConfiguration { get; set; }
+        /// <summary>
+        /// The server's settings (S3 region and the like) as last read; the defaults until then.
+        /// </summary>
+        public ServerConfiguration ServerConfiguration { get; set; } = new ServerConfiguration(new StudioLogger());
 
         /// <summary>
         /// The signed-in user (set once the sign-in has answered who it is).

@@ -451,5 +451,85 @@ namespace Mirilix.Tests.StudioClientSDK
                 }
             }
         }
+
+        [Fact]
+        public void A_file_added_to_a_project_kept_in_the_servers_database_goes_up_in_one_request_and_joins_its_folder()
+        {
+            Mirilix.Tests.StudioServices.NativeSqlite.Preload();
+            var cacheDir = Path.Combine(Path.GetTempPath(), "sdk-add-" + Guid.NewGuid().ToString("N"));
+            var added = new ProjectItemResponseDto { ID = 12, ParentFolderID = 0, Name = "A-102.pdf", Path = "/Tower/A-102.pdf", CRC = 5, Size = 6, ContentLocation = "db" };
+            using (var server = new StudioServer(r =>
+                r.Path.EndsWith("/items/upload") ? Reply.Json(new UploadProjectFileResponseDto { ProjectItemID = 12 }) :
+                Reply.Json(new GetProjectItemInfoResponseDto { Item = added })))
+            {
+                try
+                {
+                    var connection = server.Connect();
+                    var endpoint = new StudioEndpoint(server.Url);
+                    var user = new StudioUserId(endpoint, "ann@x");
+                    connection.UserInfo = new StudioUserInfo(user, 7, "Ann");
+                    var project = new StudioProject(user, new StudioProjectInfo(endpoint, new ProjectResponseDto { PublicID = "111-222-333", Name = "Tower", ContentHost = "db" }),
+                        connection, new StudioLogger(m => { }), new StudioProjectItemFactory(), new DefaultStudioBehaviors { ProjectCacheRootPathProvider = new CacheRoot(cacheDir) });
+                    var root = project.GetRootFolder().Result;
+
+                    var file = root.AddFile("A-102.pdf", new MemoryStream(Encoding.ASCII.GetBytes("%PDF-1")), new CommentDto(), CancellationToken.None, TimeSpan.FromMinutes(1), null).Result;
+
+                    var upload = server.Seen[0];
+                    Assert.Equal("POST /api/projects/111-222-333/items/upload", upload.Method + " " + upload.Path);
+                    Assert.StartsWith("multipart/related", upload.ContentType);
+                    var body = Encoding.UTF8.GetString(upload.Body);
+                    Assert.Contains("\"FileName\":\"A-102.pdf\"", body);
+                    Assert.Contains("\"DestinationFolderID\":0", body);
+                    Assert.Contains("%PDF-1", body);
+                    Assert.Equal("GET /api/projects/111-222-333/items/12", server.Seen[1].Method + " " + server.Seen[1].Path);
+                    Assert.Equal(12, file.Info.Id.Value);
+                    Assert.Same(file, Assert.Single(root.GetFiles()));
+                }
+                finally
+                {
+                    try { Directory.Delete(cacheDir, true); } catch { }
+                }
+            }
+        }
+
+        [Fact]
+        public void A_project_file_kept_in_the_servers_database_is_downloaded_from_its_content()
+        {
+            Mirilix.Tests.StudioServices.NativeSqlite.Preload();
+            var cacheDir = Path.Combine(Path.GetTempPath(), "sdk-get-" + Guid.NewGuid().ToString("N"));
+            var bytes = Encoding.ASCII.GetBytes("%PDF-1.7 sheet");
+            using (var server = new StudioServer(r =>
+                r.Path.EndsWith("/content?stream=true") ? new Reply { Body = bytes } :
+                r.Path.EndsWith("/permissions/privileges") ? Reply.Json(new UserPermissionDto { Email = "ann@x", Permissions = new List<PermissionDto>() }) :
+                r.Path.Contains("/folder-contents") ? Reply.Json(new ProjectFolderResponseDto { ID = 0, Name = "Tower", Path = "/Tower" }) :
+                r.Path.EndsWith("/join") ? new Reply() :
+                Reply.Json(new ProjectResponseDto { PublicID = "111-222-333", Name = "Tower", OwnerEmail = "bob@x", ContentHost = "db" })))
+            {
+                try
+                {
+                    var connection = server.Connect();
+                    var endpoint = new StudioEndpoint(server.Url);
+                    var user = new StudioUserId(endpoint, "ann@x");
+                    connection.UserInfo = new StudioUserInfo(user, 7, "Ann");
+                    var project = new StudioProject(user, new StudioProjectInfo(endpoint, new ProjectResponseDto { PublicID = "111-222-333", Name = "Tower", ContentHost = "db" }),
+                        connection, new StudioLogger(m => { }), new StudioProjectItemFactory(), new DefaultStudioBehaviors { ProjectCacheRootPathProvider = new CacheRoot(cacheDir) });
+                    project.JoinOnline().Wait();
+                    var file = project.GetProjectCopy(new StudioProjectFileInfo
+                    {
+                        Id = new StudioProjectItemId(project.Id, 9), Name = "A-101.pdf", Path = "/Tower/A-101.pdf", Size = bytes.Length,
+                        CRC = new StudioCRC(Mirilix.Core.Utilities.IO.CRC32.CalculateCRC(bytes)), StorageLocation = "db"
+                    }).Result;
+                    var output = new MemoryStream();
+
+                    Assert.True(file.Download(output, CancellationToken.None, TimeSpan.FromMinutes(1)).Result);
+                    Assert.Equal("GET /api/projects/111-222-333/items/9/content?stream=true", server.Seen.Last().Method + " " + server.Seen.Last().Path);
+                    Assert.Equal(bytes, output.ToArray());
+                }
+                finally
+                {
+                    try { Directory.Delete(cacheDir, true); } catch { }
+                }
+            }
+        }
     }
 }
