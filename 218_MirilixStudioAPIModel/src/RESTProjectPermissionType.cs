@@ -17,12 +17,12 @@ namespace Mirilix.Studio.API.Model
         FullControl = 9,
         SaveCopy = 10,
         ShareItems = 11,
-        // The SDK's project permissions (087 ProjectPermissions) check these names
-        CreateItems = 12,
-        InviteParticipantsProjectLevel = 13,
-        ManageParticipantsProjectLevel = 14,
-        CreateSessionInProject = 15,
-        RevokeCheckouts = 16,
-        Rename = 17
+        // The SDK's project permissions (087 ProjectPermissions) check the same codes under these names
+        CreateItems = AddItems,
+        InviteParticipantsProjectLevel = Invite,
+        ManageParticipantsProjectLevel = ManageParticipants,
+        CreateSessionInProject = CreateSessions,
+        RevokeCheckouts = UndoCheckouts,
+        Rename = RenameItems
     }
 }
