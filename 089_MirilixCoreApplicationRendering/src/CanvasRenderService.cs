@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using Mirilix.Core.Graphics;
 using DradeZa;
 using DradeZa.Annotations;
+using DradeZa.Annotations.DrawInfo;
 using DradeZa.Dependencies;
 using DradeZa.Fonts;
 using DradeZa.Fonts.Cache.FontItem;
@@ -16,6 +17,8 @@ using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using DradeZa.PDFTypes.Extended;
 using DradeZa.Util;
 using Mirilix.Types.Core.Interfaces;
+using Mirilix.Core.Application.Rendering.RenderServices;
+using Mirilix.Core.Application.Rendering.RenderServices.Canvas;
 
 namespace Mirilix.Core.Application.Rendering
 {
@@ -59,7 +62,7 @@ namespace Mirilix.Core.Application.Rendering
             _renderService = renderService;
 
             _useGpu = pUseGpu;
-            _pageCache = new CanvasPageCache(_renderService, createRenderSurfaceOverride, pUseGpu);
+            _pageCache = new CanvasPageCache(_renderService);
             _pageCache.CanvasCacheBuilt += PageCacheOnCanvasBuilt;
             // A failed MakeCurrent turns GPU drawing off for good, so later cached renders are
             // drawn inline instead of through ProcessTask.
@@ -69,9 +72,9 @@ namespace Mirilix.Core.Application.Rendering
             }
         }
 
-        private void PageCacheOnCanvasBuilt(Page page, IRenderSurface render)
+        private void PageCacheOnCanvasBuilt(Page page, IRenderSurface render, long loadWaitTime, long drawWaitTime, bool isFirstDraw)
         {
-            CanvasBuilt?.Invoke(page, render);
+            CanvasBuilt?.Invoke(page, render, loadWaitTime, drawWaitTime, isFirstDraw);
         }
 
         /// <summary>
@@ -167,15 +170,15 @@ namespace Mirilix.Core.Application.Rendering
                 // keeps it for the markup requests below.
                 if (request.Graphics == null)
                 {
-                    request.Graphics = request.Surface.PDFGraphicsFactory.CreatePDFGraphics(request.Surface);
+                    request.Graphics = request.Surface.PDFGraphicsFactory.CreatePDFGraphics(request.Surface, APDFGraphicsType.Normal);
                 }
 
                 APDFGraphics graphics = request.Graphics;
-                List<RenderServiceRequest> markupRequests = new List<RenderServiceRequest>();
+                List<RenderServices.RenderServiceRequest> markupRequests = new List<RenderServices.RenderServiceRequest>();
                 using (IPDFBrush brushDocBackground = graphics.CreateBrush(request.BackgroundColor))
                 {
                     _renderService.ProcessTask(
-                        new ActionRequest(() =>
+                        new RenderServices.ActionRequest(() =>
                         {
                             graphics.FillRectangle(brushDocBackground,
                                 request.ScreenClipRect);
@@ -195,7 +198,7 @@ namespace Mirilix.Core.Application.Rendering
                     using (IPDFBrush brushWhite = graphics.CreateBrush(BBColor.White))
                     {
                         _renderService.ProcessTask(
-                            new ActionRequest(() =>
+                            new RenderServices.ActionRequest(() =>
                             {
                                 graphics.FillRectangle(brushWhite, pageView.BoundsInScreen);
                             }, RenderRequestType.Markups));
@@ -204,12 +207,12 @@ namespace Mirilix.Core.Application.Rendering
 
                     #region Draw Page
                     var latestPageContentDrawn = false;
-                    _pageCache.ProcessActionWithCachedRender(pageView.Page, request.PDFGraphicsFactory,
+                    _pageCache.ProcessActionWithCachedRender(pageView.Page,
                         action: (cachedRender) =>
                         {
                             // The full-page image covers the whole page. The sharper partial
                             // render is drawn over it only when it was rendered at a higher scale.
-                            if (request.SweetenWithFullImage && cachedRender.FullPageRender != null)
+                            if (SweetenWithFullImage && cachedRender.FullPageRender != null)
                             {
                                 var bhitRect = SnapCacheRectToPixels(pageView.BoundsInScreen,
                                     cachedRender.FullPageRender.Size, pageView.CurrentScale,
@@ -251,7 +254,7 @@ namespace Mirilix.Core.Application.Rendering
                                 // a task. Otherwise it runs directly on this thread.
                                 if (_useGpu)
                                 {
-                                    _renderService.ProcessTask(new ActionRequest(drawCacheToCanvas, RenderRequestType.Markups));
+                                    _renderService.ProcessTask(new RenderServices.ActionRequest(drawCacheToCanvas, RenderRequestType.Markups));
                                 }
 
                                 else
@@ -270,7 +273,7 @@ namespace Mirilix.Core.Application.Rendering
                     #endregion Draw Page 
 
                     _renderService.ProcessTask(
-                        new ActionRequest(() =>
+                        new RenderServices.ActionRequest(() =>
                         {
                             #region Draw Border around page
 
@@ -283,7 +286,7 @@ namespace Mirilix.Core.Application.Rendering
                                             : PDFColors.Black))
                                 {
                                     PDFSmoothingMode oldSmoothing = graphics.SmoothingMode;
-                                    graphics.SmoothingMode = PDFSmoothingMode.HighSpeed;
+                                    graphics.SmoothingMode = PDFSmoothingMode.None;
                                     // The outline is grown by half a pixel on each side so a
                                     // one-pixel line falls just outside the page image.
                                     graphics.DrawRectangle(
@@ -305,7 +308,7 @@ namespace Mirilix.Core.Application.Rendering
                                 foreach (ViewPort viewPort in pageView.Page.ViewPorts)
                                 {
                                     // don't draw the location viewports
-                                    if (viewPort.Measure.MeasureType != Measure.MeasureTypeEnu.VP)
+                                    if (viewPort.Measure.MeasureType != Measure.MeasureTypeEnu.Rectlinear)
                                     {
                                         continue;
                                     }
@@ -323,10 +326,9 @@ namespace Mirilix.Core.Application.Rendering
                         ((request.DrawSpaces && pageView.Page.Spaces.Count > 0) ||
                          (pageView.Page.IsTextSelected)))
                     {
-                        RenderServiceRequest renderRequest = new RenderServiceRequest()
+                        RenderServices.RenderServiceRequest renderRequest = new RenderServices.RenderServiceRequest(pageView.Page)
                         {
                             Graphics = request.Graphics,
-                            Page = pageView.Page,
                             DrawParams = new DrawParams()
                             {
                                 DrawPage = false,
@@ -349,22 +351,19 @@ namespace Mirilix.Core.Application.Rendering
                 bool drawResult = true;
                 if (markupRequests.Count > 0)
                 {
-                    BatchRenderServiceRequest batchMarkupRequest = new BatchRenderServiceRequest(markupRequests)
-                    {
-                        RequestType = RenderRequestType.Markups
-                    };
+                    RenderServices.BatchRenderServiceRequest batchMarkupRequest = new RenderServices.BatchRenderServiceRequest(markupRequests, RenderRequestType.Markups);
                     // Success means every response in the batch completed. With no markup
                     // requests, it stays true.
                     drawResult = _renderService.ProcessRenderRequest(batchMarkupRequest).Responses.All(
-                        (response) => response.Result == DrawResult.Completed);
+                        (response) => response.DrawResult == DrawResult.Success);
                 }
 
-                return new CanvasRenderResult() { Success = drawResult, AllPageContentDrawn = allPageContentDrawn };
+                return new CanvasRenderResult(drawResult, allPageContentDrawn);
             }
             catch (Exception e)
             {
                 PDFUtil.Report.ErrSilent(e);
-                return new CanvasRenderResult { AllPageContentDrawn = false, Success = false };
+                return new CanvasRenderResult(false, false);
             }
         }
 
@@ -410,7 +409,7 @@ namespace Mirilix.Core.Application.Rendering
                 }
 
                 // clip to the viewport and paint the color outline/overlay
-                pGraphics.PushGS(GSCloneEnum.PDFGState);
+                pGraphics.PushGS(GSCloneEnum.Full);
                 pGraphics.IntersectClip(path);
 
                 IFontCache fontCache = PDFFactory.Worker.GetFontCache();
@@ -425,7 +424,7 @@ namespace Mirilix.Core.Application.Rendering
                 using (IPDFBrush grayBrush = pGraphics.CreateBrush(BBColor.FromArgb(128, BBColor.Black)))
                 {
                     var old = pGraphics.SmoothingMode;
-                    pGraphics.SmoothingMode = PDFSmoothingMode.HighQuality;
+                    pGraphics.SmoothingMode = PDFSmoothingMode.AntiAlias;
 
                     pGraphics.TranslateTransform(x, y);
                     // After this scale, one unit equals the font size, so the 1.15 shift below
@@ -478,9 +477,33 @@ namespace Mirilix.Core.Application.Rendering
             return queueResult.Result;
         }
 
-        public void RequestPageViewsHaveValidCaches(List<PageView> pageViews, BBRectangle screenBounds, int? dimPercent, IPDFGraphicsFactory factory, CancellationToken cancel, int progressID = -1, CanvasPageCache.InProgressCallback inprogressCallback = null)
+        public void RequestPageViewsHaveValidCaches(List<PageView> pageViews, BBRectangle screenBounds, int? dimPercent, IPDFGraphicsFactory factory, CancellationToken cancel, int progressID = -1, CanvasPageCache.InProgressCallback inprogressCallback = null, Dictionary<Annotation3D, Annotation3DDrawState> annotation3DDrawStates = null)
         {
-            _pageCache.RequestPagesHaveValidCaches(pageViews, screenBounds, dimPercent, factory, cancel, progressID, inprogressCallback);
+            _pageCache.RequestPagesHaveValidCaches(pageViews, screenBounds, dimPercent, factory, cancel, progressID, inprogressCallback, annotation3DDrawStates);
+        }
+
+        /// <summary>
+        /// Whether each page's full image is drawn under its sharper partial render.
+        /// </summary>
+        public bool SweetenWithFullImage
+        {
+            get => _pageCache.SweetenWithFullImage;
+            set => _pageCache.SweetenWithFullImage = value;
+        }
+
+        public bool HasPageBuffer(Page page)
+        {
+            return _pageCache.HasPageBuffer(page);
+        }
+
+        public bool HasPendingRenders()
+        {
+            return _pageCache.HasPendingRenders();
+        }
+
+        public void InvalidatePageCaches(IEnumerable<Page> pages)
+        {
+            _pageCache.InvalidatePages(pages);
         }
 
         public void WaitForCacheToBeReady(IEnumerable<Page> pages)
@@ -500,6 +523,6 @@ namespace Mirilix.Core.Application.Rendering
             _pageCache.InvalidatePage(page);
         }
 
-        public delegate void CanvasBuiltDelegate(Page page, IRenderSurface thumbnail);
+        public delegate void CanvasBuiltDelegate(Page page, IRenderSurface thumbnail, long loadWaitTime, long drawWaitTime, bool isFirstDraw);
     }
 }
