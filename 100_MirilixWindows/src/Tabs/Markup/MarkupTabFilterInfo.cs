@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Mirilix.Core.Application.MarkupList.Filter;
-using Mirilix.Windows.UI.WinForms.Controls.TreeListView;
+using Mirilix.Utilities.GUI.TreeListView;
 using DradeZa;
 using DradeZa.Annotations;
 

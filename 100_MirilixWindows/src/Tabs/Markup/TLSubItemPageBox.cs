@@ -1,4 +1,4 @@
-using Mirilix.Windows.UI.WinForms.Controls.TreeListView;
+using Mirilix.Utilities.GUI.TreeListView;
 using System;
 
 namespace Mirilix.Windows.Tabs.Markup
