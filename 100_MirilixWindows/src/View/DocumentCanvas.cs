@@ -2474,9 +2474,9 @@ namespace Mirilix.Windows.View
                             // Only allow plain panning, block all the other pan modes
                             var gestureConfigPanOnly = new User32.GESTURECONFIG
                             {
-                                dwID = (int)User32.Gesture.GID_PAN,
-                                dwWant = (int)User32.GestureConfig.GC_PAN,
-                                dwBlock = (int)(User32.GestureConfig.GC_PAN_WITH_SINGLE_FINGER_VERTICALLY | User32.GestureConfig.GC_PAN_WITH_SINGLE_FINGER_HORIZONTALLY | User32.GestureConfig.GC_PAN_WITH_GUTTER | User32.GestureConfig.GC_PAN_WITH_INERTIA)
+                                dwID = (int)User32.GestureConfigType.GID_PAN,
+                                dwWant = (int)User32.GestureConfigFlags.GC_PAN,
+                                dwBlock = (int)(User32.GestureConfigFlags.GC_PAN_WITH_SINGLE_FINGER_VERTICALLY | User32.GestureConfigFlags.GC_PAN_WITH_SINGLE_FINGER_HORIZONTALLY | User32.GestureConfigFlags.GC_PAN_WITH_GUTTER | User32.GestureConfigFlags.GC_PAN_WITH_INERTIA)
                             };
 
                             // The size passed is that of one GESTURECONFIG, while the count
@@ -2494,14 +2494,14 @@ namespace Mirilix.Windows.View
                             {
                                 new User32.GESTURECONFIG
                                 {
-                                    dwID = (int)User32.Gesture.GID_PAN,
-                                    dwWant = (int)(User32.GestureConfig.GC_PAN | User32.GestureConfig.GC_PAN_WITH_SINGLE_FINGER_VERTICALLY | User32.GestureConfig.GC_PAN_WITH_SINGLE_FINGER_HORIZONTALLY),
-                                    dwBlock = (int)(User32.GestureConfig.GC_PAN_WITH_GUTTER | User32.GestureConfig.GC_PAN_WITH_INERTIA)
+                                    dwID = (int)User32.GestureConfigType.GID_PAN,
+                                    dwWant = (int)(User32.GestureConfigFlags.GC_PAN | User32.GestureConfigFlags.GC_PAN_WITH_SINGLE_FINGER_VERTICALLY | User32.GestureConfigFlags.GC_PAN_WITH_SINGLE_FINGER_HORIZONTALLY),
+                                    dwBlock = (int)(User32.GestureConfigFlags.GC_PAN_WITH_GUTTER | User32.GestureConfigFlags.GC_PAN_WITH_INERTIA)
                                 },
                                 new User32.GESTURECONFIG
                                 {
-                                    dwID = (int)User32.Gesture.GID_ZOOM,
-                                    dwWant = (int)User32.GestureConfig.GC_ZOOM,
+                                    dwID = (int)User32.GestureConfigType.GID_ZOOM,
+                                    dwWant = (int)User32.GestureConfigFlags.GC_ZOOM,
                                     dwBlock = 0
                                 }
                             };
@@ -2541,7 +2541,7 @@ namespace Mirilix.Windows.View
                             eaten = true;
                             switch (gic.dwID)
                             {
-                                case (uint)User32.Gesture.GID_ZOOM:
+                                case (uint)User32.GestureConfigType.GID_ZOOM:
                                     // Zoom is tracked as the ratio between successive distance
                                     // readings. The begin message only resets the state, and the
                                     // first later message records the starting distance and point.
@@ -2595,7 +2595,7 @@ namespace Mirilix.Windows.View
                                 // Gesture panning runs only when the pointer API is off. With the
                                 // pointer API on, single-finger panning is done in
                                 // ProcessTouchPointerUpdate.
-                                case (uint)User32.Gesture.GID_PAN: // We no longer use Windows gesture for panning, this is handled by pointer APIs
+                                case (uint)User32.GestureConfigType.GID_PAN: // We no longer use Windows gesture for panning, this is handled by pointer APIs
                                     if (!UsePointerApi)
                                     {
                                         if (gic.dwFlags == User32.GF_BEGIN)

@@ -15,6 +15,7 @@ namespace Mirilix.Windows.View
     using Mirilix.Windows.UI.Themes.Interfaces;
     using Mirilix.Windows.UI.WinForms.Controls.Utilities;
     using Mirilix.Windows.View.Input;
+    using PDF = DradeZa;
 
     public class Ruler : UserControl
     {

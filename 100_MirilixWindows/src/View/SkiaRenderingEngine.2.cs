@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 using Mirilix.Core.Application;
 using Mirilix.Core.Application.Rendering;
 using Mirilix.Core.Application.Rendering.RenderServices.Canvas;

@@ -16,8 +16,17 @@ namespace Mirilix.Core.Utilities.Interop
         public const int WM_POINTERUP = 0x0247;
 
         public const int GF_BEGIN = 0x00000001;
+        public const int GF_END = 0x00000004;
         public const int GID_ZOOM = 3;
+        public const int GID_PAN = 4;
+        public const int GID_ROTATE = 5;
         public const int GC_ZOOM = 0x00000001;
+        public const int GC_PAN = 0x00000001;
+        public const int GC_PAN_WITH_SINGLE_FINGER_VERTICALLY = 0x00000002;
+        public const int GC_PAN_WITH_SINGLE_FINGER_HORIZONTALLY = 0x00000004;
+        public const int GC_PAN_WITH_GUTTER = 0x00000008;
+        public const int GC_PAN_WITH_INERTIA = 0x00000010;
+        public const int GC_ROTATE = 0x00000001;
 
         public enum GestureFlags
         {
@@ -51,6 +60,11 @@ namespace Mirilix.Core.Utilities.Interop
         {
             GC_ALLGESTURES = 0x00000001,
             GC_ZOOM = 0x00000001,
+            GC_PAN = 0x00000001,
+            GC_PAN_WITH_SINGLE_FINGER_VERTICALLY = 0x00000002,
+            GC_PAN_WITH_SINGLE_FINGER_HORIZONTALLY = 0x00000004,
+            GC_PAN_WITH_GUTTER = 0x00000008,
+            GC_PAN_WITH_INERTIA = 0x00000010,
         }
 
         [StructLayout(LayoutKind.Sequential)]
@@ -153,6 +167,16 @@ namespace Mirilix.Core.Utilities.Interop
         [DllImport("user32.dll", SetLastError = true)]
         [return: MarshalAs(UnmanagedType.Bool)]
         public static extern bool GetPointerTouchInfo(uint pointerId, out POINTER_TOUCH_INFO touchInfo);
+
+        /// <summary>The pointer infos of one input frame; with a zero buffer only the count is set.</summary>
+        [DllImport("user32.dll", SetLastError = true)]
+        [return: MarshalAs(UnmanagedType.Bool)]
+        public static extern bool GetPointerFrameInfo(uint pointerId, ref uint pointerCount, IntPtr pointerInfo);
+
+        /// <summary>The pen infos of one input frame; with a zero buffer only the count is set.</summary>
+        [DllImport("user32.dll", SetLastError = true)]
+        [return: MarshalAs(UnmanagedType.Bool)]
+        public static extern bool GetPointerFramePenInfo(uint pointerId, ref uint pointerCount, IntPtr penInfo);
 
         /// <summary>The pointer id held in the low word of a WM_POINTER* wParam.</summary>
         public static uint GET_POINTERID_WPARAM(uint wParam)
