@@ -9,7 +9,7 @@ using Mirilix.Core.Framework.DocumentView;
 using Mirilix.Windows.UI.WinForms.Controls;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Localization;
-using Mirilix.Windows.Support.Frame;
+using Mirilix.Framework.Support.Frame;
 using DradeZa;
 using DradeZa.Annotations;
 using DradeZa.PDFGraphics3D;
@@ -126,7 +126,7 @@ namespace Mirilix.Windows.View
 
             LoadToolStrip();
 
-            InitializeFrame(m_oToolStrip);
+            InitializeFrame(m_oToolStrip, true);
 
             if (Redline.Core != null)
             {
