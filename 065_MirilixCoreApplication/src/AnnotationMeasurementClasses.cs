@@ -21,12 +21,12 @@ namespace Mirilix.Core.Application
             {
                 // An area annotation whose intent is neither area nor volume falls through to the
                 // type checks below. Unless one of those matches, the result is null.
-                if (aMArea.MeasureIntent == PolygonMeasureIntentEnum.PolygonAreaMeasurement)
+                if (aMArea.MeasureIntent == PolygonMeasureIntentEnum.MeasureArea)
                 {
                     return new AreaMeasurementType();
                 }
 
-                if (aMArea.MeasureIntent == PolygonMeasureIntentEnum.PolyhedronVolumeMeasurement)
+                if (aMArea.MeasureIntent == PolygonMeasureIntentEnum.MeasureVolume)
                 {
                     return new VolumeMeasurementType();
                 }

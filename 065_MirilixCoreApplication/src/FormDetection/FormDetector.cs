@@ -18,6 +18,7 @@ using DradeZa.Fonts.TextData.TextCommand;
 using DradeZa.Forms;
 using Mirilix.Core.Application.Rendering.RenderServices;
 using Mirilix.Fonts;
+using Mirilix.Windows.Utilities;
 
 namespace Mirilix.Core.Application.FormDetection
 {
@@ -67,7 +68,7 @@ namespace Mirilix.Core.Application.FormDetection
             DateVariations = new HashSet<string>();
             InitializeKeywords();
 
-            var fontDisplayPriority = FontCache.FontDisplayPriority;
+            var fontDisplayPriority = LocalizationUtil.FontDisplayPriority;
 
             if (fontDisplayPriority.Count > 0)
             {
@@ -108,7 +109,7 @@ namespace Mirilix.Core.Application.FormDetection
             foreach (var group in suggestions.Where(g => !string.IsNullOrEmpty(g.Name)).GroupBy(a => a.Name))
             {
                 var ct1 = 1;
-                foreach (var item in group.Where(item => item.Kind != FormFieldTypeEnu.RadioButton))
+                foreach (var item in group.Where(item => item.Kind != FormFieldTypeEnu.Radiobutton))
                 {
                     while (existingNames.Contains(item.Name))
                     {
@@ -127,7 +128,7 @@ namespace Mirilix.Core.Application.FormDetection
 
                 if (suggestion.Kind == FormFieldTypeEnu.Text)
                     AddTextField(page, suggestion);
-                else if (suggestion.Kind == FormFieldTypeEnu.CheckBox)
+                else if (suggestion.Kind == FormFieldTypeEnu.Checkbox)
                     AddCheckBoxField(page, suggestion);
                 else if (suggestion.Kind == FormFieldTypeEnu.Signature)
                     AddSignature(page, suggestion);
@@ -230,11 +231,11 @@ namespace Mirilix.Core.Application.FormDetection
             // group happens after the first Rebuild.
             if (!string.IsNullOrEmpty(suggestion.GroupName))
             {
-                formFieldCheckBox = form.AddField(FormFieldTypeEnu.RadioButton, page) as AcroFormFieldButtonCheckBox;
+                formFieldCheckBox = form.AddField(FormFieldTypeEnu.Radiobutton, page) as AcroFormFieldButtonCheckBox;
             }
             else
             {
-                formFieldCheckBox = form.AddField(FormFieldTypeEnu.CheckBox, page) as AcroFormFieldButtonCheckBox;
+                formFieldCheckBox = form.AddField(FormFieldTypeEnu.Checkbox, page) as AcroFormFieldButtonCheckBox;
             }
 
             widget = formFieldCheckBox.Widget;
@@ -428,10 +429,10 @@ namespace Mirilix.Core.Application.FormDetection
                     }
 
                     //Locate Yes/No pairs of adjacent checkboxes and make them radio buttons
-                    if (suggestion.Kind == FormFieldTypeEnu.CheckBox && iElement + 1 < rowElements.Count)
+                    if (suggestion.Kind == FormFieldTypeEnu.Checkbox && iElement + 1 < rowElements.Count)
                     {
                         if (rowElements[iElement + 1] is FormSuggestion second &&
-                            second.Kind == FormFieldTypeEnu.CheckBox)
+                            second.Kind == FormFieldTypeEnu.Checkbox)
                         {
                             if (suggestion.Name != null && second.Name != null)
                             {
@@ -573,7 +574,7 @@ namespace Mirilix.Core.Application.FormDetection
                         {
                             Rect = u.Rect,
                             Rotation = u.Rotation,
-                            Kind = FormFieldTypeEnu.CheckBox,
+                            Kind = FormFieldTypeEnu.Checkbox,
                             Source = FormSuggestionSource.Underline,
                             Name = GetNameFromText(u.Text),
                         };
@@ -614,7 +615,7 @@ namespace Mirilix.Core.Application.FormDetection
                         {
                             Rect = p.Rect,
                             Rotation = p.Rotation,
-                            Kind = FormFieldTypeEnu.CheckBox,
+                            Kind = FormFieldTypeEnu.Checkbox,
                             Source = FormSuggestionSource.Parenthesis,
                             Name = GetNameFromText(p.Text),
                         };
@@ -774,7 +775,7 @@ namespace Mirilix.Core.Application.FormDetection
 
                         var suggestion = new FormSuggestion
                         {
-                            Kind = FormFieldTypeEnu.CheckBox,
+                            Kind = FormFieldTypeEnu.Checkbox,
                             Source = FormSuggestionSource.Square,
                             Rect = element.Rect,
                             Rotation = page.Rotate,

@@ -17,7 +17,27 @@ namespace Mirilix.Core.Application.FormDetection
         /// <summary>
         /// Suggestion produced by vector markup detection.
         /// </summary>
-        Vector
+        Vector,
+        /// <summary>
+        /// Suggestion made from an underline drawn under or beside text.
+        /// </summary>
+        Underline,
+        /// <summary>
+        /// Suggestion made from a blank space next to a line on the page image.
+        /// </summary>
+        Space,
+        /// <summary>
+        /// Suggestion made from text grouped between an opening and a closing parenthesis.
+        /// </summary>
+        Parenthesis,
+        /// <summary>
+        /// Suggestion made from a blank rectangle on the page image.
+        /// </summary>
+        Rectangle,
+        /// <summary>
+        /// Suggestion made from a small square on the page image.
+        /// </summary>
+        Square
     }
 
     /// <summary>

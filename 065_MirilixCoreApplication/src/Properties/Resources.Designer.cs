@@ -1147,5 +1147,14 @@ namespace Mirilix.Core.Application.Properties {
                 return ((byte[])(obj));
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Edit Page Label.
+        /// </summary>
+        internal static string StrEditPageLabel {
+            get {
+                return ResourceManager.GetString("StrEditPageLabel", resourceCulture);
+            }
+        }
     }
 }

@@ -113,13 +113,13 @@ namespace Mirilix.Core.Application.Thumbnails
 			{
 				// The label edit runs in one document transaction that is ended on success and
 				// cancelled on failure or exception.
-				doc.TransactionStart(PTApplication.StrEditPageLabel, DocTransRebuildEnum.DocTransRebuildEarly, null);
+				doc.TransactionStart(PTApplication.StrEditPageLabel, DocTransRebuildEnum.doc, null);
 				bool success = false;
 				try
 				{
 					var pageIndices = new List<int>();
 					pageIndices.Add(m_oPage.Index);
-					success = doc.DocCatalog.SetPageLabels(pageIndices, SequenceBuilder.SequenceStyle.SequencePrefixOnly, pLabel, 0, false);
+					success = doc.DocCatalog.SetPageLabels(pageIndices, Mirilix.Types.Core.SequenceStyle.None, pLabel, 0, false);
 				}
 				finally
 				{
@@ -176,11 +176,11 @@ namespace Mirilix.Core.Application.Thumbnails
 		/// </summary>
 		/// <param name="scale">The amount to scale the thumbnail by to improve visual quality.</param>
 		/// <param name="pRenderer">P renderer.</param>
-		public bool BuildCachedImage(int scale, PDF.Dependencies.IPageRenderer pRenderer=null)
+		public bool BuildCachedImage(int scale, DradeZa.Dependencies.IPageRenderer pRenderer=null)
 		{
 			// Passing 0 as the height leaves the width to drive the image size, for example box
 			// 100 at scale 2 asks for 200.
-			return Page.BuildCachedImage((int)(m_oSize.Width * scale), 0, PageCachedImageType.PageCachedImageThumbnail, pRenderer);
+			return Page.BuildCachedImage((int)(m_oSize.Width * scale), 0, PageCachedImageType.Thumbnail);
 		}
 
 		/// <summary>

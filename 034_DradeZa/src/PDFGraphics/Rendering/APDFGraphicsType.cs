@@ -4,7 +4,8 @@ namespace DradeZa.PDFGraphics.Rendering
 {
     /// <summary>
     /// Bit flags: PrintAndPreview = 1|2 = 3 and PrintAndAlphaTest = 1|2|4 = 7. Thumbnail = 8 is its
-    /// own bit, and Normal = 0 means no flags set.
+    /// own bit, and Normal = 0 means no flags set. Image = 16 marks a page drawn into a bitmap that is
+    /// analysed rather than shown.
     /// </summary>
     [Flags]
     public enum APDFGraphicsType
@@ -15,6 +16,7 @@ namespace DradeZa.PDFGraphics.Rendering
         PrintAndPreview=3,
         PrintAlphaTest=4,
         PrintAndAlphaTest=7,
-        Thumbnail=8
+        Thumbnail=8,
+        Image=16
     }
 }

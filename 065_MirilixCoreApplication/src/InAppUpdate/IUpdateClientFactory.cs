@@ -1,0 +1,9 @@
+using System.Threading.Tasks;
+
+namespace Mirilix.Core.Application.InAppUpdate
+{
+    public interface IUpdateClientFactory
+    {
+        Task<IUpdateClient> CreateClient();
+    }
+}
