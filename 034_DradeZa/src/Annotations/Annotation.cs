@@ -1020,5 +1020,13 @@ namespace DradeZa.Annotations
 		}
 
 		#endregion
+
+		/// <summary>
+		/// Removes the working entries that copying or importing left in the annotation's dictionary,
+		/// once the batch that made them has ended. A plain annotation keeps none.
+		/// </summary>
+		public virtual void CleanUpTempData()
+		{
+		}
 	}
 }

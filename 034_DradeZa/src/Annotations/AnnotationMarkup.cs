@@ -6507,6 +6507,18 @@ namespace DradeZa.Annotations
             m_oDict.Remove(KEY_TEMP_RT);
         }
 
+        /// <summary>
+        /// The temporary group and reply entries (TempNameID, TempGroupNesting, TempGroupNestingName,
+        /// TempIRT, TempRT) that pasting or importing set are removed.
+        /// </summary>
+        public override void CleanUpTempData()
+        {
+            if (HasTempGroupInfo)
+            {
+                RemoveTempGroupInfo();
+            }
+        }
+
         public string GetTempGroupNestingSubject()
         {
             PDFArray grpNesting = m_oDict[KEY_TEMP_GROUP_NESTING] as PDFArray;

@@ -90,10 +90,10 @@ namespace Mirilix.Core.Application.Annotations
                 switch (pRebuildType)
                 {
                     case BatchRebuildType.DocumentRebuild:
-                        m_oDoc.TransactionStart(pTransaction, DocTransRebuildEnum.Document, pPagePos);
+                        m_oDoc.TransactionStart(pTransaction, DocTransRebuildEnum.doc, pPagePos);
                         break;
                     default:
-                        m_oDoc.TransactionStart(pTransaction, DocTransRebuildEnum.Annotations, pPagePos);
+                        m_oDoc.TransactionStart(pTransaction, DocTransRebuildEnum.annot, pPagePos);
                         break;
                 }
             }
@@ -222,7 +222,7 @@ namespace Mirilix.Core.Application.Annotations
 
             if (pAnnotation != null && m_oBatchAnnotDict.TryGetValue(pAnnotation.Document, out nBatchDoc))
             {
-                nBatchDoc.Add(pAnnotation, AnnEventEnum.ParentChanged);
+                nBatchDoc.Add(pAnnotation, AnnEventEnum.UpdateParent);
             }
         }
 
@@ -454,7 +454,7 @@ namespace Mirilix.Core.Application.Annotations
                 //this could happen when annotation becomes stale and rebuild document while editing annotation
                 if (nBatchDoc.NestSubtract())
                 {
-                    DocTransRebuildEnum nRebuildType = DocTransRebuildEnum.Document;
+                    DocTransRebuildEnum nRebuildType = DocTransRebuildEnum.doc;
 
                     try
                     {
@@ -485,7 +485,7 @@ namespace Mirilix.Core.Application.Annotations
                         // The rebuild type comes from TransactionCancel. If pDoc is null, or
                         // DoEndBatch throws before the finally runs, the default of Document is
                         // used, which is the widest rebuild.
-                        nRebuildType = (pDoc != null) ? pDoc.TransactionCancel(true) : DocTransRebuildEnum.Document;
+                        nRebuildType = (pDoc != null) ? pDoc.TransactionCancel(true) : DocTransRebuildEnum.doc;
 
                         if (nBatchDoc.SuspendRefresh)
                         {
