@@ -18,10 +18,10 @@ namespace Mirilix.Core.Application
         /// </summary>
         public static void DeletePages(Document pDoc, List<int> pPages, bool pTempDelete, bool pAllowAllPagesToBeDeleted = false, bool pBypassAllowEdits = true)
         {
-            pDoc.TransactionStart(Resources.StrDeletePages, DocTransRebuildEnum.RebuildDocument);
+            pDoc.TransactionStart(Resources.StrDeletePages, DocTransRebuildEnum.doc);
             try
             {
-                pDoc.DocCatalog.Pages.Delete(pPages, pTempDelete, pAllowAllPagesToBeDeleted, pBypassAllowEdits);
+                pDoc.DocCatalog.Pages.Delete(pPages, pTempDelete, out _, pAllowAllPagesToBeDeleted, pBypassAllowEdits);
             }
             catch (Exception pException)
             {

@@ -63,7 +63,7 @@ namespace Mirilix.Core.Application
             try
             {
                 // If opening throws, NewDoc stays null and construction stops here.
-                NewDoc = _descriptor.Documents.Open(_descriptor.FileToReplaceWith, true, out var _, null);
+                NewDoc = _descriptor.Documents.Open(_descriptor.FileToReplaceWith, true, out var _);
             }
             catch (Exception pException)
             {

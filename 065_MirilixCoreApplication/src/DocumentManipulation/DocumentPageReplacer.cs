@@ -48,7 +48,7 @@ namespace Mirilix.Core.Application.DocumentManipulation
             {
                 // The transaction is started before the null check, so a null destination document
                 // throws here and is caught below.
-                pDestDoc.TransactionStart(Resources.StrReplacePages, DocTransRebuildEnum.RebuildDocument);
+                pDestDoc.TransactionStart(Resources.StrReplacePages, DocTransRebuildEnum.doc);
                 if (pDestDoc == null || pReplacePages == null || pReplacePages.Count == 0 || pSrcDoc == null || pInsertPages == null || pInsertPages.Count == 0)
                 {
                     return false;
@@ -58,7 +58,7 @@ namespace Mirilix.Core.Application.DocumentManipulation
                 int num = pReplacePages[0];
                 if (!ReportProgressAndCheckCancellation(0.1f, Resources.StrDeletePages))
                 {
-                    pDestDoc.TransactionCancelInvoke(PDFFactory.Worker.GetInvoker(), true);
+                    pDestDoc.TransactionCancelInvoke(Factory.Worker.GetInvoker(), true);
                     return false;
                 }
                 if (pPageContentOnly)
@@ -69,9 +69,9 @@ namespace Mirilix.Core.Application.DocumentManipulation
                     {
                         // The rebuild event is raised on the main thread and only when content
                         // actually changed.
-                        PDFFactory.Worker.GetInvoker().RunOnMainThread(new Handler(delegate
+                        Factory.Worker.GetInvoker().Invoke(new Handler(delegate
                         {
-                            PDFFactory.Worker.RebuildDocEvent(pDestDoc, null);
+                            Factory.Worker.RebuildDocEvent(pDestDoc, null);
                         }));
                     }
                 }
@@ -83,12 +83,12 @@ namespace Mirilix.Core.Application.DocumentManipulation
                     List<List<Tag>> list = flag2 ? pReplacePages.Select((int index) => pDestDoc.DocCatalog.Pages[index].Tags).ToList() : null;
                     if (!ReportProgressAndCheckCancellation(0.2f, Resources.StrDeletePages))
                     {
-                        pDestDoc.TransactionCancelInvoke(PDFFactory.Worker.GetInvoker(), true);
+                        pDestDoc.TransactionCancelInvoke(Factory.Worker.GetInvoker(), true);
                         return false;
                     }
                     DocumentPageDeleter.DeletePages(pDestDoc, pReplacePages, pTempDelete: false, pAllowAllPagesToBeDeleted: true, pBypassAllowEdits: false);
                     _progressCallback(0.33f, string.Format(Resources.StrInsertingPagesFromX, Path.GetFileName(pSrcDoc.BaseFileName)));
-                    pDestDoc.DocCatalog.Pages.Insert(num, pSrcDoc, pInsertPages, pCopyAnnotations: false, pCopyNamedDestinations: false, pCopyStructTree: false, pCopyReferences: true, pSmartCopy: false, pProgressID, pTopMost: true);
+                    pDestDoc.DocCatalog.Pages.Insert(num, pSrcDoc, pInsertPages, pCopyBookmarks: false, pCopyFileAttach: false, pMergeDocProp: false, pMergeLayers: false, pUseFileNameAsPageLabel: false, pProgressID);
                     if (list != null)
                     {
                         // Reapplying tags by position reads list[i] for each inserted page, so it
@@ -118,12 +118,12 @@ namespace Mirilix.Core.Application.DocumentManipulation
                 }
                 else
                 {
-                    pDestDoc.TransactionCancelInvoke(PDFFactory.Worker.GetInvoker(), true);
+                    pDestDoc.TransactionCancelInvoke(Factory.Worker.GetInvoker(), true);
                 }
             }
             // Runs after the transaction closes, so the view refreshes from the first replaced
             // page whatever the result.
-            PDFFactory.Worker.GetInvoker().RunOnMainThread(new Handler(delegate
+            Factory.Worker.GetInvoker().Invoke(new Handler(delegate
             {
                 _pagesChangedAction(_getDocumentContextFunction(pDestDoc), pReplacePages[0], arg3: false);
             }));

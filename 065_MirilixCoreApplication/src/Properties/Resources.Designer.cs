@@ -1156,5 +1156,41 @@ namespace Mirilix.Core.Application.Properties {
                 return ResourceManager.GetString("StrEditPageLabel", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Delete Pages.
+        /// </summary>
+        internal static string StrDeletePages {
+            get {
+                return ResourceManager.GetString("StrDeletePages", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Finishing.
+        /// </summary>
+        internal static string StrFinishing {
+            get {
+                return ResourceManager.GetString("StrFinishing", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Inserting pages from {0}.
+        /// </summary>
+        internal static string StrInsertingPagesFromX {
+            get {
+                return ResourceManager.GetString("StrInsertingPagesFromX", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Replace Pages.
+        /// </summary>
+        internal static string StrReplacePages {
+            get {
+                return ResourceManager.GetString("StrReplacePages", resourceCulture);
+            }
+        }
     }
 }
