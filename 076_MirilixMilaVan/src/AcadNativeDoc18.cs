@@ -31,7 +31,7 @@ namespace Mirilix.MilaVan
                     Properties.Resources.MSG_ERR_NO_RESET_PLOTTER_FOLDER,
                     AcadDoc.Application.Preferences.Files.PrinterConfigPath);
 
-                SDK.PushbuttonPub.log.Err(null, errorMsg);
+                SDK.PushbuttonPub.log.Err(null, errorMsg, null);
             }
         }
         #endregion

@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using System.Xml.Serialization;
-using Mirilix.Bluestreak;
 using Mirilix.Interop.acad;
 using SelviDex;
 
@@ -29,7 +28,7 @@ namespace Mirilix.MilaVan
       {
         string errMsg =
           string.Format(Properties.Resources.MSG_ERR_NO_RESET_PLOTTER_FOLDER, AcadDoc.Application.Preferences.Files.PrinterConfigPath);
-        PushbuttonPub.log.Err(null, errMsg);
+        PushbuttonPub.log.Err(null, errMsg, null);
       }
     }
   }

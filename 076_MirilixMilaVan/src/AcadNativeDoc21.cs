@@ -1,7 +1,6 @@
 using System;
 using SelviDex;
 using ModernAcadApp = Mirilix.Interop.acad.AcadApplication;
-using AcadApp = Mirilix.MilaVan.Interfaces21.AcadApplication;
 using AcadDoc = Mirilix.Interop.acad.AcadDocument;
 
 namespace Mirilix.MilaVan

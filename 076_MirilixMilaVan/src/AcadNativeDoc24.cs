@@ -1,6 +1,4 @@
 using SelviDex;
-using Mirilix.Plugin.Static;
-using Mirilix.Plugin.Dynamic;
 using Mirilix.Plugin.Localization;
 using Mirilix.Core.Logger;
 using Mirilix.Interop.acad;

@@ -1,6 +1,5 @@
-using Mirilix.Plugin.Core.Utilities.Models.Native;
 using SelviDex;
-using Mirilix.Plugin.Localization.CoreLoc;
+using static Mirilix.Plugin.Localization.CoreLoc;
 
 namespace Mirilix.MilaVan
 {
@@ -47,7 +46,7 @@ namespace Mirilix.MilaVan
 
                 // This only logs; no exception is raised, so the conversion carries on with the
                 // plotter setup as it stands.
-                PushbuttonPub.log.Err(details: message);
+                PushbuttonPub.log.Err(null, message, null);
             }
         }
     }

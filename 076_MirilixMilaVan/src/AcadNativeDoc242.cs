@@ -1,6 +1,5 @@
-using Mirilix.Plugin.Core.Utilities.Models.Native;
 using SelviDex;
-using Mirilix.Plugin.Localization.CoreLoc;
+using static Mirilix.Plugin.Localization.CoreLoc;
 
 namespace Mirilix.MilaVan
 {
@@ -43,7 +42,7 @@ namespace Mirilix.MilaVan
                     Translated.MSG_ERR_NO_RESET_PLOTTER_FOLDER,
                     AcadDoc.Application.Preferences.Files.PrinterConfigPath);
 
-                PushbuttonPub.log.Err(details: message);
+                PushbuttonPub.log.Err(null, message, null);
             }
         }
     }

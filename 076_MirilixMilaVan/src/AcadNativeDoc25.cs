@@ -22,7 +22,7 @@ namespace Mirilix.MilaVan
         {
             if (!AutocadPlugin.AcadResetPrefs())
             {
-                string sPathName = string.Format(Plugin.Localization.CoreLoc.Translated.MSG_ERR_NO_RESET_PLOTTER_FOLDER, AcadDoc.Application.Preferences.Files.PrinterConfigPath);
+                string sPathName = string.Format(Mirilix.Plugin.Localization.CoreLoc.Translated.MSG_ERR_NO_RESET_PLOTTER_FOLDER, AcadDoc.Application.Preferences.Files.PrinterConfigPath);
 
                 PushbuttonPub.log.Err(null as string, sPathName, null);
             }

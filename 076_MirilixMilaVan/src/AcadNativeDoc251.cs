@@ -1,8 +1,6 @@
 using Autodesk.AutoCAD.Interop;
-using Mirilix.MilaVan.UI;
 using Mirilix.Plugin.Localization;
 using SelviDex;
-using SelviDex.Exceptions;
 
 namespace Mirilix.MilaVan
 {

@@ -1,8 +1,6 @@
 using System.Xml.Serialization;
 
 using SelviDex;
-using Mirilix.Plugin.Static;
-using Mirilix.Plugin.Dynamic;
 using Mirilix.Plugin.Localization;
 using Mirilix.Core.Logger;
 

@@ -1,7 +1,6 @@
 using Mirilix.Core.SharedUtilities;
 using Mirilix.Interop.acad;
-using Mirilix.Plugin.Core.Utilities.Models.Native;
-using Mirilix.Plugin.Localization.CoreLoc;
+using static Mirilix.Plugin.Localization.CoreLoc;
 using SelviDex;
 
 namespace Mirilix.MilaVan

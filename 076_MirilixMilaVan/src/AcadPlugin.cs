@@ -5,6 +5,7 @@ namespace Mirilix.MilaVan
     using System.Collections.Generic;
     using System.Globalization;
     using System.IO;
+    using System.Linq;
     using System.Reflection;
     using System.Text;
     using System.Windows.Forms;
@@ -77,6 +78,22 @@ namespace Mirilix.MilaVan
             UtilitiesFactory.Worker.OpenLog(PushbuttonPub.log, "PbPdfAcad" + AcadPluginVersion + ".log", "AutoCAD " + AcadPluginVersion + " v" + PushbuttonPub.Version + " dll:" + Version(), false);
         }
 
+        /// <summary>A release plug-in created with the product codes it serves (17 to 20: the codes' numbers).</summary>
+        public AcadPlugin(int[] pProductCodes)
+            : this()
+        {
+            ProductCodes = pProductCodes;
+        }
+
+        /// <summary>A release plug-in created with the licence product codes it serves (21 and 22).</summary>
+        public AcadPlugin(HashSet<Mirilix.Core.Registration.ProductCodeEnum> pProductCodes)
+            : this(pProductCodes.Select(code => (int)code).ToArray())
+        {
+        }
+
+        /// <summary>The product codes the plug-in was created for; null when created without.</summary>
+        internal int[] ProductCodes { get; }
+
         #region Release members
 
         /// <summary>The host's OPENPARTIAL value before SetupVariables set it.</summary>
@@ -109,8 +126,10 @@ namespace Mirilix.MilaVan
 
         internal abstract AcadConversionSettings CreateAcadConversionSettings();
         internal abstract AcadPageSetup CreatePageSetup();
-        /// <summary>Sets the host variables the release needs once per start.</summary>
-        internal abstract void SetupVariables(AcadDocument acadDoc);
+        /// <summary>Sets the host variables the release needs once per start; a release that needs none keeps this.</summary>
+        internal virtual void SetupVariables(AcadDocument acadDoc)
+        {
+        }
         /// <summary>Puts back the release's own preferences; false when nothing was put back.</summary>
         internal abstract bool ResetPrefs();
         /// <summary>The sheets of a sheet set file (.dst), read through the release's Sheet Set Manager.</summary>

@@ -85,9 +85,14 @@ namespace Mirilix.MilaVan
         {
             get { return "R17."; }
         }
-        internal override int VersionNumber
+        internal override double VersionNumber
         {
             get { return VERSION_NUMBER; }
+        }
+
+        public override int GetProductYear()
+        {
+            return 2007;
         }
 
         #endregion

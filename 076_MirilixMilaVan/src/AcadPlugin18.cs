@@ -53,7 +53,12 @@ namespace Mirilix.MilaVan
         internal override string PC3_PDF_PRINTER_MED          { get { return "Mirilix PDF10 Printer MidRes.pc3"; } }
 
         internal override string RevisionPrefix               { get { return "R18."; } }
-        internal override int VersionNumber                   { get { return VERSION_NUMBER; } }
+        internal override double VersionNumber                   { get { return VERSION_NUMBER; } }
+
+        public override int GetProductYear()
+        {
+            return 2010;
+        }
 
         #endregion
 

@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using System.Xml.Serialization;
 using Mirilix.MilaVan.Interfaces19;
 using Mirilix.MilaVan.Properties;
-using Mirilix.Bluestreak;
 using Mirilix.Interop.acad;
 using SelviDex;
 using Microsoft.Win32;
@@ -94,9 +93,14 @@ namespace Mirilix.MilaVan
       get { return "R19."; }
     }
 
-    internal override int VersionNumber
+    internal override double VersionNumber
     {
       get { return VERSION_NUMBER; }
+    }
+
+    public override int GetProductYear()
+    {
+        return 2013;
     }
 
     protected override ANativeDoc CreateNativeDoc()

@@ -50,7 +50,7 @@ namespace Mirilix.MilaVan
         { get { return string.Format("Mirilix PDF10 Printer MidRes.pc3"); } }
         internal override string RevisionPrefix
         { get { return string.Format("R20."); } }
-        internal override int VersionNumber
+        internal override double VersionNumber
         { get { return VERSION_NUMBER; } }
 
 
@@ -71,6 +71,11 @@ namespace Mirilix.MilaVan
             SetVar(acadDoc, KEY_OPENPARTIAL, (short)0, ref iOpenPartial);
 
             OpenPartial = iOpenPartial;
+        }
+
+        public override int GetProductYear()
+        {
+            return 2015;
         }
 
 

@@ -4,7 +4,6 @@ using SelviDex;
 using System;
 using Microsoft.Win32;
 using System.IO;
-using ACAD = Mirilix.MilaVan.Interfaces21.AcadApplication;
 using ModernAcadApp = Mirilix.Interop.acad.AcadApplication;
 using Mirilix.MilaVan.Interfaces21;
 using Mirilix.Core.Registration;

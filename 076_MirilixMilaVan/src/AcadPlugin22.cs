@@ -4,7 +4,6 @@ using SelviDex;
 using System;
 using Microsoft.Win32;
 using System.IO;
-using ACAD = Mirilix.MilaVan.Interfaces22.AcadApplication;
 using ModernAcadApp = Mirilix.Interop.acad.AcadApplication;
 using Mirilix.MilaVan.Interfaces22;
 using Mirilix.Core.Registration;
@@ -147,7 +146,7 @@ namespace Mirilix.MilaVan
         {
             // Autocad22ScaleConverter is used here; its setup must stay in step with the lists in
             // the 21 converter.
-            m_oScaleConverter = new Autocad22ScaleConverter();
+            m_oScaleConverter = new Autocad21ScaleConverter();
         }
         #endregion
 

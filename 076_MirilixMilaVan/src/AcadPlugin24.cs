@@ -4,8 +4,6 @@ using System.Windows.Forms;
 using System.IO;
 
 using Mirilix.Interop.acad;
-using Mirilix.Plugin.Dynamic;
-using Mirilix.Plugin.Static;
 using Mirilix.Plugin.Localization;
 using Mirilix.Core.Logger;
 using SelviDex;

@@ -1,10 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using Mirilix.Plugin.Core.Utilities.Models.Native;
 using SelviDex;
 using Mirilix.MilaVan.Interfaces241;
-using Mirilix.Plugin.Core.Utilities;
+using Mirilix.Interop.acad;
 
 namespace Mirilix.MilaVan
 {
@@ -217,7 +216,7 @@ namespace Mirilix.MilaVan
                 }
                 catch (Exception ex)
                 {
-                    PushbuttonPub.log.Err(className: null, details: null, inner: ex);
+                    PushbuttonPub.log.Err(null, null, ex);
                 }
                 try
                 {
@@ -229,7 +228,7 @@ namespace Mirilix.MilaVan
                 }
                 catch (Exception ex)
                 {
-                    PushbuttonPub.log.Err(className: null, details: null, inner: ex);
+                    PushbuttonPub.log.Err(null, null, ex);
                     // Returns a fresh empty list, so the caller cannot tell a sheet set that
                     // failed to open from one with no sheets.
                     return new List<ComplexFileData>(); // Can't open the db so move on.
@@ -242,7 +241,7 @@ namespace Mirilix.MilaVan
             }
             catch (Exception ex)
             {
-                PushbuttonPub.log.Err(className: "MilaVan.AcadPlugin.241.ProcessComplexFileTypeHelper", details: null, inner: ex);
+                PushbuttonPub.log.Err("MilaVan.AcadPlugin.241.ProcessComplexFileTypeHelper", null, ex);
             }
 
             return sheetSetFiles;

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Collections.Generic;
 using Autodesk.AutoCAD.Interop;
+using AcadDocument = Mirilix.Interop.acad.AcadDocument;
 using SelviDex;
 using Mirilix.MilaVan.Interfaces25;
 using Mirilix.Plugin.Localization;

@@ -1,13 +1,12 @@
 using System;
 using System.Collections.Generic;
 using Autodesk.AutoCAD.Interop;
+using AcadDocument = Mirilix.Interop.acad.AcadDocument;
 using Autodesk.AutoCAD.Interop.Common;
 using Mirilix.MilaVan.Interfaces251;
 using SelviDex;
 using Mirilix.Core.Logger;
 using Mirilix.Core.Utilities;
-using SelviDex.Exceptions;
-using Mirilix.Brewery.Core;
 using Microsoft.Win32;
 using System.IO;
 using Mirilix.Plugin.Localization;

@@ -1,23 +1,56 @@
 // Names of AutoCAD's sheet-set type library (AcSmComponents) that the interface declarations of
-// Mirilix.MilaVan.Interfaces17 use as base, parameter and return types. No built file calls a member of
-// them, so each is declared plain, with no members and no Guid or COM attribute.
+// Mirilix.MilaVan.Interfaces17 use as base, parameter and return types. With no Guid or COM attribute;
+// a coclass name that AcadPlugin17's sheet-set walk calls members on derives from its default interface.
 namespace Mirilix.MilaVan.Interfaces17
 {
     // Interfaces named as base, parameter or return types; derived interfaces redeclare every member they need.
     public interface IAcSmAcDbObjectReference { }
-    public interface IAcSmComponent { }
-    public interface IAcSmEnumComponent { }
+    public interface IAcSmComponent
+    {
+        string GetTypeName();
+    }
+    public interface IAcSmEnumComponent
+    {
+        IAcSmComponent Next();
+    }
     public interface IAcSmEnumFileReference { }
-    public interface IAcSmFileReference { }
+    public interface IAcSmFileReference
+    {
+        string GetFileName();
+    }
     public interface IAcSmNamedAcDbObjectReference { }
     public interface IAcSmObjectId { }
     public interface IAcSmPersist { }
 
+    // The sheet-set walk of AcadPlugin17: the manager and the interfaces of the components it meets.
+    public interface IAcSmSheetSetMgr
+    {
+        AcSmDatabase FindOpenDatabase(string bstrFilename);
+        AcSmDatabase OpenDatabase(string bstrFilename, bool bFailIfAlreadyOpen);
+    }
+    public interface IAcSmDatabase : IAcSmComponent
+    {
+        AcSmSheetSet GetSheetSet();
+    }
+    public interface IAcSmSubset : IAcSmComponent
+    {
+        string GetName();
+        IAcSmEnumComponent GetSheetEnumerator();
+    }
+    public interface IAcSmSheetSet : IAcSmSubset { }
+    public interface IAcSmAcDbLayoutReference : IAcSmFileReference
+    {
+        string GetName();
+    }
+
     // The type library's coclass names, used as parameter and return types.
     public interface AcSmAcDbDatabase { }
-    public interface AcSmAcDbLayoutReference { }
+    public interface AcSmAcDbLayoutReference : IAcSmAcDbLayoutReference { }
     public interface AcSmCustomPropertyBag { }
     public interface AcSmDSTFiler { }
-    public interface AcSmDatabase { }
+    public interface AcSmDatabase : IAcSmDatabase { }
+    public interface AcSmSheetSet : IAcSmSheetSet { }
+    public interface AcSmSubset : IAcSmSubset { }
+    public interface AcSmFileReference : IAcSmFileReference { }
     public interface AcSmSheetViews { }
 }

@@ -1,6 +1,6 @@
 // Names of AutoCAD's sheet-set type library (AcSmComponents) that the interface declarations of
-// Mirilix.MilaVan.Interfaces19 use as base, parameter and return types. No built file calls a member of
-// them, so each is declared plain, with no members and no Guid or COM attribute.
+// Mirilix.MilaVan.Interfaces19 use as base, parameter and return types. With no Guid or COM attribute;
+// a coclass name that AcadPlugin19's sheet-set walk calls members on derives from its default interface.
 namespace Mirilix.MilaVan.Interfaces19
 {
     // Enums used only as parameter and return types here (no member is named anywhere in this namespace).
@@ -11,15 +11,38 @@ namespace Mirilix.MilaVan.Interfaces19
     // Interfaces named as base, parameter or return types; derived interfaces redeclare every member they need.
     public interface IAcSmAcDbObjectReference { }
 
+    // The sheet-set walk of AcadPlugin19: the manager and the interfaces of the components it meets.
+    public interface IAcSmSheetSetMgr
+    {
+        AcSmDatabase FindOpenDatabase(string bstrFilename);
+        AcSmDatabase OpenDatabase(string bstrFilename, bool bFailIfAlreadyOpen);
+    }
+    public interface IAcSmSubset : IAcSmComponent
+    {
+        string GetName();
+        bool GetOverrideSheetPublish();
+        IAcSmEnumComponent GetSheetEnumerator();
+    }
+    public interface IAcSmSheetSet : IAcSmSubset { }
+    public interface IAcSmSheet : IAcSmComponent
+    {
+        string GetName();
+        AcSmAcDbLayoutReference GetLayout();
+        bool GetDoNotPlot();
+    }
+
     // The type library's coclass names, used as parameter and return types.
     public interface AcSmAcDbBlockRecordReference { }
     public interface AcSmAcDbDatabase { }
     public interface AcSmCustomPropertyBag { }
     public interface AcSmCustomPropertyValue { }
     public interface AcSmDSTFiler { }
-    public interface AcSmDatabase { }
+    public interface AcSmDatabase : IAcSmDatabase { }
+    public interface AcSmSubset : IAcSmSubset { }
+    public interface AcSmFileReference : IAcSmFileReference { }
+    public interface AcSmAcDbLayoutReference : IAcSmNamedAcDbObjectReference { }
     public interface AcSmSheetSelSet { }
-    public interface AcSmSheetSet { }
+    public interface AcSmSheetSet : IAcSmSheetSet { }
     public interface AcSmSheetView { }
     public interface AcSmViewCategory { }
 }

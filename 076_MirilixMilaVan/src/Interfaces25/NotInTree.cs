@@ -1,17 +1,56 @@
 // Names of AutoCAD's sheet-set type library (AcSmComponents) that the interface declarations of
-// Mirilix.MilaVan.Interfaces25 use as base, parameter and return types. No built file calls a member of
-// them, so each is declared plain, with no members and no Guid or COM attribute.
+// Mirilix.MilaVan.Interfaces25 use as base, parameter and return types. With no Guid or COM attribute;
+// a coclass name that AcadPlugin25's sheet-set walk calls members on derives from its default interface.
 namespace Mirilix.MilaVan.Interfaces25
 {
     // Interfaces named as base, parameter or return types; derived interfaces redeclare every member they need.
     public interface IAcSmAcDbObjectReference { }
-    public interface IAcSmFileReference { }
     public interface IAcSmNamedAcDbObjectReference { }
     public interface IAcSmObjectId { }
     public interface IAcSmPersist { }
 
+    // The sheet-set walk of AcadPlugin25: the manager, the database, the enumerator and the components it meets.
+    public interface IAcSmSheetSetMgr
+    {
+        AcSmDatabase FindOpenDatabase(string bstrFilename);
+        AcSmDatabase OpenDatabase(string bstrFilename, bool bFailIfAlreadyOpen);
+    }
+    public interface IAcSmComponent : IAcSmPersist
+    {
+        string GetTypeName();
+    }
+    public interface IAcSmEnumComponent
+    {
+        IAcSmComponent Next();
+    }
+    public interface IAcSmDatabase : IAcSmComponent
+    {
+        AcSmSheetSet GetSheetSet();
+    }
+    public interface IAcSmSubset : IAcSmComponent
+    {
+        string GetName();
+        bool GetOverrideSheetPublish();
+        IAcSmEnumComponent GetSheetEnumerator();
+    }
+    public interface IAcSmSheetSet : IAcSmSubset { }
+    public interface IAcSmSheet : IAcSmComponent
+    {
+        string GetName();
+        AcSmAcDbLayoutReference GetLayout();
+        bool GetDoNotPlot();
+    }
+    public interface IAcSmFileReference : IAcSmPersist
+    {
+        string GetFileName();
+    }
+
     // The type library's coclass names, used as parameter and return types.
     public interface AcSmAcDbDatabase { }
     public interface AcSmDSTFiler { }
-    public interface AcSmDatabase { }
+    public interface AcSmDatabase : IAcSmDatabase { }
+    public interface AcSmSheetSet : IAcSmSheetSet { }
+    public interface AcSmSubset : IAcSmSubset { }
+    public interface AcSmFileReference : IAcSmFileReference { }
+    public interface AcSmAcDbLayoutReference : IAcSmAcDbLayoutReference { }
 }

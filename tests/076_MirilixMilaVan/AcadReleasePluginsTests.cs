@@ -1,0 +1,50 @@
+using System;
+using System.Collections.Generic;
+using Mirilix.Core.Registration;
+using Mirilix.Interop.acad;
+using Mirilix.MilaVan;
+using SelviDex;
+using Xunit;
+using Host = Mirilix.Tests.Part076.AcadPlugin23Tests;
+
+namespace Mirilix.Tests.Part076
+{
+    // The main program picks the AutoCAD plug-in of the running release (17 .. 25.1). Each release plug-in starts
+    // on AutoCAD's application as the 23 one does (played by AcadPlugin23Tests' plain objects), stops at the
+    // conversion engine, and then wraps the active drawing in its own release's document.
+    public class AcadReleasePluginsTests
+    {
+        public AcadReleasePluginsTests() { Mirilix.Windows.Utilities.Dependencies.WinUtilitiesFactory.Create(true); }
+
+        public static IEnumerable<object[]> Releases()
+        {
+            yield return new object[] { new AcadPlugin17(new int[0]), typeof(AcadNativeDoc17) };
+            yield return new object[] { new AcadPlugin18(new int[0]), typeof(AcadNativeDoc18) };
+            yield return new object[] { new AcadPlugin19(new int[0]), typeof(AcadNativeDoc19) };
+            yield return new object[] { new AcadPlugin20(new int[0]), typeof(AcadNativeDoc20) };
+            yield return new object[] { new AcadPlugin21(new HashSet<ProductCodeEnum>()), typeof(AcadNativeDoc21) };
+            yield return new object[] { new AcadPlugin22(new HashSet<ProductCodeEnum>()), typeof(AcadNativeDoc22) };
+            yield return new object[] { new AcadPlugin24(), typeof(AcadNativeDoc24) };
+            yield return new object[] { new AcadPlugin25(), typeof(AcadNativeDoc25) };
+        }
+
+        [Theory]
+        [MemberData(nameof(Releases))]
+        public void EachReleaseStartsOnTheHostAndWrapsTheActiveDrawingInItsOwnDocument(AcadPlugin plugin, Type docType)
+        {
+            var host = new Host.HostApplication();
+            var drawing = new Host.HostDocument { Name = "tower.dwg", FullName = "C:\\plans\\tower.dwg" };
+            drawing.Layouts.Items.Add(new Host.HostLayout { Name = "Model", TabOrder = 0 });
+            drawing.Layouts.Items.Add(new Host.HostLayout { Name = "A101", TabOrder = 1 });
+            drawing.ActiveLayout = drawing.Layouts.Items[1];
+            host.Documents.Items.Add(drawing);
+
+            var error = Assert.Throws<NotSupportedException>(() => plugin.Initialize(new AcadApplication(host)));
+            Assert.Contains("conversion engine", error.Message);
+
+            ANativeDoc doc = plugin.GetActiveDoc();
+            Assert.IsType(docType, doc);
+            Assert.Equal("A101", doc.CurrentSheetName);
+        }
+    }
+}
