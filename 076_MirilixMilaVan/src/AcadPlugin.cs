@@ -103,7 +103,13 @@ namespace Mirilix.MilaVan
         internal IAcadOperations Operator { get; set; }
 
         /// <summary>The hyperlink processor of a run inside the host; null when the plug-in runs outside it.</summary>
-        internal object HLProcessor { get; set; }
+        internal Mirilix.Windows.Utilities.Plugin.IDrawingProcessor<Mirilix.Core.Utilities.Plugin.HyperLinkData> HLProcessor { get; set; }
+
+        /// <summary>The drawing factory of a run inside the host (the background documents); null when the plug-in runs outside it.</summary>
+        internal IDocumentFactory DocumentFactory { get; set; }
+
+        /// <summary>The SHX text processor of a run inside the host; null when the plug-in runs outside it.</summary>
+        internal Mirilix.Windows.Utilities.Plugin.IDrawingProcessor<Mirilix.Core.Utilities.Plugin.TextData> TextProcessor { get; set; }
 
         /// <summary>The layouts of the last plot and their page numbers in the PDF.</summary>
         internal Mirilix.Core.Utilities.Plugin.LayoutMapping LayoutMap { get; } = new Mirilix.Core.Utilities.Plugin.LayoutMapping();
