@@ -25,7 +25,11 @@ namespace Mirilix.Tests.Part076
             yield return new object[] { new AcadPlugin21(new HashSet<ProductCodeEnum>()), typeof(AcadNativeDoc21) };
             yield return new object[] { new AcadPlugin22(new HashSet<ProductCodeEnum>()), typeof(AcadNativeDoc22) };
             yield return new object[] { new AcadPlugin24(), typeof(AcadNativeDoc24) };
+            yield return new object[] { new AcadPlugin241(), typeof(AcadNativeDoc24) };   // 24.1 keeps the 24 document
+            yield return new object[] { new AcadPlugin242(), typeof(AcadNativeDoc242) };
+            yield return new object[] { new AcadPlugin243(), typeof(AcadNativeDoc243) };
             yield return new object[] { new AcadPlugin25(), typeof(AcadNativeDoc25) };
+            yield return new object[] { new AcadPlugin251(), typeof(AcadNativeDoc251) };
         }
 
         [Theory]
