@@ -2,8 +2,9 @@ using System;
 using System.Drawing;
 using Microsoft.Win32;
 using Mirilix.Core.Utilities;
-using DradeZa.PDFGraphics3D.RenderMode3D;
-using DradeZa.PDFGraphics3D.Lighting3D;
+using Mirilix.Core.SharedUtilities;
+using static DradeZa.PDFGraphics3D.RenderMode3D;
+using static DradeZa.PDFGraphics3D.Lighting3D;
 using DradeZa.PDFGraphics3D;
 
 namespace Mirilix.Acad20Addin

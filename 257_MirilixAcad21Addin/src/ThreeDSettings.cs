@@ -5,13 +5,11 @@ using Mirilix.Core.SharedUtilities;
 using Mirilix.Core.Utilities.Dependencies;
 
 using UTILS = Mirilix.Core.Utilities;
-using UTIL = Mirilix.Core.SharedUtilities.Utilities;
 using PDFGRAPHICS = DradeZa.PDFGraphics3D;
-using UP = DradeZa.UserPreferences;
 using DradeZa.PDFGraphics3D;
 using Microsoft.Win32;
-using DradeZa.PDFGraphics3D.Lighting3D;
-using DradeZa.PDFGraphics3D.RenderMode3D;
+using static DradeZa.PDFGraphics3D.Lighting3D;
+using static DradeZa.PDFGraphics3D.RenderMode3D;
 
 namespace Mirilix.Acad21Addin
 {
@@ -223,7 +221,7 @@ namespace Mirilix.Acad21Addin
 		/// <summary>
 		/// Before Load runs, the render mode is Wireframe, but Load falls back to Solid.
 		/// </summary>
-		protected PDFGraphics3D.RenderMode3D.RenderModeEnum _renderMode  = DradeZa.PDFGraphics3D.RenderMode3D.RenderModeEnum.Wireframe;
+		protected DradeZa.PDFGraphics3D.RenderMode3D.RenderModeEnum _renderMode  = DradeZa.PDFGraphics3D.RenderMode3D.RenderModeEnum.Wireframe;
 		protected bool _landscape = true;
 		protected bool _exportPolyLines = true;
 		protected bool _useAcadID = true;

@@ -40,6 +40,8 @@ namespace DradeZa.PDFGraphics3D
         StandardAxisViewsWithBothPerspAndParall = 0x00200000,
         Top                   = 0x00400000,
         Side                  = 0x00800000,
+        ANIMATIONVIEW         = 0x01000000,
+        CameraView            = 0x02000000,
         
         //When enabled, indicates the Top, Left, Front Iso will replace the views already in the PDF, otherwise the
         //above views types will be added to the docuemnt or verified to exist.
