@@ -47,8 +47,8 @@ namespace Mirilix.Revu.ViewModel.Core.AnalyticsHelpers
       {
         AnnotationType = m.AnnotationType,
         LineStyle = lineStyle.AnalyticsLineStyleString,
-        MarkupClass = m.GetMarkupClass(),
-        LineStyleSource = lineStyle.GetLineStyleSource(),
+        MarkupClass = MarkupAnalyticsHelper.GetMarkupClass(m),
+        LineStyleSource = MarkupAnalyticsHelper.GetLineStyleSource(lineStyle),
         LineStyleChangedFrom = lineStyleChangedFrom
       }).GroupBy(m => new
       {
@@ -87,7 +87,7 @@ namespace Mirilix.Revu.ViewModel.Core.AnalyticsHelpers
 
         // One analytics event is sent per distinct group, under the Annotations category.
         UtilitiesFactory.Worker.GetAnalytics()
-          .EventTrack(AnalyticsCategory.Annotations, keyValuePairs);
+          .EventTrack(AnalyticsCategory.Markups, keyValuePairs);
       }
 
       // Only adding a Batch Id when there are markups affected.

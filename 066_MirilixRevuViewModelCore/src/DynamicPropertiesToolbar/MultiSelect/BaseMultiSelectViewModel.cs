@@ -11,7 +11,7 @@ using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations.Definitions;
 
 namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.MultiSelect
 {
-    public abstract class BaseMultiSelectViewModel : WeakPropertyChangedNotifier, IDisposable
+    public abstract class BaseMultiSelectViewModel : WeakPropertyChangedNotifier, IEditable, IDisposable
     {
         private readonly IEditable _editableHelper;
         /// <summary>Shared handler hooked to every selected item's PropertyChanged; derived classes hook more items to it.</summary>

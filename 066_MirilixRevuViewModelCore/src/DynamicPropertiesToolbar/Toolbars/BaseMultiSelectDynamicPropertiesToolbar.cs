@@ -133,7 +133,7 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Toolbars
             {
                 // The false flag and ColorSourceEnum.LineColor separate this picker from the fill
                 // picker, which passes true and FillColor.
-                components.Add(new ColorPickerDynamicPropertiesToolbarComponent(lineColorableVM, "LineColor", "IsEditable", CoreLoc.Translated.StrLineColor, lineColorableVM, batchSource.TransactionManager, false, Model.Core.Enums.ColorSourceEnum.LineColor));
+                components.Add(new ColorPickerDynamicPropertiesToolbarComponent(lineColorableVM, "LineColor", "IsEditable", CoreLoc.Translated.StrLineColor, lineColorableVM, batchSource.TransactionManager, false, Model.Core.Enums.ColorSourceEnum.Line));
             }
 
             // The separate line-opacity slider appears only when no annotation offers combined
@@ -191,7 +191,7 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Toolbars
 
             if (fillColorVM != null)
             {
-                components.Add(new ColorPickerDynamicPropertiesToolbarComponent(fillColorVM, "FillColor", "IsEditable", CoreLoc.Translated.StrFillColor, fillColorVM, batchSource.TransactionManager, true, Model.Core.Enums.ColorSourceEnum.FillColor));
+                components.Add(new ColorPickerDynamicPropertiesToolbarComponent(fillColorVM, "FillColor", "IsEditable", CoreLoc.Translated.StrFillColor, fillColorVM, batchSource.TransactionManager, true, Model.Core.Enums.ColorSourceEnum.Fill));
             }
 
 
@@ -207,7 +207,7 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Toolbars
             {
                 var hatchPatternableViewModel = new HatchPatternableViewModel(hatchPatterns, securityVM, batchManager, batchSource);
                 _disposableViewModels.Add(hatchPatternableViewModel);
-                components.Add(new HatchPatternDynamicPropertiesToolbarComponent(hatchPatternableViewModel, nameof(IHatchPatternable.HatchPattern), nameof(IHatchPatternable.IsEditable), nameof(IHatchPatternable.HatchColor), nameof(IHatchPatternable.HatchScale), batchSource.TransactionManager));
+                components.Add(new HatchPatternDynamicPropertiesToolbarComponent(hatchPatternableViewModel, nameof(IHatchPatternable.HatchPattern), nameof(IEditable.IsEditable), nameof(IHatchPatternable.HatchColor), nameof(IHatchPatternable.HatchScale), batchSource.TransactionManager));
             }
 
             #endregion

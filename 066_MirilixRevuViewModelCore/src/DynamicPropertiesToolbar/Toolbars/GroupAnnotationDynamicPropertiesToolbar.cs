@@ -45,15 +45,15 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Toolbars
             // The subject and layer are bound through the sketch interface names. The label is
             // read from the group's parent root markup, so a nested group shows the root's label.
             dynamicComponents.Add(new GroupInfoDynamicPropertiesToolbarComponent(group,
-                                                                                 nameof(IAnnotationSketchModel.IsEditable),
+                                                                                 nameof(IEditable.IsEditable),
                                                                                  CoreLoc.Translated.StrFeatureGroup,
                                                                                  new LayersDataSource(activeDocument),
                                                                                  new CreateNewLayerDialogViewModel(activeDocument, group),
                                                                                  SubjectLayerFlyoutDynamicPropertiesToolbarComponent.FlyoutImageType.Group,
-                                                                                 nameof(IAnnotationSketchModel.Subject),
-                                                                                 nameof(IAnnotationSketchModel.Layer),
+                                                                                 nameof(IAnnotationMarkupModel.Subject),
+                                                                                 nameof(ILayerable.Layer),
                                                                                  nameof(LayersDataSource.Items),
-                                                                                 nameof(IAnnotationGroupModel.GroupParentMarkupRoot) + "." + nameof(IAnnotationLabelableModel.Label),
+                                                                                 nameof(IAnnotationGroupModel.GroupParentMarkupRoot) + "." + nameof(ILabelable.Label),
                                                                                  canAddToToolChest,
                                                                                  canSelectLayer,
                                                                                  activeDocument is not IStudioSessionDocumentModel));

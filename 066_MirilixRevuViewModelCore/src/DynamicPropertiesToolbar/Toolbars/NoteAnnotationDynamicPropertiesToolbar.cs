@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels;
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations;
+using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations.Definitions;
 using Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Components;
 using Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.DataSources;
 using Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.MultiSelect;
@@ -32,21 +33,21 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Toolbars
                 new LayersDataSource(activeDocument),
                 new CreateNewLayerDialogViewModel(activeDocument, note),
                 SubjectLayerFlyoutDynamicPropertiesToolbarComponent.FlyoutImageType.Note,
-                nameof(IAnnotationSubjectable.Subject), nameof(ILayerable.Layer), nameof(SubjectLayerFlyoutDynamicPropertiesToolbarComponent.Items),
+                nameof(IAnnotationMarkupModel.Subject), nameof(ILayerable.Layer), nameof(SubjectLayerFlyoutDynamicPropertiesToolbarComponent.Items),
                 canAddToToolChest,
                 canSelectLayer,
                 (!(activeDocument is IStudioSessionDocumentModel)),
                 true),
-                new ColorPickerDynamicPropertiesToolbarComponent(note, nameof(IBlendable.Color), nameof(BaseAnnotationDynamicPropertiesToolbarComponent.IsEditable),
+                new ColorPickerDynamicPropertiesToolbarComponent(note, nameof(IAnnotationNoteModel.Color), nameof(BaseAnnotationDynamicPropertiesToolbarComponent.IsEditable),
                 CoreLoc.Translated.StrBlendModeColor,
                 note, transactionManager, false,
                 Model.Core.Enums.ColorSourceEnum.None),
-                new OpacityDynamicPropertiesToolbarComponent(note, nameof(IBlendable.Opacity),nameof(BaseAnnotationDynamicPropertiesToolbarComponent.IsEditable),
+                new OpacityDynamicPropertiesToolbarComponent(note, nameof(IOpacitable.Opacity),nameof(BaseAnnotationDynamicPropertiesToolbarComponent.IsEditable),
                  CoreLoc.Translated.StrOpacity,transactionManager),
                 new TextDynamicPropertiesToolbarComponent(CoreLoc.Translated,
                 nameof(CoreLoc.Translated.StrIconColon), nameof(BaseAnnotationDynamicPropertiesToolbarComponent.IsEditable),
                 note),
-                new NoteIconDynamicPropertiesToolbarComponent(note, nameof(IIconable.Icon),
+                new NoteIconDynamicPropertiesToolbarComponent(note, nameof(IAnnotationNoteModel.Icon),
                 nameof(BaseAnnotationDynamicPropertiesToolbarComponent.IsEditable))
             };
         }
@@ -68,21 +69,21 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Toolbars
                 new LayersDataSource(activeDocument),
                 new CreateNewLayerDialogViewModel(activeDocument, noteVM),
                 SubjectLayerFlyoutDynamicPropertiesToolbarComponent.FlyoutImageType.Note,
-                nameof(IAnnotationSubjectable.Subject), nameof(ILayerable.Layer), nameof(SubjectLayerFlyoutDynamicPropertiesToolbarComponent.Items),
+                nameof(IAnnotationMarkupModel.Subject), nameof(ILayerable.Layer), nameof(SubjectLayerFlyoutDynamicPropertiesToolbarComponent.Items),
                 canAddToToolChest,
                 canSelectLayer,
                 (!(activeDocument is IStudioSessionDocumentModel)),
                 true),
-                new ColorPickerDynamicPropertiesToolbarComponent(noteVM, nameof(IBlendable.Color), nameof(BaseAnnotationDynamicPropertiesToolbarComponent.IsEditable),
+                new ColorPickerDynamicPropertiesToolbarComponent(noteVM, nameof(IAnnotationNoteModel.Color), nameof(BaseAnnotationDynamicPropertiesToolbarComponent.IsEditable),
                 CoreLoc.Translated.StrBlendModeColor,
                 noteVM, transactionManager, false,
                 Model.Core.Enums.ColorSourceEnum.None),
-                new OpacityDynamicPropertiesToolbarComponent(noteVM, nameof(IBlendable.Opacity),nameof(BaseAnnotationDynamicPropertiesToolbarComponent.IsEditable),
+                new OpacityDynamicPropertiesToolbarComponent(noteVM, nameof(IOpacitable.Opacity),nameof(BaseAnnotationDynamicPropertiesToolbarComponent.IsEditable),
                  CoreLoc.Translated.StrOpacity,transactionManager),
                 new TextDynamicPropertiesToolbarComponent(CoreLoc.Translated,
                 nameof(CoreLoc.Translated.StrIconColon), nameof(BaseAnnotationDynamicPropertiesToolbarComponent.IsEditable),
                 noteVM),
-                new NoteIconDynamicPropertiesToolbarComponent(noteVM, nameof(IIconable.Icon),
+                new NoteIconDynamicPropertiesToolbarComponent(noteVM, nameof(IAnnotationNoteModel.Icon),
                 nameof(BaseAnnotationDynamicPropertiesToolbarComponent.IsEditable))
             };
         }

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels;
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations;
+using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations.Definitions;
 using Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Components;
 using Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.DataSources;
 using Mirilix.Revu.ViewModel.Core.Layers;
@@ -27,20 +28,20 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Toolbars
                 new LayersDataSource(activeDocument),
                 new CreateNewLayerDialogViewModel(activeDocument, polygon),
                 SubjectLayerFlyoutDynamicPropertiesToolbarComponent.FlyoutImageType.Polygon,
-                nameof(IAnnotationSubjectable.Subject), nameof(ILayerable.Layer), nameof(SubjectLayerFlyoutDynamicPropertiesToolbarComponent.Items),
+                nameof(IAnnotationMarkupModel.Subject), nameof(ILayerable.Layer), nameof(SubjectLayerFlyoutDynamicPropertiesToolbarComponent.Items),
                 canAddToToolChest,
                 canSelectLayer,
                 (!(activeDocument is IStudioSessionDocumentModel)),
                 true),
                 new CompositeLineStyleDynamicPropertiesToolbarComponent(polygon, nameof(BaseAnnotationDynamicPropertiesToolbarComponent.IsEditable),
-                nameof(IPolygonModel.LineColor), "LineStyle",
-                nameof(IPolygonModel.LineStyleOptions), nameof(IPolygonModel.LineOpacity),
-                nameof(IPolygonModel.LineWeight), transactionManager),
+                nameof(IAnnotationPolygonModel.LineColor), "LineStyle",
+                nameof(IAnnotationPolygonModel.LineStyleOptions), nameof(IAnnotationPolygonModel.LineOpacity),
+                nameof(IAnnotationPolygonModel.LineWeight), transactionManager),
                 new CompositeFillStyleDynamicPropertiesToolbarComponent(polygon, nameof(BaseAnnotationDynamicPropertiesToolbarComponent.IsEditable)
-                , nameof(IPolygonModel.FillColor), nameof(IPolygonModel.FillOpacity), transactionManager),
-                new HatchPatternDynamicPropertiesToolbarComponent(polygon, nameof(IPolygonModel.HatchPattern), nameof(BaseAnnotationDynamicPropertiesToolbarComponent.IsEditable), nameof(IPolygonModel.HatchColor),
-                nameof(IPolygonModel.HatchScale), transactionManager),
-                new HighlightDynamicPropertiesToolbarComponent(polygon, nameof(IAnnotationStampableHighlightable.Highlight), nameof(BaseAnnotationDynamicPropertiesToolbarComponent.IsEditable))
+                , nameof(IAnnotationPolygonModel.FillColor), nameof(IAnnotationPolygonModel.FillOpacity), transactionManager),
+                new HatchPatternDynamicPropertiesToolbarComponent(polygon, nameof(IAnnotationPolygonModel.HatchPattern), nameof(BaseAnnotationDynamicPropertiesToolbarComponent.IsEditable), nameof(IAnnotationPolygonModel.HatchColor),
+                nameof(IAnnotationPolygonModel.HatchScale), transactionManager),
+                new HighlightDynamicPropertiesToolbarComponent(polygon, nameof(IHighlightable.Highlight), nameof(BaseAnnotationDynamicPropertiesToolbarComponent.IsEditable))
             };
         }
 

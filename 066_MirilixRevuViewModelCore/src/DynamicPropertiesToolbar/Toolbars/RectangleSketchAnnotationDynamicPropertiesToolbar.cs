@@ -12,6 +12,7 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Toolbars
 
     using global::Mirilix.Revu.Model.Core.Interfaces.DocumentModels;
     using global::Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations;
+    using global::Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations.Definitions;
     using global::Mirilix.Revu.ViewModel.Core.Interfaces;
     using global::Mirilix.Revu.ViewModel.Core.Measurements.Captions;
 
@@ -50,19 +51,19 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Toolbars
             components.Add(
                 new SubjectLabelLayerFlyoutDynamicPropertiesToolbarComponent(
                     rectangle,
-                    isEditableBindingPath: "IsEditable",
-                    subject: CoreLoc.Translated.StrFeatureRectangleSketchToScale,
-                    layersDataSource: new LayersDataSource(activeDocument),
-                    createNewLayersDialogViewModel: new CreateNewLayerDialogViewModel(activeDocument, rectangle),
-                    subjectFlyoutImageType: SubjectLayerFlyoutDynamicPropertiesToolbarComponent.FlyoutImageType.RectangleSketchToScale,
+                    canEditPath: "IsEditable",
+                    tooltipText: CoreLoc.Translated.StrFeatureRectangleSketchToScale,
+                    layersDataSourceObject: new LayersDataSource(activeDocument),
+                    createNewLayerDialogViewModel: new CreateNewLayerDialogViewModel(activeDocument, rectangle),
+                    imageType: SubjectLayerFlyoutDynamicPropertiesToolbarComponent.FlyoutImageType.RectangleSketchToScale,
                     // hardcoded bind paths
-                    subjectBindingPath: "Subject",
-                    layerBindingPath: "Layer",
-                    layersCollectionBindingPath: "Items",
-                    labelBindingPath: "Label",
+                    subjectPath: "Subject",
+                    layerPath: "Layer",
+                    layersDataSourcePath: "Items",
+                    labelPath: "Label",
                     canAddToToolChest: canAddToToolChest,
                     canSelectLayer: canSelectLayer,
-                    showlabel: !(activeDocument is IStudioSessionDocumentModel)
+                    canAddNewLayer: !(activeDocument is IStudioSessionDocumentModel)
                 )
             );
 
@@ -71,13 +72,13 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Toolbars
             // the batch source.
             components.Add(
                 new CompositeLineStyleDynamicPropertiesToolbarComponent(
-                    subject: rectangle,
-                    isEditableBindingPath: "IsEditable",
-                    colorPickerBindingPath: nameof(IHasLineColor.LineColor),
-                    lineStyleFlyoutBindingPath: nameof(IHasLineStyle.LineStyle),
-                    lineStyleOptionsBindingPath: "LineStyleOptions",
-                    opacityPickerBindingPath: nameof(IHasLineColor.LineOpacity),
-                    thicknessPickerBindingPath: nameof(IHasLineStyle.LineWeight),
+                    sourceObject: rectangle,
+                    canEditPath: "IsEditable",
+                    colorPath: nameof(ILineColorable.LineColor),
+                    lineStylePath: nameof(ILineStyleable.LineStyle),
+                    lineStyleOptionsPath: "LineStyleOptions",
+                    opacityPath: nameof(ILineOpacitable.LineOpacity),
+                    lineThicknessPath: nameof(ILineWeightable.LineWeight),
                     transactionManager: batchSource.TransactionManager
                 )
             );
@@ -86,10 +87,10 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Toolbars
             // their fill opacity to "Opacity".
             components.Add(
                 new CompositeFillStyleDynamicPropertiesToolbarComponent(
-                    subject: rectangle,
-                    isEditableBindingPath: "IsEditable",
-                    colorPickerBindingPath: nameof(IHasFillColor.FillColor),
-                    opacityPickerBindingPath: nameof(IHasFillColor.FillOpacity),
+                    sourceObject: rectangle,
+                    canEditPath: "IsEditable",
+                    colorPath: nameof(IFillColorable.FillColor),
+                    opacityPath: nameof(IFillOpacitable.FillOpacity),
                     transactionManager: batchSource.TransactionManager
                 )
             );
@@ -98,11 +99,11 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Toolbars
             // write through the same transaction manager.
             components.Add(
                 new HatchPatternDynamicPropertiesToolbarComponent(
-                    subject: rectangle,
-                    hatchPatternFlyoutBindingPath: nameof(IHasHatchStyle.HatchPattern),
-                    isEditableBindingPath: "IsEditable",
-                    colorPickerBindingPath: nameof(IHasHatchStyle.HatchColor),
-                    scalePickerBindingPath: nameof(IHasHatchStyle.HatchScale),
+                    sourceObject: rectangle,
+                    bindingPath: nameof(IHatchPatternable.HatchPattern),
+                    canEditPath: "IsEditable",
+                    colorPath: nameof(IHatchPatternable.HatchColor),
+                    scalePath: nameof(IHatchPatternable.HatchScale),
                     transactionManager: batchSource.TransactionManager
                 )
             );
@@ -111,9 +112,9 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Toolbars
             // transaction manager, unlike the style components above.
             components.Add(
                 new HighlightDynamicPropertiesToolbarComponent(
-                    subject: rectangle,
-                    highlightTextBindingPath: nameof(IBackgroundHighlightEnabled.Highlight),
-                    isEditableBindingPath: "IsEditable"
+                    sourceObject: rectangle,
+                    bindingPath: nameof(IHighlightable.Highlight),
+                    canEditPath: "IsEditable"
                 )
             );
 
@@ -130,28 +131,26 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Toolbars
             // Caption
             components.Add(
                 new CaptionFlyoutDynamicPropertiesToolbarComponent(
-                    subject: rectangle,
-                    isEditableBindingPath: "IsEditable",
-                    captionLabel: CoreLoc.Translated.StrShowCaption,
-                    captionButtonBindingPath: "ShowCaption",
-                    captionDataSource: new CaptionOptionsDataSource(rectangle, batchManager, batchSource),
-                    captionFlyoutBindingPath: "CaptionOptions"
+                    sourceObject: rectangle,
+                    canEditPath: "IsEditable",
+                    tooltipText: CoreLoc.Translated.StrShowCaption,
+                    showCaptionPath: "ShowCaption",
+                    captionOptionsDataSource: new CaptionOptionsDataSource(rectangle, batchManager, batchSource),
+                    captionTypesPath: "CaptionOptions"
                 )
             );
 
             // Font
             components.Add(
                 new CompositeFontStyleDynamicPropertiesToolbarComponent(
-                    subject: rectangle,
-                    isEditableBindingPath: "IsEditable",
-                    fontFlyoutBindingPath: $"{nameof(IHasTextStyle.TextStyle)}.{nameof(IHasTextStyle.TextStyle.FontItem)}",
-                    sizePickerBindingPath: $"{nameof(IHasTextStyle.TextStyle)}.{nameof(IHasTextStyle.TextStyle.Size)}",
-                    colorPickerBindingPath: $"{nameof(IHasTextStyle.TextStyle)}.{nameof(IHasTextStyle.TextStyle.Color)}",
-                    textelement: rectangle,
+                    sourceObject: rectangle,
+                    canEditPath: "IsEditable",
+                    selectedFontPath: $"{nameof(ITextStyleable.TextStyle)}.{nameof(ITextStyleModel.FontItem)}",
+                    fontSizePath: $"{nameof(ITextStyleable.TextStyle)}.{nameof(ITextStyleModel.Size)}",
+                    colorPath: $"{nameof(ITextStyleable.TextStyle)}.{nameof(ITextStyleModel.Color)}",
+                    canEditSource: rectangle,
                     transactionManager: batchSource.TransactionManager,
-                    includeOpacity: false,
-                    showHalo: true,
-                    "ShowCaption", nameof(IAnnotationSketchRectangleModel.ShowSegments)
+                    isVisiblePath: new[] { "ShowCaption", nameof(IAnnotationSketchRectangleModel.ShowSegments) }
                 )
             );
 
@@ -159,13 +158,13 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Toolbars
             // trailing arguments, so both font components are given the same pair of paths.
             components.Add(
                 new SimpleFontStyleDynamicPropertiesToolbarComponent(
-                    subject: rectangle,
-                    isEditableBindingPath: "IsEditable",
-                    isBoldBindingPath: $"{nameof(IHasTextStyle.TextStyle)}.{nameof(IHasTextStyle.TextStyle.IsBold)}",
-                    isItalicBindingPath: $"{nameof(IHasTextStyle.TextStyle)}.{nameof(IHasTextStyle.TextStyle.IsItalic)}",
-                    isUnderlineBindingPath: $"{nameof(IHasTextStyle.TextStyle)}.{nameof(IHasTextStyle.TextStyle.IsUnderline)}",
-                    isStrikethroughBindingPath: $"{nameof(IHasTextStyle.TextStyle)}.{nameof(IHasTextStyle.TextStyle.IsStrikeThrough)}",
-                    textelement: rectangle,
+                    sourceObject: rectangle,
+                    canEditPath: "IsEditable",
+                    isBoldPath: $"{nameof(ITextStyleable.TextStyle)}.{nameof(ITextStyleModel.IsBold)}",
+                    isItalicPath: $"{nameof(ITextStyleable.TextStyle)}.{nameof(ITextStyleModel.IsItalic)}",
+                    isUnderlinedPath: $"{nameof(ITextStyleable.TextStyle)}.{nameof(ITextStyleModel.IsUnderline)}",
+                    isStrikeThroughPath: $"{nameof(ITextStyleable.TextStyle)}.{nameof(ITextStyleModel.IsStrikeThrough)}",
+                    canEditSource: rectangle,
                     "ShowCaption", nameof(IAnnotationSketchRectangleModel.ShowSegments)
                 )
             );
@@ -184,7 +183,7 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Toolbars
                         activeDocument,
                         rectangle
                     ),
-                    isEditableBindingPath: "IsEditable"
+                    canEditPath: "IsEditable"
                 );
 
                 // Index 6 is counted over the unconditional components added so far: layer, line,
@@ -205,9 +204,9 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Toolbars
             {
                 components.Add(
                     new CompositeMeasurementTotalsDynamicPropertiesToolbarComponent(
-                        subject: rectangle,
-                        isEditableBindingPath: "IsEditable",
-                        measurementTotals: measurementTotals
+                        sourceObject: rectangle,
+                        canEditPath: "IsEditable",
+                        measureTotals: measurementTotals
                     )
                 );
             }
