@@ -15,5 +15,14 @@ namespace Mirilix.Core.Localization
         public static Const Const => _const.Value;
         public static Regional Regional => _regional.Value;
         public static Translated Translated => _translated.Value;
+
+        /// <summary>
+        /// Names of translation tokens, where a constant is needed (attribute arguments).
+        /// </summary>
+        public static class TokenNames
+        {
+            public const string StrLabel = nameof(Localization.Translated.StrLabel);
+            public const string StrTooltipLavel = nameof(StrTooltipLavel);
+        }
     }
 }

@@ -22,8 +22,8 @@ using Xunit;
 
 namespace Mirilix.Tests.RevuViewModelCore
 {
-    // The properties toolbar of a selected group of markups: its shared highlight control edits every markup
-    // of the group at once, in one undo step.
+    // The properties toolbar of a selected group of markups: its shared highlight and caption controls edit every
+    // markup of the group at once, in one undo step.
     public class GroupToolbarJobs : IDisposable
     {
         private readonly string m_sDir = Path.Combine(Path.GetTempPath(), "group066-" + Guid.NewGuid().ToString("N"));
@@ -75,6 +75,44 @@ namespace Mirilix.Tests.RevuViewModelCore
             Assert.Equal("begin", batches.Log.First());
             Assert.Equal("end", batches.Log.Last());
             Assert.Equal(batches.Log.Count(x => x == "begin"), batches.Log.Count(x => x == "end"));
+            toolbar.Dispose();
+        }
+
+        [Fact]
+        public void The_group_toolbar_caption_toggle_shows_every_measurement_caption()
+        {
+            const string measure = " /Measure << /Type /Measure /Subtype /RL /R (1 in = 1 ft) /X [<< /Type /NumberFormat /U (ft) /C 0.0138889 /D 100 >>]"
+                + " /D [<< /Type /NumberFormat /U (ft) /C 1 /D 100 >>] /A [<< /Type /NumberFormat /U (sq ft) /C 1 /D 100 >>] >> >>";
+            string path = SamplePdf.Write(Path.Combine(m_sDir, "perimeters.pdf"), new[]
+            {
+                "<< /Type /Catalog /Pages 2 0 R >>",
+                "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 100] /Annots [4 0 R 5 0 R] >>",
+                "<< /Type /Annot /Subtype /PolyLine /Rect [5 5 90 50] /Vertices [10 10 82 10 82 40] /IT /PolyLineDimension /NM (first)" + measure,
+                "<< /Type /Annot /Subtype /PolyLine /Rect [100 5 190 50] /Vertices [110 10 182 10 182 40] /IT /PolyLineDimension /NM (second) /IRT 4 0 R /RT /Group" + measure,
+            });
+            var documents = new Documents();
+            var models = new PDFDocumentsCollection(documents);
+            var batches = new Batches();
+            models.InitializeServices(batches, new RefreshViewDispatcher(batches));
+            Document doc = documents.Open(path, true, out Documents.DocumentOpenResultEnu result);
+            Assert.Equal(Documents.DocumentOpenResultEnu.Success, result);
+            doc.Pages[0].Annotations.Load(false);
+            IDocumentModel model = models.Find(doc);
+            IAnnotationGroupModel group = model.Pages[0].Annotations.OfType<IAnnotationMarkupModel>().Single(m => m.IsGroupParent).GroupParent;
+            var totals = (IMeasurementTotalsViewModel)new Detached().GetTransparentProxy();
+
+            var toolbar = new GroupAnnotationDynamicPropertiesToolbar(group, null, model, batches, model, totals, false, true);
+            var caption = toolbar.Components.OfType<CaptionFlyoutDynamicPropertiesToolbarComponent>().Single();
+            var shared = Assert.IsType<CaptionableViewModel>(caption.SourceObject);
+            Assert.Same(shared.CaptionOptionsDataSource, caption.CaptionDataSource);
+            Assert.False(shared.ShowCaption);
+
+            caption.SourceObject.GetType().GetProperty(caption.ShowCaptionPath).SetValue(caption.SourceObject, (bool?)true);
+
+            Assert.All(group.ChildrenLeafNodesMarkupOnly, m => Assert.True(((ICaptionable)m).ShowCaption));
+            Assert.Equal("begin", batches.Log.First());
+            Assert.Equal("end", batches.Log.Last());
             toolbar.Dispose();
         }
 

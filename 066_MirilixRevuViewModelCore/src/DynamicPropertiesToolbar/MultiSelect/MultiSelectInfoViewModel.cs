@@ -300,7 +300,7 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.MultiSelect
                 case AnnotationTypeEnum.Attachment:
                     return CoreLoc.Translated.StrAttachment;
 
-                case AnnotationTypeEnum.FeatureCallout:
+                case AnnotationTypeEnum.Callout:
                     return CoreLoc.Translated.StrFeatureCallout;
 
                 case AnnotationTypeEnum.Circle:
@@ -309,7 +309,7 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.MultiSelect
                 case AnnotationTypeEnum.Cloud:
                     return CoreLoc.Translated.StrCloud;
 
-                case AnnotationTypeEnum.FeatureCloudPlus:
+                case AnnotationTypeEnum.CloudPlusCallout:
                     return CoreLoc.Translated.StrFeatureCloud9;
 
                 case AnnotationTypeEnum.Count:
@@ -321,7 +321,7 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.MultiSelect
                 case AnnotationTypeEnum.Dimension:
                     return CoreLoc.Translated.StrDimension;
 
-                case AnnotationTypeEnum.FeatureHyperlink:
+                case AnnotationTypeEnum.Hyperlink:
                     return CoreLoc.Translated.StrFeatureHyperlink;
 
                 case AnnotationTypeEnum.Image:
@@ -329,14 +329,14 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.MultiSelect
 
                 // The InkHighlighter type is split by its Highlight flag into Highlight or Pen.
                 // This assumes such an annotation implements IAnnotationInkModel.
-                case AnnotationTypeEnum.InkHighlighter:
+                case AnnotationTypeEnum.Ink:
                     if ((annotation as IAnnotationInkModel).Highlight)
                     {
                         return CoreLoc.Translated.StrHighlight;
                     }
                     return CoreLoc.Translated.StrPen;
 
-                case AnnotationTypeEnum.FeatureLegend:
+                case AnnotationTypeEnum.Legend:
                     return CoreLoc.Translated.StrFeatureMarkupLegend;
 
                 case AnnotationTypeEnum.Length:
@@ -345,16 +345,16 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.MultiSelect
                 case AnnotationTypeEnum.Line:
                     return CoreLoc.Translated.StrLine;
 
-                case AnnotationTypeEnum.Text:
+                case AnnotationTypeEnum.Note:
                     return CoreLoc.Translated.StrNote;
 
-                case AnnotationTypeEnum.MeasurePerimeter:
+                case AnnotationTypeEnum.Perimeter:
                     return CoreLoc.Translated.StrFeatureMeasurePerimeter;
 
                 case AnnotationTypeEnum.Polygon:
                     return CoreLoc.Translated.StrPolygon;
 
-                case AnnotationTypeEnum.MeasurePolylength:
+                case AnnotationTypeEnum.Polylength:
                     return CoreLoc.Translated.StrFeatureMeasurePolylength;
 
                 case AnnotationTypeEnum.Polyline:
@@ -366,16 +366,16 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.MultiSelect
                 case AnnotationTypeEnum.Rectangle:
                     return CoreLoc.Translated.StrRectangle;
 
-                case AnnotationTypeEnum.MeasureEllipse:
+                case AnnotationTypeEnum.SketchToScaleEllipse:
                     return CoreLoc.Translated.StrFeatureEllipseSketchToScale;
 
-                case AnnotationTypeEnum.MeasurePolygon:
+                case AnnotationTypeEnum.SketchToScalePolygon:
                     return CoreLoc.Translated.StrFeaturePolygonSketchToScale;
 
-                case AnnotationTypeEnum.MeasurePolyline:
+                case AnnotationTypeEnum.SketchToScalePolyline:
                     return CoreLoc.Translated.StrFeaturePolylineSketchToScale;
 
-                case AnnotationTypeEnum.MeasureRectangle:
+                case AnnotationTypeEnum.SketchToScaleRectangle:
                     return CoreLoc.Translated.StrFeatureRectangleSketchToScale;
 
                 case AnnotationTypeEnum.Snapshot:
