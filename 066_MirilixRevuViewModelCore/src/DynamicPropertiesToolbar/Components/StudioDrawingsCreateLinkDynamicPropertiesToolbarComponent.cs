@@ -19,7 +19,7 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Components
         public IBBCommand CreateLinkCommand;
 
         public StudioDrawingsCreateLinkDynamicPropertiesToolbarComponent(IInteractionManager interactionManager, IStudioDrawingDocumentModel documentModel, object localizationSource, string labelBindingPath, string toolTipText)
-            : base(documentModel, null, null, toolTipText)
+            : base(documentModel, null, null, toolTipText, null)
         {
             LocalizationSource = localizationSource;
             LabelBindingPath = labelBindingPath;

@@ -8,14 +8,14 @@ namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Components
         public LegendTableStyleDynamicPropertiesToolbarComponent(object sourceObject, string bindingPath, string canEditPath, string tooltipText)
             : base(sourceObject, bindingPath, canEditPath, tooltipText)
         {
-            // Shading is labelled with the Horizontal text and Bars with the Vertical text, so the
-            // labels do not match the enum names. The list order is the display order.
+            // Horizontal (shading) and Vertical (bars) are labelled with the direction texts. The
+            // list order is the display order.
             DataSource = new DropDownItem<LegendTableStyle>[]
             {
                 new DropDownItem<LegendTableStyle>(LegendTableStyle.Gridlines, CoreLoc.Translated.StrGridlines),
-                new DropDownItem<LegendTableStyle>(LegendTableStyle.Shading, CoreLoc.Translated.StrDirectionHorizontal),
+                new DropDownItem<LegendTableStyle>(LegendTableStyle.Horizontal, CoreLoc.Translated.StrDirectionHorizontal),
                 new DropDownItem<LegendTableStyle>(LegendTableStyle.Outline, CoreLoc.Translated.StrOutline),
-                new DropDownItem<LegendTableStyle>(LegendTableStyle.Bars, CoreLoc.Translated.StrDirectionVertical),
+                new DropDownItem<LegendTableStyle>(LegendTableStyle.Vertical, CoreLoc.Translated.StrDirectionVertical),
             };
         }
 
