@@ -104,7 +104,7 @@ public class ScaleNotSetViewModel : WindowViewModel, ISetScale, ISuccessfulCalib
 
     public ScaleNotSetViewModel(APrecision currentPrecision, Scale currentScale, Scale currentYScale,
         IDocumentContextModel documentContextModel, IScaleSource scaleSource, IRevuContextModel revuContextModel, 
-        bool isViewport, bool performCalibrate, ILastUsedScaleSettings lastUsedScaleSettings = null)
+        bool isViewport, bool performCalibrate = false, ILastUsedScaleSettings lastUsedScaleSettings = null)
     {
         _isViewport = isViewport;
         _documentContextModel = documentContextModel;
