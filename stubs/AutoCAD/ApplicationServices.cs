@@ -46,6 +46,8 @@ namespace Autodesk.AutoCAD.ApplicationServices
         public static Version Version { get; set; } = new Version(21, 0);
         /// <summary>The host's COM application object (late bound); null when no COM server runs.</summary>
         public static object AcadApplication { get; set; }
+        /// <summary>The host's COM preferences object (late bound); null when no COM server runs.</summary>
+        public static object Preferences { get; set; }
         public static Autodesk.AutoCAD.Windows.Window MainWindow { get; } = new Autodesk.AutoCAD.Windows.Window();
         public static UserConfigurationManager UserConfigurationManager { get; } = new UserConfigurationManager();
     }

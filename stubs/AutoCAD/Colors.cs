@@ -6,6 +6,7 @@ namespace Autodesk.AutoCAD.Colors
 
     public sealed class Color
     {
+        public Color() : this(ColorMethod.None, 0, System.Drawing.Color.Empty) { }
         private Color(ColorMethod m, short index, System.Drawing.Color rgb) { ColorMethod = m; ColorIndex = index; ColorValue = rgb; }
         public ColorMethod ColorMethod { get; }
         public short ColorIndex { get; }
@@ -18,6 +19,7 @@ namespace Autodesk.AutoCAD.Colors
         public static Color FromColorIndex(ColorMethod m, short index) => new Color(m, index, System.Drawing.Color.Empty);
         public static Color FromRgb(byte r, byte g, byte b) => new Color(ColorMethod.ByColor, 0, System.Drawing.Color.FromArgb(r, g, b));
         public string ColorNameForDisplay => ToString();
+        public string Description => ToString();
         public override string ToString() => ColorMethod == ColorMethod.ByColor ? $"{Red},{Green},{Blue}" : ColorMethod == ColorMethod.ByLayer ? "BYLAYER" : ColorMethod == ColorMethod.ByBlock ? "BYBLOCK" : ColorIndex.ToString();
     }
 
@@ -30,11 +32,15 @@ namespace Autodesk.AutoCAD.Colors
         public byte Red { get; }
         public byte Green { get; }
         public byte Blue { get; }
+        public bool IsByAci => ColorMethod == ColorMethod.ByAci;
+        /// <summary>The colour as one value: the index for an index colour, else 0x00RRGGBB.</summary>
+        public int TrueColor => ColorMethod == ColorMethod.ByAci ? ColorIndex : (Red << 16) | (Green << 8) | Blue;
     }
 
     public struct Transparency
     {
-        public Transparency(byte alpha) { Alpha = alpha; }
+        public Transparency(byte alpha) { Alpha = alpha; IsByAlpha = true; }
         public byte Alpha { get; }
+        public bool IsByAlpha { get; }
     }
 }

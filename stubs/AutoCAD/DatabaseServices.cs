@@ -62,6 +62,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public ObjectId LayerId { get; set; }
         public string Material { get; set; } = "ByLayer";
         public ObjectId MaterialId { get; set; }
+        public CollisionType CollisionType { get; set; }
         public Autodesk.AutoCAD.Colors.Color Color { get; set; } = Autodesk.AutoCAD.Colors.Color.FromColorIndex(Autodesk.AutoCAD.Colors.ColorMethod.ByLayer, 256);
         public Autodesk.AutoCAD.GraphicsInterface.Mapper MaterialMapper { get; set; }
         public Autodesk.AutoCAD.Geometry.Extents3d GeometricExtents { get; set; }
@@ -80,9 +81,18 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public object AcadObject => throw new InvalidOperationException("AutoCAD's COM server is not running");
     }
 
+    public enum CollisionType { None = 0, Solid = 1 }
+
+    [Flags]
+    public enum ChannelFlags { None = 0, UseDiffuse = 1, UseSpecular = 2, UseReflection = 4, UseOpacity = 8, UseBump = 16, UseRefraction = 32, UseNormalMap = 64 }
+
     public class Material : DBObject
     {
         public string Name { get; set; }
+        public string Description { get; set; } = "";
+        public ChannelFlags ChannelFlags { get; set; }
+        public MaterialColor Ambient { get; set; } = new MaterialColor();
+        public double Reflectivity { get; set; }
         public MaterialMap Bump { get; set; } = new MaterialMap();
         public MaterialComponent Diffuse { get; set; } = new MaterialComponent();
         public MaterialComponent Opacity { get; set; } = new MaterialComponent();
@@ -132,6 +142,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public ObjectId TextStyleTableId { get; set; }
         public ObjectId RegAppTableId { get; set; }
         public ObjectId LayerTableId { get; set; }
+        public ObjectId MaterialDictionaryId { get; set; }
         /// <summary>Reading a DWG file needs AutoCAD's drawing engine.</summary>
         public void ReadDwgFile(string fileName, System.IO.FileShare share, bool allowCPConversion, string password)
         {
@@ -173,6 +184,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
     public class OpenCloseTransaction : Transaction
     {
-        internal OpenCloseTransaction() { }
+        public OpenCloseTransaction() { }
     }
 }

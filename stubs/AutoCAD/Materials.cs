@@ -11,7 +11,9 @@ namespace Autodesk.AutoCAD.DatabaseServices
 {
     public class MaterialTexture : DisposableWrapper { }
 
-    public class ImageFileTexture : MaterialTexture
+    public class ImageTexture : MaterialTexture { }
+
+    public class ImageFileTexture : ImageTexture
     {
         public ImageFileTexture() { }
         public ImageFileTexture(string sourceFileName) { SourceFileName = sourceFileName; }
@@ -25,9 +27,19 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public Autodesk.AutoCAD.GraphicsInterface.Mapper Mapper { get; set; }
     }
 
+    /// <summary>A material colour: whether it overrides the object's colour, and the colour.</summary>
+    public class MaterialColor
+    {
+        public Method Method { get; set; }
+        public double Factor { get; set; } = 1.0;
+        public Autodesk.AutoCAD.Colors.EntityColor Color { get; set; }
+    }
+
     public class MaterialComponent
     {
         public MaterialMap Map { get; set; } = new MaterialMap();
+        public MaterialColor Color { get; set; } = new MaterialColor();
+        public double Percentage { get; set; } = 1.0;
     }
 
     /// <summary>A 3D face: three or four corners.</summary>

@@ -4,7 +4,7 @@
 // messages it reads from Messages.
 namespace Autodesk.AutoCAD.Runtime
 {
-    public enum ErrorStatus { OK = 0, KeyNotFound = 52, FileNotFound = 84, InvalidIndex = 25, InvalidInput = 3 }
+    public enum ErrorStatus { OK = 0, KeyNotFound = 52, FileNotFound = 84, InvalidIndex = 25, InvalidInput = 3, NotApplicable = 2 }
 
     public class Exception : System.Exception
     {

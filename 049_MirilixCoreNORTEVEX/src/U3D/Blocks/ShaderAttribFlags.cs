@@ -14,6 +14,7 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks
         Line         = 0x00000002,
         Point        = 0x00000004,
         Glyph        = 0x00000008,
+        DirectionNormalMask = 0x00000010,
         // Future Expansion is 0x000000F0
     }
 }

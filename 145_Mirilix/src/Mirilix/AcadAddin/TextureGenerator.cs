@@ -512,7 +512,7 @@ namespace Mirilix.AcadAddin
                     break;
 
                 case Projection.Cylinder:
-                    textureInfo.TextureMode = U3DTextureInformation.TextureModeType.Cylindrical;
+                    textureInfo.TextureMode = U3DTextureInformation.TextureModeType.TM_CYLINDRICAL;
                     break;
 
                 case Projection.InheritProjection:
@@ -520,11 +520,11 @@ namespace Mirilix.AcadAddin
                     break;
 
                 case Projection.Planar:
-                    textureInfo.TextureMode = U3DTextureInformation.TextureModeType.Planar;
+                    textureInfo.TextureMode = U3DTextureInformation.TextureModeType.TM_PLANAR;
                     break;
 
                 case Projection.Sphere:
-                    textureInfo.TextureMode = U3DTextureInformation.TextureModeType.Spherical;
+                    textureInfo.TextureMode = U3DTextureInformation.TextureModeType.TM_SPHERICAL;
                     break;
             }
 

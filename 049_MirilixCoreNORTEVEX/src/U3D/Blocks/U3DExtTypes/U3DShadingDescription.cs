@@ -24,6 +24,7 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes
 			Diffuse = 1,
 			Specular = 2,
 			Both = 3,
+			MaterialID = 4,
 		}
 
 		public U3DShadingDescription( U3DBlock pU3DBlock )

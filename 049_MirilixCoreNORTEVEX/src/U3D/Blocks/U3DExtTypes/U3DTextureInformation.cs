@@ -30,7 +30,8 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes
 			TM_PLANAR,
 			TM_CYLINDRICAL,
 			TM_SPHERICAL,
-			TM_REFLECTION
+			TM_REFLECTION,
+			TriPlanar
 		}
 
 		[System.Flags]
