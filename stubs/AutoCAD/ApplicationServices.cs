@@ -9,7 +9,10 @@ namespace Autodesk.AutoCAD.ApplicationServices
 {
     public class Document
     {
-        internal Document(Database database, string name) { Database = database; Name = name; }
+        internal Document(Database database, string name) { Database = database; Name = name; Editor.Document = this; }
+        /// <summary>The command strings sent to the command line, in order (the host would run them).</summary>
+        public List<string> SentCommands { get; } = new List<string>();
+        public void SendStringToExecute(string command, bool activate, bool wrapUpInactiveDoc, bool echoCommand) { SentCommands.Add(command); }
         public Database Database { get; }
         public string Name { get; }
         public Autodesk.AutoCAD.EditorInput.Editor Editor { get; } = new Autodesk.AutoCAD.EditorInput.Editor();

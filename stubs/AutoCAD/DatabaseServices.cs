@@ -63,6 +63,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public string Material { get; set; } = "ByLayer";
         public ObjectId MaterialId { get; set; }
         public CollisionType CollisionType { get; set; }
+        /// <summary>The entity's DXF name (TEXT for a DBText): its class name in capitals, as most of the host's are.</summary>
+        public virtual string DxfName => GetType().Name.ToUpperInvariant();
         public Autodesk.AutoCAD.Colors.Color Color { get; set; } = Autodesk.AutoCAD.Colors.Color.FromColorIndex(Autodesk.AutoCAD.Colors.ColorMethod.ByLayer, 256);
         public Autodesk.AutoCAD.GraphicsInterface.Mapper MaterialMapper { get; set; }
         public Autodesk.AutoCAD.Geometry.Extents3d GeometricExtents { get; set; }
@@ -163,6 +165,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         {
             var id = new ObjectId(this, _next++); o.ObjectId = id; _objects[id.Handle] = o; return id;
         }
+        internal IEnumerable<DBObject> Objects => _objects.Values;
         internal DBObject Get(ObjectId id) => _objects.TryGetValue(id.Handle, out var o) ? o : throw new InvalidOperationException("eNullObjectId");
     }
 

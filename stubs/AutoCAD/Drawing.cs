@@ -148,7 +148,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         }
     }
 
-    public enum DxfCode { ExtendedDataRegAppName = 1001, ExtendedDataAsciiString = 1000, Text = 1 }
+    public enum DxfCode { ExtendedDataRegAppName = 1001, ExtendedDataAsciiString = 1000, Text = 1, Start = 0, LayoutName = 410 }
 
     public struct TypedValue
     {

@@ -49,6 +49,9 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public double Height { get; set; }
         public double Rotation { get; set; }
         public string TextStyleName { get; set; } = "Standard";
+        public Autodesk.AutoCAD.Geometry.Point3d Position { get; set; }
+        public Autodesk.AutoCAD.Geometry.Vector3d Normal { get; set; } = Autodesk.AutoCAD.Geometry.Vector3d.ZAxis;
+        public override string DxfName => "TEXT";
     }
 }
 
@@ -106,6 +109,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public bool IsPaperspaceView { get; set; }
         public string CategoryName { get; set; }
         public ObjectId Layout { get; set; }
+        public Autodesk.AutoCAD.Geometry.Vector3d ViewDirection { get; set; } = Autodesk.AutoCAD.Geometry.Vector3d.ZAxis;
     }
     public class TextStyleTable : SymbolTable { }
     public class TextStyleTableRecord : SymbolTableRecord

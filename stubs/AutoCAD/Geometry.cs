@@ -19,6 +19,7 @@ namespace Autodesk.AutoCAD.Geometry
         public double X { get; }
         public double Y { get; }
         public double Z { get; }
+        public static Point3d Origin => new Point3d(0, 0, 0);
         public double[] ToArray() => new[] { X, Y, Z };
         public Point3d TransformBy(Matrix3d m) => new Point3d(
             m[0, 0] * X + m[0, 1] * Y + m[0, 2] * Z + m[0, 3],
@@ -33,6 +34,17 @@ namespace Autodesk.AutoCAD.Geometry
         public double X { get; }
         public double Y { get; }
         public double Z { get; }
+        public static Vector3d XAxis => new Vector3d(1, 0, 0);
+        public static Vector3d YAxis => new Vector3d(0, 1, 0);
+        public static Vector3d ZAxis => new Vector3d(0, 0, 1);
+        public double Length => Math.Sqrt(X * X + Y * Y + Z * Z);
+        public Vector3d GetNormal() { double l = Length; return l == 0 ? this : new Vector3d(X / l, Y / l, Z / l); }
+        public Vector3d CrossProduct(Vector3d v) => new Vector3d(Y * v.Z - Z * v.Y, Z * v.X - X * v.Z, X * v.Y - Y * v.X);
+        /// <summary>Equal within the host's default tolerance (1e-10 on each coordinate).</summary>
+        public bool IsEqualTo(Vector3d v) => Math.Abs(X - v.X) <= 1e-10 && Math.Abs(Y - v.Y) <= 1e-10 && Math.Abs(Z - v.Z) <= 1e-10;
+        /// <summary>A unit vector at right angles, by the arbitrary axis rule: Y x this for a vector near the Z axis, else Z x this.</summary>
+        public Vector3d GetPerpendicularVector() =>
+            (Math.Abs(X) < 1.0 / 64 && Math.Abs(Y) < 1.0 / 64 ? YAxis.CrossProduct(this) : ZAxis.CrossProduct(this)).GetNormal();
         public override string ToString() => $"({X},{Y},{Z})";
     }
 
@@ -43,6 +55,32 @@ namespace Autodesk.AutoCAD.Geometry
         public Matrix3d(double[] data) { if (data == null || data.Length != 16) throw new ArgumentException(nameof(data)); _m = (double[])data.Clone(); }
         private double[] M => _m ?? new double[] { 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1 };
         public static Matrix3d Identity => new Matrix3d(new double[] { 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1 });
+        /// <summary>
+        /// The matrix that takes the first coordinate system to the second: a point given in the first system's axes
+        /// lands at the same coordinates in the second's. The first system's axes are orthonormal (its inverse is
+        /// its transpose).
+        /// </summary>
+        public static Matrix3d AlignCoordinateSystem(Point3d fromOrigin, Vector3d fromXAxis, Vector3d fromYAxis, Vector3d fromZAxis,
+            Point3d toOrigin, Vector3d toXAxis, Vector3d toYAxis, Vector3d toZAxis)
+        {
+            var from = new[] { fromXAxis, fromYAxis, fromZAxis };
+            var to = new[] { toXAxis, toYAxis, toZAxis };
+            var m = new double[16];
+            for (int r = 0; r < 3; r++)
+                for (int c = 0; c < 3; c++)
+                {
+                    double s = 0;
+                    for (int k = 0; k < 3; k++) s += Axis(to[k], r) * Axis(from[k], c);
+                    m[r * 4 + c] = s;
+                }
+            var fo = new[] { fromOrigin.X, fromOrigin.Y, fromOrigin.Z };
+            var tt = new[] { toOrigin.X, toOrigin.Y, toOrigin.Z };
+            for (int r = 0; r < 3; r++)
+                m[r * 4 + 3] = tt[r] - (m[r * 4] * fo[0] + m[r * 4 + 1] * fo[1] + m[r * 4 + 2] * fo[2]);
+            m[15] = 1;
+            return new Matrix3d(m);
+        }
+        private static double Axis(Vector3d v, int i) => i == 0 ? v.X : i == 1 ? v.Y : v.Z;
         /// <summary>An element, row by row (the translation is in column 3).</summary>
         public double this[int row, int column] => M[row * 4 + column];
         public bool Equals(Matrix3d o) { var a = M; var b = o.M; for (int i = 0; i < 16; i++) if (a[i] != b[i]) return false; return true; }
@@ -69,6 +107,14 @@ namespace Autodesk.AutoCAD.Geometry
         public Extents2d(double x1, double y1, double x2, double y2) : this(new Point2d(x1, y1), new Point2d(x2, y2)) { }
         public Point2d MinPoint { get; }
         public Point2d MaxPoint { get; }
+    }
+
+    /// <summary>A plane through a point, spanned by two directions.</summary>
+    public class Plane
+    {
+        public Plane(Point3d origin, Vector3d uAxis, Vector3d vAxis) { PointOnPlane = origin; Normal = uAxis.CrossProduct(vAxis).GetNormal(); }
+        public Point3d PointOnPlane { get; }
+        public Vector3d Normal { get; }
     }
 
     public class Point3dCollection : List<Point3d>

@@ -44,6 +44,29 @@ namespace Autodesk.AutoCAD.EditorInput
         public string DefaultValue { get; set; }
     }
 
+    /// <summary>The objects a selection found.</summary>
+    public class SelectionSet
+    {
+        private readonly Autodesk.AutoCAD.DatabaseServices.ObjectId[] _ids;
+        internal SelectionSet(Autodesk.AutoCAD.DatabaseServices.ObjectId[] ids) { _ids = ids; }
+        public int Count => _ids.Length;
+        public Autodesk.AutoCAD.DatabaseServices.ObjectId[] GetObjectIds() => (Autodesk.AutoCAD.DatabaseServices.ObjectId[])_ids.Clone();
+    }
+
+    /// <summary>A selection filter: each value is a DXF group code (0 the object's DXF name, 410 its layout) and its value.</summary>
+    public class SelectionFilter
+    {
+        public SelectionFilter(Autodesk.AutoCAD.DatabaseServices.TypedValue[] values) { Values = values; }
+        public Autodesk.AutoCAD.DatabaseServices.TypedValue[] Values { get; }
+    }
+
+    public class PromptSelectionResult
+    {
+        internal PromptSelectionResult(PromptStatus status, SelectionSet value) { Status = status; Value = value; }
+        public PromptStatus Status { get; }
+        public SelectionSet Value { get; }
+    }
+
     public class PromptResult
     {
         internal PromptResult(PromptStatus status, string text) { Status = status; StringResult = text; }
@@ -61,6 +84,36 @@ namespace Autodesk.AutoCAD.EditorInput
         public System.Text.StringBuilder Messages { get; } = new System.Text.StringBuilder();
 
         public void WriteMessage(string message) { Messages.Append(message); }
+
+        public Autodesk.AutoCAD.ApplicationServices.Document Document { get; internal set; }
+        public Autodesk.AutoCAD.Geometry.Matrix3d CurrentUserCoordinateSystem { get; set; } = Autodesk.AutoCAD.Geometry.Matrix3d.Identity;
+        /// <summary>The view of the active viewport (the host's part: a test sets it; looking down the Z axis by default).</summary>
+        public Autodesk.AutoCAD.DatabaseServices.ViewTableRecord CurrentView { get; set; } = new Autodesk.AutoCAD.DatabaseServices.ViewTableRecord();
+        public Autodesk.AutoCAD.DatabaseServices.ViewTableRecord GetCurrentView() => CurrentView;
+
+        /// <summary>
+        /// The drawing's entities that pass the filter: group code 0 compares the DXF name (DBText is TEXT), 410 the
+        /// layout name (the stand-in's drawing holds model space only, MODEL); none found is an error, as in the host.
+        /// </summary>
+        public PromptSelectionResult SelectAll(SelectionFilter filter)
+        {
+            var ids = new System.Collections.Generic.List<Autodesk.AutoCAD.DatabaseServices.ObjectId>();
+            foreach (var o in Document.Database.Objects)
+            {
+                var entity = o as Autodesk.AutoCAD.DatabaseServices.Entity;
+                if (entity == null) continue;
+                bool passes = true;
+                foreach (var v in filter.Values)
+                {
+                    if (v.TypeCode == (int)Autodesk.AutoCAD.DatabaseServices.DxfCode.Start)
+                        passes &= string.Equals(entity.DxfName, (string)v.Value, System.StringComparison.OrdinalIgnoreCase);
+                    else if (v.TypeCode == (int)Autodesk.AutoCAD.DatabaseServices.DxfCode.LayoutName)
+                        passes &= string.Equals("MODEL", (string)v.Value, System.StringComparison.OrdinalIgnoreCase);
+                }
+                if (passes) ids.Add(entity.ObjectId);
+            }
+            return ids.Count == 0 ? new PromptSelectionResult(PromptStatus.Error, null) : new PromptSelectionResult(PromptStatus.OK, new SelectionSet(ids.ToArray()));
+        }
 
         /// <summary>The next answer; an empty answer takes the default value, no answer left cancels.</summary>
         public PromptResult GetString(PromptStringOptions options)
