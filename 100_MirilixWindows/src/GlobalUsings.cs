@@ -3,3 +3,13 @@ global using DocumentContext = Mirilix.Framework.View.DocumentContext;
 global using HandlerDocumentContext = Mirilix.Framework.View.HandlerDocumentContext;
 global using HandlerDocumentContext2 = Mirilix.Framework.View.HandlerDocumentContext2;
 global using HandlerDocumentContextBool = Mirilix.Framework.View.HandlerDocumentContextBool;
+
+// The view layer this part's callers name is the framework's (this part's newer copies repeat it).
+global using DocumentView = Mirilix.Framework.View.DocumentView;
+global using DocumentCanvas = Mirilix.Framework.View.DocumentCanvas;
+global using InputManager = Mirilix.Framework.View.Input.InputManager;
+global using AInteraction = Mirilix.Framework.View.Input.AInteraction;
+global using PopupHandler = Mirilix.Framework.View.Input.PopupHandler;
+global using BB3DControl = Mirilix.Framework.View.BB3DControl;
+global using UnitsManager = Mirilix.Framework.Support.Units.UnitsManager;
+global using NonClientControlHook = Mirilix.Framework.Support.Frame.NonClientControlHook;

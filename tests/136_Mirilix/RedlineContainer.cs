@@ -62,6 +62,7 @@ namespace Mirilix.Tests.Framework
                         Redline.Initialize(s_oHost);
                         s_oHost.InitializeComponent();
                         s_oHost.CreateControl();
+                        Redline.Core.DoLoad();
                     }
                     return s_oHost;
                 }
@@ -117,7 +118,7 @@ namespace Mirilix.Tests.Framework
         public void SetStatusXY(PointF pPoint) { }
         public void DoRefreshDisplay() { }
         public bool DrawCrosshairs => false;
-        public DocumentContext ActiveDocumentContext => m_oDocumentView.DocumentContext;
+        public DocumentContext ActiveDocumentContext => m_oDocumentView.DocumentContext ?? m_oActive;
         public Document ActivePackage => null;
 
         public List<Document> GetDocuments()
@@ -201,9 +202,18 @@ namespace Mirilix.Tests.Framework
             return m_oLoaded;
         }
 
+        // Makes a loaded context the active one, as the view would (the canvas cannot take it under Mono).
+        public void Activate(DocumentContext pContext)
+        {
+            m_oActive = pContext;
+        }
+
+        private DocumentContext m_oActive;
+
         public void Unload()
         {
             m_oLoaded = null;
+            m_oActive = null;
             Redline.Core.Documents.CloseAll(false, false);
         }
     }

@@ -11,6 +11,8 @@ using DradeZa.Util;
 
 namespace Mirilix.Windows.Dependencies
 {
+    using Redline = Mirilix.Framework.Redline;
+
     public class WinPathResolver : WinPathResolverBase
     {
         public override string GetRelativePathForAction(IDocumentPaths pDocument, string pTargetPath, ref bool pIsURI)

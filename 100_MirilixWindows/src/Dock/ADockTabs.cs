@@ -16,6 +16,8 @@ using Mirilix.Windows.View.Input;
 
 namespace Mirilix.Windows.Dock
 {
+    using Redline = Mirilix.Framework.Redline;
+
     public abstract class ADockTabs : IEnumerable<ADockTabs.DockTabItem>
     {
         public delegate DockTab DockTabLoader(string pKey, string pText);

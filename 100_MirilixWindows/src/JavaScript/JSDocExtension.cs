@@ -28,6 +28,8 @@ using Mirilix.JavaScript;
 
 namespace Mirilix.Windows.JavaScript
 {
+	using Redline = Mirilix.Framework.Redline;
+
 	public class JSDocExtension
 	{
 		private JSDoc m_oJSDoc;

@@ -22,6 +22,8 @@ using Mirilix.Windows.View;
 
 namespace Mirilix.Windows.JavaScript
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Windows desktop host for the script app object: dialogs, menus, mail, document opening and
     /// URL launching.

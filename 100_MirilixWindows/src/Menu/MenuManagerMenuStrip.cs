@@ -14,9 +14,9 @@ namespace Mirilix.Windows.Menu
      */
     public class MenuManagerMenuStrip : Mirilix.Windows.UI.WinForms.Controls.BBMenuStrip
     {
-        private readonly Mirilix.Windows.View.Input.InputManager _inputManager;
+        private readonly InputManager _inputManager;
 
-        public MenuManagerMenuStrip(Mirilix.Windows.View.Input.InputManager inputManager)
+        public MenuManagerMenuStrip(InputManager inputManager)
             : base(true)
         {
             _inputManager = inputManager;

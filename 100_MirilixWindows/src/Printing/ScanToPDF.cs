@@ -17,6 +17,8 @@ using Mirilix.Windows;
 
 namespace Mirilix.Windows.Printing
 {
+    using Redline = Mirilix.Framework.Redline;
+
     public class ScanToPDF
     {
         private const string EXE_PATH = "WIAShell.exe";

@@ -6,6 +6,8 @@ using System.Windows.Forms;
 
 namespace Mirilix.Windows.Support
 {
+    using Redline = Mirilix.Framework.Redline;
+
     public class MultiRevuManager
     {
         public const int MAX_REVUS = 10;

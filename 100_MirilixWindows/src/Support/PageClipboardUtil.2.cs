@@ -12,6 +12,8 @@ using Mirilix.Windows.View.Input;
 
 namespace Mirilix.Windows.Support
 {
+    using Redline = Mirilix.Framework.Redline;
+
     public static class PageClipboardUtil
     {
         private const String KEY_CUT_PAGES_MSG = "CutPagesMsg";

@@ -24,6 +24,8 @@ using Mirilix.Utilities.GUI.TreeListView;
 
 namespace Mirilix.Windows.Tabs
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// A <see cref="ADockTabExtender"/> for the <see cref="DockTabLayers"/> tab. Contains
     /// all the events and buttons/commands on the tab.

@@ -39,6 +39,8 @@ using Mirilix.Core.Application.Rendering.Util;
 
 namespace Mirilix.Windows.Tabs
 {
+    using Redline = Mirilix.Framework.Redline;
+
     public partial class DockTabMarkup : DockTab
     {
         public override DockSideEnu DefaultDockSide

@@ -111,6 +111,8 @@ using Mirilix.Windows.WPF.Controls.Mode;
 
 namespace Mirilix.Windows.Tabs
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Represents the markup summary tab pages dockable pane.
     /// </summary>

@@ -56,6 +56,8 @@ using Mirilix.Studio.Client;
 
 namespace Mirilix.Windows.Tabs
 {
+    using Redline = Mirilix.Framework.Redline;
+
     public partial class DockTabSearch2 : DockTab, ICollapsePanelContainer
     {
         #region Methods

@@ -40,6 +40,8 @@ using PDFTextSelectionMetricList = System.Collections.Generic.List<DradeZa.Fonts
 
 namespace Mirilix.Windows.Tabs
 {
+	using Redline = Mirilix.Framework.Redline;
+
 	public partial class DockTabSearch2 : DockTab, ICollapsePanelContainer
 	{
 		private void EndProcessCount()

@@ -40,6 +40,8 @@ using BBPoint = Mirilix.Core.Graphics.BBPoint;
 
 namespace Mirilix.Windows.Tabs
 {
+    using Redline = Mirilix.Framework.Redline;
+
     public partial class DockTabToolChest : DockTab
     {
         #region Public Methods

@@ -79,6 +79,8 @@ using Key = System.Windows.Input.Key;
 using KeyEventArgs = System.Windows.Input.KeyEventArgs;
 namespace Mirilix.Windows.Tabs
 {
+    using Redline = Mirilix.Framework.Redline;
+
     public class DockTabToolChestViewModel : ViewModel, IUserSettings, IWheelControl, IDockTabDataContext
     {
         private const string IMAGE_SIZE_KEY = "ItemSize";

@@ -15,6 +15,8 @@ using Mirilix.Windows.UI.WinForms.Controls;
 
 namespace Mirilix.Windows.User
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Encapsulation of a Revu command.
     /// </summary>

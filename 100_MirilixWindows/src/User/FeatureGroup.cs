@@ -5,6 +5,8 @@ using System.Windows.Forms;
 
 namespace Mirilix.Windows.User
 {
+	using Redline = Mirilix.Framework.Redline;
+
 	// <summary>
 	// A collection of Features that can be built into their own group in the menu
 	// or just as a list.

@@ -16,6 +16,8 @@ using Mirilix.Windows.View.Input;
 
 namespace Mirilix.Windows.User
 {
+	using Redline = Mirilix.Framework.Redline;
+
 	// <summary>
 	// This class helps manage all the features in the app. Features are 
 	//  things the user can do - open files, paste, view properties, etc.

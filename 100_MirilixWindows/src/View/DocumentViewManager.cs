@@ -38,6 +38,8 @@ using Mirilix.Windows.Tabs;
 using Mirilix.Windows.Dialogs;
 
 namespace Mirilix.Windows.View {
+    using Redline = Mirilix.Framework.Redline;
+
     public class DocumentViewManager : UserControl, IEnumerable<ViewManager>, IViewContainer {
 
         #region Member Variables

@@ -25,6 +25,8 @@ using Mirilix.Windows.View.Input;
 
 namespace Mirilix.Windows.View
 {
+    using Redline = Mirilix.Framework.Redline;
+
     public class LegacyRenderingEngine
     {
         private bool _isDisposed;

@@ -19,6 +19,8 @@ using static DradeZa.Annotations.AnnotationMarkup;
 
 namespace Mirilix.Windows.View
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Popup list of the markups under a click. Entries are top-level markups in page order, capped
     /// at MAX_ITEMS visible rows, with one extra row for the help text.

@@ -28,6 +28,8 @@ using SkiaSharp.Views.Desktop;
 
 namespace Mirilix.Windows.View
 {
+	using Redline = Mirilix.Framework.Redline;
+
 	/// <summary>
 	/// Keeps screen output in three layers: full-page images or white page rectangles, then a
 	/// cached bitmap of markups and UI that is only rebuilt when flagged, then a short-lived

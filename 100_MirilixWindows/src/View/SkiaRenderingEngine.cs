@@ -25,6 +25,8 @@ using SkiaSharp;
 
 namespace Mirilix.Windows.View
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// This is a rendering engine for the document canvas based on Skia. It handles rendering a frame state which consists of
     /// all the information necessary to render the current frame (e.g. page views and markup state).

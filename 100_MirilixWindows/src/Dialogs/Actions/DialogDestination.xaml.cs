@@ -6,6 +6,8 @@ using System.Windows;
 
 namespace Mirilix.Windows.Dialogs.Actions
 {
+    using Redline = Mirilix.Framework.Redline;
+
     public partial class DialogDestination : BBWindow
     {
         #region Public Methods

@@ -11,6 +11,8 @@ using System.Windows.Input;
 
 namespace Mirilix.Windows.Dialogs.Actions
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// View model for creating or editing a named destination. Exactly one of jump-to-page, current
     /// view and snapshot view is checked, except after an unrecognised action is loaded, when none

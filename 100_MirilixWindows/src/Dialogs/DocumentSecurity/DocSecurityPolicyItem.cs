@@ -10,6 +10,8 @@ using DradeZa.Util;
 
 namespace Mirilix.Windows.Dialogs.DocumentSecurity
 {
+    using Redline = Mirilix.Framework.Redline;
+
     internal class DocSecurityPolicyItem
     {
         private const string KEY_SECURITY_MOD_MSG = "SecurityModMsg";

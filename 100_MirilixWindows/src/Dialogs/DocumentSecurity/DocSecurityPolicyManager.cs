@@ -8,6 +8,8 @@ using Mirilix.Core.Localization;
 
 namespace Mirilix.Windows.Dialogs.DocumentSecurity
 {
+    using Redline = Mirilix.Framework.Redline;
+
     public class DocSecurityPolicyManager : IUserSettings
     {
         private const string KEY_SECURITY_POLICY = "SecurityPolicy";

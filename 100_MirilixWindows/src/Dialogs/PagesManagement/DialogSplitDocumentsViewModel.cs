@@ -1,5 +1,7 @@
 namespace Mirilix.Windows.Dialogs.PagesManagement;
 
+using Redline = Mirilix.Framework.Redline;
+
 using Mirilix.Core;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities;

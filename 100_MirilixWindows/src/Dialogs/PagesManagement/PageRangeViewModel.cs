@@ -15,6 +15,8 @@ using Mirilix.Windows.Tabs;
 
 namespace Mirilix.Windows.Dialogs.PagesManagement
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Holds page range state for one or more documents and manages checkout and checkin of
     /// document management documents around an operation on them.

@@ -10,6 +10,8 @@ using Mirilix.Types.Core.Enums;
 
 namespace Mirilix.Windows.Dialogs.PreferencePanels
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// View model for the grid and snap preference panel; values load from APreferences.Keg on
     /// construction and are written back only when UpdateSettings is called.

@@ -13,7 +13,7 @@ using Mirilix.Windows.View;
 using Mirilix.Windows.View.Input;
 using Mirilix.Windows.View.Input.Select;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 using Mirilix.Core.Entitlement;
 using DradeZa.Fonts.TextData;
 using Mirilix.Core.Framework.DocumentView;
@@ -28,6 +28,8 @@ using Mirilix.Core.Utilities.Features;
 
 namespace Mirilix.Windows.Dialogs.Redaction
 {
+    using Redline = Mirilix.Framework.Redline;
+
     public class RedactionManager
     {
         private DockTabSearch2.SearchProcessor m_oSearchProcessor;

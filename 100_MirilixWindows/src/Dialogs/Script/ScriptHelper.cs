@@ -22,6 +22,8 @@ using Mirilix.Types.Core.Interfaces;
 
 namespace Mirilix.Windows.Dialogs.Script
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Holds the user's saved scripts, persists them in the "Script" settings category and mirrors
     /// each one as a toolbar button.

@@ -1,5 +1,7 @@
 namespace Mirilix.Windows.Dialogs.Workflows
 {
+    using Redline = Mirilix.Framework.Redline;
+
     using System;
     using System.IO;
 

@@ -8,6 +8,8 @@ using Mirilix.Windows.JavaScript.ExecDialog;
 
 namespace Mirilix.Windows.JavaScript.ExecDialog
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Object handed to the script as the dialog handle; its lowercase members are the calls
     /// scripts make.

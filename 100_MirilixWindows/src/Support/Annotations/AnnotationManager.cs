@@ -17,6 +17,8 @@ using System.Threading.Tasks;
 
 namespace Mirilix.Windows.Support.Annotations
 {
+	using Redline = Mirilix.Framework.Redline;
+
 	public class AnnotationManager
 	{
 		public event Handler OnFileAttachmentsLoaded;

@@ -11,6 +11,8 @@ using static DradeZa.APreferences;
 
 namespace Mirilix.Windows.Support.Preferences
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Registered under "PreferencesDictionary" as a local setting. It keeps Keg settings and the
     /// time of the last central-settings import.

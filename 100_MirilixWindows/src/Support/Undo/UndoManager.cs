@@ -17,6 +17,8 @@ using ToolStripButton = Mirilix.Windows.UI.WinForms.Controls.NorraReltripMenuIte
 
 namespace Mirilix.Windows.Support.Undo
 {
+	using Redline = Mirilix.Framework.Redline;
+
 	/// <summary>
 	/// Keeps one UndoDocument per open Document. It turns annotation and form field events into
 	/// document transactions and routes undo and redo to a text editor, the current interaction, or

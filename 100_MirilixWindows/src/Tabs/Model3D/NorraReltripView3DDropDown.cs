@@ -13,6 +13,8 @@ using System.Windows.Forms;
 
 namespace Mirilix.Windows.Tabs.Model3D
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Drop-down that lists the scene's 3D views. When views can be managed, it adds a separator
     /// and a Manage Views item at the end.

@@ -10,6 +10,8 @@ using WinForms = System.Windows.Forms;
 
 namespace Mirilix.Windows.Tabs.ToolChest2
 {
+    using Redline = Mirilix.Framework.Redline;
+
     public partial class ToolSetView : UserControl
     {
         /// <summary>

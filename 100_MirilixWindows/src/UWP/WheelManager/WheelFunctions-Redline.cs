@@ -21,6 +21,8 @@ using System.Diagnostics;
 
 namespace Mirilix.Windows.UWP.WheelManager
 {
+    using Redline = Mirilix.Framework.Redline;
+
     public class ScrollWheelFunction : AWheelFunction
     {
         private bool _scrollHorizontal;

@@ -10,6 +10,8 @@ using Mirilix.Core.Utilities.UI.Support;
 
 namespace Mirilix.Windows.View.Controls
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// This is a swat at a VScroll bar that is not dependent on the device
     /// </summary>

@@ -17,6 +17,8 @@ using System.Windows.Forms;
 
 namespace Mirilix.Windows.View.Input
 {
+	using Redline = Mirilix.Framework.Redline;
+
 	/// <summary>
 	/// Lazily created single shared instance, so only one art box corner drag can be tracked at a
 	/// time across all canvases.

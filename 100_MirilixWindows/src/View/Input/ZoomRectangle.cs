@@ -6,12 +6,14 @@ using DradeZa.Annotations;
 using DradeZa.PDFGraphics;
 using Mirilix.Revu.Model.Core;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.View.Input.Select;
 using Mirilix.Windows.UI.Utilities;
 
 namespace Mirilix.Windows.View.Input
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>Zooms to a clicked point or a selected rectangle</summary>
     public class ZoomRectangle : SelectRectangle
     {

@@ -5,6 +5,8 @@ using DradeZa.Annotations;
 
 namespace Mirilix.Windows.Support.AutoComplete.Dynamic
 {
+  using Redline = Mirilix.Framework.Redline;
+
   public class ColumnAutoComplete : IDynamicAutoCompleteComponent
   {
     public IEnumerable<string> GetAutoCompletes(string textBoxText = "")

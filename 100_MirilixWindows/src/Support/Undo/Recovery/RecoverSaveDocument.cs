@@ -9,6 +9,8 @@ using System.Threading;
 
 namespace Mirilix.Windows.Support.Undo.Recovery
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Represents a file left behind by an interrupted save, listed from DocumentSaveService's XML
     /// record.

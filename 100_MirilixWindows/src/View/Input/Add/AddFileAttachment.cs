@@ -11,12 +11,14 @@ using Mirilix.Revu.Model.Core.Interfaces.ApplicationModels.Interactions.Add;
 using Mirilix.Studio.Client.SDK;
 using Mirilix.Windows.DMS;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.UI.Utilities;
 using Mirilix.Windows.View.Input;
 
 namespace Mirilix.Windows.View.Input.Add
 {
+	using Redline = Mirilix.Framework.Redline;
+
 	/// <summary>
 	/// Markup tool that attaches one file at a clicked page point; the file is chosen once in Init
 	/// and consumed by the next left click.

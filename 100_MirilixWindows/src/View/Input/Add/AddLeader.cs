@@ -11,7 +11,7 @@ using DradeZa.Security;
 using DradeZa.Util;
 using Mirilix.Types.Core.Enums;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.UI.Utilities;
 using System;
 using System.Collections.Generic;
@@ -23,6 +23,8 @@ using System.Windows.Forms;
 
 namespace Mirilix.Windows.View.Input.Add
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// The interaction mode for adding leaders to <see cref="AnnotationFreeText"/> annotations.
     /// </summary>

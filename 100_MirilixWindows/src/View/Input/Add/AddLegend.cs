@@ -9,7 +9,7 @@ using DradeZa.Remote;
 using Mirilix.Revu.Model.Core.Interfaces.ApplicationModels.Interactions.Add;
 using Mirilix.Studio.Client.SDK;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 using System.Collections.Generic;
 using System.Windows.Forms;
 
@@ -17,6 +17,8 @@ using System.Windows.Forms;
 
 namespace Mirilix.Windows.View.Input.Add
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// The interaction mode used to Add legend annotations. An legend annotation is a <see cref="AnnotationBRXStamp"/> with the <see cref="AnnotationFlagsEnum.Legend"/> flag turned on.
     /// </summary>

@@ -11,7 +11,7 @@ using DradeZa.Util;
 using Mirilix.Revu.ViewModel.Core.Measurements;
 using Mirilix.Types.Core.Measurements;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.Tabs.Measurement;
 using Mirilix.Windows.UI.Utilities;
 using Mirilix.Windows.View.Input.Measurement;
@@ -20,6 +20,8 @@ using System.Windows.Forms;
 
 namespace Mirilix.Windows.View.Input.Add
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Lets the user drag an ellipse over an area or volume measurement and adds it to that markup
     /// as a cutout. The panel shows the sum of the existing cutouts while hovering and the

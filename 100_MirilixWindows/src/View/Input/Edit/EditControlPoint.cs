@@ -10,7 +10,7 @@ using DradeZa.Util;
 using DradeZa.Annotations;
 using DradeZa.Security;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 
 namespace Mirilix.Windows.View.Input.Edit
 {

@@ -12,10 +12,12 @@ using DradeZa.PDFGraphics;
 using DradeZa.PDFGraphics.Rendering;
 using Mirilix.Windows.View.Controls;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 
 namespace Mirilix.Windows.View.Input.Edit
 {
+	using Redline = Mirilix.Framework.Redline;
+
 	public class EditFormListBoxFieldContent : AInteraction
 	{
 		#region Constants

@@ -15,9 +15,11 @@ using DradeZa.Security;
 using DradeZa.Util;
 using Mirilix.Types.Core.Enums;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 
 namespace Mirilix.Windows.View.Input.Edit;
+
+using Redline = Mirilix.Framework.Redline;
 
 /// <summary>
 /// Provides behavior for free text and callout annotations.

@@ -8,10 +8,12 @@ using DradeZa.Security;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.Util;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 
 namespace Mirilix.Windows.View.Input.Edit
 {
+  using Redline = Mirilix.Framework.Redline;
+
   /// <summary>
   ///   Interaction for editing measure perimeter annotations.
   /// </summary>

@@ -5,7 +5,7 @@ using DradeZa.Annotations;
 using DradeZa.Security;
 using DradeZa.PDFGraphics.Rendering;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 
 namespace Mirilix.Windows.View.Input.Edit
 {

@@ -8,7 +8,7 @@ using DradeZa.Security;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.Util;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 
 using Region = System.Drawing.Region;
 

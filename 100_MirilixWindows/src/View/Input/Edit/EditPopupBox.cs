@@ -5,7 +5,7 @@ using DradeZa.Annotations;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.Security;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.UI.Utilities;
 using System;
 using System.Collections.Generic;
@@ -14,6 +14,8 @@ using System.Windows.Forms;
 
 namespace Mirilix.Windows.View.Input.Edit
 {
+    using Redline = Mirilix.Framework.Redline;
+
     public class EditPopupBox : EditMarkup
     {
         private AnnotationPopup m_oAnnotationPopup;

@@ -9,10 +9,12 @@ using DradeZa.Security;
 using DradeZa.Util;
 using Mirilix.Revu.Model.Core;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 
 namespace Mirilix.Windows.View.Input.Edit
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Resize interaction for redaction boxes: the preview rectangle tracks the dragged handle, and
     /// the annotation only changes on mouse up.

@@ -10,10 +10,12 @@ using DradeZa.Security;
 using DradeZa.Util;
 using Mirilix.Revu.Model.Core;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 
 namespace Mirilix.Windows.View.Input.Edit
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Resize interaction for stamps: without Shift, a drag is projected onto the stamp's
     /// aspect-ratio diagonal so the stamp keeps its proportions.

@@ -15,7 +15,7 @@ using Mirilix.Revu.ViewModel.Core.Measurements;
 using Mirilix.Types.Core.Measurements;
 using Mirilix.Core.Localization;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.Tabs.Measurement;
 using Mirilix.Windows.UI.Utilities;
 using Mirilix.Windows.View.Input.Select;
@@ -26,6 +26,8 @@ using System.Windows.Forms;
 
 namespace Mirilix.Windows.View.Input.Measurement
 {
+    using Redline = Mirilix.Framework.Redline;
+
     public class AreaCutout : SelectPolyOrRectangle
 	{
         private enum MeasureDataDisplayCase

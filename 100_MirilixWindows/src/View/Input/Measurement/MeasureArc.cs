@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using Mirilix.Framework.View.Input;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.Util;
+using DradeZa.Security;
 
 namespace Mirilix.Windows.View.Input.Measurement
 {

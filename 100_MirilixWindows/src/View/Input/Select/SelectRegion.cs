@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using Mirilix.Core.Framework.DocumentView;
 using Mirilix.Windows.Support.Annotations;
 using DradeZa;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.View.Input.Get;
 using Mirilix.Core.Localization;
 using DradeZa.Util;
@@ -17,6 +17,8 @@ using DradeZa.Security;
 
 namespace Mirilix.Windows.View.Input.Select
 {
+    using Redline = Mirilix.Framework.Redline;
+
     public class SelectRegion : SelectPolyOrRectangle, IGetPDF
     {
         #region Private Variables

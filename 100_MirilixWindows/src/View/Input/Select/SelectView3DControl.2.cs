@@ -4,7 +4,7 @@ using DradeZa.Annotations;
 using DradeZa.Security;
 using Mirilix.Windows;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 
 namespace Mirilix.Windows.View.Input.Select
 {

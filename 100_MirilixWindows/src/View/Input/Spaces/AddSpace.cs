@@ -13,7 +13,7 @@ using Mirilix.Types.Core.Enums;
 using Mirilix.Windows.Dialogs;
 using Mirilix.Windows.Support;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.UI.Utilities;
 using Mirilix.Windows.View.Input.Get;
 using Mirilix.Windows.View.Input.Select;
@@ -23,6 +23,8 @@ using System.Windows.Forms;
 
 namespace Mirilix.Windows.View.Input.Spaces
 {
+    using Redline = Mirilix.Framework.Redline;
+
     public class AddSpace : SelectPolyOrRectangle, IDisposable
     {
         private List<List<PolyPointItem>> m_oAlternates;

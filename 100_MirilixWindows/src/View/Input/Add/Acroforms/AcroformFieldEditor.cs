@@ -4,7 +4,7 @@ using DradeZa.Annotations;
 using DradeZa.Forms;
 using DradeZa.Security;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.View.Input.Select;
 using System;
 using System.Collections.Generic;
@@ -13,6 +13,8 @@ using System.Windows.Forms;
 
 namespace Mirilix.Windows.View.Input.Add.Acroforms
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Form editing mode: select and edit AcroForm widgets, including selecting several with a
     /// rubber band.

@@ -8,12 +8,14 @@ using DradeZa.Annotations;
 using DradeZa.Forms;
 using Mirilix.Revu.Model.Core.Interfaces.ApplicationModels.Interactions.Add;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.View.Input.Select;
 
 
 namespace Mirilix.Windows.View.Input.Add.Acroforms
 {
+	using Redline = Mirilix.Framework.Redline;
+
 	/// <summary>
 	/// Places one push-button field per click or drag on the active page. When a preview field
 	/// exists, the new field copies its settings.

@@ -9,12 +9,14 @@ using DradeZa.Forms;
 using DradeZa.Security;
 using Mirilix.Revu.Model.Core.Interfaces.ApplicationModels.Interactions.Add;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.View.Input.Select;
 
 
 namespace Mirilix.Windows.View.Input.Add.Acroforms
 {
+	using Redline = Mirilix.Framework.Redline;
+
 	/// <summary>
 	/// Places one signature field per click or drag. Unlike the other field tools, it copies no
 	/// alternate name and does not call MoveFieldToGroup.

@@ -8,10 +8,12 @@ using DradeZa.Annotations;
 using DradeZa.Forms;
 using Mirilix.Revu.Model.Core.Interfaces.ApplicationModels.Interactions.Add;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 
 namespace Mirilix.Windows.View.Input.Add.Acroforms
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Tool that places a text field. A click uses the default size at the snapped point, and a
     /// drag uses the dragged rectangle.

@@ -21,6 +21,8 @@ using SMath = System.Math;
 
 namespace Mirilix.Windows.View.Input.Edit.FormatPainter
 {
+	using Redline = Mirilix.Framework.Redline;
+
 	/// <summary>
 	/// Format Painter interaction mode.
 	/// </summary>
