@@ -5277,7 +5277,7 @@ namespace DradeZa
             if (!m_bIsTemp && m_bTempLocation && m_sTmpFileName != null)
             {
                 if ((!m_sTmpFileName.EndsWith(Document.COPY_BUFFER_FILE_NAME, StringComparison.CurrentCultureIgnoreCase))
-                    && (!m_sTmpFileName.Contains("\\Mirilix Software\\")))
+                    && (!m_sTmpFileName.Contains(Path.DirectorySeparatorChar + "Mirilix Software" + Path.DirectorySeparatorChar)))
                 {
                     try
                     {

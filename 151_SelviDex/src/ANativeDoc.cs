@@ -285,6 +285,17 @@ namespace SelviDex
         {
         }
 
+        /// <summary>
+        /// A copy of the document's file beside the publication's temporary files, under the same extension,
+        /// for converters that read the file rather than the open document. The caller deletes it.
+        /// </summary>
+        public virtual string CreateTempFile(PubDoc pubDoc)
+        {
+            string tempFileName = System.IO.Path.ChangeExtension(pubDoc.GetTempPsFileName(), System.IO.Path.GetExtension(FullName));
+            System.IO.File.Copy(FullName, tempFileName, true);
+            return tempFileName;
+        }
+
         public virtual List<string> Views
         {
             get { return new List<string>(); }

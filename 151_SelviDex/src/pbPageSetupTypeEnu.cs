@@ -12,6 +12,8 @@ namespace SelviDex
         pbGlobalPageSetup,
         pbApplicationCustomPageSetup,
         /// <summary>The mail's own page setup (the Outlook plug-in's).</summary>
-        Mail
+        Mail,
+        /// <summary>The page size the settings give, taken as it is (no paper looked up by name).</summary>
+        FULLSIZE
     }
 }

@@ -4,6 +4,8 @@ namespace SelviDex
     public enum pbPlotSizeTypeEnu
     {
         pbPlotSizeTypeDefault = 0,
-        pbPlotSizeTypeUserDefined
+        pbPlotSizeTypeUserDefined,
+        /// <summary>The document's own page size.</summary>
+        NATIVE
     }
 }

@@ -32,6 +32,16 @@ namespace Aspose
         public string Text;
     }
 
+    /// <summary>An entry of the PDF's outline: its title, level (1 at the top) and the place on a page it goes to.</summary>
+    internal class OutlineEntry
+    {
+        public string Title;
+        public int Level;
+        public int Page;
+        public double Top;
+        public bool Open;
+    }
+
     internal static class PlainPageWriter
     {
         /// <summary>Advance of one character of the fixed-pitch font, in ems.</summary>
@@ -50,7 +60,7 @@ namespace Aspose
         public static List<string> Wrap(string text, int maxChars)
         {
             var lines = new List<string>();
-            foreach (string hard in text.Replace("\r\n", "\n").Split('\n', '\v'))
+            foreach (string hard in text.Replace("\r\n", "\n").Split('\n', '\v', '\u000e'))
             {
                 string rest = hard.Replace("\t", "    ");
                 if (rest.Length == 0)
@@ -73,7 +83,7 @@ namespace Aspose
         }
 
         /// <summary>Writes the pages (size in points) from firstPage on, count pages, with their lines.</summary>
-        public static void Write(Stream stream, IList<PageSize> pageSizes, IEnumerable<PlainLine> lines, int firstPage, int count)
+        public static void Write(Stream stream, IList<PageSize> pageSizes, IEnumerable<PlainLine> lines, int firstPage, int count, IList<OutlineEntry> outline = null)
         {
             var byPage = new Dictionary<int, List<PlainLine>>();
             foreach (PlainLine line in lines)
@@ -119,6 +129,9 @@ namespace Aspose
                 objects.Add("<< /Length " + Latin1.GetByteCount(text) + " >>\nstream\n" + text + "endstream");
             }
 
+            if (outline != null)
+                WriteOutline(objects, outline, pages, pageSizes);
+
             var output = new MemoryStream();
             Action<string> put = t => { byte[] b = Latin1.GetBytes(t); output.Write(b, 0, b.Length); };
             put("%PDF-1.4\n");
@@ -138,6 +151,66 @@ namespace Aspose
             put(table.ToString());
             output.Position = 0;
             output.CopyTo(stream);
+        }
+
+        private class OutlineItem
+        {
+            public OutlineEntry Entry;
+            public int Number;
+            public OutlineItem Parent;
+            public readonly List<OutlineItem> Kids = new List<OutlineItem>();
+
+            /// <summary>The entries shown under an item: its kids and, of open kids, theirs.</summary>
+            public int Visible()
+            {
+                int count = 0;
+                foreach (OutlineItem kid in Kids)
+                    count += 1 + (kid.Entry.Open ? kid.Visible() : 0);
+                return count;
+            }
+        }
+
+        /// <summary>Adds the outline of the entries on the written pages: its root and an item for each entry, nested by level.</summary>
+        private static void WriteOutline(List<string> objects, IList<OutlineEntry> outline, List<int> pages, IList<PageSize> pageSizes)
+        {
+            var root = new OutlineItem { Entry = new OutlineEntry { Level = 0, Open = true }, Number = objects.Count + 1 };
+            var open = new List<OutlineItem> { root };
+            var items = new List<OutlineItem>();
+            foreach (OutlineEntry entry in outline)
+            {
+                if (!pages.Contains(entry.Page))
+                    continue;
+                while (open[open.Count - 1].Entry.Level >= entry.Level)
+                    open.RemoveAt(open.Count - 1);
+                var item = new OutlineItem { Entry = entry, Parent = open[open.Count - 1], Number = root.Number + 1 + items.Count };
+                item.Parent.Kids.Add(item);
+                items.Add(item);
+                open.Add(item);
+            }
+            if (items.Count == 0)
+                return;
+            objects[0] = "<< /Type /Catalog /Pages 2 0 R /Outlines " + root.Number + " 0 R /PageMode /UseOutlines >>";
+            objects.Add("<< /Type /Outlines /First " + root.Kids[0].Number + " 0 R /Last " + root.Kids[root.Kids.Count - 1].Number
+                + " 0 R /Count " + root.Visible() + " >>");
+            foreach (OutlineItem item in items)
+            {
+                int index = item.Parent.Kids.IndexOf(item);
+                int pageIndex = pages.IndexOf(item.Entry.Page);
+                var text = new StringBuilder();
+                text.Append("<< /Title (").Append(Escape(item.Entry.Title)).Append(") /Parent ").Append(item.Parent.Number).Append(" 0 R");
+                if (index > 0)
+                    text.Append(" /Prev ").Append(item.Parent.Kids[index - 1].Number).Append(" 0 R");
+                if (index + 1 < item.Parent.Kids.Count)
+                    text.Append(" /Next ").Append(item.Parent.Kids[index + 1].Number).Append(" 0 R");
+                if (item.Kids.Count > 0)
+                {
+                    text.Append(" /First ").Append(item.Kids[0].Number).Append(" 0 R /Last ").Append(item.Kids[item.Kids.Count - 1].Number).Append(" 0 R");
+                    text.Append(" /Count ").Append(item.Entry.Open ? item.Visible() : -item.Kids.Count);
+                }
+                text.Append(" /Dest [").Append(4 + 2 * pageIndex).Append(" 0 R /XYZ 0 ")
+                    .Append(Number(pageSizes[item.Entry.Page].Height - item.Entry.Top)).Append(" 0] >>");
+                objects.Add(text.ToString());
+            }
         }
 
         private static readonly Encoding Latin1 = Encoding.GetEncoding("iso-8859-1");

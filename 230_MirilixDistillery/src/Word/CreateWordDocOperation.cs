@@ -2,6 +2,7 @@ using System.Collections.Generic;
 
 using Mirilix.Core.Logger;
 using Mirilix.Core.Utilities.GUI;
+using Mirilix.DistilleryMS;
 using Mirilix.Plugin.Localization;
 using SelviDex;
 using SelviDex.Batch;

@@ -18,7 +18,6 @@ using Mirilix.Core.Utilities.UI.Framework;
 using Mirilix.DistilleryMS;
 using Mirilix.Plugin.Localization;
 using SelviDex;
-using SelviDex.UI;
 using Orientation = Aspose.Words.Orientation;
 
 namespace Mirilix.Distillery.Word
@@ -278,10 +277,10 @@ namespace Mirilix.Distillery.Word
             // reduce file size
             opts.JpegQuality = _settings.JpegQuality;
             opts.ImageCompression =
-                (_settings.ImageCompression == ConverterImageCompression.Jpeg) ?
+                (_settings.ImageCompression == ConverterImageCompression.JPEG) ?
                     PdfImageCompression.Jpeg : PdfImageCompression.Auto;
 
-            opts.UseAntiAliasing = _settings.AliasGraphics != AliasLevel.None || _settings.AliasText != AliasLevel.None;
+            opts.UseAntiAliasing = _settings.AliasGraphics != Mirilix.DistilleryMS.AliasLevel.None || _settings.AliasText != Mirilix.DistilleryMS.AliasLevel.None;
             opts.DownsampleOptions.Resolution = _settings.ImageResolution;
             opts.DownsampleOptions.DownsampleImages = true;
 
@@ -687,7 +686,7 @@ namespace Mirilix.Distillery.Word
                 return new PageRanges();
             }
 
-			PageRangeSettingType rangeType = rangesSettings.Type;
+			Mirilix.DistilleryMS.PageRangeSettingType rangeType = (Mirilix.DistilleryMS.PageRangeSettingType)rangesSettings.Type;
 			switch (rangeType)
 			{
 				case Mirilix.DistilleryMS.PageRangeSettingType.Page:
@@ -817,7 +816,7 @@ namespace Mirilix.Distillery.Word
 
 		private bool UseNativePageSize()
 		{
-			if (_settings.PageSetup.PageSetupType == pbPageSetupTypeEnu.NATIVE)
+			if (_settings.PageSetup.PageSetupType == pbPageSetupTypeEnu.pbNativePageSetup)
 				return true;
 
 			return _settings.PageSetup.GetInt("PlotSizeType") == (int)pbPlotSizeTypeEnu.NATIVE;
@@ -826,7 +825,7 @@ namespace Mirilix.Distillery.Word
         private void ApplyPageSettingsToSection(Section section)
         {
             // NATIVE keeps the document's own paper size, orientation and margins.
-            if (_settings.PageSetup == null || _settings.PageSetup.PageSetupType == pbPageSetupTypeEnu.NATIVE)
+            if (_settings.PageSetup == null || _settings.PageSetup.PageSetupType == pbPageSetupTypeEnu.pbNativePageSetup)
                 return;
 
             PageSetup pageSetup = section.PageSetup;
@@ -987,7 +986,7 @@ namespace Mirilix.Distillery.Word
             {
                 // Only NATIVE page setup with a positive WordDocPageCount is adjusted. Returning
                 // true means the constructor does not reload the file.
-                if (_settings.PageSetup == null || _settings.PageSetup.PageSetupType != pbPageSetupTypeEnu.NATIVE)
+                if (_settings.PageSetup == null || _settings.PageSetup.PageSetupType != pbPageSetupTypeEnu.pbNativePageSetup)
                     return true;
 
                 int pageCount = _settings.PageSetup.GetInt("WordDocPageCount");

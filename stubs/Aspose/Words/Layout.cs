@@ -43,7 +43,8 @@ namespace Aspose.Words.Layout
                         StartPage(setup, ref y);
                 }
                 int first = Pages.Count - 1;
-                double width = setup.PageWidth - setup.LeftMargin - setup.RightMargin;
+                double width = setup.PageWidth - setup.LeftMargin - setup.RightMargin - setup.Gutter;
+                double left = setup.RtlGutter ? setup.LeftMargin : setup.LeftMargin + setup.Gutter;
                 foreach (Paragraph paragraph in section.Body.Paragraphs)
                 {
                     if (paragraph.ParagraphFormat.PageBreakBefore && y > setup.TopMargin)
@@ -51,7 +52,7 @@ namespace Aspose.Words.Layout
                     y += paragraph.ParagraphFormat.SpaceBefore;
                     double size = paragraph.Children.OfType<Run>().Select(r => r.Font.Size).DefaultIfEmpty(paragraph.ParagraphFormat.Style.Font.Size).Max();
                     int scaling = paragraph.Children.OfType<Run>().Select(r => r.Font.Scaling).DefaultIfEmpty(100).Max();
-                    string[] pieces = paragraph.GetText().TrimEnd('\r').Split('\f');
+                    string[] pieces = LayoutText(paragraph).Split('\f');
                     LayoutLine last = null;
                     for (int piece = 0; piece < pieces.Length; piece++)
                     {
@@ -64,7 +65,7 @@ namespace Aspose.Words.Layout
                                 StartPage(setup, ref y);
                             last = new LayoutLine
                             {
-                                Line = new PlainLine { Page = Pages.Count - 1, Top = y, Left = setup.LeftMargin, FontSize = size, Text = text },
+                                Line = new PlainLine { Page = Pages.Count - 1, Top = y, Left = left, FontSize = size, Text = text },
                                 Paragraph = paragraph,
                                 Index = Lines.Count
                             };
@@ -89,7 +90,98 @@ namespace Aspose.Words.Layout
 
         public void WritePdf(Stream stream, Saving.PdfSaveOptions options)
         {
-            PlainPageWriter.Write(stream, Pages, Lines.Select(l => l.Line), options.PageIndex, options.PageCount);
+            PlainPageWriter.Write(stream, Pages, Lines.Select(l => l.Line), options.PageIndex, options.PageCount, Outline(options.OutlineOptions));
+        }
+
+        /// <summary>
+        /// The text a paragraph shows: its list label, its runs and special characters, and of each field its
+        /// result (a MACROBUTTON without one shows its display text), not its code; shapes, comments and
+        /// bookmarks show nothing here.
+        /// </summary>
+        internal static string LayoutText(Paragraph paragraph)
+        {
+            var text = new System.Text.StringBuilder();
+            Lists.ListLevel level = paragraph.ListFormat.ListLevel;
+            if (level != null && !string.IsNullOrEmpty(level.NumberFormat))
+            {
+                text.Append(paragraph.ListLabel.LabelString);
+                text.Append(level.TrailingCharacter == Lists.ListTrailingCharacter.Tab ? "\t" : level.TrailingCharacter == Lists.ListTrailingCharacter.Space ? " " : string.Empty);
+            }
+            // One entry for each open field: true while its code is being read.
+            var fields = new Stack<bool>();
+            var macroButtons = new Stack<Fields.FieldMacroButton>();
+            foreach (Node node in paragraph.Children)
+            {
+                switch (node)
+                {
+                    case Fields.FieldStart start:
+                        fields.Push(true);
+                        macroButtons.Push(start.FieldType == Fields.FieldType.FieldMacroButton ? (Fields.FieldMacroButton)start.GetField() : null);
+                        break;
+                    case Fields.FieldSeparator _:
+                        if (fields.Count > 0)
+                        {
+                            fields.Pop();
+                            fields.Push(false);
+                            macroButtons.Pop();
+                            macroButtons.Push(null);
+                        }
+                        break;
+                    case Fields.FieldEnd _:
+                        if (fields.Count > 0)
+                        {
+                            fields.Pop();
+                            Fields.FieldMacroButton button = macroButtons.Pop();
+                            if (button != null && !fields.Contains(true))
+                                text.Append(button.DisplayText);
+                        }
+                        break;
+                    case Fields.FormField formField:
+                        if (!fields.Contains(true))
+                            text.Append(formField.GetText());
+                        break;
+                    case Run _:
+                    case SpecialChar _:
+                        if (!fields.Contains(true))
+                            text.Append(node.GetText());
+                        break;
+                }
+            }
+            return text.ToString();
+        }
+
+        /// <summary>
+        /// The outline the options ask for, in document order: headings down to HeadingsOutlineLevels at their
+        /// own level, bookmarks at their named level or, for those not starting with "_", at
+        /// DefaultBookmarksOutlineLevel (level 0 leaves an entry out); entries down to ExpandedOutlineLevels open.
+        /// </summary>
+        private List<OutlineEntry> Outline(Saving.OutlineOptions options)
+        {
+            var outline = new List<OutlineEntry>();
+            // An entry goes to the paragraph's first line with text (after any page break it starts with).
+            foreach (LayoutLine line in Lines.GroupBy(l => l.Paragraph).Select(g => g.FirstOrDefault(l => l.Line.Text.Trim().Length > 0) ?? g.First()))
+            {
+                Paragraph paragraph = line.Paragraph;
+                if (paragraph.ParagraphFormat.OutlineLevel != OutlineLevel.BodyText)
+                {
+                    int headingLevel = (int)paragraph.ParagraphFormat.OutlineLevel + 1;
+                    if (headingLevel <= options.HeadingsOutlineLevels)
+                        outline.Add(Entry(LayoutText(paragraph).Trim(), line, headingLevel, options));
+                }
+                foreach (BookmarkStart bookmark in paragraph.Children.OfType<BookmarkStart>())
+                {
+                    if (!options.BookmarksOutlineLevels.TryGetLevel(bookmark.Name, out int level))
+                        level = bookmark.Name.StartsWith("_") ? 0 : options.DefaultBookmarksOutlineLevel;
+                    if (level > 0)
+                        outline.Add(Entry(bookmark.Name, line, level, options));
+                }
+            }
+            return outline;
+        }
+
+        private static OutlineEntry Entry(string title, LayoutLine line, int level, Saving.OutlineOptions options)
+        {
+            return new OutlineEntry { Title = title, Page = line.Line.Page, Top = line.Line.Top, Level = level, Open = level <= options.ExpandedOutlineLevels };
         }
 
         /// <summary>The zero-based first and last pages of a node's lines.</summary>

@@ -20,7 +20,11 @@ namespace Aspose.Words
         FieldEnd,
         FormField,
         Footnote,
-        BookmarkStart
+        BookmarkStart,
+        BookmarkEnd,
+        Shape,
+        Comment,
+        HeaderFooter
     }
 
     public enum VisitorAction
@@ -102,6 +106,9 @@ namespace Aspose.Words
         public const string PageBreak = "\f";
         public const string ColumnBreak = "\u000e";
         public const string ParagraphBreak = "\r";
+        public const string Cr = "\r";
+        public const string CrLf = "\r\n";
+        public const string NonBreakingSpace = "\u00a0";
     }
 
     public abstract class CompositeNode : Node
@@ -116,6 +123,24 @@ namespace Aspose.Words
         public Node LastChild
         {
             get { return Children.LastOrDefault(); }
+        }
+
+        /// <summary>Puts the node before refChild (at the end when refChild is null).</summary>
+        public Node InsertBefore(Node node, Node refChild)
+        {
+            if (refChild == null)
+                return AppendChild(node);
+            node.ParentNode?.Children.Remove(node);
+            node.ParentNode = this;
+            Children.Insert(Children.IndexOf(refChild), node);
+            return node;
+        }
+
+        /// <summary>The descendants (deep) or children of a node type, in document order.</summary>
+        public NodeCollection GetChildNodes(NodeType nodeType, bool isDeep)
+        {
+            IEnumerable<Node> nodes = isDeep ? Range.Descendants(this).Skip(1) : Children;
+            return new NodeCollection(nodes.Where(n => nodeType == NodeType.Any || n.NodeType == nodeType));
         }
 
         public Node AppendChild(Node node)
@@ -200,13 +225,35 @@ namespace Aspose.Words
         public double SpaceAfter { get; set; }
 
         public bool PageBreakBefore { get; set; }
+
+        /// <summary>The paragraph's own outline level (w:outlineLvl) or its style's; BodyText when none.</summary>
+        public OutlineLevel OutlineLevel { get; set; } = OutlineLevel.BodyText;
+
+        public bool NoSpaceBetweenParagraphsOfSameStyle { get; set; }
+
+        public BaselineAlignment BaselineAlignment { get; set; } = BaselineAlignment.Auto;
+
+        public TabStopCollection TabStops { get; } = new TabStopCollection();
+
+        internal void CopyTo(ParagraphFormat other)
+        {
+            other.Style = Style;
+            other.SpaceBefore = SpaceBefore;
+            other.SpaceAfter = SpaceAfter;
+            other.PageBreakBefore = PageBreakBefore;
+            other.OutlineLevel = OutlineLevel;
+            other.NoSpaceBetweenParagraphsOfSameStyle = NoSpaceBetweenParagraphsOfSameStyle;
+            other.BaselineAlignment = BaselineAlignment;
+            foreach (TabStop stop in TabStops)
+                other.TabStops.Add(new TabStop(stop.Position));
+        }
     }
 
     public class Body : CompositeNode
     {
         public override NodeType NodeType => NodeType.Body;
 
-        public IEnumerable<Paragraph> Paragraphs => Children.OfType<Paragraph>();
+        public ParagraphCollection Paragraphs => new ParagraphCollection(this);
 
         protected override Node CloneNode()
         {
@@ -230,14 +277,20 @@ namespace Aspose.Words
 
         public RunCollection Runs => new RunCollection(this);
 
+        public Lists.ListFormat ListFormat { get; } = new Lists.ListFormat();
+
+        public bool IsListItem => ListFormat.IsListItem;
+
+        /// <summary>The label the paragraph's list level gives it here (its number counted over the document).</summary>
+        public Lists.ListLabel ListLabel => new Lists.ListLabel(this);
+
         protected override Node CloneNode()
         {
             var copy = new Paragraph();
-            copy.ParagraphFormat.Style = ParagraphFormat.Style;
-            copy.ParagraphFormat.SpaceBefore = ParagraphFormat.SpaceBefore;
-            copy.ParagraphFormat.SpaceAfter = ParagraphFormat.SpaceAfter;
-            copy.ParagraphFormat.PageBreakBefore = ParagraphFormat.PageBreakBefore;
+            ParagraphFormat.CopyTo(copy.ParagraphFormat);
             ParagraphBreakFont.CopyTo(copy.ParagraphBreakFont);
+            copy.ListFormat.List = ListFormat.List;
+            copy.ListFormat.ListLevelNumber = ListFormat.ListLevelNumber;
             return copy;
         }
 
@@ -260,6 +313,15 @@ namespace Aspose.Words
             Text = text;
         }
 
+        public Run(Document doc, string text) : this(text)
+        {
+        }
+
+        /// <summary>Text inserted or deleted under revision tracking (w:ins, w:del).</summary>
+        public bool IsInsertRevision { get; internal set; }
+
+        public bool IsDeleteRevision { get; internal set; }
+
         public override NodeType NodeType => NodeType.Run;
 
         public string Text { get; set; }
@@ -273,7 +335,7 @@ namespace Aspose.Words
 
         protected override Node CloneNode()
         {
-            var copy = new Run(Text);
+            var copy = new Run(Text) { IsInsertRevision = IsInsertRevision, IsDeleteRevision = IsDeleteRevision };
             Font.CopyTo(copy.Font);
             return copy;
         }
@@ -315,7 +377,7 @@ namespace Aspose.Words
     }
 
     /// <summary>The runs of a paragraph, in order; an index counts runs only.</summary>
-    public class RunCollection
+    public class RunCollection : IEnumerable<Run>
     {
         private readonly Paragraph _paragraph;
 
@@ -333,6 +395,23 @@ namespace Aspose.Words
         public void Add(Run run)
         {
             _paragraph.AppendChild(run);
+        }
+
+        /// <summary>Takes every run out of the paragraph (its other nodes stay).</summary>
+        public void Clear()
+        {
+            foreach (Run run in Runs)
+                run.Remove();
+        }
+
+        public IEnumerator<Run> GetEnumerator()
+        {
+            return Runs.GetEnumerator();
+        }
+
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
+        {
+            return GetEnumerator();
         }
 
         /// <summary>Puts the run before the run now at index (at the end when index is Count).</summary>
@@ -373,6 +452,29 @@ namespace Aspose.Words
         }
     }
 
+    /// <summary>Where a bookmark ends.</summary>
+    public class BookmarkEnd : Node
+    {
+        public BookmarkEnd(string name)
+        {
+            Name = name;
+        }
+
+        public override NodeType NodeType => NodeType.BookmarkEnd;
+
+        public string Name { get; set; }
+
+        protected override Node CloneNode()
+        {
+            return new BookmarkEnd(Name);
+        }
+
+        public override bool Accept(DocumentVisitor visitor)
+        {
+            return true;
+        }
+    }
+
     public class Bookmark
     {
         internal Bookmark(BookmarkStart start)
@@ -387,7 +489,16 @@ namespace Aspose.Words
         /// <summary>Takes the bookmark out of the document; its text stays.</summary>
         public void Remove()
         {
+            Document doc = BookmarkStart.Document;
             BookmarkStart.Remove();
+            if (doc != null)
+            {
+                foreach (Node end in doc.GetChildNodes(NodeType.BookmarkEnd, true))
+                {
+                    if (((BookmarkEnd)end).Name == Name)
+                        end.Remove();
+                }
+            }
         }
     }
 
@@ -419,7 +530,10 @@ namespace Aspose.Words
 
         public BookmarkCollection Bookmarks => new BookmarkCollection(Descendants(_node).OfType<BookmarkStart>());
 
-        private static IEnumerable<Node> Descendants(Node node)
+        /// <summary>The fields that start in the node, in document order.</summary>
+        public Aspose.Words.Fields.FieldCollection Fields => new Aspose.Words.Fields.FieldCollection(Descendants(_node).OfType<Aspose.Words.Fields.FieldStart>().Select(s => Aspose.Words.Fields.Field.Create(s)));
+
+        internal static IEnumerable<Node> Descendants(Node node)
         {
             yield return node;
             if (node is CompositeNode composite)
@@ -463,6 +577,15 @@ namespace Aspose.Words.Fields
         public FieldStart() : base('\u0013') { }
 
         public override NodeType NodeType => NodeType.FieldStart;
+
+        /// <summary>The field's type, from the first word of its code.</summary>
+        public FieldType FieldType => Field.TypeOf(Field.CodeOf(this));
+
+        /// <summary>The field this start begins.</summary>
+        public Field GetField()
+        {
+            return Field.Create(this);
+        }
 
         public override bool Accept(DocumentVisitor visitor)
         {

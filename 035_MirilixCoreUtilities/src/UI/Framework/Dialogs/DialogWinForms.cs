@@ -10,7 +10,8 @@ namespace Mirilix.Core.Utilities.UI.Framework
         public enum DialogBoxImageEnu
         {
             eImageNone,
-            eImageWarning
+            eImageWarning,
+            QUESTION
         }
 
         protected Button buttonOK;
