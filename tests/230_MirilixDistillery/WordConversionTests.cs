@@ -64,6 +64,12 @@ namespace Mirilix.Tests.Part230
                 transferBookmarks, false, transferBookmarks, false, headingLevels);
         }
 
+        // The page text as written: the plain pages' content streams are not compressed.
+        private static string Text(string path)
+        {
+            return File.ReadAllText(path, System.Text.Encoding.GetEncoding("iso-8859-1"));
+        }
+
         private static void Read(string path, Action<DradeZa.Document> check)
         {
             var documents = new Documents();
@@ -131,6 +137,29 @@ namespace Mirilix.Tests.Part230
             string plain = Path.Combine(m_sDir, "plain.pdf");
             Assert.True(new DistilleryWordDoc(plain, MakeDocx(), Settings(false, 1)).WriteAsPdf(plain));
             Read(plain, doc => Assert.Null(doc.DocCatalog.Outline?.First));
+        }
+    
+        // With markup shown, tracked deletions are printed as they stand; with markup hidden the
+        // revisions are accepted first, so the deleted words are gone and the inserted ones stay.
+        [Fact]
+        public void HiddenMarkupAcceptsTheRevisions()
+        {
+            string docx = Path.Combine(m_sDir, "revised.docx");
+            using (var doc = WordprocessingDocument.Create(docx, DocumentFormat.OpenXml.WordprocessingDocumentType.Document))
+                doc.AddMainDocumentPart().Document = new Document(new Body(new Paragraph(
+                    new Run(new Text("Kept ") { Space = DocumentFormat.OpenXml.SpaceProcessingModeValues.Preserve }),
+                    new DeletedRun(new Run(new DeletedText("oldword "))) { Id = "1", Author = "A" },
+                    new InsertedRun(new Run(new Text("newword"))) { Id = "2", Author = "A" })));
+
+            string shown = Path.Combine(m_sDir, "shown.pdf");
+            Assert.True(new DistilleryWordDoc(shown, docx, Settings(false, 1), null, true).WriteAsPdf(shown));
+            string hidden = Path.Combine(m_sDir, "hidden.pdf");
+            Assert.True(new DistilleryWordDoc(hidden, docx, Settings(false, 1), null, false).WriteAsPdf(hidden));
+
+            Assert.Contains("oldword", Text(shown));
+            Assert.Contains("newword", Text(shown));
+            Assert.DoesNotContain("oldword", Text(hidden));
+            Assert.Contains("newword", Text(hidden));
         }
     }
 }
