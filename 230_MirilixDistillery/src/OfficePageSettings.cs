@@ -12,6 +12,36 @@ namespace Mirilix.Distillery
     /// </summary>
     public class OfficePageSettings
     {
+        /// <summary>A page's orientation as the PDF post-processing reads it (0 portrait).</summary>
+        public enum Orientation
+        {
+            Portrait = 0,
+            Landscape = 1
+        }
+
+        /// <summary>The stored DrawingColor of an Excel page setup (Excel's black-and-white flag).</summary>
+        public enum DrawingColor
+        {
+            BlackAndWhite = 1
+        }
+
+        /// <summary>Where cell comments print, as Excel numbers it.</summary>
+        public enum PrintCommentsType
+        {
+            DoNotPrint = -4142,
+            AtEndOfSheet = 1,
+            AsDisplayed = 16
+        }
+
+        /// <summary>How cell errors print, as Excel numbers it.</summary>
+        public enum PrintErrorType
+        {
+            AsDisplayed = 0,
+            Blank = 1,
+            Dash = 2,
+            NotAvailable = 3
+        }
+
         /// <summary>
         /// Page sizes offered for word-processing documents. The last Media argument is a
         /// per-format size code, not a list index; 17 is shared by every entry from ANSI_A_H

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 
+using Mirilix.DistilleryMS;
 using SelviDex.Interfaces;
 
 namespace Mirilix.Distillery.Excel
@@ -168,7 +169,7 @@ namespace Mirilix.Distillery.Excel
 							stamp.Scale/100f));
 				}
 
-				_plugin.OnAddPageStub(_pubDoc, sheetName);
+				_plugin.OnAddPageStub(_pubDoc, sheetName, false);
 				++_pubDoc.PageOffset;
 
 				if (callback != null)

@@ -11,12 +11,9 @@ using Aspose.Cells.Drawing;
 using Aspose.Cells.Rendering;
 using Aspose.Cells.Vba;
 
-using Mirilix.Core.PDF.Attach;
-using Mirilix.Core.Utilities.ExternalApplications.Office2010;
-using Mirilix.Core.Utilities.ExternalApplications.Office2010.Excel;
 using Mirilix.Core.Utilities.UI.Framework;
+using Mirilix.DistilleryMS;
 using Mirilix.DistilleryMS.Excel;
-using Mirilix.DistilleryMS.PDF;
 using Mirilix.Plugin.Localization;
 using SelviDex;
 
@@ -324,14 +321,14 @@ namespace Mirilix.Distillery.Excel
         {
             switch (_sheetSelection.WhatToSave)
             {
-                case WhatToSave.Workbook:
+                case WhatToSave.AllSheets:
                     foreach (Worksheet pSheet in _doc.Worksheets)
                     {
                         ApplyPageSettingsToSheet(pSheet, _doc.Worksheets.Count);
                     }
                     break;
-                case WhatToSave.Selection:
-                case WhatToSave.ActiveSheet:
+                case WhatToSave.SelectedRange:
+                case WhatToSave.SelectedSheets:
                     foreach (Worksheet pSheet in _doc.Worksheets)
                     {
                         if (_sheetSelection.SelectedSheets.Contains(pSheet.Name))
@@ -640,7 +637,7 @@ namespace Mirilix.Distillery.Excel
             ps.PrintGridlines = _settings.PageSetup.GetBool(CPageSetup_ExtProps.PrintGridlines + addend);
 
             //apply print area
-            if (_sheetSelection.WhatToSave == WhatToSave.Selection)
+            if (_sheetSelection.WhatToSave == WhatToSave.SelectedRange)
             {
                 ps.PrintArea = _sheetSelection.SelectedRange;
             }

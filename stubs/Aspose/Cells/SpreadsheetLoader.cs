@@ -30,7 +30,31 @@ namespace Aspose.Cells
                     workbook.Worksheets.Add(sheet);
                     var sheetPart = (WorksheetPart)part.GetPartById(sheetEntry.Id);
                     ReadSheet(sheet, sheetPart.Worksheet, shared);
+                    ReadHyperlinks(sheet, sheetPart);
                 }
+                foreach (var property in package.CustomFilePropertiesPart?.Properties?.Elements<DocumentFormat.OpenXml.CustomProperties.CustomDocumentProperty>()
+                    ?? Enumerable.Empty<DocumentFormat.OpenXml.CustomProperties.CustomDocumentProperty>())
+                    workbook.CustomDocumentProperties.Add(new DocumentProperty { Name = property.Name?.Value, Value = property.InnerText });
+            }
+        }
+
+        /// <summary>A link's address is its relationship's target, or for a place in the workbook its location ("Sheet!A1").</summary>
+        private static void ReadHyperlinks(Worksheet sheet, WorksheetPart part)
+        {
+            foreach (S.Hyperlink link in part.Worksheet.Descendants<S.Hyperlink>())
+            {
+                string address = link.Id?.Value != null
+                    ? part.HyperlinkRelationships.FirstOrDefault(r => r.Id == link.Id.Value)?.Uri?.OriginalString
+                    : link.Location?.Value;
+                if (address == null)
+                    continue;
+                string text = link.Display?.Value;
+                if (text == null && link.Reference?.Value != null)
+                {
+                    CellsHelperNames.CellNameToIndex(link.Reference.Value.Split(':')[0], out int row, out int column);
+                    text = sheet.Cells[row, column].StringValue;
+                }
+                sheet.Hyperlinks.Add(new Hyperlink { Address = address, TextToDisplay = text ?? address });
             }
         }
 

@@ -29,15 +29,74 @@ namespace Aspose.Cells
             Worksheets.Add(new Worksheet(this, "Sheet1"));
         }
 
-        public Workbook(string fileName)
+        public Workbook(string fileName) : this(fileName, null)
+        {
+        }
+
+        /// <summary>An encrypted workbook (a compound file) is refused as a wrong password; none is decrypted here.</summary>
+        public Workbook(string fileName, LoadOptions loadOptions)
         {
             Worksheets = new WorksheetCollection(this);
+            var signature = new byte[] { 0xD0, 0xCF, 0x11, 0xE0, 0xA1, 0xB1, 0x1A, 0xE1 };
             using (var stream = File.OpenRead(fileName))
+            {
+                var head = new byte[signature.Length];
+                int read = stream.Read(head, 0, head.Length);
+                if (read == head.Length && head.SequenceEqual(signature))
+                    throw new CellsException(ExceptionType.IncorrectPassword, "The workbook is encrypted; it is not decrypted here.");
+                stream.Position = 0;
                 SpreadsheetLoader.Load(this, stream);
+            }
             FileName = fileName;
         }
 
-        public string FileName { get; }
+        public string FileName { get; set; }
+
+        public Vba.VbaProject VbaProject { get; } = new Vba.VbaProject();
+
+        public CustomDocumentPropertyCollection CustomDocumentProperties { get; } = new CustomDocumentPropertyCollection();
+
+        /// <summary>Formulas keep the results the file stores with them (the plain reader evaluates none).</summary>
+        public void CalculateFormula()
+        {
+        }
+
+        /// <summary>Saves the visible sheets as PDF, with the outline of options.Bookmark's sub-entries.</summary>
+        public void Save(string fileName, PdfSaveOptions options)
+        {
+            var sizes = new List<PageSize>();
+            var lines = new List<PlainLine>();
+            var firstPages = new Dictionary<Worksheet, int>();
+            var layouts = new Dictionary<Worksheet, Rendering.SheetLayout>();
+            foreach (Worksheet sheet in Worksheets.Where(s => s.IsVisible))
+            {
+                firstPages[sheet] = sizes.Count;
+                layouts[sheet] = new Rendering.SheetLayout(sheet);
+                layouts[sheet].AddPages(sizes, lines);
+            }
+            var outline = new List<OutlineEntry>();
+            if (options?.Bookmark?.SubEntry != null)
+                AddOutline(outline, options.Bookmark.SubEntry, 1, firstPages, layouts);
+            using (var stream = File.Create(fileName))
+                PlainPageWriter.Write(stream, sizes, lines, 0, int.MaxValue, outline);
+        }
+
+        /// <summary>Each entry goes to the page whose cell area holds its destination cell.</summary>
+        private void AddOutline(List<OutlineEntry> outline, ArrayList entries, int level, Dictionary<Worksheet, int> firstPages, Dictionary<Worksheet, Rendering.SheetLayout> layouts)
+        {
+            foreach (Rendering.PdfBookmarkEntry entry in entries.OfType<Rendering.PdfBookmarkEntry>())
+            {
+                Worksheet sheet = Worksheets.FirstOrDefault(w => entry.Destination != null && w.Cells.Contains(entry.Destination));
+                if (sheet != null && layouts.TryGetValue(sheet, out var layout))
+                {
+                    int page = layout.Pages.FindIndex(a => a.StartRow <= entry.Destination.Row && entry.Destination.Row <= a.EndRow
+                        && a.StartColumn <= entry.Destination.Column && entry.Destination.Column <= a.EndColumn);
+                    outline.Add(new OutlineEntry { Title = entry.Text ?? string.Empty, Level = level, Page = firstPages[sheet] + Math.Max(0, page), Top = 0, Open = true });
+                }
+                if (entry.SubEntry != null)
+                    AddOutline(outline, entry.SubEntry, level + 1, firstPages, layouts);
+            }
+        }
 
         public WorksheetCollection Worksheets { get; }
 
@@ -115,6 +174,29 @@ namespace Aspose.Cells
         public HorizontalPageBreakCollection HorizontalPageBreaks { get; } = new HorizontalPageBreakCollection();
 
         public VerticalPageBreakCollection VerticalPageBreaks { get; } = new VerticalPageBreakCollection();
+
+        public HyperlinkCollection Hyperlinks { get; } = new HyperlinkCollection();
+
+        public CommentCollection Comments { get; } = new CommentCollection();
+
+        public Charts.ChartCollection Charts { get; } = new Charts.ChartCollection();
+
+        public Drawing.PictureCollection Pictures { get; } = new Drawing.PictureCollection();
+
+        /// <summary>Shows or hides the sheet (a hidden sheet is not printed).</summary>
+        public void SetVisible(bool isVisible, bool ignoreError)
+        {
+            IsVisible = isVisible;
+        }
+
+        /// <summary>Frozen panes and splits are view settings, which the plain reader keeps none of.</summary>
+        public void UnFreezePanes()
+        {
+        }
+
+        public void RemoveSplit()
+        {
+        }
 
         /// <summary>The cell areas of the printed pages, in page order (down, then over).</summary>
         public CellArea[] GetPrintingPageBreaks(Rendering.ImageOrPrintOptions options)
@@ -244,6 +326,14 @@ namespace Aspose.Cells
         public int MaxDataRow => _cells.Values.Where(c => c.Value != null).Select(c => c.Row).DefaultIfEmpty(-1).Max();
 
         public int MaxDataColumn => _cells.Values.Where(c => c.Value != null).Select(c => c.Column).DefaultIfEmpty(-1).Max();
+
+        /// <summary>The first cell with a value, row by row; null on an empty sheet.</summary>
+        public Cell FirstCell => _cells.Values.Where(c => c.Value != null).OrderBy(c => c.Row).ThenBy(c => c.Column).FirstOrDefault();
+
+        internal bool Contains(Cell cell)
+        {
+            return _cells.TryGetValue((long)cell.Row << 16 | (uint)cell.Column, out Cell own) && own == cell;
+        }
 
         public Cell this[int row, int column]
         {
@@ -417,6 +507,39 @@ namespace Aspose.Cells
         public double TopMargin { get; set; } = 1.905;
 
         public double BottomMargin { get; set; } = 1.905;
+
+        public double HeaderMargin { get; set; } = 0.762;
+
+        public double FooterMargin { get; set; } = 0.762;
+
+        private const double CmPerInch = 2.54;
+
+        public double LeftMarginInch { get => LeftMargin / CmPerInch; set => LeftMargin = value * CmPerInch; }
+
+        public double RightMarginInch { get => RightMargin / CmPerInch; set => RightMargin = value * CmPerInch; }
+
+        public double TopMarginInch { get => TopMargin / CmPerInch; set => TopMargin = value * CmPerInch; }
+
+        public double BottomMarginInch { get => BottomMargin / CmPerInch; set => BottomMargin = value * CmPerInch; }
+
+        public double HeaderMarginInch { get => HeaderMargin / CmPerInch; set => HeaderMargin = value * CmPerInch; }
+
+        public double FooterMarginInch { get => FooterMargin / CmPerInch; set => FooterMargin = value * CmPerInch; }
+
+        public PrintCommentsType PrintComments { get; set; }
+
+        public PrintErrorsType PrintErrors { get; set; }
+
+        public bool PrintGridlines { get; set; }
+
+        /// <summary>Scaling: a zoom in percent when IsPercentScale, else the pages wide and tall to fit (the plain layout prints at 100%).</summary>
+        public int Zoom { get; set; } = 100;
+
+        public bool IsPercentScale { get; set; } = true;
+
+        public int FitToPagesWide { get; set; } = 1;
+
+        public int FitToPagesTall { get; set; } = 1;
 
         /// <summary>The header section's script: 0 left, 1 centre, 2 right.</summary>
         public string GetHeader(int section)

@@ -11,7 +11,8 @@ namespace Mirilix.Core.Utilities.UI.Framework
         {
             eImageNone,
             eImageWarning,
-            QUESTION
+            QUESTION,
+            Secured
         }
 
         protected Button buttonOK;
