@@ -1,5 +1,6 @@
 using System.Linq;
 
+using Mirilix.DistilleryMS;
 using SelviDex;
 using Aspose.Pdf;
 using Aspose.Slides;
