@@ -10,7 +10,9 @@ namespace Mirilix.Core.Utilities.UI.Framework
         public enum DialogBoxImageEnu
         {
             eImageNone,
-            eImageWarning
+            eImageWarning,
+            QUESTION,
+            Secured
         }
 
         protected Button buttonOK;
