@@ -24,7 +24,7 @@ namespace Mirilix.Tests.CalvoNia
             var auth = new AuthenticationUtil(config);
             auth.ClearSession();
 
-            using (var login = new Login(config))
+            using (var login = new global::CalvoNia.Controls.Login(config))
                 Assert.Equal(DialogResult.Cancel, login.ShowDialog());
 
             Assert.False(auth.IsUserAuthenticated());

@@ -1,0 +1,4 @@
+public partial class Controls_emailtemplatelist
+{
+    protected global::System.Web.UI.WebControls.SqlDataSource SqlDataSource1;
+}
