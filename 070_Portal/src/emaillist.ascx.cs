@@ -529,7 +529,7 @@ public class Controls_emaillist : System.Web.UI.UserControl
                 {
                     // Setting the status back to e_New puts the e-mail in the send queue again.
                     // Rows whose ID no longer exists are skipped.
-                    email.Status = EmailStatus.e_New;
+                    email.Status = EmailStatus.Pending;
                 }
             }
             // All status changes are saved in one call. If the save fails, none of them is stored

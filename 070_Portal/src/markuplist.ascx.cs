@@ -312,6 +312,41 @@ public partial class Controls_markuplist : System.Web.UI.UserControl
         markupGridView.DataBind();
     }
 
+    /// <summary>
+    /// The markups as list rows, searched and ordered, cut to the range from..to; the page count
+    /// goes to the session under markupListPageCount. With no paging (from of -1) every row is
+    /// returned.
+    /// </summary>
+    protected IQueryable<MarkupListItem> GetData(ref int from, ref int to, out int itemCount)
+    {
+        var sdc = StudioUtilities.CreateStudioDbContext();
+        var markupQuery = sdc.Markups.Select(m => new MarkupListItem
+        {
+            MarkupID = m.MarkupID,
+            CRC = m.CRC,
+            UserEmail = m.User.Email,
+            DocumentName = m.Document.Name,
+            SessionPublicID = m.Session.PublicID,
+            Type = m.Type,
+            Created = m.Created,
+            Modified = m.Modified,
+            Size = m.Size,
+            PageNumber = m.PageNumber,
+            Status = (int)m.Status,
+            ResourceCount = m.ResourceCount
+        });
+
+        markupQuery = AddSearchOrderCriteria(markupQuery);
+
+        if (from < 0)
+        {
+            itemCount = markupQuery.Count();
+            return markupQuery;
+        }
+
+        return GridViewUtilities.GetPageGeneric(ref from, ref to, m_ItemsPerPage, out itemCount, markupQuery, "markupListPageCount", "markupListPage", Session).AsQueryable();
+    }
+
 
     /// <summary>
     /// Filters apply only while search mode is on. The Status == 0 filter and the ordering are

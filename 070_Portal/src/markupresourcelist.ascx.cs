@@ -298,6 +298,43 @@ public partial class Controls_markupresourcelist : System.Web.UI.UserControl
         markupResourceGridView.DataBind();
     }
 
+    /// <summary>
+    /// The markup resources as list rows, searched and ordered, cut to the range from..to; the
+    /// page count goes to the session under markupResourceListPageCount. With no paging (from of
+    /// -1) every row is returned.
+    /// </summary>
+    protected System.Collections.Generic.List<MarkupResourceItem> GetData(ref int from, ref int to, out int itemCount)
+    {
+        using (var sdc = StudioUtilities.CreateStudioDbContext())
+        {
+            var markupResourceQuery = sdc.MarkupResources.Join(sdc.Users,
+                                                    resource => resource.UserID,
+                                                    user => user.UserID,
+                                                    (resource, user) => new MarkupResourceItem
+                                                            {
+                                                                Size = resource.Size,
+                                                                CRC = resource.CRC,
+                                                                MarkupID = resource.MarkupID,
+                                                                UserEmail = user.Email,
+                                                                Created = resource.Created,
+                                                                Modified = resource.Modified,
+                                                                DocumentName = resource.Document.Name,
+                                                                SessionPublicID = resource.Session.PublicID
+                                                            });
+
+            markupResourceQuery = AddSearchCriteria(markupResourceQuery);
+
+            if (from < 0)
+            {
+                var all = markupResourceQuery.ToList();
+                itemCount = all.Count;
+                return all;
+            }
+
+            return GridViewUtilities.GetPageGeneric(ref from, ref to, m_ItemsPerPage, out itemCount, markupResourceQuery, "markupResourceListPageCount", "markupResourceListPage", Session);
+        }
+    }
+
 
 
     /// <summary>

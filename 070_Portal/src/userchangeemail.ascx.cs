@@ -149,7 +149,7 @@ public partial class Controls_userchangeemail : System.Web.UI.UserControl
                     // Each failed password stores the incremented count with the current UTC time,
                     // which LoginAllowed uses for the next lockout decision.
                     loginManager.SetLoginControl(failAttempts, DateTime.UtcNow, context, email);
-                    if (status == (int)ErrorCode.INVALID_USERNAME_ERROR || status == (int)ErrorCode.INVALID_PASSWORD_ERROR || status == (int)ErrorCode.INVALID_PROXY_STATE)
+                    if (status == CErrorCodes.ERROR_C_NOUSER || status == CErrorCodes.ERROR_C_NOMATCH || status == CErrorCodes.ERROR_C_NOEMAIL)
                     {
                         lblChangeEmlMessage.Text = "The e-mail address or password provided is incorrect.";
                     }
