@@ -10,6 +10,7 @@ using Mirilix.Core.Utilities.Collaboration;
 using System.Globalization;
 using System.ServiceProcess;
 using Mirilix.Utilities;
+using Demeanor;
 
 
 namespace Mirilix.Studio.Data
@@ -57,7 +58,7 @@ namespace Mirilix.Studio.Data
         {
             // CLASSIC is only an initial value; the out parameter overwrites it whatever the parse
             // returns.
-            Mirilix.Core.Utilities.Collaboration.StudioServerVersions version = StudioServerVersions.CLASSIC;
+            Mirilix.Core.Utilities.Collaboration.StudioServerVersions version = StudioServerVersions.Version1_0;
             StudioUtilities.ParseVersionFromUserAgent(agent, out version);
             this.UserAgent = version;
         }

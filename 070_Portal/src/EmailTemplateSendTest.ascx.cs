@@ -40,7 +40,7 @@ public class emailtemplatesendtest : System.Web.UI.UserControl
         catch { }
 
         EmailTemplateData results = null;
-        results = dataUtility.GetEmailTemplateByID( m_iEmailTemplateID, ref iError, ref sError );
+        results = dataUtility.GetEmailTemplateByID( m_iEmailTemplateID, out iError, out sError );
 
         emaildispatcher = new EmailDispatcher();
         // Distinct keeps the parameter list free of repeats, so each name gets one box and the

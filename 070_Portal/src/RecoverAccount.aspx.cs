@@ -27,7 +27,7 @@ public partial class RecoverAccount : Mirilix.Studio.Portal.StudioPortalPage
         int errorCode = 0;
         string errorMessage = string.Empty;
 
-        var userData = studioData.GetUserByEmail(email, ref errorCode, ref errorMessage);
+        var userData = studioData.GetUserByEmail(email, out errorCode, out errorMessage);
         if (userData == null)
         {
             panelFailed.Visible = true;
@@ -53,7 +53,7 @@ public partial class RecoverAccount : Mirilix.Studio.Portal.StudioPortalPage
             return;
         }
         
-        if(userData.UserStatus != (int)UserStatus.Inactive)
+        if(userData.UserStatus != (int)UserStatus.Closed)
         {
             panelFailed.Visible = true;
             lblRecoverFailed.Text = "The account '"+HttpUtility.HtmlEncode(email)+"' is not in closed state.";
@@ -69,9 +69,9 @@ public partial class RecoverAccount : Mirilix.Studio.Portal.StudioPortalPage
         string errorMessage = string.Empty;
 
         StudioData studioData = new StudioData("Portal");
-        studioData.RecoverAccount(uEmail, ref errorCode, ref errorMessage);
+        studioData.RecoverAccount(uEmail, out errorCode, out errorMessage);
         
-        if(errorCode == (int)CErrorCodes.SUCCESS)
+        if(errorCode == (int)UserReturnCodes.Success)
         {
             panelInput.Visible = false;
             panelSuccess.Visible = true;

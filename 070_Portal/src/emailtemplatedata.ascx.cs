@@ -33,7 +33,7 @@ public partial class emailtemplatedata : System.Web.UI.UserControl
         {
             EmailTemplateData emailTemplate = null;
 
-            emailTemplate = oData.GetEmailTemplateByID(m_iEmailTemplateID, ref iErrCode, ref sErrMsg);
+            emailTemplate = oData.GetEmailTemplateByID(m_iEmailTemplateID, out iErrCode, out sErrMsg);
             if (emailTemplate != null)
             {
                 txtTemplateName.Text = emailTemplate.Name;
@@ -84,7 +84,7 @@ public partial class emailtemplatedata : System.Web.UI.UserControl
         EmailTemplateData emailTemplate = null;
         // The template is read again on each update, so the saved record is what gets compared and
         // changed.
-        emailTemplate = oData.GetEmailTemplateByID(m_iEmailTemplateID, ref iErrCode, ref sErrMsg);
+        emailTemplate = oData.GetEmailTemplateByID(m_iEmailTemplateID, out iErrCode, out sErrMsg);
 
         // update event
         if (emailTemplate != null)
@@ -115,7 +115,7 @@ public partial class emailtemplatedata : System.Web.UI.UserControl
             // stays unchanged.
             if (createNewString == true)
             {
-                oData.CreateEmailTemplate(sEmailTemplateName, emailTemplate.TemplateText, emailTemplate.Subject, emailTemplate.ContentType, ref iErrCode, ref sErrMsg);
+                oData.CreateEmailTemplate(sEmailTemplateName, emailTemplate.TemplateText, emailTemplate.Subject, emailTemplate.ContentType, out iErrCode, out sErrMsg);
 
                 // On failure the data layer's message is shown and the success message is skipped.
                 if (iErrCode != 0)
@@ -128,7 +128,7 @@ public partial class emailtemplatedata : System.Web.UI.UserControl
             }
             else
             { 
-                oData.UpdateEmailTemplate(emailTemplate, ref iErrCode, ref sErrMsg);
+                oData.UpdateEmailTemplate(emailTemplate, out iErrCode, out sErrMsg);
                 if (iErrCode != 0)
                 {
                     lblErrorMessage.Text = sErrMsg;

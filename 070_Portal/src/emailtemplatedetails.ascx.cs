@@ -33,7 +33,7 @@ public partial class Controls_emailtemplatedetails : System.Web.UI.UserControl
 
         EmailTemplateData emailTemplate = null;
 
-        emailTemplate = oData.GetEmailTemplateByID(iEmailTemplateID, ref iErrCode, ref sErrMsg);
+        emailTemplate = oData.GetEmailTemplateByID(iEmailTemplateID, out iErrCode, out sErrMsg);
 
     }
 

@@ -27,6 +27,9 @@ namespace Demeanor
         internal const string NOTIFICATION_QUEUE_PATH = "studionotifications";
         internal const string SCHEDULED_OPERATIONS_QUEUE_PATH = "studioscheduledoperations";
 
+        // The user agent given for requests made with none of their own.
+        internal const string UNKNOWN_USER_AGENT = "Unknown";
+
         // Hidden strings are not decoded here: the text is returned as it is given.
         internal static string Encrypt(string a)
         {
