@@ -45,8 +45,8 @@ namespace Mirilix.Studio.Data
             {
                 SessionName = _Session.Name,
                 SessionPublicID = _Session.PublicID,
-                DocumentsAddedRemoved = BuildDocsRemovedAdded(),
-                UserStatusChanges = BuildStatusChanges()
+                dar = BuildDocsRemovedAdded(),
+                usc = BuildStatusChanges()
             };
 
             return entry;
@@ -125,11 +125,11 @@ namespace Mirilix.Studio.Data
 
             foreach (var user in byUser)
             {
-                UserStatusChange statusChanges = new UserStatusChange { UserEmail = user.Key, StatusChanges = new List<UserStatusChange.StatusChange>() };
+                UserStatusChange statusChanges = new UserStatusChange { UserEmail = user.Key, sc = new List<UserStatusChange.StatusChange>() };
 
                 foreach (var att in user)
                 {
-                    statusChanges.StatusChanges.Add(new UserStatusChange.StatusChange() {
+                    statusChanges.sc.Add(new UserStatusChange.StatusChange() {
                         Action = att.StatusMessage,
                         Time = att.Timestamp.ToString()
                     });

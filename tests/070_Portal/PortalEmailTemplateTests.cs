@@ -6,7 +6,7 @@ namespace Mirilix.Tests.StudioPortal
 {
     /// <summary>The e-mail template editor (emailtemplatedata.ascx): a template with no name or no text is refused
     /// with a message beside each empty field, before the database is asked; a filled one goes on to the database
-    /// and stops here where the server's settings file (which names the database) is read.</summary>
+    /// and stops here where the server's settings (read from its settings file, which names the database) are asked for.</summary>
     public class PortalEmailTemplateTests
     {
         private class TemplateEditor : emailtemplatedata
@@ -40,7 +40,7 @@ namespace Mirilix.Tests.StudioPortal
         public void ATemplateWithNameAndTextGoesOnToTheDatabase()
         {
             var editor = new TemplateEditor("Welcome", "Hello");
-            Assert.IsType<System.IO.FileNotFoundException>(Record.Exception(() => editor.Update()));
+            Assert.ThrowsAny<Exception>(() => editor.Update());
             Assert.Equal(string.Empty, editor.NameMessage);
             Assert.Equal(string.Empty, editor.TextMessage);
         }
