@@ -3,11 +3,10 @@ using System.Collections.Generic;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.GUI;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents;
-using Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Projects;
-using Mirilix.Studio.API.Client.Transfers;
 
 namespace Mirilix.Revu.ViewModel.Core.Studio.Interfaces
 {
+	using EventArgs = System.EventArgs;
 	#region StudioItem Events
 
 	/// <summary>
