@@ -14,33 +14,22 @@ namespace Mirilix.Core.Utilities.IO
         /// <summary>The CRC32 of the file's bytes as eight lowercase hex digits.</summary>
         public static string CRCString(string pFileName)
         {
-            var crc = new Crc32();
-            var buffer = new byte[81920];
             using (var stream = new FileStream(pFileName, FileMode.Open, FileAccess.Read, FileShare.Read))
             {
-                int read;
-                while ((read = stream.Read(buffer, 0, buffer.Length)) > 0)
-                {
-                    crc.Update(new ArraySegment<byte>(buffer, 0, read));
-                }
+                return unchecked((uint)CalculateCRCStream(stream)).ToString("x8");
             }
-            return ((uint)crc.Value).ToString("x8");
         }
 
         /// <summary>The CRC32 of the bytes as eight lowercase hex digits.</summary>
         public static string CRCString(byte[] pBytes)
         {
-            var crc = new Crc32();
-            crc.Update(pBytes);
-            return ((uint)crc.Value).ToString("x8");
+            return Compute(pBytes).ToString("x8");
         }
 
         /// <summary>The CRC32 of the bytes, as the signed value the server keeps.</summary>
         public static int CalculateCRC(byte[] pBytes)
         {
-            var crc = new Crc32();
-            crc.Update(pBytes);
-            return unchecked((int)crc.Value);
+            return unchecked((int)Compute(pBytes));
         }
 
         /// <summary>The CRC32 of the bytes (format it "x8" for the server's string form).</summary>
