@@ -101,7 +101,7 @@ namespace Mirilix.Windows
 
 		bool Closing { get; }
 
-		ADockTabs DockTabLookup { get; }
+		ADockTabs DockTabs { get; }
 
 		Mirilix.Windows.View.Input.InputManager InputManager { get; }
 

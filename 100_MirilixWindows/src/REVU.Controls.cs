@@ -331,12 +331,12 @@ namespace Mirilix.Windows
 
 		private void Core_OnBeforeAnnotationsRebuild()
 		{
-			(DockTabLookup["Properties"] as DockTabProperties).SuspendRefresh();
+			(DockTabs["Properties"] as DockTabProperties).SuspendRefresh();
 		}
 
 		private void Core_OnAnnotationsRebuild(Document pDocument, string pText)
 		{
-			(DockTabLookup["Properties"] as DockTabProperties).ResumeRefresh();
+			(DockTabs["Properties"] as DockTabProperties).ResumeRefresh();
 		}
 
 		private void InputManager_OnBeforeInteractionModeInit()
@@ -514,7 +514,7 @@ namespace Mirilix.Windows
 
 		internal void ProcessKeyNumber(int pNum)
 		{
-			DockTabToolChest toolChest = DockTabLookup["Tool Chest"] as DockTabToolChest;
+			DockTabToolChest toolChest = DockTabs["Tool Chest"] as DockTabToolChest;
 			if (toolChest != null) { toolChest.SelectItem(pNum); }
 		}
 
@@ -598,8 +598,8 @@ namespace Mirilix.Windows
 			if (Keg.StartupReopenFilesFromLastSession)
 			{
 				// Open last session files.
-				DockTabFileManager oDockTabFileManager = this.DockTabLookup["File Manager"] as DockTabFileManager;
-				// DockTabLookup must hold a DockTabFileManager under "File Manager" for this call.
+				DockTabFileManager oDockTabFileManager = this.DockTabs["File Manager"] as DockTabFileManager;
+				// DockTabs must hold a DockTabFileManager under "File Manager" for this call.
 				oDockTabFileManager.ApplicationCloseOpenFiles();
 			}
 		}

@@ -200,12 +200,12 @@ namespace Mirilix.Windows
         /// </summary>
         private void Core_OnBeforeAnnotationsRebuild()
         {
-            (DockTabLookup["Properties"] as DockTabProperties).SuspendRefresh();
+            (DockTabs["Properties"] as DockTabProperties).SuspendRefresh();
         }
 
         private void Core_OnAnnotationsRebuild(PDF.Document pDocument, string pText)
         {
-            (DockTabLookup["Properties"] as DockTabProperties).ResumeRefresh();
+            (DockTabs["Properties"] as DockTabProperties).ResumeRefresh();
         }
 
         private void InputManager_OnBeforeInteractionModeInit()
@@ -413,7 +413,7 @@ namespace Mirilix.Windows
             }
             else
             {
-                (DockTabLookup["Tool Chest Classic"] as DockTabToolChest)?.SelectItem(pNum);
+                (DockTabs["Tool Chest Classic"] as DockTabToolChest)?.SelectItem(pNum);
             }
         }
 
@@ -526,7 +526,7 @@ namespace Mirilix.Windows
             // Files from the last session reopen after the home tabs have been added.
             if (Keg.StartupReopenFilesFromLastSession)
             {
-                (DockTabLookup["File Manager"] as DockTabFileManager).ApplicationCloseOpenFiles();
+                (DockTabs["File Manager"] as DockTabFileManager).ApplicationCloseOpenFiles();
             }
         }
 

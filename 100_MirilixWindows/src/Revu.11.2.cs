@@ -288,7 +288,7 @@ namespace Mirilix.Windows
 			{
 				// An item picked in the Tool Chest tab means its own stored properties are in use,
 				// so dynamic defaults are off.
-				var tcTab = base.DockTabLookup["Tool Chest"] as DockTabToolChest;
+				var tcTab = base.DockTabs["Tool Chest"] as DockTabToolChest;
 				if (tcTab != null && tcTab.SelectedItem != null)
 				{
 					return false;

@@ -560,7 +560,7 @@ namespace Mirilix.Windows
 						return false;
 					}
 				}
-				else if (DockTabLookup["Tool Chest Classic"] is DockTabToolChest dockTabToolChest && dockTabToolChest.SelectedItem != null)
+				else if (DockTabs["Tool Chest Classic"] is DockTabToolChest dockTabToolChest && dockTabToolChest.SelectedItem != null)
 				{
 					return false;
 				}

@@ -557,7 +557,7 @@ namespace Mirilix.Windows
         {
             // This assumes the Tool Chest dock tab is registered under this exact key. If it is
             // not, or has another type, the cast yields null and Import throws.
-            var pDockTab = this.DockTabLookup["Tool Chest"] as DockTabToolChest;
+            var pDockTab = this.DockTabs["Tool Chest"] as DockTabToolChest;
             if (File.Exists(pPath))
             {
                 if (pDockTab.Import(pPath, pSilent))
@@ -635,7 +635,7 @@ namespace Mirilix.Windows
         /// <returns>True if Installed</returns>
         public bool IsToolsetInstalled(string pName)
         {
-            var pDockTab = this.DockTabLookup["Tool Chest"] as DockTabToolChest;
+            var pDockTab = this.DockTabs["Tool Chest"] as DockTabToolChest;
             return pDockTab.FindToolChestView(pName) != null;
         }
 
@@ -646,7 +646,7 @@ namespace Mirilix.Windows
         /// <param name="pSilent">true for no dialogs</param>
         public void AddToolSet(string pPath, bool pSilent)
         {
-            var pDockTab = this.DockTabLookup["Tool Chest"] as DockTabToolChest;
+            var pDockTab = this.DockTabs["Tool Chest"] as DockTabToolChest;
             if (File.Exists(pPath))
             {
                 if (pDockTab.AddToolChestViewToolSet(false, pPath, false, pSilent, false, false))
@@ -890,7 +890,7 @@ namespace Mirilix.Windows
 
                 // If the Studio dock tab is absent or of another type, the parsed settings are
                 // discarded without notice.
-                var studioTab = this.DockTabLookup["Studio"] as DockTabStudio; //Studio
+                var studioTab = this.DockTabs["Studio"] as DockTabStudio; //Studio
                 if (studioTab != null)
                 {
                     studioTab.ShowTab();
@@ -946,9 +946,9 @@ namespace Mirilix.Windows
             }
             else
             {
-                if (!this.DockTabLookup["Studio"].IsShown)
+                if (!this.DockTabs["Studio"].IsShown)
                 {
-                    this.DockTabLookup["Studio"].ShowTab(DockSideEnu.Right);
+                    this.DockTabs["Studio"].ShowTab(DockSideEnu.Right);
                 }
                 StudioManager.Instance.StudioViewModel.SessionViewModel.HyperlinkActive = true;
                 var oStudioUrlHandler = new StudioURLHandler(pStudioURL, this._messageManager, this.DMSManager);
@@ -1015,9 +1015,9 @@ namespace Mirilix.Windows
                 }
             }
 
-            if (!this.DockTabLookup["Studio"].IsShown)
+            if (!this.DockTabs["Studio"].IsShown)
             {
-                this.DockTabLookup["Studio"].ShowTab(DockSideEnu.Right);
+                this.DockTabs["Studio"].ShowTab(DockSideEnu.Right);
             }
 
             if (!StudioManager.Instance.StudioViewModel.IsLoggedIn)
@@ -1031,7 +1031,7 @@ namespace Mirilix.Windows
                 # pragma warning restore CS4014
             }
 
-            var studioTab = this.DockTabLookup["Studio"] as DockTabStudio; 
+            var studioTab = this.DockTabs["Studio"] as DockTabStudio; 
             if (studioTab == null)
             {
                 return;

@@ -263,7 +263,7 @@ namespace Mirilix.Windows
                                 }
                                 break;
                             case BEXExtension:                      // Set of Sheets
-                                var setsTab = DockTabLookup["Sets"] as DockTabPageSet;
+                                var setsTab = DockTabs["Sets"] as DockTabPageSet;
                                 // Without a Sets tab, a set file is skipped and the loop
                                 // continues.
                                 if (setsTab == null)
@@ -411,7 +411,7 @@ namespace Mirilix.Windows
         /// </summary>
         public void Open(string pInitialDirectoryOrFile, bool pImportFDF, bool pUseActiveDMS)
         {
-            var fileManager = DockTabLookup["File Manager"] as DockTabFileManager;
+            var fileManager = DockTabs["File Manager"] as DockTabFileManager;
             fileManager?.ResetPreviewForOpen(pInitialDirectoryOrFile);
 
             GetInvoker().BeginInvoke(new HandlerStringBoolBool(Open_Invoke),
@@ -643,7 +643,7 @@ namespace Mirilix.Windows
                                 // solidworks files not supported
                                 return;
                             case BEXExtension:  // Pagesets
-                                var setsTab = DockTabLookup["Sets"] as DockTabPageSet;
+                                var setsTab = DockTabs["Sets"] as DockTabPageSet;
                                 // continue skips only this file; the loop goes on with the rest.
                                 if (setsTab == null)
                                     continue;
@@ -749,7 +749,7 @@ namespace Mirilix.Windows
         private void UpdateSetsCanCloseDocumentsInRevu(bool pCanCloseDocuments, out bool pCanCloseDocumentsPrev)
         {
             bool canCloseDocumentsPrev = false;
-            var setsTab = DockTabLookup["Sets"] as DockTabPageSet;
+            var setsTab = DockTabs["Sets"] as DockTabPageSet;
             if (setsTab != null && setsTab.PageSetBEXFile != null)
             {
                 canCloseDocumentsPrev = setsTab.PageSetBEXFile.CanCloseDocuments;
@@ -985,7 +985,7 @@ namespace Mirilix.Windows
                 // Input flags are cleared, but the interaction is not reset, before the Bookmarks
                 // tab takes focus.
                 InputManager.ClearInputFlags();
-                var dock = DockTabLookup["Bookmarks"] as DockTabBookmarks;
+                var dock = DockTabs["Bookmarks"] as DockTabBookmarks;
                 dock.ShowTab();
                 // The selected text, if any, is used for the new bookmark.
                 dock.AddBookmark(TextManager.SelectedText);

@@ -303,7 +303,7 @@ namespace Mirilix.Windows
                 {
                     // The outline is rebuilt only when a document context exists and the Bookmarks
                     // tab is registered.
-                    if (this.DockTabLookup["Bookmarks"] is DockTabBookmarks bookmarks)
+                    if (this.DockTabs["Bookmarks"] is DockTabBookmarks bookmarks)
                     {
                         bookmarks.RebuildOutline(context, true);
                     }
@@ -323,7 +323,7 @@ namespace Mirilix.Windows
             else
             {
                 this.InputManager.ClearInputFlags();
-                if (this.DockTabLookup["Search"] is DockTabSearch2 search)
+                if (this.DockTabs["Search"] is DockTabSearch2 search)
                 {
                     search.ShowTab();
 
@@ -350,7 +350,7 @@ namespace Mirilix.Windows
 
         public void SearchNext()
         {
-            if (this.DockTabLookup["Search"] is DockTabSearch2 search)
+            if (this.DockTabs["Search"] is DockTabSearch2 search)
             {
                 search.NextResult();
             }
@@ -358,7 +358,7 @@ namespace Mirilix.Windows
 
         public void SearchPrevious()
         {
-            if (this.DockTabLookup["Search"] is DockTabSearch2 search)
+            if (this.DockTabs["Search"] is DockTabSearch2 search)
             {
                 search.PreviousResult();
             }

@@ -98,7 +98,7 @@ namespace Mirilix.Windows
 			if (ActiveDocument != null)
 			{
 				InputManager.ClearInputFlags();
-				DockTabBookmarks oDockTabBookmarks = DockTabLookup["Bookmarks"] as DockTabBookmarks;
+				DockTabBookmarks oDockTabBookmarks = DockTabs["Bookmarks"] as DockTabBookmarks;
 				oDockTabBookmarks.ShowTab();
 				oDockTabBookmarks.AddBookmark(pText);
 			}
@@ -447,7 +447,7 @@ namespace Mirilix.Windows
 			// force the sets tab to redraw itself
 			System.Windows.Forms.Application.DoEvents();
 			// For Bug #4068 - Inserting pages via application domain doesn't do tagging
-			var pSetTab = DockTabLookup["Sets"] as DockTabPageSet;
+			var pSetTab = DockTabs["Sets"] as DockTabPageSet;
 			if (pSetTab != null && pSetTab.PageSetBEXFile != null)
 			{
 				pSetTab.PageSetBEXFile.DoTaggingOnNewPages(false);
@@ -647,7 +647,7 @@ namespace Mirilix.Windows
 				pSelectedPages.Add(dc.ActivePage.Index);
 			}
 
-			DockTabSignatures pSignaturesTab = DockTabLookup["Signatures"] as DockTabSignatures;
+			DockTabSignatures pSignaturesTab = DockTabs["Signatures"] as DockTabSignatures;
 			BBDialogResult dialogResult;
 
 			try
@@ -685,7 +685,7 @@ namespace Mirilix.Windows
 				return;
 			}
 
-			var markupsTab = DockTabLookup["Markups"] as DockTabMarkup;
+			var markupsTab = DockTabs["Markups"] as DockTabMarkup;
 			var batchSummaryManager = new BatchSummaryManager(Analytics, analyticsCategory, UnitsManager, ActiveDocument, markupsTab, _messageManager, InputManager, DMSManager, api: null);
 
 			if (summaryType.HasValue)
@@ -772,7 +772,7 @@ namespace Mirilix.Windows
 
 			bool rebuildPageSetList = false;
 
-			DockTabPageSet pSetTab = DockTabLookup["Sets"] as DockTabPageSet;
+			DockTabPageSet pSetTab = DockTabs["Sets"] as DockTabPageSet;
 			if (pSetTab != null && pSetTab.PageSetBEXFile != null)
 			{
 				rebuildPageSetList = pSetTab.PageSetBEXFile.m_bRebuildPageSetList;

@@ -195,17 +195,17 @@ namespace Mirilix.Windows
                     oTabHeader.Refresh();
                 }
 
-                DockTabLookup["File Manager"].Refresh();
-                (DockTabLookup["Bookmarks"] as Tabs.DockTabBookmarks).RefreshDisplay();
-                (DockTabLookup["Layers"] as Tabs.DockTabLayers).RefreshDisplay();
-                (DockTabLookup["Properties"] as Tabs.DockTabProperties).LoadFileProperties(ActiveDocument);
-                (DockTabLookup["Properties"] as Tabs.DockTabProperties).RefreshDisplay();                
+                DockTabs["File Manager"].Refresh();
+                (DockTabs["Bookmarks"] as Tabs.DockTabBookmarks).RefreshDisplay();
+                (DockTabs["Layers"] as Tabs.DockTabLayers).RefreshDisplay();
+                (DockTabs["Properties"] as Tabs.DockTabProperties).LoadFileProperties(ActiveDocument);
+                (DockTabs["Properties"] as Tabs.DockTabProperties).RefreshDisplay();                
                 // Signatures and Stitching are refreshed only when they are already loaded.
-                if (DockTabLookup.IsLoaded("Signatures"))
-                    (DockTabLookup["Signatures"] as Tabs.DockTabSignatures).RefreshDocument(pDocument);
+                if (DockTabs.IsLoaded("Signatures"))
+                    (DockTabs["Signatures"] as Tabs.DockTabSignatures).RefreshDocument(pDocument);
 
-                if (DockTabLookup.IsLoaded("Stitching"))
-                    (DockTabLookup["Stitching"] as Tabs.DockTabStitching).RefreshDocument(pDocument);
+                if (DockTabs.IsLoaded("Stitching"))
+                    (DockTabs["Stitching"] as Tabs.DockTabStitching).RefreshDocument(pDocument);
 
                 RefreshDisplay();
             }
@@ -220,7 +220,7 @@ namespace Mirilix.Windows
 
         internal void SpaceProperties()
         {
-            Tabs.DockTabSpacesOld spacesTab = DockTabLookup["Spaces"] as Tabs.DockTabSpacesOld;
+            Tabs.DockTabSpacesOld spacesTab = DockTabs["Spaces"] as Tabs.DockTabSpacesOld;
             if (CanEditSpaces() && IsSelected(spacesTab))
             {
                 DocumentContext dc = ActiveDocumentContext;

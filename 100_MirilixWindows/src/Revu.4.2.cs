@@ -144,7 +144,7 @@ public partial class Revu : Redline
 		{
 			if (ActiveDocumentContext != null)
 			{
-				if (DockTabLookup["Bookmarks"] is DockTabBookmarks dockTabBookmarks)
+				if (DockTabs["Bookmarks"] is DockTabBookmarks dockTabBookmarks)
 				{
 					dockTabBookmarks.RebuildOutline(ActiveDocumentContext, true);
 				}
@@ -161,7 +161,7 @@ public partial class Revu : Redline
 			return;
 		}
 		InputManager.ClearInputFlags();
-		if (DockTabLookup["Search"] is DockTabSearch2 dockTabSearch2)
+		if (DockTabs["Search"] is DockTabSearch2 dockTabSearch2)
 		{
 			dockTabSearch2.ShowTab();
 			string text = TextManager.SelectedText;
@@ -185,7 +185,7 @@ public partial class Revu : Redline
 
 	public void SearchNext()
 	{
-		if (DockTabLookup["Search"] is DockTabSearch2 dockTabSearch)
+		if (DockTabs["Search"] is DockTabSearch2 dockTabSearch)
 		{
 			dockTabSearch.NextResult();
 		}
@@ -193,7 +193,7 @@ public partial class Revu : Redline
 
 	public void SearchPrevious()
 	{
-		if (DockTabLookup["Search"] is DockTabSearch2 dockTabSearch)
+		if (DockTabs["Search"] is DockTabSearch2 dockTabSearch)
 		{
 			dockTabSearch.PreviousResult();
 		}

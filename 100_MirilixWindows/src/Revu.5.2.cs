@@ -338,7 +338,7 @@ namespace Mirilix.Windows
                   }
                   // The action belongs to a Tool Chest item. Editing it in place would alter that
                   // tool, so a copy is made instead.
-                  if (!flag && (DockTabLookup["Tool Chest"] as DockTabToolChest).ActionFindToolChestItem(bSIActionItem.ActionID) != null)
+                  if (!flag && (DockTabs["Tool Chest"] as DockTabToolChest).ActionFindToolChestItem(bSIActionItem.ActionID) != null)
                   {
                         flag = true;
                   }

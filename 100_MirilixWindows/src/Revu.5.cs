@@ -497,9 +497,9 @@ namespace Mirilix.Windows
 
 				// Inside a page set the target page is activated as a set item; otherwise the
 				// plain destination is used.
-				if (DockTabLookup["Sets"] is Mirilix.Windows.Tabs.DockTabPageSet)
+				if (DockTabs["Sets"] is Mirilix.Windows.Tabs.DockTabPageSet)
 				{
-					Mirilix.Windows.Tabs.DockTabPageSet rPageSetControl = DockTabLookup["Sets"] as Mirilix.Windows.Tabs.DockTabPageSet;
+					Mirilix.Windows.Tabs.DockTabPageSet rPageSetControl = DockTabs["Sets"] as Mirilix.Windows.Tabs.DockTabPageSet;
 					if (rPageSetControl.IsInPageSet(pAction.Document))
 					{
 						DradeZa.Actions.Destination rDest = ((pAction as DradeZa.Actions.ActionGoTo).Destination);
@@ -531,9 +531,9 @@ namespace Mirilix.Windows
 				{
 					bool rHandled = false;
 
-					if (DockTabLookup["Sets"] is Mirilix.Windows.Tabs.DockTabPageSet)
+					if (DockTabs["Sets"] is Mirilix.Windows.Tabs.DockTabPageSet)
 					{
-						Mirilix.Windows.Tabs.DockTabPageSet rPageSetControl = DockTabLookup["Sets"] as Mirilix.Windows.Tabs.DockTabPageSet;
+						Mirilix.Windows.Tabs.DockTabPageSet rPageSetControl = DockTabs["Sets"] as Mirilix.Windows.Tabs.DockTabPageSet;
 						if (rPageSetControl != null)
 						{
 							if (rPageSetControl.IsInPageSet(pAction.Document) || rPageSetControl.IsInPageSet(rGoToRAction.RemoteDocument))
@@ -667,9 +667,9 @@ namespace Mirilix.Windows
 				bool rRefreshDisplay = false;
 
 				bool rLaunchHandled = false;
-				if (DockTabLookup["Sets"] is Mirilix.Windows.Tabs.DockTabPageSet)
+				if (DockTabs["Sets"] is Mirilix.Windows.Tabs.DockTabPageSet)
 				{
-					Mirilix.Windows.Tabs.DockTabPageSet rPageSet = DockTabLookup["Sets"] as Mirilix.Windows.Tabs.DockTabPageSet;
+					Mirilix.Windows.Tabs.DockTabPageSet rPageSet = DockTabs["Sets"] as Mirilix.Windows.Tabs.DockTabPageSet;
 
 					if (pAction is DradeZa.Actions.ActionLaunch)
 					{

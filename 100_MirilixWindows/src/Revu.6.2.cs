@@ -128,16 +128,16 @@ namespace Mirilix.Windows
             {
                 tabHeader.Refresh();
             }
-            this.DockTabLookup["File Manager"].Refresh();
-            (this.DockTabLookup["Bookmarks"] as DockTabBookmarks).RefreshDisplay();
-            (this.DockTabLookup["Layers"] as DockTabLayers).RefreshDisplay();
-            (this.DockTabLookup["Properties"] as DockTabProperties).LoadFileProperties(ActiveDocument);
-            (this.DockTabLookup["Properties"] as DockTabProperties).RefreshDisplay();
+            this.DockTabs["File Manager"].Refresh();
+            (this.DockTabs["Bookmarks"] as DockTabBookmarks).RefreshDisplay();
+            (this.DockTabs["Layers"] as DockTabLayers).RefreshDisplay();
+            (this.DockTabs["Properties"] as DockTabProperties).LoadFileProperties(ActiveDocument);
+            (this.DockTabs["Properties"] as DockTabProperties).RefreshDisplay();
             // The Signatures tab is refreshed only if it has already been loaded, so this call
             // never loads it.
-            if (this.DockTabLookup.IsLoaded("Signatures"))
+            if (this.DockTabs.IsLoaded("Signatures"))
             {
-                (this.DockTabLookup["Signatures"] as DockTabSignatures).RefreshDocument(pDocument);
+                (this.DockTabs["Signatures"] as DockTabSignatures).RefreshDocument(pDocument);
             }
             RefreshDisplay();
         }
@@ -153,7 +153,7 @@ namespace Mirilix.Windows
         /// </summary>
         internal void SpaceProperties()
         {
-            DockTabSpacesOld dts = (DockTabLookup["Spaces"] as DockTabSpacesOld);
+            DockTabSpacesOld dts = (DockTabs["Spaces"] as DockTabSpacesOld);
             // Does nothing unless spaces can be edited and the Spaces tab is selected.
             if (this.CanEditSpaces() && this.IsSelected(dts))
             {

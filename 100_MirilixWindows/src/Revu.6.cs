@@ -970,17 +970,17 @@ namespace Mirilix.Windows
 
             // Search and Signatures are touched only if already loaded, so a refresh does not
             // create them. Properties and Hyperlinks are looked up directly.
-            if (pClearSearchResults && DockTabLookup.IsLoaded("Search"))
-                (DockTabLookup["Search"] as DockTabSearch2).ClearResults();
+            if (pClearSearchResults && DockTabs.IsLoaded("Search"))
+                (DockTabs["Search"] as DockTabSearch2).ClearResults();
 
-            DockTabProperties docProps = DockTabLookup["Properties"] as DockTabProperties;
+            DockTabProperties docProps = DockTabs["Properties"] as DockTabProperties;
             docProps.LoadFileProperties(activeContext.Document);
             docProps.LoadCustomColumns(activeContext.Document);
 
-            if (DockTabLookup.IsLoaded("Signatures"))
-                (DockTabLookup["Signatures"] as DockTabSignatures).RefreshDocument(activeContext.Document);
+            if (DockTabs.IsLoaded("Signatures"))
+                (DockTabs["Signatures"] as DockTabSignatures).RefreshDocument(activeContext.Document);
 
-            DockTabHyperlinks tabLinks = DockTabLookup["Hyperlinks"] as DockTabHyperlinks;
+            DockTabHyperlinks tabLinks = DockTabs["Hyperlinks"] as DockTabHyperlinks;
             if (tabLinks != null)
             {
                 tabLinks.RebuildDestinations(activeContext);
@@ -994,7 +994,7 @@ namespace Mirilix.Windows
             {
                 // The AcroForms panel is refreshed only when the forms manager exists and some tab
                 // shows the document.
-                DockTabAcroforms acroformTab = DockTabLookup[ACROFORMS] as DockTabAcroforms;
+                DockTabAcroforms acroformTab = DockTabs[ACROFORMS] as DockTabAcroforms;
                 DocumentContext acroDocContext = FindDocumentContext(pDoc);
                 if (acroDocContext != null)
                 {

@@ -273,7 +273,7 @@ namespace Mirilix.Windows
                 {
                     // Cloud toolsets are needed only when the classic tool chest tab exists, and
                     // only when discovery is supplied.
-                    if (DockTabLookup["Tool Chest Classic"] is DockTabToolChest && discovery != null)
+                    if (DockTabs["Tool Chest Classic"] is DockTabToolChest && discovery != null)
                     {
                         var cloudToolsets = discovery.CloudToolsetsService;
                         var mirilixCloud = discovery.MirilixCloud;
@@ -476,7 +476,7 @@ namespace Mirilix.Windows
                 }
                 else  //Old ToolChest
                 {
-                    var oldModel = DockTabLookup["Tool Chest Classic"] as DockTabToolChest;
+                    var oldModel = DockTabs["Tool Chest Classic"] as DockTabToolChest;
                     if (oldModel.IsPropertiesMode)
                     {
                         var selectedItem = oldModel.SelectedItem;

@@ -472,7 +472,7 @@ namespace Mirilix.Windows
                 bool tSetsActive = false;
                 // When the source document is in the open page set, the target page is shown
                 // through its page-set item, so the page-set overload of DoDestination is used.
-                if (DockTabLookup["Sets"] is DockTabPageSet tPageSetTab)
+                if (DockTabs["Sets"] is DockTabPageSet tPageSetTab)
                 {
                     if (tPageSetTab.IsInPageSet(pAction.Document))
                     {
@@ -511,7 +511,7 @@ namespace Mirilix.Windows
                 {
 
                     bool tLoadedFromPageSet = false;
-                    if (DockTabLookup["Sets"] is DockTabPageSet tPageSetTab)
+                    if (DockTabs["Sets"] is DockTabPageSet tPageSetTab)
                     {
 
                         // A page-set lookup is tried when either the source or the remote document
@@ -700,7 +700,7 @@ namespace Mirilix.Windows
                 bool tNeedRefreshDisplay = false;
 
                 bool tLoadedFromPageSet = false;
-                if (DockTabLookup["Sets"] is DockTabPageSet tPageSetTab)
+                if (DockTabs["Sets"] is DockTabPageSet tPageSetTab)
                 {
                     ActionLaunch tActionLaunch = pAction as ActionLaunch;
                     if (tActionLaunch != null)

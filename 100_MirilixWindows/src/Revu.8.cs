@@ -206,10 +206,10 @@ namespace Mirilix.Windows
             // These managers take m_oToolbarManager and m_oMenuManager, so they must stay below
             // both constructions.
             _acroformsManager = new AcroformsManager(Redline.Core.FeatureManager, m_oToolbarManager, m_oMenuManager,
-                InputManager, UnitsManager, BatchAnnotationManager, (DockTabs)Redline.Core.DockTabLookup, this, DMSManager);
+                InputManager, UnitsManager, BatchAnnotationManager, (DockTabs)Redline.Core.DockTabs, this, DMSManager);
             _batchHyperlinkManager = new BatchHyperlinkManager(Redline.Core.PreferenceManager, m_oMenuManager, _messageManager,
                 InputManager, DMSManager);
-            _bookmarksManager = new BookmarksManager((DockTabs)Redline.Core.DockTabLookup, _messageManager);
+            _bookmarksManager = new BookmarksManager((DockTabs)Redline.Core.DockTabs, _messageManager);
             // Each call builds its own ViewModel instance just to take its DialogService.
             _ocrManager = new OCRManager(Redline.Core.FeatureManager, m_oToolbarManager, m_oMenuManager,
                 new ViewModel().DialogService, _messageManager, InputManager, DMSManager);

@@ -804,19 +804,19 @@ namespace Mirilix.Windows
 			if (activeContext == null || pDoc != activeContext.Document)
 				return;
 
-			if (pClearSearchResults && DockTabLookup.IsLoaded("Search"))
+			if (pClearSearchResults && DockTabs.IsLoaded("Search"))
 			{
-				(DockTabLookup["Search"] as DockTabSearch2).ClearResults();
+				(DockTabs["Search"] as DockTabSearch2).ClearResults();
 			}
 
-			var dockTabProperties = (DockTabLookup["Properties"] as DockTabProperties);
+			var dockTabProperties = (DockTabs["Properties"] as DockTabProperties);
 			dockTabProperties.LoadFileProperties(activeContext.Document);
 			dockTabProperties.LoadCustomColumns(activeContext.Document);
 
-			if (DockTabLookup.IsLoaded("Signatures"))
-				(DockTabLookup["Signatures"] as DockTabSignatures).RefreshDocument(activeContext.Document);
+			if (DockTabs.IsLoaded("Signatures"))
+				(DockTabs["Signatures"] as DockTabSignatures).RefreshDocument(activeContext.Document);
 
-			var dockTabLinks = DockTabLookup["Hyperlinks"] as DockTabHyperlinks;
+			var dockTabLinks = DockTabs["Hyperlinks"] as DockTabHyperlinks;
 			if (dockTabLinks != null)
 			{
 				dockTabLinks.RebuildDestinations(activeContext);
@@ -827,7 +827,7 @@ namespace Mirilix.Windows
 
 			if (_acroformsManager != null)
 			{
-				DockTabAcroforms dockTabAcroforms = DockTabLookup["Acroforms"] as DockTabAcroforms;
+				DockTabAcroforms dockTabAcroforms = DockTabs["Acroforms"] as DockTabAcroforms;
 				DocumentContext pDocContext = FindDocumentContext(pDoc);
 
 				// The Acroforms tab is refreshed only when the document is open in some PDF tab.
@@ -863,7 +863,7 @@ namespace Mirilix.Windows
 				if (TempAnnotation != null)
 					TempAnnotation = null; // <-------------------- This saves positional information, so we want to clear this!
 
-				var toolChest = DockTabLookup["Tool Chest"] as DockTabToolChest;
+				var toolChest = DockTabs["Tool Chest"] as DockTabToolChest;
 
 				// In properties mode the selected tool's primary annotation is used. Otherwise the
 				// stored default for the new interaction is used.

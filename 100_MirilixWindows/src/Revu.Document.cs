@@ -138,7 +138,7 @@ namespace Mirilix.Windows
                 InputManager.ClearInputFlags(); //SHIFT key might still be down after ALT, View, B.
 
                 // Make sure the bookmark tab is open.
-                DockTabBookmarks bookmarksTab = DockTabLookup["Bookmarks"] as DockTabBookmarks;
+                DockTabBookmarks bookmarksTab = DockTabs["Bookmarks"] as DockTabBookmarks;
                 bookmarksTab.ShowTab();
 
                 // The currently selected text becomes the bookmark's initial text.
@@ -153,7 +153,7 @@ namespace Mirilix.Windows
                 InputManager.ClearInputFlags(); //SHIFT key might still be down after ALT, View, B.
 
                 // Make sure the bookmark tab is open.
-                DockTabBookmarks bookmarksTab = DockTabLookup["Bookmarks"] as DockTabBookmarks;
+                DockTabBookmarks bookmarksTab = DockTabs["Bookmarks"] as DockTabBookmarks;
                 bookmarksTab.ShowTab();
 
                 bookmarksTab.AddBookmark(pText);
@@ -522,7 +522,7 @@ namespace Mirilix.Windows
             System.Windows.Forms.Application.DoEvents();
 
 
-            var pagesetsTab = DockTabLookup["Sets"] as DockTabPageSet;
+            var pagesetsTab = DockTabs["Sets"] as DockTabPageSet;
             // Tagging runs whether or not the dialog was confirmed.
             if (pagesetsTab != null && pagesetsTab.PageSetBEXFile != null)
             {
@@ -737,7 +737,7 @@ namespace Mirilix.Windows
                 }
             }
 
-            var signaturesTab = DockTabLookup["Signatures"] as DockTabSignatures;
+            var signaturesTab = DockTabs["Signatures"] as DockTabSignatures;
 
             BBDialogResult dialogResult;
             try
@@ -770,7 +770,7 @@ namespace Mirilix.Windows
         {
             if (!InputManager.SetDefaultInteractionAndClearInputFlags())
                 return;
-            var tab = DockTabLookup["Markups"] as DockTabMarkup;
+            var tab = DockTabs["Markups"] as DockTabMarkup;
             BatchSummaryManager batchSummaryManager = new BatchSummaryManager(Analytics, analyticsCategory, UnitsManager, ActiveDocument, tab, _messageManager, InputManager, DMSManager);
             if (summaryType.HasValue)
                 batchSummaryManager.Configuration.ExportFormat = summaryType.Value;
@@ -871,7 +871,7 @@ namespace Mirilix.Windows
 
 
             bool bRebuildPageSetList = false;
-            var dockTabPageSet = DockTabLookup["Sets"] as DockTabPageSet;
+            var dockTabPageSet = DockTabs["Sets"] as DockTabPageSet;
             if (dockTabPageSet != null && dockTabPageSet.PageSetBEXFile != null)
             {
                 // The page-set rebuild flag is saved and turned off while the file size is

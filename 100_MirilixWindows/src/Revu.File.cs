@@ -230,7 +230,7 @@ namespace Mirilix.Windows
 								}
 								break;
 							case ".bex":
-								DockTabPageSet dockTabPageSet = this.DockTabLookup["Sets"] as DockTabPageSet;
+								DockTabPageSet dockTabPageSet = this.DockTabs["Sets"] as DockTabPageSet;
 								if (dockTabPageSet != null)
 								{
 									DMSManager.IsFileSelectedFromBrowserOrExplorer = true;
@@ -355,7 +355,7 @@ namespace Mirilix.Windows
 
 		public void Open(string pInitialDirectoryOrFile, bool pImportFDF, bool pUseActiveDMS)
 		{
-			DockTabFileManager dockTabFileManager = this.DockTabLookup["File Manager"] as DockTabFileManager;
+			DockTabFileManager dockTabFileManager = this.DockTabs["File Manager"] as DockTabFileManager;
 			if (dockTabFileManager != null)
 			{
 				dockTabFileManager.ResetPreviewForOpen(pInitialDirectoryOrFile);
@@ -580,7 +580,7 @@ namespace Mirilix.Windows
 									}
 									else if (text2 == ".bex")
 									{
-										DockTabPageSet dockTabPageSet = this.DockTabLookup["Sets"] as DockTabPageSet;
+										DockTabPageSet dockTabPageSet = this.DockTabs["Sets"] as DockTabPageSet;
 										if (dockTabPageSet != null)
 										{
 											// The page set always takes the first
@@ -688,7 +688,7 @@ namespace Mirilix.Windows
 		private void UpdateSetsCanCloseDocumentsInRevu(bool pCanCloseDocuments, out bool pCanCloseDocumentsPrev)
 		{
 			bool flag = false;
-			DockTabPageSet dockTabPageSet = this.DockTabLookup["Sets"] as DockTabPageSet;
+			DockTabPageSet dockTabPageSet = this.DockTabs["Sets"] as DockTabPageSet;
 			if (dockTabPageSet != null && dockTabPageSet.PageSetBEXFile != null)
 			{
 				flag = dockTabPageSet.PageSetBEXFile.CanCloseDocuments;

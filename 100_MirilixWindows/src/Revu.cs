@@ -402,7 +402,7 @@ namespace Mirilix.Windows
                 if (FeatureFlagsCollection.Current[FeatureFlagDefinition.ToolChestView])
                     bSuccess = ToolSetManager.DockTabToolChestViewModel.Import(pPath, pSilent);
                 else
-                    bSuccess = (DockTabLookup["Tool Chest Classic"] as DockTabToolChest).Import(pPath, pSilent);
+                    bSuccess = (DockTabs["Tool Chest Classic"] as DockTabToolChest).Import(pPath, pSilent);
 
                 // A failed import with an existing file shows nothing from this method.
                 if (bSuccess && !pSilent)
@@ -496,7 +496,7 @@ namespace Mirilix.Windows
                 }
                 else
                 {
-                    if ((DockTabLookup["Tool Chest Classic"] as DockTabToolChest).AddToolChestViewToolSet(false, pPath, false, pSilent, false))
+                    if ((DockTabs["Tool Chest Classic"] as DockTabToolChest).AddToolChestViewToolSet(false, pPath, false, pSilent, false))
                     {
                         if (!pSilent)
                         {
@@ -753,7 +753,7 @@ namespace Mirilix.Windows
                 }
 
                 // Without a Studio dock tab, the session is not created and no message is shown.
-                var studioTab = DockTabLookup["Studio"] as DockTabStudio;
+                var studioTab = DockTabs["Studio"] as DockTabStudio;
                 if (studioTab != null)
                 {
                     studioTab.ShowTab();
@@ -817,11 +817,11 @@ namespace Mirilix.Windows
 
             // The tab is shown through BeginInvoke, so the handler below can run before the Studio
             // tab is actually visible.
-            if (!DockTabLookup["Studio"].IsShown)
+            if (!DockTabs["Studio"].IsShown)
             {
                 GetInvoker().BeginInvoke(new Action(() =>
                 {
-                    DockTabLookup["Studio"].ShowTab(DockSideEnu.Right);
+                    DockTabs["Studio"].ShowTab(DockSideEnu.Right);
                 }));
             }
 
@@ -888,9 +888,9 @@ namespace Mirilix.Windows
                 }
             }
 
-            if (!DockTabLookup["Studio"].IsShown)
+            if (!DockTabs["Studio"].IsShown)
             {
-                DockTabLookup["Studio"].ShowTab(DockSideEnu.Right);
+                DockTabs["Studio"].ShowTab(DockSideEnu.Right);
             }
 
             
@@ -904,7 +904,7 @@ namespace Mirilix.Windows
             }
             
             // Retrieve Studio Tab.
-            var studioTab = DockTabLookup["Studio"] as DockTabStudio;
+            var studioTab = DockTabs["Studio"] as DockTabStudio;
             // Without a Studio dock tab, there is nothing to sign in or join through.
             if (studioTab == null)
             {

@@ -1123,6 +1123,13 @@ namespace Mirilix.Core.Localization
                 return Properties.Translated.Resources.StrSubject;
             }
         }
+        public string StrSubtractPointMsg
+        {
+            get
+            {
+                return Properties.Translated.Resources.StrSubtractPointMsg;
+            }
+        }
         public string StrLock
         {
             get

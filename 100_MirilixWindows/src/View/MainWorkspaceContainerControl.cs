@@ -833,7 +833,7 @@ namespace Mirilix.Windows.View
             }
             else
             {
-                var tabPageSet = Redline.Core.DockTabLookup["Sets"] as DockTabPageSet;
+                var tabPageSet = Redline.Core.DockTabs["Sets"] as DockTabPageSet;
                 if (tabPageSet != null)
                 {
                     var fileName = pagePosition.DocumentContext.Document.DMSDocument != null ? pagePosition.DocumentContext.Document.DMSDocument.RemoteFilePath : pagePosition.DocumentContext.Document.BaseFileName;
@@ -887,7 +887,7 @@ namespace Mirilix.Windows.View
             }
             else
             {
-                var tabPageSet = Redline.Core.DockTabLookup["Sets"] as DockTabPageSet;
+                var tabPageSet = Redline.Core.DockTabs["Sets"] as DockTabPageSet;
                 if (tabPageSet != null)
                 {
                     var fileName = pagePosition.DocumentContext.Document.DMSDocument != null ? pagePosition.DocumentContext.Document.DMSDocument.RemoteFilePath : pagePosition.DocumentContext.Document.BaseFileName;
@@ -2354,9 +2354,9 @@ namespace Mirilix.Windows.View
                 Redline.Core.RefreshDisplay();
 
                 DockTabPageSet pageSetTab = null;
-                if (Redline.Core.DockTabLookup.IsLoaded("Sets"))
+                if (Redline.Core.DockTabs.IsLoaded("Sets"))
                 {
-                    pageSetTab = Redline.Core.DockTabLookup["Sets"] as DockTabPageSet;
+                    pageSetTab = Redline.Core.DockTabs["Sets"] as DockTabPageSet;
                 }
 
                 // When the document is in the current page set, its history is kept so that Back
@@ -2530,9 +2530,9 @@ namespace Mirilix.Windows.View
         private bool AddPageSetDocumentTab(Document document)
         {
             DockTabPageSet pageSetTab = null;
-            if (Redline.Core.DockTabLookup.IsLoaded("Sets"))
+            if (Redline.Core.DockTabs.IsLoaded("Sets"))
             {
-                pageSetTab = Redline.Core.DockTabLookup["Sets"] as DockTabPageSet;
+                pageSetTab = Redline.Core.DockTabs["Sets"] as DockTabPageSet;
             }
 
             if (pageSetTab == null || !pageSetTab.IsInPageSet(document))
@@ -2728,9 +2728,9 @@ namespace Mirilix.Windows.View
                     if (ocProperties?.ShowLayerWarning == true)
                     {
                         DockTabLayers tabLayers = null;
-                        if (Redline.Core.DockTabLookup.IsLoaded("Layers"))
+                        if (Redline.Core.DockTabs.IsLoaded("Layers"))
                         {
-                            tabLayers = Redline.Core.DockTabLookup["Layers"] as DockTabLayers;
+                            tabLayers = Redline.Core.DockTabs["Layers"] as DockTabLayers;
                         }
 
                         if (tabLayers == null || !tabLayers.IsDocked)
@@ -2744,7 +2744,7 @@ namespace Mirilix.Windows.View
                                 {
                                     if (tabLayers == null)
                                     {
-                                        tabLayers = Redline.Core.DockTabLookup["Layers"] as DockTabLayers;
+                                        tabLayers = Redline.Core.DockTabs["Layers"] as DockTabLayers;
                                     }
 
                                     tabLayers?.ShowTab();
@@ -2775,7 +2775,7 @@ namespace Mirilix.Windows.View
                                 }
                                 else if (res == DialogResult.Yes)
                                 {
-                                    Redline.Core.DockTabLookup["Layers"].ShowTab();
+                                    Redline.Core.DockTabs["Layers"].ShowTab();
                                 }
                             }
                         }
@@ -2786,9 +2786,9 @@ namespace Mirilix.Windows.View
                     if (signature?.IsCertification == true)
                     {
                         DockTabSignatures signaturesTab = null;
-                        if (Redline.Core.DockTabLookup.IsLoaded("Signatures"))
+                        if (Redline.Core.DockTabs.IsLoaded("Signatures"))
                         {
-                            signaturesTab = Redline.Core.DockTabLookup["Signatures"] as DockTabSignatures;
+                            signaturesTab = Redline.Core.DockTabs["Signatures"] as DockTabSignatures;
                         }
 
                         if (signaturesTab == null || !signaturesTab.IsShown)
@@ -2799,7 +2799,7 @@ namespace Mirilix.Windows.View
                                     DialogMessage.DialogMessageEnum.Msg,
                                     CoreLoc.Translated.MsgStrCertificateIndicator, CERTIFICATE_INDICATOR) == DialogResult.Yes)
                                 {
-                                    Redline.Core.DockTabLookup["Signatures"].ShowTab();
+                                    Redline.Core.DockTabs["Signatures"].ShowTab();
                                 }
                             }
                             else
@@ -2824,7 +2824,7 @@ namespace Mirilix.Windows.View
                                 }
                                 else if (res == DialogResult.Yes)
                                 {
-                                    Redline.Core.DockTabLookup["Signatures"].ShowTab();
+                                    Redline.Core.DockTabs["Signatures"].ShowTab();
                                 }
                             }
                         }
@@ -2832,9 +2832,9 @@ namespace Mirilix.Windows.View
                     else if (document.DocCatalog.AcroForm != null && document.DocCatalog.AcroForm.IsSignedForm && document.DocCatalog.AcroForm.IsSignedAppendOnly)
                     {
                         DockTabSignatures signaturesTab = null;
-                        if (Redline.Core.DockTabLookup.IsLoaded("Signatures"))
+                        if (Redline.Core.DockTabs.IsLoaded("Signatures"))
                         {
-                            signaturesTab = Redline.Core.DockTabLookup["Signatures"] as DockTabSignatures;
+                            signaturesTab = Redline.Core.DockTabs["Signatures"] as DockTabSignatures;
                         }
 
                         if (signaturesTab == null || !signaturesTab.IsShown)
@@ -2845,7 +2845,7 @@ namespace Mirilix.Windows.View
                                     DialogMessage.DialogMessageEnum.Msg,
                                     CoreLoc.Translated.MsgStrSignatureIndicator, SIGNATURE_INDICATOR) == DialogResult.Yes)
                                 {
-                                    Redline.Core.DockTabLookup["Signatures"].ShowTab();
+                                    Redline.Core.DockTabs["Signatures"].ShowTab();
                                 }
                             }
                             else
@@ -2870,7 +2870,7 @@ namespace Mirilix.Windows.View
                                 }
                                 else if (res == DialogResult.Yes)
                                 {
-                                    Redline.Core.DockTabLookup["Signatures"].ShowTab();
+                                    Redline.Core.DockTabs["Signatures"].ShowTab();
                                 }
                             }
                         }
@@ -2915,7 +2915,7 @@ namespace Mirilix.Windows.View
                     var pdfA = document.DocCatalog.PDFArchiveFormat;
                     if (!String.IsNullOrEmpty(pdfA))
                     {
-                        var properties = Redline.Core.DockTabLookup["Properties"] as DockTabProperties;
+                        var properties = Redline.Core.DockTabs["Properties"] as DockTabProperties;
                         if (!properties.IsShown)
                         {
                             if (documentContext.ShowBanner)
@@ -2948,7 +2948,7 @@ namespace Mirilix.Windows.View
                                 }
                                 else if (res == DialogResult.Yes)
                                 {
-                                    Redline.Core.DockTabLookup["Properties"].ShowTab();
+                                    Redline.Core.DockTabs["Properties"].ShowTab();
                                 }
                             }
                         }
@@ -3094,7 +3094,7 @@ namespace Mirilix.Windows.View
         private void BannerYesButtonClicked(object sender, EventArgs e)
         {
             // The banner button opens the dock tab named in the active context's banner.
-            Redline.Core.DockTabLookup[Redline.Core.ActiveDocumentContext.BannerInfo.tabName].ShowTab();
+            Redline.Core.DockTabs[Redline.Core.ActiveDocumentContext.BannerInfo.tabName].ShowTab();
         }
     }
 }

@@ -429,7 +429,7 @@ namespace Mirilix.Framework
         }
 
         public bool IsRedlineLoadComplete {
-            get { return _bLoading; }
+            get { return mInitialized; }
         }
 
         public bool Closing {

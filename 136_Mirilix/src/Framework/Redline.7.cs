@@ -864,10 +864,10 @@ namespace Mirilix.Framework
         }
 
         /// <summary>
-        /// Signal widgets that wish to know when an annotation is moved.
+        /// Signal widgets that wish to know when a document's annotations have been loaded.
         /// </summary>
         /// <param name="pDocument"></param>
-        internal void DoAnnotationMove(Document pDocument)
+        public void DoAnnotationsLoaded(Document pDocument)
         {
             if (efy != null)
             {

@@ -11,7 +11,7 @@ using Mirilix.Revu.Model.Core;
 using Mirilix.Studio.Client.SDK.Sessions;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Windows.Support.Input;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 using Revu.Application;
 using Mirilix.Windows.UI;
 

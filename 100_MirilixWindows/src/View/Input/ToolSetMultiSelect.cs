@@ -2,7 +2,7 @@ using System.Windows.Forms;
 using Mirilix.Core.Graphics;
 using DradeZa;
 using DradeZa.Annotations;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 using Mirilix.Core.Localization;
 
 namespace Mirilix.Windows.View.Input

@@ -23,13 +23,13 @@ using DradeZa.PDFGraphics.Rendering;
 using Mirilix.Core.Logger;
 using Mirilix.Core.Types.Brand;
 using Mirilix.Windows.View.Input.Drawing;
-using Mirilix.Windows.View.Input.Select;
+using Mirilix.Framework.View.Input.Select;
 using DradeZa.Security;
 using Mirilix.Windows.Dialogs;
 using Mirilix.Core.Utilities.UI.Support;
 using Mirilix.Windows.Support.Forms;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.Support.Pages;
 using Mirilix.Windows.Controls;
 using Mirilix.Windows.UI;
@@ -264,7 +264,7 @@ namespace Mirilix.Windows.View.Input.Add
 
         public void BuildTempAnnotation()
         {
-            DockTabToolChest toolChest = Redline.Core.DockTabLookup["Tool Chest"] as DockTabToolChest;
+            DockTabToolChest toolChest = Redline.Core.DockTabs["Tool Chest"] as DockTabToolChest;
             if (toolChest != null)
             {
                 ToolChestItem selectedItem = toolChest.SelectedItem;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DradeZa.Annotations;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Core.Localization;
 using Mirilix.Windows.Dialogs;

@@ -3,14 +3,14 @@ using System.Linq;
 using System.Windows.Forms;
 using DradeZa;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 using DradeZa.Annotations;
 using Mirilix.Core.Graphics;
 
 using Mirilix.Windows.UI.Utilities;
 using Mirilix.Core.Localization;
 using DradeZa.Security;
-using Mirilix.Windows.View.Input.Select;
+using Mirilix.Framework.View.Input.Select;
 using DradeZa.Util;
 using DradeZa.PDFGraphics.Rendering;
 using Mirilix.Windows.Helpers;

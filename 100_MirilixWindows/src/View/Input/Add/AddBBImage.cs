@@ -34,7 +34,7 @@ using Mirilix.Windows.Printing;
 using Mirilix.Windows.UI;
 using Mirilix.Windows.UI.Utilities;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.View.MarkupButtons.PhotoPreview;
 using Mirilix.Windows.View.Modes.SessionMode;
 using DradeZa.Remote;

@@ -37,7 +37,7 @@ namespace Mirilix.Windows.View.Input.Add
       #endregion
       #region METHODS
 
-      public AddCircle(InputManager pInputManager, Mirilix.Windows.Support.Units.UnitsManager pUnitsManager, Mirilix.Windows.Support.Annotations.BatchAnnotationManager pBatchAnnotationManager, string pKey)
+      public AddCircle(InputManager pInputManager, Mirilix.Windows.Support.Units.UnitsManager pUnitsManager, BatchAnnotationManager pBatchAnnotationManager, string pKey)
          : base(pInputManager, pUnitsManager, pBatchAnnotationManager, pKey, false, false)
       {
          OnSelectRectangle += new SelectRectangleHandler(AddCircle_OnSelectRectangle);

@@ -45,7 +45,7 @@ namespace Mirilix.Windows.View.Input.Add
          CURSOR_CLOUD9 = Mirilix.Windows.UI.Utilities.CursorManager.CloudPlus;
       }
 
-      public AddCloud9(InputManager pInputManager, Mirilix.Windows.Support.Units.UnitsManager pUnitsManager, Mirilix.Windows.Support.Annotations.BatchAnnotationManager pBatchAnnotationManager, string pKey)
+      public AddCloud9(InputManager pInputManager, Mirilix.Windows.Support.Units.UnitsManager pUnitsManager, BatchAnnotationManager pBatchAnnotationManager, string pKey)
          : base(pInputManager, pUnitsManager, pBatchAnnotationManager, pKey)
       {
          m_oDocument = null;
@@ -483,7 +483,7 @@ namespace Mirilix.Windows.View.Input.Add
          var annotations = new List<DradeZa.Annotations.Annotation>(2);
 
          // First Annotation is the callout.
-         DockTabToolChest toolChestTab = Redline.Core.DockTabLookup["Tool Chest"] as DockTabToolChest;
+         DockTabToolChest toolChestTab = Redline.Core.DockTabs["Tool Chest"] as DockTabToolChest;
          if (toolChestTab.IsPropertiesMode && toolChestTab.SelectedItem != null)
          {
             Redline.Core.TempAnnotation = toolChestTab.SelectedItem.Annotations[0];

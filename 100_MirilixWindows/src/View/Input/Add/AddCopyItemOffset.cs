@@ -6,7 +6,7 @@ using DradeZa.PDFGraphics.Rendering;
 using Mirilix.Windows.Input;
 using Mirilix.Windows.Support;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 
 using G = Mirilix.Core.Graphics;
 using R = Redline;

@@ -8,7 +8,7 @@ using DradeZa.Security.DigitalSigning.Models;
 using Mirilix.Windows.Input;
 using Mirilix.Windows.Support;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 using G = Mirilix.Core.Graphics;
 
 using R = Redline;
@@ -21,7 +21,7 @@ using Mirilix.Windows.Forms;
 using Mirilix.Windows.UI;
 using DradeZa.Types;
 using DradeZa.Forms;
-using Mirilix.Windows.View.Input.Select;
+using Mirilix.Framework.View.Input.Select;
 using PdfDocument = DradeZa.Document;
 using Mirilix.Windows.Dialogs.Signatures;
 using Mirilix.Revu.Model.Core.Interfaces.ApplicationModels.Interactions.Add;

@@ -14,11 +14,11 @@ using Mirilix.Revu.Model.Core.Interfaces.ApplicationModels.Interactions.Add;
 using Mirilix.Revu.ViewModel.Core.Measurements;
 using Mirilix.Windows.Controls.MeasureInput;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.Tabs.Measurement;
 using Mirilix.Windows.UI.Utilities;
 using Mirilix.Windows.View.Input.Measurement;
-using Mirilix.Windows.View.Input.Select;
+using Mirilix.Framework.View.Input.Select;
 using Mirilix.Windows.View.Input.SketchToScale;
 
 namespace Mirilix.Windows.View.Input.Add

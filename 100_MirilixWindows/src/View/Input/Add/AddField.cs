@@ -8,9 +8,9 @@ using DradeZa.Dependencies;
 using DradeZa.PDFGraphics.Rendering;
 using Mirilix.Windows.Dependencies;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.UI.Utilities;
-using Mirilix.Windows.View.Input.Select;
+using Mirilix.Framework.View.Input.Select;
 using BBMouseButtons = DradeZa.Dependencies.BBMouseButtons;
 using PDFPage = DradeZa.Page;
 

@@ -20,12 +20,12 @@ using Mirilix.Types.Core.Enums;
 using Mirilix.Windows;
 using Mirilix.Windows.Helpers;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.Tabs;
 using Mirilix.Windows.UI.Themes;
 using Mirilix.Windows.UI.Utilities;
 using Mirilix.Windows.View.Input.Edit;
-using Mirilix.Windows.View.Input.Select;
+using Mirilix.Framework.View.Input.Select;
 using RectangleF=Mirilix.Core.Graphics.BBRectangleF;
 
 namespace Mirilix.Windows.View.Input.Add
@@ -672,7 +672,7 @@ namespace Mirilix.Windows.View.Input.Add
 
             // The Flags panel is shown before the flag is added, and the view is refreshed so the
             // new flag appears in it.
-            DockTabFlags lDockTabFlag = Redline.Core.DockTabLookup["Flags"] as DockTabFlags;
+            DockTabFlags lDockTabFlag = Redline.Core.DockTabs["Flags"] as DockTabFlags;
             if (lDockTabFlag != null && !lDockTabFlag.IsActive())
             {
                 lDockTabFlag.ShowTab();

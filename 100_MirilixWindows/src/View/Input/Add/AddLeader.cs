@@ -24,6 +24,7 @@ using System.Windows.Forms;
 namespace Mirilix.Windows.View.Input.Add
 {
     using Redline = Mirilix.Framework.Redline;
+    using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
     /// <summary>
     /// The interaction mode for adding leaders to <see cref="AnnotationFreeText"/> annotations.
@@ -173,7 +174,7 @@ namespace Mirilix.Windows.View.Input.Add
 
             // Only true callouts are forced to an open arrow; other free text types keep their own
             // line end.
-            if (m_oAnnotationFreeText.FreeTextType == AnnotationFreeText.FreeTextTypeEnu.Callout)
+            if (m_oAnnotationFreeText.FreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextCallout)
             {
                 m_oAnnotationFreeText.LineEnd = LineEndEnum.OpenArrow;
             }
@@ -426,7 +427,7 @@ namespace Mirilix.Windows.View.Input.Add
                         case LineEndEnum.Circle:
                         case LineEndEnum.Diamond:
                         case LineEndEnum.ClosedArrow:
-                        case LineEndEnum.ReverseClosedArrow:
+                        case LineEndEnum.RClosedArrow:
                         {
                             var arrowFill = pGraphics.CreateBrush (m_oAnnotationFreeText.LineEndColor);
                             pGraphics.FillPath (arrowFill, arrowHead);

@@ -28,7 +28,7 @@ using Mirilix.Types.Security;
 using Mirilix.Windows.Helpers;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Windows.Support.Markup;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.UI.Utilities;
 using Mirilix.Windows.View;
 using Mirilix.Windows.View.Input.Add;

@@ -21,7 +21,7 @@ using System.Windows.Forms;
 using Mirilix.Revu.Model.Core.Interfaces.ApplicationModels.Interactions.Add;
 using Mirilix.Windows.Support.Annotations;
 using ButtonsEnu = Banner.ButtonsEnu;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 using Mirilix.Revu.Model.Core.Interfaces.Models.Markup.Markup;
 namespace Mirilix.Windows.View.Input.Add
 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using Mirilix.Windows;
 using Mirilix.Windows.View.Input;
-using Mirilix.Windows.View.Input.Select;
+using Mirilix.Framework.View.Input.Select;
 using DradeZa;
 using DradeZa.Annotations;
 using DradeZa.PDFGraphics.Rendering;
@@ -17,7 +17,7 @@ using Mirilix.Revu.Model.Core.Interfaces.ApplicationModels.Interactions.Add;
 using Mirilix.Revu.ViewModel.Core.Measurements;
 using Mirilix.Windows.Helpers;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.Tabs.Measurement;
 using Mirilix.Windows.UI.Utilities;
 

@@ -1,6 +1,6 @@
 using System;
 using System.Windows.Forms;
-using Mirilix.Windows.View.Input.Select;
+using Mirilix.Framework.View.Input.Select;
 using Mirilix.Windows.View.Input.SketchToScale;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Localization;
@@ -14,7 +14,7 @@ using Mirilix.Revu.Model.Core.Interfaces.ApplicationModels.Interactions.Add;
 using Mirilix.Revu.ViewModel.Core.Measurements;
 using Mirilix.Windows.Helpers;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.Tabs.Measurement;
 using Mirilix.Windows.UI.Utilities;
 using Mirilix.Windows.View.Input.Measurement;

@@ -15,7 +15,7 @@ using Mirilix.Types.Core.Measurements;
 using Mirilix.Windows.Helpers;
 using Mirilix.Windows.Interfaces;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 using Mirilix.Core.Localization;
 using Mirilix.Windows.Tabs;
 using Mirilix.Windows.Tabs.Measurement;

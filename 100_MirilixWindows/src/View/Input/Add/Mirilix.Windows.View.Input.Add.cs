@@ -21,7 +21,7 @@ using Mirilix.Revu.ViewModel.Core.Measurements;
 using Mirilix.Studio.Client.SDK;
 using Mirilix.Windows.Helpers;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.Tabs;
 using Mirilix.Windows.Tabs.Measurement;
 using Mirilix.Windows.Tabs.ToolChest;
@@ -48,7 +48,7 @@ namespace Mirilix.Windows.View.Input.Add
 		{
 			get
 			{
-				DockTabToolChest dockTabToolChest = Redline.Core.DockTabLookup["Tool Chest Classic"] as DockTabToolChest;
+				DockTabToolChest dockTabToolChest = Redline.Core.DockTabs["Tool Chest Classic"] as DockTabToolChest;
 				if (dockTabToolChest != null)
 				{
 					ToolChestItem selectedItem = dockTabToolChest.SelectedItem;
@@ -125,7 +125,7 @@ namespace Mirilix.Windows.View.Input.Add
 			DocumentContext documentContext = activeDocumentCanvas.DocumentContext;
 			if (documentContext != null)
 			{
-				DockTabToolChest dockTabToolChest = Redline.Core.DockTabLookup["Tool Chest Classic"] as DockTabToolChest;
+				DockTabToolChest dockTabToolChest = Redline.Core.DockTabs["Tool Chest Classic"] as DockTabToolChest;
 				if (dockTabToolChest != null)
 				{
 					ToolChestItem selectedItem = dockTabToolChest.SelectedItem;
@@ -406,7 +406,7 @@ namespace Mirilix.Windows.View.Input.Add
 			}
 			documentCanvas.PageClick(e);
 			m_oMousePoint = e.Location.ToBB();
-			if (!(Redline.Core.DockTabLookup["Tool Chest Classic"] is DockTabToolChest dockTabToolChest))
+			if (!(Redline.Core.DockTabs["Tool Chest Classic"] is DockTabToolChest dockTabToolChest))
 			{
 				return;
 			}

@@ -3,7 +3,7 @@ using DradeZa.Annotations;
 using Mirilix.Windows.Support.Annotations;
 using DradeZa.PDFGraphics;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

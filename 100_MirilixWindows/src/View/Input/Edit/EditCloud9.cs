@@ -4,7 +4,7 @@ using System.Windows.Forms;
 
 using Mirilix.Core.Graphics;
 using DradeZa.Annotations;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 using DradeZa.Util;
 
 using Mirilix.Windows.Support.Annotations;

@@ -12,7 +12,7 @@ using DradeZa.Security;
 using DradeZa.Spaces;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Windows.Support.Measurement.Scale;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 
 namespace Mirilix.Windows.View.Input.Edit
 {

@@ -1,6 +1,6 @@
 using DradeZa.Security;
 using Mirilix.Core.Utilities.Dependencies;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 using DradeZa;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Windows.Support.Undo;

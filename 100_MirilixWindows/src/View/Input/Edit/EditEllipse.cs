@@ -7,7 +7,7 @@ using DradeZa.Security;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Windows.Support.Measurement.Scale;
 using Mirilix.Windows.Support.Objects.TakeOff;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 using DradeZa.Preferences;
 using DradeZa.Util;
 using System;

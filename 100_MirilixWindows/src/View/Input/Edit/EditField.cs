@@ -9,7 +9,7 @@ using DradeZa.Util;
 using Mirilix.Revu.ViewModel.Define;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Windows.Support.Feature;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 
 using BBPoint = Mirilix.Core.Graphics.BBPointF;
 using BBRectangle = Mirilix.Core.Graphics.BBRectangleF;

@@ -17,7 +17,7 @@ using Mirilix.Windows.UI.Themes.BBTheme;
 using Mirilix.Windows.UI.Utilities;
 using Mirilix.Windows.UI.WinForms.Support;
 using Mirilix.Windows.UI.WinForms.Controls;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 using Mirilix.Core.Graphics.Utilities;
 using Mirilix.Core.Utilities.UI.Support;
 using DradeZa.Actions.UI;
@@ -51,7 +51,7 @@ namespace Mirilix.Windows.View.Input.Edit
         private BBRectangle m_rDynamicButtonRect;
         private ContextMenuStrip m_oDynamicMenu;
 
-        public EditFreeTextRichTextContent(InputManager pInputManager, UnitsManager pUnitsManager, Mirilix.Windows.Support.Annotations.BatchAnnotationManager pBatchAnnotationManager, string pKey) : base(pInputManager, pUnitsManager, pBatchAnnotationManager, pKey)
+        public EditFreeTextRichTextContent(InputManager pInputManager, UnitsManager pUnitsManager, BatchAnnotationManager pBatchAnnotationManager, string pKey) : base(pInputManager, pUnitsManager, pBatchAnnotationManager, pKey)
         {
             m_oAnnotationFreeText = null;
             m_bTypeWriter = false;

@@ -17,7 +17,7 @@ using DradeZa.PDFTypes.Extended;
 using DradeZa.Security;
 using DradeZa.Util;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.UI.Prompts;
 using Mirilix.Windows.UI.RichText;
 using Mirilix.Windows.UI.Utilities;

@@ -12,7 +12,7 @@ using DradeZa.Security;
 using DradeZa.Util;
 using DradeZa.Util.XFDF;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.UI.RichText;
 using Mirilix.Windows.UI.Utilities;
 using Mirilix.Windows.View.Input.Edit;

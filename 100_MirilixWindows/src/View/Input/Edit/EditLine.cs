@@ -20,7 +20,7 @@ using DradeZa.Util;
 using Mirilix.Revu.Resources.DrawingSpaceResources;
 using Mirilix.Revu.Settings;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.UI;
 
 namespace Mirilix.Windows.View.Input.Edit

@@ -12,7 +12,7 @@ using DradeZa.PDFGraphics.Rendering;
 using DradeZa.Security;
 using Mirilix.Revu.Resources.DrawingSpaceResources;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 
 namespace Mirilix.Windows.View.Input.Edit
 {

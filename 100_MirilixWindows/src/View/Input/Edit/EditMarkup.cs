@@ -40,7 +40,7 @@ using Mirilix.Windows.Support;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Windows.Support.Annotations.Layer;
 using Mirilix.Windows.Support.Helpers;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.Support.ViewModel;
 using Mirilix.Windows.Tabs.Measurement;
 using Mirilix.Windows.UI;

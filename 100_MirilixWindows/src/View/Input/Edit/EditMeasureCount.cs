@@ -8,7 +8,7 @@ using DradeZa.MouseInteractions;
 using DradeZa.Util;
 using Mirilix.Types.Core.Enums;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;

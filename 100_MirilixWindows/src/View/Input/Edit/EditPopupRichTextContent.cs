@@ -12,7 +12,7 @@ using DradeZa.Support;
 using DradeZa.Util;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Windows.Support.Mouse;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.UI.Utilities;
 using Mirilix.Windows.View.Controls;
 using Redline;

@@ -6,7 +6,7 @@ using DradeZa.Measurement.Vector;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.Util;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 using Redline;
 using System.Drawing;
 

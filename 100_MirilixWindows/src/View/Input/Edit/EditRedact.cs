@@ -12,7 +12,7 @@ using Mirilix.Revu.Model.Core;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Windows.Dock;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.Tabs;
 using Mirilix.Windows.View.Input.Markup;
 

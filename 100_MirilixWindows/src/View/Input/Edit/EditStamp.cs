@@ -10,7 +10,7 @@ using DradeZa.PDFGraphics.Rendering;
 using DradeZa.Util;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Windows.Dock;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.Tabs;
 using Mirilix.Windows.View.Input.Markup;
 using Mirilix.Core.Localization;
@@ -285,7 +285,7 @@ namespace Mirilix.Windows.View.Input.Edit
                 // along the stitching line.
                 if (FeatureFlagsCollection.Current[FeatureFlagDefinition.stitching_zone_hints])
                 {
-                    ADockTabs lDocks = Redline.Core.DockTabLookup;
+                    ADockTabs lDocks = Redline.Core.DockTabs;
                     DockTabStitching lStitch = lDocks["Stitching"] as DockTabStitching;
 
                     if (lStitch.IsManualStitchingLocked == true)
@@ -328,7 +328,7 @@ namespace Mirilix.Windows.View.Input.Edit
             get
             {
                 bool allow = true;
-                ADockTabs lDockTabs = Redline.Core.DockTabLookup;
+                ADockTabs lDockTabs = Redline.Core.DockTabs;
                 if (lDockTabs.IsLoaded("Stitching"))
                 {
                     var stitching = lDockTabs["Stitching"] as Tabs.DockTabStitching;

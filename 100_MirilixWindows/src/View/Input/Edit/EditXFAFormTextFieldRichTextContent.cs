@@ -3,7 +3,7 @@ using System.Windows.Forms;
 using DradeZa.Fonts.RichText.Renderers.ARTRenderer;
 
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 
 
 namespace Mirilix.Windows.View.Input.Edit

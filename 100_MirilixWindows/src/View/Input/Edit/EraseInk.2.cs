@@ -11,7 +11,7 @@ using DradeZa.Security;
 using DradeZa.WinPreferencesBase;
 using Mirilix.Revu.Model.Core;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.UI.Utilities;
 using Mirilix.Windows.View.Input.Tablet;
 

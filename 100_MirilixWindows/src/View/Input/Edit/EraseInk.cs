@@ -12,7 +12,7 @@ using Mirilix.Revu.Model.Core;
 
 using Mirilix.Windows.UI.Utilities;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.View.Input.Tablet;
 
 using Keg = DradeZa.WinPreferencesBase.Keg;
@@ -50,7 +50,7 @@ namespace Mirilix.Windows.View.Input.Edit
         public EraseInk(
             Mirilix.Windows.View.Input.InputManager pInputManager,
             Mirilix.Windows.Support.Units.UnitsManager pUnitsManager,
-			Mirilix.Windows.Support.Annotations.BatchAnnotationManager pBatchAnnotationManager,
+			BatchAnnotationManager pBatchAnnotationManager,
 			String pKey
             )
             : base(

@@ -18,7 +18,7 @@ using DradeZa.Util;
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels;
 using Mirilix.Revu.Model.Core.Measurements;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.UI.Utilities;
 using Mirilix.Core.Utilities.Collections;
 using BBPDFGC = DradeZa.PDFGraphics.Rendering;

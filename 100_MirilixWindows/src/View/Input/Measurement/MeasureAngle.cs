@@ -26,7 +26,7 @@ using Mirilix.Types.Core.Measurements;
 using Mirilix.Windows.Dialogs;
 using Mirilix.Windows.Helpers;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.Tabs;
 using Mirilix.Windows.Tabs.Measurement;
 using Mirilix.Windows.Tabs.Stamps.Models;
@@ -493,7 +493,7 @@ namespace Mirilix.Windows.View.Input.Measurement
 			}
 			// Subject and label are applied only when no tool chest item is selected. A selected
 			// item supplies its own properties.
-			if ((Redline.Core.DockTabLookup["Tool Chest"] as DockTabToolChest).SelectedItem == null)
+			if ((Redline.Core.DockTabs["Tool Chest"] as DockTabToolChest).SelectedItem == null)
 			{
 				AnnotationMarkup annotationMarkup = Redline.Core.TempAnnotation as AnnotationMarkup;
 				if (_measurementCreationContext.UseSubject && !string.IsNullOrEmpty(_measurementCreationContext.Subject?.Trim()))

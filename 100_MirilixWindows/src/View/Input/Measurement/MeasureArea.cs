@@ -25,11 +25,11 @@ using Mirilix.Types.Core.Enums;
 using Mirilix.Types.Core.Measurements;
 using Mirilix.Windows.Helpers;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.Tabs;
 using Mirilix.Windows.Tabs.Measurement;
 using Mirilix.Windows.UI.Utilities;
-using Mirilix.Windows.View.Input.Select;
+using Mirilix.Framework.View.Input.Select;
 using WinExtentions = Mirilix.Windows.Support.WinExtentions;
 
 namespace Mirilix.Windows.View.Input.Measurement
@@ -1110,7 +1110,7 @@ namespace Mirilix.Windows.View.Input.Measurement
 			// Subject and label from the measurement context apply only when no tool chest item is
 			// selected, so a chosen tool's own subject is not overwritten. Blank or
 			// whitespace-only values are ignored.
-			if ((Redline.Core.DockTabLookup["Tool Chest"] as DockTabToolChest).SelectedItem == null)
+			if ((Redline.Core.DockTabs["Tool Chest"] as DockTabToolChest).SelectedItem == null)
 			{
 				AnnotationMarkup annotationMarkup2 = Redline.Core.TempAnnotation as AnnotationMarkup;
 				if (_measurementCreationContext.UseSubject && !string.IsNullOrEmpty(_measurementCreationContext.Subject?.Trim()))

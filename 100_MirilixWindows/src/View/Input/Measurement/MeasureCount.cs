@@ -31,7 +31,7 @@ using Mirilix.Types.Core.Enums;
 using Mirilix.Types.Core.Measurements;
 using Mirilix.Windows.Support;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.Tabs;
 using Mirilix.Windows.Tabs.ToolChest;
 using Mirilix.Windows.UI;
@@ -812,7 +812,7 @@ namespace Mirilix.Windows.View.Input.Measurement
 			{
 				if (ResumeCount == null)
 				{
-					var toolChest = Redline.Core.DockTabLookup["Tool Chest"] as DockTabToolChest;
+					var toolChest = Redline.Core.DockTabs["Tool Chest"] as DockTabToolChest;
 					if (toolChest == null)
 					{
 						return;
@@ -1030,7 +1030,7 @@ namespace Mirilix.Windows.View.Input.Measurement
 				newCount.ReformatMeasure(false, false);
 			}
 
-			var toolChest = Redline.Core.DockTabLookup["Tool Chest"] as DockTabToolChest;
+			var toolChest = Redline.Core.DockTabs["Tool Chest"] as DockTabToolChest;
 			var isToolChestSelection = toolChest.SelectedItem != null;
 			// Subject and label from the creation context are applied only outside tool chest
 			// selections and only when they are non-blank. Tool chest items keep their own values.

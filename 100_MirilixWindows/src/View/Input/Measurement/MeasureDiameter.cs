@@ -16,7 +16,7 @@ using Mirilix.Revu.Model.Core.Structs;
 using Mirilix.Types.Core.Measurements;
 using Mirilix.Windows.Helpers;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.Tabs;
 
 namespace Mirilix.Windows.View.Input.Measurement
@@ -319,7 +319,7 @@ namespace Mirilix.Windows.View.Input.Measurement
 
             // Subject and label from the creation context apply only when no tool chest item is
             // selected, so they don't override a chosen tool's settings.
-            if ((Redline.Core.DockTabLookup["Tool Chest"] as DockTabToolChest).SelectedItem == null)
+            if ((Redline.Core.DockTabs["Tool Chest"] as DockTabToolChest).SelectedItem == null)
             {
                 var commentForMeasure = Redline.Core.TempAnnotation as AnnotationMarkup;
                 if (_measurementCreationContext.UseSubject)

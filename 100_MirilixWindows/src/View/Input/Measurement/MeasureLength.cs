@@ -30,7 +30,7 @@ using Mirilix.Types.Core.Measurements;
 using Mirilix.Windows.Core.FeatureFlags;
 using Mirilix.Windows.Helpers;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.Tabs;
 using Mirilix.Windows.Tabs.Measurement;
 using Mirilix.Windows.UI.Utilities;
@@ -772,7 +772,7 @@ namespace Mirilix.Windows.View.Input.Measurement
             //     label/subject state can be changed by the tool.
             //  2) When using the measurement tool, the context should be our settings the user has configured from the Measurements tab.
             //  So in this case, 1), use following code. In 2), skip this following code.
-            if ((Redline.Core.DockTabLookup["Tool Chest"] as DockTabToolChest).SelectedItem == null)
+            if ((Redline.Core.DockTabs["Tool Chest"] as DockTabToolChest).SelectedItem == null)
             {
                 var annotationMarkup = Redline.Core.TempAnnotation as AnnotationMarkup;
                 if (_measurementCreationContext.UseSubject)

@@ -23,7 +23,7 @@ using Mirilix.Windows.Helpers;
 using Mirilix.Windows.Properties;
 using Mirilix.Windows.Tabs;
 using Mirilix.Windows.Tabs.Measurement;
-using Mirilix.Windows.View.Input.Select;
+using Mirilix.Framework.View.Input.Select;
 using Mirilix.Revu.Model.Core.Interfaces;
 using Mirilix.Revu.Model.Core.Interfaces.ApplicationModels.Interactions.Add;
 using System;
@@ -32,7 +32,7 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 
 namespace Mirilix.Windows.View.Input.Measurement
 {
@@ -873,7 +873,7 @@ namespace Mirilix.Windows.View.Input.Measurement
             // Subject and label from the creation context apply only when no tool chest item is
             // selected, so a chosen tool's own style is not overwritten; empty or whitespace
             // values are skipped.
-            if ((Redline.Core.DockTabLookup["Tool Chest"] as DockTabToolChest).SelectedItem == null)
+            if ((Redline.Core.DockTabs["Tool Chest"] as DockTabToolChest).SelectedItem == null)
             {
                 AnnotationMarkup ammNote = Redline.Core.TempAnnotation as AnnotationMarkup;
 

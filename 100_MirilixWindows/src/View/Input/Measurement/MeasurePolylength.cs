@@ -7,7 +7,7 @@ using DradeZa.Annotations;
 using Mirilix.Revu.Model.Core.Interfaces;
 
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.View.Tools;
 
 namespace Mirilix.Windows.View.Input.Measurement

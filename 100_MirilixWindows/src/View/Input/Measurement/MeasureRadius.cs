@@ -24,7 +24,7 @@ using Mirilix.Types.Core.Measurements;
 using Mirilix.Windows.Helpers;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Windows.Support.Arcs;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.Tabs;
 using Mirilix.Windows.Tabs.Measurement;
 using Mirilix.Windows.UI.Utilities;
@@ -820,7 +820,7 @@ namespace Mirilix.Windows.View.Input.Measurement
             // Subject and label from the creation context apply only when no Tool Chest item is
             // selected. A selected tool keeps its own properties. Blank or whitespace values are
             // ignored.
-            if ((Redline.Core.DockTabLookup["Tool Chest"] as DockTabToolChest).SelectedItem == null)
+            if ((Redline.Core.DockTabs["Tool Chest"] as DockTabToolChest).SelectedItem == null)
             {
                 var annotation = (Redline.Core.TempAnnotation as AnnotationMarkup);
                 if (_measurementsCreationContext.UseSubject)

@@ -34,7 +34,7 @@ using Mirilix.Windows.Markup.Tools;
 using Mirilix.Windows.Markup.Tools.Markup;
 using Mirilix.Windows.Properties;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.Tabs;
 using Mirilix.Windows.UI;
 using Mirilix.Windows.UI.Utilities;
@@ -163,7 +163,7 @@ namespace Mirilix.Windows.View.Input.Spaces
         {
             base.Reset();
 
-            DockTabSpacesOld dtr = Redline.Core.DockTabLookup["Spaces"] as DockTabSpacesOld;
+            DockTabSpacesOld dtr = Redline.Core.DockTabs["Spaces"] as DockTabSpacesOld;
             ClearSelectedSpaces(dtr);
 
             Redline.Core.DoViewRefresh(ActiveDocumentCanvas?.DocumentContext?.Document);
@@ -185,7 +185,7 @@ namespace Mirilix.Windows.View.Input.Spaces
             Space selectedSpace = FindSpace(dc, m_oMouseDownPDFPoint, out m_eCPSelection, out m_iCPIndex);
             if (selectedSpace != null)
             {
-                DockTabSpacesOld dtr = Redline.Core.DockTabLookup["Spaces"] as DockTabSpacesOld;
+                DockTabSpacesOld dtr = Redline.Core.DockTabs["Spaces"] as DockTabSpacesOld;
 
                 m_oMouseDownSpacePrimary = selectedSpace;
 
@@ -243,7 +243,7 @@ namespace Mirilix.Windows.View.Input.Spaces
                 m_oMouseDownSiblings = null;
 
                 //clear selected spaces on left mouse down
-                DockTabSpacesOld dtr = Redline.Core.DockTabLookup["Spaces"] as DockTabSpacesOld;
+                DockTabSpacesOld dtr = Redline.Core.DockTabs["Spaces"] as DockTabSpacesOld;
 
                 if (GetSelectedSpace(dtr) != null)
                 {
@@ -267,7 +267,7 @@ namespace Mirilix.Windows.View.Input.Spaces
 
         public override void MouseUpRight(MouseEventArgs e, Annotation pAnnotation)
         {
-            DockTabSpacesOld dtr = Redline.Core.DockTabLookup["Spaces"] as DockTabSpacesOld;
+            DockTabSpacesOld dtr = Redline.Core.DockTabs["Spaces"] as DockTabSpacesOld;
             
             //no selected spaces and clicked on space
             if (m_oMouseDownSpacePrimary != null && !m_oMouseDownSpacePrimary.Selected)
@@ -300,7 +300,7 @@ namespace Mirilix.Windows.View.Input.Spaces
         /// <param name="spaces">Spaces to select</param>
         private void SelectSpaces(IEnumerable<Space> spaces)
         {
-            DockTabSpacesOld dtr = Redline.Core.DockTabLookup["Spaces"] as DockTabSpacesOld;
+            DockTabSpacesOld dtr = Redline.Core.DockTabs["Spaces"] as DockTabSpacesOld;
 
             foreach (var space in spaces)
             {
@@ -437,7 +437,7 @@ namespace Mirilix.Windows.View.Input.Spaces
         {
             m_bCanMove = true;
 
-            DockTabSpacesOld dtr = Redline.Core.DockTabLookup["Spaces"] as DockTabSpacesOld;
+            DockTabSpacesOld dtr = Redline.Core.DockTabs["Spaces"] as DockTabSpacesOld;
 
             SetSelectedSpace(dtr, space);
 
@@ -546,7 +546,7 @@ namespace Mirilix.Windows.View.Input.Spaces
 
                                     //if not, we fall through for toggle later
                                     //toggle selection - process for ctrl is handled in dock tab
-                                    DockTabSpacesOld dtr = Redline.Core.DockTabLookup["Spaces"] as DockTabSpacesOld;
+                                    DockTabSpacesOld dtr = Redline.Core.DockTabs["Spaces"] as DockTabSpacesOld;
                                     ToggleSelectedSpace(dtr, selectedSpace);
                                 }
                             }
@@ -1090,7 +1090,7 @@ namespace Mirilix.Windows.View.Input.Spaces
                 float scaleY = doc.Scale * Redline.BaseScaleY;
 
                 // Always check the selected top-level spaces first
-                DockTabSpacesOld dtr = Redline.Core.DockTabLookup["Spaces"] as DockTabSpacesOld;
+                DockTabSpacesOld dtr = Redline.Core.DockTabs["Spaces"] as DockTabSpacesOld;
 
                 // Selected outlines on the active page are searched first, so their points win
                 // over unselected outlines that overlap them.

@@ -23,9 +23,9 @@ namespace Mirilix.Windows.View.Input.Spaces
             get
             {
                 var selected = false;
-                if (Redline.Core.DockTabLookup.IsLoaded("Spaces"))
+                if (Redline.Core.DockTabs.IsLoaded("Spaces"))
                 {
-                    selected = IsSelected(Redline.Core.DockTabLookup["Spaces"] as DockTabSpacesOld);
+                    selected = IsSelected(Redline.Core.DockTabs["Spaces"] as DockTabSpacesOld);
                 }
                 return CanEditSpaces() && selected;
             }
@@ -34,7 +34,7 @@ namespace Mirilix.Windows.View.Input.Spaces
         public static SpaceSet GetSelectedSpaces()
         {
             var lsSpaces = new List<Space>();
-            var dt = Redline.Core.DockTabLookup["Spaces"] as DockTabSpacesOld;
+            var dt = Redline.Core.DockTabs["Spaces"] as DockTabSpacesOld;
 
             if (!IsSelected(dt)) return new SpaceSet(lsSpaces);
             if (!CanEditSpaces()) return new SpaceSet(lsSpaces);
@@ -321,7 +321,7 @@ namespace Mirilix.Windows.View.Input.Spaces
 
         public static bool Delete()
         {
-            var dt = Redline.Core.DockTabLookup["Spaces"] as DockTabSpacesOld;
+            var dt = Redline.Core.DockTabs["Spaces"] as DockTabSpacesOld;
 
             if (!IsSelected(dt)) return false;
             if (!CanEditSpaces()) return true;

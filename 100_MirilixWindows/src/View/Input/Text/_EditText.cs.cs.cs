@@ -62,7 +62,7 @@ using Mirilix.Windows.Support.TabControl.ProductTourUI;
 using Mirilix.Windows.Support.TabControl.ProductTourUI.ProductTourScreens;
 using Mirilix.Windows.Support.TSF;
 using Mirilix.Windows.Support.TSF.BBTextStore;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.Support.Validation;
 using Mirilix.Windows.Support.ValueTypes;
 using Mirilix.Windows.Tabs;
@@ -78,7 +78,7 @@ using Mirilix.Windows.UI.WinForms.Events;
 using Mirilix.Windows.View;
 using Mirilix.Windows.View.Event.Mouse;
 using Mirilix.Windows.View.Input;
-using Mirilix.Windows.View.Input.Select;
+using Mirilix.Framework.View.Input.Select;
 using Mirilix.Windows.View.Input.Text;
 using Mirilix.Windows.View.OrganizeView;
 using Mirilix.Windows.View.WinForms.Events;
@@ -518,7 +518,7 @@ namespace Mirilix.Windows.View.Input.Text
       // actually loaded.
       if (m_oEditPage != null)
       {
-        ((DockTabProperties)Redline.Core.DockTabLookup["Properties"]).EditPropertyPanel.RegisterEditText(this);
+        ((DockTabProperties)Redline.Core.DockTabs["Properties"]).EditPropertyPanel.RegisterEditText(this);
         Redline.Core.EditTextManager.RegisterEditor(this);
       }
     }
@@ -543,7 +543,7 @@ namespace Mirilix.Windows.View.Input.Text
           if (!_isFinalizing)
             FinalizePage();
 
-          ((DockTabProperties)Redline.Core.DockTabLookup["Properties"]).EditPropertyPanel.UnRegisterEditText(this);
+          ((DockTabProperties)Redline.Core.DockTabs["Properties"]).EditPropertyPanel.UnRegisterEditText(this);
           Redline.Core.EditTextManager.UnregisterEditor(this);
         }
         finally
@@ -664,7 +664,7 @@ namespace Mirilix.Windows.View.Input.Text
 
     private void OnProperties(System.Object pSender, System.EventArgs e)
     {
-      DockTab oTab = Redline.Core.DockTabLookup["Properties"];
+      DockTab oTab = Redline.Core.DockTabs["Properties"];
       if (oTab != null)
         oTab.ShowTab();
     }
@@ -1018,7 +1018,7 @@ namespace Mirilix.Windows.View.Input.Text
     {
       base.OnRefreshSettler();
 
-      var oDockTabProperties = Redline.Core.DockTabLookup["Properties"] as DockTabProperties;
+      var oDockTabProperties = Redline.Core.DockTabs["Properties"] as DockTabProperties;
       oDockTabProperties.RefreshDisplay();
     }
 
@@ -1054,7 +1054,7 @@ namespace Mirilix.Windows.View.Input.Text
 
       if (bCareAboutLayerU)
       {
-        DockTabProperties oProperties = Redline.Core.DockTabLookup["Properties"] as DockTabProperties;
+        DockTabProperties oProperties = Redline.Core.DockTabs["Properties"] as DockTabProperties;
         oProperties.RefreshDisplay();
 
         Redline.Core.RefreshDisplay();

@@ -137,7 +137,7 @@ namespace Mirilix.Framework.Support.Annotations
 					// already run while the notification is still being raised.
 					this.m_loadStatus[document] = AnnotationManager.LoadStatus.Complete;
 					this.HandleFileAttachmentLoad(document, fileAttachments);
-					Redline.Core.DoAnnotationMove(document);
+					Redline.Core.DoAnnotationsLoaded(document);
 				}
 			}
 			catch (Exception ex)

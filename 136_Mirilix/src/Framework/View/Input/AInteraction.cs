@@ -68,6 +68,24 @@ namespace Mirilix.Framework.View.Input
 
 		}
 
+		/// <summary>
+		/// For tools that work through the managers they are given: the program registers its
+		/// tools with its input, units and batch annotation managers.
+		/// </summary>
+		public AInteraction(InputManager pInputManager, Mirilix.Framework.Support.Units.UnitsManager pUnitsManager, Mirilix.Framework.Support.Annotations.BatchAnnotationManager pBatchAnnotationManager, string pKey)
+			: this(pKey)
+		{
+			InputManager = pInputManager;
+			UnitsManager = pUnitsManager;
+			BatchAnnotationManager = pBatchAnnotationManager;
+		}
+
+		public InputManager InputManager { get; }
+
+		public Mirilix.Framework.Support.Units.UnitsManager UnitsManager { get; }
+
+		public Mirilix.Framework.Support.Annotations.BatchAnnotationManager BatchAnnotationManager { get; }
+
 		public string Key { get { return m_sKey; } }
 
 		/// <summary>

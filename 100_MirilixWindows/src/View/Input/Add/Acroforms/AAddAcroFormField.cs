@@ -6,7 +6,7 @@ using DradeZa.PDFTypes.Extended;
 using DradeZa.Security;
 using Mirilix.Types.Core.PDF;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 using System.Windows.Forms;
 
 namespace Mirilix.Windows.View.Input.Add.Acroforms

@@ -5,7 +5,7 @@ using DradeZa.Forms;
 using DradeZa.Security;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Framework.Support.Units;
-using Mirilix.Windows.View.Input.Select;
+using Mirilix.Framework.View.Input.Select;
 using System;
 using System.Collections.Generic;
 using System.Linq;

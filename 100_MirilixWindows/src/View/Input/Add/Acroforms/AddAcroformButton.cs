@@ -9,7 +9,7 @@ using DradeZa.Forms;
 using Mirilix.Revu.Model.Core.Interfaces.ApplicationModels.Interactions.Add;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Framework.Support.Units;
-using Mirilix.Windows.View.Input.Select;
+using Mirilix.Framework.View.Input.Select;
 
 
 namespace Mirilix.Windows.View.Input.Add.Acroforms

@@ -15,7 +15,7 @@ using Mirilix.Types.Core.Enums;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Windows.Support.Annotations.ComboBoxItems;
 using Mirilix.Windows.UI.Utilities;
-using Mirilix.Windows.View.Input.Select;
+using Mirilix.Framework.View.Input.Select;
 using SMath = System.Math;
 #endregion
 
@@ -122,9 +122,9 @@ namespace Mirilix.Windows.View.Input.Edit.FormatPainter
 			m_oMarkupSources = null;
 
 			// case: Tool Chest set
-			if (Redline.Core.DockTabLookup.IsLoaded("Tool Chest"))
+			if (Redline.Core.DockTabs.IsLoaded("Tool Chest"))
 			{
-				Tabs.DockTabToolChest toolChest = Redline.Core.DockTabLookup["Tool Chest"] as Tabs.DockTabToolChest;
+				Tabs.DockTabToolChest toolChest = Redline.Core.DockTabs["Tool Chest"] as Tabs.DockTabToolChest;
 
 				if (toolChest.SelectedItem != null)
 				{

@@ -125,7 +125,11 @@ namespace Mirilix.Framework.View.Input.Edit
         //--------------------------------------------------------------------------------------
         #region Constructors
 
-        public AEditRichText(string pKey) : base(pKey)
+        public AEditRichText(string pKey) : this(null, null, null, pKey)
+        {
+        }
+
+        public AEditRichText(InputManager pInputManager, Mirilix.Framework.Support.Units.UnitsManager pUnitsManager, Mirilix.Framework.Support.Annotations.BatchAnnotationManager pBatchAnnotationManager, string pKey) : base(pInputManager, pUnitsManager, pBatchAnnotationManager, pKey)
         {
             m_oRichTextEditor = new RichTextEditor(this, DisplayMode, WordWrapMode);
             m_bReenable = false;

@@ -50,7 +50,12 @@ namespace Mirilix.Framework.View.Input.Select
 		public event SelectRectangleHandler OnSelectRectangle;
 
 		public SelectPolyOrRectangle(string pKey)
-			: base(pKey)
+			: this(null, null, null, pKey)
+		{
+		}
+
+		public SelectPolyOrRectangle(InputManager pInputManager, Mirilix.Framework.Support.Units.UnitsManager pUnitsManager, Mirilix.Framework.Support.Annotations.BatchAnnotationManager pBatchAnnotationManager, string pKey)
+			: base(pInputManager, pUnitsManager, pBatchAnnotationManager, pKey)
 		{
 			IsComplete = false;
 			m_oPDFVerts = new List<PolyPointItem>();

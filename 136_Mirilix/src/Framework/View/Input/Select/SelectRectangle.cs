@@ -161,7 +161,11 @@ namespace Mirilix.Framework.View.Input.Select
 		/// Constructor
 		/// </summary>
 		/// <param name="pKey">The interactions key, this is used for resource lookup.</param>
-        public SelectRectangle(string pKey, bool pAllowDimensionlessRect = false, bool pAllowRotation = false) : base(pKey)
+        public SelectRectangle(string pKey, bool pAllowDimensionlessRect = false, bool pAllowRotation = false) : this(null, null, null, pKey, pAllowDimensionlessRect, pAllowRotation)
+		{
+		}
+
+        public SelectRectangle(InputManager pInputManager, Mirilix.Framework.Support.Units.UnitsManager pUnitsManager, Mirilix.Framework.Support.Annotations.BatchAnnotationManager pBatchAnnotationManager, string pKey, bool pAllowDimensionlessRect, bool pAllowRotation) : base(pInputManager, pUnitsManager, pBatchAnnotationManager, pKey)
 		{
             m_AllowDimensionlessRect = pAllowDimensionlessRect;
             m_AllowRotation = pAllowRotation;

@@ -157,7 +157,11 @@ namespace Mirilix.Framework.View.Input.Select
 		/// <summary>
 		/// Constructor
 		/// </summary>
-		public SelectText(string pKey) : base(pKey, false, false)
+		public SelectText(string pKey) : this(null, null, null, pKey)
+		{
+		}
+
+		public SelectText(InputManager pInputManager, Mirilix.Framework.Support.Units.UnitsManager pUnitsManager, Mirilix.Framework.Support.Annotations.BatchAnnotationManager pBatchAnnotationManager, string pKey) : base(pInputManager, pUnitsManager, pBatchAnnotationManager, pKey, false, false)
 		{
 			m_oIBeamVerticalCursor = Input.AInteraction.LoadCursor("SelectTextVertical.cur");
 			OnSelectRectangle += new Input.Select.SelectRectangle.SelectRectangleHandler(SelectText_OnSelectRectangle);
