@@ -13,6 +13,9 @@ global using PopupHandler = Mirilix.Framework.View.Input.PopupHandler;
 global using BB3DControl = Mirilix.Framework.View.BB3DControl;
 global using UnitsManager = Mirilix.Framework.Support.Units.UnitsManager;
 global using NonClientControlHook = Mirilix.Framework.Support.Frame.NonClientControlHook;
+
+// The batch manager and the interaction bases this part's tools name are the framework's (this part's newer
+// copies repeat them; the framework's take the program's input, units and batch managers too).
 global using BatchAnnotationManager = Mirilix.Framework.Support.Annotations.BatchAnnotationManager;
 global using SelectRectangle = Mirilix.Framework.View.Input.Select.SelectRectangle;
 global using SelectPolyOrRectangle = Mirilix.Framework.View.Input.Select.SelectPolyOrRectangle;

@@ -1,6 +1,7 @@
 extern alias revu100;
 using System;
 using System.IO;
+using System.Reflection;
 using DradeZa;
 using DradeZa.Annotations;
 using Mirilix.Framework.View;
@@ -101,6 +102,24 @@ namespace Mirilix.Tests.Part100
 
             Redline.Core.ActiveDocumentContext.ProcessMultiSelectAnnotation(page.Annotations[2]);
             Assert.True(im.IsDefaultInteractionMode);
+        }
+
+        /// <summary>
+        /// The control-point mode left off is handed back once (for the switch back from pan and
+        /// zoom); after that the input manager's default mode is.
+        /// </summary>
+        [Fact]
+        public void TheControlPointModeLeftOffIsHandedBackOnce()
+        {
+            Type tracker = typeof(EditControlPoint).Assembly.GetType("Mirilix.Windows.View.Input.ControlPointTracker", true);
+            MethodInfo set = tracker.GetMethod("SetEditControlPoint");
+            MethodInfo consume = tracker.GetMethod("ConsumeEditControlPoint");
+
+            set.Invoke(null, new object[] { EditControlPoint.EditControlPointEnu.Subtract });
+            Assert.Equal(EditControlPoint.EditControlPointEnu.Subtract, tracker.GetProperty("EditControlPointType").GetValue(null));
+            Assert.Equal("SubtractControlPoint", consume.Invoke(null, null));
+            Assert.Equal(Redline.Core.InputManager.DefaultInterractionMode, consume.Invoke(null, null));
+            Assert.Equal("PanZoom", consume.Invoke(null, null));
         }
     }
 }

@@ -1,8 +1,9 @@
-using Mirilix.Framework.Redline.Core;
 using Mirilix.Windows.View.Input.Edit;
 
 namespace Mirilix.Windows.View.Input
 {
+	using Redline = Mirilix.Framework.Redline;
+
 	/// <summary>
 	/// This class keeps track of Modal changes between conrol points
 	/// so that when the user switches back to PanZoom the control point mode left off.
@@ -96,7 +97,7 @@ namespace Mirilix.Windows.View.Input
 				smIsEditControlPoint = false;
 				return smEditControlPointState;
 			}
-			return InputManager.DefaultInterractionMode;
+			return Redline.Core.InputManager.DefaultInterractionMode;
 		}
 	}
 }
