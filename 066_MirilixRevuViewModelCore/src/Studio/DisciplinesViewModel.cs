@@ -9,6 +9,7 @@ using Mirilix.Core.Localization;
 
 namespace Mirilix.Revu.ViewModel.Core.Studio
 {
+    using EventArgs = System.EventArgs;
     public class DisciplinesViewModel : ViewModel, IDisciplineCollectionViewModel, IExplorerFilter
     {
         private List<IDisciplineItemViewModel> _items;

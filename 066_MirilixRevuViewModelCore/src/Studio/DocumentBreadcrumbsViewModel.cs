@@ -6,6 +6,7 @@ using Mirilix.Revu.ViewModel.Core.Studio.Interfaces;
 
 namespace Mirilix.Revu.ViewModel.Core.Studio
 {
+	using EventArgs = System.EventArgs;
 	public class DocumentBreadcrumbsViewModel : ViewModel, IBreadcrumbsViewModel
 	{
 		private List<IBreadcrumbViewModel> _items;

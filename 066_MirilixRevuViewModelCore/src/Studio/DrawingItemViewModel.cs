@@ -225,7 +225,7 @@ namespace Mirilix.Revu.ViewModel.Core.Studio
         private async Task<byte[]> GetThumbnail()
         {
             // A null stream from the provider gives a null thumbnail instead of an error.
-            return (await _drawingProvider.GetThumbnail(VersionInfo))?.ReadAllBytes();
+            return (await _drawingProvider.GetThumbnail(VersionInfo, System.Threading.CancellationToken.None))?.ReadAllBytes();
         }
 
         #endregion Protected Methods

@@ -19,6 +19,7 @@ using Mirilix.Studio.Services.FilingCabinet;
 
 namespace Mirilix.Revu.ViewModel.Core.Studio
 {
+    using EventArgs = System.EventArgs;
     /// <summary>
     /// View model for the drawings tab: owns the explorer and log child tabs, keeps a status label
     /// in step with update, download and export state, and answers sheet navigation queries against

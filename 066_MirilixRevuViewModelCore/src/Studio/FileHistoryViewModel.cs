@@ -5,7 +5,7 @@ using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Extensions;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces;
 using Mirilix.Studio.API.Client.Model;
-using Mirilix.Studio.API.Client.Model.ProjectItems;
+using Mirilix.Studio.API.Model;
 
 namespace Mirilix.Revu.ViewModel.Core.Studio
 {
@@ -19,7 +19,7 @@ namespace Mirilix.Revu.ViewModel.Core.Studio
             // Takes the list in the given order, so the last entry is treated as the most recent;
             // an empty list leaves both values null.
             LastModified = list.LastOrDefault()?.Timestamp.ToLocalTime();
-            LastCheckedInBy = list.LastOrDefault((i) => i.OperationType == RESTProjectItemOperationType.kCheckedIn)?.UserName;
+            LastCheckedInBy = list.LastOrDefault((i) => i.OperationType == RESTProjectItemOperationType.CheckIn)?.UserName;
         }
 
         public DateTime? LastModified { get; set; }

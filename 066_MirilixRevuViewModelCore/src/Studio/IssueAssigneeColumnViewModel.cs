@@ -17,7 +17,7 @@ namespace Mirilix.Revu.ViewModel.Core.Studio
             DescendingComparer = new ReverseComparer<IStudioItemViewModel>(comparer);
         }
 
-        public override ColumnKeys Key => ColumnKeys.SheetAssignee;
+        public override ColumnKeys Key => ColumnKeys.IssueAssignee;
         public override string Header => CoreLoc.Translated.StrAssignee;
         protected override IComparer<IStudioItemViewModel> AscendingComparer { get; }
         protected override IComparer<IStudioItemViewModel> DescendingComparer { get; }

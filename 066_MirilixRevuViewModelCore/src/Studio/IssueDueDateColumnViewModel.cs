@@ -18,7 +18,7 @@ namespace Mirilix.Revu.ViewModel.Core.Studio
             DescendingComparer = new ReverseComparer<IStudioItemViewModel>(comparer);
         }
 
-        public override ColumnKeys Key => ColumnKeys.SheetDueDate;
+        public override ColumnKeys Key => ColumnKeys.IssueDueDate;
         public override string Header => CoreLoc.Translated.StrDueDate;
         protected override IComparer<IStudioItemViewModel> AscendingComparer { get; }
         protected override IComparer<IStudioItemViewModel> DescendingComparer { get; }

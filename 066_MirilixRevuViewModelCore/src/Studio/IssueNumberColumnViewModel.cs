@@ -19,7 +19,7 @@ namespace Mirilix.Revu.ViewModel.Core.Studio
             DescendingComparer = new ReverseComparer<IStudioItemViewModel>(comparer);
         }
 
-        public override ColumnKeys Key => ColumnKeys.SheetNumber;
+        public override ColumnKeys Key => ColumnKeys.IssueNumber;
         public override string Header => CoreLoc.Translated.StrIssueId;
         protected override IComparer<IStudioItemViewModel> AscendingComparer { get; }
         protected override IComparer<IStudioItemViewModel> DescendingComparer { get; }

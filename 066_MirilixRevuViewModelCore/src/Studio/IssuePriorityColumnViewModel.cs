@@ -9,7 +9,7 @@ namespace Mirilix.Revu.ViewModel.Core.Studio
     public class IssuePriorityColumnViewModel : ExplorerColumnViewModel
     {
         /// <inheritdoc />
-        public override ColumnKeys Key { get; } = ColumnKeys.Priority;
+        public override ColumnKeys Key { get; } = ColumnKeys.IssuePriority;
 
         /// <inheritdoc />
         public override string Header => Mirilix.Core.Localization.CoreLoc.Translated.StrPriority;

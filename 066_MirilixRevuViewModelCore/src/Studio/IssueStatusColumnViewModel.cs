@@ -9,7 +9,7 @@ namespace Mirilix.Revu.ViewModel.Core.Studio
     public class IssueStatusColumnViewModel : ExplorerColumnViewModel
     {
         /// <inheritdoc />
-        public override ColumnKeys Key { get; } = ColumnKeys.Status;
+        public override ColumnKeys Key { get; } = ColumnKeys.IssueStatus;
 
         /// <inheritdoc />
         public override string Header => Mirilix.Core.Localization.CoreLoc.Translated.StrStatus;

@@ -14,6 +14,7 @@ using Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents;
 using Mirilix.Revu.ViewModel.Core.Threading;
 
 namespace Mirilix.Revu.ViewModel.Core.Studio {
+    using EventArgs = System.EventArgs;
     /// <summary>
     /// View model for the pending-changes list; Items mirrors Project.PendingChanges as
     /// FileViewModel wrappers and stays in step through CollectionChanged.

@@ -3,6 +3,7 @@ using Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents;
 using Mirilix.Revu.ViewModel.Core.Threading;
 
 namespace Mirilix.Revu.ViewModel.Core.Studio {
+    using EventArgs = System.EventArgs;
     /// <summary>
     /// Project root node; its name shows the project's name, and it starts expanded.
     /// </summary>

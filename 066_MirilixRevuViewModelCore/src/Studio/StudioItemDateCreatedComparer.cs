@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces;
-using Mirilix.Studio.Client.SDK.Common;
 
 namespace Mirilix.Revu.ViewModel.Core.Studio
 {

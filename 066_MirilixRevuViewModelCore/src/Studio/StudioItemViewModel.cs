@@ -3,7 +3,6 @@ using System.Diagnostics.CodeAnalysis;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Eventing;
 using Mirilix.Core.Utilities.Extensions;
-using Mirilix.Revu.ViewModel.Core.Enums;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces;
 using Mirilix.Revu.ViewModel.Core.Threading;
 

@@ -44,7 +44,11 @@ namespace Mirilix.Revu.ViewModel.Core.Measurements.Captions
 					// BuildCaptionOption returns null for types it does not list, so a supported
 					// flag without a case here would put a null into the list and break the sort
 					// and Dispose.
-					currentOptions.Add(BuildCaptionOption(pCaptionables, measType));
+					var option = BuildCaptionOption(pCaptionables, measType);
+					if (option != null)
+					{
+						currentOptions.Add(option);
+					}
 				}
 			}
 

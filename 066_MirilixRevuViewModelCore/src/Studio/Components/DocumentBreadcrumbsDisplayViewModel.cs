@@ -6,6 +6,7 @@ using Mirilix.Revu.ViewModel.Core.Studio.Interfaces;
 
 namespace Mirilix.Revu.ViewModel.Core.Studio.Components
 {
+   using EventArgs = System.EventArgs;
    /// <summary>View model for displaying document breadcrumbs, with overflow items shown in a menu.</summary>
    public class DocumentBreadcrumbsDisplayViewModel : ViewModel, IBreadcrumbsViewViewModel
    {

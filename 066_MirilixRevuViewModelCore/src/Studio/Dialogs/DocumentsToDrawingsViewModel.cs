@@ -377,7 +377,7 @@ namespace Mirilix.Revu.ViewModel.Core.Studio.Dialogs
             ProjectViewModel.GoOnlineAndExecute(() =>
             {
                 var e = ProjectViewModel.SelectProjectDocumentsToDrawings();
-                if (e.Result == BBDialogResult.Ok && !e.FileNodes.IsNullOrEmpty())
+                if (e.Result == BBDialogResult.OK && !e.FileNodes.IsNullOrEmpty())
                 {
                     AddDocuments(e.FileNodes);
                 }

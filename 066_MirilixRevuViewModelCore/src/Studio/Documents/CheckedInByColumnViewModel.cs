@@ -17,7 +17,7 @@ namespace Mirilix.Revu.ViewModel.Core.Studio.Documents
          DescendingComparer = new ReverseComparer<IStudioItemViewModel>(asc);
       }
 
-      public override ColumnKeys Key => ColumnKeys.CheckIn;
+      public override ColumnKeys Key => ColumnKeys.CheckedInBy;
       public override string Header => CoreLoc.Translated.StrLastCheckedInBy;
       /// <summary>
       /// This column's value comes from the file's history, which loads asynchronously.
@@ -44,7 +44,7 @@ namespace Mirilix.Revu.ViewModel.Core.Studio.Documents
          DescendingComparer = new ReverseComparer<IStudioItemViewModel>(asc);
       }
 
-      public override ColumnKeys Key => ColumnKeys.CheckOut;
+      public override ColumnKeys Key => ColumnKeys.CheckedOutBy;
       public override string Header => CoreLoc.Translated.StrCheckedOutBy;
 
       protected override IComparer<IStudioItemViewModel> AscendingComparer { get; }
@@ -79,7 +79,7 @@ namespace Mirilix.Revu.ViewModel.Core.Studio.Documents
       /// <summary>
       /// This column uses the general Date key rather than a key specific to modification date.
       /// </summary>
-      public override ColumnKeys Key => ColumnKeys.Date;
+      public override ColumnKeys Key => ColumnKeys.DateModified;
       public override string Header => CoreLoc.Translated.StrDateModified;
       public override bool IsAsyncValue => true;
 
@@ -105,7 +105,7 @@ namespace Mirilix.Revu.ViewModel.Core.Studio.Documents
          DescendingComparer = new ReverseComparer<IStudioItemViewModel>(asc);
       }
 
-      public override ColumnKeys Key => ColumnKeys.Kind;
+      public override ColumnKeys Key => ColumnKeys.Type;
       public override string Header => CoreLoc.Translated.StrType;
 
       protected override IComparer<IStudioItemViewModel> AscendingComparer { get; }

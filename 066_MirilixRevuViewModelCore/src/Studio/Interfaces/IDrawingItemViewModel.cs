@@ -1,7 +1,6 @@
 using Mirilix.Core.Utilities.Collections;
 using Mirilix.Revu.ViewModel.Core.Threading;
 using Mirilix.Studio.Services.FilingCabinet;
-using Mirilix.Studio.Services.Shared;
 using System.ComponentModel;
 
 namespace Mirilix.Revu.ViewModel.Core.Studio.Interfaces

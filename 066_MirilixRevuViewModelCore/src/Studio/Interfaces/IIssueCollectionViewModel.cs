@@ -1,4 +1,3 @@
-using Mirilix.Core.Utilities.Cache;
 using Mirilix.Core.Utilities.Collections;
 using Mirilix.Studio.Services.IssuesCache;
 using System.ComponentModel;

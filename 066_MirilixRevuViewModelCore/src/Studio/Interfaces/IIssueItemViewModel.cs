@@ -1,9 +1,6 @@
 using Mirilix.Core.Utilities.Collections;
 using Mirilix.Revu.ViewModel.Core.Threading;
-using Mirilix.Studio.Services.Issues.Results;
-using Mirilix.Studio.Services.Issues.TagsCache;
 using Mirilix.Studio.Services.IssuesCache;
-using Mirilix.Studio.Services.Shared.People;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Mirilix.Core.Interfaces;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities.Collections;
 using Mirilix.Revu.ViewModel.Core.Studio.Components.Comparers;
@@ -23,7 +22,7 @@ namespace Mirilix.Revu.ViewModel.Core.Studio.Components.Columns
             DescendingComparer = new ReverseComparer<IStudioItemViewModel>(comparer);
         }
 
-        public override ColumnKeys Key => ColumnKeys.IssuedDate;
+        public override ColumnKeys Key => ColumnKeys.DateIssued;
 
         public override string Header => CoreLoc.Translated.StrIssuedDate;
 

@@ -7,6 +7,7 @@ using Mirilix.Revu.ViewModel.Core.Studio.Interfaces;
 
 namespace Mirilix.Revu.ViewModel.Core.Studio.Drawings.MenuItems
 {
+	using EventArgs = System.EventArgs;
 	/// <summary>
 	/// Base for drawing-list menu items that act on the current selection. Construction needs a
 	/// non-null project and selection context; derived classes choose which change events to
