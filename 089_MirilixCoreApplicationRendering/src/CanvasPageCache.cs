@@ -15,6 +15,7 @@ using Timer = Mirilix.Core.Utilities.Threading.Timer;
 
 namespace Mirilix.Core.Application.Rendering
 {
+#if REPEATED_DECLARATION // older copy of RenderServices.Canvas.CanvasPageCache (src/RenderServices/Canvas/CanvasPageCache.cs, built), written for a GPU-aware engine (IRenderSurface.GpuBacked, PageView with scaleForHighRes)
     public class CanvasPageCache
     {
         private RenderService _renderService;
@@ -611,7 +612,11 @@ namespace Mirilix.Core.Application.Rendering
             }
         }
     }
+#endif
+}
 
+namespace Mirilix.Core.Application.Rendering.RenderServices.Bitmap
+{
     public class RenderToBitmapRequest : BaseRenderRequest
     {
         public Page Page { get; set; }

@@ -6,6 +6,7 @@ using DradeZa.PDFGraphics;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFTypes;
 using DradeZa.Util;
+using Mirilix.Core.Application.Rendering.RenderServices.Bitmap;
 
 using PDFGraphicsFactory = DradeZa.Dependencies.PDFFactory;
 

@@ -5,6 +5,7 @@ using DradeZa;
 using DradeZa.OptionalContent;
 using DradeZa.Util;
 using DradeZa.Annotations;
+using Mirilix.Core.Application.Rendering.RenderServices.Bitmap;
 
 namespace Mirilix.Core.Application.Rendering
 {

@@ -34,6 +34,10 @@ namespace Mirilix.Core.Application.Rendering
         /// Render the document on a background thread without firing the OnPageRendered event.
         /// Used to check how long the rendering will take.
         /// </summary>
-        BackgroundPageLoad
+        BackgroundPageLoad,
+        /// <summary>
+        /// Render a whole page into an image of its own, kept to show while the view is panned.
+        /// </summary>
+        PageThumbnail
     }
 }

@@ -27,6 +27,7 @@ namespace DradeZa.PDFGraphics.Rendering
         BB_SELECT,
         BB_SELECT_LIGHT,
         BB_TableForeColor,
-        BB_TableControlDarkDark
+        BB_TableControlDarkDark,
+        LinkBorder
     }
 }

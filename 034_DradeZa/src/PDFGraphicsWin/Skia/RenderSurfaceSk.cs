@@ -193,5 +193,11 @@ namespace DradeZa.PDFGraphicsWin.Skia
 				surfaceCanvas.Restore();
 			}
 		}
+
+        /// <inheritdoc />
+        public void Flush()
+        {
+            Surface.Canvas.Flush();
+        }
 	}
 }

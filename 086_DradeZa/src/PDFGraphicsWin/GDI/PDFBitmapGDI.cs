@@ -393,4 +393,11 @@ public class PDFBitmapGDI : INativeBitmap, IRenderSurface
     }
 
     public PDFBitmap GetPDFBitmap() => this.ToPDFBitmap();
+
+    /// <summary>
+    /// GDI+ draws straight into the bitmap's pixels, so nothing is left pending.
+    /// </summary>
+    public void Flush()
+    {
+    }
 }

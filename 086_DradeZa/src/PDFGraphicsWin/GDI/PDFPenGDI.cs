@@ -101,6 +101,7 @@ namespace DradeZa.PDFGraphicsWin.GDI
 
 
                 case PDFColors.BB_BLUE10:
+                case PDFColors.LinkBorder:
                     Pen = (Pen)_bluePen.Clone();
                     Pen.LineJoin = LineJoin.MiterClipped;
                     m_bBrushDisposable = true;

@@ -93,6 +93,7 @@ namespace DradeZa.PDFGraphicsWin.Skia
                 case PDFColors.ControlDark:
                     break;
                 case PDFColors.BB_BLUE10:
+                case PDFColors.LinkBorder:
                     this.Color = BBColor.FromArgb(0, 131, 219);
                     break;
                 case PDFColors.BB_SELECT:

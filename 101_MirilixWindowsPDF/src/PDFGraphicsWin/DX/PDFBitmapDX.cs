@@ -71,6 +71,19 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
 		}
 
 		/// <summary>
+		/// Sends the commands queued on the bitmap's own device to the GPU.
+		/// </summary>
+		public void Flush()
+		{
+			using (var bitmap1 = _pBitmap.QueryInterface<SharpDX.Direct2D1.Bitmap1>())
+			using (var surface = bitmap1.Surface)
+			using (var texture = surface.QueryInterface<SharpDX.Direct3D11.Texture2D>())
+			{
+				texture.Device.ImmediateContext.Flush();
+			}
+		}
+
+		/// <summary>
 		/// Copies the pixels from the GPU into a staging texture on the bitmap's own device and reads
 		/// them row by row (the mapped row pitch can be wider than Width * 4).
 		/// </summary>

@@ -168,6 +168,7 @@ namespace Mirilix.Windows.PDF.PDFGraphicsWin.DX
                     this.Brush = new D2D.SolidColorBrush(pDeviceContext2D, (Color4)new SharpDX.Color(System.Drawing.SystemColors.ControlDark.ToArgb()));
                     break;
                 case PDFColors.BB_BLUE10:
+                case PDFColors.LinkBorder:
                     this.Brush = new D2D.SolidColorBrush(pDeviceContext2D, (Color4)new SharpDX.Color(ColorUtil.BB_BLUE10.ToArgb()));
                     break;
                 case PDFColors.BB_SELECT:

@@ -22,5 +22,9 @@ namespace DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes
         /// </summary>
         void Save(string pStream, PDFImageFormat pImageFormat);
         PDFBitmap GetPDFBitmap();
+        /// <summary>
+        /// Finishes the drawing still pending on the surface, so that its pixels can be read or drawn elsewhere.
+        /// </summary>
+        void Flush();
     }
 }
