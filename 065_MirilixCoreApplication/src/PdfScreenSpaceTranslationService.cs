@@ -24,7 +24,7 @@ namespace Mirilix.Core.Application
         public static List<float> GetPdfSpaceBoundingBox(Page pPage, IMarkup markup)
         {
             // A view at origin and zoom 1 makes the conversion depend only on the page.
-            PageView tempView = new PageView(pPage, BBPointF.Empty, 1f);
+            PageView tempView = new PageView(pPage, BBPointF.Empty, 1f, 0, false);
             BBRectangleF rectPdfSpace = tempView.ScreenToPDF(new BBRectangleF((float)markup.BoundingBox.X, (float)markup.BoundingBox.Y, (float)markup.BoundingBox.Width, (float)markup.BoundingBox.Height));
             return new List<float>
             {
@@ -73,7 +73,7 @@ namespace Mirilix.Core.Application
         /// </summary>
         public static List<double> PDFToScreen(Page pPage, IList<float> pLinkRect)
         {
-            PageView tempView = new PageView(pPage, BBPointF.Empty, 1f);
+            PageView tempView = new PageView(pPage, BBPointF.Empty, 1f, 0, false);
             BBRectangleF bbRect = tempView.PDFToScreen(new BBRectangleF(pLinkRect[0], pLinkRect[1], pLinkRect[2], pLinkRect[3]));
             List<double> bbDoubleRect = new List<double> { bbRect.X, bbRect.Y, bbRect.X + bbRect.Width, bbRect.Y + bbRect.Height };
             return bbDoubleRect;

@@ -98,6 +98,15 @@ namespace Mirilix.Core.Utilities.Dependencies
             Stream pContents, string pMediType, int pOverrideTimeout = -1);
 
         /// <summary>
+        /// Uses BufferedStream's default 4096-byte buffer. Disposing the result also disposes
+        /// pStream.
+        /// </summary>
+        public Stream CreateBufferedStream(Stream pStream)
+        {
+            return new BufferedStream(pStream);
+        }
+
+        /// <summary>
         /// Created once per factory instance.
         /// </summary>
         private readonly IIgnoredHandlesCollection _ignoredHandles = new IgnoredHandlesCollection();

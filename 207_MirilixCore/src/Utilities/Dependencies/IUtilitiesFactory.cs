@@ -42,4 +42,5 @@ public interface IUtilitiesFactory
     public Task<HttpResponseMessage> CreateWebRequestPost(System.Uri pUri, string pOverrideUserAgent, string pContents, string pMediType, int pOverrideTimeout = -1);
     public Task<HttpResponseMessage> CreateWebRequestPost(System.Uri pUri, string pOverrideUserAgent, Stream pContents, string pMediType, int pOverrideTimeout = -1);
     System.Net.WebRequest CreateWebRequest(System.Uri pUri, string pOverrideUserAgent, int pOverrideTimeout = -1, long pOverrideContentLength = -1L);
+    Stream CreateBufferedStream(Stream pStream);
 }

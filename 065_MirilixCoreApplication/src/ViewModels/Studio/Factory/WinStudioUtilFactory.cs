@@ -6,9 +6,9 @@ using Mirilix.Studio.Client.SDK.Projects.TransferOperations.Amazon;
 using Mirilix.Studio.Client.SDK.Sessions.ServerState.Cache.Repositories;
 using Mirilix.Studio.Client.SDK.Sessions.ServerState.TransferOperations;
 using Mirilix.Studio.Client.SDK.StudioUtilities;
-using Mirilix.Studio.API.Client.Model.SessionDocuments;
+using Mirilix.Studio.API.Model;
 using System.Threading.Tasks;
-using Mirilix.Common.Utilities.Studio.Sessions.ServerState.SignalR;
+using Mirilix.Core.Utilities.Studio.Sessions.ServerState.SignalR;
 using System;
 using Mirilix.Studio.Client.SDK.Projects;
 using System.Threading;
@@ -36,7 +36,7 @@ namespace Mirilix.Core.Application.ViewModels.Studio.Factory {
 
 			return new Newtonsoft.Json.JsonSerializerSettings() {
 				Formatting = Newtonsoft.Json.Formatting.None,
-				TypeNameHandling = pNameHandling,
+				TypeNameHandling = (Newtonsoft.Json.TypeNameHandling)pNameHandling,
 				ContractResolver = new DictionaryAsArrayResolver()
 			};
 		}

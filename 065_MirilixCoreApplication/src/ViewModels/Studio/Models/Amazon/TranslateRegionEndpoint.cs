@@ -13,9 +13,9 @@ namespace Mirilix.Core.Application.ViewModels.Studio.Models.Amazon
 	{
 		private static readonly IReadOnlyDictionary<BbRegionEndpoint, RegionEndpoint> RegionEndpointMap = new Dictionary<BbRegionEndpoint, RegionEndpoint>
 		{
-			{BbRegionEndpoint.US_East_1, RegionEndpoint.USEast1},
-			{BbRegionEndpoint.EU_West_2, RegionEndpoint.EUWest2},
-			{BbRegionEndpoint.US_West_1, RegionEndpoint.USWest1},
+			{BbRegionEndpoint.UsEast1, RegionEndpoint.USEast1},
+			{BbRegionEndpoint.EuWest2, RegionEndpoint.EUWest2},
+			{BbRegionEndpoint.UsWest1, RegionEndpoint.USWest1},
 		};
 
 		/// <summary>

@@ -10,6 +10,7 @@ using Mirilix.Studio.Client.SDK.Projects;
 using Mirilix.Studio.API.Client.Model;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Studio.Client.SDK;
+using Mirilix.Studio.Client.SDK.ServerManagement;
 
 namespace Mirilix.Core.Application.ViewModels.Studio.Models.Amazon.Projects
 {

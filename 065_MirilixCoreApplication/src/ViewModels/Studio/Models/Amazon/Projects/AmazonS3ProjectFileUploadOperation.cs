@@ -14,6 +14,7 @@ using System.Net;
 using System.Threading;
 using System.Threading.Tasks;
 using Mirilix.Studio.Client.SDK;
+using Mirilix.Studio.Client.SDK.ServerManagement;
 
 namespace Mirilix.Core.Application.ViewModels.Studio.Models.Amazon.Projects
 {
