@@ -13,16 +13,13 @@ using RefresDocAction = System.Action;
 using Mirilix.Core.Application.ViewModels.Studio;
 using System.Runtime.CompilerServices;
 
-using Mirilix.Studio.SDK;
 using Newtonsoft.Json;
 using IdentityModel;
-using Mirilix.Studio.API.Models;
 using Mirilix.Core.Application.ViewModels;
 using DradeZa.Util;
 using Mirilix.Core.Application.Annotations;
 using Mirilix.Core.Application.Properties;
 using DradeZa.Annotations;
-using Mirilix.Core.Application.Model;
 using Mirilix.Core.Graphics;
 using DradeZa.OptionalContent;
 
@@ -330,7 +327,7 @@ namespace Mirilix.Core.Application
 
                     switch (ocOrder.OrderType)
                     {
-                        case OCOrder.OrderTypeEnum.Group:
+                        case OCOrder.OrderTypeEnum.Normal:
                             if (ocOrder.OCGroup != null)
                             {
                                 if (!useCount.Contains(ocOrder.OCGroup))
@@ -340,7 +337,7 @@ namespace Mirilix.Core.Application
                             }
                             break;
 
-                        case OCOrder.OrderTypeEnum.Configuration:
+                        case OCOrder.OrderTypeEnum.Group:
                             // sortedList holds every entry from the loop, so this check is never
                             // true and orderCount stays empty.
                             if (!sortedList.Contains(ocOrder))
@@ -450,7 +447,7 @@ namespace Mirilix.Core.Application
                 {
                     switch (Layer.OrderType)
                     {
-                        case OCOrder.OrderTypeEnum.Group:
+                        case OCOrder.OrderTypeEnum.Normal:
                             {
                                 OCGroup group = Layer.OCGroup;
                                 if (group != null)
@@ -462,7 +459,7 @@ namespace Mirilix.Core.Application
                             }
                             break;
 
-                        case OCOrder.OrderTypeEnum.Configuration:
+                        case OCOrder.OrderTypeEnum.Group:
                             pDocument.TransactionStart(Resources.StrRenameLayer);
                             Layer.SetTitle(pNewTitle);
                             Layer.OCConfiguration.Rebuild();

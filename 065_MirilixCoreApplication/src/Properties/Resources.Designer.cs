@@ -1192,5 +1192,59 @@ namespace Mirilix.Core.Application.Properties {
                 return ResourceManager.GetString("StrReplacePages", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Reorder layers.
+        /// </summary>
+        internal static string StrReorderLayers {
+            get {
+                return ResourceManager.GetString("StrReorderLayers", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Add layer.
+        /// </summary>
+        internal static string StrAddLayer {
+            get {
+                return ResourceManager.GetString("StrAddLayer", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to New layer.
+        /// </summary>
+        internal static string StrNewLayer {
+            get {
+                return ResourceManager.GetString("StrNewLayer", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Delete layer.
+        /// </summary>
+        internal static string StrDeleteLayer {
+            get {
+                return ResourceManager.GetString("StrDeleteLayer", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Set markup layer.
+        /// </summary>
+        internal static string StrSetMarkupLayer {
+            get {
+                return ResourceManager.GetString("StrSetMarkupLayer", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Rename layer.
+        /// </summary>
+        internal static string StrRenameLayer {
+            get {
+                return ResourceManager.GetString("StrRenameLayer", resourceCulture);
+            }
+        }
     }
 }
