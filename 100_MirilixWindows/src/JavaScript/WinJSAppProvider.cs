@@ -10,9 +10,9 @@ using DradeZa.Actions;
 using DradeZa.Dependencies;
 using DradeZa.JavaScript;
 using DradeZa.Util;
-using Mirilix.Windows.Dialogs;
+using Mirilix.Framework.Dialogs;
 using Mirilix.Windows.JavaScript.ExecDialog;
-using DialogBoxImageEnu = Mirilix.Windows.Dialogs.Dialog.DialogBoxImageEnu;
+using DialogBoxImageEnu = Mirilix.Framework.Dialogs.Dialog.DialogBoxImageEnu;
 using Microsoft.ClearScript;
 using System;
 using System.Collections.Generic;
@@ -23,6 +23,8 @@ using Mirilix.Windows.View;
 namespace Mirilix.Windows.JavaScript
 {
     using Redline = Mirilix.Framework.Redline;
+    using Menu = System.Windows.Forms.Menu;
+    using Document = DradeZa.Document;
 
     /// <summary>
     /// Windows desktop host for the script app object: dialogs, menus, mail, document opening and

@@ -3,7 +3,8 @@ namespace Mirilix.JavaScript
    /// <summary>
    /// Members take implicit values from 0 in declaration order (RangeError 0, HelpError 14).
    /// Inserting or reordering members changes any value that was stored or cast. The members after
-   /// HelpError are the errors the engine's script objects raise (NotPermitted 15 ... settingNotAllowed 41).
+   /// HelpError are the errors the engine's script objects raise (NotPermitted 15 ... settingNotAllowed 41), then the
+   /// script dialog's and the app host's (Properties 42 ... Security 47).
    /// </summary>
    public enum JSErrorEnum
       {
@@ -51,6 +52,12 @@ namespace Mirilix.JavaScript
       InvalidEnum,
       NoPermission,
       UnknownProperty,
-      settingNotAllowed
+      settingNotAllowed,
+      Properties,
+      Type,
+      reflection,
+      Argument,
+      IO,
+      Security
       }
    }

@@ -2,7 +2,7 @@ using Mirilix.Core.Graphics;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities.GUI;
 using DradeZa;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;

@@ -1,6 +1,6 @@
 using Mirilix.Core.Graphics;
 using DradeZa;
-using Mirilix.Windows.Support.Units;
+using Mirilix.Framework.Support.Units;
 using System;
 using System.Collections.Generic;
 using System.Linq;

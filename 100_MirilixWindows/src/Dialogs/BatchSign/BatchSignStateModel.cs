@@ -1,7 +1,6 @@
-using Mirilix.Core.Utilities.CodeContracts;
 using DradeZa;
 using DradeZa.Forms.Signature;
-using Mirilix.Windows.Support.Security.DigitalIDManager;
+using static Mirilix.Framework.Support.Security.DigitalIDManager;
 using System.Collections.Generic;
 
 namespace Mirilix.Windows.Dialogs.BatchSign

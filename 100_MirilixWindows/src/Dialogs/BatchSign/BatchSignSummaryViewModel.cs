@@ -22,7 +22,7 @@ using System.Collections.Concurrent;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
 using Mirilix.Revu.ViewModel.Core.Collections;
 using Mirilix.Windows.Dialogs.Stamp;
-using Mirilix.Windows.Support.Security;
+using Mirilix.Framework.Support.Security;
 using DradeZa.Database;
 using Mirilix.Windows.Support.Security.CertificateManager;
 using Mirilix.Windows.UI.WPF.Framework.ViewModelExtensions;

@@ -35,7 +35,7 @@ using Mirilix.Windows.Dialogs.Signatures;
 using Mirilix.Windows.DMS;
 using Mirilix.Windows.Support.Annotations.ComboBoxItems;
 using Mirilix.Windows.Support.DocumentManagement;
-using Mirilix.Windows.Support.Security;
+using Mirilix.Framework.Support.Security;
 
 namespace Mirilix.Windows.Dialogs.BatchSign
 {

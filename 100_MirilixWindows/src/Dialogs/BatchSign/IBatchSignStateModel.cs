@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using DradeZa.Forms.Signature;
 using SignatureAppearance = DradeZa.Forms.Signature.SignatureAppearance;
 using BBPage = DradeZa.Page;
-using Mirilix.Windows.Support.Security;
+using Mirilix.Framework.Support.Security;
 
 namespace Mirilix.Windows.Dialogs.BatchSign
 {

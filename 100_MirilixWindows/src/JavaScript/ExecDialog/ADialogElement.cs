@@ -1,4 +1,5 @@
-using Mirilix.JavaScript;
+extern alias v8;
+using v8::Mirilix.JavaScript;
 using Mirilix.Core.Utilities.UI.Support;
 using Microsoft.ClearScript;
 using System;
@@ -21,7 +22,8 @@ namespace Mirilix.Windows.JavaScript.ExecDialog
             align_fill,
             align_distribute,
             align_row,
-            align_offscreen
+            align_offscreen,
+            align_parent_row
         }
 
         protected static bool SHOW_DEBUG_GUIDLINES = false;

@@ -1,9 +1,10 @@
+extern alias v8;
 using System;
 using System.Drawing;
 using System.Windows.Forms;
 
 using Microsoft.ClearScript;
-using Mirilix.JavaScript;
+using v8::Mirilix.JavaScript;
 using Mirilix.Core.PDF;
 using System.Collections.Generic;
 

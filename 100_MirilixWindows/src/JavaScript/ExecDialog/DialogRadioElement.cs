@@ -1,6 +1,7 @@
+extern alias v8;
 using System;
 using System.Collections.Generic;
-using Mirilix.JavaScript;
+using v8::Mirilix.JavaScript;
 using System.Drawing;
 using Microsoft.ClearScript;
 

@@ -1,7 +1,8 @@
+extern alias v8;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using Mirilix.JavaScript;
+using v8::Mirilix.JavaScript;
 using System.Drawing;
 using Microsoft.ClearScript;
 using Mirilix.Core.Localization;

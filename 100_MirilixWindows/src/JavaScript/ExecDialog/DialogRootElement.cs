@@ -1,7 +1,8 @@
+extern alias v8;
 using System;
 using System.Windows.Forms;
 using System.Drawing;
-using Mirilix.JavaScript;
+using v8::Mirilix.JavaScript;
 using Microsoft.ClearScript;
 using System.Linq;
 

@@ -1,4 +1,5 @@
-using Mirilix.JavaScript;
+extern alias v8;
+using v8::Mirilix.JavaScript;
 using System.Drawing;
 using Microsoft.ClearScript;
 
