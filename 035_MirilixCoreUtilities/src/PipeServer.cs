@@ -71,6 +71,11 @@ namespace Mirilix.Core.Utilities
             this.m_bInvoke = true;
         }
 
+        public string Id
+        {
+            get { return this.m_sID; }
+        }
+
         /// <summary>
         /// Opens one more pipe instance under the name prefix plus this ID and waits for a client
         /// asynchronously; each connection consumes an instance, so a new one is opened after every

@@ -1,5 +1,4 @@
 using DradeZa.Tags;
-using Redline;
 
 namespace Mirilix.Windows.AutoMark
 {

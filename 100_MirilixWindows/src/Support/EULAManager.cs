@@ -1,12 +1,13 @@
 using System;
 using System.Xml;
-using Redline.Core;
 using System.Xml.Linq;
 using Mirilix.Windows.Properties;
 using Mirilix.Types.Core.Interfaces;
 
 namespace Mirilix.Windows.Support
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Acceptance is per Windows user name plus a byte sum of Resources.EULA_Light.
     /// </summary>

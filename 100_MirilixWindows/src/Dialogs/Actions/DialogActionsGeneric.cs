@@ -3,11 +3,12 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.IO;
 using DradeZa.Actions;
-using Mirilix.Framework.Redline;
 using Mirilix.Windows.Properties;
 
 namespace Mirilix.Windows.Dialogs.Actions
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Dialog for creating actions for many annotations
     /// </summary>

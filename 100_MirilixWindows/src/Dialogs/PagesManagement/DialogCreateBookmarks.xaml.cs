@@ -1,9 +1,10 @@
-using Redline;
 using Mirilix.Windows.UI.WPF.Controls;
 using System.Windows;
 
 namespace Mirilix.Windows.Dialogs.PagesManagement
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Interaction logic for DialogCreateBookmarks.xaml
     /// </summary>

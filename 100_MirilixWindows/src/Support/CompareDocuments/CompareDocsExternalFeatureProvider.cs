@@ -3,6 +3,9 @@ using Mirilix.Revu.Model.Core;
 
 namespace Mirilix.Windows.Support.CompareDocuments
 {
+    using Redline = Mirilix.Framework.Redline;
+    using PDF = DradeZa;
+
   /// <summary>
   /// Maps compare-documents view requests onto named features of the container.
   /// </summary>

@@ -5,10 +5,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
 using System.Xml.Linq;
-using Redline;
 
 namespace Mirilix.Windows.Support.ReduceFileSize
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Keeps named presets of reduction options and persists them through the user preference XML.
     /// </summary>
