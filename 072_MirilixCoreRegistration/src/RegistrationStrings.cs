@@ -23,7 +23,8 @@ namespace Mirilix.Core.Registration
     QEDITION,
     Mirilix_Universe,
     EDGE,
-    RLXTREME
+    RLXTREME,
+    Professional
 	}
 
 	public enum EnumLicenseStatus

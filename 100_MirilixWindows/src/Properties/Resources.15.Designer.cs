@@ -1114,6 +1114,27 @@ namespace Mirilix.Windows.Properties {
             }
         }
         
+        public static System.Drawing.Bitmap profile_64x64 {
+            get {
+                object obj = ResourceManager.GetObject("profile_64x64", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        public static System.Drawing.Bitmap welcome_dark {
+            get {
+                object obj = ResourceManager.GetObject("welcome_dark", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        public static System.Drawing.Bitmap welcome_light {
+            get {
+                object obj = ResourceManager.GetObject("welcome_light", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
         public static System.Drawing.Bitmap Splash {
             get {
                 object obj = ResourceManager.GetObject("Splash", resourceCulture);
