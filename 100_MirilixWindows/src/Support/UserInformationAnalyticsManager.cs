@@ -1,5 +1,6 @@
 using Mirilix.Admin.Library;
 using Mirilix.Core.Analytics;
+using Mirilix.Core.Utilities.Analytics;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Windows.Dialogs;
 using Microsoft.Win32;
@@ -8,6 +9,8 @@ using System.Collections.Generic;
 
 namespace Mirilix.Windows.Support
 {
+    using AnalyticsCategory = Mirilix.Core.Analytics.AnalyticsCategory;
+
     public class UserInformationAnalyticsManager
     {
         private WinAnalyticsRegistryHelper _winAnalyticsRegistryHelper;

@@ -55,6 +55,7 @@ namespace Mirilix.Core.Analytics
         UndoManager = 41,
         RadiusMeasurement = 42,
         Export3D = 43,
+        UserInformation = 44,
 
         // MRC 50-60 sets are reserved for Studio
         StudioProjects = 51,
