@@ -15,6 +15,9 @@ using JetBrains.Annotations;
 
 namespace Mirilix.Windows.Dialogs
 {
+    using View = System.Windows.Forms.View;
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Drop-down under a text box listing history and prefix matches, owner-drawn in the current
     /// theme; it closes on selection, Escape or lost focus.
