@@ -3,13 +3,10 @@ using Mirilix.Studio.API.Model;
 using Mirilix.Studio.Client.SDK.Projects;
 using Mirilix.Studio.Client.SDK.Projects.TransferOperations.Amazon;
 using Mirilix.Studio.Client.SDK.Sessions;
-using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net.Http;
-using System.Net.Http.Formatting;
 using System.Threading;
 using System.Threading.Tasks;
 using CreateShareLinkDto = Mirilix.Studio.API.Client.Model.Share.CreateShareLinkDto;
@@ -504,8 +501,7 @@ namespace Mirilix.Studio.Client.SDK
         public async Task<int> UploadStudioDBProjectFile(StudioProjectId pProjectId, int pFolderId, Stream pFileContents, string pFileName, int pCrc, TimeSpan pTimeout, EventHandler<TransferEventArgs> uploadProgressEvent)
         {
             var dto = new UploadProjectFileDto { DestinationFolderID = pFolderId, FileName = pFileName, CRC = pCrc, Comment = string.Empty };
-            var response = await this.SendMultipart($"projects/{pProjectId.Value}/items/upload", dto, pFileContents, CancellationToken.None).ConfigureAwait(false);
-            var result = JsonConvert.DeserializeObject<UploadProjectFileResponseDto>(await response.Content.ReadAsStringAsync().ConfigureAwait(false));
+            var result = await this.PostDataAsync<UploadProjectFileDto, UploadProjectFileResponseDto>($"projects/{pProjectId.Value}/items/upload", dto, pFileContents, CancellationToken.None).ConfigureAwait(false);
             uploadProgressEvent?.Invoke(this, new TransferEventArgs(pFileContents.Length, pFileContents.Length, pFileContents.Length));
             return result.ProjectItemID;
         }
@@ -513,29 +509,9 @@ namespace Mirilix.Studio.Client.SDK
         public async Task<bool> CheckInStudioDBProjectItem(StudioProjectId pProjectId, int pItemId, int pCRC, string pComment, bool? pIsMajor, Stream pStream, EventHandler<TransferEventArgs> UploadProgressEvent, CancellationToken cancelToken)
         {
             var dto = new CheckinProjectFileDto { CRC = pCRC.ToString("x8"), Comment = pComment, IsMajor = pIsMajor };
-            await this.SendMultipart($"projects/{pProjectId.Value}/items/{pItemId}/checkin", dto, pStream, cancelToken).ConfigureAwait(false);
+            await this.PostDataAsync<CheckinProjectFileDto, object>($"projects/{pProjectId.Value}/items/{pItemId}/checkin", dto, pStream, cancelToken).ConfigureAwait(false);
             UploadProgressEvent?.Invoke(this, new TransferEventArgs(pStream.Length, pStream.Length, pStream.Length));
             return true;
-        }
-
-        private async Task<HttpResponseMessage> SendMultipart<T>(string query, T value, Stream contents, CancellationToken cancelToken)
-        {
-            try
-            {
-                var content = new MultipartContent("related")
-                {
-                    new ObjectContent(typeof(T), value, new JsonMediaTypeFormatter()),
-                    new StreamContent(contents),
-                };
-                var response = await this.client.PostAsync(query, content, cancelToken).ConfigureAwait(false);
-                response.EnsureSuccessStatusCode();
-                return response;
-            }
-            catch (Exception e)
-            {
-                this.RethrowIfStudioError(e);
-                throw;
-            }
         }
     }
 }

@@ -28,8 +28,8 @@ namespace Mirilix.Studio.Client.SDK
         private const string REST_SERVICE = "RestService1";
         private const string HTTP_SERVICE = "HttpService";
         private const string AUTH_SERVICE = "AuthSettings";
-        private const string WEBTAB_PROJECT_NOTIFICATIONS = "WebtabSessionNotifications";
-        private const string WEBTAB_SESSION_NOTIFICATIONS = "WebtabProjectNotifications";
+        private const string WEBTAB_PROJECT_NOTIFICATIONS = "WebtabProjectNotifications";
+        private const string WEBTAB_SESSION_NOTIFICATIONS = "WebtabSessionNotifications";
         private const string WEBTAB_SHARED_LINKS = "WebtabManageShareLinks";
         private const string IDENTITY_SERVER = "IdentityServer";
         private const string WAG_SERVER = "WAG";

@@ -493,6 +493,29 @@ namespace Mirilix.Tests.StudioClientSDK
         }
 
         [Fact]
+        public void A_project_file_checked_in_goes_up_as_its_data_then_its_bytes_and_a_cancelled_check_in_sends_nothing()
+        {
+            using (var server = new StudioServer(r => new Reply { Status = 204 }))
+            {
+                var connection = server.Connect();
+                var project = new Mirilix.Studio.Client.SDK.Projects.StudioProjectId(new StudioEndpoint(server.Url), "111-222-333");
+
+                Assert.True(connection.CheckInStudioDBProjectItem(project, 9, 0x1a2b, "sheet 2 revised", true, new MemoryStream(Encoding.ASCII.GetBytes("%PDF-1.7 rev")), null, CancellationToken.None).Result);
+
+                var checkin = server.Seen.Single();
+                Assert.Equal("POST /api/projects/111-222-333/items/9/checkin", checkin.Method + " " + checkin.Path);
+                Assert.StartsWith("multipart/related", checkin.ContentType);
+                var body = Encoding.UTF8.GetString(checkin.Body);
+                Assert.Contains("\"CRC\":\"00001a2b\"", body);
+                Assert.True(body.IndexOf("sheet 2 revised") < body.IndexOf("%PDF-1.7 rev"));
+
+                var cancelled = connection.CheckInStudioDBProjectItem(project, 9, 0x1a2b, "again", null, new MemoryStream(new byte[] { 1 }), null, new CancellationToken(true));
+                Assert.IsAssignableFrom<OperationCanceledException>(Assert.Throws<AggregateException>(() => cancelled.Wait()).InnerException);
+                Assert.Single(server.Seen);
+            }
+        }
+
+        [Fact]
         public void A_project_file_kept_in_the_servers_database_is_downloaded_from_its_content()
         {
             Mirilix.Tests.StudioServices.NativeSqlite.Preload();

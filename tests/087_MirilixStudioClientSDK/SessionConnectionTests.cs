@@ -77,7 +77,9 @@ namespace Mirilix.Tests.StudioClientSDK
                         reply = new List<Api>
                         {
                             new Api { Id = "rest", Name = "RestService1", FullUrl = Url + "api", Protocol = "http" },
-                            new Api { Id = "signalr", Name = "SignalRService", FullUrl = Url.TrimEnd('/'), Protocol = "http" }
+                            new Api { Id = "signalr", Name = "SignalRService", FullUrl = Url.TrimEnd('/'), Protocol = "http" },
+                            new Api { Id = "sn", Name = "WebtabSessionNotifications", FullUrl = Url + "SessionNotifications.aspx", Protocol = "http" },
+                            new Api { Id = "pn", Name = "WebtabProjectNotifications", FullUrl = Url + "ProjectNotifications.aspx", Protocol = "http" }
                         };
                     }
                     else if (request.Path.StartsWith("/signalr/"))
@@ -273,6 +275,124 @@ namespace Mirilix.Tests.StudioClientSDK
                 {
                     try { Directory.Delete(cacheDir, true); } catch (IOException) { }
                 }
+            }
+        }
+
+        /// <summary>A session joined online over the server's API and hub, its state cached below cacheDir.</summary>
+        private static StudioSession Join(StudioServer server, string cacheDir)
+        {
+            Mirilix.Tests.StudioServices.NativeSqlite.Preload();
+            var connection = server.Connect();
+            var logger = new StudioLogger(m => { });
+            var behaviors = new DefaultStudioBehaviors { SessionCacheRootPathProvider = new CacheRoot(cacheDir) };
+            var user = new StudioUser(connection.UserInfo, "ann@x", "Revu/21", behaviors, new ServerConfiguration(logger), logger);
+            user.GoOnline(connection);
+            var id = new StudioSessionId(new StudioEndpoint(server.Url), "444-555-666");
+            var session = new StudioSession(user, id, null, new SessionPathsProvider(new CacheRoot(cacheDir)));
+            Assert.True(session.Data.Connect(user.AuthenticatedConnection).Wait(TimeSpan.FromSeconds(30)));
+            return session;
+        }
+
+        [Fact]
+        public void A_joined_sessions_history_holds_the_newest_page_and_reads_the_older_entries_when_all_are_asked_for()
+        {
+            var cacheDir = Path.Combine(Path.GetTempPath(), "sdk-session-" + Guid.NewGuid().ToString("N"));
+            using (var server = new StudioServer(r =>
+            {
+                if (r.Path == "/api/sessions/444-555-666/history?count=100&desc=True")
+                    return new List<ChatDto>
+                    {
+                        new ChatDto { HistoryID = 14, SequenceID = 3, ChatText = "sheet 3 done", UserID = 4 },
+                        new ChatDto { HistoryID = 13, SequenceID = 2, ChatText = "see sheet 3", UserID = 5 }
+                    };
+                if (r.Path == "/api/sessions/444-555-666/history?fromID=2&desc=True")
+                    return new List<ChatDto> { new ChatDto { HistoryID = 12, SequenceID = 1, ChatText = "welcome", UserID = 5 } };
+                return Api(r);
+            }))
+            {
+                try
+                {
+                    var session = Join(server, cacheDir);
+
+                    var newest = session.History.ToList();
+                    Assert.Equal(new[] { "see sheet 3", "sheet 3 done" }, newest.Select(c => c.Message));
+                    Assert.True(newest[1].CreatedByMe);
+                    Assert.True(session.History.MoreHistoryItemsAvailable);
+
+                    Assert.True(session.History.LoadAllChats().Wait(TimeSpan.FromSeconds(10)));
+
+                    Assert.Equal(new[] { "welcome", "see sheet 3", "sheet 3 done" }, session.History.Select(c => c.Message));
+                    Assert.False(session.History.MoreHistoryItemsAvailable);
+                    session.Leave().Wait(TimeSpan.FromSeconds(10));
+                }
+                finally
+                {
+                    try { Directory.Delete(cacheDir, true); } catch (IOException) { }
+                }
+            }
+        }
+
+        [Fact]
+        public void A_markup_edited_on_an_opened_document_is_queued_and_uploaded_with_its_chat_by_the_sessions_uploader()
+        {
+            var cacheDir = Path.Combine(Path.GetTempPath(), "sdk-session-" + Guid.NewGuid().ToString("N"));
+            using (var server = new StudioServer(r =>
+            {
+                if (r.Method == "GET" && r.Path == "/api/documents/7/markups")
+                    return Json("[{\"MarkupID\":31,\"PageNumber\":3,\"Type\":\"Cloud\",\"CRC\":\"1a2b\",\"Size\":3,\"SortKey\":1.0,\"UserID\":4,\"MarkupResources\":[]}]");
+                return Api(r);
+            }))
+            {
+                try
+                {
+                    var session = Join(server, cacheDir);
+                    Assert.True(Eventually(() => session.Documents.Any()));
+                    var documentId = session.Documents.Single().Id;
+                    var content = session.Documents.GetDynamicContentState(documentId);
+                    Assert.True(content.Refresh().Wait(TimeSpan.FromSeconds(10)));
+
+                    var markupId = new SessionMarkupId(documentId, 31);
+                    var edited = new Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending.PendingItems.PendingMarkupDto
+                    {
+                        MarkupID = 31, PageNumber = 3, Type = "Cloud", CRC = "9f9f", Size = 3, SortKey = 1.0, UserID = 4,
+                        Blob = Convert.ToBase64String(new byte[] { 7, 8, 9 }),
+                        MarkupResources = new List<Mirilix.Studio.API.Client.Model.SessionMarkupResources.SessionMarkupResourceDto>(),
+                        MarkupResourcesWithContent = new List<Mirilix.Studio.API.Client.Model.SessionMarkupResources.SessionMarkupResourceWithContent>()
+                    };
+                    var item = session.PendingItemFactory.Instantiate(new Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending.PendingItems.PendingMarkupsData
+                    {
+                        id = new Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending.PendingItemId { Guid = Guid.NewGuid(), SessionId = session.Id },
+                        ChatMessage = "cloud moved", SessionDocumentId = documentId,
+                        Markups = new Dictionary<SessionMarkupId, Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending.PendingItems.PendingMarkupDto> { { markupId, edited } }
+                    });
+
+                    Assert.True(session.Data.Uploader.EnqueueForUpload(item).Wait(TimeSpan.FromSeconds(10)));
+
+                    Assert.True(Eventually(() => !session.Data.Uploader.UploadQueue.Any()));
+                    string batch;
+                    lock (server.Seen) batch = server.Seen.Single(r => r.Method == "PUT" && r.Path == "/api/documents/7/markups").Body;
+                    Assert.Contains("\"ChatMessage\":\"cloud moved\"", batch);
+                    Assert.Contains("\"CRC\":\"9f9f\"", batch);
+                    Assert.Equal("9f9f", content.Markups[markupId].CRC);
+                    session.Leave().Wait(TimeSpan.FromSeconds(10));
+                }
+                finally
+                {
+                    try { Directory.Delete(cacheDir, true); } catch (IOException) { }
+                }
+            }
+        }
+
+        [Fact]
+        public void The_notification_pages_of_a_session_and_of_a_project_are_the_ones_discovery_names_for_each()
+        {
+            using (var server = new StudioServer(Api))
+            {
+                var connection = server.Connect();
+                var endpoint = new StudioEndpoint(server.Url);
+
+                Assert.Equal(server.Url + "SessionNotifications.aspx", connection.GetManageNotificationsUrl(new StudioSessionId(endpoint, "444-555-666")).Result);
+                Assert.Equal(server.Url + "ProjectNotifications.aspx", connection.GetManageNotificationsUrl(new Mirilix.Studio.Client.SDK.Projects.StudioProjectId(endpoint, "111-222-333")).Result);
             }
         }
 

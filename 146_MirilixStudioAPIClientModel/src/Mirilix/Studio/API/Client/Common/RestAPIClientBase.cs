@@ -11,6 +11,7 @@ using System.Net;
 using System.Net.Http;
 using System.Net.Http.Formatting;
 using System.Net.Http.Headers;
+using System.Threading;
 using System.Threading.Tasks;
 #pragma warning disable CS1591
 
@@ -341,7 +342,12 @@ namespace Mirilix.Studio.API.Client.Common
             }
         }
 
-        protected async Task<TResponse> PostDataAsync<T, TResponse>(string query, T value, byte[] blob)
+        protected Task<TResponse> PostDataAsync<T, TResponse>(string query, T value, byte[] blob)
+        {
+            return PostDataAsync<T, TResponse>(query, value, new MemoryStream(blob), CancellationToken.None);
+        }
+
+        protected async Task<TResponse> PostDataAsync<T, TResponse>(string query, T value, Stream stream, CancellationToken cancelToken)
         {
             try
             {
@@ -350,9 +356,9 @@ namespace Mirilix.Studio.API.Client.Common
                 var content = new MultipartContent("related")
                 {
                     new ObjectContent(typeof(T), value, new JsonMediaTypeFormatter()),
-                    new ByteArrayContent(blob),
+                    new StreamContent(stream),
                 };
-                var response = await this.client.PostAsync(query, content).ConfigureAwait(false);
+                var response = await this.client.PostAsync(query, content, cancelToken).ConfigureAwait(false);
                 response.EnsureSuccessStatusCode();
                 return await response.Content.ReadAsAsync<TResponse>();
             }
