@@ -1121,6 +1121,13 @@ namespace Mirilix.Windows.Properties {
             }
         }
         
+        public static System.Drawing.Bitmap copy {
+            get {
+                object obj = ResourceManager.GetObject("copy", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
         public static System.Drawing.Bitmap toolsets_upload {
             get {
                 object obj = ResourceManager.GetObject("toolsets_upload", resourceCulture);

@@ -6,7 +6,6 @@ namespace Mirilix.Windows.Tabs.Markup.Summary
     using DradeZa.Annotations;
     using DradeZa.Util;
     using DradeZa.Util.Report;
-    using Mirilix.Types.Core.MeasurementTools;
     using System;
     using System.Collections.Generic;
     using System.IO;

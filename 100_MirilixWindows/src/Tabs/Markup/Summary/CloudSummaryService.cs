@@ -92,7 +92,7 @@ namespace Mirilix.Windows.Tabs.Markup.Summary
             Revu.ViewModel.Core.MessageBoxViewModel oMessageBoxViewModel = new Revu.ViewModel.Core.MessageBoxViewModel(
                 CoreLoc.Translated.StrMarkupSummary,
                 pMessage,
-                Revu.ViewModel.Core.Interfaces.AlertButtons.OK,
+                Revu.ViewModel.Core.Interfaces.AlertButtons.Ok,
                 pAlertType,
                 false,
                 null,

@@ -10,6 +10,7 @@ namespace Mirilix.Windows.Tabs.Markup.Summary
         /// </summary>
         Markups,
         Totals,
-        MarkupsAndTotals
+        MarkupsAndTotals,
+        None
     }
 }
