@@ -1,9 +1,10 @@
 using Mirilix.Core.Localization.Properties;
-using Mirilix.Windows.Dialogs;
+using Mirilix.Framework.Dialogs;
 using System.Windows.Forms;
 
 namespace Mirilix.Windows.Redaction
 {
+	using Redline = Mirilix.Framework.Redline;
 
 
 	/// <summary>
