@@ -1,5 +1,5 @@
 using System;
-using Mirilix.Windows.UI.WinForms.Controls.TreeListView;
+using Mirilix.Utilities.GUI.TreeListView;
 using System.Drawing;
 using DradeZa.OptionalContent;
 using System.Windows.Forms;

@@ -1,6 +1,6 @@
 using Mirilix.Core.Localization;
-using Mirilix.Windows.UI.Themes.BBTheme;
-using Mirilix.Windows.UI.WinForms.Controls.TreeListView;
+using Mirilix.Windows.UI.Themes;
+using Mirilix.Utilities.GUI.TreeListView;
 using System.Drawing;
 
 namespace Mirilix.Windows.Tabs.Markup
