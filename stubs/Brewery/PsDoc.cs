@@ -4,7 +4,7 @@
 // signatures 148's IPSDoc gives them. It keeps the document's state plainly, so what a caller writes
 // (input files, page offset, doc info, custom info, bookmarks, destinations, hyperlink infos, doc view,
 // raw PostScript, password, stamp page) is what it reads back. What needs the engine (converting,
-// saving the PDF, the save-as dialog, the PDFMark annotations) answers with the failure value its
+// saving the PDF, the save-as dialog, the PDFMark annotations, the converter's conversion) answers with the failure value its
 // callers check, or throws NotSupportedException where they check none.
 // Compiled into the core (035_MirilixCoreUtilities.csproj) beside 129's PsDoc.cs (its Log).
 using System;
@@ -34,6 +34,7 @@ namespace Mirilix.Brewery
         private readonly StringBuilder _rawPostscript = new StringBuilder();
         private int _stampPage;
         private string _userEnteredPassword;
+        private readonly AConverter _converter = new EngineConverter();
 
         public PsDoc(IBBSaveAsDialogFactory pSaveAsDialogFactory, IFileSourceFactory pFileSourceFactory)
         {
@@ -186,12 +187,23 @@ namespace Mirilix.Brewery
 
         public string GetUtilsConverterErrorDescription() => NO_ENGINE;
 
-        public Utilities GetUtils() => new Utilities();
+        public Utilities GetUtils() => new Utilities(_converter);
     }
 
     public partial class Utilities
     {
-        /// <summary>The converter is the engine.</summary>
-        public AConverter GetConverter() => throw new NotSupportedException(PsDoc.NO_ENGINE);
+        private readonly AConverter _converter;
+
+        public Utilities() : this(new EngineConverter())
+        {
+        }
+
+        public Utilities(AConverter pConverter)
+        {
+            _converter = pConverter;
+        }
+
+        /// <summary>The document's converter (stubs/Brewery/Converter.cs): no engine stands behind it.</summary>
+        public AConverter GetConverter() => _converter;
     }
 }

@@ -70,8 +70,9 @@ namespace Mirilix.Tests.Part076
         }
 
         // AutoCAD's add-in starts the plug-in with AutoCAD's application. The start asks the PDF conversion engine
-        // for its file types; the engine is outside code, not part of this build, so the start stops there, after
-        // taking the host's application. The drawing AutoCAD has active is then wrapped as the framework asks for
+        // for its file types (the engine's stand-in offers none of its own), then reads the plug-in's job options
+        // from the Brewery settings folder, which only the installer writes: none here, so the start stops there,
+        // after taking the host's application. The drawing AutoCAD has active is then wrapped as the framework asks for
         // it, and the batch's sheet choices list its layouts in tab order (model space is tab 0).
         [Fact]
         public void StartStopsAtTheConversionEngineAndTheActiveDrawingListsItsLayoutsInTabOrder()
@@ -85,8 +86,8 @@ namespace Mirilix.Tests.Part076
             host.Documents.Items.Add(drawing);
             var plugin = new AcadPlugin23();
 
-            var error = Assert.Throws<NotSupportedException>(() => plugin.Initialize(new AcadApplication(host)));
-            Assert.Contains("conversion engine", error.Message);
+            var error = Assert.Throws<System.IO.DirectoryNotFoundException>(() => plugin.Initialize(new AcadApplication(host)));
+            Assert.Contains("Settings", error.Message);
 
             ANativeDoc doc = plugin.GetActiveDoc();
 
@@ -109,7 +110,7 @@ namespace Mirilix.Tests.Part076
             drawing.ActiveLayout = drawing.Layouts.Items[0];
             host.Documents.Items.Add(drawing);
             var plugin = new AcadPlugin23();
-            Assert.Throws<NotSupportedException>(() => plugin.Initialize(new AcadApplication(host)));
+            Assert.Throws<System.IO.DirectoryNotFoundException>(() => plugin.Initialize(new AcadApplication(host)));
             ANativeDoc doc = plugin.GetActiveDoc();
             Assert.Null(doc.GetNativeData("PltSel"));
 

@@ -11,7 +11,7 @@ namespace Mirilix.Tests.Part076
 {
     // The main program picks the AutoCAD plug-in of the running release (17 .. 25.1). Each release plug-in starts
     // on AutoCAD's application as the 23 one does (played by AcadPlugin23Tests' plain objects), stops at the
-    // conversion engine, and then wraps the active drawing in its own release's document.
+    // installer's job options, and then wraps the active drawing in its own release's document.
     public class AcadReleasePluginsTests
     {
         public AcadReleasePluginsTests() { Mirilix.Windows.Utilities.Dependencies.WinUtilitiesFactory.Create(true); }
@@ -43,8 +43,8 @@ namespace Mirilix.Tests.Part076
             drawing.ActiveLayout = drawing.Layouts.Items[1];
             host.Documents.Items.Add(drawing);
 
-            var error = Assert.Throws<NotSupportedException>(() => plugin.Initialize(new AcadApplication(host)));
-            Assert.Contains("conversion engine", error.Message);
+            var error = Assert.Throws<System.IO.DirectoryNotFoundException>(() => plugin.Initialize(new AcadApplication(host)));
+            Assert.Contains("Settings", error.Message);
 
             ANativeDoc doc = plugin.GetActiveDoc();
             Assert.IsType(docType, doc);

@@ -44,18 +44,35 @@ namespace Mirilix.Tests.WelvoDor201
             public static APlugin Plugin => m_oPushbuttonPub?.Plugin;
         }
 
-        // Revit runs the add-in's Create PDF command; the framework loads the Revit plug-in (201)
+        // The Brewery's settings folder of the Revit plug-in as the installer leaves it: one job options
+        // file. createdRoot is the first folder on its path that was not there before (null if none).
+        static string InstallJobOptions(out string createdRoot)
+        {
+            string folder = System.IO.Path.Combine(Mirilix.Brewery.Utilities.GetBrewerySettingsFolder(), "Revit.plugin");
+            createdRoot = null;
+            for (string dir = folder; dir != null && !System.IO.Directory.Exists(dir); dir = System.IO.Path.GetDirectoryName(dir))
+                createdRoot = dir;
+            System.IO.Directory.CreateDirectory(folder);
+            string file = System.IO.Path.Combine(folder, "WelvoDor201-" + Guid.NewGuid().ToString("N") + ".joboptions");
+            System.IO.File.WriteAllText(file, "%HeightValue 1100\r\n%WidthValue 850\r\n%DownSampleResolution 300\r\n");
+            return file;
+        }
+
+        // Revit runs the add-in's Create PDF (then Batch PDF) command; the framework loads the Revit plug-in (201)
         // that the installer registered for "Revit2017" and gives it the host. The plug-in's
-        // settings ask the PDF conversion engine for its file types; the engine is outside code,
-        // not part of this build, so the plug-in is dropped and the command tells Revit.
+        // settings ask the conversion engine for its file types (the engine stand-in offers none of
+        // its own) and take the installed job options; then the framework looks for the product's
+        // PDF printer, which only the installer's driver adds: none here, so the plug-in is dropped
+        // and the command tells Revit.
         [Fact]
-        public void CreatePdfCommandLoadsTheRegisteredPlugInWhichStopsAtTheConversionEngine()
+        public void CreatePdfCommandLoadsTheRegisteredPlugInWhichStopsAtThePdfPrinter()
         {
             var registry = new InstalledRegistry();
             string year = Mirilix.Core.Utilities.Dependencies.UtilitiesFactory.Worker.GetBrand().ProductYear;
             using (IBBRegistryKey plugins = registry.LocalMachine.CreateSubKey("Software\\Mirilix Software\\" + year + "\\Plugins\\Plugins"))
                 plugins.SetValue("Revit2017", typeof(P.RevitPlugin).Assembly.Location);
             BBRegistryFactory.SetRegistry(registry);
+            string jobOptions = InstallJobOptions(out string createdRoot);
             try
             {
                 var doc = new Document { Title = "Tower", PathName = "/tmp/Tower.rvt" };
@@ -70,15 +87,25 @@ namespace Mirilix.Tests.WelvoDor201
                 Assert.Equal(Result.Failed, result);
                 Assert.Equal("Could not create Mirilix Plugin for Revit.", message);
                 Assert.Null(CommandProbe.Plugin);
-                // the step where the plug-in stops, as the framework runs it
+                // Batch PDF asks for the plug-in the same way and stops at the same step
+                message = null;
+                Assert.Equal(Result.Failed, new W.BatchPDFCommand().Execute(new ExternalCommandData { Application = app }, ref message, new ElementSet()));
+                Assert.Equal("Could not create Mirilix Plugin for Revit.", message);
+                // the plug-in's own start, as the framework runs it before the printer check
                 var plugin = new P.RevitPlugin();
-                var error = Assert.Throws<NotSupportedException>(() => plugin.Initialize(app));
-                Assert.Contains("conversion engine", error.Message);
+                Assert.True(plugin.Initialize(app));
+                AConversionSettings settings = plugin.GlobalConversionSettings;
+                Assert.Empty((System.Collections.Generic.List<SupportedFileType>)settings.Get(AConversionSettings.DEF_FILE_TYPE_LIST));
+                Assert.Equal(1100, settings.GetJobOptsCopy().Height);
+                Assert.Equal(850, settings.GetJobOptsCopy().Width);
             }
             finally
             {
                 BBRegistryFactory.Reset();
                 Registry.CurrentUser.DeleteSubKeyTree(registry.Root, false);
+                System.IO.File.Delete(jobOptions);
+                if (createdRoot != null)
+                    System.IO.Directory.Delete(createdRoot, true);
             }
         }
 
