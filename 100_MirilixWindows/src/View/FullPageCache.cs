@@ -17,6 +17,8 @@ using SkiaSharp;
 
 namespace Mirilix.Windows.View
 {
+    using Redline = Mirilix.Framework.Redline;
+
     public class FullPageCache : IDisposable
     {
         /// <summary>
@@ -150,14 +152,14 @@ namespace Mirilix.Windows.View
             }
         }
 
-        private void OnDocClose(object sender, DocumentCloseEventArgs e)
+        private void OnDocClose(Document document)
         {
             // Filtering and disposing run off the calling thread. The ToList snapshots avoid
             // enumerating while entries are removed, and TryRemove skips entries already removed
             // by another path.
             _ = Task.Run(() =>
             {
-                foreach (var kvp in _pageBuilds.Where(kvp => kvp.Key.Document == e.Document).ToList())
+                foreach (var kvp in _pageBuilds.Where(kvp => kvp.Key.Document == document).ToList())
                 {
                     if (_pageBuilds.TryRemove(kvp.Key, out var existingRequest))
                     {
@@ -165,7 +167,7 @@ namespace Mirilix.Windows.View
                     }
                 }
 
-                foreach (var kvp in _fullPageDict.Where(kvp => kvp.Value.Page.Document == e.Document).ToList())
+                foreach (var kvp in _fullPageDict.Where(kvp => kvp.Value.Page.Document == document).ToList())
                 {
                     if (_fullPageDict.TryRemove(kvp.Key, out var existingEntry))
                     {
