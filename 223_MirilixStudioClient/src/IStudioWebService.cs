@@ -8,7 +8,9 @@ using Mirilix.Studio.API.Client.Model;
 using Mirilix.Studio.API.Client.Model.SessionMarkups;
 using Mirilix.Studio.API.Client.Model.Sessions;
 using Mirilix.Studio.Client.Projects;
-using StudioRestService;
+using static Mirilix.Studio.Client.StudioRestService;
+using SessionData = Mirilix.Studio.Data.SessionData;
+using GetIdentityResponse = Mirilix.Studio.Data.GetIdentityResponse;
 
 namespace Mirilix.Studio.Client
 {

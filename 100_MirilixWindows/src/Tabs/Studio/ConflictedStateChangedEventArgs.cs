@@ -1,5 +1,6 @@
 using Mirilix.Windows.Tabs.Studio.Projects;
 using System;
+using Mirilix.Studio.Client;
 
 namespace Mirilix.Windows.Tabs.Studio
 {

@@ -1,4 +1,5 @@
 using System;
+using Mirilix.Studio.Client;
 
 namespace Mirilix.Windows.Tabs.Studio.Models
 {

@@ -1,5 +1,6 @@
 using System;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
+using Mirilix.Studio.Client;
 
 namespace Mirilix.Windows.Tabs.Studio.StudioEventArgs
 {

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 using Mirilix.Windows.Tabs.Studio.UIModels.Abstractions;
+using Mirilix.Studio.Client;
 
 namespace Mirilix.Windows.Tabs.Studio.UIModels
 {

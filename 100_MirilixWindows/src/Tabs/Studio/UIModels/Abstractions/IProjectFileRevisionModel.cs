@@ -1,6 +1,7 @@
 using System;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 using Mirilix.Windows.Tabs.Studio.StudioEventArgs;
+using Mirilix.Studio.Client;
 
 namespace Mirilix.Windows.Tabs.Studio.UIModels.Abstractions
 {
