@@ -3,6 +3,8 @@ using Mirilix.Utilities.Collaboration;
 using Mirilix.Windows.Tabs.Studio.DataTransferObjects;
 using System;
 using System.Collections.Generic;
+using ProjectPrivileges = Mirilix.Studio.Client.ProjectPrivileges;
+using ProjectType = Mirilix.Studio.Client.ProjectType;
 
 namespace Mirilix.Windows.Tabs.Studio.Models.Abstractions
 {

@@ -1,6 +1,7 @@
 namespace Mirilix.Windows.Tabs.Studio.Models.Abstractions
 {
     using Mirilix.Studio.Data.ResponseObjects;
+    using ProjectFileState = Mirilix.Studio.Client.ProjectFileState;
 
     /// <summary>
     /// A file in a project tree, combining server-side properties with local state such as lock

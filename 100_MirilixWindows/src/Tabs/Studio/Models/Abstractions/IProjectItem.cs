@@ -2,6 +2,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models.Abstractions
 {
     using Mirilix.Studio.Client.Cache;
     using System;
+    using IProjectItemRepository = Mirilix.Studio.Client.IProjectItemRepository;
 
     /// <summary>
     /// Common base for files and folders in the project tree.
