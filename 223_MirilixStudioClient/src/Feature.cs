@@ -41,6 +41,10 @@ namespace Mirilix.Studio.Client
         ViewRecentSessions,
         ViewSessionsAssociatedWithProject,
         ShareLink,
-        EditOffline
+        EditOffline,
+        BeginCheckoutToExistingPath,
+        V2_1_1_ReturnProjectFile,
+        ProjectCopy,
+        OpenPdfFromAWS
     }
 }
