@@ -24,13 +24,24 @@ namespace Autodesk.AutoCAD.ApplicationServices
         public int Count => _docs.Count;
         private readonly List<Document> _docs = new List<Document>();
         public Document MdiActiveDocument { get; private set; }
+        /// <summary>Raised when a document becomes the active one.</summary>
+        public event DocumentCollectionEventHandler DocumentActivated;
         /// <summary>Opens a document and makes it the active one: the host's part, played by a test.</summary>
         public Document Add(Database db, string name)
         {
             var d = new Document(db, name); _docs.Add(d); MdiActiveDocument = d; HostApplicationServices.WorkingDatabase = db;
+            DocumentActivated?.Invoke(this, new DocumentCollectionEventArgs(d));
             return d;
         }
     }
+
+    public class DocumentCollectionEventArgs : EventArgs
+    {
+        public DocumentCollectionEventArgs(Document document) { Document = document; }
+        public Document Document { get; }
+    }
+
+    public delegate void DocumentCollectionEventHandler(object sender, DocumentCollectionEventArgs e);
 
     public static class DocumentExtension
     {

@@ -26,7 +26,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
     public abstract class DisposableWrapper : IDisposable
     {
-        public virtual void Dispose() { }
+        public virtual void Dispose() { IsDisposed = true; }
+        public bool IsDisposed { get; private set; }
     }
 
     public enum DwgVersion { AC1027 = 29, Current = 33 }
@@ -34,6 +35,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
     public class DBObject : Autodesk.AutoCAD.GraphicsInterface.Drawable
     {
         public ObjectId ObjectId { get; internal set; }
+        public ObjectId Id => ObjectId;
         public ObjectId OwnerId { get; set; }
         public bool IsErased { get; set; }
         /// <summary>The object's extended data (null when it has none).</summary>
@@ -72,7 +74,31 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public bool Visible { get; set; } = true;
         public bool HasFields { get; set; }
         /// <summary>The simpler objects this entity breaks into (the host's part: a test fills them).</summary>
-        public List<DBObject> ExplodedPieces { get; } = new List<DBObject>();
+        public List<DBObject> ExplodedPieces { get; private set; } = new List<DBObject>();
+        /// <summary>Sets the layer by its id, and the layer name from its record when the drawing holds it.</summary>
+        public void SetLayerId(ObjectId newValue, bool allowHidden)
+        {
+            LayerId = newValue;
+            if (!newValue.IsNull && newValue.GetObject(OpenMode.ForRead) is SymbolTableRecord layer) Layer = layer.Name;
+        }
+        public Autodesk.AutoCAD.Runtime.RXClass GetRXClass() => new Autodesk.AutoCAD.Runtime.RXClass(DxfName);
+        /// <summary>Moves the entity's geometry; in the stand-in an entity's geometry is its own points and the pieces it breaks into.</summary>
+        public virtual void TransformBy(Autodesk.AutoCAD.Geometry.Matrix3d transform)
+        {
+            foreach (var piece in ExplodedPieces) (piece as Entity)?.TransformBy(transform);
+        }
+        /// <summary>A copy outside the drawing, moved by the transform; the original stays as it is.</summary>
+        public Entity GetTransformedCopy(Autodesk.AutoCAD.Geometry.Matrix3d transform)
+        {
+            var copy = (Entity)MemberwiseClone();
+            copy.ObjectId = ObjectId.Null;
+            copy.ExplodedPieces = ExplodedPieces.ConvertAll(p => p is Entity e ? e.GetTransformedCopy(Autodesk.AutoCAD.Geometry.Matrix3d.Identity) : p);
+            copy.CopyGeometry();
+            copy.TransformBy(transform);
+            return copy;
+        }
+        /// <summary>Gives a memberwise copy its own point lists.</summary>
+        protected virtual void CopyGeometry() { }
         /// <summary>Adds the pieces the entity breaks into; one that cannot be broken up is eInvalidInput.</summary>
         public void Explode(DBObjectCollection entitySet)
         {
@@ -145,6 +171,13 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public ObjectId RegAppTableId { get; set; }
         public ObjectId LayerTableId { get; set; }
         public ObjectId MaterialDictionaryId { get; set; }
+        /// <summary>The drawing's home view; a drawing that has none set is eNotApplicable.</summary>
+        public DbHomeView HomeView
+        {
+            get => _homeView ?? throw new Autodesk.AutoCAD.Runtime.Exception(Autodesk.AutoCAD.Runtime.ErrorStatus.NotApplicable);
+            set => _homeView = value;
+        }
+        private DbHomeView _homeView;
         /// <summary>Reading a DWG file needs AutoCAD's drawing engine.</summary>
         public void ReadDwgFile(string fileName, System.IO.FileShare share, bool allowCPConversion, string password)
         {

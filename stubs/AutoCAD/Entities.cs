@@ -66,6 +66,11 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public Line(Autodesk.AutoCAD.Geometry.Point3d start, Autodesk.AutoCAD.Geometry.Point3d end) { StartPoint = start; EndPoint = end; }
         public Autodesk.AutoCAD.Geometry.Point3d StartPoint { get; set; }
         public Autodesk.AutoCAD.Geometry.Point3d EndPoint { get; set; }
+        public override void TransformBy(Autodesk.AutoCAD.Geometry.Matrix3d transform)
+        {
+            StartPoint = StartPoint.TransformBy(transform);
+            EndPoint = EndPoint.TransformBy(transform);
+        }
     }
 
     /// <summary>A 3D polyline; enumerating it gives its vertices (the host gives ids of drawing-resident ones).</summary>
@@ -104,12 +109,11 @@ namespace Autodesk.AutoCAD.DatabaseServices
     }
 
     public class ViewTable : SymbolTable { }
-    public class ViewTableRecord : SymbolTableRecord
+    public class ViewTableRecord : AbstractViewTableRecord
     {
         public bool IsPaperspaceView { get; set; }
         public string CategoryName { get; set; }
         public ObjectId Layout { get; set; }
-        public Autodesk.AutoCAD.Geometry.Vector3d ViewDirection { get; set; } = Autodesk.AutoCAD.Geometry.Vector3d.ZAxis;
     }
     public class TextStyleTable : SymbolTable { }
     public class TextStyleTableRecord : SymbolTableRecord

@@ -45,6 +45,11 @@ namespace Autodesk.AutoCAD.Geometry
         /// <summary>A unit vector at right angles, by the arbitrary axis rule: Y x this for a vector near the Z axis, else Z x this.</summary>
         public Vector3d GetPerpendicularVector() =>
             (Math.Abs(X) < 1.0 / 64 && Math.Abs(Y) < 1.0 / 64 ? YAxis.CrossProduct(this) : ZAxis.CrossProduct(this)).GetNormal();
+        /// <summary>The vector turned by the matrix (its translation does not move a vector).</summary>
+        public Vector3d TransformBy(Matrix3d m) => new Vector3d(
+            m[0, 0] * X + m[0, 1] * Y + m[0, 2] * Z,
+            m[1, 0] * X + m[1, 1] * Y + m[1, 2] * Z,
+            m[2, 0] * X + m[2, 1] * Y + m[2, 2] * Z);
         public override string ToString() => $"({X},{Y},{Z})";
     }
 
@@ -78,6 +83,22 @@ namespace Autodesk.AutoCAD.Geometry
             for (int r = 0; r < 3; r++)
                 m[r * 4 + 3] = tt[r] - (m[r * 4] * fo[0] + m[r * 4 + 1] * fo[1] + m[r * 4 + 2] * fo[2]);
             m[15] = 1;
+            return new Matrix3d(m);
+        }
+        /// <summary>The rotation by the angle (radians, right hand) about the axis through the center.</summary>
+        public static Matrix3d Rotation(double angle, Vector3d axis, Point3d center)
+        {
+            var u = axis.GetNormal();
+            double c = Math.Cos(angle), s = Math.Sin(angle), t = 1 - c;
+            var m = new double[]
+            {
+                t * u.X * u.X + c, t * u.X * u.Y - s * u.Z, t * u.X * u.Z + s * u.Y, 0,
+                t * u.X * u.Y + s * u.Z, t * u.Y * u.Y + c, t * u.Y * u.Z - s * u.X, 0,
+                t * u.X * u.Z - s * u.Y, t * u.Y * u.Z + s * u.X, t * u.Z * u.Z + c, 0,
+                0, 0, 0, 1
+            };
+            for (int r = 0; r < 3; r++)
+                m[r * 4 + 3] = (r == 0 ? center.X : r == 1 ? center.Y : center.Z) - (m[r * 4] * center.X + m[r * 4 + 1] * center.Y + m[r * 4 + 2] * center.Z);
             return new Matrix3d(m);
         }
         private static double Axis(Vector3d v, int i) => i == 0 ? v.X : i == 1 ? v.Y : v.Z;

@@ -45,13 +45,18 @@ namespace Autodesk.AutoCAD.DatabaseServices
     /// <summary>A 3D face: three or four corners.</summary>
     public class Face : Entity
     {
-        private readonly Point3d[] _v = new Point3d[4];
+        private Point3d[] _v = new Point3d[4];
         public Face() { }
         public Face(Point3d p0, Point3d p1, Point3d p2, Point3d p3) { _v[0] = p0; _v[1] = p1; _v[2] = p2; _v[3] = p3; }
         public Point3d GetVertexAt(short index)
         {
             if (index < 0 || index > 3) throw new Autodesk.AutoCAD.Runtime.Exception(Autodesk.AutoCAD.Runtime.ErrorStatus.InvalidIndex);
             return _v[index];
+        }
+        protected override void CopyGeometry() { _v = (Point3d[])_v.Clone(); }
+        public override void TransformBy(Matrix3d transform)
+        {
+            for (int i = 0; i < _v.Length; i++) _v[i] = _v[i].TransformBy(transform);
         }
     }
 }

@@ -19,6 +19,14 @@ namespace Autodesk.AutoCAD.Runtime
         void Terminate();
     }
 
+    /// <summary>Names the add-in's start class (the IExtensionApplication AutoCAD creates when it loads the assembly).</summary>
+    [System.AttributeUsage(System.AttributeTargets.Assembly)]
+    public sealed class ExtensionApplicationAttribute : System.Attribute
+    {
+        public ExtensionApplicationAttribute(System.Type type) { Type = type; }
+        public System.Type Type { get; }
+    }
+
     [System.Flags]
     public enum CommandFlags { Modal = 0, Transparent = 1, UsePickSet = 2, Redraw = 4, Session = 0x200000 }
 
@@ -90,6 +98,8 @@ namespace Autodesk.AutoCAD.EditorInput
         /// <summary>The view of the active viewport (the host's part: a test sets it; looking down the Z axis by default).</summary>
         public Autodesk.AutoCAD.DatabaseServices.ViewTableRecord CurrentView { get; set; } = new Autodesk.AutoCAD.DatabaseServices.ViewTableRecord();
         public Autodesk.AutoCAD.DatabaseServices.ViewTableRecord GetCurrentView() => CurrentView;
+        /// <summary>The active model space viewport's record (the host's part: a test sets it).</summary>
+        public Autodesk.AutoCAD.DatabaseServices.ObjectId ActiveViewportId { get; set; }
 
         /// <summary>
         /// The drawing's entities that pass the filter: group code 0 compares the DXF name (DBText is TEXT), 410 the

@@ -15,6 +15,7 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks
         Point        = 0x00000004,
         Glyph        = 0x00000008,
         DirectionNormalMask = 0x00000010,
+        BoundingSphereRelativeToParent = 0x00000020,
         // Future Expansion is 0x000000F0
     }
 }

@@ -16,6 +16,10 @@ namespace Mirilix.AcadAddin
 		/// <summary>
 		/// Copy to the clipboard
 		/// </summary>
-		Clipboard = 3
+		Clipboard = 3,
+		/// <summary>
+		/// Generate a Pdf
+		/// </summary>
+		Pdf = 4
 	}
 }

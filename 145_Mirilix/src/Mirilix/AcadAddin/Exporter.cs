@@ -6,13 +6,11 @@ using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
-using Mirilix.Acad;
-using Mirilix.Acad.AcadAddin;
 using Mirilix.Core.NORTEVEX;
 using Mirilix.Core.NORTEVEX.U3D;
 using Mirilix.Core.NORTEVEX.U3D.Blocks;
 using Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes;
-using Mirilix.Core.SharedUtilities.IO;
+using Mirilix.Core.Utilities.IO;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.GUI;
 using Mirilix.Plugin.Localization;
@@ -422,7 +420,7 @@ namespace Mirilix.AcadAddin
 					// continues across chunks.
 					if (_polygons.Count() >= MAX_ENTITIES_NUMBER_PER_LOOP)
 					{
-						this._fileName = Brewery.GetTempFile() + FILE_TYPE_U3D;
+						this._fileName = Brewery.Utilities.GetTempFile() + FILE_TYPE_U3D;
 						tempFilesList.Add(this._fileName);
 						
 						try
@@ -447,7 +445,7 @@ namespace Mirilix.AcadAddin
 
 			// Reserves the name for the final chunk, which Run writes after this method returns.
 			// This is why the returned list always holds at least one name.
-			this._fileName = Brewery.GetTempFile() + FILE_TYPE_U3D;
+			this._fileName = Brewery.Utilities.GetTempFile() + FILE_TYPE_U3D;
 			tempFilesList.Add(this._fileName);
 			return tempFilesList;
 		}
@@ -1497,8 +1495,8 @@ namespace Mirilix.AcadAddin
 				.SelectMany(collection => _entityNames, (collection, pair) => new { collection, pair })
 				.Where(@t => @t.pair.Key.Equals(@t.collection.Key)).Select(@t => @t.pair))
 			{
-				U3DParentNode parentGroupNode = new U3DParentNode(keyValuePair.Value);
-				modelNode.SetParentNode(parentGroupNode);
+				U3DParentNode blockGroupNode = new U3DParentNode(keyValuePair.Value);
+				modelNode.SetParentNode(blockGroupNode);
 				return;
 			}
 
@@ -1795,7 +1793,7 @@ namespace Mirilix.AcadAddin
 			// For the Pdf3D command the output name gets ".u3d" appended. Other commands write to
 			// the given name unchanged.
 			var fileName = _command.Equals(Command.Pdf3D) ? pOutputFileName + FILE_TYPE_U3D : pOutputFileName;
-			var tempFileName = Brewery.GetTempFile() + FILE_TYPE_U3D;
+			var tempFileName = Brewery.Utilities.GetTempFile() + FILE_TYPE_U3D;
 
 			MemoryStream objMemStrm = new MemoryStream();
 

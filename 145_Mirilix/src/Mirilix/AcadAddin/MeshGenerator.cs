@@ -32,6 +32,40 @@ namespace Mirilix.AcadAddin
         public int GlobalIndex { get; set; }
 
         /// <summary>
+        /// The entity's triangles, in a list of its own: a face gives its corners, a mesh the faces it
+        /// explodes into, a surface, solid, region or body the triangles the modeler meshes it into.
+        /// Null when the entity gives no triangles, so the caller captures its graphics instead.
+        /// </summary>
+        public TriangleFacesInfo FromEntity(Entity entity)
+        {
+            TriangleFacesInfo = new TriangleFacesInfo(new List<Point3d>(), new List<int>());
+            try
+            {
+                if (entity is Face)
+                {
+                    ProcessFace(entity as Face);
+                }
+                else if (entity is PolygonMesh || entity is PolyFaceMesh || entity is SubDMesh)
+                {
+                    ProcessMeshes(entity);
+                }
+                else if (entity is Surface || entity is Solid3d || entity is Region || entity is Body)
+                {
+                    using (var cyraria = new Autodesk.AutoCAD.BoundaryRepresentation.Cyraria(entity))
+                    {
+                        CreateMesh(cyraria);
+                    }
+                }
+            }
+            catch (System.Exception e)
+            {
+                PushbuttonPub.log.Err(GetType().FullName + "." + new StackFrame().GetMethod().Name + "()", "Error creating Cyraria object!", e);
+            }
+
+            return TriangleFacesInfo.Vertices.Count == 0 ? null : TriangleFacesInfo;
+        }
+
+        /// <summary>
         /// Each exploded Face adds three or six indexes; the point map is local to this call, so a
         /// point shared with an earlier entity gets a new vertex.
         /// </summary>
