@@ -192,6 +192,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public ObjectId LayoutDictionaryId { get; set; }
         public ObjectId PlotSettingsDictionaryId { get; set; }
         public ObjectId CurrentSpaceId { get; set; }
+        /// <summary>True while model space is current (the Model tab), false on a paper space layout.</summary>
+        public bool TileMode { get; set; } = true;
         public string Filename { get; set; }
         /// <summary>Adds an object to the drawing and gives it its id (the host's part).</summary>
         public ObjectId AddObject(DBObject o)

@@ -354,7 +354,7 @@ namespace Mirilix.AcadAddin
                 // Track executed command
                 _analytics?.EventTrack(AnalyticsCategory.Autocad, "Generate3DPDFFile");
                 // Check License - display registration scrren if neccessary
-                if (!PushbuttonPub.ShowRegister(AcadWinPtr, pbPluginType.pbPluginType_ACAD, false, UtilitiesFactory.Worker.GetBrand().SubProductAcadPlugin + " " + Application.Version))
+                if (!PushbuttonPub.ShowRegister(AcadWinPtr, pbPluginType.AutoCAD, false, UtilitiesFactory.Worker.GetBrand().SubProductAcadPlugin + " " + Application.Version))
                     return;
 
                 if (Cancel3DIfLayout())
@@ -467,7 +467,7 @@ namespace Mirilix.AcadAddin
                 // Track executed command
                 _analytics?.EventTrack(AnalyticsCategory.Autocad, "GenerateU3DFile");
                 // Check License - display registration scrren if neccessary
-                if (!PushbuttonPub.ShowRegister(AcadWinPtr, pbPluginType.pbPluginType_ACAD, false, UtilitiesFactory.Worker.GetBrand().SubProductAcadPlugin + " " + Application.Version))
+                if (!PushbuttonPub.ShowRegister(AcadWinPtr, pbPluginType.AutoCAD, false, UtilitiesFactory.Worker.GetBrand().SubProductAcadPlugin + " " + Application.Version))
                     return;
                 if (Cancel3DIfLayout())
                     return;
@@ -519,7 +519,7 @@ namespace Mirilix.AcadAddin
                 // Track executed command
                 _analytics?.EventTrack(AnalyticsCategory.Autocad, "Copy3DToClipboard");
                 // Check License - display registration scrren if neccessary
-                if (!PushbuttonPub.ShowRegister(AcadWinPtr, pbPluginType.pbPluginType_ACAD, false, UtilitiesFactory.Worker.GetBrand().SubProductAcadPlugin + " " + Application.Version))
+                if (!PushbuttonPub.ShowRegister(AcadWinPtr, pbPluginType.AutoCAD, false, UtilitiesFactory.Worker.GetBrand().SubProductAcadPlugin + " " + Application.Version))
                     return;
 
                 if (Cancel3DIfLayout())
@@ -535,7 +535,7 @@ namespace Mirilix.AcadAddin
                 if (!_isCancelled)
                 {
                     // Only a completed, uncancelled export is copied.
-                    U3DClipboardUtil.CopyToClipboard(_fileName);
+                    Mirilix.Windows.Utilities.Redline.U3DClipboardUtil.CopyToClipboard(_fileName);
                 }
             }
             catch (Exception ex)
