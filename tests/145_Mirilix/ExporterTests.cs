@@ -108,6 +108,37 @@ namespace Mirilix.Tests.AcadAddin
             }
         }
 
+        // With the viewport's default lighting off, the viewport's sun lights the scene instead, when it is on.
+        [Fact]
+        public void WithDefaultLightingOff_TheSunIsWrittenOnlyWhenItIsOn()
+        {
+            if (UtilitiesFactory.Worker == null) Mirilix.Windows.Utilities.Dependencies.WinUtilitiesFactory.Create(true);
+            Registry.CurrentUser.DeleteSubKeyTree(SettingsKey, false);
+            var fileName = Path.Combine(Path.GetTempPath(), "g20-sun-" + Guid.NewGuid().ToString("N") + ".u3d");
+            try
+            {
+                foreach (var sunOn in new[] { true, false })
+                {
+                    File.Delete(fileName);
+                    var d = new Drawing();
+                    d.Viewport.DefaultLightingOn = false;
+                    d.Viewport.SunId = d.Db.AddObject(new Sun { IsOn = sunOn, SunColor = Color.FromRgb(255, 240, 200) });
+                    d.Add(Slab(d));
+
+                    Assert.False(Export(d, fileName));
+
+                    var u3d = Written(fileName);
+                    Assert.Contains("PolyFaceMesh", u3d);
+                    Assert.DoesNotContain("Default light", u3d);
+                    Assert.Equal(sunOn, u3d.Contains("Sun"));
+                }
+            }
+            finally
+            {
+                File.Delete(fileName);
+            }
+        }
+
         // With the polyline setting off, curves are dropped before the export; with it on, a line becomes a line set.
         [Fact]
         public void ALine_IsExportedOnlyWhenThePolylineSettingIsOn()
