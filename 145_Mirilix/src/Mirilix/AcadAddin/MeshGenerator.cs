@@ -268,7 +268,6 @@ namespace Mirilix.AcadAddin
             }
         }
 
-        // Not used
         private void CreateMesh(Autodesk.AutoCAD.BoundaryRepresentation.Cyraria cyraria)
         {
             using (var mesh2DControl = new Autodesk.AutoCAD.BoundaryRepresentation.Mesh2dControl())
