@@ -5,7 +5,6 @@ using SelviDex;
 using SelviDex.Interfaces;
 using Mirilix.DistilleryMS.Word;
 using BBPdf = DradeZa;
-using SelviDex.Errors;
 using Mirilix.Plugin.Localization;
 using Mirilix.Core.Utilities.UI.Framework;
 using Mirilix.Core.Utilities.GUI;
@@ -371,7 +370,7 @@ namespace Mirilix.DistilleryMS
                 // orientation mapped by NativeToBBOrientation.
                 if (_settings.PageSetup != null)
                 {
-                    if (_settings.PageSetup.PageSetupType == pbPageSetupTypeEnu.pbPageSetupTypeFixed)
+                    if (_settings.PageSetup.PageSetupType == pbPageSetupTypeEnu.pbNativePageSetup)
                     {
                         outputPdf.ResizePages(_pageSizes);
                     }
@@ -476,6 +475,16 @@ namespace Mirilix.DistilleryMS
 
         public virtual void Close()
         {
+        }
+
+        public virtual int NumPages
+        {
+            get { throw new Exception("Abstract distillery doc does not count its pages"); }
+        }
+
+        public virtual List<string> Pages
+        {
+            get { throw new Exception("Abstract distillery doc does not list its pages"); }
         }
 
         /// <summary>

@@ -54,7 +54,7 @@ namespace Mirilix.DistilleryMS
             // opening the viewer.
             if (NumberOfDocs == 1)
             {
-                return PrimaryDocument.DoSaveAs(pOwner, pFileName, pAppName, pReadOpenInViewer, pSilent, pApplySecurity);
+                return PrimaryDocument.DoSaveAs(pOwner, pFileName, pAppName, pReadOpenInViewer, pSilent, pApplySecurity, true);
             }
             else
             {
@@ -65,7 +65,7 @@ namespace Mirilix.DistilleryMS
                 {
                     // Each document writes only its PDF temp file here: finalizing and the viewer
                     // are turned off. Joining happens once afterwards.
-                    doc.DoSaveAs(pOwner, pFileName, pAppName, false, pSilent, pApplySecurity, false, ConverterFileType.Pdf);
+                    doc.DoSaveAs(pOwner, pFileName, pAppName, false, pSilent, pApplySecurity, false, ConverterFileType.PDF);
                 }
 
                 var op = new FinalizeBatchConversionOperation(Log, pFileName, _docs, _settings);

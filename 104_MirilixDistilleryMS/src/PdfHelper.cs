@@ -8,7 +8,6 @@ using DradeZa;
 using DradeZa.Actions;
 using DradeZa.Annotations;
 using DradeZa.ArchiveFormats;
-using DradeZa.Core;
 using DradeZa.Dependencies;
 using DradeZa.Fonts.Cache.FontItem;
 using DradeZa.Forms;
@@ -48,7 +47,7 @@ namespace Mirilix.DistilleryMS
         {
             _docs = new Documents();
             Documents.DocumentOpenResultEnu result;
-            Doc = _docs.Open(_pathPdf, password, true, out result);
+            Doc = _docs.Open(_pathPdf, true, out result, password, default, false, false);
             Pages = Doc?.DocCatalog.Pages;
 
             // True only when a document loaded and the open result is 0. On failure Pages becomes
@@ -98,6 +97,35 @@ namespace Mirilix.DistilleryMS
             return added;
         }
 
+        /// <summary>
+        /// An empty signature field on the zero-based page; the corners count Y from the page top,
+        /// like the file attachment's position. An empty name keeps the generated field name.
+        /// </summary>
+        public bool AddDigSig(int page, float x1, float y1, float x2, float y2, string name, string description)
+        {
+            if (page < 0 || page >= Doc.DocCatalog.Pages.Count()) { return false; }
+
+            Page aPage = Doc.DocCatalog.Pages[page];
+            var field = Doc.DocCatalog.CreateAcroForm().AddField(FormFieldTypeEnu.Signature, aPage) as AcroFormFieldSignature;
+            if (field == null) { return false; }
+
+            if (!string.IsNullOrEmpty(name))
+            {
+                field.NameFull = name;
+                field.NamePartial = name;
+            }
+            field.NameAlternate = description;
+            field.Rebuild();
+
+            float height = Math.Abs(y2 - y1);
+            BBPointF pt = FlipVerticalOrientation(aPage, height, new BBPointF(Math.Min(x1, x2), Math.Min(y1, y2)));
+            AnnotationWidget widget = field.Widget;
+            widget.Edit();
+            widget.RectangleF = new BBRectangleF(pt.X, pt.Y, Math.Abs(x2 - x1), height);
+            widget.Rebuild();
+            return true;
+        }
+
         public bool AddStamp(string filename, int pageIndex, float x, float y, float opacity, int blendMode,
             float rotation, float scale)
         {
@@ -143,9 +171,9 @@ namespace Mirilix.DistilleryMS
                 AnnotationBRXStamp.StampAppearance sa = new AnnotationBRXStamp.StampAppearance(
                     stampSize, x, y,
                     rotation, scale, opacity, 0,
-                    (GraphicsUtil.BlendModeEnum)blendMode);
+                    (Mirilix.Core.Utilities.GraphicsUtil.BlendModeEnum)blendMode);
 
-                AnnotationBRXStamp.ApplyStamp(page, filename, sa);
+                AnnotationBRXStamp.ApplyStamp(page, filename, sa, false, null);
 
                 return true;
             }
@@ -194,9 +222,9 @@ namespace Mirilix.DistilleryMS
                 Page page = Doc.DocCatalog.Pages[formFieldInfo.PDFPage];
                 // The placeholder content under the box is erased before the widget is placed over
                 // it. EraseWidth may differ from the widget width.
-                page.EraseContent(rect);
+                page.EraseContent(BBRectangle.Round(rect), -1);
 
-                AcroFormField field = Doc.DocCatalog.CreateAcroForm().AddField(formFieldInfo.Type, page, true);
+                AcroFormField field = Doc.DocCatalog.CreateAcroForm().AddField(formFieldInfo.Type, page);
 
                 AnnotationWidget widget = field.Widget;
                 widget.Edit();
@@ -215,19 +243,41 @@ namespace Mirilix.DistilleryMS
             return nextOutlineItem;
         }
 
+        private static void SetFormFieldValue(AcroFormField field, FormFieldInfo formFieldInfo)
+        {
+            switch (field)
+            {
+                case AcroFormFieldText text:
+                    text.Multiline = formFieldInfo.MultiLine;
+                    text.Justification = formFieldInfo.HorizontalAlignment;
+                    text.SetValue(formFieldInfo.Value as string);
+                    break;
+                case AcroFormFieldChoice choice:
+                    var items = (List<AcroFormFieldChoice.ChoiceOptionItem>)formFieldInfo.Value;
+                    // The last item carries the selected index, not an option.
+                    choice.Options = items.Take(items.Count - 1).ToList();
+                    choice.SelectedIndex = int.Parse(items[items.Count - 1].Option);
+                    break;
+                case AcroFormFieldButtonCheckBox checkBox:
+                    checkBox.Style = formFieldInfo.CheckStyle;
+                    checkBox.Checked = (bool)formFieldInfo.Value;
+                    break;
+            }
+        }
+
         private static void SetFormFieldFormat(AcroFormField field, FormFieldInfo formFieldInfo)
         {
             FieldFormat fieldFormat = formFieldInfo.Format;
             // Colour is set before the checkbox return, so checkboxes keep their text colour but
             // get no font.
-            field.Widget.SetTextColor(fieldFormat.Color);
+            field.Widget.SetTextColor(fieldFormat.Color, false);
             if (formFieldInfo.Type == FormFieldTypeEnu.Checkbox) { return; }
 
             try
             {
                 AFontItem fontItem = GetFontItem(fieldFormat.FontName, fieldFormat.Bold, fieldFormat.Italic);
                 // TextBox Fix for SystemFonts
-                if (formFieldInfo.Type == FormFieldTypeEnu.Textbox) { fontItem.PostscriptName = fontItem.FamilyName; }
+                if (formFieldInfo.Type == FormFieldTypeEnu.Text) { fontItem.PostscriptName = fontItem.FamilyName; }
 
                 field.Widget.FontItem = (AFontItem)field.Widget.EmbedFont(fontItem);
                 // AcroFormField - checkboxes should not have font... They get FT opeartator(type) - no Text -> no font needed (BBPDF rules)
@@ -237,7 +287,7 @@ namespace Mirilix.DistilleryMS
             }
 
             // The font size is applied even when the font lookup or embedding threw.
-            field.Widget.SetFontSizeRaw(fieldFormat.FontSize);
+            field.Widget.SetFontSizeRaw(fieldFormat.FontSize, false);
         }
 
         /// <summary>
@@ -307,7 +357,7 @@ namespace Mirilix.DistilleryMS
 
                 // The item goes under the most recent item one level up. If no such item has been
                 // seen, it stays at the top level.
-                if (level > 0 && outlines[level - 1] != null) { outlines[level - 1].AddChild(outlineItem); }
+                if (level > 0 && outlines[level - 1] != null) { outlines[level - 1].AddChild(outlineItem, false); }
 
                 outlineItem = newOutlineItem;
             }
@@ -319,31 +369,31 @@ namespace Mirilix.DistilleryMS
             if (!settings.HasOwnerEnable && !settings.HasPermissionsEnable) { return true; }
             bool returnValue = false;
 
-            PrivilegesFlags pflags = PrivilegesFlags.AccessibilityAccessOk |
-                                     PrivilegesFlags.PageExtractionAllowed;
+            PrivilegesFlags pflags = PrivilegesFlags.CopyFromWAccess |
+                                     PrivilegesFlags.AssembleDoc;
 
             if (settings.HasPermissionsEnable)
             {
                 // The base set allows form filling and blocks general changes. Each permission
                 // setting below adds one right.
-                pflags = PrivilegesFlags.AccessibilityAccessOk | PrivilegesFlags.ChangesNotAllowed |
-                         PrivilegesFlags.PageExtractionAllowed | PrivilegesFlags.FormFillInAllowed;
+                pflags = PrivilegesFlags.CopyFromWAccess | PrivilegesFlags.ChangesNotAllowed |
+                         PrivilegesFlags.AssembleDoc | PrivilegesFlags.FillFormFields;
                 // can fill form fields
-                if (settings.HasEnablePrintingPermission) { pflags |= PrivilegesFlags.CanPrint; }
+                if (settings.HasEnablePrintingPermission) { pflags |= PrivilegesFlags.PrintDoc; }
 
-                if (settings.HasPrintQualityPermission) { pflags |= PrivilegesFlags.PrintHighQualityAllowed; }
+                if (settings.HasPrintQualityPermission) { pflags |= PrivilegesFlags.PrintDocHigh; }
 
-                if (settings.HasCopyPermission) { pflags |= PrivilegesFlags.ExtractionAllowed; }
+                if (settings.HasCopyPermission) { pflags |= PrivilegesFlags.CopyFrom; }
 
-                if (settings.HasCopyForAccessPermission) { pflags |= PrivilegesFlags.AccessibilityAccessAllowed; }
+                if (settings.HasCopyForAccessPermission) { pflags |= PrivilegesFlags.CopyFromWAccess; }
 
-                if (settings.HasSignPermission) { pflags |= PrivilegesFlags.DigitalSignaturesAllowed; }
+                if (settings.HasSignPermission) { pflags |= PrivilegesFlags.FillFormFields; }
 
-                if (settings.HasInsertPermission) { pflags |= PrivilegesFlags.InsertPagesAllowed; }
+                if (settings.HasInsertPermission) { pflags |= PrivilegesFlags.AssembleDoc; }
 
-                if (settings.HasAnnotationsPermission) { pflags |= PrivilegesFlags.EditCommentsAllowed; }
+                if (settings.HasAnnotationsPermission) { pflags |= PrivilegesFlags.Commenting; }
 
-                if (settings.HasModifyPermission) { pflags |= PrivilegesFlags.ContentEditingAllowed; }
+                if (settings.HasModifyPermission) { pflags |= PrivilegesFlags.ModifyDoc; }
             }
 
             Doc.SetSecurityPrivilegeFlags(
@@ -372,7 +422,7 @@ namespace Mirilix.DistilleryMS
                     // Metric sizes are millimetres, and 2.83464567 is 72 / 25.4 points per
                     // millimetre, so A4 at 210 mm becomes 595.3 pt. Other sizes are multiplied by
                     // 72, so 8.5 becomes 612 pt.
-                    double pageFactor = paperSize.Units == SelviDex.MediaUnits.Metric ? mmToInchesFactor : pointToInchesFactor;
+                    double pageFactor = paperSize.Units == SelviDex.MediaUnits.Millimeters ? mmToInchesFactor : pointToInchesFactor;
                     float paperWidth = (float)(paperSize.Width * pageFactor);
                     float paperHeight = (float)(paperSize.Height * pageFactor);
 
@@ -476,7 +526,7 @@ namespace Mirilix.DistilleryMS
             // values are dropped.
             artBox = trimBox = bleedBox = cropBox = mediaBox;
 
-            page.UpdatePageSetup(mediaBox, cropBox, trimBox, bleedBox, artBox, contentScale, 0, bbpointf);
+            page.UpdatePageSetup(mediaBox, cropBox, trimBox, bleedBox, artBox, contentScale, 0, bbpointf, false);
             return true;
         }
 
@@ -507,7 +557,7 @@ namespace Mirilix.DistilleryMS
             options.OptimizeSolidColorImages = settings.OptimizeSolidColorImages;
             options.RemoveTextClipping = settings.RemoveTextClipping;
             options.ReduceClippingComplexity = settings.ReduceClippingComplexity;
-            Doc.Pages.CleansContent(options);
+            Doc.Pages.CleansContent(options, null, -1);
             // Rebuilt so the cleansed page content is written back into the document.
             Doc.Rebuild();
         }
@@ -515,8 +565,8 @@ namespace Mirilix.DistilleryMS
         public void ConvertImages(ConversionSettings settings, bool grayscale)
         {
             if (grayscale ||
-                settings.ColorDepth == ConverterColorDepth.Grayscale ||
-                settings.ColorDepth == ConverterColorDepth.BlackAndWhite)
+                settings.ColorDepth == ConverterColorDepth.cGrayScale ||
+                settings.ColorDepth == ConverterColorDepth.cMonochrome)
             {
                 // Grayscale conversion runs even when the early return below skips image
                 // reduction.
@@ -525,7 +575,7 @@ namespace Mirilix.DistilleryMS
 
             // For further processing filters need to be used...
             // --> CompJpegFilter, CompRunlenFilter, CompCCITTFax4Filter (depends on color depth 8bit, 32bit, 1bit) 
-            if (settings.ColorDepth == ConverterColorDepth.PdfInColor &&
+            if (settings.ColorDepth == ConverterColorDepth.c24BitColor &&
                 settings.JpegQuality >= 75 &&
                 settings.ImageResolution >= 200)
             {
@@ -566,32 +616,32 @@ namespace Mirilix.DistilleryMS
             {
                 opts.Convert8BitColorFlag = true;
                 opts.ConvertFullColorFlag = true;
-                opts.ColorDepthFullColor = ReduceColorDepthEnum.ColorDepth_4Bits;
-                opts.ColorDepth8BitColor = ReduceColorDepthEnum.ColorDepth_4Bits;
+                opts.ColorDepthFullColor = ReduceColorDepthEnum.Grayscale;
+                opts.ColorDepth8BitColor = ReduceColorDepthEnum.Grayscale;
             }
 
             // Other compression settings leave the format flags as set above.
             switch (settings.ImageCompression)
             {
-                case ConverterImageCompression.AutoJpeg:
+                case ConverterImageCompression.JPEG:
                     opts.Convert8BitColorFlag = true;
                     opts.ConvertFullColorFlag = true;
                     opts.ConvertGrayscaleFlag = true;
                     opts.ConvertMonochromeFlag = true;
-                    opts.Convert8BitColor = ReduceImageFormat.ConvertJPEG;
-                    opts.ConvertFullColor = ReduceImageFormat.ConvertJPEG;
-                    opts.ConvertGrayscale = ReduceImageFormat.ConvertJPEG;
-                    opts.ConvertMonochrome = ReduceImageFormat.ConvertJPEG;
+                    opts.Convert8BitColor = ReduceImageFormat.JPEG;
+                    opts.ConvertFullColor = ReduceImageFormat.JPEG;
+                    opts.ConvertGrayscale = ReduceImageFormat.JPEG;
+                    opts.ConvertMonochrome = ReduceImageFormat.JPEG;
                     break;
-                case ConverterImageCompression.FlateCompression:
+                case ConverterImageCompression.Flate:
                     opts.Convert8BitColorFlag = true;
                     opts.ConvertFullColorFlag = true;
                     opts.ConvertGrayscaleFlag = true;
                     opts.ConvertMonochromeFlag = true;
-                    opts.Convert8BitColor = ReduceImageFormat.ConvertZIP;
-                    opts.ConvertFullColor = ReduceImageFormat.ConvertZIP;
-                    opts.ConvertGrayscale = ReduceImageFormat.ConvertZIP;
-                    opts.ConvertMonochrome = ReduceImageFormat.ConvertZIP;
+                    opts.Convert8BitColor = ReduceImageFormat.PNG;
+                    opts.ConvertFullColor = ReduceImageFormat.PNG;
+                    opts.ConvertGrayscale = ReduceImageFormat.PNG;
+                    opts.ConvertMonochrome = ReduceImageFormat.PNG;
                     break;
             }
 
@@ -613,7 +663,7 @@ namespace Mirilix.DistilleryMS
 
             foreach (Page page in Doc.DocCatalog.Pages)
             {
-                PDFCleanseColorProcess colorProcess = page.ProcessColorBegin();
+                PDFCleanseColorProcess colorProcess = page.ProcessColorBegin(-1);
 
                 ColorInterpolation ci = new ColorInterpolation(text, bg);
 
@@ -634,7 +684,7 @@ namespace Mirilix.DistilleryMS
 
             foreach (Page page in Doc.DocCatalog.Pages)
             {
-                PDFCleanseColorProcess colorProcess = page.ProcessColorBegin();
+                PDFCleanseColorProcess colorProcess = page.ProcessColorBegin(-1);
                 ColorInterpolation ci = new ColorInterpolation(text, bg);
                 int textColor = text.ToArgb();
 
@@ -743,13 +793,13 @@ namespace Mirilix.DistilleryMS
                 Page page  = Util.GetPdfPageFromPseudoLink(link.Item2, Doc);
                 if (page != null)
                 {
-                    AAction actionGotoXyz = AAction.CreateAction(Doc, AAction.ActionTypeEnu.GoTo);
+                    AAction actionGotoXyz = AAction.CreateAction(Doc, AAction.ActionTypeEnu.Goto);
                     ((ActionGoTo)actionGotoXyz).EditXYZ(page);
                     parentOutlineItem.AddChild(link.Item1, actionGotoXyz);
                 }
                 else
                 {
-                    AAction actionURL = AAction.CreateAction(Doc, AAction.ActionTypeEnu.URL);
+                    AAction actionURL = AAction.CreateAction(Doc, AAction.ActionTypeEnu.URI);
                     ((ActionURI)actionURL).Edit(link.Item2);
                     outlineItem = parentOutlineItem.AddChild(link.Item1, actionURL);
 
@@ -765,19 +815,19 @@ namespace Mirilix.DistilleryMS
             switch (version)
             {
                 case PDFVersion.v1_5:
-                    saveType = Document.SaveTypeEnum.V15;
+                    saveType = Document.SaveTypeEnum.PublishCompressed_1_5;
                     break;
                 case PDFVersion.v1_6:
-                    saveType = Document.SaveTypeEnum.V16;
+                    saveType = Document.SaveTypeEnum.PublishCompressed_1_6;
                     break;
                 case PDFVersion.v1_7:
-                    saveType = Document.SaveTypeEnum.V17;
+                    saveType = Document.SaveTypeEnum.PublishCompressed_1_7;
                     break;
                 case PDFVersion.v1_4:
                 case PDFVersion.vA_1b:
                 // Unlisted versions are saved as 1.4.
                 default:
-                    saveType = Document.SaveTypeEnum.V14;
+                    saveType = Document.SaveTypeEnum.Publish;
                     break;
             }
 
@@ -798,16 +848,16 @@ namespace Mirilix.DistilleryMS
                 // instead of PDF/A.
                 if (isError)
                 {
-                    Doc.SaveAs(pathPdf, saveType);
+                    Doc.SaveAs(pathPdf, saveType, -1);
                 }
                 else
                 {
-                    Doc.SaveAsPDFA(pathPdf, saveType);
+                    Doc.SaveAsPDFA(pathPdf, saveType, -1);
                 }
             }
             else
             {
-                Doc.SaveAs(pathPdf, saveType);
+                Doc.SaveAs(pathPdf, saveType, -1);
             }
         }
 

@@ -89,7 +89,7 @@ namespace Mirilix.DistilleryMS
 
                 // The last argument is true only when the target will be overwritten rather than
                 // merged.
-                if (!Util.IsAccessPermittedToPdf(_doc.Password, _targetFilename, _settings.AppendMode == ConverterAppendMode.None))
+                if (!Util.IsAccessPermittedToPdf(_doc.Password, _targetFilename, _settings.AppendMode == ConverterAppendMode.Overwrite))
                 {
                     Log.Log(null, "Permission denied for file " + _targetFilename);
                     return DistilleryResult.PdfPermissionsError;
@@ -104,7 +104,7 @@ namespace Mirilix.DistilleryMS
 
                     // Overwrite case: the existing target is deleted first. If deletion fails, the
                     // temp file and the document are left as they are.
-                    if (appendFile && _settings.AppendMode == ConverterAppendMode.None)
+                    if (appendFile && _settings.AppendMode == ConverterAppendMode.Overwrite)
                     {
                         if (!Util.Delete(_targetFilename))
                         {
@@ -112,7 +112,7 @@ namespace Mirilix.DistilleryMS
                         }
                         File.Copy(_doc.TemporaryFilename, _targetFilename, true);
                     }
-                    else if (_settings.AppendMode == ConverterAppendMode.None || !appendFile)
+                    else if (_settings.AppendMode == ConverterAppendMode.Overwrite || !appendFile)
                     {
                         File.Copy(_doc.TemporaryFilename, _targetFilename, true);
                     }

@@ -6,9 +6,8 @@ using System.IO;
 using System.Windows.Forms;
 using Mirilix.Plugin.Localization;
 
-using Mirilix.Brewery.SaveFileDialog;
-using Mirilix.Brewery.SaveFileDialog.WindowsAPICodePack.CommonFileDialogs;
-using Mirilix.Brewery.SaveFileDialog.WindowsAPICodePack.CommonFileDialogs.Controls;
+using Microsoft.WindowsAPICodePack.Dialogs;
+using Microsoft.WindowsAPICodePack.Dialogs.Controls;
 
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Cryptography;
@@ -17,6 +16,7 @@ using Mirilix.Core.Utilities.UI.Framework;
 using SelviDex;
 using Microsoft.Win32;
 using DradeZa;
+using IBBRegistryKey = SelviDex.IBBRegistryKey;
 using static DradeZa.Documents;
 
 namespace Mirilix.DistilleryMS
@@ -215,9 +215,9 @@ namespace Mirilix.DistilleryMS
                 switch (_compressionCombo.SelectedIndex)
                 {
                     case 0:
-                        return ConverterImageCompression.Photo;
+                        return ConverterImageCompression.JPEG;
                     case 1:
-                        return ConverterImageCompression.Zip;
+                        return ConverterImageCompression.Flate;
                     case 2:
                         return ConverterImageCompression.Default;
                 }
@@ -231,10 +231,10 @@ namespace Mirilix.DistilleryMS
                     case ConverterImageCompression.Default:
                         _compressionCombo.SelectedIndex = 2;
                         break;
-                    case ConverterImageCompression.Zip:
+                    case ConverterImageCompression.Flate:
                         _compressionCombo.SelectedIndex = 1;
                         break;
-                    case ConverterImageCompression.Photo:
+                    case ConverterImageCompression.JPEG:
                         _compressionCombo.SelectedIndex = 0;
                         break;
                 }
@@ -538,10 +538,10 @@ namespace Mirilix.DistilleryMS
                 .GetValue("OwnerPW", ""));
 
             DocumentOpenResultEnu docOpenResult;
-            DradeZa.Documents docs = new PDF.Documents();
+            DradeZa.Documents docs = new DradeZa.Documents();
             // Routes any password prompt raised while opening to DocumentsOnPromptPassword.
             docs.OnPromptPassword += DocumentsOnPromptPassword;
-            Document doc = docs.Open(FileName, false, out docOpenResult, false);
+            Document doc = docs.Open(FileName, false, out docOpenResult);
 
             // if the document won't open we won't bother checking anything else
             if (doc == null)
@@ -587,7 +587,7 @@ namespace Mirilix.DistilleryMS
                 Statement = Path.GetFileName(pDocument.FileName) + " " + CoreLoc.Translated.StrIsProtectedPleaseEnterAPassword,
                 Prompt = CoreLoc.Translated.StrPassword + @":",
                 UseSystemPasswordChar = true,
-                Image = DialogWinForms.DialogBoxImageEnu.Question,
+                Image = DialogWinForms.DialogBoxImageEnu.QUESTION,
             };
 
             //Configure a maximum number of retries before a cancellation is returned
@@ -887,7 +887,7 @@ namespace Mirilix.DistilleryMS
                     _buttonManagePostProcessing.Visible = true;
                     _checkEnablePostProcessing.Visible = true;
                     break;
-                case ConverterFileType.JPG:
+                case ConverterFileType.JPEG:
                     _groupJPEGCompression.Visible = true;
                     _comboJPEG.Visible = true;
                     _groupAntiAliasing.Visible = true;
@@ -897,7 +897,7 @@ namespace Mirilix.DistilleryMS
                     _comboGraphicsAA.Visible = true;
                     break;
                 case ConverterFileType.PNG:
-                case ConverterFileType.TIF:
+                case ConverterFileType.TIFF:
                 case ConverterFileType.BMP:
                 case ConverterFileType.PDFA:
                     _groupAntiAliasing.Visible = true;

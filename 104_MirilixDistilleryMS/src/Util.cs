@@ -9,6 +9,7 @@ using DradeZa.Actions;
 using DradeZa.Outlines;
 using DradeZa.Util;
 using Mirilix.Plugin.Localization;
+using Mirilix.Windows.Utilities.UI;
 using SelviDex;
 using System;
 using System.Collections;
@@ -48,7 +49,7 @@ namespace Mirilix.DistilleryMS
             ConverterFileType.PNG,
             ConverterFileType.BMP,
             ConverterFileType.GIF,
-            ConverterFileType.PostScript
+            ConverterFileType.Postscript
         };
         /// <summary>
         /// TIFF and PostScript are not here, so IsImageFormat does not treat them as one image file
@@ -74,7 +75,7 @@ namespace Mirilix.DistilleryMS
             { ConverterFileType.PNG, new Tuple<string, string>(CoreLoc.Translated.FileDescriptionPNG, "*.png") },
             { ConverterFileType.BMP, new Tuple<string, string>(CoreLoc.Translated.FileDescriptionBMP, "*.bmp") },
             { ConverterFileType.GIF, new Tuple<string, string>(CoreLoc.Translated.FileDescriptionGIF, "*.gif") },
-            { ConverterFileType.PostScript, new Tuple<string, string>(CoreLoc.Translated.FileDescriptionPS, "*.ps") }
+            { ConverterFileType.Postscript, new Tuple<string, string>(CoreLoc.Translated.FileDescriptionPS, "*.ps") }
         };
         public static Dictionary<ConverterFileType, Tuple<string, string>> FileFormatDictionary { get => _fileTypeDescriptions; }
 
@@ -133,11 +134,11 @@ namespace Mirilix.DistilleryMS
 
         internal static readonly Dictionary<ConverterColorDepth, string> ColorDepthNames = new Dictionary<ConverterColorDepth, string>
         {
-            { ConverterColorDepth.TrueColor, CoreLoc.Translated.ColorSettingTrue },
-            { ConverterColorDepth.Colors256, CoreLoc.Translated.ColorSetting256 },
-            { ConverterColorDepth.Colors16, CoreLoc.Translated.ColorSetting16 },
-            { ConverterColorDepth.Grayscale, CoreLoc.Translated.ColorSettingGray },
-            { ConverterColorDepth.Monochrome, CoreLoc.Translated.ColorSettingMono },
+            { ConverterColorDepth.c24BitColor, CoreLoc.Translated.ColorSettingTrue },
+            { ConverterColorDepth.c256Color, CoreLoc.Translated.ColorSetting256 },
+            { ConverterColorDepth.c16Color, CoreLoc.Translated.ColorSetting16 },
+            { ConverterColorDepth.cGrayScale, CoreLoc.Translated.ColorSettingGray },
+            { ConverterColorDepth.cMonochrome, CoreLoc.Translated.ColorSettingMono },
         };
 
         /// <summary>
@@ -151,7 +152,7 @@ namespace Mirilix.DistilleryMS
         /////////////////////////////////////////////////////////////////////////////
         static public DistilleryResult ProgressShow(IWin32Window owner, WaitCallback callback, string title)
 		{
-			FormProgress result = FormProgress.ProgressShow(owner, callback, title, CoreLoc.Translated.MsgComplete );
+			FormProgress result = FormProgress.ProgressShow(owner, callback, title);
 			// A cancelled dialog maps to Canceled. Any other Result is read as a DistilleryResult
 			// code, so the callback is expected to leave one there.
 			if (result.Result == (int)DialogResult.Cancel)
@@ -173,7 +174,7 @@ namespace Mirilix.DistilleryMS
 
             // This is the outer transaction over all inserts, and it is ended in finally on every
             // path.
-            pdfDocs[0].Doc.TransactionStart(CoreLoc.Translated.StrInsertPages, DocTransRebuildEnum.Hyperlink, null);
+            pdfDocs[0].Doc.TransactionStart(CoreLoc.Translated.StrInsertPages, DocTransRebuildEnum.RebuildInvalidateLinks, null);
             bool inNestedTrans = false;
             UpdateHyperlinkPageMap pageMaps;
             UpdateHyperlinkPageMap allPageMaps = new UpdateHyperlinkPageMap();
@@ -203,7 +204,7 @@ namespace Mirilix.DistilleryMS
 
                     if (!pdfDocs[0].Doc.DocCatalog.Pages.Insert(insertIndex, pdfDocs[ii].Doc, true, true, true, true, false, -1, out pageMaps, allBookmarks))
                     {
-                        pdfDocs[0].Doc.TransactionCancel();
+                        pdfDocs[0].Doc.TransactionCancel(true);
                         return pdfDocs[0];
                     }
 
@@ -217,7 +218,7 @@ namespace Mirilix.DistilleryMS
                     insertIndex += pdfDocs[ii].Doc.Pages.Count;
                 }
 
-                UpdateHyperlinks.InsertPages_RebuildHyperlinks(pdfDocs[0].Doc, pdfDocs[0].Doc.Documents, allPageMaps, existingPageMap);
+                UpdateHyperlinks.InsertPages_RebuildHyperlinks(pdfDocs[0].Doc, pdfDocs[0].Doc.Documents, allPageMaps, existingPageMap, null);
 
                 // We do some potentially dangerous things here (that is, changing the destinations of outline items around)
                 // and reverting a transaction doesn't take it into account.
@@ -236,7 +237,7 @@ namespace Mirilix.DistilleryMS
             }
             catch (Exception x)
             {
-                if (inNestedTrans) pdfDocs[0].Doc.TransactionCancel();
+                if (inNestedTrans) pdfDocs[0].Doc.TransactionCancel(true);
                 // Errors are reported, not thrown, and the caller still gets pdfDocs[0], possibly
                 // with only part of the pages inserted.
                 PDFUtil.Report.Err(x);
@@ -316,7 +317,7 @@ namespace Mirilix.DistilleryMS
         }
         #region progress bar
 
-        static public void ProgressBarInc(IProgressCallback callback, int pIncVal)
+        static public void ProgressBarInc(IProgressCallback callback, int pIncVal = 1)
 		{
 			if (callback != null) 
 			{
@@ -353,7 +354,7 @@ namespace Mirilix.DistilleryMS
         // Return: false on failure 
         static public bool AppendPrepend(ConverterAppendMode mode, string targetPath, string sourcePath, string pwd)
         {
-            if (mode == ConverterAppendMode.None)
+            if (mode == ConverterAppendMode.Overwrite)
             {
                 return false;
             }
@@ -363,13 +364,13 @@ namespace Mirilix.DistilleryMS
             Documents doc = new Documents();
             DradeZa.Documents.DocumentOpenResultEnu pdfOpenResult;
             // Both files are opened with the same password.
-            DradeZa.Document target = doc.Open(targetPath, pwd, true, out pdfOpenResult);
+            DradeZa.Document target = doc.Open(targetPath, true, out pdfOpenResult, pwd, default, false, false);
 
             if (target != null && pdfOpenResult == DradeZa.Documents.DocumentOpenResultEnu.Success)
             {
                 try
                 {
-                    DradeZa.Document source = doc.Open(sourcePath, pwd, true, out pdfOpenResult);
+                    DradeZa.Document source = doc.Open(sourcePath, true, out pdfOpenResult, pwd, default, false, false);
                     if (source != null && pdfOpenResult == DradeZa.Documents.DocumentOpenResultEnu.Success)
                     {
                         try
@@ -382,7 +383,7 @@ namespace Mirilix.DistilleryMS
                             {
                                 // The target is saved incrementally only when the insert
                                 // succeeded. Otherwise it is left unsaved and false is returned.
-                                result = target.Save(DradeZa.Document.SaveTypeEnum.IncrementalSave, -1);
+                                result = target.Save(DradeZa.Document.SaveTypeEnum.IncrimentalUpdate, -1);
                             }
                         }
                         finally
@@ -435,7 +436,7 @@ namespace Mirilix.DistilleryMS
             bool permissionGranted = false;
             Documents doc = new Documents();
             DradeZa.Documents.DocumentOpenResultEnu pdfOpenResult;
-            DradeZa.Document pdfDoc = doc.Open(pathPdfFile, pwd, true, out pdfOpenResult);
+            DradeZa.Document pdfDoc = doc.Open(pathPdfFile, true, out pdfOpenResult, pwd, default, false, false);
             // Access is granted only when the file opens with pwd. Any other open result denies
             // it.
             if (pdfDoc != null && pdfOpenResult == DradeZa.Documents.DocumentOpenResultEnu.Success) {

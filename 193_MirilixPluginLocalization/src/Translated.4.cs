@@ -353,6 +353,11 @@ namespace Mirilix.Plugin.Localization
             get { return Mirilix.Plugin.Localization.Properties.Translated.Resources.FileDescriptionPDF; }
         }
 
+        public string StrInsertPages
+        {
+            get { return Mirilix.Plugin.Localization.Properties.Translated.Resources.StrInsertPages; }
+        }
+
         public string FileDescriptionPNG
         {
             get { return Mirilix.Plugin.Localization.Properties.Translated.Resources.FileDescriptionPNG; }

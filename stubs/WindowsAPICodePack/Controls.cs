@@ -1,7 +1,9 @@
 // Replacement for Microsoft.WindowsAPICodePack.Dialogs.Controls: the custom controls of the common file dialog,
 // kept as values (text, visibility, state, items and selection) that the caller sets and reads back.
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
 using Microsoft.WindowsAPICodePack.Dialogs;
 
 namespace Microsoft.WindowsAPICodePack.Dialogs.Controls
@@ -82,13 +84,38 @@ namespace Microsoft.WindowsAPICodePack.Dialogs.Controls
 
         public Collection<CommonFileDialogComboBoxItem> Items { get; } = new Collection<CommonFileDialogComboBoxItem>();
 
-        public int SelectedIndex { get; set; } = -1;
+        private int _selectedIndex = -1;
+
+        /// <summary>Setting another index raises SelectedIndexChanged.</summary>
+        public int SelectedIndex
+        {
+            get { return _selectedIndex; }
+            set
+            {
+                if (_selectedIndex == value)
+                    return;
+                _selectedIndex = value;
+                SelectedIndexChanged?.Invoke(this, EventArgs.Empty);
+            }
+        }
+
+        public event EventHandler SelectedIndexChanged;
 
         /// <summary>Takes every item off the combo (and off the dialog it is shown in).</summary>
         public void RemoveAllItems(CommonSaveFileDialog dialog)
         {
             Items.Clear();
             SelectedIndex = -1;
+        }
+
+        /// <summary>Puts the given items in the combo and selects the one showing selectedText (the first when none does).</summary>
+        public void SetComboBoxItems(IEnumerable<CommonFileDialogComboBoxItem> items, string selectedText)
+        {
+            Items.Clear();
+            foreach (CommonFileDialogComboBoxItem item in items)
+                Items.Add(item);
+            int index = Items.Select(i => i.Text).ToList().IndexOf(selectedText);
+            SelectedIndex = Items.Count == 0 ? -1 : Math.Max(index, 0);
         }
 
         /// <summary>Shows the combo's items in the dialog; the first one is selected when none is.</summary>

@@ -3,6 +3,7 @@
 // (their values, as set, are read back after the dialog closes).
 using System;
 using System.Collections.ObjectModel;
+using System.ComponentModel;
 using System.Linq;
 using System.Windows.Forms;
 using Microsoft.WindowsAPICodePack.Dialogs.Controls;
@@ -28,6 +29,10 @@ namespace Microsoft.WindowsAPICodePack.Dialogs
 
         /// <summary>Patterns such as "*.jpg;*.jpeg" (a bare "jpg" is read as "*.jpg").</summary>
         public string ExtensionList { get; }
+
+        /// <summary>The extensions of the patterns, without "*." (the code pack's Extensions).</summary>
+        public Collection<string> Extensions =>
+            new Collection<string>(Patterns.Split(';').Select(p => p.Substring(p.LastIndexOf('.') + 1)).ToList());
 
         internal string Patterns =>
             string.Join(";", ExtensionList.Split(new[] { ';', ',' }, StringSplitOptions.RemoveEmptyEntries)
@@ -61,6 +66,9 @@ namespace Microsoft.WindowsAPICodePack.Dialogs
 
         public event EventHandler FileTypeChanged;
 
+        /// <summary>Raised when the user accepts a file name; a handler may cancel it (the dialog then returns Cancel).</summary>
+        public event CancelEventHandler FileOk;
+
         public CommonFileDialogResult ShowDialog(IntPtr ownerWindowHandle)
         {
             using (var dialog = new SaveFileDialog())
@@ -85,7 +93,9 @@ namespace Microsoft.WindowsAPICodePack.Dialogs
                     SelectedFileTypeIndex = dialog.FilterIndex;
                     FileTypeChanged?.Invoke(this, EventArgs.Empty);
                 }
-                return CommonFileDialogResult.Ok;
+                var ok = new CancelEventArgs();
+                FileOk?.Invoke(this, ok);
+                return ok.Cancel ? CommonFileDialogResult.Cancel : CommonFileDialogResult.Ok;
             }
         }
 

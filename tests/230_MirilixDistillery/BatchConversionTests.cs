@@ -9,6 +9,8 @@ using Mirilix.Windows.PDF.Dependencies;
 using Mirilix.Windows.Utilities.Dependencies;
 using SelviDex;
 using Xunit;
+using ADistilleryDoc = Mirilix.Distillery.ADistilleryDoc;
+using DistilleryDocuments = Mirilix.Distillery.DistilleryDocuments;
 using Documents = DradeZa.Documents;
 using DistilleryResult = Mirilix.Distillery.DistilleryResult;
 

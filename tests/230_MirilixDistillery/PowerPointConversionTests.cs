@@ -10,6 +10,7 @@ using Mirilix.Windows.PDF.Dependencies;
 using Mirilix.Windows.Utilities.Dependencies;
 using SelviDex;
 using Xunit;
+using DistilleryDocuments = Mirilix.Distillery.DistilleryDocuments;
 using A = DocumentFormat.OpenXml.Drawing;
 using P = DocumentFormat.OpenXml.Presentation;
 using Documents = DradeZa.Documents;

@@ -176,6 +176,10 @@ namespace DradeZa.Security
 	public enum PrivilegesFlags : uint
 	{
 		/// <summary>
+		/// No right: changing the document is not allowed.
+		/// </summary>
+		ChangesNotAllowed = 0,
+		/// <summary>
 		/// Bits 1 and 2 are declared so the whole 32-bit mask is named. The low-order bits keep
 		/// their positions, so bit N of the permission word is 1 &lt;&lt; (N - 1); for example bit
 		/// 3 is 0x4.

@@ -30,5 +30,7 @@ namespace Mirilix.Core.Utilities
 		XLS = 23,
 		XLSX = 24,
 		DOCX = 25,
+		PDFA = 26,
+		RTF = 27,
 	}
 }

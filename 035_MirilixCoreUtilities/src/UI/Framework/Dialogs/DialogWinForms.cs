@@ -12,7 +12,8 @@ namespace Mirilix.Core.Utilities.UI.Framework
             eImageNone,
             eImageWarning,
             QUESTION,
-            Secured
+            Secured,
+            validationFailed
         }
 
         protected Button buttonOK;

@@ -1,0 +1,147 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using DradeZa.Dependencies;
+using DradeZa.Outlines;
+using Mirilix.Brewery;
+using Mirilix.DistilleryMS;
+using Mirilix.DistilleryMS.Word;
+using Mirilix.Windows.PDF.Dependencies;
+using Mirilix.Windows.Utilities.Dependencies;
+using SelviDex;
+using Xunit;
+using Documents = DradeZa.Documents;
+
+namespace Mirilix.Tests.DistilleryMS
+{
+    // 104's save of an office document: the office program exports the PDF (here a file written
+    // beforehand, as Word writes it with its heading bookmarks "hh__N"), and ADistilleryDoc.DoSaveAs
+    // post-processes it (ProcessAndSaveDistillerDocOperation, PdfHelper) into the target file.
+    public class OfficeDocumentSaveTests : IDisposable
+    {
+        private readonly string m_sDir = Path.Combine(Path.GetTempPath(), "g17e-save-" + Guid.NewGuid().ToString("N"));
+
+        public OfficeDocumentSaveTests()
+        {
+            WinUtilitiesFactory.Create(true);
+            WinPDFFactoryBase.Create(true);
+            Factory.Create(new WinFactoryBase());
+            Directory.CreateDirectory(m_sDir);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(m_sDir, true);
+        }
+
+        // The document as the office program leaves it: its exported PDF and the headings it read.
+        private class ExportedDoc : ADistilleryDoc
+        {
+            private readonly string m_sExported;
+
+            public ExportedDoc(string pathPdf, string exported, ConversionSettings settings, params HeadingOutlineInfo[] headings)
+                : base(pathPdf, settings)
+            {
+                m_sExported = exported;
+                _headingOutlines.AddRange(headings);
+            }
+
+            public override bool WriteAsPdf(string pathDest)
+            {
+                File.Copy(m_sExported, pathDest, true);
+                return true;
+            }
+        }
+
+        // Two pages; the outline holds the heading bookmarks "hh__1" (page 1) and "hh__2" (page 2).
+        private string WordExport()
+        {
+            return SamplePdf.Write(Path.Combine(m_sDir, "export.pdf"), new[]
+            {
+                "<< /Type /Catalog /Pages 2 0 R /Outlines 5 0 R >>",
+                "<< /Type /Pages /Kids [3 0 R 4 0 R] /Count 2 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 300 300] >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 300 300] >>",
+                "<< /Type /Outlines /First 6 0 R /Last 7 0 R /Count 2 >>",
+                "<< /Title (hh__1) /Parent 5 0 R /Next 7 0 R /Dest [3 0 R /XYZ 0 300 0] >>",
+                "<< /Title (hh__2) /Parent 5 0 R /Prev 6 0 R /Dest [4 0 R /XYZ 0 300 0] >>",
+            });
+        }
+
+        private string PagesPdf(string name, int count)
+        {
+            var objects = new List<string> { "<< /Type /Catalog /Pages 2 0 R >>" };
+            var kids = new List<string>();
+            for (int i = 0; i < count; i++)
+            {
+                kids.Add((i + 3) + " 0 R");
+            }
+            objects.Add("<< /Type /Pages /Kids [" + string.Join(" ", kids) + "] /Count " + count + " >>");
+            for (int i = 0; i < count; i++)
+            {
+                objects.Add("<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 200] >>");
+            }
+            return SamplePdf.Write(Path.Combine(m_sDir, name), objects.ToArray());
+        }
+
+        private static ConversionSettings Settings()
+        {
+            return new ConversionSettings("Mirilix.Tests.DistilleryMS", new JobOpts(new JobOptions()) { PDFVersion = (int)PDFVersion.v1_7 },
+                null, false, false, false, true, false, true, false, 2);
+        }
+
+        // The headings' bookmarks become the outline with the headings' titles, each under the
+        // heading one level up.
+        [Fact]
+        public void HeadingBookmarksBecomeTheNestedOutline()
+        {
+            var doc = new ExportedDoc(Path.Combine(m_sDir, "temp.pdf"), WordExport(), Settings(),
+                new HeadingOutlineInfo { Id = 1, Level = 0, Title = "Chapter" },
+                new HeadingOutlineInfo { Id = 2, Level = 1, Title = "Section" });
+            string target = Path.Combine(m_sDir, "letter.pdf");
+
+            Assert.Equal((int)DistilleryResult.Success, doc.DoSaveAs(null, target, "Mirilix.Tests.DistilleryMS", false, true, false));
+
+            var documents = new Documents();
+            DradeZa.Document pdf = documents.Open(target, true, out Documents.DocumentOpenResultEnu result);
+            Assert.Equal(Documents.DocumentOpenResultEnu.Success, result);
+            try
+            {
+                Assert.Equal(2, pdf.Pages.Count);
+                OutlineItem chapter = pdf.DocCatalog.Outline.First;
+                Assert.Equal("Chapter", chapter.Title);
+                Assert.Null(chapter.Next);
+                Assert.Equal("Section", chapter.First.Title);
+            }
+            finally
+            {
+                documents.Close(pdf);
+            }
+        }
+
+        // Several documents saved as one: each is post-processed into its temporary PDF, and the
+        // batch joins them (Util.ConcatenatePdfs) into the target.
+        [Fact]
+        public void DocumentsOfABatchAreJoinedIntoOneFile()
+        {
+            ConversionSettings settings = Settings();
+            var batch = new DistilleryDocuments(new ExportedDoc(Path.Combine(m_sDir, "a.pdf"), PagesPdf("one.pdf", 1), settings), settings);
+            batch.AddDoc(new ExportedDoc(Path.Combine(m_sDir, "b.pdf"), PagesPdf("two.pdf", 2), settings));
+            string target = Path.Combine(m_sDir, "binder.pdf");
+
+            Assert.Equal((int)DistilleryResult.Success, batch.DoSaveAs(null, target, "Mirilix.Tests.DistilleryMS", false, true, false));
+
+            var documents = new Documents();
+            DradeZa.Document pdf = documents.Open(target, true, out Documents.DocumentOpenResultEnu result);
+            Assert.Equal(Documents.DocumentOpenResultEnu.Success, result);
+            try
+            {
+                Assert.Equal(3, pdf.Pages.Count);
+            }
+            finally
+            {
+                documents.Close(pdf);
+            }
+        }
+    }
+}
