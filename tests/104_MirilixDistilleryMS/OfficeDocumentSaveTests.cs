@@ -10,6 +10,7 @@ using Mirilix.Windows.PDF.Dependencies;
 using Mirilix.Windows.Utilities.Dependencies;
 using SelviDex;
 using Xunit;
+using BBRegistryFactory = SelviDex.BBRegistryFactory;
 using Documents = DradeZa.Documents;
 
 namespace Mirilix.Tests.DistilleryMS
@@ -141,6 +142,49 @@ namespace Mirilix.Tests.DistilleryMS
             finally
             {
                 documents.Close(pdf);
+            }
+        }
+
+        // The settings of a program whose append mode is "1" (append), as the save-as dialog stores it.
+        private static ConversionSettings AppendingSettings(string app)
+        {
+            BBRegistryFactory.GetRegistry().CurrentUser.CreateSubKey(AppKey(app)).SetValue("AppendMode", "1");
+            return new ConversionSettings(app, new JobOpts(new JobOptions()) { PDFVersion = (int)PDFVersion.v1_7 },
+                null, false, false, false, false, false, false, false, 0);
+        }
+
+        private static string AppKey(string app)
+        {
+            return @"Software\Mirilix Software\" + Mirilix.Core.Utilities.Dependencies.UtilitiesFactory.Worker.GetBrand().ProductYear + @"\Brewery\V45\" + app;
+        }
+
+        private static int PageCount(string path)
+        {
+            var documents = new Documents();
+            DradeZa.Document pdf = documents.Open(path, true, out Documents.DocumentOpenResultEnu result);
+            Assert.Equal(Documents.DocumentOpenResultEnu.Success, result);
+            try { return pdf.Pages.Count; }
+            finally { documents.Close(pdf); }
+        }
+
+        // With the append mode set for the program, a saved document goes after the pages of the
+        // target that is there already (Util.AppendPrepend) instead of replacing it.
+        [Fact]
+        public void AppendModeAddsThePagesToTheExistingTarget()
+        {
+            string app = "Mirilix.Tests.DistilleryMS." + Guid.NewGuid().ToString("N");
+            try
+            {
+                ConversionSettings settings = AppendingSettings(app);
+                string target = PagesPdf("binder.pdf", 2);
+                var doc = new ExportedDoc(Path.Combine(m_sDir, "temp.pdf"), PagesPdf("one.pdf", 1), settings);
+
+                Assert.Equal((int)DistilleryResult.Success, doc.DoSaveAs(null, target, app, false, true, false));
+                Assert.Equal(3, PageCount(target));
+            }
+            finally
+            {
+                BBRegistryFactory.GetRegistry().CurrentUser.DeleteSubKeyTree(AppKey(app), false);
             }
         }
     }
