@@ -11,6 +11,7 @@ using System.Collections.Generic;
 using System.DirectoryServices;
 using System.Collections;
 using System.Diagnostics;
+using FormUserPw = FENRATRA_Mode_Utility.FormUserPw;
 
 namespace Server_Config_Tool 
 {

@@ -10,6 +10,8 @@ using IWshRuntimeLibrary;
 using Mirilix.Utilities;
 using Mirilix.Utilities.Interop;
 using Mirilix.Utilities.Server;
+using AdvApi32 = Mirilix.Core.Utilities.Interop.AdvApi32;
+using Kernel32 = Mirilix.Hydra.Job.WindowHandler.Kernel32;
 
 namespace Server_Config_Tool
 {
@@ -174,7 +176,7 @@ namespace Server_Config_Tool
                 if(m_bWin2k == true)
                 {
                     hProcess = Kernel32.OpenProcess(Kernel32.OpenProcessEnum.PROCESS_QUERY_INFORMATION,
-                                                       false, pProcId);
+                                                       false, (uint)pProcId);
 
                     if (AdvApi32.OpenProcessToken(hProcess,
                                                  AdvApi32.TOKEN_DESIRED_ACCESS.TOKEN_QUERY,

@@ -15,6 +15,7 @@ using Mirilix.Utilities;
 using Mirilix.Utilities.Server;
 using IWshRuntimeLibrary;
 using System.Collections.Generic;
+using BbServiceCounts = Mirilix.Windows.Utilities.Server.BbServiceCounts;
 
 namespace Server_Config_Tool
 {
