@@ -11,14 +11,16 @@ using DradeZa;
 using DradeZa.Annotations;
 using Mirilix.Windows;
 using Mirilix.Windows.Utilities;
-using Mirilix.Windows.Redline;
-using Mirilix.Windows.Redline.Core;
+using Mirilix.Framework;
+using Mirilix.Framework.Dialogs;
 using Mirilix.Windows.UI;
 using Mirilix.Windows.UI.WinForms.Controls;
 using Mirilix.Windows.UI.Themes;
-using Mirilix.Windows.View;
+using Mirilix.Framework.View;
 using Mirilix.Windows.Dialogs;
 using Mirilix.Windows.PDF.Dependencies;
+using DradeZa.Dependencies;
+using IconIndex = Mirilix.Core.Utilities.IconIndex;
 
 namespace Mirilix.Viewer
 {
@@ -159,10 +161,10 @@ namespace Mirilix.Viewer
 			collapsePanelCustomProperties.HeaderPaddingOffset = 0;
 			collapsePanelFileAttachmens.HeaderPaddingOffset = 0;
 
-			Documents.OnDocSaved += Documents_OnDocSaved;
-			Documents.OnAcroFormValidate += Documents_OnAcroFormValidate;
-			Documents.OnAcroFormInvalidate += Documents_OnAcroFormInvalidate;
-			AnnotationManager.OnFileAttachmentsLoaded += LoadFileAttachments;
+			Redline.Core.Documents.OnDocSaved += Documents_OnDocSaved;
+			Redline.Core.Documents.OnAcroFormValidate += Documents_OnAcroFormValidate;
+			Redline.Core.Documents.OnAcroFormInvalidate += Documents_OnAcroFormInvalidate;
+			Redline.Core.AnnotationManager.OnFileAttachmentsLoaded += LoadFileAttachments;
 		}
 
 		public override void OnColorUpdate()
@@ -508,7 +510,7 @@ namespace Mirilix.Viewer
 			if( m_oDocument == null || m_oDocument.DocCatalog == null )
 			{ return; }
 
-			List<AnnotationFileAttachment> AnnFA = AnnotationManager.GetFileAttachments( m_oDocument );
+			List<AnnotationFileAttachment> AnnFA = Redline.Core.AnnotationManager.GetFileAttachments( m_oDocument );
 			List<FileAttachment> DocFA = m_oDocument.DocCatalog.FileAttachments;
 			// The list appears only for non-package documents that have at least one attachment of
 			// either kind.
@@ -646,7 +648,7 @@ namespace Mirilix.Viewer
 							// well as opening.
 							if( !bShowNonPDFFileAttachmentWarning && string.Compare( Path.GetExtension( oFileAttachment.FileName ), ".pdf", true ) != 0 )
 							{
-								bShowNonPDFFileAttachmentWarning = ( DialogShowAgainManager.ShowDialog( DialogQuestion.DialogQuestionEnum.DLG_QUESTION_YESNO, DialogMessage.DialogMessageEnum.DLG_MESSAGE_WARNING, Properties.Resources.WarnStartOnlyOpenTrustedSourceFiles, "OpenFileAttachMsg" ) ==  System.Windows.Forms.DialogResult.OK );
+								bShowNonPDFFileAttachmentWarning = ( Redline.Core.DialogShowAgainManager.ShowDialog( DialogQuestion.DialogQuestionEnum.Yes_No, DialogMessage.DialogMessageEnum.Warn, Properties.Resources.WarnStartOnlyOpenTrustedSourceFiles, "OpenFileAttachMsg" ) ==  System.Windows.Forms.DialogResult.OK );
 								// Any answer other than OK stops processing of all remaining
 								// selected attachments.
 								if( !bShowNonPDFFileAttachmentWarning ) break;
@@ -656,7 +658,7 @@ namespace Mirilix.Viewer
 							{
 								SaveAttachmentEventArgs Args = new SaveAttachmentEventArgs();
 								Args.AttachmentFile = oFileAttachment;
-								FeatureManager["FileAttachment.Save"].Execute( null, Args );
+								Redline.Core.FeatureManager["FileAttachment.Save"].Execute( null, Args );
 							}
 							else
 							{
@@ -739,7 +741,7 @@ namespace Mirilix.Viewer
 					break;
 				default:
 					{
-						InputManager.KeyDown( e );
+						Redline.Core.InputManager.KeyDown( e );
 					}
 					break;
 			}
@@ -747,7 +749,7 @@ namespace Mirilix.Viewer
 
 		private void listViewFileAttach_KeyPress( object sender, KeyPressEventArgs e )
 		{
-			InputManager.KeyPress( e );
+			Redline.Core.InputManager.KeyPress( e );
 		}
 
 		private void listViewFileAttach_KeyUp( object sender, KeyEventArgs e )
@@ -760,7 +762,7 @@ namespace Mirilix.Viewer
 					break;
 				default:
 					{
-						InputManager.KeyUp( e );
+						Redline.Core.InputManager.KeyUp( e );
 					}
 					break;
 			}

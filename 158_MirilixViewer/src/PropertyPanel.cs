@@ -3,8 +3,7 @@ using System.Media;
 
 using DradeZa;
 using Mirilix.Windows;
-using Mirilix.Windows.Redline;
-using Mirilix.Windows.Redline.Core;
+using Mirilix.Framework;
 using Mirilix.Windows.UI;
 
 namespace Mirilix.Viewer
@@ -36,9 +35,9 @@ namespace Mirilix.Viewer
 			InitializeComponent();
 			// The handler is attached only when redline is enabled. Otherwise OnColorUpdate is
 			// never called from the application event.
-			if( Mirilix.Windows.Revu.Application.IsRedlineEnabled )
+			if( Redline.Core != null )
 			{
-				Mirilix.Windows.Revu.Application.OnColorUpdate += OnColorUpdate;
+				Redline.Core.OnColorUpdate += OnColorUpdate;
 			}
 		}
 
