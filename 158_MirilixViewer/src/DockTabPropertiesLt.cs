@@ -8,10 +8,10 @@ using DradeZa;
 using DradeZa.Annotations;
 using Mirilix.Types.Core.Enums;
 using Mirilix.Windows;
-using Mirilix.Windows.Dock;
-using Mirilix.Windows.Revu;
+using Mirilix.Framework.Dock;
+using Mirilix.Framework;
 using Mirilix.Windows.UI.Themes;
-using Mirilix.Windows.View;
+using Mirilix.Framework.View;
 
 #endregion
 
@@ -75,7 +75,7 @@ namespace Mirilix.Viewer
                 Redline.Core.InputManager.OnAfterInteractionModeSwitch += m_oRedline_OnAfterInteractionModeSwitch;
                 Redline.Core.OnSuspendRefresh += m_oRedline_OnSuspendRefresh;
                 Redline.Core.OnResumeRefresh += m_oRedline_OnResumeRefresh;
-                Mirilix.Windows.Revu.Application.OnColorUpdate += m_oRedline_OnColorUpdate;
+                Redline.Core.OnColorUpdate += m_oRedline_OnColorUpdate;
                 Redline.Core.OnDocumentContextSwitch += Core_OnDocumentContextSwitch;
                 Redline.Core.OnBeforeDocumentContextClose += Core_OnBeforeDocumentContextClose;
                 Redline.Core.OnPackageDocumentSwitch += Core_OnPackageDocumentSwitch;
@@ -421,7 +421,7 @@ namespace Mirilix.Viewer
         #region Public Methods
 
 
-        private void Core_OnDocumentContextSwitch(Core.Framework.DocumentView.IDocumentContextCore pDocumentContext)
+        private void Core_OnDocumentContextSwitch(DocumentContext pDocumentContext)
         {
             // Old properties are cleared before the new context's are loaded; a null context
             // leaves the panel empty.
@@ -437,7 +437,7 @@ namespace Mirilix.Viewer
             RefreshDisplay();
         }
 
-        private void Core_OnBeforeDocumentContextClose(Core.Framework.DocumentView.IDocumentContextCore pDocumentContext)
+        private void Core_OnBeforeDocumentContextClose(DocumentContext pDocumentContext)
         {
             ClearFileProperties();
             ClearCustomColumns();
