@@ -109,6 +109,26 @@ namespace Mirilix.Tests.StudioData
         }
 
         [Fact]
+        public void ShareLinksListOnlyLiveUnhiddenLinksAndOnlyToThoseWithAccessToTheProject()
+        {
+            var project = new Project { ProjectID = 5, PublicID = "P5", UserID = 1, Owner = Ann };
+            Func<int, bool, bool, DateTime?, SharedItem> link = (id, enabled, hidden, expires) => new SharedItem
+            {
+                SharedItemID = id, ProjectID = 5, Project = project, ShareLink = "l" + id, Enabled = enabled, Hidden = hidden, Expires = expires
+            };
+            var context = new MemoryContext
+            {
+                users = new ListSet<User>(new[] { Ann, Bob }),
+                projects = new ListSet<Project>(new[] { project }),
+                shared = new ListSet<SharedItem>(new[] { link(1, false, false, null), link(2, true, true, null), link(3, true, false, DateTime.UtcNow.AddDays(-1)) })
+            };
+
+            Assert.Empty(StudioOperationGetShareLinks.ShareLinkResponses(context, Ann, "P5", false, false));
+            var e = Assert.Throws<StudioException>(() => StudioOperationGetShareLinks.ShareLinkResponses(context, Bob, "P5", true, true));
+            Assert.Equal(CErrorCodes.ERROR_C_PERMISSION_DENIED, e.ErrorCode);
+        }
+
+        [Fact]
         public void SessionDocumentsListTheLiveDocumentsOfTheSessionOnly()
         {
             var session = new Session { SessionID = 7, PublicID = "123-456-789", Type = (int)UserAccessControlMode.OpenAccess };

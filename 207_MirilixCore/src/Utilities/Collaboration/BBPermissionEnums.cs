@@ -75,6 +75,14 @@ namespace Mirilix.Core.Utilities.Collaboration
 		/// Share items
 		/// </summary>
 		ShareItems,
+		/// <summary>
+		/// Create content in the project
+		/// </summary>
+		CreateContent,
+		/// <summary>
+		/// Review the project's content
+		/// </summary>
+		Review,
 	}
 
 
