@@ -22,6 +22,12 @@ namespace Mirilix.Studio.Data
         private static readonly ILog Log = LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
 
         /// <summary>
+        /// The email data keys a template names for a body and a subject built by the sender.
+        /// </summary>
+        public const string EMAIL_BODY_TOKEN = "emailBody";
+        public const string EMAIL_SUBJECT_TOKEN = "emailSubject";
+
+        /// <summary>
         /// Each new instance pushes the current mailer settings into CEmailer, so a change to
         /// EmailerSettings takes effect on the next instance created.
         /// </summary>

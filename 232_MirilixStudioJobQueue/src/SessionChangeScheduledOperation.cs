@@ -212,7 +212,7 @@ namespace Mirilix.Studio.JobQueue
                               where ((doc.Uploaded >= fromTime) && doc.Uploaded < toTime) ||
                                     ((doc.Deleted >= fromTime) && doc.Deleted < toTime)
                               select doc.Session)
-                              .Where(p => p.Status == SessionStatus.OPEN);
+                              .Where(p => p.Status == SessionStatus.Active);
 
 
             //Find all session attendees who had changes in their attendance state within the period
@@ -220,7 +220,7 @@ namespace Mirilix.Studio.JobQueue
                                where (sc.Timestamp >= fromTime) &&
                                      (sc.Timestamp < toTime)
                                select sc.Attendee.Session)
-                              .Where(p => p.Status == SessionStatus.OPEN);
+                              .Where(p => p.Status == SessionStatus.Active);
 
 
             // Union merges sessions with document activity and sessions with attendee activity, so
