@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Windows.Forms;
-using Mirilix.Framework.Redline;
 using DradeZa;
 using DradeZa.DocComponents;
 using DradeZa.DocumentManagementSystems;

@@ -29,7 +29,6 @@ using System.Windows.Forms;
 using Mirilix.Studio.Client.Cache.Metadata;
 using DradeZa.Extensions;
 using System.ServiceModel;
-using Mirilix.Framework.Redline;
 using Mirilix.Utilities;
 
 namespace Mirilix.Windows.Tabs.Studio

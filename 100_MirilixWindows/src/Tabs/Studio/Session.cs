@@ -12,7 +12,6 @@ using Amazon.S3;
 using Amazon.S3.Model;
 using Mirilix.Framework;
 using Mirilix.Framework.Dialogs;
-using Mirilix.Framework.Redline;
 using Mirilix.Framework.Support.Annotations;
 using Mirilix.Framework.Tabs;
 using Mirilix.Framework.View;
@@ -38,10 +37,10 @@ using Mirilix.Windows.Tabs.Studio.Views;
 using Mirilix.Windows.View.Input.Add;
 using CCommands = Mirilix.Utilities.Collaboration.CCommands;
 using CErrorCodes = Mirilix.Utilities.Collaboration.CErrorCodes;
-using Redline = Mirilix.Framework.Redline;
 
 namespace Mirilix.Windows.Tabs.Studio
 {
+    using Redline = Mirilix.Framework.Redline;
     public class Session : ISession
     {
         public const int PERMISSIONS_ALLOW_ALL = 7;

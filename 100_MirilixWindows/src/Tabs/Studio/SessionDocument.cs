@@ -9,7 +9,6 @@ using System.Windows.Forms;
 using Amazon.S3;
 using Mirilix.Framework;
 using Mirilix.Framework.Dialogs;
-using Mirilix.Framework.Redline;
 using Mirilix.Framework.View;
 using DradeZa;
 using DradeZa.Annotations;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
-using Mirilix.Framework.Redline;
 using DradeZa;
 using Mirilix.Utilities.GUI.Support;
 using Mirilix.Windows.Properties;

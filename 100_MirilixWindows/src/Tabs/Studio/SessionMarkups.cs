@@ -6,7 +6,6 @@ using System.Xml;
 using System.Threading;
 using System.Threading.Tasks;
 using DradeZa.Remote;
-using Mirilix.Framework.Redline;
 using Mirilix.Utilities.Collaboration;
 using Mirilix.Utilities;
 using DradeZa.Drawing;

@@ -6,7 +6,6 @@ namespace Mirilix.Windows.Tabs.Studio {
     using System.Linq;
     using System.Text;
 
-    using Mirilix.Framework.Redline.Core;
     using Mirilix.Framework.View.DocumentContext;
     using DradeZa.Actions;
     using DradeZa.Annotations;
@@ -18,6 +17,7 @@ namespace Mirilix.Windows.Tabs.Studio {
 
     using Font = PDF.Fonts.Cache.FontItem.PDFFontItem;
     using Page = PDF.Page;
+    using Redline = Mirilix.Framework.Redline;
 
     /// <summary>
     /// Provides methods for summarizing a session.
@@ -320,7 +320,7 @@ namespace Mirilix.Windows.Tabs.Studio {
             Font font = pBold ? this.boldFontObject : this.normalFontObject;
             pResourceName = pBold ? this.boldFontResource : this.normalFontResource;
 
-            var fontCache = Documents.FontCache;
+            var fontCache = Redline.Core.Documents.FontCache;
 
             var charSet = new HashSet<char>();
             AFontItem original = font;
@@ -988,11 +988,11 @@ namespace Mirilix.Windows.Tabs.Studio {
                 this.page.ReuseFont(this.boldFontObject, out this.boldFontResource);
             } else {
                 AFontItem item;
-                item = Documents.FontCache.Standard14Fonts["Helvetica"];
+                item = Redline.Core.Documents.FontCache.Standard14Fonts["Helvetica"];
                 this.normalFontObject = (Font)this.page.EmbedFont(item);
                 this.normalFontResource = this.normalFontObject.ResourceName;
 
-                item = Documents.FontCache.Standard14Fonts["Helvetica-Bold"];
+                item = Redline.Core.Documents.FontCache.Standard14Fonts["Helvetica-Bold"];
                 this.boldFontObject = (Font)this.page.EmbedFont(item);
                 this.boldFontResource = this.boldFontObject.ResourceName;
 

@@ -10,7 +10,6 @@ using DradeZa.Remote;
 using DradeZa.Annotations;
 
 using System.ServiceModel;
-using Mirilix.Framework.Redline;
 
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 

@@ -12,7 +12,6 @@ using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 using DradeZa.Annotations;
 
 using System.ServiceModel;
-using Mirilix.Framework.Redline;
 using Mirilix.Windows.Tabs.Studio.StudioEventArgs;
 
 namespace Mirilix.Windows.Tabs.Studio

@@ -8,7 +8,6 @@ using DradeZa.Remote;
 using DradeZa.Util;
 
 using Mirilix.Windows.Tabs.Studio.Extensions;
-using Mirilix.Framework.Redline;
 using Mirilix.Studio.Data.SessionObjects;
 
 using Mirilix.Framework.Registration;

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using Mirilix.Framework.Dialogs;
 using Mirilix.Windows.Properties;
-using Mirilix.Framework.Redline;
 using DradeZa;
 using Mirilix.Windows.Tabs.Studio;
 using Mirilix.Windows.Tabs.Studio.Utilities;

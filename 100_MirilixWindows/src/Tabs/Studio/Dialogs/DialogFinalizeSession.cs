@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using Mirilix.Framework;
 using Mirilix.Framework.DocComponents;
 using Mirilix.Framework.Dialogs;
-using Mirilix.Framework.Redline.Core;
 using DradeZa;
 using DradeZa.Util;
 using Mirilix.Studio.Data.ResponseObjects;
@@ -30,6 +29,7 @@ using DocComponentDocType = Mirilix.Framework.DocComponents.AStudioProjectDocCom
 
 namespace Mirilix.Windows.Tabs.Studio.Dialogs
 {
+    using Redline = Mirilix.Framework.Redline;
     public class DialogFinalizeSession : Dialog
     {
         /// <summary>
@@ -214,7 +214,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
                 brw_dlg.SelectedPath = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
             }
 
-            if (brw_dlg.ShowDialog(DMSManager.ParentForm) == DialogResult.OK)
+            if (brw_dlg.ShowDialog(Redline.Core.DMSManager.ParentForm) == DialogResult.OK)
             {
                 savePath = brw_dlg.SelectedPath;
             }
@@ -361,7 +361,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
                 // 显示进度窗口
                 using (DualProgressTaskView taskView = new DualProgressTaskView(model))
                 {
-                    taskView.ShowDialog(DMSManager.ParentForm, StudioConfig.Instance.ShowDialogDelay);
+                    taskView.ShowDialog(Redline.Core.DMSManager.ParentForm, StudioConfig.Instance.ShowDialogDelay);
                 }
             }
         }
@@ -376,7 +376,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
             // otherwise the dialog stays open and nothing is finalized.
             if (!string.IsNullOrEmpty(projectID) && !EnsureInProject(projectID))
             {
-                DMSManager.DoErrorMessage(Resources.StrPleaseLeaveYourCurrentProjectAndTryAgain);
+                Redline.Core.DMSManager.DoErrorMessage(Resources.StrPleaseLeaveYourCurrentProjectAndTryAgain);
                 DialogResult = DialogResult.None;
                 return;
             }
@@ -399,10 +399,10 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
                     var documentPath = Path.Combine(savePath, sd.FileName);
                     // Any document already open at the target path is closed without saving first,
                     // so SaveAs does not hit a locked or stale file.
-                    var openPDFList = DMSManager.Documents.Where(doc => doc.LocalFileName == documentPath).ToList();
+                    var openPDFList = Redline.Core.DMSManager.Documents.Where(doc => doc.LocalFileName == documentPath).ToList();
                     foreach (Document openPDF in openPDFList)
                     {
-                        DMSManager.Documents.Close(openPDF, false);
+                        Redline.Core.DMSManager.Documents.Close(openPDF, false);
                     }
 
                     // A single failed save throws, which stops the loop and keeps the session on
@@ -491,7 +491,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
             // active.
             if (!string.IsNullOrEmpty(projectID) && !EnsureInProject(projectID) && StudioManager.Client.ActiveProject.PublicID != projectID)
             {
-                DMSManager.DoErrorMessage(Resources.StrPleaseLeaveYourCurrentProjectAndTryAgain);
+                Redline.Core.DMSManager.DoErrorMessage(Resources.StrPleaseLeaveYourCurrentProjectAndTryAgain);
                 DialogResult = DialogResult.None;
                 return;
             }
@@ -555,7 +555,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
                                     if (dmsDoc != null && dmsDoc.Document != null)
                                     {
                                         //close the document before attempting to save it as to prevent file locking issues
-                                        DMSManager.Documents.Close(dmsDoc.Document, false);
+                                        Redline.Core.DMSManager.Documents.Close(dmsDoc.Document, false);
                                     }
 
                                     //save the file in the working directory (overwriting the file)
@@ -626,7 +626,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
                             // The working copy is reopened with an UndoCheckedOutFile DMS document
                             // attached, so the file is tied back to its project entry instead of
                             // opening as a plain local file.
-                            var newDoc = DMSManager.Documents.Open(workingCopyPath, false, ref openResult, true, dmsDoc);
+                            var newDoc = Redline.Core.DMSManager.Documents.Open(workingCopyPath, false, ref openResult, true, dmsDoc);
                             if ((openResult == DradeZa.Documents.DocumentOpenResultEnu.Success) && (newDoc != null))
                             {
                                 // If the open call attached a different DMS document, that one is
@@ -641,7 +641,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
 
                                 if (checkBoxCloseFiles.Checked)
                                 {
-                                    DMSManager.Documents.Close(newDoc, false);
+                                    Redline.Core.DMSManager.Documents.Close(newDoc, false);
                                 }
                             }
                             // Each reopened file lets queued UI messages run, so the window keeps
@@ -728,7 +728,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
                 using (DialogQuestion dlgQuestion = new DialogQuestion())
                 {
                     dlgQuestion.SetupQuestion(Resources.StrAttendeesConnected, Resources.StrAttendeesAreConnectedDoYouWishToContinue, DialogQuestion.DialogQuestionEnum.StyleYesNoCancel);
-                    switch (dlgQuestion.ShowDialog(DMSManager.ParentForm))
+                    switch (dlgQuestion.ShowDialog(Redline.Core.DMSManager.ParentForm))
                     {
                         case DialogResult.Cancel:
                             DialogResult = DialogResult.Cancel;
@@ -767,14 +767,14 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
                 {
                     if (string.IsNullOrEmpty(savePath))
                     {
-                        DMSManager.DoErrorMessage(Resources.StrPathToSavePDFFilesNotSet);
+                        Redline.Core.DMSManager.DoErrorMessage(Resources.StrPathToSavePDFFilesNotSet);
                         DialogResult = DialogResult.None;
                         return;
                     }
 
                     if (!Directory.Exists(savePath))
                     {
-                        DMSManager.DoErrorMessage(Resources.StrPathToSavePDFFileNotExist);
+                        Redline.Core.DMSManager.DoErrorMessage(Resources.StrPathToSavePDFFileNotExist);
                         DialogResult = DialogResult.None;
                         return;
                     }
@@ -799,7 +799,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
                 {
                     DialogQuestion dlgQuestion = new DialogQuestion();
                     dlgQuestion.SetupQuestion(Resources.StrPDFFilesWillBeDiscarded, Resources.StrAreYouSureDeleteSession, DialogQuestion.DialogQuestionEnum.StyleYesNo);
-                    DialogResult result = dlgQuestion.ShowDialog(DMSManager.ParentForm);
+                    DialogResult result = dlgQuestion.ShowDialog(Redline.Core.DMSManager.ParentForm);
                     if (result != DialogResult.Yes)
                     {
                         //不存档取消关闭
@@ -818,7 +818,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
                     // warning that unsaved changes in them will be replaced.
                     foreach (IStudioSessionDocument sd in session.SessionDocuments)
                     {
-                        if ((doc = DMSManager.Documents[sd.SourcePath]) != null)
+                        if ((doc = Redline.Core.DMSManager.Documents[sd.SourcePath]) != null)
                         {
                             openFileList.Add(doc);
                             dirtyOpenDoc |= doc.IsDirty;
@@ -834,7 +834,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
 
                     DialogQuestion dlgQuestion = new DialogQuestion();
                     dlgQuestion.SetupQuestion(Resources.StrOverwriteLocalPDF, bodyText, DialogQuestion.DialogQuestionEnum.StyleYesNo);
-                    DialogResult result = dlgQuestion.ShowDialog(DMSManager.ParentForm);
+                    DialogResult result = dlgQuestion.ShowDialog(Redline.Core.DMSManager.ParentForm);
                     if (result != DialogResult.Yes)
                     {
                         DialogResult = DialogResult.None;
@@ -854,7 +854,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
                             }
                             foreach (Document file in openFileList)
                             {
-                                DMSManager.Documents.Close(file, false);
+                                Redline.Core.DMSManager.Documents.Close(file, false);
                             }
                         }
                         FinalizeOverwrite();

@@ -1,4 +1,3 @@
-using Mirilix.Framework.Redline;
 using DradeZa.APreferences;
 using Mirilix.Studio.Client;
 using Mirilix.Utilities.GUI.Support;

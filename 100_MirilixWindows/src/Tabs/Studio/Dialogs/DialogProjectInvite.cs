@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using Mirilix.Framework.Dialogs;
-using Mirilix.Framework.Redline;
 using DradeZa;
 using Mirilix.Utilities;
 using Mirilix.Studio.Client;
@@ -12,10 +11,10 @@ using Mirilix.Windows.Tabs.Studio.Views.Services;
 using Mirilix.Windows.Tabs.Studio.Views.Controls;
 using Mirilix.Windows.Tabs.Studio.Dialogs.Actions;
 using Mirilix.Utilities.GUI.Support;
-using Redline = Mirilix.Framework.Redline.Core;
 
 namespace Mirilix.Windows.Tabs.Studio.Dialogs
 {
+    using Redline = Mirilix.Framework.Redline;
     /// <summary>
     /// Creates a dialog for inviting someone to a studio project.
     /// </summary>
@@ -112,7 +111,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
             // given.
             if (emailToLower == StudioManager.Client.ActiveProject.OwnerEmail.ToLower())
             {
-                Redline.DoErrorMessage(Resources.ErrStrTheProjectOwnerCannotBeSpecified);
+                Redline.Core.DoErrorMessage(Resources.ErrStrTheProjectOwnerCannotBeSpecified);
                 return true;
             }
             return false;
@@ -162,17 +161,17 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
                 try
                 {
                     // The text box must be unregistered again, hence the finally block.
-                    Redline.AutoCompleteManager.RegisterTextBox(dlg.TextBox, "Email");
+                    Redline.Core.AutoCompleteManager.RegisterTextBox(dlg.TextBox, "Email");
 
-                    if (dlg.ShowDialog(Redline.DMSManager.ParentForm) == DialogResult.OK)
+                    if (dlg.ShowDialog(Redline.Core.DMSManager.ParentForm) == DialogResult.OK)
                     {
                         if (!Validations.ValidateEmailNotEmpty(dlg.Value))
                         {
-                            Redline.DoErrorMessage(Resources.StrEnterEmailAddress);
+                            Redline.Core.DoErrorMessage(Resources.StrEnterEmailAddress);
                         }
                         else if (!Validations.ValidateEmailAddress(dlg.Value))
                         {
-                            Redline.DoErrorMessage(String.Format(Resources.StrIsNotAValidEmail, dlg.Value));
+                            Redline.Core.DoErrorMessage(String.Format(Resources.StrIsNotAValidEmail, dlg.Value));
                         }
                         else
                         {
@@ -181,14 +180,14 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
 
                         // Any value confirmed with OK is remembered for auto-complete, even one
                         // that failed validation.
-                        Redline.AutoCompleteManager.Add("Email", dlg.Value);
+                        Redline.Core.AutoCompleteManager.Add("Email", dlg.Value);
                     }
                 }
                 finally
                 {
                     // Runs even if validation or the dialog throws, so the auto-complete manager
                     // keeps no reference to the disposed text box.
-                    Redline.AutoCompleteManager.UnregisterTextBox(dlg.TextBox);
+                    Redline.Core.AutoCompleteManager.UnregisterTextBox(dlg.TextBox);
                 }
             }
 
@@ -216,17 +215,17 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
                     {
                         dlg.Value = existingEmail;
 
-                        Redline.AutoCompleteManager.RegisterTextBox(dlg.TextBox, "Email");
+                        Redline.Core.AutoCompleteManager.RegisterTextBox(dlg.TextBox, "Email");
 
-                        if (dlg.ShowDialog(Redline.DMSManager.ParentForm) == DialogResult.OK)
+                        if (dlg.ShowDialog(Redline.Core.DMSManager.ParentForm) == DialogResult.OK)
                         {
                             if (!Validations.ValidateEmailNotEmpty(dlg.Value))
                             {
-                                Redline.DoErrorMessage(Resources.StrEnterEmailAddress);
+                                Redline.Core.DoErrorMessage(Resources.StrEnterEmailAddress);
                             }
                             else if (!Validations.ValidateEmailAddress(dlg.Value))
                             {
-                                Redline.DoErrorMessage(String.Format(Resources.StrIsNotAValidEmail, dlg.Value));
+                                Redline.Core.DoErrorMessage(String.Format(Resources.StrIsNotAValidEmail, dlg.Value));
                             }
                             else
                             {
@@ -235,12 +234,12 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
                                 selectedItem.Text = dlg.Value;
                             }
 
-                            Redline.AutoCompleteManager.Add("Email", dlg.Value);
+                            Redline.Core.AutoCompleteManager.Add("Email", dlg.Value);
                         }
                     }
                     finally
                     {
-                        Redline.AutoCompleteManager.UnregisterTextBox(dlg.TextBox);
+                        Redline.Core.AutoCompleteManager.UnregisterTextBox(dlg.TextBox);
                     }
                 }
             }
@@ -281,7 +280,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
                     using (DialogSelectUsersAndGroups dlg = new DialogSelectUsersAndGroups(projectOrg))
                     {
                         dlg.Text = Resources.StrSelectGroups;
-                        if (dlg.ShowDialog(Redline.DMSManager.ParentForm) == DialogResult.OK)
+                        if (dlg.ShowDialog(Redline.Core.DMSManager.ParentForm) == DialogResult.OK)
                         {
                             foreach (OrganizationUnit group in dlg.SelectedOrganizationUnits)
                             {
@@ -303,7 +302,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
                 }
                 else
                 {
-                    Redline.DoMessage(Resources.StrNoGroupsOrUsersAvailable);
+                    Redline.Core.DoMessage(Resources.StrNoGroupsOrUsersAvailable);
                 }
 
                 // Not reached when an exception is thrown; the error message is shown and the
@@ -312,7 +311,7 @@ namespace Mirilix.Windows.Tabs.Studio.Dialogs
             }
             catch (Exception ex)
             {
-                Redline.DoErrorMessage(ex.Message);
+                Redline.Core.DoErrorMessage(ex.Message);
             }
         }
 

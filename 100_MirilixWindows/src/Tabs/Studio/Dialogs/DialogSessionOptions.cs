@@ -5,7 +5,6 @@ using Mirilix.Framework;
 using Mirilix.Framework.Dialogs;
 using Mirilix.Studio.Client;
 using Mirilix.Windows.Tabs.Studio.Views.Services;
-using Mirilix.Framework.Redline;
 using Mirilix.Windows.Tabs.Studio.Workflows;
 
 namespace Mirilix.Windows.Tabs.Studio.Dialogs

@@ -11,7 +11,6 @@ namespace Mirilix.Windows.Tabs.Studio.Models
     using Mirilix.Core.Utilities.Collaboration;
     using Mirilix.Framework.DMS;
     using Mirilix.Framework.DocComponents;
-    using Mirilix.Framework.Redline;
     using DradeZa;
     using DradeZa.Util;
     using Mirilix.Studio.Client;

@@ -2,7 +2,6 @@ using System.Threading;
 using System.Windows.Forms;
 using Mirilix.Core.Utilities;
 using Mirilix.Framework;
-using Mirilix.Framework.Redline;
 using DradeZa.Dependencies;
 using Mirilix.Studio.Client;
 using Mirilix.Studio.Client.Projects;

@@ -8,7 +8,6 @@ using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Cryptography;
 using Mirilix.Framework;
 using Mirilix.Framework.DMS;
-using Mirilix.Framework.Redline;
 using DradeZa;
 using Mirilix.Studio.Client;
 using Mirilix.Studio.Client.Projects;

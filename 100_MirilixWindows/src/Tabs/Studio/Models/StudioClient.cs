@@ -20,7 +20,7 @@ using Mirilix.Windows.Tabs.Studio.Exceptions;
 
 namespace Mirilix.Windows.Tabs.Studio.Models
 {
-    using Redline = Mirilix.Framework.Redline.Core;
+    using Redline = Mirilix.Framework.Redline;
 
     public class StudioClient : Models.Abstractions.IStudioClient
     {
@@ -149,7 +149,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                                 }
                                 catch (Exception ex)
                                 {
-                                    Redline.DoErrorMessage(ex.Message);
+                                    Redline.Core.DoErrorMessage(ex.Message);
                                     LeaveProject();
                                 }
                             }
@@ -305,8 +305,8 @@ namespace Mirilix.Windows.Tabs.Studio.Models
             _lastError = null;
             _defaultName = null;
             _showEmail = false;
-            Redline.OnRedlineShutdown += Redline_OnRedlineShutdown;
-            Redline.OnDocumentContextSettled += OnUserActiveActiveDocumentContextChanged;
+            Redline.Core.OnRedlineShutdown += Redline_OnRedlineShutdown;
+            Redline.Core.OnDocumentContextSettled += OnUserActiveActiveDocumentContextChanged;
 
             _followeeCursorTimer = new System.Timers.Timer();
             // While this client is being followed, the cursor is pushed every 100 ms, so up to 10
@@ -351,8 +351,8 @@ namespace Mirilix.Windows.Tabs.Studio.Models
             LeaveProject();
             Mode = StudioClientMode.LoggedOffMode;
             RaiseSignOutEvent();
-            Redline.OnRedlineShutdown -= Redline_OnRedlineShutdown;
-            Redline.OnDocumentContextSettled -= OnUserActiveActiveDocumentContextChanged;
+            Redline.Core.OnRedlineShutdown -= Redline_OnRedlineShutdown;
+            Redline.Core.OnDocumentContextSettled -= OnUserActiveActiveDocumentContextChanged;
             _followeeCursorTimer.Elapsed -= Tick_UDP_Point;
             _keepAliveTimer.Elapsed -= Tick_Timer_Check_Session;
             _udpKeepAliveTimer.Elapsed -= Tick_UDP_Keep_Alive_Timer;
@@ -395,7 +395,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
             if (!String.IsNullOrEmpty(sessionID))
             {
-                Redline.DoErrorMessage(String.Format(Properties.Resources.ErrStrStudioSessionConnectionLost, sessionID));
+                Redline.Core.DoErrorMessage(String.Format(Properties.Resources.ErrStrStudioSessionConnectionLost, sessionID));
             }
         }
 
@@ -565,7 +565,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                 {
                     _connectionLostHandled = true;
                     PDFUtil.Report.Err(pException);
-                    Redline.DoErrorMessage(Properties.Resources.ErrStrYourConnectionToMirilixStudioHasBeenLost);
+                    Redline.Core.DoErrorMessage(Properties.Resources.ErrStrYourConnectionToMirilixStudioHasBeenLost);
                 }
             }
             // The client switches to offline mode before closing the session. ReconnectOffline can
@@ -589,7 +589,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                 {
                     _connectionLostHandled = true;
                     PDFUtil.Report.Err(pException);
-                    Redline.DoErrorMessage(Properties.Resources.ErrStrYourConnectionToMirilixStudioHasBeenLost);
+                    Redline.Core.DoErrorMessage(Properties.Resources.ErrStrYourConnectionToMirilixStudioHasBeenLost);
                 }
             }
             ReconnectOffline();
@@ -681,7 +681,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
             if (InSession && LoggedInToSocketLayer)
             {
                 Revu.Application.Invoke(new HandlerDocumentContextBool(SendUDPPoint), 
-                    Redline.ActiveDocumentContext, true);
+                    Redline.Core.ActiveDocumentContext, true);
             }
         }
         #endregion
@@ -1809,7 +1809,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                                 if (document != null)
                                 {
                                     pDocumentID = document.DocumentID.ToString();
-                                    DocumentContext dc = Redline.FindDocumentContext(pdfDocument);
+                                    DocumentContext dc = Redline.Core.FindDocumentContext(pdfDocument);
                                     if (dc != null)
                                     {
                                         pagePos = dc.GetPagePosition().ToString();
@@ -1824,7 +1824,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                         }
                         else
                         {
-                            DocumentContext dc = Redline.ActiveDocumentContext;
+                            DocumentContext dc = Redline.Core.ActiveDocumentContext;
                             if (dc != null)
                             {
                                 pdfDocument = dc.Document;
@@ -2072,7 +2072,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                 };
 
                     _socket.Send(_socket.Socket, "SFM", commandParams);
-                    Redline.DoMessage(Properties.Resources.StrStudioFollowRequestMessage);
+                    Redline.Core.DoMessage(Properties.Resources.StrStudioFollowRequestMessage);
                 }
             }
         }
@@ -2860,10 +2860,10 @@ namespace Mirilix.Windows.Tabs.Studio.Models
             switch (attendeeBootType)
             {
                 case CCommands.AttendeeBootTypeEnum.Boot_SessionFinalized:
-                    Redline.DoMessage(Properties.Resources.StrSessionHostHasFinalized);
+                    Redline.Core.DoMessage(Properties.Resources.StrSessionHostHasFinalized);
                     break;
                 case CCommands.AttendeeBootTypeEnum.Boot_DuplicateLogin:
-                    Redline.DoMessage(Properties.Resources.StrStudioDuplicateLoginMessage);
+                    Redline.Core.DoMessage(Properties.Resources.StrStudioDuplicateLoginMessage);
                     break;
             }
         }
@@ -2897,7 +2897,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
 
             if (bStudioSessionDisconnectedForMaintenance || bStudioProjectDisconnectedForMaintenance)
             {
-                Redline.DoMessage(Properties.Resources.StrStudioShutdownForMaintenance);
+                Redline.Core.DoMessage(Properties.Resources.StrStudioShutdownForMaintenance);
             }
 
             if (OnAttendeeBoot != null)
@@ -3321,7 +3321,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                 }
                 catch (Exception ex)
                 {
-                    Redline.DoErrorMessage(ex.Message);
+                    Redline.Core.DoErrorMessage(ex.Message);
                     LeaveProject();
                 }
             }
@@ -3350,7 +3350,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                 // returns null.
                 if (se != null) //StudioException
                 {
-                    Redline.DoErrorMessage(se.Message);
+                    Redline.Core.DoErrorMessage(se.Message);
                 }
                 PDFUtil.Report.Err(e.ToString());
                 return null;

@@ -3,7 +3,6 @@ using Mirilix.Windows.Tabs.Studio.Sessions;
 using Mirilix.Windows.Tabs.Studio.Services;
 using Mirilix.Windows.Tabs.Studio.Transfers;
 using Mirilix.Windows.Tabs.Studio.Views;
-using Mirilix.Framework.Redline;
 using Mirilix.Windows.Properties;
 using Amazon.S3;
 using System;

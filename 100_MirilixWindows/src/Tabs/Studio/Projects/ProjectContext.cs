@@ -3,7 +3,6 @@ using System.Linq;
 using System.Text;
 using DradeZa;
 using Mirilix.Framework;
-using Mirilix.Framework.Redline;
 using Mirilix.Framework.Tabs;
 using Mirilix.Framework.DocComponents;
 using Mirilix.Studio.Client;

@@ -2,7 +2,6 @@ namespace Mirilix.Windows.Tabs.Studio.Services
 {
     using System.Diagnostics;
 
-    using Mirilix.Framework.Redline;
     using DradeZa;
     using DradeZa.DocComponents;
     using DradeZa.Documents;

@@ -1,11 +1,10 @@
 using System.Windows.Forms;
 using Mirilix.Framework.Dialogs;
-using Mirilix.Framework.Redline;
 using Mirilix.Windows.Properties;
-using DialogShowAgainManager = Mirilix.Framework.Redline.Core.DialogShowAgainManager;
 
 namespace Mirilix.Windows.Tabs.Studio.Services
 {
+    using Redline = Mirilix.Framework.Redline;
     /// <summary>
     /// Each prompt records a Cancel in a flag that its ThrowIf method turns into
     /// OperationCanceledException. The flags are never cleared, so an instance stays canceled once
@@ -27,7 +26,7 @@ namespace Mirilix.Windows.Tabs.Studio.Services
         {
             // The final string is the key DialogShowAgainManager uses for this prompt's "don't
             // show again" choice.
-            DialogResult result = DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.Studio, DialogMessage.DialogMessageEnum.OKCancel, Resources.WarnStrAreYouSureYouWantToRevokeCheckout, "StudioRevokeCheckoutPrompt");
+            DialogResult result = Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.Studio, DialogMessage.DialogMessageEnum.OKCancel, Resources.WarnStrAreYouSureYouWantToRevokeCheckout, "StudioRevokeCheckoutPrompt");
             switch (result)
             {
                 case DialogResult.Cancel:
@@ -38,7 +37,7 @@ namespace Mirilix.Windows.Tabs.Studio.Services
 
         public void UndoCheckoutPrompt()
         {
-            DialogResult result = DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.Studio, DialogMessage.DialogMessageEnum.OKCancel, Resources.WarnStrAreYouSureYouWantToUndoTheCheckout, "StudioUndoCheckoutPrompt");
+            DialogResult result = Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.Studio, DialogMessage.DialogMessageEnum.OKCancel, Resources.WarnStrAreYouSureYouWantToUndoTheCheckout, "StudioUndoCheckoutPrompt");
             switch (result)
             {
                 case DialogResult.Cancel:
@@ -58,7 +57,7 @@ namespace Mirilix.Windows.Tabs.Studio.Services
         public void PotentialConflictsPrompt()
         {
             // This prompt is shown with YesNo buttons, but only a Cancel result sets the flag.
-            DialogResult result = DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.Studio, DialogMessage.DialogMessageEnum.YesNo, Resources.WarnStrAreYouSureYouWantToEditOffline, "StudioEditOffline");
+            DialogResult result = Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.Studio, DialogMessage.DialogMessageEnum.YesNo, Resources.WarnStrAreYouSureYouWantToEditOffline, "StudioEditOffline");
             switch (result)
             {
                 case DialogResult.Cancel:
@@ -77,7 +76,7 @@ namespace Mirilix.Windows.Tabs.Studio.Services
 
         public void RevertChangesPrompt()
         {
-            DialogResult result = DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.Studio, DialogMessage.DialogMessageEnum.OKCancel, Resources.WarnStrYourChangesWillBeDiscarded, "StudioRevertPendingChanges");
+            DialogResult result = Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.Studio, DialogMessage.DialogMessageEnum.OKCancel, Resources.WarnStrYourChangesWillBeDiscarded, "StudioRevertPendingChanges");
             switch (result)
             {
                 case DialogResult.Cancel:
@@ -96,7 +95,7 @@ namespace Mirilix.Windows.Tabs.Studio.Services
 
         public void ReplaceFilePrompt()
         {
-            DialogResult result = DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.Studio, DialogMessage.DialogMessageEnum.OKCancel, Resources.WarnStrYourChangesWillBeOverwrittenByTheFileYouSelect, "StudioReplaceFilePrompt");
+            DialogResult result = Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.Studio, DialogMessage.DialogMessageEnum.OKCancel, Resources.WarnStrYourChangesWillBeOverwrittenByTheFileYouSelect, "StudioReplaceFilePrompt");
             switch (result)
             {
                 case DialogResult.Cancel:
@@ -116,7 +115,7 @@ namespace Mirilix.Windows.Tabs.Studio.Services
         public bool PromptForDismissal()
         {
             // Only OK counts as consent. Cancel or any other result returns false.
-            DialogResult result = DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.Studio, DialogMessage.DialogMessageEnum.OKCancel, Resources.StrAreYouSureYouWantToDismissTheAlert, "StudioDismissAlert");
+            DialogResult result = Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.Studio, DialogMessage.DialogMessageEnum.OKCancel, Resources.StrAreYouSureYouWantToDismissTheAlert, "StudioDismissAlert");
             if (result == DialogResult.OK)
             {
                 return true;
@@ -130,7 +129,7 @@ namespace Mirilix.Windows.Tabs.Studio.Services
             // Uses the same show-again key as RevertChangesPrompt, so suppressing one prompt may
             // also affect the other. It is shown under the DiscardChanges question type rather
             // than Studio.
-            DialogResult result = DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.DiscardChanges, DialogMessage.DialogMessageEnum.OKCancel, Resources.WarnStrYourChangesWillBeDiscarded, "StudioRevertPendingChanges");
+            DialogResult result = Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.DiscardChanges, DialogMessage.DialogMessageEnum.OKCancel, Resources.WarnStrYourChangesWillBeDiscarded, "StudioRevertPendingChanges");
             switch (result)
             {
                 case DialogResult.Cancel:

@@ -1,10 +1,11 @@
 using System.Linq;
-using Mirilix.Framework.Redline;
 using DradeZa;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 using Mirilix.Windows.Tabs.Studio.Services.Abstractions;
 using Mirilix.Windows.Tabs.Studio.UIModels;
 using Mirilix.Windows.Tabs.Studio.Views;
+using Mirilix.Windows.Tabs.Studio.Workflows.Services;
+using Mirilix.Studio.Client;
 
 namespace Mirilix.Windows.Tabs.Studio.Services
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using Mirilix.Framework.Dialogs;
-using Mirilix.Framework.Redline;
 using DradeZa;
 using DradeZa.Annotations;
 using Mirilix.Studio.Client;

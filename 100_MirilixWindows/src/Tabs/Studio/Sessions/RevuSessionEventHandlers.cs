@@ -22,7 +22,7 @@ using Mirilix.Windows.View.Input.Add;
 
 namespace Mirilix.Windows.Tabs.Studio.Sessions
 {
-	using Core = Mirilix.Framework.Redline.Core;
+	using Redline = Mirilix.Framework.Redline;
 
 	/// <summary>
 	/// Mirrors local markup, 3D view and sequence events into the session held in session, and
@@ -52,22 +52,22 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 		/// </summary>
 		public void RegisterEvents()
 		{
-			Core.Documents.OnAnnotation3DUpdate2DMarkupMode += new HandlerAnnotation3DBool(Documents_OnAnnotation3DUpdate2DMarkupMode);
-			Core.Documents.OnAnnotation3DBeforeAddView += new HandlerAnnotation3DView3D(Annotation3D_OnAnnotation3DBeforeAddView);
-			Core.Documents.OnDocClose += new HandlerDocument(Documents_OnDocClose);
-			Core.Documents.OnDocClosed += new HandlerDocumentBool(Documents_OnDocClosed);
-			Core.Documents.OnAnnotationAdd += new HandlerAnnotation(Documents_OnAnnotationAdd);
-			Core.Documents.OnAnnotationUpdate += new HandlerAnnotation(Documents_OnAnnotationUpdate);
-			Core.Documents.OnAnnotationDelete += new HandlerAnnotation(Documents_OnAnnotationDelete);
-			Core.Documents.OnAnnotationParentUpdate += new HandlerAnnotation(Documents_OnAnnotationParentUpdate);
-			Core.Documents.OnSequencesUpdated += new HandlerDocumentBool(Documents_OnSequencesUpdated);
+			Redline.Core.Documents.OnAnnotation3DUpdate2DMarkupMode += new HandlerAnnotation3DBool(Documents_OnAnnotation3DUpdate2DMarkupMode);
+			Redline.Core.Documents.OnAnnotation3DBeforeAddView += new HandlerAnnotation3DView3D(Annotation3D_OnAnnotation3DBeforeAddView);
+			Redline.Core.Documents.OnDocClose += new HandlerDocument(Documents_OnDocClose);
+			Redline.Core.Documents.OnDocClosed += new HandlerDocumentBool(Documents_OnDocClosed);
+			Redline.Core.Documents.OnAnnotationAdd += new HandlerAnnotation(Documents_OnAnnotationAdd);
+			Redline.Core.Documents.OnAnnotationUpdate += new HandlerAnnotation(Documents_OnAnnotationUpdate);
+			Redline.Core.Documents.OnAnnotationDelete += new HandlerAnnotation(Documents_OnAnnotationDelete);
+			Redline.Core.Documents.OnAnnotationParentUpdate += new HandlerAnnotation(Documents_OnAnnotationParentUpdate);
+			Redline.Core.Documents.OnSequencesUpdated += new HandlerDocumentBool(Documents_OnSequencesUpdated);
 
-			Core.OnDocumentContextSettled += new HandlerDocumentContext(Core_OnDocumentContextSettled);
+			Redline.Core.OnDocumentContextSettled += new HandlerDocumentContext(Core_OnDocumentContextSettled);
 
-			Core.BatchAnnotationManager.OnEndBatch += new BatchAnnotationManager.AnnotationListHandler(BatchAnnotationManager_OnEndBatch);
-			Core.Documents.OnRemoteDocumentAnnotationsRebuild += new HandlerDocumentString(Documents_OnRemoteDocumentAnnotationsRebuild);
+			Redline.Core.BatchAnnotationManager.OnEndBatch += new BatchAnnotationManager.AnnotationListHandler(BatchAnnotationManager_OnEndBatch);
+			Redline.Core.Documents.OnRemoteDocumentAnnotationsRebuild += new HandlerDocumentString(Documents_OnRemoteDocumentAnnotationsRebuild);
 
-			Core.InputManager.OnAfterInteractionModeSwitch += new HandlerString(InputManager_OnAfterInteractionModeSwitch);
+			Redline.Core.InputManager.OnAfterInteractionModeSwitch += new HandlerString(InputManager_OnAfterInteractionModeSwitch);
 		}
 
 		/// <summary>
@@ -76,21 +76,21 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 		/// </summary>
 		public void UnregisterEvents()
 		{
-			Core.Documents.OnAnnotation3DBeforeAddView -= new HandlerAnnotation3DView3D(Annotation3D_OnAnnotation3DBeforeAddView);
-			Core.Documents.OnDocClose -= new HandlerDocument(Documents_OnDocClose);
-			Core.Documents.OnDocClosed -= new HandlerDocumentBool(Documents_OnDocClosed);
-			Core.Documents.OnAnnotationAdd -= new HandlerAnnotation(Documents_OnAnnotationAdd);
-			Core.Documents.OnAnnotationUpdate -= new HandlerAnnotation(Documents_OnAnnotationUpdate);
-			Core.Documents.OnAnnotationDelete -= new HandlerAnnotation(Documents_OnAnnotationDelete);
-			Core.Documents.OnAnnotationParentUpdate -= new HandlerAnnotation(Documents_OnAnnotationParentUpdate);
-			Core.Documents.OnSequencesUpdated -= new HandlerDocumentBool(Documents_OnSequencesUpdated);
+			Redline.Core.Documents.OnAnnotation3DBeforeAddView -= new HandlerAnnotation3DView3D(Annotation3D_OnAnnotation3DBeforeAddView);
+			Redline.Core.Documents.OnDocClose -= new HandlerDocument(Documents_OnDocClose);
+			Redline.Core.Documents.OnDocClosed -= new HandlerDocumentBool(Documents_OnDocClosed);
+			Redline.Core.Documents.OnAnnotationAdd -= new HandlerAnnotation(Documents_OnAnnotationAdd);
+			Redline.Core.Documents.OnAnnotationUpdate -= new HandlerAnnotation(Documents_OnAnnotationUpdate);
+			Redline.Core.Documents.OnAnnotationDelete -= new HandlerAnnotation(Documents_OnAnnotationDelete);
+			Redline.Core.Documents.OnAnnotationParentUpdate -= new HandlerAnnotation(Documents_OnAnnotationParentUpdate);
+			Redline.Core.Documents.OnSequencesUpdated -= new HandlerDocumentBool(Documents_OnSequencesUpdated);
 
-			Core.OnDocumentContextSettled -= new HandlerDocumentContext(Core_OnDocumentContextSettled);
+			Redline.Core.OnDocumentContextSettled -= new HandlerDocumentContext(Core_OnDocumentContextSettled);
 
-			Core.BatchAnnotationManager.OnEndBatch -= new BatchAnnotationManager.AnnotationListHandler(BatchAnnotationManager_OnEndBatch);
-			Core.Documents.OnRemoteDocumentAnnotationsRebuild -= new HandlerDocumentString(Documents_OnRemoteDocumentAnnotationsRebuild);
-			Core.InputManager.OnAfterInteractionModeSwitch -= new HandlerString(InputManager_OnAfterInteractionModeSwitch);
-			Core.Documents.OnAnnotation3DUpdate2DMarkupMode -= new HandlerAnnotation3DBool(Documents_OnAnnotation3DUpdate2DMarkupMode);
+			Redline.Core.BatchAnnotationManager.OnEndBatch -= new BatchAnnotationManager.AnnotationListHandler(BatchAnnotationManager_OnEndBatch);
+			Redline.Core.Documents.OnRemoteDocumentAnnotationsRebuild -= new HandlerDocumentString(Documents_OnRemoteDocumentAnnotationsRebuild);
+			Redline.Core.InputManager.OnAfterInteractionModeSwitch -= new HandlerString(InputManager_OnAfterInteractionModeSwitch);
+			Redline.Core.Documents.OnAnnotation3DUpdate2DMarkupMode -= new HandlerAnnotation3DBool(Documents_OnAnnotation3DUpdate2DMarkupMode);
 		}
 
 		/// <summary>
@@ -101,7 +101,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 		/// </summary>
 		bool ChatSingularAnnotation(Annotation a)
 		{
-			var interaction = Core.InputManager.CurrentInteraction;
+			var interaction = Redline.Core.InputManager.CurrentInteraction;
 			if (interaction is AddFreeText || interaction is AddNote || interaction is AEditRichText ||
 				(interaction is AddLine && (interaction as AddLine).LineType == AnnotationLine.LineTypeEnum.Arrow))
 			{
@@ -128,7 +128,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 
 				if (i3DAnnot.Document.IsRemote && (i3DAnnot.Document.RemoteDocument as StudioRemoteDocument) != null)
 				{
-					var context = Core.FindDocumentContext(i3DAnnot.Document);
+					var context = Redline.Core.FindDocumentContext(i3DAnnot.Document);
 					if (null == context)
 					{
 						return;
@@ -141,7 +141,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 
 				// Only the document in the active context sends its 2D/3D mode change, because the
 				// cursor position below refers to that canvas.
-				if (!object.ReferenceEquals(Core.ActiveDocumentContext, context))
+				if (!object.ReferenceEquals(Redline.Core.ActiveDocumentContext, context))
 				{
 					return;
 				}
@@ -479,7 +479,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 						var m = a as AnnotationMarkup;
 						if (m.Annotation3D != null)
 						{
-							var tab3DTree = Core.DockTabs["3D Model tree"] as DockTabModel3DTree;
+							var tab3DTree = Redline.Core.DockTabs["3D Model tree"] as DockTabModel3DTree;
 							if (tab3DTree != null)
 							{
 								tab3DTree.RebuildViews(null);
@@ -526,7 +526,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 		/// </summary>
 		private void Documents_OnRemoteDocumentAnnotationsRebuild(Document doc, string message)
 		{
-			Document activeDoc = Core.ActiveDocument;
+			Document activeDoc = Redline.Core.ActiveDocument;
 			if (!ReferenceEquals(doc, activeDoc))
 			{
 				return;
@@ -690,7 +690,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 					}
 				}
 
-				var tabMarkup = (Core.DockTabs["Markups"] as DockTabMarkup);
+				var tabMarkup = (Redline.Core.DockTabs["Markups"] as DockTabMarkup);
 				if (tabMarkup != null)
 				{
 					tabMarkup.RebuildMarkupList(Mirilix.Framework.Redline.Core.ActiveDocumentContext);
@@ -738,7 +738,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 			// Single-annotation events are skipped while a batch is queuing for the document,
 			// because BatchAnnotationManager_OnEndBatch handles them. Temp documents are never
 			// synced.
-			if (Core.BatchAnnotationManager.GetQueing(anno.Document) || anno.Document.IsTemp)
+			if (Redline.Core.BatchAnnotationManager.GetQueing(anno.Document) || anno.Document.IsTemp)
 			{
 				return;
 			}
@@ -750,7 +750,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 					var markup = anno as AnnotationMarkup;
 					if (markup.Annotation3D != null)
 					{
-						var tab3DTree = Core.DockTabs["3D Model tree"] as DockTabModel3DTree;
+						var tab3DTree = Redline.Core.DockTabs["3D Model tree"] as DockTabModel3DTree;
 						if (tab3DTree != null)
 						{
 							tab3DTree.RebuildViews(null);
@@ -763,7 +763,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 
 		private void Documents_OnAnnotationUpdate(Annotation anno)
 		{
-			if (Core.BatchAnnotationManager.GetQueing(anno.Document) || anno.Document.IsTemp)
+			if (Redline.Core.BatchAnnotationManager.GetQueing(anno.Document) || anno.Document.IsTemp)
 			{
 				return;
 			}
@@ -773,7 +773,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 
 		private void Documents_OnAnnotationDelete(Annotation anno)
 		{
-			if (Core.BatchAnnotationManager.GetQueing(anno.Document) || anno.Document.IsTemp)
+			if (Redline.Core.BatchAnnotationManager.GetQueing(anno.Document) || anno.Document.IsTemp)
 			{
 				return;
 			}
@@ -797,7 +797,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 
 		private void Documents_OnAnnotationParentUpdate(Annotation anno)
 		{
-			if (Core.BatchAnnotationManager.GetQueing(anno.Document) || anno.Document.IsTemp)
+			if (Redline.Core.BatchAnnotationManager.GetQueing(anno.Document) || anno.Document.IsTemp)
 			{
 				return;
 			}
@@ -951,7 +951,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 				{
 					if (m.Annotation3D != null)
 					{
-						var tab3DTree = Core.DockTabs["3D Model tree"] as DockTabModel3DTree;
+						var tab3DTree = Redline.Core.DockTabs["3D Model tree"] as DockTabModel3DTree;
 						if (tab3DTree != null)
 						{
 							tab3DTree.RebuildViews(null);

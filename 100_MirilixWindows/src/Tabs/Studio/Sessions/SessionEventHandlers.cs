@@ -8,7 +8,6 @@ using Mirilix.Core.Graphics;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Collaboration;
 using Mirilix.Framework;
-using Mirilix.Framework.Redline;
 using Mirilix.Framework.Support.Annotations;
 using Mirilix.Framework.Tabs;
 using Mirilix.Framework.View;
@@ -31,7 +30,7 @@ using MarkupNotifyBatchTypeEnum = Mirilix.Core.Utilities.Collaboration.CCommands
 
 namespace Mirilix.Windows.Tabs.Studio.Sessions
 {
-	using Core = Mirilix.Framework.Redline.Core;
+	using Redline = Mirilix.Framework.Redline;
 
 	public class SessionEventHandlers
 	{
@@ -65,23 +64,23 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 			// registration are discarded.
 			mBatchArgs = new Dictionary<string, List<AStudioRemoteBatchItem>>();
 
-			Core.Documents.OnAnnotation3DUpdate2DMarkupMode += Document_Annotation3DUpdate2DMarkupMode;
-			Core.Documents.OnAnnotation3DBeforeAddView += Document_Annotation3DBeforeAddView;
+			Redline.Core.Documents.OnAnnotation3DUpdate2DMarkupMode += Document_Annotation3DUpdate2DMarkupMode;
+			Redline.Core.Documents.OnAnnotation3DBeforeAddView += Document_Annotation3DBeforeAddView;
 
-			Core.Documents.OnDocClose += Documents_OnDocClose;
-			Core.Documents.OnDocClosed += Documents_OnDocClosed;
+			Redline.Core.Documents.OnDocClose += Documents_OnDocClose;
+			Redline.Core.Documents.OnDocClosed += Documents_OnDocClosed;
 
-			Core.Documents.OnAnnotationAdd += Document_AnnotationAdded;
-			Core.Documents.OnAnnotationUpdate += Document_AnnotationUpdated;
-			Core.Documents.OnAnnotationDelete += Document_AnnotationDeleted;
-			Core.Documents.OnAnnotationParentUpdate += Documents_OnAnnotationParentUpdate;
+			Redline.Core.Documents.OnAnnotationAdd += Document_AnnotationAdded;
+			Redline.Core.Documents.OnAnnotationUpdate += Document_AnnotationUpdated;
+			Redline.Core.Documents.OnAnnotationDelete += Document_AnnotationDeleted;
+			Redline.Core.Documents.OnAnnotationParentUpdate += Documents_OnAnnotationParentUpdate;
 
-			Core.Documents.OnSequencesUpdated += Documents_OnSequencesUpdated;
-			Core.BatchAnnotationManager.OnEndBatch += BatchAnnotationManager_OnEndBatch;
+			Redline.Core.Documents.OnSequencesUpdated += Documents_OnSequencesUpdated;
+			Redline.Core.BatchAnnotationManager.OnEndBatch += BatchAnnotationManager_OnEndBatch;
 
-			Core.Documents.OnRemoteDocumentAnnotationsRebuild += Documents_OnRemoteDocumentAnnotationsRebuild;
+			Redline.Core.Documents.OnRemoteDocumentAnnotationsRebuild += Documents_OnRemoteDocumentAnnotationsRebuild;
 
-			Core.InputManager.OnAfterInteractionModeSwitch += InputManager_OnAfterInteractionModeSwitch;
+			Redline.Core.InputManager.OnAfterInteractionModeSwitch += InputManager_OnAfterInteractionModeSwitch;
 
 			StudioManager.Client.MarkupUpdatedEvent += StudioClient_MarkupUpdatedEvent;
 			StudioManager.Client.MarkupBatchedEvent += StudioClient_MarkupBatchedEvent;
@@ -96,24 +95,24 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 
 		public void UnregisterEvents()
 		{
-			Core.Documents.OnAnnotation3DBeforeAddView -= Document_Annotation3DBeforeAddView;
+			Redline.Core.Documents.OnAnnotation3DBeforeAddView -= Document_Annotation3DBeforeAddView;
 
-			Core.Documents.OnDocClose -= Documents_OnDocClose;
-			Core.Documents.OnDocClosed -= Documents_OnDocClosed;
+			Redline.Core.Documents.OnDocClose -= Documents_OnDocClose;
+			Redline.Core.Documents.OnDocClosed -= Documents_OnDocClosed;
 
-			Core.Documents.OnAnnotationAdd -= Document_AnnotationAdded;
-			Core.Documents.OnAnnotationUpdate -= Document_AnnotationUpdated;
-			Core.Documents.OnAnnotationDelete -= Document_AnnotationDeleted;
-			Core.Documents.OnAnnotationParentUpdate -= Documents_OnAnnotationParentUpdate;
+			Redline.Core.Documents.OnAnnotationAdd -= Document_AnnotationAdded;
+			Redline.Core.Documents.OnAnnotationUpdate -= Document_AnnotationUpdated;
+			Redline.Core.Documents.OnAnnotationDelete -= Document_AnnotationDeleted;
+			Redline.Core.Documents.OnAnnotationParentUpdate -= Documents_OnAnnotationParentUpdate;
 
-			Core.Documents.OnSequencesUpdated -= Documents_OnSequencesUpdated;
-			Core.BatchAnnotationManager.OnEndBatch -= BatchAnnotationManager_OnEndBatch;
+			Redline.Core.Documents.OnSequencesUpdated -= Documents_OnSequencesUpdated;
+			Redline.Core.BatchAnnotationManager.OnEndBatch -= BatchAnnotationManager_OnEndBatch;
 
-			Core.Documents.OnRemoteDocumentAnnotationsRebuild -= Documents_OnRemoteDocumentAnnotationsRebuild;
+			Redline.Core.Documents.OnRemoteDocumentAnnotationsRebuild -= Documents_OnRemoteDocumentAnnotationsRebuild;
 
-			Core.InputManager.OnAfterInteractionModeSwitch -= InputManager_OnAfterInteractionModeSwitch;
+			Redline.Core.InputManager.OnAfterInteractionModeSwitch -= InputManager_OnAfterInteractionModeSwitch;
 
-			Core.Documents.OnAnnotation3DUpdate2DMarkupMode -= Document_Annotation3DUpdate2DMarkupMode;
+			Redline.Core.Documents.OnAnnotation3DUpdate2DMarkupMode -= Document_Annotation3DUpdate2DMarkupMode;
 
 			StudioManager.Client.ThreeDViewUpdatedEvent -= StudioClient_ThreeDViewUpdatedEvent;
 			StudioManager.Client.MarkupUpdatedEvent -= StudioClient_MarkupUpdatedEvent;
@@ -150,14 +149,14 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 					// attendees follow only the active view.
 					if (markup.Document.IsRemote && markup.Document.RemoteDocument is StudioRemoteDocument)
 					{
-						DocumentContext documentContext = Core.FindDocumentContext(markup.Document);
+						DocumentContext documentContext = Redline.Core.FindDocumentContext(markup.Document);
 						if (documentContext == null)
 							return;
 
 						if (markup == null)
 							return;
 
-						if (Core.ActiveDocumentContext != documentContext)
+						if (Redline.Core.ActiveDocumentContext != documentContext)
 							return;
 
 						IStudioSessionDocument tempIStudioSessionDocument = Studio.SessionDocuments.FindSessionDocument(markup.Document);
@@ -341,7 +340,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 				}
 				
 				if (view == null) { return; } //We don't have the view, so lets not open the 3D.
-				DocumentContext documentContext = Core.FindDocumentContext(document);
+				DocumentContext documentContext = Redline.Core.FindDocumentContext(document);
 				if (documentContext == null)
 					return;
 				BB3DControl control = documentContext.DocumentCanvas.Get3DControl(markup);
@@ -404,7 +403,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 		{
 			// Changes queued by the batch manager are handled in
 			// BatchAnnotationManager_OnEndBatch, and temporary documents are never synced.
-			if (Core.BatchAnnotationManager.GetQueing(annotation.Document) || annotation.Document.IsTemp)
+			if (Redline.Core.BatchAnnotationManager.GetQueing(annotation.Document) || annotation.Document.IsTemp)
 			{ return; }
 			if (UploadAddedMarkup(annotation))
 			{
@@ -412,7 +411,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 				AnnotationMarkup addedMarkup = annotation as AnnotationMarkup;
 				if (addedMarkup != null && addedMarkup.Annotation3D != null)
 				{
-					DockTabModel3DTree tab3D = Core.DockTabs["3D Model tree"] as DockTabModel3DTree;
+					DockTabModel3DTree tab3D = Redline.Core.DockTabs["3D Model tree"] as DockTabModel3DTree;
 					if (tab3D != null)
 					{
 						tab3D.RebuildViews(null);
@@ -447,7 +446,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 		/// <returns>True if pre-event</returns>
 		private bool IsAddForChat(Annotation annotation)
 		{
-			AInteraction ih = Core.InputManager.CurrentInteraction;
+			AInteraction ih = Redline.Core.InputManager.CurrentInteraction;
 			// Text and freehand tools keep editing after the add. The "added" chat is sent when
 			// the user leaves the tool, so it shows the final content.
 			if (ih is AddFreeText || ih is AddNote || ih is AEditRichText
@@ -482,7 +481,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 
 		private void Document_AnnotationUpdated(Annotation annotation)
 		{
-			if (Core.BatchAnnotationManager.GetQueing(annotation.Document) || annotation.Document.IsTemp)
+			if (Redline.Core.BatchAnnotationManager.GetQueing(annotation.Document) || annotation.Document.IsTemp)
 			{ return; }
 			// Markups that suppress status chat, and text annotations with a state model, are
 			// skipped entirely: they are neither uploaded nor announced here.
@@ -520,7 +519,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 
 		private void Document_AnnotationDeleted(Annotation annotation)
 		{
-			if (Core.BatchAnnotationManager.GetQueing(annotation.Document) || annotation.Document.IsTemp)
+			if (Redline.Core.BatchAnnotationManager.GetQueing(annotation.Document) || annotation.Document.IsTemp)
 			{ return; }
 			if (DeleteMarkup(annotation))
 			{
@@ -540,7 +539,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 
 		private void Documents_OnAnnotationParentUpdate(Annotation annotation)
 		{
-			if (Core.BatchAnnotationManager.GetQueing(annotation.Document) || annotation.Document.IsTemp)
+			if (Redline.Core.BatchAnnotationManager.GetQueing(annotation.Document) || annotation.Document.IsTemp)
 			{ return; }
 			IStudioSessionDocument sessionDocument = Studio.SessionDocuments.FindSessionDocument(annotation.Document);
 			if (sessionDocument != null)
@@ -704,7 +703,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 						AnnotationMarkup item = mk as AnnotationMarkup;
 						if (item.Annotation3D != null)
 						{
-							DockTabModel3DTree tab3D = Core.DockTabs["3D Model tree"] as DockTabModel3DTree;
+							DockTabModel3DTree tab3D = Redline.Core.DockTabs["3D Model tree"] as DockTabModel3DTree;
 							if (tab3D != null)
 							{
 								tab3D.RebuildViews(null);
@@ -748,7 +747,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 		/// </summary>
 		private void Documents_OnRemoteDocumentAnnotationsRebuild(Document document, string reason)
 		{
-			Document doc = Core.ActiveDocument;
+			Document doc = Redline.Core.ActiveDocument;
 			if (document != doc) return;
 
 			IStudioSessionDocument pSessionDocument = Studio.SessionDocuments.FindSessionDocument(doc);
@@ -875,9 +874,9 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 							}
 						}
 
-						DockTabMarkup tab = Core.DockTabs["Markups"] as DockTabMarkup;
+						DockTabMarkup tab = Redline.Core.DockTabs["Markups"] as DockTabMarkup;
 						if (tab != null)
-							tab.RebuildMarkupList(Core.ActiveDocumentContext);
+							tab.RebuildMarkupList(Redline.Core.ActiveDocumentContext);
 					}
 					finally
 					{
@@ -1055,7 +1054,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 				{
 					if (annot.Annotation3D != null)
 					{
-						DockTabModel3DTree tab3D = Core.DockTabs["3D Model tree"] as DockTabModel3DTree;
+						DockTabModel3DTree tab3D = Redline.Core.DockTabs["3D Model tree"] as DockTabModel3DTree;
 						if (tab3D != null)
 						{
 							tab3D.RebuildViews(null);
@@ -1141,7 +1140,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 						IStudioSessionMarkup markup = sessionDocument.SessionMarkups.FindMarkupWait(e.MarkupID);
 						if (markup != null)
 						{
-							DockTabMarkup tab = Core.DockTabs["Markups"] as DockTabMarkup;
+							DockTabMarkup tab = Redline.Core.DockTabs["Markups"] as DockTabMarkup;
 							if (!(markup.RemoteMarkup == null) && !(markup.RemoteMarkup.Markup == null))
 							{
 								tab.ProcessAnnotationUpdate(markup.RemoteMarkup.Markup);

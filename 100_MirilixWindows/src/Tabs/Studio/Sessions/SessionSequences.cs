@@ -9,7 +9,6 @@ using DradeZa.Remote;
 using DradeZa.Sequences;
 
 using Mirilix.Framework;
-using Mirilix.Framework.Redline;
 using Mirilix.Framework.Serialization;
 using Mirilix.Framework.View;
 using Mirilix.Framework.Tabs;

@@ -21,7 +21,7 @@ using Mirilix.Windows.Tabs.Studio.Views;
 
 namespace Mirilix.Windows.Tabs.Studio.Sessions
 {
-	using Core = Mirilix.Framework.Redline.Core;
+	using Redline = Mirilix.Framework.Redline;
 
 	public class StudioSession : IStudioSession
 	{
@@ -268,7 +268,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 			// place.
 			EventHandlers.RegisterEvents();
 
-			Core.RefreshDisplay();
+			Redline.Core.RefreshDisplay();
 		}
 
 		private void InitFromConstructor(string pSessionID, string pSessionName, string pAttendeeName, bool pHostOfSession, int pVersion)
@@ -297,7 +297,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 
 		private static void HideCreateFromOffline()
 		{
-			var tab = Core.DockTabs["Studio"] as DockTabStudio;
+			var tab = Redline.Core.DockTabs["Studio"] as DockTabStudio;
 			tab.StudioPanel.UpdateAttendeeStatusEnabledState();
 		}
 
@@ -336,7 +336,7 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 				// If the user declines, the session stays open and false is returned. On confirm,
 				// downloads are cancelled without resetting the token, and uploading stops before
 				// closing.
-				if (Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.YesNo, DialogMessage.DialogMessageEnum.Question, Resources.StrPendingActivityConfirmation, view) != DialogResult.OK)
+				if (Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.YesNo, DialogMessage.DialogMessageEnum.Question, Resources.StrPendingActivityConfirmation, view) != DialogResult.OK)
 				{
 					return false;
 				}
@@ -650,16 +650,16 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions
 
 			SessionView.Invalidate();
 
-			Core.RefreshDisplay();
+			Redline.Core.RefreshDisplay();
 
-			var measureTab = Core.DockTabs["Measurements"] as DockTabMeasure2;
+			var measureTab = Redline.Core.DockTabs["Measurements"] as DockTabMeasure2;
 			measureTab.RefreshDisplay(true);
 			SessionDocuments.BuildSortButton(); 
 			SessionAttendees.UpdateFullControlButtons();
 			SessionHistory.UpdateFullControlButtons();
 			SessionDocuments.RefreshSessionDocumentList(false);
 
-			var studioTab = Core.DockTabs["Studio"] as DockTabStudio;
+			var studioTab = Redline.Core.DockTabs["Studio"] as DockTabStudio;
 			studioTab.StudioPanel.RefreshSessionState();
 		}
 	}

@@ -10,7 +10,6 @@ using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Collaboration;
 using Mirilix.Framework;
 using Mirilix.Framework.Dialogs;
-using Mirilix.Framework.Redline;
 using Mirilix.Framework.View;
 using DradeZa;
 using DradeZa.Annotations;

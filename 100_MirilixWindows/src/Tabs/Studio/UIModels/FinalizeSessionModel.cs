@@ -5,7 +5,6 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using Mirilix.Framework.Redline;
 using DradeZa;
 using DradeZa.DocComponents;
 using DradeZa.DocumentManagementSystems;

@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Threading;
-using Mirilix.Framework.Redline;
 using DradeZa;
 using Mirilix.Utilities.Cryptography;
 using Mirilix.Windows.Tabs.Studio.Extensions;
@@ -11,6 +10,8 @@ using Mirilix.Windows.Tabs.Studio.Models;
 using Mirilix.Windows.Tabs.Studio.Models.Abstractions;
 using Mirilix.Windows.Tabs.Studio.StudioEventArgs;
 using Mirilix.Windows.Tabs.Studio.UIModels.Abstractions;
+using Mirilix.Studio.Client;
+using Mirilix.Studio.Client.Projects;
 
 namespace Mirilix.Windows.Tabs.Studio.UIModels
 {

@@ -1,5 +1,4 @@
 using Mirilix.Framework.Dialogs;
-using Mirilix.Framework.Redline.Core;
 using DradeZa;
 using Mirilix.Studio.Client;
 using Mirilix.Studio.Data.ResponseObjects;
@@ -13,6 +12,7 @@ using System.Windows.Forms;
 
 namespace Mirilix.Windows.Tabs.Studio.Views
 {
+    using Redline = Mirilix.Framework.Redline;
     public partial class MigrationOptionsView : Dialog, IMigrationOptionsView
     {
         private readonly IMigrationOptionsModel model;
@@ -171,7 +171,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
                 dialog.SetupQuestion(Resources.StrCancelMigration, Resources.WarnStrByChoosingNotToMigratePendingChangesMayBeLost,
                     DialogQuestion.DialogQuestionEnum.YesNo);
 
-                var result = dialog.ShowDialog(DMSManager.ParentForm);
+                var result = dialog.ShowDialog(Redline.Core.DMSManager.ParentForm);
 
                 switch (result)
                 {
@@ -195,7 +195,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
                 dialog.SetupQuestion(Resources.StrSkipMigration, Resources.StrAreYouSureYouWantToSkipMigration,
                     DialogQuestion.DialogQuestionEnum.YesNo);
 
-                var result = dialog.ShowDialog(DMSManager.ParentForm);
+                var result = dialog.ShowDialog(Redline.Core.DMSManager.ParentForm);
 
                 switch (result)
                 {

@@ -12,7 +12,6 @@ using Mirilix.Core.Utilities.Collaboration;
 using Mirilix.Framework;
 using Mirilix.Framework.DocComponents;
 using Mirilix.Framework.Dialogs;
-using static Mirilix.Framework.Redline.Core;
 using DradeZa;
 using DradeZa.Util;
 using Mirilix.Studio.Client;
@@ -41,6 +40,7 @@ using Mirilix.Windows.Tabs.Studio.Views.Components;
 using Mirilix.Windows.Tabs.Studio.Views.Controls;
 
 namespace Mirilix.Windows.Tabs.Studio.Views {
+    using Redline = Mirilix.Framework.Redline;
     public class ProjectViewContext
         : IProjectViewContext, IProjectItemTLNodeRepository, IProjectItemTLNodeFactory {
 
@@ -238,10 +238,10 @@ namespace Mirilix.Windows.Tabs.Studio.Views {
                     }
 
                     if (model.AllInvitationsSentSuccessfully) {
-                        DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.OK, DialogMessage.DialogMessageEnum.QUESTION, Resources.StrInvitationsHaveBeenSent, "ProjectInvitationDialogResponse");
+                        Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.OK, DialogMessage.DialogMessageEnum.QUESTION, Resources.StrInvitationsHaveBeenSent, "ProjectInvitationDialogResponse");
                     }
                     else {
-                        DoErrorMessage(Resources.ErrStrSomeInvitationsCouldNotBeSent);
+                        Redline.Core.DoErrorMessage(Resources.ErrStrSomeInvitationsCouldNotBeSent);
                     }
                 }
             }
@@ -571,7 +571,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views {
 
             // The last argument is the key under which the "don't show again" choice is stored.
             // Changing it resets that choice for users.
-            DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.OK, 
+            Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.OK, 
                 DialogMessage.DialogMessageEnum.WARNING,
                 String.Format(Resources.WarnStrTheFileXWasOriginallyCheckedOutOnADifferentMachine, e.ProjectFile.Name),
                 "StudioMirroredCheckout"
@@ -1287,7 +1287,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views {
         public void UploadFolder(IStudioProjectFolder targetFolder) {
             // Reader mode can't upload; the user gets an upgrade notice instead.
             if (Revu.Application.Reader) {
-                DoMessage(Resources.StrStudioUpgradeRequired);
+                Redline.Core.DoMessage(Resources.StrStudioUpgradeRequired);
                 return;
             }
 
@@ -1295,12 +1295,12 @@ namespace Mirilix.Windows.Tabs.Studio.Views {
                 folderBrowser.Description = Resources.StrSelectFolderToUpload;
                 folderBrowser.ShowNewFolderButton = false;
 
-                var result = folderBrowser.ShowDialog(DMSManager.ParentForm);
+                var result = folderBrowser.ShowDialog(Redline.Core.DMSManager.ParentForm);
                 if (result == DialogResult.OK) {
 
                     var model = new UploadProjectFolderModel(ProjectContext, folderBrowser.SelectedPath, targetFolder);
                     using (var progressView = new DualProgressTaskView(model)) {
-                        progressView.ShowDialog(DMSManager.ParentForm);
+                        progressView.ShowDialog(Redline.Core.DMSManager.ParentForm);
                     }
                 }
             }
@@ -1311,12 +1311,12 @@ namespace Mirilix.Windows.Tabs.Studio.Views {
                 folderBrowser.Description = Resources.StrPleaseSelectADownloadFolder;
                 folderBrowser.ShowNewFolderButton = true;
 
-                var result = folderBrowser.ShowDialog(DMSManager.ParentForm);
+                var result = folderBrowser.ShowDialog(Redline.Core.DMSManager.ParentForm);
                 if (result == DialogResult.OK) {
 
                     var model = new DownloadProjectFolderCopyModel(ProjectContext, targetFolder, folderBrowser.SelectedPath);
                     using (var progressView = new DualProgressTaskView(model)) {
-                        progressView.ShowDialog(DMSManager.ParentForm);
+                        progressView.ShowDialog(Redline.Core.DMSManager.ParentForm);
                     }
                 }
             }
@@ -1339,10 +1339,10 @@ namespace Mirilix.Windows.Tabs.Studio.Views {
                 saveDialog.FilterIndex = 0;
                 saveDialog.FileName = targetFile.Name;
 
-                if (saveDialog.ShowDialog(DMSManager.ParentForm) == DialogResult.OK) {
+                if (saveDialog.ShowDialog(Redline.Core.DMSManager.ParentForm) == DialogResult.OK) {
                     var model = new DownloadProjectFileCopyModel(ProjectContext, targetFile, saveDialog.FileName);
                     using (var progressView = new ProgressTaskView(model)) {
-                        progressView.ShowDialog(DMSManager.ParentForm);
+                        progressView.ShowDialog(Redline.Core.DMSManager.ParentForm);
                     }
                 }
             }
@@ -1357,11 +1357,11 @@ namespace Mirilix.Windows.Tabs.Studio.Views {
                 nameTargetFolderDialog.Tag = targetFolder;
                 nameTargetFolderDialog.ValidateInputEvent += Validations.ValidateFolderName;
 
-                if (nameTargetFolderDialog.ShowDialog(DMSManager.ParentForm) == DialogResult.OK) {
+                if (nameTargetFolderDialog.ShowDialog(Redline.Core.DMSManager.ParentForm) == DialogResult.OK) {
                     try {
                         Controller.AddFolderToFolder(nameTargetFolderDialog.InputText, targetFolder);
                     } catch(Exception error) {
-                        DoErrorMessage(error.Message);
+                        Redline.Core.DoErrorMessage(error.Message);
                     }
                 }
 
@@ -1427,7 +1427,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views {
 
         public void UploadFiles(IStudioProjectFolder targetFolder) {
             if (Revu.Application.Reader) {
-                DoMessage(Resources.StrStudioUpgradeRequired);
+                Redline.Core.DoMessage(Resources.StrStudioUpgradeRequired);
                 return;
             }
 
@@ -1438,7 +1438,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views {
                 openDialog.CheckPathExists = true;
                 openDialog.Filter = String.Format("{0}|{1}", Resources.StrAllFiles, Resources.StrFilterPDF);
 
-                var result = openDialog.ShowDialog(DMSManager.ParentForm);
+                var result = openDialog.ShowDialog(Redline.Core.DMSManager.ParentForm);
                 if (result == DialogResult.OK) {
                     var files = openDialog.FileNames.ToList();
                     var model = new UploadProjectFilesModel(ProjectContext, targetFolder, files);
@@ -1446,12 +1446,12 @@ namespace Mirilix.Windows.Tabs.Studio.Views {
                     // simple one.
                     if (openDialog.FileNames.Count() > 1) {
                         using (var progressView = new DualProgressTaskView(model)) {
-                            progressView.ShowDialog(DMSManager.ParentForm);
+                            progressView.ShowDialog(Redline.Core.DMSManager.ParentForm);
                         }
                     }
                     else {
                         using (var progressView = new ProgressTaskView(model)) {
-                            progressView.ShowDialog(DMSManager.ParentForm);
+                            progressView.ShowDialog(Redline.Core.DMSManager.ParentForm);
                         }
                     }
                 }
@@ -1465,16 +1465,16 @@ namespace Mirilix.Windows.Tabs.Studio.Views {
                 nameTargetFolderDialog.InputText = targetFolder.Name;
                 nameTargetFolderDialog.ValidateInputEvent += Validations.ValidateFolderName;
 
-                if (nameTargetFolderDialog.ShowDialog(DMSManager.ParentForm) == DialogResult.OK) {
+                if (nameTargetFolderDialog.ShowDialog(Redline.Core.DMSManager.ParentForm) == DialogResult.OK) {
                     try {
                         Revu.Application.RevuControl.WaitCursor();
                         Controller.RenameFolder(targetFolder, nameTargetFolderDialog.InputText);
                     }
                     catch(System.IO.IOException) {
-                        DoErrorMessage(string.Format(Resources.ErrAccessToFolderXIsDenied, targetFolder.Name));
+                        Redline.Core.DoErrorMessage(string.Format(Resources.ErrAccessToFolderXIsDenied, targetFolder.Name));
                     }
                     catch(Exception error) {
-                        DoErrorMessage(error.Message);
+                        Redline.Core.DoErrorMessage(error.Message);
                     }
                     finally {
                         Revu.Application.RevuControl.ResetCursorToDefault();
@@ -1491,11 +1491,11 @@ namespace Mirilix.Windows.Tabs.Studio.Views {
                     string.Format(Resources.StrAreYouSureYouWantToDelete, targetFolder.Name),
                     DialogQuestion.DialogQuestionEnum.YESNO);
 
-                if (confirmDeleteDialog.ShowDialog(DMSManager.ParentForm) == DialogResult.Yes) {
+                if (confirmDeleteDialog.ShowDialog(Redline.Core.DMSManager.ParentForm) == DialogResult.Yes) {
                     try {
                         Controller.DeleteFolder(targetFolder);
                     } catch(Exception error) {
-                        DoErrorMessage(error.Message);
+                        Redline.Core.DoErrorMessage(error.Message);
                     }
                 }
             }
@@ -1503,7 +1503,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views {
 
         public void ShowProperties(IStudioProjectFolder targetFolder) {
             using (var dialog = new DialogProperties(targetFolder)) {
-                dialog.ShowDialog(DMSManager.ParentForm);
+                dialog.ShowDialog(Redline.Core.DMSManager.ParentForm);
             }
         }
 
@@ -1518,11 +1518,11 @@ namespace Mirilix.Windows.Tabs.Studio.Views {
                     String.Format(Resources.StrAreYouSureYouWantToDeleteItems, folders.Count),
                     DialogQuestion.DialogQuestionEnum.YESNO);
 
-                if (confirmDeleteDialog.ShowDialog(DMSManager.ParentForm) == DialogResult.Yes) {
+                if (confirmDeleteDialog.ShowDialog(Redline.Core.DMSManager.ParentForm) == DialogResult.Yes) {
                     try {
                         Controller.DeleteFolders(folders);
                     } catch(Exception error) {
-                        DoErrorMessage(error.Message);
+                        Redline.Core.DoErrorMessage(error.Message);
                     }
                 }
             }
@@ -1537,11 +1537,11 @@ namespace Mirilix.Windows.Tabs.Studio.Views {
                     String.Format(Resources.StrAreYouSureYouWantToDeleteItems, targetItems.Count()),
                     DialogQuestion.DialogQuestionEnum.YESNO);
 
-                if (confirmDeleteDialog.ShowDialog(DMSManager.ParentForm) == DialogResult.Yes) {
+                if (confirmDeleteDialog.ShowDialog(Redline.Core.DMSManager.ParentForm) == DialogResult.Yes) {
                     try {
                         Controller.DeleteProjectItems(targetItems);
                     } catch(Exception error) {
-                        DoErrorMessage(error.Message);
+                        Redline.Core.DoErrorMessage(error.Message);
                     }
                 }
             }
@@ -1608,16 +1608,16 @@ namespace Mirilix.Windows.Tabs.Studio.Views {
                 if (!policy.ShowCheckOutReview(targetFolder)) {
                     // 16000 is looked up from the shared error table; the policy refused the
                     // action after the project info was refreshed.
-                    DoErrorMessage(CErrorCodes.Lookup(16000));
+                    Redline.Core.DoErrorMessage(CErrorCodes.Lookup(16000));
                 }
                 else {
                     using (var dialog = new DialogCheckoutReview(ProjectContext, targetFolder.ID)) {
-                        dialog.ShowDialog(DMSManager.ParentForm);
+                        dialog.ShowDialog(Redline.Core.DMSManager.ParentForm);
                     }
                 }
             }
             catch (Exception error) {
-                DoErrorMessage(error.Message);
+                Redline.Core.DoErrorMessage(error.Message);
             }
         }
 
@@ -1647,13 +1647,13 @@ namespace Mirilix.Windows.Tabs.Studio.Views {
                 nameTargetFolderDialog.ValidateInputEvent += Validations.ValidateFileName;
                 nameTargetFolderDialog.InputText = targetFile.Name;
 
-                if (nameTargetFolderDialog.ShowDialog(DMSManager.ParentForm) == DialogResult.OK) {
+                if (nameTargetFolderDialog.ShowDialog(Redline.Core.DMSManager.ParentForm) == DialogResult.OK) {
                     try {
                         Revu.Application.RevuControl.WaitCursor();
                         Controller.RenameFile(targetFile, nameTargetFolderDialog.InputText);
                     }
                     catch(Exception error) {
-                        DoErrorMessage(error.Message);
+                        Redline.Core.DoErrorMessage(error.Message);
                     }
                     finally {
                         Revu.Application.RevuControl.ResetCursorToDefault();
@@ -1670,11 +1670,11 @@ namespace Mirilix.Windows.Tabs.Studio.Views {
                     string.Format(Resources.StrAreYouSureYouWantToDelete, targetFile.Name),
                     DialogQuestion.DialogQuestionEnum.YESNO);
 
-                if (confirmDeleteDialog.ShowDialog(DMSManager.ParentForm) == DialogResult.Yes) {
+                if (confirmDeleteDialog.ShowDialog(Redline.Core.DMSManager.ParentForm) == DialogResult.Yes) {
                     try {
                         Controller.DeleteFile(targetFile);
                     } catch(Exception error) {
-                        DoErrorMessage(error.Message);
+                        Redline.Core.DoErrorMessage(error.Message);
                     }
                 }
             }
@@ -1689,7 +1689,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views {
                 if (dialogResult == DialogResult.OK) {
                     var url = dialog.LinkURL;
                     if (String.IsNullOrWhiteSpace(url)) {
-                        DoErrorMessage(Resources.StrPermissionDenied);
+                        Redline.Core.DoErrorMessage(Resources.StrPermissionDenied);
                         return;
                     }
 
@@ -1698,7 +1698,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views {
                 }
             }
             catch (Exception error) {
-                DoErrorMessage(error.Message);
+                Redline.Core.DoErrorMessage(error.Message);
             }
         }
 
@@ -1749,11 +1749,11 @@ namespace Mirilix.Windows.Tabs.Studio.Views {
                 confirmDeleteDialog.SetupQuestion(Resources.StrDeleteFilesAndFolders,
                     String.Format(Resources.StrAreYouSureYouWantToDeleteItems, targetFiles.Count()),
                     DialogQuestion.DialogQuestionEnum.YESNO);
-                if (confirmDeleteDialog.ShowDialog(DMSManager.ParentForm) == DialogResult.Yes) {
+                if (confirmDeleteDialog.ShowDialog(Redline.Core.DMSManager.ParentForm) == DialogResult.Yes) {
                     try {
                         Controller.DeleteFiles(targetFiles);
                     } catch(Exception error) {
-                        DoErrorMessage(error.Message);
+                        Redline.Core.DoErrorMessage(error.Message);
                     }
                 }
             }
@@ -1766,14 +1766,14 @@ namespace Mirilix.Windows.Tabs.Studio.Views {
             using (var dialog = new DialogSpecifyText(Resources.StrNewSession, Resources.StrName, 60)) {
                 dialog.ValidateInputEvent += Validations.ValidateSessionName;
 
-                if (dialog.ShowDialog(DMSManager.ParentForm) == DialogResult.OK) {
+                if (dialog.ShowDialog(Redline.Core.DMSManager.ParentForm) == DialogResult.OK) {
                     // As with the checkout review, the project info is refreshed before the policy
                     // decides whether these files may go to a new session.
                     Controller.UpdateProjectInfo();
 
                     var policy = new ProjectItemContextMenuPolicy(ProjectContext);
                     if (!policy.AddToNewSession(targetFiles)) {
-                        DoErrorMessage(CErrorCodes.Lookup(16000));
+                        Redline.Core.DoErrorMessage(CErrorCodes.Lookup(16000));
                         return;
                     }
 
@@ -1786,7 +1786,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views {
                             sessionID = ProjectContext.CreateSessionAndJoin(dialog.InputText);
                         }
                         catch(Exception error) {
-                            DoErrorMessage(error.Message);
+                            Redline.Core.DoErrorMessage(error.Message);
                             PDFUtil.Report.Err(error);
                         }
                     },
@@ -1823,18 +1823,18 @@ namespace Mirilix.Windows.Tabs.Studio.Views {
                 // Anything else shows the server text.
                 switch (errorException.ErrorCode) {
                     case 14000:
-                        DoErrorMessage(String.Format(Resources.ErrStrCannotSendXToSessionYBecauseADocumentWithTheSameNameIsAlreadyAPartOfTheSession, targetFile.Name, publicSessionID));
+                        Redline.Core.DoErrorMessage(String.Format(Resources.ErrStrCannotSendXToSessionYBecauseADocumentWithTheSameNameIsAlreadyAPartOfTheSession, targetFile.Name, publicSessionID));
                         break;
                     case 22003:
-                        DoErrorMessage(String.Format(Resources.ErrStrCannotSendXToSessionYBecauseItIsCurrentlyCheckedOutToADifferentUser, targetFile.Name, publicSessionID));
+                        Redline.Core.DoErrorMessage(String.Format(Resources.ErrStrCannotSendXToSessionYBecauseItIsCurrentlyCheckedOutToADifferentUser, targetFile.Name, publicSessionID));
                         break;
                     default:
-                        DoErrorMessage(errorException.Message);
+                        Redline.Core.DoErrorMessage(errorException.Message);
                         break;
                 }
             }
             catch (Exception err) {
-                DoErrorMessage(err.Message);
+                Redline.Core.DoErrorMessage(err.Message);
             }
         }
 
@@ -1842,13 +1842,13 @@ namespace Mirilix.Windows.Tabs.Studio.Views {
             try {
                 List<SessionDTO> sessions = ProjectContext.GetSessions();
                 using (DialogSessionListing dialog = new DialogSessionListing(sessions)) {
-                    if (dialog.ShowDialog(DMSManager.ParentForm) == DialogResult.OK) {
+                    if (dialog.ShowDialog(Redline.Core.DMSManager.ParentForm) == DialogResult.OK) {
                         SessionDTO selectedSession = dialog.SelectedSession;
                         JoinSession(selectedSession.PublicID);
                     }
                 }
             } catch (Exception error) {
-                DoMessage(error.Message);
+                Redline.Core.DoMessage(error.Message);
             }
         }
 
@@ -2090,13 +2090,13 @@ namespace Mirilix.Windows.Tabs.Studio.Views {
                 isValid = isValid && !copiedFolders.Any(p => p.ID == targetFolder.ID);
                 isValid = isValid && !copiedFolders.Any(p => p.IsParentOf(targetFolder.ID));
                 if (!isValid) {
-                    DoErrorMessage(Resources.StrTheDestinationFolderIsASubfolderOfTheSourceFolder);
+                    Redline.Core.DoErrorMessage(Resources.StrTheDestinationFolderIsASubfolderOfTheSourceFolder);
                     return;
                 }
 
                 var model = new CopyProjectItemsModel(ProjectContext, copiedFiles, copiedFolders, targetFolder);
                 using (var progressView = new ProgressTaskView(model)) {
-                    progressView.ShowDialog(DMSManager.ParentForm);
+                    progressView.ShowDialog(Redline.Core.DMSManager.ParentForm);
                 }
             }
             finally {
@@ -2117,7 +2117,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views {
                 bool isValid = true;
                 isValid = isValid && !cutFolders.Any(p => p.IsParentOf(pTargetFolder.ID));
                 if (!isValid) {
-                    DoErrorMessage(Resources.StrTheDestinationFolderIsASubfolderOfTheSourceFolder);
+                    Redline.Core.DoErrorMessage(Resources.StrTheDestinationFolderIsASubfolderOfTheSourceFolder);
                     return;
                 }
 
@@ -2127,7 +2127,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views {
                     // for example moving "a.pdf" into a folder that already has "a.pdf".
                     canPaste = canPaste && !ProjectContext.HasItemWithName(pTargetFolder.ID, file.Name);
                     if (!canPaste) {
-                        DoErrorMessage(string.Format(Resources.ErrStrCannotMoveFileIntoFolder, file.Name, pTargetFolder.Name));
+                        Redline.Core.DoErrorMessage(string.Format(Resources.ErrStrCannotMoveFileIntoFolder, file.Name, pTargetFolder.Name));
                         return;
                     }
                 }
@@ -2139,14 +2139,14 @@ namespace Mirilix.Windows.Tabs.Studio.Views {
                     // above.
                     canPaste = canPaste && folder.ID != pTargetFolder.ID;
                     if (!canPaste) {
-                        DoErrorMessage(string.Format(Resources.ErrStrCannotMoveFolderIntoFolder, folder.Name, pTargetFolder.Name));
+                        Redline.Core.DoErrorMessage(string.Format(Resources.ErrStrCannotMoveFolderIntoFolder, folder.Name, pTargetFolder.Name));
                         return;
                     }
                 }
 
                 var model = new MoveProjectItemsModel(ProjectContext, cutFiles, cutFolders, pTargetFolder);
                 using (var progressView = new ProgressTaskView(model)) {
-                    progressView.ShowDialog(DMSManager.ParentForm);
+                    progressView.ShowDialog(Redline.Core.DMSManager.ParentForm);
                 }
             }
             finally {

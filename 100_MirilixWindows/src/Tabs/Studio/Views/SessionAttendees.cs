@@ -8,7 +8,6 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using Mirilix.Core.Graphics;
 using Mirilix.Framework.Dialogs;
-using Mirilix.Framework.Redline;
 using Mirilix.Framework.Redline.Controls;
 using Mirilix.Framework.Redline.Properties;
 using Mirilix.Framework.View;
@@ -21,10 +20,10 @@ using Mirilix.Windows.Tabs.Studio.Dialogs;
 using Mirilix.Windows.Tabs.Studio.Sessions;
 using Mirilix.Windows.Tabs.Studio.Utilities;
 using Mirilix.Studio.Data.ResponseObjects;
-using Redline = Mirilix.Framework.Redline.Core;
 
 namespace Mirilix.Windows.Tabs.Studio.Views
 {
+	using Redline = Mirilix.Framework.Redline;
 	/// <summary>
 	/// Side panel section listing the attendees of one studio session; enumerating it yields
 	/// attendees in the order of the last sort done on refresh.
@@ -90,9 +89,9 @@ namespace Mirilix.Windows.Tabs.Studio.Views
 			StudioManager.Client.PositionUpdatedEvent += new System.EventHandler<PositionUpdatedEventArgs>(StudioClient_PositionUpdatedEvent);
 			StudioManager.Client.FolloweeUpdatedEvent += new System.EventHandler<FolloweeUpdatedEventArgs>(Client_FolloweeUpdatedEvent);
 			StudioManager.Client.FollowRequestedEvent += new System.EventHandler<FollowRequestedEventArgs>(Client_FollowRequestedEvent);
-			Redline.OnDocumentContextUpdate += new HandlerDocumentContextBool(this.CurrentDocumentContextUpdate);
-			Redline.OnDocumentContextSwitch += new HandlerDocumentContext(this.CurrentDocumentContextSwitch);
-            Redline.OnDocumentContextSettled += new HandlerDocumentContext(CurrentDocumentContextSettled);
+			Redline.Core.OnDocumentContextUpdate += new HandlerDocumentContextBool(this.CurrentDocumentContextUpdate);
+			Redline.Core.OnDocumentContextSwitch += new HandlerDocumentContext(this.CurrentDocumentContextSwitch);
+            Redline.Core.OnDocumentContextSettled += new HandlerDocumentContext(CurrentDocumentContextSettled);
 		}
 
 		public void UpdateFullControlButtons()
@@ -147,8 +146,8 @@ namespace Mirilix.Windows.Tabs.Studio.Views
 			StudioManager.Client.PositionUpdatedEvent -= new System.EventHandler<PositionUpdatedEventArgs>(StudioClient_PositionUpdatedEvent);
 			StudioManager.Client.FolloweeUpdatedEvent -= new System.EventHandler<FolloweeUpdatedEventArgs>(Client_FolloweeUpdatedEvent);
 			StudioManager.Client.FollowRequestedEvent -= new System.EventHandler<FollowRequestedEventArgs>(Client_FollowRequestedEvent);
-			Redline.OnDocumentContextUpdate -= new HandlerDocumentContextBool(this.CurrentDocumentContextUpdate);
-			Redline.OnDocumentContextSwitch -= new HandlerDocumentContext(this.CurrentDocumentContextSwitch);
+			Redline.Core.OnDocumentContextUpdate -= new HandlerDocumentContextBool(this.CurrentDocumentContextUpdate);
+			Redline.Core.OnDocumentContextSwitch -= new HandlerDocumentContext(this.CurrentDocumentContextSwitch);
 		}
 
 
@@ -186,7 +185,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
 				if (!flag)
 				{
 					BBPoint bbpoint2 = studioSessionAttendee.CursorPosition.ToBB();
-					DocumentCanvas activeDocumentCanvas = Redline.ActiveDocumentCanvas;
+					DocumentCanvas activeDocumentCanvas = Redline.Core.ActiveDocumentCanvas;
 					BBPoint bbpoint3 = activeDocumentCanvas.PDFToScreen(bbpoint);
 					Rectangle rectangle = new Rectangle(bbpoint3.X - FormsUtil.ScaleUIHiRes(20), bbpoint3.Y - FormsUtil.ScaleUIHiRes(20), FormsUtil.ScaleUIHiRes(40), FormsUtil.ScaleUIHiRes(40));
 					Region region = new Region(rectangle);
@@ -217,7 +216,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
 				this._followee = e.FolloweeID;
 				if (this._followee < 0)
 				{
-					Redline.InputManager.SetDefaultInteraction();
+					Redline.Core.InputManager.SetDefaultInteraction();
 				}
 			}
 			this.m_oSession.SessionView.Invalidate();
@@ -233,7 +232,7 @@ namespace Mirilix.Windows.Tabs.Studio.Views
 				// No question is asked result is ignored if that user is already followed; the
 				// dialog is still shown first only when the check passes, because &&
 				// short-circuits.
-				if (this._followee != e.UserID && dialogQuestion.ShowDialog(Redline.DMSManager.ParentForm) == DialogResult.Yes)
+				if (this._followee != e.UserID && dialogQuestion.ShowDialog(Redline.Core.DMSManager.ParentForm) == DialogResult.Yes)
 				{
 					this.Follow(e.UserID);
 				}
@@ -272,9 +271,9 @@ namespace Mirilix.Windows.Tabs.Studio.Views
 		/// </summary>
 		internal void Follow()
 		{
-            if (Redline.InputManager.CurrentInteraction.Key == "StudioFollow")
+            if (Redline.Core.InputManager.CurrentInteraction.Key == "StudioFollow")
 			{
-				Redline.InputManager.SetDefaultInteraction();
+				Redline.Core.InputManager.SetDefaultInteraction();
 				return;
 			}
 			this.Follow(-1);
@@ -300,15 +299,15 @@ namespace Mirilix.Windows.Tabs.Studio.Views
 						{
 							this.m_oSession.SessionDocuments.OpenDocument(pAttendee.DocumentID, pAttendee.PagePosition, pAttendee.ThreeDPosition, true);
 						}
-						Redline.InputManager.SetCurrentInteraction("StudioFollow");
+						Redline.Core.InputManager.SetCurrentInteraction("StudioFollow");
 					}
 				}
 			}
 			else
 			{
-				Redline.DoErrorMessage(StudioManager.Client.LastError);
+				Redline.Core.DoErrorMessage(StudioManager.Client.LastError);
 			}
-			Redline.DoViewRefresh();
+			Redline.Core.DoViewRefresh();
 			this.m_oSession.SessionView.Invalidate();
 		}
 
@@ -651,9 +650,9 @@ namespace Mirilix.Windows.Tabs.Studio.Views
 		private void SessionAttendeesInviteButton_MouseUp(object pObj, MouseEventArgs pEvent, int pOffset)
 		{
 			DialogInvite dialogInvite = new DialogInvite();
-			if (dialogInvite.ShowControlAccess() && dialogInvite.ShowDialog(Redline.DMSManager.ParentForm) == DialogResult.OK && dialogInvite.EmailsSent)
+			if (dialogInvite.ShowControlAccess() && dialogInvite.ShowDialog(Redline.Core.DMSManager.ParentForm) == DialogResult.OK && dialogInvite.EmailsSent)
 			{
-				Redline.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.YesNo, DialogMessage.DialogMessageEnum.OK, Resources.StrStudioInvitationSucessesMessage, "SessionInviteSuccess");
+				Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.YesNo, DialogMessage.DialogMessageEnum.OK, Resources.StrStudioInvitationSucessesMessage, "SessionInviteSuccess");
 			}
 		}
 

@@ -9,7 +9,6 @@ using System.Windows.Forms;
 using Mirilix.Core.PDF;
 using Mirilix.Core.Utilities.Collaboration;
 using Mirilix.Framework.Dialogs;
-using Mirilix.Framework.Redline;
 using DradeZa;
 using DradeZa.Util;
 using DradeZa.Utilities;

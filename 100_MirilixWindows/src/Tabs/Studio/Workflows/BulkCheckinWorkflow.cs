@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows.Forms;
 using Mirilix.Framework;
 using Mirilix.Framework.DocComponents;
-using Mirilix.Framework.Redline;
 using DradeZa;
 using Mirilix.Studio.Client;
 using Mirilix.Studio.Client.Utilities;
@@ -19,6 +18,7 @@ using Mirilix.Windows.Tabs.Studio.Views;
 
 namespace Mirilix.Windows.Tabs.Studio.Workflows
 {
+	using Redline = Mirilix.Framework.Redline;
 	/// <summary>
 	/// Checks in several project files at once. Execute runs these steps in order: readiness check,
 	/// comment prompt, cancel check, autosave of open dirty documents, then the check-in itself.

@@ -15,13 +15,13 @@ using Mirilix.Windows.Tabs.Studio.Services;
 using Mirilix.Windows.Tabs.Studio.Views;
 
 using Mirilix.Framework.DocComponents;
-using Mirilix.Framework.Redline.Core;
 
 using Mirilix.Studio.Client;
 using Mirilix.Studio.Client.Utilities;
 
 namespace Mirilix.Windows.Tabs.Studio.Workflows
 {
+    using Redline = Mirilix.Framework.Redline;
     /// <summary>
     /// Checks a single project file in. Execute runs readiness checks, the comment prompt, saving
     /// of the open document and then the check-in, in that order, and any step can stop the rest by
@@ -268,7 +268,7 @@ namespace Mirilix.Windows.Tabs.Studio.Workflows
                     dialog.IsMinorText = Properties.Resources.StrMinor;
                 }
 
-                var dialogResult = dialog.ShowDialog(DMSManager.ParentForm);
+                var dialogResult = dialog.ShowDialog(Redline.Core.DMSManager.ParentForm);
 
                 // Any result other than OK counts as a cancel and leaves Comment and IsMajor
                 // unchanged.
@@ -309,7 +309,7 @@ namespace Mirilix.Windows.Tabs.Studio.Workflows
 
             using (var view = new ProgressTaskView(model))
             {
-                view.ShowDialog(DMSManager.ParentForm, StudioConfig.Instance.ShowDialogDelay);
+                view.ShowDialog(Redline.Core.DMSManager.ParentForm, StudioConfig.Instance.ShowDialogDelay);
             }
         }
         

@@ -6,8 +6,8 @@ using Mirilix.Windows.Tabs.Studio.Models;
 using Mirilix.Windows.Tabs.Studio.Projects;
 using Mirilix.Windows.Tabs.Studio.Projects.Services;
 using Mirilix.Windows.Tabs.Studio.Views;
+using Mirilix.Windows.Tabs.Studio.Services.Abstractions;
 
-using Mirilix.Framework.Redline.Core;
 
 using Mirilix.Studio.Client;
 using Mirilix.Studio.Client.Specifications;
@@ -16,6 +16,7 @@ using Mirilix.Studio.Client.Utilities;
 
 namespace Mirilix.Windows.Tabs.Studio.Workflows
 {
+    using Redline = Mirilix.Framework.Redline;
     /// <summary>
     /// Checks out one or more project files as a single batch.
     /// </summary>
@@ -85,14 +86,14 @@ namespace Mirilix.Windows.Tabs.Studio.Workflows
             {
                 using (var view = new DualProgressTaskView(model))
                 {
-                    view.ShowDialog(DMSManager.ParentForm, StudioConfig.Instance.ShowDialogDelay);
+                    view.ShowDialog(Redline.Core.DMSManager.ParentForm, StudioConfig.Instance.ShowDialogDelay);
                 }
             }
             else
             {
                 using (var view = new ProgressTaskView(model))
                 {
-                    view.ShowDialog(DMSManager.ParentForm, StudioConfig.Instance.ShowDialogDelay);
+                    view.ShowDialog(Redline.Core.DMSManager.ParentForm, StudioConfig.Instance.ShowDialogDelay);
                 }
             }
         }

@@ -1,4 +1,3 @@
-using Mirilix.Framework.Redline.Core;
 using Mirilix.Studio.Client;
 using Mirilix.Studio.Client.Cache.Metadata;
 using Mirilix.Studio.Client.Utilities;
@@ -19,6 +18,7 @@ using Mirilix.Windows.Tabs.Studio.Projects;
 
 namespace Mirilix.Windows.Tabs.Studio.Workflows
 {
+    using Redline = Mirilix.Framework.Redline;
     /// <summary>
     /// Workflow that undoes or revokes the checkout of one or more project files, optionally
     /// warning first when a local working copy differs from the checked-out original.
@@ -205,7 +205,7 @@ namespace Mirilix.Windows.Tabs.Studio.Workflows
                 // multiple-project-files scenario (displays dual progress bars with DetailsView button)
                 using (DualProgressTaskView progressTaskView = new DualProgressTaskView(model))
                 {
-                    progressTaskView.ShowDialog(DMSManager.ParentForm, StudioConfig.Instance.ShowDialogDelay);
+                    progressTaskView.ShowDialog(Redline.Core.DMSManager.ParentForm, StudioConfig.Instance.ShowDialogDelay);
                 }
             }
             else
@@ -213,7 +213,7 @@ namespace Mirilix.Windows.Tabs.Studio.Workflows
                 // single-project-file scenario (displays a single progress bar)
                 using (ProgressTaskView progressTaskView = new ProgressTaskView(model))
                 {
-                    progressTaskView.ShowDialog(DMSManager.ParentForm, StudioConfig.Instance.ShowDialogDelay);
+                    progressTaskView.ShowDialog(Redline.Core.DMSManager.ParentForm, StudioConfig.Instance.ShowDialogDelay);
                 }
             }
         }

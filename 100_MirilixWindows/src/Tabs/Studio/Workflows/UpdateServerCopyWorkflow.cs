@@ -9,12 +9,12 @@ using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 using Mirilix.Windows.Tabs.Studio.Projects;
 using Mirilix.Windows.Tabs.Studio.Views;
 using DradeZa;
-using Mirilix.Framework.Redline.Core;
 using Mirilix.Studio.Client.Utilities;
 using Mirilix.Framework.DocComponents;
 
 namespace Mirilix.Windows.Tabs.Studio.Workflows
 {
+    using Redline = Mirilix.Framework.Redline;
     /// <summary>
     /// Workflow that uploads a file's working copy to the server. It first offers to save a dirty
     /// open document, then optionally asks for a check-in comment and version type.
@@ -85,7 +85,7 @@ namespace Mirilix.Windows.Tabs.Studio.Workflows
                     {
                         // Choosing No, or any result other than Cancel or Yes, goes ahead with the
                         // on-disk working copy as it is.
-                        switch (dialog.ShowDialog(DMSManager.ParentForm))
+                        switch (dialog.ShowDialog(Redline.Core.DMSManager.ParentForm))
                         {
                             case DialogResult.Cancel:
                                 _cancelSave = true;
@@ -151,7 +151,7 @@ namespace Mirilix.Windows.Tabs.Studio.Workflows
                     dialog.IsMinorText = Resources.StrMinor;
                 }
 
-                DialogResult selection = dialog.ShowDialog(DMSManager.ParentForm);
+                DialogResult selection = dialog.ShowDialog(Redline.Core.DMSManager.ParentForm);
                 switch (selection)
                 {
                     case DialogResult.OK:
@@ -187,7 +187,7 @@ namespace Mirilix.Windows.Tabs.Studio.Workflows
             UpdateServerCopyModel kModel = new UpdateServerCopyModel(_projectContext, _projectFile, _comment, _isMajor);
             using (ProgressTaskView progressTaskView = new ProgressTaskView(kModel))
             {
-                progressTaskView.ShowDialog(DMSManager.ParentForm, StudioConfig.Instance.ShowDialogDelay);
+                progressTaskView.ShowDialog(Redline.Core.DMSManager.ParentForm, StudioConfig.Instance.ShowDialogDelay);
             }
         }
 

@@ -5,15 +5,14 @@ using Mirilix.Utilities;
 using DradeZa;
 using Mirilix.Framework;
 using Mirilix.Framework.DMS;
-using Mirilix.Framework.Redline;
 using Mirilix.Windows.Peddie.Redline;
 using Mirilix.Windows.Revu;
 using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 using Mirilix.Windows.Tabs.Studio.Services;
-using DMSManager = Mirilix.Framework.Redline.Core.DMSManager;
 
 namespace Mirilix.Windows.Tabs.Studio.Projects.FileTransitions
 {
+    using Redline = Mirilix.Framework.Redline;
     /// <summary>
     /// Discards local changes to a project file, closing any open working copy first and refreshing
     /// it afterwards.
@@ -114,7 +113,7 @@ namespace Mirilix.Windows.Tabs.Studio.Projects.FileTransitions
 
             if (atxOpenDocument != null)
             {
-                DMSManager.DoUpdatedLocalFile(atxOpenDocument, true);
+                Redline.Core.DMSManager.DoUpdatedLocalFile(atxOpenDocument, true);
             }
         }
     }

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows.Forms;
 using DradeZa;
 using Mirilix.Framework.Dialogs;
-using Mirilix.Framework.Redline;
 using Mirilix.Studio.Client;
 using Mirilix.Windows.Dialogs;
 using Mirilix.Windows.Peddie.Redline;
@@ -12,10 +11,10 @@ using Mirilix.Windows.Revu;
 using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 using Mirilix.Framework.DMS;
 using Application = Mirilix.Windows.Revu.Application;
-using DMSManager = Mirilix.Framework.Redline.Core.DMSManager;
 
 namespace Mirilix.Windows.Tabs.Studio.Projects.Services
 {
+    using Redline = Mirilix.Framework.Redline;
     /// <summary>
     /// Remembers a Cancel or failed save so a later ThrowIfPromptToSaveCanceled can abort the
     /// caller.
@@ -72,7 +71,7 @@ namespace Mirilix.Windows.Tabs.Studio.Projects.Services
                 {
                     // Any result other than Cancel or Yes, such as No, leaves the documents
                     // unsaved and does not cancel.
-                    switch (dialogPromptSave.ShowDialog(DMSManager.ParentForm))
+                    switch (dialogPromptSave.ShowDialog(Redline.Core.DMSManager.ParentForm))
                     {
                         case DialogResult.Cancel:
                             m_Cancel = true;

@@ -1,6 +1,5 @@
 using Mirilix.Core.Utilities.Collaboration;
 using Mirilix.Framework;
-using Mirilix.Framework.Redline;
 using Mirilix.Studio.Client;
 using DradeZa;
 using DradeZa.Remote;

@@ -3,7 +3,6 @@ namespace Mirilix.Windows.Tabs.Studio.Sessions.ReportGeneration
     using System.Collections.Generic;
     using System.IO;
     using System.Linq;
-    using Mirilix.Framework.Redline;
     using DradeZa;
     using Mirilix.Studio.Client;
     using Mirilix.Windows.Properties;

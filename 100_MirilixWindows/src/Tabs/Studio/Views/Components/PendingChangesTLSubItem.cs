@@ -3,7 +3,6 @@ using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 using Mirilix.Framework;
-using Mirilix.Framework.Redline;
 using DradeZa.Util;
 using Mirilix.Studio.Client.Cache.Metadata;
 using Mirilix.Studio.Client.Projects.PendingChanges;
@@ -17,6 +16,7 @@ using Mirilix.Windows.Tabs.Studio.Views.Services;
 
 namespace Mirilix.Windows.Tabs.Studio.Views.Components
 {
+	using Redline = Mirilix.Framework.Redline;
 	/// <summary>
 	/// Draws one pending-change row: a state icon, a file icon, then the file name truncated with
 	/// an ellipsis.

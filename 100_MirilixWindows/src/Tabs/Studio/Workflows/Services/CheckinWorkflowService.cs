@@ -6,12 +6,12 @@ using Mirilix.Windows.Tabs.Studio.Projects.Services;
 using Mirilix.Windows.Tabs.Studio.Utilities;
 using Mirilix.Windows.Tabs.Studio.Views;
 using Mirilix.Windows.Properties;
-using Mirilix.Framework.Redline.Core;
 using DradeZa;
 using Mirilix.Windows.Tabs.Studio.Services;
 
 namespace Mirilix.Windows.Tabs.Studio.Workflows.Services
 {
+    using Redline = Mirilix.Framework.Redline;
     /// <summary>
     /// Check-in steps for a single project file. Each Throw method is meant to follow its matching
     /// prompt, so a cancel seen in the prompt becomes an exception that ends the workflow.
@@ -163,7 +163,7 @@ namespace Mirilix.Windows.Tabs.Studio.Workflows.Services
             using (DialogCheckInProjectFile dcipf = new DialogCheckInProjectFile())
             {
                 dcipf.ProjectFilePath = this.mProjectContext.GetURIFor(this.mProjectFile);
-                System.Windows.Forms.DialogResult result = dcipf.ShowDialog(DMSManager.ParentForm);
+                System.Windows.Forms.DialogResult result = dcipf.ShowDialog(Redline.Core.DMSManager.ParentForm);
                 switch (result)
                 {
                     case System.Windows.Forms.DialogResult.OK:
@@ -201,7 +201,7 @@ namespace Mirilix.Windows.Tabs.Studio.Workflows.Services
 
             using (ProgressTaskView ptv = new ProgressTaskView(cifpfm))
             {
-                ptv.ShowDialog(DMSManager.ParentForm, StudioConfig.Instance.ShowDialogDelay);
+                ptv.ShowDialog(Redline.Core.DMSManager.ParentForm, StudioConfig.Instance.ShowDialogDelay);
             }
         }
 

@@ -9,10 +9,12 @@ using Mirilix.Windows.Tabs.Studio.Specifications;
 using Mirilix.Windows.Tabs.Studio.Utilities;
 using Mirilix.Windows.Tabs.Studio.Views;
 using Mirilix.Windows.Properties;
-using Mirilix.Framework.Redline.Core;
+using Mirilix.Windows.Tabs.Studio.Services.Abstractions;
+using Mirilix.Studio.Client;
 
 namespace Mirilix.Windows.Tabs.Studio.Workflows.Services
 {
+    using Redline = Mirilix.Framework.Redline;
     /// <summary>
     /// Checkout steps for one or more project files. The same sequence drives single and batch
     /// checkouts.
@@ -65,14 +67,14 @@ namespace Mirilix.Windows.Tabs.Studio.Workflows.Services
             {
                 using (DualProgressTaskView ptv = new DualProgressTaskView(copfm))
                 {
-                    ptv.ShowDialog(DMSManager.ParentForm, StudioConfig.Instance.ShowDialogDelay);
+                    ptv.ShowDialog(Redline.Core.DMSManager.ParentForm, StudioConfig.Instance.ShowDialogDelay);
                 }
             }
             else
             {
                 using (ProgressTaskView ptv = new ProgressTaskView(copfm))
                 {
-                    ptv.ShowDialog(DMSManager.ParentForm, StudioConfig.Instance.ShowDialogDelay);
+                    ptv.ShowDialog(Redline.Core.DMSManager.ParentForm, StudioConfig.Instance.ShowDialogDelay);
                 }
             }
         }

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 
-using Mirilix.Framework.Redline.Core;
 using Mirilix.Windows.Tabs.Studio.Models;
 using Mirilix.Windows.Tabs.Studio.Projects;
 using Mirilix.Windows.Tabs.Studio.Sessions;
@@ -13,6 +12,7 @@ using Mirilix.Windows.Tabs.Studio.Views;
 
 namespace Mirilix.Windows.Tabs.Studio.Workflows.Services
 {
+    using Redline = Mirilix.Framework.Redline;
     public class FinalizeSessionWorkflowService : IFinalizeSessionWorkflowService
     {
         private readonly IStudioClient client;
@@ -56,7 +56,7 @@ namespace Mirilix.Windows.Tabs.Studio.Workflows.Services
             {
                 // Blocks until the progress dialog closes; any result other than Cancel or Abort
                 // returns normally.
-                DialogResult result = view.ShowDialog( DMSManager.ParentForm );
+                DialogResult result = view.ShowDialog( Redline.Core.DMSManager.ParentForm );
                 switch( result )
                 {
                     case DialogResult.Cancel:

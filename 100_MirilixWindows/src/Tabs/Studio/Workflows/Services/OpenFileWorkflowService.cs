@@ -4,10 +4,11 @@ using Mirilix.Windows.Tabs.Studio.Projects;
 using Mirilix.Windows.Tabs.Studio.Specifications;
 using Mirilix.Windows.Tabs.Studio.Utilities;
 using Mirilix.Windows.Tabs.Studio.Views;
-using Mirilix.Framework.Redline.Core;
+using Mirilix.Studio.Client;
 
 namespace Mirilix.Windows.Tabs.Studio.Workflows.Services
 {
+    using Redline = Mirilix.Framework.Redline;
     /// <summary>
     /// Open steps for one file, with optional checkout on open.
     /// </summary>
@@ -48,7 +49,7 @@ namespace Mirilix.Windows.Tabs.Studio.Workflows.Services
 
             using (ProgressTaskView ptv = new ProgressTaskView(opfm))
             {
-                ptv.ShowDialog(DMSManager.ParentForm, StudioConfig.Instance.ShowDialogDelay);
+                ptv.ShowDialog(Redline.Core.DMSManager.ParentForm, StudioConfig.Instance.ShowDialogDelay);
             }
         }
     }

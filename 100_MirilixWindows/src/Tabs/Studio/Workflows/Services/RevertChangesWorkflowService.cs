@@ -5,11 +5,12 @@ using Mirilix.Windows.Tabs.Studio.Services;
 using Mirilix.Windows.Tabs.Studio.Specifications;
 using Mirilix.Windows.Tabs.Studio.Utilities;
 using Mirilix.Windows.Tabs.Studio.Views;
+using Mirilix.Studio.Client;
 using Mirilix.Windows.Properties;
-using Mirilix.Framework.Redline.Core;
 
 namespace Mirilix.Windows.Tabs.Studio.Workflows.Services
 {
+    using Redline = Mirilix.Framework.Redline;
     /// <summary>
     /// Revert steps for one file, which bring it back to its original copy.
     /// </summary>
@@ -87,7 +88,7 @@ namespace Mirilix.Windows.Tabs.Studio.Workflows.Services
 
             using (ProgressTaskView ptv = new ProgressTaskView(rom))
             {
-                ptv.ShowDialog(DMSManager.ParentForm, StudioConfig.Instance.ShowDialogDelay);
+                ptv.ShowDialog(Redline.Core.DMSManager.ParentForm, StudioConfig.Instance.ShowDialogDelay);
             }
         }
     }

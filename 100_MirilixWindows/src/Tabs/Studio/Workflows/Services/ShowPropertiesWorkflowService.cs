@@ -1,9 +1,10 @@
 using Mirilix.Windows.Tabs.Studio.Dialogs;
 using Mirilix.Windows.Tabs.Studio.Projects;
-using Mirilix.Framework.Redline.Core;
+using Mirilix.Studio.Client;
 
 namespace Mirilix.Windows.Tabs.Studio.Workflows.Services
 {
+    using Redline = Mirilix.Framework.Redline;
     /// <summary>
     /// Shows the properties dialog for one file. There is no prompt step and no cancel step.
     /// </summary>
@@ -31,7 +32,7 @@ namespace Mirilix.Windows.Tabs.Studio.Workflows.Services
         {
             using (Dialogs.DialogProperties dp = new DialogProperties(this.mProjectFile))
             {
-                dp.ShowDialog(DMSManager.ParentForm);
+                dp.ShowDialog(Redline.Core.DMSManager.ParentForm);
             }
         }
     }

@@ -1,12 +1,14 @@
 using System;
 using Mirilix.Windows.Tabs.Studio.Models;
 using Mirilix.Windows.Tabs.Studio.Projects;
+using IProjectContext = Mirilix.Studio.Client.IProjectContext;
+using IStudioProjectFile = Mirilix.Studio.Client.IStudioProjectFile;
 using Mirilix.Windows.Tabs.Studio.Projects.Repositories;
 using Mirilix.Windows.Tabs.Studio.Utilities;
-using Mirilix.Framework.Redline.Core;
 
 namespace Mirilix.Windows.Tabs.Studio.Workflows.Services
 {
+    using Redline = Mirilix.Framework.Redline;
     /// <summary>
     /// Shows the revision history of one file.
     /// </summary>
@@ -65,7 +67,7 @@ namespace Mirilix.Windows.Tabs.Studio.Workflows.Services
 
             using (Dialogs.DialogProjectFileRevision dpfr = new Dialogs.DialogProjectFileRevision(pfrm))
             {
-                dpfr.ShowDialog(DMSManager.ParentForm);
+                dpfr.ShowDialog(Redline.Core.DMSManager.ParentForm);
             }
         }
     }

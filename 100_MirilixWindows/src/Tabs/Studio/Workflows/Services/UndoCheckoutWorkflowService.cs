@@ -10,13 +10,13 @@ using Mirilix.Windows.Tabs.Studio.Specifications;
 using Mirilix.Windows.Tabs.Studio.Utilities;
 using Mirilix.Windows.Tabs.Studio.Views;
 using Mirilix.Windows.Properties;
-using Mirilix.Framework.Redline.Core;
 using Mirilix.Studio.Client.Cache;
 
 using Mirilix.Utilities.IO;
 
 namespace Mirilix.Windows.Tabs.Studio.Workflows.Services
 {
+    using Redline = Mirilix.Framework.Redline;
     /// <summary>
     /// Undo or revoke checkout for one or more files. pRevokeCheckout chooses between revoking and
     /// undoing in every step.
@@ -116,14 +116,14 @@ namespace Mirilix.Windows.Tabs.Studio.Workflows.Services
             {
                 using (DualProgressTaskView ptv = new DualProgressTaskView(ocofpfm))
                 {
-                    ptv.ShowDialog(DMSManager.ParentForm, StudioConfig.Instance.ShowDialogDelay);
+                    ptv.ShowDialog(Redline.Core.DMSManager.ParentForm, StudioConfig.Instance.ShowDialogDelay);
                 }
             }
             else
             {
                 using (ProgressTaskView ptv = new ProgressTaskView(ocofpfm))
                 {
-                    ptv.ShowDialog(DMSManager.ParentForm, StudioConfig.Instance.ShowDialogDelay);
+                    ptv.ShowDialog(Redline.Core.DMSManager.ParentForm, StudioConfig.Instance.ShowDialogDelay);
                 }
             }
         }

@@ -8,7 +8,6 @@ using Mirilix.Windows.Tabs.Studio.Utilities;
 using Mirilix.Windows.Tabs.Studio.Views;
 using Mirilix.Windows.Dialogs;
 using DradeZa;
-using Mirilix.Framework.Redline;
 using Mirilix.Framework.View;
 using Mirilix.Framework.DocComponents;
 using System.Windows.Forms;
