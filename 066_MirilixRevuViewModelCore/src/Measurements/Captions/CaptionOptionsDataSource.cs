@@ -41,9 +41,8 @@ namespace Mirilix.Revu.ViewModel.Core.Measurements.Captions
 			{
 				if ((firstCaption.SupportedCaptionTypes & measType) != 0)
 				{
-					// BuildCaptionOption returns null for types it does not list, so a supported
-					// flag without a case here would put a null into the list and break the sort
-					// and Dispose.
+					// BuildCaptionOption returns null for types it does not list; a supported
+					// flag without a case here is not offered.
 					var option = BuildCaptionOption(pCaptionables, measType);
 					if (option != null)
 					{
