@@ -21,3 +21,5 @@ global using SelectRectangle = Mirilix.Framework.View.Input.Select.SelectRectang
 global using SelectPolyOrRectangle = Mirilix.Framework.View.Input.Select.SelectPolyOrRectangle;
 global using SelectText = Mirilix.Framework.View.Input.Select.SelectText;
 global using AEditRichText = Mirilix.Framework.View.Input.Edit.AEditRichText;
+global using BBCopyItem = Mirilix.Framework.View.Input.BBCopyItem;
+global using PanZoomInteraction = Mirilix.Framework.View.Input.PanZoomInteraction;

@@ -1,21 +1,18 @@
 using System;
 using System.Linq;
 using System.Windows.Forms;
-using Mirilix.Core.Framework.Logging;
 using Mirilix.Core.Graphics;
 using DradeZa.Util;
 using DradeZa.Annotations;
 using DradeZa.Measurement;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
-using Mirilix.Revu.Model.Core.Entities;
 using Mirilix.Revu.Model.Core.Enums;
-using Mirilix.Revu.Model.PDF.Core.Entities;
-using Mirilix.Revu.ViewModel.Core.DocumentCanvasMode;
 using Mirilix.Windows.UI;
 
 namespace Mirilix.Windows.View.Input
 {
+	using Redline = Mirilix.Framework.Redline;
 	public class ArcTracker 
 	{
 		#region PublicEnums

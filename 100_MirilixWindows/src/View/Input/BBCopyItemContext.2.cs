@@ -1,9 +1,9 @@
 using Mirilix.Core.Framework;
 using DradeZa;
 using DradeZa.Util;
-using Mirilix.Revu.Document;
 
 namespace Mirilix.Windows.View.Input {
+    using Redline = Mirilix.Framework.Redline;
   /// <summary>
   /// Represents which documents a copyitem is to paste into.  By default, the global context, or the one
   /// associated with the application instance, is created.  Other BBCopyItemContext instances can be created to paste
@@ -57,7 +57,7 @@ namespace Mirilix.Windows.View.Input {
       // A page over 500 annotations gets a new page inserted after it, 8.5 by 11, and later pastes
       // go to that page.
       if (Document.DocCatalog.Pages[_pageIndex].Annotations.Count > 500) {
-        Document.DocCatalog.Pages.Insert(_pageIndex + 1, 8.5F, 11);
+        Document.DocCatalog.Pages.Insert(_pageIndex + 1, 8.5F, 11, 1, Page.PageStyleEnum.Blank);
         ++_pageIndex;
       }
     }

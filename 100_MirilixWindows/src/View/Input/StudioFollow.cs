@@ -10,13 +10,12 @@ using DradeZa.Security;
 using Mirilix.Revu.Model.Core;
 using Mirilix.Studio.Client.SDK.Sessions;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.Support.Input;
 using Mirilix.Framework.Support.Units;
-using Revu.Application;
 using Mirilix.Windows.UI;
 
 namespace Mirilix.Windows.View.Input
 {
+    using PDF = DradeZa;
     /// <summary>
     /// Follows another attendee of a Studio session.
     /// </summary>
@@ -79,7 +78,7 @@ namespace Mirilix.Windows.View.Input
 
         #region Properties
 
-        protected internal override bool SwitchTo3DModeOnEnter
+        protected override bool SwitchTo3DModeOnEnter
         {
             get { return false; }
         }

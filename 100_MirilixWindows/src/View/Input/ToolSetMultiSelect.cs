@@ -13,7 +13,7 @@ namespace Mirilix.Windows.View.Input
     /// </summary>
     class ToolSetMultiSelect : PanZoomInteraction
     {
-        public ToolSetMultiSelect(InputManager pInputManager, UnitsManager pUnitsManager, Windows.Support.Annotations.BatchAnnotationManager pBatchAnnotationManager, string pKey)
+        public ToolSetMultiSelect(InputManager pInputManager, UnitsManager pUnitsManager, BatchAnnotationManager pBatchAnnotationManager, string pKey)
             : base(pInputManager, pUnitsManager, pBatchAnnotationManager, pKey)
         {
         }

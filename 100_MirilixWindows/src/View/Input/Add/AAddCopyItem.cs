@@ -1,46 +1,35 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using R=Redline;
+using R=Mirilix.Framework.Redline;
 using G=Mirilix.Core.Graphics;
 using U=Mirilix.Core.Utilities;
 using Mirilix.Windows;
 using Mirilix.Windows.View;
-using Mirilix.Windows.Input;
 using Mirilix.Windows.Support;
 using DradeZa;
-using DradeZa.Action;
 using DradeZa.Annotations;
-using DradeZa.PDFA;
-using DradeZa.Text;
 using DradeZa.Forms;
-using DradeZa.Messaging;
 using System.ServiceModel.Dispatcher;
 using Mirilix.Windows.Tabs.ToolChest;
 using Mirilix.Windows.Tabs;
-using Mirilix.Windows.Dialogs.Notes.Control;
 using DradeZa.PDFGraphics.Rendering;
 using Mirilix.Core.Logger;
-using Mirilix.Core.Types.Brand;
-using Mirilix.Windows.View.Input.Drawing;
 using Mirilix.Framework.View.Input.Select;
 using DradeZa.Security;
 using Mirilix.Windows.Dialogs;
 using Mirilix.Core.Utilities.UI.Support;
-using Mirilix.Windows.Support.Forms;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Framework.Support.Units;
-using Mirilix.Windows.Support.Pages;
 using Mirilix.Windows.Controls;
 using Mirilix.Windows.UI;
 using Mirilix.Windows.UI.Utilities;
-using Mirilix.Windows.Applications;
-using DradeZa.Measure;
 using Mirilix.Revu.Model.Core.Interfaces.ApplicationModels.Interactions.Add;
-using Mirilix.Windows.View.Input.Annotations;
 
 namespace Mirilix.Windows.View.Input.Add
 {
+    using PDF = DradeZa;
+    using Redline = Mirilix.Framework.Redline;
     /// <summary>
     /// Places a copied item under the cursor. The item is drawn at the last snapped mouse point and
     /// only the screen area it covers is repainted on each move.

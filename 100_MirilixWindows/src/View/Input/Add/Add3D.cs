@@ -13,14 +13,12 @@ using DradeZa.Security;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.Util;
 using Mirilix.Core.PDF;
-using DradeZa.PDFGraphics.Text;
 using Mirilix.Windows.View;
 using Mirilix.Windows.UI.Utilities;
-using Mirilix.Windows.Styles;
-using Mirilix.Windows.Application;
 
 namespace Mirilix.Windows.View.Input.Add
 {
+    using Redline = Mirilix.Framework.Redline;
     public class Add3D : AddField
     {
         private readonly IShowMessage _messageManager;

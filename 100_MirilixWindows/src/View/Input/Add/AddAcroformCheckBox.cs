@@ -6,7 +6,6 @@ using Mirilix.Framework.Redline.Forms.Interfaces;
 using Mirilix.Framework.Redline.Interop;
 using Mirilix.Framework.View;
 using Mirilix.Framework.View.Input;
-using Mirilix.Framework.View.Input.Move;
 using Mirilix.Framework.View.Input.Select;
 using DradeZa;
 using DradeZa.Annotations;

@@ -4,13 +4,11 @@ using DradeZa.Forms;
 using DradeZa.Annotations;
 using Mirilix.Framework.Redline.Forms;
 using Mirilix.Framework.View.Input;
-using Mirilix.Framework.View.Input.Move;
 using Mirilix.Framework.View.Input.Select;
 using Mirilix.Framework.Redline.Forms.Interfaces;
 using Mirilix.Framework.Redline.Levels;
 using Mirilix.Framework.Redline.Core;
 using Mirilix.Framework.Redline.Properties;
-using Mirilix.Framework.View.RevuPanes;
 using Mirilix.Windows.Properties;
 using Mirilix.Windows.View.Input.Edit;
 

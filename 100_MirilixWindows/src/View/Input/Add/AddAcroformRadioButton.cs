@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using Mirilix.Framework.View;
-using Mirilix.Framework.ToolTips;
 using System.Windows.Forms;
 using Mirilix.Framework.View.Input;
 using DradeZa;

@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using Mirilix.Framework.View;
-using Mirilix.Framework.ToolTips;
 using System.Windows.Forms;
 using Mirilix.Framework.View.Input;
 using DradeZa;

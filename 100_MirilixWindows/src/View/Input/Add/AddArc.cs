@@ -13,15 +13,14 @@ using DradeZa.Security;
 using Mirilix.Framework.View.Input.Select;
 using DradeZa.Util;
 using DradeZa.PDFGraphics.Rendering;
-using Mirilix.Windows.Helpers;
 using Mirilix.Core.Utilities.UI.Support;
 using Mirilix.Windows.View;
-using Mirilix.Windows.Application;
 
 using Revu = Mirilix.Windows.Application.Revu;
 
 namespace Mirilix.Windows.View.Input.Add
 {
+    using PDF = DradeZa;
     /// <summary>
     /// Arc add interaction
     /// </summary>

@@ -9,14 +9,12 @@ using System.Windows.Forms;
 
 using Mirilix.Core.Application.Rendering;
 using Mirilix.Core.Graphics;
-using Mirilix.Core.Graphics.Extensions;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Logger;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Extensions;
 using DradeZa;
 using DradeZa.Annotations;
-using DradeZa.Constants;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using DradeZa.PDFTypes;
@@ -24,29 +22,28 @@ using DradeZa.PDFTypes.Extended;
 using DradeZa.Util;
 using Mirilix.Revu.Model.Core;
 using Mirilix.Revu.Model.Core.Interfaces;
-using Mirilix.Revu.Model.Core.Interfaces.ApplicationModels.Generic;
 using Mirilix.Revu.Model.Core.Interfaces.ApplicationModels.Interactions.Add;
 using Mirilix.Studio.Client.SDK;
 using Mirilix.Windows;
 using Mirilix.Windows.DMS;
-using Mirilix.Windows.Helpers;
 using Mirilix.Windows.Printing;
 using Mirilix.Windows.UI;
 using Mirilix.Windows.UI.Utilities;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.View.MarkupButtons.PhotoPreview;
-using Mirilix.Windows.View.Modes.SessionMode;
 using DradeZa.Remote;
 using DradeZa.Security;
 using Mirilix.Core.Utilities.MediaFoundation;
 
 using WinDrawingImage = System.Drawing.Image;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 #endregion Namespaces
 
 namespace Mirilix.Windows.View.Input.Add
 {
+    using Redline = Mirilix.Framework.Redline;
     #region Classes
 
     public class AddBBImage : AInteraction, IAddAnnotation

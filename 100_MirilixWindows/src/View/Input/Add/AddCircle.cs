@@ -5,29 +5,22 @@ using DradeZa;
 using DradeZa.Annotations;
 using DradeZa.Util;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
-using DradeZa.PDFGraphics.Paths.PDFPathTypes;
 using DradeZa.PDFGraphics.Rendering;
-using DradeZa.Data;
 using Mirilix.Core.Graphics;
-using Redline;
 using Mirilix.Core.Localization;
-using Mirilix.Windows.Helpers;
 using Mirilix.Windows.UI.Utilities;
-using Mirilix.Windows.Support.Rich_Content;
 using Mirilix.Windows.Support.Annotations;
 using System.Windows.Media;
-using Mirilix.Revu.Model.Core.Annotations;
-using Mirilix.Revu.Model.Core.Application.AnalyticsEventTypes;
-using Mirilix.Windows.ViewModels.Markups.Win32;
 using Mirilix.Revu.Model.Core.Interfaces.ApplicationModels.Interactions.Add;
 
 namespace Mirilix.Windows.View.Input.Add
 {
+   using Redline = Mirilix.Framework.Redline;
    /// <summary>
    /// Circle tool built on rectangle selection: dragging a box creates a circle filling that box,
    /// while ALT+click picks a centre and a second point sets the radius.
    /// </summary>
-   public class AddCircle : Mirilix.Windows.View.Input.Select.SelectRectangle, IAddAnnotation
+   public class AddCircle : SelectRectangle, IAddAnnotation
    {
       #region VARIABLES
 
@@ -37,7 +30,7 @@ namespace Mirilix.Windows.View.Input.Add
       #endregion
       #region METHODS
 
-      public AddCircle(InputManager pInputManager, Mirilix.Windows.Support.Units.UnitsManager pUnitsManager, BatchAnnotationManager pBatchAnnotationManager, string pKey)
+      public AddCircle(InputManager pInputManager, UnitsManager pUnitsManager, BatchAnnotationManager pBatchAnnotationManager, string pKey)
          : base(pInputManager, pUnitsManager, pBatchAnnotationManager, pKey, false, false)
       {
          OnSelectRectangle += new SelectRectangleHandler(AddCircle_OnSelectRectangle);

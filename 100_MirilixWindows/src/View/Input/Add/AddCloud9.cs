@@ -11,7 +11,6 @@ using Mirilix.Core.Graphics;
 using Mirilix.Windows.UI.Utilities;
 using Mirilix.Windows.Tabs;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.Helpers;
 using Mirilix.Revu.Model.Core.Interfaces.ApplicationModels.Interactions.Add;
 
 namespace Mirilix.Windows.View.Input.Add
@@ -45,7 +44,7 @@ namespace Mirilix.Windows.View.Input.Add
          CURSOR_CLOUD9 = Mirilix.Windows.UI.Utilities.CursorManager.CloudPlus;
       }
 
-      public AddCloud9(InputManager pInputManager, Mirilix.Windows.Support.Units.UnitsManager pUnitsManager, BatchAnnotationManager pBatchAnnotationManager, string pKey)
+      public AddCloud9(InputManager pInputManager, UnitsManager pUnitsManager, BatchAnnotationManager pBatchAnnotationManager, string pKey)
          : base(pInputManager, pUnitsManager, pBatchAnnotationManager, pKey)
       {
          m_oDocument = null;

@@ -3,19 +3,19 @@ using System.Linq;
 using DradeZa.Annotations;
 using DradeZa.PDFGraphics;
 using DradeZa.PDFGraphics.Rendering;
-using Mirilix.Windows.Input;
 using Mirilix.Windows.Support;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Framework.Support.Units;
 
 using G = Mirilix.Core.Graphics;
-using R = Redline;
+using R = Mirilix.Framework.Redline;
 using Mirilix.Core.Utilities.UI.Support;
 using System.Windows.Forms;
 using Mirilix.Windows.UI;
 
 namespace Mirilix.Windows.View.Input.Add
 {
+    using PDF = DradeZa;
     /// <summary>
     /// Editable interaction that allows user to see custom offsets for the copy/paste along a guided path
     /// </summary>

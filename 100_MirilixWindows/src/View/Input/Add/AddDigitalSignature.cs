@@ -1,33 +1,26 @@
 using System;
 using System.Windows.Forms;
-using DradeZa.Action;
 using DradeZa.Annotations;
-using DradeZa.DigitalSigning;
-using DradeZa.Security.DigitalSigning;
-using DradeZa.Security.DigitalSigning.Models;
-using Mirilix.Windows.Input;
 using Mirilix.Windows.Support;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Framework.Support.Units;
 using G = Mirilix.Core.Graphics;
 
-using R = Redline;
+using R = Mirilix.Framework.Redline;
 using U = Mirilix.Core.Utilities;
 
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Localization;
 using Mirilix.Windows.Dialogs;
-using Mirilix.Windows.Forms;
 using Mirilix.Windows.UI;
-using DradeZa.Types;
 using DradeZa.Forms;
 using Mirilix.Framework.View.Input.Select;
 using PdfDocument = DradeZa.Document;
-using Mirilix.Windows.Dialogs.Signatures;
 using Mirilix.Revu.Model.Core.Interfaces.ApplicationModels.Interactions.Add;
 
 namespace Mirilix.Windows.View.Input.Add
 {
+    using PDF = DradeZa;
     /// <summary>
     /// Draws a new signature field by dragging a rectangle. With pSign set, it opens the signing
     /// dialog on the new field.

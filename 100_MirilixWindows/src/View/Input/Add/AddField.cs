@@ -1,22 +1,22 @@
 using System;
 using System.Drawing;
-using Mirilix.Core.CrossPlatform;
 using Mirilix.Core.Graphics;
 using DradeZa.Actions;
 using DradeZa.Annotations;
 using DradeZa.Dependencies;
 using DradeZa.PDFGraphics.Rendering;
-using Mirilix.Windows.Dependencies;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.UI.Utilities;
 using Mirilix.Framework.View.Input.Select;
 using BBMouseButtons = DradeZa.Dependencies.BBMouseButtons;
 using PDFPage = DradeZa.Page;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace Mirilix.Windows.View.Input.Add
 {
     using System.Windows.Forms;
+    using Redline = Mirilix.Framework.Redline;
 
     /// <summary>
     /// Base for tools that add form fields. Clicks on a matching field select or edit it; otherwise

@@ -6,21 +6,21 @@ using Mirilix.Windows.UI.Utilities;
 using Mirilix.Windows.Support;
 using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.Support.Annotations.TypeSpecific.Markup;
 using Mirilix.Windows.UI;
 using DradeZa;
 using DradeZa.Annotations;
 using DradeZa.Security;
 using Mirilix.Revu.Model.Core;
-using Mirilix.Windows.Support.UIControl;
 using System.Collections.Generic;
 using Mirilix.Framework.View.Input.Select;
 using Mirilix.Windows.View.Input.Tablet;
 using Mirilix.Core.Localization;
 using Mirilix.Revu.Model.Core.Interfaces.ApplicationModels.Interactions.Add;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace Mirilix.Windows.View.Input.Add
 {
+    using Redline = Mirilix.Framework.Redline;
     // Replaces AddInk to add tablet support. It is also used for highlighting with tablets.
     // It is different from other interactions in that it commits annotations and uses
     // a different cursor.
@@ -176,7 +176,7 @@ namespace Mirilix.Windows.View.Input.Add
 
         #region Abstract and Virtual Overrides
 
-        protected internal override AInteraction.AutoPanTypeEnu AutoPan
+        protected override AInteraction.AutoPanTypeEnu AutoPan
         {
             get
             {
@@ -805,7 +805,7 @@ namespace Mirilix.Windows.View.Input.Add
             }
         }
 
-        protected internal override void OnCTRLDown()
+        protected override void OnCTRLDown()
         {
             // The state is not changed while the left button is held, so a stroke or selection in
             // progress is not switched mid-drag.
@@ -828,7 +828,7 @@ namespace Mirilix.Windows.View.Input.Add
             }
         }
 
-        protected internal override void OnCTRLUp()
+        protected override void OnCTRLUp()
         {
             // Make sure we essentially call MouseMove if pressing some keys and the button isn't down.
             var lDocumentCanvas = ActiveDocumentCanvas;

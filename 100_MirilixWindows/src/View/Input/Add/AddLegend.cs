@@ -12,6 +12,7 @@ using Mirilix.Windows.Support.Annotations;
 using Mirilix.Framework.Support.Units;
 using System.Collections.Generic;
 using System.Windows.Forms;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 #endregion
 

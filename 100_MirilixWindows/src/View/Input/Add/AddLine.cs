@@ -8,7 +8,6 @@ using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities;
 using DradeZa;
 using DradeZa.Annotations;
-using DradeZa.CoreObjects;
 using DradeZa.Fonts;
 using DradeZa.Fonts.RichText;
 using DradeZa.Measurement;
@@ -17,23 +16,14 @@ using DradeZa.PDFGraphics.Rendering;
 using DradeZa.Security;
 using DradeZa.Util;
 using Mirilix.Revu.Model.Core.Interfaces.ApplicationModels.Interactions.Add;
-using Mirilix.Revu.Model.Core.Interfaces.ApplicationModels.Interactions.Edit.RichText;
-using Mirilix.Revu.Model.Core.Interfaces.Studio.Model.StudioSessions;
-using Mirilix.Revu.Model.Redline.ApplicationModels.Interactions.Add;
-using Mirilix.Revu.Model.PDF.Core.Interfaces.FileAccess;
 using Mirilix.Types.Core;
 using Mirilix.Types.Core.Enums;
-using Mirilix.Types.Markup;
-using Mirilix.Types.Security;
-using Mirilix.Windows.Helpers;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.Support.Markup;
 using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.UI.Utilities;
 using Mirilix.Windows.View;
 using Mirilix.Windows.View.Input.Add;
 using Mirilix.Windows.View.Input.Edit;
-using Mirilix.Windows.Xaml.Dialogs;
 
 namespace Mirilix.Windows.View.Input.Add
 {
@@ -240,7 +230,7 @@ namespace Mirilix.Windows.View.Input.Add
 
 		public AnnotationLine.LineTypeEnum LineType => m_eLineType;
 
-		protected internal override AInteraction.AutoPanTypeEnu AutoPan
+		protected override AInteraction.AutoPanTypeEnu AutoPan
 		{
 			get
 			{
@@ -481,12 +471,12 @@ namespace Mirilix.Windows.View.Input.Add
 		/// current end is re-constrained. On release the end goes back to the last raw mouse
 		/// position.
 		/// </summary>
-		protected internal override void OnSHIFTDown()
+		protected override void OnSHIFTDown()
 		{
 			ProcessPoint(ScreenTempPoint);
 		}
 
-		protected internal override void OnSHIFTUp()
+		protected override void OnSHIFTUp()
 		{
 			ProcessPoint(ScreenLastPoint);
 		}

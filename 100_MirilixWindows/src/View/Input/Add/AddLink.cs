@@ -1,17 +1,11 @@
-using Banner;
-using Mirilix.Core.Annotations;
 using Mirilix.Core.Application.Annotations;
-using Mirilix.Core.Commands;
 using Mirilix.Core.Framework.DocumentView;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Localization;
-using Mirilix.Core.Platform;
-using Mirilix.Core.Settings;
 using Mirilix.Core.Utilities;
 using DradeZa;
 using DradeZa.Actions;
 using DradeZa.Annotations;
-using DradeZa.DTO;
 using DradeZa.PDFGraphics;
 using DradeZa.Security;
 using Mirilix.Windows.Dialogs.Actions;
@@ -22,7 +16,6 @@ using Mirilix.Revu.Model.Core.Interfaces.ApplicationModels.Interactions.Add;
 using Mirilix.Windows.Support.Annotations;
 using ButtonsEnu = Banner.ButtonsEnu;
 using Mirilix.Framework.Support.Units;
-using Mirilix.Revu.Model.Core.Interfaces.Models.Markup.Markup;
 namespace Mirilix.Windows.View.Input.Add
 {
     /// <summary>

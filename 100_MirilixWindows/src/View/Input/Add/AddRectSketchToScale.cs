@@ -7,7 +7,6 @@ using Mirilix.Core.Localization;
 using DradeZa;
 using DradeZa.Annotations;
 using DradeZa.PDFGraphics.Rendering;
-using Mirilix.Revu.Common;
 using Mirilix.Revu.Model.Core.Interfaces.ApplicationModels.Interactions.Add;
 using Mirilix.Revu.ViewModel.Core.Measurements;
 using Mirilix.Framework.Support.Units;

@@ -9,10 +9,8 @@ using DradeZa.Annotations;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using DradeZa.Security;
-using Mirilix.Revu.Common;
 using Mirilix.Revu.Model.Core.Interfaces.ApplicationModels.Interactions.Add;
 using Mirilix.Revu.ViewModel.Core.Measurements;
-using Mirilix.Windows.Helpers;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.Tabs.Measurement;
@@ -22,6 +20,7 @@ using Mirilix.Core.Utilities.Dependencies;
 
 namespace Mirilix.Windows.View.Input.Add
 {
+    using Redline = Mirilix.Framework.Redline;
     /// <summary>
     /// Tool that draws a square annotation from a dragged rectangle, with optional keyboard
     /// rotation and resizing when rotation is allowed.

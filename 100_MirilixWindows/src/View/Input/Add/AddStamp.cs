@@ -1,30 +1,26 @@
 using System.Drawing;
 using System.Windows.Forms;
 using Mirilix.Core.Application;
-using Mirilix.Core.Exceptions;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Graphics;
 using DradeZa.Annotations;
 using DradeZa.Util;
-using Mirilix.Revu.Actions;
 using Mirilix.Revu.Model.Core.Interfaces.ApplicationModels.Interactions.Add;
-using Mirilix.Windows.Helpers;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.UI.Utilities;
 using Mirilix.Framework.View.Input.Select;
 using DradeZa.Security;
-using DradeZa.Annotations.DefaultsManagement;
 using DradeZa.Measurement.Vector;
 using Mirilix.Core.Logger;
 using DradeZa;
-using DradeZa.Annotations.Utilities;
 using DradeZa.Measurement;
 using Mirilix.Windows.View.Input;
 
 namespace Mirilix.Windows.View.Input.Add
 {
+    using Redline = Mirilix.Framework.Redline;
     /// <summary>
     /// Handles adding stamps to annotations. Be sure to understand the difference between [BRXFileName] and
     /// [IconName] after reading this. The BRXFileName is valid like "a:\Example.brx", an IconName is only valid
@@ -89,7 +85,7 @@ namespace Mirilix.Windows.View.Input.Add
             get { return true; }
         }
 
-        protected internal override bool SHIFTDown
+        protected override bool SHIFTDown
         {
             // The meaning of SHIFT is inverted, so proportions are kept by default and holding
             // SHIFT allows a free-form box.

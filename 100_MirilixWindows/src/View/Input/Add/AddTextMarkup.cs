@@ -7,10 +7,11 @@ using Mirilix.Windows.Support.Annotations;
 using Mirilix.Framework.Support.Units;
 using Mirilix.Framework.View.Input.Select;
 using Mirilix.Revu.Model.Core.Interfaces.ApplicationModels.Interactions.Add;
-using DradeZa.Annotations.DefaultsManagement;
 using Mirilix.Core.Utilities;
 namespace Mirilix.Windows.View.Input.Add
 {
+    using PDF = DradeZa;
+    using Redline = Mirilix.Framework.Redline;
     public class AddTextMarkup : SelectText, IAddAnnotation
     {
         #region Declarations

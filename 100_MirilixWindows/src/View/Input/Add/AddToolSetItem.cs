@@ -12,8 +12,6 @@ using DradeZa.Remote;
 using DradeZa.Sequences;
 using Mirilix.Revu.ViewModel.Core.Measurements;
 using Mirilix.Types.Core.Measurements;
-using Mirilix.Windows.Helpers;
-using Mirilix.Windows.Interfaces;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Framework.Support.Units;
 using Mirilix.Core.Localization;
@@ -27,6 +25,7 @@ using DradeZa.Legend;
 
 namespace Mirilix.Windows.View.Input.Add
 {
+    using PDF = DradeZa;
     /// <summary>
     /// This class may be used to better understand how AAddCopyItem classes work.
     /// AAddCopyItem is an abstract base class that supports common functionality relating to

@@ -19,7 +19,6 @@ using DradeZa.Sequences;
 using Mirilix.Revu.Model.Core.Interfaces.ApplicationModels.Interactions.Add;
 using Mirilix.Revu.ViewModel.Core.Measurements;
 using Mirilix.Studio.Client.SDK;
-using Mirilix.Windows.Helpers;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.Tabs;

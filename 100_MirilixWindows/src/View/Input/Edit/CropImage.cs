@@ -10,7 +10,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using Mirilix.Core.Utilities;
 using DradeZa;
-using DradeZa.APreferences;
+using static DradeZa.APreferences;
 using DradeZa.Security;
 using DradeZa.Util;
 using Mirilix.Windows.UI.Utilities;
@@ -169,7 +169,7 @@ namespace Mirilix.Windows.View.Input.Edit
         /// <param name="pDocumentCanvas">The sending document</param>
         /// <param name="pAnnotation">The selected annotation</param>
         /// <param name="e">MouseEventArgs</param>
-        public override void MouseMove( Windows.View.DocumentCanvas pDocumentCanvas, MouseEventArgs e, Annotation pAnnotation )
+        public override void MouseMove( DocumentCanvas pDocumentCanvas, MouseEventArgs e, Annotation pAnnotation )
             {
             // While a crop is in progress without the button held, moves still update the second
             // corner.

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 
 using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.UI.Layout.Brush;
 
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Utilities;
@@ -13,6 +12,7 @@ using DradeZa.Util;
 
 namespace Mirilix.Windows.View.Input.Edit
 {
+    using PDF = DradeZa;
     /// <summary>
     /// This class provides the editing functionality for
     /// an Arc annotation.

@@ -8,10 +8,10 @@ using Mirilix.Framework.Support.Units;
 using DradeZa.Util;
 
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.UI.Layout.Brush;
 
 namespace Mirilix.Windows.View.Input.Edit
 {
+    using PDF = DradeZa;
     /// <summary>
     /// This class provides editing functionality for a Cloud9 annotation.
     /// </summary>

@@ -11,7 +11,6 @@ using DradeZa.Measurement;
 using DradeZa.Security;
 using DradeZa.Spaces;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.Support.Measurement.Scale;
 using Mirilix.Framework.Support.Units;
 
 namespace Mirilix.Windows.View.Input.Edit

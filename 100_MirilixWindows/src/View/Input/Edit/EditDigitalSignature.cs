@@ -5,7 +5,6 @@ using DradeZa;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Windows.Support.Undo;
 using DradeZa.Annotations;
-using Mirilix.Windows.Support.Jobs;
 using Mirilix.Core.Framework;
 using Mirilix.Core.Localization;
 

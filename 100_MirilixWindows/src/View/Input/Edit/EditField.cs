@@ -6,9 +6,7 @@ using Mirilix.Core.Utilities;
 using DradeZa.Annotations;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.Util;
-using Mirilix.Revu.ViewModel.Define;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.Support.Feature;
 using Mirilix.Framework.Support.Units;
 
 using BBPoint = Mirilix.Core.Graphics.BBPointF;

@@ -13,19 +13,15 @@ using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using DradeZa.Security;
 using DradeZa.Util;
 
-using Mirilix.Windows.UI.Themes.BBTheme;
+using static Mirilix.Windows.UI.Themes.BBTheme;
 using Mirilix.Windows.UI.Utilities;
-using Mirilix.Windows.UI.WinForms.Support;
 using Mirilix.Windows.UI.WinForms.Controls;
 using Mirilix.Framework.Support.Units;
-using Mirilix.Core.Graphics.Utilities;
 using Mirilix.Core.Utilities.UI.Support;
-using DradeZa.Actions.UI;
 
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using Mirilix.Autoalignment.Events;
 
 #if !BRAVO
 using Mirilix.MIP;
@@ -650,7 +646,7 @@ namespace Mirilix.Windows.View.Input.Edit
             m_oRichTextEditor.InsertText(sTag);
         }
 
-        public override void MouseMove(Mirilix.Windows.View.Input.DocumentCanvas pDocumentCanvas, System.Windows.Forms.MouseEventArgs e, Annotation pAnnotation)
+        public override void MouseMove(DocumentCanvas pDocumentCanvas, System.Windows.Forms.MouseEventArgs e, Annotation pAnnotation)
         {
             if (m_bSupportsDynamic && m_rDynamicButtonRect.Contains(e.Location.ToBB()) && !Locked)
             {

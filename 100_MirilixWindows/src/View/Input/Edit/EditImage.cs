@@ -7,7 +7,6 @@ using Mirilix.Core.Graphics;
 using DradeZa;
 using DradeZa.Annotations;
 using DradeZa.Fonts;
-using DradeZa.Fonts.Providers;
 using DradeZa.Fonts.RichText.Renderers;
 using DradeZa.Fonts.RichText;
 using DradeZa.Measurement.Vector;
@@ -15,16 +14,11 @@ using DradeZa.PDFGraphics;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using DradeZa.PDFTypes;
-using DradeZa.PDFTypes.BBTypes;
 using DradeZa.PDFTypes.Extended;
 using DradeZa.Security;
-using DradeZa.Util.XFDF;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Framework.Support.Units;
-using Mirilix.Windows.UI.Prompts;
-using Mirilix.Windows.UI.RichText;
 using Mirilix.Windows.UI.Utilities;
-using Mirilix.Windows.UI.ViewModels.Capture.Models;
 using Mirilix.Windows.View.Input.Edit;
 using SysColor = System.Windows.Media.Color;
 using BBColor = Mirilix.Core.Graphics.BBColor;
@@ -150,7 +144,7 @@ public class EditImage : EditRectangle
         base.ControlPointInit();
     }
 
-    protected internal override bool SHIFTDown
+    protected override bool SHIFTDown
     {
         get { return m_bInvertShift ? !base.SHIFTDown : base.SHIFTDown; }
     }

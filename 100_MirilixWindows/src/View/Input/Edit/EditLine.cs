@@ -11,20 +11,17 @@ using DradeZa.Fonts;
 using DradeZa.Fonts.RichText;
 using DradeZa.Fonts.RichText.Renderers;
 using DradeZa.Measurement;
-using DradeZa.Measurement.Scales;
 using DradeZa.Measurement.Vector;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.Security;
-using DradeZa.Sessions;
 using DradeZa.Util;
-using Mirilix.Revu.Resources.DrawingSpaceResources;
-using Mirilix.Revu.Settings;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.UI;
 
 namespace Mirilix.Windows.View.Input.Edit
 {
+	using PDF = DradeZa;
 	public class EditLine : EditMarkup
 	{
 		#region Enumerations
@@ -604,7 +601,7 @@ namespace Mirilix.Windows.View.Input.Edit
         /// Pressing SHIFT reapplies the angle lock at once to the end point currently held, without
         /// waiting for the mouse to move.
         /// </summary>
-        protected internal override void OnSHIFTDown()
+        protected override void OnSHIFTDown()
         {
             switch (m_eProcessStart)
             {
@@ -613,7 +610,7 @@ namespace Mirilix.Windows.View.Input.Edit
             }
         }
 
-        protected internal override void OnSHIFTUp()
+        protected override void OnSHIFTUp()
         {
             // Releasing SHIFT reprocesses the last raw cursor point so the end point leaves the
             // locked angle.

@@ -7,10 +7,8 @@ using DradeZa;
 using DradeZa.Annotations;
 using DradeZa.Fonts;
 using DradeZa.Fonts.RichText;
-using DradeZa.Sessions;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.Security;
-using Mirilix.Revu.Resources.DrawingSpaceResources;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Framework.Support.Units;
 

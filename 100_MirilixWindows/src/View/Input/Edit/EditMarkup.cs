@@ -1,5 +1,4 @@
 using Mirilix;
-using Mirilix.Admin.Settings;
 using Mirilix.Core.Application;
 using Mirilix.Core.Application.Rendering;
 using Mirilix.Core.Application.Rendering.RenderServices;
@@ -11,42 +10,23 @@ using Mirilix.Core.Logger;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Extensions;
 using Mirilix.Core.XFA;
-using Mirilix.Core.XFA.Printing;
 using Mirilix.FeatureFlags;
-using Mirilix.MIP.CloudLog;
 using DradeZa;
 using DradeZa.Annotations;
-using DradeZa.Annotations.SnapData;
-using DradeZa.Columns.BSIColumnItem;
-using DradeZa.Enum;
-using DradeZa.Enum.Annotation;
-using DradeZa.Enum.EmbeddedAPI;
-using DradeZa.ICC;
-using DradeZa.IPC;
-using DradeZa.MIP;
-using DradeZa.ProgressBarTask;
-using DradeZa.ProgressBarTask.ResultReporting;
+using static DradeZa.Annotations.SnapData;
+using static DradeZa.Columns.BSIColumnItem;
 using DradeZa.Properties;
 using DradeZa.Security;
-using DradeZa.StarXMP;
-using DradeZa.TransientProperty;
 using DradeZa.Util;
-using Mirilix.Profiling;
 using Mirilix.Revu.ViewModel.Core.Measurements;
 using Mirilix.Types;
 using Mirilix.Windows;
-using Mirilix.Windows.Helpers;
 using Mirilix.Windows.Support;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.Support.Annotations.Layer;
-using Mirilix.Windows.Support.Helpers;
 using Mirilix.Framework.Support.Units;
-using Mirilix.Windows.Support.ViewModel;
 using Mirilix.Windows.Tabs.Measurement;
 using Mirilix.Windows.UI;
 using Mirilix.Windows.UI.Utilities;
-using Mirilix.Windows.ViewModel.Document;
-using Monitoring;
 using Revu;
 using System;
 using System.Collections.Generic;
@@ -206,7 +186,7 @@ namespace Mirilix.Windows.View.Input.Edit
             return (p1 != null && p2 != null) ? p1.GetIndex().CompareTo(p2.GetIndex()) : -1;
         }
 
-        protected internal override void OnSHIFTDown()
+        protected override void OnSHIFTDown()
         {
             if (m_oControlPoint != null && m_oCachedScreenPoint != BBPoint.Empty)
             {
@@ -214,7 +194,7 @@ namespace Mirilix.Windows.View.Input.Edit
             }
         }
 
-        protected internal override void OnSHIFTUp()
+        protected override void OnSHIFTUp()
         {
             if (m_oControlPoint != null && m_oCachedScreenPoint != BBPoint.Empty)
             {
@@ -1486,7 +1466,7 @@ namespace Mirilix.Windows.View.Input.Edit
             return oNewCenter;
         }
 
-        protected internal override bool SkipProcessMultiSelect
+        protected override bool SkipProcessMultiSelect
         {
             get { return m_bSkipProcessMultiSelect; }
         }

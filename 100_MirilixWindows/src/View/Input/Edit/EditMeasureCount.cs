@@ -4,7 +4,6 @@ using DradeZa.Annotations;
 using DradeZa.Fonts.RichText;
 using DradeZa.Fonts.RichText.Renderers;
 using DradeZa.Measurement;
-using DradeZa.MouseInteractions;
 using DradeZa.Util;
 using Mirilix.Types.Core.Enums;
 using Mirilix.Windows.Support.Annotations;
@@ -19,7 +18,6 @@ using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using DradeZa.Security;
 using Mirilix.Core.Localization;
 using System.Drawing;
-using Mirilix.Windows.Views;
 
 namespace Mirilix.Windows.View.Input.Edit
 {

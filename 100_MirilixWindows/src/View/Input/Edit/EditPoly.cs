@@ -19,12 +19,10 @@ using DradeZa.Measurement.Vector;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.Util;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.ViewModel.Framework.DocumentView;
-using static Mirilix.Windows.Support.Annotations.AnnotationsHelper;
-using static Mirilix.Windows.Support.Graphics.WindowsGraphicsHelper;
 
 namespace Mirilix.Windows.View.Input.Edit
 {
+	using PDF = DradeZa;
 	public class EditPoly : EditMarkup
 	{
 
@@ -62,7 +60,7 @@ namespace Mirilix.Windows.View.Input.Edit
 		 * Constructor
 		 */
 
-		public EditPoly (InputManager pInputManager, Mirilix.Windows.Support.Units.UnitsManager pUnitsManager, BatchAnnotationManager pBatchAnnotationManager, string pKey):
+		public EditPoly (InputManager pInputManager, UnitsManager pUnitsManager, BatchAnnotationManager pBatchAnnotationManager, string pKey):
 			base (pInputManager, pUnitsManager, pBatchAnnotationManager, pKey)
 		{
 			m_oDragRichText = null;

@@ -6,16 +6,12 @@ using DradeZa.Annotations;
 using DradeZa.Fonts.RichText;
 using DradeZa.Fonts.RichText.Renderers;
 using DradeZa.PDFGraphics.Rendering;
-using DradeZa.Renderers;
 using DradeZa.Security;
-using DradeZa.Support;
 using DradeZa.Util;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.Support.Mouse;
 using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.UI.Utilities;
 using Mirilix.Windows.View.Controls;
-using Redline;
 using System;
 using System.ComponentModel;
 using System.Drawing;
@@ -23,6 +19,7 @@ using System.Windows.Forms;
 
 namespace Mirilix.Windows.View.Input.Edit
 {
+    using Redline = Mirilix.Framework.Redline;
     /// <summary>
     /// This class edits the annotation popup's content
     /// </summary>

@@ -7,11 +7,11 @@ using DradeZa.PDFGraphics.Rendering;
 using DradeZa.Util;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Framework.Support.Units;
-using Redline;
 using System.Drawing;
 
 namespace Mirilix.Windows.View.Input.Edit
 {
+    using Redline = Mirilix.Framework.Redline;
     /// <summary>
     /// Resize interaction for rectangle markups. While a handle is dragged, a screen-space preview
     /// rectangle is shown, and the change is applied on release.

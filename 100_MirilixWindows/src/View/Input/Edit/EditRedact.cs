@@ -1,10 +1,8 @@
 using System;
 using Mirilix.Core.Graphics;
-using Mirilix.Core.Utilities.Primitive;
 using Mirilix.FeatureFlags.Core;
 using DradeZa;
 using DradeZa.Annotations;
-using DradeZa.Management;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.Security;
 using DradeZa.Util;
@@ -14,7 +12,6 @@ using Mirilix.Windows.Dock;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.Tabs;
-using Mirilix.Windows.View.Input.Markup;
 
 namespace Mirilix.Windows.View.Input.Edit
 {

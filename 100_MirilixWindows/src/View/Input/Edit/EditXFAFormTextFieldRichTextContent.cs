@@ -1,6 +1,6 @@
 using System.Windows.Forms;
 
-using DradeZa.Fonts.RichText.Renderers.ARTRenderer;
+using static DradeZa.Fonts.RichText.Renderers.ARTRenderer;
 
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Framework.Support.Units;

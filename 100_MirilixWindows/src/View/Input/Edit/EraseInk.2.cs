@@ -8,15 +8,17 @@ using Mirilix.Core.Utilities;
 using DradeZa;
 using DradeZa.Annotations;
 using DradeZa.Security;
-using DradeZa.WinPreferencesBase;
+using static DradeZa.WinPreferencesBase;
 using Mirilix.Revu.Model.Core;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.UI.Utilities;
 using Mirilix.Windows.View.Input.Tablet;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace Mirilix.Windows.View.Input.Edit
 {
+    using Redline = Mirilix.Framework.Redline;
     /// <summary>
     /// Stylus eraser for ink annotations. The pen plugin erases into cached items, and the changes
     /// are written back to the annotations when the stylus lifts.

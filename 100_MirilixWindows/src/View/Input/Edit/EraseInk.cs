@@ -48,8 +48,8 @@ namespace Mirilix.Windows.View.Input.Edit
 		/// Initiate the object.
 		/// </summary>
         public EraseInk(
-            Mirilix.Windows.View.Input.InputManager pInputManager,
-            Mirilix.Windows.Support.Units.UnitsManager pUnitsManager,
+            InputManager pInputManager,
+            UnitsManager pUnitsManager,
 			BatchAnnotationManager pBatchAnnotationManager,
 			String pKey
             )

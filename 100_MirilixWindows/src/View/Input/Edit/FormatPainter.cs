@@ -19,12 +19,9 @@ using DradeZa.PDFGraphics;
 using DradeZa.PDFGraphics.Line;
 using DradeZa.PDFGraphics.ColorSpace.Patterns.Hatch;
 using Mirilix.Windows.Support.Annotations.ComboBoxItems;
-using Mirilix.Windows.Support.Annotations.NumberBoxes;
 using Mirilix.Windows.Tabs;
 using Mirilix.Windows.Tabs.PropertyPanels.Hatch;
 using Mirilix.Windows.Tabs.PropertyPanels.Line;
-using Mirilix.Windows.View.Input.Edit.UI;
-using Mirilix.Windows.View.Input.Session;
 using Mirilix.Windows.View.Input.Text;
 using static Mirilix.Framework.Redline.Core;
 

@@ -3,11 +3,9 @@ using Mirilix.Core.Graphics;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities.GUI;
 using Mirilix.Revu.Model.Core.Interfaces.ApplicationModels;
-using Mirilix.Windows.Helpers;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.UI.Utilities;
-using Redline.Core;
 using Mirilix.Framework.View.Input.Select;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
@@ -17,6 +15,7 @@ using System.Windows.Forms;
 
 namespace Mirilix.Windows.View.Input.Measurement
 {
+    using Redline = Mirilix.Framework.Redline;
     /// <summary>
     /// Rectangle selection whose finished rectangle creates a scaled viewport on the active page.
     /// </summary>

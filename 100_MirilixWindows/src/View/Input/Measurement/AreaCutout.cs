@@ -151,7 +151,7 @@ namespace Mirilix.Windows.View.Input.Measurement
         /// With orthogonal snapping switched on, Shift is inverted: holding it turns snapping off,
         /// and releasing it turns snapping back on.
         /// </summary>
-        protected internal override bool SHIFTDown => InvertShift ? base.SHIFTDown ^ _measurementCreationContext.SnapOrthogonal : base.SHIFTDown;
+        protected override bool SHIFTDown => InvertShift ? base.SHIFTDown ^ _measurementCreationContext.SnapOrthogonal : base.SHIFTDown;
 
 		#endregion
 

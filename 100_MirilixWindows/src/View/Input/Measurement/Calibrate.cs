@@ -17,6 +17,7 @@ using DradeZa.Util;
 
 namespace Mirilix.Windows.View.Input.Measurement
 {
+	using PDF = DradeZa;
 	//Disable missing XML comment warning for this file
 	#pragma warning disable 1591
 

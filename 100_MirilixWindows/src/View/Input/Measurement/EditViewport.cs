@@ -23,9 +23,12 @@ using Mirilix.Windows.UI.Utilities;
 using Mirilix.Core.Utilities.Collections;
 using BBPDFGC = DradeZa.PDFGraphics.Rendering;
 using Mirilix.Core.Utilities;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace Mirilix.Windows.View.Input.Measurement
 {
+	using PDF = DradeZa;
+	using Redline = Mirilix.Framework.Redline;
 	/// <summary>Interaction to edit a viewport</summary>
 	public class EditViewport : AInteraction
 	{

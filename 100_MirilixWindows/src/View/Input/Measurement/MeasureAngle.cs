@@ -4,8 +4,6 @@ using System.Drawing;
 using System.Linq;
 using System.Windows;
 using System.Windows.Forms;
-using Mirilix.Commands.Windows.Common;
-using Mirilix.Commands.Windows.Common.Extensions;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities;
@@ -21,15 +19,12 @@ using Mirilix.Revu.Model.Core.Interfaces.ApplicationModels.Interactions.Add;
 using Mirilix.Revu.Model.Core.Measurements;
 using Mirilix.Revu.Model.Core.Structs;
 using Mirilix.Revu.ViewModel.Core.Measurements;
-using Mirilix.Studio.Client.SDK.Extensions.Connectables;
 using Mirilix.Types.Core.Measurements;
 using Mirilix.Windows.Dialogs;
-using Mirilix.Windows.Helpers;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.Tabs;
 using Mirilix.Windows.Tabs.Measurement;
-using Mirilix.Windows.Tabs.Stamps.Models;
 
 namespace Mirilix.Windows.View.Input.Measurement
 {

@@ -2,14 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using Mirilix.Core.Framework.Settings;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Localization;
-using Mirilix.Core.Settings;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.Interfaces;
-using Mirilix.MIP.Helpers;
 using DradeZa;
 using DradeZa.Annotations;
 using DradeZa.Measurement;
@@ -23,7 +20,6 @@ using Mirilix.Revu.Model.Core.Structs;
 using Mirilix.Revu.ViewModel.Core.Measurements;
 using Mirilix.Types.Core.Enums;
 using Mirilix.Types.Core.Measurements;
-using Mirilix.Windows.Helpers;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.Tabs;
@@ -34,6 +30,7 @@ using WinExtentions = Mirilix.Windows.Support.WinExtentions;
 
 namespace Mirilix.Windows.View.Input.Measurement
 {
+	using PDF = DradeZa;
 	public class MeasureArea : MeasureSegmentsInteraction, IAddAnnotation
 	{
 		private enum CreationType

@@ -14,7 +14,6 @@ using Mirilix.Revu.Model.Core.Interfaces;
 using Mirilix.Revu.Model.Core.Interfaces.ApplicationModels.Interactions.Add;
 using Mirilix.Revu.Model.Core.Structs;
 using Mirilix.Types.Core.Measurements;
-using Mirilix.Windows.Helpers;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.Tabs;

@@ -11,7 +11,6 @@ using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.Interfaces;
 using DradeZa;
 using DradeZa.Annotations;
-using DradeZa.Geometry;
 using DradeZa.Measurement;
 using DradeZa.Measurement.Vector;
 using DradeZa.PDFGraphics.Rendering;
@@ -27,8 +26,6 @@ using Mirilix.Revu.Model.Core.Structs;
 using Mirilix.Revu.ViewModel.Core.Measurements;
 using Mirilix.Types.Core.Enums;
 using Mirilix.Types.Core.Measurements;
-using Mirilix.Windows.Core.FeatureFlags;
-using Mirilix.Windows.Helpers;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.Tabs;
@@ -196,7 +193,7 @@ namespace Mirilix.Windows.View.Input.Measurement
         /// <summary>
         /// Auto-pan follows the mouse only while a line is being dragged.
         /// </summary>
-        protected internal override AutoPanTypeEnu AutoPan => _isGettingLine ? AutoPanTypeEnu.MouseMove : base.AutoPan;
+        protected override AutoPanTypeEnu AutoPan => _isGettingLine ? AutoPanTypeEnu.MouseMove : base.AutoPan;
         
         /// <summary>
         /// If this interaction supports the selecting annotations by clicking.

@@ -8,7 +8,6 @@ using Mirilix.Revu.Model.Core.Interfaces;
 
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Framework.Support.Units;
-using Mirilix.Windows.View.Tools;
 
 namespace Mirilix.Windows.View.Input.Measurement
 {

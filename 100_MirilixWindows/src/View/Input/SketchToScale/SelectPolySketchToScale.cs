@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using DradeZa.Util;
 using Mirilix.Types.Core.Enums;
-using Mirilix.Types.Core.Flags;
 using DradeZa.Annotations;
 using DradeZa.Measurement;
 using Mirilix.Core.Localization;
@@ -49,7 +48,7 @@ namespace Mirilix.Windows.View.Input.SketchToScale
 
         public override bool SupportSnapToGrid => false;
 
-        protected internal override bool AutoPanFilter(Point pScreenPoint)
+        protected override bool AutoPanFilter(Point pScreenPoint)
         {
             return IsUsingMouse && base.AutoPanFilter(pScreenPoint);
         }

@@ -10,28 +10,17 @@ using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities;
 using DradeZa;
 using DradeZa.Annotations;
-using DradeZa.Data;
 using DradeZa.Fonts;
-using DradeZa.History;
 using DradeZa.Measurement;
 using DradeZa.PDFGraphics;
 using DradeZa.Measurement.Vector;
-using DradeZa.PDFGraphics.Path;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using DradeZa.Security;
 using DradeZa.Spaces;
 using DradeZa.Util;
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels;
-using Mirilix.Revu.Model.Core.Transactions;
 using Mirilix.Revu.Model.PDF.Core.DocumentModels.Spaces;
-using Mirilix.Revu.Model.PDF.ModelFacades.Space;
-using Mirilix.Windows.DocumentViewing;
-using Mirilix.Windows.DocumentViewing.Selection;
-using Mirilix.Windows.Markup;
-using Mirilix.Windows.Markup.Annotations;
-using Mirilix.Windows.Markup.Tools;
-using Mirilix.Windows.Markup.Tools.Markup;
 using Mirilix.Windows.Properties;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Framework.Support.Units;
@@ -40,7 +29,6 @@ using Mirilix.Windows.UI;
 using Mirilix.Windows.UI.Utilities;
 using Mirilix.Windows.UI.WinForms.Controls;
 using Mirilix.Windows.User;
-using DocumentViewing;
 
 namespace Mirilix.Windows.View.Input.Spaces
 {

@@ -12,15 +12,17 @@ using DradeZa;
 using DradeZa.Annotations;
 using DradeZa.Util;
 using DradeZa.PDFGraphics.Rendering;
-using static DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
+using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using Mirilix.Core.Application.Rendering;
 using SkiaSharp.Views.Desktop;
 using SkiaSharp;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 #endregion
 
 namespace Mirilix.Windows.View.Input.Tablet
 {
+	using Redline = Mirilix.Framework.Redline;
 	/// <summary>
 	/// Base for tablet ink input. Points arrive as device positions and are stored as PDF page
 	/// points in the working stroke. Subclasses own the committed strokes, erasing and recognition

@@ -6,18 +6,14 @@ using DradeZa.Annotations;
 using System.Windows.Forms;
 using System.Collections.Concurrent;
 using Mirilix.Windows.Utilities;
-using Mirilix.Windows.Controls.Utilities;
 using DradeZa;
 using DradeZa.PDFGraphics;
 using Mirilix.Core.Utilities;
-using DradeZa.Model.Core;
-using DradeZa.ViewModel.Settings;
 using Mirilix.Windows.UI;
-using Mirilix.Windows.ViewModel.Core;
-using Mirilix.Windows.Utilities.Input;
 
 namespace Mirilix.Windows.View.Input.Tablet
 {
+	using Redline = Mirilix.Framework.Redline;
 	public class PenMousePlugin : APenPlugin
 	{
 		private List<List<BBPointF>> m_oInk;

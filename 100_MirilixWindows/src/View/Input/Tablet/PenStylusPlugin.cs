@@ -1,15 +1,13 @@
-using Microsoft.StylusInput;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
-using Microsoft.StylusInput.PluginData;
 using Microsoft.Ink;
 using DradeZa.Annotations;
 using DradeZa.PDFGraphics.Rendering;
 using Mirilix.Windows.View.Input.Edit;
 using DradeZa.Util;
-using DradeZa.WinPreferencesBase;
+using static DradeZa.WinPreferencesBase;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Utilities;
 using Mirilix.Revu.Model;

@@ -6,7 +6,6 @@ using Mirilix;
 using Mirilix.Core;
 using Mirilix.Core.Application.Rendering;
 using Mirilix.Core.Brand;
-using Mirilix.Core.Brand.BrandColor;
 using Mirilix.Core.Entitlement;
 using Mirilix.Core.Framework.DocumentView;
 using Mirilix.Core.Graphics;
@@ -15,77 +14,46 @@ using Mirilix.Core.Logger;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.GUI;
-using Mirilix.Core.Utilities.Serialization;
 using Mirilix.Core.XFA;
 using Mirilix.Fonts;
 using Mirilix.MIP;
 using DradeZa;
 using DradeZa.Annotations;
-using DradeZa.ContentMasking;
 using DradeZa.Dependencies;
 using DradeZa.Fonts;
 using DradeZa.Fonts.Cache;
 using DradeZa.Fonts.Cache.FontItem;
-using DradeZa.Fonts.CMapRegistry;
 using DradeZa.Fonts.TextData;
 using DradeZa.Fonts.TextData.TextCommand;
 using DradeZa.Fonts.Type0;
 using DradeZa.Fonts.Type1;
 using DradeZa.Fonts.Type1.Standard14;
 using DradeZa.Fonts.Type3;
-using DradeZa.LegacyEncryption;
-using DradeZa.Messaging;
-using DradeZa.Options;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using DradeZa.Security;
 using DradeZa.Util;
 using Mirilix.Revu;
-using Mirilix.Revu.Messaging;
-using Mirilix.Revu.Messaging.Messages;
 using Mirilix.Types.Core.Enums;
 using Mirilix.Windows;
-using Mirilix.Windows.Doc.PDFTextStore;
-using Mirilix.Windows.Dockable;
 using Mirilix.Windows.Dock;
-using Mirilix.Windows.Dockable.Internal;
 using Mirilix.Windows.Dialogs;
-using Mirilix.Windows.Platform;
-using Mirilix.Windows.Platform.WinUser32;
 using Mirilix.Windows.Properties;
 using Mirilix.Windows.Support;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Windows.Support.Annotations.ComboBoxItems;
-using Mirilix.Windows.Support.GUI;
-using Mirilix.Windows.Support.SpellCheck;
-using Mirilix.Windows.Support.TabControl.ProductTourUI;
-using Mirilix.Windows.Support.TabControl.ProductTourUI.ProductTourScreens;
 using Mirilix.Windows.Support.TSF;
-using Mirilix.Windows.Support.TSF.BBTextStore;
 using Mirilix.Framework.Support.Units;
-using Mirilix.Windows.Support.Validation;
-using Mirilix.Windows.Support.ValueTypes;
 using Mirilix.Windows.Tabs;
-using Mirilix.Windows.Tabs.DockTabBookmarksHelpers;
-using Mirilix.Windows.Tabs.DockTabHelpers;
-using Mirilix.Windows.Tabs.DockTabLayersHelpers;
-using Mirilix.Windows.UI.Controls.ToolTipInfo;
-using Mirilix.Windows.UI.Events;
-using Mirilix.Windows.UI.RevuIntegration;
-using Mirilix.Windows.UI.WPF.Events;
 using Mirilix.Windows.UI.WinForms.Controls;
-using Mirilix.Windows.UI.WinForms.Events;
 using Mirilix.Windows.View;
-using Mirilix.Windows.View.Event.Mouse;
 using Mirilix.Windows.View.Input;
 using Mirilix.Framework.View.Input.Select;
 using Mirilix.Windows.View.Input.Text;
-using Mirilix.Windows.View.OrganizeView;
-using Mirilix.Windows.View.WinForms.Events;
-using Mirilix.Windows.View.WinForms.Verification;
 
 namespace Mirilix.Windows.View.Input.Text
 {
+  using PDF = DradeZa;
   /// <summary>
   /// This class represents the single text editing tool
   /// </summary>
@@ -588,7 +556,7 @@ namespace Mirilix.Windows.View.Input.Text
     private bool m_bIsResetting;
     private BBRectangleF m_oCachedInvalidRect = BBRectangleF.Empty;
 
-    public EditText(InputManager pInputManager, Support.Units.UnitsManager pUnitsManager, BatchAnnotationManager pBatchAnnotationManager, String pKey, IShowMessage messageManager)
+    public EditText(InputManager pInputManager, UnitsManager pUnitsManager, BatchAnnotationManager pBatchAnnotationManager, String pKey, IShowMessage messageManager)
       : base(pInputManager, pUnitsManager, pBatchAnnotationManager, pKey)
     {
       m_oEditPage = null;

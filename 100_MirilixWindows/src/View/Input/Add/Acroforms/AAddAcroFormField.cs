@@ -1,10 +1,8 @@
 using DradeZa;
 using DradeZa.Annotations;
 using DradeZa.Forms;
-using DradeZa.PDFSupport;
 using DradeZa.PDFTypes.Extended;
 using DradeZa.Security;
-using Mirilix.Types.Core.PDF;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Framework.Support.Units;
 using System.Windows.Forms;

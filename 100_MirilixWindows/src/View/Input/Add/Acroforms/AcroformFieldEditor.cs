@@ -14,6 +14,7 @@ using System.Windows.Forms;
 namespace Mirilix.Windows.View.Input.Add.Acroforms
 {
     using Redline = Mirilix.Framework.Redline;
+    using PDF = DradeZa;
 
     /// <summary>
     /// Form editing mode: select and edit AcroForm widgets, including selecting several with a

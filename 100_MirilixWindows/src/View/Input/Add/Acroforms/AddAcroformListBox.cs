@@ -9,6 +9,7 @@ using DradeZa.Forms;
 using Mirilix.Revu.Model.Core.Interfaces.ApplicationModels.Interactions.Add;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Framework.Support.Units;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace Mirilix.Windows.View.Input.Add.Acroforms
 {

@@ -100,7 +100,7 @@ namespace Mirilix.Windows.View.Input.Edit.FormatPainter
 		/// <param name="pBatchAnnotationManager">The batch annotation manager.</param>
 		/// <param name="pKey">The key.</param>
 		/// <param name="messageManager">The message manager.</param>
-		public FormatPainter(InputManager pInputManager, Support.Units.UnitsManager pUnitsManager,
+		public FormatPainter(InputManager pInputManager, UnitsManager pUnitsManager,
 			BatchAnnotationManager pBatchAnnotationManager, string pKey, IShowMessage messageManager)
 			: base(pInputManager, pUnitsManager, pBatchAnnotationManager, pKey, false, false)
 		{

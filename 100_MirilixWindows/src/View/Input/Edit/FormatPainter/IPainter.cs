@@ -5,7 +5,6 @@ using DradeZa.Fonts.Type1.Standard14;
 using Mirilix.Core.Graphics;
 using Mirilix.Windows.Support.Annotations.ComboBoxItems;
 using DradeZa.PDFGraphics.ColorSpace.Patterns.Hatch;
-using DradeZa.PDFGraphics.Color;
 using DradeZa.Fonts.Cache.FontItem;
 
 

@@ -6,7 +6,7 @@ using DradeZa;
 using DradeZa.Annotations;
 using DradeZa.Fonts.Cache.FontItem;
 using DradeZa.Fonts.RichText.Elements;
-using DradeZa.Fonts.RichText.PDFRichText;
+using static DradeZa.Fonts.RichText.PDFRichText;
 using DradeZa.Fonts.Type1.Standard14;
 using DradeZa.PDFGraphics.ColorSpace.Patterns.Hatch;
 using DradeZa.PDFGraphics.Line;
