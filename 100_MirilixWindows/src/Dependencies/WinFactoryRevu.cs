@@ -1,4 +1,5 @@
 using Mirilix.Framework.Dependencies;
+using DradeZa.Dependencies;
 using DradeZa.PDFGraphics.ColorSpace.Patterns.Hatch;
 using Mirilix.Windows.Support.Annotations.ComboBoxItems;
 
