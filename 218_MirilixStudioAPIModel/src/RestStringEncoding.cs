@@ -27,7 +27,7 @@ namespace Mirilix.Studio.API.Model
         /// </summary>
         /// <param name="base64EncodedData">A Base-64 encoded string.</param>
         /// <returns>A UTF-8 string.</returns>
-        public static string RestStringDecode(string base64EncodedData)
+        public static string RestStringDecode(this string base64EncodedData)
         {
             // A value without the "$" prefix is returned as it is. Plain text that starts with "$"
             // would therefore be decoded by mistake.

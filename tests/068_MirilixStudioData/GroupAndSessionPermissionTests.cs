@@ -1,0 +1,171 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Data.Entity;
+using System.Linq;
+using System.Linq.Expressions;
+using System.Reflection;
+using System.Security.Principal;
+using Mirilix.Core.Utilities.Collaboration;
+using Mirilix.Studio.Data;
+using Mirilix.Studio.Data.EntityModel;
+using Xunit;
+using Session = Mirilix.Studio.Data.EntityModel.Session;
+using User = Mirilix.Studio.Data.EntityModel.User;
+
+namespace Mirilix.Tests.StudioData
+{
+    /// <summary>
+    /// Creating a group and setting a session's permission for an attendee or a group, over a
+    /// context whose tables are lists in memory (the real database's connection is a hidden
+    /// string). Execute first checks the client's user agent, whose pattern is a hidden string,
+    /// so the tests call the work behind that check.
+    /// </summary>
+    public class GroupAndSessionPermissionTests
+    {
+        // A table held in a list: rows added and removed stay in the list.
+        private class ListSet<T> : DbSet<T>, IQueryable<T> where T : class
+        {
+            public readonly List<T> Rows;
+            public ListSet(params T[] rows) { Rows = rows.ToList(); }
+            private IQueryable<T> Query { get { return Rows.AsQueryable(); } }
+            Expression IQueryable.Expression { get { return Query.Expression; } }
+            Type IQueryable.ElementType { get { return typeof(T); } }
+            IQueryProvider IQueryable.Provider { get { return Query.Provider; } }
+            IEnumerator<T> IEnumerable<T>.GetEnumerator() { return Rows.ToList().GetEnumerator(); }
+            IEnumerator IEnumerable.GetEnumerator() { return Rows.ToList().GetEnumerator(); }
+            public override T Add(T entity) { Rows.Add(entity); return entity; }
+            public override T Remove(T entity) { Rows.Remove(entity); return entity; }
+            public override IEnumerable<T> RemoveRange(IEnumerable<T> entities) { var gone = entities.ToList(); Rows.RemoveAll(gone.Contains); return gone; }
+        }
+
+        private class MemoryContext : StudioDbContext
+        {
+            public ListSet<User> users = new ListSet<User>();
+            public ListSet<Group> groups = new ListSet<Group>();
+            public ListSet<Session> sessions = new ListSet<Session>();
+            public ListSet<Attendee> attendees = new ListSet<Attendee>();
+            public ListSet<UserSessionPermission> userPermissions = new ListSet<UserSessionPermission>();
+            public ListSet<GroupSessionPermission> groupPermissions = new ListSet<GroupSessionPermission>();
+            public ListSet<CachedSessionPermission> cached = new ListSet<CachedSessionPermission>();
+            public ListSet<SessionRestrictedUser> restricted = new ListSet<SessionRestrictedUser>();
+            public int Saves;
+            public override DbSet<User> Users { get { return users; } set { } }
+            public override DbSet<Group> Groups { get { return groups; } set { } }
+            public override DbSet<Session> Sessions { get { return sessions; } set { } }
+            public override DbSet<Attendee> Attendees { get { return attendees; } set { } }
+            public override DbSet<UserSessionPermission> UserSessionPermissions { get { return userPermissions; } set { } }
+            public override DbSet<GroupSessionPermission> GroupSessionPermissions { get { return groupPermissions; } set { } }
+            public override DbSet<CachedSessionPermission> CachedSessionPermissions { get { return cached; } set { } }
+            public override DbSet<SessionRestrictedUser> SessionRestrictedUsers { get { return restricted; } set { } }
+            public override int SaveChanges() { return ++Saves; }
+        }
+
+        private readonly User ann = new User { UserID = 1, Email = "ann@example.com", DefaultName = "Ann" };
+        private readonly User bob = new User { UserID = 2, Email = "bob@example.com", DefaultName = "Bob" };
+
+        private static void Run<TOp, TRequest>(TRequest request, MemoryContext context, User user, string work) where TOp : AStudioOperation<TRequest>
+        {
+            var opParams = new StudioOperationParams<TRequest> { Request = request, UserAgent = "Studio_Server/3.5", Identity = new GenericIdentity(user.Email) };
+            var op = (TOp)Activator.CreateInstance(typeof(TOp), opParams);
+            typeof(AStudioOperation<TRequest>).GetField("_dbContext", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(op, context);
+            try
+            {
+                typeof(TOp).GetMethod(work, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(op, null);
+            }
+            catch (TargetInvocationException e)
+            {
+                throw e.InnerException;
+            }
+        }
+
+        private static int Refusal(Action work)
+        {
+            return Assert.Throws<StudioException>(work).ErrorCode;
+        }
+
+        [Fact]
+        public void A_group_is_created_for_its_owner_and_a_name_the_owner_already_uses_is_refused()
+        {
+            var context = new MemoryContext { users = new ListSet<User>(ann, bob), groups = new ListSet<Group>(new Group { GroupID = 3, Name = "Reviewers", Owner = bob }) };
+
+            Run<StudioOperationCreateGroup, CreateGroupRequest>(new CreateGroupRequest { GroupName = "Reviewers" }, context, ann, "CreateGroup");
+            var made = context.groups.Rows.Last();
+            Assert.Same(ann, made.Owner);
+            Assert.Equal("Reviewers", made.Name);
+            Assert.Equal(1, context.Saves);
+
+            Assert.Equal(CErrorCodes.ERROR_C_GROUP_EXISTS, Refusal(() =>
+                Run<StudioOperationCreateGroup, CreateGroupRequest>(new CreateGroupRequest { GroupName = "Reviewers" }, context, ann, "CreateGroup")));
+            Assert.Equal(2, context.groups.Rows.Count);
+        }
+
+        private MemoryContext SessionOf(User owner, params User[] attendees)
+        {
+            var session = new Session { SessionID = 7, PublicID = "123-456-789", UserID = owner.UserID, Version = 2, Type = (int)UserAccessControlMode.ClosedAccess };
+            session.CachedSessionPermissions.Add(new CachedSessionPermission());
+            var context = new MemoryContext { users = new ListSet<User>(ann, bob), sessions = new ListSet<Session>(session) };
+            context.cached.Rows.AddRange(session.CachedSessionPermissions);
+            foreach (var user in attendees)
+            {
+                context.attendees.Rows.Add(new Attendee { AttendeeID = 10 + user.UserID, UserID = user.UserID, SessionID = 7, Session = session, User = user });
+            }
+            return context;
+        }
+
+        [Fact]
+        public void An_attendees_permission_is_stored_changed_and_cleared_and_the_sessions_cached_permissions_dropped()
+        {
+            var context = SessionOf(ann, bob);
+            Func<int, UpdateSessionUserPermissionRequest> set = setting => new UpdateSessionUserPermissionRequest
+            {
+                PublicSessionID = "123-456-789", UserEmail = "bob@example.com", PermissionType = (int)SessionPermissionType.ManagePermissions, PermissionSetting = setting
+            };
+
+            Run<StudioOperationUpdateSessionUserPermission, UpdateSessionUserPermissionRequest>(set(1), context, ann, "UpdateSessionUserPermission");
+            var row = Assert.Single(context.userPermissions.Rows);
+            Assert.Equal(12, row.AttendeeID);
+            Assert.True(row.Allow);
+            Assert.Empty(context.cached.Rows);
+
+            Run<StudioOperationUpdateSessionUserPermission, UpdateSessionUserPermissionRequest>(set(0), context, ann, "UpdateSessionUserPermission");
+            Assert.False(Assert.Single(context.userPermissions.Rows).Allow);
+
+            Run<StudioOperationUpdateSessionUserPermission, UpdateSessionUserPermissionRequest>(set(-1), context, ann, "UpdateSessionUserPermission");
+            Assert.Empty(context.userPermissions.Rows);
+        }
+
+        [Fact]
+        public void A_permission_is_refused_for_a_user_who_never_attended_the_session()
+        {
+            var context = SessionOf(ann);
+            var request = new UpdateSessionUserPermissionRequest { PublicSessionID = "123-456-789", UserEmail = "bob@example.com", PermissionType = 1, PermissionSetting = 1 };
+
+            Assert.Equal(CErrorCodes.ERROR_C_NOATTENDEE, Refusal(() =>
+                Run<StudioOperationUpdateSessionUserPermission, UpdateSessionUserPermissionRequest>(request, context, ann, "UpdateSessionUserPermission")));
+            Assert.Empty(context.userPermissions.Rows);
+        }
+
+        [Fact]
+        public void A_group_permission_is_set_only_for_a_group_the_caller_owns()
+        {
+            var context = SessionOf(ann);
+            context.groups.Rows.Add(new Group { GroupID = 4, Name = "Team", Owner = ann });
+            context.groups.Rows.Add(new Group { GroupID = 5, Name = "Others", Owner = bob });
+            Func<string, UpdateSessionGroupPermissionRequest> set = name => new UpdateSessionGroupPermissionRequest
+            {
+                PublicSessionID = "123-456-789", GroupName = name, PermissionType = (int)SessionPermissionType.FullControl, PermissionSetting = 2
+            };
+
+            Run<StudioOperationUpdateSessionGroupPermission, UpdateSessionGroupPermissionRequest>(set("Team"), context, ann, "UpdateSessionGroupPermission");
+            var row = Assert.Single(context.groupPermissions.Rows);
+            Assert.Equal(4, row.GroupID);
+            Assert.Equal(7, row.SessionID);
+            Assert.False(row.Allow);
+
+            Assert.Equal(CErrorCodes.ERROR_C_NOGROUP, Refusal(() =>
+                Run<StudioOperationUpdateSessionGroupPermission, UpdateSessionGroupPermissionRequest>(set("Others"), context, ann, "UpdateSessionGroupPermission")));
+            Assert.Single(context.groupPermissions.Rows);
+        }
+    }
+}

@@ -1,0 +1,76 @@
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Http;
+using System.Reflection;
+using System.Security.Principal;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Web.Http;
+using System.Web.Http.Dispatcher;
+using Mirilix.Studio.API;
+using Xunit;
+
+namespace Mirilix.Tests.CollabWebApi
+{
+    /// <summary>
+    /// The group and session permission routes behind the Web API's attribute routes, served in
+    /// memory. The server's database is not reachable here (its connection is a hidden string),
+    /// and a request without the client's user agent is refused by the operation's client check
+    /// (a bare 400 carrying the error's text as its reason); a failure inside the controller
+    /// itself is a 500 carrying Web API's error body.
+    /// </summary>
+    public class GroupsControllerTests
+    {
+        private class SignIn : DelegatingHandler
+        {
+            private readonly string email;
+            public SignIn(string email) { this.email = email; }
+            protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+            {
+                if (email != null)
+                {
+                    request.GetRequestContext().Principal = new GenericPrincipal(new GenericIdentity(email), new string[0]);
+                }
+                return base.SendAsync(request, cancellationToken);
+            }
+        }
+
+        private class ApiAssembly : IAssembliesResolver
+        {
+            public ICollection<Assembly> GetAssemblies() { return new[] { typeof(HttpExceptionUtility).Assembly }; }
+        }
+
+        private static HttpResponseMessage Send(HttpMethod method, string path, string email, string json = null)
+        {
+            var config = new HttpConfiguration();
+            config.Services.Replace(typeof(IAssembliesResolver), new ApiAssembly());
+            config.MapHttpAttributeRoutes();
+            config.MessageHandlers.Add(new SignIn(email));
+            config.EnsureInitialized();
+            using (var client = new HttpClient(new HttpServer(config)))
+            {
+                var request = new HttpRequestMessage(method, "http://localhost/" + path);
+                if (json != null)
+                {
+                    request.Content = new StringContent(json, System.Text.Encoding.UTF8, "application/json");
+                }
+                return client.SendAsync(request).Result;
+            }
+        }
+
+        [Fact]
+        public void Group_names_in_routes_are_decoded_before_the_operation_and_the_routes_need_a_signed_in_caller()
+        {
+            Assert.Equal(HttpStatusCode.Unauthorized, Send(HttpMethod.Delete, "groups/Team", null).StatusCode);
+            Assert.Equal(HttpStatusCode.Unauthorized, Send(HttpMethod.Put, "sessions/123-456-789/permissions/groups/Team", null, "{\"Type\":1,\"Allow\":1}").StatusCode);
+
+            var reached = Send(HttpMethod.Delete, "groups/$VGVhbQ==", "ann@example.com");
+            Assert.Equal(HttpStatusCode.BadRequest, reached.StatusCode);
+            Assert.Equal(HttpExceptionUtility.GetMessageFor(99995), reached.ReasonPhrase);
+
+            var malformed = Send(HttpMethod.Delete, "groups/$no*base64", "ann@example.com");
+            Assert.Equal(HttpStatusCode.InternalServerError, malformed.StatusCode);
+            Assert.NotNull(malformed.Content);
+        }
+    }
+}
