@@ -6,7 +6,6 @@ using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
 using System.Web.Http;
-using Mirilix.Studio.API.Filters;
 using Mirilix.Studio.API.Model;
 using Mirilix.Studio.Data;
 using Mirilix.Studio.Data.ResponseObjects;

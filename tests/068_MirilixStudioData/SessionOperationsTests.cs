@@ -16,12 +16,12 @@ using User = Mirilix.Studio.Data.EntityModel.User;
 namespace Mirilix.Tests.StudioData
 {
     /// <summary>
-    /// Creating a group and setting a session's permission for an attendee or a group, over a
-    /// context whose tables are lists in memory (the real database's connection is a hidden
+    /// Creating a group, setting a session's permission for an attendee or a group, paging a
+    /// session's chat history and downloading a document's markup resources, over a context whose tables are lists in memory (the real database's connection is a hidden
     /// string). Execute first checks the client's user agent, whose pattern is a hidden string,
     /// so the tests call the work behind that check.
     /// </summary>
-    public class GroupAndSessionPermissionTests
+    public class SessionOperationsTests
     {
         // A table held in a list: rows added and removed stay in the list.
         private class ListSet<T> : DbSet<T>, IQueryable<T> where T : class
@@ -49,6 +49,9 @@ namespace Mirilix.Tests.StudioData
             public ListSet<GroupSessionPermission> groupPermissions = new ListSet<GroupSessionPermission>();
             public ListSet<CachedSessionPermission> cached = new ListSet<CachedSessionPermission>();
             public ListSet<SessionRestrictedUser> restricted = new ListSet<SessionRestrictedUser>();
+            public ListSet<HistoryChat> chats = new ListSet<HistoryChat>();
+            public ListSet<Document> documents = new ListSet<Document>();
+            public ListSet<MarkupResource> resources = new ListSet<MarkupResource>();
             public int Saves;
             public override DbSet<User> Users { get { return users; } set { } }
             public override DbSet<Group> Groups { get { return groups; } set { } }
@@ -58,20 +61,23 @@ namespace Mirilix.Tests.StudioData
             public override DbSet<GroupSessionPermission> GroupSessionPermissions { get { return groupPermissions; } set { } }
             public override DbSet<CachedSessionPermission> CachedSessionPermissions { get { return cached; } set { } }
             public override DbSet<SessionRestrictedUser> SessionRestrictedUsers { get { return restricted; } set { } }
+            public override DbSet<HistoryChat> HistoryChats { get { return chats; } set { } }
+            public override DbSet<Document> Documents { get { return documents; } set { } }
+            public override DbSet<MarkupResource> MarkupResources { get { return resources; } set { } }
             public override int SaveChanges() { return ++Saves; }
         }
 
         private readonly User ann = new User { UserID = 1, Email = "ann@example.com", DefaultName = "Ann" };
         private readonly User bob = new User { UserID = 2, Email = "bob@example.com", DefaultName = "Bob" };
 
-        private static void Run<TOp, TRequest>(TRequest request, MemoryContext context, User user, string work) where TOp : AStudioOperation<TRequest>
+        private static object Run<TOp, TRequest>(TRequest request, MemoryContext context, User user, string work) where TOp : AStudioOperation<TRequest>
         {
             var opParams = new StudioOperationParams<TRequest> { Request = request, UserAgent = "Studio_Server/3.5", Identity = new GenericIdentity(user.Email) };
             var op = (TOp)Activator.CreateInstance(typeof(TOp), opParams);
             typeof(AStudioOperation<TRequest>).GetField("_dbContext", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(op, context);
             try
             {
-                typeof(TOp).GetMethod(work, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(op, null);
+                return typeof(TOp).GetMethod(work, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(op, null);
             }
             catch (TargetInvocationException e)
             {
@@ -166,6 +172,56 @@ namespace Mirilix.Tests.StudioData
             Assert.Equal(CErrorCodes.ERROR_C_NOGROUP, Refusal(() =>
                 Run<StudioOperationUpdateSessionGroupPermission, UpdateSessionGroupPermissionRequest>(set("Others"), context, ann, "UpdateSessionGroupPermission")));
             Assert.Single(context.groupPermissions.Rows);
+        }
+
+        [Fact]
+        public void A_page_of_chat_history_starts_at_its_chat_id_leaves_deleted_chats_out_and_numbers_each_in_the_whole_history()
+        {
+            var context = SessionOf(ann);
+            var session = context.sessions.Rows[0];
+            var at = new DateTime(2026, 3, 1, 9, 0, 0, DateTimeKind.Utc);
+            Func<int, ChatHistoryItemStatus, HistoryChat> chat = (id, status) => new HistoryChat
+            {
+                HistoryID = id, Session = session, UserID = 1, UserName = "Ann", ChatText = "note " + id, TimeStamp = at.AddMinutes(id), Status = status,
+                MarkupIDs = StudioUtilities.String2ByteArray("3,7")
+            };
+            context.chats.Rows.AddRange(new[] { chat(1, ChatHistoryItemStatus.Active), chat(2, ChatHistoryItemStatus.Deleted), chat(3, ChatHistoryItemStatus.Active), chat(4, ChatHistoryItemStatus.Active), chat(5, ChatHistoryItemStatus.Active) });
+            context.chats.Rows.Add(new HistoryChat { HistoryID = 6, Session = new Session { SessionID = 8 }, ChatText = "elsewhere" });
+
+            var page = (Mirilix.Studio.Data.ResponseObjects.MirilixCollaborationResponse)Run<StudioOperationGetSessionChatHistory, GetSessionChatHistoryRequest>(
+                new GetSessionChatHistoryRequest { SessionID = "123-456-789", fromID = 4, count = 2, desc = true }, context, ann, "GetChatHistory");
+            Assert.Equal(new[] { 4, 3 }, page.Chats.Select(c => c.HistoryID));
+            Assert.Equal(new[] { 4, 3 }, page.Chats.Select(c => c.SequenceID));
+            Assert.Equal(at.AddMinutes(4).Ticks, page.Chats[0].TimeStamp);
+            Assert.Equal("3,7", page.Chats[0].MarkupIDs);
+
+            var all = (Mirilix.Studio.Data.ResponseObjects.MirilixCollaborationResponse)Run<StudioOperationGetSessionChatHistory, GetSessionChatHistoryRequest>(
+                new GetSessionChatHistoryRequest { SessionID = "123-456-789" }, context, ann, "GetChatHistory");
+            Assert.Equal(new[] { 1, 3, 4, 5 }, all.Chats.Select(c => c.HistoryID));
+        }
+
+        [Fact]
+        public void Markup_resources_come_as_base64_text_only_for_the_asked_document_and_only_with_data()
+        {
+            var context = SessionOf(ann);
+            var document = new Document { DocumentID = 20, Session = context.sessions.Rows[0] };
+            context.documents.Rows.Add(document);
+            context.resources.Rows.AddRange(new[]
+            {
+                new MarkupResource { MarkupResourceID = 1, DocumentID = 20, Blob = new byte[] { 1, 2, 3 } },
+                new MarkupResource { MarkupResourceID = 2, DocumentID = 20 },
+                new MarkupResource { MarkupResourceID = 3, DocumentID = 21, Blob = new byte[] { 9 } },
+                new MarkupResource { MarkupResourceID = 4, DocumentID = 20, Blob = new byte[] { 4 } },
+            });
+
+            var answer = (DownloadMarkupResourcesResponse)Run<StudioOperationDownloadMarkupResources, DownloadMarkupResourcesRequest>(
+                new DownloadMarkupResourcesRequest { DocumentID = 20, MarkupResourceIDs = new List<int> { 1, 2, 3 } }, context, ann, "DownloadMarkupResources");
+            var content = Assert.Single(answer.MarkupResourceContents);
+            Assert.Equal(1, content.Item1);
+            Assert.Equal("AQID", content.Item2);
+
+            Assert.Equal(CErrorCodes.ERROR_C_NODOCUMENT, Refusal(() => Run<StudioOperationDownloadMarkupResources, DownloadMarkupResourcesRequest>(
+                new DownloadMarkupResourcesRequest { DocumentID = 99, MarkupResourceIDs = new List<int> { 1 } }, context, ann, "DownloadMarkupResources")));
         }
     }
 }

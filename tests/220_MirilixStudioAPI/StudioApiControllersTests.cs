@@ -13,13 +13,13 @@ using Xunit;
 namespace Mirilix.Tests.CollabWebApi
 {
     /// <summary>
-    /// The group and session permission routes behind the Web API's attribute routes, served in
+    /// The group, session permission, chat history and markup resource routes behind the Web API's attribute routes, served in
     /// memory. The server's database is not reachable here (its connection is a hidden string),
     /// and a request without the client's user agent is refused by the operation's client check
     /// (a bare 400 carrying the error's text as its reason); a failure inside the controller
     /// itself is a 500 carrying Web API's error body.
     /// </summary>
-    public class GroupsControllerTests
+    public class StudioApiControllersTests
     {
         private class SignIn : DelegatingHandler
         {
@@ -71,6 +71,19 @@ namespace Mirilix.Tests.CollabWebApi
             var malformed = Send(HttpMethod.Delete, "groups/$no*base64", "ann@example.com");
             Assert.Equal(HttpStatusCode.InternalServerError, malformed.StatusCode);
             Assert.NotNull(malformed.Content);
+        }
+
+        [Fact]
+        public void Chat_history_needs_a_signed_in_caller_and_a_markup_resource_batch_without_ids_is_answered_empty_without_the_operation()
+        {
+            Assert.Equal(HttpStatusCode.Unauthorized, Send(HttpMethod.Get, "sessions/123-456-789/history?fromID=4&count=2&desc=true", null).StatusCode);
+
+            var empty = Send(HttpMethod.Post, "documents/20/markupresources", "ann@example.com", "{\"MarkupResourceIDs\":[]}");
+            Assert.Equal(HttpStatusCode.OK, empty.StatusCode);
+            Assert.Equal("[]", empty.Content.ReadAsStringAsync().Result);
+
+            var asked = Send(HttpMethod.Post, "documents/20/markupresources", "ann@example.com", "{\"MarkupResourceIDs\":[1,2]}");
+            Assert.Equal(HttpStatusCode.BadRequest, asked.StatusCode);
         }
     }
 }
