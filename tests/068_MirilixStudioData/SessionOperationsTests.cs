@@ -17,7 +17,8 @@ namespace Mirilix.Tests.StudioData
 {
     /// <summary>
     /// Creating a group, setting a session's permission for an attendee or a group, paging a
-    /// session's chat history and downloading a document's markup resources, over a context whose tables are lists in memory (the real database's connection is a hidden
+    /// session's chat history, downloading a document's markup resources and listing its 3D views,
+    /// over a context whose tables are lists in memory (the real database's connection is a hidden
     /// string). Execute first checks the client's user agent, whose pattern is a hidden string,
     /// so the tests call the work behind that check.
     /// </summary>
@@ -52,6 +53,7 @@ namespace Mirilix.Tests.StudioData
             public ListSet<HistoryChat> chats = new ListSet<HistoryChat>();
             public ListSet<Document> documents = new ListSet<Document>();
             public ListSet<MarkupResource> resources = new ListSet<MarkupResource>();
+            public ListSet<Annotation3DView> views = new ListSet<Annotation3DView>();
             public int Saves;
             public override DbSet<User> Users { get { return users; } set { } }
             public override DbSet<Group> Groups { get { return groups; } set { } }
@@ -64,6 +66,7 @@ namespace Mirilix.Tests.StudioData
             public override DbSet<HistoryChat> HistoryChats { get { return chats; } set { } }
             public override DbSet<Document> Documents { get { return documents; } set { } }
             public override DbSet<MarkupResource> MarkupResources { get { return resources; } set { } }
+            public override DbSet<Annotation3DView> Annotation3DView { get { return views; } set { } }
             public override int SaveChanges() { return ++Saves; }
         }
 
@@ -222,6 +225,32 @@ namespace Mirilix.Tests.StudioData
 
             Assert.Equal(CErrorCodes.ERROR_C_NODOCUMENT, Refusal(() => Run<StudioOperationDownloadMarkupResources, DownloadMarkupResourcesRequest>(
                 new DownloadMarkupResourcesRequest { DocumentID = 99, MarkupResourceIDs = new List<int> { 1 } }, context, ann, "DownloadMarkupResources")));
+        }
+    
+        [Fact]
+        public void A_documents_3d_views_are_listed_with_their_size_by_annotation_and_only_in_version_2_sessions()
+        {
+            var context = SessionOf(ann);
+            var document = new Document { DocumentID = 20, Session = context.sessions.Rows[0] };
+            context.documents.Rows.Add(document);
+            context.views.Rows.AddRange(new[]
+            {
+                new Annotation3DView { Annotation3DViewID = 2, DocumentID = 20, AnnotationXRef = 11, Name = "Side", Blob = new byte[5] },
+                new Annotation3DView { Annotation3DViewID = 1, DocumentID = 20, AnnotationXRef = 12, Name = "Top", PageIndex = 3 },
+                new Annotation3DView { Annotation3DViewID = 3, DocumentID = 21, AnnotationXRef = 11, Name = "Other" },
+            });
+
+            var all = (Mirilix.Studio.Data.ResponseObjects.MirilixCollaborationResponse)Run<StudioOperationGetDocument3DViews, GetDocument3DViewsRequest>(
+                new GetDocument3DViewsRequest { DocumentID = 20 }, context, ann, "ExecuteInternal");
+            Assert.Equal(new[] { "Top", "Side" }, all.Annotation3DViews.Select(v => v.Name));
+            Assert.Equal(new[] { 0, 5 }, all.Annotation3DViews.Select(v => v.Size));
+
+            var one = (Mirilix.Studio.Data.ResponseObjects.MirilixCollaborationResponse)Run<StudioOperationGetAnnotation3DViews, GetAnnotation3DViewsRequest>(
+                new GetAnnotation3DViewsRequest { DocumentID = 20, AnnotationXRef = 11 }, context, ann, "ExecuteInternal");
+            Assert.Equal(2, Assert.Single(one.Annotation3DViews).ID);
+
+            document.Session.Version = 1;
+            Assert.Equal(11011, Refusal(() => Run<StudioOperationGetDocument3DViews, GetDocument3DViewsRequest>(new GetDocument3DViewsRequest { DocumentID = 20 }, context, ann, "ExecuteInternal")));
         }
     }
 }
