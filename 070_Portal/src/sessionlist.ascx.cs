@@ -310,6 +310,38 @@ public partial class Controls_sessionlist : System.Web.UI.UserControl
         meetingGrid.DataBind();
     }
 
+    /// <summary>
+    /// The sessions as list rows (host by e-mail, status by its text in the enumerations table),
+    /// searched and ordered, cut to the range from..to; the page count goes to the session under
+    /// meetingListPageCount. With no paging (from of -1) every row is returned.
+    /// </summary>
+    protected IQueryable<SessionListItem> GetData(ref int from, ref int to, out int itemCount)
+    {
+        var sdc = StudioUtilities.CreateStudioDbContext();
+        var sessionQuery = sdc.Sessions.Select(s => new SessionListItem
+        {
+            Type = s.Type,
+            Name = s.Name,
+            UserID = s.Owner.Email,
+            Status = sdc.Enumerations.Where(en => en.Type == "SessionStatus" && en.Value == (int)s.Status).Select(en => en.Text).FirstOrDefault(),
+            Permission = s.Permission,
+            PublicID = s.PublicID,
+            Created = s.Created,
+            SessionStatus = (int)s.Status,
+            LastConnected = s.LastConnected
+        });
+
+        sessionQuery = AddSearchCriteria(sessionQuery);
+
+        if (from < 0)
+        {
+            itemCount = sessionQuery.Count();
+            return sessionQuery;
+        }
+
+        return GridViewUtilities.GetPageGeneric(ref from, ref to, m_ItemsPerPage, out itemCount, sessionQuery, "meetingListPageCount", "meetingListPage", Session).AsQueryable();
+    }
+
     protected IQueryable<SessionListItem> AddSearchCriteria(IQueryable<SessionListItem> sessionQuery)
     {
         int searchEnabled = 0;
