@@ -3,8 +3,10 @@ using System.Linq;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
+using Mirilix.Core.Utilities.Collaboration;
 using Mirilix.Studio.Data;
 using Mirilix.Studio.Data.EntityModel;
+using Mirilix.Studio.Data.QRequests;
 using Mirilix.Studio.Notifications;
 
 
@@ -90,7 +92,7 @@ public class Controls_tilestatus : System.Web.UI.UserControl
     /// </summary>
     private void LoadAllSessionDocuments(Session sessionToLoad, StudioDbContext context)
     {
-        var session_docs = context.Documents.Where(sessiondoc => (sessiondoc.Session.SessionID == sessionToLoad.SessionID && sessiondoc.Status == (int)DocumentStatus.CurrentDocument)).ToList<Document>();
+        var session_docs = context.Documents.Where(sessiondoc => (sessiondoc.Session.SessionID == sessionToLoad.SessionID && sessiondoc.Status == (int)DocumentStatus.Active)).ToList<Document>();
 
         // Dynamically added rows are not restored on postback, so the table is rebuilt from
         // scratch each time and cleared first to avoid mixing results from two lookups.
@@ -193,19 +195,19 @@ public class Controls_tilestatus : System.Web.UI.UserControl
         // Return text describing how tiling went.
         switch (tileRenderStatus)
         {
-            case (int)TileRenderStatus.SkippedDueToPageCount:
+            case (int)StudioTileRenderState.PageCountSkipped:
                 return "Tiles skipped: Page count";
-            case (int)TileRenderStatus.SkippedDueToPageDimension:
+            case (int)StudioTileRenderState.PageDimSkipped:
                 return "Tiles skipped: Page dimension";
-            case (int)TileRenderStatus.SkippedInvalidFile:
+            case (int)StudioTileRenderState.TileSkipped:
                 return "Tiles skipped.";
-            case (int)TileRenderStatus.TileRenderingOK:
+            case (int)StudioTileRenderState.TileComplete:
                 return "Tiles done.";
-            case (int)TileRenderStatus.TileRenderingNone:
+            case (int)StudioTileRenderState.NotRequested:
                 return "No tiles requested.";
-            case (int)TileRenderStatus.TileRenderingInvalidated:
+            case (int)StudioTileRenderState.TileInvalid:
                 return "Tiles invalid.";
-            case (int)TileRenderStatus.TileRenderingException:
+            case (int)StudioTileRenderState.ErrorTiling:
                 return "Error during tiling.";
         }
         return "Unknown tile status.";
@@ -222,17 +224,17 @@ public class Controls_tilestatus : System.Web.UI.UserControl
         {
             // Page-count and page-dimension skips have no case here, so their manifest cell shows
             // the fallback text.
-            case (int)TileRenderStatus.SkippedInvalidFile:
+            case (int)StudioTileRenderState.TileSkipped:
                 return "No tiles made.";
-            case (int)TileRenderStatus.TileRenderingOK:
+            case (int)StudioTileRenderState.TileComplete:
                 return ("<a href=\"" + HttpUtility.HtmlAttributeEncode(manifestURL) + "\"> Click Here to Download Manifest </a>");
-            case (int)TileRenderStatus.TileRenderingNone:
+            case (int)StudioTileRenderState.NotRequested:
                 return "No tiles requested.";
-            case (int)TileRenderStatus.TileRenderingInvalidated:
+            case (int)StudioTileRenderState.TileInvalid:
                 // An invalidated render still links to the manifest URL stored from the earlier
                 // render.
                 return ("<a href=\"" +HttpUtility.HtmlAttributeEncode(manifestURL)+ "\"> Click Here for Old Manifest </a>");
-            case (int)TileRenderStatus.TileRenderingException:
+            case (int)StudioTileRenderState.ErrorTiling:
                 return "Error during tiling.";
         }
         return "Unknown tile status.";
@@ -266,7 +268,7 @@ public class Controls_tilestatus : System.Web.UI.UserControl
                     foreach (var doc in session.Documents)
                     {
                         // Non-current documents are skipped, matching the listing above.
-                        if (doc.Status == (int)DocumentStatus.CurrentDocument)
+                        if (doc.Status == (int)DocumentStatus.Active)
                         {
                             // The publisher is resolved again for every item. Nothing in this
                             // method keeps it between iterations.
@@ -369,8 +371,8 @@ public class Controls_tilestatus : System.Web.UI.UserControl
                     {
                         // Both conditions must hold: a current document that also ended in an
                         // exception.
-                        if (doc.Status == (int)DocumentStatus.CurrentDocument
-                            && doc.DocumentS3Content.TileRenderState == (int)TileRenderStatus.TileRenderingException)
+                        if (doc.Status == (int)DocumentStatus.Active
+                            && doc.DocumentS3Content.TileRenderState == (int)StudioTileRenderState.ErrorTiling)
                         {
                             INotificationPublisher publisher = Mirilix.Studio.Data.StudioContainer.Instance.ResolveNotificationPublisher();
                             publisher.Publish<SessionDocumentChangeNotification>(new SessionDocumentChangeNotification
@@ -408,7 +410,7 @@ public class Controls_tilestatus : System.Web.UI.UserControl
                 {
                     // Folders are excluded first. The state is then read from
                     // ProjectItemS3Content, which must exist for every non-folder item.
-                    if (item.IsFolder == false && item.ProjectItemS3Content.TileRenderState == (int)TileRenderStatus.TileRenderingException)
+                    if (item.IsFolder == false && item.ProjectItemS3Content.TileRenderState == (int)StudioTileRenderState.ErrorTiling)
                     {
                         var itemRevisions = item.ProjectItemHistories.Select(h =>
                         {
@@ -496,13 +498,13 @@ public class Controls_tilestatus : System.Web.UI.UserControl
                     {
                         manifestLocation = "Manifest not available";
                     }
-                    if (item.ProjectItemS3Content.TileRenderState == (int)TileRenderStatus.TileRenderingOK)
+                    if (item.ProjectItemS3Content.TileRenderState == (int)StudioTileRenderState.TileComplete)
                     {
                         // This is markup, so the label must not encode it. The URL is
                         // attribute-encoded for the href.
                         manifestLocation = "<a href=\"" + HttpUtility.HtmlAttributeEncode(item.ProjectItemS3Content.TileManifestURL) + "\"> Click Here to Download Manifest </a>";
                     }
-                    if (item.ProjectItemS3Content.TileRenderState == (int)TileRenderStatus.TileRenderingInvalidated)
+                    if (item.ProjectItemS3Content.TileRenderState == (int)StudioTileRenderState.TileInvalid)
                     {
                         manifestLocation = "Tiles have been invalidated.";
                     }
@@ -636,11 +638,11 @@ public class Controls_tilestatus : System.Web.UI.UserControl
                         manifestLocation = "Manifest not available";
                     }
                     // The same last-match-wins rules apply as in the project item lookup.
-                    if (item.DocumentS3Content.TileRenderState == (int)TileRenderStatus.TileRenderingOK)
+                    if (item.DocumentS3Content.TileRenderState == (int)StudioTileRenderState.TileComplete)
                     {
                         manifestLocation = "<a href=\"" + HttpUtility.HtmlAttributeEncode(item.DocumentS3Content.TileManifestURL) + "\"> Click Here to Download Manifest </a>";
                     }
-                    if (item.DocumentS3Content.TileRenderState == (int)TileRenderStatus.TileRenderingInvalidated)
+                    if (item.DocumentS3Content.TileRenderState == (int)StudioTileRenderState.TileInvalid)
                     {
                         manifestLocation = "Tiles have been invalidated.";
                     }
