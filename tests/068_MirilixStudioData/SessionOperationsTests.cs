@@ -17,8 +17,8 @@ namespace Mirilix.Tests.StudioData
 {
     /// <summary>
     /// Creating a group, setting a session's permission for an attendee or a group, paging a
-    /// session's chat history, downloading a document's markup resources and listing its 3D views,
-    /// over a context whose tables are lists in memory (the real database's connection is a hidden
+    /// session's chat history, downloading a document's markup resources, listing its 3D views, and
+    /// the collaboration server's attendee status message and session exit, over a context whose tables are lists in memory (the real database's connection is a hidden
     /// string). Execute first checks the client's user agent, whose pattern is a hidden string,
     /// so the tests call the work behind that check.
     /// </summary>
@@ -54,6 +54,8 @@ namespace Mirilix.Tests.StudioData
             public ListSet<Document> documents = new ListSet<Document>();
             public ListSet<MarkupResource> resources = new ListSet<MarkupResource>();
             public ListSet<Annotation3DView> views = new ListSet<Annotation3DView>();
+            public ListSet<AttendeeStatusUpdate> statusUpdates = new ListSet<AttendeeStatusUpdate>();
+            public ListSet<UserRole> roles = new ListSet<UserRole>();
             public int Saves;
             public override DbSet<User> Users { get { return users; } set { } }
             public override DbSet<Group> Groups { get { return groups; } set { } }
@@ -67,6 +69,8 @@ namespace Mirilix.Tests.StudioData
             public override DbSet<Document> Documents { get { return documents; } set { } }
             public override DbSet<MarkupResource> MarkupResources { get { return resources; } set { } }
             public override DbSet<Annotation3DView> Annotation3DView { get { return views; } set { } }
+            public override DbSet<AttendeeStatusUpdate> AttendeeStatusUpdate { get { return statusUpdates; } set { } }
+            public override DbSet<UserRole> UserRoles { get { return roles; } set { } }
             public override int SaveChanges() { return ++Saves; }
         }
 
@@ -251,6 +255,45 @@ namespace Mirilix.Tests.StudioData
 
             document.Session.Version = 1;
             Assert.Equal(11011, Refusal(() => Run<StudioOperationGetDocument3DViews, GetDocument3DViewsRequest>(new GetDocument3DViewsRequest { DocumentID = 20 }, context, ann, "ExecuteInternal")));
+        }
+    
+        [Fact]
+        public void An_attendees_status_message_is_stored_with_its_update_and_the_servers_chat_line_goes_to_the_history()
+        {
+            var context = SessionOf(ann, bob);
+            context.sessions.Rows[0].Type = (int)UserAccessControlMode.OpenAccess;
+            Func<string, SetAttendeeStatusMessageRequest> set = message => new SetAttendeeStatusMessageRequest
+            {
+                UserEmail = "bob@example.com", PublicSessionID = "123-456-789", AttendeeStatusMessage = message, ChatMessage = "updated attendee-status-message to: " + message
+            };
+
+            Run<StudioOperationSetAttendeeStatusMessage, SetAttendeeStatusMessageRequest>(set("away"), context, bob, "DoExecute");
+            Assert.Equal("away", context.attendees.Rows.Single(a => a.UserID == 2).StatusMessage);
+            Assert.Equal("away", Assert.Single(context.statusUpdates.Rows).StatusMessage);
+            var line = Assert.Single(context.chats.Rows);
+            Assert.Equal("updated attendee-status-message to: away", line.ChatText);
+            Assert.Equal((int)ChatTypeEnum.Attendee, line.Type);
+
+            Run<StudioOperationSetAttendeeStatusMessage, SetAttendeeStatusMessageRequest>(set(""), context, bob, "DoExecute");
+            Assert.Equal("", context.attendees.Rows.Single(a => a.UserID == 2).StatusMessage);
+            Assert.Single(context.statusUpdates.Rows);
+            Assert.Equal(2, context.chats.Rows.Count);
+        }
+
+        [Fact]
+        public void Exiting_a_session_marks_the_users_attendee_row_out_and_a_user_who_never_joined_is_refused()
+        {
+            var context = SessionOf(ann, bob);
+            var attendee = context.attendees.Rows.Single(a => a.UserID == 2);
+            attendee.Status = AttendeeStatus.In;
+            bob.Attendees.Add(attendee);
+
+            var userID = Run<StudioOperationExitSession, ExitSessionRequest>(new ExitSessionRequest { UserEmail = "bob@example.com", PublicSessionID = "123-456-789" }, context, bob, "ExitSession");
+            Assert.Equal(2, userID);
+            Assert.Equal(AttendeeStatus.Out, attendee.Status);
+
+            Assert.Equal(CErrorCodes.ERROR_C_NOATTENDEE, Refusal(() =>
+                Run<StudioOperationExitSession, ExitSessionRequest>(new ExitSessionRequest { UserEmail = "ann@example.com", PublicSessionID = "123-456-789" }, context, ann, "ExitSession")));
         }
     }
 }
