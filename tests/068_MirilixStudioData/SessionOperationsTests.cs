@@ -1,0 +1,299 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Data.Entity;
+using System.Linq;
+using System.Linq.Expressions;
+using System.Reflection;
+using System.Security.Principal;
+using Mirilix.Core.Utilities.Collaboration;
+using Mirilix.Studio.Data;
+using Mirilix.Studio.Data.EntityModel;
+using Xunit;
+using Session = Mirilix.Studio.Data.EntityModel.Session;
+using User = Mirilix.Studio.Data.EntityModel.User;
+
+namespace Mirilix.Tests.StudioData
+{
+    /// <summary>
+    /// Creating a group, setting a session's permission for an attendee or a group, paging a
+    /// session's chat history, downloading a document's markup resources, listing its 3D views, and
+    /// the collaboration server's attendee status message and session exit, over a context whose tables are lists in memory (the real database's connection is a hidden
+    /// string). Execute first checks the client's user agent, whose pattern is a hidden string,
+    /// so the tests call the work behind that check.
+    /// </summary>
+    public class SessionOperationsTests
+    {
+        // A table held in a list: rows added and removed stay in the list.
+        private class ListSet<T> : DbSet<T>, IQueryable<T> where T : class
+        {
+            public readonly List<T> Rows;
+            public ListSet(params T[] rows) { Rows = rows.ToList(); }
+            private IQueryable<T> Query { get { return Rows.AsQueryable(); } }
+            Expression IQueryable.Expression { get { return Query.Expression; } }
+            Type IQueryable.ElementType { get { return typeof(T); } }
+            IQueryProvider IQueryable.Provider { get { return Query.Provider; } }
+            IEnumerator<T> IEnumerable<T>.GetEnumerator() { return Rows.ToList().GetEnumerator(); }
+            IEnumerator IEnumerable.GetEnumerator() { return Rows.ToList().GetEnumerator(); }
+            public override T Add(T entity) { Rows.Add(entity); return entity; }
+            public override T Remove(T entity) { Rows.Remove(entity); return entity; }
+            public override IEnumerable<T> RemoveRange(IEnumerable<T> entities) { var gone = entities.ToList(); Rows.RemoveAll(gone.Contains); return gone; }
+        }
+
+        private class MemoryContext : StudioDbContext
+        {
+            public ListSet<User> users = new ListSet<User>();
+            public ListSet<Group> groups = new ListSet<Group>();
+            public ListSet<Session> sessions = new ListSet<Session>();
+            public ListSet<Attendee> attendees = new ListSet<Attendee>();
+            public ListSet<UserSessionPermission> userPermissions = new ListSet<UserSessionPermission>();
+            public ListSet<GroupSessionPermission> groupPermissions = new ListSet<GroupSessionPermission>();
+            public ListSet<CachedSessionPermission> cached = new ListSet<CachedSessionPermission>();
+            public ListSet<SessionRestrictedUser> restricted = new ListSet<SessionRestrictedUser>();
+            public ListSet<HistoryChat> chats = new ListSet<HistoryChat>();
+            public ListSet<Document> documents = new ListSet<Document>();
+            public ListSet<MarkupResource> resources = new ListSet<MarkupResource>();
+            public ListSet<Annotation3DView> views = new ListSet<Annotation3DView>();
+            public ListSet<AttendeeStatusUpdate> statusUpdates = new ListSet<AttendeeStatusUpdate>();
+            public ListSet<UserRole> roles = new ListSet<UserRole>();
+            public int Saves;
+            public override DbSet<User> Users { get { return users; } set { } }
+            public override DbSet<Group> Groups { get { return groups; } set { } }
+            public override DbSet<Session> Sessions { get { return sessions; } set { } }
+            public override DbSet<Attendee> Attendees { get { return attendees; } set { } }
+            public override DbSet<UserSessionPermission> UserSessionPermissions { get { return userPermissions; } set { } }
+            public override DbSet<GroupSessionPermission> GroupSessionPermissions { get { return groupPermissions; } set { } }
+            public override DbSet<CachedSessionPermission> CachedSessionPermissions { get { return cached; } set { } }
+            public override DbSet<SessionRestrictedUser> SessionRestrictedUsers { get { return restricted; } set { } }
+            public override DbSet<HistoryChat> HistoryChats { get { return chats; } set { } }
+            public override DbSet<Document> Documents { get { return documents; } set { } }
+            public override DbSet<MarkupResource> MarkupResources { get { return resources; } set { } }
+            public override DbSet<Annotation3DView> Annotation3DView { get { return views; } set { } }
+            public override DbSet<AttendeeStatusUpdate> AttendeeStatusUpdate { get { return statusUpdates; } set { } }
+            public override DbSet<UserRole> UserRoles { get { return roles; } set { } }
+            public override int SaveChanges() { return ++Saves; }
+        }
+
+        private readonly User ann = new User { UserID = 1, Email = "ann@example.com", DefaultName = "Ann" };
+        private readonly User bob = new User { UserID = 2, Email = "bob@example.com", DefaultName = "Bob" };
+
+        private static object Run<TOp, TRequest>(TRequest request, MemoryContext context, User user, string work) where TOp : AStudioOperation<TRequest>
+        {
+            var opParams = new StudioOperationParams<TRequest> { Request = request, UserAgent = "Studio_Server/3.5", Identity = new GenericIdentity(user.Email) };
+            var op = (TOp)Activator.CreateInstance(typeof(TOp), opParams);
+            typeof(AStudioOperation<TRequest>).GetField("_dbContext", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(op, context);
+            try
+            {
+                return typeof(TOp).GetMethod(work, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(op, null);
+            }
+            catch (TargetInvocationException e)
+            {
+                throw e.InnerException;
+            }
+        }
+
+        private static int Refusal(Action work)
+        {
+            return Assert.Throws<StudioException>(work).ErrorCode;
+        }
+
+        [Fact]
+        public void A_group_is_created_for_its_owner_and_a_name_the_owner_already_uses_is_refused()
+        {
+            var context = new MemoryContext { users = new ListSet<User>(ann, bob), groups = new ListSet<Group>(new Group { GroupID = 3, Name = "Reviewers", Owner = bob }) };
+
+            Run<StudioOperationCreateGroup, CreateGroupRequest>(new CreateGroupRequest { GroupName = "Reviewers" }, context, ann, "CreateGroup");
+            var made = context.groups.Rows.Last();
+            Assert.Same(ann, made.Owner);
+            Assert.Equal("Reviewers", made.Name);
+            Assert.Equal(1, context.Saves);
+
+            Assert.Equal(CErrorCodes.ERROR_C_GROUP_EXISTS, Refusal(() =>
+                Run<StudioOperationCreateGroup, CreateGroupRequest>(new CreateGroupRequest { GroupName = "Reviewers" }, context, ann, "CreateGroup")));
+            Assert.Equal(2, context.groups.Rows.Count);
+        }
+
+        private MemoryContext SessionOf(User owner, params User[] attendees)
+        {
+            var session = new Session { SessionID = 7, PublicID = "123-456-789", UserID = owner.UserID, Version = 2, Type = (int)UserAccessControlMode.ClosedAccess };
+            session.CachedSessionPermissions.Add(new CachedSessionPermission());
+            var context = new MemoryContext { users = new ListSet<User>(ann, bob), sessions = new ListSet<Session>(session) };
+            context.cached.Rows.AddRange(session.CachedSessionPermissions);
+            foreach (var user in attendees)
+            {
+                context.attendees.Rows.Add(new Attendee { AttendeeID = 10 + user.UserID, UserID = user.UserID, SessionID = 7, Session = session, User = user });
+            }
+            return context;
+        }
+
+        [Fact]
+        public void An_attendees_permission_is_stored_changed_and_cleared_and_the_sessions_cached_permissions_dropped()
+        {
+            var context = SessionOf(ann, bob);
+            Func<int, UpdateSessionUserPermissionRequest> set = setting => new UpdateSessionUserPermissionRequest
+            {
+                PublicSessionID = "123-456-789", UserEmail = "bob@example.com", PermissionType = (int)SessionPermissionType.ManagePermissions, PermissionSetting = setting
+            };
+
+            Run<StudioOperationUpdateSessionUserPermission, UpdateSessionUserPermissionRequest>(set(1), context, ann, "UpdateSessionUserPermission");
+            var row = Assert.Single(context.userPermissions.Rows);
+            Assert.Equal(12, row.AttendeeID);
+            Assert.True(row.Allow);
+            Assert.Empty(context.cached.Rows);
+
+            Run<StudioOperationUpdateSessionUserPermission, UpdateSessionUserPermissionRequest>(set(0), context, ann, "UpdateSessionUserPermission");
+            Assert.False(Assert.Single(context.userPermissions.Rows).Allow);
+
+            Run<StudioOperationUpdateSessionUserPermission, UpdateSessionUserPermissionRequest>(set(-1), context, ann, "UpdateSessionUserPermission");
+            Assert.Empty(context.userPermissions.Rows);
+        }
+
+        [Fact]
+        public void A_permission_is_refused_for_a_user_who_never_attended_the_session()
+        {
+            var context = SessionOf(ann);
+            var request = new UpdateSessionUserPermissionRequest { PublicSessionID = "123-456-789", UserEmail = "bob@example.com", PermissionType = 1, PermissionSetting = 1 };
+
+            Assert.Equal(CErrorCodes.ERROR_C_NOATTENDEE, Refusal(() =>
+                Run<StudioOperationUpdateSessionUserPermission, UpdateSessionUserPermissionRequest>(request, context, ann, "UpdateSessionUserPermission")));
+            Assert.Empty(context.userPermissions.Rows);
+        }
+
+        [Fact]
+        public void A_group_permission_is_set_only_for_a_group_the_caller_owns()
+        {
+            var context = SessionOf(ann);
+            context.groups.Rows.Add(new Group { GroupID = 4, Name = "Team", Owner = ann });
+            context.groups.Rows.Add(new Group { GroupID = 5, Name = "Others", Owner = bob });
+            Func<string, UpdateSessionGroupPermissionRequest> set = name => new UpdateSessionGroupPermissionRequest
+            {
+                PublicSessionID = "123-456-789", GroupName = name, PermissionType = (int)SessionPermissionType.FullControl, PermissionSetting = 2
+            };
+
+            Run<StudioOperationUpdateSessionGroupPermission, UpdateSessionGroupPermissionRequest>(set("Team"), context, ann, "UpdateSessionGroupPermission");
+            var row = Assert.Single(context.groupPermissions.Rows);
+            Assert.Equal(4, row.GroupID);
+            Assert.Equal(7, row.SessionID);
+            Assert.False(row.Allow);
+
+            Assert.Equal(CErrorCodes.ERROR_C_NOGROUP, Refusal(() =>
+                Run<StudioOperationUpdateSessionGroupPermission, UpdateSessionGroupPermissionRequest>(set("Others"), context, ann, "UpdateSessionGroupPermission")));
+            Assert.Single(context.groupPermissions.Rows);
+        }
+
+        [Fact]
+        public void A_page_of_chat_history_starts_at_its_chat_id_leaves_deleted_chats_out_and_numbers_each_in_the_whole_history()
+        {
+            var context = SessionOf(ann);
+            var session = context.sessions.Rows[0];
+            var at = new DateTime(2026, 3, 1, 9, 0, 0, DateTimeKind.Utc);
+            Func<int, ChatHistoryItemStatus, HistoryChat> chat = (id, status) => new HistoryChat
+            {
+                HistoryID = id, Session = session, UserID = 1, UserName = "Ann", ChatText = "note " + id, TimeStamp = at.AddMinutes(id), Status = status,
+                MarkupIDs = StudioUtilities.String2ByteArray("3,7")
+            };
+            context.chats.Rows.AddRange(new[] { chat(1, ChatHistoryItemStatus.Active), chat(2, ChatHistoryItemStatus.Deleted), chat(3, ChatHistoryItemStatus.Active), chat(4, ChatHistoryItemStatus.Active), chat(5, ChatHistoryItemStatus.Active) });
+            context.chats.Rows.Add(new HistoryChat { HistoryID = 6, Session = new Session { SessionID = 8 }, ChatText = "elsewhere" });
+
+            var page = (Mirilix.Studio.Data.ResponseObjects.MirilixCollaborationResponse)Run<StudioOperationGetSessionChatHistory, GetSessionChatHistoryRequest>(
+                new GetSessionChatHistoryRequest { SessionID = "123-456-789", fromID = 4, count = 2, desc = true }, context, ann, "GetChatHistory");
+            Assert.Equal(new[] { 4, 3 }, page.Chats.Select(c => c.HistoryID));
+            Assert.Equal(new[] { 4, 3 }, page.Chats.Select(c => c.SequenceID));
+            Assert.Equal(at.AddMinutes(4).Ticks, page.Chats[0].TimeStamp);
+            Assert.Equal("3,7", page.Chats[0].MarkupIDs);
+
+            var all = (Mirilix.Studio.Data.ResponseObjects.MirilixCollaborationResponse)Run<StudioOperationGetSessionChatHistory, GetSessionChatHistoryRequest>(
+                new GetSessionChatHistoryRequest { SessionID = "123-456-789" }, context, ann, "GetChatHistory");
+            Assert.Equal(new[] { 1, 3, 4, 5 }, all.Chats.Select(c => c.HistoryID));
+        }
+
+        [Fact]
+        public void Markup_resources_come_as_base64_text_only_for_the_asked_document_and_only_with_data()
+        {
+            var context = SessionOf(ann);
+            var document = new Document { DocumentID = 20, Session = context.sessions.Rows[0] };
+            context.documents.Rows.Add(document);
+            context.resources.Rows.AddRange(new[]
+            {
+                new MarkupResource { MarkupResourceID = 1, DocumentID = 20, Blob = new byte[] { 1, 2, 3 } },
+                new MarkupResource { MarkupResourceID = 2, DocumentID = 20 },
+                new MarkupResource { MarkupResourceID = 3, DocumentID = 21, Blob = new byte[] { 9 } },
+                new MarkupResource { MarkupResourceID = 4, DocumentID = 20, Blob = new byte[] { 4 } },
+            });
+
+            var answer = (DownloadMarkupResourcesResponse)Run<StudioOperationDownloadMarkupResources, DownloadMarkupResourcesRequest>(
+                new DownloadMarkupResourcesRequest { DocumentID = 20, MarkupResourceIDs = new List<int> { 1, 2, 3 } }, context, ann, "DownloadMarkupResources");
+            var content = Assert.Single(answer.MarkupResourceContents);
+            Assert.Equal(1, content.Item1);
+            Assert.Equal("AQID", content.Item2);
+
+            Assert.Equal(CErrorCodes.ERROR_C_NODOCUMENT, Refusal(() => Run<StudioOperationDownloadMarkupResources, DownloadMarkupResourcesRequest>(
+                new DownloadMarkupResourcesRequest { DocumentID = 99, MarkupResourceIDs = new List<int> { 1 } }, context, ann, "DownloadMarkupResources")));
+        }
+    
+        [Fact]
+        public void A_documents_3d_views_are_listed_with_their_size_by_annotation_and_only_in_version_2_sessions()
+        {
+            var context = SessionOf(ann);
+            var document = new Document { DocumentID = 20, Session = context.sessions.Rows[0] };
+            context.documents.Rows.Add(document);
+            context.views.Rows.AddRange(new[]
+            {
+                new Annotation3DView { Annotation3DViewID = 2, DocumentID = 20, AnnotationXRef = 11, Name = "Side", Blob = new byte[5] },
+                new Annotation3DView { Annotation3DViewID = 1, DocumentID = 20, AnnotationXRef = 12, Name = "Top", PageIndex = 3 },
+                new Annotation3DView { Annotation3DViewID = 3, DocumentID = 21, AnnotationXRef = 11, Name = "Other" },
+            });
+
+            var all = (Mirilix.Studio.Data.ResponseObjects.MirilixCollaborationResponse)Run<StudioOperationGetDocument3DViews, GetDocument3DViewsRequest>(
+                new GetDocument3DViewsRequest { DocumentID = 20 }, context, ann, "ExecuteInternal");
+            Assert.Equal(new[] { "Top", "Side" }, all.Annotation3DViews.Select(v => v.Name));
+            Assert.Equal(new[] { 0, 5 }, all.Annotation3DViews.Select(v => v.Size));
+
+            var one = (Mirilix.Studio.Data.ResponseObjects.MirilixCollaborationResponse)Run<StudioOperationGetAnnotation3DViews, GetAnnotation3DViewsRequest>(
+                new GetAnnotation3DViewsRequest { DocumentID = 20, AnnotationXRef = 11 }, context, ann, "ExecuteInternal");
+            Assert.Equal(2, Assert.Single(one.Annotation3DViews).ID);
+
+            document.Session.Version = 1;
+            Assert.Equal(11011, Refusal(() => Run<StudioOperationGetDocument3DViews, GetDocument3DViewsRequest>(new GetDocument3DViewsRequest { DocumentID = 20 }, context, ann, "ExecuteInternal")));
+        }
+    
+        [Fact]
+        public void An_attendees_status_message_is_stored_with_its_update_and_the_servers_chat_line_goes_to_the_history()
+        {
+            var context = SessionOf(ann, bob);
+            context.sessions.Rows[0].Type = (int)UserAccessControlMode.OpenAccess;
+            Func<string, SetAttendeeStatusMessageRequest> set = message => new SetAttendeeStatusMessageRequest
+            {
+                UserEmail = "bob@example.com", PublicSessionID = "123-456-789", AttendeeStatusMessage = message, ChatMessage = "updated attendee-status-message to: " + message
+            };
+
+            Run<StudioOperationSetAttendeeStatusMessage, SetAttendeeStatusMessageRequest>(set("away"), context, bob, "DoExecute");
+            Assert.Equal("away", context.attendees.Rows.Single(a => a.UserID == 2).StatusMessage);
+            Assert.Equal("away", Assert.Single(context.statusUpdates.Rows).StatusMessage);
+            var line = Assert.Single(context.chats.Rows);
+            Assert.Equal("updated attendee-status-message to: away", line.ChatText);
+            Assert.Equal((int)ChatTypeEnum.Attendee, line.Type);
+
+            Run<StudioOperationSetAttendeeStatusMessage, SetAttendeeStatusMessageRequest>(set(""), context, bob, "DoExecute");
+            Assert.Equal("", context.attendees.Rows.Single(a => a.UserID == 2).StatusMessage);
+            Assert.Single(context.statusUpdates.Rows);
+            Assert.Equal(2, context.chats.Rows.Count);
+        }
+
+        [Fact]
+        public void Exiting_a_session_marks_the_users_attendee_row_out_and_a_user_who_never_joined_is_refused()
+        {
+            var context = SessionOf(ann, bob);
+            var attendee = context.attendees.Rows.Single(a => a.UserID == 2);
+            attendee.Status = AttendeeStatus.In;
+            bob.Attendees.Add(attendee);
+
+            var userID = Run<StudioOperationExitSession, ExitSessionRequest>(new ExitSessionRequest { UserEmail = "bob@example.com", PublicSessionID = "123-456-789" }, context, bob, "ExitSession");
+            Assert.Equal(2, userID);
+            Assert.Equal(AttendeeStatus.Out, attendee.Status);
+
+            Assert.Equal(CErrorCodes.ERROR_C_NOATTENDEE, Refusal(() =>
+                Run<StudioOperationExitSession, ExitSessionRequest>(new ExitSessionRequest { UserEmail = "ann@example.com", PublicSessionID = "123-456-789" }, context, ann, "ExitSession")));
+        }
+    }
+}
