@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces;
+using Mirilix.Studio.Client.SDK.Projects;
 
 namespace Mirilix.Revu.ViewModel.Core.Studio
 {
@@ -17,7 +18,7 @@ namespace Mirilix.Revu.ViewModel.Core.Studio
             DescendingComparer = new ReverseComparer<IStudioItemViewModel>(AscendingComparer);
         }
 
-        public override Interfaces.ColumnKeys Key => Interfaces.ColumnKeys.IssueId;
+        public override ColumnKeys Key => ColumnKeys.IssueId;
 
         public override string Header => Mirilix.Core.Localization.Properties.Resources.StrID;
 

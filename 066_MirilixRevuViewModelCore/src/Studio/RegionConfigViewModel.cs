@@ -7,6 +7,7 @@ using Mirilix.Core.Utilities.Eventing;
 using JetBrains.Annotations;
 
 namespace Mirilix.Revu.ViewModel.Core.Studio;
+using EventArgs = System.EventArgs;
 
 /// <summary>
 /// Menu item for one service region. It switches to that region's discovery address and is enabled

@@ -7,6 +7,7 @@ using Mirilix.Studio.Client.SDK.ServerManagement;
 using JetBrains.Annotations;
 
 namespace Mirilix.Revu.ViewModel.Core.Studio;
+using EventArgs = System.EventArgs;
 
 /// <summary>
 /// Menu item for one server URL. It switches to that URL and is enabled only while studio access is

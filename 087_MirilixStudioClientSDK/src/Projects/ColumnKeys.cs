@@ -24,6 +24,7 @@ namespace Mirilix.Studio.Client.SDK.Projects
 		IssueAssignee,
 		IssueStatus,
 		IssuePriority,
-		IssueDueDate
+		IssueDueDate,
+		IssueId
 	}
 }

@@ -1,7 +1,5 @@
 using Mirilix.Core.Localization;
 using Mirilix.Types.Core;
-using Mirilix.Windows.UI.WPF.Coordinates;
-using Mirilix.Windows.UI.WPF.Graphics;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Mirilix.Core.Localization;
 using Mirilix.Types.Core;
-using Mirilix.Windows.UI.WPF.Coordinates;
 
 namespace Mirilix.Windows.UI.WPF.Controls
 {

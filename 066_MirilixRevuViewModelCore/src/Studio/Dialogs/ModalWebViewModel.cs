@@ -21,7 +21,7 @@ namespace Mirilix.Revu.ViewModel.Core.Studio.Dialogs
         private bool _frameRequestClose;
 
 		public ModalWebViewModel(string title, string url, Func<FrameRequestEventArgs, bool> frameRequest
-			, Func<FrameLoadedEventArgs, Task<bool>> frameLoaded, string userAgent, bool noPrompt, bool clearToken)
+			, Func<FrameLoadedEventArgs, Task<bool>> frameLoaded, string userAgent, bool noPrompt, bool clearToken = false)
 		{
 			// Title and url must not be null; other arguments may be, and a null callback counts
 			// as "do not close".

@@ -5,7 +5,7 @@ namespace Mirilix.Revu.ViewModel.Core.Studio.Documents
     using Mirilix.Core.Utilities.Eventing;
     using Mirilix.Revu.ViewModel.Core.Studio.Interfaces;
     using Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents;
-    using Mirilix.Studio.API.Client.Model.Projects;
+    using Mirilix.Studio.API.Model;
 
     /// <summary>
     /// One submenu entry per existing session; it adds the current selection to that session.

@@ -13,6 +13,7 @@ using Mirilix.Studio.Client.SDK.Projects;
 
 namespace Mirilix.Revu.ViewModel.Core.Studio.Documents
 {
+    using EventArgs = System.EventArgs;
     /// <summary>
     /// Document list for one project: columns, context and action menus, cloud search and
     /// drag-and-drop upload into the current folder.

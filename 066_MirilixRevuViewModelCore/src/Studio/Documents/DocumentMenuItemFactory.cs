@@ -1,6 +1,5 @@
 using System;
 using Mirilix.Core.Utilities;
-using Mirilix.Revu.ViewModel.Core.Studio.Documents.MenuItems;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents;
 using Mirilix.Studio.Client.SDK.Projects;

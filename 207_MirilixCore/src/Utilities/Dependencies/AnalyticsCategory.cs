@@ -151,6 +151,9 @@ namespace Mirilix.Core.Utilities.Dependencies
 
         // The collaboration SDK tracks project file check-ins under the first, session follow requests under the second.
         StudioCheckIn,
-        REALTIME_COLLAB
+        REALTIME_COLLAB,
+
+        // The sign-in web view reports a page that failed to load (reason and exit code) under it.
+        WebViewState
     }
 }

@@ -2,7 +2,7 @@ namespace Mirilix.Windows.UI.WinForms.Controls.Utilities {
 	using Mirilix.Core.Localization;
 	using Mirilix.Core.Utilities.Interop;
 	using Mirilix.Core.Utilities.UI.Support;
-	using Mirilix.Windows.UI.Themes.BBTheme;
+	using Mirilix.Windows.UI.Themes;
 	using System;
 	using System.Collections.Generic;
 	using System.Drawing;
