@@ -16,6 +16,10 @@ namespace Mirilix.Studio.API.Model
         ReadOnly = 1,
         Review = 2,
         Access = 3,
-        DeleteFolder = 4
+        DeleteFolder = 4,
+        // A folder whose files carry their own permissions: each file's permission decides, not the folder's
+        FileOnly = 5,
+        // The same level as the permission checks name it: the folder has no permission of its own
+        Missing = 5
     }
 }

@@ -7,12 +7,13 @@ using Mirilix.Revu.ViewModel.Core.Studio.Documents;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces;
 using Mirilix.Revu.ViewModel.Core.Threading;
 using Mirilix.Core.Localization;
-using Mirilix.Studio.API.Client.Model.ProjectItems;
+using Mirilix.Studio.API.Model;
 using Mirilix.Studio.Client.SDK.Projects;
 using Mirilix.Studio.Client.SDK.Projects.ProjectItems;
 
 namespace Mirilix.Revu.ViewModel.Core.Studio
 {
+    using EventArgs = System.EventArgs;
     /// <summary>
     /// Documents tab: owns the root folder view and tracks which folder collection is currently
     /// open.

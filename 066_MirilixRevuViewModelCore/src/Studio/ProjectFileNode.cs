@@ -3,10 +3,10 @@ using System.IO;
 using System.Threading.Tasks;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.IO;
-using Mirilix.Revu.ViewModel.Core.Studio.Extensions.Projects;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents;
 using Mirilix.Studio.API.Client.Model;
+using Mirilix.Studio.API.Model;
 using Mirilix.Studio.Client.SDK.Projects;
 using Mirilix.Studio.Client.SDK.Projects.Cache;
 using Mirilix.Studio.Client.SDK.Sessions;
@@ -47,7 +47,7 @@ public class ProjectFileNode : ProjectFileTreeViewItem, IProjectFileNode
         if(pendingChange is not null)
         {
             IsRogueEdit    = pendingChange.State is PendingChangeState.RogueEdit;
-            IsInConflict   = pendingChange.State is PendingChangeState.Conflicted;
+            IsInConflict   = pendingChange.State is PendingChangeState.Conflict;
         }
     }
 
@@ -203,7 +203,7 @@ public class ProjectFileNode : ProjectFileTreeViewItem, IProjectFileNode
         return null;
     }
 
-    public bool IsCheckedOutByMe => ProjectFile.Info.Status == ProjectFileState.Checkout;
+    public bool IsCheckedOutByMe => ProjectFile.Info.Status == ProjectFileState.CheckedOutByMe;
     /// <summary>
     /// Re-raises only IsCheckedOutByMe, so other status-based properties are not refreshed by this
     /// call.
@@ -241,8 +241,8 @@ public class ProjectFileNode : ProjectFileTreeViewItem, IProjectFileNode
     /// True for a checkout by anyone, including this user.
     /// </summary>
     public bool IsCheckedOut() => ProjectFile.Info.Status
-                               is ProjectFileState.CheckoutByOther
-                               or ProjectFileState.Checkout;
+                               is ProjectFileState.CheckedOut
+                               or ProjectFileState.CheckedOutByMe;
 
     #region IProjectFileNode Interface
 

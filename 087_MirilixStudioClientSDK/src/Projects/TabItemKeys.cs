@@ -10,6 +10,7 @@ namespace Mirilix.Studio.Client.SDK.Projects
 		/// </summary>
 		Documents,
 		Drawings,
-		Issues
+		Issues,
+		None
 	}
 }

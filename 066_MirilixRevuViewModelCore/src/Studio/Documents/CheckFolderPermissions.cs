@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents;
 using Mirilix.Studio.API.Client.Model;
+using Mirilix.Studio.API.Model;
 using Mirilix.Studio.Client.SDK.Projects;
 
 namespace Mirilix.Revu.ViewModel.Core.Studio.Documents

@@ -7,7 +7,6 @@ namespace Mirilix.Revu.ViewModel.Core.Studio.Documents
     using Mirilix.Core.Localization;
     using Mirilix.Core.Utilities;
     using Mirilix.Core.Utilities.Eventing;
-    using Mirilix.Revu.Model.Core.Studio.Projects;
     using Mirilix.Revu.ViewModel.Core.Interfaces;
     using Mirilix.Revu.ViewModel.Core.Studio.Interfaces;
     using Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents;

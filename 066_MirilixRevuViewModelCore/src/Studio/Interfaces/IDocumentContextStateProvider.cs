@@ -1,4 +1,3 @@
-using Mirilix.Revu.Model.Core.Comparers;
 using Mirilix.Revu.ViewModel.Core.Studio.Documents;
 
 namespace Mirilix.Revu.ViewModel.Core.Studio.Interfaces

@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Mirilix.Core.Utilities;
-using Mirilix.Revu.ViewModel.Core.Enums;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents;
-using Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Projects;
 using Mirilix.Revu.ViewModel.Core.Threading;
 
 namespace Mirilix.Revu.ViewModel.Core.Studio.Interfaces

@@ -38,6 +38,16 @@ namespace Mirilix.Core.Utilities.Eventing.Weak
             }
         }
 
+        public void Subscribe<T>(string pEventName, EventHandler<T> pHandler) where T : EventArgs
+        {
+            Subscribe<T>(pEventName, (Delegate)pHandler);
+        }
+
+        public void Unsubscribe<T>(string pEventName, EventHandler<T> pHandler) where T : EventArgs
+        {
+            Unsubscribe<T>(pEventName, (Delegate)pHandler);
+        }
+
         public void Unsubscribe<T>(string pEventName, Delegate pHandler) where T : EventArgs
         {
             lock (_syncRoot)
