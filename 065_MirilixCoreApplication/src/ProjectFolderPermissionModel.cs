@@ -1,4 +1,5 @@
 using Mirilix.Studio.API.Client.Model;
+using Mirilix.Studio.API.Model;
 using System;
 using System.Diagnostics;
 using System.Threading.Tasks;

@@ -1,4 +1,5 @@
 using Mirilix.Studio.API.Client.Model;
+using Mirilix.Studio.API.Model;
 using Mirilix.Studio.API.Client.Model.ProjectPermissions;
 using Mirilix.Studio.Client.SDK.Projects;
 using System;

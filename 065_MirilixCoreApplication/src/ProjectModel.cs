@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Mirilix.Core.Localization;
 using Mirilix.Studio.API.Client.Model;
+using Mirilix.Studio.API.Model;
 using Mirilix.Studio.Client.SDK.Projects;
 using Mirilix.Studio.API.Client.Model.Projects;
 

@@ -6,8 +6,8 @@ using System.Threading.Tasks;
 using Mirilix.Studio.Client.SDK.Projects;
 using Mirilix.Studio.API.Client.Model.ProjectPermissions;
 using Mirilix.Studio.API.Client.Model.SessionPermissions;
-using PermissionTypes = Mirilix.Studio.API.Client.Model.RESTProjectPermissionType;
-using PermissionStatus = Mirilix.Studio.API.Client.Model.RESTPermissionSetting;
+using PermissionTypes = Mirilix.Studio.API.Model.RESTProjectPermissionType;
+using PermissionStatus = Mirilix.Studio.API.Model.RESTPermissionSetting;
 using System.Diagnostics.CodeAnalysis;
 
 

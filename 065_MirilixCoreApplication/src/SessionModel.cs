@@ -8,7 +8,7 @@ using Mirilix.Core.Logger;
 using Mirilix.Core.Localization;
 
 using Mirilix.Studio.Client.SDK.Sessions;
-using Mirilix.Studio.Client.SDK.Sessions.SessionPrivileges;
+using static Mirilix.Studio.Client.SDK.Sessions.SessionPrivileges;
 using Mirilix.Studio.Client.SDK.Sessions.ServerState;
 
 namespace Mirilix.Core.Application

@@ -4,7 +4,7 @@ using System.Threading.Tasks;
 using Mirilix.Core.Logger;
 
 using Mirilix.Studio.Client.SDK.Sessions.ServerState;
-using Mirilix.Studio.Client.SDK.Sessions.SessionPrivileges;
+using static Mirilix.Studio.Client.SDK.Sessions.SessionPrivileges;
 
 using Mirilix.Studio.API.Client.Model;
 

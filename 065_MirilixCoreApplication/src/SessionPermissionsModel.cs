@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Mirilix.Studio.Client.SDK.Sessions.ServerState;
-using Mirilix.Studio.Client.SDK.Sessions.SessionPrivileges;
+using static Mirilix.Studio.Client.SDK.Sessions.SessionPrivileges;
 
 namespace Mirilix.Core.Application
 {
