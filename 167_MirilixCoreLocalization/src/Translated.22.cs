@@ -839,5 +839,9 @@ namespace Mirilix.Core.Localization {
 		public string StrSoftLight1 {
 			get { return Resources.StrSoftLight1; }
 		}
+
+		public string StrSort {
+			get { return Resources.StrSort; }
+		}
 	}
 }

@@ -180,7 +180,7 @@ namespace Mirilix.Revu.ViewModel.Core.Studio.Issues
                 null,
                 new FilterMenuItemViewModel(ClosedReverseFilter),
                 null,
-                new CommandMenuItemViewModel(CoreLoc.Translated.StrClearAllFilters, ClearAllFiltersCommand)
+                new CommandMenuItemViewModel(CoreLoc.Translated.StrClearFilters, ClearAllFiltersCommand)
             };
         }
         #endregion
