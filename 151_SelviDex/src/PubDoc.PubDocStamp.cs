@@ -244,7 +244,7 @@ namespace SelviDex
 				// mode enumeration.
 				if (m_Stamp != null && value >= 0 && value <= 12)
 				{
-					m_Stamp.BlendMode = (LiveEnums.bcePDFTransparencyBlendMode) value;
+					m_Stamp.BlendMode = (int)(LiveEnums.bcePDFTransparencyBlendMode) value;
 				}
 			}
 		}

@@ -7,6 +7,7 @@ namespace Mirilix.Tests.ServerReporting
 {
     /// <summary>The reporting site's database connection: read from the conversion server's basicconfig.xml (its
     /// FLSQL listener), found through the server's registry key; a custom string in the registry wins.</summary>
+    [Collection("Server registry key")]   // 264's window tests own the same key
     public class DataLayerTests
     {
         private const string Key = @"SOFTWARE\Mirilix Software\Server";

@@ -46,7 +46,7 @@ namespace SelviDex.GUI
             {
                 // Write-only; the stamp is converted before being handed to the inner preview as
                 // its annotation.
-                this.atp.Annotation = value.ᐁ();
+                this.atp.Annotation = value.AsTSAnnotation();
             }
         }
 

@@ -127,7 +127,7 @@ namespace Mirilix.Utilities.Server
 				string path = "";
 
 				// Determine the location of the all users start folder from the registry
-				RegistryKey regKey = Registry.LocalMachine.OpenSubKey(MIRILIX_SOFTWARE + @"\Brewery\V45\CommonEnvironment");
+				RegistryKey regKey = Registry.LocalMachine.OpenSubKey("SOFTWARE" + MIRILIX_SOFTWARE + @"\Brewery\V45\CommonEnvironment");
 				if ( regKey != null )
 				{
 					//there is a registry key
