@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using Server_Config_Tool;
@@ -21,6 +22,15 @@ namespace Mirilix.Tests.Part264
     {
         private const string ServerKey = @"SOFTWARE\Mirilix Software\Server";
         private const string EnvironmentKey = @"SOFTWARE\Mirilix Software\Brewery\V45\CommonEnvironment";
+        private const string BreweryKey = @"SOFTWARE\Mirilix Software\Brewery";
+
+        /// <summary>The message of a shown message box (Mono's box keeps it in a field of its own).</summary>
+        private static string BoxText(Form box)
+        {
+            return box.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic)
+                .Where(f => f.FieldType == typeof(string)).Select(f => (string)f.GetValue(box))
+                .Where(t => t != null && t != box.Text).OrderByDescending(t => t.Length).FirstOrDefault();
+        }
 
         [Fact]
         public void ApplyWritesTheChangedTimeoutAndANewWindowReadsItBack()
@@ -44,6 +54,7 @@ namespace Mirilix.Tests.Part264
             }
             Assert.Null(Registry.LocalMachine.OpenSubKey(ServerKey));   // the test owns the keys
             Assert.Null(Registry.LocalMachine.OpenSubKey(EnvironmentKey));
+            bool hadBrewery = Registry.LocalMachine.OpenSubKey(BreweryKey) != null;
             var asked = new List<string>();
             var answer = new Timer { Interval = 200 };
             answer.Tick += (s, e) =>
@@ -92,8 +103,57 @@ namespace Mirilix.Tests.Part264
             {
                 answer.Dispose();
                 Registry.LocalMachine.DeleteSubKeyTree(ServerKey, false);
-                Registry.LocalMachine.DeleteSubKeyTree(EnvironmentKey, false);
+                Registry.LocalMachine.DeleteSubKeyTree(hadBrewery ? EnvironmentKey : BreweryKey, false);
                 foreach (string file in files) File.Delete(file);
+                Directory.Delete(folder, true);
+            }
+        }
+
+        /// <summary>Without the server's basicconfig.xml the window says which file is missing and closes.</summary>
+        [Fact]
+        public void AFolderWithoutTheBasicConfigurationIsReportedAndTheWindowCloses()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "server-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            string told = null;
+            int ticks = 0;
+            var answer = new Timer { Interval = 200 };
+            answer.Tick += (s, e) =>
+            {
+                ticks++;
+                foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
+                {
+                    string text = BoxText(box);
+                    if (ticks < 100 && (text == null || !text.Contains("basicconfig.xml"))) continue;   // after 20 s any box goes
+                    told = text;
+                    box.Controls.OfType<Button>().First().PerformClick();
+                }
+            };
+            Assert.Null(Registry.LocalMachine.OpenSubKey(ServerKey));
+            Assert.Null(Registry.LocalMachine.OpenSubKey(EnvironmentKey));
+            bool hadBrewery = Registry.LocalMachine.OpenSubKey(BreweryKey) != null;
+            try
+            {
+                using (var k = Registry.LocalMachine.CreateSubKey(ServerKey)) { k.SetValue("config", folder + "/config.xml"); k.SetValue("Mode", "0"); }
+                using (var k = Registry.LocalMachine.CreateSubKey(EnvironmentKey)) k.SetValue("TrayletBBQStartup", folder + "/menu");
+                if (ServerConfigTool.log == null)
+                    ServerConfigTool.log = new Mirilix.Utilities.Lager();
+
+                using (var window = new ServerConfigTool())
+                {
+                    answer.Start();
+                    window.Show();
+                    Application.DoEvents();
+                    answer.Stop();
+                    Assert.StartsWith("The basicconfig.xml file cannot be found in the Conversion Server folder.", told);
+                    Assert.False(window.Visible);
+                }
+            }
+            finally
+            {
+                answer.Dispose();
+                Registry.LocalMachine.DeleteSubKeyTree(ServerKey, false);
+                Registry.LocalMachine.DeleteSubKeyTree(hadBrewery ? EnvironmentKey : BreweryKey, false);
                 Directory.Delete(folder, true);
             }
         }
