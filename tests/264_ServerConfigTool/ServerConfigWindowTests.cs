@@ -14,8 +14,8 @@ namespace Mirilix.Tests.Part264
     /// The server configuration window on a conversion server folder made here: the server's registry key
     /// names the folder (its "config" value) and the start menu folder, the window's Load reads the
     /// folder's basicconfig.xml, watchedDirectory.xml and the five converter configurations, and Apply
-    /// writes what was changed. The tool joins the folder and file names with '\', so on this system the
-    /// files stand beside the folder under those joined names.
+    /// writes what was changed. The tool joins the folder and file names with '\'; the test makes the files
+    /// under the same joined names (with MONO_IOMAP=all, as the tests run, they are the folder's files).
     /// </summary>
     [Collection("Server registry key")]
     public class ServerConfigWindowTests
