@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using System.Drawing;
 using Mirilix.Utilities.GUI.Support;
-using Mirilix.Utilities.GUI.CoolControls;
 using System.Drawing.Drawing2D;
 
 namespace Mirilix.Redline.Dock
@@ -85,10 +84,10 @@ namespace Mirilix.Redline.Dock
             // The pie angles follow GDI+ clockwise degrees from the positive x axis. Left is
             // centred on 180, Top on 270, Right on 0 and Bottom on 90, which matches the 45°
             // diagonals that GetState splits on.
-            case GadgetDropState.Left: g.FillPie(ColorUtil.BB_COLOR_TABLE.BrushControlSelected, rect, 135, 90); break;
-            case GadgetDropState.Top: g.FillPie(ColorUtil.BB_COLOR_TABLE.BrushControlSelected, rect, 225, 90); break;
-            case GadgetDropState.Right: g.FillPie(ColorUtil.BB_COLOR_TABLE.BrushControlSelected, rect, 315, 90); break;
-            case GadgetDropState.Bottom: g.FillPie(ColorUtil.BB_COLOR_TABLE.BrushControlSelected, rect, 45, 90); break;
+            case GadgetDropState.Left: g.FillPie(ColorUtil.BB_COLOR_TABLE.BrushControlStickySelected, rect, 135, 90); break;
+            case GadgetDropState.Top: g.FillPie(ColorUtil.BB_COLOR_TABLE.BrushControlStickySelected, rect, 225, 90); break;
+            case GadgetDropState.Right: g.FillPie(ColorUtil.BB_COLOR_TABLE.BrushControlStickySelected, rect, 315, 90); break;
+            case GadgetDropState.Bottom: g.FillPie(ColorUtil.BB_COLOR_TABLE.BrushControlStickySelected, rect, 45, 90); break;
             }
 
             GraphicsPath gp = new GraphicsPath();
