@@ -1531,6 +1531,114 @@ namespace Mirilix.Redline.Properties {
                 return ResourceManager.GetString("ErrStrPasswordConfirmation", resourceCulture);
             }
         }
+
+        /// <summary>
+        ///   Looks up a localized string similar to File Name.
+        /// </summary>
+        internal static string StrDataFileName {
+            get {
+                return ResourceManager.GetString("StrDataFileName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Path.
+        /// </summary>
+        internal static string StrDataPath {
+            get {
+                return ResourceManager.GetString("StrDataPath", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Page Label.
+        /// </summary>
+        internal static string StrDataPageLabel {
+            get {
+                return ResourceManager.GetString("StrDataPageLabel", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Title.
+        /// </summary>
+        internal static string StrDataTitle {
+            get {
+                return ResourceManager.GetString("StrDataTitle", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Author.
+        /// </summary>
+        internal static string StrDataAuthor {
+            get {
+                return ResourceManager.GetString("StrDataAuthor", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Subject.
+        /// </summary>
+        internal static string StrDataSubject {
+            get {
+                return ResourceManager.GetString("StrDataSubject", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Project.
+        /// </summary>
+        internal static string StrDataProject {
+            get {
+                return ResourceManager.GetString("StrDataProject", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Revisor.
+        /// </summary>
+        internal static string StrDataRevisor {
+            get {
+                return ResourceManager.GetString("StrDataRevisor", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Client.
+        /// </summary>
+        internal static string StrDataClient {
+            get {
+                return ResourceManager.GetString("StrDataClient", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Creation Date.
+        /// </summary>
+        internal static string StrDataCreationDate {
+            get {
+                return ResourceManager.GetString("StrDataCreationDate", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Modification Date.
+        /// </summary>
+        internal static string StrDataModDate {
+            get {
+                return ResourceManager.GetString("StrDataModDate", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to User Name.
+        /// </summary>
+        internal static string StrDataUserName {
+            get {
+                return ResourceManager.GetString("StrDataUserName", resourceCulture);
+            }
+        }
     }
 }
 #pragma warning restore 1591

@@ -10,7 +10,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement.HeaderFooter
     /// value for the given document and active page. The chosen key is read back through
     /// SelectedItem.
     /// </summary>
-    public class DialogFileDataSelection : Dialog
+    public class DialogFileDataSelection : Mirilix.Framework.Dialogs.Dialog
     {
         private Document m_oDocument = null; //!< Document.
         private string m_sFileDataItem; //!< File data item as selected in combo box.
@@ -70,11 +70,10 @@ namespace Mirilix.Redline.Dialogs.PagesManagement.HeaderFooter
         /// <param name="pRedline">The redline.</param>
         /// <param name="pDocument">The document.</param>
         /// <param name="pActivePage">The active page.</param>
-        public void SetDocument(Redline pRedline, Document pDocument, int pActivePage)
+        public void SetDocument(Mirilix.Framework.Redline pRedline, Document pDocument, int pActivePage)
         {
             // Must be called after construction for any value to appear. A null document leaves
             // the value box empty.
-            this.m_oRedline = pRedline;
             this.m_oDocument = pDocument;
             this.m_nPageActive = pActivePage;
             this.SetTextBoxValue();
