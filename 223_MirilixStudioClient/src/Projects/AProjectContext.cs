@@ -4,20 +4,14 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 
-using Mirilix.Core.Application.WindowsService.Proxy;
 using Mirilix.Core.PDF;
 using Mirilix.Core.Utilities;
-using Mirilix.Studio.Client.Api;
 using Mirilix.Studio.Client.Cache;
-using Mirilix.Studio.Client.Cache.Location;
 using Mirilix.Studio.Client.Cache.Metadata;
 using Mirilix.Studio.Client.DataTransferObjects;
-using Mirilix.Studio.Client.Lifecycle;
 using Mirilix.Studio.Client.Properties;
 using Mirilix.Studio.Client.SDK.Data;
 using Mirilix.Studio.Client.SDK.Projects;
-using Mirilix.Studio.Client.Session;
-using Mirilix.Studio.Client.Subscriptions;
 using Mirilix.Studio.Client.Transfers;
 using Mirilix.Studio.Client.Services;
 using Mirilix.Studio.Client.Utilities;
@@ -2024,7 +2018,7 @@ namespace Mirilix.Studio.Client.Projects
 			get { return m_oProject.Statistics; }
 		}
 
-		public StorageLocationType StorageLocation
+		public SDK.Projects.StorageLocationType StorageLocation
 		{
 			get { return m_oProject.StorageLocation; }
 		}

@@ -438,5 +438,23 @@ namespace Mirilix.Studio.Client.Properties {
                 return ResourceManager.GetString("StrUserAccountTemporarilyBlocked", resourceCulture);
             }
         }
+        
+        internal static string ErrDestinationPathIsTooLongForX {
+            get {
+                return ResourceManager.GetString("ErrDestinationPathIsTooLongForX", resourceCulture);
+            }
+        }
+        
+        internal static string StrEveryone {
+            get {
+                return ResourceManager.GetString("StrEveryone", resourceCulture);
+            }
+        }
+        
+        internal static string StrProjectRoot {
+            get {
+                return ResourceManager.GetString("StrProjectRoot", resourceCulture);
+            }
+        }
     }
 }
