@@ -1,5 +1,4 @@
 using System;
-using Mirilix.Core.Utilities.Collaboration.Data.ResponseObjects;
 using Mirilix.Core.Utilities.Collaboration;
 using System.Collections.Generic;
 using System.Threading;

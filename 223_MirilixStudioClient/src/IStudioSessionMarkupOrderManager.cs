@@ -1,5 +1,3 @@
-using Mirilix.Studio.Client.Communication;
-
 namespace Mirilix.Studio.Client
 {
     /// <summary>

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Threading;
 using System.Threading.Tasks;
-using Mirilix.Core.Utilities.Collaboration.CCommands;
+using static Mirilix.Core.Utilities.Collaboration.CCommands;
 using Mirilix.Core.Utilities.IO;
 using DradeZa.Remote;
 using Mirilix.Studio.API.Client.Services;
@@ -12,7 +12,7 @@ using Mirilix.Studio.API.Model;
 using Mirilix.Studio.API.Model.Pending;
 using Mirilix.Studio.Client.Cache;
 using Mirilix.Studio.Client.Cache.Services;
-using Mirilix.Studio.Client.Sessions.SessionEventHandlers;
+using static Mirilix.Studio.Client.Sessions.SessionEventHandlers;
 using Mirilix.Studio.Data.ResponseObjects;
 using Mirilix.Studio.Net;
 

@@ -3,9 +3,6 @@ using System.Threading;
 
 using Mirilix.Core.Utilities.IO;
 using DradeZa.Util;
-using Mirilix.Studio.API.Model.Group;
-using Mirilix.Studio.API.Model.Event;
-using Mirilix.Studio.Client.Security;
 using Mirilix.Studio.API.Client;
 using Mirilix.Studio.API.Model;
 using System.IO;

@@ -26,6 +26,15 @@ namespace Mirilix.Core.Utilities.IO
             return Compute(pBytes).ToString("x8");
         }
 
+        /// <summary>The CRC32 of the file's bytes, as the signed value the server keeps.</summary>
+        public static int CalculateCRC(string pFileName)
+        {
+            using (var stream = new FileStream(pFileName, FileMode.Open, FileAccess.Read, FileShare.Read))
+            {
+                return CalculateCRCStream(stream);
+            }
+        }
+
         /// <summary>The CRC32 of the bytes, as the signed value the server keeps.</summary>
         public static int CalculateCRC(byte[] pBytes)
         {

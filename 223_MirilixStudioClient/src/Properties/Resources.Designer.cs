@@ -456,5 +456,11 @@ namespace Mirilix.Studio.Client.Properties {
                 return ResourceManager.GetString("StrProjectRoot", resourceCulture);
             }
         }
+        
+        internal static string StrYourSystemClockIsNotSetToTheCorrectTime {
+            get {
+                return ResourceManager.GetString("StrYourSystemClockIsNotSetToTheCorrectTime", resourceCulture);
+            }
+        }
     }
 }
