@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Runtime.Remoting.Messaging;
-using System.Runtime.Remoting.Proxies;
 using System.Threading;
 using Mirilix.Core.Utilities.IO;
 using Mirilix.Studio.Client;
@@ -23,7 +21,7 @@ namespace Mirilix.Tests.CollabClient
         {
             var path = TempPdf("%PDF-1.4 session upload");
             var calls = new List<object[]>();
-            var service = Fake<IStudioWebService>.Make(calls, new Dictionary<string, Func<object[], object>>
+            var service = ServiceFake<IStudioWebService>.Make(calls, new Dictionary<string, Func<object[], object>>
             {
                 { "UploadFile", args => { args[1] = new StreamReader((Stream)args[1]).ReadToEnd(); return 42; } },
             });
@@ -45,7 +43,7 @@ namespace Mirilix.Tests.CollabClient
         public void A_session_upload_the_server_refuses_reports_failure_and_keeps_no_document_id()
         {
             var path = TempPdf("%PDF-1.4 refused");
-            var service = Fake<IStudioWebService>.Make(new List<object[]>(), new Dictionary<string, Func<object[], object>>
+            var service = ServiceFake<IStudioWebService>.Make(new List<object[]>(), new Dictionary<string, Func<object[], object>>
             {
                 { "UploadFile", args => { throw new InvalidOperationException("session closed"); } },
             });
@@ -62,7 +60,7 @@ namespace Mirilix.Tests.CollabClient
         {
             var path = TempPdf("%PDF-1.4 revision 2");
             var calls = new List<object[]>();
-            var service = Fake<IStudioWebService>.Make(calls, new Dictionary<string, Func<object[], object>>
+            var service = ServiceFake<IStudioWebService>.Make(calls, new Dictionary<string, Func<object[], object>>
             {
                 { "BeginS3CheckinProjectFile", args => new MirilixCollaborationResponse() },
             });
@@ -80,7 +78,7 @@ namespace Mirilix.Tests.CollabClient
         {
             var path = TempPdf("%PDF-1.4 revision 3");
             var calls = new List<object[]>();
-            var service = Fake<IStudioWebService>.Make(calls, new Dictionary<string, Func<object[], object>>
+            var service = ServiceFake<IStudioWebService>.Make(calls, new Dictionary<string, Func<object[], object>>
             {
                 { "BeginS3CheckinProjectFile", args => { throw new InvalidOperationException("item locked"); } },
             });
@@ -102,54 +100,15 @@ namespace Mirilix.Tests.CollabClient
 
         private static IStudioProjectFile ProjectFile(string pPublicProjectID, int pFileID)
         {
-            var project = Fake<IProjectContext>.Make(new List<object[]>(), new Dictionary<string, Func<object[], object>>
+            var project = ServiceFake<IProjectContext>.Make(new List<object[]>(), new Dictionary<string, Func<object[], object>>
             {
                 { "get_PublicID", args => pPublicProjectID },
             });
-            return Fake<IStudioProjectFile>.Make(new List<object[]>(), new Dictionary<string, Func<object[], object>>
+            return ServiceFake<IStudioProjectFile>.Make(new List<object[]>(), new Dictionary<string, Func<object[], object>>
             {
                 { "get_Project", args => project },
                 { "get_ID", args => pFileID },
             });
-        }
-
-        // An interface answered by name: the given members answer from their arguments, the others return null;
-        // every call is recorded with its arguments (as the answer left them) and its name last.
-        private class Fake<T> : RealProxy
-        {
-            private readonly List<object[]> m_oCalls;
-            private readonly Dictionary<string, Func<object[], object>> m_oAnswers;
-
-            private Fake(List<object[]> pCalls, Dictionary<string, Func<object[], object>> pAnswers) : base(typeof(T))
-            {
-                m_oCalls = pCalls;
-                m_oAnswers = pAnswers;
-            }
-
-            public static T Make(List<object[]> pCalls, Dictionary<string, Func<object[], object>> pAnswers)
-            {
-                return (T)new Fake<T>(pCalls, pAnswers).GetTransparentProxy();
-            }
-
-            public override IMessage Invoke(IMessage pMessage)
-            {
-                var call = (IMethodCallMessage)pMessage;
-                var recorded = new object[call.ArgCount + 1];
-                Array.Copy(call.Args, recorded, call.ArgCount);
-                recorded[call.ArgCount] = call.MethodName;
-                m_oCalls.Add(recorded);
-                Func<object[], object> answer;
-                if (!m_oAnswers.TryGetValue(call.MethodName, out answer))
-                    return new ReturnMessage(null, null, 0, call.LogicalCallContext, call);
-                try
-                {
-                    return new ReturnMessage(answer(recorded), null, 0, call.LogicalCallContext, call);
-                }
-                catch (Exception e)
-                {
-                    return new ReturnMessage(e, call);
-                }
-            }
         }
     }
 }

@@ -10,7 +10,8 @@ using System.Threading.Tasks;
 using Mirilix.Studio.Client.Utilities;
 using Mirilix.Studio.Client.SDK;
 using Mirilix.Studio.Client.SDK.Data;
-using Mirilix.Core.Application.ViewModels.Studio;
+using Mirilix.Core.Application.ViewModels.Studio.Utils;
+using Mirilix.Revu.ViewModel.Core.Studio;
 using DradeZa.Util;
 
 namespace Mirilix.Studio.Client.Projects.PendingChanges
@@ -306,8 +307,8 @@ namespace Mirilix.Studio.Client.Projects.PendingChanges
         }
 
         /// <summary>
-        /// With the default source, crc stays 0, because only LOCAL_FILE, PROJECT_FILE_METADATA and
-        /// OVERRIDE assign it. The -1 default applies only when OVERRIDE is chosen without a value.
+        /// The CRC comes from the physical project copy (the default source), the file's metadata or
+        /// the override. The -1 default applies only when OVERRIDE is chosen without a value.
         /// </summary>
         public void CreatePendingChange(IStudioProjectFile targetFile, PendingChangeState state, CRCSource crcSource = CRCSource.PROJECT_COPY_PHYSICAL_FILE, int crcOverride = -1)
         {
@@ -315,7 +316,7 @@ namespace Mirilix.Studio.Client.Projects.PendingChanges
             String path = fileSystem.GetProjectCopyPathFor(targetFile);
             int crc = 0;
 
-            if (crcSource == CRCSource.LOCAL_FILE)
+            if (crcSource == CRCSource.PROJECT_COPY_PHYSICAL_FILE)
             {
                 crc = CRC32.CalculateCRC(path);
             }
