@@ -1,5 +1,7 @@
 #region Using Directives
 
+using Mirilix.Studio.Client;
+using IStudioWebService = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IStudioWebService;
 using Mirilix.Windows.Tabs.Studio.Sessions;
 using Mirilix.Windows.Tabs.Studio.Utilities;
 using Mirilix.Windows.Tabs.Studio.Projects;

@@ -1,3 +1,5 @@
+using Mirilix.Studio.Client;
+using IStudioWebService = Mirilix.Windows.Tabs.Studio.Models.Abstractions.IStudioWebService;
 using System;
 
 namespace Mirilix.Windows.Tabs.Studio.Transfers
