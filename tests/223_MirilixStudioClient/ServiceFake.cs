@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 
@@ -7,7 +8,7 @@ namespace Mirilix.Tests.CollabClient
 {
     /// <summary>
     /// An interface of the collaboration client answered by name: the given members answer from their
-    /// arguments, the others return null; every call is recorded with its arguments (as the answer left
+    /// arguments, the others return their type's default; every call is recorded with its arguments (as the answer left
     /// them) and its name last.
     /// </summary>
     internal sealed class ServiceFake<T> : RealProxy
@@ -35,7 +36,7 @@ namespace Mirilix.Tests.CollabClient
             m_oCalls.Add(recorded);
             Func<object[], object> answer;
             if (!m_oAnswers.TryGetValue(call.MethodName, out answer))
-                return new ReturnMessage(null, null, 0, call.LogicalCallContext, call);
+                return new ReturnMessage(Default(((MethodInfo)call.MethodBase).ReturnType), null, 0, call.LogicalCallContext, call);
             try
             {
                 return new ReturnMessage(answer(recorded), null, 0, call.LogicalCallContext, call);
@@ -44,6 +45,11 @@ namespace Mirilix.Tests.CollabClient
             {
                 return new ReturnMessage(e, call);
             }
+        }
+
+        private static object Default(Type pType)
+        {
+            return pType.IsValueType && pType != typeof(void) ? Activator.CreateInstance(pType) : null;
         }
     }
 }
