@@ -1,4 +1,4 @@
-using Mirilix.Core.PDF.Linearization;
+using Mirilix.Distillery;
 using DradeZa.Util;
 using Mirilix.Plugin.Localization;
 using System.Collections.Generic;

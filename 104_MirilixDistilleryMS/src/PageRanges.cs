@@ -1,3 +1,4 @@
+using Mirilix.Distillery;
 using Mirilix.Plugin.Localization;
 using System;
 using System.Collections.Generic;

@@ -96,6 +96,8 @@ namespace Mirilix.Tests.Part002
 		public event AppEvents_WorkbookActivateEventHandler WorkbookActivate;
 		public bool Print(Workbook wb) { bool cancel = false; WorkbookBeforePrint?.Invoke(wb, ref cancel); return WorkbookBeforePrint != null; }
 		public bool HasActivateHandler => WorkbookActivate != null;
+		// Excel's workbooks and windows are not reached here.
+		public bool Visible { get; set; } public Workbooks Workbooks => null; public Window ActiveWindow => null; public void Quit() { }
 	}
 
 	public class HostWorkbook : Workbook, Sheets, Worksheet, PageSetup
@@ -108,6 +110,18 @@ namespace Mirilix.Tests.Part002
 		public object get_PrintQuality(object Index) => Quality[Index];
 		// Like Excel, a changed page setup marks the workbook unsaved.
 		public void set_PrintQuality(object Index, object RHS) { Quality[Index] = RHS; Saved = false; }
+		// The rest of the workbook, sheet and page setup is not reached here.
+		public string FullName => null; public bool ProtectStructure => false; public bool ProtectWindows => false; public object CustomDocumentProperties => null;
+		public void Unprotect(object Password) { } public void Close(object SaveChanges, object Filename, object RouteWorkbook) { }
+		public void ExportAsFixedFormat(XlFixedFormatType Type, object Filename, object Quality, object IncludeDocProperties, object IgnorePrintAreas,
+			object From, object To, object OpenAfterPublish, object FixedFormatExtClassPtr) { }
+		public int Count => 1; public string Name { get; set; } public XlSheetVisibility Visible { get; set; } = XlSheetVisibility.xlSheetVisible;
+		public Shapes Shapes => null; public Hyperlinks Hyperlinks => null; public void Activate() { } public void Calculate() { }
+		public Pages Pages => null; public XlPageOrientation Orientation { get; set; } public XlPaperSize PaperSize { get; set; } public string PrintArea { get; set; }
+		public double BottomMargin { get; set; } public double TopMargin { get; set; } public double RightMargin { get; set; } public double LeftMargin { get; set; }
+		public double FooterMargin { get; set; } public double HeaderMargin { get; set; } public bool BlackAndWhite { get; set; } public bool PrintGridlines { get; set; }
+		public XlPrintLocation PrintComments { get; set; } public XlPrintErrors PrintErrors { get; set; }
+		public object Zoom { get; set; } public object FitToPagesWide { get; set; } public object FitToPagesTall { get; set; }
 	}
 
 	// The add-in hooks its assembly resolver on creation; 013's resolver test must not run beside it.

@@ -63,7 +63,8 @@ namespace Mirilix.Tests.OfficeUninstall
 	{
 		public CommandBars CommandBars { get; set; }
 		public string Version { get; set; }
-		public int Hwnd => 0; public string ActivePrinter => ""; // the stand-in's application also has these; unused here
+		public int Hwnd => 0; public string ActivePrinter { get => ""; set { } } // the stand-in's application also has these; unused here
+		public bool Visible { get; set; } public Microsoft.Office.Interop.Excel.Workbooks Workbooks => null; public Microsoft.Office.Interop.Excel.Window ActiveWindow => null; public void Quit() { }
 		public event Microsoft.Office.Interop.Excel.AppEvents_WorkbookBeforePrintEventHandler WorkbookBeforePrint { add { } remove { } }
 		public event Microsoft.Office.Interop.Excel.AppEvents_WorkbookActivateEventHandler WorkbookActivate { add { } remove { } }
 	}

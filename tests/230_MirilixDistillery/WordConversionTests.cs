@@ -16,6 +16,7 @@ using SelviDex;
 using Xunit;
 using Documents = DradeZa.Documents;
 using DistilleryResult = Mirilix.Distillery.DistilleryResult;
+using PageRangeSetting = Mirilix.Distillery.PageRangeSetting;
 
 namespace Mirilix.Tests.Part230
 {

@@ -97,7 +97,7 @@ namespace Mirilix.DistilleryMS.Excel
             bool transferHyperlinkBookmarks = _plugin.GlobalConversionSettings.GetBool("TransferHyperlinkBookmarks");
             bool transferBookmarks = _plugin.GlobalConversionSettings.GetBool("TransferBookmarks");
 
-            var conversionSettings = new ConversionSettings(_plugin.GlobalConversionSettings.AppName, _jobOptions, PageSetup, transferDocInfo, transferHyperlinks, transferFormFields, transferBookmarks, false, false, transferHyperlinkBookmarks);
+            var conversionSettings = new ConversionSettings(_plugin.GlobalConversionSettings.AppName, _jobOptions, PageSetup, transferDocInfo, transferHyperlinks, transferFormFields, transferBookmarks, false, false, transferHyperlinkBookmarks, 0);
             var distilleryDoc = new DistilleryExcelDoc(tempFilename, filename, conversionSettings, _selection, _fileName);
 
 
@@ -123,7 +123,7 @@ namespace Mirilix.DistilleryMS.Excel
                     // Every stamp is added to the current page, using PageOffset as its zero-based
                     // index. Position is multiplied by 72 and percentages are divided by 100, so X
                     // = 1.5 gives 108 and Opacity 50 gives 0.5.
-                    _batchStamps.ForEach(stamp => distilleryDoc.DoAddStamp(stamp.FileName, _pubDoc.PageOffset, stamp.X * 72f, stamp.Y * 72f, (stamp.Opacity / 100f), stamp.BlendMode, stamp.Rotation, (stamp.Scale / 100f)));
+                    _batchStamps.ForEach(stamp => distilleryDoc.DoAddStamp(stamp.FileName, _pubDoc.PageOffset, (float)stamp.X * 72f, (float)stamp.Y * 72f, (stamp.Opacity / 100f), stamp.BlendMode, stamp.Rotation, (stamp.Scale / 100f)));
                 }
                 _plugin.OnAddPageStub(_pubDoc, page, false);
                 // This is incremented only after the stamps and the page stub, so both see the

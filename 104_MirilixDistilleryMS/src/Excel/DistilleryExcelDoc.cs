@@ -457,7 +457,7 @@ namespace Mirilix.DistilleryMS.Excel
             foreach (DradeZa.Page page in doc.DocCatalog.Pages)
             {
                 page.Annotations.Load(true, true);
-                foreach (DradeZa.Annotations.Annotation annotation in page.Annotations.ToList().Where(a => a.TYPE == DradeZa.Annotations.AnnotationTypeEnu.anLINK))
+                foreach (DradeZa.Annotations.Annotation annotation in page.Annotations.ToList().Where(a => a.TYPE == DradeZa.Annotations.AnnotationTypeEnu.Link))
                 {
                     DradeZa.Annotations.AnnotationHyperlink link = annotation as DradeZa.Annotations.AnnotationHyperlink;
                     // The link's tooltip text is treated as the pseudo link. Links that do not
@@ -471,7 +471,7 @@ namespace Mirilix.DistilleryMS.Excel
                     if(destPage == null)
                         continue;
 
-                    DradeZa.Actions.AAction action = DradeZa.Actions.AAction.CreateAction(doc, DradeZa.Actions.AAction.ActionTypeEnu.atGOTO);
+                    DradeZa.Actions.AAction action = DradeZa.Actions.AAction.CreateAction(doc, DradeZa.Actions.AAction.ActionTypeEnu.Goto);
                     ((DradeZa.Actions.ActionGoTo)action).EditXYZ(destPage);
                     link.ActionClick = action;
 

@@ -1,12 +1,13 @@
 using SelviDex;
-using SelviDex.ExtensionMethods;
+using static SelviDex.ExtensionMethods;
 using SelviDex.Interfaces;
 
-using Core = Microsoft.Office.Core;
 using System.Linq;
 
 namespace Mirilix.DistilleryMS.PowerPoint
 {
+    using Core = Microsoft.Office.Core;
+
     public class DistilleryPowerPointDoc : ADistilleryDoc
     {
         private Microsoft.Office.Interop.PowerPoint.Presentation _doc;
@@ -30,7 +31,7 @@ namespace Mirilix.DistilleryMS.PowerPoint
         {
             // Slides are matched by Name. Hiding the others changes the open presentation and is
             // not undone here.
-            if(_selection.WhatToSave == WhatToSave.CurrentSlide)
+            if(_selection.WhatToSave == WhatToSave.ActiveSlide)
             {
                 foreach(Microsoft.Office.Interop.PowerPoint.Slide slide in _doc.Slides)
                 {
