@@ -2,9 +2,11 @@
 // application object handed to an add-in, and the options, dialogs and alert levels of Word. Only the members the project's add-ins read,
 // with the API's enum values.
 using Microsoft.Office.Core;
+using System.Runtime.InteropServices;
 
 namespace Microsoft.Office.Interop.Word
 {
+	[ComImport, Guid("00020970-0000-0000-C000-000000000046")]
 	public interface _Application
 	{
 		CommandBars CommandBars { get; }
@@ -15,9 +17,11 @@ namespace Microsoft.Office.Interop.Word
 		string ActivePrinter { get; set; }
 		bool ScreenUpdating { get; set; }
 		WdAlertLevel DisplayAlerts { get; set; }
+		Window ActiveWindow { get; }
 		void Quit(ref object SaveChanges, ref object OriginalFormat, ref object RouteDocument);
 	}
 
+	[ComImport, Guid("00020970-0000-0000-C000-000000000046")]
 	public interface Application : _Application
 	{
 	}
@@ -77,6 +81,9 @@ namespace Microsoft.Office.Interop.Word
 		public string ActivePrinter { get; set; }
 		public bool ScreenUpdating { get; set; }
 		public WdAlertLevel DisplayAlerts { get; set; }
+		public Window ActiveWindow => null;
+		public bool Visible { get; set; }
+		public MsoAutomationSecurity AutomationSecurity { get; set; }
 		public void Quit(ref object SaveChanges, ref object OriginalFormat, ref object RouteDocument) { }
 	}
 }

@@ -2,9 +2,11 @@
 // setup, sections, tables and hyperlinks, and the window showing it. Only the members the project's add-ins read,
 // with the API's enum values.
 using System.Collections;
+using System.Runtime.InteropServices;
 
 namespace Microsoft.Office.Interop.Word
 {
+	[ComImport, Guid("0002096B-0000-0000-C000-000000000046")]
 	public interface _Document
 	{
 		string FullName { get; }
@@ -17,6 +19,19 @@ namespace Microsoft.Office.Interop.Word
 		Hyperlinks Hyperlinks { get; }
 		Range Content { get; }
 		object BuiltInDocumentProperties { get; }
+		object CustomDocumentProperties { get; }
+		Window ActiveWindow { get; }
+		WdProtectionType ProtectionType { get; }
+		bool ShowRevisions { get; set; }
+		Bookmarks Bookmarks { get; }
+		Paragraphs Paragraphs { get; }
+		Shapes Shapes { get; }
+		FormFields FormFields { get; }
+		ContentControls ContentControls { get; }
+		void Unprotect([Optional] ref object Password);
+		void ExportAsFixedFormat(string OutputFileName, WdExportFormat ExportFormat, bool OpenAfterExport, WdExportOptimizeFor OptimizeFor,
+			WdExportRange Range, int From, int To, WdExportItem Item, bool IncludeDocProps, bool KeepIRM, WdExportCreateBookmarks CreateBookmarks,
+			bool DocStructureTags, bool BitmapMissingFonts, bool UseISO19005_1, [Optional] ref object FixedFormatExtClassPtr);
 		Range Range(ref object Start, ref object End);
 		int ComputeStatistics(WdStatistic Statistic, ref object IncludeFootnotesAndEndnotes);
 		void FitToPages();
@@ -31,15 +46,18 @@ namespace Microsoft.Office.Interop.Word
 			ref object LineEnding, ref object AddBiDiMarks);
 	}
 
+	[ComImport, Guid("0002096B-0000-0000-C000-000000000046")]
 	public interface Document : _Document
 	{
 	}
 
+	[ComImport, Guid("0002096C-0000-0000-C000-000000000046")]
 	public interface Documents
 	{
-		Document Open(ref object FileName, ref object ConfirmConversions, ref object ReadOnly, ref object AddToRecentFiles, ref object PasswordDocument,
-			ref object PasswordTemplate, ref object Revert, ref object WritePasswordDocument, ref object WritePasswordTemplate, ref object Format,
-			ref object Encoding, ref object Visible, ref object OpenAndRepair, ref object DocumentDirection, ref object NoEncodingDialog, ref object XMLTransform);
+		Document Open(ref object FileName, [Optional] ref object ConfirmConversions, [Optional] ref object ReadOnly, [Optional] ref object AddToRecentFiles,
+			[Optional] ref object PasswordDocument, [Optional] ref object PasswordTemplate, [Optional] ref object Revert, [Optional] ref object WritePasswordDocument,
+			[Optional] ref object WritePasswordTemplate, [Optional] ref object Format, [Optional] ref object Encoding, [Optional] ref object Visible,
+			[Optional] ref object OpenAndRepair, [Optional] ref object DocumentDirection, [Optional] ref object NoEncodingDialog, [Optional] ref object XMLTransform);
 		Document Add(ref object Template, ref object NewTemplate, ref object DocumentType, ref object Visible);
 	}
 
@@ -56,6 +74,7 @@ namespace Microsoft.Office.Interop.Word
 		float Gutter { get; set; }
 		WdGutterStyle GutterPos { get; set; }
 		WdSectionStart SectionStart { get; set; }
+		bool GutterOnTop { get; set; }
 	}
 
 	public interface Sections : IEnumerable
@@ -120,6 +139,7 @@ namespace Microsoft.Office.Interop.Word
 	public interface InlineShape
 	{
 		float Width { get; set; }
+		WdInlineShapeType Type { get; }
 	}
 
 	public interface Hyperlinks : IEnumerable
@@ -138,6 +158,9 @@ namespace Microsoft.Office.Interop.Word
 	public interface Window
 	{
 		bool EnvelopeVisible { get; }
+		View View { get; }
+		Pane ActivePane { get; }
+		Selection Selection { get; }
 		void GetPoint(out int ScreenPixelsLeft, out int ScreenPixelsTop, out int ScreenPixelsWidth, out int ScreenPixelsHeight, object obj);
 	}
 

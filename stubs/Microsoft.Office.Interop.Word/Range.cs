@@ -20,6 +20,7 @@ namespace Microsoft.Office.Interop.Word
 		PageSetup PageSetup { get; }
 		int ComputeStatistics(WdStatistic Statistic);
 		object get_Information(WdInformation Type);
+		void InsertBefore(string Text);
 	}
 
 	public interface Characters : IEnumerable
@@ -56,6 +57,7 @@ namespace Microsoft.Office.Interop.Word
 		Range Range { get; }
 		WdParagraphAlignment Alignment { get; set; }
 		float FirstLineIndent { get; }
+		WdOutlineLevel OutlineLevel { get; }
 	}
 
 	public interface ParagraphFormat

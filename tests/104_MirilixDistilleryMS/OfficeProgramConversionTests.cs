@@ -6,6 +6,7 @@ using Mirilix.Core.Logger;
 using Mirilix.DistilleryMS;
 using Mirilix.DistilleryMS.Excel;
 using Mirilix.DistilleryMS.PowerPoint;
+using Mirilix.DistilleryMS.Word;
 using Mirilix.Windows.Utilities.Dependencies;
 using SelviDex;
 using Xunit;
@@ -14,7 +15,7 @@ using SlidesWhatToSave = Mirilix.DistilleryMS.PowerPoint.WhatToSave;
 
 namespace Mirilix.Tests.DistilleryMS
 {
-    // 104's conversions through the office programs themselves: each starts its program (Excel,
+    // 104's conversions through the office programs themselves: each starts its program (Word, Excel,
     // PowerPoint) over COM. The programs are not installed here, so starting one fails as COM does
     // for a class that is not registered, and the job stops there.
     public class OfficeProgramConversionTests : IDisposable
@@ -38,6 +39,36 @@ namespace Mirilix.Tests.DistilleryMS
             string path = Path.Combine(m_sDir, name);
             File.WriteAllText(path, "");
             return path;
+        }
+
+        // The Word document the add-in hands over: its file on disk.
+        private class WordFile : SettingsDoc
+        {
+            private readonly string m_sPath;
+
+            public WordFile(APlugin plugin, string path) : base(plugin)
+            {
+                m_sPath = path;
+            }
+
+            public override string FullName => m_sPath;
+        }
+
+        // The Word add-in's job: CreateWordDocOperation copies the open document to a temporary file
+        // and builds its document, which starts Word; without Word the operation fails with COM's
+        // error and no document is added to the publication.
+        [Fact]
+        public void DocumentConversionStopsWhereWordIsNotInstalled()
+        {
+            var host = SettingsHost.Make("Word");
+            var pub = new PubDoc();
+            var operation = new CreateWordDocOperation(new DiskLogger(), pub, host, new JobOpts(new JobOptions()), new PageRangeSetting(),
+                new WordFile(host, Source("letter.docx")), new WordAppSettings());
+
+            var error = Assert.Throws<COMException>(() => operation.PerformOperation(null));
+
+            Assert.Equal(ClassNotRegistered, error.ErrorCode);
+            Assert.Null(pub.DistilleryDocs);
         }
 
         // The Excel add-in's job: CreateExcelDocOperation builds the workbook's document, which

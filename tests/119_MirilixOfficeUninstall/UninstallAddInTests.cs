@@ -56,6 +56,7 @@ namespace Mirilix.Tests.OfficeUninstall
 		// Word's documents, options and dialogs are not reached here.
 		public Microsoft.Office.Interop.Word.Documents Documents => null; public Microsoft.Office.Interop.Word.Options Options => null; public Microsoft.Office.Interop.Word.Dialogs Dialogs => null;
 		public string ActivePrinter { get; set; } public bool ScreenUpdating { get; set; } public Microsoft.Office.Interop.Word.WdAlertLevel DisplayAlerts { get; set; }
+		public Microsoft.Office.Interop.Word.Window ActiveWindow => null;
 		public void Quit(ref object SaveChanges, ref object OriginalFormat, ref object RouteDocument) { }
 	}
 

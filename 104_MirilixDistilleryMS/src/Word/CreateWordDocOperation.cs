@@ -157,7 +157,7 @@ namespace Mirilix.DistilleryMS.Word
                     });
                 }
 
-                _plugin.OnAddPageStub(_pubDoc, $"{i}");
+                _plugin.OnAddPageStub(_pubDoc, $"{i}", false);
                 ++_pubDoc.PageOffset;
 
                 // This matches the 100 steps, e.g. page 3 of 12 steps to 25. With zero pages the

@@ -3,6 +3,7 @@ using Mirilix.Core.Graphics;
 using Mirilix.Core.PDF;
 using DradeZa.Forms;
 using SelviDex;
+using Mirilix.Distillery;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,6 +12,8 @@ using System.Runtime.InteropServices;
 namespace Mirilix.DistilleryMS.Word
 {
     using Word = Microsoft.Office.Interop.Word;
+    using IBBRegistryKey = SelviDex.IBBRegistryKey;
+    using BBRegistryFactory = SelviDex.BBRegistryFactory;
 
     /// <summary>
     /// Owns one Word instance and document. AddLegacyForms and ApplyWordSettings must run before
@@ -632,6 +635,49 @@ namespace Mirilix.DistilleryMS.Word
                 }
             }
             return pages != null;
+        }
+
+        /// <summary>
+        /// If forms should be generated then loop over the content controls and create form fields info.
+        /// </summary>
+        public void AddContentControls()
+        {
+            if (!_settings.TransferFormFields)
+                return;
+
+            int pageNumber = 0;
+            int[] pagesEnds = GetEndOfWordPages();
+            bool isOffice365 = IsOffice365();
+            foreach (Word.ContentControl control in _doc.ContentControls)
+            {
+                try
+                {
+                    int page = FindLeastGreaterIndex(pagesEnds, control.Range.Start);
+                    if (page != pageNumber)
+                    {
+                        object what = Word.WdGoToItem.wdGoToPage;
+                        object missing = Type.Missing;
+                        object name = page;
+                        object missing2 = Type.Missing;
+                        _doc.ActiveWindow.Selection.GoTo(ref what, ref missing, ref name, ref missing2);
+                        pageNumber = page;
+                    }
+                    int pdfPage = _pageRangeSettings.Type == PageRangeSettingType.All ? pageNumber - 1 : 0;
+                    FormFieldInfo info = FormFieldInfo.GetFormFieldInfo(control, page, pdfPage, FieldNumbers);
+                    if (info != null)
+                    {
+                        Word.Range range = control.Range;
+                        info.GetSizeInWord(_doc.ActiveWindow, range);
+                        info.GetWordIndent(range, isOffice365);
+                        _formFieldInfos.Add(info);
+                        _doc.Bookmarks.Add(info.Id, range);
+                    }
+                }
+                catch (Exception e)
+                {
+                    Log.Err("Distillery.Word", $"ContentControl {control.Type} cannot be processed", e);
+                }
+            }
         }
 
         /// <summary>

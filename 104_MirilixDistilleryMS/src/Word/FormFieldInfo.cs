@@ -155,6 +155,72 @@ namespace Mirilix.DistilleryMS.Word
             return info;
         }
 
+        /// <summary>
+        /// The same for a legacy form field (text input, check box, drop-down); other fields return null.
+        /// </summary>
+        internal static FormFieldInfo GetFormFieldInfo(Word.FormField field, int wordPage, int pdfPage,
+            Dictionary<FormFieldTypeEnu, int> fieldNumbers)
+        {
+            FormFieldTypeEnu type;
+            var firstChar = GetControlFirstChar(field.Range);
+            Object value = null;
+            var hor = HorizontalAlignmentEnum.Left;
+
+            switch (field.Type)
+            {
+                case Word.WdFieldType.wdFieldFormTextInput:
+                    type = FormFieldTypeEnu.Text;
+                    value = field.Result?.Replace(VERTICAL_TAB, '\r');
+                    var alignment = field.Range.ParagraphFormat.Alignment;
+                    if (alignment == Word.WdParagraphAlignment.wdAlignParagraphCenter)
+                        hor = HorizontalAlignmentEnum.Center;
+                    else if (alignment == Word.WdParagraphAlignment.wdAlignParagraphRight)
+                        hor = HorizontalAlignmentEnum.Right;
+                    break;
+                case Word.WdFieldType.wdFieldFormDropDown:
+                    type = FormFieldTypeEnu.Combobox;
+                    var choice = new List<AcroFormFieldChoice.ChoiceOptionItem>();
+                    foreach (Word.ListEntry entry in field.DropDown.ListEntries)
+                    {
+                        var display = entry.Name ?? string.Empty;
+                        choice.Add(new AcroFormFieldChoice.ChoiceOptionItem(pExport: display, pOption: display));
+                    }
+                    var chosenIdx = Math.Max(field.DropDown.Value - 1, 0);
+                    choice.Add(new AcroFormFieldChoice.ChoiceOptionItem(pExport: chosenIdx.ToString(), pOption: chosenIdx.ToString()));
+                    value = choice;
+                    break;
+                case Word.WdFieldType.wdFieldFormCheckBox:
+                    type = FormFieldTypeEnu.Checkbox;
+                    value = field.CheckBox.Value;
+                    break;
+                default:
+                    return null;
+            }
+
+            fieldNumbers.TryGetValue(type, out int count);
+            fieldNumbers[type] = ++count;
+            var typeName = Enum.GetName(typeof(FormFieldTypeEnu), type) + string.Format("_{0}", count);
+
+            var info = new FormFieldInfo
+            {
+                Id = @"lf__" + typeName,
+                WordPage = wordPage,
+                PDFPage = pdfPage,
+                Type = type,
+                Title = typeName,
+                Value = value,
+                CheckStyle = AcroFormFieldButtonCheckBox.CheckStyleEnum.Check,
+                HorizontalAlignment = hor,
+            };
+
+            if (firstChar?.Font != null)
+            {
+                info.Format = GetFormFieldFormat(firstChar);
+            }
+
+            return info;
+        }
+
         #region Private Methods
 
         private static string GetFontName(Word.Font font)
