@@ -36,5 +36,6 @@ public enum DocTransRebuildEnum
 	RebuildBitmap = 0x80000,
 	RebuildInvalidateLinks = 0x100000,
 	// Pages were inserted or removed: the page list and what shows it are rebuilt.
-	DocTransRebuildPages = 0x200000
+	DocTransRebuildPages = 0x200000,
+	RebuildOneTime = 0x400000 // appended: the page-rotation dialog's transaction; passed to TransactionStart only
 }

@@ -8,6 +8,7 @@ using Mirilix.Windows.Properties;
 namespace Mirilix.Windows.Dialogs.Actions
 {
     using Redline = Mirilix.Framework.Redline;
+    using static Mirilix.Framework.Redline;
 
     /// <summary>
     /// Dialog for creating actions for many annotations

@@ -142,7 +142,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
 
 			switch (CurrentDocItem.PageRangeFilterSize)
 			{
-				case PageRangeDocItem.PageRangeFilterSizeEnum.All:
+				case PageRangeDocItem.PageRangeFilterSizeEnum.Both:
 					comboBoxPageOrientation.SelectedIndex = 2;
 					break;
 				case PageRangeDocItem.PageRangeFilterSizeEnum.Landscape:
@@ -199,7 +199,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
 					break;
 			}
 
-			CurrentDocItem.PageRangeFilterSize	= PageRangeDocItem.PageRangeFilterSizeEnum.All;
+			CurrentDocItem.PageRangeFilterSize	= PageRangeDocItem.PageRangeFilterSizeEnum.Both;
 			switch (comboBoxPageOrientation.SelectedIndex)
 			{
 				case 0:
@@ -220,7 +220,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
 
 			if (count == 0)
 			{
-				DialogMessage dialog = new DialogMessage(DialogMessage.DialogMessageEnum.Warning);
+				DialogMessage dialog = new DialogMessage(DialogMessage.DialogMessageEnum.Warn);
 				dialog.Statement = global::Mirilix.Windows.Properties.Resources.StrThereAreNoPagesToRotate;
 
 				// When not visible, ClickOk ran without the dialog being shown, so it is owned by
@@ -243,8 +243,8 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
 			if (TmpDocuments.Count > 0)
 			{
 				if (Mirilix.Framework.Redline.Core.DialogShowAgainManager.ShowDialog(
-					DialogQuestion.DialogQuestionEnum.YesNo,
-					DialogMessage.DialogMessageEnum.Warning, global::Mirilix.Windows.Properties.Resources.StrAreYouSureModAndSave, "RotateMuiltiModMsg") != DialogResult.OK)
+					DialogQuestion.DialogQuestionEnum.Yes_No,
+					DialogMessage.DialogMessageEnum.Warn, global::Mirilix.Windows.Properties.Resources.StrAreYouSureModAndSave, "RotateMuiltiModMsg") != DialogResult.OK)
 				{
 					DialogResult = DialogResult.None;
 					return false;
