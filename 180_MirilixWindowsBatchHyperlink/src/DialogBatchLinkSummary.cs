@@ -1,6 +1,7 @@
 using Mirilix.Core.Localization.Properties;
 using Mirilix.Windows.Dialogs;
 using Mirilix.Windows.Support.Search;
+using Mirilix.Framework.Support.Search;
 using System;
 using System.Windows.Forms;
 
