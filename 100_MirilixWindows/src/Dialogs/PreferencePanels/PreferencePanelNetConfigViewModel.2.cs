@@ -10,7 +10,6 @@ using System.Windows.Forms;
 using Mirilix.Admin.Library;
 using DradeZa;
 using DradeZa.Util;
-using Redline.Core;
 using Mirilix.Windows.Dialogs.PreferencePanels;
 
 #endregion

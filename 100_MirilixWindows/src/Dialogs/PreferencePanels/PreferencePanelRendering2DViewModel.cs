@@ -15,6 +15,8 @@ using Mirilix.Core.Localization;
 
 namespace Mirilix.Windows.Dialogs.PreferencePanels
 {
+	using Redline = Mirilix.Framework.Redline;
+
 	/// <summary>
 	/// Copies 2D display options from APreferences.Keg into bindable properties, writes them back
 	/// on save, and tracks usage events for changed options.
