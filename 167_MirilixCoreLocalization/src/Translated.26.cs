@@ -856,6 +856,11 @@ namespace Mirilix.Core.Localization
 		public string StrShowCheckoutReviewEllipsis => Resources.StrShowCheckoutReviewEllipsis;
 
 		/// <summary>
+		/// Search for a localized string similar to Spin.
+		/// </summary>
+		public string StrSpin => Resources.StrSpin;
+
+		/// <summary>
 		/// Search for a localized string similar to Split Horizontal.
 		/// </summary>
 		public string StrSplitHorizontal => Resources.StrSplitHorizontal;

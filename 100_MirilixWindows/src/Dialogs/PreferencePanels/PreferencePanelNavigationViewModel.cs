@@ -9,6 +9,8 @@ using static DradeZa.APreferences;
 
 namespace Mirilix.Windows.Dialogs.PreferencePanels
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// View model for the navigation preference panel; the Enabled properties drive whether the
     /// matching option can be changed, and each setter keeps the dependent options consistent.
@@ -257,8 +259,8 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
 
         private static readonly IEnumerable<DropDownItem<MouseWheelZoomEnum>> _singlePageMode = new List<DropDownItem<MouseWheelZoomEnum>>
         {
-            new DropDownItem<MouseWheelZoomEnum>(MouseWheelZoomEnum.MOUSE_WHEEL_SCROLL, CoreLoc.Translated.StrScroll),
-            new DropDownItem<MouseWheelZoomEnum>(MouseWheelZoomEnum.MOUSE_WHEEL_ZOOM, CoreLoc.Translated.StrToolStripZoom)
+            new DropDownItem<MouseWheelZoomEnum>(MouseWheelZoomEnum.Scroll, CoreLoc.Translated.StrScroll),
+            new DropDownItem<MouseWheelZoomEnum>(MouseWheelZoomEnum.Zoom, CoreLoc.Translated.StrToolStripZoom)
         };
 
         /// <summary>
@@ -266,8 +268,8 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
         /// </summary>
         private static readonly List<DropDownItem<MouseWheelZoomEnum>> _continuousMode = new List<DropDownItem<MouseWheelZoomEnum>>
         {
-            new DropDownItem<MouseWheelZoomEnum>(MouseWheelZoomEnum.MOUSE_WHEEL_SCROLL, CoreLoc.Translated.StrScroll),
-            new DropDownItem<MouseWheelZoomEnum>(MouseWheelZoomEnum.MOUSE_WHEEL_ZOOM, CoreLoc.Translated.StrToolStripZoom)
+            new DropDownItem<MouseWheelZoomEnum>(MouseWheelZoomEnum.Scroll, CoreLoc.Translated.StrScroll),
+            new DropDownItem<MouseWheelZoomEnum>(MouseWheelZoomEnum.Zoom, CoreLoc.Translated.StrToolStripZoom)
         };
 
         public IEnumerable<DropDownItem<MouseWheelZoomEnum>> SinglePageMode => _singlePageMode;
@@ -280,8 +282,8 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
 
         private static readonly IEnumerable<DropDownItem<SynchronizeViewsModeEnum>> _mode = new List<DropDownItem<SynchronizeViewsModeEnum>>
         {
-            new DropDownItem<SynchronizeViewsModeEnum>(SynchronizeViewsModeEnum.SynchronizeDocumentEnum, CoreLoc.Translated.StrDocument),
-            new DropDownItem<SynchronizeViewsModeEnum>(SynchronizeViewsModeEnum.SynchronizePageEnum, CoreLoc.Translated.StrPage)
+            new DropDownItem<SynchronizeViewsModeEnum>(SynchronizeViewsModeEnum.Document, CoreLoc.Translated.StrDocument),
+            new DropDownItem<SynchronizeViewsModeEnum>(SynchronizeViewsModeEnum.Page, CoreLoc.Translated.StrPage)
         };
 
         public IEnumerable<DropDownItem<SynchronizeViewsModeEnum>> Mode => _mode;

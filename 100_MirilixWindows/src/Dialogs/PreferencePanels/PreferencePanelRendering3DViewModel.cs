@@ -96,7 +96,7 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
             new List<DropDownItem<APreferences.IndicatorSizeEnum>>
             {
                 new DropDownItem<APreferences.IndicatorSizeEnum>(APreferences.IndicatorSizeEnum.Small, CoreLoc.Translated.StrSmall),
-                new DropDownItem<APreferences.IndicatorSizeEnum>(APreferences.IndicatorSizeEnum.Default, CoreLoc.Translated.StrMedium),
+                new DropDownItem<APreferences.IndicatorSizeEnum>(APreferences.IndicatorSizeEnum.Medium, CoreLoc.Translated.StrMedium),
                 new DropDownItem<APreferences.IndicatorSizeEnum>(APreferences.IndicatorSizeEnum.Large, CoreLoc.Translated.StrLarge),
             };
 
@@ -111,10 +111,10 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
         private static readonly IEnumerable<DropDownItem<APreferences.FrameRateEnum>> _frameRate =
             new List<DropDownItem<APreferences.FrameRateEnum>>
             {
-                new DropDownItem<APreferences.FrameRateEnum>(APreferences.FrameRateEnum.Fps20, CoreLoc.Translated.Str20Fps),
-                new DropDownItem<APreferences.FrameRateEnum>(APreferences.FrameRateEnum.Fps30, CoreLoc.Translated.Str30Fps),
-                new DropDownItem<APreferences.FrameRateEnum>(APreferences.FrameRateEnum.Fps40, CoreLoc.Translated.Str40Fps),
-                new DropDownItem<APreferences.FrameRateEnum>(APreferences.FrameRateEnum.Fps60, CoreLoc.Translated.Str60Fps),
+                new DropDownItem<APreferences.FrameRateEnum>(APreferences.FrameRateEnum.Twenty, CoreLoc.Translated.Str20Fps),
+                new DropDownItem<APreferences.FrameRateEnum>(APreferences.FrameRateEnum.Thirty, CoreLoc.Translated.Str30Fps),
+                new DropDownItem<APreferences.FrameRateEnum>(APreferences.FrameRateEnum.Forty, CoreLoc.Translated.Str40Fps),
+                new DropDownItem<APreferences.FrameRateEnum>(APreferences.FrameRateEnum.Sixty, CoreLoc.Translated.Str60Fps),
                 new DropDownItem<APreferences.FrameRateEnum>(APreferences.FrameRateEnum.Unlimited, CoreLoc.Translated.StrUnlimited)
             };
 
