@@ -131,10 +131,10 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
 
         private static readonly IEnumerable<DropDownItem<UnitsEnu>> _units = new List<DropDownItem<UnitsEnu>>
         {
-            new DropDownItem<UnitsEnu>(UnitsEnu.UNIT_INCHES, CoreLoc.Translated.strInches),
-            new DropDownItem<UnitsEnu>(UnitsEnu.UNIT_CENTIMETERS, CoreLoc.Translated.StrCentimeters),
-            new DropDownItem<UnitsEnu>(UnitsEnu.UNIT_MILLIMETERS, CoreLoc.Translated.StrMillimeters),
-            new DropDownItem<UnitsEnu>(UnitsEnu.UNIT_POINTS, CoreLoc.Translated.StrPoints)
+            new DropDownItem<UnitsEnu>(UnitsEnu.Inches, CoreLoc.Translated.strInches),
+            new DropDownItem<UnitsEnu>(UnitsEnu.Centimeters, CoreLoc.Translated.StrCentimeters),
+            new DropDownItem<UnitsEnu>(UnitsEnu.Millimeters, CoreLoc.Translated.StrMillimeters),
+            new DropDownItem<UnitsEnu>(UnitsEnu.Points, CoreLoc.Translated.StrPoints)
         };
 
         public IEnumerable<DropDownItem<UnitsEnu>> Units => _units;
@@ -183,7 +183,7 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
 
             // Picas are handled at the end of LoadSettings, once GridSpacing is loaded, so its
             // value can be converted out of picas.
-            if (SelectedUnit is null && APreferences.Keg.ApplicationUnits != UnitsEnu.UNIT_PICAS)
+            if (SelectedUnit is null && APreferences.Keg.ApplicationUnits != UnitsEnu.Picas)
             {
                 SetSelectionUnitBasedOnCulture();
             }
@@ -214,12 +214,12 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
 
             Color = APreferences.Keg.SnapColor.ToGDIColor();
 
-            if (APreferences.Keg.ApplicationUnits == UnitsEnu.UNIT_PICAS)
+            if (APreferences.Keg.ApplicationUnits == UnitsEnu.Picas)
             {
                 SetSelectionUnitBasedOnCulture();
                 // SelectedUnit was set on the null to non-null path, which does no conversion, so
                 // the loaded picas spacing is converted here explicitly.
-                ConvertComboboxUnits(UnitsEnu.UNIT_PICAS);
+                ConvertComboboxUnits(UnitsEnu.Picas);
             }
         }
 
@@ -229,8 +229,8 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
             // RegionInfo throw.
             RegionInfo region = new RegionInfo(CultureInfo.CurrentCulture.Name);
             SelectedUnit = region.IsMetric
-                ? Units.Single(x => x.Value == UnitsEnu.UNIT_MILLIMETERS)
-                : Units.Single(x => x.Value == UnitsEnu.UNIT_INCHES);
+                ? Units.Single(x => x.Value == UnitsEnu.Millimeters)
+                : Units.Single(x => x.Value == UnitsEnu.Inches);
         }
 
         public void UpdateSettings()
@@ -281,23 +281,23 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
             // A null unit falls through to the inch limits.
             switch (SelectedUnit?.Value)
             {
-                case UnitsEnu.UNIT_CENTIMETERS:
+                case UnitsEnu.Centimeters:
                     MaxGridSpacing = 5;
                     GridSpacingInterval = .1f;
                     TextBlockUnits = CoreLoc.Translated.StrCentimeters1;
                     break;
-                case UnitsEnu.UNIT_MILLIMETERS:
+                case UnitsEnu.Millimeters:
                     MaxGridSpacing = 50;
                     GridSpacingInterval = 1;
                     TextBlockUnits = CoreLoc.Translated.StrMillimeters1;
                     break;
-                case UnitsEnu.UNIT_PICAS:
+                case UnitsEnu.Picas:
                     MaxGridSpacing = 12;
                     // One twelfth, the step size when the unit is picas.
                     GridSpacingInterval = 0.083333336f;
                     TextBlockUnits = CoreLoc.Translated.StrPicas1;
                     break;
-                case UnitsEnu.UNIT_POINTS:
+                case UnitsEnu.Points:
                     MaxGridSpacing = 144;
                     GridSpacingInterval = 1;
                     TextBlockUnits = CoreLoc.Translated.StrPoints1;
