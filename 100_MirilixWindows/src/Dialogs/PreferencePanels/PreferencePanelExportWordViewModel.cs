@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Mirilix.Core.Localization;
-using DradeZa.APreferences;
+using static DradeZa.APreferences;
 using Mirilix.Revu.ViewModel.Core;
 
 namespace Mirilix.Windows.Dialogs.PreferencePanels
@@ -14,7 +14,7 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
         private readonly List<DropDownItem<WordReconstructionEnu>> _reconstructionModeItems = new List<DropDownItem<WordReconstructionEnu>>
         {
             new DropDownItem<WordReconstructionEnu>(WordReconstructionEnu.Flowing, CoreLoc.Translated.StrFlowing),
-            new DropDownItem<WordReconstructionEnu>(WordReconstructionEnu.Continous, CoreLoc.Translated.StrContinuous),
+            new DropDownItem<WordReconstructionEnu>(WordReconstructionEnu.Continuous, CoreLoc.Translated.StrContinuous),
             new DropDownItem<WordReconstructionEnu>(WordReconstructionEnu.Exact, CoreLoc.Translated.StrExact)
         };
 
