@@ -37,5 +37,6 @@ public enum DocTransRebuildEnum
 	RebuildInvalidateLinks = 0x100000,
 	// Pages were inserted or removed: the page list and what shows it are rebuilt.
 	DocTransRebuildPages = 0x200000,
-	RebuildOneTime = 0x400000 // appended: the page-rotation dialog's transaction; passed to TransactionStart only
+	RebuildOneTime = 0x400000, // appended: the page-rotation dialog's transaction; passed to TransactionStart only
+	Rebuild = 0x800000 // appended: the transactions of the layer-properties dialog, page deletion, OCR and page cut/paste; passed to TransactionStart only
 }

@@ -8,7 +8,6 @@ using System.Linq;
 using System.Windows.Forms;
 using Mirilix.Core.Localization;
 using DradeZa.OptionalContent;
-using DradeZa.Attributes;
 using Mirilix.Core.Utilities.Eventing;
 using Mirilix.Windows.UI.WPF.Controls;
 using Mirilix.Windows.UI.WPF;
@@ -102,7 +101,7 @@ namespace Mirilix.Windows.Dialogs.Layers
 			// and stops, and the control is then left blank or indeterminate. With an empty
 			// selection the flag stays false and every control is blank.
 			bool bFirstDefaultStateSet = false;
-			OCStateEnum oDefaultState = OCStateEnum.On;
+			OCStateEnum oDefaultState = OCStateEnum.ON;
 			foreach (OCGroup group in m_oSelectedGroups)
 			{
 				OCStateEnum oGroupDefaultState = ocConfig.GetDefaultState(group);
@@ -122,10 +121,10 @@ namespace Mirilix.Windows.Dialogs.Layers
 			{
 				switch (oDefaultState)
 				{
-					case OCStateEnum.On:
+					case OCStateEnum.ON:
 						comboBoxDefaultState.SelectedIndex = 0;
 						break;
-					case OCStateEnum.Off:
+					case OCStateEnum.OFF:
 						comboBoxDefaultState.SelectedIndex = 1;
 						break;
 					case OCStateEnum.Unchanged:
@@ -363,16 +362,16 @@ namespace Mirilix.Windows.Dialogs.Layers
 			// so the default state is left as it was.
 			if (comboBoxDefaultState.SelectedItem != null)
 			{
-				var oDefaultState = OCStateEnum.On;
+				var oDefaultState = OCStateEnum.ON;
 				// These indices must stay in step with the item order set in the constructor: On,
 				// Off, Unchanged.
 				switch (comboBoxDefaultState.SelectedIndex)
 				{
 					case 0:
-						oDefaultState = OCStateEnum.On;
+						oDefaultState = OCStateEnum.ON;
 						break;
 					case 1:
-						oDefaultState = OCStateEnum.Off;
+						oDefaultState = OCStateEnum.OFF;
 						break;
 					case 2:
 						oDefaultState = OCStateEnum.Unchanged;
@@ -383,7 +382,7 @@ namespace Mirilix.Windows.Dialogs.Layers
 				{
 					// Sets the current state as well as the configured default, so an Unchanged
 					// default leaves the layer shown.
-					group.OCProperties.SetOCGroupState(group, oDefaultState != OCStateEnum.Off);
+					group.OCProperties.SetOCGroupState(group, oDefaultState != OCStateEnum.OFF);
 					ocConfig.SetDefaultState(group, oDefaultState);
 				}
 			}
