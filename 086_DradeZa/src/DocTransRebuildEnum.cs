@@ -36,5 +36,7 @@ public enum DocTransRebuildEnum
 	RebuildBitmap = 0x80000,
 	RebuildInvalidateLinks = 0x100000,
 	// Pages were inserted or removed: the page list and what shows it are rebuilt.
-	DocTransRebuildPages = 0x200000
+	DocTransRebuildPages = 0x200000,
+	// A reorder of a 3D annotation's views or a new package's attachments; passed to TransactionStart only
+	Release = 0x400000
 }

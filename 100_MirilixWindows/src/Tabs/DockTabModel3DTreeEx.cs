@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using Mirilix.Framework.Dock;
-using Mirilix.Framework.Report;
 using Mirilix.Framework.Tabs;
 using Mirilix.Framework.Tabs.Model3D;
 using DradeZa;
@@ -11,7 +10,6 @@ using DradeZa.Annotations;
 using DradeZa.PDFGraphics3D;
 using Mirilix.Utilities.GUI.TreeListView;
 using Mirilix.Windows.Properties;
-using static Mirilix.Framework.Redline.Core;
 
 namespace Mirilix.Windows.Tabs
 {
@@ -103,7 +101,7 @@ namespace Mirilix.Windows.Tabs
             DockTabModel3DTree dockpage = DockTabModel3DTree;
             try
             {
-                Document doc = ActiveDocument;
+                Document doc = Framework.Redline.Core.ActiveDocument;
 
                 // Drops the dock parent handles itself, such as files from outside, end here; the
                 // flag tells it no document is open.
@@ -146,7 +144,7 @@ namespace Mirilix.Windows.Tabs
                         Annotation3D i3d;
                         switch (overSi.DragTarget)
                         {
-                            case ManageViewsDragTargetEnum.Above:
+                            case ManageViewsDragTargetEnum.Phantom:
                                 // Above is only set when the pointer is over the header strip, so
                                 // the nodes go to the start in their selection order: views 0..n-1
                                 // in the annotation, nodes 0..n-1 in the list.
@@ -163,7 +161,7 @@ namespace Mirilix.Windows.Tabs
                                         dockpage.TLViewManageViews.InsertManualNode(k++, node);
                                 }
                                 break;
-                            case ManageViewsDragTargetEnum.Below:
+                            case ManageViewsDragTargetEnum.Sibling:
                                 // Dropping a single node just below its own predecessor would
                                 // leave the order unchanged, so that case is skipped.
                                 if (nodes.Count != 1 || nodes[0] != overNode.NextNode)
@@ -220,7 +218,7 @@ namespace Mirilix.Windows.Tabs
 
         private void Gui_DragEnter(object a, DragEventArgs b)
         {
-            Document doc = ActiveDocument;
+            Document doc = Framework.Redline.Core.ActiveDocument;
             DockTabModel3DTree.DockParent.DragEnterData(a, b, doc == null);
         }
 
@@ -323,9 +321,9 @@ namespace Mirilix.Windows.Tabs
                     ManageViewsDragTargetEnum dragTarget = ManageViewsDragTargetEnum.None;
 
                     if (is3D)
-                        dragTarget = ManageViewsDragTargetEnum.Above;
+                        dragTarget = ManageViewsDragTargetEnum.Phantom;
                     else
-                        dragTarget = ManageViewsDragTargetEnum.Below;
+                        dragTarget = ManageViewsDragTargetEnum.Sibling;
 
                     if (overSi.DragTarget != dragTarget)
                     {
@@ -409,7 +407,7 @@ namespace Mirilix.Windows.Tabs
             DockTabModel3DTree dockpage = DockTabModel3DTree;
             // After means below the last row, so the drop goes below the last node whatever was
             // hit.
-            if (pos == TLView.MouseNodePositionEnum.After)
+            if (pos == TLView.MouseNodePositionEnum.DeadZone)
             {
                 int count = dockpage.TLViewManageViews.Nodes.Count;
                 if (count == 0)
@@ -420,11 +418,11 @@ namespace Mirilix.Windows.Tabs
                 return null;
             switch (pos)
             {
-                case TLView.MouseNodePositionEnum.Before:
+                case TLView.MouseNodePositionEnum.FirstHalf:
                     // Before a node means below its previous sibling; for the first node this is
                     // null, and DragOver then falls back to the header check.
                     return node.PrevNode;
-                case TLView.MouseNodePositionEnum.On:
+                case TLView.MouseNodePositionEnum.LastHalf:
                     return node;
             }
             return null;
@@ -458,7 +456,7 @@ namespace Mirilix.Windows.Tabs
                 {
                     if (_isDragging == false)
                     {
-                        Document doc = ActiveDocument;
+                        Document doc = Framework.Redline.Core.ActiveDocument;
                         if (doc == null)
                             return;
                         // Documents whose security flags forbid assembly cannot have their views
