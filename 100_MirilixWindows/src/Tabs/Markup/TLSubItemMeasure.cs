@@ -4,11 +4,12 @@ using Mirilix.Core.Utilities.UI.Support;
 using DradeZa.Annotations;
 using DradeZa.Measurement;
 using Mirilix.Types.Core.Measurements;
-using Mirilix.Windows.UI.WinForms.Controls.TreeListView;
+using Mirilix.Utilities.GUI.TreeListView;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
+using MeasureParser = Mirilix.Core.Application.MeasureParser;
 
 namespace Mirilix.Windows.Tabs.Markup
 {
@@ -129,7 +130,7 @@ namespace Mirilix.Windows.Tabs.Markup
         private void DoPaint(Graphics g, Rectangle pRectangle, Color pForeColor, bool pActive, bool pPopup)
         {
             string drawStr = GetCopyString();
-            DrawingUtil.DrawText(g, m_oParent.Font, drawStr, pRectangle, pForeColor, drawInMiddle: !pPopup && !m_oParent.IsStandardHeight, right: true);
+            DrawingUtil.DrawText(g, m_oParent.Font, drawStr, pRectangle, pForeColor, true, !pPopup && !m_oParent.IsStandardHeight, true);
         }
 
         public override string GetSummaryString(bool pIncludeFormatting = true)
@@ -268,7 +269,7 @@ namespace Mirilix.Windows.Tabs.Markup
             var mu = MeasureUnitHelper.FindMatchingUnit(pUnitName, MeasureUnitHelper.TargetMeasureUnits);
 
             return (mu != null && mu.LastMeasureUnit.Fraction) 
-                    || (pNumberFormat != null && pNumberFormat.DecimalMode == NumberFormatDecimalModeEnu.Fractional);
+                    || (pNumberFormat != null && pNumberFormat.DecimalMode == NumberFormatDecimalModeEnu.Fraction);
         }
 
         private string FormatAsFractional(string pUnitName, float pValue, int pPrecision) =>
