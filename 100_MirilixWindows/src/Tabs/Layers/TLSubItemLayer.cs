@@ -1,15 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Mirilix.Windows.UI.WinForms.Controls.TreeListView;
+using Mirilix.Utilities.GUI.TreeListView;
 using System.Drawing;
 using System.Windows.Forms;
 using DradeZa;
 using DradeZa.OptionalContent;
 using DradeZa.Annotations;
-using DradeZa.ActionTypes;
 using DradeZa.Actions;
-using Mirilix.Windows.UI.Dialogs;
 using Mirilix.Core.Utilities.UI.Support;
 using Mirilix.Windows.UI.WinForms.Controls;
 using Mirilix.Windows.UI.Themes;

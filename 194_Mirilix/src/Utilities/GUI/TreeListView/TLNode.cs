@@ -187,6 +187,8 @@ namespace Mirilix.Utilities.GUI.TreeListView
 
         public int SubItemCount => m_oItems.Count;
 
+        public IReadOnlyList<ATLSubItem> SubItems => m_oItems;
+
         public int Indent
         {
             get

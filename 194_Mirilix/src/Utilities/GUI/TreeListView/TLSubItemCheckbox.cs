@@ -140,7 +140,7 @@ namespace Mirilix.Utilities.GUI.TreeListView
         /// <summary>
         /// Toggles this TLSubItemCheckbox.
         /// </summary>
-        public void Toggle()
+        public virtual void Toggle()
         {
             // Goes through Checked so the read-only rule and the view's veto apply to toggles as
             // well.
