@@ -13,7 +13,8 @@ using Mirilix.Windows.Tabs.Markup;
 using Mirilix.Windows.UI;
 using Mirilix.Windows.UI.Themes;
 using Mirilix.Windows.UI.Themes.Interfaces;
-using Mirilix.Windows.UI.WinForms.Controls.TreeListView;
+using Mirilix.Utilities.GUI.TreeListView;
+using Mirilix.Framework.Tabs.Markup;
 using Mirilix.Windows.UI.WinForms.Controls.TreeListView.FilterLabels;
 
 namespace Mirilix.Windows.Tabs.TLViewFilterHelpers
