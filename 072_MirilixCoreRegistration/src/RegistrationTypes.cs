@@ -30,6 +30,9 @@ namespace Mirilix.Core.Registration
         PlumsailForRevit,
         StudioSolo,
         Revu,
+        SubProductNavisworksDisplay,
+        SubProductNavisworksPlugin,
+        SubProductNavisworksOSX,
     }
 
     /// <summary>
@@ -118,6 +121,7 @@ namespace Mirilix.Core.Registration
         eAppOther,
         eAppStapler,
         eAppMac,
+        Automatic,
     }
 
     /// <summary>

@@ -141,7 +141,12 @@ namespace Autodesk.Navisworks.Api
 		public bool IsSameInstance(ModelItem other) => other != null && other.InstanceGuid == InstanceGuid;
 	}
 
-	public class ModelItemCollection : IEnumerable<ModelItem>
+	/// <summary>A .NET object over one of the host's native objects.</summary>
+	public class NativeHandle
+	{
+	}
+
+	public class ModelItemCollection : NativeHandle, IEnumerable<ModelItem>
 	{
 		private readonly List<ModelItem> items = new List<ModelItem>();
 		public int Count => items.Count;
@@ -152,6 +157,16 @@ namespace Autodesk.Navisworks.Api
 		public void AddRange(IEnumerable<ModelItem> range) => items.AddRange(range);
 		public void Clear() => items.Clear();
 		public void CopyFrom(IEnumerable<ModelItem> range) { items.Clear(); items.AddRange(range); }
+		/// <summary>The box around every item's box; null when no item has one.</summary>
+		public BoundingBox3D BoundingBox()
+		{
+			var boxes = items.Select(i => i.BoundingBox()).Where(b => b != null).ToList();
+			if (boxes.Count == 0)
+				return null;
+			return new BoundingBox3D(
+				new Point3D(boxes.Min(b => b.Min.X), boxes.Min(b => b.Min.Y), boxes.Min(b => b.Min.Z)),
+				new Point3D(boxes.Max(b => b.Max.X), boxes.Max(b => b.Max.Y), boxes.Max(b => b.Max.Z)));
+		}
 		public IEnumerator<ModelItem> GetEnumerator() => items.GetEnumerator();
 		IEnumerator IEnumerable.GetEnumerator() => items.GetEnumerator();
 	}

@@ -68,6 +68,64 @@ namespace Autodesk.Navisworks.Api.Interop.ComApi
 	{
 		InwSelectionPathsColl Paths();
 	}
+
+	public enum nwEObjectType
+	{
+		eObjectType_nwLUnitVec3f,
+		eObjectType_nwLPlane3f,
+		eObjectType_nwLBox3f
+	}
+
+	public interface InwLPos3f : InwBase
+	{
+		float data1 { get; }
+		float data2 { get; }
+		float data3 { get; }
+		void SetValue(double x, double y, double z);
+	}
+
+	public interface InwLUnitVec3f : InwBase { }
+
+	public interface InwLPlane3f : InwBase
+	{
+		void SetValue(InwLUnitVec3f normal, double distance);
+	}
+
+	public interface InwLBox3f : InwBase
+	{
+		InwLPos3f min_pos { get; }
+		InwLPos3f max_pos { get; }
+	}
+
+	public interface InwOaClipPlane : InwBase
+	{
+		InwLPlane3f Plane { get; set; }
+		bool Enabled { get; set; }
+	}
+
+	public interface InwClippingPlaneColl : InwCollBase, IEnumerable
+	{
+		int Count { get; }
+		object Last();
+	}
+
+	public interface InwClippingPlaneColl2 : InwClippingPlaneColl
+	{
+		void CreatePlane(int index);
+		InwLBox3f GetRange();
+		void SetRange(InwLBox3f range);
+	}
+
+	public interface InwOpView : InwBase
+	{
+		InwClippingPlaneColl ClippingPlanes();
+	}
+
+	public interface InwOpState10 : InwBase
+	{
+		InwOpView CurrentView { get; }
+		object ObjectFactory(nwEObjectType type, object arg1, object arg2);
+	}
 }
 
 namespace Autodesk.Navisworks.Api.ComApi
@@ -81,5 +139,14 @@ namespace Autodesk.Navisworks.Api.ComApi
 
 		public static InwOpSelection ToInwOpSelection(ModelItemCollection items) =>
 			Converter != null ? Converter(items) : throw new System.InvalidOperationException("Navisworks is not running.");
+
+		private static InwOpState10 state;
+
+		/// <summary>The host's COM state; a test sets it (the host is not here).</summary>
+		public static InwOpState10 State
+		{
+			get => state ?? throw new System.InvalidOperationException("Navisworks is not running.");
+			set => state = value;
+		}
 	}
 }

@@ -13,6 +13,7 @@ using Level = Brirario.DomainModels.Model.Level;
 
 namespace Mirilix.Tests.NavisworksExportBim
 {
+    [Collection("Navisworks host")]
     public class NavisworksExportBimTests
     {
         // Plays the host: a node of the model tree with its "Item" properties and box.

@@ -20,6 +20,7 @@ namespace Mirilix.Tests.NavisworksRibbon
     /// Plays Navisworks 2011 for the "Mirilix 3D" add-in: a stand-in model with one selected item made
     /// of two triangles and the COM path the host would hand out for it.
     /// </summary>
+    [Collection("Navisworks host")]
     public class Plugin2011ExportTests
     {
         private const string Key = @"Software\Mirilix Software\Pushbutton PDF\Navisworks";

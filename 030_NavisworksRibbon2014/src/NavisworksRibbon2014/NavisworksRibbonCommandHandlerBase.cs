@@ -35,6 +35,7 @@ using TextBox = System.Windows.Forms.TextBox;
 using Label = System.Windows.Forms.Label;
 using Mirilix.Core.Utilities.IO;
 using Mirilix.Core.Registration.Dependencies;
+using AnalyticsCategory = Mirilix.Core.Analytics.AnalyticsCategory;
 
 namespace NavisworksRibbon2014
 {
@@ -59,7 +60,7 @@ namespace NavisworksRibbon2014
 
             // _regUI must be created here, because Registration returns it and every command's
             // CheckRegistration calls into it.
-            _regUI = RegistrationAPI.Create(ApplicationContextType.Plugin, UtilitiesFactory.Worker.GetBrand(), UtilitiesFactory.Worker.CreateFileSourceFactory(),
+            _regUI = RegistrationAPI.Create(ApplicationContextType.eAppPlugin, UtilitiesFactory.Worker.GetBrand(), UtilitiesFactory.Worker.CreateFileSourceFactory(),
                 LocalDirectorySource.GetSpecialFolderPath(BBFolders.AppSupport), LocalizationUtil.GetLanguageCode(), UtilitiesFactory.Worker.GetLogger(), UtilitiesFactory.Worker.IsBeta);
 
             Logger = new DiskLogger();
@@ -334,7 +335,7 @@ namespace NavisworksRibbon2014
         {
             IntPtr my_hWnd = Process.GetCurrentProcess().MainWindowHandle;
 
-            Registration.ShowInProcess(my_hWnd, false, false, CoreLoc.Translated.SubProductNavisworksPlugin + " 2017", ApplicationContextType.Plugin, CoreLoc.Translated.MsgComplete);
+            Registration.ShowInProcess(my_hWnd, false, false, CoreLoc.Translated.SubProductNavisworksPlugin + " 2017", ApplicationContextType.eAppPlugin, CoreLoc.Translated.MsgComplete);
 
             return Registration.Model.IsRegisteredOrInTrial(ProductCodes);
         }
@@ -476,7 +477,7 @@ namespace NavisworksRibbon2014
             {
                 return -1;
             }
-            _analytics?.EventTrack(AnalyticsCategory.Markup, "Copy3DToClipboard");
+            _analytics?.EventTrack(AnalyticsCategory.Markups, "Copy3DToClipboard");
             // The second argument keeps the data on the clipboard after this process exits.
             Clipboard.SetDataObject(new DataObject("Mirilix.Core.Utilities.Redline.U3DClipboardData", m_sU3DFileName), true);
             Logger.Log("Done Copy2Clipboard");
@@ -486,7 +487,7 @@ namespace NavisworksRibbon2014
         public void CreateU3D()
         {
             Logger.Log("Start CreateU3D");
-            _analytics?.EventTrack(AnalyticsCategory.Markup, "BeginGenerateU3DFile");
+            _analytics?.EventTrack(AnalyticsCategory.Markups, "BeginGenerateU3DFile");
             string localFilename = Path.GetFileNameWithoutExtension(Autodesk.Navisworks.Api.Application.ActiveDocument.Title);
 
             SaveFileDialog saveFileDialog1 = new SaveFileDialog();
@@ -505,11 +506,11 @@ namespace NavisworksRibbon2014
 
             if (saveFileDialog1.ShowDialog() != DialogResult.OK)
             {
-                _analytics?.EventTrack(AnalyticsCategory.Markup, "CancelGenerateU3DFile");
+                _analytics?.EventTrack(AnalyticsCategory.Markups, "CancelGenerateU3DFile");
                 return;
             }
             m_sU3DFileName = saveFileDialog1.FileName;
-            _analytics?.EventTrack(AnalyticsCategory.Markup, "GenerateU3DFile");
+            _analytics?.EventTrack(AnalyticsCategory.Markups, "GenerateU3DFile");
 
             ConvertToU3D(m_sU3DFileName, 0);
             Logger.Log("Done CreateU3D");
@@ -518,7 +519,7 @@ namespace NavisworksRibbon2014
         public void CreatePDF()
         {
             Logger.Log("Start CreatePDF");
-            _analytics?.EventTrack(AnalyticsCategory.Markup, "BeginGenerate3DPDFFile");
+            _analytics?.EventTrack(AnalyticsCategory.Markups, "BeginGenerate3DPDFFile");
             string localFilename = Path.GetFileNameWithoutExtension(Autodesk.Navisworks.Api.Application.ActiveDocument.Title);
 
             SaveFileDialog saveFileDialog1 = new SaveFileDialog();
@@ -539,7 +540,7 @@ namespace NavisworksRibbon2014
             // Process save file dialog box results
             if (saveFileDialog1.ShowDialog() != DialogResult.OK)
             {
-                _analytics?.EventTrack(AnalyticsCategory.Markup, "CancelGenerate3DPDFFile");
+                _analytics?.EventTrack(AnalyticsCategory.Markups, "CancelGenerate3DPDFFile");
                 Logger.Log("Done CreatePDF");
                 return;
             }
@@ -570,7 +571,7 @@ namespace NavisworksRibbon2014
 
             if (bSuccess)
             {
-                _analytics?.EventTrack(AnalyticsCategory.Markup, "Generate3DPDFFile");
+                _analytics?.EventTrack(AnalyticsCategory.Markups, "Generate3DPDFFile");
                 bSuccess = RunConversion(m_sU3DFileName, saveFileDialog1.FileName);
             }
 

@@ -56,6 +56,31 @@ namespace Mirilix.Windows.Utilities.UI
 			return fp;
 		}
 
+		/// <summary>
+		/// As above, with the word the title shows after the percentage in the caller's language.
+		/// </summary>
+		public static FormProgress ProgressShow( IWin32Window pOwner, WaitCallback pWCB, string pTitle, string pMsgComplete )
+		{
+			FormProgress fp = new FormProgress( pTitle );
+			fp.msgComplete = pMsgComplete;
+
+			if ( pWCB != null )
+			{
+				ThreadPool.QueueUserWorkItem( pWCB, fp );
+			}
+
+			try
+			{
+				fp.ShowDialog( pOwner );
+			}
+			catch ( Exception )
+			{
+				fp.ShowDialog();
+			}
+
+			return fp;
+		}
+
         /// <summary>
         /// A cancel reaches the worker as a plain Exception carrying the user-cancel message. The
         /// worker is expected to let it unwind its work.
@@ -90,6 +115,7 @@ namespace Mirilix.Windows.Utilities.UI
         }
 
         private string titleRoot = "";
+        private string msgComplete = Resources.MsgComplete;
         private ManualResetEvent initEvent = new ManualResetEvent( false );
         private ManualResetEvent abortEvent = new ManualResetEvent( false );
         private bool requiresClose = true;
@@ -291,7 +317,7 @@ namespace Mirilix.Windows.Utilities.UI
 		{
 			// For example, Min 0, Max 1000 and Value 250 gives " - 25.0% ". If Max equals Min, the
 			// double division yields a non-numeric text rather than throwing.
-			Text = this.titleRoot + string.Format( " - {0:0.0}% " + Resources.MsgComplete, ((double)(progressBar.Value*100)/(double)(progressBar.Maximum - progressBar.Minimum)) );
+			Text = this.titleRoot + string.Format( " - {0:0.0}% " + msgComplete, ((double)(progressBar.Value*100)/(double)(progressBar.Maximum - progressBar.Minimum)) );
 		}
 
 		private void AbortWork()

@@ -112,8 +112,8 @@ namespace NavisworksRibbon2014.U3D
 
             if (this.m_oCallback != null)
             {
-                (this.m_oCallback as Mirilix.Core.SharedUtilities.GUI.FormProgress).Text = NavisworksRibbon.Properties.Resources.strGeneratingCategories;
-                (this.m_oCallback as Mirilix.Core.SharedUtilities.GUI.FormProgress).EnableTimer = false;
+                (this.m_oCallback as Mirilix.Windows.Utilities.UI.FormProgress).Text = NavisworksRibbon.Properties.Resources.strGeneratingCategories;
+                (this.m_oCallback as Mirilix.Windows.Utilities.UI.FormProgress).EnableTimer = false;
                 this.m_oCallback.Begin(0, iItemsCount);
                 // DoEvents keeps the progress form repainting and responsive to Cancel, because
                 // this export runs on the UI thread.
@@ -178,7 +178,7 @@ namespace NavisworksRibbon2014.U3D
                 u3DFile.NodePalette.Add(cat.Name, l);
             }
 
-           (this.m_oCallback as Mirilix.Core.SharedUtilities.GUI.FormProgress).SetText(NavisworksRibbon.Properties.Resources.strAllCategoriesGenerated);
+           (this.m_oCallback as Mirilix.Windows.Utilities.UI.FormProgress).SetText(NavisworksRibbon.Properties.Resources.strAllCategoriesGenerated);
             
             // Each element is checked for Cancel and for available memory. On false, nothing is
             // written to disk.
@@ -187,8 +187,8 @@ namespace NavisworksRibbon2014.U3D
                 return false;
             }
 
-            (this.m_oCallback as Mirilix.Core.SharedUtilities.GUI.FormProgress).SetText(NavisworksRibbon.Properties.Resources.strSavingU3DFile);
-            (this.m_oCallback as Mirilix.Core.SharedUtilities.GUI.FormProgress).Text = Mirilix.Core.Utilities.Dependencies.UtilitiesFactory.Worker.GetBrand().ProductNameShort;
+            (this.m_oCallback as Mirilix.Windows.Utilities.UI.FormProgress).SetText(NavisworksRibbon.Properties.Resources.strSavingU3DFile);
+            (this.m_oCallback as Mirilix.Windows.Utilities.UI.FormProgress).Text = Mirilix.Core.Utilities.Dependencies.UtilitiesFactory.Worker.GetBrand().ProductNameShort;
             System.Windows.Forms.Application.DoEvents();
 
             // The 3D file is written first because the PDF step reads it back from disk.
@@ -198,7 +198,7 @@ namespace NavisworksRibbon2014.U3D
             // PDF and then deleted. Any other value keeps the 3D file as the result.
             if (postprocessing == 1)
             {
-                (this.m_oCallback as Mirilix.Core.SharedUtilities.GUI.FormProgress).Text = "Saving PDF file...";
+                (this.m_oCallback as Mirilix.Windows.Utilities.UI.FormProgress).Text = "Saving PDF file...";
                 System.Windows.Forms.Application.DoEvents();
 
                 // The PDF path is the 3D file path without its extension. Example:
@@ -252,11 +252,11 @@ namespace NavisworksRibbon2014.U3D
                 var oParam = new NavisworksRibbon2014.Settings.ThreeDSettings();
                 oParam.Load();
 
-                doc.TransactionStart("*GeneratePDFFromU3D", DradeZa.DocTransRebuildEnum.None, null);
+                doc.TransactionStart("*GeneratePDFFromU3D", DradeZa.DocTransRebuildEnum.none, null);
 
                 try
                 {
-                    doc.Pages.Insert(0, oParam.Width, oParam.Height, 1, DradeZa.Page.PageStyleEnum.None, null, DradeZa.PDFTypes.ImageTypeEnum.None);
+                    doc.Pages.Insert(0, oParam.Width, oParam.Height, 1, DradeZa.Page.PageStyleEnum.Blank, null, DradeZa.PDFTypes.ImageTypeEnum.None);
 
                     var firstPage = doc.DocCatalog.Pages[0];
                     if (firstPage != null)
@@ -275,7 +275,7 @@ namespace NavisworksRibbon2014.U3D
                             }
 
                             // True when the settings include the option to set a default view.
-                            bool addEmptyView = (oParam.View3DAddType & DradeZa.PDFGraphics3D.View3DAddTypeEnu.Opt_SetDefaultView) == DradeZa.PDFGraphics3D.View3DAddTypeEnu.Opt_SetDefaultView;
+                            bool addEmptyView = (oParam.View3DAddType & DradeZa.PDFGraphics3D.View3DAddType.Replace_Views) == DradeZa.PDFGraphics3D.View3DAddType.Replace_Views;
                             bool hasTooManyViews;
                             var views = DradeZa.PDFGraphics3DWin.ViewListBuilder.BuildViews(a3d, false, oParam.View3DAddType, oParam.Background, oParam.Lighting, oParam.RenderMode, out hasTooManyViews);
 
@@ -289,7 +289,7 @@ namespace NavisworksRibbon2014.U3D
                         // model data that was read while the file stream was still open.
                         firstPage.Annotations.Unload();
 
-                        return doc.SaveAs(outputPDFFileName, DradeZa.Document.SaveTypeEnum.PDFStandard);
+                        return doc.SaveAs(outputPDFFileName, DradeZa.Document.SaveTypeEnum.Publish, -1);
                     }
                 }
                 finally
@@ -647,7 +647,7 @@ namespace NavisworksRibbon2014.U3D
                 node.SetParentNode(pnode);
                 u3d.NodePalette.Add(meshName, node);
 
-                var material = Mirilix.Core.NORTEVEX.U3D.Blocks.U3DBlockMaterialResource.GetDefault();
+                var material = Mirilix.Core.NORTEVEX.U3D.Blocks.U3DBlockMaterialResource.GetDefault(u3d);
                 material.SetName("material_" + this.m_iObjCount);
 
                 if (!obj.HasGeometry)
@@ -679,7 +679,7 @@ namespace NavisworksRibbon2014.U3D
 
                     u3d.MaterialResourcePalette.Add(material.Name, material);
 
-                    var shader = Mirilix.Core.NORTEVEX.U3D.Blocks.U3DBlockLitTextureShader.GetDefault();
+                    var shader = Mirilix.Core.NORTEVEX.U3D.Blocks.U3DBlockLitTextureShader.GetDefault(u3d);
                     shader.SetName("shader_" + descriptorIdx);
                     shader.SetMaterialName(material.Name);
 
@@ -711,7 +711,7 @@ namespace NavisworksRibbon2014.U3D
         /// </summary>
         public void InsertLines(Navisworks3DObject obj, Mirilix.Core.NORTEVEX.U3D.U3DFile u3d, string parentName)
         {
-            var LSet = (Mirilix.Core.NORTEVEX.U3D.Blocks.U3DBlockLineSet)Mirilix.Core.NORTEVEX.U3D.Blocks.U3DBlockLineSet.GetDefault();
+            var LSet = (Mirilix.Core.NORTEVEX.U3D.Blocks.U3DBlockLineSet)Mirilix.Core.NORTEVEX.U3D.Blocks.U3DBlockLineSet.GetDefault(u3d);
             LSet.Positions = obj.Lines.ToArray();
             LSet.PositionCount = (uint)obj.Lines.Count;
             LSet.LineSetDescription.PositionCount = LSet.PositionCount;
@@ -793,8 +793,8 @@ namespace NavisworksRibbon2014.U3D
 
             if (this.m_oCallback != null)
             {
-                (this.m_oCallback as Mirilix.Core.SharedUtilities.GUI.FormProgress).Text = NavisworksRibbon.Properties.Resources.strGenerationU3DObjects;
-                (this.m_oCallback as Mirilix.Core.SharedUtilities.GUI.FormProgress).EnableTimer = false;
+                (this.m_oCallback as Mirilix.Windows.Utilities.UI.FormProgress).Text = NavisworksRibbon.Properties.Resources.strGenerationU3DObjects;
+                (this.m_oCallback as Mirilix.Windows.Utilities.UI.FormProgress).EnableTimer = false;
                 this.m_oCallback.Begin(0, totalSteps);
                 System.Windows.Forms.Application.DoEvents();
             }
@@ -835,7 +835,7 @@ namespace NavisworksRibbon2014.U3D
                 {
                     if ((this.m_oCallback as System.Windows.Forms.Form).DialogResult == System.Windows.Forms.DialogResult.Cancel)
                     {
-                        (this.m_oCallback as Mirilix.Core.SharedUtilities.GUI.FormProgress).Result = 2;
+                        (this.m_oCallback as Mirilix.Windows.Utilities.UI.FormProgress).Result = 2;
                         return false;
                     }
 
@@ -1141,7 +1141,7 @@ namespace NavisworksRibbon2014.U3D
                 {
                     if ((this.m_oCallback as System.Windows.Forms.Form).DialogResult == System.Windows.Forms.DialogResult.Cancel)
                     {
-                        (this.m_oCallback as Mirilix.Core.SharedUtilities.GUI.FormProgress).Result = 2;
+                        (this.m_oCallback as Mirilix.Windows.Utilities.UI.FormProgress).Result = 2;
                         return false;
                     }
 

@@ -16,6 +16,7 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks
         Glyph        = 0x00000008,
         DirectionNormalMask = 0x00000010,
         BoundingSphereRelativeToParent = 0x00000020,
+        Phantom      = 0x00000040,
         // Future Expansion is 0x000000F0
     }
 }

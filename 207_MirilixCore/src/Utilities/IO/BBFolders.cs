@@ -16,4 +16,5 @@ public enum BBFolders
     BBProgramData,
     LocalApplicationDataMirilixRevuVersion,
     RevuCommon,             //"Mirilix Software\Revu" under the user's roaming application data, shared by every version
+    AppSupport,             //the product's own folder for a plug-in's support data, under the user's roaming application data
 }

@@ -26,6 +26,7 @@ public static class LocalDirectorySource
             case BBFolders.BBUserData: return ProductFolder(Environment.SpecialFolder.ApplicationData);
             case BBFolders.BBProgramData: return ProductFolder(Environment.SpecialFolder.CommonApplicationData);
             case BBFolders.LocalApplicationDataMirilixRevuVersion: return ProductFolder(Environment.SpecialFolder.LocalApplicationData);
+            case BBFolders.AppSupport: return ProductFolder(Environment.SpecialFolder.ApplicationData);
             case BBFolders.RevuCommon: return System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Mirilix Software", "Revu");
             default: throw new ArgumentOutOfRangeException(nameof(folder), folder, null);
         }

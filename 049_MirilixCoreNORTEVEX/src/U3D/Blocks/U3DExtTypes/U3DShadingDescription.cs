@@ -25,6 +25,7 @@ namespace Mirilix.Core.NORTEVEX.U3D.Blocks.U3DExtTypes
 			Specular = 2,
 			Both = 3,
 			MaterialID = 4,
+			ShaderAttrib = 8,
 		}
 
 		public U3DShadingDescription( U3DBlock pU3DBlock )
