@@ -28,10 +28,8 @@ namespace Mirilix.Tests.CollabWebApi
             public SignIn(string email) { this.email = email; }
             protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
             {
-                if (email != null)
-                {
-                    request.GetRequestContext().Principal = new GenericPrincipal(new GenericIdentity(email), new string[0]);
-                }
+                // No user: an anonymous caller, whatever principal the process holds.
+                request.GetRequestContext().Principal = new GenericPrincipal(new GenericIdentity(email ?? string.Empty), new string[0]);
                 return base.SendAsync(request, cancellationToken);
             }
         }
