@@ -1631,5 +1631,41 @@ namespace Mirilix.Windows.Properties {
                 return ResourceManager.GetString("ErrStrThereWasAnErrorSendingInvitationsPleaseTryAgainLater", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Destination path is too long for x: {0} {1}.
+        /// </summary>
+        public static string ErrDestinationPathIsTooLongForX {
+            get {
+                return ResourceManager.GetString("ErrDestinationPathIsTooLongForX", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Missing file.
+        /// </summary>
+        public static string ErrMissingFile {
+            get {
+                return ResourceManager.GetString("ErrMissingFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Str user does not exist in session.
+        /// </summary>
+        public static string ErrStrUserDoesNotExistInSession {
+            get {
+                return ResourceManager.GetString("ErrStrUserDoesNotExistInSession", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Str your connection to mirilix studio has been lost.
+        /// </summary>
+        public static string ErrStrYourConnectionToMirilixStudioHasBeenLost {
+            get {
+                return ResourceManager.GetString("ErrStrYourConnectionToMirilixStudioHasBeenLost", resourceCulture);
+            }
+        }
     }
 }
