@@ -6,7 +6,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Mirilix.Core.Graphics.Annotations;
 using Mirilix.Core.Utilities;
-using Mirilix.Core.Utilities.Collaboration.CCommands;
+using static Mirilix.Core.Utilities.Collaboration.CCommands;
 using DradeZa.Model;
 using DradeZa.Remote;
 using DradeZa.Util;

@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 using System.Threading.Tasks;
-using Mirilix.Core.Utilities.Collaboration.CCommands;
+using static Mirilix.Core.Utilities.Collaboration.CCommands;
 using Mirilix.Studio.API.Service;
 using Mirilix.Studio.Client.Cache;
 using Mirilix.Studio.User.User;

@@ -3,7 +3,7 @@ using System.Runtime.Serialization;
 using System.Text;
 using System.Threading.Tasks;
 using Mirilix.Core.Utilities;
-using Mirilix.Core.Utilities.Collaboration.CCommands;
+using static Mirilix.Core.Utilities.Collaboration.CCommands;
 using Mirilix.Core.Utilities.Collaboration.CEvents;
 using DradeZa.Util;
 using Mirilix.Studio.API.Model.Sessions.SessionDto;

@@ -1667,5 +1667,14 @@ namespace Mirilix.Windows.Properties {
                 return ResourceManager.GetString("ErrStrYourConnectionToMirilixStudioHasBeenLost", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Filter mirilix profile.
+        /// </summary>
+        public static string StrFilterMirilixProfile {
+            get {
+                return ResourceManager.GetString("StrFilterMirilixProfile", resourceCulture);
+            }
+        }
     }
 }

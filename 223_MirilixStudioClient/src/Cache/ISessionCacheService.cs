@@ -1,10 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Mirilix.Studio.Client.Dtos.PolPostExtended;
-using Mirilix.Studio.Client.Sequences;
-using Mirilix.Studio.Communications.HTTP.Body.Session;
-using Mirilix.Studio.CommonLibCore.Interfaces;
-using Mirilix.Studio.Communications.HTTP.Body.Logan;
 using Mirilix.Studio.Data.ResponseObjects;
 
 namespace Mirilix.Studio.Client.Cache
@@ -21,8 +16,8 @@ namespace Mirilix.Studio.Client.Cache
         void SaveAttendees(string userEmail, string publicSessionID, IEnumerable<SessionAttendee> sessionAttendees);
         IEnumerable<SessionAttendee> LoadAttendees(string userEmail, string publicSessionID);
 
-        void SaveSessionChatHistory(string userEmail, string publicSessionID, IEnumerable<Communications.HTTP.Body.Session.Chat> sessionHistory);
-        IEnumerable<Communications.HTTP.Body.Session.Chat> LoadSessionChatHistory(string userEmail, string publicSessionId);
+        void SaveSessionChatHistory(string userEmail, string publicSessionID, IEnumerable<Chat> sessionHistory);
+        IEnumerable<Chat> LoadSessionChatHistory(string userEmail, string publicSessionId);
 
         /// <summary>
         /// Saving replaces the cached document list; documents still pending carry cached IDs until

@@ -51,7 +51,7 @@ namespace Mirilix.Windows.Tabs.Studio.Models
                 {
                     // With no position, the link is a plain GoTo that fits the first page of that
                     // document within the summary.
-                    ActionGoTo action = AAction.CreateAction(pSourceDoc, AAction.ActionTypeEnu.GoTo) as ActionGoTo;
+                    ActionGoTo action = AAction.CreateAction(pSourceDoc, AAction.ActionTypeEnu.Goto) as ActionGoTo;
                     action.EditFit(_MDocSummary.DocCatalog.Pages[offset]);
                     return action;
                 }
