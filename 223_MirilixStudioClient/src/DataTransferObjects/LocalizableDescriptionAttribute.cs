@@ -18,16 +18,16 @@ namespace Mirilix.Studio.Client.DataTransferObjects
             // DescriptionAttribute value.
             switch (pType)
             {
-                case ProjectPermissionType.AddFiles:
+                case ProjectPermissionType.AddItems:
                     DescriptionValue = CoreLoc.Translated.StrUsersCanAddFilesOrFoldersToThisProject;
                     break;
-                case ProjectPermissionType.DeleteFiles:
+                case ProjectPermissionType.DeleteItems:
                     DescriptionValue = CoreLoc.Translated.StrUsersCanDeleteFilesOrFoldersInThisProject;
                     break;
-                case ProjectPermissionType.RenameFiles:
+                case ProjectPermissionType.RenameItems:
                     DescriptionValue = CoreLoc.Translated.StrUsersCanRenameFilesOrFoldersInThisProject;
                     break;
-                case ProjectPermissionType.EditFiles:
+                case ProjectPermissionType.ReviseFiles:
                     DescriptionValue = CoreLoc.Translated.StrUsersCanCheckOutFilesModifyThemAndCheckThemBackIn;
                     break;
                 case ProjectPermissionType.Invite:
@@ -48,7 +48,7 @@ namespace Mirilix.Studio.Client.DataTransferObjects
                 case ProjectPermissionType.FullControl:
                     DescriptionValue = CoreLoc.Translated.StrUsersHaveFullAdministrativeRights;
                     break;
-                case ProjectPermissionType.FeatureSaveAs:
+                case ProjectPermissionType.SaveCopy:
                     DescriptionValue = CoreLoc.Translated.StrUsersCanDownloadCopiesOfProjectFilesOutFromTheirProjectTotheirLocalFileSystem;
                     break;
                 case ProjectPermissionType.ShareItems:
@@ -68,10 +68,10 @@ namespace Mirilix.Studio.Client.DataTransferObjects
         {
             switch (pType)
             {
-                case SessionPermissionType.FeatureSaveAs:
+                case SessionPermissionType.SaveCopy:
                     DescriptionValue = CoreLoc.Translated.StrAttendeesHaveTheSaveAsOptionEnabledForAllSessionDocuments;
                     break;
-                case SessionPermissionType.FeaturePrint:
+                case SessionPermissionType.PrintCopy:
                     DescriptionValue = CoreLoc.Translated.StrAttendeesCanPrintAllSessionDocuments;
                     break;
                 case SessionPermissionType.Markup:

@@ -17,16 +17,16 @@ namespace Mirilix.Studio.Client.DataTransferObjects
 			// Unlisted permission types fall through and keep the base DisplayNameAttribute value.
 			switch(pType)
 			{
-                case ProjectPermissionType.AddFiles:
+                case ProjectPermissionType.AddItems:
                     DisplayNameValue = CoreLoc.Translated.StrAddFilesAndFolders;
 					break;
-                case ProjectPermissionType.DeleteFiles:
+                case ProjectPermissionType.DeleteItems:
                     DisplayNameValue = CoreLoc.Translated.StrDeleteFilesAndFolders;
 					break;
-                case ProjectPermissionType.RenameFiles:
+                case ProjectPermissionType.RenameItems:
                     DisplayNameValue = CoreLoc.Translated.StrRenameFilesAndFolders;
 					break;
-                case ProjectPermissionType.EditFiles:
+                case ProjectPermissionType.ReviseFiles:
                     DisplayNameValue = CoreLoc.Translated.StrEditFiles;
 					break;
                 case ProjectPermissionType.Invite:
@@ -47,7 +47,7 @@ namespace Mirilix.Studio.Client.DataTransferObjects
                 case ProjectPermissionType.FullControl:
                     DisplayNameValue = CoreLoc.Translated.StrFullControl;
                     break;
-                case ProjectPermissionType.FeatureSaveAs:
+                case ProjectPermissionType.SaveCopy:
                     DisplayNameValue = CoreLoc.Translated.StrFeatureSaveAs;
                     break;
                 case ProjectPermissionType.ShareItems:
@@ -70,10 +70,10 @@ namespace Mirilix.Studio.Client.DataTransferObjects
 		{
             switch (pType)
             {
-                case SessionPermissionType.FeatureSaveAs:
+                case SessionPermissionType.SaveCopy:
                     DisplayNameValue = CoreLoc.Translated.StrFeatureSaveAs;
 					break;
-                case SessionPermissionType.FeaturePrint:
+                case SessionPermissionType.PrintCopy:
                     DisplayNameValue = CoreLoc.Translated.StrFeaturePrint;
 					break;
                 case SessionPermissionType.Markup:

@@ -30,8 +30,8 @@ namespace Mirilix.Studio.Client.DataTransferObjects
 		[Browsable(true)]
 		[DefaultValue(PermissionSetting.Default)]
 		[TypeConverter(typeof(EnumDescriptionConverter))]
-		[LocalizableDisplayName(ProjectPermissionType.InviteUser)]
-		[LocalizableDescription(ProjectPermissionType.InviteUser)]
+		[LocalizableDisplayName(ProjectPermissionType.Invite)]
+		[LocalizableDescription(ProjectPermissionType.Invite)]
 		public PermissionSetting Invite { get; set; }
 
 		[Browsable(true)]
@@ -103,7 +103,7 @@ namespace Mirilix.Studio.Client.DataTransferObjects
 				case ProjectPermissionType.FullControl:
 					FullControl = pAllow ? PermissionSetting.Allow : PermissionSetting.Deny;
 					break;
-				case ProjectPermissionType.InviteUser:
+				case ProjectPermissionType.Invite:
 					Invite = pAllow ? PermissionSetting.Allow : PermissionSetting.Deny;
 					break;
 				case ProjectPermissionType.ManageParticipants:

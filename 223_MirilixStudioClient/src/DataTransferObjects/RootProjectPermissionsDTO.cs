@@ -15,7 +15,7 @@ namespace Mirilix.Studio.Client.DataTransferObjects
         /// starts at the enum's zero value, not necessarily Deny.
         /// </summary>
         [Browsable(true)]
-        [DefaultValue(Studio.Client.SDK.Data.RootPermissionSetting.Deny)]
+        [DefaultValue(RootPermissionSetting.Deny)]
         [TypeConverter(typeof(EnumDescriptionConverter))]
         [LocalizableDisplayName(ProjectPermissionType.Invite)]
         [LocalizableDescription(ProjectPermissionType.Invite)]
@@ -26,7 +26,7 @@ namespace Mirilix.Studio.Client.DataTransferObjects
         }
 
         [Browsable(true)]
-        [DefaultValue(Studio.Client.SDK.Data.RootPermissionSetting.Deny)]
+        [DefaultValue(RootPermissionSetting.Deny)]
         [TypeConverter(typeof(EnumDescriptionConverter))]
         [LocalizableDisplayName(ProjectPermissionType.ManageParticipants)]
         [LocalizableDescription(ProjectPermissionType.ManageParticipants)]
@@ -37,7 +37,7 @@ namespace Mirilix.Studio.Client.DataTransferObjects
         }
 
         [Browsable(true)]
-        [DefaultValue(Studio.Client.SDK.Data.RootPermissionSetting.Deny)]
+        [DefaultValue(RootPermissionSetting.Deny)]
         [TypeConverter(typeof(EnumDescriptionConverter))]
         [LocalizableDisplayName(ProjectPermissionType.ManagePermissions)]
         [LocalizableDescription(ProjectPermissionType.ManagePermissions)]
@@ -48,7 +48,7 @@ namespace Mirilix.Studio.Client.DataTransferObjects
         }
 
         [Browsable(true)]
-        [DefaultValue(Studio.Client.SDK.Data.RootPermissionSetting.Deny)]
+        [DefaultValue(RootPermissionSetting.Deny)]
         [TypeConverter(typeof(EnumDescriptionConverter))]
         [LocalizableDisplayName(ProjectPermissionType.CreateSessions)]
         [LocalizableDescription(ProjectPermissionType.CreateSessions)]
@@ -59,7 +59,7 @@ namespace Mirilix.Studio.Client.DataTransferObjects
         }
 
         [Browsable(true)]
-        [DefaultValue(Studio.Client.SDK.Data.RootPermissionSetting.Deny)]
+        [DefaultValue(RootPermissionSetting.Deny)]
         [TypeConverter(typeof(EnumDescriptionConverter))]
         [LocalizableDisplayName(ProjectPermissionType.UndoCheckouts)]
         [LocalizableDescription(ProjectPermissionType.UndoCheckouts)]
@@ -70,7 +70,7 @@ namespace Mirilix.Studio.Client.DataTransferObjects
         }
 
         [Browsable(true)]
-        [DefaultValue(Studio.Client.SDK.Data.RootPermissionSetting.Deny)]
+        [DefaultValue(RootPermissionSetting.Deny)]
         [TypeConverter(typeof(EnumDescriptionConverter))]
         [LocalizableDisplayName(ProjectPermissionType.ShareItems)]
         [LocalizableDescription(ProjectPermissionType.ShareItems)]
@@ -81,7 +81,7 @@ namespace Mirilix.Studio.Client.DataTransferObjects
         }
 
         [Browsable(true)]
-        [DefaultValue(Studio.Client.SDK.Data.RootPermissionSetting.Deny)]
+        [DefaultValue(RootPermissionSetting.Deny)]
         [TypeConverter(typeof(EnumDescriptionConverter))]
         [LocalizableDisplayName(ProjectPermissionType.ManageDrawings)]
         [LocalizableDescription(ProjectPermissionType.ManageDrawings)]
@@ -92,7 +92,7 @@ namespace Mirilix.Studio.Client.DataTransferObjects
         }
 
         [Browsable(true)]
-        [DefaultValue(Studio.Client.SDK.Data.RootPermissionSetting.Deny)]
+        [DefaultValue(RootPermissionSetting.Deny)]
         [TypeConverter(typeof(EnumDescriptionConverter))]
         [LocalizableDisplayName(ProjectPermissionType.FullControl)]
         [LocalizableDescription(ProjectPermissionType.FullControl)]
@@ -130,7 +130,7 @@ namespace Mirilix.Studio.Client.DataTransferObjects
                 case ProjectPermissionType.UndoCheckouts:
                     UndoCheckouts = pAllow ? RootPermissionSetting.Allow : RootPermissionSetting.Deny;
                     break;
-                    // Intentionally Skipping ProjectPermissionType.FeatureSaveAs 
+                    // Intentionally Skipping ProjectPermissionType.SaveCopy 
                 case ProjectPermissionType.ShareItems:
                     ShareItems = pAllow ? RootPermissionSetting.Allow : RootPermissionSetting.Deny;
                     break;

@@ -1621,16 +1621,16 @@ namespace Mirilix.Studio.Client.Projects
 
 			    switch (user.Status)
 			    {
-			        case RestrictedUserStatus.ALLOW_USER:
+			        case RestrictedUserStatus.Allow:
                         restricted.Access = RestrictedStatusEnum.Allow;
 			            break;
-					case RestrictedUserStatus.DENY_USER:
+					case RestrictedUserStatus.Deny:
                         restricted.Access = RestrictedStatusEnum.Deny;
 			            break;
-					case RestrictedUserStatus.REQUEST_PENDING:
+					case RestrictedUserStatus.Pending:
                         restricted.Access = RestrictedStatusEnum.Pending;
 			            break;
-			        case RestrictedUserStatus.NOT_FOUND:
+			        case RestrictedUserStatus.Unknown:
                         restricted.Access = RestrictedStatusEnum.NOT_FOUND;
 			            break;
 			    }
