@@ -13,6 +13,8 @@ namespace Mirilix.Studio.Data
     /// </summary>
     public static class GlobalSettings
     {
+        public const string ChatSettingKeyMaximumAttendees = "studioSessionSettings_maxAttendeesPerSession";
+
         #region Feature Settings
         /// <summary>
         /// These constants are not read by the getters below, which pass their own literal false

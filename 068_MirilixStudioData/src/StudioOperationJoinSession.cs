@@ -84,7 +84,7 @@ namespace Mirilix.Studio.Data
                     throw new StudioException( CErrorCodes.ERROR_C_SESSION_USER_DENIED );
                 }
 
-                _session.Status = SessionStatus.None;
+                _session.Status = SessionStatus.Active;
                 _session.NotificationDelete = (int)SessionNotificationStages.None;
                 _session.NotificationArchive = (int)SessionNotificationStages.None;
 
@@ -145,7 +145,7 @@ namespace Mirilix.Studio.Data
                     User = user,
                     Session = _session,
                     Name = Request.AttendeeName,
-                    Status = AttendeeStatus.Connected,
+                    Status = AttendeeStatus.In,
                     LastConnected = DateTime.UtcNow,
                     StatusMessage = String.Empty,
                     Forgotten = false,
@@ -154,7 +154,7 @@ namespace Mirilix.Studio.Data
             }
             else
             {
-                attendee.Status = AttendeeStatus.Connected;
+                attendee.Status = AttendeeStatus.In;
                 attendee.LastConnected = DateTime.UtcNow;
                 attendee.Forgotten = false;
             }
@@ -204,7 +204,7 @@ namespace Mirilix.Studio.Data
             // Push a chat message to the channel
             if ( !String.IsNullOrEmpty( Request.ChatMessage ) )
             {
-                Int32 chatId = StudioUtilities.AppendChatHistory( DbContext, user.UserID, _session, Request.ChatMessage, -1, "", (Int32)CommunicationsMessageType.SessionChat, null, "" );
+                Int32 chatId = StudioUtilities.AppendChatHistory( DbContext, user.UserID, _session, Request.ChatMessage, -1, "", (Int32)ChatTypeEnum.Chat, null, "" );
                 reply.ChatID = chatId;
             }
 
@@ -248,7 +248,7 @@ namespace Mirilix.Studio.Data
                 {
                     Email = user.Email,
                     Session = session,
-                    Status = (Int32)RestrictedUserStatus.Waiting,
+                    Status = (Int32)RestrictedUserStatus.Pending,
                     Message = String.Empty,
                 } );
 
@@ -261,17 +261,17 @@ namespace Mirilix.Studio.Data
             // they must wait for the user to set them free.  Otherwise, they are allowed access
             switch ( (RestrictedUserStatus)restrictedUser.Status )
             {
-                case RestrictedUserStatus.Accepted:
+                case RestrictedUserStatus.Allow:
                     {
                         break;
                     }
 
-                case RestrictedUserStatus.Restricted:
+                case RestrictedUserStatus.Deny:
                     {
                         throw new StudioException( CErrorCodes.ERROR_C_SESSION_USER_DENIED );
                     }
 
-                case RestrictedUserStatus.Waiting:
+                case RestrictedUserStatus.Pending:
                     {
                         // If this session is public, then they may reconnect anyway.
                         //  Else, they will need to wait for a response.

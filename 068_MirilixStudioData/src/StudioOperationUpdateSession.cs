@@ -86,7 +86,7 @@ namespace Mirilix.Studio.Data
                         session.Name = Request.SessionName;
                     }
 
-                    if (Request.SessionPermissions != null && session.Version != (Int32)SessionVersion.V1)
+                    if (Request.SessionPermissions != null && session.Version != (Int32)StudioServerVersions.Version1_0)
                     {
                         //Session permissions cannot be changed if the session is not version 1.
                         throw new StudioException(99996);
@@ -102,7 +102,7 @@ namespace Mirilix.Studio.Data
                     {
                         bool emailNotifications = (bool)Request.EmailNotifications;
                         NotificationSubscriptionController notificationSubscriptionController = new NotificationSubscriptionController(DbContext);
-                        notificationSubscriptionController.Set(user.UserID, NotificationSubscriptionKey.SessionEmailNotification, session.SessionID, emailNotifications);
+                        notificationSubscriptionController.Set(user.UserID, UserNotificationSubscription.PROP_SESSION_ID, session.SessionID, emailNotifications);
                     }
 
                     if (revokeAccessToUnapprovedAttendees)
@@ -115,8 +115,8 @@ namespace Mirilix.Studio.Data
                         var unapprovedAttendeeEmails = from attendee in DbContext.Attendees
                                                   let email = attendee.User.Email
                                                   where attendee.Session.SessionID == sessionID &&
-                                                        ((attendee.Status == (Int32)RestrictedUserStatus.Default ||
-                                                         attendee.Status == (Int32)RestrictedUserStatus.Approved) &&
+                                                        (((Int32)attendee.Status == (Int32)RestrictedUserStatus.Pending ||
+                                                         (Int32)attendee.Status == (Int32)RestrictedUserStatus.Allow) &&
                                                         attendee.User.UserID != userID) &&
                                                         !DbContext.SessionRestrictedUsers.Any(restrictedUser => restrictedUser.Session.SessionID == sessionID && restrictedUser.Email == email)
                                                   select email;
@@ -131,7 +131,7 @@ namespace Mirilix.Studio.Data
                             var sessionRestrictedUser = new SessionRestrictedUser();
                             sessionRestrictedUser.Email = email;
                             sessionRestrictedUser.Session = session;
-                            sessionRestrictedUser.Status = (Int32)RestrictedUserStatus.Approved;
+                            sessionRestrictedUser.Status = (Int32)RestrictedUserStatus.Allow;
                             sessionRestrictedUser.Message = string.Empty;
 
                             DbContext.SessionRestrictedUsers.Add(sessionRestrictedUser);

@@ -393,6 +393,18 @@ namespace Mirilix.Studio.Data
             return false;
         }
 
+        /// <summary>
+        /// Checks a value read back from its row just before it is overwritten: a missing value means
+        /// the row was changed underneath the caller.
+        /// </summary>
+        public static void DatabaseValueValidator(string value)
+        {
+            if (value == null)
+            {
+                throw new System.Data.DBConcurrencyException("The stored value was changed by another user.");
+            }
+        }
+
         public static int AppendChatHistory(StudioDbContext dbContext, int userID, Session session, string chatText, int documentID, string pagePosition, int type, int[] markupIDs, string threeDPosition)
         {
             string userName = string.Empty;

@@ -19,7 +19,7 @@ using log4net;
 
 namespace Mirilix.Studio
 {
-    public abstract class AStudioServiceOperation : IStudioOperation, IDisposable
+    public abstract partial class AStudioServiceOperation : IStudioOperation, IDisposable
     {
         #region Fields (4)
 
@@ -29,6 +29,7 @@ namespace Mirilix.Studio
         
         readonly IRepositoryFactory m_RepositoryFactory;
         PerformanceData m_performanceDataManager;
+        protected readonly string strUnexpectedError = "Unexpected error: {0}";
 
         #endregion
 
@@ -182,7 +183,7 @@ namespace Mirilix.Studio
             commands[CProtocol.SessionID] = pSession.PublicID;
             commands[CProtocol.Name] = pSession.Name;
             commands[CProtocol.Permission] = pSession.Permission.ToString();
-            commands[CProtocol.IsPrivate] = (pSession.Type == SessionType.Private).ToString();
+            commands[CProtocol.IsPrivate] = (pSession.Type == (int)SessionType.Private).ToString();
             commands[CProtocol.Notifications] = ( pSession.Notification == SessionNotification.Enable ).ToString();
             commands[CProtocol.Version] = pSession.Version.ToString();
             commands[CProtocol.Security] = pSession.ContentHost;

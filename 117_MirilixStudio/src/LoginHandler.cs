@@ -62,7 +62,7 @@ namespace Mirilix.Studio
 						var ep = Encoder.ParseEndPoint(usr.EndPoint);
 						// Code 1 is sent to the replaced client as the reason for the logout.
 						int code = 1;
-						ServerInterface.Send(ep, "Logout", new[] { "Code", code.ToString() });
+						Server.Send(ep, "Logout", new[] { "Code", code.ToString() });
 						var session = usr.Session;
 						if (session != null)
 						{
@@ -107,7 +107,7 @@ namespace Mirilix.Studio
 						logindata["EncryptionKey"] = Server.UdpEncryptionKey;
 						logindata["DefaultName"] = usrID.DefaultName;
 						logindata["ShowUsers"] = (usrID.ShowEmail == 1).ToString();
-						ServerInterface.Send(EndPoint, "LoginResponse", logindata);
+						Server.Send(EndPoint, "LoginResponse", logindata);
 					}
 
 				}
@@ -115,7 +115,7 @@ namespace Mirilix.Studio
 				{
 					errorMessage = CErrorCodes.Lookup(num);
 					errorMessage = StudioUtilities.GetErrorMessage(num, errorMessage, "Not Documented");
-					ServerInterface.Send(EndPoint, "LoginResponse", new[] { "Code", num.ToString(), "Message", errorMessage });
+					Server.Send(EndPoint, "LoginResponse", new[] { "Code", num.ToString(), "Message", errorMessage });
 				}
 			}
 			catch (Exception ex)

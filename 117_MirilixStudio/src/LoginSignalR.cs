@@ -159,7 +159,7 @@ namespace Mirilix.Studio
                         ChatMessage = tempChatMessage
                     },
                     UserAgent = serverUser.UserAgent
-                }, out status) as BasicStudioResponse<JoinSessionResponse>;
+                }, out status) as BasicStudioResponse<Data.JoinSessionResponse>;
 
                 if (status != 0 || joinSessionResponse == null)
                 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data.Entity;
 using System.Linq;
 using Mirilix.Core.Utilities;
+using Mirilix.Core.Utilities.Collaboration;
 using Mirilix.Studio.Collaboration;
 using Mirilix.Studio.Data;
 using Mirilix.Studio.Data.CacheModel;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Collaboration;
+using Mirilix.Core.SharedUtilities;
 using Mirilix.Studio.Collaboration;
 using Mirilix.Studio.Data.CacheModel;
 

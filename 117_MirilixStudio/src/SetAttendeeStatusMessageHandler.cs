@@ -48,7 +48,8 @@ namespace Mirilix.Studio
                     UserAgent = user.UserAgent
                 };
 
-                BasicStudioResponse<int> re = StudioUtilities.ExecuteOperationWithParams<StudioOperationSetAttendeeStatusMessage, StudioOperationParams<SetAttendeeStatusMessageRequest>>(setStatusOperationParams, out studioErrorCode) as BasicStudioResponse<int>;
+                BasicStudioResponse<int> re = StudioUtilities.ExecuteOperationWithParams<StudioOperationSetAttendeeStatusMessage, StudioOperationParams<SetAttendeeStatusMessageRequest>>(setStatusOperationParams, out int operationErrorCode) as BasicStudioResponse<int>;
+                studioErrorCode = (StudioErrorCode)operationErrorCode;
                 // A null or wrongly typed response counts as failure even when no error code was
                 // set.
                 if (studioErrorCode != StudioErrorCode.ENoErrors || re == null)

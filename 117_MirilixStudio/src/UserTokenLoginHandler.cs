@@ -137,7 +137,7 @@ namespace Mirilix.Studio
                 else
                 {
                     statusText = CErrorCodes.Lookup(statusCode);
-                    statusText = StudioUtilities.GetErrorMessage(statusCode, statusText, Language.English);
+                    statusText = StudioUtilities.GetErrorMessage(statusCode, statusText, CLanguageCodes.English);
                     Server.Send(this.EndPoint, ServerEvents.UserTokenLoginReturn, Key.Result, statusCode.ToString(), Key.Message, statusText);
                 }
             }

@@ -45,11 +45,11 @@ namespace Mirilix.Studio
                 Dictionary<string, string> requestingUserData = null;
 
                 requestingUserData = new Dictionary<string, string>();
-                requestingUserData[Studio.Data.USER_ID] = parsedRequestingUserID;
-                requestingUserData[Studio.Data.NAME] = parsedJoiningUsersPosition;
-                CCommands.SetDate(requestingUserData, Studio.Data.TIMESTAMP, DateTime.UtcNow);
-                requestingUserData[Studio.Data.RESULT] = ((int)Mirilix.Studio.Collaboration.STATUS_CODE.OK).ToString();
-                requestingUserData[Studio.Data.DESCRIPTION] = "JOINED_SESSION";
+                requestingUserData[cHandlerParams.USER_ID] = parsedRequestingUserID;
+                requestingUserData[cHandlerParams.NAME] = parsedJoiningUsersPosition;
+                CCommands.SetDate(requestingUserData, cHandlerParams.TIMESTAMP, DateTime.UtcNow);
+                requestingUserData[cHandlerParams.RESULT] = ((int)Mirilix.Studio.Collaboration.STATUS_CODE.OK).ToString();
+                requestingUserData[cHandlerParams.DESCRIPTION] = "JOINED_SESSION";
 
                 var userList = session.Users.ToList();
                 foreach (var user in userList)

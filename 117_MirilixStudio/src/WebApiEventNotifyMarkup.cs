@@ -30,7 +30,7 @@ namespace Mirilix.Studio
                     string valueString = GetString(pData, pKey + " " + index + " Value", null);
                     int key;
                     double value;
-                    if (Int32.TryParse(keyString, out key) && Double.TryParse(valueString, NumberStyles.Any, Mirilix.Core.Utilities.NumberUtil.NFI, out value))
+                    if (Int32.TryParse(keyString, out key) && Double.TryParse(valueString, NumberStyles.Any, Mirilix.Core.SharedUtilities.NumberUtil.NFI, out value))
                     {
                         result[key] = value;
                     }

@@ -154,6 +154,8 @@ namespace Mirilix.Core.Utilities.Collaboration
 		/// <summary>
 		/// Show markup alerts even if the permission is set to only alert the owner
 		/// </summary>
-		MarkupAlert
+		MarkupAlert,
+		Recover,
+		Configure
 	}
 }

@@ -257,6 +257,78 @@ namespace Mirilix.Core.Utilities.Collaboration
         public const string KEY_UDP_KEY = "UK";
         #endregion
 
+        #region Server Handler Names
+        public const string CN_SERVER = "server";
+        public const string CN_ECHO = "echo";
+        public const string CN_TEST = CMD_TEST_RESPONSE;
+        public const string CN_TEST_SIGNALR = "TSR";
+        public const string CN_DISCONNECT = "disconnect";
+        public const string CN_TERMINATE_SIGNALR_CONNECTION = "terminate signalr connection";
+        public const string CN_UPDATE_ACCOUNT = CMD_UPDATE_ACCOUNT_RESPONSE;
+        public const string CN_UPDATE_ATTENDEE_ACCESS = CMD_UPDATE_ATTENDEE_ACCESS_RESPONSE;
+        public const string CN_SET_FOLLOWEE = CMD_SET_FOLLOWEE_RESPONSE;
+        public const string CN_FOLLOWEE = CMD_EVENT_FOLLOWEE_UPDATE;
+        public const string CN_ATTENDEE_RESTRICTED = CMD_EVENT_ATTENDEE_ACCESS_CHANGED;
+        public const string CN_SESSION_USERS_UPDATE = CMD_EVENT_ATTENDEE_UPDATE;
+        public const string CN_RESULT = KEY_ERROR_CODE;
+        public const string CN_ERROR_MSG = KEY_ERROR;
+        public const string CN_ID = KEY_FOLLOWEE_ID;
+        public const string CN_USER_ID = KEY_USER_ID;
+        public const string CN_SESSION_USER_ID = "session user id";
+        public const string CN_USERNAME = "username";
+        public const string CN_SESSION_USERNAME = KEY_USER_DEFAULT_NAME;
+        public const string CN_SHOW_EMAIL = KEY_USER_SHOW_EMAIL;
+        public const string CN_EMAIL = KEY_EMAIL;
+        public const string CN_GENERIC_INT = KEY_ATTENDEE_ACCESS;
+        public const string CN_ATTENDEE = "attendee";
+        public const string CN_ACCESS = KEY_ATTENDEE_ACCESS;
+        public const string CN_PUBLIC_ID = KEY_SESSION_ID;
+        public const string CN_UPDATE_SESSION = CMD_UPDATE_SESSION_RESPONSE;
+        public const string CN_SESSION_UPDATE = CMD_EVENT_SESSION_UPDATE;
+        public const string CN_RESTRICT_ATTENDEES = KEY_SESSION_RESTRICT_ATTENDEES;
+        public const string CN_SESSION_RESTRICT_ATTENDEES = KEY_SESSION_RESTRICT_ATTENDEES;
+        public const string CN_SESSION_NAME = KEY_SESSION_NAME;
+        public const string CN_SESSION_PERMISSIONS = KEY_SESSION_PERMISSIONS;
+        public const string CN_EMAIL_NOTIFICATIONS = KEY_SESSION_EMAIL_NOTIFICATIONS;
+        public const string CN_SESSION_EMAIL_NOTIFICATIONS = KEY_SESSION_EMAIL_NOTIFICATIONS;
+        public const string CN_SESSION_LEADER_FLAG = "CN_SESSION_LEADER_FLAG";
+        public const string CS_SESSION_LEADER_FLAG_TECH = "CS_SESSION_LEADER_FLAG_TECH";
+        #endregion
+
+        #region Server Notify Keys
+        public const string STR_EMAIL = KEY_USER_EMAIL;
+        public const string STR_REFERER = KEY_USER_AGENT;
+        public const string STR_ERROR_CODE = KEY_ERROR_CODE;
+        public const string STR_ERROR_MSG = KEY_ERROR;
+        public const string STR_LOGOUT = "logout";
+        public const string STR_LOST_PASSWORD = "lost password";
+        public const string STR_USER_ID = KEY_USER_ID;
+        public const string STR_FILE_ID = KEY_DOCUMENT_ID;
+        public const string STR_REVISION = "REV";
+        public const string STR_OID = KEY_MARKUP_ID;
+        public const string STR_ID = KEY_VIEW_ID;
+        public const string STR_X = "X";
+        public const string STR_Y = "Y";
+        public const string STR_Z = "Z";
+        public const string STR_Q0 = "Q0";
+        public const string STR_Q1 = "Q1";
+        public const string STR_STATE = KEY_POPUP;
+        public const string STR_LOCK_STATE = "lock state";
+        public const string STR_NAME = "NAME";
+        public const string STR_RECEIPT = "RCPT";
+        public const string STR_SUBTYPE = "SUBT";
+        public const string STR_ASSIGNEDTO = "ASGN";
+        public const string STR_VERSION_TS = "VTS";
+        public const string STR_NOTIFY_CHANGE_TYPE = KEY_MARKUP_TYPE;
+        public const string STR_NOTIFY_MARKUP_OPERATION = KEY_MARKUP_NOTIFY_TYPE;
+        public const string STR_OCLS = KEY_MARKUP_ORDER_CACHE;
+        public const string STR_NOTIFY_MARKUP = CMD_NOTIFY_MARKUP;
+        public const string STR_NOTIFY_MARKUP_BATCH = CMD_NOTIFY_MARKUP_BATCH;
+        public const string STR_NOTIFY_MARKUP_ORDER_UPDATE = CMD_NOTIFY_MARKUP_ORDER_UPDATE;
+        public const string STR_NOTIFY_POPUP_STATE = CMD_NOTIFY_POPUP;
+        public const string STR_NOTIFY_3D_VIEW = CMD_NOTIFY_3D_VIEW;
+        #endregion
+
         /// <summary>
         /// The presence of KEY_ERROR_CODE alone marks a reply as an error, even when KEY_ERROR is
         /// absent; a null dictionary also counts as an error with code 99997.
@@ -382,7 +454,7 @@ namespace Mirilix.Core.Utilities.Collaboration
           return false;
         }
 
-        public static string GetString(Dictionary<string, string> pData, string pKey, string pDefaultValue)
+        public static string GetString(Dictionary<string, string> pData, string pKey, string pDefaultValue = null)
         {
           string lValue;
           if (pData.TryGetValue(pKey, out lValue))

@@ -47,6 +47,16 @@ namespace Mirilix.Core.Utilities.Collaboration
         #region General Errors
         // --------------------------------------------------------------------------------
         public const int ERROR_C_SQL = 99999;
+
+        public const int Success = 0;
+        public const int SUCCESS = Success;
+        public const int UnknownError = -1;
+        public const int INTERNAL_ERROR = UnknownError;
+        public const int ExceptionEncountered = ERROR_C_EXCEPTION;
+        public const int INTERNAL_ERROR_LOG = ERROR_C_EXCEPTION;
+        public const int InvalidUserID = ERROR_C_NOUSER;
+        public const int NotInCollabSession = ERROR_C_NOSESSION;
+        public const int ANNOT_FILE_ID_MISSING = ERROR_C_INVALID_ARGUMENT;
         /// <summary>
         /// The MESSAGE_ constants are separate literals. Lookup reads its text from the Resources
         /// class instead, so editing a constant here does not change what Lookup returns.

@@ -93,7 +93,10 @@ namespace Mirilix.Studio.Data
         /// <summary>
         /// Archiving the session failed; the session can still be renewed.
         /// </summary>
-        ArchiveFailed = 7
+        ArchiveFailed = 7,
+        ExportedToPdf = 8,
+        Expired = 9,
+        Hibernating = 10
     }
 
     /// <summary>
@@ -111,6 +114,7 @@ namespace Mirilix.Studio.Data
         /// <summary>
         /// The user has not followed its e-mail validation link yet.
         /// </summary>
-        Unvalidated = 4
+        Unvalidated = 4,
+        Archived = 5
     }
 }
