@@ -21,9 +21,27 @@ namespace Microsoft.AspNet.SignalR.Hubs
         T Client(string connectionId);
     }
 
+    /// <summary>The clients of a hub as seen from one call: the caller among them.</summary>
+    public interface IHubCallerConnectionContext<T> : IHubConnectionContext<T>
+    {
+        T Caller { get; }
+    }
+
     public interface IHub : IDisposable
     {
         HubCallerContext Context { get; set; }
+    }
+
+    /// <summary>The name clients call a hub method by, where it differs from the method's own.</summary>
+    [AttributeUsage(AttributeTargets.Method, AllowMultiple = false)]
+    public sealed class HubMethodNameAttribute : Attribute
+    {
+        public HubMethodNameAttribute(string methodName)
+        {
+            MethodName = methodName;
+        }
+
+        public string MethodName { get; private set; }
     }
 
     /// <summary>The connection that made the current hub call.</summary>
@@ -52,6 +70,8 @@ namespace Microsoft.AspNet.SignalR
     public abstract class Hub : IHub
     {
         public HubCallerContext Context { get; set; }
+
+        public IHubCallerConnectionContext<dynamic> Clients { get; set; }
 
         public virtual Task OnConnected()
         {

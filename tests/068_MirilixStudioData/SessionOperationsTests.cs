@@ -18,7 +18,7 @@ namespace Mirilix.Tests.StudioData
     /// <summary>
     /// Creating a group, setting a session's permission for an attendee or a group, paging a
     /// session's chat history, downloading a document's markup resources, listing its 3D views, and
-    /// the collaboration server's attendee status message and session exit, over a context whose tables are lists in memory (the real database's connection is a hidden
+    /// the collaboration server's attendee status message, session exit, join and update, over a context whose tables are lists in memory (the real database's connection is a hidden
     /// string). Execute first checks the client's user agent, whose pattern is a hidden string,
     /// so the tests call the work behind that check.
     /// </summary>
@@ -56,6 +56,7 @@ namespace Mirilix.Tests.StudioData
             public ListSet<Annotation3DView> views = new ListSet<Annotation3DView>();
             public ListSet<AttendeeStatusUpdate> statusUpdates = new ListSet<AttendeeStatusUpdate>();
             public ListSet<UserRole> roles = new ListSet<UserRole>();
+            public ListSet<UserNotificationSubscription> subscriptions = new ListSet<UserNotificationSubscription>();
             public int Saves;
             public override DbSet<User> Users { get { return users; } set { } }
             public override DbSet<Group> Groups { get { return groups; } set { } }
@@ -71,6 +72,7 @@ namespace Mirilix.Tests.StudioData
             public override DbSet<Annotation3DView> Annotation3DView { get { return views; } set { } }
             public override DbSet<AttendeeStatusUpdate> AttendeeStatusUpdate { get { return statusUpdates; } set { } }
             public override DbSet<UserRole> UserRoles { get { return roles; } set { } }
+            public override DbSet<UserNotificationSubscription> UserNotificationSubscriptions { get { return subscriptions; } set { } }
             public override int SaveChanges() { return ++Saves; }
         }
 
@@ -294,6 +296,79 @@ namespace Mirilix.Tests.StudioData
 
             Assert.Equal(CErrorCodes.ERROR_C_NOATTENDEE, Refusal(() =>
                 Run<StudioOperationExitSession, ExitSessionRequest>(new ExitSessionRequest { UserEmail = "ann@example.com", PublicSessionID = "123-456-789" }, context, ann, "ExitSession")));
+        }
+
+        private static void CheckJoin(MemoryContext context, User user, Session session)
+        {
+            try
+            {
+                typeof(StudioOperationJoinSession).GetMethod("CheckSessionJoinPermissions", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { context, user, session });
+            }
+            catch (TargetInvocationException e)
+            {
+                throw e.InnerException;
+            }
+        }
+
+        [Fact]
+        public void Joining_a_private_session_unasked_files_a_waiting_request_and_is_refused_but_a_public_one_lets_in()
+        {
+            var context = SessionOf(ann);
+            var session = context.sessions.Rows.Single();
+            session.Type = (int)SessionType.Private;
+
+            CheckJoin(context, ann, session);
+            Assert.Empty(context.restricted.Rows);
+
+            Assert.Equal(CErrorCodes.ERROR_C_SESSION_USER_DENIED, Refusal(() => CheckJoin(context, bob, session)));
+            var request = Assert.Single(context.restricted.Rows);
+            Assert.Equal("bob@example.com", request.Email);
+            Assert.Equal((int)RestrictedUserStatus.Pending, request.Status);
+
+            context.restricted.Rows.Clear();
+            session.Type = (int)SessionType.Public;
+            CheckJoin(context, bob, session);
+            Assert.Empty(context.restricted.Rows);
+        }
+
+        [Fact]
+        public void A_denied_user_never_joins_and_a_waiting_one_only_a_public_session()
+        {
+            var context = SessionOf(ann);
+            var session = context.sessions.Rows.Single();
+            session.Type = (int)SessionType.Private;
+            var record = new SessionRestrictedUser { Email = "bob@example.com", Session = session, Status = (int)RestrictedUserStatus.Pending };
+            context.restricted.Rows.Add(record);
+
+            Assert.Equal(CErrorCodes.ERROR_C_SESSION_USER_DENIED, Refusal(() => CheckJoin(context, bob, session)));
+            session.Type = (int)SessionType.Public;
+            CheckJoin(context, bob, session);
+
+            record.Status = (int)RestrictedUserStatus.Deny;
+            Assert.Equal(CErrorCodes.ERROR_C_SESSION_USER_DENIED, Refusal(() => CheckJoin(context, bob, session)));
+            record.Status = (int)RestrictedUserStatus.Allow;
+            session.Type = (int)SessionType.Private;
+            CheckJoin(context, bob, session);
+        }
+
+        [Fact]
+        public void The_owner_renames_and_restricts_a_session_and_its_attendees_without_a_record_are_approved()
+        {
+            var context = SessionOf(ann, ann, bob);
+            var session = context.sessions.Rows.Single();
+            session.Name = "Review";
+            session.Type = (int)SessionType.Public;
+            session.Owner = ann;
+
+            var answer = (SessionData)Run<StudioOperationUpdateSession, UpdateSessionRequest>(new UpdateSessionRequest { UserEmail = "ann@example.com", PublicSessionID = "123-456-789", SessionName = "Final review", RestrictAttendees = true }, context, ann, "ExecuteInternal");
+            Assert.Equal("Final review", answer.Name);
+            Assert.Equal(1, answer.Type);
+
+            Assert.Equal("Final review", session.Name);
+            Assert.Equal((int)SessionType.Private, session.Type);
+            var approved = Assert.Single(context.restricted.Rows);
+            Assert.Equal("bob@example.com", approved.Email);
+            Assert.Equal((int)RestrictedUserStatus.Allow, approved.Status);
         }
     }
 }

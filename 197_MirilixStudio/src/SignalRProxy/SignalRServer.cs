@@ -144,7 +144,7 @@ namespace Mirilix.Studio.SignalRProxy
             {
                 var strQueuename = pEndPoint.ToString();
                 var buffer = m_oTransportEncoder.Encode(pCommand, pData);
-                var dataBuffer = this.ProcessUdpEncryption(buffer, buffer.Length, UdpProcessModeEnum.Encode);
+                var dataBuffer = this.ProcessUdpEncryption(buffer, buffer.Length, UdpProcessModeEnum.Encrypt);
 
                 m_oStudioQueue.Send(DEFAULT_UDPSEND_QUEUE_NAME, strQueuename, dataBuffer, dataBuffer.Length);
             }
