@@ -28,12 +28,13 @@ namespace Server_Wizard
 		{
 			m_oParent = pParent;
 			m_oData = pData;
-			Size = new Size(540, 400);
+			Size = new Size(424, 270);
+			Dock = DockStyle.Fill;
 
 			labelTitle = new Label { Dock = DockStyle.Top, Height = 32, Font = new Font(Font.FontFamily, 12f, FontStyle.Bold) };
-			buttonCancel = new Button { Text = "Cancel", Size = new Size(75, 23), Location = new Point(450, 365), Anchor = AnchorStyles.Bottom | AnchorStyles.Right };
-			buttonNext = new Button { Text = "Next >", Size = new Size(75, 23), Location = new Point(365, 365), Anchor = AnchorStyles.Bottom | AnchorStyles.Right };
-			buttonBack = new Button { Text = "< Back", Size = new Size(75, 23), Location = new Point(285, 365), Anchor = AnchorStyles.Bottom | AnchorStyles.Right };
+			buttonCancel = new Button { Text = "Cancel", Size = new Size(75, 23), Location = new Point(340, 240), Anchor = AnchorStyles.Bottom | AnchorStyles.Right };
+			buttonNext = new Button { Text = "Next >", Size = new Size(75, 23), Location = new Point(255, 240), Anchor = AnchorStyles.Bottom | AnchorStyles.Right };
+			buttonBack = new Button { Text = "< Back", Size = new Size(75, 23), Location = new Point(175, 240), Anchor = AnchorStyles.Bottom | AnchorStyles.Right };
 			Controls.Add(labelTitle);
 			Controls.Add(buttonBack);
 			Controls.Add(buttonNext);
