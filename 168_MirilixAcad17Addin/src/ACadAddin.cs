@@ -33,7 +33,7 @@ namespace Mirilix.Acad17Addin
 
         private void AddTasks()
         {
-            AcadTasks.AddTasks();
+            Acad17x64Tasks.AcadTasks.AddTasks();
         }
 
         #region IExtensionApplication Members

@@ -26,7 +26,7 @@ namespace Mirilix.Acad25Addin
             // AppConnect runs before the connected flag is set.
             m_oBBPbPub.AppConnect(AUTO_CAD25, subProduct + " 25", Application.AcadApplication);
 
-            m_sVersion = SDK.PushbuttonPub.Version;
+            m_sVersion = PushbuttonPub.Version;
             m_bBBPbPub = true;
         }
 

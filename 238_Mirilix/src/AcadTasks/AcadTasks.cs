@@ -1,5 +1,5 @@
 using Mirilix.AcadAddin.Common;
-using Mirilix.Core.Utilities.Plugin;
+using Mirilix.Windows.Utilities.Plugin;
 
 namespace Mirilix.AcadTasks
 {

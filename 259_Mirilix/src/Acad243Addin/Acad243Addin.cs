@@ -28,7 +28,7 @@ namespace Mirilix.Acad243Addin
         protected override void ConnectToPlugin()
         {
             m_oBBPbPub = new PushbuttonPub();
-            IBrandPlugin oBrandPlugin = UtilitiesFactory.Worker.GetBrand();
+            Mirilix.Core.Utilities.Brand.IBrandManager oBrandPlugin = UtilitiesFactory.Worker.GetBrand();
             // The plugin name pairs the brand's product name with the version suffix, so it
             // changes with the brand.
             m_oBBPbPub.AppConnect(AUTO_CAD243, oBrandPlugin.SubProductAcadPlugin + " 243", Acad.AcadApplication);
