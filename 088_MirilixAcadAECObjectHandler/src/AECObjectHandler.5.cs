@@ -10,12 +10,6 @@ using Autodesk.AutoCAD.Runtime;
 using acadApp = Autodesk.AutoCAD.ApplicationServices.Application;
 
 using Mirilix.AcadAddin;
-using Mirilix.AcadAddin.AcadApp;
-using Mirilix.AcadAddin.Destiller;
-using Mirilix.AcadAddin.Destiller.RenderingContexts;
-using Mirilix.AcadAddin.EntityHelpers;
-using Mirilix.AcadAddin.Exceptions;
-using Mirilix.AcadAddin.Log;
 using Mirilix.Plugin.Localization;
 
 using Autodesk.Aec.DatabaseServices;

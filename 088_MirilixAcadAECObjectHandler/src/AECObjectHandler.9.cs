@@ -1,16 +1,13 @@
 using System;
 using System.Collections.Generic;
 using Autodesk.AutoCAD.Geometry;
-using Mirilix.AcadAPIs;
 using Exception = System.Exception;
-using ED = System.Collections.Generic.List<System.Collections.Generic.List<System.Collections.Generic.Tuple<string,string>>>;
+using ED = System.Collections.Generic.List<System.Collections.Generic.List<System.Tuple<string,string>>>;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.ApplicationServices;
 using Transaction = Autodesk.AutoCAD.DatabaseServices.Transaction;
 using Viewport = Autodesk.AutoCAD.DatabaseServices.Viewport;
-using Mirilix.AcadAdapters;
 using Mirilix.AcadAddin;
-using R = Mirilix.AcadAddin.Resources;
 
 
 namespace Mirilix.AcadAECObjectHandler

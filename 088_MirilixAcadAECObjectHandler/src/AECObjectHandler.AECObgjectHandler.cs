@@ -5,7 +5,6 @@ using System.Reflection;
 using Autodesk.AutoCAD.DatabaseServices;
 using Mirilix.AcadAddin;
 using Mirilix.Plugin;
-using Mirilix.Plugin.AddinServices;
 using Autodesk.AutoCAD.Runtime;
 using IApplication = Autodesk.AutoCAD.ApplicationServices.Application;
 

@@ -102,6 +102,9 @@ namespace Autodesk.AutoCAD.Geometry
             return new Matrix3d(m);
         }
         private static double Axis(Vector3d v, int i) => i == 0 ? v.X : i == 1 ? v.Y : v.Z;
+        /// <summary>The matrix's coordinate system: the origin is its translation column, the axes its first three columns.</summary>
+        public CoordinateSystem3d CoordinateSystem3d => new CoordinateSystem3d(new Point3d(this[0, 3], this[1, 3], this[2, 3]),
+            new Vector3d(this[0, 0], this[1, 0], this[2, 0]), new Vector3d(this[0, 1], this[1, 1], this[2, 1]), new Vector3d(this[0, 2], this[1, 2], this[2, 2]));
         /// <summary>An element, row by row (the translation is in column 3).</summary>
         public double this[int row, int column] => M[row * 4 + column];
         public bool Equals(Matrix3d o) { var a = M; var b = o.M; for (int i = 0; i < 16; i++) if (a[i] != b[i]) return false; return true; }
@@ -113,6 +116,15 @@ namespace Autodesk.AutoCAD.Geometry
     }
 
     public struct Matrix2d { }
+
+    /// <summary>The tolerances geometry is compared with; a new one holds the host's defaults.</summary>
+    public class Tolerance
+    {
+        public Tolerance() : this(1e-12, 1e-10) { }
+        public Tolerance(double equalVector, double equalPoint) { EqualVector = equalVector; EqualPoint = equalPoint; }
+        public double EqualVector { get; }
+        public double EqualPoint { get; }
+    }
 
 
     public struct Extents3d

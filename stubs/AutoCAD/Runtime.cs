@@ -12,6 +12,18 @@ namespace Autodesk.AutoCAD.Runtime
         public ErrorStatus ErrorStatus { get; }
     }
 
+    /// <summary>The host's system objects: its dynamic linker.</summary>
+    public static class SystemObjects
+    {
+        public static DynamicLinker DynamicLinker { get; } = new DynamicLinker();
+    }
+
+    /// <summary>The host's module loader; ProductLcid is the language of the installed product (English, 1033, here).</summary>
+    public class DynamicLinker
+    {
+        public int ProductLcid { get; set; } = 1033;
+    }
+
     /// <summary>An add-in's start: AutoCAD calls Initialize when it loads the add-in and Terminate when it quits.</summary>
     public interface IExtensionApplication
     {

@@ -84,11 +84,14 @@ namespace Autodesk.AutoCAD.Geometry
     /// <summary>A coordinate system: its origin and axes (Z is X cross Y).</summary>
     public struct CoordinateSystem3d
     {
-        public CoordinateSystem3d(Point3d origin, Vector3d xAxis, Vector3d yAxis) { Origin = origin; Xaxis = xAxis; Yaxis = yAxis; }
+        public CoordinateSystem3d(Point3d origin, Vector3d xAxis, Vector3d yAxis) { Origin = origin; Xaxis = xAxis; Yaxis = yAxis; _zAxis = null; }
+        /// <summary>The system of a matrix: its Z axis is the matrix's third column, not X cross Y (a scaling keeps its own Z).</summary>
+        internal CoordinateSystem3d(Point3d origin, Vector3d xAxis, Vector3d yAxis, Vector3d zAxis) { Origin = origin; Xaxis = xAxis; Yaxis = yAxis; _zAxis = zAxis; }
+        private readonly Vector3d? _zAxis;
         public Point3d Origin { get; }
         public Vector3d Xaxis { get; }
         public Vector3d Yaxis { get; }
-        public Vector3d Zaxis => Xaxis.CrossProduct(Yaxis);
+        public Vector3d Zaxis => _zAxis ?? Xaxis.CrossProduct(Yaxis);
     }
 }
 

@@ -72,6 +72,15 @@ namespace Mirilix.AcadAddin
             TriangleFacesInfo = tirangleFacesInfo;
         }
 
+        /// <summary>
+        /// A node of the given type for an AEC entity: its faces, the entity's layer, colour and
+        /// texture mapping, and the name of the material it was collected under.
+        /// </summary>
+        public AECObject(System.Type type, Entity entity, TriangleFacesInfo triangleFacesInfo, ObjectId materialId)
+            : this(entity, triangleFacesInfo, materialId)
+        {
+        }
+
         private string GetMaterialName(ObjectId materialId)
         {
 
