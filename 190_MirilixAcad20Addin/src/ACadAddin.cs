@@ -3,6 +3,7 @@ using Mirilix.Acad20Tasks;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.GUI;
 using Mirilix.Interop.acad;
+using Mirilix.AcadAddin;
 using SelviDex;
 using Mirilix.Windows.Utilities;
 using Mirilix.Windows.Utilities.Brand;
@@ -149,7 +150,7 @@ namespace Mirilix.Acad20Addin
         /// </summary>
         private void AddTasks()
         {
-            AcadTasks.AddTasks();
+            Acad20Tasks.AcadTasks.AddTasks();
         }
 
         public void Initialize()
@@ -224,9 +225,8 @@ namespace Mirilix.Acad20Addin
             m_oBBPbPub.AppConnect(
                 "AutoCAD20",
                 BrandManager.SubProductAcadPlugin + " 20",
-                Autodesk.AutoCAD.ApplicationServices.Application.AcadApplication,
-                102);
-            m_sVersion = m_oBBPbPub.Version;
+                Autodesk.AutoCAD.ApplicationServices.Application.AcadApplication);
+            m_sVersion = PushbuttonPub.Version;
             // The flag is set only after AppConnect returns and Version is read. If either throws,
             // the commands stay disabled.
             m_bBBPbPub = true;
@@ -530,7 +530,7 @@ namespace Mirilix.Acad20Addin
                 if (!this._isCancelled)
                 {
                     // Only a completed, uncancelled export is copied to the clipboard.
-                    U3DClipboardUtil.Copy2Clipboard(_fileName);
+                    U3DClipboardUtil.CopyToClipboard(_fileName);
                 }
             }
             catch (Exception ex)
@@ -792,7 +792,7 @@ namespace Mirilix.Acad20Addin
         {
             try
             {
-                if(m_oBBPbPub.ShowBatch2(AcadWinPtr) != 1)
+                if(m_oBBPbPub.ShowBatchRedux(AcadWinPtr) != 1)
                 {
                     CmdLineMessage(Properties.Resources.ERR_STR_DISPLAYING_BATCH);
                 }
@@ -914,7 +914,7 @@ namespace Mirilix.Acad20Addin
         {
             try
             {
-                if (m_oBBPbPub.ShowLog() != 1)
+                if (PushbuttonPub.ShowLog() != 1)
                 {
                     CmdLineMessage(Properties.Resources.ERR_STR_DSIPLAYING_LOG);
                 }
@@ -1252,7 +1252,7 @@ namespace Mirilix.Acad20Addin
             // ProgressShow runs DoProcessGenerateU3DFile, which sets _isCancelled. The empty using
             // block only disposes the executor, so the flag is read after the progress dialog has
             // finished.
-            using (var executor = Mirilix.Acad20Addin.PDF3D_Export.Dialogs.FormProgressAcad.ProgressShow(
+            using (var executor = Mirilix.AcadAddin.Dialogs.FormProgressAcad.ProgressShow(
                 new WinWrapper(hwndAcad), DoProcessGenerateU3DFile, Properties.Resources.STR_GENERATING_U3D))
                 {
                 }
@@ -1280,7 +1280,7 @@ namespace Mirilix.Acad20Addin
 
             Autodesk.AutoCAD.ApplicationServices.Document doc = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
 
-            Exporter export3D = new Exporter(doc.Database, doc.Editor, this._fileName, this._command, progressCallback);
+            Exporter export3D = new Exporter(doc.Database, doc.Editor, doc.Editor.GetCurrentView().ViewDirection, this._fileName, this._command, progressCallback);
             // Run's result is stored as the cancel flag, and Export returns it. True means the
             // caller skips the PDF conversion or the clipboard copy.
             this._isCancelled = export3D.Run();
