@@ -78,6 +78,33 @@ namespace Mirilix.Tests.AcadAECObjectHandler
             Assert.Equal("Box", exported.Metadata.Properties["Shape type"]);
         }
 
+        // A wall's bodies come through the AEC material stream under the drawing's standard display configuration, one
+        // a material definition: each becomes a child AECObject named after its material, under one node that carries
+        // the wall's properties.
+        [Fact]
+        public void AWallsBodiesByMaterialBecomeOneChildEachUnderTheWall()
+        {
+            var db = new Database { Filename = "walls.dwg" };
+            var materials = new DBDictionary();
+            db.MaterialDictionaryId = db.AddObject(materials);
+            ObjectId concrete = db.AddObject(new Material { Name = "Concrete" });
+            ObjectId brick = db.AddObject(new Material { Name = "Brick" });
+            materials.SetAt("Concrete", concrete);
+            materials.SetAt("Brick", brick);
+            Application.DocumentManager.Add(db, "walls.dwg");
+            var wall = new Autodesk.Aec.Arch.DatabaseServices.Wall { Length = 5, Width = 0.3, BaseHeight = 3 };
+            wall.MaterialBodies.Add(concrete, Box(5, 0.2, 3));
+            wall.MaterialBodies.Add(brick, Box(5, 0.1, 3));
+            db.AddObject(wall);
+
+            AECObject exported = CreateHandler(242).Process(wall);
+
+            Assert.Equal(new[] { "Concrete", "Brick" }, exported.Children.Select(c => c.MaterialName).ToArray());
+            Assert.All(exported.Children, c => Assert.Equal(36, c.TriangleFacesInfo.Indexes.Count));
+            Assert.Equal("Brick", exported.Children[1].Metadata.Properties["Material"]);
+            Assert.Equal("5", exported.Metadata.Properties["Length"]);
+        }
+
         // A body without faces gives no triangles: its node is dropped, and with no child left nothing is exported.
         [Fact]
         public void AMassElementWithAnEmptyBodyExportsNothing()
