@@ -800,7 +800,7 @@ namespace NavisworksRibbon2014
     /// vertex value through CoordinatePositions. Lines are stored as flat point pairs, and plain
     /// points and snap points are ignored.
     /// </summary>
-    internal class CallbackGeomListener : InwSimplePrimitivesCB
+    public class CallbackGeomListener : InwSimplePrimitivesCB
     {
         public Dictionary<Mirilix.Core.NORTEVEX.BBVector3, int> CoordinatePositions = new Dictionary<Mirilix.Core.NORTEVEX.BBVector3, int>(Mirilix.Core.NORTEVEX.BBVector3.Comparer);
 

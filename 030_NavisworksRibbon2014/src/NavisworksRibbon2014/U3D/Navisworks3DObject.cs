@@ -31,6 +31,8 @@ namespace NavisworksRibbon2014.U3D
         public bool HasGeometry = false;     // Is there anything actually in the Meshes or Lines list
         public float Opacity = 1.0f;
         public Color ActiveColor = Color.Black;
+
+        public Autodesk.Navisworks.Api.ModelItem modelItem;
 		
 		protected String m_sDisplayName;
 		
