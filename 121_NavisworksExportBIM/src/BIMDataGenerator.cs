@@ -12,7 +12,6 @@ using Brirario.DomainModels.Bim;
 using Brirario.DomainModels.Bim.Colorize;
 using Brirario.DomainModels.Clashes;
 using Brirario.DomainModels.Model;
-using Brirario.DomainModels.Revit;
 using NavisworksExportBIM.Clashes;
 using NavisworksExportBIM.Config;
 using NavisworksExportBIM.Controls;
@@ -21,6 +20,7 @@ using NavisworksExportBIM.Model;
 using NavisworksExportBIM.Utils;
 using Newtonsoft.Json;
 using Utils;
+using Mirilix.Core.NORTEVEX;
 using Document = Autodesk.Navisworks.Api.Document;
 
 

@@ -116,15 +116,76 @@ namespace Autodesk.Navisworks.Api.Interop.ComApi
 		void SetRange(InwLBox3f range);
 	}
 
+	public interface InwNvCamera : InwBase
+	{
+		double AspectRatio { get; }
+	}
+
+	public interface InwOpViewpoint : InwBase
+	{
+		InwNvCamera Camera { get; }
+	}
+
 	public interface InwOpView : InwBase
 	{
 		InwClippingPlaneColl ClippingPlanes();
+		InwOpViewpoint ViewPoint { get; }
 	}
+
+	public interface InwOaProperty : InwBase
+	{
+		string name { get; }
+		object value { get; set; }
+	}
+
+	public interface InwOaPropertyColl : InwCollBase, IEnumerable { }
+
+	public interface InwOaPropertyVec : InwBase
+	{
+		InwOaPropertyColl Properties();
+	}
+
+	public interface InwOaPartition : InwBase { }
+
+	public interface InwOaPartition2 : InwOaPartition
+	{
+		/// <summary>0 degrees, 1 radians.</summary>
+		int AngularUnits { get; }
+	}
+
+	public interface InwGUIPropertyNode : InwBase { }
+	public interface InwGUIPropertyNode2 : InwGUIPropertyNode { }
+
+	public interface InwOclTestResult : InwBase
+	{
+		string name { get; }
+	}
+
+	public interface InwOclTestResultsColl : InwCollBase, IEnumerable { }
+
+	public interface InwOclClashTest : InwBase
+	{
+		string name { get; }
+		InwOclTestResultsColl results();
+	}
+
+	public interface InwOclTestsColl : InwCollBase, IEnumerable { }
+
+	public interface InwOpClashElement : InwBase
+	{
+		InwOclTestsColl Tests();
+	}
+
+	public interface InwOpPluginsColl : InwCollBase, IEnumerable { }
 
 	public interface InwOpState10 : InwBase
 	{
 		InwOpView CurrentView { get; }
 		object ObjectFactory(nwEObjectType type, object arg1, object arg2);
+		InwOaPartition CurrentPartition { get; }
+		InwOpPluginsColl Plugins();
+		InwOaPropertyVec GetIOPluginOptions(string pluginName);
+		void DriveIOPlugin(string pluginName, string fileName, InwOaPropertyVec options);
 	}
 }
 

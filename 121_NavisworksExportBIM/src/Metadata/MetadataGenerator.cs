@@ -14,7 +14,8 @@ using ComApiPropertyContainer = Autodesk.Navisworks.Api.Interop.ComApi.InwGUIPro
 using NavisApp = Autodesk.Navisworks.Api.Application;
 using ComApi = Autodesk.Navisworks.Api.Interop.ComApi;
 using System.Drawing;
-using Navisworks3D;
+using NavisworksRibbon2014.U3D;
+using Mirilix.Core.NORTEVEX;
 using NavisworksExportBIM.GlbExport;
 
 namespace NavisworksExportBIM.Metadata
