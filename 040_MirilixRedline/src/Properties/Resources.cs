@@ -1639,6 +1639,120 @@ namespace Mirilix.Redline.Properties {
                 return ResourceManager.GetString("StrDataUserName", resourceCulture);
             }
         }
+        
+        internal static string LocalizationOffset {
+            get {
+                return ResourceManager.GetString("LocalizationOffset", resourceCulture);
+            }
+        }
+        
+        internal static string STR_FORM_CARET_PROPERTIES {
+            get {
+                return ResourceManager.GetString("STR_FORM_CARET_PROPERTIES", resourceCulture);
+            }
+        }
+        
+        internal static string PropPanelStrikeOutCaption {
+            get {
+                return ResourceManager.GetString("PropPanelStrikeOutCaption", resourceCulture);
+            }
+        }
+        
+        internal static string PROPERTY_PANEL_NOTE {
+            get {
+                return ResourceManager.GetString("PROPERTY_PANEL_NOTE", resourceCulture);
+            }
+        }
+        
+        internal static string ICON_CHECK {
+            get {
+                return ResourceManager.GetString("ICON_CHECK", resourceCulture);
+            }
+        }
+        
+        internal static string ICON_CIRCLE {
+            get {
+                return ResourceManager.GetString("ICON_CIRCLE", resourceCulture);
+            }
+        }
+        
+        internal static string ICON_COMMENT {
+            get {
+                return ResourceManager.GetString("ICON_COMMENT", resourceCulture);
+            }
+        }
+        
+        internal static string ICON_CROSS {
+            get {
+                return ResourceManager.GetString("ICON_CROSS", resourceCulture);
+            }
+        }
+        
+        internal static string ICON_HELP {
+            get {
+                return ResourceManager.GetString("ICON_HELP", resourceCulture);
+            }
+        }
+        
+        internal static string ICON_INSERT {
+            get {
+                return ResourceManager.GetString("ICON_INSERT", resourceCulture);
+            }
+        }
+        
+        internal static string ICON_KEY {
+            get {
+                return ResourceManager.GetString("ICON_KEY", resourceCulture);
+            }
+        }
+        
+        internal static string ICON_NEW_PARAGRAPH {
+            get {
+                return ResourceManager.GetString("ICON_NEW_PARAGRAPH", resourceCulture);
+            }
+        }
+        
+        internal static string ICON_NOTE {
+            get {
+                return ResourceManager.GetString("ICON_NOTE", resourceCulture);
+            }
+        }
+        
+        internal static string ICON_PARAGRAPH {
+            get {
+                return ResourceManager.GetString("ICON_PARAGRAPH", resourceCulture);
+            }
+        }
+        
+        internal static string ICON_RIGHT_ARROW {
+            get {
+                return ResourceManager.GetString("ICON_RIGHT_ARROW", resourceCulture);
+            }
+        }
+        
+        internal static string ICON_RIGHT_POINTER {
+            get {
+                return ResourceManager.GetString("ICON_RIGHT_POINTER", resourceCulture);
+            }
+        }
+        
+        internal static string ICON_STAR {
+            get {
+                return ResourceManager.GetString("ICON_STAR", resourceCulture);
+            }
+        }
+        
+        internal static string ICON_UP_ARROW {
+            get {
+                return ResourceManager.GetString("ICON_UP_ARROW", resourceCulture);
+            }
+        }
+        
+        internal static string ICON_UP_LEFT_ARROW {
+            get {
+                return ResourceManager.GetString("ICON_UP_LEFT_ARROW", resourceCulture);
+            }
+        }
     }
 }
 #pragma warning restore 1591

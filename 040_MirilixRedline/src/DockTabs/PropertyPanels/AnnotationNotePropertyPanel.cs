@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 
 using DradeZa.Annotations;
-using Mirilix.Redline.DockTabs.PropertyPanels.ControlSupport;
 using Mirilix.Redline.DockTabs.PropertyPanels;
 using Mirilix.Redline.Properties;
 

@@ -7,6 +7,8 @@ using System.Xml;
 
 namespace Mirilix.Redline.DockTabs.PropertyPanels
 {
+    using Redline = Mirilix.Framework.Redline;
+
     public class PropertyPanel : UserControl, IRedlineControl
     {
         private IContainer components;
@@ -104,7 +106,7 @@ namespace Mirilix.Redline.DockTabs.PropertyPanels
             m_oRedline = pRedline;
             // Every call adds another handler, so calling this twice makes OnColorUpdate fire
             // twice for each notice.
-            m_oRedline.OnColorUpdate += new Redline.RedlineHandler(RebuildColorMenus);
+            m_oRedline.OnColorUpdate += new DradeZa.Handler(RebuildColorMenus);
         }
 
         private void RebuildColorMenus()

@@ -1,0 +1,557 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
+using DradeZa;
+using DradeZa.Annotations;
+using Mirilix.Core.Graphics;
+
+namespace Mirilix.Redline.DockTabs.PropertyPanels
+{
+    using Redline = Mirilix.Framework.Redline;
+
+    /// <summary>
+    /// Shared panel of the markup properties: the subject, author and comments of the selected
+    /// markups, their colour, line width and opacity, their rotation and size. Subclasses add the
+    /// properties of their own markup type and write them in UpdateAnnotationData.
+    /// </summary>
+    public class AnnotationPropertyPanel : PropertyPanel
+    {
+        /// <summary>
+        /// Set while the controls are filled from the markup, so their change events write nothing
+        /// back.
+        /// </summary>
+        protected bool m_bLoading;
+
+        private string m_sPanelCaption = string.Empty;
+
+        public AnnotationPropertyPanel()
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// The caption shown above the panel.
+        /// </summary>
+        public string PanelCaption
+        {
+            get { return m_sPanelCaption; }
+            set
+            {
+                m_sPanelCaption = value ?? string.Empty;
+                collapsePanelGeneral.Text = m_sPanelCaption;
+            }
+        }
+
+        /// <summary>
+        /// The first selected markup of the active document, or null when none is selected.
+        /// </summary>
+        public Annotation ActiveAnnotation
+        {
+            get
+            {
+                var context = Redline.Core.ActiveDocumentContext;
+                return context == null ? null : context.ActiveAnnotation;
+            }
+        }
+
+        /// <summary>
+        /// All selected markups of the active document; a change in the panel is written to each.
+        /// </summary>
+        protected List<Annotation> ActiveAnnotations
+        {
+            get
+            {
+                var context = Redline.Core.ActiveDocumentContext;
+                return context == null ? new List<Annotation>() : context.ActiveAnnotations;
+            }
+        }
+
+        /// <summary>
+        /// Enables the controls only while a markup is selected.
+        /// </summary>
+        protected void RefreshEnabled()
+        {
+            bool bEnabled = ActiveAnnotation != null;
+            collapsePanelGeneral.Enabled = bEnabled;
+            collapsePanelAppearance.Enabled = bEnabled;
+            collapsePanelOptions.Enabled = bEnabled;
+            collapsePanelLayout.Enabled = bEnabled;
+        }
+
+        /// <summary>
+        /// Fills the shared controls from the active markup.
+        /// </summary>
+        public override void RefreshDisplay()
+        {
+            bool bWasLoading = m_bLoading;
+            m_bLoading = true;
+            try
+            {
+                RefreshEnabled();
+                Annotation oAnnot = ActiveAnnotation;
+                if (oAnnot == null)
+                    return;
+
+                AnnotationMarkup oMarkup = oAnnot as AnnotationMarkup;
+                textBoxSubject.Text = oMarkup != null ? oMarkup.Subject : string.Empty;
+                textBoxAuthor.Text = oMarkup != null ? oMarkup.Title : string.Empty;
+                textBoxComments.Text = oAnnot.Contents ?? string.Empty;
+                buttonColor.BackColor = Color.FromArgb(oAnnot.Color.ToArgb());
+                numericUpDownThickness.Value = Clamp(numericUpDownThickness, (decimal)oAnnot.BorderWidth);
+                textBoxWidth.Text = oAnnot.Rect.Width.ToString("0.##");
+                textBoxHeight.Text = oAnnot.Rect.Height.ToString("0.##");
+                if (oMarkup != null)
+                    numericUpDownRotation.Value = Clamp(numericUpDownRotation, (decimal)oMarkup.Rotation);
+            }
+            finally
+            {
+                m_bLoading = bWasLoading;
+            }
+        }
+
+        /// <summary>
+        /// Writes the panel to every selected markup in one undoable step of its document.
+        /// </summary>
+        protected virtual void UpdateAnnotation()
+        {
+            if (m_bLoading)
+                return;
+
+            foreach (Annotation oAnnot in ActiveAnnotations)
+            {
+                Document oDoc = oAnnot.Page.Document;
+                try
+                {
+                    Redline.Core.BatchAnnotationManager.Begin(oDoc, PanelCaption, null);
+                    UpdateAnnotationData(oAnnot);
+                }
+                finally
+                {
+                    Redline.Core.BatchAnnotationManager.End(oDoc);
+                }
+                Redline.Core.DoViewRefresh(oDoc);
+            }
+        }
+
+        /// <summary>
+        /// Writes the shared controls to one markup.
+        /// </summary>
+        protected virtual void UpdateAnnotationData(Annotation pAnn)
+        {
+            AnnotationMarkup oMarkup = pAnn as AnnotationMarkup;
+            if (oMarkup != null)
+            {
+                oMarkup.Subject = textBoxSubject.Text;
+                oMarkup.Title = textBoxAuthor.Text;
+                oMarkup.Rotation = (float)numericUpDownRotation.Value;
+            }
+            pAnn.Contents = textBoxComments.Text;
+            pAnn.Color = new BBColor(buttonColor.BackColor);
+            pAnn.BorderWidth = (float)numericUpDownThickness.Value;
+        }
+
+        protected virtual void numericUpDownOpacity_ValueChanged(object sender, EventArgs e)
+        {
+            UpdateAnnotation();
+        }
+
+        private void Property_Changed(object sender, EventArgs e)
+        {
+            UpdateAnnotation();
+        }
+
+        private void buttonColor_Click(object sender, EventArgs e)
+        {
+            using (ColorDialog oDialog = new ColorDialog())
+            {
+                oDialog.Color = buttonColor.BackColor;
+                if (oDialog.ShowDialog(this) != DialogResult.OK)
+                    return;
+                buttonColor.BackColor = oDialog.Color;
+            }
+            UpdateAnnotation();
+        }
+
+        private static decimal Clamp(NumericUpDown pControl, decimal pValue)
+        {
+            return Math.Max(pControl.Minimum, Math.Min(pControl.Maximum, pValue));
+        }
+
+        protected override void BuildLeftControls(List<Control> pLeftControls)
+        {
+            base.BuildLeftControls(pLeftControls);
+            pLeftControls.Add(labelSubject);
+            pLeftControls.Add(labelAuthor);
+            pLeftControls.Add(labelComments);
+            pLeftControls.Add(labelColor);
+            pLeftControls.Add(labelFillColor);
+            pLeftControls.Add(labelThickness);
+            pLeftControls.Add(labelOpacity);
+            pLeftControls.Add(labelStyle);
+            pLeftControls.Add(labelRotation);
+            pLeftControls.Add(labelWidth);
+            pLeftControls.Add(labelHeight);
+        }
+
+        protected override void BuildRightControls(List<Control> pRightControls)
+        {
+            base.BuildRightControls(pRightControls);
+            pRightControls.Add(textBoxSubject);
+            pRightControls.Add(textBoxAuthor);
+            pRightControls.Add(textBoxComments);
+            pRightControls.Add(buttonColor);
+            pRightControls.Add(buttonFillColor);
+            pRightControls.Add(numericUpDownThickness);
+            pRightControls.Add(numericUpDownOpacity);
+            pRightControls.Add(comboBoxStyle);
+            pRightControls.Add(numericUpDownRotation);
+            pRightControls.Add(textBoxWidth);
+            pRightControls.Add(textBoxHeight);
+        }
+
+        #region Windows Designer Code
+
+        private void InitializeComponent()
+        {
+            this.panelMain = new System.Windows.Forms.Panel();
+            this.collapsePanelGeneral = new Mirilix.Redline.DockTabs.PropertyPanels.CollapsePanel();
+            this.labelSubject = new System.Windows.Forms.Label();
+            this.textBoxSubject = new System.Windows.Forms.TextBox();
+            this.labelAuthor = new System.Windows.Forms.Label();
+            this.textBoxAuthor = new System.Windows.Forms.TextBox();
+            this.labelComments = new System.Windows.Forms.Label();
+            this.textBoxComments = new System.Windows.Forms.TextBox();
+            this.panelGeneralLower = new System.Windows.Forms.Panel();
+            this.buttonAddToMyTools = new System.Windows.Forms.Button();
+            this.buttonSetAsDefault = new System.Windows.Forms.Button();
+            this.collapsePanelAppearance = new Mirilix.Redline.DockTabs.PropertyPanels.CollapsePanel();
+            this.labelColor = new System.Windows.Forms.Label();
+            this.buttonColor = new System.Windows.Forms.Button();
+            this.labelFillColor = new System.Windows.Forms.Label();
+            this.buttonFillColor = new System.Windows.Forms.Button();
+            this.labelThickness = new System.Windows.Forms.Label();
+            this.numericUpDownThickness = new System.Windows.Forms.NumericUpDown();
+            this.labelOpacity = new System.Windows.Forms.Label();
+            this.numericUpDownOpacity = new System.Windows.Forms.NumericUpDown();
+            this.labelStyle = new System.Windows.Forms.Label();
+            this.comboBoxStyle = new System.Windows.Forms.ComboBox();
+            this.collapsePanelOptions = new Mirilix.Redline.DockTabs.PropertyPanels.CollapsePanel();
+            this.collapsePanelLayout = new Mirilix.Redline.DockTabs.PropertyPanels.CollapsePanel();
+            this.labelRotation = new System.Windows.Forms.Label();
+            this.numericUpDownRotation = new System.Windows.Forms.NumericUpDown();
+            this.labelWidth = new System.Windows.Forms.Label();
+            this.textBoxWidth = new System.Windows.Forms.TextBox();
+            this.labelHeight = new System.Windows.Forms.Label();
+            this.textBoxHeight = new System.Windows.Forms.TextBox();
+            ((System.ComponentModel.ISupportInitialize)(this.numericUpDownThickness)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.numericUpDownOpacity)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.numericUpDownRotation)).BeginInit();
+            this.panelMain.SuspendLayout();
+            this.collapsePanelGeneral.SuspendLayout();
+            this.panelGeneralLower.SuspendLayout();
+            this.collapsePanelAppearance.SuspendLayout();
+            this.collapsePanelOptions.SuspendLayout();
+            this.collapsePanelLayout.SuspendLayout();
+            this.SuspendLayout();
+            // 
+            // labelSubject
+            // 
+            this.labelSubject.Location = new System.Drawing.Point(6, 26);
+            this.labelSubject.Size = new System.Drawing.Size(70, 20);
+            this.labelSubject.Name = "labelSubject";
+            this.labelSubject.Text = "Subject:";
+            // 
+            // textBoxSubject
+            // 
+            this.textBoxSubject.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
+            this.textBoxSubject.Location = new System.Drawing.Point(80, 24);
+            this.textBoxSubject.Size = new System.Drawing.Size(150, 20);
+            this.textBoxSubject.Name = "textBoxSubject";
+            this.textBoxSubject.Leave += new System.EventHandler(this.Property_Changed);
+            // 
+            // labelAuthor
+            // 
+            this.labelAuthor.Location = new System.Drawing.Point(6, 52);
+            this.labelAuthor.Size = new System.Drawing.Size(70, 20);
+            this.labelAuthor.Name = "labelAuthor";
+            this.labelAuthor.Text = "Author:";
+            // 
+            // textBoxAuthor
+            // 
+            this.textBoxAuthor.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
+            this.textBoxAuthor.Location = new System.Drawing.Point(80, 50);
+            this.textBoxAuthor.Size = new System.Drawing.Size(150, 20);
+            this.textBoxAuthor.Name = "textBoxAuthor";
+            this.textBoxAuthor.Leave += new System.EventHandler(this.Property_Changed);
+            // 
+            // labelComments
+            // 
+            this.labelComments.Location = new System.Drawing.Point(6, 78);
+            this.labelComments.Size = new System.Drawing.Size(70, 20);
+            this.labelComments.Name = "labelComments";
+            this.labelComments.Text = "Comments:";
+            // 
+            // textBoxComments
+            // 
+            this.textBoxComments.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
+            this.textBoxComments.Location = new System.Drawing.Point(80, 76);
+            this.textBoxComments.Size = new System.Drawing.Size(150, 20);
+            this.textBoxComments.Name = "textBoxComments";
+            this.textBoxComments.Leave += new System.EventHandler(this.Property_Changed);
+            // 
+            // buttonAddToMyTools
+            // 
+            this.buttonAddToMyTools.Location = new System.Drawing.Point(6, 3);
+            this.buttonAddToMyTools.Size = new System.Drawing.Size(110, 23);
+            this.buttonAddToMyTools.Name = "buttonAddToMyTools";
+            this.buttonAddToMyTools.Text = "Add to My Tools";
+            // 
+            // buttonSetAsDefault
+            // 
+            this.buttonSetAsDefault.Location = new System.Drawing.Point(120, 3);
+            this.buttonSetAsDefault.Size = new System.Drawing.Size(110, 23);
+            this.buttonSetAsDefault.Name = "buttonSetAsDefault";
+            this.buttonSetAsDefault.Text = "Set as Default";
+            // 
+            // panelGeneralLower
+            // 
+            this.panelGeneralLower.Controls.Add(this.buttonAddToMyTools);
+            this.panelGeneralLower.Controls.Add(this.buttonSetAsDefault);
+            this.panelGeneralLower.Dock = System.Windows.Forms.DockStyle.Bottom;
+            this.panelGeneralLower.Size = new System.Drawing.Size(236, 30);
+            this.panelGeneralLower.Name = "panelGeneralLower";
+            // 
+            // collapsePanelGeneral
+            // 
+            this.collapsePanelGeneral.Controls.Add(this.labelSubject);
+            this.collapsePanelGeneral.Controls.Add(this.textBoxSubject);
+            this.collapsePanelGeneral.Controls.Add(this.labelAuthor);
+            this.collapsePanelGeneral.Controls.Add(this.textBoxAuthor);
+            this.collapsePanelGeneral.Controls.Add(this.labelComments);
+            this.collapsePanelGeneral.Controls.Add(this.textBoxComments);
+            this.collapsePanelGeneral.Controls.Add(this.panelGeneralLower);
+            this.collapsePanelGeneral.Dock = System.Windows.Forms.DockStyle.Top;
+            this.collapsePanelGeneral.Size = new System.Drawing.Size(236, 134);
+            this.collapsePanelGeneral.Name = "collapsePanelGeneral";
+            this.collapsePanelGeneral.Text = "General";
+            // 
+            // labelColor
+            // 
+            this.labelColor.Location = new System.Drawing.Point(6, 26);
+            this.labelColor.Size = new System.Drawing.Size(70, 20);
+            this.labelColor.Name = "labelColor";
+            this.labelColor.Text = "Color:";
+            // 
+            // buttonColor
+            // 
+            this.buttonColor.Location = new System.Drawing.Point(80, 24);
+            this.buttonColor.Size = new System.Drawing.Size(60, 22);
+            this.buttonColor.Name = "buttonColor";
+            this.buttonColor.Click += new System.EventHandler(this.buttonColor_Click);
+            // 
+            // labelFillColor
+            // 
+            this.labelFillColor.Location = new System.Drawing.Point(6, 52);
+            this.labelFillColor.Size = new System.Drawing.Size(70, 20);
+            this.labelFillColor.Name = "labelFillColor";
+            this.labelFillColor.Text = "Fill Color:";
+            this.labelFillColor.Visible = false;
+            // 
+            // buttonFillColor
+            // 
+            this.buttonFillColor.Location = new System.Drawing.Point(80, 50);
+            this.buttonFillColor.Size = new System.Drawing.Size(60, 22);
+            this.buttonFillColor.Name = "buttonFillColor";
+            this.buttonFillColor.Visible = false;
+            // 
+            // labelThickness
+            // 
+            this.labelThickness.Location = new System.Drawing.Point(6, 78);
+            this.labelThickness.Size = new System.Drawing.Size(70, 20);
+            this.labelThickness.Name = "labelThickness";
+            this.labelThickness.Text = "Line Width:";
+            // 
+            // numericUpDownThickness
+            // 
+            this.numericUpDownThickness.DecimalPlaces = 2;
+            this.numericUpDownThickness.Location = new System.Drawing.Point(80, 76);
+            this.numericUpDownThickness.Maximum = new decimal(new int[] { 100, 0, 0, 0 });
+            this.numericUpDownThickness.Size = new System.Drawing.Size(60, 20);
+            this.numericUpDownThickness.Name = "numericUpDownThickness";
+            this.numericUpDownThickness.ValueChanged += new System.EventHandler(this.Property_Changed);
+            // 
+            // labelOpacity
+            // 
+            this.labelOpacity.Location = new System.Drawing.Point(6, 104);
+            this.labelOpacity.Size = new System.Drawing.Size(70, 20);
+            this.labelOpacity.Name = "labelOpacity";
+            this.labelOpacity.Text = "Opacity:";
+            // 
+            // numericUpDownOpacity
+            // 
+            this.numericUpDownOpacity.Location = new System.Drawing.Point(80, 102);
+            this.numericUpDownOpacity.Size = new System.Drawing.Size(60, 20);
+            this.numericUpDownOpacity.Value = new decimal(new int[] { 100, 0, 0, 0 });
+            this.numericUpDownOpacity.Name = "numericUpDownOpacity";
+            this.numericUpDownOpacity.ValueChanged += new System.EventHandler(this.numericUpDownOpacity_ValueChanged);
+            // 
+            // labelStyle
+            // 
+            this.labelStyle.Location = new System.Drawing.Point(6, 130);
+            this.labelStyle.Size = new System.Drawing.Size(70, 20);
+            this.labelStyle.Name = "labelStyle";
+            this.labelStyle.Text = "Style:";
+            this.labelStyle.Visible = false;
+            // 
+            // comboBoxStyle
+            // 
+            this.comboBoxStyle.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+            this.comboBoxStyle.Location = new System.Drawing.Point(80, 128);
+            this.comboBoxStyle.Size = new System.Drawing.Size(100, 21);
+            this.comboBoxStyle.Name = "comboBoxStyle";
+            this.comboBoxStyle.Visible = false;
+            // 
+            // collapsePanelAppearance
+            // 
+            this.collapsePanelAppearance.Controls.Add(this.labelColor);
+            this.collapsePanelAppearance.Controls.Add(this.buttonColor);
+            this.collapsePanelAppearance.Controls.Add(this.labelFillColor);
+            this.collapsePanelAppearance.Controls.Add(this.buttonFillColor);
+            this.collapsePanelAppearance.Controls.Add(this.labelThickness);
+            this.collapsePanelAppearance.Controls.Add(this.numericUpDownThickness);
+            this.collapsePanelAppearance.Controls.Add(this.labelOpacity);
+            this.collapsePanelAppearance.Controls.Add(this.numericUpDownOpacity);
+            this.collapsePanelAppearance.Controls.Add(this.labelStyle);
+            this.collapsePanelAppearance.Controls.Add(this.comboBoxStyle);
+            this.collapsePanelAppearance.Dock = System.Windows.Forms.DockStyle.Top;
+            this.collapsePanelAppearance.Size = new System.Drawing.Size(236, 156);
+            this.collapsePanelAppearance.Name = "collapsePanelAppearance";
+            this.collapsePanelAppearance.Text = "Appearance";
+            // 
+            // collapsePanelOptions
+            // 
+            this.collapsePanelOptions.Dock = System.Windows.Forms.DockStyle.Top;
+            this.collapsePanelOptions.Size = new System.Drawing.Size(236, 24);
+            this.collapsePanelOptions.Name = "collapsePanelOptions";
+            this.collapsePanelOptions.Text = "Options";
+            // 
+            // labelRotation
+            // 
+            this.labelRotation.Location = new System.Drawing.Point(6, 26);
+            this.labelRotation.Size = new System.Drawing.Size(70, 20);
+            this.labelRotation.Name = "labelRotation";
+            this.labelRotation.Text = "Rotation:";
+            // 
+            // numericUpDownRotation
+            // 
+            this.numericUpDownRotation.Location = new System.Drawing.Point(80, 24);
+            this.numericUpDownRotation.Maximum = new decimal(new int[] { 360, 0, 0, 0 });
+            this.numericUpDownRotation.Size = new System.Drawing.Size(60, 20);
+            this.numericUpDownRotation.Name = "numericUpDownRotation";
+            this.numericUpDownRotation.ValueChanged += new System.EventHandler(this.Property_Changed);
+            // 
+            // labelWidth
+            // 
+            this.labelWidth.Location = new System.Drawing.Point(6, 52);
+            this.labelWidth.Size = new System.Drawing.Size(70, 20);
+            this.labelWidth.Name = "labelWidth";
+            this.labelWidth.Text = "Width:";
+            // 
+            // textBoxWidth
+            // 
+            this.textBoxWidth.Location = new System.Drawing.Point(80, 50);
+            this.textBoxWidth.ReadOnly = true;
+            this.textBoxWidth.Size = new System.Drawing.Size(60, 20);
+            this.textBoxWidth.Name = "textBoxWidth";
+            // 
+            // labelHeight
+            // 
+            this.labelHeight.Location = new System.Drawing.Point(6, 78);
+            this.labelHeight.Size = new System.Drawing.Size(70, 20);
+            this.labelHeight.Name = "labelHeight";
+            this.labelHeight.Text = "Height:";
+            // 
+            // textBoxHeight
+            // 
+            this.textBoxHeight.Location = new System.Drawing.Point(80, 76);
+            this.textBoxHeight.ReadOnly = true;
+            this.textBoxHeight.Size = new System.Drawing.Size(60, 20);
+            this.textBoxHeight.Name = "textBoxHeight";
+            // 
+            // collapsePanelLayout
+            // 
+            this.collapsePanelLayout.Controls.Add(this.labelRotation);
+            this.collapsePanelLayout.Controls.Add(this.numericUpDownRotation);
+            this.collapsePanelLayout.Controls.Add(this.labelWidth);
+            this.collapsePanelLayout.Controls.Add(this.textBoxWidth);
+            this.collapsePanelLayout.Controls.Add(this.labelHeight);
+            this.collapsePanelLayout.Controls.Add(this.textBoxHeight);
+            this.collapsePanelLayout.Dock = System.Windows.Forms.DockStyle.Top;
+            this.collapsePanelLayout.Size = new System.Drawing.Size(236, 104);
+            this.collapsePanelLayout.Name = "collapsePanelLayout";
+            this.collapsePanelLayout.Text = "Layout";
+            // 
+            // panelMain
+            // 
+            this.panelMain.AutoScroll = true;
+            this.panelMain.Controls.Add(this.collapsePanelLayout);
+            this.panelMain.Controls.Add(this.collapsePanelOptions);
+            this.panelMain.Controls.Add(this.collapsePanelAppearance);
+            this.panelMain.Controls.Add(this.collapsePanelGeneral);
+            this.panelMain.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.panelMain.Name = "panelMain";
+            // 
+            // AnnotationPropertyPanel
+            // 
+            this.Controls.Add(this.panelMain);
+            this.Name = "AnnotationPropertyPanel";
+            this.Size = new System.Drawing.Size(236, 400);
+            ((System.ComponentModel.ISupportInitialize)(this.numericUpDownThickness)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.numericUpDownOpacity)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.numericUpDownRotation)).EndInit();
+            this.panelGeneralLower.ResumeLayout(false);
+            this.collapsePanelGeneral.ResumeLayout(false);
+            this.collapsePanelGeneral.PerformLayout();
+            this.collapsePanelAppearance.ResumeLayout(false);
+            this.collapsePanelOptions.ResumeLayout(false);
+            this.collapsePanelLayout.ResumeLayout(false);
+            this.collapsePanelLayout.PerformLayout();
+            this.panelMain.ResumeLayout(false);
+            this.ResumeLayout(false);
+        }
+
+        #endregion
+
+        protected Panel panelMain;
+        protected CollapsePanel collapsePanelGeneral;
+        protected Label labelSubject;
+        protected TextBox textBoxSubject;
+        protected Label labelAuthor;
+        protected TextBox textBoxAuthor;
+        protected Label labelComments;
+        protected TextBox textBoxComments;
+        protected Panel panelGeneralLower;
+        protected Button buttonAddToMyTools;
+        protected Button buttonSetAsDefault;
+        protected CollapsePanel collapsePanelAppearance;
+        protected Label labelColor;
+        protected Button buttonColor;
+        protected Label labelFillColor;
+        protected Button buttonFillColor;
+        protected Label labelThickness;
+        protected NumericUpDown numericUpDownThickness;
+        protected Label labelOpacity;
+        protected NumericUpDown numericUpDownOpacity;
+        protected Label labelStyle;
+        protected ComboBox comboBoxStyle;
+        protected CollapsePanel collapsePanelOptions;
+        protected CollapsePanel collapsePanelLayout;
+        protected Label labelRotation;
+        protected NumericUpDown numericUpDownRotation;
+        protected Label labelWidth;
+        protected TextBox textBoxWidth;
+        protected Label labelHeight;
+        protected TextBox textBoxHeight;
+    }
+}

@@ -1,0 +1,149 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using DradeZa;
+using DradeZa.Annotations;
+using Mirilix.Framework.View;
+using Mirilix.Redline.DockTabs.PropertyPanels;
+using Mirilix.Tests.Framework;
+using Xunit;
+
+namespace Mirilix.Tests.Redline
+{
+    using Redline = Mirilix.Framework.Redline;
+
+    // The older program's markup property panels (040 Mirilix.Redline.DockTabs.PropertyPanels) on the
+    // framework: a markup selected in an open document shows its properties in the panel of its type,
+    // and a change made in the panel is written back to the markup.
+    [Collection("Redline.Core")]
+    public class AnnotationPropertyPanelJobs : IDisposable
+    {
+        private readonly string m_sDir = Path.Combine(Path.GetTempPath(), "t040-panels-" + Guid.NewGuid().ToString("N"));
+        private readonly RedlineContainer m_oHost;
+
+        public AnnotationPropertyPanelJobs()
+        {
+            m_oHost = RedlineContainer.Host;
+            Directory.CreateDirectory(m_sDir);
+        }
+
+        public void Dispose()
+        {
+            m_oHost.Unload();
+            Directory.Delete(m_sDir, true);
+        }
+
+        private Page LoadPage()
+        {
+            DocumentContext ctx = m_oHost.Load(SamplePdf.Write(Path.Combine(m_sDir, "marks.pdf"), new[]
+            {
+                "<< /Type /Catalog /Pages 2 0 R >>",
+                "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 400 300] /Annots [4 0 R 5 0 R 6 0 R] >>",
+                "<< /Type /Annot /Subtype /StrikeOut /Rect [10 10 110 30] /QuadPoints [10 30 110 30 10 10 110 10] /Subj (Cross-Out) /T (J. Smith) /Contents (drop this) /C [1 0 0] /CA 0.5 >>",
+                "<< /Type /Annot /Subtype /Caret /Rect [150 10 170 30] /Subj (Inserted Text) /T (A. Jones) /C [0 0 1] /CA 0.75 >>",
+                "<< /Type /Annot /Subtype /Text /Rect [200 100 220 120] /Name /Key /Subj (Note) /T (A. Jones) /Contents (see sheet 4) /C [1 1 0] /CA 0.6 >>",
+            }));
+            m_oHost.Activate(ctx);
+            ctx.ActivePageIndex = 0;
+            Page page = ctx.Document.Pages[0];
+            page.Annotations.Load(false, true);
+            return page;
+        }
+
+        private static T Find<T>(Control pPanel, string pName) where T : Control
+        {
+            return (T)pPanel.Controls.Find(pName, true).Single();
+        }
+
+        private static T Show<T>(Annotation pAnnot) where T : AnnotationPropertyPanel, new()
+        {
+            Redline.Core.ActiveDocumentContext.ProcessMultiSelectAnnotation(pAnnot);
+            T panel = new T();
+            panel.SetRedline(Redline.Core);
+            panel.CreateControl();
+            panel.RefreshDisplay();
+            return panel;
+        }
+
+        /// <summary>
+        /// The selected cross-out shows its subject, author, comment, colour and opacity; a new
+        /// opacity and a new subject typed in the panel are written to the markup.
+        /// </summary>
+        [Fact]
+        public void ASelectedCrossOutShowsItsPropertiesAndTakesTheChanges()
+        {
+            Page page = LoadPage();
+            AnnotationStrikeOut strike = page.Annotations.OfType<AnnotationStrikeOut>().Single();
+
+            using (AnnotationStrikeOutPropertyPanel panel = Show<AnnotationStrikeOutPropertyPanel>(strike))
+            {
+                Assert.Equal("Cross-Out", Find<TextBox>(panel, "textBoxSubject").Text);
+                Assert.Equal("J. Smith", Find<TextBox>(panel, "textBoxAuthor").Text);
+                Assert.Equal("drop this", Find<TextBox>(panel, "textBoxComments").Text);
+                Assert.Equal(Color.FromArgb(255, 255, 0, 0).ToArgb(), Find<Button>(panel, "buttonColor").BackColor.ToArgb());
+                Assert.Equal(50m, Find<NumericUpDown>(panel, "numericUpDownOpacity").Value);
+                Assert.True(Find<TextBox>(panel, "textBoxSubject").Enabled);
+
+                Find<TextBox>(panel, "textBoxSubject").Text = "Delete";
+                Find<NumericUpDown>(panel, "numericUpDownOpacity").Value = 40m;
+
+                Assert.Equal(0.4f, strike.Opacity, 3);
+                Assert.Equal("Delete", strike.Subject);
+                Assert.Equal("J. Smith", strike.Title);
+            }
+        }
+
+        /// <summary>
+        /// The caret panel shows an inserted-text mark's opacity as a percentage and writes a
+        /// changed line width back; with nothing selected its controls are disabled.
+        /// </summary>
+        [Fact]
+        public void TheCaretPanelWritesItsLineWidthAndIsDisabledWithoutASelection()
+        {
+            Page page = LoadPage();
+            AnnotationCaret caret = page.Annotations.OfType<AnnotationCaret>().Single();
+
+            using (AnnotationCaretPropertyPanel panel = Show<AnnotationCaretPropertyPanel>(caret))
+            {
+                Assert.Equal("Inserted Text", Find<TextBox>(panel, "textBoxSubject").Text);
+                Assert.Equal(75m, Find<NumericUpDown>(panel, "numericUpDownOpacity").Value);
+
+                Find<NumericUpDown>(panel, "numericUpDownThickness").Value = 3m;
+                Assert.Equal(3f, caret.BorderWidth);
+                Assert.Equal(0.75f, caret.Opacity, 3);
+
+                Redline.Core.ActiveDocumentContext.ProcessMultiSelectAnnotation(caret);
+                panel.RefreshDisplay();
+                Assert.False(Find<TextBox>(panel, "textBoxSubject").Enabled);
+            }
+        }
+
+        /// <summary>
+        /// The note panel selects the note's icon in its list and shows its size; picking another
+        /// icon gives the note that icon.
+        /// </summary>
+        [Fact]
+        public void TheNotePanelShowsTheNotesIconAndAPickedIconIsWrittenBack()
+        {
+            Page page = LoadPage();
+            AnnotationText note = page.Annotations.OfType<AnnotationText>().Single();
+
+            using (AnnotationNotePropertyPanel panel = Show<AnnotationNotePropertyPanel>(note))
+            {
+                ListBox icons = Find<ListBox>(panel, "listBoxIcon");
+                Assert.Equal("Key", icons.SelectedItem.ToString());
+                Assert.Equal(60m, Find<NumericUpDown>(panel, "numericUpDownOpacity").Value);
+                Assert.Equal("see sheet 4", Find<TextBox>(panel, "textBoxComments").Text);
+                Assert.Equal(note.Rect.Width.ToString("0.##"), Find<TextBox>(panel, "textBoxWidth").Text);
+
+                icons.SelectedIndex = icons.Items.Cast<object>().Select(o => o.ToString()).ToList().IndexOf("Star");
+
+                Assert.Equal("Star", note.Name);
+                Assert.Equal("see sheet 4", note.Contents);
+            }
+        }
+    }
+}
