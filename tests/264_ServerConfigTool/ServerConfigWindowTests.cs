@@ -70,6 +70,9 @@ namespace Mirilix.Tests.Part264
             {
                 using (var k = Registry.LocalMachine.CreateSubKey(ServerKey)) { k.SetValue("config", folder + "/config.xml"); k.SetValue("Mode", "0"); }
                 using (var k = Registry.LocalMachine.CreateSubKey(EnvironmentKey)) k.SetValue("TrayletBBQStartup", folder + "/menu");
+                // The window reads the thread's principal as a Windows one, as on the program's own thread (a test
+                // thread may still hold the principal an earlier test's web request left on it).
+                System.Threading.Thread.CurrentPrincipal = new System.Security.Principal.WindowsPrincipal(System.Security.Principal.WindowsIdentity.GetCurrent());
                 if (ServerConfigTool.log == null)
                     ServerConfigTool.log = new Mirilix.Utilities.Lager();
 
@@ -136,6 +139,9 @@ namespace Mirilix.Tests.Part264
             {
                 using (var k = Registry.LocalMachine.CreateSubKey(ServerKey)) { k.SetValue("config", folder + "/config.xml"); k.SetValue("Mode", "0"); }
                 using (var k = Registry.LocalMachine.CreateSubKey(EnvironmentKey)) k.SetValue("TrayletBBQStartup", folder + "/menu");
+                // The window reads the thread's principal as a Windows one, as on the program's own thread (a test
+                // thread may still hold the principal an earlier test's web request left on it).
+                System.Threading.Thread.CurrentPrincipal = new System.Security.Principal.WindowsPrincipal(System.Security.Principal.WindowsIdentity.GetCurrent());
                 if (ServerConfigTool.log == null)
                     ServerConfigTool.log = new Mirilix.Utilities.Lager();
 
