@@ -13,6 +13,7 @@ namespace Mirilix.Studio.Data
         /// index must not assume it is positive.
         /// </summary>
         SessionRenewal = -3,
-        AccountRecovery = -4
+        AccountRecovery = -4,
+        ChangeNotifications = 3
     }
 }

@@ -75,7 +75,7 @@ namespace Mirilix.Studio.JobQueue
         {
             List<int> retList = new List<int>();
 
-            StudioData data = new StudioData(StudioUtilities.DBConnectionString);
+            StudioData data = new StudioData(Settings.GetFromCache().ConnectionString, this.Name);
             retList = data.GetSessionsToNotify_Archive();
 
             return retList;
@@ -90,16 +90,16 @@ namespace Mirilix.Studio.JobQueue
             int retCode = 0;
             string retMsg = string.Empty;
 
-            StudioData data = new StudioData(StudioUtilities.DBConnectionString);
+            StudioData data = new StudioData(Settings.GetFromCache().ConnectionString, this.Name);
             DBConnector dbConnector = new DBConnector();
 
-            SessionData sData = dbConnector.GetSessionByID(sessionID, ref retCode, ref retMsg);
+            SessionData sData = dbConnector.GetSessionByID(sessionID, out retCode, out retMsg);
 
             //...check if session should still be archived
             if (sData != null && sData.Status == (int)SessionStatusType.Job)
             {
                 //...queue a notification email of upcoming session archival
-                UserData uData = dbConnector.GetUserByID(sData.UserID, ref retCode, ref retMsg);
+                UserData uData = dbConnector.GetUserByID(sData.UserID, out retCode, out retMsg);
 
                 if (uData != null)
                 {
@@ -130,7 +130,7 @@ namespace Mirilix.Studio.JobQueue
                     EmailDispatcher.QueueEmail("SessionArchivalNotification", email, sData.SessionID, sData.UserID, fieldValues);
 
                     //...change notification status
-                    dbConnector.UpdateSessionNotifyArchive(sData, 1, ref retCode, ref retMsg);
+                    dbConnector.UpdateSessionNotifyArchive(sData, 1, out retCode, out retMsg);
                 }
             }
         }
@@ -157,7 +157,7 @@ namespace Mirilix.Studio.JobQueue
         {
             List<int> retList = new List<int>();
 
-            StudioData data = new StudioData(StudioUtilities.DBConnectionString);
+            StudioData data = new StudioData(Settings.GetFromCache().ConnectionString, this.Name);
             retList = data.GetSessionsToNotify_Delete();
 
             return retList;
@@ -168,18 +168,18 @@ namespace Mirilix.Studio.JobQueue
             int retCode = 0;
             string retMsg = string.Empty;
 
-            StudioData data = new StudioData(StudioUtilities.DBConnectionString);
+            StudioData data = new StudioData(Settings.GetFromCache().ConnectionString, this.Name);
             DBConnector dbConnector = new DBConnector();
 
             // Only sessions in Project status, which archived sessions appear to have, receive the
             // deletion warning.
-            SessionData sData = dbConnector.GetSessionByID(sessionID, ref retCode, ref retMsg);
+            SessionData sData = dbConnector.GetSessionByID(sessionID, out retCode, out retMsg);
 
             //...check that session should still be deleted
             if (sData != null && sData.Status == (int)SessionStatusType.Project)
             {
                 //...queue a notification email of upcoming session deletion
-                UserData uData = dbConnector.GetUserByID(sData.UserID, ref retCode, ref retMsg);
+                UserData uData = dbConnector.GetUserByID(sData.UserID, out retCode, out retMsg);
 
                 if (uData != null)
                 {
@@ -206,7 +206,7 @@ namespace Mirilix.Studio.JobQueue
                     EmailDispatcher.QueueEmail("SessionDeletionNotification", email, sData.SessionID, sData.UserID, fieldValues);
 
                     //...change notification status
-                    dbConnector.UpdateSessionNotifyDelete(sData, 1, ref retCode, ref retMsg);
+                    dbConnector.UpdateSessionNotifyDelete(sData, 1, out retCode, out retMsg);
                 }
             }
         }
@@ -238,7 +238,7 @@ namespace Mirilix.Studio.JobQueue
         {
             List<int> retList = new List<int>();
 
-            StudioData data = new StudioData(StudioUtilities.DBConnectionString);
+            StudioData data = new StudioData(Settings.GetFromCache().ConnectionString, this.Name);
             retList = data.GetSessionsToArchive();
 
             return retList;
@@ -253,16 +253,16 @@ namespace Mirilix.Studio.JobQueue
             int retCode = 0;
             string retMsg = string.Empty;
 
-            StudioData data = new StudioData(StudioUtilities.DBConnectionString);
+            StudioData data = new StudioData(Settings.GetFromCache().ConnectionString, this.Name);
             DBConnector dbConnector = new DBConnector();
 
-            data.ArchiveSession(meetingID, ref retCode, ref retMsg);
-            SessionData sData = dbConnector.GetSessionByID(meetingID, ref retCode, ref retMsg);
+            data.ArchiveSession(meetingID, out retCode, out retMsg);
+            SessionData sData = dbConnector.GetSessionByID(meetingID, out retCode, out retMsg);
 
             if (sData != null && sData.Status == (int)SessionStatusType.Project)
             {
                 //...queue a notification email of upcoming session deletion
-                UserData uData = dbConnector.GetUserByID(sData.UserID, ref retCode, ref retMsg);
+                UserData uData = dbConnector.GetUserByID(sData.UserID, out retCode, out retMsg);
 
                 if (uData != null)
                 {
@@ -320,7 +320,7 @@ namespace Mirilix.Studio.JobQueue
         {
             List<int> retList = new List<int>();
 
-            StudioData data = new StudioData(StudioUtilities.DBConnectionString);
+            StudioData data = new StudioData(Settings.GetFromCache().ConnectionString, this.Name);
             retList = data.GetSessionsToDelete();
 
             return retList;
@@ -331,18 +331,18 @@ namespace Mirilix.Studio.JobQueue
             int retCode = 0;
             string retMsg = string.Empty;
 
-            StudioData data = new StudioData(StudioUtilities.DBConnectionString);
+            StudioData data = new StudioData(Settings.GetFromCache().ConnectionString, this.Name);
             DBConnector dbConnector = new DBConnector();
 
             // The session must be read before deletion, since afterwards there is nothing left to
             // look up for the email.
-            SessionData sData = dbConnector.GetSessionByID(meetingID, ref retCode, ref retMsg);
-            data.DeleteSession(meetingID, ref retCode, ref retMsg);
+            SessionData sData = dbConnector.GetSessionByID(meetingID, out retCode, out retMsg);
+            data.DeleteSession(meetingID, out retCode, out retMsg);
 
             if (sData != null && sData.Status == (int)SessionStatusType.Project)
             {
                 //...queue a notification email of session deletion
-                UserData uData = dbConnector.GetUserByID(sData.UserID, ref retCode, ref retMsg);
+                UserData uData = dbConnector.GetUserByID(sData.UserID, out retCode, out retMsg);
 
                 if (uData != null)
                 {
