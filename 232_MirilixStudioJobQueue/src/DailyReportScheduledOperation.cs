@@ -65,12 +65,12 @@ namespace Mirilix.Studio.JobQueue
                         //We save off the entire list so that people can subscribe to the whole project
                         var projectSubscriptions =
                             user.UserNotificationSubscription.Where(
-                                z => z.WatchProperty == Project.Properties.ProjectPublicID).Select(y => y.WatchValue);
+                                z => z.WatchProperty == "ProjectID").Select(y => y.WatchValue);
                         // These are deferred, so the Contains checks above run them again for each
                         // candidate item.
                         var sessionSubscriptions =
                             user.UserNotificationSubscription.Where(
-                                z => z.WatchProperty == Session.Properties.SessionPublicID).Select(y => y.WatchValue);
+                                z => z.WatchProperty == UserNotificationSubscription.PROP_SESSION_ID).Select(y => y.WatchValue);
 
                         //Then we filter down the list of projects and sessions to the ones that the user has choosen.
                         var sessionsList = sessionsForUser.Where(s=>sessionSubscriptions.Contains(s.SessionID)).Select(session => SessionDailyReportBuilder.GetDailySessionReport(context, session.SessionID, startDate, endDate)).ToList();
@@ -122,11 +122,11 @@ namespace Mirilix.Studio.JobQueue
             // The WatchProperty filter keeps a project subscription from matching a session with
             // the same ID, and the reverse.
             var usersWithSessionSubscriptions = context.UserNotificationSubscriptions.Join(sessions, a => a.WatchValue, a => a.SessionID, (sub, session) => new { sub, session })
-                .Where(z => z.sub.WatchProperty == Session.Properties.SessionPublicID)
+                .Where(z => z.sub.WatchProperty == UserNotificationSubscription.PROP_SESSION_ID)
                 .Select(y=>y.sub.UserID);
 
             var usersWithProjectSubscriptions = context.UserNotificationSubscriptions.Join(projects, a => a.WatchValue, a => a.ProjectID, (sub, project) => new { sub, project })
-                .Where(z => z.sub.WatchProperty == Project.Properties.ProjectPublicID )
+                .Where(z => z.sub.WatchProperty == "ProjectID" )
                 .Select(y => y.sub.UserID);
 
             //We set the ids here so that the next query can use an in(x) strategy instead of join, because it is faster.
