@@ -1,4 +1,5 @@
 using Mirilix.Studio.Data.EntityModel;
+using Mirilix.Core.Utilities.Collaboration;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -23,7 +24,7 @@ namespace Mirilix.Studio.Data
             // stamped exactly at end falls into the next window.
             var alteredGroups = context.ProjectItems.Where(x => x.ProjectID == project.ProjectID && x.IsFolder == false)
                 .SelectMany(x => x.ProjectItemHistories)
-                .Where(x => start <= x.Timestamp && x.Timestamp < end && (x.OperationType == (int)AltOperationType.Add || x.OperationType == (int)AltOperationType.Update))
+                .Where(x => start <= x.Timestamp && x.Timestamp < end && (x.OperationType == (int)ProjectItemOperationType.Add || x.OperationType == (int)ProjectItemOperationType.CheckIn))
                 .Select(x => new
                 {
                     Document = x.ProjectItem.Name,
@@ -37,7 +38,7 @@ namespace Mirilix.Studio.Data
             // own query.
             var deletedGroups = context.ProjectItemDeleteds.Where(x => x.ProjectID == project.ProjectID && x.IsFolder == false)
                 .SelectMany(x => x.ProjectItemHistoryDeleted)
-                .Where(x => start <= x.Timestamp && x.Timestamp < end && x.OperationType == (int)AltOperationType.Delete)
+                .Where(x => start <= x.Timestamp && x.Timestamp < end && x.OperationType == (int)ProjectItemOperationType.Delete)
                 .Select(x => new
                 {
                     Document = x.ProjectItemDeleted.Name,
@@ -64,12 +65,12 @@ namespace Mirilix.Studio.Data
 
                 string action;
 
-                if (group.Key.Action == (int)AltOperationType.Add)
+                if (group.Key.Action == (int)ProjectItemOperationType.Add)
                 {
                     // Added documents are labelled "Processing" rather than with a count.
                     action = "Processing";
                 }
-                else if (group.Key.Action == (int)AltOperationType.Delete)
+                else if (group.Key.Action == (int)ProjectItemOperationType.Delete)
                 {
                     action = "Deleted";
                 }
@@ -87,11 +88,11 @@ namespace Mirilix.Studio.Data
                     Document = group.Key.Document
                 };
 
-                if (group.Key.Action == (int)AltOperationType.Add)
+                if (group.Key.Action == (int)ProjectItemOperationType.Add)
                 {
                     entry.DocumentsAdded.Add(item);
                 }
-                else if (group.Key.Action == (int)AltOperationType.Delete)
+                else if (group.Key.Action == (int)ProjectItemOperationType.Delete)
                 {
                     entry.DocumentsDeleted.Add(item);
                 }

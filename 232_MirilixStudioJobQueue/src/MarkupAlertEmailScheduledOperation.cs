@@ -76,7 +76,7 @@ namespace Mirilix.Studio.JobQueue
 								//pair down the alerts to just the ones for this session
 								var alertsForUserAndSession = alertsForUser.Where(a => a.SessionID == session.SessionID).OrderBy(alert => alert.Sender.DefaultName).ToList();
 
-								List<MarkupAlertEmailEntry> sessionAlertReport = SessionActivityReportBuilder.GetSessionMarkupAlertReport(session.SessionID, user.UserID, alertsForUserAndSession);
+								List<MarkupAlertEmailEntry> sessionAlertReport = MarkupAlertEmailBuilder.GetSessionMarkupAlertReport(session.SessionID, user.UserID, alertsForUserAndSession);
 
 								// An empty report queues nothing, and nothing in this method marks
 								// those alerts as notified.
@@ -120,8 +120,8 @@ namespace Mirilix.Studio.JobQueue
 									};
 
 									var customProperties = new Dictionary<string, string>();
-									customProperties[EmailModel.CONTENT_BODY_CUSTOM_PROPERTY_NAME] = JsonConvert.SerializeObject(emailBody);
-									customProperties[EmailModel.CONTENT_SUBJECT_CUSTOM_PROPERTY_NAME] = "Markup notification for new markups in " + session.Name + ".";
+									customProperties[EmailDispatcher.EMAIL_BODY_TOKEN] = JsonConvert.SerializeObject(emailBody);
+									customProperties[EmailDispatcher.EMAIL_SUBJECT_TOKEN] = "Markup notification for new markups in " + session.Name + ".";
 
 									if (log.IsInfoEnabled)
 									{

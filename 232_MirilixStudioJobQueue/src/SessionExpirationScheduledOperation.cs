@@ -54,7 +54,7 @@ namespace Mirilix.Studio.JobQueue
                 if (SessionExpirationUtilities.SessionShouldExpire(session))
                 {
                     SessionExpirationUtilities.ExpireSession(dbContext, session);
-                    SessionExpirationUtilities.QueueEmail(session, ExpirationEmailType.Expired);
+                    SessionExpirationUtilities.QueueEmail(session, ExpirationEmailType.Ended);
                 }
                 else if (SessionExpirationUtilities.SessionShouldRenew(session))
                 {

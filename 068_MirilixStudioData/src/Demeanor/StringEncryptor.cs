@@ -30,6 +30,18 @@ namespace Demeanor
         // The user agent given for requests made with none of their own.
         internal const string UNKNOWN_USER_AGENT = "Unknown";
 
+        // The session expiration e-mails: their templates (as Templates names them), the fields they fill (the
+        // session's name and public id under the keys the other session e-mails use) and the expiration date's form.
+        internal const string SESSION_EXPIRATION_REMINDER_KEY = Mirilix.Utilities.Collaboration.Templates.EMAIL_SESSION_EXPIRATION_REMINDER;
+        internal const string ENDED_SESSION_EXPIRATION_KEY = Mirilix.Utilities.Collaboration.Templates.EMAIL_SESSION_ENDED;
+        internal const string SESSION_EXPIRATION_RENEWED_KEY = Mirilix.Utilities.Collaboration.Templates.EMAIL_SESSION_RENEWED;
+        internal const string SESSION_NAME_KEY = "sname";
+        internal const string DIRECT_LINK_KEY = "sguid";
+        internal const string EXPIRATION_DATE_KEY = "expirationDate";
+        internal const string TIME_REMAINING_KEY = "timeRemaining";
+        internal const string EXPIRATION_DATE_FORMAT_STRING = "yyyy-MM-dd HH:mm";
+        internal const string EMPTY = "";
+
         // Hidden strings are not decoded here: the text is returned as it is given.
         internal static string Encrypt(string a)
         {
