@@ -31,15 +31,16 @@ namespace Demeanor
         internal const string UNKNOWN_USER_AGENT = "Unknown";
 
         // The session expiration e-mails: their templates (as Templates names them), the fields they fill (the
-        // session's name and public id under the keys the other session e-mails use) and the expiration date's form.
+        // session's name and public id under the keys the other session e-mails use; the date and time left under
+        // their own names) and the expiration date's form (its own name: no form stands in the tree).
         internal const string SESSION_EXPIRATION_REMINDER_KEY = Mirilix.Utilities.Collaboration.Templates.EMAIL_SESSION_EXPIRATION_REMINDER;
         internal const string ENDED_SESSION_EXPIRATION_KEY = Mirilix.Utilities.Collaboration.Templates.EMAIL_SESSION_ENDED;
         internal const string SESSION_EXPIRATION_RENEWED_KEY = Mirilix.Utilities.Collaboration.Templates.EMAIL_SESSION_RENEWED;
         internal const string SESSION_NAME_KEY = "sname";
         internal const string DIRECT_LINK_KEY = "sguid";
-        internal const string EXPIRATION_DATE_KEY = "expirationDate";
-        internal const string TIME_REMAINING_KEY = "timeRemaining";
-        internal const string EXPIRATION_DATE_FORMAT_STRING = "yyyy-MM-dd HH:mm";
+        internal const string EXPIRATION_DATE_KEY = "EXPIRATION_DATE_KEY";
+        internal const string TIME_REMAINING_KEY = "TIME_REMAINING_KEY";
+        internal const string EXPIRATION_DATE_FORMAT_STRING = "EXPIRATION_DATE_FORMAT_STRING";
         internal const string EMPTY = "";
 
         // Hidden strings are not decoded here: the text is returned as it is given.
