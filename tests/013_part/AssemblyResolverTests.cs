@@ -7,6 +7,11 @@ using Xunit;
 
 namespace Mirilix.Tests.AddinAssemblyResolver
 {
+    /// <summary>The resolver is process-wide and the add-ins' starts (the AutoCAD ones too) connect it, so these run
+    /// when nothing else does.</summary>
+    [CollectionDefinition("Assembly resolvers", DisableParallelization = true)]
+    public class AssemblyResolversCollection { }
+
     [Collection("Assembly resolvers")]
     public class AssemblyResolverTests
     {
