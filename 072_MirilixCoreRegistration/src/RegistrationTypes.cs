@@ -33,6 +33,9 @@ namespace Mirilix.Core.Registration
         SubProductNavisworksDisplay,
         SubProductNavisworksPlugin,
         SubProductNavisworksOSX,
+        PDF3D_2020,
+        Revu20ProAddinPublic,
+        RevuAutoCAD,
     }
 
     /// <summary>

@@ -197,6 +197,30 @@ namespace SelviDex
 
 
         /// <summary>
+        /// Checks the entitlement for any of the given product codes: the codes name the host product by name
+        /// (RevuAutoCAD names AutoCAD), and that product's entitlement is checked as above. Codes that name no
+        /// host product grant nothing.
+        /// </summary>
+        public static bool ShowRegister<TProductCode>(nint pHwnd,
+                                            HashSet<TProductCode> pProductCodes,
+                                            bool pForceDisplay,
+                                            string szApplicationName) where TProductCode : struct, Enum
+        {
+            foreach (TProductCode productCode in pProductCodes)
+            {
+                foreach (pbPluginType pluginType in Enum.GetValues(typeof(pbPluginType)))
+                {
+                    if (productCode.ToString().IndexOf(pluginType.ToString(), StringComparison.OrdinalIgnoreCase) >= 0)
+                    {
+                        return ShowRegister(pHwnd, pluginType, pForceDisplay, szApplicationName);
+                    }
+                }
+            }
+
+            return false;
+        }
+
+        /// <summary>
         /// Ends a use begun with ShowRegister. ShowRegister only checks the entitlement and takes no
         /// seat, so there is nothing to hand back.
         /// </summary>

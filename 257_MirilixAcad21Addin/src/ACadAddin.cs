@@ -7,16 +7,18 @@ using AcadMgd = Autodesk.AutoCAD;
 using Autodesk.AutoCAD.Runtime;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.ApplicationServices;
-using Mirilix.Acad21Addin.PDF3D_Export.Dialogs;
-using Mirilix.Core.Analytics;
+using Mirilix.AcadAddin;
+using Mirilix.AcadAddin.Dialogs;
 using Mirilix.Core.Registration;
-using Mirilix.Core.Registration.Interop;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.GUI;
+using Mirilix.Core.Utilities.Interfaces;
 using Mirilix.Core.Utilities.Redline;
 using Mirilix.Interop;
 using Mirilix.Interop.acad;
+using Mirilix.Windows.Utilities.Redline;
+using SDK = SelviDex;
 
 [assembly:System.Reflection.AssemblyVersion("20.2.30.5")]
 namespace Mirilix.Acad21Addin
@@ -823,7 +825,7 @@ namespace Mirilix.Acad21Addin
 			progStatus.Begin(0, 100);
 
 			Document doc = AcadMgd::ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument;
-			Exporter exporter = new Exporter(doc.Database, doc.Editor, _fileName, _command, progStatus);
+			Exporter exporter = new Exporter(doc.Database, doc.Editor, doc.Editor.GetCurrentView().ViewDirection, _fileName, _command, progStatus);
 			_isCancelled = exporter.Run();
 			
 			progStatus.End();
