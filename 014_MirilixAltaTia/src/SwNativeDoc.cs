@@ -12,6 +12,7 @@ using Microsoft.Win32;
 using SelviDex;
 
 using Mirilix.Core.SharedUtilities;
+using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.GUI;
 using Mirilix.Core.Utilities.Dependencies;
 
@@ -22,7 +23,7 @@ namespace Mirilix.AltaTia
 	/// <summary>
 	/// Summary description for SwNativeDoc.
 	/// </summary>
-	public class SwNativeDoc : ANativeDoc
+	public partial class SwNativeDoc : ANativeDoc
 
 	{
 		private const string CLASS_NAME = "AltaTia.SwNativeDoc.";
@@ -437,7 +438,7 @@ namespace Mirilix.AltaTia
 				{
 					Initialize(theSwDoc);
 
-					m_oPlugin.NativeDocList.Add(this);
+					((List<ANativeDoc>)m_oPlugin.NativeDocList).Add(this);
 					
 					m_oPlugin.OnDocOpenStub(pFileName);
 					m_oPlugin.OnDocActivateStub(pFileName);
@@ -532,7 +533,7 @@ namespace Mirilix.AltaTia
                 
                 // The first sheet that does not succeed stops the loop, and its result is
                 // returned. Later sheets are not plotted.
-                if (results != AddToPubDocResultEnu.APR_SUCCESS)
+                if (results != AddToPubDocResultEnu.pbAddToPubDocSuccessful)
                 {
                     return results;
                 }
@@ -541,7 +542,7 @@ namespace Mirilix.AltaTia
                 {
                     // An abort requested from the progress window is reported as
                     // APR_ERR_Initialize_Publish.
-                    if (m_oCallback.IsAborting) return AddToPubDocResultEnu.APR_ERR_Initialize_Publish;
+                    if (m_oCallback.IsAborting) return AddToPubDocResultEnu.pbUserCancelled;
                     m_oCallback.Increment(increment);
                 }
 
@@ -605,7 +606,7 @@ namespace Mirilix.AltaTia
 
 				// Custom properties are copied when either the global setting or the registry flag
 				// is true.
-				if (m_oPlugin.GlobalConversionSettings.GetBool(PushbuttonPub.BP_KEY_TRANSFER_FILE_PROPERTIES) || enableProperties)
+				if (m_oPlugin.GlobalConversionSettings.GetBool(AConversionSettings.TRANSFER_FILE_PROPERTIES) || enableProperties)
 				{
 					//CONFIGURATION CUSTOM PROPERTIES
 					string theConfigName;
@@ -703,7 +704,7 @@ namespace Mirilix.AltaTia
 
 		public override PbWindowStateEnu WindowState
 		{
-			get	{ return PbWindowStateEnu.WND_NORMAL ; }
+			get	{ return PbWindowStateEnu.pbNorm ; }
 		
 			set {;}
 		}
@@ -853,7 +854,7 @@ namespace Mirilix.AltaTia
 		{
 			try
 			{
-				m_oPlugin.NativeDocList.Remove(this);
+				((List<ANativeDoc>)m_oPlugin.NativeDocList).Remove(this);
 				return true;
 			}
 			catch (Exception)

@@ -20,6 +20,10 @@ namespace SelviDex
 		static readonly string REG_GLOBAL_SETUP = "Software\\Mirilix Software\\" + UtilitiesFactory.Worker.GetBrand().ProductYear + "\\Plugins\\PageSetup";		
 		public const string GLOBAL_PAGE_SETUP_SELECTED = "GlobalPageSetupSelected";
 		public const string USE_PAGE_SETUP = "UsePageSetup";		
+		public const string PAGE_SETUP_NATIVE = "0";
+		public const string PAGE_SETUP_CUSTOM = "1";
+		public const string PAGE_SETUP_GLOBAL = "2";
+		public const string GLOBAL = "Global";
 		const string KEY_GLOBAL_SETUP = "ConfigFolder";
 		public const string PAGE_SETUP_NAME = "PageSetupName";
 

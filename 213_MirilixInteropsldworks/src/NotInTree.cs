@@ -22,16 +22,138 @@ namespace Mirilix.Interop.sldworks
         int AddToolbar4(int Cookie, string Title, string SmallBitmapFile, string LargeBitmapFile, int MenuPosForToolbar, int DocTemplateTypeForToolbar);
         bool AddToolbarCommand2(int Cookie, int ToolbarId, int ToolbarIndex, string ButtonCallback, string ButtonEnableMethod, string ToolTip, string HintString);
         bool RemoveToolbar2(int Cookie, int ToolbarId);
+        object GetFirstDocument();
+        ModelDoc2 OpenDoc6(string FileName, int Type, int Options, string Configuration, ref int Errors, ref int Warnings);
+        bool CloseDoc(string Name);
+        void QuitDoc(string Name);
+        bool SetCurrentWorkingDirectory(string CurrentWorkingDirectory);
+        bool GetUserPreferenceToggle(int UserPreferenceValue);
+        void SetUserPreferenceToggle(int UserPreferenceValue, bool OnFlag);
+        double GetUserPreferenceDoubleValue(int UserPreferenceValue);
+        bool SetUserPreferenceDoubleValue(int UserPreferenceValue, double Value);
+        int GetUserPreferenceIntegerValue(int UserPreferenceValue);
+        bool SetUserPreferenceIntegerValue(int UserPreferenceValue, int Value);
+        object ActiveDoc { get; }
+        object ActivateDoc2(string Name, bool Silent, ref int Errors);
+        int GetProcessID();
+        void ExitApp();
     }
 
     /// <summary>The host application's coclass interface (its events come with it in the host).</summary>
-    public interface SldWorks : ISldWorks { }
+    public interface SldWorks : ISldWorks
+    {
+        event DSldWorksEvents_ActiveDocChangeNotifyEventHandler ActiveDocChangeNotify;
+        event DSldWorksEvents_ActiveModelDocChangeNotifyEventHandler ActiveModelDocChangeNotify;
+        event DSldWorksEvents_DocumentLoadNotify2EventHandler DocumentLoadNotify2;
+        event DSldWorksEvents_FileNewNotify2EventHandler FileNewNotify2;
+    }
 
-    public interface IModelDoc2 { }
-    public interface ModelDoc2 : IModelDoc2 { }
-    public interface IModelView { }
-    public interface ModelView : IModelView { }
-    public interface IMathTransform { }
+    public delegate int DSldWorksEvents_ActiveDocChangeNotifyEventHandler();
+    public delegate int DSldWorksEvents_ActiveModelDocChangeNotifyEventHandler();
+    public delegate int DSldWorksEvents_DocumentLoadNotify2EventHandler(string docTitle, string docPath);
+    public delegate int DSldWorksEvents_FileNewNotify2EventHandler(object NewDoc, int DocType, string TemplateName);
+
+    /// <summary>An open document: its names, summary and custom properties, configurations,
+    /// add-in storage, views, page setup and printing.</summary>
+    public interface IModelDoc2
+    {
+        string GetPathName();
+        string GetTitle();
+        new int GetType();
+        object GetNext();
+        string get_SummaryInfo(int FieldId);
+        int GetCustomInfoCount2(string Configuration);
+        object GetCustomInfoNames2(string Configuration);
+        string get_CustomInfo2(string Configuration, string FieldName);
+        void set_CustomInfo2(string Configuration, string FieldName, string Value);
+        bool AddCustomInfo3(string Configuration, string FieldName, int FieldType, string FieldValue);
+        string GetCustomInfoValue(string Configuration, string FieldName);
+        object GetActiveConfiguration();
+        bool ShowConfiguration2(string ConfigurationName);
+        object GetConfigurationNames();
+        object GetDependencies2(bool Traverseflag, bool Searchflag, bool AddReadOnlyInfo);
+        object IGet3rdPartyStorage(string StreamName, bool IsStoring);
+        bool IRelease3rdPartyStorage(string StreamName);
+        void SetSaveFlag();
+        bool GetSaveFlag();
+        object GetUnits();
+        bool Visible { get; set; }
+        bool Save3(int Options, ref int Errors, ref int Warnings);
+        bool SaveAs4(string NewName, int SaveAsVersion, int Options, ref int Errors, ref int Warnings);
+        object GetFirstModelView();
+        object ActiveView { get; }
+        ModelDocExtension Extension { get; }
+        PageSetup PageSetup { get; }
+        string Printer { get; set; }
+        void PrintOut2(int FromPage, int ToPage, int NumCopies, bool Collate, string Printer, double Scale, bool PrintToFile, string PrintFileName);
+    }
+    /// <summary>The document's coclass interface with the events every document type raises.</summary>
+    public interface ModelDoc2 : IModelDoc2
+    {
+        event DModelDocEvents_DestroyNotifyEventHandler DestroyNotify;
+        event DModelDocEvents_NewSelectionNotifyEventHandler NewSelectionNotify;
+        event DModelDocEvents_FileSaveNotifyEventHandler FileSaveNotify;
+        event DModelDocEvents_LoadFromStorageNotifyEventHandler LoadFromStorageNotify;
+        event DModelDocEvents_SaveToStorageNotifyEventHandler SaveToStorageNotify;
+        event DModelDocEvents_ViewNewNotify2EventHandler ViewNewNotify2;
+    }
+
+    public delegate int DModelDocEvents_DestroyNotifyEventHandler();
+    public delegate int DModelDocEvents_NewSelectionNotifyEventHandler();
+    public delegate int DModelDocEvents_FileSaveNotifyEventHandler(string FileName);
+    public delegate int DModelDocEvents_LoadFromStorageNotifyEventHandler();
+    public delegate int DModelDocEvents_SaveToStorageNotifyEventHandler();
+    public delegate int DModelDocEvents_ViewNewNotify2EventHandler(object viewBeingAdded);
+
+    public interface ModelDocExtension
+    {
+        int UsePageSetup { get; set; }
+        PageSetup AppPageSetup { get; }
+    }
+
+    /// <summary>The print settings of a document or of the application.</summary>
+    public interface PageSetup
+    {
+        int Orientation { get; set; }
+        bool ScaleToFit { get; set; }
+        double Scale2 { get; set; }
+        bool UsePageSetupOnSheets { get; set; }
+        int PrinterPaperSize { get; set; }
+        int PrinterPaperLength { get; set; }
+        int PrinterPaperWidth { get; set; }
+    }
+
+    /// <summary>A drawing's sheets.</summary>
+    public interface DrawingDoc
+    {
+        int GetSheetCount();
+        object GetSheetNames();
+        object GetCurrentSheet();
+        bool ActivateSheet(string Name);
+    }
+
+    public interface Configuration
+    {
+        string Name { get; set; }
+    }
+
+    public delegate int DModelViewEvents_DestroyNotify2EventHandler(int DestroyType);
+
+    /// <summary>A window on a document: its handle, its model-to-screen transform and its closing.</summary>
+    public interface IModelView
+    {
+        int GetViewHWnd();
+        object GetNext();
+        MathTransform Transform { get; }
+    }
+    public interface ModelView : IModelView
+    {
+        event DModelViewEvents_DestroyNotify2EventHandler DestroyNotify2;
+    }
+    public interface IMathTransform
+    {
+        object ArrayData { get; set; }
+    }
 
     /// <summary>The host's main window.</summary>
     public interface IFrame
@@ -67,6 +189,70 @@ namespace Mirilix.Interop.sldworks
     public interface CommandTabBox
     {
         bool AddCommands(object CommandIDs, object TextType);
+    }
+
+    public enum swSummInfoField_e
+    {
+        swSumInfoTitle,
+        swSumInfoSubject,
+        swSumInfoAuthor,
+        swSumInfoKeywords,
+        swSumInfoComment,
+        swSumInfoSavedBy,
+        swSumInfoCreateDate,
+        swSumInfoSaveDate,
+        swSumInfoCreateDate2,
+        swSumInfoSaveDate2
+    }
+
+    [Flags]
+    public enum swOpenDocOptions_e
+    {
+        swOpenDocOptions_Silent = 1,
+        swOpenDocOptions_ReadOnly = 2,
+        swOpenDocOptions_ViewOnly = 4,
+        swOpenDocOptions_RapidDraft = 8,
+        swOpenDocOptions_LoadModel = 16
+    }
+
+    [Flags]
+    public enum swSaveAsOptions_e
+    {
+        swSaveAsOptions_Silent = 1,
+        swSaveAsOptions_Copy = 2
+    }
+
+    public enum swLengthUnit_e
+    {
+        swMM,
+        swCM,
+        swMETER,
+        swINCHES,
+        swFEET,
+        swFEETINCHES
+    }
+
+    public enum swSaveAsVersion_e
+    {
+        swSaveAsCurrentVersion
+    }
+
+    public enum swUsePageSetup_e
+    {
+        swUseSystemSetting,
+        swUseModelSetting,
+        swUseAppPageSetup
+    }
+
+    public enum swPageOrientation_e
+    {
+        swVertical = 1,
+        swLandscape = 2
+    }
+
+    public enum swDevmodPaperSize_e
+    {
+        swDevmodPaperUser = 256
     }
 
     public enum swDocumentTypes_e
@@ -233,7 +419,7 @@ namespace Mirilix.Interop.sldworks
     public interface JoinFeatureData { }
     public interface Loop { }
     public interface MathPoint { }
-    public interface MathTransform { }
+    public interface MathTransform : IMathTransform { }
     public interface ModelDoc { }
     public interface Note { }
     public interface PtnrPMPage { }
@@ -256,7 +442,10 @@ namespace Mirilix.Interop.sldworks
     public interface RevisionTableAnnotation { }
     public interface RevisionTableFeature { }
     public interface SelectData { }
-    public interface Sheet { }
+    public interface Sheet
+    {
+        string GetName();
+    }
     public interface SketchPoint { }
     public interface SketchSegment { }
     public interface SurfaceExtendFeatureData { }

@@ -11,7 +11,7 @@ namespace Mirilix.Tests.AltaTia
 {
     // The add-in hooks its assembly resolver on creation; 013's resolver test must not run beside it.
     [Collection("Assembly resolvers")]
-    public class AddinTests : IDisposable
+    public partial class AddinTests : IDisposable
     {
         public AddinTests()
         {
@@ -27,7 +27,7 @@ namespace Mirilix.Tests.AltaTia
 
         // Plays SolidWorks' part at connect time: its frame, menus, Save As list, toolbars and
         // command manager, keeping what the add-in registers.
-        private class Host : ISldWorks, IFrame, ICommandManager
+        private class Host : StandInSolidWorks, SldWorks, IFrame, ICommandManager
         {
             public string Revision = "29.1.0";
             public object Callbacks;
@@ -82,8 +82,7 @@ namespace Mirilix.Tests.AltaTia
 
         // The host loads the add-in (ISwAddin) and connects it. The menus, Save As entries, command
         // group and ribbon tabs are registered; then the add-in asks the plug-in framework for its
-        // SolidWorks plug-in, which no registry entry names here (and SwPlugin waits out of the
-        // build), so PushbuttonPub has no plug-in and ConnectToSW stops there with a
+        // SolidWorks plug-in, which no registry entry names here, so PushbuttonPub has no plug-in and ConnectToSW stops there with a
         // NullReferenceException. Disconnecting removes the UI and stops at the same missing plug-in.
         [Fact]
         public void HostConnectsTheAddin_UiIsRegistered_StopsWhereNoPlugInIsRegistered()

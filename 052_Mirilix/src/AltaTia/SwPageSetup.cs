@@ -8,7 +8,7 @@ using Mirilix.Core.Utilities.Dependencies;
 
 namespace Mirilix.AltaTia
 {
-    public class SwPageSetup : APageSetup
+    public partial class SwPageSetup : APageSetup
     {
         /// <summary>
         /// The registry path includes the brand's product year, so each product year keeps its own
@@ -216,11 +216,11 @@ namespace Mirilix.AltaTia
                 // If the setup type matches none of these cases, m_bIsInitialed stays false.
                 switch (m_epbPageSetupType)
                 {
-                    case pbPageSetupTypeEnu.pbPageSetupTypeEnuCustom:
+                    case pbPageSetupTypeEnu.pbCustomPageSetup:
                         m_bIsInitialed = GetCustomPageSetup((SwNativeDoc)pNativeDoc);
                         Set(USE_PAGE_SETUP, APageSetup.PAGE_SETUP_CUSTOM);
                         break;
-                    case pbPageSetupTypeEnu.pbPageSetupTypeEnuGlobal:
+                    case pbPageSetupTypeEnu.pbGlobalPageSetup:
                         {
                             string selectedGlobalName = GetString(GLOBAL_PAGE_SETUP_SELECTED);
                             // An empty, missing or unknown selected name falls back to the setup
@@ -245,7 +245,7 @@ namespace Mirilix.AltaTia
                             }
                         }
                         break;
-                    case pbPageSetupTypeEnu.pbPageSetupTypeEnuNative:
+                    case pbPageSetupTypeEnu.pbNativePageSetup:
                         {
                             m_bIsInitialed = GetNativePageSetup((SwNativeDoc)pNativeDoc);
                             Set(USE_PAGE_SETUP, APageSetup.PAGE_SETUP_NATIVE);
@@ -301,7 +301,7 @@ namespace Mirilix.AltaTia
 
             if (GetGlobalPageSetup(pName))
             {
-                m_epbPageSetupType = pbPageSetupTypeEnu.pbPageSetupTypeEnuGlobal;
+                m_epbPageSetupType = pbPageSetupTypeEnu.pbGlobalPageSetup;
                 Set(USE_PAGE_SETUP, APageSetup.PAGE_SETUP_GLOBAL);
                 Set(GLOBAL_PAGE_SETUP_SELECTED, pName);
                 UpdateSettings();
@@ -377,16 +377,16 @@ namespace Mirilix.AltaTia
 
             switch (m_epbPageSetupType)
             {
-                case pbPageSetupTypeEnu.pbPageSetupTypeEnuCustom:
+                case pbPageSetupTypeEnu.pbCustomPageSetup:
                     lvSuccess = SaveCustomPageSetup((SwNativeDoc) pNativeDoc);
                     break;
 
-                case pbPageSetupTypeEnu.pbPageSetupTypeEnuGlobal:
+                case pbPageSetupTypeEnu.pbGlobalPageSetup:
                     SetGlobalPageSetup(m_sCurrentPageSetup);
                     lvSuccess = SaveGlobalPageSetups(pNativeDoc);
                     break;
 
-                case pbPageSetupTypeEnu.pbPageSetupTypeEnuNative:
+                case pbPageSetupTypeEnu.pbNativePageSetup:
                     // Don't do anything for the page setup.
                     // No need to save the native page setup as the only information 
                     // the native page setup is used is about what type of page setup to use.
@@ -420,11 +420,11 @@ namespace Mirilix.AltaTia
                     Set(USE_PAGE_SETUP, setupType);
                     if (setupType == APageSetup.PAGE_SETUP_NATIVE)
                     {
-                        m_epbPageSetupType = pbPageSetupTypeEnu.pbPageSetupTypeEnuNative;
+                        m_epbPageSetupType = pbPageSetupTypeEnu.pbNativePageSetup;
                     }
                     else if (setupType == APageSetup.PAGE_SETUP_GLOBAL)
                     {
-                        m_epbPageSetupType = pbPageSetupTypeEnu.pbPageSetupTypeEnuGlobal;
+                        m_epbPageSetupType = pbPageSetupTypeEnu.pbGlobalPageSetup;
                         String globalPageSetupName = GLOBAL;
                         if (lvSetting.Length > 1)
                         {
@@ -434,7 +434,7 @@ namespace Mirilix.AltaTia
                     }
                     else  // (setupType == APageSetup.PAGE_SETUP_CUSTOM) or failsafe
                     {
-                        m_epbPageSetupType = pbPageSetupTypeEnu.pbPageSetupTypeEnuCustom;
+                        m_epbPageSetupType = pbPageSetupTypeEnu.pbCustomPageSetup;
                     }
                 }
                 else
@@ -446,7 +446,7 @@ namespace Mirilix.AltaTia
             else   // Init if the PDF is not opened"
             {
                 // With no document, the global setup is used.
-                m_epbPageSetupType = pbPageSetupTypeEnu.pbPageSetupTypeEnuGlobal;
+                m_epbPageSetupType = pbPageSetupTypeEnu.pbGlobalPageSetup;
             }
         }
 
@@ -467,15 +467,15 @@ namespace Mirilix.AltaTia
 
                 if (lvPageSetup == APageSetup.PAGE_SETUP_NATIVE)
                 {
-                    m_epbPageSetupType = pbPageSetupTypeEnu.pbPageSetupTypeEnuNative;
+                    m_epbPageSetupType = pbPageSetupTypeEnu.pbNativePageSetup;
                 }
                 else if (lvPageSetup == APageSetup.PAGE_SETUP_GLOBAL)
                 {
-                    m_epbPageSetupType = pbPageSetupTypeEnu.pbPageSetupTypeEnuGlobal;
+                    m_epbPageSetupType = pbPageSetupTypeEnu.pbGlobalPageSetup;
                 }
                 else
                 {
-                    m_epbPageSetupType = pbPageSetupTypeEnu.pbPageSetupTypeEnuCustom;
+                    m_epbPageSetupType = pbPageSetupTypeEnu.pbCustomPageSetup;
                 }
 
                 lvSettings[0] = lvPageSetup;     // Use Page Setup setting.
@@ -554,7 +554,7 @@ namespace Mirilix.AltaTia
         {
             try
             {
-                m_epbPageSetupType = pbPageSetupTypeEnu.pbPageSetupTypeEnuCustom;
+                m_epbPageSetupType = pbPageSetupTypeEnu.pbCustomPageSetup;
 
                 String[] lvSettings = new String[MAX_PAGE_SETUP_SETTINGS];
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Mirilix.Core.Registration;
 
 namespace Mirilix.AltaTia
 {
@@ -8,8 +7,8 @@ namespace Mirilix.AltaTia
     /// </summary>
     public class SwPlugin : SwPluginBase
     {
-        public SwPlugin(HashSet<ProductCodeEnum> pProductCodes)
-            : base(pProductCodes, 2019)
+        public SwPlugin()
+            : base(2019)
         {
         }
     }

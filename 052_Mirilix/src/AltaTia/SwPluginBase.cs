@@ -11,17 +11,18 @@ using System.Runtime.InteropServices;
 using System.Reflection;
 
 using Mirilix.Core.SharedUtilities;
-using Mirilix.Core.SharedUtilities.GUI;
+using Mirilix.Windows.Utilities.UI;
 
 using Mirilix.Interop.sldworks;
 
 using SelviDex;
 using Mirilix.Core.Analytics;
-using Mirilix.Core.Registration;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.GUI;
+using Mirilix.Core.Utilities.Interfaces;
+using AnalyticsCategory = Mirilix.Core.Utilities.Dependencies.AnalyticsCategory;
 
 namespace Mirilix.AltaTia
 {
@@ -68,7 +69,7 @@ namespace Mirilix.AltaTia
 
         #region "Constructor"
 
-        public SwPluginBase(HashSet<ProductCodeEnum> pProductCodes, int year) : base(pProductCodes)
+        public SwPluginBase(int year) : base()
         {
             UtilitiesFactory.Worker.OpenLog(PushbuttonPub.log, "PbPlusSw.log", UtilitiesFactory.Worker.GetBrand().SubProductSWPlugin + " Version: " + PushbuttonPub.Version + " dll:" + Version());
             m_oPubDoc = null;
@@ -109,11 +110,11 @@ namespace Mirilix.AltaTia
                 SwNativeDoc oNativeDoc = (SwNativeDoc)GetActiveDoc();
                 m_oNativeDocPlotting = oNativeDoc;
 
-                _analytics.EventTrack(AnalyticsCategory.Convert, "BeginGenerate3DPDFFile");
+                _analytics.EventTrack(AnalyticsCategory.Conversion, "BeginGenerate3DPDFFile");
 
                 // When registration is not accepted, nothing is converted, yet the method still
                 // returns true.
-                if (PushbuttonPub.ShowRegister(pHwnd, ProductCodes,false, UtilitiesFactory.Worker.GetBrand().SubProductSWPlugin))
+                if (PushbuttonPub.ShowRegister(pHwnd, PluginType,false, UtilitiesFactory.Worker.GetBrand().SubProductSWPlugin))
                 {
                     // GetActiveDoc returns null when the active document is not one this plugin
                     // tracks.
@@ -121,7 +122,7 @@ namespace Mirilix.AltaTia
                     {
                         IModelDoc2 swDocument = oNativeDoc.SwDoc;
 
-                        m_oPubDoc = new PubDoc(null, null);
+                        m_oPubDoc = new PubDoc(null);
                         m_oJobOpts = m_oGlobalConversionSettings.GetJobOptsCopy();
                         m_oXmlWriter = pXw;
 
@@ -237,7 +238,7 @@ namespace Mirilix.AltaTia
                         OnSaveAsBeginStub(sOutputPath);
                         PushbuttonPub.log.Log(null, "PLUGIN STARTING OUTPUT FILE: " + sOutputPath);
 
-                        _analytics.EventTrack(AnalyticsCategory.Convert, "Generate3DPDFFile");
+                        _analytics.EventTrack(AnalyticsCategory.Conversion, "Generate3DPDFFile");
                         // PlotSheets runs through DoProcessPlotSheets under the progress form, and
                         // its result comes back in oProgress.Result.
                         FormProgress oProgress = FormProgress.ProgressShow(new WinWrapper(pHwnd), new WaitCallback(DoProcessPlotSheets), Properties.Resources.ProgressPlotProgress, CoreLoc.Translated.MsgComplete);
@@ -254,21 +255,21 @@ namespace Mirilix.AltaTia
                         if (oProgress.Result == 1)
                         {
                             PushbuttonPub.log.Log("", "User Cancelled");
-                            _analytics.EventTrack(AnalyticsCategory.Convert, "CancelGenerate3DPDFFile");
+                            _analytics.EventTrack(AnalyticsCategory.Conversion, "CancelGenerate3DPDFFile");
                             return false;
                         }
 
                         OnSaveAsNotifyStub(m_oPubDoc);
                         // SaveAs outcomes are handled in order: user cancel, no reader, other
                         // negative codes as errors, and everything else as success.
-                        PbSaveAsResultEnu eSaveResult = m_oPubDoc.SaveAs(pHwnd, ProductCodes, sOutputPath, m_oGlobalConversionSettings.AppName);
+                        PbSaveAsResultEnu eSaveResult = m_oPubDoc.SaveAs(pHwnd, sOutputPath, m_oGlobalConversionSettings.AppName);
 
-                        if (eSaveResult == PbSaveAsResultEnu.PbSaveAsResult_UserCancel)
+                        if (eSaveResult == PbSaveAsResultEnu.UserCancel)
                         {
                             PushbuttonPub.log.Log("", "User Cancelled");
-                            _analytics.EventTrack(AnalyticsCategory.Convert, "CancelGenerate3DPDFFile");
+                            _analytics.EventTrack(AnalyticsCategory.Conversion, "CancelGenerate3DPDFFile");
                         }
-                        else if (eSaveResult == PbSaveAsResultEnu.PbSaveAsResult_NoReaderInstalled)
+                        else if (eSaveResult == PbSaveAsResultEnu.ViewerNotInstalled)
                         {
                             PushbuttonPub.log.Err(null, "Reader Not Installed", null);
                             String sMessage = string.Format(Properties.Resources.MSG_ERR_READER_NOT_INSTALLED, Path.GetExtension(sOutputPath));
@@ -326,7 +327,7 @@ namespace Mirilix.AltaTia
                 m_oXmlWriter = null;
                 m_sOutputFile = null;
                 m_oNativeDocPlotting = null;
-                _analytics.EventTrack(AnalyticsCategory.Convert, "EndGenerate3DPDFFile");
+                _analytics.EventTrack(AnalyticsCategory.Conversion, "EndGenerate3DPDFFile");
                 PushbuttonPub.log.Log(null, "-------------------------------");
                 PushbuttonPub.log.Log(null, "-   End Creation\t\t\t   -");
                 PushbuttonPub.log.Log(null, "-------------------------------");
@@ -689,8 +690,9 @@ namespace Mirilix.AltaTia
                     if (File.Exists(pPath))
                     {
                         m_oSwApp.OpenDoc6(pPath, iDocType, 0, pConfiguration, ref iErr, ref iWarn);
+                        ModelDoc2 oOpenedDoc = OpenModel(pPath, pConfiguration, out pNeedsInvisible, out pNeedsClosing, true);
                         pNeedsClosing = true;
-                        return OpenModel(pPath, pConfiguration, out pNeedsInvisible, out pNeedsClosing, true);
+                        return oOpenedDoc;
                     }
 
                     pNeedsClosing = false;
@@ -1055,7 +1057,7 @@ namespace Mirilix.AltaTia
         {
             ArrayList oSheetArray = new ArrayList();
             int nWhatToPlot = ((DataHash)m_oGlobalConversionSettings).GetInt("WhatToPlot");
-            if (nWhatToPlot == (int)WhatToPlotEnu.WhatToPlot_AllSheets)
+            if (nWhatToPlot == (int)pbWhatToPlot.pbPdfAllTabs)
             {
                 for (int x = 0; x < swNativeDoc.SheetCount; x++)
                 {
@@ -1073,7 +1075,7 @@ namespace Mirilix.AltaTia
         /// pSave picks CloseDoc over QuitDoc. An empty or null name does nothing and still returns
         /// true.
         /// </summary>
-        public override bool CloseDoc(string pName, bool pSave)
+        public bool CloseDoc(string pName, bool pSave)
         {
             try
             {

@@ -32,5 +32,14 @@ namespace Mirilix.Core.Utilities.Interop
 
         [DllImport(USER32_DLL)]
         public static extern IntPtr GetDesktopWindow();
+
+        [DllImport(USER32_DLL)]
+        public static extern bool GetClientRect(IntPtr hWnd, out RECT lpRect);
+
+        [DllImport(USER32_DLL)]
+        public static extern bool InvalidateRect(IntPtr hWnd, ref System.Drawing.Rectangle lpRect, bool bErase);
+
+        [DllImport(USER32_DLL)]
+        public static extern bool UpdateWindow(IntPtr hWnd);
     }
 }

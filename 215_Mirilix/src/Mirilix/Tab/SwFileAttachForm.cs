@@ -6,7 +6,7 @@ using SelviDex;
 using System.IO;
 using System.Collections.Generic;
 using Microsoft.Win32;
-using SwFileAttachTab;
+using static Mirilix.Tab.SwFileAttachTab;
 
 namespace Mirilix.Tab
 {

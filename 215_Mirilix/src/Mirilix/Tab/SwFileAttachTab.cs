@@ -9,13 +9,15 @@ using System.IO ;
 
 using Mirilix.Windows.Utilities ;
 using TabSwFileAttach;
+using Mirilix.Core.Utilities;
+using SDK = SelviDex;
 
 namespace Mirilix.Tab
 {
 	/// <summary>
 	/// Summary description for SwFileAttachTab.
 	/// </summary>
-	public class SwFileAttachTab : SelviDex.ATabin
+	public class SwFileAttachTab : SelviDex.GUI.ATabin
 	{		
 		#region Enums
 		public enum FileAttachmentMode
