@@ -1,0 +1,41 @@
+extern alias altatia;
+using System;
+using altatia::Mirilix.AltaTia;
+using Mirilix.Tab;
+using Xunit;
+
+namespace Mirilix.Tests.AltaTia
+{
+    public partial class AddinTests
+    {
+        // The SolidWorks plug-in's file attachment tab shows the attachments kept in the active
+        // drawing, and writes its list back into the drawing's data, which the host then saves
+        // with the model.
+        [Fact]
+        public void SwFileAttachTab_ShowsTheDrawingsAttachments_AndSavesThemBackIntoTheModel()
+        {
+            using var jobOptions = new InstalledJobOptions();
+            var host = new Host();
+            StandInModel drawing = Drawing(host);
+            var plugin = new SwPlugin();
+            Assert.True(plugin.Initialize(host));
+            string[] attachments = { "1", "Bracket model", "/tmp/Bracket.SLDPRT", "0.1", "0.2", "Sheet1", "Bracket.SLDPRT", "Default", "step" };
+            plugin.GetActiveDoc().SetNativeData("Attachs", attachments);
+
+            using (var tab = new SwFileAttachTab())
+            {
+                tab.Init(plugin);
+                tab.LoadSettings();
+                plugin.GetActiveDoc().SetNativeData("Attachs", new string[0]);
+
+                tab.SaveSettings();
+            }
+
+            Assert.Equal(attachments, plugin.GetActiveDoc().GetNativeData("Attachs"));
+            drawing.Save();
+            var next = new SwPlugin();
+            Assert.True(next.Initialize(host));
+            Assert.Equal(attachments, next.GetActiveDoc().GetNativeData("Attachs"));
+        }
+    }
+}
