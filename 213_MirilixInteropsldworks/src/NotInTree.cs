@@ -121,6 +121,7 @@ namespace Mirilix.Interop.sldworks
         int PrinterPaperSize { get; set; }
         int PrinterPaperLength { get; set; }
         int PrinterPaperWidth { get; set; }
+        int DrawingColor { get; set; }
     }
 
     /// <summary>A drawing's sheets.</summary>

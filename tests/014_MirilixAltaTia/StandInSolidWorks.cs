@@ -193,6 +193,7 @@ namespace Mirilix.Tests.AltaTia
         public int PrinterPaperSize { get; set; }
         public int PrinterPaperLength { get; set; }
         public int PrinterPaperWidth { get; set; }
+        public int DrawingColor { get; set; }
     }
 
     // The COM stream over a document's storage that the host hands out.
