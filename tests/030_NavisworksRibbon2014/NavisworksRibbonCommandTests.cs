@@ -20,8 +20,15 @@ namespace Mirilix.Tests.Part030
     /// triangles and the COM path the host hands out for it.
     /// </summary>
     [Collection("Navisworks host")]
-    public class NavisworksRibbonCommandTests
+    public class NavisworksRibbonCommandTests : IDisposable
     {
+        // The handler connects the add-in's assembly resolver, which stays for the host's life: the test process
+        // goes on, so it is let go.
+        public void Dispose()
+        {
+            Nav2014::AssemblyResolver.Disconnect();
+        }
+
         private sealed class Vertex : InwSimpleVertex
         {
             private readonly Array values = Array.CreateInstance(typeof(float), new[] { 3 }, new[] { 1 });
