@@ -11,7 +11,7 @@ namespace Mirilix.Framework.Tabs.Markup
     /// <summary>
     /// This is a suditem extending the ATreeListSubItem. It provides specific support to the measurements. 
     /// </summary>
-    internal class TLSubItemMeasure : ATLSubItem
+    public class TLSubItemMeasure : ATLSubItem
     {
         #region Member Variables
 
