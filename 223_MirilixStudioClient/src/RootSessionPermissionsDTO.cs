@@ -6,6 +6,8 @@ using Mirilix.Core.Graphics;
 using Mirilix.Core.Utilities.Collaboration;
 using Mirilix.Core.Utilities;
 using Mirilix.Studio.Data.ResponseObjects;
+using Mirilix.Studio.Client.DataTransferObjects;
+using SessionPermissionType = Mirilix.Studio.Client.SDK.Data.SessionPermissionType;
 
 #endregion
 
@@ -23,8 +25,8 @@ namespace Mirilix.Studio.Client {
 
 		/// <summary> Checks to see whether the user can print a copy of the document. </summary>
 		[Browsable(true), TypeConverter(typeof (EnumDescriptionConverter)),
-		 LocalizableDescription(SessionPermissionType.Print),
-		 LocalizableDisplayName(SessionPermissionType.Print),
+		 LocalizableDescription(SessionPermissionType.PrintCopy),
+		 LocalizableDisplayName(SessionPermissionType.PrintCopy),
 		 DefaultValue(RootPermissionSetting.Deny)]
 		public RootPermissionSetting PrintCopy { get; set; }
 
@@ -72,7 +74,7 @@ namespace Mirilix.Studio.Client {
 				case SessionPermissionType.MarkupAlert:
 					MarkupAlert = pAllow ? RootPermissionSetting.Allow : RootPermissionSetting.Deny;
 					break;
-				case SessionPermissionType.Print:
+				case SessionPermissionType.PrintCopy:
 					PrintCopy = pAllow ? RootPermissionSetting.Allow : RootPermissionSetting.Deny;
 					break;
 				case SessionPermissionType.SaveCopy:

@@ -1,6 +1,8 @@
 using System;
 using System.ComponentModel;
 using Mirilix.Core.Utilities.Collaboration;
+using Mirilix.Studio.Client.DataTransferObjects;
+using SessionPermissionType = Mirilix.Studio.Client.SDK.Data.SessionPermissionType;
 
 namespace Mirilix.Studio.Client
 {

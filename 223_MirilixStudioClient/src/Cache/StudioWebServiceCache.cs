@@ -1,13 +1,15 @@
-using Mirilix.Studio.API.Model.Sessions;
-using Mirilix.Studio.API.Model.SessionMarkups;
-using Mirilix.Studio.Client.Projects.ProjectFolderPermissions;
+using Mirilix.Studio.API.Client.Model.Sessions;
+using Mirilix.Studio.API.Client.Model.SessionMarkups;
+using static Mirilix.Studio.Client.Projects.ProjectFolderPermissions;
 using Mirilix.Studio.Client.SDK.Data;
-using Mirilix.Studio.Client.StudioRestService;
+using static Mirilix.Studio.Client.StudioRestService;
 using Mirilix.Studio.Client.StudioServiceReference;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading;
+using SessionData = Mirilix.Studio.Data.SessionData;
+using GetIdentityResponse = Mirilix.Studio.Data.GetIdentityResponse;
 
 namespace Mirilix.Studio.Client.Cache
 {
@@ -838,7 +840,7 @@ namespace Mirilix.Studio.Client.Cache
         /// </summary>
         /// <param name="resourceIDs">IDs of the resources to download</param>
         /// <returns>List of resources and their associated markups</returns>
-        public List<MarkupResourceBatchItemResult> DownloadMarkupResourceBatch(int pDocumentID, List<int> resourceIDs)
+        public List<MarkupResourceBatchItemResult> DownloadMarkupResourceBatch(int pDocumentID, List<long> resourceIDs)
         {
             // The list of IDs is passed on as it is. An empty list, or duplicate IDs, are handled
             // entirely by the active service.
