@@ -1,5 +1,5 @@
 using System.Linq;
-using Mirilix.Studio.API.Model.Sessions;
+using Mirilix.Studio.API.Client.Model.Sessions;
 
 namespace Mirilix.Studio.Client
 {

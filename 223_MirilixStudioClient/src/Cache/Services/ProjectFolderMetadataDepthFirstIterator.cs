@@ -14,12 +14,12 @@ namespace Mirilix.Studio.Client.Cache.Services
     public class ProjectFolderMetadataDepthFirstIterator : IEnumerable<ProjectFolderMetadata>
     {
         private readonly IHostnameProvider hostnameProvider;
-        private readonly IRepository<int, ProjectFolderMetadata> m_oProjectItemSyncCache;
+        private readonly SDK.IRepository<int, ProjectFolderMetadata> m_oProjectItemSyncCache;
         private readonly string                       m_oUserEmail;
         private readonly string                       m_oPublicProjectID;
         private readonly int                          m_oItemID;
 
-        public ProjectFolderMetadataDepthFirstIterator(IHostnameProvider hostnameProvider, IRepository<int, ProjectFolderMetadata> pProjectItemSyncCache, string pUserEmail, string pPublicProjectID, int pItemID)
+        public ProjectFolderMetadataDepthFirstIterator(IHostnameProvider hostnameProvider, SDK.IRepository<int, ProjectFolderMetadata> pProjectItemSyncCache, string pUserEmail, string pPublicProjectID, int pItemID)
         {
             this.hostnameProvider = hostnameProvider;
             m_oProjectItemSyncCache = pProjectItemSyncCache;
