@@ -1,7 +1,5 @@
 using System;
-using Mirilix.PDFLayers.Core;
 
-using Mirilix.Core.DocumentTags;
 
 namespace Mirilix.Windows.DynamicPropertiesToolbar
 {
@@ -15,25 +13,17 @@ namespace Mirilix.Windows.DynamicPropertiesToolbar
     using System.Windows.Media;
     using Mirilix.Core.Brand;
     using Mirilix.Core.Entitlement;
-    using Mirilix.Core.RecentFiles;
     using Mirilix.Core.Localization;
     using Mirilix.Types.Core.Enums;
     using Mirilix.Types.Core.Measurements;
-    using Mirilix.Windows.Controls.PrintingToolbar;
     using Mirilix.Windows.DynamicPropertiesToolbar.Controls;
-    using Mirilix.Windows.FontsToolbar;
-    using Mirilix.Windows.SchedulingToolbar;
     using Mirilix.Windows.Support;
-    using Mirilix.Windows.UI.WPF.Converters.Core;
     using Mirilix.Windows.UI.WPF.Controls;
     using Mirilix.Revu.Model.Core.Interfaces.ApplicationModels;
     using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations;
     using Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Components;
     using Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.MultiSelect;
     using Mirilix.Revu.Model.Core.Interfaces.DocumentModels;
-    using Mirilix.StampPreview;
-    using Mirilix.Core.Editing;
-    using Mirilix.StampPreview.Windows;
 
     public partial class DynamicPropertiesToolbarControlFactory : IDynamicPropertiesToolbarControlFactory
     {

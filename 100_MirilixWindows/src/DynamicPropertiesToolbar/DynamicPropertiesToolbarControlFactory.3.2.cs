@@ -10,7 +10,6 @@ using Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Components;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
 using Mirilix.Types.Core.Enums;
 using Mirilix.Windows.DynamicPropertiesToolbar.Controls;
-using Mirilix.Windows.Helpers;
 using Mirilix.Windows.UI.WPF.Controls;
 using Mirilix.Windows.View.Input;
 using Mirilix.Windows.View.Input.Edit;

@@ -7,17 +7,13 @@ using System.Windows.Data;
 using System.Windows.Automation;
 using Mirilix.Core.Utilities.Interfaces;
 using Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Components;
-using Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.ItemSources;
 using Mirilix.Windows.DynamicPropertiesToolbar.Controls;
-using Mirilix.Windows.DynamicPropertiesToolbar.DataSources;
 using Mirilix.Windows.UI.WPF.Controls;
 using Mirilix.Revu.Model.Core.Enums.Annotations;
 using Mirilix.Windows.DynamicPropertiesToolbar;
-using Mirilix.Windows.DynamicPropertiesToolbar.Converters;
 using DradeZa.Annotations;
 using Mirilix.Windows.UI.WPF.Converters;
 using Mirilix.Windows.UI.WPF.Behaviors;
-using Mirilix.Windows.Helpers;
 using Mirilix.Windows.View;
 using Mirilix.Windows.View.Input;
 using Mirilix.Core.Entitlement;
@@ -27,7 +23,6 @@ using Mirilix.Windows.UI.WPF;
 using Mirilix.Core.Localization;
 using Mirilix.Revu.Model.Core.Enums;
 using Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar;
-using Mirilix.Revu.Model.PDF.Annotations;
 
 namespace Mirilix.Windows.DynamicPropertiesToolbar
 {

@@ -6,15 +6,9 @@ using System.Windows;
 using Mirilix.Windows.UI.WPF.Behaviors;
 using System.Windows.Data;
 using Mirilix.Windows.UI.WPF.Converters;
-using Mirilix.Windows.DynamicPropertiesToolbar.Converters;
-using Mirilix.Windows.InfoPanel.Studio.Projects;
 using Mirilix.Windows.Tabs.Studio.Projects.DMS;
-using Mirilix.Revu.ViewModel.Core.ShapeWorkflow;
-using Mirilix.Revu.ViewModel.Core.Commands.PDF.Tool;
-using Mirilix.Windows.DynamicPropertiesToolbar.DataSources;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Application.Rendering;
-using Mirilix.Preferences.Manager;
 using System.Windows.Automation;
 
 namespace Mirilix.Windows.DynamicPropertiesToolbar

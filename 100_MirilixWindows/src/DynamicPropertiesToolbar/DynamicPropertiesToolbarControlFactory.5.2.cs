@@ -8,8 +8,6 @@ using Mirilix.Core.Localization;
 using Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Components;
 using Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.MultiSelect;
 using Mirilix.Windows.DynamicPropertiesToolbar.Controls;
-using Mirilix.Windows.DynamicPropertiesToolbar.Converters;
-using Mirilix.Windows.DynamicPropertiesToolbar.DataSources;
 using Mirilix.Windows.Support;
 using Mirilix.Windows.UI.WPF.Behaviors;
 using Mirilix.Windows.UI.WPF.Controls;

@@ -3,8 +3,6 @@ using DradeZa.Annotations;
 using Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Components;
 using Mirilix.Windows.Dock;
 using Mirilix.Windows.DynamicPropertiesToolbar.Controls;
-using Mirilix.Windows.DynamicPropertiesToolbar.Converters;
-using Mirilix.Windows.DynamicPropertiesToolbar.DataSources;
 using Mirilix.Windows.Support;
 using Mirilix.Windows.Tabs;
 using Mirilix.Windows.Tabs.ToolChest2;

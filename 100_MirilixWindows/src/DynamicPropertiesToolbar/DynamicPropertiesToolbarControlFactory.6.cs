@@ -24,7 +24,6 @@ using Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Components;
 using Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.MultiSelect;
 using Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Toolbars;
 using Mirilix.Windows.DynamicPropertiesToolbar.Controls;
-using Mirilix.Windows.DynamicPropertiesToolbar.Converters;
 using Mirilix.Windows.Entitlement;
 using Mirilix.Windows.Support;
 using Mirilix.Windows.UI.WPF.Controls;

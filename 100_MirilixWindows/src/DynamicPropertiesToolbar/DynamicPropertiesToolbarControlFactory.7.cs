@@ -9,24 +9,13 @@ using Mirilix.Windows.Dialogs;
 using Mirilix.Windows.Dock;
 using Mirilix.Windows.DMS;
 using Mirilix.Windows.DynamicPropertiesToolbar.Controls;
-using Mirilix.Windows.DynamicPropertiesToolbar.Model;
-using Mirilix.Windows.DynamicPropertiesToolbar.PropertyControls;
-using Mirilix.Windows.DynamicPropertiesToolbar.View;
-using Mirilix.Windows.Measure.Properties;
 using Mirilix.Windows.Support;
 using Mirilix.Windows.User;
-using Mirilix.Windows.User.Input;
 using Mirilix.Windows.View.Input;
 using Mirilix.Windows.Properties;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Interfaces;
 using Mirilix.Revu.Model.Core.Interfaces.ApplicationModels;
-using Mirilix.Revu.Model.Core.Utilities;
-using Mirilix.Revu.Model.Core.Utilities.RPX;
-using Mirilix.Windows.DynamicPropertiesToolbar.Services.DataProvider;
-using Mirilix.Windows.DynamicPropertiesToolbar.Services.FontProvider;
-using Mirilix.Windows.DynamicPropertiesToolbar.Services.ToolbarProvider;
-using Mirilix.Windows.SerialNumber;
 using Mirilix.Windows.UI.WPF.Controls;
 
 namespace Mirilix.Windows.DynamicPropertiesToolbar

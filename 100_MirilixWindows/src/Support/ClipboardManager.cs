@@ -20,7 +20,6 @@ using DradeZa.Util;
 using Mirilix.Studio.Client.SDK;
 using Mirilix.Windows.Dialogs.AcroForms.eXtreme;
 using Mirilix.Windows.Entitlement;
-using Mirilix.Windows.Pages;
 using Mirilix.Windows.Support;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Windows.Tabs;

@@ -17,7 +17,6 @@ using Mirilix.Types.Core.Enums;
 using Mirilix.Core.Application;
 using Mirilix.Script;
 using System.Threading;
-using Mirilix.Core.Utilities.Math;
 using DradeZa.Columns;
 
 namespace Mirilix.Windows.Support

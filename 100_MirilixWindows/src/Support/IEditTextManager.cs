@@ -7,7 +7,6 @@ using Mirilix.Types.Core.Enums;
 using System.Windows.Forms;
 using Mirilix.Core.Graphics;
 using DradeZa.Fonts.Type1.Standard14;
-using Mirilix.Windows.Support.SpellCheck;
 using DradeZa.Fonts.Cache.FontItem;
 
 namespace Mirilix.Windows.Support

@@ -22,7 +22,6 @@ using Mirilix.Core.Utilities.Client.Discovery;
 using Mirilix.Core.Utilities.Client.Discovery.Models;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.Extensions;
-using Mirilix.Core.Utilities.Hardware;
 using Mirilix.Core.Utilities.Threading;
 using DradeZa;
 using DradeZa.Util;

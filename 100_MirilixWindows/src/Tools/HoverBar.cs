@@ -6,7 +6,6 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 
 using DradeZa;
-using DradeZa.Handler.Core;
 using Mirilix.Windows.View;
 using Mirilix.Windows.Support.Frame;
 using Mirilix.Windows.Utilities;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Windows.Forms;
-using Mirilix.Windows.Extensions;
 using Mirilix.Windows.User;
 
 namespace Mirilix.Windows.Tools

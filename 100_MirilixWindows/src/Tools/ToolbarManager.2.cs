@@ -8,28 +8,14 @@ using Mirilix.Core.Framework;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Logger;
 using Mirilix.Core.Utilities;
-using Mirilix.Core.Utilities.Data;
 using Mirilix.Core.Utilities.UI.Support;
-using Mirilix.DMS;
-using Mirilix.Entitlements;
 using Mirilix.FeatureFlags.Core;
 using Mirilix.Revu.ViewModel;
-using Mirilix.Revu.ViewModel.Extensibility;
-using Mirilix.Revu.WindowsUI.Dialogs;
-using Mirilix.Security.LightCodeSigning;
-using Mirilix.Usage;
-using Mirilix.Windows.DataProvider.CheckProvider;
 using Mirilix.Windows.DMS;
 using Mirilix.Windows.Entitlement;
-using Mirilix.Windows.MarkupManagement;
-using Mirilix.Windows.Security;
 using Mirilix.Windows.Support;
-using Mirilix.Windows.Support.Annotations.DropDown;
-using Mirilix.Windows.Support.MenuBuilders;
 using Mirilix.Windows.UI.WinForms.Controls;
 using Mirilix.Windows.UI.WinForms.Controls.Interfaces;
-using Mirilix.Windows.UI.WinForms.Controls.Model;
-using Mirilix.Windows.UI.WinForms.Dialog.Extensions;
 
 namespace Mirilix.Windows.Tools;
 

@@ -7,15 +7,11 @@ using System.Xml;
 using System.Xml.Linq;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities.UI.Support;
-using Mirilix.DataAsObject.Presentation;
 using DradeZa;
 using DradeZa.Util;
 using Mirilix.Windows.Controls;
 using Mirilix.Windows.StampPreviewer;
 using Mirilix.Windows.UI.WinForms.Controls;
-using Mirilix.Windows.UI.WinForms.Resources;
-using Mirilix.Windows.UI.WinForms.Support;
-using Mirilix.Windows.Utilities.Support;
 
 namespace Mirilix.Windows.Tools
 {

@@ -9,39 +9,22 @@ using System.Xml.Linq;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Windows.Dialogs;
 using Mirilix.Windows.Tabs.ToolChest2;
-using Mirilix.Windows.Tabs.ToolChest2.Models;
 using Mirilix.Windows.UI.WinForms.Controls;
-using Mirilix.Windows.UI.WinForms.Controls.BBUITab;
 using Mirilix.Windows.UI.WinForms.Controls.Utilities;
 using Mirilix.Windows.View;
 
 using Mirilix.Windows.UI.Themes;
 using Mirilix.Core.Utilities.UI.Support;
 using Mirilix.Core.Utilities.Extensions;
-using Mirilix.Core.MIP;
-using Mirilix.Core.PluginPoint;
-using Mirilix.Core.IO;
 using Mirilix.Core.Logger;
 using Mirilix.Core.Application;
 using DradeZa;
-using DradeZa.Comparison;
 using DradeZa.Page;
-using DradeZa.DigitalSignatures;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Entitlement;
 using System.Diagnostics.CodeAnalysis;
-using Mirilix.Core.Application.Attributes;
-using Mirilix.Core.Utilities.Social;
-using Mirilix.Core.Graphics.Object;
-using Mirilix.Core.IPropertyBase;
 using Mirilix.Core.Graphics;
-using Mirilix.Windows.Core.Accersable;
-using Mirilix.Windows.Model.Properties;
-using Mirilix.Windows.Camera.P2V;
-using Mirilix.Core.Rex;
-using Mirilix.Core.Spectrum.Survey;
 using Mirilix.Core.Application.Rendering.BB3D;
-using Mirilix.Revu.TabletControls;
 
 
 namespace Mirilix.Windows.Tools

@@ -17,7 +17,6 @@ using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using DradeZa.PDFGraphicsWin;
 using DradeZa.PDFGraphicsWin.Skia;
-using Mirilix.Windows.Helpers;
 using Mirilix.Windows.UI.Themes;
 using Mirilix.Windows.View;
 using Mirilix.Windows.View.Input;

@@ -5,7 +5,6 @@ namespace Mirilix.Windows.DynamicPropertiesToolbar.Controls
     using System.Windows.Controls;
     using System.Windows.Input;
     using Revu.Model.Core.Enums;
-    using Mirilix.Windows.DynamicPropertiesToolbar.DataSources;
 
     /// <summary>
     /// Interaction logic for WebTabControl.xaml

@@ -4,7 +4,6 @@ namespace Mirilix.Windows.DynamicPropertiesToolbar.Controls
     using System.Windows;
     using System.Windows.Data;
     using Revu.Model.Core.Enums;
-    using Mirilix.Windows.DynamicPropertiesToolbar.DataSources;
     using System.Drawing;
     using Mirilix.Windows.UI.WPF.Converters;
 

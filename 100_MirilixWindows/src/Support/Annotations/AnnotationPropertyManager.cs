@@ -17,7 +17,6 @@ using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations;
 using Mirilix.Revu.ViewModel.Core.AnalyticsHelpers;
 using Mirilix.Types.Core.Enums;
 using Mirilix.Windows.Support.Annotations.ComboBoxItems;
-using Mirilix.Windows.Support.Annotations.DropDown;
 using Mirilix.Windows.Support.Annotations.RichText;
 using Mirilix.Windows.View;
 using Mirilix.Windows.View.Input;

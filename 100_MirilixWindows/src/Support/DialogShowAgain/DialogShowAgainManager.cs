@@ -6,7 +6,6 @@ using System.Xml.Linq;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
 using Mirilix.Types.Core.Interfaces;
 using Mirilix.Windows.Dialogs;
-using Mirilix.Windows.Dialogs.DialogQuestion;
 using Mirilix.Windows.View.Input;
 
 namespace Mirilix.Windows.Support.DialogShowAgain

@@ -10,16 +10,12 @@ using DradeZa;
 using DradeZa.Fonts.TextData;
 using DradeZa.Util;
 using Mirilix.Core.Application.Rendering;
-using Mirilix.Core.Application.Rendering.RenderServices.BaseRequestTypes;
 using Mirilix.Core.Application.Rendering.RenderServices;
 using Mirilix.Core.Framework.DocumentView;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Common;
 using Mirilix.Windows.View;
-using Mirilix.Windows.Extensibility.PlugIns.PluginHost;
 using Redline;
-using DradeZa.Preferences;
-using Mirilix.Windows.Helpers;
 
 using ARenderEngine = DradeZa.APreferences.RenderingEngine2D; //To distinguish from RenderEngine used in native code
 

@@ -44,14 +44,14 @@ namespace Mirilix.Windows.Support.Preferences
             // "*.xml", so they must stay in separate folders.
             _items = new List<IPreferenceDeploymentItem>
             {
-                new PreferenceDeploymentItem(LocalizationUtil.GetLocalePath(_sourceRoot), _targetRoot, PreferenceType.Favorites, "*.xml"),
-                new PreferenceDeploymentItem(LocalizationUtil.GetLocalePath(_sourceRoot), _targetRoot, PreferenceType.Toolset, "*.btx"),
-                new PreferenceDeploymentItem(LocalizationUtil.GetLocalePath(_sourceRoot), _targetRoot, PreferenceType.Profile, "*.bpx"),
-                new PreferenceDeploymentItem(LocalizationUtil.GetLocalePath(_sourceRoot), _targetRoot, PreferenceType.Hatch, "*.bhx"),
-                new PreferenceDeploymentItem(LocalizationUtil.GetLocalePath(_sourceRoot), _targetRoot, PreferenceType.Line, "*.blx"),
-                new PreferenceDeploymentItem(LocalizationUtil.GetLocalePath(_sourceRoot + BUILT_IN_SUFFIX), _targetRoot + BUILT_IN_SUFFIX, PreferenceType.BuiltInProfiles, "*.bpx"),
-                new PreferenceDeploymentItem(LocalizationUtil.GetLocalePath(_sourceRoot + CATEGORY_SUFFIX), _targetRoot + CATEGORY_SUFFIX, PreferenceType.MarkupCategoryProperties, "*.xml"),
-                new PreferenceDeploymentItem(LocalizationUtil.GetLocalePath(_sourceRoot + WORKFLOW_SUFFIX), _targetRoot + WORKFLOW_SUFFIX, PreferenceType.Workflow, "*.wfw"),
+                new PreferenceDeploymentItem(LocalizationUtil.GetLocalePath(_sourceRoot), _targetRoot, PreferenceType.GeneralData, "*.xml"),
+                new PreferenceDeploymentItem(LocalizationUtil.GetLocalePath(_sourceRoot), _targetRoot, PreferenceType.ToolSets, "*.btx"),
+                new PreferenceDeploymentItem(LocalizationUtil.GetLocalePath(_sourceRoot), _targetRoot, PreferenceType.Profiles, "*.bpx"),
+                new PreferenceDeploymentItem(LocalizationUtil.GetLocalePath(_sourceRoot), _targetRoot, PreferenceType.HatchPatterns, "*.bhx"),
+                new PreferenceDeploymentItem(LocalizationUtil.GetLocalePath(_sourceRoot), _targetRoot, PreferenceType.LineStyles, "*.blx"),
+                new PreferenceDeploymentItem(LocalizationUtil.GetLocalePath(_sourceRoot + BUILT_IN_SUFFIX), _targetRoot + BUILT_IN_SUFFIX, PreferenceType.BuiltIn, "*.bpx"),
+                new PreferenceDeploymentItem(LocalizationUtil.GetLocalePath(_sourceRoot + CATEGORY_SUFFIX), _targetRoot + CATEGORY_SUFFIX, PreferenceType.Categories, "*.xml"),
+                new PreferenceDeploymentItem(LocalizationUtil.GetLocalePath(_sourceRoot + WORKFLOW_SUFFIX), _targetRoot + WORKFLOW_SUFFIX, PreferenceType.Workflows, "*.wfw"),
             };
         }
 

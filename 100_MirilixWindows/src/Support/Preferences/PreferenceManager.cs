@@ -174,7 +174,7 @@ namespace Mirilix.Windows.Support.Preferences
 
             // Workflows need special processing. We only copy the new ones, so need a different approach than the other
             // preference files, which we can just mass-copy over.
-            if (item.Type == PreferenceType.Workflow)
+            if (item.Type == PreferenceType.Workflows)
             {
                 foreach (var sfile in sourceFiles)
                 {

@@ -12,7 +12,6 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using Mirilix.Core.Utilities;
-using Mirilix.AdminLib;
 
 namespace Mirilix.Windows.Support.ReduceFileSize
 {

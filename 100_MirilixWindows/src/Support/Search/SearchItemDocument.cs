@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
-using DradeZa.Annotating;
 using DradeZa;
 using Mirilix.Windows.DMS;
 using Mirilix.Windows.Tabs;

@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using System.Collections.Generic;
 using DradeZa;
-using DradeZa.Annotating;
 using Mirilix.Windows.DMS;
 using Mirilix.Windows.Tabs;
 using Mirilix.Core.Localization;

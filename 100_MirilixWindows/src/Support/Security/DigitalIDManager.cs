@@ -19,7 +19,6 @@ namespace Mirilix.Windows.Support.Security
     using DradeZa.Forms.Signature.TrustedIdentities;
     using DradeZa.Util;
     using Mirilix.Windows.Dialogs;
-    using Mirilix.Windows.Dialogs.Signatures;
 
 	public class DigitalIDManager : IEnumerable<DigitalIDManager.ADigitalID>
 	{

@@ -1,5 +1,4 @@
 using Mirilix.Core.Application.Rendering.RenderServices;
-using Mirilix.Core.Application.Rendering.RenderServices.BaseRequestTypes;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities.Extensions;
@@ -25,7 +24,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Mirilix.Core.Utilities;
 using Mirilix.Windows.Tabs;
-using Mirilix.Windows.View.Canvas.Controls;
 
 namespace Mirilix.Windows.Support.Text
 {

@@ -10,8 +10,6 @@ using Mirilix.Windows.Support.Undo.Recovery;
 
 using Mirilix.Core.Framework;
 using Mirilix.Core.Framework.DocumentView;
-using Mirilix.Core.Framework.Interfaces;
-using Mirilix.Core.Framework.UndoItems;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Collections;

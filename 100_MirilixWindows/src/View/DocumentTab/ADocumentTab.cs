@@ -6,7 +6,6 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using Mirilix.Framework;
 using Mirilix.Framework.Dependencies;
-using Mirilix.Framework.Dependencies.Support;
 using Mirilix.Framework.Redline;
 using Mirilix.Framework.Redline.Annotations;
 using Mirilix.Framework.Redline.Annotations.Support;
@@ -17,16 +16,9 @@ using Mirilix.Framework.Redline.Support;
 using DradeZa;
 using Mirilix.Utilities.GUI.Support;
 using System.Windows.Forms.VisualStyles;
-using Mirilix.Windows.Utility;
 using Mirilix.Windows.Properties;
 using System.Drawing.Drawing2D;
-using Mirilix.Windows.View.GridView;
-using Mirilix.Windows.View.ReportView;
 using Mirilix.Windows.View.NavBar;
-using Mirilix.CsView.View.Support;
-using Mirilix.CsView.View.Redactions;
-using Mirilix.Studio.Client.API;
-using Mirilix.Utilities.GUI.Dependencies;
 
 namespace Mirilix.Windows.View.DocumentTab
 {

@@ -1,7 +1,6 @@
 using Mirilix.Framework;
 using DradeZa;
 using Mirilix.Utilities.GUI.Support;
-using Mirilix.Windows.Dialogs.Profiles;
 using Mirilix.Windows.Tools;
 using System.ComponentModel;
 using System.Windows.Forms;

@@ -7,7 +7,6 @@ using static Mirilix.Utilities.GUI.Support.ColorUtil;
 using Mirilix.Windows.Properties;
 using Mirilix.Windows.View.DocumentTab;
 using Mirilix.Windows.View.DocumentTab.WebTab;
-using Mirilix.Windows.View.Search;
 using Mirilix.Windows.Web;
 
 namespace Mirilix.Windows.View.NavBar

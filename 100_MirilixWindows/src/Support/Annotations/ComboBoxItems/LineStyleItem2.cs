@@ -1,16 +1,11 @@
 using Mirilix.Core.Localization;
-using Mirilix.Core.Parsers.Support.Elements;
 using Mirilix.Core.Utilities.UI.Support;
 using DradeZa.PDFGraphics.Line;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphicsWin.GDI;
-using Mirilix.Types.Core.Classes.Interfaces;
 using Mirilix.Types.Core.Enums;
 using Mirilix.Types.Core.Interfaces;
 using Mirilix.Windows.Support.Annotations.ComboBoxItems.LineStyle;
-using Mirilix.Windows.Support.Annotations.Toolsets;
-using Mirilix.Windows.Support.Annotations.ToolSets.SetObjects;
-using Mirilix.Windows.Tabs.PropertyPanels.Line.ALineSet;
 using Mirilix.Windows.UI.Themes.BBTheme;
 using System;
 using System.Drawing;

@@ -8,7 +8,6 @@ using Mirilix.Core.Graphics;
 using DradeZa.Fonts.Cache.FontItem;
 using DradeZa.Fonts.RichText;
 using DradeZa.Fonts.Type1.Standard14;
-using Mirilix.Windows.Support.SpellCheck;
 using Mirilix.Windows.Support.TSF;
 
 namespace Mirilix.Windows.Support.Annotations.RichText

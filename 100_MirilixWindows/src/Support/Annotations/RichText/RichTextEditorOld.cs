@@ -26,7 +26,6 @@ using DradeZa.Fonts.Type1.Standard14;
 using static DradeZa.Fonts.Type1.Standard14.Standard14;
 
 using Mirilix.Windows.Support.TSF;
-using Mirilix.Windows.Support.SpellCheck;
 using Mirilix.Windows.UI.WinForms.Controls;
 
 namespace Mirilix.Windows.Support.Annotations.RichText

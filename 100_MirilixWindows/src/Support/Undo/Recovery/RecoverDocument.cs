@@ -9,7 +9,6 @@ namespace Mirilix.Windows.Support.Undo.Recovery
     using DradeZa.Util;
     using DradeZa.Dependencies;
     using Mirilix.Core.Utilities.Eventing.Weak;
-    using Mirilix.Core.Utilities.Name;
     using Mirilix.Core.Localization;
 
     /// <summary>

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using DradeZa;
 using System.Windows.Forms;
 using Mirilix.Framework;
-using Mirilix.Framework.PageView;
 using Mirilix.Framework.View;
 using Mirilix.Utilities;
 using Mirilix.Windows.Properties;

@@ -19,12 +19,10 @@ using Mirilix.Framework;
 using Mirilix.Utilities.Redline;
 using DradeZa;
 using DradeZa.Util;
-using DradeZa.Plugin;
 using DradeZa.Documents;
 using Mirilix.Core.PDF;
 using Mirilix.Core.Utilities;
 using Mirilix.Utilities;
-using Mirilix.Windows.CreatePDF;
 
 using ICSharpCode.SharpZipLib.Zip;
 

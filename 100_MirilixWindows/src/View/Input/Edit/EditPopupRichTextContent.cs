@@ -11,7 +11,7 @@ using DradeZa.Util;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.UI.Utilities;
-using Mirilix.Windows.View.Controls;
+using Mirilix.Framework.View.Controls;
 using System;
 using System.ComponentModel;
 using System.Drawing;

@@ -6,16 +6,10 @@ using System.Text;
 using System.IO;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
-using Mirilix.Author.UI.Localization;
 using DradeZa;
 using DradeZa.Annotations;
-using DradeZa.Enums;
 using DradeZa.Util;
-using Mirilix.Revu.ViewModel.Core.ViewModels;
 using Mirilix.Windows.Dialogs;
-using Mirilix.Windows.Markup.FileAttach;
-using Mirilix.Windows.Markup.Glyph;
-using Mirilix.Windows.Markup.Glyph.Collections;
 using Mirilix.Windows.Properties;
 using Mirilix.Windows.UI.Themes;
 using Mirilix.Core.Utilities.Extensions;
@@ -25,7 +19,6 @@ using Mirilix.Core.Utilities.MediaFoundation;
 using Mirilix.Core.Utilities.UI.Support;
 using Mirilix.Core.Utilities.IO;
 using Mirilix.Windows.UI.WinForms.Controls;
-using Mirilix.Windows.View.MarkupButtons.Display;
 
 namespace Mirilix.Windows.View.MarkupButtons.PhotoPreview
 {
