@@ -2,15 +2,15 @@ using Mirilix.Core.Graphics;
 using Mirilix.Core.Utilities.UI.Support;
 using DradeZa.PDFGraphics.Line;
 using DradeZa.PDFGraphics.Rendering;
+using DradeZa.PDFGraphicsWin;
 using DradeZa.PDFGraphicsWin.GDI;
 using Mirilix.Types.Core.Enums;
 using Mirilix.Types.Core.Interfaces;
-using Mirilix.Windows.UI.Themes.BBTheme;
+using static Mirilix.Windows.UI.Themes.BBTheme;
 using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
-using Theme = Mirilix.Windows.UI.Themes.BBTheme.Theme;
 
 namespace Mirilix.Windows.Support.Annotations.ComboBoxItems.LineStyle
 {
@@ -213,17 +213,18 @@ namespace Mirilix.Windows.Support.Annotations.ComboBoxItems.LineStyle
 
         private void DrawLineEnd(Graphics pGraphics, LineEndEnum pLineEnd, Brush pFillBrush, Pen pLinePen, BBPointF p1, BBPointF p2, bool pStart)
         {
-            PDFGraphicsPathGDI oPath = new PDFGraphicsPathGDI();
+            PDFGraphicsGDI oPDFGraphics = new PDFGraphicsGDI(pGraphics, APDFGraphicsType.Normal);
+            PDFGraphicsPathGDI oPath;
 
             if (pStart)
             {
                 // The radius here is a fixed 2.5 and does not scale with the display factor,
                 // unlike LineEndItem.
-                APDFGraphics.ConfigureGraphicsPathEndPoint(oPath, p1, p2, pLineEnd, 2.5f);
+                oPath = (PDFGraphicsPathGDI)oPDFGraphics.CreateGraphicsPathEndPoint(p1, p2, pLineEnd, 2.5f);
             }
             else
             {
-                APDFGraphics.ConfigureGraphicsPathEndPoint(oPath, p2, p1, pLineEnd, 2.5f);
+                oPath = (PDFGraphicsPathGDI)oPDFGraphics.CreateGraphicsPathEndPoint(p2, p1, pLineEnd, 2.5f);
             }
 
             Matrix oMatrixOriginal = pGraphics.Transform;
@@ -235,10 +236,10 @@ namespace Mirilix.Windows.Support.Annotations.ComboBoxItems.LineStyle
             switch (pLineEnd)
             {
                 case LineEndEnum.Square:
-                case LineEndEnum.Round:
+                case LineEndEnum.Circle:
                 case LineEndEnum.Diamond:
-                case LineEndEnum.Closed:
-                case LineEndEnum.ClosedReversed:
+                case LineEndEnum.ClosedArrow:
+                case LineEndEnum.RClosedArrow:
                 {
                     pGraphics.FillPath(pFillBrush, oPath.GraphicsPath);
                     break;

@@ -36,7 +36,7 @@ namespace Mirilix.Windows.Support.Annotations.ComboBoxItems.LineStyle
         {
             var customLineStyle = m_oLineStyle as LineStyleCustom;
 
-            PDFGraphicsGDI gfx = new PDFGraphicsGDI(pGraphics);
+            PDFGraphicsGDI gfx = new PDFGraphicsGDI(pGraphics, APDFGraphicsType.Normal);
 
             var color = pLineColor.ToBBColor();
             var rect1 = (BBRectangleF)pRectangle;
