@@ -196,7 +196,7 @@ internal class DragManager
 				m_oActivePreview.OnDragCancel += dragPreview_OnDragCancel;
 				m_oActivePreview.OnDragMove += m_oActivePreview_DragMove;
 				m_oActiveControl.Cursor = Cursors.Hand;
-				m_oActivePreview.Show(Revu.Application.ParentWindow);
+				m_oActivePreview.Show(Mirilix.Framework.Redline.Core.ParentWindow);
 				// Packs X in the low 16 bits and Y in the high 16 bits; the Y shift is added, so a
 				// negative X borrows from Y.
 				int lParam = (short)point.X;

@@ -6,12 +6,11 @@ using DradeZa.PDFGraphicsWin.GDI;
 using Mirilix.Types.Core.Enums;
 using Mirilix.Types.Core.Interfaces;
 using Mirilix.Windows.Support.Annotations.ComboBoxItems.LineStyle;
-using Mirilix.Windows.UI.Themes.BBTheme;
+using static Mirilix.Windows.UI.Themes.BBTheme;
 using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
-using Theme = Mirilix.Windows.UI.Themes.BBTheme.Theme;
 
 namespace Mirilix.Windows.Support.Annotations.ComboBoxItems
 {

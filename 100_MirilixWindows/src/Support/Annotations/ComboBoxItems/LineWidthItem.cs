@@ -1,11 +1,10 @@
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Utilities.UI.Support;
 using Mirilix.Windows.Support.Annotations.ComboBoxItems.LineStyle;
-using Mirilix.Windows.UI.Themes.BBTheme;
+using static Mirilix.Windows.UI.Themes.BBTheme;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
-using Theme = Mirilix.Windows.UI.Themes.BBTheme.Theme;
 
 namespace Mirilix.Windows.Support.Annotations.ComboBoxItems
 {

@@ -1,10 +1,9 @@
 using Mirilix.Core.Utilities.UI.Support;
 using Mirilix.Windows.Support.Annotations.ComboBoxItems.LineStyle;
-using Mirilix.Windows.UI.Themes.BBTheme;
+using static Mirilix.Windows.UI.Themes.BBTheme;
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using Theme = Mirilix.Windows.UI.Themes.BBTheme.Theme;
 
 namespace Mirilix.Windows.Support.Annotations.ComboBoxItems
 {
