@@ -1,4 +1,5 @@
 using DradeZa.Annotations;
+using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
 
 namespace Mirilix.Windows.View.MarkupButtons.PhotoPreview {
   /// <summary>

@@ -6,6 +6,7 @@ using DradeZa.Util;
 using DradeZa.Annotations;
 using Mirilix.Windows.UI.Themes;
 using System.Drawing;
+using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
 
 namespace Mirilix.Windows.View.MarkupButtons.PhotoPreview
 {
