@@ -1,5 +1,6 @@
 namespace Mirilix.Redline.Support.Annotations.DropDown
 {
+    using Redline = Mirilix.Framework.Redline;
     using Mirilix.Utilities.GUI.Support;
     using System;
     using System.Collections.Generic;
@@ -64,8 +65,8 @@ namespace Mirilix.Redline.Support.Annotations.DropDown
             this.Items.Add(new ToolStripControlHost(this.m_pControl));
             this.m_pTargetButton = pOptions.Button;
             this.m_pOnSelection = pOptions.OnSelection;
-            this.m_pControl.TransparentAllowed = pOptions.TransparentAllowed;
-            this.m_pControl.CustomAllowed = pOptions.CustomAllowed;
+            this.m_pControl.ShowTransparent = pOptions.TransparentAllowed;
+            this.m_pControl.ShowCustomColor = pOptions.CustomAllowed;
             this.m_pControl.OnSelection += new ColorDropDownControl.ColorHandler(this.m_pControl_OnSelection);
             base.Opening += new CancelEventHandler(this.ColorDropDown_Opening);
         }
@@ -87,7 +88,7 @@ namespace Mirilix.Redline.Support.Annotations.DropDown
             // Colours and background are reapplied on every open, so an instance always shows the
             // current palette.
             this.m_pControl.BackColor = ((ProfessionalColorTable)ColorUtil.BB_COLOR_TABLE).ToolStripDropDownBackground;
-            this.m_pControl.UpdateColors();
+            this.m_pControl.Reset();
         }
 
         /// <summary>
@@ -123,7 +124,7 @@ namespace Mirilix.Redline.Support.Annotations.DropDown
             // Throws KeyNotFoundException if the sender is not a button registered through
             // AttachButton.
             ColorDropDownOptions options = g_oDropDownPreferences[pButton];
-            ColorDropDown colorDropDown = new ColorDropDown(Mirilix.Redline.Redline.Current, options);
+            ColorDropDown colorDropDown = new ColorDropDown(Redline.Core, options);
             // Opens just below the button's left edge.
             colorDropDown.Show(pButton, new Point(0, pButton.Height));
         }
@@ -135,7 +136,7 @@ namespace Mirilix.Redline.Support.Annotations.DropDown
         public static void Show(Control pControl, Point pLocation, bool pTransparentAllowed, bool pCustomAllowed, ColorDropDownControl.ColorHandler pOnSelection)
         {
             ColorDropDownOptions pOptions = new ColorDropDownOptions(null, pTransparentAllowed, pCustomAllowed, null, pOnSelection);
-            ColorDropDown colorDropDown = new ColorDropDown(Mirilix.Redline.Redline.Current, pOptions);
+            ColorDropDown colorDropDown = new ColorDropDown(Redline.Core, pOptions);
             colorDropDown.Show(pControl, pLocation);
         }
 
@@ -143,11 +144,11 @@ namespace Mirilix.Redline.Support.Annotations.DropDown
         {
             get
             {
-                return this.m_pControl.TransparentAllowed;
+                return this.m_pControl.ShowTransparent;
             }
             set
             {
-                this.m_pControl.TransparentAllowed = value;
+                this.m_pControl.ShowTransparent = value;
             }
         }
 
@@ -155,11 +156,11 @@ namespace Mirilix.Redline.Support.Annotations.DropDown
         {
             get
             {
-                return this.m_pControl.CustomAllowed;
+                return this.m_pControl.ShowCustomColor;
             }
             set
             {
-                this.m_pControl.CustomAllowed = value;
+                this.m_pControl.ShowCustomColor = value;
             }
         }
 

@@ -7,6 +7,8 @@ using Mirilix.Utilities.GUI.Support;
 
 namespace Mirilix.Redline.Support.Annotations.DropDown
 {
+  using Redline = Mirilix.Framework.Redline;
+
   /// -----------------------------------------------------------------------------------------------------------------
   /// <summary>
   /// Color picker drop down control
@@ -149,7 +151,7 @@ namespace Mirilix.Redline.Support.Annotations.DropDown
     {
       _activeItem = ActiveItemEnu.None;
       _activeTileX = _activeTileY = -1;
-      _customColors = PreferenceKeg.CustomColors;
+      _customColors = APreferences.Keg.CustomColors;
     }
 
 
@@ -388,7 +390,7 @@ namespace Mirilix.Redline.Support.Annotations.DropDown
             break;
 
           // The dialog's custom colors are saved to preferences before the chosen color is raised.
-          PreferenceKeg.CustomColors = custom.CustomColors;
+          APreferences.Keg.CustomColors = custom.CustomColors;
           if (OnSelection != null)
             OnSelection(custom.Color);
           break;
