@@ -1753,6 +1753,18 @@ namespace Mirilix.Redline.Properties {
                 return ResourceManager.GetString("ICON_UP_LEFT_ARROW", resourceCulture);
             }
         }
+        
+        internal static string CompareReportEmptyTitleError {
+            get {
+                return ResourceManager.GetString("CompareReportEmptyTitleError", resourceCulture);
+            }
+        }
+        
+        internal static string CompareReportInvalidTitleError {
+            get {
+                return ResourceManager.GetString("CompareReportInvalidTitleError", resourceCulture);
+            }
+        }
     }
 }
 #pragma warning restore 1591

@@ -7,6 +7,9 @@ using DradeZa;
 
 namespace Mirilix.Redline.Dialogs.PagesManagement
 {
+	using Redline = Mirilix.Framework.Redline;
+	using Mirilix.Framework.Dialogs;
+
 	public class DialogCompareReportPDF : Dialog
 	{
 		/// <summary>
@@ -26,7 +29,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 			// can be corrected.
 			if (this.textBoxTitle.Text == "")
 			{
-				DialogMessage dialog = new DialogMessage(m_oRedline, DialogMessage.DialogMessageEnum.Warn, Resources.CompareReportEmptyTitleError);
+				DialogMessage dialog = new DialogMessage(DialogMessage.DialogMessageEnum.Warn, Resources.CompareReportEmptyTitleError);
 				dialog.ShowDialog(this);
 				DialogResult = DialogResult.None;
 				return;
@@ -50,7 +53,7 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 
 				if (invalidCharFound)
 				{
-					DialogMessage dialog = new DialogMessage(m_oRedline, DialogMessage.DialogMessageEnum.Warn, Resources.CompareReportInvalidTitleError);
+					DialogMessage dialog = new DialogMessage(DialogMessage.DialogMessageEnum.Warn, Resources.CompareReportInvalidTitleError);
 					dialog.ShowDialog(this);
 					DialogResult = DialogResult.None;
 					return;
@@ -59,14 +62,14 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 
 			// Settings are written to PreferenceKeg only after both checks pass, so a rejected
 			// title leaves stored preferences unchanged.
-			PreferenceKeg.CompareReportPageSize = this.comboBoxPageSize.SelectedIndex;
-			PreferenceKeg.CompareReportOrientation = this.radioButtonLandscape.Checked;
-			PreferenceKeg.CompareReportCreateHyperlinks = this.checkBoxCreateHyperlinks.Checked;
-			PreferenceKeg.CompareReportCreateTimestamps = this.checkBoxTimeStamp.Checked;
-			PreferenceKeg.CompareReportCreateDatestamps = this.checkBoxDateStamp.Checked;
-			PreferenceKeg.CompareReportAutoSave = this.checkBoxSaveBatchCompareReport.Checked;
-			PreferenceKeg.CompareReportOverwrite = this.checkBoxOverwriteOldBatchReport.Checked;
-			PreferenceKeg.CompareReportTitle = this.textBoxTitle.Text;
+			APreferences.Keg.CompareReportPageSize = this.comboBoxPageSize.SelectedIndex;
+			APreferences.Keg.CompareReportOrientation = this.radioButtonLandscape.Checked;
+			APreferences.Keg.CompareReportCreateHyperlinks = this.checkBoxCreateHyperlinks.Checked;
+			APreferences.Keg.CompareReportCreateTimestamps = this.checkBoxTimeStamp.Checked;
+			APreferences.Keg.CompareReportCreateDatestamps = this.checkBoxDateStamp.Checked;
+			APreferences.Keg.CompareReportAutoSave = this.checkBoxSaveBatchCompareReport.Checked;
+			APreferences.Keg.CompareReportOverwrite = this.checkBoxOverwriteOldBatchReport.Checked;
+			APreferences.Keg.CompareReportTitle = this.textBoxTitle.Text;
 		}
 
 		/// <summary>
@@ -226,7 +229,6 @@ namespace Mirilix.Redline.Dialogs.PagesManagement
 			bool pOverwrite,
 			string pTitle)
 		{
-			this.SetRedline(pRedline);
 			InitializeComponent();
 
 			comboBoxPageSize.SelectedIndex = pPageSize;
