@@ -1765,6 +1765,36 @@ namespace Mirilix.Redline.Properties {
                 return ResourceManager.GetString("CompareReportInvalidTitleError", resourceCulture);
             }
         }
+        
+        internal static string zz_PageNumberSimpleFormat {
+            get {
+                return ResourceManager.GetString("zz_PageNumberSimpleFormat", resourceCulture);
+            }
+        }
+        
+        internal static string zz_PageNumberOfFormat {
+            get {
+                return ResourceManager.GetString("zz_PageNumberOfFormat", resourceCulture);
+            }
+        }
+        
+        internal static string zz_PageNumberSlashFormat {
+            get {
+                return ResourceManager.GetString("zz_PageNumberSlashFormat", resourceCulture);
+            }
+        }
+        
+        internal static string zz_PageNumberPageFormat {
+            get {
+                return ResourceManager.GetString("zz_PageNumberPageFormat", resourceCulture);
+            }
+        }
+        
+        internal static string zz_PageNumberPageOfFormat {
+            get {
+                return ResourceManager.GetString("zz_PageNumberPageOfFormat", resourceCulture);
+            }
+        }
     }
 }
 #pragma warning restore 1591

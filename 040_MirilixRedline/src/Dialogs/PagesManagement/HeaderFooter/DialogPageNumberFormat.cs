@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 using Mirilix.Redline.Properties;
-using Mirilix.BBForms;
+using Mirilix.Framework.Dialogs;
 
 namespace Mirilix.Redline.Dialogs.PagesManagement.HeaderFooter
 {
