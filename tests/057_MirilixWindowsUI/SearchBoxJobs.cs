@@ -1,5 +1,5 @@
 using System.Windows.Forms;
-using Mirilix.Windows.UI.WinForms.Controls.Utilities;
+using Mirilix.Utilities.GUI;
 using Xunit;
 
 namespace Mirilix.Tests.WindowsUI

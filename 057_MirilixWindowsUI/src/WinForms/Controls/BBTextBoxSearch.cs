@@ -1,4 +1,4 @@
-using Mirilix.Windows.UI.WinForms.Controls.Utilities;
+using Mirilix.Utilities.GUI;
 
 namespace Mirilix.Windows.UI.WinForms.Controls
 {

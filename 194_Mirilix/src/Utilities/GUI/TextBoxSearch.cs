@@ -85,10 +85,11 @@ namespace Mirilix.Utilities.GUI
 		/// Gives an existing TextBox the same behaviour without subclassing. Its parent must
 		/// already be set, because both handles are read here.
 		/// </summary>
-		public static void ConvertToSearchBox(TextBox pTextBox)
+		public static void ConvertToSearchBox(TextBox pTextBox, string pSearchText = null)
 		{
 			//Catch the control color messages that get sent to the parent of the TextBox
 			SearchIconWindow oBackImageWindow = new SearchIconWindow(pTextBox, pTextBox.Parent, pTextBox.Handle);
+			oBackImageWindow.SearchText = pSearchText;
 			TextBoxSearch.nativeWindows.Add(oBackImageWindow);
 
 			TextBoxSearch.RepaintWindow oNoPaintWindow = new RepaintWindow(pTextBox);
@@ -113,6 +114,8 @@ namespace Mirilix.Utilities.GUI
 			private IntPtr backgroundBrush;
 			private bool lastFocused;
 			private bool lastEnabled;
+
+			public string SearchText { get; set; }
 
 			public SearchIconWindow(TextBox pTextBoxSearch, Control pParent, IntPtr pMyHandle)
 			{
@@ -220,7 +223,7 @@ namespace Mirilix.Utilities.GUI
 								oFormat.FormatFlags &= (~StringFormatFlags.NoWrap); //Make sure wrapping is on so there's a vertical scrollbar to appear if there is too much text
 								// The hint starts 2 pixels right of the icon.
 								int iLeft = iTopCorner + oPaintImage.Width + 2;
-								g.DrawString(Resources.BT4859(), textBox.Font, new SolidBrush(SystemColors.GrayText), new Rectangle(iLeft, 0, iWidth - iLeft, iHeight), oFormat);
+								g.DrawString(string.IsNullOrEmpty(SearchText) ? Resources.BT4859() : SearchText, textBox.Font, new SolidBrush(SystemColors.GrayText), new Rectangle(iLeft, 0, iWidth - iLeft, iHeight), oFormat);
 							}
 							g.Dispose();
 
