@@ -19,7 +19,7 @@ namespace Mirilix.Revu.ViewModel.Core.Studio
     /// column, the columns' visibility, order and sort kept in the explorer preferences, the
     /// details or large icons layout, the selection, and the action and layout menus.
     /// </summary>
-    public abstract class ExplorerViewModel : ViewModel, IExplorerFilter
+    public abstract class ExplorerViewModel : ViewModel, IExplorerFilter, IStudioItemSelectionContext
     {
         #region constructors and destructors
 

@@ -4,6 +4,7 @@ using Mirilix.Studio.API.Model;
 using Mirilix.Studio.Client.SDK.Projects.Cache;
 using Mirilix.Studio.Client.SDK.Projects.TransferOperations.Amazon;
 using Mirilix.Studio.Client.SDK.Sessions;
+using Mirilix.Studio.Services.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -161,6 +162,7 @@ namespace Mirilix.Studio.Client.SDK.Projects
 		Task UpdateConnection(IStudioProjectConnection pConnection);
 		Task ChangeName(string newName);
 		Task<string> GetManageNotificationsUrl();
+		IUwaFactory GetUwaFactory();
 		Task<ProjectsRestrictedUsers> GetProjectRestrictedUsers();
 		Task UpdateRestrictedAttendees(bool value);
 		Task<ProjectFolderPermissions> GetUpdatedProjectFolderPermissions();

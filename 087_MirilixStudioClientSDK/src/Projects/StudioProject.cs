@@ -3,6 +3,8 @@ using Mirilix.Studio.API.Model;
 using Mirilix.Studio.Client.SDK.Projects.Cache;
 using Mirilix.Studio.Client.SDK.Sessions;
 using Mirilix.Studio.Client.SDK.Sessions.ServerState.Cache.Repositories;
+using Mirilix.Studio.Client.SDK.Services;
+using Mirilix.Studio.Services.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -441,6 +443,11 @@ namespace Mirilix.Studio.Client.SDK.Projects
 		public Task<string> GetManageNotificationsUrl()
 		{
 			return OnlineConnection.GetManageNotificationsUrl(Id);
+		}
+
+		public IUwaFactory GetUwaFactory()
+		{
+			return new UwaFactory(OnlineConnection.HostnameProvider.UwaService);
 		}
 
 		public async Task<ProjectsRestrictedUsers> GetProjectRestrictedUsers()

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Mirilix.Core.Localization;
-using Mirilix.Core.SharedUtilities.IO;
+using Mirilix.Core.Utilities.IO;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.GUI;
@@ -87,8 +87,8 @@ namespace Mirilix.Revu.ViewModel.Core.Studio.Issues.MenuItems
                 null,
                 Filters);
 
-            // Any result other than Yes, including cancel, leaves the file system untouched.
-            if (args.Result != BBDialogResult.Yes)
+            // Any result other than OK, including cancel, leaves the file system untouched.
+            if (args.Result != Mirilix.Core.Utilities.GUI.BBDialogResult.OK)
             {
                 return;
             }

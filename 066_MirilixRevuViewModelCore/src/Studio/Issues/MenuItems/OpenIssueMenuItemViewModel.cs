@@ -3,7 +3,6 @@ using System.Linq;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces;
-using Mirilix.Studio.Client.SDK.Uwa;
 using Mirilix.Studio.Client.SDK.Projects;
 using System.Threading.Tasks;
 
