@@ -2,6 +2,8 @@ using Mirilix.Core.Analytics;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Eventing;
+using Mirilix.Core.Utilities.Interfaces;
+using Dependencies = Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
 using Mirilix.Studio.Client.SDK.Providers;
 using Mirilix.Studio.Services;

@@ -61,6 +61,8 @@ namespace Mirilix.Core.Analytics
         StudioProjects = 51,
         StudioSessions = 52,
         Drawings = 53, // Replaces the Studio Drawings naming
+        // The drawing sheets' edit dialog reports its cancel, save and save time under it (54 is RevuSignIn in the core's other category list).
+        FilingCabinet = 55,
 
 
         // Network status
