@@ -12,6 +12,9 @@ using Mirilix.Studio.Client.SDK.Projects;
 
 namespace Mirilix.Revu.ViewModel.Core.Studio;
 
+using EventArgs = System.EventArgs;
+using IDocumentTabViewModel = Mirilix.Revu.ViewModel.Core.Interfaces.IDocumentTabViewModel;
+
 /// <summary>
 /// Document tab for a shared project: owns the child tab list and the navigation that selects among
 /// them, and forwards project commands to the project view model.
