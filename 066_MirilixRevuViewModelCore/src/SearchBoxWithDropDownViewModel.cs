@@ -5,6 +5,8 @@ using System.Linq;
 
 namespace Mirilix.Revu.ViewModel.Core
 {
+	using PDF = DradeZa;
+
 	/// <summary>
 	///     Provides custom autocompletion for a text box, with the auto complete list being based off a object list, with the
 	///     property being possibly valid.
