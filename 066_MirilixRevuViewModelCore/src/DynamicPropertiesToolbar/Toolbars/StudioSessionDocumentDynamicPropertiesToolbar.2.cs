@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Mirilix.Revu.Model.Core.Enums;
 using Mirilix.Revu.Model.Core.Interfaces.DocumentModels;
 using Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Components;
-using Mirilix.Revu.ViewModel.Core.InterfaceImplementations.DocumentModels;
 using Mirilix.Core.Localization;
 
 namespace Mirilix.Revu.ViewModel.Core.DynamicPropertiesToolbar.Toolbars
