@@ -156,5 +156,24 @@ namespace Mirilix.Tests.Part030
             Assert.Contains("Slab", Encoding.ASCII.GetString(bytes));
             File.Delete(path);
         }
+
+        [Fact]
+        public void ConvertToU3D_WritesTheSelectionToTheFileItIsGiven()
+        {
+            OpenModel("Tower.nwd");
+            string path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "Tower-" + Guid.NewGuid().ToString("N") + ".u3d");
+            try
+            {
+                Assert.True(new Handler2014().ConvertToU3D(path, 0));
+
+                byte[] bytes = File.ReadAllBytes(path);
+                Assert.Equal("U3D\0", Encoding.ASCII.GetString(bytes, 0, 4));
+                Assert.Contains("Slab", Encoding.ASCII.GetString(bytes));
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
     }
 }

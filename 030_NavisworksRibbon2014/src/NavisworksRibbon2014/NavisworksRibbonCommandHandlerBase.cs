@@ -380,8 +380,9 @@ namespace NavisworksRibbon2014
         {
             Logger.Log("ConvertToU3D: creating " + outputFileName);
 
-            // Stored in a field because the progress worker only gets a status object and reads
-            // the type from here. Values: 0 quick, 1 normal, 2 full.
+            // Stored in fields because the progress worker only gets a status object and reads
+            // the file name and type from here. Type values: 0 quick, 1 normal, 2 full.
+            m_sU3DFileName = outputFileName;
             m_iU3DProcessingType = type;
             FormProgress dlg = FormProgress.ProgressShow(new WinWrapper(Process.GetCurrentProcess().MainWindowHandle), DoProcessGenerateU3DFile, NavisworksRibbon.Properties.Resources.strCreateU3DFile, CoreLoc.Translated.MsgComplete);
 
