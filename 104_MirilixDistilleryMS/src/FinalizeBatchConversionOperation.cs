@@ -69,7 +69,8 @@ namespace Mirilix.DistilleryMS
                 .ToList();
 
             // An existing target is either deleted (Overwrite) or kept as one part of the join.
-            // Prepend puts the existing file first; any other mode puts it last.
+            // Append puts the existing file first, so the documents go after its pages; Prepend
+            // puts it last.
             if (File.Exists(_targetFilename))
             {
                 if (_settings.AppendMode == ConverterAppendMode.Overwrite)
@@ -82,8 +83,13 @@ namespace Mirilix.DistilleryMS
                 else
                 {
                     //append to the document
-                    var existingDoc = new PdfHelper(_targetFilename);
-                    if (_settings.AppendMode == ConverterAppendMode.Prepend)
+                    // Joined from a temporary copy, as every part is: a part's file is still read
+                    // while the join is saved over the target, and Release deletes it.
+                    var existingCopy = Path.GetTempFileName();
+                    File.Copy(_targetFilename, existingCopy, true);
+                    var existingDoc = new PdfHelper(existingCopy);
+                    existingDoc.Open("");
+                    if (_settings.AppendMode == ConverterAppendMode.Append)
                     {
                         pdfsToJoin.Insert(0, existingDoc);
                     }

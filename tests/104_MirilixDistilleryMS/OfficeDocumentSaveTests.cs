@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using DradeZa.Dependencies;
 using DradeZa.Outlines;
 using Mirilix.Brewery;
@@ -69,7 +70,7 @@ namespace Mirilix.Tests.DistilleryMS
             });
         }
 
-        private string PagesPdf(string name, int count)
+        private string PagesPdf(string name, int count, int size = 200)
         {
             var objects = new List<string> { "<< /Type /Catalog /Pages 2 0 R >>" };
             var kids = new List<string>();
@@ -80,7 +81,7 @@ namespace Mirilix.Tests.DistilleryMS
             objects.Add("<< /Type /Pages /Kids [" + string.Join(" ", kids) + "] /Count " + count + " >>");
             for (int i = 0; i < count; i++)
             {
-                objects.Add("<< /Type /Page /Parent 2 0 R /MediaBox [0 0 200 200] >>");
+                objects.Add("<< /Type /Page /Parent 2 0 R /MediaBox [0 0 " + size + " " + size + "] >>");
             }
             return SamplePdf.Write(Path.Combine(m_sDir, name), objects.ToArray());
         }
@@ -145,10 +146,11 @@ namespace Mirilix.Tests.DistilleryMS
             }
         }
 
-        // The settings of a program whose append mode is "1" (append), as the save-as dialog stores it.
-        private static ConversionSettings AppendingSettings(string app)
+        // The settings of a program whose append mode is "1" (append) or "2" (prepend), as the save-as
+        // dialog stores it.
+        private static ConversionSettings AppendingSettings(string app, string mode = "1")
         {
-            BBRegistryFactory.GetRegistry().CurrentUser.CreateSubKey(AppKey(app)).SetValue("AppendMode", "1");
+            BBRegistryFactory.GetRegistry().CurrentUser.CreateSubKey(AppKey(app)).SetValue("AppendMode", mode);
             return new ConversionSettings(app, new JobOpts(new JobOptions()) { PDFVersion = (int)PDFVersion.v1_7 },
                 null, false, false, false, false, false, false, false, 0);
         }
@@ -181,6 +183,41 @@ namespace Mirilix.Tests.DistilleryMS
 
                 Assert.Equal((int)DistilleryResult.Success, doc.DoSaveAs(null, target, app, false, true, false));
                 Assert.Equal(3, PageCount(target));
+            }
+            finally
+            {
+                BBRegistryFactory.GetRegistry().CurrentUser.DeleteSubKeyTree(AppKey(app), false);
+            }
+        }
+
+        // A batch saved into a target that is there already: append mode puts the joined documents
+        // after the target's pages, prepend mode before them (FinalizeBatchConversionOperation).
+        [Theory]
+        [InlineData("1", new[] { 100, 100, 200, 200, 200 })]
+        [InlineData("2", new[] { 200, 200, 200, 100, 100 })]
+        public void BatchSavedIntoAnExistingTargetKeepsItsPagesOnTheSideTheModeNames(string mode, int[] widths)
+        {
+            string app = "Mirilix.Tests.DistilleryMS." + Guid.NewGuid().ToString("N");
+            try
+            {
+                ConversionSettings settings = AppendingSettings(app, mode);
+                string target = PagesPdf("binder.pdf", 2, 100);
+                var batch = new DistilleryDocuments(new ExportedDoc(Path.Combine(m_sDir, "a.pdf"), PagesPdf("one.pdf", 1), settings), settings);
+                batch.AddDoc(new ExportedDoc(Path.Combine(m_sDir, "b.pdf"), PagesPdf("two.pdf", 2), settings));
+
+                Assert.Equal((int)DistilleryResult.Success, batch.DoSaveAs(null, target, app, false, true, false));
+
+                var documents = new Documents();
+                DradeZa.Document pdf = documents.Open(target, true, out Documents.DocumentOpenResultEnu result);
+                Assert.Equal(Documents.DocumentOpenResultEnu.Success, result);
+                try
+                {
+                    Assert.Equal(widths, pdf.Pages.Select(page => (int)page.Width).ToArray());
+                }
+                finally
+                {
+                    documents.Close(pdf);
+                }
             }
             finally
             {

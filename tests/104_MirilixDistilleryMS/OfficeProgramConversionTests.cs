@@ -71,6 +71,21 @@ namespace Mirilix.Tests.DistilleryMS
             Assert.Null(pub.DistilleryDocs);
         }
 
+        // The Word add-in's conversion of a Word file on disk, with no open document: the operation
+        // builds the file's document, which starts Word, and stops at COM's error.
+        [Fact]
+        public void FileConversionStopsWhereWordIsNotInstalled()
+        {
+            var host = SettingsHost.Make("Word");
+            var pub = new PubDoc();
+            var operation = new CreateWordDocOperation(new DiskLogger(), pub, host, new JobOpts(new JobOptions()), new PageRangeSetting(),
+                Source("letter.docx"), null, null);
+
+            var error = Assert.Throws<COMException>(() => operation.PerformOperation(null));
+
+            Assert.Equal(ClassNotRegistered, error.ErrorCode);
+        }
+
         // The Excel add-in's job: CreateExcelDocOperation builds the workbook's document, which
         // starts Excel; without Excel the operation fails with COM's error and no document is added
         // to the publication.

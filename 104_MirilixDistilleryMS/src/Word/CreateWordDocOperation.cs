@@ -114,7 +114,7 @@ namespace Mirilix.DistilleryMS.Word
                 _jobOptions, PageSetup, transferFileProperties, addHyperlinks, transferFormFields, addBookmarks, addWordBookmarks, addWordHeadings, false, maxHeadingLevel);
 
             // Create Document
-            var distilleryDoc = new DistilleryWordDoc(pathPdf, pathWord, conversionSettings, _ranges, printMarkup, _nativeDoc.FullName, _wordAppSettings);
+            var distilleryDoc = new DistilleryWordDoc(pathPdf, pathWord, conversionSettings, _ranges, printMarkup, _nativeDoc?.FullName, _wordAppSettings);
 
             // Add DistilleryDoc
             if (_pubDoc.DistilleryDocs == null)
