@@ -383,6 +383,65 @@ namespace Mirilix.Tests.StudioClientSDK
             }
         }
 
+        // The server refuses the batch while the session is joined, so it is still in the session's pending
+        // cache when the session is left; the next join reads it back and the uploader sends it.
+        [Fact]
+        public void A_markup_batch_still_queued_when_the_session_is_left_is_uploaded_at_the_next_join()
+        {
+            var cacheDir = Path.Combine(Path.GetTempPath(), "sdk-session-" + Guid.NewGuid().ToString("N"));
+            bool accepting = false;
+            using (var server = new StudioServer(r =>
+            {
+                if (r.Method == "GET" && r.Path == "/api/documents/7/markups")
+                    return Json("[{\"MarkupID\":31,\"PageNumber\":3,\"Type\":\"Cloud\",\"CRC\":\"1a2b\",\"Size\":3,\"SortKey\":1.0,\"UserID\":4,\"MarkupResources\":[]}]");
+                if (r.Method == "PUT" && r.Path == "/api/documents/7/markups" && !accepting)
+                    return HttpStatusCode.ServiceUnavailable;
+                return Api(r);
+            }))
+            {
+                try
+                {
+                    var session = Join(server, cacheDir);
+                    Assert.True(Eventually(() => session.Documents.Any()));
+                    var documentId = session.Documents.Single().Id;
+                    Assert.True(session.Documents.GetDynamicContentState(documentId).Refresh().Wait(TimeSpan.FromSeconds(10)));
+                    var edited = new Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending.PendingItems.PendingMarkupDto
+                    {
+                        MarkupID = 31, PageNumber = 3, Type = "Cloud", CRC = "9f9f", Size = 3, SortKey = 1.0, UserID = 4,
+                        Blob = Convert.ToBase64String(new byte[] { 7, 8, 9 }),
+                        MarkupResources = new List<Mirilix.Studio.API.Client.Model.SessionMarkupResources.SessionMarkupResourceDto>(),
+                        MarkupResourcesWithContent = new List<Mirilix.Studio.API.Client.Model.SessionMarkupResources.SessionMarkupResourceWithContent>()
+                    };
+                    var item = session.PendingItemFactory.Instantiate(new Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending.PendingItems.PendingMarkupsData
+                    {
+                        id = new Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending.PendingItemId { Guid = Guid.NewGuid(), SessionId = session.Id },
+                        ChatMessage = "cloud moved", SessionDocumentId = documentId,
+                        Markups = new Dictionary<SessionMarkupId, Mirilix.Studio.Client.SDK.Sessions.ServerState.Pending.PendingItems.PendingMarkupDto> { { new SessionMarkupId(documentId, 31), edited } }
+                    });
+                    Assert.True(session.Data.Uploader.EnqueueForUpload(item).Wait(TimeSpan.FromSeconds(10)));
+                    Assert.True(Eventually(() => { lock (server.Seen) return server.Seen.Any(r => r.Method == "PUT"); }));
+                    session.Leave().Wait(TimeSpan.FromSeconds(10));
+
+                    int refused;
+                    lock (server.Seen) refused = server.Seen.Count(r => r.Method == "PUT");
+                    accepting = true;
+                    var rejoined = Join(server, cacheDir);
+
+                    Assert.True(Eventually(() => { lock (server.Seen) return server.Seen.Count(r => r.Method == "PUT") > refused; }));
+                    Assert.True(Eventually(() => !rejoined.Data.Uploader.UploadQueue.Any()));
+                    string batch;
+                    lock (server.Seen) batch = server.Seen.Last(r => r.Method == "PUT" && r.Path == "/api/documents/7/markups").Body;
+                    Assert.Contains("\"ChatMessage\":\"cloud moved\"", batch);
+                    Assert.Contains("\"CRC\":\"9f9f\"", batch);
+                    rejoined.Leave().Wait(TimeSpan.FromSeconds(10));
+                }
+                finally
+                {
+                    try { Directory.Delete(cacheDir, true); } catch (IOException) { }
+                }
+            }
+        }
+
         [Fact]
         public void The_notification_pages_of_a_session_and_of_a_project_are_the_ones_discovery_names_for_each()
         {

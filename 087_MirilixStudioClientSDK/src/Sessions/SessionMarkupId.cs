@@ -1,6 +1,7 @@
 namespace Mirilix.Studio.Client.SDK.Sessions
 {
 	using System;
+	using Newtonsoft.Json;
 
 	/// <summary>
 	/// A markup of a session document: its id on the server (-1 while it has none). One not yet uploaded is marked with its upload guid (<see cref="SetPending"/>); keys of two
@@ -8,7 +9,7 @@ namespace Mirilix.Studio.Client.SDK.Sessions
 	/// </summary>
 	public class SessionMarkupId : LongId, IEquatable<SessionMarkupId>
 	{
-		public SessionMarkupId(StudioSessionDocumentId pDocument, long pMarkupId)
+		public SessionMarkupId([JsonProperty("document")] StudioSessionDocumentId pDocument, [JsonProperty("value")] long pMarkupId)
 		{
 			this.document = pDocument ?? throw new ArgumentNullException(nameof(pDocument));
 			this.value = pMarkupId;

@@ -1,6 +1,7 @@
 namespace Mirilix.Studio.Client.SDK.Sessions
 {
 	using System;
+	using Newtonsoft.Json;
 
 	/// <summary>
 	/// A document of a session: its number on the server (-1 while it has none) and its file name. A document
@@ -9,7 +10,7 @@ namespace Mirilix.Studio.Client.SDK.Sessions
 	/// </summary>
 	public class StudioSessionDocumentId : Id, IEquatable<StudioSessionDocumentId>, IComparable<StudioSessionDocumentId>
 	{
-		public StudioSessionDocumentId(StudioSessionId pSessionId, int pDocumentId, string pName)
+		public StudioSessionDocumentId([JsonProperty("sessionId")] StudioSessionId pSessionId, [JsonProperty("value")] int pDocumentId, [JsonProperty("name")] string pName)
 		{
 			this.sessionId = pSessionId ?? throw new ArgumentNullException(nameof(pSessionId));
 			this.value = pDocumentId;
@@ -22,6 +23,7 @@ namespace Mirilix.Studio.Client.SDK.Sessions
 
 		public string name { get; }
 
+		[JsonProperty]
 		public Guid PendingUploadGuid { get; private set; }
 
 		public bool IsPending => this.PendingUploadGuid != Guid.Empty;

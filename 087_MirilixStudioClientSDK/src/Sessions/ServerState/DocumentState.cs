@@ -141,7 +141,8 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState
                 /// <summary>
                 /// Online, the server's markups are read and cached; otherwise the cached ones are
                 /// taken. Markups whose deletion is queued are then dropped, queued markups added,
-                /// and queued popup changes put on the markups they belong to.
+                /// and queued popup changes put on the markups they belong to. The first refresh
+                /// starts here; InitialRefresh is its task.
                 /// </summary>
                 public MarkupState(DynamicContent parent)
                     : base(parent.documentState.serverState, "Markups " + parent.documentId.value)
@@ -186,7 +187,7 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState
 
                         Update(latest);
                     });
-                    InitialRefresh = refresher.InitialRefresh;
+                    InitialRefresh = refresher.Refresh();
                 }
 
                 /// <summary>
@@ -901,7 +902,8 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState
 
                 /// <summary>
                 /// Online, the server's sequences are read and cached; otherwise the cached ones are
-                /// taken. Queued sequences are added.
+                /// taken. Queued sequences are added. The first refresh starts here; InitialRefresh
+                /// is its task.
                 /// </summary>
                 public SequenceState(DynamicContent parent)
                     : base(parent.documentState.serverState, "Sequences " + parent.documentId.value)
@@ -933,7 +935,7 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState
                         latest.AddRange(await getPendingSequences());
                         Update(latest);
                     });
-                    InitialRefresh = refresher.InitialRefresh;
+                    InitialRefresh = refresher.Refresh();
                 }
 
                 #region Properties
@@ -990,7 +992,8 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState
 
                 /// <summary>
                 /// Online, the server's views are read and cached; otherwise the cached ones are
-                /// taken. Queued views are added.
+                /// taken. Queued views are added. The first refresh starts here; InitialRefresh is
+                /// its task.
                 /// </summary>
                 public ViewState(DynamicContent parent)
                     : base(parent.documentState.serverState, "Views " + parent.documentId.value)
@@ -1022,7 +1025,7 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState
                         latest.AddRange(await getPendingViews());
                         Update(latest);
                     });
-                    InitialRefresh = refresher.InitialRefresh;
+                    InitialRefresh = refresher.Refresh();
                 }
 
                 #region Properties

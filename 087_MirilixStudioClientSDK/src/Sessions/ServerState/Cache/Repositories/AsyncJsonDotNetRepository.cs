@@ -1,17 +1,23 @@
+using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Threading.Tasks;
 using Mirilix.Core.Utilities.Studio.Log;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Serialization;
 
 namespace Mirilix.Studio.Client.SDK.Sessions.ServerState.Cache.Repositories
 {
     /// <summary>
     /// Keeps one value per key as a JSON file at the path the provider gives for the key. A
-    /// value of a derived type keeps its type name in the file, so it reads back as that type.
+    /// value of a derived type keeps its type name in the file, so it reads back as that type; a
+    /// dictionary keyed by an object (a markup id ...) is kept as its key/value pairs, so its keys read
+    /// back as objects.
     /// </summary>
     public class AsyncJsonDotNetRepository<TKey, TMetadata> : IAsyncRepository<TKey, TMetadata>
     {
-        internal static readonly JsonSerializerSettings Settings = new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.Auto };
+        internal static readonly JsonSerializerSettings Settings = new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.Auto, ContractResolver = new ObjectKeyedDictionaryResolver() };
 
         private readonly IPathProvider<TKey> pathProvider;
         private readonly IStudioLogger logger;
@@ -69,6 +75,20 @@ namespace Mirilix.Studio.Client.SDK.Sessions.ServerState.Cache.Repositories
         {
             Directory.CreateDirectory(Path.GetDirectoryName(path));
             File.WriteAllText(path, JsonConvert.SerializeObject(value, typeof(T), Settings));
+        }
+
+        private class ObjectKeyedDictionaryResolver : DefaultContractResolver
+        {
+            protected override JsonContract CreateContract(Type objectType)
+            {
+                var dictionary = new[] { objectType }.Concat(objectType.GetInterfaces())
+                    .FirstOrDefault(type => type.IsGenericType && type.GetGenericTypeDefinition() == typeof(IDictionary<,>));
+                var keyType = dictionary?.GetGenericArguments()[0];
+
+                return keyType != null && keyType.IsClass && keyType != typeof(string)
+                    ? CreateArrayContract(objectType)
+                    : base.CreateContract(objectType);
+            }
         }
     }
 }
