@@ -69,8 +69,7 @@ namespace Mirilix.DistilleryMS
                 .ToList();
 
             // An existing target is either deleted (Overwrite) or kept as one part of the join.
-            // Append puts the existing file first, so the documents go after its pages; Prepend
-            // puts it last.
+            // Prepend puts the existing file first; any other mode puts it last.
             if (File.Exists(_targetFilename))
             {
                 if (_settings.AppendMode == ConverterAppendMode.Overwrite)
@@ -89,7 +88,7 @@ namespace Mirilix.DistilleryMS
                     File.Copy(_targetFilename, existingCopy, true);
                     var existingDoc = new PdfHelper(existingCopy);
                     existingDoc.Open("");
-                    if (_settings.AppendMode == ConverterAppendMode.Append)
+                    if (_settings.AppendMode == ConverterAppendMode.Prepend)
                     {
                         pdfsToJoin.Insert(0, existingDoc);
                     }

@@ -190,11 +190,11 @@ namespace Mirilix.Tests.DistilleryMS
             }
         }
 
-        // A batch saved into a target that is there already: append mode puts the joined documents
-        // after the target's pages, prepend mode before them (FinalizeBatchConversionOperation).
+        // A batch saved into a target that is there already keeps the target's pages: prepend mode
+        // puts them first, append mode last (FinalizeBatchConversionOperation).
         [Theory]
-        [InlineData("1", new[] { 100, 100, 200, 200, 200 })]
-        [InlineData("2", new[] { 200, 200, 200, 100, 100 })]
+        [InlineData("1", new[] { 200, 200, 200, 100, 100 })]
+        [InlineData("2", new[] { 100, 100, 200, 200, 200 })]
         public void BatchSavedIntoAnExistingTargetKeepsItsPagesOnTheSideTheModeNames(string mode, int[] widths)
         {
             string app = "Mirilix.Tests.DistilleryMS." + Guid.NewGuid().ToString("N");
