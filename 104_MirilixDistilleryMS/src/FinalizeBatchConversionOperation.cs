@@ -82,7 +82,12 @@ namespace Mirilix.DistilleryMS
                 else
                 {
                     //append to the document
-                    var existingDoc = new PdfHelper(_targetFilename);
+                    // Joined from a temporary copy, as every part is: a part's file is still read
+                    // while the join is saved over the target, and Release deletes it.
+                    var existingCopy = Path.GetTempFileName();
+                    File.Copy(_targetFilename, existingCopy, true);
+                    var existingDoc = new PdfHelper(existingCopy);
+                    existingDoc.Open("");
                     if (_settings.AppendMode == ConverterAppendMode.Prepend)
                     {
                         pdfsToJoin.Insert(0, existingDoc);
