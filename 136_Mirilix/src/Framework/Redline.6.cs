@@ -133,6 +133,16 @@ namespace Mirilix.Framework
         private bool? m_oIsRegistered;
 
         /// <summary>
+        /// Gets the cloud address given by the host of the signed-in user; null while no user is
+        /// signed in.
+        /// </summary>
+        public string MirilixCloudUrl
+        {
+            get;
+            private set;
+        }
+
+        /// <summary>
         /// Gets the serial number of the application.
         /// </summary>
         /// <returns>The string form of the application's serial number.</returns>

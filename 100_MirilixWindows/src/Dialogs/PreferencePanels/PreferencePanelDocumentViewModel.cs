@@ -3,8 +3,8 @@ using System.Linq;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.Interfaces;
-using DradeZa.APreferences;
-using DradeZa.Document;
+using static DradeZa.APreferences;
+using static DradeZa.Document;
 using Mirilix.Revu.ViewModel.Core;
 
 namespace Mirilix.Windows.Dialogs.PreferencePanels
@@ -15,8 +15,8 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
 
         private static readonly IEnumerable<DropDownItem<SaveTypeEnum>> _saveMode = new List<DropDownItem<SaveTypeEnum>>()
         {
-            new DropDownItem<SaveTypeEnum>(SaveTypeEnum.MaintainRevisions, CoreLoc.Translated.StrMaintainRevisions),
-            new DropDownItem<SaveTypeEnum>(SaveTypeEnum.PublishWithoutRevisions, CoreLoc.Translated.StrPublishWithoutRevisions),
+            new DropDownItem<SaveTypeEnum>(SaveTypeEnum.IncrimentalUpdate, CoreLoc.Translated.StrMaintainRevisions),
+            new DropDownItem<SaveTypeEnum>(SaveTypeEnum.Publish, CoreLoc.Translated.StrPublishWithoutRevisions),
             new DropDownItem<SaveTypeEnum>(SaveTypeEnum.PublishCompressed_1_5, CoreLoc.Translated.StrPublishCompressed15),
             new DropDownItem<SaveTypeEnum>(SaveTypeEnum.PublishCompressed_1_6, CoreLoc.Translated.StrPublishCompressed16),
             new DropDownItem<SaveTypeEnum>(SaveTypeEnum.PublishCompressed_1_7, CoreLoc.Translated.StrPublishCompressed17)
@@ -115,7 +115,7 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
 
             // Tracked only when switching into MaintainRevisions from another mode; re-saving the
             // same mode or leaving it sends nothing.
-            if (Keg.DocumentSaveMode == SaveTypeEnum.MaintainRevisions && oldSaveType != Keg.DocumentSaveMode)
+            if (Keg.DocumentSaveMode == SaveTypeEnum.IncrimentalUpdate && oldSaveType != Keg.DocumentSaveMode)
             {
                 _analytics.EventTrack(AnalyticsCategory.PreferencesChanged, "MaintainRevisions");
             }

@@ -154,6 +154,9 @@ namespace Mirilix.Core.Utilities.Dependencies
         REALTIME_COLLAB,
 
         // The sign-in web view reports a page that failed to load (reason and exit code) under it.
-        WebViewState
+        WebViewState,
+
+        // The preferences' document panel tracks a change of the save mode to keeping revisions under it.
+        PreferencesChanged
     }
 }
