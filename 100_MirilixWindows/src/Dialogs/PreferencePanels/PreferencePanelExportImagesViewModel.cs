@@ -4,10 +4,9 @@ using System.Collections.Generic;
 using System.Linq;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities.Dependencies;
-using DradeZa.APreferences;
+using static DradeZa.APreferences;
 using Mirilix.Revu.ViewModel.Core;
-using static Mirilix.Core.Localization.CoreLoc.Regional;
-using static Mirilix.Core.Localization.CoreLoc.Translated;
+using static Mirilix.Core.Localization.Properties.Translated.Resources;
 
 #endregion
 namespace Mirilix.Windows.Dialogs.PreferencePanels
@@ -101,13 +100,13 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
         /// </summary>
         private readonly List<DropDownItem<ImageColorspace>> _colorSpaces =
             new List<DropDownItem<ImageColorspace>>
-            { new DropDownItem<ImageColorspace>(ImageColorspace.Auto, StrAutoDetect),
+            { new DropDownItem<ImageColorspace>(ImageColorspace.DetermineAutomatically, StrAutoDetect),
                 new DropDownItem<ImageColorspace>
-                    (ImageColorspace.Rgb24, StrTrueColor24bit),
+                    (ImageColorspace.TrueColor, StrTrueColor24bit),
                 new DropDownItem<ImageColorspace>
-                    (ImageColorspace.Gray8, StrGrayscale8bit_1),
+                    (ImageColorspace.Grayscale8bit, StrGrayscale8bit_1),
                 new DropDownItem<ImageColorspace>
-                     (ImageColorspace.OneBit, StrMonochrome1bit_1) };
+                     (ImageColorspace.Monochrome, StrMonochrome1bit_1) };
 
         public List<DropDownItem<ImageColorspace>> ImageColorspaces => _colorSpaces;
         #endregion
@@ -119,22 +118,22 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
         /// </summary>
         private readonly List<DropDownItem<ResolutionEnu>> _imageResolutions =
             new List<DropDownItem<ResolutionEnu>>
-            { new DropDownItem<ResolutionEnu>(ResolutionEnu.Auto, StrAutoDetect),
-                new DropDownItem<ResolutionEnu>(ResolutionEnu.Dpi72, Str72Pixelsinch),
-                new DropDownItem<ResolutionEnu>(ResolutionEnu.Dpi96, Str96Pixelsinch),
-                new DropDownItem<ResolutionEnu>(ResolutionEnu.Dpi100, Str100Pixelsinch),
-                new DropDownItem<ResolutionEnu>(ResolutionEnu.Dpi120, Str120Pixelsinch),
-                new DropDownItem<ResolutionEnu>(ResolutionEnu.Dpi150, Str150Pixelsinch),
-                new DropDownItem<ResolutionEnu>(ResolutionEnu.Dpi200, Str200Pixelsinch),
-                new DropDownItem<ResolutionEnu>(ResolutionEnu.Dpi250, Str250Pixelsinch),
-                new DropDownItem<ResolutionEnu>(ResolutionEnu.Dpi300, Str300Pixelsinch),
-                new DropDownItem<ResolutionEnu>(ResolutionEnu.Dpi350, Str350Pixelsinch),
-                new DropDownItem<ResolutionEnu>(ResolutionEnu.Dpi400, Str400Pixelsinch),
-                new DropDownItem<ResolutionEnu>(ResolutionEnu.Dpi450, Str450Pixelsinch),
-                new DropDownItem<ResolutionEnu>(ResolutionEnu.Dpi600, Str600Pixelsinch),
-                new DropDownItem<ResolutionEnu>(ResolutionEnu.Dpi1200, Str1200Pixelsinch),
+            { new DropDownItem<ResolutionEnu>(ResolutionEnu.AutoDetect, StrAutoDetect),
+                new DropDownItem<ResolutionEnu>(ResolutionEnu._72PPI, Str72Pixelsinch),
+                new DropDownItem<ResolutionEnu>(ResolutionEnu._96PPI, Str96Pixelsinch),
+                new DropDownItem<ResolutionEnu>(ResolutionEnu._100PPI, Str100Pixelsinch),
+                new DropDownItem<ResolutionEnu>(ResolutionEnu._120PPI, Str120Pixelsinch),
+                new DropDownItem<ResolutionEnu>(ResolutionEnu._150PPI, Str150Pixelsinch),
+                new DropDownItem<ResolutionEnu>(ResolutionEnu._200PPI, Str200Pixelsinch),
+                new DropDownItem<ResolutionEnu>(ResolutionEnu._250PPI, Str250Pixelsinch),
+                new DropDownItem<ResolutionEnu>(ResolutionEnu._300PPI, Str300Pixelsinch),
+                new DropDownItem<ResolutionEnu>(ResolutionEnu._350PPI, Str350Pixelsinch),
+                new DropDownItem<ResolutionEnu>(ResolutionEnu._400PPI, Str400Pixelsinch),
+                new DropDownItem<ResolutionEnu>(ResolutionEnu._450PPI, Str450Pixelsinch),
+                new DropDownItem<ResolutionEnu>(ResolutionEnu._600PPI, Str600Pixelsinch),
+                new DropDownItem<ResolutionEnu>(ResolutionEnu._1200PPI, Str1200Pixelsinch),
                 new DropDownItem<ResolutionEnu>
-                    (ResolutionEnu.Dpi2400, Str2400Pixelsinch) };
+                    (ResolutionEnu._2400PPI, Str2400Pixelsinch) };
 
         public List<DropDownItem<ResolutionEnu>> ImageResolutions => _imageResolutions;
         #endregion
@@ -146,9 +145,9 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
         /// </summary>
         private readonly List<DropDownItem<CompressionEnu>> _tiffCompressions =
             new List<DropDownItem<CompressionEnu>>
-            { new DropDownItem<CompressionEnu>(CompressionEnu.Lzw, StrLZW),
+            { new DropDownItem<CompressionEnu>(CompressionEnu.LZW, CoreLoc.Regional.StrLZW),
                 new DropDownItem<CompressionEnu>
-                     (CompressionEnu.FaxG4, StrCCITTG4)};
+                     (CompressionEnu.CCITT_G4, CoreLoc.Regional.StrCCITTG4)};
 
         public List<DropDownItem<CompressionEnu>> TIFFCompressionItems => _tiffCompressions;
         #endregion

@@ -1,9 +1,9 @@
 #region
 
 using System.Collections.Generic;
-using DradeZa.APreferences;
+using static DradeZa.APreferences;
 using Mirilix.Revu.ViewModel.Core;
-using static Mirilix.Core.Localization.CoreLoc.Translated;
+using static Mirilix.Core.Localization.Properties.Translated.Resources;
 
 #endregion
 namespace Mirilix.Windows.Dialogs.PreferencePanels
@@ -53,9 +53,9 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
         private readonly List<DropDownItem<RecoveryTypeEnu>> _recoveryType
             = new List<DropDownItem<RecoveryTypeEnu>>
             { new DropDownItem<RecoveryTypeEnu>
-                    (RecoveryTypeEnu.ScannedContentOnly, StrProcessScannedContentOnly),
+                    (RecoveryTypeEnu.ProcessScannedContentOnly, StrProcessScannedContentOnly),
                 new DropDownItem<RecoveryTypeEnu>
-                    (RecoveryTypeEnu.AllContent, StrProcessAllContent),
+                    (RecoveryTypeEnu.ProcessAllContent, StrProcessAllContent),
                 new DropDownItem<RecoveryTypeEnu>
                     (RecoveryTypeEnu.DoNotProcess, StrDoNotProcess) };
 
