@@ -32,7 +32,7 @@ namespace Mirilix.Windows.Dialogs.BatchSign
         public bool ExtractPageSizes(ICollection<IPageRangeDocItem> documents)
         {
             _documents = documents;
-            DialogProgressViewModel vmDialogProgress = new DialogProgressViewModel(Revu.Application.Title, true);
+            DialogProgressViewModel vmDialogProgress = new DialogProgressViewModel(Mirilix.Framework.Redline.Core.Container.Title, true);
             vmDialogProgress.OnProgressProcess += DoExtractPageSizes;
             vmDialogProgress.OnProgressCancel += ProgressCancel;
             vmDialogProgress.RunProgressTask();
