@@ -3,9 +3,9 @@ using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Eventing;
 using Mirilix.Revu.ViewModel.Core;
-using Mirilix.Windows.Dialogs.PagesManagement.InsertFiles;
+using Mirilix.Framework.Dialogs.PagesManagement.InsertFiles;
 using DradeZa;
-using static Mirilix.Core.Utilities.GraphicsUtil;
+using Mirilix.Core.Utilities.GraphicsUtil;
 namespace Mirilix.Windows.Dialogs.Layers;
 
 /// <summary>
