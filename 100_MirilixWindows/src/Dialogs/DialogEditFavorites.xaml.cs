@@ -4,9 +4,7 @@ using Mirilix.Core.Localization;
 using Mirilix.Core.PDF;
 using Mirilix.Core.Utilities.Eventing;
 using DradeZa;
-using Mirilix.Revu.ViewModel.Annotations.Shared;
 using Mirilix.Revu.ViewModel.Core;
-using Mirilix.Revu.Workspace;
 using Mirilix.Windows;
 using Mirilix.Windows.UI.WPF.Controls;
 
