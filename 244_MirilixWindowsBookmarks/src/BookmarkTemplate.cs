@@ -4,7 +4,7 @@ using System.Text;
 using System.Xml;
 using System.Xml.Linq;
 using System.IO;
-using Redline = Mirilix.Windows.Utilities.Redline;
+using Redline = Mirilix.Framework.Redline;
 using Properties = Mirilix.Core.Localization.Properties;
 using Mirilix.Windows.Utilities;
 using Mirilix.Windows.UI.WPF;
@@ -153,12 +153,12 @@ namespace Mirilix.Windows.Bookmarks
 
         public String FullPath
         {
-            get { return Win32Util.GetFullPath( Revu.Application.ConfigurationPath, _path ); }
+            get { return Win32Util.GetFullPath( Redline.Core.Container.ConfigurationPath, _path ); }
         }
 
         public String RelativePath
         {
-            get { return Win32Util.GetRelativePath( Revu.Application.ConfigurationPath, _path ); }
+            get { return Win32Util.GetRelativePath( Redline.Core.Container.ConfigurationPath, _path ); }
         }
 
         #endregion
