@@ -5,9 +5,10 @@ using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 using Mirilix.Windows.Bookmarks.Template;
-using Mirilix.Windows.Dialogs;
-using Mirilix.Windows.Utilities.UI.DropDown;
+using Mirilix.Framework.Dialogs;
+using Mirilix.Utilities.GUI.DropDown;
 using Mirilix.Windows.Utilities.UI.Support;
+using Redline = Mirilix.Framework.Redline;
 
 namespace Mirilix.Windows.Bookmarks
 {
@@ -69,7 +70,7 @@ namespace Mirilix.Windows.Bookmarks
 			// The read-only state is taken once from the file attribute when the dialog opens.
 			_isReadOnly = fileInfo.IsReadOnly;
 
-			ColorDropDown.AttachButton(buttonLeafColor, allowDefaultColor: false, allowCustomColor: true, allowModeColor: false);
+			ColorDropDown.AttachButton(buttonLeafColor, false, true, false, null);
 
 			LoadBookmarkTemplate();
 			RefreshDisplay();

@@ -1,6 +1,9 @@
+using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
 using Mirilix.Tests.Framework;
 using Mirilix.Windows.Bookmarks;
 using Mirilix.Windows.Bookmarks.Template;
@@ -91,6 +94,100 @@ namespace Mirilix.Tests.Part244
             Assert.False(missing.Loaded);
             Assert.Null(missing.Root);
             Assert.Equal("Missing", missing.Title);
+        }
+        private static T Field<T>(DialogEditBookmarkTemplate pDialog, string pName)
+        {
+            for (var type = pDialog.GetType(); type != null; type = type.BaseType)
+            {
+                FieldInfo field = type.GetField(pName, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+                if (field != null)
+                    return (T)field.GetValue(pDialog);
+            }
+            throw new MissingFieldException(pName);
+        }
+
+        private static BookmarkTemplate SavedTemplate(string pRelative)
+        {
+            string full = Path.Combine(ConfigurationPath, pRelative);
+            if (File.Exists(full))
+                File.Delete(full);
+            var template = new BookmarkTemplate("Plan Set", pRelative);
+            BookmarkTemplateChild architectural = template.Root.Add();
+            architectural.Name = "Architectural";
+            architectural.Add().Name = "Sheet";
+            template.Root.Add().Name = "Structural";
+            template.Save();
+            return template;
+        }
+
+        /// <summary>
+        /// The structure editor shows the template's tree; moving an entry up, making one dynamic,
+        /// renaming the structure and pressing OK write the file.
+        /// </summary>
+        [Fact]
+        public void TheStructureEditorWritesItsChangesOnOK()
+        {
+            string relative = Path.Combine("t244", "Editor.xml");
+            BookmarkTemplate template = SavedTemplate(relative);
+
+            using (var dialog = new DialogEditBookmarkTemplate(template))
+            {
+                dialog.Show();
+                Application.DoEvents();
+                var tree = Field<TreeView>(dialog, "treeView");
+                Assert.Equal(new[] { "Architectural", "Structural" }, tree.Nodes.Cast<TreeNode>().Select(n => n.Text));
+                Assert.Equal("Sheet", tree.Nodes[0].Nodes[0].Text);
+                Assert.Equal("Plan Set", Field<TextBox>(dialog, "textBoxTitle").Text);
+                Assert.True(Field<CheckBox>(dialog, "checkBoxRelativePath").Checked);
+
+                var up = Field<Button>(dialog, "buttonUp");
+                tree.SelectedNode = tree.Nodes[0];
+                Assert.False(up.Enabled);
+                tree.SelectedNode = tree.Nodes[1];
+                Assert.True(up.Enabled);
+                up.PerformClick();
+                Assert.Equal(new[] { "Structural", "Architectural" }, tree.Nodes.Cast<TreeNode>().Select(n => n.Text));
+                Assert.Same(tree.Nodes[0], tree.SelectedNode);
+
+                tree.SelectedNode = tree.Nodes[1].Nodes[0];
+                Field<CheckBox>(dialog, "checkBoxDynamic").Checked = true;
+                Field<TextBox>(dialog, "textBoxTitle").Text = "Plan Set 2";
+                Field<Button>(dialog, "buttonOK").PerformClick();
+                Assert.False(template.Dirty);
+            }
+
+            var loaded = new BookmarkTemplate(relative);
+            Assert.Equal("Plan Set 2", loaded.Title);
+            Assert.Equal(new[] { "Structural", "Architectural" }, loaded.Root.Select(c => c.Name));
+            Assert.Equal(TextMode.Dynamic, loaded.Root[1][0].Mode);
+            Assert.Equal(TextMode.Fixed, loaded.Root[0].Mode);
+        }
+
+        /// <summary>
+        /// The editor changes the template as the user works; Cancel reads the file again, so a
+        /// deleted entry comes back.
+        /// </summary>
+        [Fact]
+        public void CancelInTheStructureEditorRestoresTheSavedTree()
+        {
+            string relative = Path.Combine("t244", "Cancel.xml");
+            BookmarkTemplate template = SavedTemplate(relative);
+
+            using (var dialog = new DialogEditBookmarkTemplate(template))
+            {
+                dialog.Show();
+                Application.DoEvents();
+                var tree = Field<TreeView>(dialog, "treeView");
+                tree.SelectedNode = tree.Nodes[0];
+                Field<Button>(dialog, "buttonDelete").PerformClick();
+                Assert.Equal(new[] { "Structural" }, template.Root.Select(c => c.Name));
+                Assert.Single(tree.Nodes);
+
+                Field<Button>(dialog, "buttonCancel").PerformClick();
+            }
+
+            Assert.Equal(new[] { "Architectural", "Structural" }, template.Root.Select(c => c.Name));
+            Assert.Equal("Sheet", template.Root[0][0].Name);
         }
     }
 }
