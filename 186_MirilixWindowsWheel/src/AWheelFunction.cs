@@ -3,11 +3,12 @@ using System.Windows.Forms;
 using Windows.Foundation;
 using Windows.UI.Input;
 
-using Mirilix.Windows.Dock;
-using Mirilix.Windows.View;
+using Mirilix.Framework.Dock;
+using Mirilix.Framework.View;
 using DradeZa;
 using DradeZa.PDFGraphics.Rendering;
 using Mirilix.Core.Graphics;
+using Redline = Mirilix.Framework.Redline;
 
 namespace Mirilix.Windows.Wheel
 {
@@ -42,7 +43,7 @@ namespace Mirilix.Windows.Wheel
             _onScreen = onScreen;
 			_screenPos = screenPos;
 			_screenBounds = screenBounds;
-            _form = Revu.Application.RevuControl.FindForm();
+            _form = ((Control)Redline.Core.ParentWindow).FindForm();
 			_defaultResolution = defaultResolution;
 		}
 

@@ -1,6 +1,7 @@
 using Mirilix.Core.Graphics;
-using Mirilix.Windows.View;
+using Mirilix.Framework.View;
 using global::Windows.UI.Input;
+using Redline = Mirilix.Framework.Redline;
 
 namespace Mirilix.Windows.Wheel
 {

@@ -1,6 +1,7 @@
 using Mirilix.Core.Graphics;
 using Mirilix.Windows;
 using global::Windows.UI.Input;
+using Redline = Mirilix.Framework.Redline;
 
 namespace Mirilix.Windows.Wheel
 {

@@ -4,12 +4,10 @@ using System.Windows.Forms;
 using Mirilix.Core.Graphics;
 using DradeZa;
 using DradeZa.PDFGraphics.Rendering;
-using Mirilix.Revu;
-using Mirilix.Windows.View;
-using Mirilix.Revu.Model.Core.Interfaces.ApplicationModels;
+using Mirilix.Framework.View;
 
 using Windows.UI.Input;
-using Windows.System;
+using Redline = Mirilix.Framework.Redline;
 
 namespace Mirilix.Windows.Wheel
 {
@@ -34,7 +32,7 @@ namespace Mirilix.Windows.Wheel
             if (vDocumentContext is not null)
             {
                 // Pressing the dial fits the page to width and height.
-                vDocumentContext.ZoomFit(ZoomFitEnu.FitWidthHeight);
+                vDocumentContext.ZoomFit(ZoomFitEnu.Page);
             }
         }
 

@@ -1745,6 +1745,39 @@ namespace Mirilix.Framework.View
 		}
 
 		/// <summary>
+		/// Fits this document in its canvas as the canvas's zoom fit does.
+		/// </summary>
+		public void ZoomFit(ZoomFitEnu pZoomFit)
+		{
+			m_pDocumentCanvas.ZoomFit(pZoomFit, this, false);
+		}
+
+		/// <summary>
+		/// Scales this document by pFactor about a point of its canvas, so the document point under
+		/// it stays there. As in the canvas's own zoom, a factor that would pass the preference
+		/// maximum or 1/16 is cut to reach that bound.
+		/// </summary>
+		public void ZoomToPoint(BBPointF pPoint, float pFactor)
+		{
+			float newScale = m_fScale * pFactor;
+			if (newScale > APreferences.Keg.MaximumZoom && pFactor > 1)
+			{
+				newScale = APreferences.Keg.MaximumZoom;
+				pFactor = newScale / m_fScale;
+			}
+			if (newScale < 0.0625f && pFactor < 1)
+			{
+				newScale = 0.0625f;
+				pFactor = newScale / m_fScale;
+			}
+
+			float pX = pPoint.X - m_pointOffset.X;
+			float pY = pPoint.Y - m_pointOffset.Y;
+			SetOffset(new BBPointF(m_pointOffset.X - (pX * pFactor - pX), m_pointOffset.Y - (pY * pFactor - pY)), false);
+			SetScale(newScale, ZoomFitEnu.Custom, true);
+		}
+
+		/// <summary>
 		/// The scale is clamped to [0.0625, MaximumZoom]. The document is rescaled only when the
 		/// value actually changes, but the zoom type is always stored and the change event always
 		/// fires.
