@@ -1753,28 +1753,11 @@ namespace Mirilix.Framework.View
 		}
 
 		/// <summary>
-		/// Scales this document by pFactor about a point of its canvas, so the document point under
-		/// it stays there. As in the canvas's own zoom, a factor that would pass the preference
-		/// maximum or 1/16 is cut to reach that bound.
+		/// Scales this document by pFactor about a point of its canvas, as the canvas's zoom does.
 		/// </summary>
 		public void ZoomToPoint(BBPointF pPoint, float pFactor)
 		{
-			float newScale = m_fScale * pFactor;
-			if (newScale > APreferences.Keg.MaximumZoom && pFactor > 1)
-			{
-				newScale = APreferences.Keg.MaximumZoom;
-				pFactor = newScale / m_fScale;
-			}
-			if (newScale < 0.0625f && pFactor < 1)
-			{
-				newScale = 0.0625f;
-				pFactor = newScale / m_fScale;
-			}
-
-			float pX = pPoint.X - m_pointOffset.X;
-			float pY = pPoint.Y - m_pointOffset.Y;
-			SetOffset(new BBPointF(m_pointOffset.X - (pX * pFactor - pX), m_pointOffset.Y - (pY * pFactor - pY)), false);
-			SetScale(newScale, ZoomFitEnu.Custom, true);
+			m_pDocumentCanvas.ZoomToPoint(pPoint, pFactor);
 		}
 
 		/// <summary>
