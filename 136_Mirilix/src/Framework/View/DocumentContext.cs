@@ -1745,6 +1745,22 @@ namespace Mirilix.Framework.View
 		}
 
 		/// <summary>
+		/// Fits this document in its canvas as the canvas's zoom fit does.
+		/// </summary>
+		public void ZoomFit(ZoomFitEnu pZoomFit)
+		{
+			m_pDocumentCanvas.ZoomFit(pZoomFit, this, false);
+		}
+
+		/// <summary>
+		/// Scales this document by pFactor about a point of its canvas, as the canvas's zoom does.
+		/// </summary>
+		public void ZoomToPoint(BBPointF pPoint, float pFactor)
+		{
+			m_pDocumentCanvas.ZoomToPoint(pPoint, pFactor);
+		}
+
+		/// <summary>
 		/// The scale is clamped to [0.0625, MaximumZoom]. The document is rescaled only when the
 		/// value actually changes, but the zoom type is always stored and the change event always
 		/// fires.
