@@ -104,7 +104,7 @@ namespace Mirilix.Studio.Data
                         // added.
                         var notRestrictedUsers = from attendee in lAttendees
                                                  where attendee.attendee.Session.SessionID == sessID &&
-                                                 (attendee.attendee.Status == 0 || attendee.attendee.Status == 1)
+                                                 ((Int32)attendee.attendee.Status == 0 || (Int32)attendee.attendee.Status == 1)
                                                  && attendee.attendee.User.UserID != userID
                                                  && !DbContext.SessionRestrictedUsers.Any(u => u.Session.SessionID == sessID && u.Email == attendee.email)
                                                  select attendee.email;

@@ -370,5 +370,83 @@ namespace Mirilix.Tests.StudioData
             Assert.Equal("bob@example.com", approved.Email);
             Assert.Equal((int)RestrictedUserStatus.Allow, approved.Status);
         }
+
+        // The realtime event queue: each message sent is kept.
+        private class RecordingQueue : Mirilix.Studio.IStudioQueue
+        {
+            public readonly List<string> Sent = new List<string>();
+            public bool Initialize(string pConnectionString, System.Threading.CancellationToken pToken) { return true; }
+            public void DeclareQueue(string queueName) { }
+            public void Send(string pQueue, string pCorrelationId, byte[] pBuffer, int pBytes) { Sent.Add(System.Text.Encoding.UTF8.GetString(pBuffer, 0, pBytes)); }
+            public void Send(string pQueue, byte[] pBuffer, int pBytes) { Send(pQueue, null, pBuffer, pBytes); }
+            public void BeginReceive(string pQueue, Action<string, byte[]> pOnReceive) { }
+            public void Dispose() { }
+        }
+
+        [Fact]
+        public void The_owner_restricts_renames_and_dates_a_session_from_the_web_and_the_change_goes_out_as_a_realtime_event()
+        {
+            var context = SessionOf(ann, ann, bob);
+            var session = context.sessions.Rows.Single();
+            session.Name = "Review";
+            session.Type = (int)SessionType.Public;
+            session.Owner = ann;
+            session.ContentHost = ".studio";
+            session.ExpirationReminderCount = 2;
+            var end = new DateTime(2100, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+            var queue = new RecordingQueue();
+            StudioContainer.Instance.WebAPIEventQueue = queue;
+            try
+            {
+                var answer = (SessionData)Run<StudioOperationUpdateSessionWeb, UpdateSessionWebRequest>(new UpdateSessionWebRequest { PublicSessionID = "123-456-789", SessionName = "Final review", RestrictAttendees = true, ExpirationDate = end.Ticks }, context, ann, "UpdateSessionWeb");
+                Assert.Equal("Final review", answer.Name);
+                Assert.Equal(1, answer.Type);
+            }
+            finally
+            {
+                StudioContainer.Instance.WebAPIEventQueue = null;
+            }
+
+            Assert.Equal(1, session.Type);
+            Assert.Equal(end, session.SessionEndDate);
+            Assert.Equal(0, session.ExpirationReminderCount);
+            Assert.False(session.Expired);
+            // The caller (the owner) is not put on the restricted list; the other attendee is.
+            var listed = Assert.Single(context.restricted.Rows);
+            Assert.Equal("bob@example.com", listed.Email);
+            Assert.Equal(1, listed.Status);
+
+            var sent = Assert.Single(queue.Sent);
+            Assert.Contains("\"EventName\":\"REALTIME_SET_SESSION\"", sent);
+            Assert.Contains("\"NAME\":\"Final review\"", sent);
+            Assert.Contains("\"IS_LOCKED\":\"True\"", sent);
+            Assert.Contains("\"SESSION_END_DATE\":\"" + end.Ticks + "\"", sent);
+            Assert.Contains("\"UID\":\"1\"", sent);
+        }
+
+        [Fact]
+        public void A_web_update_from_an_attendee_without_the_edit_permission_changes_nothing()
+        {
+            var context = SessionOf(ann, ann, bob);
+            var session = context.sessions.Rows.Single();
+            session.Name = "Review";
+            session.Type = (int)SessionType.Public;
+            session.Owner = ann;
+            session.ContentHost = ".studio";
+            // Bob's permissions as the session's cache holds them: he may mark up, no more.
+            session.CachedSessionPermissions.Add(new CachedSessionPermission { UserID = bob.UserID, PermissionType = (int)SessionPermissionType.Markup, Allow = true });
+            StudioContainer.Instance.WebAPIEventQueue = new RecordingQueue();
+            try
+            {
+                var answer = (SessionData)Run<StudioOperationUpdateSessionWeb, UpdateSessionWebRequest>(new UpdateSessionWebRequest { PublicSessionID = "123-456-789", SessionName = "Mine now" }, context, bob, "UpdateSessionWeb");
+                Assert.Equal("Review", answer.Name);
+            }
+            finally
+            {
+                StudioContainer.Instance.WebAPIEventQueue = null;
+            }
+            Assert.Equal("Review", session.Name);
+            Assert.Equal(0, context.Saves);
+        }
     }
 }

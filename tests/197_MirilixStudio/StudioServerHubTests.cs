@@ -18,6 +18,7 @@ namespace Mirilix.Tests.CollabServer
 {
     // The SignalR proxy: its hub runs 117's handlers for the calling connection, and its server
     // answers SignalR clients through the hub's clients and every other endpoint through the queue.
+    [Collection("SignalR proxy start")]
     public class StudioServerHubTests : IDisposable
     {
         class RecordingQueue : IStudioQueue

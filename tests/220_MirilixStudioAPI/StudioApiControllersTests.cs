@@ -83,5 +83,15 @@ namespace Mirilix.Tests.CollabWebApi
             var asked = Send(HttpMethod.Post, "documents/20/markupresources", "ann@example.com", "{\"MarkupResourceIDs\":[1,2]}");
             Assert.Equal(HttpStatusCode.BadRequest, asked.StatusCode);
         }
+
+        [Fact]
+        public void A_sessions_settings_update_needs_a_signed_in_caller_and_reaches_the_web_update_operation()
+        {
+            Assert.Equal(HttpStatusCode.Unauthorized, Send(HttpMethod.Put, "sessions/123-456-789", null, "{\"SessionName\":\"Final review\"}").StatusCode);
+
+            var reached = Send(HttpMethod.Put, "sessions/123-456-789", "ann@example.com", "{\"SessionName\":\"Final review\",\"RestrictAttendees\":true}");
+            Assert.Equal(HttpStatusCode.BadRequest, reached.StatusCode);
+            Assert.Equal(HttpExceptionUtility.GetMessageFor(99995), reached.ReasonPhrase);
+        }
     }
 }

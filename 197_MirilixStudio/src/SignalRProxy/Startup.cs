@@ -1,6 +1,5 @@
 using Mirilix.Studio.Data;
 using Mirilix.Studio.MSMQ;
-using Mirilix.Studio.Settings;
 using log4net;
 using Microsoft.Owin.Security.OAuth;
 using Owin;
@@ -22,7 +21,7 @@ namespace Mirilix.Studio.SignalRProxy
         {
             log4net.Config.XmlConfigurator.Configure();
 
-            Settings.Settings settings = Settings.Settings.GetFromCache();
+            Settings settings = Settings.GetFromCache();
 
             //create a new StudioServer object
             IStudioQueue queue;

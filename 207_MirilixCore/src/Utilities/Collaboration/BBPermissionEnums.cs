@@ -156,6 +156,7 @@ namespace Mirilix.Core.Utilities.Collaboration
 		/// </summary>
 		MarkupAlert,
 		Recover,
-		Configure
+		Configure,
+		EditCreatorSettings
 	}
 }
