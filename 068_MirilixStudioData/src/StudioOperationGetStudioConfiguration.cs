@@ -15,6 +15,8 @@ using Newtonsoft.Json;
 using log4net;
 using Mirilix.Utilities.UserAgent;
 using System.Data.Entity.Infrastructure;
+using Configuration = Mirilix.Studio.Data.ResponseObjects.Configuration;
+using User = Mirilix.Studio.Data.EntityModel.User;
 
 namespace Mirilix.Studio.Data
 {

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Data.Entity;
+using System.Data.Entity.Infrastructure;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Reflection;
@@ -12,6 +13,7 @@ using Mirilix.Studio.Data.EntityModel;
 using Xunit;
 using Session = Mirilix.Studio.Data.EntityModel.Session;
 using User = Mirilix.Studio.Data.EntityModel.User;
+using StoredConfiguration = Mirilix.Studio.Data.EntityModel.Configuration;
 
 namespace Mirilix.Tests.StudioData
 {
@@ -38,6 +40,7 @@ namespace Mirilix.Tests.StudioData
             public override T Add(T entity) { Rows.Add(entity); return entity; }
             public override T Remove(T entity) { Rows.Remove(entity); return entity; }
             public override IEnumerable<T> RemoveRange(IEnumerable<T> entities) { var gone = entities.ToList(); Rows.RemoveAll(gone.Contains); return gone; }
+            public override DbQuery<T> AsNoTracking() { return this; }
         }
 
         private class MemoryContext : StudioDbContext
@@ -57,6 +60,7 @@ namespace Mirilix.Tests.StudioData
             public ListSet<AttendeeStatusUpdate> statusUpdates = new ListSet<AttendeeStatusUpdate>();
             public ListSet<UserRole> roles = new ListSet<UserRole>();
             public ListSet<UserNotificationSubscription> subscriptions = new ListSet<UserNotificationSubscription>();
+            public ListSet<StoredConfiguration> configurations = new ListSet<StoredConfiguration>();
             public int Saves;
             public override DbSet<User> Users { get { return users; } set { } }
             public override DbSet<Group> Groups { get { return groups; } set { } }
@@ -73,6 +77,7 @@ namespace Mirilix.Tests.StudioData
             public override DbSet<AttendeeStatusUpdate> AttendeeStatusUpdate { get { return statusUpdates; } set { } }
             public override DbSet<UserRole> UserRoles { get { return roles; } set { } }
             public override DbSet<UserNotificationSubscription> UserNotificationSubscriptions { get { return subscriptions; } set { } }
+            public override DbSet<StoredConfiguration> Configurations { get { return configurations; } set { } }
             public override int SaveChanges() { return ++Saves; }
         }
 
@@ -447,6 +452,27 @@ namespace Mirilix.Tests.StudioData
             }
             Assert.Equal("Review", session.Name);
             Assert.Equal(0, context.Saves);
+        }
+
+        [Fact]
+        public void The_studio_configuration_lists_the_known_settings_in_order_with_the_users_own_values_over_the_organizations()
+        {
+            var context = new MemoryContext { users = new ListSet<User>(ann, bob) };
+            context.configurations.Rows.AddRange(new[]
+            {
+                new StoredConfiguration { UserID = -1, Name = Consts.UserConfigurationName.SESSIONTIMEOUTINSECONDS, Value = "3600" },
+                new StoredConfiguration { UserID = -1, Name = Consts.UserConfigurationName.CHAT_ENABLED, Value = "1" },
+                new StoredConfiguration { UserID = -1, Name = "udpSettings_encryptionKey", Value = "secret" },
+                new StoredConfiguration { UserID = 1, Name = Consts.UserConfigurationName.CHAT_ENABLED, Value = "0" },
+                new StoredConfiguration { UserID = 2, Name = Consts.UserConfigurationName.ALLOW_SSA, Value = "1" },
+            });
+
+            var forAnn = (Mirilix.Studio.Data.ResponseObjects.MirilixCollaborationResponse)Run<StudioOperationGetStudioConfiguration, GetStudioConfigurationRequest>(new GetStudioConfigurationRequest { UserToken = "token" }, context, ann, "ProcessRequest");
+            Assert.Equal(new[] { "CHAT_ENABLED=0", "SESSIONTIMEOUTINSECONDS=3600" }, forAnn.Configurations.Select(c => c.Name + "=" + c.Value));
+
+            // No token: the organization's settings alone.
+            var anonymous = (Mirilix.Studio.Data.ResponseObjects.MirilixCollaborationResponse)Run<StudioOperationGetStudioConfiguration, GetStudioConfigurationRequest>(new GetStudioConfigurationRequest(), context, ann, "ProcessRequest");
+            Assert.Equal(new[] { "CHAT_ENABLED=1", "SESSIONTIMEOUTINSECONDS=3600" }, anonymous.Configurations.Select(c => c.Name + "=" + c.Value));
         }
     }
 }

@@ -93,5 +93,13 @@ namespace Mirilix.Tests.CollabWebApi
             Assert.Equal(HttpStatusCode.BadRequest, reached.StatusCode);
             Assert.Equal(HttpExceptionUtility.GetMessageFor(99995), reached.ReasonPhrase);
         }
+
+        [Fact]
+        public void The_studio_configuration_is_served_to_an_anonymous_caller_through_its_operation()
+        {
+            var reached = Send(HttpMethod.Get, "configuration", null);
+            Assert.Equal(HttpStatusCode.BadRequest, reached.StatusCode);
+            Assert.Equal(HttpExceptionUtility.GetMessageFor(99995), reached.ReasonPhrase);
+        }
     }
 }

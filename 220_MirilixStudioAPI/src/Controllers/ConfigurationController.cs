@@ -1,4 +1,3 @@
-using Mirilix.Core.Utilities.Logging;
 using Mirilix.Studio.API.Model;
 using Mirilix.Studio.Data;
 using System;
