@@ -9,6 +9,14 @@ namespace Mirilix.Studio.Data
     /// </summary>
     public static class RealtimeEventForwarder
     {
+        /// <summary>
+        /// Names of the events the server handles (117's CEventList).
+        /// </summary>
+        public static class EventType
+        {
+            public const string BatchMarkupChange = "DocumentMarkupModifyEvent";
+        }
+
         private static byte[] GetJsonContent(string pName, Dictionary<string, string> pValues)
         {
             // Writes the event name into the caller's dictionary, so the caller sees the added

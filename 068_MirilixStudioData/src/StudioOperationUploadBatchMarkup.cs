@@ -119,7 +119,7 @@ namespace Mirilix.Studio.Data
 
         public ISessionGateway CreateSessionGateway()
         {
-            return new SessionGatewayRequiredVersion(StudioServerVersions.Version2Point0);
+            return new SessionGatewayRequiredVersion(StudioServerVersions.Version2_0);
         }
     }
 
@@ -271,7 +271,7 @@ namespace Mirilix.Studio.Data
                 userID = user.UserID,
                 documentID = existingMarkup.DocumentID,
                 Crc = existingMarkup.CRC,
-                NotifyType = wasDeleted ? MarkupNotifyTypeEnum.Created : MarkupNotifyTypeEnum.Modified,
+                NotifyType = wasDeleted ? MarkupNotifyTypeEnum.Add : MarkupNotifyTypeEnum.Update,
                 ResourceCount = existingMarkup.ResourceCount + resourceRequests.Count,
                 Size = existingMarkup.Size,
                 SortKey = existingMarkup.SortKey,
@@ -321,7 +321,7 @@ namespace Mirilix.Studio.Data
                 userID = user.UserID,
                 documentID = newMarkup.DocumentID,
                 Crc = newMarkup.CRC,
-                NotifyType = MarkupNotifyTypeEnum.Created,
+                NotifyType = MarkupNotifyTypeEnum.Add,
                 ResourceCount = newMarkup.ResourceCount + resourceRequests.Count,
                 Size = newMarkup.Size,
                 SortKey = newMarkup.SortKey,
@@ -402,14 +402,14 @@ namespace Mirilix.Studio.Data
                 throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             }
 
-            wasDeleted = existingMarkup.Status == MarkupStatus.MARKUP_REMOVED;
+            wasDeleted = existingMarkup.Status == MarkupStatus.Deleted;
 
             existingMarkup.PageNumber = uploadMarkupRequest.PageNumber;
             existingMarkup.Size = uploadMarkupRequest.Size;
             existingMarkup.CRC = uploadMarkupRequest.CRC;
             existingMarkup.Blob = uploadMarkupRequest.Blob;
             existingMarkup.Modified = DateTime.UtcNow;
-            existingMarkup.Status = MarkupStatus.MARKUP_NORMAL;
+            existingMarkup.Status = MarkupStatus.Active;
             existingMarkup.Deleted = null;
             existingMarkup.DeletedUser = null;
             if (uploadMarkupRequest.SortKey.HasValue)

@@ -61,6 +61,7 @@ namespace Mirilix.Tests.StudioData
             public ListSet<UserRole> roles = new ListSet<UserRole>();
             public ListSet<UserNotificationSubscription> subscriptions = new ListSet<UserNotificationSubscription>();
             public ListSet<StoredConfiguration> configurations = new ListSet<StoredConfiguration>();
+            public ListSet<Markup> markups = new ListSet<Markup>();
             public int Saves;
             public override DbSet<User> Users { get { return users; } set { } }
             public override DbSet<Group> Groups { get { return groups; } set { } }
@@ -78,6 +79,7 @@ namespace Mirilix.Tests.StudioData
             public override DbSet<UserRole> UserRoles { get { return roles; } set { } }
             public override DbSet<UserNotificationSubscription> UserNotificationSubscriptions { get { return subscriptions; } set { } }
             public override DbSet<StoredConfiguration> Configurations { get { return configurations; } set { } }
+            public override DbSet<Markup> Markups { get { return markups; } set { } }
             public override int SaveChanges() { return ++Saves; }
         }
 
@@ -473,6 +475,72 @@ namespace Mirilix.Tests.StudioData
             // No token: the organization's settings alone.
             var anonymous = (Mirilix.Studio.Data.ResponseObjects.MirilixCollaborationResponse)Run<StudioOperationGetStudioConfiguration, GetStudioConfigurationRequest>(new GetStudioConfigurationRequest(), context, ann, "ProcessRequest");
             Assert.Equal(new[] { "CHAT_ENABLED=1", "SESSIONTIMEOUTINSECONDS=3600" }, anonymous.Configurations.Select(c => c.Name + "=" + c.Value));
+        }
+
+        private Markup MarkupOf(Document document, int id, MarkupStatus status = MarkupStatus.Active)
+        {
+            var markup = new Markup { MarkupID = id, DocumentID = document.DocumentID, Document = document, Session = document.Session, SessionID = document.Session.SessionID, UserID = ann.UserID, Status = status, Blob = new byte[] { (byte)id, 1 }, CRC = "c" + id, Type = "Square", SortKey = id };
+            document.Markups.Add(markup);
+            return markup;
+        }
+
+        [Fact]
+        public void A_page_of_a_documents_markups_starts_after_its_markup_id_leaves_deleted_ones_out_and_carries_the_content()
+        {
+            var context = SessionOf(ann);
+            var session = context.sessions.Rows.Single();
+            var document = new Document { DocumentID = 20, Session = session };
+            var other = new Document { DocumentID = 21, Session = session };
+            context.documents.Rows.AddRange(new[] { document, other });
+            context.markups.Rows.AddRange(new[] { MarkupOf(document, 1), MarkupOf(document, 2), MarkupOf(document, 3, MarkupStatus.Deleted), MarkupOf(other, 4), MarkupOf(document, 5), MarkupOf(document, 6) });
+
+            var page = (Mirilix.Studio.Data.ResponseObjects.MirilixCollaborationResponse)Run<StudioOperationDownloadMarkupPage, DownloadMarkupPageRequest>(new DownloadMarkupPageRequest { DocumentID = 20, FromID = 1, count = 2 }, context, ann, "DownloadMarkupPage");
+            Assert.Equal(new[] { 2, 5 }, page.Markups.Select(m => m.MarkupID));
+            Assert.Equal(Convert.ToBase64String(new byte[] { 5, 1 }), page.Markups[1].Blob);
+
+            var rest = (Mirilix.Studio.Data.ResponseObjects.MirilixCollaborationResponse)Run<StudioOperationDownloadMarkupPage, DownloadMarkupPageRequest>(new DownloadMarkupPageRequest { DocumentID = 20, FromID = 2 }, context, ann, "DownloadMarkupPage");
+            Assert.Equal(new[] { 5, 6 }, rest.Markups.Select(m => m.MarkupID));
+        }
+
+        [Fact]
+        public void A_markup_batch_adds_new_markups_revives_deleted_ones_and_tells_the_server_whom_not_to_notify()
+        {
+            var context = SessionOf(ann, ann, bob);
+            var session = context.sessions.Rows.Single();
+            session.PublicID = "123-456-789";
+            var document = new Document { DocumentID = 20, Session = session };
+            context.documents.Rows.Add(document);
+            var kept = MarkupOf(document, 2);
+            var deleted = MarkupOf(document, 3, MarkupStatus.Deleted);
+            context.markups.Rows.AddRange(new[] { kept, deleted });
+            var request = new UploadBatchMarkupRequest();
+            request.Requests.Add(Tuple.Create(new UploadMarkupRequest { DocumentID = 20, MarkupID = -1, Blob = new byte[] { 9 }, CRC = "n", Type = "Circle", PageNumber = 1 }, new List<UploadMarkupResourceRequest>()));
+            request.Requests.Add(Tuple.Create(new UploadMarkupRequest { DocumentID = 20, MarkupID = 2, Blob = new byte[] { 8 }, CRC = "k", Type = "Square", PageNumber = 2 }, new List<UploadMarkupResourceRequest>()));
+            request.Requests.Add(Tuple.Create(new UploadMarkupRequest { DocumentID = 20, MarkupID = 3, Blob = new byte[] { 7 }, CRC = "d", Type = "Square", PageNumber = 3 }, new List<UploadMarkupResourceRequest>()));
+            var queue = new RecordingQueue();
+            StudioContainer.Instance.WebAPIEventQueue = queue;
+            UploadBatchMarkupResponse answer;
+            try
+            {
+                answer = (UploadBatchMarkupResponse)Run<StudioOperationUploadBatchMarkup, UploadBatchMarkupRequest>(request, context, ann, "ExecuteInner");
+            }
+            finally
+            {
+                StudioContainer.Instance.WebAPIEventQueue = null;
+            }
+
+            Assert.Equal(3, answer.Responses.Count);
+            var added = context.markups.Rows.Single(m => m.CRC == "n");
+            Assert.Equal(4.0, added.SortKey);
+            Assert.Equal(new byte[] { 8 }, kept.Blob);
+            Assert.Equal(MarkupStatus.Active, deleted.Status);
+
+            var sent = Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, string>>(Assert.Single(queue.Sent));
+            Assert.Equal("DocumentMarkupModifyEvent", sent["EventName"]);
+            Assert.Equal("123-456-789", sent[CCommands.KEY_SESSION_ID]);
+            Assert.Equal("1", sent[CCommands.KEY_USER_ID]);
+            var told = Newtonsoft.Json.JsonConvert.DeserializeObject<List<MarkupNotification>>(sent[CCommands.KEY_MARKUP_LIST]);
+            Assert.Equal(new[] { "Add", "Update", "Add" }, told.Select(n => n.NotifyType.ToString()));
         }
     }
 }

@@ -101,5 +101,15 @@ namespace Mirilix.Tests.CollabWebApi
             Assert.Equal(HttpStatusCode.BadRequest, reached.StatusCode);
             Assert.Equal(HttpExceptionUtility.GetMessageFor(99995), reached.ReasonPhrase);
         }
+
+        [Fact]
+        public void A_page_of_a_documents_markups_needs_a_signed_in_caller_and_reaches_its_operation()
+        {
+            Assert.Equal(HttpStatusCode.Unauthorized, Send(HttpMethod.Get, "documents/20/markups?fromID=1&count=2", null).StatusCode);
+
+            var reached = Send(HttpMethod.Get, "documents/20/markups?fromID=1&count=2", "ann@example.com");
+            Assert.Equal(HttpStatusCode.BadRequest, reached.StatusCode);
+            Assert.Equal(HttpExceptionUtility.GetMessageFor(99995), reached.ReasonPhrase);
+        }
     }
 }

@@ -157,6 +157,7 @@ namespace Mirilix.Core.Utilities.Collaboration
 		MarkupAlert,
 		Recover,
 		Configure,
-		EditCreatorSettings
+		EditCreatorSettings,
+		Write
 	}
 }
