@@ -76,9 +76,9 @@ namespace Mirilix.Studio.Data
         /// </summary>
         public ISessionGateway CreateSessionGateway()
         {
-            return new SessionGatewayComposite(
+            return new SessionGatewayComposite(new ISessionGateway[] {
                 new SessionGatewayRequiredContentHost(".studio")
-            );
+            });
         }
     }
 }

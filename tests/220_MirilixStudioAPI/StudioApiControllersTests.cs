@@ -111,5 +111,15 @@ namespace Mirilix.Tests.CollabWebApi
             Assert.Equal(HttpStatusCode.BadRequest, reached.StatusCode);
             Assert.Equal(HttpExceptionUtility.GetMessageFor(99995), reached.ReasonPhrase);
         }
+
+        [Fact]
+        public void A_sessions_documents_need_a_signed_in_caller_and_the_list_reaches_its_operation()
+        {
+            Assert.Equal(HttpStatusCode.Unauthorized, Send(HttpMethod.Get, "sessions/123-456-789/documents", null).StatusCode);
+
+            var reached = Send(HttpMethod.Get, "sessions/123-456-789/documents", "ann@example.com");
+            Assert.Equal(HttpStatusCode.BadRequest, reached.StatusCode);
+            Assert.Equal(HttpExceptionUtility.GetMessageFor(99995), reached.ReasonPhrase);
+        }
     }
 }

@@ -3,13 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
 using System.Web.Http;
-using Mirilix.Studio.Infrastructure;
 using Mirilix.Studio.API.Model;
 using System.Text;
 using System.Threading.Tasks;
 using Mirilix.Studio.Data;
 using Mirilix.Studio.Data.ResponseObjects;
-using Mirilix.Studio.API.MultipartUpload;
 
 namespace Mirilix.Studio.API.Controllers
 {

@@ -93,5 +93,10 @@ namespace Mirilix.Studio.Data.ResponseObjects
         /// The project item ID.
         /// </value>
         public int? ProjectItemID { get; set; }
+
+        /// <summary>
+        /// The document's tile manifest and rendering state, where it has tiles.
+        /// </summary>
+        public S3TiledObject TileInformation { get; set; }
     }
 }
