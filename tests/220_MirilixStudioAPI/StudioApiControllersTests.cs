@@ -121,5 +121,18 @@ namespace Mirilix.Tests.CollabWebApi
             Assert.Equal(HttpStatusCode.BadRequest, reached.StatusCode);
             Assert.Equal(HttpExceptionUtility.GetMessageFor(99995), reached.ReasonPhrase);
         }
+
+        [Fact]
+        public void A_projects_groups_need_a_signed_in_caller_and_reach_their_operations()
+        {
+            Assert.Equal(HttpStatusCode.Unauthorized, Send(HttpMethod.Get, "projects/P-1/groups", null).StatusCode);
+
+            var groups = Send(HttpMethod.Get, "projects/P-1/groups", "ann@example.com");
+            Assert.Equal(HttpStatusCode.BadRequest, groups.StatusCode);
+            Assert.Equal(HttpExceptionUtility.GetMessageFor(99995), groups.ReasonPhrase);
+
+            var group = Send(HttpMethod.Get, "projects/P-1/groups/$VGVhbQ==", "ann@example.com");
+            Assert.Equal(HttpStatusCode.BadRequest, group.StatusCode);
+        }
     }
 }

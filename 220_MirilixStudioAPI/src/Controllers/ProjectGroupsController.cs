@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Mirilix.Studio.API.Model;
-using Microsoft.Owin.Security;
 using Mirilix.Studio.Data;
 using Mirilix.Studio.Data.ResponseObjects;
 
