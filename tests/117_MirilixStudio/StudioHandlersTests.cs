@@ -158,5 +158,35 @@ namespace Mirilix.Tests.CollabServer
             Assert.Equal(new[] { "C:abc", "C:def" }, replies.Select(r => r.Item1).OrderBy(e => e).ToArray());
             Assert.All(replies, r => Assert.Equal("refresh_docs", r.Item2.Command));
         }
+
+        [Fact]
+        public void A_markup_batch_from_the_data_layer_goes_to_every_other_attendee_markup_by_markup_for_a_client_without_batches()
+        {
+            var session = new ServerSession { PublicID = "123-456-789", SessionID = 7 };
+            cache.sessions.Rows.Add(session);
+            Attendee(5, "abc", session).UserAgent = "Revu/20.0";
+            Attendee(6, "xyz", session).UserAgent = "Revu/20.0";
+            var markups = new List<Mirilix.Studio.Data.MarkupNotification>
+            {
+                new Mirilix.Studio.Data.MarkupNotification { MarkupID = 41, documentID = 20, NotifyType = CCommands.MarkupNotifyTypeEnum.Add, Crc = "c41", Type = "Circle" },
+                new Mirilix.Studio.Data.MarkupNotification { MarkupID = 42, documentID = 20, NotifyType = CCommands.MarkupNotifyTypeEnum.Update, Crc = "c42", Type = "Square" },
+            };
+            // The event's data as the batch upload operation fires it.
+            var data = new Dictionary<string, string>
+            {
+                { Mirilix.Studio.Data.SpecialPacket.Params.DocID, "123-456-789" },
+                { Mirilix.Studio.Data.SpecialPacket.Params.ExcludeUser, "5" },
+                { Mirilix.Studio.Data.SpecialPacket.Params.MarkupList, Newtonsoft.Json.JsonConvert.SerializeObject(markups) },
+            };
+
+            Run(new WebAPIEventBatchMarkup(server, data));
+
+            var replies = Replies();
+            Assert.All(replies, r => Assert.Equal("C:xyz", r.Item1));
+            Assert.Equal(new[] { "EBMA", CCommands.CMD_EVENT_MARKUP_NOTIFY, CCommands.CMD_EVENT_MARKUP_NOTIFY, "EBMA" }, replies.Select(r => r.Item2.Command));
+            Assert.Equal("41", replies[1].Item2.Data[CCommands.KEY_MARKUP_ID]);
+            Assert.Equal("20", replies[1].Item2.Data[CCommands.KEY_DOCUMENT_ID]);
+            Assert.Equal("42", replies[2].Item2.Data[CCommands.KEY_MARKUP_ID]);
+        }
     }
 }
