@@ -20,6 +20,8 @@ namespace Mirilix.Studio.API.Model
         // A folder whose files carry their own permissions: each file's permission decides, not the folder's
         FileOnly = 5,
         // The same level as the permission checks name it: the folder has no permission of its own
-        Missing = 5
+        Missing = 5,
+        // What the Web API's folder permission updates send for a folder whose level is cleared: no level, as UnSet
+        None = 0
     }
 }

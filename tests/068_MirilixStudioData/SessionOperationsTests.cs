@@ -62,6 +62,10 @@ namespace Mirilix.Tests.StudioData
             public ListSet<UserNotificationSubscription> subscriptions = new ListSet<UserNotificationSubscription>();
             public ListSet<StoredConfiguration> configurations = new ListSet<StoredConfiguration>();
             public ListSet<Markup> markups = new ListSet<Markup>();
+            public ListSet<Project> projects = new ListSet<Project>();
+            public ListSet<ProjectUserPermission> projectUserPermissions = new ListSet<ProjectUserPermission>();
+            public ListSet<ProjectGroupPermission> projectGroupPermissions = new ListSet<ProjectGroupPermission>();
+            public ListSet<CachedProjectPermission> cachedProjectPermissions = new ListSet<CachedProjectPermission>();
             public int Saves;
             public override DbSet<User> Users { get { return users; } set { } }
             public override DbSet<Group> Groups { get { return groups; } set { } }
@@ -80,6 +84,10 @@ namespace Mirilix.Tests.StudioData
             public override DbSet<UserNotificationSubscription> UserNotificationSubscriptions { get { return subscriptions; } set { } }
             public override DbSet<StoredConfiguration> Configurations { get { return configurations; } set { } }
             public override DbSet<Markup> Markups { get { return markups; } set { } }
+            public override DbSet<Project> Projects { get { return projects; } set { } }
+            public override DbSet<ProjectUserPermission> ProjectUserPermissions { get { return projectUserPermissions; } set { } }
+            public override DbSet<ProjectGroupPermission> ProjectGroupPermissions { get { return projectGroupPermissions; } set { } }
+            public override DbSet<CachedProjectPermission> CachedProjectPermissions { get { return cachedProjectPermissions; } set { } }
             public override int SaveChanges() { return ++Saves; }
         }
 
@@ -541,6 +549,32 @@ namespace Mirilix.Tests.StudioData
             Assert.Equal("1", sent[CCommands.KEY_USER_ID]);
             var told = Newtonsoft.Json.JsonConvert.DeserializeObject<List<MarkupNotification>>(sent[CCommands.KEY_MARKUP_LIST]);
             Assert.Equal(new[] { "Add", "Update", "Add" }, told.Select(n => n.NotifyType.ToString()));
+        }
+
+        [Fact]
+        public void A_project_permission_is_staged_for_the_named_user_or_the_callers_own_group_before_the_cache_reset_goes_to_the_database()
+        {
+            var context = new MemoryContext { users = new ListSet<User>(ann, bob) };
+            context.projects.Rows.Add(new Project { ProjectID = 9, PublicID = "P-1", UserID = ann.UserID, Owner = ann });
+            context.groups.Rows.Add(new Group { GroupID = 3, Name = "Team", Owner = ann });
+            context.groups.Rows.Add(new Group { GroupID = 4, Name = "Others", Owner = bob });
+
+            // The project's folder permission cache is reset by a database command: nothing in memory answers it.
+            Assert.ThrowsAny<Exception>(() => Run<StudioOperationUpdateProjectUserPermission, UpdateProjectUserPermissionRequest>(new UpdateProjectUserPermissionRequest { PublicProjectID = "P-1", UserEmail = "bob@example.com", PermissionType = ProjectPermissionType.ReviseFiles, PermissionSetting = PermissionSetting.Deny }, context, ann, "AddOrUpdatePermission"));
+            var forBob = Assert.Single(context.projectUserPermissions.Rows);
+            Assert.Same(bob, forBob.User);
+            Assert.Equal((int)ProjectPermissionType.ReviseFiles, forBob.PermissionType);
+            Assert.False(forBob.Allow);
+
+            Assert.Equal(CErrorCodes.ERROR_C_NOUSER, Refusal(() => Run<StudioOperationUpdateProjectUserPermission, UpdateProjectUserPermissionRequest>(new UpdateProjectUserPermissionRequest { PublicProjectID = "P-1", UserEmail = "carl@example.com", PermissionType = ProjectPermissionType.ReviseFiles, PermissionSetting = PermissionSetting.Allow }, context, ann, "AddOrUpdatePermission")));
+
+            Assert.ThrowsAny<Exception>(() => Run<StudioOperationUpdateProjectGroupPermission, UpdateProjectGroupPermissionRequest>(new UpdateProjectGroupPermissionRequest { PublicProjectID = "P-1", GroupName = "Team", PermissionType = ProjectPermissionType.AddItems, PermissionSetting = PermissionSetting.Allow }, context, ann, "AddOrUpdatePermission"));
+            var forTeam = Assert.Single(context.projectGroupPermissions.Rows);
+            Assert.Equal("Team", forTeam.Group.Name);
+            Assert.True(forTeam.Allow);
+
+            Assert.Equal(CErrorCodes.ERROR_C_NOGROUP, Refusal(() => Run<StudioOperationUpdateProjectGroupPermission, UpdateProjectGroupPermissionRequest>(new UpdateProjectGroupPermissionRequest { PublicProjectID = "P-1", GroupName = "Others", PermissionType = ProjectPermissionType.AddItems, PermissionSetting = PermissionSetting.Allow }, context, ann, "AddOrUpdatePermission")));
+            Assert.Single(context.projectGroupPermissions.Rows);
         }
     }
 }

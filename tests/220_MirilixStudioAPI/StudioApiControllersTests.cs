@@ -134,5 +134,19 @@ namespace Mirilix.Tests.CollabWebApi
             var group = Send(HttpMethod.Get, "projects/P-1/groups/$VGVhbQ==", "ann@example.com");
             Assert.Equal(HttpStatusCode.BadRequest, group.StatusCode);
         }
+
+        [Fact]
+        public void A_projects_permission_updates_need_a_signed_in_caller_and_reach_their_operations()
+        {
+            Assert.Equal(HttpStatusCode.Unauthorized, Send(HttpMethod.Put, "projects/P-1/permissions/user/$Ym9iQGV4YW1wbGUuY29t", null, "{\"PermissionType\":3,\"PermissionSetting\":0,\"PermissionVersion\":2}").StatusCode);
+
+            var user = Send(HttpMethod.Put, "projects/P-1/permissions/user/$Ym9iQGV4YW1wbGUuY29t", "ann@example.com", "{\"PermissionType\":3,\"PermissionSetting\":0,\"PermissionVersion\":2}");
+            Assert.Equal(HttpStatusCode.BadRequest, user.StatusCode);
+            Assert.Equal(HttpExceptionUtility.GetMessageFor(99995), user.ReasonPhrase);
+
+            var groupFolders = Send(HttpMethod.Put, "projects/P-1/permissions/folder/group/$VGVhbQ==", "ann@example.com", "{\"Permissions\":{\"0\":3,\"12\":0}}");
+            Assert.Equal(HttpStatusCode.BadRequest, groupFolders.StatusCode);
+            Assert.Equal(HttpExceptionUtility.GetMessageFor(99995), groupFolders.ReasonPhrase);
+        }
     }
 }

@@ -33,8 +33,8 @@ namespace Mirilix.Studio.API.Controllers
             {
                 PublicProjectID = projectID,
                 GroupName = RestStringEncoding.RestStringDecode(groupName),
-                PermissionSetting = value.PermissionSetting,
-                PermissionType = value.PermissionType,
+                PermissionSetting = (Mirilix.Core.Utilities.Collaboration.PermissionSetting)value.PermissionSetting,
+                PermissionType = (Mirilix.Core.Utilities.Collaboration.ProjectPermissionType)value.PermissionType,
                 PermissionVersion = value.PermissionVersion
             };
 
@@ -143,8 +143,8 @@ namespace Mirilix.Studio.API.Controllers
             var request = new UpdateProjectPermissionRequest
             {
                 PublicProjectID = projectID,
-                PermissionSetting = value.PermissionSetting,
-                PermissionType = value.PermissionType,
+                PermissionSetting = (Mirilix.Core.Utilities.Collaboration.PermissionSetting)value.PermissionSetting,
+                PermissionType = (Mirilix.Core.Utilities.Collaboration.ProjectPermissionType)value.PermissionType,
                 PermissionVersion = value.PermissionVersion
             };
 
@@ -243,8 +243,8 @@ namespace Mirilix.Studio.API.Controllers
             {
                 PublicProjectID = projectID,
                 UserEmail = RestStringEncoding.RestStringDecode(email),
-                PermissionSetting = value.PermissionSetting,
-                PermissionType = value.PermissionType,
+                PermissionSetting = (Mirilix.Core.Utilities.Collaboration.PermissionSetting)value.PermissionSetting,
+                PermissionType = (Mirilix.Core.Utilities.Collaboration.ProjectPermissionType)value.PermissionType,
                 PermissionVersion = value.PermissionVersion
             };
 
