@@ -5,8 +5,7 @@ using System;
 using Mirilix.Core.Localization.Properties;
 using Mirilix.Core.Utilities;
 using ZenneTra;
-using Mirilix.Revu;
-using Mirilix.Windows.Dialogs;
+using Mirilix.Framework.Dialogs;
 
 namespace Mirilix.Windows.OCR
 {
