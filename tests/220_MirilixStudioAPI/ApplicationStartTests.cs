@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Web.Http;
@@ -11,7 +13,9 @@ namespace Mirilix.Tests.CollabWebApi
 {
     /// <summary>
     /// The Web API's application start, as the web server calls it: logging, areas, the attribute
-    /// routes of every controller and the exception logger on the global configuration.
+    /// routes of every controller and the exception logger on the global configuration. The web
+    /// server gives each application its own application domain (the global configuration is one
+    /// per domain, and another site's test sets up its own), so the test does too.
     /// </summary>
     public class ApplicationStartTests
     {
@@ -21,19 +25,34 @@ namespace Mirilix.Tests.CollabWebApi
             public ICollection<Assembly> GetAssemblies() { return new[] { typeof(WebApiApplication).Assembly }; }
         }
 
+        public class Site : MarshalByRefObject
+        {
+            public string[] Start()
+            {
+                GlobalConfiguration.Configuration.Services.Replace(typeof(IAssembliesResolver), new BinAssemblies());
+                var application = new WebApiApplication();
+                typeof(WebApiApplication).GetMethod("Application_Start", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(application, null);
+
+                var routes = GlobalConfiguration.Configuration.Services.GetApiExplorer().ApiDescriptions.Select(d => d.HttpMethod + " " + d.RelativePath);
+                var loggers = GlobalConfiguration.Configuration.Services.GetServices(typeof(IExceptionLogger)).Select(l => "logger " + l.GetType().Name);
+                return routes.Concat(loggers).ToArray();
+            }
+        }
+
         [Fact]
         public void The_application_start_serves_the_controllers_attribute_routes_and_logs_unhandled_errors()
         {
-            GlobalConfiguration.Configuration.Services.Replace(typeof(IAssembliesResolver), new BinAssemblies());
-            var application = new WebApiApplication();
-            typeof(WebApiApplication).GetMethod("Application_Start", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(application, null);
+            string bin = Path.GetDirectoryName(new Uri(typeof(ApplicationStartTests).Assembly.CodeBase).LocalPath);
+            var setup = new AppDomainSetup { ApplicationBase = bin, ConfigurationFile = Path.Combine(bin, "Mirilix.Tests.dll.config") };
+            // Left loaded until the test run ends: unloading a domain under Mono upsets the ambient transactions of later tests.
+            AppDomain domain = AppDomain.CreateDomain("Studio API", null, setup);
+            var site = (Site)domain.CreateInstanceAndUnwrap(typeof(Site).Assembly.FullName, typeof(Site).FullName);
+            var served = site.Start().ToList();
 
-            var routes = GlobalConfiguration.Configuration.Services.GetApiExplorer().ApiDescriptions.Select(d => d.HttpMethod + " " + d.RelativePath).ToList();
-            Assert.Contains("GET configuration", routes);
-            Assert.Contains("PUT sessions/{id}", routes);
-            Assert.Contains(routes, r => r.StartsWith("GET documents/{documentID}/markups"));
-
-            Assert.Contains(GlobalConfiguration.Configuration.Services.GetServices(typeof(IExceptionLogger)), l => l is ApiExceptionLogger);
+            Assert.Contains("GET configuration", served);
+            Assert.Contains("PUT sessions/{id}", served);
+            Assert.Contains(served, r => r.StartsWith("GET documents/{documentID}/markups"));
+            Assert.Contains("logger ApiExceptionLogger", served);
         }
     }
 }
