@@ -83,5 +83,70 @@ namespace Mirilix.Tests.CollabWebApi
             var asked = Send(HttpMethod.Post, "documents/20/markupresources", "ann@example.com", "{\"MarkupResourceIDs\":[1,2]}");
             Assert.Equal(HttpStatusCode.BadRequest, asked.StatusCode);
         }
+
+        [Fact]
+        public void A_sessions_settings_update_needs_a_signed_in_caller_and_reaches_the_web_update_operation()
+        {
+            Assert.Equal(HttpStatusCode.Unauthorized, Send(HttpMethod.Put, "sessions/123-456-789", null, "{\"SessionName\":\"Final review\"}").StatusCode);
+
+            var reached = Send(HttpMethod.Put, "sessions/123-456-789", "ann@example.com", "{\"SessionName\":\"Final review\",\"RestrictAttendees\":true}");
+            Assert.Equal(HttpStatusCode.BadRequest, reached.StatusCode);
+            Assert.Equal(HttpExceptionUtility.GetMessageFor(99995), reached.ReasonPhrase);
+        }
+
+        [Fact]
+        public void The_studio_configuration_is_served_to_an_anonymous_caller_through_its_operation()
+        {
+            var reached = Send(HttpMethod.Get, "configuration", null);
+            Assert.Equal(HttpStatusCode.BadRequest, reached.StatusCode);
+            Assert.Equal(HttpExceptionUtility.GetMessageFor(99995), reached.ReasonPhrase);
+        }
+
+        [Fact]
+        public void A_page_of_a_documents_markups_needs_a_signed_in_caller_and_reaches_its_operation()
+        {
+            Assert.Equal(HttpStatusCode.Unauthorized, Send(HttpMethod.Get, "documents/20/markups?fromID=1&count=2", null).StatusCode);
+
+            var reached = Send(HttpMethod.Get, "documents/20/markups?fromID=1&count=2", "ann@example.com");
+            Assert.Equal(HttpStatusCode.BadRequest, reached.StatusCode);
+            Assert.Equal(HttpExceptionUtility.GetMessageFor(99995), reached.ReasonPhrase);
+        }
+
+        [Fact]
+        public void A_sessions_documents_need_a_signed_in_caller_and_the_list_reaches_its_operation()
+        {
+            Assert.Equal(HttpStatusCode.Unauthorized, Send(HttpMethod.Get, "sessions/123-456-789/documents", null).StatusCode);
+
+            var reached = Send(HttpMethod.Get, "sessions/123-456-789/documents", "ann@example.com");
+            Assert.Equal(HttpStatusCode.BadRequest, reached.StatusCode);
+            Assert.Equal(HttpExceptionUtility.GetMessageFor(99995), reached.ReasonPhrase);
+        }
+
+        [Fact]
+        public void A_projects_groups_need_a_signed_in_caller_and_reach_their_operations()
+        {
+            Assert.Equal(HttpStatusCode.Unauthorized, Send(HttpMethod.Get, "projects/P-1/groups", null).StatusCode);
+
+            var groups = Send(HttpMethod.Get, "projects/P-1/groups", "ann@example.com");
+            Assert.Equal(HttpStatusCode.BadRequest, groups.StatusCode);
+            Assert.Equal(HttpExceptionUtility.GetMessageFor(99995), groups.ReasonPhrase);
+
+            var group = Send(HttpMethod.Get, "projects/P-1/groups/$VGVhbQ==", "ann@example.com");
+            Assert.Equal(HttpStatusCode.BadRequest, group.StatusCode);
+        }
+
+        [Fact]
+        public void A_projects_permission_updates_need_a_signed_in_caller_and_reach_their_operations()
+        {
+            Assert.Equal(HttpStatusCode.Unauthorized, Send(HttpMethod.Put, "projects/P-1/permissions/user/$Ym9iQGV4YW1wbGUuY29t", null, "{\"PermissionType\":3,\"PermissionSetting\":0,\"PermissionVersion\":2}").StatusCode);
+
+            var user = Send(HttpMethod.Put, "projects/P-1/permissions/user/$Ym9iQGV4YW1wbGUuY29t", "ann@example.com", "{\"PermissionType\":3,\"PermissionSetting\":0,\"PermissionVersion\":2}");
+            Assert.Equal(HttpStatusCode.BadRequest, user.StatusCode);
+            Assert.Equal(HttpExceptionUtility.GetMessageFor(99995), user.ReasonPhrase);
+
+            var groupFolders = Send(HttpMethod.Put, "projects/P-1/permissions/folder/group/$VGVhbQ==", "ann@example.com", "{\"Permissions\":{\"0\":3,\"12\":0}}");
+            Assert.Equal(HttpStatusCode.BadRequest, groupFolders.StatusCode);
+            Assert.Equal(HttpExceptionUtility.GetMessageFor(99995), groupFolders.ReasonPhrase);
+        }
     }
 }

@@ -156,6 +156,8 @@ namespace Mirilix.Core.Utilities.Collaboration
 		/// </summary>
 		MarkupAlert,
 		Recover,
-		Configure
+		Configure,
+		EditCreatorSettings,
+		Write
 	}
 }
