@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Data.Entity;
+using System.Data.Entity.Infrastructure;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Reflection;
@@ -12,6 +13,7 @@ using Mirilix.Studio.Data.EntityModel;
 using Xunit;
 using Session = Mirilix.Studio.Data.EntityModel.Session;
 using User = Mirilix.Studio.Data.EntityModel.User;
+using StoredConfiguration = Mirilix.Studio.Data.EntityModel.Configuration;
 
 namespace Mirilix.Tests.StudioData
 {
@@ -38,6 +40,7 @@ namespace Mirilix.Tests.StudioData
             public override T Add(T entity) { Rows.Add(entity); return entity; }
             public override T Remove(T entity) { Rows.Remove(entity); return entity; }
             public override IEnumerable<T> RemoveRange(IEnumerable<T> entities) { var gone = entities.ToList(); Rows.RemoveAll(gone.Contains); return gone; }
+            public override DbQuery<T> AsNoTracking() { return this; }
         }
 
         private class MemoryContext : StudioDbContext
@@ -57,6 +60,12 @@ namespace Mirilix.Tests.StudioData
             public ListSet<AttendeeStatusUpdate> statusUpdates = new ListSet<AttendeeStatusUpdate>();
             public ListSet<UserRole> roles = new ListSet<UserRole>();
             public ListSet<UserNotificationSubscription> subscriptions = new ListSet<UserNotificationSubscription>();
+            public ListSet<StoredConfiguration> configurations = new ListSet<StoredConfiguration>();
+            public ListSet<Markup> markups = new ListSet<Markup>();
+            public ListSet<Project> projects = new ListSet<Project>();
+            public ListSet<ProjectUserPermission> projectUserPermissions = new ListSet<ProjectUserPermission>();
+            public ListSet<ProjectGroupPermission> projectGroupPermissions = new ListSet<ProjectGroupPermission>();
+            public ListSet<CachedProjectPermission> cachedProjectPermissions = new ListSet<CachedProjectPermission>();
             public int Saves;
             public override DbSet<User> Users { get { return users; } set { } }
             public override DbSet<Group> Groups { get { return groups; } set { } }
@@ -73,6 +82,12 @@ namespace Mirilix.Tests.StudioData
             public override DbSet<AttendeeStatusUpdate> AttendeeStatusUpdate { get { return statusUpdates; } set { } }
             public override DbSet<UserRole> UserRoles { get { return roles; } set { } }
             public override DbSet<UserNotificationSubscription> UserNotificationSubscriptions { get { return subscriptions; } set { } }
+            public override DbSet<StoredConfiguration> Configurations { get { return configurations; } set { } }
+            public override DbSet<Markup> Markups { get { return markups; } set { } }
+            public override DbSet<Project> Projects { get { return projects; } set { } }
+            public override DbSet<ProjectUserPermission> ProjectUserPermissions { get { return projectUserPermissions; } set { } }
+            public override DbSet<ProjectGroupPermission> ProjectGroupPermissions { get { return projectGroupPermissions; } set { } }
+            public override DbSet<CachedProjectPermission> CachedProjectPermissions { get { return cachedProjectPermissions; } set { } }
             public override int SaveChanges() { return ++Saves; }
         }
 
@@ -369,6 +384,197 @@ namespace Mirilix.Tests.StudioData
             var approved = Assert.Single(context.restricted.Rows);
             Assert.Equal("bob@example.com", approved.Email);
             Assert.Equal((int)RestrictedUserStatus.Allow, approved.Status);
+        }
+
+        // The realtime event queue: each message sent is kept.
+        private class RecordingQueue : Mirilix.Studio.IStudioQueue
+        {
+            public readonly List<string> Sent = new List<string>();
+            public bool Initialize(string pConnectionString, System.Threading.CancellationToken pToken) { return true; }
+            public void DeclareQueue(string queueName) { }
+            public void Send(string pQueue, string pCorrelationId, byte[] pBuffer, int pBytes) { Sent.Add(System.Text.Encoding.UTF8.GetString(pBuffer, 0, pBytes)); }
+            public void Send(string pQueue, byte[] pBuffer, int pBytes) { Send(pQueue, null, pBuffer, pBytes); }
+            public void BeginReceive(string pQueue, Action<string, byte[]> pOnReceive) { }
+            public void Dispose() { }
+        }
+
+        [Fact]
+        public void The_owner_restricts_renames_and_dates_a_session_from_the_web_and_the_change_goes_out_as_a_realtime_event()
+        {
+            var context = SessionOf(ann, ann, bob);
+            var session = context.sessions.Rows.Single();
+            session.Name = "Review";
+            session.Type = (int)SessionType.Public;
+            session.Owner = ann;
+            session.ContentHost = ".studio";
+            session.ExpirationReminderCount = 2;
+            var end = new DateTime(2100, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+            var queue = new RecordingQueue();
+            StudioContainer.Instance.WebAPIEventQueue = queue;
+            try
+            {
+                var answer = (SessionData)Run<StudioOperationUpdateSessionWeb, UpdateSessionWebRequest>(new UpdateSessionWebRequest { PublicSessionID = "123-456-789", SessionName = "Final review", RestrictAttendees = true, ExpirationDate = end.Ticks }, context, ann, "UpdateSessionWeb");
+                Assert.Equal("Final review", answer.Name);
+                Assert.Equal(1, answer.Type);
+            }
+            finally
+            {
+                StudioContainer.Instance.WebAPIEventQueue = null;
+            }
+
+            Assert.Equal(1, session.Type);
+            Assert.Equal(end, session.SessionEndDate);
+            Assert.Equal(0, session.ExpirationReminderCount);
+            Assert.False(session.Expired);
+            // The caller (the owner) is not put on the restricted list; the other attendee is.
+            var listed = Assert.Single(context.restricted.Rows);
+            Assert.Equal("bob@example.com", listed.Email);
+            Assert.Equal(1, listed.Status);
+
+            var sent = Assert.Single(queue.Sent);
+            Assert.Contains("\"EventName\":\"REALTIME_SET_SESSION\"", sent);
+            Assert.Contains("\"NAME\":\"Final review\"", sent);
+            Assert.Contains("\"IS_LOCKED\":\"True\"", sent);
+            Assert.Contains("\"SESSION_END_DATE\":\"" + end.Ticks + "\"", sent);
+            Assert.Contains("\"UID\":\"1\"", sent);
+        }
+
+        [Fact]
+        public void A_web_update_from_an_attendee_without_the_edit_permission_changes_nothing()
+        {
+            var context = SessionOf(ann, ann, bob);
+            var session = context.sessions.Rows.Single();
+            session.Name = "Review";
+            session.Type = (int)SessionType.Public;
+            session.Owner = ann;
+            session.ContentHost = ".studio";
+            // Bob's permissions as the session's cache holds them: he may mark up, no more.
+            session.CachedSessionPermissions.Add(new CachedSessionPermission { UserID = bob.UserID, PermissionType = (int)SessionPermissionType.Markup, Allow = true });
+            StudioContainer.Instance.WebAPIEventQueue = new RecordingQueue();
+            try
+            {
+                var answer = (SessionData)Run<StudioOperationUpdateSessionWeb, UpdateSessionWebRequest>(new UpdateSessionWebRequest { PublicSessionID = "123-456-789", SessionName = "Mine now" }, context, bob, "UpdateSessionWeb");
+                Assert.Equal("Review", answer.Name);
+            }
+            finally
+            {
+                StudioContainer.Instance.WebAPIEventQueue = null;
+            }
+            Assert.Equal("Review", session.Name);
+            Assert.Equal(0, context.Saves);
+        }
+
+        [Fact]
+        public void The_studio_configuration_lists_the_known_settings_in_order_with_the_users_own_values_over_the_organizations()
+        {
+            var context = new MemoryContext { users = new ListSet<User>(ann, bob) };
+            context.configurations.Rows.AddRange(new[]
+            {
+                new StoredConfiguration { UserID = -1, Name = Consts.UserConfigurationName.SESSIONTIMEOUTINSECONDS, Value = "3600" },
+                new StoredConfiguration { UserID = -1, Name = Consts.UserConfigurationName.CHAT_ENABLED, Value = "1" },
+                new StoredConfiguration { UserID = -1, Name = "udpSettings_encryptionKey", Value = "secret" },
+                new StoredConfiguration { UserID = 1, Name = Consts.UserConfigurationName.CHAT_ENABLED, Value = "0" },
+                new StoredConfiguration { UserID = 2, Name = Consts.UserConfigurationName.ALLOW_SSA, Value = "1" },
+            });
+
+            var forAnn = (Mirilix.Studio.Data.ResponseObjects.MirilixCollaborationResponse)Run<StudioOperationGetStudioConfiguration, GetStudioConfigurationRequest>(new GetStudioConfigurationRequest { UserToken = "token" }, context, ann, "ProcessRequest");
+            Assert.Equal(new[] { "CHAT_ENABLED=0", "SESSIONTIMEOUTINSECONDS=3600" }, forAnn.Configurations.Select(c => c.Name + "=" + c.Value));
+
+            // No token: the organization's settings alone.
+            var anonymous = (Mirilix.Studio.Data.ResponseObjects.MirilixCollaborationResponse)Run<StudioOperationGetStudioConfiguration, GetStudioConfigurationRequest>(new GetStudioConfigurationRequest(), context, ann, "ProcessRequest");
+            Assert.Equal(new[] { "CHAT_ENABLED=1", "SESSIONTIMEOUTINSECONDS=3600" }, anonymous.Configurations.Select(c => c.Name + "=" + c.Value));
+        }
+
+        private Markup MarkupOf(Document document, int id, MarkupStatus status = MarkupStatus.Active)
+        {
+            var markup = new Markup { MarkupID = id, DocumentID = document.DocumentID, Document = document, Session = document.Session, SessionID = document.Session.SessionID, UserID = ann.UserID, Status = status, Blob = new byte[] { (byte)id, 1 }, CRC = "c" + id, Type = "Square", SortKey = id };
+            document.Markups.Add(markup);
+            return markup;
+        }
+
+        [Fact]
+        public void A_page_of_a_documents_markups_starts_after_its_markup_id_leaves_deleted_ones_out_and_carries_the_content()
+        {
+            var context = SessionOf(ann);
+            var session = context.sessions.Rows.Single();
+            var document = new Document { DocumentID = 20, Session = session };
+            var other = new Document { DocumentID = 21, Session = session };
+            context.documents.Rows.AddRange(new[] { document, other });
+            context.markups.Rows.AddRange(new[] { MarkupOf(document, 1), MarkupOf(document, 2), MarkupOf(document, 3, MarkupStatus.Deleted), MarkupOf(other, 4), MarkupOf(document, 5), MarkupOf(document, 6) });
+
+            var page = (Mirilix.Studio.Data.ResponseObjects.MirilixCollaborationResponse)Run<StudioOperationDownloadMarkupPage, DownloadMarkupPageRequest>(new DownloadMarkupPageRequest { DocumentID = 20, FromID = 1, count = 2 }, context, ann, "DownloadMarkupPage");
+            Assert.Equal(new[] { 2, 5 }, page.Markups.Select(m => m.MarkupID));
+            Assert.Equal(Convert.ToBase64String(new byte[] { 5, 1 }), page.Markups[1].Blob);
+
+            var rest = (Mirilix.Studio.Data.ResponseObjects.MirilixCollaborationResponse)Run<StudioOperationDownloadMarkupPage, DownloadMarkupPageRequest>(new DownloadMarkupPageRequest { DocumentID = 20, FromID = 2 }, context, ann, "DownloadMarkupPage");
+            Assert.Equal(new[] { 5, 6 }, rest.Markups.Select(m => m.MarkupID));
+        }
+
+        [Fact]
+        public void A_markup_batch_adds_new_markups_revives_deleted_ones_and_tells_the_server_whom_not_to_notify()
+        {
+            var context = SessionOf(ann, ann, bob);
+            var session = context.sessions.Rows.Single();
+            session.PublicID = "123-456-789";
+            var document = new Document { DocumentID = 20, Session = session };
+            context.documents.Rows.Add(document);
+            var kept = MarkupOf(document, 2);
+            var deleted = MarkupOf(document, 3, MarkupStatus.Deleted);
+            context.markups.Rows.AddRange(new[] { kept, deleted });
+            var request = new UploadBatchMarkupRequest();
+            request.Requests.Add(Tuple.Create(new UploadMarkupRequest { DocumentID = 20, MarkupID = -1, Blob = new byte[] { 9 }, CRC = "n", Type = "Circle", PageNumber = 1 }, new List<UploadMarkupResourceRequest>()));
+            request.Requests.Add(Tuple.Create(new UploadMarkupRequest { DocumentID = 20, MarkupID = 2, Blob = new byte[] { 8 }, CRC = "k", Type = "Square", PageNumber = 2 }, new List<UploadMarkupResourceRequest>()));
+            request.Requests.Add(Tuple.Create(new UploadMarkupRequest { DocumentID = 20, MarkupID = 3, Blob = new byte[] { 7 }, CRC = "d", Type = "Square", PageNumber = 3 }, new List<UploadMarkupResourceRequest>()));
+            var queue = new RecordingQueue();
+            StudioContainer.Instance.WebAPIEventQueue = queue;
+            UploadBatchMarkupResponse answer;
+            try
+            {
+                answer = (UploadBatchMarkupResponse)Run<StudioOperationUploadBatchMarkup, UploadBatchMarkupRequest>(request, context, ann, "ExecuteInner");
+            }
+            finally
+            {
+                StudioContainer.Instance.WebAPIEventQueue = null;
+            }
+
+            Assert.Equal(3, answer.Responses.Count);
+            var added = context.markups.Rows.Single(m => m.CRC == "n");
+            Assert.Equal(4.0, added.SortKey);
+            Assert.Equal(new byte[] { 8 }, kept.Blob);
+            Assert.Equal(MarkupStatus.Active, deleted.Status);
+
+            var sent = Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, string>>(Assert.Single(queue.Sent));
+            Assert.Equal("DocumentMarkupModifyEvent", sent["EventName"]);
+            Assert.Equal("123-456-789", sent[CCommands.KEY_SESSION_ID]);
+            Assert.Equal("1", sent[CCommands.KEY_USER_ID]);
+            var told = Newtonsoft.Json.JsonConvert.DeserializeObject<List<MarkupNotification>>(sent[CCommands.KEY_MARKUP_LIST]);
+            Assert.Equal(new[] { "Add", "Update", "Add" }, told.Select(n => n.NotifyType.ToString()));
+        }
+
+        [Fact]
+        public void A_project_permission_is_staged_for_the_named_user_or_the_callers_own_group_before_the_cache_reset_goes_to_the_database()
+        {
+            var context = new MemoryContext { users = new ListSet<User>(ann, bob) };
+            context.projects.Rows.Add(new Project { ProjectID = 9, PublicID = "P-1", UserID = ann.UserID, Owner = ann });
+            context.groups.Rows.Add(new Group { GroupID = 3, Name = "Team", Owner = ann });
+            context.groups.Rows.Add(new Group { GroupID = 4, Name = "Others", Owner = bob });
+
+            // The project's folder permission cache is reset by a database command: nothing in memory answers it.
+            Assert.ThrowsAny<Exception>(() => Run<StudioOperationUpdateProjectUserPermission, UpdateProjectUserPermissionRequest>(new UpdateProjectUserPermissionRequest { PublicProjectID = "P-1", UserEmail = "bob@example.com", PermissionType = ProjectPermissionType.ReviseFiles, PermissionSetting = PermissionSetting.Deny }, context, ann, "AddOrUpdatePermission"));
+            var forBob = Assert.Single(context.projectUserPermissions.Rows);
+            Assert.Same(bob, forBob.User);
+            Assert.Equal((int)ProjectPermissionType.ReviseFiles, forBob.PermissionType);
+            Assert.False(forBob.Allow);
+
+            Assert.Equal(CErrorCodes.ERROR_C_NOUSER, Refusal(() => Run<StudioOperationUpdateProjectUserPermission, UpdateProjectUserPermissionRequest>(new UpdateProjectUserPermissionRequest { PublicProjectID = "P-1", UserEmail = "carl@example.com", PermissionType = ProjectPermissionType.ReviseFiles, PermissionSetting = PermissionSetting.Allow }, context, ann, "AddOrUpdatePermission")));
+
+            Assert.ThrowsAny<Exception>(() => Run<StudioOperationUpdateProjectGroupPermission, UpdateProjectGroupPermissionRequest>(new UpdateProjectGroupPermissionRequest { PublicProjectID = "P-1", GroupName = "Team", PermissionType = ProjectPermissionType.AddItems, PermissionSetting = PermissionSetting.Allow }, context, ann, "AddOrUpdatePermission"));
+            var forTeam = Assert.Single(context.projectGroupPermissions.Rows);
+            Assert.Equal("Team", forTeam.Group.Name);
+            Assert.True(forTeam.Allow);
+
+            Assert.Equal(CErrorCodes.ERROR_C_NOGROUP, Refusal(() => Run<StudioOperationUpdateProjectGroupPermission, UpdateProjectGroupPermissionRequest>(new UpdateProjectGroupPermissionRequest { PublicProjectID = "P-1", GroupName = "Others", PermissionType = ProjectPermissionType.AddItems, PermissionSetting = PermissionSetting.Allow }, context, ann, "AddOrUpdatePermission")));
+            Assert.Single(context.projectGroupPermissions.Rows);
         }
     }
 }
