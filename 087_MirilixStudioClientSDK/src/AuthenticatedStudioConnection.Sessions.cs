@@ -356,7 +356,8 @@ namespace Mirilix.Studio.Client.SDK
         }
 
         /// <summary>
-        /// The document's markups from the page's first id on; those of the page are kept.
+        /// The document's markups after the id before the page's first (the server's page begins after fromID);
+        /// those of the page are kept.
         /// </summary>
         public async Task<List<SessionMarkupDto>> DownloadMarkupPage(StudioSessionDocumentId documentId, List<SessionMarkupInfo> page)
         {
@@ -366,7 +367,7 @@ namespace Mirilix.Studio.Client.SDK
             }
 
             var wanted = new HashSet<long>(page.Select(m => m.id.value));
-            var markups = await this.GetAsync<List<SessionMarkupDto>>($"documents/{documentId.value}/markups?fromID={wanted.Min()}").ConfigureAwait(false);
+            var markups = await this.GetAsync<List<SessionMarkupDto>>($"documents/{documentId.value}/markups?fromID={wanted.Min() - 1}").ConfigureAwait(false);
             return markups.Where(m => wanted.Contains(m.MarkupID)).ToList();
         }
 

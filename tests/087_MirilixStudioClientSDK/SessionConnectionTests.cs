@@ -27,7 +27,7 @@ namespace Mirilix.Tests.StudioClientSDK
     /// under /api answering with the server's own model classes, and a realtime hub under /signalr speaking
     /// the hub protocol over long polling.
     /// </summary>
-    public class SessionConnectionTests
+    public partial class SessionConnectionTests
     {
         private sealed class Request
         {

@@ -1,0 +1,96 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Data.Entity;
+using System.Data.Entity.Infrastructure;
+using System.Linq;
+using System.Linq.Expressions;
+using System.Reflection;
+using System.Security.Principal;
+using Mirilix.Core.Utilities.Collaboration;
+using Mirilix.Studio.API;
+using Mirilix.Studio.API.Client.Model.SessionMarkups;
+using Mirilix.Studio.Client.SDK;
+using Mirilix.Studio.Client.SDK.Sessions;
+using Mirilix.Studio.Data;
+using Mirilix.Studio.Data.EntityModel;
+using Mirilix.Studio.Data.ResponseObjects;
+using Xunit;
+using Markup = Mirilix.Studio.Data.EntityModel.Markup;
+using Session = Mirilix.Studio.Data.EntityModel.Session;
+using SessionRestrictedUser = Mirilix.Studio.Data.EntityModel.SessionRestrictedUser;
+using User = Mirilix.Studio.Data.EntityModel.User;
+
+namespace Mirilix.Tests.StudioClientSDK
+{
+    /// <summary>
+    /// The SDK's paged markup download against the server's own page: the Web API's markup route answered by the
+    /// data layer's page operation over tables held in memory, its markups converted as the Web API converts them.
+    /// </summary>
+    public partial class SessionConnectionTests
+    {
+        private class Rows<T> : DbSet<T>, IQueryable<T> where T : class
+        {
+            private readonly List<T> rows;
+            public Rows(params T[] rows) { this.rows = rows.ToList(); }
+            Expression IQueryable.Expression { get { return rows.AsQueryable().Expression; } }
+            Type IQueryable.ElementType { get { return typeof(T); } }
+            IQueryProvider IQueryable.Provider { get { return rows.AsQueryable().Provider; } }
+            IEnumerator<T> IEnumerable<T>.GetEnumerator() { return rows.GetEnumerator(); }
+            IEnumerator IEnumerable.GetEnumerator() { return rows.GetEnumerator(); }
+            public override DbQuery<T> AsNoTracking() { return this; }
+        }
+
+        private class PageContext : StudioDbContext
+        {
+            public Rows<User> users;
+            public Rows<Document> documents;
+            public Rows<Markup> markups;
+            public override DbSet<User> Users { get { return users; } set { } }
+            public override DbSet<Document> Documents { get { return documents; } set { } }
+            public override DbSet<Markup> Markups { get { return markups; } set { } }
+            public override DbSet<SessionRestrictedUser> SessionRestrictedUsers { get { return new Rows<SessionRestrictedUser>(); } set { } }
+        }
+
+        /// <summary>The server's markup page for a GET documents/{id}/markups?fromID=..., as its controller asks the data layer.</summary>
+        private static object ServersMarkupPage(PageContext context, Request r)
+        {
+            var query = System.Web.HttpUtility.ParseQueryString(new Uri("http://localhost" + r.Path).Query);
+            var request = new DownloadMarkupPageRequest { DocumentID = 7, FromID = int.Parse(query["fromID"]), count = query["count"] == null ? (int?)null : int.Parse(query["count"]) };
+            var op = new StudioOperationDownloadMarkupPage(new StudioOperationParams<DownloadMarkupPageRequest> { Request = request, UserAgent = "Studio_Server/3.5", Identity = new GenericIdentity("ann@x") });
+            typeof(AStudioOperation<DownloadMarkupPageRequest>).GetField("_dbContext", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(op, context);
+            var page = (MirilixCollaborationResponse)typeof(StudioOperationDownloadMarkupPage).GetMethod("DownloadMarkupPage", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(op, null);
+            var converter = new DtoConverter();
+            return page.Markups.Select(m => converter.Convert<Mirilix.Studio.API.Model.SessionMarkupDto>(m)).ToList();
+        }
+
+        [Fact]
+        public void A_page_of_markups_the_client_lacks_is_downloaded_from_the_servers_page_with_its_first_markup()
+        {
+            var session = new Session { SessionID = 3, PublicID = "444-555-666", UserID = 1, Type = (int)UserAccessControlMode.OpenAccess };
+            var document = new Document { DocumentID = 7, Session = session };
+            Func<int, Markup> markup = id => new Markup { MarkupID = id, DocumentID = 7, Document = document, Session = session, SessionID = 3, UserID = 1, Status = MarkupStatus.Active, Blob = new byte[] { (byte)id }, CRC = "c" + id, Type = "Square" };
+            var context = new PageContext
+            {
+                users = new Rows<User>(new User { UserID = 1, Email = "ann@x" }),
+                documents = new Rows<Document>(document),
+                markups = new Rows<Markup>(markup(11), markup(12), markup(13), markup(14))
+            };
+
+            using (var server = new StudioServer(r => r.Method == "GET" && r.Path.StartsWith("/api/documents/7/markups?") ? ServersMarkupPage(context, r) : null))
+            {
+                var connection = server.Connect();
+                var documentId = new StudioSessionDocumentId(new StudioSessionId(new StudioEndpoint(server.Url), "444-555-666"), 7, "A-101.pdf");
+                var listed = new[] { 11, 12, 13, 14 }.Select(id => new SessionMarkupInfo(new SessionMarkupId(documentId, id), new SessionMarkupDto { MarkupID = id })).ToList();
+                var saved = new List<long>();
+
+                var operation = connection.GetSessionMarkupsDownloadOperation(documentId, listed).Result;
+                var complete = operation.Download(m => System.Threading.Tasks.Task.FromResult(m.id.value == 12 || m.id.value == 13),
+                    page => { saved.AddRange(page.Select(m => m.MarkupID)); return System.Threading.Tasks.Task.FromResult(true); }).Result;
+
+                Assert.Equal(new long[] { 12, 13 }, saved.OrderBy(id => id));
+                Assert.True(complete);
+            }
+        }
+    }
+}
