@@ -56,10 +56,6 @@ namespace Mirilix.Studio.Data
         }
 
         /// <summary>
-        /// This operation accepts both version 1 and version 2 clients, unlike the groups
-        /// operation, which accepts only version 2.
-        /// </summary>
-        /// <summary>
         /// The session's documents that are not deleted, for a user with access to the session.
         /// </summary>
         private MirilixCollaborationResponse GetSessionDocuments()
@@ -70,32 +66,39 @@ namespace Mirilix.Studio.Data
             if (!StudioUtilities.UserHasAccessToSession(DbContext, user, session))
                 throw new StudioException(CErrorCodes.ERROR_C_SESSION_USER_DENIED);
 
+            bool retreiveSource = StudioUtilities.UserMeetsAnySessionPermissions(DbContext, user, session, SessionPermissionType.SaveCopy);
             var response = new MirilixCollaborationResponse();
             foreach (var document in DbContext.Documents.Where(d => d.Session.SessionID == session.SessionID && d.Status != (int)DocumentStatus.Deleted).ToList())
             {
-                response.SessionDocuments.Add(ToSessionDocument(document));
+                response.FileProperties.Add(ToFileProperty(document, retreiveSource));
             }
 
             return response;
         }
 
-        private static SessionDocument ToSessionDocument(Document d)
+        /// <summary>
+        /// A document as StudioOperationGetFileProperties gives it: dates as ticks, the source only
+        /// for users who may save a copy.
+        /// </summary>
+        private static FileProperty ToFileProperty(Document d, bool retreiveSource)
         {
-            return new SessionDocument()
+            return new FileProperty()
             {
-                CRC = d.CRC,
-                Created = d.Created,
                 DocumentID = d.DocumentID,
-                Guid = d.Guid,
-                Location = d.Location,
                 Name = d.Name,
+                Uploaded = d.Uploaded.Ticks,
                 Size = d.Size,
-                Source = d.Source,
-                Status = (DocumentStatus)d.Status,
-                Uploaded = d.Uploaded
+                Location = d.Location,
+                Created = d.Created.Ticks,
+                CRC = d.CRC,
+                Source = retreiveSource ? d.Source : string.Empty
             };
         }
 
+        /// <summary>
+        /// This operation accepts both version 1 and version 2 clients, unlike the groups
+        /// operation, which accepts only version 2.
+        /// </summary>
         public override bool ValidateClientCompatibility(string userAgent)
         {
             return BasicClientVersionCompatibilityGateway.Version1And2Compatible.ValidateClientCompatibility(userAgent);

@@ -131,7 +131,7 @@ namespace Mirilix.Tests.StudioData
         [Fact]
         public void SessionDocumentsListTheLiveDocumentsOfTheSessionOnly()
         {
-            var session = new Session { SessionID = 7, PublicID = "123-456-789", Type = (int)UserAccessControlMode.OpenAccess };
+            var session = new Session { SessionID = 7, PublicID = "123-456-789", UserID = Ann.UserID, Type = (int)UserAccessControlMode.OpenAccess };
             var other = new Session { SessionID = 8, PublicID = "987-654-321" };
             var context = new MemoryContext
             {
@@ -147,7 +147,7 @@ namespace Mirilix.Tests.StudioData
 
             var response = Run<MirilixCollaborationResponse>(Op<StudioOperationGetSessionDocuments, GetSessionDocumentsRequest>(
                 new GetSessionDocumentsRequest { SessionID = "123-456-789" }, context, Ann), "GetSessionDocuments");
-            Assert.Equal(new[] { "a.pdf" }, response.SessionDocuments.Select(d => d.Name));
+            Assert.Equal(new[] { "a.pdf" }, response.FileProperties.Select(d => d.Name));
         }
 
         [Fact]
