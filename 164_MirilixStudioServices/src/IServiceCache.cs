@@ -6,7 +6,8 @@ namespace Mirilix.Studio.Services
     public enum UpdateOriginType
     {
         Request = 0,
-        Timer = 1
+        Timer = 1,
+        PermissionsViewForProject = 2
     }
 
     /// <summary>

@@ -29,5 +29,7 @@ namespace Mirilix.FeatureFlags.Core
         RevuStudioThreatDetection,
 
         IETClickTracking,
+
+        CacheIssues,
     }
 }

@@ -50,9 +50,9 @@ namespace Mirilix.Revu.ViewModel.Core.Studio
 
          // The number column is forced into the visible set at the front, so saved preferences
          // that lack it still show issue numbers.
-         if (!VisibleColumns.Contains(ColumnKeys.ColumnNumber))
+         if (!VisibleColumns.Contains(ColumnKeys.IssueNumber))
          {
-            VisibleColumns.Insert(0, ColumnKeys.ColumnNumber);
+            VisibleColumns.Insert(0, ColumnKeys.IssueNumber);
          }
 
          // The filters need the current user id for the assigned-to-me filter; this reads

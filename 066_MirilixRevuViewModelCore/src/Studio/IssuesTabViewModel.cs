@@ -50,7 +50,7 @@ namespace Mirilix.Revu.ViewModel.Core.Studio
 
          // An update already running at construction only counts as updating if it was started
          // manually; background updates show no updating label.
-         _isUpdating = _servicesUpdater.IsUpdating && _servicesUpdater.LastInitiated.Origin.Type == UpdateOriginType.Manual;
+         _isUpdating = _servicesUpdater.IsUpdating && _servicesUpdater.LastInitiated.Origin.Type == UpdateOriginType.Request;
          _label = CreateLabel();
       }
 
@@ -315,7 +315,7 @@ namespace Mirilix.Revu.ViewModel.Core.Studio
       private void OnServicesUpdateInitiated(object sender, Mirilix.Studio.Services.UpdateInitiatedEventArgs e)
       {
          MainThreadInvoker.BeginInvoke(() => {
-            IsUpdating = e.Origin.Type == Mirilix.Studio.Services.UpdateOriginType.Manual;
+            IsUpdating = e.Origin.Type == Mirilix.Studio.Services.UpdateOriginType.Request;
          });
       }
 
@@ -332,7 +332,7 @@ namespace Mirilix.Revu.ViewModel.Core.Studio
       private void OnIssueCacheUpdateCompleted(object sender, Mirilix.Studio.Services.UpdateCompletedEventArgs e)
       {
          var containsChanges = true;
-         if (e.Result != Mirilix.Studio.Services.UpdateResult.Success)
+         if (e.Result != Mirilix.Studio.Services.UpdateResult.Ok)
          {
             return;
          }
@@ -341,7 +341,7 @@ namespace Mirilix.Revu.ViewModel.Core.Studio
             // Background results only mark an update as available, so the list does not change
             // under the user; manual results are applied at once and the filter choices are
             // rebuilt.
-            if (e.Origin.Type == Mirilix.Studio.Services.UpdateOriginType.Background)
+            if (e.Origin.Type == Mirilix.Studio.Services.UpdateOriginType.Timer)
             {
                IsUpdateAvailable |= containsChanges;
             }

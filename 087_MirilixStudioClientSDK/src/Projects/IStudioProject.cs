@@ -3,7 +3,10 @@ using Mirilix.Core.Utilities.Studio.Log;
 using Mirilix.Studio.API.Model;
 using Mirilix.Studio.Client.SDK.Projects.Cache;
 using Mirilix.Studio.Client.SDK.Projects.TransferOperations.Amazon;
+using Mirilix.Studio.Client.SDK.Providers;
 using Mirilix.Studio.Client.SDK.Sessions;
+using Mirilix.Studio.Services;
+using Mirilix.Studio.Services.IssuesCache;
 using Mirilix.Studio.Services.Interfaces;
 using System;
 using System.Collections.Generic;
@@ -46,6 +49,17 @@ namespace Mirilix.Studio.Client.SDK.Projects
 		/// </summary>
 		Dictionary<int, bool> HasSyncedDescendantMap { get; }
 		IProjectSettings Settings { get; }
+		/// <summary>
+		/// The project's clients of the Studio web services; null when the project was opened
+		/// without them, as are the services below.
+		/// </summary>
+		IServicesClientFactory ServicesClientFactory { get; }
+		IProjectModulePermissionsProvider ProjectModulePermissionsProvider { get; }
+		IIssueCache IssueCache { get; }
+		/// <summary>
+		/// Refreshes the project's permissions first, then its issues.
+		/// </summary>
+		IServicesUpdater ServicesUpdater { get; }
 
 		/// <summary>
 		/// Is the project in online mode?

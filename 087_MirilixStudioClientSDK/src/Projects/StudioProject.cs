@@ -1,10 +1,13 @@
 using Mirilix.Core.Utilities.Studio.Log;
 using Mirilix.Studio.API.Model;
 using Mirilix.Studio.Client.SDK.Projects.Cache;
+using Mirilix.Studio.Client.SDK.Providers;
 using Mirilix.Studio.Client.SDK.Sessions;
 using Mirilix.Studio.Client.SDK.Sessions.ServerState.Cache.Repositories;
 using Mirilix.Studio.Client.SDK.Services;
+using Mirilix.Studio.Services;
 using Mirilix.Studio.Services.Interfaces;
+using Mirilix.Studio.Services.IssuesCache;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -36,7 +39,7 @@ namespace Mirilix.Studio.Client.SDK.Projects
 		private IStudioProjectFileRepository _fileRepository;
 		private IProjectSettings _settings;
 
-		public StudioProject(StudioUserId userId, StudioProjectInfo info, IStudioProjectConnection connection, IStudioLogger logger, IStudioProjectItemFactory itemFactory, IStudioBehaviors behaviors)
+		public StudioProject(StudioUserId userId, StudioProjectInfo info, IStudioProjectConnection connection, IStudioLogger logger, IStudioProjectItemFactory itemFactory, IStudioBehaviors behaviors, IServicesClientFactory servicesClientFactory = null)
 		{
 			UserId = userId ?? throw new ArgumentNullException(nameof(userId));
 			_info = info ?? throw new ArgumentNullException(nameof(info));
@@ -48,6 +51,18 @@ namespace Mirilix.Studio.Client.SDK.Projects
 			_cache = new ProjectCache(info.Id, PathsProvider, logger);
 			PendingChanges = new PendingChangesRepository();
 			Permissions = new ProjectPermissions { Project = this };
+			if (servicesClientFactory != null)
+			{
+				ServicesClientFactory = new ProjectServicesClientFactory(servicesClientFactory, this);
+				ProjectModulePermissionsProvider = new ProjectModulePermissionsProvider(this, ServicesClientFactory);
+				IssueCache = new IssueCache(ServicesClientFactory, behaviors.ProjectCacheRootPathProvider.GetBasePath(), info.Id.Value, info.ShortGuid,
+					userId.Value, info.Id.Endpoint.Value.Host, logger);
+				ServicesUpdater = new ServicesUpdater(new[]
+				{
+					new IServiceCache[] { ProjectModulePermissionsProvider },
+					new IServiceCache[] { IssueCache }
+				}, logger);
+			}
 		}
 
 		public event EventHandler Updated;
@@ -65,6 +80,10 @@ namespace Mirilix.Studio.Client.SDK.Projects
 		public ProjectPermissions Permissions { get; set; }
 		public Dictionary<int, bool> SyncIncludeMap { get; private set; } = new Dictionary<int, bool>();
 		public Dictionary<int, bool> HasSyncedDescendantMap { get; private set; } = new Dictionary<int, bool>();
+		public IServicesClientFactory ServicesClientFactory { get; }
+		public IProjectModulePermissionsProvider ProjectModulePermissionsProvider { get; }
+		public IIssueCache IssueCache { get; }
+		public IServicesUpdater ServicesUpdater { get; }
 
 		public ConnectionState ConnectionState => Online() ? ConnectionState.SignedInOnline : ConnectionState.SignedInOffline;
 

@@ -129,7 +129,7 @@ namespace Mirilix.Studio.Client.SDK.Providers
 
                 //Store the results of user limits
                 var userLimits = await limitsClient.GetUserLimits();
-                DrawingLimits.UploadStatus = userLimits.SheetLimitStatus;
+                DrawingLimits.UploadStatus = (UploadLimitStatusEnum)userLimits.SheetLimitStatus;
 
                 _logger.Debug($"User is {DrawingLimits.UploadStatus} drawing limit");
 

@@ -11,6 +11,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using Newtonsoft.Json;
 
 namespace Mirilix.Studio.Services.IssuesCache
 {
@@ -54,7 +55,7 @@ namespace Mirilix.Studio.Services.IssuesCache
         /// Stored schema version; changing the tables needs a new number so that the older database
         /// file is treated as stale.
         /// </summary>
-        protected override int DatabaseVersionNumber => 1;
+        protected override int DatabaseVersionNumber => 2;
 
         /// <summary>
         /// Stores the time as UTC ticks under the single fixed key "last-updated", so each commit
@@ -195,6 +196,27 @@ namespace Mirilix.Studio.Services.IssuesCache
                     return result;
                 }
             }
+        }
+
+        /// <summary>
+        /// The issues whose stored sheet ids hold the given id, rebuilt as GetIssues rebuilds them.
+        /// </summary>
+        public IReadOnlyList<IIssue> GetIssues(string sheetVersionId)
+        {
+            HashSet<string> issueIds;
+            lock (_databaseFileLock)
+            {
+                using (var connection = CreateSQLiteConnection(DatabaseFilePath, true))
+                {
+                    var unitOfWork = new IssueCacheUnitOfWork(connection);
+                    issueIds = new HashSet<string>(unitOfWork.Issues.GetAll()
+                        .Where(x => !string.IsNullOrEmpty(x.SheetIds) && JsonConvert.DeserializeObject<List<string>>(x.SheetIds).Contains(sheetVersionId))
+                        .Select(x => x.Id));
+                    unitOfWork.Complete();
+                }
+            }
+
+            return GetIssues().Where(x => issueIds.Contains(x.Id)).ToList();
         }
     }
 }

@@ -10,7 +10,8 @@ namespace Mirilix.Studio.Services.Permissions
         Under = 0,
         Approaching = 1,
         Over = 2,
-        Inactive = 3
+        Inactive = 3,
+        Reached = 4
     }
 
     /// <summary>

@@ -12,47 +12,47 @@ namespace Mirilix.Studio.Services.Permissions
     public class ProjectModulePermissions : IProjectModulePermissions
     {
         [PrimaryKey]
-        public string Id { get; private set; } // primary key
+        public string Id { get; set; } // primary key
 
-        public bool AuditDrawings { get; private set; }
-        public bool ViewDrawings { get; private set; }
-        public bool Update { get; private set; }
-        public bool Upload { get; private set; }
-        public bool Delete { get; private set; }
-        public bool Export { get; private set; }
-        public bool ViewDrawingLog { get; private set; }
-        public bool ExportDrawingLog { get; private set; }
-        public bool PublishSheetVersion { get; private set; }
-        public bool DocumentsToDrawings { get; private set; }
-        public bool ViewDiscipline { get; private set; }
-        public bool DeleteIssueComment { get; private set; }
-        public bool DeleteOwnIssueComment { get; private set; }
-        public bool AddIssueComment { get; private set; }
-        public bool DeleteIssuePhoto { get; private set; }
-        public bool DeleteOwnIssuePhoto { get; private set; }
-        public bool UploadIssuePhoto { get; private set; }
-        public bool RemoveDrawingIssueLink { get; private set; }
-        public bool AddDrawingIssueLink { get; private set; }
-        public bool RemoveIssueLink { get; private set; }
-        public bool AddIssueLink { get; private set; }
-        public bool RemoveIssueTag { get; private set; }
-        public bool AddIssueTag { get; private set; }
-        public bool EditIssueDescription { get; private set; }
-        public bool EditIssueAssigneee { get; private set; }
-        public bool EditIssueDueDate { get; private set; }
-        public bool EditIssuePriority { get; private set; }
-        public bool CloseIssue { get; private set; }
-        public bool EditIssueStatus { get; private set; }
-        public bool EditIssueTitle { get; private set; }
-        public bool CreateIssue { get; private set; }
-        public bool ViewIssues { get; private set; }
-        public bool ViewMarkup { get; private set; }
-        public bool DeleteMarkup { get; private set; }
-        public bool EditMarkup { get; private set; }
-        public bool CreateMarkup { get; private set; }
-        public bool ViewProject { get; private set; }
-        public bool ViewFiles { get; private set; }
-        public bool DownloadPackages { get; private set; }
+        public bool AuditDrawings { get; set; }
+        public bool ViewDrawings { get; set; }
+        public bool Update { get; set; }
+        public bool Upload { get; set; }
+        public bool Delete { get; set; }
+        public bool Export { get; set; }
+        public bool ViewDrawingLog { get; set; }
+        public bool ExportDrawingLog { get; set; }
+        public bool PublishSheetVersion { get; set; }
+        public bool DocumentsToDrawings { get; set; }
+        public bool ViewDiscipline { get; set; }
+        public bool DeleteIssueComment { get; set; }
+        public bool DeleteOwnIssueComment { get; set; }
+        public bool AddIssueComment { get; set; }
+        public bool DeleteIssuePhoto { get; set; }
+        public bool DeleteOwnIssuePhoto { get; set; }
+        public bool UploadIssuePhoto { get; set; }
+        public bool RemoveDrawingIssueLink { get; set; }
+        public bool AddDrawingIssueLink { get; set; }
+        public bool RemoveIssueLink { get; set; }
+        public bool AddIssueLink { get; set; }
+        public bool RemoveIssueTag { get; set; }
+        public bool AddIssueTag { get; set; }
+        public bool EditIssueDescription { get; set; }
+        public bool EditIssueAssigneee { get; set; }
+        public bool EditIssueDueDate { get; set; }
+        public bool EditIssuePriority { get; set; }
+        public bool CloseIssue { get; set; }
+        public bool EditIssueStatus { get; set; }
+        public bool EditIssueTitle { get; set; }
+        public bool CreateIssue { get; set; }
+        public bool ViewIssues { get; set; }
+        public bool ViewMarkup { get; set; }
+        public bool DeleteMarkup { get; set; }
+        public bool EditMarkup { get; set; }
+        public bool CreateMarkup { get; set; }
+        public bool ViewProject { get; set; }
+        public bool ViewFiles { get; set; }
+        public bool DownloadPackages { get; set; }
 
         public ProjectModulePermissions() : this(null, new List<ProjectModulePermissionsDto>())
         {

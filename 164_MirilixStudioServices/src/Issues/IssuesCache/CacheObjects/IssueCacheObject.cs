@@ -31,6 +31,11 @@ namespace Mirilix.Studio.Services.Issues.IssuesCache.CacheObjects
         /// JSON array of tag names, or an empty string when the service sent no tags.
         /// </summary>
         public string Tags { get; set; }
+        /// <summary>
+        /// JSON array of the ids of the sheets the issue is tied to, or an empty string when the
+        /// service sent none.
+        /// </summary>
+        public string SheetIds { get; set; }
         public int StatusId { get; set; }
         public int PriorityId { get; set; }
     }

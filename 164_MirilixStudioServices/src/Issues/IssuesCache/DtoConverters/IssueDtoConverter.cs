@@ -39,6 +39,7 @@ namespace Mirilix.Studio.Services.Issues.IssuesCache.DtoConverters
                 StatusId = issue.Status.Id,
                 PriorityId = issue.Priority.Id,
                 Tags = SerializeTags(issue.Tags),
+                SheetIds = SerializeSheetIds(issue.IssueSheets),
             };
             return issueCacheObject;
         }
@@ -90,6 +91,25 @@ namespace Mirilix.Studio.Services.Issues.IssuesCache.DtoConverters
 
                 return JsonConvert.SerializeObject(tags);
             }
+        }
+
+        /// <summary>
+        /// Keeps only the sheet ids, as the tags are kept; a null list is stored as an empty string.
+        /// </summary>
+        private static string SerializeSheetIds(List<IssueSheetDto> issueSheetDtos)
+        {
+            if (issueSheetDtos == null)
+            {
+                return string.Empty;
+            }
+
+            var sheetIds = new List<string>();
+            foreach (var issueSheetDto in issueSheetDtos)
+            {
+                sheetIds.Add(issueSheetDto.SheetId);
+            }
+
+            return JsonConvert.SerializeObject(sheetIds);
         }
     }
 }
