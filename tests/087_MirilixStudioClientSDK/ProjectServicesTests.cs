@@ -99,6 +99,7 @@ namespace Mirilix.Tests.StudioClientSDK
                         body = "{\"MaxSheets\":100,\"SheetsUsed\":90,\"SheetLimitStatus\":1}";
                     else if (path == "/issues/projects/Tw7Kq/issues")
                         body = Issues;
+                    body = body ?? LoopbackDrawingsService.Answer(path);
                     if (body == null)
                         ctx.Response.StatusCode = path == "/drawings/licenseLimits" ? 403 : 404;
                     else

@@ -55,9 +55,10 @@ namespace Mirilix.Studio.Client.SDK.Projects
 		/// </summary>
 		IServicesClientFactory ServicesClientFactory { get; }
 		IProjectModulePermissionsProvider ProjectModulePermissionsProvider { get; }
+		IFilingCabinetProvider FilingCabinetProvider { get; }
 		IIssueCache IssueCache { get; }
 		/// <summary>
-		/// Refreshes the project's permissions first, then its issues.
+		/// Refreshes the project's permissions first, then its drawings and its issues.
 		/// </summary>
 		IServicesUpdater ServicesUpdater { get; }
 

@@ -1,7 +1,9 @@
 using Mirilix.Core.Utilities.Studio.Log;
 using Mirilix.Studio.API.Model;
 using Mirilix.Studio.Client.SDK.Projects.Cache;
+using Mirilix.Studio.Client.SDK.Id;
 using Mirilix.Studio.Client.SDK.Providers;
+using Mirilix.Studio.Client.SDK.ServiceCache;
 using Mirilix.Studio.Client.SDK.Sessions;
 using Mirilix.Studio.Client.SDK.Sessions.ServerState.Cache.Repositories;
 using Mirilix.Studio.Client.SDK.Services;
@@ -55,12 +57,15 @@ namespace Mirilix.Studio.Client.SDK.Projects
 			{
 				ServicesClientFactory = new ProjectServicesClientFactory(servicesClientFactory, this);
 				ProjectModulePermissionsProvider = new ProjectModulePermissionsProvider(this, ServicesClientFactory);
+				var cabinetRepository = new FilingCabinetCacheRepository(PathsProvider.FilingCabinetPathProvider.GetPath(info.Id), logger);
+				FilingCabinetProvider = new FilingCabinetProvider(new FilingCabinetId(userId.Value, info.Id.Value, info.ShortGuid), ServicesClientFactory,
+					new FilingCabinetCache(cabinetRepository.DisciplineLookup, cabinetRepository.DrawingSheetVersionLookup, cabinetRepository.CheckpointLookup), logger);
 				IssueCache = new IssueCache(ServicesClientFactory, behaviors.ProjectCacheRootPathProvider.GetBasePath(), info.Id.Value, info.ShortGuid,
 					userId.Value, info.Id.Endpoint.Value.Host, logger);
 				ServicesUpdater = new ServicesUpdater(new[]
 				{
 					new IServiceCache[] { ProjectModulePermissionsProvider },
-					new IServiceCache[] { IssueCache }
+					new IServiceCache[] { FilingCabinetProvider, IssueCache }
 				}, logger);
 			}
 		}
@@ -82,6 +87,7 @@ namespace Mirilix.Studio.Client.SDK.Projects
 		public Dictionary<int, bool> HasSyncedDescendantMap { get; private set; } = new Dictionary<int, bool>();
 		public IServicesClientFactory ServicesClientFactory { get; }
 		public IProjectModulePermissionsProvider ProjectModulePermissionsProvider { get; }
+		public IFilingCabinetProvider FilingCabinetProvider { get; }
 		public IIssueCache IssueCache { get; }
 		public IServicesUpdater ServicesUpdater { get; }
 

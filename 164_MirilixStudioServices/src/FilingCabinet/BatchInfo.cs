@@ -32,15 +32,15 @@ namespace Mirilix.Studio.Services.FilingCabinet
         }
 
         [PrimaryKey]
-        public string BatchId { get; private set; }
-        public int CompletedCount { get; private set; }
-        public int TotalCount { get; private set; }
-        public string Created { get; private set; }
-        public string Email { get; private set; }
-        public string BatchTag { get; private set; }
-        public BatchStatus BatchStatus { get; private set; }
-        public string AutomationStatusTime { get; private set; }
-        public string ErrorMessage { get; private set; }
-        public int ErrorCount { get; private set; }
+        public string BatchId { get; set; }
+        public int CompletedCount { get; set; }
+        public int TotalCount { get; set; }
+        public string Created { get; set; }
+        public string Email { get; set; }
+        public string BatchTag { get; set; }
+        public BatchStatus BatchStatus { get; set; }
+        public string AutomationStatusTime { get; set; }
+        public string ErrorMessage { get; set; }
+        public int ErrorCount { get; set; }
     }
 }

@@ -28,13 +28,13 @@ namespace Mirilix.Studio.Services.FilingCabinet
         }
 
         [PrimaryKey]
-        public int Id { get; private set; }
-        public string Title { get; private set; }
-        public string Description { get; private set; }
-        public int SheetsCount { get; private set; }
-        public int Position { get; private set; }
-        public string Designator { get; private set; }
-        public DateTimeOffset Created { get; private set; }
-        public DateTimeOffset? Modified { get; private set; }
+        public int Id { get; set; }
+        public string Title { get; set; }
+        public string Description { get; set; }
+        public int SheetsCount { get; set; }
+        public int Position { get; set; }
+        public string Designator { get; set; }
+        public DateTimeOffset Created { get; set; }
+        public DateTimeOffset? Modified { get; set; }
     }
 }

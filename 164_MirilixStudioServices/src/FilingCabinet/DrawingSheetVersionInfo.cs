@@ -59,55 +59,55 @@ namespace Mirilix.Studio.Services.FilingCabinet
             PdfFileSizeInBytes = pdfFileSizeInBytes;
         }
 
-        public string SheetId { get; private set; }
+        public string SheetId { get; set; }
 
-        public string FilingCabinetId { get; private set; }
+        public string FilingCabinetId { get; set; }
 
-        public string StudioProjectId { get; private set; }
+        public string StudioProjectId { get; set; }
 
-        public string UserId { get; private set; }
+        public string UserId { get; set; }
 
         [PrimaryKey]
-        public string Id { get; private set; }
+        public string Id { get; set; }
 
-        public Uri ThumbnailUrl { get; private set; }
+        public Uri ThumbnailUrl { get; set; }
 
         /// <summary>
         /// Ignored by the database and never set by the constructor, so it is empty until something
         /// loads the image.
         /// </summary>
         [Ignore]
-        public byte[] Thumbnail { get; private set; }
+        public byte[] Thumbnail { get; set; }
 
-        public Uri DrawingNameExtractionUrl { get; private set; }
+        public Uri DrawingNameExtractionUrl { get; set; }
 
-        public Uri DrawingNumberExtractionUrl { get; private set; }
+        public Uri DrawingNumberExtractionUrl { get; set; }
 
-        public int NameThumbnailWidth { get; private set; }
+        public int NameThumbnailWidth { get; set; }
 
-        public int NameThumbnailHeight { get; private set; }
+        public int NameThumbnailHeight { get; set; }
 
-        public string NameThumbnailUnit { get; private set; }
+        public string NameThumbnailUnit { get; set; }
 
-        public int DrawingNumberThumbnailWidth { get; private set; }
+        public int DrawingNumberThumbnailWidth { get; set; }
 
-        public int DrawingNumberThumbnailHeight { get; private set; }
+        public int DrawingNumberThumbnailHeight { get; set; }
 
-        public string DrawingNumberThumbnailUnit { get; private set; }
+        public string DrawingNumberThumbnailUnit { get; set; }
 
-        public int PrepublishVersion { get; private set; }
+        public int PrepublishVersion { get; set; }
 
-        public int? PublishVersion { get; private set; }
+        public int? PublishVersion { get; set; }
 
-        public string Title { get; private set; }
+        public string Title { get; set; }
 
-        public string Location { get; private set; }
+        public string Location { get; set; }
 
-        public string CheckSum { get; private set; }
+        public string CheckSum { get; set; }
 
-        public SheetStatus Status { get; private set; }
+        public SheetStatus Status { get; set; }
 
-        public string Created { get; private set; }
+        public string Created { get; set; }
 
         /// <summary>
         /// Value throws if Created is null or unparsable, so this is only safe on rows that have a
@@ -116,7 +116,7 @@ namespace Mirilix.Studio.Services.FilingCabinet
         [Ignore]
         public DateTimeOffset CreatedUtc => ParseToUniversal(Created).Value;
 
-        public string Modified { get; private set; }
+        public string Modified { get; set; }
 
         /// <summary>
         /// Null when Modified is missing or cannot be parsed.
@@ -124,19 +124,19 @@ namespace Mirilix.Studio.Services.FilingCabinet
         [Ignore]
         public DateTimeOffset? ModifiedUtc => ParseToUniversal(Modified);
 
-        public string Revision { get; private set; }
+        public string Revision { get; set; }
 
-        public int WorldSizeWidth { get; private set; }
+        public int WorldSizeWidth { get; set; }
 
-        public int WorldSizeHeight { get; private set; }
+        public int WorldSizeHeight { get; set; }
 
-        public string WorldSizeUnit { get; private set; }
+        public string WorldSizeUnit { get; set; }
 
-        public string TileFileNameTemplate { get; private set; }
+        public string TileFileNameTemplate { get; set; }
 
-        public string CreatedBy { get; private set; }
+        public string CreatedBy { get; set; }
 
-        public string Issued { get; private set; }
+        public string Issued { get; set; }
 
         /// <summary>
         /// Null when Issued is missing or cannot be parsed.
@@ -144,15 +144,15 @@ namespace Mirilix.Studio.Services.FilingCabinet
         [Ignore]
         public DateTimeOffset? IssuedUtc => ParseToUniversal(Issued);
 
-        public string DrawingNumber { get; private set; }
+        public string DrawingNumber { get; set; }
 
-        public string Discipline { get; private set; }
+        public string Discipline { get; set; }
 
-        public int DisciplineId { get; private set; }
+        public int DisciplineId { get; set; }
 
-        public Uri PdfUrl { get; private set; }
+        public Uri PdfUrl { get; set; }
 
-        public long PdfFileSizeInBytes { get; private set; }
+        public long PdfFileSizeInBytes { get; set; }
 
         /// <summary>
         /// Strings without an offset are taken as UTC, and strings with one are shifted to UTC. For

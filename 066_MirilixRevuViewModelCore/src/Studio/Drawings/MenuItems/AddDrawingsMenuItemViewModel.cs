@@ -63,12 +63,12 @@ namespace Mirilix.Revu.ViewModel.Core.Studio.Drawings.MenuItems
         /// The tooltip appears only when the upload limit is reached, matching when OnCanExecute
         /// returns false for that reason.
         /// </summary>
-        public override string ToolTip => _permissionsProvider.DrawingLimits.UploadStatus == UploadLimitStatusEnum.LimitReached
+        public override string ToolTip => _permissionsProvider.DrawingLimits.UploadStatus == UploadLimitStatusEnum.Reached
             ? CoreLoc.Translated.StrContactAdminForAccess
             : null;
 
         protected override bool OnCanExecute(object obj) => (Project.Project?.Online() ?? false) &&
-            _permissionsProvider.DrawingLimits.UploadStatus != UploadLimitStatusEnum.LimitReached;
+            _permissionsProvider.DrawingLimits.UploadStatus != UploadLimitStatusEnum.Reached;
 
         public override IEnumerable<IMenuItemViewModel> Children { get; }
     }

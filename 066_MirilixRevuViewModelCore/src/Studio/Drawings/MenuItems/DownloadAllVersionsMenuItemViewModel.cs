@@ -21,7 +21,7 @@ namespace Mirilix.Revu.ViewModel.Core.Studio.Drawings.MenuItems
 
 			// The check state comes from the stored setting when the item is built, which happens
 			// each time the submenu opens.
-			IsChecked = _settings.DownloadVersionsOption == DownloadVersionsOptions.AllVersions;
+			IsChecked = _settings.DownloadVersionsOption == DownloadVersionsOptions.All;
 		}
 
 		public override string Text => CoreLoc.Translated.StrAllVersions;
@@ -39,7 +39,7 @@ namespace Mirilix.Revu.ViewModel.Core.Studio.Drawings.MenuItems
 
 		protected override void OnExecute(object obj)
 		{
-			_settings.DownloadVersionsOption = DownloadVersionsOptions.AllVersions;
+			_settings.DownloadVersionsOption = DownloadVersionsOptions.All;
 
 			Project.Analytics.EventTrack(AnalyticsCategory.Studio, "DownloadAll");
 		}

@@ -21,7 +21,7 @@ namespace Mirilix.Revu.ViewModel.Core.Studio.Drawings.MenuItems
 
 			// The check reflects the setting at creation; the sibling "all versions" item makes
 			// the two choices exclusive.
-			IsChecked = _settings.DownloadVersionsOption == DownloadVersionsOptions.LatestVersions;
+			IsChecked = _settings.DownloadVersionsOption == DownloadVersionsOptions.LatestTwo;
 		}
 
 		public override string Text => CoreLoc.Translated.StrLatestVersions;
@@ -39,7 +39,7 @@ namespace Mirilix.Revu.ViewModel.Core.Studio.Drawings.MenuItems
 
 		protected override void OnExecute(object obj)
 		{
-			_settings.DownloadVersionsOption = DownloadVersionsOptions.LatestVersions;
+			_settings.DownloadVersionsOption = DownloadVersionsOptions.LatestTwo;
 
 			Project.Analytics.EventTrack(AnalyticsCategory.Studio, "DownloadLatestTwo");
 		}
