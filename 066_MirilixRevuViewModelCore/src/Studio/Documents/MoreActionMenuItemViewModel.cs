@@ -4,9 +4,7 @@ using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Eventing;
 using Mirilix.Core.Utilities.Extensions;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces;
-using Mirilix.Studio.Client.SDK.Model;
 using Mirilix.Studio.Services.FilingCabinet;
-using Mirilix.Studio.Client.SDK.Commands;
 
 namespace Mirilix.Revu.ViewModel.Core.Studio.Documents
 {
