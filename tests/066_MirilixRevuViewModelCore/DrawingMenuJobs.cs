@@ -92,11 +92,10 @@ namespace Mirilix.Tests.RevuViewModelCore
                     var path = ctx.Request.Url.AbsolutePath;
                     string body = null;
                     if (path == "/discovery/api")
-                        body = "[{\"Name\":\"Permissions\",\"FullUrl\":\"" + root + "permissions/\"},{\"Name\":\"Drawings\",\"FullUrl\":\"" + root + "drawings/\"}," +
-                               "{\"Name\":\"UWA\",\"FullUrl\":\"http://localhost:8090/uwa\"}]";
+                        body = Mirilix.Tests.StudioClientSDK.LoopbackProjectServices.Discovery(root);
                     else if (path == "/permissions/projects/Tw7Kq/user/permissions")
                         body = "[{\"Action\":\"viewSheetVersion\",\"Effect\":false},{\"Action\":\"updateSheetVersion\",\"Effect\":false},{\"Action\":\"uploadSheetVersion\",\"Effect\":false},{\"Action\":\"auditSheetVersion\",\"Effect\":false}]";
-                    body = body ?? Mirilix.Tests.StudioClientSDK.LoopbackDrawingsService.Answer(path, 3);
+                    body = body ?? Mirilix.Tests.StudioClientSDK.LoopbackProjectServices.Answer(path, 3);
                     if (body == null)
                         ctx.Response.StatusCode = path == "/drawings/licenseLimits" ? 403 : 404;
                     else

@@ -87,15 +87,14 @@ namespace Mirilix.Tests.RevuViewModelCore
                     var path = ctx.Request.Url.AbsolutePath;
                     string body = null;
                     if (path == "/discovery/api")
-                        body = "[{\"Name\":\"Permissions\",\"FullUrl\":\"" + root + "permissions/\"},{\"Name\":\"Issues\",\"FullUrl\":\"" + root + "issues/\"}," +
-                               "{\"Name\":\"Drawings\",\"FullUrl\":\"" + root + "drawings/\"}]";
+                        body = Mirilix.Tests.StudioClientSDK.LoopbackProjectServices.Discovery(root);
                     else if (path == "/permissions/projects/Tw7Kq/user/permissions")
                         body = "[{\"Action\":\"viewIssues\",\"Effect\":false}]";
                     else if (path == "/drawings/licenseLimits")
                         body = "{\"SheetLimitStatus\":0}";
                     else if (path == "/issues/projects/Tw7Kq/issues")
                         body = issues;
-                    body = body ?? Mirilix.Tests.StudioClientSDK.LoopbackDrawingsService.Answer(path);
+                    body = body ?? Mirilix.Tests.StudioClientSDK.LoopbackProjectServices.Answer(path);
                     if (body == null)
                         ctx.Response.StatusCode = 404;
                     else

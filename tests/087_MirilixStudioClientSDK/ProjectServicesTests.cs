@@ -24,8 +24,8 @@ namespace Mirilix.Tests.StudioClientSDK
     /// <summary>
     /// A project opened with the Studio web services (the SDK's ServicesClientFactory over a loopback server found
     /// through discovery): its services updater asks the permissions service for the user's permissions in the project,
-    /// then the drawings service for the user's limits and the issues service for the project's issues, which the
-    /// issue cache keeps on disk.
+    /// then the drawings service for the user's limits and the issues and markups services for the project's issues and
+    /// markups, which the issue and markup caches keep on disk.
     /// </summary>
     public class ProjectServicesTests : IDisposable
     {
@@ -54,6 +54,10 @@ namespace Mirilix.Tests.StudioClientSDK
             "{\"id\":\"I-1\",\"number\":\"1\",\"numberInt\":1,\"title\":\"Crack in slab\",\"assignedTo\":\"ann@x\",\"status\":{\"id\":1,\"name\":\"Open\"},\"priority\":{\"id\":7,\"name\":\"High\"}," +
             "\"tags\":[{\"name\":\"Level 2\"}],\"issueSheets\":[{\"id\":\"S-1\",\"issueId\":\"I-1\",\"sheetId\":\"SV-101\"}]}," +
             "{\"id\":\"I-2\",\"number\":\"2\",\"numberInt\":2,\"title\":\"Door swing\",\"status\":{\"id\":2,\"name\":\"Closed\"},\"priority\":{\"id\":8,\"name\":\"Low\"}}]}";
+
+        private const string Markups =
+            "[{\"id\":\"M-1\",\"type\":\"Polygon\",\"status\":\"active\",\"created\":\"2026-01-05T09:00:00Z\",\"createdBy\":\"ann@x\"," +
+            "\"modified\":\"2026-01-05T09:00:00Z\",\"projectId\":\"Tw7Kq\",\"sheetVersionId\":\"SV-101\",\"bBox\":[10,20,50,80],\"checkpoint\":\"2026-01-05T09:30:00Z\",\"links\":[]}]";
 
         private readonly string dir = Path.Combine(Path.GetTempPath(), "sdk-services-" + Guid.NewGuid().ToString("N"));
         private readonly List<string> requests = new List<string>();
@@ -91,15 +95,14 @@ namespace Mirilix.Tests.StudioClientSDK
                     lock (requests) requests.Add(path + " " + ctx.Request.Headers["Authorization"]);
                     string body = null;
                     if (path == "/discovery/api")
-                        body = "[{\"Name\":\"Permissions\",\"FullUrl\":\"" + root + "permissions/\"},{\"Name\":\"Drawings\",\"FullUrl\":\"" + root + "drawings/\"}," +
-                               "{\"Name\":\"Issues\",\"FullUrl\":\"" + root + "issues/\"}]";
+                        body = Mirilix.Tests.StudioClientSDK.LoopbackProjectServices.Discovery(root);
                     else if (path == "/permissions/projects/Tw7Kq/user/permissions")
                         body = "[{\"Action\":\"viewSheetVersion\",\"Effect\":false},{\"Action\":\"viewIssues\",\"Effect\":false},{\"Action\":\"createIssue\",\"Effect\":true}]";
                     else if (path == "/drawings/licenseLimits" && !limitsForbidden)
                         body = "{\"MaxSheets\":100,\"SheetsUsed\":90,\"SheetLimitStatus\":1}";
                     else if (path == "/issues/projects/Tw7Kq/issues")
                         body = Issues;
-                    body = body ?? LoopbackDrawingsService.Answer(path);
+                    body = body ?? LoopbackProjectServices.Answer(path, 0, Markups);
                     if (body == null)
                         ctx.Response.StatusCode = path == "/drawings/licenseLimits" ? 403 : 404;
                     else
@@ -131,7 +134,7 @@ namespace Mirilix.Tests.StudioClientSDK
         }
 
         [Fact]
-        public void An_update_takes_the_users_permissions_limits_and_the_projects_issues_from_the_services()
+        public void An_update_takes_the_users_permissions_limits_and_the_projects_issues_and_markups_from_the_services()
         {
             using (Serve(out string url, false))
             {
@@ -156,6 +159,7 @@ namespace Mirilix.Tests.StudioClientSDK
                 Assert.Equal(new[] { "Level 2" }, issues[0].Tags);
                 Assert.Equal("I-1", Assert.Single(project.IssueCache.GetIssues("SV-101")).Id);
                 Assert.Empty(project.IssueCache.GetIssues("SV-999"));
+                Assert.Equal("M-1", Assert.Single(project.MarkupCache.GetMarkups("SV-101")).Id);
                 Assert.All(requests.Where(r => !r.StartsWith("/discovery")), r => Assert.EndsWith(" bearer token-1", r));
             }
         }

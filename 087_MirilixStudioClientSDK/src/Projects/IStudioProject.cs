@@ -57,8 +57,9 @@ namespace Mirilix.Studio.Client.SDK.Projects
 		IProjectModulePermissionsProvider ProjectModulePermissionsProvider { get; }
 		IFilingCabinetProvider FilingCabinetProvider { get; }
 		IIssueCache IssueCache { get; }
+		IMarkupCache MarkupCache { get; }
 		/// <summary>
-		/// Refreshes the project's permissions first, then its drawings and its issues.
+		/// Refreshes the project's permissions first, then its drawings, issues and markups.
 		/// </summary>
 		IServicesUpdater ServicesUpdater { get; }
 

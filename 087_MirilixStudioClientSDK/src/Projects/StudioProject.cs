@@ -10,6 +10,7 @@ using Mirilix.Studio.Client.SDK.Services;
 using Mirilix.Studio.Services;
 using Mirilix.Studio.Services.Interfaces;
 using Mirilix.Studio.Services.IssuesCache;
+using Mirilix.Studio.Services.Markups.MarkupCache;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -62,10 +63,12 @@ namespace Mirilix.Studio.Client.SDK.Projects
 					new FilingCabinetCache(cabinetRepository.DisciplineLookup, cabinetRepository.DrawingSheetVersionLookup, cabinetRepository.CheckpointLookup), logger);
 				IssueCache = new IssueCache(ServicesClientFactory, behaviors.ProjectCacheRootPathProvider.GetBasePath(), info.Id.Value, info.ShortGuid,
 					userId.Value, info.Id.Endpoint.Value.Host, logger);
+				MarkupCache = new MarkupCache(ServicesClientFactory, behaviors.ProjectCacheRootPathProvider.GetBasePath(), info.Id.Value, info.ShortGuid,
+					userId.Value, info.Id.Endpoint.Value.Host, logger);
 				ServicesUpdater = new ServicesUpdater(new[]
 				{
 					new IServiceCache[] { ProjectModulePermissionsProvider },
-					new IServiceCache[] { FilingCabinetProvider, IssueCache }
+					new IServiceCache[] { FilingCabinetProvider, IssueCache, MarkupCache }
 				}, logger);
 			}
 		}
@@ -89,6 +92,7 @@ namespace Mirilix.Studio.Client.SDK.Projects
 		public IProjectModulePermissionsProvider ProjectModulePermissionsProvider { get; }
 		public IFilingCabinetProvider FilingCabinetProvider { get; }
 		public IIssueCache IssueCache { get; }
+		public IMarkupCache MarkupCache { get; }
 		public IServicesUpdater ServicesUpdater { get; }
 
 		public ConnectionState ConnectionState => Online() ? ConnectionState.SignedInOnline : ConnectionState.SignedInOffline;
