@@ -62,13 +62,13 @@ namespace Mirilix.Studio.Data
         {
             // The folder is created as Open and owned by the given user; its ID must exist before
             // the history row can reference it.
-            var newFolder = StudioUtilities.CreateProjectItem(dbContext, project.ProjectID, parentFolderID, folderName, true, ProjectItemStatus.Open, user.UserID);
+            var newFolder = StudioUtilities.CreateProjectItem(dbContext, project.ProjectID, parentFolderID, folderName, true, ProjectItemStatus.Active, user.UserID);
 
             var history = new ProjectItemHistory()
             {
                 ProjectItemID = newFolder.ProjectItemID,
                 User = user,
-                OperationType = ProjectItemOperationType.Create,
+                OperationType = (int)ProjectItemOperationType.Add,
                 Comment = comment
             };
             dbContext.ProjectItemHistories.Add(history);
@@ -161,7 +161,7 @@ namespace Mirilix.Studio.Data
                     {
                         // Recreated folders are owned by the project owner and carry a comment
                         // naming the original location, without opening a nested transaction.
-                        projectItemParentID = CreateProjectFolder(dbContext, StudioServerVersions.V2, project.Owner, user, projectItemParentID, parent,
+                        projectItemParentID = CreateProjectFolder(dbContext, StudioServerVersions.Version2_0, project.Owner, user, projectItemParentID, parent,
                             LOST_FOUND_COMMENT_PREFIX + projectItemDeleted.OriginalLocation + LOST_FOUND_COMMENT_SUFFIX, false);
                     }
                     else
@@ -199,7 +199,7 @@ namespace Mirilix.Studio.Data
                 {
                     ProjectID = project.ProjectID,
                     FolderID = StudioUtilities.GetProjectRoot(dbContext, project).ProjectItemID,
-                    Permission = (int)ContainerPermissionType.ProjectMember
+                    Permission = (int)ProjectFolderPermissionLevel.ReadWrite
                 };
                 dbContext.ProjectFolderPermissions.Add(permission);
                 StudioUtilities.AddOldProjectPermissionAllow(dbContext, project);

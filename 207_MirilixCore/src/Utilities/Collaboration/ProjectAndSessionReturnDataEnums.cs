@@ -12,7 +12,15 @@ namespace Mirilix.Core.Utilities.Collaboration
 		/// <summary>
 		/// The project has been deleted
 		/// </summary>
-		Deleted = 4
+		Deleted = 4,
+		/// <summary>
+		/// The project is closed
+		/// </summary>
+		Closed,
+		/// <summary>
+		/// The project is being created
+		/// </summary>
+		Pending
 	}
 
 

@@ -1,0 +1,144 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Data.Entity;
+using System.Data.Entity.Core.Objects;
+using System.Linq;
+using System.Linq.Expressions;
+using Mirilix.Core.Utilities.Collaboration;
+using Mirilix.Studio.Data;
+using Mirilix.Studio.Data.EntityModel;
+using Xunit;
+using User = Mirilix.Studio.Data.EntityModel.User;
+
+namespace Mirilix.Tests.StudioData
+{
+    /// <summary>
+    /// The administrator's undelete of a whole project or of a deleted subtree, and the folder creation the undelete
+    /// uses, over a context whose tables are lists in memory. The stored procedures that look up a path and undelete
+    /// a subtree answer from the test; the folder permission cache reset is a SQL command, where a run stops.
+    /// </summary>
+    public class ProjectUnDeleteTests
+    {
+        private class ListSet<T> : DbSet<T>, IQueryable<T> where T : class
+        {
+            public readonly List<T> Rows;
+            public ListSet(params T[] rows) { Rows = rows.ToList(); }
+            private IQueryable<T> Query { get { return Rows.AsQueryable(); } }
+            Expression IQueryable.Expression { get { return Query.Expression; } }
+            Type IQueryable.ElementType { get { return typeof(T); } }
+            IQueryProvider IQueryable.Provider { get { return Query.Provider; } }
+            IEnumerator<T> IEnumerable<T>.GetEnumerator() { return Rows.ToList().GetEnumerator(); }
+            IEnumerator IEnumerable.GetEnumerator() { return Rows.ToList().GetEnumerator(); }
+            public override T Add(T entity) { Rows.Add(entity); return entity; }
+        }
+
+        private class Answer : ObjectResult<ProjectItem>
+        {
+            private readonly ProjectItem[] items;
+            public Answer(params ProjectItem[] items) { this.items = items; }
+            public override IEnumerator<ProjectItem> GetEnumerator() { return ((IEnumerable<ProjectItem>)items).GetEnumerator(); }
+        }
+
+        private class MemoryContext : StudioDbContext
+        {
+            public ListSet<User> users = new ListSet<User>();
+            public ListSet<UserRole> roles = new ListSet<UserRole>();
+            public ListSet<Project> projects = new ListSet<Project>();
+            public ListSet<ProjectItem> items = new ListSet<ProjectItem>();
+            public ListSet<ProjectItemDeleted> deleted = new ListSet<ProjectItemDeleted>();
+            public Dictionary<string, ProjectItem> paths = new Dictionary<string, ProjectItem>();
+            public List<string> looked = new List<string>();
+            public List<int?[]> undeleted = new List<int?[]>();
+            public int Saves;
+            public override DbSet<User> Users { get { return users; } set { } }
+            public override DbSet<UserRole> UserRoles { get { return roles; } set { } }
+            public override DbSet<Project> Projects { get { return projects; } set { } }
+            public override DbSet<ProjectItem> ProjectItems { get { return items; } set { } }
+            public override DbSet<ProjectItemDeleted> ProjectItemDeleteds { get { return deleted; } set { } }
+            public override int SaveChanges() { return ++Saves; }
+            public override ObjectResult<ProjectItem> uspGetProjectItemFromPath(int? projectID, string path)
+            {
+                looked.Add(path);
+                return paths.ContainsKey(path) ? new Answer(paths[path]) : new Answer();
+            }
+            public override ObjectResult<ProjectItem> uspUnDeleteProjectSubtree(int? projectID, int? projectItemDeletedID, int? parentItemID, int? environment)
+            {
+                undeleted.Add(new[] { projectID, projectItemDeletedID, parentItemID, environment });
+                return new Answer(new ProjectItem { ProjectItemID = 50, ProjectID = projectID.Value });
+            }
+        }
+
+        private readonly User admin = new User { UserID = 1, Email = "ann@example.com" };
+        private readonly User member = new User { UserID = 2, Email = "bob@example.com" };
+
+        private MemoryContext Context(int projectStatus)
+        {
+            var role = new UserRole { User = admin, Role = new Role { RoleName = "Administrator" } };
+            admin.UserRoles.Add(role);
+            var context = new MemoryContext { users = new ListSet<User>(admin, member), roles = new ListSet<UserRole>(role) };
+            context.projects.Rows.Add(new Project { ProjectID = 9, PublicID = "P-1", Owner = admin, UserID = admin.UserID, Status = projectStatus });
+            return context;
+        }
+
+        private static int Refusal(Action work)
+        {
+            return Assert.Throws<StudioException>(work).ErrorCode;
+        }
+
+        [Fact]
+        public void A_deleted_project_is_undeleted_from_its_deleted_root_at_the_free_root_path_until_the_cache_reset_goes_to_the_database()
+        {
+            var context = Context((int)ProjectStatus.Deleted);
+            context.deleted.Rows.Add(new ProjectItemDeleted { ProjectItemDeletedID = 30, ProjectID = 9, HierarchyLevel = 0, DeletedStatus = (int)ProjectItemDeletedStatus.Deleted, OriginalLocation = "", Deleted = DateTime.UtcNow });
+            context.deleted.Rows.Add(new ProjectItemDeleted { ProjectItemDeletedID = 31, ProjectID = 9, HierarchyLevel = 1, DeletedStatus = (int)ProjectItemDeletedStatus.DeletedDescendant, OriginalLocation = "/plan.pdf", Deleted = DateTime.UtcNow });
+
+            Assert.ThrowsAny<Exception>(() => new DeferredProjectDelete().UnDeleteProject(context, admin.UserID, "P-1"));
+            Assert.Equal(new[] { "/" }, context.looked);
+            Assert.Equal(new int?[] { 9, 30, 0, 2 }, Assert.Single(context.undeleted));
+            Assert.Equal((int)ProjectStatus.Deleted, context.projects.Rows[0].Status);
+
+            Assert.Equal(CErrorCodes.ERROR_C_PERMISSION_DENIED, Refusal(() => new DeferredProjectDelete().UnDeleteProject(context, member.UserID, "P-1")));
+            Assert.Equal(CErrorCodes.ERROR_C_NOPROJECT, Refusal(() => new DeferredProjectDelete().UnDeleteProjectSubtree(context, admin.UserID, "P-1", 30, false)));
+            context.projects.Rows[0].Status = (int)ProjectStatus.Active;
+            Assert.Equal(CErrorCodes.ERROR_C_INVALID_ARGUMENT, Refusal(() => new DeferredProjectDelete().UnDeleteProject(context, admin.UserID, "P-1")));
+            Assert.Single(context.undeleted);
+        }
+
+        [Fact]
+        public void A_deleted_subtree_is_undeleted_under_its_original_folders_only_where_they_stand_and_its_place_is_free()
+        {
+            var context = Context((int)ProjectStatus.Active);
+            context.deleted.Rows.Add(new ProjectItemDeleted { ProjectItemDeletedID = 40, ProjectID = 9, HierarchyLevel = 3, DeletedStatus = (int)ProjectItemDeletedStatus.Deleted, OriginalLocation = "/a/b/plan.pdf" });
+            context.paths["/a"] = new ProjectItem { ProjectItemID = 11, IsFolder = true };
+
+            Assert.Equal(CErrorCodes.ERROR_C_PROJECT_INVALID_FOLDER, Refusal(() => new DeferredProjectDelete().UnDeleteProjectSubtree(context, admin.UserID, "P-1", 40, false)));
+            Assert.Equal(new[] { "/a", "/a/b" }, context.looked);
+
+            context.paths["/a/b"] = new ProjectItem { ProjectItemID = 12, IsFolder = true };
+            context.paths["/a/b/plan.pdf"] = new ProjectItem { ProjectItemID = 13 };
+            Assert.Equal(CErrorCodes.ERROR_C_PROJECT_INVALID_FOLDER, Refusal(() => new DeferredProjectDelete().UnDeleteProjectSubtree(context, admin.UserID, "P-1", 40, false)));
+            Assert.Empty(context.undeleted);
+
+            context.paths.Remove("/a/b/plan.pdf");
+            Assert.ThrowsAny<Exception>(() => new DeferredProjectDelete().UnDeleteProjectSubtree(context, admin.UserID, "P-1", 40, false));
+            Assert.Equal(new int?[] { 9, 40, 12, 2 }, Assert.Single(context.undeleted));
+
+            Assert.Equal(CErrorCodes.ERROR_C_PROJECT_INVALID_ITEM, Refusal(() => new DeferredProjectDelete().UnDeleteProjectSubtree(context, admin.UserID, "P-1", 41, false)));
+            Assert.Equal(CErrorCodes.ERROR_C_PERMISSION_DENIED, Refusal(() => new DeferredProjectDelete().UnDeleteProjectSubtree(context, member.UserID, "P-1", 40, false)));
+        }
+
+        [Fact]
+        public void A_folder_is_made_only_under_a_folder_of_its_own_project_and_its_name_check_goes_to_the_database()
+        {
+            var context = Context((int)ProjectStatus.Active);
+            context.items.Rows.Add(new ProjectItem { ProjectItemID = 11, ProjectID = 9, Project = context.projects.Rows[0], IsFolder = true, Name = "a" });
+            context.items.Rows.Add(new ProjectItem { ProjectItemID = 21, ProjectID = 8, Project = new Project { ProjectID = 8 }, IsFolder = true, Name = "x" });
+
+            Assert.Equal(CErrorCodes.ERROR_C_NOPROJECT, Refusal(() => new DeferredProjectDelete().CreateProjectFolder(context, StudioServerVersions.Version2_0, admin, "P-1", 21, "b", "", false)));
+            // The new name is checked against the parent folder's path, which a stored procedure gives.
+            Assert.ThrowsAny<Exception>(() => new DeferredProjectDelete().CreateProjectFolder(context, StudioServerVersions.Version2_0, admin, "P-1", 11, "b", "", false));
+            Assert.NotNull(context.projects.Rows[0].LastActivity);
+        }
+    }
+}
