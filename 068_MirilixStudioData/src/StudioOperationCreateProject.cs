@@ -9,6 +9,7 @@ using Mirilix.Studio.Notifications;
 #endregion
 
 namespace Mirilix.Studio.Data {
+#if REPEATED_DECLARATION // repeats CreateProjectRequest of CreateProjectRequest.cs, the int-typed form its callers (120's and 154's services, 220's DtoConverter) fill
   // v1 Related Interfaces
   public class CreateProjectRequest :IStudioRequest {
     /// <summary>
@@ -41,6 +42,7 @@ namespace Mirilix.Studio.Data {
     /// </summary>
     public StudioPermissionVersion? PermissionVersion { get; set; }
   }
+#endif
 
   /// <summary>
   /// This operation creates a new project on the Driver.
@@ -92,10 +94,10 @@ namespace Mirilix.Studio.Data {
             PublicID = StudioUtilities.GenerateUniquePublicID(DbContext),
             AccessControlMode = Request.AccessControlMode,
             Version = Request.Version,
-            ContentHost = StudioUtilities.ContentHostForStudioProjectVersion(Request.Version),
+            ContentHost = StudioUtilities.ContentHostForStudioVersion(Request.Version),
             LastActivity = DateTime.UtcNow,
             Status = (int)ProjectStatus.Pending,
-            PermissionVersion = (Request.PermissionVersion == StudioPermissionVersion.Version2) ? 2 : (int?)null
+            PermissionVersion = (Request.PermissionVersion == 2) ? 2 : (int?)null
         };
         DbContext.Projects.Add(project);
         DbContext.SaveChanges();
@@ -108,11 +110,11 @@ namespace Mirilix.Studio.Data {
             Status = (int)ProjectStatus.Pending
         };
         // add everyone read and write to allow sub-folders by default
-        if (Request.PermissionVersion == StudioPermissionVersion.Version2) {
+        if (Request.PermissionVersion == 2) {
           Mirilix.Studio.Data.EntityModel.ProjectFolderPermission permission = new ProjectFolderPermission {
             Project = project,
             ProjectItem = rootFolder,
-            Permission = StudioProjectFolderPermission.Write
+            Permission = (int)ProjectFolderPermissionLevel.ReadWrite
           };
           DbContext.ProjectFolderPermissions.Add(permission);
           StudioUtilities.AddOldProjectPermissionAllow(DbContext, project);

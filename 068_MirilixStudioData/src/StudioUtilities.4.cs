@@ -225,6 +225,15 @@ namespace Mirilix.Studio.Data
         }
 
         /// <summary>
+        /// A project needs a name that is not blank.
+        /// </summary>
+        public static void CheckProjectName(String projectName)
+        {
+            if (string.IsNullOrWhiteSpace(projectName))
+                throw new StudioException(CErrorCodes.ERROR_C_INVALID_ARGUMENT);
+        }
+
+        /// <summary>
         /// Where a new session keeps its documents: version 1 sessions in the database, later
         /// ones in cloud storage.
         /// </summary>

@@ -148,5 +148,15 @@ namespace Mirilix.Tests.CollabWebApi
             Assert.Equal(HttpStatusCode.BadRequest, groupFolders.StatusCode);
             Assert.Equal(HttpExceptionUtility.GetMessageFor(99995), groupFolders.ReasonPhrase);
         }
+
+        [Fact]
+        public void A_project_creation_needs_a_signed_in_caller_and_reaches_the_create_operation()
+        {
+            Assert.Equal(HttpStatusCode.Unauthorized, Send(HttpMethod.Post, "projects", null, "{\"ProjectName\":\"Tower\",\"Version\":2,\"PermissionVersion\":2}").StatusCode);
+
+            var created = Send(HttpMethod.Post, "projects", "ann@example.com", "{\"ProjectName\":\"Tower\",\"Version\":2,\"PermissionVersion\":2}");
+            Assert.Equal(HttpStatusCode.BadRequest, created.StatusCode);
+            Assert.Equal(HttpExceptionUtility.GetMessageFor(99995), created.ReasonPhrase);
+        }
     }
 }

@@ -1,5 +1,4 @@
 using Mirilix.Core.Utilities.Email;
-using Mirilix.Core.Utilities.Logging;
 using Mirilix.Studio.API.Model;
 using Mirilix.Studio.Data;
 using System;

@@ -5,6 +5,8 @@ using System.Data.Entity;
 using System.Data.Entity.Core.Objects;
 using System.Linq;
 using System.Linq.Expressions;
+using System.Reflection;
+using System.Security.Principal;
 using Mirilix.Core.Utilities.Collaboration;
 using Mirilix.Studio.Data;
 using Mirilix.Studio.Data.EntityModel;
@@ -14,11 +16,11 @@ using User = Mirilix.Studio.Data.EntityModel.User;
 namespace Mirilix.Tests.StudioData
 {
     /// <summary>
-    /// The administrator's undelete of a whole project or of a deleted subtree, and the folder creation the undelete
+    /// A project's creation behind the client check, the administrator's undelete of a whole project or of a deleted subtree, and the folder creation the undelete
     /// uses, over a context whose tables are lists in memory. The stored procedures that look up a path and undelete
     /// a subtree answer from the test; the folder permission cache reset is a SQL command, where a run stops.
     /// </summary>
-    public class ProjectUnDeleteTests
+    public class ProjectOperationsTests
     {
         private class ListSet<T> : DbSet<T>, IQueryable<T> where T : class
         {
@@ -139,6 +141,24 @@ namespace Mirilix.Tests.StudioData
             // The new name is checked against the parent folder's path, which a stored procedure gives.
             Assert.ThrowsAny<Exception>(() => new DeferredProjectDelete().CreateProjectFolder(context, StudioServerVersions.Version2_0, admin, "P-1", 11, "b", "", false));
             Assert.NotNull(context.projects.Rows[0].LastActivity);
+        }
+
+        [Fact]
+        public void A_project_is_created_only_under_a_valid_licence_and_without_one_nothing_is_staged()
+        {
+            var context = Context((int)ProjectStatus.Active);
+            var request = new CreateProjectRequest { ProjectName = "Tower", Version = 2, PermissionVersion = 2 };
+            var op = new StudioOperationCreateProject(new StudioOperationParams<CreateProjectRequest> { Request = request, UserAgent = "Studio_Server/3.5", Identity = new GenericIdentity(admin.Email) });
+            typeof(AStudioOperation<CreateProjectRequest>).GetField("_dbContext", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(op, context);
+
+            // The enterprise licence is read from the server's database, which is not here.
+            Assert.Equal(CErrorCodes.ERROR_C_TRIAL_EXPIRED, Refusal(() =>
+            {
+                try { typeof(StudioOperationCreateProject).GetMethod("CreateProject", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(op, null); }
+                catch (TargetInvocationException e) { throw e.InnerException; }
+            }));
+            Assert.Single(context.projects.Rows);
+            Assert.Equal(0, context.Saves);
         }
     }
 }
