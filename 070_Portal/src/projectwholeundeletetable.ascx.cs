@@ -601,7 +601,7 @@ public partial class Controls_projectwholeundeletetable : UserControl
                 // SECURITY: this page enforces admin role ONLY
                 if (!UserSecurity.IsInRole("Administrator"))
                 {
-                    throw new StudioException((int) ErrorCode.UnDeleteProjectError);
+                    throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
                 }
 
                 // undelete
