@@ -29,9 +29,12 @@ using Mirilix.Windows.UI.Revu.DialogService;
 using Mirilix.Windows.UI.WPF.Controls;
 using Mirilix.Windows.User.FeatureElements;
 using Redline = Mirilix.Windows.UI.Redline;
+using Mirilix.Framework.Dialogs;
 
 namespace Mirilix.Windows
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Wires up dialogs at startup. One composite service becomes the default for every view model.
     /// Then each dialog view model type is paired with a factory for the WPF window or control that

@@ -44,9 +44,15 @@ using Mirilix.Windows.View.Input.Add;
 using Mirilix.Windows.View.Input.Edit;
 using Mirilix.Windows.View.MarkupButtons.PhotoPreview;
 using Mirilix.Windows.Workflows;
+using Mirilix.Framework.Dialogs;
+using Mirilix.Framework.Support.Preferences;
+using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
+using Mirilix.Redline;
 
 namespace Mirilix.Windows
 {
+    using Redline = Mirilix.Framework.Redline;
+
     public partial class Revu : Redline, IUserSettings, IParentForm, IPhotoPreviewModelFactory
     {
         #region Toolbar Managers
@@ -203,7 +209,7 @@ namespace Mirilix.Windows
             (DockTabs["Properties"] as DockTabProperties).SuspendRefresh();
         }
 
-        private void Core_OnAnnotationsRebuild(PDF.Document pDocument, string pText)
+        private void Core_OnAnnotationsRebuild(DradeZa.Document pDocument, string pText)
         {
             (DockTabs["Properties"] as DockTabProperties).ResumeRefresh();
         }
@@ -259,14 +265,14 @@ namespace Mirilix.Windows
             m_oRevuControl.Refresh();
         }
 
-        private void RebuildRevertList(PDF.Document pActiveDocument)
+        private void RebuildRevertList(DradeZa.Document pActiveDocument)
         {
             // BeginInvoke queues the rebuild on the UI thread and returns at once. By the time it
             // runs, the passed document may no longer be the active one.
             GetInvoker().BeginInvoke(new HandlerDocument(RebuildRevertList_Invoked), pActiveDocument);
         }
 
-        private void RebuildRevertList_Invoked(PDF.Document pActiveDocument)
+        private void RebuildRevertList_Invoked(DradeZa.Document pActiveDocument)
         {
             // GetOrEmplaceMenu creates the revert menu if it does not exist yet. The cast throws
             // if that entry is not a ToolStripMenuItem.
@@ -275,7 +281,7 @@ namespace Mirilix.Windows
             RebuildRevertList(pActiveDocument, lMenuItem);
         }
 
-        private void RebuildRevertList(PDF.Document pActiveDocument, ToolStripMenuItem pMenuItem)
+        private void RebuildRevertList(DradeZa.Document pActiveDocument, ToolStripMenuItem pMenuItem)
         {
             if (pMenuItem == null)
             {
@@ -535,12 +541,12 @@ namespace Mirilix.Windows
             OnColorUpdate?.Invoke();
         }
 
-        private bool PromptDocumentChangeSecuritys(PDF.Document pDocument)
+        private bool PromptDocumentChangeSecuritys(DradeZa.Document pDocument)
         {
             return Dialogs.DialogChangeSecurityViewModel.CanChangeSecurity(pDocument, _messageManager);
         }
 
-        private bool PromptDocumentChangeprotections(PDF.Document pDocument)
+        private bool PromptDocumentChangeprotections(DradeZa.Document pDocument)
         {
             return Dialogs.DialogChangeProtectionViewModel.CanChangeProtection(pDocument, _messageManager);
         }
@@ -617,7 +623,7 @@ namespace Mirilix.Windows
         ///     When switching between documents in a mdi (tabbed) window, it is our responsibility to move the user from one
         ///     document to the next.
         /// </summary>
-        private void Redline_OnDocumentViewSwitch(PDF.Document pDestinationDocument)
+        private void Redline_OnDocumentViewSwitch(DradeZa.Document pDestinationDocument)
         {
             // When no visible tab shows the document, nothing happens. The workspace is activated
             // only when it differs from the current one.
@@ -732,8 +738,8 @@ namespace Mirilix.Windows
 
         private void Application_OnPageSetOverlayPages(Tabs.PageSet.PageSetBEXFile pPageSetBEXFile)
         {
-            var lDocuments = new List<PDF.Document>();
-            var lPages = new List<PDF.Page>();
+            var lDocuments = new List<DradeZa.Document>();
+            var lPages = new List<DradeZa.Page>();
             var lPageIndices = new List<int>();
             var lFixedDesignations = new List<string>();
             pPageSetBEXFile.GetOverlayDocumentsAndPages(lDocuments, lPages, lPageIndices, lFixedDesignations);
@@ -805,7 +811,7 @@ namespace Mirilix.Windows
             return lQuestionDialog.ShowDialog(ParentWindow).ToBB();
         }
 
-        private void m_oDocuments_OnDocSave(PDF.Document pDocument)
+        private void m_oDocuments_OnDocSave(DradeZa.Document pDocument)
         {
             // The interaction is reset only when the saved document is the active one. Annotation
             // focus is cleared only in a tab of the active workspace.
@@ -821,29 +827,29 @@ namespace Mirilix.Windows
             }
         }
 
-        private void m_oDocuments_OnDocOpened(PDF.Document pDocument)
+        private void m_oDocuments_OnDocOpened(DradeZa.Document pDocument)
         {
             Helpers.DocumentAnalyticsHelper.EventTrackOpened(pDocument);
         }
 
-        private void m_oDocuments_OnDocClosed(PDF.Document pDocument, bool pBool)
+        private void m_oDocuments_OnDocClosed(DradeZa.Document pDocument, bool pBool)
         {
             Helpers.DocumentAnalyticsHelper.EventTrackClosed(pDocument);
         }
 
-        private void m_oDocuments_OnDocSaved(PDF.Document pDocument)
+        private void m_oDocuments_OnDocSaved(DradeZa.Document pDocument)
         {
             // Saving changes the revisions, so the revert menu is rebuilt.
             RebuildRevertList(pDocument);
             RefreshDisplay();
         }
 
-        private void m_oDocuments_OnDocDirty(PDF.Document pDocument)
+        private void m_oDocuments_OnDocDirty(DradeZa.Document pDocument)
         {
             RefreshDisplay();
         }
 
-        private void m_oDocuments_OnDMSRebuild(PDF.Document pDocument, string pText)
+        private void m_oDocuments_OnDMSRebuild(DradeZa.Document pDocument, string pText)
         {
             RebuildDocEvent(pDocument, pText);
         }

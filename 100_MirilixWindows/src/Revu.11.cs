@@ -135,9 +135,14 @@ using StampEmbeddedImage = Mirilix.Revu.Model.PDF.Core.Stamping.StampImage;
 using Mirilix.Core.Utilities.GUI;
 using VisualState = Mirilix.Revu.ViewModel.Core.Interfaces.VisualState;
 using Path = System.IO.Path;
+using Mirilix.Framework.Dialogs;
+using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
+using Mirilix.Revu.Model.Core.ApplicationModel;
 
 namespace Mirilix.Windows
 {
+    using Redline = Mirilix.Framework.Redline;
+
 	public partial class Revu : Redline, IUserSettings, IParentForm, IPhotoPreviewModelFactory
 	{
 		/// <summary>

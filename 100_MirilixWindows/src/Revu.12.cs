@@ -148,6 +148,9 @@ using Mirilix.Windows.Communities;
 using Mirilix.Core.Application.Models.Studio.Descriptors;
 using Mirilix.Core.Application.Models.Studio.ServerFeatures;
 using Mirilix.Windows.Dialogs.ExportLayersSettings;
+using Mirilix.Framework.Dialogs;
+using Mirilix.Framework.Support.ReduceFileSize;
+using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
 
 //
 // Revu.cs
@@ -158,6 +161,8 @@ using Mirilix.Windows.Dialogs.ExportLayersSettings;
 
 namespace Mirilix.Windows
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// The revu application. This is the main interface to the Mirilix PDF viewer.
     /// </summary>
@@ -341,6 +346,8 @@ namespace Mirilix.Windows
         /// clipboard move manager
         /// </summary>
         private ClipboardManager m_oClipboardManager;
+
+        private readonly IShowMessage _messageManager;
 
         private RoomExtractionManager _roomExtractionManager;
 

@@ -57,9 +57,15 @@ using Mirilix.Windows.Dialogs.BatchMatch;
 using Mirilix.Windows.Controls.ViewerControl;
 using Mirilix.Windows.Dialogs.CompareDocuments;
 using ABBDependencies = Mirilix.Windows.ABB.Dependencies;
+using Mirilix.Framework.DMS;
+using Mirilix.Framework.Support.OpenParameters;
+using Mirilix.Framework.Tabs;
+using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
 
 namespace Mirilix.Windows
 {
+    using Redline = Mirilix.Framework.Redline;
+
     public partial class Revu : Redline,
         IUserSettings,
         IParentForm,
@@ -119,7 +125,7 @@ namespace Mirilix.Windows
                 switch (ext)
                 {
                     case Documents.DefaultExtension:                    // PDF
-                    case PDF.FDF.Defines.FDFExtension:                  // FDF (remote)
+                    case DradeZa.FDF.Defines.FDFExtension:                  // FDF (remote)
                     case Sessions.PackageExtension:                     // Package
                     case IFC:                                           // IFC - BBIM
                     case BAXExtension:                                  // Stamp Set
@@ -217,28 +223,28 @@ namespace Mirilix.Windows
                         {
                             case Documents.DefaultExtension:         // PDF
                                 DMSManager.IsFileSelectedFromBrowserOrExplorer = true;
-                                PDF.Documents.DocumentOpenResultEnu res;
-                                PDF.Document doc = DMSManager.Open(file, false, pIsCommandLine, out res);
+                                DradeZa.Documents.DocumentOpenResultEnu res;
+                                DradeZa.Document doc = DMSManager.Open(file, false, pIsCommandLine, out res);
                                 string fileDir = System.IO.Path.GetDirectoryName(file);
                                 // Paths under the PDF temp folder or the browser cache are not
                                 // remembered as the next open directory, because a later Open
                                 // dialog would start in a throwaway folder.
-                                bool isTempFile = fileDir.StartsWith(PDF.Documents.TempPath, System.StringComparison.CurrentCultureIgnoreCase);
+                                bool isTempFile = fileDir.StartsWith(DradeZa.Documents.TempPath, System.StringComparison.CurrentCultureIgnoreCase);
                                 
                                 bool isWebTempFile = fileDir.StartsWith(Environment.GetFolderPath(Environment.SpecialFolder.InternetCache), System.StringComparison.CurrentCultureIgnoreCase);
 
                                 if (Directory.Exists(fileDir) && !isTempFile && !isWebTempFile)
                                 {
-                                    PDF.APreferences.Keg.InitialOpenDirectory = fileDir;
+                                    DradeZa.APreferences.Keg.InitialOpenDirectory = fileDir;
                                 }
 
                                 // Open parameters and printing apply only when the open returned
                                 // Success; otherwise doc may not be usable.
-                                if (res == PDF.Documents.DocumentOpenResultEnu.Success && !String.IsNullOrEmpty(pOpenParams))
+                                if (res == DradeZa.Documents.DocumentOpenResultEnu.Success && !String.IsNullOrEmpty(pOpenParams))
                                 {
                                     OpenParameterProcessor.Process(doc, pOpenParams, false);
                                 }
-                                if (res == PDF.Documents.DocumentOpenResultEnu.Success && pPrint)
+                                if (res == DradeZa.Documents.DocumentOpenResultEnu.Success && pPrint)
                                 {
                                     // -1 and null are passed unchanged to the print view model;
                                     // the printer named in pPrintTo is used.
@@ -255,7 +261,7 @@ namespace Mirilix.Windows
                                 // in the list are not processed either.
                                 if (IsInViewMode)
                                     return;
-                                PDF.Document markupsdoc = docs.CreateNewDocumentFromMarkups(file, new HandlerDocumentPassword(DocumentsOnPromptPassword));
+                                DradeZa.Document markupsdoc = docs.CreateNewDocumentFromMarkups(file, new HandlerDocumentPassword(DocumentsOnPromptPassword));
                                 if (markupsdoc != null && pPrint)
                                 {
                                     PrintViewModel pvm = new Printing.PrintViewModel(markupsdoc, -1, null, false, DMSManager);
@@ -269,7 +275,7 @@ namespace Mirilix.Windows
                                 if (setsTab == null)
                                     break;
                                 DMSManager.IsFileSelectedFromBrowserOrExplorer = true;
-                                PDF.Documents.DocumentOpenResultEnu setResult;
+                                DradeZa.Documents.DocumentOpenResultEnu setResult;
                                 // The set document is opened through the DMS manager before the
                                 // tab loads the file, so the tab receives the document that
                                 // belongs to the path.
@@ -280,7 +286,7 @@ namespace Mirilix.Windows
                                     setsTab.ShowTab(DockSideEnu.Left, true);
                                 }
                                 break;
-                            case PDF.FDF.Defines.FDFExtension:      // FDF (remote)
+                            case DradeZa.FDF.Defines.FDFExtension:      // FDF (remote)
                                 if (IsInViewMode)
                                     return;
                                 new FDFDocument(docs, file).Import();
@@ -315,13 +321,13 @@ namespace Mirilix.Windows
                                 // files unopened.
                                 if (IsInViewMode)
                                     return;
-                                PDF.Document imagedoc = Printing.ImageToPDFProgress.Convert(true, false, true, true, new string[] { file });
+                                DradeZa.Document imagedoc = Printing.ImageToPDFProgress.Convert(true, false, true, true, new string[] { file });
                                 string imagepath = System.IO.Path.GetDirectoryName(file);
                                 if (Directory.Exists(imagepath))
                                 {
                                     // Unlike the PDF case, the image folder is remembered even if
                                     // it is a temp folder.
-                                    PDF.APreferences.Keg.InitialOpenDirectory = imagepath;
+                                    DradeZa.APreferences.Keg.InitialOpenDirectory = imagepath;
                                 }
                                 if (imagedoc != null && pPrint)
                                 {
@@ -442,7 +448,7 @@ namespace Mirilix.Windows
             if (File.Exists(pInitialDirectoryOrFile))
             {
                 files = new string[] { pInitialDirectoryOrFile };
-                PDF.APreferences.Keg.InitialOpenDirectory = Path.GetDirectoryName(pInitialDirectoryOrFile);
+                DradeZa.APreferences.Keg.InitialOpenDirectory = Path.GetDirectoryName(pInitialDirectoryOrFile);
                 trueResult = System.Windows.Forms.DialogResult.OK;
             }
             else if (!Directory.Exists(pInitialDirectoryOrFile))
@@ -452,7 +458,7 @@ namespace Mirilix.Windows
                 {
                     filterType = DMSFileFilterType.Custom;
                     // For FDF import, the DMS dialog filters on the FDF extension only.
-                    trueResult = DMSManager.OpenFilesDialog(pInitialDirectoryOrFile, pImportFDF, true, pUseActiveDMS, false, filterType, out docs, PDF.FDF.Defines.FDFExtension);
+                    trueResult = DMSManager.OpenFilesDialog(pInitialDirectoryOrFile, pImportFDF, true, pUseActiveDMS, false, filterType, out docs, DradeZa.FDF.Defines.FDFExtension);
                 }
                 else
                 {
@@ -474,7 +480,7 @@ namespace Mirilix.Windows
                     {
                         // A value that is neither a file nor a directory is replaced with the
                         // remembered directory before the standard dialog opens.
-                        pInitialDirectoryOrFile = PDF.APreferences.Keg.InitialOpenDirectory;
+                        pInitialDirectoryOrFile = DradeZa.APreferences.Keg.InitialOpenDirectory;
                     }
                 }
             }
@@ -508,17 +514,17 @@ namespace Mirilix.Windows
 
                 if (trueResult == System.Windows.Forms.DialogResult.OK)
                 {
-                    PDF.APreferences.Keg.InitialOpenDirectory = Path.GetDirectoryName(dlg.FileName);
+                    DradeZa.APreferences.Keg.InitialOpenDirectory = Path.GetDirectoryName(dlg.FileName);
                     // The selection is cloned so later reuse of the shared dialog can't change the
                     // list being processed.
                     files = (string[])dlg.FileNames.Clone();
 
-                    PDF.Document doc;
-                    PDF.Documents.DocumentOpenResultEnu result;
+                    DradeZa.Document doc;
+                    DradeZa.Documents.DocumentOpenResultEnu result;
                     bool cancel = false;
                     // When the first selected path opens as SharePoint, that call handles the open
                     // and nothing else is processed.
-                    if (PDF.APreferences.Keg.DMSTestIfSharePointPath && DMSManager.OpenIfSharePoint(dlg.FileName, false, out doc, out result, out cancel, true))
+                    if (DradeZa.APreferences.Keg.DMSTestIfSharePointPath && DMSManager.OpenIfSharePoint(dlg.FileName, false, out doc, out result, out cancel, true))
                         return;
 
                     if (cancel)
@@ -565,7 +571,7 @@ namespace Mirilix.Windows
                                 {
                                     try
                                     {
-                                        PDF.Documents.DocumentOpenResultEnu docResult;
+                                        DradeZa.Documents.DocumentOpenResultEnu docResult;
 
                                         if (dmsDocumnent != null)
                                         {
@@ -586,7 +592,7 @@ namespace Mirilix.Windows
                             case Sessions.PackageExtension:         // Package
                                 Documents.OpenRemotePackage(file, IsInViewMode, this.CheckUserPermissions);
                                 break;
-                            case PDF.FDF.Defines.FDFExtension:  // FDF
+                            case DradeZa.FDF.Defines.FDFExtension:  // FDF
                                 FDFDocument fdfDoc = null;
                                 // FDF import merges into the active document; opening an FDF goes
                                 // through the document collection instead.
@@ -700,7 +706,7 @@ namespace Mirilix.Windows
             {
                 // The new document exists before the dialog opens. It is activated only when the
                 // user confirms, and it is closed if initialisation fails or the user cancels.
-                PDF.Document doc = Documents.CreateNewDocument();
+                DradeZa.Document doc = Documents.CreateNewDocument();
                 if (dlg.Init(doc, 0, Dialogs.Dialog3DAddContent.Dialog3DType.NewDocument, BBRectangleF.Empty, pFileName) &&
                     dlg.ShowDialog(ParentWindow) == System.Windows.Forms.DialogResult.OK)
                 {
@@ -758,7 +764,7 @@ namespace Mirilix.Windows
             pCanCloseDocumentsPrev = canCloseDocumentsPrev;
         }
 
-        internal void DocumentOverlayPages(DradeZa.Document pDocument, PDF.Page pPage, List<int> pSelectedPages)
+        internal void DocumentOverlayPages(DradeZa.Document pDocument, DradeZa.Page pPage, List<int> pSelectedPages)
         {
             if (!InputManager.SetDefaultInteractionAndClearInputFlags())
                 return;
@@ -772,7 +778,7 @@ namespace Mirilix.Windows
                 // open.
                 UpdateSetsCanCloseDocumentsInRevu(false, out b);
 
-                List<PDF.OptionalContent.OCGroup> ignore;                
+                List<DradeZa.OptionalContent.OCGroup> ignore;                
                 LayersAddViewModel.Show(pDocument, pPage, pSelectedPages, LayersAddViewModel.LayerTypeEnum.Overlay, out ignore, _messageManager, DMSManager, null, null, null);
             }
             finally
@@ -792,7 +798,7 @@ namespace Mirilix.Windows
             
         }
 
-        internal void DocumentAddLayer(PDF.Document pDocument, PDF.Page pPage, List<int> pSelectedPages, out List<PDF.OptionalContent.OCGroup> pOCGroups)
+        internal void DocumentAddLayer(DradeZa.Document pDocument, DradeZa.Page pPage, List<int> pSelectedPages, out List<DradeZa.OptionalContent.OCGroup> pOCGroups)
         {
             // pOCGroups is assigned before the early return because an out parameter must be set
             // on every path.
@@ -803,7 +809,7 @@ namespace Mirilix.Windows
             LayersAddViewModel.Show(pDocument, pPage, pSelectedPages, LayersAddViewModel.LayerTypeEnum.AddLayer, out pOCGroups, _messageManager, DMSManager, null, null, null);
         }
 
-        internal void DocumentImportLayer(PDF.Document pDocument, PDF.Page pPage, List<int> pSelectedPages, out List<PDF.OptionalContent.OCGroup> pOCGroups)
+        internal void DocumentImportLayer(DradeZa.Document pDocument, DradeZa.Page pPage, List<int> pSelectedPages, out List<DradeZa.OptionalContent.OCGroup> pOCGroups)
         {
             // Assigned first for the same reason: the early return still has to set the out
             // parameter.
@@ -828,7 +834,7 @@ namespace Mirilix.Windows
             }
 
             Analytics.EventTrack(Mirilix.Core.Utilities.Dependencies.AnalyticsCategory.Help, "ShowFeatureOverview");
-            PDF.Documents.DocumentOpenResultEnu result;
+            DradeZa.Documents.DocumentOpenResultEnu result;
             Documents.Open(featureoverview, out result, new System.Threading.CancellationToken());
         }
 
@@ -886,7 +892,7 @@ namespace Mirilix.Windows
             }
             // The blank document is created first, activated only on OK, and closed otherwise so
             // no empty document stays open.
-            PDF.Document doc = Documents.CreateNewDocument();
+            DradeZa.Document doc = Documents.CreateNewDocument();
             Dialogs.PagesManagement.DialogInsertBlankPageViewModel cmd = new Dialogs.PagesManagement.DialogInsertBlankPageViewModel(_messageManager);
             cmd.InitializeNewDocument(doc);
             if (cmd.DialogService.ShowModal(cmd, null) == BBDialogResult.OK)
@@ -906,7 +912,7 @@ namespace Mirilix.Windows
                 return;
             }
             // A new package is activated at once, with no confirmation dialog.
-            PDF.Document doc = Documents.CreateNewPackage();
+            DradeZa.Document doc = Documents.CreateNewPackage();
             Documents.ActivateNewDocument(doc);
         }
 
@@ -919,7 +925,7 @@ namespace Mirilix.Windows
 
             using (DialogInsertPages dlg = new DialogInsertPages(_messageManager, DMSManager))
             {
-                PDF.Document doc = Documents.CreateNewDocument();
+                DradeZa.Document doc = Documents.CreateNewDocument();
                 // The last argument is false here. It is true in CreateLayeredPDF, which otherwise
                 // runs the same insert-pages dialog.
                 if (dlg.Init(doc, 0, null, true, false) &&
@@ -943,7 +949,7 @@ namespace Mirilix.Windows
 
             using (DialogInsertPages dlg = new DialogInsertPages(_messageManager, DMSManager))
             {
-                PDF.Document doc = Documents.CreateNewDocument();
+                DradeZa.Document doc = Documents.CreateNewDocument();
                 // Same as CombinePDFs except the last argument is true. The document is closed
                 // unless Init succeeds and the dialog returns OK.
                 if (dlg.Init(doc, 0, null, true, true) &&

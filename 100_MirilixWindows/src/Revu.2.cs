@@ -66,9 +66,15 @@ using Mirilix.Windows.UI.RecentsDB;
 using Mirilix.Windows.View.Scripting;
 using Mirilix.Windows.View.StampManagement;
 using DirectoryInfo = System.IO.DirectoryInfo;
+using Mirilix.Framework.Dialogs;
+using Mirilix.Framework.Support.Annotations;
+using Mirilix.Framework.Tabs;
+using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
 
 namespace Mirilix.Windows
 {
+    using Redline = Mirilix.Framework.Redline;
+
     public partial class Revu : Mirilix.Windows.Redline, Mirilix.Types.Core.Interfaces.IUserSettings, IParentForm, IPhotoPreviewModelFactory
     {
         #region User Commands
@@ -521,7 +527,7 @@ namespace Mirilix.Windows
                 }
                 else
                 {
-                    foreach (PDF.Document doc in pDocuments)
+                    foreach (DradeZa.Document doc in pDocuments)
                     {
                         if (ShouldPromptForSave(doc))
                         {
@@ -553,7 +559,7 @@ namespace Mirilix.Windows
                                 keepCaptureDocsOpenUntilRenditionRefreshCompletes = true;
                             }
 
-                            foreach (PDF.Document doc in _dirtyDocs)
+                            foreach (DradeZa.Document doc in _dirtyDocs)
                             {
                                 // Remote and capture documents are saved directly. A failed save
                                 // here does not fall back to the SaveAs dialog.
@@ -585,9 +591,9 @@ namespace Mirilix.Windows
 
                                     // Save runs with the preference-defined save mode and reports
                                     // progress on the active canvas.
-                                    doc.Save(PDF.APreferences.Keg.DocumentSaveMode, this.ActiveDocumentCanvas.ProgressID);
+                                    doc.Save(DradeZa.APreferences.Keg.DocumentSaveMode, this.ActiveDocumentCanvas.ProgressID);
                                 }
-                                else if ((System.IO.Path.GetDirectoryName(doc.FileName) == "" && !doc.IsPackageAttachment) || !doc.Save(PDF.APreferences.Keg.DocumentSaveMode, this.ActiveDocumentCanvas.ProgressID))
+                                else if ((System.IO.Path.GetDirectoryName(doc.FileName) == "" && !doc.IsPackageAttachment) || !doc.Save(DradeZa.APreferences.Keg.DocumentSaveMode, this.ActiveDocumentCanvas.ProgressID))
                                 {
                                     // if save fails, then use SaveAs dialog. This dialog, prior to saving again, will properly check document permissions and authentication cases
                                     if (doc.DocSecurityFlags.CanSave)

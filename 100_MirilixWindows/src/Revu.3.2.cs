@@ -83,9 +83,14 @@ using Mirilix.Windows.View.MarkupButtons;
 using Mirilix.Core.Markups;
 using Mirilix.Core.Markups.Comparison;
 using Mirilix.Windows.Model.Tagging.MHT;
+using Mirilix.Framework.DMS;
+using Mirilix.Framework.Tabs;
+using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
 
 namespace Mirilix.Windows
 {
+    using Redline = Mirilix.Framework.Redline;
+
 	public partial class Revu : Mirilix.Windows.Redline, Mirilix.Types.Core.Interfaces.IUserSettings, IParentForm, IPhotoPreviewModelFactory
 	{
 		#region Functions

@@ -37,9 +37,15 @@ using Mirilix.Windows.View.Input.Spaces;
 using Mirilix.Windows.View.MarkupButtons.PhotoPreview;
 
 using BannerInfo = Mirilix.Windows.View.Banner.Info;
+using Mirilix.Framework.DMS;
+using Mirilix.Framework.Dialogs.Markup.Summary;
+using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
+using Mirilix.Revu.Model.Core.ApplicationModel;
 
 namespace Mirilix.Windows
 {
+    using Redline = Mirilix.Framework.Redline;
+
     public partial class Revu : Redline, Mirilix.Types.Core.Interfaces.IUserSettings, IParentForm, IPhotoPreviewModelFactory
     {
         internal Cursor GetControlPointCursor(ControlPoint pControlPoint)
@@ -185,7 +191,7 @@ namespace Mirilix.Windows
             m_oRevuControl.Activate();
         }
 
-        internal void RefreshDMSStatus(PDF.Document pDocument)
+        internal void RefreshDMSStatus(DradeZa.Document pDocument)
         {
             // Only documents with a DMS document are refreshed.
             if (pDocument != null && pDocument.DMSDocument != null)

@@ -56,9 +56,16 @@ using Mirilix.Windows.View.Input.Spaces;
 using Mirilix.Windows.View.MarkupButtons.PhotoPreview;
 using Mirilix.Windows.View.ProgressDialogs;
 using Mirilix.Windows.ViewModel;
+using DradeZa.OptionalContent;
+using Mirilix.Framework.DMS;
+using Mirilix.Framework.View.Input.Get;
+using Mirilix.Framework.View.Input.Select;
+using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
 
 namespace Mirilix.Windows
 {
+    using Redline = Mirilix.Framework.Redline;
+
 	public partial class Revu : Mirilix.Windows.Redline, IUserSettings, IParentForm, IPhotoPreviewModelFactory
 	{
 		/// <summary>

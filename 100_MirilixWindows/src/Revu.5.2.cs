@@ -92,9 +92,13 @@ using Mirilix.Windows.View.WorkspaceControls.SpeechSynthesis;
 using Mirilix.Windows.View.WorkspaceControls.Studio;
 using Mirilix.Windows.View.WorkspaceControls.ToolChest;
 using Mirilix.Windows.View.WorkspaceControls.Viewers;
+using Mirilix.Framework.DMS;
+using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
 
 namespace Mirilix.Windows
 {
+    using Redline = Mirilix.Framework.Redline;
+
       public partial class Revu : Redline, IUserSettings, IParentForm, IPhotoPreviewModelFactory
       {
             internal void BuildMarkupEditActionDMS(DocumentContext pDocumentContext, AnnotationMarkup pMarkup, string pPath, string pURI)
@@ -104,7 +108,7 @@ namespace Mirilix.Windows
                   // The provider gets the markup's current action, or null, and returns the action
                   // to store. Returning null leaves the markup unchanged, because
                   // BuildMarkupEditAction then cancels the batch.
-                  BuildMarkupEditAction(pDocumentContext, list, delegate(PDF.Document pDoc, AAction pOldAction)
+                  BuildMarkupEditAction(pDocumentContext, list, delegate(DradeZa.Document pDoc, AAction pOldAction)
                   {
                         // A relative launch link is built only when the document itself comes from
                         // a DMS, the relative-paths preference is on, the target path matches a
@@ -128,7 +132,7 @@ namespace Mirilix.Windows
                                     // action type, or none, is replaced by a new launch action.
                                     if (!(pOldAction is ActionLaunch pLaunch))
                                     {
-                                          pLaunch = PDF.Actions.AAction.CreateAction(pDoc, AAction.ActionTypeEnu.LAUNCH) as ActionLaunch;
+                                          pLaunch = DradeZa.Actions.AAction.CreateAction(pDoc, AAction.ActionTypeEnu.LAUNCH) as ActionLaunch;
                                     }
                                     pLaunch.Edit(text);
                                     return pLaunch;
@@ -139,7 +143,7 @@ namespace Mirilix.Windows
                         // replaced.
                         if (!(pOldAction is ActionURI pURI2))
                         {
-                              pURI2 = PDF.Actions.AAction.CreateAction(pDoc, AAction.ActionTypeEnu.URI) as ActionURI;
+                              pURI2 = DradeZa.Actions.AAction.CreateAction(pDoc, AAction.ActionTypeEnu.URI) as ActionURI;
                         }
                         pURI2.EditDMS(pPath, pURI);
                         return pURI2;
@@ -268,11 +272,11 @@ namespace Mirilix.Windows
                   }
                   List<Annotation> list = new List<Annotation>();
                   list.Add(pMarkup);
-                  BuildMarkupEditAction(pDocumentContext, list, delegate(PDF.Document pDoc, AAction pOldAction)
+                  BuildMarkupEditAction(pDocumentContext, list, delegate(DradeZa.Document pDoc, AAction pOldAction)
                   {
                         if (!(pOldAction is ActionLaunch actionLaunch))
                         {
-                              actionLaunch = PDF.Actions.AAction.CreateAction(pDoc, AAction.ActionTypeEnu.LAUNCH) as ActionLaunch;
+                              actionLaunch = DradeZa.Actions.AAction.CreateAction(pDoc, AAction.ActionTypeEnu.LAUNCH) as ActionLaunch;
                         }
                         // With relative paths enabled, the file path is rewritten relative to the
                         // document before it is stored in the launch action.
@@ -292,7 +296,7 @@ namespace Mirilix.Windows
             /// </summary>
             internal void BuildMarkupEditAction(DocumentContext pDocumentContext, List<Annotation> pAnnotations, ActionProvider pActionProvider)
             {
-                  PDF.Document document = pDocumentContext.Document;
+                  DradeZa.Document document = pDocumentContext.Document;
                   if (pAnnotations == null)
                   {
                         return;
@@ -407,7 +411,7 @@ namespace Mirilix.Windows
             /// </summary>
             internal void DeleteMarkupEditAction(DocumentContext pDocumentContext, List<Annotation> pAnnotations)
             {
-                  PDF.Document document = pDocumentContext.Document;
+                  DradeZa.Document document = pDocumentContext.Document;
                   if (pAnnotations == null)
                   {
                         return;
@@ -695,7 +699,7 @@ namespace Mirilix.Windows
                   string filter = openFileDialog.Filter;
                   try
                   {
-                        PDF.Document document = activeDocumentContext.Document;
+                        DradeZa.Document document = activeDocumentContext.Document;
                         switch (DMSManager.OpenFilesDialog(null, pAllowSingleSelect: true, pAllowOffline: true, pAllowRemote: false, pBundleSupport: false, DMSFileFilterType.All, out var pFiles))
                         {
                         case DialogResult.OK:

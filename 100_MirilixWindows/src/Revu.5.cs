@@ -7,6 +7,8 @@ using Mirilix.Core.Entitlement;
 
 namespace Mirilix.Windows
 {
+    using Redline = Mirilix.Framework.Redline;
+
 	public partial class Revu : Redline, Mirilix.Types.Core.Interfaces.IUserSettings, IParentForm, Mirilix.Windows.View.MarkupButtons.PhotoPreview.IPhotoPreviewModelFactory
 	{
 		/// <summary>

@@ -72,9 +72,23 @@ using Mirilix.Windows.Model.Support.Action;
 using Mirilix.Windows.Dialogs.Certify;
 using Mirilix.MIP;
 using ContextMenuEnu = Mirilix.Framework.ContextMenuEnu;
+using DradeZa.Dependencies.DocComponents;
+using Mirilix.Core.Utilities.Dependencies;
+using Mirilix.Framework;
+using Mirilix.Framework.DMS;
+using Mirilix.Framework.DMS.SharePoint;
+using Mirilix.Framework.Dependencies;
+using Mirilix.Framework.Dialogs;
+using Mirilix.Framework.DocComponents;
+using Mirilix.Framework.Dock;
+using Mirilix.Framework.Tabs;
+using Mirilix.Framework.User;
+using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
 
 namespace Mirilix.Windows
 {
+    using Redline = Mirilix.Framework.Redline;
+
     public partial class Revu : Redline, IUserSettings, IParentForm, IPhotoPreviewModelFactory
     {
         #region API and Plugins (Restricted)
@@ -1020,5 +1034,57 @@ namespace Mirilix.Windows
         {
             return m_oClipboardManager.CopyItem();
         }
+
+        #region IRedlineContainer Members
+
+        public string Title => UtilitiesFactory.Worker.GetBrand().ProductNameShort;
+
+        public string LogFileName => "Revu.log";
+
+        public int[] ProductCodes => new int[] { 370, 505, 204, 400, 170 };
+
+        public bool Reader => Edition == EditionEnum.Reader;
+
+        public DradeZa.Dependencies.IFactory CreateFactory()
+        {
+            return new WinFactoryRevu();
+        }
+
+        public IDocComponentFactory CreateDocComponentFactory()
+        {
+            return new DefaultDocComponentFactory();
+        }
+
+        void IRedlineContainer.OnInitialize()
+        {
+            OnInitialize();
+        }
+
+        public void SetStatusXY(PointF pPoint)
+        {
+        }
+
+        public IDockTabHeader BuildDockTabHeader(ADockTabs.DockTabItem pDockTab)
+        {
+            return null;
+        }
+
+        public void RefreshDocument(Document pDoc, bool pClearSearchResults)
+        {
+            RefreshDocumentAndMetaTabs(pDoc, pClearSearchResults);
+        }
+
+        public void PasteItem(bool pUseCurrentPossition)
+        {
+            ClipboardManager.PasteModeEnum mode = pUseCurrentPossition ? ClipboardManager.PasteModeEnum.CurrentPosition : ClipboardManager.PasteModeEnum.Default;
+            m_oClipboardManager.PasteItem(m_oClipboardManager.GetPastePosition(mode), pUseCurrentPossition);
+        }
+
+        public void CancelKeyboardAccelerators()
+        {
+            BarManager.CancelKeyboardAccelerators();
+        }
+
+        #endregion
     }
 }

@@ -34,13 +34,21 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Windows.Forms;
+using Mirilix.Framework;
+using Mirilix.Framework.DMS.ProjectWise;
+using Mirilix.Framework.DMS.SharePoint;
+using Mirilix.Framework.DMS.WinFile;
+using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
+using Mirilix.Redline;
 
 namespace Mirilix.Windows
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Primary interface to Revu function
     /// </summary>
-    public partial class Revu : Redline, IUserSettings, IParentForm, IPhotoPreviewModelFactory
+    public partial class Revu : Redline, IRedlineContainer, IShowMessage, IUserSettings, IParentForm, IPhotoPreviewModelFactory
     {
         #region Events
 
@@ -94,6 +102,7 @@ namespace Mirilix.Windows
         {
             // Save refrence to application instance
             Application = this;
+            _messageManager = this;
             // Save refrence to the control
             m_oRevuControl = pControl;
 
@@ -218,7 +227,7 @@ namespace Mirilix.Windows
 
         #endregion
 
-        public override async Task LoginRefresh(bool pCanShowDisconnectedWarning)
+        public async Task LoginRefresh(bool pCanShowDisconnectedWarning)
         {
             await NamedUserTokenCache.LoginRefresh(pCanShowDisconnectedWarning);
             UpdateActiveUserData();
@@ -230,7 +239,7 @@ namespace Mirilix.Windows
                 SetInViewMode(true, false);
             }
         }
-        public override async Task<bool> Logout()
+        public async Task<bool> Logout()
         {
             // The displayed user is cleared only when the token cache actually logged out.
             if (await NamedUserTokenCache.Logout())
@@ -377,7 +386,7 @@ namespace Mirilix.Windows
         }
 
 
-        public override void UpdateActiveUserData()
+        public void UpdateActiveUserData()
         {
             (RevuControl.Parent as FormRedline)?.UpdateActiveUser(NamedUserTokenCache);
         }

@@ -126,9 +126,18 @@ using Mirilix.Windows.View.MarkupButtons.PhotoPreview;
 using Mirilix.Windows.Web;
 using Mirilix.XFA;
 using Mirilix.XFA.Components.Forms;
+using Mirilix.Framework.DMS;
+using Mirilix.Framework.Dependencies;
+using Mirilix.Framework.Dialogs;
+using Mirilix.Framework.Support.ReduceFileSize;
+using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
+using Mirilix.Revu.Model.Core.ApplicationModel;
+using Mirilix.Windows.Utilities.UI.DropDown;
 
 namespace Mirilix.Windows
 {
+    using Redline = Mirilix.Framework.Redline;
+
     public partial class Revu : Redline, IUserSettings, IParentForm, IPhotoPreviewModelFactory
     {
         #region Event subscription

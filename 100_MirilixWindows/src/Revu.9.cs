@@ -19,9 +19,13 @@ using Mirilix.Windows.View.Input.Text;
 using Mirilix.Windows.View.MarkupButtons.PhotoPreview;
 using Mirilix.Windows.Web;
 using Mirilix.Windows.Workflows;
+using Mirilix.Framework;
+using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
 
 namespace Mirilix.Windows
 {
+    using Redline = Mirilix.Framework.Redline;
+
   public partial class Revu : Redline, IUserSettings, IParentForm, IPhotoPreviewModelFactory
   {
     /// <summary>

@@ -25,6 +25,8 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Automation;
 using System.Windows.Media;
+using Mirilix.Framework.Support.Preferences;
+using Mirilix.Redline;
 
 namespace Mirilix.Windows
 {

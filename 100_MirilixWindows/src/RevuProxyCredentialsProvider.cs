@@ -11,6 +11,8 @@ using Mirilix.Windows.View.DocumentTab.WebTab;
 
 namespace Mirilix.Windows
 {
+    using Redline = Mirilix.Framework.Redline;
+
     public class RevuProxyCredentialsProvider : IProxyCredentialsProvider
     {
         #region ~~~~~~~~~~| Fields |~~~~~~~~~~~~~

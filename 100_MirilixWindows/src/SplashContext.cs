@@ -18,9 +18,12 @@ using Form    = System.Windows.Forms.Form;
 using ApplicationContext = System.Windows.Forms.ApplicationContext;
 
 using PDFUtil = DradeZa.Util.PDFUtil;
+using Mirilix.Redline;
 
 namespace Mirilix.Windows
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Shows the splash, builds the main form hidden, then makes it the main form once the splash
     /// closes.

@@ -10,6 +10,9 @@ using Mirilix.Core.Utilities.Extensions;
 using System.Threading.Tasks;
 using Mirilix.Core.Utilities.Redline;
 using ISynchronousTimer = Mirilix.Core.Utilities.ISynchronousTimer;
+using Mirilix.Framework.DMS;
+using Mirilix.Framework.Dependencies;
+using Mirilix.Framework.JavaScript;
 
 namespace Mirilix.Windows.Dependencies
 {
