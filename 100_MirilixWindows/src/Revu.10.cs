@@ -15,7 +15,7 @@ using Mirilix.Core.Utilities.Redline;
 using Mirilix.FeatureFlags.Core;
 using Mirilix.MIP;
 using DradeZa;
-using DradeZa.APreferences;
+using static DradeZa.APreferences;
 using DradeZa.OptionalContent;
 using DradeZa.Security;
 using DradeZa.Util;
@@ -400,13 +400,13 @@ namespace Mirilix.Windows
         {
             Keg.SynchronizeViews = !Keg.SynchronizeViews;
 
-            DoViewRefreshAllViews();
+            DoViewRefresh();
         }
 
         internal void ToggleCrosshair()
         {
             Keg.MouseCrosshairs = !Keg.MouseCrosshairs;
-            DoViewRefreshAllViews();
+            DoViewRefresh();
         }
 
         internal void ProcessKeyNumber(int pNum)
@@ -851,7 +851,7 @@ namespace Mirilix.Windows
 
         private void m_oDocuments_OnDMSRebuild(DradeZa.Document pDocument, string pText)
         {
-            RebuildDocEvent(pDocument, pText);
+            RaiseRebuildDocEvent(pDocument, pText);
         }
 
         #endregion //Events

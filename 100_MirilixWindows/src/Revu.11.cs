@@ -145,6 +145,7 @@ namespace Mirilix.Windows
 
 	public partial class Revu : Redline, IUserSettings, IParentForm, IPhotoPreviewModelFactory
 	{
+#if REPEATED_DECLARATION
 		/// <summary>
 		/// Wraps the workspace container so callers can walk its document views. Each pass reads
 		/// the container lazily, at the moment it is enumerated.
@@ -174,6 +175,7 @@ namespace Mirilix.Windows
 				}
 			}
 		}
+#endif
 
 		internal delegate AAction ActionProvider(Document pDoc, AAction pOldAction);
 
@@ -277,7 +279,7 @@ namespace Mirilix.Windows
 					// "application/vnd.fdf" gives ".fdf" and the name "reply" becomes "reply.fdf".
 					string arg = "." + pContentType.Split('.').Last();
 					string text = pFileName + arg;
-					if (SaveAsFileNamePrompt(pCaption, ref text, arg))
+					if (ShowSaveAsFileDialog(pCaption, ref text, arg))
 					{
 						File.WriteAllText(text, pResponse);
 					}
@@ -319,6 +321,41 @@ namespace Mirilix.Windows
 		private void m_oDocuments_OnPrintDocument(Document pDoc, bool pShowUI, int pStart, int pEnd, bool pNoCancel, bool pShrinkToFit, bool pPrintAsImage, bool pReverse, bool pAnnotations)
 		{
 			JSPrintDoc(pDoc, pShowUI, pStart, pEnd, pNoCancel, pShrinkToFit, pPrintAsImage, pReverse, pAnnotations);
+		}
+
+		public bool JSPrintDoc(DradeZa.Document pDocument, bool pbUI, int pnStart, int pnEnd, bool pbSilent, bool pbShrinkToFit, bool pbPrintAsImage, bool pbReverse, bool pbAnnotations)
+		{
+			if (!this.InputManager.SetDefaultInteractionAndClearInputFlags())
+			{
+				return false;
+			}
+			try
+			{
+				if (pDocument != null)
+				{
+					try
+					{
+						int activePageIndex = -1;
+						if (pDocument == this.ActiveDocument)
+						{
+							activePageIndex = this.ActivePage.Index;
+						}
+						PrintViewModel printViewModel = new PrintViewModel(pDocument, activePageIndex, null, false, this.DMSManager, false);
+						return printViewModel.JSShowDialog(pbUI, pnStart, pnEnd, pbShrinkToFit, pbPrintAsImage, pbReverse) == BBDialogResult.OK;
+					}
+					finally
+					{
+						this.RefreshDocument(pDocument, false);
+						this.DoViewRefresh(this.ActiveDocumentView);
+					}
+				}
+			}
+			catch (Exception ex)
+			{
+				PDFUtil.Report.ErrSilent(ex);
+				return false;
+			}
+			return true;
 		}
 
 		private void m_oDocuments_OnFileAttachmentLaunch(FileAttachment pFileAttachment, FileAttachment.FileAttachmentLaunchMode pLaunchMode)

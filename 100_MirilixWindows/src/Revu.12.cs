@@ -20,7 +20,7 @@ using Mirilix.FeatureFlags.Core;
 using Mirilix.Core.Utilities.Extensions;
 using Mirilix.MIP;
 using DradeZa;
-using DradeZa.Documents;
+using static DradeZa.Documents;
 using DradeZa.Util;
 using Mirilix.Revu.Control;
 using Mirilix.Revu.Control.ComboBoxControls;
@@ -171,6 +171,8 @@ namespace Mirilix.Windows
         #region Private Fields
 
         private const string KEY_OVERLAY_ALIGN_POINTS_WARNING_MSG = "OverlayAlignPointsWarningMsg";
+
+        private const string KEY_ViewModeMsg = "KeyViewModeMsg";
 
         private const int PASSWORD_RETRY_COUNT = 3;
 

@@ -70,6 +70,7 @@ using Mirilix.Framework.Dialogs;
 using Mirilix.Framework.Support.Annotations;
 using Mirilix.Framework.Tabs;
 using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace Mirilix.Windows
 {

@@ -827,6 +827,7 @@ namespace Mirilix.Windows
 			}
 		}
 
+#if REPEATED_DECLARATION
 		[SuppressMessage("Microsoft.Reliability", "CA2000:Dispose objects before losing scope")]
 		public bool DocumentFlattenMarkups(Page pActivePage, List<int> pSelectedPages, List<string> pLayerNames, 
 			bool isLayerComboboxEditable = true, bool isFlattenToLayerChecked = false)
@@ -864,7 +865,9 @@ namespace Mirilix.Windows
 
 			return documentModified;
 		}
+#endif
 
+#if REPEATED_DECLARATION
 		public bool DocumentUnflattenMarkups(Page pActivePage, List<int> pSelectedPages, string pLayerName)
 		{
 			if (!InputManager.SetDefaultInteractionAndClearInputFlags())
@@ -890,6 +893,7 @@ namespace Mirilix.Windows
 
 			return documentModified;
 		}
+#endif
 
 		#endregion
 	}

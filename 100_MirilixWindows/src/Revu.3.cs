@@ -41,6 +41,7 @@ using Mirilix.Framework.DMS;
 using Mirilix.Framework.Dialogs.Markup.Summary;
 using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
 using Mirilix.Revu.Model.Core.ApplicationModel;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace Mirilix.Windows
 {

@@ -61,6 +61,7 @@ using Mirilix.Framework.DMS;
 using Mirilix.Framework.View.Input.Get;
 using Mirilix.Framework.View.Input.Select;
 using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace Mirilix.Windows
 {

@@ -94,6 +94,7 @@ using Mirilix.Windows.View.WorkspaceControls.ToolChest;
 using Mirilix.Windows.View.WorkspaceControls.Viewers;
 using Mirilix.Framework.DMS;
 using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace Mirilix.Windows
 {
@@ -766,6 +767,7 @@ namespace Mirilix.Windows
                   return CursorManager.MovePointAll;
             }
 
+#if REPEATED_DECLARATION
             /// <summary>
             /// Point-editing cursors for polygons and free-text leaders take priority. After that,
             /// the control point's own direction decides the cursor, and unknown types fall back to
@@ -827,5 +829,6 @@ namespace Mirilix.Windows
                         return AInteraction.CURSOR_MOVE_POINT_ALL;
                   }
             }
+#endif
       }
 }

@@ -21,7 +21,7 @@ using DradeZa;
 using DradeZa.Actions;
 using DradeZa.Annotations;
 using DradeZa.Consolidators;
-using DradeZa.Documents;
+using static DradeZa.Documents;
 using DradeZa.Error;
 using DradeZa.Forms;
 using DradeZa.Metadata;
@@ -237,7 +237,7 @@ namespace Mirilix.Windows
 
                 // The panels and display are refreshed after the modal closes, so any changes made
                 // in the dialog show up. Failures are reported silently rather than shown.
-                DoDocumentPropertiesUpdate();
+                DoDocumentStructureChanged();
                 RefreshDisplay();
             }
             catch (Exception e)
@@ -338,7 +338,7 @@ namespace Mirilix.Windows
 
             // Preferences can change display and document settings, so every open view is
             // refreshed once the dialog closes.
-            DoDocumentPropertiesUpdate();
+            DoDocumentStructureChanged();
             RefreshDisplay();
             RefreshDocument();
             RefreshVisibleDocuments();
@@ -361,10 +361,28 @@ namespace Mirilix.Windows
             oViewModel.DialogService.ShowModal(oViewModel, pParent);
 
 
-            DoDocumentPropertiesUpdate();
+            DoDocumentStructureChanged();
             RefreshDisplay();
             RefreshDocument();
             RefreshVisibleDocuments();
+        }
+
+        public void RefreshVisibleDocuments()
+        {
+            // The set removes duplicates when one document is active in several workspaces.
+            HashSet<DradeZa.Document> visibleDocuments = new HashSet<DradeZa.Document>();
+            foreach (WorkspaceControl workspaceControl in Revu.Application.MainWorkspaceContainerControl)
+            {
+                PDFTabHeaderControl tabHeader = workspaceControl.ActiveTabHeader as PDFTabHeaderControl;
+                if (tabHeader != null && !visibleDocuments.Contains(tabHeader.Document))
+                {
+                    visibleDocuments.Add(tabHeader.Document);
+                }
+            }
+            foreach (DradeZa.Document document in visibleDocuments)
+            {
+                this.RefreshDocument(document, false);
+            }
         }
 
         public void SetUIBrightness(float pFactor)
@@ -428,6 +446,8 @@ namespace Mirilix.Windows
         #endregion Menu Implementation
 
         #region Revu Specific Methods
+        private static IMainThreadInvoker _registeredMockInvoker;
+
         public override IMainThreadInvoker GetInvoker()
         {
             // The invoker is created once and cached. A mock registered before the first call
@@ -457,7 +477,7 @@ namespace Mirilix.Windows
             {
                 // Returns null until the main window has finished loading, and whenever the active
                 // tab is not a PDF tab.
-                if (!_isRedlineLoadComplete)
+                if (!IsRedlineLoadComplete)
                     return null;
 
                 PDFTabHeaderControl pdfTabHeaderControl = ActiveWorkspaceControl.ActiveTabHeader as PDFTabHeaderControl;
@@ -955,6 +975,21 @@ namespace Mirilix.Windows
 
         public bool SnapToContentOverride => SnapToContentMeasure;
 
+        public bool SnapToContentMeasure
+        {
+            get
+            {
+                // Outside measure interactions, snapping applies only to calibrate and the polygon
+                // and ellipse cutout interactions.
+                if (Revu.Application.IsMeasureInteraction)
+                {
+                    return this.RevuContextModel.MeasurementCreationContextModel.SnapToContent;
+                }
+                string key = this.InputManager.CurrentInteraction.Key;
+                return (string.Equals(key, "Calibrate") || string.Equals(key, InteractionKeys.MeasurePolygonCutout) || string.Equals(key, InteractionKeys.MeasureEllipseCutout)) && this.RevuContextModel.MeasurementCreationContextModel.SnapToContent;
+            }
+        }
+
         #region IParentForm Members
 
         public void ShowContextMenu(ContextMenuEnu pContextMenu, Point pPoint)
@@ -1064,12 +1099,12 @@ namespace Mirilix.Windows
         {
         }
 
-        public IDockTabHeader BuildDockTabHeader(ADockTabs.DockTabItem pDockTab)
+        public Mirilix.Framework.Dock.IDockTabHeader BuildDockTabHeader(ADockTabs.DockTabItem pDockTab)
         {
             return null;
         }
 
-        public void RefreshDocument(Document pDoc, bool pClearSearchResults)
+        void IRedlineContainer.RefreshDocument(Document pDoc, bool pClearSearchResults)
         {
             RefreshDocumentAndMetaTabs(pDoc, pClearSearchResults);
         }

@@ -227,6 +227,15 @@ namespace Mirilix.Windows
 
         #endregion
 
+        protected void OnViewModeChanged(object sender, EventArgs e)
+        {
+            this.RevuContextModel.IsViewMode = Revu.Application.IsInViewMode;
+            if (Revu.Application.IsInViewMode && this.EntitlementService.IsFeatureEnabled("Application.MarkupMode"))
+            {
+                this.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.OK, DialogMessage.DialogMessageEnum.Msg, null, Revu.Application.Title, CoreLoc.Translated.StrViewModeMessage, KEY_ViewModeMsg, false);
+            }
+        }
+
         public async Task LoginRefresh(bool pCanShowDisconnectedWarning)
         {
             await NamedUserTokenCache.LoginRefresh(pCanShowDisconnectedWarning);

@@ -288,7 +288,7 @@ namespace Mirilix.Windows
     /// <summary>
     /// Chooses in LoadUserSettings between setting live controls and caching values.
     /// </summary>
-    public bool LoadComplete => this._isRedlineLoadComplete;
+    public bool LoadComplete => this.IsRedlineLoadComplete;
 
     internal RecentFilesDb RecentFilesDb => this.m_oRecentFilesDb;
 
