@@ -5,7 +5,6 @@ using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Revu.ViewModel.Core.Measurements;
 using Mirilix.Revu.ViewModel.Core.Progress;
 using Mirilix.Revu.ViewModel.Core.RevuSignIn;
-using Mirilix.Revu.ViewModel.Core.Stamps;
 using Mirilix.Windows.Dialogs;
 using Mirilix.Windows.Dialogs.BatchMatch;
 using Mirilix.Windows.Dialogs.BatchSign;

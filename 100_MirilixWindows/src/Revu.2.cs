@@ -15,7 +15,6 @@ using Mirilix.Windows.View.Input.Edit;
 using Mirilix.Windows.Dialogs.PagesManagement;
 using System.IO;
 using Mirilix.Core.Localization;
-using Mirilix.Core.Preferences;
 using Mirilix.Windows.View.Input;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Windows.View.Input.Select;
@@ -27,50 +26,28 @@ using DradeZa.Capture;
 using Size = System.Drawing.Size;
 using Point = System.Drawing.Point;
 using Mirilix.Windows.View.MarkupButtons.PhotoPreview;
-using Mirilix.Windows.Tabs.Sets;
-using Mirilix.Windows.View.Input.Draw;
 using Mirilix.Windows.View.Input.Get;
 using System.Threading;
 using Mirilix.Windows.View.DocumentTab.WebTab;
 using Mirilix.Windows.Tabs;
-using Mirilix.Core.Graphics.Styles;
 using Mirilix.Core.Application;
-using Mirilix.Core.Preferences;
-using Mirilix.Core.Collections;
-using DradeZa.Compare;
 using DiffMethod = DradeZa.Compare.DiffMethod;
-using Mirilix.Windows.Dialogs.FileManagement;
-using Mirilix.Core.Framework.TaskRunning;
-using Mirilix.Windows.Helpers;
 using User = Mirilix.Core.Authentication.User;
-using Mirilix.Revu.Model.PDF.Api;
-using Mirilix.Windows.Tabs.StudioFolders;
-using Mirilix.Windows.Dialogs.ContentAnalysis;
-using Mirilix.Windows.View.MarkupButtons.Edit;
 using Mirilix.Core.XFA;
-using Mirilix.Windows.Helpers.Sets;
-using Mirilix.Windows.View.Input.Select.Searchable;
 using System.Windows.Media;
-using Mirilix.Windows.Dialogs.Reports;
-using Mirilix.Windows.Dialogs.SubscriptionManagement;
 using Mirilix.Windows.StampPreviewer;
-using Mirilix.Core.Settings;
 using Mirilix.Revu.Model.Core;
 using Mirilix.Core.Utilities.Extensions;
 using Mirilix.Revu.Model.PDF.Core;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
-using Mirilix.Windows.Tabs.Sets.Compare;
-using Mirilix.Windows.Tabs.Sets.Compare.Event_Args;
-using Mirilix.Windows.UI.RecentsDB;
-using Mirilix.Windows.View.Scripting;
-using Mirilix.Windows.View.StampManagement;
 using DirectoryInfo = System.IO.DirectoryInfo;
 using Mirilix.Framework.Dialogs;
 using Mirilix.Framework.Support.Annotations;
 using Mirilix.Framework.Tabs;
 using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
 using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
+using DradeZa.OptionalContent;
 
 namespace Mirilix.Windows
 {
@@ -950,5 +927,83 @@ namespace Mirilix.Windows
         }
 
         #endregion // Review Text
+
+        internal AnnotationTextMarkup BuildTextMarkupFromSelectedText(AnnotationTypeEnu pAnnotationType, AnnotationMarkup pTempAnnotation, bool pCopySelectedText, bool pRefresh, bool pAllowAutoSetAsDefault)
+        {
+            DocumentContext documentContext = ActiveDocumentCanvas.DocumentContext;
+            if (documentContext == null)
+            {
+                return null;
+            }
+            Page activePage = documentContext.ActivePage;
+            PDFTextData textData = activePage.TextData;
+            string text = null;
+            if (pCopySelectedText)
+            {
+                text = TextManager.SelectedText;
+                if (text != null)
+                {
+                    // Windows line breaks are normalized to a bare CR for the markup contents.
+                    text = text.Replace("\r\n", "\r");
+                }
+            }
+            if (pRefresh)
+            {
+                textData.ClearTextSelectedFlag();
+            }
+            AnnotationTextMarkup annotationTextMarkup = null;
+            List<PDFTextSelectionMetric> selectedTextMetrics = textData.GetSelectedTextMetrics();
+            if (selectedTextMetrics.Count > 0)
+            {
+                annotationTextMarkup = activePage.Annotations.Add(pAnnotationType, pTempAnnotation as AnnotationTextMarkup) as AnnotationTextMarkup;
+                if (pTempAnnotation != null)
+                {
+                    // Style is copied only when the template has a different type. A template of the
+                    // same type was already passed to Add.
+                    if (pTempAnnotation.GetType() != annotationTextMarkup.GetType())
+                    {
+                        annotationTextMarkup.Color = pTempAnnotation.Color;
+                        annotationTextMarkup.Opacity = pTempAnnotation.Opacity;
+                        annotationTextMarkup.Subject = pTempAnnotation.Subject;
+                        if (pTempAnnotation.GetOptionalContentGroup() is OCGroup oCGroup)
+                        {
+                            annotationTextMarkup.SetOptionalContentGroupName(oCGroup.Name);
+                        }
+                    }
+                }
+                else
+                {
+                    annotationTextMarkup.Color = annotationTextMarkup.DefaultTextColor;
+                    annotationTextMarkup.SetSubject();
+                }
+                foreach (PDFTextSelectionMetric item in selectedTextMetrics)
+                {
+                    annotationTextMarkup.AddQuadPoint(item.StartPoint, item.EndPoint, item.Ascent, item.Descent);
+                }
+                if (!string.IsNullOrEmpty(text))
+                {
+                    annotationTextMarkup.Contents = text;
+                }
+                annotationTextMarkup.Rebuild();
+                if (pAllowAutoSetAsDefault && DynamicDefault)
+                {
+                    DefaultsManager.SetDefaultAnnotation(annotationTextMarkup, true);
+                }
+            }
+            if (pRefresh)
+            {
+                InputManager.CurrentInteraction.DeselectAllText(false, true);
+                DoViewRefresh(activePage.Document);
+            }
+            if (InputManager.CurrentInteraction is SelectText selectText)
+            {
+                selectText.SelectionStartNodeClear();
+                if (selectText.IsCursorSupported)
+                {
+                    selectText.StartCursorTimer();
+                }
+            }
+            return annotationTextMarkup;
+        }
     }
 }

@@ -40,6 +40,7 @@ using Mirilix.Framework.DMS.SharePoint;
 using Mirilix.Framework.DMS.WinFile;
 using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
 using Mirilix.Redline;
+using Mirilix.Framework.Dialogs;
 
 namespace Mirilix.Windows
 {

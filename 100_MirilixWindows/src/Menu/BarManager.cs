@@ -6,7 +6,6 @@ using System.Xml;
 using ICSharpCode.SharpZipLib.Zip;
 using Mirilix.Framework;
 using Mirilix.Framework.View;
-using Mirilix.Windows.Dialogs.Profiles;
 using Mirilix.Windows.PDF;
 using Mirilix.Windows.PDF.Util;
 using Mirilix.Windows.Properties;
@@ -15,8 +14,6 @@ using Mirilix.Framework.User;
 using Mirilix.Utilities;
 using Mirilix.Utilities.GUI.Bar;
 using Mirilix.Utilities.GUI.Support;
-using Mirilix.Utilities.GUI.Dialogs;
-using Mirilix.Utilities.GUI.TreeView;
 using Mirilix.Windows.Utilities;
 using Mirilix.Windows.Profiles;
 using DradeZa.HeaderFooter;
@@ -24,6 +21,7 @@ using Mirilix.Utilities.MediaFoundation;
 using Mirilix.Utilities.DirectShow;
 using DradeZa;
 using Mirilix.Windows.Tools;
+using DradeZa.Util;
 
 namespace Mirilix.Windows.Menu
 {

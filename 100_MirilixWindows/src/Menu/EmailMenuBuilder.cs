@@ -27,6 +27,7 @@ using Mirilix.Revu.ViewModel.Core.Interfaces;
 using ApplicationContext = Mirilix.Revu.ViewModel.Core.ApplicationContext;
 using Mirilix.Core.Utilities.Text;
 using Mirilix.Windows.View;
+using Mirilix.Framework.Dialogs;
 
 namespace Mirilix.Windows.Menu
 {

@@ -6,9 +6,6 @@ using System.Windows.Forms;
 
 using DradeZa;
 using DradeZa.Annotations;
-using DradeZa.ViewModel;
-using DradeZa.Measure;
-using DradeZa.Resources;
 using DradeZa.Util;
 using DradeZa.Remote;
 using DradeZa.Script;
@@ -17,20 +14,16 @@ using DradeZa.Legend;
 using Redline = Mirilix.Redline;
 using User = Mirilix.Windows.User;
 using Mirilix.Windows.DMS;
-using Mirilix.Windows.StampsList;
 using Mirilix.Windows.Entitlement;
-using Mirilix.Windows.UI.Legacy.Annotation;
 using ContextMenuStrip = Mirilix.Windows.UI.WinForms.Controls.BBContextMenuStrip;
 using ToolStripMenuItem = Mirilix.Windows.UI.WinForms.Controls.NorraReltripMenuItem;
 using Mirilix.Windows.View;
 using Mirilix.Windows.View.Input;
-using Mirilix.Windows.FeatureFlagged;
 using Mirilix.Windows.Tabs;
 using Mirilix.Windows.Tabs.Studio;
 using Mirilix.Windows.UI.WinForms.Controls;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities;
-using Mirilix.License;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.Interfaces;
 using Mirilix.Core.Utilities.MediaFoundation;
@@ -43,10 +36,13 @@ using static Mirilix.Windows.Dock.ADockTabs;
 using Mirilix.FeatureFlags.Core;
 using Mirilix.Windows.Dock;
 using Mirilix.Core.Entitlement;
-using Mirilix.Windows.PDFTemplates;
 using Mirilix.Windows.Web;
 using Mirilix.Windows.User;
 using ContextMenuEnu = Mirilix.Framework.ContextMenuEnu;
+using Mirilix.Framework.DMS;
+using Mirilix.Framework.Dock;
+using Mirilix.Framework.Tabs;
+using Mirilix.Framework.User;
 
 namespace Mirilix.Windows.Menu {
     /// <summary>

@@ -9,7 +9,6 @@ using System.Collections.ObjectModel;
 using System.Text;
 using Mirilix.Types.Core.Interfaces;
 using Mirilix.Windows.Dialogs;
-using Mirilix.Windows.RecentsCan;
 using Mirilix.Windows.Tabs;
 using Mirilix.Windows.Menu;
 using Mirilix.Windows.View;
@@ -24,9 +23,12 @@ using DradeZa.Util;
 using Mirilix.Core.Localization;
 using Mirilix.Windows.UI.WinForms.Controls;
 using Mirilix.Core.Utilities.Interop;
-using Mirilix.Windows.Dialogs.Profiles;
 using Mirilix.Core.Utilities.Dependencies;
 using System.IO.Compression;
+using Mirilix.Framework.Dialogs;
+using Mirilix.Framework.Support;
+using Mirilix.Framework.Support.Preferences;
+using Mirilix.Redline;
 
 namespace Mirilix.Windows.Profiles
 {

@@ -10,8 +10,6 @@ using Mirilix.Core.Entitlement;
 using Mirilix.Core.RecentsDb;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Dependencies;
-using Mirilix.Revu.Core.Business.ViewModels.Documents;
-using Mirilix.Revu.Core.Business.ViewModels.MeasurementScales;
 using Mirilix.Windows.Tabs.FileManager;
 using Mirilix.Windows.Tabs.PageSet;
 using DradeZa;
@@ -29,6 +27,12 @@ using Mirilix.Core.Localization;
 using Mirilix.Windows.UI.WinForms;
 using Mirilix.Windows.UI.WinForms.Controls;
 using Mirilix.Core.Utilities.Interop;
+using Mirilix.Framework;
+using Mirilix.Framework.DMS;
+using Mirilix.Framework.Dialogs;
+using Mirilix.Framework.Dock;
+using Mirilix.Framework.Tabs;
+using Mirilix.Framework.Tabs.PageSet;
 
 namespace Mirilix.Windows.Recents
 {

@@ -14,9 +14,9 @@ using Mirilix.Windows.Dialogs.Workflows;
 using Mirilix.Windows.Profiles;
 using Mirilix.Windows.View.DocumentTab.WebTab;
 using Mirilix.Core.Utilities.Interfaces;
-using Mirilix.Core.Utilities.JSON;
 using System.Windows.Interop;
 using Report = DradeZa.Util.PDFUtil.Report;
+using Mirilix.Utilities.JSON;
 
 namespace Mirilix.Windows.Workflows {
     /// <summary>
