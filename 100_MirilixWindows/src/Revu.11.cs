@@ -385,7 +385,7 @@ namespace Mirilix.Windows
 		{
 			MessageBoxViewModel messageBoxViewModel = new MessageBoxViewModel(CoreLoc.Translated.MsgClearSignatures, null, CoreLoc.Translated.MsgClearSignatureQuestion, AlertIcons.Question, pNoCheckboxOverride: false, AlertButtons.OkCancel.ToDialogResults());
 			// Signatures are cleared only on Ok; Cancel or closing the dialog keeps them.
-			pArgs.ClearDigitalSignatures = messageBoxViewModel.DialogService.ShowModal(messageBoxViewModel) == BBDialogResult.Ok;
+			pArgs.ClearDigitalSignatures = messageBoxViewModel.DialogService.ShowModal(messageBoxViewModel) == BBDialogResult.OK;
 		}
 
 		private void Documents_OnSignatureCertificationFoundError()
@@ -425,7 +425,7 @@ namespace Mirilix.Windows
 				return AlertIcons.Question;
 			// Any icon id not listed falls back to Info.
 			default:
-				return AlertIcons.Info;
+				return AlertIcons.Information;
 			}
 		}
 
@@ -435,7 +435,7 @@ namespace Mirilix.Windows
 			// becomes Cancel.
 			return result switch
 			{
-				BBDialogResult.Ok => PromptResult.Ok, 
+				BBDialogResult.OK => PromptResult.Ok, 
 				BBDialogResult.No => PromptResult.No, 
 				BBDialogResult.Yes => PromptResult.Yes, 
 				_ => PromptResult.Cancel, 

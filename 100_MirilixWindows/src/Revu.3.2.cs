@@ -112,7 +112,7 @@ namespace Mirilix.Windows
 
 					if (!networklistManager.IsConnectedToInternet)
 					{
-						var messageBox = new MessageBoxViewModel(CoreLoc.Translated.StrHelp, null, CoreLoc.Translated.StrOfflineHelp, AlertIcons.Information, false, AlertButtons.OK.ToDialogResults(), null, BBDialogResult.OK);
+						var messageBox = new MessageBoxViewModel(CoreLoc.Translated.StrHelp, null, CoreLoc.Translated.StrOfflineHelp, AlertIcons.Information, false, AlertButtons.Ok.ToDialogResults(), null, BBDialogResult.OK);
 						messageBox.DialogService.ShowModal(messageBox, null);
 						return;
 					}

@@ -533,12 +533,12 @@ namespace Mirilix.Windows
                 Is360 = null,
                 Width = -1,
                 Height = -1,
-                Downsample = APreferences.CameraToolResolutionEnu.UseSourceResolution,
+                Downsample = APreferences.CameraToolResolutionEnu.Original,
                 Exception = null
             };
 
             // Use source may need to just return until we detect if it is a 360 image.
-            if (WinPreferencesBase.Keg.CaptureImageResolution == APreferences.CameraToolResolutionEnu.UseSourceResolution)
+            if (WinPreferencesBase.Keg.CaptureImageResolution == APreferences.CameraToolResolutionEnu.Original)
             {
                 try
                 {

@@ -634,7 +634,7 @@ namespace Mirilix.Windows
 							// plain launch of the file, which carries no page.
 							if (flag2)
 							{
-								ActionGoToR actionGoToR = AAction.CreateAction(pPage.Document, AAction.ActionTypeEnu.GoToUsingRemoteDestination) as ActionGoToR;
+								ActionGoToR actionGoToR = AAction.CreateAction(pPage.Document, AAction.ActionTypeEnu.GotoR) as ActionGoToR;
 								actionGoToR.EditRaw(this.ExtractPages_UpdateHyperlinksForDeletedPages(i2, pOriginalPages, pDeletePages), text, flag, destination.DesintationType, destination.Params, false);
 								list2[i].DeleteAllChildren();
 								list2[i].ActionClick = actionGoToR;
@@ -667,7 +667,7 @@ namespace Mirilix.Windows
 						string text2 = PDFFactory.Worker.GetPDFPathResolver().ResolveActionDestinationPath(pPage, fileName, pUpdateToRelativePaths, pOriginalDoc.FileName, out flag3, out flag4);
 						if (flag4)
 						{
-							ActionGoToR actionGoToR2 = AAction.CreateAction(pPage.Document, AAction.ActionTypeEnu.GoToUsingRemoteDestination) as ActionGoToR;
+							ActionGoToR actionGoToR2 = AAction.CreateAction(pPage.Document, AAction.ActionTypeEnu.GotoR) as ActionGoToR;
 							// The source page index is shifted to account for pages that will be
 							// deleted from the source.
 							actionGoToR2.EditRaw(this.ExtractPages_UpdateHyperlinksForDeletedPages(destination.Page.Index, pOriginalPages, pDeletePages), text2, flag3, destination.DesintationType, destination.Params, false);

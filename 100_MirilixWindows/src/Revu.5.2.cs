@@ -89,7 +89,7 @@ namespace Mirilix.Windows
                                     // action type, or none, is replaced by a new launch action.
                                     if (!(pOldAction is ActionLaunch pLaunch))
                                     {
-                                          pLaunch = DradeZa.Actions.AAction.CreateAction(pDoc, AAction.ActionTypeEnu.LAUNCH) as ActionLaunch;
+                                          pLaunch = DradeZa.Actions.AAction.CreateAction(pDoc, AAction.ActionTypeEnu.Launch) as ActionLaunch;
                                     }
                                     pLaunch.Edit(text);
                                     return pLaunch;
@@ -148,7 +148,7 @@ namespace Mirilix.Windows
             {
                   if (!EntitlementService.IsFeatureEnabled("SpecialtyMarkup.Capture360") && has360.IsNotNullAndTrue())
                   {
-                        MessageBoxViewModel messageBoxViewModel = new MessageBoxViewModel(CoreLoc.Translated.StrEntitlementMissingTitleFeatureUnavailable, CoreLoc.Translated.StrEntitlementMissing360ImageCaptureHeader, CoreLoc.Translated.StrEntitlementMissing360ImageCaptureMessage, AlertIcons.Exclamation, hasSilenceCheckBox: false, AlertButtons.OK.ToDialogResults(), null, BBDialogResult.OK);
+                        MessageBoxViewModel messageBoxViewModel = new MessageBoxViewModel(CoreLoc.Translated.StrEntitlementMissingTitleFeatureUnavailable, CoreLoc.Translated.StrEntitlementMissing360ImageCaptureHeader, CoreLoc.Translated.StrEntitlementMissing360ImageCaptureMessage, AlertIcons.Warning, hasSilenceCheckBox: false, AlertButtons.Ok.ToDialogResults(), null, BBDialogResult.OK);
                         messageBoxViewModel.DialogService.ShowModal(messageBoxViewModel, owner);
                   }
             }
@@ -233,7 +233,7 @@ namespace Mirilix.Windows
                   {
                         if (!(pOldAction is ActionLaunch actionLaunch))
                         {
-                              actionLaunch = DradeZa.Actions.AAction.CreateAction(pDoc, AAction.ActionTypeEnu.LAUNCH) as ActionLaunch;
+                              actionLaunch = DradeZa.Actions.AAction.CreateAction(pDoc, AAction.ActionTypeEnu.Launch) as ActionLaunch;
                         }
                         // With relative paths enabled, the file path is rewritten relative to the
                         // document before it is stored in the launch action.
@@ -442,7 +442,7 @@ namespace Mirilix.Windows
                   // If Windows reports a component reboot is pending, the feature is probably
                   // installed but not yet active, so the user is only told to reboot. Otherwise
                   // the dialog offers a button that opens the Windows optional features page.
-                  MessageBoxViewModel messageBoxViewModel = (GenericRegistryValues.IsWindowsComponentRebootPending() ? new MessageBoxViewModel(CoreLoc.Translated.StrPendingMediaFeaturePack, CoreLoc.Translated.StrRebootRequiredMediaFeaturePack, AlertButtons.OK, AlertIcons.Exclamation, hasSilenceCheckBox: false) : new MessageBoxViewModel(CoreLoc.Translated.StrMissingMediaFeaturePack, CoreLoc.Translated.StrPleaseEnableMediaFeaturePack, AlertIcons.Exclamation, hasSilenceCheckBox: false, new string[2]
+                  MessageBoxViewModel messageBoxViewModel = (GenericRegistryValues.IsWindowsComponentRebootPending() ? new MessageBoxViewModel(CoreLoc.Translated.StrPendingMediaFeaturePack, CoreLoc.Translated.StrRebootRequiredMediaFeaturePack, AlertButtons.Ok, AlertIcons.Warning, hasSilenceCheckBox: false) : new MessageBoxViewModel(CoreLoc.Translated.StrMissingMediaFeaturePack, CoreLoc.Translated.StrPleaseEnableMediaFeaturePack, AlertIcons.Warning, hasSilenceCheckBox: false, new string[2]
                   {
                         CoreLoc.Translated.StrWindowsOptionalFeatures,
                         CoreLoc.Translated.StrOK1
