@@ -48,6 +48,7 @@ using Mirilix.Framework.Dialogs;
 using Mirilix.Framework.Support.Preferences;
 using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
 using Mirilix.Redline;
+using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
 
 namespace Mirilix.Windows
 {
@@ -656,7 +657,7 @@ namespace Mirilix.Windows
             Keg.CustomColors = pColors;
         }
 
-        private void PageSetBatchMatch(Tabs.PageSet.PageSetBEXFile pPageSetBEXFile)
+        private void PageSetBatchMatch(Mirilix.Framework.Tabs.PageSet.PageSetBEXFile pPageSetBEXFile)
         {
             if (pPageSetBEXFile == null)
             {
@@ -670,15 +671,15 @@ namespace Mirilix.Windows
                 // throwing.
                 pPageSetBEXFile.BatchMatchInProgress = true;
 
-                var lMixedDocuments = new List<Tabs.PageSet.PageSetItem>();
-                var lNatives = new List<Tabs.PageSet.PageSetItem>();
+                var lMixedDocuments = new List<Mirilix.Framework.Tabs.PageSet.PageSetItem>();
+                var lNatives = new List<Mirilix.Framework.Tabs.PageSet.PageSetItem>();
 
                 // This fills both lists, and every batch match mode below reads them.
                 pPageSetBEXFile.SetBatchMatchParameters(lMixedDocuments, lNatives);
                 var lParentWindow = (Control)ParentWindow;
                 // Only PageLabelSorted maps to page-label matching. Every other sort setting falls
                 // back to filename matching.
-                var lBatchMatchSortType = pPageSetBEXFile.SortBy == Tabs.PageSet.PageSetBEXFile.RawBatchMatchSortType.PageLabelSorted ? Dialogs.BatchMatch.BatchMatchTypeEnu.PageLabel : Dialogs.BatchMatch.BatchMatchTypeEnu.Filename;
+                var lBatchMatchSortType = pPageSetBEXFile.SortBy == Mirilix.Framework.Tabs.PageSet.PageSetBEXFile.RawBatchMatchSortType.PageLabelSorted ? Dialogs.BatchMatch.BatchMatchTypeEnu.PageLabel : Dialogs.BatchMatch.BatchMatchTypeEnu.Filename;
 
                 pPageSetBEXFile.CanCloseDocuments = false;
 
@@ -694,17 +695,17 @@ namespace Mirilix.Windows
 
                 // A batch match type other than these three runs no operation, but the flags above
                 // are still restored.
-                if (pPageSetBEXFile.m_eBatchMatchType == Tabs.PageSet.PageSetBEXFile.SetsBatchMatchType.SlipSheet)
+                if (pPageSetBEXFile.m_eBatchMatchType == Mirilix.Framework.Tabs.PageSet.PageSetBEXFile.SetsBatchMatchType.SlipSheet)
                 {
                     BatchMatchManager.SetsSlipSheet(lParentWindow, lMixedDocuments, lNatives,
                         pPageSetBEXFile.CopyMarkups, pPageSetBEXFile.UnflattenMarkups, pPageSetBEXFile.FlattenMarkups,
                         pPageSetBEXFile.StampPrevious, lBatchMatchSortType, _messageManager, DMSManager);
                 }
-                else if (pPageSetBEXFile.m_eBatchMatchType == Tabs.PageSet.PageSetBEXFile.SetsBatchMatchType.OverlayPages)
+                else if (pPageSetBEXFile.m_eBatchMatchType == Mirilix.Framework.Tabs.PageSet.PageSetBEXFile.SetsBatchMatchType.OverlayPages)
                 {
                     BatchMatchManager.SetsOverlayPages(lParentWindow, lMixedDocuments, lNatives, lBatchMatchSortType, _messageManager, DMSManager);
                 }
-                else if (pPageSetBEXFile.m_eBatchMatchType == Tabs.PageSet.PageSetBEXFile.SetsBatchMatchType.CompareChanges)
+                else if (pPageSetBEXFile.m_eBatchMatchType == Mirilix.Framework.Tabs.PageSet.PageSetBEXFile.SetsBatchMatchType.CompareChanges)
                 {
                     BatchMatchManager.SetsCompareDocuments(lParentWindow, lMixedDocuments, lNatives, lBatchMatchSortType, _messageManager, DMSManager);
                 }
@@ -717,7 +718,7 @@ namespace Mirilix.Windows
             }
         }
 
-        private void Application_OnPageSetReverseSlipSheet(Tabs.PageSet.PageSetBEXFile pPageSetBEXFile)
+        private void Application_OnPageSetReverseSlipSheet(Mirilix.Framework.Tabs.PageSet.PageSetBEXFile pPageSetBEXFile)
         {
             if (pPageSetBEXFile != null && pPageSetBEXFile.CanBatchMatch)
             {
@@ -731,12 +732,12 @@ namespace Mirilix.Windows
             }
         }
 
-        private void Application_DoPageSetBatchMatch(Tabs.PageSet.PageSetBEXFile pPageSetBEXFile)
+        private void Application_DoPageSetBatchMatch(Mirilix.Framework.Tabs.PageSet.PageSetBEXFile pPageSetBEXFile)
         {
             PageSetBatchMatch(pPageSetBEXFile);
         }
 
-        private void Application_OnPageSetOverlayPages(Tabs.PageSet.PageSetBEXFile pPageSetBEXFile)
+        private void Application_OnPageSetOverlayPages(Mirilix.Framework.Tabs.PageSet.PageSetBEXFile pPageSetBEXFile)
         {
             var lDocuments = new List<DradeZa.Document>();
             var lPages = new List<DradeZa.Page>();

@@ -51,6 +51,7 @@ using Mirilix.Framework.DMS;
 using Mirilix.Framework.Support.OpenParameters;
 using Mirilix.Framework.Tabs;
 using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
+using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
 
 namespace Mirilix.Windows
 {
@@ -269,7 +270,7 @@ namespace Mirilix.Windows
                                 // The set document is opened through the DMS manager before the
                                 // tab loads the file, so the tab receives the document that
                                 // belongs to the path.
-                                DMS.ADMSDocument setDocument = DMSManager.OpenDMSDocument(file, false, false, true, out setResult, false, false, int.MaxValue);
+                                Mirilix.Framework.DMS.ADMSDocument setDocument = DMSManager.OpenDMSDocument(file, false, false, true, out setResult, false, false, int.MaxValue);
                                 setsTab.PageSetOpen(file, setDocument);
                                 if (!setsTab.IsShown)
                                 {
@@ -311,7 +312,7 @@ namespace Mirilix.Windows
                                 // files unopened.
                                 if (IsInViewMode)
                                     return;
-                                DradeZa.Document imagedoc = Printing.ImageToPDFProgress.Convert(true, false, true, true, new string[] { file });
+                                DradeZa.Document imagedoc = Mirilix.Framework.Printing.ImageToPDFProgress.Convert(true, false, true, true, new string[] { file });
                                 string imagepath = System.IO.Path.GetDirectoryName(file);
                                 if (Directory.Exists(imagepath))
                                 {
@@ -433,7 +434,7 @@ namespace Mirilix.Windows
             // Retry is used as a marker meaning "fall through to the standard file dialog". It
             // stays Retry when pInitialDirectoryOrFile is an existing directory.
             var trueResult = System.Windows.Forms.DialogResult.Retry;
-            List<DMS.ADMSDocument> docs = null;
+            List<Mirilix.Framework.DMS.ADMSDocument> docs = null;
             // An existing file path skips every dialog and is opened directly.
             if (File.Exists(pInitialDirectoryOrFile))
             {
@@ -614,7 +615,7 @@ namespace Mirilix.Windows
                                 // not opened.
                                 if (IsInViewMode)
                                     return;
-                                Printing.ImageToPDFProgress.Convert(true, false, true, true, new string[] { file });
+                                Mirilix.Framework.Printing.ImageToPDFProgress.Convert(true, false, true, true, new string[] { file });
                                 break;
                             #endregion
                             case IFC: // Convert to U3D and open resulting 3D View
@@ -645,7 +646,7 @@ namespace Mirilix.Windows
                                     continue;
                                 // The Sets tab always receives the first DMS document, whatever
                                 // the position of the set file.
-                                DMS.ADMSDocument activedoc = (docs != null && (docs.Count > 0)) ? (docs[0] as ADMSDocument) : null;
+                                Mirilix.Framework.DMS.ADMSDocument activedoc = (docs != null && (docs.Count > 0)) ? (docs[0] as ADMSDocument) : null;
                                 setsTab.PageSetOpen(file, activedoc);
                                 if (!setsTab.IsShown)
                                 {
@@ -692,12 +693,12 @@ namespace Mirilix.Windows
         private void OpenU3DFile(string pFileName)
         {
             Analytics.EventTrack(Mirilix.Core.Utilities.Dependencies.AnalyticsCategory.Desktop, "OpenU3DFile", "Start");
-            using (Dialogs.Dialog3DAddContent dlg = new Dialogs.Dialog3DAddContent(_messageManager, InputManager))
+            using (Mirilix.Framework.Dialogs.Dialog3DAddContent dlg = new Mirilix.Framework.Dialogs.Dialog3DAddContent(_messageManager, InputManager))
             {
                 // The new document exists before the dialog opens. It is activated only when the
                 // user confirms, and it is closed if initialisation fails or the user cancels.
                 DradeZa.Document doc = Documents.CreateNewDocument();
-                if (dlg.Init(doc, 0, Dialogs.Dialog3DAddContent.Dialog3DType.NewDocument, BBRectangleF.Empty, pFileName) &&
+                if (dlg.Init(doc, 0, Mirilix.Framework.Dialogs.Dialog3DAddContent.Dialog3DType.NewDocument, BBRectangleF.Empty, pFileName) &&
                     dlg.ShowDialog(ParentWindow) == System.Windows.Forms.DialogResult.OK)
                 {
                     Analytics.EventTrack(Mirilix.Core.Utilities.Dependencies.AnalyticsCategory.Desktop, "OpenU3DFile", "Success");

@@ -61,6 +61,7 @@ using Mirilix.Core.Markups.Comparison;
 using Mirilix.Framework.DMS;
 using Mirilix.Framework.Tabs;
 using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
+using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
 
 namespace Mirilix.Windows
 {

@@ -49,6 +49,7 @@ using Mirilix.Framework.View.Input.Get;
 using Mirilix.Framework.View.Input.Select;
 using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
 using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
+using GetStatusEnu = Mirilix.Framework.View.Input.Get.GetStatusEnu;
 
 namespace Mirilix.Windows
 {

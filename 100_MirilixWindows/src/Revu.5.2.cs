@@ -51,6 +51,7 @@ using Mirilix.Windows.View.RoomExtraction;
 using Mirilix.Framework.DMS;
 using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
 using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
+using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
 
 namespace Mirilix.Windows
 {
