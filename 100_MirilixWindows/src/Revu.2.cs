@@ -105,7 +105,7 @@ namespace Mirilix.Windows
                 {
                     retVal = true;
 
-                    Mirilix.Windows.View.DocumentContext activeDocumentContext = this.ActiveDocumentContext; // document might have closed during the flattening process (should not happen)
+                    DocumentContext activeDocumentContext = this.ActiveDocumentContext; // document might have closed during the flattening process (should not happen)
                     if (activeDocumentContext != null)
                     {
                         activeDocumentContext.ActiveAnnotation = null;
@@ -141,7 +141,7 @@ namespace Mirilix.Windows
                 if (result == DialogResult.OK)
                 {
                     retVal = true;
-                    Mirilix.Windows.View.DocumentContext activeDocumentContext = this.ActiveDocumentContext;
+                    DocumentContext activeDocumentContext = this.ActiveDocumentContext;
                     if (activeDocumentContext != null)
                     {
                         activeDocumentContext.ActiveAnnotation = null;
@@ -227,7 +227,7 @@ namespace Mirilix.Windows
                 if (isInit && dlgMigrateTypewrittenText.ShowDialog(this.ParentWindow) == DialogResult.OK)
                 {
                     retVal = true;
-                    Mirilix.Windows.View.DocumentContext activeDocumentContext = this.ActiveDocumentContext;
+                    DocumentContext activeDocumentContext = this.ActiveDocumentContext;
                     if (activeDocumentContext != null)
                     {
                         activeDocumentContext.ActiveAnnotation = null;
@@ -361,7 +361,7 @@ namespace Mirilix.Windows
         {
             try
             {
-                Mirilix.Windows.View.DocumentView originalDocView = this.ActiveDocumentView;
+                DocumentView originalDocView = this.ActiveDocumentView;
                 // The canvas gets focus so the line input goes to this view.
                 originalDocView.DocumentCanvas.Focus();
 
@@ -391,8 +391,8 @@ namespace Mirilix.Windows
                 {
                     // The view is read again because, with document switching allowed, the line
                     // may have been drawn in a different document view.
-                    Mirilix.Windows.View.DocumentView newDocView = this.ActiveDocumentView;
-                    Mirilix.Windows.View.DocumentContext newDocContext = newDocView.DocumentContext;
+                    DocumentView newDocView = this.ActiveDocumentView;
+                    DocumentContext newDocContext = newDocView.DocumentContext;
                     if (newDocContext == null)
                     {
                         pPage = null;

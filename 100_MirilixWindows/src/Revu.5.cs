@@ -177,7 +177,7 @@ namespace Mirilix.Windows
 		/// </summary>
 		internal void DocumentsOnDestination(DradeZa.Actions.Destination pDestination)
 		{
-			Mirilix.Windows.View.DocumentContext rDocContext = this.FindDocumentContext(pDestination.Document);
+			DocumentContext rDocContext = this.FindDocumentContext(pDestination.Document);
 			if (rDocContext == null)
 				return; // Not open
 			this.DoDestination(pDestination, rDocContext.Scale);
@@ -189,9 +189,9 @@ namespace Mirilix.Windows
 		public void DoDestination(DradeZa.Actions.Destination pDestination, float pInheritedScale)
 		{
 			if (pDestination == null) return;
-			Mirilix.Windows.View.DocumentContext rDocContext = this.FindDocumentContext(pDestination.Document);
+			DocumentContext rDocContext = this.FindDocumentContext(pDestination.Document);
 			if (rDocContext == null) return; // Not open
-			Mirilix.Windows.View.DocumentCanvas rDocCanvas = rDocContext.DocumentCanvas as Mirilix.Windows.View.DocumentCanvas;
+			DocumentCanvas rDocCanvas = rDocContext.DocumentCanvas as DocumentCanvas;
 
 			if (pDestination.Page != null && rDocContext.Document == pDestination.Page.Document)
 			{
@@ -349,9 +349,9 @@ namespace Mirilix.Windows
 		public void DoDestination(DradeZa.Actions.Destination pDestination, DradeZa.Document pDoc, DradeZa.Page pPage, float pInheritedScale)
 		{
 			if (pDestination == null) return;
-			Mirilix.Windows.View.DocumentContext rDocContext = this.FindDocumentContext(pDoc);
+			DocumentContext rDocContext = this.FindDocumentContext(pDoc);
 			if (rDocContext == null) return; // Not open
-			Mirilix.Windows.View.DocumentCanvas rDocCanvas = rDocContext.DocumentCanvas as Mirilix.Windows.View.DocumentCanvas;
+			DocumentCanvas rDocCanvas = rDocContext.DocumentCanvas as DocumentCanvas;
 
 			if (pPage != null && rDocContext.Document == pDoc)
 			{
@@ -489,7 +489,7 @@ namespace Mirilix.Windows
 				return;
 			}
 
-			Mirilix.Windows.View.DocumentContext rDocContext = FindDocumentContext(pAction.Document);
+			DocumentContext rDocContext = FindDocumentContext(pAction.Document);
 			// History is recorded before navigating, so the entry holds the view being left.
 			AddQuickActionToHistory(pAction, rDocContext);
 			if (pAction is DradeZa.Actions.ActionGoTo)
@@ -586,7 +586,7 @@ namespace Mirilix.Windows
 
 						if (rDoc != null)
 						{
-							Mirilix.Windows.View.DocumentContext rOpenDocContext = this.FindDocumentContext(rDoc);
+							DocumentContext rOpenDocContext = this.FindDocumentContext(rDoc);
 							// With Ctrl held, the action is stored as pending on the opened
 							// document instead of navigating now.
 							if (!InputManager.CTRLDown)
@@ -786,7 +786,7 @@ namespace Mirilix.Windows
 			}
 		}
 
-		private void AddQuickActionToHistory(DradeZa.Actions.AAction pAction, Mirilix.Windows.View.DocumentContext pDocumentContext)
+		private void AddQuickActionToHistory(DradeZa.Actions.AAction pAction, DocumentContext pDocumentContext)
 		{
 			// Only the exact types GoTo, GoToR and GoToE add a history entry; subclasses do not.
 			if (Array.Exists(new Type[] { typeof(DradeZa.Actions.ActionGoTo), typeof(DradeZa.Actions.ActionGoToR), typeof(DradeZa.Actions.ActionGoToE) },
@@ -796,7 +796,7 @@ namespace Mirilix.Windows
 				this.AddQuickActionToHistory(pDocumentContext);
 			}
 		}
-		internal void AddQuickActionToHistory(Mirilix.Windows.View.DocumentContext pDocumentContext)
+		internal void AddQuickActionToHistory(DocumentContext pDocumentContext)
 		{
 			Application.MainWorkspaceContainerControl.AddHistoryItem(pDocumentContext);
 		}

@@ -23,6 +23,8 @@ using System.Threading.Tasks;
 
 namespace Mirilix.Windows.InAppUpdate
 {
+    using Redline = Mirilix.Framework.Redline;
+
     public class InAppUpdateProcess
     {
         public enum UPDATE_INVOKER
@@ -68,7 +70,7 @@ namespace Mirilix.Windows.InAppUpdate
         {
             if (GenericRegistryValues.IsInAppUpdatesDisabled)
             {
-                _analytics?.EventTrack(Dependencies.AnalyticsCategory.InAppUpdates, "InAppUpdatesDisabled");
+                _analytics?.EventTrack(Mirilix.Core.Utilities.Dependencies.AnalyticsCategory.InAppUpdates, "InAppUpdatesDisabled");
                 return;
             }
             try
@@ -112,7 +114,7 @@ namespace Mirilix.Windows.InAppUpdate
 
             if (GenericRegistryValues.IsInAppUpdatesDisabled)
             {
-                _analytics?.EventTrack(Dependencies.AnalyticsCategory.InAppUpdates, "InAppUpdatesDisabled");
+                _analytics?.EventTrack(Mirilix.Core.Utilities.Dependencies.AnalyticsCategory.InAppUpdates, "InAppUpdatesDisabled");
                 return;
             }
 
@@ -343,7 +345,7 @@ namespace Mirilix.Windows.InAppUpdate
             }
             else
             {
-                _analytics?.EventTrack(Dependencies.AnalyticsCategory.InAppUpdates, "RemindMeLater");
+                _analytics?.EventTrack(Mirilix.Core.Utilities.Dependencies.AnalyticsCategory.InAppUpdates, "RemindMeLater");
                 // Stored with ToBinary so GetIsRemindMeLaterTimeExpired can restore it with
                 // FromBinary. Choosing install, even when disk space is too low, stores no
                 // postponement.
@@ -521,7 +523,7 @@ namespace Mirilix.Windows.InAppUpdate
             //If the download failed for any reason, prompt user to try again.
             if (!downloadedAndVerified)
             {
-                _analytics?.EventTrack(Dependencies.AnalyticsCategory.InAppUpdates, "DownloadFailedNotCancelled");
+                _analytics?.EventTrack(Mirilix.Core.Utilities.Dependencies.AnalyticsCategory.InAppUpdates, "DownloadFailedNotCancelled");
                 await RetryDownloadAsync(info, invoker);
                 return;
             }
@@ -561,7 +563,7 @@ namespace Mirilix.Windows.InAppUpdate
             CloseProgress();
             if (await ShowRetryFailedUpdate())
             {
-                _analytics?.EventTrack(Dependencies.AnalyticsCategory.InAppUpdates, "DownloadRetryYes");
+                _analytics?.EventTrack(Mirilix.Core.Utilities.Dependencies.AnalyticsCategory.InAppUpdates, "DownloadRetryYes");
                 CleanupDownloads();
                 // The retry starts after cleanup and goes to the custom downloader first. The BITS
                 // attempt that may have failed is skipped.
@@ -569,7 +571,7 @@ namespace Mirilix.Windows.InAppUpdate
             }
             else
             {
-                _analytics?.EventTrack(Dependencies.AnalyticsCategory.InAppUpdates, "DownloadRetryNo");
+                _analytics?.EventTrack(Mirilix.Core.Utilities.Dependencies.AnalyticsCategory.InAppUpdates, "DownloadRetryNo");
             }
         }
 
@@ -579,14 +581,14 @@ namespace Mirilix.Windows.InAppUpdate
             // info and progress.
             _customDownloader ??= new ResumableStreamingDownloader(_logger, info, _progress);
 
-            _analytics?.EventTrack(Dependencies.AnalyticsCategory.InAppUpdates, "DownloadCustom");
+            _analytics?.EventTrack(Mirilix.Core.Utilities.Dependencies.AnalyticsCategory.InAppUpdates, "DownloadCustom");
             var downloadStart = DateTime.UtcNow;
             // The flag makes other invocations reuse this download instead of starting another.
             _downloadInProgress = true;
             var downloadedAndVerified = await _customDownloader.DownloadFileAsync();
             _downloadInProgress = false;
             if (downloadedAndVerified)
-                _analytics?.EventTrack(Dependencies.AnalyticsCategory.InAppUpdates, "DownloadTimeCustom",
+                _analytics?.EventTrack(Mirilix.Core.Utilities.Dependencies.AnalyticsCategory.InAppUpdates, "DownloadTimeCustom",
                     (int)DateTime.UtcNow.Subtract(downloadStart).TotalSeconds);
 
             return downloadedAndVerified;
@@ -598,13 +600,13 @@ namespace Mirilix.Windows.InAppUpdate
             CleanupDownloads();
             _bitsDownloader ??= new BitsDownloader(_logger);
 
-            _analytics?.EventTrack(Dependencies.AnalyticsCategory.InAppUpdates, "DownloadBITS");
+            _analytics?.EventTrack(Mirilix.Core.Utilities.Dependencies.AnalyticsCategory.InAppUpdates, "DownloadBITS");
             var downloadStart = DateTime.UtcNow;
             _downloadInProgress = true;
             var downloadedAndVerified = 
                 await _bitsDownloader.DownloadFileAsync(info.Url, info.InstallerFilePath, info.ProductName, _progress);
             if (downloadedAndVerified)
-                _analytics?.EventTrack(Dependencies.AnalyticsCategory.InAppUpdates, "DownloadTimeBITS",
+                _analytics?.EventTrack(Mirilix.Core.Utilities.Dependencies.AnalyticsCategory.InAppUpdates, "DownloadTimeBITS",
                     (int)DateTime.UtcNow.Subtract(downloadStart).TotalSeconds); 
 
             _downloadInProgress = false;
@@ -628,7 +630,7 @@ namespace Mirilix.Windows.InAppUpdate
                     // while the installer works.
                     Revu.Application.OnRedlineShutdown += () =>
                     {
-                        _analytics?.EventTrack(Dependencies.AnalyticsCategory.InAppUpdates, new[]
+                        _analytics?.EventTrack(Mirilix.Core.Utilities.Dependencies.AnalyticsCategory.InAppUpdates, new[]
                         {
                             new KeyValuePair<string, string>("evName", "InstallationStarted"),
                             new KeyValuePair<string, string>("update_version", info.Version),
@@ -731,7 +733,7 @@ namespace Mirilix.Windows.InAppUpdate
             if (availableFreeSpace < requiredDiskSpace)
             {
                 Dependencies.UtilitiesFactory.Worker.GetAnalytics()?.EventTrack(
-                    Dependencies.AnalyticsCategory.InAppUpdates, "NotEnoughDiskSpace");
+                    Mirilix.Core.Utilities.Dependencies.AnalyticsCategory.InAppUpdates, "NotEnoughDiskSpace");
                 suceeded = false;
                 // Binary gigabytes: 1971601408 bytes / 1073741824 = 1.84.
                 const float BYTES_PER_GB = 1073741824f;

@@ -25,6 +25,8 @@ using DradeZa.Util;
 
 namespace Mirilix.Windows.Menu
 {
+    using Redline = Mirilix.Framework.Redline;
+
 	/// <summary>
 	/// Builds the ribbon tabs and fills each one with buttons the first time it is activated.
 	/// Callers may queue button and drop-down edits, which are applied while a group is being

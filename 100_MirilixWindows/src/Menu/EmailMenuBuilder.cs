@@ -31,6 +31,8 @@ using Mirilix.Framework.Dialogs;
 
 namespace Mirilix.Windows.Menu
 {
+    using Redline = Mirilix.Framework.Redline;
+
 	public class EmailMenuBuilder : IEmailTemplateService
 	{
         /// <summary>

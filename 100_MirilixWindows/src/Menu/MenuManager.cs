@@ -45,6 +45,8 @@ using Mirilix.Framework.Tabs;
 using Mirilix.Framework.User;
 
 namespace Mirilix.Windows.Menu {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Manage the menu strips in the redline application
     /// </summary>

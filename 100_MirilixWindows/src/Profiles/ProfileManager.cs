@@ -32,6 +32,8 @@ using Mirilix.Redline;
 
 namespace Mirilix.Windows.Profiles
 {
+    using Redline = Mirilix.Framework.Redline;
+
     public class ProfileManager : IUserSettings
     {
         public const String CUSTOM_PROFILE_STRING_FOR_ANALYTICS = "CUSTOM";        

@@ -36,6 +36,8 @@ using Mirilix.Framework.Tabs.PageSet;
 
 namespace Mirilix.Windows.Recents
 {
+    using Redline = Mirilix.Framework.Redline;
+
    /// <summary>
    /// RecentFile Manager.
    /// Manages Recent File menu and functionality.
