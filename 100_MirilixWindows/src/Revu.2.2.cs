@@ -52,6 +52,7 @@ using Mirilix.Framework.Support.OpenParameters;
 using Mirilix.Framework.Tabs;
 using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
 using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
+using DockSideEnu = Mirilix.Framework.Dock.DockSideEnu;
 
 namespace Mirilix.Windows
 {

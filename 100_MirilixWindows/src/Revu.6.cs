@@ -64,6 +64,7 @@ using Mirilix.Framework.Tabs;
 using Mirilix.Framework.User;
 using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
 using Mirilix.Revu.Model.Core.ApplicationModel;
+using DockSideEnu = Mirilix.Framework.Dock.DockSideEnu;
 
 namespace Mirilix.Windows
 {
