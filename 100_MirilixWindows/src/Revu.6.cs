@@ -1059,7 +1059,7 @@ namespace Mirilix.Windows
 
         public int[] ProductCodes => new int[] { 370, 505, 204, 400, 170 };
 
-        public bool Reader => Edition == EditionEnum.Reader;
+        public bool Reader => Edition == Mirilix.Core.Registration.EditionEnum.Reader;
 
         public DradeZa.Dependencies.IFactory CreateFactory()
         {
