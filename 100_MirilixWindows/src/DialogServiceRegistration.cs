@@ -5,7 +5,6 @@ using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Revu.ViewModel.Core.Measurements;
 using Mirilix.Revu.ViewModel.Core.Progress;
 using Mirilix.Revu.ViewModel.Core.RevuSignIn;
-using Mirilix.Revu.ViewModel.Core.Stamps;
 using Mirilix.Windows.Dialogs;
 using Mirilix.Windows.Dialogs.BatchMatch;
 using Mirilix.Windows.Dialogs.BatchSign;
@@ -29,9 +28,12 @@ using Mirilix.Windows.UI.Revu.DialogService;
 using Mirilix.Windows.UI.WPF.Controls;
 using Mirilix.Windows.User.FeatureElements;
 using Redline = Mirilix.Windows.UI.Redline;
+using Mirilix.Framework.Dialogs;
 
 namespace Mirilix.Windows
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Wires up dialogs at startup. One composite service becomes the default for every view model.
     /// Then each dialog view model type is paired with a factory for the WPF window or control that

@@ -17,110 +17,50 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using System.Windows.Forms.Integration;
 using System.Windows.Threading;
-using Mirilix.Admin.Common;
-using Mirilix.Admin.Common.Models;
-using Mirilix.Analytics;
 using Mirilix.Autoalignment;
 using Mirilix.Core;
-using Mirilix.Core.Annotations.Interface;
 using Mirilix.Core.Application;
-using Mirilix.Core.Application.Controls;
-using Mirilix.Core.Application.Extensions;
 using Mirilix.Core.Application.Rendering;
 using Mirilix.Core.Application.Rendering.BB3D;
-using Mirilix.Core.Application.Rendering.BB3D.Controls;
-using Mirilix.Core.Application.Tabs;
-using Mirilix.Core.Application.Tabs.StampPreviewer.Interfaces;
 using Mirilix.Core.Brand;
-using Mirilix.Core.Edm.Common;
 using Mirilix.Core.Entitlement;
 using Mirilix.Core.Entitlement.Models;
 using Mirilix.Core.Framework;
 using Mirilix.Core.Graphics;
-using Mirilix.Core.Graphics.Interfaces;
-using Mirilix.Core.IniFile;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Logger;
 using Mirilix.Core.Utilities;
-using Mirilix.Core.Utilities.BrowserViews;
-using Mirilix.Core.Utilities.Entitlement;
 using Mirilix.Core.Utilities.Extensions;
-using Mirilix.Core.Utilities.MIP;
 using Mirilix.Core.Utilities.StudioMyAccount;
 using Mirilix.Core.XFA;
 using Mirilix.Fonts;
 using Mirilix.MIP;
 using Mirilix.Revu.Model.Core;
-using Mirilix.Revu.Model.PDF.Core.ApplicationSettings;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
-using Mirilix.Revu.ViewModel.Core.UtilsAndHelpers;
 using Mirilix.Revu.ViewModel.UI.Tabs.ToolChestTab;
-using Mirilix.Revu.ViewModel.UI.Workspace.ToolChestArea;
-using Mirilix.Revu.ViewModel.UIWorkspace.Documents.DocumentWorkspace.Views;
-using Mirilix.Revu.ViewModel.UIWorkspace.Documents.RevuWs8.Core.Interfaces;
-using Mirilix.Revu.ViewModels.Core;
-using Mirilix.Revu.ViewModels.Core.UtilsAndHelpers;
-using Mirilix.Revu.ViewModels.Identity;
-using Mirilix.Revu.ViewModels.POLO.Interfaces;
-using Mirilix.Revu.ViewModels.POLO.Tasks;
-using Mirilix.Router.Common;
-using SelviDex.Revu.Framework;
-using Mirilix.Sprites;
 using Mirilix.Studio.API.Client;
 using Mirilix.Studio.API.Client.Watermarks;
 using Mirilix.Studio.Client.SDK;
 using Mirilix.Studio.Client.SDK.Requests;
-using Mirilix.SystemEvents;
 using Mirilix.Types.Core.Interfaces;
 using Mirilix.Windows.Controls;
 using Mirilix.Windows.Dialogs;
-using Mirilix.Windows.Dialogs.Admin;
-using Mirilix.Windows.Dialogs.Analytics;
-using Mirilix.Windows.Dialogs.ExportToPlan;
-using Mirilix.Windows.Dialogs.Licensing;
-using Mirilix.Windows.Dialogs.MultiSelectSave;
-using Mirilix.Windows.Dialogs.PageContent;
-using Mirilix.Windows.Dialogs.Photos;
 using Mirilix.Windows.Dialogs.Preferences;
-using Mirilix.Windows.Dialogs.RevuMessageBox;
-using Mirilix.Windows.Dialogs.RevuMessageBox.DialogWrappers;
-using Mirilix.Windows.Dialogs.RevuMessageBox.Models;
-using Mirilix.Windows.Dialogs.RevuMessageBox.ViewModels;
-using Mirilix.Windows.Dialogs.Stamps;
 using Mirilix.Windows.Support;
 using Mirilix.Windows.Support.RoomExtraction;
 using Mirilix.Windows.Tabs;
 using Mirilix.Windows.View;
 using Mirilix.Windows.View.Controls;
 using Mirilix.Windows.View.DocumentTab.StudioTab;
-using Mirilix.Windows.View.MarkupButtons.AddPageMarkup;
-using Mirilix.Windows.View.MarkupButtons.Calibrate;
-using Mirilix.Windows.View.MarkupButtons.Count;
 using Mirilix.Windows.View.MarkupButtons.PhotoPreview;
-using Mirilix.Windows.View.MarkupButtons.Photos;
-using Mirilix.Windows.View.MarkupButtons.ShapeEditor;
 using Mirilix.Windows.View.MarkupButtons.StudioSharingPreferences;
-using Mirilix.Windows.View.MarkupButtons.SweepPath;
-using Mirilix.Windows.View.PenProperties;
-using Mirilix.Windows.View.PenProperties.FreehandPenProperties;
-using Mirilix.Windows.View.PenProperties.PolyGonPenProperties;
-using Mirilix.Windows.View.PenProperties.TextEditor;
-using Mirilix.Windows.View.RevuRibbon;
-using Mirilix.Windows.View.RevuRibbon.Colors;
 using Mirilix.Windows.View.RevuRibbon.Studio;
 using Mirilix.Windows.View.RevuRibbon.ToolChest.GroupedToolButton;
 using Mirilix.Windows.View.SnapShotMarkupButton;
-using Mirilix.Windows.ViewModel.PenProperties.FreehandPenProperties;
-using Mirilix.Windows.ViewModel.PenProperties.PolyGonPenProperties;
-using Mirilix.Windows.ViewModel.PenProperties.StampEmbeddedImagePenProperties;
-using Mirilix.Windows.ViewModel.PenProperties.TextEditor;
 using Mirilix.Windows.ViewModel.RevuRibbon.Studio;
 using Mirilix.Windows.ViewModel.RevuRibbon.ToolChest.GroupedToolButton;
-using Mirilix.Windows.ViewModel.StampEditor;
-using Mirilix.Windows.Xaml.SpinningProgressBar;
 using Microsoft.Ink;
-using Microsoft.Web.WebView2.Wpf;
 using Newtonsoft.Json;
 using Mirilix.FeatureFlags.Core;
 using DradeZa;
@@ -135,11 +75,17 @@ using StampEmbeddedImage = Mirilix.Revu.Model.PDF.Core.Stamping.StampImage;
 using Mirilix.Core.Utilities.GUI;
 using VisualState = Mirilix.Revu.ViewModel.Core.Interfaces.VisualState;
 using Path = System.IO.Path;
+using Mirilix.Framework.Dialogs;
+using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
+using Mirilix.Revu.Model.Core.ApplicationModel;
 
 namespace Mirilix.Windows
 {
+    using Redline = Mirilix.Framework.Redline;
+
 	public partial class Revu : Redline, IUserSettings, IParentForm, IPhotoPreviewModelFactory
 	{
+#if REPEATED_DECLARATION
 		/// <summary>
 		/// Wraps the workspace container so callers can walk its document views. Each pass reads
 		/// the container lazily, at the moment it is enumerated.
@@ -169,6 +115,7 @@ namespace Mirilix.Windows
 				}
 			}
 		}
+#endif
 
 		internal delegate AAction ActionProvider(Document pDoc, AAction pOldAction);
 
@@ -272,7 +219,7 @@ namespace Mirilix.Windows
 					// "application/vnd.fdf" gives ".fdf" and the name "reply" becomes "reply.fdf".
 					string arg = "." + pContentType.Split('.').Last();
 					string text = pFileName + arg;
-					if (SaveAsFileNamePrompt(pCaption, ref text, arg))
+					if (ShowSaveAsFileDialog(pCaption, ref text, arg))
 					{
 						File.WriteAllText(text, pResponse);
 					}
@@ -314,6 +261,41 @@ namespace Mirilix.Windows
 		private void m_oDocuments_OnPrintDocument(Document pDoc, bool pShowUI, int pStart, int pEnd, bool pNoCancel, bool pShrinkToFit, bool pPrintAsImage, bool pReverse, bool pAnnotations)
 		{
 			JSPrintDoc(pDoc, pShowUI, pStart, pEnd, pNoCancel, pShrinkToFit, pPrintAsImage, pReverse, pAnnotations);
+		}
+
+		public bool JSPrintDoc(DradeZa.Document pDocument, bool pbUI, int pnStart, int pnEnd, bool pbSilent, bool pbShrinkToFit, bool pbPrintAsImage, bool pbReverse, bool pbAnnotations)
+		{
+			if (!this.InputManager.SetDefaultInteractionAndClearInputFlags())
+			{
+				return false;
+			}
+			try
+			{
+				if (pDocument != null)
+				{
+					try
+					{
+						int activePageIndex = -1;
+						if (pDocument == this.ActiveDocument)
+						{
+							activePageIndex = this.ActivePage.Index;
+						}
+						PrintViewModel printViewModel = new PrintViewModel(pDocument, activePageIndex, null, false, this.DMSManager, false);
+						return printViewModel.JSShowDialog(pbUI, pnStart, pnEnd, pbShrinkToFit, pbPrintAsImage, pbReverse) == BBDialogResult.OK;
+					}
+					finally
+					{
+						this.RefreshDocument(pDocument, false);
+						this.DoViewRefresh(this.ActiveDocumentView);
+					}
+				}
+			}
+			catch (Exception ex)
+			{
+				PDFUtil.Report.ErrSilent(ex);
+				return false;
+			}
+			return true;
 		}
 
 		private void m_oDocuments_OnFileAttachmentLaunch(FileAttachment pFileAttachment, FileAttachment.FileAttachmentLaunchMode pLaunchMode)
@@ -403,7 +385,7 @@ namespace Mirilix.Windows
 		{
 			MessageBoxViewModel messageBoxViewModel = new MessageBoxViewModel(CoreLoc.Translated.MsgClearSignatures, null, CoreLoc.Translated.MsgClearSignatureQuestion, AlertIcons.Question, pNoCheckboxOverride: false, AlertButtons.OkCancel.ToDialogResults());
 			// Signatures are cleared only on Ok; Cancel or closing the dialog keeps them.
-			pArgs.ClearDigitalSignatures = messageBoxViewModel.DialogService.ShowModal(messageBoxViewModel) == BBDialogResult.Ok;
+			pArgs.ClearDigitalSignatures = messageBoxViewModel.DialogService.ShowModal(messageBoxViewModel) == BBDialogResult.OK;
 		}
 
 		private void Documents_OnSignatureCertificationFoundError()
@@ -443,7 +425,7 @@ namespace Mirilix.Windows
 				return AlertIcons.Question;
 			// Any icon id not listed falls back to Info.
 			default:
-				return AlertIcons.Info;
+				return AlertIcons.Information;
 			}
 		}
 
@@ -453,7 +435,7 @@ namespace Mirilix.Windows
 			// becomes Cancel.
 			return result switch
 			{
-				BBDialogResult.Ok => PromptResult.Ok, 
+				BBDialogResult.OK => PromptResult.Ok, 
 				BBDialogResult.No => PromptResult.No, 
 				BBDialogResult.Yes => PromptResult.Yes, 
 				_ => PromptResult.Cancel, 

@@ -14,52 +14,50 @@ using DradeZa;
 using DradeZa.Dependencies;
 using DradeZa.FDF;
 using DradeZa.Util;
-using Mirilix.Revu.ViewModel.Core.Support;
 using Mirilix.Types.Core.Interfaces;
 using Mirilix.Windows.CreatePDF;
 using Mirilix.Windows.DMS;
 using Mirilix.Windows.Dock;
-using Mirilix.Windows.FeatureManager;
 using Mirilix.Windows.Helpers;
 using Mirilix.Windows.View.Input.Get;
 using Mirilix.Windows.Printing;
 using Mirilix.Windows.SessionManager;
-using Mirilix.Windows.Sets;
 using Mirilix.Windows.Support;
 using Mirilix.Windows.Support.OpenParameters;
 using Mirilix.Windows.Support.SessionManagement;
 using Mirilix.Windows.Tabs;
 using Mirilix.Windows.View;
 using Mirilix.Windows.View.MarkupButtons.PhotoPreview;
-using Mirilix.Windows.View.MarkupsPane;
 using Mirilix.Windows.ViewTab;
 
 using OpenTK;
 
 using CoreLoc = Mirilix.Core.Localization.CoreLoc;
 using RevuLoc = Mirilix.Revu.Localization.RevuLoc;
-using Mirilix.Core.Utilities.GUI.Icons;
 using System.Threading.Tasks;
-using Mirilix.Windows.CommandCenter;
 using Mirilix.Windows.View.Input;
 using Mirilix.Windows.Support.SessionManagement.Commands;
 using Mirilix.Windows.Dialogs;
 using Mirilix.Windows.Dialogs.PagesManagement;
-using Mirilix.Windows.Support.AppURI;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Revu.Model.Core.KeyboardShortcuts;
 using threeD = Mirilix.Windows.View.Input.Media3D;
 using SessionLoc = Mirilix.Windows.Localization.SessionLoc;
-using Mirilix.Windows.Cloud;
-using Mirilix.Windows.CloudConversion.ViewModel;
 using Mirilix.Windows.Dialogs.Layers;
 using Mirilix.Windows.Dialogs.BatchMatch;
-using Mirilix.Windows.Controls.ViewerControl;
 using Mirilix.Windows.Dialogs.CompareDocuments;
 using ABBDependencies = Mirilix.Windows.ABB.Dependencies;
+using Mirilix.Framework.DMS;
+using Mirilix.Framework.Support.OpenParameters;
+using Mirilix.Framework.Tabs;
+using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
+using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
+using DockSideEnu = Mirilix.Framework.Dock.DockSideEnu;
 
 namespace Mirilix.Windows
 {
+    using Redline = Mirilix.Framework.Redline;
+
     public partial class Revu : Redline,
         IUserSettings,
         IParentForm,
@@ -119,7 +117,7 @@ namespace Mirilix.Windows
                 switch (ext)
                 {
                     case Documents.DefaultExtension:                    // PDF
-                    case PDF.FDF.Defines.FDFExtension:                  // FDF (remote)
+                    case DradeZa.FDF.Defines.FDFExtension:                  // FDF (remote)
                     case Sessions.PackageExtension:                     // Package
                     case IFC:                                           // IFC - BBIM
                     case BAXExtension:                                  // Stamp Set
@@ -217,28 +215,28 @@ namespace Mirilix.Windows
                         {
                             case Documents.DefaultExtension:         // PDF
                                 DMSManager.IsFileSelectedFromBrowserOrExplorer = true;
-                                PDF.Documents.DocumentOpenResultEnu res;
-                                PDF.Document doc = DMSManager.Open(file, false, pIsCommandLine, out res);
+                                DradeZa.Documents.DocumentOpenResultEnu res;
+                                DradeZa.Document doc = DMSManager.Open(file, false, pIsCommandLine, out res);
                                 string fileDir = System.IO.Path.GetDirectoryName(file);
                                 // Paths under the PDF temp folder or the browser cache are not
                                 // remembered as the next open directory, because a later Open
                                 // dialog would start in a throwaway folder.
-                                bool isTempFile = fileDir.StartsWith(PDF.Documents.TempPath, System.StringComparison.CurrentCultureIgnoreCase);
+                                bool isTempFile = fileDir.StartsWith(DradeZa.Documents.TempPath, System.StringComparison.CurrentCultureIgnoreCase);
                                 
                                 bool isWebTempFile = fileDir.StartsWith(Environment.GetFolderPath(Environment.SpecialFolder.InternetCache), System.StringComparison.CurrentCultureIgnoreCase);
 
                                 if (Directory.Exists(fileDir) && !isTempFile && !isWebTempFile)
                                 {
-                                    PDF.APreferences.Keg.InitialOpenDirectory = fileDir;
+                                    DradeZa.APreferences.Keg.InitialOpenDirectory = fileDir;
                                 }
 
                                 // Open parameters and printing apply only when the open returned
                                 // Success; otherwise doc may not be usable.
-                                if (res == PDF.Documents.DocumentOpenResultEnu.Success && !String.IsNullOrEmpty(pOpenParams))
+                                if (res == DradeZa.Documents.DocumentOpenResultEnu.Success && !String.IsNullOrEmpty(pOpenParams))
                                 {
                                     OpenParameterProcessor.Process(doc, pOpenParams, false);
                                 }
-                                if (res == PDF.Documents.DocumentOpenResultEnu.Success && pPrint)
+                                if (res == DradeZa.Documents.DocumentOpenResultEnu.Success && pPrint)
                                 {
                                     // -1 and null are passed unchanged to the print view model;
                                     // the printer named in pPrintTo is used.
@@ -255,7 +253,7 @@ namespace Mirilix.Windows
                                 // in the list are not processed either.
                                 if (IsInViewMode)
                                     return;
-                                PDF.Document markupsdoc = docs.CreateNewDocumentFromMarkups(file, new HandlerDocumentPassword(DocumentsOnPromptPassword));
+                                DradeZa.Document markupsdoc = docs.CreateNewDocumentFromMarkups(file, new HandlerDocumentPassword(DocumentsOnPromptPassword));
                                 if (markupsdoc != null && pPrint)
                                 {
                                     PrintViewModel pvm = new Printing.PrintViewModel(markupsdoc, -1, null, false, DMSManager);
@@ -269,18 +267,18 @@ namespace Mirilix.Windows
                                 if (setsTab == null)
                                     break;
                                 DMSManager.IsFileSelectedFromBrowserOrExplorer = true;
-                                PDF.Documents.DocumentOpenResultEnu setResult;
+                                DradeZa.Documents.DocumentOpenResultEnu setResult;
                                 // The set document is opened through the DMS manager before the
                                 // tab loads the file, so the tab receives the document that
                                 // belongs to the path.
-                                DMS.ADMSDocument setDocument = DMSManager.OpenDMSDocument(file, false, false, true, out setResult, false, false, int.MaxValue);
+                                Mirilix.Framework.DMS.ADMSDocument setDocument = DMSManager.OpenDMSDocument(file, false, false, true, out setResult, false, false, int.MaxValue);
                                 setsTab.PageSetOpen(file, setDocument);
                                 if (!setsTab.IsShown)
                                 {
                                     setsTab.ShowTab(DockSideEnu.Left, true);
                                 }
                                 break;
-                            case PDF.FDF.Defines.FDFExtension:      // FDF (remote)
+                            case DradeZa.FDF.Defines.FDFExtension:      // FDF (remote)
                                 if (IsInViewMode)
                                     return;
                                 new FDFDocument(docs, file).Import();
@@ -315,13 +313,13 @@ namespace Mirilix.Windows
                                 // files unopened.
                                 if (IsInViewMode)
                                     return;
-                                PDF.Document imagedoc = Printing.ImageToPDFProgress.Convert(true, false, true, true, new string[] { file });
+                                DradeZa.Document imagedoc = Mirilix.Framework.Printing.ImageToPDFProgress.Convert(true, false, true, true, new string[] { file });
                                 string imagepath = System.IO.Path.GetDirectoryName(file);
                                 if (Directory.Exists(imagepath))
                                 {
                                     // Unlike the PDF case, the image folder is remembered even if
                                     // it is a temp folder.
-                                    PDF.APreferences.Keg.InitialOpenDirectory = imagepath;
+                                    DradeZa.APreferences.Keg.InitialOpenDirectory = imagepath;
                                 }
                                 if (imagedoc != null && pPrint)
                                 {
@@ -437,12 +435,12 @@ namespace Mirilix.Windows
             // Retry is used as a marker meaning "fall through to the standard file dialog". It
             // stays Retry when pInitialDirectoryOrFile is an existing directory.
             var trueResult = System.Windows.Forms.DialogResult.Retry;
-            List<DMS.ADMSDocument> docs = null;
+            List<Mirilix.Framework.DMS.ADMSDocument> docs = null;
             // An existing file path skips every dialog and is opened directly.
             if (File.Exists(pInitialDirectoryOrFile))
             {
                 files = new string[] { pInitialDirectoryOrFile };
-                PDF.APreferences.Keg.InitialOpenDirectory = Path.GetDirectoryName(pInitialDirectoryOrFile);
+                DradeZa.APreferences.Keg.InitialOpenDirectory = Path.GetDirectoryName(pInitialDirectoryOrFile);
                 trueResult = System.Windows.Forms.DialogResult.OK;
             }
             else if (!Directory.Exists(pInitialDirectoryOrFile))
@@ -452,7 +450,7 @@ namespace Mirilix.Windows
                 {
                     filterType = DMSFileFilterType.Custom;
                     // For FDF import, the DMS dialog filters on the FDF extension only.
-                    trueResult = DMSManager.OpenFilesDialog(pInitialDirectoryOrFile, pImportFDF, true, pUseActiveDMS, false, filterType, out docs, PDF.FDF.Defines.FDFExtension);
+                    trueResult = DMSManager.OpenFilesDialog(pInitialDirectoryOrFile, pImportFDF, true, pUseActiveDMS, false, filterType, out docs, DradeZa.FDF.Defines.FDFExtension);
                 }
                 else
                 {
@@ -474,7 +472,7 @@ namespace Mirilix.Windows
                     {
                         // A value that is neither a file nor a directory is replaced with the
                         // remembered directory before the standard dialog opens.
-                        pInitialDirectoryOrFile = PDF.APreferences.Keg.InitialOpenDirectory;
+                        pInitialDirectoryOrFile = DradeZa.APreferences.Keg.InitialOpenDirectory;
                     }
                 }
             }
@@ -508,17 +506,17 @@ namespace Mirilix.Windows
 
                 if (trueResult == System.Windows.Forms.DialogResult.OK)
                 {
-                    PDF.APreferences.Keg.InitialOpenDirectory = Path.GetDirectoryName(dlg.FileName);
+                    DradeZa.APreferences.Keg.InitialOpenDirectory = Path.GetDirectoryName(dlg.FileName);
                     // The selection is cloned so later reuse of the shared dialog can't change the
                     // list being processed.
                     files = (string[])dlg.FileNames.Clone();
 
-                    PDF.Document doc;
-                    PDF.Documents.DocumentOpenResultEnu result;
+                    DradeZa.Document doc;
+                    DradeZa.Documents.DocumentOpenResultEnu result;
                     bool cancel = false;
                     // When the first selected path opens as SharePoint, that call handles the open
                     // and nothing else is processed.
-                    if (PDF.APreferences.Keg.DMSTestIfSharePointPath && DMSManager.OpenIfSharePoint(dlg.FileName, false, out doc, out result, out cancel, true))
+                    if (DradeZa.APreferences.Keg.DMSTestIfSharePointPath && DMSManager.OpenIfSharePoint(dlg.FileName, false, out doc, out result, out cancel, true))
                         return;
 
                     if (cancel)
@@ -565,7 +563,7 @@ namespace Mirilix.Windows
                                 {
                                     try
                                     {
-                                        PDF.Documents.DocumentOpenResultEnu docResult;
+                                        DradeZa.Documents.DocumentOpenResultEnu docResult;
 
                                         if (dmsDocumnent != null)
                                         {
@@ -586,7 +584,7 @@ namespace Mirilix.Windows
                             case Sessions.PackageExtension:         // Package
                                 Documents.OpenRemotePackage(file, IsInViewMode, this.CheckUserPermissions);
                                 break;
-                            case PDF.FDF.Defines.FDFExtension:  // FDF
+                            case DradeZa.FDF.Defines.FDFExtension:  // FDF
                                 FDFDocument fdfDoc = null;
                                 // FDF import merges into the active document; opening an FDF goes
                                 // through the document collection instead.
@@ -618,7 +616,7 @@ namespace Mirilix.Windows
                                 // not opened.
                                 if (IsInViewMode)
                                     return;
-                                Printing.ImageToPDFProgress.Convert(true, false, true, true, new string[] { file });
+                                Mirilix.Framework.Printing.ImageToPDFProgress.Convert(true, false, true, true, new string[] { file });
                                 break;
                             #endregion
                             case IFC: // Convert to U3D and open resulting 3D View
@@ -649,7 +647,7 @@ namespace Mirilix.Windows
                                     continue;
                                 // The Sets tab always receives the first DMS document, whatever
                                 // the position of the set file.
-                                DMS.ADMSDocument activedoc = (docs != null && (docs.Count > 0)) ? (docs[0] as ADMSDocument) : null;
+                                Mirilix.Framework.DMS.ADMSDocument activedoc = (docs != null && (docs.Count > 0)) ? (docs[0] as ADMSDocument) : null;
                                 setsTab.PageSetOpen(file, activedoc);
                                 if (!setsTab.IsShown)
                                 {
@@ -696,12 +694,12 @@ namespace Mirilix.Windows
         private void OpenU3DFile(string pFileName)
         {
             Analytics.EventTrack(Mirilix.Core.Utilities.Dependencies.AnalyticsCategory.Desktop, "OpenU3DFile", "Start");
-            using (Dialogs.Dialog3DAddContent dlg = new Dialogs.Dialog3DAddContent(_messageManager, InputManager))
+            using (Mirilix.Framework.Dialogs.Dialog3DAddContent dlg = new Mirilix.Framework.Dialogs.Dialog3DAddContent(_messageManager, InputManager))
             {
                 // The new document exists before the dialog opens. It is activated only when the
                 // user confirms, and it is closed if initialisation fails or the user cancels.
-                PDF.Document doc = Documents.CreateNewDocument();
-                if (dlg.Init(doc, 0, Dialogs.Dialog3DAddContent.Dialog3DType.NewDocument, BBRectangleF.Empty, pFileName) &&
+                DradeZa.Document doc = Documents.CreateNewDocument();
+                if (dlg.Init(doc, 0, Mirilix.Framework.Dialogs.Dialog3DAddContent.Dialog3DType.NewDocument, BBRectangleF.Empty, pFileName) &&
                     dlg.ShowDialog(ParentWindow) == System.Windows.Forms.DialogResult.OK)
                 {
                     Analytics.EventTrack(Mirilix.Core.Utilities.Dependencies.AnalyticsCategory.Desktop, "OpenU3DFile", "Success");
@@ -758,7 +756,7 @@ namespace Mirilix.Windows
             pCanCloseDocumentsPrev = canCloseDocumentsPrev;
         }
 
-        internal void DocumentOverlayPages(DradeZa.Document pDocument, PDF.Page pPage, List<int> pSelectedPages)
+        internal void DocumentOverlayPages(DradeZa.Document pDocument, DradeZa.Page pPage, List<int> pSelectedPages)
         {
             if (!InputManager.SetDefaultInteractionAndClearInputFlags())
                 return;
@@ -772,7 +770,7 @@ namespace Mirilix.Windows
                 // open.
                 UpdateSetsCanCloseDocumentsInRevu(false, out b);
 
-                List<PDF.OptionalContent.OCGroup> ignore;                
+                List<DradeZa.OptionalContent.OCGroup> ignore;                
                 LayersAddViewModel.Show(pDocument, pPage, pSelectedPages, LayersAddViewModel.LayerTypeEnum.Overlay, out ignore, _messageManager, DMSManager, null, null, null);
             }
             finally
@@ -792,7 +790,7 @@ namespace Mirilix.Windows
             
         }
 
-        internal void DocumentAddLayer(PDF.Document pDocument, PDF.Page pPage, List<int> pSelectedPages, out List<PDF.OptionalContent.OCGroup> pOCGroups)
+        internal void DocumentAddLayer(DradeZa.Document pDocument, DradeZa.Page pPage, List<int> pSelectedPages, out List<DradeZa.OptionalContent.OCGroup> pOCGroups)
         {
             // pOCGroups is assigned before the early return because an out parameter must be set
             // on every path.
@@ -803,7 +801,7 @@ namespace Mirilix.Windows
             LayersAddViewModel.Show(pDocument, pPage, pSelectedPages, LayersAddViewModel.LayerTypeEnum.AddLayer, out pOCGroups, _messageManager, DMSManager, null, null, null);
         }
 
-        internal void DocumentImportLayer(PDF.Document pDocument, PDF.Page pPage, List<int> pSelectedPages, out List<PDF.OptionalContent.OCGroup> pOCGroups)
+        internal void DocumentImportLayer(DradeZa.Document pDocument, DradeZa.Page pPage, List<int> pSelectedPages, out List<DradeZa.OptionalContent.OCGroup> pOCGroups)
         {
             // Assigned first for the same reason: the early return still has to set the out
             // parameter.
@@ -828,7 +826,7 @@ namespace Mirilix.Windows
             }
 
             Analytics.EventTrack(Mirilix.Core.Utilities.Dependencies.AnalyticsCategory.Help, "ShowFeatureOverview");
-            PDF.Documents.DocumentOpenResultEnu result;
+            DradeZa.Documents.DocumentOpenResultEnu result;
             Documents.Open(featureoverview, out result, new System.Threading.CancellationToken());
         }
 
@@ -886,7 +884,7 @@ namespace Mirilix.Windows
             }
             // The blank document is created first, activated only on OK, and closed otherwise so
             // no empty document stays open.
-            PDF.Document doc = Documents.CreateNewDocument();
+            DradeZa.Document doc = Documents.CreateNewDocument();
             Dialogs.PagesManagement.DialogInsertBlankPageViewModel cmd = new Dialogs.PagesManagement.DialogInsertBlankPageViewModel(_messageManager);
             cmd.InitializeNewDocument(doc);
             if (cmd.DialogService.ShowModal(cmd, null) == BBDialogResult.OK)
@@ -906,7 +904,7 @@ namespace Mirilix.Windows
                 return;
             }
             // A new package is activated at once, with no confirmation dialog.
-            PDF.Document doc = Documents.CreateNewPackage();
+            DradeZa.Document doc = Documents.CreateNewPackage();
             Documents.ActivateNewDocument(doc);
         }
 
@@ -919,7 +917,7 @@ namespace Mirilix.Windows
 
             using (DialogInsertPages dlg = new DialogInsertPages(_messageManager, DMSManager))
             {
-                PDF.Document doc = Documents.CreateNewDocument();
+                DradeZa.Document doc = Documents.CreateNewDocument();
                 // The last argument is false here. It is true in CreateLayeredPDF, which otherwise
                 // runs the same insert-pages dialog.
                 if (dlg.Init(doc, 0, null, true, false) &&
@@ -943,7 +941,7 @@ namespace Mirilix.Windows
 
             using (DialogInsertPages dlg = new DialogInsertPages(_messageManager, DMSManager))
             {
-                PDF.Document doc = Documents.CreateNewDocument();
+                DradeZa.Document doc = Documents.CreateNewDocument();
                 // Same as CombinePDFs except the last argument is true. The document is closed
                 // unless Init succeeds and the dialog returns OK.
                 if (dlg.Init(doc, 0, null, true, true) &&

@@ -15,7 +15,6 @@ using Mirilix.Windows.View.Input.Edit;
 using Mirilix.Windows.Dialogs.PagesManagement;
 using System.IO;
 using Mirilix.Core.Localization;
-using Mirilix.Core.Preferences;
 using Mirilix.Windows.View.Input;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Windows.View.Input.Select;
@@ -27,48 +26,33 @@ using DradeZa.Capture;
 using Size = System.Drawing.Size;
 using Point = System.Drawing.Point;
 using Mirilix.Windows.View.MarkupButtons.PhotoPreview;
-using Mirilix.Windows.Tabs.Sets;
-using Mirilix.Windows.View.Input.Draw;
 using Mirilix.Windows.View.Input.Get;
 using System.Threading;
 using Mirilix.Windows.View.DocumentTab.WebTab;
 using Mirilix.Windows.Tabs;
-using Mirilix.Core.Graphics.Styles;
 using Mirilix.Core.Application;
-using Mirilix.Core.Preferences;
-using Mirilix.Core.Collections;
-using DradeZa.Compare;
 using DiffMethod = DradeZa.Compare.DiffMethod;
-using Mirilix.Windows.Dialogs.FileManagement;
-using Mirilix.Core.Framework.TaskRunning;
-using Mirilix.Windows.Helpers;
 using User = Mirilix.Core.Authentication.User;
-using Mirilix.Revu.Model.PDF.Api;
-using Mirilix.Windows.Tabs.StudioFolders;
-using Mirilix.Windows.Dialogs.ContentAnalysis;
-using Mirilix.Windows.View.MarkupButtons.Edit;
 using Mirilix.Core.XFA;
-using Mirilix.Windows.Helpers.Sets;
-using Mirilix.Windows.View.Input.Select.Searchable;
 using System.Windows.Media;
-using Mirilix.Windows.Dialogs.Reports;
-using Mirilix.Windows.Dialogs.SubscriptionManagement;
 using Mirilix.Windows.StampPreviewer;
-using Mirilix.Core.Settings;
 using Mirilix.Revu.Model.Core;
 using Mirilix.Core.Utilities.Extensions;
 using Mirilix.Revu.Model.PDF.Core;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
-using Mirilix.Windows.Tabs.Sets.Compare;
-using Mirilix.Windows.Tabs.Sets.Compare.Event_Args;
-using Mirilix.Windows.UI.RecentsDB;
-using Mirilix.Windows.View.Scripting;
-using Mirilix.Windows.View.StampManagement;
 using DirectoryInfo = System.IO.DirectoryInfo;
+using Mirilix.Framework.Dialogs;
+using Mirilix.Framework.Support.Annotations;
+using Mirilix.Framework.Tabs;
+using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
+using DradeZa.OptionalContent;
 
 namespace Mirilix.Windows
 {
+    using Redline = Mirilix.Framework.Redline;
+
     public partial class Revu : Mirilix.Windows.Redline, Mirilix.Types.Core.Interfaces.IUserSettings, IParentForm, IPhotoPreviewModelFactory
     {
         #region User Commands
@@ -121,7 +105,7 @@ namespace Mirilix.Windows
                 {
                     retVal = true;
 
-                    Mirilix.Windows.View.DocumentContext activeDocumentContext = this.ActiveDocumentContext; // document might have closed during the flattening process (should not happen)
+                    DocumentContext activeDocumentContext = this.ActiveDocumentContext; // document might have closed during the flattening process (should not happen)
                     if (activeDocumentContext != null)
                     {
                         activeDocumentContext.ActiveAnnotation = null;
@@ -157,7 +141,7 @@ namespace Mirilix.Windows
                 if (result == DialogResult.OK)
                 {
                     retVal = true;
-                    Mirilix.Windows.View.DocumentContext activeDocumentContext = this.ActiveDocumentContext;
+                    DocumentContext activeDocumentContext = this.ActiveDocumentContext;
                     if (activeDocumentContext != null)
                     {
                         activeDocumentContext.ActiveAnnotation = null;
@@ -243,7 +227,7 @@ namespace Mirilix.Windows
                 if (isInit && dlgMigrateTypewrittenText.ShowDialog(this.ParentWindow) == DialogResult.OK)
                 {
                     retVal = true;
-                    Mirilix.Windows.View.DocumentContext activeDocumentContext = this.ActiveDocumentContext;
+                    DocumentContext activeDocumentContext = this.ActiveDocumentContext;
                     if (activeDocumentContext != null)
                     {
                         activeDocumentContext.ActiveAnnotation = null;
@@ -377,7 +361,7 @@ namespace Mirilix.Windows
         {
             try
             {
-                Mirilix.Windows.View.DocumentView originalDocView = this.ActiveDocumentView;
+                DocumentView originalDocView = this.ActiveDocumentView;
                 // The canvas gets focus so the line input goes to this view.
                 originalDocView.DocumentCanvas.Focus();
 
@@ -407,8 +391,8 @@ namespace Mirilix.Windows
                 {
                     // The view is read again because, with document switching allowed, the line
                     // may have been drawn in a different document view.
-                    Mirilix.Windows.View.DocumentView newDocView = this.ActiveDocumentView;
-                    Mirilix.Windows.View.DocumentContext newDocContext = newDocView.DocumentContext;
+                    DocumentView newDocView = this.ActiveDocumentView;
+                    DocumentContext newDocContext = newDocView.DocumentContext;
                     if (newDocContext == null)
                     {
                         pPage = null;
@@ -521,7 +505,7 @@ namespace Mirilix.Windows
                 }
                 else
                 {
-                    foreach (PDF.Document doc in pDocuments)
+                    foreach (DradeZa.Document doc in pDocuments)
                     {
                         if (ShouldPromptForSave(doc))
                         {
@@ -553,7 +537,7 @@ namespace Mirilix.Windows
                                 keepCaptureDocsOpenUntilRenditionRefreshCompletes = true;
                             }
 
-                            foreach (PDF.Document doc in _dirtyDocs)
+                            foreach (DradeZa.Document doc in _dirtyDocs)
                             {
                                 // Remote and capture documents are saved directly. A failed save
                                 // here does not fall back to the SaveAs dialog.
@@ -585,9 +569,9 @@ namespace Mirilix.Windows
 
                                     // Save runs with the preference-defined save mode and reports
                                     // progress on the active canvas.
-                                    doc.Save(PDF.APreferences.Keg.DocumentSaveMode, this.ActiveDocumentCanvas.ProgressID);
+                                    doc.Save(DradeZa.APreferences.Keg.DocumentSaveMode, this.ActiveDocumentCanvas.ProgressID);
                                 }
-                                else if ((System.IO.Path.GetDirectoryName(doc.FileName) == "" && !doc.IsPackageAttachment) || !doc.Save(PDF.APreferences.Keg.DocumentSaveMode, this.ActiveDocumentCanvas.ProgressID))
+                                else if ((System.IO.Path.GetDirectoryName(doc.FileName) == "" && !doc.IsPackageAttachment) || !doc.Save(DradeZa.APreferences.Keg.DocumentSaveMode, this.ActiveDocumentCanvas.ProgressID))
                                 {
                                     // if save fails, then use SaveAs dialog. This dialog, prior to saving again, will properly check document permissions and authentication cases
                                     if (doc.DocSecurityFlags.CanSave)
@@ -943,5 +927,83 @@ namespace Mirilix.Windows
         }
 
         #endregion // Review Text
+
+        internal AnnotationTextMarkup BuildTextMarkupFromSelectedText(AnnotationTypeEnu pAnnotationType, AnnotationMarkup pTempAnnotation, bool pCopySelectedText, bool pRefresh, bool pAllowAutoSetAsDefault)
+        {
+            DocumentContext documentContext = ActiveDocumentCanvas.DocumentContext;
+            if (documentContext == null)
+            {
+                return null;
+            }
+            Page activePage = documentContext.ActivePage;
+            PDFTextData textData = activePage.TextData;
+            string text = null;
+            if (pCopySelectedText)
+            {
+                text = TextManager.SelectedText;
+                if (text != null)
+                {
+                    // Windows line breaks are normalized to a bare CR for the markup contents.
+                    text = text.Replace("\r\n", "\r");
+                }
+            }
+            if (pRefresh)
+            {
+                textData.ClearTextSelectedFlag();
+            }
+            AnnotationTextMarkup annotationTextMarkup = null;
+            List<PDFTextSelectionMetric> selectedTextMetrics = textData.GetSelectedTextMetrics();
+            if (selectedTextMetrics.Count > 0)
+            {
+                annotationTextMarkup = activePage.Annotations.Add(pAnnotationType, pTempAnnotation as AnnotationTextMarkup) as AnnotationTextMarkup;
+                if (pTempAnnotation != null)
+                {
+                    // Style is copied only when the template has a different type. A template of the
+                    // same type was already passed to Add.
+                    if (pTempAnnotation.GetType() != annotationTextMarkup.GetType())
+                    {
+                        annotationTextMarkup.Color = pTempAnnotation.Color;
+                        annotationTextMarkup.Opacity = pTempAnnotation.Opacity;
+                        annotationTextMarkup.Subject = pTempAnnotation.Subject;
+                        if (pTempAnnotation.GetOptionalContentGroup() is OCGroup oCGroup)
+                        {
+                            annotationTextMarkup.SetOptionalContentGroupName(oCGroup.Name);
+                        }
+                    }
+                }
+                else
+                {
+                    annotationTextMarkup.Color = annotationTextMarkup.DefaultTextColor;
+                    annotationTextMarkup.SetSubject();
+                }
+                foreach (PDFTextSelectionMetric item in selectedTextMetrics)
+                {
+                    annotationTextMarkup.AddQuadPoint(item.StartPoint, item.EndPoint, item.Ascent, item.Descent);
+                }
+                if (!string.IsNullOrEmpty(text))
+                {
+                    annotationTextMarkup.Contents = text;
+                }
+                annotationTextMarkup.Rebuild();
+                if (pAllowAutoSetAsDefault && DynamicDefault)
+                {
+                    DefaultsManager.SetDefaultAnnotation(annotationTextMarkup, true);
+                }
+            }
+            if (pRefresh)
+            {
+                InputManager.CurrentInteraction.DeselectAllText(false, true);
+                DoViewRefresh(activePage.Document);
+            }
+            if (InputManager.CurrentInteraction is SelectText selectText)
+            {
+                selectText.SelectionStartNodeClear();
+                if (selectText.IsCursorSupported)
+                {
+                    selectText.StartCursorTimer();
+                }
+            }
+            return annotationTextMarkup;
+        }
     }
 }

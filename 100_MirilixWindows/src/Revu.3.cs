@@ -24,12 +24,10 @@ using DradeZa.Util;
 using Mirilix.Windows.DMS;
 using Mirilix.Windows.Dialogs;
 using Mirilix.Windows.Dialogs.Actions;
-using Mirilix.Windows.Dialogs.Markup.Summary;
 using Mirilix.Windows.Tabs.Studio;
 using Mirilix.Windows.Tabs.Studio.Dialogs;
 using Mirilix.Windows.UI.Utilities;
 using Mirilix.Windows.View;
-using Mirilix.Windows.View.Banner;
 using Mirilix.Windows.View.DocumentTab.PDFTab;
 using Mirilix.Windows.View.Input;
 using Mirilix.Windows.View.Input.Edit;
@@ -37,9 +35,16 @@ using Mirilix.Windows.View.Input.Spaces;
 using Mirilix.Windows.View.MarkupButtons.PhotoPreview;
 
 using BannerInfo = Mirilix.Windows.View.Banner.Info;
+using Mirilix.Framework.DMS;
+using Mirilix.Framework.Dialogs.Markup.Summary;
+using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
+using Mirilix.Revu.Model.Core.ApplicationModel;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace Mirilix.Windows
 {
+    using Redline = Mirilix.Framework.Redline;
+
     public partial class Revu : Redline, Mirilix.Types.Core.Interfaces.IUserSettings, IParentForm, IPhotoPreviewModelFactory
     {
         internal Cursor GetControlPointCursor(ControlPoint pControlPoint)
@@ -185,7 +190,7 @@ namespace Mirilix.Windows
             m_oRevuControl.Activate();
         }
 
-        internal void RefreshDMSStatus(PDF.Document pDocument)
+        internal void RefreshDMSStatus(DradeZa.Document pDocument)
         {
             // Only documents with a DMS document are refreshed.
             if (pDocument != null && pDocument.DMSDocument != null)
@@ -528,12 +533,12 @@ namespace Mirilix.Windows
                 Is360 = null,
                 Width = -1,
                 Height = -1,
-                Downsample = APreferences.CameraToolResolutionEnu.UseSourceResolution,
+                Downsample = APreferences.CameraToolResolutionEnu.Original,
                 Exception = null
             };
 
             // Use source may need to just return until we detect if it is a 360 image.
-            if (WinPreferencesBase.Keg.CaptureImageResolution == APreferences.CameraToolResolutionEnu.UseSourceResolution)
+            if (WinPreferencesBase.Keg.CaptureImageResolution == APreferences.CameraToolResolutionEnu.Original)
             {
                 try
                 {

@@ -11,16 +11,7 @@ using Mirilix;
 using Mirilix.Autoalignment;
 using Mirilix.Core.Application;
 using Mirilix.Core.Application.Annotations;
-using Mirilix.Core.Application.Content.DrawingSets;
-using Mirilix.Core.Application.DocumentHandlers;
-using Mirilix.Core.Application.Markup;
-using Mirilix.Core.Application.Operations;
-using Mirilix.Core.Application.Progress;
-using Mirilix.Core.Application.Recents;
-using Mirilix.Core.Application.Utilities;
-using Mirilix.Core.BSIron;
 using Mirilix.Core.Entitlement;
-using Mirilix.Core.Events.Callbacks;
 using Mirilix.Core.Framework;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Localization;
@@ -28,36 +19,22 @@ using Mirilix.Core.Logger;
 using Mirilix.Core.RecentsDb;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Analytics;
-using Mirilix.Core.Utilities.Controls;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.Extensions;
 using Mirilix.Core.Utilities.GUI;
 using Mirilix.Core.Utilities.Interfaces;
-using Mirilix.Core.Utilities.Localization;
-using Mirilix.Core.Utilities.Reflection;
-using Mirilix.Core.Utilities.Stamps.Gallery;
-using Mirilix.Core.Utilities.Stamps.Groups;
-using Mirilix.Core.Utilities.Themes;
 using Mirilix.FeatureFlags.Core;
 using Mirilix.MIP;
 using DradeZa;
 using DradeZa.Actions;
 using DradeZa.Annotations;
-using DradeZa.ContentEditing;
-using DradeZa.IO.Documents.DocumentHandlers;
-using DradeZa.OCGs;
 using DradeZa.Util;
-using DradeZa.XmpMetadata;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
 using Mirilix.Script;
 using Mirilix.Types.Core.Interfaces;
-using Mirilix.Windows.Canvas;
 using Mirilix.Windows.DMS;
 using Mirilix.Windows.Dialogs;
-using Mirilix.Windows.Dialogs.AssemblyMarkupSummaryReport;
-using Mirilix.Windows.FileManager;
-using Mirilix.Windows.Internal;
 using Mirilix.Windows.Support;
 using Mirilix.Windows.Support.AutoAlignment;
 using Mirilix.Windows.Support.RoomExtraction;
@@ -65,36 +42,21 @@ using Mirilix.Windows.Tabs;
 using Mirilix.Windows.UI;
 using Mirilix.Windows.UI.Utilities;
 using Mirilix.Windows.View;
-using Mirilix.Windows.View.Actions;
-using Mirilix.Windows.View.Dialogs;
 using Mirilix.Windows.View.Input;
 using Mirilix.Windows.View.Input.Edit;
-using Mirilix.Windows.View.Input.GestureHandlers;
-using Mirilix.Windows.View.Input.Markup;
 using Mirilix.Windows.View.Input.Measurement;
-using Mirilix.Windows.View.Input.Output;
 using Mirilix.Windows.View.Input.Tablet;
-using Mirilix.Windows.View.Input.WebControl;
-using Mirilix.Windows.View.ListViews;
 using Mirilix.Windows.View.MarkupButtons.PhotoPreview;
-using Mirilix.Windows.View.Redact;
 using Mirilix.Windows.View.RoomExtraction;
-using Mirilix.Windows.View.WorkspaceControls;
-using Mirilix.Windows.View.WorkspaceControls.DocumentTemplate;
-using Mirilix.Windows.View.WorkspaceControls.MeasurementsExport;
-using Mirilix.Windows.View.WorkspaceControls.MeasurementsViewer;
-using Mirilix.Windows.View.WorkspaceControls.PermissionsPropertySource;
-using Mirilix.Windows.View.WorkspaceControls.Progress;
-using Mirilix.Windows.View.WorkspaceControls.Recents;
-using Mirilix.Windows.View.WorkspaceControls.Search;
-using Mirilix.Windows.View.WorkspaceControls.Sessions;
-using Mirilix.Windows.View.WorkspaceControls.SpeechSynthesis;
-using Mirilix.Windows.View.WorkspaceControls.Studio;
-using Mirilix.Windows.View.WorkspaceControls.ToolChest;
-using Mirilix.Windows.View.WorkspaceControls.Viewers;
+using Mirilix.Framework.DMS;
+using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
+using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
 
 namespace Mirilix.Windows
 {
+    using Redline = Mirilix.Framework.Redline;
+
       public partial class Revu : Redline, IUserSettings, IParentForm, IPhotoPreviewModelFactory
       {
             internal void BuildMarkupEditActionDMS(DocumentContext pDocumentContext, AnnotationMarkup pMarkup, string pPath, string pURI)
@@ -104,7 +66,7 @@ namespace Mirilix.Windows
                   // The provider gets the markup's current action, or null, and returns the action
                   // to store. Returning null leaves the markup unchanged, because
                   // BuildMarkupEditAction then cancels the batch.
-                  BuildMarkupEditAction(pDocumentContext, list, delegate(PDF.Document pDoc, AAction pOldAction)
+                  BuildMarkupEditAction(pDocumentContext, list, delegate(DradeZa.Document pDoc, AAction pOldAction)
                   {
                         // A relative launch link is built only when the document itself comes from
                         // a DMS, the relative-paths preference is on, the target path matches a
@@ -128,7 +90,7 @@ namespace Mirilix.Windows
                                     // action type, or none, is replaced by a new launch action.
                                     if (!(pOldAction is ActionLaunch pLaunch))
                                     {
-                                          pLaunch = PDF.Actions.AAction.CreateAction(pDoc, AAction.ActionTypeEnu.LAUNCH) as ActionLaunch;
+                                          pLaunch = DradeZa.Actions.AAction.CreateAction(pDoc, AAction.ActionTypeEnu.Launch) as ActionLaunch;
                                     }
                                     pLaunch.Edit(text);
                                     return pLaunch;
@@ -139,7 +101,7 @@ namespace Mirilix.Windows
                         // replaced.
                         if (!(pOldAction is ActionURI pURI2))
                         {
-                              pURI2 = PDF.Actions.AAction.CreateAction(pDoc, AAction.ActionTypeEnu.URI) as ActionURI;
+                              pURI2 = DradeZa.Actions.AAction.CreateAction(pDoc, AAction.ActionTypeEnu.URI) as ActionURI;
                         }
                         pURI2.EditDMS(pPath, pURI);
                         return pURI2;
@@ -187,7 +149,7 @@ namespace Mirilix.Windows
             {
                   if (!EntitlementService.IsFeatureEnabled("SpecialtyMarkup.Capture360") && has360.IsNotNullAndTrue())
                   {
-                        MessageBoxViewModel messageBoxViewModel = new MessageBoxViewModel(CoreLoc.Translated.StrEntitlementMissingTitleFeatureUnavailable, CoreLoc.Translated.StrEntitlementMissing360ImageCaptureHeader, CoreLoc.Translated.StrEntitlementMissing360ImageCaptureMessage, AlertIcons.Exclamation, hasSilenceCheckBox: false, AlertButtons.OK.ToDialogResults(), null, BBDialogResult.OK);
+                        MessageBoxViewModel messageBoxViewModel = new MessageBoxViewModel(CoreLoc.Translated.StrEntitlementMissingTitleFeatureUnavailable, CoreLoc.Translated.StrEntitlementMissing360ImageCaptureHeader, CoreLoc.Translated.StrEntitlementMissing360ImageCaptureMessage, AlertIcons.Warning, hasSilenceCheckBox: false, AlertButtons.Ok.ToDialogResults(), null, BBDialogResult.OK);
                         messageBoxViewModel.DialogService.ShowModal(messageBoxViewModel, owner);
                   }
             }
@@ -268,11 +230,11 @@ namespace Mirilix.Windows
                   }
                   List<Annotation> list = new List<Annotation>();
                   list.Add(pMarkup);
-                  BuildMarkupEditAction(pDocumentContext, list, delegate(PDF.Document pDoc, AAction pOldAction)
+                  BuildMarkupEditAction(pDocumentContext, list, delegate(DradeZa.Document pDoc, AAction pOldAction)
                   {
                         if (!(pOldAction is ActionLaunch actionLaunch))
                         {
-                              actionLaunch = PDF.Actions.AAction.CreateAction(pDoc, AAction.ActionTypeEnu.LAUNCH) as ActionLaunch;
+                              actionLaunch = DradeZa.Actions.AAction.CreateAction(pDoc, AAction.ActionTypeEnu.Launch) as ActionLaunch;
                         }
                         // With relative paths enabled, the file path is rewritten relative to the
                         // document before it is stored in the launch action.
@@ -292,7 +254,7 @@ namespace Mirilix.Windows
             /// </summary>
             internal void BuildMarkupEditAction(DocumentContext pDocumentContext, List<Annotation> pAnnotations, ActionProvider pActionProvider)
             {
-                  PDF.Document document = pDocumentContext.Document;
+                  DradeZa.Document document = pDocumentContext.Document;
                   if (pAnnotations == null)
                   {
                         return;
@@ -407,7 +369,7 @@ namespace Mirilix.Windows
             /// </summary>
             internal void DeleteMarkupEditAction(DocumentContext pDocumentContext, List<Annotation> pAnnotations)
             {
-                  PDF.Document document = pDocumentContext.Document;
+                  DradeZa.Document document = pDocumentContext.Document;
                   if (pAnnotations == null)
                   {
                         return;
@@ -481,7 +443,7 @@ namespace Mirilix.Windows
                   // If Windows reports a component reboot is pending, the feature is probably
                   // installed but not yet active, so the user is only told to reboot. Otherwise
                   // the dialog offers a button that opens the Windows optional features page.
-                  MessageBoxViewModel messageBoxViewModel = (GenericRegistryValues.IsWindowsComponentRebootPending() ? new MessageBoxViewModel(CoreLoc.Translated.StrPendingMediaFeaturePack, CoreLoc.Translated.StrRebootRequiredMediaFeaturePack, AlertButtons.OK, AlertIcons.Exclamation, hasSilenceCheckBox: false) : new MessageBoxViewModel(CoreLoc.Translated.StrMissingMediaFeaturePack, CoreLoc.Translated.StrPleaseEnableMediaFeaturePack, AlertIcons.Exclamation, hasSilenceCheckBox: false, new string[2]
+                  MessageBoxViewModel messageBoxViewModel = (GenericRegistryValues.IsWindowsComponentRebootPending() ? new MessageBoxViewModel(CoreLoc.Translated.StrPendingMediaFeaturePack, CoreLoc.Translated.StrRebootRequiredMediaFeaturePack, AlertButtons.Ok, AlertIcons.Warning, hasSilenceCheckBox: false) : new MessageBoxViewModel(CoreLoc.Translated.StrMissingMediaFeaturePack, CoreLoc.Translated.StrPleaseEnableMediaFeaturePack, AlertIcons.Warning, hasSilenceCheckBox: false, new string[2]
                   {
                         CoreLoc.Translated.StrWindowsOptionalFeatures,
                         CoreLoc.Translated.StrOK1
@@ -695,7 +657,7 @@ namespace Mirilix.Windows
                   string filter = openFileDialog.Filter;
                   try
                   {
-                        PDF.Document document = activeDocumentContext.Document;
+                        DradeZa.Document document = activeDocumentContext.Document;
                         switch (DMSManager.OpenFilesDialog(null, pAllowSingleSelect: true, pAllowOffline: true, pAllowRemote: false, pBundleSupport: false, DMSFileFilterType.All, out var pFiles))
                         {
                         case DialogResult.OK:
@@ -762,6 +724,7 @@ namespace Mirilix.Windows
                   return CursorManager.MovePointAll;
             }
 
+#if REPEATED_DECLARATION
             /// <summary>
             /// Point-editing cursors for polygons and free-text leaders take priority. After that,
             /// the control point's own direction decides the cursor, and unknown types fall back to
@@ -823,5 +786,6 @@ namespace Mirilix.Windows
                         return AInteraction.CURSOR_MOVE_POINT_ALL;
                   }
             }
+#endif
       }
 }

@@ -9,7 +9,6 @@ using Mirilix.Windows.Profiles;
 using Mirilix.Windows.Support;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Windows.Support.RoomExtraction;
-using Mirilix.Windows.Support.Signatures;
 using Mirilix.Windows.Support.Units;
 using Mirilix.Windows.Tabs.ToolChest;
 using Mirilix.Windows.Tools;
@@ -19,9 +18,13 @@ using Mirilix.Windows.View.Input.Text;
 using Mirilix.Windows.View.MarkupButtons.PhotoPreview;
 using Mirilix.Windows.Web;
 using Mirilix.Windows.Workflows;
+using Mirilix.Framework;
+using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
 
 namespace Mirilix.Windows
 {
+    using Redline = Mirilix.Framework.Redline;
+
   public partial class Revu : Redline, IUserSettings, IParentForm, IPhotoPreviewModelFactory
   {
     /// <summary>
@@ -36,132 +39,132 @@ namespace Mirilix.Windows
       InputManager inputManager = this.InputManager;
       UnitsManager unitsManager = this.UnitsManager;
       BatchAnnotationManager batchAnnotationManager = this.BatchAnnotationManager;
-      inputManager.RegisterInteraction("GetLine", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new GetPDFLine(inputManager, unitsManager, batchAnnotationManager, pKey)));
-      inputManager.RegisterInteraction("SelectCropBox", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new SelectCropBox(inputManager, unitsManager, batchAnnotationManager, pKey)));
-      inputManager.RegisterInteraction("SelectDeskewLine", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new SelectDeskewLine(inputManager, unitsManager, batchAnnotationManager, pKey)));
-      inputManager.RegisterInteraction("StudioFollow", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new StudioFollow(inputManager, unitsManager, batchAnnotationManager, pKey)));
-      inputManager.RegisterInteraction("AddArc", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new View.Input.Add.AddArc(inputManager, unitsManager, batchAnnotationManager, pKey)));
-      inputManager.RegisterInteraction("AddRectangle", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new View.Input.Add.AddRectangle(inputManager, unitsManager, batchAnnotationManager, pKey, false)));
-      inputManager.RegisterInteraction("AddCircle", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new View.Input.Add.AddCircle(inputManager, unitsManager, batchAnnotationManager, pKey)));
+      inputManager.RegisterInteraction("GetLine", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new GetPDFLine(inputManager, unitsManager, batchAnnotationManager, pKey)));
+      inputManager.RegisterInteraction("SelectCropBox", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new SelectCropBox(inputManager, unitsManager, batchAnnotationManager, pKey)));
+      inputManager.RegisterInteraction("SelectDeskewLine", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new SelectDeskewLine(inputManager, unitsManager, batchAnnotationManager, pKey)));
+      inputManager.RegisterInteraction("StudioFollow", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new StudioFollow(inputManager, unitsManager, batchAnnotationManager, pKey)));
+      inputManager.RegisterInteraction("AddArc", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Add.AddArc(inputManager, unitsManager, batchAnnotationManager, pKey)));
+      inputManager.RegisterInteraction("AddRectangle", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Add.AddRectangle(inputManager, unitsManager, batchAnnotationManager, pKey, false)));
+      inputManager.RegisterInteraction("AddCircle", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Add.AddCircle(inputManager, unitsManager, batchAnnotationManager, pKey)));
       // These four image keys build the same AddBBImage with the same arguments. Only the key
       // passed as pKey differs between them.
-      inputManager.RegisterInteraction("AddImage", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new View.Input.Add.AddBBImage(inputManager, unitsManager, batchAnnotationManager, pKey, RevuContextModel.MeasurementCreationContextModel, this._messageManager, this.DMSManager)));
-      inputManager.RegisterInteraction("AddImageFromScanner", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new View.Input.Add.AddBBImage(inputManager, unitsManager, batchAnnotationManager, pKey, RevuContextModel.MeasurementCreationContextModel, this._messageManager, this.DMSManager)));
-      inputManager.RegisterInteraction("AddImageFromCamera", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new View.Input.Add.AddBBImage(inputManager, unitsManager, batchAnnotationManager, pKey, RevuContextModel.MeasurementCreationContextModel, this._messageManager, this.DMSManager)));
-      inputManager.RegisterInteraction("AddImageFromCopy", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new View.Input.Add.AddBBImage(inputManager, unitsManager, batchAnnotationManager, pKey, RevuContextModel.MeasurementCreationContextModel, this._messageManager, this.DMSManager)));
-      inputManager.RegisterInteraction("AddText", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new View.Input.Add.AddNote(inputManager, unitsManager, batchAnnotationManager, pKey)));
+      inputManager.RegisterInteraction("AddImage", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Add.AddBBImage(inputManager, unitsManager, batchAnnotationManager, pKey, RevuContextModel.MeasurementCreationContextModel, this._messageManager, this.DMSManager)));
+      inputManager.RegisterInteraction("AddImageFromScanner", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Add.AddBBImage(inputManager, unitsManager, batchAnnotationManager, pKey, RevuContextModel.MeasurementCreationContextModel, this._messageManager, this.DMSManager)));
+      inputManager.RegisterInteraction("AddImageFromCamera", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Add.AddBBImage(inputManager, unitsManager, batchAnnotationManager, pKey, RevuContextModel.MeasurementCreationContextModel, this._messageManager, this.DMSManager)));
+      inputManager.RegisterInteraction("AddImageFromCopy", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Add.AddBBImage(inputManager, unitsManager, batchAnnotationManager, pKey, RevuContextModel.MeasurementCreationContextModel, this._messageManager, this.DMSManager)));
+      inputManager.RegisterInteraction("AddText", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Add.AddNote(inputManager, unitsManager, batchAnnotationManager, pKey)));
       // AddFreeText serves four keys that differ only in the free-text type passed.
-      inputManager.RegisterInteraction("AddFreeText", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new View.Input.Add.AddFreeText(inputManager, unitsManager, batchAnnotationManager, pKey, AnnotationFreeText.FreeTextTypeEnu.Regular)));
-      inputManager.RegisterInteraction("AddTypewriter", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new View.Input.Add.AddFreeText(inputManager, unitsManager, batchAnnotationManager, pKey, AnnotationFreeText.FreeTextTypeEnu.Typewriter)));
-      inputManager.RegisterInteraction("AddCallout", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new View.Input.Add.AddFreeText(inputManager, unitsManager, batchAnnotationManager, pKey, AnnotationFreeText.FreeTextTypeEnu.Callout)));
-      inputManager.RegisterInteraction("AddFlag", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new View.Input.Add.AddFreeText(inputManager, unitsManager, batchAnnotationManager, pKey, AnnotationFreeText.FreeTextTypeEnu.Flag)));
+      inputManager.RegisterInteraction("AddFreeText", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Add.AddFreeText(inputManager, unitsManager, batchAnnotationManager, pKey, AnnotationFreeText.FreeTextTypeEnu.Regular)));
+      inputManager.RegisterInteraction("AddTypewriter", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Add.AddFreeText(inputManager, unitsManager, batchAnnotationManager, pKey, AnnotationFreeText.FreeTextTypeEnu.Typewriter)));
+      inputManager.RegisterInteraction("AddCallout", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Add.AddFreeText(inputManager, unitsManager, batchAnnotationManager, pKey, AnnotationFreeText.FreeTextTypeEnu.Callout)));
+      inputManager.RegisterInteraction("AddFlag", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Add.AddFreeText(inputManager, unitsManager, batchAnnotationManager, pKey, AnnotationFreeText.FreeTextTypeEnu.Flag)));
       // AddLine serves Line, Arrow and LeaderLine, which differ only in line type.
-      inputManager.RegisterInteraction("AddLine", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new View.Input.Add.AddLine(inputManager, unitsManager, batchAnnotationManager, pKey, AnnotationLine.LineTypeEnum.Line)));
-      inputManager.RegisterInteraction("AddArrow", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new View.Input.Add.AddLine(inputManager, unitsManager, batchAnnotationManager, pKey, AnnotationLine.LineTypeEnum.Arrow)));
-      inputManager.RegisterInteraction("AddLeaderLine", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new View.Input.Add.AddLine(inputManager, unitsManager, batchAnnotationManager, pKey, AnnotationLine.LineTypeEnum.LeaderLine)));
+      inputManager.RegisterInteraction("AddLine", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Add.AddLine(inputManager, unitsManager, batchAnnotationManager, pKey, AnnotationLine.LineTypeEnum.Line)));
+      inputManager.RegisterInteraction("AddArrow", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Add.AddLine(inputManager, unitsManager, batchAnnotationManager, pKey, AnnotationLine.LineTypeEnum.Arrow)));
+      inputManager.RegisterInteraction("AddLeaderLine", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Add.AddLine(inputManager, unitsManager, batchAnnotationManager, pKey, AnnotationLine.LineTypeEnum.LeaderLine)));
       // AddPoly serves AddPolyLine, AddPolygon and AddCloud further down, which differ only in
       // poly type.
-      inputManager.RegisterInteraction("AddPolyLine", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new View.Input.Add.AddPoly(inputManager, unitsManager, batchAnnotationManager, pKey, View.Input.Add.PolyTypeEnum.Line)));
-      inputManager.RegisterInteraction("AddPolygon", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new View.Input.Add.AddPoly(inputManager, unitsManager, batchAnnotationManager, pKey, View.Input.Add.PolyTypeEnum.Polygon)));
-      inputManager.RegisterInteraction("AddPolygonSketchToScale", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new View.Input.SketchToScale.AddPolySketchToScale(inputManager, unitsManager, batchAnnotationManager, pKey)));
-      inputManager.RegisterInteraction("AddRectangleSketchToScale", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new View.Input.Add.AddRectSketchToScale(inputManager, unitsManager, batchAnnotationManager, pKey)));
-      inputManager.RegisterInteraction("AddEllipseSketchToScale", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new View.Input.Add.AddEllipseSketchToScale(inputManager, unitsManager, batchAnnotationManager, pKey)));
-      inputManager.RegisterInteraction("AddPolylineSketchToScale", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new View.Input.SketchToScale.AddPolylineSketchToScale(inputManager, unitsManager, batchAnnotationManager, pKey)));
-      inputManager.RegisterInteraction("AddCloud", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new View.Input.Add.AddPoly(inputManager, unitsManager, batchAnnotationManager, pKey, View.Input.Add.PolyTypeEnum.Cloud)));
+      inputManager.RegisterInteraction("AddPolyLine", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Add.AddPoly(inputManager, unitsManager, batchAnnotationManager, pKey, View.Input.Add.PolyTypeEnum.Line)));
+      inputManager.RegisterInteraction("AddPolygon", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Add.AddPoly(inputManager, unitsManager, batchAnnotationManager, pKey, View.Input.Add.PolyTypeEnum.Polygon)));
+      inputManager.RegisterInteraction("AddPolygonSketchToScale", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.SketchToScale.AddPolySketchToScale(inputManager, unitsManager, batchAnnotationManager, pKey)));
+      inputManager.RegisterInteraction("AddRectangleSketchToScale", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Add.AddRectSketchToScale(inputManager, unitsManager, batchAnnotationManager, pKey)));
+      inputManager.RegisterInteraction("AddEllipseSketchToScale", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Add.AddEllipseSketchToScale(inputManager, unitsManager, batchAnnotationManager, pKey)));
+      inputManager.RegisterInteraction("AddPolylineSketchToScale", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.SketchToScale.AddPolylineSketchToScale(inputManager, unitsManager, batchAnnotationManager, pKey)));
+      inputManager.RegisterInteraction("AddCloud", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Add.AddPoly(inputManager, unitsManager, batchAnnotationManager, pKey, View.Input.Add.PolyTypeEnum.Cloud)));
       // This key builds ExtractRoom, so the key and the class name do not match.
-      inputManager.RegisterInteraction("Measure.DynamicFill", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new ExtractRoom(inputManager, unitsManager, batchAnnotationManager, pKey)));
-      inputManager.RegisterInteraction("InsertWalls", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new InsertWalls(inputManager, unitsManager, batchAnnotationManager, pKey)));
-      inputManager.RegisterInteraction("AddCloud9Callout", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new View.Input.Add.AddCloud9(inputManager, unitsManager, batchAnnotationManager, pKey)));
+      inputManager.RegisterInteraction("Measure.DynamicFill", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new ExtractRoom(inputManager, unitsManager, batchAnnotationManager, pKey)));
+      inputManager.RegisterInteraction("InsertWalls", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new InsertWalls(inputManager, unitsManager, batchAnnotationManager, pKey)));
+      inputManager.RegisterInteraction("AddCloud9Callout", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Add.AddCloud9(inputManager, unitsManager, batchAnnotationManager, pKey)));
       // The bool is false here and true for AddInkHighlight. Both use the same class.
-      inputManager.RegisterInteraction("AddInk", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new View.Input.Add.AddInkTablet(inputManager, unitsManager, batchAnnotationManager, pKey, false)));
-      inputManager.RegisterInteraction("AddInkHighlight", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new View.Input.Add.AddInkTablet(inputManager, unitsManager, batchAnnotationManager, pKey, true)));
-      inputManager.RegisterInteraction("AddLink", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new View.Input.Add.AddLink(inputManager, unitsManager, batchAnnotationManager, pKey, this._messageManager)));
-      inputManager.RegisterInteraction("Add3D", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new View.Input.Add.Add3D(inputManager, unitsManager, batchAnnotationManager, pKey, this._messageManager)));
-      inputManager.RegisterInteraction("AddStamp", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new View.Input.Add.AddStamp(inputManager, unitsManager, batchAnnotationManager, pKey, this._messageManager)));
-      inputManager.RegisterInteraction("ReviewText", (HandlerStringRetInteractionMode) (key => (InteractionMode) new ReviewText(inputManager, unitsManager, batchAnnotationManager, key)));
-      inputManager.RegisterInteraction("AddUnderline", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new View.Input.Add.AddTextMarkup(inputManager, unitsManager, batchAnnotationManager, pKey, AnnotationTypeEnu.Underline)));
-      inputManager.RegisterInteraction("AddSquiggly", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new View.Input.Add.AddTextMarkup(inputManager, unitsManager, batchAnnotationManager, pKey, AnnotationTypeEnu.Squiggly)));
-      inputManager.RegisterInteraction("AddStrikeOut", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new View.Input.Add.AddTextMarkup(inputManager, unitsManager, batchAnnotationManager, pKey, AnnotationTypeEnu.StrikeOut)));
+      inputManager.RegisterInteraction("AddInk", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Add.AddInkTablet(inputManager, unitsManager, batchAnnotationManager, pKey, false)));
+      inputManager.RegisterInteraction("AddInkHighlight", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Add.AddInkTablet(inputManager, unitsManager, batchAnnotationManager, pKey, true)));
+      inputManager.RegisterInteraction("AddLink", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Add.AddLink(inputManager, unitsManager, batchAnnotationManager, pKey, this._messageManager)));
+      inputManager.RegisterInteraction("Add3D", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Add.Add3D(inputManager, unitsManager, batchAnnotationManager, pKey, this._messageManager)));
+      inputManager.RegisterInteraction("AddStamp", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Add.AddStamp(inputManager, unitsManager, batchAnnotationManager, pKey, this._messageManager)));
+      inputManager.RegisterInteraction("ReviewText", (HandlerStringRetInteractionMode) (key => (AInteraction) new ReviewText(inputManager, unitsManager, batchAnnotationManager, key)));
+      inputManager.RegisterInteraction("AddUnderline", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Add.AddTextMarkup(inputManager, unitsManager, batchAnnotationManager, pKey, AnnotationTypeEnu.Underline)));
+      inputManager.RegisterInteraction("AddSquiggly", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Add.AddTextMarkup(inputManager, unitsManager, batchAnnotationManager, pKey, AnnotationTypeEnu.Squiggly)));
+      inputManager.RegisterInteraction("AddStrikeOut", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Add.AddTextMarkup(inputManager, unitsManager, batchAnnotationManager, pKey, AnnotationTypeEnu.StrikeOut)));
       // The bool is false here and true for SignDocument. Both use the same class.
-      inputManager.RegisterInteraction("AddDigitalSignature", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new View.Input.Add.AddDigitalSignature(inputManager, unitsManager, batchAnnotationManager, pKey, false, this._messageManager, this.DMSManager)));
-      inputManager.RegisterInteraction("SignDocument", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new View.Input.Add.AddDigitalSignature(inputManager, unitsManager, batchAnnotationManager, pKey, true, this._messageManager, this.DMSManager)));
-      inputManager.RegisterInteraction("AddFileAttachment", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new View.Input.Add.AddFileAttachment(inputManager, unitsManager, batchAnnotationManager, pKey, this._messageManager, this.DMSManager)));
-      inputManager.RegisterInteraction("AddLeader", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new View.Input.Add.AddLeader(inputManager, unitsManager, batchAnnotationManager, pKey)));
-      inputManager.RegisterInteraction("CropImage", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new View.Input.Edit.CropImage(inputManager, unitsManager, batchAnnotationManager, pKey)));
-      inputManager.RegisterInteraction("EditMarkup", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new View.Input.Edit.EditMarkup(inputManager, unitsManager, batchAnnotationManager, pKey)));
-      inputManager.RegisterInteraction("EditLine", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new View.Input.Edit.EditLine(inputManager, unitsManager, batchAnnotationManager, pKey)));
-      inputManager.RegisterInteraction("EditLeaderLineText", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new View.Input.Edit.EditLeaderLineRichTextContent(inputManager, unitsManager, batchAnnotationManager, pKey)));
-      inputManager.RegisterInteraction("EditPoly", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new View.Input.Edit.EditPoly(inputManager, unitsManager, batchAnnotationManager, pKey)));
-      inputManager.RegisterInteraction("EditRectangle", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new View.Input.Edit.EditRectangle(inputManager, unitsManager, batchAnnotationManager, pKey)));
+      inputManager.RegisterInteraction("AddDigitalSignature", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Add.AddDigitalSignature(inputManager, unitsManager, batchAnnotationManager, pKey, false, this._messageManager, this.DMSManager)));
+      inputManager.RegisterInteraction("SignDocument", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Add.AddDigitalSignature(inputManager, unitsManager, batchAnnotationManager, pKey, true, this._messageManager, this.DMSManager)));
+      inputManager.RegisterInteraction("AddFileAttachment", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Add.AddFileAttachment(inputManager, unitsManager, batchAnnotationManager, pKey, this._messageManager, this.DMSManager)));
+      inputManager.RegisterInteraction("AddLeader", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Add.AddLeader(inputManager, unitsManager, batchAnnotationManager, pKey)));
+      inputManager.RegisterInteraction("CropImage", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Edit.CropImage(inputManager, unitsManager, batchAnnotationManager, pKey)));
+      inputManager.RegisterInteraction("EditMarkup", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Edit.EditMarkup(inputManager, unitsManager, batchAnnotationManager, pKey)));
+      inputManager.RegisterInteraction("EditLine", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Edit.EditLine(inputManager, unitsManager, batchAnnotationManager, pKey)));
+      inputManager.RegisterInteraction("EditLeaderLineText", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Edit.EditLeaderLineRichTextContent(inputManager, unitsManager, batchAnnotationManager, pKey)));
+      inputManager.RegisterInteraction("EditPoly", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Edit.EditPoly(inputManager, unitsManager, batchAnnotationManager, pKey)));
+      inputManager.RegisterInteraction("EditRectangle", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Edit.EditRectangle(inputManager, unitsManager, batchAnnotationManager, pKey)));
       // EditImage is the only edit mode given the render service.
-      inputManager.RegisterInteraction("EditImage", (HandlerStringRetInteractionMode) (key => (InteractionMode) new View.Input.Edit.EditImage(inputManager, unitsManager, batchAnnotationManager, key, this._renderService)));
-      inputManager.RegisterInteraction("EditEllipse", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new View.Input.Edit.EditEllipse(inputManager, unitsManager, batchAnnotationManager, pKey)));
-      inputManager.RegisterInteraction("EditArc", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new View.Input.Edit.EditArc(inputManager, unitsManager, batchAnnotationManager, pKey)));
-      inputManager.RegisterInteraction("EditFreeTextBox", (HandlerStringRetInteractionMode) (key => (InteractionMode) new View.Input.Edit.EditFreeTextBox(inputManager, unitsManager, batchAnnotationManager, key)));
-      inputManager.RegisterInteraction("EditFreeTextContent", (HandlerStringRetInteractionMode) (key => (InteractionMode) new View.Input.Edit.EditFreeTextRichTextContent(inputManager, unitsManager, batchAnnotationManager, key)));
-      inputManager.RegisterInteraction("EditCloud9", (HandlerStringRetInteractionMode) (key => (InteractionMode) new View.Input.Edit.EditCloud9(inputManager, unitsManager, batchAnnotationManager, key)));
-      inputManager.RegisterInteraction("EditInk", (HandlerStringRetInteractionMode) (key => (InteractionMode) new View.Input.Edit.EditInk(inputManager, unitsManager, batchAnnotationManager, key)));
-      inputManager.RegisterInteraction("EditRedact", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new View.Input.Edit.EditRedact(inputManager, unitsManager, batchAnnotationManager, pKey)));
-      inputManager.RegisterInteraction("EditStamp", (HandlerStringRetInteractionMode) (key => (InteractionMode) new View.Input.Edit.EditStamp(inputManager, unitsManager, batchAnnotationManager, key)));
-      inputManager.RegisterInteraction("EditPopupBox", (HandlerStringRetInteractionMode) (key => (InteractionMode) new View.Input.Edit.EditPopupBox(inputManager, unitsManager, batchAnnotationManager, key)));
-      inputManager.RegisterInteraction("EditPopupContent", (HandlerStringRetInteractionMode) (key => (InteractionMode) new View.Input.Edit.EditPopupRichTextContent(inputManager, unitsManager, batchAnnotationManager, key)));
-      inputManager.RegisterInteraction("EditLink", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new View.Input.Edit.EditLink(inputManager, unitsManager, batchAnnotationManager, pKey)));
-      inputManager.RegisterInteraction("Edit3D", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new View.Input.Edit.Edit3D(inputManager, unitsManager, batchAnnotationManager, pKey)));
-      inputManager.RegisterInteraction("EditDigitalSignature", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new View.Input.Edit.EditDigitalSignature(inputManager, unitsManager, batchAnnotationManager, pKey)));
-      inputManager.RegisterInteraction("AddControlPoint", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new View.Input.Edit.EditControlPoint(inputManager, unitsManager, batchAnnotationManager, pKey, View.Input.Edit.EditControlPoint.EditControlPointEnu.Add)));
-      inputManager.RegisterInteraction("SubtractControlPoint", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new View.Input.Edit.EditControlPoint(inputManager, unitsManager, batchAnnotationManager, pKey, View.Input.Edit.EditControlPoint.EditControlPointEnu.Subtract)));
-      inputManager.RegisterInteraction("ConvertControlPoint", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new View.Input.Edit.EditControlPoint(inputManager, unitsManager, batchAnnotationManager, pKey, View.Input.Edit.EditControlPoint.EditControlPointEnu.Convert)));
+      inputManager.RegisterInteraction("EditImage", (HandlerStringRetInteractionMode) (key => (AInteraction) new View.Input.Edit.EditImage(inputManager, unitsManager, batchAnnotationManager, key, this._renderService)));
+      inputManager.RegisterInteraction("EditEllipse", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Edit.EditEllipse(inputManager, unitsManager, batchAnnotationManager, pKey)));
+      inputManager.RegisterInteraction("EditArc", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Edit.EditArc(inputManager, unitsManager, batchAnnotationManager, pKey)));
+      inputManager.RegisterInteraction("EditFreeTextBox", (HandlerStringRetInteractionMode) (key => (AInteraction) new View.Input.Edit.EditFreeTextBox(inputManager, unitsManager, batchAnnotationManager, key)));
+      inputManager.RegisterInteraction("EditFreeTextContent", (HandlerStringRetInteractionMode) (key => (AInteraction) new View.Input.Edit.EditFreeTextRichTextContent(inputManager, unitsManager, batchAnnotationManager, key)));
+      inputManager.RegisterInteraction("EditCloud9", (HandlerStringRetInteractionMode) (key => (AInteraction) new View.Input.Edit.EditCloud9(inputManager, unitsManager, batchAnnotationManager, key)));
+      inputManager.RegisterInteraction("EditInk", (HandlerStringRetInteractionMode) (key => (AInteraction) new View.Input.Edit.EditInk(inputManager, unitsManager, batchAnnotationManager, key)));
+      inputManager.RegisterInteraction("EditRedact", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Edit.EditRedact(inputManager, unitsManager, batchAnnotationManager, pKey)));
+      inputManager.RegisterInteraction("EditStamp", (HandlerStringRetInteractionMode) (key => (AInteraction) new View.Input.Edit.EditStamp(inputManager, unitsManager, batchAnnotationManager, key)));
+      inputManager.RegisterInteraction("EditPopupBox", (HandlerStringRetInteractionMode) (key => (AInteraction) new View.Input.Edit.EditPopupBox(inputManager, unitsManager, batchAnnotationManager, key)));
+      inputManager.RegisterInteraction("EditPopupContent", (HandlerStringRetInteractionMode) (key => (AInteraction) new View.Input.Edit.EditPopupRichTextContent(inputManager, unitsManager, batchAnnotationManager, key)));
+      inputManager.RegisterInteraction("EditLink", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Edit.EditLink(inputManager, unitsManager, batchAnnotationManager, pKey)));
+      inputManager.RegisterInteraction("Edit3D", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Edit.Edit3D(inputManager, unitsManager, batchAnnotationManager, pKey)));
+      inputManager.RegisterInteraction("EditDigitalSignature", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Edit.EditDigitalSignature(inputManager, unitsManager, batchAnnotationManager, pKey)));
+      inputManager.RegisterInteraction("AddControlPoint", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Edit.EditControlPoint(inputManager, unitsManager, batchAnnotationManager, pKey, View.Input.Edit.EditControlPoint.EditControlPointEnu.Add)));
+      inputManager.RegisterInteraction("SubtractControlPoint", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Edit.EditControlPoint(inputManager, unitsManager, batchAnnotationManager, pKey, View.Input.Edit.EditControlPoint.EditControlPointEnu.Subtract)));
+      inputManager.RegisterInteraction("ConvertControlPoint", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Edit.EditControlPoint(inputManager, unitsManager, batchAnnotationManager, pKey, View.Input.Edit.EditControlPoint.EditControlPointEnu.Convert)));
       // This key and the two cutout keys come from InteractionKeys, not literals. Code that starts
       // these modes through the same constants stays matched with this registration.
-      inputManager.RegisterInteraction(InteractionKeys.EraseInk, (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new View.Input.Edit.EraseInk(inputManager, unitsManager, batchAnnotationManager, pKey)));
+      inputManager.RegisterInteraction(InteractionKeys.EraseInk, (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Edit.EraseInk(inputManager, unitsManager, batchAnnotationManager, pKey)));
       // EraseContent and CutContent share a class. The bool is true only for CutContent.
-      inputManager.RegisterInteraction("EraseContent", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new View.Input.EraseContent(inputManager, unitsManager, batchAnnotationManager, pKey, false)));
-      inputManager.RegisterInteraction("CutContent", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new View.Input.EraseContent(inputManager, unitsManager, batchAnnotationManager, pKey, true)));
-      inputManager.RegisterInteraction("FormatPainter", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new View.Input.Edit.FormatPainter.FormatPainter(inputManager, unitsManager, batchAnnotationManager, pKey, _messageManager)));
-      inputManager.RegisterInteraction("Measure.Angle", (HandlerStringRetInteractionMode) (key => (InteractionMode) new View.Input.Measurement.MeasureAngle(inputManager, unitsManager, batchAnnotationManager, key, RevuContextModel.MeasurementCreationContextModel)));
+      inputManager.RegisterInteraction("EraseContent", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.EraseContent(inputManager, unitsManager, batchAnnotationManager, pKey, false)));
+      inputManager.RegisterInteraction("CutContent", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.EraseContent(inputManager, unitsManager, batchAnnotationManager, pKey, true)));
+      inputManager.RegisterInteraction("FormatPainter", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Edit.FormatPainter.FormatPainter(inputManager, unitsManager, batchAnnotationManager, pKey, _messageManager)));
+      inputManager.RegisterInteraction("Measure.Angle", (HandlerStringRetInteractionMode) (key => (AInteraction) new View.Input.Measurement.MeasureAngle(inputManager, unitsManager, batchAnnotationManager, key, RevuContextModel.MeasurementCreationContextModel)));
       // Area and Volume share MeasureArea. The bool is true only for Volume.
-      inputManager.RegisterInteraction("Measure.Area", (HandlerStringRetInteractionMode) (key => (InteractionMode) new View.Input.Measurement.MeasureArea(inputManager, unitsManager, batchAnnotationManager, key, false, RevuContextModel.MeasurementCreationContextModel)));
-      inputManager.RegisterInteraction("Measure.Volume", (HandlerStringRetInteractionMode) (key => (InteractionMode) new View.Input.Measurement.MeasureArea(inputManager, unitsManager, batchAnnotationManager, key, true, RevuContextModel.MeasurementCreationContextModel)));
-      inputManager.RegisterInteraction("Measure.Diameter", (HandlerStringRetInteractionMode) (key => (InteractionMode) new View.Input.Measurement.MeasureDiameter(inputManager, unitsManager, batchAnnotationManager, key, RevuContextModel.MeasurementCreationContextModel)));
-      inputManager.RegisterInteraction("Measure.Length", (HandlerStringRetInteractionMode) (key => (InteractionMode) new View.Input.Measurement.MeasureLength(inputManager, unitsManager, batchAnnotationManager, key, RevuContextModel.MeasurementCreationContextModel, View.Input.Measurement.MeasurementDisplayType.Length)));
-      inputManager.RegisterInteraction("Measure.Perimeter", (HandlerStringRetInteractionMode) (key => (InteractionMode) new View.Input.Measurement.MeasurePerimeter(inputManager, unitsManager, batchAnnotationManager, key, RevuContextModel.MeasurementCreationContextModel, View.Input.Measurement.MeasurementDisplayType.Perimeter)));
-      inputManager.RegisterInteraction("Measure.Polylength", (HandlerStringRetInteractionMode) (key => (InteractionMode) new View.Input.Measurement.MeasurePolylength(inputManager, unitsManager, batchAnnotationManager, key, RevuContextModel.MeasurementCreationContextModel)));
+      inputManager.RegisterInteraction("Measure.Area", (HandlerStringRetInteractionMode) (key => (AInteraction) new View.Input.Measurement.MeasureArea(inputManager, unitsManager, batchAnnotationManager, key, false, RevuContextModel.MeasurementCreationContextModel)));
+      inputManager.RegisterInteraction("Measure.Volume", (HandlerStringRetInteractionMode) (key => (AInteraction) new View.Input.Measurement.MeasureArea(inputManager, unitsManager, batchAnnotationManager, key, true, RevuContextModel.MeasurementCreationContextModel)));
+      inputManager.RegisterInteraction("Measure.Diameter", (HandlerStringRetInteractionMode) (key => (AInteraction) new View.Input.Measurement.MeasureDiameter(inputManager, unitsManager, batchAnnotationManager, key, RevuContextModel.MeasurementCreationContextModel)));
+      inputManager.RegisterInteraction("Measure.Length", (HandlerStringRetInteractionMode) (key => (AInteraction) new View.Input.Measurement.MeasureLength(inputManager, unitsManager, batchAnnotationManager, key, RevuContextModel.MeasurementCreationContextModel, View.Input.Measurement.MeasurementDisplayType.Length)));
+      inputManager.RegisterInteraction("Measure.Perimeter", (HandlerStringRetInteractionMode) (key => (AInteraction) new View.Input.Measurement.MeasurePerimeter(inputManager, unitsManager, batchAnnotationManager, key, RevuContextModel.MeasurementCreationContextModel, View.Input.Measurement.MeasurementDisplayType.Perimeter)));
+      inputManager.RegisterInteraction("Measure.Polylength", (HandlerStringRetInteractionMode) (key => (AInteraction) new View.Input.Measurement.MeasurePolylength(inputManager, unitsManager, batchAnnotationManager, key, RevuContextModel.MeasurementCreationContextModel)));
       // Three keys build MeasureRadius. CenterRadius passes Radius, Features.Measure3PointRadius
       // passes ThreePoint, and MeasureRadius passes no type argument at all.
-      inputManager.RegisterInteraction("Measure.CenterRadius", (HandlerStringRetInteractionMode) (key => (InteractionMode) new View.Input.Measurement.MeasureRadius(inputManager, unitsManager, batchAnnotationManager, key, RevuContextModel.MeasurementCreationContextModel, new Mirilix.Revu.Model.Core.Enums.RadiusTypeEnum?(Mirilix.Revu.Model.Core.Enums.RadiusTypeEnum.Radius))));
-      inputManager.RegisterInteraction("Features.Measure3PointRadius", (HandlerStringRetInteractionMode) (key => (InteractionMode) new View.Input.Measurement.MeasureRadius(inputManager, unitsManager, batchAnnotationManager, key, RevuContextModel.MeasurementCreationContextModel, new Mirilix.Revu.Model.Core.Enums.RadiusTypeEnum?(Mirilix.Revu.Model.Core.Enums.RadiusTypeEnum.ThreePoint))));
-      inputManager.RegisterInteraction("MeasureRadius", (HandlerStringRetInteractionMode) (key => (InteractionMode) new View.Input.Measurement.MeasureRadius(inputManager, unitsManager, batchAnnotationManager, key, RevuContextModel.MeasurementCreationContextModel)));
+      inputManager.RegisterInteraction("Measure.CenterRadius", (HandlerStringRetInteractionMode) (key => (AInteraction) new View.Input.Measurement.MeasureRadius(inputManager, unitsManager, batchAnnotationManager, key, RevuContextModel.MeasurementCreationContextModel, new Mirilix.Revu.Model.Core.Enums.RadiusTypeEnum?(Mirilix.Revu.Model.Core.Enums.RadiusTypeEnum.Radius))));
+      inputManager.RegisterInteraction("Features.Measure3PointRadius", (HandlerStringRetInteractionMode) (key => (AInteraction) new View.Input.Measurement.MeasureRadius(inputManager, unitsManager, batchAnnotationManager, key, RevuContextModel.MeasurementCreationContextModel, new Mirilix.Revu.Model.Core.Enums.RadiusTypeEnum?(Mirilix.Revu.Model.Core.Enums.RadiusTypeEnum.ThreePoint))));
+      inputManager.RegisterInteraction("MeasureRadius", (HandlerStringRetInteractionMode) (key => (AInteraction) new View.Input.Measurement.MeasureRadius(inputManager, unitsManager, batchAnnotationManager, key, RevuContextModel.MeasurementCreationContextModel)));
       // Count is the only measurement mode that also receives the active scale model, which
       // Viewport.Edit is given as well.
-      inputManager.RegisterInteraction("Measure.Count", (HandlerStringRetInteractionMode) (key => (InteractionMode) new View.Input.Measurement.MeasureCount(inputManager, unitsManager, batchAnnotationManager, key, RevuContextModel.MeasurementCreationContextModel, RevuContextModel.ActiveScaleModel)));
-      inputManager.RegisterInteraction(InteractionKeys.MeasurePolygonCutout, (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new View.Input.Measurement.AreaCutout(inputManager, unitsManager, batchAnnotationManager, pKey, RevuContextModel.MeasurementCreationContextModel)));
-      inputManager.RegisterInteraction(InteractionKeys.MeasureEllipseCutout, (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new View.Input.Add.EllipseCutout(inputManager, unitsManager, batchAnnotationManager, pKey)));
-      inputManager.RegisterInteraction("EditMeasureArea", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new View.Input.Edit.EditMeasureArea(inputManager, unitsManager, batchAnnotationManager, pKey)));
-      inputManager.RegisterInteraction("EditMeasureCount", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new View.Input.Edit.EditMeasureCount(inputManager, unitsManager, batchAnnotationManager, pKey)));
-      inputManager.RegisterInteraction("EditMeasureRadius", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new View.Input.Edit.EditMeasureRadius(inputManager, unitsManager, batchAnnotationManager, pKey)));
-      inputManager.RegisterInteraction("EditMeasurePerimeter", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new View.Input.Edit.EditMeasurePerimeter(inputManager, unitsManager, batchAnnotationManager, pKey)));
-      inputManager.RegisterInteraction("EditMeasurePolylength", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new View.Input.Edit.EditMeasurePolylength(inputManager, unitsManager, batchAnnotationManager, pKey)));
-      inputManager.RegisterInteraction("Calibrate", (HandlerStringRetInteractionMode) (key => (InteractionMode) new View.Input.Measurement.Calibrate(inputManager, unitsManager, batchAnnotationManager, key, RevuContextModel.MeasurementCreationContextModel)));
+      inputManager.RegisterInteraction("Measure.Count", (HandlerStringRetInteractionMode) (key => (AInteraction) new View.Input.Measurement.MeasureCount(inputManager, unitsManager, batchAnnotationManager, key, RevuContextModel.MeasurementCreationContextModel, RevuContextModel.ActiveScaleModel)));
+      inputManager.RegisterInteraction(InteractionKeys.MeasurePolygonCutout, (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Measurement.AreaCutout(inputManager, unitsManager, batchAnnotationManager, pKey, RevuContextModel.MeasurementCreationContextModel)));
+      inputManager.RegisterInteraction(InteractionKeys.MeasureEllipseCutout, (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Add.EllipseCutout(inputManager, unitsManager, batchAnnotationManager, pKey)));
+      inputManager.RegisterInteraction("EditMeasureArea", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Edit.EditMeasureArea(inputManager, unitsManager, batchAnnotationManager, pKey)));
+      inputManager.RegisterInteraction("EditMeasureCount", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Edit.EditMeasureCount(inputManager, unitsManager, batchAnnotationManager, pKey)));
+      inputManager.RegisterInteraction("EditMeasureRadius", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Edit.EditMeasureRadius(inputManager, unitsManager, batchAnnotationManager, pKey)));
+      inputManager.RegisterInteraction("EditMeasurePerimeter", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Edit.EditMeasurePerimeter(inputManager, unitsManager, batchAnnotationManager, pKey)));
+      inputManager.RegisterInteraction("EditMeasurePolylength", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Edit.EditMeasurePolylength(inputManager, unitsManager, batchAnnotationManager, pKey)));
+      inputManager.RegisterInteraction("Calibrate", (HandlerStringRetInteractionMode) (key => (AInteraction) new View.Input.Measurement.Calibrate(inputManager, unitsManager, batchAnnotationManager, key, RevuContextModel.MeasurementCreationContextModel)));
       // Viewport.Add receives the whole RevuContextModel through Redline.Core rather than one of
       // its members.
-      inputManager.RegisterInteraction("Viewport.Add", (HandlerStringRetInteractionMode) (key => (InteractionMode) new View.Input.Measurement.AddViewport(inputManager, unitsManager, batchAnnotationManager, key, Redline.Core.RevuContextModel)));
-      inputManager.RegisterInteraction("Viewport.Edit", (HandlerStringRetInteractionMode) (key => (InteractionMode) new View.Input.Measurement.EditViewport(inputManager, unitsManager, batchAnnotationManager, key, RevuContextModel.ActiveScaleModel)));
+      inputManager.RegisterInteraction("Viewport.Add", (HandlerStringRetInteractionMode) (key => (AInteraction) new View.Input.Measurement.AddViewport(inputManager, unitsManager, batchAnnotationManager, key, Redline.Core.RevuContextModel)));
+      inputManager.RegisterInteraction("Viewport.Edit", (HandlerStringRetInteractionMode) (key => (AInteraction) new View.Input.Measurement.EditViewport(inputManager, unitsManager, batchAnnotationManager, key, RevuContextModel.ActiveScaleModel)));
       // The flag is read once, at registration. Only one set of keys exists for the session:
       // AddToolSetItem and ToolSetMultiSelect when it is on, MyToolChest when it is off. Changing
       // the flag later registers nothing new, and a key from the other set is not registered.
       if (Mirilix.FeatureFlags.Core.FeatureFlagsCollection.Current[Mirilix.FeatureFlags.Core.FeatureFlagDefinition.ToolSetMultiSelect])
       {
-        inputManager.RegisterInteraction("AddToolSetItem", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new View.Input.Add.AddToolSetItem(inputManager, unitsManager, batchAnnotationManager, pKey, this._messageManager)));
-        inputManager.RegisterInteraction("ToolSetMultiSelect", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new View.Input.Add.ToolSetMultiSelect(inputManager, unitsManager, batchAnnotationManager, pKey)));
+        inputManager.RegisterInteraction("AddToolSetItem", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Add.AddToolSetItem(inputManager, unitsManager, batchAnnotationManager, pKey, this._messageManager)));
+        inputManager.RegisterInteraction("ToolSetMultiSelect", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Add.ToolSetMultiSelect(inputManager, unitsManager, batchAnnotationManager, pKey)));
       }
       else
-        inputManager.RegisterInteraction("MyToolChest", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new View.Input.Add.AddMyToolChest(inputManager, unitsManager, batchAnnotationManager, pKey, this._messageManager)));
-      inputManager.RegisterInteraction("AddCopyItemOffset", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new View.Input.Add.AddCopyItemOffset(inputManager, unitsManager, batchAnnotationManager, pKey)));
-      inputManager.RegisterInteraction("EditText", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new View.Input.Text.EditText(inputManager, unitsManager, batchAnnotationManager, pKey, this._messageManager)));
-      inputManager.RegisterInteraction("LassoSelect", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new View.Input.Tablet.SelectLasso(inputManager, unitsManager, batchAnnotationManager, pKey)));
-      inputManager.RegisterInteraction("AddSpace", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new View.Input.Spaces.AddSpace(inputManager, unitsManager, batchAnnotationManager, pKey, this._messageManager)));
-      inputManager.RegisterInteraction("EditSpace", (HandlerStringRetInteractionMode) (pKey => (InteractionMode) new View.Input.Spaces.EditSpace(inputManager, unitsManager, batchAnnotationManager, pKey)));
-      inputManager.RegisterInteraction("AddLegend", (HandlerStringRetInteractionMode) (key => (InteractionMode) new View.Input.Add.AddLegend(inputManager, unitsManager, batchAnnotationManager, key, this._messageManager)));
+        inputManager.RegisterInteraction("MyToolChest", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Add.AddMyToolChest(inputManager, unitsManager, batchAnnotationManager, pKey, this._messageManager)));
+      inputManager.RegisterInteraction("AddCopyItemOffset", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Add.AddCopyItemOffset(inputManager, unitsManager, batchAnnotationManager, pKey)));
+      inputManager.RegisterInteraction("EditText", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Text.EditText(inputManager, unitsManager, batchAnnotationManager, pKey, this._messageManager)));
+      inputManager.RegisterInteraction("LassoSelect", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Tablet.SelectLasso(inputManager, unitsManager, batchAnnotationManager, pKey)));
+      inputManager.RegisterInteraction("AddSpace", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Spaces.AddSpace(inputManager, unitsManager, batchAnnotationManager, pKey, this._messageManager)));
+      inputManager.RegisterInteraction("EditSpace", (HandlerStringRetInteractionMode) (pKey => (AInteraction) new View.Input.Spaces.EditSpace(inputManager, unitsManager, batchAnnotationManager, pKey)));
+      inputManager.RegisterInteraction("AddLegend", (HandlerStringRetInteractionMode) (key => (AInteraction) new View.Input.Add.AddLegend(inputManager, unitsManager, batchAnnotationManager, key, this._messageManager)));
     }
 
     public RevuControl RevuControl => this.m_oRevuControl;
@@ -284,7 +287,7 @@ namespace Mirilix.Windows
     /// <summary>
     /// Chooses in LoadUserSettings between setting live controls and caching values.
     /// </summary>
-    public bool LoadComplete => this._isRedlineLoadComplete;
+    public bool LoadComplete => this.IsRedlineLoadComplete;
 
     internal RecentFilesDb RecentFilesDb => this.m_oRecentFilesDb;
 

@@ -27,9 +27,12 @@ using Mirilix.Revu.ViewModel.Core.Interfaces;
 using ApplicationContext = Mirilix.Revu.ViewModel.Core.ApplicationContext;
 using Mirilix.Core.Utilities.Text;
 using Mirilix.Windows.View;
+using Mirilix.Framework.Dialogs;
 
 namespace Mirilix.Windows.Menu
 {
+    using Redline = Mirilix.Framework.Redline;
+
 	public class EmailMenuBuilder : IEmailTemplateService
 	{
         /// <summary>
