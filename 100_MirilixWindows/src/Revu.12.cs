@@ -9,145 +9,90 @@ using System.Xml;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Logger;
 using Mirilix.Core.Entitlement;
-using Mirilix.Core.FileSystem;
 using Mirilix.Core.PDF;
 using Mirilix.Core.RecentsDb;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Dependencies;
-using Mirilix.Core.Utilities.Enums;
 using Mirilix.Core.Utilities.Interfaces;
 using Mirilix.FeatureFlags.Core;
 using Mirilix.Core.Utilities.Extensions;
 using Mirilix.MIP;
 using DradeZa;
-using DradeZa.Documents;
+using static DradeZa.Documents;
 using DradeZa.Util;
 using Mirilix.Revu.Control;
 using Mirilix.Revu.Control.ComboBoxControls;
 using Mirilix.Revu.Control.TreeView;
-using Mirilix.Revu.Headless;
 using Mirilix.Revu.Model.Core;
 using Mirilix.Revu.Model.Core.Enums;
-using Mirilix.Revu.Unity.Support.Viewer;
-using Mirilix.Revu.Unity.Support.Viewer.Annotations;
-using Mirilix.Revu.Unity.Support.Viewer.Document;
-using Mirilix.Revu.Unity.Support.Viewer.Enums;
-using Mirilix.Revu.Unity.Support.Viewer.Layer;
-using Mirilix.Revu.Unity.Support.Viewer.Misc;
-using Mirilix.Revu.Support.Viewer;
 using Mirilix.Revu.Support.Viewer.Bookmarks;
-using Mirilix.Revu.Support.Viewer.Content;
-using Mirilix.Revu.Support.Viewer.Content.Annotation;
-using Mirilix.Revu.Support.Viewer.Layers;
-using Mirilix.Revu.Thumbnails;
-using Mirilix.Revu.Unity.Support.Viewer.Destinations;
-using Mirilix.Revu.Unity.Support.Viewer.Grid;
-using Mirilix.Revu.Utilities.Dependencies;
 using Mirilix.Revu.ViewModel.Core;
-using Mirilix.Revu.ViewModel.Core.Enums;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
-using Mirilix.Revu.ViewModel.Core.Messaging;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces;
-using Mirilix.Revu.Utility;
 using Mirilix.Types.Core.Interfaces;
 using Mirilix.Unity.Core.PDF;
 using Mirilix.Unity.Core.PDF.AttachedFiles;
 using Mirilix.Unity.Core.PDF.Displayable;
 using Mirilix.Unity.Core.PDF.Stamps;
-using Mirilix.Revu.Unity.Util;
 using Mirilix.Windows.DMS;
 using Mirilix.Windows.Dialogs;
 using Mirilix.Windows.Dialogs.BatchHyperlink;
 using Mirilix.Windows.Dialogs.CompareDocuments;
 using Mirilix.Windows.Dialogs.DocumentSecurity;
 using Mirilix.Windows.Dialogs.OCR;
-using Mirilix.Windows.Dialogs.PagesManagement.FilteredAttachments;
 using Mirilix.Windows.Dialogs.PagesManagement.HeaderFooter;
 using Mirilix.Windows.Dialogs.Redaction;
-using Mirilix.Windows.Dialogs.Security;
 using Mirilix.Windows.Dialogs.Script;
 using Mirilix.Windows.Dock;
-using Mirilix.Windows.Help;
 using Mirilix.Windows.Menu;
-using Mirilix.Windows.Preferences;
-using Mirilix.Windows.Preferences.Tools;
 using Mirilix.Windows.Profiles;
 using Mirilix.Windows.Properties;
 using Mirilix.Windows.Recents;
 using Mirilix.Windows.Support;
-using Mirilix.Windows.Support.Viewer;
-using Mirilix.Windows.Support.Viewer.Enums;
-using Mirilix.Windows.Support.Viewer.Tools;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Windows.Support.AutoAlignment;
 using Mirilix.Windows.Support.ReduceFileSize;
 using Mirilix.Windows.Support.RoomExtraction;
-using Mirilix.Windows.Support.Viewer.ScrollBar;
 using Mirilix.Windows.Tabs;
 using Mirilix.Windows.Tabs.Bookmarks;
-using Mirilix.Windows.Tabs.Learning;
-using Mirilix.Windows.Tabs.MarkupList;
-using Mirilix.Windows.Tabs.Notes;
 using Mirilix.Windows.Tabs.PropertyPanels.Hatch;
 using Mirilix.Windows.Tabs.PropertyPanels.Line;
-using Mirilix.Windows.Tabs.StampsPicker;
 using Mirilix.Windows.Tabs.Studio;
 using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 using Mirilix.Windows.Tabs.Studio.StudioURLHandlers;
-using Mirilix.Windows.Tabs.TableOfContents;
-using Mirilix.Windows.Tabs.Termination.Admin;
 using Mirilix.Windows.Tabs.ToolChest;
-using Mirilix.Windows.Tabs.Viewports;
 using Mirilix.Windows.Tools;
 using Mirilix.Windows.View;
 using Mirilix.Windows.View.DocumentTab.PDFTab;
 using Mirilix.Windows.View.DocumentTab.StudioTab;
 using Mirilix.Windows.View.MarkupButtons.PhotoPreview;
-using Mirilix.Windows.View.Tabs;
 using Mirilix.Windows.Web;
 using Mirilix.Windows.Workflows;
 using Mirilix.Windows.Dialogs.AcroForms.eXtreme;
 using Mirilix.Windows.Dialogs.Bookmarks.eXtreme;
 using Mirilix.Windows.Dialogs.BatchSlipsheet;
-using Mirilix.Windows.Unity.View;
-using Mirilix.Windows.Unity.Support.Viewer;
-using Mirilix.Windows.Unity.Support.Viewer.Annotations;
-using Mirilix.Windows.Unity.Support.Tools.Viewer;
-using Mirilix.Windows.Unity.Support.Viewer.ScrollBar;
 using Mirilix.Windows.View.DocumentTab;
 using Mirilix.Windows.View.DocumentTab.ExternalTab;
 using Mirilix.Windows.View.DocumentTab.StudioTab.SplitProject;
 using Mirilix.Windows.View.DocumentTab.WebTab;
-using Mirilix.Windows.View.UserControls;
-using Mirilix.Windows.View.UserControls.Zoom;
 using Mirilix.Windows.View.Workspace;
 using _System = System;
 using Mirilix.MIP.ProtectionHandler;
 using Mirilix.Core.Application;
 using Mirilix.Core.Application.ViewModels.Studio;
-using Mirilix.Core.Brand.Interfaces;
 using System.Collections.Concurrent;
-using Mirilix.Core.Service.Client;
-using Mirilix.FeatureFlags.Core.ClientApi;
-using Mirilix.Windows.Support.Annotations.ToolContext;
 
 using Microsoft.Ink;
 using Mirilix.Unity.Core.PDF.Markups;
-using Mirilix.Windows.Toolbar.Developer;
 using System.Collections.Immutable;
-using Mirilix.Core.Application.ViewModels.DocumentSecurity;
-using Mirilix.Core.Application.ViewModels.WindowStateManagement;
 using Microsoft.Win32;
-using Mirilix.Revu.Support.Viewer.ExtendedSearch;
-using Mirilix.Windows.Dialogs.ReaderExportSettings;
-using Mirilix.Unity.Core.Application;
-using Mirilix.Unity.Core.Application.Events;
-using Mirilix.Windows.Dialogs.FileConversion;
 using Mirilix.Windows.View.DocumentTab.StudioTab.ProjectListControl;
-using Mirilix.Windows.Communities;
 using Mirilix.Core.Application.Models.Studio.Descriptors;
 using Mirilix.Core.Application.Models.Studio.ServerFeatures;
-using Mirilix.Windows.Dialogs.ExportLayersSettings;
+using Mirilix.Framework.Dialogs;
+using Mirilix.Framework.Support.ReduceFileSize;
+using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
+using DockSideEnu = Mirilix.Framework.Dock.DockSideEnu;
 
 //
 // Revu.cs
@@ -158,6 +103,8 @@ using Mirilix.Windows.Dialogs.ExportLayersSettings;
 
 namespace Mirilix.Windows
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// The revu application. This is the main interface to the Mirilix PDF viewer.
     /// </summary>
@@ -166,6 +113,17 @@ namespace Mirilix.Windows
         #region Private Fields
 
         private const string KEY_OVERLAY_ALIGN_POINTS_WARNING_MSG = "OverlayAlignPointsWarningMsg";
+
+        private const string KEY_ViewModeMsg = "KeyViewModeMsg";
+
+        const string REDACTION = "Redaction";
+        const string OCR = "OCR";
+        const string BATCH_HYPERLINK = "BatchHyperlink";
+        const string ACROFORMS = "Acroforms";
+        const string FORMS = "Forms";
+        const string SCRIPT = "Script";
+        const string BOOKMARKS_MANAGER = "BookmarksManager";
+        const string BATCH_SLIPSHEET = "BatchSlipSheet";
 
         private const int PASSWORD_RETRY_COUNT = 3;
 
@@ -341,6 +299,10 @@ namespace Mirilix.Windows
         /// clipboard move manager
         /// </summary>
         private ClipboardManager m_oClipboardManager;
+
+        private SignatureManager m_oSignatureManager;
+
+        private readonly IShowMessage _messageManager;
 
         private RoomExtractionManager _roomExtractionManager;
 

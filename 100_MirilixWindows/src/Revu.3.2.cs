@@ -10,17 +10,13 @@ using System.Runtime.Versioning;
 using System.Diagnostics.CodeAnalysis;
 using Mirilix;
 using Mirilix.Core.Entitlement;
-using Mirilix.Model.Extensions;
 using DradeZa;
-using DradeZa.Markup;
 using DradeZa.Util;
-using DradeZa.Metadata;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.GUI;
 using Mirilix.Core.Utilities.Interfaces;
-using Mirilix.Windows.MarkupContent;
 using Mirilix.Windows.Tabs;
 using Mirilix.Windows.Dialogs;
 using Mirilix.Windows.Dialogs.FileOpen;
@@ -28,35 +24,18 @@ using Mirilix.Windows.View;
 using Mirilix.Windows.DMS;
 using Mirilix.Windows.Dialogs.PagesManagement;
 using Mirilix.Windows.Dialogs.PagesManagement.HeaderFooter;
-using Mirilix.Windows.Dialogs.Legal.SignatureLocking;
-using Mirilix.Windows.Dialogs.Spelling;
-using Mirilix.Windows.Dialogs.Legal.TLS;
-using Mirilix.Windows.Preferences;
 using Mirilix.Windows.Support;
 using Mirilix.Windows.Support.ReduceFileSize;
 using Mirilix.Windows.Dialogs.BatchMatch;
 using Mirilix.Windows.Dialogs.BatchSign;
 using Mirilix.Windows.Dialogs.BatchSummary;
 using Mirilix.Windows.Tools;
-using Mirilix.Windows.Tools.Ocr;
-using Mirilix.Core.MarkupObject;
 using Mirilix.MIP;
-using Mirilix.Windows.Model.Search;
-using Mirilix.Core.PDFPackage;
-using Mirilix.Windows.Support.Windows;
-using Mirilix.Core.Model.MarkupLists.Columns;
-using Mirilix.Windows.Model.Pasteboard;
-using Mirilix.Core.Application.CustomTools;
 using Mirilix.Revu.Model.Core.Enums;
 using Mirilix.Revu.Model.PDF.Core;
 using Mirilix.Revu.Model.PDF.Core.Models;
-using Mirilix.Revu.Model.PDF.Core.Annotations;
-using Mirilix.Revu.Model.SearchTextInWorkspace;
-using Mirilix.Windows.Tools.ServiceProviders;
 using Mirilix.Core;
-using Mirilix.Core.DocObjectProperties;
 using Mirilix.Core.Localization;
-using Mirilix.Core.Logger.Data;
 using Mirilix.Core.XFA;
 using Mirilix.Windows.UI;
 using Mirilix.Windows.UI.WPF;
@@ -67,11 +46,8 @@ using BADefines = Mirilix.Appearance.Defines;
 using Fce = Mirilix.Core.Utilities.FileCompatibilityEnums;
 using Mirilix.Core.Utilities.Networking;
 using Mirilix.FeatureFlags;
-using Mirilix.Core.Collaboration;
 using Mirilix.Core.Logger;
-using Mirilix.Model.Markup;
 using Mirilix.Revu.ViewModel.Core;
-using Mirilix.Revu.ViewModel.Core.ContentSearch;
 using Mirilix.Revu.ViewModel.Core.FileDiff;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
 using Size = System.Drawing.Size;
@@ -82,10 +58,15 @@ using Mirilix.Core.Analytics;
 using Mirilix.Windows.View.MarkupButtons;
 using Mirilix.Core.Markups;
 using Mirilix.Core.Markups.Comparison;
-using Mirilix.Windows.Model.Tagging.MHT;
+using Mirilix.Framework.DMS;
+using Mirilix.Framework.Tabs;
+using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
+using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
 
 namespace Mirilix.Windows
 {
+    using Redline = Mirilix.Framework.Redline;
+
 	public partial class Revu : Mirilix.Windows.Redline, Mirilix.Types.Core.Interfaces.IUserSettings, IParentForm, IPhotoPreviewModelFactory
 	{
 		#region Functions
@@ -132,7 +113,7 @@ namespace Mirilix.Windows
 
 					if (!networklistManager.IsConnectedToInternet)
 					{
-						var messageBox = new MessageBoxViewModel(CoreLoc.Translated.StrHelp, null, CoreLoc.Translated.StrOfflineHelp, AlertIcons.Information, false, AlertButtons.OK.ToDialogResults(), null, BBDialogResult.OK);
+						var messageBox = new MessageBoxViewModel(CoreLoc.Translated.StrHelp, null, CoreLoc.Translated.StrOfflineHelp, AlertIcons.Information, false, AlertButtons.Ok.ToDialogResults(), null, BBDialogResult.OK);
 						messageBox.DialogService.ShowModal(messageBox, null);
 						return;
 					}
@@ -822,6 +803,7 @@ namespace Mirilix.Windows
 			}
 		}
 
+#if REPEATED_DECLARATION
 		[SuppressMessage("Microsoft.Reliability", "CA2000:Dispose objects before losing scope")]
 		public bool DocumentFlattenMarkups(Page pActivePage, List<int> pSelectedPages, List<string> pLayerNames, 
 			bool isLayerComboboxEditable = true, bool isFlattenToLayerChecked = false)
@@ -859,7 +841,9 @@ namespace Mirilix.Windows
 
 			return documentModified;
 		}
+#endif
 
+#if REPEATED_DECLARATION
 		public bool DocumentUnflattenMarkups(Page pActivePage, List<int> pSelectedPages, string pLayerName)
 		{
 			if (!InputManager.SetDefaultInteractionAndClearInputFlags())
@@ -885,6 +869,7 @@ namespace Mirilix.Windows
 
 			return documentModified;
 		}
+#endif
 
 		#endregion
 	}

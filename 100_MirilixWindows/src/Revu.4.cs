@@ -4,24 +4,18 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using Mirilix.Autoalignment;
-using Mirilix.Common.SphericalPhotos;
 using Mirilix.Core;
 using Mirilix.Core.Application;
 using Mirilix.Core.Brand;
-using Mirilix.Core.CAPI;
 using Mirilix.Core.Entitlement;
-using Mirilix.Core.Entitlements;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Logger;
-using Mirilix.Core.Timing;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Collections;
 using Mirilix.Core.XFA;
 using Mirilix.MIP;
-using Mirilix.Model.Core;
 using DradeZa;
 using DradeZa.Actions;
-using DradeZa.AgingWakeUpActions;
 using DradeZa.Annotations;
 using DradeZa.Dependencies;
 using DradeZa.Remote;
@@ -32,33 +26,35 @@ using Mirilix.Revu.Model.PDF.Core;
 using Mirilix.Revu.Model.PDF.Exceptions;
 using Mirilix.Revu.Model.PDF.FDF;
 using Mirilix.Revu.ViewModel.Core;
-using SelviDex.Support;
 using SelviDex.Toolchest;
 using Mirilix.Studio.Client;
 using Mirilix.Types.Core.Interfaces;
 using Mirilix.Windows.Dialogs;
 using Mirilix.Windows.Dialogs.PagesManagement;
 using Mirilix.Windows.DMS;
-using Mirilix.Windows.Model;
 using Mirilix.Windows.Properties;
-using Mirilix.Windows.PropertySettings;
 using Mirilix.Windows.Support;
 using Mirilix.Windows.UI;
 using Mirilix.Windows.UI.Controls;
-using Mirilix.Windows.UI.Dialogs;
 using Mirilix.Windows.View;
 using Mirilix.Windows.View.DocumentTab.PDFTab;
 using Mirilix.Windows.View.Input;
 using Mirilix.Windows.View.Input.Get;
-using Mirilix.Windows.View.Input.Offset;
 using Mirilix.Windows.View.Input.Select;
 using Mirilix.Windows.View.Input.Spaces;
 using Mirilix.Windows.View.MarkupButtons.PhotoPreview;
-using Mirilix.Windows.View.ProgressDialogs;
-using Mirilix.Windows.ViewModel;
+using DradeZa.OptionalContent;
+using Mirilix.Framework.DMS;
+using Mirilix.Framework.View.Input.Get;
+using Mirilix.Framework.View.Input.Select;
+using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
+using GetStatusEnu = Mirilix.Framework.View.Input.Get.GetStatusEnu;
 
 namespace Mirilix.Windows
 {
+    using Redline = Mirilix.Framework.Redline;
+
 	public partial class Revu : Mirilix.Windows.Redline, IUserSettings, IParentForm, IPhotoPreviewModelFactory
 	{
 		/// <summary>
@@ -639,7 +635,7 @@ namespace Mirilix.Windows
 							// plain launch of the file, which carries no page.
 							if (flag2)
 							{
-								ActionGoToR actionGoToR = AAction.CreateAction(pPage.Document, AAction.ActionTypeEnu.GoToUsingRemoteDestination) as ActionGoToR;
+								ActionGoToR actionGoToR = AAction.CreateAction(pPage.Document, AAction.ActionTypeEnu.GotoR) as ActionGoToR;
 								actionGoToR.EditRaw(this.ExtractPages_UpdateHyperlinksForDeletedPages(i2, pOriginalPages, pDeletePages), text, flag, destination.DesintationType, destination.Params, false);
 								list2[i].DeleteAllChildren();
 								list2[i].ActionClick = actionGoToR;
@@ -672,7 +668,7 @@ namespace Mirilix.Windows
 						string text2 = PDFFactory.Worker.GetPDFPathResolver().ResolveActionDestinationPath(pPage, fileName, pUpdateToRelativePaths, pOriginalDoc.FileName, out flag3, out flag4);
 						if (flag4)
 						{
-							ActionGoToR actionGoToR2 = AAction.CreateAction(pPage.Document, AAction.ActionTypeEnu.GoToUsingRemoteDestination) as ActionGoToR;
+							ActionGoToR actionGoToR2 = AAction.CreateAction(pPage.Document, AAction.ActionTypeEnu.GotoR) as ActionGoToR;
 							// The source page index is shifted to account for pages that will be
 							// deleted from the source.
 							actionGoToR2.EditRaw(this.ExtractPages_UpdateHyperlinksForDeletedPages(destination.Page.Index, pOriginalPages, pDeletePages), text2, flag3, destination.DesintationType, destination.Params, false);

@@ -8,39 +8,24 @@ using System.Windows.Input;
 using System.Windows.Forms;
 using Mirilix.Core.Application;
 using Mirilix.Core.Application.Rendering;
-using Mirilix.Core.Branding;
 using Mirilix.Core.Entitlement;
 using Mirilix.Core.Localization;
 using Mirilix.Core.RecentsDb;
-using Mirilix.Core.Settings;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.UI.Framework;
-using Mirilix.Core.Utilities.UI.Win32;
 using Mirilix.Core.XFA;
 using DradeZa;
 using DradeZa.Actions;
 using DradeZa.Annotations;
-using DradeZa.Consolidators;
-using DradeZa.Documents;
-using DradeZa.Error;
+using static DradeZa.Documents;
 using DradeZa.Forms;
-using DradeZa.Metadata;
-using DradeZa.Misc;
-using DradeZa.Push;
-using DradeZa.Reports;
 using DradeZa.Spaces;
 using DradeZa.Util;
 using Mirilix.Studio.Client;
-using Mirilix.Types.Core.Extensions;
 using Mirilix.Types.Core.Interfaces;
-using Mirilix.Windows.Dependencies.OpenTK.Windowing.OpenGL;
 using Mirilix.Windows.Dialogs;
 using Mirilix.Windows.Dialogs.AcroForms;
 using Mirilix.Windows.Dialogs.AcroForms.eXtreme;
-using Mirilix.Windows.Dialogs.Measure;
-using Mirilix.Windows.Dialogs.Orientation;
-using Mirilix.Windows.Dialogs.Orientation.Dialogs;
-using Mirilix.Windows.Dialogs.Orientation.ViewModels;
 using Mirilix.Windows.Dialogs.PreferencePanels;
 using Mirilix.Windows.Dialogs.Preferences;
 using Mirilix.Windows.Dialogs.Spaces;
@@ -49,10 +34,7 @@ using Mirilix.Windows.DMS.SharePoint;
 using Mirilix.Windows.Dock;
 using Mirilix.Windows.Dock.eXtreme;
 using Mirilix.Windows.Dependencies;
-using Mirilix.Windows.EXtreme.Docking;
-using Mirilix.Windows.EXtreme.ToolWindows;
 using Mirilix.Windows.Menu;
-using Mirilix.Windows.Model;
 using Mirilix.Windows.Profiles;
 using Mirilix.Windows.Support;
 using Mirilix.Windows.Tabs;
@@ -61,20 +43,33 @@ using Mirilix.Windows.UI;
 using Mirilix.Windows.UI.Themes;
 using Mirilix.Windows.User;
 using Mirilix.Windows.View;
-using Mirilix.Windows.View.Canvas.Rendering;
 using Mirilix.Windows.View.DocumentTab;
 using Mirilix.Windows.View.DocumentTab.PDFTab;
 using Mirilix.Windows.View.DocumentTab.PackageTab;
 using Mirilix.Windows.View.MarkupButtons.PhotoPreview;
 using Mirilix.Windows.View.Spaces.Scale;
 using Mirilix.Windows.Web;
-using Mirilix.Windows.Model.Support.Action;
-using Mirilix.Windows.Dialogs.Certify;
 using Mirilix.MIP;
 using ContextMenuEnu = Mirilix.Framework.ContextMenuEnu;
+using DradeZa.Dependencies.DocComponents;
+using Mirilix.Core.Utilities.Dependencies;
+using Mirilix.Framework;
+using Mirilix.Framework.DMS;
+using Mirilix.Framework.DMS.SharePoint;
+using Mirilix.Framework.Dependencies;
+using Mirilix.Framework.Dialogs;
+using Mirilix.Framework.DocComponents;
+using Mirilix.Framework.Dock;
+using Mirilix.Framework.Tabs;
+using Mirilix.Framework.User;
+using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
+using Mirilix.Revu.Model.Core.ApplicationModel;
+using DockSideEnu = Mirilix.Framework.Dock.DockSideEnu;
 
 namespace Mirilix.Windows
 {
+    using Redline = Mirilix.Framework.Redline;
+
     public partial class Revu : Redline, IUserSettings, IParentForm, IPhotoPreviewModelFactory
     {
         #region API and Plugins (Restricted)
@@ -223,7 +218,7 @@ namespace Mirilix.Windows
 
                 // The panels and display are refreshed after the modal closes, so any changes made
                 // in the dialog show up. Failures are reported silently rather than shown.
-                DoDocumentPropertiesUpdate();
+                DoDocumentStructureChanged();
                 RefreshDisplay();
             }
             catch (Exception e)
@@ -324,7 +319,7 @@ namespace Mirilix.Windows
 
             // Preferences can change display and document settings, so every open view is
             // refreshed once the dialog closes.
-            DoDocumentPropertiesUpdate();
+            DoDocumentStructureChanged();
             RefreshDisplay();
             RefreshDocument();
             RefreshVisibleDocuments();
@@ -347,10 +342,28 @@ namespace Mirilix.Windows
             oViewModel.DialogService.ShowModal(oViewModel, pParent);
 
 
-            DoDocumentPropertiesUpdate();
+            DoDocumentStructureChanged();
             RefreshDisplay();
             RefreshDocument();
             RefreshVisibleDocuments();
+        }
+
+        public void RefreshVisibleDocuments()
+        {
+            // The set removes duplicates when one document is active in several workspaces.
+            HashSet<DradeZa.Document> visibleDocuments = new HashSet<DradeZa.Document>();
+            foreach (WorkspaceControl workspaceControl in Revu.Application.MainWorkspaceContainerControl)
+            {
+                PDFTabHeaderControl tabHeader = workspaceControl.ActiveTabHeader as PDFTabHeaderControl;
+                if (tabHeader != null && !visibleDocuments.Contains(tabHeader.Document))
+                {
+                    visibleDocuments.Add(tabHeader.Document);
+                }
+            }
+            foreach (DradeZa.Document document in visibleDocuments)
+            {
+                this.RefreshDocument(document, false);
+            }
         }
 
         public void SetUIBrightness(float pFactor)
@@ -414,6 +427,8 @@ namespace Mirilix.Windows
         #endregion Menu Implementation
 
         #region Revu Specific Methods
+        private static IMainThreadInvoker _registeredMockInvoker;
+
         public override IMainThreadInvoker GetInvoker()
         {
             // The invoker is created once and cached. A mock registered before the first call
@@ -443,7 +458,7 @@ namespace Mirilix.Windows
             {
                 // Returns null until the main window has finished loading, and whenever the active
                 // tab is not a PDF tab.
-                if (!_isRedlineLoadComplete)
+                if (!IsRedlineLoadComplete)
                     return null;
 
                 PDFTabHeaderControl pdfTabHeaderControl = ActiveWorkspaceControl.ActiveTabHeader as PDFTabHeaderControl;
@@ -941,6 +956,21 @@ namespace Mirilix.Windows
 
         public bool SnapToContentOverride => SnapToContentMeasure;
 
+        public bool SnapToContentMeasure
+        {
+            get
+            {
+                // Outside measure interactions, snapping applies only to calibrate and the polygon
+                // and ellipse cutout interactions.
+                if (Revu.Application.IsMeasureInteraction)
+                {
+                    return this.RevuContextModel.MeasurementCreationContextModel.SnapToContent;
+                }
+                string key = this.InputManager.CurrentInteraction.Key;
+                return (string.Equals(key, "Calibrate") || string.Equals(key, InteractionKeys.MeasurePolygonCutout) || string.Equals(key, InteractionKeys.MeasureEllipseCutout)) && this.RevuContextModel.MeasurementCreationContextModel.SnapToContent;
+            }
+        }
+
         #region IParentForm Members
 
         public void ShowContextMenu(ContextMenuEnu pContextMenu, Point pPoint)
@@ -1020,5 +1050,57 @@ namespace Mirilix.Windows
         {
             return m_oClipboardManager.CopyItem();
         }
+
+        #region IRedlineContainer Members
+
+        public string Title => UtilitiesFactory.Worker.GetBrand().ProductNameShort;
+
+        public string LogFileName => "Revu.log";
+
+        public int[] ProductCodes => new int[] { 370, 505, 204, 400, 170 };
+
+        public bool Reader => Edition == Mirilix.Core.Registration.EditionEnum.Reader;
+
+        public DradeZa.Dependencies.IFactory CreateFactory()
+        {
+            return new WinFactoryRevu();
+        }
+
+        public IDocComponentFactory CreateDocComponentFactory()
+        {
+            return new DefaultDocComponentFactory();
+        }
+
+        void IRedlineContainer.OnInitialize()
+        {
+            OnInitialize();
+        }
+
+        public void SetStatusXY(PointF pPoint)
+        {
+        }
+
+        public Mirilix.Framework.Dock.IDockTabHeader BuildDockTabHeader(ADockTabs.DockTabItem pDockTab)
+        {
+            return null;
+        }
+
+        void IRedlineContainer.RefreshDocument(Document pDoc, bool pClearSearchResults)
+        {
+            RefreshDocumentAndMetaTabs(pDoc, pClearSearchResults);
+        }
+
+        public void PasteItem(bool pUseCurrentPossition)
+        {
+            ClipboardManager.PasteModeEnum mode = pUseCurrentPossition ? ClipboardManager.PasteModeEnum.CurrentPosition : ClipboardManager.PasteModeEnum.Default;
+            m_oClipboardManager.PasteItem(m_oClipboardManager.GetPastePosition(mode), pUseCurrentPossition);
+        }
+
+        public void CancelKeyboardAccelerators()
+        {
+            BarManager.CancelKeyboardAccelerators();
+        }
+
+        #endregion
     }
 }

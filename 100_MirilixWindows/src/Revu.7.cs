@@ -34,13 +34,22 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Windows.Forms;
+using Mirilix.Framework;
+using Mirilix.Framework.DMS.ProjectWise;
+using Mirilix.Framework.DMS.SharePoint;
+using Mirilix.Framework.DMS.WinFile;
+using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
+using Mirilix.Redline;
+using Mirilix.Framework.Dialogs;
 
 namespace Mirilix.Windows
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Primary interface to Revu function
     /// </summary>
-    public partial class Revu : Redline, IUserSettings, IParentForm, IPhotoPreviewModelFactory
+    public partial class Revu : Redline, IRedlineContainer, IShowMessage, IUserSettings, IParentForm, IPhotoPreviewModelFactory
     {
         #region Events
 
@@ -94,6 +103,7 @@ namespace Mirilix.Windows
         {
             // Save refrence to application instance
             Application = this;
+            _messageManager = this;
             // Save refrence to the control
             m_oRevuControl = pControl;
 
@@ -218,7 +228,16 @@ namespace Mirilix.Windows
 
         #endregion
 
-        public override async Task LoginRefresh(bool pCanShowDisconnectedWarning)
+        protected void OnViewModeChanged(object sender, EventArgs e)
+        {
+            this.RevuContextModel.IsViewMode = Revu.Application.IsInViewMode;
+            if (Revu.Application.IsInViewMode && this.EntitlementService.IsFeatureEnabled("Application.MarkupMode"))
+            {
+                this.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.OK, DialogMessage.DialogMessageEnum.Msg, null, Revu.Application.Title, CoreLoc.Translated.StrViewModeMessage, KEY_ViewModeMsg, false);
+            }
+        }
+
+        public async Task LoginRefresh(bool pCanShowDisconnectedWarning)
         {
             await NamedUserTokenCache.LoginRefresh(pCanShowDisconnectedWarning);
             UpdateActiveUserData();
@@ -230,7 +249,7 @@ namespace Mirilix.Windows
                 SetInViewMode(true, false);
             }
         }
-        public override async Task<bool> Logout()
+        public async Task<bool> Logout()
         {
             // The displayed user is cleared only when the token cache actually logged out.
             if (await NamedUserTokenCache.Logout())
@@ -377,7 +396,7 @@ namespace Mirilix.Windows
         }
 
 
-        public override void UpdateActiveUserData()
+        public void UpdateActiveUserData()
         {
             (RevuControl.Parent as FormRedline)?.UpdateActiveUser(NamedUserTokenCache);
         }
