@@ -44,6 +44,9 @@ namespace Mirilix.MireVia
         private ArrayList m_oBookmarkList;
         private int m_iCurrentSection;
         private static Dictionary<WdSaveFormat, String> m_dictFileFormatToExtension;
+        private Dictionary<string, string> m_oNativeData = new Dictionary<string, string>();
+        private const string BSI = "BSI";
+        private const char BSI_SEPARATOR = 'þ';
         class BookmarkNode
         {
             public int Indent;
@@ -1600,6 +1603,23 @@ namespace Mirilix.MireVia
         public override bool Refresh()
         {
             return Initialize(m_oWordDoc);
+        }
+
+        public override string[] GetNativeData(string pKey)
+        {
+            string sData;
+            if (m_oNativeData.TryGetValue(String.Concat(BSI, pKey), out sData) && sData != null)
+            {
+                return sData.Split(BSI_SEPARATOR);
+            }
+            return null;
+        }
+
+        public override bool SetNativeData(string pKey, string[] pData)
+        {
+            string sData = pData == null ? "" : String.Join(BSI_SEPARATOR.ToString(), pData);
+            m_oNativeData[String.Concat(BSI, pKey)] = sData.Length == 0 ? null : sData;
+            return true;
         }
 
         public override bool ReleaseDoc()

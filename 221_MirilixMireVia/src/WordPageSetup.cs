@@ -24,7 +24,7 @@ namespace Mirilix.MireVia
          if (UseDistillery == false)
             return;
 
-         if (PageSetupType != pbPageSetupTypeEnu.pbPageSetupTypeNative)
+         if (PageSetupType != pbPageSetupTypeEnu.pbNativePageSetup)
             return;
 
          const string REGEX_PLACEHOLDER = "[0-9]+";
@@ -199,7 +199,7 @@ namespace Mirilix.MireVia
       /// <summary>
       /// Chaining to this(true) means a settings string always turns the distillery on.
       /// </summary>
-      public WordPageSetup(string settingsString, pbPageSetupTypeEnu type = pbPageSetupTypeEnu.pbPageSetupTypeCustom) : this(true)
+      public WordPageSetup(string settingsString, pbPageSetupTypeEnu type = pbPageSetupTypeEnu.pbCustomPageSetup) : this(true)
       {
          //Split the string
          var values = settingsString.Split('|');
@@ -300,15 +300,15 @@ namespace Mirilix.MireVia
 
             switch (m_epbPageSetupType)
             {
-               case pbPageSetupTypeEnu.pbPageSetupTypeNative:
+               case pbPageSetupTypeEnu.pbNativePageSetup:
                   m_bIsInitialed = GetNativePageSetup(((WordNativeDoc)pNativeDoc), m_iSection);
                   Set("UsePageSetup", "0");
                   break;
-               case pbPageSetupTypeEnu.pbPageSetupTypeCustom:
+               case pbPageSetupTypeEnu.pbCustomPageSetup:
                   m_bIsInitialed = GetCustomPageSetup(((WordNativeDoc)pNativeDoc));
                   Set("UsePageSetup", "1");
                   break;
-               case pbPageSetupTypeEnu.pbPageSetupTypeGlobal:
+               case pbPageSetupTypeEnu.pbGlobalPageSetup:
                   string currentGlobal = GetString("GlobalPageSetupSelected");
                   // A missing, empty or unknown selected global name falls back to "Global". If
                   // that cannot be loaded either, the native setup of section 1 is used and
@@ -348,7 +348,7 @@ namespace Mirilix.MireVia
 
          if (GetGlobalPageSetup(pName))
          {
-            m_epbPageSetupType = pbPageSetupTypeEnu.pbPageSetupTypeGlobal;
+            m_epbPageSetupType = pbPageSetupTypeEnu.pbGlobalPageSetup;
 
             Set("UsePageSetup", "2");
             Set("GlobalPageSetupSelected", pName);
@@ -414,14 +414,14 @@ namespace Mirilix.MireVia
 
          switch (m_epbPageSetupType)
          {
-            case pbPageSetupTypeEnu.pbPageSetupTypeCustom:
+            case pbPageSetupTypeEnu.pbCustomPageSetup:
                bSucceeded = SaveCustomPageSetup((WordNativeDoc)pNativeDoc);
                break;
-            case pbPageSetupTypeEnu.pbPageSetupTypeGlobal:
+            case pbPageSetupTypeEnu.pbGlobalPageSetup:
                SetGlobalPageSetup(m_sCurrentPageSetup);
                bSucceeded = SaveGlobalPageSetups(pNativeDoc);
                break;
-            case pbPageSetupTypeEnu.pbPageSetupTypeNative:
+            case pbPageSetupTypeEnu.pbNativePageSetup:
                bSucceeded = true;
                break;
          }
@@ -451,11 +451,11 @@ namespace Mirilix.MireVia
                // unexpected string, means custom.
                if (sValue == "0")
                {
-                  m_epbPageSetupType = pbPageSetupTypeEnu.pbPageSetupTypeNative;
+                  m_epbPageSetupType = pbPageSetupTypeEnu.pbNativePageSetup;
                }
                else if (sValue == "2")
                {
-                  m_epbPageSetupType = pbPageSetupTypeEnu.pbPageSetupTypeGlobal;
+                  m_epbPageSetupType = pbPageSetupTypeEnu.pbGlobalPageSetup;
 
                   string global = "Global";
                   // An older entry with only one slot selects the "Global" setup.
@@ -466,7 +466,7 @@ namespace Mirilix.MireVia
                }
                else
                {
-                  m_epbPageSetupType = pbPageSetupTypeEnu.pbPageSetupTypeCustom;
+                  m_epbPageSetupType = pbPageSetupTypeEnu.pbCustomPageSetup;
                }
             }
             else
@@ -477,7 +477,7 @@ namespace Mirilix.MireVia
          else
          {
             // With no document, the global setup is used.
-            m_epbPageSetupType = pbPageSetupTypeEnu.pbPageSetupTypeGlobal;
+            m_epbPageSetupType = pbPageSetupTypeEnu.pbGlobalPageSetup;
          }
       }
 
@@ -494,15 +494,15 @@ namespace Mirilix.MireVia
 
             if (sValue == "0")
             {
-               m_epbPageSetupType = pbPageSetupTypeEnu.pbPageSetupTypeNative;
+               m_epbPageSetupType = pbPageSetupTypeEnu.pbNativePageSetup;
             }
             else if (sValue == "2")
             {
-               m_epbPageSetupType = pbPageSetupTypeEnu.pbPageSetupTypeGlobal;
+               m_epbPageSetupType = pbPageSetupTypeEnu.pbGlobalPageSetup;
             }
             else
             {
-               m_epbPageSetupType = pbPageSetupTypeEnu.pbPageSetupTypeCustom;
+               m_epbPageSetupType = pbPageSetupTypeEnu.pbCustomPageSetup;
             }                      
 
             stringDataArray[0] = sValue;
@@ -516,7 +516,7 @@ namespace Mirilix.MireVia
       {
          try
          {
-            m_epbPageSetupType = pbPageSetupTypeEnu.pbPageSetupTypeCustom;
+            m_epbPageSetupType = pbPageSetupTypeEnu.pbCustomPageSetup;
             
             // There are 16 slots in the same order the constructor and GetCustomPageSetup read
             // them. Slot 0 is left empty.
@@ -595,7 +595,7 @@ namespace Mirilix.MireVia
 
       internal bool UseNativePageSize()
       {
-         if (m_epbPageSetupType == pbPageSetupTypeEnu.pbPageSetupTypeNative)
+         if (m_epbPageSetupType == pbPageSetupTypeEnu.pbNativePageSetup)
             return true;
 
          int iPlotSizeType = GetInt("PlotSizeType");

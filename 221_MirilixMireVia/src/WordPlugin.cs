@@ -33,6 +33,7 @@ using Form = System.Windows.Forms.Form;
 using PageRangeSetting = Mirilix.DistilleryMS.PageRangeSetting;
 using PageRangeSettingType = Mirilix.DistilleryMS.PageRangeSettingType;
 using Path = System.IO.Path;
+using PbSaveAsResultEnu = SelviDex.PbSaveAsResultEnu;
 
 
 namespace Mirilix.MireVia
@@ -916,6 +917,37 @@ namespace Mirilix.MireVia
         }
         #endregion
         #region Initialize, Release and Quit
+        /// <summary>
+        ///	Takes the Word application the add-in is connected to
+        /// </summary>
+        public override bool Initialize(object pNativeApp)
+        {
+            bool bRetVal = true;
+
+            try
+            {
+                PushbuttonPub.log.Begin(CLASS_NAME + "Initialize()");
+
+                m_oNativeApp = pNativeApp;
+                m_oWordApp = (Application)pNativeApp;
+
+                m_oGlobalConversionSettings = new WordConversionSettings();
+
+                _analytics?.Start(new[] { new KeyValuePair<string, string>(@"pluginVer", GetOfficeVersion()) });
+                openedAnalytics = _analytics != null;
+            }
+            catch (Exception e)
+            {
+                PushbuttonPub.log.Err(e);
+                bRetVal = false;
+            }
+            finally
+            {
+                PushbuttonPub.log.End();
+            }
+            return bRetVal;
+        }
+
         public override bool InitializeNoApp()
         {
             return false;// no app instance

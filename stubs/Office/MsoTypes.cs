@@ -25,3 +25,13 @@ namespace Microsoft.Office.Core
 		msoPicture = 13
 	}
 }
+
+namespace Microsoft.Office.Core
+{
+	public enum MsoHyperlinkType
+	{
+		msoHyperlinkRange = 0,
+		msoHyperlinkShape = 1,
+		msoHyperlinkInlineShape = 2
+	}
+}

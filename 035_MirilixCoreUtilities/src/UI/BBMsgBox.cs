@@ -11,6 +11,7 @@ using Mirilix.Core.Logger;
 
 namespace Mirilix.Core.Utilities.UI
 {
+#if !CORE_BBMSGBOX
     /// <summary>
     /// Message dialog driven by a "+"-separated string; MsgBox describes the format.
     /// </summary>
@@ -569,6 +570,7 @@ namespace Mirilix.Core.Utilities.UI
             SizeTextBox();
         }
     }
+#endif
 
     /// <summary>
     /// Same dialog with a "do not show again" check box and buttons aligned to the right edge.
