@@ -68,7 +68,7 @@ namespace Mirilix.MireVia
             m_bIsInitialized = false;
             m_bBatchAlreadyTransferredExtras = false;
             m_oWordPlugin = pPlugin;
-            m_SelectedPageSetupType = pbPageSetupTypeEnu.pbPS_UseNativeApp;
+            m_SelectedPageSetupType = pbPageSetupTypeEnu.pbNativePageSetup;
             m_oWordDoc = null;
             m_oPageHandler = null;
             m_oBookmarkList = new ArrayList();
@@ -366,7 +366,7 @@ namespace Mirilix.MireVia
                         pProgressCallback.SetText(CoreLoc.Translated.MsgProgressPlottingRange + oRange.ToString());
                         pProgressCallback.Increment(progressIncrement);
                         if (pProgressCallback.IsAborting)
-                            return AddToPubDocResultEnu.pbPDF_Abort;
+                            return AddToPubDocResultEnu.pbUserCancelled;
                     }
                     PlotLayoutToPubDocWord(pubDoc, pSec, oRange, pJobOptions.Copy(), pSilent, pPlotByView, pXw);
                     if (pXw != null)
@@ -479,7 +479,7 @@ namespace Mirilix.MireVia
                 ResetPageHandler();
             }
 
-            return AddToPubDocResultEnu.pbPDF_Success;
+            return AddToPubDocResultEnu.pbAddToPubDocSuccessful;
         }
 
         internal String DocumentFileExtension
@@ -675,7 +675,7 @@ namespace Mirilix.MireVia
         }
         internal AddToPubDocResultEnu PlotLayoutToPubDocWord(PubDoc pubDoc, int pSection, Range pRange, JobOpts pJobOptions, bool Silent, bool PlotByView, XmlTextWriter pXw)
         {
-            AddToPubDocResultEnu result = AddToPubDocResultEnu.pbPDF_Success;
+            AddToPubDocResultEnu result = AddToPubDocResultEnu.pbAddToPubDocSuccessful;
             try //RES
             {
                 PushbuttonPub.log.Begin(CLASS_NAME + "PlotLayoutToPubDocWord()");
@@ -731,7 +731,7 @@ namespace Mirilix.MireVia
 
                 try
                 {
-                    if (!oNativePageSetup.Initialize(this, pbPageSetupTypeEnu.pbPS_UseNativeApp))
+                    if (!oNativePageSetup.Initialize(this, pbPageSetupTypeEnu.pbNativePageSetup))
                     {
                         if (!Silent)
                             PushbuttonPub.MsgBox(m_oWordPlugin.Hwnd, CoreLoc.Translated.StrErrModelPageSetup);
@@ -917,7 +917,7 @@ namespace Mirilix.MireVia
                 PushbuttonPub.log.Log("","");
             }
             // Early returns above give their own result; reaching here means all steps succeeded.
-            return AddToPubDocResultEnu.pbPDF_Success;
+            return AddToPubDocResultEnu.pbAddToPubDocSuccessful;
         }
 
         private void TransferBookmarks(PubDoc pPubDoc)
@@ -1852,7 +1852,7 @@ namespace Mirilix.MireVia
         {
             get
             {
-                return PbWindowStateEnu.pbWS_Normal;
+                return PbWindowStateEnu.pbNorm;
             }
             set
             {

@@ -176,7 +176,7 @@ namespace Mirilix.MireVia
         #region Overridden Common Methods
         public override pbPluginType PluginType
         {
-            get { return pbPluginType.WordProcessor; }
+            get { return pbPluginType.Word; }
         }
 
 
@@ -494,7 +494,7 @@ namespace Mirilix.MireVia
                             // Make sure we received an output filename
                             if (string.IsNullOrEmpty(sOutputFilename))
                             {
-                                PushbuttonPub.log.Err(null, "Could not get a valid Output Filename, or conversion was cancelled.");
+                                PushbuttonPub.log.Err(null, "Could not get a valid Output Filename, or conversion was cancelled.", null);
                                 return false;
                             }
                             else
@@ -517,7 +517,7 @@ namespace Mirilix.MireVia
                             // return result
                             if (retCode < 0)
                             {
-                                PushbuttonPub.log.Err(null, "PlotLayoutToPubDoc Failure Code: " + retCode);
+                                PushbuttonPub.log.Err(null, "PlotLayoutToPubDoc Failure Code: " + retCode, null);
                                 return false;
                             }
                             else if (retCode == 1)
@@ -553,7 +553,7 @@ namespace Mirilix.MireVia
                     }
                     else
                     {
-                        PushbuttonPub.log.Err(null, "Could Not Validate Active Document");
+                        PushbuttonPub.log.Err(null, "Could Not Validate Active Document", null);
                         return false;
                     }
                 }
@@ -676,7 +676,7 @@ namespace Mirilix.MireVia
                     PushbuttonPub.log.Log("", "User Cancelled");
                     break;
                 case PbSaveAsResultEnu.MFS_GhostscriptNotFound:
-                    PushbuttonPub.log.Err(null, "Reader Not Installed");
+                    PushbuttonPub.log.Err(null, "Reader Not Installed", null);
                     string reader_not_installed = string.Format(CoreLoc.Translated.MSG_ERR_READER_NOT_INSTALLED,
                         Path.GetExtension(sOutputFileName));
                     PushbuttonPub.MsgBox(Hwnd, reader_not_installed);
@@ -687,7 +687,7 @@ namespace Mirilix.MireVia
                     if ((int)code < 0)
                     {
                         PushbuttonPub.log.Err(null, "ERROR SAVING OUTPUT FILE: " +
-                                                 ((int)code) + " : " + code.ToString() + ", " + m_oPubDoc.ConverterErrorDescription);
+                                                 ((int)code) + " : " + code.ToString() + ", " + m_oPubDoc.ConverterErrorDescription, null);
                         string szExtra = string.Format(
                             CoreLoc.Translated.MSG_ERR_UNKNOWN_ERROR_PbPlusforWordPlugin,
                             string.Format(CoreLoc.Translated.ErrorUnknown,
@@ -725,14 +725,14 @@ namespace Mirilix.MireVia
                     m_oGlobalConversionSettings.SetString("LastFolder", Path.GetDirectoryName(sOutputFileName));
                     m_oGlobalConversionSettings.Update();
                     break;
-                case (PbSaveAsResultEnu)DistilleryResult.Cancel:
+                case (PbSaveAsResultEnu)DistilleryResult.Canceled:
                     PushbuttonPub.log.Log("", "User Cancelled");
                     break;
 
                 default:
                     string szErrorText = DistilleryException.GetMessage((DistilleryResult)resultCode, true);
                     PushbuttonPub.log.Err(null, "ERROR SAVING OUTPUT FILE: " +
-                                             ((int)resultCode) + " : " + szErrorText);
+                                             ((int)resultCode) + " : " + szErrorText, null);
                     string szExtra = string.Format(
                         CoreLoc.Translated.MSG_ERR_UNKNOWN_ERROR_PbPlusforWordPlugin,
                         szErrorText);
