@@ -44,6 +44,9 @@ namespace Mirilix.MireVia
         private ArrayList m_oBookmarkList;
         private int m_iCurrentSection;
         private static Dictionary<WdSaveFormat, String> m_dictFileFormatToExtension;
+        private Dictionary<string, string> m_oNativeData = new Dictionary<string, string>();
+        private const string BSI = "BSI";
+        private const char BSI_SEPARATOR = 'þ';
         class BookmarkNode
         {
             public int Indent;
@@ -65,7 +68,7 @@ namespace Mirilix.MireVia
             m_bIsInitialized = false;
             m_bBatchAlreadyTransferredExtras = false;
             m_oWordPlugin = pPlugin;
-            m_SelectedPageSetupType = pbPageSetupTypeEnu.pbPS_UseNativeApp;
+            m_SelectedPageSetupType = pbPageSetupTypeEnu.pbNativePageSetup;
             m_oWordDoc = null;
             m_oPageHandler = null;
             m_oBookmarkList = new ArrayList();
@@ -363,7 +366,7 @@ namespace Mirilix.MireVia
                         pProgressCallback.SetText(CoreLoc.Translated.MsgProgressPlottingRange + oRange.ToString());
                         pProgressCallback.Increment(progressIncrement);
                         if (pProgressCallback.IsAborting)
-                            return AddToPubDocResultEnu.pbPDF_Abort;
+                            return AddToPubDocResultEnu.pbUserCancelled;
                     }
                     PlotLayoutToPubDocWord(pubDoc, pSec, oRange, pJobOptions.Copy(), pSilent, pPlotByView, pXw);
                     if (pXw != null)
@@ -476,7 +479,7 @@ namespace Mirilix.MireVia
                 ResetPageHandler();
             }
 
-            return AddToPubDocResultEnu.pbPDF_Success;
+            return AddToPubDocResultEnu.pbAddToPubDocSuccessful;
         }
 
         internal String DocumentFileExtension
@@ -672,7 +675,7 @@ namespace Mirilix.MireVia
         }
         internal AddToPubDocResultEnu PlotLayoutToPubDocWord(PubDoc pubDoc, int pSection, Range pRange, JobOpts pJobOptions, bool Silent, bool PlotByView, XmlTextWriter pXw)
         {
-            AddToPubDocResultEnu result = AddToPubDocResultEnu.pbPDF_Success;
+            AddToPubDocResultEnu result = AddToPubDocResultEnu.pbAddToPubDocSuccessful;
             try //RES
             {
                 PushbuttonPub.log.Begin(CLASS_NAME + "PlotLayoutToPubDocWord()");
@@ -728,7 +731,7 @@ namespace Mirilix.MireVia
 
                 try
                 {
-                    if (!oNativePageSetup.Initialize(this, pbPageSetupTypeEnu.pbPS_UseNativeApp))
+                    if (!oNativePageSetup.Initialize(this, pbPageSetupTypeEnu.pbNativePageSetup))
                     {
                         if (!Silent)
                             PushbuttonPub.MsgBox(m_oWordPlugin.Hwnd, CoreLoc.Translated.StrErrModelPageSetup);
@@ -914,7 +917,7 @@ namespace Mirilix.MireVia
                 PushbuttonPub.log.Log("","");
             }
             // Early returns above give their own result; reaching here means all steps succeeded.
-            return AddToPubDocResultEnu.pbPDF_Success;
+            return AddToPubDocResultEnu.pbAddToPubDocSuccessful;
         }
 
         private void TransferBookmarks(PubDoc pPubDoc)
@@ -1602,6 +1605,23 @@ namespace Mirilix.MireVia
             return Initialize(m_oWordDoc);
         }
 
+        public override string[] GetNativeData(string pKey)
+        {
+            string sData;
+            if (m_oNativeData.TryGetValue(String.Concat(BSI, pKey), out sData) && sData != null)
+            {
+                return sData.Split(BSI_SEPARATOR);
+            }
+            return null;
+        }
+
+        public override bool SetNativeData(string pKey, string[] pData)
+        {
+            string sData = pData == null ? "" : String.Join(BSI_SEPARATOR.ToString(), pData);
+            m_oNativeData[String.Concat(BSI, pKey)] = sData.Length == 0 ? null : sData;
+            return true;
+        }
+
         public override bool ReleaseDoc()
         {
             return false;
@@ -1832,7 +1852,7 @@ namespace Mirilix.MireVia
         {
             get
             {
-                return PbWindowStateEnu.pbWS_Normal;
+                return PbWindowStateEnu.pbNorm;
             }
             set
             {

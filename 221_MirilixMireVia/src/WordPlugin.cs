@@ -33,6 +33,7 @@ using Form = System.Windows.Forms.Form;
 using PageRangeSetting = Mirilix.DistilleryMS.PageRangeSetting;
 using PageRangeSettingType = Mirilix.DistilleryMS.PageRangeSettingType;
 using Path = System.IO.Path;
+using PbSaveAsResultEnu = SelviDex.PbSaveAsResultEnu;
 
 
 namespace Mirilix.MireVia
@@ -175,7 +176,7 @@ namespace Mirilix.MireVia
         #region Overridden Common Methods
         public override pbPluginType PluginType
         {
-            get { return pbPluginType.WordProcessor; }
+            get { return pbPluginType.Word; }
         }
 
 
@@ -493,7 +494,7 @@ namespace Mirilix.MireVia
                             // Make sure we received an output filename
                             if (string.IsNullOrEmpty(sOutputFilename))
                             {
-                                PushbuttonPub.log.Err(null, "Could not get a valid Output Filename, or conversion was cancelled.");
+                                PushbuttonPub.log.Err(null, "Could not get a valid Output Filename, or conversion was cancelled.", null);
                                 return false;
                             }
                             else
@@ -516,7 +517,7 @@ namespace Mirilix.MireVia
                             // return result
                             if (retCode < 0)
                             {
-                                PushbuttonPub.log.Err(null, "PlotLayoutToPubDoc Failure Code: " + retCode);
+                                PushbuttonPub.log.Err(null, "PlotLayoutToPubDoc Failure Code: " + retCode, null);
                                 return false;
                             }
                             else if (retCode == 1)
@@ -552,7 +553,7 @@ namespace Mirilix.MireVia
                     }
                     else
                     {
-                        PushbuttonPub.log.Err(null, "Could Not Validate Active Document");
+                        PushbuttonPub.log.Err(null, "Could Not Validate Active Document", null);
                         return false;
                     }
                 }
@@ -675,7 +676,7 @@ namespace Mirilix.MireVia
                     PushbuttonPub.log.Log("", "User Cancelled");
                     break;
                 case PbSaveAsResultEnu.MFS_GhostscriptNotFound:
-                    PushbuttonPub.log.Err(null, "Reader Not Installed");
+                    PushbuttonPub.log.Err(null, "Reader Not Installed", null);
                     string reader_not_installed = string.Format(CoreLoc.Translated.MSG_ERR_READER_NOT_INSTALLED,
                         Path.GetExtension(sOutputFileName));
                     PushbuttonPub.MsgBox(Hwnd, reader_not_installed);
@@ -686,7 +687,7 @@ namespace Mirilix.MireVia
                     if ((int)code < 0)
                     {
                         PushbuttonPub.log.Err(null, "ERROR SAVING OUTPUT FILE: " +
-                                                 ((int)code) + " : " + code.ToString() + ", " + m_oPubDoc.ConverterErrorDescription);
+                                                 ((int)code) + " : " + code.ToString() + ", " + m_oPubDoc.ConverterErrorDescription, null);
                         string szExtra = string.Format(
                             CoreLoc.Translated.MSG_ERR_UNKNOWN_ERROR_PbPlusforWordPlugin,
                             string.Format(CoreLoc.Translated.ErrorUnknown,
@@ -724,14 +725,14 @@ namespace Mirilix.MireVia
                     m_oGlobalConversionSettings.SetString("LastFolder", Path.GetDirectoryName(sOutputFileName));
                     m_oGlobalConversionSettings.Update();
                     break;
-                case (PbSaveAsResultEnu)DistilleryResult.Cancel:
+                case (PbSaveAsResultEnu)DistilleryResult.Canceled:
                     PushbuttonPub.log.Log("", "User Cancelled");
                     break;
 
                 default:
                     string szErrorText = DistilleryException.GetMessage((DistilleryResult)resultCode, true);
                     PushbuttonPub.log.Err(null, "ERROR SAVING OUTPUT FILE: " +
-                                             ((int)resultCode) + " : " + szErrorText);
+                                             ((int)resultCode) + " : " + szErrorText, null);
                     string szExtra = string.Format(
                         CoreLoc.Translated.MSG_ERR_UNKNOWN_ERROR_PbPlusforWordPlugin,
                         szErrorText);
@@ -916,6 +917,37 @@ namespace Mirilix.MireVia
         }
         #endregion
         #region Initialize, Release and Quit
+        /// <summary>
+        ///	Takes the Word application the add-in is connected to
+        /// </summary>
+        public override bool Initialize(object pNativeApp)
+        {
+            bool bRetVal = true;
+
+            try
+            {
+                PushbuttonPub.log.Begin(CLASS_NAME + "Initialize()");
+
+                m_oNativeApp = pNativeApp;
+                m_oWordApp = (Application)pNativeApp;
+
+                m_oGlobalConversionSettings = new WordConversionSettings();
+
+                _analytics?.Start(new[] { new KeyValuePair<string, string>(@"pluginVer", GetOfficeVersion()) });
+                openedAnalytics = _analytics != null;
+            }
+            catch (Exception e)
+            {
+                PushbuttonPub.log.Err(e);
+                bRetVal = false;
+            }
+            finally
+            {
+                PushbuttonPub.log.End();
+            }
+            return bRetVal;
+        }
+
         public override bool InitializeNoApp()
         {
             return false;// no app instance
