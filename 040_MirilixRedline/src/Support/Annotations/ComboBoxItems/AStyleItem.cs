@@ -11,6 +11,14 @@ namespace Mirilix.Redline.Support.Annotations.ComboBoxItems
         {
         }
 
-        internal abstract void DrawItem(DrawItemEventArgs e);
+        /// <summary>
+        /// Whether the item can be picked; items that cannot (headers, disabled entries) say so.
+        /// </summary>
+        public virtual bool Selectable
+        {
+            get { return true; }
+        }
+
+        public abstract void DrawItem(DrawItemEventArgs e);
     }
 }

@@ -65,12 +65,12 @@ namespace Mirilix.Windows.Support.Annotations.ComboBoxItems
         /// <summary>
         /// Headers can never be selected, whatever IsEnabled says.
         /// </summary>
-        internal override bool Selectable => m_eType != StringTypeEnu.Header && IsEnabled;
+        public override bool Selectable => m_eType != StringTypeEnu.Header && IsEnabled;
 
         /// <summary>
         /// Draw the item as per the Win Forms style
         /// </summary>
-        internal override void DrawItem(DrawItemEventArgs e)
+        public override void DrawItem(DrawItemEventArgs e)
         {
             DrawItem(e, false);
         }

@@ -1,8 +1,10 @@
 using Mirilix.Core.Utilities.UI.Support;
 using DradeZa.PDFGraphics.Rendering;
+using DradeZa.PDFGraphicsWin;
 using DradeZa.PDFGraphicsWin.GDI;
 using Mirilix.Types.Core.Enums;
 using Mirilix.Types.Core.Interfaces;
+using Mirilix.Redline.Support.Annotations.ComboBoxItems;
 using Mirilix.Windows.Support.Annotations.ComboBoxItems.LineStyle;
 using static Mirilix.Windows.UI.Themes.BBTheme;
 using System.Drawing;
@@ -58,13 +60,13 @@ namespace Mirilix.Windows.Support.Annotations.ComboBoxItems
             switch (m_eLineEndEnu)
             {
                 case LineEndEnum.None: return "None";
-                case LineEndEnum.Open: return "Open";
-                case LineEndEnum.Closed: return "Closed";
-                case LineEndEnum.OpenReversed: return "Open (Reversed)";
-                case LineEndEnum.ClosedReversed: return "Closed (Reversed)";
+                case LineEndEnum.OpenArrow: return "Open";
+                case LineEndEnum.ClosedArrow: return "Closed";
+                case LineEndEnum.ROpenArrow: return "Open (Reversed)";
+                case LineEndEnum.RClosedArrow: return "Closed (Reversed)";
                 case LineEndEnum.Butt: return "Butt";
                 case LineEndEnum.Diamond: return "Diamond";
-                case LineEndEnum.Round: return "Round";
+                case LineEndEnum.Circle: return "Round";
                 case LineEndEnum.Square: return "Square";
                 case LineEndEnum.Slash: return "Slash";
                 default: return "None";
@@ -78,7 +80,7 @@ namespace Mirilix.Windows.Support.Annotations.ComboBoxItems
         /// <summary>
         /// Draws the item.
         /// </summary>
-        internal override void DrawItem(DrawItemEventArgs e)
+        public override void DrawItem(DrawItemEventArgs e)
         {
             Color cColor = Theme.IconColor;
 
@@ -144,16 +146,17 @@ namespace Mirilix.Windows.Support.Annotations.ComboBoxItems
             float fRadius = 2.5f * FormsUtil.ScaleFactorHiRes;
 
 
-            PDFGraphicsPathGDI oPath = new PDFGraphicsPathGDI();
+            PDFGraphicsGDI oPDFGraphics = new PDFGraphicsGDI(e.Graphics, APDFGraphicsType.Normal);
+            PDFGraphicsPathGDI oPath;
             // For a start item the decoration sits at the left point p1 and points away from p2;
             // an end item swaps them so it sits at the right.
             if (m_bStart)
             {
-                APDFGraphics.ConfigureGraphicsPathEndPoint(oPath, p1, p2, m_eLineEndEnu, fRadius);
+                oPath = (PDFGraphicsPathGDI)oPDFGraphics.CreateGraphicsPathEndPoint(p1, p2, m_eLineEndEnu, fRadius);
             }
             else
             {
-                APDFGraphics.ConfigureGraphicsPathEndPoint(oPath, p2, p1, m_eLineEndEnu, fRadius);
+                oPath = (PDFGraphicsPathGDI)oPDFGraphics.CreateGraphicsPathEndPoint(p2, p1, m_eLineEndEnu, fRadius);
             }
 
             // The transform is saved so the flip below can be undone before the next item is drawn
@@ -170,10 +173,10 @@ namespace Mirilix.Windows.Support.Annotations.ComboBoxItems
             switch (m_eLineEndEnu)
             {
                 case LineEndEnum.Square:
-                case LineEndEnum.Round:
+                case LineEndEnum.Circle:
                 case LineEndEnum.Diamond:
-                case LineEndEnum.Closed:
-                case LineEndEnum.ClosedReversed:
+                case LineEndEnum.ClosedArrow:
+                case LineEndEnum.RClosedArrow:
                 {
                     e.Graphics.FillPath(oFillbrush, oPath.GraphicsPath);
                     break;

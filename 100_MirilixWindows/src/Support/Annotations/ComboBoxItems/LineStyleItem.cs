@@ -75,7 +75,7 @@ namespace Mirilix.Windows.Support.Annotations.ComboBoxItems
         /// Draws our item into the Graphics object with colors matching the theme
         /// </summary>
         /// <param name="e"></param>
-        internal override void DrawItem(DrawItemEventArgs e)
+        public override void DrawItem(DrawItemEventArgs e)
         {
             DrawItem(e, false);
         }

@@ -85,7 +85,7 @@ namespace Mirilix.Windows.Support.Annotations.ComboBoxItems
         /// <summary>
         /// Allows or prevents the item from being selected.
         /// </summary>
-        internal override bool Selectable
+        public override bool Selectable
         {
             // Header rows can never be selected, and no disabled item can be selected, whatever
             // its type.
@@ -110,7 +110,7 @@ namespace Mirilix.Windows.Support.Annotations.ComboBoxItems
 
         #region Internal Methods
 
-        internal override void DrawItem(DrawItemEventArgs e)
+        public override void DrawItem(DrawItemEventArgs e)
         {
             // The owner-draw entry point always paints the background and uses this item's own
             // enabled state.

@@ -1,5 +1,6 @@
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Utilities.UI.Support;
+using Mirilix.Redline.Support.Annotations.ComboBoxItems;
 using Mirilix.Windows.Support.Annotations.ComboBoxItems.LineStyle;
 using static Mirilix.Windows.UI.Themes.BBTheme;
 using System.Drawing;
@@ -68,7 +69,7 @@ namespace Mirilix.Windows.Support.Annotations.ComboBoxItems
         /// <summary>
         /// Draws the item.
         /// </summary>
-        internal override void DrawItem(DrawItemEventArgs e)
+        public override void DrawItem(DrawItemEventArgs e)
         {
             Color cColor;
             Brush oBrush = null;
@@ -110,7 +111,7 @@ namespace Mirilix.Windows.Support.Annotations.ComboBoxItems
             
             // The text uses the parent window font, not e.Font, so its size ignores the combo box
             // font.
-            Font oFont = Redline.Core.ParentWindow.Font;
+            Font oFont = ((Control)Mirilix.Framework.Redline.Core.ParentWindow).Font;
             Size oTextSize = System.Windows.Forms.TextRenderer.MeasureText(e.Graphics, strText, oFont);
 
             Rectangle oTextRectangle = new Rectangle(

@@ -1,4 +1,5 @@
 using Mirilix.Core.Utilities.UI.Support;
+using Mirilix.Redline.Support.Annotations.ComboBoxItems;
 using Mirilix.Windows.Support.Annotations.ComboBoxItems.LineStyle;
 using static Mirilix.Windows.UI.Themes.BBTheme;
 using System;
@@ -50,7 +51,7 @@ namespace Mirilix.Windows.Support.Annotations.ComboBoxItems
         /// <summary>
         /// Draws the item.
         /// </summary>
-        internal override void DrawItem(DrawItemEventArgs e)
+        public override void DrawItem(DrawItemEventArgs e)
         {
             Color cBackground;
             Brush oBrush = null;
@@ -137,7 +138,7 @@ namespace Mirilix.Windows.Support.Annotations.ComboBoxItems
             // The label rounds to whole percent, so 0.333 shows "33%" while ToString gives the
             // full float.
             string strText = ((int)Math.Round(m_fOpacity * 100)).ToString() + "%";
-            Size oTextSize = System.Windows.Forms.TextRenderer.MeasureText(e.Graphics, strText, Redline.Core.ParentWindow.Font);
+            Size oTextSize = System.Windows.Forms.TextRenderer.MeasureText(e.Graphics, strText, ((Control)Mirilix.Framework.Redline.Core.ParentWindow).Font);
 
             Rectangle oTextRectangle = new Rectangle(
                 e.Bounds.X + (e.Bounds.Width - oTextSize.Width) / 2,
@@ -147,7 +148,7 @@ namespace Mirilix.Windows.Support.Annotations.ComboBoxItems
                         
             System.Windows.Forms.TextRenderer.DrawText(e.Graphics,
                                                        strText,
-                                                       Redline.Core.ParentWindow.Font,
+                                                       ((Control)Mirilix.Framework.Redline.Core.ParentWindow).Font,
                                                        oTextRectangle,
                                                        cTextColor);
 

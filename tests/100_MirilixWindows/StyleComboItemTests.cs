@@ -1,0 +1,142 @@
+extern alias revu100;
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+using Mirilix.Redline.Support.Annotations.ComboBoxItems;
+using Mirilix.Tests.Framework;
+using Mirilix.Types.Core.Enums;
+using Mirilix.Windows.UI.Themes;
+using revu100::Mirilix.Windows.Support.Annotations.ComboBoxItems;
+using Xunit;
+
+namespace Mirilix.Tests.Part100
+{
+    [Collection("Redline.Core")]
+    public class StyleComboItemTests
+    {
+        private static readonly Color Paper = Color.Magenta;
+
+        // An owner-drawn combo box of style items, as the property panels and toolbars fill them: each row is drawn by its item.
+        private class StyleComboBox : ComboBox
+        {
+            public StyleComboBox()
+            {
+                DrawMode = DrawMode.OwnerDrawFixed;
+                DropDownStyle = ComboBoxStyle.DropDownList;
+                DrawItem += (sender, e) => ((AStyleItem)Items[e.Index]).DrawItem(e);
+            }
+
+            public Bitmap DrawRow(int pIndex, DrawItemState pState, int pWidth, int pHeight)
+            {
+                var bitmap = new Bitmap(pWidth, pHeight);
+                using (Graphics g = Graphics.FromImage(bitmap))
+                {
+                    g.Clear(Paper);
+                    OnDrawItem(new DrawItemEventArgs(g, Font, new Rectangle(0, 0, pWidth, pHeight), pIndex, pState));
+                }
+                return bitmap;
+            }
+        }
+
+        private static Bitmap DrawRow(AStyleItem pItem, DrawItemState pState, int pWidth, int pHeight)
+        {
+            using (var combo = new StyleComboBox())
+            {
+                combo.Items.Add(pItem);
+                return combo.DrawRow(0, pState, pWidth, pHeight);
+            }
+        }
+
+        private static bool Near(Color pA, Color pB)
+        {
+            return Math.Abs(pA.R - pB.R) + Math.Abs(pA.G - pB.G) + Math.Abs(pA.B - pB.B) <= 12;
+        }
+
+        private static int Ink(Bitmap pBitmap, Color pBackground, int pLeft, int pTop, int pRight, int pBottom)
+        {
+            int count = 0;
+            for (int x = pLeft; x <= pRight; x++)
+                for (int y = pTop; y <= pBottom; y++)
+                    if (!Near(pBitmap.GetPixel(x, y), pBackground))
+                        count++;
+            return count;
+        }
+
+        /// <summary>
+        /// A line start row draws its arrow at the left end of the preview line, a line end row at the right end;
+        /// above and below the line only the arrow leaves ink.
+        /// </summary>
+        [Fact]
+        public void ALineEndRowDrawsItsArrowAtItsSideOfTheLine()
+        {
+            Color background = BBTheme.Theme.UIBackgroundColor;
+            using (Bitmap start = DrawRow(new LineEndItem(LineEndEnum.ClosedArrow, true), DrawItemState.Default, 100, 24))
+            using (Bitmap end = DrawRow(new LineEndItem(LineEndEnum.ClosedArrow, false), DrawItemState.Default, 100, 24))
+            {
+                Assert.True(Ink(start, background, 0, 0, 30, 9) > 0);
+                Assert.True(Ink(start, background, 0, 15, 30, 23) > 0);
+                Assert.Equal(0, Ink(start, background, 70, 0, 99, 9) + Ink(start, background, 70, 15, 99, 23));
+
+                Assert.True(Ink(end, background, 70, 0, 99, 9) > 0);
+                Assert.True(Ink(end, background, 70, 15, 99, 23) > 0);
+                Assert.Equal(0, Ink(end, background, 0, 0, 30, 9) + Ink(end, background, 0, 15, 30, 23));
+            }
+        }
+
+        /// <summary>
+        /// A disabled line end row draws its line in the theme's disabled colour; a selected row keeps the icon
+        /// colour even when disabled.
+        /// </summary>
+        [Fact]
+        public void ADisabledLineEndRowIsDrawnInTheDisabledColourUnlessSelected()
+        {
+            var item = new LineEndItem(LineEndEnum.None, true);
+            using (Bitmap enabled = DrawRow(item, DrawItemState.Default, 100, 24))
+            using (Bitmap disabled = DrawRow(item, DrawItemState.Disabled, 100, 24))
+            using (Bitmap selected = DrawRow(item, DrawItemState.Disabled | DrawItemState.Selected, 100, 24))
+            {
+                Assert.True(Near(enabled.GetPixel(50, 12), BBTheme.Theme.IconColor));
+                Assert.True(Near(disabled.GetPixel(50, 12), BBTheme.Theme.DisabledColor));
+                Assert.True(Near(disabled.GetPixel(50, 2), BBTheme.Theme.UIBackgroundColor));
+                Assert.True(Near(selected.GetPixel(50, 12), BBTheme.Theme.IconColor));
+            }
+        }
+
+        /// <summary>
+        /// A line width row draws the width as a line on both sides of its label; a width of 0 draws the label alone.
+        /// </summary>
+        [Fact]
+        public void ALineWidthRowDrawsItsLineBesideTheLabel()
+        {
+            Assert.NotNull(RedlineContainer.Host);
+            using (Bitmap wide = DrawRow(new LineWidthItem(2f), DrawItemState.Default, 120, 20))
+            using (Bitmap none = DrawRow(new LineWidthItem(0f), DrawItemState.Default, 120, 20))
+            {
+                Assert.True(Ink(wide, Paper, 6, 8, 30, 11) > 0);
+                Assert.True(Ink(wide, Paper, 90, 8, 114, 11) > 0);
+                Assert.True(Ink(none, Paper, 40, 0, 80, 19) > 0);
+                Assert.Equal(0, Ink(none, Paper, 6, 0, 30, 19) + Ink(none, Paper, 90, 0, 114, 19));
+            }
+        }
+
+        /// <summary>
+        /// An opacity row lays the background colour at the item's opacity over a grey checkerboard: at 0% the
+        /// checkerboard shows, at 100% the colour covers it; a selected row is drawn opaque in the focus colour.
+        /// </summary>
+        [Fact]
+        public void AnOpacityRowCoversTheCheckerboardByItsOpacity()
+        {
+            Assert.NotNull(RedlineContainer.Host);
+            using (Bitmap clear = DrawRow(new OpacityItem(0f), DrawItemState.Default, 100, 20))
+            using (Bitmap opaque = DrawRow(new OpacityItem(1f), DrawItemState.Default, 100, 20))
+            using (Bitmap selected = DrawRow(new OpacityItem(0f), DrawItemState.Selected, 100, 20))
+            {
+                Assert.True(Near(clear.GetPixel(6, 4), Color.Gray));
+                Assert.True(Near(clear.GetPixel(15, 4), Color.DarkGray));
+                Assert.True(Near(opaque.GetPixel(6, 4), BBTheme.Theme.UIBackgroundColor));
+                Assert.True(Near(opaque.GetPixel(15, 4), BBTheme.Theme.UIBackgroundColor));
+                Assert.True(Near(selected.GetPixel(6, 4), BBTheme.Theme.ItemFocusedColor));
+            }
+        }
+    }
+}
