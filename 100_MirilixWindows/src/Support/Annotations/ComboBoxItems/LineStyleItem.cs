@@ -6,6 +6,7 @@ using DradeZa.Annotations;
 using DradeZa.Util;
 using Mirilix.Utilities.GUI.Support;
 using Mirilix.Framework.Redline.Support;
+using Mirilix.Redline.Support.Annotations.ComboBoxItems;
 
 namespace Mirilix.Windows.Support.Annotations.ComboBoxItems
 {

@@ -5,6 +5,7 @@ using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphicsWin.GDI;
 using Mirilix.Types.Core.Enums;
 using Mirilix.Types.Core.Interfaces;
+using Mirilix.Redline.Support.Annotations.ComboBoxItems;
 using Mirilix.Windows.Support.Annotations.ComboBoxItems.LineStyle;
 using static Mirilix.Windows.UI.Themes.BBTheme;
 using System;
