@@ -11,14 +11,6 @@ namespace Mirilix.Redline.Support.Annotations.ComboBoxItems
         {
         }
 
-        /// <summary>
-        /// Whether the item can be picked; items that cannot (headers, disabled entries) say so.
-        /// </summary>
-        public virtual bool Selectable
-        {
-            get { return true; }
-        }
-
         public abstract void DrawItem(DrawItemEventArgs e);
     }
 }
