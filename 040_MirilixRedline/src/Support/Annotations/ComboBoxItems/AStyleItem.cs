@@ -11,6 +11,6 @@ namespace Mirilix.Redline.Support.Annotations.ComboBoxItems
         {
         }
 
-        internal abstract void DrawItem(DrawItemEventArgs e);
+        public abstract void DrawItem(DrawItemEventArgs e);
     }
 }

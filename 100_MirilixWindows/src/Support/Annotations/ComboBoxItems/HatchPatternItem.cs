@@ -3,6 +3,7 @@ using System.Windows.Forms;
 using Mirilix.Core.Localization;
 using DradeZa.PDFGraphics.ColorSpace.Patterns.Hatch;
 using Mirilix.Windows.Tabs.PropertyPanels.Hatch.HatchSet;
+using Mirilix.Redline.Support.Annotations.ComboBoxItems;
 using Mirilix.Windows.UI.Themes;
 using System.Drawing;
 
@@ -65,12 +66,12 @@ namespace Mirilix.Windows.Support.Annotations.ComboBoxItems
         /// <summary>
         /// Headers can never be selected, whatever IsEnabled says.
         /// </summary>
-        internal override bool Selectable => m_eType != StringTypeEnu.Header && IsEnabled;
+        public override bool Selectable => m_eType != StringTypeEnu.Header && IsEnabled;
 
         /// <summary>
         /// Draw the item as per the Win Forms style
         /// </summary>
-        internal override void DrawItem(DrawItemEventArgs e)
+        public override void DrawItem(DrawItemEventArgs e)
         {
             DrawItem(e, false);
         }

@@ -6,6 +6,7 @@ using DradeZa.Annotations;
 using DradeZa.Util;
 using Mirilix.Utilities.GUI.Support;
 using Mirilix.Framework.Redline.Support;
+using Mirilix.Redline.Support.Annotations.ComboBoxItems;
 
 namespace Mirilix.Windows.Support.Annotations.ComboBoxItems
 {
@@ -75,7 +76,7 @@ namespace Mirilix.Windows.Support.Annotations.ComboBoxItems
         /// Draws our item into the Graphics object with colors matching the theme
         /// </summary>
         /// <param name="e"></param>
-        internal override void DrawItem(DrawItemEventArgs e)
+        public override void DrawItem(DrawItemEventArgs e)
         {
             DrawItem(e, false);
         }
