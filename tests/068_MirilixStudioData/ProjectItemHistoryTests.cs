@@ -26,13 +26,6 @@ namespace Mirilix.Tests.StudioData
     /// </summary>
     public class ProjectItemHistoryTests
     {
-        public ProjectItemHistoryTests()
-        {
-            // Under Mono a transaction left ambient on the thread by an earlier run that stopped inside a scope
-            // would be joined by this test's operations: each test starts with none.
-            System.Transactions.Transaction.Current = null;
-        }
-
         private class ListSet<T> : DbSet<T>, IQueryable<T> where T : class
         {
             private readonly IQueryable<T> items;

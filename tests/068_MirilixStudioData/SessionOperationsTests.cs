@@ -26,13 +26,6 @@ namespace Mirilix.Tests.StudioData
     /// </summary>
     public class SessionOperationsTests
     {
-        public SessionOperationsTests()
-        {
-            // Under Mono a transaction left ambient on the thread by an earlier run that stopped inside a scope
-            // would be joined by this test's operations: each test starts with none.
-            System.Transactions.Transaction.Current = null;
-        }
-
         // A table held in a list: rows added and removed stay in the list.
         private class ListSet<T> : DbSet<T>, IQueryable<T> where T : class
         {

@@ -26,13 +26,6 @@ namespace Mirilix.Tests.StudioData
     /// </summary>
     public class StudioOperationsTests
     {
-        public StudioOperationsTests()
-        {
-            // Under Mono a transaction left ambient on the thread by an earlier run that stopped inside a scope
-            // would be joined by this test's operations: each test starts with none.
-            System.Transactions.Transaction.Current = null;
-        }
-
         // An in-memory set in place of a table: the context's sets are virtual for this.
         private class ListSet<T> : DbSet<T>, IQueryable<T> where T : class
         {

@@ -22,13 +22,6 @@ namespace Mirilix.Tests.StudioPortal
     [Collection("Portal undelete")]
     public class PortalUnDeleteTests
     {
-        public PortalUnDeleteTests()
-        {
-            // Under Mono a transaction left ambient on the thread by an earlier run that stopped inside a scope
-            // would be joined by this test's operations: each test starts with none.
-            System.Transactions.Transaction.Current = null;
-        }
-
         static readonly FieldInfo CachedSettings = typeof(Mirilix.Studio.Settings).GetField("_system_settings", BindingFlags.Static | BindingFlags.NonPublic);
 
         private class ItemTable : Controls_projectitemundeletetable

@@ -20,13 +20,6 @@ namespace Mirilix.Tests.StudioAdminPortal
     /// under each mode.</summary>
     public class AdminPortalDefaultPermissionsTests
     {
-        public AdminPortalDefaultPermissionsTests()
-        {
-            // Under Mono a transaction left ambient on the thread by an earlier run that stopped inside a scope
-            // would be joined by this test's operations: each test starts with none.
-            System.Transactions.Transaction.Current = null;
-        }
-
         private class ListSet<T> : DbSet<T>, IQueryable<T> where T : class
         {
             public readonly List<T> Items = new List<T>();

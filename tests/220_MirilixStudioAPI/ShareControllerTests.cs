@@ -21,13 +21,6 @@ namespace Mirilix.Tests.CollabWebApi
     /// </summary>
     public class ShareControllerTests
     {
-        public ShareControllerTests()
-        {
-            // Under Mono a transaction left ambient on the thread by an earlier run that stopped inside a scope
-            // would be joined by this test's operations: each test starts with none.
-            System.Transactions.Transaction.Current = null;
-        }
-
         // Signs the request in as the given user, as the server's authentication does before the controllers.
         private class SignIn : DelegatingHandler
         {

@@ -21,13 +21,6 @@ namespace Mirilix.Tests.CollabWebApi
     /// </summary>
     public class StudioApiControllersTests
     {
-        public StudioApiControllersTests()
-        {
-            // Under Mono a transaction left ambient on the thread by an earlier run that stopped inside a scope
-            // would be joined by this test's operations: each test starts with none.
-            System.Transactions.Transaction.Current = null;
-        }
-
         private class SignIn : DelegatingHandler
         {
             private readonly string email;
