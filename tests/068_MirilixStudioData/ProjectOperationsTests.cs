@@ -7,7 +7,6 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Reflection;
 using System.Security.Principal;
-using System.Transactions;
 using Mirilix.Core.Utilities.Collaboration;
 using Mirilix.Studio.Data;
 using Mirilix.Studio.Data.EntityModel;
@@ -20,16 +19,9 @@ namespace Mirilix.Tests.StudioData
     /// A project's creation behind the client check, the administrator's undelete of a whole project or of a deleted subtree, and the folder creation the undelete
     /// uses, over a context whose tables are lists in memory. The stored procedures that look up a path and undelete
     /// a subtree answer from the test; the folder permission cache reset is a SQL command, where a run stops.
-    /// Under Mono the transaction of a scope left by that stop can stay ambient on the thread, so each run
-    /// starts, and each test ends, with none.
     /// </summary>
-    public class ProjectOperationsTests : IDisposable
+    public class ProjectOperationsTests
     {
-        public void Dispose()
-        {
-            Transaction.Current = null;
-        }
-
         private class ListSet<T> : DbSet<T>, IQueryable<T> where T : class
         {
             public readonly List<T> Rows;
@@ -93,7 +85,6 @@ namespace Mirilix.Tests.StudioData
 
         private static int Refusal(Action work)
         {
-            Transaction.Current = null;
             return Assert.Throws<StudioException>(work).ErrorCode;
         }
 
