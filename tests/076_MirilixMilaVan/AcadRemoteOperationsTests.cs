@@ -28,8 +28,24 @@ namespace Mirilix.Tests.MilaVan
             private static Wire.HyperLinkData Link(string url, bool model) => new Wire.HyperLinkData { URL = url, IsOnModelSpace = model, LowerLeft = new System.Drawing.PointF(1, 2), UpperRight = new System.Drawing.PointF(3, 4) };
         }
 
+        // Mono's WCF client leaves a completed TransactionScope ambient on the calling thread, which a later
+        // test's transactions on that thread would meet: the calls run on a thread of their own.
         [Fact]
         public void Hyperlinks_ComeFromTheAcadSide_ByLayoutOrAll()
+        {
+            Exception failure = null;
+            var thread = new System.Threading.Thread(() =>
+            {
+                try { AskTheAcadSide(); }
+                catch (Exception e) { failure = e; }
+            });
+            thread.Start();
+            thread.Join();
+            if (failure != null)
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(failure).Throw();
+        }
+
+        private static void AskTheAcadSide()
         {
             var address = new Uri($"http://127.0.0.1:{Loopback.FreePort()}/AcadService");
             var acad = new HostSide();
