@@ -95,7 +95,7 @@ namespace Mirilix.Studio.Data
             }
 
             // Either AddContent or ManageContent is enough.
-            if (!StudioUtilities.UserMeetsAnyProjectPermissions(this.DbContext, user, project, ProjectPermissionType.AddItems, ProjectPermissionType.ManageContent))
+            if (!StudioUtilities.UserMeetsAnyProjectPermissions(this.DbContext, user, project, ProjectPermissionType.AddItems, ProjectPermissionType.CreateContent))
             {
                 throw new StudioException(16000);
             }
@@ -105,7 +105,7 @@ namespace Mirilix.Studio.Data
 
             // Reading the source file needs CheckOut on its folder; all permission failures share
             // error 16000.
-            if(!StudioUtilities.UserMeetsProjectFolderPermissions(this.DbContext, user, project, projectItem.ProjectItemID, ProjectFolderPermissionLevel.CheckOut))
+            if(!StudioUtilities.UserMeetsProjectFolderPermissions(this.DbContext, user, project, projectItem.ProjectItemID, ProjectFolderPermissionLevel.ReadWrite))
             {
                 throw new StudioException(16000);
             }
@@ -130,10 +130,10 @@ namespace Mirilix.Studio.Data
             // NotSupportedException.
             switch (originalProjectItem.Project.ContentHost)
             {
-                case ContentHostTypes.S3:
+                case Strings.ProjectContentHost.S3:
                     CopyProjectFileS3(originalProjectItem, userID);
                     break;
-                case ContentHostTypes.FileSystem:
+                case Strings.ProjectContentHost.DB:
                     CopyProjectFileFileSystem(originalProjectItem, userID);
                     break;
                 default:
@@ -163,7 +163,7 @@ namespace Mirilix.Studio.Data
                                                                   Request.DestinationFolderID, 
                                                                   Request.NewFileName, 
                                                                   false, 
-                                                                  (int)ProjectItemType.File,
+                                                                  (int)ProjectItemStatus.Active,
                                                                   userID).FirstOrDefault();
                 // The procedure returning no row is reported as 99997.
                 if (projectItem == null)
@@ -189,7 +189,7 @@ namespace Mirilix.Studio.Data
                                               {
                                                   ProjectItem = projectItem,
                                                   UserID = userID,
-                                                  OperationType = (int)ProjectOperationType.Create,
+                                                  OperationType = (int)ProjectItemOperationType.Copy,
                                                   Comment = CopyProjectFileFileSystemComment(this.DbContext, originalFilePath, newFilePath)
                                               });
 

@@ -257,6 +257,23 @@ namespace Mirilix.Studio.Data
             return projectBytes + sessionBytes;
         }
 
+        /// <summary>
+        /// Refuses a new file name that a PDF file of the folder already has, so a copy never
+        /// takes the place of a PDF standing there.
+        /// </summary>
+        public static void ThrowExceptionIfFileNameMatchesLinkedPdf(StudioDbContext dbContext, int folderID, String fileName)
+        {
+            var folder = dbContext.ProjectItems.Where(pi => pi.ProjectItemID == folderID).FirstOrDefault();
+            if (folder == null)
+                throw new StudioException(CErrorCodes.ERROR_C_PROJECT_INVALID_ITEM);
+
+            var folderPath = GetProjectItemPath(dbContext, folderID) ?? String.Empty;
+            var filePath = folderPath.EndsWith(ProjectItem.FOLDER_SEPARATOR) ? folderPath + fileName : folderPath + ProjectItem.FOLDER_SEPARATOR + fileName;
+            var standing = dbContext.uspGetProjectItemFromPath(folder.ProjectID, filePath).FirstOrDefault();
+            if (standing != null && !standing.IsFolder && standing.Name.EndsWith(".pdf", StringComparison.OrdinalIgnoreCase))
+                throw new StudioException(CErrorCodes.ERROR_C_PROJECT_ITEM_DUPLICATE_NAME);
+        }
+
         public static String GetProjectItemPath(StudioDbContext dbContext, int projectItemID)
         {
             System.Data.Entity.Core.Objects.ObjectParameter folderPathParam = new System.Data.Entity.Core.Objects.ObjectParameter("projectItemPath", typeof(string));

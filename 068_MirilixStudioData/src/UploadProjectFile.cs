@@ -52,7 +52,7 @@ namespace Mirilix.Studio.Data
                 throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             // Either the plan room or the mobile permission is sufficient; the user does not need
             // both.
-            if (!StudioUtilities.UserMeetsAnyProjectPermissions(DbContext, user, project, ProjectPermissionType.ProjectPlanRoom, ProjectPermissionType.ProjectMobile))
+            if (!StudioUtilities.UserMeetsAnyProjectPermissions(DbContext, user, project, ProjectPermissionType.AddItems, ProjectPermissionType.CreateContent))
                 throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             
             // Write access to the target folder (ReadAddEdit) is required in addition to the
@@ -78,13 +78,13 @@ namespace Mirilix.Studio.Data
                                                              Request.DestinationFolderID,
                                                              Request.FileName,
                                                              false,
-                                                             ProjectItemStatus.AsUploaded,
+                                                             ProjectItemStatus.Active,
                                                              user.UserID);
                 // The CRC comes from the client and is stored without being checked against Blob.
                 var projectContent = new ProjectItemContent { Blob = Request.Blob, CRC = Request.CRC };
                 item.ProjectItemContent = projectContent;
 
-                var history = new ProjectItemHistory { ProjectItem = item, User = user, OperationType = (int)ProjectHistoryActionType.Created, Comment = Request.Comment };
+                var history = new ProjectItemHistory { ProjectItem = item, User = user, OperationType = (int)ProjectItemOperationType.Add, Comment = Request.Comment };
                 DbContext.ProjectItemHistories.Add(history);
                 // Saving fills in the generated ProjectItemID, which is returned below; reading it
                 // before SaveChanges would give the default value.
@@ -160,7 +160,7 @@ namespace Mirilix.Studio.Data
             Project project = StudioUtilities.GetProject(DbContext, Request.PublicProjectID);
             if (!StudioUtilities.UserHasAccessToProject(DbContext, user, project))
                 throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
-            if (!StudioUtilities.UserMeetsAnyProjectPermissions(DbContext, user, project, ProjectPermissionType.ProjectPlanRoom, ProjectPermissionType.ProjectMobile))
+            if (!StudioUtilities.UserMeetsAnyProjectPermissions(DbContext, user, project, ProjectPermissionType.AddItems, ProjectPermissionType.CreateContent))
                 throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 
             // Create a handle on the resulting temp directory.  And wipe that out.
@@ -219,7 +219,7 @@ namespace Mirilix.Studio.Data
             Project project = StudioUtilities.GetProject(DbContext, Request.PublicProjectID);
             if (!StudioUtilities.UserHasAccessToProject(DbContext, user, project))
                 throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
-            if (!StudioUtilities.UserMeetsAnyProjectPermissions(DbContext, user, project, ProjectPermissionType.ProjectPlanRoom, ProjectPermissionType.ProjectMobile))
+            if (!StudioUtilities.UserMeetsAnyProjectPermissions(DbContext, user, project, ProjectPermissionType.AddItems, ProjectPermissionType.CreateContent))
                 throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 
             // Handle the data.
@@ -281,7 +281,7 @@ namespace Mirilix.Studio.Data
             Project project = StudioUtilities.GetProject(DbContext, Request.PublicProjectID);
             if (!StudioUtilities.UserHasAccessToProject(DbContext, user, project))
                 throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
-            if (!StudioUtilities.UserMeetsAnyProjectPermissions(DbContext, user, project, ProjectPermissionType.ProjectPlanRoom, ProjectPermissionType.ProjectMobile))
+            if (!StudioUtilities.UserMeetsAnyProjectPermissions(DbContext, user, project, ProjectPermissionType.AddItems, ProjectPermissionType.CreateContent))
                 throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 
             // Get all of the contents of the now-stored file.
@@ -313,14 +313,14 @@ namespace Mirilix.Studio.Data
                                                                  startRequest.DestinationFolderID,
                                                                  startRequest.FileName,
                                                                  false,
-                                                                 ProjectItemStatus.AsUploaded,
+                                                                 ProjectItemStatus.Active,
                                                                  user.UserID);
                     // The CRC is stored as supplied at start; it is not compared with the
                     // assembled content here.
                     var projectContent = new ProjectItemContent { Blob = blob, CRC = startRequest.CRC };
                     item.ProjectItemContent = projectContent;
 
-                    var history = new ProjectItemHistory { ProjectItem = item, User = user, OperationType = (int)ProjectHistoryActionType.Created, Comment = startRequest.Comment };
+                    var history = new ProjectItemHistory { ProjectItem = item, User = user, OperationType = (int)ProjectItemOperationType.Add, Comment = startRequest.Comment };
                     DbContext.ProjectItemHistories.Add(history);
                     DbContext.SaveChanges(); // update database
                     scope.Complete();
@@ -385,7 +385,7 @@ namespace Mirilix.Studio.Data
 
             if (!StudioUtilities.UserHasAccessToProject(DbContext, user, project))
                 throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
-            if (!StudioUtilities.UserMeetsAnyProjectPermissions(DbContext, user, project, ProjectPermissionType.ProjectPlanRoom, ProjectPermissionType.ProjectMobile))
+            if (!StudioUtilities.UserMeetsAnyProjectPermissions(DbContext, user, project, ProjectPermissionType.AddItems, ProjectPermissionType.CreateContent))
                 throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
             if (!StudioUtilities.UserMeetsProjectFolderPermissions(DbContext, user, project, Request.DestinationFolderID, ProjectFolderPermissionLevel.ReadWrite))
                 throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);

@@ -279,11 +279,11 @@ namespace Mirilix.Studio.Data
 
             // Either add-document permission is enough; the user does not need both.
             if (!StudioUtilities.UserMeetsAnyProjectPermissions(this.DbContext, user, project,
-                ProjectPermissionType.AddProjectEditDocument, ProjectPermissionType.AddProjectReadOnlyDocument))
+                ProjectPermissionType.AddItems, ProjectPermissionType.CreateContent))
                 throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 
             if (!StudioUtilities.UserMeetsProjectFolderPermissions(this.DbContext, user, project, this.Request.DestinationFolderID,
-                ProjectFolderPermissionLevel.SubmitComments))
+                ProjectFolderPermissionLevel.ReadWrite))
                 throw new StudioException(CErrorCodes.ERROR_C_PERMISSION_DENIED);
 
             // Activity is recorded once the permission checks pass, so it is noted even if the
@@ -347,7 +347,7 @@ namespace Mirilix.Studio.Data
                     {
                         ProjectItem = projectItem,
                         User = user,
-                        OperationType = (int)ProjectItemHistoryOperationType.Upload,
+                        OperationType = (int)ProjectItemOperationType.Add,
                         Comment = this.Request.Comment
                     };
                     this.DbContext.ProjectItemHistories.Add(projectItemHistory);

@@ -64,6 +64,18 @@ namespace Mirilix.Tests.StudioData
                 looked.Add(path);
                 return paths.ContainsKey(path) ? new Answer(paths[path]) : new Answer();
             }
+            public Dictionary<int, string> itemPaths = new Dictionary<int, string>();
+            public List<object[]> created = new List<object[]>();
+            public override int uspGetProjectItemPath(int? projectItemID, ObjectParameter path)
+            {
+                path.Value = itemPaths[projectItemID.Value];
+                return 0;
+            }
+            public override ObjectResult<ProjectItem> uspCreateProjectItem(int? projectID, int? parentItemID, string name, bool? isFolder, int? status, int? uploaderID)
+            {
+                created.Add(new object[] { projectID, parentItemID, name, isFolder, status, uploaderID });
+                return new Answer(new ProjectItem { ProjectItemID = 60, ProjectID = projectID.Value, Name = name });
+            }
             public override ObjectResult<ProjectItem> uspUnDeleteProjectSubtree(int? projectID, int? projectItemDeletedID, int? parentItemID, int? environment)
             {
                 undeleted.Add(new[] { projectID, projectItemDeletedID, parentItemID, environment });
@@ -159,6 +171,90 @@ namespace Mirilix.Tests.StudioData
             }));
             Assert.Single(context.projects.Rows);
             Assert.Equal(0, context.Saves);
+        }
+
+        private MemoryContext FolderContext()
+        {
+            var context = Context((int)ProjectStatus.Active);
+            var project = context.projects.Rows[0];
+            project.ContentHost = "DB";
+            context.items.Rows.Add(new ProjectItem { ProjectItemID = 11, ProjectID = 9, Project = project, IsFolder = true, Name = "a" });
+            context.items.Rows.Add(new ProjectItem { ProjectItemID = 13, ProjectID = 9, Project = project, Name = "plan.pdf" });
+            context.items.Rows.Add(new ProjectItem { ProjectItemID = 21, ProjectID = 8, Project = new Project { ProjectID = 8 }, IsFolder = true, Name = "x" });
+            context.itemPaths[11] = "/a";
+            context.itemPaths[13] = "/plan.pdf";
+            return context;
+        }
+
+        private static T Operation<T, TRequest>(MemoryContext context, TRequest request, User user) where T : AStudioOperation<TRequest> where TRequest : class
+        {
+            var op = (T)Activator.CreateInstance(typeof(T), new StudioOperationParams<TRequest> { Request = request, UserAgent = "Studio_Server/3.5", Identity = new GenericIdentity(user.Email) });
+            typeof(AStudioOperation<TRequest>).GetField("_dbContext", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(op, context);
+            return op;
+        }
+
+        private static object Run(object op, string method, params object[] args)
+        {
+            try { return op.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(op, args); }
+            catch (TargetInvocationException e) { throw e.InnerException; }
+        }
+
+        [Fact]
+        public void A_file_is_copied_into_a_folder_as_a_new_item_unless_a_pdf_there_has_its_name_and_the_run_stops_at_the_cache_reset()
+        {
+            var context = FolderContext();
+            var result = new CopyProjectFileAsyncResult(-1, 0, null, null);
+            var request = new BeginCopyProjectFileRequest { PublicProjectID = "P-1", ProjectItemID = 13, DestinationFolderID = 11, NewFileName = "plan copy.pdf", ClientAsyncResult = result };
+            var op = Operation<StudioOperationBeginCopyProjectFile, BeginCopyProjectFileRequest>(context, request, admin);
+
+            // On the pool thread every failure lands on the async result: here the client check, whose product names are hidden strings.
+            op.MyWaitCallback(null);
+            Assert.Equal(99995, result.ErrorCode);
+            Assert.Equal(-1, result.NewProjectItemID);
+
+            context.paths["/a/plan.pdf"] = new ProjectItem { ProjectItemID = 14, Name = "plan.pdf" };
+            Assert.Equal(CErrorCodes.ERROR_C_PROJECT_ITEM_DUPLICATE_NAME, Refusal(() => StudioUtilities.ThrowExceptionIfFileNameMatchesLinkedPdf(context, 11, "plan.pdf")));
+            StudioUtilities.ThrowExceptionIfFileNameMatchesLinkedPdf(context, 11, "plan copy.pdf");
+            Assert.Equal(new[] { "/a/plan.pdf", "/a/plan copy.pdf" }, context.looked);
+
+            // The copy of a database-held file is a new item of the destination; the cache reset after it is a SQL command.
+            Assert.ThrowsAny<Exception>(() => Run(op, "CopyProjectFile", context.items.Rows[1], admin.UserID));
+            Assert.Equal(new object[] { 9, 11, "plan copy.pdf", false, (int)ProjectItemStatus.Active, 1 }, Assert.Single(context.created));
+
+            context.projects.Rows[0].ContentHost = "FS";
+            Assert.Equal(99997, Refusal(() => Run(op, "CopyProjectFile", context.items.Rows[1], admin.UserID)));
+        }
+
+        [Fact]
+        public void A_file_is_uploaded_only_into_a_folder_of_its_project_and_its_item_is_created_before_the_cache_reset()
+        {
+            var context = FolderContext();
+            var request = new UploadProjectFileRequest { PublicProjectID = "P-1", DestinationFolderID = 21, FileName = "site.pdf", Blob = new byte[] { 1, 2 }, CRC = 7 };
+            var op = Operation<StudioOperationUploadProjectFile, UploadProjectFileRequest>(context, request, admin);
+            Assert.Equal(CErrorCodes.ERROR_C_PROJECT_INVALID_FOLDER, Refusal(() => Run(op, "UploadProjectFile")));
+            Assert.Empty(context.created);
+
+            request.DestinationFolderID = 11;
+            // Any failure after the item's creation, here the cache reset's SQL command, is reported as a SQL error.
+            Assert.Equal(CErrorCodes.ERROR_C_SQL, Refusal(() => Run(op, "UploadProjectFile")));
+            Assert.Equal(new object[] { 9, 11, "site.pdf", false, (int)ProjectItemStatus.Active, 1 }, Assert.Single(context.created));
+
+            var refused = Operation<StudioOperationUploadProjectFile, UploadProjectFileRequest>(context, request, member);
+            Assert.Equal(CErrorCodes.ERROR_C_PERMISSION_DENIED, Refusal(() => Run(refused, "UploadProjectFile")));
+        }
+
+        [Fact]
+        public void A_streamed_file_is_read_whole_and_uploaded_only_into_a_folder_of_its_project()
+        {
+            var context = FolderContext();
+            var request = new UploadProjectFileStreamRequest { PublicProjectID = "P-1", DestinationFolderID = 21, FileName = "site.pdf", CRC = 7, InputStream = new System.IO.MemoryStream(new byte[] { 1, 2, 3 }) };
+            var op = Operation<StudioOperationUploadProjectFileStream, UploadProjectFileStreamRequest>(context, request, admin);
+            Assert.Equal(CErrorCodes.ERROR_C_PROJECT_INVALID_ITEM, Refusal(() => Run(op, "ExecuteInternal")));
+            Assert.Empty(context.created);
+
+            request.DestinationFolderID = 11;
+            Assert.Equal(CErrorCodes.ERROR_C_SQL, Refusal(() => Run(op, "ExecuteInternal")));
+            Assert.Equal(new object[] { 9, 11, "site.pdf", false, (int)ProjectItemStatus.Active, 1 }, Assert.Single(context.created));
         }
     }
 }
