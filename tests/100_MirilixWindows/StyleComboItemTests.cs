@@ -7,6 +7,7 @@ using Mirilix.Tests.Framework;
 using Mirilix.Types.Core.Enums;
 using Mirilix.Windows.UI.Themes;
 using revu100::Mirilix.Windows.Support.Annotations.ComboBoxItems;
+using revu100::Mirilix.Windows.Tabs.PropertyPanels.Line;
 using Xunit;
 
 namespace Mirilix.Tests.Part100
@@ -137,6 +138,64 @@ namespace Mirilix.Tests.Part100
                 Assert.True(Near(opaque.GetPixel(15, 4), BBTheme.Theme.UIBackgroundColor));
                 Assert.True(Near(selected.GetPixel(6, 4), BBTheme.Theme.ItemFocusedColor));
             }
+        }
+
+        /// <summary>
+        /// The row of a line set that failed to load shows its message in red, centred, on white, selected or not.
+        /// </summary>
+        [Fact]
+        public void AMissingLineSetRowShowsItsMessageInRedOnWhite()
+        {
+            var item = new LineStyleItem2(new ALineSet.LineSetMissingItem(null));
+            using (Bitmap row = DrawRow(item, DrawItemState.Selected, 400, 20))
+            {
+                Assert.True(Near(row.GetPixel(2, 2), Color.White));
+                Assert.True(Ink(row, Color.White, 150, 0, 249, 19) > 0);
+                Assert.Equal(0, Ink(row, Color.White, 0, 0, 20, 19) + Ink(row, Color.White, 379, 0, 399, 19));
+                bool red = false;
+                for (int x = 150; x < 250 && !red; x++)
+                    for (int y = 0; y < 20 && !red; y++)
+                    {
+                        Color c = row.GetPixel(x, y);
+                        red = c.R > c.G + 40 && c.R > c.B + 40;
+                    }
+                Assert.True(red);
+            }
+        }
+
+        /// <summary>
+        /// A header row is drawn centred on the theme background; the Manage row draws its text in the top half and
+        /// the "click to add" hint in the bottom half.
+        /// </summary>
+        [Fact]
+        public void HeaderAndManageRowsDrawTheirText()
+        {
+            Color background = BBTheme.Theme.UIBackgroundColor;
+            using (Bitmap header = DrawRow(new LineStyleItem2("Custom", LineStyleItem2.StringTypeEnu.HeaderCustom), DrawItemState.Default, 400, 20))
+            {
+                Assert.True(Near(header.GetPixel(2, 2), background));
+                Assert.True(Ink(header, background, 150, 0, 249, 19) > 0);
+                Assert.Equal(0, Ink(header, background, 0, 0, 20, 19) + Ink(header, background, 379, 0, 399, 19));
+            }
+            using (Bitmap manage = DrawRow(new LineStyleItem2("Manage", LineStyleItem2.StringTypeEnu.Manage, false), DrawItemState.Default, 400, 40))
+            {
+                Assert.True(Near(manage.GetPixel(399, 2), background));
+                Assert.True(Ink(manage, background, 0, 0, 399, 19) > 0);
+                Assert.True(Ink(manage, background, 0, 20, 399, 39) > 0);
+            }
+        }
+
+        /// <summary>
+        /// Headers and disabled rows cannot be picked; the Manage row and a missing set's row can.
+        /// </summary>
+        [Fact]
+        public void ARowIsSelectableUnlessItIsAHeaderOrDisabled()
+        {
+            Assert.False(new LineStyleItem2("Built-in", LineStyleItem2.StringTypeEnu.HeaderBuiltIn).Selectable);
+            Assert.False(new LineStyleItem2("Custom", LineStyleItem2.StringTypeEnu.HeaderCustom).Selectable);
+            Assert.False(new LineStyleItem2("Manage", LineStyleItem2.StringTypeEnu.Manage, false).Selectable);
+            Assert.True(new LineStyleItem2("Manage", LineStyleItem2.StringTypeEnu.Manage).Selectable);
+            Assert.True(new LineStyleItem2(new ALineSet.LineSetMissingItem(null)).Selectable);
         }
     }
 }

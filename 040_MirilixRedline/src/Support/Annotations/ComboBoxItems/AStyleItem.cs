@@ -12,5 +12,10 @@ namespace Mirilix.Redline.Support.Annotations.ComboBoxItems
         }
 
         public abstract void DrawItem(DrawItemEventArgs e);
+
+        public virtual bool Selectable
+        {
+            get { return true; }
+        }
     }
 }

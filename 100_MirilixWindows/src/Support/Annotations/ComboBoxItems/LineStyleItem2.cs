@@ -8,6 +8,7 @@ using Mirilix.Types.Core.Interfaces;
 using Mirilix.Redline.Support.Annotations.ComboBoxItems;
 using Mirilix.Windows.Support.Annotations.ComboBoxItems.LineStyle;
 using static Mirilix.Windows.UI.Themes.BBTheme;
+using static Mirilix.Windows.Tabs.PropertyPanels.Line.ALineSet;
 using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
