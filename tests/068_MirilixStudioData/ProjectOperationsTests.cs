@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Data.Entity;
 using System.Data.Entity.Core.Objects;
 using System.Linq;
-using System.Linq.Expressions;
 using System.Reflection;
 using System.Security.Principal;
 using Mirilix.Core.Utilities.Collaboration;
@@ -22,19 +21,6 @@ namespace Mirilix.Tests.StudioData
     /// </summary>
     public class ProjectOperationsTests
     {
-        private class ListSet<T> : DbSet<T>, IQueryable<T> where T : class
-        {
-            public readonly List<T> Rows;
-            public ListSet(params T[] rows) { Rows = rows.ToList(); }
-            private IQueryable<T> Query { get { return Rows.AsQueryable(); } }
-            Expression IQueryable.Expression { get { return Query.Expression; } }
-            Type IQueryable.ElementType { get { return typeof(T); } }
-            IQueryProvider IQueryable.Provider { get { return Query.Provider; } }
-            IEnumerator<T> IEnumerable<T>.GetEnumerator() { return Rows.ToList().GetEnumerator(); }
-            IEnumerator IEnumerable.GetEnumerator() { return Rows.ToList().GetEnumerator(); }
-            public override T Add(T entity) { Rows.Add(entity); return entity; }
-        }
-
         private class Answer : ObjectResult<ProjectItem>
         {
             private readonly ProjectItem[] items;

@@ -1,10 +1,7 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Data.Entity;
-using System.Data.Entity.Infrastructure;
 using System.Linq;
-using System.Linq.Expressions;
 using System.Reflection;
 using System.Security.Principal;
 using Mirilix.Core.Utilities.Collaboration;
@@ -29,27 +26,15 @@ namespace Mirilix.Tests.StudioClientSDK
     /// </summary>
     public partial class SessionConnectionTests
     {
-        private class Rows<T> : DbSet<T>, IQueryable<T> where T : class
-        {
-            private readonly List<T> rows;
-            public Rows(params T[] rows) { this.rows = rows.ToList(); }
-            Expression IQueryable.Expression { get { return rows.AsQueryable().Expression; } }
-            Type IQueryable.ElementType { get { return typeof(T); } }
-            IQueryProvider IQueryable.Provider { get { return rows.AsQueryable().Provider; } }
-            IEnumerator<T> IEnumerable<T>.GetEnumerator() { return rows.GetEnumerator(); }
-            IEnumerator IEnumerable.GetEnumerator() { return rows.GetEnumerator(); }
-            public override DbQuery<T> AsNoTracking() { return this; }
-        }
-
         private class PageContext : StudioDbContext
         {
-            public Rows<User> users;
-            public Rows<Document> documents;
-            public Rows<Markup> markups;
+            public StudioData.ListSet<User> users;
+            public StudioData.ListSet<Document> documents;
+            public StudioData.ListSet<Markup> markups;
             public override DbSet<User> Users { get { return users; } set { } }
             public override DbSet<Document> Documents { get { return documents; } set { } }
             public override DbSet<Markup> Markups { get { return markups; } set { } }
-            public override DbSet<SessionRestrictedUser> SessionRestrictedUsers { get { return new Rows<SessionRestrictedUser>(); } set { } }
+            public override DbSet<SessionRestrictedUser> SessionRestrictedUsers { get { return new StudioData.ListSet<SessionRestrictedUser>(); } set { } }
         }
 
         /// <summary>The server's markup page for a GET documents/{id}/markups?fromID=..., as its controller asks the data layer.</summary>
@@ -72,9 +57,9 @@ namespace Mirilix.Tests.StudioClientSDK
             Func<int, Markup> markup = id => new Markup { MarkupID = id, DocumentID = 7, Document = document, Session = session, SessionID = 3, UserID = 1, Status = MarkupStatus.Active, Blob = new byte[] { (byte)id }, CRC = "c" + id, Type = "Square" };
             var context = new PageContext
             {
-                users = new Rows<User>(new User { UserID = 1, Email = "ann@x" }),
-                documents = new Rows<Document>(document),
-                markups = new Rows<Markup>(markup(11), markup(12), markup(13), markup(14))
+                users = new StudioData.ListSet<User>(new User { UserID = 1, Email = "ann@x" }),
+                documents = new StudioData.ListSet<Document>(document),
+                markups = new StudioData.ListSet<Markup>(markup(11), markup(12), markup(13), markup(14))
             };
 
             using (var server = new StudioServer(r => r.Method == "GET" && r.Path.StartsWith("/api/documents/7/markups?") ? ServersMarkupPage(context, r) : null))
