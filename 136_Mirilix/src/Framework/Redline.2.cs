@@ -897,7 +897,7 @@ namespace Mirilix.Framework
         /// dot and must not be null, for example ".csv". pFileName is updated only when the user
         /// confirms. Returns false on cancel, on declined registration or on error.
         /// </summary>
-        internal bool ShowSaveAsFileDialog(string pFilter, ref string pFileName, string pExtension)
+        public bool ShowSaveAsFileDialog(string pFilter, ref string pFileName, string pExtension)
         {
             bool rIsSet = false;
 

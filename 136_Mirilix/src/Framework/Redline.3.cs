@@ -1287,6 +1287,45 @@ namespace Mirilix.Framework
         }
 
         /// <summary>
+        /// Refresh the views that show the given document.
+        /// </summary>
+        /// <param name="pDoc">The document to refresh.</param>
+        /// <param name="pForceRefresh">Whether or not to unload the pages.</param>
+        public void RefreshDocument(DradeZa.Document pDoc, bool pForceRefresh)
+        {
+            if (pDoc == null)
+            {
+                return;
+            }
+            Mirilix.Core.Utilities.IMainThreadInvoker invoker = this.GetInvoker();
+            if (invoker.InvokeRequired)
+            {
+                // Marshals synchronously to the main thread, so the caller waits for the refresh.
+                invoker.Invoke(new Action(() => this.RefreshDocument(pDoc, pForceRefresh)));
+                return;
+            }
+            // Pages are unloaded and flagged for reload even while refresh is suspended. Only the
+            // canvas repaint below is skipped.
+            if (pForceRefresh)
+            {
+                pDoc.DocCatalog.Pages.Unload();
+                foreach (DradeZa.Page page in pDoc.DocCatalog.Pages)
+                {
+                    page.OnReloadRequired();
+                }
+            }
+            if (this.Suspended)
+            {
+                return;
+            }
+            foreach (DocumentView documentView in this.DocumentViews.Where(dv => dv.DocumentContext?.Document == pDoc))
+            {
+                documentView.DocumentCanvas.Refresh(true);
+            }
+            this.RefreshDisplay();
+        }
+
+        /// <summary>
         /// Refresh the display.
         /// </summary>
         /// <param name="pForceRefresh">Whether or not to unload the pages.</param>

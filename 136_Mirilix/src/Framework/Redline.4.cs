@@ -261,7 +261,7 @@ namespace Mirilix.Framework
         /// <summary>
         /// Gets a pointer to the parent redline window object.
         /// </summary>
-        public IWin32Window ParentWindow => this._container.ParentWindow;
+        public virtual IWin32Window ParentWindow => this._container.ParentWindow;
 
         /// <summary>
         /// Gets a flag that indicates whether the container's parent window has a valid handle.
@@ -272,7 +272,7 @@ namespace Mirilix.Framework
         /// Gets the MainThreadInvoker.
         /// </summary>
         /// <returns>The MainThreadInvoker.</returns>
-        public IMainThreadInvoker GetInvoker() => this._container.GetInvoker();
+        public virtual IMainThreadInvoker GetInvoker() => this._container.GetInvoker();
 
         /// <summary>
         /// Gets the control within the Redline weindow that currently has focus.
@@ -302,10 +302,39 @@ namespace Mirilix.Framework
         /// <param name="pDockSide">The position where the dock tab will be docked.</param>
         /// <param name="pFirst">if set to <c>true</c> the tab is added first.</param>
         /// <param name="pUncollapse">if set to <c>true</c> the immediate parent container will be uncollapsed.</param>
-        public void AddDockTab(DockTab pDockTab, DockSideEnu pDockSide, bool pFirst, bool pUncollapse)
+        public virtual void AddDockTab(DockTab pDockTab, DockSideEnu pDockSide, bool pFirst, bool pUncollapse)
         {
             this._container.AddDockTab(pDockTab, pDockSide, pFirst, pUncollapse);
         }
+
+        /// <summary>
+        /// Gets or sets the text of the status bar.
+        /// </summary>
+        public virtual string StatusMessage
+        {
+            get => this._container.StatusMessage;
+            set => this._container.StatusMessage = value;
+        }
+
+        /// <summary>
+        /// Gets the document of the active package, or null when no package is in view.
+        /// </summary>
+        public virtual Document ActivePackage => this._container.ActivePackage;
+
+        /// <summary>
+        /// Gets whether the application is in view mode.
+        /// </summary>
+        public virtual bool IsInViewMode => DradeZa.Security.DocSecurityFlags.IsInViewMode;
+
+        /// <summary>
+        /// Registers the features of the application.
+        /// </summary>
+        public virtual AFeatures RegisterFeatures() => this._container.RegisterFeatures();
+
+        /// <summary>
+        /// Registers the dock tabs of the application.
+        /// </summary>
+        public virtual ADockTabs RegisterDockTabs() => this._container.RegisterDockTabs();
 
         public void ShowPreferences()
         {

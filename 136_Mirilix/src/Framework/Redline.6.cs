@@ -268,9 +268,22 @@ namespace Mirilix.Framework
             _bRegLoaded = true;
         }
 
+        /// <summary>
+        /// Creates the one and only redline for a derived class that is its own container. The
+        /// derived class then runs OnInitialize and OnInitialize_part2.
+        /// </summary>
+        protected Redline() : this(null)
+        {
+            LoadRegistrationData(_container.ProductCodes);
+        }
+
         /// <remarks>This is private, so we do not accidentally expose the reference to the
         /// container, which is a winform.</remarks>
         private Redline(IRedlineContainer pContainer) {
+            if (pContainer == null) {
+                _core = this;
+                pContainer = (IRedlineContainer)this;
+            }
             //doing this early so we can use resources in constructors for Resources names
 
             this.InitializeFactory(pContainer);
@@ -371,6 +384,20 @@ namespace Mirilix.Framework
         /// </summary>
         private void CreateManagers()
         {
+            OnInitialize();
+
+            // The container is initialized only after features and dock tabs are registered, so it
+            // can use them.
+            _container.OnInitialize();
+
+            OnInitialize_part2();
+        }
+
+        /// <summary>
+        /// Creates the first managers and registers the interactions, features and dock tabs.
+        /// </summary>
+        protected virtual void OnInitialize()
+        {
             // always create this temp document here for any situation that may need it
             _tmpDoc       = Documents.CreateTempDocument("Filename.pdf");
             // The temp document and annotation list are created first, because the TempPage and
@@ -387,11 +414,13 @@ namespace Mirilix.Framework
             this.RegisterInteractions();
             mFeatures = _container.RegisterFeatures();
             _dockTabs    = _container.RegisterDockTabs();
+        }
 
-            // The container is initialized only after features and dock tabs are registered, so it
-            // can use them.
-            _container.OnInitialize();
-
+        /// <summary>
+        /// Creates the remaining managers and loads the preferences.
+        /// </summary>
+        protected virtual void OnInitialize_part2()
+        {
             // Dock tabs get their post-load step only after the container has finished
             // initializing.
             _dockTabs.ProcessPostContainerLoaded();

@@ -746,7 +746,7 @@ namespace Mirilix.Framework
         /// <summary>
         /// Signal widgets that wish to know when the document structure (sequences, flags, actions) has changed.
         /// </summary>
-        internal void DoDocumentStructureChanged()
+        public void DoDocumentStructureChanged()
         {
             if (_bClosing)
             {

@@ -592,7 +592,7 @@ namespace Mirilix.Framework
         /// DradeZa.Document -  the Document object to be activated.
         /// </summary>
         /// <param name="pDocument"></param>
-        public void ActivateDocument(Document pDocument)
+        public virtual void ActivateDocument(Document pDocument)
         {
             _container.ActivateDocument(pDocument);
         }
@@ -602,17 +602,17 @@ namespace Mirilix.Framework
         /// </summary>
         /// <param name="pDocument"></param>
         /// <param name="pFocus"></param>
-        public void ActivateDocument(Document pDocument, bool pFocus)
+        public virtual void ActivateDocument(Document pDocument, bool pFocus)
         {
             _container.ActivateDocument(pDocument, pFocus);
         }
 
-        public void ActivateDocumentContext(Mirilix.Framework.View.DocumentContext pDocumentContext, bool pFocus)
+        public virtual void ActivateDocumentContext(Mirilix.Framework.View.DocumentContext pDocumentContext, bool pFocus)
         {
             _container.ActivateDocumentContext(pDocumentContext, pFocus);
         }
 
-        public Mirilix.Framework.View.DocumentView ActiveDocumentView
+        public virtual Mirilix.Framework.View.DocumentView ActiveDocumentView
         {
             get
             {
@@ -620,19 +620,19 @@ namespace Mirilix.Framework
             }
         }
 
-        public IEnumerable<Mirilix.Framework.View.DocumentView> DocumentViews { get { return _container.DocumentViews; } }
+        public virtual IEnumerable<Mirilix.Framework.View.DocumentView> DocumentViews { get { return _container.DocumentViews; } }
 
-        public void DoActivate(Mirilix.Framework.View.DocumentView pDocumentView)
+        public virtual void DoActivate(Mirilix.Framework.View.DocumentView pDocumentView)
         {
             _container.DoActivate(pDocumentView);
         }
 
-        public List<Document> GetDocuments()
+        public virtual List<Document> GetDocuments()
         {
             return _container.GetDocuments();
         }
 
-        public Mirilix.Framework.View.DocumentContext ActiveDocumentContext
+        public virtual Mirilix.Framework.View.DocumentContext ActiveDocumentContext
         {
             get
             {
@@ -642,15 +642,15 @@ namespace Mirilix.Framework
                 return _container.ActiveDocumentContext;
             }
         }
-        public List<Mirilix.Framework.View.DocumentContext> GetDocumentContexts(Document pDocument)
+        public virtual List<Mirilix.Framework.View.DocumentContext> GetDocumentContexts(Document pDocument)
         {
             return _container.GetDocumentContexts(pDocument);
         }
-        public List<Mirilix.Framework.View.DocumentContext> GetInactiveDocumentContexts(Document pDocument)
+        public virtual List<Mirilix.Framework.View.DocumentContext> GetInactiveDocumentContexts(Document pDocument)
         {
             return _container.GetInactiveDocumentContexts(pDocument);
         }
-        public Mirilix.Framework.View.DocumentContext FindDocumentContext(Document pDoc)
+        public virtual Mirilix.Framework.View.DocumentContext FindDocumentContext(Document pDoc)
         {
             return _container.FindDocumentContext(pDoc);
         }

@@ -589,7 +589,7 @@ namespace Mirilix.Framework {
             }
         }
 
-        public void Print()
+        public virtual void Print()
         {
             //consume any input events
             if (!Core.InputManager.SetDefaultInteractionAndClearInputFlags())

@@ -157,6 +157,16 @@ namespace Mirilix.Core.Utilities.Dependencies
         WebViewState,
 
         // The preferences' document panel tracks a change of the save mode to keeping revisions under it.
-        PreferencesChanged
+        PreferencesChanged,
+
+        Export,
+        Help,
+        Desktop,
+        BatchCompare,
+        ViewTab,
+        ReplayImage,
+        MenuItem,
+        Ui,
+        Workflows
     }
 }
