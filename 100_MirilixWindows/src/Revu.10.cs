@@ -49,6 +49,7 @@ using Mirilix.Framework.Support.Preferences;
 using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
 using Mirilix.Redline;
 using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
+using IPhotoPreviewModelFactory = Mirilix.Windows.View.MarkupButtons.PhotoPreview.IPhotoPreviewModelFactory;
 
 namespace Mirilix.Windows
 {

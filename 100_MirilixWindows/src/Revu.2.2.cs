@@ -53,6 +53,7 @@ using Mirilix.Framework.Tabs;
 using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
 using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
 using DockSideEnu = Mirilix.Framework.Dock.DockSideEnu;
+using IPhotoPreviewModelFactory = Mirilix.Windows.View.MarkupButtons.PhotoPreview.IPhotoPreviewModelFactory;
 
 namespace Mirilix.Windows
 {

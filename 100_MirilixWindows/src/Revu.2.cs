@@ -48,6 +48,8 @@ using Mirilix.Framework.Tabs;
 using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
 using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 using DradeZa.OptionalContent;
+using IPhotoPreviewModelFactory = Mirilix.Windows.View.MarkupButtons.PhotoPreview.IPhotoPreviewModelFactory;
+using PhotoPreviewControl = Mirilix.Windows.View.MarkupButtons.PhotoPreview.PhotoPreviewControl;
 
 namespace Mirilix.Windows
 {

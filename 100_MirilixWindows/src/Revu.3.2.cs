@@ -62,6 +62,8 @@ using Mirilix.Framework.DMS;
 using Mirilix.Framework.Tabs;
 using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
 using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
+using AnalyticsCategory = Mirilix.Core.Utilities.Dependencies.AnalyticsCategory;
+using IPhotoPreviewModelFactory = Mirilix.Windows.View.MarkupButtons.PhotoPreview.IPhotoPreviewModelFactory;
 
 namespace Mirilix.Windows
 {

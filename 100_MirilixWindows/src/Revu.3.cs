@@ -40,6 +40,8 @@ using Mirilix.Framework.Dialogs.Markup.Summary;
 using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
 using Mirilix.Revu.Model.Core.ApplicationModel;
 using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
+using CameraDropDownMode = Mirilix.Framework.View.MarkupButtons.PhotoPreview.CameraDropDownMode;
+using IPhotoPreviewModelFactory = Mirilix.Windows.View.MarkupButtons.PhotoPreview.IPhotoPreviewModelFactory;
 
 namespace Mirilix.Windows
 {

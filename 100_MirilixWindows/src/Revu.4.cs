@@ -50,6 +50,7 @@ using Mirilix.Framework.View.Input.Select;
 using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
 using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 using GetStatusEnu = Mirilix.Framework.View.Input.Get.GetStatusEnu;
+using IPhotoPreviewModelFactory = Mirilix.Windows.View.MarkupButtons.PhotoPreview.IPhotoPreviewModelFactory;
 
 namespace Mirilix.Windows
 {

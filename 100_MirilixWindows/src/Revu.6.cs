@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Drawing;
 using System.IO;
 using System.Text;
@@ -64,13 +65,18 @@ using Mirilix.Framework.Tabs;
 using Mirilix.Framework.User;
 using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
 using Mirilix.Revu.Model.Core.ApplicationModel;
+using Mirilix.Revu.Model.Core.Interfaces.DocumentModels;
+using Mirilix.Revu.Model.PDF.Core.DocumentModels;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 using DockSideEnu = Mirilix.Framework.Dock.DockSideEnu;
+using IPhotoPreviewModelFactory = Mirilix.Windows.View.MarkupButtons.PhotoPreview.IPhotoPreviewModelFactory;
+using IUserSettings = Mirilix.Types.Core.Interfaces.IUserSettings;
 
 namespace Mirilix.Windows
 {
     using Redline = Mirilix.Framework.Redline;
 
-    public partial class Revu : Redline, IUserSettings, IParentForm, IPhotoPreviewModelFactory
+    public partial class Revu : Redline, IUserSettings, IParentForm, IPhotoPreviewModelFactory, IRefreshView
     {
         #region API and Plugins (Restricted)
         public bool DeletePages(Document pDoc, List<int> pages, out List<int> pPagesWithErrors, bool pAllowAllPages = false, bool temporaryDelete = false, bool pDeleteLabels = false, Action<double> pProgressEvent = null)
@@ -1099,6 +1105,62 @@ namespace Mirilix.Windows
         public void CancelKeyboardAccelerators()
         {
             BarManager.CancelKeyboardAccelerators();
+        }
+
+        #endregion
+
+        #region IRefreshView Members
+
+        public void DoViewRefresh(DocumentContext pDocumentContext)
+        {
+            // Only the first view showing the context is refreshed; if none shows it, nothing happens.
+            DocumentView lDocumentView = DocumentViews.FirstOrDefault(dv => dv.DocumentContext == pDocumentContext);
+            if (lDocumentView != null)
+            {
+                DoViewRefresh(lDocumentView);
+            }
+        }
+
+        public void DoViewRefresh(IEnumerable<Document> pDocuments, GraphicsUtil.RefreshFlags flags)
+        {
+            if (pDocuments == null)
+            {
+                return;
+            }
+            foreach (Document lDocument in new HashSet<Document>(pDocuments))
+            {
+                DoViewRefresh(lDocument, flags);
+            }
+        }
+
+        public void DoViewRefresh(IDocumentModel pDocument, GraphicsUtil.RefreshFlags flags)
+        {
+            if (pDocument is PDFDocumentModel lDocumentModel)
+            {
+                DoViewRefresh(lDocumentModel.GetInternalDocument(), flags);
+            }
+        }
+
+        public void DoViewRefresh(Document pDocument, GraphicsUtil.RefreshFlags flags)
+        {
+            // The framework's view refresh redraws the whole canvas, which covers every part the flags name.
+            DoViewRefresh(pDocument);
+        }
+
+        #endregion
+
+        #region Main thread
+
+        public bool InvokeRequired => GetInvoker().InvokeRequired;
+
+        public object Invoke(Delegate pDelegate, params object[] pArgs)
+        {
+            return GetInvoker().Invoke(pDelegate, pArgs);
+        }
+
+        public void BeginInvoke(Delegate pDelegate, params object[] pArgs)
+        {
+            GetInvoker().BeginInvoke(pDelegate, pArgs);
         }
 
         #endregion

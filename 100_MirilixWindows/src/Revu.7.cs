@@ -41,6 +41,9 @@ using Mirilix.Framework.DMS.WinFile;
 using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
 using Mirilix.Redline;
 using Mirilix.Framework.Dialogs;
+using IAddAnnotation = Mirilix.Windows.View.Input.Add.IAddAnnotation;
+using IPhotoPreviewModelFactory = Mirilix.Windows.View.MarkupButtons.PhotoPreview.IPhotoPreviewModelFactory;
+using IUserSettings = Mirilix.Types.Core.Interfaces.IUserSettings;
 
 namespace Mirilix.Windows
 {

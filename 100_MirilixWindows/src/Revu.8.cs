@@ -76,6 +76,7 @@ using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
 using Mirilix.Revu.Model.Core.ApplicationModel;
 using Mirilix.Windows.Utilities.UI.DropDown;
 using Mirilix.Windows.Recents;
+using IPhotoPreviewModelFactory = Mirilix.Windows.View.MarkupButtons.PhotoPreview.IPhotoPreviewModelFactory;
 
 namespace Mirilix.Windows
 {

@@ -20,6 +20,8 @@ using Mirilix.Windows.Web;
 using Mirilix.Windows.Workflows;
 using Mirilix.Framework;
 using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
+using IPhotoPreviewModelFactory = Mirilix.Windows.View.MarkupButtons.PhotoPreview.IPhotoPreviewModelFactory;
+using IUserSettings = Mirilix.Types.Core.Interfaces.IUserSettings;
 
 namespace Mirilix.Windows
 {

@@ -556,7 +556,7 @@ namespace Mirilix.Windows.Menu
 			mButtonTabs.OnKeyPressExtra += OnTabsKeyPress;
 
 			bool lReader = Revu.Application.Reader;
-			Control lToolStripContainerRef = Revu.Application.RevuControl.jcb.TopToolStripPanel;
+			Control lToolStripContainerRef = Revu.Application.RevuControl.toolStripContainer.TopToolStripPanel;
 
 			mButtonTabs.AttachGradientControls(mButtonTabs, lToolStripContainerRef);
 			mButtonBar.AttachGradientControls(mButtonTabs, lToolStripContainerRef);

@@ -43,6 +43,7 @@ using Mirilix.Framework.DMS;
 using Mirilix.Framework.Dock;
 using Mirilix.Framework.Tabs;
 using Mirilix.Framework.User;
+using DockSideEnu = Mirilix.Framework.Dock.DockSideEnu;
 
 namespace Mirilix.Windows.Menu {
     using Redline = Mirilix.Framework.Redline;
@@ -450,7 +451,7 @@ namespace Mirilix.Windows.Menu {
                 m_oLayerMenuItem.Enabled = bCanDeleteFromToolChest && !bHasReadOnlyAnnot;
                 m_oLayerMenuItem.DropDownItems.Clear();
                 if (Redline.Core.ActiveDocumentContext != null && m_oLayerMenuItem.Enabled) {
-                    var oDockTabLayers = Redline.Core.DockTabLookup["Layers"] as DockTabLayers;
+                    var oDockTabLayers = Redline.Core.DockTabs["Layers"] as DockTabLayers;
                     if (oDockTabLayers != null) {
                         // The drop-down height is set from the item height so rows line up with
                         // this menu.
@@ -487,7 +488,7 @@ namespace Mirilix.Windows.Menu {
                             // keeping the one from when the menu opened. The Tag holds the
                             // unescaped view title.
                             var strToolChestViewName = (sender as ToolStripMenuItem).Tag as string;
-                            var oToolChest = Redline.Core.DockTabLookup["Tool Chest"] as DockTabToolChest;
+                            var oToolChest = Redline.Core.DockTabs["Tool Chest"] as DockTabToolChest;
                             if (oToolChest != null) {
                                 oToolChest.ShowTab();
                                 oToolChest.AddItemToToolchest(strToolChestViewName, selectedAnnots1, false);
@@ -496,7 +497,7 @@ namespace Mirilix.Windows.Menu {
                     }
 
                 };
-                var oDockTabToolChest = Redline.Core.DockTabLookup["Tool Chest"] as DockTabToolChest;
+                var oDockTabToolChest = Redline.Core.DockTabs["Tool Chest"] as DockTabToolChest;
                 if (oDockTabToolChest != null) {
                     foreach (var oToolChestView in oDockTabToolChest.ToolChestViews) {
                         // Recents, hidden and untitled tool chest views are not offered as

@@ -1102,7 +1102,7 @@ namespace Mirilix.Windows.Profiles
             {
                 // This assumes a "Tool Chest" tab is registered. If the lookup gives no
                 // DockTabToolChest, the cast yields null and SyncNow throws.
-                var dockTool = Redline.Core.DockTabLookup["Tool Chest"] as DockTabToolChest;
+                var dockTool = Redline.Core.DockTabs["Tool Chest"] as DockTabToolChest;
 
                 dockTool.SyncNow();
             }

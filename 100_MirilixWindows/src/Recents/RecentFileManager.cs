@@ -33,6 +33,8 @@ using Mirilix.Framework.Dialogs;
 using Mirilix.Framework.Dock;
 using Mirilix.Framework.Tabs;
 using Mirilix.Framework.Tabs.PageSet;
+using DockSideEnu = Mirilix.Framework.Dock.DockSideEnu;
+using IUserSettings = Mirilix.Types.Core.Interfaces.IUserSettings;
 
 namespace Mirilix.Windows.Recents
 {
@@ -164,7 +166,7 @@ namespace Mirilix.Windows.Recents
             bool sFirstLoad = this.m_bLoadComplete;
             this.m_bLoadComplete = true;
 
-            Redline.Core.DockTabLookup["File Manager"].Refresh();
+            Redline.Core.DockTabs["File Manager"].Refresh();
 
             this.UpdateRecentFileList();
 
@@ -204,9 +206,9 @@ namespace Mirilix.Windows.Recents
 			// show recent files is on.
 			if (APreferences.Keg.StartupShowRecentFilesOnOpen && Redline.Core.Documents.Count == 0)
 			{
-				DockTabFileManager sFileManagerTab = Redline.Core.DockTabLookup["File Manager"] as DockTabFileManager;
-				var WillHideSets = Redline.Core.DockTabLookup.WillHideOtherTab("File Manager", "Sets", out DockTab sOtherSetsTab);
-				var WillHideStudio = Redline.Core.DockTabLookup.WillHideOtherTab("File Manager", "Studio", out DockTab sOtherStudioTab);
+				DockTabFileManager sFileManagerTab = Redline.Core.DockTabs["File Manager"] as DockTabFileManager;
+				var WillHideSets = Redline.Core.DockTabs.WillHideOtherTab("File Manager", "Sets", out DockTab sOtherSetsTab);
+				var WillHideStudio = Redline.Core.DockTabs.WillHideOtherTab("File Manager", "Studio", out DockTab sOtherStudioTab);
 
 				var sOtherPageSetTab = sOtherSetsTab as DockTabPageSet;
 				bool sOpenedSet = sOtherPageSetTab?.HasPageSetBEXFile() == true;
@@ -311,7 +313,7 @@ namespace Mirilix.Windows.Recents
          // through the invoker because this event can arrive outside the UI thread.
          AddOrUpdateRecentFileItemForDocument(pDocument, true, true);
          Redline.Core.GetInvoker().Invoke(
-                 new Action(() => Redline.Core.DockTabLookup["File Manager"].Refresh()));
+                 new Action(() => Redline.Core.DockTabs["File Manager"].Refresh()));
       }
 
       private void Documents_OnDocOpened(Document pDocument)
@@ -353,7 +355,7 @@ namespace Mirilix.Windows.Recents
 			   // Recorded as a save, not an open, so the open count is not increased.
 			   AddOrUpdateRecentFileItemForDocument(pDocument, false, true);
             Redline.Core.GetInvoker().Invoke(
-                 new Action(() => Redline.Core.DockTabLookup["File Manager"].Refresh()));
+                 new Action(() => Redline.Core.DockTabs["File Manager"].Refresh()));
          }
       }
       #endregion
@@ -372,7 +374,7 @@ namespace Mirilix.Windows.Recents
          {
             AddRecentFileItem(pPageSetBEXFile.DMSRemoteFileName, pPageSetBEXFile.DMSFileName, false, pOnOpen: true, pUpdateMenu: true);
             Redline.Core.GetInvoker().Invoke(
-                 new Action(() => Redline.Core.DockTabLookup["File Manager"].Refresh()));
+                 new Action(() => Redline.Core.DockTabs["File Manager"].Refresh()));
          }
       }
 
@@ -386,7 +388,7 @@ namespace Mirilix.Windows.Recents
          {
             AddRecentFileItem(pPageSetBEXFile.DMSRemoteFileName, pPageSetBEXFile.DMSFileName, false, pOnOpen: false, pUpdateMenu: true);
             Redline.Core.GetInvoker().Invoke(
-                 new Action(() => Redline.Core.DockTabLookup["File Manager"].Refresh()));
+                 new Action(() => Redline.Core.DockTabs["File Manager"].Refresh()));
          }
       }
       #endregion
@@ -1136,7 +1138,7 @@ namespace Mirilix.Windows.Recents
       {
          try
          {
-				(Redline.Core.DockTabLookup["File Manager"] as DockTabFileManager).ResetPreviewForOpen(pRecentItem.FullPath);
+				(Redline.Core.DockTabs["File Manager"] as DockTabFileManager).ResetPreviewForOpen(pRecentItem.FullPath);
 				var rawPath = pRecentItem.FullPath;
 				var displayPath = pRecentItem.FullPathSimple;
 
@@ -1148,7 +1150,7 @@ namespace Mirilix.Windows.Recents
 				if (!String.IsNullOrEmpty(displayPath) && System.IO.Path.GetExtension(displayPath).ToLower() == ".bex")
 				{
 					bool sRetVal = false;
-					DockTabPageSet sPageSetDock = Redline.Core.DockTabLookup["Sets"] as DockTabPageSet;
+					DockTabPageSet sPageSetDock = Redline.Core.DockTabs["Sets"] as DockTabPageSet;
 
 					if (sPageSetDock == null) return false;
 
@@ -1373,7 +1375,7 @@ namespace Mirilix.Windows.Recents
             {
                m_oRIPinnedFolder = null;
             }
-            Redline.Core.DockTabLookup["File Manager"].Refresh();
+            Redline.Core.DockTabs["File Manager"].Refresh();
 
             return true;
          }
@@ -1523,7 +1525,7 @@ namespace Mirilix.Windows.Recents
                   this.m_oRIList = null;
                }
 
-               Redline.Core.DockTabLookup["File Manager"].Refresh();
+               Redline.Core.DockTabs["File Manager"].Refresh();
             }
             catch (Exception sErr)
             {

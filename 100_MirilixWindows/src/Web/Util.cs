@@ -16,7 +16,6 @@ using Mirilix.Windows.View;
 using Mirilix.Windows.DMS;
 using Mirilix.Windows.View.DocumentTab.PDFTab;
 using Mirilix.Windows.View.DocumentTab.WebTab;
-using Mirilix.Windows.Helpers;
 using Mirilix.Core.Framework;
 using System.Diagnostics;
 

@@ -159,6 +159,9 @@ namespace Mirilix.Core.Utilities.Dependencies
         // The preferences' document panel tracks a change of the save mode to keeping revisions under it.
         PreferencesChanged,
 
+        // The main program tracks under these: markup export/import (Export), help pages (Help), 3D file opens (Desktop),
+        // batch compare (BatchCompare), documents opened in a tab (ViewTab), image captures (ReplayImage), menu clicks
+        // (MenuItem), profile loads and exports (Ui) and workflow steps (Workflows).
         Export,
         Help,
         Desktop,
@@ -167,6 +170,10 @@ namespace Mirilix.Core.Utilities.Dependencies
         ReplayImage,
         MenuItem,
         Ui,
-        Workflows
+        Workflows,
+
+        // The feature search box tracks its searches and picks under the first; the dock tab menu tracks hiding a tab under the second.
+        FindToolsAndCommands,
+        Action
     }
 }

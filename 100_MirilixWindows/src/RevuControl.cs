@@ -1,0 +1,358 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+using DradeZa;
+using DradeZa.Annotations;
+using DradeZa.PDFGraphics.Rendering;
+using Mirilix.Core.Utilities.Dependencies;
+using Mirilix.Framework.Support.Frame;
+using Mirilix.Windows.Tools;
+using Mirilix.Windows.View;
+
+namespace Mirilix.Windows
+{
+    /// <summary>
+    /// The main control of the program: the tool strip container with the workspace of document tabs, the dynamic
+    /// properties bar and the status bar. Revu is built on it and keeps the layout settings (menu, status bar, full
+    /// screen, auto-hide, hover bar) here. The menu strip and full screen belong to the frame that hosts the control.
+    /// </summary>
+    public class RevuControl : UserControl
+    {
+        #region Member Variables
+
+        public ToolStripContainer toolStripContainer;
+        public StatusStrip statusStrip;
+        public ToolStripStatusLabel toolStripStatusLabelMessage;
+
+        private Revu m_oRevu;
+        private MainWorkspaceContainerControl m_oMainWorkspaceContainerControl;
+        private Panel m_oPanelDynamicProperties;
+        private bool m_bAutoHideTabs;
+        private bool m_bShowHoverBar;
+        private Form m_oShownForm;
+
+        #endregion
+
+        #region Events
+
+        /// <summary>
+        /// Raised once, when the form hosting the control is first shown.
+        /// </summary>
+        public event EventHandler OnRevuShown;
+
+        #endregion
+
+        #region ctor
+
+        public RevuControl()
+        {
+            toolStripContainer = new ToolStripContainer();
+            statusStrip = new StatusStrip();
+            toolStripStatusLabelMessage = new ToolStripStatusLabel();
+            m_oPanelDynamicProperties = new Panel();
+
+            SuspendLayout();
+            toolStripStatusLabelMessage.Name = "toolStripStatusLabelMessage";
+            toolStripStatusLabelMessage.Spring = true;
+            toolStripStatusLabelMessage.TextAlign = ContentAlignment.MiddleLeft;
+
+            statusStrip.Name = "statusStrip";
+            statusStrip.Items.Add(toolStripStatusLabelMessage);
+
+            m_oPanelDynamicProperties.Name = "panelDynamicProperties";
+            m_oPanelDynamicProperties.Dock = DockStyle.Top;
+            m_oPanelDynamicProperties.Height = 32;
+
+            toolStripContainer.Name = "toolStripContainer";
+            toolStripContainer.Dock = DockStyle.Fill;
+            toolStripContainer.ContentPanel.Controls.Add(m_oPanelDynamicProperties);
+
+            Name = "RevuControl";
+            Controls.Add(toolStripContainer);
+            Controls.Add(statusStrip);
+            ResumeLayout(false);
+            PerformLayout();
+        }
+
+        #endregion
+
+        #region Properties
+
+        public MainWorkspaceContainerControl MainWorkspaceContainerControl
+        {
+            get { return m_oMainWorkspaceContainerControl; }
+        }
+
+        /// <summary>
+        /// True once the hosting form has been shown.
+        /// </summary>
+        public bool IsShown { get; set; }
+
+        /// <summary>
+        /// The full screen state read before the form is shown; it is applied when the form is shown.
+        /// </summary>
+        public bool CachedFullScreen { get; set; }
+
+        /// <summary>
+        /// The menu strip state read before the form is shown; it is applied when the form is shown.
+        /// </summary>
+        public bool CachedMenuStripVisible { get; set; }
+
+        public bool AutoHidePanelAccess { get; set; }
+
+        /// <summary>
+        /// Hides the tab headers of every workspace until the mouse reaches them; new workspaces take the setting too.
+        /// </summary>
+        public bool AutoHideTabs
+        {
+            get { return m_bAutoHideTabs; }
+            set
+            {
+                m_bAutoHideTabs = value;
+                if (m_oMainWorkspaceContainerControl != null)
+                {
+                    foreach (WorkspaceControl control in m_oMainWorkspaceContainerControl)
+                    {
+                        control.AutoHideHeader = value;
+                    }
+                }
+            }
+        }
+
+        public HoverBar HoverBar { get; set; }
+
+        /// <summary>
+        /// The hover bar shows only while the frame is in full screen.
+        /// </summary>
+        public bool ShowHoverBar
+        {
+            get { return m_bShowHoverBar; }
+            set
+            {
+                m_bShowHoverBar = value;
+                UpdateHoverBar();
+            }
+        }
+
+        public bool MenuStripVisible
+        {
+            get
+            {
+                FormCustomFrame frame = FindForm() as FormCustomFrame;
+                return frame != null ? frame.MenuStripVisible : CachedMenuStripVisible;
+            }
+            set
+            {
+                FormCustomFrame frame = FindForm() as FormCustomFrame;
+                if (frame != null)
+                {
+                    frame.MenuStripVisible = value;
+                }
+                CachedMenuStripVisible = value;
+            }
+        }
+
+        public bool FullScreenFrame_Internal
+        {
+            get
+            {
+                FormCustomFrame frame = FindForm() as FormCustomFrame;
+                return frame != null && frame.FullScreen;
+            }
+            set
+            {
+                FormCustomFrame frame = FindForm() as FormCustomFrame;
+                if (frame != null)
+                {
+                    frame.FullScreen = value;
+                }
+                UpdateHoverBar();
+            }
+        }
+
+        #endregion
+
+        #region Initialization
+
+        /// <summary>
+        /// Builds the workspace of document tabs over the program's managers.
+        /// </summary>
+        public void DoInitializeComponent(Revu pRevu)
+        {
+            m_oRevu = pRevu;
+
+            SuspendLayout();
+            m_oMainWorkspaceContainerControl = new MainWorkspaceContainerControl(UtilitiesFactory.Worker.GetAnalytics(), pRevu, pRevu.InputManager, pRevu.DMSManager);
+            m_oMainWorkspaceContainerControl.Dock = DockStyle.Fill;
+            toolStripContainer.ContentPanel.Controls.Add(m_oMainWorkspaceContainerControl);
+            m_oMainWorkspaceContainerControl.BringToFront();
+            ResumeLayout(false);
+        }
+
+        /// <summary>
+        /// Watches for the hosting form, so the cached layout is applied and OnRevuShown raised when it is first shown.
+        /// </summary>
+        public void OnInitialize()
+        {
+            ParentChanged += RevuControl_ParentChanged;
+            RevuControl_ParentChanged(this, EventArgs.Empty);
+        }
+
+        private void RevuControl_ParentChanged(object sender, EventArgs e)
+        {
+            Form form = FindForm();
+            if (form == null || form == m_oShownForm)
+            {
+                return;
+            }
+            if (m_oShownForm != null)
+            {
+                m_oShownForm.Shown -= Form_Shown;
+            }
+            m_oShownForm = form;
+            m_oShownForm.Shown += Form_Shown;
+        }
+
+        private void Form_Shown(object sender, EventArgs e)
+        {
+            m_oShownForm.Shown -= Form_Shown;
+            MenuStripVisible = CachedMenuStripVisible;
+            if (CachedFullScreen)
+            {
+                FullScreenFrame_Internal = true;
+            }
+            IsShown = true;
+            OnRevuShown?.Invoke(this, EventArgs.Empty);
+        }
+
+        #endregion
+
+        #region Methods
+
+        public void Activate()
+        {
+            FindForm()?.Activate();
+        }
+
+        public void SetShowHoverBar(bool pShowHoverBar)
+        {
+            m_bShowHoverBar = pShowHoverBar;
+        }
+
+        public void SetDynamicToolbarVisible(bool pVisible)
+        {
+            m_oPanelDynamicProperties.Visible = pVisible;
+        }
+
+        public bool IsDynamicPropertiesVisible()
+        {
+            return m_oPanelDynamicProperties.Visible;
+        }
+
+        public void DoRefreshDisplay()
+        {
+            statusStrip.Invalidate();
+            m_oMainWorkspaceContainerControl?.Invalidate(true);
+        }
+
+        public void UpdateStatusMessage(string pStatus)
+        {
+            if (InvokeRequired)
+            {
+                BeginInvoke(new Action<string>(UpdateStatusMessage), pStatus);
+                return;
+            }
+            toolStripStatusLabelMessage.Text = pStatus;
+        }
+
+        public void WaitCursor()
+        {
+            UseWaitCursor = true;
+            Cursor.Current = Cursors.WaitCursor;
+        }
+
+        public void ResetCursorToDefault()
+        {
+            UseWaitCursor = false;
+            Cursor.Current = Cursors.Default;
+        }
+
+        /// <summary>
+        /// A revision item of the revert menu: its Tag holds the revision the active document goes back to.
+        /// </summary>
+        public void revertToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            ToolStripItem item = sender as ToolStripItem;
+            if (item != null && item.Tag is int)
+            {
+                m_oRevu.Revert((int)item.Tag);
+            }
+        }
+
+        private void UpdateHoverBar()
+        {
+            if (m_bShowHoverBar && FullScreenFrame_Internal)
+            {
+                if (HoverBar == null)
+                {
+                    HoverBar = new HoverBar();
+                }
+                HoverBar.Show(FindForm());
+            }
+            else if (HoverBar != null)
+            {
+                HoverBar.Hide();
+            }
+        }
+
+        #endregion
+
+        #region Input offered to the control first
+
+        // The control handles none of these itself: it declines, and the view's interaction goes on.
+
+        public bool ProcessMouseWheel(MouseEventArgs e, Point pScreenPoint)
+        {
+            return false;
+        }
+
+        public bool ProcessMouseMove(DocumentCanvas pDocumentCanvas, MouseEventArgs e, Annotation pAnnotation)
+        {
+            return false;
+        }
+
+        public bool ProcessMouseDownLeft(MouseEventArgs e, Annotation pAnnotation)
+        {
+            return false;
+        }
+
+        public bool ProcessMouseUpLeft(MouseEventArgs e, Annotation pAnnotation)
+        {
+            return false;
+        }
+
+        public bool ProcessMouseMoveLeft(MouseEventArgs e, Annotation pAnnotation)
+        {
+            return false;
+        }
+
+        public bool ProcessMouseUpRight(MouseEventArgs e, Annotation pAnnotation)
+        {
+            return false;
+        }
+
+        public void ProcessMouseEnter(DocumentCanvas pDocumentCanvas)
+        {
+        }
+
+        public void ProcessShift(bool pDown)
+        {
+        }
+
+        public void ProcessPaint(DocumentCanvas pDocumentCanvas, APDFGraphics pGraphics)
+        {
+        }
+
+        #endregion
+    }
+}
