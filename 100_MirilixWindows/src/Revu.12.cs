@@ -92,6 +92,7 @@ using Mirilix.Core.Application.Models.Studio.ServerFeatures;
 using Mirilix.Framework.Dialogs;
 using Mirilix.Framework.Support.ReduceFileSize;
 using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
+using Mirilix.Redline.Support.Preferences;
 using DockSideEnu = Mirilix.Framework.Dock.DockSideEnu;
 using IPhotoPreviewModelFactory = Mirilix.Windows.View.MarkupButtons.PhotoPreview.IPhotoPreviewModelFactory;
 

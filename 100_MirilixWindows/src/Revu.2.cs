@@ -383,7 +383,7 @@ namespace Mirilix.Windows
                 // Application.DoEvents is polled every 50 ms so the UI keeps handling input while
                 // this method waits. Because of this, other commands can run re-entrantly during
                 // the wait.
-                while (getPDFLine.Status == GetStatusEnu.NotSet)
+                while (getPDFLine.Status == GetStatusEnu.InProgress)
                 {
                     System.Windows.Forms.Application.DoEvents();
                     System.Threading.Thread.Sleep(50);

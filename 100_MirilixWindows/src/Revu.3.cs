@@ -331,7 +331,7 @@ namespace Mirilix.Windows
             {
                 // The transaction opens before the dialog, so whatever the dialog adds is
                 // committed or canceled as one step.
-                oDoc.TransactionStart(CoreLoc.Translated.StrAddDestination, DocTransRebuildEnum.NoRebuild, null);
+                oDoc.TransactionStart(CoreLoc.Translated.StrAddDestination, DocTransRebuildEnum.none, null);
                 bSuccess = DialogDestination.GetDestination(oDoc, out sDestName, _messageManager);
             }
             finally

@@ -159,7 +159,7 @@ namespace Mirilix.Windows
 					// events, which only arrive because DoEvents pumps messages. The 50 ms sleep
 					// keeps the wait from spinning a core. Other UI handlers can run inside this
 					// loop.
-					while (getPDFPoints.Status == GetStatusEnu.OK)
+					while (getPDFPoints.Status == GetStatusEnu.InProgress)
 					{
 						System.Windows.Forms.Application.DoEvents();
 						Thread.Sleep(50);
@@ -272,7 +272,7 @@ namespace Mirilix.Windows
 						this.MainWorkspaceContainerControl.DisableNonActiveTabHeaders();
 					}
 					getPDFRectangle.ShowBanner = pShowBanner;
-					while (getPDFRectangle.Status == GetStatusEnu.OK)
+					while (getPDFRectangle.Status == GetStatusEnu.InProgress)
 					{
 						System.Windows.Forms.Application.DoEvents();
 						Thread.Sleep(50);
@@ -350,7 +350,7 @@ namespace Mirilix.Windows
 					{
 						addSpace.GetSpaceName = getName;
 					}
-					while (addSpace.Status == GetStatusEnu.OK)
+					while (addSpace.Status == Mirilix.Windows.View.Input.Get.GetStatusEnu.InProgress)
 					{
 						System.Windows.Forms.Application.DoEvents();
 						Thread.Sleep(50);
@@ -358,7 +358,7 @@ namespace Mirilix.Windows
 					// Cleared so the interaction does not keep the caller's naming delegate after
 					// this call.
 					addSpace.GetSpaceName = null;
-					if (addSpace.Status != GetStatusEnu.Complete)
+					if (addSpace.Status != Mirilix.Windows.View.Input.Get.GetStatusEnu.Complete)
 					{
 						pPage = null;
 						pSpace = null;
@@ -407,7 +407,7 @@ namespace Mirilix.Windows
 				else
 				{
 					selectRegion.AllowDocumentSwitching = pAllowDocumentSwitching;
-					while (selectRegion.Status == GetStatusEnu.OK)
+					while (selectRegion.Status == GetStatusEnu.InProgress)
 					{
 						System.Windows.Forms.Application.DoEvents();
 						Thread.Sleep(50);
@@ -466,7 +466,7 @@ namespace Mirilix.Windows
 				}
 				else
 				{
-					while (getPDFColor.Status == GetStatusEnu.OK)
+					while (getPDFColor.Status == GetStatusEnu.InProgress)
 					{
 						System.Windows.Forms.Application.DoEvents();
 						Thread.Sleep(50);

@@ -207,14 +207,14 @@ namespace Mirilix.Windows
 				switch (pDestination.DesintationType)
 				{
 					case DradeZa.Actions.Destination.DestinationTypeEnu.Fit:
-					case DradeZa.Actions.Destination.DestinationTypeEnu.FitBounding:
+					case DradeZa.Actions.Destination.DestinationTypeEnu.FitB:
 						{
 							rDocContext.SetPage(pDestination.Page.Index, false);
-							rDocContext.ZoomFit(Mirilix.Revu.Model.Core.Interfaces.ApplicationModels.ZoomFitEnu.Page);
+							rDocContext.ZoomFit(Mirilix.Framework.View.ZoomFitEnu.Page);
 						}
 						break;
 					case DradeZa.Actions.Destination.DestinationTypeEnu.FitH:
-					case DradeZa.Actions.Destination.DestinationTypeEnu.FitBoundingH:
+					case DradeZa.Actions.Destination.DestinationTypeEnu.FitBH:
 						{
 							float rTop = 0f;
 							bool rValidY = false;
@@ -279,7 +279,7 @@ namespace Mirilix.Windows
 						}
 						break;
 					case DradeZa.Actions.Destination.DestinationTypeEnu.FitV:
-					case DradeZa.Actions.Destination.DestinationTypeEnu.FitBoundingV:
+					case DradeZa.Actions.Destination.DestinationTypeEnu.FitBV:
 						rDocContext.SetPage(pDestination.Page.Index, false);
 						rDocContext.ZoomFit(Mirilix.Revu.Model.Core.Interfaces.ApplicationModels.ZoomFitEnu.Height);
 						break;
@@ -303,7 +303,7 @@ namespace Mirilix.Windows
 							Mirilix.Core.Graphics.BBMath.Equals(rNewScale, 1.0f))
 						{
 							rDocContext.SetPage(pDestination.Page.Index, false);
-							rDocContext.ZoomFit(Mirilix.Revu.Model.Core.Interfaces.ApplicationModels.ZoomFitEnu.Full);
+							rDocContext.ZoomFit(Mirilix.Framework.View.ZoomFitEnu.Page);
 						}
 						else
 						{
@@ -358,14 +358,14 @@ namespace Mirilix.Windows
 				switch (pDestination.DesintationType)
 				{
 					case DradeZa.Actions.Destination.DestinationTypeEnu.Fit:
-					case DradeZa.Actions.Destination.DestinationTypeEnu.FitBounding:
+					case DradeZa.Actions.Destination.DestinationTypeEnu.FitB:
 						{
 							rDocContext.SetPage(pPage.Index, false);
-							rDocContext.ZoomFit(Mirilix.Revu.Model.Core.Interfaces.ApplicationModels.ZoomFitEnu.Page);
+							rDocContext.ZoomFit(Mirilix.Framework.View.ZoomFitEnu.Page);
 						}
 						break;
 					case DradeZa.Actions.Destination.DestinationTypeEnu.FitH:
-					case DradeZa.Actions.Destination.DestinationTypeEnu.FitBoundingH:
+					case DradeZa.Actions.Destination.DestinationTypeEnu.FitBH:
 						{
 							float rTop = 0f;
 							bool rValidY = false;
@@ -415,7 +415,7 @@ namespace Mirilix.Windows
 						}
 						break;
 					case DradeZa.Actions.Destination.DestinationTypeEnu.FitV:
-					case DradeZa.Actions.Destination.DestinationTypeEnu.FitBoundingV:
+					case DradeZa.Actions.Destination.DestinationTypeEnu.FitBV:
 						rDocContext.SetPage(pPage.Index, false);
 						rDocContext.ZoomFit(Mirilix.Revu.Model.Core.Interfaces.ApplicationModels.ZoomFitEnu.Height);
 						break;
@@ -438,7 +438,7 @@ namespace Mirilix.Windows
 							Mirilix.Core.Graphics.BBMath.Equals(rNewScale, 1.0f))
 						{
 							rDocContext.SetPage(pPage.Index, false);
-							rDocContext.ZoomFit(Mirilix.Revu.Model.Core.Interfaces.ApplicationModels.ZoomFitEnu.Full);
+							rDocContext.ZoomFit(Mirilix.Framework.View.ZoomFitEnu.Page);
 						}
 						else
 						{
@@ -637,9 +637,9 @@ namespace Mirilix.Windows
 					case DradeZa.Actions.ActionNamed.ActionNamedEnu.PrevPage: rDocContext.PrevPage(); break;
 					case DradeZa.Actions.ActionNamed.ActionNamedEnu.Print: this.Print(); break;
 					case DradeZa.Actions.ActionNamed.ActionNamedEnu.SaveAs: this.SaveAs(SaveAsType.PDF); break;
-					case DradeZa.Actions.ActionNamed.ActionNamedEnu.BackNavigation: this.PreviousView(); break;
-					case DradeZa.Actions.ActionNamed.ActionNamedEnu.Email: rNamedAction.DoSendMail(); break;
-					case DradeZa.Actions.ActionNamed.ActionNamedEnu.GoTo: this.GoToPage(); break;
+					case DradeZa.Actions.ActionNamed.ActionNamedEnu.GoBack: this.PreviousView(); break;
+					case DradeZa.Actions.ActionNamed.ActionNamedEnu.SendMail: rNamedAction.DoSendMail(); break;
+					case DradeZa.Actions.ActionNamed.ActionNamedEnu.GoToPage: this.GoToPage(); break;
 					default:
 						this.ExecuteNamedAction(rNamedAction);
 						break;

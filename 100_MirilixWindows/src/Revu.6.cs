@@ -1043,7 +1043,7 @@ namespace Mirilix.Windows
         {
             // Only DeletePage is handled here. False tells the caller the action was not consumed.
             // With no active tab, null is passed as the page selection.
-            if(pNamedAction.Name ==  ActionNamed.ActionNamedEnu.DeletePage)
+            if(pNamedAction.Name ==  ActionNamed.ActionNamedEnu.DeletePages)
             {
                 DocumentDeletePages(ActiveDocumentContext?.GetSelectedPages());
                 return true;

@@ -35,6 +35,8 @@ using Redline;
 
 namespace Mirilix.Windows.AutoMark
 {
+	using Redline = Mirilix.Framework.Redline;
+
 	public class AutomarkUtil
 	{
 		public class RegionManager

@@ -105,7 +105,7 @@ namespace Mirilix.Windows.Entitlement
                     return _entitlementService.IsFeatureEnabled("ContentManagement.FileAttachments");
                 // Free text that is not a typewriter falls through to the final return true.
                 case AnnotationFreeText ft:
-                    if (ft.FreeTextType == AnnotationFreeText.FreeTextTypeEnu.Typewriter)
+                    if (ft.FreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextTypewriter)
                     {
                         return _entitlementService.IsFeatureEnabled("Markup.Typewriter");
                     }

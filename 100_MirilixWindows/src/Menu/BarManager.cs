@@ -22,6 +22,7 @@ using Mirilix.Utilities.DirectShow;
 using DradeZa;
 using Mirilix.Windows.Tools;
 using DradeZa.Util;
+using Mirilix.Redline.Support.Preferences;
 
 namespace Mirilix.Windows.Menu
 {

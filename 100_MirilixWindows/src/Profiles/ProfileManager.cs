@@ -29,6 +29,7 @@ using Mirilix.Framework.Dialogs;
 using Mirilix.Framework.Support;
 using Mirilix.Framework.Support.Preferences;
 using Mirilix.Redline;
+using Mirilix.Redline.Support.Preferences;
 
 namespace Mirilix.Windows.Profiles
 {

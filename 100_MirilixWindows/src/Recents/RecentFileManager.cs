@@ -681,7 +681,7 @@ namespace Mirilix.Windows.Recents
                RecentFilesDb sRFDB = Revu.Application.RecentFilesDb;
                // Reads every entry (-1) and deletes only those with an exactly matching path and
                // name that have no temp path, leaving DMS-linked rows in place.
-               foreach (RecentFileDbItem sItem in sRFDB.GetRecentFiles(-1, RecentFilesDb.RecentFileOrder.LastAccess).Where(it => it.Path == sPath && it.FileName == sFile))
+               foreach (RecentFileDbItem sItem in sRFDB.GetRecentFiles(-1, RecentFilesDb.RecentFileOrder.ByDate).Where(it => it.Path == sPath && it.FileName == sFile))
                {
                   if (String.IsNullOrEmpty(sItem.LocalTmpPath))
                   {
@@ -721,7 +721,7 @@ namespace Mirilix.Windows.Recents
                else
                {
                   // Get the recent files from the database.
-                  List<RecentFileDbItem> sAllItems = sRFDB.GetRecentFiles(APreferences.Keg.RecentFileMaxCount, RecentFilesDb.RecentFileOrder.LastAccess);
+                  List<RecentFileDbItem> sAllItems = sRFDB.GetRecentFiles(APreferences.Keg.RecentFileMaxCount, RecentFilesDb.RecentFileOrder.ByDate);
 
                   sItems = new List<RecentItem>();
                   foreach (RecentFileDbItem sItem in sAllItems)
@@ -779,7 +779,7 @@ namespace Mirilix.Windows.Recents
          var outSnapshotData = new List<String>();
          if (APreferences.Keg.RecentFileEnable == true)
          {
-            var sFileList = Revu.Application.RecentFilesDb.GetRecentFiles(-1, RecentFilesDb.RecentFileOrder.LastAccess);
+            var sFileList = Revu.Application.RecentFilesDb.GetRecentFiles(-1, RecentFilesDb.RecentFileOrder.ByDate);
 
             foreach (RecentFileDbItem sItem in sFileList)
             {
@@ -832,7 +832,7 @@ namespace Mirilix.Windows.Recents
                      pRefreshed = true;
                      this.m_eRIFileSort = RecentFileSortType.byDate;
 
-                     List<RecentFileDbItem> sALL = sFRDB.GetRecentFiles(APreferences.Keg.RecentFileMaxCount, RecentFilesDb.RecentFileOrder.LastAccess);
+                     List<RecentFileDbItem> sALL = sFRDB.GetRecentFiles(APreferences.Keg.RecentFileMaxCount, RecentFilesDb.RecentFileOrder.ByDate);
 
                      sItems = new List<RecentItem>();
 
@@ -853,7 +853,7 @@ namespace Mirilix.Windows.Recents
                      pRefreshed = true;
                      this.m_eRIFileSort = RecentFileSortType.byFolder;
 
-                     List<RecentFileDbItem> sRDB = sFRDB.GetRecentFiles(APreferences.Keg.RecentFileMaxCount, RecentFilesDb.RecentFileOrder.LastAccess);
+                     List<RecentFileDbItem> sRDB = sFRDB.GetRecentFiles(APreferences.Keg.RecentFileMaxCount, RecentFilesDb.RecentFileOrder.ByDate);
                      List<RecentItemFile> sALL = new List<RecentItemFile>();
                      foreach (RecentFileDbItem sItem in sRDB)
                      {
@@ -904,7 +904,7 @@ namespace Mirilix.Windows.Recents
                      this.m_eRIFileSort = RecentFileSortType.byCount;
 
                      // This view uses the same maximum count but orders by access count.
-                     List<RecentFileDbItem> sALL = sFRDB.GetRecentFiles(APreferences.Keg.RecentFileMaxCount, RecentFilesDb.RecentFileOrder.AccessCount);
+                     List<RecentFileDbItem> sALL = sFRDB.GetRecentFiles(APreferences.Keg.RecentFileMaxCount, RecentFilesDb.RecentFileOrder.ByAccessCount);
 
                      sItems = new List<RecentItem>();
                      foreach (RecentFileDbItem sItem in sALL)
@@ -1062,7 +1062,7 @@ namespace Mirilix.Windows.Recents
             {
                case RecentFileSortType.byDate:
                   // Sorting by date lists pinned files flat, ordered by the date they were pinned.
-                  sItems.AddRange(sFRDB.GetPinnedFiles(RecentFilesDb.PinnedFileOrder.PinnedDate).Select(item => new RecentItemPinnedFile(item, _messageManager, _dmsManager)).ToArray());
+                  sItems.AddRange(sFRDB.GetPinnedFiles(RecentFilesDb.PinnedFileOrder.ByDate).Select(item => new RecentItemPinnedFile(item, _messageManager, _dmsManager)).ToArray());
                   break;
                case RecentFileSortType.byFolder:
                case RecentFileSortType.byCount:
@@ -1072,7 +1072,7 @@ namespace Mirilix.Windows.Recents
                      PinnedFileOrFolderDbItem sPinnedFolder = null;
                      RecentItemFolder sCI = null;
 
-                     foreach (PinnedFileOrFolderDbItem sItem in pCategory ? sFRDB.GetFilesPinnedInCategories() : sFRDB.GetPinnedFiles(RecentFilesDb.PinnedFileOrder.FileName))
+                     foreach (PinnedFileOrFolderDbItem sItem in pCategory ? sFRDB.GetFilesPinnedInCategories() : sFRDB.GetPinnedFiles(RecentFilesDb.PinnedFileOrder.ByAlphabeticalOrder))
                      {
                         // A new group starts whenever the pinned folder reference changes, so the
                         // database must return files already grouped by folder.

@@ -18,6 +18,8 @@ using Mirilix.Windows.UI.WinForms.Controls.Utilities;
 
 namespace Mirilix.Windows.User
 {
+  using Redline = Mirilix.Framework.Redline;
+
   /// <summary>
   ///   Class which will create the find tools and commands search menu.
   /// </summary>

@@ -21,6 +21,8 @@ using System.Diagnostics;
 
 namespace Mirilix.Windows.Web
 {
+    using Redline = Mirilix.Framework.Redline;
+
     internal static class Util
     {
         internal static String GetHostNameFromUrl(string url)

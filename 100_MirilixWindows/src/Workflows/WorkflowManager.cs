@@ -17,6 +17,7 @@ using Mirilix.Core.Utilities.Interfaces;
 using System.Windows.Interop;
 using Report = DradeZa.Util.PDFUtil.Report;
 using Mirilix.Utilities.JSON;
+using Mirilix.Redline.Support.Preferences;
 
 namespace Mirilix.Windows.Workflows {
     /// <summary>

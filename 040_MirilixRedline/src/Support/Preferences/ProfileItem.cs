@@ -8,7 +8,7 @@ using DradeZa;
 
 namespace Mirilix.Redline.Support.Preferences
 {
-	internal class ProfileItem : ListViewItem
+	public class ProfileItem : ListViewItem
 	{
 		#region Private Member Variables
 
@@ -138,7 +138,7 @@ namespace Mirilix.Redline.Support.Preferences
 				return mMarkToNotSave;
 			}
 
-			internal set
+			set
 			{
 				mMarkToNotSave = value;
 			}
