@@ -46,9 +46,11 @@ using Clipboard = System.Windows.Forms.Clipboard;
 using PDFPage = DradeZa.Page;
 using PDFDocument = DradeZa.Document;
 using System.Linq;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace Mirilix.Windows.Support
 {
+    using Redline = Mirilix.Framework.Redline;
     /// <summary>
     /// Class for working with the clipboard
     /// </summary>

@@ -20,6 +20,7 @@ using Mirilix.Windows.View.Input.Add;
 using RefreshFlags = Mirilix.Core.Utilities.GraphicsUtil.RefreshFlags;
 
 namespace Mirilix.Windows.Support;
+using Redline = Mirilix.Framework.Redline;
 
 public class LegendWizard
 {

@@ -14,6 +14,7 @@ using System.Windows.Forms;
 
 namespace Mirilix.Windows.Support
 {
+    using Redline = Mirilix.Framework.Redline;
     public class PhotoPreviewModelEx : PhotoPreviewModel
     {
         private readonly IEntitlementService _entitlementService;

@@ -33,15 +33,18 @@ using Mirilix.Windows.UI.Themes.Interfaces;
 using Mirilix.Windows.View.DocumentTab;
 using Mirilix.Windows.View.DocumentTab.PackageTab;
 using Mirilix.Windows.View.DocumentTab.PDFTab;
+using Mirilix.Windows.View.DocumentTab.StudioTab;
 using Mirilix.Windows.View.Input;
 using Mirilix.Windows.View.NavBar;
 using Mirilix.Core.Application.ViewModels.Studio;
 using Mirilix.Windows.DMS;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces;
 using Mirilix.Studio.Client.SDK;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace Mirilix.Windows.View
 {
+    using Redline = Mirilix.Framework.Redline;
     public sealed class MainWorkspaceContainerControl : UserControl, IEnumerable<WorkspaceControl>, IViewContainer, IUserResizeListener
     {
         #region Member Variables

@@ -6,7 +6,7 @@ namespace Mirilix.Windows.View
 	/// The workspace that holds a document view: the main window's container keeps one active workspace,
 	/// and a document view lying in the active workspace is the one that takes input.
 	/// </summary>
-	public class WorkspaceControl : UserControl
+	public partial class WorkspaceControl : UserControl
 	{
 	}
 }

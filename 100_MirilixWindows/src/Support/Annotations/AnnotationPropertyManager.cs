@@ -29,9 +29,11 @@ using Mirilix.Windows.Tabs.PropertyPanels.Hatch;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace Mirilix.Windows.Support.Annotations
 {
+    using Redline = Mirilix.Framework.Redline;
     public class AnnotationPropertyManager
     {
         #region Enums

@@ -7,6 +7,7 @@ using System.Windows.Forms;
 
 namespace Mirilix.Windows.View.NavBar
 {
+	using Redline = Mirilix.Framework.Redline;
 	/// <summary>
 	/// Base for navigation bars. Subclasses expose ProfileButton and override the refresh and
 	/// sizing hooks.

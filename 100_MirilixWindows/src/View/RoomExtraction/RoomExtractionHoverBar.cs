@@ -13,6 +13,7 @@ using Mirilix.Windows.Tabs;
 
 namespace Mirilix.Windows.View.RoomExtraction
 {
+	using Redline = Mirilix.Framework.Redline;
 	public class RoomExtractionHoverBar : HorzHoverBarForm
 	{
 		private RexFillAndBoundarySettingsCtrl _settingsPanel;

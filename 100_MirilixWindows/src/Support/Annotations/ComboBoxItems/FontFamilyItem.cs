@@ -23,6 +23,7 @@ using Mirilix.Windows.Tabs;
 
 namespace Mirilix.Windows.Support.Annotations.ComboBoxItems
 {
+	using Redline = Mirilix.Framework.Redline;
 	/// <summary>
 	/// Entry for one font family in the font drop-down, or one of two separator entries. Style
 	/// lookups throw on a separator, and Count and the enumerators need a family model, which a

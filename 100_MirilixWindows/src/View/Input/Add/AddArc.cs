@@ -20,6 +20,7 @@ using Revu = Mirilix.Windows.Application.Revu;
 
 namespace Mirilix.Windows.View.Input.Add
 {
+    using Redline = Mirilix.Framework.Redline;
     using PDF = DradeZa;
     /// <summary>
     /// Arc add interaction

@@ -15,6 +15,7 @@ using Mirilix.Revu.Model.Core.Interfaces.ApplicationModels.Interactions.Add;
 
 namespace Mirilix.Windows.View.Input.Add
 {
+    using Redline = Mirilix.Framework.Redline;
    /// <summary>
    /// Compound tool. A cloud polygon is drawn first with AddPoly; its completion then starts an
    /// AddFreeText callout whose arrow begins on the cloud. Both are added inside one batch so they

@@ -20,9 +20,11 @@ using Mirilix.Windows.UI.Utilities;
 using Mirilix.Windows.View.Input.Measurement;
 using Mirilix.Framework.View.Input.Select;
 using Mirilix.Windows.View.Input.SketchToScale;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace Mirilix.Windows.View.Input.Add
 {
+    using Redline = Mirilix.Framework.Redline;
     using System.Windows.Forms;
 
     /// <summary>

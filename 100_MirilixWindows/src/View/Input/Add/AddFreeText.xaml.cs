@@ -26,13 +26,15 @@ using Mirilix.Windows.UI.Utilities;
 using Mirilix.Windows.View.Input.Edit;
 using Mirilix.Framework.View.Input.Select;
 using RectangleF=Mirilix.Core.Graphics.BBRectangleF;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace Mirilix.Windows.View.Input.Add
 {
+    using Redline = Mirilix.Framework.Redline;
     public class AddFreeText : SelectRectangle, IAddAnnotation
     {
         public AddFreeText(InputManager pInputManager, UnitsManager pUnitsManager, BatchAnnotationManager pBatchAnnotationManager, String pKey, AnnotationFreeText.FreeTextTypeEnu pFreeTextType)
-            : base(pInputManager, pUnitsManager, pBatchAnnotationManager, pKey, pFreeTextType == AnnotationFreeText.FreeTextTypeEnu.Callout || pFreeTextType == AnnotationFreeText.FreeTextTypeEnu.CalloutCloud, false)
+            : base(pInputManager, pUnitsManager, pBatchAnnotationManager, pKey, pFreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextCallout || pFreeTextType == AnnotationFreeText.FreeTextTypeEnu.CalloutCloud, false)
         {
             m_eFreeTextType = pFreeTextType;
 
@@ -59,7 +61,7 @@ namespace Mirilix.Windows.View.Input.Add
 
         public override bool ValidateSecurity(DocSecurityFlags pDocSecurityFlags)
         {
-            if (m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.Flag)
+            if (m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextFlag)
             {
                 return pDocSecurityFlags != null && pDocSecurityFlags.CanComment && 
                     (pDocSecurityFlags.Document == null || 
@@ -85,19 +87,19 @@ namespace Mirilix.Windows.View.Input.Add
         #region Mouse
         public override void MouseDownLeft(MouseEventArgs e, Annotation pAnnotation)
         {
-            if (m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.Typewriter)
+            if (m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextTypewriter)
             {
                 CreateTypewriter(new BBPointF(e.X, e.Y));
                 return;
             }
 
-            if (m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.Flag)
+            if (m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextFlag)
             {
                 CreateFlag(new BBPointF(e.X, e.Y));
                 return;
             }
 
-            if (m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.Callout || m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.CalloutCloud)
+            if (m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextCallout || m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.CalloutCloud)
             {
                 //
                 //Starting Rectangle detemination
@@ -132,7 +134,7 @@ namespace Mirilix.Windows.View.Input.Add
                 // in this case our edit box will actually extend outside of the render containers since our font
                 // size is the same as the PDF.  once we fix the bounds checking, we can remove this and just use the
                 // standard inflation.
-                if (m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.Callout || m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.CalloutCloud)
+                if (m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextCallout || m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.CalloutCloud)
                 {
                     return FormsUtil.ScaleUIHiRes(32);
                 }
@@ -148,7 +150,7 @@ namespace Mirilix.Windows.View.Input.Add
                 // For callouts the repaint area also has to cover the leader points and the
                 // relocated text box, which both lie outside the dragged rectangle.
                 Mirilix.Core.Graphics.BBRectangle lUpdateRect = base.InvalidRectangle;
-                if (m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.Callout || m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.CalloutCloud)
+                if (m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextCallout || m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.CalloutCloud)
                 {
                     DocumentCanvas lDocumentCanvas = ActiveDocumentCanvas;
 
@@ -449,7 +451,7 @@ namespace Mirilix.Windows.View.Input.Add
 
                 if (lFreeText != null)
                 {
-                    if (m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.Callout || m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.CalloutCloud)
+                    if (m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextCallout || m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.CalloutCloud)
                     {
                         // Do not remove this.  last time we tried to draw the leg with a different pen width, this caused various attempts to work around the IPDFgraphics pen width as it actually seems to 
                         // handle windows in PDF space, but that's not how the rest of the LC code works.
@@ -550,11 +552,11 @@ namespace Mirilix.Windows.View.Input.Add
             {
                 switch (m_eFreeTextType)
                 {
-                    case AnnotationFreeText.FreeTextTypeEnu.FreeText:
+                    case AnnotationFreeText.FreeTextTypeEnu.None:
                         {
                             return CoreLoc.Translated.StrAddFreeTextMsg;
                         }
-                    case AnnotationFreeText.FreeTextTypeEnu.Callout:
+                    case AnnotationFreeText.FreeTextTypeEnu.FreeTextCallout:
                         {
                             return CoreLoc.Translated.StrAddCalloutMsg;
                         }
@@ -562,11 +564,11 @@ namespace Mirilix.Windows.View.Input.Add
                         {
                             return CoreLoc.Translated.StrAddCloud9CalloutMsg;
                         }
-                    case AnnotationFreeText.FreeTextTypeEnu.Typewriter:
+                    case AnnotationFreeText.FreeTextTypeEnu.FreeTextTypewriter:
                         {
                             return CoreLoc.Translated.StrAddTypewriterMsg;
                         }
-                    case AnnotationFreeText.FreeTextTypeEnu.Flag:
+                    case AnnotationFreeText.FreeTextTypeEnu.FreeTextFlag:
                         {
                             return CoreLoc.Translated.StrAddFreeTextMsg;
                         }
@@ -609,11 +611,11 @@ namespace Mirilix.Windows.View.Input.Add
             {
                 switch (m_eFreeTextType)
                 {
-                    case AnnotationFreeText.FreeTextTypeEnu.FreeText:
+                    case AnnotationFreeText.FreeTextTypeEnu.None:
                         {
                             return CursorManager.FreeText;
                         }
-                    case AnnotationFreeText.FreeTextTypeEnu.Callout:
+                    case AnnotationFreeText.FreeTextTypeEnu.FreeTextCallout:
                         {
                             return CursorManager.Callout;
                         }
@@ -621,11 +623,11 @@ namespace Mirilix.Windows.View.Input.Add
                         {
                             return CursorManager.Callout;
                         }
-                    case AnnotationFreeText.FreeTextTypeEnu.Typewriter:
+                    case AnnotationFreeText.FreeTextTypeEnu.FreeTextTypewriter:
                         {
                             return CursorManager.Typewriter;
                         }
-                    case AnnotationFreeText.FreeTextTypeEnu.Flag:
+                    case AnnotationFreeText.FreeTextTypeEnu.FreeTextFlag:
                         {
                             return CursorManager.CrossHair;
                         }
@@ -819,7 +821,7 @@ namespace Mirilix.Windows.View.Input.Add
             // The selection arrives in screen coordinates. It is snapped in PDF space before it is
             // used as the box rectangle.
             pRect = this.UnitsManager.GetSnapRectanglePDF(lDocCanvas, lDocCanvas.ScreenToPDF(pRect));
-            if (m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.Callout || m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.CalloutCloud)
+            if (m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextCallout || m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.CalloutCloud)
             {
                 if (m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.CalloutCloud)
                 {
@@ -864,7 +866,7 @@ namespace Mirilix.Windows.View.Input.Add
 
         public override BBPointF GetShiftPoint(BBPointF pPoint, BBPointF pStartPoint, out PDFVectorDataSnapAngle pSnapAngle)
         {
-            if (m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.Callout || m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.CalloutCloud)
+            if (m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextCallout || m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.CalloutCloud)
             {
                 float lDeltaX = pPoint.X - pStartPoint.X;
                 float lDeltaY = pPoint.Y - pStartPoint.Y;
@@ -937,13 +939,13 @@ namespace Mirilix.Windows.View.Input.Add
 
                 switch (m_eFreeTextType)
                 {
-                    case AnnotationFreeText.FreeTextTypeEnu.FreeText:
+                    case AnnotationFreeText.FreeTextTypeEnu.None:
                         {
                             lType = AnnotationTypeEnu.FreeText;
                             lAnnotationTemp = Redline.Core.TempPage.Annotations.Add(lType) as AnnotationFreeText;
                             break;
                         }
-                    case AnnotationFreeText.FreeTextTypeEnu.Callout:
+                    case AnnotationFreeText.FreeTextTypeEnu.FreeTextCallout:
                         {
                             lType = AnnotationTypeEnu.Callout;
                             lAnnotationTemp = Redline.Core.TempPage.Annotations.Add(lType) as AnnotationFreeText;
@@ -957,7 +959,7 @@ namespace Mirilix.Windows.View.Input.Add
                             lAnnotationTemp.LineEnd = LineEndEnum.Cloud;
                             break;
                         }
-                    case AnnotationFreeText.FreeTextTypeEnu.Typewriter:
+                    case AnnotationFreeText.FreeTextTypeEnu.FreeTextTypewriter:
                         {
                             lType = AnnotationTypeEnu.Typewriter;
                             lAnnotationTemp = Redline.Core.TempPage.Annotations.Add(lType) as AnnotationFreeText;
@@ -969,7 +971,7 @@ namespace Mirilix.Windows.View.Input.Add
                             lAnnotationTemp.RichText.Body.Margin = lfBorderPadding;
                             break;
                         }
-                    case AnnotationFreeText.FreeTextTypeEnu.Flag:
+                    case AnnotationFreeText.FreeTextTypeEnu.FreeTextFlag:
                         {
                             lType = AnnotationTypeEnu.Flag;
                             lAnnotationTemp = Redline.Core.TempPage.Annotations.Add(lType) as AnnotationFreeText;
@@ -986,8 +988,8 @@ namespace Mirilix.Windows.View.Input.Add
 
                 // These shared defaults run after the switch, so they override any per-type colour
                 // or border set above for these three types.
-                if (m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeText ||
-                    m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.Callout ||
+                if (m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.None ||
+                    m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextCallout ||
                     m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.CalloutCloud)
                 {
                     lAnnotationTemp.LineColor = BBColor.Red;
@@ -1088,7 +1090,7 @@ namespace Mirilix.Windows.View.Input.Add
             pAnn.RectangleF = pRect;
 
             //If text is a callout then we should rebuild the callout since we adjusted the rectangle
-            if (m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.Callout || m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.CalloutCloud)
+            if (m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextCallout || m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.CalloutCloud)
             {
                 pAnn.ReanchorCallout();
             }
@@ -1140,19 +1142,19 @@ namespace Mirilix.Windows.View.Input.Add
                     // another markup.
                     switch (m_eFreeTextType)
                     {
-                        case AnnotationFreeText.FreeTextTypeEnu.FreeText:
+                        case AnnotationFreeText.FreeTextTypeEnu.None:
                             lEditRichText.SetReturnInterractionMode("AddFreeText");
                             break;
-                        case AnnotationFreeText.FreeTextTypeEnu.Callout:
+                        case AnnotationFreeText.FreeTextTypeEnu.FreeTextCallout:
                             lEditRichText.SetReturnInterractionMode("AddCallout");
                             break;
                         case AnnotationFreeText.FreeTextTypeEnu.CalloutCloud:
                             lEditRichText.SetReturnInterractionMode("AddCloud9Callout");
                             break;
-                        case AnnotationFreeText.FreeTextTypeEnu.Typewriter:
+                        case AnnotationFreeText.FreeTextTypeEnu.FreeTextTypewriter:
                             lEditRichText.SetReturnInterractionMode("AddTypewriter");
                             break;
-                        case AnnotationFreeText.FreeTextTypeEnu.Flag:
+                        case AnnotationFreeText.FreeTextTypeEnu.FreeTextFlag:
                             lEditRichText.SetReturnInterractionMode("AddFlag");
                             break;
                         default:
@@ -1163,7 +1165,7 @@ namespace Mirilix.Windows.View.Input.Add
                 {
                     // When not sticky, only the typewriter returns to its own tool. Every other
                     // type returns to the default interaction.
-                    lEditRichText.SetReturnInterractionMode(m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.Typewriter ? "AddTypewriter" : this.InputManager.DefaultInterractionMode);
+                    lEditRichText.SetReturnInterractionMode(m_eFreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextTypewriter ? "AddTypewriter" : this.InputManager.DefaultInterractionMode);
                 }
             }
             AnalyticsHelpers.TrackLineStyle(Revu.Application.LineSetManager.MatchStyleItem2(pAnn), pAnn, "AddMarkupWithLineStyle");

@@ -24,9 +24,11 @@ using Mirilix.Windows.UI.Utilities;
 using Mirilix.Windows.View;
 using Mirilix.Windows.View.Input.Add;
 using Mirilix.Windows.View.Input.Edit;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace Mirilix.Windows.View.Input.Add
 {
+	using Redline = Mirilix.Framework.Redline;
 	/// <summary>
 	/// Interaction that places a Line, Arrow or Dimension markup by drag or by two clicks. The
 	/// preview is drawn in screen space, while every stored point is kept in PDF space.

@@ -21,6 +21,7 @@ using Mirilix.Windows.UI.Utilities;
 
 namespace Mirilix.Windows.View.Input.Add
 {
+    using Redline = Mirilix.Framework.Redline;
     /// <summary>
     /// Drawing tool that turns a clicked point list into a polyline, polygon, cloud or Cloud9
     /// markup on the active page, chosen by the poly type given at construction.

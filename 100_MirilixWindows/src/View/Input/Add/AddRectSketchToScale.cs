@@ -19,6 +19,7 @@ using Mirilix.Core.Utilities.Dependencies;
 
 namespace Mirilix.Windows.View.Input.Add
 {
+    using Redline = Mirilix.Framework.Redline;
     /// <summary>
     /// Sketch-to-scale tool: a dragged rectangle becomes a four-corner area measurement, after the
     /// page scale is checked or set.

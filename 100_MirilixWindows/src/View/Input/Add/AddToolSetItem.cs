@@ -22,9 +22,11 @@ using Mirilix.Windows.Tabs.ToolChest2;
 using Mirilix.Windows.UI;
 using Mirilix.Core.Framework;
 using DradeZa.Legend;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace Mirilix.Windows.View.Input.Add
 {
+    using Redline = Mirilix.Framework.Redline;
     using PDF = DradeZa;
     /// <summary>
     /// This class may be used to better understand how AAddCopyItem classes work.
@@ -416,7 +418,7 @@ namespace Mirilix.Windows.View.Input.Add
             {
                 foreach (Annotation pAnno in pToolSetItem.CopyItem.Annotations)
                 {
-                    if (pAnno is AnnotationFreeText && (pAnno as AnnotationFreeText).FreeTextType == AnnotationFreeText.FreeTextTypeEnu.Callout)
+                    if (pAnno is AnnotationFreeText && (pAnno as AnnotationFreeText).FreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextCallout)
                         return false;
                     if (pAnno is AnnotationBRXStamp && (pAnno as AnnotationBRXStamp).IsMarkupLegend)
                         return false;

@@ -17,6 +17,7 @@ using Mirilix.Windows.UI.Utilities;
 using Mirilix.Windows.View.Input.Measurement;
 using System.Collections.Generic;
 using System.Windows.Forms;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace Mirilix.Windows.View.Input.Add
 {

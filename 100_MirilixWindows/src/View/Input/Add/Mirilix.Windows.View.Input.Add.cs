@@ -26,9 +26,11 @@ using Mirilix.Windows.Tabs.Measurement;
 using Mirilix.Windows.Tabs.ToolChest;
 using Mirilix.Windows.Tabs.ToolChest2;
 using Mirilix.Windows.UI.Utilities;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace Mirilix.Windows.View.Input.Add
 {
+	using Redline = Mirilix.Framework.Redline;
 	public class AddMyToolChest : AAddCopyItem
 	{
 		private float m_fCurrentScalerX;

@@ -15,9 +15,11 @@ using DradeZa.Security;
 using DradeZa.Util;
 using Mirilix.Windows.UI.Utilities;
 using DradeZa.PDFGraphicsWin.GDI;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace Mirilix.Windows.View.Input.Edit
 {
+    using Redline = Mirilix.Framework.Redline;
     /// <summary>
     /// Interaction that crops an image markup. It runs in three states. While idle, hovering looks
     /// for an image under the pointer. After a press on an image, m_bInProgress is set. Once the

@@ -9,6 +9,7 @@ using Mirilix.Core.Graphics;
 using Mirilix.Core.Utilities;
 using DradeZa.Annotations;
 using DradeZa.Util;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace Mirilix.Windows.View.Input.Edit
 {

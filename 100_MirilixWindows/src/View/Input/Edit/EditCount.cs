@@ -12,9 +12,11 @@ using DradeZa.Security;
 using DradeZa.Spaces;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Framework.Support.Units;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace Mirilix.Windows.View.Input.Edit
 {
+    using Redline = Mirilix.Framework.Redline;
     public class EditCount : EditPoly
     {
         /// <summary>

@@ -12,9 +12,11 @@ using System.Drawing;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using Mirilix.Core.Utilities;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace Mirilix.Windows.View.Input.Edit
 {
+    using Redline = Mirilix.Framework.Redline;
     public class EditEllipse : EditMarkup
     {
         Core.Graphics.BBRectangleF m_oRect;

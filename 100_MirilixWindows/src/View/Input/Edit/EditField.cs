@@ -14,8 +14,10 @@ using BBRectangle = Mirilix.Core.Graphics.BBRectangleF;
 using GDIPoint = System.Drawing.Point;
 using GDIRectangle = System.Drawing.Rectangle;
 using GDIRegion = System.Drawing.Region;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace Mirilix.Windows.View.Input.Edit  {
+    using Redline = Mirilix.Framework.Redline;
     /// <summary>
     /// This is an abstract base class to edit an rectangular area markup
     /// </summary>

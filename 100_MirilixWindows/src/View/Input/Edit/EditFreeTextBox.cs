@@ -127,7 +127,7 @@ public class EditFreeTextBox : EditMarkup
         }
 
         // For cloud9 callouts ALT does not turn off the partial move.
-        bool allowMove = m_oAnnotationFreeText != null && m_oAnnotationFreeText.FreeTextType == AnnotationFreeText.FreeTextTypeEnu.cloud9;
+        bool allowMove = m_oAnnotationFreeText != null && m_oAnnotationFreeText.FreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextCloud9;
         // CTRL always turns off the partial move; ALT turns it off except for cloud9.
         m_bMovePartialCallout = (!InputManager.ALTDown || allowMove) && !InputManager.CTRLDown;
         
@@ -148,7 +148,7 @@ public class EditFreeTextBox : EditMarkup
             // Partial move only for a straight callout selected alone, or a cloud9 selected alone
             // or in a pair; otherwise the base class moves the selection.
             if (m_bMovePartialCallout && (m_oAnnotationFreeText.FreeTextType == AnnotationFreeText.FreeTextTypeEnu.straightCallout && m_oActiveAnnotations.Count == 1 ||
-                m_oAnnotationFreeText.FreeTextType == AnnotationFreeText.FreeTextTypeEnu.cloud9 &&
+                m_oAnnotationFreeText.FreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextCloud9 &&
                 (
                     m_oActiveAnnotations.Count == 2 ||
                     m_oActiveAnnotations.Count == 1)))
@@ -234,7 +234,7 @@ public class EditFreeTextBox : EditMarkup
                     // Legs are rebuilt from scratch each move because the anchor side can change
                     // as the box moves past the leader points.
                     _tempLegs.Clear();
-                    if (m_oAnnotationFreeText.FreeTextType == AnnotationFreeText.FreeTextTypeEnu.cloud9)
+                    if (m_oAnnotationFreeText.FreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextCloud9)
                     {
                         // Cloud9 has a single leg: first find the side from the cloud start, then
                         // recompute the start from the new knee so the leader points at it.
@@ -303,7 +303,7 @@ public class EditFreeTextBox : EditMarkup
         if (isPartialMove)
         {
             bool validStraightCallout = freeText.FreeTextType == AnnotationFreeText.FreeTextTypeEnu.straightCallout && m_oActiveAnnotations.Count == 1;
-            bool validCloud9 = freeText.FreeTextType == AnnotationFreeText.FreeTextTypeEnu.cloud9 &&
+            bool validCloud9 = freeText.FreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextCloud9 &&
                 (m_oActiveAnnotations.Count == 2 || m_oActiveAnnotations.Count == 1);
             if (validStraightCallout || validCloud9)
             {
@@ -318,7 +318,7 @@ public class EditFreeTextBox : EditMarkup
                     BBPointF endPoint = EndPoint;
 
                     string name = CoreLoc.Translated.StrMove + " " + freeText.DisplayText;
-                    if (freeText.FreeTextType == AnnotationFreeText.FreeTextTypeEnu.cloud9)
+                    if (freeText.FreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextCloud9)
                     {
                         name = CoreLoc.Translated.StrEdit + " " + freeText.DisplayText;
                     }
@@ -558,7 +558,7 @@ public class EditFreeTextBox : EditMarkup
                 }
 
                 // For cloud9 the one leader start follows the knee onto the cloud outline.
-                if (m_oAnnotationFreeText.FreeTextType == AnnotationFreeText.FreeTextTypeEnu.cloud9)
+                if (m_oAnnotationFreeText.FreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextCloud9)
                 {
                     _tempLegs.Leaders[0].StartPoint = m_oAnnotationFreeText.CalculateCloud9Start(_tempLegs.Joints[0].KneePoint, true);
                 }
@@ -714,7 +714,7 @@ public class EditFreeTextBox : EditMarkup
 
         // Rotating a cloud9 shifts its outline, so the leader start is reattached in the same undo
         // batch.
-        if (annotationFreeText.FreeTextType == AnnotationFreeText.FreeTextTypeEnu.cloud9)
+        if (annotationFreeText.FreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextCloud9)
         {
             DocumentContext oDocumentContext = ActiveDocumentCanvas.DocumentContext;
             if (oDocumentContext != null)
@@ -1047,7 +1047,7 @@ public class EditFreeTextBox : EditMarkup
             if (m_oAnnotationFreeText is not null)
             {
                 if (m_bMovePartialCallout && (m_oAnnotationFreeText.FreeTextType == AnnotationFreeText.FreeTextTypeEnu.straightCallout && m_oActiveAnnotations.Count == 1 ||
-                    (m_oAnnotationFreeText.FreeTextType == AnnotationFreeText.FreeTextTypeEnu.cloud9 &&
+                    (m_oAnnotationFreeText.FreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextCloud9 &&
                     (
                         m_oActiveAnnotations.Count == 2 ||
                         m_oActiveAnnotations.Count == 1))))

@@ -25,11 +25,13 @@ using System.Windows.Forms;
 
 #if !BRAVO
 using Mirilix.MIP;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 #endif
 
 
 namespace Mirilix.Windows.View.Input.Edit
 {
+    using Redline = Mirilix.Framework.Redline;
     public class EditFreeTextRichTextContent : AEditRichText
     {
         private const int FontTextSize = 12;
@@ -75,11 +77,11 @@ namespace Mirilix.Windows.View.Input.Edit
                 {
                     switch (m_oAnnotationFreeText.FreeTextType)
                     {
-                        case AnnotationFreeText.FreeTextTypeEnu.Callout:
+                        case AnnotationFreeText.FreeTextTypeEnu.FreeTextCallout:
                             return CursorManager.Callout;
                         case AnnotationFreeText.FreeTextTypeEnu.CloudCallout:
                             return CursorManager.CloudPlus;
-                        case AnnotationFreeText.FreeTextTypeEnu.TypeWriter:
+                        case AnnotationFreeText.FreeTextTypeEnu.FreeTextTypewriter:
                             return CursorManager.Typewriter;
                         default:
                             return CursorManager.FreeText;
@@ -117,7 +119,7 @@ namespace Mirilix.Windows.View.Input.Edit
             m_oAnnotationFreeText.Moving = true;
             m_oAnnotationFreeText.Editing = true;
 
-            m_bTypeWriter = (m_oAnnotationFreeText.FreeTextType == AnnotationFreeText.FreeTextTypeEnu.TypeWriter);
+            m_bTypeWriter = (m_oAnnotationFreeText.FreeTextType == AnnotationFreeText.FreeTextTypeEnu.FreeTextTypewriter);
 
             m_bSupportsDynamic = m_oAnnotationFreeText.Document.IsStamp;
             m_eDynamicState = DynamicButtonStateEnum.Normal;

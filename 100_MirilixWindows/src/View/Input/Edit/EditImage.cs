@@ -29,6 +29,7 @@ using DradeZa.Util;
 using PdfPoint = Mirilix.Core.Graphics.BBPointF;
 
 namespace Mirilix.Windows.View.Input.Edit;
+using Redline = Mirilix.Framework.Redline;
 
 public class EditImage : EditRectangle
 {

@@ -33,8 +33,10 @@ using Rectangle2 = System.Drawing.Rectangle;
 using Region = System.Drawing.Region;
 using Size = Mirilix.Core.Graphics.BBSizeF;
 using RectangleF = System.Drawing.Rectangle;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace Mirilix.Windows.View.Input.Edit;
+using Redline = Mirilix.Framework.Redline;
 
 public class EditInk : EditRectangle
 {

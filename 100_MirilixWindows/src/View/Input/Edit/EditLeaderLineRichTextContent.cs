@@ -20,6 +20,7 @@ using PdfPoint = Mirilix.Core.Graphics.BBPointF;
 using Size = Mirilix.Core.Graphics.BBSizeF;
 
 namespace Mirilix.Windows.View.Input.Edit;
+using Redline = Mirilix.Framework.Redline;
 
 public class EditLeaderLineRichTextContent : AEditRichText
 {

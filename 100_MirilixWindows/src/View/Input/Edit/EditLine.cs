@@ -18,9 +18,11 @@ using DradeZa.Util;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.UI;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace Mirilix.Windows.View.Input.Edit
 {
+    using Redline = Mirilix.Framework.Redline;
 	using PDF = DradeZa;
 	public class EditLine : EditMarkup
 	{

@@ -15,9 +15,11 @@ using DradeZa.Util;
 using Mirilix.Types.Core.Enums;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Framework.Support.Units;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace Mirilix.Windows.View.Input.Edit
 {
+    using Redline = Mirilix.Framework.Redline;
     /// <summary>
     /// Edit tool for area measurements. Adds caption dragging (Shift), cutout selection (Ctrl) and
     /// cutout deletion. It rejects point edits that make the outline or a cutout cross itself, make

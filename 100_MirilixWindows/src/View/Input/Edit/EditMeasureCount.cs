@@ -18,9 +18,11 @@ using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 using DradeZa.Security;
 using Mirilix.Core.Localization;
 using System.Drawing;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace Mirilix.Windows.View.Input.Edit
 {
+    using Redline = Mirilix.Framework.Redline;
     public class EditMeasureCount : EditCount
     {
         private BBPointF m_oPDFPoint;

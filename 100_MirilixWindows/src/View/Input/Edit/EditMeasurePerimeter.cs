@@ -9,6 +9,7 @@ using DradeZa.PDFGraphics.Rendering;
 using DradeZa.Util;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Framework.Support.Units;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace Mirilix.Windows.View.Input.Edit
 {

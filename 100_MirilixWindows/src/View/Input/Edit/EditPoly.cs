@@ -19,9 +19,11 @@ using DradeZa.Measurement.Vector;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.Util;
 using Mirilix.Windows.Support.Annotations;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace Mirilix.Windows.View.Input.Edit
 {
+	using Redline = Mirilix.Framework.Redline;
 	using PDF = DradeZa;
 	public class EditPoly : EditMarkup
 	{

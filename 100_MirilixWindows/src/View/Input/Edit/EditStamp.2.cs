@@ -11,6 +11,7 @@ using DradeZa.Util;
 using Mirilix.Revu.Model.Core;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Framework.Support.Units;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace Mirilix.Windows.View.Input.Edit
 {

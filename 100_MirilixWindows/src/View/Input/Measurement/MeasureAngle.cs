@@ -28,6 +28,7 @@ using Mirilix.Windows.Tabs.Measurement;
 
 namespace Mirilix.Windows.View.Input.Measurement
 {
+	using Redline = Mirilix.Framework.Redline;
 	public class MeasureAngle : MeasureSegmentsInteraction, IAddAnnotation
 	{
 		private enum MeasureDataDisplayCase

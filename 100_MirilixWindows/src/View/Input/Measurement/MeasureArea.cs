@@ -30,6 +30,7 @@ using WinExtentions = Mirilix.Windows.Support.WinExtentions;
 
 namespace Mirilix.Windows.View.Input.Measurement
 {
+	using Redline = Mirilix.Framework.Redline;
 	using PDF = DradeZa;
 	public class MeasureArea : MeasureSegmentsInteraction, IAddAnnotation
 	{

@@ -41,6 +41,7 @@ using Mirilix.Windows.UI.Utilities;
 
 namespace Mirilix.Windows.View.Input.Measurement
 {
+	using Redline = Mirilix.Framework.Redline;
 	/// <summary>
 	/// Measure Count interaction mode.
 	/// </summary>

@@ -17,9 +17,11 @@ using Mirilix.Types.Core.Measurements;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.Tabs;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace Mirilix.Windows.View.Input.Measurement
 {
+    using Redline = Mirilix.Framework.Redline;
     /// <summary>
     /// Diameter tool built on the length tool: the dragged segment is a diameter, and a circle
     /// measurement markup is created on release instead of a line.

@@ -31,9 +31,11 @@ using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.Tabs;
 using Mirilix.Windows.Tabs.Measurement;
 using Mirilix.Windows.UI.Utilities;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace Mirilix.Windows.View.Input.Measurement
 {
+    using Redline = Mirilix.Framework.Redline;
     public class MeasureLength : AInteraction, IAddAnnotation
     {
         private BBPointF _pdfStartPoint;

@@ -26,9 +26,11 @@ using System.Linq;
 using System.Windows.Forms;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Framework.Support.Units;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace Mirilix.Windows.View.Input.Measurement
 {
+    using Redline = Mirilix.Framework.Redline;
     public class MeasurePerimeter : MeasureSegmentsInteraction, IAddAnnotation
     {
         #region fields

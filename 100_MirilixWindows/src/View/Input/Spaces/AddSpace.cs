@@ -20,6 +20,7 @@ using Mirilix.Framework.View.Input.Select;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace Mirilix.Windows.View.Input.Spaces
 {

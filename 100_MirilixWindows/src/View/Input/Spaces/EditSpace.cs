@@ -32,6 +32,7 @@ using Mirilix.Windows.User;
 
 namespace Mirilix.Windows.View.Input.Spaces
 {
+    using Redline = Mirilix.Framework.Redline;
     internal class EditSpace : AInteraction
     {
         #region Fields

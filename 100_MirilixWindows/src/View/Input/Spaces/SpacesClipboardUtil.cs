@@ -11,9 +11,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace Mirilix.Windows.View.Input.Spaces
 {
+    using Redline = Mirilix.Framework.Redline;
     internal class SpacesClipboardUtil
     {
         private static float PASTE_SLOP = 1f;

@@ -18,9 +18,11 @@ using Mirilix.Windows.View.Input.Add;
 using Mirilix.Revu.Model.Core.ApplicationModel;
 using Mirilix.Windows.View.Input;
 using ContextMenuEnu = Mirilix.Framework.ContextMenuEnu;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace Mirilix.Windows.View.Input.Tablet
 {
+    using Redline = Mirilix.Framework.Redline;
     /// <summary>
     /// Tablet pen plugin that keeps the live strokes in a Microsoft.Ink Ink object in HIMETRIC
     /// units (2540 per inch) and converts to and from inch-based BBPointF at every boundary. Input

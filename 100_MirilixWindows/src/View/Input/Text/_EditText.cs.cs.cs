@@ -50,9 +50,11 @@ using Mirilix.Windows.View;
 using Mirilix.Windows.View.Input;
 using Mirilix.Framework.View.Input.Select;
 using Mirilix.Windows.View.Input.Text;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace Mirilix.Windows.View.Input.Text
 {
+    using Redline = Mirilix.Framework.Redline;
   using PDF = DradeZa;
   /// <summary>
   /// This class represents the single text editing tool

@@ -22,6 +22,7 @@ using Mirilix.Windows.UI.WinForms.Controls;
 
 namespace Mirilix.Windows.View.MarkupButtons.PhotoPreview
 {
+	using Redline = Mirilix.Framework.Redline;
 	public sealed class PhotoPreviewControl : UserControl, IPhotoPreviewView, IMFPlaybackEventHandler
 	{
 		private CameraDropDown m_oDropDown;
