@@ -10,7 +10,7 @@ using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.Extensions;
 using Mirilix.Core.Utilities.Studio.Log;
 using Mirilix.Core.Utilities.Threading;
-using Mirilix.Core.Utilities.WebUtil;
+using static Mirilix.Core.Utilities.WebUtil;
 using Mirilix.FeatureFlags.Core;
 using Mirilix.Fonts;
 using DradeZa;
@@ -42,6 +42,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Mirilix.Windows.Dock.ADockTabs;
 using Mirilix.Windows.UI.Controls;
+using IHostnameProvider = Mirilix.Core.Utilities.Authenticators.IHostnameProvider;
 
 namespace Mirilix.Windows.Support
 {

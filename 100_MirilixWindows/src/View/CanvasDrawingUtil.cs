@@ -8,7 +8,7 @@ using DradeZa.Forms;
 using Redline.Core;
 using DradeZa.PDFGraphics.Rendering;
 using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
-using DradeZa.Util.GraphicUtil;
+using static DradeZa.Util.GraphicUtil;
 using Mirilix.Types.Core.Interfaces;
 using Mirilix.Windows.View.Input;
 using Mirilix.Revu.Model.Core.Interfaces.ApplicationModels.Interactions.Add;

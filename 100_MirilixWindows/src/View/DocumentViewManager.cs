@@ -19,7 +19,7 @@ using DradeZa;
 using DradeZa.Measurement;
 using DradeZa.Forms;
 using DradeZa.Annotations;
-using DradeZa.APreferences;
+using static DradeZa.APreferences;
 using DradeZa.OptionalContent;
 using DradeZa.Forms.Signature;
 using Mirilix.Utilities;
@@ -383,8 +383,8 @@ namespace Mirilix.Windows.View {
                 return;
             }
 
-            for (int i = 0; i < viewManager.DocumentTabList.Count; i++) {
-                ADocumentTab docTab = viewManager.DocumentTabList[i];
+            for (int i = 0; i < viewManager.TabsAll.Count; i++) {
+                ADocumentTab docTab = viewManager.TabsAll[i];
                 if (docTab is PDFDocumentTab) {
                     PDFDocumentTab pdfDocTab = docTab as PDFDocumentTab;               
                     if (pdfDocTab.Document == pPage.Document) {
@@ -410,8 +410,8 @@ namespace Mirilix.Windows.View {
                 return;
             }
 
-            for (int i = 0; i < viewManager.DocumentTabList.Count; i++) {
-                ADocumentTab docTab = viewManager.DocumentTabList[i];
+            for (int i = 0; i < viewManager.TabsAll.Count; i++) {
+                ADocumentTab docTab = viewManager.TabsAll[i];
                 if (docTab is PDFDocumentTab) {
                     PDFDocumentTab pdfDocTab = docTab as PDFDocumentTab;
                     if (pdfDocTab.Document == pPage.Document) {
@@ -435,8 +435,8 @@ namespace Mirilix.Windows.View {
                 return;
             }
 
-            for (int i = 0; i < viewManager.DocumentTabList.Count; i++) {
-                ADocumentTab docTab = viewManager.DocumentTabList[i];
+            for (int i = 0; i < viewManager.TabsAll.Count; i++) {
+                ADocumentTab docTab = viewManager.TabsAll[i];
                 if (docTab is PDFDocumentTab) {
                     PDFDocumentTab pdfDocTab = docTab as PDFDocumentTab;
                     if (pdfDocTab.Document == pDocument) {
@@ -460,8 +460,8 @@ namespace Mirilix.Windows.View {
                 return;
             }
 
-            for (int i = 0; i < viewManager.DocumentTabList.Count; i++) {
-                ADocumentTab docTab = viewManager.DocumentTabList[i];
+            for (int i = 0; i < viewManager.TabsAll.Count; i++) {
+                ADocumentTab docTab = viewManager.TabsAll[i];
                 if (docTab is PDFDocumentTab) {
                     PDFDocumentTab pdfDocTab = docTab as PDFDocumentTab;
                     if (pdfDocTab.Document == pDocument) {
@@ -501,7 +501,7 @@ namespace Mirilix.Windows.View {
                 return;
             }
 
-            DocumentContext document = pdfDocTab.GetDocumentContext();
+            DocumentContext document = pdfDocTab.DocumentContext;
 
             int pageIndex = annotField.Page.Index;
             if (pageIndex != document.ActivePageIndex) {
@@ -1027,7 +1027,7 @@ namespace Mirilix.Windows.View {
 
         internal void SelectLeft() {
             ADocumentTab activeTab = cActiveViewManager.ActiveTab;
-            List<ADocumentTab> tabs = cActiveViewManager.DocumentTabList;
+            List<ADocumentTab> tabs = cActiveViewManager.TabsAll;
 
             int count = tabs.Count;
             if (activeTab != null && count > 0) {
@@ -1048,7 +1048,7 @@ namespace Mirilix.Windows.View {
                         nextManager = cViewManagerList[viewManagerCount - 1];
                     }
 
-                    tabs = nextManager.DocumentTabList;
+                    tabs = nextManager.TabsAll;
                     // An empty neighbor is skipped and the selection stays where it is.
                     if (tabs.Count > 0) {
                         ActivateViewManager(nextManager);
@@ -1060,7 +1060,7 @@ namespace Mirilix.Windows.View {
 
         internal void SelectRight() {
             ADocumentTab activeTab = cActiveViewManager.ActiveTab;
-            List<ADocumentTab> tabs = cActiveViewManager.DocumentTabList;
+            List<ADocumentTab> tabs = cActiveViewManager.TabsAll;
 
             int count = tabs.Count;
             if (activeTab != null && count > 0) {
@@ -1081,7 +1081,7 @@ namespace Mirilix.Windows.View {
                         nextManager = cViewManagerList[0];
                     }
 
-                    tabs = nextManager.DocumentTabList;
+                    tabs = nextManager.TabsAll;
                     if (tabs.Count > 0) {
                         nextManager.ActiveTab = tabs[0];
                         ActivateViewManager(nextManager);
@@ -1338,10 +1338,10 @@ namespace Mirilix.Windows.View {
                 }
 
                 //Figure out whether anything has changed
-                List<ADocumentTab> current = new List<ADocumentTab>(otherViewManager.DocumentTabList);
+                List<ADocumentTab> current = new List<ADocumentTab>(otherViewManager.TabsAll);
                 // Both tab lists are copied, because adding and removing tabs below changes the
                 // live lists.
-                List<ADocumentTab> changed = new List<ADocumentTab>(cActiveViewManager.DocumentTabList);
+                List<ADocumentTab> changed = new List<ADocumentTab>(cActiveViewManager.TabsAll);
 
                 //Try and find a valid activeTab
                 ADocumentTab activeTab = cActiveViewManager.ActiveTab;
@@ -1651,7 +1651,7 @@ namespace Mirilix.Windows.View {
             }
 
             //Cover 1 document
-            if (ActiveViewManager.DocumentTabList.Count == 1) {
+            if (ActiveViewManager.TabsAll.Count == 1) {
                 DoUnsplit();
             } else {
                 ViewManager viewManager = viewManagerSplit;
@@ -1784,7 +1784,7 @@ namespace Mirilix.Windows.View {
             if (cViewManagerList.Count > 1 && GetOpenViewCount(pDocument) > 1) {
                 PDFDocumentTab docTab = cActiveViewManager.GetTab(pDocument) as PDFDocumentTab;
                 if (docTab != null) {
-                    ProcessTabClose(cActiveViewManager, docTab.GetDocumentContext());
+                    ProcessTabClose(cActiveViewManager, docTab.DocumentContext);
                     cActiveViewManager.RemoveDocumentTab(pDocument, !DocumentOpenInPlace, true, false);
                     return;
                 }
@@ -1803,7 +1803,7 @@ namespace Mirilix.Windows.View {
             List<ADocumentTab> tabs = new List<ADocumentTab>();
 
             if (IsSplit) {
-                foreach (ADocumentTab tab in viewManager.DocumentTabList) {
+                foreach (ADocumentTab tab in viewManager.TabsAll) {
                     if (tab != activeTab) {
                         if (tab is PDFDocumentTab) {
                             Document document = (tab as PDFDocumentTab).Document;
@@ -1822,7 +1822,7 @@ namespace Mirilix.Windows.View {
                     }
                 }
             } else {
-                foreach (ADocumentTab tab in viewManager.DocumentTabList) {
+                foreach (ADocumentTab tab in viewManager.TabsAll) {
                     if (tab != activeTab) {
                         if (tab is PDFDocumentTab) {
                             documents.Add((tab as PDFDocumentTab).Document);
@@ -1851,7 +1851,7 @@ namespace Mirilix.Windows.View {
                 foreach (ADocumentTab tab in tabs) {
                     PDFDocumentTab pdfTab = tab as PDFDocumentTab;
                     if (pdfTab != null) {
-                        ProcessTabClose(viewManager, pdfTab.GetDocumentContext());
+                        ProcessTabClose(viewManager, pdfTab.DocumentContext);
                         viewManager.RemoveDocumentTab(pdfTab.Document, true, true, false);
                     } else {
                         viewManager.RemoveDocumentTab(tab, true, true, false);
@@ -1919,7 +1919,7 @@ namespace Mirilix.Windows.View {
                 return;
             }
 
-            if (cActiveViewManager.DocumentTabList.Contains(pDocumentTab)) {
+            if (cActiveViewManager.TabsAll.Contains(pDocumentTab)) {
                 cActiveViewManager.RemoveDocumentTab(pDocumentTab, true, true, false);
                 // Closing the last non-PDF tab collapses the split, or closes the undocked window
                 // and returns to the first manager.
@@ -1943,7 +1943,7 @@ namespace Mirilix.Windows.View {
             // sees every tab.
             UnsplitAll();
 
-            ADocumentTab[] tabs = cActiveViewManager.DocumentTabList.ToArray();
+            ADocumentTab[] tabs = cActiveViewManager.TabsAll.ToArray();
             foreach (ADocumentTab tab in tabs) {
                 Close(tab);
             }
@@ -1964,7 +1964,7 @@ namespace Mirilix.Windows.View {
                         DoUnsplit();
                     }
 
-                    ADocumentTab[] tabs = cActiveViewManager.DocumentTabList.ToArray();
+                    ADocumentTab[] tabs = cActiveViewManager.TabsAll.ToArray();
                     foreach (ADocumentTab tab in tabs) {
                         // Tabs are moved, not closed, into the first docked manager.
                         cActiveViewManager.RemoveDocumentTab(tab, false, false, false);
@@ -2026,9 +2026,9 @@ namespace Mirilix.Windows.View {
             }
 
             DocumentContext previousContext = previousViewManager != null && previousViewManager.ActiveTab is PDFDocumentTab
-                ? (previousViewManager.ActiveTab as PDFDocumentTab).GetDocumentContext() : null;
+                ? (previousViewManager.ActiveTab as PDFDocumentTab).DocumentContext : null;
             DocumentContext nextContext = pViewManager.ActiveTab is PDFDocumentTab
-                ? (pViewManager.ActiveTab as PDFDocumentTab).GetDocumentContext() : null;
+                ? (pViewManager.ActiveTab as PDFDocumentTab).DocumentContext : null;
             // A context switch is raised whenever either side is a PDF. The "before" event also
             // needs an active tab in the old manager.
             bool contextSwitch = previousContext != null || nextContext != null;
@@ -2068,7 +2068,7 @@ namespace Mirilix.Windows.View {
 
         internal bool PassAllSwitchChecks() {
             // Switching needs either an existing split or at least two tabs to move between.
-            if (!IsSplit && cActiveViewManager.DocumentTabList.Count <= 1) {
+            if (!IsSplit && cActiveViewManager.TabsAll.Count <= 1) {
                 return false;
             }
 
@@ -2077,7 +2077,7 @@ namespace Mirilix.Windows.View {
             if (nextViewManager != null) {
                 PDFDocumentTab activeTab = cActiveViewManager.ActiveTab as PDFDocumentTab;
                 if (activeTab != null) {
-                    List<ADocumentTab> tabs = nextViewManager.DocumentTabList;
+                    List<ADocumentTab> tabs = nextViewManager.TabsAll;
                     foreach (ADocumentTab tab in tabs) {
                         PDFDocumentTab pdfTab = tab as PDFDocumentTab;
                         // Moving a document into a view that already shows it would duplicate the
@@ -2134,7 +2134,7 @@ namespace Mirilix.Windows.View {
                 if (viewManager.DocumentCanvas != pDocumentCanvas) {
                     PDFDocumentTab docTab = viewManager.ActiveTab as PDFDocumentTab;
                     if (docTab != null) {
-                        docTab.GetDocumentContext().SynchronizeWith(documentContext, defaultMode);
+                        docTab.DocumentContext.SynchronizeWith(documentContext, defaultMode);
                         // The other views get a light refresh only, since just their position
                         // changed.
                         viewManager.DocumentCanvas.LightRefresh(false);
@@ -2207,7 +2207,7 @@ namespace Mirilix.Windows.View {
 
                 // The start nav bar is shown only when the docked area is down to one empty
                 // manager and the focus is not in an undocked window.
-                if (dockedViewManagers.Count == 1 && dockedViewManagers[0].DocumentTabList.Count == 0 && !(cActiveViewManager.ViewParent is FormUndockedView)) {
+                if (dockedViewManagers.Count == 1 && dockedViewManagers[0].TabsAll.Count == 0 && !(cActiveViewManager.ViewParent is FormUndockedView)) {
                     ShowStartNavBar();
                 }
 
@@ -2260,7 +2260,7 @@ namespace Mirilix.Windows.View {
                     }
                 }
 
-                if (dockedViewManagers.Count == 1 && dockedViewManagers[0].DocumentTabList.Count == 0 && !(cActiveViewManager.ViewParent is FormUndockedView)) {
+                if (dockedViewManagers.Count == 1 && dockedViewManagers[0].TabsAll.Count == 0 && !(cActiveViewManager.ViewParent is FormUndockedView)) {
                     ShowStartNavBar();
                 }
 
@@ -2319,7 +2319,7 @@ namespace Mirilix.Windows.View {
                     if (dmsDocPrev == null || !dmsDocPrev.CanEdit(false)) {
                         try {
                             cActiveViewManager.SuspendVisuals();
-                            int index = cActiveViewManager.DocumentTabList.IndexOf(prevTab);
+                            int index = cActiveViewManager.TabsAll.IndexOf(prevTab);
 
                             Close(prevTab);
                             // The new tab takes the replaced tab's slot. If IndexOf returned -1,
@@ -2366,7 +2366,7 @@ namespace Mirilix.Windows.View {
                                 case 0:
                                     try {
                                         cActiveViewManager.SuspendVisuals();
-                                        int index = cActiveViewManager.DocumentTabList.IndexOf(prevTab);
+                                        int index = cActiveViewManager.TabsAll.IndexOf(prevTab);
 
                                         // The new tab is inserted before the old one is closed, so
                                         // its index is still valid. The old tab is closed only if
@@ -2416,7 +2416,7 @@ namespace Mirilix.Windows.View {
         private void ProcessDocOpened(Document pDocument) {
             PDFDocumentTab docTab = cActiveViewManager.GetTab(pDocument) as PDFDocumentTab;
             if (docTab != null) {
-                DocumentContext document = docTab.GetDocumentContext();
+                DocumentContext document = docTab.DocumentContext;
 
                 // Only a tab in the active manager is marked opened, because GetTab is only asked
                 // of that manager.
@@ -2558,7 +2558,7 @@ namespace Mirilix.Windows.View {
                                 if (Redline.Core.DockTabs.IsLoaded("Measurements")) {
                                     var measure = Redline.Core.DockTabs["Measurements"] as DockTabMeasure2;
                                     measure.RefreshDisplay(true);
-                                    measure.RefreshPage(docTab.GetDocumentContext().ActivePage);
+                                    measure.RefreshPage(docTab.DocumentContext.ActivePage);
                                 }
                             }
                         }
@@ -2603,7 +2603,7 @@ namespace Mirilix.Windows.View {
 
         private void ProcessRemoteDocumentDetach(Document pDocument) {
             foreach (var viewManager in cViewManagerList) {
-                foreach (var doc in viewManager.DocumentTabList) {
+                foreach (var doc in viewManager.TabsAll) {
                     var pdfDoc = doc as PDFDocumentTab;
                     if (pdfDoc != null && pdfDoc.Document == pDocument) {
                         pdfDoc.RefreshTitle(pDocument.IsDirty, false);

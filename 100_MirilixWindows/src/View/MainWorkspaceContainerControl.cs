@@ -16,7 +16,7 @@ using Mirilix.Core.Utilities.Interop;
 using Mirilix.Core.Utilities.IO;
 using Mirilix.Core.Utilities.UI;
 using DradeZa;
-using DradeZa.APreferences;
+using static DradeZa.APreferences;
 using DradeZa.Dependencies;
 using DradeZa.Fonts;
 using DradeZa.Forms;

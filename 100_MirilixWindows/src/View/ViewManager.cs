@@ -1224,7 +1224,7 @@ namespace Mirilix.Windows.View
             if (pTab is PDFDocumentTab)
             {
                 PDFDocumentTab pdfTab = pTab as PDFDocumentTab;
-                Document doc = pdfTab.GetDocumentContext().Document;
+                Document doc = pdfTab.DocumentContext.Document;
                 ADocumentTab foundTab = GetTab(doc);
                 if (foundTab != null)
                 {
@@ -1240,7 +1240,7 @@ namespace Mirilix.Windows.View
                     // the source's DocumentContext, and the source tab stays where it is.
                     PDFDocumentTab pdfDocTab = new PDFDocumentTab();
                     pdfDocTab.SetViewManager(this);
-                    pdfDocTab.CloneShareDocumentContext(pdfTab.GetDocumentContext());
+                    pdfDocTab.CloneShareDocumentContext(pdfTab.DocumentContext);
                     toImport = pdfDocTab;
                 }
             }
@@ -1452,8 +1452,8 @@ namespace Mirilix.Windows.View
                         return;
                     }
 
-                    DocumentContext activeContext = (this.mActiveTab is PDFDocumentTab ? (this.mActiveTab as PDFDocumentTab).GetDocumentContext() : null);
-                    DocumentContext valueContext = (value is PDFDocumentTab ? (value as PDFDocumentTab).GetDocumentContext() : null);
+                    DocumentContext activeContext = (this.mActiveTab is PDFDocumentTab ? (this.mActiveTab as PDFDocumentTab).DocumentContext : null);
+                    DocumentContext valueContext = (value is PDFDocumentTab ? (value as PDFDocumentTab).DocumentContext : null);
 
                     // True when either the old or the new tab carries a DocumentContext. In that
                     // case the core is notified before and after the switch; otherwise only the
@@ -1734,7 +1734,7 @@ namespace Mirilix.Windows.View
                 PDFDocumentTab docTab = pDocumentTab as PDFDocumentTab;
                 if (docTab != null)
                 {
-                    Redline.Core.DoBeforeDocumentContextClose(docTab.GetDocumentContext(), !pUnsplitting);
+                    Redline.Core.DoBeforeDocumentContextClose(docTab.DocumentContext, !pUnsplitting);
                 }
                 else if (pDocumentTab is PDFPackageTab)
                 {
@@ -1787,7 +1787,7 @@ namespace Mirilix.Windows.View
 
                 if (docTab != null)
                 {
-                    Redline.Core.DoDocumentContextClosed(docTab.GetDocumentContext());
+                    Redline.Core.DoDocumentContextClosed(docTab.DocumentContext);
                 }
 
                 if (!pUnsplitting)

@@ -30,6 +30,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
+using MeasureCountStyleEnum = DradeZa.Annotations.MeasureCountStyleEnum;
 
 namespace Mirilix.Windows.Support.Annotations
 {

@@ -6,7 +6,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using Mirilix.Framework;
 using Mirilix.Framework.Dependencies;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 using Mirilix.Framework.Redline.Annotations;
 using Mirilix.Framework.Redline.Annotations.Support;
 using Mirilix.Framework.Redline.Annotations.Drawing;

@@ -12,8 +12,8 @@ using Mirilix.Windows.View.DocumentTab;
 using Mirilix.Windows.View.DocumentTab.PackageTab;
 
 using Mirilix.Framework;
-using Mirilix.Framework.Dialogs.DialogDocumentProperties;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Dialogs.DialogDocumentProperties;
+using static Mirilix.Framework.Redline;
 using Mirilix.Framework.View.PackageView;
 
 using Mirilix.Utilities.GUI.Support;

@@ -9,7 +9,7 @@ using Mirilix.Windows.View.DocumentTab;
 using Mirilix.Windows.Properties;
 
 using Mirilix.Framework;
-using Mirilix.Framework.Redline;
+using static Mirilix.Framework.Redline;
 
 using Mirilix.Utilities.GUI.Support;
 

@@ -2,7 +2,7 @@ using System;
 using System.Windows.Forms;
 using Mirilix.Core.Localization;
 using DradeZa.PDFGraphics.ColorSpace.Patterns.Hatch;
-using Mirilix.Windows.Tabs.PropertyPanels.Hatch.HatchSet;
+using static Mirilix.Windows.Tabs.PropertyPanels.Hatch.HatchSet;
 using Mirilix.Redline.Support.Annotations.ComboBoxItems;
 using Mirilix.Windows.UI.Themes;
 using System.Drawing;

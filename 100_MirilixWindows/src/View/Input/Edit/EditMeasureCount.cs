@@ -19,6 +19,7 @@ using DradeZa.Security;
 using Mirilix.Core.Localization;
 using System.Drawing;
 using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
+using MeasureCountStyleEnum = DradeZa.Annotations.MeasureCountStyleEnum;
 
 namespace Mirilix.Windows.View.Input.Edit
 {

@@ -36,6 +36,7 @@ using Mirilix.Windows.Tabs;
 using Mirilix.Windows.Tabs.ToolChest;
 using Mirilix.Windows.UI;
 using Mirilix.Windows.UI.Utilities;
+using MeasureCountStyleEnum = DradeZa.Annotations.MeasureCountStyleEnum;
 
 #endregion
 
