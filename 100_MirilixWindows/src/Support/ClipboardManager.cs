@@ -47,6 +47,10 @@ using PDFPage = DradeZa.Page;
 using PDFDocument = DradeZa.Document;
 using System.Linq;
 using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
+using Mirilix.Framework.Support.Annotations;
+using Mirilix.Framework.Tabs;
+using Mirilix.Framework.View.Input;
+using Mirilix.Framework.View.Input.Select;
 
 namespace Mirilix.Windows.Support
 {

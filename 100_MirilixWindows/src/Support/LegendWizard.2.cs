@@ -18,6 +18,9 @@ using Mirilix.Windows.UI.WinForms.Controls;
 using Mirilix.Windows.View.Input;
 using Mirilix.Windows.View.Input.Add;
 using RefreshFlags = Mirilix.Core.Utilities.GraphicsUtil.RefreshFlags;
+using Mirilix.Framework.Dialogs;
+using Mirilix.Framework.Support.Annotations;
+using Mirilix.Framework.Tabs;
 
 namespace Mirilix.Windows.Support;
 using Redline = Mirilix.Framework.Redline;

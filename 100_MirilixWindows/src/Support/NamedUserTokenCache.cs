@@ -43,6 +43,8 @@ using System.Threading.Tasks;
 using Mirilix.Windows.Dock.ADockTabs;
 using Mirilix.Windows.UI.Controls;
 using IHostnameProvider = Mirilix.Core.Utilities.Authenticators.IHostnameProvider;
+using Mirilix.Framework.Dependencies;
+using Mirilix.Studio.Data.Authentication;
 
 namespace Mirilix.Windows.Support
 {

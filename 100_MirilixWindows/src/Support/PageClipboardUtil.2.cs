@@ -9,6 +9,7 @@ using DradeZa;
 using DradeZa.Util;
 using Mirilix.Windows.Dialogs;
 using Mirilix.Windows.View.Input;
+using Mirilix.Framework.Dialogs;
 
 namespace Mirilix.Windows.Support
 {

@@ -7,6 +7,7 @@ using System.Drawing;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities.Extensions;
 using Newtonsoft.Json;
+using Mirilix.Utilities.JSON;
 
 namespace Mirilix.Windows.Support
 {

@@ -41,6 +41,10 @@ using Mirilix.Windows.DMS;
 using Mirilix.Revu.ViewModel.Core.Studio.Interfaces;
 using Mirilix.Studio.Client.SDK;
 using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
+using Mirilix.Framework;
+using Mirilix.Framework.Dependencies;
+using Mirilix.Framework.Dialogs;
+using Mirilix.Framework.Tabs;
 
 namespace Mirilix.Windows.View
 {

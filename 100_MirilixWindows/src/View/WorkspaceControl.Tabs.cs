@@ -360,7 +360,10 @@ namespace Mirilix.Windows.View
             InvalidateHeaders();
 
             if (pCleanup)
+            {
+                pdfTab?.Close();
                 pTabHeader.Cleanup();
+            }
 
             if (pdfTab != null)
                 Redline.Core.DoDocumentContextClosed(pdfTab.DocumentContext);

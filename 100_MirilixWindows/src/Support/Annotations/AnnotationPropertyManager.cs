@@ -31,6 +31,8 @@ using System.Collections.Generic;
 using System.Linq;
 using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 using MeasureCountStyleEnum = DradeZa.Annotations.MeasureCountStyleEnum;
+using Mirilix.Framework.Support.Annotations.RichText;
+using Mirilix.Redline.DockTabs.PropertyPanels;
 
 namespace Mirilix.Windows.Support.Annotations
 {

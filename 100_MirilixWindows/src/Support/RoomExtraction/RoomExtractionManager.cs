@@ -34,6 +34,7 @@ using Mirilix.Windows.View.Input;
 using Mirilix.Windows.View.RoomExtraction;
 using RexLibrary;
 using PolyPointItem = DradeZa.Annotations.PolyPointItem;
+using Mirilix.Framework.Tabs;
 
 namespace Mirilix.Windows.Support.RoomExtraction
 { 

@@ -22,8 +22,16 @@ namespace Mirilix.Windows.View.DocumentTab.PDFTab
         {
             _documentContext = pDocumentContext;
             _documentContext.Tag = this;
-            Text = System.IO.Path.GetFileName(pDocumentContext.Document.FileName);
+            ProcessOnDocDirty(Document.IsDirty, true);
+
+            Document.OnDocDirty += OnDocDirty;
+            Document.OnDocSaved += OnDocSaved;
         }
+
+        /// <summary>
+        /// True once the tab was closed (taken out of its workspace and released).
+        /// </summary>
+        public bool IsClosed { get; private set; }
 
         public DocumentContext DocumentContext
         {
@@ -46,6 +54,45 @@ namespace Mirilix.Windows.View.DocumentTab.PDFTab
         public int Progress
         {
             get { return _progress; }
+        }
+
+        /// <summary>
+        /// Shows the document's name with a trailing star while it has unsaved changes. Without pUpdateToolTip a
+        /// title that already shows the state is left as it is.
+        /// </summary>
+        public void ProcessOnDocDirty(bool pDirty, bool pUpdateToolTip)
+        {
+            if (!pUpdateToolTip && Text.EndsWith("*") == pDirty)
+                return;
+
+            var name = System.IO.Path.GetFileName(Document.FileName);
+            Text = pDirty ? name + "*" : name;
+        }
+
+        /// <summary>
+        /// Releases the tab when its workspace closes it: it no longer follows the document's dirty state.
+        /// </summary>
+        internal void Close()
+        {
+            Document.OnDocDirty -= OnDocDirty;
+            Document.OnDocSaved -= OnDocSaved;
+            IsClosed = true;
+        }
+
+        private void OnDocDirty(Document pDocument)
+        {
+            if (InvokeRequired)
+                BeginInvoke(new Action(() => ProcessOnDocDirty(true, false)));
+            else
+                ProcessOnDocDirty(true, false);
+        }
+
+        private void OnDocSaved(Document pDocument)
+        {
+            if (InvokeRequired)
+                BeginInvoke(new Action(() => ProcessOnDocDirty(false, true)));
+            else
+                ProcessOnDocDirty(false, true);
         }
 
         /// <summary>

@@ -1,13 +1,21 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
 using DradeZa;
+using Mirilix.Framework;
 
 namespace Mirilix.Windows.View.DocumentTab.PackageTab
 {
     /// <summary>
-    /// The workspace tab of a PDF package (portfolio) document.
+    /// The workspace tab of a PDF package (portfolio) document, with the package's load/save/draw progress.
     /// </summary>
     public class PDFPackageTabHeaderControl : AWorkspaceTabHeaderControl
     {
+        private const int MAX_PROGRESS = 100;
+
         private readonly Document _document;
+        private ProgressModeEnu _progressMode;
+        private int _progress;
 
         public PDFPackageTabHeaderControl(Document pDocument)
         {
@@ -18,6 +26,46 @@ namespace Mirilix.Windows.View.DocumentTab.PackageTab
         public Document Document
         {
             get { return _document; }
+        }
+
+        public ProgressModeEnu ProgressMode
+        {
+            get { return _progressMode; }
+        }
+
+        /// <summary>
+        /// Can be called from any thread; a value outside 0 to 100 leaves the progress as it is but still sets
+        /// the mode. The tab repaints on the UI thread.
+        /// </summary>
+        public void SetProgress(ProgressModeEnu pProgressMode, int pProgress)
+        {
+            _progressMode = pProgressMode;
+            if (pProgress < 0 || pProgress > MAX_PROGRESS || pProgress == _progress)
+                return;
+
+            _progress = pProgress;
+            if (IsHandleCreated)
+                BeginInvoke(new Action(Refresh));
+        }
+
+        public void ResetProgress()
+        {
+            _progress = 0;
+            if (IsHandleCreated)
+                BeginInvoke(new Action(Refresh));
+        }
+
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            base.OnPaint(e);
+
+            if (_progress <= 0 || _progress >= MAX_PROGRESS)
+                return;
+
+            using (var brush = new SolidBrush(SystemColors.Highlight))
+            {
+                e.Graphics.FillRectangle(brush, 0, ClientSize.Height - 3, ClientSize.Width * _progress / MAX_PROGRESS, 3);
+            }
         }
     }
 }

@@ -15,6 +15,7 @@ using DradeZa.Util;
 using Mirilix.Core.PDF;
 using Mirilix.Windows.View;
 using Mirilix.Windows.UI.Utilities;
+using Mirilix.Framework.Dialogs;
 
 namespace Mirilix.Windows.View.Input.Add
 {

@@ -38,6 +38,9 @@ using Mirilix.Core.Utilities.MediaFoundation;
 
 using WinDrawingImage = System.Drawing.Image;
 using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
+using Mirilix.Framework.DMS;
+using Mirilix.Framework.Printing;
+using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
 
 #endregion Namespaces
 

@@ -17,6 +17,7 @@ using DradeZa.Forms;
 using Mirilix.Framework.View.Input.Select;
 using PdfDocument = DradeZa.Document;
 using Mirilix.Revu.Model.Core.Interfaces.ApplicationModels.Interactions.Add;
+using Mirilix.Framework.Dialogs.Signatures;
 
 namespace Mirilix.Windows.View.Input.Add
 {

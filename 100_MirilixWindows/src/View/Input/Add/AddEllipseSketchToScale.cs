@@ -21,6 +21,7 @@ using Mirilix.Windows.View.Input.Measurement;
 using Mirilix.Framework.View.Input.Select;
 using Mirilix.Windows.View.Input.SketchToScale;
 using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
+using Mirilix.Framework.Support.Annotations;
 
 namespace Mirilix.Windows.View.Input.Add
 {

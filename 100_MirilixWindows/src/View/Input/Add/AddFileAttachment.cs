@@ -14,6 +14,8 @@ using Mirilix.Windows.Support.Annotations;
 using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.UI.Utilities;
 using Mirilix.Windows.View.Input;
+using Mirilix.Framework.DMS;
+using Mirilix.Framework.Support.Annotations;
 
 namespace Mirilix.Windows.View.Input.Add
 {

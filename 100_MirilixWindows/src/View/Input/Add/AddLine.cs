@@ -25,6 +25,7 @@ using Mirilix.Windows.View;
 using Mirilix.Windows.View.Input.Add;
 using Mirilix.Windows.View.Input.Edit;
 using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
+using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 
 namespace Mirilix.Windows.View.Input.Add
 {

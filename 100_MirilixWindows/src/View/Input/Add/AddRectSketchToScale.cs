@@ -16,6 +16,7 @@ using Mirilix.Windows.UI.Utilities;
 using System;
 using Mirilix.Windows.View.Input.Measurement;
 using Mirilix.Core.Utilities.Dependencies;
+using Mirilix.Framework.Support.Annotations;
 
 namespace Mirilix.Windows.View.Input.Add
 {

@@ -23,6 +23,7 @@ using Mirilix.Windows.UI;
 using Mirilix.Core.Framework;
 using DradeZa.Legend;
 using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
+using Mirilix.Framework.Support.Annotations;
 
 namespace Mirilix.Windows.View.Input.Add
 {

@@ -27,6 +27,7 @@ using Mirilix.Windows.Tabs.ToolChest;
 using Mirilix.Windows.Tabs.ToolChest2;
 using Mirilix.Windows.UI.Utilities;
 using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
+using Mirilix.Framework.Support.Annotations;
 
 namespace Mirilix.Windows.View.Input.Add
 {

@@ -16,6 +16,7 @@ using DradeZa.Util;
 using Mirilix.Windows.UI.Utilities;
 using DradeZa.PDFGraphicsWin.GDI;
 using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
+using DradeZa.PDFGraphics.Rendering;
 
 namespace Mirilix.Windows.View.Input.Edit
 {

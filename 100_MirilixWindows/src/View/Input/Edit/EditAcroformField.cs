@@ -6,6 +6,7 @@ using DradeZa.Annotations;
 using Mirilix.Framework.Redline.Annotations;
 using DradeZa.Forms;
 using Mirilix.Framework.Redline.Core;
+using DradeZa.Security;
 
 namespace Mirilix.Windows.View.Input.Edit
 {

@@ -19,6 +19,7 @@ using Mirilix.Windows.Support.Annotations;
 using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.UI;
 using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
+using DradeZa.PDFGraphics.Rendering.PDFGraphicsTypes;
 
 namespace Mirilix.Windows.View.Input.Edit
 {

@@ -20,6 +20,8 @@ using Mirilix.Core.Localization;
 using System.Drawing;
 using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 using MeasureCountStyleEnum = DradeZa.Annotations.MeasureCountStyleEnum;
+using DradeZa.PDFGraphics;
+using Mirilix.Core.Application.Rendering;
 
 namespace Mirilix.Windows.View.Input.Edit
 {

@@ -24,6 +24,7 @@ using Mirilix.Windows.Tabs.PropertyPanels.Hatch;
 using Mirilix.Windows.Tabs.PropertyPanels.Line;
 using Mirilix.Windows.View.Input.Text;
 using static Mirilix.Framework.Redline.Core;
+using Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace Mirilix.Windows.View.Input.Edit
 {

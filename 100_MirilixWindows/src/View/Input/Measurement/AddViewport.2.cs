@@ -11,6 +11,7 @@ using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
 using Mirilix.Revu.ViewModel.Core.Measurements;
 using System.Windows.Forms;
+using Mirilix.Framework.Support.DialogShowAgain;
 
 
 namespace Mirilix.Windows.View.Input.Measurement

@@ -23,6 +23,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
+using DradeZa.Dependencies;
 
 namespace Mirilix.Windows.View.Input.Measurement
 {

@@ -27,6 +27,7 @@ using Mirilix.Windows.Tabs.Measurement;
 using Mirilix.Windows.UI.Utilities;
 using Mirilix.Framework.View.Input.Select;
 using WinExtentions = Mirilix.Windows.Support.WinExtentions;
+using Mirilix.Framework.Support.Annotations;
 
 namespace Mirilix.Windows.View.Input.Measurement
 {

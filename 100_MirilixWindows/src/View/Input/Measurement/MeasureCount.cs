@@ -37,6 +37,7 @@ using Mirilix.Windows.Tabs.ToolChest;
 using Mirilix.Windows.UI;
 using Mirilix.Windows.UI.Utilities;
 using MeasureCountStyleEnum = DradeZa.Annotations.MeasureCountStyleEnum;
+using Mirilix.Framework.Support.Annotations;
 
 #endregion
 

@@ -27,6 +27,7 @@ using System.Windows.Forms;
 using Mirilix.Windows.Support.Annotations;
 using Mirilix.Framework.Support.Units;
 using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
+using Mirilix.Framework.Support.Annotations;
 
 namespace Mirilix.Windows.View.Input.Measurement
 {

@@ -19,6 +19,7 @@ using Mirilix.Revu.Model.Core.ApplicationModel;
 using Mirilix.Windows.View.Input;
 using ContextMenuEnu = Mirilix.Framework.ContextMenuEnu;
 using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
+using DradeZa;
 
 namespace Mirilix.Windows.View.Input.Tablet
 {

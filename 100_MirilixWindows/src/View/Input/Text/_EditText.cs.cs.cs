@@ -51,6 +51,9 @@ using Mirilix.Windows.View.Input;
 using Mirilix.Framework.View.Input.Select;
 using Mirilix.Windows.View.Input.Text;
 using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
+using Mirilix.Framework.Dock;
+using static Mirilix.Framework.Support.Annotations.RichText.RichTextStore;
+using Mirilix.Framework.Support.SpellCheck;
 
 namespace Mirilix.Windows.View.Input.Text
 {

@@ -15,10 +15,12 @@ using Mirilix.Windows.UI.Themes;
 using Mirilix.Core.Utilities.Extensions;
 using System.IO.IsolatedStorage;
 using System.Threading.Tasks;
-using Mirilix.Core.Utilities.MediaFoundation;
+using Mirilix.Utilities.MediaFoundation;
 using Mirilix.Core.Utilities.UI.Support;
 using Mirilix.Core.Utilities.IO;
 using Mirilix.Windows.UI.WinForms.Controls;
+using Mirilix.Framework.Dialogs;
+using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
 
 namespace Mirilix.Windows.View.MarkupButtons.PhotoPreview
 {
@@ -441,7 +443,7 @@ namespace Mirilix.Windows.View.MarkupButtons.PhotoPreview
 		{
 			if (m_oPlaybackSession != null)
 			{
-				if (m_oPlaybackSession.PlaybackState == Core.Utilities.MediaFoundation.MFPlaybackState.Playing)
+				if (m_oPlaybackSession.PlaybackState == MFPlaybackState.Playing)
 					m_oProgressRefreshTimer.Start();
 
 				m_oProgressVisibleTimer.Stop();
