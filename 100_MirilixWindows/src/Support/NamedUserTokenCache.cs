@@ -48,6 +48,7 @@ using Mirilix.Studio.Data.Authentication;
 
 namespace Mirilix.Windows.Support
 {
+	using Redline = Mirilix.Framework.Redline;
 	public partial class NamedUserTokenCache : INamedUserTokenCache
 	{
 		#region Constants

@@ -25,6 +25,7 @@ using DradeZa.OptionalContent;
 using DradeZa.Util;
 using Mirilix.Revu.Model.Core.Interfaces.ApplicationModels;
 using Mirilix.Windows.Dependencies;
+using Mirilix.Windows.Helpers;
 using Mirilix.Windows.Dialogs;
 using Mirilix.Windows.Tabs;
 using Mirilix.Windows.Tabs.PageSet;
