@@ -621,7 +621,7 @@ namespace Mirilix.Windows.View
 									}
 								}
 								break;
-							case ControlPoint.TypeEnum.Group:
+							case ControlPoint.TypeEnum.GROUP:
 								brush = _brushControlPointGroup;
 								showOutline = false;
 								break;
@@ -827,7 +827,7 @@ namespace Mirilix.Windows.View
 						}
 					}
 					break;
-				case ControlPoint.TypeEnum.Group:
+				case ControlPoint.TypeEnum.GROUP:
 					brush = _brushControlPointGroupOver;
 					showOutline = false;
 					break;

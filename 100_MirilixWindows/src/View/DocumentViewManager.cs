@@ -390,14 +390,14 @@ namespace Mirilix.Windows.View {
                     if (pdfDocTab.Document == pPage.Document) {
                         // Progress arrives as a fraction and is shown as a whole percent,
                         // truncated. For example, 0.375 becomes 37.
-                        pdfDocTab.SetProgress(ProgressModeEnu.LOAD, (int)(pProgress * 100));
+                        pdfDocTab.SetProgress(ProgressModeEnu.Load, (int)(pProgress * 100));
                         return;
                     }
                 }
                 else if (docTab is PDFPackageTab) {
                     PDFPackageTab pDFPackageTab = docTab as PDFPackageTab;
                     if (pDFPackageTab.Document == pPage.Document) {
-                        pDFPackageTab.SetProgress(ProgressModeEnu.LOAD, (int)(pProgress * 100));
+                        pDFPackageTab.SetProgress(ProgressModeEnu.Load, (int)(pProgress * 100));
                         return;
                     }
                 }
@@ -415,14 +415,14 @@ namespace Mirilix.Windows.View {
                 if (docTab is PDFDocumentTab) {
                     PDFDocumentTab pdfDocTab = docTab as PDFDocumentTab;
                     if (pdfDocTab.Document == pPage.Document) {
-                        pdfDocTab.SetProgress(ProgressModeEnu.DRAW, (int)(pProgress * 100));
+                        pdfDocTab.SetProgress(ProgressModeEnu.Draw, (int)(pProgress * 100));
                         return;
                     }
                 }
                 else if (docTab is PDFPackageTab) {
                     PDFPackageTab pDFPackageTab = docTab as PDFPackageTab;
                     if (pDFPackageTab.Document == pPage.Document) {
-                        pDFPackageTab.SetProgress(ProgressModeEnu.DRAW, (int)(pProgress * 100));
+                        pDFPackageTab.SetProgress(ProgressModeEnu.Draw, (int)(pProgress * 100));
                         return;
                     }
                 }
@@ -465,7 +465,7 @@ namespace Mirilix.Windows.View {
                 if (docTab is PDFDocumentTab) {
                     PDFDocumentTab pdfDocTab = docTab as PDFDocumentTab;
                     if (pdfDocTab.Document == pDocument) {
-                        pdfDocTab.SetProgress(ProgressModeEnu.SAVE, (int)(pProgress * 100));
+                        pdfDocTab.SetProgress(ProgressModeEnu.Save, (int)(pProgress * 100));
 
                         //This forces the progress bar to proc update, otherwise it would lag because we've been doing so much work on the main thread
                         Invoke((Handler)Application.DoEvents);
@@ -475,7 +475,7 @@ namespace Mirilix.Windows.View {
                 else if (docTab is PDFPackageTab) {
                     PDFPackageTab pDFPackageTab = docTab as PDFPackageTab;
                     if (pDFPackageTab.Document == pDocument) {
-                        pDFPackageTab.SetProgress(ProgressModeEnu.SAVE, (int)(pProgress * 100));
+                        pDFPackageTab.SetProgress(ProgressModeEnu.Save, (int)(pProgress * 100));
 
                         //This forces the progress bar to proc update, otherwise it would lag because we've been doing so much work on the main thread
                         Invoke((Handler)Application.DoEvents);
@@ -517,7 +517,7 @@ namespace Mirilix.Windows.View {
             dlg.SetupQuestion(Properties.Resources.StrWarning,
                 string.Format(
                     Properties.Resources.WarnStrOpenActionHarmful, title),
-                    DialogQuestion.DialogQuestionEnum.YesNo);
+                    DialogQuestion.DialogQuestionEnum.Yes_No);
             dlg.Image = Dialog.DialogBoxImageEnu.General;
             dlg.FocusCancel = true;
             return (dlg.ShowDialog(Redline.Core.ParentWindow) == DialogResult.Yes);
@@ -2439,7 +2439,7 @@ namespace Mirilix.Windows.View {
                 if (layer == null || !layer.IsDocked) {
                     // The layer prompt is shown only when the layers panel is not docked, because
                     // layer selection needs the panel open.
-                    DialogResult result = Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.YesNo,
+                    DialogResult result = Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.Yes_No,
                         DialogMessage.DialogMessageEnum.Question, Mirilix.Windows.Properties.Resources.MsgStrLayerIndicator, "LayerIndicator");
                     if (result == DialogResult.Yes) {
                         if (layer == null) {
@@ -2464,7 +2464,7 @@ namespace Mirilix.Windows.View {
                 // visible.
                 bool hideCertificationPrompt = signatures != null && signatures.IsShown;
                 if (!hideCertificationPrompt) {
-                    DialogResult result = Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.YesNo,
+                    DialogResult result = Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.Yes_No,
                         DialogMessage.DialogMessageEnum.Question, Mirilix.Windows.Properties.Resources.MsgStrCertificateIndicator, "CertificateIndicator");
                     if (result == DialogResult.Yes) {
                         Redline.Core.DockTabs["Signatures"].ShowTab();
@@ -2479,7 +2479,7 @@ namespace Mirilix.Windows.View {
 
                 bool hideSignaturePrompt = signatures != null && signatures.IsShown;
                 if (!hideSignaturePrompt) {
-                    DialogResult result = Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.YesNo,
+                    DialogResult result = Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.Yes_No,
                         DialogMessage.DialogMessageEnum.Question, Mirilix.Windows.Properties.Resources.MsgStrSignatureIndicator, "SignatureIndicator");
                     if (result == DialogResult.Yes) {
                         Redline.Core.DockTabs["Signatures"].ShowTab();
@@ -2494,7 +2494,7 @@ namespace Mirilix.Windows.View {
             if (!string.IsNullOrEmpty(pdfaConfLevel)) {
                 DockTabProperties propertiesTab = Redline.Core.DockTabs["Properties"] as DockTabProperties;
                 if (!propertiesTab.IsShown) {
-                    DialogResult result = Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.YesNo,
+                    DialogResult result = Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.Yes_No,
                         DialogMessage.DialogMessageEnum.Question, string.Format(Mirilix.Windows.Properties.Resources.MsgStrPDFAIndicator, pdfaConfLevel), "PDFAIndicator");
                     if (result == DialogResult.Yes) {
                         propertiesTab.ShowTab();
@@ -2524,7 +2524,7 @@ namespace Mirilix.Windows.View {
                     }
 
                     if (hasUntitledViewports) {
-                        viewportResult = Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.YesNo,
+                        viewportResult = Redline.Core.DialogShowAgainManager.ShowDialog(DialogQuestion.DialogQuestionEnum.Yes_No,
                             DialogMessage.DialogMessageEnum.Question, Mirilix.Windows.Properties.Resources.MsgStrUntitledViewportQuestion, "ViewportWarning");
 
                         if (viewportResult == DialogResult.Yes) {

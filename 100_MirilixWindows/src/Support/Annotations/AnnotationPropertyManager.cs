@@ -33,6 +33,7 @@ using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 using MeasureCountStyleEnum = DradeZa.Annotations.MeasureCountStyleEnum;
 using Mirilix.Framework.Support.Annotations.RichText;
 using Mirilix.Redline.DockTabs.PropertyPanels;
+using Mirilix.Redline.Support.Annotations.DropDown;
 
 namespace Mirilix.Windows.Support.Annotations
 {

@@ -250,7 +250,7 @@ namespace Mirilix.Windows.View.Input.Add
 		{
 			get
 			{
-				if (m_eLineType == AnnotationLine.LineTypeEnum.Dimension)
+				if (m_eLineType == AnnotationLine.LineTypeEnum.LineDimension)
 				{
 					return CursorManager.Dimension;
 				}
@@ -399,10 +399,10 @@ namespace Mirilix.Windows.View.Input.Add
 			case AnnotationLine.LineTypeEnum.Line:
 				annotationLine = documentContext.ActivePage.Annotations.Add(AnnotationTypeEnu.Line, Redline.Core.TempAnnotation as AnnotationLine) as AnnotationLine;
 				break;
-			case AnnotationLine.LineTypeEnum.Dimension:
+			case AnnotationLine.LineTypeEnum.LineDimension:
 				annotationLine = documentContext.ActivePage.Annotations.Add(AnnotationTypeEnu.Dimension, Redline.Core.TempAnnotation as AnnotationLine) as AnnotationLine;
 				break;
-			case AnnotationLine.LineTypeEnum.Arrow:
+			case AnnotationLine.LineTypeEnum.LineArrow:
 				annotationLine = documentContext.ActivePage.Annotations.Add(AnnotationTypeEnu.Arrow, Redline.Core.TempAnnotation as AnnotationLine) as AnnotationLine;
 				break;
 			}
@@ -420,7 +420,7 @@ namespace Mirilix.Windows.View.Input.Add
 			}
 			// A dimension goes straight to caption editing. When that editing ends, control
 			// returns to "AddLeaderLine" in sticky mode, otherwise to the default interaction.
-			if (m_eLineType == AnnotationLine.LineTypeEnum.Dimension)
+			if (m_eLineType == AnnotationLine.LineTypeEnum.LineDimension)
 			{
 				documentContext.ActiveAnnotation = annotationLine;
 				InputManager.CurrentInputAnnotation = annotationLine;
@@ -503,7 +503,7 @@ namespace Mirilix.Windows.View.Input.Add
 				ScreenTempPoint = pPoint;
 				return;
 			}
-			if (m_eLineType == AnnotationLine.LineTypeEnum.Dimension)
+			if (m_eLineType == AnnotationLine.LineTypeEnum.LineDimension)
 			{
 				bBRectangleF = GetBoundingBox(ScreenStartPoint, ScreenTempPoint, ScreenStartTopPoint, ScreenEndTopPoint);
 			}
@@ -524,7 +524,7 @@ namespace Mirilix.Windows.View.Input.Add
 			{
 				ScreenTempPoint = pPoint;
 			}
-			if (m_eLineType == AnnotationLine.LineTypeEnum.Dimension)
+			if (m_eLineType == AnnotationLine.LineTypeEnum.LineDimension)
 			{
 				// Witness and dimension offsets follow zoom. At an effective scale of 2, the
 				// dimension line sits 20 pixels and the witness tips 24 pixels off the measured
@@ -546,7 +546,7 @@ namespace Mirilix.Windows.View.Input.Add
 			{
 				bBRectangleF2 = GetBoundingBox(ScreenStartPoint, ScreenTempPoint);
 			}
-			if (m_eLineType == AnnotationLine.LineTypeEnum.Arrow)
+			if (m_eLineType == AnnotationLine.LineTypeEnum.LineArrow)
 			{
 				// Arrow heads reach past the line's bounds. Inflating both old and new boxes by 32
 				// pixels keeps the head from leaving trails or being clipped.
@@ -580,7 +580,7 @@ namespace Mirilix.Windows.View.Input.Add
 				// disposed.
 				pGraphics.DrawLine(iPDFPen, ScreenStartPoint, ScreenTempPoint);
 				break;
-			case AnnotationLine.LineTypeEnum.Dimension:
+			case AnnotationLine.LineTypeEnum.LineDimension:
 				// A zero-length preview has no direction for its normals or arrow head, so nothing
 				// is drawn.
 				if (!(ScreenStartPoint == ScreenTempPoint))
@@ -590,7 +590,7 @@ namespace Mirilix.Windows.View.Input.Add
 					pGraphics.DrawLine(iPDFPen, ScreenEndTopPoint, ScreenTempPoint);
 				}
 				break;
-			case AnnotationLine.LineTypeEnum.Arrow:
+			case AnnotationLine.LineTypeEnum.LineArrow:
 				if (!(ScreenStartPoint == ScreenTempPoint))
 				{
 					float num = pDocumentCanvas.DocumentContext.Scale * Redline.BaseScaleX;
@@ -642,7 +642,7 @@ namespace Mirilix.Windows.View.Input.Add
 			AnnotationLine annotationLine;
 			switch (m_eLineType)
 			{
-			case AnnotationLine.LineTypeEnum.Dimension:
+			case AnnotationLine.LineTypeEnum.LineDimension:
 				pType = AnnotationTypeEnu.Dimension;
 				annotationLine = page.Annotations.Add(pType) as AnnotationLine;
 				annotationLine.RichText.SetStyle(PDFRichText.RichTextStyleSetEnu.Alignment, HorizontalAlignmentEnum.Center);
@@ -650,7 +650,7 @@ namespace Mirilix.Windows.View.Input.Add
 				annotationLine.Caption = true;
 				annotationLine.BorderWidth = 1f;
 				break;
-			case AnnotationLine.LineTypeEnum.Arrow:
+			case AnnotationLine.LineTypeEnum.LineArrow:
 				pType = AnnotationTypeEnu.Arrow;
 				annotationLine = page.Annotations.Add(pType) as AnnotationLine;
 				annotationLine.BorderWidth = 0.5f;

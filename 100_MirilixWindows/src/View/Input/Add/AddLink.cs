@@ -16,6 +16,8 @@ using Mirilix.Revu.Model.Core.Interfaces.ApplicationModels.Interactions.Add;
 using Mirilix.Windows.Support.Annotations;
 using ButtonsEnu = Banner.ButtonsEnu;
 using Mirilix.Framework.Support.Units;
+using Mirilix.Windows;
+using Mirilix.Windows.View;
 namespace Mirilix.Windows.View.Input.Add
 {
     /// <summary>

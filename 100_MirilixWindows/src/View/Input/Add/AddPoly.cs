@@ -245,14 +245,14 @@ namespace Mirilix.Windows.View.Input.Add
                     }
                     break;
                 case PolyTypeEnum.Cloud:
-                    if (TempAnnotation == null || (!(TempAnnotation is AnnotationPolygon) || (TempAnnotation as AnnotationPolygon).PolygonType != AnnotationPolygon.PolygonTypeEnum.Cloud))
+                    if (TempAnnotation == null || (!(TempAnnotation is AnnotationPolygon) || (TempAnnotation as AnnotationPolygon).PolygonType != AnnotationPolygon.PolygonTypeEnum.PolygonCloud))
                     {
                         tempPoly = TempPage.Annotations.Add(AnnotationTypeEnu.Cloud, null) as AnnotationPolygon;
                         cleaned = true;
                     }
                     break;
                 case PolyTypeEnum.Cloud9:
-                    if (TempAnnotation == null || (!(TempAnnotation is AnnotationPolygon) || (TempAnnotation as AnnotationPolygon).PolygonType != AnnotationPolygon.PolygonTypeEnum.Cloud9))
+                    if (TempAnnotation == null || (!(TempAnnotation is AnnotationPolygon) || (TempAnnotation as AnnotationPolygon).PolygonType != AnnotationPolygon.PolygonTypeEnum.PolygonCloud9))
                     {
                         tempPoly = TempPage.Annotations.Add(AnnotationTypeEnu.Cloud9, null) as AnnotationPolygon;
                         cleaned = true;

@@ -168,7 +168,7 @@ namespace Mirilix.Windows.View.Input.Edit
             {
                 // Corner handles are squared against the opposite corner; stretch handles grow the
                 // shape about its centre instead.
-                if (pControlPoint.BallType != ControlPoint.TypeEnum.STRETCHER)
+                if (pControlPoint.BallType != ControlPoint.TypeEnum.Stretch)
                 {
                     // Apply the shift point
                     BBPointF pScreenPdfPoint = oCanvas.ScreenToPDF(pScreenPoint);
@@ -232,7 +232,7 @@ namespace Mirilix.Windows.View.Input.Edit
 
             if (pControlPoint.Annotation is AnnotationMeasureDiameter || this.SHIFTDown)
             {
-                if (pControlPoint.BallType != ControlPoint.TypeEnum.STRETCHER)
+                if (pControlPoint.BallType != ControlPoint.TypeEnum.Stretch)
                 {
                     // Apply the shift point
                     BBPointF pScreenPdfPoint = oCanvas.ScreenToPDF(pScreenPoint);

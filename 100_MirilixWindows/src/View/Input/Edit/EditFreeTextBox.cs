@@ -1155,7 +1155,7 @@ public class EditFreeTextBox : EditMarkup
                             return;
                         }
                     }
-                    else if (m_oControlPoint.BallType != ControlPoint.TypeEnum.Rotate)
+                    else if (m_oControlPoint.BallType != ControlPoint.TypeEnum.Rotation)
                     {
                         if (m_oControlPoint.Group)
                         {

@@ -713,13 +713,13 @@ namespace Mirilix.Windows.View.Input.Edit
                                 {
                                     BBRectangleF pScreenRect = pDocumentCanvas.PDFToScreen(m_oPrimaryAnnotation.Rect);
 
-                                    if (pDocumentContext.ActivePage.SnapData.SnapEdge == SnapEdgeEnum.LEFT)
+                                    if (pDocumentContext.ActivePage.SnapData.SnapEdge == SnapEdgeEnum.Left)
                                     {
                                         oMouseUnmodified.X += -(pScreenRect.Width / 2.0f);
                                         oMouse = UnitsManager.GetSnapPointScreen(pDocumentCanvas, oMouseUnmodified, true, true, true);
                                         oMouse.X += oCenterPointOffset.X + (pScreenRect.Width / 2.0f);
                                     }
-                                    else if (pDocumentContext.ActivePage.SnapData.SnapEdge == SnapEdgeEnum.RIGHT)
+                                    else if (pDocumentContext.ActivePage.SnapData.SnapEdge == SnapEdgeEnum.Right)
                                     {
                                         oMouseUnmodified.X += (pScreenRect.Width / 2.0f);
                                         oMouse = UnitsManager.GetSnapPointScreen(pDocumentCanvas, oMouseUnmodified, true, true, true);
@@ -730,7 +730,7 @@ namespace Mirilix.Windows.View.Input.Edit
                                         oMouse.X += oCenterPointOffset.X;
                                     }
 
-                                    if (pDocumentContext.ActivePage.SnapData.SnapEdge == SnapEdgeEnum.TOP)
+                                    if (pDocumentContext.ActivePage.SnapData.SnapEdge == SnapEdgeEnum.Top)
                                     {
                                         // The X center offset is removed before the vertical
                                         // re-snap and restored after it, because the re-snap
@@ -741,7 +741,7 @@ namespace Mirilix.Windows.View.Input.Edit
                                         oMouse.Y += oCenterPointOffset.Y + (pScreenRect.Height / 2.0f);
                                         oMouse.X += oCenterPointOffset.X;
                                     }
-                                    else if (pDocumentContext.ActivePage.SnapData.SnapEdge == SnapEdgeEnum.BOTTOM)
+                                    else if (pDocumentContext.ActivePage.SnapData.SnapEdge == SnapEdgeEnum.Bottom)
                                     {
                                         oMouse.X -= oCenterPointOffset.X;
                                         oMouseUnmodified.Y += (pScreenRect.Height / 2.0f);
@@ -777,7 +777,7 @@ namespace Mirilix.Windows.View.Input.Edit
             switch (pControlPoint.BallType)
             {
                 case ControlPoint.TypeEnum.ADD:
-                case ControlPoint.TypeEnum.MOVE:
+                case ControlPoint.TypeEnum.Move:
                 default:
                     {
                         if (pControlPoint.Group)
@@ -788,7 +788,7 @@ namespace Mirilix.Windows.View.Input.Edit
                         break;
                     }
 
-                case ControlPoint.TypeEnum.ROTATE:
+                case ControlPoint.TypeEnum.Rotation:
                     {
                         MouseMoveControlPointRotation(pControlPoint, pScreenPoint);
 
@@ -1068,13 +1068,13 @@ namespace Mirilix.Windows.View.Input.Edit
                                             // equivalent is in MouseMoveLeft.
                                             BBRectangleF pScreenRect = m_oPrimaryAnnotation.Rect;
 
-                                            if (pDocumentContext.ActivePage.SnapData.SnapEdge == SnapEdgeEnum.LEFT)
+                                            if (pDocumentContext.ActivePage.SnapData.SnapEdge == SnapEdgeEnum.Left)
                                             {
                                                 pMousePositionUnmodified.X += -(pScreenRect.Width / 2.0f);
                                                 pMouseMovementFinish = UnitsManager.GetSnapPointPDF(pDocumentCanvas, pMousePositionUnmodified, true, true, true);
                                                 pMouseMovementFinish.X += fCenterOffsetX + (pScreenRect.Width / 2.0f);
                                             }
-                                            else if (pDocumentContext.ActivePage.SnapData.SnapEdge == SnapEdgeEnum.RIGHT)
+                                            else if (pDocumentContext.ActivePage.SnapData.SnapEdge == SnapEdgeEnum.Right)
                                             {
                                                 pMousePositionUnmodified.X += (pScreenRect.Width / 2.0f);
                                                 pMouseMovementFinish = UnitsManager.GetSnapPointPDF(pDocumentCanvas, pMousePositionUnmodified, true, true, true);
@@ -1085,7 +1085,7 @@ namespace Mirilix.Windows.View.Input.Edit
                                                 pMouseMovementFinish.X += fCenterOffsetX;
                                             }
 
-                                            if (pDocumentContext.ActivePage.SnapData.SnapEdge == SnapEdgeEnum.TOP)
+                                            if (pDocumentContext.ActivePage.SnapData.SnapEdge == SnapEdgeEnum.Top)
                                             {
                                                 pMouseMovementFinish.X -= fCenterOffsetX;
                                                 pMousePositionUnmodified.Y += (pScreenRect.Height / 2.0f);
@@ -1093,7 +1093,7 @@ namespace Mirilix.Windows.View.Input.Edit
                                                 pMouseMovementFinish.Y += fCenterOffsetY + -(pScreenRect.Height / 2.0f);
                                                 pMouseMovementFinish.X += fCenterOffsetX;
                                             }
-                                            else if (pDocumentContext.ActivePage.SnapData.SnapEdge == SnapEdgeEnum.BOTTOM)
+                                            else if (pDocumentContext.ActivePage.SnapData.SnapEdge == SnapEdgeEnum.Bottom)
                                             {
                                                 pMouseMovementFinish.X -= fCenterOffsetX;
                                                 pMousePositionUnmodified.Y += (pScreenRect.Height / 2.0f);
@@ -1272,7 +1272,7 @@ namespace Mirilix.Windows.View.Input.Edit
                                 switch (oControlPoint.BallType)
                                 {
                                     case ControlPoint.TypeEnum.ADD:
-                                    case ControlPoint.TypeEnum.MOVE:
+                                    case ControlPoint.TypeEnum.Move:
                                     default:
                                     {
                                         if (oControlPoint.Group)
@@ -1348,7 +1348,7 @@ namespace Mirilix.Windows.View.Input.Edit
                                         break;
                                     }
 
-                                    case ControlPoint.TypeEnum.ROTATE:
+                                    case ControlPoint.TypeEnum.Rotation:
                                     {
                                         MouseUpControlPointRotation(oControlPoint, oControlPointScreenPoint);
 
@@ -1490,7 +1490,7 @@ namespace Mirilix.Windows.View.Input.Edit
         protected virtual bool SingleClickControlPoint(ControlPoint pControlPoint)
         {
 
-            if (pControlPoint.BallType == ControlPoint.TypeEnum.ROTATE)//Rotation point case
+            if (pControlPoint.BallType == ControlPoint.TypeEnum.Rotation)//Rotation point case
             {
                 return true;
             }
@@ -1682,7 +1682,7 @@ namespace Mirilix.Windows.View.Input.Edit
                         switch (m_oControlPoint.BallType)
                         {
                             case ControlPoint.TypeEnum.ADD:
-                            case ControlPoint.TypeEnum.MOVE:
+                            case ControlPoint.TypeEnum.Move:
                             default:
                             {
                                 if (m_oControlPoint.Group)
@@ -1692,7 +1692,7 @@ namespace Mirilix.Windows.View.Input.Edit
                             }
                                 break;
 
-                            case ControlPoint.TypeEnum.ROTATE:
+                            case ControlPoint.TypeEnum.Rotation:
                                 PaintControlPointRotation(pGraphics, m_oControlPoint);
                                 break;
                         }

@@ -252,9 +252,9 @@ namespace Mirilix.Windows.View.Input.Edit
 			if (pControlPoint.Annotation is AnnotationPolygon)
 			{
 				m_ePolyType = Add.PolyTypeEnum.Polygon;
-				if ((pControlPoint.Annotation as AnnotationPolygon).PolygonType == AnnotationPolygon.PolygonTypeEnum.Cloud)
+				if ((pControlPoint.Annotation as AnnotationPolygon).PolygonType == AnnotationPolygon.PolygonTypeEnum.PolygonCloud)
 					m_ePolyType = Add.PolyTypeEnum.Cloud;
-				else if ((pControlPoint.Annotation as AnnotationPolygon).PolygonType == AnnotationPolygon.PolygonTypeEnum.Cloud9)
+				else if ((pControlPoint.Annotation as AnnotationPolygon).PolygonType == AnnotationPolygon.PolygonTypeEnum.PolygonCloud9)
 					m_ePolyType = Add.PolyTypeEnum.Cloud9;
 			}
 
@@ -615,7 +615,7 @@ namespace Mirilix.Windows.View.Input.Edit
 							bool bSmooth = lpRealItems != null && iRealIndex >= 0 ? lpRealItems[iRealIndex].IsSmooth : false;
 							switch (oHandler.Direction)
 							{
-								case ControlPointHandleBar.HandlerBarDirectionEnu.BackWard:
+								case ControlPointHandleBar.HandlerBarDirectionEnu.Prev:
 									pGraphics.DrawLine (oPen, pt, oDocumentCanvas.PDFToScreen (oItem.ControlPointPrev));
 									if (bSmooth)
 									{
@@ -623,7 +623,7 @@ namespace Mirilix.Windows.View.Input.Edit
 									}
 									break;
 
-								case ControlPointHandleBar.HandlerBarDirectionEnu.Forward:
+								case ControlPointHandleBar.HandlerBarDirectionEnu.Next:
 									pGraphics.DrawLine (oPen, pt, oDocumentCanvas.PDFToScreen (oItem.ControlPointNext));
 									if (bSmooth)
 									{
@@ -718,7 +718,7 @@ namespace Mirilix.Windows.View.Input.Edit
 					bool bEndFound = false;
 					switch (oHandler.Direction)
 					{
-						case ControlPointHandleBar.HandlerBarDirectionEnu.BackWard:
+						case ControlPointHandleBar.HandlerBarDirectionEnu.Prev:
 							if (iRealIndex > 0)
 							{
 								ptEnd = lpItems[iRealIndex - 1].Point;
@@ -731,7 +731,7 @@ namespace Mirilix.Windows.View.Input.Edit
 							}
 							break;
 
-						case ControlPointHandleBar.HandlerBarDirectionEnu.Forward:
+						case ControlPointHandleBar.HandlerBarDirectionEnu.Next:
 							if (iRealIndex < lpItems.Count - 1)
 							{
 								ptEnd = lpItems[iRealIndex + 1].Point;
@@ -797,10 +797,10 @@ namespace Mirilix.Windows.View.Input.Edit
 				{
 					switch ((pControlPoint as ControlPointHandleBar).Direction)
 					{
-						case ControlPointHandleBar.HandlerBarDirectionEnu.BackWard:
+						case ControlPointHandleBar.HandlerBarDirectionEnu.Prev:
 							item.ControlPointPrev = pt;
 							break;
-						case ControlPointHandleBar.HandlerBarDirectionEnu.Forward:
+						case ControlPointHandleBar.HandlerBarDirectionEnu.Next:
 							item.ControlPointNext = pt;
 							break;
 					}
@@ -827,7 +827,7 @@ namespace Mirilix.Windows.View.Input.Edit
 
 					switch ((pControlPoint as ControlPointHandleBar).Direction)
 					{
-						case ControlPointHandleBar.HandlerBarDirectionEnu.BackWard:
+						case ControlPointHandleBar.HandlerBarDirectionEnu.Prev:
 							item.ControlPointPrev = pt;
 							if (bSmooth)
 							{
@@ -837,7 +837,7 @@ namespace Mirilix.Windows.View.Input.Edit
 							}
 							break;
 
-						case ControlPointHandleBar.HandlerBarDirectionEnu.Forward:
+						case ControlPointHandleBar.HandlerBarDirectionEnu.Next:
 							item.ControlPointNext = pt;
 							if (bSmooth)
 							{
@@ -1706,11 +1706,11 @@ namespace Mirilix.Windows.View.Input.Edit
 							PolyPointItem oLast = lpItems[iNewIndex];
 							switch (handler.Direction)
 							{
-								case ControlPointHandleBar.HandlerBarDirectionEnu.BackWard:
+								case ControlPointHandleBar.HandlerBarDirectionEnu.Prev:
 									oLast.ControlPointPrev = oLast.Point;
 									break;
 
-								case ControlPointHandleBar.HandlerBarDirectionEnu.Forward:
+								case ControlPointHandleBar.HandlerBarDirectionEnu.Next:
 									oLast.ControlPointNext = oLast.Point;
 									break;
 							}
@@ -1726,11 +1726,11 @@ namespace Mirilix.Windows.View.Input.Edit
 								PolyPointItem oRealLast = lpRealItems[iRealIndex];
 								switch (handler.Direction)
 								{
-									case ControlPointHandleBar.HandlerBarDirectionEnu.BackWard:
+									case ControlPointHandleBar.HandlerBarDirectionEnu.Prev:
 										oRealLast.ControlPointPrev = oRealLast.Point;
 										break;
 
-									case ControlPointHandleBar.HandlerBarDirectionEnu.Forward:
+									case ControlPointHandleBar.HandlerBarDirectionEnu.Next:
 										oRealLast.ControlPointNext = oRealLast.Point;
 										break;
 								}

@@ -14,6 +14,7 @@ using Mirilix.Windows.UI.Utilities;
 using CoreUtilities = Mirilix.Core.Utilities;
 using BBPDFGC = DradeZa.PDFGraphics.Rendering;
 using DradeZa.Util;
+using Mirilix.Windows.View.Input.Add;
 
 namespace Mirilix.Windows.View.Input.Measurement
 {

@@ -26,6 +26,7 @@ using Mirilix.Framework.Support.Units;
 using Mirilix.Windows.Tabs;
 using Mirilix.Windows.Tabs.Measurement;
 using Mirilix.Framework.Support.Annotations;
+using Mirilix.Redline.View.Input.Measurement;
 
 namespace Mirilix.Windows.View.Input.Measurement
 {

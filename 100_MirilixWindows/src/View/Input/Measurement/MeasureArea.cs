@@ -28,6 +28,7 @@ using Mirilix.Windows.UI.Utilities;
 using Mirilix.Framework.View.Input.Select;
 using WinExtentions = Mirilix.Windows.Support.WinExtentions;
 using Mirilix.Framework.Support.Annotations;
+using Mirilix.Redline.View.Input.Measurement;
 
 namespace Mirilix.Windows.View.Input.Measurement
 {

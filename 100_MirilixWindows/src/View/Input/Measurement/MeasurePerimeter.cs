@@ -28,6 +28,7 @@ using Mirilix.Windows.Support.Annotations;
 using Mirilix.Framework.Support.Units;
 using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 using Mirilix.Framework.Support.Annotations;
+using Mirilix.Redline.View.Input.Measurement;
 
 namespace Mirilix.Windows.View.Input.Measurement
 {

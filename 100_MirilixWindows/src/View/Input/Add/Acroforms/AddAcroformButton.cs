@@ -83,7 +83,7 @@ namespace Mirilix.Windows.View.Input.Add.Acroforms
 			{
 				// Create the AcroForm, Field, and Widget
 				AcroForm dispAcroForm = dc.Document.DocCatalog.CreateAcroForm();
-				AcroFormFieldButton dispField = dispAcroForm.AddField(FormFieldTypeEnu.Button, page, true) as AcroFormFieldButtonPushbutton;
+				AcroFormFieldButton dispField = dispAcroForm.AddField(FormFieldTypeEnu.Pushbutton, page, true) as AcroFormFieldButtonPushbutton;
 				dispWidget = dispField.Widget;
 
 				dispWidget.Edit();
@@ -170,7 +170,7 @@ namespace Mirilix.Windows.View.Input.Add.Acroforms
 			AcroForm form_invis = Redline.Core.TempDocument.DocCatalog.CreateAcroForm();
 			form_invis.Fields?.Clear();  //Clear out any fields existing in the new form
 
-			AcroFormFieldButtonPushbutton field_invis = form_invis.AddField(FormFieldTypeEnu.Button, Redline.Core.TempPage, true) as AcroFormFieldButtonPushbutton;
+			AcroFormFieldButtonPushbutton field_invis = form_invis.AddField(FormFieldTypeEnu.Pushbutton, Redline.Core.TempPage, true) as AcroFormFieldButtonPushbutton;
 			if (form_name != null)
 			{
 				field_invis.NameFull = form_name;

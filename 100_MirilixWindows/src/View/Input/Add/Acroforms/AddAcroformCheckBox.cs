@@ -75,7 +75,7 @@ namespace Mirilix.Windows.View.Input.Add.Acroforms
 			{
 				// Create the AcroForm, Field, and Widget
 				AcroForm dispAcroForm = dc.Document.DocCatalog.CreateAcroForm();
-				AcroFormFieldButtonCheckBox dispField = dispAcroForm.AddField(FormFieldTypeEnu.CheckBox, page, true) as AcroFormFieldButtonCheckBox;
+				AcroFormFieldButtonCheckBox dispField = dispAcroForm.AddField(FormFieldTypeEnu.Checkbox, page, true) as AcroFormFieldButtonCheckBox;
 				dispWidget = dispField.Widget;
 
 				dispWidget.Edit();
@@ -167,7 +167,7 @@ namespace Mirilix.Windows.View.Input.Add.Acroforms
 			AcroForm form_invis = Redline.Core.TempDocument.DocCatalog.CreateAcroForm();
 			form_invis.Fields?.Clear();  //Clear out any fields existing in the new form
 
-			AcroFormFieldButtonCheckBox field_invis = form_invis.AddField(FormFieldTypeEnu.CheckBox, Redline.Core.TempPage, true) as AcroFormFieldButtonCheckBox;
+			AcroFormFieldButtonCheckBox field_invis = form_invis.AddField(FormFieldTypeEnu.Checkbox, Redline.Core.TempPage, true) as AcroFormFieldButtonCheckBox;
 			if (form_name != null)
 			{
 				field_invis.NameFull = form_name;

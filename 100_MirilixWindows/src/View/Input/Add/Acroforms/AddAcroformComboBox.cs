@@ -78,7 +78,7 @@ namespace Mirilix.Windows.View.Input.Add.Acroforms
 			{
 				// Create the AcroForm, Field, and Widget
 				AcroForm dispAcroForm = dc.Document.DocCatalog.CreateAcroForm();
-				AcroFormFieldChoiceComboBox dispField = dispAcroForm.AddField(FormFieldTypeEnu.ComboBox, page, true) as AcroFormFieldChoiceComboBox;
+				AcroFormFieldChoiceComboBox dispField = dispAcroForm.AddField(FormFieldTypeEnu.Combobox, page, true) as AcroFormFieldChoiceComboBox;
 				dispWidget = dispField.Widget;
 
 				dispWidget.Edit();
@@ -161,7 +161,7 @@ namespace Mirilix.Windows.View.Input.Add.Acroforms
 			// Create the AcroForm, Field, and Widget
 			AcroForm form_invis = Redline.Core.TempDocument.DocCatalog.CreateAcroForm();
 			form_invis.Fields?.Clear();  //Clear out any fields existing in the new form
-			AcroFormFieldChoiceComboBox field_invis = form_invis.AddField(FormFieldTypeEnu.ComboBox, Redline.Core.TempPage, true) as AcroFormFieldChoiceComboBox;
+			AcroFormFieldChoiceComboBox field_invis = form_invis.AddField(FormFieldTypeEnu.Combobox, Redline.Core.TempPage, true) as AcroFormFieldChoiceComboBox;
 			if (form_name != null)
 			{
 				field_invis.NameFull = form_name;

@@ -67,7 +67,7 @@ namespace Mirilix.Windows.View.Input.Add.Acroforms
             try
             {
                 var acroForm = doc.Document.DocCatalog.CreateAcroForm();
-                var listboxField = acroForm.AddField(FormFieldTypeEnu.ListBox, page) as AcroFormFieldChoiceListBox;
+                var listboxField = acroForm.AddField(FormFieldTypeEnu.Listbox, page) as AcroFormFieldChoiceListBox;
                 fieldWidget = listboxField.Widget;
                 fieldWidget.Edit();
                 fieldWidget.RectangleF = rectInPdf;
@@ -155,7 +155,7 @@ namespace Mirilix.Windows.View.Input.Add.Acroforms
             var tempForm = Redline.Core.TempDocument.DocCatalog.CreateAcroForm();
             // Cleared so the template is the only field in the temp form.
             tempForm.Fields?.Clear();
-            var tempButton = tempForm.AddField(FormFieldTypeEnu.ListBox, Redline.Core.TempPage) as AcroFormFieldChoiceListBox;
+            var tempButton = tempForm.AddField(FormFieldTypeEnu.Listbox, Redline.Core.TempPage) as AcroFormFieldChoiceListBox;
             if (uniqueName != null)
             {
                 tempButton.NameFull = uniqueName;

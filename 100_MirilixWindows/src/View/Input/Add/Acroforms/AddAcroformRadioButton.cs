@@ -61,7 +61,7 @@ namespace Mirilix.Windows.View.Input.Add.Acroforms
             {
                 var acroForm = doc.Document.DocCatalog.CreateAcroForm();
                 var formFields = acroForm.Fields;
-                var radioButton = acroForm.AddField(FormFieldTypeEnu.CheckBox, page) as AcroFormFieldButtonCheckBox;
+                var radioButton = acroForm.AddField(FormFieldTypeEnu.Checkbox, page) as AcroFormFieldButtonCheckBox;
                 fieldWidget = radioButton.Widget;
                 fieldWidget.Edit();
                 fieldWidget.RectangleF = rectInPdf;
@@ -152,7 +152,7 @@ namespace Mirilix.Windows.View.Input.Add.Acroforms
             
             var tempForm = Redline.Core.TempDocument.DocCatalog.CreateAcroForm();
             tempForm.Fields?.Clear();
-            var tempButton = tempForm.AddField(FormFieldTypeEnu.CheckBox, Redline.Core.TempPage) as AcroFormFieldButtonCheckBox;
+            var tempButton = tempForm.AddField(FormFieldTypeEnu.Checkbox, Redline.Core.TempPage) as AcroFormFieldButtonCheckBox;
             if (uniqueName != null)
             {
                 tempButton.NameFull = uniqueName;
