@@ -12,6 +12,7 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using Mirilix.Framework.View.MarkupButtons.PhotoPreview;
+using PhotoPreviewControl = Mirilix.Windows.View.MarkupButtons.PhotoPreview.PhotoPreviewControl;
 
 namespace Mirilix.Windows.Support
 {

@@ -29,6 +29,7 @@ using Mirilix.Windows.UI;
 using Mirilix.Windows.UI.Utilities;
 using Mirilix.Windows.UI.WinForms.Controls;
 using Mirilix.Windows.User;
+using DockTabSpacesOld = Mirilix.Framework.Tabs.DockTabSpaces;
 
 namespace Mirilix.Windows.View.Input.Spaces
 {

@@ -12,6 +12,7 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
+using DockTabSpacesOld = Mirilix.Framework.Tabs.DockTabSpaces;
 
 namespace Mirilix.Windows.View.Input.Spaces
 {
