@@ -46,9 +46,15 @@ using Clipboard = System.Windows.Forms.Clipboard;
 using PDFPage = DradeZa.Page;
 using PDFDocument = DradeZa.Document;
 using System.Linq;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
+using Mirilix.Framework.Support.Annotations;
+using Mirilix.Framework.Tabs;
+using Mirilix.Framework.View.Input;
+using Mirilix.Framework.View.Input.Select;
 
 namespace Mirilix.Windows.Support
 {
+    using Redline = Mirilix.Framework.Redline;
     /// <summary>
     /// Class for working with the clipboard
     /// </summary>

@@ -29,9 +29,15 @@ using Mirilix.Windows.Tabs.PropertyPanels.Hatch;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
+using MeasureCountStyleEnum = DradeZa.Annotations.MeasureCountStyleEnum;
+using Mirilix.Framework.Support.Annotations.RichText;
+using Mirilix.Redline.DockTabs.PropertyPanels;
+using Mirilix.Redline.Support.Annotations.DropDown;
 
 namespace Mirilix.Windows.Support.Annotations
 {
+    using Redline = Mirilix.Framework.Redline;
     public class AnnotationPropertyManager
     {
         #region Enums

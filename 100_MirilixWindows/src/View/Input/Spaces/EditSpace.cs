@@ -29,9 +29,11 @@ using Mirilix.Windows.UI;
 using Mirilix.Windows.UI.Utilities;
 using Mirilix.Windows.UI.WinForms.Controls;
 using Mirilix.Windows.User;
+using DockTabSpacesOld = Mirilix.Framework.Tabs.DockTabSpaces;
 
 namespace Mirilix.Windows.View.Input.Spaces
 {
+    using Redline = Mirilix.Framework.Redline;
     internal class EditSpace : AInteraction
     {
         #region Fields
