@@ -19,6 +19,8 @@ using Mirilix.Windows.View.DocumentTab;
 
 namespace Mirilix.Windows.DocComponents
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Menu, toolbar and badge logic for a drawing that belongs to a shared online project, whether
     /// it is the original copy, a project copy or a local edit.

@@ -20,6 +20,8 @@ using Mirilix.Windows.View.DocumentTab;
 
 namespace Mirilix.Windows.DocComponents
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Menus and states for a read-only revision of a project file. Every check-in or edit action
     /// is hidden and only revision history stays available.

@@ -6,6 +6,7 @@ using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 using Mirilix.Windows.DMS;
 using System.IO;
 using Mirilix.Windows.DocComponents;
+using Mirilix.Framework.DMS;
 
 namespace Mirilix.Windows.DocComponents
 {

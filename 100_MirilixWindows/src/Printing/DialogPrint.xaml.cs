@@ -8,32 +8,15 @@ using System.Windows.Media;
 using Drawing = System.Drawing;
 
 using Mirilix.Core.Framework;
-using Mirilix.Core.Framework.MVVMTypes;
-using Mirilix.Core.Framework.Settings;
 using Mirilix.Core.Localization;
 using DradeZa;
 using DradeZa.Util;
-using Mirilix.Windows.Core;
-using Mirilix.Windows.Media;
 using Mirilix.Windows.UI.WPF.Controls;
 using Redline.Core;
-using Redline.Core.ViewModels;
 using Mirilix.Revu.Model.PDF.Core;
-using DradeZa.Printing.PrintPostScript;
-using Mirilix.Revu.Model.Core.PrintingJobs;
-using Mirilix.Revu.ViewModels;
 using Mirilix.Windows.Printing;
-using Mirilix.Windows.Threading;
 using Mirilix.Windows.Dialogs;
-using Mirilix.Windows.Interop;
-using Mirilix.Core.PDF.Printing.Resources;
-using Mirilix.Printing;
-using Mirilix.Revu.Model.PDF.Core.Printing;
 using Mirilix.Revu.Model.Core;
-using Mirilix.Revu.ViewModel.Core.Helpers;
-using Mirilix.Core.Framework.Utilities.FileExplorer;
-using Mirilix.Core.Framework.Utilities;
-using Mirilix.Windows.Input;
 
 namespace Mirilix.Windows.Printing
 {

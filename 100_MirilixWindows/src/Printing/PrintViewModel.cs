@@ -38,9 +38,15 @@ using Mirilix.Windows.Dialogs;
 using Mirilix.Windows.Dialogs.PagesManagement;
 using Mirilix.Windows.DMS;
 using Mirilix.Windows.View;
+using Mirilix.Framework.Printing;
 
 namespace Mirilix.Windows.Printing
 {
+    using Redline = Mirilix.Framework.Redline;
+    using WinPreferences = Mirilix.Framework.Dependencies.WinPreferences;
+    using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
+    using PageSize = Mirilix.Core.Application.Rendering.PDFPrinting.PageSize;
+
     /// <summary>
     /// View model for the print dialog. User edits go through the property setters into
     /// _currentPrintSetup unless _updating is set. RefreshDisplay copies the setup back into the
@@ -136,13 +142,13 @@ namespace Mirilix.Windows.Printing
         /// </summary>
         private static readonly IEnumerable<DropDownItem<PageScalingEnum>> _pageScalingOptions = new List<DropDownItem<PageScalingEnum>>
         {
-            new DropDownItem<PageScalingEnum>(PageScalingEnum.none, CoreLoc.Translated.StrNone8),
-            new DropDownItem<PageScalingEnum>(PageScalingEnum.fitToPaper, CoreLoc.Translated.PDFPrintSetupTypeFitToPaper),
-            new DropDownItem<PageScalingEnum>(PageScalingEnum.shrinkLargePages, CoreLoc.Translated.PDFPrintSetupTypeShrinkLargeImages),
-            new DropDownItem<PageScalingEnum>(PageScalingEnum.customScale, CoreLoc.Translated.PDFPrintSetupTypeCustomScale),
-            new DropDownItem<PageScalingEnum>(PageScalingEnum.fitToMargins, CoreLoc.Translated.PDFPrintSetupTypeFitToMargins),
-            new DropDownItem<PageScalingEnum>(PageScalingEnum.shrinkLargePagesMargins, CoreLoc.Translated.PDFPrintSetupTypeShrinkLargeImagesMargins),
-            new DropDownItem<PageScalingEnum>(PageScalingEnum.multiplePagesPerSheet, CoreLoc.Translated.PDFPrintSetupTypeMultiplePagesPerSheet)
+            new DropDownItem<PageScalingEnum>(PageScalingEnum.None, CoreLoc.Translated.StrNone8),
+            new DropDownItem<PageScalingEnum>(PageScalingEnum.FitToPaper, CoreLoc.Translated.PDFPrintSetupTypeFitToPaper),
+            new DropDownItem<PageScalingEnum>(PageScalingEnum.ShrinkLargeImages, CoreLoc.Translated.PDFPrintSetupTypeShrinkLargeImages),
+            new DropDownItem<PageScalingEnum>(PageScalingEnum.CustomScalePages, CoreLoc.Translated.PDFPrintSetupTypeCustomScale),
+            new DropDownItem<PageScalingEnum>(PageScalingEnum.FitToMargins, CoreLoc.Translated.PDFPrintSetupTypeFitToMargins),
+            new DropDownItem<PageScalingEnum>(PageScalingEnum.ShrinkLargeImagesToMargins, CoreLoc.Translated.PDFPrintSetupTypeShrinkLargeImagesMargins),
+            new DropDownItem<PageScalingEnum>(PageScalingEnum.MultiplePagesPerSheet, CoreLoc.Translated.PDFPrintSetupTypeMultiplePagesPerSheet)
         };
 
         private static readonly IEnumerable<DropDownItem<PrintContentEnum>> _printContentOptions = new List<DropDownItem<PrintContentEnum>>
@@ -154,12 +160,12 @@ namespace Mirilix.Windows.Printing
 
         private static readonly IEnumerable<DropDownItem<PrintRotationTypes>> _rotateModes = new List<DropDownItem<PrintRotationTypes>>
         {
-            new DropDownItem<PrintRotationTypes>(PrintRotationTypes.Rotate270, CoreLoc.Regional.Str901),
-            new DropDownItem<PrintRotationTypes>(PrintRotationTypes.Zero, CoreLoc.Regional.StrZero),
-            new DropDownItem<PrintRotationTypes>(PrintRotationTypes.Rotate90, CoreLoc.Regional.Str90),
-            new DropDownItem<PrintRotationTypes>(PrintRotationTypes.Rotate180, CoreLoc.Regional.Str180),
-            new DropDownItem<PrintRotationTypes>(PrintRotationTypes.AutoRotateClockwise, CoreLoc.Translated.StrAutoRotate901),
-            new DropDownItem<PrintRotationTypes>(PrintRotationTypes.AutoRotateCounterClockwise, CoreLoc.Translated.StrAutoRotate90)
+            new DropDownItem<PrintRotationTypes>(PrintRotationTypes._270, CoreLoc.Regional.Str901),
+            new DropDownItem<PrintRotationTypes>(PrintRotationTypes._0, CoreLoc.Regional.StrZero),
+            new DropDownItem<PrintRotationTypes>(PrintRotationTypes._90, CoreLoc.Regional.Str90),
+            new DropDownItem<PrintRotationTypes>(PrintRotationTypes._180, CoreLoc.Regional.Str180),
+            new DropDownItem<PrintRotationTypes>(PrintRotationTypes.Auto90, CoreLoc.Translated.StrAutoRotate901),
+            new DropDownItem<PrintRotationTypes>(PrintRotationTypes.Auto270, CoreLoc.Translated.StrAutoRotate90)
         };
 
         private static readonly IEnumerable<DropDownItem<PagesPerSheetEnum>> _pagesPerSheetOptions = new List<DropDownItem<PagesPerSheetEnum>>
@@ -333,7 +339,7 @@ namespace Mirilix.Windows.Printing
             InitDialogProgress();
             // An item opened with selected pages keeps that selection; any other starts with the
             // saved range preference.
-            if (CurrentDocItem != null && !CurrentDocItem.SelectedFlags.HasFlag(PageRangeFlags.SelectedPages))
+            if (CurrentDocItem != null && !CurrentDocItem.SelectedFlags.HasFlag(PageRangeFlags.Selection))
             {
                 CurrentDocItem.SelectedFlags = WinPreferences.Keg.PrintPageRange;
             }
@@ -800,11 +806,11 @@ namespace Mirilix.Windows.Printing
                         else if (pagesDiffer)
                         {
                             _showSimplePagesGroupBoxLabel = true;
-                            if (firstFlags == PageRangeFlags.AllPages)
+                            if (firstFlags == PageRangeFlags.All)
                             {
                                 _selectedPrintingPageRange = CoreLoc.Translated.StrAllPages;
                             }
-                            else if (firstFlags == PageRangeFlags.CustomRange)
+                            else if (firstFlags == PageRangeFlags.Custom)
                             {
                                 _selectedPrintingPageRange = CoreLoc.Translated.StrCustomRange;
                             }
@@ -1037,22 +1043,22 @@ namespace Mirilix.Windows.Printing
                     // off.
                     switch (_selectedRotation.Value)
                     {
-                        case PrintRotationTypes.Rotate90:
+                        case PrintRotationTypes._90:
                             _currentPrintSetup.RotateBy = 90;
                             _currentPrintSetup.AutoRotate = PDFPrintSetup.AutoRotationEnum.None;
                             break;
-                        case PrintRotationTypes.Rotate180:
+                        case PrintRotationTypes._180:
                             _currentPrintSetup.RotateBy = 180;
                             _currentPrintSetup.AutoRotate = PDFPrintSetup.AutoRotationEnum.None;
                             break;
-                        case PrintRotationTypes.Rotate270:
+                        case PrintRotationTypes._270:
                             _currentPrintSetup.RotateBy = 270;
                             _currentPrintSetup.AutoRotate = PDFPrintSetup.AutoRotationEnum.None;
                             break;
-                        case PrintRotationTypes.AutoRotateClockwise:
+                        case PrintRotationTypes.Auto90:
                             _currentPrintSetup.AutoRotate = PDFPrintSetup.AutoRotationEnum.Clockwise;
                             break;
-                        case PrintRotationTypes.AutoRotateCounterClockwise:
+                        case PrintRotationTypes.Auto270:
                             _currentPrintSetup.AutoRotate = PDFPrintSetup.AutoRotationEnum.CounterClockwise;
                             break;
                         default:
@@ -1097,7 +1103,7 @@ namespace Mirilix.Windows.Printing
 
         public bool CustomScaleEnabled
         {
-            get { return SelectedScalingOption.Value == PageScalingEnum.customScale; }
+            get { return SelectedScalingOption.Value == PageScalingEnum.CustomScalePages; }
         }
 
         public decimal CustomScale
@@ -1189,7 +1195,7 @@ namespace Mirilix.Windows.Printing
 
         public bool MultiplePagesPerSheet
         {
-            get { return SelectedScalingOption.Value == PageScalingEnum.multiplePagesPerSheet; }
+            get { return SelectedScalingOption.Value == PageScalingEnum.MultiplePagesPerSheet; }
         }
 
         public bool PageGridEditable
@@ -1501,7 +1507,7 @@ namespace Mirilix.Windows.Printing
         {
             if (CurrentDocItem.PreviewPageIndex > 0)
             {
-                if (_currentPrintSetup.PageScaling.PageScale == PageScalingEnum.multiplePagesPerSheet)
+                if (_currentPrintSetup.PageScaling.PageScale == PageScalingEnum.MultiplePagesPerSheet)
                 {
                     int pagesPerSheet = _currentPrintSetup.GetPagesPerSheetCount();
                     // With several pages per sheet, navigation steps a sheet at a time, clamped at
@@ -1521,7 +1527,7 @@ namespace Mirilix.Windows.Printing
         {
             if (CurrentDocItem.PreviewPageIndex < CurrentDocItem.Pages.Count - 1)
             {
-                if (_currentPrintSetup.PageScaling.PageScale == PageScalingEnum.multiplePagesPerSheet)
+                if (_currentPrintSetup.PageScaling.PageScale == PageScalingEnum.MultiplePagesPerSheet)
                 {
                     int pagesPerSheet = _currentPrintSetup.GetPagesPerSheetCount();
                     // Example: position 1 with 4 per sheet and 6 pages goes to 5, clamped to the
@@ -1601,9 +1607,9 @@ namespace Mirilix.Windows.Printing
             {
                 // Selected pages and custom ranges belong to one document, so they are saved as
                 // All pages.
-                if (CurrentDocItem.SelectedFlags.HasFlag(PageRangeFlags.SelectedPages) || CurrentDocItem.SelectedFlags.HasFlag(PageRangeFlags.CustomRange))
+                if (CurrentDocItem.SelectedFlags.HasFlag(PageRangeFlags.Selection) || CurrentDocItem.SelectedFlags.HasFlag(PageRangeFlags.Custom))
                 {
-                    WinPreferences.Keg.PrintPageRange = PageRangeFlags.AllPages;
+                    WinPreferences.Keg.PrintPageRange = PageRangeFlags.All;
                     return;
                 }
                 WinPreferences.Keg.PrintPageRange = CurrentDocItem.SelectedFlags;
@@ -1850,17 +1856,17 @@ namespace Mirilix.Windows.Printing
                     // Script page numbers are zero-based and the range text is one-based:
                     // FirstPage 0 and LastPage 4 give "1-5".
                     CurrentDocItem.CustomSelectedPagesText = (pJSPrintParams.FirstPage + 1).ToString() + "-" + (pJSPrintParams.LastPage + 1).ToString();
-                    CurrentDocItem.SelectedFlags = PageRangeFlags.CustomRange;
+                    CurrentDocItem.SelectedFlags = PageRangeFlags.Custom;
                 }
                 else
                 {
                     CurrentDocItem.PreviewPageIndex = pJSPrintParams.FirstPage;
-                    CurrentDocItem.SelectedFlags = PageRangeFlags.CurrentPage;
+                    CurrentDocItem.SelectedFlags = PageRangeFlags.Current;
                 }
             }
             else
             {
-                CurrentDocItem.SelectedFlags = PageRangeFlags.AllPages;
+                CurrentDocItem.SelectedFlags = PageRangeFlags.All;
             }
             if (pJSPrintParams.ReversePages)
             {
@@ -1890,25 +1896,25 @@ namespace Mirilix.Windows.Printing
                 case JSPrintParams.HandlingEnum.TileLarge:
                 case JSPrintParams.HandlingEnum.NUp:
                 case JSPrintParams.HandlingEnum.Booklet:
-                    _currentPrintSetup.PageScaling.PageScale = PageScalingEnum.fitToPaper;
+                    _currentPrintSetup.PageScaling.PageScale = PageScalingEnum.FitToPaper;
                     break;
                 case JSPrintParams.HandlingEnum.Shrink:
-                    _currentPrintSetup.PageScaling.PageScale = PageScalingEnum.shrinkLargePages;
+                    _currentPrintSetup.PageScaling.PageScale = PageScalingEnum.ShrinkLargeImages;
                     break;
                 default:
-                    _currentPrintSetup.PageScaling.PageScale = PageScalingEnum.none;
+                    _currentPrintSetup.PageScaling.PageScale = PageScalingEnum.None;
                     break;
             }
             switch (pJSPrintParams.PageSubset)
             {
                 case JSPrintParams.SubsetsEnum.Even:
-                    CurrentDocItem.SelectedFlags = PageRangeFlags.EvenPages;
+                    CurrentDocItem.SelectedFlags = PageRangeFlags.Even;
                     break;
                 case JSPrintParams.SubsetsEnum.Odd:
-                    CurrentDocItem.SelectedFlags = PageRangeFlags.OddPages;
+                    CurrentDocItem.SelectedFlags = PageRangeFlags.Odd;
                     break;
                 default:
-                    CurrentDocItem.SelectedFlags = PageRangeFlags.AllPages;
+                    CurrentDocItem.SelectedFlags = PageRangeFlags.All;
                     break;
             }
             // Offsets are applied only when several pages per sheet is off, matching
@@ -1956,21 +1962,21 @@ namespace Mirilix.Windows.Printing
                 {
                     CurrentDocItem.PreviewPageIndex = pnStart;
                     CurrentDocItem.CustomSelectedPagesText = (pnStart + 1).ToString() + "-" + (pnEnd + 1).ToString();
-                    CurrentDocItem.SelectedFlags = PageRangeFlags.CustomRange;
+                    CurrentDocItem.SelectedFlags = PageRangeFlags.Custom;
                 }
                 else
                 {
                     CurrentDocItem.PreviewPageIndex = pnStart;
-                    CurrentDocItem.SelectedFlags = PageRangeFlags.CurrentPage;
+                    CurrentDocItem.SelectedFlags = PageRangeFlags.Current;
                 }
             }
             else
             {
-                CurrentDocItem.SelectedFlags = PageRangeFlags.AllPages;
+                CurrentDocItem.SelectedFlags = PageRangeFlags.All;
             }
             if (pbShrinkToFit)
             {
-                _currentPrintSetup.PageScaling.PageScale = PageScalingEnum.shrinkLargePages;
+                _currentPrintSetup.PageScaling.PageScale = PageScalingEnum.ShrinkLargeImages;
             }
             PrintEngineEnum previousEngine = _currentPrintSetup.PrintEngineType;
             if (pbPrintAsImage)
@@ -2414,24 +2420,24 @@ namespace Mirilix.Windows.Printing
                         switch ((_currentPrintSetup.RotateBy + 360) % 360)
                         {
                             case 0:
-                                SelectedRotation = Rotations.First(e => e.Value == PrintRotationTypes.Zero);
+                                SelectedRotation = Rotations.First(e => e.Value == PrintRotationTypes._0);
                                 break;
                             case 90:
-                                SelectedRotation = Rotations.First(e => e.Value == PrintRotationTypes.Rotate90);
+                                SelectedRotation = Rotations.First(e => e.Value == PrintRotationTypes._90);
                                 break;
                             case 180:
-                                SelectedRotation = Rotations.First(e => e.Value == PrintRotationTypes.Rotate180);
+                                SelectedRotation = Rotations.First(e => e.Value == PrintRotationTypes._180);
                                 break;
                             case 270:
-                                SelectedRotation = Rotations.First(e => e.Value == PrintRotationTypes.Rotate270);
+                                SelectedRotation = Rotations.First(e => e.Value == PrintRotationTypes._270);
                                 break;
                         }
                         break;
                     case PDFPrintSetup.AutoRotationEnum.Clockwise:
-                        SelectedRotation = Rotations.First(e => e.Value == PrintRotationTypes.AutoRotateClockwise);
+                        SelectedRotation = Rotations.First(e => e.Value == PrintRotationTypes.Auto90);
                         break;
                     case PDFPrintSetup.AutoRotationEnum.CounterClockwise:
-                        SelectedRotation = Rotations.First(e => e.Value == PrintRotationTypes.AutoRotateCounterClockwise);
+                        SelectedRotation = Rotations.First(e => e.Value == PrintRotationTypes.Auto270);
                         break;
                 }
                 Centered = _currentPrintSetup.Center;
@@ -2586,7 +2592,7 @@ namespace Mirilix.Windows.Printing
                     Rectangle clipRect = new Rectangle(0, 0, imageSize.Width, imageSize.Height);
                     int multiPageCount = 1;
                     int firstPageIndex = Math.Max(pageList.IndexOf(copyPage.Index), 0);
-                    if (copyPrintSetup.PageScaling.PageScale == PageScalingEnum.multiplePagesPerSheet)
+                    if (copyPrintSetup.PageScaling.PageScale == PageScalingEnum.MultiplePagesPerSheet)
                     {
                         int pagesPerSheet = copyPrintSetup.GetPagesPerSheetCount();
                         int pagePosition = pageList.IndexOf(copyPage.Index);

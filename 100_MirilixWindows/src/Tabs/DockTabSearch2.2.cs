@@ -18,8 +18,6 @@ using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.UI;
 
-using Mirilix.DllWrapper;
-using Mirilix.DllWrapper.MuPDF;
 using Mirilix.FeatureFlags.Core;
 
 using DradeZa;
@@ -27,11 +25,8 @@ using DradeZa.ActionHandlers;
 using DradeZa.Actions;
 using DradeZa.Annotations;
 using DradeZa.Fonts.TextData.SearchResult;
-using DradeZa.Helpers;
-using DradeZa.Media;
 using DradeZa.Security;
 
-using Mirilix.Windows.Dialogs.OptionsDialog;
 using Mirilix.Windows.Dialogs.Actions;
 using Mirilix.Windows.DMS;
 using Mirilix.Windows.Dock;
@@ -40,10 +35,8 @@ using Mirilix.Windows.Support.Annotations;
 using Mirilix.Windows.Support.DocumentObject;
 using Mirilix.Windows.Tabs.Document;
 using Mirilix.Windows.Tabs.Search;
-using Mirilix.Windows.Tabs.NavTabManager;
 using Mirilix.Windows.Tabs.PageLabel;
 using Mirilix.Windows.Tabs.PageSet;
-using Mirilix.Windows.Tabs.Revision;
 using Mirilix.Windows.Tabs.ToolChest;
 using Mirilix.Windows.Tabs.ToolChest2;
 using Mirilix.Windows.UI.WinForms.Controls;
@@ -51,12 +44,20 @@ using Mirilix.Windows.UI.WinForms.Controls.TreeListView;
 using TLView = Mirilix.Windows.UI.WinForms.Controls.TreeListView;
 
 // Studio
-using Mirilix.Core.Framework.Support.Studio;
 using Mirilix.Studio.Client;
+using Mirilix.Framework.DMS;
+using Mirilix.Framework.Dock;
+using Mirilix.Framework.Support.Annotations;
+using Mirilix.Framework.Tabs;
+using Mirilix.Framework.Tabs.PageSet;
+using Mirilix.Windows.UI.WinForms.Controls.BBTextBox;
 
 namespace Mirilix.Windows.Tabs
 {
     using Redline = Mirilix.Framework.Redline;
+    using AnnEventItem = Mirilix.Framework.Support.Annotations.AnnEventItem;
+    using AnnEventEnum = Mirilix.Framework.Support.Annotations.AnnEventEnum;
+    using ICollapsePanelContainer = Mirilix.Windows.UI.WinForms.Controls.ICollapsePanelContainer;
 
     public partial class DockTabSearch2 : DockTab, ICollapsePanelContainer
     {

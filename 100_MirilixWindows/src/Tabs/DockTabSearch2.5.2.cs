@@ -5,34 +5,23 @@ using Mirilix.Core.Analytics;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Logger;
-using Mirilix.Core.Persistence;
-using Mirilix.Core.SettingsDB;
 using Mirilix.Core.Utilities;
 using DradeZa;
 using DradeZa.Annotations;
-using DradeZa.Factory;
-using DradeZa.Fonts.BaseFonts;
 using DradeZa.Fonts.TextData;
 using DradeZa.Fonts.TextData.SearchResult;
-using DradeZa.NameTrees;
 using DradeZa.Properties;
-using DradeZa.SearchEngine;
-using DradeZa.Settings;
-using DradeZa.Settings.Enums;
 using DradeZa.Spaces;
-using DradeZa.Spaces.Support;
-using DradeZa.Text.Search;
-using Mirilix.Revu.Control;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Windows.Dock;
-using Mirilix.Windows.Tabs.Base;
 using Mirilix.Windows.Tabs.Search;
-using Mirilix.Windows.UI.Resources;
-using Mirilix.Windows.UI.Theming;
 using Mirilix.Windows.UI.WinForms.Controls.TreeListView;
+using Mirilix.Framework.Dock;
 
 namespace Mirilix.Windows.Tabs
 {
+	using Redline = Mirilix.Framework.Redline;
+
 	public partial class DockTabSearch2 : DockTab, Mirilix.Windows.UI.WinForms.Controls.ICollapsePanelContainer
 	{
 		/// <summary>

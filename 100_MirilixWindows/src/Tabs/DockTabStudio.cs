@@ -2,9 +2,7 @@ using System.Xml;
 using System.Xml.Linq;
 using Mirilix.Windows.Tabs.Studio.Views;
 using Mirilix.Revu.ViewModel.Core.Studio;
-using Mirilix.Windows.Logging;
 using Mirilix.Windows.Tabs.Studio;
-using Mirilix.Windows.View.Settings;
 using Mirilix.Windows.Dock;
 
 namespace Mirilix.Windows.Tabs

@@ -10,6 +10,8 @@ using Mirilix.Windows.View.Studio;
 
 namespace Mirilix.Windows.Tabs
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Interaction logic for DockTabStudioView.xaml
     /// </summary>

@@ -17,17 +17,10 @@ using Mirilix.Windows.Tabs.Studio;
 using Mirilix.Windows.Tabs.ToolChest;
 using Mirilix.Windows.UI.WinForms.Controls;
 using Mirilix.Windows.UI.WinForms.Controls.Interfaces;
-using Mirilix.Windows.UI.WinForms.Controls.Lists;
-using Mirilix.Windows.UI.WinForms.Controls.Prefab.Form;
 using Mirilix.Windows.UI.WinForms.Controls.ToolStripSpecialized;
 using Mirilix.Windows.UI.WinForms.Dialogs;
-using Mirilix.Windows.UI.WinForms.Implementation.Display;
 using Mirilix.Windows.UI.WinForms.Implementation.Theme;
-using Mirilix.Windows.UI.WinForms.Models.Extenders;
 using Mirilix.Windows.View;
-using Mirilix.Windows.View.Tabs;
-using Mirilix.Windows.View.Tabs.Helpers;
-using Mirilix.Windows.View.Tabs.Resources;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -37,6 +30,8 @@ using System.Windows.Forms;
 using System.Xml;
 using System.Xml.Linq;
 using BBPoint = Mirilix.Core.Graphics.BBPoint;
+using Mirilix.Framework.Dialogs;
+using Mirilix.Framework.Dock;
 
 namespace Mirilix.Windows.Tabs
 {

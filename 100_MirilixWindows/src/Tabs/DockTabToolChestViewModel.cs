@@ -30,16 +30,12 @@ using DradeZa.Measurement;
 using DradeZa.OptionalContent;
 using DradeZa.Sequences;
 using DradeZa.Util;
-using Mirilix.Revu.Extensions;
 using Mirilix.Revu.Model.Core;
 using Mirilix.Revu.Model.Core.Interfaces.ApplicationModels.Interactions.Add;
-using Mirilix.Revu.Model.Core.Interfaces.DocumentView.DocumentModels;
 using Mirilix.Revu.Model.Core.Interfaces.ToolChest.Compatibility;
 using Mirilix.Revu.Model.Core.Measurements;
-using Mirilix.Revu.Service.Actions;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
-using Mirilix.Revu.ViewModel.Core.Values;
 using SelviDex.Toolchest;
 using Mirilix.Types.Core;
 using Mirilix.Types.Core.Enums;
@@ -69,17 +65,18 @@ using Mirilix.Windows.Tabs.ToolChest.ToolSetLoaded;
 using Mirilix.Windows.Tabs.ToolChest.ToolSetLoaded.Extensions;
 using Mirilix.Windows.Tabs.ToolChest.ToolSetLoaded.Extensions.Array;
 using Mirilix.Windows.Tabs.PropertyPanels;
-using Mirilix.Windows.Tabs.PropertyPanels.Multi;
 using Mirilix.Windows.View;
 using Mirilix.Windows.View.Input;
 using Mirilix.Windows.View.Input.Add;
 using Mirilix.Windows.View.Input.Edit;
-using Mirilix.Windows.View.Tools.TakeOff;
 using Key = System.Windows.Input.Key;
 using KeyEventArgs = System.Windows.Input.KeyEventArgs;
+using Mirilix.Framework.Dialogs;
+using Mirilix.Redline.DockTabs.ToolChest;
 namespace Mirilix.Windows.Tabs
 {
     using Redline = Mirilix.Framework.Redline;
+    using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
 
     public class DockTabToolChestViewModel : ViewModel, IUserSettings, IWheelControl, IDockTabDataContext
     {

@@ -56,9 +56,19 @@ using Mirilix.Core.Graphics;
 using System.ComponentModel;
 using Mirilix.Windows.Dialogs;
 using Mirilix.Core.Entitlement;
+using Mirilix.Framework.Dialogs;
+using Mirilix.Framework.Support;
+using Mirilix.Framework.Support.Annotations.RichText;
+using Mirilix.Framework.User;
+using Mirilix.Redline.Support.Annotations.ComboBoxItems;
+using Mirilix.Redline.Support.Annotations.DropDown;
+using Mirilix.Utilities.Stamp;
 
 namespace Mirilix.Windows.Tools
 {
+	using Redline = Mirilix.Framework.Redline;
+	using StampUtil = Mirilix.Utilities.Stamp.StampUtil;
+
 	/// <summary>
 	/// Summary description for AnnotationToolbarManager.
 	/// </summary>

@@ -4,6 +4,8 @@ using Mirilix.Windows.User;
 
 namespace Mirilix.Windows.Tools
 {
+   using Redline = Mirilix.Framework.Redline;
+
    /// <summary>
    /// Wraps one application feature as a toolbar entry; the same entry can be built onto several
    /// toolbars at once, each with its own item.

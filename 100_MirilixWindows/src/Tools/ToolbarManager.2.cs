@@ -19,6 +19,10 @@ using Mirilix.Windows.UI.WinForms.Controls.Interfaces;
 
 namespace Mirilix.Windows.Tools;
 
+using Redline = Mirilix.Framework.Redline;
+using Mirilix.Framework.DMS;
+using Mirilix.Redline.Support.Annotations.DropDown;
+
 public partial class ToolbarManager : MenuAndToolbarManager
 {
 	/// <summary>

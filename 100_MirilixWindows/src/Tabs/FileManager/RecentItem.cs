@@ -3,7 +3,6 @@ using Mirilix.Core.Application.ViewModels.Studio.Utils;
 using Mirilix.Core.Utilities.UI.Support;
 using Mirilix.Windows.DMS;
 using Mirilix.Core.RecentsDb;
-using Mirilix.Windows.Application;
 
 using System.IO;
 

@@ -16,6 +16,8 @@ using Mirilix.Windows.DMS;
 
 namespace Mirilix.Windows.Tabs.FileManager
 {
+	using Redline = Mirilix.Framework.Redline;
+
 	/// <summary>
 	/// A History Period is a collapsable list of History entries (usually of a single day)
 	/// </summary>

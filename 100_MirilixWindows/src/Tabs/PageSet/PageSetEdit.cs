@@ -7,6 +7,7 @@ using System.Xml.Linq;
 using Mirilix.Core.Utilities;
 using DradeZa.Tags;
 using Mirilix.Windows.Dialogs.Tags;
+using Mirilix.Framework.Tabs.PageSet;
 
 namespace Mirilix.Windows.Tabs.PageSet {
 

@@ -14,6 +14,9 @@ using System.Threading.Tasks;
 
 namespace Mirilix.Windows.Tabs.ToolChest
 {
+    using Redline = Mirilix.Framework.Redline;
+    using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
+
     /// <summary>
     /// Service to coordinate toolset upload between CloudToolsetClient and ToolChestView
     /// </summary>

@@ -11,6 +11,8 @@ using ToolChest2 = Mirilix.Windows.Tabs.ToolChest2;
 
 namespace Mirilix.Windows.Tabs.ToolChest
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// One tool chest action. ID names the stored action. InstanceID names its copy inside a
     /// document. Active is true while that copy is known to exist in the current document.

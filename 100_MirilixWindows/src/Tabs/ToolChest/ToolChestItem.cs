@@ -31,9 +31,13 @@ using Mirilix.Windows.UI.Themes;
 using Mirilix.Windows.View.Input;
 using Mirilix.Windows.View.Input.Add;
 using Mirilix.Windows.View.Input.Edit;
+using Mirilix.Framework.Support.Annotations;
 
 namespace Mirilix.Windows.Tabs.ToolChest
 {
+    using Redline = Mirilix.Framework.Redline;
+    using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
+
     internal class ToolChestItem : IToolSetItemModel
     {
         #region Variables

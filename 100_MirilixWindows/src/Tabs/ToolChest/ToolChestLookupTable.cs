@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Mirilix.Windows.View.Input;
+using Mirilix.Framework.View.Input;
 
 namespace Mirilix.Windows.Tabs.ToolChest
 {

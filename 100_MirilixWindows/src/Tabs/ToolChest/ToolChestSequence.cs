@@ -5,10 +5,8 @@ using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities;
 using DradeZa;
 using DradeZa.Annotations;
-using DradeZa.Data.Sql;
 using DradeZa.Sequences;
 using DradeZa.Util;
-using Mirilix.Revu.Framework;
 using Mirilix.Revu.Model.Core;
 using Mirilix.Types.Core;
 using Mirilix.Windows;
@@ -20,9 +18,12 @@ using System;
 using System.Windows.Forms;
 using System.Xml;
 using System.Xml.Linq;
+using Mirilix.Framework.Dialogs;
 
 namespace Mirilix.Windows.Tabs.ToolChest
 {
+	using Redline = Mirilix.Framework.Redline;
+
 	internal class ToolChestSequence : IToolChestSequence
 	{
 		#region Ctors

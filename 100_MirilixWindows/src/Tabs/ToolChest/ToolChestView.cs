@@ -52,6 +52,8 @@ namespace Mirilix.Windows.Tabs.ToolChest
     using Mirilix.Windows.Tabs.ToolChest2;
     using Mirilix.Core.Application;
     using Mirilix.Revu.Model.Core.Interfaces;
+    using Mirilix.Framework.Dialogs;
+    using Redline = Mirilix.Framework.Redline;
 
     /// <summary>
     /// Collapsable tool set which contains tools that can be drawn on the screen and edited(Color, fill, width, height) and can be persisted to an XML file and reloaded.

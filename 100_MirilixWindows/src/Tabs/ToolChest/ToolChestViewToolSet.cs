@@ -20,9 +20,13 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using System.Xml;
+using Mirilix.Framework.Dialogs;
+using Mirilix.Framework.Support;
 
 namespace Mirilix.Windows.Tabs.ToolChest
 {
+	using Redline = Mirilix.Framework.Redline;
+
 	public class ToolChestViewToolSet: ToolChestView
 	{
 		public const string KEY_TOOLSETHEADER = "MirilixRevuToolSet";

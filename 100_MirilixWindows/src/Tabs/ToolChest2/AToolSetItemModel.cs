@@ -1,10 +1,7 @@
 using Mirilix.Core.Entitlement;
 using Mirilix.Core.Framework;
-using Mirilix.Core.Framework.Interfaces;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Localization;
-using Mirilix.Core.Resources.Theme;
-using Mirilix.Core.Support;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Collections;
 using Mirilix.Core.Utilities.Dependencies;
@@ -27,9 +24,7 @@ using SelviDex.Toolchest;
 using Mirilix.Windows.Entitlement;
 using Mirilix.Windows.Support;
 using Mirilix.Windows.Support.Annotations;
-using Mirilix.Windows.Support.MIP;
 using Mirilix.Windows.Tabs.ToolChest;
-using Mirilix.Windows.Themes;
 using Mirilix.Windows.View;
 using Mirilix.Windows.View.Input;
 using Mirilix.Windows.View.Input.Edit;
@@ -40,9 +35,12 @@ using System.Drawing.Imaging;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Media;
+using Mirilix.Framework.Support.Annotations;
 
 namespace Mirilix.Windows.Tabs.ToolChest2
 {
+	using Redline = Mirilix.Framework.Redline;
+
 	/// <summary>
 	/// Base class, representing an item in a given toolset.  It is derived from the abstract
 	/// model class because we want to use the same classes (more or less) in both toolchest2

@@ -25,9 +25,13 @@ using System.Windows;
 using System.Windows.Data;
 using System.Windows.Forms;
 using System.Windows.Input;
+using Mirilix.Framework.Support;
+using Mirilix.Redline.DockTabs.ToolChest;
 
 namespace Mirilix.Windows.Tabs.ToolChest2
 {
+    using Redline = Mirilix.Framework.Redline;
+
     // An individual collection of markup items
     public abstract class AToolSetModel : Mirilix.Core.Utilities.Eventing.Weak.WeakPropertyChangedNotifier, IToolSetModel
     {

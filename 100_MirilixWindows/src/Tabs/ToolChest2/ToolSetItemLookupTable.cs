@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using DradeZa.Annotations;
 using System.Xaml;
 using Mirilix.Windows.View.Input;
+using Mirilix.Framework.View.Input;
 
 namespace Mirilix.Windows.Tabs.ToolChest2
 {

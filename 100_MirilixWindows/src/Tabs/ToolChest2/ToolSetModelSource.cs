@@ -5,9 +5,14 @@ using Mirilix.Tellatro.Model.PDF.Core.DocumentModels;
 using Mirilix.Tellatro.Model.Core.Interfaces.DocumentModels.Annotations;
 using Mirilix.Tellatro.Model.Core.ApplicationModel;
 using Mirilix.Core.Utilities;
+using Mirilix.Revu.Model.Core.ApplicationModel;
+using Mirilix.Revu.Model.Core.Interfaces.DocumentModels.Annotations;
+using Mirilix.Revu.Model.PDF.Core.DocumentModels;
 
 namespace Mirilix.Windows.Tabs.ToolChest2
 {
+	using Redline = Mirilix.Framework.Redline;
+
 	/// <summary>
 	/// Simple class that implements the AnnotationModelSource so that we can tell
 	/// the model how to create new annotation models for a document.

@@ -8,9 +8,12 @@ using Mirilix.Windows.ToolChest.File;
 using Mirilix.Windows.Tabs.ToolChest;
 using Mirilix.Windows.Tabs.ToolChest2.BTX;
 using Mirilix.Windows.View.Input.Edit;
+using Mirilix.Redline.DockTabs.ToolChest;
 
 namespace Mirilix.Windows.Tabs.ToolChest2
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Recent tools, newest first: a re-added tool moves to the front instead of appearing twice,
     /// and the list is capped at the chosen limit.

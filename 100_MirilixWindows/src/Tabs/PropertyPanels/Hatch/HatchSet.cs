@@ -10,6 +10,7 @@ using Mirilix.Core.Utilities;
 using DradeZa.PDFGraphics.ColorSpace.Patterns.Hatch;
 using DradeZa.Util;
 using Mirilix.Windows.Support;
+using Mirilix.Framework.Support;
 
 namespace Mirilix.Windows.Tabs.PropertyPanels.Hatch
 {

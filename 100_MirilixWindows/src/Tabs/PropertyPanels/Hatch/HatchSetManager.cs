@@ -20,15 +20,18 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Mirilix.Windows.UI.Controls;
-using Mirilix.Windows.UI.Controls.Buttons;
 using Mirilix.Windows.UI.WinForms.Controls;
-using Mirilix.Windows.UI.Support;
 using System.Windows.Forms;
 using System.Drawing;
 using Mirilix.Windows.UI.Themes;
+using Mirilix.Framework.Dialogs;
+using Mirilix.Redline.DockTabs.PropertyPanels;
+using Mirilix.Windows.UI.WPF.Controls;
 
 namespace Mirilix.Windows.Tabs.PropertyPanels.Hatch
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Holds the user's ordered list of hatch sets, saves and loads them with the user settings,
     /// and enumerates them in list order. It also builds the hatch set menu and fills the hatch

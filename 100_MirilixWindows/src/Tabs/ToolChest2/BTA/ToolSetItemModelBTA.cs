@@ -6,9 +6,12 @@ using Mirilix.Windows.View.Input;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Mirilix.Licensing.Client.Provider;
 
 namespace Mirilix.Windows.Tabs.ToolChest2.BTA
 {
+	using Redline = Mirilix.Framework.Redline;
+
 	public class ToolSetItemModelBTA : AToolSetItemModel
 	{
 		private SelviDex.Toolchest.ToolSetItem _toolSetItem;

@@ -18,9 +18,13 @@ using Mirilix.Windows.Tabs.ToolChest;
 using Mirilix.Windows.Tabs.ToolChest2.BTX;
 using Mirilix.Windows.View.Input;
 using Revu;
+using Mirilix.Redline.DockTabs.ToolChest;
+using Mirilix.Windows;
 
 namespace Mirilix.Windows.Tabs.ToolChest2.BTA
 {
+    using Redline = Mirilix.Framework.Redline;
+
     public class ToolSetModelBTA : AToolSetModel
     {
         private ToolSetHandle _handle;
