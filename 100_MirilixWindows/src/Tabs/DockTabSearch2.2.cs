@@ -41,7 +41,7 @@ using Mirilix.Windows.Tabs.ToolChest;
 using Mirilix.Windows.Tabs.ToolChest2;
 using Mirilix.Windows.UI.WinForms.Controls;
 using Mirilix.Windows.UI.WinForms.Controls.TreeListView;
-using TLView = Mirilix.Windows.UI.WinForms.Controls.TreeListView;
+using TLView = Mirilix.Utilities.GUI.TreeListView;
 
 // Studio
 using Mirilix.Studio.Client;
@@ -86,7 +86,7 @@ namespace Mirilix.Windows.Tabs
                 tlDocNode.Tag = pResult;
                 String sFileName = Path.GetFileName(pResult.FileName);
 
-                PDF.Document pDoc = pResult.Document;
+                DradeZa.Document pDoc = pResult.Document;
                 // For Studio remote documents the label uses the document's own file name instead
                 // of the result's file name.
                 if (pDoc.RemoteDocument is DradeZa.Remote.StudioRemoteDocument)
@@ -219,7 +219,7 @@ namespace Mirilix.Windows.Tabs
         }
         private void OnSearchResultObsoleteStub(APDFSearchResult pSearchResult, Int32 pIndex)
         {
-            PDF.Document pDocument = pSearchResult.Page.Document;
+            DradeZa.Document pDocument = pSearchResult.Page.Document;
             foreach (TLView.TLNode tlDocNode in _parentNode.Children)
             {
                 if ((tlDocNode.Tag as SearchManager.SearchResultDoc).Document == pDocument)
@@ -293,7 +293,7 @@ namespace Mirilix.Windows.Tabs
             ProcessEnabled(true);
         }
 
-        private void m_oSearchManager_OnProgressUpdateSnippetGeneration(PDF.Document pDocument, Int32 index, Int32 total)
+        private void m_oSearchManager_OnProgressUpdateSnippetGeneration(DradeZa.Document pDocument, Int32 index, Int32 total)
         {
             if (this.IsHandleCreated)
             {
@@ -304,11 +304,11 @@ namespace Mirilix.Windows.Tabs
         /// <summary>
         /// Update the UI when the progress changes
         /// </summary>
-        private void OnProgressUpdateSnippetGenerationStub(PDF.Document pDocument, Int32 index, Int32 total)
+        private void OnProgressUpdateSnippetGenerationStub(DradeZa.Document pDocument, Int32 index, Int32 total)
         {
             this.UpdateStatusSnippetGeneration(StatusEnum.InProgress, pDocument, index, total);
         }
-        private void UpdateStatusSnippetGeneration(StatusEnum pStatus, PDF.Document pDocument, Int32 index, Int32 total)
+        private void UpdateStatusSnippetGeneration(StatusEnum pStatus, DradeZa.Document pDocument, Int32 index, Int32 total)
         {
             StringBuilder sb = new StringBuilder();
             sb.Append(CoreLoc.Translated.StrGeneratingSnippets + CoreLoc.Regional.StrColon + " ");
@@ -324,7 +324,7 @@ namespace Mirilix.Windows.Tabs
             labelStatus.Text = sb.ToString();
         }
 
-        private void m_oSearchManager_OnProgressUpdate(PDF.Document pDocument, Int32 pProgress)
+        private void m_oSearchManager_OnProgressUpdate(DradeZa.Document pDocument, Int32 pProgress)
         {
             if (this.IsHandleCreated)
             {
@@ -335,7 +335,7 @@ namespace Mirilix.Windows.Tabs
         /// <summary>
         /// Update the UI when the progress changes
         /// </summary>
-        private void OnProgressUpdateStub(PDF.Document pDocument, Int32 pProgress)
+        private void OnProgressUpdateStub(DradeZa.Document pDocument, Int32 pProgress)
         {
             this.UpdateStatus(StatusEnum.InProgress, pDocument, pProgress, m_iCount);
         }
@@ -344,7 +344,7 @@ namespace Mirilix.Windows.Tabs
         /// 0, have no prefix. For example, progress 40 with 12 results on plan.pdf gives "(40%) 12
         /// &lt;results&gt; 'plan.pdf'".
         /// </summary>
-        private void UpdateStatus(StatusEnum pStatus, PDF.Document pDocument, Int32 pProgress, Int32 pCount)
+        private void UpdateStatus(StatusEnum pStatus, DradeZa.Document pDocument, Int32 pProgress, Int32 pCount)
         {
             StringBuilder sb = new StringBuilder();
             if (pProgress > 0)
@@ -444,7 +444,7 @@ namespace Mirilix.Windows.Tabs
             ClearResult(e.Document);
         }
 
-        private void Documents_OnDocClosed(PDF.Document pDocument, Boolean pExiting)
+        private void Documents_OnDocClosed(DradeZa.Document pDocument, Boolean pExiting)
         {
             if (!pExiting)
             {
@@ -458,12 +458,12 @@ namespace Mirilix.Windows.Tabs
             }
         }
 
-        private void Documents_OnDocOpen(PDF.Document pDocument, Boolean pFocus)
+        private void Documents_OnDocOpen(DradeZa.Document pDocument, Boolean pFocus)
         {
             this.RefreshDisplay();
         }
 
-        private void Documents_OnDocRebuild(PDF.Document pDocument)
+        private void Documents_OnDocRebuild(DradeZa.Document pDocument)
         {
             ClearResult(pDocument);
         }
@@ -527,7 +527,7 @@ namespace Mirilix.Windows.Tabs
             // Only the doc node of the first annotation's document is searched, and the loop
             // breaks after that node. Annotations from any other document in the list keep their
             // results.
-            PDF.Document pDocument = pAnnotations[0].Document;
+            DradeZa.Document pDocument = pAnnotations[0].Document;
 
             // Annotate Results
             for (Int32 iDoc = 0; iDoc < _parentNode.ChildCount; iDoc++)
@@ -881,7 +881,7 @@ namespace Mirilix.Windows.Tabs
                 PDFTextResult pResult = (this.tlView.SelectedNodes[0].GetSubItem(0) as TLSubItemSearchResult)?.SearchResult as PDFTextResult;
                 if (pResult != null)
                 {
-                    PDF.Document pDocument = pResult.Page.Document;
+                    DradeZa.Document pDocument = pResult.Page.Document;
 
                     // Activate found document if neccessary
                     m_oSearchManager.TryActivateNewDocument(pDocument);
@@ -908,7 +908,7 @@ namespace Mirilix.Windows.Tabs
                     return;
                 }
 
-                PDF.Document _contextDocument = GetFirstDocToAnnotate(ProcessModeEnum.Checked);
+                DradeZa.Document _contextDocument = GetFirstDocToAnnotate(ProcessModeEnum.Checked);
                 m_oCachedHyperlinkAction = ActionsViewModel.GetAction(_contextDocument, ActionsViewModel.Tabs.Actions, out this.m_bCachedIsRelative, this._messageManager, this._dmsManager);
                 // Both fields start as the same action instance.
                 m_oCachedOriginalHyperlinkAction = m_oCachedHyperlinkAction;

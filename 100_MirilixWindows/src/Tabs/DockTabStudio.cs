@@ -29,7 +29,7 @@ namespace Mirilix.Windows.Tabs
             DockStudioViewModel = dockTabStudioView?.DataContext as DockTabStudioViewModel;
         }
 
-        private void DockTabStudio_OnOpen(Dock.DockTab pDockTab)
+        private void DockTabStudio_OnOpen(Mirilix.Framework.Dock.DockTab pDockTab)
         {
             if (DockStudioViewModel != null)
             {

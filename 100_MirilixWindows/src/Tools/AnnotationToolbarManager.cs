@@ -388,7 +388,7 @@ namespace Mirilix.Windows.Tools
 				File.Copy(pPath, tfilecp, true);
 				if (!pSilent)
 				{
-					Windows.Dialogs.DialogMessage tconfirm = new Windows.Dialogs.DialogMessage(DialogMessage.DialogMessageEnum.Msg, CoreLoc.Translated.StrSuccessfullyImportedStamp);
+					Mirilix.Framework.Dialogs.DialogMessage tconfirm = new Mirilix.Framework.Dialogs.DialogMessage(DialogMessage.DialogMessageEnum.Msg, CoreLoc.Translated.StrSuccessfullyImportedStamp);
 					tconfirm.ShowDialog(Redline.Core.ParentWindow);
 				}
 			}

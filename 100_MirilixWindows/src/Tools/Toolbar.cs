@@ -69,7 +69,7 @@ namespace Mirilix.Windows.Tools
 				XmlNode xnEscapedKey = xnItem.Attributes.GetNamedItem("EscapedKey");
 				if (xnEscapedKey != null && xnEscapedKey.Value.ToLower() == "true")
 				{
-					sKey = PDF.Util.PDFUtil.ByteToStr(Convert.FromBase64String(sKey));
+					sKey = DradeZa.Util.PDFUtil.ByteToStr(Convert.FromBase64String(sKey));
 				}
 
 				// Every slot is filled from LookupItem and used later without a null check, so a
@@ -84,7 +84,7 @@ namespace Mirilix.Windows.Tools
 					// "TabletPC" makes the item visible only on tablet machines; any other value
 					// must parse as a bool, or bool.Parse throws.
 					if (visible.ToLower() == "tabletpc")
-						fVisible = PDF.Util.TabletUtil.IsTabletPC;
+						fVisible = DradeZa.Util.TabletUtil.IsTabletPC;
 					else
 						fVisible = bool.Parse(visible);
 
@@ -122,7 +122,7 @@ namespace Mirilix.Windows.Tools
 				XAttribute xattrEscapedKey = xelItem.Attribute("EscapedKey");
 				if (xattrEscapedKey != null && xattrEscapedKey.Value.ToLower() == "true")
 				{
-					sKey = PDF.Util.PDFUtil.ByteToStr(Convert.FromBase64String(sKey));
+					sKey = DradeZa.Util.PDFUtil.ByteToStr(Convert.FromBase64String(sKey));
 				}
 
 				m_oItems[i] = toolbarManager.LookupItem(sKey);
@@ -134,7 +134,7 @@ namespace Mirilix.Windows.Tools
 					bool fVisible = true;
 					string visible = xattrVisible.Value;
 					if (visible.ToLower() == "tabletpc")
-						fVisible = PDF.Util.TabletUtil.IsTabletPC;
+						fVisible = DradeZa.Util.TabletUtil.IsTabletPC;
 					else
 						fVisible = bool.Parse(visible);
 
@@ -315,7 +315,7 @@ namespace Mirilix.Windows.Tools
 				catch
 				{
 					pXmlTextWriter.WriteAttributeString("EscapedKey", true.ToString());
-					pXmlTextWriter.WriteString(Convert.ToBase64String(PDF.Util.PDFUtil.StrToByte(oItem.Key)));
+					pXmlTextWriter.WriteString(Convert.ToBase64String(DradeZa.Util.PDFUtil.StrToByte(oItem.Key)));
 				}
 				pXmlTextWriter.WriteEndElement();
 			}

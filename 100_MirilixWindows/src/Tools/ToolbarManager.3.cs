@@ -6,7 +6,6 @@ using Mirilix.Core.Utilities.UI.Support;
 using DradeZa;
 using DradeZa.Util;
 using Mirilix.Revu.ViewModel.Core.Measurements;
-using SelviDex.Toolchest.Extensions;
 using Mirilix.Windows.Popover;
 using Mirilix.Windows.Tabs.Measurement;
 using Mirilix.Windows.UI;

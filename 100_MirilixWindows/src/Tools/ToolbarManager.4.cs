@@ -29,6 +29,7 @@ using Mirilix.Windows.View;
 using Mirilix.Windows.Popover;
 
 using static Mirilix.Core.Localization.CoreLoc.Translated;
+using Mirilix.Framework.DMS;
 
 namespace Mirilix.Windows.Tools
 {

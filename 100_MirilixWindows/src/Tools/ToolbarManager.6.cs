@@ -25,6 +25,7 @@ using Mirilix.Core.Entitlement;
 using System.Diagnostics.CodeAnalysis;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Application.Rendering.BB3D;
+using Mirilix.Framework.Dialogs;
 
 
 namespace Mirilix.Windows.Tools

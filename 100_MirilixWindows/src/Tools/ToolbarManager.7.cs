@@ -12,6 +12,8 @@ using Mirilix.Windows.Dock;
 using Mirilix.Windows.Entitlement;
 using Mirilix.Windows.Popover;
 using Mirilix.Windows.UI.WinForms.Controls;
+using Mirilix.Framework.DMS;
+using Mirilix.Framework.Dock;
 
 namespace Mirilix.Windows.Tools;
 
@@ -332,6 +334,7 @@ public partial class ToolbarManager
         }
     }
 
+#if REPEATED_DECLARATION
     public const string CATEGORY_EDIT = "Edit";
 
     private Dictionary<ToolbarButtonEnu, ToolStripDropDownButton> m_oToolStripDropDownButtons;
@@ -341,6 +344,7 @@ public partial class ToolbarManager
     private readonly IWinDMSManager _dmsManager;
 
     public PopoverViewModel Popover { get; set; }
+#endif
 
     private void SetupToggleSyncButton()
     {

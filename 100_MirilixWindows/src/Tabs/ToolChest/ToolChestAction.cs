@@ -307,7 +307,7 @@ namespace Mirilix.Windows.Tabs.ToolChest
             xelFlag = pXel.Element("ID"); 
             m_sID = xelFlag != null ? xelFlag.Value : null; 
             m_oActionItem = Mirilix.Windows.Dialogs.Actions.AActionItem.FromXml(pXel); 
-            Mirilix.Windows.View.DocumentContext documentContext = Redline.Core.ActiveDocumentContext;
+            DocumentContext documentContext = Redline.Core.ActiveDocumentContext;
             if (documentContext != null)
             {
                 UpdateDocument(documentContext);
@@ -326,7 +326,7 @@ namespace Mirilix.Windows.Tabs.ToolChest
             lXNode = pNode.SelectSingleNode("ID"); 
             m_sID = lXNode != null && lXNode.FirstChild != null ? lXNode.FirstChild.Value : null; 
             m_oActionItem = Mirilix.Windows.Dialogs.Actions.AActionItem.FromXml(pNode); 
-            Mirilix.Windows.View.DocumentContext documentContext = Redline.Core.ActiveDocumentContext;
+            DocumentContext documentContext = Redline.Core.ActiveDocumentContext;
             if (documentContext != null)
             {
                 UpdateDocument(documentContext);
@@ -353,7 +353,7 @@ namespace Mirilix.Windows.Tabs.ToolChest
         /// is. A null document or catalog also returns without a Reset. A null context falls
         /// through to Reset.
         /// </summary>
-        internal bool UpdateDocument(Mirilix.Windows.View.DocumentContext pDocumentContext) 
+        internal bool UpdateDocument(DocumentContext pDocumentContext) 
         { 
             bool oldActive = Active; 
             if (!m_bEnabled) 

@@ -19,7 +19,7 @@ namespace Mirilix.Windows.Tabs.ToolChest
 			_tblByKey = new Dictionary<string, Item>();
 		}
 
-		public PDF.Annotations.Annotation GetAnnotationByKey(string key)
+		public DradeZa.Annotations.Annotation GetAnnotationByKey(string key)
 		{
 			Item i;
 			_tblByKey.TryGetValue(key, out i);
@@ -60,7 +60,7 @@ namespace Mirilix.Windows.Tabs.ToolChest
 		{
 			return _tblByNameID.TryGetValue(nameID, out tcli);
 		}
-		internal void Remove(PDF.Annotations.Annotation pAnnotation, bool pDeleteItem)
+		internal void Remove(DradeZa.Annotations.Annotation pAnnotation, bool pDeleteItem)
 		{
 			Item remItem = null;
 			if (_tblByNameID.TryGetValue(pAnnotation.NameID, out remItem))
@@ -110,7 +110,7 @@ namespace Mirilix.Windows.Tabs.ToolChest
 				get { return m_oCopyItemItem; }
 			}
 
-			public PDF.Annotations.Annotation Annotation
+			public DradeZa.Annotations.Annotation Annotation
 			{
 				get { return m_oCopyItemItem.Annotation; }
 			}

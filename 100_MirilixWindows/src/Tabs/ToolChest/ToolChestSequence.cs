@@ -464,7 +464,7 @@ namespace Mirilix.Windows.Tabs.ToolChest
 			{
 				string sValue = null;
 
-                PDF.Document oTempDoc = Redline.Core.ActiveDocument;
+                DradeZa.Document oTempDoc = Redline.Core.ActiveDocument;
                 if (oTempDoc != null)
 				{
 					BSISequences oSequences = oTempDoc.DocCatalog?.BSISequences;
@@ -528,7 +528,7 @@ namespace Mirilix.Windows.Tabs.ToolChest
 
 			if (pDocumentContext != null)
 			{
-                PDF.Document oDoc = pDocumentContext.Document;
+                DradeZa.Document oDoc = pDocumentContext.Document;
                 if (oDoc == null)
                     return false;
 
@@ -592,7 +592,7 @@ namespace Mirilix.Windows.Tabs.ToolChest
 		{
 			if (pDocumentContext != null)
 			{
-				PDF.Document oDoc = pDocumentContext.Document;
+				DradeZa.Document oDoc = pDocumentContext.Document;
 				// The try/finally ensures the batch is always ended and the view refreshed, even
 				// if the update throws.
 				try

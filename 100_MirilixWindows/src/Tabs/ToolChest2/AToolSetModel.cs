@@ -1261,9 +1261,9 @@ namespace Mirilix.Windows.Tabs.ToolChest2
                     return false;
                 }
 
-                var scale = new PDF.Measurement.MeasureDefinition(unitA, unitB, ((decimal)valueA).ToString(), ((decimal)valueB).ToString(), pPrecision);
+                var scale = new DradeZa.Measurement.MeasureDefinition(unitA, unitB, ((decimal)valueA).ToString(), ((decimal)valueB).ToString(), pPrecision);
 
-                return PDF.Measurement.Measure.PopulateMeasure(pMeasure, scale, null, null, null, null);
+                return DradeZa.Measurement.Measure.PopulateMeasure(pMeasure, scale, null, null, null, null);
             }
             return false;
         }
@@ -1272,7 +1272,7 @@ namespace Mirilix.Windows.Tabs.ToolChest2
         {
             var units = pTarget ? Types.Core.Measurements.MeasureUnitHelper.TargetMeasureUnits : Types.Core.Measurements.MeasureUnitHelper.BaseMeasureUnits;
 
-            return PDF.Measurement.MeasureParser.TryParseMeasureText(units, pMeasureText, out pValue, out pUnit);
+            return DradeZa.Measurement.MeasureParser.TryParseMeasureText(units, pMeasureText, out pValue, out pUnit);
         }
 
         #region Item Utilities
@@ -1506,11 +1506,11 @@ namespace Mirilix.Windows.Tabs.ToolChest2
         /// Any parse failure, including a value float cannot read, returns false with a null scale
         /// rather than throwing.
         /// </summary>
-        private bool TryGetScaleFromMeasure(PDF.Measurement.Measure measure, out Mirilix.Types.Core.Measurements.Scale scale)
+        private bool TryGetScaleFromMeasure(DradeZa.Measurement.Measure measure, out Mirilix.Types.Core.Measurements.Scale scale)
         {
             try
             {
-                PDF.Measurement.MeasureParser.ParseMeasure(measure, out var baseUnit, out var targetUnit, out var baseValue, out var targetValue, out var ratioBaseUnit, out var ratioTargetUnit, out var ratioBaseValue, out var ratioTargetValue, out var precision, out var specialBaseUnit, out var specialRatioBaseUnit, out var specialTargetUnit);
+                DradeZa.Measurement.MeasureParser.ParseMeasure(measure, out var baseUnit, out var targetUnit, out var baseValue, out var targetValue, out var ratioBaseUnit, out var ratioTargetUnit, out var ratioBaseValue, out var ratioTargetValue, out var precision, out var specialBaseUnit, out var specialRatioBaseUnit, out var specialTargetUnit);
                 scale = new Types.Core.Measurements.Scale(float.Parse(baseValue), baseUnit, float.Parse(targetValue), targetUnit, false);
 
                 return true;

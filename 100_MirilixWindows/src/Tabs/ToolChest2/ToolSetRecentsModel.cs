@@ -181,12 +181,12 @@ namespace Mirilix.Windows.Tabs.ToolChest2
         /// </summary>
         public override Boolean RecentsMax12
         {
-            get => PDF.APreferences.Keg.ToolSetRecentsMaxRecents == 12;
+            get => DradeZa.APreferences.Keg.ToolSetRecentsMaxRecents == 12;
             set
             {
                 if (value)
                 {
-                    PDF.APreferences.Keg.ToolSetRecentsMaxRecents = 12;
+                    DradeZa.APreferences.Keg.ToolSetRecentsMaxRecents = 12;
                     RaisePropertyChanged("RecentsMax12");
                     RaisePropertyChanged("RecentsMax18");
                     RaisePropertyChanged("RecentsMax24");
@@ -198,12 +198,12 @@ namespace Mirilix.Windows.Tabs.ToolChest2
 
         public override Boolean RecentsMax18
         {
-            get => PDF.APreferences.Keg.ToolSetRecentsMaxRecents == 18;
+            get => DradeZa.APreferences.Keg.ToolSetRecentsMaxRecents == 18;
             set
             {
                 if (value)
                 {
-                    PDF.APreferences.Keg.ToolSetRecentsMaxRecents = 18;
+                    DradeZa.APreferences.Keg.ToolSetRecentsMaxRecents = 18;
                     RaisePropertyChanged("RecentsMax12");
                     RaisePropertyChanged("RecentsMax18");
                     RaisePropertyChanged("RecentsMax24");
@@ -215,12 +215,12 @@ namespace Mirilix.Windows.Tabs.ToolChest2
 
         public override Boolean RecentsMax24
         {
-            get => PDF.APreferences.Keg.ToolSetRecentsMaxRecents == 24;
+            get => DradeZa.APreferences.Keg.ToolSetRecentsMaxRecents == 24;
             set
             {
                 if (value)
                 {
-                    PDF.APreferences.Keg.ToolSetRecentsMaxRecents = 24;
+                    DradeZa.APreferences.Keg.ToolSetRecentsMaxRecents = 24;
                     RaisePropertyChanged("RecentsMax12");
                     RaisePropertyChanged("RecentsMax18");
                     RaisePropertyChanged("RecentsMax24");
@@ -232,12 +232,12 @@ namespace Mirilix.Windows.Tabs.ToolChest2
 
         public override Boolean RecentsMax30
         {
-            get => PDF.APreferences.Keg.ToolSetRecentsMaxRecents == 30;
+            get => DradeZa.APreferences.Keg.ToolSetRecentsMaxRecents == 30;
             set
             {
                 if (value)
                 {
-                    PDF.APreferences.Keg.ToolSetRecentsMaxRecents = 30;
+                    DradeZa.APreferences.Keg.ToolSetRecentsMaxRecents = 30;
                     RaisePropertyChanged("RecentsMax12");
                     RaisePropertyChanged("RecentsMax18");
                     RaisePropertyChanged("RecentsMax24");
@@ -258,7 +258,7 @@ namespace Mirilix.Windows.Tabs.ToolChest2
             {
                 _toolSetItems.SuspendNotification();
                 for (Int32 i = _toolSetItems.Count - 1;
-                     PDF.APreferences.Keg.ToolSetRecentsMaxRecents <= i;
+                     DradeZa.APreferences.Keg.ToolSetRecentsMaxRecents <= i;
                      i--)
                 {
                     _toolSetItems.RemoveAt(i);

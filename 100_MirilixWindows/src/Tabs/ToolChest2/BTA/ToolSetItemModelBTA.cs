@@ -359,7 +359,7 @@ namespace Mirilix.Windows.Tabs.ToolChest2.BTA
 			}
 			ToolChestAction toolChestAction = new ToolChestAction(this, id, enabled, actionItem);
 			// Without an active document the action is reset rather than bound to a document.
-			Mirilix.Windows.View.DocumentContext activeDocumentContext = Redline.Core.ActiveDocumentContext;
+			DocumentContext activeDocumentContext = Redline.Core.ActiveDocumentContext;
 			if (activeDocumentContext != null)
 			{
 				toolChestAction.UpdateDocument(activeDocumentContext);
@@ -409,7 +409,7 @@ namespace Mirilix.Windows.Tabs.ToolChest2.BTA
 					// gets Document.
 					ToolChestSequence toolChestSequence = new ToolChestSequence(this, sequence.Id(), sequence.Enabled(), this.ParseSequenceStyle(sequence.Style()), sequence.Prefix(), sequence.Suffix(), Mirilix.Types.Core.SequenceResetModeEnum.Document, sequence.Start(), sequence.Increment(), sequence.Renumber());
 					toolChestSequence.UpdateTempAnnotation();
-					Mirilix.Windows.View.DocumentContext activeDocumentContext = Redline.Core?.ActiveDocumentContext;
+					DocumentContext activeDocumentContext = Redline.Core?.ActiveDocumentContext;
 					if (activeDocumentContext != null)
 					{
 						toolChestSequence.UpdateDocument(activeDocumentContext);
