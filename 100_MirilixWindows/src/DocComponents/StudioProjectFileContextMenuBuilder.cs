@@ -20,6 +20,7 @@ using Mirilix.Windows.View.DocumentTab;
 namespace Mirilix.Windows.DocComponents
 {
     using Redline = Mirilix.Framework.Redline;
+    using BBTheme = Mirilix.Windows.UI.Themes.BBTheme;
 
     /// <summary>
     /// Menu, toolbar and badge logic for a drawing that belongs to a shared online project, whether

@@ -21,6 +21,7 @@ using Mirilix.Windows.View.DocumentTab;
 namespace Mirilix.Windows.DocComponents
 {
     using Redline = Mirilix.Framework.Redline;
+    using BBTheme = Mirilix.Windows.UI.Themes.BBTheme;
 
     /// <summary>
     /// Menus and states for a read-only revision of a project file. Every check-in or edit action

@@ -279,7 +279,7 @@ namespace Mirilix.Windows.Printing
                 // CheckAndNotifyIfPrinterAvailable later refuses jobs aimed at it.
                 if (string.IsNullOrEmpty(installedPrinter))
                 {
-                    base.DialogService.ShowAlert(Title, CoreLoc.Translated.ErrStrCouldNotInstallPrinter, AlertButtons.OK, AlertIcons.Error);
+                    base.DialogService.ShowAlert(Title, CoreLoc.Translated.ErrStrCouldNotInstallPrinter, AlertButtons.Ok, AlertIcons.Error);
                     try
                     {
                         AdminManager.LaunchAdmin(null, false, false, false);
@@ -680,7 +680,7 @@ namespace Mirilix.Windows.Printing
                             {
                                 // On OutOfMemoryException, the shown selection reverts, but the
                                 // paper list and per-printer preferences below are still reloaded.
-                                base.DialogService.ShowAlert(CoreLoc.Translated.StrPrinterSetup, CoreLoc.Translated.StrInsufficientMemoryToLoadSelectedPrinter, AlertButtons.OK, AlertIcons.Error);
+                                base.DialogService.ShowAlert(CoreLoc.Translated.StrPrinterSetup, CoreLoc.Translated.StrInsufficientMemoryToLoadSelectedPrinter, AlertButtons.Ok, AlertIcons.Error);
                                 _selectedPrinter = previousPrinter;
                                 RaisePropertyChanged("SelectedPrinter");
                             }
@@ -1683,7 +1683,7 @@ namespace Mirilix.Windows.Printing
                 // printing; the dialog stays open.
                 if (FileSelectorViewModel.DocItems.Any(d => d.Document.HasSecurity) && !PDFPrintSetup.IsSecurePrintingAllowd(_currentPrintSetup.PrinterName))
                 {
-                    base.DialogService.ShowAlert(Title, CoreLoc.Translated.ErrMsgSecureDocumentsCannotBePrinted, AlertButtons.OK, AlertIcons.Error);
+                    base.DialogService.ShowAlert(Title, CoreLoc.Translated.ErrMsgSecureDocumentsCannotBePrinted, AlertButtons.Ok, AlertIcons.Error);
                     return;
                 }
                 ApplySettings(arg);
@@ -2017,7 +2017,7 @@ namespace Mirilix.Windows.Printing
             // after its install failed. Names are compared ordinally, so case matters.
             if (string.CompareOrdinal(brandPrinter, pDesiredPrinterName) == 0)
             {
-                base.DialogService.ShowAlert(Title, CoreLoc.Translated.ErrStrCouldNotInstallPrinter, AlertButtons.OK, AlertIcons.Error);
+                base.DialogService.ShowAlert(Title, CoreLoc.Translated.ErrStrCouldNotInstallPrinter, AlertButtons.Ok, AlertIcons.Error);
                 return false;
             }
             return true;
@@ -2065,7 +2065,7 @@ namespace Mirilix.Windows.Printing
             {
                 // On any other failure, each installed printer is tried in name order and the
                 // first one that loads is kept.
-                base.DialogService.ShowAlert(Title, CoreLoc.Translated.StrDefaultPrinterCouldNotBeInit, AlertButtons.OK, AlertIcons.Error);
+                base.DialogService.ShowAlert(Title, CoreLoc.Translated.StrDefaultPrinterCouldNotBeInit, AlertButtons.Ok, AlertIcons.Error);
                 PDFUtil.Report.Err(ex);
                 System.Drawing.Printing.PrinterSettings.StringCollection installed = System.Drawing.Printing.PrinterSettings.InstalledPrinters;
                 List<string> printerNames = new List<string>();
@@ -2086,7 +2086,7 @@ namespace Mirilix.Windows.Printing
                     {
                     }
                 }
-                base.DialogService.ShowAlert(Title, CoreLoc.Regional.StrNoPrintersWhereFound, AlertButtons.OK, AlertIcons.Error);
+                base.DialogService.ShowAlert(Title, CoreLoc.Regional.StrNoPrintersWhereFound, AlertButtons.Ok, AlertIcons.Error);
                 // With no usable printer, the dialog is cancelled.
                 OnCancelExecute(null);
             }
@@ -2461,7 +2461,7 @@ namespace Mirilix.Windows.Printing
                 PDFUtil.Report.Err(ex, message);
                 UtilitiesFactory.Worker?.GetAnalytics()?.HandledException(ex, null);
                 message = string.Format(CoreLoc.Translated.StrPrinterCommunicationError, printerName);
-                MessageBoxViewModel messageBox = new MessageBoxViewModel(CoreLoc.Translated.strError, message, AlertButtons.OK, AlertIcons.Error, false, null, BBDialogResult.OK);
+                MessageBoxViewModel messageBox = new MessageBoxViewModel(CoreLoc.Translated.strError, message, AlertButtons.Ok, AlertIcons.Error, false, null, BBDialogResult.OK);
                 ((ViewModel)messageBox).DialogService.ShowModal(messageBox, null);
             }
             catch (Exception ex)
@@ -2872,7 +2872,7 @@ namespace Mirilix.Windows.Printing
                         }
                         catch (Exception)
                         {
-                            base.DialogService.ShowAlert(Title, outputPath + " " + CoreLoc.Translated.StrIsLockedByAnotherProgramUnableToSave, AlertButtons.OK, AlertIcons.Error);
+                            base.DialogService.ShowAlert(Title, outputPath + " " + CoreLoc.Translated.StrIsLockedByAnotherProgramUnableToSave, AlertButtons.Ok, AlertIcons.Error);
                         }
                     }
                     printSetup.PrintToFileJobName = outputPath;

@@ -58,6 +58,7 @@ namespace Mirilix.Windows.Tabs
     using AnnEventItem = Mirilix.Framework.Support.Annotations.AnnEventItem;
     using AnnEventEnum = Mirilix.Framework.Support.Annotations.AnnEventEnum;
     using ICollapsePanelContainer = Mirilix.Windows.UI.WinForms.Controls.ICollapsePanelContainer;
+    using TLNode = Mirilix.Utilities.GUI.TreeListView.TLNode;
 
     public partial class DockTabSearch2 : DockTab, ICollapsePanelContainer
     {

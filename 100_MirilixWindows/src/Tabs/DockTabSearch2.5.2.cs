@@ -21,6 +21,7 @@ using Mirilix.Framework.Dock;
 namespace Mirilix.Windows.Tabs
 {
 	using Redline = Mirilix.Framework.Redline;
+	using TLNode = Mirilix.Utilities.GUI.TreeListView.TLNode;
 
 	public partial class DockTabSearch2 : DockTab, Mirilix.Windows.UI.WinForms.Controls.ICollapsePanelContainer
 	{

@@ -36,6 +36,7 @@ using Mirilix.Framework.Dock;
 namespace Mirilix.Windows.Tabs
 {
     using Redline = Mirilix.Framework.Redline;
+    using Constants = Mirilix.Framework.Constants;
 
     public partial class DockTabToolChest : DockTab
     {

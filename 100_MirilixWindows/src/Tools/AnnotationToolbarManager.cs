@@ -68,6 +68,8 @@ namespace Mirilix.Windows.Tools
 {
 	using Redline = Mirilix.Framework.Redline;
 	using StampUtil = Mirilix.Utilities.Stamp.StampUtil;
+	using Constants = Mirilix.Framework.Constants;
+	using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 	/// <summary>
 	/// Summary description for AnnotationToolbarManager.
@@ -1792,7 +1794,7 @@ namespace Mirilix.Windows.Tools
 			ToolStripDropDownButton btnLnStart = Revu.Application.ToolbarManager.ToolStripDropDownButtons[ToolbarButtonEnu.LineStart] as ToolStripDropDownButton;
 			StyleDropDown lineStartDropDown = btnLnStart.DropDown as StyleDropDown;
 
-			bool bEnabled = (pProperties & AnnotationPropertyEnu.LINE_START) == AnnotationPropertyEnu.LINE_START;
+			bool bEnabled = (pProperties & AnnotationPropertyEnu.LineStart) == AnnotationPropertyEnu.LineStart;
 			btnLnStart.Enabled = bEnabled && pEnabled && _entitlementService.IsFeatureEnabled("Collaboration.MarkupProperties");
 			if (bEnabled)
 			{
@@ -1800,7 +1802,7 @@ namespace Mirilix.Windows.Tools
 				LineEndItem item = null;
 				foreach (Annotation ann in pAnnotations)
 				{
-					if ((ann.SupportedProperties & AnnotationPropertyEnu.LINE_START) == AnnotationPropertyEnu.LINE_START)
+					if ((ann.SupportedProperties & AnnotationPropertyEnu.LineStart) == AnnotationPropertyEnu.LineStart)
 					{
 						LineEndEnum lineEnd = LineEndEnum.None;
 						if (ann is AnnotationLine)
@@ -1845,7 +1847,7 @@ namespace Mirilix.Windows.Tools
 			ToolStripDropDownButton btnLnEnd = Revu.Application.ToolbarManager.ToolStripDropDownButtons[ToolbarButtonEnu.LineEnd] as ToolStripDropDownButton;
 			StyleDropDown lineEndDropDown = btnLnEnd.DropDown as StyleDropDown;
 
-			bool bEnabled = (pProperties & AnnotationPropertyEnu.LINE_END) == AnnotationPropertyEnu.LINE_END;
+			bool bEnabled = (pProperties & AnnotationPropertyEnu.LineEnd) == AnnotationPropertyEnu.LineEnd;
 			btnLnEnd.Enabled = bEnabled && pEnabled && _entitlementService.IsFeatureEnabled("Collaboration.MarkupProperties");
 			if (bEnabled)
 			{
@@ -1853,7 +1855,7 @@ namespace Mirilix.Windows.Tools
 				LineEndItem item = null;
 				foreach (Annotation ann in pAnnotations)
 				{
-					if ((ann.SupportedProperties & AnnotationPropertyEnu.LINE_END) == AnnotationPropertyEnu.LINE_END)
+					if ((ann.SupportedProperties & AnnotationPropertyEnu.LineEnd) == AnnotationPropertyEnu.LineEnd)
 					{
 						LineEndEnum lineEnd = LineEndEnum.None;
 						if (ann is AnnotationLine)
@@ -1909,12 +1911,12 @@ namespace Mirilix.Windows.Tools
 
 
 
-			bool bEnabled = (pProperties & AnnotationPropertyEnu.LINE_STYLE) == AnnotationPropertyEnu.LINE_STYLE;
+			bool bEnabled = (pProperties & AnnotationPropertyEnu.LineStyle) == AnnotationPropertyEnu.LineStyle;
 			lineStyleBtn.Enabled = bEnabled && pEnabled && _entitlementService.IsFeatureEnabled("Collaboration.MarkupProperties");
 			if (bEnabled)
 			{
 				bool bEffectsSupported = (pProperties & AnnotationPropertyEnu.LINE_WIDTH_CLOUDY) == AnnotationPropertyEnu.LINE_WIDTH_CLOUDY;
-				bool bCustomSupported = (pProperties & AnnotationPropertyEnu.LINE_STYLE_CUSTOM) == AnnotationPropertyEnu.LINE_STYLE_CUSTOM;
+				bool bCustomSupported = (pProperties & AnnotationPropertyEnu.LineStyleCustom) == AnnotationPropertyEnu.LineStyleCustom;
 				// The list is rebuilt only when the cached load state lacks a flag the current
 				// selection needs. For example, state Effect|Custom with both supported skips the
 				// rebuild, but a selection that newly supports custom styles while the state holds
@@ -1996,7 +1998,7 @@ namespace Mirilix.Windows.Tools
 				LineStyleItem2 lsi2 = null;
 				foreach (Annotation ann in pAnnotations)
 				{
-					if ((ann.SupportedProperties & AnnotationPropertyEnu.LINE_STYLE) == AnnotationPropertyEnu.LINE_STYLE)
+					if ((ann.SupportedProperties & AnnotationPropertyEnu.LineStyle) == AnnotationPropertyEnu.LineStyle)
 					{
 						LineStyleItem2 matchedLineStyle = AnnotationPropertyManager.MatchStyleItem2(lineStyleDropDown, ann);
 
@@ -2099,7 +2101,7 @@ namespace Mirilix.Windows.Tools
 			ToolStripDropDownButton lineWidthBtn = Revu.Application.ToolbarManager.ToolStripDropDownButtons[ToolbarButtonEnu.LineWidth];
 			StyleDropDown lineWidthDropDown = lineWidthBtn.DropDown as StyleDropDown;
 
-			bool bEnabled = (pProperties & AnnotationPropertyEnu.LINE_WIDTH) == AnnotationPropertyEnu.LINE_WIDTH;
+			bool bEnabled = (pProperties & AnnotationPropertyEnu.LineWidth) == AnnotationPropertyEnu.LineWidth;
 			lineWidthBtn.Enabled = bEnabled && pEnabled;
 
 			if (bEnabled)
@@ -2110,7 +2112,7 @@ namespace Mirilix.Windows.Tools
 				float weight = (-1.0f);
 				foreach (Annotation ann in pAnnotations)
 				{
-					if ((ann.SupportedProperties & AnnotationPropertyEnu.LINE_WIDTH) == AnnotationPropertyEnu.LINE_WIDTH)
+					if ((ann.SupportedProperties & AnnotationPropertyEnu.LineWidth) == AnnotationPropertyEnu.LineWidth)
 					{
 						float tempWeight = ann.BorderWidth;
 						if (!bFirstFound)
@@ -2247,7 +2249,7 @@ namespace Mirilix.Windows.Tools
 			ToolStripDropDownButton hatchPatternBtn = Revu.Application.ToolbarManager.ToolStripDropDownButtons[ToolbarButtonEnu.HatchPattern];
 			StyleDropDown hatchPatternDropDown = hatchPatternBtn.DropDown as StyleDropDown;
 
-			bool bEnabled = (pProperties & AnnotationPropertyEnu.HATCH_PATTERN) == AnnotationPropertyEnu.HATCH_PATTERN;
+			bool bEnabled = (pProperties & AnnotationPropertyEnu.HatchPattern) == AnnotationPropertyEnu.HatchPattern;
 			hatchPatternBtn.Enabled = bEnabled && pEnabled;
 
 			// The hatch list is built lazily by hatchPatternDropDown_Opening, so until it has been
@@ -2264,7 +2266,7 @@ namespace Mirilix.Windows.Tools
 				string hatch = null;
 				foreach (Annotation ann in pAnnotations)
 				{
-					if ((ann.SupportedProperties & AnnotationPropertyEnu.HATCH_PATTERN) == AnnotationPropertyEnu.HATCH_PATTERN)
+					if ((ann.SupportedProperties & AnnotationPropertyEnu.HatchPattern) == AnnotationPropertyEnu.HatchPattern)
 					{
 						AnnotationShapeBase oAnnShp = ann as AnnotationShapeBase;
 						if (oAnnShp != null)
@@ -2337,7 +2339,7 @@ namespace Mirilix.Windows.Tools
 		{
 			ToolStripDropDownButton oLineBtn = Revu.Application.ToolbarManager.ToolStripDropDownButtons[ToolbarButtonEnu.LineColor];
 
-			bool bEnabled = (pProperties & AnnotationPropertyEnu.COLOR) == AnnotationPropertyEnu.COLOR;
+			bool bEnabled = (pProperties & AnnotationPropertyEnu.Color) == AnnotationPropertyEnu.Color;
 			oLineBtn.Enabled = bEnabled && pEnabled;
 			if (bEnabled)
 			{
@@ -2345,7 +2347,7 @@ namespace Mirilix.Windows.Tools
 				Color? oFirst = null;
 				foreach (Annotation oAnnotation in pAnnotations)
 				{
-					if ((oAnnotation.SupportedProperties & AnnotationPropertyEnu.COLOR) == AnnotationPropertyEnu.COLOR)
+					if ((oAnnotation.SupportedProperties & AnnotationPropertyEnu.Color) == AnnotationPropertyEnu.Color)
 					{
 						BBColor oStroke = oAnnotation.Color;
 
@@ -2401,7 +2403,7 @@ namespace Mirilix.Windows.Tools
 		{
 			ToolStripDropDownButton oFillBtn = Revu.Application.ToolbarManager.ToolStripDropDownButtons[ToolbarButtonEnu.FillColor];
 
-			bool bEnabled = (pProperties & AnnotationPropertyEnu.COLOR_FILL) == AnnotationPropertyEnu.COLOR_FILL;
+			bool bEnabled = (pProperties & AnnotationPropertyEnu.ColorFill) == AnnotationPropertyEnu.ColorFill;
 			oFillBtn.Enabled = bEnabled && pEnabled;
 			if (bEnabled)
 			{
@@ -2409,7 +2411,7 @@ namespace Mirilix.Windows.Tools
 				Color? oFirst = null;
 				foreach (Annotation oAnnotation in pAnnotations)
 				{
-					if ((oAnnotation.SupportedProperties & AnnotationPropertyEnu.COLOR_FILL) == AnnotationPropertyEnu.COLOR_FILL)
+					if ((oAnnotation.SupportedProperties & AnnotationPropertyEnu.ColorFill) == AnnotationPropertyEnu.ColorFill)
 					{
 						Color oFill = oAnnotation.InteriorColor.ToGDIColor();
 						if (!bFirstFound)
@@ -2508,7 +2510,7 @@ namespace Mirilix.Windows.Tools
 							// follows whichever part is visible. With a transparent fill and no
 							// hatch only the stroke shows, so the stroke opacity is used;
 							// otherwise the fill opacity is used.
-							if ((ann.SupportedProperties & AnnotationPropertyEnu.OPACITY_FILL) == AnnotationPropertyEnu.OPACITY_FILL)
+							if ((ann.SupportedProperties & AnnotationPropertyEnu.OpacityFill) == AnnotationPropertyEnu.OpacityFill)
 							{
 								// Due to complex icon features, we dynamically change the opacity value
 								// to show opacity either for stroke or fill based on the state of the
@@ -2589,7 +2591,7 @@ namespace Mirilix.Windows.Tools
 		{
 			ToolStripDropDownButton oTextBtn = Revu.Application.ToolbarManager.ToolStripDropDownButtons[ToolbarButtonEnu.TextColor];
 
-			bool bEnabled = pRichTextEditor != null || ((pProperties & AnnotationPropertyEnu.FONT_COLOR) == AnnotationPropertyEnu.FONT_COLOR);
+			bool bEnabled = pRichTextEditor != null || ((pProperties & AnnotationPropertyEnu.ColorFont) == AnnotationPropertyEnu.ColorFont);
 			oTextBtn.Enabled = bEnabled && pEnabled;
 			if ( bEnabled )
 			{
@@ -2629,7 +2631,7 @@ namespace Mirilix.Windows.Tools
 					foreach ( Annotation ann in pAnnotations )
 					{
 						AnnotationMarkup oMkp = ann as AnnotationMarkup;
-						if ( oMkp != null && ( oMkp.SupportedProperties & AnnotationPropertyEnu.FONT_COLOR ) == AnnotationPropertyEnu.FONT_COLOR )
+						if ( oMkp != null && ( oMkp.SupportedProperties & AnnotationPropertyEnu.ColorFont ) == AnnotationPropertyEnu.ColorFont )
 						{
 							BBColor t = oMkp.RichText.DefaultColor;
 							if ( !bFirstFound )
@@ -2742,7 +2744,7 @@ namespace Mirilix.Windows.Tools
 		{
 			NorraReltripComboBox oFontSelectCombo = Revu.Application.ToolbarManager.ToolStripComboBoxes[ToolbarButtonEnu.Font];
 
-			bool bEnabled = pRichTextEditor != null || ((pProperties & AnnotationPropertyEnu.FONT) == AnnotationPropertyEnu.FONT);
+			bool bEnabled = pRichTextEditor != null || ((pProperties & AnnotationPropertyEnu.Font) == AnnotationPropertyEnu.Font);
 
 			oFontSelectCombo.Enabled = bEnabled && pEnabled && _entitlementService.IsFeatureEnabled("Collaboration.MarkupProperties");
 			if (bEnabled)
@@ -2853,7 +2855,7 @@ namespace Mirilix.Windows.Tools
 					foreach (Annotation ann in pAnnotations)
 					{
 						AnnotationMarkup oMkp = ann as AnnotationMarkup;
-						if (oMkp != null && (oMkp.SupportedProperties & AnnotationPropertyEnu.FONT) == AnnotationPropertyEnu.FONT)
+						if (oMkp != null && (oMkp.SupportedProperties & AnnotationPropertyEnu.Font) == AnnotationPropertyEnu.Font)
 						{
 							afi = oMkp.RichText.GetDefaultFontItem(false);
 
@@ -3056,7 +3058,7 @@ namespace Mirilix.Windows.Tools
 			ToolStripButton btnBold = Revu.Application.ToolbarManager.ToolStripButtons[ToolbarButtonEnu.Bold];
 			ToolStripButton btnItalic = Revu.Application.ToolbarManager.ToolStripButtons[ToolbarButtonEnu.Italic];
 
-			bool bEnabled = pRichTextEditor != null || ((pProperties & AnnotationPropertyEnu.FONT) == AnnotationPropertyEnu.FONT);
+			bool bEnabled = pRichTextEditor != null || ((pProperties & AnnotationPropertyEnu.Font) == AnnotationPropertyEnu.Font);
 			btnBold.Enabled = bEnabled && pEnabled && _entitlementService.IsFeatureEnabled("Collaboration.MarkupProperties");
 			btnItalic.Enabled = bEnabled && pEnabled && _entitlementService.IsFeatureEnabled("Collaboration.MarkupProperties");
 
@@ -3098,7 +3100,7 @@ namespace Mirilix.Windows.Tools
 					foreach ( Annotation ann in pAnnotations )
 					{
 						AnnotationMarkup oMkp = ann as AnnotationMarkup;
-						if ( oMkp != null && ( oMkp.SupportedProperties & AnnotationPropertyEnu.FONT ) == AnnotationPropertyEnu.FONT )
+						if ( oMkp != null && ( oMkp.SupportedProperties & AnnotationPropertyEnu.Font ) == AnnotationPropertyEnu.Font )
 						{
 							Standard14.FontStyleEnu t = oMkp.RichText.DefaultFontStyle;
 							// we favor the most restrictive fontstyle
@@ -3133,7 +3135,7 @@ namespace Mirilix.Windows.Tools
 		{
 			NorraReltripComboBox oFontSizeCombo = Revu.Application.ToolbarManager.ToolStripComboBoxes[ToolbarButtonEnu.FontSize];
 
-			bool bEnabled = pRichTextEditor != null || ((pProperties & AnnotationPropertyEnu.FONT_SIZE) == AnnotationPropertyEnu.FONT_SIZE);
+			bool bEnabled = pRichTextEditor != null || ((pProperties & AnnotationPropertyEnu.FontSize) == AnnotationPropertyEnu.FontSize);
 			// Font size is disabled when every selected text markup has autofit on, because the
 			// size is then computed. A single markup without autofit enables it.
 			if (bEnabled && pAnnotations != null)
@@ -3142,7 +3144,7 @@ namespace Mirilix.Windows.Tools
 				foreach (Annotation ann in pAnnotations)
 				{
 					AnnotationMarkup oMkp = ann as AnnotationMarkup;
-					if (oMkp != null && (pRichTextEditor != null || oMkp.SupportedProperties.HasFlag(AnnotationPropertyEnu.FONT_SIZE)))
+					if (oMkp != null && (pRichTextEditor != null || oMkp.SupportedProperties.HasFlag(AnnotationPropertyEnu.FontSize)))
 					{
 						// The cast assumes only free text reports AUTO_FIT_TEXT; any other type
 						// with that flag would throw here.
@@ -3201,7 +3203,7 @@ namespace Mirilix.Windows.Tools
 						{
 							if (!oMkp.SupportedProperties.HasFlag(AnnotationPropertyEnu.AUTO_FIT_TEXT) || !(oMkp as AnnotationFreeText).AutosizeText)
 							{  // Don't show if all selected are autofit
-								if ((oMkp.SupportedProperties & AnnotationPropertyEnu.FONT_SIZE) == AnnotationPropertyEnu.FONT_SIZE)
+								if ((oMkp.SupportedProperties & AnnotationPropertyEnu.FontSize) == AnnotationPropertyEnu.FontSize)
 								{
 									float t = oMkp.RichText.DefaultFontSize;
 									// we favor the most restrictive font size
@@ -3304,7 +3306,7 @@ namespace Mirilix.Windows.Tools
 		{
 			ToolStripButton btnUnderline = Revu.Application.ToolbarManager.ToolStripButtons[ToolbarButtonEnu.Underline];
 
-			bool bEnabled = pRichTextEditor != null || ((pProperties & AnnotationPropertyEnu.FONT) == AnnotationPropertyEnu.FONT);
+			bool bEnabled = pRichTextEditor != null || ((pProperties & AnnotationPropertyEnu.Font) == AnnotationPropertyEnu.Font);
 			btnUnderline.Enabled = bEnabled && pEnabled && _entitlementService.IsFeatureEnabled("Collaboration.MarkupProperties");
 
 			if ( bEnabled )
@@ -3346,7 +3348,7 @@ namespace Mirilix.Windows.Tools
 					foreach ( Annotation ann in pAnnotations )
 					{
 						AnnotationMarkup oMkp = ann as AnnotationMarkup;
-						if ( oMkp != null && ( oMkp.SupportedProperties & AnnotationPropertyEnu.FONT ) == AnnotationPropertyEnu.FONT )
+						if ( oMkp != null && ( oMkp.SupportedProperties & AnnotationPropertyEnu.Font ) == AnnotationPropertyEnu.Font )
 						{
 							bool t = oMkp.RichText.DefaultUnderline;
 							if ( !bFirstFound )
@@ -3387,7 +3389,7 @@ namespace Mirilix.Windows.Tools
 		{
 			ToolStripButton btnStrikethough = Revu.Application.ToolbarManager.ToolStripButtons[ToolbarButtonEnu.Strikethrough];
 
-			bool bEnabled = pRichTextEditor != null || ((pProperties & AnnotationPropertyEnu.FONT) == AnnotationPropertyEnu.FONT);
+			bool bEnabled = pRichTextEditor != null || ((pProperties & AnnotationPropertyEnu.Font) == AnnotationPropertyEnu.Font);
 			btnStrikethough.Enabled = bEnabled && pEnabled && _entitlementService.IsFeatureEnabled("Collaboration.MarkupProperties");
 			if ( bEnabled )
 			{
@@ -3428,7 +3430,7 @@ namespace Mirilix.Windows.Tools
 					foreach ( Annotation ann in pAnnotations )
 					{
 						AnnotationMarkup oMkp = ann as AnnotationMarkup;
-						if ( oMkp != null && ( oMkp.SupportedProperties & AnnotationPropertyEnu.FONT ) == AnnotationPropertyEnu.FONT )
+						if ( oMkp != null && ( oMkp.SupportedProperties & AnnotationPropertyEnu.Font ) == AnnotationPropertyEnu.Font )
 						{
 							bool t = oMkp.RichText.DefaultStrikeThrough;
 							if ( !bFirstFound )
@@ -3472,7 +3474,7 @@ namespace Mirilix.Windows.Tools
 
 			// A rich-text host that forces centre justification disables the alignment buttons,
 			// unless the selected annotations support alignment themselves.
-			bool bEnabled = (pRichTextEditor != null && !pRichTextEditor.RichText.Host.RichTextForceCenterJustify) || ((pProperties & AnnotationPropertyEnu.FONT_ALIGNMENT) == AnnotationPropertyEnu.FONT_ALIGNMENT);
+			bool bEnabled = (pRichTextEditor != null && !pRichTextEditor.RichText.Host.RichTextForceCenterJustify) || ((pProperties & AnnotationPropertyEnu.FontAlignment) == AnnotationPropertyEnu.FontAlignment);
 			btnLeft.Enabled = bEnabled && pEnabled && _entitlementService.IsFeatureEnabled("Collaboration.MarkupProperties");
 			btnRight.Enabled = bEnabled && pEnabled && _entitlementService.IsFeatureEnabled("Collaboration.MarkupProperties");
 			btnCenter.Enabled = bEnabled && pEnabled && _entitlementService.IsFeatureEnabled("Collaboration.MarkupProperties");
@@ -3516,7 +3518,7 @@ namespace Mirilix.Windows.Tools
 					foreach ( Annotation ann in pAnnotations )
 					{
 						AnnotationMarkup oMkp = ann as AnnotationMarkup;
-						if ( oMkp != null && (oMkp.SupportedProperties & AnnotationPropertyEnu.FONT ) == AnnotationPropertyEnu.FONT )
+						if ( oMkp != null && (oMkp.SupportedProperties & AnnotationPropertyEnu.Font ) == AnnotationPropertyEnu.Font )
 						{
 							HorizontalAlignmentEnum t = oMkp.RichText.DefaultJustification;
 							if ( !bFirstFound )
@@ -3568,7 +3570,7 @@ namespace Mirilix.Windows.Tools
 
 			// Vertical alignment applies to the whole annotation body, so it is disabled while a
 			// rich-text editor is active.
-			bool bEnabled = pRichTextEditor == null && pProperties.HasFlag( AnnotationPropertyEnu.FONT_V_ALIGNMENT ) && _entitlementService.IsFeatureEnabled("Collaboration.MarkupProperties");
+			bool bEnabled = pRichTextEditor == null && pProperties.HasFlag( AnnotationPropertyEnu.FontVAlignment ) && _entitlementService.IsFeatureEnabled("Collaboration.MarkupProperties");
 			btnTop.Enabled = bEnabled && pEnabled;
 			btnMiddle.Enabled = bEnabled && pEnabled;
 			btnBottom.Enabled = bEnabled && pEnabled;
@@ -3579,7 +3581,7 @@ namespace Mirilix.Windows.Tools
 				foreach ( Annotation ann in pAnnotations )
 				{
 					AnnotationMarkup oMkp = ann as AnnotationMarkup;
-					if ( oMkp != null && oMkp.SupportedProperties.HasFlag( AnnotationPropertyEnu.FONT_V_ALIGNMENT ) )
+					if ( oMkp != null && oMkp.SupportedProperties.HasFlag( AnnotationPropertyEnu.FontVAlignment ) )
 					{
 						VerticalAlignmentEnum t = oMkp.RichText.Body.VJustification;
 						if ( !first.HasValue )
@@ -3622,7 +3624,7 @@ namespace Mirilix.Windows.Tools
 		{
 			ToolStripButton btnSubscript = Revu.Application.ToolbarManager.ToolStripButtons[ToolbarButtonEnu.Subscript];
 
-			bool bEnabled = pRichTextEditor != null || ((pProperties & AnnotationPropertyEnu.FONT) == AnnotationPropertyEnu.FONT);
+			bool bEnabled = pRichTextEditor != null || ((pProperties & AnnotationPropertyEnu.Font) == AnnotationPropertyEnu.Font);
 			btnSubscript.Enabled = bEnabled && pEnabled && _entitlementService.IsFeatureEnabled("Collaboration.MarkupProperties");
 			if ( bEnabled )
 			{
@@ -3663,7 +3665,7 @@ namespace Mirilix.Windows.Tools
 					foreach ( Annotation ann in pAnnotations )
 					{
 						AnnotationMarkup oMkp = ann as AnnotationMarkup;
-						if ( oMkp != null && ( oMkp.SupportedProperties & AnnotationPropertyEnu.FONT ) == AnnotationPropertyEnu.FONT )
+						if ( oMkp != null && ( oMkp.SupportedProperties & AnnotationPropertyEnu.Font ) == AnnotationPropertyEnu.Font )
 						{
 							bool t = oMkp.RichText.DefaultSubscript;
 							if ( !bFirstFound )
@@ -3702,7 +3704,7 @@ namespace Mirilix.Windows.Tools
 		{
 			ToolStripButton btnSuperscript = Revu.Application.ToolbarManager.ToolStripButtons[ToolbarButtonEnu.Superscript];
 
-			bool bEnabled = (pRichTextEditor != null || ((pProperties & AnnotationPropertyEnu.FONT) == AnnotationPropertyEnu.FONT));
+			bool bEnabled = (pRichTextEditor != null || ((pProperties & AnnotationPropertyEnu.Font) == AnnotationPropertyEnu.Font));
 			btnSuperscript.Enabled = bEnabled && pEnabled && _entitlementService.IsFeatureEnabled("Collaboration.MarkupProperties");
 			if (bEnabled)
 			{
@@ -3744,7 +3746,7 @@ namespace Mirilix.Windows.Tools
 						AnnotationMarkup oMkp = ann as AnnotationMarkup;
 						if (oMkp != null)
 						{
-							if ((oMkp.SupportedProperties & AnnotationPropertyEnu.FONT) == AnnotationPropertyEnu.FONT)
+							if ((oMkp.SupportedProperties & AnnotationPropertyEnu.Font) == AnnotationPropertyEnu.Font)
 							{
 								bool t = oMkp.RichText.DefaultSuperscript;
 								if (!bFirstFound)
@@ -3784,7 +3786,7 @@ namespace Mirilix.Windows.Tools
 		{
 			ToolStripButton btnHighlight = Revu.Application.ToolbarManager.ToolStripButtons[ToolbarButtonEnu.Highlight];
 
-			bool bEnabled = (pProperties & AnnotationPropertyEnu.BLENDMODE) == AnnotationPropertyEnu.BLENDMODE;
+			bool bEnabled = (pProperties & AnnotationPropertyEnu.BlendMode) == AnnotationPropertyEnu.BlendMode;
 			btnHighlight.Enabled = bEnabled && pEnabled;
 			if (bEnabled)
 			{
@@ -3795,7 +3797,7 @@ namespace Mirilix.Windows.Tools
 				foreach (Annotation ann in pAnnotations)
 				{
 					AnnotationMarkup oMkp = ann as AnnotationMarkup;
-					if (oMkp != null && (oMkp.SupportedProperties & AnnotationPropertyEnu.BLENDMODE) == AnnotationPropertyEnu.BLENDMODE)
+					if (oMkp != null && (oMkp.SupportedProperties & AnnotationPropertyEnu.BlendMode) == AnnotationPropertyEnu.BlendMode)
 					{
 						bool t = false;
 						AnnotationShapeBase annShape = ann as AnnotationShapeBase;

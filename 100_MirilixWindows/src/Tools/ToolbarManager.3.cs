@@ -20,6 +20,8 @@ using Mirilix.Windows.Entitlement;
 
 namespace Mirilix.Windows.Tools
 {
+  using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
+
   /// <summary>
   /// Maintains the state of Tool selections within Revu in sync with the toolbar and tool menu.
   /// </summary>

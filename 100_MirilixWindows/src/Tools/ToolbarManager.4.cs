@@ -33,6 +33,8 @@ using Mirilix.Framework.DMS;
 
 namespace Mirilix.Windows.Tools
 {
+    using Constants = Mirilix.Framework.Constants;
+
     public partial class ToolbarManager
     {
         #region Properties

@@ -30,6 +30,8 @@ using Mirilix.Framework.Dialogs;
 
 namespace Mirilix.Windows.Tools
 {
+    using Constants = Mirilix.Framework.Constants;
+
     /// <summary>
     /// This class is a singleton used to manage toolbar items in a RevuDocument window.
     /// </summary>

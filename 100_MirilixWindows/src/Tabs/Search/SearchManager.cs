@@ -18,7 +18,7 @@ using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.IO;
 using DradeZa;
-using DradeZa.Documents;
+using static DradeZa.Documents;
 using DradeZa.Fonts.TextData;
 using DradeZa.Fonts.TextData.SearchResult;
 using DradeZa.PDFGraphics.Rendering;
@@ -34,6 +34,8 @@ using Newtonsoft.Json;
 
 namespace Mirilix.Windows.Tabs.Search
 {
+    using Redline = Mirilix.Framework.Redline;
+
     public class SearchManager
     {
         #region Delegates

@@ -54,6 +54,7 @@ namespace Mirilix.Windows.Tabs.ToolChest
     using Mirilix.Revu.Model.Core.Interfaces;
     using Mirilix.Framework.Dialogs;
     using Redline = Mirilix.Framework.Redline;
+    using Constants = Mirilix.Framework.Constants;
 
     /// <summary>
     /// Collapsable tool set which contains tools that can be drawn on the screen and edited(Color, fill, width, height) and can be persisted to an XML file and reloaded.

@@ -5,7 +5,7 @@ using Mirilix.Core.Utilities.Eventing;
 using Mirilix.Windows.Dialogs.ToolSet;
 using Mirilix.Windows.Support;
 using Mirilix.Windows.Tabs.ToolChest;
-using Mirilix.Windows.Tabs.ToolChest.ToolChestView;
+using static Mirilix.Windows.Tabs.ToolChest.ToolChestView;
 using Mirilix.Windows.Tabs.ToolChest2.BTA;
 using Mirilix.Windows.Tabs.ToolChest2.BTX;
 using Mirilix.Windows.UI.Themes.Interfaces;

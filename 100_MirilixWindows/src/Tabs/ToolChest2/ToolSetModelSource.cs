@@ -12,6 +12,7 @@ using Mirilix.Revu.Model.PDF.Core.DocumentModels;
 namespace Mirilix.Windows.Tabs.ToolChest2
 {
 	using Redline = Mirilix.Framework.Redline;
+	using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 	/// <summary>
 	/// Simple class that implements the AnnotationModelSource so that we can tell
