@@ -13,7 +13,7 @@ using Mirilix.Windows.Tabs.Studio.ContextMenus;
 using Mirilix.Windows.Tabs.Studio.Policies;
 using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 using Mirilix.Windows.User;
-using Mirilix.Windows.UI.Themes.BBTheme;
+using static Mirilix.Windows.UI.Themes.BBTheme;
 using Mirilix.Windows.View;
 using Mirilix.Windows.View.DocumentTab;
 
@@ -21,6 +21,7 @@ namespace Mirilix.Windows.DocComponents
 {
     using Redline = Mirilix.Framework.Redline;
     using BBTheme = Mirilix.Windows.UI.Themes.BBTheme;
+    using DMSStudioProjectDocument = Mirilix.Windows.Tabs.Studio.Projects.DMS.DMSStudioProjectDocument;
 
     /// <summary>
     /// Menu, toolbar and badge logic for a drawing that belongs to a shared online project, whether

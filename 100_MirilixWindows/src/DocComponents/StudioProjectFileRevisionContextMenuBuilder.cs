@@ -14,7 +14,7 @@ using Mirilix.Windows.Tabs.Studio.Policies;
 using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 using Mirilix.Windows.User;
 using Mirilix.Windows.Tabs.Studio;
-using Mirilix.Windows.UI.Themes.BBTheme;
+using static Mirilix.Windows.UI.Themes.BBTheme;
 using Mirilix.Windows.View;
 using Mirilix.Windows.View.DocumentTab;
 
@@ -22,6 +22,7 @@ namespace Mirilix.Windows.DocComponents
 {
     using Redline = Mirilix.Framework.Redline;
     using BBTheme = Mirilix.Windows.UI.Themes.BBTheme;
+    using DMSStudioProjectDocument = Mirilix.Windows.Tabs.Studio.Projects.DMS.DMSStudioProjectDocument;
 
     /// <summary>
     /// Menus and states for a read-only revision of a project file. Every check-in or edit action
