@@ -170,20 +170,20 @@ namespace Mirilix.Windows.Printing
 
         private static readonly IEnumerable<DropDownItem<PagesPerSheetEnum>> _pagesPerSheetOptions = new List<DropDownItem<PagesPerSheetEnum>>
         {
-            new DropDownItem<PagesPerSheetEnum>(PagesPerSheetEnum.Two, "2"),
-            new DropDownItem<PagesPerSheetEnum>(PagesPerSheetEnum.Three, "3"),
-            new DropDownItem<PagesPerSheetEnum>(PagesPerSheetEnum.Four, "4"),
-            new DropDownItem<PagesPerSheetEnum>(PagesPerSheetEnum.Five, "5"),
-            new DropDownItem<PagesPerSheetEnum>(PagesPerSheetEnum.Six, "6"),
-            new DropDownItem<PagesPerSheetEnum>(PagesPerSheetEnum.Eight, "8"),
-            new DropDownItem<PagesPerSheetEnum>(PagesPerSheetEnum.Nine, "9"),
-            new DropDownItem<PagesPerSheetEnum>(PagesPerSheetEnum.Ten, "10"),
-            new DropDownItem<PagesPerSheetEnum>(PagesPerSheetEnum.Twelve, "12"),
-            new DropDownItem<PagesPerSheetEnum>(PagesPerSheetEnum.Fifteen, "15"),
-            new DropDownItem<PagesPerSheetEnum>(PagesPerSheetEnum.Sixteen, "16"),
-            new DropDownItem<PagesPerSheetEnum>(PagesPerSheetEnum.Twenty, "20"),
-            new DropDownItem<PagesPerSheetEnum>(PagesPerSheetEnum.TwentyFour, "24"),
-            new DropDownItem<PagesPerSheetEnum>(PagesPerSheetEnum.ThirtyTwo, "32"),
+            new DropDownItem<PagesPerSheetEnum>(PagesPerSheetEnum.num2, "2"),
+            new DropDownItem<PagesPerSheetEnum>(PagesPerSheetEnum.num3, "3"),
+            new DropDownItem<PagesPerSheetEnum>(PagesPerSheetEnum.num4, "4"),
+            new DropDownItem<PagesPerSheetEnum>(PagesPerSheetEnum.num5, "5"),
+            new DropDownItem<PagesPerSheetEnum>(PagesPerSheetEnum.num6, "6"),
+            new DropDownItem<PagesPerSheetEnum>(PagesPerSheetEnum.num8, "8"),
+            new DropDownItem<PagesPerSheetEnum>(PagesPerSheetEnum.num9, "9"),
+            new DropDownItem<PagesPerSheetEnum>(PagesPerSheetEnum.num10, "10"),
+            new DropDownItem<PagesPerSheetEnum>(PagesPerSheetEnum.num12, "12"),
+            new DropDownItem<PagesPerSheetEnum>(PagesPerSheetEnum.num15, "15"),
+            new DropDownItem<PagesPerSheetEnum>(PagesPerSheetEnum.num16, "16"),
+            new DropDownItem<PagesPerSheetEnum>(PagesPerSheetEnum.num20, "20"),
+            new DropDownItem<PagesPerSheetEnum>(PagesPerSheetEnum.num24, "24"),
+            new DropDownItem<PagesPerSheetEnum>(PagesPerSheetEnum.num32, "32"),
             new DropDownItem<PagesPerSheetEnum>(PagesPerSheetEnum.Custom, CoreLoc.Translated.StrActionFormatCustom)
         };
 
@@ -1056,10 +1056,10 @@ namespace Mirilix.Windows.Printing
                             _currentPrintSetup.AutoRotate = PDFPrintSetup.AutoRotationEnum.None;
                             break;
                         case PrintRotationTypes.Auto90:
-                            _currentPrintSetup.AutoRotate = PDFPrintSetup.AutoRotationEnum.Clockwise;
+                            _currentPrintSetup.AutoRotate = PDFPrintSetup.AutoRotationEnum.AutoRotate90;
                             break;
                         case PrintRotationTypes.Auto270:
-                            _currentPrintSetup.AutoRotate = PDFPrintSetup.AutoRotationEnum.CounterClockwise;
+                            _currentPrintSetup.AutoRotate = PDFPrintSetup.AutoRotationEnum.AutoRotateNeg90;
                             break;
                         default:
                             _currentPrintSetup.RotateBy = 0;
@@ -1842,7 +1842,7 @@ namespace Mirilix.Windows.Printing
             if (!string.IsNullOrEmpty(pJSPrintParams.PrinterName))
             {
                 // Only silent runs check printer availability first.
-                if (pJSPrintParams.Interactive == JSPrintParams.InteractionLevelEnum.Silent && !CheckAndNotifyIfPrinterAvailable(pJSPrintParams.PrinterName))
+                if (pJSPrintParams.Interactive == JSPrintParams.InteractionLevelEnum.silent && !CheckAndNotifyIfPrinterAvailable(pJSPrintParams.PrinterName))
                 {
                     return BBDialogResult.Abort;
                 }
@@ -1878,7 +1878,7 @@ namespace Mirilix.Windows.Printing
                 _currentPrintSetup.PrintEngineType = PrintEngineEnum.Image;
             }
             JSPrintParams.ColorOverridesEnum colorOverride = pJSPrintParams.ColorOverride;
-            if (colorOverride == JSPrintParams.ColorOverridesEnum.Gray || colorOverride == JSPrintParams.ColorOverridesEnum.Mono)
+            if (colorOverride == JSPrintParams.ColorOverridesEnum.gray || colorOverride == JSPrintParams.ColorOverridesEnum.mono)
             {
                 _currentPrintSetup.DimPageContent = true;
             }
@@ -1891,14 +1891,14 @@ namespace Mirilix.Windows.Printing
             // shrinking large pages, and anything else prints unscaled.
             switch (pJSPrintParams.PageHandling)
             {
-                case JSPrintParams.HandlingEnum.Fit:
-                case JSPrintParams.HandlingEnum.TileAll:
-                case JSPrintParams.HandlingEnum.TileLarge:
-                case JSPrintParams.HandlingEnum.NUp:
-                case JSPrintParams.HandlingEnum.Booklet:
+                case JSPrintParams.HandlingEnum.fit:
+                case JSPrintParams.HandlingEnum.tileAll:
+                case JSPrintParams.HandlingEnum.tileLarge:
+                case JSPrintParams.HandlingEnum.nUp:
+                case JSPrintParams.HandlingEnum.booklet:
                     _currentPrintSetup.PageScaling.PageScale = PageScalingEnum.FitToPaper;
                     break;
-                case JSPrintParams.HandlingEnum.Shrink:
+                case JSPrintParams.HandlingEnum.shrink:
                     _currentPrintSetup.PageScaling.PageScale = PageScalingEnum.ShrinkLargeImages;
                     break;
                 default:
@@ -1907,10 +1907,10 @@ namespace Mirilix.Windows.Printing
             }
             switch (pJSPrintParams.PageSubset)
             {
-                case JSPrintParams.SubsetsEnum.Even:
+                case JSPrintParams.SubsetsEnum.even:
                     CurrentDocItem.SelectedFlags = PageRangeFlags.Even;
                     break;
-                case JSPrintParams.SubsetsEnum.Odd:
+                case JSPrintParams.SubsetsEnum.odd:
                     CurrentDocItem.SelectedFlags = PageRangeFlags.Odd;
                     break;
                 default:
@@ -1927,7 +1927,7 @@ namespace Mirilix.Windows.Printing
             }
             try
             {
-                if (pJSPrintParams.Interactive != JSPrintParams.InteractionLevelEnum.Silent)
+                if (pJSPrintParams.Interactive != JSPrintParams.InteractionLevelEnum.silent)
                 {
                     return ShowDialogWithRetryLoop();
                 }
@@ -2433,10 +2433,10 @@ namespace Mirilix.Windows.Printing
                                 break;
                         }
                         break;
-                    case PDFPrintSetup.AutoRotationEnum.Clockwise:
+                    case PDFPrintSetup.AutoRotationEnum.AutoRotate90:
                         SelectedRotation = Rotations.First(e => e.Value == PrintRotationTypes.Auto90);
                         break;
-                    case PDFPrintSetup.AutoRotationEnum.CounterClockwise:
+                    case PDFPrintSetup.AutoRotationEnum.AutoRotateNeg90:
                         SelectedRotation = Rotations.First(e => e.Value == PrintRotationTypes.Auto270);
                         break;
                 }

@@ -21,6 +21,7 @@ using Mirilix.Windows.Entitlement;
 namespace Mirilix.Windows.Tools
 {
   using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
+  using Redline = Mirilix.Framework.Redline;
 
   /// <summary>
   /// Maintains the state of Tool selections within Revu in sync with the toolbar and tool menu.

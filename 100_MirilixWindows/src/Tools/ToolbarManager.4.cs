@@ -34,6 +34,7 @@ using Mirilix.Framework.DMS;
 namespace Mirilix.Windows.Tools
 {
     using Constants = Mirilix.Framework.Constants;
+    using Redline = Mirilix.Framework.Redline;
 
     public partial class ToolbarManager
     {

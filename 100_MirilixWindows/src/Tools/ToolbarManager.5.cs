@@ -76,27 +76,27 @@ namespace Mirilix.Windows.Tools
             {
                 // Dock must be None before Width and Height are set, because a Fill-docked control
                 // is sized by its parent and would ignore them.
-                Mirilix.Revu.Application.RevuControl.toolStripContainer.Dock = DockStyle.None;
+                Revu.Application.RevuControl.toolStripContainer.Dock = DockStyle.None;
                 // Need to change size before language is applied from settings
-                Mirilix.Revu.Application.RevuControl.toolStripContainer.Width = 4000;
-                Mirilix.Revu.Application.RevuControl.toolStripContainer.Height = 3000;
+                Revu.Application.RevuControl.toolStripContainer.Width = 4000;
+                Revu.Application.RevuControl.toolStripContainer.Height = 3000;
 
                 // Every panel's EndInit and the container's ResumeLayout further down pair with
                 // these calls. Toolbars are added in between without relayout after each one.
-                Mirilix.Revu.Application.RevuControl.toolStripContainer.SuspendLayout();
-                Mirilix.Revu.Application.RevuControl.toolStripContainer.TopToolStripPanel.BeginInit();
-                Mirilix.Revu.Application.RevuControl.toolStripContainer.LeftToolStripPanel.BeginInit();
-                Mirilix.Revu.Application.RevuControl.toolStripContainer.RightToolStripPanel.BeginInit();
-                Mirilix.Revu.Application.RevuControl.toolStripContainer.BottomToolStripPanel.BeginInit();
+                Revu.Application.RevuControl.toolStripContainer.SuspendLayout();
+                Revu.Application.RevuControl.toolStripContainer.TopToolStripPanel.BeginInit();
+                Revu.Application.RevuControl.toolStripContainer.LeftToolStripPanel.BeginInit();
+                Revu.Application.RevuControl.toolStripContainer.RightToolStripPanel.BeginInit();
+                Revu.Application.RevuControl.toolStripContainer.BottomToolStripPanel.BeginInit();
 
                 // Extract list of toolstrips
                 var lstToolStrips = pXmlNode.SelectNodes("ToolStrip");
 
                 // Initialize wrappers for each of the toolstrip panels ("joiners" to strip toolbars of their weird borders between one another)
-                var wrapTop = new ToolStripPanelWrapper(Mirilix.Revu.Application.RevuControl.toolStripContainer.TopToolStripPanel);
-                var wrapBottom = new ToolStripPanelWrapper(Mirilix.Revu.Application.RevuControl.toolStripContainer.BottomToolStripPanel);
-                var wrapLeft = new ToolStripPanelWrapper(Mirilix.Revu.Application.RevuControl.toolStripContainer.LeftToolStripPanel);
-                var wrapRight = new ToolStripPanelWrapper(Mirilix.Revu.Application.RevuControl.toolStripContainer.RightToolStripPanel);
+                var wrapTop = new ToolStripPanelWrapper(Revu.Application.RevuControl.toolStripContainer.TopToolStripPanel);
+                var wrapBottom = new ToolStripPanelWrapper(Revu.Application.RevuControl.toolStripContainer.BottomToolStripPanel);
+                var wrapLeft = new ToolStripPanelWrapper(Revu.Application.RevuControl.toolStripContainer.LeftToolStripPanel);
+                var wrapRight = new ToolStripPanelWrapper(Revu.Application.RevuControl.toolStripContainer.RightToolStripPanel);
 
                 // Clear all of the previous items
                 foreach ( Toolbar toolbar in m_oToolbarMap.Values )
@@ -166,13 +166,13 @@ namespace Mirilix.Windows.Tools
                 // The Form toolbar is also reset when AcroformsManager is set but the saved Module
                 // list lacks EXTREME_FEATURE_ACROFORMS. The Redaction check below follows the same
                 // rule.
-                if (upgrade13 || (Mirilix.Revu.Application.AcroformsManager != null && !modules.Contains(EXTREME_FEATURE_ACROFORMS)))
+                if (upgrade13 || (Revu.Application.AcroformsManager != null && !modules.Contains(EXTREME_FEATURE_ACROFORMS)))
                     LoadDefaultToolbar(KEY_TOOLBAR_FORM);
-                if (upgrade13 || (Mirilix.Revu.Application.RedactionManager != null && !modules.Contains(EXTREME_FEATURE_REDACTION)))
+                if (upgrade13 || (Revu.Application.RedactionManager != null && !modules.Contains(EXTREME_FEATURE_REDACTION)))
                     LoadDefaultToolbar(KEY_TOOLBAR_REDACTION);
 
                 // Load toolbars
-                var extremeFeatures = Mirilix.Revu.Application.GetActiveExtremeFeatures();
+                var extremeFeatures = Revu.Application.GetActiveExtremeFeatures();
                 // Only toolbars placed from the file go into this set. Every other entry in the
                 // map gets NEW_TAG and is hidden below.
                 var loadedToolbars = new HashSet<Toolbar>();
@@ -212,10 +212,10 @@ namespace Mirilix.Windows.Tools
                 wrapLeft.Join(false, upgrade12);
                 wrapRight.Join(false, upgrade12);
 
-                Mirilix.Revu.Application.RevuControl.toolStripContainer.TopToolStripPanel.EndInit();
-                Mirilix.Revu.Application.RevuControl.toolStripContainer.LeftToolStripPanel.EndInit();
-                Mirilix.Revu.Application.RevuControl.toolStripContainer.RightToolStripPanel.EndInit();
-                Mirilix.Revu.Application.RevuControl.toolStripContainer.BottomToolStripPanel.EndInit();
+                Revu.Application.RevuControl.toolStripContainer.TopToolStripPanel.EndInit();
+                Revu.Application.RevuControl.toolStripContainer.LeftToolStripPanel.EndInit();
+                Revu.Application.RevuControl.toolStripContainer.RightToolStripPanel.EndInit();
+                Revu.Application.RevuControl.toolStripContainer.BottomToolStripPanel.EndInit();
                                 
                 // Load the locks
                 XmlNode nodLock = pXmlNode.SelectSingleNode("Lock");
@@ -283,7 +283,7 @@ namespace Mirilix.Windows.Tools
 
                             // Before LoadComplete, the value goes into CachedMenuStripVisible
                             // instead of MenuStripVisible.
-                            if (Mirilix.Revu.Application.LoadComplete)
+                            if (Revu.Application.LoadComplete)
                             {
                                 pRevuControl.MenuStripVisible = true;
                             }
@@ -305,12 +305,12 @@ namespace Mirilix.Windows.Tools
                 m_oHoverBar.OnRebuild += new Handler(m_oHoverBar_OnRebuild);
 
                 // Set toolstripcontainer layout back so no toolbars are shifted
-                Mirilix.Revu.Application.RevuControl.toolStripContainer.ResumeLayout(true);
+                Revu.Application.RevuControl.toolStripContainer.ResumeLayout(true);
             }
             finally
             {
                 // Make toolstrip fill parent so Visual Studios doesn't throw open dozens of crummy annoying little windows
-                Mirilix.Revu.Application.RevuControl.toolStripContainer.Dock = DockStyle.Fill;
+                Revu.Application.RevuControl.toolStripContainer.Dock = DockStyle.Fill;
             }
 
             // This is outside the try, so an exception during loading skips the menu rebuild and
@@ -372,25 +372,25 @@ namespace Mirilix.Windows.Tools
             {
                 // Dock must be None before Width and Height are set, or the parent's Fill sizing
                 // overrides them.
-                Mirilix.Revu.Application.RevuControl.toolStripContainer.Dock = DockStyle.None;
+                Revu.Application.RevuControl.toolStripContainer.Dock = DockStyle.None;
                 // Need to change size before language is applied from settings
-                Mirilix.Revu.Application.RevuControl.toolStripContainer.Width = 4000;
-                Mirilix.Revu.Application.RevuControl.toolStripContainer.Height = 3000;
+                Revu.Application.RevuControl.toolStripContainer.Width = 4000;
+                Revu.Application.RevuControl.toolStripContainer.Height = 3000;
 
-                Mirilix.Revu.Application.RevuControl.toolStripContainer.SuspendLayout();
-                Mirilix.Revu.Application.RevuControl.toolStripContainer.TopToolStripPanel.BeginInit();
-                Mirilix.Revu.Application.RevuControl.toolStripContainer.LeftToolStripPanel.BeginInit();
-                Mirilix.Revu.Application.RevuControl.toolStripContainer.RightToolStripPanel.BeginInit();
-                Mirilix.Revu.Application.RevuControl.toolStripContainer.BottomToolStripPanel.BeginInit();
+                Revu.Application.RevuControl.toolStripContainer.SuspendLayout();
+                Revu.Application.RevuControl.toolStripContainer.TopToolStripPanel.BeginInit();
+                Revu.Application.RevuControl.toolStripContainer.LeftToolStripPanel.BeginInit();
+                Revu.Application.RevuControl.toolStripContainer.RightToolStripPanel.BeginInit();
+                Revu.Application.RevuControl.toolStripContainer.BottomToolStripPanel.BeginInit();
 
                 // Extract list of toolstrips
                 var lstToolStrips = pXel.Elements( "ToolStrip" );
 
                 // Initialize wrappers for each of the toolstrip panels ("joiners" to strip toolbars of their weird borders between one another)
-                var wrapTop = new ToolStripPanelWrapper(Mirilix.Revu.Application.RevuControl.toolStripContainer.TopToolStripPanel);
-                var wrapBottom = new ToolStripPanelWrapper(Mirilix.Revu.Application.RevuControl.toolStripContainer.BottomToolStripPanel);
-                var wrapLeft = new ToolStripPanelWrapper(Mirilix.Revu.Application.RevuControl.toolStripContainer.LeftToolStripPanel);
-                var wrapRight = new ToolStripPanelWrapper(Mirilix.Revu.Application.RevuControl.toolStripContainer.RightToolStripPanel);
+                var wrapTop = new ToolStripPanelWrapper(Revu.Application.RevuControl.toolStripContainer.TopToolStripPanel);
+                var wrapBottom = new ToolStripPanelWrapper(Revu.Application.RevuControl.toolStripContainer.BottomToolStripPanel);
+                var wrapLeft = new ToolStripPanelWrapper(Revu.Application.RevuControl.toolStripContainer.LeftToolStripPanel);
+                var wrapRight = new ToolStripPanelWrapper(Revu.Application.RevuControl.toolStripContainer.RightToolStripPanel);
 
                 // Clear all of the previous items
                 foreach ( Toolbar toolbar in m_oToolbarMap.Values )
@@ -450,13 +450,13 @@ namespace Mirilix.Windows.Tools
                     LoadDefaultToolbar(KEY_TOOLBAR_SKETCH);
                 }
 
-                if (upgrade13 || (Mirilix.Revu.Application.AcroformsManager != null && !modules.Contains(EXTREME_FEATURE_ACROFORMS)))
+                if (upgrade13 || (Revu.Application.AcroformsManager != null && !modules.Contains(EXTREME_FEATURE_ACROFORMS)))
                     LoadDefaultToolbar(KEY_TOOLBAR_FORM);
-                if (upgrade13 || (Mirilix.Revu.Application.RedactionManager != null && !modules.Contains(EXTREME_FEATURE_REDACTION)))
+                if (upgrade13 || (Revu.Application.RedactionManager != null && !modules.Contains(EXTREME_FEATURE_REDACTION)))
                     LoadDefaultToolbar(KEY_TOOLBAR_REDACTION);
 
                 // Load toolbars
-                var extremeFeatures = Mirilix.Revu.Application.GetActiveExtremeFeatures();
+                var extremeFeatures = Revu.Application.GetActiveExtremeFeatures();
                 var loadedToolbars = new HashSet<Toolbar>();
 
                 foreach ( XElement elemToolStrip in lstToolStrips )
@@ -488,10 +488,10 @@ namespace Mirilix.Windows.Tools
                 wrapLeft.Join(false, upgrade12);
                 wrapRight.Join(false, upgrade12);
 
-                Mirilix.Revu.Application.RevuControl.toolStripContainer.TopToolStripPanel.EndInit();
-                Mirilix.Revu.Application.RevuControl.toolStripContainer.LeftToolStripPanel.EndInit();
-                Mirilix.Revu.Application.RevuControl.toolStripContainer.RightToolStripPanel.EndInit();
-                Mirilix.Revu.Application.RevuControl.toolStripContainer.BottomToolStripPanel.EndInit();
+                Revu.Application.RevuControl.toolStripContainer.TopToolStripPanel.EndInit();
+                Revu.Application.RevuControl.toolStripContainer.LeftToolStripPanel.EndInit();
+                Revu.Application.RevuControl.toolStripContainer.RightToolStripPanel.EndInit();
+                Revu.Application.RevuControl.toolStripContainer.BottomToolStripPanel.EndInit();
                                 
                 // Load the locks
                 elem        = pXel.Element( "Lock" );
@@ -551,7 +551,7 @@ namespace Mirilix.Windows.Tools
                             // Suppress menu bar change out of fullscreen
                             pSkipMenuBarSettingLoad = true;
 
-                            if (Mirilix.Revu.Application.LoadComplete)
+                            if (Revu.Application.LoadComplete)
                             {
                                 pRevuControl.MenuStripVisible = true;
                             }
@@ -573,12 +573,12 @@ namespace Mirilix.Windows.Tools
                 m_oHoverBar.OnRebuild += new Handler(m_oHoverBar_OnRebuild);
 
                 // Set toolstripcontainer layout back so no toolbars are shifted
-                Mirilix.Revu.Application.RevuControl.toolStripContainer.ResumeLayout(true);
+                Revu.Application.RevuControl.toolStripContainer.ResumeLayout(true);
             }
             finally
             {
                 // Make toolstrip fill parent so Visual Studios doesn't throw open dozens of crummy annoying little windows
-                Mirilix.Revu.Application.RevuControl.toolStripContainer.Dock = DockStyle.Fill;
+                Revu.Application.RevuControl.toolStripContainer.Dock = DockStyle.Fill;
             }
 
             // This is outside the try, so an exception during loading skips the menu rebuild and

@@ -31,6 +31,7 @@ using Mirilix.Framework.Dialogs;
 namespace Mirilix.Windows.Tools
 {
     using Constants = Mirilix.Framework.Constants;
+    using Redline = Mirilix.Framework.Redline;
 
     /// <summary>
     /// This class is a singleton used to manage toolbar items in a RevuDocument window.

@@ -17,6 +17,8 @@ using Mirilix.Framework.Dock;
 
 namespace Mirilix.Windows.Tools;
 
+using Redline = Mirilix.Framework.Redline;
+
 public partial class ToolbarManager
 {
     private class ToolbarComparer : IComparer<Toolbar>

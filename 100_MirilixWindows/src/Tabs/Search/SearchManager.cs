@@ -31,6 +31,8 @@ using Mirilix.Windows.Tabs.Studio;
 using Mirilix.Windows.UI;
 using Mirilix.Windows.View;
 using Newtonsoft.Json;
+using Mirilix.Framework.Tabs;
+using Mirilix.Framework.Tabs.PageSet;
 
 namespace Mirilix.Windows.Tabs.Search
 {
