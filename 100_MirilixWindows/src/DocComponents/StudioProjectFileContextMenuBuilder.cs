@@ -216,20 +216,20 @@ namespace Mirilix.Windows.DocComponents
 
                 if (StudioManager.Instance.StudioViewModel.IsLoggedIn)
                 {
-                    FM["Document.DMSOpenProjectCopy"].Visible = contextMenuPolicy.OpenProjectCopy(new List<Revu.ViewModel.Core.Studio.Interfaces.Documents.IProjectFileNode> { projectDoc.ProjectFile });
+                    FM["Document.DMSOpenProjectCopy"].Visible = contextMenuPolicy.OpenProjectCopy(new List<Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents.IProjectFileNode> { projectDoc.ProjectFile });
                     Studio.Client.Specifications.ProjectCopyFileOpenReadySpecification projectCopyFilesAreDownloadedSpecification = new Studio.Client.Specifications.ProjectCopyFileOpenReadySpecification();
                     // Open Project Copy can be visible but stay disabled until the specification
                     // accepts the project file.
                     FM["Document.DMSOpenProjectCopy"].CanEnable = projectCopyFilesAreDownloadedSpecification.IsSpecifiedBy(projectDoc.ProjectFile);
 
-                    FM["Document.DMSRevertChanges"].Visible = contextMenuPolicy.RevertChanges(new List<Revu.ViewModel.Core.Studio.Interfaces.Documents.IProjectFileNode> { projectDoc.ProjectFile });
+                    FM["Document.DMSRevertChanges"].Visible = contextMenuPolicy.RevertChanges(new List<Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents.IProjectFileNode> { projectDoc.ProjectFile });
                     FM["Document.DMSEditOffline"].Visible = contextMenuPolicy.EditOffline(projectDoc.ProjectFile);
-                    FM["Document.DMSDiscardChanges"].Visible = contextMenuPolicy.DiscardChanges(new List<Revu.ViewModel.Core.Studio.Interfaces.Documents.IProjectFileNode> { projectDoc.ProjectFile });
-                    FM["Document.DMSCheckIn"].Visible = contextMenuPolicy.CheckIn(new List<Revu.ViewModel.Core.Studio.Interfaces.Documents.IProjectFileNode> { projectDoc.ProjectFile });
-                    FM["Document.DMSCheckOut"].Visible = contextMenuPolicy.CheckOut(new List<Revu.ViewModel.Core.Studio.Interfaces.Documents.IProjectFileNode> { projectDoc.ProjectFile });
-                    FM["Document.DMSUndoCheckOut"].Visible = contextMenuPolicy.UndoCheckOut(new List<Revu.ViewModel.Core.Studio.Interfaces.Documents.IProjectFileNode> { projectDoc.ProjectFile });
+                    FM["Document.DMSDiscardChanges"].Visible = contextMenuPolicy.DiscardChanges(new List<Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents.IProjectFileNode> { projectDoc.ProjectFile });
+                    FM["Document.DMSCheckIn"].Visible = contextMenuPolicy.CheckIn(new List<Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents.IProjectFileNode> { projectDoc.ProjectFile });
+                    FM["Document.DMSCheckOut"].Visible = contextMenuPolicy.CheckOut(new List<Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents.IProjectFileNode> { projectDoc.ProjectFile });
+                    FM["Document.DMSUndoCheckOut"].Visible = contextMenuPolicy.UndoCheckOut(new List<Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents.IProjectFileNode> { projectDoc.ProjectFile });
                     FM["Document.DMSFree"].Visible = false; // Obsolete
-                    FM["Document.DMSUpdateServerCopy"].Visible = contextMenuPolicy.UpdateServerCopy(new List<Revu.ViewModel.Core.Studio.Interfaces.Documents.IProjectFileNode> { projectDoc.ProjectFile });
+                    FM["Document.DMSUpdateServerCopy"].Visible = contextMenuPolicy.UpdateServerCopy(new List<Mirilix.Revu.ViewModel.Core.Studio.Interfaces.Documents.IProjectFileNode> { projectDoc.ProjectFile });
                     // Revision history needs both the document's history flag and the policy.
                     FM["Document.DMSRevisionHistory"].Visible = TargetObject.DMSDocument.EnableVersionHistory && contextMenuPolicy.ShowHistory(projectDoc.ProjectFile);
                     FM["Document.DMSVirsionHistory"].Visible = false;

@@ -653,7 +653,7 @@ namespace Mirilix.Windows.Tabs
 
                         // Process all of the selected pages
                         pageIndices.Sort();
-                        (Redline.Core.DockTabLookup["Thumbnails"] as DockTabThumbnails)?.SelectPages(pageIndices);
+                        (Redline.Core.DockTabs["Thumbnails"] as DockTabThumbnails)?.SelectPages(pageIndices);
                     }
                 }
             }
@@ -733,7 +733,7 @@ namespace Mirilix.Windows.Tabs
             }
             else
             {
-                var dockTabToolChest = Redline.Core.DockTabLookup["Tool Chest Classic"] as DockTabToolChest;
+                var dockTabToolChest = Redline.Core.DockTabs["Tool Chest Classic"] as DockTabToolChest;
                 _searchActionsVM.BuildCustomCountList(pProcessMode == ProcessModeEnum.Checked, nodeList.Count, dockTabToolChest?.ToolChestViews);
             }
 

@@ -1932,7 +1932,7 @@ namespace Mirilix.Windows.Tabs
                 {
                     SetInteractiveMode(selectedItem);
 
-                    DockTabProperties d = Redline.Core.DockTabLookup["Properties"] as DockTabProperties;
+                    DockTabProperties d = Redline.Core.DockTabs["Properties"] as DockTabProperties;
                     d.RefreshDisplay();
                     d.LightRefresh();
                 }
@@ -1962,7 +1962,7 @@ namespace Mirilix.Windows.Tabs
                     {
                         InputManager.SetDefaultInteraction();
                     }
-                    DockTabProperties d = Redline.Core.DockTabLookup["Properties"] as DockTabProperties;
+                    DockTabProperties d = Redline.Core.DockTabs["Properties"] as DockTabProperties;
                     d.RefreshDisplay();
                     d.LightRefresh();
                 }
@@ -1993,7 +1993,7 @@ namespace Mirilix.Windows.Tabs
                     Redline.Core.TempAnnotation = null;
                 }
 
-                DockTabProperties d = Redline.Core.DockTabLookup["Properties"] as DockTabProperties;
+                DockTabProperties d = Redline.Core.DockTabs["Properties"] as DockTabProperties;
                 d.RefreshDisplay();
                 d.LightRefresh();
             }

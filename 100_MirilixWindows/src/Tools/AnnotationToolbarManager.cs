@@ -151,12 +151,12 @@ namespace Mirilix.Windows.Tools
 			m_oSyncDocumentMenuItem.Click += delegate
 			{
 				APreferences.Keg.SynchronizeViewsMode = APreferences.SynchronizeViewsModeEnum.Document;
-				Redline.Core.DoViewRefreshAllViews(GraphicsUtil.RefreshFlags.None);
+				Redline.Core.DoViewRefresh();
 			};
 			m_oSyncPageMenuItem.Click += delegate
 			{
 				APreferences.Keg.SynchronizeViewsMode = APreferences.SynchronizeViewsModeEnum.Page;
-				Redline.Core.DoViewRefreshAllViews(GraphicsUtil.RefreshFlags.None);
+				Redline.Core.DoViewRefresh();
 			};
 			m_oSyncSplitButton.DropDownItems.Add(m_oSyncDocumentMenuItem);
 			m_oSyncSplitButton.DropDownItems.Add(m_oSyncPageMenuItem);
@@ -960,7 +960,7 @@ namespace Mirilix.Windows.Tools
 				// commands rather than from annotations.
 				if (_inputManager.CurrentInteraction.Key == "EditText")
 				{
-					oEditText = (Redline.Core.DockTabLookup["Properties"] as DockTabProperties).EditPropertyPanel.EditText;
+					oEditText = (Redline.Core.DockTabs["Properties"] as DockTabProperties).EditPropertyPanel.EditText;
 
 					if (oEditText != null)
 					{
@@ -1336,7 +1336,7 @@ namespace Mirilix.Windows.Tools
 			// whichever path applies it.
 			if (_inputManager.CurrentInteraction.Key == "EditText")
 			{
-				EditText oEditText = (Redline.Core.DockTabLookup["Properties"] as DockTabProperties).EditPropertyPanel.EditText;
+				EditText oEditText = (Redline.Core.DockTabs["Properties"] as DockTabProperties).EditPropertyPanel.EditText;
 				if (oEditText != null && m_oCachedColorText.HasValue)
 				{
 					oEditText.SetTextColor(m_oCachedColorText.Value);
@@ -1383,7 +1383,7 @@ namespace Mirilix.Windows.Tools
 			
 			if (_inputManager.CurrentInteraction.Key == "EditText")
 			{
-				EditText oEditText = (Redline.Core.DockTabLookup["Properties"] as DockTabProperties).EditPropertyPanel.EditText;
+				EditText oEditText = (Redline.Core.DockTabs["Properties"] as DockTabProperties).EditPropertyPanel.EditText;
 				if (oEditText != null)
 				{
 					oEditText.SetFontItem(FontItem);
@@ -1420,7 +1420,7 @@ namespace Mirilix.Windows.Tools
 			oFontStyleBtn.Checked = !oFontStyleBtn.Checked;
 			if (_inputManager.CurrentInteraction.Key == "EditText")
 			{
-				EditText oEditText = (Redline.Core.DockTabLookup["Properties"] as DockTabProperties).EditPropertyPanel.EditText;
+				EditText oEditText = (Redline.Core.DockTabs["Properties"] as DockTabProperties).EditPropertyPanel.EditText;
 				if (oEditText != null)
 				{
 					oEditText.SetFontItem(FontItem);
@@ -1449,7 +1449,7 @@ namespace Mirilix.Windows.Tools
 			oFontStyleBtn.Checked = !oFontStyleBtn.Checked;
 			if (_inputManager.CurrentInteraction.Key == "EditText")
 			{
-				EditText oEditText = (Redline.Core.DockTabLookup["Properties"] as DockTabProperties).EditPropertyPanel.EditText;
+				EditText oEditText = (Redline.Core.DockTabs["Properties"] as DockTabProperties).EditPropertyPanel.EditText;
 				if (oEditText != null)
 				{
 					oEditText.SetFontItem(FontItem);
@@ -1502,7 +1502,7 @@ namespace Mirilix.Windows.Tools
 
 			if (_inputManager.CurrentInteraction.Key == "EditText")
 			{
-				EditText oEditText = (Redline.Core.DockTabLookup["Properties"] as DockTabProperties).EditPropertyPanel.EditText;
+				EditText oEditText = (Redline.Core.DockTabs["Properties"] as DockTabProperties).EditPropertyPanel.EditText;
 				if (oEditText != null)
 				{
 					oEditText.SetFontSize(FontSize);
@@ -1530,7 +1530,7 @@ namespace Mirilix.Windows.Tools
 			UtilitiesFactory.Worker?.GetAnalytics()?.EventTrack(AnalyticsCategory.AnnotationToolStrip, "FontSize");
 			if (_inputManager.CurrentInteraction.Key == "EditText")
 			{
-				EditText oEditText = (Redline.Core.DockTabLookup["Properties"] as DockTabProperties).EditPropertyPanel.EditText;
+				EditText oEditText = (Redline.Core.DockTabs["Properties"] as DockTabProperties).EditPropertyPanel.EditText;
 				if (oEditText != null && e.KeyCode == Keys.Return)
 				{
 					oEditText.SetFontSize(FontSize);

@@ -737,7 +737,7 @@ namespace Mirilix.Windows.Tools
 
         public bool IsMarkupsListTabShown()
         {
-            var markupsTab = Redline.Core.DockTabLookup["Markups"];
+            var markupsTab = Redline.Core.DockTabs["Markups"];
             bool isShown = false;
             if (markupsTab != null)
             {

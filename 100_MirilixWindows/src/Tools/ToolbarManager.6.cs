@@ -216,7 +216,7 @@ namespace Mirilix.Windows.Tools
                 string sForcedPageLabel = "";
                 bool bFileNameForced = false;
 
-                Mirilix.Windows.Tabs.DockTabPageSet oPageSetPage = Redline.Core.DockTabLookup[CATEGORY_SETS] as Mirilix.Windows.Tabs.DockTabPageSet;
+                Mirilix.Windows.Tabs.DockTabPageSet oPageSetPage = Redline.Core.DockTabs[CATEGORY_SETS] as Mirilix.Windows.Tabs.DockTabPageSet;
                 // Inside a page set, the index, total and label come from the set rather than from
                 // the document's own pages.
                 if (oPageSetPage != null && oPageSetPage.IsInPageSet(oDocument))
@@ -362,7 +362,7 @@ namespace Mirilix.Windows.Tools
                     DocumentContext oDocContext = Redline.Core.ActiveDocumentContext;
                     if (oDocContext != null)
                     {
-                        Mirilix.Windows.Tabs.DockTabPageSet oPageSetPage = Redline.Core.DockTabLookup[CATEGORY_SETS] as Mirilix.Windows.Tabs.DockTabPageSet;
+                        Mirilix.Windows.Tabs.DockTabPageSet oPageSetPage = Redline.Core.DockTabs[CATEGORY_SETS] as Mirilix.Windows.Tabs.DockTabPageSet;
                         if (oPageSetPage != null)
                         {
                             if (oPageSetPage.IsInPageSet(oDocContext.Document))

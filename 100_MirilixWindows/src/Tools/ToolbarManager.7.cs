@@ -362,12 +362,12 @@ public partial class ToolbarManager
         {
             // Changing the sync mode refreshes every view so it takes effect at once.
             APreferences.Keg.SynchronizeViewsMode = APreferences.SynchronizeViewsModeEnum.Document;
-            Redline.Core.DoViewRefreshAllViews();
+            Redline.Core.DoViewRefresh();
         }),
         new NorraReltripMenuItem(CoreLoc.Translated.StrPage, delegate
         {
             APreferences.Keg.SynchronizeViewsMode = APreferences.SynchronizeViewsModeEnum.Page;
-            Redline.Core.DoViewRefreshAllViews();
+            Redline.Core.DoViewRefresh();
         })
         });
         // The category is the same value as CATEGORY_EDIT.
@@ -482,7 +482,7 @@ public partial class ToolbarManager
     public Rectangle GetMarkupListButtonBounds()
     {
         Rectangle result = default(Rectangle);
-        DockTab dockTab = Redline.Core.DockTabLookup["Markups"];
+        DockTab dockTab = Redline.Core.DockTabs["Markups"];
         if (dockTab != null && dockTab.Key == "Markups" && dockTab.AccessibilityObject != null)
         {
             DockTabHeader dockTabHeader = dockTab.Header as DockTabHeader;

@@ -713,7 +713,7 @@ namespace Mirilix.Windows.Tabs.FileManager
 			m_oContextMenu = null;
 
 			//Update highlights
-			Redline.Core.DockTabLookup["File Manager"].Refresh();
+			Redline.Core.DockTabs["File Manager"].Refresh();
 		}
 
 		// Context Menu Options---------
@@ -721,12 +721,12 @@ namespace Mirilix.Windows.Tabs.FileManager
 		private void MenuItemCollapse(object sender, EventArgs e)
 		{
 			m_bOpen = false;
-			Redline.Core.DockTabLookup["File Manager"].Refresh();
+			Redline.Core.DockTabs["File Manager"].Refresh();
 		}
 		private void MenuItemExpand(object sender, EventArgs e)
 		{
 			m_bOpen = true;
-			Redline.Core.DockTabLookup["File Manager"].Refresh();
+			Redline.Core.DockTabs["File Manager"].Refresh();
 		}
 
 		private void MenuItemRemove(object sender, EventArgs e)

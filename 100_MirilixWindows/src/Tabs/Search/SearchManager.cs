@@ -763,7 +763,7 @@ namespace Mirilix.Windows.Tabs.Search
                         // false. The set's own closing is disabled while the search runs.
                         case SearchModeItem.SearchModeEnum.CurrentSet:
                             m_bAllowClose = false;
-                            pageSetBexFile = (Redline.Core.DockTabLookup["Sets"] as DockTabPageSet).PageSetBEXFile;
+                            pageSetBexFile = (Redline.Core.DockTabs["Sets"] as DockTabPageSet).PageSetBEXFile;
                             pageSetBexFile.CanCloseDocuments = false;
                             try
                             {
@@ -1577,7 +1577,7 @@ namespace Mirilix.Windows.Tabs.Search
         {
             if (Redline.Core.DockTabLookup.IsLoaded("Sets"))
             {
-                DockTabPageSet oTab = Redline.Core.DockTabLookup["Sets"] as DockTabPageSet;
+                DockTabPageSet oTab = Redline.Core.DockTabs["Sets"] as DockTabPageSet;
                 PageSetBEXFile oPageSetBexFile = oTab.PageSetBEXFile;
                 if (oPageSetBexFile != null)
                 {

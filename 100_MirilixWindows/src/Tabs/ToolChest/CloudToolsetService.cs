@@ -139,7 +139,7 @@ namespace Mirilix.Windows.Tabs.ToolChest
                 PDFUtil.Report.Debug("CloudToolsetService", "Opted in for toolset upload");
 
                 // Ensure a Cloud ID for any local shared toolsets which do not already have one 
-                var toolChestData = (Redline.Core.DockTabLookup["Tool Chest"] as DockTabToolChest).ToolChestViews.ToList();
+                var toolChestData = (Redline.Core.DockTabs["Tool Chest"] as DockTabToolChest).ToolChestViews.ToList();
                 // Only shared local toolsets without a cloud id get one here. The upload step
                 // later skips views whose CloudGuid is empty, so this must run before it.
                 foreach (var item in toolChestData.OfType<ToolChestViewToolSet>().Where(tcv => !tcv.IsMyToolsOrRecents && tcv.CloudGuid == Guid.Empty).ToList())
@@ -176,7 +176,7 @@ namespace Mirilix.Windows.Tabs.ToolChest
         /// <returns></returns>
         private async Task EnsureToolsetsUploaded(bool isFirstUpload)
         {
-            var dttc = Redline.Core.DockTabLookup["Tool Chest"] as DockTabToolChest;
+            var dttc = Redline.Core.DockTabs["Tool Chest"] as DockTabToolChest;
 
             List<ToolChestView> toolChestViewsWithErrors = new List<ToolChestView>();
             try
@@ -348,7 +348,7 @@ namespace Mirilix.Windows.Tabs.ToolChest
         {
             // Looks up the view by full path only; the meaning of the false flag is not shown
             // here.
-            ToolChestView tool_chest_view = (Redline.Core.DockTabLookup["Tool Chest"] as DockTabToolChest).FindToolChestViewByPath(source.FullPath, false);
+            ToolChestView tool_chest_view = (Redline.Core.DockTabs["Tool Chest"] as DockTabToolChest).FindToolChestViewByPath(source.FullPath, false);
 
             return tool_chest_view;
         }
@@ -359,7 +359,7 @@ namespace Mirilix.Windows.Tabs.ToolChest
                     LongTitle: CoreLoc.Translated.StrToolChestReadyInCloud,
                     ShortTitle: CoreLoc.Translated.StrToolChestReadyInCloud,
                     Message: CoreLoc.Translated.StrSignIntoMirilixCloud,
-                    Icon: Revu.ViewModel.Core.Interfaces.AlertIcons.None,
+                    Icon: Mirilix.Revu.ViewModel.Core.Interfaces.AlertIcons.None,
                     HideCancel: false,
                     Buttons: new string[] { CoreLoc.Translated.StrOpenMirilixCloud, CoreLoc.Translated.StrDismiss },
                     CancelButton: null,
@@ -381,8 +381,8 @@ namespace Mirilix.Windows.Tabs.ToolChest
                 LongTitle: CoreLoc.Translated.StrUnableToSendYourToolSets,
                 ShortTitle: CoreLoc.Translated.StrUnableToSendYourToolSets,
                 Message: errorsVisibleInToolsets? CoreLoc.Translated.StrCheckYourToolSets : CoreLoc.Translated.ErrStrAnUnknownErrorHasOccured,
-                Buttons: Revu.ViewModel.Core.Interfaces.AlertButtons.OKOnly,
-                Icon: Revu.ViewModel.Core.Interfaces.AlertIcons.Error,
+                Buttons: Mirilix.Revu.ViewModel.Core.Interfaces.AlertButtons.Ok,
+                Icon: Mirilix.Revu.ViewModel.Core.Interfaces.AlertIcons.Error,
                 HideCancel: false,
                 CancelButton: null,
                 FocusedButton: BBDialogResult.Yes
@@ -402,7 +402,7 @@ namespace Mirilix.Windows.Tabs.ToolChest
             MessageBoxViewModel vm = new MessageBoxViewModel(
                 LongTitle: CoreLoc.Translated.StrMirilixRevu,
                 Message: message,
-                Icon: Revu.ViewModel.Core.Interfaces.AlertIcons.None,
+                Icon: Mirilix.Revu.ViewModel.Core.Interfaces.AlertIcons.None,
                 HideCancel: false,
                 Buttons: new string[] { CoreLoc.Translated.StrOK1 },
                 CancelButton: null,

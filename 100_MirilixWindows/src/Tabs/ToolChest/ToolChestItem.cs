@@ -1157,7 +1157,7 @@ namespace Mirilix.Windows.Tabs.ToolChest
             }
             if (m_oCopyItem != null)
             {
-                if (Redline.Core.DockTabLookup["Tool Chest Classic"] is DockTabToolChest tabToolChest)
+                if (Redline.Core.DockTabs["Tool Chest Classic"] is DockTabToolChest tabToolChest)
                 {
                     tabToolChest.RipOutAnnotationFromLookupTable(m_oCopyItem.Annotations, false);
                 }

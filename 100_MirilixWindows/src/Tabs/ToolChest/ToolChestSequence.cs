@@ -240,7 +240,7 @@ namespace Mirilix.Windows.Tabs.ToolChest
 
             if (!FeatureFlagsCollection.Current[ToolChestFeatureFlag.UseToolChestModern])
             {
-                (Redline.Core.DockTabLookup["Tool Chest Classic"] as DockTabToolChest).SelectItem(BBPoint.Empty, true);
+                (Redline.Core.DockTabs["Tool Chest Classic"] as DockTabToolChest).SelectItem(BBPoint.Empty, true);
             }
 
             m_oToolSetItemModel.Refresh(false);
@@ -500,7 +500,7 @@ namespace Mirilix.Windows.Tabs.ToolChest
 					// refresh tool chest thumbnail using this annot
 					m_oToolSetItemModel.Refresh(false);
 
-                    (Redline.Core.DockTabLookup["Tool Chest Classic"] as DockTabToolChest)?.Invalidate();
+                    (Redline.Core.DockTabs["Tool Chest Classic"] as DockTabToolChest)?.Invalidate();
                 }
 			}
 		}

@@ -755,7 +755,7 @@ namespace Mirilix.Windows.Tabs.ToolChest2
         {
             if (pToolSetItems?.Count > 0)
             {
-                var alert = new Mirilix.Revu.ViewModel.Core.MessageBoxViewModel(Core.Localization.CoreLoc.Translated.StrDeleteToolSetItems, Core.Localization.CoreLoc.Translated.StrAreYouSureToolSetItems, Revu.ViewModel.Core.Interfaces.AlertButtons.YesNo, Revu.ViewModel.Core.Interfaces.AlertIcons.Question);
+                var alert = new Mirilix.Revu.ViewModel.Core.MessageBoxViewModel(Core.Localization.CoreLoc.Translated.StrDeleteToolSetItems, Core.Localization.CoreLoc.Translated.StrAreYouSureToolSetItems, Mirilix.Revu.ViewModel.Core.Interfaces.AlertButtons.YesNo, Mirilix.Revu.ViewModel.Core.Interfaces.AlertIcons.Question);
 
                 if (_toolSetManager?.DockTabToolChestViewModel?.DialogService.ShowModal(alert) == Core.Utilities.GUI.BBDialogResult.Yes)
                 {
@@ -1827,7 +1827,7 @@ namespace Mirilix.Windows.Tabs.ToolChest2
             var inputManager = Redline.Core.InputManager;
             var documentContextModel = Redline.Core.RevuContextModel.ActiveDocumentContextModel;
 
-            var scaleWindowViewModel = new Revu.ViewModel.Core.Measurements.ToolSetScaleViewModel(pMeasure, Title) { CanCalibrate = documentContextModel != null };
+            var scaleWindowViewModel = new Mirilix.Revu.ViewModel.Core.Measurements.ToolSetScaleViewModel(pMeasure, Title) { CanCalibrate = documentContextModel != null };
 
             var helper = new Mirilix.Windows.Helpers.ToolSetScale2Helper(
                 new Mirilix.Windows.Helpers.CalibrationHelper(inputManager),
@@ -1895,7 +1895,7 @@ namespace Mirilix.Windows.Tabs.ToolChest2
         {
             if (_toolSetItems?.Count > 0)
             {
-                var alert = new Mirilix.Revu.ViewModel.Core.MessageBoxViewModel(Core.Localization.CoreLoc.Translated.StrClearRecents, Core.Localization.CoreLoc.Translated.StrAreYouSureClearRecents, Revu.ViewModel.Core.Interfaces.AlertButtons.YesNo, Revu.ViewModel.Core.Interfaces.AlertIcons.Question);
+                var alert = new Mirilix.Revu.ViewModel.Core.MessageBoxViewModel(Core.Localization.CoreLoc.Translated.StrClearRecents, Core.Localization.CoreLoc.Translated.StrAreYouSureClearRecents, Mirilix.Revu.ViewModel.Core.Interfaces.AlertButtons.YesNo, Mirilix.Revu.ViewModel.Core.Interfaces.AlertIcons.Question);
                 if (_toolSetManager?.DockTabToolChestViewModel?.DialogService.ShowModal(alert) == Core.Utilities.GUI.BBDialogResult.Yes)
                 {
                     try

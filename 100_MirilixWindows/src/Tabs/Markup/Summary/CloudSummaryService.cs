@@ -41,7 +41,7 @@ namespace Mirilix.Windows.Tabs.Markup.Summary
         private void ShowUploadError(string fileName)
         {
             string message = string.Format(CoreLoc.Translated.StrErrorUploadingFileToMirilixCloud, fileName);
-            ShowAlert(Revu.ViewModel.Core.Interfaces.AlertIcons.Error, message);
+            ShowAlert(Mirilix.Revu.ViewModel.Core.Interfaces.AlertIcons.Error, message);
         }
 
         /// <summary>
@@ -87,12 +87,12 @@ namespace Mirilix.Windows.Tabs.Markup.Summary
             return success;
         }
 
-        private void ShowAlert(Revu.ViewModel.Core.Interfaces.AlertIcons pAlertType, string pMessage)
+        private void ShowAlert(Mirilix.Revu.ViewModel.Core.Interfaces.AlertIcons pAlertType, string pMessage)
         {
-            Revu.ViewModel.Core.MessageBoxViewModel oMessageBoxViewModel = new Revu.ViewModel.Core.MessageBoxViewModel(
+            Mirilix.Revu.ViewModel.Core.MessageBoxViewModel oMessageBoxViewModel = new Mirilix.Revu.ViewModel.Core.MessageBoxViewModel(
                 CoreLoc.Translated.StrMarkupSummary,
                 pMessage,
-                Revu.ViewModel.Core.Interfaces.AlertButtons.Ok,
+                Mirilix.Revu.ViewModel.Core.Interfaces.AlertButtons.Ok,
                 pAlertType,
                 false,
                 null,

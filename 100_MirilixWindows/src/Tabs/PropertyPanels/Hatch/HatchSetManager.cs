@@ -175,7 +175,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels.Hatch
                 m_oHatchSetMenu.DropDownItems.Add(m_oManage);
             }
 
-            if (Redline.Core.DockTabLookup["Properties"] is DockTabProperties dtp)
+            if (Redline.Core.DockTabs["Properties"] is DockTabProperties dtp)
             {
                 dtp.ResetHatchState();
             }
@@ -194,7 +194,7 @@ namespace Mirilix.Windows.Tabs.PropertyPanels.Hatch
                 // Toggles only visibility. The set stays in the list and is still saved.
                 set.Hidden = !set.Hidden;
                 mi.Checked = !set.Hidden;
-                if (Redline.Core.DockTabLookup["Properties"] is DockTabProperties dtp)
+                if (Redline.Core.DockTabs["Properties"] is DockTabProperties dtp)
                 {
                     dtp.ResetHatchState();
                 }

@@ -16,19 +16,21 @@ using Mirilix.Windows;
 using Mirilix.Windows.Dialogs;
 using Mirilix.Windows.Dialogs.Actions;
 using Mirilix.Windows.Tabs.ToolChest;
-using Mirilix.Windows.Tabs.ToolChest.ToolChestView;
+using static Mirilix.Windows.Tabs.ToolChest.ToolChestView;
 using Mirilix.Windows.View;
-using Mirilix.Windows.View.Data;
 using Mirilix.Windows.View.Input;
 using Mirilix.Windows.Support;
 using DradeZa.Util;
 using DradeZa.Annotations;
 using DradeZa.Measurement;
-using DradeZa.Text;
 using System.Threading.Tasks;
+using Mirilix.Framework.Dialogs;
+using Mirilix.Framework.Support;
 
 namespace Mirilix.Windows.Tabs.ToolChest2.BTX
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Reads and writes one .btx tool set file and tracks its load state, dirty flag, outside
     /// changes and shared-edit lock. All state changes go through _syncRoot.
