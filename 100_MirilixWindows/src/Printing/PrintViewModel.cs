@@ -46,6 +46,7 @@ namespace Mirilix.Windows.Printing
     using WinPreferences = Mirilix.Framework.Dependencies.WinPreferences;
     using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
     using PageSize = Mirilix.Core.Application.Rendering.PDFPrinting.PageSize;
+    using UniqueID = DradeZa.UniqueID;
 
     /// <summary>
     /// View model for the print dialog. User edits go through the property setters into

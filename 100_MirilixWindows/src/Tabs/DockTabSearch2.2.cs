@@ -50,7 +50,7 @@ using Mirilix.Framework.Dock;
 using Mirilix.Framework.Support.Annotations;
 using Mirilix.Framework.Tabs;
 using Mirilix.Framework.Tabs.PageSet;
-using Mirilix.Windows.UI.WinForms.Controls.BBTextBox;
+using static Mirilix.Windows.UI.WinForms.Controls.BBTextBox;
 
 namespace Mirilix.Windows.Tabs
 {

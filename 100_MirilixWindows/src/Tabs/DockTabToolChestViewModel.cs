@@ -77,6 +77,8 @@ namespace Mirilix.Windows.Tabs
 {
     using Redline = Mirilix.Framework.Redline;
     using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
+    using MeasureParser = DradeZa.Measurement.MeasureParser;
+    using IAddAnnotation = Mirilix.Windows.View.Input.Add.IAddAnnotation;
 
     public class DockTabToolChestViewModel : ViewModel, IUserSettings, IWheelControl, IDockTabDataContext
     {

@@ -55,6 +55,7 @@ namespace Mirilix.Windows.Tabs.ToolChest
     using Mirilix.Framework.Dialogs;
     using Redline = Mirilix.Framework.Redline;
     using Constants = Mirilix.Framework.Constants;
+    using MeasureParser = DradeZa.Measurement.MeasureParser;
 
     /// <summary>
     /// Collapsable tool set which contains tools that can be drawn on the screen and edited(Color, fill, width, height) and can be persisted to an XML file and reloaded.
@@ -3142,7 +3143,7 @@ namespace Mirilix.Windows.Tabs.ToolChest
                 // The key is an MD5 hash of the path, or of the title when there is no path. Sets
                 // with the same path therefore share a key, and renaming changes the key only for
                 // sets without a path.
-                return PDFUtil.ByteToStr(Mirilix.Core.Utilities.Cryptography.BBMD5.ComputeHash(PDFUtil.StrToByte(lKey))); 
+                return PDFUtil.ByteToStr(Mirilix.Utilities.Cryptography.BBMD5.ComputeHash(PDFUtil.StrToByte(lKey))); 
             }
         }
 

@@ -361,7 +361,7 @@ namespace Mirilix.Windows.Tabs.ToolChest2
                 {
                     src = this.Title;
                 }
-                return Convert.ToBase64String(Mirilix.Core.Utilities.Cryptography.BBMD5.ComputeHash(DradeZa.Util.PDFUtil.StrToByte(src)));
+                return Convert.ToBase64String(Mirilix.Utilities.Cryptography.BBMD5.ComputeHash(DradeZa.Util.PDFUtil.StrToByte(src)));
             }
         }
 
