@@ -29,9 +29,13 @@ using Mirilix.Windows.View;
 using Mirilix.Windows.Popover;
 
 using static Mirilix.Core.Localization.CoreLoc.Translated;
+using Mirilix.Framework.DMS;
 
 namespace Mirilix.Windows.Tools
 {
+    using Constants = Mirilix.Framework.Constants;
+    using Redline = Mirilix.Framework.Redline;
+
     public partial class ToolbarManager
     {
         #region Properties
@@ -733,7 +737,7 @@ namespace Mirilix.Windows.Tools
 
         public bool IsMarkupsListTabShown()
         {
-            var markupsTab = Redline.Core.DockTabLookup["Markups"];
+            var markupsTab = Redline.Core.DockTabs["Markups"];
             bool isShown = false;
             if (markupsTab != null)
             {

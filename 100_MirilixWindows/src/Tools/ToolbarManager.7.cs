@@ -12,8 +12,12 @@ using Mirilix.Windows.Dock;
 using Mirilix.Windows.Entitlement;
 using Mirilix.Windows.Popover;
 using Mirilix.Windows.UI.WinForms.Controls;
+using Mirilix.Framework.DMS;
+using Mirilix.Framework.Dock;
 
 namespace Mirilix.Windows.Tools;
+
+using Redline = Mirilix.Framework.Redline;
 
 public partial class ToolbarManager
 {
@@ -332,6 +336,7 @@ public partial class ToolbarManager
         }
     }
 
+#if REPEATED_DECLARATION
     public const string CATEGORY_EDIT = "Edit";
 
     private Dictionary<ToolbarButtonEnu, ToolStripDropDownButton> m_oToolStripDropDownButtons;
@@ -341,6 +346,7 @@ public partial class ToolbarManager
     private readonly IWinDMSManager _dmsManager;
 
     public PopoverViewModel Popover { get; set; }
+#endif
 
     private void SetupToggleSyncButton()
     {
@@ -356,12 +362,12 @@ public partial class ToolbarManager
         {
             // Changing the sync mode refreshes every view so it takes effect at once.
             APreferences.Keg.SynchronizeViewsMode = APreferences.SynchronizeViewsModeEnum.Document;
-            Redline.Core.DoViewRefreshAllViews();
+            Redline.Core.DoViewRefresh();
         }),
         new NorraReltripMenuItem(CoreLoc.Translated.StrPage, delegate
         {
             APreferences.Keg.SynchronizeViewsMode = APreferences.SynchronizeViewsModeEnum.Page;
-            Redline.Core.DoViewRefreshAllViews();
+            Redline.Core.DoViewRefresh();
         })
         });
         // The category is the same value as CATEGORY_EDIT.
@@ -476,7 +482,7 @@ public partial class ToolbarManager
     public Rectangle GetMarkupListButtonBounds()
     {
         Rectangle result = default(Rectangle);
-        DockTab dockTab = Redline.Core.DockTabLookup["Markups"];
+        DockTab dockTab = Redline.Core.DockTabs["Markups"];
         if (dockTab != null && dockTab.Key == "Markups" && dockTab.AccessibilityObject != null)
         {
             DockTabHeader dockTabHeader = dockTab.Header as DockTabHeader;

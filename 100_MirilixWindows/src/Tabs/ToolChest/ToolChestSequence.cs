@@ -5,10 +5,8 @@ using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities;
 using DradeZa;
 using DradeZa.Annotations;
-using DradeZa.Data.Sql;
 using DradeZa.Sequences;
 using DradeZa.Util;
-using Mirilix.Revu.Framework;
 using Mirilix.Revu.Model.Core;
 using Mirilix.Types.Core;
 using Mirilix.Windows;
@@ -20,9 +18,12 @@ using System;
 using System.Windows.Forms;
 using System.Xml;
 using System.Xml.Linq;
+using Mirilix.Framework.Dialogs;
 
 namespace Mirilix.Windows.Tabs.ToolChest
 {
+	using Redline = Mirilix.Framework.Redline;
+
 	internal class ToolChestSequence : IToolChestSequence
 	{
 		#region Ctors
@@ -239,7 +240,7 @@ namespace Mirilix.Windows.Tabs.ToolChest
 
             if (!FeatureFlagsCollection.Current[ToolChestFeatureFlag.UseToolChestModern])
             {
-                (Redline.Core.DockTabLookup["Tool Chest Classic"] as DockTabToolChest).SelectItem(BBPoint.Empty, true);
+                (Redline.Core.DockTabs["Tool Chest Classic"] as DockTabToolChest).SelectItem(BBPoint.Empty, true);
             }
 
             m_oToolSetItemModel.Refresh(false);
@@ -463,7 +464,7 @@ namespace Mirilix.Windows.Tabs.ToolChest
 			{
 				string sValue = null;
 
-                PDF.Document oTempDoc = Redline.Core.ActiveDocument;
+                DradeZa.Document oTempDoc = Redline.Core.ActiveDocument;
                 if (oTempDoc != null)
 				{
 					BSISequences oSequences = oTempDoc.DocCatalog?.BSISequences;
@@ -499,7 +500,7 @@ namespace Mirilix.Windows.Tabs.ToolChest
 					// refresh tool chest thumbnail using this annot
 					m_oToolSetItemModel.Refresh(false);
 
-                    (Redline.Core.DockTabLookup["Tool Chest Classic"] as DockTabToolChest)?.Invalidate();
+                    (Redline.Core.DockTabs["Tool Chest Classic"] as DockTabToolChest)?.Invalidate();
                 }
 			}
 		}
@@ -527,7 +528,7 @@ namespace Mirilix.Windows.Tabs.ToolChest
 
 			if (pDocumentContext != null)
 			{
-                PDF.Document oDoc = pDocumentContext.Document;
+                DradeZa.Document oDoc = pDocumentContext.Document;
                 if (oDoc == null)
                     return false;
 
@@ -591,7 +592,7 @@ namespace Mirilix.Windows.Tabs.ToolChest
 		{
 			if (pDocumentContext != null)
 			{
-				PDF.Document oDoc = pDocumentContext.Document;
+				DradeZa.Document oDoc = pDocumentContext.Document;
 				// The try/finally ensures the batch is always ended and the view refreshed, even
 				// if the update throws.
 				try
