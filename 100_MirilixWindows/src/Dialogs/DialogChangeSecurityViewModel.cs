@@ -22,9 +22,12 @@ using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Windows.UI.GUI.Dialog.Content.View;
 using Mirilix.Windows.UI.GUI.Dialog.Message.Model;
 using Mirilix.Windows.UI.GUI.Dialog.Message.View;
+using Mirilix.Framework.Dialogs;
 
 namespace Mirilix.Windows.Dialogs
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// ViewModel for <see cref="DialogChangeSecurity"/> Window.
     /// </summary>

@@ -12,6 +12,9 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Input;
+using Mirilix.Framework.DMS;
+using Mirilix.Framework.DMS.ProjectWise;
+using Mirilix.Framework.DMS.SharePoint;
 
 namespace Mirilix.Windows.Dialogs
 {

@@ -21,6 +21,8 @@ using Mirilix.Core.Graphics;
 
 namespace Mirilix.Windows.Dialogs.AcroForms
 {
+    using Redline = Mirilix.Framework.Redline;
+
     public partial class DialogDocumentJavascript : BBWindow
     {
         Dictionary<string, ActionJavaScript> _codes;

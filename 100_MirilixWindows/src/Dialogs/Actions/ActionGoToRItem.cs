@@ -13,6 +13,8 @@ using static Mirilix.Windows.Dialogs.Actions.AActionItem;
 
 namespace Mirilix.Windows.Dialogs.Actions
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Editable go-to item for a page in this or another file; CreateAction picks a local GoTo when
     /// the path matches the active document, otherwise a remote GoToR.

@@ -8,6 +8,8 @@ using static Mirilix.Windows.Dialogs.Actions.AActionItem;
 
 namespace Mirilix.Windows.Dialogs.Actions
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Editable item for launching a file; the path is kept absolute and made relative to the
     /// active document again when the action is built.

@@ -6,6 +6,8 @@ using static Mirilix.Windows.Dialogs.Actions.AActionItem;
 
 namespace Mirilix.Windows.Dialogs.Actions
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Item for opening a web address, optionally linked to a document-management path, which also
     /// serves as its FileName.

@@ -34,9 +34,13 @@ using Mirilix.Windows.DMS;
 using Mirilix.Windows.PdfPagesContainer;
 using Mirilix.Windows.UI.WPF;
 using Mirilix.Windows.View;
+using Mirilix.Framework.DMS;
+using Mirilix.Framework.Dependencies;
 
 namespace Mirilix.Windows.Dialogs.Actions
 {
+	using Redline = Mirilix.Framework.Redline;
+
 	/// <summary>
 	/// Viewmodel for Action Dialog.
 	/// </summary>

@@ -22,9 +22,14 @@ using Mirilix.Windows.View.Input;
 using Mirilix.Windows.View.Input.Get;
 using Mirilix.Windows.Dialogs.ViewModels;
 using Mirilix.Windows.DMS;
+using Mirilix.Framework.DMS;
+using Mirilix.Framework.Tabs;
+using Mirilix.Framework.Tabs.PageSet;
 
 namespace Mirilix.Windows.Dialogs.BatchHyperlink
 {
+	using Redline = Mirilix.Framework.Redline;
+
 	public class BatchHyperlinkManager : IUserSettings
 	{
 		readonly Core.Utilities.Interfaces.IAnalytics _analytics;

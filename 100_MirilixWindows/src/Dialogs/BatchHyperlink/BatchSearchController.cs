@@ -32,9 +32,15 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using Mirilix.Framework.DMS;
+using Mirilix.Framework.Dialogs;
+using Mirilix.Framework.Support.Search;
+using Mirilix.Framework.Tabs.PageSet;
 
 namespace Mirilix.Windows.Dialogs.BatchHyperlink
 {
+    using Redline = Mirilix.Framework.Redline;
+
     public class BatchSearchController
     {
         private readonly PageSetBEXFile m_oPageSetBEXFile;

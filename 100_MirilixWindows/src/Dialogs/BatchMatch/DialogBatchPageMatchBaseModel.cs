@@ -13,9 +13,12 @@ using Mirilix.Windows.Dialogs.SlipSheet;
 using Mirilix.Windows.DMS;
 using Mirilix.Windows.Tabs;
 using System;
+using Mirilix.Framework.Tabs;
 
 namespace Mirilix.Windows.Dialogs.BatchMatch
 {
+	using Redline = Mirilix.Framework.Redline;
+
 	/// <summary>
 	/// Drives the batch match wizard: step one, optional region selection, step two, summary, then
 	/// closing both document sets.

@@ -46,9 +46,12 @@ using Annotation = DradeZa.Annotations.Annotation;
 using DradeZa.Fonts.RichText.Elements;
 using BBSize = Mirilix.Core.Graphics.BBSize;
 using FontRichText = DradeZa.Fonts.RichText.PDFRichText;
+using Mirilix.Framework.Dialogs;
 
 namespace Mirilix.Windows.Dialogs.BatchSign
 {
+	using Redline = Mirilix.Framework.Redline;
+
 	public class BatchSignEngine
 	{
 		private int _totalItems;

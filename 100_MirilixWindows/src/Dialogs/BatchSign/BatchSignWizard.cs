@@ -15,6 +15,8 @@ using Mirilix.Windows.Support.Units;
 
 namespace Mirilix.Windows.Dialogs.BatchSign
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Runs the file step and then the placement step, and Retry on the second goes back to the
     /// first.

@@ -39,6 +39,8 @@ using Mirilix.Framework.Support.Security;
 
 namespace Mirilix.Windows.Dialogs.BatchSign
 {
+	using Redline = Mirilix.Framework.Redline;
+
 	internal class DialogBatchSignAndSealViewModel : WindowViewModel
 	{
 		public class SignatureFieldItem

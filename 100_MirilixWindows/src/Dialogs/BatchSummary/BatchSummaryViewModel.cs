@@ -27,9 +27,12 @@ using Mirilix.Windows.DMS;
 using Mirilix.Windows.Extensions;
 using Mirilix.Windows.View.Input;
 using IAnalytics = Mirilix.Core.Utilities.Interfaces.IAnalytics;
+using Mirilix.Framework.DMS;
 
 namespace Mirilix.Windows.Dialogs.BatchSummary
 {
+    using Redline = Mirilix.Framework.Redline;
+
     public class BatchSummaryViewModel : WindowViewModel, IDisposable
     {
         #region Fields

@@ -18,6 +18,8 @@ using Mirilix.Types.Core.Enums;
 
 namespace Mirilix.Windows.Dialogs.CompareDocuments
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// View model for the comparison settings dialog. Every editable property mirrors one field of
     /// the manager's working copy: the setter writes the value through and then refreshes the

@@ -13,10 +13,13 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Xml;
 using System.Xml.Linq;
+using Mirilix.Framework.Dialogs;
 #endregion
 
 namespace Mirilix.Windows.Dialogs.CompareDocuments
 {
+    using Redline = Mirilix.Framework.Redline;
+
     internal class ComparisonSettingsManager : WeakPropertyChangedNotifier, IComparisonSettingsManager, IUserSettings
     {
         #region Members

@@ -7,6 +7,7 @@ using DradeZa;
 using static DradeZa.APreferences;
 using DradeZa.Security;
 using DradeZa.Util;
+using Mirilix.Framework.Dialogs;
 
 namespace Mirilix.Windows.Dialogs.DocumentSecurity
 {

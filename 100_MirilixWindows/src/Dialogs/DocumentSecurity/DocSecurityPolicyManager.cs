@@ -5,6 +5,7 @@ using System.Xml.Linq;
 using DradeZa;
 using Mirilix.Types.Core.Interfaces;
 using Mirilix.Core.Localization;
+using Mirilix.Framework.Dialogs;
 
 namespace Mirilix.Windows.Dialogs.DocumentSecurity
 {

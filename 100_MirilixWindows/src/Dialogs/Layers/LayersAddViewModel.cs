@@ -24,9 +24,12 @@ using System.Windows;
 using System.Windows.Media;
 using Color = System.Windows.Media.Color;
 using WF = System.Windows.Forms;
+using Mirilix.Framework.DMS;
 
 namespace Mirilix.Windows.Dialogs.Layers
 {
+    using Redline = Mirilix.Framework.Redline;
+
     public class LayersAddViewModel : WindowViewModelWithPositionTracking
     {
         #region Constructor

@@ -28,6 +28,8 @@ using Mirilix.Core.Localization;
 
 namespace Mirilix.Windows.Dialogs.Layers
 {
+  using Redline = Mirilix.Framework.Redline;
+
   /// <summary>
   /// Builds one document from a target layer plus stacked add layers, recolouring and unflattening
   /// pages on the way, then saves or activates the result.

@@ -21,6 +21,8 @@ using System.IO;
 
 namespace Mirilix.Windows.Dialogs.PagesManagement
 {
+	using Redline = Mirilix.Framework.Redline;
+
 	public class CleanseContentViewModel : WindowViewModel
 	{
 		private const string KEY_CLEANSE_MULTI_MOD_MSG = "CleanseMuiltiModMsg";

@@ -26,6 +26,8 @@ using Mirilix.Revu.ViewModel.Core;
 
 namespace Mirilix.Windows.Dialogs.PagesManagement
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Labels each page in the range with its bookmark title or with the text found in a chosen
     /// region, then rebuilds the markups whose labels show the "Page" column.

@@ -14,6 +14,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Threading.Tasks;
 using System.Windows.Forms;
+using Mirilix.Framework.DMS;
 
 namespace Mirilix.Windows.Dialogs.PagesManagement
 {

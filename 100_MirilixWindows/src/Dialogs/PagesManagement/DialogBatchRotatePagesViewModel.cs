@@ -14,6 +14,8 @@ using System.Linq;
 
 namespace Mirilix.Windows.Dialogs.PagesManagement
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// ViewModel for the batch rotate pages.
     /// </summary>

@@ -23,9 +23,12 @@ using Mirilix.Core.Utilities.GUI;
 using System.Windows.Forms;
 using Mirilix.Core.Utilities.Extensions;
 using Redline;
+using Mirilix.Framework.Dialogs;
 
 namespace Mirilix.Windows.Dialogs.PagesManagement
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Adds one top-level outline entry per chosen page, titled by page label or by region text,
     /// inside one undoable transaction per document.

@@ -15,9 +15,12 @@ using System.Windows;
 using System.Threading;
 using Mirilix.Core.Settings;
 using Mirilix.Core.Utilities;
+using Mirilix.Framework.Dialogs;
 
 namespace Mirilix.Windows.Dialogs.PagesManagement
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Turns URLs in page text into hyperlink annotations and reports how many were created.
     /// </summary>

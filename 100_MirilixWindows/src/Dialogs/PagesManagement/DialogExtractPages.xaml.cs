@@ -4,6 +4,7 @@ using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Windows.UI.WPF.Controls;
 using Mirilix.Core.Utilities.Extensions;
 using Mirilix.Windows.UI.WPF;
+using Mirilix.Framework.Dialogs;
 namespace Mirilix.Windows.Dialogs.PagesManagement
 {
     /// <summary>

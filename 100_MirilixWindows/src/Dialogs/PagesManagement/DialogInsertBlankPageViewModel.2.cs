@@ -28,9 +28,12 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using ViewPage = DradeZa.Page;
+using Mirilix.Framework.Dialogs;
 
 namespace Mirilix.Windows.Dialogs.PagesManagement
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Drives the insert-page dialog for both a new document and insertion into an open one. Page
     /// size is held internally in points and shown in the selected unit.

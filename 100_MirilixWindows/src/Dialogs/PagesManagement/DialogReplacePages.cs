@@ -12,9 +12,13 @@ using Mirilix.Windows.DMS;
 using DradeZa.Util;
 using DradeZa.Outlines;
 using System.Windows.Input;
+using Mirilix.Framework.DMS;
+using Mirilix.Framework.Dialogs;
 
 namespace Mirilix.Windows.Dialogs.PagesManagement
 {
+    using Redline = Mirilix.Framework.Redline;
+
     public partial class DialogReplacePages : BBWindow
     {
         #region Private Fields

@@ -19,9 +19,12 @@ using Mirilix.Types.Core.Enums;
 using Mirilix.Windows.Dependencies;
 using Mirilix.Windows.DMS;
 using Mirilix.Windows.Support;
+using Mirilix.Framework.Dependencies;
 
 namespace Mirilix.Windows.Dialogs.PagesManagement
 {
+	using Redline = Mirilix.Framework.Redline;
+
 	/// <summary>
 	/// View model for the markup translation dialog. It translates markup text on the chosen pages
 	/// and saves the language choice and auto mode to preferences.

@@ -19,6 +19,8 @@ using Mirilix.Windows.Support.DocumentManagement;
 
 namespace Mirilix.Windows.Dialogs.PagesManagement
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// ViewModel to back the DialogPageUploadPage dialog
     /// </summary>

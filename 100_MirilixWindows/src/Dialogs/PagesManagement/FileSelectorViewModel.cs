@@ -32,9 +32,15 @@ using Mirilix.Windows.Support.DocumentManagement;
 using Mirilix.Windows.Tabs;
 using Mirilix.Windows.Tabs.PageSet;
 using Mirilix.Windows.View;
+using Mirilix.Framework.DMS;
+using Mirilix.Framework.Dialogs;
+using Mirilix.Framework.Tabs;
+using Mirilix.Framework.Tabs.PageSet;
 
 namespace Mirilix.Windows.Dialogs.PagesManagement
 {
+    using Redline = Mirilix.Framework.Redline;
+
     public class FileSelectorViewModel : ViewModel, IFileSelectorViewModel
     {
         #region - Constants/Fields -

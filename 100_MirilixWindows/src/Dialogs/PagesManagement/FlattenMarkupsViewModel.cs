@@ -27,9 +27,12 @@ using Mirilix.Windows.Dialogs.Apply;
 using Mirilix.Windows.Dialogs.PagesManagement.Flatten;
 using Mirilix.Windows.View;
 using Mirilix.Types.Core.Enums;
+using Mirilix.Framework.Dialogs;
 
 namespace Mirilix.Windows.Dialogs.PagesManagement
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// View model for the batch flatten dialog, which also drives unflatten through ShowUnflatten.
     /// The same OK path does both jobs, and _flattening selects which one runs. Options are loaded

@@ -12,6 +12,7 @@ using Mirilix.Core.Utilities;
 using DradeZa.Remote;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Windows.Support.DocumentManagement;
+using Mirilix.Framework.DMS;
 
 namespace Mirilix.Windows.Dialogs.PagesManagement
 {

@@ -12,6 +12,8 @@ using Mirilix.Core.Localization;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
 using Mirilix.Windows.Tabs;
+using Mirilix.Framework.Dialogs.PagesManagement;
+using Mirilix.Framework.Tabs;
 
 namespace Mirilix.Windows.Dialogs.PagesManagement
 {

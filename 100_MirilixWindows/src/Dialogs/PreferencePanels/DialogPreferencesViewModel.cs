@@ -25,9 +25,12 @@ using MessageBox = System.Windows.MessageBox;
 using MessageBoxButton = System.Windows.MessageBoxButton;
 using MessageBoxImage = System.Windows.MessageBoxImage;
 using MessageBoxResult = System.Windows.MessageBoxResult;
+using Mirilix.Framework.DMS;
 
 namespace Mirilix.Windows.Dialogs.PreferencePanels
 {
+	using Redline = Mirilix.Framework.Redline;
+
 	/// <summary>
 	/// View model for the collaboration server panel. It wraps a StudioManageServersViewModel for
 	/// list editing and drives sign-in, sign-out and server switching through the shared

@@ -19,6 +19,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Redline.Core;
+using Mirilix.Framework.Support.Preferences;
 
 namespace Mirilix.Windows.Dialogs.PreferencePanels
 {

@@ -15,9 +15,15 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using static DradeZa.APreferences;
+using Mirilix.Framework.DMS;
+using Mirilix.Framework.DMS.SharePoint;
+using Mirilix.Framework.Dependencies;
+using Mirilix.Framework.Dialogs;
 
 namespace Mirilix.Windows.Dialogs.PreferencePanels
 {
+  using Redline = Mirilix.Framework.Redline;
+
   public class PreferencePanelFileManagerViewModel : WindowViewModel
   {
     private static readonly IEnumerable<DropDownItem<RecentFileMaxDaysEnum>> _recentMaxDays = (IEnumerable<DropDownItem<RecentFileMaxDaysEnum>>) new List<DropDownItem<RecentFileMaxDaysEnum>>()

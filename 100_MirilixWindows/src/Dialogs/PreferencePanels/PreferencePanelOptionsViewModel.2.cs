@@ -15,9 +15,14 @@ using Mirilix.Windows.DMS;
 using Mirilix.Windows.Dependencies;
 using Mirilix.Windows.UI.Themes;
 using Mirilix.Windows.UI.Themes.Interfaces;
+using Mirilix.Framework;
+using Mirilix.Framework.DMS;
+using Mirilix.Framework.Dependencies;
 
 namespace Mirilix.Windows.Dialogs.PreferencePanels
 {
+	using Redline = Mirilix.Framework.Redline;
+
 	/// <summary>
 	/// View model for the general options panel. LoadSettings runs in the constructor and copies
 	/// stored preferences into properties; UpdateSettings writes them back, and ValidateSettings

@@ -17,6 +17,8 @@ using Mirilix.Core.Utilities.GUI;
 using System.IO;
 
 using static Mirilix.Core.Localization.CoreLoc.Translated;
+using Mirilix.Framework.Dependencies;
+using Mirilix.Framework.Tabs.PageSet;
 
 namespace Mirilix.Windows.Dialogs.PreferencePanels
 	{

@@ -7,6 +7,7 @@ using Mirilix.Windows.Tabs.PageSet;
 using Mirilix.Windows.Tabs.PageSet.PageSetBEXFile;
 using System.Linq;
 using System.Windows;
+using Mirilix.Framework.Dependencies;
 
 namespace Mirilix.Windows.Dialogs.PreferencePanels
 {

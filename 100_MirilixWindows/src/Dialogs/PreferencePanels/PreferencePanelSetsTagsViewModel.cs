@@ -11,6 +11,7 @@ using System.Linq;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using Mirilix.Core.Utilities.GUI;
+using Mirilix.Framework.Dependencies;
 
 namespace Mirilix.Windows.Dialogs.PreferencePanels
 {

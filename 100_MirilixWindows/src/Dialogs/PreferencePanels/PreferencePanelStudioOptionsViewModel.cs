@@ -8,6 +8,7 @@ using Mirilix.Windows.Tabs.Studio;
 using Mirilix.Windows.Tabs.Studio.Projects.DMS;
 using System.Windows;
 using System.Windows.Controls;
+using Mirilix.Framework.DMS;
 
 namespace Mirilix.Windows.Dialogs.PreferencePanels
 {

@@ -22,6 +22,7 @@ using Mirilix.Windows.Dialogs.PreferencePanels;
 using Mirilix.Windows.Support;
 using Mirilix.Windows.Tabs.Studio;
 using Redline.Core;
+using Mirilix.Framework.Support.Preferences;
 
 namespace Mirilix.Windows.Dialogs.Preferences
 {

@@ -18,6 +18,8 @@ using System.Collections.Generic;
 
 namespace Mirilix.Windows.Dialogs.Redaction
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Redaction tool. A dragged area or images found by a double-click become redact annotations,
     /// while a text selection is passed on to the shared "mark for redaction" feature.

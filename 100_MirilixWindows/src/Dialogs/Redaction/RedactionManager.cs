@@ -25,6 +25,9 @@ using Mirilix.Core.Graphics;
 using DradeZa;
 using DradeZa.Util;
 using Mirilix.Core.Utilities.Features;
+using Mirilix.Framework.Dialogs;
+using Mirilix.Framework.Dock;
+using Mirilix.Framework.User;
 
 namespace Mirilix.Windows.Dialogs.Redaction
 {

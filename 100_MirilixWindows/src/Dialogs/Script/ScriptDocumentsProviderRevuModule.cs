@@ -12,9 +12,12 @@ using Mirilix.Core.Utilities;
 using DradeZa.Annotations;
 using Mirilix.Types.Core.Enums;
 using Revu = Mirilix.Windows.User.Revu;
+using Mirilix.Framework.Tabs;
 
 namespace Mirilix.Windows.Dialogs.Script
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Supplies documents to a script engine run inside the application, tracking which document
     /// each script step acts on.

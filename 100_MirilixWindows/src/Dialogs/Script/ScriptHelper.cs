@@ -19,6 +19,7 @@ using Mirilix.Core.Application.Annotations;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
 using Mirilix.Types.Core.Interfaces;
+using DradeZa.Security;
 
 namespace Mirilix.Windows.Dialogs.Script
 {

@@ -15,6 +15,8 @@ using System.Drawing.Imaging;
 
 namespace Mirilix.Windows.Dialogs.Script
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// One saved script with its name, icon and flags, plus the toolbar button and menu item that
     /// run it.

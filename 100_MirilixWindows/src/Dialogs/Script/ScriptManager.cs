@@ -23,10 +23,13 @@ using Mirilix.Windows.UI.WinForms.Controls;
 using Mirilix.Windows.Utilities;
 using Mirilix.Windows.DMS;
 using Mirilix.Windows.View;
+using Mirilix.Framework.User;
 
 
 namespace Mirilix.Windows.Dialogs.Script
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Wires the script features, menus, extra script commands and dialog into the application, and
     /// owns the ScriptHelper.

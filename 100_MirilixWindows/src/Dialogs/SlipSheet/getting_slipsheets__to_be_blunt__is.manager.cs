@@ -29,8 +29,11 @@ using DradeZa.Stamp;
 using DradeZa.Tags;
 using DradeZa.Util;
 using Mirilix.Revu.ViewModel.Core;
+using Mirilix.Framework.Tabs;
 
 namespace Mirilix.Windows.Dialogs.SlipSheet {
+	using Redline = Mirilix.Framework.Redline;
+
 	public class SlipSheetManager
 	{
 		private float m_fSetsDualProgressFactor

@@ -20,9 +20,12 @@ using Mirilix.Revu.ViewModel.Core.Interfaces;
 using Mirilix.Types.Core.Enums;
 using Mirilix.Windows.Tabs.ToolChest2;
 using Mirilix.Windows.Tabs.ToolChest2.BTA;
+using Mirilix.Framework.Dialogs;
 
 namespace Mirilix.Windows.Dialogs.ToolSet
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// This handles storing info about a Punch Key during its editing
     /// </summary>

@@ -24,6 +24,8 @@ using DialogResult = Mirilix.Revu.ViewModel.Core.DialogResult;
 
 namespace Mirilix.Windows.Dialogs.ToolSet
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// A view model mirrored towards revu's ToolSetManageDlg
     /// </summary>

@@ -27,8 +27,12 @@ using DradeZa.Util;
 using Mirilix.Core.Graphics;
 using DradeZa.Security;
 using DradeZa.Annotations;
+using Mirilix.Framework.Dialogs;
+using Mirilix.Framework.Dock;
+using Mirilix.Framework.User;
 
 namespace Mirilix.Windows.Dialogs.AcroForms.eXtreme {
+	using Redline = Mirilix.Framework.Redline;
 
 	public class AcroformsManager {
 		#region Constants

@@ -28,6 +28,9 @@ using Mirilix.Windows.Tabs;
 using Mirilix.Windows.Tabs.Markup;
 using Mirilix.Windows.UI.WinForms.Controls.TreeListView;
 namespace Mirilix.Windows.Dialogs.Markup.Column;
+using Redline = Mirilix.Framework.Redline;
+using Mirilix.Framework.Tabs;
+using Mirilix.Framework.Tabs.Markup;
 public class DialogManageColumnsV2ViewModel : WindowViewModel
 {
     public enum DialogManageColumnsTab

@@ -15,6 +15,8 @@ using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Types.Core.Measurements;
 using Mirilix.Windows.Tabs.Markup;
 using Mirilix.Windows.UI.WinForms.Controls.TreeListView;
+using Mirilix.Core.SharedUtilities;
+using Mirilix.Framework.Tabs.Markup;
 namespace Mirilix.Windows.Dialogs.Markup.Filter;
 public class DialogCustomFilterViewModel : WindowViewModel
 {

@@ -7,6 +7,7 @@ using DradeZa.Util;
 using Mirilix.Types.Core.Enums;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Application.Rendering;
+using Mirilix.Framework.Dialogs.PagesManagement;
 
 namespace Mirilix.Windows.Dialogs.PagesManagement.InsertFiles
 {

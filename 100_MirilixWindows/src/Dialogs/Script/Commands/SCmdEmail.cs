@@ -10,6 +10,8 @@ using Mirilix.Core.Localization;
 
 namespace Mirilix.Windows.Dialogs.Script.Commands
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Script command that saves the active document to a flattened temporary PDF and opens an
     /// email window with it attached.

@@ -4,6 +4,8 @@ using Mirilix.Script;
 
 namespace Mirilix.Windows.Dialogs.Script.Commands
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Script command "SaveAs": opens the save-as flow for the script engine's active document in
     /// the format named by its one optional parameter.
