@@ -15,6 +15,8 @@ using System.Windows.Input;
 using Mirilix.Framework.DMS;
 using Mirilix.Framework.DMS.ProjectWise;
 using Mirilix.Framework.DMS.SharePoint;
+using DMSProjectWise = Mirilix.Windows.DMS.ProjectWise.DMSProjectWise;
+using DMSSharePointFactory = Mirilix.Windows.DMS.SharePoint.DMSSharePointFactory;
 
 namespace Mirilix.Windows.Dialogs
 {

@@ -2,7 +2,7 @@ using Mirilix.Core.Utilities;
 using Mirilix.Framework.Dialogs;
 using Mirilix.Utilities.GUI;
 using Mirilix.Windows.Properties;
-using Mirilix.Windows.Support.EmailTemplatesManager;
+using static Mirilix.Windows.Support.EmailTemplatesManager;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

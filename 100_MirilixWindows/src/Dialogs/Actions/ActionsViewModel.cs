@@ -36,6 +36,8 @@ using Mirilix.Windows.UI.WPF;
 using Mirilix.Windows.View;
 using Mirilix.Framework.DMS;
 using Mirilix.Framework.Dependencies;
+using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
+using DMSManager = Mirilix.Windows.DMS.DMSManager;
 
 namespace Mirilix.Windows.Dialogs.Actions
 {

@@ -8,7 +8,7 @@ using System.Xml;
 using System.IO;
 using DradeZa;
 using DradeZa.Util;
-using DradeZa.APreferences;
+using static DradeZa.APreferences;
 using Mirilix.Types.Core.Interfaces;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities.Dependencies;

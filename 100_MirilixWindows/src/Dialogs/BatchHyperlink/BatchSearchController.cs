@@ -17,7 +17,7 @@ using DradeZa.FormFields;
 using DradeZa.OptionalContent;
 using DradeZa.StickyNotes;
 using DradeZa.Util;
-using Mirilix.Windows.AutoMark.AutomarkUtil;
+using static Mirilix.Windows.AutoMark.AutomarkUtil;
 using Mirilix.Windows.Controls.SideTabPanel.ShowGrid;
 using Mirilix.Windows.DMS;
 using Mirilix.Windows.Dialogs.PagesManagement.Flatten;
@@ -36,6 +36,9 @@ using Mirilix.Framework.DMS;
 using Mirilix.Framework.Dialogs;
 using Mirilix.Framework.Support.Search;
 using Mirilix.Framework.Tabs.PageSet;
+using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
+using DMSCheckInToken = Mirilix.Windows.DMS.DMSCheckInToken;
+using DMSManager = Mirilix.Windows.DMS.DMSManager;
 
 namespace Mirilix.Windows.Dialogs.BatchHyperlink
 {

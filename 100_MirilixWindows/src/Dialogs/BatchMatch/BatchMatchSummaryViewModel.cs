@@ -309,7 +309,7 @@ namespace Mirilix.Windows.Dialogs.BatchMatch
             {
                 if (string.IsNullOrWhiteSpace(this.ReportOptionsVM.ReportTitle))
                 {
-                    this.DialogService.ShowAlert(this.Title, CoreLoc.Translated.ErrStrCompareReportNoTitle, AlertButtons.OK, AlertIcons.Warning);
+                    this.DialogService.ShowAlert(this.Title, CoreLoc.Translated.ErrStrCompareReportNoTitle, AlertButtons.Ok, AlertIcons.Warning);
                     return;
                 }
 
@@ -336,7 +336,7 @@ namespace Mirilix.Windows.Dialogs.BatchMatch
                     // stays open.
                     if (this._batchMatchManager.ReportSaveDMSFolder == null && this._dmsManager.IsADMS(this.ReportOptionsVM.OutputFolder))
                     {
-                        this.DialogService.ShowAlert(this.Title, CoreLoc.Translated.ErrStrDMSOutputFolderNotAccessible, AlertButtons.OK, AlertIcons.Error);
+                        this.DialogService.ShowAlert(this.Title, CoreLoc.Translated.ErrStrDMSOutputFolderNotAccessible, AlertButtons.Ok, AlertIcons.Error);
                         this.BrowseFolder(null);
                         return;
                     }

@@ -14,6 +14,7 @@ using Mirilix.Windows.DMS;
 using Mirilix.Windows.Tabs;
 using System;
 using Mirilix.Framework.Tabs;
+using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
 
 namespace Mirilix.Windows.Dialogs.BatchMatch
 {

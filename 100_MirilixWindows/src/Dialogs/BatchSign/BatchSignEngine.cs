@@ -762,7 +762,7 @@ namespace Mirilix.Windows.Dialogs.BatchSign
 
 		private void ShowRevokedSignatureError()
 		{
-			var vm = new MessageBoxViewModel(CoreLoc.Translated.StrDigitalSignatures, null, CoreLoc.Translated.ErrStrSignatureCertRevoked, AlertIcons.Error, false, AlertButtons.OK.ToDialogResults());
+			var vm = new MessageBoxViewModel(CoreLoc.Translated.StrDigitalSignatures, null, CoreLoc.Translated.ErrStrSignatureCertRevoked, AlertIcons.Error, false, AlertButtons.Ok.ToDialogResults());
 			vm.DialogService.ShowModal(vm);
 		}
 

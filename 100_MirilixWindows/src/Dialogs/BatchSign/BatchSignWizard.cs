@@ -12,6 +12,7 @@ using Mirilix.Windows.Dialogs.PagesManagement;
 using Mirilix.Windows.Dialogs.Stamp;
 using Mirilix.Windows.DMS;
 using Mirilix.Windows.Support.Units;
+using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
 
 namespace Mirilix.Windows.Dialogs.BatchSign
 {

@@ -19,7 +19,7 @@ using Mirilix.Core.ViewModel.BatchSign;
 using DradeZa;
 using DradeZa.Annotations;
 using DradeZa.Dependencies;
-using DradeZa.Documents;
+using static DradeZa.Documents;
 using DradeZa.Forms;
 using DradeZa.Forms.Signature;
 using DradeZa.Interop;
@@ -36,6 +36,7 @@ using Mirilix.Windows.DMS;
 using Mirilix.Windows.Support.Annotations.ComboBoxItems;
 using Mirilix.Windows.Support.DocumentManagement;
 using Mirilix.Framework.Support.Security;
+using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
 
 namespace Mirilix.Windows.Dialogs.BatchSign
 {

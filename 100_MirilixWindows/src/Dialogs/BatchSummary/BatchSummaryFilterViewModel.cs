@@ -305,7 +305,7 @@ namespace Mirilix.Windows.Dialogs.BatchSummary
                         FilterAndCondition dateCondition = new FilterAndCondition();
                         // AllDates is written as an equality test, while any other range becomes a
                         // range test.
-                        var filterTestEnum = relativeRange == FilterCondition.DateRangeEnum.AllDates ? MarkupFilterTestEnum.EqualTo : MarkupFilterTestEnum.DateInRange;
+                        var filterTestEnum = relativeRange == FilterCondition.DateRangeEnum.AllDates ? MarkupFilterTestEnum.Equals : MarkupFilterTestEnum.DateInRange;
                         dateCondition.AddCondition(new FilterCondition(filterTestEnum, relativeRange));
                         markupFilter.AddCondition(dateCondition);
 
@@ -343,7 +343,7 @@ namespace Mirilix.Windows.Dialogs.BatchSummary
                             // all we need is the mapping of what filter choice (i.e. user-friendly display name) corresponds to what value, and
                             // use the value directly as the criteria for the condition.
                             AMarkupDataItem currItem = filterItem.Column.FilterData.Find(x => x.GetFilterObject().Equals(comboBoxItems[i].Data));
-                            condition = new FilterCondition(MarkupFilterTestEnum.EqualTo, currItem.GetFilterObject());
+                            condition = new FilterCondition(MarkupFilterTestEnum.Equals, currItem.GetFilterObject());
                             andCondition.AddCondition(condition);
                         }
                     }

@@ -291,7 +291,7 @@ namespace Mirilix.Windows.Dialogs.BatchSummary
 
         public void ShowAlert(string pMessage = null)
         {
-            DialogService.ShowAlert(Title, pMessage, AlertButtons.OK, AlertIcons.Warning);
+            DialogService.ShowAlert(Title, pMessage, AlertButtons.Ok, AlertIcons.Warning);
         }
 
         #endregion
@@ -898,13 +898,13 @@ namespace Mirilix.Windows.Dialogs.BatchSummary
                 if (tempCols.Count != config.Columns.Count)
                 {
                     config.Columns = tempCols;
-                    DialogService.ShowAlert(Title, CoreLoc.Translated.FilterConfigurationCreatedWithAnEarlierVersionOfRevuWarning, AlertButtons.OK, AlertIcons.Information);
+                    DialogService.ShowAlert(Title, CoreLoc.Translated.FilterConfigurationCreatedWithAnEarlierVersionOfRevuWarning, AlertButtons.Ok, AlertIcons.Information);
                 }
             }
 
             if (config.Version > 3)
             {
-                DialogService.ShowAlert(Title, CoreLoc.Translated.FilterConfigurationCreatedWithALaterVersionOfRevuWarning, AlertButtons.OK, AlertIcons.Information);
+                DialogService.ShowAlert(Title, CoreLoc.Translated.FilterConfigurationCreatedWithALaterVersionOfRevuWarning, AlertButtons.Ok, AlertIcons.Information);
             }
 
             config.Version = 3;

@@ -2,7 +2,7 @@
 using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities.Eventing.Weak;
 using DradeZa;
-using DradeZa.APreferences;
+using static DradeZa.APreferences;
 using DradeZa.Util;
 using Mirilix.Revu.Model.Core.Interfaces;
 using Mirilix.Types.Core.Interfaces;

@@ -17,6 +17,7 @@ using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
 using Mirilix.Windows.InAppUpdate;
 using Mirilix.Windows.UI.Themes;
+using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
 
 namespace Mirilix.Windows.Dialogs.InAppUpdates
 {

@@ -10,7 +10,7 @@ using Mirilix.Core.Utilities.Eventing;
 using DradeZa;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Windows.Dialogs.PagesManagement.InsertFiles;
-using Mirilix.Windows.Dialogs.PagesManagement.InsertFiles.DocumentLayerItem;
+using static Mirilix.Windows.Dialogs.PagesManagement.InsertFiles.DocumentLayerItem;
 using Mirilix.Core.Utilities.GraphicsUtil;
 using Mirilix.Types.Core.Enums;
 using Mirilix.Revu.Model.PDF.Core;

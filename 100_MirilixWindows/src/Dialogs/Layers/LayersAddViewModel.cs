@@ -25,6 +25,7 @@ using System.Windows.Media;
 using Color = System.Windows.Media.Color;
 using WF = System.Windows.Forms;
 using Mirilix.Framework.DMS;
+using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
 
 namespace Mirilix.Windows.Dialogs.Layers
 {

@@ -25,6 +25,7 @@ using Mirilix.Windows.Dialogs.ImPrint;
 using Mirilix.Windows.Dialogs.PagesManagement.InsertFiles;
 using Mirilix.Windows.Dialogs.PagesManagement;
 using Mirilix.Core.Localization;
+using UniqueID = DradeZa.UniqueID;
 
 namespace Mirilix.Windows.Dialogs.Layers
 {

@@ -15,7 +15,7 @@ using Mirilix.DMS;
 using Mirilix.Drawing;
 using DradeZa;
 using DradeZa.Annotations;
-using DradeZa.Documents;
+using static DradeZa.Documents;
 using DradeZa.Stamp;
 using DradeZa.Util;
 using DradeZa.Wrappers.Nucleus;

@@ -18,6 +18,7 @@ using static Mirilix.Core.Utilities.GUI.BBDialogResult;
 using DradeZa.Util;
 using Mirilix.Core.Utilities.Dependencies;
 using System.IO;
+using UniqueID = DradeZa.UniqueID;
 
 namespace Mirilix.Windows.Dialogs.PagesManagement
 {

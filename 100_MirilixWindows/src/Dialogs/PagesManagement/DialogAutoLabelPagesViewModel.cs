@@ -11,7 +11,7 @@ using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Eventing;
 using Mirilix.Core.Utilities.GUI;
 
-using Mirilix.Windows.AutoMark.AutomarkUtil;
+using static Mirilix.Windows.AutoMark.AutomarkUtil;
 using Mirilix.Windows.Support;
 
 using Mirilix.Types.Core;

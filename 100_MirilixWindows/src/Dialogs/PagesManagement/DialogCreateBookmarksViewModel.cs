@@ -12,7 +12,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using Mirilix.Windows.AutoMark.AutomarkUtil;
+using static Mirilix.Windows.AutoMark.AutomarkUtil;
 using Mirilix.Revu.ViewModel.Core;
 using System.Windows.Input;
 using Mirilix.Core.Utilities.Eventing;

@@ -29,6 +29,7 @@ using System.Windows;
 using System.Windows.Input;
 using ViewPage = DradeZa.Page;
 using Mirilix.Framework.Dialogs;
+using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
 
 namespace Mirilix.Windows.Dialogs.PagesManagement
 {

@@ -14,6 +14,7 @@ using DradeZa.Outlines;
 using System.Windows.Input;
 using Mirilix.Framework.DMS;
 using Mirilix.Framework.Dialogs;
+using UniqueID = DradeZa.UniqueID;
 
 namespace Mirilix.Windows.Dialogs.PagesManagement
 {

@@ -20,6 +20,7 @@ using Mirilix.Windows.Dependencies;
 using Mirilix.Windows.DMS;
 using Mirilix.Windows.Support;
 using Mirilix.Framework.Dependencies;
+using AnalyticsCategory = Mirilix.Core.Utilities.Dependencies.AnalyticsCategory;
 
 namespace Mirilix.Windows.Dialogs.PagesManagement
 {

@@ -36,6 +36,8 @@ using Mirilix.Framework.DMS;
 using Mirilix.Framework.Dialogs;
 using Mirilix.Framework.Tabs;
 using Mirilix.Framework.Tabs.PageSet;
+using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
+using DMSCheckInToken = Mirilix.Windows.DMS.DMSCheckInToken;
 
 namespace Mirilix.Windows.Dialogs.PagesManagement
 {

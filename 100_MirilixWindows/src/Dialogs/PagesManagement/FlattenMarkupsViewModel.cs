@@ -28,6 +28,7 @@ using Mirilix.Windows.Dialogs.PagesManagement.Flatten;
 using Mirilix.Windows.View;
 using Mirilix.Types.Core.Enums;
 using Mirilix.Framework.Dialogs;
+using UniqueID = DradeZa.UniqueID;
 
 namespace Mirilix.Windows.Dialogs.PagesManagement
 {

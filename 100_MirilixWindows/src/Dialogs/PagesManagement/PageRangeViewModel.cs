@@ -537,7 +537,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
             // then false.
             if (CurrentDocItem?.Pages.Count == 0)
             {
-                DialogService.ShowAlert(pTitle, CoreLoc.Translated.StrThereAreNoPagesToOperate, AlertButtons.OK, AlertIcons.Error);
+                DialogService.ShowAlert(pTitle, CoreLoc.Translated.StrThereAreNoPagesToOperate, AlertButtons.Ok, AlertIcons.Error);
                 return false;
             }
             return true;

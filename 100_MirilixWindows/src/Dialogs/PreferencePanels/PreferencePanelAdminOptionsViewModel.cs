@@ -5,7 +5,7 @@ using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.Eventing;
 using Mirilix.Core.Utilities.GUI;
 using Mirilix.Core.Utilities.UI;
-using DradeZa.APreferences;
+using static DradeZa.APreferences;
 using DradeZa.Util;
 using Mirilix.Windows.Chromium;
 using Mirilix.Windows.Dialogs.MachineLicense;
@@ -20,6 +20,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Redline.Core;
 using Mirilix.Framework.Support.Preferences;
+using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
 
 namespace Mirilix.Windows.Dialogs.PreferencePanels
 {

@@ -4,7 +4,7 @@ using Mirilix.Core.Localization;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Windows.Dependencies;
 using Mirilix.Windows.Tabs.PageSet;
-using Mirilix.Windows.Tabs.PageSet.PageSetBEXFile;
+using static Mirilix.Framework.Tabs.PageSet.PageSetBEXFile;
 using System.Linq;
 using System.Windows;
 using Mirilix.Framework.Dependencies;
@@ -39,9 +39,9 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
 
     private static readonly IEnumerable<DropDownItem<RevisionFilter>> _revisionFilter = new List<DropDownItem<RevisionFilter>>
     {
-      new DropDownItem<RevisionFilter>(Mirilix.Windows.Tabs.PageSet.PageSetBEXFile.RevisionFilter.Auto, CoreLoc.Translated.StrAuto),
-      new DropDownItem<RevisionFilter>(Mirilix.Windows.Tabs.PageSet.PageSetBEXFile.RevisionFilter.Wildcard, CoreLoc.Translated.StrWildcard),
-      new DropDownItem<RevisionFilter>(Mirilix.Windows.Tabs.PageSet.PageSetBEXFile.RevisionFilter.Off, CoreLoc.Translated.StrOff)
+      new DropDownItem<RevisionFilter>(Mirilix.Framework.Tabs.PageSet.PageSetBEXFile.RevisionFilter.Auto, CoreLoc.Translated.StrAuto),
+      new DropDownItem<RevisionFilter>(Mirilix.Framework.Tabs.PageSet.PageSetBEXFile.RevisionFilter.Wildcard, CoreLoc.Translated.StrWildcard),
+      new DropDownItem<RevisionFilter>(Mirilix.Framework.Tabs.PageSet.PageSetBEXFile.RevisionFilter.Off, CoreLoc.Translated.StrOff)
     };
 
     private static readonly IEnumerable<DropDownItem<AddendumFieldType>> _stackRevisionsBy = new List<DropDownItem<AddendumFieldType>>
@@ -377,15 +377,15 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
     /// </summary>
     private void UpdateAfterRevisionFilterChanged()
     {
-      PreviousRevisionsEnabled = SelectedRevisionFilter.Value != Mirilix.Windows.Tabs.PageSet.PageSetBEXFile.RevisionFilter.Off;
-      WildcardEnabled = SelectedRevisionFilter.Value == Mirilix.Windows.Tabs.PageSet.PageSetBEXFile.RevisionFilter.Wildcard;
-      CurrentRevisionsEnabled = SelectedRevisionFilter.Value != Mirilix.Windows.Tabs.PageSet.PageSetBEXFile.RevisionFilter.Off;
-      CopyMarkupsEnabled = SelectedRevisionFilter.Value != Mirilix.Windows.Tabs.PageSet.PageSetBEXFile.RevisionFilter.Off;
+      PreviousRevisionsEnabled = SelectedRevisionFilter.Value != Mirilix.Framework.Tabs.PageSet.PageSetBEXFile.RevisionFilter.Off;
+      WildcardEnabled = SelectedRevisionFilter.Value == Mirilix.Framework.Tabs.PageSet.PageSetBEXFile.RevisionFilter.Wildcard;
+      CurrentRevisionsEnabled = SelectedRevisionFilter.Value != Mirilix.Framework.Tabs.PageSet.PageSetBEXFile.RevisionFilter.Off;
+      CopyMarkupsEnabled = SelectedRevisionFilter.Value != Mirilix.Framework.Tabs.PageSet.PageSetBEXFile.RevisionFilter.Off;
       // This repeats the rule from UpdateAfterCopyMarkupsChanged because CopyMarkupsEnabled may
       // have just changed here.
       UnflattenMarkupsEnabled = CopyMarkupsEnabled && CopyMarkups;
       FlattenMarkupsEnabled = CopyMarkupsEnabled && CopyMarkups;
-      StampPreviousEnabled = SelectedRevisionFilter.Value != Mirilix.Windows.Tabs.PageSet.PageSetBEXFile.RevisionFilter.Off;
+      StampPreviousEnabled = SelectedRevisionFilter.Value != Mirilix.Framework.Tabs.PageSet.PageSetBEXFile.RevisionFilter.Off;
     }
 
     /// <summary>

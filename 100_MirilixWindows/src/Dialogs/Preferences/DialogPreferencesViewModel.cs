@@ -10,7 +10,7 @@ using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Core.Utilities.Eventing;
 using Mirilix.Core.Utilities.GUI;
 using DradeZa;
-using DradeZa.APreferences;
+using static DradeZa.APreferences;
 using DradeZa.Util;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Revu.ViewModel.Core.EventArgs;
@@ -23,6 +23,7 @@ using Mirilix.Windows.Support;
 using Mirilix.Windows.Tabs.Studio;
 using Redline.Core;
 using Mirilix.Framework.Support.Preferences;
+using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
 
 namespace Mirilix.Windows.Dialogs.Preferences
 {

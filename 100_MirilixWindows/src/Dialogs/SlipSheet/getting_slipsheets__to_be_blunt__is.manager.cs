@@ -22,7 +22,7 @@ using Mirilix.Windows.Tabs;
 using DradeZa;
 using DradeZa.Actions;
 using DradeZa.Annotations;
-using DradeZa.Documents;
+using static DradeZa.Documents;
 using DradeZa.OptionalContent;
 using DradeZa.Outlines;
 using DradeZa.Stamp;
@@ -30,6 +30,7 @@ using DradeZa.Tags;
 using DradeZa.Util;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Framework.Tabs;
+using UniqueID = DradeZa.UniqueID;
 
 namespace Mirilix.Windows.Dialogs.SlipSheet {
 	using Redline = Mirilix.Framework.Redline;

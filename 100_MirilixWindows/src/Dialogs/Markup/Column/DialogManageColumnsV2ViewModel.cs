@@ -31,6 +31,7 @@ namespace Mirilix.Windows.Dialogs.Markup.Column;
 using Redline = Mirilix.Framework.Redline;
 using Mirilix.Framework.Tabs;
 using Mirilix.Framework.Tabs.Markup;
+using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
 public class DialogManageColumnsV2ViewModel : WindowViewModel
 {
     public enum DialogManageColumnsTab

@@ -229,10 +229,10 @@ public class DialogCustomFilterViewModel : WindowViewModel
             {
                 switch (customFilterRuleDateRange.Filter)
                 {
-                    case FilterCondition.DateRangeEnum.IS:
-                    case FilterCondition.DateRangeEnum.IS_NOT:
-                    case FilterCondition.DateRangeEnum.BEFORE:
-                    case FilterCondition.DateRangeEnum.AFTER:
+                    case FilterCondition.DateRangeEnum.DateIs:
+                    case FilterCondition.DateRangeEnum.DateIsNot:
+                    case FilterCondition.DateRangeEnum.BeforeDate:
+                    case FilterCondition.DateRangeEnum.AfterDate:
                         if (item.Date1 != null)
                         {
                             continue;
@@ -244,7 +244,7 @@ public class DialogCustomFilterViewModel : WindowViewModel
             {
                 if (customFilterRule.Type == CustomFilterControl.Text && !customFilterRule.IsEditable)
                 {
-                    if ((customFilterRule.Filter != MarkupFilterTestEnum.EQUALS && customFilterRule.Filter != MarkupFilterTestEnum.NOT_EQUALS) || item.SelectedFilterValue != null)
+                    if ((customFilterRule.Filter != MarkupFilterTestEnum.Equals && customFilterRule.Filter != MarkupFilterTestEnum.NotEquals) || item.SelectedFilterValue != null)
                     {
                         continue;
                     }
@@ -254,10 +254,10 @@ public class DialogCustomFilterViewModel : WindowViewModel
                 {
                     switch (customFilterRule.Filter)
                     {
-                        case MarkupFilterTestEnum.GREAT_THAN:
-                        case MarkupFilterTestEnum.GREAT_THAN_EQUALS:
-                        case MarkupFilterTestEnum.LESS_THAN:
-                        case MarkupFilterTestEnum.LESS_THAN_EQUALS:
+                        case MarkupFilterTestEnum.GreaterThan:
+                        case MarkupFilterTestEnum.GreaterThanOrEqual:
+                        case MarkupFilterTestEnum.LessThan:
+                        case MarkupFilterTestEnum.LessThanOrEqual:
                             if (!(string.IsNullOrEmpty(item.InputValue) || !float.TryParse(item.InputValue, out var _)))
                             {
                                 continue;
@@ -303,7 +303,7 @@ public class DialogCustomFilterViewModel : WindowViewModel
         {
             // EQUALS and NOT_EQUALS always use the value path below, even for numeric columns,
             // because their rules pick from existing values rather than typed input.
-            bool flag = customFilterRule.Filter != MarkupFilterTestEnum.EQUALS && customFilterRule.Filter != MarkupFilterTestEnum.NOT_EQUALS;
+            bool flag = customFilterRule.Filter != MarkupFilterTestEnum.Equals && customFilterRule.Filter != MarkupFilterTestEnum.NotEquals;
             if (flag && customFilterRule.Type == CustomFilterControl.Number)
             {
                 float pValue = float.Parse(pCondition.InputValue);
@@ -361,13 +361,13 @@ public class DialogCustomFilterViewModel : WindowViewModel
         // through its DateRangeEnum case.
         return customFilterRuleDateRange.Filter switch
         {
-            FilterCondition.DateRangeEnum.IS => new FilterCondition(MarkupFilterTestEnum.EQUALS, pCondition.Date1!.Value),
-            FilterCondition.DateRangeEnum.IS_NOT => new FilterCondition(MarkupFilterTestEnum.NOT_EQUALS, pCondition.Date1!.Value),
-            FilterCondition.DateRangeEnum.BEFORE => new FilterCondition(MarkupFilterTestEnum.LESS_THAN_EQUALS, pCondition.Date1!.Value),
-            FilterCondition.DateRangeEnum.AFTER => new FilterCondition(MarkupFilterTestEnum.GREAT_THAN_EQUALS, pCondition.Date1!.Value),
-            FilterCondition.DateRangeEnum.BLANK => new FilterCondition(MarkupFilterTestEnum.EQUALS, DateTime.MinValue),
-            FilterCondition.DateRangeEnum.EXISTS => new FilterCondition(MarkupFilterTestEnum.GREAT_THAN, DateTime.MinValue),
-            _ => new FilterCondition(MarkupFilterTestEnum.GREAT_THAN_EQUALS, customFilterRuleDateRange.Filter),
+            FilterCondition.DateRangeEnum.DateIs => new FilterCondition(MarkupFilterTestEnum.Equals, pCondition.Date1!.Value),
+            FilterCondition.DateRangeEnum.DateIsNot => new FilterCondition(MarkupFilterTestEnum.NotEquals, pCondition.Date1!.Value),
+            FilterCondition.DateRangeEnum.BeforeDate => new FilterCondition(MarkupFilterTestEnum.LessThanOrEqual, pCondition.Date1!.Value),
+            FilterCondition.DateRangeEnum.AfterDate => new FilterCondition(MarkupFilterTestEnum.GreaterThanOrEqual, pCondition.Date1!.Value),
+            FilterCondition.DateRangeEnum.BLANK => new FilterCondition(MarkupFilterTestEnum.Equals, DateTime.MinValue),
+            FilterCondition.DateRangeEnum.HasDate => new FilterCondition(MarkupFilterTestEnum.GreaterThan, DateTime.MinValue),
+            _ => new FilterCondition(MarkupFilterTestEnum.GreaterThanOrEqual, customFilterRuleDateRange.Filter),
         };
     }
     /// <summary>
@@ -459,18 +459,18 @@ public class DialogCustomFilterViewModel : WindowViewModel
         TitleRule = CoreLoc.Translated.StrChooseAFilteringRule;
         TitleValue = CoreLoc.Translated.StrChooseAFilteringValue;
         List<ICustomFilterRule> list = new List<ICustomFilterRule>();
-        list.Add(new CustomFilterRule(MarkupFilterTestEnum.EQUALS, pIsEditable, CoreLoc.Translated.StrFilterEquals, CustomFilterControl.Text));
-        list.Add(new CustomFilterRule(MarkupFilterTestEnum.NOT_EQUALS, pIsEditable, CoreLoc.Translated.StrFilterNotEquals, CustomFilterControl.Text));
+        list.Add(new CustomFilterRule(MarkupFilterTestEnum.Equals, pIsEditable, CoreLoc.Translated.StrFilterEquals, CustomFilterControl.Text));
+        list.Add(new CustomFilterRule(MarkupFilterTestEnum.NotEquals, pIsEditable, CoreLoc.Translated.StrFilterNotEquals, CustomFilterControl.Text));
         // Only editable text rules get the substring tests and an empty default value.
         if (pIsEditable)
         {
             DefaultValue = string.Empty;
-            list.Add(new CustomFilterRule(MarkupFilterTestEnum.CONTAINS, isEditable: true, CoreLoc.Translated.StrFilterContains, CustomFilterControl.Text));
-            list.Add(new CustomFilterRule(MarkupFilterTestEnum.NOT_CONTAINS, isEditable: true, CoreLoc.Translated.StrFilterNotContains, CustomFilterControl.Text));
-            list.Add(new CustomFilterRule(MarkupFilterTestEnum.BEGINS_WITH, isEditable: true, CoreLoc.Translated.StrFilterBeginsWith, CustomFilterControl.Text));
-            list.Add(new CustomFilterRule(MarkupFilterTestEnum.NOT_BEGIN_WITH, isEditable: true, CoreLoc.Translated.StrFilterNotBeginsWith, CustomFilterControl.Text));
-            list.Add(new CustomFilterRule(MarkupFilterTestEnum.ENDS_WITH, isEditable: true, CoreLoc.Translated.StrFilterEndsWith, CustomFilterControl.Text));
-            list.Add(new CustomFilterRule(MarkupFilterTestEnum.NOT_END_WITH, isEditable: true, CoreLoc.Translated.StrFilterNotEndsWith, CustomFilterControl.Text));
+            list.Add(new CustomFilterRule(MarkupFilterTestEnum.Contains, isEditable: true, CoreLoc.Translated.StrFilterContains, CustomFilterControl.Text));
+            list.Add(new CustomFilterRule(MarkupFilterTestEnum.NotContains, isEditable: true, CoreLoc.Translated.StrFilterNotContains, CustomFilterControl.Text));
+            list.Add(new CustomFilterRule(MarkupFilterTestEnum.BeginsWith, isEditable: true, CoreLoc.Translated.StrFilterBeginsWith, CustomFilterControl.Text));
+            list.Add(new CustomFilterRule(MarkupFilterTestEnum.NotBeginsWith, isEditable: true, CoreLoc.Translated.StrFilterNotBeginsWith, CustomFilterControl.Text));
+            list.Add(new CustomFilterRule(MarkupFilterTestEnum.EndsWith, isEditable: true, CoreLoc.Translated.StrFilterEndsWith, CustomFilterControl.Text));
+            list.Add(new CustomFilterRule(MarkupFilterTestEnum.NotEndsWith, isEditable: true, CoreLoc.Translated.StrFilterNotEndsWith, CustomFilterControl.Text));
         }
         return list;
     }
@@ -486,12 +486,12 @@ public class DialogCustomFilterViewModel : WindowViewModel
         DefaultPrecision = new PrecisionDecimal(4);
         List<ICustomFilterRule> result = new List<ICustomFilterRule>
         {
-            new CustomFilterRule(MarkupFilterTestEnum.EQUALS, isEditable: false, CoreLoc.Translated.StrFilterEquals, CustomFilterControl.Text),
-            new CustomFilterRule(MarkupFilterTestEnum.NOT_EQUALS, isEditable: false, CoreLoc.Translated.StrFilterNotEquals, CustomFilterControl.Text),
-            new CustomFilterRule(MarkupFilterTestEnum.GREAT_THAN, isEditable: true, CoreLoc.Translated.StrFilterGreaterThan, pType),
-            new CustomFilterRule(MarkupFilterTestEnum.GREAT_THAN_EQUALS, isEditable: true, CoreLoc.Translated.StrFilterGreaterThanOrEqual, pType),
-            new CustomFilterRule(MarkupFilterTestEnum.LESS_THAN, isEditable: true, CoreLoc.Translated.StrFilterLessThan, pType),
-            new CustomFilterRule(MarkupFilterTestEnum.LESS_THAN_EQUALS, isEditable: true, CoreLoc.Translated.StrFilterLessThanOrEqual, pType)
+            new CustomFilterRule(MarkupFilterTestEnum.Equals, isEditable: false, CoreLoc.Translated.StrFilterEquals, CustomFilterControl.Text),
+            new CustomFilterRule(MarkupFilterTestEnum.NotEquals, isEditable: false, CoreLoc.Translated.StrFilterNotEquals, CustomFilterControl.Text),
+            new CustomFilterRule(MarkupFilterTestEnum.GreaterThan, isEditable: true, CoreLoc.Translated.StrFilterGreaterThan, pType),
+            new CustomFilterRule(MarkupFilterTestEnum.GreaterThanOrEqual, isEditable: true, CoreLoc.Translated.StrFilterGreaterThanOrEqual, pType),
+            new CustomFilterRule(MarkupFilterTestEnum.LessThan, isEditable: true, CoreLoc.Translated.StrFilterLessThan, pType),
+            new CustomFilterRule(MarkupFilterTestEnum.LessThanOrEqual, isEditable: true, CoreLoc.Translated.StrFilterLessThanOrEqual, pType)
         };
         return result;
     }
@@ -504,17 +504,17 @@ public class DialogCustomFilterViewModel : WindowViewModel
         if (_columnKey == "UserDate")
         {
             list.Add(new CustomFilterRuleDateRange(FilterCondition.DateRangeEnum.BLANK, CoreLoc.Translated.FilterBlank, CustomFilterControl.Empty));
-            list.Add(new CustomFilterRuleDateRange(FilterCondition.DateRangeEnum.EXISTS, CoreLoc.Translated.FilterHasDate, CustomFilterControl.Empty));
+            list.Add(new CustomFilterRuleDateRange(FilterCondition.DateRangeEnum.HasDate, CoreLoc.Translated.FilterHasDate, CustomFilterControl.Empty));
         }
-        list.Add(new CustomFilterRuleDateRange(FilterCondition.DateRangeEnum.TODAY, CoreLoc.Translated.StrToday, CustomFilterControl.Empty));
-        list.Add(new CustomFilterRuleDateRange(FilterCondition.DateRangeEnum.PAST_2_DAYS, string.Format(CoreLoc.Translated.StrPastXDays, 2), CustomFilterControl.Empty));
-        list.Add(new CustomFilterRuleDateRange(FilterCondition.DateRangeEnum.PAST_7_DAYS, string.Format(CoreLoc.Translated.StrPastXDays, 7), CustomFilterControl.Empty));
-        list.Add(new CustomFilterRuleDateRange(FilterCondition.DateRangeEnum.PAST_14_DAYS, string.Format(CoreLoc.Translated.StrPastXDays, 14), CustomFilterControl.Empty));
-        list.Add(new CustomFilterRuleDateRange(FilterCondition.DateRangeEnum.PAST_30_DAYS, string.Format(CoreLoc.Translated.StrPastXDays, 30), CustomFilterControl.Empty));
-        list.Add(new CustomFilterRuleDateRange(FilterCondition.DateRangeEnum.IS, CoreLoc.Translated.StrFilterDateIs, CustomFilterControl.DateTime));
-        list.Add(new CustomFilterRuleDateRange(FilterCondition.DateRangeEnum.IS_NOT, CoreLoc.Translated.StrFilterDateIsNot, CustomFilterControl.DateTime));
-        list.Add(new CustomFilterRuleDateRange(FilterCondition.DateRangeEnum.BEFORE, CoreLoc.Translated.StrFilterDateBefore, CustomFilterControl.DateTime));
-        list.Add(new CustomFilterRuleDateRange(FilterCondition.DateRangeEnum.AFTER, CoreLoc.Translated.StrFilterDateAfter, CustomFilterControl.DateTime));
+        list.Add(new CustomFilterRuleDateRange(FilterCondition.DateRangeEnum.Today, CoreLoc.Translated.StrToday, CustomFilterControl.Empty));
+        list.Add(new CustomFilterRuleDateRange(FilterCondition.DateRangeEnum.Past2Days, string.Format(CoreLoc.Translated.StrPastXDays, 2), CustomFilterControl.Empty));
+        list.Add(new CustomFilterRuleDateRange(FilterCondition.DateRangeEnum.Past7Days, string.Format(CoreLoc.Translated.StrPastXDays, 7), CustomFilterControl.Empty));
+        list.Add(new CustomFilterRuleDateRange(FilterCondition.DateRangeEnum.Past14Days, string.Format(CoreLoc.Translated.StrPastXDays, 14), CustomFilterControl.Empty));
+        list.Add(new CustomFilterRuleDateRange(FilterCondition.DateRangeEnum.Past30Days, string.Format(CoreLoc.Translated.StrPastXDays, 30), CustomFilterControl.Empty));
+        list.Add(new CustomFilterRuleDateRange(FilterCondition.DateRangeEnum.DateIs, CoreLoc.Translated.StrFilterDateIs, CustomFilterControl.DateTime));
+        list.Add(new CustomFilterRuleDateRange(FilterCondition.DateRangeEnum.DateIsNot, CoreLoc.Translated.StrFilterDateIsNot, CustomFilterControl.DateTime));
+        list.Add(new CustomFilterRuleDateRange(FilterCondition.DateRangeEnum.BeforeDate, CoreLoc.Translated.StrFilterDateBefore, CustomFilterControl.DateTime));
+        list.Add(new CustomFilterRuleDateRange(FilterCondition.DateRangeEnum.AfterDate, CoreLoc.Translated.StrFilterDateAfter, CustomFilterControl.DateTime));
         return list;
     }
     private ObservableCollection<CustomFilterCondition> CreateItems()
@@ -581,27 +581,27 @@ public class DialogCustomFilterViewModel : WindowViewModel
                             // DateTime case, or it would load as an IS/AFTER date.
                             if (filterCondition.Value is DateTime dateTime && dateTime == DateTime.MinValue)
                             {
-                                customFilterCondition.SelectRule((filterCondition.Test == MarkupFilterTestEnum.GREAT_THAN) ? FilterCondition.DateRangeEnum.EXISTS : FilterCondition.DateRangeEnum.BLANK);
+                                customFilterCondition.SelectRule((filterCondition.Test == MarkupFilterTestEnum.GreaterThan) ? FilterCondition.DateRangeEnum.HasDate : FilterCondition.DateRangeEnum.BLANK);
                                 break;
                             }
                             if (filterCondition.Value is DateTime date)
                             {
                                 switch (filterCondition.Test)
                                 {
-                                    case MarkupFilterTestEnum.EQUALS:
-                                        customFilterCondition.SelectRule(FilterCondition.DateRangeEnum.IS);
+                                    case MarkupFilterTestEnum.Equals:
+                                        customFilterCondition.SelectRule(FilterCondition.DateRangeEnum.DateIs);
                                         customFilterCondition.Date1 = date;
                                         break;
-                                    case MarkupFilterTestEnum.NOT_EQUALS:
-                                        customFilterCondition.SelectRule(FilterCondition.DateRangeEnum.IS_NOT);
+                                    case MarkupFilterTestEnum.NotEquals:
+                                        customFilterCondition.SelectRule(FilterCondition.DateRangeEnum.DateIsNot);
                                         customFilterCondition.Date1 = date;
                                         break;
-                                    case MarkupFilterTestEnum.GREAT_THAN_EQUALS:
-                                        customFilterCondition.SelectRule(FilterCondition.DateRangeEnum.AFTER);
+                                    case MarkupFilterTestEnum.GreaterThanOrEqual:
+                                        customFilterCondition.SelectRule(FilterCondition.DateRangeEnum.AfterDate);
                                         customFilterCondition.Date1 = date;
                                         break;
-                                    case MarkupFilterTestEnum.LESS_THAN_EQUALS:
-                                        customFilterCondition.SelectRule(FilterCondition.DateRangeEnum.BEFORE);
+                                    case MarkupFilterTestEnum.LessThanOrEqual:
+                                        customFilterCondition.SelectRule(FilterCondition.DateRangeEnum.BeforeDate);
                                         customFilterCondition.Date1 = date;
                                         break;
                                     // A date test other than these four has no matching rule.
