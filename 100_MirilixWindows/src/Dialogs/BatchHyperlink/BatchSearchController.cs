@@ -39,6 +39,7 @@ using Mirilix.Framework.Tabs.PageSet;
 using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;
 using DMSCheckInToken = Mirilix.Windows.DMS.DMSCheckInToken;
 using DMSManager = Mirilix.Windows.DMS.DMSManager;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace Mirilix.Windows.Dialogs.BatchHyperlink
 {
@@ -102,7 +103,7 @@ namespace Mirilix.Windows.Dialogs.BatchHyperlink
         /// <summary>
         /// The page the sample text is on.
         /// </summary>
-        public PDF.Page AutomarkPage { get; private set; }
+        public DradeZa.Page AutomarkPage { get; private set; }
 
         /// <summary>
         /// All the documents that have been opened to search.
@@ -258,7 +259,7 @@ namespace Mirilix.Windows.Dialogs.BatchHyperlink
                 return false;
             }
 
-            var setTab = Redline.Core.DockTabLookup["Sets"] as Mirilix.Windows.Tabs.DockTabPageSet;
+            var setTab = Redline.Core.DockTabLookup["Sets"] as Mirilix.Framework.Tabs.DockTabPageSet;
             if (setTab == null)
             {
                 return false;
@@ -1264,7 +1265,7 @@ namespace Mirilix.Windows.Dialogs.BatchHyperlink
                             var (result,rect, _, _,didQuads,_) = annotationSet;
                             var pagNum = result.Page;
                             pagNum.Annotations.Load();
-                            var square = pagNum.Annotations.Add(PDF.Annotations.AnnotationTypeEnu.Square) as AnnotationSquare;
+                            var square = pagNum.Annotations.Add(DradeZa.Annotations.AnnotationTypeEnu.Square) as AnnotationSquare;
                             var defaultMarkup =
                                 Revu.Application.DefaultsManager.GetDefaultAnnotation(
                                     "AddInkHighlight") as AnnotationMarkup;
@@ -1305,7 +1306,7 @@ namespace Mirilix.Windows.Dialogs.BatchHyperlink
                         var defaultHyperlinkAnnotation =
                                 Revu.Application.DefaultsManager.GetDefaultAnnotation(
                                     "AddLink") as AnnotationHyperlink;
-                        var hyperlink = pagNum.Annotations.Add(PDF.Annotations.AnnotationTypeEnu.Link, defaultHyperlinkAnnotation) as AnnotationHyperlink;
+                        var hyperlink = pagNum.Annotations.Add(DradeZa.Annotations.AnnotationTypeEnu.Link, defaultHyperlinkAnnotation) as AnnotationHyperlink;
                         // Without a stored default link style, the new link gets a zero border so
                         // it is invisible unless highlighting sets a style below.
                         if (defaultHyperlinkAnnotation == null)

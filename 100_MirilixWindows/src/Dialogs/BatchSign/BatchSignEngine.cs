@@ -47,6 +47,7 @@ using DradeZa.Fonts.RichText.Elements;
 using BBSize = Mirilix.Core.Graphics.BBSize;
 using FontRichText = DradeZa.Fonts.RichText.PDFRichText;
 using Mirilix.Framework.Dialogs;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace Mirilix.Windows.Dialogs.BatchSign
 {

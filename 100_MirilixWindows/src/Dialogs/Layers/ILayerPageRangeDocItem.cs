@@ -2,6 +2,7 @@ using Mirilix.Core.Graphics;
 using Mirilix.Core.Utilities;
 using DradeZa;
 using Mirilix.Windows.Dialogs.PagesManagement.InsertFiles;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace Mirilix.Windows.Dialogs.Layers
 {

@@ -46,8 +46,8 @@ namespace Mirilix.Windows.Dialogs.Layers
         private AlignmentEnum alignmentType = AlignmentEnum.Page;
         private PickPointsInteractionEnum pickPointsInteraction = PickPointsInteractionEnum.None;
         private LayerEditViewModel layerEditVM = null;
-        private List<PDF.Document> setDocuments = null;
-        private PDF.Documents documents = null;
+        private List<DradeZa.Document> setDocuments = null;
+        private DradeZa.Documents documents = null;
         private readonly IShowMessage messageManager;
         private readonly IWinDMSManager dmsManager;
         private WarningMessage warningMessage;
@@ -60,7 +60,7 @@ namespace Mirilix.Windows.Dialogs.Layers
         private LayersPreviewRenderService layersPreviewRenderService;
         private bool processingOverlay = false;
 
-        public static void Show(PDF.Document pDocument, PDF.Page pPage, List<int> pSelectedPages, LayerTypeEnum pDialogOverlayType, out List<OCGroup> pOCGroupsList, IShowMessage messageManager, IWinDMSManager dmsManager, List<PDF.Document> pDocuments = null, List<PDF.Page> pPages = null, List<string> pLayerNames = null)
+        public static void Show(DradeZa.Document pDocument, DradeZa.Page pPage, List<int> pSelectedPages, LayerTypeEnum pDialogOverlayType, out List<OCGroup> pOCGroupsList, IShowMessage messageManager, IWinDMSManager dmsManager, List<DradeZa.Document> pDocuments = null, List<DradeZa.Page> pPages = null, List<string> pLayerNames = null)
         {
             pOCGroupsList = null;
             // The view model outlives each modal showing, so layers, alignment and warnings
@@ -126,7 +126,7 @@ namespace Mirilix.Windows.Dialogs.Layers
         /// at the end relies on the scale fields being at 1 so that its first call does not distort
         /// the preview size.
         /// </summary>
-        public LayersAddViewModel(PDF.Document pDocument, PDF.Page pPage, List<int> pSelectedPages, LayerTypeEnum pOverlayType, IShowMessage messageManager, IWinDMSManager dmsManager, List<PDF.Document> pDocuments = null, List<PDF.Page> pPages = null, List<string> pLayerNames = null) : base(900, 900, .6, Revu.Application.ApplicationHandle)
+        public LayersAddViewModel(DradeZa.Document pDocument, DradeZa.Page pPage, List<int> pSelectedPages, LayerTypeEnum pOverlayType, IShowMessage messageManager, IWinDMSManager dmsManager, List<DradeZa.Document> pDocuments = null, List<DradeZa.Page> pPages = null, List<string> pLayerNames = null) : base(900, 900, .6, Revu.Application.ApplicationHandle)
         {
             // The warning object calls SetWarningMessage with no arguments, which clears the
             // warning and re-evaluates whether OK can execute.
@@ -356,7 +356,7 @@ namespace Mirilix.Windows.Dialogs.Layers
                     var FileName = pLayer.FileName;
                     var ShortFileName = pLayer.ShortFileName;
                     documents.Close(pLayer.Document, false, false, false);
-                    PDF.Documents.DocumentOpenResultEnu result;
+                    DradeZa.Documents.DocumentOpenResultEnu result;
                     var newDoc = Redline.Core.Documents.Open(FileName, false, out result, false, admsDocItem);
                     // ReplaceDocument receives newDoc even when the open result was not success;
                     // its return value alone decides the outcome.
@@ -886,7 +886,7 @@ namespace Mirilix.Windows.Dialogs.Layers
                 return -1;
             }
         }
-        public PDF.Page ActivePage
+        public DradeZa.Page ActivePage
         {
             get
             {
@@ -1151,7 +1151,7 @@ namespace Mirilix.Windows.Dialogs.Layers
         /// restarts after any clash, because a renamed candidate can collide with an entry already
         /// checked; layers of the same document may share a name.
         /// </summary>
-        internal string GetUniqueLayerName(PDF.Document pDocument)
+        internal string GetUniqueLayerName(DradeZa.Document pDocument)
         {
             var i = 0;
             var baseName = pDocument.TitleBuilder.BuildShortFileNameWithoutExtension();
@@ -1348,7 +1348,7 @@ namespace Mirilix.Windows.Dialogs.Layers
         /// A document that is rejected is skipped while its index still advances, so the parallel
         /// lists stay aligned.
         /// </summary>
-        private void AddDocumentsAndPages(List<PDF.Document> pDocuments, List<PDF.Page> pPages, List<int> pSelectedPages, List<string> pLayerNames)
+        private void AddDocumentsAndPages(List<DradeZa.Document> pDocuments, List<DradeZa.Page> pPages, List<int> pSelectedPages, List<string> pLayerNames)
         {
             if (documents == null)
                 InitializeDocuments();
@@ -1389,7 +1389,7 @@ namespace Mirilix.Windows.Dialogs.Layers
         {
             // A private collection holds documents opened only for this dialog, so they do not
             // appear as open tabs.
-            documents = new PDF.Documents(null);
+            documents = new DradeZa.Documents(null);
             documents.OnShouldClearSignatures += Documents_OnShouldClearSignatures;
             documents.OnPromptPassword += Revu.Application.DocumentsOnPromptPassword;
         }
@@ -1419,8 +1419,8 @@ namespace Mirilix.Windows.Dialogs.Layers
 
         private void AddFiles()
         {
-            PDF.Document doc = null;
-            List<PDF.Document> documents = new List<PDF.Document>();
+            DradeZa.Document doc = null;
+            List<DradeZa.Document> documents = new List<DradeZa.Document>();
             BrowseDocument(doc, documents, true);
             if (documents.Count > 0)
             {
@@ -1459,7 +1459,7 @@ namespace Mirilix.Windows.Dialogs.Layers
         /// starts in the given document's folder, else the last layer's, else the target's, else
         /// the preferred folder when it is not a DMS path.
         /// </summary>
-        internal bool BrowseDocument(PDF.Document pDocument, List<PDF.Document> pDocuments, bool pAllowMultiselect)
+        internal bool BrowseDocument(DradeZa.Document pDocument, List<DradeZa.Document> pDocuments, bool pAllowMultiselect)
         {
             List<ADMSDocument> admsDocs = null;
             WF.DialogResult dialogResult = dmsManager.OpenFilesDialog(APreferences.Keg.InitialOpenDirectory, true, pAllowMultiselect, false, false, DMSFileFilterType.PDF, out admsDocs);
@@ -1562,7 +1562,7 @@ namespace Mirilix.Windows.Dialogs.Layers
         /// recorded as a set document; otherwise the private collection is searched and then opened
         /// through the DMS manager.
         /// </summary>
-        private PDF.Document GetDocument(string pFilename)
+        private DradeZa.Document GetDocument(string pFilename)
         {
             var document = Redline.Core.Documents.GetActiveAndInactiveDocument(pFilename);
             if (documents == null)
@@ -1572,7 +1572,7 @@ namespace Mirilix.Windows.Dialogs.Layers
                 document = documents.GetActiveAndInactiveDocument(pFilename);
                 if (document == null)
                 {
-                    PDF.Documents.DocumentOpenResultEnu result;
+                    DradeZa.Documents.DocumentOpenResultEnu result;
                     document = dmsManager.Open(pFilename, false, false, out result, documents);
                 }
             }
@@ -1583,11 +1583,11 @@ namespace Mirilix.Windows.Dialogs.Layers
             return document;
         }
 
-        private PDF.Document GetDocument(ADMSDocument pADMSDocument)
+        private DradeZa.Document GetDocument(ADMSDocument pADMSDocument)
         {
             try
             {
-                PDF.Documents.DocumentOpenResultEnu result;
+                DradeZa.Documents.DocumentOpenResultEnu result;
                 // ADMS documents are looked up by their remote path but opened from their local
                 // file; a failed open returns null.
                 var document = Redline.Core.Documents.GetActiveAndInactiveDocument(pADMSDocument.RemoteFilePath);
@@ -1596,7 +1596,7 @@ namespace Mirilix.Windows.Dialogs.Layers
                 if (document == null)
                 {
                     document = documents.Open(pADMSDocument.LocalFileName, false, out result, false, pADMSDocument);
-                    if (result != PDF.Documents.DocumentOpenResultEnu.Success)
+                    if (result != DradeZa.Documents.DocumentOpenResultEnu.Success)
                     {
                         return null;
                     }
@@ -1621,7 +1621,7 @@ namespace Mirilix.Windows.Dialogs.Layers
         /// Only documents held by the Sets tab are tracked, so they can be activated rather than
         /// reopened later.
         /// </summary>
-        private void UpdateSetDocuments(PDF.Document pDocument)
+        private void UpdateSetDocuments(DradeZa.Document pDocument)
         {
             if (!SetContainsInactiveDocument(pDocument))
             {
@@ -1629,7 +1629,7 @@ namespace Mirilix.Windows.Dialogs.Layers
             }
             if (setDocuments == null)
             {
-                setDocuments = new List<PDF.Document>();
+                setDocuments = new List<DradeZa.Document>();
             }
             if (!setDocuments.Contains(pDocument))
             {
@@ -1637,10 +1637,10 @@ namespace Mirilix.Windows.Dialogs.Layers
             }
         }
 
-        private bool SetContainsInactiveDocument(PDF.Document pDocument)
+        private bool SetContainsInactiveDocument(DradeZa.Document pDocument)
         {
             bool contains = false;
-            var dock = Redline.Core.DockTabLookup["Sets"] as Windows.Tabs.DockTabPageSet;
+            var dock = Redline.Core.DockTabLookup["Sets"] as Mirilix.Framework.Tabs.DockTabPageSet;
             if (dock != null && dock.PageSetBEXFile != null)
             {
                 contains = dock.PageSetBEXFile.ContainsDocument(pDocument);
@@ -1815,7 +1815,7 @@ namespace Mirilix.Windows.Dialogs.Layers
             return list;
         }
 
-        private bool CheckInList(PDF.Document pDocument)
+        private bool CheckInList(DradeZa.Document pDocument)
         {
             if (pDocument != null)
             {

@@ -20,6 +20,7 @@ using DradeZa.PDFGraphics.Rendering.Tags;
 using DradeZa.PDFTypes;
 using Mirilix.Windows.Dialogs.PagesManagement.InsertFiles;
 using DrawParams = DradeZa.PDFGraphics.DrawParams;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace Mirilix.Windows.Dialogs.Layers
 {

@@ -26,6 +26,7 @@ using Mirilix.Windows.Dialogs.PagesManagement.InsertFiles;
 using Mirilix.Windows.Dialogs.PagesManagement;
 using Mirilix.Core.Localization;
 using UniqueID = DradeZa.UniqueID;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace Mirilix.Windows.Dialogs.Layers
 {

@@ -32,6 +32,8 @@ using Redline.Core.GUI;
 
 namespace Mirilix.Windows.Dialogs.PagesManagement
 {
+    using Redline = Mirilix.Framework.Redline;
+
     /// <summary>
     /// Dialog model for stamping the chosen pages of one or more documents with a stamp file from
     /// the watched stamp folder. It keeps position, rotation, scale, opacity, blend mode, anchor
@@ -525,9 +527,9 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
         /// </summary>
         private void RefreshStampFolder()
         {
-            if (Core.GetInvoker().InvokeRequired)
+            if (Redline.Core.GetInvoker().InvokeRequired)
             {
-                Core.GetInvoker().BeginInvoke(new StampCollectionChangeHandler(this.RefreshStampFolder));
+                Redline.Core.GetInvoker().BeginInvoke(new StampCollectionChangeHandler(this.RefreshStampFolder));
             }
             else
             {
@@ -813,9 +815,9 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
                 // http://stackoverflow.com/questions/19723050/observablecollection-irritating-wpf-thread-model-changed
                 var pFileName = SelectedStamp == e.OldName ? System.IO.Path.GetFileName(e.FullPath) : SelectedStamp;
                 _loading = true;
-                if (Core.GetInvoker().InvokeRequired)
+                if (Redline.Core.GetInvoker().InvokeRequired)
                 {
-                    Core.GetInvoker().BeginInvoke(new AdjustStampListThreadSafe(this.FileRenameHelper), pFileName);
+                    Redline.Core.GetInvoker().BeginInvoke(new AdjustStampListThreadSafe(this.FileRenameHelper), pFileName);
                 }
                 else
                 {
@@ -840,9 +842,9 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
         /// </summary>
         private void FileRenameHelper(string pFileName)
         {
-            if (Core.GetInvoker().InvokeRequired)
+            if (Redline.Core.GetInvoker().InvokeRequired)
             {
-                Core.GetInvoker().BeginInvoke(new AdjustStampListThreadSafe(this.FileRenameHelper), pFileName);
+                Redline.Core.GetInvoker().BeginInvoke(new AdjustStampListThreadSafe(this.FileRenameHelper), pFileName);
             }
             else
             {
@@ -886,11 +888,11 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
 
         private void AdjustStampList(string pFileName)
         {
-            if (Core.GetInvoker().InvokeRequired)
+            if (Redline.Core.GetInvoker().InvokeRequired)
             {
                 // Notifications come back on a worker thread which messes with the UI referencing the observablecollection.
                 // http://stackoverflow.com/questions/19723050/observablecollection-irritating-wpf-thread-model-changed
-                Core.GetInvoker().BeginInvoke(new AdjustStampListThreadSafe(AdjustStampList), pFileName);
+                Redline.Core.GetInvoker().BeginInvoke(new AdjustStampListThreadSafe(AdjustStampList), pFileName);
             }
             else
             {
@@ -927,11 +929,11 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
         /// </summary>
         private void RemoveStamp(string pFileName)
         {
-            if (Core.GetInvoker().InvokeRequired)
+            if (Redline.Core.GetInvoker().InvokeRequired)
             {
                 // Notifications come back on a worker thread which messes with the UI referencing the observablecollection.
                 // http://stackoverflow.com/questions/19723050/observablecollection-irritating-wpf-thread-model-changed
-                Core.GetInvoker().BeginInvoke(new AdjustStampListThreadSafe(RemoveStamp), pFileName);
+                Redline.Core.GetInvoker().BeginInvoke(new AdjustStampListThreadSafe(RemoveStamp), pFileName);
             }
             else
             {
@@ -1029,7 +1031,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
             var lDocsAffected = FileSelectorViewModel.DocItems.Select(prdi => prdi.Document);
             ((IRefreshView)Core).DoViewRefresh(lDocsAffected);
             // Update the Redline markup list
-            Core.GetInvoker().Invoke(new Handler(RebuildMarkupList));
+            Redline.Core.GetInvoker().Invoke(new Handler(RebuildMarkupList));
         }
 
         /// <summary>
@@ -1040,7 +1042,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
             DocumentContext lpContext = Core.ActiveDocumentContext;
             if (lpContext != null)
             {
-                (Core.DockTabLookup["Markups"] as Mirilix.Windows.Tabs.DockTabMarkup)?.RebuildMarkupList(lpContext);
+                (Core.DockTabLookup["Markups"] as Mirilix.Framework.Tabs.DockTabMarkup)?.RebuildMarkupList(lpContext);
             }
         }
         #endregion

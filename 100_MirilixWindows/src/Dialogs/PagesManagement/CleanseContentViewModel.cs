@@ -281,7 +281,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
 		/// <summary>
 		/// Progress report of the cleanse operation
 		/// </summary>
-		private void Documents_OnProgressDoc(PDF.Document pDocument, float pProgress, int pProgressID)
+		private void Documents_OnProgressDoc(DradeZa.Document pDocument, float pProgress, int pProgressID)
 		{
 			// Only progress reported for the cleanse operation is shown.
 			if (pProgressID == CLEANSE_ID)
@@ -297,7 +297,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
 
 		private void ProcessCleansePages( DialogProgressViewModel pDialogProgress)
 		{
-			DocumentProcessReport report = new DocumentProcessReport(Path.Combine(Dependencies.UtilitiesFactory.Worker.LogFolder, "Repair PDF Report.log"));
+			DocumentProcessReport report = new DocumentProcessReport(Path.Combine(Mirilix.Core.Utilities.Dependencies.UtilitiesFactory.Worker.LogFolder, "Repair PDF Report.log"));
 			report.StartReport(CoreLoc.Translated.StrCleansePages, CoreLoc.Translated.StrRepairPDFReportDescription);
 
 			try
@@ -311,7 +311,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
 					// current document. They still count in the progress denominator.
 					if (docItem.Pages.Count == 0) { continue; }
 
-					PDF.Document doc = docItem.Document;
+					DradeZa.Document doc = docItem.Document;
 					PDFUtil.Report.SetActiveDoc(doc);
 
 					List<int> selectedPages = docItem.Pages;
@@ -383,7 +383,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
 	{
 		public CleanseContentFileValidator(BatchOperationEnu pOperation): base(pOperation) { }
 
-		protected override bool CheckFeatureSecurity(PDF.Document pDoc)
+		protected override bool CheckFeatureSecurity(DradeZa.Document pDoc)
 		{
 			//If in readonly mode don't allow them to edit
 			return !pDoc.DocSecurityFlags.CanEdit;

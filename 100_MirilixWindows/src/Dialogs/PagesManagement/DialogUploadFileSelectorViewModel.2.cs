@@ -183,7 +183,7 @@ namespace Mirilix.Windows.Dialogs.PagesManagement
             if (Redline.Core == null || Redline.Core.DockTabLookup == null || Redline.Core.DockTabLookup.IsLoaded("Sets") == false)
                 return false;
 
-            var docket = Redline.Core.DockTabLookup["Sets"] as Mirilix.Windows.Tabs.DockTabPageSet;
+            var docket = Redline.Core.DockTabLookup["Sets"] as Mirilix.Framework.Tabs.DockTabPageSet;
 
             // A missing tab or BEX file makes the null-conditional chain null, and null > 0 is
             // false, so the command stays disabled.

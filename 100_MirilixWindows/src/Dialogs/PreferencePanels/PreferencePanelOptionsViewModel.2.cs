@@ -176,8 +176,8 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
 			// Exactly 0.5 and anything below it both map to Dark, and only values above 0.5 map to
 			// Light. This matches GetThemeForBrightness, so a stored brightness of 0.3 shows Dark
 			// here.
-			DefaultBBTheme = Mirilix.Windows.Dependencies.WinPreferences.Keg.UIBrightness == DarkThemeValue ? BBThemes.SingleOrDefault(x => x.Value == AvailableThemesEnum.DarkTheme) :
-							 Mirilix.Windows.Dependencies.WinPreferences.Keg.UIBrightness > DarkThemeValue ? BBThemes.SingleOrDefault(x => x.Value == AvailableThemesEnum.LightTheme) :
+			DefaultBBTheme = Mirilix.Framework.Dependencies.WinPreferences.Keg.UIBrightness == DarkThemeValue ? BBThemes.SingleOrDefault(x => x.Value == AvailableThemesEnum.DarkTheme) :
+							 Mirilix.Framework.Dependencies.WinPreferences.Keg.UIBrightness > DarkThemeValue ? BBThemes.SingleOrDefault(x => x.Value == AvailableThemesEnum.LightTheme) :
 							 BBThemes.SingleOrDefault(x => x.Value == AvailableThemesEnum.DarkTheme);
 
 			// Both start equal so UpdateSettings can detect a theme change by comparing them. The
@@ -191,7 +191,7 @@ namespace Mirilix.Windows.Dialogs.PreferencePanels
 			CurrentUserName = APreferences.Keg.UserName;
 			ShowFullScreenCrosshair = APreferences.Keg.MouseCrosshairs;
 			SaveLanguageIntoDocuments = APreferences.Keg.SaveLocale;
-            SelectedTabTruncation = TabTruncation.SingleOrDefault(x => x.Value == Mirilix.Windows.Dependencies.WinPreferences.Keg.TabTruncation);
+            SelectedTabTruncation = TabTruncation.SingleOrDefault(x => x.Value == Mirilix.Framework.Dependencies.WinPreferences.Keg.TabTruncation);
             OpenOnStartupPath = APreferences.Keg.StartupOpenOnStartupPath;
             ReopenFilesFromLastSessionOnStartup = APreferences.Keg.StartupReopenFilesFromLastSession;
             OpenHomePageInWebTabOnStartup = APreferences.Keg.StartupHomePages;

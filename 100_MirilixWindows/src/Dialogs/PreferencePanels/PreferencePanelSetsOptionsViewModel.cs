@@ -6,7 +6,7 @@ using Mirilix.Revu.ViewModel.Core.Messaging;
 using Mirilix.Revu.ViewModel.Core.Navigation.Dialogs;
 using Mirilix.Revu.ViewModel.Core.Services;
 using Mirilix.Revu.ViewModel.SetPDF;
-using Mirilix.Windows.Dependencies.WinPreferences;
+using static Mirilix.Framework.Dependencies.WinPreferences;
 using Mirilix.Windows.Tabs.PageSet;
 
 namespace Mirilix.Windows.Dialogs.PreferencePanels

@@ -13,6 +13,7 @@ using DradeZa.Annotations;
 using Mirilix.Types.Core.Enums;
 using Revu = Mirilix.Windows.User.Revu;
 using Mirilix.Framework.Tabs;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace Mirilix.Windows.Dialogs.Script
 {
@@ -53,7 +54,7 @@ namespace Mirilix.Windows.Dialogs.Script
         /// The new document is made the application's active document before being pushed, so the
         /// UI and the script agree on what is active.
         /// </summary>
-        public override Document New(float pWidth, float pHeight, int pPageCount, PDF.Page.PageStyleEnum pPageStyle)
+        public override Document New(float pWidth, float pHeight, int pPageCount, DradeZa.Page.PageStyleEnum pPageStyle)
         {
             var document = m_oDocuments.CreateNewDocument();
 

@@ -31,6 +31,7 @@ using DradeZa.Util;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Framework.Tabs;
 using UniqueID = DradeZa.UniqueID;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace Mirilix.Windows.Dialogs.SlipSheet {
 	using Redline = Mirilix.Framework.Redline;

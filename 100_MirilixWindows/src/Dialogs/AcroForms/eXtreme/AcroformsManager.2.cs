@@ -324,7 +324,7 @@ namespace Mirilix.Windows.Dialogs.AcroForms.eXtreme {
 				pProgress.Message = y.Item2;
 			};
 			try {
-				Analytics.EventTrack(Dependencies.AnalyticsCategory.FormEditor, "ProcessStarted");
+				Analytics.EventTrack(Mirilix.Core.Utilities.Dependencies.AnalyticsCategory.FormEditor, "ProcessStarted");
 				var options = new FormDetectionOptions();
 				// A FormDetectionOptions.json in the preference folder overrides the default
 				// detection options.
@@ -355,7 +355,7 @@ namespace Mirilix.Windows.Dialogs.AcroForms.eXtreme {
 				}
 			}
 			catch (Exception e) {
-				Analytics.EventTrack(Dependencies.AnalyticsCategory.FormEditor, "ExceptionCaught");
+				Analytics.EventTrack(Mirilix.Core.Utilities.Dependencies.AnalyticsCategory.FormEditor, "ExceptionCaught");
 				invoker.Invoke(() => PDFUtil.Report.Err(e));
 			}
 
@@ -400,7 +400,7 @@ namespace Mirilix.Windows.Dialogs.AcroForms.eXtreme {
 
 				if (!hasText) {
 					var dialog = new DialogQuestion();
-					var productName = Dependencies.UtilitiesFactory.Worker.GetBrand().ProductNameShort;
+					var productName = Mirilix.Core.Utilities.Dependencies.UtilitiesFactory.Worker.GetBrand().ProductNameShort;
 					var message = string.Format(CoreLoc.Translated.StrNoTextOCRPrompt, Path.GetFileName(doc.LocalFileName));
 					dialog.SetupQuestion(productName, message, DialogQuestion.DialogQuestionEnum.Yes_No_Cancel);
 
@@ -416,7 +416,7 @@ namespace Mirilix.Windows.Dialogs.AcroForms.eXtreme {
 
 			}
 			catch (Exception ex) {
-				Analytics.EventTrack(Dependencies.AnalyticsCategory.FormEditor, "ExceptionCaught");
+				Analytics.EventTrack(Mirilix.Core.Utilities.Dependencies.AnalyticsCategory.FormEditor, "ExceptionCaught");
 				PDFUtil.Report.Err(ex);
 			}
 

@@ -56,7 +56,7 @@ public class DialogManageColumnsV2ViewModel : WindowViewModel
 
     private readonly IEntitlementService _entitlementService;
 
-    private PDF.Document _doc;
+    private DradeZa.Document _doc;
 
     private bool _reordered;
 
@@ -342,7 +342,7 @@ public class DialogManageColumnsV2ViewModel : WindowViewModel
 
     public RelayCommand<object> SendToBottomDisplayCommand { get; }
 
-    public DialogManageColumnsV2ViewModel(DockTabMarkup pDockTabMarkup, PDF.Document pDoc, IAnalytics pAnalytics, IEntitlementService entitlementService, IShowMessage messageManager)
+    public DialogManageColumnsV2ViewModel(DockTabMarkup pDockTabMarkup, DradeZa.Document pDoc, IAnalytics pAnalytics, IEntitlementService entitlementService, IShowMessage messageManager)
     {
         DockTabMarkup = pDockTabMarkup;
         SelectedTab = DialogManageColumnsTab.DisplayOrder;
@@ -762,7 +762,7 @@ public class DialogManageColumnsV2ViewModel : WindowViewModel
     private List<string> CreateColumnValueList(int pColIndex)
     {
         List<string> list = new List<string>();
-        foreach (PDF.Page page in _doc.DocCatalog.Pages)
+        foreach (DradeZa.Page page in _doc.DocCatalog.Pages)
         {
             page.Annotations.Load(pAutoClean: false, pAutoSync: true);
             foreach (Annotation annotation in page.Annotations)
@@ -1184,7 +1184,7 @@ public class DialogManageColumnsV2ViewModel : WindowViewModel
             }
             bsiColumns.SortColumnItems();
             bool flag = false;
-            foreach (PDF.Page page in _doc.DocCatalog.Pages)
+            foreach (DradeZa.Page page in _doc.DocCatalog.Pages)
             {
                 page.Annotations.Load(pAutoClean: false, pAutoSync: true);
                 foreach (Annotation annotation in page.Annotations)

@@ -8,6 +8,7 @@ using Mirilix.Types.Core.Enums;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Application.Rendering;
 using Mirilix.Framework.Dialogs.PagesManagement;
+using GraphicsUtil = Mirilix.Core.Utilities.GraphicsUtil;
 
 namespace Mirilix.Windows.Dialogs.PagesManagement.InsertFiles
 {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Mirilix.Script;
+using SaveAsType = Mirilix.Framework.SaveAsType;
 
 namespace Mirilix.Windows.Dialogs.Script.Commands
 {
