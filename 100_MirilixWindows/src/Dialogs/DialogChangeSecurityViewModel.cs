@@ -6,7 +6,6 @@ using Mirilix.Core.Entitlement;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Eventing;
-using Mirilix.Core.Utilities.Wpf;
 using DradeZa;
 using DradeZa.Security;
 using DradeZa.Util;
@@ -19,9 +18,6 @@ using System.Collections.Specialized;
 using Mirilix.Core.Utilities.GUI;
 using System.Windows;
 using Mirilix.Revu.ViewModel.Core;
-using Mirilix.Windows.UI.GUI.Dialog.Content.View;
-using Mirilix.Windows.UI.GUI.Dialog.Message.Model;
-using Mirilix.Windows.UI.GUI.Dialog.Message.View;
 using Mirilix.Framework.Dialogs;
 
 namespace Mirilix.Windows.Dialogs

@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Mirilix.Windows.Dialogs.OptionsUI;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Collections;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities.Eventing;
-using Mirilix.Core.Utilities.Validation;
 using System.Collections.Specialized;
 
 namespace Mirilix.Windows.Dialogs.BatchMatch

@@ -1,4 +1,3 @@
-using Mirilix.Core.Localization.Revu;
 using Mirilix.Windows.Dialogs.PagesManagement;
 using Mirilix.Windows.UI.WPF.Controls;
 

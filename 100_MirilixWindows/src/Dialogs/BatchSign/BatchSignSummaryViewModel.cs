@@ -1,33 +1,20 @@
-using Mirilix.Core.DigitalId.Interfaces;
 using Mirilix.Core.Localization;
-using Mirilix.Core.Localization.Revu;
 using DradeZa;
 using DradeZa.Forms;
 using DradeZa.Forms.Signature;
 using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Types.Core;
-using Mirilix.Types.Core.Constants;
 using Mirilix.Types.Core.Enums;
 using Mirilix.Types.Core.Interfaces;
 using Mirilix.Windows.Dialogs.PagesManagement;
-using Mirilix.Windows.Support.Extensions;
-using Mirilix.Windows.Support.Security.DigitalIDManager;
-using Mirilix.Windows.UI.WPF.Framework.DialogManagement;
-using Mirilix.Windows.UI.WPF.MarkupExtensions;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using static Mirilix.Types.Core.Enums.ResultCode;
 using System.Collections.Concurrent;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
-using Mirilix.Revu.ViewModel.Core.Collections;
-using Mirilix.Windows.Dialogs.Stamp;
 using Mirilix.Framework.Support.Security;
-using DradeZa.Database;
-using Mirilix.Windows.Support.Security.CertificateManager;
-using Mirilix.Windows.UI.WPF.Framework.ViewModelExtensions;
 using Mirilix.Core.Brand;
-using Mirilix.Windows.UI.WPF.Extensions;
 
 namespace Mirilix.Windows.Dialogs.BatchSign
 {

@@ -9,7 +9,6 @@ using DradeZa.Util;
 using Mirilix.Revu.ViewModel.Core.BatchSign;
 using Mirilix.Types.Core.Interfaces;
 using Mirilix.Windows.Dialogs.PagesManagement;
-using Mirilix.Windows.Dialogs.Stamp;
 using Mirilix.Windows.DMS;
 using Mirilix.Windows.Support.Units;
 using BBDialogResult = Mirilix.Core.Utilities.GUI.BBDialogResult;

@@ -11,24 +11,17 @@ using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Eventing;
 using Mirilix.Core.Utilities.GraphicsUtil;
 using Mirilix.Core.Utilities.GUI;
-using Mirilix.DMS;
-using Mirilix.Drawing;
 using DradeZa;
 using DradeZa.Annotations;
 using static DradeZa.Documents;
 using DradeZa.Stamp;
 using DradeZa.Util;
-using DradeZa.Wrappers.Nucleus;
-using Mirilix.Revu.ViewModel.Core._Abstracts;
 using Mirilix.Revu.ViewModel.Core.EventArgs;
-using Mirilix.Revu.ViewModel.Core.GUI.Files;
-using Mirilix.Revu.ViewModel.Core.Stamps;
 using Mirilix.Types.Core.Enums;
 using Mirilix.Windows.DMS;
 using Mirilix.Windows.StampPreviewer;
 using Mirilix.Windows.View;
 using Redline.Core;
-using Redline.Core.GUI;
 
 namespace Mirilix.Windows.Dialogs.PagesManagement
 {

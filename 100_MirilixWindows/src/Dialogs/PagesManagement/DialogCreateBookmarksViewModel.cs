@@ -1,4 +1,3 @@
-using Mirilix.Core.DataManagement;
 using Mirilix.Core.Graphics;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities;
@@ -18,7 +17,6 @@ using System.Windows.Input;
 using Mirilix.Core.Utilities.Eventing;
 using Mirilix.Windows.Dialogs.Actions;
 using Mirilix.Types.Core.Enums;
-using Mirilix.Core.Settings;
 using Mirilix.Core.Utilities.GUI;
 using System.Windows.Forms;
 using Mirilix.Core.Utilities.Extensions;

@@ -13,7 +13,6 @@ using Mirilix.Revu.ViewModel.Core;
 using Redline;
 using System.Windows;
 using System.Threading;
-using Mirilix.Core.Settings;
 using Mirilix.Core.Utilities;
 using Mirilix.Framework.Dialogs;
 

@@ -16,7 +16,6 @@ using System.Windows.Forms;
 using DradeZa.Util;
 using Mirilix.Core.Utilities.Dependencies;
 using Mirilix.Windows.UI.WPF.Controls;
-using Mirilix.Core.UI.Utilities;
 using DradeZa.PDFGraphics;
 using Mirilix.Core.Utilities;
 

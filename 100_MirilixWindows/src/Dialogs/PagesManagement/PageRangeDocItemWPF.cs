@@ -7,7 +7,6 @@ using Mirilix.Core.Application;
 using Mirilix.Core.Graphics;
 using DradeZa;
 using DradeZa.HeaderFooter;
-using DradeZa.Interactivity;
 using Mirilix.Types.Core.Enums;
 using System.IO;
 using Mirilix.Core.Localization;

@@ -1,5 +1,4 @@
 using Mirilix.Core.Application.ViewModels.Studio;
-using Mirilix.Core.GUI;
 using Mirilix.Core.Localization;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Collections;
@@ -11,7 +10,6 @@ using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
 using Mirilix.Revu.ViewModel.Core.Studio;
 using Mirilix.Studio.Client.SDK.ServerManagement;
-using Mirilix.Windows.Dialogs.ConfigurationMigrations;
 using Mirilix.Windows.Dialogs.Preferences;
 using Mirilix.Windows.DMS;
 using Mirilix.Windows.Tabs.Studio;

@@ -3,11 +3,9 @@ using System.Linq;
 using Mirilix.Core.Localization;
 using Mirilix.Core.RecentsDb;
 using Mirilix.Core.Utilities.Interfaces;
-using Mirilix.Core.Utilities.Localizers;
 using DradeZa;
 using Mirilix.Revu.Model.Core;
 using Mirilix.Revu.ViewModel.Core;
-using Mirilix.Revu.ViewModel.Models.Core;
 using Mirilix.Windows.Support;
 using Mirilix.Windows.Support.RoomExtraction;
 using Mirilix.Windows.View.RoomExtraction;
@@ -15,7 +13,6 @@ using System.Drawing;
 using Color = System.Drawing.Color;
 using Mirilix.Core.Utilities;
 using Mirilix.Core.Utilities.Dependencies;
-using Mirilix.Windows.Studio.Shell;
 using static DradeZa.APreferences;
 
 namespace Mirilix.Windows.Dialogs.PreferencePanels

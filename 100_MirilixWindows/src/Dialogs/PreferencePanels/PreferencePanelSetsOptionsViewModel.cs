@@ -2,10 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Mirilix.Core.Localization;
 using Mirilix.Revu.ViewModel.Core;
-using Mirilix.Revu.ViewModel.Core.Messaging;
-using Mirilix.Revu.ViewModel.Core.Navigation.Dialogs;
-using Mirilix.Revu.ViewModel.Core.Services;
-using Mirilix.Revu.ViewModel.SetPDF;
 using static Mirilix.Framework.Dependencies.WinPreferences;
 using Mirilix.Windows.Tabs.PageSet;
 

@@ -16,7 +16,6 @@ using Mirilix.Revu.ViewModel.Core;
 using Mirilix.Revu.ViewModel.Core.EventArgs;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
 using Mirilix.Revu.ViewModel.Core.MarkupColumns;
-using Mirilix.Revu.ViewModel.Core.Preferences;
 using Mirilix.Windows.DMS;
 using Mirilix.Windows.Dialogs.PreferencePanels;
 using Mirilix.Windows.Support;

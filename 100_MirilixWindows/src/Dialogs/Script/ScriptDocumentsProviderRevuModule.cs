@@ -6,7 +6,6 @@ using Mirilix.Windows.View;
 using Mirilix.Windows.Tabs;
 using Mirilix.Core.Brand;
 using Mirilix.Core.Framework;
-using DradeZa.Markups;
 using DradeZa.PDFGraphics;
 using Mirilix.Core.Utilities;
 using DradeZa.Annotations;

@@ -4,7 +4,6 @@ using System.Drawing;
 using Redline = Mirilix.Windows.User.Redline;
 using DradeZa;
 using DradeZa.Util;
-using DradeZa.View;
 using Mirilix.Windows.UI.WinForms.Controls;
 using System.Xml.Linq;
 using System.Xml;

@@ -14,7 +14,6 @@ using Mirilix.Core.Utilities.GUI;
 using DradeZa.Annotations;
 using DradeZa.Util;
 using Mirilix.Revu.ViewModel.Core;
-using Mirilix.Revu.ViewModel.Core.Collections;
 using Mirilix.Revu.ViewModel.Core.EventArgs;
 using Mirilix.Revu.ViewModel.Core.Interfaces;
 using Mirilix.Types.Core.Enums;

@@ -13,7 +13,6 @@ using Mirilix.Windows.UI.WinForms.Controls;
 using Mirilix.Windows.View;
 using Mirilix.Windows.View.Input;
 using Mirilix.Windows.View.Input.Add.Acroforms;
-using Mirilix.Windows.View.Input.Edit.Acroforms;
 using System;
 using System.IO;
 using System.Collections.Generic;
